@@ -9,7 +9,7 @@ internal class BarChartRenderer : ChartRendererBase {
 
     private BarDirection Direction { get { return chart.ibe; } }
 
-    internal override void Draw(ChartCanvas A_0, RenderContext2 A_1) {
+    internal override void Draw(ChartCanvas A_0, ChartRenderContext A_1) {
         Grouping a = chart.ibh;
  if ((a == Grouping.Clustered) || (a == Grouping.Standard)) {
     this.DrawClustered((CartesianPlaneRenderer) A_0, A_1);
@@ -21,7 +21,7 @@ internal class BarChartRenderer : ChartRendererBase {
         CategoryAxis.ngf(A_0, A_1);
     }
 
-    private void DrawClustered(CartesianPlaneRenderer A_0, RenderContext2 A_1) {
+    private void DrawClustered(CartesianPlaneRenderer A_0, ChartRenderContext A_1) {
         barWidth = A_0.ComputeScaledSpan(chart.iau.Count, chart.ibf);
 
         PointF a = A_0.__n3d914f9348c9cc0ff8a79716();
@@ -43,7 +43,7 @@ internal class BarChartRenderer : ChartRendererBase {
 }
     }
 
-    private void DrawStacked(CartesianPlaneRenderer A_0, RenderContext2 A_1) {
+    private void DrawStacked(CartesianPlaneRenderer A_0, ChartRenderContext A_1) {
         barWidth = A_0.ComputeScaledSpan(1, chart.ibf);
         PointF[] a = CreateBaselines(chart, A_0);
         foreach (ChartSeries c in chart.iau) {
@@ -76,7 +76,7 @@ internal class BarChartRenderer : ChartRendererBase {
     }
 
     private void DrawBar(int A_0, int A_1, int A_2, PointF A_3, PointF A_4,
-                     ChartSeries A_5, RenderContext2 A_6) {
+                     ChartSeries A_5, ChartRenderContext A_6) {
         RectangleF a = this.ComputeBarBounds(A_0, A_1, A_3, A_4);
 
         GraphicsPath2 b = GraphicsPath2.hvq(a);

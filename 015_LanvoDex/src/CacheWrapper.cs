@@ -6,7 +6,7 @@ using System.Text;
 using System.Windows;
 using System.Windows.Forms;
 
-internal partial class CacheWrapper : DocumentFont, IStyledElement, AddObserver, ClearObserver, IWriter
+internal partial class CacheWrapper : DocumentFont, IStyledElement, IItemAddedListener, IClearWatcher, IItemRemovedObserver
 {
     private DocumentFont source;
     private ObservableItemList handlers;
@@ -18,9 +18,9 @@ internal partial class CacheWrapper : DocumentFont, IStyledElement, AddObserver,
     {
         SetSource(font);
         handlers = new ObservableItemList();
-        handlers.AddHandlers.AddListener(this);
-        handlers.RemoveHandlers.sfa(this);
-        handlers.ClearHandlers.AddSubscriber(this);
+        handlers.Listeners.Add(this);
+        handlers.Observers.AddObserver(this);
+        handlers.Watchers.Add(this);
         entries = new StringSet2();
         entries.mtw();
     }
@@ -151,5 +151,20 @@ internal partial class CacheWrapper : DocumentFont, IStyledElement, AddObserver,
             return name.Name();
         }
         return NameValue.Empty.Name();
+    }
+
+    void IItemAddedListener.Report(object sender, ItemEventArgs e)
+    {
+        AppendEntry(sender, e);
+    }
+
+    void IItemRemovedObserver.Report(object sender, ItemEventArgs e)
+    {
+        OnRemoved(sender, e);
+    }
+
+    void IClearWatcher.Report(object sender)
+    {
+        OnCleared(sender);
     }
 }

@@ -45,7 +45,7 @@ internal class CappedLine : ChartRendererBase
 		}
 	}
 
-	internal override void Render(ChartCanvas canvas, RenderContext2 context)
+	internal override void Render(ChartCanvas canvas, ChartRenderContext context)
 	{
 		CategoryAxis.ngf(canvas, context);
 		CartesianPlaneRenderer plane = (CartesianPlaneRenderer)(object)canvas;
@@ -68,12 +68,12 @@ internal class CappedLine : ChartRendererBase
 		DrawSeries(secondaryPoints, secondarySeries, context);
 	}
 
-	protected override void DrawLabels(ChartLabelHost host, RenderContext2 context)
+	protected override void DrawLabels(ChartLabelHost host, ChartRenderContext context)
 	{
 		RenderValues(host, context);
 	}
 
-	protected override void RenderValues(ChartLabelHost host, RenderContext2 context)
+	protected override void RenderValues(ChartLabelHost host, ChartRenderContext context)
 	{
 		foreach (ChartSeries series in stockModel.iau())
 		{
@@ -82,7 +82,7 @@ internal class CappedLine : ChartRendererBase
 		}
 	}
 
-	private void DrawBar(int index, RenderContext2 context)
+	private void DrawBar(int index, ChartRenderContext context)
 	{
 		if (barStartSeries == null || barEndSeries == null)
 		{
@@ -91,7 +91,7 @@ internal class CappedLine : ChartRendererBase
 		DrawBar(barStartPoints[index], barEndPoints[index], capWidth, stockModel.aguj(), context);
 	}
 
-	internal static void DrawBar(PointF start, PointF end, float width, LayoutOptions options, RenderContext2 context)
+	internal static void DrawBar(PointF start, PointF end, float width, LayoutOptions options, ChartRenderContext context)
 	{
 		float height = end.Y - start.Y;
 		float x = start.X - width / 2f;
@@ -108,7 +108,7 @@ internal class CappedLine : ChartRendererBase
 		context.adnk().hvf(path);
 	}
 
-	private void DrawSeries(PointF[] points, ChartSeries series, RenderContext2 context)
+	private void DrawSeries(PointF[] points, ChartSeries series, ChartRenderContext context)
 	{
 		if (series == null)
 		{

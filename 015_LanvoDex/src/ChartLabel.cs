@@ -10,7 +10,7 @@ internal partial class ChartLabel {
         state.Style = source.SourceRefValue;
         foreach (ChartSection section in state.Style.afaq()) { section.Properties.aguv().CopyFrom(textProperties); }
         var scaler = new ElementScaler(0, 0, null, null, style.ItemStyle, new FunctionContext());
-        var renderContext = new RenderContext3(context.DataSource);
+        var renderContext = new RenderContext3(context.DataSet);
         var layout = state.BuildLayout(renderContext, layoutArea, scaler);
         var calculator = new BoundsCalculator3();
         var bounds = calculator.Measure(layout);

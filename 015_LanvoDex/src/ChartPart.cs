@@ -16,6 +16,6 @@ internal class ChartPart : ShapeStyleBase
 	public ChartPart(ChartRenderContext context)
 		: base(context)
 	{
-		Theme(themeTable[context.DocumentIndex()]);
+		Theme(themeTable[context.SeriesCount()]);
 	}
 }

@@ -19,7 +19,7 @@ internal abstract class ChartRendererBase
 		this.chart = chart;
 	}
 
-	internal abstract void Render( ChartCanvas canvas, RenderContext2 context );
+	internal abstract void Render( ChartCanvas canvas, ChartRenderContext context );
 
 	protected SeriesRenderer CategoryAxis
 	{
@@ -63,7 +63,7 @@ internal abstract class ChartRendererBase
 		}
 	}
 
-	internal void RenderSeries( ChartLabelHost host, RenderContext2 context )
+	internal void RenderSeries( ChartLabelHost host, ChartRenderContext context )
 	{
 		// With varied colors the legend gets one entry per point of the first series. Otherwise it
 		// gets one entry per series.
@@ -76,7 +76,7 @@ internal abstract class ChartRendererBase
 		RenderValues( host, context );
 	}
 
-	internal void AttachDataLabels( RenderContext2 context )
+	internal void AttachDataLabels( ChartRenderContext context )
 	{
 		foreach ( DataLabelLayout label in dataLabels )
 		{
@@ -84,7 +84,7 @@ internal abstract class ChartRendererBase
 		}
 	}
 
-	protected virtual void RenderPoints( ChartLabelHost host, RenderContext2 context )
+	protected virtual void RenderPoints( ChartLabelHost host, ChartRenderContext context )
 	{
 		// Only the first series supplies entries here. The chart needs at least one series, and
 		// PointFormats needs an entry for every category point.
@@ -98,7 +98,7 @@ internal abstract class ChartRendererBase
 		}
 	}
 
-	protected virtual void RenderValues( ChartLabelHost host, RenderContext2 context )
+	protected virtual void RenderValues( ChartLabelHost host, ChartRenderContext context )
 	{
 		foreach ( ChartSeries series in chart.Series )
 		{
@@ -107,7 +107,7 @@ internal abstract class ChartRendererBase
 		}
 	}
 
-	protected void RenderDropLines( CartesianPlaneRenderer plane, RenderContext2 context )
+	protected void RenderDropLines( CartesianPlaneRenderer plane, ChartRenderContext context )
 	{
 		DmlChartType type = chart.ChartType;
 
@@ -123,7 +123,7 @@ internal abstract class ChartRendererBase
 		DrawLines( plane, context, true );
 	}
 
-	protected void RenderLineOutlines( CartesianPlaneRenderer plane, RenderContext2 context )
+	protected void RenderLineOutlines( CartesianPlaneRenderer plane, ChartRenderContext context )
 	{
 		DmlChartType type = chart.ChartType;
 
@@ -141,7 +141,7 @@ internal abstract class ChartRendererBase
 	/// Draws one line set per category index. Drop lines run from the high and low points down to
 	/// the origin's Y. High-low lines join the high and low points.
 	/// </summary>
-	private void DrawLines( CartesianPlaneRenderer plane, RenderContext2 context, bool dropLines )
+	private void DrawLines( CartesianPlaneRenderer plane, ChartRenderContext context, bool dropLines )
 	{
 		PointF origin = plane.GetOrigin();
 		GdiObjectPair lines;
@@ -186,7 +186,7 @@ internal abstract class ChartRendererBase
 		}
 	}
 
-	internal static void DrawLine( PointF start, PointF end, GdiObjectPair lines, RenderContext2 context )
+	internal static void DrawLine( PointF start, PointF end, GdiObjectPair lines, ChartRenderContext context )
 	{
 		GraphicsPath2 path = GraphicsPath2.CreateLine( start, end );
 		// The stroke is built from the current series in the context, not from the series the line

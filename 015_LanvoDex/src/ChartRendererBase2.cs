@@ -29,7 +29,7 @@ internal abstract class ChartRendererBase2
         this.chart = chart;
     }
 
-    internal abstract void RenderPlot(IChartPlane plane, RenderContext context);
+    internal abstract void RenderPlot(IChartPlane plane, ChartRenderContext context);
 
     /// <summary>
     /// Creates the layout on the first call only. Later calls return the same instance.
@@ -65,7 +65,7 @@ internal abstract class ChartRendererBase2
     /// A single-series legend lists one entry per category. Otherwise it lists one entry per
     /// series.
     /// </summary>
-    internal void Render(ChartLegendLayout legend, RenderContext context)
+    internal void Render(ChartLegendLayout legend, ChartRenderContext context)
     {
         if (legend.IsSingleSeries())
         {
@@ -77,7 +77,7 @@ internal abstract class ChartRendererBase2
         }
     }
 
-    internal void DrawParts(RenderContext context)
+    internal void DrawParts(ChartRenderContext context)
     {
         foreach (BarPart part in parts)
         {
@@ -89,7 +89,7 @@ internal abstract class ChartRendererBase2
     /// Uses only the first series, so the chart must hold at least one series. An empty series list
     /// fails on the indexer.
     /// </summary>
-    protected virtual void RenderCategoryPoints(ChartLegendLayout legend, RenderContext context)
+    protected virtual void RenderCategoryPoints(ChartLegendLayout legend, ChartRenderContext context)
     {
         SeriesData firstSeries = (SeriesData)chart.GetSeriesList()[0];
         string[] names = GetCategoryNames(chart, firstSeries);
@@ -102,7 +102,7 @@ internal abstract class ChartRendererBase2
         }
     }
 
-    protected virtual void RenderSeriesPoints(ChartLegendLayout legend, RenderContext context)
+    protected virtual void RenderSeriesPoints(ChartLegendLayout legend, ChartRenderContext context)
     {
         foreach (SeriesData series in chart.GetSeriesList())
         {
@@ -111,7 +111,7 @@ internal abstract class ChartRendererBase2
         }
     }
 
-    protected void RenderDropLines(CartesianChartRenderer renderer, RenderContext context)
+    protected void RenderDropLines(CartesianChartRenderer renderer, ChartRenderContext context)
     {
         if (chart.__n5feceb66ffc86f38d952786c() == DmlChartType.AreaChart
             && chart.__n5feceb66ffc86f38d952786c() == DmlChartType.Area3DChart
@@ -124,7 +124,7 @@ internal abstract class ChartRendererBase2
         this.RenderLines(renderer, context, true);
     }
 
-    protected void RenderLineMarkers(CartesianChartRenderer renderer, RenderContext context)
+    protected void RenderLineMarkers(CartesianChartRenderer renderer, ChartRenderContext context)
     {
         if (chart.__n5feceb66ffc86f38d952786c() == DmlChartType.LineChart
             && chart.__n5feceb66ffc86f38d952786c() == DmlChartType.Line3DChart
@@ -139,7 +139,7 @@ internal abstract class ChartRendererBase2
     /// The dropLines flag picks both the line format attribute and the geometry. Drop lines run
     /// from each value to the category axis; hi-low lines join the low and high values.
     /// </summary>
-    private void RenderLines(CartesianChartRenderer renderer, RenderContext context, bool dropLines)
+    private void RenderLines(CartesianChartRenderer renderer, ChartRenderContext context, bool dropLines)
     {
         PointF origin = renderer.GetOrigin();
         ActionElement lineFormat;
@@ -183,7 +183,7 @@ internal abstract class ChartRendererBase2
     /// Creates a path from start to end, styles it with the given line format, and adds it to the
     /// context's output.
     /// </summary>
-    internal static void DrawLine(PointF start, PointF end, ActionElement lineFormat, RenderContext context)
+    internal static void DrawLine(PointF start, PointF end, ActionElement lineFormat, ChartRenderContext context)
     {
         BitmapData2 line = BitmapData2.__n7b1a278f5abe8e9da907fc9c(start, end);
         line.eub(AxisMath.wcz(lineFormat, (DrawingPart)context.uud().ijj(), 0));

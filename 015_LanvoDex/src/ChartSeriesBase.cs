@@ -6,7 +6,7 @@ using System;
 /// </summary>
 internal abstract class ChartSeriesBase : IProvider
 {
-	private readonly RenderContext2 context;
+	private readonly ChartRenderContext context;
 
 	private BoundsCalculator2 boundsCalculator;
 
@@ -16,7 +16,7 @@ internal abstract class ChartSeriesBase : IProvider
 
 	private StyleEntry options;
 
-	internal ChartSeriesBase(RenderContext2 A_0)
+	internal ChartSeriesBase(ChartRenderContext A_0)
 	{
 		context = A_0;
 	}

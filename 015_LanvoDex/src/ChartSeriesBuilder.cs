@@ -207,7 +207,7 @@ internal abstract class ChartSeriesBuilder
     {
         PathGeometry2 shape = PathGeometry2.FromLine(pStart,pEnd);
         shape.Outline = TextLayoutHelper.GetOrCreateItem(pLines, (ShapeStyleBase)pFormat.StyleResolver.GetShapeStyle(), 0);
-        pFormat.CurrentShape.AddElement((PathElement2)shape);
+        pFormat.CurrentState.AddElement((PathElement2)shape);
     }
 
     /// <summary>

@@ -114,7 +114,7 @@ internal class ChartSeriesRenderer2
         {
             PathGeometry2 graphics = PathGeometry2.FromRect2(alignRect);
             TextLayoutHelper.AddSeriesItems(graphics, shapeProperties, theme, 0);
-            context.CurrentShape().AddChild(graphics);
+            context.CurrentState().AddChild(graphics);
         }
     }
 

@@ -47,7 +47,7 @@ internal class ChartStyle : ChartSeriesBase
         ChartStyle.styles[1] = new StyleEntry(new WeightedColorSet(0, ThemeColor.Text1, ThemeTints.CreateBrightness(50.0)), null, null);
         ChartStyle.styles[41] = new StyleEntry(new WeightedColorSet(0, ThemeColor.Dark1, ThemeTints.CreateBrightness(90.0)), null, null);
     }
-    public ChartStyle(RenderContext2 context)
+    public ChartStyle(ChartRenderContext context)
         : base(context)
     {
         // What the table returns for numbers other than 1 and 41 is decided by StyleTable.

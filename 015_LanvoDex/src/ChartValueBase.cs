@@ -62,7 +62,7 @@ internal abstract class ChartValueBase : IComparable
 	#endregion
 
 	#region Public
-	internal TransformedShape CreateLabel(float y, TextProperties textProperties, GdiObjectPair pens, RenderContext2 context)
+	internal TransformedShape CreateLabel(float y, TextProperties textProperties, GdiObjectPair pens, ChartRenderContext context)
     {
         SeriesNameSource nameSource = AxisMath.CreateNameSource(this.GetTextLines());
         return TransformedShape.Build(nameSource, textProperties, pens, context.GetChart().GetPlotArea().GetFont(), y, context, (ChartSeriesBase)context.GetChart().GetSeries(), false);

@@ -10,7 +10,7 @@ internal partial class CurveRenderer : ChartRendererBase
         chartModel = (LineChartModel)model;
     }
 
-    internal override void Render(ChartCanvas canvas, RenderContext2 context)
+    internal override void Render(ChartCanvas canvas, ChartRenderContext context)
     {
         CategoryAxis().Draw(canvas, context);
         foreach (ChartSeries series in chartModel.Series())
@@ -36,17 +36,17 @@ internal partial class CurveRenderer : ChartRendererBase
         }
     }
 
-    protected override void RenderLegendEntries(ChartLabelHost host, RenderContext2 context)
+    protected override void RenderLegendEntries(ChartLabelHost host, ChartRenderContext context)
     {
         AppendCurveItems(chartModel, chartModel.HasMarkers(), host, context);
     }
 
-    protected override void RenderValues(ChartLabelHost host, RenderContext2 context)
+    protected override void RenderValues(ChartLabelHost host, ChartRenderContext context)
     {
         AppendSeriesItems(chartModel, chartModel.HasMarkers(), host, context);
     }
 
-    internal static void AppendCurveItems(ChartModel model, bool showMarkers, ChartLabelHost host, RenderContext2 context)
+    internal static void AppendCurveItems(ChartModel model, bool showMarkers, ChartLabelHost host, ChartRenderContext context)
     {
         ChartSeries series = (ChartSeries)model.Series()[0];
         if (!series.DataPoints().VaryColors())
@@ -63,7 +63,7 @@ internal partial class CurveRenderer : ChartRendererBase
         }
     }
 
-    internal static void AppendSeriesItems(ChartModel model, bool showMarkers, ChartLabelHost host, RenderContext2 context)
+    internal static void AppendSeriesItems(ChartModel model, bool showMarkers, ChartLabelHost host, ChartRenderContext context)
     {
         foreach (ChartSeries series in model.Series())
         {
@@ -72,7 +72,7 @@ internal partial class CurveRenderer : ChartRendererBase
         }
     }
 
-    private void DrawUpDownBars(CartesianPlaneRenderer plane, RenderContext2 context)
+    private void DrawUpDownBars(CartesianPlaneRenderer plane, ChartRenderContext context)
     {
         if (chartModel.Series().Count <= 1)
         {
@@ -99,7 +99,7 @@ internal partial class CurveRenderer : ChartRendererBase
         }
     }
 
-    private void DrawSeries(ChartSeries series, PointF[] points, RenderContext2 context)
+    private void DrawSeries(ChartSeries series, PointF[] points, ChartRenderContext context)
     {
         bool smooth = chartModel.IsSmooth() || series.IsSmooth();
         AddCurveToPage(points, context, series, false, smooth);
@@ -112,13 +112,13 @@ internal partial class CurveRenderer : ChartRendererBase
         base.AddDataLabels(labels);
     }
 
-    internal static void AddCurveToPage(PointF[] points, RenderContext2 context, ChartSeries series, bool asPath, bool smooth)
+    internal static void AddCurveToPage(PointF[] points, ChartRenderContext context, ChartSeries series, bool asPath, bool smooth)
     {
         DrawingElement curve = CreateCurve(points, context, series, asPath, smooth);
         context.Page().Add(curve);
     }
 
-    private static DrawingElement CreateCurve(PointF[] points, RenderContext2 context, ChartSeries series, bool asPath, bool smooth)
+    private static DrawingElement CreateCurve(PointF[] points, ChartRenderContext context, ChartSeries series, bool asPath, bool smooth)
     {
         if (!asPath)
         {
@@ -128,7 +128,7 @@ internal partial class CurveRenderer : ChartRendererBase
         return CreatePathCurve(points, context, series, smooth);
     }
 
-    private static DrawingElement CreateSegmentedCurve(PointF[] points, RenderContext2 context, ChartSeries series, bool smooth)
+    private static DrawingElement CreateSegmentedCurve(PointF[] points, ChartRenderContext context, ChartSeries series, bool smooth)
     {
         DrawingElement element = new DrawingElement();
         if (smooth || series.IsSmooth())
@@ -143,7 +143,7 @@ internal partial class CurveRenderer : ChartRendererBase
         return element;
     }
 
-    private static void AddLineSegments(ChartSeries series, PointF[] points, DrawingElement element, RenderContext2 context)
+    private static void AddLineSegments(ChartSeries series, PointF[] points, DrawingElement element, ChartRenderContext context)
     {
         PointF previous = points[0];
         for (int i = 0; i < points.Length; i++)
@@ -155,7 +155,7 @@ internal partial class CurveRenderer : ChartRendererBase
         }
     }
 
-    private static void AddBezierSegments(ChartSeries series, PointF[] points, DrawingElement element, RenderContext2 context)
+    private static void AddBezierSegments(ChartSeries series, PointF[] points, DrawingElement element, ChartRenderContext context)
     {
         PointF[] bezierPoints = ToBezierPoints(points);
         int pointIndex = 0;
@@ -173,7 +173,7 @@ internal partial class CurveRenderer : ChartRendererBase
         }
     }
 
-    private static DrawingElement CreatePathCurve(PointF[] points, RenderContext2 context, ChartSeries series, bool smooth)
+    private static DrawingElement CreatePathCurve(PointF[] points, ChartRenderContext context, ChartSeries series, bool smooth)
     {
         DrawingElement element = new DrawingElement();
         GraphicsPath2 path = new GraphicsPath2();
@@ -193,7 +193,7 @@ internal partial class CurveRenderer : ChartRendererBase
         return element;
     }
 
-    internal static void DrawMarkers(PointF[] points, RenderContext2 context, ChartSeries series)
+    internal static void DrawMarkers(PointF[] points, ChartRenderContext context, ChartSeries series)
     {
         for (int i = 0; i < points.Length; i++)
         {

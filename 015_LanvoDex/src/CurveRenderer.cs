@@ -110,7 +110,7 @@ internal partial class CurveRenderer : ChartSeriesBuilder
     internal static void AppendCurve(System.Drawing.PointF[] points, ChartRenderContext context, DataPoint series, bool singlePath, bool smooth)
     {
         ChartSeriesElement element = BuildCurveElement(points, context, series, singlePath, smooth);
-        context.CurrentShape().hvi(element);
+        context.CurrentState().hvi(element);
     }
 
     private static ChartSeriesElement BuildCurveElement(System.Drawing.PointF[] points, ChartRenderContext context, DataPoint series, bool singlePath, bool smooth)

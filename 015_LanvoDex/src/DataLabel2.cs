@@ -222,7 +222,7 @@ internal class DataLabel2
         // replacing it, because translations accumulate.
         if (label.Layout != null)
         {
-            layoutBounds = ShapeStyler.GetLayoutBounds(new RectangleF(PointF.Empty, context.GetChartSize()), label.Layout, context);
+            layoutBounds = ShapeStyler.GetLayoutBounds(new RectangleF(PointF.Empty, context.PlotSize()), label.Layout, context);
             content.GetTransform().Translate(layoutBounds.X, layoutBounds.Y);
         }
         switch (chart.GetChartType())

@@ -189,17 +189,17 @@ internal abstract class ChartBase
         }
     }
 
-    internal void Render(IChartPlane aPlane, RenderContext aContext)
+    internal void Render(IChartPlane aPlane, ChartRenderContext aContext)
     {
         this.GetRenderer().RenderPlane(aPlane, aContext);
     }
 
-    internal void Render(ChartLegendLayout aLayout, RenderContext aContext)
+    internal void Render(ChartLegendLayout aLayout, ChartRenderContext aContext)
     {
         this.GetRenderer().Render(aLayout, aContext);
     }
 
-    internal void Render(RenderContext aContext)
+    internal void Render(ChartRenderContext aContext)
     {
         this.GetRenderer().Render(aContext);
     }

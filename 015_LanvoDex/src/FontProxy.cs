@@ -4,7 +4,7 @@ using System.Linq;
  
 
 
-internal partial class FontProxy : DataSource, IExtendedFontDefinition, IChangeListener, IFontCache, ICacheable
+internal partial class FontProxy : DataSource, IExtendedFontDefinition, IItemAddedListener, IItemRemovedObserver, IClearWatcher
 {
 	private bool initialized;
 
@@ -24,9 +24,9 @@ internal partial class FontProxy : DataSource, IExtendedFontDefinition, IChangeL
 		descriptor = new ObservableItemList();
 		// Added, removed and cleared events on the descriptor keep the pending name queue in step
 		// with it.
-		descriptor.AddedObservers.Register(this);
-		descriptor.RemovedObservers.Register(this);
-		descriptor.ClearedObservers.Register(this);
+		descriptor.Listeners.Add(this);
+		descriptor.Observers.AddObserver(this);
+		descriptor.Watchers.Add(this);
 		pendingQueue = new DelimiterList();
 		// The queue stays locked outside the handlers; each one unlocks it only for its own edit.
 		pendingQueue.Lock();
@@ -153,5 +153,20 @@ internal partial class FontProxy : DataSource, IExtendedFontDefinition, IChangeL
 			return GlyphReference.Default.GetName();
 		}
 		return reference.GetName();
+	}
+
+	void IItemAddedListener.Report(object sender, ItemEventArgs e)
+	{
+		EnqueueItem(sender, e);
+	}
+
+	void IItemRemovedObserver.Report(object sender, ItemEventArgs e)
+	{
+		RemoveItem(sender, e);
+	}
+
+	void IClearWatcher.Report(object sender)
+	{
+		ClearItems(sender);
 	}
 }

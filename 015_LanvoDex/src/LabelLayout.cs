@@ -39,7 +39,7 @@ internal partial class LabelLayout
     PathElement2 element = (PathElement2) this.allq;
     if (element == null)
       return;
-    this.context.CurrentShape().hvi(element);
+    this.context.CurrentState().hvi(element);
   }
 
   internal static LabelLayout CreateAtPoints(

@@ -206,7 +206,7 @@ internal partial class LegendLayout
             }
         }
 
-        this.context.CurrentShape().hvi((PathElement2)this.alkn);
+        this.context.CurrentState().hvi((PathElement2)this.alkn);
     }
 
     internal void AddEntries(PathElement2 marker, string text)

@@ -9,10 +9,14 @@ internal class NameValue : ValueBase
 		this.name = name;
 	}
 
-	public string Name
+	public string Name()
 	{
-		get { return this.name; }
-		set { this.name = value; }
+		return this.name;
+	}
+
+	public void Name(string value)
+	{
+		this.name = value;
 	}
 
 	public override string ToString()
@@ -20,7 +24,7 @@ internal class NameValue : ValueBase
 		return this.name;
 	}
 
-	public override bool Equals7(object obj)
+	public override bool Equals(object obj)
 	{
 		NameValue other = obj as NameValue;
 		if (ValueBase.IsNotEqualTo(other, null))

@@ -1,4 +1,4 @@
-internal partial class ObservedPdfFont : PdfFont2, IStyledElement, AddObserver, ClearObserver, IWriter
+internal partial class ObservedPdfFont : PdfFont2, IStyledElement, IItemAddedListener, IClearWatcher, IItemRemovedObserver
 {
     private PdfFont2 source;
     private ObservableItemList subscribers;
@@ -10,9 +10,9 @@ internal partial class ObservedPdfFont : PdfFont2, IStyledElement, AddObserver, 
     {
         SetSource(source);
         subscribers = new ObservableItemList();
-        subscribers.AddHandlers.aldl(this);
-        subscribers.RemoveHandlers.sfa(this);
-        subscribers.ClearHandlers.aldj(this);
+        subscribers.Listeners.Add(this);
+        subscribers.Observers.AddObserver(this);
+        subscribers.Watchers.Add(this);
         pendingWork = new StringSet2();
         pendingWork.mtw();
     }
@@ -144,5 +144,20 @@ internal partial class ObservedPdfFont : PdfFont2, IStyledElement, AddObserver, 
             return ((NameValue)glyphId).Name();
         }
         return NameValue.Empty.Name();
+    }
+
+    void IItemAddedListener.Report(object sender, ItemEventArgs e)
+    {
+        OnSourceItemAdded(sender, e);
+    }
+
+    void IItemRemovedObserver.Report(object sender, ItemEventArgs e)
+    {
+        OnSourceItemRemoved(sender, e);
+    }
+
+    void IClearWatcher.Report(object sender)
+    {
+        OnSourceCleared(sender);
     }
 }

@@ -2,7 +2,7 @@ using System.Runtime.CompilerServices;
 
 
 
-internal class OffsetCache : ClipPath, IChangeListener, IFontCache, ICacheable
+internal class OffsetCache : ClipPath, IItemAddedListener, IItemRemovedObserver, IClearWatcher
 {
     private Document2 document;
     private object syncRoot = new object();
@@ -73,5 +73,20 @@ internal class OffsetCache : ClipPath, IChangeListener, IFontCache, ICacheable
     public void Invalidate(object A_0, ItemEventArgs A_1)
     {
         dirty = true;
+    }
+
+    void IItemAddedListener.Report(object sender, ItemEventArgs e)
+    {
+        __n5feceb66ffc86f38d952786c(sender, e);
+    }
+
+    void IItemRemovedObserver.Report(object sender, ItemEventArgs e)
+    {
+        Invalidate(sender, e);
+    }
+
+    void IClearWatcher.Report(object sender)
+    {
+        __n5feceb66ffc86f38d952786c(sender);
     }
 }

@@ -1,6 +1,6 @@
 internal class OffsetIndex : LocaTable, 
-AddObserver, ClearObserver, 
-IWriter
+IItemAddedListener, IClearWatcher, 
+IItemRemovedObserver
 {
 private SyncedPageWrapper   wrapper;
 private object              syncRoot = new object();
@@ -92,5 +92,20 @@ void
 HandleChanged  (object A_0, ItemEventArgs A_1)
 {
 	dirty = true;
+}
+
+void IItemAddedListener.Report(object sender, ItemEventArgs e)
+{
+	__n5feceb66ffc86f38d952786c(sender, e);
+}
+
+void IItemRemovedObserver.Report(object sender, ItemEventArgs e)
+{
+	HandleChanged(sender, e);
+}
+
+void IClearWatcher.Report(object sender)
+{
+	__n5feceb66ffc86f38d952786c(sender);
 }
 }

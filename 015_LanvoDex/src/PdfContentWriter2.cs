@@ -7,7 +7,7 @@ using System.Text;
 internal class PdfContentWriter2
 {
     private System.IO.Stream stream;
-    private PdfSecurityHandler securityHandler;
+    private PdfRc4SecurityHandler securityHandler;
 
     public PdfContentWriter2(System.IO.Stream stream)
     {
@@ -172,7 +172,7 @@ internal class PdfContentWriter2
         else
         {
             this.WriteRaw(PdfNamedAction.b("鴀鶂䧄似", 1));
-            byte[] bytes = this.TextEncoder.EncodeAsciiString(value);
+            byte[] bytes = this.TextEncoder.GetAsciiBytes(value);
             this.WriteHex(bytes);
             this.WriteRaw(PdfNamedAction.b("鴀鶂䧄似", 1));
         }
@@ -205,7 +205,7 @@ internal class PdfContentWriter2
         else
         {
             this.WriteRaw(PdfNamedAction.b("鴀鶂䧄似", 4));
-            byte[] bytes = this.TextEncoder.EncodeUnicodeString(value);
+            byte[] bytes = this.TextEncoder.GetUnicodeBytes(value);
             this.WriteHex(bytes);
             this.WriteRaw(PdfNamedAction.b("鴀鶂䧄似", 4));
         }
@@ -231,7 +231,7 @@ internal class PdfContentWriter2
         string value = FormatPdfDate(date);
         this.WriteRaw(name);
         this.WriteRaw(PdfNamedAction.b("鴀鶂䧄似", 6));
-        byte[] bytes = this.TextEncoder.EncodeAsciiString(value);
+        byte[] bytes = this.TextEncoder.GetAsciiBytes(value);
         this.WriteHex(bytes);
         this.WriteRaw(PdfNamedAction.b("鴀鶂䧄似", 6));
     }
@@ -362,7 +362,7 @@ internal class PdfContentWriter2
         return string.Format(PdfNamedAction.b("驀鶂䧄ᅆ滈؊", 7), PdfContentWriter2.FormatFloat((float)color.R / 255f), PdfContentWriter2.FormatFloat((float)color.G / 255f), PdfContentWriter2.FormatFloat((float)color.B / 255f));
     }
 
-    internal PdfSecurityHandler TextEncoder
+    internal PdfRc4SecurityHandler TextEncoder
     {
         get
         {

@@ -19,7 +19,7 @@ internal class SeriesRenderer
 		return (Grouping)chart.Attributes().Get(DmlChartAttrs.Grouping);
 	}
 
-	internal void RenderPlane(ChartCanvas plane, RenderContext2 context)
+	internal void RenderPlane(ChartCanvas plane, ChartRenderContext context)
 	{
 		if (plane.PlaneType() == DmlChartPlaneType.Cartesian)
 		{
@@ -27,18 +27,18 @@ internal class SeriesRenderer
 		}
 	}
 
-	private void RenderCartesian(CartesianPlaneRenderer plane, RenderContext2 context)
+	private void RenderCartesian(CartesianPlaneRenderer plane, ChartRenderContext context)
 	{
 		int seriesIndex = 0;
 		while (seriesIndex < chart.SeriesCollection().Count)
 		{
 			ChartSeries series = (ChartSeries)chart.SeriesCollection()[seriesIndex];
 			PointF offset = this.GetBarOffset(plane, seriesIndex);
-			context.PushElement(new DrawingElement());
+			context.PushState(new DrawingElement());
 			if (!offset.IsEmpty)
 			{
-				context.CurrentElement().Next(new TransformMatrix());
-				context.CurrentElement().Source().Translate(offset.X, offset.Y);
+				context.CurrentState().Next(new TransformMatrix());
+				context.CurrentState().Source().Translate(offset.X, offset.Y);
 			}
 			int pointIndex = 0;
 			ChartValueBase x;
@@ -60,12 +60,12 @@ internal class SeriesRenderer
 				}
 				pointIndex++;
 			}
-			context.PopElement();
+			context.PopState();
 			seriesIndex++;
 		}
 	}
 
-	private static void DrawErrorBars(CartesianPlaneRenderer plane, ErrorBarSeries errorBars, RenderContext2 context, ChartValueBase x, ChartValueBase y, int index)
+	private static void DrawErrorBars(CartesianPlaneRenderer plane, ErrorBarSeries errorBars, ChartRenderContext context, ChartValueBase x, ChartValueBase y, int index)
 	{
 		PointF origin = errorBars.IsStandardDeviation() ? GetEndPoint(plane, errorBars.Direction, errorBars.MeanValue, x, y) : plane.MapPoint(x.GetNumericValue(), y.GetNumericValue());
 		if (errorBars.HasPlusBar())
@@ -108,7 +108,7 @@ internal class SeriesRenderer
 		return new PointF(offset, 0f);
 	}
 
-	private static void DrawErrorBar(CartesianPlaneRenderer plane, ErrorBarSeries errorBars, RenderContext2 context, PointF origin, ChartValueBase x, ChartValueBase y, ChartValueBase value)
+	private static void DrawErrorBar(CartesianPlaneRenderer plane, ErrorBarSeries errorBars, ChartRenderContext context, PointF origin, ChartValueBase x, ChartValueBase y, ChartValueBase value)
 	{
 		PointF end = GetEndPoint(plane, errorBars.Direction, value, x, y);
 		GraphicsPath2 path;
@@ -119,7 +119,7 @@ internal class SeriesRenderer
 		else
 		{
 			bool vertical = MathHelper.IsZero(origin.X - end.X);
-			float capLength = context.Style().CapLength;
+			float capLength = context.StyleResolver().CapLength;
 			PointF[] points = new PointF[4]
 			{
 				origin,
@@ -131,7 +131,7 @@ internal class SeriesRenderer
 			points[3] = (vertical ? new PointF(end.X + capLength / 2f, end.Y) : new PointF(end.X, end.Y + capLength / 2f));
 			path = GraphicsPath2.FromPoints(points, false);
 		}
-		AxisMath.ApplyStyle(path, errorBars.Model, (ChartSeriesBase)context.Style().CurrentSeries(), 0);
-		context.CurrentElement().Add((IDrawable)path);
+		AxisMath.ApplyStyle(path, errorBars.Model, (ChartSeriesBase)context.StyleResolver().CurrentSeries(), 0);
+		context.CurrentState().Add((IDrawable)path);
 	}
 }

@@ -20,7 +20,7 @@ internal abstract class ShapeStyleBase : ChartModel
     {
         if (this.itemStyle == null)
         {
-            this.itemStyle = new ChartElementLayout(this, this.context.DataSource(), this.Sheet());
+            this.itemStyle = new ChartElementLayout(this, this.context.DataSet(), this.Sheet());
             this.itemStyle.OffsetY(1d);
             this.itemStyle.Margin(1d);
         }
@@ -119,7 +119,7 @@ internal abstract class ShapeStyleBase : ChartModel
             return null;
         }
 
-        OutlineStyle2 outline = this.context.DataSource().Styles().GetLineStyle(this.Theme().get_AxisRef().Index());
+        OutlineStyle2 outline = this.context.DataSet().Styles().GetLineStyle(this.Theme().get_AxisRef().Index());
         // A positive theme line width overrides the stored style width; zero or less keeps the
         // style's own width.
         if (this.Theme().get_AxisRef().LineWidth() > 0d)
@@ -138,7 +138,7 @@ internal abstract class ShapeStyleBase : ChartModel
             return null;
         }
 
-        EffectBase fill = this.context.DataSource().Styles().GetFillStyle(this.Theme().get_SeriesRef().Index());
+        EffectBase fill = this.context.DataSet().Styles().GetFillStyle(this.Theme().get_SeriesRef().Index());
         fill.Apply(this.GetAltColor(index));
         // Bounds and shade are set on the shared ItemStyle before GetDefault reads them.
         this.ItemStyle().Bounds(this.Calculator().Measure(path));
@@ -158,7 +158,7 @@ internal abstract class ShapeStyleBase : ChartModel
         int position = index % this.Theme().get_AxisRef().Colors().Length;
         LanvoDex.General.Paper.Drawing.Rendering.Dml.Themes.ThemeColor color = this.Theme().get_AxisRef().Colors()[position];
 
-        return this.context.DataSource().Styles().GetColorScheme(color);
+        return this.context.DataSet().Styles().GetColorScheme(color);
     }
 
     internal virtual ColorModifier GetShade(int index)
@@ -177,7 +177,7 @@ internal abstract class ShapeStyleBase : ChartModel
         int position = index % this.Theme().get_SeriesRef().Colors().Length;
         LanvoDex.General.Paper.Drawing.Rendering.Dml.Themes.ThemeColor color = this.Theme().get_SeriesRef().Colors()[position];
 
-        return this.context.DataSource().Styles().GetColorScheme(color);
+        return this.context.DataSet().Styles().GetColorScheme(color);
     }
 
     internal virtual ColorModifier GetAltShade(int index)

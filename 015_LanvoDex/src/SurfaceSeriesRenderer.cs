@@ -45,7 +45,7 @@ internal class SurfaceSeriesRenderer : ChartSeriesBuilder
 				PointF pointF = anchor.Origin();
 				RectangleF bounds = new RectangleF(pointF.X - anchor.Scale() / 2f, pointF.Y - anchor.Scale() / 2f, anchor.Scale(), anchor.Scale());
 				PathGeometry2 bubble = CreateBubbleShape(dataPoint.GetIndex(), dataPoint.GetRenderer().pvs(i), bounds, context);
-				context.CurrentShape().hvi(bubble);
+				context.CurrentState().hvi(bubble);
 				LabelLayout label = LabelLayout.CreateFromMarker(i, dataPoint, (DmlChartBase)series, context, anchor);
 				this.__n5feceb66ffc86f38d952786c(label);
 			}

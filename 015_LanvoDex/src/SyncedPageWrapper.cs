@@ -1,7 +1,7 @@
 using System;
 
 internal partial class SyncedPageWrapper
-    : OpenTypeFace, IStyledElement, AddObserver, ClearObserver, IWriter
+    : OpenTypeFace, IStyledElement, IItemAddedListener, IClearWatcher, IItemRemovedObserver
 {
     private OpenTypeFace _source;
     private ObservableItemList _subscribers;
@@ -15,9 +15,9 @@ internal partial class SyncedPageWrapper
         SetSource(source);
 
         _subscribers = new ObservableItemList();
-        _subscribers.AddHandlers.Add(this);
-        _subscribers.RemoveHandlers.Add(this);
-        _subscribers.ClearHandlers.Add(this);
+        _subscribers.Listeners.Add(this);
+        _subscribers.Observers.AddObserver(this);
+        _subscribers.Watchers.Add(this);
 
         _buffer = new IntSet();
         _buffer.Lock();
@@ -121,5 +121,20 @@ internal partial class SyncedPageWrapper
         {
             _buffer.Lock();
         }
+    }
+
+    void IItemAddedListener.Report(object sender, ItemEventArgs e)
+    {
+        HandleItemAdded(sender, e);
+    }
+
+    void IItemRemovedObserver.Report(object sender, ItemEventArgs e)
+    {
+        HandleItemRemoved(sender, e);
+    }
+
+    void IClearWatcher.Report(object sender)
+    {
+        HandleCleared(sender);
     }
 }

@@ -12,7 +12,7 @@ internal class TextStyleSettings
 
 	private readonly ChartDocument derivedFormat;
 
-	internal TextStyleSettings(RenderContext2 context)
+	internal TextStyleSettings(ChartRenderContext context)
 	{
 		baseFormat = CreateBaseFormat(context.TextSettings().TextProperties(), context);
 		derivedFormat = new ChartDocument();
@@ -39,7 +39,7 @@ internal class TextStyleSettings
 		return derivedFormat;
 	}
 
-	private static ChartDocument CreateBaseFormat(TextProperties textProperties, RenderContext2 context)
+	private static ChartDocument CreateBaseFormat(TextProperties textProperties, ChartRenderContext context)
 	{
 		ChartDocument format = new ChartDocument();
 		format.SetFontSize(new FontSize2(1000));
@@ -55,10 +55,10 @@ internal class TextStyleSettings
 		return result;
 	}
 
-	private static ChartNode CreateFillNode(RenderContext2 context)
+	private static ChartNode CreateFillNode(ChartRenderContext context)
 	{
-		IItemCollection2 items = context.Style().DefaultSeries().GetFillColor(0);
-		IChainable pattern = context.Style().DefaultSeries().GetPattern(0);
+		IItemCollection2 items = context.StyleResolver().DefaultSeries().GetFillColor(0);
+		IChainable pattern = context.StyleResolver().DefaultSeries().GetPattern(0);
 		if (pattern != null)
 		{
 			items.Items().Add(pattern);

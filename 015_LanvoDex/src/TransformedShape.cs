@@ -26,7 +26,7 @@ internal class TransformedShape
 			}
 		}
 
-	internal static TransformedShape Build(SeriesNameSource source, TextProperties properties, GdiObjectPair gdiObjects, ChartDocument document, float width, RenderContext2 context, ChartSeriesBase series, bool useGivenGdiObjects)
+	internal static TransformedShape Build(SeriesNameSource source, TextProperties properties, GdiObjectPair gdiObjects, ChartDocument document, float width, ChartRenderContext context, ChartSeriesBase series, bool useGivenGdiObjects)
 		{
 		ChartDocument chartDocument = properties != null ? properties.alkw() : new ChartDocument();
 		chartDocument.adke(document);

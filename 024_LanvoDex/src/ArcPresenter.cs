@@ -72,7 +72,7 @@ internal class ArcPresenter
     internal void AddCurve(PointF[] points, bool closed, int index, float amount)
     {
         LineShape shape = this.CreateCurve(points, closed, index, amount);
-        this.context.ahlp().Add3(shape);
+        this.context.CurrentState().Add3(shape);
         return;
     }
     
@@ -120,7 +120,7 @@ internal class ArcPresenter
             shape.Add3(path);
         }
         ChartFormatHelper.RenderChartElement(shape, this.series.aqmw().rtq(index), this.AxisSet(), this.series.aqme());
-        this.context.ahlp().Add3(shape);
+        this.context.CurrentState().Add3(shape);
     }
     
     /// <summary>
@@ -154,7 +154,7 @@ internal class ArcPresenter
         shape.Add3(path);
         ChartFormatHelper.RenderChartElement(shape, this.series.aqmw().rtq(index), this.AxisSet(), this.series.aqme());
         shape.izr(ArcPresenter.WithDuration(shape.izs(), 50f));
-        this.context.ahlp().Add3(shape);
+        this.context.CurrentState().Add3(shape);
     }
     
     /// <summary>
@@ -267,6 +267,6 @@ internal class ArcPresenter
     [SpecialName]
     private ChartAxisSet AxisSet()
     {
-        return this.context.ahlq().oxd();
+        return this.context.StyleResolver().oxd();
     }
 }

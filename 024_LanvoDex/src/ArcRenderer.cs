@@ -96,7 +96,7 @@ internal class ArcRenderer : ChartRendererBase
         float x = start.X - width / 2f;
         float y = start.Y;
         RectangleF bounds = new RectangleF(x, y, width, height);
-        FillStyle fill = (height < 0f) ? context.ahlq().oxo() : context.ahlq().oxb();
+        FillStyle fill = (height < 0f) ? context.StyleResolver().oxo() : context.StyleResolver().oxb();
         // With no up/down bar settings the bar keeps a default line style.
         ChartLines lines = new ChartLines();
         if (upDownBars != null)
@@ -105,7 +105,7 @@ internal class ArcRenderer : ChartRendererBase
         }
         LineShape shape = LineShape.__n1253e9373e781b7500266caa(bounds);
         ChartFormatHelper.RenderChartPart(shape, lines, null, fill, 0);
-        context.ahlp().Add3(shape);
+        context.CurrentState().Add3(shape);
     }
 
     /// <summary>

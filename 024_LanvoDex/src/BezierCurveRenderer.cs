@@ -110,9 +110,9 @@ internal partial class BezierCurveRenderer : ChartRendererBase
         if (chart.DropLinesVisible())
         {
             System.Drawing.PointF anchor = presenter.ProjectPoint(plane.GetAnchorPoint());
-            RenderDropLines(presenter.ProjectPoints(points), anchor, context, context.CurrentGroup());
+            RenderDropLines(presenter.ProjectPoints(points), anchor, context, context.CurrentState());
         }
-        context.EndGroup();
+        context.PopState();
         base.AddLabels(LabelLayout.CreateForPoints(RenderState(), series, presenter.ProjectPoints(points)));
     }
 
@@ -142,7 +142,7 @@ internal partial class BezierCurveRenderer : ChartRendererBase
     internal static void RenderCurveSegment(System.Drawing.PointF[] points, bool isBezier, ChartContext context, ChartSeries series, bool isChartLine, bool isSmooth)
     {
         LayoutElement2 element = BuildCurveElement(points, isBezier, context, series, isChartLine, isSmooth);
-        context.CurrentGroup().Add3(element);
+        context.CurrentState().Add3(element);
     }
 
     private static LayoutElement2 BuildCurveElement(System.Drawing.PointF[] points, bool isBezier, ChartContext context, ChartSeries series, bool isChartLine, bool isSmooth)
@@ -202,7 +202,7 @@ internal partial class BezierCurveRenderer : ChartRendererBase
             {
                 LineShape segment = LineShape.CreateLine(previous, points[i]);
                 element.Add3(segment);
-                ChartFormatHelper.RenderChartElement(segment, series.GetPointFormats().GetFormat(i), (FillStyle)context.GetStyles().GetSegmentStyle(), series.GetIndex());
+                ChartFormatHelper.RenderChartElement(segment, series.GetPointFormats().GetFormat(i), (FillStyle)context.StyleResolver().GetSegmentStyle(), series.GetIndex());
             }
             connected = true;
             previous = points[i];
@@ -247,7 +247,7 @@ internal partial class BezierCurveRenderer : ChartRendererBase
                     controlPoints[i + 3]
                 };
                 segment.Add3(PdfPath2.CreateCurve(curve));
-                ChartFormatHelper.RenderChartElement(segment, series.GetPointFormats().GetFormat(formatIndex), (FillStyle)context.GetStyles().GetSegmentStyle(), series.GetIndex());
+                ChartFormatHelper.RenderChartElement(segment, series.GetPointFormats().GetFormat(formatIndex), (FillStyle)context.StyleResolver().GetSegmentStyle(), series.GetIndex());
             }
         }
     }
@@ -270,7 +270,7 @@ internal partial class BezierCurveRenderer : ChartRendererBase
             path = PdfPath2.CreatePath(points, false);
         }
         line.Add3(path);
-        ChartFormatHelper.RenderChartElement(line, series.GetFormat(), (FillStyle)context.GetStyles().GetLineStyle(), series.GetIndex());
+        ChartFormatHelper.RenderChartElement(line, series.GetFormat(), (FillStyle)context.StyleResolver().GetLineStyle(), series.GetIndex());
         element.Add3(line);
         return element;
     }

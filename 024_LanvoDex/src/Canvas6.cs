@@ -75,7 +75,7 @@ internal class Canvas6
 				break;
 			}
 		}
-		context.GetRootNode().AddChild(rootNode);
+		context.CurrentState().AddChild(rootNode);
 	}
 
 	internal void AddEntries(ChartElement element, string text)
@@ -373,11 +373,11 @@ internal class Canvas6
 			}
 			if (IsVertical)
 			{
-				SizeF size = context.GetPageSize();
+				SizeF size = context.PlotSize();
 				// A one-column legend may use a third of the page width plus both margins.
 				return size.Width / 3f + 2f * context.GetTheme().Margin;
 			}
-			SizeF size2 = context.GetPageSize();
+			SizeF size2 = context.PlotSize();
 			return size2.Width - 2f * context.GetTheme().Margin;
 		}
 	}

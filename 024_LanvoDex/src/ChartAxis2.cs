@@ -16,7 +16,7 @@ internal class ChartAxis2 : ChartElement
 
 	private RectangleF bounds;
 
-	private RenderContext context;
+	private ChartRenderContext context;
 
 	private bool isCrossed = false;
 
@@ -420,7 +420,7 @@ internal class ChartAxis2 : ChartElement
 		bounds = A_0;
 	}
 
-	internal void Context(RenderContext A_0)
+	internal void Context(ChartRenderContext A_0)
 	{
 		context = A_0;
 	}
@@ -444,10 +444,10 @@ internal class ChartAxis2 : ChartElement
 	{
 		float maxHeight = FormatHelper.MeasureLengthValue(Measure(), context, false);
 		float maxWidth = maxHeight;
-		ChartTextStyle textStyle = context.agtw().ofq().oem();
-		ChartFontStyle fontStyle = context.agtw().ofq().oep();
+		ChartTextStyle textStyle = context.StyleResolver().ofq().oem();
+		ChartFontStyle fontStyle = context.StyleResolver().ofq().oep();
 		float width = bounds.Width;
-		SeriesBase series = context.agtw().ofr();
+		SeriesBase series = context.StyleResolver().ofr();
 		DataPoint[] array = A_0;
 		for (int i = 0; i < array.Length; i++)
 		{

@@ -43,7 +43,7 @@ internal class ChartFormatHelper
 
     private static FontDescriptor2 ResolveFont(ChartWorkbook workbook, bool useSecondary, ChartContext context)
     {
-        RunProperties properties = useSecondary ? context.ahlq().owu().ovs() : context.ahlq().owu().ovr();
+        RunProperties properties = useSecondary ? context.StyleResolver().owu().ovs() : context.StyleResolver().owu().ovr();
         workbook.Style.CopyFrom(properties);
         return context.ahls().__n5feceb66ffc86f38d952786c(workbook.Style);
     }
@@ -51,18 +51,18 @@ internal class ChartFormatHelper
     internal static ArgbColor BuildSeriesStyle(ChartWorkbook workbook, ChartContext context)
     {
         RunProperties properties = workbook != null ? workbook.Style : new RunProperties();
-        properties.CopyFrom(context.ahlq().owu().ovr());
-        return properties.GetFill().__n8527a891e224136950ff32ca(context.ahlq().owv().jgn());
+        properties.CopyFrom(context.StyleResolver().owu().ovr());
+        return properties.GetFill().__n8527a891e224136950ff32ca(context.StyleResolver().owv().jgn());
     }
 
     internal static ArgbColor ResolveSeriesStyle(ChartWorkbook workbook, ChartContext context)
     {
         RunProperties properties = workbook != null ? workbook.Style : new RunProperties();
-        properties.CopyFrom(context.ahlq().owu().ovr());
+        properties.CopyFrom(context.StyleResolver().owu().ovr());
         ArgbColor color = ArgbColor.abhb;
         if (properties.GetOutline() != null && properties.GetOutline().FillFormat() != null)
         {
-            color = properties.GetOutline().FillFormat().__n8527a891e224136950ff32ca(context.ahlq().owv().jgn());
+            color = properties.GetOutline().FillFormat().__n8527a891e224136950ff32ca(context.StyleResolver().owv().jgn());
         }
         return color;
     }
@@ -314,13 +314,13 @@ internal class ChartFormatHelper
         {
             return bounds;
         }
-        SizeF size = context.ahlt();
+        SizeF size = context.PlotSize();
         float x = (float)(size.Width * layout.aozf());
-        size = context.ahlt();
+        size = context.PlotSize();
         float y = (float)(size.Height * layout.aozg());
-        size = context.ahlt();
+        size = context.PlotSize();
         float width = (float)(size.Width * layout.aozd());
-        size = context.ahlt();
+        size = context.PlotSize();
         float height = (float)(size.Height * layout.aoyy());
         if (layout.aoyz() == 0)
         {
@@ -332,12 +332,12 @@ internal class ChartFormatHelper
         }
         if (width <= 0f)
         {
-            size = context.ahlt();
+            size = context.PlotSize();
             width = size.Width - x;
         }
         if (height <= 0f)
         {
-            size = context.ahlt();
+            size = context.PlotSize();
             height = size.Height - y;
         }
         return new RectangleF(x, y, width, height);

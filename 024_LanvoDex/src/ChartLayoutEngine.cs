@@ -55,7 +55,7 @@ internal class ChartLayoutEngine
 
 	private void CreateRows()
 	{
-		SizeF contextSize = context.ahlt();
+		SizeF contextSize = context.PlotSize();
 		float maxLabelWidth = contextSize.Width / 3f;
 		if (alignToBounds)
 		{
@@ -183,7 +183,7 @@ internal class ChartLayoutEngine
 		}
 		string label = FormatLabel(width, dataPoint);
 		ChartDataSource dataSource = ChartFormatHelper.CreateStringCollection(label);
-		return LabelLayout2.Create(dataSource, Frame().aaxs(), Frame().aaxo(), context.ahlq().owu().PrimaryElement(), context.ahlq().owu().CenterStyle(), width, context, context.ahlq().oxf(), false);
+		return LabelLayout2.Create(dataSource, Frame().aaxs(), Frame().aaxo(), context.StyleResolver().owu().PrimaryElement(), context.StyleResolver().owu().CenterStyle(), width, context, context.StyleResolver().oxf(), false);
 	}
 
 	private string FormatLabel(float width, DataPoint dataPoint)
@@ -304,7 +304,7 @@ internal class ChartLayoutEngine
 	private void DrawLine(PointF start, PointF end, LayoutElement2 target)
 	{
 		LineShape line = LineShape.izv(start, end);
-		line.izr(ChartFormatHelper.BuildPlotElement(Frame().aaxo(), context.ahlq().oxk(), 0));
+		line.izr(ChartFormatHelper.BuildPlotElement(Frame().aaxo(), context.StyleResolver().oxk(), 0));
 		target.Add3(line);
 	}
 

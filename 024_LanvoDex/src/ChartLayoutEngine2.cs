@@ -194,7 +194,7 @@ internal class ChartLayoutEngine2 {
 		// The slot for one point is the axis length over the largest point count, widened by a
 		// margin on both sides. A point count of zero makes this division infinite.
 		float pointWidth = length / chart.GetMaxPointCount();
-		pointWidth += 2f * context.ahlq().ovw;
+		pointWidth += 2f * context.StyleResolver().ovw;
 		float depth = ChartFormatHelper.ComputeBarWidth(chart, pointWidth, host.ahmw().aawv());
 		// The depth is projected onto X and Y using the sines of two view angles, converted by
 		// MathUtil2.ajqw.

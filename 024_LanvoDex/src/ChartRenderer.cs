@@ -116,7 +116,7 @@ internal partial class ChartRenderer : ChartRendererBase
             System.Drawing.PointF basePoint = spline.Project(renderer.CurrentPoint());
             DrawDropLines(spline.Offset(points), basePoint, context, context.Shapes());
         }
-        context.EndGroup();
+        context.PopState();
         LabelPlacer2[] labels = LabelPlacer2.CreateForAll(RenderState(), series, spline.Offset(points));
         base.AddLabels(labels);
     }

@@ -55,7 +55,7 @@ internal sealed class GeometryUtil
 		path.SetClosed(true);
 		shape.AddChild(path);
 		ChartFormatHelper.RenderChartElement(shape, series.GetDataPoints().GetDataPoint(pointIndex), PrimaryStyle, pointIndex);
-		context.GetShapes().AddChild(shape);
+		context.CurrentState().AddChild(shape);
 	}
 
 	internal void DrawArcSlices(float depth, double startAngle, double sweepAngle, RectangleF bounds, int pointIndex)
@@ -131,7 +131,7 @@ internal sealed class GeometryUtil
 			return;
 		}
 		int index = NextWallIndex(range);
-		context.GetShapes().InsertChildren(index, walls);
+		context.CurrentState().InsertChildren(index, walls);
 	}
 
 	/// <summary>
@@ -180,7 +180,7 @@ internal sealed class GeometryUtil
 			ChartFormatHelper.RenderChartElement(shape, series.GetDataPoints().GetDataPoint(pointIndex), SecondaryStyle, pointIndex);
 			// The fill spans the union of top and bottom so shading covers the full rim height.
 			shape.SetFill(ArcPresenter.ScaleBoundsDown(shape.GetFill(), true, RectangleF.Union(topBounds, bottomBounds)));
-			context.GetShapes().AddChild(shape);
+			context.CurrentState().AddChild(shape);
 		}
 	}
 
@@ -220,7 +220,7 @@ internal sealed class GeometryUtil
 		ChartFormatHelper.ConfigureLineJoin(shape);
 		// Bevel replaces whatever join ConfigureLineJoin set.
 		shape.GetLine().SetLineJoin(LineJoin.Bevel);
-		context.GetShapes().AddChild(shape);
+		context.CurrentState().AddChild(shape);
 	}
 
 	private static AngleRange2[] SplitByQuadrant(AngleRange2 range)
@@ -362,7 +362,7 @@ internal sealed class GeometryUtil
 	{
 		get
 		{
-			return context.GetStyles().GetSecondary();
+			return context.StyleResolver().GetSecondary();
 		}
 	}
 
@@ -370,7 +370,7 @@ internal sealed class GeometryUtil
 	{
 		get
 		{
-			return context.GetStyles().GetPrimary();
+			return context.StyleResolver().GetPrimary();
 		}
 	}
 }

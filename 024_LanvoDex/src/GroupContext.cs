@@ -377,9 +377,9 @@ internal class GroupContext
             {
                 // A third of the chart width plus two margins: chart 600 and margin 10 give 220,
                 // against 580 for horizontal legends.
-                return this.context.GetChartSize().Width / 3f + 2f * this.context.GetSettings().Margin;
+                return this.context.PlotSize().Width / 3f + 2f * this.context.GetSettings().Margin;
             }
-            return this.context.GetChartSize().Width - 2f * this.context.GetSettings().Margin;
+            return this.context.PlotSize().Width - 2f * this.context.GetSettings().Margin;
         }
     }
 }

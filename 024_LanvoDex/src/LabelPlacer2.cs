@@ -35,7 +35,7 @@ internal class LabelPlacer2
     internal void ApplyLayout()
     {
         KeepInsideChart();
-        AttachToGroup(Context.GetRootNode());
+        AttachToGroup(Context.CurrentState());
     }
 
     internal void AttachToGroup(LayoutNode group)
@@ -273,7 +273,7 @@ internal class LabelPlacer2
 
     private static DataLabelLayout CreateLayout(DataLabelAccessor label, ChartContext3 context)
     {
-        return DataLabelLayout.Create(label.GetText(), label.GetTextProperties(), label.GetShapeProperties(), context.GetStyle().GetTextStyle().GetFontCache(), context.GetStyle().GetTextStyle().GetTextMeasurer(), context.GetScale(), context, (FillStyle2)context.GetStyle().GetLabelFill(), true);
+        return DataLabelLayout.Create(label.GetText(), label.GetTextProperties(), label.GetShapeProperties(), context.StyleResolver().GetTextStyle().GetFontCache(), context.StyleResolver().GetTextStyle().GetTextMeasurer(), context.GetScale(), context, (FillStyle2)context.StyleResolver().GetLabelFill(), true);
     }
 
     private static LayoutNode CreateLegendKey(ChartBase chart, ChartSeries series, int index, ChartContext3 context)
@@ -284,7 +284,7 @@ internal class LabelPlacer2
         AxisInfo format = perPointFormat ? series.GetDataPoints().GetPointFormat(index) : series.GetSeriesFormat();
         // Example: a default font size of 10 gives a 12 by 12 key. Line-type keys are a 36-wide
         // stroke with the marker at its middle.
-        float keySize = context.GetStyle().DefaultFontSize * 1.2f;
+        float keySize = context.StyleResolver().DefaultFontSize * 1.2f;
         RectangleF keyBounds = new RectangleF(0f, 0f, keySize, keySize);
         switch (chart.GetChartType())
         {
@@ -546,7 +546,7 @@ internal class LabelPlacer2
         // The line meets the label at one text-line height below its top, just past whichever side
         // edge is nearer to the slice.
         float lineY = labelBounds.Top + NumberFormatter.ResolveMeasureExtent(dataLabel.GetTextProperties(), Context, false);
-        float gap = Context.GetStyle().DefaultFontSize / 2f;
+        float gap = Context.StyleResolver().DefaultFontSize / 2f;
         PointF leftPoint = new PointF(labelBounds.Left - gap, lineY);
         PointF rightPoint = new PointF(labelBounds.Right + gap, lineY);
         float leftDistance = GeometryUtil.Distance(arcPoint, leftPoint);
@@ -584,8 +584,8 @@ internal class LabelPlacer2
             return;
         }
         ChartPath path = ChartPath.FromPoints(points, false);
-        NumberFormatter.RenderAxisGroups(path, dataLabel.GetLeaderLines(), null, (FillStyle2)Context.GetStyle().GetLeaderLineFill(), dataLabel.GetIndex());
-        Context.GetRootNode().AddChild(path);
+        NumberFormatter.RenderAxisGroups(path, dataLabel.GetLeaderLines(), null, (FillStyle2)Context.StyleResolver().GetLeaderLineFill(), dataLabel.GetIndex());
+        Context.CurrentState().AddChild(path);
     }
 
     /// <summary>
@@ -706,7 +706,7 @@ internal class LabelPlacer2
     /// </summary>
     internal float LabelPadding
     {
-        get { return 1.5f * Context.GetStyle().DefaultFontSize; }
+        get { return 1.5f * Context.StyleResolver().DefaultFontSize; }
     }
 
     internal float HalfPlotWidth

@@ -29,7 +29,7 @@ internal class PdfEntry : ChildNode
 	{
 	}
 
-	internal PdfEntry(string name, AttributeValue value)
+	internal PdfEntry(string name, PropertyBase value)
 		: base(name, value)
 	{
 	}

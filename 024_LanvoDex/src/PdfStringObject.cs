@@ -758,7 +758,7 @@ internal class PdfStringObject : IVisibility, BrilaLioWritable
 		}
 	}
 
-	public void ParseObject(PdfSecurityHandler handler, long objectNumber)
+	public void ParseObject(EncryptionHandler handler, long objectNumber)
 	{
 		if (handler == null || m_isDecoded)
 		{
@@ -777,13 +777,13 @@ internal class PdfStringObject : IVisibility, BrilaLioWritable
 				data[i] = GetByteBuffer()[10 + i];
 			}
 			var encoding = Encoding;
-			Value = ConvertToString(handler.EncryptObjectData(objectNumber, data, false));
+			Value = ConvertToString(handler.Encrypt(objectNumber, data, false));
 			m_byteBuffer = ToBytes(Value);
 			Encoding = encoding;
 		}
 		else
 		{
-			var decrypted = ConvertToString(handler.EncryptObjectData(objectNumber, GetByteBuffer(), false));
+			var decrypted = ConvertToString(handler.Encrypt(objectNumber, GetByteBuffer(), false));
 			if (decrypted != string.Empty && Value != string.Empty)
 			{
 				var encoding = Encoding;

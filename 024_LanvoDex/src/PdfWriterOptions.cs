@@ -40,7 +40,7 @@ internal class PdfWriterOptions
 
 	internal bool EnableEncryption;
 
-	private StandardSecurityHandler securityHandler;
+	private PdfRc4SecurityHandler securityHandler;
 
 	private LanvoDex.General.Paper.Drawing.Rendering.Pdf.PdfSecurity.PdfSecurityOptions securityOptions;
 
@@ -275,7 +275,7 @@ internal class PdfWriterOptions
 		}
 	}
 
-	internal StandardSecurityHandler SecurityHandler
+	internal PdfRc4SecurityHandler SecurityHandler
 	{
 		get
 		{

@@ -64,7 +64,7 @@ internal class LabelLayout2
             return Create(ChartFormatHelper.CreateStringCollection(source.GetText()), workbook, lines, runProperties, paragraphProperties, width, context, fillStyle, useLinesForBorder);
         }
 
-        RectangleF layoutRect = new RectangleF(0.0f, 0.0f, width, context.GetChartSize().Height);
+        RectangleF layoutRect = new RectangleF(0.0f, 0.0f, width, context.PlotSize().Height);
         PlotArea plotArea = new PlotArea();
         plotArea.SetData(source.GetData());
         if (workbook != null)

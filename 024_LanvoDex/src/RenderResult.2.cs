@@ -15,7 +15,7 @@ internal partial class RenderResult
 		return new RenderResult(new PageObject(), RectangleF.Empty);
 	}
 
-	internal static RenderResult Create(ChartContext2 context, MeasureBox box, AxisLine axisLine, ChartTextStyle textStyle, ChartFontStyle fontStyle, float width, RenderContext renderContext, SeriesBase series, bool useAxisLine)
+	internal static RenderResult Create(ChartContext2 context, MeasureBox box, AxisLine axisLine, ChartTextStyle textStyle, ChartFontStyle fontStyle, float width, ChartRenderContext renderContext, SeriesBase series, bool useAxisLine)
 	{
 		// The box's own style is used with textStyle applied over it; with no box, a fresh style
 		// is used.
@@ -32,7 +32,7 @@ internal partial class RenderResult
 			return Create(FormatHelper.BuildFromString(context.akll()), box, axisLine, textStyle, fontStyle, width, renderContext, series, useAxisLine);
 		}
 
-		SizeF pageSize = renderContext.agtz();
+		SizeF pageSize = renderContext.PlotSize();
 		RectangleF area = new RectangleF(0f, 0f, width, pageSize.Height);
 
 		PageCacheItem page = new PageCacheItem();
@@ -49,7 +49,7 @@ internal partial class RenderResult
 		}
 
 		LayoutOptions options = new LayoutOptions(0d, 0d, null, null, series.Layout(), new DefaultFormat());
-		RenderContext4 layoutContext = new RenderContext4(renderContext.agtx());
+		RenderContext4 layoutContext = new RenderContext4(renderContext.DataSet());
 		IElement content = page.aske(layoutContext, area, options, true);
 
 		BoundsVisitor visitor = new BoundsVisitor();
@@ -57,7 +57,7 @@ internal partial class RenderResult
 
 		// The frame gains half the line width on each side. For a width of 2, X moves left by 1
 		// and both width and height grow by 2.
-		float halfLineWidth = renderContext.agtw().oer / 2f;
+		float halfLineWidth = renderContext.StyleResolver().oer / 2f;
 		TextElement frame = TextElement.ihz(new RectangleF(contentBounds.X - halfLineWidth, contentBounds.Y, contentBounds.Width + 2f * halfLineWidth, contentBounds.Height + 2f * halfLineWidth));
 		frame.ihx(FormatHelper.ResolveValue(axisLine, series, 0, frame));
 

@@ -282,12 +282,12 @@ internal class TrendlineRenderer
         ChartPath shape = new ChartPath();
         shape.AddChild((ChartElement)PathFigure2.CreateBezier(controlPoints));
         shape.SetStroke(NumberFormatter.RenderGroupAt(lineStyle, (FillStyle2)context.GetTheme().GetLineFill(), 0));
-        context.GetContainer().AddChild((ChartElement)shape);
+        context.CurrentState().AddChild((ChartElement)shape);
     }
 
     private void AddLine(System.Drawing.PointF start, System.Drawing.PointF end, LineStyle lineStyle)
     {
-        context.GetContainer().AddChild((ChartElement)CreateLine(start, end, lineStyle, context));
+        context.CurrentState().AddChild((ChartElement)CreateLine(start, end, lineStyle, context));
     }
 
     private static ChartPath CreateLine(System.Drawing.PointF start, System.Drawing.PointF end, LineStyle lineStyle, ChartContext3 context)

@@ -118,14 +118,14 @@ internal class Area3DPtg : AreaPtg, IFormulaRenderer, IRangeResolver
         return strSheet + strBase;
     }
 
-    public override int GetAreaCode()
+    public override int GetAreaIndex()
     {
         return CodeFromToken(TokenCode);
     }
 
-    public override FormulaToken ToFormulaToken()
+    public override FormulaToken GetFormulaToken()
     {
-        int code = GetPtgCode();
+        int code = GetAreaIndex();
         return AreaErr3dPtg.TokenFromCode(code);
     }
 
@@ -144,7 +144,7 @@ internal class Area3DPtg : AreaPtg, IFormulaRenderer, IRangeResolver
         return arg;
     }
 
-    public override AreaPtg ToErrorPtg()
+    public override Ptg ConvertToError()
     {
         return new AreaErr3dPtg(this);
     }

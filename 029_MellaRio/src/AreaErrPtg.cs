@@ -31,7 +31,7 @@ internal class AreaErrPtg : AreaPtg, IRangeProvider
         return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17);
     }
 
-    public override int GetCode()
+    public override int GetAreaIndex()
     {
         return GetCode(TokenCode);
     }

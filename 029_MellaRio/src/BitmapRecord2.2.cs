@@ -98,7 +98,7 @@ internal class BitmapRecord2 : PacketBase
             chunks.Add(chunk);
         }
     }
-    internal override void WriteContent(BinaryStreamWriter writer)
+    internal override void WriteTo(BinaryStreamWriter writer)
     {
         if (chunks != null)
         {

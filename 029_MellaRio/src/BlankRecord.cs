@@ -1,10 +1,10 @@
-internal class BlankRecord : RecordBase {
+internal class BlankRecord : PacketBase {
     internal BlankRecord() {
-        eml(425);
+        Tag(425);
     }
 
     internal void ClearData() {
-        emh(87);
-        emd = new byte[] { };
+        Size(87);
+        data = new byte[] { };
     }
 }

@@ -130,6 +130,12 @@ internal class BoolErrRecord : ChartCoordinateRecordBase, IValueHolder2
         }
     }
 
+    object IValueHolder2.Value
+    {
+        get { return Value; }
+        set { SetValue(value); }
+    }
+
     public void SetValue(object value)
     {
         if (value is bool)

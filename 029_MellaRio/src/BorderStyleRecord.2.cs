@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-internal class BorderStyleRecord : RecordBase
+internal class BorderStyleRecord : PacketBase
 {
     internal BorderStyleRecord()
     {

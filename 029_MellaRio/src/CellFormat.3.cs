@@ -87,11 +87,11 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 		{
 			if (GetIncludePatterns())
 			{
-				return (ExcelPatternType)m_bXFRecord.GetFillPattern();
+				return (ExcelPatternType)m_bXFRecord.FillPattern;
 			}
 			else
 			{
-				return (ExcelPatternType)GetParentRecord().GetFillPattern();
+				return (ExcelPatternType)GetParentRecord().FillPattern;
 			}
 		}
 		set
@@ -104,7 +104,7 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 					SetKnownColor(SystemBackgroundColor);
 					SetPatternKnownColor(ExcelColors.BlackCustom);
 				}
-				m_bXFRecord.SetFillPattern((ushort)value);
+				m_bXFRecord.FillPattern = (ushort)value;
 				MarkUnsaved();
 			}
 		}
@@ -155,14 +155,14 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 		get
 		{
 			XfRecord xfrecord = GetIncludeAlignment() ? this.m_bXFRecord : GetParentRecord();
-			return xfrecord.GetHorizontalAlignment();
+			return xfrecord.HorizontalAlignment;
 		}
 		set
 		{
 			if (value != GetHorizontalAlignment())
 			{
 				SetIncludeAlignment(true);
-				m_bXFRecord.SetHorizontalAlignment(value);
+				m_bXFRecord.HorizontalAlignment = value;
 				MarkUnsaved();
 			}
 		}
@@ -172,7 +172,7 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 	{
 		get
 		{
-			return m_bXFRecord.GetIndentLevel();
+			return m_bXFRecord.Indent;
 		}
 		set
 		{
@@ -182,10 +182,10 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 					throw new ArgumentOutOfRangeException("IndentLevel");
 
 				SetIncludeAlignment(true);
-				m_bXFRecord.SetIndentLevel((byte)value);
+				m_bXFRecord.Indent = (byte)value;
 				if (value != 0)
 				{
-					m_bXFRecord.SetRotation(0);
+					m_bXFRecord.Rotation = 0;
 				}
 				MarkUnsaved();
 			}
@@ -196,11 +196,11 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 	{
 		get
 		{
-			return m_bXFRecord.IsFormulaHidden();
+			return m_bXFRecord.FormulaHidden;
 		}
 		set
 		{
-			m_bXFRecord.SetFormulaHidden(value);
+			m_bXFRecord.FormulaHidden = value;
 			MarkUnsaved();
 		}
 	}
@@ -209,14 +209,14 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 	{
 		get
 		{
-			return m_bXFRecord.IsLocked();
+			return m_bXFRecord.Locked;
 		}
 		set
 		{
 			if (value != IsLocked())
 			{
 				SetIncludeProtection(true);
-				m_bXFRecord.SetLocked(value);
+				m_bXFRecord.Locked = value;
 				MarkUnsaved();
 			}
 		}
@@ -226,11 +226,11 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 	{
 		get
 		{
-			return m_bXFRecord.IsJustifyLast();
+			return m_bXFRecord.JustifyLast;
 		}
 		set
 		{
-			m_bXFRecord.SetJustifyLast(value);
+			m_bXFRecord.JustifyLast = value;
 			MarkUnsaved();
 		}
 	}
@@ -273,14 +273,14 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 	{
 		get
 		{
-			return m_bXFRecord.IsShrinkToFit();
+			return m_bXFRecord.ShrinkToFit;
 		}
 		set
 		{
 			if (value != IsShrinkToFit())
 			{
 				SetIncludeAlignment(true);
-				m_bXFRecord.SetShrinkToFit(value);
+				m_bXFRecord.ShrinkToFit = value;
 				MarkUnsaved();
 			}
 		}
@@ -290,14 +290,14 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 	{
 		get
 		{
-			return m_bXFRecord.IsWrapText();
+			return m_bXFRecord.WrapText;
 		}
 		set
 		{
 			if (value != IsWrapText())
 			{
 				SetIncludeAlignment(true);
-				m_bXFRecord.SetWrapText(value);
+				m_bXFRecord.WrapText = value;
 				MarkUnsaved();
 			}
 		}
@@ -308,14 +308,14 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 		get
 		{
 			XfRecord xfrecord = GetIncludeAlignment() ? this.m_bXFRecord : GetParentRecord();
-			return xfrecord.GetVerticalAlignment();
+			return xfrecord.VerticalAlignment;
 		}
 		set
 		{
 			if (value != GetVerticalAlignment())
 			{
 				SetIncludeAlignment(true);
-				m_bXFRecord.SetVerticalAlignment(value);
+				m_bXFRecord.VerticalAlignment = value;
 				MarkUnsaved();
 			}
 		}
@@ -325,7 +325,7 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 	{
 		get
 		{
-			bool bValue = m_bXFRecord.GetIncludeAlignment();
+			bool bValue = m_bXFRecord.AlignmentUsed;
 
 			if (!HasOwnFormat())
 				return !bValue;
@@ -335,7 +335,7 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 		{
 			if (!HasOwnFormat())
 			{
-				m_bXFRecord.SetIncludeAlignment(!value);
+				m_bXFRecord.AlignmentUsed = !value;
 				MarkUnsaved();
 				return;
 			}
@@ -345,10 +345,10 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 				if (value && !m_book.Loading)
 				{
 					XfRecord parentRecord = GetParentRecord();
-					m_bXFRecord.CopyAlignment(parentRecord);
+					m_bXFRecord.CopyAlignmentFrom(parentRecord);
 				}
 
-				m_bXFRecord.SetIncludeAlignment(value);
+				m_bXFRecord.AlignmentUsed = value;
 				MarkUnsaved();
 			}
 		}
@@ -358,7 +358,7 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 	{
 		get
 		{
-			bool bValue = m_bXFRecord.GetIncludeBorder();
+			bool bValue = m_bXFRecord.BorderUsed;
 
 			if (!HasOwnFormat())
 				return !bValue;
@@ -368,7 +368,7 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 		{
 			if (!HasOwnFormat())
 			{
-				m_bXFRecord.SetIncludeBorder(!value);
+				m_bXFRecord.BorderUsed = !value;
 				MarkUnsaved();
 				return;
 			}
@@ -381,7 +381,7 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 					CopyBordersFrom(parentFormat);
 				}
 
-				m_bXFRecord.SetIncludeBorder(value);
+				m_bXFRecord.BorderUsed = value;
 				MarkUnsaved();
 			}
 		}
@@ -391,7 +391,7 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 	{
 		get
 		{
-			bool bValue = m_bXFRecord.GetIncludeFont();
+			bool bValue = m_bXFRecord.FontUsed;
 
 			if (!HasOwnFormat())
 				return !bValue;
@@ -401,7 +401,7 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 		{
 			if (!HasOwnFormat())
 			{
-				m_bXFRecord.SetIncludeFont(!value);
+				m_bXFRecord.FontUsed = !value;
 				MarkUnsaved();
 				return;
 			}
@@ -413,7 +413,7 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 					m_bXFRecord.SetFontIndex(GetParentRecord().GetFontIndex());
 				}
 
-				m_bXFRecord.SetIncludeFont(value);
+				m_bXFRecord.FontUsed = value;
 				MarkUnsaved();
 			}
 		}
@@ -423,7 +423,7 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 	{
 		get
 		{
-			bool bValue = m_bXFRecord.GetIncludeNumberFormat();
+			bool bValue = m_bXFRecord.NumberFormatUsed;
 
 			if (!HasOwnFormat())
 				return !bValue;
@@ -433,7 +433,7 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 		{
 			if (!HasOwnFormat())
 			{
-				m_bXFRecord.SetIncludeNumberFormat(!value);
+				m_bXFRecord.NumberFormatUsed = !value;
 				MarkUnsaved();
 				return;
 			}
@@ -445,7 +445,7 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 					m_bXFRecord.SetNumberFormatIndex(GetParentRecord().GetNumberFormatIndex());
 				}
 
-				m_bXFRecord.SetIncludeNumberFormat(value);
+				m_bXFRecord.NumberFormatUsed = value;
 				MarkUnsaved();
 			}
 		}
@@ -455,7 +455,7 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 	{
 		get
 		{
-			bool bValue = m_bXFRecord.GetIncludePatterns();
+			bool bValue = m_bXFRecord.PatternsUsed;
 
 			if (!HasOwnFormat())
 				return !bValue;
@@ -465,7 +465,7 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 		{
 			if (!HasOwnFormat())
 			{
-				m_bXFRecord.SetIncludePatterns(!value);
+				m_bXFRecord.PatternsUsed = !value;
 				MarkUnsaved();
 				return;
 			}
@@ -478,7 +478,7 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 					CopyPatternsFrom(formatPrev);
 				}
 
-				m_bXFRecord.SetIncludePatterns(value);
+				m_bXFRecord.PatternsUsed = value;
 				MarkUnsaved();
 			}
 		}
@@ -488,7 +488,7 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 	{
 		get
 		{
-			bool bValue = m_bXFRecord.GetIncludeProtection();
+			bool bValue = m_bXFRecord.ProtectionUsed;
 
 			if (!HasOwnFormat())
 				return !bValue;
@@ -498,7 +498,7 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 		{
 			if (!HasOwnFormat())
 			{
-				m_bXFRecord.SetIncludeProtection(!value);
+				m_bXFRecord.ProtectionUsed = !value;
 				MarkUnsaved();
 				return;
 			}
@@ -508,10 +508,10 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 				if (value && !m_book.Loading)
 				{
 					XfRecord parentRecord = GetParentRecord();
-					m_bXFRecord.CopyProtection(parentRecord);
+					m_bXFRecord.CopyProtectionFrom(parentRecord);
 				}
 
-				m_bXFRecord.SetIncludeProtection(value);
+				m_bXFRecord.ProtectionUsed = value;
 				MarkUnsaved();
 			}
 		}
@@ -537,11 +537,11 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 	{
 		get
 		{
-			return this.m_bXFRecord.IsFirstSymbolApostrophe();
+			return this.m_bXFRecord.QuotePrefix;
 		}
 		set
 		{
-			m_bXFRecord.SetFirstSymbolApostrophe(value);
+			m_bXFRecord.QuotePrefix = value;
 			MarkUnsaved();
 		}
 	}
@@ -558,7 +558,7 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 			{
 				SetIncludePatterns(true);
 				GetPatternOColor().SetKnownColor(value);
-				this.m_bXFRecord.SetFillPattern((ushort)(this.m_bXFRecord.GetFillPattern() | 1));
+				this.m_bXFRecord.FillPattern = (ushort)(this.m_bXFRecord.FillPattern | 1);
 				MarkUnsaved();
 			}
 		}
@@ -575,9 +575,9 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 			SetIncludePatterns(true);
 			this.GetPatternOColor().SetRGBColor(value, m_book);
 
-			if (this.m_bXFRecord.GetFillPattern() == 0)
+			if (this.m_bXFRecord.FillPattern == 0)
 			{
-				this.m_bXFRecord.SetFillPattern((ushort)(this.m_bXFRecord.GetFillPattern() | 1));
+				this.m_bXFRecord.FillPattern = (ushort)(this.m_bXFRecord.FillPattern | 1);
 			}
 			MarkUnsaved();
 		}
@@ -600,9 +600,9 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 			{
 				SetIncludePatterns(true);
 				this.GetKnownOColor().SetIndexedColor(value, true, m_book);
-				if (this.m_bXFRecord.GetFillPattern() == 0)
+				if (this.m_bXFRecord.FillPattern == 0)
 				{
-					this.m_bXFRecord.SetFillPattern(1);
+					this.m_bXFRecord.FillPattern = 1;
 				}
 				MarkUnsaved();
 			}
@@ -619,9 +619,9 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 		{
 			SetIncludePatterns(true);
 			GetKnownOColor().SetRGBColor(value, m_book);
-			if (this.m_bXFRecord.GetFillPattern() == 0)
+			if (this.m_bXFRecord.FillPattern == 0)
 			{
-				this.m_bXFRecord.SetFillPattern(1);
+				this.m_bXFRecord.FillPattern = 1;
 			}
 			MarkUnsaved();
 		}
@@ -652,11 +652,11 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 	{
 		get
 		{
-			return (ReadingOrderType)m_bXFRecord.GetReadingOrder();
+			return (ReadingOrderType)m_bXFRecord.ReadingOrder;
 		}
 		set
 		{
-			m_bXFRecord.SetReadingOrder((ushort)value);
+			m_bXFRecord.ReadingOrder = (ushort)value;
 			MarkUnsaved();
 		}
 	}
@@ -665,17 +665,17 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 	{
 		get
 		{
-			return m_bXFRecord.GetRotation();
+			return m_bXFRecord.Rotation;
 		}
 		set
 		{
 			if (value != GetRotation())
 			{
 				SetIncludeAlignment(true);
-				m_bXFRecord.SetRotation((ushort)value);
+				m_bXFRecord.Rotation = (ushort)value;
 				if (value != 0)
 				{
-					m_bXFRecord.SetIndentLevel(0);
+					m_bXFRecord.Indent = 0;
 				}
 				MarkUnsaved();
 			}
@@ -691,7 +691,7 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 
 	internal void SetTxfType(XfRecord.TXFType value)
 	{
-		m_bXFRecord.SetXfType(value);
+		m_bXFRecord.XfType = value;
 		MarkUnsaved();
 	}
 
@@ -802,7 +802,7 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 			{
 				SetIncludeBorder(true);
 				m_bXFRecord.SetWorkbook(m_book);
-				m_bXFRecord.SetLeftBorderLineStyle(value);
+				m_bXFRecord.LeftBorderStyle = value;
 				GetLeftBorderColor().InitAutoColor();
 				MarkUnsaved();
 			}
@@ -821,7 +821,7 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 			{
 				SetIncludeBorder(true);
 				m_bXFRecord.SetWorkbook(m_book);
-				m_bXFRecord.SetRightBorderLineStyle(value);
+				m_bXFRecord.RightBorderStyle = value;
 				GetRightBorderColor().InitAutoColor();
 				MarkUnsaved();
 			}
@@ -840,7 +840,7 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 			{
 				SetIncludeBorder(true);
 				m_bXFRecord.SetWorkbook(m_book);
-				m_bXFRecord.SetTopBorderLineStyle(value);
+				m_bXFRecord.TopBorderStyle = value;
 				GetTopBorderColor().InitAutoColor();
 				MarkUnsaved();
 			}
@@ -859,7 +859,7 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 			{
 				SetIncludeBorder(true);
 				m_bXFRecord.SetWorkbook(m_book);
-				m_bXFRecord.SetBottomBorderLineStyle(value);
+				m_bXFRecord.BottomBorderStyle = value;
 				GetBottomBorderColor().InitAutoColor();
 				MarkUnsaved();
 			}
@@ -877,15 +877,15 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 			if (value != this.GetDiagonalUpBorderLineStyle())
 			{
 				SetIncludeBorder(true);
-				m_bXFRecord.SetDiagonalLineStyle((ushort)value);
+				m_bXFRecord.DiagonalLineStyle = (ushort)value;
 				GetDiagonalBorderColor().InitAutoColor();
 				MarkUnsaved();
 			}
 
-			if (!m_bXFRecord.IsDiagonalUpVisible())
+			if (!m_bXFRecord.DiagonalUpVisible)
 			{
 				SetIncludeBorder(true);
-				m_bXFRecord.SetDiagonalUpVisible(true);
+				m_bXFRecord.DiagonalUpVisible = true;
 				MarkUnsaved();
 			}
 		}
@@ -902,15 +902,15 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 			if (value != this.GetDiagonalDownBorderLineStyle())
 			{
 				SetIncludeBorder(true);
-				m_bXFRecord.SetDiagonalLineStyle((ushort)value);
+				m_bXFRecord.DiagonalLineStyle = (ushort)value;
 				GetDiagonalBorderColor().InitAutoColor();
 				MarkUnsaved();
 			}
 
-			if (!m_bXFRecord.IsDiagonalDownVisible())
+			if (!m_bXFRecord.DiagonalDownVisible)
 			{
 				SetIncludeBorder(true);
-				m_bXFRecord.SetDiagonalDownVisible(true);
+				m_bXFRecord.DiagonalDownVisible = true;
 				MarkUnsaved();
 			}
 		}
@@ -927,7 +927,7 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 			if (value != this.IsDiagonalUpVisible())
 			{
 				SetIncludeBorder(true);
-				m_bXFRecord.SetDiagonalUpVisible(value);
+				m_bXFRecord.DiagonalUpVisible = value;
 				MarkUnsaved();
 			}
 		}
@@ -944,7 +944,7 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 			if (value != this.IsDiagonalDownVisible())
 			{
 				SetIncludeBorder(true);
-				m_bXFRecord.SetDiagonalDownVisible(value);
+				m_bXFRecord.DiagonalDownVisible = value;
 				MarkUnsaved();
 			}
 		}
@@ -1116,7 +1116,7 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 		XfRecord parentRecord = GetParentRecord();
 
 		if (!GetIncludeAlignment())
-			m_bXFRecord.CopyAlignment(parentRecord);
+			m_bXFRecord.CopyAlignmentFrom(parentRecord);
 		if (!GetIncludeBorder())
 			CopyBordersFrom(GetParentFormat());
 		if (!GetIncludeFont())
@@ -1126,7 +1126,7 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 		if (!GetIncludePatterns())
 			CopyPatternsFrom(GetParentFormat());
 		if (!GetIncludeProtection())
-			m_bXFRecord.CopyProtection(parentRecord);
+			m_bXFRecord.CopyProtectionFrom(parentRecord);
 	}
 
 	private void CopyBordersFrom(CellFormat source)
@@ -1134,7 +1134,7 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 		if (source == null)
 			throw new ArgumentNullException();
 
-		m_bXFRecord.CopyBorders(source.m_bXFRecord);
+		m_bXFRecord.CopyBordersFrom(source.m_bXFRecord);
 		m_oTopBorderColorModifier.CopyFrom(source.m_oTopBorderColorModifier, false);
 		m_oBottomBorderColorModifier.CopyFrom(source.m_oBottomBorderColorModifier, false);
 		m_oLeftBorderColorModifier.CopyFrom(source.m_oLeftBorderColorModifier, false);
@@ -1147,7 +1147,7 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 		if (source == null)
 			throw new ArgumentNullException();
 
-		m_bXFRecord.CopyPatterns(source.m_bXFRecord);
+		m_bXFRecord.CopyPatternsFrom(source.m_bXFRecord);
 
 		if (m_oFillColorModifier == null && m_book.Loading)
 			return;
@@ -1267,14 +1267,14 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 		if (m_book.Version != ExcelVersion.Version97to2003 || GetIncludePatterns() || !HasOwnFormat())
 			return;
 
-		if ((ushort)parentFormat.GetBackgroundKnownColor() != m_bXFRecord.GetFillColorIndex() ||
-			(ushort)parentFormat.GetBorderKnownColor() != m_bXFRecord.GetPatternColorIndex())
+		if ((ushort)parentFormat.GetBackgroundKnownColor() != m_bXFRecord.ForegroundColorIndex ||
+			(ushort)parentFormat.GetBorderKnownColor() != m_bXFRecord.BackgroundColorIndex)
 		{
-			ushort patternColorIndex = m_bXFRecord.GetPatternColorIndex();
-			ushort fillColorIndex = m_bXFRecord.GetFillColorIndex();
+			ushort patternColorIndex = m_bXFRecord.BackgroundColorIndex;
+			ushort fillColorIndex = m_bXFRecord.ForegroundColorIndex;
 			SetIncludePatterns(true);
-			m_bXFRecord.SetPatternColorIndex(patternColorIndex);
-			m_bXFRecord.SetFillColorIndex(fillColorIndex);
+			m_bXFRecord.BackgroundColorIndex = patternColorIndex;
+			m_bXFRecord.ForegroundColorIndex = fillColorIndex;
 		}
 
 		InitializeColors();
@@ -1282,62 +1282,62 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 
 	protected void InitializeColors()
 	{
-		m_oFillColorModifier = new OColor((ExcelColors)m_bXFRecord.GetFillColorIndex());
+		m_oFillColorModifier = new OColor((ExcelColors)m_bXFRecord.ForegroundColorIndex);
 		m_oFillColorModifier.AfterChange += new OColor.ChangeHandler(FillColorChanged);
-		m_oPatternColorModifier = new OColor((ExcelColors)m_bXFRecord.GetPatternColorIndex());
+		m_oPatternColorModifier = new OColor((ExcelColors)m_bXFRecord.BackgroundColorIndex);
 		m_oPatternColorModifier.AfterChange += new OColor.ChangeHandler(PatternColorChanged);
-		m_oTopBorderColorModifier = new OColor((ExcelColors)m_bXFRecord.GetTopBorderColorIndex());
+		m_oTopBorderColorModifier = new OColor((ExcelColors)m_bXFRecord.TopBorderColorIndex);
 		m_oTopBorderColorModifier.AfterChange += new OColor.ChangeHandler(TopBorderColorChanged);
-		m_oBottomBorderColorModifier = new OColor((ExcelColors)m_bXFRecord.GetBottomBorderColorIndex());
+		m_oBottomBorderColorModifier = new OColor((ExcelColors)m_bXFRecord.BottomBorderColorIndex);
 		m_oBottomBorderColorModifier.AfterChange += new OColor.ChangeHandler(BottomBorderColorChanged);
-		m_oLeftBorderColorModifier = new OColor((ExcelColors)m_bXFRecord.GetLeftBorderColorIndex());
+		m_oLeftBorderColorModifier = new OColor((ExcelColors)m_bXFRecord.LeftBorderColorIndex);
 		m_oLeftBorderColorModifier.AfterChange += new OColor.ChangeHandler(LeftBorderColorChanged);
-		m_oRightBorderColorModifier = new OColor((ExcelColors)m_bXFRecord.GetRightBorderColorIndex());
+		m_oRightBorderColorModifier = new OColor((ExcelColors)m_bXFRecord.RightBorderColorIndex);
 		m_oRightBorderColorModifier.AfterChange += new OColor.ChangeHandler(RightBorderColorChanged);
-		m_oDiagonalBorderColorModifier = new OColor((ExcelColors)m_bXFRecord.GetDiagonalBorderColorIndex());
+		m_oDiagonalBorderColorModifier = new OColor((ExcelColors)m_bXFRecord.DiagonalBorderColorIndex);
 		m_oDiagonalBorderColorModifier.AfterChange += new OColor.ChangeHandler(DiagonalBorderColorChanged);
 	}
 
 	private void FillColorChanged()
 	{
-		m_bXFRecord.SetFillColorIndex((ushort)m_oFillColorModifier.GetIndexedColor(m_book));
+		m_bXFRecord.ForegroundColorIndex = (ushort)m_oFillColorModifier.GetIndexedColor(m_book);
 	}
 
 	private void PatternColorChanged()
 	{
-		m_bXFRecord.SetPatternColorIndex((ushort)m_oPatternColorModifier.GetIndexedColor(m_book));
+		m_bXFRecord.BackgroundColorIndex = (ushort)m_oPatternColorModifier.GetIndexedColor(m_book);
 	}
 
 	private void TopBorderColorChanged()
 	{
-		m_bXFRecord.SetTopBorderColorIndex((ushort)m_oTopBorderColorModifier.GetIndexedColor(m_book));
+		m_bXFRecord.TopBorderColorIndex = (ushort)m_oTopBorderColorModifier.GetIndexedColor(m_book);
 	}
 
 	private void BottomBorderColorChanged()
 	{
-		m_bXFRecord.SetBottomBorderColorIndex((ushort)m_oBottomBorderColorModifier.GetIndexedColor(m_book));
+		m_bXFRecord.BottomBorderColorIndex = (ushort)m_oBottomBorderColorModifier.GetIndexedColor(m_book);
 	}
 
 	private void LeftBorderColorChanged()
 	{
-		m_bXFRecord.SetLeftBorderColorIndex((ushort)m_oLeftBorderColorModifier.GetIndexedColor(m_book));
+		m_bXFRecord.LeftBorderColorIndex = (ushort)m_oLeftBorderColorModifier.GetIndexedColor(m_book);
 	}
 
 	private void RightBorderColorChanged()
 	{
-		m_bXFRecord.SetRightBorderColorIndex((ushort)m_oRightBorderColorModifier.GetIndexedColor(m_book));
+		m_bXFRecord.RightBorderColorIndex = (ushort)m_oRightBorderColorModifier.GetIndexedColor(m_book);
 	}
 
 	private void DiagonalBorderColorChanged()
 	{
-		m_bXFRecord.SetDiagonalBorderColorIndex((ushort)m_oDiagonalBorderColorModifier.GetIndexedColor(m_book));
+		m_bXFRecord.DiagonalBorderColorIndex = (ushort)m_oDiagonalBorderColorModifier.GetIndexedColor(m_book);
 	}
 
 	public void WriteRecord(RecordArrayList rgRecords)
 	{
 		XfRecord record = (XfRecord)m_bXFRecord.Clone();
-		record.SetFillColorIndex((ushort)GetKnownColor());
-		record.SetPatternColorIndex((ushort)GetPatternKnownColor());
+		record.ForegroundColorIndex = (ushort)GetKnownColor();
+		record.BackgroundColorIndex = (ushort)GetPatternKnownColor();
 		ApplyRecordValues(record);
 		rgRecords.AddRecord(record);
 	}
@@ -1350,18 +1350,18 @@ internal partial class CellFormat : XlsObject, IInternalAddtionalFormat, ICompar
 		CellFormat extFormat = (CellFormat)m_book.GetExtFormat(0);
 		XfRecord formatInformation = extFormat.m_bXFRecord;
 
-		if (!record.GetIncludeAlignment())
-			record.CopyAlignment(formatInformation);
-		if (!record.GetIncludeBorder())
-			record.CopyBorders(formatInformation);
-		if (!record.GetIncludeProtection())
-			record.CopyProtection(formatInformation);
-		if (!record.GetIncludeFont())
+		if (!record.AlignmentUsed)
+			record.CopyAlignmentFrom(formatInformation);
+		if (!record.BorderUsed)
+			record.CopyBordersFrom(formatInformation);
+		if (!record.ProtectionUsed)
+			record.CopyProtectionFrom(formatInformation);
+		if (!record.FontUsed)
 			record.SetFontIndex(formatInformation.GetFontIndex());
-		if (!record.GetIncludeNumberFormat())
+		if (!record.NumberFormatUsed)
 			record.SetNumberFormatIndex(formatInformation.GetNumberFormatIndex());
-		if (!record.GetIncludePatterns())
-			record.CopyPatterns(formatInformation);
+		if (!record.PatternsUsed)
+			record.CopyPatternsFrom(formatInformation);
 	}
 
 	public int CompareTo(object obj)

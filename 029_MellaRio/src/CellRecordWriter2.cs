@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-internal class CellRecordWriter2 : RecordBase
+internal class CellRecordWriter2 : PacketBase
 {
 	private static readonly string[] ErrorNames = { "", "", "", "", "", "", "" };
 
@@ -11,8 +11,8 @@ internal class CellRecordWriter2 : RecordBase
 
 	internal CellRecordWriter2()
 	{
-		eml((short)158);
-		emh(24);
+		Tag((short)158);
+		Size(24);
 	}
 
 	internal override void WriteTo(BinaryStreamWriter writer)
@@ -64,12 +64,12 @@ internal class CellRecordWriter2 : RecordBase
 			break;
 		}
 		}
-		emd = new byte[emg()];
-		emd[0] = (byte)state.Depth();
-		emd[2] = 1;
-		emd[5] = 2;
-		emd[12] = 40;
-		emd[13] = 64;
+		data = new byte[Size()];
+		data[0] = (byte)state.Depth();
+		data[2] = 1;
+		data[5] = 2;
+		data[12] = 40;
+		data[13] = 64;
 	}
 
 	private static int GetErrorCode(string text)
@@ -92,7 +92,7 @@ internal class CellRecordWriter2 : RecordBase
 				valueError = valueText.Length > 0 && valueText[0] == '#' ? GetErrorCode(valueText) : -1;
 				if (valueError == -1)
 				{
-					emh((short)(emg() + (short)(2 * valueText.Length + 1)));
+					Size((short)(Size() + (short)(2 * valueText.Length + 1)));
 				}
 			}
 			if (format.ResultKind != ValueKind2.None && format.ResultValue is string)
@@ -101,30 +101,30 @@ internal class CellRecordWriter2 : RecordBase
 				resultError = resultText.Length > 0 && resultText[0] == '#' ? GetErrorCode(resultText) : -1;
 				if (resultError == -1)
 				{
-					emh((short)(emg() + (short)(2 * resultText.Length + 1)));
+					Size((short)(Size() + (short)(2 * resultText.Length + 1)));
 				}
 			}
 		}
-		emd = new byte[emg()];
-		emd[0] = (byte)format.FormatIndex;
-		Array.Copy(BitConverter.GetBytes(format.Flags), 0, emd, 2, 2);
+		data = new byte[Size()];
+		data[0] = (byte)format.FormatIndex;
+		Array.Copy(BitConverter.GetBytes(format.Flags), 0, data, 2, 2);
 		if (format.Value == null)
 		{
 			if (format.IsMerged())
 			{
 				return;
 			}
-			emd[2] = 4;
+			data[2] = 4;
 			switch (format.ValueKind)
 			{
 			case ValueKind2.Equal:
-				emd[4] = 12;
+				data[4] = 12;
 				break;
 			case ValueKind2.NotEqual:
-				emd[4] = 14;
+				data[4] = 14;
 				break;
 			}
-			emd[5] = 2;
+			data[5] = 2;
 			return;
 		}
 		if (format.ValueKind != ValueKind2.None)
@@ -138,14 +138,14 @@ internal class CellRecordWriter2 : RecordBase
 		int offset = 24;
 		if (valueError == -1 && valueText != null)
 		{
-			emd[24] = 1;
-			Array.Copy(Encoding.Unicode.GetBytes(valueText), 0, emd, 25, valueText.Length * 2);
+			data[24] = 1;
+			Array.Copy(Encoding.Unicode.GetBytes(valueText), 0, data, 25, valueText.Length * 2);
 			offset += 1 + valueText.Length * 2;
 		}
 		if (resultError == -1 && resultText != null)
 		{
-			emd[offset] = 1;
-			Array.Copy(Encoding.Unicode.GetBytes(resultText), 0, emd, offset + 1, resultText.Length * 2);
+			data[offset] = 1;
+			Array.Copy(Encoding.Unicode.GetBytes(resultText), 0, data, offset + 1, resultText.Length * 2);
 		}
 	}
 
@@ -154,48 +154,48 @@ internal class CellRecordWriter2 : RecordBase
 		switch (kind)
 		{
 		case ValueKind2.LessOrEqual:
-			emd[offset + 1] = 3;
+			data[offset + 1] = 3;
 			break;
 		case ValueKind2.Less:
-			emd[offset + 1] = 1;
+			data[offset + 1] = 1;
 			break;
 		case ValueKind2.Equal:
-			emd[offset + 1] = 2;
+			data[offset + 1] = 2;
 			break;
 		case ValueKind2.Greater:
-			emd[offset + 1] = 4;
+			data[offset + 1] = 4;
 			break;
 		case ValueKind2.NotEqual:
-			emd[offset + 1] = 5;
+			data[offset + 1] = 5;
 			break;
 		case ValueKind2.GreaterOrEqual:
-			emd[offset + 1] = 6;
+			data[offset + 1] = 6;
 			break;
 		}
 		if (errorCode != -1)
 		{
-			emd[offset] = 8;
-			emd[offset + 2] = (byte)errorCode;
-			emd[offset + 3] = 1;
+			data[offset] = 8;
+			data[offset + 2] = (byte)errorCode;
+			data[offset + 3] = 1;
 			return;
 		}
 		switch (Type.GetTypeCode(value.GetType()))
 		{
 		case TypeCode.Boolean:
-			emd[offset] = 8;
-			emd[offset + 2] = (byte)((bool)value ? 1 : 0);
+			data[offset] = 8;
+			data[offset + 2] = (byte)((bool)value ? 1 : 0);
 			break;
 		case TypeCode.Int32:
-			emd[offset] = 4;
-			Array.Copy(BitConverter.GetBytes((double)(int)value), 0, emd, offset + 2, 8);
+			data[offset] = 4;
+			Array.Copy(BitConverter.GetBytes((double)(int)value), 0, data, offset + 2, 8);
 			break;
 		case TypeCode.Double:
-			emd[offset] = 4;
-			Array.Copy(BitConverter.GetBytes((double)value), 0, emd, offset + 2, 8);
+			data[offset] = 4;
+			Array.Copy(BitConverter.GetBytes((double)value), 0, data, offset + 2, 8);
 			break;
 		case TypeCode.String:
-			emd[offset] = 6;
-			emd[offset + 6] = (byte)((string)value).Length;
+			data[offset] = 6;
+			data[offset + 6] = (byte)((string)value).Length;
 			break;
 		}
 	}

@@ -1,10 +1,10 @@
 using System;
 
-internal class CellRecordWriter3 : RecordBase
+internal class CellRecordWriter3 : PacketBase
 {
 	internal CellRecordWriter3()
 	{
-		base.eml(433);
+		base.Tag(433);
 	}
 
 	internal void WriteCellRecord(SegmentReader reader)
@@ -17,7 +17,7 @@ internal class CellRecordWriter3 : RecordBase
 		}
 		else
 		{
-			length = reader.amle.emg() + 6;
+			length = reader.amle.Size() + 6;
 		}
 		int dataLength = 0;
 		int altLength = 0;
@@ -45,22 +45,22 @@ internal class CellRecordWriter3 : RecordBase
 			length += formula.AltParsedFormula().Length - 2;
 			altLength = formula.AltParsedFormula().Length - 2;
 		}
-		this.emh((short)length);
-		this.emd = new byte[this.emg()];
+		this.Size((short)length);
+		this.data = new byte[this.Size()];
 		int offset = 0;
 		switch (token)
 		{
 		case TokenKind.Kind0:
-			this.emd[offset] = 1;
+			this.data[offset] = 1;
 			break;
 		case TokenKind.Kind1:
-			this.emd[offset] = 2;
+			this.data[offset] = 2;
 			break;
 		}
-		this.emd[offset + 1] = CellRecordWriter3.ToTypeCode(kind);
+		this.data[offset + 1] = CellRecordWriter3.ToTypeCode(kind);
 		offset += 2;
-		Array.Copy(BitConverter.GetBytes((short)dataLength), 0, this.emd, offset, 2);
-		Array.Copy(BitConverter.GetBytes((short)altLength), 0, this.emd, offset + 2, 2);
+		Array.Copy(BitConverter.GetBytes((short)dataLength), 0, this.data, offset, 2);
+		Array.Copy(BitConverter.GetBytes((short)altLength), 0, this.data, offset + 2, 2);
 		offset += 4;
 		if (reader.amle == null)
 		{
@@ -68,15 +68,15 @@ internal class CellRecordWriter3 : RecordBase
 		}
 		else
 		{
-			Array.Copy(reader.amle.emj(), 0, this.emd, offset, reader.amle.emg());
-			offset += reader.amle.emg();
+			Array.Copy(reader.amle.Payload(), 0, this.data, offset, reader.amle.Size());
+			offset += reader.amle.Size();
 		}
-		Array.Copy(data, 2, this.emd, offset, data.Length - 2);
+		Array.Copy(data, 2, this.data, offset, data.Length - 2);
 		offset += data.Length - 2;
 		if (kind == ValueKind10.Kind0 || kind == ValueKind10.Kind7)
 		{
 			byte[] alt = formula.AltParsedFormula();
-			Array.Copy(alt, 2, this.emd, offset, alt.Length - 2);
+			Array.Copy(alt, 2, this.data, offset, alt.Length - 2);
 			offset += alt.Length - 2;
 		}
 	}

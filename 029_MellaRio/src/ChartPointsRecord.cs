@@ -1,6 +1,6 @@
 using System;
 
-internal class ChartPointsRecord : RecordBase
+internal class ChartPointsRecord : PacketBase
 {
     internal ChartPointsRecord()
     {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class ChunkedPacket : RecordBase
+internal class ChunkedPacket : PacketBase
 {
 	private const int MaxChunkSize = 8224;
 
@@ -11,7 +11,7 @@ internal class ChunkedPacket : RecordBase
 
 	internal ChunkedPacket()
 	{
-		eml((short)90);
+		Tag((short)90);
 	}
 
 	/// <summary>
@@ -52,11 +52,11 @@ internal class ChunkedPacket : RecordBase
 		return size;
 	}
 
-	private RecordBase NextChunk(RecordBase record, ref int length)
+	private PacketBase NextChunk(PacketBase record, ref int length)
 	{
 		// Closes the current record at the bytes written and opens a chunk of at most MaxChunkSize
 		// for the rest.
-		record.emh((short)length);
+		record.Size((short)length);
 		remaining -= length;
 		length = 0;
 		PacketChunk chunk = new PacketChunk();
@@ -69,7 +69,7 @@ internal class ChunkedPacket : RecordBase
 		{
 			buffer = new byte[remaining];
 		}
-		chunk.eml(buffer);
+		chunk.SetPayload(buffer);
 		chunks.Add(chunk);
 		return chunk;
 	}
@@ -82,14 +82,14 @@ internal class ChunkedPacket : RecordBase
 		// path below.
 		if (remaining <= MaxChunkSize)
 		{
-			emh((short)remaining);
-			emd = new byte[remaining];
+			Size((short)remaining);
+			data = new byte[remaining];
 			int offset = 4;
-			emd[0] = (byte)entry.rtl();
-			emd[1] = (byte)entry.rto();
+			data[0] = (byte)entry.rtl();
+			data[1] = (byte)entry.rto();
 			// Starts one column before the first so the first cell adds no gap.
-			int previous = emd[1] - 1;
-			Array.Copy(BitConverter.GetBytes((ushort)entry.rtk()), 0, emd, 2, 2);
+			int previous = data[1] - 1;
+			Array.Copy(BitConverter.GetBytes((ushort)entry.rtk()), 0, data, 2, 2);
 			for (int i = 0; i < values.Count; i++)
 			{
 				NumericValue value = (NumericValue)values[i];
@@ -111,20 +111,20 @@ internal class ChunkedPacket : RecordBase
 					offset += 9;
 					break;
 				case FieldKind.Number:
-					emd[offset] = 1;
-					Array.Copy(BitConverter.GetBytes(value.ped()), 0, emd, offset + 1, 8);
+					data[offset] = 1;
+					Array.Copy(BitConverter.GetBytes(value.ped()), 0, data, offset + 1, 8);
 					offset += 9;
 					break;
 				case FieldKind.Error:
-					emd[offset] = 16;
-					WriteError(value.pee(), emd, offset);
+					data[offset] = 16;
+					WriteError(value.pee(), data, offset);
 					offset += 9;
 					break;
 				case FieldKind.Boolean:
-					emd[offset] = 4;
+					data[offset] = 4;
 					if (value.peg())
 					{
-						emd[offset + 1] = 1;
+						data[offset + 1] = 1;
 					}
 					offset += 9;
 					break;
@@ -137,25 +137,25 @@ internal class ChunkedPacket : RecordBase
 					// string.
 					if (isError && error != ErrorValue.None)
 					{
-						emd[offset] = 16;
-						WriteError(error, emd, offset);
+						data[offset] = 16;
+						WriteError(error, data, offset);
 						offset += 9;
 						break;
 					}
-					emd[offset] = 2;
+					data[offset] = 2;
 					byte[] bytes = TextHelper.ayjo(text);
 					if (bytes == null)
 					{
 						// When the text yields no bytes, only the 4-byte string header is written.
-						emd[offset + 3] = 0;
+						data[offset + 3] = 0;
 						offset += 4;
 						break;
 					}
-					Array.Copy(BitConverter.GetBytes((ushort)text.Length), 0, emd, offset + 1, 2);
+					Array.Copy(BitConverter.GetBytes((ushort)text.Length), 0, data, offset + 1, 2);
 					// The flag is 1 when the byte count differs from the char count, that is when
 					// the text is stored two bytes per char.
-					emd[offset + 3] = (byte)((bytes.Length != text.Length) ? 1 : 0);
-					Array.Copy(bytes, 0, emd, offset + 4, bytes.Length);
+					data[offset + 3] = (byte)((bytes.Length != text.Length) ? 1 : 0);
+					Array.Copy(bytes, 0, data, offset + 4, bytes.Length);
 					offset += 4 + bytes.Length;
 					break;
 				}
@@ -165,13 +165,13 @@ internal class ChunkedPacket : RecordBase
 		}
 
 		byte[] buffer = new byte[MaxChunkSize];
-		emd = buffer;
-		RecordBase current = this;
+		data = buffer;
+		PacketBase current = this;
 		chunks = new ArrayList();
 		int position = 4;
-		emd[0] = (byte)entry.rtl();
-		emd[1] = (byte)entry.rto();
-		Array.Copy(BitConverter.GetBytes((ushort)entry.rtk()), 0, emd, 2, 2);
+		data[0] = (byte)entry.rtl();
+		data[1] = (byte)entry.rto();
+		Array.Copy(BitConverter.GetBytes((ushort)entry.rtk()), 0, data, 2, 2);
 		for (int i = 0; i < values.Count; i++)
 		{
 			NumericValue value = (NumericValue)values[i];
@@ -182,7 +182,7 @@ internal class ChunkedPacket : RecordBase
 				if (position + 4 > buffer.Length)
 				{
 					current = NextChunk(current, ref position);
-					buffer = current.emj();
+					buffer = current.Payload();
 				}
 				string text = value.pea.ToString();
 				byte[] bytes = TextHelper.ayjo(text);
@@ -231,7 +231,7 @@ internal class ChunkedPacket : RecordBase
 					// stay right.
 					remaining++;
 					current = NextChunk(current, ref position);
-					buffer = current.emj();
+					buffer = current.Payload();
 					space = buffer.Length - position;
 					left = bytes.Length - copied + 1;
 				}
@@ -244,7 +244,7 @@ internal class ChunkedPacket : RecordBase
 			else if (position + 9 > buffer.Length)
 			{
 				current = NextChunk(current, ref position);
-				buffer = current.emj();
+				buffer = current.Payload();
 			}
 			if (value.pea == null)
 			{
@@ -320,11 +320,11 @@ internal class ChunkedPacket : RecordBase
 	/// <summary>
 	/// The main record is written first, then each continuation chunk in order.
 	/// </summary>
-	internal override void WriteChunks(BinaryStreamWriter writer)
+	internal override void WriteTo(BinaryStreamWriter writer)
 	{
-		writer.Write(emk());
-		writer.Write(emg());
-		writer.Write(emd);
+		writer.Write(Tag());
+		writer.Write(Size());
+		writer.Write(data);
 		if (chunks == null)
 		{
 			return;

@@ -164,7 +164,7 @@ internal class CompositeRecord : PacketBase
 					t_DataStep += ( 3 + t_CritStringBuff[ t_BreakPos2 ].Length );
 				}
 				ValuePacket t_Continue = new ValuePacket();
-				t_Continue.ftx(t_DataToWrite);
+				t_Continue.SetPayload(t_DataToWrite);
 				m_Continues.Add(t_Continue);
 #endregion
 				t_BreakCount = 0;
@@ -197,7 +197,7 @@ internal class CompositeRecord : PacketBase
 			}
 
 			ValuePacket t_Continue = new ValuePacket();
-			t_Continue.ftx(t_DataToWrite);
+			t_Continue.SetPayload(t_DataToWrite);
 			m_Continues.Add(t_Continue);
 #endregion
 		}

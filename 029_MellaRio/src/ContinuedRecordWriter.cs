@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-internal class ContinuedRecordWriter : RecordBase
+internal class ContinuedRecordWriter : PacketBase
 {
     private uint totalCount;
     private int uniqueCount;

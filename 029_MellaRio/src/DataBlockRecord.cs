@@ -1,6 +1,6 @@
-internal class DataBlockRecord : RecordBase
+internal class DataBlockRecord : PacketBase
 {
-    internal DataBlockRecord() { eml((short)35); }
+    internal DataBlockRecord() { Tag((short)35); }
 
     internal void WriteArrayRecord(CellRecord4 cell)
     {
@@ -15,31 +15,31 @@ internal class DataBlockRecord : RecordBase
         }
 
         // fill out total length
-        emh((short)(8 + text.Length));
+        Size((short)(8 + text.Length));
         if (cell.auvy() != null)
         {
-            emh((short)(emg() + (short)cell.auvy().Length));
+            Size((short)(Size() + (short)cell.auvy().Length));
         }
 
-        emd = new byte[emg()];
-        System.Array.Copy(System.BitConverter.GetBytes(cell.auvx()), 0, emd, 0, 2);
-        System.Array.Copy(System.BitConverter.GetBytes(cell.auvr()), 0, emd, 2, 4);
+        data = new byte[Size()];
+        System.Array.Copy(System.BitConverter.GetBytes(cell.auvx()), 0, data, 0, 2);
+        System.Array.Copy(System.BitConverter.GetBytes(cell.auvr()), 0, data, 2, 4);
 
         if (cell.auvz())
         {
-            emd[6] = 1;
+            data[6] = 1;
         }
         else
         {
-            emd[6] = (byte)cell.auvw().Length;
-            emd[7] = (byte)(text.Length == cell.auvw().Length ? 0 : 1);
+            data[6] = (byte)cell.auvw().Length;
+            data[7] = (byte)(text.Length == cell.auvw().Length ? 0 : 1);
         }
 
-        System.Array.Copy(text, 0, emd, 8, text.Length);
+        System.Array.Copy(text, 0, data, 8, text.Length);
 
         if (cell.auvy() != null)
         {
-            System.Array.Copy(cell.auvy(), 0, emd, 8 + text.Length, cell.auvy().Length);
+            System.Array.Copy(cell.auvy(), 0, data, 8 + text.Length, cell.auvy().Length);
         }
     }
 }

@@ -1,6 +1,6 @@
 using System;
 
-internal class DefaultsRecord:RecordBase{
+internal class DefaultsRecord:PacketBase{
 
 internal DefaultsRecord(CellEntry6 entry):base(){
 this.SetCode((short)246);

@@ -1,4 +1,4 @@
-internal class DeflateFixedTable : RecordBase
+internal class DeflateFixedTable : PacketBase
 {
     internal DeflateFixedTable()
     {

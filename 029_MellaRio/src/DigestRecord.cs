@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-internal class DigestRecord : RecordBase
+internal class DigestRecord : PacketBase
 {
     public DigestRecord()
     {

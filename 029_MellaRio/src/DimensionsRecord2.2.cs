@@ -1,4 +1,4 @@
-internal class DimensionsRecord2 : RecordBase
+internal class DimensionsRecord2 : PacketBase
 {
 
     internal void WriteDimensions(ColumnBounds bounds)

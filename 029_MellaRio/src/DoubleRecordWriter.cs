@@ -1,6 +1,6 @@
 using System;
 
-internal class DoubleRecordWriter : RecordBase
+internal class DoubleRecordWriter : PacketBase
 {
     internal DoubleRecordWriter()
     {

@@ -1,4 +1,4 @@
-internal class EofRecord2 : RecordBase
+internal class EofRecord2 : PacketBase
 {
 	internal EofRecord2()
 	{

@@ -1,4 +1,4 @@
-internal class ErrorCodeRecord : RecordBase
+internal class ErrorCodeRecord : PacketBase
 {
     internal ErrorCodeRecord()
     {

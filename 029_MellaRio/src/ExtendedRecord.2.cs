@@ -1,6 +1,6 @@
 using System;
 
-internal class ExtendedRecord:RecordBase{
+internal class ExtendedRecord:PacketBase{
 
 private RecordData source;
 

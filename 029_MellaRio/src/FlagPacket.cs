@@ -1,10 +1,10 @@
-internal class FlagPacket : RecordBase
+internal class FlagPacket : PacketBase
 {
 	internal FlagPacket()
 	{
-		eml((short)4191);
-		emh(2);
-		emd = new byte[2];
+		Tag((short)4191);
+		Size(2);
+		data = new byte[2];
 	}
 
 	/// <summary>
@@ -16,21 +16,21 @@ internal class FlagPacket : RecordBase
 		switch (shape)
 		{
 		case HorizontalAlignment3.Pyramid:
-			emd[1] = 1;
+			data[1] = 1;
 			break;
 		case HorizontalAlignment3.PyramidToMax:
-			emd[1] = 2;
+			data[1] = 2;
 			break;
 		case HorizontalAlignment3.Cylinder:
-			emd[0] = 1;
+			data[0] = 1;
 			break;
 		case HorizontalAlignment3.Cone:
-			emd[0] = 1;
-			emd[1] = 1;
+			data[0] = 1;
+			data[1] = 1;
 			break;
 		case HorizontalAlignment3.ConeToMax:
-			emd[0] = 1;
-			emd[1] = 2;
+			data[0] = 1;
+			data[1] = 2;
 			break;
 		}
 	}
@@ -50,8 +50,8 @@ internal class FlagPacket : RecordBase
 		case TokenKind3.ConeBarStacked:
 		case TokenKind3.ConeBarStacked100:
 		case TokenKind3.Cone3D:
-			emd[0] = 1;
-			emd[1] = 1;
+			data[0] = 1;
+			data[1] = 1;
 			break;
 		case TokenKind3.CylinderClustered:
 		case TokenKind3.CylinderStacked:
@@ -60,7 +60,7 @@ internal class FlagPacket : RecordBase
 		case TokenKind3.CylinderBarStacked:
 		case TokenKind3.CylinderBarStacked100:
 		case TokenKind3.Cylinder3D:
-			emd[0] = 1;
+			data[0] = 1;
 			break;
 		case TokenKind3.PyramidClustered:
 		case TokenKind3.PyramidStacked:
@@ -69,7 +69,7 @@ internal class FlagPacket : RecordBase
 		case TokenKind3.PyramidBarStacked:
 		case TokenKind3.PyramidBarStacked100:
 		case TokenKind3.Pyramid3D:
-			emd[1] = 1;
+			data[1] = 1;
 			break;
 		}
 	}

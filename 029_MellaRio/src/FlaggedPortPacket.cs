@@ -1,23 +1,23 @@
 using System;
 
-internal class FlaggedPortPacket : RecordBase
+internal class FlaggedPortPacket : PacketBase
 {
 	/// <summary>
 	/// Payload is four bytes: port as a little-endian ushort in bytes 0-1, flag byte at 2.
 	/// </summary>
 	internal FlaggedPortPacket(bool enabled, int port)
 	{
-		eml(4163);
-		emh(4);
-		emd = new byte[4];
+		Tag(4163);
+		Size(4);
+		data = new byte[4];
 		if (!enabled)
 		{
-			emd[2] = 2;
+			data[2] = 2;
 		}
 		else
 		{
-			emd[2] |= 1;
+			data[2] |= 1;
 		}
-		Array.Copy(BitConverter.GetBytes((ushort)port), 0, emd, 0, 2);
+		Array.Copy(BitConverter.GetBytes((ushort)port), 0, data, 0, 2);
 	}
 }

@@ -1,6 +1,6 @@
 using System;
 
-internal class FormatRunRecord:RecordBase{
+internal class FormatRunRecord:PacketBase{
 
 internal FormatRunRecord():base(){
 this.SetCode((short)182);

@@ -567,9 +567,9 @@ using MellaRio.Core.Spreadsheet;
 
             for (int iCurInd = 0; iCurInd < ptgArray.Length; iCurInd++)
             {
-                AttrPtg attrPtg = ptgArray[iCurInd] as AttrPtg;
+                AttrToken attrPtg = ptgArray[iCurInd] as AttrToken;
 
-                if (attrPtg != null && (attrPtg.IsGoto() || attrPtg.IsIf()))
+                if (attrPtg != null && (attrPtg.IsGoto || attrPtg.IsIf))
                 {
                     AdjustAttrOffsets(ptgArray, iCurInd, bDecodePtg);
                 }
@@ -592,10 +592,10 @@ using MellaRio.Core.Spreadsheet;
             ExcelVersion targetVersion;
 
             ushort sourceSize = 0;
-            AttrPtg attrPtg = (AttrPtg)ptgArray[iAttrPtgInd];
+            AttrToken attrPtg = (AttrToken)ptgArray[iAttrPtgInd];
             // The packed value is a jump distance in source-format bytes; it gets rewritten as the
             // byte count of the same tokens in the target format.
-            ushort jumpSize = attrPtg.GetPackedValue();
+            ushort jumpSize = attrPtg.Value;
             int i = iAttrPtgInd + 1;
             ushort targetSize = 0;
 
@@ -621,15 +621,15 @@ using MellaRio.Core.Spreadsheet;
             }
             while (sourceSize < jumpSize);
 
-            if (attrPtg.IsIf())
+            if (attrPtg.IsIf)
             {
-                attrPtg.SetPackedValue(targetSize);
+                attrPtg.Value = targetSize;
             }
             else
             {
                 // A goto jump is stored one less than the byte count of the tokens it spans, while
                 // an if jump uses the full count.
-                attrPtg.SetPackedValue((ushort)(targetSize - 1));
+                attrPtg.Value = (ushort)(targetSize - 1);
             }
         }
 

@@ -12,7 +12,7 @@ internal class FormulaRecord4 : PacketBase {
         Size(24);
     }
 
-    internal override void Write(BinaryStreamWriter writer) {
+    internal override void WriteTo(BinaryStreamWriter writer) {
         base.Write(writer);
         if (expressionWriter != null) expressionWriter.WriteTo(writer);
     }

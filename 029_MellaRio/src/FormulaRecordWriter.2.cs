@@ -2,13 +2,13 @@ using System;
 using System.Text;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class FormulaRecordWriter : RecordBase
+internal class FormulaRecordWriter : PacketBase
 {
 	private FormulaRecord2 formula;
 
 	internal FormulaRecordWriter()
 	{
-		eml((short)2170);
+		Tag((short)2170);
 	}
 
 	internal void WriteRecord(SegmentReader reader)
@@ -66,58 +66,58 @@ internal class FormulaRecordWriter : RecordBase
 		}
 		size += reader.GetSerializedSize();
 		size += 24;
-		emh((short)size);
-		emd = new byte[size];
-		emd[0] = 122;
-		emd[1] = 8;
+		Size((short)size);
+		data = new byte[size];
+		data[0] = 122;
+		data[1] = 8;
 		int offset = 12;
-		emd[offset] = conditionType;
-		emd[offset + 1] = CellRecordWriter3.ToTypeCode(conditionType == 1 ? formula.Kind() : ValueKind10.None);
+		data[offset] = conditionType;
+		data[offset + 1] = CellRecordWriter3.ToTypeCode(conditionType == 1 ? formula.Kind() : ValueKind10.None);
 		offset += 2;
 		if (formula1 != null)
 		{
-			Array.Copy(BitConverter.GetBytes((short)(formula1.Length - 2)), 0, emd, offset, 2);
+			Array.Copy(BitConverter.GetBytes((short)(formula1.Length - 2)), 0, data, offset, 2);
 			if (formula2 != null)
 			{
-				Array.Copy(BitConverter.GetBytes((short)(formula2.Length - 2)), 0, emd, offset + 2, 2);
+				Array.Copy(BitConverter.GetBytes((short)(formula2.Length - 2)), 0, data, offset + 2, 2);
 			}
 		}
 		offset += 4;
-		offset = WriteArrayConstant(reader.amle, reader.amld, emd, offset);
+		offset = WriteArrayConstant(reader.amle, reader.amld, data, offset);
 		if (formula1 != null)
 		{
-			Array.Copy(formula1, 2, emd, offset, formula1.Length - 2);
+			Array.Copy(formula1, 2, data, offset, formula1.Length - 2);
 			offset += formula1.Length - 2;
 			if (formula2 != null)
 			{
-				Array.Copy(formula2, 2, emd, offset, formula2.Length - 2);
+				Array.Copy(formula2, 2, data, offset, formula2.Length - 2);
 				offset += formula2.Length - 2;
 			}
 		}
 		offset += 2;
 		if (formula.IsMarked())
 		{
-			emd[offset] = 2;
+			data[offset] = 2;
 		}
 		offset++;
-		Array.Copy(BitConverter.GetBytes((ushort)formula.Depth()), 0, emd, offset, 2);
+		Array.Copy(BitConverter.GetBytes((ushort)formula.Depth()), 0, data, offset, 2);
 		offset += 2;
-		Array.Copy(BitConverter.GetBytes((ushort)GetPtgCode(formula)), 0, emd, offset, 2);
+		Array.Copy(BitConverter.GetBytes((ushort)GetPtgCode(formula)), 0, data, offset, 2);
 		offset += 2;
-		offset = WriteFormulaHeader(formula, emd, offset);
+		offset = WriteFormulaHeader(formula, data, offset);
 		switch (formula.TokenKind())
 		{
 			case TokenKind.ColorScale:
-				offset = WriteColorScale(formula.FunctionNode(), emd, offset);
+				offset = WriteColorScale(formula.FunctionNode(), data, offset);
 				break;
 			case TokenKind.DataBar:
-				offset = WriteDataBar(formula.ReferenceNode(), emd, offset);
+				offset = WriteDataBar(formula.ReferenceNode(), data, offset);
 				break;
 			case TokenKind.IconSet:
-				offset = WriteIconSet(formula.Nodes(), emd, offset);
+				offset = WriteIconSet(formula.Nodes(), data, offset);
 				break;
 			case TokenKind.TopBottom:
-				offset = WriteTopFilter(formula.Options(), emd, offset);
+				offset = WriteTopFilter(formula.Options(), data, offset);
 				break;
 		}
 	}
@@ -128,8 +128,8 @@ internal class FormulaRecordWriter : RecordBase
 		int start = offset;
 		if (data != null)
 		{
-			Array.Copy(data.emj(), 0, buffer, offset, (int)data.emg());
-			offset += data.emg();
+			Array.Copy(data.Payload(), 0, buffer, offset, (int)data.Size());
+			offset += data.Size();
 		}
 		if (items != null)
 		{

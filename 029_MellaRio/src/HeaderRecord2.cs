@@ -1,4 +1,4 @@
-internal class HeaderRecord2 : RecordBase
+internal class HeaderRecord2 : PacketBase
 {
     internal HeaderRecord2()
     {

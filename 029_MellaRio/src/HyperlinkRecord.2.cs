@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using System.Text.RegularExpressions;
 
-class HyperlinkRecord : RecordBase
+class HyperlinkRecord : PacketBase
 {
 	private CellRange7 cellRange;
 	private byte[] linkBuffer;
@@ -10,7 +10,7 @@ class HyperlinkRecord : RecordBase
 
 	internal HyperlinkRecord(CellRange7 range, string description, string address, CellData2 cellData)
 	{
-		eml((short)440);
+		Tag((short)440);
 		Initialize(range, description, address, cellData);
 	}
 
@@ -47,71 +47,71 @@ class HyperlinkRecord : RecordBase
 				count++;
 			}
 		}
-		eml((short)440);
-		emh(32);
+		Tag((short)440);
+		Size(32);
 		if (hasDescription)
 		{
-			emh((short)(emg() + (short)(6 + description.Length * 2)));
+			Size((short)(Size() + (short)(6 + description.Length * 2)));
 		}
-		emh((short)(emg() + 18));
-		emh((short)(emg() + (short)(shortPath.Length + 1 + 4)));
-		emh((short)(emg() + 28));
+		Size((short)(Size() + 18));
+		Size((short)(Size() + (short)(shortPath.Length + 1 + 4)));
+		Size((short)(Size() + 28));
 		if (hasExtendedPath)
 		{
-			emh((short)(emg() + (short)(6 + path.Length * 2 + 2)));
+			Size((short)(Size() + (short)(6 + path.Length * 2 + 2)));
 		}
 		if (location != null)
 		{
-			emh((short)(emg() + (short)(4 + location.Length * 2 + 2)));
+			Size((short)(Size() + (short)(4 + location.Length * 2 + 2)));
 		}
-		emd = new byte[(int)emg()];
+		data = new byte[(int)Size()];
 		cellRange = cellData.aucw();
-		Array.Copy(BitConverter.GetBytes((ushort)cellRange.StartRow), 0, emd, 0, 2);
-		Array.Copy(BitConverter.GetBytes((ushort)cellRange.StartColumn), 0, emd, 2, 2);
-		emd[4] = (byte)cellRange.EndRow;
-		emd[6] = (byte)cellRange.EndColumn;
+		Array.Copy(BitConverter.GetBytes((ushort)cellRange.StartRow), 0, data, 0, 2);
+		Array.Copy(BitConverter.GetBytes((ushort)cellRange.StartColumn), 0, data, 2, 2);
+		data[4] = (byte)cellRange.EndRow;
+		data[6] = (byte)cellRange.EndColumn;
 		linkBuffer = new byte[] { 208, 201, 234, 121, 249, 186, 206, 17, 140, 130, 0, 170, 0, 75, 169, 11, 2, 0, 0, 0 };
-		Array.Copy(linkBuffer, 0, emd, 8, 20);
+		Array.Copy(linkBuffer, 0, data, 8, 20);
 		linkBuffer = null;
-		emd[28] = 3;
+		data[28] = 3;
 		if (location != null)
 		{
-			emd[28] |= 8;
+			data[28] |= 8;
 		}
 		int offset = 32;
 		if (hasDescription)
 		{
-			emd[28] |= 20;
-			Array.Copy(BitConverter.GetBytes(description.Length + 1), 0, emd, offset, 4);
+			data[28] |= 20;
+			Array.Copy(BitConverter.GetBytes(description.Length + 1), 0, data, offset, 4);
 			offset += 4;
-			Array.Copy(Encoding.Unicode.GetBytes(description), 0, emd, offset, description.Length * 2);
+			Array.Copy(Encoding.Unicode.GetBytes(description), 0, data, offset, description.Length * 2);
 			offset += description.Length * 2 + 2;
 		}
 		linkBuffer = new byte[] { 3, 3, 0, 0, 0, 0, 0, 0, 192, 0, 0, 0, 0, 0, 0, 70 };
-		Array.Copy(linkBuffer, 0, emd, offset, 16);
+		Array.Copy(linkBuffer, 0, data, offset, 16);
 		linkBuffer = null;
 		offset += 18;
-		Array.Copy(BitConverter.GetBytes(shortPath.Length + 1), 0, emd, offset, 4);
+		Array.Copy(BitConverter.GetBytes(shortPath.Length + 1), 0, data, offset, 4);
 		offset += 4;
-		Array.Copy(shortPath, 0, emd, offset, shortPath.Length);
+		Array.Copy(shortPath, 0, data, offset, shortPath.Length);
 		offset += shortPath.Length + 1;
 		linkBuffer = new byte[24];
 		linkBuffer[0] = 255;
 		linkBuffer[1] = 255;
 		linkBuffer[2] = 173;
 		linkBuffer[3] = 222;
-		Array.Copy(linkBuffer, 0, emd, offset, 24);
+		Array.Copy(linkBuffer, 0, data, offset, 24);
 		offset += 24;
 		if (hasExtendedPath)
 		{
 			int extendedSize = unicodePath.Length + 6;
-			Array.Copy(BitConverter.GetBytes(extendedSize), 0, emd, offset, 4);
+			Array.Copy(BitConverter.GetBytes(extendedSize), 0, data, offset, 4);
 			offset += 4;
-			Array.Copy(BitConverter.GetBytes(unicodePath.Length), 0, emd, offset, 4);
+			Array.Copy(BitConverter.GetBytes(unicodePath.Length), 0, data, offset, 4);
 			offset += 4;
-			emd[offset] = 3;
+			data[offset] = 3;
 			offset += 2;
-			Array.Copy(unicodePath, 0, emd, offset, unicodePath.Length);
+			Array.Copy(unicodePath, 0, data, offset, unicodePath.Length);
 			offset += unicodePath.Length;
 		}
 		else
@@ -120,9 +120,9 @@ class HyperlinkRecord : RecordBase
 		}
 		if (location != null)
 		{
-			Array.Copy(BitConverter.GetBytes(location.Length + 1), 0, emd, offset, 4);
+			Array.Copy(BitConverter.GetBytes(location.Length + 1), 0, data, offset, 4);
 			offset += 4;
-			Array.Copy(Encoding.Unicode.GetBytes(location), 0, emd, offset, location.Length * 2);
+			Array.Copy(Encoding.Unicode.GetBytes(location), 0, data, offset, location.Length * 2);
 		}
 	}
 
@@ -135,36 +135,36 @@ class HyperlinkRecord : RecordBase
 			location = path.Substring(hashIndex + 1);
 			path = path.Substring(0, hashIndex);
 		}
-		emh((short)(44 + 2 * (description.Length + path.Length)));
+		Size((short)(44 + 2 * (description.Length + path.Length)));
 		if (location != null)
 		{
-			emh((short)(emg() + (short)(4 + location.Length * 2 + 2)));
+			Size((short)(Size() + (short)(4 + location.Length * 2 + 2)));
 		}
-		emd = new byte[(int)emg()];
-		Array.Copy(BitConverter.GetBytes((ushort)range.StartRow), 0, emd, 0, 2);
-		Array.Copy(BitConverter.GetBytes((ushort)range.StartColumn), 0, emd, 2, 2);
-		emd[4] = (byte)range.EndRow;
-		emd[6] = (byte)range.EndColumn;
+		data = new byte[(int)Size()];
+		Array.Copy(BitConverter.GetBytes((ushort)range.StartRow), 0, data, 0, 2);
+		Array.Copy(BitConverter.GetBytes((ushort)range.StartColumn), 0, data, 2, 2);
+		data[4] = (byte)range.EndRow;
+		data[6] = (byte)range.EndColumn;
 		linkBuffer = new byte[] { 208, 201, 234, 121, 249, 186, 206, 17, 140, 130, 0, 170, 0, 75, 169, 11, 2, 0, 0, 0 };
-		Array.Copy(linkBuffer, 0, emd, 8, 20);
-		emd[28] = 23;
-		emd[29] = 1;
+		Array.Copy(linkBuffer, 0, data, 8, 20);
+		data[28] = 23;
+		data[29] = 1;
 		if (location != null)
 		{
-			emd[28] |= 8;
+			data[28] |= 8;
 		}
-		Array.Copy(BitConverter.GetBytes(description.Length + 1), 0, emd, 32, 4);
-		Array.Copy(Encoding.Unicode.GetBytes(description), 0, emd, 36, 2 * description.Length);
+		Array.Copy(BitConverter.GetBytes(description.Length + 1), 0, data, 32, 4);
+		Array.Copy(Encoding.Unicode.GetBytes(description), 0, data, 36, 2 * description.Length);
 		int offset = 38 + 2 * description.Length;
-		Array.Copy(BitConverter.GetBytes(path.Length + 1), 0, emd, offset, 4);
+		Array.Copy(BitConverter.GetBytes(path.Length + 1), 0, data, offset, 4);
 		offset += 4;
-		Array.Copy(Encoding.Unicode.GetBytes(path), 0, emd, offset, 2 * path.Length);
+		Array.Copy(Encoding.Unicode.GetBytes(path), 0, data, offset, 2 * path.Length);
 		offset += 2 + 2 * path.Length;
 		if (location != null)
 		{
-			Array.Copy(BitConverter.GetBytes(location.Length + 1), 0, emd, offset, 4);
+			Array.Copy(BitConverter.GetBytes(location.Length + 1), 0, data, offset, 4);
 			offset += 4;
-			Array.Copy(Encoding.Unicode.GetBytes(location), 0, emd, offset, location.Length * 2);
+			Array.Copy(Encoding.Unicode.GetBytes(location), 0, data, offset, location.Length * 2);
 		}
 	}
 
@@ -201,62 +201,62 @@ class HyperlinkRecord : RecordBase
 				break;
 			}
 		}
-		emh((short)(89 + 2 * description.Length + asciiPath.Length));
+		Size((short)(89 + 2 * description.Length + asciiPath.Length));
 		if (!isAscii)
 		{
-			emh((short)(emg() + (short)(6 + unicodePath.Length)));
+			Size((short)(Size() + (short)(6 + unicodePath.Length)));
 		}
 		if (location != null)
 		{
-			emh((short)(emg() + (short)(4 + location.Length * 2 + 2)));
+			Size((short)(Size() + (short)(4 + location.Length * 2 + 2)));
 		}
-		emd = new byte[(int)emg()];
-		Array.Copy(BitConverter.GetBytes((ushort)range.StartRow), 0, emd, 0, 2);
-		Array.Copy(BitConverter.GetBytes((ushort)range.StartColumn), 0, emd, 2, 2);
-		emd[4] = (byte)range.EndRow;
-		emd[6] = (byte)range.EndColumn;
+		data = new byte[(int)Size()];
+		Array.Copy(BitConverter.GetBytes((ushort)range.StartRow), 0, data, 0, 2);
+		Array.Copy(BitConverter.GetBytes((ushort)range.StartColumn), 0, data, 2, 2);
+		data[4] = (byte)range.EndRow;
+		data[6] = (byte)range.EndColumn;
 		linkBuffer = new byte[] { 208, 201, 234, 121, 249, 186, 206, 17, 140, 130, 0, 170, 0, 75, 169, 11, 2, 0, 0, 0 };
-		Array.Copy(linkBuffer, 0, emd, 8, 20);
-		emd[28] = 21;
+		Array.Copy(linkBuffer, 0, data, 8, 20);
+		data[28] = 21;
 		if (location != null)
 		{
-			emd[28] |= 8;
+			data[28] |= 8;
 		}
-		Array.Copy(BitConverter.GetBytes(description.Length + 1), 0, emd, 32, 4);
-		Array.Copy(Encoding.Unicode.GetBytes(description), 0, emd, 36, 2 * description.Length);
+		Array.Copy(BitConverter.GetBytes(description.Length + 1), 0, data, 32, 4);
+		Array.Copy(Encoding.Unicode.GetBytes(description), 0, data, 36, 2 * description.Length);
 		int offset = 38 + 2 * description.Length;
-		emd[offset] = 3;
+		data[offset] = 3;
 		offset++;
-		emd[offset] = 3;
+		data[offset] = 3;
 		offset += 7;
-		emd[offset] = 192;
+		data[offset] = 192;
 		offset += 7;
-		emd[offset] = 70;
+		data[offset] = 70;
 		offset++;
-		Array.Copy(BitConverter.GetBytes((short)upLevelCount), 0, emd, offset, 2);
+		Array.Copy(BitConverter.GetBytes((short)upLevelCount), 0, data, offset, 2);
 		offset += 2;
-		Array.Copy(BitConverter.GetBytes(asciiPath.Length + 1), 0, emd, offset, 4);
+		Array.Copy(BitConverter.GetBytes(asciiPath.Length + 1), 0, data, offset, 4);
 		offset += 4;
-		Array.Copy(asciiPath, 0, emd, offset, asciiPath.Length);
+		Array.Copy(asciiPath, 0, data, offset, asciiPath.Length);
 		offset += asciiPath.Length + 1;
-		emd[offset] = 255;
+		data[offset] = 255;
 		offset++;
-		emd[offset] = 255;
+		data[offset] = 255;
 		offset++;
-		emd[offset] = 173;
+		data[offset] = 173;
 		offset++;
-		emd[offset] = 222;
+		data[offset] = 222;
 		offset++;
 		offset += 20;
 		if (!isAscii)
 		{
-			Array.Copy(BitConverter.GetBytes(6 + unicodePath.Length), 0, emd, offset, 4);
+			Array.Copy(BitConverter.GetBytes(6 + unicodePath.Length), 0, data, offset, 4);
 			offset += 4;
-			Array.Copy(BitConverter.GetBytes(unicodePath.Length), 0, emd, offset, 4);
+			Array.Copy(BitConverter.GetBytes(unicodePath.Length), 0, data, offset, 4);
 			offset += 4;
-			emd[offset++] = 3;
-			emd[offset++] = 0;
-			Array.Copy(unicodePath, 0, emd, offset, unicodePath.Length);
+			data[offset++] = 3;
+			data[offset++] = 0;
+			Array.Copy(unicodePath, 0, data, offset, unicodePath.Length);
 			offset += unicodePath.Length;
 		}
 		else
@@ -265,8 +265,8 @@ class HyperlinkRecord : RecordBase
 		}
 		if (location != null)
 		{
-			Array.Copy(BitConverter.GetBytes(location.Length + 1), 0, emd, offset, 4);
-			Array.Copy(Encoding.Unicode.GetBytes(location), 0, emd, offset + 4, location.Length * 2);
+			Array.Copy(BitConverter.GetBytes(location.Length + 1), 0, data, offset, 4);
+			Array.Copy(Encoding.Unicode.GetBytes(location), 0, data, offset + 4, location.Length * 2);
 		}
 	}
 
@@ -321,48 +321,48 @@ class HyperlinkRecord : RecordBase
 		}
 		if (isLocation)
 		{
-			emh((short)(44 + 2 * (description.Length + address.Length)));
+			Size((short)(44 + 2 * (description.Length + address.Length)));
 		}
 		else
 		{
-			emh((short)(60 + 2 * (description.Length + address.Length)));
+			Size((short)(60 + 2 * (description.Length + address.Length)));
 		}
-		emd = new byte[(int)emg()];
-		Array.Copy(BitConverter.GetBytes((ushort)range.StartRow), 0, emd, 0, 2);
-		Array.Copy(BitConverter.GetBytes((ushort)range.StartColumn), 0, emd, 2, 2);
-		emd[4] = (byte)range.EndRow;
-		emd[6] = (byte)range.EndColumn;
+		data = new byte[(int)Size()];
+		Array.Copy(BitConverter.GetBytes((ushort)range.StartRow), 0, data, 0, 2);
+		Array.Copy(BitConverter.GetBytes((ushort)range.StartColumn), 0, data, 2, 2);
+		data[4] = (byte)range.EndRow;
+		data[6] = (byte)range.EndColumn;
 		linkBuffer = new byte[] { 208, 201, 234, 121, 249, 186, 206, 17, 140, 130, 0, 170, 0, 75, 169, 11, 2, 0, 0, 0 };
-		Array.Copy(linkBuffer, 0, emd, 8, 20);
+		Array.Copy(linkBuffer, 0, data, 8, 20);
 		if (isLocation)
 		{
-			emd[28] = 28;
+			data[28] = 28;
 		}
 		else
 		{
-			emd[28] = 23;
+			data[28] = 23;
 		}
-		Array.Copy(BitConverter.GetBytes(description.Length + 1), 0, emd, 32, 4);
-		Array.Copy(Encoding.Unicode.GetBytes(description), 0, emd, 36, 2 * description.Length);
+		Array.Copy(BitConverter.GetBytes(description.Length + 1), 0, data, 32, 4);
+		Array.Copy(Encoding.Unicode.GetBytes(description), 0, data, 36, 2 * description.Length);
 		int offset = 38 + 2 * description.Length;
 		urlMoniker = new byte[] { 224, 201, 234, 121, 249, 186, 206, 17, 140, 130, 0, 170, 0, 75, 169, 11 };
 		if (!isLocation)
 		{
-			Array.Copy(urlMoniker, 0, emd, offset, 16);
+			Array.Copy(urlMoniker, 0, data, offset, 16);
 			offset += 16;
-			Array.Copy(BitConverter.GetBytes(2 * address.Length + 2), 0, emd, offset, 4);
+			Array.Copy(BitConverter.GetBytes(2 * address.Length + 2), 0, data, offset, 4);
 		}
 		else
 		{
-			Array.Copy(BitConverter.GetBytes(address.Length + 1), 0, emd, offset, 4);
+			Array.Copy(BitConverter.GetBytes(address.Length + 1), 0, data, offset, 4);
 		}
 		offset += 4;
-		Array.Copy(Encoding.Unicode.GetBytes(address), 0, emd, offset, 2 * address.Length);
+		Array.Copy(Encoding.Unicode.GetBytes(address), 0, data, offset, 2 * address.Length);
 		offset += 2 * address.Length + 2;
 	}
 
 	internal HyperlinkRecord()
 	{
-		eml((short)440);
+		Tag((short)440);
 	}
 }

@@ -17,7 +17,7 @@ internal class ImageBlobRecord : PacketBase
 		imageData = value;
 	}
 
-	internal override void WriteRecord(BinaryStreamWriter writer)
+	internal override void WriteTo(BinaryStreamWriter writer)
 	{
 		base.WriteRecord(writer);
 		if (imageData != null)

@@ -1,6 +1,6 @@
 using System;
 
-internal class ImageRecord2 : RecordBase
+internal class ImageRecord2 : PacketBase
 {
     internal ImageRecord2()
     {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class IndexedRangeRecord : RecordBase
+internal class IndexedRangeRecord : PacketBase
 {
     internal IndexedRangeRecord(ushort row, short firstColumn, short lastColumn, ArrayList values)
     {

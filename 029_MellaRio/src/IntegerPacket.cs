@@ -1,17 +1,17 @@
-internal class IntegerPacket : RecordBase
+internal class IntegerPacket : PacketBase
 {
 	internal IntegerPacket()
 	{
-		eml((short)2133);
+		Tag((short)2133);
 	}
 
 	internal void WriteInt(int value)
 	{
-		emh(12);
+		Size(12);
 		// The record is always 12 bytes, and only the low byte of the value is kept.
-		emd = new byte[12];
-		emd[0] = 85;
-		emd[1] = 8;
-		emd[4] = (byte)value;
+		data = new byte[12];
+		data[0] = 85;
+		data[1] = 8;
+		data[4] = (byte)value;
 	}
 }

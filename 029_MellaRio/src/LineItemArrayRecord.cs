@@ -60,7 +60,7 @@ internal class LineItemArrayRecord : ContinuedRecordBase
     public override object Clone()
     {
         LineItemArrayRecord record = (LineItemArrayRecord)base.Clone();
-        record.m_lineItems = ArrayCloner.CloneBiffRecordList<LineItem>(m_lineItems);
+        record.m_lineItems = ArrayCloner.CloneList<LineItem>(m_lineItems);
         return record;
     }
 }

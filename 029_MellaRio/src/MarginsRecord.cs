@@ -1,4 +1,4 @@
-internal class MarginsRecord : RecordBase
+internal class MarginsRecord : PacketBase
 {
 	internal MarginsRecord(Worksheet2 sheet)
 	{

@@ -9,7 +9,7 @@ internal class MetafileCodec
 		System.IO.MemoryStream memoryStream = new System.IO.MemoryStream();
 		// The final true leaves memoryStream open after the compression stream closes, so ToArray
 		// still works.
-		CompressionStream compressionStream = new CompressionStream(memoryStream, CompressionMode2.Compress, CompressionLevel2.BestCompression, true);
+		ZlibDataStream compressionStream = new ZlibDataStream(memoryStream, System.IO.Compression.CompressionMode.Compress, true);
 		compressionStream.Write(data, 0, data.Length);
 		// Closing flushes the last compressed block; reading the memory stream before this would
 		// lose data.
@@ -22,7 +22,7 @@ internal class MetafileCodec
 	internal static byte[] Decompress(bool addPlaceableHeader, bool addPictHeader, int width, int height, int unitsPerInch, byte[] data, int length)
 	{
 		System.IO.MemoryStream stream = new System.IO.MemoryStream(data);
-		CompressionStream compressionStream = new CompressionStream(stream, CompressionMode2.Decompress);
+		ZlibDataStream compressionStream = new ZlibDataStream(stream, System.IO.Compression.CompressionMode.Decompress);
 		int offset = 0;
 		if (addPlaceableHeader)
 		{

@@ -244,11 +244,11 @@ class FileLoadOptions
 			merged = A_0;
 		}
 	}
-class StringCellRecord2 : RecordBase
+class StringCellRecord2 : PacketBase
     {
 		internal StringCellRecord2()
 		{
-			eml((short)2175);
+			Tag((short)2175);
 		}
 
 
@@ -268,15 +268,15 @@ class StringCellRecord2 : RecordBase
 					a += b.Length + 1;
 				}
 			}
-			emh((short)a);
-			emd = new byte[a];
+			Size((short)a);
+			data = new byte[a];
 
-			emd[0] = 0x7f;
-			emd[1] = 0x08;
+			data[0] = 0x7f;
+			data[1] = 0x08;
 
 			if (A_0.Target() == CellTarget.Synchronized)
 			{
-				emd[12] |= 0x01;
+				data[12] |= 0x01;
 			}
 
 			CellValueKind d = A_0.Kind();
@@ -284,67 +284,67 @@ class StringCellRecord2 : RecordBase
 			{
 				if (b != null)
 				{
-					System.Array.Copy(System.BitConverter.GetBytes((Int32)b.Length), 0, emd, 38, 4);
-					emd[42] = 1;
-					System.Array.Copy(b, 0, emd, 43, b.Length);
+					System.Array.Copy(System.BitConverter.GetBytes((Int32)b.Length), 0, data, 38, 4);
+					data[42] = 1;
+					System.Array.Copy(b, 0, data, 43, b.Length);
 				}
 			}
 			else if (d == CellValueKind.Reference)
 			{
-				emd[12] |= 0x06;
+				data[12] |= 0x06;
 
 
-				System.Array.Copy(System.BitConverter.GetBytes(ErrorConverter.vyi(A_0.Range())), 0, emd, 30, 4);
-				System.Array.Copy(System.BitConverter.GetBytes(A_0.Position()), 0, emd, 34, 4);
+				System.Array.Copy(System.BitConverter.GetBytes(ErrorConverter.vyi(A_0.Range())), 0, data, 30, 4);
+				System.Array.Copy(System.BitConverter.GetBytes(A_0.Position()), 0, data, 34, 4);
 			}
 
-			System.Array.Copy(System.BitConverter.GetBytes(A_1.StartRow), 0, emd, 14, 4);
-			System.Array.Copy(System.BitConverter.GetBytes(A_1.StartColumn), 0, emd, 18, 4);
-			System.Array.Copy(System.BitConverter.GetBytes(A_1.EndRow), 0, emd, 22, 4);
-			System.Array.Copy(System.BitConverter.GetBytes(A_1.EndColumn), 0, emd, 26, 4);
+			System.Array.Copy(System.BitConverter.GetBytes(A_1.StartRow), 0, data, 14, 4);
+			System.Array.Copy(System.BitConverter.GetBytes(A_1.StartColumn), 0, data, 18, 4);
+			System.Array.Copy(System.BitConverter.GetBytes(A_1.EndRow), 0, data, 22, 4);
+			System.Array.Copy(System.BitConverter.GetBytes(A_1.EndColumn), 0, data, 26, 4);
 		}
 	}
-class PrefixRecord : RecordBase
+class PrefixRecord : PacketBase
 	{
 		internal PrefixRecord(RecordContext A_0)
 		{
-			eml((short)449);
-			emh(8);
-			emd = new byte[8];
-			emd[0] = 0xc1;
-			emd[1] = 0x01;
-			emd[4] = 0x22;
-			emd[5] = 0xbe;
-			emd[6] = 0x01;
+			Tag((short)449);
+			Size(8);
+			data = new byte[8];
+			data[0] = 0xc1;
+			data[1] = 0x01;
+			data[4] = 0x22;
+			data[5] = 0xbe;
+			data[6] = 0x01;
 		}
 
 	}
-class SheetFlagsRecord : RecordBase
+class SheetFlagsRecord : PacketBase
 	{
 		internal SheetFlagsRecord(ChartFormat A_0)
 		{
-			eml((short)4158);
-			emh(4);
-			emd = new byte[4];
+			Tag((short)4158);
+			Size(4);
+			data = new byte[4];
 			if (A_0.GetSnapToGrid())
-				emd[0] = 1;
+				data[0] = 1;
 			if (A_0.IsStable())
-				emd[0] |= 0x2;
-			emd[2] = 0x12;
+				data[0] |= 0x2;
+			data[2] = 0x12;
 		}
 	}
-class OptionRecord : RecordBase
+class OptionRecord : PacketBase
 	{
 		internal OptionRecord()
 		{
-			eml((short)4107);
-			emh(2);
-			emd = new byte[2];
+			Tag((short)4107);
+			Size(2);
+			data = new byte[2];
 		}
 
 		internal void WriteCount(IndecydaRel A_0)
 		{
-			System.Array.Copy(System.BitConverter.GetBytes((UInt16)A_0.mxk()), 0, emd, 0, 2);
+			System.Array.Copy(System.BitConverter.GetBytes((UInt16)A_0.mxk()), 0, data, 0, 2);
 		}
 
 		internal void WriteOption(TokenKind3 A_0)
@@ -355,51 +355,51 @@ class OptionRecord : RecordBase
                 case TokenKind3.Years:
                 case TokenKind3.Points:
                 case TokenKind3.Characters:
-                    emd[0] = 0x19;
+                    data[0] = 0x19;
                     break;
             }
 		}
 	}
- class HyperlinkRecord3 : RecordBase
+ class HyperlinkRecord3 : PacketBase
     {
 		internal HyperlinkRecord3(NameRecord A_0)
 		{
-			eml((short)24);
+			Tag((short)24);
 			string a = A_0.xui();
-			emh(14);
+			Size(14);
 			if (A_0.xtx() != null)
-				emh((short)(emg() + A_0.xtx().Length - 2));
+				Size((short)(Size() + A_0.xtx().Length - 2));
 			if (A_0.xut() == spr1026.All)
-				emh((short)(emg() + 2));
+				Size((short)(Size() + 2));
 			else
-				emh((short)(emg() + (TextHelper.ayjx(A_0.xui()) ? 1 + A_0.xui().Length : 1 + (A_0.xui().Length * 2))));
+				Size((short)(Size() + (TextHelper.ayjx(A_0.xui()) ? 1 + A_0.xui().Length : 1 + (A_0.xui().Length * 2))));
 			if (A_0.xty() != null)
-				emh((short)(emg() + (TextHelper.ayjx(A_0.xty()) ? 1 + A_0.xty().Length : 1 + (A_0.xty().Length * 2))));
+				Size((short)(Size() + (TextHelper.ayjx(A_0.xty()) ? 1 + A_0.xty().Length : 1 + (A_0.xty().Length * 2))));
 			if (A_0.xua() != null)
-				emh((short)(emg() + (TextHelper.ayjx(A_0.xua()) ? 1 + A_0.xua().Length : 1 + (A_0.xua().Length * 2))));
+				Size((short)(Size() + (TextHelper.ayjx(A_0.xua()) ? 1 + A_0.xua().Length : 1 + (A_0.xua().Length * 2))));
 			if (A_0.xuc() != null)
-                emh((short)(emg() + (TextHelper.ayjx(A_0.xuc()) ? 1 + A_0.xuc().Length : 1 + (A_0.xuc().Length * 2))));
+                Size((short)(Size() + (TextHelper.ayjx(A_0.xuc()) ? 1 + A_0.xuc().Length : 1 + (A_0.xuc().Length * 2))));
 			if (A_0.xud() != null)
-				emh((short)(emg() + (TextHelper.ayjx(A_0.xud()) ? 1 + A_0.xud().Length : 1 + (A_0.xud().Length * 2))));
-			emd = new byte[emg()];
-			System.Array.Copy(System.BitConverter.GetBytes(A_0.xtv()), emd, 2);
-			emd[2] = A_0.xug();
+				Size((short)(Size() + (TextHelper.ayjx(A_0.xud()) ? 1 + A_0.xud().Length : 1 + (A_0.xud().Length * 2))));
+			data = new byte[Size()];
+			System.Array.Copy(System.BitConverter.GetBytes(A_0.xtv()), data, 2);
+			data[2] = A_0.xug();
 			if (A_0.xut() == spr1026.All)
-				emd[3] = 1;
+				data[3] = 1;
 			else
-				emd[3] = (byte)(A_0.xui().Length);
+				data[3] = (byte)(A_0.xui().Length);
 			if (A_0.xtx() != null)
-				System.Array.Copy(A_0.xtx(), 0, emd, 4, 2);
-			System.Array.Copy(System.BitConverter.GetBytes(A_0.xuu()), 0, emd, 8, 2);
-			emd[10] = (byte)((A_0.xty() != null) ? A_0.xty().Length : 0);
-			emd[11] = (byte)((A_0.xua() != null) ? A_0.xua().Length : 0);
-			emd[12] = (byte)((A_0.xuc() != null) ? A_0.xuc().Length : 0);
-			emd[13] = (byte)((A_0.xud() != null) ? A_0.xud().Length : 0);
+				System.Array.Copy(A_0.xtx(), 0, data, 4, 2);
+			System.Array.Copy(System.BitConverter.GetBytes(A_0.xuu()), 0, data, 8, 2);
+			data[10] = (byte)((A_0.xty() != null) ? A_0.xty().Length : 0);
+			data[11] = (byte)((A_0.xua() != null) ? A_0.xua().Length : 0);
+			data[12] = (byte)((A_0.xuc() != null) ? A_0.xuc().Length : 0);
+			data[13] = (byte)((A_0.xud() != null) ? A_0.xud().Length : 0);
 			int b = 14;
 
 			if (A_0.xut() == spr1026.All)
 			{
-				emd[15] = A_0.xuw();
+				data[15] = A_0.xuw();
 				b = 16;
 			}
 			else
@@ -408,110 +408,110 @@ class OptionRecord : RecordBase
 				if (a != "")
 				{
 					byte[] c = TextHelper.ayjo(a);
-					emd[b++] = (byte)((c.Length == a.Length) ? 0 : 1);
-					System.Array.Copy(c, 0, emd, b, c.Length);
+					data[b++] = (byte)((c.Length == a.Length) ? 0 : 1);
+					System.Array.Copy(c, 0, data, b, c.Length);
 					b += c.Length;
 				}
 				else
-					emd[b++] = 0;
+					data[b++] = 0;
 			}
 			if (A_0.xtx() != null)
 			{
-				System.Array.Copy(A_0.xtx(), 2, emd, b, A_0.xtx().Length - 2);
+				System.Array.Copy(A_0.xtx(), 2, data, b, A_0.xtx().Length - 2);
 				b += A_0.xtx().Length - 2;
 			}
 			if (A_0.xty() != null)
 			{
 				string d = A_0.xty();
 				byte[] e = TextHelper.ayjo(d);
-				emd[b++] = (byte)((e.Length == d.Length) ? 0 : 1);
-				System.Array.Copy(e, 0, emd, b, e.Length);
+				data[b++] = (byte)((e.Length == d.Length) ? 0 : 1);
+				System.Array.Copy(e, 0, data, b, e.Length);
 				b += e.Length;
 			}
 			if (A_0.xua() != null)
 			{
 				a = A_0.xua();
 				byte[] e = TextHelper.ayjo(a);
-				emd[b++] = (byte)((e.Length == a.Length) ? 0 : 1);
-				System.Array.Copy(e, 0, emd, b, e.Length);
+				data[b++] = (byte)((e.Length == a.Length) ? 0 : 1);
+				System.Array.Copy(e, 0, data, b, e.Length);
 				b += e.Length;
 			}
 			if (A_0.xuc() != null)
 			{
 				a = A_0.xuc();
 				byte[] e = TextHelper.ayjo(a);
-				emd[b++] = (byte)((e.Length == a.Length) ? 0 : 1);
-				System.Array.Copy(e, 0, emd, b, e.Length);
+				data[b++] = (byte)((e.Length == a.Length) ? 0 : 1);
+				System.Array.Copy(e, 0, data, b, e.Length);
 				b += e.Length;
 			}
 			if (A_0.xud() != null)
 			{
 				a = A_0.xud();
                 byte[] e = TextHelper.ayjo(a);
-				emd[b++] = (byte)((e.Length == a.Length) ? 0 : 1);
-				System.Array.Copy(e, 0, emd, b, e.Length);
+				data[b++] = (byte)((e.Length == a.Length) ? 0 : 1);
+				System.Array.Copy(e, 0, data, b, e.Length);
 				b += e.Length;
 			}
 		}
 	}
- class UnicodeStringRecord4 : RecordBase
+ class UnicodeStringRecord4 : PacketBase
     {
 		internal UnicodeStringRecord4()
 		{
-			eml((short)442);
+			Tag((short)442);
 		}
 
 		internal void WriteText(string A_0)
 		{
 			byte[] str = StringCodec.ainq(A_0);
-			emh((short)(str.Length + 3));
-			emd = new byte[emg()];
-			System.Array.Copy(System.BitConverter.GetBytes(A_0.Length), emd, 2);
+			Size((short)(str.Length + 3));
+			data = new byte[Size()];
+			System.Array.Copy(System.BitConverter.GetBytes(A_0.Length), data, 2);
 
 			if (str.Length != A_0.Length)
-				emd[2] = 1;
+				data[2] = 1;
 
-			System.Array.Copy(str, 0, emd, 3, emg() - 3);
+			System.Array.Copy(str, 0, data, 3, Size() - 3);
 		}
 	}
-class PatternRecord : RecordBase
+class PatternRecord : PacketBase
     {
 		internal PatternRecord(ChartFlag A_0, RecordContext A_1)
 		{
 			WriteHeader(A_1);
 			WriteSheetKind(A_0);
-			emd[13] = 3;
+			data[13] = 3;
 		}
 
 		private void WriteHeader(RecordContext A_0)
 		{
-			eml((short)2057);
-			emh(16);
-			emd = new byte[16];
-			emd[1] = 0x06;
+			Tag((short)2057);
+			Size(16);
+			data = new byte[16];
+			data[1] = 0x06;
 			if (A_0 != RecordContext.Package4)
 			{
-				emd[4] = 0x17;
-				emd[5] = 0x19;
+				data[4] = 0x17;
+				data[5] = 0x19;
 			}
 			else
 			{
-				emd[4] = 0x7C;
-				emd[5] = 0x20;
+				data[4] = 0x7C;
+				data[5] = 0x20;
 			}
-			emd[6] = 0xCD;
-			emd[7] = 0x07;
-			emd[8] = 0xC9;
-			emd[9] = 0xC0;
-			emd[12] = 0x06;
-			emd[13] = 0x04;
+			data[6] = 0xCD;
+			data[7] = 0x07;
+			data[8] = 0xC9;
+			data[9] = 0xC0;
+			data[12] = 0x06;
+			data[13] = 0x04;
 		}
 
 		internal PatternRecord(RecordContext A_0)
 		{
 			WriteHeader(A_0);
-			emd[2] = 0x05;
-			emd[3] = 0x00;
+			data[2] = 0x05;
+			data[3] = 0x00;
 		}
 
 		private void WriteSheetKind(ChartFlag A_0)
@@ -519,27 +519,27 @@ class PatternRecord : RecordBase
 			switch (A_0)
 			{
 				case ChartFlag.Left:
-					emd[2] = 0x10;
-					emd[3] = 0x00;
+					data[2] = 0x10;
+					data[3] = 0x00;
 					break;
 				case ChartFlag.Center:
-					emd[2] = 0x20;
-					emd[3] = 0x00;
+					data[2] = 0x20;
+					data[3] = 0x00;
 					break;
 				case ChartFlag.Right:
-					emd[2] = 0x40;
-					emd[3] = 0x00;
+					data[2] = 0x40;
+					data[3] = 0x00;
 					break;
 				default:
-					emd[2] = 0x10;
-					emd[3] = 0x00;
+					data[2] = 0x10;
+					data[3] = 0x00;
 					break;
 			}
 		}
 
 		internal void WriteValue(int A_0)
 		{
-			System.Array.Copy(System.BitConverter.GetBytes(A_0), 0, emd, 12, 4);
+			System.Array.Copy(System.BitConverter.GetBytes(A_0), 0, data, 12, 4);
 		}
 	}
 class SharedStringTable2 : BiffRecord

@@ -15,7 +15,7 @@ internal class MetafileEncoder
 	internal static byte[] CompressData(byte[] data)
 	{
 		MemoryStream output = new MemoryStream();
-		CompressionStream compressor = new CompressionStream(output, PaneState.Compress, ResolveResult.BestCompression, true);
+		ZlibDataStream compressor = new ZlibDataStream(output, System.IO.Compression.CompressionMode.Compress, true);
 		compressor.Write(data, 0, data.Length);
 		compressor.Close();
 		data = output.ToArray();
@@ -26,7 +26,7 @@ internal class MetafileEncoder
 	internal static byte[] WrapMetafileHeader(bool addPlaceableHeader, bool addBlankHeader, int width, int height, int dpi, byte[] compressed, int length)
 	{
 		MemoryStream input = new MemoryStream(compressed);
-		CompressionStream decompressor = new CompressionStream(input, PaneState.Decompress);
+		ZlibDataStream decompressor = new ZlibDataStream(input, System.IO.Compression.CompressionMode.Decompress);
 		int offset = 0;
 		if (addPlaceableHeader)
 		{

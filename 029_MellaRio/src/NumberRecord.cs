@@ -79,7 +79,7 @@ internal class NumberRecord : ChartCoordinateRecordBase, IRecordValue, IValueHol
         return dp.ReadDouble(iOffset);
     }
 
-    object IValueHolder2.__n5feceb66ffc86f38d952786c
+    object IValueHolder2.Value
     {
         get
         {

@@ -1,44 +1,44 @@
 using System;
 using System.Text;
 
-internal class ObjectListRecord : RecordBase {
+internal class ObjectListRecord : PacketBase {
     public ObjectListRecord() {
-        eml(2152);
+        Tag(2152);
     }
 
     internal void WriteEntries(EntrySource source) {
-        emh((short)(27 + source.xsv().Count * 8 + 8 + 3 + source.xss().Length * 2));
+        Size((short)(27 + source.xsv().Count * 8 + 8 + 3 + source.xss().Length * 2));
         if (source.xsq != null) {
-            emh((short)(emg() + (short)source.xsq.Length));
+            Size((short)(Size() + (short)source.xsq.Length));
         }
-        emd = new byte[emg()];
-        emd[0] = 104;
-        emd[1] = 8;
-        emd[12] = 2;
+        data = new byte[Size()];
+        data[0] = 104;
+        data[1] = 8;
+        data[12] = 2;
         int offset = 19;
-        Array.Copy(BitConverter.GetBytes((ushort)source.xsv().Count), 0, emd, offset, 2);
+        Array.Copy(BitConverter.GetBytes((ushort)source.xsv().Count), 0, data, offset, 2);
         offset += 8;
         for (int i = 0; i < source.xsv().Count; i++) {
             CellRange7 range = (CellRange7)source.xsv()[i];
-            Array.Copy(BitConverter.GetBytes((ushort)range.StartRow), 0, emd, offset, 2);
-            Array.Copy(BitConverter.GetBytes((ushort)range.StartColumn), 0, emd, offset + 2, 2);
-            Array.Copy(BitConverter.GetBytes((ushort)range.EndRow), 0, emd, offset + 4, 2);
-            Array.Copy(BitConverter.GetBytes((ushort)range.EndColumn), 0, emd, offset + 6, 2);
+            Array.Copy(BitConverter.GetBytes((ushort)range.StartRow), 0, data, offset, 2);
+            Array.Copy(BitConverter.GetBytes((ushort)range.StartColumn), 0, data, offset + 2, 2);
+            Array.Copy(BitConverter.GetBytes((ushort)range.EndRow), 0, data, offset + 4, 2);
+            Array.Copy(BitConverter.GetBytes((ushort)range.EndColumn), 0, data, offset + 6, 2);
             offset += 8;
         }
         if (source.xsq != null) {
-            emd[offset] = 1;
+            data[offset] = 1;
         }
         offset += 4;
-        Array.Copy(BitConverter.GetBytes(source.xsw()), 0, emd, offset, 2);
+        Array.Copy(BitConverter.GetBytes(source.xsw()), 0, data, offset, 2);
         offset += 4;
-        Array.Copy(BitConverter.GetBytes((ushort)source.xss().Length), 0, emd, offset, 2);
-        emd[offset + 2] = 1;
+        Array.Copy(BitConverter.GetBytes((ushort)source.xss().Length), 0, data, offset, 2);
+        data[offset + 2] = 1;
         offset += 3;
-        Array.Copy(Encoding.Unicode.GetBytes(source.xss()), 0, emd, offset, source.xss().Length * 2);
+        Array.Copy(Encoding.Unicode.GetBytes(source.xss()), 0, data, offset, source.xss().Length * 2);
         offset += source.xss().Length * 2;
         if (source.xsq != null) {
-            Array.Copy(source.xsq, 0, emd, offset, source.xsq.Length);
+            Array.Copy(source.xsq, 0, data, offset, source.xsq.Length);
         }
     }
 }

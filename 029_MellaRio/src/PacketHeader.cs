@@ -1,6 +1,6 @@
 using System;
 
-internal class PacketHeader : RecordBase
+internal class PacketHeader : PacketBase
 {
     internal PacketHeader(RecordContext context)
     {

@@ -4,7 +4,7 @@ using System;
 /// Record body is 18 bytes by default and grows when a shape carries embedded data; byte 1 starts
 /// at 2 and is cleared unless the row is hidden.
 /// </summary>
-internal class PageListPacket : RecordBase
+internal class PageListPacket : PacketBase
 {
     internal PageListPacket()
     {

@@ -416,7 +416,7 @@ internal partial class PageWriter
 		this.offsets.Add((int)writer.GetPosition() - startPosition);
 		record = new SharedValueRecord();
 		record.SetOffsets(blockOffsets);
-		record.Serialize(writer);
+		record.WriteTo(writer);
 		blockOffsets.Clear();
 	}
 

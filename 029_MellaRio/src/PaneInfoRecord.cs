@@ -1,6 +1,6 @@
 using System;
 
-internal class PaneInfoRecord : RecordBase
+internal class PaneInfoRecord : PacketBase
 {
     internal PaneInfoRecord(ushort first, ushort second, ushort third, uint fourth)
     {

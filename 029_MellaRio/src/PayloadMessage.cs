@@ -1,4 +1,4 @@
-internal class PayloadMessage : RecordBase
+internal class PayloadMessage : PacketBase
 {
 	internal PayloadMessage()
 	{

@@ -174,19 +174,18 @@ internal class PivotDateTimeRecord : BiffRecordRaw, IValueHolder2, IRecordStorag
         return 8;
     }
 
-    object IValueHolder2.Value()
+    object IValueHolder2.Value
     {
-        return new DateTime((int)GetYear(), (int)GetMonth(), (int)GetDay(), (int)GetHour(), (int)GetMinute(), (int)GetSecond(), 0);
-    }
-
-    void IValueHolder2.Value(object value)
-    {
-        DateTime dateTime = (DateTime)value;
-        this.SetYear((ushort)dateTime.Year);
-        this.SetMonth((ushort)((byte)dateTime.Month));
-        this.SetDay((byte)dateTime.Day);
-        this.SetHour((byte)dateTime.Hour);
-        this.SetMinute((byte)dateTime.Minute);
-        this.SetSecond((byte)dateTime.Second);
+        get { return new DateTime((int)GetYear(), (int)GetMonth(), (int)GetDay(), (int)GetHour(), (int)GetMinute(), (int)GetSecond(), 0); }
+        set
+        {
+            DateTime dateTime = (DateTime)value;
+            this.SetYear((ushort)dateTime.Year);
+            this.SetMonth((ushort)((byte)dateTime.Month));
+            this.SetDay((byte)dateTime.Day);
+            this.SetHour((byte)dateTime.Hour);
+            this.SetMinute((byte)dateTime.Minute);
+            this.SetSecond((byte)dateTime.Second);
+        }
     }
 }

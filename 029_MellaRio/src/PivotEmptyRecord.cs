@@ -47,19 +47,14 @@ internal class PivotEmptyRecord : MellaRio.Core.Parser.Biff_Records.BiffRecordRa
     {
         return 0;
     }
-    [System.Runtime.CompilerServices.SpecialName]
-    object
-    IValueHolder2.Value()
-    {
-        // The value getter always returns null.
-        return null;
-    }
     /// <summary>
     /// Assigned values are discarded, so a later read still gives null.
     /// </summary>
-    [System.Runtime.CompilerServices.SpecialName]
-    void
-    IValueHolder2.Value(object value)
+    object
+    IValueHolder2.Value
     {
+        // The value getter always returns null.
+        get { return null; }
+        set { }
     }
 }

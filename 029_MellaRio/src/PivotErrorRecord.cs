@@ -64,13 +64,9 @@ internal class PivotErrorRecord : BiffRecordRaw, IValueHolder2, IRecordStorage
         return 2;
     }
 
-    object IValueHolder2.Value()
+    object IValueHolder2.Value
     {
-        return GetErrorCode();
-    }
-
-    void IValueHolder2.Value(object value)
-    {
-        SetErrorCode((ushort)value);
+        get { return GetErrorCode(); }
+        set { SetErrorCode((ushort)value); }
     }
 }

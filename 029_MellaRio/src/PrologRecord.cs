@@ -4,7 +4,7 @@ using System;
 /// Six-byte chart frame record; link-kind shapes get a fixed layout and skip the zoom, style and
 /// flag bytes.
 /// </summary>
-internal class PrologRecord : RecordBase
+internal class PrologRecord : PacketBase
 {
     internal PrologRecord(RecordContext A_0, ChartFormat A_1)
     {

@@ -1,13 +1,13 @@
 using System;
 
-internal class ProtectionRecord2 : RecordBase {
+internal class ProtectionRecord2 : PacketBase {
     internal ProtectionRecord2() {
-        eml(434);
-        emh(18);
-        emd = new byte[18];
-        emd[0] = 4;
+        Tag(434);
+        Size(18);
+        data = new byte[18];
+        data[0] = 4;
         for (int i = 10; i < 14; i++) {
-            emd[i] = 255;
+            data[i] = 255;
         }
     }
 
@@ -26,11 +26,11 @@ internal class ProtectionRecord2 : RecordBase {
                 }
             }
         }
-        Array.Copy(BitConverter.GetBytes(validations.SelectedIndex()), 0, emd, 10, 4);
+        Array.Copy(BitConverter.GetBytes(validations.SelectedIndex()), 0, data, 10, 4);
         if (count == 0) {
             return false;
         }
-        Array.Copy(BitConverter.GetBytes(count), 0, emd, 14, 4);
+        Array.Copy(BitConverter.GetBytes(count), 0, data, 14, 4);
         return true;
     }
 }

@@ -17,7 +17,7 @@ internal partial class RangeRecord : PacketBase {
         lastColumn = (ushort)(columnLast+1);
     }
 
-    internal override void Write(BinaryStreamWriter writer) {
+    internal override void WriteTo(BinaryStreamWriter writer) {
         writer.Write(Tag());
         writer.Write(Size());
         writer.Write(firstRow);

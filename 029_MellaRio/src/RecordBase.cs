@@ -9,22 +9,10 @@ internal abstract class RecordBase
 
     #region 库
 
-    // Record number, declared data length and data of a record whose subclass keeps it as raw bytes
-    // (the subclasses set them with eml / emh and fill emd).
-    private short m_code;
+    // Declared data length and data of a record that keeps its data as raw bytes: the defaults of Parse, Serialize
+    // and Size for the subclasses that do not override them (StyleRecord5 and ProtectionRecord name theirs otherwise).
     private short m_length;
     internal byte[] emd;
-    internal RecordContext emc;
-
-    internal void eml(short code)
-    {
-        m_code = code;
-    }
-
-    internal short emk()
-    {
-        return m_code;
-    }
 
     internal void emh(short length)
     {
@@ -34,32 +22,6 @@ internal abstract class RecordBase
     internal short emg()
     {
         return m_length;
-    }
-
-    internal byte[] emj()
-    {
-        return emd;
-    }
-
-    // The record as it stands in the stream: number and length (two bytes each), then the data.
-    internal virtual void Serialize(BinaryStreamWriter writer)
-    {
-        WriteTo(writer);
-    }
-
-    internal virtual void WriteTo(BinaryStreamWriter writer)
-    {
-        WriteChunks(writer);
-    }
-
-    internal virtual void WriteChunks(BinaryStreamWriter writer)
-    {
-        writer.Write(emk());
-        writer.Write(emg());
-        if (emd != null)
-        {
-            writer.Write(emd);
-        }
     }
 
     internal virtual void Serialize(byte[] pData, int pOffset)

@@ -1,12 +1,12 @@
 using System;
 
-internal class RecordGroup : RecordBase
+internal class RecordGroup : PacketBase
 {
-	private RecordBase[] records;
+	private PacketBase[] records;
 
 	internal RecordGroup()
 	{
-		base.eml(2174);
+		base.Tag(2174);
 	}
 
 	internal override void WriteTo(BinaryStreamWriter writer)
@@ -14,10 +14,10 @@ internal class RecordGroup : RecordBase
 		base.WriteTo(writer);
 		if (this.records != null)
 		{
-			RecordBase[] array = this.records;
+			PacketBase[] array = this.records;
 			for (int i = 0; i < array.Length; i++)
 			{
-				RecordBase record = array[i];
+				PacketBase record = array[i];
 				record.WriteTo(writer);
 			}
 		}
@@ -27,14 +27,14 @@ internal class RecordGroup : RecordBase
 	{
 		this.records = null;
 		ElementCollection3 elements = (ElementCollection3)state.Content();
-		this.emh(60);
-		this.emd = new byte[this.emg()];
+		this.Size(60);
+		this.data = new byte[this.Size()];
 		int num = this.WriteHeader(state);
-		this.emd[num] = (byte)state.Depth();
+		this.data[num] = (byte)state.Depth();
 		num += 2;
 		if (state.Suppressed())
 		{
-			this.emd[num] = 1;
+			this.data[num] = 1;
 		}
 		num += 4;
 		num += 8;
@@ -52,15 +52,15 @@ internal class RecordGroup : RecordBase
 		{
 			count++;
 		}
-		Array.Copy(BitConverter.GetBytes(count), 0, this.emd, num, 4);
+		Array.Copy(BitConverter.GetBytes(count), 0, this.data, num, 4);
 		num += 4;
-		Array.Copy(BitConverter.GetBytes(elementCount), 0, this.emd, num, 4);
+		Array.Copy(BitConverter.GetBytes(elementCount), 0, this.data, num, 4);
 		num += 4;
-		this.emd[num] = 8;
+		this.data[num] = 8;
 		num++;
 		num += 5;
-		Array.Copy(BitConverter.GetBytes(-1), 0, this.emd, num, 4);
-		this.records = new RecordBase[count + elementCount];
+		Array.Copy(BitConverter.GetBytes(-1), 0, this.data, num, 4);
+		this.records = new PacketBase[count + elementCount];
 		int index = 0;
 		foreach (object item in elements)
 		{
@@ -91,14 +91,14 @@ internal class RecordGroup : RecordBase
 
 	private int WriteHeader(SheetCellState state)
 	{
-		this.emd[0] = 126;
-		this.emd[1] = 8;
-		this.emd[2] = 1;
+		this.data[0] = 126;
+		this.data[1] = 8;
+		this.data[2] = 1;
 		CellRange7 range = state.Context().aolm().aecr();
-		Array.Copy(BitConverter.GetBytes(range.StartRow), 0, this.emd, 4, 2);
-		Array.Copy(BitConverter.GetBytes(range.StartColumn), 0, this.emd, 6, 2);
-		Array.Copy(BitConverter.GetBytes(range.EndRow), 0, this.emd, 8, 2);
-		Array.Copy(BitConverter.GetBytes(range.EndColumn), 0, this.emd, 10, 2);
+		Array.Copy(BitConverter.GetBytes(range.StartRow), 0, this.data, 4, 2);
+		Array.Copy(BitConverter.GetBytes(range.StartColumn), 0, this.data, 6, 2);
+		Array.Copy(BitConverter.GetBytes(range.EndRow), 0, this.data, 8, 2);
+		Array.Copy(BitConverter.GetBytes(range.EndColumn), 0, this.data, 10, 2);
 		return 12;
 	}
 }

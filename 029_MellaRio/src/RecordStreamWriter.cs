@@ -8,7 +8,7 @@ internal class RecordStreamWriter : IDisposable
 {
     #region Fields
 
-    protected EncryptedRecordBase recordTable;
+    protected ContinuedRecordBase recordTable;
 
     // array data pointer
     protected int position;
@@ -135,7 +135,7 @@ internal class RecordStreamWriter : IDisposable
     {
         get
         {
-            return recordTable.GetRecordType();
+            return recordTable.TypeCode;
         }
     }
     /// <summary>
@@ -162,7 +162,7 @@ internal class RecordStreamWriter : IDisposable
     /// </summary>
     /// <param name="parser">A working array.</param>
     /// <param name="additionalBytes">The length the record length field to add.</param>
-    public RecordStreamWriter(EncryptedRecordBase parser, int additionalBytes)
+    public RecordStreamWriter(ContinuedRecordBase parser, int additionalBytes)
     {
         if (parser == null)
             throw new ArgumentNullException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0));
@@ -214,7 +214,7 @@ internal class RecordStreamWriter : IDisposable
             EndRecord();
             BeginRecord();
         }
-        recordTable.WriteAt(position, data);
+        recordTable.SetByte(position, data);
         Advance(1);
     }
     /// <summary>
@@ -241,14 +241,14 @@ internal class RecordStreamWriter : IDisposable
                 ++iPagesCreated; // A new block is created!
                 // Pulls a next array element in the record.
                 int iWriteCount = (iOffset - iCurIdx >= maxRecordSize) ? maxRecordSize : (iOffset - iCurIdx);
-                recordTable.WriteAt(position, data, iCurIdx, iWriteCount);
+                recordTable.SetBytes(position, data, iCurIdx, iWriteCount);
                 Advance(iWriteCount);
                 iCurIdx += maxRecordSize;
             }
         }
         else
         {
-            recordTable.WriteAt(position, data, startIndex, length);
+            recordTable.SetBytes(position, data, startIndex, length);
             Advance(length);
         }
         EndRecord();
@@ -267,7 +267,7 @@ internal class RecordStreamWriter : IDisposable
             EndRecord();
             BeginRecord();
         }
-        recordTable.WriteAt(position, data);
+        recordTable.SetUInt16(position, data);
         Advance(2);
     }
     /// <summary>
@@ -303,13 +303,13 @@ internal class RecordStreamWriter : IDisposable
         MellaRio.Core.Parser.Biff_Records.TBIFFRecord type = (recordCount == 1) ? SourceRecordType : RecordType;
 
         recordTable.SegmentOffsets.Add(position);
-        recordTable.WriteAt(position, (ushort)type);
+        recordTable.SetUInt16(position, (ushort)type);
         position += 2;
 
         lengthOffset = position;
         currentLength = 0;
         // write the length of the next record data
-        recordTable.WriteAt(position, (ushort)currentLength);
+        recordTable.SetUInt16(position, (ushort)currentLength);
         position += 2;
 
         limit += 4;
@@ -322,7 +322,7 @@ internal class RecordStreamWriter : IDisposable
     public void EndRecord()
     {
         if (lengthOffset >= 0)
-            recordTable.WriteAt(lengthOffset, (ushort)currentLength);
+            recordTable.SetUInt16(lengthOffset, (ushort)currentLength);
     }
 
     /// <summary>

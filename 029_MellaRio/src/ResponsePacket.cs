@@ -5,7 +5,7 @@ using System.Text;
 /// Writes a 4-byte record with code 4164: two bytes of flags, one mode byte, and one byte left at
 /// zero.
 /// </summary>
-internal class ResponsePacket : RecordBase
+internal class ResponsePacket : PacketBase
     {
         internal long Position;
         internal ResponsePacket(Worksheet2 sheet)

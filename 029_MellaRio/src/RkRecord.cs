@@ -165,6 +165,12 @@ internal class RkRecord : ChartCoordinateRecordBase, IRecordValue, IValueHolder2
 		SetDecodedValue((double)value);
 	}
 
+	object IValueHolder2.Value
+	{
+		get { return BoxedValue; }
+		set { SetBoxedValue(value); }
+	}
+
 	protected override void ReadExtraData(DataProvider provider, int offset, ExcelVersion version)
 	{
 		m_iValue = provider.ReadInt32(offset);

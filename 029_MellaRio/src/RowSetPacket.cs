@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class RowSetPacket : RecordBase
+internal class RowSetPacket : PacketBase
 {
 	private short headerLength;
 
@@ -11,7 +11,7 @@ internal class RowSetPacket : RecordBase
 
 	public RowSetPacket()
 	{
-		eml((short)2150);
+		Tag((short)2150);
 		headerLength = 14;
 	}
 
@@ -25,8 +25,8 @@ internal class RowSetPacket : RecordBase
 	{
 		// Without a page-length list the whole page index length is used; otherwise only the first
 		// recorded length goes in the first record.
-		int length = (pageIndex.amtt == null) ? pageIndex.emg() : (int)pageIndex.amtt[0];
-		writer.Write(emk());
+		int length = (pageIndex.amtt == null) ? pageIndex.Size() : (int)pageIndex.amtt[0];
+		writer.Write(Tag());
 		// The declared length covers the fixed header plus the payload, so a 100-byte page is
 		// written as 114.
 		writer.Write((short)(length + headerLength));
@@ -35,7 +35,7 @@ internal class RowSetPacket : RecordBase
 		header[1] = 8;
 		header[12] = 2;
 		writer.Write(header);
-		writer.Write(pageIndex.emj(), length);
+		writer.Write(pageIndex.Payload(), length);
 		ArrayList pages = pageIndex.amtu();
 		if (pages == null)
 		{
@@ -56,7 +56,7 @@ internal class RowSetPacket : RecordBase
 			{
 				length = page.Length;
 			}
-			writer.Write(emk());
+			writer.Write(Tag());
 			writer.Write((short)(length + headerLength));
 			writer.Write(header);
 			writer.Write(page);
@@ -71,7 +71,7 @@ internal class RowSetPacket : RecordBase
 
 	internal void WriteRowSet(BinaryStreamWriter writer)
 	{
-		writer.Write(emk());
+		writer.Write(Tag());
 		// The payload length comes from the chunk builder, so BindRows must run before this.
 		writer.Write((short)(chunkBuilder.nfk + headerLength));
 		byte[] header = new byte[headerLength];
@@ -79,6 +79,6 @@ internal class RowSetPacket : RecordBase
 		header[1] = 8;
 		header[12] = 1;
 		writer.Write(header);
-		writer.Write(chunkBuilder.emj());
+		writer.Write(chunkBuilder.Payload());
 	}
 }

@@ -1,16 +1,16 @@
 using System;
 
-internal class ScaledValueRecord : RecordBase
+internal class ScaledValueRecord : PacketBase
 {
 	internal ScaledValueRecord(double value, int offset)
 	{
-		eml(153);
-		emh(2);
-		emd = new byte[2];
+		Tag(153);
+		Size(2);
+		data = new byte[2];
 		if (value > 0d)
 		{
 			ushort scaled = (ushort)Math.Floor(value * 256d + offset + 0.5);
-			Array.Copy(BitConverter.GetBytes(scaled), emd, 2);
+			Array.Copy(BitConverter.GetBytes(scaled), data, 2);
 		}
 	}
 }

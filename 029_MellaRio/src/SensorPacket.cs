@@ -4,21 +4,21 @@ using System;
 /// Builds a record holding a run of cells in one row, each with a format index and a compactly
 /// encoded number.
 /// </summary>
-internal class SensorPacket : RecordBase
+internal class SensorPacket : PacketBase
 {
     /// <summary>
     /// Ctor
     /// </summary>
     public SensorPacket(ushort row, byte firstColumn, byte lastColumn, System.Collections.ArrayList formats, System.Collections.ArrayList values) : base()
     {
-        eml(0xBD); //189
+        Tag(0xBD); //189
         // Two bytes for the row, two for the first column, two for the last column, plus six per
         // cell; three cells give 24 bytes.
-        emh((short)(6 + 6 * formats.Count));
-        emd = new Byte[emg()];
-        Array.Copy(BitConverter.GetBytes(row), emd, 2);
+        Size((short)(6 + 6 * formats.Count));
+        data = new Byte[Size()];
+        Array.Copy(BitConverter.GetBytes(row), data, 2);
         // Byte 3 stays zero, so the first column is written as a 16-bit value.
-        emd[2] = firstColumn;
+        data[2] = firstColumn;
 
         int index = 4;
         for (int i = 0; i < formats.Count; i++)
@@ -27,14 +27,14 @@ internal class SensorPacket : RecordBase
             // Values must hold boxed doubles in the same order as formats, with at least as many
             // entries, or the casts and indexing throw.
             double rk = (double)values[i];
-            Array.Copy(BitConverter.GetBytes(xf), 0, emd, index, 2);
+            Array.Copy(BitConverter.GetBytes(xf), 0, data, index, 2);
             index += 2;
-            Array.Copy(EncodeValue(rk), 0, emd, index, 4);
+            Array.Copy(EncodeValue(rk), 0, data, index, 4);
             index += 4;
         }
 
         // The last column goes in the final two bytes, with the high byte left zero.
-        emd[index] = lastColumn;
+        data[index] = lastColumn;
     }
 
     /// <summary>

@@ -1,4 +1,4 @@
-internal class SequenceIndexPacket : RecordBase
+internal class SequenceIndexPacket : PacketBase
 {
     internal SequenceIndexPacket()
     {

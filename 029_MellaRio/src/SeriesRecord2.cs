@@ -1,5 +1,5 @@
 using System;
-internal class SeriesRecord2 : RecordBase
+internal class SeriesRecord2 : PacketBase
 {
 	internal SeriesRecord2()
 	{

@@ -1,6 +1,6 @@
 using System;
 
-internal class ServerInfoPacket : RecordBase
+internal class ServerInfoPacket : PacketBase
 {
     /// <summary>
     /// Fixed 24-byte record whose first two bytes repeat its type (2192 = 0x0890) in little-endian

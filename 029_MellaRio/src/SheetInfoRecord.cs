@@ -1,27 +1,27 @@
 using System;
 
-internal class SheetInfoRecord : RecordBase
+internal class SheetInfoRecord : PacketBase
 {
 	private EntryCursor cursor;
 
 	internal SheetInfoRecord(EntryCursor A_0)
 	{
 		cursor = A_0;
-		eml((short)251);
+		Tag((short)251);
 		BuildRecord();
 	}
 
 	internal void BuildRecord()
 	{
 		byte b = 4;
-		emh(b);
-		emd = new byte[emg()];
-		emd[0] = cursor.adam;
+		Size(b);
+		data = new byte[Size()];
+		data[0] = cursor.adam;
 	}
 
 	internal void SetFlags(short A_0)
 	{
 		byte[] array = BitConverter.GetBytes(A_0);
-		Array.Copy(array, 0, emd, 2, 2);
+		Array.Copy(array, 0, data, 2, 2);
 	}
 }

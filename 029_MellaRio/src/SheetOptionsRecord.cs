@@ -1,24 +1,24 @@
-internal class SheetOptionsRecord : RecordBase
+internal class SheetOptionsRecord : PacketBase
 {
 	internal SheetOptionsRecord()
 	{
-		eml(2135);
+		Tag(2135);
 	}
 
 	internal void WriteOptions(bool active, ParentRecord record)
 	{
-		emh(16);
-		emd = new byte[16];
-		emd[0] = 87;
-		emd[1] = 8;
-		emd[4] = (byte)record;
-		emd[12] = 89;
-		emd[13] = 64;
+		Size(16);
+		data = new byte[16];
+		data[0] = 87;
+		data[1] = 8;
+		data[4] = (byte)record;
+		data[12] = 89;
+		data[13] = 64;
 		if (active)
 		{
-			emd[14] = 3;
+			data[14] = 3;
 			return;
 		}
-		emd[14] = 1;
+		data[14] = 1;
 	}
 }

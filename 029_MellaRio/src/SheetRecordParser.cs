@@ -105,7 +105,7 @@ internal partial class SheetRecordParser
 	{
 		ReadPayload(reader);
 		StringRecord6 format = new StringRecord6();
-		format.eml(payload);
+		format.SetPayload(payload);
 		workbookData.rfd().Add(format);
 		ushort formatIndex = BitConverter.ToUInt16(payload, 0);
 		if (formatIndex > workbookData.rev())
@@ -121,7 +121,7 @@ internal partial class SheetRecordParser
 			}
 			ReadPayload(reader);
 			format = new StringRecord6();
-			format.eml(payload);
+			format.SetPayload(payload);
 			workbookData.rfd().Add(format);
 			formatIndex = BitConverter.ToUInt16(payload, 0);
 			if (formatIndex > workbookData.rev())

@@ -22,7 +22,7 @@ internal class SheetSerializer
         int stringKey = 5;
 
         CipherHeader header = new CipherHeader(context.Header());
-        header.Serialize(writer);
+        header.WriteTo(writer);
 
         if (workbook.Document().HasValue())
             writer.Write(134);
@@ -31,7 +31,7 @@ internal class SheetSerializer
         {
             LoginPacket keys = new LoginPacket();
             keys.WriteKeys(context.EncryptionKeys());
-            keys.Serialize(writer);
+            keys.WriteTo(writer);
         }
         else if (workbook.Document().ActiveSheetName() != null && workbook.Document().ActiveSheetName() != "")
         {
@@ -39,14 +39,14 @@ internal class SheetSerializer
             {
                 LoginPacket plain = new LoginPacket();
                 plain.WriteName(workbook.Document().ActiveSheetName());
-                plain.Serialize(writer);
+                plain.WriteTo(writer);
             }
             else
             {
                 PasswordCipher cipher = PasswordCipher.Create(workbook.Document().ActiveSheetName(), workbook.ExportFormat(), workbook.BlockSize());
                 LoginPacket login = new LoginPacket();
                 login.WriteBody(cipher);
-                login.Serialize(writer);
+                login.WriteTo(writer);
                 context.SetCipher(cipher);
             }
         }
@@ -54,7 +54,7 @@ internal class SheetSerializer
         if (workbook.Document().HasValue())
         {
             StringRecord stringRecord = new StringRecord(workbook);
-            stringRecord.Serialize(writer);
+            stringRecord.WriteTo(writer);
         }
 
         if (context.RawExtension() != null && context.RawExtension().RawRecords() != null && context.RawExtension().RawRecords().Count != 0)
@@ -81,7 +81,7 @@ internal class SheetSerializer
         {
             NameWriter nameWriter = new NameWriter();
             nameWriter.WriteName(context.CodeName());
-            nameWriter.Serialize(writer);
+            nameWriter.WriteTo(writer);
         }
 
         if (sheetCount < 4113)
@@ -95,7 +95,7 @@ internal class SheetSerializer
         if (context.RangeBounds() != null)
         {
             ChartRecord chart = new ChartRecord((RangeBounds)context.RangeBounds());
-            chart.Serialize(writer);
+            chart.WriteTo(writer);
         }
 
         if (context.HasWindowProtection())
@@ -136,13 +136,13 @@ internal class SheetSerializer
                     tag = x;
                 fontEntries[tag] = entries;
             }
-            fontSerializer.Serialize(writer);
+            fontSerializer.WriteTo(writer);
         }
 
         for (int cr = 0; cr < context.DefinedNames().Count; cr++)
         {
             DefinedNameRecord3 definedName = (DefinedNameRecord3)context.DefinedNames()[cr];
-            definedName.Serialize(writer);
+            definedName.WriteTo(writer);
         }
 
         LegacyFrameHeader frame = new LegacyFrameHeader();
@@ -152,14 +152,14 @@ internal class SheetSerializer
         {
             CellFormat7 format = context.Formats().GetItem(index);
             WriteFormat(format, index, frame, crc, fontEntries, formatEntries);
-            frame.Serialize(writer);
+            frame.WriteTo(writer);
         }
 
         if (formatEntries.Count != 0)
         {
             StatusPacket status = new StatusPacket();
             status.SetStatus(context.Formats().Count, crc.Checksum());
-            status.Serialize(writer);
+            status.WriteTo(writer);
             for (int index = 0; index < context.Formats().Count; index++)
             {
                 EntryCollection5 entries = (EntryCollection5)formatEntries[index];
@@ -167,7 +167,7 @@ internal class SheetSerializer
                 {
                     FilterRecord filter = new FilterRecord();
                     filter.BuildPacket(index, entries);
-                    filter.Serialize(writer);
+                    filter.WriteTo(writer);
                 }
             }
         }
@@ -235,14 +235,14 @@ internal class SheetSerializer
                 property.SetValue((ushort)tr, builtInId);
             else
                 property.SetValue((ushort)tr, format.Text());
-            property.Serialize(writer);
+            property.WriteTo(writer);
         }
 
         WriteNamedStyles(writer);
 
         SortedIndexRecord sortedIndex = new SortedIndexRecord();
         sortedIndex.WriteSortedIndexes(context.SortedIndexes());
-        sortedIndex.Serialize(writer);
+        sortedIndex.WriteTo(writer);
 
         if (context.UserViews() != null)
         {
@@ -290,11 +290,11 @@ internal class SheetSerializer
                 options += 256;
 
             StringRecord2 sheetRecord = new StringRecord2(options, sheetName, Session.Biff8);
-            sheetRecord.Serialize(writer);
+            sheetRecord.WriteTo(writer);
         }
 
         LcidRecord lcid = new LcidRecord(workbook.Document().FormatRules(), workbook.Document().ActiveFormat());
-        lcid.Serialize(writer);
+        lcid.WriteTo(writer);
         int nameIndex = -1;
 
         if (context.Names() != null && context.Names().Count != 0)
@@ -310,7 +310,7 @@ internal class SheetSerializer
                 {
                     DataRecordWriter dataWriter = new DataRecordWriter();
                     dataWriter.WriteRecord((CellRecord3)link.Entries()[log]);
-                    dataWriter.Serialize(writer);
+                    dataWriter.WriteTo(writer);
                 }
 
                 if (link.Details() != null)
@@ -330,7 +330,7 @@ internal class SheetSerializer
         WriteNotes(writer, nameIndex);
 
         WindowRecord window = new WindowRecord(Session.Biff8);
-        window.Serialize(writer);
+        window.WriteTo(writer);
 
         if (context.Drawings() != null && context.Drawings().Items().Count != 0)
         {
@@ -343,7 +343,7 @@ internal class SheetSerializer
         {
             PageWriter2 pageWriter = new PageWriter2(context, 0);
             pageWriter.WriteEntry(context.Metadata());
-            pageWriter.Serialize(writer);
+            pageWriter.WriteTo(writer);
         }
 
         SharedStringWriter sharedStrings = new SharedStringWriter();
@@ -364,9 +364,9 @@ internal class SheetSerializer
         }
 
         IdentifierPacket identifier = new IdentifierPacket(0, context.Workbook().Document().IsPrepared());
-        identifier.Serialize(writer);
+        identifier.WriteTo(writer);
         EmptyPacket2 end = new EmptyPacket2();
-        end.Serialize(writer);
+        end.WriteTo(writer);
     }
 
     private void WriteExtendedFormats(BinaryStreamWriter writer)
@@ -387,7 +387,7 @@ internal class SheetSerializer
             CellFormat7 format = formats.GetItem(i);
             RecordEncoder2 encoder = new RecordEncoder2();
             encoder.EncodeRecords(format, false, workbook);
-            encoder.Serialize(writer);
+            encoder.WriteTo(writer);
         }
     }
 
@@ -402,7 +402,7 @@ internal class SheetSerializer
             return;
 
         StringHeaderRecord header = new StringHeaderRecord(styles);
-        header.Serialize(writer);
+        header.WriteTo(writer);
         for (int i = 0; i < count; i++)
         {
             NamedStyle style = styles.GetItem(i);
@@ -413,13 +413,13 @@ internal class SheetSerializer
     private void WriteNamedStyle(NamedStyle style, BinaryStreamWriter writer)
     {
         CreateFileCommand command = new CreateFileCommand(style);
-        command.Serialize(writer);
+        command.WriteTo(writer);
         int count = style.Entries().Count;
         for (int i = 0; i < count; i++)
         {
             CellReference2 reference = style.Entries().GetItem(i);
             InfoPacket info = new InfoPacket(reference);
-            info.Serialize(writer);
+            info.WriteTo(writer);
         }
     }
 
@@ -430,7 +430,7 @@ internal class SheetSerializer
             context.SetIndexOffset(context.UpperIndex() - 10);
 
         SheetViewRecord2 view = new SheetViewRecord2(context);
-        view.Serialize(writer);
+        view.WriteTo(writer);
 
         writer.WriteInt16(64);
         writer.WriteInt16(2);
@@ -487,7 +487,7 @@ internal class SheetSerializer
             {
                 PageTableBuilder builder = new PageTableBuilder();
                 builder.WriteRecords(packet);
-                builder.Serialize(writer);
+                builder.WriteTo(writer);
             }
         }
     }
@@ -499,12 +499,12 @@ internal class SheetSerializer
         {
             CellRecord cell = cells.GetItem(i);
             CommentRecord comment = new CommentRecord(cell);
-            comment.Serialize(writer);
+            comment.WriteTo(writer);
             if (cell.Note() != null && cell.Note() != "")
             {
                 ExtendedRecord2 extended = new ExtendedRecord2();
                 extended.SetSource(cell);
-                extended.Serialize(writer);
+                extended.WriteTo(writer);
             }
         }
     }
@@ -513,7 +513,7 @@ internal class SheetSerializer
     {
         ChunkedListPacket packet = new ChunkedListPacket(context.Header());
         context.ReferenceTable().CopyTo(packet.Entries);
-        packet.Serialize(writer);
+        packet.WriteTo(writer);
     }
 
     private void WriteFormat(CellFormat7 format, int index, LegacyFrameHeader frame, Crc32Calculator2 crc, Hashtable fontEntries, Hashtable formatEntries)

@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class ShortListRecord : RecordBase
+internal class ShortListRecord : PacketBase
 {
     internal ArrayList Entries;
 
@@ -16,7 +16,7 @@ internal class ShortListRecord : RecordBase
     /// Payload is a two-byte count of three-entry groups followed by every entry, so Entries.Count
     /// should be a multiple of three.
     /// </summary>
-    internal override void Serialize(BinaryStreamWriter A_0)
+    internal override void WriteTo(BinaryStreamWriter A_0)
     {
         SetLength((short)(2 + Entries.Count * 2));
         // Oversize lists are split: first record holds 4104 entries (8208 bytes plus count =

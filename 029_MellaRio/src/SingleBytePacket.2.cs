@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// This record contains a single BYTE value.
 /// </summary>
-internal class SingleBytePacket : RecordBase
+internal class SingleBytePacket : PacketBase
 {
     /// <summary>
     /// CTor
@@ -11,9 +11,9 @@ internal class SingleBytePacket : RecordBase
 	internal SingleBytePacket(byte value) : base()
 	{
 		// Record type 0x1021 with a two-byte payload; the second byte stays zero.
-		eml(0x1021);
-		emh(2);
-		emd = new Byte[2];
-		emd[0] = value;
+		Tag(0x1021);
+		Size(2);
+		data = new Byte[2];
+		data[0] = value;
 	}
 }

@@ -1,8 +1,8 @@
-internal class SingleByteRecord : RecordBase {
+internal class SingleByteRecord : PacketBase {
     internal SingleByteRecord(byte value) {
-        eml(4125);
-        emh(18);
-        emd = new byte[18];
-        emd[0] = value;
+        Tag(4125);
+        Size(18);
+        data = new byte[18];
+        data[0] = value;
     }
 }

@@ -1,10 +1,10 @@
 using System;
 
-internal class SizeEncoder : RecordBase
+internal class SizeEncoder : PacketBase
 {
     internal SizeEncoder()
     {
-        eml((short)2173);
+        Tag((short)2173);
     }
 
     /// <summary>
@@ -15,14 +15,14 @@ internal class SizeEncoder : RecordBase
     internal void EncodeMessage(int index, RecordCollection3 items)
     {
         long length = MeasureItems(items);
-        base.emh(20);
-        base.emh((short)(base.emg() + ((short)length)));
-        base.emd = new byte[base.emg()];
-        base.emd[0] = 0x7d;
-        base.emd[1] = 8;
-        Array.Copy(BitConverter.GetBytes((ushort) index), 0, base.emd, 14, 2);
-        Array.Copy(BitConverter.GetBytes((ushort) items.Count), 0, base.emd, 18, 2);
-        WriteItems(items, base.emd, 20);
+        base.Size(20);
+        base.Size((short)(base.Size() + ((short)length)));
+        base.data = new byte[base.Size()];
+        base.data[0] = 0x7d;
+        base.data[1] = 8;
+        Array.Copy(BitConverter.GetBytes((ushort) index), 0, base.data, 14, 2);
+        Array.Copy(BitConverter.GetBytes((ushort) items.Count), 0, base.data, 18, 2);
+        WriteItems(items, base.data, 20);
     }
 
     /// <summary>

@@ -1,6 +1,6 @@
 using System;
 
-internal class StatusPacket2 : RecordBase
+internal class StatusPacket2 : PacketBase
 {
     internal StatusPacket2()
     {

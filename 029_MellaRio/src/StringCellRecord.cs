@@ -1,6 +1,6 @@
-internal class StringCellRecord : RecordBase
+internal class StringCellRecord : PacketBase
 {
-    internal StringCellRecord() { eml((short)49); }
+    internal StringCellRecord() { Tag((short)49); }
 
     /// <summary>
     /// Returns the colour index of the font, or 0x7FFF for the automatic colour.
@@ -24,14 +24,14 @@ internal class StringCellRecord : RecordBase
         byte[] nameBytes = System.Text.Encoding.Unicode.GetBytes(font.FontName());
         int nameLength = font.FontName().Length;
 
-        emh((short)(16 + 2 * nameLength));
-        emd = new byte[emg()];
+        Size((short)(16 + 2 * nameLength));
+        data = new byte[Size()];
 
-        emd[14] = (byte)nameLength;
-        emd[15] = 1;
+        data[14] = (byte)nameLength;
+        data[15] = 1;
 
-        System.Array.Copy(nameBytes, 0, emd, 16, 2 * nameLength);
-        System.Array.Copy(System.BitConverter.GetBytes((short)font.SizeTwips()), 0, emd, 0, 2);
+        System.Array.Copy(nameBytes, 0, data, 16, 2 * nameLength);
+        System.Array.Copy(System.BitConverter.GetBytes((short)font.SizeTwips()), 0, data, 0, 2);
 
         ushort flags = 0;
         if (font.IsBold())
@@ -46,18 +46,18 @@ internal class StringCellRecord : RecordBase
         {
             flags |= 8;
         }
-        System.Array.Copy(System.BitConverter.GetBytes(flags), 0, emd, 2, 2);
+        System.Array.Copy(System.BitConverter.GetBytes(flags), 0, data, 2, 2);
 
         bool isAutomatic = true;
         int colorIndex = GetColorIndex(font, out isAutomatic);
         if (colorIndex != -1)
         {
-            System.Array.Copy(System.BitConverter.GetBytes((ushort)colorIndex), 0, emd, 4, 2);
+            System.Array.Copy(System.BitConverter.GetBytes((ushort)colorIndex), 0, data, 4, 2);
         }
         else
         {
-            emd[4] = 255;
-            emd[5] = 127;
+            data[4] = 255;
+            data[5] = 127;
         }
 
         if (!isAutomatic)
@@ -69,29 +69,29 @@ internal class StringCellRecord : RecordBase
             result.AddKeyed(FieldId.FontColor, font.ColorData);
         }
 
-        System.Array.Copy(System.BitConverter.GetBytes((short)font.FontWeight()), 0, emd, 6, 2);
-        System.Array.Copy(System.BitConverter.GetBytes((short)font.ScriptKind()), 0, emd, 8, 2);
+        System.Array.Copy(System.BitConverter.GetBytes((short)font.FontWeight()), 0, data, 6, 2);
+        System.Array.Copy(System.BitConverter.GetBytes((short)font.ScriptKind()), 0, data, 8, 2);
 
         UnderlineStyle underline = font.FontFamily();
         switch (underline)
         {
             case UnderlineStyle.Single:
-                emd[10] = 1;
+                data[10] = 1;
                 break;
             case UnderlineStyle.Double:
-                emd[10] = 2;
+                data[10] = 2;
                 break;
             case UnderlineStyle.SingleAccounting:
-                emd[10] = 33;
+                data[10] = 33;
                 break;
             case UnderlineStyle.DoubleAccounting:
-                emd[10] = 34;
+                data[10] = 34;
                 break;
         }
 
-        emd[11] = font.PitchFamily();
-        emd[12] = font.Charset();
-        emd[13] = 0;
+        data[11] = font.PitchFamily();
+        data[12] = font.Charset();
+        data[13] = 0;
         return result;
     }
 }

@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class StringRecord6 : RecordBase
+internal class StringRecord6 : PacketBase
 {
 
     private string Str;

@@ -3,11 +3,11 @@ using System;
 /// <summary>
 /// Record type 516 carrying a cell position, a format index and optional text.
 /// </summary>
-internal class StringRecordPacket : RecordBase
+internal class StringRecordPacket : PacketBase
 {
 	internal StringRecordPacket()
 	{
-		eml(516);
+		Tag(516);
 	}
 
 	/// <summary>
@@ -18,27 +18,27 @@ internal class StringRecordPacket : RecordBase
 	{
 		if (text == "")
 		{
-			emh(9);
-			emd = new byte[emg()];
-			Array.Copy(BitConverter.GetBytes(row), 0, emd, 0, 2);
-			Array.Copy(BitConverter.GetBytes(column), 0, emd, 2, 2);
-			Array.Copy(BitConverter.GetBytes(formatIndex), 0, emd, 4, 2);
+			Size(9);
+			data = new byte[Size()];
+			Array.Copy(BitConverter.GetBytes(row), 0, data, 0, 2);
+			Array.Copy(BitConverter.GetBytes(column), 0, data, 2, 2);
+			Array.Copy(BitConverter.GetBytes(formatIndex), 0, data, 4, 2);
 			return;
 		}
 		byte[] array = TextHelper.ayjo(text);
-		emh((short)(9 + array.Length));
-		emd = new byte[emg()];
-		Array.Copy(BitConverter.GetBytes(row), 0, emd, 0, 2);
-		Array.Copy(BitConverter.GetBytes(column), 0, emd, 2, 2);
-		Array.Copy(BitConverter.GetBytes(formatIndex), 0, emd, 4, 2);
-		Array.Copy(BitConverter.GetBytes((ushort)text.Length), 0, emd, 6, 2);
+		Size((short)(9 + array.Length));
+		data = new byte[Size()];
+		Array.Copy(BitConverter.GetBytes(row), 0, data, 0, 2);
+		Array.Copy(BitConverter.GetBytes(column), 0, data, 2, 2);
+		Array.Copy(BitConverter.GetBytes(formatIndex), 0, data, 4, 2);
+		Array.Copy(BitConverter.GetBytes((ushort)text.Length), 0, data, 6, 2);
 		// A byte count that differs from the character count marks the text as wide, for example
 		// "ab" encoded as 4 bytes sets byte 8 to 1.
 		if (text.Length != array.Length)
 		{
-			emd[8] = 1;
+			data[8] = 1;
 		}
-		Array.Copy(array, 0, emd, 9, array.Length);
+		Array.Copy(array, 0, data, 9, array.Length);
 	}
 
 	/// <summary>
@@ -46,6 +46,6 @@ internal class StringRecordPacket : RecordBase
 	/// </summary>
 	internal void SetStatus(ushort value)
 	{
-		Array.Copy(BitConverter.GetBytes(value), 0, emd, 2, 2);
+		Array.Copy(BitConverter.GetBytes(value), 0, data, 2, 2);
 	}
 }

@@ -190,7 +190,7 @@ internal partial class StyleReader
 				Path.GetFileName(sheetInfo.lwu);
 		}
 
-		rdr = PackageLoader.awxq(_styles, 
+		rdr = PackageLoader.OpenXmlReader(_styles, 
 			sSheetName);
 		es = null;
 		s = aywo.anic;
@@ -230,7 +230,7 @@ internal partial class StyleReader
 
 		if(_styles.fbb(relsPath, true) != -1)
 		{
-			subrdr = PackageLoader.awxq(_styles, 
+			subrdr = PackageLoader.OpenXmlReader(_styles, 
 				relsPath);
 
 			rIsht = RelationsReader.aqfl(subrdr);
@@ -240,13 +240,13 @@ internal partial class StyleReader
 		PartLoader loader = new PartLoader(aywo.anim, aywo, 
 			es, rIsht);
 
-		rdr = PackageLoader.awxq(_styles,
+		rdr = PackageLoader.OpenXmlReader(_styles,
 			sSheetName);
 		loader.rrg(rdr);
 		rdr.Close();
 
 		//very important!! second pass for the data
-		rdr = PackageLoader.awxq(_styles,
+		rdr = PackageLoader.OpenXmlReader(_styles,
 			sSheetName);
 		loader.rrh(rdr);
 		rdr.Close();
@@ -268,7 +268,7 @@ internal partial class StyleReader
 			folder + ExcelStyle.CellsColor.b("", 6) + 
 			fileName + ExcelStyle.CellsColor.b("", 6);
 
-		XmlTextReader rdr = PackageLoader.awxq(_styles, 
+		XmlTextReader rdr = PackageLoader.OpenXmlReader(_styles, 
 			relsPath);
 		Hashtable rels = RelationsReader.aqfl(rdr);
 		rdr.Close();
@@ -299,7 +299,7 @@ internal partial class StyleReader
 		Hashtable partRels = null;
 		if(_styles.fbb(partRelsPath, true) != -1)
 		{
-			rdr = PackageLoader.awxq(_styles, 
+			rdr = PackageLoader.OpenXmlReader(_styles, 
 				partRelsPath);
 			partRels = RelationsReader.aqfl(rdr);
 			rdr.Close();

@@ -177,15 +177,15 @@ internal class SupBookRecord : ContinuedRecordBase
                     SharedStringTable2.EnsureBufferSize(ref buffer, length);
                     offset = 0;
                     BiffRecordRaw.SetString16BitUpdateOffset(buffer, ref offset, name);
-                    if (writer.BytesWritten() < length)
+                    if (writer.BytesWritten < length)
                         writer.BeginRecord();
                     writer.Write(buffer, 0, length);
                 }
             }
         }
 
-        m_iLength = writer.Limit();
-        ContinueStart = writer.LastRecordStart();
+        m_iLength = writer.Limit;
+        ContinueStart = writer.LastRecordStart;
         writer.Dispose();
         writer = null;
     }

@@ -1,7 +1,7 @@
 /// <summary>
 /// Blank cell record of 6 bytes: row, column and format index, each a 16-bit word.
 /// </summary>
-internal class TripleWordPacket : RecordBase
+internal class TripleWordPacket : PacketBase
 {
     private ushort row;
     private ushort column;

@@ -1,12 +1,12 @@
 using System;
 
-internal class UInt16Packet : RecordBase
+internal class UInt16Packet : PacketBase
 {
 	internal UInt16Packet()
 	{
-		eml((short)22);
-		emh(2);
-		emd = new byte[2];
+		Tag((short)22);
+		Size(2);
+		data = new byte[2];
 	}
 
 	/// <summary>
@@ -14,6 +14,6 @@ internal class UInt16Packet : RecordBase
 	/// </summary>
 	internal void WriteUInt16(ushort value)
 	{
-		Array.Copy(BitConverter.GetBytes(value), 0, emd, 0, 2);
+		Array.Copy(BitConverter.GetBytes(value), 0, data, 0, 2);
 	}
 }

@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-internal class UnicodeStringRecord : RecordBase
+internal class UnicodeStringRecord : PacketBase
 {
     private int reserved;
     private short type;
@@ -66,7 +66,7 @@ internal class UnicodeStringRecord : RecordBase
         return textexist;
     }
 
-    internal override void Serialize(BinaryStreamWriter writer)
+    internal override void WriteTo(BinaryStreamWriter writer)
     {
         writer.Write(RecordID);
         writer.Write(RecordLength);

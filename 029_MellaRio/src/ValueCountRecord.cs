@@ -1,15 +1,15 @@
 using System;
 
-internal class ValueCountRecord : RecordBase
+internal class ValueCountRecord : PacketBase
 {
 	internal ValueCountRecord(ArrayTable A_0)
 	{
-		eml((short)290);
-		emh(12);
-		emd = new byte[12];
+		Tag((short)290);
+		Size(12);
+		data = new byte[12];
 		double val = DateConverter.asia(A_0.ajky, false);
 		byte[] array = BitConverter.GetBytes(val);
-		Array.Copy(array, 0, emd, 0, 8);
+		Array.Copy(array, 0, data, 0, 8);
 		int count;
 		if (A_0.ajlb == null)
 		{
@@ -21,6 +21,6 @@ internal class ValueCountRecord : RecordBase
 		}
 		int val2 = count;
 		array = BitConverter.GetBytes(val2);
-		Array.Copy(array, 0, emd, 8, 4);
+		Array.Copy(array, 0, data, 8, 4);
 	}
 }

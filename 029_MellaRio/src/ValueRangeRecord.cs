@@ -1,6 +1,6 @@
 using System;
 
-internal class ValueRangeRecord : RecordBase
+internal class ValueRangeRecord : PacketBase
 {
     public ValueRangeRecord()
     {

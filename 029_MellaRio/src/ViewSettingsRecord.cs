@@ -1,5 +1,5 @@
 using System;
-internal class ViewSettingsRecord : RecordBase
+internal class ViewSettingsRecord : PacketBase
 {
 	internal ViewSettingsRecord(RecordContext context)
 	{

@@ -13,7 +13,7 @@ internal class WindowInfoRecord3 : PacketBase
 		this.formatIndex = formatIndex;
 	}
 
-	internal override void Serialize(BinaryStreamWriter writer)
+	internal override void WriteTo(BinaryStreamWriter writer)
 	{
 		writer.Write(GetCode());
 		writer.Write(GetLength());

@@ -1,41 +1,41 @@
 using System;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class WindowRecord : RecordBase
+internal class WindowRecord : PacketBase
 {
 	internal WindowRecord()
 	{
-		base.eml(4102);
-		this.emh(8);
-		this.emd = new byte[8];
+		base.Tag(4102);
+		this.Size(8);
+		this.data = new byte[8];
 	}
 
 	internal void SetFlagTwo()
 	{
-		this.emd[4] = 2;
+		this.data[4] = 2;
 	}
 
 	internal void WriteWindowBounds(int first, int second)
 	{
-		this.emd[0] = byte.MaxValue;
-		this.emd[1] = byte.MaxValue;
-		Array.Copy(BitConverter.GetBytes((ushort)first), 0, this.emd, 2, 2);
-		Array.Copy(BitConverter.GetBytes((ushort)second), 0, this.emd, 4, 2);
+		this.data[0] = byte.MaxValue;
+		this.data[1] = byte.MaxValue;
+		Array.Copy(BitConverter.GetBytes((ushort)first), 0, this.data, 2, 2);
+		Array.Copy(BitConverter.GetBytes((ushort)second), 0, this.data, 4, 2);
 	}
 
 	internal void WriteRowIndex(int row)
 	{
-		this.emd[0] = byte.MaxValue;
-		this.emd[1] = byte.MaxValue;
-		Array.Copy(BitConverter.GetBytes((ushort)row), 0, this.emd, 2, 2);
-		this.emd[4] = 1;
+		this.data[0] = byte.MaxValue;
+		this.data[1] = byte.MaxValue;
+		Array.Copy(BitConverter.GetBytes((ushort)row), 0, this.data, 2, 2);
+		this.data[4] = 1;
 	}
 
 	internal void SetEnabledFlag(bool enabled)
 	{
 		if (enabled)
 		{
-			this.emd[6] |= 1;
+			this.data[6] |= 1;
 		}
 	}
 
@@ -68,7 +68,7 @@ internal class WindowRecord : RecordBase
 		case TokenKind3.Kind72:
 			throw new Exception(RecordTableEnumerator.b("", 5));
 		}
-		this.emd[4] = 253;
-		this.emd[5] = byte.MaxValue;
+		this.data[4] = 253;
+		this.data[5] = byte.MaxValue;
 	}
 }

@@ -1,5 +1,5 @@
 using System;
-internal class WorkbookRecordWriter : RecordBase
+internal class WorkbookRecordWriter : PacketBase
 {
 	internal WorkbookRecordWriter()
 	{
@@ -138,7 +138,7 @@ internal class WorkbookRecordWriter : RecordBase
 		};
 	}
 
-	private void WriteRecord(RecordBase record)
+	private void WriteRecord(PacketBase record)
 	{
 		if (record.GetSize() < 4)
 		{

@@ -777,7 +777,7 @@ internal class WorksheetRecordWriter
 			HyperlinkRecord obj = new HyperlinkRecord(cell.aucw(), cell.aucv(), cell.aucu(), cell);
 			if (num < array.Length)
 			{
-				if (num + 4 + obj.emj().Length >= array.Length)
+				if (num + 4 + obj.Payload().Length >= array.Length)
 				{
 					writer.Write(array, num);
 					array = new byte[10000];
@@ -785,15 +785,15 @@ internal class WorksheetRecordWriter
 				}
 				array[num] = 184;
 				array[num + 1] = 1;
-				Array.Copy(BitConverter.GetBytes(obj.emg()), 0, array, num + 2, 2);
-				Array.Copy(obj.emj(), 0, array, num + 4, obj.emg());
-				num += 4 + obj.emg();
+				Array.Copy(BitConverter.GetBytes(obj.Size()), 0, array, num + 2, 2);
+				Array.Copy(obj.Payload(), 0, array, num + 4, obj.Size());
+				num += 4 + obj.Size();
 			}
 			if (cell.auct() != null && cell.auct() != "")
 			{
 				TextPacket tip = new TextPacket();
 				tip.WriteText(cell.aucw(), cell.auct());
-				if (num + 4 + tip.emj().Length >= array.Length)
+				if (num + 4 + tip.Payload().Length >= array.Length)
 				{
 					writer.Write(array, num);
 					array = new byte[10000];
@@ -802,9 +802,9 @@ internal class WorksheetRecordWriter
 				// Only the high id byte is set here. The low byte keeps whatever the buffer
 				// already holds at that position.
 				array[num + 1] = 8;
-				Array.Copy(BitConverter.GetBytes(tip.emg()), 0, array, num + 2, 2);
-				Array.Copy(tip.emj(), 0, array, num + 4, tip.emg());
-				num += 4 + tip.emg();
+				Array.Copy(BitConverter.GetBytes(tip.Size()), 0, array, num + 2, 2);
+				Array.Copy(tip.Payload(), 0, array, num + 4, tip.Size());
+				num += 4 + tip.Size();
 			}
 		}
 		if (num != 0)

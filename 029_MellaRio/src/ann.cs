@@ -1,27 +1,27 @@
-class ParameterPacket : RecordBase {
+class ParameterPacket : PacketBase {
     internal ParameterPacket(StyleFlags A_0){
-    eml((short)(0x810));
-    emh(16);
+    Tag((short)(0x810));
+    Size(16);
     string a = A_0.description;
     if(a != null)
     {
-      emh((short)(emg() + (short)(TextHelper.ayjy(a))));
+      Size((short)(Size() + (short)(TextHelper.ayjy(a))));
     }
-    // Buffer size comes from emg(), which was set to 16 plus the description's encoded length, so
+    // Buffer size comes from Size(), which was set to 16 plus the description's encoded length, so
     // the description starts at offset 16.
-    emd = new byte[emg()];
-    emd[0] = 16;
-    emd[1] = 8;
+    data = new byte[Size()];
+    data[0] = 16;
+    data[1] = 8;
     int b = A_0.flags;
     // Flags go at offset 8 as four bytes; bytes 2 to 7 keep their zero default from the new array.
-    System.Array.Copy(System.BitConverter.GetBytes(b), 0, emd, 8, 4);
-    System.Array.Copy(System.BitConverter.GetBytes(KindCode(A_0.Kind())), 0, emd, 12, 2);
+    System.Array.Copy(System.BitConverter.GetBytes(b), 0, data, 8, 4);
+    System.Array.Copy(System.BitConverter.GetBytes(KindCode(A_0.Kind())), 0, data, 12, 2);
     if(a != null)
     {
       // The stored length is the description's character count, which can differ from the encoded
       // byte count added to the size above.
-      System.Array.Copy(System.BitConverter.GetBytes(a.Length), 0, emd, 14, 2);
-      StringCodec.ainq(emd, 16, a);
+      System.Array.Copy(System.BitConverter.GetBytes(a.Length), 0, data, 14, 2);
+      StringCodec.ainq(data, 16, a);
     }
   }
 
@@ -76,37 +76,37 @@ class ParameterPacket : RecordBase {
     return 1;
   }
 }
-class ColumnWriter2 : RecordBase {
+class ColumnWriter2 : PacketBase {
     internal ColumnWriter2(){
-    eml((short)(177));
+    Tag((short)(177));
   }
 
   internal void WriteColumn(ColumnSpec A_0){
     CellStyle2 a = A_0.aqeo;
-    emh((short)(10 + TextHelper.ayjy(A_0.aqen)));
-    emd = new byte[emg()];
+    Size((short)(10 + TextHelper.ayjy(A_0.aqen)));
+    data = new byte[Size()];
     int b = ((a.ook != null) ? a.ook.oof() : 0);
     int c = 0;
     short d = A_0.aqep();
     ushort e = (ushort)((int)(a.oos));
     // Bit 8 is added when opp() holds, on top of the low 16 bits of oos.
     if(a.opp()) e = (ushort)(e | 8);
-    System.Array.Copy(System.BitConverter.GetBytes(e), 0, emd, c, 2);
-    System.Array.Copy(System.BitConverter.GetBytes(d), 0, emd, c + 2, 2);
-    System.Array.Copy(System.BitConverter.GetBytes(A_0.aqem), 0, emd, c + 4, 2);
+    System.Array.Copy(System.BitConverter.GetBytes(e), 0, data, c, 2);
+    System.Array.Copy(System.BitConverter.GetBytes(d), 0, data, c + 2, 2);
+    System.Array.Copy(System.BitConverter.GetBytes(A_0.aqem), 0, data, c + 4, 2);
     // The value at offset 6 is b offset by d only when b is nonzero; with no ook, or b equal to 0,
     // it stays 0.
     int g = ((b != 0) ? b + d : 0);
-    System.Array.Copy(System.BitConverter.GetBytes(g), 0, emd, c + 6, 2);
+    System.Array.Copy(System.BitConverter.GetBytes(g), 0, data, c + 6, 2);
     c += 8;
     if(A_0.aqen != null){
-      System.Array.Copy(System.BitConverter.GetBytes((short)(A_0.aqen.Length)), 0, emd, c, 2);
+      System.Array.Copy(System.BitConverter.GetBytes((short)(A_0.aqen.Length)), 0, data, c, 2);
       c += 2;
-      c += StringCodec.ainq(emd, c, A_0.aqen);
+      c += StringCodec.ainq(data, c, A_0.aqen);
     }
     else {
-    emd[c++] = (255);
-    emd[c++] = (255);
+    data[c++] = (255);
+    data[c++] = (255);
     }
   }
 }

@@ -116,11 +116,7 @@ internal enum ViewFlags
 /// </summary>
 internal interface IValueHolder2
 {
-    [System.Runtime.CompilerServices.SpecialName]
-    object Value();
-
-    [System.Runtime.CompilerServices.SpecialName]
-    void Value(object value);
+    object Value { get; set; }
 }
 
 internal enum ResultKind2

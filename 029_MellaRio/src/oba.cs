@@ -555,7 +555,7 @@ internal class PivotBooleanRecord : BiffRecordRaw, IValueHolder2, IRecordStorage
     {
         return 2;
     }
-    object IValueHolder2.__n5feceb66ffc86f38d952786c
+    object IValueHolder2.Value
     {
         get
         {

@@ -3,9 +3,9 @@ using System;
 [CLSCompliant(false)]
 internal class BorderCollection
 {
-	private BorderData[] borders = new BorderData[6];
+	private BorderSprm[] borders = new BorderSprm[6];
 
-	internal BorderData this[int index]
+	internal BorderSprm this[int index]
 	{
 		get
 		{
@@ -17,7 +17,7 @@ internal class BorderCollection
 		}
 	}
 
-	internal BorderData Left
+	internal BorderSprm Left
 	{
 		get
 		{
@@ -29,7 +29,7 @@ internal class BorderCollection
 		}
 	}
 
-	internal BorderData Right
+	internal BorderSprm Right
 	{
 		get
 		{
@@ -41,7 +41,7 @@ internal class BorderCollection
 		}
 	}
 
-	internal BorderData Top
+	internal BorderSprm Top
 	{
 		get
 		{
@@ -53,7 +53,7 @@ internal class BorderCollection
 		}
 	}
 
-	internal BorderData Bottom
+	internal BorderSprm Bottom
 	{
 		get
 		{
@@ -65,7 +65,7 @@ internal class BorderCollection
 		}
 	}
 
-	internal BorderData Horizontal
+	internal BorderSprm Horizontal
 	{
 		get
 		{
@@ -77,7 +77,7 @@ internal class BorderCollection
 		}
 	}
 
-	internal BorderData Vertical
+	internal BorderSprm Vertical
 	{
 		get
 		{
@@ -106,7 +106,7 @@ internal class BorderCollection
 			int num = 0;
 			while (num < 6)
 			{
-				borders[num] = new BorderData(array, num * 4);
+				borders[num] = new BorderSprm(array, num * 4);
 				num++;
 			}
 			return;
@@ -118,7 +118,7 @@ internal class BorderCollection
 	{
 		for (int i = 0; i < 6; i++)
 		{
-			borders[i] = new BorderData();
+			borders[i] = new BorderSprm();
 		}
 	}
 }

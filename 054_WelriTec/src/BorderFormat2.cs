@@ -44,9 +44,9 @@ class BorderFormat2
 		return A_0;
 	}
 
-	internal static BorderData BuildElement(BorderFormat2 A_0, double A_1, int A_2)
+	internal static Border2 BuildElement(BorderFormat2 A_0, double A_1, int A_2)
 	{
-		BorderData borderData = new BorderData();
+		Border2 borderData = new Border2();
 		if (A_0 != null)
 		{
 			borderData.SetStyle(A_0.Style);
@@ -57,7 +57,7 @@ class BorderFormat2
 		return borderData;
 	}
 
-	internal static BorderData ToElement(BorderFormat2 A_0)
+	internal static Border2 ToElement(BorderFormat2 A_0)
 	{
 		return BorderFormat2.BuildElement(A_0, 0.0, 0);
 	}

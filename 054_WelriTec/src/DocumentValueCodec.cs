@@ -260,7 +260,7 @@ internal class DocumentValueCodec
 			return NumberFormatter.FormatIntegerDefault(space) + ("Window");
 	}
 
-	internal static string FormatColor(BorderData color)
+	internal static string FormatColor(Border2 color)
 	{
 		String s = string.Empty;
 		if (color != null)

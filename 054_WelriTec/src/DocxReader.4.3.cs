@@ -8,6 +8,7 @@ using WelriTec;
 using WelriTec.Collections;
 using WelriTec.Documents;
 using WelriTec.Documents.Converters;
+using WelriTec.Formatting.Revisions;
 using WelriTec.Fields;
 
 internal partial class DocxReader : IDisposable

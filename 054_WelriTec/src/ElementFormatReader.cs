@@ -171,7 +171,7 @@ internal class ElementFormatReader
 		}
 	}
 
-	private static void ApplyBorder(WelriTec.Formatting.Border border, BorderData data)
+	private static void ApplyBorder(WelriTec.Formatting.Border border, Border2 data)
 	{
 		border.BorderType = data.BorderType;
 		border.LineWidth = (float)data.LineWidth;

@@ -317,7 +317,7 @@ internal class ParagraphReader
    BorderSpacing spacing = props.GetBorderSpacing();
    if (styles.Header != null || offsets.Top != 0.0)
    {
-     BorderData top = ParagraphReader.CreateBorderData(styles.Header, offsets.Top, borderFlag);
+     Border2 top = ParagraphReader.CreateBorderData(styles.Header, offsets.Top, borderFlag);
      ParagraphReader.ApplyBorder(format.Borders.Top, top);
    }
    if (spacing.GetParagraphSpacing().HasBefore())
@@ -326,7 +326,7 @@ internal class ParagraphReader
    }
    if (styles.Footer != null || offsets.Bottom != 0.0)
    {
-     BorderData bottom = ParagraphReader.CreateBorderData(styles.Footer, offsets.Bottom, borderFlag);
+     Border2 bottom = ParagraphReader.CreateBorderData(styles.Footer, offsets.Bottom, borderFlag);
      ParagraphReader.ApplyBorder(format.Borders.Bottom, bottom);
    }
    if (spacing.GetParagraphSpacing().HasAfter())
@@ -335,7 +335,7 @@ internal class ParagraphReader
    }
    if (styles.Body != null || offsets.Left != 0.0)
    {
-     BorderData left = ParagraphReader.CreateBorderData(styles.Body, offsets.Left, borderFlag);
+     Border2 left = ParagraphReader.CreateBorderData(styles.Body, offsets.Left, borderFlag);
      ParagraphReader.ApplyBorder(format.Borders.Left, left);
    }
    if (spacing.GetIndents().HasLeft())
@@ -344,7 +344,7 @@ internal class ParagraphReader
    }
    if (styles.Sidebar != null || offsets.Right != 0.0)
    {
-     BorderData right = ParagraphReader.CreateBorderData(styles.Sidebar, offsets.Right, borderFlag);
+     Border2 right = ParagraphReader.CreateBorderData(styles.Sidebar, offsets.Right, borderFlag);
      ParagraphReader.ApplyBorder(format.Borders.Right, right);
    }
    if (spacing.GetIndents().HasRight())
@@ -358,7 +358,7 @@ internal class ParagraphReader
  /// </summary>
  /// <param name="border">Border structure to set properties to.</param>
  /// <param name="data">Properties object to get border properties from.</param>
- internal static void ApplyBorder(WelriTec.Formatting.Border border, BorderData data)
+ internal static void ApplyBorder(WelriTec.Formatting.Border border, Border2 data)
  {
    border.LineWidth = (float) data.GetWidth();
    border.BorderType = data.GetBorderType();
@@ -375,9 +375,9 @@ internal class ParagraphReader
  /// <param name="borderFormat">Border format to create from.</param>
  /// <param name="size">Border offset.</param>
  /// <param name="borderFlag">Flag to set on the created border.</param>
- private static BorderData CreateBorderData(BorderFormat2 borderFormat, double size, bool borderFlag)
+ private static Border2 CreateBorderData(BorderFormat2 borderFormat, double size, bool borderFlag)
  {
-   BorderData data = BorderFormat2.BuildElement(borderFormat, size, 0);
+   Border2 data = BorderFormat2.BuildElement(borderFormat, size, 0);
    data.SetOverride(borderFlag);
    return data;
  }

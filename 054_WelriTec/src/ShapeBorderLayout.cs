@@ -330,7 +330,7 @@ internal class ShapeBorderLayout
 
 	private float[] GetLineWidths(bool A_0)
 	{
-		float[] array = BorderData.acvd(this.Style, this.UnitWidth);
+		float[] array = Border2.GetAbsolutePattern(this.Style, this.UnitWidth);
 		if (A_0)
 		{
 			Array.Reverse(array);
@@ -340,7 +340,7 @@ internal class ShapeBorderLayout
 
 	private void ApplyDashPattern(Highlight A_0)
 	{
-		float[] array = BorderData.acvf(this.Style, 1f);
+		float[] array = Border2.GetScaledPattern(this.Style, 1f);
 		if (array != null)
 		{
 			A_0.__ne629fa6598d732768f7c726b(array);
@@ -742,7 +742,7 @@ internal class ShapeBorderLayout
 		return ret;
 	}
 
-	private BorderData Border
+	private Border2 Border
 	{
 		get
 		{

@@ -109,9 +109,9 @@ internal partial class ShapeImporter2
 		}
 	}
 
-	private static BorderData CreateWrapper(string color)
+	private static Border2 CreateWrapper(string color)
 	{
-		BorderData borderData = new BorderData();
+		Border2 borderData = new Border2();
 		borderData.acvd(ColorConverter2.ryo(color));
 		return borderData;
 	}

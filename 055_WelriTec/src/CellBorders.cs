@@ -3,7 +3,7 @@ using System;
 [CLSCompliant(false)]
 internal class CellBorders
 {
-    private BorderData[] _borders = new BorderData[6];
+    private BorderSprm[] _borders = new BorderSprm[6];
 
     internal CellBorders()
     {
@@ -23,7 +23,7 @@ internal class CellBorders
 
             for (int i = 0; i < 6; i++)
             {
-                _borders[i] = new BorderData(data, i * 4);
+                _borders[i] = new BorderSprm(data, i * 4);
             }
         }
         else
@@ -32,68 +32,68 @@ internal class CellBorders
         }
     }
 
-    internal BorderData this[int index]
+    internal BorderSprm this[int index]
     {
         get { return _borders[index]; }
         set { _borders[index] = value; }
     }
 
-    internal BorderData GetLeft()
+    internal BorderSprm GetLeft()
     {
         return _borders[1];
     }
 
-    internal void SetLeft(BorderData value)
+    internal void SetLeft(BorderSprm value)
     {
         _borders[1] = value;
     }
 
-    internal BorderData GetRight()
+    internal BorderSprm GetRight()
     {
         return _borders[3];
     }
 
-    internal void SetRight(BorderData value)
+    internal void SetRight(BorderSprm value)
     {
         _borders[3] = value;
     }
 
-    internal BorderData GetTop()
+    internal BorderSprm GetTop()
     {
         return _borders[0];
     }
 
-    internal void SetTop(BorderData value)
+    internal void SetTop(BorderSprm value)
     {
         _borders[0] = value;
     }
 
-    internal BorderData GetBottom()
+    internal BorderSprm GetBottom()
     {
         return _borders[2];
     }
 
-    internal void SetBottom(BorderData value)
+    internal void SetBottom(BorderSprm value)
     {
         _borders[2] = value;
     }
 
-    internal BorderData GetHorizontal()
+    internal BorderSprm GetHorizontal()
     {
         return _borders[4];
     }
 
-    internal void SetHorizontal(BorderData value)
+    internal void SetHorizontal(BorderSprm value)
     {
         _borders[4] = value;
     }
 
-    internal BorderData GetVertical()
+    internal BorderSprm GetVertical()
     {
         return _borders[5];
     }
 
-    internal void SetVertical(BorderData value)
+    internal void SetVertical(BorderSprm value)
     {
         _borders[5] = value;
     }
@@ -101,6 +101,6 @@ internal class CellBorders
     private void InitBorders()
     {
         for (int i = 0; i < 6; i++)
-            _borders[i] = new BorderData();
+            _borders[i] = new BorderSprm();
     }
 }

@@ -26,7 +26,7 @@ internal class ColorCollection
 			if (arrayContainer == null)
 				arrayContainer = new byte[24];
 			for (int i = 0; i < 6; i++)
-				colors[i] = new BorderData(arrayContainer, i * 4);
+				colors[i] = new BorderSprm(arrayContainer, i * 4);
 		}
 		else
 			InitializeDefaults();
@@ -35,49 +35,49 @@ internal class ColorCollection
 	/// <summary>
 	/// Gets or sets color at position index.
 	/// </summary>
-	internal BorderData this[int index]
+	internal BorderSprm this[int index]
 	{
 		get { return colors[index]; }
 		set { colors[index] = value; }
 	}
 
-	internal BorderData Second
+	internal BorderSprm Second
 	{
 		get { return colors[1]; }
 		set { colors[1] = value; }
 	}
 
-	internal BorderData Fourth
+	internal BorderSprm Fourth
 	{
 		get { return colors[3]; }
 		set { colors[3] = value; }
 	}
 
-	internal BorderData First
+	internal BorderSprm First
 	{
 		get { return colors[0]; }
 		set { colors[0] = value; }
 	}
 
-	internal BorderData Third
+	internal BorderSprm Third
 	{
 		get { return colors[2]; }
 		set { colors[2] = value; }
 	}
 
-	internal BorderData Fifth
+	internal BorderSprm Fifth
 	{
 		get { return colors[4]; }
 		set { colors[4] = value; }
 	}
 
-	internal BorderData Sixth
+	internal BorderSprm Sixth
 	{
 		get { return colors[5]; }
 		set { colors[5] = value; }
 	}
 
-	private BorderData[] colors = new BorderData[6];
+	private BorderSprm[] colors = new BorderSprm[6];
 
     private void InitializeDefaults()
     {
@@ -85,7 +85,7 @@ internal class ColorCollection
 
         do
         {
-            colors[i] = new BorderData();
+            colors[i] = new BorderSprm();
             i++;
         }
         while (i < 6);

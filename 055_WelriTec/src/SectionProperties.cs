@@ -451,98 +451,98 @@ internal class BinarySectionProperties
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal BorderData GetTopBorder()
+	internal BorderSprm GetTopBorder()
 	{
-		// A missing entry gives a default BorderData instead of null.
+		// A missing entry gives a default BorderSprm instead of null.
 		byte[] data = GetPropertyList().ᜅ(28716);
 		if (data != null)
 		{
-			return new BorderData(data, 0);
+			return new BorderSprm(data, 0);
 		}
-		return new BorderData();
+		return new BorderSprm();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal void SetTopBorder(BorderData value)
+	internal void SetTopBorder(BorderSprm value)
 	{
 		// The short border form is always serialized into 4 bytes.
 		byte[] array = new byte[4];
-		value.ᜀ(array, 0);
+		value.WriteTo(array, 0);
 		GetPropertyList().ᜀ(28716, array);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal BorderData GetLeftBorder()
+	internal BorderSprm GetLeftBorder()
 	{
 		byte[] data = GetPropertyList().ᜅ(28715);
 		if (data != null)
 		{
-			return new BorderData(data, 0);
+			return new BorderSprm(data, 0);
 		}
-		return new BorderData();
+		return new BorderSprm();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal void SetLeftBorder(BorderData value)
+	internal void SetLeftBorder(BorderSprm value)
 	{
 		byte[] array = new byte[4];
-		value.ᜀ(array, 0);
+		value.WriteTo(array, 0);
 		GetPropertyList().ᜀ(28715, array);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal BorderData GetBottomBorder()
+	internal BorderSprm GetBottomBorder()
 	{
 		byte[] data = GetPropertyList().ᜅ(28718);
 		if (data != null)
 		{
-			return new BorderData(data, 0);
+			return new BorderSprm(data, 0);
 		}
-		return new BorderData();
+		return new BorderSprm();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal void SetBottomBorder(BorderData value)
+	internal void SetBottomBorder(BorderSprm value)
 	{
 		byte[] array = new byte[4];
-		value.ᜀ(array, 0);
+		value.WriteTo(array, 0);
 		GetPropertyList().ᜀ(28718, array);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal BorderData GetRightBorder()
+	internal BorderSprm GetRightBorder()
 	{
 		byte[] data = GetPropertyList().ᜅ(28717);
 		if (data != null)
 		{
-			return new BorderData(data, 0);
+			return new BorderSprm(data, 0);
 		}
-		return new BorderData();
+		return new BorderSprm();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal void SetRightBorder(BorderData value)
+	internal void SetRightBorder(BorderSprm value)
 	{
 		byte[] array = new byte[4];
-		value.ᜀ(array, 0);
+		value.WriteTo(array, 0);
 		GetPropertyList().ᜀ(28717, array);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal BorderData GetTopBorderExtended()
+	internal BorderSprm GetTopBorderExtended()
 	{
 		byte[] array = GetPropertyList().ᜅ(53813);
 		if (array != null)
 		{
-			BorderData border = new BorderData();
+			BorderSprm border = new BorderSprm();
 			border.ᜃ(array, 0);
 			return border;
 		}
-		return new BorderData();
+		return new BorderSprm();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal void SetTopBorderExtended(BorderData value)
+	internal void SetTopBorderExtended(BorderSprm value)
 	{
 		// The extended border form is always serialized into 8 bytes under a separate key from the
 		// short form.
@@ -552,20 +552,20 @@ internal class BinarySectionProperties
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal BorderData GetLeftBorderExtended()
+	internal BorderSprm GetLeftBorderExtended()
 	{
 		byte[] array = GetPropertyList().ᜅ(53812);
 		if (array != null)
 		{
-			BorderData border = new BorderData();
+			BorderSprm border = new BorderSprm();
 			border.ᜃ(array, 0);
 			return border;
 		}
-		return new BorderData();
+		return new BorderSprm();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal void SetLeftBorderExtended(BorderData value)
+	internal void SetLeftBorderExtended(BorderSprm value)
 	{
 		byte[] array = new byte[8];
 		value.ᜂ(array, 0);
@@ -573,20 +573,20 @@ internal class BinarySectionProperties
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal BorderData GetBottomBorderExtended()
+	internal BorderSprm GetBottomBorderExtended()
 	{
 		byte[] array = GetPropertyList().ᜅ(53815);
 		if (array != null)
 		{
-			BorderData border = new BorderData();
+			BorderSprm border = new BorderSprm();
 			border.ᜃ(array, 0);
 			return border;
 		}
-		return new BorderData();
+		return new BorderSprm();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal void SetBottomBorderExtended(BorderData value)
+	internal void SetBottomBorderExtended(BorderSprm value)
 	{
 		byte[] array = new byte[8];
 		value.ᜂ(array, 0);
@@ -594,20 +594,20 @@ internal class BinarySectionProperties
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal BorderData GetRightBorderExtended()
+	internal BorderSprm GetRightBorderExtended()
 	{
 		byte[] array = GetPropertyList().ᜅ(53814);
 		if (array != null)
 		{
-			BorderData result = new BorderData();
+			BorderSprm result = new BorderSprm();
 			result.ᜃ(array, 0);
 			return result;
 		}
-		return new BorderData();
+		return new BorderSprm();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal void SetRightBorderExtended(BorderData value)
+	internal void SetRightBorderExtended(BorderSprm value)
 	{
 		byte[] array = new byte[8];
 		value.ᜂ(array, 0);
@@ -865,15 +865,15 @@ internal class BinarySectionProperties
 	/// A 4-byte payload is read with the short border form; any other length is read with the
 	/// extended form, as used by the 8-byte border keys.
 	/// </summary>
-	internal BorderData ReadEntryData(spr᪻ entry)
+	internal BorderSprm ReadEntryData(spr᪻ entry)
 	{
 		byte[] data = entry.ᜅ();
 		if (data.Length != 4)
 		{
-			BorderData border = new BorderData();
+			BorderSprm border = new BorderSprm();
 			border.ᜃ(data, 0);
 			return border;
 		}
-		return new BorderData(entry.ᜅ(), 0);
+		return new BorderSprm(entry.ᜅ(), 0);
 	}
 }

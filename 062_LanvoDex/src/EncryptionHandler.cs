@@ -109,7 +109,7 @@ internal partial class EncryptionHandler
 
 	internal EncryptionHandler()
 	{
-		PasswordPadding = PdfEncryptionHandler.padding;
+		PasswordPadding = StandardPasswordPad;
 		Rc4State = new byte[Rc4StateLength];
 		EncryptionEnabled = true;
 		Permissions = PdfPermissionsFlags.Default;

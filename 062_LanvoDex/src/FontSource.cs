@@ -9,10 +9,10 @@ using LanvoDex.Graphics;
 
 internal class FontSource
 {
-    protected FontStyleInfo style;
-    protected FontFile[] files;
-    protected FontFamilyName name;
-    protected FontFamilyName alternateName;
+    protected FontLocator style;
+    protected ResourceFile[] files;
+    protected CultureNameTable name;
+    protected CultureNameTable alternateName;
     protected string nameText;
     protected string alternateNameText;
 
@@ -20,74 +20,74 @@ internal class FontSource
     {
     }
 
-    public FontSource(FontStyleInfo style, string fileName, StreamSource source)
-        : this(style, new FontFile(fileName, source))
+    public FontSource(FontLocator style, string fileName, StreamSource source)
+        : this(style, new ResourceFile(fileName, source))
     {
     }
 
-    public FontSource(FontStyleInfo style, StreamSource source) : this(style, new FontFile(source))
+    public FontSource(FontLocator style, StreamSource source) : this(style, new ResourceFile(source))
     {
     }
 
-    public FontSource(string name, FontStyleInfo style, string fileName, StreamSource source)
-        : this(name, style, new FontFile(fileName, source))
+    public FontSource(string name, FontLocator style, string fileName, StreamSource source)
+        : this(name, style, new ResourceFile(fileName, source))
     {
     }
 
-    public FontSource(FontStyleInfo style, FontFile file) : this(style, new FontFile[] { file })
+    public FontSource(FontLocator style, ResourceFile file) : this(style, new ResourceFile[] { file })
     {
     }
 
-    public FontSource(string name, FontStyleInfo style, FontFile file)
-        : this(name, name, style, new FontFile[] { file })
+    public FontSource(string name, FontLocator style, ResourceFile file)
+        : this(name, name, style, new ResourceFile[] { file })
     {
     }
 
-    public FontSource(string name, string alternateName, FontStyleInfo style, FontFile file)
-        : this(name, alternateName, style, new FontFile[] { file })
+    public FontSource(string name, string alternateName, FontLocator style, ResourceFile file)
+        : this(name, alternateName, style, new ResourceFile[] { file })
     {
     }
 
-    public FontSource(FontStyleInfo style, FontFile[] files)
+    public FontSource(FontLocator style, ResourceFile[] files)
         : this(String.Empty, String.Empty, style, files)
     {
 
     }
 
-    public FontSource(string name, string alternateName, FontStyleInfo style, FontFile[] files)
+    public FontSource(string name, string alternateName, FontLocator style, ResourceFile[] files)
     {
-        this.name = new FontFamilyName(name);
+        this.name = new CultureNameTable(name);
         nameText = name; // cache
-        this.alternateName = new FontFamilyName(alternateName);
+        this.alternateName = new CultureNameTable(alternateName);
         alternateNameText = alternateName; // cache
         this.style = style;
         this.files = files;
     }
 
-    public FontSource(FontFamilyName name, FontFamilyName alternateName, FontStyleInfo style, FontFile file)
-        : this(name, alternateName, style, new FontFile[] { file })
+    public FontSource(CultureNameTable name, CultureNameTable alternateName, FontLocator style, ResourceFile file)
+        : this(name, alternateName, style, new ResourceFile[] { file })
     {
     }
 
-    public FontSource(FontFamilyName name, FontFamilyName alternateName, FontStyleInfo style, FontFile[] files)
+    public FontSource(CultureNameTable name, CultureNameTable alternateName, FontLocator style, ResourceFile[] files)
     {
         this.name = name;
         this.alternateName = alternateName;
-        nameText = this.name.Value(); // cache
-        alternateNameText = this.alternateName.Value(); // cache
+        nameText = this.name.GetLocalizedName(); // cache
+        alternateNameText = this.alternateName.GetLocalizedName(); // cache
         this.style = style;
         this.files = files;
     }
 
     public string NameText() { return this.nameText; }
 
-    public FontFamilyName Name() { return this.name; }
+    public CultureNameTable Name() { return this.name; }
 
     public string AlternateNameText() { return this.alternateNameText; }
 
-    public FontFamilyName AlternateName() { return this.alternateName; }
+    public CultureNameTable AlternateName() { return this.alternateName; }
 
-    public FontStyleInfo Style() { return this.style; }
+    public FontLocator Style() { return this.style; }
 
-    public FontFile[] Files() { return this.files; }
+    public ResourceFile[] Files() { return this.files; }
 }

@@ -226,9 +226,9 @@ internal interface IAttributeOwner
 /// </summary>
 internal interface IFontFaceFactory
 {
-	IFontFace Create(FontData data);
-	IFontFace CreateWithOptions(FontData data, BigEndianReader reader);
-	IFontFace CreateFromFile(FontLocator locator, FontFile file);
+	IFontFace Create(FontSource data);
+	IFontFace CreateWithOptions(FontSource data, BigEndianReader reader);
+	IFontFace CreateFromFile(FontLocator locator, StreamSource source);
 	IFontFace CreateFromPath(FontLocator locator);
 	IFontFace CreateDerived(FontLocator locator, IFontFace baseFace, FlagHolder flags);
 	IFontFace CreateFromSource(FindCriteria criteria);
@@ -261,8 +261,8 @@ internal interface IListProvider
 
 internal interface IFontLoader
 {
-	IFontFace Load(FontData data);
-	IFontFace LoadWithOptions(FontData data, BigEndianReader reader);
+	IFontFace Load(FontSource data);
+	IFontFace LoadWithOptions(FontSource data, BigEndianReader reader);
 }
 
 internal interface ITableWriter
@@ -317,8 +317,8 @@ internal interface IElementSink
 
 internal interface IFontDataFinder
 {
-	FontData Find(FindCriteria criteria);
-	FontData Find(FontLocator[] locators, FindCriteria criteria);
+	FontSource Find(FindCriteria criteria);
+	FontSource Find(FontLocator[] locators, FindCriteria criteria);
 }
 
 internal interface IIndexedPaint : IPaintStyle

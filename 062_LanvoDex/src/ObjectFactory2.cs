@@ -1,13 +1,13 @@
 internal class ObjectFactory2 : sprᴫ
 {
-    private sprẔ reporter;
+    private IErrorReporter reporter;
 
     public ObjectFactory2()
     {
         reporter = ComponentFactory.ᜀ().ᜂ().ᜀ();
     }
 
-    public IFontFace CreateWithOptions(spr᫃ charProcs, BigEndianReader resDic)
+    public IFontFace CreateWithOptions(FontSource charProcs, BigEndianReader resDic)
     {
         try
         {
@@ -22,7 +22,7 @@ internal class ObjectFactory2 : sprᴫ
         }
     }
 
-    public IFontFace Create(spr᫃ charProcs)
+    public IFontFace Create(FontSource charProcs)
     {
         try
         {
@@ -36,10 +36,10 @@ internal class ObjectFactory2 : sprᴫ
         }
     }
 
-    public IFontFace CreateFromFile(KeyedItem objectType, sprẘ operandList)
+    public IFontFace CreateFromFile(KeyedItem objectType, StreamSource operandList)
     {
         ResourceFile charStringsValueConvertor = new ResourceFile(operandList);
-        spr᫃ val = new spr᫃(objectType, charStringsValueConvertor);
+        FontSource val = new FontSource(objectType, charStringsValueConvertor);
         return Create(val);
     }
 
@@ -109,7 +109,7 @@ internal class ObjectFactory2 : sprᴫ
 
     public IFontFace CreateFromSource(FindCriteria srcCsFormat)
     {
-        spr᫃ charProcs = ServiceRegistry.Instance().Catalog().ᜀ(srcCsFormat);
+        FontSource charProcs = ServiceRegistry.Instance().Catalog().ᜀ(srcCsFormat);
         if (charProcs != null)
         {
             return Create(charProcs);

@@ -102,6 +102,9 @@ class FontResourceRegistry
 	}
 }
 
+// ObservedFont is 062's copy of 015 CacheWrapper (the observed font wrapper: glyph use list, used names, refresh/clear
+// listeners) over PageFontBase, the copy of 015 DocumentFont that is out; no other file names it.
+#if LANVODEX_062_PAGEFONT_COPY
 partial class ObservedFont : PageFontBase, IFontHandle, IItemHandler, IRefreshListener, IItemReporter
 {
 	private PageFontBase innerFont;
@@ -249,12 +252,13 @@ partial class ObservedFont : PageFontBase, IFontHandle, IItemHandler, IRefreshLi
 		return NamedKey.Default.Value();
 	}
 }
+#endif
 
-class TrueTypeFormat : FontFormat
+class TrueTypeFormat : FontLocator
 {
 	private const string Extension = "ttf";
 
-	public override string FormatName()
+	public override string Key()
 	{
 		return PdfNamedAction.DecryptString("", 19);
 	}
@@ -275,6 +279,9 @@ class TrueTypeFormat : FontFormat
 	}
 }
 
+// TrueTypeFontInfo is 062's copy of 015 FontTableReader (LanvoDex.Wpf4.cs, built: the OpenType face's program-size view, glyph data
+// size and the (3,0) symbol cmap check, which OpenTypeFace makes itself); nothing compiled makes or names it.
+#if LANVODEX_062_PAGEFONT_COPY
 class TrueTypeFontInfo : IFontInfo
 {
 	private FontFile fontFile;
@@ -303,6 +310,7 @@ class TrueTypeFontInfo : IFontInfo
 		return fontFile.Tables().CharacterMap().FindSubtables(3, 0).Length > 0;
 	}
 }
+#endif
 
 class FontSettingsHolder
 {
@@ -366,6 +374,8 @@ class ResourceHolder : ResourceProvider
 	}
 }
 
+// RefreshListenerCollection holds the IRefreshListener that only ObservedFont (under #if above) implements; nothing compiled names it.
+#if LANVODEX_062_PAGEFONT_COPY
 class RefreshListenerCollection : CollectionBase
 {
 	public void Add(IRefreshListener listener)
@@ -378,6 +388,7 @@ class RefreshListenerCollection : CollectionBase
 		List.Remove(listener);
 	}
 }
+#endif
 
 class HandlerCollection : CollectionBase
 {
@@ -394,12 +405,12 @@ class HandlerCollection : CollectionBase
 
 class FinderFactory : FinderFactoryBase
 {
-	public FontFinder Find(FindCriteria criteria)
+	public FontSource Find(FindCriteria criteria)
 	{
 		return Find(null, criteria);
 	}
 
-	public FontFinder Find(FontFormat[] formats, FindCriteria criteria)
+	public FontSource Find(FontLocator[] formats, FindCriteria criteria)
 	{
 		return null;
 	}

@@ -16,26 +16,26 @@ using LanvoDex.Actions;
 /// Scales the saturation of the color.
 internal class ScaleXOperation : ColorOperation
 {
-    public override ArgbColor Apply(ArgbColor color)
+    public override ArgbColor Modify(ArgbColor color)
     {
         HslColor hsl = new HslColor(color);
         hsl.Saturation = hsl.Saturation * Amount.Value;
         return new ArgbColor(color.Alpha, hsl.ToRgb());
     }
 
-    protected override ColorOperation Create()
+    protected override ColorOperation CreateInstance()
     {
         return new ScaleXOperation();
     }
 }
 internal class OpacityOperation : ColorOperation
 {
-    public override ArgbColor Apply(ArgbColor color)
+    public override ArgbColor Modify(ArgbColor color)
     {
         return new ArgbColor(color.Alpha, color.Red, color.Green, color.Blue + MathUtil.RoundToInt(255 * Amount.Value));
     }
 
-    protected override ColorOperation Create()
+    protected override ColorOperation CreateInstance()
     {
         return new OpacityOperation();
     }
@@ -74,14 +74,14 @@ internal class ThemeColorFill : ProcessChain
 #endif
 internal class OffsetOperation : ColorOperation
 {
-    public override ArgbColor Apply(ArgbColor color)
+    public override ArgbColor Modify(ArgbColor color)
     {
         HslColor hsl = new HslColor(color);
         hsl.Lightness = hsl.Lightness + Amount.Value;
         return new ArgbColor(color.Alpha, hsl.ToRgb());
     }
 
-    protected override ColorOperation Create()
+    protected override ColorOperation CreateInstance()
     {
         return new OffsetOperation();
     }
@@ -386,7 +386,7 @@ internal class ClampOperation : ColorOperation
     /// <summary>
     /// Transformation of the color
     /// </summary>
-    public override ArgbColor Apply(ArgbColor color)
+    public override ArgbColor Modify(ArgbColor color)
     {
         int r = Scale(color.Red);
         int g = Scale(color.Green);
@@ -398,7 +398,7 @@ internal class ClampOperation : ColorOperation
     /// <summary>
     /// Returns a new instance of this operation
     /// </summary>
-    protected override ColorOperation Create()
+    protected override ColorOperation CreateInstance()
     {
         return new ClampOperation();
     }
@@ -419,28 +419,28 @@ internal class ClampOperation : ColorOperation
 
 internal class ScaleOperation : ColorOperation
 {
-    public override ArgbColor Apply(ArgbColor color)
+    public override ArgbColor Modify(ArgbColor color)
     {
         HslColor hsl = new HslColor(color);
         hsl.Lightness = Amount.Value;
         return new ArgbColor(color.Alpha, hsl.ToRgb());
     }
 
-    protected override ColorOperation Create()
+    protected override ColorOperation CreateInstance()
     {
         return new ScaleOperation();
     }
 }
 internal class HueScaleOperation : ColorOperation
 {
-    public override ArgbColor Apply(ArgbColor color)
+    public override ArgbColor Modify(ArgbColor color)
     {
         HslColor hsl = new HslColor(color);
         hsl.Hue = hsl.Hue * Amount.Value;
         return new ArgbColor(color.Alpha, hsl.ToRgb());
     }
 
-    protected override ColorOperation Create()
+    protected override ColorOperation CreateInstance()
     {
         return new HueScaleOperation();
     }

@@ -13,6 +13,8 @@ namespace WelriTec.Formatting
 		internal const int LineWidthKey = 3;
 		internal const int SpaceKey = 4;
 		internal const int ShadowKey = 5;
+		internal const int ColorShemeNameKey = 6;
+		internal const int ShadeThemeKey = 7;
 
 		internal Border(FormatBase parent, int key)
 			: base(parent, key)
@@ -47,6 +49,24 @@ namespace WelriTec.Formatting
 		{
 			get { return (bool)this[ShadowKey]; }
 			set { this[ShadowKey] = value; }
+		}
+
+		/// <summary>
+		/// The theme colour the line colour comes from, as the readers take it from the file (w:themeColor).
+		/// </summary>
+		internal string ColorShemeName
+		{
+			get { return (string)this[ColorShemeNameKey]; }
+			set { this[ColorShemeNameKey] = value; }
+		}
+
+		/// <summary>
+		/// The shade applied to the theme colour, as the readers take it from the file (w:themeShade).
+		/// </summary>
+		internal string ShadeTheme
+		{
+			get { return (string)this[ShadeThemeKey]; }
+			set { this[ShadeThemeKey] = value; }
 		}
 
 		/// <summary>

@@ -16,6 +16,7 @@ using WelriTec.Documents.Converters;
 using WelriTec.Documents;
 using WelriTec.Fields;
 using WelriTec.Formatting;
+using WelriTec.Formatting.Revisions;
 using WelriTec.Interface;
 using WelriTec;
 
@@ -275,7 +276,7 @@ internal partial class DocxReader
 					{
 						rowFormat.IsDeleteRevision = true;
 						string author = A_0.GetAttribute(BookmarkStart.b("", 19), this.attributeNames[BookmarkStart.b("", 19)]);
-						DateTime date = DateTimeParser.ParseDate(A_0.GetAttribute(BookmarkStart.b("", 19), this.attributeNames[BookmarkStart.b("", 19)]));
+						DateTime date = XmlDateConverter.ToDateTime(A_0.GetAttribute(BookmarkStart.b("", 19), this.attributeNames[BookmarkStart.b("", 19)]));
 						rowFormat.DeleteRevision = new EditRevision(EditRevisionType.Deletion, author, date);
 						break;
 					}
@@ -283,7 +284,7 @@ internal partial class DocxReader
 					{
 						rowFormat.IsInsertRevision = true;
 						string author = A_0.GetAttribute(BookmarkStart.b("", 19), this.attributeNames[BookmarkStart.b("", 19)]);
-						DateTime date = DateTimeParser.ParseDate(A_0.GetAttribute(BookmarkStart.b("", 19), this.attributeNames[BookmarkStart.b("", 19)]));
+						DateTime date = XmlDateConverter.ToDateTime(A_0.GetAttribute(BookmarkStart.b("", 19), this.attributeNames[BookmarkStart.b("", 19)]));
 						rowFormat.InsertRevision = new EditRevision(EditRevisionType.Insertion, author, date);
 						break;
 					}
@@ -332,7 +333,7 @@ internal partial class DocxReader
 					{
 						this.rowRevisionEnabled = true;
 						string author = A_0.GetAttribute(BookmarkStart.b("", 19), this.attributeNames[BookmarkStart.b("", 19)]);
-						DateTime date = DateTimeParser.ParseDate(A_0.GetAttribute(BookmarkStart.b("", 19), this.attributeNames[BookmarkStart.b("", 19)]));
+						DateTime date = XmlDateConverter.ToDateTime(A_0.GetAttribute(BookmarkStart.b("", 19), this.attributeNames[BookmarkStart.b("", 19)]));
 						A_0.Read();
 						this.SkipWhitespace(A_0);
 						if (!rowFormat.IsChangedFormat)
@@ -1208,16 +1209,16 @@ internal partial class DocxReader
                 DictionaryEntry de = new DictionaryEntry(tag, content);
                 tags.Add(id, de);
 
-                if (tag.Equals(BookmarkStart.DecodeString("", 19)) && !this.TextRuns().Contains(content))
+                if (tag.Equals(BookmarkStart.DecodeString("", 19)) && !this.NameList().Contains(content))
                 {
-                    this.TextRuns().Add(content);
+                    this.NameList().Add(content);
                 }
 
                 val = reader.GetAttribute(BookmarkStart.DecodeString("", 19));
                 isFlagged = val == BookmarkStart.DecodeString("", 19);
-                if (isFlagged && !this.BoolFlags().ContainsKey(id))
+                if (isFlagged && !this.FieldFlags().ContainsKey(id))
                 {
-                    this.BoolFlags().Add(id, isFlagged);
+                    this.FieldFlags().Add(id, isFlagged);
                 }
             }
         }
@@ -1253,69 +1254,50 @@ internal partial class DocxReader
         return GetRelationshipCache()[uri];
     }
 
-	// from (out-of-build copy) DocxReader.4.cs
-    private void ReadHyperlinkField(XmlReader reader, ParagraphItemCollection paraItems)
-    {
-        Field fieldHyperlink = null;
-        WelriTec.Hyperlink hyp = null;
-        DictionaryEntry entry = default(DictionaryEntry);
-
-        string rId = reader.GetAttribute(Name, namespaceUris[NS_R]);
-        string anchor = reader.GetAttribute(Name, namespaceUris[NS_W]);
-
-        if (rId == null && anchor == null)
-            return;
-
-        fieldHyperlink = new Field(document);
-        fieldHyperlink.Type = FieldType.FieldHyperlink;
-        hyp = new WelriTec.Hyperlink(fieldHyperlink);
-        FieldStack().Push(fieldHyperlink);
-
-        if (rId != null)
-        {
-            entry = LookupEntry(rId);
-            if (entry.Key == null || entry.Key.ToString() != NS_R)
-                return;
-
-            AddItem(fieldHyperlink, paraItems);
-            string uri = (string)entry.Value;
-
-            if (uri.StartsWith(NS_R))
-            {
-                hyp.Type = HyperlinkType.Bookmark;
-                hyp.BookmarkName = uri.Replace(NS_R, string.Empty);
-            }
-            else
-            {
-                fieldHyperlink.m_fieldValue = NS_R + uri.Replace(NS_R, NS_R) + NS_R;
-                fieldHyperlink.Code = NS_R + fieldHyperlink.m_fieldValue;
-                if (boolFlags != null && this.entries.ContainsKey(rId) && !Flags()[rId])
-                {
-                    fieldHyperlink.IsLocal = true;
-                }
-            }
-        }
-        else
-        {
-            hyp.Type = HyperlinkType.Bookmark;
-            hyp.BookmarkName = anchor;
-            AddItem(fieldHyperlink, paraItems);
-        }
-
-        FieldMark fieldMarkSeparate = new FieldMark(document, FieldMarkType.FieldSeparator);
-        AddItem(fieldMarkSeparate, paraItems);
-        fieldHyperlink.Separator = fieldMarkSeparate;
-
-        if (reader.LocalName.ToLower() == NS_W)
-        {
-            ReadParagraphItems2(reader, paraItems);
-
-            FieldMark fieldMarkEnd = new FieldMark(document, FieldMarkType.FieldEnd);
-            AddItem(fieldMarkEnd, paraItems);
-            fieldHyperlink.End = fieldMarkEnd;
-            FieldStack().Pop();
-        }
-    }
+	// from WordXmlReader.6.3.cs
+	private void ReadHyperlinkField(XmlReader reader, ParagraphItemCollection items) {
+		string text = reader.GetAttribute(BookmarkStart.b("", 5), attributeNames[BookmarkStart.b("", 5)]);
+		string text2 = reader.GetAttribute(BookmarkStart.b("", 5), attributeNames[BookmarkStart.b("", 5)]);
+		if (text == null && text2 == null) {
+			return;
+		}
+		Field field = new Field(document);
+		field.Type = FieldType.FieldHyperlink;
+		Hyperlink hyperlink = new Hyperlink(field);
+		FieldStack.Push(field);
+		if (text != null) {
+			DictionaryEntry item = LookupFieldEntry(text);
+			if (item.Key == null || item.Key.ToString() != BookmarkStart.b("", 5)) {
+				return;
+			}
+			AddParagraphItem(field, items);
+			string value = (string)item.Value;
+			if (value.StartsWith(BookmarkStart.b("", 5))) {
+				hyperlink.Type = HyperlinkType.Bookmark;
+				hyperlink.BookmarkName = value.Replace(BookmarkStart.b("", 5), string.Empty);
+			} else {
+				field.m_fieldValue = BookmarkStart.b("", 5) + value.Replace(BookmarkStart.b("", 5), BookmarkStart.b("", 5)) + BookmarkStart.b("", 5);
+				field.Code = BookmarkStart.b("", 5) + field.m_fieldValue;
+				if (fieldFlags != null && Entries.ContainsKey(text) && !FieldFlags[text]) {
+					field.IsLocal = true;
+				}
+			}
+		} else {
+			hyperlink.Type = HyperlinkType.Bookmark;
+			hyperlink.BookmarkName = text2;
+			AddParagraphItem(field, items);
+		}
+		FieldMark item3 = new FieldMark(document, FieldMarkType.FieldSeparator);
+		AddParagraphItem(item3, items);
+		field.Separator = item3;
+		if (reader.LocalName.ToLower() == BookmarkStart.b("", 5)) {
+			ReadFieldContent(reader, items);
+			FieldMark item2 = new FieldMark(document, FieldMarkType.FieldEnd);
+			AddParagraphItem(item2, items);
+			field.End = item2;
+			FieldStack.Pop();
+		}
+	}
 
 	// from (out-of-build copy) DocxReader.10.cs
     private void ReadComboBoxItems(XmlReader reader, SdtComboBox combo)
@@ -1487,6 +1469,103 @@ internal partial class DocxReader
 		if (charFormat != null)
 			picture.ApplyCharacterFormat(charFormat);
 		return picture;
+	}
+
+	// from WordXmlReader.17.cs
+	private string GetOptionalAttribute(XmlReader A_0, string A_1, string A_2)
+	{
+		while (A_0.AttributeCount != 0)
+		{
+			if (A_2 != null)
+			{
+				return A_0.GetAttribute(A_1, A_2);
+			}
+			return A_0.GetAttribute(A_1);
+		}
+		return null;
+	}
+
+	// from WordXmlReader.9.3.cs
+    private string[] SplitColonPair(string A_0)
+    {
+        A_0 = A_0.Replace("", string.Empty);
+        char[] chArray = new char[1];
+        chArray[0] = ':';
+        char[] separator = chArray;
+        string[] strArray = A_0.Split(separator);
+        if (strArray.Length == 2)
+        {
+            return strArray;
+        }
+        return null;
+    }
+
+	// from WordXmlReader.19.cs
+	internal string ResolveImageName(string key, bool usePrefixEntries, bool useDefaultEntries)
+	{
+		int seed = 15;
+		string name = string.Empty;
+		Dictionary<string, DictionaryEntry> entries;
+		if (usePrefixEntries)
+		{
+			entries = LoadEntries(ValuePrefix);
+			if (entries != null)
+			{
+				DictionaryEntry dicEntry = entries[key];
+				name = (string)dicEntry.Value;
+			}
+		}
+		else if (useDefaultEntries)
+		{
+			entries = LoadEntries(BookmarkStart.b("", seed));
+			if (entries != null)
+			{
+				DictionaryEntry dicEntry = entries[key];
+				name = dicEntry.Value.ToString();
+			}
+		}
+		else if (ValuePrefix.StartsWith(BookmarkStart.b("", seed)))
+		{
+			entries = LoadEntries(BookmarkStart.b("", seed));
+			DictionaryEntry dicEntry = entries[key];
+			name = dicEntry.Value.ToString();
+		}
+		else if (!string.IsNullOrEmpty(ValuePrefix))
+		{
+			entries = LoadEntries(ValuePrefix);
+			if (entries != null)
+			{
+				DictionaryEntry dicEntry = entries[key];
+				name = dicEntry.Value.ToString();
+			}
+		}
+		else if (Entries != null)
+		{
+			DictionaryEntry dicEntry = Entries[key];
+			name = dicEntry.Value.ToString();
+		}
+		return name;
+	}
+
+	// from TextBoxParser.11.cs (another rendering of this reader; out of the build)
+	private void ReadRowHeight(XmlReader reader, TableRow row)
+	{
+		int key = 14;
+		float height = ReadTwipsAttribute(reader, BookmarkStart.b("", key), attributeNames[BookmarkStart.b("", key)]);
+		RowFormat format = row.RowFormat;
+		if (rowRevisionEnabled)
+		{
+			format = row.RowFormat.FormatRevision.GetAttributes() as RowFormat;
+		}
+		if (height != float.MaxValue)
+		{
+			format.Height = height;
+		}
+		string heightRule = reader.GetAttribute(BookmarkStart.b("", key), attributeNames[BookmarkStart.b("", key)]);
+		if (heightRule != null && heightRule == BookmarkStart.b("", key))
+		{
+			format.HeightType = TableRowHeightType.Exactly;
+		}
 	}
 
 }

@@ -172,3 +172,6 @@ global using FontLocator = global::KeyedItem;
 // CultureNameTable) is the localized name table CultureNameTable, which 015's copy DocumentFont builds at the same spot
 // (`new CultureNameTable(Name())`); the compiled class of that name was 024 FontFace.cs, a copy of FontBase itself (out, A.props).
 global using FontFace = global::CultureNameTable;
+// 062's PageFontBase (the font face ContentInterpreter interprets glyphs for) is 015's DocumentFont slot for slot; 062 PageFontBase.cs,
+// OpenTypeFont.cs (= 015 ReadOnlyFont) and their program-size views are out (A.props).
+global using PageFontBase = global::DocumentFont;

@@ -138,3 +138,9 @@ global using OperatorCollection = global::OperationCollection;
 // (062 PdfRc4SecurityHandler, PdfWriterSettings, PdfDocument2, Gaps/B) name them bare.
 global using PdfSecurityOptions = global::LanvoDex.General.Paper.Drawing.Rendering.Pdf.PdfSecurity.PdfSecurityOptions;
 global using PdfUserAccessPermission = global::LanvoDex.General.Paper.Drawing.Rendering.Internal.Rendering.PdfSecurity.PdfUserAccessPermission;
+// The three observers of 062 ObservableItemList (Gaps/B/ItemListObservers.cs) under the other names its collections and
+// listeners give them: 062 HandlerCollection (its Listeners) holds IItemHandler = IItemAddedListener; 015 ObserverCollection
+// (its Observers) holds IFontCache = IItemRemovedObserver; 062 XGraphics SubsetFont reports removals as IItemRemovedListener.
+global using IItemHandler = global::IItemAddedListener;
+global using IFontCache = global::IItemRemovedObserver;
+global using IItemRemovedListener = global::IItemRemovedObserver;

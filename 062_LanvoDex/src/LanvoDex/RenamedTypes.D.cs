@@ -41,3 +41,7 @@ global using CommonUtils = global::CommonHelper;
 // ThemeResolver, DocumentTheme: 062 names of the DrawingML theme resolver IThemeResolver (062 InternalInterfaces.2: ResolveColor(ThemeColor) -> IHierarchy, ResolveFont, Get*Style): 062 spr_.13.cs's ThemeColorFill.Apply(ThemeResolver resolver) calls resolver.ResolveColor(ThemeColor) and passes the result's Process(resolver, ...); HexColor/ThemeColorFill override ProcessChain.Apply(DocumentTheme) with Apply(ThemeResolver); ContainerElement/DefaultEffectRenderer(DocumentTheme) hand it to EffectRendererBase(ThemeResolver).
 global using ThemeResolver = global::IThemeResolver;
 global using DocumentTheme = global::IThemeResolver;
+// ChartRenderContext, ChartContext, ChartContext3: the 015 and 024 renderings' names of the chart render context 062 ChartContext2 (the shape stack with CurrentState/Push/Pop, StyleResolver, DataSet, PlotSize, GapWidth: 015 ChartSeriesBuilder/LegendLayout, 024 ArcRenderer/ChartFormatHelper (ahlq/ahlp/ahlt = StyleResolver/CurrentState/PlotSize), 062 BezierPathWriter/ChartPlotter (CurrentState, StyleResolver)); 015 ChartRenderContext.cs, the same class member for member, is out (LanvoDex.D.props).
+global using ChartRenderContext = global::ChartContext2;
+global using ChartContext = global::ChartContext2;
+global using ChartContext3 = global::ChartContext2;

@@ -59,7 +59,10 @@ global using ColorData = global::ColorValue;
 global using ColorMapEntry = global::NodePair;
 global using ColorMatrixData = global::ColorMatrix2;
 global using ColorModelConverter = global::MatrixHelper;
-global using ColorOperation = global::ColorFilter;
+// ColorOperation (024 AlphaOperation, 062 spr_.13.cs ScaleOperation/ClampOperation/OffsetOperation ...: one DrawingML colour
+// step with an amount, cloned through a factory method) is the colour-modifier step 015 ThickPathBase (015 PdfActionParser
+// hands new AlphaOperation()/new ScaleOperation() to ReadThickness(ThickPathBase)), not the 4x5 colour-matrix filter 024 ColorFilter.3.
+global using ColorOperation = global::ThickPathBase;
 global using ColorProvider = global::ColorResult;
 global using ColorReference = global::ScaledThemeColorGroup;
 global using ColorTransformBase = global::ColorTransform;
@@ -213,7 +216,6 @@ global using kio = global::HuffmanDecoder;
 global using kol = global::ItemProcessor;
 global using nkj = global::ElementReader;
 global using pixelData = global::ImageData;
-global using sprK = global::AnimationFillModeProperty;
 global using spr᜴ = global::IFontFace;
 global using sprᝐ = global::PdfDictionary;
 global using sprិ = global::PdfName;

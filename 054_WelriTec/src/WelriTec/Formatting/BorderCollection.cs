@@ -19,46 +19,46 @@ namespace WelriTec.Formatting
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        public BorderData GetBorder(WelriTec.Fields.Shape.BorderType type)
+        public Border2 GetBorder(WelriTec.Fields.Shape.BorderType type)
         {
             object value = this.table.__n5feceb66ffc86f38d952786c()[type];
             if (value == null)
                 throw new InvalidOperationException("");
 
             int index = (int)value;
-            BorderData border = (BorderData)this.table.__n5feceb66ffc86f38d952786c(index);
+            Border2 border = (Border2)this.table.__n5feceb66ffc86f38d952786c(index);
             if (border != null)
                 return border;
 
-            border = new BorderData(this.table, index);
+            border = new Border2(this.table, index);
             this.table.__n5feceb66ffc86f38d952786c(index, border);
             return border;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        public BorderData GetBorderAt(int index)
+        public Border2 GetBorderAt(int index)
         {
             WelriTec.Fields.Shape.BorderType type = (WelriTec.Fields.Shape.BorderType)this.table.__n5feceb66ffc86f38d952786c().GetKey(index);
             return this.GetBorder(type);
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        public BorderData GetLeft() => this.GetBorder(WelriTec.Fields.Shape.BorderType.Left);
+        public Border2 GetLeft() => this.GetBorder(WelriTec.Fields.Shape.BorderType.Left);
 
         [System.Runtime.CompilerServices.SpecialName]
-        public BorderData GetRight() => this.GetBorder(WelriTec.Fields.Shape.BorderType.Right);
+        public Border2 GetRight() => this.GetBorder(WelriTec.Fields.Shape.BorderType.Right);
 
         [System.Runtime.CompilerServices.SpecialName]
-        public BorderData GetTop() => this.GetBorder(WelriTec.Fields.Shape.BorderType.Top);
+        public Border2 GetTop() => this.GetBorder(WelriTec.Fields.Shape.BorderType.Top);
 
         [System.Runtime.CompilerServices.SpecialName]
-        public BorderData GetBottom() => this.GetBorder(WelriTec.Fields.Shape.BorderType.Bottom);
+        public Border2 GetBottom() => this.GetBorder(WelriTec.Fields.Shape.BorderType.Bottom);
 
         [System.Runtime.CompilerServices.SpecialName]
-        public BorderData GetHorizontal() => this.GetBorder(WelriTec.Fields.Shape.BorderType.Horizontal);
+        public Border2 GetHorizontal() => this.GetBorder(WelriTec.Fields.Shape.BorderType.Horizontal);
 
         [System.Runtime.CompilerServices.SpecialName]
-        public BorderData GetVertical() => this.GetBorder(WelriTec.Fields.Shape.BorderType.Vertical);
+        public Border2 GetVertical() => this.GetBorder(WelriTec.Fields.Shape.BorderType.Vertical);
 
         [System.Runtime.CompilerServices.SpecialName]
         public int GetCount() => this.table.__n5feceb66ffc86f38d952786c().Count;
@@ -163,7 +163,7 @@ namespace WelriTec.Formatting
 
         public void ClearAll()
         {
-            foreach (BorderData border in this)
+            foreach (Border2 border in this)
             {
                 border.acvb();
             }
@@ -177,7 +177,7 @@ namespace WelriTec.Formatting
         [System.Runtime.CompilerServices.SpecialName]
         internal bool HasVisibleBorder()
         {
-            foreach (BorderData border in this)
+            foreach (Border2 border in this)
             {
                 if (border.acvi())
                     return true;

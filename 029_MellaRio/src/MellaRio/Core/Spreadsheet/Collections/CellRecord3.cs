@@ -10,7 +10,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 
 namespace MellaRio.Core.Spreadsheet.Collections
 {
-	internal class CellRecord3 : RecordBase
+	internal class CellRecord3 : PacketBase
 	{
 		internal CellRecord3(byte[] tokens)
 		{

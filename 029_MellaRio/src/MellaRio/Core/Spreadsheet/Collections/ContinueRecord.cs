@@ -3,7 +3,7 @@ using System;
 
 namespace MellaRio.Core.Spreadsheet.Collections
 {
-	internal class ContinueRecord : RecordBase
+	internal class ContinueRecord : PacketBase
 	{
 		internal ContinueRecord()
 		{

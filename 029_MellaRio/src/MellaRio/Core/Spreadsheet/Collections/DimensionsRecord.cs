@@ -4,7 +4,7 @@ using System;
 
 namespace MellaRio.Core.Spreadsheet.Collections
 {
-	internal class DimensionsRecord : RecordBase
+	internal class DimensionsRecord : PacketBase
 	{
 		internal DimensionsRecord()
 		{

@@ -4,7 +4,7 @@ using System;
 
 namespace MellaRio.Core.Spreadsheet.Collections
 {
-	internal class FormulaTokenRecord : RecordBase
+	internal class FormulaTokenRecord : PacketBase
 	{
 		internal FormulaTokenRecord()
 		{

@@ -4,7 +4,7 @@ using System.Text;
 
 namespace MellaRio.Core.Spreadsheet.Collections
 {
-	internal class UnicodeStringRecord2 : RecordBase
+	internal class UnicodeStringRecord2 : PacketBase
 	{
 		internal UnicodeStringRecord2(RecordContext context, string text)
 		{

@@ -1,5 +1,6 @@
 // Class held by no folder: the base of the formula tokens, written from its subclasses: the token code, reading a
-// token from a record (InfillPTG), its size and bytes (the one-byte code), its text, and moving a token by an offset.
+// token from a record (InfillPTG), its size and bytes (the one-byte code), its text, and moving a token by an offset;
+// with the class-index code helper, token-array comparison, shared/N-form conversion and string reader its callers name.
 using System;
 using System.Drawing;
 using System.Globalization;
@@ -72,5 +73,63 @@ namespace MellaRio.Core.Parser.Biff_Records.Formula
         }
 
         public virtual object Clone() => MemberwiseClone();
+
+        // A token of a shared formula for the cell at (row, column); tokens without relative references stay the same.
+        public virtual Ptg ConvertSharedToken(IWorkbook book, int row, int column)
+        {
+            return (Ptg)Clone();
+        }
+
+        // The relative-reference (N) form of a token for a formula based at (row, column); other tokens stay the same.
+        public virtual Ptg ConvertPtgToNPtg(IWorkbook book, int row, int column)
+        {
+            return (Ptg)Clone();
+        }
+
+        // A string with a two-byte length and an option byte, read by the provider; length gets the bytes it took.
+        public static string GetString16Bit(DataProvider provider, int offset, out int length)
+        {
+            return provider.ReadString16Bit(offset, out length);
+        }
+
+        // The function and operator tokens (FormulaUtil renders them from the operand stack).
+        public bool IsOperation => this is FormulaOperatorPtg;
+
+        // A sheet reference the parser met with an empty sheet part; rendered with a #BAD! prefix.
+        public bool IsIER3D { get; set; }
+
+        // The code of a token for its class index (1 reference, 2 value, 3 array), from its class-1 code, as
+        // GetRefToken/GetNameToken give for theirs.
+        public static FormulaToken IndexToCode(FormulaToken firstCode, int index)
+        {
+            if (index < 1 || index > 3)
+            {
+                throw new ArgumentOutOfRangeException("index");
+            }
+            return (FormulaToken)((int)firstCode + (index - 1) * 0x20);
+        }
+
+        // Two token arrays are equal when both are null, or hold the same count of tokens with the same .xls bytes.
+        public static bool CompareArrays(Ptg[] first, Ptg[] second)
+        {
+            if (first == null || second == null)
+            {
+                return first == second;
+            }
+            if (first.Length != second.Length)
+            {
+                return false;
+            }
+            for (int i = 0; i < first.Length; i++)
+            {
+                byte[] firstData = first[i].ToByteArray(ExcelVersion.Version97to2003);
+                byte[] secondData = second[i].ToByteArray(ExcelVersion.Version97to2003);
+                if (!MellaRio.Core.Parser.Biff_Records.BiffRecordRaw.CompareArrays(firstData, secondData))
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
     }
 }
