@@ -2,9 +2,12 @@ using System.Collections.Generic;
 using System.Text;
 using LanvoDex.Actions;
 using CssUnitType = LanvoDex.General.Paper.Css.Model.CssUnitType;
+#if LANVODEX_CSS_WORD_GROUP
 using PropertyType = LanvoDex.General.Paper.Css.Model.PropertyType;
+#endif
 using TokenType = LanvoDex.General.Paper.Css.Parser.TokenType;
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class ShadowList : CssExpression
 {
     private bool isNone;
@@ -233,7 +236,9 @@ internal class ShadowList : CssExpression
         }
     }
 }
+#endif
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class ValuePair : CssExpression
 {
     private CssLength first;
@@ -292,7 +297,9 @@ internal class ValuePair : CssExpression
         return second;
     }
 }
+#endif
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class AndMatcher<T> : IPredicate<T>
 {
     private IPredicate<T> left;
@@ -309,7 +316,9 @@ internal class AndMatcher<T> : IPredicate<T>
         return left.Matches(item) && right.Matches(item);
     }
 }
+#endif
 
+#if LANVODEX_CSS_WORD_GROUP
 internal abstract class Matcher<T> : IPredicate<T>
 {
     public abstract bool Matches(T item);
@@ -354,6 +363,7 @@ internal abstract class Matcher<T> : IPredicate<T>
         return new NegatedSelector<T>(this);
     }
 }
+#endif
 
 internal class ColorValue
 {
@@ -413,6 +423,7 @@ internal class ColorValue
     }
 }
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class MarqueeValues : PropertyResolverBase
 {
     internal MarqueeValues(ElementStyle style)
@@ -451,6 +462,7 @@ internal class MarqueeValues : PropertyResolverBase
         return this.Resolve<MarqueePlayCountProperty>(PropertyType.MarqueePlayCount, MarqueePlayCountProperty.CreateDefault()).Value().inh().Value();
     }
 }
+#endif
 
 internal class StringStyleSource : StyleSource
 {

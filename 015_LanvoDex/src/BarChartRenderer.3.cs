@@ -9,7 +9,7 @@ internal class BarChartRenderer : ChartRendererBase {
 
     private BarDirection Direction { get { return chart.ibe; } }
 
-    internal override void Draw(ChartCanvas A_0, ChartRenderContext A_1) {
+    internal override void RenderPlot(ChartCanvas A_0, ChartRenderContext A_1) {
         Grouping a = chart.ibh;
  if ((a == Grouping.Clustered) || (a == Grouping.Standard)) {
     this.DrawClustered((CartesianPlaneRenderer) A_0, A_1);
@@ -18,7 +18,7 @@ internal class BarChartRenderer : ChartRendererBase {
 } else {
    this.DrawClustered((CartesianPlaneRenderer) A_0, A_1);
 }
-        CategoryAxis.ngf(A_0, A_1);
+        DataTable.ngf(A_0, A_1);
     }
 
     private void DrawClustered(CartesianPlaneRenderer A_0, ChartRenderContext A_1) {
@@ -81,9 +81,9 @@ internal class BarChartRenderer : ChartRendererBase {
 
         GraphicsPath2 b = GraphicsPath2.hvq(a);
         AxisMath.afaa(b, A_5.alka[A_2].vyt,
-                     (ChartSeriesBase) A_6.adnl.nix, A_5.aljk);
+                     (ChartSeriesBase) A_6.StyleResolver().nix, A_5.aljk);
 
-        A_6.adnk.hvf(b);
+        A_6.CurrentState().hvf(b);
 
         DataLabelLayout c =
             DataLabelLayout.Create(A_2, A_5, (ChartModel) chart, A_6, a, A_3, A_4);

@@ -112,7 +112,7 @@ internal partial class CacheWrapper : DocumentFont, IStyledElement, IItemAddedLi
         try
         {
             entries.mtv();
-            entries.mts(ResolveEntryName(e.Item));
+            entries.mts(ResolveEntryName((ValueBase)e.Element));
         }
         finally
         {
@@ -125,7 +125,7 @@ internal partial class CacheWrapper : DocumentFont, IStyledElement, IItemAddedLi
         try
         {
             entries.mtv();
-            entries.Add(ResolveEntryName(e.Item));
+            entries.Add(ResolveEntryName((ValueBase)e.Element));
         }
         finally
         {

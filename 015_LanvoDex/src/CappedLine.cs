@@ -97,7 +97,7 @@ internal class CappedLine : ChartRendererBase
 		float x = start.X - width / 2f;
 		float y = start.Y;
 		RectangleF rectangle = new RectangleF(x, y, width, height);
-		ChartSeriesBase fill = (height < 0f) ? context.adnl().njj() : context.adnl().niw();
+		ChartSeriesBase fill = (height < 0f) ? context.StyleResolver().njj() : context.StyleResolver().niw();
 		GdiObjectPair outline = new GdiObjectPair();
 		if (options != null)
 		{
@@ -105,7 +105,7 @@ internal class CappedLine : ChartRendererBase
 		}
 		GraphicsPath2 path = GraphicsPath2.hvq(rectangle);
 		AxisMath.afaa(path, outline, fill, 0);
-		context.adnk().hvf(path);
+		context.CurrentState().hvf(path);
 	}
 
 	private void DrawSeries(PointF[] points, ChartSeries series, ChartRenderContext context)

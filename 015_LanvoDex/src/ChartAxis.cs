@@ -888,9 +888,9 @@ internal class ChartAxis : ITitleSettings
     {
         float maxHeight = TextLayoutHelper.GetWidth(TextProperties, renderContext, false);
         float maxWidth = maxHeight;
-        RunProperties runProperties = renderContext.StyleResolver.GetTextStyle().GetRunProperties();
+        RunProperties runProperties = renderContext.StyleResolver().GetTextStyle().GetRunProperties();
         float availableWidth = plotBounds.Width;
-        ShapeStyleBase shapeStyle = renderContext.StyleResolver.GetShapeStyle();
+        ShapeStyleBase shapeStyle = renderContext.StyleResolver().GetShapeStyle();
         foreach (DataPoint2 value in values)
         {
             SeriesTextSource text = TextLayoutHelper.CreateTextContainer(value.GetLabel());

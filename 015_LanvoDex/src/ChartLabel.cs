@@ -5,7 +5,7 @@ internal partial class ChartLabel {
         var textProperties = document != null ? document.Metadata : new RunProperties();
         textProperties.CopyFrom(runProperties);
         if (source.TextType == 0) return Create(TextLayoutHelper.CreateTextContainer(source.BuildText()), document, config, runProperties, width, context, style, useConfigOutline);
-        var layoutArea = new RectangleF(0, 0, width, context.PlotSize.Height);
+        var layoutArea = new RectangleF(0, 0, width, context.PlotSize().Height);
         var state = new LayoutState();
         state.Style = source.SourceRefValue;
         foreach (ChartSection section in state.Style.afaq()) { section.Properties.aguv().CopyFrom(textProperties); }
@@ -14,7 +14,7 @@ internal partial class ChartLabel {
         var layout = state.BuildLayout(renderContext, layoutArea, scaler);
         var calculator = new BoundsCalculator3();
         var bounds = calculator.Measure(layout);
-        var padding = context.StyleResolver.nhr / 2f;
+        var padding = context.StyleResolver().nhr / 2f;
         var frame = PathGeometry2.FromRect2(new RectangleF(bounds.X - padding, bounds.Y, bounds.Width + (2f * padding), bounds.Height + (2f * padding)));
         frame.Style = TextLayoutHelper.GetOrCreateSeries(config, style, 0, (PathElement2)frame);
         frame.Outline = TextLayoutHelper.GetOrCreateItem(useConfigOutline ? config : new ElementConfig(), style, 0);

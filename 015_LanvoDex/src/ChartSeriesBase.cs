@@ -30,7 +30,7 @@ internal abstract class ChartSeriesBase : IProvider
 	{
 		if (series == null)
 		{
-			series = new ChartSeries2(this, context.adnm(), Locator());
+			series = new ChartSeries2(this, context.DataSet(), Locator());
 			series.agta(1.0);
 			series.agtd(1.0);
 		}
@@ -125,7 +125,7 @@ internal abstract class ChartSeriesBase : IProvider
 		{
 			return null;
 		}
-		ValueReference result = context.adnm().__nef2d127de37b942baad06145().__nd4735e3a265e16eee03f5971(Options().adoz().abkc());
+		ValueReference result = context.DataSet().__nef2d127de37b942baad06145().__nd4735e3a265e16eee03f5971(Options().adoz().abkc());
 		if (Options().adoz().abkg() > 0.0)
 		{
 			result.tyb(Options().adoz().abkg());
@@ -144,7 +144,7 @@ internal abstract class ChartSeriesBase : IProvider
 		{
 			return null;
 		}
-		ChartNode obj = context.adnm().__nef2d127de37b942baad06145().__n6b86b273ff34fce19d6b804e(Options().adpa().abkc());
+		ChartNode obj = context.DataSet().__nef2d127de37b942baad06145().__n6b86b273ff34fce19d6b804e(Options().adpa().abkc());
 		obj.__nef2d127de37b942baad06145(GetSeriesColor(A_0));
 		Series().agta(BoundsCalculator().__n785f3ec7eb32f30b90cd0fcf(A_1));
 		Series().agta(GetSeriesPattern(A_0));
@@ -163,7 +163,7 @@ internal abstract class ChartSeriesBase : IProvider
 		}
 		int num = A_0 % Options().adoz().abkd().Length;
 		LanvoDex.General.Paper.Drawing.Rendering.Dml.Themes.ThemeColor obj = Options().adoz().abkd()[num];
-		return context.adnm().__nef2d127de37b942baad06145().__n5feceb66ffc86f38d952786c(obj);
+		return context.DataSet().__nef2d127de37b942baad06145().__n5feceb66ffc86f38d952786c(obj);
 	}
 
 	internal virtual IChainable GetPattern(int A_0)
@@ -183,7 +183,7 @@ internal abstract class ChartSeriesBase : IProvider
 	{
 		int num = A_0 % Options().adpa().abkd().Length;
 		LanvoDex.General.Paper.Drawing.Rendering.Dml.Themes.ThemeColor obj = Options().adpa().abkd()[num];
-		return context.adnm().__nef2d127de37b942baad06145().__n5feceb66ffc86f38d952786c(obj);
+		return context.DataSet().__nef2d127de37b942baad06145().__n5feceb66ffc86f38d952786c(obj);
 	}
 
 	internal virtual IChainable GetSeriesPattern(int A_0)

@@ -79,7 +79,7 @@ internal abstract class ChartSeriesBuilder
     /// </summary>
     internal void RenderSeries(LegendLayout pChart, ChartRenderContext pRenderer)
     {
-        if (pChart.HasSingleEntry())
+        if (pChart.HasSingleEntry)
         {
             this.AddCategoryEntries(pChart, pRenderer);
         }
@@ -110,7 +110,7 @@ internal abstract class ChartSeriesBuilder
         string[] labels = GetCategoryLabels(chart, firstData);
         for (int i = 0; i < labels.Length; i++)
         {
-            ChartSeriesElement brush = ShapeFactory2.CreateRectangle(firstData.GetIndex(), firstData.GetRenderer().GetPointStyle(i), pChart.LegendBounds(), pFormat);
+            ChartSeriesElement brush = ShapeFactory2.CreateRectangle(firstData.GetIndex(), firstData.GetRenderer().GetPointStyle(i), pChart.LegendBounds, pFormat);
             pChart.AddEntries((PathElement2)brush, labels[i]);
         }
     }
@@ -119,7 +119,7 @@ internal abstract class ChartSeriesBuilder
     {
         foreach (DataPoint item in chart.GetSeriesList())
         {
-            ChartSeriesElement brush = ShapeFactory2.CreateRectangle(item.GetIndex(), item.GetOptions(), pChart.LegendBounds(), pFormat);
+            ChartSeriesElement brush = ShapeFactory2.CreateRectangle(item.GetIndex(), item.GetOptions(), pChart.LegendBounds, pFormat);
             pChart.AddEntries((PathElement2)brush, item.BuildLabel());
         }
     }
@@ -206,8 +206,8 @@ internal abstract class ChartSeriesBuilder
     internal static void DrawLine(PointF pStart, PointF pEnd, ElementConfig pLines,ChartRenderContext pFormat)
     {
         PathGeometry2 shape = PathGeometry2.FromLine(pStart,pEnd);
-        shape.Outline = TextLayoutHelper.GetOrCreateItem(pLines, (ShapeStyleBase)pFormat.StyleResolver.GetShapeStyle(), 0);
-        pFormat.CurrentState.AddElement((PathElement2)shape);
+        shape.Outline = TextLayoutHelper.GetOrCreateItem(pLines, (ShapeStyleBase)pFormat.StyleResolver().GetShapeStyle(), 0);
+        pFormat.CurrentState().AddElement((PathElement2)shape);
     }
 
     /// <summary>

@@ -61,7 +61,7 @@ internal class ChartSeriesRenderer2
         this.DrawSeries(this.highPoints, this.highSeries, context);
         this.DrawSeries(this.lowPoints, this.lowSeries, context);
     }
-    protected override void BuildLegend(LegendLayout legend, ChartRenderContext context)
+    protected override void AddCategoryEntries(LegendLayout legend, ChartRenderContext context)
     {
         this.AddSeries(legend, context);
     }
@@ -69,7 +69,7 @@ internal class ChartSeriesRenderer2
     {
         foreach (DataPoint dataLabel in this.chart.GetSeriesList())
         {
-            ChartSeriesElement effectExtentGraphics = ShapeFactory2.CreatePointShape(dataLabel.GetIndex(), dataLabel.GetRenderer().GetMarker(), legend.CenterPoint(), context);
+            ChartSeriesElement effectExtentGraphics = ShapeFactory2.CreatePointShape(dataLabel.GetIndex(), dataLabel.GetRenderer().GetMarker(), legend.CenterPoint, context);
             legend.AddEntries(effectExtentGraphics, dataLabel.BuildLabel());
         }
     }

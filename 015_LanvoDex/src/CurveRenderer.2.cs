@@ -150,7 +150,7 @@ internal partial class CurveRenderer : ChartRendererBase
         {
             GraphicsPath2 segment = GraphicsPath2.FromLine(previous, points[i]);
             element.Add(segment);
-            AxisMath.ApplyFormat(segment, series.DataPoints()[i].LineFormat(), (ChartSeriesBase)context.Defaults().SegmentStyle(), series.Style());
+            AxisMath.ApplyFormat(segment, series.DataPoints()[i].LineFormat(), (ChartSeriesBase)context.StyleResolver().SegmentStyle(), series.Style());
             previous = points[i];
         }
     }
@@ -169,7 +169,7 @@ internal partial class CurveRenderer : ChartRendererBase
                 bezierPoints[i], bezierPoints[i + 1], bezierPoints[i + 2], bezierPoints[i + 3]
             };
             segment.Add(PathSegment3.FromPolyline(bezier));
-            AxisMath.ApplyFormat(segment, series.DataPoints()[pointIndex].LineFormat(), (ChartSeriesBase)context.Defaults().SegmentStyle(), series.Style());
+            AxisMath.ApplyFormat(segment, series.DataPoints()[pointIndex].LineFormat(), (ChartSeriesBase)context.StyleResolver().SegmentStyle(), series.Style());
         }
     }
 
@@ -188,7 +188,7 @@ internal partial class CurveRenderer : ChartRendererBase
         }
 
         path.Add(segment);
-        AxisMath.ApplyFormat(path, series.Format().LineFormat(), (ChartSeriesBase)context.Defaults().LineStyle(), series.Style());
+        AxisMath.ApplyFormat(path, series.Format().LineFormat(), (ChartSeriesBase)context.StyleResolver().LineStyle(), series.Style());
         element.Add(path);
         return element;
     }

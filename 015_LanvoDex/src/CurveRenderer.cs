@@ -10,7 +10,7 @@ internal partial class CurveRenderer : ChartSeriesBuilder
         lineChart = (LineChartModel)chart;
     }
 
-    internal override void __n5feceb66ffc86f38d952786c(IPlaneLayout layout, ChartRenderContext context)
+    internal override void RenderPlot(IPlaneLayout layout, ChartRenderContext context)
     {
         DataTable().ngf(layout, context);
         foreach (DataPoint series in lineChart.GetSeriesList())
@@ -33,7 +33,7 @@ internal partial class CurveRenderer : ChartSeriesBuilder
         }
     }
 
-    protected override void __n5feceb66ffc86f38d952786c(LegendLayout legend, ChartRenderContext context)
+    protected override void AddCategoryEntries(LegendLayout legend, ChartRenderContext context)
     {
         RenderItemsInto(lineChart, lineChart.ShowMarker(), legend, context);
     }
@@ -51,7 +51,7 @@ internal partial class CurveRenderer : ChartSeriesBuilder
             string[] labels = ChartSeriesBuilder.__n5feceb66ffc86f38d952786c(chart, first);
             for (int i = 0; i < labels.Length; i++)
             {
-                ChartSeriesElement element = ShapeFactory2.CreateCurve(true, showMarker, first.GetIndex(), first.GetRenderer().pvs(i), legend.LeftPoint(), legend.RightPoint(), legend.CenterPoint(), context);
+                ChartSeriesElement element = ShapeFactory2.CreateCurve(true, showMarker, first.GetIndex(), first.GetRenderer().pvs(i), legend.LeftPoint, legend.RightPoint, legend.CenterPoint, context);
                 legend.AddEntries(element, labels[i]);
             }
         }
@@ -65,7 +65,7 @@ internal partial class CurveRenderer : ChartSeriesBuilder
     {
         foreach (DataPoint series in chart.GetSeriesList())
         {
-            ChartSeriesElement element = ShapeFactory2.CreateCurve(true, showMarker, series.GetIndex(), series.GetOptions(), legend.LeftPoint(), legend.RightPoint(), legend.CenterPoint(), context);
+            ChartSeriesElement element = ShapeFactory2.CreateCurve(true, showMarker, series.GetIndex(), series.GetOptions(), legend.LeftPoint, legend.RightPoint, legend.CenterPoint, context);
             legend.AddEntries(element, series.BuildLabel());
         }
     }

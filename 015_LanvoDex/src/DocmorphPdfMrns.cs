@@ -65,6 +65,7 @@ internal class ChildNodeList : NodeListBase {
     }
 }
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class RangeValidator : RuleBase, IAspectMatcher {
 
     public RangeValidator(TokenReader reader, TokenReader token)
@@ -90,7 +91,9 @@ internal class RangeValidator : RuleBase, IAspectMatcher {
         return false;
     }
 }
+#endif
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class AspectRatioCondition2 : CssPropertyParser, IAspectMatcher {
 
     private float ratioWidth;
@@ -114,7 +117,9 @@ internal class AspectRatioCondition2 : CssPropertyParser, IAspectMatcher {
         return ratioWidth / ratioHeight == (float)value.ᜆ().Width / (float)value.ᜆ().Height;
     }
 }
+#endif
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class VerticalAlignParser : sprᴉ<VerticalAlign> {
 
     public override string ToCssKeyword(VerticalAlign value) {
@@ -217,7 +222,9 @@ internal class VerticalAlignParser : sprᴉ<VerticalAlign> {
         throw new ArgumentException(PdfNamedAction.b("", 7));
     }
 }
+#endif
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class TargetPositionParser : sprᴉ<TargetPosition> {
 
     public override string ToCssKeyword(TargetPosition value) {
@@ -280,7 +287,9 @@ internal class TargetPositionParser : sprᴉ<TargetPosition> {
         throw new ArgumentException(PdfNamedAction.b("", 14));
     }
 }
+#endif
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class RubyPositionParser : sprᴉ<RubyPosition> {
 
     public override string ToCssKeyword(RubyPosition value) {
@@ -343,3 +352,4 @@ internal class RubyPositionParser : sprᴉ<RubyPosition> {
         throw new ArgumentException(PdfNamedAction.b("", 5));
     }
 }
+#endif

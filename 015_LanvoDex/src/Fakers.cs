@@ -134,6 +134,7 @@ partial class NodeCollection : NodeListBase, System.IDisposable
     #endregion
 }
 
+#if LANVODEX_CSS_WORD_GROUP
 partial class OrientationValidator : CssPropertyParser, IAspectMatcher
 {
     public OrientationValidator(TokenReader property, TokenReader value)
@@ -151,6 +152,7 @@ partial class OrientationValidator : CssPropertyParser, IAspectMatcher
         return expectedOrientation == value.GetOrientation();
     }
 }
+#endif
 
 #if LANVODEX_015_CSSVALUECONVERTER_COPIES
 // Out: the compiled TextEmphasisStyleConverter is 015 TextEmphasisStyleConverter.cs (ValueParser2<T>, the registry's converter base); this copy is on CssValueConverter<T>, held by no folder.

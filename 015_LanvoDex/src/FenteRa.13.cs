@@ -324,7 +324,7 @@ return GetContent();
 protected ContentElement() {
 }
 }
-internal class Bar3DChartGroup : ChartGroupBase, IChartModel {
+internal class Bar3DChartGroup : DmlChartBase, IChartModel {
 internal override LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType GetChartType() {
 return LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.Bar3DChart;
 }
@@ -346,6 +346,7 @@ return GetAxes().FindById((int)GetAttributes().GetValue(LanvoDex.General.Paper.D
 public Bar3DChartGroup() {
 }
 }
+#if LANVODEX_CSS_WORD_GROUP
 internal class QuotedNameList : CssValue {
 private System.Collections.Generic.IList<string> names;
 private System.Collections.Generic.IList<TokenReader> tokens;
@@ -389,3 +390,4 @@ public static QuotedNameList CreateEmpty() {
 return new QuotedNameList(new TokenReader[0]);
 }
 }
+#endif

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class BoxConverter : ValueParser2<Box>
 {
 	public override string Format(Box value)
@@ -63,6 +64,7 @@ internal class BoxConverter : ValueParser2<Box>
 		return false;
 	}
 }
+#endif
 
 internal class DupOperator : ArgumentConverterBase, IStackVisitor
 {
@@ -134,6 +136,7 @@ internal class OrOperator : ArgumentConverterBase, IStackVisitor
 	}
 }
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class NamedValueRecord : SerializableBase
 {
 	private ChunkRecord header;
@@ -209,6 +212,7 @@ internal class NamedValueRecord : SerializableBase
 		body = new ListContainer();
 	}
 }
+#endif
 
 internal class LongPairRecord : SerializableBase
 {

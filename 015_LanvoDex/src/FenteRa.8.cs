@@ -926,6 +926,7 @@ internal interface IObjectConverter
     bool TryRead(TokenReader reader, out object value);
 }
 
+#if LANVODEX_CSS_WORD_GROUP
 internal interface IAbilityVisitor
 {
     #region 方法
@@ -934,6 +935,7 @@ internal interface IAbilityVisitor
 
     #endregion
 }
+#endif
 
 internal interface IBytesProvider
 {

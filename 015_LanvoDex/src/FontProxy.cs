@@ -112,7 +112,7 @@ internal partial class FontProxy : DataSource, IExtendedFontDefinition, IItemAdd
 		try
 		{
 			pendingQueue.Unlock();
-			pendingQueue.Remove(ResolveFontName(e.Item));
+			pendingQueue.Remove(ResolveFontName((ValueEquatable)e.Element));
 		}
 		finally
 		{
@@ -125,7 +125,7 @@ internal partial class FontProxy : DataSource, IExtendedFontDefinition, IItemAdd
 		try
 		{
 			pendingQueue.Unlock();
-			pendingQueue.Add(ResolveFontName(e.Item));
+			pendingQueue.Add(ResolveFontName((ValueEquatable)e.Element));
 		}
 		finally
 		{

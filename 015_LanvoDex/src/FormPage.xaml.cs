@@ -8,6 +8,7 @@ using LanvoDex.General.Paper.Base.Zip;
 using LanvoDex.General.Paper.Css.Model;
 using LanvoDex.General.Paper.Css.Parser;
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class ClassSelector : PseudoClassSelector
 {
     public ClassSelector(Token token, IList<Token> arguments) : base(token, arguments)
@@ -47,7 +48,9 @@ internal class ClassSelector : PseudoClassSelector
         return false;
     }
 }
+#endif
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class QuotesValue : CssExpression
 {
     internal class QuotePair
@@ -97,7 +100,9 @@ internal class QuotesValue : CssExpression
         }, new QuotePair[] { });
     }
 }
+#endif
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class AnimationSet : CssExpression
 {
     private bool isNone;
@@ -175,6 +180,7 @@ internal class AnimationSet : CssExpression
         return identifier;
     }
 }
+#endif
 
 internal sealed class MergedCollection : StyleVisitor
 {
@@ -239,6 +245,7 @@ internal class FontDescriptor2
     }
 }
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class PaddingResolver : PropertyResolverBase
 {
     internal PaddingResolver(ElementStyle style) : base(style)
@@ -273,7 +280,9 @@ internal class PaddingResolver : PropertyResolverBase
             .inh();
     }
 }
+#endif
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class BorderResolver2 : PropertyResolverBase
 {
     internal BorderResolver2(ElementStyle style) : base(style)
@@ -323,7 +332,9 @@ internal class BorderResolver2 : PropertyResolverBase
         return new BorderImageProperties(Provider());
     }
 }
+#endif
 
+#if LANVODEX_CSS_WORD_GROUP
 internal sealed partial class MatchContext : IDisposable
 {
     private StyleResolver parent;
@@ -372,6 +383,7 @@ internal sealed partial class MatchContext : IDisposable
 
     private DomElement node;
 }
+#endif
 
 // ZlibCompressStream: part of the embedded zlib library copy (engines held nowhere); FlateDecode output goes through System.IO.Compression (Gaps/A DeflateOutputStream).
 #if LANVODEX_015_ZLIB_COPY

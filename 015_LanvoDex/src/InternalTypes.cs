@@ -137,10 +137,12 @@ internal struct RegionFillRecord
     public RegionData Region;
 }
 
+#if LANVODEX_CSS_WORD_GROUP
 internal interface IPropertyFilter
 {
     bool Accept(PropertyEntry entry);
 }
+#endif
 
 internal interface IBar3DChart : IStyleProvider
 {
@@ -436,12 +438,14 @@ internal interface LayerBase
 
 internal delegate void GlyphRenderCallback(GlyphRenderOptions options);
 
+#if LANVODEX_CSS_WORD_GROUP
 internal interface BlockBase : IEnumerable<SelectorHolder>
 {
     void Add(SelectorHolder selector);
     SelectorHolder this[int index] { get; }
     CascadedStyleSet this[AttributeSequence selector] { get; }
 }
+#endif
 
 internal interface FontParserBase
 {

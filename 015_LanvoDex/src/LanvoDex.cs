@@ -7,6 +7,7 @@ using LanvoDex.Actions;
 using LanvoDex.General.Paper.Css.Parser;
 
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class LengthValue : CssExpression
 {
     private readonly CssLength position;
@@ -66,9 +67,11 @@ internal class LengthValue : CssExpression
         return new LengthValue(new CssLength(50, CssUnitType.Percent));
     }
 }
+#endif
 
 
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class FloatOffsetValue : CssExpression
 {
     private CssLength horizontal;
@@ -117,8 +120,10 @@ internal class FloatOffsetValue : CssExpression
     [System.Runtime.CompilerServices.SpecialName]
     public CssLength GetHorizontal() { return horizontal; }
 }
+#endif
 
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class OrMatcher<T0> : IPredicate<T0>
 {
     private IPredicate<T0> first;
@@ -140,6 +145,7 @@ internal class OrMatcher<T0> : IPredicate<T0>
         return second.Matches(item);
     }
 }
+#endif
 
 internal class LayoutSettings : IEnumerable<ContentNode>, System.Collections.ICollection
 {
@@ -213,6 +219,7 @@ internal class LayoutSettings : IEnumerable<ContentNode>, System.Collections.ICo
     }
 }
 
+#if LANVODEX_CSS_WORD_GROUP
 internal abstract class FlagPropertyBase<T0> : CssStructValue<T0> where T0 : struct
 {
     internal FlagPropertyBase(PropertyType type, Token token, IList<Token> tokens)
@@ -247,6 +254,7 @@ internal abstract class FlagPropertyBase<T0> : CssStructValue<T0> where T0 : str
         return true;
     }
 }
+#endif
 
 [System.Reflection.DefaultMember("Item")]
 internal class StyleVisitor : IEnumerable<CssCounter>
@@ -356,6 +364,7 @@ internal sealed class CssCounter : ICloneable
     }
 }
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class CssPause : PropertyResolverBase
 {
     internal CssPause(ElementStyle style)
@@ -379,7 +388,9 @@ internal class CssPause : PropertyResolverBase
             .inh();
     }
 }
+#endif
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class CssTransition : PropertyResolverBase
 {
     internal CssTransition(ElementStyle style)
@@ -417,7 +428,9 @@ internal class CssTransition : PropertyResolverBase
             .ilv();
     }
 }
+#endif
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class SkewYCommand : CssFunction
 {
     private float angle;
@@ -437,7 +450,9 @@ internal class SkewYCommand : CssFunction
             PdfNamedAction.b("", 18), angle);
     }
 }
+#endif
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class RotateZCommand : CssFunction
 {
     private float angle;
@@ -457,7 +472,9 @@ internal class RotateZCommand : CssFunction
             PdfNamedAction.b("", 15), this.GetAngle());
     }
 }
+#endif
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class RotateXCommand : CssFunction
 {
     private float angle;
@@ -477,7 +494,9 @@ internal class RotateXCommand : CssFunction
             PdfNamedAction.b("", 18), this.GetAngle());
     }
 }
+#endif
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class Rotate3DCommand : CssFunction
 {
     private float angle;
@@ -516,3 +535,4 @@ internal class Rotate3DCommand : CssFunction
                              GetAngle());
     }
 }
+#endif

@@ -139,7 +139,7 @@ internal partial class LineChartGroup : ChartGroupBase
         {
             ShapePath path = ShapePath.FromLine(previous, points[i]);
             stream.Add(path);
-            ShapeStyler.Apply(path, series.DataPoints().GetPoint(i).Line(), (ChartStyle)context.Theme().DataPointLineStyle(), series.Index());
+            ShapeStyler.Apply(path, series.DataPoints().GetPoint(i).Line(), (ChartStyle)context.StyleResolver().DataPointLineStyle(), series.Index());
             previous = points[i];
         }
     }
@@ -161,7 +161,7 @@ internal partial class LineChartGroup : ChartGroupBase
                 bezierPoints[i + 2],
                 bezierPoints[i + 3]
             }));
-            ShapeStyler.Apply(path, series.DataPoints().GetPoint(segment).Line(), (ChartStyle)context.Theme().DataPointLineStyle(), series.Index());
+            ShapeStyler.Apply(path, series.DataPoints().GetPoint(segment).Line(), (ChartStyle)context.StyleResolver().DataPointLineStyle(), series.Index());
             i += 3;
         }
     }
@@ -180,7 +180,7 @@ internal partial class LineChartGroup : ChartGroupBase
             figure = PathFigure2.FromPolyline(points, false);
         }
         path.Add(figure);
-        ShapeStyler.Apply(path, series.Format().Line(), (ChartStyle)context.Theme().SeriesLineStyle(), series.Index());
+        ShapeStyler.Apply(path, series.Format().Line(), (ChartStyle)context.StyleResolver().SeriesLineStyle(), series.Index());
         stream.Add(path);
         return stream;
     }

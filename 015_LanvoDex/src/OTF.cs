@@ -98,6 +98,7 @@ public override void Accept (ElementVisitor2 op)
 return ;
 }
 }
+#if LANVODEX_CSS_WORD_GROUP
 internal class ObjectIndexTable : ObjectTableBase {
 private PropertyStore[] segmentHeaders;
 private ByteBlock headerBlock;
@@ -246,6 +247,7 @@ IndexBuffer m_bHeap=new IndexBuffer(list);
 m_bHeap.Write(desstore);
 }
 }
+#endif
 internal class TextNode : TextElement  {
 internal TextNode (string t)
           : this(t, null)

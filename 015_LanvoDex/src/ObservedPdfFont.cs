@@ -105,7 +105,7 @@ internal partial class ObservedPdfFont : PdfFont2, IStyledElement, IItemAddedLis
         try
         {
             pendingWork.mtv();
-            pendingWork.mts(GetGlyphName(e.Item));
+            pendingWork.mts(GetGlyphName((ValueBase)e.Element));
         }
         finally
         {
@@ -118,7 +118,7 @@ internal partial class ObservedPdfFont : PdfFont2, IStyledElement, IItemAddedLis
         try
         {
             pendingWork.mtv();
-            pendingWork.Add(GetGlyphName(e.Item));
+            pendingWork.Add(GetGlyphName((ValueBase)e.Element));
         }
         finally
         {

@@ -67,6 +67,7 @@ internal sealed class ChildNodeEnumerator : System.Collections.Generic.IEnumerat
     }
 }
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class RuleBlockParser
 {
 
@@ -101,7 +102,9 @@ internal class RuleBlockParser
         return new FontFaceRule2(styles);
     }
 }
+#endif
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class NthChildCondition : PseudoClassSelector
 {
 
@@ -229,7 +232,9 @@ internal class NthChildCondition : PseudoClassSelector
         Type = 1,
     }
 }
+#endif
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class NthLastChildCondition : NthChildCondition
 {
     public NthLastChildCondition(Token name, IList<Token> arguments) : base(name, arguments)
@@ -241,7 +246,9 @@ internal class NthLastChildCondition : NthChildCondition
         return this.MatchesNode(context.afst(), NthType.Any, Direction.Backward);
     }
 }
+#endif
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class DropInitialBeforeAdjustValue : CssExpression
 {
 
@@ -314,7 +321,9 @@ internal class DropInitialBeforeAdjustValue : CssExpression
         return this.usesExpression;
     }
 }
+#endif
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class BaselineShiftValue : CssExpression
 {
     private LanvoDex.General.Paper.Css.Model.BaselineShift shift;
@@ -384,7 +393,9 @@ internal class BaselineShiftValue : CssExpression
         return this.usesExpression;
     }
 }
+#endif
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class BackgroundSizeValue : CssExpression
 {
 
@@ -469,7 +480,9 @@ internal class BackgroundSizeValue : CssExpression
         return this.contain;
     }
 }
+#endif
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class AzimuthValue : CssExpression
 {
     private readonly bool withSuffix;
@@ -537,3 +550,4 @@ internal class AzimuthValue : CssExpression
         return value;
     }
 }
+#endif

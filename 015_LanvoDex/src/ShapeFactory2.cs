@@ -13,7 +13,7 @@ internal class ShapeFactory2
         ChartSeriesElement local1 = new ChartSeriesElement();
         PathGeometry2 icon = PathGeometry2.FromRect2(bounds);
 
-        TextLayoutHelper.AddSeriesItems(icon, state.GetOrCreateElementConfig(), context.StyleResolver.nix(), index);
+        TextLayoutHelper.AddSeriesItems(icon, state.GetOrCreateElementConfig(), context.StyleResolver().nix(), index);
         local1.hvi(icon);
         return local1;
     }
@@ -35,7 +35,7 @@ internal class ShapeFactory2
 
             PathGeometry2 au = PathGeometry2.FromPoints(tfArray, false);
 
-            TextLayoutHelper.AddSeriesItems(au, state.GetOrCreateElementConfig(), context.StyleResolver.njb(), index);
+            TextLayoutHelper.AddSeriesItems(au, state.GetOrCreateElementConfig(), context.StyleResolver().njb(), index);
             local1.hvi(au);
         }
 

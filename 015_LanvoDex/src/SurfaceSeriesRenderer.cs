@@ -31,7 +31,7 @@ internal class SurfaceSeriesRenderer : ChartSeriesBuilder
 		return maxBubbleValue;
 	}
 
-	internal override void __n5feceb66ffc86f38d952786c(IPlaneLayout plane, ChartRenderContext context)
+	internal override void RenderPlot(IPlaneLayout plane, ChartRenderContext context)
 	{
 		DataTable().ngf(plane, context);
 		foreach (DataPoint dataPoint in series.GetSeriesList())
@@ -52,7 +52,7 @@ internal class SurfaceSeriesRenderer : ChartSeriesBuilder
 		}
 	}
 
-	protected override void __n5feceb66ffc86f38d952786c(LegendLayout legend, ChartRenderContext context)
+	protected override void AddCategoryEntries(LegendLayout legend, ChartRenderContext context)
 	{
 		// Only the first series decides whether the legend lists per-point entries or one entry
 		// per series.
@@ -65,16 +65,16 @@ internal class SurfaceSeriesRenderer : ChartSeriesBuilder
 		string[] labels = ChartSeriesBuilder.__n5feceb66ffc86f38d952786c((DmlChartBase)series, dataPoint);
 		for (int i = 0; i < labels.Length; i++)
 		{
-			ChartSeriesElement entry = ShapeFactory2.CreateSizedRectangle(dataPoint.GetIndex(), dataPoint.GetRenderer().pvs(i), legend.LegendBounds(), context);
+			ChartSeriesElement entry = ShapeFactory2.CreateSizedRectangle(dataPoint.GetIndex(), dataPoint.GetRenderer().pvs(i), legend.LegendBounds, context);
 			legend.AddEntries(entry, labels[i]);
 		}
 	}
 
-	protected override void RenderAreas(LegendLayout legend, ChartRenderContext context)
+	protected override void AddSeries(LegendLayout legend, ChartRenderContext context)
 	{
 		foreach (DataPoint dataPoint in series.GetSeriesList())
 		{
-			ChartSeriesElement entry = ShapeFactory2.CreateSizedRectangle(dataPoint.GetIndex(), dataPoint.GetOptions(), legend.LegendBounds(), context);
+			ChartSeriesElement entry = ShapeFactory2.CreateSizedRectangle(dataPoint.GetIndex(), dataPoint.GetOptions(), legend.LegendBounds, context);
 			legend.AddEntries(entry, dataPoint.BuildLabel());
 		}
 	}

@@ -102,7 +102,7 @@ internal partial class SyncedPageWrapper
         try
         {
             _buffer.Unlock();
-            _buffer.Remove(GetGlyphIndex(e.Item));
+            _buffer.Remove(GetGlyphIndex((ValueBase)e.Element));
         }
         finally
         {
@@ -115,7 +115,7 @@ internal partial class SyncedPageWrapper
         try
         {
             _buffer.Unlock();
-            _buffer.Add(GetGlyphIndex(e.Item));
+            _buffer.Add(GetGlyphIndex((ValueBase)e.Element));
         }
         finally
         {

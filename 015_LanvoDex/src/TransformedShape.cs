@@ -42,11 +42,11 @@ internal class TransformedShape
 			notifier.Geometry().agse().adke(chartDocument);
 			}
 		Frame frame = new Frame(0d, 0d, null, null, series.Series(), new Settings2());
-		TextBoxLayout layout = new TextBoxLayout(context.adnm());
+		TextBoxLayout layout = new TextBoxLayout(context.DataSet());
 		IDrawable text = style.anvc(layout, layoutBounds, frame);
 		BoundsCalculator2 calculator = new BoundsCalculator2();
 		RectangleF textBounds = calculator.__n785f3ec7eb32f30b90cd0fcf(text);
-		float halfLine = context.adnl().nhr / 2f;
+		float halfLine = context.StyleResolver().nhr / 2f;
 		GraphicsPath2 outline = GraphicsPath2.hvq(new RectangleF(textBounds.X - halfLine, textBounds.Y, textBounds.Width + 2f * halfLine, textBounds.Height + 2f * halfLine));
 		outline.hvo(AxisMath.afaa(gdiObjects, series, 0, (IDrawable)outline));
 		GdiObjectPair pair = useGivenGdiObjects ? gdiObjects : new GdiObjectPair();

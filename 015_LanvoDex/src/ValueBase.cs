@@ -1,4 +1,4 @@
-internal abstract class ValueBase {
+internal abstract class ValueBase : EquatableKey {
     public abstract override string ToString();
     public static bool IsEqualTo(ValueBase left, object right) {
         if (left == null) {

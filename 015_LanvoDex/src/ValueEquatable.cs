@@ -1,6 +1,6 @@
 using System;
 
- abstract class ValueEquatable
+ abstract class ValueEquatable : EquatableKey
  {
 	public abstract override string ToString();
 

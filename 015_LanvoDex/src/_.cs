@@ -350,6 +350,7 @@ internal class OpacityFilter2 : AdjustmentFilterBase
         return new OpacityFilter2();
     }
 }
+#if LANVODEX_CSS_WORD_GROUP
 internal class SpeakPunctuationSerializer : PropertySerializerBase<LanvoDex.General.Paper.Css.Model.SpeakPunctuation>
 {
     public override string ToText(LanvoDex.General.Paper.Css.Model.SpeakPunctuation value)
@@ -396,3 +397,4 @@ internal class SpeakPunctuationSerializer : PropertySerializerBase<LanvoDex.Gene
         throw new System.ArgumentException(LanvoDex.Actions.PdfNamedAction.DecodeString("", key));
     }
 }
+#endif

@@ -94,6 +94,7 @@ internal class PrefixedName {
     }
 }
 
+#if LANVODEX_CSS_WORD_GROUP
 internal static class CssGrammar {
     internal enum Use {
         Rules,
@@ -331,7 +332,9 @@ internal static class CssGrammar {
         propertyMatchers = new System.Collections.Generic.Dictionary<LanvoDex.General.Paper.Css.Model.PropertyType, System.Collections.Generic.IList<TokenPattern>>();
     }
 }
+#endif
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class UrlValueParser : ValueParser<string> {
     public override bool TryParse(Token token, out string value) {
         value = token.Value;
@@ -363,6 +366,7 @@ internal class UrlValueParser : ValueParser<string> {
         return lastString;
     }
 }
+#endif
 
 internal partial class UnexpectedTokenException : System.Exception {
     private readonly Token token;
@@ -373,6 +377,7 @@ internal partial class UnexpectedTokenException : System.Exception {
     }
 }
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class RegexAttributeMatcher : PseudoClassSelector {
     public RegexAttributeMatcher(Token token) : base(token) {
     }
@@ -411,7 +416,9 @@ internal class RegexAttributeMatcher : PseudoClassSelector {
         return false;
     }
 }
+#endif
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class ParentElementMatcher : PseudoClassSelector {
     public ParentElementMatcher(Token token) : base(token) {
     }
@@ -434,3 +441,4 @@ internal class ParentElementMatcher : PseudoClassSelector {
         return right.LastChildElement().Equals(left);
     }
 }
+#endif

@@ -95,6 +95,7 @@ internal class MultiplyExpression : BinaryExpression
         return string.Concat(this.Left(), LanvoDex.Actions.PdfNamedAction.b("", 4), this.Right());
     }
 }
+#if LANVODEX_CSS_WORD_GROUP
 internal class TextAlignProperty : CssStructValue<LanvoDex.General.Paper.Css.Model.CSSTextAlign>
 {
     internal TextAlignProperty(Token token, System.Collections.Generic.IList<Token> tokens)
@@ -121,6 +122,8 @@ internal class TextAlignProperty : CssStructValue<LanvoDex.General.Paper.Css.Mod
         return new TextAlignProperty(LanvoDex.General.Paper.Css.Model.CSSTextAlign.HTb);
     }
 }
+#endif
+#if LANVODEX_CSS_WORD_GROUP
 internal class GridLine : CssExpression
 {
     private GridLine.GridValue _first;
@@ -307,6 +310,8 @@ internal class GridLine : CssExpression
         }
     }
 }
+#endif
+#if LANVODEX_CSS_WORD_GROUP
 internal class PageBreakProperty : CssStructValue<LanvoDex.General.Paper.Css.Model.PageBreak>
 {
     internal PageBreakProperty(Token token, System.Collections.Generic.IList<Token> tokens)
@@ -333,6 +338,8 @@ internal class PageBreakProperty : CssStructValue<LanvoDex.General.Paper.Css.Mod
         return new PageBreakProperty(LanvoDex.General.Paper.Css.Model.PageBreak.Auto);
     }
 }
+#endif
+#if LANVODEX_CSS_WORD_GROUP
 internal class GridRowProperty : CssPropertyValue<GridLine>
 {
     internal GridRowProperty(Token token, System.Collections.Generic.IList<Token> tokens)
@@ -364,6 +371,8 @@ internal class GridRowProperty : CssPropertyValue<GridLine>
         return new GridRowProperty(GridLine.CreateAuto());
     }
 }
+#endif
+#if LANVODEX_CSS_WORD_GROUP
 internal class GridRowAlignProperty : CssStructValue<LanvoDex.General.Paper.Css.Model.GridAlign>
 {
     internal GridRowAlignProperty(Token token, System.Collections.Generic.IList<Token> tokens)
@@ -390,6 +399,8 @@ internal class GridRowAlignProperty : CssStructValue<LanvoDex.General.Paper.Css.
         return new GridRowAlignProperty(LanvoDex.General.Paper.Css.Model.GridAlign.Stretch);
     }
 }
+#endif
+#if LANVODEX_CSS_WORD_GROUP
 internal class GridColumnProperty : CssPropertyValue<GridLine>
 {
     internal GridColumnProperty(Token token, System.Collections.Generic.IList<Token> tokens)
@@ -421,6 +432,8 @@ internal class GridColumnProperty : CssPropertyValue<GridLine>
         return new GridColumnProperty(GridLine.CreateAuto());
     }
 }
+#endif
+#if LANVODEX_CSS_WORD_GROUP
 internal class GridCellProperty : CssPropertyValue<TextValue>
 {
     internal GridCellProperty(Token token, System.Collections.Generic.IList<Token> tokens)
@@ -458,6 +471,8 @@ internal class GridCellProperty : CssPropertyValue<TextValue>
         return new GridCellProperty(TextValue.CreateNone());
     }
 }
+#endif
+#if LANVODEX_CSS_WORD_GROUP
 internal class FontWeightProperty : CssPropertyValue<FontWeightValue>
 {
     internal FontWeightProperty(Token token, System.Collections.Generic.IList<Token> tokens)
@@ -518,6 +533,8 @@ internal class FontWeightProperty : CssPropertyValue<FontWeightValue>
         return new FontWeightProperty(FontWeightValue.CreateNormal());
     }
 }
+#endif
+#if LANVODEX_CSS_WORD_GROUP
 internal class DropInitialSizeProperty : CssPropertyValue<LengthProperty>
 {
     internal DropInitialSizeProperty(Token token, System.Collections.Generic.IList<Token> tokens)
@@ -550,6 +567,8 @@ internal class DropInitialSizeProperty : CssPropertyValue<LengthProperty>
         return new DropInitialSizeProperty(LengthProperty.CreateDefault());
     }
 }
+#endif
+#if LANVODEX_CSS_WORD_GROUP
 internal class BorderRightColorProperty : CssPropertyValue<ColorPropertyValue>
 {
     internal BorderRightColorProperty(Token token, System.Collections.Generic.IList<Token> tokens)
@@ -593,6 +612,8 @@ internal class BorderRightColorProperty : CssPropertyValue<ColorPropertyValue>
         return new BorderRightColorProperty(new ColorValue());
     }
 }
+#endif
+#if LANVODEX_CSS_WORD_GROUP
 internal class BorderImageSourceProperty : CssPropertyValue<UrlValue>
 {
     private BorderImageSourceProperty()
@@ -626,6 +647,8 @@ internal class BorderImageSourceProperty : CssPropertyValue<UrlValue>
         return new BorderImageSourceProperty(UrlValue.CreateEmpty());
     }
 }
+#endif
+#if LANVODEX_CSS_WORD_GROUP
 internal class BaselineShiftProperty : CssPropertyValue<BaselineShiftValue>
 {
     internal BaselineShiftProperty(Token token, System.Collections.Generic.IList<Token> tokens)
@@ -658,6 +681,8 @@ internal class BaselineShiftProperty : CssPropertyValue<BaselineShiftValue>
         return new BaselineShiftProperty(BaselineShiftValue.CreateDefault());
     }
 }
+#endif
+#if LANVODEX_CSS_WORD_GROUP
 internal class BackgroundColorProperty : CssPropertyValue<ColorPropertyValue>
 {
     internal BackgroundColorProperty(Token token, System.Collections.Generic.IList<Token> tokens)
@@ -696,6 +721,8 @@ internal class BackgroundColorProperty : CssPropertyValue<ColorPropertyValue>
         return new BackgroundColorProperty(System.Drawing.Color.Transparent);
     }
 }
+#endif
+#if LANVODEX_CSS_WORD_GROUP
 internal class AnimationPlayStateProperty : CssStructValue<LanvoDex.General.Paper.Css.Model.AnimationPlayState>
 {
     internal AnimationPlayStateProperty(Token token, System.Collections.Generic.IList<Token> tokens)
@@ -722,6 +749,8 @@ internal class AnimationPlayStateProperty : CssStructValue<LanvoDex.General.Pape
         return new AnimationPlayStateProperty(LanvoDex.General.Paper.Css.Model.AnimationPlayState.Running);
     }
 }
+#endif
+#if LANVODEX_CSS_WORD_GROUP
 internal class AnimationDelayProperty : CssPropertyValue<AuralTime>
 {
     internal AnimationDelayProperty(Token token, System.Collections.Generic.IList<Token> tokens)
@@ -753,6 +782,8 @@ internal class AnimationDelayProperty : CssPropertyValue<AuralTime>
         return new AnimationDelayProperty(AuralTime.CreateZero());
     }
 }
+#endif
+#if LANVODEX_CSS_WORD_GROUP
 internal class NegatedCondition : CssCondition, ICondition
 {
     private ICondition _condition;
@@ -772,6 +803,8 @@ internal class NegatedCondition : CssCondition, ICondition
         return LanvoDex.Actions.PdfNamedAction.b("", 2) + this._condition;
     }
 }
+#endif
+#if LANVODEX_CSS_WORD_GROUP
 internal class FitsWidthCondition : WidthEqualsCondition
 {
     public FitsWidthCondition(Token name, Token value)
@@ -784,6 +817,8 @@ internal class FitsWidthCondition : WidthEqualsCondition
         return this.GetLength().ToNumber() <= context.PaperSize.Width;
     }
 }
+#endif
+#if LANVODEX_CSS_WORD_GROUP
 internal class FitsPrintWidthCondition : AltWidthEqualsCondition
 {
     public FitsPrintWidthCondition(Token name, Token value)
@@ -796,6 +831,8 @@ internal class FitsPrintWidthCondition : AltWidthEqualsCondition
         return this.GetLength().ToNumber() <= context.ScreenSize.Width;
     }
 }
+#endif
+#if LANVODEX_CSS_WORD_GROUP
 internal class FitsViewWidthCondition : WidthCondition
 {
     public FitsViewWidthCondition(Token name, Token value)
@@ -808,3 +845,4 @@ internal class FitsViewWidthCondition : WidthCondition
         return this.GetLength().ToNumber() <= context.ScreenSize.Width;
     }
 }
+#endif

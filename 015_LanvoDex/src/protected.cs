@@ -70,11 +70,13 @@ internal struct FieldPair
 	public SizeRecord Value;
 }
 internal delegate int ComparisonHandler(Element2 element, object state);
+#if LANVODEX_CSS_WORD_GROUP
 internal interface IValueProvider
 {
 	Brush2 GetValue(DocumentModel document);
 	Brush2 GetValueOrDefault(DocumentModel document);
 }
+#endif
 internal struct SingleRefHolder
 {
 	public BoundsHelper Value;

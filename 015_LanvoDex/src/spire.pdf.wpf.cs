@@ -174,6 +174,7 @@ internal class PdfObjectWriter : PdfContentWriter {
     }
 }
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class WriterAdapter : PdfResourceBase, IProviderAccessor {
     private readonly FontResourceProvider fontProvider;
 
@@ -187,3 +188,4 @@ internal class WriterAdapter : PdfResourceBase, IProviderAccessor {
         }
     }
 }
+#endif

@@ -1,12 +1,12 @@
 internal class AlphaOperation : ColorOperation {
-	public override ColorValue Apply(ColorValue source) {
-		return new ColorValue(source.GetRed(), source.GetGreen(), source.GetBlue(), ColorHelper.ToComponent(255.0 * GetArgument().GetValue()));
+	public override ArgbColor Modify(ArgbColor source) {
+		return new ArgbColor(MathUtil.RoundToInt(255.0 * GetThickness().Value()), source.Red, source.Green, source.Blue);
 	}
 
 	/// <summary>
 	/// 同じものを複製
 	/// </summary>
-	protected override ColorOperation CreateOperation() {
+	protected override ColorOperation CreateInstance() {
 		return new AlphaOperation();
 	}
 }

@@ -29,7 +29,7 @@ internal class ArcRenderer : ChartRendererBase
     /// Order matters: lines and bars are added before the series lines, so the price lines are
     /// drawn over them.
     /// </summary>
-    protected override void RenderPlot(IPlaneLayout plane, ChartContext context)
+    internal override void RenderPlot(IPlaneLayout plane, ChartContext context)
     {
         Painter().otm(plane, context);
         CartesianChartPlane cartesianPlane = (CartesianChartPlane)plane;
@@ -57,12 +57,12 @@ internal class ArcRenderer : ChartRendererBase
         ChartSeriesRenderer.RenderChart((ChartBase)stockChart, plane, context);
     }
 
-    protected override void RenderGroup(GroupContext group, ChartContext context)
+    protected override void AddCategoryEntries(GroupContext group, ChartContext context)
     {
-        RenderAllSeries(group, context);
+        AddSeries(group, context);
     }
 
-    protected override void RenderAllSeries(GroupContext group, ChartContext context)
+    protected override void AddSeries(GroupContext group, ChartContext context)
     {
         foreach (ChartSeries series in stockChart.GetSeries())
         {

@@ -10,7 +10,7 @@ internal partial class BezierCurveRenderer : ChartRendererBase
         chart = (LineChartModel)model;
     }
 
-    protected override void RenderPlotArea(IPlaneLayout plane, ChartContext context)
+    internal override void RenderPlot(IPlaneLayout plane, ChartContext context)
     {
         Painter().Prepare(plane, context);
         foreach (ChartSeries series in chart.GetSeries())
@@ -41,12 +41,12 @@ internal partial class BezierCurveRenderer : ChartRendererBase
         ChartSeriesRenderer.RenderChart(chart, plane, context);
     }
 
-    protected override void RenderLegendEntries(GroupContext group, ChartContext context)
+    protected override void AddCategoryEntries(GroupContext group, ChartContext context)
     {
         RenderSegments(chart, chart.MarkerVisible(), group, context);
     }
 
-    protected override void RenderAllSeries(GroupContext group, ChartContext context)
+    protected override void AddSeries(GroupContext group, ChartContext context)
     {
         RenderSeriesEntries(chart, chart.MarkerVisible(), group, context);
     }

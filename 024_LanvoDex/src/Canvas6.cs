@@ -261,10 +261,10 @@ internal class Canvas6
 		rectangleF3.Width += num6;
 		rectangleF3.Height += num7;
 		ChartPath chartPath = ChartPath.FromRectangle(rectangleF3);
-		chartPath.Apply(NumberFormatter.LayoutGroup(legend.GetShapeProperties(), context.GetTheme().GetFill(), 0, chartPath));
+		chartPath.Apply(NumberFormatter.LayoutGroup(legend.GetShapeProperties(), context.StyleResolver().GetFill(), 0, chartPath));
 		chartPath.Apply(new Pen2(Brush2.CreateDefault()));
 		ChartPath chartPath2 = ChartPath.FromRectangle(rectangleF3);
-		chartPath2.Apply(NumberFormatter.RenderGroupAt(legend.GetShapeProperties(), context.GetTheme().GetFill(), 0));
+		chartPath2.Apply(NumberFormatter.RenderGroupAt(legend.GetShapeProperties(), context.StyleResolver().GetFill(), 0));
 		chartPath2.Apply(Brush2.CreateDefault());
 		// The first path is inserted before the rows and the second is appended after them.
 		rootNode.AddChild(0, chartPath);
@@ -375,10 +375,10 @@ internal class Canvas6
 			{
 				SizeF size = context.PlotSize();
 				// A one-column legend may use a third of the page width plus both margins.
-				return size.Width / 3f + 2f * context.GetTheme().Margin;
+				return size.Width / 3f + 2f * context.StyleResolver().Margin;
 			}
 			SizeF size2 = context.PlotSize();
-			return size2.Width - 2f * context.GetTheme().Margin;
+			return size2.Width - 2f * context.StyleResolver().Margin;
 		}
 	}
 }

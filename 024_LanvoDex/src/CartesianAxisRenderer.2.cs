@@ -100,7 +100,7 @@ internal class CartesianAxisRenderer : ChartPlaneBase {
     protected override LayoutNode BuildTickMarks() {
         LayoutNode node = new LayoutNode();
 
-        plane.ahmc(node);
+        plane.PushState(node);
 
         PointF start, end;
 
@@ -159,7 +159,7 @@ internal class CartesianAxisRenderer : ChartPlaneBase {
             }
         }
 
-        plane.ahmm();
+        plane.PopState();
 
         return node;
     }
@@ -167,7 +167,7 @@ internal class CartesianAxisRenderer : ChartPlaneBase {
     protected override LayoutNode BuildSecondaryTickMarks() {
         LayoutNode node = new LayoutNode();
 
-        plane.ahmc(node);
+        plane.PushState(node);
 
         PointF start, end;
 
@@ -219,7 +219,7 @@ internal class CartesianAxisRenderer : ChartPlaneBase {
             }
         }
 
-        plane.ahmm();
+        plane.PopState();
 
         return node;
     }
@@ -254,7 +254,7 @@ internal class CartesianAxisRenderer : ChartPlaneBase {
         }
 
         label.Shape().Primary().alhv(position.X, position.Y);
-        plane.ahmd().__n454f63ac30c8322997ef025e((ChartElement) label.Shape());
+        plane.CurrentState().__n454f63ac30c8322997ef025e((ChartElement) label.Shape());
     }
 
     protected override void OnLoaded() {
@@ -291,7 +291,7 @@ internal class CartesianAxisRenderer : ChartPlaneBase {
 
         group.Marker(new TransformMatrix());
         group.Primary().alhv(offsetX, offsetY);
-        plane.ahmd().__n454f63ac30c8322997ef025e((ChartElement) group);
+        plane.CurrentState().__n454f63ac30c8322997ef025e((ChartElement) group);
     }
 
     private PointF PlaceSecondaryLabel(ChartAxis axis, DataLabelLayout label, PointF anchor) {
@@ -524,7 +524,7 @@ internal class CartesianAxisRenderer : ChartPlaneBase {
             float space;
 
             if (primaryAxis.uzu()) {
-                SizeF pageSize = plane.ahmh();
+                SizeF pageSize = plane.PlotSize();
 
                 space = pageSize.Height - bounds.Bottom;
             } else {
@@ -735,7 +735,7 @@ internal class CartesianAxisRenderer : ChartPlaneBase {
 
     private float SecondaryLabelSpace() {
         if (!hasLegend) {
-            return plane.ahmk();
+            return plane.GapWidth();
         }
 
         if (secondaryAxis.uzu()) {
@@ -744,7 +744,7 @@ internal class CartesianAxisRenderer : ChartPlaneBase {
             return area.Left + HalfSecondaryWidth;
         }
 
-        SizeF pageSize = plane.ahmh();
+        SizeF pageSize = plane.PlotSize();
         RectangleF plotArea = bounds;
 
         return pageSize.Width - plotArea.Right;

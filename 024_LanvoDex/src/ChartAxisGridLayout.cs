@@ -7,7 +7,7 @@ internal class ChartAxisGridLayout : FillStyle2
 	{
 		// The theme's variant, record and slot all come from the same context value, with A_1
 		// passed only to record creation.
-		jgw( new ChartSeriesLayout( ThemeCatalog.GetVariant( A_0.ahmj() ), ThemeCatalog.CreateRecord( A_0.ahmj(), A_1 ), ThemeCatalog.GetSlot( A_0.ahmj() ) ) );
+		jgw( new ChartSeriesLayout( ThemeCatalog.GetVariant( A_0.SeriesCount() ), ThemeCatalog.CreateRecord( A_0.SeriesCount(), A_1 ), ThemeCatalog.GetSlot( A_0.SeriesCount() ) ) );
 	}
 
 	internal override INodeCollection __n5feceb66ffc86f38d952786c(int A_0)

@@ -3,7 +3,7 @@ internal class ChartAxisSet : FillStyle {
 	/// The style entry is built once, and the vertical flag is passed only to the wsn part.
 	/// </summary>
 	public ChartAxisSet(ChartContext context, bool vertical) : base(context) {
-		jgq(new StyleEntry(ChartAxisFactory.wso(context.ahlv()), ChartAxisFactory.wsn(context.ahlv(), vertical), ChartAxisFactory.wsq(context.ahlv())));
+		jgq(new StyleEntry(ChartAxisFactory.wso(context.SeriesCount()), ChartAxisFactory.wsn(context.SeriesCount(), vertical), ChartAxisFactory.wsq(context.SeriesCount())));
 	}
 
 	internal override ChartAxis2 __n5feceb66ffc86f38d952786c(int index) {

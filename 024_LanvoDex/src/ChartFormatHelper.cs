@@ -45,7 +45,7 @@ internal class ChartFormatHelper
     {
         RunProperties properties = useSecondary ? context.StyleResolver().owu().ovs() : context.StyleResolver().owu().ovr();
         workbook.Style.CopyFrom(properties);
-        return context.ahls().__n5feceb66ffc86f38d952786c(workbook.Style);
+        return context.Workbook().__n5feceb66ffc86f38d952786c(workbook.Style);
     }
 
     internal static ArgbColor BuildSeriesStyle(ChartWorkbook workbook, ChartContext context)

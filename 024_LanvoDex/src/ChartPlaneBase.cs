@@ -162,17 +162,17 @@ internal abstract class ChartPlaneBase : IGeometryBuilder
             {
                 top = 0f;
             }
-            if (right > this.plane.ahmh().Width - bounds.Right)
+            if (right > this.plane.PlotSize().Width - bounds.Right)
             {
-                right -= (this.plane.ahmh().Width - bounds.Right);
+                right -= (this.plane.PlotSize().Width - bounds.Right);
             }
             else
             {
                 right = 0f;
             }
-            if (bottom > this.plane.ahmh().Height - bounds.Bottom)
+            if (bottom > this.plane.PlotSize().Height - bounds.Bottom)
             {
-                bottom -= (this.plane.ahmh().Height - bounds.Bottom);
+                bottom -= (this.plane.PlotSize().Height - bounds.Bottom);
             }
             else
             {
@@ -209,8 +209,8 @@ internal abstract class ChartPlaneBase : IGeometryBuilder
     protected void DrawLine(System.Drawing.PointF A_0, System.Drawing.PointF A_1, LineStyle A_2)
     {
         ChartPath path = ChartPath.jab(A_0, A_1);
-        path.izx(NumberFormatter.RenderGroupAt(A_2, plane.ahme().oww(), 0));
-        plane.ahmd().__n454f63ac30c8322997ef025e(path);
+        path.izx(NumberFormatter.RenderGroupAt(A_2, plane.StyleResolver().oww(), 0));
+        plane.CurrentState().__n454f63ac30c8322997ef025e(path);
     }
 
     protected void DrawLine(System.Drawing.PointF A_0, System.Drawing.PointF A_1, LineStyle A_2, bool A_3)
@@ -229,10 +229,10 @@ internal abstract class ChartPlaneBase : IGeometryBuilder
 
     private void AppendLines(System.Drawing.PointF[] A_0, LineStyle A_1, bool A_2)
     {
-        FillStyle2 fill = (A_2 ? plane.ahme().oxi() : plane.ahme().oxk());
+        FillStyle2 fill = (A_2 ? plane.StyleResolver().oxi() : plane.StyleResolver().oxk());
         ChartPath path = ChartPath.izx(A_0, false);
         path.izx(NumberFormatter.RenderGroupAt(A_1, fill, 0));
-        plane.ahmd().__n454f63ac30c8322997ef025e(path);
+        plane.CurrentState().__n454f63ac30c8322997ef025e(path);
     }
 
     internal float InnerWidth

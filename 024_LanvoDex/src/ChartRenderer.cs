@@ -216,7 +216,7 @@ internal partial class ChartRenderer : ChartRendererBase
                 {
                     ChartPath path = ChartPath.FromLine(previous, points[index]);
                     node.Add(path);
-                    NumberFormatter.RenderSeriesSource(path, series.PointFormats().Get(index), (FillStyle2)context.Styles().LineStyle(), series.Index());
+                    NumberFormatter.RenderSeriesSource(path, series.PointFormats().Get(index), (FillStyle2)context.StyleResolver().LineStyle(), series.Index());
                 }
                 connected = true;
             }
@@ -262,7 +262,7 @@ internal partial class ChartRenderer : ChartRendererBase
             segment[2] = curvePoints[offset + 2];
             segment[3] = curvePoints[offset + 3];
             path.Add(PathFigure2.Create(segment));
-            NumberFormatter.RenderSeriesSource(path, series.PointFormats().Get(segmentIndex), (FillStyle2)context.Styles().LineStyle(), series.Index());
+            NumberFormatter.RenderSeriesSource(path, series.PointFormats().Get(segmentIndex), (FillStyle2)context.StyleResolver().LineStyle(), series.Index());
         }
     }
 
@@ -278,7 +278,7 @@ internal partial class ChartRenderer : ChartRendererBase
         else
             figure = PathFigure2.Create(points, false);
         path.Add(figure);
-        NumberFormatter.RenderSeriesSource(path, series.Format(), (FillStyle2)context.Styles().AreaStyle(), series.Index());
+        NumberFormatter.RenderSeriesSource(path, series.Format(), (FillStyle2)context.StyleResolver().AreaStyle(), series.Index());
         node.Add(path);
         return node;
     }

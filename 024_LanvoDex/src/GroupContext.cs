@@ -255,10 +255,10 @@ internal class GroupContext
         float num2 = this.ContentHeight - rectangleF.Height;
         rectangleF = new RectangleF(rectangleF.X - num / 2f, rectangleF.Y - num2 / 2f, rectangleF.Width + num, rectangleF.Height + num2);
         LineShape border = LineShape.FromRectangle(rectangleF);
-        border.Apply(ChartFormatHelper.BuildSeriesRenderer(this.legend.GetShapeProperties(), this.context.GetSettings().GetFillStyle(), 0, border));
+        border.Apply(ChartFormatHelper.BuildSeriesRenderer(this.legend.GetShapeProperties(), this.context.StyleResolver().GetFillStyle(), 0, border));
         border.Apply(new Pen2(BrushElement.CreateEmpty()));
         LineShape fill = LineShape.FromRectangle(rectangleF);
-        fill.Apply(ChartFormatHelper.BuildPlotElement(this.legend.GetShapeProperties(), this.context.GetSettings().GetFillStyle(), 0));
+        fill.Apply(ChartFormatHelper.BuildPlotElement(this.legend.GetShapeProperties(), this.context.StyleResolver().GetFillStyle(), 0));
         fill.Apply(BrushElement.CreateEmpty());
         // The first shape goes in ahead of the rows at index 0, the second is appended after them.
         this.legendElement.InsertChild(0, border);
@@ -377,9 +377,9 @@ internal class GroupContext
             {
                 // A third of the chart width plus two margins: chart 600 and margin 10 give 220,
                 // against 580 for horizontal legends.
-                return this.context.PlotSize().Width / 3f + 2f * this.context.GetSettings().Margin;
+                return this.context.PlotSize().Width / 3f + 2f * this.context.StyleResolver().Margin;
             }
-            return this.context.PlotSize().Width - 2f * this.context.GetSettings().Margin;
+            return this.context.PlotSize().Width - 2f * this.context.StyleResolver().Margin;
         }
     }
 }

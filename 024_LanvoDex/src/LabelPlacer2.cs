@@ -59,7 +59,7 @@ internal class LabelPlacer2
         RectangleF chartBounds = renderState.GetChartBounds();
         offset.Translate(chartBounds.X, chartBounds.Y);
         RectangleF placed = offset.TransformRect(labelBounds);
-        RectangleF area = new RectangleF(PointF.Empty, Context.GetSize());
+        RectangleF area = new RectangleF(PointF.Empty, Context.PlotSize());
         float left = placed.Left - area.Left;
         float right = placed.Right - area.Right;
         float top = placed.Top - area.Top;
@@ -242,8 +242,8 @@ internal class LabelPlacer2
             RectangleF chartBounds = state.GetChartBounds();
             // Example: with a width of 400, X = 0.25 and a chart at X = 40, the label moves by 400
             // * 0.25 - 40 = 60.
-            float dx = placer.Context.GetSize().Width * (float)manualLayout.GetX() - chartBounds.X;
-            float dy = placer.Context.GetSize().Height * (float)manualLayout.GetY() - chartBounds.Y;
+            float dx = placer.Context.PlotSize().Width * (float)manualLayout.GetX() - chartBounds.X;
+            float dy = placer.Context.PlotSize().Height * (float)manualLayout.GetY() - chartBounds.Y;
             placer.TranslateBy(dx, dy);
         }
         return placer;
@@ -317,7 +317,7 @@ internal class LabelPlacer2
         var manualLayout = dataLabel.GetLayout();
         if (manualLayout != null)
         {
-            RectangleF inner = NumberFormatter.ComputeInnerBounds(new RectangleF(PointF.Empty, Context.GetSize()), manualLayout, Context);
+            RectangleF inner = NumberFormatter.ComputeInnerBounds(new RectangleF(PointF.Empty, Context.PlotSize()), manualLayout, Context);
             TranslateBy(inner.X, inner.Y);
             // An edge-mode manual layout fixes the position outright, so the chart-type placement
             // below must not move the label again.

@@ -529,6 +529,7 @@ internal class DocumentFragmentNode : DomNode
     }
 }
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class BackgroundPositionParser : ValueParser<ComputedLength>
 {
     public override bool TryParse(CssTokenReader reader, out ComputedLength value)
@@ -569,6 +570,7 @@ internal class BackgroundPositionParser : ValueParser<ComputedLength>
     {
     }
 }
+#endif
 
 #if LANVODEX_024_SELECTORCONTEXT_SELECTOR_COPIES
 internal class ElementSelector2 : AttributeSelector

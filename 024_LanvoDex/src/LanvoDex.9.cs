@@ -32,9 +32,11 @@ internal interface IShapeEffect { PdfAnnotation Apply(PdfAnnotation annotation);
 [System.Runtime.CompilerServices.SpecialName]LanvoDex.General.Paper.Drawing.Rendering.Dml.ShapeEffects.DmlShapeEffectType EffectType(); }
 internal delegate int ValueComparer(int first, int second, object state);
 internal delegate int CharacterHandler(IRenderTarget target, uint code, CurvePoint point);
+#if LANVODEX_CSS_WORD_GROUP
 [System.Reflection.DefaultMember("Item")] internal interface IPageList : System.Collections.Generic.IEnumerable<PageItem> { void Add(PageItem item);
 [System.Runtime.CompilerServices.SpecialName] PageItem GetItem(int index);
 [System.Runtime.CompilerServices.SpecialName] ItemRecord GetItem(StyleSelector selector); }
+#endif
 internal interface IUndoStack { void Restore(Stack<object> stack); }
 internal delegate void PositionChangedHandler(short kind, long oldPosition, long newPosition);
 internal struct ViewportState {

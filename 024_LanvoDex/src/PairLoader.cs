@@ -293,6 +293,7 @@ internal class RuleSet
 	}
 }
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class ScaledBitmapSource : ColorSpace2
 {
 	private double primaryScale;
@@ -445,6 +446,7 @@ internal class ScaledBitmapSource : ColorSpace2
 		scaleFactors[1] = (float)factors[1];
 	}
 }
+#endif
 
 // 015 FenteRa.cs holds the same ColorChannel (same fields, constructor, channels); that copy is built.
 #if LANVODEX_024_COLORCHANNEL_COPY

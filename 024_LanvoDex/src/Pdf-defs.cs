@@ -307,6 +307,7 @@ internal abstract class Section2
 	}
 }
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class ListMatcher : Matcher
 {
 	private readonly IList<string> names;
@@ -364,6 +365,7 @@ internal class ListMatcher : Matcher
 		return pairs.Contains( pair ) ? ( short )1 : ( short )3;
 	}
 }
+#endif
 
 internal class EntityReferenceNode : Node3
 {

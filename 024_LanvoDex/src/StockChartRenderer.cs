@@ -13,7 +13,7 @@ internal class StockChartRenderer : ChartRendererBase
         lineChart = (ILineChart)chart;
     }
 
-    protected override void RenderCore(IPlaneLayout layout, ChartContext context)
+    internal override void RenderPlot(IPlaneLayout layout, ChartContext context)
     {
         foreach (ChartSeries series in lineChart.GetSeries())
         {
@@ -55,12 +55,12 @@ internal class StockChartRenderer : ChartRendererBase
         ChartSeriesRenderer.RenderChart((ChartBase)lineChart, layout, context);
     }
 
-    protected override void RenderCategoryEntries(GroupContext group, ChartContext context)
+    protected override void AddCategoryEntries(GroupContext group, ChartContext context)
     {
         BezierCurveRenderer.RenderSegments((ChartBase)lineChart, lineChart.ShowMarkers(), group, context);
     }
 
-    protected override void RenderAllSeries(GroupContext group, ChartContext context)
+    protected override void AddSeries(GroupContext group, ChartContext context)
     {
         BezierCurveRenderer.RenderSeriesSegments((ChartBase)lineChart, lineChart.ShowMarkers(), group, context);
     }

@@ -21,6 +21,7 @@ internal interface IItemList : IEnumerable
     bool RemoveItem(object value);
 }
 
+#if LANVODEX_CSS_WORD_GROUP
 internal interface IPageStyle
 {
     float Scale { get; }
@@ -41,6 +42,7 @@ internal interface IPageStyle
 
     PropertyBag2 Background { get; }
 }
+#endif
 
 /// <summary>
 /// Fills the supplied buffer for the given code and returns an int result; the buffer is owned by

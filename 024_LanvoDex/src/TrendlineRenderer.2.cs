@@ -281,7 +281,7 @@ internal class TrendlineRenderer
         System.Drawing.PointF[] controlPoints = ChartRenderer.ComputeBezierControlPoints(points);
         ChartPath shape = new ChartPath();
         shape.AddChild((ChartElement)PathFigure2.CreateBezier(controlPoints));
-        shape.SetStroke(NumberFormatter.RenderGroupAt(lineStyle, (FillStyle2)context.GetTheme().GetLineFill(), 0));
+        shape.SetStroke(NumberFormatter.RenderGroupAt(lineStyle, (FillStyle2)context.StyleResolver().GetLineFill(), 0));
         context.CurrentState().AddChild((ChartElement)shape);
     }
 
@@ -293,7 +293,7 @@ internal class TrendlineRenderer
     private static ChartPath CreateLine(System.Drawing.PointF start, System.Drawing.PointF end, LineStyle lineStyle, ChartContext3 context)
     {
         ChartPath result = ChartPath.CreateLine(start, end);
-        result.SetStroke(NumberFormatter.RenderGroupAt(lineStyle, (FillStyle2)context.GetTheme().GetLineFill(), 0));
+        result.SetStroke(NumberFormatter.RenderGroupAt(lineStyle, (FillStyle2)context.StyleResolver().GetLineFill(), 0));
         return result;
     }
 

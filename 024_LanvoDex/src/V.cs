@@ -385,6 +385,7 @@ internal struct SizeValue
     public int Value;
 }
 
+#if LANVODEX_CSS_WORD_GROUP
 internal interface IRenderSink : IDrawingBase
 {
     void Render(Block block);
@@ -395,6 +396,7 @@ internal interface IRenderSink : IDrawingBase
 
     void Complete();
 }
+#endif
 
 internal interface IFontSourceProvider
 {
@@ -579,6 +581,7 @@ internal struct NameValueEntry
     internal double Scale;
 }
 
+#if LANVODEX_CSS_WORD_GROUP
 /// <summary>
 /// Being IDisposable, a sink must be disposed once drawing is finished so whatever it holds open is
 /// released.
@@ -675,6 +678,7 @@ internal interface IGraphicsSink : spr10454, IDisposable
 
     void SetTexture(System.Drawing.TextureBrush texture);
 }
+#endif
 
 internal struct TileCoordinate
 {

@@ -120,6 +120,7 @@ internal class BidiHelper
 	}
 }
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class PageRun : Block
 {
 	private string text;
@@ -235,6 +236,7 @@ internal class PageRun : Block
 		}
 	}
 }
+#endif
 
 internal class ElementNode : ElementBase
 {

@@ -60,6 +60,7 @@ internal class EntryList2 : RecordBase {
 	}
 }
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class OptionalPayload : RecordBase {
 	internal PropertyList Properties { get; set; }
 
@@ -91,6 +92,7 @@ internal class OptionalPayload : RecordBase {
 		Properties = new PropertyList();
 	}
 }
+#endif
 
 internal partial class CountedValue : RecordBase {
 	internal short Count { get; set; }

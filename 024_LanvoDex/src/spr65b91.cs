@@ -51,7 +51,7 @@ internal class SectorDrawer
         poly.__n454f63ac30c8322997ef025e(gPath);
 
         NumberFormatter.RenderSeriesSource(poly, this.series.aqnk().rtq(index), this.GetTopStyle(), index);
-        this.context.ahmd().__n454f63ac30c8322997ef025e(poly);
+        this.context.CurrentState().__n454f63ac30c8322997ef025e(poly);
     }
 
 	internal void DrawArcs(float depth, double startAngle, double sweepAngle, RectangleF bounds, int index)
@@ -131,7 +131,7 @@ internal class SectorDrawer
 		}
 
 		int order = this.NextOrder(arc);
-		this.context.ahmd().airk(order, polygons);
+		this.context.CurrentState().airk(order, polygons);
 	}
 
 	int NextOrder(AngleRange arc)
@@ -191,7 +191,7 @@ internal class SectorDrawer
 		NumberFormatter.RenderSeriesSource(poly, this.series.aqnk().rtq(index), this.GetSideStyle(), index);
 		poly.izx(BezierSpline.aowx(poly.izy(), true, RectangleF.Union(re1, re2)));
 
-		this.context.ahmd().__n454f63ac30c8322997ef025e(poly);
+		this.context.CurrentState().__n454f63ac30c8322997ef025e(poly);
 	}
 
 	static ChartPath CreateBand(RectangleF innerBounds, RectangleF outerBounds, double startAngle, double sweepAngle)
@@ -235,7 +235,7 @@ internal class SectorDrawer
 		NumberFormatter.ApplyLineStyle(poly);
 
 		poly.izw().yzf(LineJoin.Bevel);
-		this.context.ahmd().__n454f63ac30c8322997ef025e(poly);
+		this.context.CurrentState().__n454f63ac30c8322997ef025e(poly);
 	}
 
 	static AngleRange[] SplitByQuadrant(AngleRange range)
@@ -415,12 +415,12 @@ internal class SectorDrawer
 
 	ChartAxisGridLayout GetSideStyle()
 	{
-		return context.ahme().oxe();
+		return context.StyleResolver().oxe();
 	}
 
 	ChartAxisGridLayout GetTopStyle()
 	{
-		return context.ahme().oxd();
+		return context.StyleResolver().oxd();
 	}
 }
 

@@ -2,9 +2,9 @@ internal class AnswerRecord : PacketBase
 {
 	internal AnswerRecord(CellReference3 reference)
 	{
-		Tag = 246;
-		Size = 8;
-		data = new byte[Size];
+		Tag(246);
+		Size(8);
+		data = new byte[Size()];
 		System.Array.Copy(System.BitConverter.GetBytes(reference.answ), 0, data, 0, 2);
 		System.Array.Copy(System.BitConverter.GetBytes(reference.ansx), 0, data, 2, 2);
 		System.Array.Copy(System.BitConverter.GetBytes(reference.ansy), 0, data, 4, 2);

@@ -226,7 +226,7 @@ internal class Area3DPtg : AreaPtg, IFormulaRenderer, IRangeResolver
         throw new ArgumentOutOfRangeException("token", "value");
     }
 
-    public IXLSRange toWorksheetRange(IWorkbook book, IWorksheet sheet)
+    public IXLSRange GetRange(IWorkbook book, IWorksheet sheet)
     {
         if (book == null)
             throw new ArgumentNullException("book");

@@ -225,7 +225,7 @@ internal class Area3dToken : AreaToken, ExternSheetPtg, IRangeResolver
                 throw new System.ArgumentOutOfRangeException(nameof(tokenCode));
         }
     }
-    public MellaRio.Core.IXLSRange ToRange(MellaRio.Core.IWorkbook book, MellaRio.Core.IWorksheet sheet)
+    public MellaRio.Core.IXLSRange GetRange(MellaRio.Core.IWorkbook book, MellaRio.Core.IWorksheet sheet)
     {
         if (null == book)
         {

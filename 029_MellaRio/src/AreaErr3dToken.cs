@@ -78,7 +78,7 @@ internal class AreaErr3dToken : Area3dToken, IRangeResolver
                 throw new System.ArgumentOutOfRangeException(nameof(tokenCode));
         }
     }
-    public new MellaRio.Core.IXLSRange ToRange(MellaRio.Core.IWorkbook book, MellaRio.Core.IWorksheet sheet)
+    public new MellaRio.Core.IXLSRange GetRange(MellaRio.Core.IWorkbook book, MellaRio.Core.IWorksheet sheet)
     {
         return null;
     }

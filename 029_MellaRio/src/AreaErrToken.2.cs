@@ -143,7 +143,7 @@ internal class AreaErrToken : AreaToken, IRangeResolver
 		}
 	}
 
-	public IXLSRange ResolveRange(IWorkbook workbook, IWorksheet defWorksheet)
+	public IXLSRange GetRange(IWorkbook workbook, IWorksheet defWorksheet)
 	{
 		return null;
 	}

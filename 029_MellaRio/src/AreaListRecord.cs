@@ -2,7 +2,7 @@ internal class AreaListRecord : PacketBase
 {
 	internal AreaListRecord()
 	{
-		Tag = 182;
+		Tag(182);
 	}
 
 	/// <summary>
@@ -11,8 +11,8 @@ internal class AreaListRecord : PacketBase
 	/// </summary>
 	internal void WriteEntries(RecordList2 list)
 	{
-		Size = (short)(6 * list.Count);
-		data = new byte[Size];
+		Size((short)(6 * list.Count));
+		data = new byte[Size()];
 		int num = 0;
 		int num2 = list.anyo;
 		foreach (PivotField2 field in list.anyl)

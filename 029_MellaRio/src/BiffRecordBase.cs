@@ -1,6 +1,6 @@
-// Class held by no folder: the base of a BIFF record whose data runs on in CONTINUE records (SstRecord; the
-// RecordContinuationWriter writes into it), written from those two classes. Read: the record and the CONTINUE
-// records after it are joined without their headers into RecordData, ContinueOffsets holding where each
+// Class held by no folder: the base of a BIFF record whose data runs on in CONTINUE records (BitmapRecord.3.cs),
+// written from SstRecord and RecordContinuationWriter (SstRecord is now on the project's ContinuedRecordBase).
+// Read: the record and the CONTINUE records after it are joined without their headers into RecordData, ContinueOffsets holding where each
 // CONTINUE part begins (a string's characters that run on into a part start there with a new option byte).
 // Written: WriteData fills RecordData with the CONTINUE headers in place (ContinueOffsets: their positions,
 // FirstPartSize: the size of the first part, -1 when the record fits in one), written out as they stand.
@@ -21,12 +21,6 @@ internal abstract class BiffRecordBase : BiffRecordRaw
 
     protected BiffRecordBase()
     {
-    }
-
-    // The record's own data may be written in pieces (its size is known only once the data is filled).
-    public virtual bool SupportsIncrementalWrite
-    {
-        get { return false; }
     }
 
     // The code of the records its data runs on in.
@@ -137,88 +131,5 @@ internal abstract class BiffRecordBase : BiffRecordRaw
         copy.RecordData = new DataProvider((byte[])RecordData.Find().Clone());
         copy.ContinueOffsets = new List<int>(ContinueOffsets);
         return copy;
-    }
-
-    // A BIFF8 string of the shared string table at offset (character count, option byte, run count and
-    // phonetic size when flagged, the characters - 8-bit or UTF-16 -, the formatting runs, the phonetic
-    // block), read across the CONTINUE parts: characters that run on into a part start there with a new option
-    // byte. currentContinue is the first part boundary not yet passed; length the bytes the string took.
-    protected string ReadContinuedString(int offset, List<int> continues, int continueCount, ref int currentContinue,
-        out int length, out byte[] runs, out byte[] extData)
-    {
-        int position = offset;
-        int charCount = RecordData.ReadUInt16(position);
-        position += 2;
-        byte options = RecordData.ReadByte(position);
-        position++;
-        bool unicode = (options & 0x01) != 0;
-        int runCount = 0;
-        int extSize = 0;
-        if ((options & 0x08) != 0)
-        {
-            runCount = RecordData.ReadUInt16(position);
-            position += 2;
-        }
-        if ((options & 0x04) != 0)
-        {
-            extSize = RecordData.ReadInt32(position);
-            position += 4;
-        }
-        while (currentContinue < continueCount && continues[currentContinue] <= offset)
-            currentContinue++;
-        StringBuilder text = new StringBuilder(charCount);
-        while (text.Length < charCount)
-        {
-            int boundary = currentContinue < continueCount ? continues[currentContinue] : m_iLength;
-            if (position == boundary && currentContinue < continueCount)
-            {
-                unicode = (RecordData.ReadByte(position) & 0x01) != 0;
-                position++;
-                currentContinue++;
-                continue;
-            }
-            int charSize = unicode ? 2 : 1;
-            int count = Math.Min(charCount - text.Length, (boundary - position) / charSize);
-            if (count <= 0)
-                throw new RecordFormatException("The shared string runs past the record data.");
-            byte[] chars = new byte[count * charSize];
-            RecordData.CopyTo(position, chars, 0, chars.Length);
-            if (unicode)
-                text.Append(Encoding.Unicode.GetString(chars));
-            else
-                foreach (byte b in chars)
-                    text.Append((char)b);
-            position += chars.Length;
-        }
-        runs = null;
-        if (runCount > 0)
-        {
-            runs = new byte[runCount * 4];
-            RecordData.CopyTo(position, runs, 0, runs.Length);
-            position += runs.Length;
-        }
-        extData = null;
-        if (extSize > 0)
-        {
-            extData = new byte[extSize];
-            RecordData.CopyTo(position, extData, 0, extSize);
-            position += extSize;
-        }
-        while (currentContinue < continueCount && continues[currentContinue] < position)
-            currentContinue++;
-        length = position - offset;
-        return text.ToString();
-    }
-
-    // A string can be written in the 8-bit form (SstRecord writes those bytes as UTF-8: one byte a character
-    // only below 0x80).
-    internal static bool CanCompress(string value)
-    {
-        foreach (char c in value)
-        {
-            if (c >= 0x80)
-                return false;
-        }
-        return true;
     }
 }

@@ -4,7 +4,7 @@ internal class BinaryPayloadMessage : PacketBase
 
 	internal BinaryPayloadMessage()
 	{
-		Tag = 144;
+		Tag(144);
 	}
 
 	internal byte[] Data

@@ -4,13 +4,13 @@ internal class BooleanRecordWriter : PacketBase
 {
 	internal BooleanRecordWriter()
 	{
-		Tag = 2206;
+		Tag(2206);
 	}
 
 	internal void WriteBytes(byte[] bytes)
 	{
-		Size = (short)(20 + bytes.Length);
-		data = new byte[Size];
+		Size((short)(20 + bytes.Length));
+		data = new byte[Size()];
 		data[0] = 158;
 		data[1] = 8;
 		Array.Copy(BitConverter.GetBytes(bytes.Length), 0, data, 12, 4);
@@ -19,8 +19,8 @@ internal class BooleanRecordWriter : PacketBase
 
 	internal void WriteFlagRecord(ChartElementFormat format)
 	{
-		Size = 30;
-		data = new byte[Size];
+		Size(30);
+		data = new byte[Size()];
 		data[0] = 158;
 		data[1] = 8;
 		int num = 12;
@@ -33,8 +33,8 @@ internal class BooleanRecordWriter : PacketBase
 
 	internal void WriteCountRecord(ChartElementFormat format)
 	{
-		Size = 32;
-		data = new byte[Size];
+		Size(32);
+		data = new byte[Size()];
 		data[0] = 158;
 		data[1] = 8;
 		int num = 12;

@@ -6,7 +6,7 @@ internal class BorderRecord3 : PacketBase {
 
     internal BorderRecord3(RecordContext context, ColorPalette2 colors) {
         Tag(4105);
-        emc = context;
+        this.context = context;
         palette = colors;
         Size(20);
         data = new byte[20];

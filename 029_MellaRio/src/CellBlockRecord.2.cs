@@ -3,7 +3,7 @@ using System;
 internal class CellBlockRecord : PacketBase {
     internal CellBlockRecord(RecordContext context) {
         Tag(574);
-        emc = context;
+        this.context = context;
         Size(18);
         data = new byte[18];
     }

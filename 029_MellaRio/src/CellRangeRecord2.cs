@@ -4,8 +4,8 @@ internal class CellRangeRecord2 : PacketBase
 {
 	internal CellRangeRecord2()
 	{
-		Tag = 4102;
-		Size = 8;
+		Tag(4102);
+		Size(8);
 		data = new byte[8];
 	}
 

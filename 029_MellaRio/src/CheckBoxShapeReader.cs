@@ -43,7 +43,7 @@ internal class CheckBoxShapeReader : LineStyleLookup
 				util = book.DataHolder.GetWorkbookParser().GetFormulaUtil();
 				lptg = util.ParseFormulaString(checkedState);
 				ptg = lptg[0] as IRangeProvider;
-				parent.SetCellLink(ptg.GetPoint(book, sheet));
+				parent.SetCellLink(ptg.GetRange(book, sheet));
 			}
 			else if (localName == "Checked")
 			{

@@ -15,8 +15,8 @@ internal class CipherHeader : PacketBase {
     }
 
     private void Init(Session session) {
-        Tag = 2057;
-        Size = 16;
+        Tag(2057);
+        Size(16);
         data = new byte[16];
         data[1] = 6;
         

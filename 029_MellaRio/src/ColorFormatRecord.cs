@@ -9,9 +9,9 @@ internal class ColorFormatRecord : PacketBase
 	internal ColorFormatRecord(Session session, ColorPalette2 colorPalette)
 	{
 		palette = colorPalette;
-		Tag = 4106;
+		Tag(4106);
 		kind = session;
-		Size = 16;
+		Size(16);
 		data = new byte[16];
 		data[0] = byte.MaxValue;
 		data[1] = byte.MaxValue;

@@ -4,8 +4,8 @@ internal class ColumnWidthRecord : PacketBase
 {
 	internal ColumnWidthRecord(double width, int padding)
 	{
-		base.Tag = 153;
-		base.Size = 2;
+		base.Tag(153);
+		base.Size(2);
 		this.data = new byte[2];
 		if (width > 0.0)
 		{

@@ -11,7 +11,7 @@ internal class CompressedStringRecord : PacketBase
 		Tag(133);
 		streamPosition = 0;
 		options = sheetOptions;
-		fto = context;
+		this.context = context;
 		byte[] bytes = System.Text.Encoding.Unicode.GetBytes(name);
 		bool flag = false;
 		byte[] array;

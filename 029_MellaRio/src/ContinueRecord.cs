@@ -20,8 +20,8 @@ internal class ContinueRecord : PacketBase
 		// With no rows, the record is written as 8 zero bytes.
 		if (rows == null || rows.Count == 0)
 		{
-			Size = 8;
-			data = new byte[Size];
+			Size(8);
+			data = new byte[Size()];
 			return;
 		}
 		int[] firstRow = (int[])rows[0];
@@ -33,8 +33,8 @@ internal class ContinueRecord : PacketBase
 		int offset = 0;
 		if (rowsPerChunk >= rows.Count)
 		{
-			Size = (short)(rowSize * rows.Count);
-			data = new byte[Size];
+			Size((short)(rowSize * rows.Count));
+			data = new byte[Size()];
 			foreach (int[] row in rows)
 			{
 				WriteValues(row, data, offset);
@@ -51,8 +51,8 @@ internal class ContinueRecord : PacketBase
 			{
 				if (index == 0)
 				{
-					Size = (short)(rowsPerChunk * rowSize);
-					data = new byte[Size];
+					Size((short)(rowsPerChunk * rowSize));
+					data = new byte[Size()];
 					buffer = data;
 				}
 				else if (index % rowsPerChunk == 0)
@@ -76,8 +76,8 @@ internal class ContinueRecord : PacketBase
 		{
 			if (index == 0)
 			{
-				Size = 8224;
-				data = new byte[Size];
+				Size(8224);
+				data = new byte[Size()];
 				current = data;
 			}
 			else if (written == rowsPerChunk)

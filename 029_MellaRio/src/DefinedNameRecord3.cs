@@ -10,7 +10,7 @@ internal class DefinedNameRecord3 : PacketBase
 	#region Constructors
 	internal DefinedNameRecord3()
 	{
-		base.Tag = 1054;
+		base.Tag(1054);
 	}
 	#endregion
 
@@ -19,12 +19,12 @@ internal class DefinedNameRecord3 : PacketBase
 	{
 		this.name = this.EscapeFormat(text);
 		this.index = (int)newIndex;
-		base.Size = (short)(this.name.Length * 2 + 5);
-		this.data = new byte[(int)base.Size];
+		base.Size((short)(this.name.Length * 2 + 5));
+		this.data = new byte[(int)base.Size()];
 		Array.Copy(BitConverter.GetBytes(newIndex), this.data, 2);
 		Array.Copy(BitConverter.GetBytes((ushort)this.name.Length), 0, this.data, 2, 2);
 		this.data[4] = 1;
-		Array.Copy(Encoding.Unicode.GetBytes(this.name), 0, this.data, 5, (int)(base.Size - 5));
+		Array.Copy(Encoding.Unicode.GetBytes(this.name), 0, this.data, 5, (int)(base.Size() - 5));
 	}
 
 	private string EscapeFormat(string format)

@@ -4,15 +4,15 @@ internal class EntryListPacket : PacketBase
 {
     internal EntryListPacket()
     {
-        Tag = 2152;
+        Tag(2152);
     }
 
     internal void SerializeEntries(RecordList3 list)
     {
         // Eight bytes per range plus 31 fixed bytes; three ranges give 55. The short cast wraps
         // for very large range counts.
-        Size = (short)(list.Ranges.Count * 8 + 31);
-        data = new byte[Size];
+        Size((short)(list.Ranges.Count * 8 + 31));
+        data = new byte[Size()];
 
         int offset = 0;
         data[offset] = 104;

@@ -2,7 +2,7 @@ internal class EntryTableMessage : PacketBase
 {
   internal EntryTableMessage(Session A_0)
   {
-    this.Tag = (short) 26;
+    this.Tag((short) 26);
     this.kind = A_0;
   }
 
@@ -14,8 +14,8 @@ internal class EntryTableMessage : PacketBase
       int count = A_0.Count;
       // Layout is a 2-byte count followed by one 6-byte entry per range, so 3 ranges take 2 + 18 =
       // 20 bytes.
-      this.Size = (short) (2 + 6 * count);
-      this.data = new byte[(int) this.Size];
+      this.Size((short) (2 + 6 * count));
+      this.data = new byte[(int) this.Size()];
       System.Array.Copy((System.Array) System.BitConverter.GetBytes(count), 0, (System.Array) this.data, 0, 2);
       // Entries are written in comparer order, not collection order; SortedList throws if two
       // ranges compare equal.

@@ -22,7 +22,7 @@ internal class FlagRecordWriter : PacketBase
 		m_format = format;
 		// Six bytes cover the flag word and options; InitializeFlags grows Size per block before
 		// BuildData allocates, so both must test the same conditions.
-		Size = 6;
+		Size(6);
 		InitializeFlags();
 		BuildData();
 	}
@@ -43,20 +43,20 @@ internal class FlagRecordWriter : PacketBase
 			{
 				hasBlock = true;
 				AddFontFlags();
-				Size = (short)(Size + 118);
+				Size((short)(Size() + 118));
 			}
 			m_format.HasLeftBorder();
 			if (m_format.HasRightBorder())
 			{
 				hasBlock = true;
 				AddBorderFlags();
-				Size = (short)(Size + 8);
+				Size((short)(Size() + 8));
 			}
 			if (m_format.HasDiagonal())
 			{
 				hasBlock = true;
 				AddPatternFlags();
-				Size = (short)(Size + 4);
+				Size((short)(Size() + 4));
 			}
 			m_format.HasPattern();
 		}
@@ -120,7 +120,7 @@ internal class FlagRecordWriter : PacketBase
 
 	private void BuildData()
 	{
-		data = new byte[(int)Size];
+		data = new byte[(int)Size()];
 		Array.Copy(BitConverter.GetBytes(m_flags), 0, data, 0, 4);
 		Array.Copy(BitConverter.GetBytes(m_options), 0, data, 4, 2);
 		// Must match InitializeFlags: blocks are written only when flags were kept, in the same

@@ -450,7 +450,7 @@ class Reference3dToken : RelativeRefPtg, IRangeResolver, IFormulaRenderer
 
     #endregion
 
-    public IXLSRange GetReference(IWorkbook workbook, IWorksheet sheet)
+    public IXLSRange GetRange(IWorkbook workbook, IWorksheet sheet)
     {
         if (workbook == null)
             throw new ArgumentNullException("workbook");
@@ -608,7 +608,7 @@ class ReferenceError3dToken : Reference3dToken, IFormulaRenderer, IRangeResolver
     /// <param name="workbook">The workbook.</param>
     /// <param name="sheet">The sheet.</param>
     /// <returns></returns>
-    public IXLSRange GetReference(IWorkbook workbook, IWorksheet sheet)
+    public IXLSRange GetRange(IWorkbook workbook, IWorksheet sheet)
     {
         return null;
     }

@@ -8,10 +8,10 @@ internal class IntListBuffer : PacketBase
 	/// </summary>
 	internal IntListBuffer(ArrayList values)
 	{
-		Tag = 245;
+		Tag(245);
 		int size = 2 * values.Count;
-		Size = (short)size;
-		data = new byte[Size];
+		Size((short)size);
+		data = new byte[Size()];
 		int offset = 0;
 		for (int i = 0; i < values.Count; i++)
 		{

@@ -4,7 +4,7 @@ internal partial class ItemListRecord : PacketBase
 
 	internal ItemListRecord(PropertyRecord5 record)
 	{
-		Tag = 241;
+		Tag(241);
 		properties = record;
 		ComputeLength();
 	}
@@ -22,8 +22,8 @@ internal partial class ItemListRecord : PacketBase
 		num += SpreadsheetUtilities.GetUnicodeStringSize(properties.Comments);
 		num += SpreadsheetUtilities.GetUnicodeStringSize(properties.Keywords);
 		num += SpreadsheetUtilities.GetUnicodeStringSize(properties.Subject);
-		Size = (short)num;
-		data = new byte[Size];
+		Size((short)num);
+		data = new byte[Size()];
 		WriteFields();
 	}
 

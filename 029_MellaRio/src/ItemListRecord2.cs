@@ -11,7 +11,7 @@ internal class ItemListRecord2 : PacketBase
     /// </summary>
     internal ItemListRecord2()
     {
-        Tag = 180;
+        Tag(180);
     }
 
     /// <summary>
@@ -19,8 +19,8 @@ internal class ItemListRecord2 : PacketBase
     /// </summary>
     internal void WriteItems(RecordList2 dta)
     {
-        Size = (short)(dta.Count() * 2);
-        data = new byte[Size];
+        Size((short)(dta.Count() * 2));
+        data = new byte[Size()];
         int off = 0;
         foreach (PivotField2 VARGroup in dta.Items)
         {

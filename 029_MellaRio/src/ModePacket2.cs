@@ -2,7 +2,7 @@ internal class ModePacket2 : PacketBase
 {
     internal ModePacket2()
     {
-        Tag = 2130;
+        Tag(2130);
     }
 
     /// <summary>
@@ -10,8 +10,8 @@ internal class ModePacket2 : PacketBase
     /// </summary>
     internal void WriteModeFlagsA(int mode)
     {
-        Size = 12;
-        data = new byte[Size];
+        Size(12);
+        data = new byte[Size()];
         data[0] = 82;
         data[1] = 8;
         switch (mode)
@@ -34,8 +34,8 @@ internal class ModePacket2 : PacketBase
     /// </summary>
     internal void WriteModeFlagsB(int mode)
     {
-        Size = 12;
-        data = new byte[Size];
+        Size(12);
+        data = new byte[Size()];
         data[0] = 82;
         data[1] = 8;
         switch (mode)

@@ -592,7 +592,7 @@ internal partial class NameRangeCollection : CollectionExtended<INamedRange>, IN
 		{
 			MergeCellsRecord.CellRange2 shifted = null;
 			Ptg ptg = (Ptg)token;
-			IXLSRange range = ((IRangeProvider)token).__n5feceb66ffc86f38d952786c(_workbook, worksheet);
+			IXLSRange range = ((IRangeProvider)token).GetRange(_workbook, worksheet);
 			if (range == null || range.Worksheet.Name != sheetName)
 			{
 				return ptg;

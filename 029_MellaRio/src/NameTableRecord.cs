@@ -10,7 +10,7 @@ internal class NameTableRecord : PacketBase
 
 	internal NameTableRecord()
 	{
-		base.Tag = 430;
+		base.Tag(430);
 	}
 
 	internal void WriteRecord(Hyperlink3 link, int sheetCount)
@@ -35,7 +35,7 @@ internal class NameTableRecord : PacketBase
 
 	internal void WriteIndex(ushort sheetCount)
 	{
-		base.Size = 4;
+		base.Size(4);
 		this.data = new byte[4];
 		this.data[0] = BitConverter.GetBytes(sheetCount)[0];
 		this.data[1] = BitConverter.GetBytes(sheetCount)[1];
@@ -45,7 +45,7 @@ internal class NameTableRecord : PacketBase
 
 	internal void WriteEmpty()
 	{
-		base.Size = 4;
+		base.Size(4);
 		this.data = new byte[4];
 		this.data[0] = 1;
 		this.data[2] = 1;
@@ -55,8 +55,8 @@ internal class NameTableRecord : PacketBase
 	internal void WriteName(string name)
 	{
 		byte[] nameBytes = SpreadsheetUtilities.EncodeAsSingleByteChars(name);
-		base.Size = (short)(5 + nameBytes.Length);
-		this.data = new byte[(int)base.Size];
+		base.Size((short)(5 + nameBytes.Length));
+		this.data = new byte[(int)base.Size()];
 		Array.Copy(BitConverter.GetBytes(name.Length), 0, this.data, 2, 2);
 		this.data[4] = (byte)((name.Length != nameBytes.Length) ? 1 : 0);
 		Array.Copy(nameBytes, 0, this.data, 5, nameBytes.Length);
@@ -65,7 +65,7 @@ internal class NameTableRecord : PacketBase
 	internal void WriteNameTable(string fileName, string[] sheetNames)
 	{
 		byte[] fileNameBytes = SpreadsheetUtilities.EncodeAsSingleByteChars(fileName);
-		base.Size = (short)(5 + fileNameBytes.Length);
+		base.Size((short)(5 + fileNameBytes.Length));
 		byte[][] sheetNameBytes = new byte[sheetNames.Length][];
 		int overflow = -1;
 		for (int i = 0; i < sheetNames.Length; i++)
@@ -74,9 +74,9 @@ internal class NameTableRecord : PacketBase
 			if (overflow == -1)
 			{
 				int entrySize = 3 + ((sheetNameBytes[i] == null) ? 0 : sheetNameBytes[i].Length);
-				if (base.Size + entrySize <= MaxRecordSize)
+				if (base.Size() + entrySize <= MaxRecordSize)
 				{
-					base.Size = (short)(base.Size + entrySize);
+					base.Size((short)(base.Size() + entrySize));
 				}
 				else
 				{
@@ -85,7 +85,7 @@ internal class NameTableRecord : PacketBase
 			}
 		}
 
-		this.data = new byte[(int)base.Size];
+		this.data = new byte[(int)base.Size()];
 		Array.Copy(BitConverter.GetBytes((ushort)sheetNames.Length), 0, this.data, 0, 2);
 		Array.Copy(BitConverter.GetBytes((ushort)fileName.Length), 0, this.data, 2, 2);
 		this.data[4] = (byte)((fileName.Length == fileNameBytes.Length) ? 0 : 1);
@@ -180,8 +180,8 @@ internal class NameTableRecord : PacketBase
 		string[] parts = upperPath.Split(new char[] { '\\' });
 		if (parts.Length == 1)
 		{
-			base.Size = (short)(7 + parts[0].Length + 9);
-			this.data = new byte[(int)base.Size];
+			base.Size((short)(7 + parts[0].Length + 9));
+			this.data = new byte[(int)base.Size()];
 			ushort length = (ushort)(2 + parts[0].Length);
 			Array.Copy(BitConverter.GetBytes(length), 0, this.data, 2, 2);
 			Array.Copy(Encoding.ASCII.GetBytes(parts[0]), 0, this.data, 7, parts[0].Length);
@@ -194,8 +194,8 @@ internal class NameTableRecord : PacketBase
 		{
 			upperPath = upperPath.Replace('\\', '\u0003');
 			upperPath = string.Concat(upperPath[0], upperPath.Substring(3));
-			base.Size = (short)(upperPath.Length + 16);
-			this.data = new byte[(int)base.Size];
+			base.Size((short)(upperPath.Length + 16));
+			this.data = new byte[(int)base.Size()];
 			this.data[6] = 1;
 			Array.Copy(BitConverter.GetBytes((ushort)(upperPath.Length + 2)), 0, this.data, 2, 2);
 			Array.Copy(Encoding.ASCII.GetBytes(upperPath), 0, this.data, 7, upperPath.Length);
@@ -206,8 +206,8 @@ internal class NameTableRecord : PacketBase
 		}
 		else
 		{
-			base.Size = (short)(upperPath.Length + 16);
-			this.data = new byte[(int)base.Size];
+			base.Size((short)(upperPath.Length + 16));
+			this.data = new byte[(int)base.Size()];
 			ushort length = (ushort)(2 + upperPath.Length);
 			Array.Copy(BitConverter.GetBytes(length), 0, this.data, 2, 2);
 			int offset = 7;
@@ -233,8 +233,8 @@ internal class NameTableRecord : PacketBase
 	internal void WriteTo(BinaryStreamWriter writer)
 	{
 		byte[] buffer = new byte[this.data.Length + 4];
-		Array.Copy(BitConverter.GetBytes(base.Tag), 0, buffer, 0, 2);
-		Array.Copy(BitConverter.GetBytes(base.Size), 0, buffer, 2, 2);
+		Array.Copy(BitConverter.GetBytes(base.Tag()), 0, buffer, 0, 2);
+		Array.Copy(BitConverter.GetBytes(base.Size()), 0, buffer, 2, 2);
 		Array.Copy(this.data, 0, buffer, 4, this.data.Length);
 		writer.Write(buffer);
 		if (this.continueRecords == null || this.continueRecords.Count == 0)

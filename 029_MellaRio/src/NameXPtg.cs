@@ -184,7 +184,7 @@ internal class NameXPtg : Ptg, ExternSheetPtg, IRangeResolver
 
     }
 
-    public IXLSRange ResolveRange(IWorkbook wbook, IWorksheet sheet)
+    public IXLSRange GetRange(IWorkbook wbook, IWorksheet sheet)
     {
       if (wbook == null)
         throw new ArgumentNullException(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 1));

@@ -13,7 +13,7 @@ internal class OffsetTable : PacketBase
 
 	internal OffsetTable()
 	{
-		Tag = 215;
+		Tag(215);
 	}
 
 	internal void SetOffsets(ArrayList value)
@@ -26,9 +26,9 @@ internal class OffsetTable : PacketBase
 		position = writer.GetPosition();
 		if (offsets.Count > 0)
 		{
-			Size = (short)(2 * offsets.Count);
-			writer.Write(Tag);
-			writer.Write(Size);
+			Size((short)(2 * offsets.Count));
+			writer.Write(Tag());
+			writer.Write(Size());
 			int count = offsets.Count;
 			for (int i = 0; i < count; i++)
 			{
@@ -45,7 +45,7 @@ internal class OffsetTable : PacketBase
 		}
 		else
 		{
-			writer.Write(Tag);
+			writer.Write(Tag());
 			writer.WriteInt16(4);
 			writer.Write(0);
 		}

@@ -21,6 +21,9 @@ abstract class PacketBase
 
 	protected Session kind = Session.Default;
 
+	// The writing context the packet was made in (a SheetContext or RecordContext); kept as given, nothing reads it.
+	protected object context;
+
 	protected PacketBase()
 	{
 	}

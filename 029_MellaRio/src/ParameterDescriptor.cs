@@ -9,16 +9,16 @@ internal class ParameterDescriptor : PacketBase
 {
 	internal ParameterDescriptor(CellFormat5 format)
 	{
-		Tag = 2064;
-		Size = 16;
+		Tag(2064);
+		Size(16);
 		string val = format.Name;
 		if (val != null)
 		{
 			// The name's encoded size is added before allocating, so the buffer holds both the
 			// fixed part and the string.
-			Size += (short)SpreadsheetUtilities.GetUnicodeStringSize(val);
+			Size((short)(Size() + (short)SpreadsheetUtilities.GetUnicodeStringSize(val)));
 		}
-		data = new byte[Size];
+		data = new byte[Size()];
 		data[0] = 16;
 		data[1] = 8;
 		int flags = format.Flags;

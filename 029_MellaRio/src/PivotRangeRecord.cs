@@ -10,7 +10,7 @@ internal class PivotRangeRecord : PacketBase
 	internal PivotRangeRecord(PivotRange range)
 	{
 		Tag(216);
-		Size = 2;
+		Size(2);
 		data = new byte[2];
 		byte b = 0;
 		if (range.autoStart)

@@ -3,8 +3,8 @@ internal class PrintSettingsRecord : PacketBase
 	#region Constructors
 	internal PrintSettingsRecord()
 	{
-		base.Tag = 4195;
-		base.Size = 2;
+		base.Tag(4195);
+		base.Size(2);
 		this.data = new byte[2];
 		this.data[0] = 15;
 	}

@@ -6,6 +6,6 @@ internal class ProfileRequestPacket : PacketBase
 	internal ProfileRequestPacket(RecordContext context)
 	{
 		Tag(26);
-		emc = context;
+		this.context = context;
 	}
 }

@@ -5,7 +5,7 @@ internal partial class RangeRecord : PacketBase {
     private ushort lastColumn;
 
     internal RangeRecord(SheetContext context) {
-        fto = context;
+        this.context = context;
         Tag(512);
         Size(14);
     }

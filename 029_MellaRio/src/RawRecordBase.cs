@@ -13,7 +13,7 @@ internal abstract class RawRecordBase : OffsetRecord, IDisposable, ICloneable
     /// <summary>
     /// data buffer
     /// </summary>
-    protected DataProvider DataStore;
+    protected DataProvider DataStore = new DataProvider();
 
     #endregion
 

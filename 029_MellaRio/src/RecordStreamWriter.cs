@@ -135,7 +135,7 @@ internal class RecordStreamWriter : IDisposable
     {
         get
         {
-            return recordTable.TypeCode;
+            return recordTable.ContinueCode;
         }
     }
     /// <summary>

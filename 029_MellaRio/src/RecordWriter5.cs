@@ -15,7 +15,7 @@ internal class RecordWriter5 : PacketBase
     /// <param name="format">Cell format</param>
     internal RecordWriter5(CellFormat7 format)
     {
-        Tag = (short)244;
+        Tag((short)244);
         this.format = format;
         // With a null format no size is computed and no data is allocated.
         if (format != null)
@@ -82,8 +82,8 @@ internal class RecordWriter5 : PacketBase
 
         // Sizes here must match exactly what WriteData advances through, because data is allocated
         // at this length and any extra write would run past the array.
-        Size = (short)size;
-        data = new byte[Size];
+        Size((short)size);
+        data = new byte[Size()];
         WriteData();
     }
 

@@ -227,7 +227,7 @@ internal class Ref3dPtg : CellReferencePtg, IRangeProvider, IFormulaRange
         }
 
         #region IReference Members
-        public IXLSRange GetReference(IWorkbook parentBook, IWorksheet parentSheet)
+        public IXLSRange GetRange(IWorkbook parentBook, IWorksheet parentSheet)
         {
             if (parentBook == null)
                 throw new ArgumentNullException("parentBook");

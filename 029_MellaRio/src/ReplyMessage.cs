@@ -2,8 +2,8 @@ internal class ReplyMessage : PacketBase
 {
   internal ReplyMessage(bool A_0, int A_1)
   {
-    this.Tag = (short) 4163;
-    this.Size = (short) 4;
+    this.Tag((short) 4163);
+    this.Size((short) 4);
     this.data = new byte[4];
     // Byte 2 is 2 when the flag is false and 1 when it is true; byte 3 stays zero.
     if (!A_0)

@@ -5,8 +5,8 @@ internal class SettingsRecord : PacketBase
 	internal SettingsRecord(ActorStatus status)
 	{
 		Tag(2064);
-		Size = 17;
-		data = new byte[Size];
+		Size(17);
+		data = new byte[Size()];
 		data[0] = 16;
 		data[1] = 8;
 		// Bit 2 is added to the status flags while the actor is moving; bytes 8 to 11 get the

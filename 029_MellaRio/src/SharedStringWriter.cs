@@ -28,8 +28,8 @@ internal class SharedStringWriter : PacketBase
 
     internal SharedStringWriter()
     {
-        Tag = 252;
-        Size = 8;
+        Tag(252);
+        Size(8);
         this.stamps = new ArrayList();
         this.pattern = new System.Text.RegularExpressions.Regex("|(?'serv'http:/|https:/|file:/|mailto:)/(?'serl'.+/)*(?'file'[^#]+)#?(?'mark'.+)?|(?'file'[^#]+)#(?'mark'.+)|(?'file'[^#]*)|#(?'mark'.+)");
     }
@@ -86,7 +86,7 @@ internal class SharedStringWriter : PacketBase
     {
         if (this.isFirstRecord)
         {
-            writer.Write(Tag);
+            writer.Write(Tag());
             writer.Write((short)(length + 8));
             writer.Write(this.totalCount);
             writer.Write(this.uniqueCount);

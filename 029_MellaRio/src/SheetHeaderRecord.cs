@@ -10,9 +10,9 @@ internal class SheetHeaderRecord : PacketBase
     /// </summary>
     internal SheetHeaderRecord(CellFormat6 dataformat)
     {
-        Tag = 242;
-        Size = 0x0008;
-        data = new byte[Size];
+        Tag(242);
+        Size(0x0008);
+        data = new byte[Size()];
 
         Array.Copy(BitConverter.GetBytes(dataformat.Packed),
                                                      0, data, 0, 2);

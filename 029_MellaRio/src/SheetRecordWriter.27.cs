@@ -566,7 +566,7 @@ internal partial class SheetRecordWriter
         }
         if (runs == null)
         {
-            IndexRecord indexRecord = new IndexRecord(index);
+            UInt16Packet indexRecord = new UInt16Packet(index);
             indexRecord.WriteTo(m_writer);
             return;
         }
@@ -574,11 +574,11 @@ internal partial class SheetRecordWriter
         int mergedIndex = merge.ldy(length, index, runs);
         if (mergedIndex != -1)
         {
-            IndexRecord mergedRecord = new IndexRecord(mergedIndex);
+            UInt16Packet mergedRecord = new UInt16Packet(mergedIndex);
             mergedRecord.WriteTo(m_writer);
             return;
         }
-        IndexRecord plainRecord = new IndexRecord(index);
+        UInt16Packet plainRecord = new UInt16Packet(index);
         plainRecord.WriteTo(m_writer);
         merge.WriteTo(m_writer);
     }

@@ -6,7 +6,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 
 [RecordType(TBIFFRecord.SST)]
 [CLSCompliant(false)]
-internal class SstRecord : BiffRecordBase
+internal class SstRecord : ContinuedRecordBase
 {
 	private uint m_totalCount;
 	private uint m_uniqueCount;
@@ -62,17 +62,13 @@ internal class SstRecord : BiffRecordBase
 		set { m_needInfill = value; }
 	}
 
-	public override bool SupportsIncrementalWrite
-	{
-		get { return true; }
-	}
 	#endregion
 
 	#region Get
-	public override void ReadData()
+	public override void ParseStructure()
 	{
-		m_totalCount = RecordData.ReadUInt32(0);
-		m_uniqueCount = RecordData.ReadUInt32(4);
+		m_totalCount = DataStore.ReadUInt32(0);
+		m_uniqueCount = DataStore.ReadUInt32(4);
 
 		if((long)m_uniqueCount * 3 > (long)m_iLength - 8)
 		{
@@ -81,7 +77,7 @@ internal class SstRecord : BiffRecordBase
 
 		m_strings = new object[m_uniqueCount];
 		int iOffset = 8;
-		int iCount = ContinueOffsets.Count;
+		int iCount = SegmentOffsets.Count;
 		int currentContinue = 0;
 
 		RichTextString2 template = new RichTextString2(0);
@@ -95,7 +91,7 @@ internal class SstRecord : BiffRecordBase
 			int iLength;
 			byte[] runs;
 			byte[] extData;
-			string text = ReadContinuedString(iOffset, ContinueOffsets, iCount, ref currentContinue,
+			string text = GetString(iOffset, SegmentOffsets, iCount, ref currentContinue,
 				out iLength, out runs, out extData);
 
 			object currentString = null;
@@ -115,18 +111,18 @@ internal class SstRecord : BiffRecordBase
 			iOffset += iLength;
 		}
 
-		RecordData.Dispose();
+		DataStore.Clear();
 	}
 	#endregion
 
 	#region Set
-	public override void WriteData(ExcelVersion version)
+	public override void InfillInternalData(ExcelVersion version)
 	{
-		ContinueOffsets.Clear();
+		SegmentOffsets.Clear();
 		EnsureBufferCapacity();
 		m_totalCount = m_uniqueCount;
-		RecordData.WriteUInt32(0, m_totalCount);
-		RecordData.WriteUInt32(4, m_uniqueCount);
+		DataStore.WriteUInt32(0, m_totalCount);
+		DataStore.WriteUInt32(4, m_uniqueCount);
 
 		m_iLength = 8;
 
@@ -136,7 +132,7 @@ internal class SstRecord : BiffRecordBase
 		byte[] arrText = null;
 		byte[] arrRuns = null;
 
-		RecordContinuationWriter writer = new RecordContinuationWriter(this, 4);
+		RecordStreamWriter writer = new RecordStreamWriter(this, 4);
 		for(int i = 0; i < m_uniqueCount; ++i)
 		{
 			object currentString = m_strings[i];
@@ -157,7 +153,7 @@ internal class SstRecord : BiffRecordBase
 				value = (string)currentString;
 			}
 
-			if(CanCompress(value))
+			if(RawDataRecord.IsAsciiString(value))
 			{
 				stringType = (RichTextString2.StringType)((byte)stringType & 0xFE);
 				encode = Encoding.UTF8;
@@ -175,11 +171,11 @@ internal class SstRecord : BiffRecordBase
 			}
 
 			m_offsets[i] = writer.Position + 4;
-			m_lengths[i] = writer.RecordSize;
+			m_lengths[i] = writer.RecordLength;
 
-			if(writer.RemainingSize < 20)
+			if(writer.BytesWritten < 20)
 			{
-				writer.StartRecord();
+				writer.BeginRecord();
 			}
 
 			writer.WriteUInt16(cchChars);
@@ -187,13 +183,13 @@ internal class SstRecord : BiffRecordBase
 			WriteRunsData(writer, arrRuns, runsSize);
 		}
 
-		m_iLength = writer.BlockStart;
-		FirstPartSize = writer.ContinuePosition;
+		m_iLength = writer.Limit;
+		ContinueStart = writer.LastRecordStart;
 		writer.Dispose();
 		writer = null;
 	}
 
-	private void WriteStringData(RecordContinuationWriter writer, RichTextString2.StringType stringType, int runsSize, int dataSize, byte[] data)
+	private void WriteStringData(RecordStreamWriter writer, RichTextString2.StringType stringType, int runsSize, int dataSize, byte[] data)
 	{
 		int written = 0;
 		do
@@ -207,11 +203,11 @@ internal class SstRecord : BiffRecordBase
 			int chunk;
 			if(((byte)stringType & 1) != 0)
 			{
-				chunk = Math.Min(writer.RemainingSize, dataSize - written) / 2 * 2;
+				chunk = Math.Min(writer.BytesWritten, dataSize - written) / 2 * 2;
 			}
 			else
 			{
-				chunk = Math.Min(writer.RemainingSize, dataSize - written);
+				chunk = Math.Min(writer.BytesWritten, dataSize - written);
 			}
 
 			writer.Write(data, written, chunk);
@@ -219,7 +215,7 @@ internal class SstRecord : BiffRecordBase
 
 			if(written < dataSize)
 			{
-				writer.StartRecord();
+				writer.BeginRecord();
 			}
 
 			if(((byte)stringType & 1) == 0)
@@ -234,7 +230,7 @@ internal class SstRecord : BiffRecordBase
 		while(written < dataSize);
 	}
 
-	private void WriteRunsData(RecordContinuationWriter writer, byte[] runs, int runsSize)
+	private void WriteRunsData(RecordStreamWriter writer, byte[] runs, int runsSize)
 	{
 		if(runsSize <= 0)
 		{
@@ -244,14 +240,14 @@ internal class SstRecord : BiffRecordBase
 		int written = 0;
 		do
 		{
-			int chunk = Math.Min(writer.RemainingSize, runsSize - written) / 4 * 4;
+			int chunk = Math.Min(writer.BytesWritten, runsSize - written) / 4 * 4;
 			writer.Write(runs, written, chunk);
-			writer.FinishRecord();
+			writer.EndRecord();
 			written += chunk;
 
 			if(written < runsSize)
 			{
-				writer.StartRecord();
+				writer.BeginRecord();
 			}
 		}
 		while(written < runsSize);
@@ -283,7 +279,7 @@ internal class SstRecord : BiffRecordBase
 		}
 
 		size += size / 1000;
-		RecordData.EnsureCapacity(8 + size);
+		DataStore.EnsureCapacity(8 + size);
 	}
 
 	public static void ResizeBuffer(ref byte[] buffer, int size)
@@ -295,11 +291,11 @@ internal class SstRecord : BiffRecordBase
 		}
 	}
 
-	public override int GetRecordSize(ExcelVersion version)
+	public override int GetStoreSize(ExcelVersion version)
 	{
 		if(NeedInfill)
 		{
-			WriteData(version);
+			InfillInternalData(version);
 			NeedInfill = false;
 		}
 		return m_iLength;

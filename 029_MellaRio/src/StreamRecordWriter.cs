@@ -5,12 +5,12 @@ internal class StreamRecordWriter : PacketBase
 {
 	internal StreamRecordWriter()
 	{
-		Tag = 2129;
+		Tag(2129);
 	}
 
 	internal void WriteStreamHeader()
 	{
-		Size = 10;
+		Size(10);
 		data = new byte[10];
 		data[0] = 81;
 		data[1] = 8;
@@ -23,12 +23,12 @@ internal class StreamRecordWriter : PacketBase
 	internal void WriteUnicodeText(FontInfo2 font)
 	{
 		byte[] bytes = Encoding.Unicode.GetBytes(font.FontName);
-		Size = (short)(24 + bytes.Length);
-		data = new byte[Size];
+		Size((short)(24 + bytes.Length));
+		data = new byte[Size()];
 		data[0] = 81;
 		data[1] = 8;
 		data[4] = 49;
-		Array.Copy(BitConverter.GetBytes((short)(Size - 8)), 0, data, 6, 2);
+		Array.Copy(BitConverter.GetBytes((short)(Size() - 8)), 0, data, 6, 2);
 		data[8] = 200;
 		data[10] = 1;
 		data[12] = byte.MaxValue;
@@ -46,18 +46,18 @@ internal class StreamRecordWriter : PacketBase
 		switch (kind)
 		{
 		case 1:
-			Size = 40;
+			Size(40);
 			data = new byte[0];
 			break;
 		case 2:
-			Size = 8;
+			Size(8);
 			data = new byte[8]
 			{
 				81, 8, 0, 0, 51, 16, 0, 0
 			};
 			break;
 		case 3:
-			Size = 28;
+			Size(28);
 			data = new byte[28];
 			data[0] = 81;
 			data[1] = 8;
@@ -73,7 +73,7 @@ internal class StreamRecordWriter : PacketBase
 			}
 			break;
 		case 4:
-			Size = 16;
+			Size(16);
 			data = new byte[16];
 			data[0] = 81;
 			data[1] = 8;
@@ -83,7 +83,7 @@ internal class StreamRecordWriter : PacketBase
 			data[9] = 1;
 			break;
 		case 5:
-			Size = 14;
+			Size(14);
 			data = new byte[14];
 			data[0] = 81;
 			data[1] = 8;
@@ -93,7 +93,7 @@ internal class StreamRecordWriter : PacketBase
 			data[8] = 12;
 			break;
 		case 6:
-			Size = 8;
+			Size(8);
 			data = new byte[8];
 			data[0] = 81;
 			data[1] = 8;
@@ -101,7 +101,7 @@ internal class StreamRecordWriter : PacketBase
 			data[5] = 16;
 			break;
 		case 10:
-			Size = 28;
+			Size(28);
 			data = new byte[28]
 			{
 				81, 8, 0, 0, 49, 0, 20, 0, 200, 0,
@@ -110,7 +110,7 @@ internal class StreamRecordWriter : PacketBase
 			};
 			break;
 		case 11:
-			Size = 18;
+			Size(18);
 			data = new byte[18]
 			{
 				81, 8, 0, 0, 96, 16, 10, 0, 249, 36,

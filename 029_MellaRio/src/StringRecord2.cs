@@ -13,7 +13,7 @@ internal class StringRecord2 : PacketBase
 
 	internal StringRecord2(short options, string name, Session session)
 	{
-		Tag = 133;
+		Tag(133);
 		m_position = 0;
 		m_options = options;
 		kind = session;
@@ -49,7 +49,7 @@ internal class StringRecord2 : PacketBase
 			Array.Copy(unicode, 0, data, 2, unicode.Length);
 			// Size counts the 4-byte position, 2-byte options and 2-byte header plus the
 			// characters, e.g. "Sheet1" compressed gives 8 + 6 = 14.
-			Size = (short)(8 + 2 * name.Length);
+			Size((short)(8 + 2 * name.Length));
 			return;
 		}
 
@@ -65,7 +65,7 @@ internal class StringRecord2 : PacketBase
 			compressed[i] = unicode[2 * i];
 		}
 		Array.Copy(compressed, 0, data, 2, compressed.Length);
-		Size = (short)(8 + name.Length);
+		Size((short)(8 + name.Length));
 	}
 
 	#endregion
@@ -78,8 +78,8 @@ internal class StringRecord2 : PacketBase
 	/// <param name="writer">stream writer</param>
 	internal override void WriteTo(BinaryStreamWriter writer)
 	{
-		writer.Write(Tag);
-		writer.Write(Size);
+		writer.Write(Tag());
+		writer.Write(Size());
 		writer.Write(m_position);
 		writer.Write(m_options);
 		writer.Write(data);

@@ -4,8 +4,8 @@ internal class VariantPacket : PacketBase
 {
     internal VariantPacket(ChartOptions options)
     {
-        Tag = 4193;
-        Size = 22;
+        Tag(4193);
+        Size(22);
         data = new byte[22];
 
         FunctionId kind = options.Kind();

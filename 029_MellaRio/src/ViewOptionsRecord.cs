@@ -3,8 +3,8 @@ internal class ViewOptionsRecord : PacketBase
 	#region Constructors
 	internal ViewOptionsRecord()
 	{
-		base.Tag = 4120;
-		base.Size = 2;
+		base.Tag(4120);
+		base.Size(2);
 		this.data = new byte[2];
 	}
 	#endregion

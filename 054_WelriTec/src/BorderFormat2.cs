@@ -49,11 +49,11 @@ class BorderFormat2
 		Border2 borderData = new Border2();
 		if (A_0 != null)
 		{
-			borderData.SetStyle(A_0.Style);
-			borderData.SetColor(A_0.Color);
-			borderData.SetStyle(UnitConverter4.AdjustStyle(borderData.GetStyle(), A_0.Width));
+			borderData.LineStyle = A_0.Style;
+			borderData.LineColor = A_0.Color;
+			borderData.LineStyle = UnitConverter4.AdjustStyle(borderData.LineStyle, A_0.Width);
 		}
-		borderData.SetSpace((double)MathUtil.Round(A_1 > 31.0 ? 31.0 : A_1));
+		borderData.DistanceFromText = (double)MathUtil.Round(A_1 > 31.0 ? 31.0 : A_1);
 		return borderData;
 	}
 

@@ -173,12 +173,12 @@ internal class ContentWriter
 
 	private static void ApplyBorder(WelriTec.Formatting.Border border, Border2 data)
 	{
-		border.BorderType = data.acvc();
-		border.LineWidth = (float)data.acve();
-		border.Space = (float)data.acvo();
-		border.Color = data.acvm();
-		border.Shadow = data.acvq();
-		border.ShadeTheme = data.acvt();
+		border.BorderType = data.LineStyle;
+		border.LineWidth = (float)data.GetLineWidthPoints();
+		border.Space = (float)data.DistanceFromText;
+		border.Color = data.LineColor;
+		border.Shadow = data.Shadow;
+		border.ShadeTheme = data.StyleLabel;
 	}
 
 	internal static void WriteBookmarkValue(DocumentContext4 context, IndexedLabel label)

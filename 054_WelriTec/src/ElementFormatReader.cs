@@ -173,12 +173,12 @@ internal class ElementFormatReader
 
 	private static void ApplyBorder(WelriTec.Formatting.Border border, Border2 data)
 	{
-		border.BorderType = data.BorderType;
-		border.LineWidth = (float)data.LineWidth;
-		border.Space = (float)data.Space;
-		border.Color = data.Color;
+		border.BorderType = data.LineStyle;
+		border.LineWidth = (float)data.GetLineWidthPoints();
+		border.Space = (float)data.DistanceFromText;
+		border.Color = data.LineColor;
 		border.Shadow = data.Shadow;
-		border.ShadeTheme = data.ShadeTheme;
+		border.ShadeTheme = data.StyleLabel;
 	}
 
 	internal static void WriteTextValue(RtfDocumentReader reader, CellInfo info)

@@ -1,5 +1,5 @@
 internal partial class FloatingLayoutChecker : LayoutBase {
-    public override LayoutNode LayoutItems(System.Drawing.RectangleF A_0) {
+    public override LayoutNode Layout(System.Drawing.RectangleF A_0) {
         CreateLayoutArea(A_0);
         float availableWidth = A_0.Width;
         LayoutElement element = Owner;

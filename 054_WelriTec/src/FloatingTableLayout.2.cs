@@ -9,7 +9,7 @@ using Spire.Layouting;
 
 internal partial class FloatingTableLayout : LayoutBase
 {
-    public override LayoutNode LayoutFloatingTable(RectangleF rect)
+    public override LayoutNode Layout(RectangleF rect)
     {
         bool keepPosition = true;
 

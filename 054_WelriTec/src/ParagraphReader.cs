@@ -360,12 +360,12 @@ internal class ParagraphReader
  /// <param name="data">Properties object to get border properties from.</param>
  internal static void ApplyBorder(WelriTec.Formatting.Border border, Border2 data)
  {
-   border.LineWidth = (float) data.GetWidth();
-   border.BorderType = data.GetBorderType();
-   border.Space = (float) data.GetSpace();
-   border.Color = data.GetColor();
-   border.Shadow = data.GetShadow();
-   border.ShadeTheme = data.GetShadeTheme();
+   border.LineWidth = (float) data.GetLineWidthPoints();
+   border.BorderType = data.LineStyle;
+   border.Space = (float) data.DistanceFromText;
+   border.Color = data.LineColor;
+   border.Shadow = data.Shadow;
+   border.ShadeTheme = data.StyleLabel;
    border.IsChanged = true;
  }
 

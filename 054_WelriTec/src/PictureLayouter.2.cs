@@ -8,7 +8,7 @@ using Spire.Layouting;
 
 internal partial class PictureLayouter : LayoutBase
 {
-    public override LayoutBlock LayoutArea(RectangleF area)
+    public override LayoutBlock Layout(RectangleF area)
     {
         ejq(area);
         float availableWidth = area.Width;

@@ -74,7 +74,7 @@ internal partial class RtfDocumentReader : IDisposable
             bytes[position++] = Convert.ToByte(value);
             index++;
         }
-        tokenizer.SetBinaryMode(false);
+        tokenizer.Finished = false;
         return bytes;
     }
 

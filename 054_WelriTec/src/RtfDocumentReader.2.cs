@@ -20,7 +20,7 @@ internal partial class RtfDocumentReader : IDisposable
 
 	private Regex SectionPattern = new Regex(BookmarkStart.b("", 15));
 
-	private RtfTokenizer tokenizer;
+	private RtfTexquasaVoor tokenizer;
 
 	private ShapeKind parseState = ShapeKind.None;
 
@@ -282,7 +282,7 @@ internal partial class RtfDocumentReader : IDisposable
 	#region Private Methods
 	private void LoadDocument(Document document, EncodedTextReader reader)
 	{
-		this.tokenizer = new RtfTokenizer(reader);
+		this.tokenizer = new RtfTexquasaVoor(reader);
 		this.document = document;
 		this.ApplySettings();
 		this.currentContext = this.CreateBreakFormatSource();

@@ -11,9 +11,9 @@ internal partial class RtfDocumentReader : IDisposable
         document.IsOpening = true;
         document.Settings.IsRtfImport = true;
         document.Settings.CharacterSpacingControl = CharacterSpacing.compressPunctuation;
-        this.currentText = tokenizer.ReadToken();
+        this.currentText = tokenizer.ReadTextRun();
         while ((fontNameStack2 == null || fontNameStack2.Count > 0)
-            && (!tokenizer.GetSource().IsAtEnd()
+            && (!tokenizer.Reader.EndOfStream
                 || (!string.IsNullOrEmpty(currentText.Trim())
                     && !currentText.Contains(BookmarkStart.b("", 2))
                     && currentText != controlWord)))
@@ -59,7 +59,7 @@ internal partial class RtfDocumentReader : IDisposable
                 }
 
                 currentTokenType = RtfTokenType.Unknown;
-                tokenizer.SetTokenType(RtfTokenType.Unknown);
+                tokenizer.TokenType = RtfTokenType.Unknown;
                 switch (GetDestinationKind())
                 {
                     case ShapeKind.Border:
@@ -94,7 +94,7 @@ internal partial class RtfDocumentReader : IDisposable
                 || currentText == string.Empty)
             {
                 currentTokenType = RtfTokenType.Unknown;
-                tokenizer.SetTokenType(RtfTokenType.Text);
+                tokenizer.TokenType = RtfTokenType.Text;
             }
             else
             {
@@ -120,7 +120,7 @@ internal partial class RtfDocumentReader : IDisposable
                 currentName = currentText;
             }
 
-            currentText = tokenizer.ReadToken();
+            currentText = tokenizer.ReadTextRun();
             if (currentText.Contains(BookmarkStart.b("", 2)))
             {
                 listFormat = new ElementSink();
@@ -136,7 +136,7 @@ internal partial class RtfDocumentReader : IDisposable
                     || currentText.StartsWith(BookmarkStart.b("", 2))
                     || currentText.StartsWith(BookmarkStart.b("", 2))))
             {
-                tokenizer.SetSkipping(true);
+                tokenizer.Finished = true;
                 if ((currentText.StartsWith(BookmarkStart.b("", 2)) || currentText.StartsWith(BookmarkStart.b("", 2)))
                     && hasPendingBreak)
                 {

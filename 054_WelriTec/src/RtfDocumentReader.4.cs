@@ -12,10 +12,10 @@ internal partial class RtfDocumentReader : IDisposable
         string[] array;
         string remainder = string.Empty;
         this.hasContent = false;
-        this.tokenizer.SetTokenType(RtfTokenType.ControlWord);
+        this.tokenizer.TokenType = RtfTokenType.ControlWord;
         if (this.ReadNextToken() == ShapeKind.NeedGetNextToken && this.currentText.Length > 1 && (this.currentText[1] == '\'' || this.currentText[1] == '~'))
         {
-            this.tokenizer.SetTokenType(RtfTokenType.Text);
+            this.tokenizer.TokenType = RtfTokenType.Text;
             if (this.inTextRun && this.inParagraph)
             {
                 this.inParagraph = false;
@@ -88,7 +88,7 @@ internal partial class RtfDocumentReader : IDisposable
         if (this.currentText == BookmarkStart.b("⭚㑜㱞ᕠ", 0))
         {
             this.GetPropertyTable()[BookmarkStart.b("⭚㑜㱞ᕠ", 0)] = string.Empty;
-            this.tokenizer.SetPending(false);
+            this.tokenizer.Finished = false;
         }
         this.ProcessFieldCode(this.currentText, array[0], array[1]);
         this.lastText = array[0];
@@ -202,7 +202,7 @@ internal partial class RtfDocumentReader : IDisposable
         {
             this.stateNameStack.Push(BookmarkStart.b("᭟", 5));
         }
-        this.tokenizer.SetTokenType(RtfTokenType.GroupStart);
+        this.tokenizer.TokenType = RtfTokenType.GroupStart;
         this.depthStack.Push(this.groupCounter);
         if (this.codePageEncoding != null)
         {

@@ -112,7 +112,7 @@ internal partial class RtfDocumentReader
 
 	private string StripLeadingChar(string text)
 	{
-		if (this.controlWord == WelriTec.BookmarkStart.b("＀狀㻂⅄っ䑆", 8) || this.tokenizer.nnq() == WelriTec.Documents.RtfTokenType.Text)
+		if (this.controlWord == WelriTec.BookmarkStart.b("＀狀㻂⅄っ䑆", 8) || this.tokenizer.TokenType == WelriTec.Documents.RtfTokenType.Text)
 		{
 			return text;
 		}
@@ -134,7 +134,7 @@ internal partial class RtfDocumentReader
 		{
 			return false;
 		}
-		if (!this.tokenizer.nnn())
+		if (!this.tokenizer.Finished)
 		{
 			return false;
 		}
@@ -145,7 +145,7 @@ internal partial class RtfDocumentReader
 	{
 		if (text.StartsWith(WelriTec.BookmarkStart.b("＀氂㻄⅁ぁ㙃て", 0))
 			&& text.Contains(WelriTec.BookmarkStart.b("＀氂㻄⅁ぁ㕃㭅㑇ウえ", 0))
-			&& this.tokenizer.nns() == WelriTec.BookmarkStart.b("＀氂㻄⅁ぁ㙃よ", 0))
+			&& this.tokenizer.ReadPendingText() == WelriTec.BookmarkStart.b("＀氂㻄⅁ぁ㙃よ", 0))
 		{
 			return;
 		}
@@ -157,8 +157,8 @@ internal partial class RtfDocumentReader
 		if (this.inBorder && this.pendingBreak)
 		{
 			this.pendingBreak = false;
-			this.tokenizer.nnp(true);
-			this.tokenizer.nno(false);
+			this.tokenizer.Finished = true;
+			this.tokenizer.AtStart = false;
 			if (this.currentOleObject != null)
 			{
 				this.currentOleObject.zq(text);
@@ -172,7 +172,7 @@ internal partial class RtfDocumentReader
 		}
 		if (this.whb().ContainsKey(WelriTec.BookmarkStart.b("＀氂㻄⅄っ䑆ྈ", 0)))
 		{
-			this.tokenizer.nnp(true);
+			this.tokenizer.Finished = true;
 		}
 		if (this.inField || text == null)
 		{
@@ -187,7 +187,7 @@ internal partial class RtfDocumentReader
 			return;
 		}
 		this.currentTokenType = WelriTec.Documents.RtfTokenType.Text;
-		this.tokenizer.nno(WelriTec.Documents.RtfTokenType.Text);
+		this.tokenizer.TokenType = WelriTec.Documents.RtfTokenType.Text;
 		if (!this.skipFlush && this.ShouldFlushText())
 		{
 			this.ProcessPicture();

@@ -41,31 +41,31 @@ internal partial class RtfDocumentReader : IDisposable
                 return;
 
             case 1:
-                this.listFormat.SetFont(value);
+                this.listFormat.SetDefaultText(value);
                 return;
 
             case 2:
-                this.listFormat.SetStyle(value);
+                this.listFormat.SetFormat(value);
                 return;
 
             case 3:
-                this.listFormat.SetText(value);
+                this.listFormat.SetHelpText(value);
                 return;
 
             case 4:
-                this.listFormat.SetAlignment(value);
+                this.listFormat.SetStatusText(value);
                 return;
 
             case 5:
-                this.listFormat.SetIndent(value);
+                this.listFormat.SetEntryMacro(value);
                 return;
 
             case 6:
-                this.listFormat.SetValue(value);
+                this.listFormat.SetExitMacro(value);
                 return;
 
             case 7:
-                this.listFormat.Values.Add(value);
+                this.listFormat.Items.Add(value);
                 return;
         }
     }

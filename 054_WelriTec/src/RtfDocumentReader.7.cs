@@ -190,11 +190,11 @@ internal partial class RtfDocumentReader : IDisposable
 				{
 					wgl().ChildObjects.RemoveAt(wgl().ChildObjects.Count - 1);
 				}
-				if (listFormat.wmy() == null || document.Bookmarks[listFormat.wmy()] != null)
+				if (listFormat.GetName() == null || document.Bookmarks[listFormat.GetName()] != null)
 				{
-					listFormat.wnh(listFormat.wmy() + (listDepth++).ToString());
+					listFormat.SetName(listFormat.GetName() + (listDepth++).ToString());
 				}
-				WelriTec.Fields.CheckBoxFormField checkBoxFormField = wgl().AppendCheckBox(listFormat.wmy(), false);
+				WelriTec.Fields.CheckBoxFormField checkBoxFormField = wgl().AppendCheckBox(listFormat.GetName(), false);
 				ApplyCharacterFormat(checkBoxFormField.CharacterFormat, currentContext);
 				wgn((WelriTec.Fields.FormField)checkBoxFormField);
 				wgn(checkBoxFormField);
@@ -206,11 +206,11 @@ internal partial class RtfDocumentReader : IDisposable
 				{
 					wgl().ChildObjects.RemoveAt(wgl().ChildObjects.Count - 1);
 				}
-				if (listFormat.wmy() == null || document.Bookmarks[listFormat.wmy()] != null)
+				if (listFormat.GetName() == null || document.Bookmarks[listFormat.GetName()] != null)
 				{
-					listFormat.wnh(listFormat.wmy() + (counter++).ToString());
+					listFormat.SetName(listFormat.GetName() + (counter++).ToString());
 				}
-				WelriTec.Fields.TextFormField textFormField = wgl().AppendTextFormField(listFormat.wmy(), listFormat.wnc() ?? WelriTec.BookmarkStart.b("", 11));
+				WelriTec.Fields.TextFormField textFormField = wgl().AppendTextFormField(listFormat.GetName(), listFormat.GetDefaultText() ?? WelriTec.BookmarkStart.b("", 11));
 				if (resultText != null && resultText != string.Empty)
 				{
 					textFormField.TextRange.Text = resultText;
@@ -226,16 +226,16 @@ internal partial class RtfDocumentReader : IDisposable
 				{
 					wgl().ChildObjects.RemoveAt(wgl().ChildObjects.Count - 1);
 				}
-				if (listFormat.wmy() == null || document.Bookmarks[listFormat.wmy()] != null)
+				if (listFormat.GetName() == null || document.Bookmarks[listFormat.GetName()] != null)
 				{
-					listFormat.wnh(listFormat.wmy() + (ordinal++).ToString());
+					listFormat.SetName(listFormat.GetName() + (ordinal++).ToString());
 				}
-				WelriTec.Fields.DropDownFormField dropDownFormField = wgl().AppendDropDownFormField(listFormat.wmy());
-				for (int i = 0; i < listFormat.wmp.Count; i++)
+				WelriTec.Fields.DropDownFormField dropDownFormField = wgl().AppendDropDownFormField(listFormat.GetName());
+				for (int i = 0; i < listFormat.Items.Count; i++)
 				{
-					if (listFormat.wmp[i].Text != null && listFormat.wmp[i].Text != string.Empty)
+					if (listFormat.Items[i].Text != null && listFormat.Items[i].Text != string.Empty)
 					{
-						dropDownFormField.DropDownItems.Add(listFormat.wmp[i].Text);
+						dropDownFormField.DropDownItems.Add(listFormat.Items[i].Text);
 					}
 				}
 				ApplyCharacterFormat(dropDownFormField.CharacterFormat, currentContext);

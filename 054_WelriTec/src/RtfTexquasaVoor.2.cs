@@ -75,7 +75,7 @@ internal class RtfTexquasaVoor : System.IDisposable
 
   public string PeekNextChar()
   {
-    if (reader.IsAtEnd())
+    if (reader.EndOfStream)
       return string.Empty;
     return reader.PeekChar().ToString();
   }
@@ -89,7 +89,7 @@ internal class RtfTexquasaVoor : System.IDisposable
       return token;
     }
 
-    if (reader.IsAtEnd())
+    if (reader.EndOfStream)
       return string.Empty;
 
     token = null;
@@ -106,7 +106,7 @@ internal class RtfTexquasaVoor : System.IDisposable
     {
       if (Finished && !atStart && reader.PeekChar() != Backslash)
       {
-        token = reader.ReadLine();
+        token = reader.ReadBracedText();
         readNext = true;
         return token;
       }
@@ -118,7 +118,7 @@ internal class RtfTexquasaVoor : System.IDisposable
       }
 
       char next = reader.ReadChar();
-      while (!reader.IsAtEnd() && next != Backslash && next != Semicolon && next != BraceOpen
+      while (!reader.EndOfStream && next != Backslash && next != Semicolon && next != BraceOpen
         && next != BraceClose && next != CarriageReturn && next != LineFeed)
       {
         token = token + next;
@@ -166,7 +166,7 @@ internal class RtfTexquasaVoor : System.IDisposable
         if ((next == 'u' && char.IsDigit(afterNext))
           || (CharKind == FormFieldState.Encoded && (next == '\'' || next == '~')))
         {
-          while (!reader.IsAtEnd() && next != BraceClose && next != Backslash && next != BraceOpen
+          while (!reader.EndOfStream && next != BraceClose && next != Backslash && next != BraceOpen
             && next != CarriageReturn && next != LineFeed && next != Colon)
           {
             token = token + next;
@@ -175,7 +175,7 @@ internal class RtfTexquasaVoor : System.IDisposable
         }
         else
         {
-          while (!reader.IsAtEnd() && next != BraceClose && next != BraceOpen && next != Backslash
+          while (!reader.EndOfStream && next != BraceClose && next != BraceOpen && next != Backslash
             && next != CarriageReturn && next != LineFeed && next != Semicolon && next != Colon
             && next != Space && !IsEscapedSymbol(next, token))
           {
@@ -200,13 +200,13 @@ internal class RtfTexquasaVoor : System.IDisposable
 
     if (Finished && !atStart)
     {
-      token = current.ToString() + reader.ReadLine();
+      token = current.ToString() + reader.ReadBracedText();
       readNext = true;
       return token;
     }
 
     StringBuilder text = new StringBuilder();
-    while (!reader.IsAtEnd() && current != Backslash && current != Semicolon && current != BraceOpen
+    while (!reader.EndOfStream && current != Backslash && current != Semicolon && current != BraceOpen
       && current != BraceClose && current != CarriageReturn && current != LineFeed)
     {
       text.Append(current);

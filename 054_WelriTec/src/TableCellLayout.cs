@@ -9,7 +9,7 @@ using Spire.Layouting;
 
 internal partial class TableCellLayout : LayoutBase
 {
-    public override LayoutBlock LayoutFloatingTable(RectangleF bounds)
+    public override LayoutBlock Layout(RectangleF bounds)
     {
         bool keepPosition = true;
         if (LayoutEntity is Table && !(LayoutEntity as Table).IsHasCaculatedCellWidth)

@@ -8,7 +8,7 @@ using System.Drawing;
 
 internal partial class TableLayoutEngine : LayoutBase
 {
-    public override LayoutElement LayoutTable(RectangleF area)
+    public override LayoutElement Layout(RectangleF area)
     {
         bool useOwnPosition = true;
         if (this.eid is Table && !(this.eid as Table).IsHasCaculatedCellWidth)

@@ -5,7 +5,7 @@ using System.Xml;
 using WelriTec;
 using WelriTec.Documents;
 
-internal partial class WordMLReader : IDisposable
+internal partial class DocxReader : IDisposable
 {
     private void ParseListLevel(XmlReader reader, ListLevel listLevel)
     {

@@ -7,7 +7,7 @@ using WelriTec.Documents;
 using WelriTec.Fields;
 using WelriTec.Interface;
 
-internal partial class XmlDocumentReader : IDisposable
+internal partial class DocxReader : IDisposable
 {
     private void ReadDocumentContent(XmlReader target, IDocumentObject owner)
     {
@@ -80,14 +80,14 @@ internal partial class XmlDocumentReader : IDisposable
                                     if (owner is Comment)
                                     {
                                         commentId = target.GetAttribute(ele.ID, namespaceUris["w"]);
-                                        if (!string.IsNullOrEmpty(commentId) && !CommentsById().ContainsKey(commentId))
+                                        if (!string.IsNullOrEmpty(commentId) && !CommentsById.ContainsKey(commentId))
                                         {
-                                            CommentsById().Add(commentId, owner as Comment);
+                                            CommentsById.Add(commentId, owner as Comment);
                                         }
                                         commentName = target.GetAttribute(ele.uuid, namespaceUris["w"]);
-                                        if (!string.IsNullOrEmpty(commentName) && !CommentsByName().ContainsKey(commentName))
+                                        if (!string.IsNullOrEmpty(commentName) && !CommentsByName.ContainsKey(commentName))
                                         {
-                                            CommentsByName().Add(commentName, owner as Comment);
+                                            CommentsByName.Add(commentName, owner as Comment);
                                         }
                                     }
                                     par = GetOrCreateParagraph(owner);
@@ -95,7 +95,7 @@ internal partial class XmlDocumentReader : IDisposable
                                     {
                                         (par as Paragraph).SetDefaultStyle(document.Styles.DefaultParaStyle);
                                     }
-                                    field = CurrentField();
+                                    field = CurrentField;
                                     if (field != null && field.Range.GetItems().Contains(par))
                                     {
                                         inField = true;
@@ -127,7 +127,7 @@ internal partial class XmlDocumentReader : IDisposable
                                 #region Table
                                 case 1:
                                     table = CreateTable(owner);
-                                    field = CurrentField();
+                                    field = CurrentField;
                                     if (field != null && field.Range.GetItems().Contains(table))
                                     {
                                         inField = true;
@@ -237,9 +237,9 @@ internal partial class XmlDocumentReader : IDisposable
         {
             par = document.LastSection.AddParagraph();
         }
-        if (CurrentField() != null && !CurrentField().IsFieldRange)
+        if (CurrentField != null && !CurrentField.IsFieldRange)
         {
-            CurrentField().IsFieldRange = true;
+            CurrentField.IsFieldRange = true;
             AddToFieldRange(par as Paragraph);
         }
         return par;

@@ -1,4 +1,4 @@
-internal partial class sprἱ : System.IDisposable
+internal partial class DocxReader : System.IDisposable
 {
     private void ReadNoteSettings(
               System.Xml.XmlReader reader,

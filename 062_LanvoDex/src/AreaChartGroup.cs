@@ -1,4 +1,4 @@
-class AreaChartGroup : ChartGroupBase, IAxisProvider
+class AreaChartGroup : ChartGroup, IAxisProvider
 {
     internal override LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType ChartType()
     {

@@ -1,9 +1,7 @@
-internal class BubbleChartGroup : ChartGroupBase, IAxisProvider {
+internal class BubbleChartGroup : ChartGroup, IAxisProvider {
 
-    internal override LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType ChartType {
-        get {
+    internal override LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType ChartType() {
             return LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.BubbleChart;
-        }
     }
 
     internal bool Bubble3D {

@@ -8,7 +8,7 @@ internal class ChartBuilder
 
 	internal ChartBuilder(ChartContext2 context)
 	{
-		primary = CreateRunProperties(context.Model.TextProperties, context);
+		primary = CreateRunProperties(context.Model().TextProperties, context);
 		secondary = new RunProperties();
 		secondary.CopyFrom(primary);
 		secondary.FontSize = new Percent((int)(primary.FontSize.get_Value() * 1.2));
@@ -44,7 +44,7 @@ internal class ChartBuilder
 		RunProperties defaults = new RunProperties();
 		defaults.FontSize = new Percent(1000);
 		defaults.LatinFont = new DefaultChartSettings();
-		defaults.LatinFont.ᜁ(context.DataSet.ᜂ().ᜀ(LanvoDex.General.Paper.Drawing.Rendering.Dml.Themes.ThemeFont.MinorAscii));
+		defaults.LatinFont.ᜁ(context.DataSet().ᜂ().ᜀ(LanvoDex.General.Paper.Drawing.Rendering.Dml.Themes.ThemeFont.MinorAscii));
 		if (!sprᾘ.IsNotNullOrEmpty(defaults.LatinFont.ᜀ()))
 		{
 			defaults.LatinFont.ᜁ(LanvoDex.Actions.PdfNamedAction.DecryptString("", 7));
@@ -65,8 +65,8 @@ internal class ChartBuilder
 
 	private static sprᷧ CreateFill(ChartContext2 context)
 	{
-		IHierarchy colors = context.StyleResolver.ᜁ().ᜅ(0);
-		sprḧ style = context.StyleResolver.ᜁ().ᜀ(0);
+		IHierarchy colors = context.StyleResolver().ᜁ().ᜅ(0);
+		sprḧ style = context.StyleResolver().ᜁ().ᜀ(0);
 		if (style != null)
 		{
 			colors.Children.Add(style);

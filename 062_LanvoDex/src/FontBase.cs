@@ -312,16 +312,16 @@ internal class FontBase : FontObject, IFont
 				val = entries[value];
 			}
 		}
-		num = val.Metrics().Scale;
+		num = val.Table().Scale;
 		int offset;
 		int length;
 		glyphMetrics.CharStrings().GetRange(glyphId, out offset, out length);
-		CharStringInterpreter val2 = new CharStringInterpreter(Descriptor().Resources().Subroutines);
+		PostScriptArrayReader val2 = new PostScriptArrayReader(Descriptor().Sink().Subroutines);
 		Glyph val3 = new Glyph();
 		PdfContentProcessor val4 = new PdfContentProcessor(val2, this, val, val3);
-		val2.AttachProcessor(val4);
+		val2.SetCurrentTarget(val4);
 		val4.Matrix().SetScale(num);
-		val2.Execute(new PathBuilder(glyphMetrics.CharStrings().Data(), offset, length));
+		val2.LoadObject(new SegmentedByteBuffer(glyphMetrics.CharStrings().Data(), offset, length));
 		return val3;
 	}
 

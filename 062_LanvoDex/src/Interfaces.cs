@@ -177,6 +177,10 @@ internal interface IContainerVisitor
 	void Visit(ContainerNode node);
 }
 
+// 062's font-face interface; no compiled class implements it any more (062 PageFontBase/OpenTypeFont and XGraphics FontBase2/SubsetFont
+// are out as copies of the 015 faces), and its callers get 015 faces (OpenTypeFace, DocumentFont, PdfFont2): IFontFace is aliased to
+// 015's face interface ITextRun (RenamedTypes.A.cs).
+#if LANVODEX_062_IFONTFACE_COPY
 internal interface IFontFace
 {
 	KeyedItem Name { get; }
@@ -199,6 +203,7 @@ internal interface IFontFace
 	FontData Charset { get; }
 	double Measure(string text, double size);
 }
+#endif
 
 internal interface IObjectSink
 {

@@ -209,27 +209,44 @@ internal interface IThemeResolver
 
 internal interface IGlyphNode
 {
-    IGlyphNode Parent { get; }
-    string Name { get; }
-    byte[] Data { get; }
-    EquatableKey[] Children { get; }
-    int Depth { get; }
-    IFontFace Owner { get; }
-    double Opacity { get; }
-    bool IsHidden { get; }
+    [System.Runtime.CompilerServices.SpecialName]
+    IGlyphNode Parent();
+    [System.Runtime.CompilerServices.SpecialName]
+    string Name();
+    [System.Runtime.CompilerServices.SpecialName]
+    byte[] Data();
+    [System.Runtime.CompilerServices.SpecialName]
+    EquatableKey[] Children();
+    [System.Runtime.CompilerServices.SpecialName]
+    int Depth();
+    [System.Runtime.CompilerServices.SpecialName]
+    IFontFace Owner();
+    [System.Runtime.CompilerServices.SpecialName]
+    double Opacity();
+    [System.Runtime.CompilerServices.SpecialName]
+    bool IsHidden();
     /// <summary>
     /// Non-generic Hashtable: keys and values are object, reads need casts, and a missing key
     /// returns null.
     /// </summary>
-    Hashtable Properties { get; }
-    double OffsetX { get; }
-    double OffsetY { get; }
-    AffineMatrix2 StartPoint { get; }
-    AffineMatrix2 EndPoint { get; }
-    LanvoDex.General.Render.ViewLayer.Entities.FontFlags Flags { get; }
-    double Width { get; }
-    double Height { get; }
-    IGlyphSequence Style { get; }
+    [System.Runtime.CompilerServices.SpecialName]
+    Hashtable Properties();
+    [System.Runtime.CompilerServices.SpecialName]
+    double OffsetX();
+    [System.Runtime.CompilerServices.SpecialName]
+    double OffsetY();
+    [System.Runtime.CompilerServices.SpecialName]
+    AffineMatrix2 StartPoint();
+    [System.Runtime.CompilerServices.SpecialName]
+    AffineMatrix2 EndPoint();
+    [System.Runtime.CompilerServices.SpecialName]
+    LanvoDex.General.Render.ViewLayer.Entities.FontFlags Flags();
+    [System.Runtime.CompilerServices.SpecialName]
+    double Width();
+    [System.Runtime.CompilerServices.SpecialName]
+    double Height();
+    [System.Runtime.CompilerServices.SpecialName]
+    IGlyphSequence Style();
     ICursor GetChild(int index);
 }
 

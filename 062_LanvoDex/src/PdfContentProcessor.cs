@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using LanvoDex.Actions;
 
-internal partial class PdfContentProcessor : ContentOperatorBase
+internal partial class PdfContentProcessor : ContentProcessorBase
 {
-    public PdfContentProcessor(ContentInterpreter owner, FontBase font, PageStateSource pageState, Glyph glyph) : base(owner)
+    public PdfContentProcessor(IObjectModel owner, FontBase font, PageStateSource pageState, Glyph glyph) : base(owner)
     {
         pathBuilder = new PathBuilder();
         this.font = font;
@@ -20,7 +20,7 @@ internal partial class PdfContentProcessor : ContentOperatorBase
         argumentBuffer = new double[48];
         storage = new double[32];
         hintCount = 0;
-        operandReader = new OperandReader(Operands());
+        operandReader = new OperandReader(Stack());
     }
 
     static PdfContentProcessor()
@@ -252,23 +252,23 @@ internal partial class PdfContentProcessor : ContentOperatorBase
     public void ShowText()
     {
         AppendCurrentElement();
-        if (Operands().Count() >= 4)
+        if (Stack().Count() >= 4)
         {
             DrawGlyphs();
         }
-        if (Operands().Count() == 1)
+        if (Stack().Count() == 1)
         {
-            SetAdvanceWidth(Operands().Pop());
+            SetAdvanceWidth(Stack().Pop());
         }
         renderer.Finish();
     }
 
     public void DrawGlyphs()
     {
-        int accentCode = (int)Operands().Pop();
-        int baseCode = (int)Operands().Pop();
-        double offsetY = Operands().Pop();
-        double offsetX = Operands().Pop();
+        int accentCode = (int)Stack().Pop();
+        int baseCode = (int)Stack().Pop();
+        double offsetY = Stack().Pop();
+        double offsetX = Stack().Pop();
         if (font.Pending().Contains(accentCode))
         {
             return;
@@ -314,18 +314,18 @@ internal partial class PdfContentProcessor : ContentOperatorBase
         if (!operandReader.HasTwo())
         {
             Diagnostics().Warn(PdfNamedAction.DecryptString("\0\u0003", 5));
-            Operands().Clear();
+            Stack().Clear();
             return;
         }
-        double dy = Operands().Pop();
-        double dx = Operands().Pop();
-        if (Operands().Count() == 1)
+        double dy = Stack().Pop();
+        double dx = Stack().Pop();
+        if (Stack().Count() == 1)
         {
-            SetAdvanceWidth(Operands().Pop());
+            SetAdvanceWidth(Stack().Pop());
         }
         PathShape shape = ShapeFactory.CreateMove(this, dx, dy);
         renderer.Add(shape);
-        Operands().Clear();
+        Stack().Clear();
     }
 
     public void AddPointSegment()
@@ -334,22 +334,22 @@ internal partial class PdfContentProcessor : ContentOperatorBase
         if (!operandReader.HasOne())
         {
             Diagnostics().Warn(PdfNamedAction.DecryptString("\u0011\u0003", 0));
-            Operands().Clear();
+            Stack().Clear();
             return;
         }
-        double dx = Operands().Pop();
-        if (Operands().Count() == 1)
+        double dx = Stack().Pop();
+        if (Stack().Count() == 1)
         {
-            SetAdvanceWidth(Operands().Pop());
+            SetAdvanceWidth(Stack().Pop());
         }
         PathShape shape = ShapeFactory.CreateMove(this, dx, 0.0);
         renderer.Add(shape);
-        Operands().Clear();
+        Stack().Clear();
     }
 
     private void SetAdvanceWidth(double width)
     {
-        double advance = pageState.Defaults().NominalWidth + width;
+        double advance = pageState.Table().NominalWidth + width;
         renderer.SetAdvance(advance, 0.0);
     }
 
@@ -359,23 +359,23 @@ internal partial class PdfContentProcessor : ContentOperatorBase
         if (!operandReader.HasOne())
         {
             Diagnostics().Warn(PdfNamedAction.DecryptString("\u0007", 7));
-            Operands().Clear();
+            Stack().Clear();
             return;
         }
-        double dy = Operands().Pop();
-        if (Operands().Count() == 1)
+        double dy = Stack().Pop();
+        if (Stack().Count() == 1)
         {
-            SetAdvanceWidth(Operands().Pop());
+            SetAdvanceWidth(Stack().Pop());
         }
         PathShape shape = ShapeFactory.CreateMove(this, 0.0, dy);
         renderer.Add(shape);
-        Operands().Clear();
+        Stack().Clear();
     }
 
     public void FlushPath()
     {
         EmitPathSegments(0);
-        Operands().Clear();
+        Stack().Clear();
     }
 
     public void EmitPathSegments(int trailing)
@@ -397,7 +397,7 @@ internal partial class PdfContentProcessor : ContentOperatorBase
         {
             if (count - remaining >= 0)
             {
-                Operands().Push(argumentBuffer[count - remaining]);
+                Stack().Push(argumentBuffer[count - remaining]);
             }
         }
     }
@@ -405,13 +405,13 @@ internal partial class PdfContentProcessor : ContentOperatorBase
     public void FillPath()
     {
         EmitAlternatingSegments(true);
-        Operands().Clear();
+        Stack().Clear();
     }
 
     public void StrokePath()
     {
         EmitAlternatingSegments(false);
-        Operands().Clear();
+        Stack().Clear();
     }
 
     private void EmitAlternatingSegments(bool horizontal)
@@ -438,7 +438,7 @@ internal partial class PdfContentProcessor : ContentOperatorBase
     public void EmitPathsDefault()
     {
         EmitTransformedSegments(0);
-        Operands().Clear();
+        Stack().Clear();
     }
 
     public void EmitTransformedSegments(int trailing)
@@ -464,7 +464,7 @@ internal partial class PdfContentProcessor : ContentOperatorBase
         {
             if (count - remaining >= 0)
             {
-                Operands().Push(argumentBuffer[count - remaining]);
+                Stack().Push(argumentBuffer[count - remaining]);
             }
         }
     }
@@ -488,28 +488,28 @@ internal partial class PdfContentProcessor : ContentOperatorBase
             CurveSegment curve = ShapeFactory.CreateCurve(this, x1, y1, x2, y2, x3, y3);
             renderer.Add(curve);
         }
-        Operands().Clear();
+        Stack().Clear();
     }
 
     public void EmitFlaggedShapes()
     {
         EmitShapes(true);
-        Operands().Clear();
+        Stack().Clear();
     }
 
     public void EmitShapes(bool startHorizontal)
     {
-        if (Operands().Count() == 6)
+        if (Stack().Count() == 6)
         {
             double[] saved = new double[5];
             for (int i = 0; i < saved.Length; i++)
             {
-                saved[i] = Operands().Pop();
+                saved[i] = Stack().Pop();
             }
-            Operands().Pop();
+            Stack().Pop();
             for (int i = 0; i < saved.Length; i++)
             {
-                Operands().Push(saved[i]);
+                Stack().Push(saved[i]);
             }
         }
         int count = DrainStack();
@@ -566,20 +566,20 @@ internal partial class PdfContentProcessor : ContentOperatorBase
     {
         EmitTransformedSegments(2);
         EmitPathSegments(0);
-        Operands().Clear();
+        Stack().Clear();
     }
 
     public void SetStyleAndEmitAlt()
     {
         EmitPathSegments(6);
         EmitTransformedSegments(0);
-        Operands().Clear();
+        Stack().Clear();
     }
 
     public void StrokeCurrentPath()
     {
         EmitShapes(false);
-        Operands().Clear();
+        Stack().Clear();
     }
 
     public void AddQuadraticCurve()
@@ -601,26 +601,26 @@ internal partial class PdfContentProcessor : ContentOperatorBase
             CurveSegment curve = ShapeFactory.CreateCurve(this, x1, y1, x2, y2, x3, y3);
             renderer.Add(curve);
         }
-        Operands().Clear();
+        Stack().Clear();
     }
 
     public void EmitTwoCurves()
     {
         if (operandReader.HasAtLeast(13))
         {
-            Operands().Pop();
-            double y6 = Operands().Pop();
-            double x6 = Operands().Pop();
-            double y5 = Operands().Pop();
-            double x5 = Operands().Pop();
-            double y4 = Operands().Pop();
-            double x4 = Operands().Pop();
-            double y3 = Operands().Pop();
-            double x3 = Operands().Pop();
-            double y2 = Operands().Pop();
-            double x2 = Operands().Pop();
-            double y1 = Operands().Pop();
-            double x1 = Operands().Pop();
+            Stack().Pop();
+            double y6 = Stack().Pop();
+            double x6 = Stack().Pop();
+            double y5 = Stack().Pop();
+            double x5 = Stack().Pop();
+            double y4 = Stack().Pop();
+            double x4 = Stack().Pop();
+            double y3 = Stack().Pop();
+            double x3 = Stack().Pop();
+            double y2 = Stack().Pop();
+            double x2 = Stack().Pop();
+            double y1 = Stack().Pop();
+            double x1 = Stack().Pop();
             CurveSegment curve = ShapeFactory.CreateCurve(this, x1, y1, x2, y2, x3, y3);
             renderer.Add(curve);
             curve = ShapeFactory.CreateCurve(this, x4, y4, x5, y5, x6, y6);
@@ -630,7 +630,7 @@ internal partial class PdfContentProcessor : ContentOperatorBase
         {
             Diagnostics().Warn(PdfNamedAction.DecryptString("\u0010", 16));
         }
-        Operands().Clear();
+        Stack().Clear();
     }
 
     public void AddCubicCurveRelative()
@@ -638,17 +638,17 @@ internal partial class PdfContentProcessor : ContentOperatorBase
         if (operandReader.HasAtLeast(7))
         {
             double y6 = 0.0;
-            double x6 = Operands().Pop();
+            double x6 = Stack().Pop();
             double y5 = 0.0;
-            double x5 = Operands().Pop();
+            double x5 = Stack().Pop();
             double y4 = 0.0;
-            double x4 = Operands().Pop();
+            double x4 = Stack().Pop();
             double y3 = 0.0;
-            double x3 = Operands().Pop();
-            double y2 = Operands().Pop();
-            double x2 = Operands().Pop();
+            double x3 = Stack().Pop();
+            double y2 = Stack().Pop();
+            double x2 = Stack().Pop();
             double y1 = 0.0;
-            double x1 = Operands().Pop();
+            double x1 = Stack().Pop();
             CurveSegment curve = ShapeFactory.CreateCurve(this, x1, y1, x2, y2, x3, y3);
             renderer.Add(curve);
             curve = ShapeFactory.CreateCurve(this, x4, y4, x5, y5, x6, y6);
@@ -658,7 +658,7 @@ internal partial class PdfContentProcessor : ContentOperatorBase
         {
             Diagnostics().Warn(PdfNamedAction.DecryptString("\u0011", 17));
         }
-        Operands().Clear();
+        Stack().Clear();
     }
 
     public void AddCurveRelativeY()
@@ -666,17 +666,17 @@ internal partial class PdfContentProcessor : ContentOperatorBase
         if (operandReader.HasAtLeast(9))
         {
             double y6 = 0.0;
-            double x6 = Operands().Pop();
-            double y5 = Operands().Pop();
-            double x5 = Operands().Pop();
+            double x6 = Stack().Pop();
+            double y5 = Stack().Pop();
+            double x5 = Stack().Pop();
             double y4 = 0.0;
-            double x4 = Operands().Pop();
+            double x4 = Stack().Pop();
             double y3 = 0.0;
-            double x3 = Operands().Pop();
-            double y2 = Operands().Pop();
-            double x2 = Operands().Pop();
-            double y1 = Operands().Pop();
-            double x1 = Operands().Pop();
+            double x3 = Stack().Pop();
+            double y2 = Stack().Pop();
+            double x2 = Stack().Pop();
+            double y1 = Stack().Pop();
+            double x1 = Stack().Pop();
             CurveSegment curve = ShapeFactory.CreateCurve(this, x1, y1, x2, y2, x3, y3);
             renderer.Add(curve);
             curve = ShapeFactory.CreateCurve(this, x4, y4, x5, y5, x6, y6);
@@ -686,30 +686,30 @@ internal partial class PdfContentProcessor : ContentOperatorBase
         {
             Diagnostics().Warn(PdfNamedAction.DecryptString("\n", 10));
         }
-        Operands().Clear();
+        Stack().Clear();
     }
 
     public void AddTransformedCurve()
     {
-        double last = Operands().Pop();
+        double last = Stack().Pop();
         if (!operandReader.HasAtLeast(10))
         {
             Diagnostics().Warn(PdfNamedAction.DecryptString("\u0013", 19));
-            Operands().Clear();
+            Stack().Clear();
             return;
         }
         double y6 = 0.0;
         double x6 = 0.0;
-        double y5 = Operands().Pop();
-        double x5 = Operands().Pop();
-        double y4 = Operands().Pop();
-        double x4 = Operands().Pop();
-        double y3 = Operands().Pop();
-        double x3 = Operands().Pop();
-        double y2 = Operands().Pop();
-        double x2 = Operands().Pop();
-        double y1 = Operands().Pop();
-        double x1 = Operands().Pop();
+        double y5 = Stack().Pop();
+        double x5 = Stack().Pop();
+        double y4 = Stack().Pop();
+        double x4 = Stack().Pop();
+        double y3 = Stack().Pop();
+        double x3 = Stack().Pop();
+        double y2 = Stack().Pop();
+        double x2 = Stack().Pop();
+        double y1 = Stack().Pop();
+        double x1 = Stack().Pop();
         double sumX = x1 + x2 + x3 + x4 + x5;
         double sumY = y1 + y2 + y3 + y4 + y5;
         if (Math.Abs(sumX) > Math.Abs(sumY))
@@ -724,7 +724,7 @@ internal partial class PdfContentProcessor : ContentOperatorBase
         renderer.Add(curve);
         curve = ShapeFactory.CreateCurve(this, x4, y4, x5, y5, x6, y6);
         renderer.Add(curve);
-        Operands().Clear();
+        Stack().Clear();
     }
 
     public void SetLineWidth()
@@ -733,16 +733,16 @@ internal partial class PdfContentProcessor : ContentOperatorBase
         {
             do
             {
-                Operands().Pop();
-                Operands().Pop();
+                Stack().Pop();
+                Stack().Pop();
             }
-            while (Operands().Count() >= 2);
+            while (Stack().Count() >= 2);
         }
-        if (Operands().Count() == 1)
+        if (Stack().Count() == 1)
         {
-            SetAdvanceWidth(Operands().Pop());
+            SetAdvanceWidth(Stack().Pop());
         }
-        Operands().Clear();
+        Stack().Clear();
     }
 
     public void SetLineCap()
@@ -751,16 +751,16 @@ internal partial class PdfContentProcessor : ContentOperatorBase
         {
             do
             {
-                Operands().Pop();
-                Operands().Pop();
+                Stack().Pop();
+                Stack().Pop();
             }
-            while (Operands().Count() >= 2);
+            while (Stack().Count() >= 2);
         }
-        if (Operands().Count() == 1)
+        if (Stack().Count() == 1)
         {
-            SetAdvanceWidth(Operands().Pop());
+            SetAdvanceWidth(Stack().Pop());
         }
-        Operands().Clear();
+        Stack().Clear();
     }
 
     public void SetLineJoin()
@@ -769,17 +769,17 @@ internal partial class PdfContentProcessor : ContentOperatorBase
         {
             do
             {
-                Operands().Pop();
-                Operands().Pop();
+                Stack().Pop();
+                Stack().Pop();
                 hintCount++;
             }
-            while (Operands().Count() >= 2);
+            while (Stack().Count() >= 2);
         }
-        if (Operands().Count() == 1)
+        if (Stack().Count() == 1)
         {
-            SetAdvanceWidth(Operands().Pop());
+            SetAdvanceWidth(Stack().Pop());
         }
-        Operands().Clear();
+        Stack().Clear();
     }
 
     public void SetMiterLimit()
@@ -788,62 +788,62 @@ internal partial class PdfContentProcessor : ContentOperatorBase
         {
             do
             {
-                Operands().Pop();
-                Operands().Pop();
+                Stack().Pop();
+                Stack().Pop();
                 hintCount++;
             }
-            while (Operands().Count() >= 2);
+            while (Stack().Count() >= 2);
         }
-        if (Operands().Count() == 1)
+        if (Stack().Count() == 1)
         {
-            SetAdvanceWidth(Operands().Pop());
+            SetAdvanceWidth(Stack().Pop());
         }
-        Operands().Clear();
+        Stack().Clear();
     }
 
     public void SetFlatness()
     {
-        while (Operands().Count() > 1)
+        while (Stack().Count() > 1)
         {
-            Operands().Pop();
-            Operands().Pop();
+            Stack().Pop();
+            Stack().Pop();
             hintCount++;
         }
-        if (Operands().Count() == 1)
+        if (Stack().Count() == 1)
         {
-            SetAdvanceWidth(Operands().Pop());
+            SetAdvanceWidth(Stack().Pop());
         }
-        Operands().Clear();
-        Operands().Push((double)(hintCount + 7 >> 3));
+        Stack().Clear();
+        Stack().Push((double)(hintCount + 7 >> 3));
     }
 
     public void SetRenderingIntent()
     {
-        while (Operands().Count() > 1)
+        while (Stack().Count() > 1)
         {
-            Operands().Pop();
-            Operands().Pop();
+            Stack().Pop();
+            Stack().Pop();
             hintCount++;
         }
-        if (Operands().Count() == 1)
+        if (Stack().Count() == 1)
         {
-            SetAdvanceWidth(Operands().Pop());
+            SetAdvanceWidth(Stack().Pop());
         }
-        Operands().Clear();
-        Operands().Push((double)(hintCount + 7 >> 3));
+        Stack().Clear();
+        Stack().Push((double)(hintCount + 7 >> 3));
     }
 
     public void ClearClipping()
     {
-        Operands().Clear();
+        Stack().Clear();
     }
 
     public void SetGrayValue()
     {
         if (operandReader.HasOne())
         {
-            double value = Operands().Pop();
-            Operands().Push(MathZalnenor.Abs(value));
+            double value = Stack().Pop();
+            Stack().Push(MathZalnenor.Abs(value));
         }
         else
         {
@@ -855,10 +855,10 @@ internal partial class PdfContentProcessor : ContentOperatorBase
     {
         if (operandReader.HasTwo())
         {
-            double second = Operands().Pop();
-            double first = Operands().Pop();
+            double second = Stack().Pop();
+            double first = Stack().Pop();
             double result = MathZalnenor.Add(first, second);
-            Operands().Push(result);
+            Stack().Push(result);
         }
         else
         {
@@ -870,10 +870,10 @@ internal partial class PdfContentProcessor : ContentOperatorBase
     {
         if (operandReader.HasTwo())
         {
-            double second = Operands().Pop();
-            double first = Operands().Pop();
+            double second = Stack().Pop();
+            double first = Stack().Pop();
             double result = MathZalnenor.Subtract(first, second);
-            Operands().Push(result);
+            Stack().Push(result);
         }
         else
         {
@@ -885,10 +885,10 @@ internal partial class PdfContentProcessor : ContentOperatorBase
     {
         if (operandReader.HasTwo())
         {
-            double second = Operands().Pop();
-            double first = Operands().Pop();
+            double second = Stack().Pop();
+            double first = Stack().Pop();
             double result = MathZalnenor.Divide(first, second);
-            Operands().Push(result);
+            Stack().Push(result);
         }
         else
         {
@@ -900,9 +900,9 @@ internal partial class PdfContentProcessor : ContentOperatorBase
     {
         if (operandReader.HasOne())
         {
-            double value = Operands().Pop();
+            double value = Stack().Pop();
             double result = MathZalnenor.Negate(value);
-            Operands().Push(result);
+            Stack().Push(result);
         }
         else
         {
@@ -921,17 +921,17 @@ internal partial class PdfContentProcessor : ContentOperatorBase
         {
             value = random.NextDouble();
         }
-        Operands().Push(value);
+        Stack().Push(value);
     }
 
     public void SetHsbColor()
     {
         if (operandReader.HasTwo())
         {
-            double second = Operands().Pop();
-            double first = Operands().Pop();
+            double second = Stack().Pop();
+            double first = Stack().Pop();
             double result = MathZalnenor.Multiply(first, second);
-            Operands().Push(result);
+            Stack().Push(result);
         }
         else
         {
@@ -943,9 +943,9 @@ internal partial class PdfContentProcessor : ContentOperatorBase
     {
         if (operandReader.HasOne())
         {
-            double value = Operands().Pop();
+            double value = Stack().Pop();
             double result = MathZalnenor.Sqrt(value);
-            Operands().Push(result);
+            Stack().Push(result);
         }
         else
         {
@@ -955,43 +955,43 @@ internal partial class PdfContentProcessor : ContentOperatorBase
 
     public void SkipOperand()
     {
-        Operands().Pop();
+        Stack().Pop();
     }
 
     public void SwapOperands()
     {
-        double first = Operands().Pop();
-        double second = Operands().Pop();
-        Operands().Push(first);
-        Operands().Push(second);
+        double first = Stack().Pop();
+        double second = Stack().Pop();
+        Stack().Push(first);
+        Stack().Push(second);
     }
 
     public void SetOperandsFromArray()
     {
-        long position = (long)Operands().Pop();
+        long position = (long)Stack().Pop();
         if (position < 0L)
         {
             position = 0L;
         }
-        if (position >= Operands().Count())
+        if (position >= Stack().Count())
         {
-            Operands().Push(0.0);
+            Stack().Push(0.0);
             return;
         }
         int count = DrainStack();
         double value = argumentBuffer[count - 1 - position];
         for (int i = 0; i < count; i++)
         {
-            Operands().Push(argumentBuffer[i]);
+            Stack().Push(argumentBuffer[i]);
         }
-        Operands().Push(value);
+        Stack().Push(value);
     }
 
     public void CopyOperandsRange()
     {
-        long shift = (long)Operands().Pop();
-        long size = (long)Operands().Pop();
-        if (size <= 0L || size > Operands().Count())
+        long shift = (long)Stack().Pop();
+        long size = (long)Stack().Pop();
+        if (size <= 0L || size > Stack().Count())
         {
             return;
         }
@@ -1000,37 +1000,37 @@ internal partial class PdfContentProcessor : ContentOperatorBase
         long below = count - 1 - size;
         for (long i = 0L; i <= below; i++)
         {
-            Operands().Push(argumentBuffer[i]);
+            Stack().Push(argumentBuffer[i]);
         }
         if (shift >= 0L)
         {
             for (long i = count - shift; i < count; i++)
             {
-                Operands().Push(argumentBuffer[i]);
+                Stack().Push(argumentBuffer[i]);
             }
             for (long i = below + 1L; i < count - shift; i++)
             {
-                Operands().Push(argumentBuffer[i]);
+                Stack().Push(argumentBuffer[i]);
             }
         }
         else
         {
             for (long i = below + (int)Math.Abs(shift) + 1L; i < count; i++)
             {
-                Operands().Push(argumentBuffer[i]);
+                Stack().Push(argumentBuffer[i]);
             }
             for (long i = below + 1L; i < below + (int)Math.Abs(shift) + 1L; i++)
             {
-                Operands().Push(argumentBuffer[i]);
+                Stack().Push(argumentBuffer[i]);
             }
         }
     }
 
     public void DuplicateOperand()
     {
-        double value = Operands().Pop();
-        Operands().Push(value);
-        Operands().Push(value);
+        double value = Stack().Pop();
+        Stack().Push(value);
+        Stack().Push(value);
     }
 
     public void StoreIndexedValue()
@@ -1039,8 +1039,8 @@ internal partial class PdfContentProcessor : ContentOperatorBase
         {
             return;
         }
-        int index = (int)Operands().Pop();
-        double value = Operands().Pop();
+        int index = (int)Stack().Pop();
+        double value = Stack().Pop();
         if (index < 0 || index >= storage.Length)
         {
             return;
@@ -1054,13 +1054,13 @@ internal partial class PdfContentProcessor : ContentOperatorBase
         {
             return;
         }
-        int index = (int)Operands().Pop();
+        int index = (int)Stack().Pop();
         if (index < 0 || index >= storage.Length)
         {
-            Operands().Push(0.0);
+            Stack().Push(0.0);
             return;
         }
-        Operands().Push(storage[index]);
+        Stack().Push(storage[index]);
     }
 
     public void SetOperandFlag()
@@ -1070,14 +1070,14 @@ internal partial class PdfContentProcessor : ContentOperatorBase
             Diagnostics().Warn(PdfNamedAction.DecryptString("", 2));
             return;
         }
-        double second = Operands().Pop();
-        double first = Operands().Pop();
+        double second = Stack().Pop();
+        double first = Stack().Pop();
         if (first == 0.0 || second == 0.0)
         {
-            Operands().Push(0.0);
+            Stack().Push(0.0);
             return;
         }
-        Operands().Push(1.0);
+        Stack().Push(1.0);
     }
 
     public void SetOperandDefault()
@@ -1087,14 +1087,14 @@ internal partial class PdfContentProcessor : ContentOperatorBase
             Diagnostics().Warn(PdfNamedAction.DecryptString("", 7));
             return;
         }
-        double second = Operands().Pop();
-        double first = Operands().Pop();
+        double second = Stack().Pop();
+        double first = Stack().Pop();
         if (first != 0.0 || second != 0.0)
         {
-            Operands().Push(1.0);
+            Stack().Push(1.0);
             return;
         }
-        Operands().Push(0.0);
+        Stack().Push(0.0);
     }
 
     public void SetDoubleOperand()
@@ -1104,13 +1104,13 @@ internal partial class PdfContentProcessor : ContentOperatorBase
             Diagnostics().Warn(PdfNamedAction.DecryptString("", 19));
             return;
         }
-        double value = Operands().Pop();
+        double value = Stack().Pop();
         if (value == 0.0)
         {
-            Operands().Push(1.0);
+            Stack().Push(1.0);
             return;
         }
-        Operands().Push(0.0);
+        Stack().Push(0.0);
     }
 
     public void CompareOperands()
@@ -1120,14 +1120,14 @@ internal partial class PdfContentProcessor : ContentOperatorBase
             Diagnostics().Warn(PdfNamedAction.DecryptString("", 8));
             return;
         }
-        double second = Operands().Pop();
-        double first = Operands().Pop();
+        double second = Stack().Pop();
+        double first = Stack().Pop();
         if (first != second)
         {
-            Operands().Push(0.0);
+            Stack().Push(0.0);
             return;
         }
-        Operands().Push(1.0);
+        Stack().Push(1.0);
     }
 
     public void SetLinearOperands()
@@ -1137,16 +1137,16 @@ internal partial class PdfContentProcessor : ContentOperatorBase
             Diagnostics().Warn(PdfNamedAction.DecryptString("", 9));
             return;
         }
-        double limit = Operands().Pop();
-        double value = Operands().Pop();
-        double otherwise = Operands().Pop();
-        double chosen = Operands().Pop();
+        double limit = Stack().Pop();
+        double value = Stack().Pop();
+        double otherwise = Stack().Pop();
+        double chosen = Stack().Pop();
         if (!(value <= limit))
         {
-            Operands().Push(otherwise);
+            Stack().Push(otherwise);
             return;
         }
-        Operands().Push(chosen);
+        Stack().Push(chosen);
     }
 
     public void DrawImageAt()
@@ -1155,9 +1155,9 @@ internal partial class PdfContentProcessor : ContentOperatorBase
         {
             return;
         }
-        int index = (int)Operands().Pop();
-        index += pageState.SubroutineInfo().Bias();
-        if (index < 0 || index >= pageState.SubroutineIndex().Count())
+        int index = (int)Stack().Pop();
+        index += pageState.Position().Bias();
+        if (index < 0 || index >= pageState.Block().Count())
         {
             return;
         }
@@ -1165,8 +1165,8 @@ internal partial class PdfContentProcessor : ContentOperatorBase
         {
             int offset;
             int length;
-            pageState.SubroutineIndex().GetRange(index, out offset, out length);
-            pathBuilder.Load(pageState.SubroutineIndex().Data(), offset, length);
+            pageState.Block().GetRange(index, out offset, out length);
+            pathBuilder.Load(pageState.Block().Data(), offset, length);
             Execute(pathBuilder);
         }
         finally
@@ -1181,7 +1181,7 @@ internal partial class PdfContentProcessor : ContentOperatorBase
         {
             return;
         }
-        int index = (int)Operands().Pop();
+        int index = (int)Stack().Pop();
         index += font.GlyphMetrics().GlobalSubroutineInfo().Bias();
         if (index < 0 || index >= font.GlyphMetrics().GlobalSubroutineIndex().Count())
         {
@@ -1207,10 +1207,10 @@ internal partial class PdfContentProcessor : ContentOperatorBase
 
     private int DrainStack()
     {
-        int count = Operands().Count();
-        while (Operands().Count() > 0)
+        int count = Stack().Count();
+        while (Stack().Count() > 0)
         {
-            argumentBuffer[Operands().Count() - 1] = Operands().Pop();
+            argumentBuffer[Stack().Count() - 1] = Stack().Pop();
         }
         return count;
     }

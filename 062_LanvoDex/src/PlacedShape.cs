@@ -45,7 +45,7 @@ internal class PlacedShape
             return Create(ChartRenderUtil.CreateDocument(text.Text), format, style, runProperties, width, context, theme, applyStyle);
         }
 
-        RectangleF layoutRect = new RectangleF(0f, 0f, width, context.PlotSize.Height);
+        RectangleF layoutRect = new RectangleF(0f, 0f, width, context.PlotSize().Height);
         LayoutOptions2 layout = new LayoutOptions2();
         layout.Surface = text.Body;
         foreach (ShapeContainer2 paragraph in layout.Surface.Paragraphs)
@@ -58,7 +58,7 @@ internal class PlacedShape
         RenderNode frame = layout.CreateFrame(measureContext, layoutRect, scaler);
         BoundsVisitor visitor = new BoundsVisitor();
         RectangleF area = visitor.MeasureBounds(frame);
-        float margin = context.StyleResolver.Margin / 2f;
+        float margin = context.StyleResolver().Margin / 2f;
         DmlPath background = DmlPath.FromRectangleSegment(new RectangleF(area.X - margin, area.Y, area.Width + 2f * margin, area.Height + 2f * margin));
         background.Style = ChartRenderUtil.CreateElement(style, theme, 0, background);
 

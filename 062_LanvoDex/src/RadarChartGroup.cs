@@ -3,9 +3,9 @@ using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes;
 
 internal class RadarChartGroup : ChartGroup, IAxisProvider
 {
-    internal override DmlChartType ChartType
+    internal override DmlChartType ChartType()
     {
-        get { return DmlChartType.RadarChart; }
+        return DmlChartType.RadarChart;
     }
 
     internal RadarStyle Style

@@ -14,7 +14,7 @@ internal class ShapeFactory
     {
         DocumentNode node = new DocumentNode();
         PathShape path = PathShape.FromRectangleSegment(bounds);
-        ChartDrawingHelper.AppendElements(path, options.Style, (ThemedShapeBase)context.StyleResolver.GetAreaStyle(), index);
+        ChartDrawingHelper.AppendElements(path, options.Style, (ThemedShapeBase)context.StyleResolver().GetAreaStyle(), index);
         node.Add3((ShapeElement)path);
         return node;
     }
@@ -33,7 +33,7 @@ internal class ShapeFactory
         if (drawLine)
         {
             PathShape line = PathShape.FromPoints(new PointF[2] { start, end }, false);
-            ChartDrawingHelper.AppendElements(line, options.Style, (ThemedShapeBase)context.StyleResolver.GetLineStyle(), index);
+            ChartDrawingHelper.AppendElements(line, options.Style, (ThemedShapeBase)context.StyleResolver().GetLineStyle(), index);
             node.Add3((ShapeElement)line);
         }
         if (drawMarker)

@@ -420,7 +420,7 @@ partial class TableBuilder
 {
 	private SubStreamReader reader;
 
-	public TableBuilder(FontBase2 font, SubStreamReader reader)
+	public TableBuilder(PdfFont2 font, SubStreamReader reader)
 	{
 		this.reader = reader;
 		this.font = font;

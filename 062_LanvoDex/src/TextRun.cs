@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using LanvoDex.General.Render.ViewLayer.Entities;
 
-internal class TextRun : ITextRun
+internal class TextRun : IGlyphNode
 {
 	private readonly RenderContext context;
 	private readonly string text;
@@ -19,7 +19,7 @@ internal class TextRun : ITextRun
 	private readonly FilterSettings textState;
 	private AffineMatrix2 contextMatrix;
 	private AffineMatrix2 matrix;
-	private ITextRun layout;
+	private IGlyphNode layout;
 	private IFontFace face;
 	private FontRegistry fontRegistry;
 
@@ -60,7 +60,7 @@ public FontRegistry Opacity()
 	return fontRegistry;
 }
 
-public ITextRun Flags()
+public IGlyphNode Flags()
 {
 	if (layout == null)
 	{
@@ -69,7 +69,7 @@ public ITextRun Flags()
 	return layout;
 }
 
-ITextRun ITextRun.Parent()
+IGlyphNode IGlyphNode.Parent()
 {
 	return this.Flags();
 }
@@ -79,22 +79,22 @@ public string StartPoint()
 	return text;
 }
 
-string ITextRun.Name()
+string IGlyphNode.Name()
 {
 	return this.StartPoint();
 }
 
-byte[] ITextRun.Data()
+byte[] IGlyphNode.Data()
 {
 	return data;
 }
 
-EquatableKey[] ITextRun.Children()
+EquatableKey[] IGlyphNode.Children()
 {
 	return keys;
 }
 
-int ITextRun.Depth()
+int IGlyphNode.Depth()
 {
 	return bytesPerCode;
 }
@@ -104,7 +104,7 @@ public IFontFace Height()
 	return face;
 }
 
-IFontFace ITextRun.Owner()
+IFontFace IGlyphNode.Owner()
 {
 	return this.Height();
 }
@@ -114,7 +114,7 @@ public double Children()
 	return textState.HorizontalScaling();
 }
 
-double ITextRun.Opacity()
+double IGlyphNode.Opacity()
 {
 	return this.Children();
 }
@@ -124,7 +124,7 @@ public bool OffsetX()
 	return hidden;
 }
 
-bool ITextRun.IsHidden()
+bool IGlyphNode.IsHidden()
 {
 	return this.OffsetX();
 }
@@ -134,7 +134,7 @@ public Hashtable IsHidden()
 	return widths;
 }
 
-Hashtable ITextRun.Properties()
+Hashtable IGlyphNode.Properties()
 {
 	return this.IsHidden();
 }
@@ -177,7 +177,7 @@ public double EndPoint()
 	return total;
 }
 
-double ITextRun.OffsetX()
+double IGlyphNode.OffsetX()
 {
 	return this.EndPoint();
 }
@@ -197,7 +197,7 @@ public FontFlags Width()
 	return flags;
 }
 
-FontFlags ITextRun.Flags()
+FontFlags IGlyphNode.Flags()
 {
 	return this.Width();
 }
@@ -207,7 +207,7 @@ public AffineMatrix2 Depth()
 	return textState.LineMatrix();
 }
 
-AffineMatrix2 ITextRun.StartPoint()
+AffineMatrix2 IGlyphNode.StartPoint()
 {
 	return this.Depth();
 }
@@ -217,7 +217,7 @@ public AffineMatrix2 Offsets()
 	return textState.Rise();
 }
 
-AffineMatrix2 ITextRun.EndPoint()
+AffineMatrix2 IGlyphNode.EndPoint()
 {
 	return this.Offsets();
 }
@@ -234,7 +234,7 @@ public double Properties()
 	return num;
 }
 
-double ITextRun.Width()
+double IGlyphNode.Width()
 {
 	return this.Properties();
 }
@@ -251,7 +251,7 @@ public double Style()
 	return num;
 }
 
-double ITextRun.Height()
+double IGlyphNode.Height()
 {
 	return this.Style();
 }
@@ -261,7 +261,7 @@ public IGlyphSequence Owner()
 	return new RunEnumerable(this);
 }
 
-IGlyphSequence ITextRun.Style()
+IGlyphSequence IGlyphNode.Style()
 {
 	return this.Owner();
 }
@@ -304,9 +304,9 @@ public override string ToString()
 
 internal class RunEnumerable : IGlyphSequence
 {
-	private ITextRun run;
+	private IGlyphNode run;
 
-	public RunEnumerable(ITextRun run)
+	public RunEnumerable(IGlyphNode run)
 	{
 		this.run = run;
 	}
@@ -406,11 +406,11 @@ internal struct GlyphInfo : ICursor
 
 internal class RunEnumerator : IEnumerator
 {
-	private ITextRun run;
+	private IGlyphNode run;
 	private int index;
 	private ICursor current;
 
-	public RunEnumerator(ITextRun run)
+	public RunEnumerator(IGlyphNode run)
 	{
 		this.run = run;
 	}

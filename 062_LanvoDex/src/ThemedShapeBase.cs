@@ -133,7 +133,7 @@ internal abstract class ThemedShapeBase : IProviderSource
         }
 
         // A reference width of zero or less keeps the theme line's own width.
-        LineFormat line = this.context.DataSet.Theme.CreateLine(this.Effects.LineReference.Index);
+        LineFormat line = this.context.DataSet().Theme.CreateLine(this.Effects.LineReference.Index);
         if (this.Effects.LineReference.Width > 0d)
         {
             line.Width = this.Effects.LineReference.Width;
@@ -152,7 +152,7 @@ internal abstract class ThemedShapeBase : IProviderSource
 
         // Unlike the line path, a missing Colors or Styles array on the fill reference is not
         // checked and the modulo would fail.
-        FillBuilder builder = this.context.DataSet.Theme.CreateFill(this.Effects.FillReference.Index);
+        FillBuilder builder = this.context.DataSet().Theme.CreateFill(this.Effects.FillReference.Index);
         builder.Paint(this.GetLineColor(index));
         // Bounds are remeasured for each shape because the cached Transform is shared across
         // calls.
@@ -171,7 +171,7 @@ internal abstract class ThemedShapeBase : IProviderSource
         // Index wraps around the colour list, so with three colours series 4 uses colour 1.
         int position = index % this.Effects.LineReference.Colors.Length;
         ThemeColor color = this.Effects.LineReference.Colors[position];
-        return this.context.DataSet.Theme.ResolveColor(color);
+        return this.context.DataSet().Theme.ResolveColor(color);
     }
 
     internal virtual FillFormat GetFillStyle(int index)
@@ -189,7 +189,7 @@ internal abstract class ThemedShapeBase : IProviderSource
     {
         int position = index % this.Effects.FillReference.Colors.Length;
         ThemeColor color = this.Effects.FillReference.Colors[position];
-        return this.context.DataSet.Theme.ResolveColor(color);
+        return this.context.DataSet().Theme.ResolveColor(color);
     }
 
     internal virtual FillFormat GetLineStyle(int index)

@@ -1,3 +1,6 @@
+// FontBase2 and SubsetFont are 015 PdfFont2 (CFF face: name/family/style, per-font-dict runs, charstring index, glyph by name/id,
+// GlyphIdType, Measure) and ObservedPdfFont (its listening subset) slot for slot; the 015 copies are built, these are left out.
+#if LANVODEX_062_PDFFONT_COPY
 internal partial class FontBase2 : FontBase, IFontFace {
     internal FontBase2(FontDocument document) {
         entryLock = new object();
@@ -350,6 +353,7 @@ internal partial class SubsetFont : FontBase2, IGlyphSubset, IItemAddedListener,
         return NamedGlyphId.Default.Value();
     }
 }
+#endif
 internal class FontSizeScale : ColorTransform {
     public override ArgbColor Apply(ArgbColor color) {
         return new ArgbColor(color.Alpha(), MathUtil.RoundToInt(color.Red() * Factor().Value()), color.Green(), color.Blue());

@@ -19,7 +19,7 @@ internal class ScaleXOperation : ColorOperation
     public override ArgbColor Modify(ArgbColor color)
     {
         HslColor hsl = new HslColor(color);
-        hsl.Saturation = hsl.Saturation * Amount.Value;
+        hsl.Saturation = hsl.Saturation * GetThickness().Value();
         return new ArgbColor(color.Alpha, hsl.ToRgb());
     }
 
@@ -32,7 +32,7 @@ internal class OpacityOperation : ColorOperation
 {
     public override ArgbColor Modify(ArgbColor color)
     {
-        return new ArgbColor(color.Alpha, color.Red, color.Green, color.Blue + MathUtil.RoundToInt(255 * Amount.Value));
+        return new ArgbColor(color.Alpha, color.Red, color.Green, color.Blue + MathUtil.RoundToInt(255 * GetThickness().Value()));
     }
 
     protected override ColorOperation CreateInstance()
@@ -77,7 +77,7 @@ internal class OffsetOperation : ColorOperation
     public override ArgbColor Modify(ArgbColor color)
     {
         HslColor hsl = new HslColor(color);
-        hsl.Lightness = hsl.Lightness + Amount.Value;
+        hsl.Lightness = hsl.Lightness + GetThickness().Value();
         return new ArgbColor(color.Alpha, hsl.ToRgb());
     }
 
@@ -380,7 +380,7 @@ internal class ClampOperation : ColorOperation
     /// </summary>
     public ClampOperation(ScaledValue amount) : base()
     {
-        Amount = amount;
+        SetThickness(amount);
     }
 
     /// <summary>
@@ -409,7 +409,7 @@ internal class ClampOperation : ColorOperation
     private int Scale(int channel)
     {
         double gray = SrgbConverter.ByteToLinear(channel);
-        gray *= Amount.Value;
+        gray *= GetThickness().Value();
         return SrgbConverter.LinearToByte(MathUtil.Clamp(gray, 0, 1));
     }
 }
@@ -422,7 +422,7 @@ internal class ScaleOperation : ColorOperation
     public override ArgbColor Modify(ArgbColor color)
     {
         HslColor hsl = new HslColor(color);
-        hsl.Lightness = Amount.Value;
+        hsl.Lightness = GetThickness().Value();
         return new ArgbColor(color.Alpha, hsl.ToRgb());
     }
 
@@ -436,7 +436,7 @@ internal class HueScaleOperation : ColorOperation
     public override ArgbColor Modify(ArgbColor color)
     {
         HslColor hsl = new HslColor(color);
-        hsl.Hue = hsl.Hue * Amount.Value;
+        hsl.Hue = hsl.Hue * GetThickness().Value();
         return new ArgbColor(color.Alpha, hsl.ToRgb());
     }
 

@@ -10,3 +10,5 @@ global using TrendType2 = global::ArchiveFlag;
 // The base of the operator and function tokens under the names its other renderings use (FormulaOperatorPtg.cs).
 global using FormulaTokenBase = global::FormulaOperatorPtg;
 global using PtgBase = global::FormulaOperatorPtg;
+// The range tokens' interface under the name some of its users give it.
+global using IRangeProvider = global::IRangeResolver;

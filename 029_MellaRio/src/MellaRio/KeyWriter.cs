@@ -6,7 +6,7 @@ namespace MellaRio {
 
         internal KeyWriter(SheetContext A_0) {
             Tag(26);
-            fto = A_0;
+            this.context = A_0;
         }
 
         internal void SerializeEntries(ColumnInfoCollection A_0) {

@@ -31,6 +31,8 @@ internal partial class RtfDocumentReader
 	private bool inTextRun;
 	private bool inStyleBlock;
 	private bool inListLevel;
+	// The form-field data of the {\*\formfield} group being read (RtfDocumentReader.3 creates it; .6 fills it; .7/.9 use it).
+	private ElementSink listFormat;
 
 	private BreakFormatSource CreateBreakFormatSource()
 	{

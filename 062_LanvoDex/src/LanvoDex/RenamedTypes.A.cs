@@ -175,3 +175,14 @@ global using FontFace = global::CultureNameTable;
 // 062's PageFontBase (the font face ContentInterpreter interprets glyphs for) is 015's DocumentFont slot for slot; 062 PageFontBase.cs,
 // OpenTypeFont.cs (= 015 ReadOnlyFont) and their program-size views are out (A.props).
 global using PageFontBase = global::DocumentFont;
+// The glyph run's glyph sequence IGlyphSequence (062 TextRun IGlyphNode.Style(): RunEnumerable; 024 TextRun.Glyphs: GlyphSequence) is held
+// by no file; both implementers give it only GetEnumerator() over the run's glyph cursors, which is System.Collections.IEnumerable.
+global using IGlyphSequence = System.Collections.IEnumerable;
+// 062 FontBase's per-font-dict run PageStateSource (Entries()/Descriptor(), handed to PdfContentProcessor) is held by no file; it is the
+// slot 015's copies fill with TableBuildContext (PdfFont2 GetRuns()/GetCurrentRun(), ContentStreamProcessor's context): Defaults/Metrics =
+// Table() (nominal width, scale), SubroutineIndex = Block(), SubroutineInfo = Position() (bias), Resources = Sink() (private dict values).
+global using PageStateSource = global::TableBuildContext;
+// 062's font-face interface IFontFace (Interfaces.cs, under #if there) is 015's face interface ITextRun slot for slot (Gaps/A/ITextRun.cs);
+// its implementers were the 062 copies of the 015 faces (PageFontBase, OpenTypeFont, XGraphics FontBase2/SubsetFont, all out) and its
+// callers receive 015 faces (ObjectFactory2 makes OpenTypeFace). TrueTypeRenderFont and spr᜴ (RenamedTypes.cs) name ITextRun directly.
+global using IFontFace = global::ITextRun;

@@ -102,6 +102,8 @@ global using EntryDictionary = global::SortedNameList;
 // LanvoDex.9.cs Type3GlyphFactory (glyph procedure, font resources, System.Drawing Matrix, cached Type3FontGraphics,
 // ref width -> Type3FontGraphics; the shape of 024 GraphicsRenderer.13 DrawGlyph). 015's WPF twin is FontResources.
 global using spr᩵ = global::Type3GlyphFactory;
+// The CSS engine aliases below name classes that went out with the CSS engine group (LanvoDex.C.props, LXC4): off with it.
+#if LANVODEX_CSS_ENGINE
 // The CSS keyword converter registry: 015 CssEnumRegistry is 015 CssConverterRegistry (the same static GetConverter<T>,
 // ParseEnum, FormatEnum over a lazily built type -> converter table holding the same entries; its CssEnumMapper<T> /
 // IObjectConverter are the IEnumConverter<T> / ICssConverter of the compiled converters). CssEnumRegistry.cs is out
@@ -115,6 +117,7 @@ global using CssConstant = global::Keywords;
 // (ctor(Token), abstract Matches(MatchContext), static HasAttribute/GetAttribute/AttributeEquals on the element):
 // the compiled 015 AttributeSequence, the base the other condition classes derive from.
 global using ActionFilterBase = global::AttributeSequence;
+#endif
 // 015 SortedIntObjectList.cs is 015 COMCore.cs's IntKeyedSortedList member for member (ByIndex names = At names); users 015 FenteRa.4 / PackedTable.2.
 global using SortedIntObjectList = global::IntKeyedSortedList;
 // The parameterless TrueType parser the font caches build (015 FontCache3, ObjectTableWriter, TextElement4: new TrueTypeFontReader(),
@@ -144,3 +147,8 @@ global using PdfUserAccessPermission = global::LanvoDex.General.Paper.Drawing.Re
 global using IItemHandler = global::IItemAddedListener;
 global using IFontCache = global::IItemRemovedObserver;
 global using IItemRemovedListener = global::IItemRemovedObserver;
+// The shape placement and its shapes under their 015 names (015 ShapeTransform.cs / TransformableShape.cs are copies, out in
+// LanvoDex.B.props): ShapeTransform = 062 Placement, TransformableShape = 062 Sprite, their base AnnotationActionTarget = 062 Transformable.
+global using ShapeTransform = global::Placement;
+global using TransformableShape = global::Sprite;
+global using AnnotationActionTarget = global::Transformable;

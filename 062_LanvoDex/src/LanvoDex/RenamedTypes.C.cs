@@ -1,18 +1,9 @@
 // Slice C (CSS): property classes that one rendering names X and the chosen copy names Y. Each pair
 // parses the same CSS property (same PropertyType, same value kind); the copy written against the
 // other naming of the CSS model stays out of the build (LanvoDex.C.props).
-global using HangingPunctuationProperty = global::HangingPunctuationDeclaration;
-global using MarksProperty = global::MarksDeclaration;
-global using MoveToProperty = global::MoveToDeclaration;
-global using OverflowYDeclaration = global::OverflowYProperty;
-global using SpeechRateProperty = global::SpeechRateDeclaration;
 // The layouter of a shape widget: 024 holds six copies named PdfShapeWidgetLayouter, 062 one named
 // ShapeWidgetLayouter (same constructor, same base ElementLayouter, same HTML offsets path).
 global using PdfShapeWidgetLayouter = global::ShapeWidgetLayouter;
-// The computed style of an element (one accessor per CSS property, 115 of them, in the same order)
-// stands three times in 015 under three namings; ElementStyle is the copy the callers use most.
-global using ComputedStyle = global::ElementStyle;
-global using PseudoElementStyle = global::ElementStyle;
 // The line-by-line element flow (same members in the same order) stands twice in 015; TextFlow
 // is the copy more callers use.
 global using ElementFlow = global::TextFlow;
@@ -27,14 +18,6 @@ global using TextWidgetLayouter = global::TextLayouter;
 // order); the copy with more callers stays.
 global using ChartLayoutHelper = global::TextLayoutHelper;
 global using ChartLegendLayout = global::LegendLayout;
-// TokenMatcher: the compiled callers (024 TokenPatterns, CssValue2) mean the CSS token pattern
-// (new TokenMatcher(type, regex), GetMatcher(type)), not the byte pattern node 062 TokenMatcher.cs
-// (= PatternNode) that the name was first joined to.
-global using TokenMatcher = global::TokenPattern;
-global using ShapeLineConverter = global::LineStyleParser;
-// The CSS declaration list (Add(CssProperty), GetProperty, ItemCount) that the shorthand properties
-// fill is DeclarationList; the DOM node list that stood under this name is DomNodeSequence.
-global using ComponentList = global::DeclarationList;
 // The place of a CSS token in its style sheet (source, offset, line, column; Empty(); CompareTo by
 // offset): the 015 token Token names it SourceLocation, its twin CssToken SourceRef, the 024
 // tokenizer TokenLocation. SourceRef is the copy that holds it.
@@ -111,10 +94,6 @@ global using RegionLayout = global::RegionMerger;
 // GetGaps/GetSpacings/FindIndex/ComputeRowHeight/GetHorizontalAlignment). (024 LineAccessor's
 // base LineList(ConverterContext) is a document's line list, held by no compiled file.)
 global using LineList = global::ElementGroup3;
-// The token-pattern sequence factory: 015 CssValues (kept), 024 TokenPatterns, 024 CssTokenPatterns.2
-// (CreateNumber/CreateString/CreateIdent/CreateAnyOf in the same order, nested NumberType).
-global using TokenPatterns = global::CssValues;
-global using CssTokenPatterns = global::CssValues;
 // The CSS parser's unexpected-token exception (the token it could not use): 015
 // UnexpectedTokenException (kept) and 015 CssUnexpectedTokenException.
 global using CssUnexpectedTokenException = global::UnexpectedTokenException;
@@ -132,21 +111,6 @@ global using FlowElement = global::ElementCursor;
 // tokenizer that stood under that name (TokenReader.cs) is 015 CssTokenizer (LanvoDex.C.props); the
 // 024 token-list scanner new TokenReader(token, values) is 015 DeclarationValues.
 global using TokenReader = global::Token;
-// The base of the CSS transform functions (constructor over the FunctionType, the type as a getter,
-// abstract ToString): 015 CssFunction (kept), 015 TransformFunction, and the names 015 MatrixFunction
-// and 024 Rotate3DFunction/RotateXFunction.2 (and their uncompiled siblings) give it.
-global using TransformFunction = global::CssFunction;
-global using CssFunctionBase = global::CssFunction;
-global using FunctionBase2 = global::CssFunction;
-global using ITransformFunction = global::CssFunction;
-// Transform functions that TransformProperty2 builds under its names (same constructor, same
-// FunctionType, same fields): matrix(a..f), rotateY(angle), translate3d(x, y, z).
-global using MatrixCommand = global::MatrixFunction;
-global using RotateYCommand = global::RotateYFunction;
-global using Translate3D = global::Translate3DFunction;
-// The CSS value base (its token, abstract text builder, public text): 015 CssExpression (kept;
-// BuildText/Source/ToString3) and 015 CssValueNode (RenderText/Node/ToText).
-global using CssValueNode = global::CssExpression;
 // The element box again: 024 ElementEnumerator.2 (a fourth copy of 015 ElementBox; 015
 // GraphicsElement derives from it).
 global using ElementEnumerator = global::ElementBox;
@@ -155,28 +119,11 @@ global using ElementEnumerator = global::ElementBox;
 // new LayoutBuilder(session).Setup/Build and 062 ColorSchemeResolver's run-properties LayoutBuilder
 // mean other classes, held by no compiled file; TextFlowLayout.LayoutBuilder is a nested class.)
 global using LayoutBuilder = global::PageLayoutBuilder;
-// The style sheet parser and the style resolver: 015 StyleSheetParser/StyleResolver (kept) and
-// 015 CssParser/ResourceStyleResolver (same members in the same order, another naming).
-global using CssParser = global::StyleSheetParser;
-global using ResourceStyleResolver = global::StyleResolver;
 // The CSS token under a fourth name: the 024 property and shorthand copies (Pechkin, FontParser.3,
 // FontVariant, ObjectPositionValue, ... : XProperty(CssTerm token, IList<CssTerm> tokens)) name the
 // token CssTerm. (024 CssValueTerm, the property factory = 015 CssPropertyDefinition, used the name
 // for the property its Match builds: CssPropertyDefinition.ComputeValue returns CssProperty there.)
 global using CssTerm = global::Token;
-// The CSS value base under another name: the 015 value classes of the .2 naming (BorderImageRepeatValue.2,
-// DisplayProperty, EnumPropertyValue<T>, LineHeightValue, TextOverflowValue, CursorValue, PitchValue, ...: base(Token),
-// one overridden text builder) and TypedStyleProperty<T> where T : CssValue2 name CssExpression CssValue2. (024
-// CssValue2.cs, a content value list = 015 ContentValueList, is out; 024 FontParser.2/FontSizeParser.2 use the name
-// for the token.)
-global using CssValue2 = global::CssExpression;
-// The CSS property definition (type, name, inherited, accepted tokens, sub-properties; builds the property from a
-// declaration): 015 CssPropertyDefinition (kept) and 024 CssValueTerm (Match = ComputeValue).
-global using CssValueTerm = global::CssPropertyDefinition;
-// The CSS keyword table: slice B's Keywords (Gaps/B; also CssKeywords/CssConstant), named Specification by 015
-// AlignContentCssParser/BackfaceVisibilityCssParser/FontVariantEastAsianCssParser/AlignItemsProperty.2 (their names in
-// Gaps/C/Keywords.C.cs).
-global using Specification = global::Keywords;
 // The CSS parser's unexpected-token exception under a third name: ~60 015/024 parsers throw new CssParseException(token)
 // (024 CssParseException.cs: the token and its getter Target = Token()).
 global using CssParseException = global::UnexpectedTokenException;
@@ -184,17 +131,10 @@ global using CssParseException = global::UnexpectedTokenException;
 // Restore/BeginText/EndText/SetPen/BeginGroup/EndGroup/BeginLayer/DrawTextRun/DrawTextBlock/DrawLabel/DrawHeading,
 // the rest public with the same signatures) = 062 Interfaces.cs IFlowWriter (FlowDocumentWriter's, same members).
 global using IDocumentRenderer = global::IFlowWriter;
-// The text-emphasis-position value (two positions): 015 TextEmphasisPositionProperty and TextEmphasisResolver name it
-// TextEmphasisPositionValue (held nowhere), the compiled 015 TextEmphasisPositionPair is that class (ctor(token, token),
-// ctor(position, position), Default, First/Second; the TextEmphasisPositionParser copy builds it the same way).
-global using TextEmphasisPositionValue = global::TextEmphasisPositionPair;
 // The DOM element in the property naming (015 ElementNode2, out: the same members as DomElement in the same order):
 // its selector and style callers (AttributeMatcher, CssSelector, StyleSet.2, CssPropertyBase.2, TagNameSelector, ...)
 // mean the compiled element DomElement, which MatchContext hands them.
 global using ElementNode2 = global::DomElement;
-// The pseudo-class selector base under a second name (015 CssSelectorList, out: the same ctors over token and arguments
-// and the same two factories): TagNameSelector, SpecificityComparer and the media copies name PseudoClassSelector so.
-global using CssSelectorList = global::PseudoClassSelector;
 // The page of the flow model the PDF-to-HTML writer (062 HtmlWriter.2) draws into an SVG block (new SvgPage(width, height),
 // WidthValue/HeightValue, Add3(node), GetCount, items by index): 062 PageNode (ContentGroup of DocumentNodes), held nowhere
 // under the name SvgPage.

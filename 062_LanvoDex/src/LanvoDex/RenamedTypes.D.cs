@@ -45,3 +45,9 @@ global using DocumentTheme = global::IThemeResolver;
 global using ChartRenderContext = global::ChartContext2;
 global using ChartContext = global::ChartContext2;
 global using ChartContext3 = global::ChartContext2;
+// ChartRendererBase: the 015/024/062 renderings' name of the chart renderer base 015 ChartSeriesBuilder (abstract RenderPlot(IPlaneLayout, context), legend entries by category (AddCategoryEntries) or by series (AddSeries), upper/lower series, drop and high-low lines); 015 ChartRendererBase.cs, the same class member for member, is out (LanvoDex.D.props). ChartCanvas and ChartLabelHost, the plane and legend of that copy, are ChartSeriesBuilder's IPlaneLayout and 015 LegendLayout.
+global using ChartRendererBase = global::ChartSeriesBuilder;
+global using ChartCanvas = global::IPlaneLayout;
+global using ChartLabelHost = global::LegendLayout;
+// GroupContext: the 024 renderers' (ArcRenderer, BezierCurveRenderer, StockChartRenderer) name of the chart legend layout 015 LegendLayout; 024 GroupContext.cs is out (LanvoDex.D.props).
+global using GroupContext = global::LegendLayout;

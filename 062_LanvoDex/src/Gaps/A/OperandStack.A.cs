@@ -1,4 +1,4 @@
-// The names the charstring interpreters (ContentInterpreter, RenderPipeline) use for the operand
+// The names the charstring interpreters (PdfContentProcessor, 015 ContentStreamProcessor) use for the operand
 // stack: Pop takes the top number, Push puts a number, Clear empties the stack.
 internal partial class OperandStack
 {

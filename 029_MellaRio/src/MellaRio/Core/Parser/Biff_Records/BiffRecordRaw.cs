@@ -271,14 +271,15 @@ namespace MellaRio.Core.Parser.Biff_Records
             return index;
         }
 
-        // The first CONTINUE break (an offset in breaks, counted from breakStart) at or after position; breakIndex moves
-        // to it. With no break left the string runs to the end of the data.
-        public static int FindNextBreak(System.Collections.Generic.IList<int> breaks, int breakStart, int position, ref int breakIndex)
+        // The first CONTINUE break (an offset in the data) at or after position among the first breakCount breaks (the
+        // shared string table passes its break count here); breakIndex moves to it. With no break left the string runs
+        // to the end of the data.
+        public static int FindNextBreak(System.Collections.Generic.IList<int> breaks, int breakCount, int position, ref int breakIndex)
         {
-            int count = breaks.Count;
+            int count = Math.Min(breakCount, breaks.Count);
             while (breakIndex < count)
             {
-                int next = breaks[breakIndex] + breakStart;
+                int next = breaks[breakIndex];
                 if (next >= position)
                 {
                     return next;

@@ -364,7 +364,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
             {
                 formula = workbook.FormulaUtil.ParseFormulaString(value);
                 IRangeResolver getter = (IRangeResolver)formula[0];
-                this.nameRange = getter.GetReference(workbook, null);
+                this.nameRange = getter.GetRange(workbook, null);
             }
             catch
             {

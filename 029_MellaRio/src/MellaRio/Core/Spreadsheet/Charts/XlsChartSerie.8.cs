@@ -83,7 +83,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
 			}
 			else
 			{
-				result = (array as IRangeResolver).__n5feceb66ffc86f38d952786c(this.workbook, null) as IXLSRange;
+				result = (array as IRangeResolver).GetRange(this.workbook, null) as IXLSRange;
 			}
 			return result;
 		}

@@ -293,7 +293,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
             FormulaUtil formulaUtil = book.DataHolder.GetWorksheetReader().GetFormulaUtility();
             Ptg[] tokens = formulaUtil.ParseFormulaString(strCacheFormula);
             IRangeResolver resolver = tokens[0] as IRangeResolver;
-            range = resolver.__n5feceb66ffc86f38d952786c(book, book.Worksheets[0]);
+            range = resolver.GetRange(book, book.Worksheets[0]);
 
             if (range is XlsRange)
             {
