@@ -3,7 +3,7 @@ using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes;
 
 internal class BubbleChartSeries : DmlChartBase, IStyleProvider
 {
-	internal override DmlChartType __n5feceb66ffc86f38d952786c()
+	internal override DmlChartType GetChartType()
 	{
 		return DmlChartType.BubbleChart;
 	}

@@ -1,4 +1,4 @@
-internal class ChartSeriesElement : ChartElement, IProviderFactory
+internal class ChartSeriesElement : PathElementGroup, IProviderFactory
 {
 	private TransformMatrix data;
 

@@ -48,7 +48,7 @@ internal partial class CurveRenderer : ChartSeriesBuilder
         DataPoint first = (DataPoint)chart.GetSeriesList()[0];
         if (first.GetRenderer().pvs())
         {
-            string[] labels = ChartSeriesBuilder.__n5feceb66ffc86f38d952786c(chart, first);
+            string[] labels = ChartSeriesBuilder.GetCategoryLabels(chart, first);
             for (int i = 0; i < labels.Length; i++)
             {
                 ChartSeriesElement element = ShapeFactory2.CreateCurve(true, showMarker, first.GetIndex(), first.GetRenderer().pvs(i), legend.LeftPoint, legend.RightPoint, legend.CenterPoint, context);
@@ -104,7 +104,7 @@ internal partial class CurveRenderer : ChartSeriesBuilder
             DrawMarkers(points, context, series);
         }
         LabelLayout[] labels = LabelLayout.CreateAll(series, lineChart, context, points);
-        base.__n5feceb66ffc86f38d952786c(labels);
+        base.AddLabelLayout(labels);
     }
 
     internal static void AppendCurve(System.Drawing.PointF[] points, ChartRenderContext context, DataPoint series, bool singlePath, bool smooth)

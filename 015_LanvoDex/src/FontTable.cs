@@ -117,7 +117,7 @@ internal class FontTable
                 }
                 catch (System.IO.EndOfStreamException )
                 {
-                    if ((ParserSettings.kih().kij() != ParserSettings.ParsingStrictness.Tolerant))
+                    if ((ParserSettings.Instance().Strictness() != ParserSettings.ParsingStrictness.Tolerant))
                     {
                         throw;
                     }
@@ -162,7 +162,7 @@ internal class FontTable
                 tableChecksum = checksum;
             }
         } catch (System.IO.EndOfStreamException ) { 
-            if ((ParserSettings.kih().kij() != ParserSettings.ParsingStrictness.Tolerant))
+            if ((ParserSettings.Instance().Strictness() != ParserSettings.ParsingStrictness.Tolerant))
             {
                 throw;
             }

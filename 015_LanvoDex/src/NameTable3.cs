@@ -239,7 +239,7 @@ internal class NameTable3 : FontTable
                 while (enumerator.MoveNext())
                 {
                     NameRecord record = (NameRecord)enumerator.Current;
-                    if (record.Platform == ParserSettings.kih().kii())
+                    if (record.Platform == ParserSettings.Instance().Version())
                     {
                         names.Register(record.Text, (CultureNameTable.LanguageID)record.Language);
                     }
@@ -275,7 +275,7 @@ internal class NameTable3 : FontTable
             while (enumerator.MoveNext())
             {
                 NameRecord record = (NameRecord)enumerator.Current;
-                if (record.Platform != ParserSettings.kih().kii())
+                if (record.Platform != ParserSettings.Instance().Version())
                 {
                     continue;
                 }

@@ -22,7 +22,7 @@ internal class NameTableReader : BinaryFontParser
         }
         catch (EndOfStreamException e)
         {
-            if (ParserSettings.Current.Strictness != ParserSettings.ParsingStrictness.Tolerant)
+            if (ParserSettings.Instance().Strictness() != ParserSettings.ParsingStrictness.Tolerant)
                 throw new FontParsingException(ErrorMessage, e);
         }
         catch (FontException2)
@@ -106,7 +106,7 @@ internal class NameTableReader : BinaryFontParser
     private string ReadEncodedString(BigEndianReader reader, uint baseOffset, ushort platformId, ushort languageId, ushort encodingId, ushort stringOffset, int offset, int length)
     {
         string value = String.Empty;
-        if (platformId != ParserSettings.Current.PlatformId)
+        if (platformId != ParserSettings.Instance().Version())
         {
             return value;
         }

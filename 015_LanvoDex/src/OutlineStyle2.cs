@@ -193,7 +193,7 @@ internal partial class OutlineStyle2 : ActionValue, IStyleable
     {
         PenSettings gdiOutline = null;
 
-        OutlineStyle2 compoundLineOutline = (OutlineStyle2) presentationContext.Settings.GetOutline(presentationContext);
+        OutlineStyle2 compoundLineOutline = (OutlineStyle2) presentationContext.Settings.Resolve(presentationContext);
 
         PsBrush join = this.GetStrokeBrush(presentationContext, compoundLineOutline);
 
@@ -302,6 +302,8 @@ internal partial class OutlineStyle2 : ActionValue, IStyleable
     /// </summary>
     private DmlLineEndingCapType lineEndingCap = DmlLineEndingCapType.FlatLineCap;
     private DmlPenAlignment penAlignment;
+    private PlainElement dashPattern;
+    private ElementNode arrowStyle;
 
     #region Methods...
 

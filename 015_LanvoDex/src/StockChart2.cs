@@ -2,7 +2,7 @@ using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts;
 
 internal class StockChart2 : DmlChartBase, IStyleProvider
 {
-    internal override DmlChartType __n5feceb66ffc86f38d952786c()
+    internal override DmlChartType GetChartType()
     {
         return DmlChartType.StockChart;
     }

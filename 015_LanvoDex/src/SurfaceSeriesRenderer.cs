@@ -47,7 +47,7 @@ internal class SurfaceSeriesRenderer : ChartSeriesBuilder
 				PathGeometry2 bubble = CreateBubbleShape(dataPoint.GetIndex(), dataPoint.GetRenderer().pvs(i), bounds, context);
 				context.CurrentState().hvi(bubble);
 				LabelLayout label = LabelLayout.CreateFromMarker(i, dataPoint, (DmlChartBase)series, context, anchor);
-				this.__n5feceb66ffc86f38d952786c(label);
+				this.AddLabelLayout(label);
 			}
 		}
 	}
@@ -62,7 +62,7 @@ internal class SurfaceSeriesRenderer : ChartSeriesBuilder
 			AddSeries(legend, context);
 			return;
 		}
-		string[] labels = ChartSeriesBuilder.__n5feceb66ffc86f38d952786c((DmlChartBase)series, dataPoint);
+		string[] labels = ChartSeriesBuilder.GetCategoryLabels((DmlChartBase)series, dataPoint);
 		for (int i = 0; i < labels.Length; i++)
 		{
 			ChartSeriesElement entry = ShapeFactory2.CreateSizedRectangle(dataPoint.GetIndex(), dataPoint.GetRenderer().pvs(i), legend.LegendBounds, context);

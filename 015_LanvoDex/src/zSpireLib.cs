@@ -3,6 +3,7 @@ using System.Text;
 using System.IO;
 using LanvoDex.General.Paper.Css.Model;
 using LanvoDex.General.Paper.Css.Model.Functions;
+#if LANVODEX_CSS_WORD_GROUP
 internal class CombinatorSelector : BinaryCondition
 {
 readonly Combinator combinator;
@@ -97,6 +98,8 @@ internal override string GetText
 	return builder.ToString();
 }
 }
+#endif
+#if LANVODEX_CSS_WORD_GROUP
 internal class NegatedSelector<T0> : IPredicate<T0>
 {
 private IPredicate<T0> predicate;
@@ -114,6 +117,8 @@ public bool
     return !predicate.Matches(A_0);
 }
 }
+#endif
+#if LANVODEX_CSS_WORD_GROUP
 internal class MediaDirective : CssDirective
 {
 private ICondition media;
@@ -139,6 +144,8 @@ public override string __nef2d127de37b942baad06145 () {
 	return builder.ToString();
 }
 }
+#endif
+#if LANVODEX_CSS_WORD_GROUP
 internal class RubyProperties : PropertyResolverBase
 {
 internal RubyProperties
@@ -173,6 +180,8 @@ public AttributeValue RubySpan
 	return this.Resolve<RubySpanProperty>(PropertyType.RubySpan, RubySpanProperty.CreateDefault()).Value();
 }
 }
+#endif
+#if LANVODEX_CSS_WORD_GROUP
 internal class AnimationProperties : PropertyResolverBase
 {
 internal AnimationProperties (ElementStyle A_0) : base (A_0) {}
@@ -233,6 +242,8 @@ public float AnimationIterationCount
 	return this.Resolve<AnimationIterationCountValue>(PropertyType.AnimationIterationCount, AnimationIterationCountValue.CreateInfinite()).Value().inh().Value();
 }
 }
+#endif
+#if LANVODEX_CSS_WORD_GROUP
 internal class TranslateYFunction : CssFunction
 {
 readonly float value;
@@ -261,6 +272,8 @@ public override string ToString () {
 	    return string.Format(CssLength.Culture, "translateY({0})", value);
 }
 }
+#endif
+#if LANVODEX_CSS_WORD_GROUP
 internal class ScaleXFunction : CssFunction
 {
 readonly float value;
@@ -289,6 +302,8 @@ public override string ToString () {
 	return string.Format(CssLength.Culture, "scaleX({0})", Value());
 }
 }
+#endif
+#if LANVODEX_CSS_WORD_GROUP
 internal class RotateFunction : CssFunction
 {
 readonly float value;
@@ -317,6 +332,7 @@ public override string ToString () {
 	 return string.Format(CssLength.Culture, "rotate({0})", Value());
 }
 }
+#endif
 internal class CssException : System.Exception
 {
 public CssException

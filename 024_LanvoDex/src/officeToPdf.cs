@@ -144,6 +144,7 @@ internal class NumberFormatter
     }
 }
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class SettingsNode : PropertyBase
 {
     private TwipsValue twips;
@@ -164,7 +165,9 @@ internal class SettingsNode : PropertyBase
         return new NamedActionItem[0];
     }
 }
+#endif
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class IntegerItem : PropertyBase, AttributeValue
 {
     private int value;
@@ -205,7 +208,9 @@ internal class IntegerItem : PropertyBase, AttributeValue
         return result;
     }
 }
+#endif
 
+#if LANVODEX_CSS_WORD_GROUP
 internal class CombineOperator : PropertyBase
 {
     private IntegerItem number;
@@ -265,6 +270,7 @@ internal class CombineOperator : PropertyBase
         NullValue
     }
 }
+#endif
 
 internal class LabeledText : PropertyBase
 {

@@ -185,7 +185,7 @@ internal class Area3DPtg : AreaPtg, IFormulaRenderer, IRangeResolver
         string column2 = match.Groups[6].Value;
         string row2 = match.Groups[7].Value;
 
-        SetBounds(0, 0, column1, row1, column2, row2, false, book);
+        ParseAddresses(0, 0, column1, row1, column2, row2, false, book);
 
         Init(sheet1, book);
     }

@@ -87,14 +87,14 @@ internal class AreaPtg : Ptg, FormulaHolder, ArrayValuePtg
 
     public bool FirstRowRelative
     {
-        get { return CellReferencePtg.GetBitFlag(firstFlags, 0x80); }
-        set { firstFlags = CellReferencePtg.SetBitFlag(firstFlags, 0x80, value); }
+        get { return RelativeRefPtg.GetBit(firstFlags, 0x80); }
+        set { firstFlags = RelativeRefPtg.SetBit(firstFlags, 0x80, value); }
     }
 
     public bool FirstColumnRelative
     {
-        get { return CellReferencePtg.GetBitFlag(firstFlags, 0x40); }
-        set { firstFlags = CellReferencePtg.SetBitFlag(firstFlags, 0x40, value); }
+        get { return RelativeRefPtg.GetBit(firstFlags, 0x40); }
+        set { firstFlags = RelativeRefPtg.SetBit(firstFlags, 0x40, value); }
     }
 
     public int FirstColumn
@@ -111,14 +111,14 @@ internal class AreaPtg : Ptg, FormulaHolder, ArrayValuePtg
 
     public bool LastRowRelative
     {
-        get { return CellReferencePtg.GetBitFlag(lastFlags, 0x80); }
-        set { lastFlags = CellReferencePtg.SetBitFlag(lastFlags, 0x80, value); }
+        get { return RelativeRefPtg.GetBit(lastFlags, 0x80); }
+        set { lastFlags = RelativeRefPtg.SetBit(lastFlags, 0x80, value); }
     }
 
     public bool LastColumnRelative
     {
-        get { return CellReferencePtg.GetBitFlag(lastFlags, 0x40); }
-        set { lastFlags = CellReferencePtg.SetBitFlag(lastFlags, 0x40, value); }
+        get { return RelativeRefPtg.GetBit(lastFlags, 0x40); }
+        set { lastFlags = RelativeRefPtg.SetBit(lastFlags, 0x40, value); }
     }
 
     public int LastColumn
@@ -150,13 +150,13 @@ internal class AreaPtg : Ptg, FormulaHolder, ArrayValuePtg
     {
         bool isRelative;
 
-        int firstColumnIndex = CellReferencePtg.ParseRefIndex(column, firstColumnText, isR1C1, out isRelative);
+        int firstColumnIndex = RelativeRefPtg.ParseRowOrColumn(column, firstColumnText, isR1C1, out isRelative);
         FirstColumnRelative = isRelative;
-        int firstRowIndex = CellReferencePtg.ParseRowIndex(row, firstRowText, isR1C1, out isRelative);
+        int firstRowIndex = RelativeRefPtg.ReadBaseValue(row, firstRowText, isR1C1, out isRelative);
         FirstRowRelative = isRelative;
-        int lastColumnIndex = CellReferencePtg.ParseRefIndex(column, lastColumnText, isR1C1, out isRelative);
+        int lastColumnIndex = RelativeRefPtg.ParseRowOrColumn(column, lastColumnText, isR1C1, out isRelative);
         LastColumnRelative = isRelative;
-        int lastRowIndex = CellReferencePtg.ParseRowIndex(row, lastRowText, isR1C1, out isRelative);
+        int lastRowIndex = RelativeRefPtg.ReadBaseValue(row, lastRowText, isR1C1, out isRelative);
         LastRowRelative = isRelative;
 
         if (firstRowIndex == -1 && lastRowIndex == -1)
@@ -330,15 +330,15 @@ internal class AreaPtg : Ptg, FormulaHolder, ArrayValuePtg
 
         if (isWholeRows && isR1C1)
         {
-            return CellReferencePtg.GetR1C1Index(row, RecordTableEnumerator.GetString("", 14), FirstRow, FirstRowRelative)
+            return RelativeRefPtg.ConvertToR1C1(row, RecordTableEnumerator.GetString("", 14), FirstRow, FirstRowRelative)
                    + RecordTableEnumerator.GetString("", 14)
-                   + CellReferencePtg.GetR1C1Index(row, RecordTableEnumerator.GetString("", 14), LastRow, FirstRowRelative);
+                   + RelativeRefPtg.ConvertToR1C1(row, RecordTableEnumerator.GetString("", 14), LastRow, FirstRowRelative);
         }
         if (isWholeColumns && isR1C1)
         {
-            return CellReferencePtg.GetR1C1Index(column, RecordTableEnumerator.GetString("", 14), FirstColumn, FirstColumnRelative)
+            return RelativeRefPtg.ConvertToR1C1(column, RecordTableEnumerator.GetString("", 14), FirstColumn, FirstColumnRelative)
                    + RecordTableEnumerator.GetString("", 14)
-                   + CellReferencePtg.GetR1C1Index(column, RecordTableEnumerator.GetString("", 14), LastColumn, FirstColumnRelative);
+                   + RelativeRefPtg.ConvertToR1C1(column, RecordTableEnumerator.GetString("", 14), LastColumn, FirstColumnRelative);
         }
         if (isWholeRows)
         {
@@ -350,9 +350,9 @@ internal class AreaPtg : Ptg, FormulaHolder, ArrayValuePtg
             return RecordTableEnumerator.GetString("", 14) + ColumnLetterConverter.GetColumnName(FirstColumn + 1)
                    + RecordTableEnumerator.GetString("", 14) + ColumnLetterConverter.GetColumnName(LastColumn + 1);
         }
-        return CellReferencePtg.GetCellName(row, column, FirstRow, FirstColumn, FirstRowRelative, FirstColumnRelative, isR1C1)
+        return RelativeRefPtg.ToString(row, column, FirstRow, FirstColumn, FirstRowRelative, FirstColumnRelative, isR1C1)
                + RecordTableEnumerator.GetString("", 14)
-               + CellReferencePtg.GetCellName(row, column, LastRow, LastColumn, LastRowRelative, LastColumnRelative, isR1C1);
+               + RelativeRefPtg.ToString(row, column, LastRow, LastColumn, LastRowRelative, LastColumnRelative, isR1C1);
     }
 
     public override byte[] ToByteArray(ExcelVersion version)

@@ -8,7 +8,7 @@ using MellaRio.Core.Parser.Biff_Records;
 
 [CLSCompliant(false)]
 [RecordType(TBIFFRecord.Bitmap)]
-internal class BitmapRecord : BiffRecordBase
+internal class BitmapRecord : RecordTable3
 {
 
     #region Fields Declaration
@@ -149,17 +149,17 @@ internal class BitmapRecord : BiffRecordBase
 
     #region Methods
 
-    public override void ReadData()
+    public override void AfterDataLoaded()
     {
-        base.ReadData();
-        m_kind = BiffRecordRaw.GetUInt16(eqs, 0);
-        m_version = BiffRecordRaw.GetUInt16(eqs, 2);
-        m_totalSize = BiffRecordRaw.GetInt32(eqs, 4);
-        m_headerSize = BiffRecordRaw.GetInt32(eqs, 8);
-        m_width = BiffRecordRaw.GetUInt16(eqs, 12);
-        m_height = BiffRecordRaw.GetUInt16(eqs, 14);
-        m_planes = BiffRecordRaw.GetUInt16(eqs, 16);
-        m_bitCount = BiffRecordRaw.GetUInt16(eqs, 18);
+        base.AfterDataLoaded();
+        m_kind = BiffRecordRaw.GetUInt16(Data, 0);
+        m_version = BiffRecordRaw.GetUInt16(Data, 2);
+        m_totalSize = BiffRecordRaw.GetInt32(Data, 4);
+        m_headerSize = BiffRecordRaw.GetInt32(Data, 8);
+        m_width = BiffRecordRaw.GetUInt16(Data, 12);
+        m_height = BiffRecordRaw.GetUInt16(Data, 14);
+        m_planes = BiffRecordRaw.GetUInt16(Data, 16);
+        m_bitCount = BiffRecordRaw.GetUInt16(Data, 18);
         int staride = 3 * (int)m_width;
         int aligne=staride%4;
         if (aligne!=0)
@@ -168,22 +168,22 @@ internal class BitmapRecord : BiffRecordBase
         }
         int imageSize = GetTotalSize() - GetHeaderSize();
         int _iStartPos = 8 + GetHeaderSize();
-        if (GetHeaderSize() < 0 || imageSize < 0 || eqs == null
-            || (long)_iStartPos + imageSize > eqs.Length
+        if (GetHeaderSize() < 0 || imageSize < 0 || Data == null
+            || (long)_iStartPos + imageSize > Data.Length
             || (long)staride * ((int)m_height - 1) > imageSize)
         {
             throw new RecordFormatException();
         }
         IntPtr memory = Marshal.AllocHGlobal(imageSize + staride);
         IntPtr scanLine = (IntPtr)((Int64)memory + imageSize);
-        Marshal.Copy(eqs, _iStartPos, memory, imageSize);
+        Marshal.Copy(Data, _iStartPos, memory, imageSize);
         Marshal.Copy(new byte[staride], 0, scanLine, staride);
         m_image = new Bitmap((int)m_width, (int)m_height, -staride, System.Drawing.Imaging.PixelFormat.Format24bppRgb, scanLine);
         m_imageMemory = memory;
 
     }
 
-    public override void WriteData(ExcelVersion ver)
+    public override void InfillInternalData(ExcelVersion ver)
     {
         byte[] data = GetImageData();
         AutoGrowData = true;
@@ -199,14 +199,14 @@ internal class BitmapRecord : BiffRecordBase
             m_iLength = iReserveLen;
         }
         int iWritedPos = WriteHeader();
-        __n5feceb66ffc86f38d952786c(iWritedPos, data, 0, m_iLength - iWritedPos);
-        base.WriteData(ver);
+        WriteBytes(iWritedPos, data, 0, m_iLength - iWritedPos);
+        base.InfillInternalData(ver);
         if (iReserveLen > this.MaximumRecordSize)
         {
             int iStoredLength = m_iLength - iWritedPos;
             int iLeftLength = imageSize - iStoredLength;
-            vqk().mnq(data, iStoredLength, iLeftLength);
-            m_iLength = vqk().mnl();
+            Tracker.Write(data, iStoredLength, iLeftLength);
+            m_iLength = Tracker.TotalSize;
         }
     }
 
@@ -248,14 +248,14 @@ internal class BitmapRecord : BiffRecordBase
 
     private int WriteHeader()
     {
-        __n5feceb66ffc86f38d952786c(0, m_kind);
-        __n5feceb66ffc86f38d952786c(2, m_version);
-        erk(4, m_totalSize);
-        erk(8, m_headerSize);
-        __n5feceb66ffc86f38d952786c(12, m_width);
-        __n5feceb66ffc86f38d952786c(14, m_height);
-        __n5feceb66ffc86f38d952786c(16, m_planes);
-        __n5feceb66ffc86f38d952786c(18, m_bitCount);
+        WriteUInt16(0, m_kind);
+        WriteUInt16(2, m_version);
+        WriteInt32(4, m_totalSize);
+        WriteInt32(8, m_headerSize);
+        WriteUInt16(12, m_width);
+        WriteUInt16(14, m_height);
+        WriteUInt16(16, m_planes);
+        WriteUInt16(18, m_bitCount);
         return 8 + GetHeaderSize();
     }
 

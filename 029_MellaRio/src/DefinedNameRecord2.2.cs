@@ -365,7 +365,7 @@ internal class DefinedNameRecord2 : BiffRecordRaw, IRecordStorage, ICloneable
 	/// <param name="version">The i version.</param>
 	public override void InfillInternalData(DataProvider iterator, int iOffset, ExcelVersion version)
 	{
-		bool isUnicodeName = !BiffRecordBase3.__n5feceb66ffc86f38d952786c(m_strName);
+		bool isUnicodeName = !BiffRecordBase3.IsAsciiString(m_strName);
 
 		if (m_isWasChanged || m_arrFormulaTokens == null || m_arrFormulaTokens.Length <= 0)
 		{
@@ -493,7 +493,7 @@ internal class DefinedNameRecord2 : BiffRecordRaw, IRecordStorage, ICloneable
 	public override int GetStoreSize(ExcelVersion version)
 	{
 		int iResultSize = 14;
-		bool isCompressedName = BiffRecordBase3.__n5feceb66ffc86f38d952786c(m_strName);
+		bool isCompressedName = BiffRecordBase3.IsAsciiString(m_strName);
 		Encoding encoding = isCompressedName ? Encoding.UTF8 : Encoding.Unicode;
 
 		if (!GetFlagSix())

@@ -37,8 +37,8 @@ class ExternNamePtg : Ptg, IFormulaRange, IRangeProvider
 		Ptg ptg = ((XlsName)name).Record.Formula[0];
 		if (ptg is Area3dPtg)
 			m_iExternSheetIndex = ((Area3dPtg)ptg).ExternSheetIndex();
-		else if (ptg is Ref3dPtg)
-			m_iExternSheetIndex = ((Ref3dPtg)ptg).ExternSheetIndex();
+		else if (ptg is Reference3dToken)
+			m_iExternSheetIndex = ((Reference3dToken)ptg).Identifier;
 	}
 
 	public ExternNamePtg(int iSheetIndex, int iIndex)

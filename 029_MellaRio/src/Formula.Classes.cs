@@ -490,7 +490,7 @@ internal class FormulaRecord : ChartCoordinateRecordBase, BiffRecord3, System.IC
 				UpdateAttrTokenSize(tokens, i, toLegacy);
 			AreaPtg area = (object)tokens[i] as AreaPtg;
 			if (area != null)
-				tokens[i] = area.NormalizeRange(toLegacy);
+				tokens[i] = area.ClampToSheet(toLegacy);
 		}
 	}
 	/// <summary>

@@ -115,7 +115,7 @@ internal class NameXPtg : Ptg, ExternSheetPtg, IRangeResolver
       {
         int index = wbook.GetBookIndex(externSheet);
         XlsExternWorkbook externWbook = wbook.ExternWorkbooks[index];
-        BiffRecordBase3 externName = externWbook.ExternNames.Name[nameIndex - 1];
+        ExternName externName = externWbook.ExternNames.GetEntryAt(nameIndex - 1);
         if (externWbook.Workbook.Version == ExcelVersion.Version97to2003 || externWbook.Workbook.Version == ExcelVersion.Version2007)
         {
           return string.Format("{0}!{1}", externWbook.URL, externName.Name);

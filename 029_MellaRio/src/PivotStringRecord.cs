@@ -46,7 +46,7 @@ internal class PivotStringRecord : BiffRecordRaw,  IValueHolder, IRecordStorage
 
             m_strText = value;
 
-            m_b16BitLength = BiffRecordBase3.IsValidString8Bit(value);
+            m_b16BitLength = BiffRecordBase3.IsAsciiString(value);
         }
     }
     #endregion

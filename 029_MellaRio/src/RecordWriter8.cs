@@ -114,7 +114,7 @@ internal class RecordWriter8
 
             record.WriteUInt16(position, ContinueRecordId);
             record.WriteUInt16(position + 2, (ushort)iCurrentRecordSize);
-            record.WriteArray(position + 4, data, offset, iCurrentRecordSize);
+            record.WriteBytes(position + 4, data, offset, iCurrentRecordSize);
 
             iTotalLength += iCurrentRecordSize + 4;
             position += iCurrentRecordSize + 4;

@@ -1,3 +1,5 @@
+using WelriTec.Documents;
+
 internal class CodeNameTables
 {
 	private static readonly GridMap primaryNames;

@@ -174,7 +174,7 @@ internal partial class DocxReader : IDisposable
 							case 10:
 							{
 								IStructureDocument structure = GetStructureDocument(owner);
-								ReadStructureTag(reader, structure as StructureDocumentTag);
+								ReadSdtProperties(reader, structure as StructureDocumentTag);
 								break;
 							}
 							case 11:

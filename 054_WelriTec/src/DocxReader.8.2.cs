@@ -32,9 +32,9 @@ internal partial class DocxReader : IDisposable
 
     private void AddParagraph2(ParagraphBase A_0)
     {
-        if (this.GetCurrentParagraph() != null)
+        if (this.CurrentComment != null)
         {
-            this.GetCurrentParagraph().Items.Add(A_0);
+            this.CurrentComment.Items.Add(A_0);
         }
     }
 

@@ -118,7 +118,7 @@ internal partial class DocxReader : IDisposable
                         break;
                     case 3:
                         iStructureDocument1 = cell.aok();
-                        ReadStructureTag(reader, iStructureDocument1 as StructureDocumentTag);
+                        ReadSdtProperties(reader, iStructureDocument1 as StructureDocumentTag);
                         break;
                     case 4:
                         if (cellIndex >= 0)

@@ -86,9 +86,9 @@ internal partial class DocxReader : IDisposable
                             case 5:
                             {
                                 string styleId = reader.GetAttribute(BookmarkStart.b("", seed), attributeNames[BookmarkStart.b("", seed)]);
-                                if (GetStyleNameMap().ContainsKey(styleId))
+                                if (StyleNameIds.ContainsKey(styleId))
                                 {
-                                    listLevel.ParaStyleName = GetStyleNameMap()[styleId];
+                                    listLevel.ParaStyleName = StyleNameIds[styleId];
                                 }
                                 else
                                 {

@@ -3,7 +3,7 @@ using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes;
 
 internal class BarChartGroup : ChartGroup, IAxisProvider
 {
-	internal override DmlChartType ChartType()
+	internal override DmlChartType GetChartType()
 	{
 		return DmlChartType.BarChart;
 	}

@@ -35,17 +35,17 @@ internal partial class BezierPathWriter : ChartPlotter
         }
     }
 
-    protected override void PlotValues(ChartContext legend, ChartContext2 context)
+    protected override void PlotValues(LegendLayout legend, ChartContext2 context)
     {
         WriteSegments(group, group.HasMarkers(), legend, context);
     }
 
-    protected override void PlotSeries(ChartContext legend, ChartContext2 context)
+    protected override void PlotSeries(LegendLayout legend, ChartContext2 context)
     {
         WriteAllSegments(group, group.HasMarkers(), legend, context);
     }
 
-    internal static void WriteSegments(ChartGroup chartGroup, bool showMarkers, ChartContext legend, ChartContext2 context)
+    internal static void WriteSegments(ChartGroup chartGroup, bool showMarkers, LegendLayout legend, ChartContext2 context)
     {
         ChartModel series = (ChartModel)chartGroup.Series()[0];
         if (!series.Axes().IsVaried())
@@ -56,17 +56,17 @@ internal partial class BezierPathWriter : ChartPlotter
         string[] labels = ChartPlotter.BuildLabels(chartGroup, series);
         for (int i = 0; i < labels.Length; i++)
         {
-            DocumentNode shape = ShapeFactory.CreateLineShape(true, showMarkers, series.Index(), series.Axes().Get(i), legend.SymbolStart(), legend.SymbolCenter(), legend.SymbolEnd(), context);
-            legend.AddEntry(shape, labels[i]);
+            DocumentNode shape = ShapeFactory.CreateLineShape(true, showMarkers, series.Index(), series.Axes().Get(i), legend.LeftPoint, legend.CenterPoint, legend.RightPoint, context);
+            legend.AddEntries(shape, labels[i]);
         }
     }
 
-    internal static void WriteAllSegments(ChartGroup chartGroup, bool showMarkers, ChartContext legend, ChartContext2 context)
+    internal static void WriteAllSegments(ChartGroup chartGroup, bool showMarkers, LegendLayout legend, ChartContext2 context)
     {
         foreach (ChartModel series in chartGroup.Series())
         {
-            DocumentNode shape = ShapeFactory.CreateLineShape(true, showMarkers, series.Index(), series.Options(), legend.SymbolStart(), legend.SymbolCenter(), legend.SymbolEnd(), context);
-            legend.AddEntry(shape, series.Label());
+            DocumentNode shape = ShapeFactory.CreateLineShape(true, showMarkers, series.Index(), series.Options(), legend.LeftPoint, legend.CenterPoint, legend.RightPoint, context);
+            legend.AddEntries(shape, series.Label());
         }
     }
 

@@ -52,7 +52,7 @@ internal class BubbleSeriesRenderer : ChartPlotter
 		}
 	}
 
-	protected override void PlotValues(ChartContext chart, ChartContext2 context)
+	protected override void PlotValues(LegendLayout chart, ChartContext2 context)
 	{
 		ChartModel series = (ChartModel)group.ᜎ()[0];
 		// When the flag is false the legend lists one entry per series instead of one per label.
@@ -64,17 +64,17 @@ internal class BubbleSeriesRenderer : ChartPlotter
 		string[] labels = ChartPlotter.BuildLabels((sprᷯ)group, series);
 		for (int i = 0; i < labels.Length; i++)
 		{
-			DocumentNode shape = ShapeFactory.CreateRectangleShape(series.Index(), series.Axes().ᜀ(i), chart.ᜋ(), context);
-			chart.ᜀ((sprᯩ)shape, labels[i]);
+			DocumentNode shape = ShapeFactory.CreateRectangleShape(series.Index(), series.Axes().ᜀ(i), chart.LegendBounds, context);
+			chart.AddEntries((sprᯩ)shape, labels[i]);
 		}
 	}
 
-	protected override void PlotSeries(ChartContext chart, ChartContext2 context)
+	protected override void PlotSeries(LegendLayout chart, ChartContext2 context)
 	{
 		foreach (ChartModel series in group.ᜎ())
 		{
-			DocumentNode shape = ShapeFactory.CreateRectangleShape(series.Index(), series.Options(), chart.ᜋ(), context);
-			chart.ᜀ((sprᯩ)shape, series.Label());
+			DocumentNode shape = ShapeFactory.CreateRectangleShape(series.Index(), series.Options(), chart.LegendBounds, context);
+			chart.AddEntries((sprᯩ)shape, series.Label());
 		}
 	}
 

@@ -46,8 +46,8 @@ abstract class ChartPlotter
     return categorySeries;
   }
 
-  internal void Draw(ChartContext chart, ChartContext2 context) {
-    if (chart.ByPoint()) {
+  internal void Draw(LegendLayout chart, ChartContext2 context) {
+    if (chart.HasSingleEntry) {
       this.PlotValues(chart, context);
       return;
     }
@@ -64,25 +64,25 @@ abstract class ChartPlotter
   /// Adds one legend entry per point of the first series only, labelled from that series' primary
   /// values.
   /// </summary>
-  protected virtual void PlotValues(ChartContext chart, ChartContext2 context) {
+  protected virtual void PlotValues(LegendLayout chart, ChartContext2 context) {
     // Assumes the group has at least one series; an empty group fails here.
     ChartModel b = (ChartModel)chartGroup.Series()[0];
     string[] c = BuildLabels(chartGroup, b);
     for (int i = 0; i < c.Length; i++) {
-      DocumentNode d = ShapeFactory.CreatePathFromRectangle(b.Index(), b.Axes().ItemAt(i), chart.SymbolBounds(), context);
-      chart.AddEntry(d, c[i]);
+      DocumentNode d = ShapeFactory.CreatePathFromRectangle(b.Index(), b.Axes().ItemAt(i), chart.LegendBounds, context);
+      chart.AddEntries(d, c[i]);
     }
   }
 
   /// <summary>
   /// Adds one legend entry per series, using the series' own options and label.
   /// </summary>
-  protected virtual void PlotSeries(ChartContext chart, ChartContext2 context) {
+  protected virtual void PlotSeries(LegendLayout chart, ChartContext2 context) {
     ChartModel serieYYY;
     foreach (ChartModel serieXXX in chartGroup.Series()) {
       serieYYY = serieXXX;
-      DocumentNode d = ShapeFactory.CreatePathFromRectangle(serieYYY.Index(), serieYYY.Options(), chart.SymbolBounds(), context);
-      chart.AddEntry(d, serieYYY.Label());
+      DocumentNode d = ShapeFactory.CreatePathFromRectangle(serieYYY.Index(), serieYYY.Options(), chart.LegendBounds, context);
+      chart.AddEntries(d, serieYYY.Label());
     }
     return;
   }

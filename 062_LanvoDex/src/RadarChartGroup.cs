@@ -3,20 +3,20 @@ using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes;
 
 internal class RadarChartGroup : ChartGroup, IAxisProvider
 {
-    internal override DmlChartType ChartType()
+    internal override DmlChartType GetChartType()
     {
         return DmlChartType.RadarChart;
     }
 
     internal RadarStyle Style
     {
-        get { return (RadarStyle)Attributes().Get(DmlChartAttrs.RadarStyle); }
-        set { Attributes().Set(DmlChartAttrs.RadarStyle, value); }
+        get { return (RadarStyle)GetAttributes().GetValue(DmlChartAttrs.RadarStyle); }
+        set { GetAttributes().SetValue(DmlChartAttrs.RadarStyle, value); }
     }
 
     public ChartAxis AxisX
     {
-        get { return PlotArea().GetAxis((int)Attributes().Get(DmlChartAttrs.AxIdX)); }
+        get { return PlotArea().GetAxis((int)GetAttributes().GetValue(DmlChartAttrs.AxIdX)); }
     }
 
     ChartAxis IAxisProvider.XAxis()
@@ -26,6 +26,6 @@ internal class RadarChartGroup : ChartGroup, IAxisProvider
 
     public ChartAxis AxisY
     {
-        get { return PlotArea().GetAxis((int)Attributes().Get(DmlChartAttrs.AxIdY)); }
+        get { return PlotArea().GetAxis((int)GetAttributes().GetValue(DmlChartAttrs.AxIdY)); }
     }
 }

@@ -127,11 +127,11 @@ class ScatterChartPlotter : ChartPlotter
   /// <summary>
   /// The legend entry reflects the marker setting, so marker-only styles show the symbol.
   /// </summary>
-  protected override void PlotValues(ChartContext chart, ChartContext2 context) {
+  protected override void PlotValues(LegendLayout chart, ChartContext2 context) {
     BezierPathWriter.WriteSegments(scatterSeries, HasMarkers(), chart, context);
   }
 
-  protected override void PlotSeries(ChartContext chart, ChartContext2 context) {
+  protected override void PlotSeries(LegendLayout chart, ChartContext2 context) {
     BezierPathWriter.WriteAllSegments(scatterSeries, HasMarkers(), chart, context);
   }
 }

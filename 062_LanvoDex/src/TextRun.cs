@@ -64,7 +64,7 @@ public IGlyphNode Flags()
 {
 	if (layout == null)
 	{
-		layout = GlyphLayout.LayoutGlyphs(context, face, text, keys, data, bytesPerCode, emSize, widths, flags, spacing, rawHeight, hidden, true, fontRegistry);
+		layout = RenderObjectFactory.LayoutGlyphs(context, face, text, keys, data, bytesPerCode, emSize, widths, flags, spacing, rawHeight, hidden, true, fontRegistry);
 	}
 	return layout;
 }

@@ -17,3 +17,6 @@ global using MsoRecordBase = MellaRio.Core.Parser.Biff_Records.MsoDrawing.MsoRec
 global using CblsFormulaSubRecord = global::FormulaSubRecord;
 global using SbsFormulaSubRecord = global::FormulaSubRecord;
 global using PaddedObjSubRecord = global::RboSubRecord;
+// The BIFF record with a data array ((int length) ctor, MinimumRecordSize, static IsAsciiString, AutoGrowData,
+// WriteUInt16/WriteBytes) that the record writers and name records name BiffRecordBase3: RawDataRecord.
+global using BiffRecordBase3 = global::RawDataRecord;

@@ -4,7 +4,7 @@ using System;
 internal partial class UnitConverter
 {
 	// One built token class for each FormulaToken code; where two renderings carry the same code, the one the
-	// formula parser (FormulaUtil) names is listed (RelativeRefPtg, NameReferencePtg, Area3DPtg, AttrToken,
+	// formula parser (FormulaUtil) names is listed (RelativeRefPtg, Reference3dToken, NameReferencePtg, Area3DPtg, AttrToken,
 	// FunctionVarToken, MemFuncToken), else the one other built files name.
 	internal static Type[] tdl = new Type[]
 	{
@@ -29,7 +29,7 @@ internal partial class UnitConverter
 		typeof(NameToken),
 		typeof(NumberPtg),
 		typeof(ParenthesesToken),
-		typeof(Ref3dPtg),
+		typeof(Reference3dToken),
 		typeof(RelativeAreaPtg),
 		typeof(StringConstantPtg),
 		typeof(UnaryOperatorToken)

@@ -186,3 +186,7 @@ global using PageStateSource = global::TableBuildContext;
 // its implementers were the 062 copies of the 015 faces (PageFontBase, OpenTypeFont, XGraphics FontBase2/SubsetFont, all out) and its
 // callers receive 015 faces (ObjectFactory2 makes OpenTypeFace). TrueTypeRenderFont and spr᜴ (RenamedTypes.cs) name ITextRun directly.
 global using IFontFace = global::ITextRun;
+// The sfnt readers' ParserSettings (015 FontTable/NameTable3/NameTableReader: Instance()/Current, Strictness vs ParsingStrictness.Tolerant,
+// the name-record platform id) is 015 ParsingOptions (Instance(), Strictness(), Version() = 3, the Windows platform id); the scrambled
+// calls are renamed to those members.
+global using ParserSettings = global::ParsingOptions;

@@ -152,3 +152,5 @@ global using IItemRemovedListener = global::IItemRemovedObserver;
 global using ShapeTransform = global::Placement;
 global using TransformableShape = global::Sprite;
 global using AnnotationActionTarget = global::Transformable;
+// 015 FontCore (FontWrapper.cs, out in LanvoDex.B.props) is a copy of 062 FontBase; 024 TextOperandParser.5 tests the render font against the name.
+global using FontCore = global::FontBase;

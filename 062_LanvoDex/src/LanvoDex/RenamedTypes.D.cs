@@ -51,3 +51,8 @@ global using ChartCanvas = global::IPlaneLayout;
 global using ChartLabelHost = global::LegendLayout;
 // GroupContext: the 024 renderers' (ArcRenderer, BezierCurveRenderer, StockChartRenderer) name of the chart legend layout 015 LegendLayout; 024 GroupContext.cs is out (LanvoDex.D.props).
 global using GroupContext = global::LegendLayout;
+// ChartBase, ChartGroup: the 015/024 and 062 renderings' names of the chart group base 015 DmlChartBase (attributes, axis ids X/Y/Z, series list, vary colours, data labels, stacked totals, renderer made by chart type); 015 ESDmlChartGroup.cs (ChartBase) and 062 ChartGroup.cs, the same class member for member, are out (LanvoDex.D.props).
+global using ChartBase = global::DmlChartBase;
+global using ChartGroup = global::DmlChartBase;
+// RadarChartModel: 015's name (LegendLayout: ((RadarChartModel)chart).RadarStyle) of the radar chart group 062 RadarChartGroup; 015 RadarChartModel.2.cs, the same members on the wrong base, is out (LanvoDex.D.props).
+global using RadarChartModel = global::RadarChartGroup;

@@ -151,25 +151,25 @@ namespace MellaRio.Core.Spreadsheet
 
             if (formula[0] == '{')
             {
-                token = ArrayPtg.ToFormulaToken(ResolveArgumentCount(typeof(ArrayPtg), 2, functionInfo, level, options));
+                token = ArrayPtg.CalculateSeria(ResolveArgumentCount(typeof(ArrayPtg), 2, functionInfo, level, options));
                 return CreatePtg(token, new object[] { formula, this });
             }
 
             if (ParseCellRange(formula, isR1C1, out firstRow, out firstColumn, out lastRow, out lastColumn))
             {
-                token = AreaPtg.ToFormulaToken(ResolveArgumentCount(typeof(AreaPtg), 0, functionInfo, level, options));
+                token = AreaPtg.TokenFromAreaIndex(ResolveArgumentCount(typeof(AreaPtg), 0, functionInfo, level, options));
                 return CreatePtg(token, row, column, firstRow, firstColumn, lastRow, lastColumn, isR1C1, (IWorkbook)bayu);
             }
 
             if (IsCell(formula, isR1C1, out firstRow, out firstColumn))
             {
-                token = RelativeRefPtg.ToFormulaToken(ResolveArgumentCount(typeof(RelativeRefPtg), 0, functionInfo, level, options));
+                token = RelativeRefPtg.GetPtgType(ResolveArgumentCount(typeof(RelativeRefPtg), 0, functionInfo, level, options));
                 return CreatePtg(token, row, column, firstRow, firstColumn, isR1C1);
             }
 
             if (IsCellRange3D(formula, isR1C1, out sheetName, out firstRow, out firstColumn, out lastRow, out lastColumn))
             {
-                token = Area3DPtg.ToFormulaToken(ResolveArgumentCount(typeof(Area3DPtg), 0, functionInfo, level, options));
+                token = Area3DPtg.TokenFromCode(ResolveArgumentCount(typeof(Area3DPtg), 0, functionInfo, level, options));
                 if (sheetNameMap != null && sheetNameMap.ContainsKey(sheetName))
                     sheetName = sheetNameMap[sheetName];
                 int sheetIndex = bayu.AddSheetReference(sheetName);
@@ -178,7 +178,7 @@ namespace MellaRio.Core.Spreadsheet
 
             if (IsCell3D(formula, isR1C1, out sheetName, out firstRow, out firstColumn))
             {
-                token = Reference3dToken.ToFormulaToken(ResolveArgumentCount(typeof(Reference3dToken), 0, functionInfo, level, options));
+                token = Reference3dToken.ConvertToken(ResolveArgumentCount(typeof(Reference3dToken), 0, functionInfo, level, options));
                 if (sheetNameMap != null && sheetNameMap.ContainsKey(sheetName))
                     sheetName = sheetNameMap[sheetName];
                 int sheetIndex = bayu.AddSheetReference(sheetName);
