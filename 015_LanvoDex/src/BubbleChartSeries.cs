@@ -10,52 +10,52 @@ internal class BubbleChartSeries : DmlChartBase, IStyleProvider
 
 	internal bool IsBubble3D()
 	{
-		return (bool)GetAttributes().aiwe(DmlChartAttrs.Bubble3D);
+		return (bool)GetAttributes().GetValue(DmlChartAttrs.Bubble3D);
 	}
 
 	internal void SetBubble3D(bool value)
 	{
-		GetAttributes().aiwe(DmlChartAttrs.Bubble3D, value);
+		GetAttributes().SetValue(DmlChartAttrs.Bubble3D, value);
 	}
 
 	internal int BubbleScale()
 	{
-		return (int)GetAttributes().aiwe(DmlChartAttrs.BubbleScale);
+		return (int)GetAttributes().GetValue(DmlChartAttrs.BubbleScale);
 	}
 
 	internal void SetBubbleScale(int value)
 	{
-		GetAttributes().aiwe(DmlChartAttrs.BubbleScale, value);
+		GetAttributes().SetValue(DmlChartAttrs.BubbleScale, value);
 	}
 
 	internal bool ShowNegBubbles()
 	{
-		return (bool)GetAttributes().aiwe(DmlChartAttrs.ShowNegBubbles);
+		return (bool)GetAttributes().GetValue(DmlChartAttrs.ShowNegBubbles);
 	}
 
 	internal void SetShowNegBubbles(bool value)
 	{
-		GetAttributes().aiwe(DmlChartAttrs.ShowNegBubbles, value);
+		GetAttributes().SetValue(DmlChartAttrs.ShowNegBubbles, value);
 	}
 
 	internal SizeRepresents SizeRepresents()
 	{
-		return (SizeRepresents)GetAttributes().aiwe(DmlChartAttrs.SizeRepresents);
+		return (SizeRepresents)GetAttributes().GetValue(DmlChartAttrs.SizeRepresents);
 	}
 
 	internal void SetSizeRepresents(SizeRepresents value)
 	{
-		GetAttributes().aiwe(DmlChartAttrs.SizeRepresents, value);
+		GetAttributes().SetValue(DmlChartAttrs.SizeRepresents, value);
 	}
 
 	public ChartAxis Leading()
 	{
-		return GetAxes().alnq((int)GetAttributes().aiwe(DmlChartAttrs.AxIdX));
+		return GetAxes().alnq((int)GetAttributes().GetValue(DmlChartAttrs.AxIdX));
 	}
 
 	public ChartAxis __n4e07408562bedb8b60ce05c1()
 	{
-		return GetAxes().alnq((int)GetAttributes().aiwe(DmlChartAttrs.AxIdY));
+		return GetAxes().alnq((int)GetAttributes().GetValue(DmlChartAttrs.AxIdY));
 	}
 
 	public BubbleChartSeries()

@@ -419,14 +419,14 @@ internal class ChartReader : ChartElementReaderBase {
                 switch (chartType)
                 {
                     case 0:
-                        series.AddAxisId(ikn.GetAttributeInt(PdfNamedAction.b("oqb", key), 0));
+                        series.AssignAxisId(ikn.GetAttributeInt(PdfNamedAction.b("oqb", key), 0));
                         break;
                     case 1:
-                        series.GetAttributes().zkl(DmlChartAttrs.DLbls, GetAxisModel().oqz(ikn));
+                        series.GetAttributes().SetValue(DmlChartAttrs.DLbls, GetAxisModel().oqz(ikn));
                         break;
                     case 2:
-                        series.GetAttributes().zkl(DmlChartAttrs.IsDropLinesVisible, true);
-                        GetAxisModel().oqy(ikn, (ActionElement)series.GetAttributes().zkl(DmlChartAttrs.DropLines));
+                        series.GetAttributes().SetValue(DmlChartAttrs.IsDropLinesVisible, true);
+                        GetAxisModel().oqy(ikn, (ActionElement)series.GetAttributes().GetValue(DmlChartAttrs.DropLines));
                         break;
                     case 3:
                         dataLblsCollection = GetPlotAreaReader().uyd(ikn);
@@ -434,109 +434,109 @@ internal class ChartReader : ChartElementReaderBase {
                             series.__n5feceb66ffc86f38d952786c(dataLblsCollection);
                         break;
                     case 4:
-                        series.GetAttributes().zkl(DmlChartAttrs.VaryColors,
+                        series.GetAttributes().SetValue(DmlChartAttrs.VaryColors,
                                          ikn.GetAttributeBool(PdfNamedAction.b("oqb", key), true));
                         break;
                     case 5:
-                        series.GetAttributes().zkl(DmlChartAttrs.Grouping,
+                        series.GetAttributes().SetValue(DmlChartAttrs.Grouping,
                                          ChartEnumParser.ziy(ikn.GetAttribute(PdfNamedAction.b("oqb", key), "")));
                         break;
                     case 6:
-                        series.GetAttributes().zkl(DmlChartAttrs.GapDepth,
+                        series.GetAttributes().SetValue(DmlChartAttrs.GapDepth,
                                          ikn.GetAttributeInt(PdfNamedAction.b("oqb", key), 150));
                         break;
                     case 7:
-                        series.GetAttributes().zkl(DmlChartAttrs.BarDir,
+                        series.GetAttributes().SetValue(DmlChartAttrs.BarDir,
                                          ChartEnumParser.zix(ikn.GetAttribute(PdfNamedAction.b("oqb", key), "")));
                         break;
                     case 8:
-                        series.GetAttributes().zkl(DmlChartAttrs.GapWidth,
+                        series.GetAttributes().SetValue(DmlChartAttrs.GapWidth,
                                          ikn.GetAttributeInt(PdfNamedAction.b("oqb", key), 150));
                         break;
                     case 9:
-                        series.GetAttributes().zkl(DmlChartAttrs.Shape,
+                        series.GetAttributes().SetValue(DmlChartAttrs.Shape,
                                 ChartEnumParser.zjs(ikn.GetAttribute(PdfNamedAction.b("oqb", key), "")));
                         break;
                     case 10:
-                        series.GetAttributes().zkl(DmlChartAttrs.Overlap,
+                        series.GetAttributes().SetValue(DmlChartAttrs.Overlap,
                                          ikn.GetAttributeInt(PdfNamedAction.b("oqb", key), 0));
                         break;
                     case 11:
-                        GetAxisModel().oqy(ikn, (ActionElement)series.GetAttributes().zkl(DmlChartAttrs.SerLines));
+                        GetAxisModel().oqy(ikn, (ActionElement)series.GetAttributes().GetValue(DmlChartAttrs.SerLines));
                         break;
                     case 12:
-                        series.GetAttributes().zkl(DmlChartAttrs.Bubble3D,
+                        series.GetAttributes().SetValue(DmlChartAttrs.Bubble3D,
                                          ikn.GetAttributeBool(PdfNamedAction.b("oqb", key), true));
                         break;
                     case 13:
-                        series.GetAttributes().zkl(DmlChartAttrs.BubbleScale,
+                        series.GetAttributes().SetValue(DmlChartAttrs.BubbleScale,
                                          ikn.GetAttributeInt(PdfNamedAction.b("oqb", key), 0));
                         break;
                     case 14:
-                        series.GetAttributes().zkl(DmlChartAttrs.ShowNegBubbles,
+                        series.GetAttributes().SetValue(DmlChartAttrs.ShowNegBubbles,
                                          ikn.GetAttributeBool(PdfNamedAction.b("oqb", key), true));
                         break;
                     case 15:
-                        series.GetAttributes().zkl(DmlChartAttrs.SizeRepresents,
+                        series.GetAttributes().SetValue(DmlChartAttrs.SizeRepresents,
                                          ChartEnumParser.zjt(ikn.GetAttribute(PdfNamedAction.b("oqb", key), "")));
                         break;
                     case 16:
-                        series.GetAttributes().zkl(DmlChartAttrs.FirstSliceAng,
+                        series.GetAttributes().SetValue(DmlChartAttrs.FirstSliceAng,
                                          ikn.GetAttributeInt(PdfNamedAction.b("oqb", key), 0));
                         break;
                     case 17:
-                        series.GetAttributes().zkl(DmlChartAttrs.HoleSize,
+                        series.GetAttributes().SetValue(DmlChartAttrs.HoleSize,
                                          ikn.GetAttributeInt(PdfNamedAction.b("oqb", key), 10));
                         break;
                     case 18:
-                        series.GetAttributes().zkl(DmlChartAttrs.IsHiLowLinesVisible, true);
-                        GetAxisModel().oqy(ikn, (ActionElement)series.GetAttributes().zkl(DmlChartAttrs.HiLowLines));
+                        series.GetAttributes().SetValue(DmlChartAttrs.IsHiLowLinesVisible, true);
+                        GetAxisModel().oqy(ikn, (ActionElement)series.GetAttributes().GetValue(DmlChartAttrs.HiLowLines));
                         break;
                     case 19:
-                        series.GetAttributes().zkl(DmlChartAttrs.ShowMarker,
+                        series.GetAttributes().SetValue(DmlChartAttrs.ShowMarker,
                                          ikn.GetAttributeBool(PdfNamedAction.b("oqb", key), true));
                         break;
                     case 20:
-                        series.GetAttributes().zkl(DmlChartAttrs.Smooth,
+                        series.GetAttributes().SetValue(DmlChartAttrs.Smooth,
                                          ikn.GetAttributeBool(PdfNamedAction.b("oqb", key), true));
                         break;
                     case 21:
-                        GetAxisModel().oqy(ikn, (UpDownBarsData)series.GetAttributes().zkl(DmlChartAttrs.UpDownBars));
+                        GetAxisModel().oqy(ikn, (UpDownBarsData)series.GetAttributes().GetValue(DmlChartAttrs.UpDownBars));
                         break;
                     case 22:
-                        series.GetAttributes().zkl(DmlChartAttrs.CustSplit,
+                        series.GetAttributes().SetValue(DmlChartAttrs.CustSplit,
                                          GetAxisModel().orf(ikn));
                         break;
                     case 23:
-                        series.GetAttributes().zkl(DmlChartAttrs.OfPieType,
+                        series.GetAttributes().SetValue(DmlChartAttrs.OfPieType,
                                          ChartEnumParser.zjm(ikn.GetAttribute(PdfNamedAction.b("oqb", key), "")));
                         break;
                     case 24:
-                        series.GetAttributes().zkl(DmlChartAttrs.SecondPieSize,
+                        series.GetAttributes().SetValue(DmlChartAttrs.SecondPieSize,
                                          ikn.GetAttributeInt(PdfNamedAction.b("oqb", key), 75));
                         break;
                     case 25:
-                        series.GetAttributes().zkl(DmlChartAttrs.SplitPos,
+                        series.GetAttributes().SetValue(DmlChartAttrs.SplitPos,
                                          ikn.GetAttributeDouble(PdfNamedAction.b("oqb", key), 0d));
                         break;
                     case 26:
-                        series.GetAttributes().zkl(DmlChartAttrs.SplitType,
+                        series.GetAttributes().SetValue(DmlChartAttrs.SplitType,
                                          ChartEnumParser.zju(ikn.GetAttribute(PdfNamedAction.b("oqb", key), "")));
                         break;
                     case 27:
-                        series.GetAttributes().zkl(DmlChartAttrs.RadarStyle,
+                        series.GetAttributes().SetValue(DmlChartAttrs.RadarStyle,
                                          ChartEnumParser.zjq(ikn.GetAttribute(PdfNamedAction.b("oqb", key), "")));
                         break;
                     case 28:
-                        series.GetAttributes().zkl(DmlChartAttrs.ScatterStyle,
+                        series.GetAttributes().SetValue(DmlChartAttrs.ScatterStyle,
                                          ChartEnumParser.zjr(ikn.GetAttribute(PdfNamedAction.b("oqb", key), "")));
                         break;
                     case 29:
-                        series.GetAttributes().zkl(DmlChartAttrs.BandFmts,
+                        series.GetAttributes().SetValue(DmlChartAttrs.BandFmts,
                                          GetAxisModel().org(ikn));
                         break;
                     case 30:
-                        series.GetAttributes().zkl(DmlChartAttrs.Wireframe,
+                        series.GetAttributes().SetValue(DmlChartAttrs.Wireframe,
                                          ikn.GetAttributeBool(PdfNamedAction.b("oqb", key), true));
                         break;
                     case 31:
@@ -553,7 +553,7 @@ internal class ChartReader : ChartElementReaderBase {
             }
         }
 
-        series.ComputeDataPoints();
+        series.ComputeStackedTotals();
         return series;
     }
 

@@ -67,7 +67,7 @@ internal abstract class ChartRendererBase2
     /// </summary>
     internal void Render(ChartLegendLayout legend, ChartRenderContext context)
     {
-        if (legend.IsSingleSeries())
+        if (legend.HasSingleEntry)
         {
             this.RenderCategoryPoints(legend, context);
         }
@@ -97,7 +97,7 @@ internal abstract class ChartRendererBase2
         {
             // Each category entry takes its fill from the first series' point at that index, so
             // entries follow per-point formatting.
-            Node2 shape = ShapeFactory.mzw(firstSeries.abme(), firstSeries.abmu().kfr(index), legend.EntryBounds(), context);
+            Node2 shape = ShapeFactory.mzw(firstSeries.abme(), firstSeries.abmu().kfr(index), legend.LegendBounds, context);
             legend.AddEntries((PathSegment)shape, names[index]);
         }
     }
@@ -106,7 +106,7 @@ internal abstract class ChartRendererBase2
     {
         foreach (SeriesData series in chart.GetSeriesList())
         {
-            Node2 shape = ShapeFactory.mzw(series.abme(), series.abmt(), legend.EntryBounds(), context);
+            Node2 shape = ShapeFactory.mzw(series.abme(), series.abmt(), legend.LegendBounds, context);
             legend.AddEntries((PathSegment)shape, series.abmv());
         }
     }
@@ -145,15 +145,15 @@ internal abstract class ChartRendererBase2
         ActionElement lineFormat;
         if (dropLines)
         {
-            lineFormat = (ActionElement)chart.GetAttributes().zkl(DmlChartAttrs.DropLines);
+            lineFormat = (ActionElement)chart.GetAttributes().GetValue(DmlChartAttrs.DropLines);
         }
         else
         {
-            lineFormat = (ActionElement)chart.GetAttributes().zkl(DmlChartAttrs.HiLowLines);
+            lineFormat = (ActionElement)chart.GetAttributes().GetValue(DmlChartAttrs.HiLowLines);
         }
         // Categories with no category value, or no low or high value, are skipped, so gaps in the
         // data leave gaps in the lines.
-        for (int index = 0; index < chart.GetCategoryCount(); index++)
+        for (int index = 0; index < chart.GetMaxPointCount(); index++)
         {
             ChartPointGroup category = LowSeries().abmk().adru(index);
             ChartPointGroup lowValue = LowSeries().abml().adru(index);
@@ -242,7 +242,7 @@ internal abstract class ChartRendererBase2
         highSeries.abml().adru(new AxisValue(firstSeries.abml().adrt().uwc(), false));
         foreach (SeriesData series in chart.GetSeriesList())
         {
-            for (int index = 0; index < chart.GetCategoryCount(); index++)
+            for (int index = 0; index < chart.GetMaxPointCount(); index++)
             {
                 ChartPointGroup category = series.abmk().adru(index);
                 // The category label is taken from every series that has one. Later series

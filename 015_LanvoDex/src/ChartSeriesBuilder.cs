@@ -127,11 +127,11 @@ internal abstract class ChartSeriesBuilder
     protected void RenderConnectorLines(CartesianPlaneRenderer pChart, ChartRenderContext pRenderer)
     {
         // Skip drawing only when every comparison matches.
-        if (chart.ChartType == DmlChartType.AreaChart
-            && chart.ChartType == DmlChartType.Area3DChart
-            && chart.ChartType == DmlChartType.LineChart
-            && chart.ChartType == DmlChartType.Line3DChart
-            && chart.ChartType == DmlChartType.StockChart)
+        if (chart.GetChartType() == DmlChartType.AreaChart
+            && chart.GetChartType() == DmlChartType.Area3DChart
+            && chart.GetChartType() == DmlChartType.LineChart
+            && chart.GetChartType() == DmlChartType.Line3DChart
+            && chart.GetChartType() == DmlChartType.StockChart)
         {
             return;
         }
@@ -140,9 +140,9 @@ internal abstract class ChartSeriesBuilder
 
     protected void RenderDropLines(CartesianPlaneRenderer pChart, ChartRenderContext pRenderer)
     {
-        if (chart.ChartType == DmlChartType.LineChart
-            && chart.ChartType == DmlChartType.Line3DChart
-            && chart.ChartType == DmlChartType.StockChart)
+        if (chart.GetChartType() == DmlChartType.LineChart
+            && chart.GetChartType() == DmlChartType.Line3DChart
+            && chart.GetChartType() == DmlChartType.StockChart)
         {
             return;
         }

@@ -46,7 +46,7 @@ internal class ContentRenderer : ContentProcessorBase
 		{
 			return;
 		}
-		if (ActionTable.Operators == null)
+		if (SymbolTables.ContentRendererOperators == null)
 		{
 			System.Collections.Generic.Dictionary<string, int> dictionary = new System.Collections.Generic.Dictionary<string, int>(48);
 			dictionary.Add(LanvoDex.Actions.PdfNamedAction.b("", messageKey), 0);
@@ -97,9 +97,9 @@ internal class ContentRenderer : ContentProcessorBase
 			dictionary.Add(LanvoDex.Actions.PdfNamedAction.b("", messageKey), 45);
 			dictionary.Add(LanvoDex.Actions.PdfNamedAction.b("", messageKey), 46);
 			dictionary.Add(LanvoDex.Actions.PdfNamedAction.b("", messageKey), 47);
-			ActionTable.Operators = dictionary;
+			SymbolTables.ContentRendererOperators = dictionary;
 		}
-		if (!ActionTable.Operators.TryGetValue(name, out index))
+		if (!SymbolTables.ContentRendererOperators.TryGetValue(name, out index))
 		{
 			return;
 		}

@@ -2,7 +2,7 @@ internal class FillStyle2 : EffectBase, IStyleable
 {
 	public override PsBrush GetDefault(ChartElementLayout layout)
 	{
-		EffectBase effect = layout.Settings.anzd(layout);
+		EffectBase effect = layout.Settings.Convert(layout);
 		return effect.GetDefault(layout);
 	}
 
@@ -17,7 +17,7 @@ internal class FillStyle2 : EffectBase, IStyleable
 
 	public override ArgbColor CreateFor(ChartElementLayout layout)
 	{
-		EffectBase effect = layout.Settings.anzd(layout);
+		EffectBase effect = layout.Settings.Convert(layout);
 		return effect.CreateFor(layout);
 	}
 }

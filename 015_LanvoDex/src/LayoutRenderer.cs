@@ -20,7 +20,7 @@ internal abstract class LayoutRenderer : EffectNodeBase
         bool flag = this.options == null;
         if (flag)
         {
-            this.options = new ShapeFactory();
+            this.options = new ThemeOutline();
         }
         return this.options;
     }

@@ -358,7 +358,7 @@ internal partial class LegendLayout
                     break;
 
                 case DmlChartType.RadarChart:
-                    if (((RadarChartModel)chart).RadarStyle != RadarStyle.Filled)
+                    if (((RadarChartModel)chart).Style != RadarStyle.Filled)
                         width = this.lineHeight * 2f;
                     break;
             }

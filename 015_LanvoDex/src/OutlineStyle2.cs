@@ -281,10 +281,10 @@ internal partial class OutlineStyle2 : ActionValue, IStyleable
         switch (this.PenAlignment)
         {
             case DmlPenAlignment.CenterAlignment:
-                compoundLine.Alignment(System.Drawing.Drawing2D.PenAlignment.Center);
+                compoundLine.Alignment = System.Drawing.Drawing2D.PenAlignment.Center;
                 break;
             case DmlPenAlignment.InsetAlignment:
-                compoundLine.Alignment(System.Drawing.Drawing2D.PenAlignment.Inset);
+                compoundLine.Alignment = System.Drawing.Drawing2D.PenAlignment.Inset;
                 break;
             default:
                 throw (new ArgumentOutOfRangeException());
@@ -354,25 +354,25 @@ internal partial class OutlineStyle2 : ActionValue, IStyleable
         {
             case DmlLineEndingCapType.FlatLineCap:
             {
-                compoundLine.StartCap(LineCap.Flat);
-                compoundLine.EndCap(LineCap.Flat);
-                compoundLine.DashCapStyle(DashCap.Flat);
+                compoundLine.StartCap = LineCap.Flat;
+                compoundLine.EndCap = LineCap.Flat;
+                compoundLine.DashCapStyle = DashCap.Flat;
                 break;
             }
             case DmlLineEndingCapType.RoundLineCap:
             {
-                compoundLine.StartCap(LineCap.Round);
-                compoundLine.EndCap(LineCap.Round);
-                compoundLine.DashCapStyle(DashCap.Round);
+                compoundLine.StartCap = LineCap.Round;
+                compoundLine.EndCap = LineCap.Round;
+                compoundLine.DashCapStyle = DashCap.Round;
                 break;
             }
             case DmlLineEndingCapType.SquareLineCap:
             {
-                compoundLine.StartCap(LineCap.Square);
-                compoundLine.EndCap(LineCap.Square);
+                compoundLine.StartCap = LineCap.Square;
+                compoundLine.EndCap = LineCap.Square;
                 // A square line cap pairs with a flat dash cap because GDI+ DashCap has no square
                 // value.
-                compoundLine.DashCapStyle(DashCap.Flat);
+                compoundLine.DashCapStyle = DashCap.Flat;
                 break;
             }
             default:
@@ -390,27 +390,27 @@ internal partial class OutlineStyle2 : ActionValue, IStyleable
         {
             case DmlCompoundLineType.SingleLine:
             {
-                compoundLine.CompoundArray(singleLineCompound);
+                compoundLine.CompoundArray = singleLineCompound;
                 break;
             }
             case DmlCompoundLineType.DoubleLines:
             {
-                compoundLine.CompoundArray(doubleLineCompound);
+                compoundLine.CompoundArray = doubleLineCompound;
                 break;
             }
             case DmlCompoundLineType.ThickThinDoubleLines:
             {
-                compoundLine.CompoundArray(thickThinCompound);
+                compoundLine.CompoundArray = thickThinCompound;
                 break;
             }
             case DmlCompoundLineType.ThinThickDoubleLines:
             {
-                compoundLine.CompoundArray(thinThickCompound);
+                compoundLine.CompoundArray = thinThickCompound;
                 break;
             }
             case DmlCompoundLineType.ThinThickThinTripleLines:
             {
-                compoundLine.CompoundArray(tripleLineCompound);
+                compoundLine.CompoundArray = tripleLineCompound;
                 break;
             }
             default:

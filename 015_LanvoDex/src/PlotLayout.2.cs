@@ -83,7 +83,7 @@ internal class PlotLayout
             key = GetKeyFromSize(axes.GetXAxis(), axes.GetYAxis());
             if (_charts[key] == null)
             {
-                if (sheet.ChartType == DmlChartType.RadarChart)
+                if (sheet.GetChartType() == DmlChartType.RadarChart)
                 {
                     _charts[key] = new RadarChartPlane(axes.GetXAxis(), axes.GetYAxis(), _chart, _chartRect, IsChartLayoutsInner());
                 }

@@ -1,13 +1,13 @@
-internal class ShapeFactory : ActionValue
+internal class ThemeOutline : ActionValue
 {
-    public PenSettings __n5feceb66ffc86f38d952786c(ChartElementLayout layout)
+    public PenSettings CreatePen(ChartElementLayout layout)
     {
-        ActionValue value = layout.Settings().anze(layout);
-        return value.__n5feceb66ffc86f38d952786c(layout);
+        ActionValue value = layout.Settings.Resolve(layout);
+        return value.CreatePen(layout);
     }
 
-    public ActionValue __n5feceb66ffc86f38d952786c()
+    public ActionValue Clone()
     {
-        return new ShapeFactory();
+        return new ThemeOutline();
     }
 }

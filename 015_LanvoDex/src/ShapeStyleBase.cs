@@ -78,7 +78,7 @@ internal abstract class ShapeStyleBase : ChartModel
         OutlineStyle2 defaults = this.GetOutline(index);
         if (outline.StrokeFill == null && defaults != null)
         {
-            outline.StrokeFill(defaults.StrokeFill);
+            outline.StrokeFill = defaults.StrokeFill;
         }
 
         if (defaults == null)
@@ -89,7 +89,7 @@ internal abstract class ShapeStyleBase : ChartModel
         // A width near zero counts as unset and takes the default width.
         if (MathUtil.IsNearZero(outline.Width))
         {
-            outline.Width(defaults.Width);
+            outline.Width = defaults.Width;
         }
     }
 
@@ -124,7 +124,7 @@ internal abstract class ShapeStyleBase : ChartModel
         // style's own width.
         if (this.Theme().get_AxisRef().LineWidth() > 0d)
         {
-            outline.Width(this.Theme().get_AxisRef().LineWidth());
+            outline.Width = this.Theme().get_AxisRef().LineWidth();
         }
 
         outline.Apply(this.GetColor(index));

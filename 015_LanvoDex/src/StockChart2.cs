@@ -9,31 +9,31 @@ internal class StockChart2 : DmlChartBase, IStyleProvider
 
     internal ElementConfig DropLines()
     {
-        return (ElementConfig)GetAttributes().aiwe(DmlChartAttrs.DropLines);
+        return (ElementConfig)GetAttributes().GetValue(DmlChartAttrs.DropLines);
     }
 
     internal bool IsDropLinesVisible()
     {
-        return (bool)GetAttributes().aiwe(DmlChartAttrs.IsDropLinesVisible);
+        return (bool)GetAttributes().GetValue(DmlChartAttrs.IsDropLinesVisible);
     }
 
     internal ElementConfig HiLowLines()
     {
-        return (ElementConfig)GetAttributes().aiwe(DmlChartAttrs.HiLowLines);
+        return (ElementConfig)GetAttributes().GetValue(DmlChartAttrs.HiLowLines);
     }
 
     internal ChartElement2 UpDownBars()
     {
-        return (ChartElement2)GetAttributes().aiwe(DmlChartAttrs.UpDownBars);
+        return (ChartElement2)GetAttributes().GetValue(DmlChartAttrs.UpDownBars);
     }
 
     public ChartAxis Leading()
     {
-        return GetAxes().alnq((int)GetAttributes().aiwe(DmlChartAttrs.AxIdX));
+        return GetAxes().alnq((int)GetAttributes().GetValue(DmlChartAttrs.AxIdX));
     }
 
     public ChartAxis __n4e07408562bedb8b60ce05c1()
     {
-        return GetAxes().alnq((int)GetAttributes().aiwe(DmlChartAttrs.AxIdY));
+        return GetAxes().alnq((int)GetAttributes().GetValue(DmlChartAttrs.AxIdY));
     }
 }

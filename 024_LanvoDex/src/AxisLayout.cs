@@ -247,7 +247,7 @@ internal class AxisLayout : CartesianChartPlane
                 // With MaxMin the series are labelled in reverse. For example, with 3 series,
                 // index 0 labels series 2.
                 int seriesIndex = AxisModel.GetScaling().GetOrientation() == AxisOrientation.MaxMin
-                        ? ChartGroup.GetSeries().Count - (index + 1)
+                        ? ChartGroup.GetSeriesList().Count - (index + 1)
                         : index;
                 DrawSeriesLabel(seriesIndex, previous, current);
             }
@@ -316,7 +316,7 @@ internal class AxisLayout : CartesianChartPlane
         float size = IsSwapped ? InnerWidth() : InnerHeight();
         // A category count of zero gives an infinite or NaN size, which passes straight into the
         // bar width.
-        float categorySize = size / ChartGroup.GetCategoryCount();
+        float categorySize = size / ChartGroup.GetMaxPointCount();
         float length = ChartFormatHelper.ComputeBarWidth(ChartGroup, categorySize, ChartContext2.MaxWidth);
         SetLengthVector(length);
     }
@@ -438,12 +438,12 @@ internal class AxisLayout : CartesianChartPlane
 
         // Series with an index at or past the series count have no name to draw, so the last
         // boundary is skipped.
-        if (seriesIndex >= ChartGroup.GetSeries().Count)
+        if (seriesIndex >= ChartGroup.GetSeriesList().Count)
         {
             return;
         }
 
-        LabelLayout2 label = CreateSeriesLabel((ChartSeries)ChartGroup.GetSeries()[seriesIndex]);
+        LabelLayout2 label = CreateSeriesLabel((ChartSeries)ChartGroup.GetSeriesList()[seriesIndex]);
         // Labels go right of the axis below 180 and left of it otherwise. On the left side the
         // label's own width is subtracted so its right edge sits at the offset.
         float offset = IsEndAngleUnder180
@@ -462,7 +462,7 @@ internal class AxisLayout : CartesianChartPlane
     private float MeasureMaxLabelWidth()
     {
         float width = 0f;
-        foreach (ChartSeries series in ChartGroup.GetSeries())
+        foreach (ChartSeries series in ChartGroup.GetSeriesList())
         {
             LabelLayout2 label = CreateSeriesLabel(series);
             width = Math.Max(width, label.Bounds().Width);
@@ -518,7 +518,7 @@ internal class AxisLayout : CartesianChartPlane
         {
             if (AxisModel != null)
             {
-                return ChartGroup.GetSeries().Count;
+                return ChartGroup.GetSeriesList().Count;
             }
             return 1;
         }

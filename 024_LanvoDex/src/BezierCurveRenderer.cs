@@ -53,7 +53,7 @@ internal partial class BezierCurveRenderer : ChartRendererBase
 
     internal static void RenderSegments(ChartBase model, bool showMarker, GroupContext group, ChartContext context)
     {
-        ChartSeries series = (ChartSeries)model.GetSeries()[0];
+        ChartSeries series = (ChartSeries)model.GetSeriesList()[0];
         if (series.GetPointFormats().HasFormats())
         {
             string[] names = ChartRendererBase.GetCategoryLabels(model, series);
@@ -71,7 +71,7 @@ internal partial class BezierCurveRenderer : ChartRendererBase
 
     internal static void RenderSeriesEntries(ChartBase model, bool showMarker, GroupContext group, ChartContext context)
     {
-        foreach (ChartSeries item in model.GetSeries())
+        foreach (ChartSeries item in model.GetSeriesList())
         {
             LayoutElement2 symbol = ChartElementFactory.CreateLegendSymbol(true, showMarker, item.GetIndex(), item.GetFormat(), group.GetLegendInfo().GetSymbolWidth(), group.GetLegendInfo().GetSymbolHeight(), group.GetLegendInfo().GetSpacing(), context);
             group.AddEntry(symbol, item.GetName());

@@ -215,7 +215,7 @@ internal class ChartFormatHelper
     internal static float[] GetSeriesValues(ChartBase chart)
     {
         float[] values = new float[chart.GetMaxPointCount()];
-        foreach (ChartSeries series in chart.GetSeries())
+        foreach (ChartSeries series in chart.GetSeriesList())
         {
             for (int i = 0; i < values.Length; i++)
             {
@@ -406,8 +406,8 @@ internal class ChartFormatHelper
             return 0f;
         }
         int slots = GetSeriesSlotCount(chart);
-        int gapWidth = (int)chart.GetAttributes().anhu(DmlChartAttrs.GapWidth);
-        int gapDepth = (int)chart.GetAttributes().anhu(DmlChartAttrs.GapDepth);
+        int gapWidth = (int)chart.GetAttributes().GetValue(DmlChartAttrs.GapWidth);
+        int gapDepth = (int)chart.GetAttributes().GetValue(DmlChartAttrs.GapDepth);
         float slotWidth = available / (slots + gapWidth / 100f);
         float width = slotWidth * (percent / 100f) * (1f + gapDepth / 100f);
         return width;
@@ -415,10 +415,10 @@ internal class ChartFormatHelper
 
     private static int GetSeriesSlotCount(ChartBase chart)
     {
-        Grouping grouping = (Grouping)chart.GetAttributes().anhu(DmlChartAttrs.Grouping);
+        Grouping grouping = (Grouping)chart.GetAttributes().GetValue(DmlChartAttrs.Grouping);
         if (chart.__n5feceb66ffc86f38d952786c() == DmlChartType.Bar3DChart && grouping == 0)
         {
-            return chart.GetSeries().Count;
+            return chart.GetSeriesList().Count;
         }
         bool separate = chart.__n5feceb66ffc86f38d952786c() == DmlChartType.Bar3DChart && grouping == Grouping.Standard;
         separate |= chart.__n5feceb66ffc86f38d952786c() == DmlChartType.Line3DChart;
@@ -432,7 +432,7 @@ internal class ChartFormatHelper
 
     internal static bool IsStackedGrouping(ChartBase chart)
     {
-        Grouping grouping = (Grouping)chart.GetAttributes().anhu(DmlChartAttrs.Grouping);
+        Grouping grouping = (Grouping)chart.GetAttributes().GetValue(DmlChartAttrs.Grouping);
         if (grouping != Grouping.PercentStacked)
         {
             return grouping == Grouping.Stacked;

@@ -65,7 +65,7 @@ internal class ChartLayoutEngine
 		int index = 0;
 		foreach (ChartBase chartBase in chart.get_Series())
 		{
-			IEnumerator enumerator2 = chartBase.GetSeries().GetEnumerator();
+			IEnumerator enumerator2 = chartBase.GetSeriesList().GetEnumerator();
 			try
 			{
 				while (enumerator2.MoveNext())

@@ -19,7 +19,7 @@ internal class ChartLayoutEngine2 {
 	/// Groups without series are never registered, so they take no part in layout.
 	/// </summary>
 	internal void AddSeries(ChartBase chart) {
-		if (chart.GetSeries().Count == 0) {
+		if (chart.GetSeriesList().Count == 0) {
 			return;
 		}
 		chart.__n5feceb66ffc86f38d952786c(this);
@@ -93,7 +93,7 @@ internal class ChartLayoutEngine2 {
 			System.Drawing.RectangleF seriesBounds = ComputeSeriesBounds(chart, bounds, context, pair.__n4e07408562bedb8b60ce05c1().uzq());
 			pair.Primary.uyp(seriesBounds);
 			pair.__n4e07408562bedb8b60ce05c1().uyp(seriesBounds);
-			foreach (ChartSeries item in chart.GetSeries()) {
+			foreach (ChartSeries item in chart.GetSeriesList()) {
 				ApplyAxisFormat(item.aqml(), pair.Primary);
 				// Primary-axis data is added when the reference has a value reference, or when the
 				// axis reports rsy as false.
@@ -200,7 +200,7 @@ internal class ChartLayoutEngine2 {
 		// MathUtil2.ajqw.
 		float offsetX = depth * (float)System.Math.Sin(MathUtil2.ajqw(host.ahmw().aaxb()));
 		float offsetY = depth * (float)System.Math.Sin(MathUtil2.ajqw(host.ahmw().aaxa()));
-		LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.Grouping grouping = (LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.Grouping)chart.GetAttributes().anhu(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartAttrs.Grouping);
+		LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.Grouping grouping = (LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.Grouping)chart.GetAttributes().GetValue(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartAttrs.Grouping);
 		// Unless the chart is stacked, or is an ungrouped 3D bar chart, the depth offset grows
 		// with the series count. Surface charts count one series fewer.
 		if (!ChartFormatHelper.IsStackedGrouping(chart)
@@ -208,7 +208,7 @@ internal class ChartLayoutEngine2 {
 				|| grouping != default(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.Grouping))) {
 			bool isSurface = chart.__n5feceb66ffc86f38d952786c() == LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.SurfaceChart
 				|| chart.__n5feceb66ffc86f38d952786c() == LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.Surface3DChart;
-			int count = isSurface ? chart.GetSeries().Count - 1 : chart.GetSeries().Count;
+			int count = isSurface ? chart.GetSeriesList().Count - 1 : chart.GetSeriesList().Count;
 			offsetX *= count;
 			offsetY *= count;
 		}
@@ -264,7 +264,7 @@ internal class ChartLayoutEngine2 {
 	}
 
 	private static bool IsPercentStacked(ChartBase chart) {
-		LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.Grouping grouping = (LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.Grouping)chart.GetAttributes().anhu(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartAttrs.Grouping);
+		LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.Grouping grouping = (LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.Grouping)chart.GetAttributes().GetValue(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartAttrs.Grouping);
 		return grouping == LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.Grouping.PercentStacked;
 	}
 }

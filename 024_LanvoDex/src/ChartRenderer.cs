@@ -51,7 +51,7 @@ internal partial class ChartRenderer : ChartRendererBase
 
     internal static void ApplyNamedStyles(ChartBase chartBase, bool showMarkers, Canvas6 canvas, ChartContext3 context)
     {
-        ChartSeries series = (ChartSeries)chartBase.SeriesList()[0];
+        ChartSeries series = (ChartSeries)chartBase.GetSeriesList()[0];
         if (!series.PointFormats().HasItems())
         {
             ApplySeriesStyles(chartBase, showMarkers, canvas, context);
@@ -67,7 +67,7 @@ internal partial class ChartRenderer : ChartRendererBase
 
     internal static void ApplySeriesStyles(ChartBase chartBase, bool showMarkers, Canvas6 canvas, ChartContext3 context)
     {
-        foreach (ChartSeries series in chartBase.SeriesList())
+        foreach (ChartSeries series in chartBase.GetSeriesList())
         {
             LayoutNode node = ChartFactory.BuildChart(true, showMarkers, series.Index(), series.Format(), canvas.Frame().Origin(), canvas.Frame().XEnd(), canvas.Frame().YEnd(), context);
             canvas.AddLegendEntry(node, series.Name());

@@ -280,7 +280,7 @@ internal class LabelPlacer2
     {
         // A per-point format applies only when there is a single axis group with a single series.
         // Otherwise the key shows the series format.
-        bool perPointFormat = chart.Axes().GetGroups().Count == 1 && chart.SeriesList().Count == 1;
+        bool perPointFormat = chart.Axes().GetGroups().Count == 1 && chart.GetSeriesList().Count == 1;
         AxisInfo format = perPointFormat ? series.GetDataPoints().GetPointFormat(index) : series.GetSeriesFormat();
         // Example: a default font size of 10 gives a 12 by 12 key. Line-type keys are a 36-wide
         // stroke with the marker at its middle.

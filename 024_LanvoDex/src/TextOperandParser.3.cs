@@ -36,10 +36,10 @@ internal partial class TextOperandParser
             {
                 FontSource source = new FontSource(Context2.ᜁ(), fileSource);
                 TrueTypeRenderFont font = XpselneTraHost.ᜀ().ᜃ().ᜀ(source, reader);
-                bool flag3 = A_0.ContainsKey(font.ᜆ());
+                bool flag3 = A_0.ContainsKey(font.Name());
                 if (!flag3)
                 {
-                    A_0.Add(font.ᜆ(), A_1);
+                    A_0.Add(font.Name(), A_1);
                 }
             }
             else
@@ -193,9 +193,9 @@ internal partial class TextOperandParser
                     CurrentFontReader.Tables().Parent.MaxTwilightPoints = font.Tables().Parent.MaxTwilightPoints;
                 }
             }
-            CurrentFontReader.ᜍ().ᜀ(CurrentFont.ᜊ().ᜃ());
-            CurrentFontReader.ᜍ().ᜁ(CurrentFont.ᜊ().ᜆ());
-            CurrentFontReader.ᜍ().ᜀ(CurrentFont.ᜊ().ᜄ());
+            CurrentFontReader.ᜍ().ᜀ(CurrentFont.Metrics().ᜃ());
+            CurrentFontReader.ᜍ().ᜁ(CurrentFont.Metrics().ᜆ());
+            CurrentFontReader.ᜍ().ᜀ(CurrentFont.Metrics().ᜄ());
             CurrentFontReader.ᜄ(GetCurrentPair().Value);
             array = this.SerializeFont(array);
         }
@@ -263,9 +263,9 @@ internal partial class TextOperandParser
                 }
             }
         }
-        CurrentFontReader.ᜍ().ᜀ(CurrentFont.ᜊ().ᜃ());
-        CurrentFontReader.ᜍ().ᜁ(CurrentFont.ᜊ().ᜆ());
-        CurrentFontReader.ᜍ().ᜀ(CurrentFont.ᜊ().ᜄ());
+        CurrentFontReader.ᜍ().ᜀ(CurrentFont.Metrics().ᜃ());
+        CurrentFontReader.ᜍ().ᜁ(CurrentFont.Metrics().ᜆ());
+        CurrentFontReader.ᜍ().ᜀ(CurrentFont.Metrics().ᜄ());
         CurrentFontReader.ᜄ(GetCurrentPair().Value);
         CurrentFontReader.ᜀ(true);
         bool flag8 = A_0 != null;

@@ -107,24 +107,24 @@ internal partial class TextOperandParser
 
             if (IsUnresolvedCode(code))
             {
-                code = CurrentFont.Items().FindCode(sourceChar);
+                code = CurrentFont.Glyph().FindCode(sourceChar);
             }
 
             if (IsUnresolvedCode(code))
             {
                 if (sourceText.Length != mappedText.Length)
                 {
-                    code = CurrentFont.Items().FindCode(sourceChar);
+                    code = CurrentFont.Glyph().FindCode(sourceChar);
                 }
                 else
                 {
-                    code = CurrentFont.Items().FindCode(mappedText[i]);
+                    code = CurrentFont.Glyph().FindCode(mappedText[i]);
                 }
             }
 
             if (IsUnresolvedCode(code))
             {
-                code = CurrentFont.Items().FindCodeByGlyph(sourceChar);
+                code = CurrentFont.Glyph().FindCodeByGlyph(sourceChar);
             }
 
             if (IsUnresolvedCode(code) || (code is GlyphCode && (code as GlyphCode).GetName() == null))
@@ -137,7 +137,7 @@ internal partial class TextOperandParser
             Viewport glyph = CurrentFont.GetGlyphById(code);
             if (glyph == null)
             {
-                code = CurrentFont.Items().FindCodeByGlyph(sourceChar);
+                code = CurrentFont.Glyph().FindCodeByGlyph(sourceChar);
                 if (code is GlyphCode && (code as GlyphCode).GetName() != null)
                 {
                     glyph = CurrentFont.GetGlyphById(code);

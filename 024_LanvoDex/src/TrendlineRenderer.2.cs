@@ -32,7 +32,7 @@ internal class TrendlineRenderer
         {
             return;
         }
-        foreach (ChartSeries series in chart.SeriesList())
+        foreach (ChartSeries series in chart.GetSeriesList())
         {
             if (series.GetTrendlines().Count == 0)
             {
@@ -54,7 +54,7 @@ internal class TrendlineRenderer
             return false;
         }
         bool result = false;
-        foreach (ChartSeries series in chart.SeriesList())
+        foreach (ChartSeries series in chart.GetSeriesList())
         {
             if (series.GetTrendlines().Count > 0)
             {
@@ -92,9 +92,9 @@ internal class TrendlineRenderer
 
     private void DrawAllTrendlines()
     {
-        for (int i = 0; i < chart.SeriesList().Count; i++)
+        for (int i = 0; i < chart.GetSeriesList().Count; i++)
         {
-            ChartSeries series = (ChartSeries)chart.SeriesList()[i];
+            ChartSeries series = (ChartSeries)chart.GetSeriesList()[i];
             if (series.GetTrendlines().Count == 0)
             {
                 continue;

@@ -446,7 +446,7 @@ internal class RowLayout2
 
 internal class LineChartModel : ChartBase, IChannelPair
 {
-    internal override LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType ChartType()
+    internal override LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType GetChartType()
     {
         return LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.LineChart;
     }

@@ -538,7 +538,7 @@ internal class AreaPtg : Ptg, FormulaHolder, ArrayValuePtg
 
     public Ptg ConvertTo3dPtg(int sheetIndex)
     {
-        Ptg ptg = new Area3dPtg(sheetIndex, FirstRow, FirstColumn, LastRow, LastColumn, FirstFlags, LastFlags);
+        Ptg ptg = new Area3DPtg(sheetIndex, FirstRow, FirstColumn, LastRow, LastColumn, FirstFlags, LastFlags);
         if (TokenCode == FormulaToken.tArea3d1
             || TokenCode == FormulaToken.tArea3d2
             || TokenCode == FormulaToken.tArea3d3)
@@ -548,7 +548,7 @@ internal class AreaPtg : Ptg, FormulaHolder, ArrayValuePtg
         else
         {
             int index = AreaIndexOf(TokenCode);
-            ptg.TokenCode = Area3dPtg.TokenFromAreaIndex(index);
+            ptg.TokenCode = Area3DPtg.TokenFromCode(index);
         }
         return ptg;
     }
@@ -573,7 +573,7 @@ internal class AreaPtg : Ptg, FormulaHolder, ArrayValuePtg
             row2Index += rowOffset;
             column2Index += columnOffset;
         }
-        FormulaToken token = Area3dPtg.TokenFromAreaIndex(GetAreaIndex());
+        FormulaToken token = Area3DPtg.TokenFromCode(GetAreaIndex());
         return FormulaUtil.CreatePtg(token, new object[]
         {
             resultSheet, row1Index, column1Index, row2Index, column2Index, firstFlags, lastFlags
@@ -601,7 +601,7 @@ internal class AreaPtg : Ptg, FormulaHolder, ArrayValuePtg
         if (sourceSheet != destSheet)
         {
             isChange = true;
-            FormulaToken token = Area3dPtg.TokenFromAreaIndex(GetAreaIndex());
+            FormulaToken token = Area3DPtg.TokenFromCode(GetAreaIndex());
             return FormulaUtil.CreatePtg(token, new object[]
             {
                 destSheet,
@@ -638,7 +638,7 @@ internal class AreaPtg : Ptg, FormulaHolder, ArrayValuePtg
         if (sourceSheet != destSheet)
         {
             isChange = true;
-            FormulaToken token = Area3dPtg.TokenFromAreaIndex(GetAreaIndex());
+            FormulaToken token = Area3DPtg.TokenFromCode(GetAreaIndex());
             return FormulaUtil.CreatePtg(token, new object[]
             {
                 destSheet, row1Index, column1Index, lastRow, lastColumn, firstFlags, lastFlags
@@ -667,7 +667,7 @@ internal class AreaPtg : Ptg, FormulaHolder, ArrayValuePtg
         if (sourceSheet != destSheet)
         {
             isChange = true;
-            FormulaToken token = Area3dPtg.TokenFromAreaIndex(GetAreaIndex());
+            FormulaToken token = Area3DPtg.TokenFromCode(GetAreaIndex());
             return FormulaUtil.CreatePtg(token, new object[]
             {
                 destSheet, firstRow, firstColumn, row2Index, column2Index, firstFlags, lastFlags

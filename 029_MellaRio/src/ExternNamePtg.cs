@@ -35,8 +35,8 @@ class ExternNamePtg : Ptg, IFormulaRange, IRangeProvider
 
 		m_iNameIndex = (ushort)(name.Index + 1);
 		Ptg ptg = ((XlsName)name).Record.Formula[0];
-		if (ptg is Area3dPtg)
-			m_iExternSheetIndex = ((Area3dPtg)ptg).ExternSheetIndex();
+		if (ptg is Area3DPtg)
+			m_iExternSheetIndex = ((Area3DPtg)ptg).Identifier;
 		else if (ptg is Reference3dToken)
 			m_iExternSheetIndex = ((Reference3dToken)ptg).Identifier;
 	}

@@ -131,6 +131,15 @@ internal abstract class RawDataRecord : BiffRecordRaw, IDisposable, IRecordStora
 		return this.Serialize(temporaryWriter, encryptor, storedAtBytes);
 	}
 
+    // Fills the record's data before it is written (the step Serialize takes first; RecordTable3.Serialize calls it).
+    internal void PrepareForSave(ExcelVersion version)
+    {
+        if (NeedInfill)
+            this.InfillInternalData(version);
+        else
+            NeedInfill = true;
+    }
+
     /// <summary>
     /// Writes the record header and data into a stream.
     /// </summary>

@@ -56,7 +56,7 @@ internal abstract class RecordTable3 : RawDataRecord, ICloneable
     protected virtual RecordChunkWriter CreateTracker()
     {
         RecordChunkWriter writer = new RecordChunkWriter(this);
-        writer.AddFlushedHandler(OnTrackerFlushed);
+        writer.Flushed += OnTrackerFlushed;
         return writer;
     }
 
@@ -184,8 +184,8 @@ internal abstract class RecordTable3 : RawDataRecord, ICloneable
     protected virtual void OnTrackerFlushed(object sender, System.EventArgs e)
     {
         RecordChunkWriter writer = (RecordChunkWriter)sender;
-        writer.RemoveFlushedHandler(OnTrackerFlushed);
-        lengthPosition = writer.Position();
+        writer.Flushed -= OnTrackerFlushed;
+        lengthPosition = writer.Position;
     }
 
     protected void TrackRecordId(MellaRio.Core.Parser.Biff_Records.TBIFFRecord recordId)
@@ -196,7 +196,7 @@ internal abstract class RecordTable3 : RawDataRecord, ICloneable
     public override object Clone()
     {
         RecordTable3 obj = (RecordTable3)base.Clone();
-        obj.RecordOffsets = ArrayCloner.CloneBiffRecordList<int>(this.RecordOffsets);
+        obj.RecordOffsets = ArrayCloner.CloneList<int>(this.RecordOffsets);
         return obj;
     }
 }

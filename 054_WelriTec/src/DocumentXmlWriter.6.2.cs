@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Drawing.Imaging;
+using ImageFormat = System.Drawing.Imaging.ImageFormat;
 using System.Text.RegularExpressions;
 using WelriTec;
 using WelriTec.Documents;

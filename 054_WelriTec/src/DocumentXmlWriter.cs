@@ -5,6 +5,7 @@ using System.IO;
 using System.Net;
 using System.Xml;
 using System.Drawing.Imaging;
+using ImageFormat = System.Drawing.Imaging.ImageFormat;
 using System.Drawing;
 using System.Text.RegularExpressions;
 using WelriTec;

@@ -13,6 +13,7 @@ using WelriTec.Fields.OMath;
 using WelriTec;
 using Spire.License;
 using System.Drawing.Imaging;
+using ImageFormat = System.Drawing.Imaging.ImageFormat;
 using System.Security.Cryptography;
 using ClipboardData = Spire.CompoundFile.Doc.ClipboardData;
 #if NETSTANDARD

@@ -6,6 +6,7 @@ using WelriTec;
 using WelriTec.Documents;
 using WelriTec.Fields;
 using System.Drawing.Imaging;
+using ImageFormat = System.Drawing.Imaging.ImageFormat;
 
 /// <summary>
 /// Provides functionality for write html.

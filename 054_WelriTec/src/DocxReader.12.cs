@@ -369,7 +369,7 @@ internal partial class DocxReader : IDisposable
         if (documentObject != null)
         {
             reader.MoveToContent();
-            ReadDocumentContent(reader, documentObject);
+            ParseElement(reader, documentObject);
         }
 
         PopNamespace();

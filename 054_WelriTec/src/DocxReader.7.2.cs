@@ -179,9 +179,9 @@ internal partial class DocxReader : IDisposable
 							}
 							case 11:
 								if (owner is StructureDocumentTag)
-									ReadDocumentContent(reader, (owner as StructureDocumentTag).ChildObjects);
+									ParseElement(reader, (owner as StructureDocumentTag).ChildObjects);
 								else
-									ReadDocumentContent(reader, null);
+									ParseElement(reader, null);
 								break;
 							case 12:
 							case 13:

@@ -146,6 +146,6 @@ internal partial class DocxReader : IDisposable
 
     private void ReadSdtContent(XmlReader reader, StructureDocumentTag sdt)
     {
-        this.ReadDocumentContent(reader, (IDocumentObject)sdt);
+        this.ParseElement(reader, (IDocumentObject)sdt);
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Drawing.Imaging;
+using ImageFormat = WelriTec.Documents.ImageFormat;
 
 /// <summary>
 ///     Helpfull graphics related stuff.

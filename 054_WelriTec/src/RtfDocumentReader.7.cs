@@ -196,8 +196,8 @@ internal partial class RtfDocumentReader : IDisposable
 				}
 				WelriTec.Fields.CheckBoxFormField checkBoxFormField = wgl().AppendCheckBox(listFormat.GetName(), false);
 				ApplyCharacterFormat(checkBoxFormField.CharacterFormat, currentContext);
-				wgn((WelriTec.Fields.FormField)checkBoxFormField);
-				wgn(checkBoxFormField);
+				ApplyFormFieldProperties(checkBoxFormField);
+				AppendFormField(checkBoxFormField);
 				break;
 			}
 			case 24:
@@ -216,8 +216,8 @@ internal partial class RtfDocumentReader : IDisposable
 					textFormField.TextRange.Text = resultText;
 				}
 				ApplyCharacterFormat(textFormField.TextRange.CharacterFormat, currentContext);
-				wgn((WelriTec.Fields.FormField)textFormField);
-				wgn(textFormField);
+				ApplyFormFieldProperties(textFormField);
+				AppendFormField(textFormField);
 				break;
 			}
 			case 25:
@@ -239,8 +239,8 @@ internal partial class RtfDocumentReader : IDisposable
 					}
 				}
 				ApplyCharacterFormat(dropDownFormField.CharacterFormat, currentContext);
-				wgn((WelriTec.Fields.FormField)dropDownFormField);
-				wgn(dropDownFormField);
+				ApplyFormFieldProperties(dropDownFormField);
+				AppendFormField(dropDownFormField);
 				break;
 			}
 			case 26:

@@ -66,7 +66,7 @@ internal partial class DocxReader : IDisposable
                                 break;
 
                             case 2:
-                                ReadRunProperties(reader, listLevel.CharacterFormat);
+                                ReadCharacterFormat(reader, listLevel.CharacterFormat);
                                 break;
 
                             case 3:
@@ -100,9 +100,9 @@ internal partial class DocxReader : IDisposable
                             case 6:
                             {
                                 string bulletId = reader.GetAttribute(BookmarkStart.b("", seed), attributeNames[BookmarkStart.b("", seed)]);
-                                if (GetPictureBullets().ContainsKey(bulletId))
+                                if (Pictures.ContainsKey(bulletId))
                                 {
-                                    listLevel.PicBullet = GetPictureBullets()[bulletId];
+                                    listLevel.PicBullet = Pictures[bulletId];
                                 }
                                 break;
                             }

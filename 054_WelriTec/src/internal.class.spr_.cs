@@ -93,7 +93,7 @@ internal partial class DocxReader : System.IDisposable
                 }
                 else if (elementName == WelriTec.BookmarkStart.b("", 0))
                 {
-                    ReadNoteOptions(reader, isFootnote, isSectionLevel);
+                    ReadFootnoteRestart(reader, isFootnote, isSectionLevel);
                 }
                 else if (elementName == WelriTec.BookmarkStart.b("", 0))
                 {

@@ -10,56 +10,56 @@ internal class BarChartGroup : ChartGroup, IAxisProvider
 
 	internal BarDirection GetBarDirection()
 	{
-		return (BarDirection)this.GetAttributes().ᜀ(DmlChartAttrs.BarDir);
+		return (BarDirection)this.GetAttributes().GetValue(DmlChartAttrs.BarDir);
 	}
 
 	internal void SetBarDirection(BarDirection value)
 	{
-		this.GetAttributes().ᜀ(DmlChartAttrs.BarDir, value);
+		this.GetAttributes().SetValue(DmlChartAttrs.BarDir, value);
 	}
 
 	internal int GetGapWidth()
 	{
-		return (int)this.GetAttributes().ᜀ(DmlChartAttrs.GapWidth);
+		return (int)this.GetAttributes().GetValue(DmlChartAttrs.GapWidth);
 	}
 
 	internal void SetGapWidth(int value)
 	{
-		this.GetAttributes().ᜀ(DmlChartAttrs.GapWidth, value);
+		this.GetAttributes().SetValue(DmlChartAttrs.GapWidth, value);
 	}
 
 	internal Grouping GetGrouping()
 	{
-		return (Grouping)this.GetAttributes().ᜀ(DmlChartAttrs.Grouping);
+		return (Grouping)this.GetAttributes().GetValue(DmlChartAttrs.Grouping);
 	}
 
 	internal void SetGrouping(Grouping value)
 	{
-		this.GetAttributes().ᜀ(DmlChartAttrs.Grouping, value);
+		this.GetAttributes().SetValue(DmlChartAttrs.Grouping, value);
 	}
 
 	internal int GetOverlap()
 	{
-		return (int)this.GetAttributes().ᜀ(DmlChartAttrs.Overlap);
+		return (int)this.GetAttributes().GetValue(DmlChartAttrs.Overlap);
 	}
 
 	internal void SetOverlap(int value)
 	{
-		this.GetAttributes().ᜀ(DmlChartAttrs.Overlap, value);
+		this.GetAttributes().SetValue(DmlChartAttrs.Overlap, value);
 	}
 
 	internal SeriesStyle GetSeriesLines()
 	{
-		return (SeriesStyle)this.GetAttributes().ᜀ(DmlChartAttrs.SerLines);
+		return (SeriesStyle)this.GetAttributes().GetValue(DmlChartAttrs.SerLines);
 	}
 
 	public sprṌ XAxis()
 	{
-		return this.GetAxes().ᜀ((int)this.GetAttributes().ᜀ(DmlChartAttrs.AxIdX));
+		return this.GetAxes().ᜀ((int)this.GetAttributes().GetValue(DmlChartAttrs.AxIdX));
 	}
 
 	public sprṌ YAxis()
 	{
-		return this.GetAxes().ᜀ((int)this.GetAttributes().ᜀ(DmlChartAttrs.AxIdY));
+		return this.GetAxes().ᜀ((int)this.GetAttributes().GetValue(DmlChartAttrs.AxIdY));
 	}
 }

@@ -151,9 +151,9 @@ internal class ChartDefinition : ITitledChart
 		if (PlotArea().ChartGroups().Count == 1)
 		{
 			ChartGroup group = (ChartGroup)PlotArea().ChartGroups()[0];
-			if (group.Series().Count == 1)
+			if (group.GetSeriesList().Count == 1)
 			{
-				text = ((ChartSeries)group.Series()[0]).Name();
+				text = ((ChartSeries)group.GetSeriesList()[0]).Name();
 			}
 		}
 		Title().SetText(TextFactory.Create(text));

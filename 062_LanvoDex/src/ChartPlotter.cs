@@ -66,7 +66,7 @@ abstract class ChartPlotter
   /// </summary>
   protected virtual void PlotValues(LegendLayout chart, ChartContext2 context) {
     // Assumes the group has at least one series; an empty group fails here.
-    ChartModel b = (ChartModel)chartGroup.Series()[0];
+    ChartModel b = (ChartModel)chartGroup.GetSeriesList()[0];
     string[] c = BuildLabels(chartGroup, b);
     for (int i = 0; i < c.Length; i++) {
       DocumentNode d = ShapeFactory.CreatePathFromRectangle(b.Index(), b.Axes().ItemAt(i), chart.LegendBounds, context);
@@ -79,7 +79,7 @@ abstract class ChartPlotter
   /// </summary>
   protected virtual void PlotSeries(LegendLayout chart, ChartContext2 context) {
     ChartModel serieYYY;
-    foreach (ChartModel serieXXX in chartGroup.Series()) {
+    foreach (ChartModel serieXXX in chartGroup.GetSeriesList()) {
       serieYYY = serieXXX;
       DocumentNode d = ShapeFactory.CreatePathFromRectangle(serieYYY.Index(), serieYYY.Options(), chart.LegendBounds, context);
       chart.AddEntries(d, serieYYY.Label());
@@ -88,20 +88,20 @@ abstract class ChartPlotter
   }
 
   protected void DrawFilled(ChartPlane plane, ChartContext2 context) {
-    if (chartGroup.get_ChartType() == LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.AreaChart
-        && chartGroup.get_ChartType() == LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.Area3DChart
-        && chartGroup.get_ChartType() == LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.LineChart
-        && chartGroup.get_ChartType() == LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.Line3DChart
-        && chartGroup.get_ChartType() == LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.StockChart) {
+    if (chartGroup.GetChartType() == LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.AreaChart
+        && chartGroup.GetChartType() == LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.Area3DChart
+        && chartGroup.GetChartType() == LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.LineChart
+        && chartGroup.GetChartType() == LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.Line3DChart
+        && chartGroup.GetChartType() == LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.StockChart) {
       return;
     }
     this.DrawConnectorLines(plane, context, true);
   }
 
   protected void DrawLinear(ChartPlane plane, ChartContext2 context) {
-    if (chartGroup.get_ChartType() == LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.LineChart
-        && chartGroup.get_ChartType() == LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.Line3DChart
-        && chartGroup.get_ChartType() == LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.StockChart) {
+    if (chartGroup.GetChartType() == LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.LineChart
+        && chartGroup.GetChartType() == LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.Line3DChart
+        && chartGroup.GetChartType() == LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.StockChart) {
       return;
     }
     this.DrawConnectorLines(plane, context, false);
@@ -117,13 +117,13 @@ abstract class ChartPlotter
     SeriesStyle b;
 
     if (dropLines) {
-      b = (SeriesStyle)chartGroup.Attributes().Get(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartAttrs.DropLines);
+      b = (SeriesStyle)chartGroup.GetAttributes().GetValue(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartAttrs.DropLines);
     } else {
-      b = (SeriesStyle)chartGroup.Attributes().Get(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartAttrs.HiLowLines);
+      b = (SeriesStyle)chartGroup.GetAttributes().GetValue(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartAttrs.HiLowLines);
     }
 
     // Iterates to the longest series' point count, so shorter series can yield null values here.
-    for (int i = 0; i < chartGroup.MaxPointCount(); i++) {
+    for (int i = 0; i < chartGroup.GetMaxPointCount(); i++) {
       var serieXXX = ValueSeries().PrimarySeries().GetValue(i);
 
       var serieYYY = ValueSeries().SecondarySeries().GetValue(i);
@@ -202,7 +202,7 @@ abstract class ChartPlotter
   /// values of every series are appended to both primary series.
   /// </summary>
   void BuildRangeSeries() {
-    ChartModel b0 = (ChartModel)chartGroup.Series()[0];
+    ChartModel b0 = (ChartModel)chartGroup.GetSeriesList()[0];
 
     valueSeries = new ChartModel();
 
@@ -216,8 +216,8 @@ abstract class ChartPlotter
 
     categorySeries.SecondarySeries().SetValues(new ChartSeriesValues(b0.SecondarySeries().Values().ValueType(), false));
 
-    foreach (ChartModel serieXXX in chartGroup.Series()) {
-      for (int i = 0; i < chartGroup.MaxPointCount(); i++) {
+    foreach (ChartModel serieXXX in chartGroup.GetSeriesList()) {
+      for (int i = 0; i < chartGroup.GetMaxPointCount(); i++) {
         var xxx = serieXXX.PrimarySeries().GetValue(i);
 
         if (xxx != null) {

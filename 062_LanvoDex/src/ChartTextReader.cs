@@ -87,7 +87,7 @@ internal class ChartTextReader : StyleReaderBase, IShapeStyleReader {
         return line;
     }
 
-    private void ReadResource(ResourceHolder2 holder) {
+    private void ReadResource(HierarchyResourceHolder holder) {
         string parentName = Reader.LocalName();
         while (Reader.ReadNextChild(parentName)) {
             IHierarchy resource = Collection.CreateReader(Reader);

@@ -145,8 +145,8 @@ internal class DataLabelLayout
         // Labels from Title take precedence over the group's labels.
         if (model.Title() != null) {
             dataLabel = model.Title().GetLabel(index);
-        } else if (group.DataLabels() != null) {
-            dataLabel = group.DataLabels().GetLabel(index);
+        } else if (group.GetDataLabels() != null) {
+            dataLabel = group.GetDataLabels().GetLabel(index);
         } else {
             dataLabel = null;
         }
@@ -167,11 +167,11 @@ internal class DataLabelLayout
     private static DocumentNode CreateLegendKey(ChartGroup group, ChartModel model, int index, ChartContext2 chartContext) {
         // Colours vary by point only when the plot holds one group with one series; otherwise the
         // key uses the series options.
-        bool varyColors = group.PlotArea().ChartGroups().Count == 1 && group.Series().Count == 1;
+        bool varyColors = group.PlotArea().ChartGroups().Count == 1 && group.GetSeriesList().Count == 1;
         DataLabelOptions options = varyColors ? model.Axes().GetItem(index) : model.Options();
         float size = chartContext.StyleResolver().FontSize * 1.2f;
         RectangleF rect = new RectangleF(0, 0, size, size);
-        DmlChartType chartType = group.ChartType();
+        DmlChartType chartType = group.GetChartType();
 
         switch (chartType) {
             case DmlChartType.LineChart:
@@ -206,7 +206,7 @@ internal class DataLabelLayout
             labelNode.GetParent().Translate(rect.X, rect.Y);
         }
 
-        DmlChartType chartType = group.ChartType();
+        DmlChartType chartType = group.GetChartType();
         switch (chartType) {
             case DmlChartType.AreaChart:
             case DmlChartType.Area3DChart:
@@ -356,7 +356,7 @@ internal class DataLabelLayout
     }
 
     private void PositionPie(ChartGroup group) {
-        bool isDoughnut = group.ChartType() == DmlChartType.DoughnutChart;
+        bool isDoughnut = group.GetChartType() == DmlChartType.DoughnutChart;
         PointF point;
         // With a manual layout the anchor falls back to the mid point for doughnuts and the
         // outside end for other pies.

@@ -1,4 +1,4 @@
-internal class FontCollectionSetting : ResourceHolder2
+internal class FontCollectionSetting : HierarchyResourceHolder
 {
     private LanvoDex.General.Paper.Drawing.Rendering.Dml.Styles.DmlFontCollectionIndex fontCollectionIndex;
     

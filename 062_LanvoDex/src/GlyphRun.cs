@@ -29,10 +29,10 @@ internal class GlyphRun : TextRun, IRenderable
 			settings.SetWordSpacing(Math.Abs(settings.HorizontalScaling()));
 
 		string name;
-		if (Height().ᜄ() == null)
+		if (Height().Name() == null)
 			name = PdfNamedAction.DecryptString("", 9);
 		else
-			name = Height().ᜄ();
+			name = Height().Name();
 
 		float r = GetFontSize(renderer);
 		bool f = r < 0;
@@ -40,16 +40,16 @@ internal class GlyphRun : TextRun, IRenderable
 			r = Math.Abs(r);			
 
 		#region truetypeMember
-		FontStyle type = sprὊ.ToDrawingFontStyle(Height().ᜂ());
+		FontStyle type = sprὊ.ToDrawingFontStyle(Height().Style());
 		PageRenderer4 tag = renderer as PageRenderer4;
 		ScaledFont fnt = null;
 		if (null != tag)
 		{
 			if (tag.jun)				
 			{
-				if (null != Height().ᜄ() && Height() is sprᩨ)
+				if (null != Height().Name() && Height() is sprᩨ)
 				{
-					string key = string.Format(PdfNamedAction.DecryptString("", 9), Height().ᜄ(), r, Height().ᜂ());
+					string key = string.Format(PdfNamedAction.DecryptString("", 9), Height().Name(), r, Height().Style());
 					if (_storedImages.ContainsKey(key))
 					{
 						fnt = _storedImages[key] as ScaledFont;
@@ -68,7 +68,7 @@ internal class GlyphRun : TextRun, IRenderable
 
 									StreamSource fcf = new ByteArraySource(buffer.ToArray());
 									DeflateWriter fontReader = new DeflateWriter();
-									FontMetrics metrics = fontReader.ᜀ(fcf, Height().ᜄ());
+									FontMetrics metrics = fontReader.ᜀ(fcf, Height().Name());
 									fnt = new ScaledFont(r, type, metrics);
 									_storedImages[key] = fnt;
 								}

@@ -1,4 +1,4 @@
-internal class IndexedElement : ResourceHolder2
+internal class IndexedElement : HierarchyResourceHolder
 {
 	private int index;
 

@@ -24,6 +24,8 @@ internal interface IFontAdapter
     void Flush();
 }
 
+// Out: compiled callers (015 Page.cs, private.cs, 062 ShapeContext) mean 024 LanvoDex.9.cs IRenderContext; these members are INode's (ForwardingNode).
+#if LANVODEX_062_DUPLICATE_COPIES
 internal interface IRenderContext
 {
     EmptyContext GetStream();
@@ -35,6 +37,7 @@ internal interface IRenderContext
     RenderMode Mode { get; }
     void ApplyState(SegmentedByteArray data);
 }
+#endif
 
 internal interface IErrorReporter
 {
@@ -44,10 +47,13 @@ internal interface IErrorReporter
 
 internal delegate void PageNodeHandler(PageNode node);
 
+// Out: compiled code builds 015 protected.cs IFontResolver; this Resolve(RunProperties) sense is used only by 062 CachedFontResolver (not built).
+#if LANVODEX_062_DUPLICATE_COPIES
 internal interface IFontResolver
 {
     ScaledFont Resolve(RunProperties properties);
 }
+#endif
 
 /// <summary>
 /// Width and Height are read-only here; Resize is the only size-changing member this interface
@@ -188,6 +194,8 @@ internal interface ICompressor
     Stream DecompressStream(Stream stream);
 }
 
+// Out: repeat name; compiled code builds 015 InternalTypes.cs IRenderable; nothing built calls IsVisible/Clone/Render here.
+#if LANVODEX_062_DUPLICATE_COPIES
 /// <summary>
 /// IsVisible is read-only; Clone returns IRenderable, so callers cast to reach the concrete type.
 /// </summary>
@@ -197,6 +205,7 @@ internal interface IRenderable
     IRenderable Clone();
     GradientStopSet Render(RectangleF bounds, ChartElement element, bool flag);
 }
+#endif
 
 internal interface IThemeResolver
 {
@@ -250,6 +259,8 @@ internal interface IGlyphNode
     ICursor GetChild(int index);
 }
 
+// Out: compiled callers mean 024 Interfaces.cs ITextLayout; this shape is ILayouter's (062 StdTextLayouter, not built).
+#if LANVODEX_062_DUPLICATE_COPIES
 internal interface ITextLayout
 {
     ColorSource Colors { get; }
@@ -258,6 +269,7 @@ internal interface ITextLayout
     RunEnumerator EnumerateRuns();
     void ApplyAlignment();
 }
+#endif
 
 internal interface IImageCommand
 {
@@ -270,10 +282,13 @@ internal interface IStackSerializer
     void Serialize(Stack<object> stack);
 }
 
+// Out: repeat of 062 Interfaces.cs IItemReporter (same Report member), which is built.
+#if LANVODEX_062_DUPLICATE_COPIES
 internal interface IItemReporter
 {
     void Report(object sender, ItemEventArgs args);
 }
+#endif
 
 internal interface ISpan
 {
@@ -326,10 +341,13 @@ internal interface IActionLookup
     ActionBase2 Lookup(string name);
 }
 
+// Out: compiled code builds 024 Subsample.cs IBinder; nothing built names this Bind(NodeContext) sense.
+#if LANVODEX_062_DUPLICATE_COPIES
 internal interface IBinder
 {
     ArrangedElement Bind(NodeContext context);
 }
+#endif
 
 /// <summary>
 /// Uses the non-generic Stack, a different type from the Stack&lt;object&gt; taken by

@@ -1,8 +1,8 @@
 /// <summary>
-/// Adds an integer level to ResourceHolder2; the value is stored unchecked.
+/// Adds an integer level to HierarchyResourceHolder; the value is stored unchecked.
 /// </summary>
 class LevelResourceHolder
-    : ResourceHolder2
+    : HierarchyResourceHolder
 {
     private int _level;
 

@@ -15,13 +15,13 @@ internal class RadarChartRenderer : ChartRendererBase
 	[System.Runtime.CompilerServices.SpecialName]
 	private bool IsMarkerStyle()
 	{
-		return chartGroup.GetRadarStyle() == RadarStyle.Marker;
+		return chartGroup.Style == RadarStyle.Marker;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	private bool IsFilledStyle()
 	{
-		return chartGroup.GetRadarStyle() == RadarStyle.Filled;
+		return chartGroup.Style == RadarStyle.Filled;
 	}
 
 	internal override void RenderSeries(PlotArea A_0, ChartCanvas A_1)

@@ -166,7 +166,7 @@ internal class RenderObjectFactory {
         int bytesPerChar = 2;
         for (int i = 0; i < text.Length; i++) {
             char c = text[i];
-            EquatableKey glyph = fontFace.Glyphs().FindGlyph(c);
+            EquatableKey glyph = fontFace.Glyph().FindGlyph(c);
             glyphs[i] = glyph;
             codes[i * 2] = (byte)(((int)c >> 8) & 0xFF);
             codes[i * 2 + 1] = (byte)((int)c & 0xFF);

@@ -1,4 +1,4 @@
-internal class TextRunFactory : ResourceHolder2
+internal class TextRunFactory : HierarchyResourceHolder
 {
 	private const int FormatSchemeOffset = 1001;
 

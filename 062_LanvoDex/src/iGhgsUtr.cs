@@ -279,7 +279,7 @@ internal class ShapeContainer2 {
 
 	private readonly ArrayList children = new ArrayList();
 }
-internal abstract class ResourceHolder2 {
+internal abstract class HierarchyResourceHolder {
 	private IHierarchy resource;
 
 	public IHierarchy Resource {
@@ -287,7 +287,7 @@ internal abstract class ResourceHolder2 {
 		set { resource = value; }
 	}
 
-	protected ResourceHolder2() {
+	protected HierarchyResourceHolder() {
 	}
 }
 internal class AbsoluteOperation : IUnaryOperation {

@@ -13,6 +13,17 @@ internal class ElementSink
 	private string exitMacro;
 	private TextFormFieldType textFieldType = TextFormFieldType.RegularText;
 
+	// The \ff* numeric settings (check box sizing and state, maximum text length, protection, recalculation,
+	// default drop-down entry) as the reader's other renderings keep them (055 RtfDocumentReader.15, words 311-318);
+	// a field is enabled unless \ffprot says otherwise.
+	private WelriTec.Documents.CheckBoxSizeType sizeType;
+	private int checkBoxSize;
+	private bool isChecked;
+	private int maxLength;
+	private bool enabled = true;
+	private bool calculateOnExit;
+	private int defaultResult;
+
 	// The drop-down entries read from the list destination.
 	internal DropDownCollection Items = new DropDownCollection();
 
@@ -64,5 +75,65 @@ internal class ElementSink
 	internal TextFormFieldType GetTextFieldType()
 	{
 		return textFieldType;
+	}
+
+	internal string GetFormat()
+	{
+		return format;
+	}
+
+	internal string GetHelpText()
+	{
+		return helpText;
+	}
+
+	internal string GetStatusText()
+	{
+		return statusText;
+	}
+
+	internal string GetEntryMacro()
+	{
+		return entryMacro;
+	}
+
+	internal string GetExitMacro()
+	{
+		return exitMacro;
+	}
+
+	internal WelriTec.Documents.CheckBoxSizeType GetSizeType()
+	{
+		return sizeType;
+	}
+
+	internal int GetCheckBoxSize()
+	{
+		return checkBoxSize;
+	}
+
+	internal bool GetChecked()
+	{
+		return isChecked;
+	}
+
+	internal int GetMaxLength()
+	{
+		return maxLength;
+	}
+
+	internal bool GetEnabled()
+	{
+		return enabled;
+	}
+
+	internal bool GetCalculateOnExit()
+	{
+		return calculateOnExit;
+	}
+
+	internal int GetDefaultResult()
+	{
+		return defaultResult;
 	}
 }

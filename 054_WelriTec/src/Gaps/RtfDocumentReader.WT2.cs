@@ -34,6 +34,52 @@ internal partial class RtfDocumentReader
 	// The form-field data of the {\*\formfield} group being read (RtfDocumentReader.3 creates it; .6 fills it; .7/.9 use it).
 	private ElementSink listFormat;
 
+	// The form-field settings of the {\*\formfield} group (listFormat) put on the field the pieces (.7, .9) append:
+	// the common ones first, then those of its kind; as the reader's other rendering does it (055 RtfDocumentReader.10.2
+	// ApplyFormFieldCommon, ApplyCheckBoxForm, ApplyTextForm, ApplyDropDownForm).
+	private void ApplyFormFieldProperties(WelriTec.Fields.FormField field)
+	{
+		if (listFormat.GetName() != null && document.Bookmarks[listFormat.GetName()] == null)
+		{
+			field.Name = listFormat.GetName();
+		}
+		field.Help = listFormat.GetHelpText();
+		field.StatusBarHelp = listFormat.GetStatusText();
+		field.MacroOnStart = listFormat.GetEntryMacro();
+		field.MacroOnEnd = listFormat.GetExitMacro();
+		field.Enabled = listFormat.GetEnabled();
+		field.CalculateOnExit = listFormat.GetCalculateOnExit();
+	}
+
+	private void AppendFormField(WelriTec.Fields.CheckBoxFormField field)
+	{
+		field.SizeType = listFormat.GetSizeType();
+		field.CheckBoxSize = listFormat.GetCheckBoxSize();
+		field.Checked = listFormat.GetChecked();
+	}
+
+	private void AppendFormField(WelriTec.Fields.TextFormField field)
+	{
+		if (listFormat.GetDefaultText() == null && listFormat.GetMaxLength() < WelriTec.Collections.ColumnCollection.b("", 18).Length && listFormat.GetMaxLength() != 0)
+		{
+			field.DefaultText = string.Empty;
+		}
+		else
+		{
+			field.DefaultText = listFormat.GetDefaultText() != null ? listFormat.GetDefaultText() : WelriTec.Collections.ColumnCollection.b("", 18);
+		}
+		if (listFormat.GetMaxLength() > 0)
+		{
+			field.MaximumLength = listFormat.GetMaxLength();
+		}
+		field.StringFormat = listFormat.GetFormat() != null ? listFormat.GetFormat() : string.Empty;
+	}
+
+	private void AppendFormField(WelriTec.Fields.DropDownFormField field)
+	{
+		field.DefaultDropDownValue = listFormat.GetDefaultResult();
+	}
+
 	private BreakFormatSource CreateBreakFormatSource()
 	{
 		return new BreakFormatSource();
