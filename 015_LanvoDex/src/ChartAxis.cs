@@ -19,7 +19,7 @@ internal class ChartAxis : ITitleSettings
 
     private ChartRenderContext renderContext;
 
-    private ChartPlotter axisGroup;
+    private AxisCollection axisGroup;
 
     private RectangleF plotBounds;
 
@@ -638,7 +638,7 @@ internal class ChartAxis : ITitleSettings
         }
     }
 
-    internal void SetAxisGroup(ChartPlotter plotter)
+    internal void SetAxisGroup(AxisCollection plotter)
     {
         axisGroup = plotter;
     }

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 
-internal class ChartPlotter
+internal class AxisCollection
 {
     private readonly Hashtable axes = new Hashtable();
     private readonly ArrayList seriesItems = new ArrayList();
@@ -64,12 +64,12 @@ internal class ChartPlotter
     internal void RegisterAxis(ChartAxis axis)
     {
         axis.SetAxisGroup(this);
-        this.axes[axis.AxisId()] = axis;
+        this.axes[axis.AxisId] = axis;
     }
 
     internal void AddSeries(DmlChartBase cs)
     {
-        cs.SetPlotter(this);
+        cs.SetAxes(this);
         this.seriesItems.Add(cs);
     }
 
@@ -118,24 +118,24 @@ internal class ChartPlotter
 
     private static void PrepareAxisData(SeriesData data, ChartAxis axis)
     {
-        if ((int)axis.AxisType() != 0)
+        if ((int)axis.AxisType != 0)
             return;
 
-        if (axis.Auto())
+        if (axis.Auto)
             return;
 
-        if (data.ActiveSeries() != null)
+        if (data.ActiveSeries != null)
         {
-            if (data.ActiveSeries().get_ValueType() == LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes.DmlChartValueType.Numeric)
+            if (data.ActiveSeries.ValueType == LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes.DmlChartValueType.Numeric)
             {
-                data.ActiveSeries().ConvertToStrings();
+                data.ActiveSeries.ConvertToStrings();
             }
         }
     }
 
     private static bool IsPercentStacked(DmlChartBase cs)
     {
-        LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.Grouping groupStyle = (LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.Grouping)cs.GetAttributes().GetAttribute(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartAttrs.Grouping);
+        LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.Grouping groupStyle = (LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.Grouping)cs.GetAttributes().GetValue(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartAttrs.Grouping);
         return groupStyle == LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.Grouping.PercentStacked;
     }
 }

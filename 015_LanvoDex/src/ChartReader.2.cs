@@ -324,22 +324,22 @@ internal class ChartReader : ChartElementReaderBase {
                     case 13:
                     case 14:
                     case 15:
-                        plotArea.abnf(ReadChart());
+                        plotArea.AddSeries(ReadChart());
                         break;
                     case 16:
                     case 17:
                     case 18:
                     case 19:
-                        plotArea.abnd(GetAxisSerializer().WriteAxis(ikn));
+                        plotArea.RegisterAxis(GetAxisSerializer().WriteAxis(ikn));
                         break;
                     case 20:
-                        plotArea.abnd(GetAxisModel().orm(ikn));
+                        plotArea.SetTheme(GetAxisModel().orm(ikn));
                         break;
                     case 21:
-                        plotArea.abnd(GetAxisModel().orh(ikn));
+                        plotArea.SetPalette(GetAxisModel().orh(ikn));
                         break;
                     case 22:
-                        GetAxisModel().oqz(ikn, plotArea.abnh());
+                        GetAxisModel().oqz(ikn, plotArea.GetGrid());
                         break;
                     case 23:
                         ikq();
@@ -368,7 +368,7 @@ internal class ChartReader : ChartElementReaderBase {
         string chartName = ikn.LocalName();
         DmlChartType kind = ParseChartType(chartName);
         ChartBase series = ChartFactory.CreateChart(kind);
-        SeriesData dataLblsCollection;
+        DataPoint dataLblsCollection;
         while (ikn.TryMoveToAttribute(chartName))
         {
             string dmlChartType = ikn.LocalName();
@@ -430,8 +430,8 @@ internal class ChartReader : ChartElementReaderBase {
                         break;
                     case 3:
                         dataLblsCollection = GetPlotAreaReader().uyd(ikn);
-                        if (dataLblsCollection.abmn() > 0)
-                            series.__n5feceb66ffc86f38d952786c(dataLblsCollection);
+                        if (dataLblsCollection.GetValueCount() > 0)
+                            series.AddSeries(dataLblsCollection);
                         break;
                     case 4:
                         series.GetAttributes().SetValue(DmlChartAttrs.VaryColors,

@@ -11,13 +11,13 @@ internal abstract class DmlChartBase
 
     private int maxPointCount = -1;
 
-    private ChartPlotter plotter;
+    private AxisCollection plotter;
 
     private ChartSeriesBuilder seriesBuilder;
 
     internal abstract DmlChartType GetChartType();
 
-    internal ChartPlotter GetAxes()
+    internal AxisCollection GetAxes()
     {
         return plotter;
     }
@@ -125,7 +125,7 @@ internal abstract class DmlChartBase
         axisIdCount++;
     }
 
-    internal void SetAxes(ChartPlotter value)
+    internal void SetAxes(AxisCollection value)
     {
         plotter = value;
     }

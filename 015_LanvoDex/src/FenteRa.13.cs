@@ -341,7 +341,7 @@ internal void SetShape(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.Simpl
 GetAttributes().SetValue(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartAttrs.Shape, value);
 }
 public ChartAxis GetZAxis() {
-return GetAxes().FindById((int)GetAttributes().GetValue(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartAttrs.AxIdZ));
+return GetAxes().GetAxis((int)GetAttributes().GetValue(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartAttrs.AxIdZ));
 }
 public Bar3DChartGroup() {
 }

@@ -185,7 +185,7 @@ internal partial class LabelLayout
   {
     // With one axis group and one series the key takes the per-value style (varied colours),
     // otherwise the series style.
-    bool singleSeries = chart.GetAxes().alnq().Count == 1 && chart.GetSeriesList().Count == 1;
+    bool singleSeries = chart.GetAxes().GetSeriesItems().Count == 1 && chart.GetSeriesList().Count == 1;
     ParseState2 style = singleSeries ? point.GetRenderer().pvs(index) : point.GetOptions();
     float size = context.StyleResolver().nhr * 1.2f;
     System.Drawing.RectangleF keyBounds = new System.Drawing.RectangleF(0.0f, 0.0f, size, size);

@@ -29,11 +29,11 @@ internal class StockChart2 : DmlChartBase, IStyleProvider
 
     public ChartAxis Leading()
     {
-        return GetAxes().alnq((int)GetAttributes().GetValue(DmlChartAttrs.AxIdX));
+        return GetAxes().GetAxis((int)GetAttributes().GetValue(DmlChartAttrs.AxIdX));
     }
 
     public ChartAxis __n4e07408562bedb8b60ce05c1()
     {
-        return GetAxes().alnq((int)GetAttributes().GetValue(DmlChartAttrs.AxIdY));
+        return GetAxes().GetAxis((int)GetAttributes().GetValue(DmlChartAttrs.AxIdY));
     }
 }

@@ -106,7 +106,8 @@ internal struct UShortPair
     public ushort High;
 }
 
-internal interface IFontResolver
+// Renamed from IFontResolver: 015 protected.cs holds the compiled IFontResolver (ResolveFont(XmlElementReader)); this is the page-tree font sense.
+internal interface PageFontResolver
 {
     IFontFace Resolve(PageTreeNode node, BinaryStateReader reader);
 }
@@ -400,7 +401,7 @@ internal interface IRenderSink : IDrawingBase
 
 internal interface IFontSourceProvider
 {
-    IFontResolver GetResolver(NamedObject name);
+    PageFontResolver GetResolver(NamedObject name);
 }
 
 /// <summary>

@@ -515,6 +515,10 @@ internal class AreaPtg : Ptg, FormulaHolder, ArrayValuePtg
         return sheet[FirstRow + 1, FirstColumn + 1, LastRow + 1, LastColumn + 1];
     }
 
+    Rectangle IBoundsProvider.GetBounds() => ToRectangle();
+    Ptg FormulaHolder.CreatePtg(Rectangle bounds) => WithRectangle(bounds);
+    Ptg FormulaHolder.CreatePtg() => ConvertToError();
+
     public Rectangle ToRectangle()
     {
         return Rectangle.FromLTRB(FirstColumn, FirstRow, LastColumn, LastRow);

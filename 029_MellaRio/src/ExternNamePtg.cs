@@ -123,6 +123,9 @@ class ExternNamePtg : Ptg, IFormulaRange, IRangeProvider
 		throw new NotSupportedException();
 	}
 
+	Ptg FormulaHolder.CreatePtg(Rectangle bounds) => FromRectangle(bounds);
+	Ptg FormulaHolder.CreatePtg() => throw new NotSupportedException();
+
 	public Ptg FromRectangle(Rectangle rectangle)
 	{
 		throw new NotSupportedException();

@@ -578,7 +578,7 @@ internal partial class NameRangeCollection : CollectionExtended<INamedRange>, IN
 				Ptg ptg = ShiftToken(holder, sheetName, index, isInsert, isRow, count, xlsName.Worksheet);
 				if (ptg == null)
 				{
-					ptg = holder.__n5feceb66ffc86f38d952786c();
+					ptg = holder.CreatePtg();
 				}
 				array[i] = ptg;
 			}
@@ -597,12 +597,12 @@ internal partial class NameRangeCollection : CollectionExtended<INamedRange>, IN
 			{
 				return ptg;
 			}
-			Rectangle rectangle = token.__n6b86b273ff34fce19d6b804e();
+			Rectangle rectangle = token.GetBounds();
 			MergeCellsRecord.CellRange2 source = new MergeCellsRecord.CellRange2(rectangle.Top, rectangle.Bottom, rectangle.Left, rectangle.Right);
 			shifted = (isRow ? RangeShifter.lni(source, index, isInsert, count, _workbook) : RangeShifter.lne(source, index, isInsert, count, _workbook));
 			if (shifted != null)
 			{
-				return token.__n5feceb66ffc86f38d952786c(shifted.ToRectangle());
+				return token.CreatePtg(shifted.ToRectangle());
 			}
 			return null;
 		}

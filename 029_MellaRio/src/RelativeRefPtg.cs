@@ -15,7 +15,7 @@ using MellaRio.Core.Parser;
 [FormulaTokenAttribute(FormulaToken.tRef3)]
 [FormulaTokenAttribute(FormulaToken.tRef2)]
 [FormulaTokenAttribute(FormulaToken.tRef1)]
-class RelativeRefPtg : Ptg, FormulaExpression, IFormulaCopyable
+class RelativeRefPtg : Ptg, FormulaHolder, IFormulaCopyable
 {
 
     public const byte RelativeRowFlag = 128;
@@ -425,6 +425,9 @@ class RelativeRefPtg : Ptg, FormulaExpression, IFormulaCopyable
         return Rectangle.FromLTRB(this.Column, this.Row, this.Column, this.Row);
     }
 
+
+    Ptg FormulaHolder.CreatePtg(Rectangle bounds) => CreateRefV(bounds);
+    Ptg FormulaHolder.CreatePtg() => ConvertToError();
 
     public Ptg CreateRefV(Rectangle range)
     {

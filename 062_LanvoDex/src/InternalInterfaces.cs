@@ -131,7 +131,8 @@ internal interface AnnotationList
 	ParsedAnnotation ParseAction(ActionNode node);
 }
 
-internal interface IFontResolver
+// Renamed from IFontResolver: 015 protected.cs holds the compiled IFontResolver (ResolveFont(XmlElementReader)); this is the font-path sense.
+internal interface FontPathResolver
 {
 	FontInfo Resolve(FontPath path);
 }
@@ -268,9 +269,9 @@ internal interface IServiceRegistry
 
 	void Factory(IFontFaceFactory factory);
 
-	IFontResolver Parser();
+	FontPathResolver Parser();
 
-	void Resolver(IFontResolver resolver);
+	void Resolver(FontPathResolver resolver);
 
 	IFontDataFinder Resolver();
 

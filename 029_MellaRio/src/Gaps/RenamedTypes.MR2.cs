@@ -12,3 +12,5 @@ global using FormulaTokenBase = global::FormulaOperatorPtg;
 global using PtgBase = global::FormulaOperatorPtg;
 // The range tokens' interface under the name some of its users give it.
 global using IRangeProvider = global::IRangeResolver;
+// The range tokens' bounds interface under the name the name-token (ExternNamePtg.cs) gives it.
+global using IFormulaRange = global::FormulaHolder;

@@ -1,8 +1,10 @@
 // 015's font-face interface, named ITextRun by its callers (TrueTypeParser/Type1FontLoader/ObjectConverter return it, FontLoader2.Program,
 // ITextState.TextFont, IStyledElement) and implemented by DocumentFont, PdfFont2 and OpenTypeFace. No folder holds it; its slots are 062
-// IFontFace's in 015's names and types (FamilyName = Family, PostScriptName = Name, FullName = Text, Ascent = Pen, Descent = Outline,
-// Metrics = Transform, Encoding = Metrics, Glyphs = Glyph, GlyphNames = GetChars, Charset = Encoding). Only the slots the three faces
-// name alike are listed; the face name, glyph lookup and measuring slots stand under a different name in each of them.
+// IFontFace's in 015's names and types (FamilyName = Family, PostScriptName and FullName = Name: the faces keep one face name, which
+// OpenTypeFace.SetFamilyName writes as both the FullName and PostScriptName records; Ascent = Pen, Descent = Outline,
+// Metrics = Transform, Encoding = Metrics, Glyphs = Glyph, GlyphNames = GetChars, Charset = Encoding). Text is the style name
+// (OpenTypeFace/PdfFont2 SetStyleName; the FontSubfamily record), which IFontFace has no slot for. Only the slots the three faces
+// name alike are listed; the face key (IFontFace.Name), glyph lookup and measuring slots stand under a different name in each of them.
 using LanvoDex.General.Paper.Font.Common;
 
 internal interface ITextRun

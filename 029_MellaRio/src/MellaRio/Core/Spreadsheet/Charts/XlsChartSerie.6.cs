@@ -134,7 +134,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
 			if (boundsPtg == null)
 				return new Ptg[] { ptg };
 
-			Rectangle bounds = boundsPtg.__n6b86b273ff34fce19d6b804e();
+			Rectangle bounds = boundsPtg.GetBounds();
 			if (sheetIndex == srcIndex)
 			{
 				if (srcRect.Contains(bounds))
