@@ -2,7 +2,7 @@ using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts;
 using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes;
 using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes;
 
-internal class BarChart2 : DmlChartBase, IStyleProvider
+internal class BarChart2 : DmlChartBase, IChartAxisPair
 {
     internal override DmlChartType GetChartType()
     {
@@ -61,7 +61,7 @@ internal class BarChart2 : DmlChartBase, IStyleProvider
             GetAxes().GetAxis((int)GetAttributes().GetValue(DmlChartAttrs.AxIdX));
     }
 
-    public ChartAxis GetAxisY()
+    public ChartAxis Trailing()
     {
         return
             GetAxes().GetAxis((int)GetAttributes().GetValue(DmlChartAttrs.AxIdY));

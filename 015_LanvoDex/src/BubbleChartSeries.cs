@@ -1,7 +1,7 @@
 using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts;
 using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes;
 
-internal class BubbleChartSeries : DmlChartBase, IStyleProvider
+internal class BubbleChartSeries : DmlChartBase, IChartAxisPair
 {
 	internal override DmlChartType GetChartType()
 	{
@@ -53,7 +53,7 @@ internal class BubbleChartSeries : DmlChartBase, IStyleProvider
 		return GetAxes().GetAxis((int)GetAttributes().GetValue(DmlChartAttrs.AxIdX));
 	}
 
-	public ChartAxis __n4e07408562bedb8b60ce05c1()
+	public ChartAxis Trailing()
 	{
 		return GetAxes().GetAxis((int)GetAttributes().GetValue(DmlChartAttrs.AxIdY));
 	}

@@ -97,7 +97,7 @@ internal class ChartLayout
 
         if (chartModel.HasAxes())
         {
-            IStyleProvider chart = (IStyleProvider)chartModel;
+            IChartAxisPair chart = (IChartAxisPair)chartModel;
             chartKey = ChartLayout.GetAxisKey(
                 chart.Leading(),
                 chart.Trailing());

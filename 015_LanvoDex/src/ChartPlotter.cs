@@ -82,10 +82,10 @@ internal class AxisCollection
     {
         foreach (DmlChartBase cs in this.GetSeriesItems())
         {
-            if (!(cs is IStyleProvider))
+            if (!(cs is IChartAxisPair))
                 continue;
 
-            IStyleProvider cs1 = (IStyleProvider)cs;
+            IChartAxisPair cs1 = (IChartAxisPair)cs;
             cs1.Leading().SetPlotBounds(axisRectangle);
             cs1.Trailing().SetPlotBounds(axisRectangle);
 

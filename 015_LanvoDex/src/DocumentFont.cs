@@ -226,6 +226,11 @@ internal partial class DocumentFont : FontProgramBase, ITextRun
         throw new ParseException(PdfNamedAction.b("", 13));
     }
 
+    GlyphPage ITextRun.GetGlyphPage(ValueBase glyphId)
+    {
+        return this.FindGlyph(glyphId);
+    }
+
     public virtual ValueBase[] GetChars()
     {
         ValueBase[] result = null;

@@ -144,7 +144,7 @@ internal interface IPropertyFilter
 }
 #endif
 
-internal interface IBar3DChart : IStyleProvider
+internal interface IBar3DChart : IChartAxisPair
 {
     ChartAxis GetAxisIdZ { get; }
 }

@@ -1,6 +1,6 @@
 using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts;
 
-internal class StockChart2 : DmlChartBase, IStyleProvider
+internal class StockChart2 : DmlChartBase, IChartAxisPair
 {
     internal override DmlChartType GetChartType()
     {
@@ -32,7 +32,7 @@ internal class StockChart2 : DmlChartBase, IStyleProvider
         return GetAxes().GetAxis((int)GetAttributes().GetValue(DmlChartAttrs.AxIdX));
     }
 
-    public ChartAxis __n4e07408562bedb8b60ce05c1()
+    public ChartAxis Trailing()
     {
         return GetAxes().GetAxis((int)GetAttributes().GetValue(DmlChartAttrs.AxIdY));
     }

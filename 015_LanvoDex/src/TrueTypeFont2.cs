@@ -263,6 +263,11 @@ internal class OpenTypeFace : FontProgramBase, ITextRun
         return null;
     }
 
+    GlyphPage ITextRun.GetGlyphPage(ValueBase glyphId)
+    {
+        return GetGlyph(glyphId);
+    }
+
     public GlyphPage GetGlyphByName(string name)
     {
         if (InnerFont() != null)

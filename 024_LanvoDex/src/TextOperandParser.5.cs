@@ -99,7 +99,7 @@ internal partial class TextOperandParser
             if ((CurrentFont is FontCore || CurrentFont is Type1Font || CurrentFont is FontInstance) && IsUnresolvedCode(code))
             {
                 code = new GlyphCode(AdobeGlyphList.GetInstance().GetGlyphName(mappedText[i]));
-                if (CurrentFont.GetGlyphById(code) == null)
+                if (CurrentFont.GetGlyphPage(code) == null)
                 {
                     code = new GlyphCode(AdobeGlyphList.GetInstance().GetGlyphName(sourceChar));
                 }
@@ -134,13 +134,13 @@ internal partial class TextOperandParser
                 continue;
             }
 
-            Viewport glyph = CurrentFont.GetGlyphById(code);
+            Viewport glyph = CurrentFont.GetGlyphPage(code);
             if (glyph == null)
             {
                 code = CurrentFont.Glyph().FindCodeByGlyph(sourceChar);
                 if (code is GlyphCode && (code as GlyphCode).GetName() != null)
                 {
-                    glyph = CurrentFont.GetGlyphById(code);
+                    glyph = CurrentFont.GetGlyphPage(code);
                 }
             }
 

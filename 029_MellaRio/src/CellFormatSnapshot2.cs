@@ -16,7 +16,7 @@ internal class CellFormatSnapshot2
 
   private double fontSize;
 
-  private LineStyle5 border;
+  private MellaRio.FontUnderlineType border;
 
   internal FontInfo2 Source;
 
@@ -125,12 +125,12 @@ internal class CellFormatSnapshot2
     this.fontSize = value;
   }
 
-  internal LineStyle5 Border()
+  internal MellaRio.FontUnderlineType Border()
   {
     return this.border;
   }
 
-  internal void Border(LineStyle5 value)
+  internal void Border(MellaRio.FontUnderlineType value)
   {
     this.border = value;
   }

@@ -8,7 +8,7 @@ internal class CellStyle8
     private string name;
     private bool bold;
     private bool italic;
-    private LineStyle5 font;
+    private MellaRio.FontUnderlineType font;
     private string comment;
     private string tag;
     internal string Title;
@@ -62,7 +62,7 @@ internal class CellStyle8
         }
     }
 
-    internal LineStyle5 Font
+    internal MellaRio.FontUnderlineType Font
     {
         get { return this.font; }
         set

@@ -24,7 +24,7 @@ internal class ColorTokenParser : NameResolver
 			switch (code)
 			{
 			case 'E':
-				Context.Writer.viv(LineStyle5.Double);
+				Context.Writer.viv(MellaRio.FontUnderlineType.Double);
 				break;
 			case 'I':
 				Context.Writer.vja(true);
@@ -51,7 +51,7 @@ internal class ColorTokenParser : NameResolver
 				Context.Writer.vjb(true);
 				break;
 			case 'U':
-				Context.Writer.viv(LineStyle5.Single);
+				Context.Writer.viv(MellaRio.FontUnderlineType.Single);
 				break;
 			case 'X':
 				Context.Writer.vjg(true);

@@ -501,11 +501,11 @@ internal class FontInfo2
 	///<summary>
 	///Underline style
 	///</summary>
-	public LineStyle5 UnderlineKind
+	public MellaRio.FontUnderlineType UnderlineKind
 	{
 		get
 		{
-			return (LineStyle5)((styleFlags & 126976) >> 12);
+			return (MellaRio.FontUnderlineType)((styleFlags & 126976) >> 12);
 		}
 		set
 		{
@@ -1076,19 +1076,19 @@ internal class FontInfo2
 		switch (underline)
 		{
 			case 1:
-				UnderlineKind = LineStyle5.Single;
+				UnderlineKind = MellaRio.FontUnderlineType.Single;
 				break;
 			case 2:
-				UnderlineKind = LineStyle5.Double;
+				UnderlineKind = MellaRio.FontUnderlineType.Double;
 				break;
 			case 33:
-				UnderlineKind = LineStyle5.SingleAccounting;
+				UnderlineKind = MellaRio.FontUnderlineType.SingleAccounting;
 				break;
 			case 34:
-				UnderlineKind = LineStyle5.DoubleAccounting;
+				UnderlineKind = MellaRio.FontUnderlineType.DoubleAccounting;
 				break;
 			default:
-				UnderlineKind = LineStyle5.None;
+				UnderlineKind = MellaRio.FontUnderlineType.None;
 				break;
 		}
 		fontFamily = data[11];
@@ -1263,7 +1263,7 @@ internal class FontInfo2
 		return (System.Drawing.FontStyle)(bold
 			| (IsItalic ? 2 : 0)
 			| (IsStrikeout ? 8 : 0)
-			| (UnderlineKind != LineStyle5.None ? 4 : 0));
+			| (UnderlineKind != MellaRio.FontUnderlineType.None ? 4 : 0));
 	}
 
 	public string ToString4()
@@ -1287,16 +1287,16 @@ internal class FontInfo2
 		}
 		switch (UnderlineKind)
 		{
-			case LineStyle5.Single:
+			case MellaRio.FontUnderlineType.Single:
 				builder.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
 				break;
-			case LineStyle5.Double:
+			case MellaRio.FontUnderlineType.Double:
 				builder.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
 				break;
-			case LineStyle5.SingleAccounting:
+			case MellaRio.FontUnderlineType.SingleAccounting:
 				builder.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
 				break;
-			case LineStyle5.DoubleAccounting:
+			case MellaRio.FontUnderlineType.DoubleAccounting:
 				builder.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
 				break;
 		}

@@ -85,7 +85,7 @@ internal class Hyperlink
             format.Rules().IsBold(false);
             format.Rules().IsItalic(false);
             format.Rules().Color(Color.Blue);
-            format.Rules().UnderlineKind(LineStyle5.Single);
+            format.Rules().UnderlineKind(MellaRio.FontUnderlineType.Single);
             cell.CompareKey(format);
         }
     }
@@ -114,7 +114,7 @@ internal class Hyperlink
             format.Rules().IsBold(false);
             format.Rules().IsItalic(false);
             format.Rules().Color(Color.Blue);
-            format.Rules().UnderlineKind(LineStyle5.Single);
+            format.Rules().UnderlineKind(MellaRio.FontUnderlineType.Single);
             cell.CompareKey(format);
         }
     }

@@ -173,16 +173,16 @@ internal class RecordWriter5 : PacketBase
                 byte underline = 0;
                 switch (format.Rules.Underline)
                 {
-                    case LineStyle5.Single:
+                    case MellaRio.FontUnderlineType.Single:
                         underline = 1;
                         break;
-                    case LineStyle5.Double:
+                    case MellaRio.FontUnderlineType.Double:
                         underline = 2;
                         break;
-                    case LineStyle5.SingleAccounting:
+                    case MellaRio.FontUnderlineType.SingleAccounting:
                         underline = 33;
                         break;
-                    case LineStyle5.DoubleAccounting:
+                    case MellaRio.FontUnderlineType.DoubleAccounting:
                         underline = 34;
                         break;
                 }

@@ -162,7 +162,7 @@ internal class RichTextRun
 					list.Add(new RichTextRun(OutlineLevel.Date, formatting, null));
 					break;
 				case 'E':
-					formatting.UnderlineKind = LineStyle5.Double;
+					formatting.UnderlineKind = MellaRio.FontUnderlineType.Double;
 					break;
 				case 'F':
 					list.Add(new RichTextRun(OutlineLevel.FileName, formatting, null));
@@ -203,7 +203,7 @@ internal class RichTextRun
 					list.Add(new RichTextRun(OutlineLevel.Time, formatting, null));
 					break;
 				case 'U':
-					formatting.UnderlineKind = LineStyle5.Single;
+					formatting.UnderlineKind = MellaRio.FontUnderlineType.Single;
 					break;
 				case 'X':
 					formatting.IsSuperscript = true;

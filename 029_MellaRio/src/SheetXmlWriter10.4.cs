@@ -142,7 +142,7 @@ internal partial class SheetXmlWriter10
             writer.WriteAttributeString(RecordTableEnumerator.GetString("", key), RecordTableEnumerator.GetString("", key), null, RecordTableEnumerator.GetString("", key));
             writer.WriteAttributeString(RecordTableEnumerator.GetString("", key), RecordTableEnumerator.GetString("", key), null, RecordTableEnumerator.GetString("", key));
         }
-        if (font.UnderlineKind() == LineStyle5.Single)
+        if (font.UnderlineKind() == MellaRio.FontUnderlineType.Single)
         {
             writer.WriteAttributeString(RecordTableEnumerator.GetString("", key), RecordTableEnumerator.GetString("", key), null, RecordTableEnumerator.GetString("", key));
             writer.WriteAttributeString(RecordTableEnumerator.GetString("", key), RecordTableEnumerator.GetString("", key), null, RecordTableEnumerator.GetString("", key));

@@ -355,7 +355,7 @@ internal partial class SheetXmlWriter3
  }
  private void WriteFont(CellFormatSnapshot2 font,bool includeName)
  {
-  LineStyle5 underline;
+  MellaRio.FontUnderlineType underline;
   string colorText;
   int key=10;
   underline=font.Border();
@@ -406,12 +406,12 @@ internal partial class SheetXmlWriter3
    colorText=SpreadsheetHelpers.ColorToRgbHex(font.FillColor());
    writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key),MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key),null,colorText);
   }
-  if(underline==LineStyle5.Double || underline==LineStyle5.DoubleAccounting)
+  if(underline==MellaRio.FontUnderlineType.Double || underline==MellaRio.FontUnderlineType.DoubleAccounting)
   {
    writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key),MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key),null,MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key));
    writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key),MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key),null,MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key));
   }
-  else if(underline==LineStyle5.Single || underline==LineStyle5.SingleAccounting)
+  else if(underline==MellaRio.FontUnderlineType.Single || underline==MellaRio.FontUnderlineType.SingleAccounting)
   {
    writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key),MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key),null,MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key));
    writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key),MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key),null,MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key));

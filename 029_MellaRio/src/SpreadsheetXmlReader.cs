@@ -444,9 +444,9 @@ internal class SpreadsheetXmlReader
 
                 if (underline != null && underline == "idprefix")
                 {
-                    font.UnderlineKind(LineStyle5.Single);
+                    font.UnderlineKind(MellaRio.FontUnderlineType.Single);
                     if (underline == "setprefix")
-                        font.UnderlineKind(LineStyle5.Double);
+                        font.UnderlineKind(MellaRio.FontUnderlineType.Double);
                 }
             }
 

@@ -72,16 +72,16 @@ internal EntryCollection5 BuildRecord(FontInfo2 font, Session session)
 
 	switch (font.UnderlineKind())
 	{
-		case LineStyle5.Single:
+		case MellaRio.FontUnderlineType.Single:
 			this.data[10] = 1;
 			break;
-		case LineStyle5.Double:
+		case MellaRio.FontUnderlineType.Double:
 			this.data[10] = 2;
 			break;
-		case LineStyle5.SingleAccounting:
+		case MellaRio.FontUnderlineType.SingleAccounting:
 			this.data[10] = 33;
 			break;
-		case LineStyle5.DoubleAccounting:
+		case MellaRio.FontUnderlineType.DoubleAccounting:
 			this.data[10] = 34;
 			break;
 	}

@@ -337,7 +337,7 @@ internal class StyleBuilders
                 format.Rules().SetSize(defaultFormat.Rules().Size());
                 format.Rules().FontColor.SetColor(FormulaErrorKind.Rgb, Color.Blue.ToArgb());
                 format.SetApplied(RecordKind4.Font);
-                format.Rules().SetUnderline(LineStyle5.Single);
+                format.Rules().SetUnderline(MellaRio.FontUnderlineType.Single);
                 return format;
 
             case ShapeKind5.FollowedHyperlink:
@@ -346,7 +346,7 @@ internal class StyleBuilders
                 format.Rules().SetSize(defaultFormat.Rules().Size());
                 format.Rules().FontColor.SetColor(FormulaErrorKind.Rgb, Color.Blue.ToArgb());
                 format.SetApplied(RecordKind4.Font);
-                format.Rules().SetUnderline(LineStyle5.Single);
+                format.Rules().SetUnderline(MellaRio.FontUnderlineType.Single);
                 return format;
 
             case ShapeKind5.Note:

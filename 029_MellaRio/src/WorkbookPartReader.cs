@@ -1199,10 +1199,10 @@ internal class WorkbookPartReader
             }
             if (underlineStyle != null && underlineStyle == "")
             {
-                font.UnderlineKind = LineStyle5.Single;
+                font.UnderlineKind = MellaRio.FontUnderlineType.Single;
                 if (underlineType == "")
                 {
-                    font.UnderlineKind = LineStyle5.Double;
+                    font.UnderlineKind = MellaRio.FontUnderlineType.Double;
                 }
             }
         }

@@ -245,19 +245,19 @@ internal class WorkbookRecordParser
                 switch (buffer[offset + 76])
                 {
                     case 0:
-                        format.Rules().SetUnderline(LineStyle5.None);
+                        format.Rules().SetUnderline(MellaRio.FontUnderlineType.None);
                         break;
                     case 1:
-                        format.Rules().SetUnderline(LineStyle5.Single);
+                        format.Rules().SetUnderline(MellaRio.FontUnderlineType.Single);
                         break;
                     case 2:
-                        format.Rules().SetUnderline(LineStyle5.Double);
+                        format.Rules().SetUnderline(MellaRio.FontUnderlineType.Double);
                         break;
                     case 33:
-                        format.Rules().SetUnderline(LineStyle5.SingleAccounting);
+                        format.Rules().SetUnderline(MellaRio.FontUnderlineType.SingleAccounting);
                         break;
                     case 34:
-                        format.Rules().SetUnderline(LineStyle5.DoubleAccounting);
+                        format.Rules().SetUnderline(MellaRio.FontUnderlineType.DoubleAccounting);
                         break;
                 }
             }

@@ -1381,7 +1381,7 @@ internal class WorksheetReader3
                 }
                 else
                 {
-                    font.set_Font(LineStyle5.Single);
+                    font.set_Font(MellaRio.FontUnderlineType.Single);
                 }
                 reader.Skip();
             }

@@ -402,12 +402,12 @@ internal class XmlRecordReader
 			}
 			switch (font.UnderlineKind)
 			{
-			case LineStyle5.Single:
-			case LineStyle5.SingleAccounting:
+			case MellaRio.FontUnderlineType.Single:
+			case MellaRio.FontUnderlineType.SingleAccounting:
 				builder.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19));
 				break;
-			case LineStyle5.Double:
-			case LineStyle5.DoubleAccounting:
+			case MellaRio.FontUnderlineType.Double:
+			case MellaRio.FontUnderlineType.DoubleAccounting:
 				builder.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19));
 				break;
 			}
@@ -437,12 +437,12 @@ internal class XmlRecordReader
 			}
 			switch (previousFont.UnderlineKind)
 			{
-			case LineStyle5.Single:
-			case LineStyle5.SingleAccounting:
+			case MellaRio.FontUnderlineType.Single:
+			case MellaRio.FontUnderlineType.SingleAccounting:
 				builder.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19));
 				break;
-			case LineStyle5.Double:
-			case LineStyle5.DoubleAccounting:
+			case MellaRio.FontUnderlineType.Double:
+			case MellaRio.FontUnderlineType.DoubleAccounting:
 				builder.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19));
 				break;
 			}
@@ -480,12 +480,12 @@ internal class XmlRecordReader
 		{
 			switch (previousFont.UnderlineKind)
 			{
-			case LineStyle5.Single:
-			case LineStyle5.SingleAccounting:
+			case MellaRio.FontUnderlineType.Single:
+			case MellaRio.FontUnderlineType.SingleAccounting:
 				builder.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19));
 				break;
-			case LineStyle5.Double:
-			case LineStyle5.DoubleAccounting:
+			case MellaRio.FontUnderlineType.Double:
+			case MellaRio.FontUnderlineType.DoubleAccounting:
 				builder.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19));
 				break;
 			}
@@ -521,12 +521,12 @@ internal class XmlRecordReader
 		{
 			switch (font.UnderlineKind)
 			{
-			case LineStyle5.Single:
-			case LineStyle5.SingleAccounting:
+			case MellaRio.FontUnderlineType.Single:
+			case MellaRio.FontUnderlineType.SingleAccounting:
 				builder.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19));
 				break;
-			case LineStyle5.Double:
-			case LineStyle5.DoubleAccounting:
+			case MellaRio.FontUnderlineType.Double:
+			case MellaRio.FontUnderlineType.DoubleAccounting:
 				builder.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19));
 				break;
 			}

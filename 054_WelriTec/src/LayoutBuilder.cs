@@ -61,23 +61,23 @@ internal class LayoutBuilder
 		float y = bounds.Y;
 		float width = bounds.Width;
 		float height = bounds.Height;
-		if (top.Shadow())
+		if (top.Shadow)
 		{
-			y += top.TotalWidth();
-			height -= top.TotalWidth();
+			y += top.GetRenderedWidth();
+			height -= top.GetRenderedWidth();
 		}
-		if (left.Shadow())
+		if (left.Shadow)
 		{
-			x += left.TotalWidth();
-			width -= left.TotalWidth();
+			x += left.GetRenderedWidth();
+			width -= left.GetRenderedWidth();
 		}
-		if (right.Shadow())
+		if (right.Shadow)
 		{
-			width -= right.TotalWidth();
+			width -= right.GetRenderedWidth();
 		}
-		if (bottom.Shadow())
+		if (bottom.Shadow)
 		{
-			height -= bottom.TotalWidth();
+			height -= bottom.GetRenderedWidth();
 		}
 		return new RectangleF(x, y, width, height);
 	}
@@ -162,7 +162,7 @@ internal class LayoutBuilder
 		BorderShape result;
 		while (node != null && x - node.aavr().X > Tolerance)
 		{
-			node.aavw(BorderSettings2.ChooseDominant(node.aavx(), border));
+			node.aavw(BorderSettings2.SelectDominant(node.aavx(), border));
 			previous = node;
 			node = node.aawb();
 		}
@@ -174,12 +174,12 @@ internal class LayoutBuilder
 		else if (Math.Abs(x - node.aavr().X) < Tolerance)
 		{
 			result = node;
-			node.aavw(BorderSettings2.ChooseDominant(node.aavx(), border));
+			node.aavw(BorderSettings2.SelectDominant(node.aavx(), border));
 		}
 		else
 		{
 			result = previous.aavs(x);
-			result.aavw(BorderSettings2.ChooseDominant(node.aavx(), border));
+			result.aavw(BorderSettings2.SelectDominant(node.aavx(), border));
 		}
 		this.current = result;
 	}
@@ -196,7 +196,7 @@ internal class LayoutBuilder
 			this.nextRow = this.below;
 			return;
 		}
-		this.below.aavs(BorderSettings2.ChooseDominant(this.below.aavs(), border));
+		this.below.aavs(BorderSettings2.SelectDominant(this.below.aavs(), border));
 	}
 
 	private BorderShape CreateCorner(BorderSettings2 bottom, BorderSettings2 right)

@@ -349,12 +349,12 @@ internal class ParagraphConverter
 
     internal static void WriteBorder(WelriTec.Formatting.Border terBorder, BorderSettings2 donnY0)
     {
-        terBorder.LineWidth = (float)(donnY0.Width());
-        terBorder.BorderType = donnY0.Style();
-        terBorder.Space = (float)(donnY0.Spacing());
-        terBorder.Color = donnY0.Color();
-        terBorder.Shadow = donnY0.Shadow();
-        terBorder.ShadeTheme = donnY0.SecondText();
+        terBorder.LineWidth = (float)(donnY0.GetLineWidthPoints());
+        terBorder.BorderType = donnY0.LineStyle;
+        terBorder.Space = (float)(donnY0.DistanceFromText);
+        terBorder.Color = donnY0.LineColor;
+        terBorder.Shadow = donnY0.Shadow;
+        terBorder.ShadeTheme = donnY0.StyleLabel;
         terBorder.IsChanged = true;
     }
 
@@ -368,7 +368,7 @@ internal class ParagraphConverter
             donyY1,
             0);
 
-        miocB.Shadow(donyY2);
+        miocB.Shadow = donyY2;
 
         return miocB;
     }

@@ -337,11 +337,11 @@ class PropertyFormatter
 		{
 			return "";
 		}
-		if (!value.HasStyle())
+		if (!value.HasLineStyle())
 		{
 			return "";
 		}
-		return ColorParser.FormatColor(value.Color2());
+		return ColorParser.FormatColor(value.ResolveLineColor());
 	}
 
 	/// <summary>

@@ -289,7 +289,7 @@ internal partial class ShapeAttributeMapper
     private static BorderSettings2 CreateFromText(string text)
     {
         BorderSettings2 settings = new BorderSettings2();
-        settings.Color(ColorParser.ParseColor(text));
+        settings.LineColor = ColorParser.ParseColor(text);
         return settings;
     }
 

@@ -220,12 +220,12 @@ internal class ShapeRecord2
 	{
 		BorderSettings2 settings = (BorderSettings2)source;
 		WelriTec.Formatting.Border border = new WelriTec.Formatting.Border();
-		border.BorderType = settings.Style;
-		border.LineWidth = settings.TotalWidth;
-		border.Color = settings.Color2;
-		border.Space = settings.Spacing2;
+		border.BorderType = settings.LineStyle;
+		border.LineWidth = settings.GetRenderedWidth();
+		border.Color = settings.ResolveLineColor();
+		border.Space = settings.DistanceFromTextRaw;
 		border.Shadow = settings.Shadow;
-		border.ShadeTheme = settings.SecondText;
+		border.ShadeTheme = settings.StyleLabel;
 		return border;
 	}
 

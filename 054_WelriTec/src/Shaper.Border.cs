@@ -271,14 +271,14 @@ internal class BorderRenderer2
 
 	Single[] GetDashPattern(Boolean reverse)
 	{
-		Single[] pattern = BorderSettings2.GetSegmentPattern(Style, LineWidth);
+		Single[] pattern = BorderSettings2.GetAbsolutePattern(Style, LineWidth);
 		if (reverse)
 			Array.Reverse(pattern);
 		return pattern;
 	}
 	void SetDashPattern(CurveTension stroke)
 	{
-		Single[] dashPattern = BorderSettings2.GetScaledDashPattern(Style, 1f);
+		Single[] dashPattern = BorderSettings2.GetScaledPattern(Style, 1f);
 		if (dashPattern != null)
 			stroke.SetDashPattern(dashPattern);
 	}
@@ -338,7 +338,7 @@ internal class BorderRenderer2
 
 	Int32[] GetOffsets(BorderShape shape)
 	{
-		switch (Settings.SegmentCount)
+		switch (Settings.GetPatternCount())
 		{
 			case 3:
 				return SelectOffsets(shape, ThreeLinesA, ThreeLinesB, ThreeLinesC);
@@ -598,7 +598,7 @@ internal class BorderRenderer2
 	{
 		get
 		{
-			ArgbColor color = ArgbColor.FromColor(Settings.Color2);
+			ArgbColor color = ArgbColor.FromColor(Settings.ResolveLineColor());
 			if (color.IsEmpty)
 				return ArgbColor.Black;
 			return color;
@@ -606,11 +606,11 @@ internal class BorderRenderer2
 	}
 	Single InnerWidth
 	{
-		get { return (Single)Settings.Width; }
+		get { return (Single)Settings.GetLineWidthPoints(); }
 	}
 	Single BorderSize
 	{
-		get { return Settings.TotalWidth; }
+		get { return Settings.GetRenderedWidth(); }
 	}
 	Single LineWidth
 	{
@@ -653,11 +653,11 @@ internal class BorderRenderer2
 	}
 	RD.BorderStyle Style
 	{
-		get { return Settings.Style; }
+		get { return Settings.LineStyle; }
 	}
 	Boolean IsComplexStyle
 	{
-		get { return Settings.IsComplexStyle; }
+		get { return Settings.IsExtendedStyle(); }
 	}
 	Boolean IsShadowed
 	{

@@ -45,7 +45,7 @@ internal class SheetRecordWriter2
         {
             buffer[nOffset] |= 2;
         }
-        if (font.UnderlineKind != LineStyle5.None)
+        if (font.UnderlineKind != MellaRio.FontUnderlineType.None)
         {
             buffer[nOffset] |= 4;
         }
@@ -65,16 +65,16 @@ internal class SheetRecordWriter2
         nOffset += 2;
         switch (font.UnderlineKind)
         {
-            case LineStyle5.Single:
+            case MellaRio.FontUnderlineType.Single:
                 buffer[nOffset] = 1;
                 break;
-            case LineStyle5.Double:
+            case MellaRio.FontUnderlineType.Double:
                 buffer[nOffset] = 2;
                 break;
-            case LineStyle5.SingleAccounting:
+            case MellaRio.FontUnderlineType.SingleAccounting:
                 buffer[nOffset] = 33;
                 break;
-            case LineStyle5.DoubleAccounting:
+            case MellaRio.FontUnderlineType.DoubleAccounting:
                 buffer[nOffset] = 34;
                 break;
         }

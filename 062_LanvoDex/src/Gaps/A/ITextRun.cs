@@ -4,7 +4,8 @@
 // OpenTypeFace.SetFamilyName writes as both the FullName and PostScriptName records; Ascent = Pen, Descent = Outline,
 // Metrics = Transform, Encoding = Metrics, Glyphs = Glyph, GlyphNames = GetChars, Charset = Encoding). Text is the style name
 // (OpenTypeFace/PdfFont2 SetStyleName; the FontSubfamily record), which IFontFace has no slot for. Only the slots the three faces
-// name alike are listed; the face key (IFontFace.Name), glyph lookup and measuring slots stand under a different name in each of them.
+// name alike are listed; the face key (IFontFace.Name) and measuring slots stand under a different name in each of them. The glyph lookup
+// GetGlyphPage is PdfFont2's name (FontLoader2.Program calls it); DocumentFont (FindGlyph) and OpenTypeFace (GetGlyph) forward to theirs.
 using LanvoDex.General.Paper.Font.Common;
 
 internal interface ITextRun
@@ -21,4 +22,5 @@ internal interface ITextRun
     ValueBase[] GetChars();
     GlyphIDTypeEnum GlyphIdType();
     NamePair2 Encoding();
+    GlyphPage GetGlyphPage(ValueBase glyphId);
 }
