@@ -1,4 +1,4 @@
-class BitFlags 
+partial class BitFlags 
 {
       private ushort bits;
       // Properties

@@ -8,14 +8,14 @@ internal class CartesianPlaneRenderer : DmlChartPlaneRenderer
     private SizeF m_maxLabelSizeHorzAxis;
     private SizeF m_maxLabelSizeVertAxis;
 
-    internal CartesianPlaneRenderer(ChartAxis horizontalAxis, ChartAxis verticalAxis, ChartLayout layout, RectangleF rect, bool useManualLayout) : base(horizontalAxis, verticalAxis, layout, rect)
+    internal CartesianPlaneRenderer(ChartAxis horizontalAxis, ChartAxis verticalAxis, ChartRenderContext layout, RectangleF rect, bool useManualLayout) : base(horizontalAxis, verticalAxis, layout, rect)
     {
         m_maxLabelSizeHorzAxis = SizeF.Empty;
         m_maxLabelSizeVertAxis = SizeF.Empty;
         HandleManualLayout(useManualLayout);
     }
 
-    public override DmlChartPlaneType GetPlaneType()
+    public override DmlChartPlaneType PlaneType()
     {
         return DmlChartPlaneType.Cartesian;
     }
@@ -25,12 +25,12 @@ internal class CartesianPlaneRenderer : DmlChartPlaneRenderer
     /// </summary>
     private float HeightFactor
     {
-        get { return GetContentHeight() / VerticalAxisRenderer.GetValueRange(); }
+        get { return ContentHeight() / VerticalAxisRenderer.Span; }
     }
 
     private float WidthFactor
     {
-        get { return GetContentWidth() / HorizontalAxisRenderer.GetValueRange(); }
+        get { return ContentWidth() / HorizontalAxisRenderer.Span; }
     }
 
     /// <summary>
@@ -40,13 +40,13 @@ internal class CartesianPlaneRenderer : DmlChartPlaneRenderer
     private float GetVertAxisLabelsOffsetBand()
     {
         float w;
-        if (!VerticalAxisRenderer.IsReversed())
+        if (!VerticalAxisRenderer.IsReversedOrientation)
         {
-            w = VerticalAxisRenderer.GetMaximumValueOnAxis() - VerticalAxisRenderer.GetCrossValueOnAxis();
+            w = VerticalAxisRenderer.MaxValue - VerticalAxisRenderer.CrossPoint;
         }
         else
         {
-            w = VerticalAxisRenderer.GetCrossValueOnAxis() - VerticalAxisRenderer.GetMinimumValueOnAxis();
+            w = VerticalAxisRenderer.CrossPoint - VerticalAxisRenderer.MinValue;
         }
         return Math.Abs(w);
     }
@@ -56,26 +56,26 @@ internal class CartesianPlaneRenderer : DmlChartPlaneRenderer
     /// </summary>
     private float GetVertAxisLabelsOffsetCenter()
     {
-        return VerticalAxisRenderer.GetValueRange() - GetVertAxisLabelsOffsetBand();
+        return VerticalAxisRenderer.Span - GetVertAxisLabelsOffsetBand();
     }
 
     private float GetHorzAxisLabelsOffsetBand()
     {
         float w;
-        if (!HorizontalAxisRenderer.IsReversed())
+        if (!HorizontalAxisRenderer.IsReversedOrientation)
         {
-            w = HorizontalAxisRenderer.GetMaximumValueOnAxis() - HorizontalAxisRenderer.GetCrossValueOnAxis();
+            w = HorizontalAxisRenderer.MaxValue - HorizontalAxisRenderer.CrossPoint;
         }
         else
         {
-            w = HorizontalAxisRenderer.GetCrossValueOnAxis() - HorizontalAxisRenderer.GetMinimumValueOnAxis();
+            w = HorizontalAxisRenderer.CrossPoint - HorizontalAxisRenderer.MinValue;
         }
         return Math.Abs(w);
     }
 
     private float GetHorzAxisLabelsOffsetCenter()
     {
-        return HorizontalAxisRenderer.GetValueRange() - GetHorzAxisLabelsOffsetBand();
+        return HorizontalAxisRenderer.Span - GetHorzAxisLabelsOffsetBand();
     }
 
     /// <summary>
@@ -113,27 +113,27 @@ internal class CartesianPlaneRenderer : DmlChartPlaneRenderer
     /// </summary>
     private float GetContentVertAxisLabelsOffsetFactor()
     {
-        return GetContentHeight() / (VerticalAxisRenderer.TickLabelsProperties.Length - 1);
+        return ContentHeight() / (VerticalAxisRenderer.LabelValues.Length - 1);
     }
 
     private int GetTickLblSkipVertAxis()
     {
-        return ChartMath.CalculateSkipValue(GetContentVertAxisLabelsOffsetFactor(), VerticalAxisRenderer.GetTextProperties(), RenderContext);
+        return ChartMath.CalculateSkipValue(GetContentVertAxisLabelsOffsetFactor(), VerticalAxisRenderer.TextProperties, RenderContext);
     }
 
     private float GetContentHorzAxisLabelsOffsetFactor()
     {
-        return GetContentWidth() / (HorizontalAxisRenderer.TickLabelsProperties.Length - 1);
+        return ContentWidth() / (HorizontalAxisRenderer.LabelValues.Length - 1);
     }
 
     private int GetTickLblSkipHorzAxis()
     {
-        return ChartMath.CalculateSkipValue(GetContentHorzAxisLabelsOffsetFactor(), HorizontalAxisRenderer.GetTextProperties(), RenderContext);
+        return ChartMath.CalculateSkipValue(GetContentHorzAxisLabelsOffsetFactor(), HorizontalAxisRenderer.TextProperties, RenderContext);
     }
 
     private float GetContentHorzAxisLabelsOffset()
     {
-        if (!HorizontalAxisRenderer.IsBetweenCategories())
+        if (!HorizontalAxisRenderer.UsesCategoryLayout)
         {
             return 0f;
         }
@@ -142,7 +142,7 @@ internal class CartesianPlaneRenderer : DmlChartPlaneRenderer
 
     private float GetContentVertAxisLabelsOffset()
     {
-        if (!VerticalAxisRenderer.IsBetweenCategories())
+        if (!VerticalAxisRenderer.UsesCategoryLayout)
         {
             return 0f;
         }
@@ -157,7 +157,7 @@ internal class CartesianPlaneRenderer : DmlChartPlaneRenderer
     {
         if (m_maxLabelSizeHorzAxis.IsEmpty)
         {
-            SizeF size = MeasureAxisLabels(HorizontalAxisRenderer.TickLabelsProperties, HorizontalAxisRenderer);
+            SizeF size = MeasureAxisLabels(HorizontalAxisRenderer.LabelValues, HorizontalAxisRenderer);
             m_maxLabelSizeHorzAxis = size;
         }
         return m_maxLabelSizeHorzAxis;
@@ -167,17 +167,17 @@ internal class CartesianPlaneRenderer : DmlChartPlaneRenderer
     {
         if (m_maxLabelSizeVertAxis.IsEmpty)
         {
-            SizeF size = MeasureAxisLabels(VerticalAxisRenderer.TickLabelsProperties, VerticalAxisRenderer);
+            SizeF size = MeasureAxisLabels(VerticalAxisRenderer.LabelValues, VerticalAxisRenderer);
             m_maxLabelSizeVertAxis = size;
         }
 
         return m_maxLabelSizeVertAxis;
     }
 
-    public override PointF GetOriginOffset()
+    public override PointF Origin()
     {
-        return GetPoint(HorizontalAxisRenderer.GetCrossValueOnAxis(),
-            VerticalAxisRenderer.GetCrossValueOnAxis());
+        return GetPoint(HorizontalAxisRenderer.CrossPoint,
+            VerticalAxisRenderer.CrossPoint);
     }
 
     /// <summary>
@@ -185,7 +185,7 @@ internal class CartesianPlaneRenderer : DmlChartPlaneRenderer
     /// the horizontal axis. Between-category axes move the point half a category step into its
     /// slot.
     /// </summary>
-    public override PointF ToChartPoint(float category, float value)
+    public override PointF ToPoint(float category, float value)
     {
         float x = IsCategoryHorizontal ? category : value;
         float y = IsCategoryHorizontal ? value : category;
@@ -200,26 +200,26 @@ internal class CartesianPlaneRenderer : DmlChartPlaneRenderer
     /// </summary>
     private PointF GetPoint(float valueX, float valueY)
     {
-        valueX -= HorizontalAxisRenderer.GetMinimumValueOnAxis();
-        valueY -= VerticalAxisRenderer.GetMinimumValueOnAxis();
+        valueX -= HorizontalAxisRenderer.MinValue;
+        valueY -= VerticalAxisRenderer.MinValue;
         float y;
         float x;
-        if (HorizontalAxisRenderer.IsReversed())
+        if (HorizontalAxisRenderer.IsReversedOrientation)
         {
-            x = GetContentWidth() - valueX * WidthFactor;
+            x = ContentWidth() - valueX * WidthFactor;
         }
         else
         {
             x = valueX * WidthFactor;
         }
         x += ContentOffset;
-        if (VerticalAxisRenderer.IsReversed())
+        if (VerticalAxisRenderer.IsReversedOrientation)
         {
             y = valueY * HeightFactor;
         }
         else
         {
-            y = GetContentHeight() - valueY * HeightFactor;
+            y = ContentHeight() - valueY * HeightFactor;
         }
         y += ContentOffsetVertical;
         return new PointF(x, y);
@@ -227,14 +227,14 @@ internal class CartesianPlaneRenderer : DmlChartPlaneRenderer
 
     protected override void DrawHorizontalAxis()
     {
-        PointF pointA = GetPoint(HorizontalAxisRenderer.GetCrossValueOnAxis(), VerticalAxisRenderer.GetMinimumValueOnAxis());
-        PointF pointB = GetPoint(HorizontalAxisRenderer.GetCrossValueOnAxis(), VerticalAxisRenderer.GetMaximumValueOnAxis());
+        PointF pointA = GetPoint(HorizontalAxisRenderer.CrossPoint, VerticalAxisRenderer.MinValue);
+        PointF pointB = GetPoint(HorizontalAxisRenderer.CrossPoint, VerticalAxisRenderer.MaxValue);
         // Minor gridlines are drawn before major ones so that the major lines lie on top.
-        if (HorizontalAxisRenderer.MinorGridlinesProperties != null)
+        if (HorizontalAxisRenderer.MinorGridlines != null)
         {
             RenderAxisGridlines(HorizontalAxisRenderer, pointA, pointB, true, false);
         }
-        if (HorizontalAxisRenderer.MajorGridlinesProperties != null)
+        if (HorizontalAxisRenderer.MajorGridlines != null)
         {
             RenderAxisGridlines(HorizontalAxisRenderer, pointA, pointB, true, true);
         }
@@ -242,13 +242,13 @@ internal class CartesianPlaneRenderer : DmlChartPlaneRenderer
 
     protected override void DrawVerticalAxis()
     {
-        PointF pointA = GetPoint(HorizontalAxisRenderer.GetMinimumValueOnAxis(), VerticalAxisRenderer.GetCrossValueOnAxis());
-        PointF pointB = GetPoint(HorizontalAxisRenderer.GetMaximumValueOnAxis(), VerticalAxisRenderer.GetCrossValueOnAxis());
-        if (VerticalAxisRenderer.MinorGridlinesProperties != null)
+        PointF pointA = GetPoint(HorizontalAxisRenderer.MinValue, VerticalAxisRenderer.CrossPoint);
+        PointF pointB = GetPoint(HorizontalAxisRenderer.MaxValue, VerticalAxisRenderer.CrossPoint);
+        if (VerticalAxisRenderer.MinorGridlines != null)
         {
             RenderAxisGridlines(VerticalAxisRenderer, pointA, pointB, false, false);
         }
-        if (VerticalAxisRenderer.MajorGridlinesProperties != null)
+        if (VerticalAxisRenderer.MajorGridlines != null)
         {
             RenderAxisGridlines(VerticalAxisRenderer, pointA, pointB, false, true);
         }
@@ -257,14 +257,14 @@ internal class CartesianPlaneRenderer : DmlChartPlaneRenderer
     private void RenderAxisGridlines(ChartAxis axis, PointF start, PointF end, bool vertical, bool major)
     {
         // Major and minor gridlines are drawn at the major or minor tick values.
-        ChartDataPoint[] points = major ? axis.TickLabelsProperties : axis.MinorTickLabelsProperties;
-        DmlChartLineFormat lineFormat = major ? axis.MajorGridlinesProperties : axis.MinorGridlinesProperties;
+        DataPoint2[] points = major ? axis.LabelValues : axis.TickValues;
+        DmlChartLineFormat lineFormat = major ? axis.MajorGridlines : axis.MinorGridlines;
         for (int x = 0; x < points.Length; ++x)
         {
-            ChartDataPoint point = points[x];
+            DataPoint2 point = points[x];
             // The same value is passed for both coordinates; only the coordinate that runs along
             // this axis is used below.
-            PointF location = GetPoint(point.GetValue(), point.GetValue());
+            PointF location = GetPoint(point.Value, point.Value);
             PointF lineStart = vertical ? new PointF(location.X, start.Y) : new PointF(start.X, location.Y);
             PointF lineEnd = vertical ? new PointF(location.X, end.Y) : new PointF(end.X, location.Y);
             DrawGridline(lineStart, lineEnd, lineFormat, major);
@@ -273,15 +273,15 @@ internal class CartesianPlaneRenderer : DmlChartPlaneRenderer
 
     protected override void DrawHorizontalTicks()
     {
-        PointF pointA = GetPoint(HorizontalAxisRenderer.GetMinimumValueOnAxis(), VerticalAxisRenderer.GetCrossValueOnAxis());
-        PointF pointB = GetPoint(HorizontalAxisRenderer.GetMaximumValueOnAxis(), VerticalAxisRenderer.GetCrossValueOnAxis());
-        DrawLine(pointA, pointB, HorizontalAxisRenderer.GetShapeProperties());
-        for (int x = 0; x < HorizontalAxisRenderer.TickLabelsProperties.Length; ++x)
+        PointF pointA = GetPoint(HorizontalAxisRenderer.MinValue, VerticalAxisRenderer.CrossPoint);
+        PointF pointB = GetPoint(HorizontalAxisRenderer.MaxValue, VerticalAxisRenderer.CrossPoint);
+        DrawLine(pointA, pointB, HorizontalAxisRenderer.ShapeProperties);
+        for (int x = 0; x < HorizontalAxisRenderer.LabelValues.Length; ++x)
         {
-            ChartDataPoint label = HorizontalAxisRenderer.TickLabelsProperties[x];
-            PointF point = GetPoint(label.GetValue(), VerticalAxisRenderer.GetCrossValueOnAxis());
+            DataPoint2 label = HorizontalAxisRenderer.LabelValues[x];
+            PointF point = GetPoint(label.Value, VerticalAxisRenderer.CrossPoint);
             float posY;
-            if (HorizontalAxisRenderer.GetAxisPosition() == AxisPosition.Top)
+            if (HorizontalAxisRenderer.AxisPosition == AxisPosition.Top)
             {
                 posY = point.Y - HorzAxisTickLength;
             }
@@ -290,7 +290,7 @@ internal class CartesianPlaneRenderer : DmlChartPlaneRenderer
                 posY = point.Y + HorzAxisTickLength;
             }
             PointF tickStart = new PointF(point.X, posY);
-            DrawLine(tickStart, point, HorizontalAxisRenderer.GetShapeProperties());
+            DrawLine(tickStart, point, HorizontalAxisRenderer.ShapeProperties);
             // Only every n-th tick gets a label, with n from the skip step, but every tick gets
             // its mark.
             if (x % GetTickLblSkipHorzAxis() == 0)
@@ -302,15 +302,15 @@ internal class CartesianPlaneRenderer : DmlChartPlaneRenderer
 
     protected override void DrawVerticalTicks()
     {
-        PointF pointA = GetPoint(HorizontalAxisRenderer.GetCrossValueOnAxis(), VerticalAxisRenderer.GetMinimumValueOnAxis());
-        PointF pointB = GetPoint(HorizontalAxisRenderer.GetCrossValueOnAxis(), VerticalAxisRenderer.GetMaximumValueOnAxis());
-        DrawLine(pointA, pointB, VerticalAxisRenderer.GetShapeProperties());
-        for (int x = 0; x < VerticalAxisRenderer.TickLabelsProperties.Length; ++x)
+        PointF pointA = GetPoint(HorizontalAxisRenderer.CrossPoint, VerticalAxisRenderer.MinValue);
+        PointF pointB = GetPoint(HorizontalAxisRenderer.CrossPoint, VerticalAxisRenderer.MaxValue);
+        DrawLine(pointA, pointB, VerticalAxisRenderer.ShapeProperties);
+        for (int x = 0; x < VerticalAxisRenderer.LabelValues.Length; ++x)
         {
-            ChartDataPoint label = VerticalAxisRenderer.TickLabelsProperties[x];
-            PointF point = GetPoint(HorizontalAxisRenderer.GetCrossValueOnAxis(), label.GetValue());
+            DataPoint2 label = VerticalAxisRenderer.LabelValues[x];
+            PointF point = GetPoint(HorizontalAxisRenderer.CrossPoint, label.Value);
             float posX;
-            if (VerticalAxisRenderer.GetAxisPosition() == AxisPosition.Left)
+            if (VerticalAxisRenderer.AxisPosition == AxisPosition.Left)
             {
                 posX = point.X - VertAxisTickLength;
             }
@@ -319,7 +319,7 @@ internal class CartesianPlaneRenderer : DmlChartPlaneRenderer
                 posX = point.X + VertAxisTickLength;
             }
             PointF tickStart = new PointF(posX, point.Y);
-            DrawLine(tickStart, point, VerticalAxisRenderer.GetShapeProperties());
+            DrawLine(tickStart, point, VerticalAxisRenderer.ShapeProperties);
             if (x % GetTickLblSkipVertAxis() == 0)
             {
                 RenderTickLabel(label, true);
@@ -327,25 +327,25 @@ internal class CartesianPlaneRenderer : DmlChartPlaneRenderer
         }
     }
 
-    protected override void DrawSeriesLabel(ChartDataPoint label, bool isVertical)
+    protected override void DrawSeriesLabel(DataPoint2 label, bool isVertical)
     {
-        float valueX = isVertical ? HorizontalAxisRenderer.GetCrossValueOnAxis() : label.GetValue();
-        float valueY = isVertical ? label.GetValue() : VerticalAxisRenderer.GetLabelAnchorValue();
+        float valueX = isVertical ? HorizontalAxisRenderer.CrossPoint : label.Value;
+        float valueY = isVertical ? label.Value : VerticalAxisRenderer.TickLabelOffset;
         ChartAxis axis = isVertical ? VerticalAxisRenderer : HorizontalAxisRenderer;
         PointF point = GetPoint(valueX, valueY);
-        ChartTextElement text = label.CreateTextElement(RenderContext.GetGraphics(), axis.GetTextProperties(), axis.GetShapeProperties(), RenderContext);
+        ChartTextElement text = label.CreateTextElement(RenderContext.GetGraphics(), axis.TextProperties, axis.ShapeProperties, RenderContext);
         float posY = point.Y;
         float posX = point.X;
         if (isVertical)
         {
             posY += -GetContentVertAxisLabelsOffset() - text.GetBounds().Height / 2f;
-            posX += axis.IsDefaultLabelSide() ? -(text.GetBounds().Width + VertAxisLabelGap) : VertAxisLabelGap;
+            posX += axis.IsLabelPlacementOutside ? -(text.GetBounds().Width + VertAxisLabelGap) : VertAxisLabelGap;
         }
         else
         {
             // On the default side the label hangs below the axis line; on the other side it sits
             // above it, so its height is taken off.
-            posY += axis.IsDefaultLabelSide() ? HorzAxisLabelGap : -(text.GetBounds().Height + HorzAxisLabelGap);
+            posY += axis.IsLabelPlacementOutside ? HorzAxisLabelGap : -(text.GetBounds().Height + HorzAxisLabelGap);
             if (!AreHorzAxisLabelsRotated())
             {
                 posX += GetContentHorzAxisLabelsOffset() - text.GetBounds().Width / 2f;
@@ -354,7 +354,7 @@ internal class CartesianPlaneRenderer : DmlChartPlaneRenderer
             {
                 // A tilted label on the default side ends at its tick, so it is moved left by its
                 // width.
-                posX += axis.IsDefaultLabelSide() ? GetContentHorzAxisLabelsOffset() - text.GetBounds().Width : GetContentHorzAxisLabelsOffset();
+                posX += axis.IsLabelPlacementOutside ? GetContentHorzAxisLabelsOffset() - text.GetBounds().Width : GetContentHorzAxisLabelsOffset();
             }
         }
 
@@ -366,8 +366,8 @@ internal class CartesianPlaneRenderer : DmlChartPlaneRenderer
         {
             // The pivot is the corner that touches the tick, so the label turns about the point
             // where it meets the axis.
-            float pivotX = axis.IsDefaultLabelSide() ? location.X + text.GetBounds().Width : location.X;
-            float pivotY = axis.IsDefaultLabelSide() ? location.Y + text.GetBounds().Height : location.Y;
+            float pivotX = axis.IsLabelPlacementOutside ? location.X + text.GetBounds().Width : location.X;
+            float pivotY = axis.IsLabelPlacementOutside ? location.Y + text.GetBounds().Height : location.Y;
             builder.SetTransform(new ChartTransform());
             // The rotation is on the wrapper shape, not on the text, so the translation above is
             // kept and the turn is applied around the pivot in page coordinates.
@@ -380,7 +380,7 @@ internal class CartesianPlaneRenderer : DmlChartPlaneRenderer
     /// Divides one category step among the given number of items plus the gap, which is a
     /// percentage of one item. A step of 60 with 2 items and a 100% gap gives 20.
     /// </summary>
-    internal float GetLabelRatio(int count, int gapPercent)
+    internal float ComputeScaledSpan(int count, int gapPercent)
     {
         float spacing = IsCategoryHorizontal ? GetContentHorzAxisLabelsOffsetFactor() : GetContentVertAxisLabelsOffsetFactor();
         return spacing / (count + gapPercent / 100f);
@@ -399,26 +399,26 @@ internal class CartesianPlaneRenderer : DmlChartPlaneRenderer
 
     private void AdjustOffsetsToCrossing()
     {
-        if (HorizontalAxisRenderer.HasLabelsNextToAxis())
+        if (HorizontalAxisRenderer.IsLabelNextTo)
         {
-            if (HorizontalAxisRenderer.IsDefaultLabelSide())
+            if (HorizontalAxisRenderer.IsLabelPlacementOutside)
             {
-                ContentOffsetBottom = AdjustOffset(ContentOffsetBottom, PlaneBounds.Height, GetVertAxisLabelsOffsetBand(), VerticalAxisRenderer.GetValueRange(), MinVerticalOffset);
+                ContentOffsetBottom = AdjustOffset(ContentOffsetBottom, PlaneBounds.Height, GetVertAxisLabelsOffsetBand(), VerticalAxisRenderer.Span, MinVerticalOffset);
             }
             else
             {
-                ContentOffsetVertical = AdjustOffset(ContentOffsetVertical, PlaneBounds.Height, GetVertAxisLabelsOffsetCenter(), VerticalAxisRenderer.GetValueRange(), MinVerticalOffset);
+                ContentOffsetVertical = AdjustOffset(ContentOffsetVertical, PlaneBounds.Height, GetVertAxisLabelsOffsetCenter(), VerticalAxisRenderer.Span, MinVerticalOffset);
             }
         }
-        if (VerticalAxisRenderer.HasLabelsNextToAxis())
+        if (VerticalAxisRenderer.IsLabelNextTo)
         {
-            if (VerticalAxisRenderer.IsDefaultLabelSide())
+            if (VerticalAxisRenderer.IsLabelPlacementOutside)
             {
-                ContentOffset = AdjustOffset(ContentOffset, PlaneBounds.Width, GetHorzAxisLabelsOffsetBand(), HorizontalAxisRenderer.GetValueRange(), GetHorzAxisLabelOverflow(true));
+                ContentOffset = AdjustOffset(ContentOffset, PlaneBounds.Width, GetHorzAxisLabelsOffsetBand(), HorizontalAxisRenderer.Span, GetHorzAxisLabelOverflow(true));
             }
             else
             {
-                ContentOffsetRight = AdjustOffset(ContentOffsetRight, PlaneBounds.Width, GetHorzAxisLabelsOffsetCenter(), HorizontalAxisRenderer.GetValueRange(), GetHorzAxisLabelOverflow(false));
+                ContentOffsetRight = AdjustOffset(ContentOffsetRight, PlaneBounds.Width, GetHorzAxisLabelsOffsetCenter(), HorizontalAxisRenderer.Span, GetHorzAxisLabelOverflow(false));
             }
         }
         // Applied last, so every margin keeps at least its minimum whatever the crossing
@@ -454,23 +454,23 @@ internal class CartesianPlaneRenderer : DmlChartPlaneRenderer
 
     private void LayoutHorzAxisLabels()
     {
-        if (HorizontalAxisRenderer.IsDeleted() || HorizontalAxisRenderer.HasNoTickLabels())
+        if (HorizontalAxisRenderer.Delete || HorizontalAxisRenderer.HasNoTickLabels)
         {
             return;
         }
         // Rotated labels take the height of their tilted extent, not their own height.
         float height = GetHorzAxisLabelsHeight() + HorzAxisLabelGap;
-        ContentOffsetVertical = HorizontalAxisRenderer.IsDefaultLabelSide() ? MinVerticalOffset : height;
-        ContentOffsetBottom = HorizontalAxisRenderer.IsDefaultLabelSide() ? height : MinVerticalOffset;
+        ContentOffsetVertical = HorizontalAxisRenderer.IsLabelPlacementOutside ? MinVerticalOffset : height;
+        ContentOffsetBottom = HorizontalAxisRenderer.IsLabelPlacementOutside ? height : MinVerticalOffset;
     }
 
     private void LayoutVertAxisLabels()
     {
-        if (!VerticalAxisRenderer.IsDeleted() && !VerticalAxisRenderer.HasNoTickLabels())
+        if (!VerticalAxisRenderer.Delete && !VerticalAxisRenderer.HasNoTickLabels)
         {
             float width = GetMaxVertAxisLabelWidth() + VertAxisLabelGap;
-            ContentOffset = VerticalAxisRenderer.IsDefaultLabelSide() ? width : MinHorizontalOffset;
-            ContentOffsetRight = VerticalAxisRenderer.IsDefaultLabelSide() ? MinHorizontalOffset : width;
+            ContentOffset = VerticalAxisRenderer.IsLabelPlacementOutside ? width : MinHorizontalOffset;
+            ContentOffsetRight = VerticalAxisRenderer.IsLabelPlacementOutside ? MinHorizontalOffset : width;
         }
         float left = GetHorzAxisLabelOverflow(true);
         float right = GetHorzAxisLabelOverflow(false);
@@ -494,26 +494,26 @@ internal class CartesianPlaneRenderer : DmlChartPlaneRenderer
     /// </summary>
     private float GetHorzAxisLabelOverflow(bool leftSide)
     {
-        if (HorizontalAxisRenderer.IsDeleted() || HorizontalAxisRenderer.HasNoTickLabels())
+        if (HorizontalAxisRenderer.Delete || HorizontalAxisRenderer.HasNoTickLabels)
         {
             return 0f;
         }
-        bool first = leftSide ? !HorizontalAxisRenderer.IsReversed() : HorizontalAxisRenderer.IsReversed();
+        bool first = leftSide ? !HorizontalAxisRenderer.IsReversedOrientation : HorizontalAxisRenderer.IsReversedOrientation;
         SizeF size = MeasureEdgeHorzAxisLabel(first);
         if (AreHorzAxisLabelsRotated())
         {
             float containerSize = CalcLabelContainerSize(size);
-            if (HorizontalAxisRenderer.IsDefaultLabelSide() != leftSide)
+            if (HorizontalAxisRenderer.IsLabelPlacementOutside != leftSide)
             {
                 return 0f;
             }
-            if (HorizontalAxisRenderer.IsBetweenCategories())
+            if (HorizontalAxisRenderer.UsesCategoryLayout)
             {
                 return containerSize - GetContentHorzAxisLabelsOffsetFactor() / 2f;
             }
             return containerSize;
         }
-        if (HorizontalAxisRenderer.IsBetweenCategories())
+        if (HorizontalAxisRenderer.UsesCategoryLayout)
         {
             return 0f;
         }
@@ -526,32 +526,32 @@ internal class CartesianPlaneRenderer : DmlChartPlaneRenderer
     /// </summary>
     private SizeF MeasureEdgeHorzAxisLabel(bool first)
     {
-        int index = first ? 0 : HorizontalAxisRenderer.TickLabelsProperties.Length - 1;
-        ChartDataPoint label = HorizontalAxisRenderer.TickLabelsProperties[index];
+        int index = first ? 0 : HorizontalAxisRenderer.LabelValues.Length - 1;
+        DataPoint2 label = HorizontalAxisRenderer.LabelValues[index];
         if (first)
         {
-            while (label.GetState() == ChartDataPointState.Empty && index < HorizontalAxisRenderer.TickLabelsProperties.Length)
+            while (label.IsEmpty() && index < HorizontalAxisRenderer.LabelValues.Length)
             {
-                label = HorizontalAxisRenderer.TickLabelsProperties[index++];
+                label = HorizontalAxisRenderer.LabelValues[index++];
             }
         }
         else
         {
-            while (label.GetState() == ChartDataPointState.Empty && index >= 0)
+            while (label.IsEmpty() && index >= 0)
             {
-                label = HorizontalAxisRenderer.TickLabelsProperties[index--];
+                label = HorizontalAxisRenderer.LabelValues[index--];
             }
         }
-        ChartTextElement text = label.CreateTextElement(RenderContext.GetGraphics(), HorizontalAxisRenderer.GetTextProperties(), HorizontalAxisRenderer.GetShapeProperties(), RenderContext);
+        ChartTextElement text = label.CreateTextElement(RenderContext.GetGraphics(), HorizontalAxisRenderer.TextProperties, HorizontalAxisRenderer.ShapeProperties, RenderContext);
         return text.GetBounds().Size;
     }
 
-    private SizeF MeasureAxisLabels(ChartDataPoint[] labels, ChartAxis axis)
+    private SizeF MeasureAxisLabels(DataPoint2[] labels, ChartAxis axis)
     {
         SizeF size = new SizeF(0f, 0f);
         for (int x = 0; x < labels.Length; ++x)
         {
-            ChartTextElement text = labels[x].CreateTextElement(RenderContext.GetGraphics(), axis.GetTextProperties(), axis.GetShapeProperties(), RenderContext);
+            ChartTextElement text = labels[x].CreateTextElement(RenderContext.GetGraphics(), axis.TextProperties, axis.ShapeProperties, RenderContext);
             size.Width = Math.Max(size.Width, text.GetBounds().Width);
             size.Height = Math.Max(size.Height, text.GetBounds().Height);
         }

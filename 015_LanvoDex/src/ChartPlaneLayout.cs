@@ -6,43 +6,43 @@ using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.Renderers;
 
 internal abstract class ChartPlaneLayout : IPlaneLayout
 {
-	protected readonly ChartAxis horizontalAxis;
+	protected readonly ChartAxis HorizontalAxisRenderer;
 
-	protected readonly float primaryInset;
+	protected readonly float HorzAxisTickLength;
 
-	protected readonly ChartRenderContext context;
+	protected readonly ChartRenderContext RenderContext;
 
-	protected readonly float primaryOrigin;
+	protected readonly float HorzAxisLabelGap;
 
-	protected readonly float secondaryOrigin;
+	protected readonly float VertAxisLabelGap;
 
-	protected readonly float secondaryHalfLength;
+	protected readonly float MinVerticalOffset;
 
-	protected readonly float primaryHalfLength;
+	protected readonly float MinHorizontalOffset;
 
-	protected readonly ChartAxis verticalAxis;
+	protected readonly ChartAxis VerticalAxisRenderer;
 
-	protected readonly bool secondAxisIsVertical;
+	protected readonly bool IsCategoryHorizontal;
 
-	protected readonly float secondaryInset;
+	protected readonly float VertAxisTickLength;
 
-	protected readonly RectangleF bounds;
+	protected readonly RectangleF PlaneBounds;
 
 	protected float primaryLength;
 
 	private bool layersDrawn;
 
-	protected float bottomPadding;
+	protected float ContentOffsetBottom;
 
 	private bool secondaryDrawn;
 
-	protected float leftPadding;
+	protected float ContentOffset;
 
 	protected float secondaryLength;
 
-	protected float rightPadding;
+	protected float ContentOffsetRight;
 
-	protected float topPadding;
+	protected float ContentOffsetVertical;
 
 	private static readonly string[] messages;
 
@@ -52,37 +52,37 @@ internal abstract class ChartPlaneLayout : IPlaneLayout
 
 	public abstract DmlChartPlaneType PlaneType();
 
-	protected abstract void DrawFirstLayer();
+	protected abstract void DrawHorizontalAxis();
 
-	protected abstract void DrawSecondLayer();
+	protected abstract void DrawVerticalAxis();
 
-	protected abstract void DrawDataPoint(DataPoint2 A_0, bool A_1);
+	protected abstract void DrawSeriesLabel(DataPoint2 A_0, bool A_1);
 
-	protected abstract void DrawThirdLayer();
+	protected abstract void DrawHorizontalTicks();
 
-	protected abstract void DrawBackground();
+	protected abstract void DrawVerticalTicks();
 
-	protected abstract void ComputeAxisPadding();
+	protected abstract void LayoutPlane();
 
 	internal ChartPlaneLayout(ChartAxis A_0, ChartAxis A_1, ChartRenderContext A_2, RectangleF A_3)
 	{
-		if (A_0.CrossAxisId() != A_1.AxisId())
+		if (A_0.CrossAxisId != A_1.AxisId)
 		{
 			throw new ArgumentException(messages[0]);
 		}
-		context = A_2;
-		secondAxisIsVertical = A_1.IsVerticalAxis();
-		horizontalAxis = (secondAxisIsVertical ? A_0 : A_1);
-		verticalAxis = (secondAxisIsVertical ? A_1 : A_0);
-		bounds = A_3;
-		primaryLength = TextLayoutHelper.GetMinHeight(horizontalAxis.TextProperties(), context, false);
-		secondaryLength = TextLayoutHelper.GetMinHeight(verticalAxis.TextProperties(), context, false);
-		primaryInset = primaryLength / 4f;
-		secondaryInset = secondaryLength / 4f;
-		secondaryHalfLength = secondaryLength / 2f;
-		primaryHalfLength = primaryLength / 2f;
-		primaryOrigin = primaryInset + primaryLength * (horizontalAxis.LabelOffset() / 200f);
-		secondaryOrigin = secondaryInset + secondaryLength * (verticalAxis.LabelOffset() / 200f);
+		RenderContext = A_2;
+		IsCategoryHorizontal = A_1.IsVerticalAxis;
+		HorizontalAxisRenderer = (IsCategoryHorizontal ? A_0 : A_1);
+		VerticalAxisRenderer = (IsCategoryHorizontal ? A_1 : A_0);
+		PlaneBounds = A_3;
+		primaryLength = TextLayoutHelper.GetMinHeight(HorizontalAxisRenderer.TextProperties, RenderContext, false);
+		secondaryLength = TextLayoutHelper.GetMinHeight(VerticalAxisRenderer.TextProperties, RenderContext, false);
+		HorzAxisTickLength = primaryLength / 4f;
+		VertAxisTickLength = secondaryLength / 4f;
+		MinVerticalOffset = secondaryLength / 2f;
+		MinHorizontalOffset = primaryLength / 2f;
+		HorzAxisLabelGap = HorzAxisTickLength + primaryLength * (HorizontalAxisRenderer.LabelOffset / 200f);
+		VertAxisLabelGap = VertAxisTickLength + secondaryLength * (VerticalAxisRenderer.LabelOffset / 200f);
 	}
 
 	static ChartPlaneLayout()
@@ -100,12 +100,12 @@ internal abstract class ChartPlaneLayout : IPlaneLayout
 
 	internal float ContentWidth()
 	{
-		return bounds.Width - (Left() + Top());
+		return PlaneBounds.Width - (Left() + Top());
 	}
 
 	internal float ContentHeight()
 	{
-		return bounds.Height - (Width() + Height());
+		return PlaneBounds.Height - (Width() + Height());
 	}
 
 	public PointF[] GetPoints(DataPoint A_0)
@@ -117,7 +117,7 @@ internal abstract class ChartPlaneLayout : IPlaneLayout
 			DataPoint2 yPoint = A_0.GetBubbleSizes().GetItem(i);
 			if (xPoint != null && yPoint != null)
 			{
-				arrayList.Add(ToPoint(xPoint.GetValue(), yPoint.GetValue()));
+				arrayList.Add(ToPoint(xPoint.Value, yPoint.Value));
 			}
 		}
 		return (PointF[])arrayList.ToArray(typeof(PointF));
@@ -129,13 +129,13 @@ internal abstract class ChartPlaneLayout : IPlaneLayout
 		{
 			return;
 		}
-		if (!horizontalAxis.Delete())
+		if (!HorizontalAxisRenderer.Delete)
 		{
-			DrawFirstLayer();
+			DrawHorizontalAxis();
 		}
-		if (!verticalAxis.Delete())
+		if (!VerticalAxisRenderer.Delete)
 		{
-			DrawSecondLayer();
+			DrawVerticalAxis();
 		}
 		layersDrawn = true;
 	}
@@ -146,103 +146,103 @@ internal abstract class ChartPlaneLayout : IPlaneLayout
 		{
 			return;
 		}
-		if (!horizontalAxis.Delete())
+		if (!HorizontalAxisRenderer.Delete)
 		{
-			DrawThirdLayer();
+			DrawHorizontalTicks();
 		}
-		if (!verticalAxis.Delete())
+		if (!VerticalAxisRenderer.Delete)
 		{
-			DrawBackground();
+			DrawVerticalTicks();
 		}
 		secondaryDrawn = true;
 	}
 
 	public void ExpandPadding(float A_0, float A_1, float A_2, float A_3)
 	{
-		leftPadding = Math.Max(leftPadding, A_0);
-		rightPadding = Math.Max(rightPadding, A_1);
-		topPadding = Math.Max(topPadding, A_2);
-		bottomPadding = Math.Max(bottomPadding, A_3);
+		ContentOffset = Math.Max(ContentOffset, A_0);
+		ContentOffsetRight = Math.Max(ContentOffsetRight, A_1);
+		ContentOffsetVertical = Math.Max(ContentOffsetVertical, A_2);
+		ContentOffsetBottom = Math.Max(ContentOffsetBottom, A_3);
 	}
 
 	public virtual RectangleF GetContentRect()
 	{
-		return new RectangleF(leftPadding, topPadding, ContentWidth(), ContentHeight());
+		return new RectangleF(ContentOffset, ContentOffsetVertical, ContentWidth(), ContentHeight());
 	}
 
 	public float Left()
 	{
-		return leftPadding;
+		return ContentOffset;
 	}
 
 	public float Top()
 	{
-		return rightPadding;
+		return ContentOffsetRight;
 	}
 
 	public float Width()
 	{
-		return topPadding;
+		return ContentOffsetVertical;
 	}
 
 	public float Height()
 	{
-		return bottomPadding;
+		return ContentOffsetBottom;
 	}
 
-	protected void RenderDataPoint(DataPoint2 A_0, bool A_1)
+	protected void RenderTickLabel(DataPoint2 A_0, bool A_1)
 	{
 		ChartAxis axis;
 		if (A_1)
 		{
-			axis = verticalAxis;
+			axis = VerticalAxisRenderer;
 		}
 		else
 		{
-			axis = horizontalAxis;
+			axis = HorizontalAxisRenderer;
 		}
-		if (!axis.HasNoTickLabels() && DataUtilities.IsNonEmpty(A_0.GetLabel()))
+		if (!axis.HasNoTickLabels && DataUtilities.IsNonEmpty(A_0.GetLabel()))
 		{
-			DrawDataPoint(A_0, A_1);
+			DrawSeriesLabel(A_0, A_1);
 		}
 	}
 
-	protected void AdjustPadding(bool A_0)
+	protected void HandleManualLayout(bool A_0)
 	{
-		ComputeAxisPadding();
+		LayoutPlane();
 		if (A_0)
 		{
-			if (leftPadding > bounds.X)
+			if (ContentOffset > PlaneBounds.X)
 			{
-				leftPadding -= bounds.X;
+				ContentOffset -= PlaneBounds.X;
 			}
 			else
 			{
-				leftPadding = 0f;
+				ContentOffset = 0f;
 			}
-			if (topPadding > bounds.Y)
+			if (ContentOffsetVertical > PlaneBounds.Y)
 			{
-				topPadding -= bounds.Y;
-			}
-			else
-			{
-				topPadding = 0f;
-			}
-			if (rightPadding > context.PlotSize().Width - bounds.Right)
-			{
-				rightPadding -= context.PlotSize().Width - bounds.Right;
+				ContentOffsetVertical -= PlaneBounds.Y;
 			}
 			else
 			{
-				rightPadding = 0f;
+				ContentOffsetVertical = 0f;
 			}
-			if (bottomPadding > context.PlotSize().Height - bounds.Bottom)
+			if (ContentOffsetRight > RenderContext.PlotSize().Width - PlaneBounds.Right)
 			{
-				bottomPadding -= context.PlotSize().Height - bounds.Bottom;
+				ContentOffsetRight -= RenderContext.PlotSize().Width - PlaneBounds.Right;
 			}
 			else
 			{
-				bottomPadding = 0f;
+				ContentOffsetRight = 0f;
+			}
+			if (ContentOffsetBottom > RenderContext.PlotSize().Height - PlaneBounds.Bottom)
+			{
+				ContentOffsetBottom -= RenderContext.PlotSize().Height - PlaneBounds.Bottom;
+			}
+			else
+			{
+				ContentOffsetBottom = 0f;
 			}
 		}
 	}
@@ -250,11 +250,11 @@ internal abstract class ChartPlaneLayout : IPlaneLayout
 	protected void DrawLine(PointF A_0, PointF A_1, ElementConfig A_2)
 	{
 		PathGeometry2 path = PathGeometry2.FromLine(A_0, A_1);
-		path.Outline(TextLayoutHelper.GetOrCreateItem(A_2, (ShapeStyleBase)context.StyleResolver().DefaultLineStyle(), 0));
-		context.CurrentShape().Add((PathElement2)path);
+		path.Outline(TextLayoutHelper.GetOrCreateItem(A_2, (ShapeStyleBase)RenderContext.StyleResolver().DefaultLineStyle(), 0));
+		RenderContext.CurrentShape().Add((PathElement2)path);
 	}
 
-	protected void DrawLineWithOptions(PointF A_0, PointF A_1, ElementConfig A_2, bool A_3)
+	protected void DrawGridline(PointF A_0, PointF A_1, ElementConfig A_2, bool A_3)
 	{
 		DrawPolyline(new PointF[2] { A_0, A_1 }, A_2, A_3);
 	}
@@ -269,15 +269,15 @@ internal abstract class ChartPlaneLayout : IPlaneLayout
 		ShapeStyleBase style;
 		if (A_2)
 		{
-			style = context.StyleResolver().PrimaryLineStyle();
+			style = RenderContext.StyleResolver().PrimaryLineStyle();
 		}
 		else
 		{
-			style = context.StyleResolver().SecondaryLineStyle();
+			style = RenderContext.StyleResolver().SecondaryLineStyle();
 		}
 		ShapeStyleBase defaultLineFill = style;
 		PathGeometry2 path = PathGeometry2.FromPoints(A_0, false);
 		path.Outline(TextLayoutHelper.GetOrCreateItem(A_1, defaultLineFill, 0));
-		context.CurrentShape().Add((PathElement2)path);
+		RenderContext.CurrentShape().Add((PathElement2)path);
 	}
 }

@@ -13,15 +13,15 @@ internal class EmfPlusRecordReader
         reader = metafileReader;
     }
     [System.Runtime.CompilerServices.SpecialName]
-    public BitFlags Payload() => payload;
+    public BitFlags Payload => payload;
     [System.Runtime.CompilerServices.SpecialName]
     public int Flags() => flags;
     [System.Runtime.CompilerServices.SpecialName]
-    public GdiEmfPlusRecordType RecordType() => recordType;
+    public GdiEmfPlusRecordType RecordType => recordType;
     [System.Runtime.CompilerServices.SpecialName]
     public long EndPosition() => endPosition;
     [System.Runtime.CompilerServices.SpecialName]
-    public int DataSize() => dataSize;
+    public int DataSize => dataSize;
     [System.Runtime.CompilerServices.SpecialName]
     public MetafileReader Reader() => reader;
     [System.Runtime.CompilerServices.SpecialName]

@@ -121,7 +121,7 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
 	private void SetPolyFillMode(IntPtr A_0)
 	{
 		ModeRecord record = (ModeRecord)MarshalStructure(A_0, typeof(ModeRecord));
-		FillMode f = (FillMode)(record.accz - 1);
+		FillMode f = (FillMode)(record.Mode - 1);
 		DeviceContext().smw(f);
 	}
 
@@ -200,7 +200,7 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
 	private void SetMapMode(IntPtr A_0)
 	{
 		ModeRecord record = (ModeRecord)MarshalStructure(A_0, typeof(ModeRecord));
-		GdiNative.SetMapMode(DeviceContext().smu(), record.accz);
+		GdiNative.SetMapMode(DeviceContext().smu(), record.Mode);
 	}
 
 	private void SetWindowOrigin(IntPtr A_0)
@@ -329,14 +329,14 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
 	private void SelectClipPathRecord(IntPtr A_0)
 	{
 		ModeRecord record = (ModeRecord)MarshalStructure(A_0, typeof(ModeRecord));
-		bool result = GdiNative.SelectClipPath(DeviceContext().smu(), record.accz);
+		bool result = GdiNative.SelectClipPath(DeviceContext().smu(), record.Mode);
 		CheckLastError(result);
 		GraphicsPath path = DeviceContext().sna();
 		if (path == null)
 		{
 			return;
 		}
-		COMBINE_RGN combine = (COMBINE_RGN)record.accz;
+		COMBINE_RGN combine = (COMBINE_RGN)record.Mode;
 		int num = ((combine != COMBINE_RGN.RGN_COPY) ? ((int)combine) : 0);
 		CombineMode combineMode = (CombineMode)num;
 		Context.nsw(path, combineMode);
@@ -406,6 +406,6 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
 	private void SetIcmMode(IntPtr A_0)
 	{
 		ModeRecord record = (ModeRecord)MarshalStructure(A_0, typeof(ModeRecord));
-		GdiNative.SetICMMode(DeviceContext().smu(), record.accz);
+		GdiNative.SetICMMode(DeviceContext().smu(), record.Mode);
 	}
 }

@@ -315,7 +315,7 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
 				this.PlayAlphaBlend(data);
 				break;
 			case EmfPlusRecordType.EmfSetLayout:
-				this.PlaySetLayout(data);
+				this.ApplyLayout(data);
 				break;
 			case EmfPlusRecordType.EmfSetBrushOrgEx:
 			case EmfPlusRecordType.EmfSetMapperFlags:

@@ -53,7 +53,7 @@ internal class Envelope : SerializableBase
         trailer = new IntPair3();
     }
 
-    protected override void ReadContent(BinaryReader reader)
+    protected override void SerializeBody(BinaryReader reader)
     {
         // Field order here must match WriteContent exactly, or records written and read back will
         // shift and misparse.
@@ -65,7 +65,7 @@ internal class Envelope : SerializableBase
         this.Flags = BinaryHelper.ReadByteAsShort(reader);
     }
 
-    protected override void WriteContent(BinaryWriter writer)
+    protected override void SerializeBody(BinaryWriter writer)
     {
         // Offset and length are stored as 32-bit values, so values beyond that range cannot
         // round-trip.

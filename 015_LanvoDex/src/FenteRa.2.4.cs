@@ -3,6 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 
+#if LANVODEX_015_JPEG_COPY
+// Out: the sequential-scan decoder of an outside JPEG library copy (JPEG decodes through BitMiracle.LibJpeg.NET); no file names it. The classes below stay.
 internal class JpegScanDecoder:ScanDecoderBase
 {
    private SizePair bitState;
@@ -220,6 +222,7 @@ internal class JpegScanDecoder:ScanDecoderBase
       public int[]Predictors=new int[4];
    }
 }
+#endif
 
 internal class FontCache2
 {

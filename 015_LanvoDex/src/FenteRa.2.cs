@@ -370,7 +370,7 @@ internal class RandomNameGenerator
 	{
 	}
 }
-internal class SegmentedByteBuffer
+internal partial class SegmentedByteBuffer
 {
 	private class Segment
 	{

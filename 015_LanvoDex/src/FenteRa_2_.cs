@@ -1026,9 +1026,9 @@ internal class GlyphDataBuilder
         }
 
         glyph.points[glyph.pointCount] = new Accumulator2D();
-        glyph.points[glyph.pointCount].anua =
+        glyph.points[glyph.pointCount].X =
             x;
-        glyph.points[glyph.pointCount].anub =
+        glyph.points[glyph.pointCount].Y =
             y;
 
         // The flag is 1 for an on-curve point and 2 for an off-curve point.

@@ -244,6 +244,8 @@ internal partial class DocumentArchive
 
 	private BinaryWriter auxWriter;
 
+	private RecordEntry2 model;
+
 	[System.Runtime.CompilerServices.SpecialName]
 	public BinaryReader BaseReader()
 	{

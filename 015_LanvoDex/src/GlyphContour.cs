@@ -34,8 +34,8 @@ internal class GlyphContour {
 			lastIndex = end;
 			start = points[contourStart];
 			last = points[end];
-			current.anua = start.anua;
-			current.anub = start.anub;
+			current.X = start.X;
+			current.Y = start.Y;
 			index = (int)contourStart;
 			flagIndex = (int)contourStart;
 			flag = flags[flagIndex] & 3;
@@ -44,8 +44,8 @@ internal class GlyphContour {
 			}
 			if (flag == 0) {
 				if ((flags[end] & 3) != 1) {
-					start.anua = (start.anua + last.anua) / 2L;
-					start.anub = (start.anub + last.anub) / 2L;
+					start.X = (start.X + last.X) / 2L;
+					start.Y = (start.Y + last.Y) / 2L;
 					last = start;
 				} else {
 					start = last;
@@ -64,11 +64,11 @@ internal class GlyphContour {
 				flagIndex++;
 				flag = flags[flagIndex] & 3;
 				if (flag == 0) {
-					current.anua = points[index].anua;
-					current.anub = points[index].anub;
+					current.X = points[index].X;
+					current.Y = points[index].Y;
 					while (true) {
 						if (index >= lastIndex) {
-							result = handler.xnv(current, start, state);
+							result = handler.Comparison(current, start, state);
 							closed = true;
 							break;
 						}
@@ -79,10 +79,10 @@ internal class GlyphContour {
 						index++;
 						flagIndex++;
 						flag = flags[flagIndex] & 3;
-						next.anua = points[index].anua;
-						next.anub = points[index].anub;
+						next.X = points[index].X;
+						next.Y = points[index].Y;
 						if (flag == 1) {
-							result = handler.xnv(current, next, state);
+							result = handler.Comparison(current, next, state);
 							if (result != 0) {
 								return result;
 							}
@@ -91,9 +91,9 @@ internal class GlyphContour {
 						if (flag != 0) {
 							return 20;
 						}
-						middle.anua = (current.anua + next.anua) / 2L;
-						middle.anub = (current.anub + next.anub) / 2L;
-						result = handler.xnv(current, middle, state);
+						middle.X = (current.X + next.X) / 2L;
+						middle.Y = (current.Y + next.Y) / 2L;
+						result = handler.Comparison(current, middle, state);
 						if (result != 0) {
 							return result;
 						}
@@ -102,9 +102,9 @@ internal class GlyphContour {
 				} else if (flag == 1) {
 					lineTarget = 
 					new Accumulator2D();
-					lineTarget.anua = points[index].anua;
-					lineTarget.anub = points[index].anub;
-					result = handler.xnu(lineTarget, state);
+					lineTarget.X = points[index].X;
+					lineTarget.Y = points[index].Y;
+					result = handler.Accumulator(lineTarget, state);
 					if (result != 0) {
 						return result;
 					}
@@ -121,19 +121,19 @@ internal class GlyphContour {
 					}
 					index += 2;
 					flagIndex += 2;
-					first.anua = points[index - 2].anua;
-					first.anub = points[index - 2].anub;
-					second.anua = points[index - 1].anua;
-					second.anub = points[index - 1].anub;
+					first.X = points[index - 2].X;
+					first.Y = points[index - 2].Y;
+					second.X = points[index - 1].X;
+					second.Y = points[index - 1].Y;
 					if (index > lastIndex) {
-						result = handler.xnw(first, second, start, state);
+						result = handler.TripleCompare(first, second, start, state);
 						closed = true;
 					} else {
 						point = 
 						new Accumulator2D();
-						point.anua = points[index].anua;
-						point.anub = points[index].anub;
-						result = handler.xnw(first, second, point, state);
+						point.X = points[index].X;
+						point.Y = points[index].Y;
+						result = handler.TripleCompare(first, second, point, state);
 						if (result != 0) {
 							return result;
 						}
@@ -141,7 +141,7 @@ internal class GlyphContour {
 				}
 			}
 			if (!closed) {
-				result = handler.xnu(start, state);
+				result = handler.Accumulator(start, state);
 			}
 			if (result != 0) {
 				return result;
@@ -157,8 +157,8 @@ internal class GlyphContour {
 	long dy) {
 		int index = 0;
 		for (ushort count = 0; count < pointCount; count++) {
-			points[index].anua += dx;
-			points[index].anub += dy;
+			points[index].X += dx;
+			points[index].Y += dy;
 			index++;
 		}
 	}
@@ -190,18 +190,18 @@ internal class GlyphContour {
 		if (pointCount != 0) {
 			index = 0;
 			count = pointCount;
-			minX = maxX = points[index].anua;
-			minY = maxY = points[index].anub;
+			minX = maxX = points[index].X;
+			minY = maxY = points[index].Y;
 			index++;
 			while (index < count) {
-				x = points[index].anua;
+				x = points[index].X;
 				if (x < minX) {
 					minX = x;
 				}
 				if (x > maxX) {
 					maxX = x;
 				}
-				y = points[index].anub;
+				y = points[index].Y;
 				if (y < minY) {
 					minY = y;
 				}
@@ -218,7 +218,7 @@ internal class GlyphContour {
 		}
 		box.MinX = minX;
 		box.MaxX = maxX;
-		box.aili = minY;
-		box.ailk = maxY;
+		box.MinY = minY;
+		box.MaxY = maxY;
 	}
 }

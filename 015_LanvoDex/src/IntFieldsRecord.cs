@@ -65,7 +65,7 @@ class IntFieldsRecord
 
 	#region Methods
 
-	protected override void Deserialize(BinaryReader reader)
+	protected override void SerializeBody(BinaryReader reader)
 	{
 		this.Top(reader.ReadInt32());
 		this.Bottom(reader.ReadInt32());
@@ -73,7 +73,7 @@ class IntFieldsRecord
 		this.Left(reader.ReadInt32());
 	}
 
-	protected override void Serialize(BinaryWriter writer)
+	protected override void SerializeBody(BinaryWriter writer)
 	{
 		writer.Write(this.Top());
 		writer.Write(this.Bottom());

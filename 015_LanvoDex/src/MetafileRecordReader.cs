@@ -23,9 +23,9 @@ internal class MetafileRecordReader {
     }
 
     public void ReadRecord() {
-        var isContinued = CurrentRecord().Payload().anxk(0);
-        var type = (EmfPlusObjectType) CurrentRecord().Payload().anxk(1, 7);
-        var id = CurrentRecord().Payload().anxk(8, 15);
+        var isContinued = CurrentRecord().Payload.anxk(0);
+        var type = (EmfPlusObjectType) CurrentRecord().Payload.anxk(1, 7);
+        var id = CurrentRecord().Payload.anxk(8, 15);
 
         if (isContinuing) {
             Reader().ReadInt32();

@@ -30,6 +30,8 @@ internal class NamedActionTable2 : Hashtable
 
 	public void InitializeActions()
 	{
+#if LANVODEX_READABLE_ACTION_NAMES
+		// The readable copy's entry names: an enum no file holds (the names are not glyph names).
 		this.SetEntry((int)PdfActionType.AccidentalDeletion, PdfActionType.AccidentalDeletion.ToString());
 		this.SetEntry((int)PdfActionType.AccessToOriginalFile, PdfActionType.AccessToOriginalFile.ToString());
 		this.SetEntry((int)PdfActionType.AddOrDeletePages, PdfActionType.AddOrDeletePages.ToString());
@@ -245,6 +247,13 @@ internal class NamedActionTable2 : Hashtable
 		this.SetEntry((int)PdfActionType.VectorIntervention, PdfActionType.VectorIntervention.ToString());
 		this.SetEntry((int)PdfActionType.VectorRasterization, PdfActionType.VectorRasterization.ToString());
 		this.SetEntry((int)PdfActionType.WorkFlowHints, PdfActionType.WorkFlowHints.ToString());
+#else
+		// The same standard-names table, filled from its compiled copy (024 ColorTables2).
+		ColorTables2 table = new ColorTables2();
+		table.PopulateActions();
+		foreach (DictionaryEntry entry in table)
+			this.SetEntry((int)entry.Key, (string)entry.Value);
+#endif
 	}
 
 	#endregion

@@ -584,7 +584,7 @@ internal class Size2D : Coordinate2
   }
 }
 
-internal struct BigEndianUInt16
+internal partial struct BigEndianUInt16
 {
   private ushort value;
 

@@ -4,6 +4,9 @@ using System.IO;
 using System.Text;
 using System.Drawing;
 
+// The Word binary file record and its property-modifier list (SprmOperation items) belong to the Word model (CSS/Word group, LanvoDex.C.props);
+// no compiled class means them (062 ForwardingNode's ItemList is another class).
+#if LANVODEX_CSS_WORD_GROUP
 internal class FileRecord : RecordBase2 {
     private ActivationHeader header;
     private ArrayList items;
@@ -128,6 +131,7 @@ internal class ItemList : RecordBase2 {
     }
 }
 
+#endif
 internal class NodeSet : WriteEntries {
     public override void __n5feceb66ffc86f38d952786c() {
         Container2 container = (Container2)flg;

@@ -2,6 +2,8 @@ using System.Collections;
 using System.Drawing;
 using System.Runtime.CompilerServices;
 
+// The CFF reader's stream writer: only 024 DocumentSerializer (out with its maker 024 DocumentReader.cs) names it.
+#if LANVODEX_024_CFF_SERIALIZER
 internal class FilteredStreamWriter
 {
     private OffsetStreamReader reader;
@@ -44,6 +46,7 @@ internal class FilteredStreamWriter
         context.amyw().amyp(serializer.ComputeSize((ushort)context.amyx().aqdh()));
     }
 }
+#endif
 internal class RenderMetrics
 {
     public double Start;

@@ -293,6 +293,8 @@ internal partial class LayoutElement : LayoutItem, IEnumerable, IEnumerator
 }
 #endif
 
+// A Word table-cell border record over CellFormat2 (Word model, CSS/Word group, LanvoDex.C.props); named by no compiled file.
+#if LANVODEX_CSS_WORD_GROUP
 internal partial class BorderSpec2 : RecordBase
 {
 	internal CellFormat2 Header()
@@ -384,6 +386,7 @@ internal partial class BorderSpec2 : RecordBase
 	{
 	}
 }
+#endif
 
 internal partial class EntryCollection : RecordBase
 {
@@ -447,6 +450,8 @@ internal partial class EntryCollection : RecordBase
 	}
 }
 
+// A Word property modifier (sprm) copy of the Word model (CSS/Word group, LanvoDex.C.props).
+#if LANVODEX_CSS_WORD_GROUP
 internal partial class Sprm : RecordBase
 {
 	internal bool IsFlagged()
@@ -595,3 +600,4 @@ internal partial class Sprm : RecordBase
 		return entry;
 	}
 }
+#endif

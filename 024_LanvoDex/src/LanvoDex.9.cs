@@ -235,6 +235,9 @@ void SetHeight(double height);
 internal struct Rectangle4 { public int Left; public int Top; public int Right; public int Bottom; }
 internal interface IClipRegion : IClipBase { void Add(int left, int top, int right, int bottom); void Add(int x, int y, int radius); }
 internal interface IShapeConverter { ActionValue Convert(ChartLayoutInfo info); ActionValue ConvertBack(ChartLayoutInfo info); }
+// A second interface under the name of the compiled 015 _.cs IResourceProvider (Fonts/Images/Colors); nothing compiled calls its
+// other members or implements it, and its style types (ILayoutStyle, IBorderStyle, ... IShadowStyle) stand nowhere; IPageStyle is in the CSS/Word group.
+#if LANVODEX_024_RESOURCEPROVIDER_COPY
 internal interface IResourceProvider
 {
 [System.Runtime.CompilerServices.SpecialName] ILayoutStyle Fonts();
@@ -246,6 +249,7 @@ internal interface IResourceProvider
 [System.Runtime.CompilerServices.SpecialName] IShadowStyle Annotations();
 void AddFont(FontData font);
 }
+#endif
 internal struct Word8 { public ushort Word1; public ushort Word2; public ushort Word3; public ushort Word4; public ushort Word5; public ushort Word6; public ushort Word7; public ushort Word8Value; }
 [ComImportAttribute()] [ComVisibleAttribute(true)]
 [InterfaceTypeAttribute(ComInterfaceType.InterfaceIsIUnknown)] [Guid("79EAC9EE-BAF9-11CE-8C82-00AA004BA90B")] internal interface INativeStorage { [MethodImplAttribute(MethodImplOptions.PreserveSig)]

@@ -120,6 +120,8 @@ internal class Interval : Bounds4
 	private double lower;
 	private double upper;
 }
+#if LANVODEX_024_BIGENDIAN_COPY
+// Out: the same struct as 015 system6.cs BigEndianUInt16 (compiled; FromBigEndian forwards there, Gaps/B/BigEndianUInt16.B.cs).
 internal struct BigEndianUInt16
 {
 	public static BigEndianUInt16 FromBigEndian(ushort raw)
@@ -135,6 +137,7 @@ internal struct BigEndianUInt16
 	}
 	private ushort value;
 }
+#endif
 internal class SortEntryComparer : System.Collections.IComparer
 {
 	public int Compare(object first, object second)

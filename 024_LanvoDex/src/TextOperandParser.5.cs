@@ -60,11 +60,11 @@ internal partial class TextOperandParser
                 CharMap.Add(mappedText[i], sourceChar);
             }
 
-            ChangeInfo code = new CodePoint(0);
+            ValueBase code = new ZeroValue(0);
             if (FontViewer is TTFFont)
             {
                 int glyphIndex = (FontViewer as TTFFont).MapCharToGlyphId(mappedText[i]);
-                code = new CodePoint(glyphIndex);
+                code = new ZeroValue(glyphIndex);
             }
 
             if (FontViewer.Subtype == PdfNamedAction.b("", 16) && IsUnresolvedCode(code))
@@ -82,43 +82,43 @@ internal partial class TextOperandParser
                     {
                         continue;
                     }
-                    code = new CodePoint(cid);
+                    code = new ZeroValue(cid);
                 }
                 if (IsUnresolvedCode(code))
                 {
-                    code = new CodePoint(decoded[i]);
+                    code = new ZeroValue(decoded[i]);
                 }
             }
 
             if (IsUnresolvedCode(code) && FontViewer is Type1CFont)
             {
                 int glyphIndex = (FontViewer as Type1CFont).GetGlyphIndex(mappedText[i]);
-                code = new CodePoint(glyphIndex);
+                code = new ZeroValue(glyphIndex);
             }
 
             if ((CurrentFont is FontCore || CurrentFont is Type1Font || CurrentFont is FontInstance) && IsUnresolvedCode(code))
             {
-                code = new GlyphCode(AdobeGlyphList.GetInstance().GetGlyphName(mappedText[i]));
+                code = new NameValue(SharedInstanceHolder.GetInstance().GetName(mappedText[i]));
                 if (CurrentFont.GetGlyphPage(code) == null)
                 {
-                    code = new GlyphCode(AdobeGlyphList.GetInstance().GetGlyphName(sourceChar));
+                    code = new NameValue(SharedInstanceHolder.GetInstance().GetName(sourceChar));
                 }
             }
 
             if (IsUnresolvedCode(code))
             {
-                code = CurrentFont.Glyph().FindCode(sourceChar);
+                code = CurrentFont.Glyph().GetGlyph(sourceChar);
             }
 
             if (IsUnresolvedCode(code))
             {
                 if (sourceText.Length != mappedText.Length)
                 {
-                    code = CurrentFont.Glyph().FindCode(sourceChar);
+                    code = CurrentFont.Glyph().GetGlyph(sourceChar);
                 }
                 else
                 {
-                    code = CurrentFont.Glyph().FindCode(mappedText[i]);
+                    code = CurrentFont.Glyph().GetGlyph(mappedText[i]);
                 }
             }
 
@@ -127,18 +127,18 @@ internal partial class TextOperandParser
                 code = CurrentFont.Glyph().FindCodeByGlyph(sourceChar);
             }
 
-            if (IsUnresolvedCode(code) || (code is GlyphCode && (code as GlyphCode).GetName() == null))
+            if (IsUnresolvedCode(code) || (code is NameValue && (code as NameValue).Name() == null))
             {
                 SourceChars.Remove(sourceChar);
                 CharMap.Remove(mappedText[i]);
                 continue;
             }
 
-            Viewport glyph = CurrentFont.GetGlyphPage(code);
+            GlyphPage glyph = CurrentFont.GetGlyphPage(code);
             if (glyph == null)
             {
                 code = CurrentFont.Glyph().FindCodeByGlyph(sourceChar);
-                if (code is GlyphCode && (code as GlyphCode).GetName() != null)
+                if (code is NameValue && (code as NameValue).Name() != null)
                 {
                     glyph = CurrentFont.GetGlyphPage(code);
                 }
@@ -151,7 +151,7 @@ internal partial class TextOperandParser
                 continue;
             }
 
-            ChangeInfo existing = font.GetCharMap().Lookup(sourceChar);
+            ValueBase existing = font.GetCharMap().Lookup(sourceChar);
             if (IsUnresolvedCode(existing))
             {
                 ushort glyphId = font.AddGlyph(glyph);
@@ -160,11 +160,11 @@ internal partial class TextOperandParser
         }
     }
 
-    private static bool IsUnresolvedCode(ChangeInfo code)
+    private static bool IsUnresolvedCode(ValueBase code)
     {
-        return ChangeInfo.AreEqual(code, null)
-            || ChangeInfo.AreEqual(code, CodePoint.Undefined)
-            || ChangeInfo.AreEqual(code, GlyphCode.Undefined);
+        return ValueBase.IsEqualTo(code, null)
+            || ValueBase.IsEqualTo(code, ZeroValue.Zero)
+            || ValueBase.IsEqualTo(code, NameValue.Empty);
     }
 
     public System.Drawing.FontStyle Style

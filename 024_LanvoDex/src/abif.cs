@@ -238,13 +238,13 @@ internal partial class PageContentWriter
 
 	private void WriteSymbolText(TextElement2 item, SymbolFont font)
 	{
-		font.MarkAllowedChars(item.__n482d9673cfee5de391f97fde());
+		font.CollectChars(item.__n482d9673cfee5de391f97fde());
 		contentStream.oma(item.__n482d9673cfee5de391f97fde());
 	}
 
 	private void WriteCidText(TextElement2 item, CidFont font)
 	{
-		byte[] value = font.EncodeToBytes(item.__n482d9673cfee5de391f97fde());
+		byte[] value = font.EncodeText(item.__n482d9673cfee5de391f97fde());
 		contentStream.olx(value);
 	}
 

@@ -293,6 +293,9 @@ internal class DoubleMaximum : IBinaryOperator
     }
 }
 
+// 024's DrawingML duotone/alpha-modulation/container effects on the 024 effect base EffectBase.cs (not compiled; the compiled
+// 015 EffectBase is a brush-fill base): named by no compiled file (024 ActionReader.2.cs, which is out, reads EffectContainerWriter).
+#if LANVODEX_024_DML_EFFECT_COPIES
 internal class EffectContainerWriter : EffectBase, ActionResult
 {
     private AxisCollection glow;
@@ -373,6 +376,8 @@ internal class PassthroughContainer : EffectBase
 {
     public PassthroughContainer(IThemeResolver theme) : base(theme) { }
 }
+
+#endif
 
 internal class RowLayout2
 {

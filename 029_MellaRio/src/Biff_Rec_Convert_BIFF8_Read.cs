@@ -364,42 +364,42 @@ internal class Biff_Rec_Convert_BIFF8_Read
             bool diagonalUp = false;
             if ((flags & 1024) == 0)
             {
-                format.GetBorders().GetBorder(StyleSlot.Left).SetLineStyle((AlignmentKind4)(lineStyles & 15));
+                format.GetBorders().GetBorder(BorderEdge.Left).SetLineStyle((AlignmentKind4)(lineStyles & 15));
                 colorIndex = (int)colors & 127;
-                format.GetBorders().GetBorder(StyleSlot.Left).SetColor(this.m_workbook.GetPalette().GetColor(colorIndex));
+                format.GetBorders().GetBorder(BorderEdge.Left).SetColor(this.m_workbook.GetPalette().GetColor(colorIndex));
             }
             if ((flags & 2048) == 0)
             {
-                format.GetBorders().GetBorder(StyleSlot.Right).SetLineStyle((AlignmentKind4)((lineStyles & 240) >> 4));
+                format.GetBorders().GetBorder(BorderEdge.Right).SetLineStyle((AlignmentKind4)((lineStyles & 240) >> 4));
                 colorIndex = ((int)colors & 16256) >> 7;
-                format.GetBorders().GetBorder(StyleSlot.Right).SetColor(this.m_workbook.GetPalette().GetColor(colorIndex));
+                format.GetBorders().GetBorder(BorderEdge.Right).SetColor(this.m_workbook.GetPalette().GetColor(colorIndex));
             }
             diagonalDown = (colors & 16384) != 0;
             diagonalUp = (colors & 32768) != 0;
             colors = BitConverter.ToUInt32(data, offset + 4);
             if ((flags & 4096) == 0)
             {
-                format.GetBorders().GetBorder(StyleSlot.Top).SetLineStyle((AlignmentKind4)((lineStyles & 3840) >> 8));
+                format.GetBorders().GetBorder(BorderEdge.Top).SetLineStyle((AlignmentKind4)((lineStyles & 3840) >> 8));
                 colorIndex = (int)colors & 127;
-                format.GetBorders().GetBorder(StyleSlot.Top).SetColor(this.m_workbook.GetPalette().GetColor(colorIndex));
+                format.GetBorders().GetBorder(BorderEdge.Top).SetColor(this.m_workbook.GetPalette().GetColor(colorIndex));
             }
             if ((flags & 8192) == 0)
             {
-                format.GetBorders().GetBorder(StyleSlot.Bottom).SetLineStyle((AlignmentKind4)((lineStyles & 61440) >> 12));
+                format.GetBorders().GetBorder(BorderEdge.Bottom).SetLineStyle((AlignmentKind4)((lineStyles & 61440) >> 12));
                 colorIndex = ((int)colors & 16256) >> 7;
-                format.GetBorders().GetBorder(StyleSlot.Bottom).SetColor(this.m_workbook.GetPalette().GetColor(colorIndex));
+                format.GetBorders().GetBorder(BorderEdge.Bottom).SetColor(this.m_workbook.GetPalette().GetColor(colorIndex));
             }
             if ((flags & 16384) == 0 && diagonalDown)
             {
-                format.GetBorders().GetBorder(StyleSlot.DiagonalDown).SetLineStyle((AlignmentKind4)(int)((colors & 31457280) >> 21));
+                format.GetBorders().GetBorder(BorderEdge.DiagonalDown).SetLineStyle((AlignmentKind4)(int)((colors & 31457280) >> 21));
                 colorIndex = ((int)colors & 0x1FC000) >> 14;
-                format.GetBorders().GetBorder(StyleSlot.DiagonalDown).SetColor(this.m_workbook.GetPalette().GetColor(colorIndex));
+                format.GetBorders().GetBorder(BorderEdge.DiagonalDown).SetColor(this.m_workbook.GetPalette().GetColor(colorIndex));
             }
             if ((flags & 32768) == 0 && diagonalUp)
             {
-                format.GetBorders().GetBorder(StyleSlot.DiagonalUp).SetLineStyle((AlignmentKind4)(int)((colors & 31457280) >> 21));
+                format.GetBorders().GetBorder(BorderEdge.DiagonalUp).SetLineStyle((AlignmentKind4)(int)((colors & 31457280) >> 21));
                 colorIndex = ((int)colors & 0x1FC000) >> 14;
-                format.GetBorders().GetBorder(StyleSlot.DiagonalUp).SetColor(this.m_workbook.GetPalette().GetColor(colorIndex));
+                format.GetBorders().GetBorder(BorderEdge.DiagonalUp).SetColor(this.m_workbook.GetPalette().GetColor(colorIndex));
             }
             offset += 8;
         }

@@ -1,40 +1,40 @@
 internal class BoardEvaluator
 {
-    internal static float EvaluateNeighborhood(Worksheet2 sheet, int firstRow, int firstColumn, int secondRow, int secondColumn, StyleSlot slot, int thirdRow, int thirdColumn, StyleSlot thirdSlot)
+    internal static float EvaluateNeighborhood(Worksheet2 sheet, int firstRow, int firstColumn, int secondRow, int secondColumn, BorderEdge slot, int thirdRow, int thirdColumn, BorderEdge thirdSlot)
     {
         // The first two bands share slot; the third is read through its own slot.
-        Band first = BandAt(sheet, firstRow, firstColumn, slot);
-        Band second = BandAt(sheet, secondRow, secondColumn, slot);
-        Band third = BandAt(sheet, thirdRow, thirdColumn, thirdSlot);
+        BorderFormat first = BandAt(sheet, firstRow, firstColumn, slot);
+        BorderFormat second = BandAt(sheet, secondRow, secondColumn, slot);
+        BorderFormat third = BandAt(sheet, thirdRow, thirdColumn, thirdSlot);
         return ScoreTriple(first, second, third);
     }
 
-    internal static float EvaluateNeighborhoodDetail(Worksheet2 sheet, int firstRow, int firstColumn, int secondRow, int secondColumn, StyleSlot slot, int thirdRow, int thirdColumn, StyleSlot thirdSlot)
+    internal static float EvaluateNeighborhoodDetail(Worksheet2 sheet, int firstRow, int firstColumn, int secondRow, int secondColumn, BorderEdge slot, int thirdRow, int thirdColumn, BorderEdge thirdSlot)
     {
-        Band first = BandAt(sheet, firstRow, firstColumn, slot);
-        Band second = BandAt(sheet, secondRow, secondColumn, slot);
-        Band third = BandAt(sheet, thirdRow, thirdColumn, thirdSlot);
+        BorderFormat first = BandAt(sheet, firstRow, firstColumn, slot);
+        BorderFormat second = BandAt(sheet, secondRow, secondColumn, slot);
+        BorderFormat third = BandAt(sheet, thirdRow, thirdColumn, thirdSlot);
         return EvaluateBoundedPair(first, second, slot, third, thirdSlot);
     }
 
-    internal static float EvaluateCross(Worksheet2 sheet, int firstRow, int firstColumn, int secondRow, int secondColumn, StyleSlot slot)
+    internal static float EvaluateCross(Worksheet2 sheet, int firstRow, int firstColumn, int secondRow, int secondColumn, BorderEdge slot)
     {
-        Band first = BandAt(sheet, firstRow, firstColumn, slot);
-        Band second = BandAt(sheet, secondRow, secondColumn, slot);
+        BorderFormat first = BandAt(sheet, firstRow, firstColumn, slot);
+        BorderFormat second = BandAt(sheet, secondRow, secondColumn, slot);
         return ScorePairAgainstSecond(first, second);
     }
 
-    internal static float EvaluateCrossSide(Worksheet2 sheet, int firstRow, int firstColumn, int secondRow, int secondColumn, StyleSlot slot)
+    internal static float EvaluateCrossSide(Worksheet2 sheet, int firstRow, int firstColumn, int secondRow, int secondColumn, BorderEdge slot)
     {
-        Band first = BandAt(sheet, firstRow, firstColumn, slot);
-        Band second = BandAt(sheet, secondRow, secondColumn, slot);
+        BorderFormat first = BandAt(sheet, firstRow, firstColumn, slot);
+        BorderFormat second = BandAt(sheet, secondRow, secondColumn, slot);
         return ScorePairAgainstFirst(first, second);
     }
 
     /// <summary>
     /// slot and thirdSlot are not read; only the three bands decide the result.
     /// </summary>
-    internal static float EvaluateBoundedPair(Band first, Band second, StyleSlot slot, Band third, StyleSlot thirdSlot)
+    internal static float EvaluateBoundedPair(BorderFormat first, BorderFormat second, BorderEdge slot, BorderFormat third, BorderEdge thirdSlot)
     {
         int sign = CompareDoubleCount(IsDouble(first), IsDouble(second), IsDouble(third));
         return Weigh(sign, first, second, 1f);
@@ -44,7 +44,7 @@ internal class BoardEvaluator
     /// Ranks a line style: 3 for double, 2 thick, 1 thin and medium kinds, 0.5 dashed, dotted and
     /// hair kinds, 0 for none.
     /// </summary>
-    internal static float ScoreCell(Band band)
+    internal static float ScoreCell(BorderFormat band)
     {
         if (band == null)
         {
@@ -73,32 +73,32 @@ internal class BoardEvaluator
         }
     }
 
-    private static Band BandAt(Worksheet2 sheet, int row, int column, StyleSlot slot)
+    private static BorderFormat BandAt(Worksheet2 sheet, int row, int column, BorderEdge slot)
     {
         int rowOffset;
         int columnOffset;
-        StyleSlot opposite;
+        BorderEdge opposite;
         switch (slot)
         {
-            case StyleSlot.Left:
+            case BorderEdge.Left:
                 rowOffset = 0;
                 columnOffset = -1;
-                opposite = StyleSlot.Right;
+                opposite = BorderEdge.Right;
                 break;
-            case StyleSlot.Right:
+            case BorderEdge.Right:
                 rowOffset = 0;
                 columnOffset = 1;
-                opposite = StyleSlot.Left;
+                opposite = BorderEdge.Left;
                 break;
-            case StyleSlot.Top:
+            case BorderEdge.Top:
                 rowOffset = -1;
                 columnOffset = 0;
-                opposite = StyleSlot.Bottom;
+                opposite = BorderEdge.Bottom;
                 break;
-            case StyleSlot.Bottom:
+            case BorderEdge.Bottom:
                 rowOffset = 1;
                 columnOffset = 0;
-                opposite = StyleSlot.Top;
+                opposite = BorderEdge.Top;
                 break;
             // Only the four side slots map to a neighbour; any other slot yields no band.
             default:
@@ -114,7 +114,7 @@ internal class BoardEvaluator
         return GetBand(sheet.xkk(row + rowOffset, column + columnOffset), opposite);
     }
 
-    private static Band GetBand(EvaluationContext2 context, StyleSlot slot)
+    private static BorderFormat GetBand(EvaluationContext2 context, BorderEdge slot)
     {
         if (context == null)
         {
@@ -129,30 +129,30 @@ internal class BoardEvaluator
         return format.apaj().arvp(slot);
     }
 
-    private static bool IsDouble(Band band)
+    private static bool IsDouble(BorderFormat band)
     {
         return band != null && band.akqc() == AlignmentKind4.Double;
     }
 
-    private static float ScoreTriple(Band first, Band second, Band third)
+    private static float ScoreTriple(BorderFormat first, BorderFormat second, BorderFormat third)
     {
         int sign = CompareDoubleTriple(IsDouble(first), IsDouble(second), IsDouble(third));
         return Weigh(sign, first, second, 0.333f);
     }
 
-    private static float ScorePairAgainstSecond(Band first, Band second)
+    private static float ScorePairAgainstSecond(BorderFormat first, BorderFormat second)
     {
         int sign = OnlySecondDouble(IsDouble(first), IsDouble(second));
         return Weigh(sign, first, second, 1f);
     }
 
-    private static float ScorePairAgainstFirst(Band first, Band second)
+    private static float ScorePairAgainstFirst(BorderFormat first, BorderFormat second)
     {
         int sign = OnlyFirstDouble(IsDouble(first), IsDouble(second));
         return Weigh(sign, first, second, 1f);
     }
 
-    private static float Weigh(int sign, Band first, Band second, float doubleFactor)
+    private static float Weigh(int sign, BorderFormat first, BorderFormat second, float doubleFactor)
     {
         // A double line in either band takes precedence, and the result is the sign times the
         // caller's factor (0.333 for triples, 1 elsewhere); with no double, thick outranks

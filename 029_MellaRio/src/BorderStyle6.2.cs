@@ -11,7 +11,7 @@ internal class BorderStyle6
     internal bool IsOutline;
     internal bool HasInner;
 
-    private void ApplyTo(AddressInfo info, Band band)
+    private void ApplyTo(AddressInfo info, BorderFormat band)
     {
         if (info.aawh != null && info.aawh.Length > 0)
         {
@@ -24,39 +24,39 @@ internal class BorderStyle6
     {
         if (TopFormat != null)
         {
-            ApplyTo(TopFormat, format.apar().arvp(StyleSlot.Top));
+            ApplyTo(TopFormat, format.apar().arvp(BorderEdge.Top));
         }
         if (BottomFormat != null)
         {
-            ApplyTo(BottomFormat, format.apar().arvp(StyleSlot.Bottom));
+            ApplyTo(BottomFormat, format.apar().arvp(BorderEdge.Bottom));
         }
         if (LeftFormat != null)
         {
-            ApplyTo(LeftFormat, format.apar().arvp(StyleSlot.Left));
+            ApplyTo(LeftFormat, format.apar().arvp(BorderEdge.Left));
         }
         if (RightFormat != null)
         {
-            ApplyTo(RightFormat, format.apar().arvp(StyleSlot.Right));
+            ApplyTo(RightFormat, format.apar().arvp(BorderEdge.Right));
         }
         if (FillFormat != null)
         {
-            format.apar().arvn(new Band(format.apar(), StyleSlot.Fill));
+            format.apar().arvn(new BorderFormat(format.apar(), BorderEdge.Fill));
             ApplyTo(FillFormat, format.apar().arvm());
         }
         if (PatternFormat != null)
         {
-            format.apar().arvp(new Band(format.apar(), StyleSlot.Pattern));
+            format.apar().arvp(new BorderFormat(format.apar(), BorderEdge.Pattern));
             ApplyTo(PatternFormat, format.apar().arvo());
         }
         if (InnerFormat != null)
         {
             if (IsOutline)
             {
-                ApplyTo(InnerFormat, format.apar().arvp(StyleSlot.Outline));
+                ApplyTo(InnerFormat, format.apar().arvp(BorderEdge.Outline));
             }
             if (HasInner)
             {
-                ApplyTo(InnerFormat, format.apar().arvp(StyleSlot.Inner));
+                ApplyTo(InnerFormat, format.apar().arvp(BorderEdge.Inner));
             }
         }
     }
@@ -64,10 +64,10 @@ internal class BorderStyle6
     internal static BorderStyle6 ReadFrom(CellFormat7 format)
     {
         BorderStyle6 style = new BorderStyle6();
-        style.TopFormat = AddressInfo.aawk(format, StyleSlot.Top);
-        style.LeftFormat = AddressInfo.aawk(format, StyleSlot.Left);
-        style.BottomFormat = AddressInfo.aawk(format, StyleSlot.Bottom);
-        style.RightFormat = AddressInfo.aawk(format, StyleSlot.Right);
+        style.TopFormat = AddressInfo.aawk(format, BorderEdge.Top);
+        style.LeftFormat = AddressInfo.aawk(format, BorderEdge.Left);
+        style.BottomFormat = AddressInfo.aawk(format, BorderEdge.Bottom);
+        style.RightFormat = AddressInfo.aawk(format, BorderEdge.Right);
         if (format.apar().arvm() != null)
         {
             style.FillFormat = AddressInfo.aawk(format.apar().arvm());
@@ -97,11 +97,11 @@ internal class BorderStyle6
         }
         if (style.IsOutline)
         {
-            style.InnerFormat = AddressInfo.aawk(format, StyleSlot.Outline);
+            style.InnerFormat = AddressInfo.aawk(format, BorderEdge.Outline);
         }
         else if (style.HasInner)
         {
-            style.InnerFormat = AddressInfo.aawk(format, StyleSlot.Inner);
+            style.InnerFormat = AddressInfo.aawk(format, BorderEdge.Inner);
         }
         return style;
     }

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 
 [Serializable]
-internal class CellBorders
+internal partial class CellBorders
 {
     internal bool locked;
 

@@ -7,7 +7,7 @@ using System.Text.RegularExpressions;
 #nullable disable
 
 [Serializable]
-internal class CellFormat7
+internal partial class CellFormat7
 {
   internal ColorValue2 ForeProps;
   internal ColorValue2 FillProps;

@@ -6,7 +6,7 @@ using System.Drawing;
 /// indexed, 4 system) and bit 0x10 marks the tint as theme-based. Only the low 24 bits of colorData
 /// are the colour, index or theme slot.
 /// </summary>
-internal class ColorValue2
+internal partial class ColorValue2
 {
 	private uint colorData;
 

@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 /// <summary>
 /// Per-element style with an optional tint and border.
 /// </summary>
-internal class ElementStyle2
+internal partial class ElementStyle2
 {
     private Color tint;
 

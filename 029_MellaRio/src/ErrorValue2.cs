@@ -12,4 +12,26 @@ internal enum ErrorValue2
     Value6 = 6,
     Value7 = 7,
     Value8 = 8,
+    // The callers' names, on the codes the code gives: CodeConverter.ByteToToken turns the file's error codes 0 (#NULL!),
+    // 7 (#DIV/0!), 15 (#VALUE!), 23 (#REF!), 29 (#NAME?), 36 (#NUM!), 42 (#N/A) into 4, 0, 8, 6, 3, 5, 2 and
+    // PageTableBuilder.WriteErrorCode writes them back by name; 1 is what the parsers return for no error; 7 is the one
+    // left of the eight errors FormulaEvaluator7.23 lists (GettingData).
+    DivisionByZero = Value0,
+    Div0 = Value0,
+    DivideByZero = Value0,
+    None = Value1,
+    NotAvailable = Value2,
+    NA = Value2,
+    Name = Value3,
+    Null = Value4,
+    Number = Value5,
+    Num = Value5,
+    NUM = Value5,
+    InvalidNumber = Value5,
+    Reference = Value6,
+    Ref = Value6,
+    GettingData = Value7,
+    Value = Value8,
+    VALUE = Value8,
+    InvalidValue = Value8,
 }

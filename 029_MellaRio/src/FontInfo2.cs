@@ -6,7 +6,7 @@ using System.Text;
 ///Represent font
 ///</summary>
 [Serializable]
-internal class FontInfo2
+internal partial class FontInfo2
 {
 	///<summary>
 	///Miscellaneous global information (character set)

@@ -4,7 +4,7 @@ using System.Diagnostics.CodeAnalysis;
 /// <summary>
 /// Holds items in an untyped list that starts empty.
 /// </summary>
-internal class ItemList3
+internal partial class ItemList3
 {
 	public ArrayList Items;
 

@@ -11,6 +11,14 @@ internal class NameCollection : CollectionBase {
         }
     }
 
+    // The entry at an index, under the names the callers use.
+    internal Hyperlink3 ahio(int index) { return this[index]; }
+    internal Hyperlink3 GetItem(int index) { return this[index]; }
+    internal Hyperlink3 GetEntry(int index) { return this[index]; }
+    internal Hyperlink3 GetEntryAt(int index) { return this[index]; }
+    internal Hyperlink3 GetAt(int index) { return this[index]; }
+    internal Hyperlink3 GetBook(int index) { return this[index]; }
+
     public int[] AllocateSlot(WorkbookContext workbook) {
         int num2;
         Hyperlink3 item;

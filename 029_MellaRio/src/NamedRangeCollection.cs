@@ -134,6 +134,15 @@ internal class NamedRangeCollection : System.Collections.CollectionBase
 		return (CellRecord)InnerList[index];
 	}
 
+	// The members above under the names the callers use.
+	internal CellRecord ouq(int index) { return GetItem(index); }
+	internal int ouq(string name, int sheetIndex) { return FindIndex(name, sheetIndex); }
+	internal CellRecord ouo(string name) { return FindByName(name); }
+	internal CellRecord ouo(string name, int sheetIndex) { return FindByName(name, sheetIndex); }
+	internal int ouo(string name, int sheetIndex, bool fallbackToGlobal) { return Resolve(name, sheetIndex, fallbackToGlobal); }
+	internal int ouo(CellRecord record, bool register) { return AddItem(record, register); }
+	internal int[] ouo(int sheetIndex, string name, bool setFlags, bool create) { return ResolveExternal(sheetIndex, name, setFlags, create); }
+
 	public CellRecord FindByName(string name)
 	{
 		name = name.ToUpper();

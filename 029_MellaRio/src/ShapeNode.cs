@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.IO;
 
-internal class ShapeNode : ConverterContext
+internal partial class ShapeNode : ConverterContext
 {
     private Font font = PaintFactory.DefaultFont;
 

@@ -5,7 +5,7 @@ using System.Drawing;
 /// Line settings for a ShapeStyle5. The renderers read IsVisible and Scale to decide on the outline
 /// and the label inset.
 /// </summary>
-internal class ShapeStyle2
+internal partial class ShapeStyle2
 {
     private ShapeStyle5 owner;
 

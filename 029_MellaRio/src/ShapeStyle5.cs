@@ -4,7 +4,7 @@ using System;
 /// elements. Render dispatches on Kind, and for auto shapes also on Style. Layout and content
 /// bounds are computed lazily and then cached.
 /// </summary>
-internal class ShapeStyle5 : IObjectReference
+internal partial class ShapeStyle5 : IObjectReference
 {
     private ElementCollection4 host;
     private ShadowKind kind;

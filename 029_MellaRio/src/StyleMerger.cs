@@ -37,92 +37,92 @@ internal class StyleMerger
 
 	internal static void MergeStyle(CellFormat7 target, CellFormat7 source)
 	{
-		if (source.apam(FontChange.Font) && source.apbd())
+		if (source.apam(RecordKind4.Font) && source.apbd())
 		{
-			if (source.apam(FontChange.FontName))
+			if (source.apam(RecordKind4.FontName))
 				target.apbm().ntf(source.apbm().ntk(), source.apbm().nuf());
-			if (source.apam(FontChange.FontWeight))
+			if (source.apam(RecordKind4.FontWeight))
 				target.apbm().ntl(source.apbm().nty());
-			if (source.apam(FontChange.FontColor))
+			if (source.apam(RecordKind4.FontColor))
 			{
 				target.apbm().nsr.amze(source.apbm().nsr);
-				target.apaj(FontChange.FontColor);
+				target.apaj(RecordKind4.FontColor);
 			}
-			if (source.apam(FontChange.FontItalic))
+			if (source.apam(RecordKind4.FontItalic))
 				target.apbm().ntk(source.apbm().ntj());
-			if (source.apam(FontChange.FontBold))
+			if (source.apam(RecordKind4.FontBold))
 				target.apbm().ntl(source.apbm().ntd());
-			if (source.apam(FontChange.FontSize))
+			if (source.apam(RecordKind4.FontSize))
 				target.apbm().ntf(source.apbm().ntv());
-			if (source.apam(FontChange.FontStrikeout))
+			if (source.apam(RecordKind4.FontStrikeout))
 				target.apbm().ntm(source.apbm().ntr());
-			if (source.apam(FontChange.FontUnderline))
+			if (source.apam(RecordKind4.FontUnderline))
 				target.apbm().ntd(source.apbm().ntp());
 		}
-		if (source.apam(FontChange.Borders) && source.apbg())
+		if (source.apam(RecordKind4.Borders) && source.apbg())
 		{
-			if (source.apam(FontChange.BorderLeft))
+			if (source.apam(RecordKind4.BorderLeft))
 			{
-				target.apar().arvp(StyleSlot.Left).akqb(source.apar().arvp(StyleSlot.Left));
-				target.apaj(FontChange.BorderLeft);
+				target.apar().arvp(BorderEdge.Left).akqb(source.apar().arvp(BorderEdge.Left));
+				target.apaj(RecordKind4.BorderLeft);
 			}
-			if (source.apam(FontChange.BorderRight))
+			if (source.apam(RecordKind4.BorderRight))
 			{
-				target.apar().arvp(StyleSlot.Right).akqb(source.apar().arvp(StyleSlot.Right));
-				target.apaj(FontChange.BorderRight);
+				target.apar().arvp(BorderEdge.Right).akqb(source.apar().arvp(BorderEdge.Right));
+				target.apaj(RecordKind4.BorderRight);
 			}
-			if (source.apam(FontChange.BorderTop))
+			if (source.apam(RecordKind4.BorderTop))
 			{
-				target.apar().arvp(StyleSlot.Top).akqb(source.apar().arvp(StyleSlot.Top));
-				target.apaj(FontChange.BorderTop);
+				target.apar().arvp(BorderEdge.Top).akqb(source.apar().arvp(BorderEdge.Top));
+				target.apaj(RecordKind4.BorderTop);
 			}
-			if (source.apam(FontChange.BorderBottom))
+			if (source.apam(RecordKind4.BorderBottom))
 			{
-				target.apar().arvp(StyleSlot.Bottom).akqb(source.apar().arvp(StyleSlot.Bottom));
-				target.apaj(FontChange.BorderBottom);
+				target.apar().arvp(BorderEdge.Bottom).akqb(source.apar().arvp(BorderEdge.Bottom));
+				target.apaj(RecordKind4.BorderBottom);
 			}
-			if (source.apam(FontChange.BorderDiagonalUp))
+			if (source.apam(RecordKind4.BorderDiagonalUp))
 			{
-				target.apar().arvp(StyleSlot.DiagonalUp).akqb(source.apar().arvp(StyleSlot.DiagonalUp));
-				target.apaj(FontChange.BorderDiagonalUp);
+				target.apar().arvp(BorderEdge.DiagonalUp).akqb(source.apar().arvp(BorderEdge.DiagonalUp));
+				target.apaj(RecordKind4.BorderDiagonalUp);
 			}
-			if (source.apam(FontChange.BorderDiagonalDown))
+			if (source.apam(RecordKind4.BorderDiagonalDown))
 			{
-				target.apar().arvp(StyleSlot.DiagonalDown).akqb(source.apar().arvp(StyleSlot.DiagonalDown));
-				target.apaj(FontChange.BorderDiagonalDown);
+				target.apar().arvp(BorderEdge.DiagonalDown).akqb(source.apar().arvp(BorderEdge.DiagonalDown));
+				target.apaj(RecordKind4.BorderDiagonalDown);
 			}
 		}
-		if (source.apam(FontChange.Pattern) && source.apay())
+		if (source.apam(RecordKind4.Pattern) && source.apay())
 		{
-			if (source.apam(FontChange.FillPattern))
+			if (source.apam(RecordKind4.FillPattern))
 				target.apam(source.apaq());
-			if (source.apam(FontChange.ForegroundColor))
+			if (source.apam(RecordKind4.ForegroundColor))
 			{
 				target.aozs.amze(source.aozs);
-				target.apaj(FontChange.ForegroundColor);
+				target.apaj(RecordKind4.ForegroundColor);
 			}
-			if (source.apam(FontChange.BackgroundColor))
+			if (source.apam(RecordKind4.BackgroundColor))
 			{
 				if (target.apaq() == FillPattern4.None || target.apaq() == FillPattern4.Solid)
 				{
 					target.apam(FillPattern4.Solid);
 					target.aozs.amze(source.aozr);
-					target.apaj(FontChange.ForegroundColor);
+					target.apaj(RecordKind4.ForegroundColor);
 				}
 				else
 				{
 					target.aozr.amze(source.aozr);
-					target.apaj(FontChange.BackgroundColor);
+					target.apaj(RecordKind4.BackgroundColor);
 				}
 			}
 		}
-		if (source.apam(FontChange.HorizontalAlignment) && source.apbe())
+		if (source.apam(RecordKind4.HorizontalAlignment) && source.apbe())
 			target.apaj(source.apbq());
-		if (source.apam(FontChange.VerticalAlignment) && source.apbe())
+		if (source.apam(RecordKind4.VerticalAlignment) && source.apbe())
 			target.apav(source.apbn());
-		if (source.apam(FontChange.WrapText) && source.apbe())
+		if (source.apam(RecordKind4.WrapText) && source.apbe())
 			target.apao(source.apbk());
-		if (source.apam(FontChange.Protection) && source.apbc())
+		if (source.apam(RecordKind4.Protection) && source.apbc())
 		{
 			target.apav(source.apbu());
 			target.apam(source.apbs());
@@ -131,85 +131,85 @@ internal class StyleMerger
 
 	internal static void MergeStyleDetails(CellFormat7 target, CellFormat7 source)
 	{
-		if (source.apam(FontChange.Font))
+		if (source.apam(RecordKind4.Font))
 		{
-			if (source.apam(FontChange.FontName))
+			if (source.apam(RecordKind4.FontName))
 				target.apbm().ntf(source.apbm().ntk(), source.apbm().nuf());
-			if (source.apam(FontChange.FontWeight))
+			if (source.apam(RecordKind4.FontWeight))
 				target.apbm().ntl(source.apbm().nty());
-			if (source.apam(FontChange.FontColor))
+			if (source.apam(RecordKind4.FontColor))
 			{
 				target.apbm().nsr.amze(source.apbm().nsr);
-				target.apaj(FontChange.FontColor);
+				target.apaj(RecordKind4.FontColor);
 			}
-			if (source.apam(FontChange.FontItalic))
+			if (source.apam(RecordKind4.FontItalic))
 				target.apbm().ntk(source.apbm().ntj());
-			if (source.apam(FontChange.FontBold))
+			if (source.apam(RecordKind4.FontBold))
 				target.apbm().ntl(source.apbm().ntd());
-			if (source.apam(FontChange.FontSize))
+			if (source.apam(RecordKind4.FontSize))
 				target.apbm().ntf(source.apbm().ntv());
-			if (source.apam(FontChange.FontStrikeout))
+			if (source.apam(RecordKind4.FontStrikeout))
 				target.apbm().ntm(source.apbm().ntr());
-			if (source.apam(FontChange.FontUnderline))
+			if (source.apam(RecordKind4.FontUnderline))
 				target.apbm().ntd(source.apbm().ntp());
 		}
-		if (source.apam(FontChange.Borders))
+		if (source.apam(RecordKind4.Borders))
 		{
-			if (source.apam(FontChange.BorderLeft))
+			if (source.apam(RecordKind4.BorderLeft))
 			{
-				target.apar().arvp(StyleSlot.Left).akqb(source.apar().arvp(StyleSlot.Left));
-				target.apaj(FontChange.BorderLeft);
+				target.apar().arvp(BorderEdge.Left).akqb(source.apar().arvp(BorderEdge.Left));
+				target.apaj(RecordKind4.BorderLeft);
 			}
-			if (source.apam(FontChange.BorderRight))
+			if (source.apam(RecordKind4.BorderRight))
 			{
-				target.apar().arvp(StyleSlot.Right).akqb(source.apar().arvp(StyleSlot.Right));
-				target.apaj(FontChange.BorderRight);
+				target.apar().arvp(BorderEdge.Right).akqb(source.apar().arvp(BorderEdge.Right));
+				target.apaj(RecordKind4.BorderRight);
 			}
-			if (source.apam(FontChange.BorderTop))
+			if (source.apam(RecordKind4.BorderTop))
 			{
-				target.apar().arvp(StyleSlot.Top).akqb(source.apar().arvp(StyleSlot.Top));
-				target.apaj(FontChange.BorderTop);
+				target.apar().arvp(BorderEdge.Top).akqb(source.apar().arvp(BorderEdge.Top));
+				target.apaj(RecordKind4.BorderTop);
 			}
-			if (source.apam(FontChange.BorderBottom))
+			if (source.apam(RecordKind4.BorderBottom))
 			{
-				target.apar().arvp(StyleSlot.Bottom).akqb(source.apar().arvp(StyleSlot.Bottom));
-				target.apaj(FontChange.BorderBottom);
+				target.apar().arvp(BorderEdge.Bottom).akqb(source.apar().arvp(BorderEdge.Bottom));
+				target.apaj(RecordKind4.BorderBottom);
 			}
-			if (source.apam(FontChange.BorderDiagonalUp))
+			if (source.apam(RecordKind4.BorderDiagonalUp))
 			{
-				target.apar().arvp(StyleSlot.DiagonalUp).akqb(source.apar().arvp(StyleSlot.DiagonalUp));
-				target.apaj(FontChange.BorderDiagonalUp);
+				target.apar().arvp(BorderEdge.DiagonalUp).akqb(source.apar().arvp(BorderEdge.DiagonalUp));
+				target.apaj(RecordKind4.BorderDiagonalUp);
 			}
-			if (source.apam(FontChange.BorderDiagonalDown))
+			if (source.apam(RecordKind4.BorderDiagonalDown))
 			{
-				target.apar().arvp(StyleSlot.DiagonalDown).akqb(source.apar().arvp(StyleSlot.DiagonalDown));
-				target.apaj(FontChange.BorderDiagonalDown);
+				target.apar().arvp(BorderEdge.DiagonalDown).akqb(source.apar().arvp(BorderEdge.DiagonalDown));
+				target.apaj(RecordKind4.BorderDiagonalDown);
 			}
 		}
-		if (source.apam(FontChange.Pattern))
+		if (source.apam(RecordKind4.Pattern))
 		{
 			if (target.apbf())
 				target.apap(false);
-			if (source.apam(FontChange.FillPattern))
+			if (source.apam(RecordKind4.FillPattern))
 				target.apam(source.apaq());
-			if (source.apam(FontChange.ForegroundColor))
+			if (source.apam(RecordKind4.ForegroundColor))
 			{
 				target.aozs.amze(source.aozs);
-				target.apaj(FontChange.ForegroundColor);
+				target.apaj(RecordKind4.ForegroundColor);
 			}
-			if (source.apam(FontChange.BackgroundColor))
+			if (source.apam(RecordKind4.BackgroundColor))
 			{
 				if (target.apaq() == FillPattern4.None || target.apaq() == FillPattern4.Solid)
 				{
 					target.apap(false);
 					target.apam(FillPattern4.Solid);
 					target.aozs.amze(source.aozr);
-					target.apaj(FontChange.ForegroundColor);
+					target.apaj(RecordKind4.ForegroundColor);
 				}
 				else
 				{
 					target.aozr.amze(source.aozr);
-					target.apaj(FontChange.BackgroundColor);
+					target.apaj(RecordKind4.BackgroundColor);
 				}
 			}
 		}
@@ -219,17 +219,17 @@ internal class StyleMerger
 			target.apaj(source.apcc());
 			target.apam(source.apcb());
 			target.apam(source.apau());
-			target.apaj(FontChange.ForegroundColor);
+			target.apaj(RecordKind4.ForegroundColor);
 			target.apaj(source.apat());
-			target.apaj(FontChange.BackgroundColor);
+			target.apaj(RecordKind4.BackgroundColor);
 		}
-		if (source.apam(FontChange.HorizontalAlignment))
+		if (source.apam(RecordKind4.HorizontalAlignment))
 			target.apaj(source.apbq());
-		if (source.apam(FontChange.VerticalAlignment))
+		if (source.apam(RecordKind4.VerticalAlignment))
 			target.apav(source.apbn());
-		if (source.apam(FontChange.WrapText))
+		if (source.apam(RecordKind4.WrapText))
 			target.apao(source.apbk());
-		if (source.apam(FontChange.Protection))
+		if (source.apam(RecordKind4.Protection))
 		{
 			target.apav(source.apbu());
 			target.apam(source.apbs());
@@ -238,86 +238,86 @@ internal class StyleMerger
 
 	internal static void MergeStyleAttributes(CellFormat7 target, CellFormat7 source)
 	{
-		if (source.apam(FontChange.Font))
+		if (source.apam(RecordKind4.Font))
 		{
-			if (source.apam(FontChange.FontName) && !target.apam(FontChange.FontName))
+			if (source.apam(RecordKind4.FontName) && !target.apam(RecordKind4.FontName))
 				target.apbm().ntf(source.apbm().ntk(), source.apbm().nuf());
-			if (source.apam(FontChange.FontWeight) && !target.apam(FontChange.FontWeight))
+			if (source.apam(RecordKind4.FontWeight) && !target.apam(RecordKind4.FontWeight))
 				target.apbm().ntl(source.apbm().nty());
-			if (source.apam(FontChange.FontColor) && !target.apam(FontChange.FontColor))
+			if (source.apam(RecordKind4.FontColor) && !target.apam(RecordKind4.FontColor))
 			{
 				target.apbm().nsr.amze(source.apbm().nsr);
-				target.apaj(FontChange.FontColor);
+				target.apaj(RecordKind4.FontColor);
 			}
-			if (source.apam(FontChange.FontItalic) && !target.apam(FontChange.FontItalic))
+			if (source.apam(RecordKind4.FontItalic) && !target.apam(RecordKind4.FontItalic))
 				target.apbm().ntk(source.apbm().ntj());
-			if (source.apam(FontChange.FontBold) && !target.apam(FontChange.FontBold))
+			if (source.apam(RecordKind4.FontBold) && !target.apam(RecordKind4.FontBold))
 				target.apbm().ntl(source.apbm().ntd());
-			if (source.apam(FontChange.FontSize) && !target.apam(FontChange.FontSize))
+			if (source.apam(RecordKind4.FontSize) && !target.apam(RecordKind4.FontSize))
 				target.apbm().ntf(source.apbm().ntv());
-			if (source.apam(FontChange.FontStrikeout) && !target.apam(FontChange.FontStrikeout))
+			if (source.apam(RecordKind4.FontStrikeout) && !target.apam(RecordKind4.FontStrikeout))
 				target.apbm().ntm(source.apbm().ntr());
-			if (source.apam(FontChange.FontUnderline) && !target.apam(FontChange.FontUnderline))
+			if (source.apam(RecordKind4.FontUnderline) && !target.apam(RecordKind4.FontUnderline))
 				target.apbm().ntd(source.apbm().ntp());
 		}
-		if (source.apam(FontChange.Borders))
+		if (source.apam(RecordKind4.Borders))
 		{
-			if (source.apam(FontChange.BorderLeft) && !target.apam(FontChange.BorderLeft))
+			if (source.apam(RecordKind4.BorderLeft) && !target.apam(RecordKind4.BorderLeft))
 			{
-				target.apar().arvp(StyleSlot.Left).akqb(source.apar().arvp(StyleSlot.Left));
-				target.apaj(FontChange.BorderLeft);
+				target.apar().arvp(BorderEdge.Left).akqb(source.apar().arvp(BorderEdge.Left));
+				target.apaj(RecordKind4.BorderLeft);
 			}
-			if (source.apam(FontChange.BorderRight) && !target.apam(FontChange.BorderRight))
+			if (source.apam(RecordKind4.BorderRight) && !target.apam(RecordKind4.BorderRight))
 			{
-				target.apar().arvp(StyleSlot.Right).akqb(source.apar().arvp(StyleSlot.Right));
-				target.apaj(FontChange.BorderRight);
+				target.apar().arvp(BorderEdge.Right).akqb(source.apar().arvp(BorderEdge.Right));
+				target.apaj(RecordKind4.BorderRight);
 			}
-			if (source.apam(FontChange.BorderTop) && !target.apam(FontChange.BorderTop))
+			if (source.apam(RecordKind4.BorderTop) && !target.apam(RecordKind4.BorderTop))
 			{
-				target.apar().arvp(StyleSlot.Top).akqb(source.apar().arvp(StyleSlot.Top));
-				target.apaj(FontChange.BorderTop);
+				target.apar().arvp(BorderEdge.Top).akqb(source.apar().arvp(BorderEdge.Top));
+				target.apaj(RecordKind4.BorderTop);
 			}
-			if (source.apam(FontChange.BorderBottom) && !target.apam(FontChange.BorderBottom))
+			if (source.apam(RecordKind4.BorderBottom) && !target.apam(RecordKind4.BorderBottom))
 			{
-				target.apar().arvp(StyleSlot.Bottom).akqb(source.apar().arvp(StyleSlot.Bottom));
-				target.apaj(FontChange.BorderBottom);
+				target.apar().arvp(BorderEdge.Bottom).akqb(source.apar().arvp(BorderEdge.Bottom));
+				target.apaj(RecordKind4.BorderBottom);
 			}
-			if (source.apam(FontChange.BorderDiagonalUp) && !target.apam(FontChange.BorderDiagonalUp))
+			if (source.apam(RecordKind4.BorderDiagonalUp) && !target.apam(RecordKind4.BorderDiagonalUp))
 			{
-				target.apar().arvp(StyleSlot.DiagonalUp).akqb(source.apar().arvp(StyleSlot.DiagonalUp));
-				target.apaj(FontChange.BorderDiagonalUp);
+				target.apar().arvp(BorderEdge.DiagonalUp).akqb(source.apar().arvp(BorderEdge.DiagonalUp));
+				target.apaj(RecordKind4.BorderDiagonalUp);
 			}
-			if (source.apam(FontChange.BorderDiagonalDown) && !target.apam(FontChange.BorderDiagonalDown))
+			if (source.apam(RecordKind4.BorderDiagonalDown) && !target.apam(RecordKind4.BorderDiagonalDown))
 			{
-				target.apar().arvp(StyleSlot.DiagonalDown).akqb(source.apar().arvp(StyleSlot.DiagonalDown));
-				target.apaj(FontChange.BorderDiagonalDown);
+				target.apar().arvp(BorderEdge.DiagonalDown).akqb(source.apar().arvp(BorderEdge.DiagonalDown));
+				target.apaj(RecordKind4.BorderDiagonalDown);
 			}
 		}
-		if (source.apam(FontChange.Pattern))
+		if (source.apam(RecordKind4.Pattern))
 		{
-			if (source.apam(FontChange.FillPattern) && !target.apam(FontChange.FillPattern))
+			if (source.apam(RecordKind4.FillPattern) && !target.apam(RecordKind4.FillPattern))
 				target.apam(source.apaq());
-			if (source.apam(FontChange.ForegroundColor) && !target.apam(FontChange.ForegroundColor))
+			if (source.apam(RecordKind4.ForegroundColor) && !target.apam(RecordKind4.ForegroundColor))
 			{
 				target.aozs.amze(source.aozs);
-				target.apaj(FontChange.ForegroundColor);
+				target.apaj(RecordKind4.ForegroundColor);
 			}
-			if (source.apam(FontChange.BackgroundColor))
+			if (source.apam(RecordKind4.BackgroundColor))
 			{
 				if (target.apaq() == FillPattern4.None || target.apaq() == FillPattern4.Solid)
 				{
-					if (!target.apam(FontChange.ForegroundColor))
+					if (!target.apam(RecordKind4.ForegroundColor))
 					{
 						target.apap(false);
 						target.apam(FillPattern4.Solid);
 						target.aozs.amze(source.aozr);
-						target.apaj(FontChange.ForegroundColor);
+						target.apaj(RecordKind4.ForegroundColor);
 					}
 				}
-				else if (!target.apam(FontChange.BackgroundColor))
+				else if (!target.apam(RecordKind4.BackgroundColor))
 				{
 					target.aozr.amze(source.aozr);
-					target.apaj(FontChange.BackgroundColor);
+					target.apaj(RecordKind4.BackgroundColor);
 				}
 			}
 		}
@@ -327,17 +327,17 @@ internal class StyleMerger
 			target.apaj(source.apcc());
 			target.apam(source.apcb());
 			target.apam(source.apau());
-			target.apaj(FontChange.ForegroundColor);
+			target.apaj(RecordKind4.ForegroundColor);
 			target.apaj(source.apat());
-			target.apaj(FontChange.BackgroundColor);
+			target.apaj(RecordKind4.BackgroundColor);
 		}
-		if (source.apam(FontChange.HorizontalAlignment) && !target.apam(FontChange.HorizontalAlignment))
+		if (source.apam(RecordKind4.HorizontalAlignment) && !target.apam(RecordKind4.HorizontalAlignment))
 			target.apaj(source.apbq());
-		if (source.apam(FontChange.VerticalAlignment) && !target.apam(FontChange.VerticalAlignment))
+		if (source.apam(RecordKind4.VerticalAlignment) && !target.apam(RecordKind4.VerticalAlignment))
 			target.apav(source.apbn());
-		if (source.apam(FontChange.WrapText) && !target.apam(FontChange.WrapText))
+		if (source.apam(RecordKind4.WrapText) && !target.apam(RecordKind4.WrapText))
 			target.apao(source.apbk());
-		if (source.apam(FontChange.Protection) && !target.apam(FontChange.Protection))
+		if (source.apam(RecordKind4.Protection) && !target.apam(RecordKind4.Protection))
 		{
 			target.apav(source.apbu());
 			target.apam(source.apbs());
@@ -346,83 +346,83 @@ internal class StyleMerger
 
 	internal static void OverrideStyle(CellFormat7 target, CellFormat7 source, CellFormat7 reference)
 	{
-		if (source.apam(FontChange.Font))
+		if (source.apam(RecordKind4.Font))
 		{
-			if (source.apam(FontChange.FontName) && !target.apam(FontChange.FontName))
+			if (source.apam(RecordKind4.FontName) && !target.apam(RecordKind4.FontName))
 				target.apbm().ntf(source.apbm().ntk(), source.apbm().nuf());
-			if (source.apam(FontChange.FontWeight) && !target.apam(FontChange.FontWeight))
+			if (source.apam(RecordKind4.FontWeight) && !target.apam(RecordKind4.FontWeight))
 				target.apbm().ntl(source.apbm().nty());
-			if (source.apam(FontChange.FontColor) && (target.apbl() == null || target.apbl().nsr.amzg(reference.apbm().nsr)))
+			if (source.apam(RecordKind4.FontColor) && (target.apbl() == null || target.apbl().nsr.amzg(reference.apbm().nsr)))
 			{
 				target.apbm().nsr.amze(source.apbm().nsr);
-				target.apaj(FontChange.FontColor);
+				target.apaj(RecordKind4.FontColor);
 			}
-			if (source.apam(FontChange.FontItalic) && !target.apam(FontChange.FontItalic))
+			if (source.apam(RecordKind4.FontItalic) && !target.apam(RecordKind4.FontItalic))
 				target.apbm().ntk(source.apbm().ntj());
-			if (source.apam(FontChange.FontBold) && !target.apam(FontChange.FontBold))
+			if (source.apam(RecordKind4.FontBold) && !target.apam(RecordKind4.FontBold))
 				target.apbm().ntl(source.apbm().ntd());
-			if (source.apam(FontChange.FontSize) && !target.apam(FontChange.FontSize))
+			if (source.apam(RecordKind4.FontSize) && !target.apam(RecordKind4.FontSize))
 				target.apbm().ntf(source.apbm().ntv());
-			if (source.apam(FontChange.FontStrikeout) && !target.apam(FontChange.FontStrikeout))
+			if (source.apam(RecordKind4.FontStrikeout) && !target.apam(RecordKind4.FontStrikeout))
 				target.apbm().ntm(source.apbm().ntr());
-			if (source.apam(FontChange.FontUnderline) && !target.apam(FontChange.FontUnderline))
+			if (source.apam(RecordKind4.FontUnderline) && !target.apam(RecordKind4.FontUnderline))
 				target.apbm().ntd(source.apbm().ntp());
 		}
-		if (source.apam(FontChange.Borders))
+		if (source.apam(RecordKind4.Borders))
 		{
-			if (source.apam(FontChange.BorderLeft))
+			if (source.apam(RecordKind4.BorderLeft))
 			{
-				target.apar().arvp(StyleSlot.Left).akqb(source.apar().arvp(StyleSlot.Left));
-				target.apaj(FontChange.BorderLeft);
+				target.apar().arvp(BorderEdge.Left).akqb(source.apar().arvp(BorderEdge.Left));
+				target.apaj(RecordKind4.BorderLeft);
 			}
-			if (source.apam(FontChange.BorderRight))
+			if (source.apam(RecordKind4.BorderRight))
 			{
-				target.apar().arvp(StyleSlot.Right).akqb(source.apar().arvp(StyleSlot.Right));
-				target.apaj(FontChange.BorderRight);
+				target.apar().arvp(BorderEdge.Right).akqb(source.apar().arvp(BorderEdge.Right));
+				target.apaj(RecordKind4.BorderRight);
 			}
-			if (source.apam(FontChange.BorderTop))
+			if (source.apam(RecordKind4.BorderTop))
 			{
-				target.apar().arvp(StyleSlot.Top).akqb(source.apar().arvp(StyleSlot.Top));
-				target.apaj(FontChange.BorderTop);
+				target.apar().arvp(BorderEdge.Top).akqb(source.apar().arvp(BorderEdge.Top));
+				target.apaj(RecordKind4.BorderTop);
 			}
-			if (source.apam(FontChange.BorderBottom))
+			if (source.apam(RecordKind4.BorderBottom))
 			{
-				target.apar().arvp(StyleSlot.Bottom).akqb(source.apar().arvp(StyleSlot.Bottom));
-				target.apaj(FontChange.BorderBottom);
+				target.apar().arvp(BorderEdge.Bottom).akqb(source.apar().arvp(BorderEdge.Bottom));
+				target.apaj(RecordKind4.BorderBottom);
 			}
-			if (source.apam(FontChange.BorderDiagonalUp))
+			if (source.apam(RecordKind4.BorderDiagonalUp))
 			{
-				target.apar().arvp(StyleSlot.DiagonalUp).akqb(source.apar().arvp(StyleSlot.DiagonalUp));
-				target.apaj(FontChange.BorderDiagonalUp);
+				target.apar().arvp(BorderEdge.DiagonalUp).akqb(source.apar().arvp(BorderEdge.DiagonalUp));
+				target.apaj(RecordKind4.BorderDiagonalUp);
 			}
-			if (source.apam(FontChange.BorderDiagonalDown))
+			if (source.apam(RecordKind4.BorderDiagonalDown))
 			{
-				target.apar().arvp(StyleSlot.DiagonalDown).akqb(source.apar().arvp(StyleSlot.DiagonalDown));
-				target.apaj(FontChange.BorderDiagonalDown);
+				target.apar().arvp(BorderEdge.DiagonalDown).akqb(source.apar().arvp(BorderEdge.DiagonalDown));
+				target.apaj(RecordKind4.BorderDiagonalDown);
 			}
 		}
-		if (source.apam(FontChange.Pattern))
+		if (source.apam(RecordKind4.Pattern))
 		{
-			if (source.apam(FontChange.FillPattern))
+			if (source.apam(RecordKind4.FillPattern))
 				target.apam(source.apaq());
-			if (source.apam(FontChange.ForegroundColor) && !target.apam(FontChange.ForegroundColor))
+			if (source.apam(RecordKind4.ForegroundColor) && !target.apam(RecordKind4.ForegroundColor))
 			{
 				target.aozs.amze(source.aozs);
-				target.apaj(FontChange.ForegroundColor);
+				target.apaj(RecordKind4.ForegroundColor);
 			}
-			if (source.apam(FontChange.BackgroundColor))
+			if (source.apam(RecordKind4.BackgroundColor))
 			{
 				if (target.apaq() == FillPattern4.None || target.apaq() == FillPattern4.Solid)
 				{
 					target.apap(false);
 					target.apam(FillPattern4.Solid);
 					target.aozs.amze(source.aozr);
-					target.apaj(FontChange.ForegroundColor);
+					target.apaj(RecordKind4.ForegroundColor);
 				}
 				else
 				{
 					target.aozr.amze(source.aozr);
-					target.apaj(FontChange.BackgroundColor);
+					target.apaj(RecordKind4.BackgroundColor);
 				}
 			}
 		}
@@ -432,17 +432,17 @@ internal class StyleMerger
 			target.apaj(source.apcc());
 			target.apam(source.apcb());
 			target.apam(source.apau());
-			target.apaj(FontChange.ForegroundColor);
+			target.apaj(RecordKind4.ForegroundColor);
 			target.apaj(source.apat());
-			target.apaj(FontChange.BackgroundColor);
+			target.apaj(RecordKind4.BackgroundColor);
 		}
-		if (source.apam(FontChange.HorizontalAlignment))
+		if (source.apam(RecordKind4.HorizontalAlignment))
 			target.apaj(source.apbq());
-		if (source.apam(FontChange.VerticalAlignment))
+		if (source.apam(RecordKind4.VerticalAlignment))
 			target.apav(source.apbn());
-		if (source.apam(FontChange.WrapText))
+		if (source.apam(RecordKind4.WrapText))
 			target.apao(source.apbk());
-		if (source.apam(FontChange.Protection))
+		if (source.apam(RecordKind4.Protection))
 		{
 			target.apav(source.apbu());
 			target.apam(source.apbs());
@@ -451,219 +451,219 @@ internal class StyleMerger
 
 	internal static void MergeStyleTracked(CellFormat7 target, CellFormat7 source, MergeOptions options, TableStyleElementType elementType, Hashtable slots)
 	{
-		if (source.apam(FontChange.Font))
+		if (source.apam(RecordKind4.Font))
 		{
-			if (source.apam(FontChange.FontName))
+			if (source.apam(RecordKind4.FontName))
 				target.apbm().ntf(source.apbm().ntk(), source.apbm().nuf());
-			if (source.apam(FontChange.FontWeight))
+			if (source.apam(RecordKind4.FontWeight))
 				target.apbm().ntl(source.apbm().nty());
-			if (source.apam(FontChange.FontColor))
+			if (source.apam(RecordKind4.FontColor))
 			{
 				target.apbm().nsr.amze(source.apbm().nsr);
-				target.apaj(FontChange.FontColor);
+				target.apaj(RecordKind4.FontColor);
 			}
-			if (source.apam(FontChange.FontItalic))
+			if (source.apam(RecordKind4.FontItalic))
 				target.apbm().ntk(source.apbm().ntj());
-			if (source.apam(FontChange.FontBold))
+			if (source.apam(RecordKind4.FontBold))
 				target.apbm().ntl(source.apbm().ntd());
-			if (source.apam(FontChange.FontSize))
+			if (source.apam(RecordKind4.FontSize))
 				target.apbm().ntf(source.apbm().ntv());
-			if (source.apam(FontChange.FontStrikeout))
+			if (source.apam(RecordKind4.FontStrikeout))
 				target.apbm().ntm(source.apbm().ntr());
-			if (source.apam(FontChange.FontUnderline))
+			if (source.apam(RecordKind4.FontUnderline))
 				target.apbm().ntd(source.apbm().ntp());
 		}
-		if (source.apam(FontChange.Borders))
+		if (source.apam(RecordKind4.Borders))
 		{
-			if (source.apam(FontChange.BorderLeft) && options.gkd)
+			if (source.apam(RecordKind4.BorderLeft) && options.gkd)
 			{
-				target.apar().arvp(StyleSlot.Left).akqb(source.apar().arvp(StyleSlot.Left));
-				slots[StyleSlot.Left] = (int)elementType;
-				target.apaj(FontChange.BorderLeft);
+				target.apar().arvp(BorderEdge.Left).akqb(source.apar().arvp(BorderEdge.Left));
+				slots[BorderEdge.Left] = (int)elementType;
+				target.apaj(RecordKind4.BorderLeft);
 			}
-			if (source.apam(FontChange.BorderRight) && options.gke)
+			if (source.apam(RecordKind4.BorderRight) && options.gke)
 			{
-				target.apar().arvp(StyleSlot.Right).akqb(source.apar().arvp(StyleSlot.Right));
-				slots[StyleSlot.Right] = (int)elementType;
-				target.apaj(FontChange.BorderRight);
+				target.apar().arvp(BorderEdge.Right).akqb(source.apar().arvp(BorderEdge.Right));
+				slots[BorderEdge.Right] = (int)elementType;
+				target.apaj(RecordKind4.BorderRight);
 			}
-			if (source.apam(FontChange.BorderTop) && options.gkb)
+			if (source.apam(RecordKind4.BorderTop) && options.gkb)
 			{
-				target.apar().arvp(StyleSlot.Top).akqb(source.apar().arvp(StyleSlot.Top));
-				slots[StyleSlot.Top] = (int)elementType;
-				target.apaj(FontChange.BorderTop);
+				target.apar().arvp(BorderEdge.Top).akqb(source.apar().arvp(BorderEdge.Top));
+				slots[BorderEdge.Top] = (int)elementType;
+				target.apaj(RecordKind4.BorderTop);
 			}
-			if (source.apam(FontChange.BorderBottom) && options.gkc)
+			if (source.apam(RecordKind4.BorderBottom) && options.gkc)
 			{
-				target.apar().arvp(StyleSlot.Bottom).akqb(source.apar().arvp(StyleSlot.Bottom));
-				slots[StyleSlot.Bottom] = (int)elementType;
-				target.apaj(FontChange.BorderBottom);
+				target.apar().arvp(BorderEdge.Bottom).akqb(source.apar().arvp(BorderEdge.Bottom));
+				slots[BorderEdge.Bottom] = (int)elementType;
+				target.apaj(RecordKind4.BorderBottom);
 			}
 			if (source.apar().arvm() != null)
 			{
 				if (options.gkf && !options.gkb)
 				{
-					target.apar().arvp(StyleSlot.Top).akqb(source.apar().arvm());
-					slots[StyleSlot.Top] = (int)elementType;
-					target.apaj(FontChange.BorderTop);
+					target.apar().arvp(BorderEdge.Top).akqb(source.apar().arvm());
+					slots[BorderEdge.Top] = (int)elementType;
+					target.apaj(RecordKind4.BorderTop);
 				}
 				if (options.gkg && !options.gkc)
 				{
-					target.apar().arvp(StyleSlot.Bottom).akqb(source.apar().arvm());
-					slots[StyleSlot.Bottom] = (int)elementType;
-					target.apaj(FontChange.BorderBottom);
+					target.apar().arvp(BorderEdge.Bottom).akqb(source.apar().arvm());
+					slots[BorderEdge.Bottom] = (int)elementType;
+					target.apaj(RecordKind4.BorderBottom);
 				}
 			}
 			if (source.apar().arvo() != null)
 			{
 				if (options.gkh && !options.gkd)
 				{
-					target.apar().arvp(StyleSlot.Left).akqb(source.apar().arvo());
-					slots[StyleSlot.Left] = (int)elementType;
-					target.apaj(FontChange.BorderLeft);
+					target.apar().arvp(BorderEdge.Left).akqb(source.apar().arvo());
+					slots[BorderEdge.Left] = (int)elementType;
+					target.apaj(RecordKind4.BorderLeft);
 				}
 				if (options.gki && !options.gke)
 				{
-					target.apar().arvp(StyleSlot.Right).akqb(source.apar().arvo());
-					slots[StyleSlot.Right] = (int)elementType;
-					target.apaj(FontChange.BorderRight);
+					target.apar().arvp(BorderEdge.Right).akqb(source.apar().arvo());
+					slots[BorderEdge.Right] = (int)elementType;
+					target.apaj(RecordKind4.BorderRight);
 				}
 			}
 		}
-		if (source.apam(FontChange.Pattern))
+		if (source.apam(RecordKind4.Pattern))
 		{
-			if (source.apam(FontChange.FillPattern))
+			if (source.apam(RecordKind4.FillPattern))
 				target.apam(source.apaq());
-			if (source.apam(FontChange.ForegroundColor))
+			if (source.apam(RecordKind4.ForegroundColor))
 			{
 				target.aozs.amze(source.aozs);
-				target.apaj(FontChange.ForegroundColor);
+				target.apaj(RecordKind4.ForegroundColor);
 			}
-			if (source.apam(FontChange.BackgroundColor))
+			if (source.apam(RecordKind4.BackgroundColor))
 			{
 				if (target.apaq() == FillPattern4.None || target.apaq() == FillPattern4.Solid)
 				{
 					target.apam(FillPattern4.Solid);
 					target.aozs.amze(source.aozr);
-					target.apaj(FontChange.ForegroundColor);
+					target.apaj(RecordKind4.ForegroundColor);
 					return;
 				}
 				target.aozr.amze(source.aozr);
-				target.apaj(FontChange.BackgroundColor);
+				target.apaj(RecordKind4.BackgroundColor);
 			}
 		}
 	}
 
 	internal static void MergeStyleTrackedIndex(CellFormat7 target, CellFormat7 source, MergeOptions options, int index, Hashtable slots)
 	{
-		if (source.apam(FontChange.Font))
+		if (source.apam(RecordKind4.Font))
 		{
-			if (source.apam(FontChange.FontName))
+			if (source.apam(RecordKind4.FontName))
 				target.apbm().ntf(source.apbm().ntk(), source.apbm().nuf());
-			if (source.apam(FontChange.FontWeight))
+			if (source.apam(RecordKind4.FontWeight))
 				target.apbm().ntl(source.apbm().nty());
-			if (source.apam(FontChange.FontColor))
+			if (source.apam(RecordKind4.FontColor))
 			{
 				target.apbm().nsr.amze(source.apbm().nsr);
-				target.apaj(FontChange.FontColor);
+				target.apaj(RecordKind4.FontColor);
 			}
-			if (source.apam(FontChange.FontItalic))
+			if (source.apam(RecordKind4.FontItalic))
 				target.apbm().ntk(source.apbm().ntj());
-			if (source.apam(FontChange.FontBold))
+			if (source.apam(RecordKind4.FontBold))
 				target.apbm().ntl(source.apbm().ntd());
-			if (source.apam(FontChange.FontSize))
+			if (source.apam(RecordKind4.FontSize))
 				target.apbm().ntf(source.apbm().ntv());
-			if (source.apam(FontChange.FontStrikeout))
+			if (source.apam(RecordKind4.FontStrikeout))
 				target.apbm().ntm(source.apbm().ntr());
-			if (source.apam(FontChange.FontUnderline))
+			if (source.apam(RecordKind4.FontUnderline))
 				target.apbm().ntd(source.apbm().ntp());
 		}
-		if (source.apam(FontChange.Borders))
+		if (source.apam(RecordKind4.Borders))
 		{
-			if (source.apam(FontChange.BorderLeft) && options.gkd)
+			if (source.apam(RecordKind4.BorderLeft) && options.gkd)
 			{
-				target.apar().arvp(StyleSlot.Left).akqb(source.apar().arvp(StyleSlot.Left));
-				slots[StyleSlot.Left] = index;
-				target.apaj(FontChange.BorderLeft);
+				target.apar().arvp(BorderEdge.Left).akqb(source.apar().arvp(BorderEdge.Left));
+				slots[BorderEdge.Left] = index;
+				target.apaj(RecordKind4.BorderLeft);
 			}
-			if (source.apam(FontChange.BorderRight) && options.gke)
+			if (source.apam(RecordKind4.BorderRight) && options.gke)
 			{
-				target.apar().arvp(StyleSlot.Right).akqb(source.apar().arvp(StyleSlot.Right));
-				slots[StyleSlot.Right] = index;
-				target.apaj(FontChange.BorderRight);
+				target.apar().arvp(BorderEdge.Right).akqb(source.apar().arvp(BorderEdge.Right));
+				slots[BorderEdge.Right] = index;
+				target.apaj(RecordKind4.BorderRight);
 			}
-			if (source.apam(FontChange.BorderTop) && options.gkb)
+			if (source.apam(RecordKind4.BorderTop) && options.gkb)
 			{
-				target.apar().arvp(StyleSlot.Top).akqb(source.apar().arvp(StyleSlot.Top));
-				slots[StyleSlot.Top] = index;
-				target.apaj(FontChange.BorderTop);
+				target.apar().arvp(BorderEdge.Top).akqb(source.apar().arvp(BorderEdge.Top));
+				slots[BorderEdge.Top] = index;
+				target.apaj(RecordKind4.BorderTop);
 			}
-			if (source.apam(FontChange.BorderBottom) && options.gkc)
+			if (source.apam(RecordKind4.BorderBottom) && options.gkc)
 			{
-				target.apar().arvp(StyleSlot.Bottom).akqb(source.apar().arvp(StyleSlot.Bottom));
-				slots[StyleSlot.Bottom] = index;
-				target.apaj(FontChange.BorderBottom);
+				target.apar().arvp(BorderEdge.Bottom).akqb(source.apar().arvp(BorderEdge.Bottom));
+				slots[BorderEdge.Bottom] = index;
+				target.apaj(RecordKind4.BorderBottom);
 			}
 			if (source.apar().arvm() != null)
 			{
 				if (options.gkf && !options.gkb)
 				{
-					target.apar().arvp(StyleSlot.Top).akqb(source.apar().arvm());
-					slots[StyleSlot.Top] = index;
-					target.apaj(FontChange.BorderTop);
+					target.apar().arvp(BorderEdge.Top).akqb(source.apar().arvm());
+					slots[BorderEdge.Top] = index;
+					target.apaj(RecordKind4.BorderTop);
 				}
 				if (options.gkg && !options.gkc)
 				{
-					target.apar().arvp(StyleSlot.Bottom).akqb(source.apar().arvm());
-					slots[StyleSlot.Bottom] = index;
-					target.apaj(FontChange.BorderBottom);
+					target.apar().arvp(BorderEdge.Bottom).akqb(source.apar().arvm());
+					slots[BorderEdge.Bottom] = index;
+					target.apaj(RecordKind4.BorderBottom);
 				}
 			}
 			if (source.apar().arvo() != null)
 			{
 				if (options.gkh && !options.gkd)
 				{
-					target.apar().arvp(StyleSlot.Left).akqb(source.apar().arvo());
-					slots[StyleSlot.Left] = index;
-					target.apaj(FontChange.BorderLeft);
+					target.apar().arvp(BorderEdge.Left).akqb(source.apar().arvo());
+					slots[BorderEdge.Left] = index;
+					target.apaj(RecordKind4.BorderLeft);
 				}
 				if (options.gki && !options.gke)
 				{
-					target.apar().arvp(StyleSlot.Right).akqb(source.apar().arvo());
-					slots[StyleSlot.Right] = index;
-					target.apaj(FontChange.BorderRight);
+					target.apar().arvp(BorderEdge.Right).akqb(source.apar().arvo());
+					slots[BorderEdge.Right] = index;
+					target.apaj(RecordKind4.BorderRight);
 				}
 			}
 		}
-		if (source.apam(FontChange.Pattern))
+		if (source.apam(RecordKind4.Pattern))
 		{
-			if (source.apam(FontChange.FillPattern))
+			if (source.apam(RecordKind4.FillPattern))
 				target.apam(source.apaq());
-			if (source.apam(FontChange.ForegroundColor))
+			if (source.apam(RecordKind4.ForegroundColor))
 			{
 				target.aozs.amze(source.aozs);
-				target.apaj(FontChange.ForegroundColor);
+				target.apaj(RecordKind4.ForegroundColor);
 			}
-			if (source.apam(FontChange.BackgroundColor))
+			if (source.apam(RecordKind4.BackgroundColor))
 			{
 				if (target.apaq() == FillPattern4.None || target.apaq() == FillPattern4.Solid)
 				{
 					target.apam(FillPattern4.Solid);
 					target.aozs.amze(source.aozr);
-					target.apaj(FontChange.ForegroundColor);
+					target.apaj(RecordKind4.ForegroundColor);
 				}
 				else
 				{
 					target.aozr.amze(source.aozr);
-					target.apaj(FontChange.BackgroundColor);
+					target.apaj(RecordKind4.BackgroundColor);
 				}
 			}
 		}
-		if (source.apam(FontChange.HorizontalAlignment))
+		if (source.apam(RecordKind4.HorizontalAlignment))
 			target.apaj(source.apbq());
-		if (source.apam(FontChange.VerticalAlignment))
+		if (source.apam(RecordKind4.VerticalAlignment))
 			target.apav(source.apbn());
-		if (source.apam(FontChange.WrapText))
+		if (source.apam(RecordKind4.WrapText))
 			target.apao(source.apbk());
 	}
 
@@ -778,7 +778,7 @@ internal class StyleMerger
 			if (isFormat)
 				continue;
 			renderer = value as BarRendererBase;
-			if (format != null && format.apam(FontChange.Pattern) && renderer is GradientPainter)
+			if (format != null && format.apam(RecordKind4.Pattern) && renderer is GradientPainter)
 				continue;
 			if (renderer == null)
 				continue;

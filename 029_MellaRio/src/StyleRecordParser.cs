@@ -243,29 +243,29 @@ internal class StyleRecordParser
 			BorderSet borders = (BorderSet)_borders[(int)format.aauc];
 			if (borders.ayvx != null)
 			{
-				ApplyColorRecord(cellFormat.apar().arvp(StyleSlot.Left), borders.ayvx);
+				ApplyColorRecord(cellFormat.apar().arvp(BorderEdge.Left), borders.ayvx);
 			}
 			if (borders.ayvz != null)
 			{
-				ApplyColorRecord(cellFormat.apar().arvp(StyleSlot.Right), borders.ayvz);
+				ApplyColorRecord(cellFormat.apar().arvp(BorderEdge.Right), borders.ayvz);
 			}
 			if (borders.ayvw != null)
 			{
-				ApplyColorRecord(cellFormat.apar().arvp(StyleSlot.Top), borders.ayvw);
+				ApplyColorRecord(cellFormat.apar().arvp(BorderEdge.Top), borders.ayvw);
 			}
 			if (borders.ayvy != null)
 			{
-				ApplyColorRecord(cellFormat.apar().arvp(StyleSlot.Bottom), borders.ayvy);
+				ApplyColorRecord(cellFormat.apar().arvp(BorderEdge.Bottom), borders.ayvy);
 			}
 			if (borders.aywa != null)
 			{
 				if (borders.aywb)
 				{
-					ApplyColorRecord(cellFormat.apar().arvp(StyleSlot.DiagonalDown), borders.aywa);
+					ApplyColorRecord(cellFormat.apar().arvp(BorderEdge.DiagonalDown), borders.aywa);
 				}
 				if (borders.aywc)
 				{
-					ApplyColorRecord(cellFormat.apar().arvp(StyleSlot.DiagonalUp), borders.aywa);
+					ApplyColorRecord(cellFormat.apar().arvp(BorderEdge.DiagonalUp), borders.aywa);
 				}
 			}
 		}
@@ -301,7 +301,7 @@ internal class StyleRecordParser
 		cellFormat.apbi(format.aaul);
 	}
 
-	private void ApplyColorRecord(Band band, ColorRecord record)
+	private void ApplyColorRecord(BorderFormat band, ColorRecord record)
 	{
 		band.akpx.CopyFrom(record.ango);
 		band.akqa(record.angp);
@@ -397,11 +397,11 @@ internal class StyleRecordParser
 					break;
 				case 1:
 					properties.aiyc.aozs = ReadValue(_data, offset + 4, out isExtended);
-					properties.aiyc.apaj(FontChange.ForegroundColor);
+					properties.aiyc.apaj(RecordKind4.ForegroundColor);
 					break;
 				case 2:
 					properties.aiyc.aozr = ReadValue(_data, offset + 4, out isExtended);
-					properties.aiyc.apaj(FontChange.BackgroundColor);
+					properties.aiyc.apaj(RecordKind4.BackgroundColor);
 					break;
 				case 3:
 				{
@@ -419,7 +419,7 @@ internal class StyleRecordParser
 					fill.lym = BitConverter.ToDouble(_data, offset + 24);
 					fill.lyn = BitConverter.ToDouble(_data, offset + 32);
 					fill.lyo = BitConverter.ToDouble(_data, offset + 40);
-					properties.aiyc.apaj(FontChange.BackgroundColor);
+					properties.aiyc.apaj(RecordKind4.BackgroundColor);
 					break;
 				}
 				case 4:
@@ -432,36 +432,36 @@ internal class StyleRecordParser
 				}
 				case 5:
 					properties.aiyd().ColorInfo = ReadValue(_data, offset + 4, out isExtended);
-					properties.aiyc.apaj(FontChange.Color);
+					properties.aiyc.apaj(RecordKind4.Color);
 					break;
 				case 6:
-					ReadFormattedValue(properties.aiyc.apar().arvp(StyleSlot.Top), _data, offset + 4);
+					ReadFormattedValue(properties.aiyc.apar().arvp(BorderEdge.Top), _data, offset + 4);
 					break;
 				case 7:
-					ReadFormattedValue(properties.aiyc.apar().arvp(StyleSlot.Bottom), _data, offset + 4);
+					ReadFormattedValue(properties.aiyc.apar().arvp(BorderEdge.Bottom), _data, offset + 4);
 					break;
 				case 8:
-					ReadFormattedValue(properties.aiyc.apar().arvp(StyleSlot.Left), _data, offset + 4);
+					ReadFormattedValue(properties.aiyc.apar().arvp(BorderEdge.Left), _data, offset + 4);
 					break;
 				case 9:
-					ReadFormattedValue(properties.aiyc.apar().arvp(StyleSlot.Right), _data, offset + 4);
+					ReadFormattedValue(properties.aiyc.apar().arvp(BorderEdge.Right), _data, offset + 4);
 					break;
 				case 10:
 					if (diagonalUp)
 					{
-						Band band = properties.aiyc.apar().arvp(StyleSlot.DiagonalUp);
+						BorderFormat band = properties.aiyc.apar().arvp(BorderEdge.DiagonalUp);
 						ReadFormattedValue(band, _data, offset + 4);
 					}
 					else if (diagonalDown)
 					{
-						ReadFormattedValue(properties.aiyc.apar().arvp(StyleSlot.DiagonalDown), _data, offset + 4);
+						ReadFormattedValue(properties.aiyc.apar().arvp(BorderEdge.DiagonalDown), _data, offset + 4);
 					}
 					break;
 				case 11:
-					ReadFormattedValue(properties.aiyc.apar().arvp(StyleSlot.InsideVertical), _data, offset + 4);
+					ReadFormattedValue(properties.aiyc.apar().arvp(BorderEdge.InsideVertical), _data, offset + 4);
 					break;
 				case 12:
-					ReadFormattedValue(properties.aiyc.apar().arvp(StyleSlot.InsideHorizontal), _data, offset + 4);
+					ReadFormattedValue(properties.aiyc.apar().arvp(BorderEdge.InsideHorizontal), _data, offset + 4);
 					break;
 				case 13:
 					diagonalUp = _data[offset + 4] == 1;
@@ -839,7 +839,7 @@ internal class StyleRecordParser
 		return color;
 	}
 
-	internal void ReadFormattedValue(Band band, byte[] data, int offset)
+	internal void ReadFormattedValue(BorderFormat band, byte[] data, int offset)
 	{
 		bool isExtended = false;
 		band.akpx = ReadValue(data, offset, out isExtended);

@@ -5,7 +5,7 @@ using System.IO;
 using System.Text;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class Workbook2
+internal partial class Workbook2
 {
     private const long CompoundFileSignature = -2226271756974174256L;
 

@@ -5,7 +5,7 @@ using System;
 using System.Collections.Generic;
 using MellaRio.Core.Spreadsheet;
 
-internal class WorkbookContext
+internal partial class WorkbookContext
 {
     // Root storage id of the compound file that wraps an encrypted package (no class id).
     internal static readonly Guid StorageVersion = Guid.Empty;

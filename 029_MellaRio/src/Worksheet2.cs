@@ -5,7 +5,7 @@ using System.Drawing;
 /// <summary>
 /// Represents a sheet of the workbook.
 /// </summary>
-internal class Worksheet2
+internal partial class Worksheet2
 {
     #region fields
     /// <summary>

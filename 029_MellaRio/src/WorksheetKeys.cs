@@ -537,7 +537,16 @@ internal enum BorderEdge
     Edge2 = 2,
     Edge4 = 4,
     AllEdges = 0x3f,
-    Edge64 = 0x40
+    Edge64 = 0x40,
+    // The callers' names, on the codes the code gives: the DXF writer (SheetRecordWriter4) writes edge 4 as the top
+    // border property, 8 bottom, 1 left, 2 right, 32 diagonal-up, 16 diagonal-down (the file format's property
+    // types 6, 7, 8, 9, 13, 14); SheetRegion matches a cell's 4 with the upper cell's 8 and its 1 with the left cell's 2.
+    Left = Edge1,
+    Right = Edge2,
+    Top = Edge4,
+    Bottom = Edge8,
+    DiagonalDown = Edge16,
+    DiagonalUp = Edge32
 }
 
 internal enum ExtendedRecordId

@@ -8,7 +8,7 @@ using WelriTec.Fields;
 using WelriTec.Formatting;
 using WelriTec.Interface;
 
-internal class DocumentReader
+internal class OdtDocumentReader
 {
 	private readonly spr᭕ tokenReader;
 
@@ -96,7 +96,7 @@ internal class DocumentReader
 
 	internal Field currentField;
 
-	internal DocumentReader(Stream stream, Document document)
+	internal OdtDocumentReader(Stream stream, Document document)
 	{
 		paragraphs = new ArrayList();
 		styleRegistry = new sprṈ();
@@ -377,7 +377,7 @@ internal class DocumentReader
 		return name == BookmarkStart.b("", key);
 	}
 
-	internal static bool ReadPageAttributes(DocumentReader reader, sprᷬ properties)
+	internal static bool ReadPageAttributes(OdtDocumentReader reader, sprᷬ properties)
 	{
 		int key = 11;
 		BookmarkCursor cursor = reader.GetCurrentCursor();
@@ -402,7 +402,7 @@ internal class DocumentReader
 		return false;
 	}
 
-	internal static bool ReadSectionAttributes(DocumentReader reader, sprᷬ properties)
+	internal static bool ReadSectionAttributes(OdtDocumentReader reader, sprᷬ properties)
 	{
 		int key = 16;
 		BookmarkCursor cursor = reader.GetCurrentCursor();
@@ -513,7 +513,7 @@ internal class DocumentReader
 		return true;
 	}
 
-	internal static bool ReadElement(DocumentReader reader, DocumentObject element, CharacterFormat characterFormat, WelriTec.Documents.Style style)
+	internal static bool ReadElement(OdtDocumentReader reader, DocumentObject element, CharacterFormat characterFormat, WelriTec.Documents.Style style)
 	{
 		int key = 1;
 		if (element is ShapeObject && !(element is ShapeGroup))
@@ -664,7 +664,7 @@ internal class DocumentReader
 		return false;
 	}
 
-	private static bool ReadFontDeclarations(DocumentReader reader, DocumentObject element)
+	private static bool ReadFontDeclarations(OdtDocumentReader reader, DocumentObject element)
 	{
 		int key = 14;
 		BookmarkCursor cursor = reader.GetCurrentCursor();
@@ -708,7 +708,7 @@ internal class DocumentReader
 		return true;
 	}
 
-	internal static void ReadDimensions(DocumentReader reader, string value, bool scaleWidth, bool scaleHeight, sprᷬ properties)
+	internal static void ReadDimensions(OdtDocumentReader reader, string value, bool scaleWidth, bool scaleHeight, sprᷬ properties)
 	{
 		isScaledByWidth = false;
 		isScaledByHeight = false;
@@ -761,7 +761,7 @@ internal class DocumentReader
 		properties.SetAttr(4128, height);
 	}
 
-	internal static bool ReadShape(DocumentReader reader, ShapeObject shape)
+	internal static bool ReadShape(OdtDocumentReader reader, ShapeObject shape)
 	{
 		int key = 0;
 		BookmarkCursor cursor = reader.GetCurrentCursor();
@@ -1283,7 +1283,7 @@ internal class DocumentReader
 		pendingShapeFactory = value;
 	}
 
-	static DocumentReader()
+	static OdtDocumentReader()
 	{
 		lastScale = 1.0;
 		separators = new char[3] { '(', ')', '|' };

@@ -33,7 +33,7 @@ internal class DocumentReader : ContentReaderBase
     {
     }
     #region Methods
-    public override void Parse()
+    public override void jht()
     {
 
     }
@@ -83,14 +83,14 @@ internal class DocumentReader : ContentReaderBase
         }
         return true;
     }
-    internal AttrValue ReadOnOff()
+    internal FlagValue ReadOnOff()
     {
         string str = ReadValue();
         if (Utilities.IsNonEmptyString(str))
         {
-            return AttrValue.pxr(IsOnValue(str));
+            return IsOnValue(str) ? FlagValue.On : FlagValue.Off;
         }
-        return AttrValue.pxo;
+        return FlagValue.On;
     }
     internal bool ReadToggle(bool defaultValue)
     {
@@ -157,7 +157,7 @@ internal class DocumentReader : ContentReaderBase
                     aBorder.IsChanged = true;
                     break;
                 case RTFHelper.BrdrWidth:
-                    tempBorderWidthFloatValue = DecodeWidth(8.0f);
+                    tempBorderWidthFloatValue = ReadScaledValue(8.0f);
                     if (tempBorderWidthFloatValue != float.MaxValue)
                     {
                         aBorder.LineWidth = tempBorderWidthFloatValue;
@@ -165,7 +165,7 @@ internal class DocumentReader : ContentReaderBase
                     }
                     break;
                 case RTFHelper.BrdrSp:
-                    tempBorderSpaceValue = DecodeWidth(1.0f);
+                    tempBorderSpaceValue = ReadScaledValue(1.0f);
                     if (tempBorderSpaceValue != float.MaxValue)
                     {
                         aBorder.Space = tempBorderSpaceValue;
@@ -190,7 +190,7 @@ internal class DocumentReader : ContentReaderBase
                 case RTFHelper.BrdrTint:
                     break;
                 case RTFHelper.BrdrSz:
-                    tempBorderSizeFloatValue = DecodeWidth(20.0f);
+                    tempBorderSizeFloatValue = ReadScaledValue(20.0f);
                     aBorder.LineWidth = tempBorderSizeFloatValue;
                     zeroSize = jho() == 0;
                     break;
@@ -220,12 +220,12 @@ internal class DocumentReader : ContentReaderBase
                     jhn();
                     break;
                 case RTFHelper.BrdrWidth:
-                    tempBorderLineWidth = DecodeWidth(8);
+                    tempBorderLineWidth = ReadScaledValue(8);
                     if (tempBorderLineWidth != float.MaxValue)
                         aBorder.LineWidth = tempBorderLineWidth;
                     break;
                 case RTFHelper.BrdrSp:
-                    tempBorderSpaceValue = DecodeWidth(1);
+                    tempBorderSpaceValue = ReadScaledValue(1);
                     if (tempBorderSpaceValue != float.MaxValue)
                         aBorder.Space = tempBorderSpaceValue;
                     break;
@@ -644,7 +644,7 @@ internal class DocumentReader : ContentReaderBase
         }
     }
 
-    internal float DecodeWidth(float defaultWidth)
+    internal float ReadScaledValue(float defaultWidth)
     {
         if (!float.IsNaN(defaultWidth))
         {

@@ -27,29 +27,29 @@ internal abstract class GuidKeyedRecord : BinaryRecord4 {
         }
     }
 
-    internal Codec MapToType(ImageFormatKind format) {
+    internal Codec MapToType(WelriTec.Documents.ImageFormat format) {
         switch (format) {
-            case ImageFormatKind.Unknown:
+            case WelriTec.Documents.ImageFormat.Unknown:
                 return Codec.Unknown;
-            case ImageFormatKind.Bmp:
+            case WelriTec.Documents.ImageFormat.Bmp:
                 return Codec.Dib;
-            case ImageFormatKind.Emf:
+            case WelriTec.Documents.ImageFormat.Emf:
                 return Codec.Emf;
-            case ImageFormatKind.Jpeg:
+            case WelriTec.Documents.ImageFormat.Jpeg:
                 return Codec.Jpeg;
-            case ImageFormatKind.Exif:
+            case WelriTec.Documents.ImageFormat.Exif:
                 return Codec.Jpeg;
-            case ImageFormatKind.Png:
+            case WelriTec.Documents.ImageFormat.Png:
                 return Codec.Png;
-            case ImageFormatKind.Wmf:
+            case WelriTec.Documents.ImageFormat.Wmf:
                 return Codec.Wmf;
-            case ImageFormatKind.Gif:
+            case WelriTec.Documents.ImageFormat.Gif:
                 return Codec.Error;
-            case ImageFormatKind.Tiff:
+            case WelriTec.Documents.ImageFormat.Tiff:
                 return Codec.Error;
-            case ImageFormatKind.Icon:
+            case WelriTec.Documents.ImageFormat.Icon:
                 return Codec.Error;
-            case ImageFormatKind.Pict:
+            case WelriTec.Documents.ImageFormat.Pict:
                 return Codec.Pict;
         }
 

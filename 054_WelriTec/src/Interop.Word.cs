@@ -15,75 +15,75 @@ internal class ImageEncoder {
         kindsByShortName = new BookmarkTable(false);
         namesByKind = new PropertyBag();
         shortNamesByKind = new PropertyBag();
-        Register((ImageFormatKind)8,
+        Register((WelriTec.Documents.ImageFormat)8,
                     WelriTec.BookmarkStart.b("", key),
                     WelriTec.BookmarkStart.b("", key),
                     WelriTec.BookmarkStart.b("", key),
-                    (ImageFormatKind)8,
-                    WelriTec.BookmarkStart.b("", key),
-                    null,
-                    WelriTec.BookmarkStart.b("", key),
-                    (ImageFormatKind)1,
-                    WelriTec.BookmarkStart.b("", key),
-                    WelriTec.BookmarkStart.b("", key),
-                    WelriTec.BookmarkStart.b("", key),
-                    (ImageFormatKind)5,
-                    WelriTec.BookmarkStart.b("", key),
-                    WelriTec.BookmarkStart.b("", key),
-                    WelriTec.BookmarkStart.b("", key),
-                    (ImageFormatKind)4,
-                    WelriTec.BookmarkStart.b("", key),
-                    WelriTec.BookmarkStart.b("", key),
-                    WelriTec.BookmarkStart.b("", key),
-                    (ImageFormatKind)4,
+                    (WelriTec.Documents.ImageFormat)8,
                     WelriTec.BookmarkStart.b("", key),
                     null,
                     WelriTec.BookmarkStart.b("", key),
-                    (ImageFormatKind)2,
+                    (WelriTec.Documents.ImageFormat)1,
                     WelriTec.BookmarkStart.b("", key),
                     WelriTec.BookmarkStart.b("", key),
                     WelriTec.BookmarkStart.b("", key),
-                    (ImageFormatKind)6,
+                    (WelriTec.Documents.ImageFormat)5,
                     WelriTec.BookmarkStart.b("", key),
                     WelriTec.BookmarkStart.b("", key),
                     WelriTec.BookmarkStart.b("", key),
-                    (ImageFormatKind)10,
+                    (WelriTec.Documents.ImageFormat)4,
                     WelriTec.BookmarkStart.b("", key),
                     WelriTec.BookmarkStart.b("", key),
                     WelriTec.BookmarkStart.b("", key),
-                    (ImageFormatKind)10,
+                    (WelriTec.Documents.ImageFormat)4,
                     WelriTec.BookmarkStart.b("", key),
                     null,
                     WelriTec.BookmarkStart.b("", key),
-                    (ImageFormatKind)3,
+                    (WelriTec.Documents.ImageFormat)2,
                     WelriTec.BookmarkStart.b("", key),
                     WelriTec.BookmarkStart.b("", key),
                     WelriTec.BookmarkStart.b("", key),
-                    (ImageFormatKind)11,
+                    (WelriTec.Documents.ImageFormat)6,
+                    WelriTec.BookmarkStart.b("", key),
+                    WelriTec.BookmarkStart.b("", key),
+                    WelriTec.BookmarkStart.b("", key),
+                    (WelriTec.Documents.ImageFormat)10,
+                    WelriTec.BookmarkStart.b("", key),
+                    WelriTec.BookmarkStart.b("", key),
+                    WelriTec.BookmarkStart.b("", key),
+                    (WelriTec.Documents.ImageFormat)10,
+                    WelriTec.BookmarkStart.b("", key),
+                    null,
+                    WelriTec.BookmarkStart.b("", key),
+                    (WelriTec.Documents.ImageFormat)3,
+                    WelriTec.BookmarkStart.b("", key),
+                    WelriTec.BookmarkStart.b("", key),
+                    WelriTec.BookmarkStart.b("", key),
+                    (WelriTec.Documents.ImageFormat)11,
                     WelriTec.BookmarkStart.b("", key),
                     WelriTec.BookmarkStart.b("", key),
                     WelriTec.BookmarkStart.b("", key));
     }
     private ImageEncoder() { }
-    public static ImageFormatKind ParseKind(String name) {
+    public static WelriTec.Documents.ImageFormat ParseKind(String name) {
         Object found;
         if (!SupportUtils.HasText(name)) {
-            return (ImageFormatKind)1;
+            return (WelriTec.Documents.ImageFormat)1;
         }
 
         if ((found = kindsByName[name]) == null) {
-            return (ImageFormatKind)1;
+            return (WelriTec.Documents.ImageFormat)1;
         }
 
-        return (ImageFormatKind)found;
+        return (WelriTec.Documents.ImageFormat)found;
     }
 
-    public static ImageFormatKind ParseAlias(String alias) {
+    public static WelriTec.Documents.ImageFormat ParseAlias(String alias) {
         int key = 18;
         Object found;
         if (!SupportUtils.HasText(alias))
         {
-            return ImageFormatKind.Undefined;
+            return WelriTec.Documents.ImageFormat.Undefined;
         }
 
         if (alias.StartsWith(WelriTec.BookmarkStart.b("", key)))
@@ -93,22 +93,22 @@ internal class ImageEncoder {
 
         if ((found = kindsByShortName[alias]) == null)
         {
-            return (ImageFormatKind.Undefined);
+            return (WelriTec.Documents.ImageFormat.Undefined);
         }
 
-        return (ImageFormatKind)found;
+        return (WelriTec.Documents.ImageFormat)found;
     }
 
-    public static String NameOf(ImageFormatKind kind) {
+    public static String NameOf(WelriTec.Documents.ImageFormat kind) {
         return (String)namesByKind.qbd((int)kind);
     }
 
-    public static String ShortNameOf(ImageFormatKind kind)
+    public static String ShortNameOf(WelriTec.Documents.ImageFormat kind)
     {
         return (String)shortNamesByKind.qbd((int)kind);
     }
 
-    public static String TextOf(ImageFormatKind kind)
+    public static String TextOf(WelriTec.Documents.ImageFormat kind)
     {
         return (string)textsByKind.qbd((int)kind);
     }
@@ -116,7 +116,7 @@ internal class ImageEncoder {
     private static void Register(params Object[] entries) {
         for (int i = 0; i < entries.Length; i += 4)
         {
-            ImageFormatKind kind = (ImageFormatKind)entries[i];
+            WelriTec.Documents.ImageFormat kind = (WelriTec.Documents.ImageFormat)entries[i];
             String text = (String)entries[i + 1];
             String name = (String)entries[i + 2];
             String shortName = (String)entries[i + 3];

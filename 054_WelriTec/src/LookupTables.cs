@@ -3,7 +3,7 @@ using System.Collections.Generic;
 /// <summary>
 /// Every table is declared without an initializer, so each stays null until it is assigned.
 /// </summary>
-internal class LookupTables
+internal partial class LookupTables
 {
 	/// <summary>
 	/// A default Dictionary compares string keys ordinally and case-sensitively. For example, "Abc"

@@ -1,4 +1,4 @@
-internal sealed class ResultCodes
+internal sealed partial class ResultCodes
 {
     public const int Canceled = -1;
     public const int Aborted = -2;

@@ -7,11 +7,11 @@ internal class SectionReader
 	private SectionReader() {
 	}
 
-	internal static void ApplySection(DocumentReader reader, string endName, WelriTec.DocumentObject parent) {
+	internal static void ApplySection(OdtDocumentReader reader, string endName, WelriTec.DocumentObject parent) {
 		ApplySectionWithOptions(reader, endName, parent, (RecordList)null);
 	}
 
-	internal static void ApplySectionWithOptions(DocumentReader reader, string endName, WelriTec.DocumentObject parent, RecordList records) {
+	internal static void ApplySectionWithOptions(OdtDocumentReader reader, string endName, WelriTec.DocumentObject parent, RecordList records) {
 		BookmarkCursor cursor = reader.GetCurrentCursor();
 		while (cursor.MoveToNextChild(endName)) {
 			reader.SetCurrentCursor(cursor.CreateChildCursor(WelriTec.BookmarkStart.b("", 12), WelriTec.BookmarkStart.b("", 12)));
@@ -23,13 +23,13 @@ internal class SectionReader
 		}
 	}
 
-	internal static bool TryHandleSection(DocumentReader reader, WelriTec.DocumentObject parent, SectionInfo section) {
+	internal static bool TryHandleSection(OdtDocumentReader reader, WelriTec.DocumentObject parent, SectionInfo section) {
 		return TryHandleElement(reader, parent, (RecordList)null, section);
 	}
 
-	private static bool TryHandleElement(DocumentReader reader, WelriTec.DocumentObject parent, RecordList records, SectionInfo section) {
+	private static bool TryHandleElement(OdtDocumentReader reader, WelriTec.DocumentObject parent, RecordList records, SectionInfo section) {
 		BookmarkCursor cursor = reader.GetCurrentCursor();
-		if (DocumentReader.ReadElement(reader, parent, (WelriTec.Formatting.CharacterFormat)null, (WelriTec.Documents.Style)null)) {
+		if (OdtDocumentReader.ReadElement(reader, parent, (WelriTec.Formatting.CharacterFormat)null, (WelriTec.Documents.Style)null)) {
 			return true;
 		}
 		string name = cursor.GetLocalName();
@@ -95,7 +95,7 @@ internal class SectionReader
 		}
 	}
 
-	internal static WelriTec.DocumentObject PrepareSection(DocumentReader reader, SectionInfo section, WelriTec.DocumentObject parent) {
+	internal static WelriTec.DocumentObject PrepareSection(OdtDocumentReader reader, SectionInfo section, WelriTec.DocumentObject parent) {
 		if (!IsSectionElement(reader) || (parent != null && !(parent is WelriTec.Body))) {
 			if (parent == null) {
 				return parent;
@@ -185,7 +185,7 @@ internal class SectionReader
 		pageSetup.Margins.Right = previous.Margins.Right;
 	}
 
-	private static bool IsNewSectionRequired(DocumentReader reader, SectionInfo section) {
+	private static bool IsNewSectionRequired(OdtDocumentReader reader, SectionInfo section) {
 		SectionInfo found = null;
 		ContentElement element = reader.GetStyleRegistry().FindStyle(reader.GetCurrentStyleName(), (string)null, reader.GetIsInSection(), true);
 		if (!(element is PageLayoutStyle)) {
@@ -212,7 +212,7 @@ internal class SectionReader
 		return ((FormatBase)element).HasPageBreak();
 	}
 
-	private static bool IsSectionElement(DocumentReader reader) {
+	private static bool IsSectionElement(OdtDocumentReader reader) {
 		BookmarkCursor cursor = reader.GetCurrentCursor();
 		string localName = cursor.GetLocalName();
 		string namespaceUri = cursor.GetNamespaceUri();
@@ -244,7 +244,7 @@ internal class SectionReader
 			|| localName == WelriTec.BookmarkStart.b("", 18);
 	}
 
-	private static void ApplyHeaderFooterMargins(DocumentReader reader, SectionInfo section, WelriTec.Section target) {
+	private static void ApplyHeaderFooterMargins(OdtDocumentReader reader, SectionInfo section, WelriTec.Section target) {
 		PageLayoutStyle layout = reader.GetStyleRegistry().FindStyle(section.GetPageLayoutName(), (string)null, reader.GetIsInSection(), true) as PageLayoutStyle;
 		if (layout == null) {
 			return;
@@ -257,7 +257,7 @@ internal class SectionReader
 		}
 	}
 
-	internal static SectionInfo GetCurrentSection(DocumentReader reader) {
+	internal static SectionInfo GetCurrentSection(OdtDocumentReader reader) {
 		ContentElement element = reader.GetStyleRegistry().FindStyle(reader.GetCurrentStyleName(), (string)null, reader.GetIsInSection(), true);
 		if (element is PageLayoutStyle) {
 			return reader.GetBookmarkList().Find(WelriTec.BookmarkStart.b("", 13));
@@ -267,7 +267,7 @@ internal class SectionReader
 		return FindSection(reader, reader.GetBookmarkList(), key);
 	}
 
-	internal static SectionInfo FindSection(DocumentReader reader, RunSectionCollection sections, string name) {
+	internal static SectionInfo FindSection(OdtDocumentReader reader, RunSectionCollection sections, string name) {
 		SectionInfo section = sections.Find(name);
 		if (section != null) {
 			return section;

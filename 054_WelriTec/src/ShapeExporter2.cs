@@ -85,7 +85,7 @@ internal class ShapeExporter2
             shapeSize = placeholder.__ne5b861a6d8a966dfca7e7341();
         }
 
-        ImageWriter.iya(composite, shapeSize, stream, ImageFormatKind.Wmf, options);
+        ImageWriter.iya(composite, shapeSize, stream, WelriTec.Documents.ImageFormat.Wmf, options);
     }
 
     #region Implementation

@@ -9,7 +9,7 @@ internal class TableRowBuilder
     {
     }
 
-    internal static void CopyRows(DocumentReader reader, RecordList records, ObjectList rows, bool appendEmpty)
+    internal static void CopyRows(OdtDocumentReader reader, RecordList records, ObjectList rows, bool appendEmpty)
     {
         if (appendEmpty)
         {
@@ -87,7 +87,7 @@ internal class TableRowBuilder
         }
     }
 
-    private static void ReadMergeMarkers(DocumentReader reader, sprά cellEntry)
+    private static void ReadMergeMarkers(OdtDocumentReader reader, sprά cellEntry)
     {
         BookmarkCursor cursor = reader.GetCurrentCursor();
         while (cursor.ᜧ())
@@ -114,7 +114,7 @@ internal class TableRowBuilder
         }
     }
 
-    internal static void CopyCell(DocumentReader reader, CellFormatHolder styleHolder, TableCell cell, RecordList records)
+    internal static void CopyCell(OdtDocumentReader reader, CellFormatHolder styleHolder, TableCell cell, RecordList records)
     {
         BookmarkCursor cursor = reader.GetCurrentCursor();
         cursor.ᜨ();
@@ -122,7 +122,7 @@ internal class TableRowBuilder
         FixLastParagraph(reader, cell);
     }
 
-    internal static void FixLastParagraph(DocumentReader reader, TableCell cell)
+    internal static void FixLastParagraph(OdtDocumentReader reader, TableCell cell)
     {
         if (cell.LastChild is Paragraph && !reader.GetIsRootFlag())
         {

@@ -1,11 +1,12 @@
 using WelriTec.Collections;
 using WelriTec.Documents.Converters;
+using WelriTec.Documents.Convertors;
 using System;
 using System.Collections;
 using System.IO;
 using System.Xml;
 
-internal class XmlReaderAdapter
+internal partial class XmlReaderAdapter
 {
 	private readonly XmlReader reader;
 

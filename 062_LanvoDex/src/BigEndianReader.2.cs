@@ -7,7 +7,7 @@ using System.Security.Cryptography;
 /// <summary>
 /// Reads big-endian values from the stream of a font data source.
 /// </summary>
-internal class BigEndianReader : IDisposable
+internal partial class BigEndianReader : IDisposable
 {
     /// <summary>
     /// Every multi-byte read treats a short read as end of data and throws EndOfStreamException.

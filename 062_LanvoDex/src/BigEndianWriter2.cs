@@ -6,7 +6,7 @@ using System.Text;
 /// Writes values to a stream most significant byte first. Disposing closes the stream only when the
 /// writer owns it.
 /// </summary>
-internal class BigEndianWriter2 : IDisposable
+internal partial class BigEndianWriter2 : IDisposable
 {
     private Stream stream;
 

@@ -1,6 +1,6 @@
 using System;
 
-internal class HslColor
+internal partial class HslColor
 {
 	private double hue;
 

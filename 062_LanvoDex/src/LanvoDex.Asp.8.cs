@@ -391,7 +391,7 @@ internal class PdfShading : PdfObject2
 
 internal partial class CrossReferenceWriter : PdfFileStreamWriter
 {
-    internal PdfExportOptions.WriteDelegate CurrentReference;
+    internal PdfWriterOptions.WriteCallback CurrentReference;
 
     private OffsetTable offsets;
 

@@ -2,6 +2,9 @@ using System;
 using System.Runtime.InteropServices;
 using LanvoDex.Native;
 
+// Only ModeRecord (the EMF one-value mode record the EMF players read) is built; the other structs are copies of structs
+// built elsewhere (BitmapHeader, ColorRecord, Os2Table, PointRecord, ...), stand on types out of the build (TaggedValue, TextRun2) or are named by nothing built.
+#if LANVODEX_062_NATIVE_COPY
 internal struct BufferDescriptor
 {
 	public int Type;
@@ -288,10 +291,12 @@ internal struct TextMetricsRecord
 	public byte CharSet;
 }
 
+#endif
 internal struct ModeRecord
 {
 	public int Mode;
 }
+#if LANVODEX_062_NATIVE_COPY
 
 internal struct LogPen
 {
@@ -313,3 +318,4 @@ internal struct AngleSetting
 {
 	public int Angle;
 }
+#endif

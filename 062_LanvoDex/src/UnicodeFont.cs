@@ -1,6 +1,6 @@
 internal class UnicodeFont : FontBase3
 {
-	internal sprặ.WriteDelegate Written;
+	internal PdfWriterOptions.WriteCallback Written;
 
 	private PdfPageContent descendant;
 
@@ -15,8 +15,8 @@ internal class UnicodeFont : FontBase3
 	{
 		descendant = new PdfPageContent(context, this);
 		toUnicodeStream = new sprᴖ(context, false);
-		glyphCodes.ᜂ(0, 0);
-		charCodes.ᜂ(0, 0);
+		glyphCodes.Add(0, 0);
+		charCodes.Add(0, 0);
 	}
 
 	public byte[] EncodeText(string text)
@@ -31,21 +31,21 @@ internal class UnicodeFont : FontBase3
 		while (index < text.Length)
 		{
 			ch = text[index];
-			found = charCodes.ᜇ(ch);
+			found = charCodes[ch];
 			if (found == null)
 			{
 				glyph = metrics.ᜀ(ch);
-				found = glyphCodes.ᜇ(glyph);
+				found = glyphCodes[glyph];
 				if (found == null)
 				{
-					code = glyphCodes.ᜆ();
-					glyphCodes.ᜂ(glyph, code);
-					charCodes.ᜂ(ch, code);
+					code = glyphCodes.Count;
+					glyphCodes.Add(glyph, code);
+					charCodes.Add(ch, code);
 				}
 				else
 				{
 					code = (int)found;
-					charCodes.ᜂ(ch, code);
+					charCodes.Add(ch, code);
 				}
 			}
 			else
@@ -71,10 +71,10 @@ internal class UnicodeFont : FontBase3
 	{
 		System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
 		stringBuilder.Append(LanvoDex.Actions.PdfNamedAction.DecryptString("BTETRNRzcMz", 12));
-		for (int i = 0; i < charCodes.ᜆ(); i++)
+		for (int i = 0; i < charCodes.Count; i++)
 		{
-			char ch = (char)charCodes.ᜅ(i);
-			int code = (int)charCodes.ᜁ(i);
+			char ch = (char)charCodes.GetKeyAt(i);
+			int code = (int)charCodes.GetValueAt(i);
 			Bounds3 bounds = metrics.ᜌ().ᜃ(ch);
 			string text = code.ToString(System.Globalization.NumberFormatInfo.InvariantInfo) + LanvoDex.Actions.PdfNamedAction.DecryptString("TtTETRNRzc", 12) + ToGlyphUnits(bounds.GetRight()).ToString(System.Globalization.NumberFormatInfo.InvariantInfo) + LanvoDex.Actions.PdfNamedAction.DecryptString("TETtTETRNRzc", 12);
 			stringBuilder.Append(text);
@@ -142,11 +142,11 @@ internal class UnicodeFont : FontBase3
 	private void WriteCharMappings()
 	{
 		spr᜔ map = BuildCodeToCharMap();
-		toUnicodeStream.ᜀ(LanvoDex.Actions.PdfNamedAction.DecryptString("OooszozNFzkOtnOosE", 7), map.ᜆ());
-		for (int i = 0; i < map.ᜆ(); i++)
+		toUnicodeStream.ᜀ(LanvoDex.Actions.PdfNamedAction.DecryptString("OooszozNFzkOtnOosE", 7), map.Count);
+		for (int i = 0; i < map.Count; i++)
 		{
-			int code = map.ᜅ(i);
-			int ch = (int)map.ᜁ(i);
+			int code = map.GetKeyAt(i);
+			int ch = (int)map.GetValueAt(i);
 			toUnicodeStream.ᜀ(LanvoDex.Actions.PdfNamedAction.DecryptString("nReESEkREN", 7), code, ch);
 		}
 		toUnicodeStream.ᜀ(LanvoDex.Actions.PdfNamedAction.DecryptString("zkENREozB", 7));
@@ -155,11 +155,11 @@ internal class UnicodeFont : FontBase3
 	private spr᜔ BuildCodeToCharMap()
 	{
 		spr᜔ reversed = new spr᜔();
-		for (int i = 0; i < charCodes.ᜆ(); i++)
+		for (int i = 0; i < charCodes.Count; i++)
 		{
-			int ch = charCodes.ᜅ(i);
-			int code = (int)charCodes.ᜁ(i);
-			reversed.ᜁ(code, ch);
+			int ch = charCodes.GetKeyAt(i);
+			int code = (int)charCodes.GetValueAt(i);
+			reversed[code] = ch;
 		}
 		return reversed;
 	}

@@ -205,7 +205,7 @@ internal class TextContentWriter
         OpenTextRun();
         if (A_2)
         {
-            WriteCompositeText(A_0, A_1 as CompositeFont);
+            WriteCompositeText(A_0, A_1 as UnicodeFont);
             return;
         }
         WriteSimpleText(A_0, A_1 as SimpleFont);
@@ -238,7 +238,7 @@ internal class TextContentWriter
         writer.WriteRaw(A_0.Text);
     }
 
-    private void WriteCompositeText(TextElement2 A_0, CompositeFont A_1)
+    private void WriteCompositeText(TextElement2 A_0, UnicodeFont A_1)
     {
         byte[] bytes = A_1.EncodeText(A_0.Text);
         writer.WriteRawBytes(bytes);

@@ -6,6 +6,8 @@ using LanvoDex.Actions;
 using LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player;
 using LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player.MfObjects;
 
+// 062's copy of the PDF run-length encoder; the compiled copy is 015 RleEncodingStream (same states and output); nothing names RunLengthEncodeStream.
+#if LANVODEX_062_RUNLENGTHENCODE_COPY
 internal class RunLengthEncodeStream : EncodingStream
 {
     private const byte MaxRunLength = 128;
@@ -123,6 +125,8 @@ internal class RunLengthEncodeStream : EncodingStream
         RepeatByte = 3,
     }
 }
+#endif
+
 
 internal class WmfRecordReader
 {

@@ -332,6 +332,7 @@ namespace LanvoDex
         private PdfStream m_content;
         private PdfGraphicsState m_state;
         private bool m_isPageLayer;
+        internal bool isOCG;
         private bool resourceInvoked;
         private PdfColorSpace m_colorspace;
         private string m_layerId;

@@ -20,3 +20,5 @@ global using PaddedObjSubRecord = global::RboSubRecord;
 // The BIFF record with a data array ((int length) ctor, MinimumRecordSize, static IsAsciiString, AutoGrowData,
 // WriteUInt16/WriteBytes) that the record writers and name records name BiffRecordBase3: RawDataRecord.
 global using BiffRecordBase3 = global::RawDataRecord;
+// The fill pattern types (none, solid, ... gray0625 on the file format's codes 0-18): the project's FillPattern3.
+global using FillPattern4 = global::FillPattern3;

@@ -102,7 +102,19 @@ namespace WelriTec.Formatting
 			{
 				target.m_charStyleName = m_charStyleName;
 			}
+			if (target != null)
+			{
+				target.IsInsertRevision = IsInsertRevision;
+				target.IsDeleteRevision = IsDeleteRevision;
+			}
 		}
+
+		/// <summary>
+		/// The run is marked as inserted (deleted) text of a tracked change.
+		/// </summary>
+		internal bool IsInsertRevision { get; set; }
+
+		internal bool IsDeleteRevision { get; set; }
 
 		public bool Bold
 		{

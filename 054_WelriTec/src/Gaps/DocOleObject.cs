@@ -74,6 +74,17 @@ namespace WelriTec.Fields
 			set { m_objectType = value; }
 		}
 
+		/// <summary>
+		/// Name of the object's storage in the document's object pool (or of its embedding part).
+		/// </summary>
+		internal string OleStorageName { get; set; }
+
+		internal OleObjectType OleObjectType
+		{
+			get { return m_objectType; }
+			set { m_objectType = value; }
+		}
+
 		public bool DisplayAsIcon
 		{
 			get { return m_displayAsIcon; }

@@ -262,5 +262,115 @@ namespace WelriTec.Fields
 			get { return m_cropFromBottom; }
 			set { m_cropFromBottom = value; }
 		}
+
+		/// <summary>
+		/// Rotation in degrees, clockwise.
+		/// </summary>
+		public float Rotation { get; set; }
+
+		public string AlternativeText { get; set; }
+
+		/// <summary>
+		/// Picture adjustments as read from the file (brightness, contrast, the colour made transparent, opacity).
+		/// </summary>
+		public float Brightness { get; set; }
+
+		public float Contrast { get; set; }
+
+		public Color ChromaKey { get; set; }
+
+		internal Color Chromakey
+		{
+			get { return ChromaKey; }
+			set { ChromaKey = value; }
+		}
+
+		/// <summary>
+		/// Colour mode of the picture (automatic, grayscale, black and white, washout).
+		/// </summary>
+		public PictureColor Color { get; set; }
+
+		public string Title { get; set; }
+
+		public bool LockAspectRatio { get; set; }
+
+		/// <summary>
+		/// True when the picture stands in a header or footer.
+		/// </summary>
+		internal bool IsHeaderPicture { get; set; }
+
+		/// <summary>
+		/// Size of the image in pixels (empty when there is no image).
+		/// </summary>
+		internal Size Size
+		{
+			get { return Image != null ? Image.Size : Size.Empty; }
+		}
+
+		internal float AlphaModFix { get; set; }
+
+		/// <summary>
+		/// Extra room around the picture for its effects (shadow, glow), in points.
+		/// </summary>
+		internal float EffectExtentLeft { get; set; }
+
+		internal float EffectExtentTop { get; set; }
+
+		internal float EffectExtentRight { get; set; }
+
+		internal float EffectExtentBottom { get; set; }
+
+		/// <summary>
+		/// Distance between a floating picture and the text wrapped around it, in points.
+		/// </summary>
+		public float WrapDistanceLeft { get; set; }
+
+		public float WrapDistanceTop { get; set; }
+
+		public float WrapDistanceRight { get; set; }
+
+		public float WrapDistanceBottom { get; set; }
+
+		public bool AllowOverlap { get; set; } = true;
+
+		/// <summary>
+		/// Size relative to the page or margin, in percent (0 when not set).
+		/// </summary>
+		internal float WidthPercent { get; set; }
+
+		internal float HeightPercent { get; set; }
+
+		/// <summary>
+		/// True when the picture was read from a shape (VML or drawing) rather than a plain picture.
+		/// </summary>
+		internal bool IsShape { get; set; }
+
+		internal bool IsMetaFile
+		{
+			get { return Image is System.Drawing.Imaging.Metafile; }
+		}
+
+		public bool HasImage
+		{
+			get { return m_imageBytes != null || m_image != null; }
+		}
+
+		/// <summary>
+		/// The wrapping style the layout uses.
+		/// </summary>
+		internal TextWrappingStyle TextWrappingStyleEx
+		{
+			get { return TextWrappingStyle; }
+		}
+
+		/// <summary>
+		/// Bounds of the table cell the picture is laid out in, set by the layout.
+		/// </summary>
+		internal RectangleF InTableCellBounds { get; set; }
+
+		/// <summary>
+		/// The shape the picture was read from, or null.
+		/// </summary>
+		internal WelriTec.Fields.Shape.ShapeBase ShapeInfo { get; set; }
 	}
 }

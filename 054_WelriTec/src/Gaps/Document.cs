@@ -56,6 +56,8 @@ namespace WelriTec
 
 		private string m_encryptionPassword;
 
+		private Bookmarks m_bookmarks;
+
 		private FootEndnoteOptions m_footnoteOptions;
 
 		private FootEndnoteOptions m_endnoteOptions;
@@ -281,6 +283,29 @@ namespace WelriTec
 		internal string ara
 		{
 			get { return m_encryptionPassword; }
+		}
+
+		/// <summary>
+		/// The licence the document works under: no licence is held, so evaluation (what the licence check answers for none).
+		/// </summary>
+		internal Spire.License.LicenseType LicenseType
+		{
+			get { return Spire.License.LicenseType.Evaluation; }
+		}
+
+		/// <summary>
+		/// The bookmarks of the document by name.
+		/// </summary>
+		internal Bookmarks Bookmarks
+		{
+			get
+			{
+				if (m_bookmarks == null)
+				{
+					m_bookmarks = new Bookmarks(this);
+				}
+				return m_bookmarks;
+			}
 		}
 
 		/// <summary>

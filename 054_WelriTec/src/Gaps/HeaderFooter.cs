@@ -50,5 +50,20 @@ namespace WelriTec
 			get { return m_linkToPrevious; }
 			set { m_linkToPrevious = value; }
 		}
+
+		/// <summary>
+		/// The document's watermark, which the headers draw (a watermark read from a header is the document's).
+		/// </summary>
+		internal WatermarkBase Watermark
+		{
+			get { return Document != null ? Document.Watermark : null; }
+			set
+			{
+				if (Document != null)
+				{
+					Document.Watermark = value;
+				}
+			}
+		}
 	}
 }

@@ -30,6 +30,9 @@ namespace WelriTec.Documents
 		private int m_legacyIndent;
 		private CharacterFormat m_characterFormat;
 		private ParagraphFormat m_paragraphFormat;
+		private WelriTec.Fields.DocPicture m_picBullet;
+		private short m_picBulletId;
+		private bool m_isEmptyPicture;
 
 		public ListLevel(ListStyle listStyle)
 			: base(listStyle != null ? listStyle.Document : null, listStyle)
@@ -182,6 +185,38 @@ namespace WelriTec.Documents
 		{
 			get { return m_legacyIndent; }
 			set { m_legacyIndent = value; }
+		}
+
+		/// <summary>
+		/// The picture shown as the bullet, or null.
+		/// </summary>
+		public WelriTec.Fields.DocPicture PicBullet
+		{
+			get { return m_picBullet; }
+			set { m_picBullet = value; }
+		}
+
+		/// <summary>
+		/// Index of the picture bullet in the document's list of picture bullets.
+		/// </summary>
+		internal short PicBulletId
+		{
+			get { return m_picBulletId; }
+			set { m_picBulletId = value; }
+		}
+
+		/// <summary>
+		/// True when the level has a picture bullet whose picture is empty.
+		/// </summary>
+		internal bool IsEmptyPicture
+		{
+			get { return m_isEmptyPicture; }
+			set { m_isEmptyPicture = value; }
+		}
+
+		internal bool HasPictureBullet
+		{
+			get { return m_picBullet != null; }
 		}
 
 		/// <summary>

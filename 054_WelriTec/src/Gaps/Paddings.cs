@@ -52,6 +52,14 @@ namespace WelriTec.Formatting
 		}
 
 		/// <summary>
+		/// Left and right padding together, in points.
+		/// </summary>
+		internal float PaddingWidth
+		{
+			get { return Left + Right; }
+		}
+
+		/// <summary>
 		/// Sets the four paddings to one value.
 		/// </summary>
 		public float All

@@ -160,6 +160,31 @@ namespace WelriTec.Documents
 		}
 
 		/// <summary>
+		/// True when the paragraph is the last item of its section's body (it carries the section break).
+		/// </summary>
+		internal bool IsEndOfSection
+		{
+			get
+			{
+				Section section = GetOwnerSection();
+				return section != null && OwnerTextBody == section.Body && OwnerTextBody.Items.LastItem == this;
+			}
+		}
+
+		internal bool SectionEndMark
+		{
+			get { return IsEndOfSection; }
+		}
+
+		/// <summary>
+		/// True when the paragraph holds no items.
+		/// </summary>
+		internal bool IsEmptyParagraph
+		{
+			get { return Items.Count == 0; }
+		}
+
+		/// <summary>
 		/// Whether the paragraph stands in a table cell.
 		/// </summary>
 		public bool IsInCell
@@ -269,6 +294,28 @@ namespace WelriTec.Documents
 					break;
 			}
 			Items.Add(field);
+			return field;
+		}
+
+		/// <summary>
+		/// Adds a text form field named <paramref name="formFieldName" /> showing <paramref name="defaultText" />.
+		/// </summary>
+		public TextFormField AppendTextFormField(string formFieldName, string defaultText)
+		{
+			TextFormField field = (TextFormField)AppendField(formFieldName, FieldType.FieldFormTextInput);
+			field.DefaultText = defaultText;
+			return field;
+		}
+
+		public DropDownFormField AppendDropDownFormField(string formFieldName)
+		{
+			return (DropDownFormField)AppendField(formFieldName, FieldType.FieldFormDropDown);
+		}
+
+		public CheckBoxFormField AppendCheckBox(string checkBoxName, bool defaultCheckBoxValue)
+		{
+			CheckBoxFormField field = (CheckBoxFormField)AppendField(checkBoxName, FieldType.FieldFormCheckBox);
+			field.DefaultCheckBoxValue = defaultCheckBoxValue;
 			return field;
 		}
 

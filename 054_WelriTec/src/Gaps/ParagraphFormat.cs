@@ -26,6 +26,10 @@ namespace WelriTec.Formatting
 		internal const int LineSpacingKey = 1650;
 		internal const int LineSpacingRuleKey = 1655;
 		internal const int OutlineLevelKey = 1280;
+		internal const int OverflowPuncKey = 1090;
+		internal const int AutoSpaceDEKey = 1240;
+		internal const int AutoSpaceDNKey = 1250;
+		internal const int TextAlignmentKey = 1510;
 
 		// The paragraph borders: the readers keep each side as a Border under its own key.
 		internal const int TopBorderKey = 1350;
@@ -198,6 +202,39 @@ namespace WelriTec.Formatting
 			set { this[OutlineLevelKey] = value; }
 		}
 
+		/// <summary>
+		/// Space between East Asian and Latin text (DE) and between East Asian text and numbers (DN) is adjusted.
+		/// </summary>
+		public bool AutoSpaceDE
+		{
+			get { return (bool)this[AutoSpaceDEKey]; }
+			set { this[AutoSpaceDEKey] = value; }
+		}
+
+		public bool AutoSpaceDN
+		{
+			get { return (bool)this[AutoSpaceDNKey]; }
+			set { this[AutoSpaceDNKey] = value; }
+		}
+
+		/// <summary>
+		/// Punctuation may extend past the right indent.
+		/// </summary>
+		public bool OverflowPunc
+		{
+			get { return (bool)this[OverflowPuncKey]; }
+			set { this[OverflowPuncKey] = value; }
+		}
+
+		/// <summary>
+		/// Vertical alignment of the characters of a line against each other.
+		/// </summary>
+		public TextAlignment TextAlignment
+		{
+			get { return (TextAlignment)this[TextAlignmentKey]; }
+			set { this[TextAlignmentKey] = value; }
+		}
+
 		// The frame is kept under FrameKey (a key no writer or reader uses); 1660 (suppress overlap) is the docx writer's paragraph key.
 		internal const int FrameKey = 1700;
 		internal const int FrameSuppressOverlapKey = 1660;
@@ -340,7 +377,12 @@ namespace WelriTec.Formatting
 				case StyleIndexKey:
 					return 0;
 				case WidowControlKey:
+				case AutoSpaceDEKey:
+				case AutoSpaceDNKey:
+				case OverflowPuncKey:
 					return true;
+				case TextAlignmentKey:
+					return TextAlignment.Auto;
 				case LeftIndentKey:
 				case RightIndentKey:
 				case FirstLineIndentKey:

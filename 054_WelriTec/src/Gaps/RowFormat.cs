@@ -23,6 +23,16 @@ namespace WelriTec.Formatting
 		internal const int BackColorKey = 108;
 
 		internal const int PositioningKey = 120;
+		// Keys as the row-property readers and writers use them (RowSprmWriter, RowFormatInfo).
+		internal const int WrapTextAroundKey = 119;
+		internal const int HeightTypeKey = 4110;
+		internal const int HeightKey = 4120;
+		internal const int LayoutTypeKey = 4240;
+		internal const int GridBeforeWidthKey = 4250;
+		internal const int GridAfterWidthKey = 4260;
+		internal const int CellSpacingExKey = 4290;
+		internal const int GridBeforeKey = 5104;
+		internal const int GridAfterKey = 5105;
 
 		// A table style's band sizes (w:tblStyleColBandSize, w:tblStyleRowBandSize), keys of 055's table style writer.
 		internal const int ColumnBandSizeKey = 4;
@@ -95,10 +105,13 @@ namespace WelriTec.Formatting
 			set { this[LeftIndentKey] = value; }
 		}
 
+		/// <summary>
+		/// Autofit: the binary and docx readers and writers keep it under 4240 as the table's LayoutType.
+		/// </summary>
 		public bool IsAutoResized
 		{
-			get { return (bool)this[IsAutoResizedKey]; }
-			set { this[IsAutoResizedKey] = value; }
+			get { return LayoutType == LayoutType.AutoFit; }
+			set { LayoutType = value ? LayoutType.AutoFit : LayoutType.Fixed; }
 		}
 
 		public bool Bidi
@@ -126,6 +139,85 @@ namespace WelriTec.Formatting
 		}
 
 		// The method forms the table style readers and the built-in table styles use on a style's table format.
+		/// <summary>
+		/// True when the table floats and text wraps around it.
+		/// </summary>
+		public bool WrapTextAround
+		{
+			get { return (bool)this[WrapTextAroundKey]; }
+			set { this[WrapTextAroundKey] = value; }
+		}
+
+		public TableRowHeightType HeightType
+		{
+			get { return (TableRowHeightType)this[HeightTypeKey]; }
+			set { this[HeightTypeKey] = value; }
+		}
+
+		/// <summary>
+		/// Height of the row in points.
+		/// </summary>
+		public float Height
+		{
+			get { return (float)this[HeightKey]; }
+			set { this[HeightKey] = value; }
+		}
+
+		public LayoutType LayoutType
+		{
+			get { return (LayoutType)this[LayoutTypeKey]; }
+			set { this[LayoutTypeKey] = value; }
+		}
+
+		/// <summary>
+		/// Cell spacing in points as the binary reader stores it.
+		/// </summary>
+		public float CellSpacingEx
+		{
+			get { return (float)this[CellSpacingExKey]; }
+			set { this[CellSpacingExKey] = value; }
+		}
+
+		/// <summary>
+		/// Number of grid columns skipped before (after) the first (last) cell of the row.
+		/// </summary>
+		public int GridBefore
+		{
+			get { return (int)this[GridBeforeKey]; }
+			set { this[GridBeforeKey] = value; }
+		}
+
+		public int GridAfter
+		{
+			get { return (int)this[GridAfterKey]; }
+			set { this[GridAfterKey] = value; }
+		}
+
+		/// <summary>
+		/// Width of the skipped grid columns before (after) the row.
+		/// </summary>
+		internal PreferredWidth GridBeforeWidth
+		{
+			get { return GetWidth(GridBeforeWidthKey); }
+			set { this[GridBeforeWidthKey] = value; }
+		}
+
+		internal PreferredWidth GridAfterWidth
+		{
+			get { return GetWidth(GridAfterWidthKey); }
+			set { this[GridAfterWidthKey] = value; }
+		}
+
+		private PreferredWidth GetWidth(int key)
+		{
+			PreferredWidth width = GetDirectValue(key) as PreferredWidth;
+			if (width == null)
+			{
+				width = (PreferredWidth)GetDefComposite(key, new PreferredWidth(this, key));
+			}
+			return width;
+		}
+
 		internal Borders GetBorders() { return Borders; }
 
 		internal Paddings GetPaddings() { return Paddings; }
@@ -160,11 +252,22 @@ namespace WelriTec.Formatting
 				case CellSpacingKey:
 				case LeftIndentKey:
 					return 0f;
-				case IsAutoResizedKey:
 				case BidiKey:
 					return false;
 				case IsBreakAcrossPagesKey:
 					return true;
+				case WrapTextAroundKey:
+					return false;
+				case HeightTypeKey:
+					return TableRowHeightType.AtLeast;
+				case HeightKey:
+				case CellSpacingExKey:
+					return 0f;
+				case LayoutTypeKey:
+					return LayoutType.AutoFit;
+				case GridBeforeKey:
+				case GridAfterKey:
+					return 0;
 				case HorizontalAlignmentKey:
 					return RowAlignment.Left;
 				case BackColorKey:
@@ -242,6 +345,21 @@ namespace WelriTec.Formatting
 			{
 				get { return (float)this[VertPositionKey]; }
 				set { this[VertPositionKey] = value; }
+			}
+
+			/// <summary>
+			/// The position in points as the readers and writers of the other renderings name it.
+			/// </summary>
+			public float HorizPositionEx
+			{
+				get { return HorizPosition; }
+				set { HorizPosition = value; }
+			}
+
+			public float VertPositionEx
+			{
+				get { return VertPosition; }
+				set { VertPosition = value; }
 			}
 
 			public HorizontalRelation HorizRelationTo

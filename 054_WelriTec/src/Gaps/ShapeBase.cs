@@ -30,6 +30,8 @@ namespace WelriTec.Fields.Shape
 		private int m_coordOriginY;
 		private int m_coordSizeWidth = 1000;
 		private int m_coordSizeHeight = 1000;
+		private ShapeAttributes m_shapePr;
+		private DocPicture m_imageData;
 
 		protected ShapeBase(Document doc)
 			: base(doc)
@@ -216,6 +218,88 @@ namespace WelriTec.Fields.Shape
 		public bool IsTopLevel
 		{
 			get { return !(Owner is ShapeBase); }
+		}
+
+		/// <summary>
+		/// The shape's drawing properties by key (fill, line, picture, text box, position keys).
+		/// </summary>
+		internal ShapeAttributes ShapePr
+		{
+			get
+			{
+				if (m_shapePr == null)
+				{
+					m_shapePr = new ShapeAttributes();
+				}
+				return m_shapePr;
+			}
+		}
+
+		internal void SetShapeAttr(int key, object value)
+		{
+			ShapePr.SetAttr(key, value);
+		}
+
+		internal void SetShapeAttribute(int key, object value) { SetShapeAttr(key, value); }
+
+		internal void SetShapeProperty(int key, object value) { SetShapeAttr(key, value); }
+
+		internal void SetAttr(int key, object value) { SetShapeAttr(key, value); }
+
+		internal void SetAttribute(int key, object value) { SetShapeAttr(key, value); }
+
+		internal void SetPropertyValue(int key, object value) { SetShapeAttr(key, value); }
+
+		internal void imethod_3(int key, object value) { SetShapeAttr(key, value); }
+
+		internal void eph(int key, object value) { SetShapeAttr(key, value); }
+
+		internal void eph(ShapeType shapeType) { SetShapeType(shapeType); }
+
+		internal void eph(TextWrappingStyle style) { TextWrappingStyle = style; }
+
+		/// <summary>
+		/// The value of a drawing property: set on the shape, else the default of the key.
+		/// </summary>
+		internal object GetShapeAttr(int key)
+		{
+			return ShapePr.GetAttr(key);
+		}
+
+		internal object GetShapeAttribute(int key) { return GetShapeAttr(key); }
+
+		internal object GetShapeProperty(int key) { return GetShapeAttr(key); }
+
+		internal object imethod_2(int key) { return GetShapeAttr(key); }
+
+		/// <summary>
+		/// True when the drawing property is set on the shape itself.
+		/// </summary>
+		internal bool HasShapeAttr(int key)
+		{
+			return ShapePr.HasKey(key);
+		}
+
+		internal bool imethod_5(int key) { return HasShapeAttr(key); }
+
+		/// <summary>
+		/// The picture of the shape (an image shape, a picture fill).
+		/// </summary>
+		internal DocPicture ImageData
+		{
+			get
+			{
+				if (m_imageData == null)
+				{
+					m_imageData = new DocPicture(Document);
+				}
+				return m_imageData;
+			}
+		}
+
+		internal void SetShapeType(ShapeType shapeType)
+		{
+			m_shapeType = shapeType;
 		}
 	}
 }

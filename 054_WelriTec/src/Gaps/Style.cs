@@ -96,6 +96,14 @@ namespace WelriTec.Documents
 			get { return GetParagraphFormat(); }
 		}
 
+		/// <summary>
+		/// The paragraph format of the style as the readers and writers name it.
+		/// </summary>
+		internal ParagraphFormat ParaPr
+		{
+			get { return GetParagraphFormat(); }
+		}
+
 		internal virtual CharacterFormat GetCharacterFormat()
 		{
 			return m_chFormat;

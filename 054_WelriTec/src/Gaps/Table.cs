@@ -70,6 +70,36 @@ namespace WelriTec
 			get { return Owner as Body; }
 		}
 
+		/// <summary>
+		/// True when the table stands in a frame (the readers set it).
+		/// </summary>
+		internal bool IsFrame { get; set; }
+
+		/// <summary>
+		/// True when the table stands for a text box and stands in a table cell.
+		/// </summary>
+		internal bool IsTextBoxInTable
+		{
+			get { return IsTextBox && IsInCell; }
+		}
+
+		/// <summary>
+		/// True when the table stands in the content of a block content control.
+		/// </summary>
+		internal bool IsSDTTable
+		{
+			get { return OwnerTextBody != null && OwnerTextBody.Owner is StructureDocumentTag; }
+		}
+
+		/// <summary>
+		/// Indent of the table from the left margin, in points.
+		/// </summary>
+		internal float IndentFromLeft
+		{
+			get { return TableFormat.LeftIndent; }
+			set { TableFormat.LeftIndent = value; }
+		}
+
 		private int m_defaultColumnsNumber;
 
 		private float m_defaultRowHeight;
@@ -104,6 +134,19 @@ namespace WelriTec
 		/// The table stands for a text box (the HTML writer writes a text box as a one-cell table marked so).
 		/// </summary>
 		internal bool IsTextBox { get; set; }
+
+		/// <summary>
+		/// The text box the table stands for (see <see cref="IsTextBox" />), or null.
+		/// </summary>
+		internal WelriTec.Fields.TextBox TextBox { get; set; }
+
+		/// <summary>
+		/// The format of the text box the table stands for, or null.
+		/// </summary>
+		internal TextBoxFormat TextBoxFormat
+		{
+			get { return TextBox != null ? TextBox.Format : null; }
+		}
 
 		public TableRow AddRow()
 		{

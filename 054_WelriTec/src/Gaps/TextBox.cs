@@ -24,6 +24,11 @@ namespace WelriTec.Fields
 			get { return DocumentObjectType.TextBox; }
 		}
 
+		/// <summary>
+		/// The shape the text box was read from, or null.
+		/// </summary>
+		internal WelriTec.Fields.Shape.ShapeBase ShapeInfo { get; set; }
+
 		public TextBoxFormat Format
 		{
 			get { return m_format; }

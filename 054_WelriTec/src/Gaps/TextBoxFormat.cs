@@ -31,6 +31,7 @@ namespace WelriTec.Formatting
 		private bool m_isFitShapeToText;
 		private ShapeVerticalAlignment m_textAnchor;
 		private MarginsF m_internalMargin = new MarginsF(7.2f, 3.6f, 7.2f, 3.6f);
+		private Background m_fillEfects;
 
 		public TextBoxFormat(Document doc)
 			: base(doc)
@@ -185,6 +186,60 @@ namespace WelriTec.Formatting
 		{
 			get { return m_internalMargin; }
 		}
+
+		/// <summary>
+		/// The fill of the text box (colour, gradient, picture or texture).
+		/// </summary>
+		internal Background FillEfects
+		{
+			get
+			{
+				if (m_fillEfects == null)
+				{
+					m_fillEfects = new Background();
+				}
+				return m_fillEfects;
+			}
+		}
+
+		/// <summary>
+		/// Direction of the text in the box.
+		/// </summary>
+		internal TextDirection LayoutFlowAlt { get; set; }
+
+		/// <summary>
+		/// Id of the text box in its story chain.
+		/// </summary>
+		internal float TextBoxIdentificator { get; set; }
+
+		/// <summary>
+		/// The box is laid out inside the table cell it is anchored in.
+		/// </summary>
+		internal bool IsAllowInCell { get; set; } = true;
+
+		/// <summary>
+		/// The text box is the text of a shape (of a group shape).
+		/// </summary>
+		internal bool IsInShape { get; set; }
+
+		internal bool IsInGroupShape { get; set; }
+
+		/// <summary>
+		/// Size relative to the page or margin, in percent (0 when not set).
+		/// </summary>
+		internal float WidthPercent { get; set; }
+
+		internal float HeightPercent { get; set; }
+
+		/// <summary>
+		/// The text turns with the box.
+		/// </summary>
+		internal bool TextboxRotateText { get; set; }
+
+		/// <summary>
+		/// Where the layout placed the box, in points.
+		/// </summary>
+		internal PointF StartPoint { get; set; }
 
 		internal TextBoxFormat Clone(Document doc)
 		{

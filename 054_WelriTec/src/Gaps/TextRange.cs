@@ -16,6 +16,21 @@ namespace WelriTec.Fields
 		{
 		}
 
+		/// <summary>
+		/// For the run the layout stands in for an empty paragraph: that paragraph (the run itself is in no paragraph); else null.
+		/// </summary>
+		internal Paragraph OwnerEmptyParagraph { get; set; }
+
+		/// <summary>
+		/// Offset of the run's text in its paragraph's text (set by the text search and the layout).
+		/// </summary>
+		internal int StartPos { get; set; }
+
+		/// <summary>
+		/// True once the layout has split the run over lines.
+		/// </summary>
+		internal bool HasBeenSplitted { get; set; }
+
 		internal TextRange(Document doc, string text, CharacterFormat charFormat)
 			: base(doc)
 		{

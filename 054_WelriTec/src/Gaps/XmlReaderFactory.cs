@@ -1,3 +1,4 @@
+using System.Collections;
 using System.IO;
 using System.Text;
 using System.Xml;
@@ -31,6 +32,9 @@ internal static class XmlReaderFactory
 	internal static XmlReader cnm(Stream stream) { return Create(stream); }
 	internal static XmlReader pdc(Stream stream) { return Create(stream); }
 	internal static XmlReader ᜀ(Stream stream) { return Create(stream); }
+	// XmlReaderAdapter (ContentReaderBase): over a part's stream, or over XML text with its prefix table.
+	internal static XmlReader vao(Stream stream) { return Create(stream); }
+	internal static XmlReader vao(string text, Hashtable namespaces) { return XmlUtilities.CreateXmlTextReader(text, namespaces); }
 	internal static XmlWriter cmi(Stream stream, Encoding encoding) { return Create(stream, encoding); }
 	internal static XmlWriter cnm(Stream stream, Encoding encoding) { return Create(stream, encoding); }
 }

@@ -162,8 +162,10 @@ global using FinderFactoryBase = global::IFontDataFinder;
 global using GlyphKey = global::EquatableKey;
 // 024's FontInstance (Type1/CFF font: FontFace.PrimaryInstance/SecondaryInstance, FontProgram.GetGlyph/FindFont/LoadFont, TextOperandParser.5)
 // is 062's FontBase slot for slot (both make their charstring interpreter for a glyph with `this`: 024 PdfPageProcessor = 062
-// PdfContentProcessor); 024 FontInstance.cs and PdfPageProcessor.cs are out (A.props).
-global using FontInstance = global::FontBase;
+// PdfContentProcessor); 024 FontInstance.cs and PdfPageProcessor.cs are out (A.props). 062 FontBase is itself 015 PdfFont2 slot for slot and
+// nothing compiled makes it; the one compiled user of the name, 024 TextOperandParser.5 (`CurrentFont is FontInstance`, CurrentFont an
+// ITextRun face), tests for the built CFF face, which is PdfFont2.
+global using FontInstance = global::PdfFont2;
 // 062's FontLocator (IFontFaceFactory.CreateFromFile/CreateFromPath/CreateDerived, IFontDataFinder.Find(locators, criteria)) is the
 // font-format key KeyedItem its implementer ObjectFactory2 takes at those spots (objectType == SharedRegistry.Context()) and
 // PageFontBase returns as IFontFace.Name; 015 renders it as NamedItem.
@@ -190,3 +192,47 @@ global using IFontFace = global::ITextRun;
 // the name-record platform id) is 015 ParsingOptions (Instance(), Strictness(), Version() = 3, the Windows platform id); the scrambled
 // calls are renamed to those members.
 global using ParserSettings = global::ParsingOptions;
+// 062's OrderedMap (OrderedMap.cs/.2.cs, out in A.props: a key-sorted list by binary search over its key array, with comparer, version,
+// synchronized wrapper and key/value list views, whose fields no half declares) is the framework's System.Collections.SortedList; its
+// one user 062 PdfFileWriter calls only SortedList members (ctor(capacity), Add, Count, IndexOfValue, GetKeyList, IDictionary indexer).
+global using OrderedMap = System.Collections.SortedList;
+// 024's FontDataReader2 in its callers' sense (024 PdfStreamObject: ctor(Stream), GetStream(), ReadBytes(n) over an sfnt file; 024 Form1
+// DataCodec.Decode: ReadByte/ReadInt16 of TrueType PUSHB/PUSHW operands, big-endian) is the big-endian font reader 062 BigEndianReader2;
+// the compiled class of that name, 024 FontDataReader2.2.cs, was a debug painter of layout blocks nothing calls (out, A.props).
+global using FontDataReader2 = global::BigEndianReader2;
+// The PDF writer's font resources over 062 Graphics.cs FontBase3 (FontBase3.Create(context, name, style, embed) makes
+// EmbeddedTrueTypeFont(context, name, style) or SystemTrueTypeFont(context, name, style); Graphics.cs sets EmbeddedTrueTypeFont.Written;
+// 062 prat.cs TextContentWriter collects a SimpleFont's characters with CollectChars) are 062 UnicodeFont (Type0/CID TrueType: ctor(FontContext2,
+// name, style), EncodeText, Written) and 062 AnsiFont (simple TrueType: ctor(FontContext2, name, style), CollectChars), both on FontBase3's
+// overrides (A.props). 024 EmbeddedTrueTypeFont.cs is UnicodeFont's copy over another writer (out); 024 cbd.cs's SimpleFont is a face class
+// in another sense (out).
+global using EmbeddedTrueTypeFont = global::UnicodeFont;
+global using SystemTrueTypeFont = global::AnsiFont;
+global using SimpleFont = global::AnsiFont;
+// 062 UnicodeFont's code maps spr᜔ (also the glyph set of 062 PdfWriterSettings.WriteDelegate) and 024 PdfWriterOptions' CharacterSet (the
+// glyph set of its WriteCallback; 024 EmbeddedTrueTypeFont's cid/gid maps) are the int-keyed sorted list, as 024 CidFont's AttributeList
+// at the same spots; UnicodeFont's scrambled calls on its maps are renamed there to the list's Add/indexer/Count/GetKeyAt/GetValueAt.
+global using spr᜔ = global::IntKeyedSortedList;
+global using CharacterSet = global::IntKeyedSortedList;
+// The font-program writer callback: 062 PdfDocument2 hands 024 PdfWriterOptions.Writer (WriteCallback(GlyphCodec, CharacterSet, Stream))
+// to CrossReferenceWriter.CurrentReference, which Graphics.cs's font descriptor gives UnicodeFont.Written; UnicodeFont calls it with its
+// FontBase3 metrics (FontMetrics = FontInfo) and glyph map. The sites named it PdfExportOptions.WriteDelegate / sprặ.WriteDelegate (retyped to
+// PdfWriterOptions.WriteCallback); sprặ is FontContext2.Catalog() = PdfDocument2.GetOptions(), a PdfWriterOptions.
+global using sprặ = global::PdfWriterOptions;
+global using GlyphCodec = global::FontInfo;
+// 062 UnicodeFont's ToUnicode stream sprᴖ (new sprᴖ(context, false)) is the PDF stream object ContentStream: Graphics.cs's EmbeddedFontWriter
+// makes its streams as `new PdfStream(context, bool)` (PdfStream = ContentStream, RenamedTypes.B.cs) and 024 CidFont, UnicodeFont's twin,
+// makes `new ContentStream(owner, false)` at the same spot.
+global using sprᴖ = global::ContentStream;
+// 024 CidFont and SymbolFont are 062 UnicodeFont and AnsiFont slot for slot over the other rendering of the small PDF writer (HostAdapterOwner;
+// base(owner, name, style, embed); char/glyph code maps, descriptor, ToUnicode stream / used-character range and widths); nothing compiled
+// makes them (024 CidFont.cs, SymbolFont.cs out, A.props); 024 abif.cs's PageContentWriter casts to them (EncodeToBytes = EncodeText,
+// MarkAllowedChars = CollectChars, renamed there).
+global using CidFont = global::UnicodeFont;
+global using SymbolFont = global::AnsiFont;
+// 024's FontProgram is 015 PdfFont2 slot for slot (char map, per-font-dict runs and current run, pending callbacks, base/font/family names,
+// primary/secondary name tables, style, glyph by key, FindFont = glyph index by name, LoadFont = the glyph's charstring run, GlyphIdType,
+// MeasureString); nothing compiled makes it (024 FontProgram.cs, with its glyph table FontTableLoader.cs and charstring block
+// BlockDescriptor.cs made only by it, out, A.props). The name's compiled users (062 FontBase/IFont.Program(), FontTable3, 024
+// TextOperandParser.5 casts of a page font) mean that face.
+global using FontProgram = global::PdfFont2;

@@ -56,3 +56,7 @@ global using ChartBase = global::DmlChartBase;
 global using ChartGroup = global::DmlChartBase;
 // RadarChartModel: 015's name (LegendLayout: ((RadarChartModel)chart).RadarStyle) of the radar chart group 062 RadarChartGroup; 015 RadarChartModel.2.cs, the same members on the wrong base, is out (LanvoDex.D.props).
 global using RadarChartModel = global::RadarChartGroup;
+// CartesianChartPlane: the 024 renderers' name (ArcRenderer, BezierCurveRenderer casts; AxisLayout base) of the 2D cartesian chart plane 015 CartesianPlaneRenderer.9 (constructed by PlotLayout.2); 015 CartesianChartPlane.7.cs and CartesianChartRenderer.2.cs, the same class step for step, are out (LanvoDex.D.props).
+global using CartesianChartPlane = global::CartesianPlaneRenderer;
+// DmlChartPlaneRenderer: 015's name (CartesianPlaneRenderer.9, DmlChartPolarPlaneRenderer: base(horizontalAxis, verticalAxis, context, rect)) of the chart plane base 015 ChartPlaneLayout (ctor (ChartAxis, ChartAxis, ChartRenderContext, RectangleF), axis pair, offsets, layers).
+global using DmlChartPlaneRenderer = global::ChartPlaneLayout;

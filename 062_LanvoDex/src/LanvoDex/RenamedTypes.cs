@@ -149,7 +149,6 @@ global using ScriptPiece = global::TextSegment;
 global using SegmentFactory = global::ShapePathBuilder;
 global using Shapes = global::ChartReader;
 global using SpaceElement = global::ImageElement;
-global using SprmBuilder = global::SprmDescriptor;
 global using SprmHeader = global::SprmRecord;
 global using SprmValue = global::SprmRecord;
 global using StreamUtil = global::BinaryHelper;

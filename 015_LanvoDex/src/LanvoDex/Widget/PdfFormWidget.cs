@@ -1083,7 +1083,7 @@ namespace LanvoDex.Widget
         /// Updates the form entries that refer to the field.
         /// </summary>
         /// <param name="field">The field.</param>
-        internal void SyncSignatureAppearance(PdfField field)
+        internal void RemoveField(PdfField field)
         {
             if (Dictionary.ContainsName("Fields"))
             {

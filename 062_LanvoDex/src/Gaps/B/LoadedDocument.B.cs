@@ -168,3 +168,13 @@ internal partial class LoadedDocument
         }
     }
 }
+
+// PdfBookmarkCollection (IndexOf/RemoveAt) asks the loaded document to have read its outline tree before it walks its kids:
+// reading Bookmarks loads it on first use (the /Outlines items with LoadChildren).
+internal partial class LoadedDocument
+{
+    internal void EnsureBookmarksLoaded()
+    {
+        LanvoDex.Bookmarks.PdfBookmarkCollection bookmarks = Bookmarks;
+    }
+}

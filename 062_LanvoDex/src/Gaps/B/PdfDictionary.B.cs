@@ -82,6 +82,7 @@ internal partial class PdfDictionary
     internal void SetInteger(string key, int value) { SetNumber(key, value); }
     internal void SetInt(string key, int value) { SetNumber(key, value); }
     internal void acyw(string key, int value) { SetNumber(key, value); }
+    internal void SetProperty(string key, int value) { SetNumber(key, value); }
     internal void SetFloat(string key, float value) { SetNumber(key, value); }
     internal void SetReal(string key, float value) { SetNumber(key, value); }
     internal void izq(string key, float value) { SetNumber(key, value); }
@@ -106,6 +107,7 @@ internal partial class PdfDictionary
     internal void SetTracked(bool value) { IsLocal = value; }
     internal bool GetFrozen() { return IsReadOnly; }
     internal void MarkModified() { MarkChanged(); }
+    internal void Modify() { MarkChanged(); }
     internal void SetChanged() { MarkChanged(); }
     internal void SetChanged(bool value) { Changed2 = value; }
     internal void NotifyChanged() { OnChanged(); }

@@ -9,4 +9,36 @@ internal partial class ArgbColor
 	public static ArgbColor ArgbMinus1146130 { get { return PredefinedColor135; } }
 	public static ArgbColor ArgbPos16777215 { get { return PredefinedColor141; } }
 	public static ArgbColor ArgbZero { get { return PredefinedColor142; } }
+
+	// The same members under the names the 024/015/062 canvases and colour effects call: Get* accessors of the
+	// channels, the equality operator by its method name (ArgbColor.Equality(color, null)), and the empty (0),
+	// black and transparent (0x00FFFFFF) colours of the table above.
+	public int GetAlpha() { return Alpha; }
+	public int GetRed() { return Red; }
+	public int GetGreen() { return Green; }
+	public int GetBlue() { return Blue; }
+	public static bool Equality(ArgbColor a, ArgbColor b) { return AreEqual(a, b); }
+	public static bool AreNotEqual(ArgbColor a, ArgbColor b) { return !AreEqual(a, b); }
+	public static ArgbColor Empty { get { return PredefinedColor142; } }
+	public static ArgbColor Black { get { return PredefinedColor008; } }
+	public static ArgbColor Transparent { get { return PredefinedColor141; } }
+
+	// The scrambled member names of the 024 renderings (ArcPresenter: new ArgbColor(c.abhd(), c.abhe()*0.6, c.abhf()*0.6,
+	// c.abhg()*0.6); BitmapImage.2: SetPixel(x, y, c.abhj()), ArgbColor.abhg(bitmap.GetPixel(x, y)), abhg(255, value, opacity);
+	// PdfOutlineItem: ArgbColor.abhg(TextColor, null) && !TextColor.abhh()) and of 015's (PageCanvas/PdfPbBasicMath:
+	// ArgbColor.ᜀ(alpha, c.ᜃ(), c.ᜇ(), c.ᜄ()), ᜀ(r, g, b)): the overloads share one name, each forwards to its member above.
+	public int abhd() { return Alpha; }
+	public int abhe() { return Red; }
+	public int abhf() { return Green; }
+	public int abhg() { return Blue; }
+	public static ArgbColor abhg(System.Drawing.Color color) { return FromColor(color); }
+	public static int abhg(int colorA, int colorB, float ratio) { return Interpolate(colorA, colorB, ratio); }
+	public static bool abhg(ArgbColor a, ArgbColor b) { return AreEqual(a, b); }
+	public System.Drawing.Color abhj() { return ToColor(); }
+	public bool abhh() { return IsEmpty; }
+	public int ᜃ() { return Red; }
+	public int ᜇ() { return Green; }
+	public int ᜄ() { return Blue; }
+	public static ArgbColor ᜀ(int alpha, int red, int green, int blue) { return FromArgb(alpha, red, green, blue); }
+	public static ArgbColor ᜀ(int red, int green, int blue) { return FromRgb(red, green, blue); }
 }

@@ -98,7 +98,7 @@ namespace LanvoDex.Bookmarks
                 string title = null;
                 if (str != null)
                 {
-                    title = str.get_Text();
+                    title = str.Text;
                 }
                 return title;
             }

@@ -36,7 +36,7 @@ namespace LanvoDex.Bookmarks
         {
             get
             {
-                PdfDocumentModel document = m_crossTable.Document as PdfDocumentModel;
+                LoadedDocument document = m_crossTable.Document as LoadedDocument;
                 if (document == null)
                     return List.Count;
                 if (m_nFirstCachedKids == null)
@@ -121,9 +121,9 @@ namespace LanvoDex.Bookmarks
             if (m_nameCachedKids == null)
             {
                 m_nameCachedKids = new List<PdfBookmark>();
-                if (m_crossTable.Document is PdfDocumentModel)
+                if (m_crossTable.Document is LoadedDocument)
                 {
-                    PdfDocumentModel document = m_crossTable.Document as PdfDocumentModel;
+                    LoadedDocument document = m_crossTable.Document as LoadedDocument;
                     document.EnsureBookmarksLoaded();
                 }
                 for (int i = 0; i < List.Count; i++)
@@ -175,7 +175,7 @@ namespace LanvoDex.Bookmarks
             if (m_nameCachedKids == null)
             {
                 m_nameCachedKids = new List<PdfBookmark>();
-                PdfDocumentModel document = m_crossTable.Document as PdfDocumentModel;
+                LoadedDocument document = m_crossTable.Document as LoadedDocument;
                 document.EnsureBookmarksLoaded();
                 for (int i = 0; i < List.Count; i++)
                 {
@@ -305,7 +305,7 @@ namespace LanvoDex.Bookmarks
             while (kid != null && ((PdfBookmarkCollection)kid).m_dictionary != null
                 && visited.Add(((PdfBookmarkCollection)kid).m_dictionary))
             {
-                kid.SetParentCollection(this);
+                kid.CreateWidget(this);
                 m_kidsWrappers.Add(kid);
                 kid = kid.Next as PdfBookmarkWidget;
             }

@@ -45,11 +45,11 @@ namespace LanvoDex.Bookmarks
             get
             {
                 string title;
-                if (Dictionary.ContainsKey(PdfDictionary.Keys.Title))
+                if (Dictionary.ContainsKey(PdfKeys.Title))
                 {
-                    PdfString stringMember = CrossTable.ResolveObject(Dictionary.GetValue(PdfDictionary.Keys.Title))
+                    PdfString stringMember = CrossTable.ResolveObject(Dictionary.GetValue(PdfKeys.Title))
                         as PdfString;
-                    title = stringMember.get_Text();
+                    title = stringMember.Text;
                 }
                 else
                     title = string.Empty;
@@ -66,7 +66,7 @@ namespace LanvoDex.Bookmarks
             get
             {
                 PdfRGBColor color;
-                const string colorKey = PdfDictionary.Keys.Color;
+                const string colorKey = PdfKeys.Color;
                 if (Dictionary.ContainsKey(colorKey))
                 {
                     PdfArray colorMember = CrossTable.ResolveReference(Dictionary.GetValue(colorKey)) as PdfArray;
@@ -124,21 +124,21 @@ namespace LanvoDex.Bookmarks
         {
             float[] f = new float[3] { value.Red, value.Green, value.Blue };
             PdfArray pdfArray = new PdfArray(f);
-            Dictionary.SetProperty(PdfDictionary.Keys.Color, (PdfObject)pdfArray);
+            Dictionary.SetProperty(PdfKeys.Color, (PdfObject)pdfArray);
         }
 
         private void SetTextStyle(PdfTextStyle value)
         {
             int i = (int)GetTextStyle();
             i |= (int)value;
-            Dictionary.SetProperty(PdfDictionary.Keys.F, i);
+            Dictionary.SetProperty(PdfKeys.F, i);
         }
 
         private PdfDestination GetDestination()
         {
-            if (Dictionary.ContainsKey(PdfDictionary.Keys.Dest) && base.Destination == null)
+            if (Dictionary.ContainsKey(PdfKeys.Dest) && base.Destination == null)
             {
-                PdfObject element = CrossTable.ResolveObject(Dictionary.GetValue(PdfDictionary.Keys.Dest));
+                PdfObject element = CrossTable.ResolveObject(Dictionary.GetValue(PdfKeys.Dest));
                 PdfArray pdfArrayWidget = element as PdfArray;
                 PdfName pdfName = element as PdfName;
                 PdfString pdfString = element as PdfString;
@@ -168,7 +168,7 @@ namespace LanvoDex.Bookmarks
                                 base.Destination.Mode = PdfDestinationMode.FitToPage;
                             }
                         }
-                        else if (mode.GetValue() == PdfDictionary.Keys.XYZ)
+                        else if (mode.GetValue() == PdfKeys.XYZ)
                         {
                             PdfNumber left = pdfArrayWidget.GetElement(2) as PdfNumber;
                             PdfNumber top = pdfArrayWidget.GetElement(3) as PdfNumber;
@@ -204,7 +204,7 @@ namespace LanvoDex.Bookmarks
                             base.Destination.Mode = PdfDestinationMode.FitToPage;
                         }
                     }
-                    else if (mode.GetValue() == PdfDictionary.Keys.XYZ)
+                    else if (mode.GetValue() == PdfKeys.XYZ)
                     {
                         PdfNumber left = pdfArrayWidget.GetElement(2) as PdfNumber;
                         PdfNumber top = pdfArrayWidget.GetElement(3) as PdfNumber;
@@ -233,11 +233,11 @@ namespace LanvoDex.Bookmarks
                 return base.Destination;
             }
 
-            if (Dictionary.ContainsKey(PdfDictionary.Keys.A) && base.Destination == null)
+            if (Dictionary.ContainsKey(PdfKeys.A) && base.Destination == null)
             {
-                PdfObject actionElement = CrossTable.ResolveObject(Dictionary.GetValue(PdfDictionary.Keys.A));
+                PdfObject actionElement = CrossTable.ResolveObject(Dictionary.GetValue(PdfKeys.A));
                 PdfDictionary dictAction = actionElement as PdfDictionary;
-                actionElement = dictAction.GetValue(PdfDictionary.Keys.D);
+                actionElement = dictAction.GetValue(PdfKeys.D);
                 if (actionElement is PdfReferenceHolder)
                     actionElement = (actionElement as PdfReferenceHolder).GetObject();
                 PdfArray arrayAction = actionElement as PdfArray;
@@ -262,7 +262,7 @@ namespace LanvoDex.Bookmarks
                         page = (CrossTable.Document as PdfLoadedDocument).Pages.GetPageWidgetByRef(pageDictionary);
                     }
                     PdfName type = arrayAction.GetElement(1) as PdfName;
-                    if (type.GetValue() == PdfDictionary.Keys.FitH)
+                    if (type.GetValue() == PdfKeys.FitH)
                     {
                         PdfNumber top = arrayAction.GetElement(2) as PdfNumber;
                         float topPosition = 0;
@@ -275,7 +275,7 @@ namespace LanvoDex.Bookmarks
                         if (top == null)
                             base.Destination.SetLocationSet(false);
                     }
-                    else if (type.GetValue() == PdfDictionary.Keys.XYZ)
+                    else if (type.GetValue() == PdfKeys.XYZ)
                     {
                         PdfNumber left = arrayAction.GetElement(2) as PdfNumber;
                         PdfNumber top = arrayAction.GetElement(3) as PdfNumber;
@@ -311,9 +311,9 @@ namespace LanvoDex.Bookmarks
         private PdfTextStyle GetTextStyle()
         {
             PdfTextStyle style = PdfTextStyle.Regular;
-            if (Dictionary.ContainsKey(PdfDictionary.Keys.F))
+            if (Dictionary.ContainsKey(PdfKeys.F))
             {
-                PdfNumber textStyle = CrossTable.ResolveObject(Dictionary.GetValue(PdfDictionary.Keys.F)) as PdfNumber;
+                PdfNumber textStyle = CrossTable.ResolveObject(Dictionary.GetValue(PdfKeys.F)) as PdfNumber;
                 int itStyle = textStyle.GetStatus();
                 style = style | (PdfTextStyle)itStyle;
             }
@@ -329,9 +329,9 @@ namespace LanvoDex.Bookmarks
             {
                 bookmark = Parent.List[i] as PdfBookmark;
             }
-            else if (Dictionary.ContainsKey(PdfDictionary.Keys.Next))
+            else if (Dictionary.ContainsKey(PdfKeys.Next))
             {
-                PdfDictionary element = CrossTable.ResolveObject(Dictionary.GetValue(PdfDictionary.Keys.Next))
+                PdfDictionary element = CrossTable.ResolveObject(Dictionary.GetValue(PdfKeys.Next))
                     as PdfDictionary;
                 bookmark = new PdfBookmarkWidget(element, CrossTable);
             }
@@ -347,9 +347,9 @@ namespace LanvoDex.Bookmarks
             {
                 bookmark = List[i] as PdfBookmark;
             }
-            else if (Dictionary.ContainsKey(PdfDictionary.Keys.Prev))
+            else if (Dictionary.ContainsKey(PdfKeys.Prev))
             {
-                PdfDictionary element = CrossTable.ResolveObject(Dictionary.GetValue(PdfDictionary.Keys.Prev))
+                PdfDictionary element = CrossTable.ResolveObject(Dictionary.GetValue(PdfKeys.Prev))
                     as PdfDictionary;
                 bookmark = new PdfBookmarkWidget(element, CrossTable);
             }

@@ -238,7 +238,7 @@ namespace LanvoDex.Fields
                 kids.RemoveAt(i);
                 kids.Insert(i, element);
                 PdfDictionary d = PdfDocumentWriter2.Dereference(element) as PdfDictionary;
-                if (d.Items.ContainsKey(new PdfName("Parent")))
+                if (d.Items().ContainsKey(new PdfName("Parent")))
                 {
                     d.Update("Parent", new PdfReferenceHolder(field));
                 }

@@ -32,7 +32,7 @@ namespace LanvoDex.Widget
             if (isTurnedOn)
             {
                 ((PdfCheckBoxWidgetFieldWidget)this.Parent).SetItemChecked(this, currentState, isChecked);
-                this.Parent.Dictionary.SetProperty("V", currentState);
+                this.Parent.Dictionary.SetProperty("V", new PdfName(currentState));
                 this.Dictionary.SetProperty("AS", new PdfName(currentState));
             }
             else

@@ -146,8 +146,8 @@ namespace LanvoDex.Widget
                 PdfRadioButtonWidgetItem item = items[value];
                 this.SetItemChecked(item, PdfStateFieldWidget.ReadStateName(item.Dictionary, this.CrossTable), true);
                 item.Checked = true;
-                base.Dictionary.SetProperty("V", item.Value);
-                base.Dictionary.SetProperty("DV", item.Value);
+                base.Dictionary.SetProperty("V", new PdfName(item.Value));
+                base.Dictionary.SetProperty("DV", new PdfName(item.Value));
             }
         }
 
@@ -159,8 +159,8 @@ namespace LanvoDex.Widget
             }
 
             this.SetItemChecked(null, newValue, true);
-            this.Dictionary.SetProperty("V", newValue);
-            this.Dictionary.SetProperty("DV", newValue);
+            this.Dictionary.SetProperty("V", new PdfName(newValue));
+            this.Dictionary.SetProperty("DV", new PdfName(newValue));
         }
 
         /// <summary>

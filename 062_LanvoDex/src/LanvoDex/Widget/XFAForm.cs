@@ -15,6 +15,7 @@ namespace LanvoDex.Widget
         internal XfaFormReader XfaDoc;
         private Hashtable fieldCache;
         private XmlNamespaceManager namespaceManager;
+        private sprἠ amy;
         public XmlNode XmlTemplate
         {
             get
@@ -36,7 +37,7 @@ namespace LanvoDex.Widget
             {
                 if (this.XfaDoc != null)
                 {
-                    return this.XfaDoc.ᜇ();
+                    return this.XfaDoc.DatasetsElement();
                 }
                 else
                 {
@@ -66,7 +67,7 @@ namespace LanvoDex.Widget
             {
                 if (this.XfaDoc != null)
                 {
-                    return this.XfaDoc.ᜈ();
+                    return this.XfaDoc.Document();
                 }
                 else
                 {
@@ -97,7 +98,7 @@ namespace LanvoDex.Widget
                     return null;
                 }
 
-                return this.XfaDoc.ᜈ(fieldName);
+                return this.XfaDoc.GetFieldValue(fieldName);
             }
 
             set
@@ -107,7 +108,7 @@ namespace LanvoDex.Widget
                 LanvoDex.Fields.PdfField field;
                 if (fieldName != null)
                 {
-                    this.XfaDoc.ᜀ(fieldName, text);
+                    this.XfaDoc.SetFieldValue(fieldName, text);
                 }
 
                 if ((this.amy.Form as PdfFormWidget).IsDynamicForm)
@@ -235,7 +236,7 @@ namespace LanvoDex.Widget
                     return null;
                 }
 
-                return new System.Collections.Generic.List<string>(this.XfaDoc.ᜆ());
+                return new System.Collections.Generic.List<string>(this.XfaDoc.GetFieldNames());
             }
         }
 
@@ -264,7 +265,7 @@ namespace LanvoDex.Widget
                     return 0;
                 }
 
-                return this.XfaDoc.ᜆ().Length;
+                return this.XfaDoc.GetFieldNames().Length;
             }
         }
 

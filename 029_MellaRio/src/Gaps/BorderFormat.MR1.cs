@@ -1,0 +1,19 @@
+// Other names under which the callers (style merger, record copier, record parsers, style builders) reach a border
+// edge's members: each forwards to the member of BorderFormat.cs that does the work.
+internal partial class BorderFormat
+{
+    internal void ayea(BorderFormat source) => this.CopyFrom(source);
+
+    internal void akqb(BorderFormat source) => this.CopyFrom(source);
+
+    // Line style of the edge (setting it marks the edge as set, as the Style property does).
+    internal ImageLayer LineStyle() => this.Style;
+
+    internal void SetLineStyle(ImageLayer value) => this.Style = value;
+
+    // Colour of the line.
+    internal ColorValue2 LineColor
+    {
+        get { return this.line; }
+    }
+}

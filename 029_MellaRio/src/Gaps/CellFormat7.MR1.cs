@@ -1,0 +1,110 @@
+// Other names under which the callers (built-in table-style factories, style merger, record copier) call members of
+// CellFormat7: each forwards to the member of CellFormat7.cs that does the work. The colour kinds carry the codes of
+// FormulaErrorKind (none 0, automatic 1, RGB 2, indexed 3, theme 4; see ColorKind.cs).
+internal partial class CellFormat7
+{
+  // Fill pattern of the format.
+  internal void apam(FillPattern3 value) => this.PatternKind(value);
+
+  internal void SetFillPattern(FillPattern3 value) => this.PatternKind(value);
+
+  internal void SetStyle(FillPattern3 value) => this.PatternKind(value);
+
+  internal FillPattern3 apaq() => this.PatternKind();
+
+  // Colour of the font (0), fill background (1) or fill foreground (2).
+  internal void apam(int target, ColorKind colorKind, int colorValue, double tint)
+  {
+    this.SetRangeValue(target, (FormulaErrorKind) (int) colorKind, colorValue, tint);
+  }
+
+  internal void SetColor(int target, ColorKind colorKind, int colorValue, double tint)
+  {
+    this.SetRangeValue(target, (FormulaErrorKind) (int) colorKind, colorValue, tint);
+  }
+
+  internal void SetStyle(int target, ColorKind colorKind, int colorValue, double tint)
+  {
+    this.SetRangeValue(target, (FormulaErrorKind) (int) colorKind, colorValue, tint);
+  }
+
+  // Line style (by its name) and colour of a border edge (0 bottom .. 8 diagonal).
+  internal void apam(int kind, string value, ColorKind colorKind, int colorValue, double tint)
+  {
+    this.SetCustomValue(kind, value, (FormulaErrorKind) (int) colorKind, colorValue, tint);
+  }
+
+  internal void SetColor(int kind, string value, ColorKind colorKind, int colorValue, double tint)
+  {
+    this.SetCustomValue(kind, value, (FormulaErrorKind) (int) colorKind, colorValue, tint);
+  }
+
+  internal void SetStyle(int kind, string value, ColorKind colorKind, int colorValue, double tint)
+  {
+    this.SetCustomValue(kind, value, (FormulaErrorKind) (int) colorKind, colorValue, tint);
+  }
+
+  internal void SetBorder(int kind, string value, ColorKind colorKind, int colorValue, double tint)
+  {
+    this.SetCustomValue(kind, value, (FormulaErrorKind) (int) colorKind, colorValue, tint);
+  }
+
+  // The six "apply" bits of the format (number format, font, alignment, borders, fill, protection): 0 none, 252 all.
+  internal void apam(byte value) => this.Flags(value);
+
+  internal void apam(CellFormat7 source) => this.CopyFrom(source);
+
+  // Font of the format.
+  internal FontInfo2 apbm() => this.Rules();
+
+  internal FontInfo2 GetFont() => this.Rules();
+
+  internal FontInfo2 GetOrCreateFont() => this.Rules();
+
+  // Colours of the fill: FillProps (marked BackColor, written as the fill's first colour), ForeProps (ForeColor).
+  internal ColorValue2 amhr
+  {
+    get { return this.ForeProps; }
+    set { this.ForeProps = value; }
+  }
+
+  internal ColorValue2 aozs
+  {
+    get { return this.FillProps; }
+    set { this.FillProps = value; }
+  }
+
+  internal ColorValue2 aozr
+  {
+    get { return this.ForeProps; }
+    set { this.ForeProps = value; }
+  }
+
+  // Borders of the format (made on first use).
+  internal CellBorders apar() => this.Annotation2();
+
+  internal CellBorders Borders() => this.Annotation2();
+
+  internal CellBorders GetBorders() => this.Annotation2();
+
+  // Whether a property is set in the format, and marking it set.
+  internal bool amim(RecordKind4 kind) => this.IsChanged(kind);
+
+  internal void amij(RecordKind4 kind) => this.MarkChanged(kind);
+
+  internal bool apam(RecordKind4 kind) => this.IsChanged(kind);
+
+  internal bool HasProperty(RecordKind4 kind) => this.IsChanged(kind);
+
+  internal bool IsSpecified(RecordKind4 kind) => this.IsChanged(kind);
+
+  internal bool HasFlag(RecordKind4 kind) => this.IsChanged(kind);
+
+  internal bool IsSet(RecordKind4 kind) => this.IsChanged(kind);
+
+  internal bool HasOption(RecordKind4 kind) => this.IsChanged(kind);
+
+  internal void SetApplied(RecordKind4 kind) => this.MarkChanged(kind);
+
+  internal void apaj(RecordKind4 kind) => this.MarkChanged(kind);
+}

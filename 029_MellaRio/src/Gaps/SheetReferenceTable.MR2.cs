@@ -1,0 +1,64 @@
+// The workbook's reference table (the EXTERNSHEET list of XTI entries: linked-book index, first and last sheet) that
+// WorkbookContext.rgr() hands out, written from its callers (the .xls/.xlsb readers fill it in file order; the formula
+// builders and readers look references up and add new ones). Each entry is a CellAddress(book, first, last), as
+// klz(index) returns it.
+using System;
+using System.Collections.Generic;
+
+internal class SheetReferenceTable
+{
+    private List<CellAddress> entries = new List<CellAddress>();
+
+    internal int Count
+    {
+        get { return entries.Count; }
+    }
+
+    internal void Clear()
+    {
+        entries.Clear();
+    }
+
+    // The entry at a reference index.
+    internal CellAddress klz(int index)
+    {
+        return entries[index];
+    }
+
+    // Linked-book index of a reference.
+    internal int kmb(int index)
+    {
+        return entries[index].ColumnIndex;
+    }
+
+    // First sheet of a reference.
+    internal int kma(int index)
+    {
+        return entries[index].RowIndex;
+    }
+
+    // Index of the reference to the sheets first..last of a linked book; added when missing.
+    internal int klz(int book, int firstSheet, int lastSheet)
+    {
+        for (int i = 0; i < entries.Count; i++)
+        {
+            CellAddress entry = entries[i];
+            if (entry.ColumnIndex == (ushort)book && entry.RowIndex == (ushort)firstSheet && entry.SheetIndex == (ushort)lastSheet)
+                return i;
+        }
+        return kly(book, firstSheet, lastSheet);
+    }
+
+    // Index of the reference to one sheet of a linked book; added when missing.
+    internal int kly(int book, int sheet)
+    {
+        return klz(book, sheet, sheet);
+    }
+
+    // Appends a reference as read from the file (file order gives the reference index) and returns its index.
+    internal int kly(int book, int firstSheet, int lastSheet)
+    {
+        entries.Add(new CellAddress((ushort)book, (ushort)firstSheet, (ushort)lastSheet));
+        return entries.Count - 1;
+    }
+}

@@ -1,0 +1,185 @@
+// Rest of WorkbookContext (src/WorkbookContext.cs), written from its callers: the names the other renderings of the
+// callers give to what the context holds (workbook, sheets, linked books, defined names, table styles), and the
+// cell-font metrics (screen resolution, character width, padding) measured by TextHelpers.GetCellFontMetrics.
+using System;
+
+internal partial class WorkbookContext
+{
+    private ObjectNameCollection tableStyles;
+    private int[] cellFontMetrics;
+    private SheetReferenceTable externSheets = new SheetReferenceTable();
+
+    internal Workbook2 rgl()
+    {
+        return workbook;
+    }
+
+    internal Workbook2 Workbook()
+    {
+        return workbook;
+    }
+
+    internal Workbook2 GetBook()
+    {
+        return workbook;
+    }
+
+    internal Workbook2 Book()
+    {
+        return workbook;
+    }
+
+    internal Worksheet2 rgm(int index)
+    {
+        return GetSheet(index);
+    }
+
+    internal Worksheet2 GetWorksheet(int index)
+    {
+        return GetSheet(index);
+    }
+
+    internal Worksheet2 Sheet(int index)
+    {
+        return GetSheet(index);
+    }
+
+    // Linked workbooks (the SUPBOOK list).
+    internal NameCollection rgg()
+    {
+        return hyperlinks;
+    }
+
+    internal NameCollection GetLinks()
+    {
+        return hyperlinks;
+    }
+
+    internal NameCollection GetExternalBooks()
+    {
+        return hyperlinks;
+    }
+
+    internal NameCollection ExternalBooks()
+    {
+        return hyperlinks;
+    }
+
+    internal NameCollection GetNameCollection()
+    {
+        return hyperlinks;
+    }
+
+    // The reference table (EXTERNSHEET entries) of formulas' 3-D references.
+    internal SheetReferenceTable rgr()
+    {
+        return externSheets;
+    }
+
+    // Defined names.
+    internal NamedRangeCollection rft()
+    {
+        return namedRanges;
+    }
+
+    internal NamedRangeCollection NamedRanges
+    {
+        get { return namedRanges; }
+    }
+
+    internal FormulaCodec FormulaCodec
+    {
+        get { return formulaCodec; }
+    }
+
+    // Table styles of the workbook.
+    internal ObjectNameCollection rix()
+    {
+        if (tableStyles == null)
+            tableStyles = new ObjectNameCollection(this);
+        return tableStyles;
+    }
+
+    internal ObjectNameCollection GetStyles()
+    {
+        return rix();
+    }
+
+    internal ObjectNameCollection GetTableStyles()
+    {
+        return rix();
+    }
+
+    internal ObjectNameCollection TableStyles()
+    {
+        return rix();
+    }
+
+    internal ObjectNameCollection NamedStyles()
+    {
+        return rix();
+    }
+
+    // { dpiX, dpiY, character width, padding per 256 characters, padding } of the workbook's standard font.
+    private int[] CellFontMetrics()
+    {
+        if (cellFontMetrics == null)
+            cellFontMetrics = TextHelpers.GetCellFontMetrics(workbook);
+        return cellFontMetrics;
+    }
+
+    internal int rii()
+    {
+        return CellFontMetrics()[0];
+    }
+
+    internal int GetDpiX()
+    {
+        return CellFontMetrics()[0];
+    }
+
+    internal int GetHorizontalDpi()
+    {
+        return CellFontMetrics()[0];
+    }
+
+    internal int GetResolution()
+    {
+        return CellFontMetrics()[0];
+    }
+
+    internal int rgm()
+    {
+        return CellFontMetrics()[1];
+    }
+
+    internal int GetDpi()
+    {
+        return CellFontMetrics()[1];
+    }
+
+    internal int GetDpiY()
+    {
+        return CellFontMetrics()[1];
+    }
+
+    internal int GetVerticalDpi()
+    {
+        return CellFontMetrics()[1];
+    }
+
+    internal int rif()
+    {
+        return CellFontMetrics()[2];
+    }
+
+    internal int rie()
+    {
+        return CellFontMetrics()[3];
+    }
+
+    internal int rig()
+    {
+        return CellFontMetrics()[4];
+    }
+}
