@@ -15,7 +15,7 @@ internal partial class BarChartRenderer2 : ChartSeriesBuilder
         return soq.GetBarDirection();
     }
 
-    internal override void Render(IPlaneLayout layout, ChartRenderContext context)
+    internal override void RenderPlot(IPlaneLayout layout, ChartRenderContext context)
     {
         switch (soq.GetGrouping())
         {

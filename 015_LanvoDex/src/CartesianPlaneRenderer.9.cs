@@ -3,7 +3,7 @@ using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes;
 using System.Drawing;
 using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.Renderers;
 
-internal class CartesianPlaneRenderer : DmlChartPlaneRenderer
+internal partial class CartesianPlaneRenderer : DmlChartPlaneRenderer
 {
     private SizeF m_maxLabelSizeHorzAxis;
     private SizeF m_maxLabelSizeVertAxis;

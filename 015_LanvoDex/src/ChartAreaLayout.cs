@@ -44,7 +44,7 @@ internal class ChartAreaLayout : IPlaneLayout
         throw new NotSupportedException(PdfNamedAction.b("", 16));
     }
 
-    public PointF[] __nef2d127de37b942baad06145(DataPoint point)
+    public PointF[] GetPoints(DataPoint point)
     {
         throw new NotSupportedException(PdfNamedAction.b("", 19));
     }
@@ -54,7 +54,7 @@ internal class ChartAreaLayout : IPlaneLayout
         return new PointF(AvailableWidth() / 2f + leftOffset, AvailableHeight() / 2f + topOffset);
     }
 
-    public void __nef2d127de37b942baad06145(float left, float right, float top, float bottom)
+    public void SetBounds(float left, float right, float top, float bottom)
     {
         leftOffset = Math.Max(leftOffset, left);
         rightOffset = Math.Max(rightOffset, right);
@@ -80,7 +80,7 @@ internal class ChartAreaLayout : IPlaneLayout
         return DmlChartPlaneType.Pie;
     }
 
-    public float __nef2d127de37b942baad06145()
+    public float Left()
     {
         return leftOffset;
     }

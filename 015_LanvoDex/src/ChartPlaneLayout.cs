@@ -157,7 +157,7 @@ internal abstract class ChartPlaneLayout : IPlaneLayout
 		secondaryDrawn = true;
 	}
 
-	public void ExpandPadding(float A_0, float A_1, float A_2, float A_3)
+	public void SetBounds(float A_0, float A_1, float A_2, float A_3)
 	{
 		ContentOffset = Math.Max(ContentOffset, A_0);
 		ContentOffsetRight = Math.Max(ContentOffsetRight, A_1);

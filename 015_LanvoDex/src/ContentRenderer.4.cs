@@ -15,7 +15,7 @@ internal class ContentRenderer : ContentProcessorBase
 		operandBuffer = new double[48];
 		transientArray = new double[32];
 		hintCount = 0;
-		operandCheck = new ContentWriter(Stack());
+		operandCheck = new ItemCountGuard(Stack());
 	}
 	private ContentBuffer subroutineBuffer;
 	private double[] operandBuffer;
@@ -25,7 +25,7 @@ internal class ContentRenderer : ContentProcessorBase
 	private PathBuilder pathBuilder;
 	private PageOptions options;
 	private static NumberTable standardNames;
-	private ContentWriter operandCheck;
+	private ItemCountGuard operandCheck;
 	private System.Random random;
 	static ContentRenderer()
 	{

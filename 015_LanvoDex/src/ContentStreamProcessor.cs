@@ -226,9 +226,9 @@ internal class ContentStreamProcessor : DelegatingWrapper
     try
     {
       ValueBase accentName = new NameValue(ContentStreamProcessor.standardNames.GetEntry((ushort) accentCode));
-      GlyphPage accent = this.font.GetGlyph(accentName);
+      GlyphPage accent = this.font.GetGlyphPage(accentName);
       ValueBase baseName = new NameValue(ContentStreamProcessor.standardNames.GetEntry((ushort) baseCode));
-      GlyphPage baseGlyph = this.font.GetGlyph(baseName);
+      GlyphPage baseGlyph = this.font.GetGlyphPage(baseName);
       double x = 0.0;
       double y = 0.0;
       if (baseGlyph != null)

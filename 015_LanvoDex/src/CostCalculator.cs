@@ -100,7 +100,7 @@ internal class CostCalculator : CostModel
         double width = base.GetWidth(glyph);
         if (width == 0d)
         {
-            GlyphPage page = font.GetGlyph(glyph);
+            GlyphPage page = font.GetGlyphPage(glyph);
             if (page != null)
             {
                 return page.OffsetX;

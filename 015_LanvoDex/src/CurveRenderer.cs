@@ -15,7 +15,7 @@ internal partial class CurveRenderer : ChartSeriesBuilder
         DataTable().ngf(layout, context);
         foreach (DataPoint series in lineChart.GetSeriesList())
         {
-            System.Drawing.PointF[] points = layout.__nef2d127de37b942baad06145(series);
+            System.Drawing.PointF[] points = layout.GetPoints(series);
             DrawSeries(series, points, context);
         }
         CartesianPlaneRenderer plane = (CartesianPlaneRenderer)layout;

@@ -25,7 +25,7 @@ internal partial class DoughnutChartRenderer : ChartSeriesBuilder
 		}
 	}
 
-	internal override void Draw(IPlaneLayout plane, ChartRenderContext context)
+	internal override void RenderPlot(IPlaneLayout plane, ChartRenderContext context)
 	{
 		ChartAreaLayout area = (ChartAreaLayout)plane;
 		PointF center = area.Origin();
@@ -54,7 +54,7 @@ internal partial class DoughnutChartRenderer : ChartSeriesBuilder
 		}
 	}
 
-	protected override void AddSeriesLabels(LegendLayout legend, ChartRenderContext context)
+	protected override void AddCategoryEntries(LegendLayout legend, ChartRenderContext context)
 	{
 		string[] values;
 

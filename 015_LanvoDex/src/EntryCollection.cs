@@ -1,10 +1,15 @@
 using System.Collections;
 
-internal class EntryCollection : CollectionBase
+internal class PathEntryCollection : CollectionBase
 {
 	public void Add(EntryItem item)
 	{
 		((IList)base.List).Add(item);
+	}
+
+	public void vya(EntryItem item)
+	{
+		Add(item);
 	}
 
 	public EntryItem this[int index]

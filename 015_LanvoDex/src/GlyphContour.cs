@@ -54,7 +54,7 @@ internal class GlyphContour {
 				index--;
 				flagIndex--;
 			}
-			result = handler.xnt(start, state);
+			result = handler.Filter(start, state);
 			if (result != 0) {
 				return result;
 			}

@@ -1,3 +1,6 @@
+// The Word property-modifier list (Sprm2 items) belongs to the Word model (CSS/Word group, LanvoDex.C.props); nothing compiled
+// means it (015 OTF.cs's expressions mean ItemCollection5).
+#if LANVODEX_CSS_WORD_GROUP
 internal class ItemList3 : SerializableBase
 {
     private System.Collections.ArrayList items;
@@ -60,6 +63,7 @@ internal class ItemList3 : SerializableBase
         items = new System.Collections.ArrayList();
     }
 }
+#endif
 
 internal class ObjectTable : ListRecord2
 {

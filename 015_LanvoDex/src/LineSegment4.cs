@@ -29,7 +29,7 @@ internal class LineSegment4 : EntryItem
     set { this.tag = value; }
   }
 
-  public EntryItem Copy()
+  public EntryItem Duplicate()
   {
     return new LineSegment4(this.startX, this.startY);
   }

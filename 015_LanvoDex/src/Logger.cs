@@ -105,28 +105,28 @@ internal class ContentWriter
     public  void AddShape(Size2D A_0)
     {
         EntryItem item = new Vector2(A_0.Width, A_0.Height);
-        item.Tag(this.owner);
+        item.Tag = this.owner;
         this.page.GetElements().Store.Add(item);
     }
 
     public  void AddPath(PointD A_0)
     {
         EntryItem item = new Point2D(A_0.X(), A_0.Y());
-        item.Tag(this.owner);
+        item.Tag = this.owner;
         this.page.GetElements().Store.Add(item);
     }
 
     public  void AddImage(AffineValues A_0)
     {
         EntryItem item = new TrianglePoints(A_0.A, A_0.B, A_0.C, A_0.D, A_0.E, A_0.F);
-        item.Tag(this.owner);
+        item.Tag = this.owner;
         this.page.GetElements().Store.Add(item);
     }
 
     public  void AddText(ClosePath A_0)
     {
         EntryItem item = new LineSegment4(A_0.First(), A_0.Second());
-        item.Tag(this.owner);
+        item.Tag = this.owner;
         this.page.GetElements().Store.Add(item);
     }
 
@@ -142,7 +142,7 @@ internal class ContentWriter
     {
         foreach (EntryItem item in A_0.Store)
         {
-            EntryItem copy = item.Copy();
+            EntryItem copy = item.Duplicate();
             copy.Offset(A_1, A_2);
             this.page.GetElements().Store.Add(copy);
         }

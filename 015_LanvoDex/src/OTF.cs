@@ -314,12 +314,12 @@ return base.ToString3();
 internal class IdentifierLookup : Expression {
 private string name;
 public IdentifierLookup (string propName) { name = propName.ToUpper(); }
-protected internal override double Evaluate2 (ItemList3 lstStyles)
+protected internal override double Evaluate2 (ItemCollection5 lstStyles)
 {
-foreach (NamedValue2 item in lstStyles.Items)
+foreach (NamedNumber item in lstStyles.Items)
 {
 if (item.Name.Equals(name))
-return item.Number;
+return item.Value;
 }
 return double.NaN;
 }
@@ -332,7 +332,7 @@ internal class SumExpression : BinaryExpression {
 public SumExpression (Expression left, Expression right) : base(left, right) {
    
 }
-protected internal override double EvaluateSum (ItemList3 lstStyles) {
+protected internal override double EvaluateSum (ItemCollection5 lstStyles) {
     return Left ().Evaluate (lstStyles) + Right.Evaluate(lstStyles);
 }
 public override string ToExpressionString () {

@@ -11,7 +11,7 @@ internal class OutlineRenderer : ChartSeriesBuilder
         chart = (SurfaceChart2)chartBase;
     }
 
-    internal override void __n5feceb66ffc86f38d952786c(IPlaneLayout layout, ChartRenderContext renderContext)
+    internal override void RenderPlot(IPlaneLayout layout, ChartRenderContext renderContext)
     {
         IEnumerator enumerator = chart.GetSeriesList().GetEnumerator();
         try

@@ -91,44 +91,44 @@ internal class PathDrawer
     public void AddPoint(Size2D size)
     {
         EntryItem item = new Vector2(size.get_Width(), size.get_Height());
-        item.Tag(currentPath);
-        Page.GetElements().Store().Add(item);
+        item.Tag = currentPath;
+        Page.GetElements().Store.Add(item);
     }
 
     public void AddVector(PointD point)
     {
         EntryItem item = new Point2D(point.X(), point.Y());
-        item.Tag(currentPath);
-        Page.GetElements().Store().Add(item);
+        item.Tag = currentPath;
+        Page.GetElements().Store.Add(item);
     }
 
     public void AddCurve(AffineValues values)
     {
         EntryItem item = new TrianglePoints(values.A(), values.B(), values.C(), values.D(), values.E(), values.F());
-        item.Tag(currentPath);
-        Page.GetElements().Store().Add(item);
+        item.Tag = currentPath;
+        Page.GetElements().Store.Add(item);
     }
 
     public void AddMarker(ClosePath marker)
     {
         EntryItem item = new LineSegment4(marker.StartPoint(), marker.EndPoint());
-        item.Tag(currentPath);
-        Page.GetElements().Store().Add(item);
+        item.Tag = currentPath;
+        Page.GetElements().Store.Add(item);
     }
 
     internal void AddElements(StateHolder holder)
     {
-        foreach (EntryItem item in holder.Store())
-            Page.GetElements().Store().Add(item);
+        foreach (EntryItem item in holder.Store)
+            Page.GetElements().Store.Add(item);
     }
 
     internal void AddElementsTranslated(StateHolder holder, double dx, double dy)
     {
-        foreach (EntryItem item in holder.Store())
+        foreach (EntryItem item in holder.Store)
         {
             EntryItem copy = item.Duplicate();
             copy.Offset(dx, dy);
-            Page.GetElements().Store().Add(copy);
+            Page.GetElements().Store.Add(copy);
         }
     }
 }

@@ -28,7 +28,7 @@ internal class RadarSeriesRenderer : ChartSeriesBuilder
 		}
 	}
 
-	internal override void RenderSeries(IPlaneLayout layout, ChartRenderContext context)
+	internal override void RenderPlot(IPlaneLayout layout, ChartRenderContext context)
 	{
 		foreach (DataPoint item in group.GetSeriesList())
 		{
@@ -46,7 +46,7 @@ internal class RadarSeriesRenderer : ChartSeriesBuilder
 		}
 	}
 
-	protected override void RenderBackground(LegendLayout layout, ChartRenderContext context)
+	protected override void AddCategoryEntries(LegendLayout layout, ChartRenderContext context)
 	{
 		if (!IsFilled)
 		{
@@ -58,7 +58,7 @@ internal class RadarSeriesRenderer : ChartSeriesBuilder
 		}
 	}
 
-	protected override void RenderForeground(LegendLayout layout, ChartRenderContext context)
+	protected override void AddSeries(LegendLayout layout, ChartRenderContext context)
 	{
 		if (IsFilled)
 		{

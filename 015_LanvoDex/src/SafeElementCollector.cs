@@ -43,7 +43,7 @@ internal class SafeElementCollector : GlyphPage
                         foreach (EntryItem entry in item.huz().GetElements().Store)
                         {
                             var entryClone = (EntryItem)entry.Clone();
-                            entryClone.__n6b86b273ff34fce19d6b804e(matrix);
+                            entryClone.Transform(matrix);
                             holder.Store.vya(entryClone);
                         }
                     }

@@ -92,7 +92,7 @@ internal partial class ScatterSeriesRenderer : ChartSeriesBuilder
     #endregion
 
     #region Methods
-    internal override void RenderSeries(IPlaneLayout layout, ChartRenderContext context)
+    internal override void RenderPlot(IPlaneLayout layout, ChartRenderContext context)
     {
         foreach (DataPoint dataPoint in series.GetSeriesList())
         {
@@ -115,14 +115,14 @@ internal partial class ScatterSeriesRenderer : ChartSeriesBuilder
         }
     }
 
-    protected override void DrawLines(LegendLayout legend, ChartRenderContext context)
+    protected override void AddCategoryEntries(LegendLayout legend, ChartRenderContext context)
     {
         CurveRenderer.RenderItemsInto((DmlChartBase)series, LogMarker, legend, context);
     }
 
-    protected override void DrawMarkers(LegendLayout legend, ChartRenderContext context)
+    protected override void AddSeries(LegendLayout legend, ChartRenderContext context)
     {
-        CurveRenderer.RenderMarkersInto((DmlChartBase)series, LogMarker, legend, context);
+        CurveRenderer.AddSeriesLegendEntries((DmlChartBase)series, LogMarker, legend, context);
     }
     #endregion
 }

@@ -67,7 +67,7 @@ internal class SeriesRenderer
 
 	private static void DrawErrorBars(CartesianPlaneRenderer plane, ErrorBarSeries errorBars, ChartRenderContext context, ChartValueBase x, ChartValueBase y, int index)
 	{
-		PointF origin = errorBars.IsStandardDeviation() ? GetEndPoint(plane, errorBars.Direction, errorBars.MeanValue, x, y) : plane.MapPoint(x.GetNumericValue(), y.GetNumericValue());
+		PointF origin = errorBars.IsStandardDeviation() ? GetEndPoint(plane, errorBars.Direction, errorBars.MeanValue, x, y) : plane.ToPoint(x.GetNumericValue(), y.GetNumericValue());
 		if (errorBars.HasPlusBar())
 		{
 			DrawErrorBar(plane, errorBars, context, origin, x, y, errorBars.UpperSeries.GetAt(index));
@@ -82,7 +82,7 @@ internal class SeriesRenderer
 	{
 		float pointX = ((direction == ErrorBarDirection.X) ? value.GetNumericValue() : x.GetNumericValue());
 		float pointY = ((direction == ErrorBarDirection.Y) ? value.GetNumericValue() : y.GetNumericValue());
-		return canvas.MapPoint(pointX, pointY);
+		return canvas.ToPoint(pointX, pointY);
 	}
 
 	private PointF GetBarOffset(CartesianPlaneRenderer plane, int seriesIndex)

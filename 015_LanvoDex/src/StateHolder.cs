@@ -1,14 +1,19 @@
 internal class StateHolder
 {
-    private EntryCollection store;
+    private PathEntryCollection store;
 
     public StateHolder()
     {
-        store = new EntryCollection();
+        store = new PathEntryCollection();
     }
 
-    public EntryCollection Store
+    public PathEntryCollection Store
     {
         get { return this.store; }
+    }
+
+    public PathEntryCollection scx()
+    {
+        return this.store;
     }
 }

@@ -285,7 +285,7 @@ internal class TextElement2
             {
                 regular |= System.Drawing.FontStyle.Italic;
             }
-            metrics = creator.__n5feceb66ffc86f38d952786c(name, fontSize, regular);
+            metrics = creator.CreateFont(name, fontSize, regular);
         }
         SizeF measured = metrics.MeasureStringSize("　");
         return measured.Width;

@@ -61,7 +61,7 @@ internal class TrianglePoints : EntryItem
         set { y3 = value; }
     }
 
-    public EntryItem Copy()
+    public EntryItem Duplicate()
     {
         return new TrianglePoints(this.x1, this.y1, this.x2, this.y2, this.x3,
             this.y3);

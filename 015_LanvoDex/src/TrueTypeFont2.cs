@@ -272,7 +272,7 @@ internal class OpenTypeFace : FontProgramBase, ITextRun
     {
         if (InnerFont() != null)
         {
-            return ((PdfFont2)InnerFont()).GetGlyphByName(name);
+            return ((PdfFont2)InnerFont()).GetGlyphPageByName(name);
         }
         if (Tables().Color != null)
         {

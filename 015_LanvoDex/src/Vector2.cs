@@ -10,7 +10,7 @@ internal class Vector2 : EntryItem
         this.y = y;
     }
 
-    public override double X
+    public double X
     {
         get
         {
@@ -21,7 +21,7 @@ internal class Vector2 : EntryItem
             x = value;
         }
     }
-    public override double Y
+    public double Y
     {
         get
         {
@@ -32,7 +32,7 @@ internal class Vector2 : EntryItem
             y = value;
         }
     }
-    public override ElementCollection Tag
+    public ElementCollection Tag
     {
         get
         {
@@ -43,16 +43,16 @@ internal class Vector2 : EntryItem
             tag = value;
         }
     }
-    public override EntryItem Duplicate()
+    public EntryItem Duplicate()
     {
         return new Vector2(x, y);
     }
-    public override void Offset(double dx, double dy)
+    public void Offset(double dx, double dy)
     {
         x += dx;
         y += dy;
     }
-    public override void Transform(AffineMatrix matrix)
+    public void Transform(AffineMatrix matrix)
     {
         matrix.Transform(x, y, out x, out y);
     }

@@ -222,7 +222,7 @@ internal class OperandWriter
 		block.End(reader.Position - 1L);
 	}
 }
-internal class BoundsInfo
+internal partial class BoundsInfo
 {
 	public double lower;
 

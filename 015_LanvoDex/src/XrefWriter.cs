@@ -3,7 +3,7 @@ using LanvoDex.Actions;
 
 internal class XrefWriter : PdfContentWriter2
 {
-    internal PdfWriterSettings.WriteDelegate cache;
+    internal PdfWriterOptions.WriteCallback cache;
     private IntKeyedSortedList offsets;
 
     public XrefWriter(Stream stream) : base(stream)

@@ -464,6 +464,9 @@ internal class MetadataRecord : SerializableBase
     #endregion
 }
 
+// The Word property-modifier list record (Sprm2 items) and its one-byte-marker wrapper belong to the Word model (CSS/Word group,
+// LanvoDex.C.props); nothing compiled reaches them (the record reader HandlerAwareReader and ObjectListComparer are out).
+#if LANVODEX_CSS_WORD_GROUP
 internal class EntryListRecord : SerializableBase
 {
     ArrayList children;
@@ -552,3 +555,4 @@ internal class WrapperRecord : SerializableBase
         this.payload = new EntryListRecord();
     }
 }
+#endif

@@ -504,7 +504,7 @@ internal class Point2D : EntryItem
     }
   }
 
-  public ElementCollection Owner
+  public ElementCollection Tag
   {
     get
     {
@@ -521,7 +521,7 @@ internal class Point2D : EntryItem
     return new Point2D(this.x, this.y);
   }
 
-  public void Translate(double dx, double dy)
+  public void Offset(double dx, double dy)
   {
     this.x += dx;
     this.y += dy;

@@ -140,15 +140,15 @@ internal class ArcRenderer : ChartRendererBase
                 {
                     case 1:
                         highSeries = current;
-                        highPoints = plane.ConvertPoints(highSeries);
+                        highPoints = plane.GetPoints(highSeries);
                         break;
                     case 2:
                         lowSeries = current;
-                        lowPoints = plane.ConvertPoints(lowSeries);
+                        lowPoints = plane.GetPoints(lowSeries);
                         break;
                     case 3:
                         closeSeries = current;
-                        closePoints = plane.ConvertPoints(closeSeries);
+                        closePoints = plane.GetPoints(closeSeries);
                         break;
                 }
                 i++;
@@ -163,19 +163,19 @@ internal class ArcRenderer : ChartRendererBase
                 {
                     case 1:
                         openSeries = current;
-                        openPoints = plane.ConvertPoints(openSeries);
+                        openPoints = plane.GetPoints(openSeries);
                         break;
                     case 2:
                         highSeries = current;
-                        highPoints = plane.ConvertPoints(highSeries);
+                        highPoints = plane.GetPoints(highSeries);
                         break;
                     case 3:
                         lowSeries = current;
-                        lowPoints = plane.ConvertPoints(lowSeries);
+                        lowPoints = plane.GetPoints(lowSeries);
                         break;
                     case 4:
                         closeSeries = current;
-                        closePoints = plane.ConvertPoints(closeSeries);
+                        closePoints = plane.GetPoints(closeSeries);
                         break;
                 }
                 j++;

@@ -15,7 +15,7 @@ internal partial class BezierCurveRenderer : ChartRendererBase
         Painter().Prepare(plane, context);
         foreach (ChartSeries series in chart.GetSeries())
         {
-            System.Drawing.PointF[] points = plane.ConvertPoints(series);
+            System.Drawing.PointF[] points = plane.GetPoints(series);
             if (chart.Is3DChart())
             {
                 Render3DSeries((AxisLayout)plane, series, points, context);
@@ -95,8 +95,8 @@ internal partial class BezierCurveRenderer : ChartRendererBase
                 {
                     continue;
                 }
-                System.Drawing.PointF start = plane.OffsetPoint(firstX.GetValue(), firstY.GetValue());
-                System.Drawing.PointF end = plane.OffsetPoint(lastX.GetValue(), lastY.GetValue());
+                System.Drawing.PointF start = plane.ToPoint(firstX.GetValue(), firstY.GetValue());
+                System.Drawing.PointF end = plane.ToPoint(lastX.GetValue(), lastY.GetValue());
                 ArcRenderer.RenderBar(start, end, barWidth, chart.UpDownBars(), context);
             }
         }
@@ -109,7 +109,7 @@ internal partial class BezierCurveRenderer : ChartRendererBase
         AddCurves(presenter, points);
         if (chart.DropLinesVisible())
         {
-            System.Drawing.PointF anchor = presenter.ProjectPoint(plane.GetAnchorPoint());
+            System.Drawing.PointF anchor = presenter.ProjectPoint(plane.Origin());
             RenderDropLines(presenter.ProjectPoints(points), anchor, context, context.CurrentState());
         }
         context.PopState();

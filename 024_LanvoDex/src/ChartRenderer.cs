@@ -97,8 +97,8 @@ internal partial class ChartRenderer : ChartRendererBase
                 lastY = last.YValues().GetValue(index);
                 if (firstX != null && firstY != null && lastX != null && lastY != null)
                 {
-                    System.Drawing.PointF start = axisRenderer.MakePoint(firstX.Value(), firstY.Value());
-                    System.Drawing.PointF end = axisRenderer.MakePoint(lastX.Value(), lastY.Value());
+                    System.Drawing.PointF start = axisRenderer.ToPoint(firstX.Value(), firstY.Value());
+                    System.Drawing.PointF end = axisRenderer.ToPoint(lastX.Value(), lastY.Value());
                     ShapeDrawer.DrawLine(start, end, spacing, chart.SeriesLines(), context);
                 }
             }

@@ -198,6 +198,8 @@ internal class LabeledShape : ElementBase {
     }
 }
 
+// Type 3 writer font over another writer rendering (ContextWrapper/XrefTableWriter), named by nothing (LanvoDex.A.props)
+#if LANVODEX_024_TYPE3_WRITER_FONT
 internal class GlyphRangeEncoder : FontBase {
     private bool[] usedGlyphs;
     private char firstChar;
@@ -299,6 +301,7 @@ internal class GlyphRangeEncoder : FontBase {
         return true;
     }
 }
+#endif
 
 internal class ScaleTransform2 : ColorTransform {
     public override ArgbColor __n4e07408562bedb8b60ce05c1(ArgbColor A_0) {

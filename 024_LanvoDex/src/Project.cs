@@ -35,6 +35,8 @@ internal class CodeTableBase : CmapSubtable3
 		return (int)glyphIds[(int)(code - firstCode)];
 	}
 }
+#if LANVODEX_024_VECTOR2_COPY
+// Out: the line element of the glyph outline, compiled as 015 Vector2.cs (the GlyfTable/PathDrawer/GlyphPage path store, EntryItem).
 internal class Vector2 : Geometry
 {
 	public double X
@@ -96,6 +98,7 @@ internal class Vector2 : Geometry
 	private double y;
 	private NodeCollection basis;
 }
+#endif
 internal class Interval : Bounds4
 {
 	public Interval(double lower, double upper)

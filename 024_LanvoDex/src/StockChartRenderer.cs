@@ -19,7 +19,7 @@ internal class StockChartRenderer : ChartRendererBase
         {
             // The painter is prepared again for every series, before its points are converted.
             Painter.Prepare(layout, context);
-            PointF[] points = layout.ConvertPoints(series);
+            PointF[] points = layout.GetPoints(series);
             // Series with no plotted points draw nothing and add no labels.
             if (points.Length == 0)
             {

@@ -560,6 +560,8 @@ internal interface IDocumentStream
 
 internal delegate void SelectionChangedHandler(ISelectionSource source, ComparedItem item);
 
+// Out: the chart plane interface 015 IPlaneLayout.cs in another rendering (OffsetPoint/ConvertPoints/GetAnchorPoint/ClearBounds = ToPoint/GetPoints/Origin/Reset); its implementer 015 ChartPlaneLayout and the chart renderers use that form.
+#if LANVODEX_024_DUPLICATE_COPIES
 /// <summary>
 /// Left, Top, Right and Bottom are read-only here and are set together through SetBounds;
 /// ClearBounds resets them.
@@ -597,6 +599,7 @@ internal interface IPlaneLayout
 
     LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.Renderers.DmlChartPlaneType PlaneType { get; }
 }
+#endif
 
 internal interface IItemContainer
 {

@@ -96,7 +96,7 @@ internal partial class TextOperandParser
                 code = new ZeroValue(glyphIndex);
             }
 
-            if ((CurrentFont is FontCore || CurrentFont is Type1Font || CurrentFont is FontInstance) && IsUnresolvedCode(code))
+            if ((CurrentFont is FontCore || CurrentFont is DocumentFont || CurrentFont is FontInstance) && IsUnresolvedCode(code))
             {
                 code = new NameValue(SharedInstanceHolder.GetInstance().GetName(mappedText[i]));
                 if (CurrentFont.GetGlyphPage(code) == null)

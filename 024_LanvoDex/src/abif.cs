@@ -3,6 +3,8 @@ using System.Drawing;
 using System.IO;
 using System.Collections.Specialized;
 
+// 024 copy of 062 prat.cs TextContentWriter over HostAdapterOwner (out with that writer, LanvoDex.A.props)
+#if LANVODEX_024_HOSTADAPTER_WRITER
 internal partial class PageContentWriter
 {
 	private const float ItalicSkew = 0.34906587f;
@@ -253,6 +255,7 @@ internal partial class PageContentWriter
 		knownNames = new string[0];
 	}
 }
+#endif
 internal class SerializableStringList : StringCollection
 {
 	internal void WriteTo(PdfNumberFormat writer)

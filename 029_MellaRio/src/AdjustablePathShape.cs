@@ -94,25 +94,25 @@ class AdjustablePathShape : ShapeRenderer4
 					PathToken obj = (PathToken)enumerator.Current;
 					// Codes 327 to 332 map in order to the six adjust slots; any other code is
 					// ignored, and when a code repeats the last one wins.
-					switch (obj.get_Code())
+					switch (obj.Code)
 					{
 					case 327:
-						num = Convert.ToInt32(obj.get_Value());
+						num = Convert.ToInt32(obj.Value);
 						break;
 					case 328:
-						num2 = Convert.ToInt32(obj.get_Value());
+						num2 = Convert.ToInt32(obj.Value);
 						break;
 					case 329:
-						num3 = Convert.ToInt32(obj.get_Value());
+						num3 = Convert.ToInt32(obj.Value);
 						break;
 					case 330:
-						num4 = Convert.ToInt32(obj.get_Value());
+						num4 = Convert.ToInt32(obj.Value);
 						break;
 					case 331:
-						num5 = Convert.ToInt32(obj.get_Value());
+						num5 = Convert.ToInt32(obj.Value);
 						break;
 					case 332:
-						num6 = Convert.ToInt32(obj.get_Value());
+						num6 = Convert.ToInt32(obj.Value);
 						break;
 					}
 				}

@@ -33,38 +33,38 @@ class AdjustablePolygonShape : ShapeRenderer4
         int adjustCount = adjusts.Count;
         if (adjustCount == 1)
         {
-            if (((PathToken)adjusts[0]).get_Code() == 327)
+            if (((PathToken)adjusts[0]).Code == 327)
             {
                 // Adjust values live in a 21600-unit space and are scaled to the shape's bounds.
                 // For example, with h = 216 and a value of 14294, t = 216 * 14294 / 21600 =
                 // 142.94.
-                t = h * (Convert.ToSingle(((PathToken)adjusts[0]).get_Value()) / 21600);
+                t = h * (Convert.ToSingle(((PathToken)adjusts[0]).Value) / 21600);
                 // Any handle not given in the adjust list falls back to the fixed default used in
                 // the final else branch (14294, 5233, 18106 or 7905).
                 rx = w * 5233 / 21600;
                 ry = h * 18106 / 21600;
                 rw = w * 7905 / 21600;
             }
-            else if (((PathToken)adjusts[0]).get_Code() == 328)
+            else if (((PathToken)adjusts[0]).Code == 328)
             {
                 t = h * 14294 / 21600;
-                rx = w * Convert.ToSingle(((PathToken)adjusts[0]).get_Value()) / 21600;
+                rx = w * Convert.ToSingle(((PathToken)adjusts[0]).Value) / 21600;
                 ry = h * 18106 / 21600;
                 rw = w * 7905 / 21600;
             }
-            else if (((PathToken)adjusts[0]).get_Code() == 329)
+            else if (((PathToken)adjusts[0]).Code == 329)
             {
                 t = h * 14294 / 21600;
                 rx = w * 5233 / 21600;
-                ry = h * Convert.ToSingle(((PathToken)adjusts[0]).get_Value()) / 21600;
+                ry = h * Convert.ToSingle(((PathToken)adjusts[0]).Value) / 21600;
                 rw = w * 7905 / 21600;
             }
-            else if (((PathToken)adjusts[0]).get_Code() == 330)
+            else if (((PathToken)adjusts[0]).Code == 330)
             {
                 t = h * 14294 / 21600;
                 rx = w * 5233 / 21600;
                 ry = h * 18106 / 21600;
-                rw = w * Convert.ToSingle(((PathToken)adjusts[0]).get_Value()) / 21600;
+                rw = w * Convert.ToSingle(((PathToken)adjusts[0]).Value) / 21600;
             }
         }
         else if (adjustCount == 2)
@@ -72,92 +72,92 @@ class AdjustablePolygonShape : ShapeRenderer4
             // Pairs match only in ascending code order. Any other pair, such as 328 followed by
             // 327, matches no branch and leaves t, rx, ry and rw at zero, which collapses the
             // outline.
-            if (((PathToken)adjusts[0]).get_Code() == 327 && ((PathToken)adjusts[1]).get_Code() == 328)
+            if (((PathToken)adjusts[0]).Code == 327 && ((PathToken)adjusts[1]).Code == 328)
             {
-                t = h * (Convert.ToSingle(((PathToken)adjusts[0]).get_Value()) / 21600);
-                rx = w * Convert.ToSingle(((PathToken)adjusts[1]).get_Value()) / 21600;
+                t = h * (Convert.ToSingle(((PathToken)adjusts[0]).Value) / 21600);
+                rx = w * Convert.ToSingle(((PathToken)adjusts[1]).Value) / 21600;
                 ry = h * 18106 / 21600;
                 rw = w * 7905 / 21600;
             }
-            else if (((PathToken)adjusts[0]).get_Code() == 327 && ((PathToken)adjusts[1]).get_Code() == 329)
+            else if (((PathToken)adjusts[0]).Code == 327 && ((PathToken)adjusts[1]).Code == 329)
             {
-                t = h * (Convert.ToSingle(((PathToken)adjusts[0]).get_Value()) / 21600);
+                t = h * (Convert.ToSingle(((PathToken)adjusts[0]).Value) / 21600);
                 rx = w * 5233 / 21600;
-                ry = h * Convert.ToSingle(((PathToken)adjusts[1]).get_Value()) / 21600;
+                ry = h * Convert.ToSingle(((PathToken)adjusts[1]).Value) / 21600;
                 rw = w * 7905 / 21600;
             }
-            else if (((PathToken)adjusts[0]).get_Code() == 327 && ((PathToken)adjusts[1]).get_Code() == 330)
+            else if (((PathToken)adjusts[0]).Code == 327 && ((PathToken)adjusts[1]).Code == 330)
             {
-                t = h * (Convert.ToSingle(((PathToken)adjusts[0]).get_Value()) / 21600);
+                t = h * (Convert.ToSingle(((PathToken)adjusts[0]).Value) / 21600);
                 rx = w * 5233 / 21600;
                 ry = h * 18106 / 21600;
-                rw = w * Convert.ToSingle(((PathToken)adjusts[1]).get_Value()) / 21600;
+                rw = w * Convert.ToSingle(((PathToken)adjusts[1]).Value) / 21600;
             }
-            else if (((PathToken)adjusts[0]).get_Code() == 328 && ((PathToken)adjusts[1]).get_Code() == 329)
+            else if (((PathToken)adjusts[0]).Code == 328 && ((PathToken)adjusts[1]).Code == 329)
             {
                 t = h * 14294 / 21600;
-                rx = w * Convert.ToSingle(((PathToken)adjusts[0]).get_Value()) / 21600;
-                ry = h * Convert.ToSingle(((PathToken)adjusts[1]).get_Value()) / 21600;
+                rx = w * Convert.ToSingle(((PathToken)adjusts[0]).Value) / 21600;
+                ry = h * Convert.ToSingle(((PathToken)adjusts[1]).Value) / 21600;
                 rw = w * 7905 / 21600;
             }
-            else if (((PathToken)adjusts[0]).get_Code() == 328 && ((PathToken)adjusts[1]).get_Code() == 330)
+            else if (((PathToken)adjusts[0]).Code == 328 && ((PathToken)adjusts[1]).Code == 330)
             {
                 t = h * 14294 / 21600;
-                rx = w * Convert.ToSingle(((PathToken)adjusts[0]).get_Value()) / 21600;
+                rx = w * Convert.ToSingle(((PathToken)adjusts[0]).Value) / 21600;
                 ry = h * 18106 / 21600;
-                rw = w * Convert.ToSingle(((PathToken)adjusts[1]).get_Value()) / 21600;
+                rw = w * Convert.ToSingle(((PathToken)adjusts[1]).Value) / 21600;
             }
-            else if (((PathToken)adjusts[0]).get_Code() == 329 && ((PathToken)adjusts[1]).get_Code() == 330)
+            else if (((PathToken)adjusts[0]).Code == 329 && ((PathToken)adjusts[1]).Code == 330)
             {
                 t = h * 14294 / 21600;
                 rx = w * 5233 / 21600;
-                ry = h * Convert.ToSingle(((PathToken)adjusts[0]).get_Value()) / 21600;
-                rw = w * Convert.ToSingle(((PathToken)adjusts[1]).get_Value()) / 21600;
+                ry = h * Convert.ToSingle(((PathToken)adjusts[0]).Value) / 21600;
+                rw = w * Convert.ToSingle(((PathToken)adjusts[1]).Value) / 21600;
             }
         }
         else if (adjustCount == 3)
         {
             // As with pairs, triples must come in ascending code order, or every value stays zero.
-            if (((PathToken)adjusts[0]).get_Code() == 327 && ((PathToken)adjusts[1]).get_Code() == 328
-                && ((PathToken)adjusts[2]).get_Code() == 329)
+            if (((PathToken)adjusts[0]).Code == 327 && ((PathToken)adjusts[1]).Code == 328
+                && ((PathToken)adjusts[2]).Code == 329)
             {
-                t = h * (Convert.ToSingle(((PathToken)adjusts[0]).get_Value()) / 21600);
-                rx = w * Convert.ToSingle(((PathToken)adjusts[1]).get_Value()) / 21600;
-                ry = h * Convert.ToSingle(((PathToken)adjusts[2]).get_Value()) / 21600;
+                t = h * (Convert.ToSingle(((PathToken)adjusts[0]).Value) / 21600);
+                rx = w * Convert.ToSingle(((PathToken)adjusts[1]).Value) / 21600;
+                ry = h * Convert.ToSingle(((PathToken)adjusts[2]).Value) / 21600;
                 rw = w * 7905 / 21600;
             }
-            else if (((PathToken)adjusts[0]).get_Code() == 327 && ((PathToken)adjusts[1]).get_Code() == 328
-                && ((PathToken)adjusts[2]).get_Code() == 330)
+            else if (((PathToken)adjusts[0]).Code == 327 && ((PathToken)adjusts[1]).Code == 328
+                && ((PathToken)adjusts[2]).Code == 330)
             {
-                t = h * (Convert.ToSingle(((PathToken)adjusts[0]).get_Value()) / 21600);
-                rx = w * Convert.ToSingle(((PathToken)adjusts[1]).get_Value()) / 21600;
+                t = h * (Convert.ToSingle(((PathToken)adjusts[0]).Value) / 21600);
+                rx = w * Convert.ToSingle(((PathToken)adjusts[1]).Value) / 21600;
                 ry = h * 18106 / 21600;
-                rw = w * Convert.ToSingle(((PathToken)adjusts[2]).get_Value()) / 21600;
+                rw = w * Convert.ToSingle(((PathToken)adjusts[2]).Value) / 21600;
             }
-            else if (((PathToken)adjusts[0]).get_Code() == 327 && ((PathToken)adjusts[1]).get_Code() == 329
-                && ((PathToken)adjusts[2]).get_Code() == 330)
+            else if (((PathToken)adjusts[0]).Code == 327 && ((PathToken)adjusts[1]).Code == 329
+                && ((PathToken)adjusts[2]).Code == 330)
             {
-                t = h * (Convert.ToSingle(((PathToken)adjusts[0]).get_Value()) / 21600);
+                t = h * (Convert.ToSingle(((PathToken)adjusts[0]).Value) / 21600);
                 rx = w * 5233 / 21600;
-                ry = h * Convert.ToSingle(((PathToken)adjusts[1]).get_Value()) / 21600;
-                rw = w * Convert.ToSingle(((PathToken)adjusts[2]).get_Value()) / 21600;
+                ry = h * Convert.ToSingle(((PathToken)adjusts[1]).Value) / 21600;
+                rw = w * Convert.ToSingle(((PathToken)adjusts[2]).Value) / 21600;
             }
-            else if (((PathToken)adjusts[0]).get_Code() == 328 && ((PathToken)adjusts[1]).get_Code() == 329
-                && ((PathToken)adjusts[2]).get_Code() == 330)
+            else if (((PathToken)adjusts[0]).Code == 328 && ((PathToken)adjusts[1]).Code == 329
+                && ((PathToken)adjusts[2]).Code == 330)
             {
                 t = h * 14294 / 21600;
-                rx = w * Convert.ToSingle(((PathToken)adjusts[0]).get_Value()) / 21600;
-                ry = h * Convert.ToSingle(((PathToken)adjusts[1]).get_Value()) / 21600;
-                rw = w * Convert.ToSingle(((PathToken)adjusts[2]).get_Value()) / 21600;
+                rx = w * Convert.ToSingle(((PathToken)adjusts[0]).Value) / 21600;
+                ry = h * Convert.ToSingle(((PathToken)adjusts[1]).Value) / 21600;
+                rw = w * Convert.ToSingle(((PathToken)adjusts[2]).Value) / 21600;
             }
         }
         else if (adjustCount == 4)
         {
             // With four values, they are taken by position and the codes are not checked.
-            t = h * (Convert.ToSingle(((PathToken)adjusts[0]).get_Value()) / 21600);
-            rx = w * Convert.ToSingle(((PathToken)adjusts[1]).get_Value()) / 21600;
-            ry = h * Convert.ToSingle(((PathToken)adjusts[2]).get_Value()) / 21600;
-            rw = w * Convert.ToSingle(((PathToken)adjusts[3]).get_Value()) / 21600;
+            t = h * (Convert.ToSingle(((PathToken)adjusts[0]).Value) / 21600);
+            rx = w * Convert.ToSingle(((PathToken)adjusts[1]).Value) / 21600;
+            ry = h * Convert.ToSingle(((PathToken)adjusts[2]).Value) / 21600;
+            rw = w * Convert.ToSingle(((PathToken)adjusts[3]).Value) / 21600;
         }
         else
         {

@@ -98,37 +98,37 @@ internal class ArcShape3 : ShapeRenderer4
 			// A single token sets one adjustment and the other takes its default of 1350 or 25920.
 			if (1 == num7)
 			{
-				if (first.get_Code() == 327)
+				if (first.Code == 327)
 				{
-					num5 = Convert.ToInt32(first.get_Value());
+					num5 = Convert.ToInt32(first.Value);
 					num6 = 25920;
 				}
-				else if (first.get_Code() == 328)
+				else if (first.Code == 328)
 				{
 					num5 = 1350;
-					num6 = Convert.ToInt32(first.get_Value());
+					num6 = Convert.ToInt32(first.Value);
 				}
 			}
 			else if (2 == num7)
 			{
 				PathToken second = (PathToken)Shape.canvas.aefw[1];
-				if (first.get_Code() == 327)
+				if (first.Code == 327)
 				{
-					if (second.get_Code() == 328)
+					if (second.Code == 328)
 					{
-						num5 = Convert.ToInt32(first.get_Value());
-						num6 = Convert.ToInt32(second.get_Value());
+						num5 = Convert.ToInt32(first.Value);
+						num6 = Convert.ToInt32(second.Value);
 					}
-					else if (second.get_Code() == 329)
+					else if (second.Code == 329)
 					{
-						num5 = Convert.ToInt32(first.get_Value());
+						num5 = Convert.ToInt32(first.Value);
 						num6 = 25920;
 					}
 				}
-				else if (first.get_Code() == 328 && second.get_Code() == 329)
+				else if (first.Code == 328 && second.Code == 329)
 				{
 					num5 = 1350;
-					num6 = Convert.ToInt32(first.get_Value());
+					num6 = Convert.ToInt32(first.Value);
 				}
 			}
 			else

@@ -55,7 +55,7 @@ internal class ArcShape4 : ShapeRenderer4
 		ArrayList adjustValues = base.Shape.canvas.AdjustValues;
 		if (adjustValues.Count > 0)
 		{
-			int code = ((PathToken)adjustValues[0]).get_Code();
+			int code = ((PathToken)adjustValues[0]).Code;
 			// Tokens are matched by position and code: 327, 328 and 329 fill the first, second and
 			// third slots, and any slot not supplied keeps its default of 5400, 16200 or 2700.
 			switch (adjustValues.Count)
@@ -63,54 +63,54 @@ internal class ArcShape4 : ShapeRenderer4
 			case 1:
 				if (code == 327)
 				{
-					x = Convert.ToInt32(((PathToken)adjustValues[0]).get_Value());
+					x = Convert.ToInt32(((PathToken)adjustValues[0]).Value);
 					num3 = 16200;
 					num4 = 2700;
 				}
 				else if (code == 328)
 				{
 					x = 5400;
-					num3 = Convert.ToInt32(((PathToken)adjustValues[0]).get_Value());
+					num3 = Convert.ToInt32(((PathToken)adjustValues[0]).Value);
 					num4 = 2700;
 				}
 				else
 				{
 					x = 5400;
 					num3 = 16200;
-					num4 = Convert.ToInt32(((PathToken)adjustValues[0]).get_Value());
+					num4 = Convert.ToInt32(((PathToken)adjustValues[0]).Value);
 				}
 				break;
 			case 2:
 			{
 				// Only the three ordered pairs below are recognised; any other pair leaves all
 				// three values at 0, not at the defaults, because the locals start at 0.
-				int code2 = ((PathToken)adjustValues[1]).get_Code();
+				int code2 = ((PathToken)adjustValues[1]).Code;
 				if (code == 327 && code2 == 328)
 				{
-					x = Convert.ToInt32(((PathToken)adjustValues[0]).get_Value());
-					num3 = Convert.ToInt32(((PathToken)adjustValues[1]).get_Value());
+					x = Convert.ToInt32(((PathToken)adjustValues[0]).Value);
+					num3 = Convert.ToInt32(((PathToken)adjustValues[1]).Value);
 					num4 = 2700;
 				}
 				else if (code == 327 && code2 == 329)
 				{
-					x = Convert.ToInt32(((PathToken)adjustValues[0]).get_Value());
+					x = Convert.ToInt32(((PathToken)adjustValues[0]).Value);
 					num3 = 16200;
-					num4 = Convert.ToInt32(((PathToken)adjustValues[1]).get_Value());
+					num4 = Convert.ToInt32(((PathToken)adjustValues[1]).Value);
 				}
 				else if (code == 328 && code2 == 329)
 				{
 					x = 5400;
-					num3 = Convert.ToInt32(((PathToken)adjustValues[0]).get_Value());
-					num4 = Convert.ToInt32(((PathToken)adjustValues[1]).get_Value());
+					num3 = Convert.ToInt32(((PathToken)adjustValues[0]).Value);
+					num4 = Convert.ToInt32(((PathToken)adjustValues[1]).Value);
 				}
 				break;
 			}
 			// With three tokens the codes are not checked, so the values are taken strictly in
 			// list order.
 			case 3:
-				x = Convert.ToInt32(((PathToken)adjustValues[0]).get_Value());
-				num3 = Convert.ToInt32(((PathToken)adjustValues[1]).get_Value());
-				num4 = Convert.ToInt32(((PathToken)adjustValues[2]).get_Value());
+				x = Convert.ToInt32(((PathToken)adjustValues[0]).Value);
+				num3 = Convert.ToInt32(((PathToken)adjustValues[1]).Value);
+				num4 = Convert.ToInt32(((PathToken)adjustValues[2]).Value);
 				break;
 			// More than three tokens falls back to the defaults and ignores every token.
 			default:

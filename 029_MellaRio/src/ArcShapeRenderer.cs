@@ -71,7 +71,7 @@ internal class ArcShapeRenderer : ShapeRenderer4
 
 		if( Shape.canvas.aefw.Count > 0)
 		{
-			float adjustValue = Convert.ToSingle( ((PathToken)Shape.canvas.aefw[0]).get_Value());
+			float adjustValue = Convert.ToSingle( ((PathToken)Shape.canvas.aefw[0]).Value);
 			// 16473 gives a straight mouth. Each 1888 units away from it bends the mouth by one
 			// mouth height, downward below 16473 and upward above it.
 			if( adjustValue < 16473f)

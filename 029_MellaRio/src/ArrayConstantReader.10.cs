@@ -47,16 +47,16 @@ internal partial struct ArrayConstantReader
             DrawingItem drawing = (DrawingItem)drawings[j];
             // Drawing indexes are offset by the series count so they can't collide with series
             // indexes. With 4 series, a drawing of order 1 gets index 5.
-            int index = seriesList.Count + drawing.get_Order();
+            int index = seriesList.Count + drawing.Order;
             CellTextStyle source = sourceItems.FindItem(index);
             if (source != null && source.Active())
             {
                 continue;
             }
             CellTextStyle style = new CellTextStyle(A_0, layout, index);
-            style.SetText(drawing.get_Label());
+            style.SetText(drawing.Label);
             style.SetKind(BorderKind2.Drawing);
-            style.SetLevel(drawing.get_Owner().Index());
+            style.SetLevel(drawing.Owner.Index());
             style.SetSource(drawing);
             if (source != null)
             {

@@ -89,7 +89,7 @@ internal partial struct ArrayConstantReader
                 // An item counts only when its style is enabled; only the largest extent and
                 // largest angle among enabled items are kept, so several error bars do not add up.
                 DrawingItem drawingItem = re1.ValueItems().GetItem(k);
-                if (!drawingItem.get_Style().IsEnabled())
+                if (!drawingItem.Style.IsEnabled())
                 {
                     continue;
                 }
@@ -99,9 +99,9 @@ internal partial struct ArrayConstantReader
                     num17 = drawingItem.get_Extent();
                 }
 
-                if (drawingItem.get_Angle() > num16)
+                if (drawingItem.Angle > num16)
                 {
-                    num16 = drawingItem.get_Angle();
+                    num16 = drawingItem.Angle;
                 }
             }
 

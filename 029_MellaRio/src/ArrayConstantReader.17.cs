@@ -160,7 +160,7 @@ internal partial struct ArrayConstantReader
 			}
 
 			Size available = new Size(axis.Owner2().__n5feceb66ffc86f38d952786c(), axis.Owner2().Height());
-			Size textSize = RotatedTextHelper.MeasureRotatedSize(axis.Owner2().__nd59eced1ded07f84c145592f(), text, textFormat.__nef2d127de37b942baad06145(), textFormat.get_Font(), available, PatternKind.Center, PatternKind.Center);
+			Size textSize = RotatedTextHelper.MeasureRotatedSize(axis.Owner2().__nd59eced1ded07f84c145592f(), text, textFormat.__nef2d127de37b942baad06145(), textFormat.Font, available, PatternKind.Center, PatternKind.Center);
 			if (textSize.Width < minimumWidth)
 			{
 				minimumWidth = textSize.Width;

@@ -13,7 +13,7 @@ internal partial class ArrayEvaluator
             // An error from any comparison wins at once, before later criteria are checked, so
             // errors surface even when an earlier criterion already passed.
             object result = ValueComparer.argh(value, criteria[index], operators[index], workbook.rdq().acyd().xga());
-            if (result is ErrorValue)
+            if (result is ErrorValue2)
             {
                 return result;
             }
@@ -198,7 +198,7 @@ internal partial class ArrayEvaluator
                 {
                     continue;
                 }
-                if (value is ErrorValue)
+                if (value is ErrorValue2)
                 {
                     // The first error found in a matching source cell aborts the whole total.
                     return value;
@@ -220,7 +220,7 @@ internal partial class ArrayEvaluator
                 {
                     return (double)(total / count);
                 }
-                return ErrorValue.DivideByZero;
+                return ErrorValue2.DivideByZero;
             case 2:
                 return (double)count;
             default:
@@ -266,7 +266,7 @@ internal partial class ArrayEvaluator
                         if (mode != 2)
                         {
                             value = GetValueAt(evaluator, workbook, cell, source, row, column);
-                            if (value is ErrorValue)
+                            if (value is ErrorValue2)
                             {
                                 return value;
                             }
@@ -294,7 +294,7 @@ internal partial class ArrayEvaluator
                         }
                         else
                         {
-                            results[i][j] = ErrorValue.DivideByZero;
+                            results[i][j] = ErrorValue2.DivideByZero;
                         }
                         break;
                     case 2:

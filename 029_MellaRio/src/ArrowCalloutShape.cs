@@ -28,27 +28,27 @@ internal class ArrowCalloutShape : ShapeRenderer4
 		switch (count)
 		{
 		case 1:
-			if (((PathToken)Shape.canvas.Items[0]).get_Code() == 327)
+			if (((PathToken)Shape.canvas.Items[0]).Code == 327)
 			{
 				// Example: a value of 5500 on a 216-high box gives num5 = 216 * 5500 / 21600 = 55.
-				num5 = A_0.Height * (Convert.ToSingle(((PathToken)Shape.canvas.Items[0]).get_Value()) / 21600f);
+				num5 = A_0.Height * (Convert.ToSingle(((PathToken)Shape.canvas.Items[0]).Value) / 21600f);
 				num6 = A_0.Width * 5200f / 21600f;
 				num7 = A_0.Height * 2630f / 21600f;
 				num8 = A_0.Width * 8193f / 21600f;
 			}
-			else if (((PathToken)Shape.canvas.Items[0]).get_Code() == 328)
+			else if (((PathToken)Shape.canvas.Items[0]).Code == 328)
 			{
 				// 0.25462964 equals 5500 / 21600, the default arm depth.
 				num5 = A_0.Height * 0.25462964f;
-				num6 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Items[0]).get_Value()) / 21600f;
+				num6 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Items[0]).Value) / 21600f;
 				num7 = A_0.Height * 2630f / 21600f;
 				num8 = A_0.Width * 8193f / 21600f;
 			}
-			else if (((PathToken)Shape.canvas.Items[0]).get_Code() == 329)
+			else if (((PathToken)Shape.canvas.Items[0]).Code == 329)
 			{
 				num5 = A_0.Height * 0.25462964f;
 				num6 = A_0.Width * 5200f / 21600f;
-				num7 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Items[0]).get_Value()) / 21600f;
+				num7 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Items[0]).Value) / 21600f;
 				num8 = A_0.Width * 8193f / 21600f;
 			}
 			else
@@ -56,89 +56,89 @@ internal class ArrowCalloutShape : ShapeRenderer4
 				num5 = A_0.Height * 0.25462964f;
 				num6 = A_0.Width * 5200f / 21600f;
 				num7 = A_0.Height * 2630f / 21600f;
-				num8 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Items[0]).get_Value()) / 21600f;
+				num8 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Items[0]).Value) / 21600f;
 			}
 			break;
 		case 2:
-			if (((PathToken)Shape.canvas.Items[0]).get_Code() == 327 && ((PathToken)Shape.canvas.Items[1]).get_Code() == 328)
+			if (((PathToken)Shape.canvas.Items[0]).Code == 327 && ((PathToken)Shape.canvas.Items[1]).Code == 328)
 			{
-				num5 = A_0.Height * (Convert.ToSingle(((PathToken)Shape.canvas.Items[0]).get_Value()) / 21600f);
-				num6 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Items[1]).get_Value()) / 21600f;
+				num5 = A_0.Height * (Convert.ToSingle(((PathToken)Shape.canvas.Items[0]).Value) / 21600f);
+				num6 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Items[1]).Value) / 21600f;
 				num7 = A_0.Height * 2630f / 21600f;
 				num8 = A_0.Width * 8193f / 21600f;
 			}
-			else if (((PathToken)Shape.canvas.Items[0]).get_Code() == 327 && ((PathToken)Shape.canvas.Items[1]).get_Code() == 329)
+			else if (((PathToken)Shape.canvas.Items[0]).Code == 327 && ((PathToken)Shape.canvas.Items[1]).Code == 329)
 			{
-				num5 = A_0.Height * (Convert.ToSingle(((PathToken)Shape.canvas.Items[0]).get_Value()) / 21600f);
+				num5 = A_0.Height * (Convert.ToSingle(((PathToken)Shape.canvas.Items[0]).Value) / 21600f);
 				num6 = A_0.Width * 5200f / 21600f;
-				num7 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Items[1]).get_Value()) / 21600f;
+				num7 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Items[1]).Value) / 21600f;
 				num8 = A_0.Width * 8193f / 21600f;
 			}
-			else if (((PathToken)Shape.canvas.Items[0]).get_Code() == 327 && ((PathToken)Shape.canvas.Items[1]).get_Code() == 330)
+			else if (((PathToken)Shape.canvas.Items[0]).Code == 327 && ((PathToken)Shape.canvas.Items[1]).Code == 330)
 			{
-				num5 = A_0.Height * (Convert.ToSingle(((PathToken)Shape.canvas.Items[0]).get_Value()) / 21600f);
+				num5 = A_0.Height * (Convert.ToSingle(((PathToken)Shape.canvas.Items[0]).Value) / 21600f);
 				num6 = A_0.Width * 5200f / 21600f;
 				num7 = A_0.Height * 2630f / 21600f;
-				num8 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Items[1]).get_Value()) / 21600f;
+				num8 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Items[1]).Value) / 21600f;
 			}
-			else if (((PathToken)Shape.canvas.Items[0]).get_Code() == 328 && ((PathToken)Shape.canvas.Items[1]).get_Code() == 329)
+			else if (((PathToken)Shape.canvas.Items[0]).Code == 328 && ((PathToken)Shape.canvas.Items[1]).Code == 329)
 			{
 				num5 = A_0.Height * 0.25462964f;
-				num6 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Items[0]).get_Value()) / 21600f;
-				num7 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Items[1]).get_Value()) / 21600f;
+				num6 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Items[0]).Value) / 21600f;
+				num7 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Items[1]).Value) / 21600f;
 				num8 = A_0.Width * 8193f / 21600f;
 			}
-			else if (((PathToken)Shape.canvas.Items[0]).get_Code() == 328 && ((PathToken)Shape.canvas.Items[1]).get_Code() == 330)
+			else if (((PathToken)Shape.canvas.Items[0]).Code == 328 && ((PathToken)Shape.canvas.Items[1]).Code == 330)
 			{
 				num5 = A_0.Height * 0.25462964f;
-				num6 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Items[0]).get_Value()) / 21600f;
+				num6 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Items[0]).Value) / 21600f;
 				num7 = A_0.Height * 2630f / 21600f;
-				num8 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Items[1]).get_Value()) / 21600f;
+				num8 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Items[1]).Value) / 21600f;
 			}
-			else if (((PathToken)Shape.canvas.Items[0]).get_Code() == 329 && ((PathToken)Shape.canvas.Items[1]).get_Code() == 330)
+			else if (((PathToken)Shape.canvas.Items[0]).Code == 329 && ((PathToken)Shape.canvas.Items[1]).Code == 330)
 			{
 				num5 = A_0.Height * 0.25462964f;
 				num6 = A_0.Width * 5200f / 21600f;
-				num7 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Items[0]).get_Value()) / 21600f;
-				num8 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Items[1]).get_Value()) / 21600f;
+				num7 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Items[0]).Value) / 21600f;
+				num8 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Items[1]).Value) / 21600f;
 			}
 			break;
 		case 3:
-			if (((PathToken)Shape.canvas.Items[0]).get_Code() == 327 && ((PathToken)Shape.canvas.Items[1]).get_Code() == 328 && ((PathToken)Shape.canvas.Items[2]).get_Code() == 329)
+			if (((PathToken)Shape.canvas.Items[0]).Code == 327 && ((PathToken)Shape.canvas.Items[1]).Code == 328 && ((PathToken)Shape.canvas.Items[2]).Code == 329)
 			{
-				num5 = A_0.Height * (Convert.ToSingle(((PathToken)Shape.canvas.Items[0]).get_Value()) / 21600f);
-				num6 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Items[1]).get_Value()) / 21600f;
-				num7 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Items[2]).get_Value()) / 21600f;
+				num5 = A_0.Height * (Convert.ToSingle(((PathToken)Shape.canvas.Items[0]).Value) / 21600f);
+				num6 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Items[1]).Value) / 21600f;
+				num7 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Items[2]).Value) / 21600f;
 				num8 = A_0.Width * 8193f / 21600f;
 			}
-			else if (((PathToken)Shape.canvas.Items[0]).get_Code() == 327 && ((PathToken)Shape.canvas.Items[1]).get_Code() == 329 && ((PathToken)Shape.canvas.Items[2]).get_Code() == 330)
+			else if (((PathToken)Shape.canvas.Items[0]).Code == 327 && ((PathToken)Shape.canvas.Items[1]).Code == 329 && ((PathToken)Shape.canvas.Items[2]).Code == 330)
 			{
-				num5 = A_0.Height * (Convert.ToSingle(((PathToken)Shape.canvas.Items[0]).get_Value()) / 21600f);
+				num5 = A_0.Height * (Convert.ToSingle(((PathToken)Shape.canvas.Items[0]).Value) / 21600f);
 				num6 = A_0.Width * 5200f / 21600f;
-				num7 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Items[1]).get_Value()) / 21600f;
-				num8 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Items[2]).get_Value()) / 21600f;
+				num7 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Items[1]).Value) / 21600f;
+				num8 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Items[2]).Value) / 21600f;
 			}
-			else if (((PathToken)Shape.canvas.Items[0]).get_Code() == 328 && ((PathToken)Shape.canvas.Items[1]).get_Code() == 329 && ((PathToken)Shape.canvas.Items[2]).get_Code() == 330)
+			else if (((PathToken)Shape.canvas.Items[0]).Code == 328 && ((PathToken)Shape.canvas.Items[1]).Code == 329 && ((PathToken)Shape.canvas.Items[2]).Code == 330)
 			{
 				num5 = A_0.Height * 0.25462964f;
-				num6 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Items[0]).get_Value()) / 21600f;
-				num7 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Items[1]).get_Value()) / 21600f;
-				num8 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Items[2]).get_Value()) / 21600f;
+				num6 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Items[0]).Value) / 21600f;
+				num7 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Items[1]).Value) / 21600f;
+				num8 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Items[2]).Value) / 21600f;
 			}
-			else if (((PathToken)Shape.canvas.Items[0]).get_Code() == 327 && ((PathToken)Shape.canvas.Items[1]).get_Code() == 328 && ((PathToken)Shape.canvas.Items[2]).get_Code() == 330)
+			else if (((PathToken)Shape.canvas.Items[0]).Code == 327 && ((PathToken)Shape.canvas.Items[1]).Code == 328 && ((PathToken)Shape.canvas.Items[2]).Code == 330)
 			{
-				num5 = A_0.Height * (Convert.ToSingle(((PathToken)Shape.canvas.Items[0]).get_Value()) / 21600f);
-				num6 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Items[1]).get_Value()) / 21600f;
+				num5 = A_0.Height * (Convert.ToSingle(((PathToken)Shape.canvas.Items[0]).Value) / 21600f);
+				num6 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Items[1]).Value) / 21600f;
 				num7 = A_0.Height * 2630f / 21600f;
-				num8 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Items[2]).get_Value()) / 21600f;
+				num8 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Items[2]).Value) / 21600f;
 			}
 			break;
 		case 4:
 			// With four items the codes are not checked; values are taken in position order.
-			num5 = A_0.Height * (Convert.ToSingle(((PathToken)Shape.canvas.Items[0]).get_Value()) / 21600f);
-			num6 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Items[1]).get_Value()) / 21600f;
-			num7 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Items[2]).get_Value()) / 21600f;
-			num8 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Items[3]).get_Value()) / 21600f;
+			num5 = A_0.Height * (Convert.ToSingle(((PathToken)Shape.canvas.Items[0]).Value) / 21600f);
+			num6 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Items[1]).Value) / 21600f;
+			num7 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Items[2]).Value) / 21600f;
+			num8 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Items[3]).Value) / 21600f;
 			break;
 		// Zero items or more than four fall back to all defaults.
 		default:

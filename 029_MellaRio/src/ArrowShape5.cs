@@ -101,19 +101,19 @@ internal class ArrowShape5 : ShapeRenderer4
 			{
 				// Codes 327 to 330 fill the four adjustment slots in order; other codes are
 				// ignored, and a repeated code keeps its last value.
-				switch (token.get_Code())
+				switch (token.Code)
 				{
 				case 327:
-					num5 = Convert.ToInt32(token.get_Value());
+					num5 = Convert.ToInt32(token.Value);
 					break;
 				case 328:
-					num6 = Convert.ToInt32(token.get_Value());
+					num6 = Convert.ToInt32(token.Value);
 					break;
 				case 329:
-					num7 = Convert.ToInt32(token.get_Value());
+					num7 = Convert.ToInt32(token.Value);
 					break;
 				case 330:
-					num8 = Convert.ToInt32(token.get_Value());
+					num8 = Convert.ToInt32(token.Value);
 					break;
 				}
 			}

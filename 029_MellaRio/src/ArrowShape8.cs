@@ -23,21 +23,21 @@ internal class ArrowShape8 : ShapeRenderer4
 		{
 			// Code 327 sets only the head position; the shaft thickness keeps its default. Any
 			// other code is read as the shaft margin.
-			if (((PathToken)Shape.canvas.Adjustments[0]).get_Code() == 327)
+			if (((PathToken)Shape.canvas.Adjustments[0]).Code == 327)
 			{
-				headOffset = System.Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600f * bounds.Width;
+				headOffset = System.Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600f * bounds.Width;
 				shaftHeight = bounds.Height - 2f * (bounds.Height * 0.2336574f);
 			}
 			else
 			{
 				headOffset = bounds.Width * 0.74703705f;
-				shaftHeight = bounds.Height - 2f * (System.Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600f * bounds.Height);
+				shaftHeight = bounds.Height - 2f * (System.Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600f * bounds.Height);
 			}
 		}
 		else if (count == 2)
 		{
-			headOffset = System.Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600f * bounds.Width;
-			shaftHeight = bounds.Height - 2f * (System.Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).get_Value()) / 21600f * bounds.Height);
+			headOffset = System.Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600f * bounds.Width;
+			shaftHeight = bounds.Height - 2f * (System.Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).Value) / 21600f * bounds.Height);
 		}
 		else
 		{

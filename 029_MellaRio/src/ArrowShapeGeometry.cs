@@ -22,11 +22,11 @@ internal class ArrowShapeGeometry : ShapeRenderer4
         {
             case 1:
             {
-                if (((PathToken)Shape.canvas.Adjustments[0]).get_Code() == 327)
+                if (((PathToken)Shape.canvas.Adjustments[0]).Code == 327)
                 {
                     // A single 327 token sets the head only; the shaft keeps its default, where
                     // each notch is about 23.4% of the height.
-                    headInset = bounds.Width - System.Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600f * bounds.Width;
+                    headInset = bounds.Width - System.Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600f * bounds.Width;
                     shaftHeight = bounds.Height - 2f * (bounds.Height * 0.2336574f);
                 }
                 else
@@ -34,7 +34,7 @@ internal class ArrowShapeGeometry : ShapeRenderer4
                     headInset = bounds.Width * 0.74703705f;
                     // Any other single token sets the notch depth from the top. Each side takes
                     // value/21600 of the height, so 5400 leaves half the height for the shaft.
-                    shaftHeight = bounds.Height - 2f * (System.Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600f * bounds.Height);
+                    shaftHeight = bounds.Height - 2f * (System.Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600f * bounds.Height);
                 }
                 break;
             }
@@ -42,8 +42,8 @@ internal class ArrowShapeGeometry : ShapeRenderer4
             {
                 // With two tokens, the first is always used for the head and the second for the
                 // shaft; their codes are not checked.
-                headInset = bounds.Width - System.Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600f * bounds.Width;
-                shaftHeight = bounds.Height - 2f * ((System.Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).get_Value()) / 21600f) * bounds.Height);
+                headInset = bounds.Width - System.Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600f * bounds.Width;
+                shaftHeight = bounds.Height - 2f * ((System.Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).Value) / 21600f) * bounds.Height);
                 break;
             }
             default:

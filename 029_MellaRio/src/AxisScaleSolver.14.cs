@@ -274,7 +274,7 @@ internal partial class AxisScaleSolver
                 text = CellRenderer3.FormatAxisValue(layout, value);
             }
 
-            Size area = new Size(layout.Model().get_Width(), layout.Model().get_Height());
+            Size area = new Size(layout.Model().Width, layout.Model().get_Height());
             Size size = TextMeasure.MeasureRotatedTextInSize(layout.Model().GetGraphics(), text, style.RotationAngle(), style.TextFont(), area, PatternKind.Center, PatternKind.Center);
             if (size.Width < minWidth)
             {

@@ -96,7 +96,7 @@ internal partial class AxisScaleSolver
         // Working rectangle inside a fixed edge margin. Each docked element below takes space off
         // it in turn, so the docking order sets which element is placed nearer the chart edge.
         Rectangle rect = new Rectangle(EdgeMargin, EdgeMargin,
-            view.get_Width() - EdgeMargin * 2,
+            view.Width - EdgeMargin * 2,
             view.get_Height() - EdgeMargin * 2);
 
         // Chart title at the top
@@ -106,7 +106,7 @@ internal partial class AxisScaleSolver
             // rect drops by the title height plus ControlGap.
             SizeF titleArea = new SizeF(rect.Width * 0.8f, rect.Height * 0.5f);
             Size titleSize = ElementRenderer.MeasureText(canvas, view.GetSeriesFactory(), titleArea);
-            view.GetSeriesFactory().GetLayout().bounds.X = (view.get_Width() - titleSize.Width) / 2;
+            view.GetSeriesFactory().GetLayout().bounds.X = (view.Width - titleSize.Width) / 2;
             view.GetSeriesFactory().GetLayout().bounds.Y = EdgeMargin;
             view.GetSeriesFactory().GetLayout().bounds.Size = titleSize;
             rect.Y += titleSize.Height + ControlGap;
@@ -279,9 +279,9 @@ internal partial class AxisScaleSolver
             rect.Y += LargeGap;
             // Both extents are trimmed so the plot keeps LargeGap of space inside the view on the
             // right and bottom.
-            if (rect.Right + LargeGap > view.get_Width())
+            if (rect.Right + LargeGap > view.Width)
             {
-                rect.Width = view.get_Width() - LargeGap - rect.X;
+                rect.Width = view.Width - LargeGap - rect.X;
             }
             if (rect.Bottom + LargeGap > view.get_Height())
             {

@@ -75,13 +75,13 @@ internal class CalloutLayout : ShapeRenderer4
 		// adjustment at zero.
 		foreach (PathToken item in arrayList)
 		{
-			switch (item.get_Code())
+			switch (item.Code)
 			{
 			case 327:
-				num5 = Convert.ToInt32(item.get_Value());
+				num5 = Convert.ToInt32(item.Value);
 				break;
 			case 328:
-				num6 = Convert.ToInt32(item.get_Value());
+				num6 = Convert.ToInt32(item.Value);
 				break;
 			}
 		}

@@ -40,24 +40,24 @@ internal class CanShape : ShapeRenderer4
         // Adjustment values are on a 21600 scale, so 10800 on a 200-unit-tall shape gives 100.
         if (Shape.canvas.Adjustments.Count == 2)
         {
-            height = totalHeight * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600;
-            yCrop = totalHeight * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).get_Value()) / 21600;
+            height = totalHeight * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600;
+            yCrop = totalHeight * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).Value) / 21600;
         }
         else if (Shape.canvas.Adjustments.Count == 1)
         {
             // With a single adjustment, code 327 sets the arc height and 328 sets the middle
             // point; the value not supplied falls back to its default.
-            if (((PathToken)Shape.canvas.Adjustments[0]).get_Code() == 327)
+            if (((PathToken)Shape.canvas.Adjustments[0]).Code == 327)
             {
-                height = totalHeight * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600;
+                height = totalHeight * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600;
                 yCrop = 3 * totalHeight / 6;
             }
             else
             {
                 height = totalHeight / 10;
-                if (((PathToken)Shape.canvas.Adjustments[0]).get_Code() == 328)
+                if (((PathToken)Shape.canvas.Adjustments[0]).Code == 328)
                 {
-                    yCrop = totalHeight * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600;
+                    yCrop = totalHeight * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600;
                 }
                 else
                 {

@@ -20,7 +20,7 @@ internal partial class Cell3
         }
         if (!(value is Array))
         {
-            ArrayOperation operation = Workbook.get_Workbook().rdq().acyd();
+            ArrayOperation operation = Workbook.Workbook.rdq().acyd();
             if (operation.xgd() && value is double)
             {
                 value = ResolveNumber((double)value);
@@ -73,7 +73,7 @@ internal partial class Cell3
             {
                 return obj;
             }
-            return DateConverter.asia((double)((int)obj), Workbook.get_Workbook().rdq().acyd().xga());
+            return DateConverter.asia((double)((int)obj), Workbook.Workbook.rdq().acyd().xga());
         }
         switch (typeCode)
         {
@@ -84,7 +84,7 @@ internal partial class Cell3
                     double num = (double)obj;
                     if (num >= 0.0)
                     {
-                        return DateConverter.asia(num, Workbook.get_Workbook().rdq().acyd().xga());
+                        return DateConverter.asia(num, Workbook.Workbook.rdq().acyd().xga());
                     }
                     return obj;
                 }
@@ -174,7 +174,7 @@ internal partial class Cell3
                 return segment;
             }
         }
-        Segment newSegment = new Segment(start, length, Workbook.get_Workbook(), false);
+        Segment newSegment = new Segment(start, length, Workbook.Workbook, false);
         newSegment.ajsd().CopyFrom(GetRoot().ChildShapes());
         newSegment.ajsd().ResetFlags();
         arrayList.Add(newSegment);
@@ -195,7 +195,7 @@ internal partial class Cell3
         if (!anchor.alsk())
         {
             ChunkSource source = Workbook.GetOwner();
-            int index = source.aqbb(anchor, GetRoot().ChildShapes().FontIndex(), Workbook.get_Workbook());
+            int index = source.aqbb(anchor, GetRoot().ChildShapes().FontIndex(), Workbook.Workbook);
             Value = source.aqaw[index];
         }
     }
@@ -212,7 +212,7 @@ internal partial class Cell3
             return null;
         }
         Anchor anchor = (Anchor)Value;
-        ArrayList arrayList = anchor.alsg(Workbook.get_Workbook(), this);
+        ArrayList arrayList = anchor.alsg(Workbook.Workbook, this);
         Segment[] array = new Segment[arrayList.Count];
         for (int j = 0; j < array.Length; j++)
         {
@@ -234,7 +234,7 @@ internal partial class Cell3
             return arrayList;
         }
         Anchor anchor = (Anchor)Value;
-        ArrayList segments = anchor.alsg(Workbook.get_Workbook(), this);
+        ArrayList segments = anchor.alsg(Workbook.Workbook, this);
         for (int j = 0; j < segments.Count; j++)
         {
             Segment segment = (Segment)segments[j];
@@ -262,7 +262,7 @@ internal partial class Cell3
         if (IsFormula2())
         {
             Anchor anchor = (Anchor)Value;
-            ArrayList segments = anchor.alsg(Workbook.get_Workbook(), this);
+            ArrayList segments = anchor.alsg(Workbook.Workbook, this);
             FontFormat defaultFont = root.ExistingChildShapes();
             for (int j = 0; j < segments.Count; j++)
             {
@@ -276,7 +276,7 @@ internal partial class Cell3
                 }
                 if (font != null)
                 {
-                    splitSegment.Owner = new FontFormat(Workbook.get_Workbook(), null, false);
+                    splitSegment.Owner = new FontFormat(Workbook.Workbook, null, false);
                     splitSegment.Owner.CopyFrom(font);
                 }
                 arrayList.Add(splitSegment);
@@ -289,7 +289,7 @@ internal partial class Cell3
             FontFormat font = root.ExistingChildShapes();
             if (font != null)
             {
-                splitSegment.Owner = new FontFormat(Workbook.get_Workbook(), null, false);
+                splitSegment.Owner = new FontFormat(Workbook.Workbook, null, false);
                 splitSegment.Owner.CopyFrom(font);
             }
             arrayList.Add(splitSegment);
@@ -300,22 +300,22 @@ internal partial class Cell3
     internal void ApplyFormatting(Hashtable table)
     {
         ResourceEntry entry = (ResourceEntry)Value;
-        BinaryFieldCodec.WriteHashtable(entry.Payload, -1, -1, table, Workbook.get_Workbook());
+        BinaryFieldCodec.WriteHashtable(entry.Payload, -1, -1, table, Workbook.Workbook);
         if (entry.Content() == null)
         {
             return;
         }
-        BinaryFieldCodec.WriteHashtable(entry.Content().aboj(), -1, -1, table, Workbook.get_Workbook());
+        BinaryFieldCodec.WriteHashtable(entry.Content().aboj(), -1, -1, table, Workbook.Workbook);
     }
 
     internal bool IsMerged()
     {
-        return Workbook.get_Grid().kbh(Row, (int)Column);
+        return Workbook.Grid.kbh(Row, (int)Column);
     }
 
     internal CellRange2 GetMergeArea()
     {
-        return Workbook.get_Grid().kbf(Workbook, Row, (int)Column);
+        return Workbook.Grid.kbf(Workbook, Row, (int)Column);
     }
 
     internal string Text()
@@ -352,20 +352,20 @@ internal partial class Cell3
                     continue;
                 }
                 entry = (ResourceEntry)cell.Value;
-                if (!Workbook.get_Workbook().rew().MatchesCellToken(1, entry.Payload))
+                if (!Workbook.Workbook.rew().MatchesCellToken(1, entry.Payload))
                 {
                     continue;
                 }
                 int sourceRow = 0;
                 int sourceColumn = 0;
-                Workbook.get_Workbook().rew().ReadDimensions(entry.Payload, out sourceRow, out sourceColumn);
+                Workbook.Workbook.rew().ReadDimensions(entry.Payload, out sourceRow, out sourceColumn);
                 if (sourceRow != Row || sourceColumn != Column)
                 {
                     continue;
                 }
                 byte[] copy = new byte[array.Length];
                 Array.Copy(array, copy, array.Length);
-                BinaryFieldCodec.WriteRange(copy, -1, -1, cell.Row, (int)cell.Column, Workbook.get_Workbook());
+                BinaryFieldCodec.WriteRange(copy, -1, -1, cell.Row, (int)cell.Column, Workbook.Workbook);
                 entry.Payload = copy;
             }
         }
@@ -383,10 +383,10 @@ internal partial class Cell3
         }
         ResolveValue();
         string text = formula.Trim();
-        Workbook.get_Workbook().rew().SetSharedFormula(this, text, rowCount, columnCount);
-        if (Workbook.get_Workbook().rdq().acxk)
+        Workbook.Workbook.rew().SetSharedFormula(this, text, rowCount, columnCount);
+        if (Workbook.Workbook.rdq().acxk)
         {
-            Workbook.get_Workbook().rdq().acxl.yno(this);
+            Workbook.Workbook.rdq().acxl.yno(this);
         }
         byte[] data = GetData();
         for (int row = Row; row < Row + rowCount; row++)
@@ -402,9 +402,9 @@ internal partial class Cell3
                 byte[] array = new byte[data.Length];
                 Array.Copy(data, array, data.Length);
                 cell.Value = new ResourceEntry(null, array, null);
-                if (cell.Workbook.get_Workbook().rdq().acxk)
+                if (cell.Workbook.Workbook.rdq().acxk)
                 {
-                    cell.Workbook.get_Workbook().rdq().acxl.yno(cell);
+                    cell.Workbook.Workbook.rdq().acxl.yno(cell);
                 }
             }
         }
@@ -423,7 +423,7 @@ internal partial class Cell3
             throw new ArgumentOutOfRangeException();
         }
         ResolveValue();
-        Workbook.get_Workbook().rew().SetSharedFormula(this, formula.Trim(), rowCount, columnCount);
+        Workbook.Workbook.rew().SetSharedFormula(this, formula.Trim(), rowCount, columnCount);
         ResourceEntry entry = (ResourceEntry)Value;
         entry.Content().abog(range);
         return entry.Payload;

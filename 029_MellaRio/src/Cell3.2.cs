@@ -11,7 +11,7 @@ internal partial class Cell3
 		Row = row;
 		Column = column;
 		Workbook = writer;
-		if (column > writer.get_DefaultStyle())
+		if (column > writer.DefaultStyle)
 		{
 			writer.set_DefaultStyle(column);
 		}
@@ -72,32 +72,32 @@ internal partial class Cell3
 
 	internal void ResolveValue()
 	{
-		if (Workbook.get_Workbook().rdq().acxk)
+		if (Workbook.Workbook.rdq().acxk)
 		{
 			if (HasFormula())
 			{
 				CopyBlockValues();
-				Workbook.get_Workbook().rdq().acxl.yno(this);
+				Workbook.Workbook.rdq().acxl.yno(this);
 				Weight((byte)0);
-				if (Workbook.get_Workbook().rdq().acxm != null)
+				if (Workbook.Workbook.rdq().acxm != null)
 				{
-					Workbook.get_Workbook().rdq().acxm.vec(this);
+					Workbook.Workbook.rdq().acxm.vec(this);
 				}
 				ResourceEntry entry = (ResourceEntry)Value;
 				byte[] payload = entry.Payload;
 				BinaryFieldCodec.WriteRecord(payload, -1, -1, this);
-				Workbook.get_Workbook().rdq().acxm.vec(this);
+				Workbook.Workbook.rdq().acxm.vec(this);
 				Value = null;
 				return;
 			}
 			if (ValueType() == CellType2.String)
 			{
-				Workbook.get_Workbook().rbd.aqbb(Value, this);
+				Workbook.Workbook.rbd.aqbb(Value, this);
 			}
 			Value = null;
-			if (Workbook.get_Workbook().rdq().acxm != null)
+			if (Workbook.Workbook.rdq().acxm != null)
 			{
-				Workbook.get_Workbook().rdq().acxm.vec(this);
+				Workbook.Workbook.rdq().acxm.vec(this);
 			}
 			IEnumerator enumerator = GetChildEnumerator();
 			if (enumerator != null)
@@ -105,7 +105,7 @@ internal partial class Cell3
 				while (enumerator.MoveNext())
 				{
 					Cell3 current = (Cell3)enumerator.Current;
-					Workbook.get_Workbook().rdq().acxl.yno(current);
+					Workbook.Workbook.rdq().acxl.yno(current);
 					current.Weight((byte)0);
 				}
 			}
@@ -113,7 +113,7 @@ internal partial class Cell3
 			{
 				foreach (Cell3 dependent in Dependents())
 				{
-					Workbook.get_Workbook().rdq().acxl.yno(dependent);
+					Workbook.Workbook.rdq().acxl.yno(dependent);
 					dependent.Weight((byte)0);
 				}
 			}
@@ -126,7 +126,7 @@ internal partial class Cell3
 				CopyBlockValues();
 				break;
 			case CellKind6.String:
-				Workbook.get_Workbook().rbd.aqbb(Value, this);
+				Workbook.Workbook.rbd.aqbb(Value, this);
 				break;
 			}
 			Value = null;
@@ -141,7 +141,7 @@ internal partial class Cell3
 			SetStringValue(text);
 			return;
 		}
-		CellSpan span = CellParser.irc(text, Workbook.get_Workbook().rdq().acyd());
+		CellSpan span = CellParser.irc(text, Workbook.Workbook.rdq().acyd());
 		if (span == null)
 		{
 			SetStringValue(text);
@@ -186,7 +186,7 @@ internal partial class Cell3
 			{
 				throw new RecordException(ErrorCode.StringTooLong, Address() + RecordTableEnumerator.b("", 16));
 			}
-			Workbook.get_Workbook().rbd.aqbb(text, this);
+			Workbook.Workbook.rbd.aqbb(text, this);
 		}
 		else
 		{
@@ -197,7 +197,7 @@ internal partial class Cell3
 	public void SetDateTime(DateTime value)
 	{
 		ResolveValue();
-		double num = DateConverter.asia(value, Workbook.get_Workbook().rdq().acyd().xga());
+		double num = DateConverter.asia(value, Workbook.Workbook.rdq().acyd().xga());
 		if (num < 0.0)
 		{
 			SheetShape shape = GetRoot();
@@ -236,9 +236,9 @@ internal partial class Cell3
 		switch (typeCode)
 		{
 		case TypeCode.Int32:
-			return DateConverter.asia((double)(int)obj, Workbook.get_Workbook().rdq().acyd().xga());
+			return DateConverter.asia((double)(int)obj, Workbook.Workbook.rdq().acyd().xga());
 		case TypeCode.Double:
-			return DateConverter.asia((double)obj, Workbook.get_Workbook().rdq().acyd().xga());
+			return DateConverter.asia((double)obj, Workbook.Workbook.rdq().acyd().xga());
 		case TypeCode.DateTime:
 			return (DateTime)obj;
 		default:
@@ -351,7 +351,7 @@ internal partial class Cell3
 				buffer = new byte[buffer.Length];
 			}
 			CellRecord3 cellRecord = new CellRecord3(entry.Payload);
-			cellRecord.WriteCell((ushort)Row, (byte)Column, (ushort)styleIndex, entry.Origin, IsLinked(), Workbook.get_Workbook().rdq().acyd().xei, Workbook.get_Workbook().rdq().acyd().xga());
+			cellRecord.WriteCell((ushort)Row, (byte)Column, (ushort)styleIndex, entry.Origin, IsLinked(), Workbook.Workbook.rdq().acyd().xei, Workbook.Workbook.rdq().acyd().xga());
 			cellRecord.WriteTo(writer);
 			if (entry.Content() != null)
 			{
@@ -445,7 +445,7 @@ internal partial class Cell3
 		{
 			ResourceEntry entry = (ResourceEntry)Value;
 			entry.Name = null;
-			BinaryFieldCodec.WriteFrame(Workbook.get_Workbook(), 0, 0, 0, Column, Column - source.Column, source.Column, entry.Payload, -1, -1);
+			BinaryFieldCodec.WriteFrame(Workbook.Workbook, 0, 0, 0, Column, Column - source.Column, source.Column, entry.Payload, -1, -1);
 		}
 	}
 
@@ -464,7 +464,7 @@ internal partial class Cell3
 		{
 			ResourceEntry entry = (ResourceEntry)Value;
 			entry.Name = null;
-			BinaryFieldCodec.WriteFrame(Workbook.get_Workbook(), Row, Row - source.Row, source.Row, 0, 0, 0, entry.Payload, -1, -1);
+			BinaryFieldCodec.WriteFrame(Workbook.Workbook, Row, Row - source.Row, source.Row, 0, 0, 0, entry.Payload, -1, -1);
 		}
 	}
 

@@ -128,9 +128,9 @@ internal partial class Cell3 {
 
         ResourceEntry entry = (ResourceEntry)this.Value;
         if (entry.Content != null)
-            return BinaryFieldCodec.ParseBooleanMarker(this.Workbook.get_Workbook(), entry.Content.aboj(), -1);
+            return BinaryFieldCodec.ParseBooleanMarker(this.Workbook.Workbook, entry.Content.aboj(), -1);
         if (entry.Payload != null)
-            return BinaryFieldCodec.ParseBooleanMarker(this.Workbook.get_Workbook(), entry.Payload, -1);
+            return BinaryFieldCodec.ParseBooleanMarker(this.Workbook.Workbook, entry.Payload, -1);
 
         return false;
     }
@@ -240,7 +240,7 @@ internal partial class Cell3 {
                     return CellType.Invalid;
                 return CellType.Number;
             case TypeCode.DateTime:
-                number = DateConverter.asia((System.DateTime)this.Value, this.Workbook.get_Workbook().rdq().acyd().xga());
+                number = DateConverter.asia((System.DateTime)this.Value, this.Workbook.Workbook.rdq().acyd().xga());
                 if (!NumberConverter.ayjj(number))
                     return CellType.Invalid;
                 return CellType.Number;

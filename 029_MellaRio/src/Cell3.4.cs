@@ -383,7 +383,7 @@ internal partial class Cell3
                 return RecordTableEnumerator.b("", 5);
             }
 
-            value = DateConverter.asia((double)(int)value, Workbook.get_Workbook().rdq().acyd().xga());
+            value = DateConverter.asia((double)(int)value, Workbook.Workbook.rdq().acyd().xga());
             text = FormatValue(shape, value);
 
             if (text != null)
@@ -414,7 +414,7 @@ internal partial class Cell3
                     return RecordTableEnumerator.b("", 5);
                 }
 
-                value = DateConverter.asia((double)value, Workbook.get_Workbook().rdq().acyd().xga());
+                value = DateConverter.asia((double)value, Workbook.Workbook.rdq().acyd().xga());
                 text = FormatValue(shape, value);
 
                 if (text != null)
@@ -510,7 +510,7 @@ internal partial class Cell3
                 return (double)value;
 
             case TypeCode.DateTime:
-                return DateConverter.asia((DateTime)value, Workbook.get_Workbook().rdq().acyd().xga());
+                return DateConverter.asia((DateTime)value, Workbook.Workbook.rdq().acyd().xga());
 
             default:
                 throw new RecordException(ErrorCode.TypeMismatch, RecordTableEnumerator.b("_m2E", 2) + Address());

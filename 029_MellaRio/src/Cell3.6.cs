@@ -36,7 +36,7 @@ internal partial class Cell3
 		{
 			return;
 		}
-		workbook = Workbook.get_Workbook();
+		workbook = Workbook.Workbook;
 		// A source without a workbook is attached to this one before any of its settings are read.
 		if (A_0.Drawing() == null)
 		{
@@ -226,7 +226,7 @@ internal partial class Cell3
 		}
 		// Registering may hand back the index of a matching format that already exists; that index
 		// becomes this cell's Position.
-		Position = Workbook.get_Workbook().rff().yok(merged);
+		Position = Workbook.Workbook.rff().yok(merged);
 	}
 	public virtual void Commit(SheetShape A_0, FeatureFlags A_1)
 	{
@@ -238,11 +238,11 @@ internal partial class Cell3
 			return;
 		}
 		if (A_0.Drawing() == null)
-			A_0.Drawing(Workbook.get_Workbook());
+			A_0.Drawing(Workbook.Workbook);
 		node = BuildNode();
 		// Commit builds the cell's format from BuildNode and lets TextHelper apply A_0 under A_1,
 		// rather than copying changed settings one by one.
 		TextHelper.ayjn(A_0, node, A_1);
-		Position = Workbook.get_Workbook().rff().yok(node);
+		Position = Workbook.Workbook.rff().yok(node);
 	}
 }

@@ -16,7 +16,7 @@ internal partial class Cell3 {
         if (child == null) {
             return;
         }
-        if (!Workbook.get_Workbook().rdq().acyd().xgi()) {
+        if (!Workbook.Workbook.rdq().acyd().xgi()) {
             return;
         }
         if (child == this) {
@@ -45,7 +45,7 @@ internal partial class Cell3 {
     [System.Runtime.CompilerServices.SpecialName]
     internal System.Collections.ArrayList Dependents {
         get {
-            return Workbook.get_Workbook().rdq().acxm.veb(Workbook.GetOptions(), Row, Column);
+            return Workbook.Workbook.rdq().acxm.veb(Workbook.GetOptions(), Row, Column);
         }
     }
 
@@ -258,7 +258,7 @@ internal partial class Cell3 {
             return;
         }
         try {
-            CellStyle5 evaluator = new CellStyle5(Workbook.get_Workbook().rdq());
+            CellStyle5 evaluator = new CellStyle5(Workbook.Workbook.rdq());
             evaluator.ahwz(ignoreErrors, state);
             evaluator.ahwz(DeliveryMode.Direct);
             object result = evaluator.ahxb(this);
@@ -329,7 +329,7 @@ internal partial class Cell3 {
         }
         int row = 0;
         int column = 0;
-        Workbook.get_Workbook().rew().khs(block, out row, out column);
+        Workbook.Workbook.rew().khs(block, out row, out column);
         Cell3 owner = Workbook.GetCellAt(row, column);
         if (owner == null || !owner.HasFormula || owner.Data == null || !owner.Data.aboi()) {
             return;

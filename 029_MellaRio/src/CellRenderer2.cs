@@ -771,9 +771,9 @@ internal partial struct CellRenderer2
         {
             bounds.Y = (float)AxisScaleSolver.LargeGap;
         }
-        if (bounds.Right > chart.get_Width() - AxisScaleSolver.LargeGap)
+        if (bounds.Right > chart.Width - AxisScaleSolver.LargeGap)
         {
-            bounds.X = chart.get_Width() - AxisScaleSolver.LargeGap - bounds.Width;
+            bounds.X = chart.Width - AxisScaleSolver.LargeGap - bounds.Width;
         }
         if (bounds.Bottom > chart.get_Height() - AxisScaleSolver.LargeGap)
         {

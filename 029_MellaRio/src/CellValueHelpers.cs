@@ -404,7 +404,7 @@ internal class CellValueHelpers
 		{
 			return 0d;
 		}
-		if (A_1 is ErrorValue)
+		if (A_1 is ErrorValue2)
 		{
 			return A_1;
 		}
@@ -453,7 +453,7 @@ internal class CellValueHelpers
 						{
 						}
 					}
-					return ErrorValue.Value;
+					return ErrorValue2.Value;
 				}
 		}
 
@@ -569,7 +569,7 @@ internal class CellValueHelpers
 		{
 			return null;
 		}
-		if (A_0 is ErrorValue)
+		if (A_0 is ErrorValue2)
 		{
 			return A_0;
 		}
@@ -581,7 +581,7 @@ internal class CellValueHelpers
 		if (!(A_0 is Array))
 		{
 			object obj = FormatCellText(A_0, A_1);
-			if (obj is ErrorValue)
+			if (obj is ErrorValue2)
 			{
 				return obj;
 			}
@@ -625,7 +625,7 @@ internal class CellValueHelpers
 		{
 			return null;
 		}
-		if (A_0 is ErrorValue)
+		if (A_0 is ErrorValue2)
 		{
 			return A_0;
 		}
@@ -648,7 +648,7 @@ internal class CellValueHelpers
 		{
 			return null;
 		}
-		if (A_1 is ErrorValue)
+		if (A_1 is ErrorValue2)
 		{
 			return A_1;
 		}
@@ -690,7 +690,7 @@ internal class CellValueHelpers
 		{
 			if (array2[0].Length != num)
 			{
-				return ErrorValue.NotAvailable;
+				return ErrorValue2.NotAvailable;
 			}
 			object[][] array4 = new object[num][];
 			for (int l = 0; l < num; l++)
@@ -702,11 +702,11 @@ internal class CellValueHelpers
 
 		if (array.Length != array2.Length)
 		{
-			return ErrorValue.NotAvailable;
+			return ErrorValue2.NotAvailable;
 		}
 		if (array[0].Length != array2[0].Length)
 		{
-			return ErrorValue.NotAvailable;
+			return ErrorValue2.NotAvailable;
 		}
 
 		ArrayList arrayList = new ArrayList();
@@ -725,11 +725,11 @@ internal class CellValueHelpers
 				{
 					continue;
 				}
-				if (value is ErrorValue)
+				if (value is ErrorValue2)
 				{
 					return value;
 				}
-				if (value2 is ErrorValue)
+				if (value2 is ErrorValue2)
 				{
 					return value2;
 				}
@@ -756,7 +756,7 @@ internal class CellValueHelpers
 
 	internal static object ToNumericArray(object A_0, Cell3 A_1, bool A_2, bool A_3)
 	{
-		if (A_0 is ErrorValue)
+		if (A_0 is ErrorValue2)
 		{
 			return A_0;
 		}
@@ -802,7 +802,7 @@ internal class CellValueHelpers
 					{
 						array2[i * num3 + j] = (double)obj;
 					}
-					else if (obj is ErrorValue && !A_3)
+					else if (obj is ErrorValue2 && !A_3)
 					{
 						return obj;
 					}
@@ -811,7 +811,7 @@ internal class CellValueHelpers
 			return array2;
 		}
 		object obj2 = FormatCellText(A_0, A_2);
-		if (obj2 is ErrorValue)
+		if (obj2 is ErrorValue2)
 		{
 			return obj2;
 		}
@@ -820,7 +820,7 @@ internal class CellValueHelpers
 
 	internal static object CollectArrayValues(ArrayList A_0, object A_1, Cell3 A_2, bool A_3)
 	{
-		if (A_1 is ErrorValue)
+		if (A_1 is ErrorValue2)
 		{
 			return A_1;
 		}
@@ -874,7 +874,7 @@ internal class CellValueHelpers
 			return null;
 		}
 		object obj2 = FormatCellText(A_1, A_3);
-		if (obj2 is ErrorValue)
+		if (obj2 is ErrorValue2)
 		{
 			return obj2;
 		}
@@ -884,7 +884,7 @@ internal class CellValueHelpers
 
 	internal static object CollectArrayValuesExtended(ArrayList A_0, object A_1, Cell3 A_2, bool A_3, bool A_4, bool A_5, bool A_6, bool A_7, bool A_8)
 	{
-		if (A_1 is ErrorValue)
+		if (A_1 is ErrorValue2)
 		{
 			return A_1;
 		}
@@ -932,7 +932,7 @@ internal class CellValueHelpers
 							}
 							continue;
 						}
-						if (obj is ErrorValue)
+						if (obj is ErrorValue2)
 						{
 							if (!A_6)
 							{
@@ -990,7 +990,7 @@ internal class CellValueHelpers
 			return null;
 		}
 		object obj3 = FormatCellText(A_1, A_7);
-		if (obj3 is ErrorValue)
+		if (obj3 is ErrorValue2)
 		{
 			return obj3;
 		}
@@ -1000,7 +1000,7 @@ internal class CellValueHelpers
 
 	internal static object ToDateArray(object A_0, Cell3 A_1, bool A_2)
 	{
-		if (A_0 is ErrorValue)
+		if (A_0 is ErrorValue2)
 		{
 			return A_0;
 		}
@@ -1039,7 +1039,7 @@ internal class CellValueHelpers
 					for (int j = 0; j < num3; j++)
 					{
 						object obj = FormatCellText(array6.GetValue(j), A_2);
-						if (obj is ErrorValue)
+						if (obj is ErrorValue2)
 						{
 							return obj;
 						}
@@ -1059,7 +1059,7 @@ internal class CellValueHelpers
 			return array3;
 		}
 		object obj2 = FormatCellText(A_0, A_2);
-		if (obj2 is ErrorValue)
+		if (obj2 is ErrorValue2)
 		{
 			return obj2;
 		}
@@ -1120,7 +1120,7 @@ internal class CellValueHelpers
 		{
 			return false;
 		}
-		if (A_0 is ErrorValue)
+		if (A_0 is ErrorValue2)
 		{
 			return A_0;
 		}
@@ -1161,7 +1161,7 @@ internal class CellValueHelpers
 		{
 			return 0.0;
 		}
-		if (A_0 is ErrorValue)
+		if (A_0 is ErrorValue2)
 		{
 			return A_0;
 		}
@@ -1183,7 +1183,7 @@ internal class CellValueHelpers
 					string text = (string)A_0;
 					if (!TextHelper.ayjt(text))
 					{
-						return ErrorValue.Value;
+						return ErrorValue2.Value;
 					}
 					object result;
 					try
@@ -1193,7 +1193,7 @@ internal class CellValueHelpers
 					}
 					catch
 					{
-						result = ErrorValue.Value;
+						result = ErrorValue2.Value;
 					}
 					return result;
 				}
@@ -1202,7 +1202,7 @@ internal class CellValueHelpers
 		{
 			return JaggedArrayZalnenor.MapWithFlag(A_0, A_1);
 		}
-		return ErrorValue.Value;
+		return ErrorValue2.Value;
 	}
 
 	internal static bool TryGetSingleElement(Array A_0, ref object A_1)
@@ -1353,7 +1353,7 @@ internal class CellValueHelpers
 
 	internal static object ToStringValue(object A_0)
 	{
-		if (A_0 is ErrorValue)
+		if (A_0 is ErrorValue2)
 		{
 			return A_0;
 		}
@@ -1375,7 +1375,7 @@ internal class CellValueHelpers
 		{
 			return 0.0;
 		}
-		if (A_0 is ErrorValue)
+		if (A_0 is ErrorValue2)
 		{
 			return A_0;
 		}
@@ -1444,7 +1444,7 @@ internal class CellValueHelpers
 						{
 						}
 					}
-					return ErrorValue.Value;
+					return ErrorValue2.Value;
 				}
 		}
 		if (A_0 is double[][])
@@ -1454,7 +1454,7 @@ internal class CellValueHelpers
 			{
 				return array[0][0];
 			}
-			return ErrorValue.Value;
+			return ErrorValue2.Value;
 		}
 		if (A_0 is Array)
 		{
@@ -1464,7 +1464,7 @@ internal class CellValueHelpers
 				return FormatCellText(obj, A_1);
 			}
 		}
-		return ErrorValue.Value;
+		return ErrorValue2.Value;
 	}
 
 	internal static object FormatCellText(object A_0, bool A_1)
@@ -1473,7 +1473,7 @@ internal class CellValueHelpers
 		{
 			return 0.0;
 		}
-		if (A_0 is ErrorValue)
+		if (A_0 is ErrorValue2)
 		{
 			return A_0;
 		}
@@ -1526,7 +1526,7 @@ internal class CellValueHelpers
 						{
 						}
 					}
-					return ErrorValue.Value;
+					return ErrorValue2.Value;
 				}
 		}
 		if (A_0 is double[][])
@@ -1534,13 +1534,13 @@ internal class CellValueHelpers
 			double[][] array = (double[][])A_0;
 			if (array.Length != 1)
 			{
-				return ErrorValue.Value;
+				return ErrorValue2.Value;
 			}
 			if (array[0].Length == 1)
 			{
 				return array[0][0];
 			}
-			return ErrorValue.Value;
+			return ErrorValue2.Value;
 		}
 		if (A_0 is Array)
 		{
@@ -1550,7 +1550,7 @@ internal class CellValueHelpers
 				return FormatCellText(obj, A_1);
 			}
 		}
-		return ErrorValue.Value;
+		return ErrorValue2.Value;
 	}
 
 	internal static object ToDoubleValue(object A_0, bool A_1)
@@ -1559,7 +1559,7 @@ internal class CellValueHelpers
 		{
 			return 0.0;
 		}
-		if (A_0 is ErrorValue)
+		if (A_0 is ErrorValue2)
 		{
 			return A_0;
 		}
@@ -1590,7 +1590,7 @@ internal class CellValueHelpers
 		{
 			return "";
 		}
-		if (A_0 is ErrorValue)
+		if (A_0 is ErrorValue2)
 		{
 			return A_0;
 		}
@@ -1603,17 +1603,17 @@ internal class CellValueHelpers
 			Array array = (Array)A_0;
 			if (array.Length > 1)
 			{
-				return ErrorValue.Value;
+				return ErrorValue2.Value;
 			}
 			array = (Array)array.GetValue(0);
 			if (array != null && array.Length > 1)
 			{
-				return ErrorValue.Value;
+				return ErrorValue2.Value;
 			}
 			A_0 = array != null && array.Length > 0 ? array.GetValue(0) : null;
 			if (A_0 == null)
 			{
-				return ErrorValue.Value;
+				return ErrorValue2.Value;
 			}
 		}
 		TypeCode typeCode = Type.GetTypeCode(A_0.GetType());

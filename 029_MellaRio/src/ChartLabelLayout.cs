@@ -85,7 +85,7 @@ internal struct ChartLabelLayout
 		// The working rectangle starts as the view less the outer margin on each side. A negative
 		// height is clamped to zero so later subtraction starts from an empty rectangle. Width is
 		// not clamped.
-		Rectangle bounds = new Rectangle(outerMargin, outerMargin, view.get_Width() - outerMargin * 2, view.get_Height() - outerMargin * 2);
+		Rectangle bounds = new Rectangle(outerMargin, outerMargin, view.Width - outerMargin * 2, view.get_Height() - outerMargin * 2);
 		if (bounds.Height < 0)
 		{
 			bounds.Height = 0;
@@ -96,7 +96,7 @@ internal struct ChartLabelLayout
 			// top margin.
 			SizeF maxTitleSize = new SizeF(bounds.Width * 0.8f, bounds.Height * 0.8f);
 			Size chartTitleSize = ElementRenderer.MeasureText(canvas, view.GetSeriesFactory(), maxTitleSize);
-			view.GetSeriesFactory().GetFrame().bounds.X = (view.get_Width() - chartTitleSize.Width) / 2;
+			view.GetSeriesFactory().GetFrame().bounds.X = (view.Width - chartTitleSize.Width) / 2;
 			view.GetSeriesFactory().GetFrame().bounds.Y = outerMargin;
 			view.GetSeriesFactory().GetFrame().bounds.Size = chartTitleSize;
 			bounds.Y += chartTitleSize.Height + gap;
@@ -128,7 +128,7 @@ internal struct ChartLabelLayout
 			// For an automatic plot layout the selection frame starts inset pixels outside the
 			// plot. Its size shrinks by twice the inset as a fraction of the view size. Example:
 			// width 400 in an 800-wide view with inset 10 gives 400 x (1 - 20/800) = 390.
-			view.SetSelectionBounds(new Rectangle(bounds.X - inset, bounds.Y - inset, DrawingUtils.RoundHalfUp(bounds.Width * (1f - 2f * inset / view.get_Width())), DrawingUtils.RoundHalfUp(bounds.Height * (1f - 2f * inset / view.get_Height()))));
+			view.SetSelectionBounds(new Rectangle(bounds.X - inset, bounds.Y - inset, DrawingUtils.RoundHalfUp(bounds.Width * (1f - 2f * inset / view.Width)), DrawingUtils.RoundHalfUp(bounds.Height * (1f - 2f * inset / view.get_Height()))));
 		}
 		else
 		{
@@ -150,9 +150,9 @@ internal struct ChartLabelLayout
 			// pixels inside the view.
 			bounds.X += 5;
 			bounds.Y += 5;
-			if (bounds.Right + 5 > view.get_Width())
+			if (bounds.Right + 5 > view.Width)
 			{
-				bounds.Width = view.get_Width() - 5 - bounds.X;
+				bounds.Width = view.Width - 5 - bounds.X;
 			}
 			if (bounds.Bottom + 5 > view.get_Height())
 			{
@@ -162,7 +162,7 @@ internal struct ChartLabelLayout
 			{
 				ChartLabelLayout2.LayoutRotatedBounds(ref bounds, view, 0);
 				int inset = AxisScaleSolver.LargeGap;
-				view.SetSelectionBounds(new Rectangle(bounds.X - inset, bounds.Y - inset, DrawingUtils.RoundHalfUp(bounds.Width * (1f - 2f * inset / view.get_Width())), DrawingUtils.RoundHalfUp(bounds.Height * (1f - 2f * inset / view.get_Height()))));
+				view.SetSelectionBounds(new Rectangle(bounds.X - inset, bounds.Y - inset, DrawingUtils.RoundHalfUp(bounds.Width * (1f - 2f * inset / view.Width)), DrawingUtils.RoundHalfUp(bounds.Height * (1f - 2f * inset / view.get_Height()))));
 			}
 			view.GetPlotArea().bounds = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);
 		}

@@ -25,17 +25,17 @@ internal class ChevronPathBuilder : ShapeRenderer4 {
         // dimension keeps its default ratio.
         if (adjustCount == 1)
         {
-            if (((PathToken)Shape.canvas.aefw[0]).get_Code() == 327)
+            if (((PathToken)Shape.canvas.aefw[0]).Code == 327)
             {
                 // For example, a value of 5400 with a height of 100 gives 100 - 25 = 75.
-                height = bounds.Height - System.Convert.ToSingle(((PathToken)Shape.canvas.aefw[0]).get_Value()) / 21600f * bounds.Height;
+                height = bounds.Height - System.Convert.ToSingle(((PathToken)Shape.canvas.aefw[0]).Value) / 21600f * bounds.Height;
                 // 0.24685185 of the width is taken off each side, so the default shaft is about
                 // 51% of the width.
                 shaftWidth = bounds.Width - 2f * (bounds.Width * 0.24685185f);
             }
             else
             {
-                shaftWidth = bounds.Width - 2f * (System.Convert.ToSingle(((PathToken)Shape.canvas.aefw[0]).get_Value()) / 21600f) * bounds.Width;
+                shaftWidth = bounds.Width - 2f * (System.Convert.ToSingle(((PathToken)Shape.canvas.aefw[0]).Value) / 21600f) * bounds.Width;
                 height = bounds.Height - bounds.Height * 0.24615741f;
             }
         }
@@ -43,8 +43,8 @@ internal class ChevronPathBuilder : ShapeRenderer4 {
         {
             // A side inset of 10800 or more makes the shaft width zero or negative, which leads to
             // one of the degenerate branches below.
-            shaftWidth = bounds.Width - 2f * (System.Convert.ToSingle(((PathToken)Shape.canvas.aefw[1]).get_Value()) / 21600f) * bounds.Width;
-            height = bounds.Height - System.Convert.ToSingle(((PathToken)Shape.canvas.aefw[0]).get_Value()) / 21600f * bounds.Height;
+            shaftWidth = bounds.Width - 2f * (System.Convert.ToSingle(((PathToken)Shape.canvas.aefw[1]).Value) / 21600f) * bounds.Width;
+            height = bounds.Height - System.Convert.ToSingle(((PathToken)Shape.canvas.aefw[0]).Value) / 21600f * bounds.Height;
         }
         else
         {

@@ -33,7 +33,7 @@ internal class ChildCollector : DrawingObject
         int ownLeft = -1;
         int ownRight = -1;
         int ownBottom = -1;
-        foreach (DrawingObject shape in this.get_Sheet())
+        foreach (DrawingObject shape in this.Sheet)
         {
             if (ReferenceEquals(shape, this))
             {

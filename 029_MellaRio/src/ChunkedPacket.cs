@@ -132,10 +132,10 @@ internal class ChunkedPacket : PacketBase
 				{
 					string text = value.pea.ToString();
 					bool isError;
-					ErrorValue error = ErrorConverter.vyk(text, out isError);
+					ErrorValue2 error = ErrorConverter.vyk(text, out isError);
 					// Text that parses as an error literal is stored as an error cell instead of a
 					// string.
-					if (isError && error != ErrorValue.None)
+					if (isError && error != ErrorValue2.None)
 					{
 						data[offset] = 16;
 						WriteError(error, data, offset);
@@ -275,10 +275,10 @@ internal class ChunkedPacket : PacketBase
 				position += 9;
 				break;
 			default:
-				if (value.pea is ErrorValue)
+				if (value.pea is ErrorValue2)
 				{
 					buffer[position] = 16;
-					WriteError((ErrorValue)value.pea, buffer, position);
+					WriteError((ErrorValue2)value.pea, buffer, position);
 					position += 9;
 				}
 				break;
@@ -289,29 +289,29 @@ internal class ChunkedPacket : PacketBase
 	/// <summary>
 	/// Unknown error values leave the code byte as it is.
 	/// </summary>
-	private void WriteError(ErrorValue error, byte[] buffer, int offset)
+	private void WriteError(ErrorValue2 error, byte[] buffer, int offset)
 	{
 		switch (error)
 		{
-		case ErrorValue.DivideByZero:
+		case ErrorValue2.DivideByZero:
 			buffer[offset + 1] = 7;
 			break;
-		case ErrorValue.NotAvailable:
+		case ErrorValue2.NotAvailable:
 			buffer[offset + 1] = 42;
 			break;
-		case ErrorValue.Name:
+		case ErrorValue2.Name:
 			buffer[offset + 1] = 29;
 			break;
-		case ErrorValue.Null:
+		case ErrorValue2.Null:
 			buffer[offset + 1] = 0;
 			break;
-		case ErrorValue.Number:
+		case ErrorValue2.Number:
 			buffer[offset + 1] = 36;
 			break;
-		case ErrorValue.Reference:
+		case ErrorValue2.Reference:
 			buffer[offset + 1] = 23;
 			break;
-		case ErrorValue.Value:
+		case ErrorValue2.Value:
 			buffer[offset + 1] = 15;
 			break;
 		}

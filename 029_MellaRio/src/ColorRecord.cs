@@ -20,10 +20,10 @@ internal class ColorRecord : PacketBase
 
   internal void WriteFillColor(ShapeStyle7 style, int colorOffset)
   {
-    if (style.get_Kind() == FontWeight.None)
+    if (style.Kind == FontWeight.None)
       return;
     this.data[10] &= (byte) 254;
-    switch (style.get_FillKind())
+    switch (style.FillKind)
     {
       case Alignment4.Automatic:
         this.data[12] = (byte) ((32 + colorOffset) % 56);
@@ -32,14 +32,14 @@ internal class ColorRecord : PacketBase
         this.data[10] |= (byte) 32;
         break;
       case Alignment4.Custom:
-        if (!ColorHelper.IsEmptyColor(style.get_FillColor()))
+        if (!ColorHelper.IsEmptyColor(style.FillColor))
         {
-          int fillIndex = this.palette.GetColorIndex(style.get_FillColor());
-          this.ApplyFillColor(style.get_FillColor(), fillIndex);
+          int fillIndex = this.palette.GetColorIndex(style.FillColor);
+          this.ApplyFillColor(style.FillColor, fillIndex);
         }
         break;
     }
-    switch (style.get_LineKind())
+    switch (style.LineKind)
     {
       case Alignment4.Automatic:
         this.data[14] = (byte) ((32 + colorOffset) % 56);
@@ -48,15 +48,15 @@ internal class ColorRecord : PacketBase
         this.data[10] |= (byte) 16;
         break;
       case Alignment4.Custom:
-        if (!ColorHelper.IsEmptyColor(style.get_LineColor()))
+        if (!ColorHelper.IsEmptyColor(style.LineColor))
         {
-          int lineIndex = this.palette.GetColorIndex(style.get_LineColor());
-          this.ApplyLineColor(style.get_LineColor(), lineIndex);
+          int lineIndex = this.palette.GetColorIndex(style.LineColor);
+          this.ApplyLineColor(style.LineColor, lineIndex);
         }
         break;
     }
-    this.ApplyKind(style.get_Kind());
-    this.ApplySize(style.get_FontSize());
+    this.ApplyKind(style.Kind);
+    this.ApplySize(style.FontSize);
   }
 
   private void ApplyFillColor(Color color, int index)

@@ -83,21 +83,21 @@ internal class ComplexPathShape : ShapeRenderer4
 			int adjust4 = 4050;
 			foreach (PathToken item in adjustList)
 			{
-				if (item.get_Code() == 328)
+				if (item.Code == 328)
 				{
-					adjust2 = Convert.ToInt32(item.get_Value());
+					adjust2 = Convert.ToInt32(item.Value);
 				}
-				if (item.get_Code() == 327)
+				if (item.Code == 327)
 				{
-					adjust1 = Convert.ToInt32(item.get_Value());
+					adjust1 = Convert.ToInt32(item.Value);
 				}
-				if (item.get_Code() == 329)
+				if (item.Code == 329)
 				{
-					adjust3 = Convert.ToInt32(item.get_Value());
+					adjust3 = Convert.ToInt32(item.Value);
 				}
-				if (item.get_Code() == 330)
+				if (item.Code == 330)
 				{
-					adjust4 = Convert.ToInt32(item.get_Value());
+					adjust4 = Convert.ToInt32(item.Value);
 				}
 			}
 			adjustValues = new int[4] { adjust1, adjust2, adjust3, adjust4 };

@@ -32,25 +32,25 @@ internal class CompositeArrowShape : ShapeRenderer4
         {
             // With one token, codes 327, 328 and 329 set barInset, headInset and headDepth. Any
             // other code, even an unknown one, sets shaftInset.
-            if (((PathToken)this.Shape.canvas.adjustments[0]).get_Code() == 327)
+            if (((PathToken)this.Shape.canvas.adjustments[0]).Code == 327)
             {
-                barInset = bounds.Width * (Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).get_Value()) / 21600f);
+                barInset = bounds.Width * (Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).Value) / 21600f);
                 headInset = bounds.Height * 5200f / 21600f;
                 headDepth = bounds.Width * 2630f / 21600f;
                 shaftInset = bounds.Height * 8193f / 21600f;
             }
-            else if (((PathToken)this.Shape.canvas.adjustments[0]).get_Code() == 328)
+            else if (((PathToken)this.Shape.canvas.adjustments[0]).Code == 328)
             {
                 barInset = bounds.Width * 0.25462964f;
-                headInset = bounds.Height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).get_Value()) / 21600f;
+                headInset = bounds.Height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).Value) / 21600f;
                 headDepth = bounds.Width * 2630f / 21600f;
                 shaftInset = bounds.Height * 8193f / 21600f;
             }
-            else if (((PathToken)this.Shape.canvas.adjustments[0]).get_Code() == 329)
+            else if (((PathToken)this.Shape.canvas.adjustments[0]).Code == 329)
             {
                 barInset = bounds.Width * 0.25462964f;
                 headInset = bounds.Height * 5200f / 21600f;
-                headDepth = bounds.Width * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).get_Value()) / 21600f;
+                headDepth = bounds.Width * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).Value) / 21600f;
                 shaftInset = bounds.Height * 8193f / 21600f;
             }
             else
@@ -58,7 +58,7 @@ internal class CompositeArrowShape : ShapeRenderer4
                 barInset = bounds.Width * 0.25462964f;
                 headInset = bounds.Height * 5200f / 21600f;
                 headDepth = bounds.Width * 2630f / 21600f;
-                shaftInset = bounds.Height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).get_Value()) / 21600f;
+                shaftInset = bounds.Height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).Value) / 21600f;
             }
             break;
         }
@@ -66,47 +66,47 @@ internal class CompositeArrowShape : ShapeRenderer4
         {
             // Only ascending pairs of codes are matched. An unmatched pair leaves all four values
             // at zero, so the polygon is degenerate rather than built from defaults.
-            if (((PathToken)this.Shape.canvas.adjustments[0]).get_Code() == 327 && ((PathToken)this.Shape.canvas.adjustments[1]).get_Code() == 328)
+            if (((PathToken)this.Shape.canvas.adjustments[0]).Code == 327 && ((PathToken)this.Shape.canvas.adjustments[1]).Code == 328)
             {
-                barInset = bounds.Width * (Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).get_Value()) / 21600f);
-                headInset = bounds.Height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[1]).get_Value()) / 21600f;
+                barInset = bounds.Width * (Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).Value) / 21600f);
+                headInset = bounds.Height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[1]).Value) / 21600f;
                 headDepth = bounds.Width * 2630f / 21600f;
                 shaftInset = bounds.Height * 8193f / 21600f;
             }
-            else if (((PathToken)this.Shape.canvas.adjustments[0]).get_Code() == 327 && ((PathToken)this.Shape.canvas.adjustments[1]).get_Code() == 329)
+            else if (((PathToken)this.Shape.canvas.adjustments[0]).Code == 327 && ((PathToken)this.Shape.canvas.adjustments[1]).Code == 329)
             {
-                barInset = bounds.Width * (Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).get_Value()) / 21600f);
+                barInset = bounds.Width * (Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).Value) / 21600f);
                 headInset = bounds.Height * 5200f / 21600f;
-                headDepth = bounds.Width * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[1]).get_Value()) / 21600f;
+                headDepth = bounds.Width * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[1]).Value) / 21600f;
                 shaftInset = bounds.Height * 8193f / 21600f;
             }
-            else if (((PathToken)this.Shape.canvas.adjustments[0]).get_Code() == 327 && ((PathToken)this.Shape.canvas.adjustments[1]).get_Code() == 330)
+            else if (((PathToken)this.Shape.canvas.adjustments[0]).Code == 327 && ((PathToken)this.Shape.canvas.adjustments[1]).Code == 330)
             {
-                barInset = bounds.Width * (Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).get_Value()) / 21600f);
+                barInset = bounds.Width * (Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).Value) / 21600f);
                 headInset = bounds.Height * 5200f / 21600f;
                 headDepth = bounds.Width * 2630f / 21600f;
-                shaftInset = bounds.Height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[1]).get_Value()) / 21600f;
+                shaftInset = bounds.Height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[1]).Value) / 21600f;
             }
-            else if (((PathToken)this.Shape.canvas.adjustments[0]).get_Code() == 328 && ((PathToken)this.Shape.canvas.adjustments[1]).get_Code() == 329)
+            else if (((PathToken)this.Shape.canvas.adjustments[0]).Code == 328 && ((PathToken)this.Shape.canvas.adjustments[1]).Code == 329)
             {
                 barInset = bounds.Width * 0.25462964f;
-                headInset = bounds.Height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).get_Value()) / 21600f;
-                headDepth = bounds.Width * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[1]).get_Value()) / 21600f;
+                headInset = bounds.Height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).Value) / 21600f;
+                headDepth = bounds.Width * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[1]).Value) / 21600f;
                 shaftInset = bounds.Height * 8193f / 21600f;
             }
-            else if (((PathToken)this.Shape.canvas.adjustments[0]).get_Code() == 328 && ((PathToken)this.Shape.canvas.adjustments[1]).get_Code() == 330)
+            else if (((PathToken)this.Shape.canvas.adjustments[0]).Code == 328 && ((PathToken)this.Shape.canvas.adjustments[1]).Code == 330)
             {
                 barInset = bounds.Width * 0.25462964f;
-                headInset = bounds.Height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).get_Value()) / 21600f;
+                headInset = bounds.Height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).Value) / 21600f;
                 headDepth = bounds.Width * 2630f / 21600f;
-                shaftInset = bounds.Height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[1]).get_Value()) / 21600f;
+                shaftInset = bounds.Height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[1]).Value) / 21600f;
             }
-            else if (((PathToken)this.Shape.canvas.adjustments[0]).get_Code() == 329 && ((PathToken)this.Shape.canvas.adjustments[1]).get_Code() == 330)
+            else if (((PathToken)this.Shape.canvas.adjustments[0]).Code == 329 && ((PathToken)this.Shape.canvas.adjustments[1]).Code == 330)
             {
                 barInset = bounds.Width * 0.25462964f;
                 headInset = bounds.Height * 5200f / 21600f;
-                headDepth = bounds.Width * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).get_Value()) / 21600f;
-                shaftInset = bounds.Height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[1]).get_Value()) / 21600f;
+                headDepth = bounds.Width * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).Value) / 21600f;
+                shaftInset = bounds.Height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[1]).Value) / 21600f;
             }
             break;
         }
@@ -114,43 +114,43 @@ internal class CompositeArrowShape : ShapeRenderer4
         {
             // Only the four ascending triples are matched. Any other order or mix leaves every
             // value at zero.
-            if (((PathToken)this.Shape.canvas.adjustments[0]).get_Code() == 327 && ((PathToken)this.Shape.canvas.adjustments[1]).get_Code() == 328 && ((PathToken)this.Shape.canvas.adjustments[2]).get_Code() == 329)
+            if (((PathToken)this.Shape.canvas.adjustments[0]).Code == 327 && ((PathToken)this.Shape.canvas.adjustments[1]).Code == 328 && ((PathToken)this.Shape.canvas.adjustments[2]).Code == 329)
             {
-                barInset = bounds.Width * (Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).get_Value()) / 21600f);
-                headInset = bounds.Height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[1]).get_Value()) / 21600f;
-                headDepth = bounds.Width * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[2]).get_Value()) / 21600f;
+                barInset = bounds.Width * (Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).Value) / 21600f);
+                headInset = bounds.Height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[1]).Value) / 21600f;
+                headDepth = bounds.Width * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[2]).Value) / 21600f;
                 shaftInset = bounds.Height * 8193f / 21600f;
             }
-            else if (((PathToken)this.Shape.canvas.adjustments[0]).get_Code() == 327 && ((PathToken)this.Shape.canvas.adjustments[1]).get_Code() == 329 && ((PathToken)this.Shape.canvas.adjustments[2]).get_Code() == 330)
+            else if (((PathToken)this.Shape.canvas.adjustments[0]).Code == 327 && ((PathToken)this.Shape.canvas.adjustments[1]).Code == 329 && ((PathToken)this.Shape.canvas.adjustments[2]).Code == 330)
             {
-                barInset = bounds.Width * (Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).get_Value()) / 21600f);
+                barInset = bounds.Width * (Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).Value) / 21600f);
                 headInset = bounds.Height * 5200f / 21600f;
-                headDepth = bounds.Width * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[1]).get_Value()) / 21600f;
-                shaftInset = bounds.Height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[2]).get_Value()) / 21600f;
+                headDepth = bounds.Width * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[1]).Value) / 21600f;
+                shaftInset = bounds.Height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[2]).Value) / 21600f;
             }
-            else if (((PathToken)this.Shape.canvas.adjustments[0]).get_Code() == 328 && ((PathToken)this.Shape.canvas.adjustments[1]).get_Code() == 329 && ((PathToken)this.Shape.canvas.adjustments[2]).get_Code() == 330)
+            else if (((PathToken)this.Shape.canvas.adjustments[0]).Code == 328 && ((PathToken)this.Shape.canvas.adjustments[1]).Code == 329 && ((PathToken)this.Shape.canvas.adjustments[2]).Code == 330)
             {
                 barInset = bounds.Width * 0.25462964f;
-                headInset = bounds.Height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).get_Value()) / 21600f;
-                headDepth = bounds.Width * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[1]).get_Value()) / 21600f;
-                shaftInset = bounds.Height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[2]).get_Value()) / 21600f;
+                headInset = bounds.Height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).Value) / 21600f;
+                headDepth = bounds.Width * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[1]).Value) / 21600f;
+                shaftInset = bounds.Height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[2]).Value) / 21600f;
             }
-            else if (((PathToken)this.Shape.canvas.adjustments[0]).get_Code() == 327 && ((PathToken)this.Shape.canvas.adjustments[1]).get_Code() == 328 && ((PathToken)this.Shape.canvas.adjustments[2]).get_Code() == 330)
+            else if (((PathToken)this.Shape.canvas.adjustments[0]).Code == 327 && ((PathToken)this.Shape.canvas.adjustments[1]).Code == 328 && ((PathToken)this.Shape.canvas.adjustments[2]).Code == 330)
             {
-                barInset = bounds.Width * (Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).get_Value()) / 21600f);
-                headInset = bounds.Height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[1]).get_Value()) / 21600f;
+                barInset = bounds.Width * (Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).Value) / 21600f);
+                headInset = bounds.Height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[1]).Value) / 21600f;
                 headDepth = bounds.Width * 2630f / 21600f;
-                shaftInset = bounds.Height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[2]).get_Value()) / 21600f;
+                shaftInset = bounds.Height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[2]).Value) / 21600f;
             }
             break;
         }
         case 4:
         {
             // With four tokens the codes are not checked, and position alone decides the meaning.
-            barInset = bounds.Width * (Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).get_Value()) / 21600f);
-            headInset = bounds.Height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[1]).get_Value()) / 21600f;
-            headDepth = bounds.Width * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[2]).get_Value()) / 21600f;
-            shaftInset = bounds.Height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[3]).get_Value()) / 21600f;
+            barInset = bounds.Width * (Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[0]).Value) / 21600f);
+            headInset = bounds.Height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[1]).Value) / 21600f;
+            headDepth = bounds.Width * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[2]).Value) / 21600f;
+            shaftInset = bounds.Height * Convert.ToSingle(((PathToken)this.Shape.canvas.adjustments[3]).Value) / 21600f;
             break;
         }
         default:

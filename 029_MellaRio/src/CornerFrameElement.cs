@@ -58,7 +58,7 @@ internal class CornerFrameElement : ShapeRenderer4 {
 		// The roll size is the first adjust value scaled by the shorter side over 21600. For
 		// example, 2588 on a 100 x 200 shape gives 2588*100/21600, about 12.
 		if (this.Shape.canvas.Adjustments.Count>0) {
-			size=Convert.ToSingle(((PathToken)this.Shape.canvas.Adjustments[0]).get_Value())*(Shape.getWidth()>Shape.getHeight()?Shape.getHeight():Shape.getWidth())/21600f;
+			size=Convert.ToSingle(((PathToken)this.Shape.canvas.Adjustments[0]).Value)*(Shape.getWidth()>Shape.getHeight()?Shape.getHeight():Shape.getWidth())/21600f;
 		}
 		else {
 			// With no adjust values the roll size falls back to 2588 units of 21600.

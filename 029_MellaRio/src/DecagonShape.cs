@@ -27,11 +27,11 @@ internal class DecagonShape : ShapeRenderer4
             case 1:
                 // A single token may carry either adjustment, so its code decides which one it
                 // sets; the other keeps its default.
-                if (((PathToken)Shape.canvas.aefw[0]).get_Code() == 327)
+                if (((PathToken)Shape.canvas.aefw[0]).Code == 327)
                 {
                     // The stem is the width minus two equal side margins. With width 100 and value
                     // 5400, that is 100 - 2 * 0.25 * 100 = 50.
-                    stemWidth = bounds.Width - 2.0F * (Convert.ToSingle(((PathToken)Shape.canvas.aefw[0]).get_Value()) / 21600F) * bounds.Width;
+                    stemWidth = bounds.Width - 2.0F * (Convert.ToSingle(((PathToken)Shape.canvas.aefw[0]).Value) / 21600F) * bounds.Width;
                     headOffset = bounds.Height - bounds.Height * 0.20101851F;
                 }
                 else
@@ -39,13 +39,13 @@ internal class DecagonShape : ShapeRenderer4
                     // With width 100 the default margin is about 23.69, so the stem is about 52.63
                     // wide.
                     stemWidth = bounds.Width - 2.0F * (bounds.Width * 0.23685186F);
-                    headOffset = bounds.Height - Convert.ToSingle(((PathToken)Shape.canvas.aefw[0]).get_Value()) / 21600F * bounds.Height;
+                    headOffset = bounds.Height - Convert.ToSingle(((PathToken)Shape.canvas.aefw[0]).Value) / 21600F * bounds.Height;
                 }
                 break;
 
             case 2:
-                stemWidth = bounds.Width - 2.0F * (Convert.ToSingle(((PathToken)Shape.canvas.aefw[0]).get_Value()) / 21600F) * bounds.Width;
-                headOffset = bounds.Height - Convert.ToSingle(((PathToken)Shape.canvas.aefw[1]).get_Value()) / 21600F * bounds.Height;
+                stemWidth = bounds.Width - 2.0F * (Convert.ToSingle(((PathToken)Shape.canvas.aefw[0]).Value) / 21600F) * bounds.Width;
+                headOffset = bounds.Height - Convert.ToSingle(((PathToken)Shape.canvas.aefw[1]).Value) / 21600F * bounds.Height;
                 break;
 
             default:

@@ -621,7 +621,7 @@ internal class DistributionFunctions
         double denominator = (double)knownY.Length * sumXSquared - sumX * sumX;
         if (System.Math.Abs(denominator) < double.Epsilon)
         {
-            return ErrorValue.DivisionByZero;
+            return ErrorValue2.DivisionByZero;
         }
         double slope = ((double)knownY.Length * sumXY - sumX * sumY) / denominator;
         // The intercept makes the line pass through the point (mean x, mean y).
@@ -643,7 +643,7 @@ internal class DistributionFunctions
     {
         if (values.Length == 0)
         {
-            return ErrorValue.DivisionByZero;
+            return ErrorValue2.DivisionByZero;
         }
         return DistributionFunctions.Sum(values) / (double)values.Length;
     }
@@ -711,7 +711,7 @@ internal class DistributionFunctions
             // so the result is 1.
             return System.Math.Sqrt(((double)values.Length * sumOfSquares - sum * sum) / (double)(values.Length * (values.Length - 1)));
         }
-        return ErrorValue.DivisionByZero;
+        return ErrorValue2.DivisionByZero;
     }
 
     internal static object SampleVariance(double[] values)
@@ -727,14 +727,14 @@ internal class DistributionFunctions
             }
             return ((double)values.Length * sumOfSquares - sum * sum) / (double)(values.Length * (values.Length - 1));
         }
-        return ErrorValue.DivisionByZero;
+        return ErrorValue2.DivisionByZero;
     }
 
     internal static object PopulationStandardDeviation(double[] values)
     {
         if (values.Length == 0)
         {
-            return ErrorValue.DivisionByZero;
+            return ErrorValue2.DivisionByZero;
         }
         double sumOfSquares = 0.0;
         double sum = 0.0;
@@ -751,7 +751,7 @@ internal class DistributionFunctions
     {
         if (values.Length == 0)
         {
-            return ErrorValue.DivisionByZero;
+            return ErrorValue2.DivisionByZero;
         }
         double sumOfSquares = 0.0;
         double sum = 0.0;
@@ -767,7 +767,7 @@ internal class DistributionFunctions
     {
         if (x < 0.0 || alpha <= 0.0 || beta <= 0.0)
         {
-            return ErrorValue.Number;
+            return ErrorValue2.Number;
         }
         // This holds e^(−(x/β)^α), which the cumulative branch subtracts from 1.
         double survival = System.Math.Pow(x / beta, alpha);
@@ -783,7 +783,7 @@ internal class DistributionFunctions
     {
         if (knownY.Length == 0 || knownX.Length == 0 || knownX.Length != knownY.Length)
         {
-            return ErrorValue.NotAvailable;
+            return ErrorValue2.NotAvailable;
         }
         int count = knownX.Length;
         double sumXY = 0.0;
@@ -800,7 +800,7 @@ internal class DistributionFunctions
         // An exact zero means all x values are equal, so the slope has no defined value.
         if ((double)count * sumXSquared - sumX * sumX == 0.0)
         {
-            return ErrorValue.NotAvailable;
+            return ErrorValue2.NotAvailable;
         }
         return ((double)count * sumXY - sumX * sumY) / ((double)count * sumXSquared - sumX * sumX);
     }
@@ -831,7 +831,7 @@ internal class DistributionFunctions
     {
         if (standardDeviation <= 0.0)
         {
-            return ErrorValue.Number;
+            return ErrorValue2.Number;
         }
         return (x - mean) / standardDeviation;
     }
@@ -840,7 +840,7 @@ internal class DistributionFunctions
     {
         if (total < 0.0 || chosen < 0.0 || total < chosen)
         {
-            return ErrorValue.Number;
+            return ErrorValue2.Number;
         }
         return DistributionFunctions.BinomialCoefficient(total, chosen);
     }
@@ -851,7 +851,7 @@ internal class DistributionFunctions
         double meanX = DistributionFunctions.RangeMean(knownX, 1, knownX.Length);
         if (knownX.Length == 0 || knownY.Length == 0 || knownX.Length != knownY.Length)
         {
-            return ErrorValue.NotAvailable;
+            return ErrorValue2.NotAvailable;
         }
         int count = knownX.Length;
         double sumXX = 0.0;
@@ -896,7 +896,7 @@ internal class DistributionFunctions
     {
         if (percent >= 1.0 || percent < 0.0)
         {
-            return ErrorValue.Number;
+            return ErrorValue2.Number;
         }
         // The caller's array is sorted and then overwritten in place.
         System.Array.Sort<double>(values);
@@ -929,9 +929,9 @@ internal class DistributionFunctions
         double meanX = DistributionFunctions.RangeMean(knownX, 1, knownX.Length);
         object slope = DistributionFunctions.LinearRegressionSlope(knownY, knownX);
         // An error from the slope is passed through before the cast to double below.
-        if (slope.Equals(ErrorValue.NotAvailable))
+        if (slope.Equals(ErrorValue2.NotAvailable))
         {
-            return ErrorValue.NotAvailable;
+            return ErrorValue2.NotAvailable;
         }
         return meanY - (double)slope * meanX;
     }
@@ -941,7 +941,7 @@ internal class DistributionFunctions
         int count = values.Length;
         if (count < 4)
         {
-            return ErrorValue.DivisionByZero;
+            return ErrorValue2.DivisionByZero;
         }
         double mean = DistributionFunctions.RangeMean(values, 1, count);
         // The standard deviation is the sample one, with the n−1 divisor, taken from
@@ -949,7 +949,7 @@ internal class DistributionFunctions
         double standardDeviation = System.Math.Sqrt(DistributionFunctions.VarianceOfRange(values, 1, count));
         if (standardDeviation == 0.0)
         {
-            return ErrorValue.DivisionByZero;
+            return ErrorValue2.DivisionByZero;
         }
         double sum = 0.0;
         for (int i = 0; i < count; i++)
@@ -968,13 +968,13 @@ internal class DistributionFunctions
         int count = values.Length;
         if (count < 3)
         {
-            return ErrorValue.DivisionByZero;
+            return ErrorValue2.DivisionByZero;
         }
         double mean = DistributionFunctions.RangeMean(values, 1, count);
         double standardDeviation = System.Math.Sqrt(DistributionFunctions.VarianceOfRange(values, 1, count));
         if (standardDeviation == 0.0)
         {
-            return ErrorValue.DivisionByZero;
+            return ErrorValue2.DivisionByZero;
         }
         double sum = 0.0;
         for (int i = 0; i < count; i++)
@@ -1017,7 +1017,7 @@ internal class DistributionFunctions
         int probabilityCount = probabilities.Length;
         if (valueCount != probabilityCount)
         {
-            return ErrorValue.NotAvailable;
+            return ErrorValue2.NotAvailable;
         }
         double sum = 0.0;
         for (int i = 0; i < probabilityCount; i++)
@@ -1026,12 +1026,12 @@ internal class DistributionFunctions
             // range is summed.
             if (probabilities[i] <= 0.0 || probabilities[i] > 1.0)
             {
-                return ErrorValue.Number;
+                return ErrorValue2.Number;
             }
         }
         if (DistributionFunctions.Sum(probabilities) > 1.0)
         {
-            return ErrorValue.Number;
+            return ErrorValue2.Number;
         }
         for (int i = 0; i < valueCount; i++)
         {
@@ -1049,19 +1049,19 @@ internal class DistributionFunctions
         int probabilityCount = probabilities.Length;
         if (valueCount != probabilityCount)
         {
-            return ErrorValue.NotAvailable;
+            return ErrorValue2.NotAvailable;
         }
         double result = 0.0;
         for (int i = 0; i < probabilityCount; i++)
         {
             if (probabilities[i] <= 0.0 || probabilities[i] > 1.0)
             {
-                return ErrorValue.Number;
+                return ErrorValue2.Number;
             }
         }
         if (DistributionFunctions.Sum(probabilities) > 1.0)
         {
-            return ErrorValue.Number;
+            return ErrorValue2.Number;
         }
         for (int i = 0; i < valueCount; i++)
         {
@@ -1080,7 +1080,7 @@ internal class DistributionFunctions
     {
         if (probability < 0.0 || probability > 1.0 || standardDeviation <= 0.0)
         {
-            return ErrorValue.Number;
+            return ErrorValue2.Number;
         }
         // The probability is mapped through rsu and then exponentiated, so the result is always
         // positive.
@@ -1092,7 +1092,7 @@ internal class DistributionFunctions
     {
         if (x <= 0.0 || standardDeviation <= 0.0)
         {
-            return ErrorValue.Number;
+            return ErrorValue2.Number;
         }
         double standardized = (System.Math.Log(x) - mean) / standardDeviation;
         return ArrayFunction.rsx(standardized);
@@ -1102,7 +1102,7 @@ internal class DistributionFunctions
     {
         if (alpha <= 0.0 || alpha >= 1.0 || standardDeviation <= 0.0 || size < 1)
         {
-            return ErrorValue.Number;
+            return ErrorValue2.Number;
         }
         // The two-sided quantile at 1 − alpha/2 is scaled by σ/√size. size is checked to be at
         // least 1 so the root is never zero.
@@ -1114,11 +1114,11 @@ internal class DistributionFunctions
     {
         if (first.Length == 0 || second.Length == 0)
         {
-            return ErrorValue.DivisionByZero;
+            return ErrorValue2.DivisionByZero;
         }
         if (first.Length != second.Length)
         {
-            return ErrorValue.NotAvailable;
+            return ErrorValue2.NotAvailable;
         }
         double firstMean = DistributionFunctions.RangeMean(first, 1, first.Length);
         double secondMean = DistributionFunctions.RangeMean(second, 1, second.Length);
@@ -1137,7 +1137,7 @@ internal class DistributionFunctions
     {
         if (trials < 0 || probability < 0.0 || probability > 1.0 || alpha < 0.0 || alpha > 1.0)
         {
-            return ErrorValue.Number;
+            return ErrorValue2.Number;
         }
         int successes = 0;
         double cumulative = 0.0;
@@ -1162,7 +1162,7 @@ internal class DistributionFunctions
     {
         if (values.Length == 0)
         {
-            return ErrorValue.Number;
+            return ErrorValue2.Number;
         }
         object mean = DistributionFunctions.ArithmeticMean(values);
         if (mean is double)
@@ -1175,7 +1175,7 @@ internal class DistributionFunctions
             }
             return sum / (double)values.Length;
         }
-        return ErrorValue.Number;
+        return ErrorValue2.Number;
     }
 
     internal static object SumOfSquaredDeviations(double[] values)
@@ -1195,7 +1195,7 @@ internal class DistributionFunctions
     {
         if (x <= -1.0 || x >= 1.0)
         {
-            return ErrorValue.Number;
+            return ErrorValue2.Number;
         }
         // This is half the log of (1+x)/(1−x). The open range (−1, 1) keeps the ratio positive and
         // finite.
@@ -1233,14 +1233,14 @@ internal class DistributionFunctions
             statistic = DistributionFunctions.ChiSquareCdf(statistic, (double)degreesOfFreedom, out isError);
             return statistic;
         }
-        return ErrorValue.NotAvailable;
+        return ErrorValue2.NotAvailable;
     }
 
     internal static object LogGamma(double x)
     {
         if (x < 0.0)
         {
-            return ErrorValue.Number;
+            return ErrorValue2.Number;
         }
         return SpecialFunctions.amdv(x);
     }
@@ -1250,14 +1250,14 @@ internal class DistributionFunctions
         int count = values.Length;
         if (count <= 0)
         {
-            return ErrorValue.Number;
+            return ErrorValue2.Number;
         }
         double sumOfReciprocals = 0.0;
         for (int i = 0; i < count; i++)
         {
             if (values[i] <= 0.0)
             {
-                return ErrorValue.Number;
+                return ErrorValue2.Number;
             }
             // Every value must be positive, because a zero or negative value would make the
             // reciprocal sum meaningless.
@@ -1270,17 +1270,17 @@ internal class DistributionFunctions
     {
         if (sampleSuccesses < 0.0)
         {
-            return ErrorValue.Number;
+            return ErrorValue2.Number;
         }
         // The sample successes may not exceed the smaller of sampleSize and populationSuccesses.
         double limit = (sampleSize < populationSuccesses) ? sampleSize : populationSuccesses;
         if (sampleSuccesses > limit)
         {
-            return ErrorValue.Number;
+            return ErrorValue2.Number;
         }
         if (sampleSize < 0.0 || sampleSize > populationSize || populationSuccesses < 0.0 || populationSuccesses > populationSize || populationSize < 0.0)
         {
-            return ErrorValue.Number;
+            return ErrorValue2.Number;
         }
         sampleSuccesses = System.Math.Floor(sampleSuccesses);
         sampleSize = System.Math.Floor(sampleSize);
@@ -1295,7 +1295,7 @@ internal class DistributionFunctions
     {
         if (failures < 0.0 || successes < 0.0 || probability < 0.0 || probability > 1.0)
         {
-            return ErrorValue.Number;
+            return ErrorValue2.Number;
         }
         double failureProbability = 1.0 - probability;
         double result = System.Math.Pow(probability, successes);
@@ -1313,7 +1313,7 @@ internal class DistributionFunctions
     {
         if (significance < 1.0)
         {
-            return ErrorValue.Number;
+            return ErrorValue2.Number;
         }
         int index = 0;
         int lastBelow = -1;
@@ -1361,7 +1361,7 @@ internal class DistributionFunctions
     {
         if (values.Length == 0)
         {
-            return ErrorValue.NotAvailable;
+            return ErrorValue2.NotAvailable;
         }
         double mean = DistributionFunctions.RangeMean(values, 1, values.Length);
         // The statistic divides by σ/√n, using the caller's σ and not one estimated from the data.
@@ -1374,7 +1374,7 @@ internal class DistributionFunctions
     {
         if (values.Length == 0)
         {
-            return ErrorValue.NotAvailable;
+            return ErrorValue2.NotAvailable;
         }
         double mean = DistributionFunctions.RangeMean(values, 1, values.Length);
         double variance = DistributionFunctions.VarianceOfRange(values, 1, values.Length);

@@ -172,7 +172,7 @@ internal partial class DrawingObject
 			}
 			if (mode == ScaleMode.Relative)
 			{
-				SheetContext context = (SheetContext)get_Sheet().GetParentContext();
+				SheetContext context = (SheetContext)Sheet.GetParentContext();
 				return (int)(context.GetRootShape().GetWidthPixels() * (get_Context().GetRowFormat().Span() - get_Context().GetRowFormat().Index()) / 4000f + 0.5);
 			}
 			return 0;
@@ -203,7 +203,7 @@ internal partial class DrawingObject
 			}
 			else if (mode == ScaleMode.Relative)
 			{
-				SheetContext context = (SheetContext)get_Sheet().GetParentContext();
+				SheetContext context = (SheetContext)Sheet.GetParentContext();
 				int span = (int)(4000f * value / context.GetRootShape().GetWidthPixels() + 0.5) + get_Context().GetRowFormat().Index();
 				RowFormat format = get_Context().GetRowFormat();
 				format.Span(span > 4000 ? 4000 : span);
@@ -268,7 +268,7 @@ internal partial class DrawingObject
 			}
 			if (mode == ScaleMode.Relative)
 			{
-				SheetContext context = (SheetContext)get_Sheet().GetParentContext();
+				SheetContext context = (SheetContext)Sheet.GetParentContext();
 				return (int)(context.GetRootShape().GetHeightPixels() * (get_Context().GetRowFormat().Count() - get_Context().GetRowFormat().Level()) / 4000f + 0.5);
 			}
 			return 0;
@@ -299,7 +299,7 @@ internal partial class DrawingObject
 			}
 			else if (mode == ScaleMode.Relative)
 			{
-				SheetContext context = (SheetContext)get_Sheet().GetParentContext();
+				SheetContext context = (SheetContext)Sheet.GetParentContext();
 				int count = (int)(4000f * value / context.GetRootShape().GetHeightPixels() + 0.5) + get_Context().GetRowFormat().Level();
 				RowFormat format = get_Context().GetRowFormat();
 				format.Count(count > 4000 ? 4000 : count);
@@ -352,7 +352,7 @@ internal partial class DrawingObject
 	{
 		if (IsGrouped2())
 		{
-			SheetContext context = (SheetContext)get_Sheet().GetParentContext();
+			SheetContext context = (SheetContext)Sheet.GetParentContext();
 			return (int)(context.GetRootShape().GetWidthPixels() * get_Context().GetRowFormat().Index() / 4000f + 0.5);
 		}
 		Allocator allocator = GetSheetLayout().GetAllocator();
@@ -368,7 +368,7 @@ internal partial class DrawingObject
 		}
 		if (IsGrouped2())
 		{
-			SheetContext context = (SheetContext)get_Sheet().GetParentContext();
+			SheetContext context = (SheetContext)Sheet.GetParentContext();
 			int index = (int)(value * 4000f / context.GetRootShape().GetWidthPixels() + 0.5);
 			if (index > 4000)
 			{
@@ -414,7 +414,7 @@ internal partial class DrawingObject
 		}
 		if (IsGrouped2())
 		{
-			SheetContext context = (SheetContext)get_Sheet().GetParentContext();
+			SheetContext context = (SheetContext)Sheet.GetParentContext();
 			return (int)(get_Context().GetRowFormat().Level() * context.GetRootShape().GetHeightPixels() / 4000f + 0.5);
 		}
 		Allocator allocator = GetSheetLayout().GetAllocator();
@@ -430,7 +430,7 @@ internal partial class DrawingObject
 		}
 		if (IsGrouped2())
 		{
-			SheetContext context = (SheetContext)get_Sheet().GetParentContext();
+			SheetContext context = (SheetContext)Sheet.GetParentContext();
 			int level = (int)(value * 4000f / context.GetRootShape().GetHeightPixels() + 0.5);
 			if (level > 4000)
 			{

@@ -37,7 +37,7 @@ internal partial class DrawingObject
 		int width = -1;
 		int widthEnd = -1;
 		int heightEnd = -1;
-		foreach (DrawingObject shape in get_Sheet())
+		foreach (DrawingObject shape in Sheet)
 		{
 			if (shape.Mode() != ShapeKind.GroupBox)
 			{

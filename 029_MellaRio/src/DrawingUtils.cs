@@ -660,9 +660,9 @@ internal struct DrawingUtils
 		float factor = maximum;
 		if (useWidth)
 		{
-			if (view.get_Width() > baseSize.Width)
+			if (view.Width > baseSize.Width)
 			{
-				factor -= (view.get_Width() - baseSize.Width) / baseSize.Width * 100f;
+				factor -= (view.Width - baseSize.Width) / baseSize.Width * 100f;
 			}
 		}
 		else if (view.get_Height() > baseSize.Height)

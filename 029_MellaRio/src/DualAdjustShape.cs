@@ -51,39 +51,39 @@ internal class DualAdjustShape : ShapeRenderer4
                 case 1:
                     // A single adjustment with a code other than 327 or 328 leaves both values at
                     // zero, and that zero pair is then stored.
-                    if (((PathToken) Shape.canvas.Adjustments[0]).get_Code() != 327)
+                    if (((PathToken) Shape.canvas.Adjustments[0]).Code != 327)
                     {
-                        if (((PathToken) Shape.canvas.Adjustments[0]).get_Code() == 328)
+                        if (((PathToken) Shape.canvas.Adjustments[0]).Code == 328)
                         {
                             k = 15100;
-                            m = Convert.ToInt32(((PathToken) Shape.canvas.Adjustments[0]).get_Value());
+                            m = Convert.ToInt32(((PathToken) Shape.canvas.Adjustments[0]).Value);
                         }
                     }
                     else
                     {
-                        k = Convert.ToInt32(((PathToken) Shape.canvas.Adjustments[0]).get_Value());
+                        k = Convert.ToInt32(((PathToken) Shape.canvas.Adjustments[0]).Value);
                         m = 2100;
                     }
                     break;
                 case 2:
-                    if (((PathToken) Shape.canvas.Adjustments[0]).get_Code() == 327
-                        && ((PathToken) Shape.canvas.Adjustments[1]).get_Code() == 328)
+                    if (((PathToken) Shape.canvas.Adjustments[0]).Code == 327
+                        && ((PathToken) Shape.canvas.Adjustments[1]).Code == 328)
                     {
-                        k = Convert.ToInt32(((PathToken) Shape.canvas.Adjustments[0]).get_Value());
-                        m = Convert.ToInt32(((PathToken) Shape.canvas.Adjustments[1]).get_Value());
+                        k = Convert.ToInt32(((PathToken) Shape.canvas.Adjustments[0]).Value);
+                        m = Convert.ToInt32(((PathToken) Shape.canvas.Adjustments[1]).Value);
                     }
-                    else if (((PathToken) Shape.canvas.Adjustments[0]).get_Code() == 327
-                        && ((PathToken) Shape.canvas.Adjustments[1]).get_Code() == 329)
+                    else if (((PathToken) Shape.canvas.Adjustments[0]).Code == 327
+                        && ((PathToken) Shape.canvas.Adjustments[1]).Code == 329)
                     {
                         // The 329 adjustment is dropped and the second value falls back to 2100.
-                        k = Convert.ToInt32(((PathToken) Shape.canvas.Adjustments[0]).get_Value());
+                        k = Convert.ToInt32(((PathToken) Shape.canvas.Adjustments[0]).Value);
                         m = 2100;
                     }
-                    else if (((PathToken) Shape.canvas.Adjustments[0]).get_Code() == 328
-                        && ((PathToken) Shape.canvas.Adjustments[1]).get_Code() == 329)
+                    else if (((PathToken) Shape.canvas.Adjustments[0]).Code == 328
+                        && ((PathToken) Shape.canvas.Adjustments[1]).Code == 329)
                     {
                         k = 15100;
-                        m = Convert.ToInt32(((PathToken) Shape.canvas.Adjustments[0]).get_Value());
+                        m = Convert.ToInt32(((PathToken) Shape.canvas.Adjustments[0]).Value);
                     }
                     break;
                 // Three or more adjustments are ignored and the fixed fallback values are used.

@@ -26,7 +26,7 @@ internal class EllipseRingGeometry : ShapeRenderer4
 
         if (Shape.canvas.aefw.Count > 0)
         {
-            ratio = Convert.ToSingle(((PathToken)Shape.canvas.aefw[0]).get_Value()) / 21600F;
+            ratio = Convert.ToSingle(((PathToken)Shape.canvas.aefw[0]).Value) / 21600F;
         }
         else
         {

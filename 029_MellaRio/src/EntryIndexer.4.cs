@@ -172,9 +172,9 @@ internal partial class EntryIndexer : IDisposable
             // The font size in points is scaled by the factor from rii() over 72 and rounded half
             // up by adding 0.5 before truncating. For example, 12pt at 96 gives 16.5, which
             // becomes 16.
-            reader.__n5feceb66ffc86f38d952786c((int)(style.get_FontSize() * RenderSettings.Sheets().rii() / 72f + 0.5f));
+            reader.__n5feceb66ffc86f38d952786c((int)(style.FontSize * RenderSettings.Sheets().rii() / 72f + 0.5f));
         }
-        reader.__n5feceb66ffc86f38d952786c(Formatter.ToPatternKind(style.get_Kind()));
+        reader.__n5feceb66ffc86f38d952786c(Formatter.ToPatternKind(style.Kind));
         ElementRecord fill = style.GetFill();
         if (fill != null)
         {

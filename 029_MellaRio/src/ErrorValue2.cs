@@ -34,4 +34,9 @@ internal enum ErrorValue2
     Value = Value8,
     VALUE = Value8,
     InvalidValue = Value8,
+    // Names with no code in the code: values of their own outside 0-8. No writer writes the number itself (PageTableBuilder
+    // and CodeConverter write errors by name and skip these; PackedRecord.ToNibble gives Spill the nibble 2 by name).
+    Spill = 1000,
+    Circular = 1001,
+    Unknown = 1002,
 }

@@ -21,7 +21,7 @@ internal override System.Drawing.Drawing2D.GraphicsPath
     {
         // The adjustment runs from 0 to 10800: 0 puts the inner ends at the outer edge, 10800 at
         // the centre. For ch = 100 and a value of 2700, innerOffset is 50 * 0.75 = 37.5.
-        innerOffset = ch / 2f * (1f - System.Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 10800f);
+        innerOffset = ch / 2f * (1f - System.Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 10800f);
     }
     else
     {

@@ -457,9 +457,9 @@ internal partial class FontRegistry
                 throw new InvalidOperationException(RecordTableEnumerator.b("", 12));
             }
 
-            mainStream = workbookWriter.get_MainStream();
-            dataStream = workbookWriter.get_DataStream();
-            tableStream = workbookWriter.get_TableStream();
+            mainStream = workbookWriter.MainStream;
+            dataStream = workbookWriter.DataStream;
+            tableStream = workbookWriter.TableStream;
             format.Version = glyphCount;
             header.flags = glyphCount;
             if (includeLookups)
@@ -598,9 +598,9 @@ internal partial class FontRegistry
             bool shortOffsets = summary.aqxl == 0;
             WorkbookWriter workbookWriter = new WorkbookWriter(reader, shortOffsets, entryTable);
             ushort glyphCount = (ushort)workbookWriter.WriteSection(this.GetTable(RecordTableEnumerator.b("", 14)), this.GetTable(RecordTableEnumerator.b("", 14)), glyphs);
-            mainStream = workbookWriter.get_MainStream();
-            dataStream = workbookWriter.get_DataStream();
-            tableStream = workbookWriter.get_TableStream();
+            mainStream = workbookWriter.MainStream;
+            dataStream = workbookWriter.DataStream;
+            tableStream = workbookWriter.TableStream;
             format.Version = glyphCount;
             header.flags = glyphCount;
             writer = new BinaryStreamWriter(output);
@@ -681,9 +681,9 @@ internal partial class FontRegistry
             bool shortOffsets = summary.aqxl == 0;
             WorkbookWriter workbookWriter = new WorkbookWriter(reader, shortOffsets, entryTable);
             ushort glyphCount = (ushort)workbookWriter.WriteSection(this.GetTable(RecordTableEnumerator.b("", 16)), this.GetTable(RecordTableEnumerator.b("", 16)), glyphs);
-            mainStream = workbookWriter.get_MainStream();
-            dataStream = workbookWriter.get_DataStream();
-            tableStream = workbookWriter.get_TableStream();
+            mainStream = workbookWriter.MainStream;
+            dataStream = workbookWriter.DataStream;
+            tableStream = workbookWriter.TableStream;
             format.Version = glyphCount;
             header.flags = glyphCount;
             writer = new BinaryStreamWriter(output);

@@ -6,7 +6,7 @@ using System.IO;
 using MellaRio.Core.Spreadsheet.Collections;
 
 
-internal class FormatDetector
+internal partial class FormatDetector
 {
 	private static string pendingKey;
 

@@ -12,7 +12,7 @@ internal partial class FormulaEvaluator
 		}
 		object value = Evaluate((FormulaNode2)node.GetArguments()[0], cell);
 		value = CellValueHelpers.ConvertCellValue(Context, value, true);
-		if (value is ErrorValue)
+		if (value is ErrorValue2)
 		{
 			return value;
 		}
@@ -23,7 +23,7 @@ internal partial class FormulaEvaluator
 		{
 			value = Evaluate((FormulaNode2)node.GetArguments()[1], cell);
 			value = CellValueHelpers.ConvertCellValue(Context, value, true);
-			if (value is ErrorValue)
+			if (value is ErrorValue2)
 			{
 				return value;
 			}
@@ -71,12 +71,12 @@ internal partial class FormulaEvaluator
 		{
 			return DateConverter.ToDateTime(0d, Context.BookModel().IsDate1904());
 		}
-		if (value is ErrorValue)
+		if (value is ErrorValue2)
 		{
 			return value;
 		}
 		value = CellValueHelpers.ConvertCellValue(Context, value, false);
-		if (value is ErrorValue)
+		if (value is ErrorValue2)
 		{
 			return value;
 		}
@@ -90,7 +90,7 @@ internal partial class FormulaEvaluator
 		{
 			return 0d;
 		}
-		if (value is ErrorValue)
+		if (value is ErrorValue2)
 		{
 			return value;
 		}
@@ -100,7 +100,7 @@ internal partial class FormulaEvaluator
 	private object EvaluateEdate(FormulaNode2 node, Cell3 cell, string functionName)
 	{
 		object start = EvaluateSingleDate((FormulaNode2)node.GetArguments()[0], cell);
-		if (start is ErrorValue)
+		if (start is ErrorValue2)
 		{
 			return start;
 		}
@@ -112,7 +112,7 @@ internal partial class FormulaEvaluator
 		if (functionName == "")
 		{
 			object monthsValue = EvaluateOptionalArgument((FormulaNode2)node.GetArguments()[1], cell);
-			if (monthsValue is ErrorValue)
+			if (monthsValue is ErrorValue2)
 			{
 				return monthsValue;
 			}
@@ -122,7 +122,7 @@ internal partial class FormulaEvaluator
 		if (functionName == "")
 		{
 			object argument = EvaluateOptionalArgument((FormulaNode2)node.GetArguments()[1], cell);
-			if (argument is ErrorValue)
+			if (argument is ErrorValue2)
 			{
 				return argument;
 			}
@@ -132,7 +132,7 @@ internal partial class FormulaEvaluator
 			{
 				argument = Evaluate((FormulaNode2)node.GetArguments()[2], cell);
 				argument = CellValueHelpers.ToDateArray(argument, cell, Context.BookModel().IsDate1904());
-				if (argument is ErrorValue)
+				if (argument is ErrorValue2)
 				{
 					return argument;
 				}
@@ -146,12 +146,12 @@ internal partial class FormulaEvaluator
 	private object EvaluateDateRange(FormulaNode2 node, Cell3 cell)
 	{
 		object start = EvaluateSingleDate((FormulaNode2)node.GetArguments()[0], cell);
-		if (start is ErrorValue)
+		if (start is ErrorValue2)
 		{
 			return start;
 		}
 		object end = EvaluateSingleDate((FormulaNode2)node.GetArguments()[1], cell);
-		if (end is ErrorValue)
+		if (end is ErrorValue2)
 		{
 			return end;
 		}
@@ -167,7 +167,7 @@ internal partial class FormulaEvaluator
 		{
 			object argument = Evaluate((FormulaNode2)node.GetArguments()[2], cell);
 			argument = CellValueHelpers.ToDateArray(argument, cell, Context.BookModel().IsDate1904());
-			if (argument is ErrorValue)
+			if (argument is ErrorValue2)
 			{
 				return argument;
 			}
@@ -184,7 +184,7 @@ internal partial class FormulaEvaluator
 		}
 		object value = Evaluate((FormulaNode2)node.GetArguments()[0], cell);
 		value = CellValueHelpers.ConvertCellValue(Context, value, true);
-		if (value is ErrorValue)
+		if (value is ErrorValue2)
 		{
 			return value;
 		}
@@ -194,7 +194,7 @@ internal partial class FormulaEvaluator
 		{
 			value = Evaluate((FormulaNode2)node.GetArguments()[1], cell);
 			value = CellValueHelpers.ConvertCellValue(Context, value, true);
-			if (value is ErrorValue)
+			if (value is ErrorValue2)
 			{
 				return value;
 			}
@@ -256,7 +256,7 @@ internal partial class FormulaEvaluator
 		FormulaNode2 argumentNode = (FormulaNode2)node.GetArguments()[0];
 		object numberValue = Evaluate(argumentNode, cell);
 		numberValue = CellValueHelpers.FormatCellText(numberValue, Context.BookModel().IsDate1904());
-		if (numberValue is ErrorValue)
+		if (numberValue is ErrorValue2)
 		{
 			return numberValue;
 		}
@@ -276,7 +276,7 @@ internal partial class FormulaEvaluator
 			else
 			{
 				argument = CellValueHelpers.FormatCellText(argument, Context.BookModel().IsDate1904());
-				if (argument is ErrorValue)
+				if (argument is ErrorValue2)
 				{
 					return argument;
 				}
@@ -346,7 +346,7 @@ internal partial class FormulaEvaluator
 			return 0d;
 		}
 		numberValue = CellValueHelpers.FormatCellText(numberValue, Context.BookModel().IsDate1904());
-		if (numberValue is ErrorValue)
+		if (numberValue is ErrorValue2)
 		{
 			return numberValue;
 		}
@@ -358,10 +358,10 @@ internal partial class FormulaEvaluator
 		object multipleValue = Evaluate(multipleNode, cell);
 		if (multipleValue == null)
 		{
-			return ErrorValue.Null;
+			return ErrorValue2.Null;
 		}
 		multipleValue = CellValueHelpers.FormatCellText(multipleValue, Context.BookModel().IsDate1904());
-		if (multipleValue is ErrorValue)
+		if (multipleValue is ErrorValue2)
 		{
 			return multipleValue;
 		}
@@ -373,11 +373,11 @@ internal partial class FormulaEvaluator
 		}
 		if (multiple == 0d)
 		{
-			return ErrorValue.Null;
+			return ErrorValue2.Null;
 		}
 		if (number > 0d && multiple < 0d)
 		{
-			return ErrorValue.Num;
+			return ErrorValue2.Num;
 		}
 		double quotient = number / multiple;
 		double lower = Math.Floor(quotient) * multiple;

@@ -99,7 +99,7 @@ internal partial class FormulaEvaluator
       throw new RecordException(ErrorCode.WrongArgumentCount, "" + cell.Workbook2().Sheet().Name() + "" + cell.Address());
     object lhsObj = this.Evaluate((FormulaNode2) node.Arguments()[0], cell);
     object obj1 = CellValueHelpers.ToStringFromArray(lhsObj);
-    if (obj1 is ErrorValue)
+    if (obj1 is ErrorValue2)
       return obj1;
     string x = (string) obj1;
     System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
@@ -145,22 +145,22 @@ internal partial class FormulaEvaluator
     FormulaNode2 a_0_1 = (FormulaNode2) node.Arguments()[0];
     object obj1 = this.Evaluate(a_0_1, cell);
     obj1 = CellValueHelpers.ToStringFromArray(obj1);
-    if (obj1 is ErrorValue)
+    if (obj1 is ErrorValue2)
       return obj1;
     FormulaNode2 a_0_2 = (FormulaNode2) node.Arguments()[1];
     object obj3 = this.Evaluate(a_0_2, cell);
     if (obj1 == null || obj3 == null)
       return null;
     obj3 = CellValueHelpers.FormatCellText(obj3, this.Context.BookModel().ConversionFlag());
-    if (obj3 is ErrorValue)
+    if (obj3 is ErrorValue2)
       return obj3;
     int y = (int) ValueConverter2.ToDouble(obj3);
     if (y == 0)
       return "";
     if (y < 0)
-      return ErrorValue.Value;
+      return ErrorValue2.Value;
     if ((long) ((string) obj1).Length * y > short.MaxValue)
-      return ErrorValue.Value;
+      return ErrorValue2.Value;
     System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
     for (int index = 0; index < y; ++index)
       stringBuilder.Append((string) obj1);
@@ -178,7 +178,7 @@ internal partial class FormulaEvaluator
       object obj1 = this.Evaluate(a_0, cell);
       if (obj1 == null)
         continue;
-      if (obj1 is ErrorValue)
+      if (obj1 is ErrorValue2)
         return obj1;
       TypeCode typeCode = Type.GetTypeCode(obj1.GetType());
       switch (typeCode)
@@ -189,7 +189,7 @@ internal partial class FormulaEvaluator
             for (++index1; index1 < node.Arguments().Count; ++index1)
             {
               object rest = this.Evaluate((FormulaNode2) node.Arguments()[index1], cell);
-              if (rest is ErrorValue)
+              if (rest is ErrorValue2)
                 return rest;
             }
             return true;
@@ -202,7 +202,7 @@ internal partial class FormulaEvaluator
           flag1 = false;
           break;
         case TypeCode.String:
-          return ErrorValue.Value;
+          return ErrorValue2.Value;
         default:
           if (obj1 is Array)
           {
@@ -236,7 +236,7 @@ internal partial class FormulaEvaluator
       }
     }
     if (flag1)
-      return ErrorValue.Value;
+      return ErrorValue2.Value;
     return false;
   }
 }

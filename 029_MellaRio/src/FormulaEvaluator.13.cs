@@ -22,7 +22,7 @@ internal partial class FormulaEvaluator
             if (value == null)
                 continue;
 
-            if (value is ErrorValue)
+            if (value is ErrorValue2)
                 return value;
 
             if (value is Array)
@@ -86,7 +86,7 @@ internal partial class FormulaEvaluator
                     break;
                 case TypeCode.String:
                     if (argument.pdh() != null && argument.pdh()[0] == 0x17)
-                        return ErrorValue.Value;
+                        return ErrorValue2.Value;
                     continue;
                 default:
                     continue;
@@ -127,7 +127,7 @@ internal partial class FormulaEvaluator
             if (value == null)
                 continue;
 
-            if (value is ErrorValue)
+            if (value is ErrorValue2)
                 return value;
 
             if (value is Array)
@@ -191,7 +191,7 @@ internal partial class FormulaEvaluator
                     break;
                 case TypeCode.String:
                     if (argument.pdh() != null && argument.pdh()[0] == 0x17)
-                        return ErrorValue.Value;
+                        return ErrorValue2.Value;
                     continue;
                 default:
                     continue;
@@ -232,7 +232,7 @@ internal partial class FormulaEvaluator
             if (value == null)
                 continue;
 
-            if (value is ErrorValue)
+            if (value is ErrorValue2)
                 return value;
 
             if (value is Array)
@@ -247,7 +247,7 @@ internal partial class FormulaEvaluator
                     {
                         object item = row.GetValue(columnIndex);
                         item = CellValueHelpers.ToDoubleValue(item, Context.BookModel().xga());
-                        if (item is ErrorValue)
+                        if (item is ErrorValue2)
                             return item;
 
                         number = (double)item;
@@ -266,7 +266,7 @@ internal partial class FormulaEvaluator
             }
 
             value = CellValueHelpers.ToDoubleValue(value, Context.BookModel().xga());
-            if (value is ErrorValue)
+            if (value is ErrorValue2)
                 return value;
 
             number = (double)value;
@@ -305,7 +305,7 @@ internal partial class FormulaEvaluator
             if (value == null)
                 continue;
 
-            if (value is ErrorValue)
+            if (value is ErrorValue2)
                 return value;
 
             if (value is Array)
@@ -320,7 +320,7 @@ internal partial class FormulaEvaluator
                     {
                         object item = row.GetValue(columnIndex);
                         item = CellValueHelpers.ToDoubleValue(item, Context.BookModel().xga());
-                        if (item is ErrorValue)
+                        if (item is ErrorValue2)
                             return item;
 
                         number = (double)item;
@@ -339,7 +339,7 @@ internal partial class FormulaEvaluator
             }
 
             value = CellValueHelpers.ToDoubleValue(value, Context.BookModel().xga());
-            if (value is ErrorValue)
+            if (value is ErrorValue2)
                 return value;
 
             number = (double)value;

@@ -12,7 +12,7 @@ internal partial class FormulaEvaluator {
             argument = (FormulaNode2)node.pdj()[1];
             divisor = Evaluate(argument, cell);
             if (divisor == null) {
-                return ErrorValue.Div0;
+                return ErrorValue2.Div0;
             }
             if (number == null) {
                 return 0d;
@@ -28,7 +28,7 @@ internal partial class FormulaEvaluator {
             numberValue = (double)number;
             divisorValue = (double)divisor;
             if (System.Math.Abs(divisorValue) < double.Epsilon) {
-                return ErrorValue.Div0;
+                return ErrorValue2.Div0;
             }
             if (!(System.Math.Abs(numberValue) < double.Epsilon)) {
                 remainder = numberValue % divisorValue;
@@ -53,12 +53,12 @@ internal partial class FormulaEvaluator {
             argument = (FormulaNode2)node.pdj()[0];
             number = Evaluate(argument, cell);
             number = CellValueHelpers.FormatCellText(number, Context.BookModel().xga());
-            if (number is ErrorValue) {
+            if (number is ErrorValue2) {
                 return number;
             }
             argument = (FormulaNode2)node.pdj()[1];
             multiple = CellValueHelpers.FormatCellText(Evaluate(argument, cell), Context.BookModel().xga());
-            if (multiple is ErrorValue) {
+            if (multiple is ErrorValue2) {
                 return multiple;
             }
             numberValue = (double)number;
@@ -68,7 +68,7 @@ internal partial class FormulaEvaluator {
             }
             if (multipleValue != 0d) {
                 if (numberValue * multipleValue < 0d) {
-                    return ErrorValue.Num;
+                    return ErrorValue2.Num;
                 }
                 factor = (int)(numberValue / multipleValue + 0.5);
                 return multipleValue * factor;
@@ -93,7 +93,7 @@ internal partial class FormulaEvaluator {
             if (node.pdj().Count == 1) {
                 value = Evaluate((FormulaNode2)node.pdj()[0], cell);
                 if (value != null) {
-                    if (value is ErrorValue) {
+                    if (value is ErrorValue2) {
                         return value;
                     }
                     if (value is System.Array) {
@@ -145,7 +145,7 @@ internal partial class FormulaEvaluator {
             if (count == 1) {
                 value = Evaluate((FormulaNode2)node.pdj()[0], cell);
                 value = CellValueHelpers.ToStringFromArray(value);
-                if (value is ErrorValue) {
+                if (value is ErrorValue2) {
                     return value;
                 }
                 text = value.ToString();
@@ -160,12 +160,12 @@ internal partial class FormulaEvaluator {
             if (count == 2) {
                 textValue = Evaluate((FormulaNode2)node.pdj()[0], cell);
                 textValue = CellValueHelpers.ToStringFromArray(textValue);
-                if (textValue is ErrorValue) {
+                if (textValue is ErrorValue2) {
                     return textValue;
                 }
                 lengthValue = Evaluate((FormulaNode2)node.pdj()[1], cell);
                 lengthValue = CellValueHelpers.FormatCellText(lengthValue, Context.BookModel().xga());
-                if (lengthValue is ErrorValue) {
+                if (lengthValue is ErrorValue2) {
                     return lengthValue;
                 }
                 source = textValue.ToString();
@@ -174,7 +174,7 @@ internal partial class FormulaEvaluator {
                     return TextFunctions.ajrt(source, length);
                 }
                 if (length < 0) {
-                    return ErrorValue.Value;
+                    return ErrorValue2.Value;
                 }
                 if (length >= source.Length) {
                     return source;
@@ -197,7 +197,7 @@ internal partial class FormulaEvaluator {
             if (count == 1) {
                 value = Evaluate((FormulaNode2)node.pdj()[0], cell);
                 value = CellValueHelpers.ToStringFromArray(value);
-                if (value is ErrorValue) {
+                if (value is ErrorValue2) {
                     return value;
                 }
                 text = value.ToString();
@@ -212,13 +212,13 @@ internal partial class FormulaEvaluator {
             if (count == 2) {
                 textValue = Evaluate((FormulaNode2)node.pdj()[0], cell);
                 textValue = CellValueHelpers.ToStringFromArray(textValue);
-                if (textValue is ErrorValue) {
+                if (textValue is ErrorValue2) {
                     return textValue;
                 }
                 source = (string)textValue;
                 lengthValue = Evaluate((FormulaNode2)node.pdj()[1], cell);
                 lengthValue = CellValueHelpers.FormatCellText(lengthValue, Context.BookModel().xga());
-                if (lengthValue is ErrorValue) {
+                if (lengthValue is ErrorValue2) {
                     return lengthValue;
                 }
                 length = (int)ValueConverter2.ToDouble(lengthValue);
@@ -226,7 +226,7 @@ internal partial class FormulaEvaluator {
                     return TextFunctions.ajrr(source, length);
                 }
                 if (length < 0) {
-                    return ErrorValue.Value;
+                    return ErrorValue2.Value;
                 }
                 if (length >= source.Length) {
                     return source;
@@ -248,15 +248,15 @@ internal partial class FormulaEvaluator {
                 startValue = Evaluate((FormulaNode2)node.pdj()[1], cell);
                 lengthValue = Evaluate((FormulaNode2)node.pdj()[2], cell);
                 if (startValue == null) {
-                    return ErrorValue.Value;
+                    return ErrorValue2.Value;
                 }
                 if (lengthValue == null) {
-                    return ErrorValue.Value;
+                    return ErrorValue2.Value;
                 }
                 if (value == null) {
                     return "";
                 }
-                if (value is ErrorValue) {
+                if (value is ErrorValue2) {
                     return value;
                 }
                 typeCode = System.Type.GetTypeCode(value.GetType());
@@ -269,11 +269,11 @@ internal partial class FormulaEvaluator {
                 } else if (value is System.Array) {
                     values = (System.Array)value;
                     if (values.Length > 1) {
-                        return ErrorValue.Value;
+                        return ErrorValue2.Value;
                     }
                     values = (System.Array)values.GetValue(0);
                     if (values.Length > 1) {
-                        return ErrorValue.Value;
+                        return ErrorValue2.Value;
                     }
                     value = values.GetValue(0);
                     if (value == null) {
@@ -297,7 +297,7 @@ internal partial class FormulaEvaluator {
                 }
                 start = (int)ValueConverter2.ToDouble(startValue) - 1;
                 if (start < 0) {
-                    return ErrorValue.Value;
+                    return ErrorValue2.Value;
                 }
                 lengthValue = CellValueHelpers.FormatCellText(lengthValue, Context.BookModel().xga());
                 if (!(lengthValue is double)) {
@@ -305,7 +305,7 @@ internal partial class FormulaEvaluator {
                 }
                 length = (int)ValueConverter2.ToDouble(lengthValue);
                 if (length < 0) {
-                    return ErrorValue.Value;
+                    return ErrorValue2.Value;
                 }
                 if (byteMode) {
                     return TextFunctions.ajrr(text, start + 1, length);

@@ -13,7 +13,7 @@ internal partial class FormulaEvaluator
 		{
 			return 1;
 		}
-		if (obj is ErrorValue)
+		if (obj is ErrorValue2)
 		{
 			return obj;
 		}
@@ -25,34 +25,34 @@ internal partial class FormulaEvaluator
 		obj = Evaluate((FormulaNode2)A_0.pdj()[1], A_1);
 		if (obj == null)
 		{
-			return ErrorValue.Value;
+			return ErrorValue2.Value;
 		}
 		if (obj is Array)
 		{
 			Array array = (Array)obj;
 			if (array.Length > 1)
 			{
-				return ErrorValue.Value;
+				return ErrorValue2.Value;
 			}
 			array = (Array)array.GetValue(0);
 			if (array.Length > 1)
 			{
-				return ErrorValue.Value;
+				return ErrorValue2.Value;
 			}
 			obj = array.GetValue(0);
 			if (obj == null)
 			{
-				return ErrorValue.Value;
+				return ErrorValue2.Value;
 			}
 		}
-		if (obj is ErrorValue)
+		if (obj is ErrorValue2)
 		{
 			return obj;
 		}
 		string text2 = obj.ToString();
 		if (text2 == "")
 		{
-			return ErrorValue.Value;
+			return ErrorValue2.Value;
 		}
 		if (A_0.pdj().Count == 2)
 		{
@@ -63,19 +63,19 @@ internal partial class FormulaEvaluator
 			int num = text2.IndexOf(text);
 			if (num == -1)
 			{
-				return ErrorValue.Value;
+				return ErrorValue2.Value;
 			}
 			return (double)(num + 1);
 		}
 		obj = Evaluate((FormulaNode2)A_0.pdj()[2], A_1);
 		if (obj == null)
 		{
-			return ErrorValue.Value;
+			return ErrorValue2.Value;
 		}
 		int num3 = CellValueHelpers.GetNumericCode(Context, obj, true);
 		if (num3 < 0)
 		{
-			return ErrorValue.Value;
+			return ErrorValue2.Value;
 		}
 		if (A_2)
 		{
@@ -83,12 +83,12 @@ internal partial class FormulaEvaluator
 		}
 		if (num3 >= text2.Length)
 		{
-			return ErrorValue.Value;
+			return ErrorValue2.Value;
 		}
 		int num4 = text2.IndexOf(text, num3);
 		if (num4 == -1)
 		{
-			return ErrorValue.Value;
+			return ErrorValue2.Value;
 		}
 		return (double)(num4 + 1);
 	}
@@ -104,7 +104,7 @@ internal partial class FormulaEvaluator
 		{
 			return 1;
 		}
-		if (obj is ErrorValue)
+		if (obj is ErrorValue2)
 		{
 			return obj;
 		}
@@ -112,9 +112,9 @@ internal partial class FormulaEvaluator
 		object obj2 = Evaluate((FormulaNode2)A_0.pdj()[1], A_1);
 		if (obj2 == null)
 		{
-			return ErrorValue.Value;
+			return ErrorValue2.Value;
 		}
-		if (obj2 is ErrorValue)
+		if (obj2 is ErrorValue2)
 		{
 			return obj2;
 		}
@@ -123,23 +123,23 @@ internal partial class FormulaEvaluator
 			Array array = (Array)obj2;
 			if (array.Length > 1)
 			{
-				return ErrorValue.Value;
+				return ErrorValue2.Value;
 			}
 			array = (Array)array.GetValue(0);
 			if (array.Length > 1)
 			{
-				return ErrorValue.Value;
+				return ErrorValue2.Value;
 			}
 			obj2 = array.GetValue(0);
 			if (obj2 == null)
 			{
-				return ErrorValue.Value;
+				return ErrorValue2.Value;
 			}
 		}
 		string text2 = obj2.ToString().ToUpper();
 		if (text2 == "")
 		{
-			return ErrorValue.Value;
+			return ErrorValue2.Value;
 		}
 		object obj3 = null;
 		if (A_0.pdj().Count > 2)
@@ -147,7 +147,7 @@ internal partial class FormulaEvaluator
 			obj3 = Evaluate((FormulaNode2)A_0.pdj()[2], A_1);
 			if (obj3 == null)
 			{
-				return ErrorValue.Value;
+				return ErrorValue2.Value;
 			}
 		}
 		if (obj is object[][])
@@ -165,7 +165,7 @@ internal partial class FormulaEvaluator
 		}
 		object obj = Evaluate((FormulaNode2)A_0.pdj()[0], A_1);
 		obj = CellValueHelpers.ToStringFromArray(obj);
-		if (obj is ErrorValue)
+		if (obj is ErrorValue2)
 		{
 			return obj;
 		}
@@ -173,26 +173,26 @@ internal partial class FormulaEvaluator
 		object obj2 = Evaluate((FormulaNode2)A_0.pdj()[1], A_1);
 		if (obj2 == null)
 		{
-			return ErrorValue.Value;
+			return ErrorValue2.Value;
 		}
 		int num = CellValueHelpers.GetNumericCode(Context, obj2, true);
 		if (num < 0)
 		{
-			return ErrorValue.Value;
+			return ErrorValue2.Value;
 		}
 		obj = Evaluate((FormulaNode2)A_0.pdj()[2], A_1);
 		if (obj == null)
 		{
-			return ErrorValue.Value;
+			return ErrorValue2.Value;
 		}
 		int num2 = CellValueHelpers.GetNumericCode(Context, obj, false);
 		if (num2 < 0)
 		{
-			return ErrorValue.Value;
+			return ErrorValue2.Value;
 		}
 		obj = Evaluate((FormulaNode2)A_0.pdj()[3], A_1);
 		obj = CellValueHelpers.ToStringFromArray(obj);
-		if (obj is ErrorValue)
+		if (obj is ErrorValue2)
 		{
 			return obj;
 		}
@@ -224,7 +224,7 @@ internal partial class FormulaEvaluator
 			return null;
 		}
 		obj = CellValueHelpers.ToStringFromArray(obj);
-		if (obj is ErrorValue)
+		if (obj is ErrorValue2)
 		{
 			return obj;
 		}
@@ -235,7 +235,7 @@ internal partial class FormulaEvaluator
 			if (obj != null)
 			{
 				obj = CellValueHelpers.ToStringFromArray(obj);
-				if (obj is ErrorValue)
+				if (obj is ErrorValue2)
 				{
 					return obj;
 				}
@@ -260,23 +260,23 @@ internal partial class FormulaEvaluator
 		object b = Evaluate((FormulaNode2)A_0.pdj()[2], A_1);
 		if (obj == null)
 		{
-			return ErrorValue.NotAvailable;
+			return ErrorValue2.NotAvailable;
 		}
 		if (obj is Array)
 		{
-			return ErrorValue.Value;
+			return ErrorValue2.Value;
 		}
 		if (b is CellRange5)
 		{
 			CellRange5 range = (CellRange5)b;
 			if (range.ayfq.abnv != range.ayfq.abnw && range.ayfq.abnx != range.ayfq.abny)
 			{
-				return ErrorValue.NotAvailable;
+				return ErrorValue2.NotAvailable;
 			}
 		}
 		if (!(obj2 is Array))
 		{
-			return ErrorValue.NotAvailable;
+			return ErrorValue2.NotAvailable;
 		}
 		Array array = (Array)obj2;
 		if (array.Length != 1)
@@ -289,12 +289,12 @@ internal partial class FormulaEvaluator
 					continue;
 				}
 				object obj3 = array2.GetValue(0);
-				if (obj3 == null || obj3 is ErrorValue)
+				if (obj3 == null || obj3 is ErrorValue2)
 				{
 					continue;
 				}
 				object obj4 = ValueComparer.argh(obj, obj3, Context.BookModel().xga(), true);
-				if (obj4 is ErrorValue)
+				if (obj4 is ErrorValue2)
 				{
 					return obj4;
 				}
@@ -303,7 +303,7 @@ internal partial class FormulaEvaluator
 					return ResolveElement((object[][])b, num, 0);
 				}
 			}
-			return ErrorValue.NotAvailable;
+			return ErrorValue2.NotAvailable;
 		}
 		Array array3 = (Array)array.GetValue(0);
 		for (int num3 = array3.Length - 1; num3 >= 0; num3--)
@@ -314,7 +314,7 @@ internal partial class FormulaEvaluator
 				continue;
 			}
 			object obj6 = ValueComparer.argh(obj, obj5, Context.BookModel().xga(), true);
-			if (obj6 is ErrorValue)
+			if (obj6 is ErrorValue2)
 			{
 				return obj6;
 			}
@@ -323,7 +323,7 @@ internal partial class FormulaEvaluator
 				return ResolveElement((object[][])b, 0, num3);
 			}
 		}
-		return ErrorValue.NotAvailable;
+		return ErrorValue2.NotAvailable;
 	}
 
 	private object EvaluateIfArray(FormulaNode2 A_0, Cell3 A_1)
@@ -333,7 +333,7 @@ internal partial class FormulaEvaluator
 			throw new RecordException(ErrorCode.ALL, A_1.Workbook2().aead().jsx() + " \u0456s not v\u0430l\u0456d t\u043ex t " + A_1.Address());
 		}
 		object obj = Evaluate((FormulaNode2)A_0.pdj()[0], A_1);
-		if (obj is ErrorValue)
+		if (obj is ErrorValue2)
 		{
 			return obj;
 		}
@@ -422,7 +422,7 @@ internal partial class FormulaEvaluator
 			}
 			if (typeCode != TypeCode.Double)
 			{
-				return ErrorValue.Number;
+				return ErrorValue2.Number;
 			}
 			double num = (double)obj;
 			if (Math.Abs(num - (double)(int)num) < double.Epsilon)

@@ -34,7 +34,7 @@ internal partial class FormulaEvaluator
         double third = (double)value;
         if (second < 1.0 || second > third)
         {
-            return ErrorValue.Num;
+            return ErrorValue2.Num;
         }
         value = CellValueHelpers.FormatCellText(this.Evaluate((FormulaNode2)node.GetChildren()[3], cell), this.Context.BookModel().IsDate1904());
         if (!(value is double))
@@ -64,7 +64,7 @@ internal partial class FormulaEvaluator
         }
         if (sixth < 0.0)
         {
-            return ErrorValue.Num;
+            return ErrorValue2.Num;
         }
         return FinancialFunctions.Calculate(first, second, third, fourth, fifth, sixth);
     }
@@ -75,40 +75,40 @@ internal partial class FormulaEvaluator
         object result = this.Evaluate(argument, cell);
         if (!(result is Array))
         {
-            if (result is ErrorValue)
+            if (result is ErrorValue2)
             {
                 return result;
             }
             if (!(result is double))
             {
-                return ErrorValue.Value;
+                return ErrorValue2.Value;
             }
             if (node.GetChildren().Count <= 1)
             {
-                return ErrorValue.Num;
+                return ErrorValue2.Num;
             }
             argument = (FormulaNode2)node.GetChildren()[1];
             result = this.Evaluate(argument, cell);
             if (!(result is double))
             {
-                if (result is ErrorValue)
+                if (result is ErrorValue2)
                 {
                     return result;
                 }
-                return ErrorValue.Value;
+                return ErrorValue2.Value;
             }
             if ((double)result + 1.0 <= double.Epsilon)
             {
-                return ErrorValue.Value;
+                return ErrorValue2.Value;
             }
-            return ErrorValue.Num;
+            return ErrorValue2.Num;
         }
         Array array = (Array)result;
         object value = array.GetValue(0);
         double first = 0.0;
         if (!(value is Array))
         {
-            return ErrorValue.Num;
+            return ErrorValue2.Num;
         }
         object converted = CellValueHelpers.FormatCellText(((Array)value).GetValue(0), this.Context.BookModel().IsDate1904());
         if (!(converted is double))
@@ -147,7 +147,7 @@ internal partial class FormulaEvaluator
                     object element = ((Array)value).GetValue(0);
                     if (element != null)
                     {
-                        if (element is ErrorValue)
+                        if (element is ErrorValue2)
                         {
                             return element;
                         }
@@ -167,7 +167,7 @@ internal partial class FormulaEvaluator
         }
         if (arrayList.Count < 1)
         {
-            return ErrorValue.Num;
+            return ErrorValue2.Num;
         }
         double[] values = (double[])arrayList.ToArray(typeof(double));
         double initial_guess = 0.1;
@@ -188,18 +188,18 @@ internal partial class FormulaEvaluator
     {
         FormulaNode2 argument = (FormulaNode2)node.GetChildren()[0];
         object result = this.Evaluate(argument, cell);
-        if (result is ErrorValue)
+        if (result is ErrorValue2)
         {
-            switch ((ErrorValue)result)
+            switch ((ErrorValue2)result)
             {
-                case ErrorValue.Null:
-                case ErrorValue.NotAvailable:
-                case ErrorValue.DivisionByZero:
-                case ErrorValue.Reference:
-                case ErrorValue.Num:
-                case ErrorValue.Name:
-                case ErrorValue.GettingData:
-                case ErrorValue.Value:
+                case ErrorValue2.Null:
+                case ErrorValue2.NotAvailable:
+                case ErrorValue2.DivisionByZero:
+                case ErrorValue2.Reference:
+                case ErrorValue2.Num:
+                case ErrorValue2.Name:
+                case ErrorValue2.GettingData:
+                case ErrorValue2.Value:
                     return true;
             }
             return false;
@@ -218,17 +218,17 @@ internal partial class FormulaEvaluator
             {
                 mask[index] = new object[1];
                 row = array.GetValue(index);
-                if (row is ErrorValue)
+                if (row is ErrorValue2)
                 {
-                    switch ((ErrorValue)row)
+                    switch ((ErrorValue2)row)
                     {
-                        case ErrorValue.Null:
-                        case ErrorValue.NotAvailable:
-                        case ErrorValue.DivisionByZero:
-                        case ErrorValue.Reference:
-                        case ErrorValue.Num:
-                        case ErrorValue.Name:
-                        case ErrorValue.Value:
+                        case ErrorValue2.Null:
+                        case ErrorValue2.NotAvailable:
+                        case ErrorValue2.DivisionByZero:
+                        case ErrorValue2.Reference:
+                        case ErrorValue2.Num:
+                        case ErrorValue2.Name:
+                        case ErrorValue2.Value:
                             mask[index][0] = true;
                             break;
                         default:
@@ -267,17 +267,17 @@ internal partial class FormulaEvaluator
                     while (column < cells.Length)
                     {
                         object item = cells.GetValue(column);
-                        if (item is ErrorValue)
+                        if (item is ErrorValue2)
                         {
-                            switch ((ErrorValue)item)
+                            switch ((ErrorValue2)item)
                             {
-                                case ErrorValue.Null:
-                                case ErrorValue.NotAvailable:
-                                case ErrorValue.DivisionByZero:
-                                case ErrorValue.Reference:
-                                case ErrorValue.Num:
-                                case ErrorValue.Name:
-                                case ErrorValue.Value:
+                                case ErrorValue2.Null:
+                                case ErrorValue2.NotAvailable:
+                                case ErrorValue2.DivisionByZero:
+                                case ErrorValue2.Reference:
+                                case ErrorValue2.Num:
+                                case ErrorValue2.Name:
+                                case ErrorValue2.Value:
                                     mask[rowIndex][column] = true;
                                     break;
                                 default:
@@ -302,19 +302,19 @@ internal partial class FormulaEvaluator
     {
         FormulaNode2 argument = (FormulaNode2)node.GetChildren()[0];
         object result = this.Evaluate(argument, cell);
-        if (!(result is ErrorValue))
+        if (!(result is ErrorValue2))
         {
             return result;
         }
-        switch ((ErrorValue)result)
+        switch ((ErrorValue2)result)
         {
-            case ErrorValue.Null:
-            case ErrorValue.NotAvailable:
-            case ErrorValue.DivisionByZero:
-            case ErrorValue.Reference:
-            case ErrorValue.Num:
-            case ErrorValue.Name:
-            case ErrorValue.Value:
+            case ErrorValue2.Null:
+            case ErrorValue2.NotAvailable:
+            case ErrorValue2.DivisionByZero:
+            case ErrorValue2.Reference:
+            case ErrorValue2.Num:
+            case ErrorValue2.Name:
+            case ErrorValue2.Value:
                 argument = (FormulaNode2)node.GetChildren()[1];
                 return this.Evaluate(argument, cell);
         }
@@ -329,18 +329,18 @@ internal partial class FormulaEvaluator
         {
             return true;
         }
-        if (!(result is ErrorValue))
+        if (!(result is ErrorValue2))
         {
             return false;
         }
-        switch ((ErrorValue)result)
+        switch ((ErrorValue2)result)
         {
-            case ErrorValue.Null:
-            case ErrorValue.DivisionByZero:
-            case ErrorValue.Reference:
-            case ErrorValue.Num:
-            case ErrorValue.Name:
-            case ErrorValue.Value:
+            case ErrorValue2.Null:
+            case ErrorValue2.DivisionByZero:
+            case ErrorValue2.Reference:
+            case ErrorValue2.Num:
+            case ErrorValue2.Name:
+            case ErrorValue2.Value:
                 return true;
         }
         return false;
@@ -350,9 +350,9 @@ internal partial class FormulaEvaluator
     {
         FormulaNode2 argument = (FormulaNode2)node.GetChildren()[0];
         object result = this.Evaluate(argument, cell);
-        if (result is ErrorValue)
+        if (result is ErrorValue2)
         {
-            return (ErrorValue)result == ErrorValue.NotAvailable;
+            return (ErrorValue2)result == ErrorValue2.NotAvailable;
         }
         return false;
     }
@@ -446,7 +446,7 @@ internal partial class FormulaEvaluator
                 switch (num)
                 {
                     case 0:
-                        if (result is ErrorValue)
+                        if (result is ErrorValue2)
                         {
                             return result;
                         }
@@ -486,7 +486,7 @@ internal partial class FormulaEvaluator
     {
         FormulaNode2 argument = (FormulaNode2)node.GetChildren()[0];
         object result = this.Evaluate(argument, cell);
-        if (result is ErrorValue)
+        if (result is ErrorValue2)
         {
             return result;
         }
@@ -497,7 +497,7 @@ internal partial class FormulaEvaluator
         TypeCode typeCode = Type.GetTypeCode(result.GetType());
         if (typeCode != TypeCode.String)
         {
-            return ErrorValue.Value;
+            return ErrorValue2.Value;
         }
         string text = (string)result;
         object results;
@@ -506,7 +506,7 @@ internal partial class FormulaEvaluator
             double num = Math.Floor(DateConverter.ToSerialDate(DateTime.Parse(text), this.Context.BookModel().IsDate1904()));
             if (num <= 0.0)
             {
-                results = ErrorValue.Value;
+                results = ErrorValue2.Value;
             }
             else
             {
@@ -515,7 +515,7 @@ internal partial class FormulaEvaluator
         }
         catch
         {
-            results = ErrorValue.Value;
+            results = ErrorValue2.Value;
         }
         return results;
     }

@@ -15,7 +15,7 @@ internal partial class FormulaEvaluator
             return 0d;
         }
 
-        if (obj is ErrorValue)
+        if (obj is ErrorValue2)
         {
             return obj;
         }
@@ -30,7 +30,7 @@ internal partial class FormulaEvaluator
                         double serial = DateConverter.asia(DateTime.Parse(dataString), this.Context.BookModel().xga());
                         if (serial <= 0d)
                         {
-                            functionRet = ErrorValue.Value;
+                            functionRet = ErrorValue2.Value;
                         }
                         else
                         {
@@ -39,7 +39,7 @@ internal partial class FormulaEvaluator
                     }
                     catch
                     {
-                        functionRet = ErrorValue.Value;
+                        functionRet = ErrorValue2.Value;
                     }
 
                     break;
@@ -47,7 +47,7 @@ internal partial class FormulaEvaluator
 
             default:
                 {
-                    functionRet = ErrorValue.Value;
+                    functionRet = ErrorValue2.Value;
                     break;
                 }
         }
@@ -91,7 +91,7 @@ internal partial class FormulaEvaluator
                                 }
                                 catch
                                 {
-                                    functionRet = ErrorValue.Value;
+                                    functionRet = ErrorValue2.Value;
                                 }
 
                                 break;
@@ -108,7 +108,7 @@ internal partial class FormulaEvaluator
                                 }
                                 catch
                                 {
-                                    functionRet = ErrorValue.Value;
+                                    functionRet = ErrorValue2.Value;
                                 }
 
                                 break;
@@ -119,7 +119,7 @@ internal partial class FormulaEvaluator
                                 double days = Math.Ceiling(endDate - startDate);
                                 if (days < 0d)
                                 {
-                                    functionRet = ErrorValue.Num;
+                                    functionRet = ErrorValue2.Num;
                                 }
                                 else
                                 {
@@ -131,14 +131,14 @@ internal partial class FormulaEvaluator
 
                         default:
                             {
-                                functionRet = ErrorValue.Num;
+                                functionRet = ErrorValue2.Num;
                                 break;
                             }
                     }
                 }
                 else
                 {
-                    functionRet = ErrorValue.Num;
+                    functionRet = ErrorValue2.Num;
                 }
             }
             else
@@ -166,7 +166,7 @@ internal partial class FormulaEvaluator
             {
                 subArgs[i] = 0d;
             }
-            else if (subArgs[i] is ErrorValue)
+            else if (subArgs[i] is ErrorValue2)
             {
                 return functionRet = subArgs[i];
             }
@@ -234,7 +234,7 @@ internal partial class FormulaEvaluator
         object functionRet = default;
         int v_radix = 2;
         object arg1 = CellValueHelpers.FormatCellText(this.Evaluate((FormulaNode2)a.pdj()[0], dg), this.Context.BookModel().xga());
-        if (arg1 is ErrorValue)
+        if (arg1 is ErrorValue2)
         {
             return functionRet = arg1;
         }
@@ -243,7 +243,7 @@ internal partial class FormulaEvaluator
         if (a.pdj().Count == 2)
         {
             object arg = CellValueHelpers.FormatCellText(this.Evaluate((FormulaNode2)a.pdj()[1], dg), this.Context.BookModel().xga());
-            if (arg is ErrorValue)
+            if (arg is ErrorValue2)
             {
                 return functionRet = arg;
             }
@@ -253,7 +253,7 @@ internal partial class FormulaEvaluator
 
         if (v_radix > 127)
         {
-            return ErrorValue.Value;
+            return ErrorValue2.Value;
         }
 
         bool negativeFlag = false;
@@ -346,7 +346,7 @@ internal partial class FormulaEvaluator
             if (ar != null)
             {
                 ar = CellValueHelpers.CollectArrayValues(array, ar, dg, this.Context.BookModel().xga());
-                if (ar is ErrorValue)
+                if (ar is ErrorValue2)
                 {
                     return functionRet = ar;
                 }
@@ -366,7 +366,7 @@ internal partial class FormulaEvaluator
         string functionName = a.pdg();
         if (functionName == null)
         {
-            return functionRet = ErrorValue.Name;
+            return functionRet = ErrorValue2.Name;
         }
 
         if (functionName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17))
@@ -381,12 +381,12 @@ internal partial class FormulaEvaluator
 
         if (functionName != MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17))
         {
-            return functionRet = ErrorValue.Name;
+            return functionRet = ErrorValue2.Name;
         }
 
         if (array.Count == 0)
         {
-            return functionRet = ErrorValue.Num;
+            return functionRet = ErrorValue2.Num;
         }
 
         array.Sort();
@@ -406,45 +406,45 @@ internal partial class FormulaEvaluator
         object arg = this.Evaluate((FormulaNode2)a.pdj()[0], dg);
         if (arg is null)
         {
-            return functionRet = ErrorValue.Value;
+            return functionRet = ErrorValue2.Value;
         }
 
         object arg2 = this.Evaluate((FormulaNode2)a.pdj()[1], dg);
         if (arg2 is null)
         {
-            return functionRet = ErrorValue.Value;
+            return functionRet = ErrorValue2.Value;
         }
 
         if (!(arg is Array))
         {
             arg = CellValueHelpers.FormatCellText(arg, this.Context.BookModel().xga());
-            if (arg is ErrorValue)
+            if (arg is ErrorValue2)
             {
                 return functionRet = arg;
             }
 
             if (arg2 is Array)
             {
-                return functionRet = ErrorValue.NA;
+                return functionRet = ErrorValue2.NA;
             }
 
             arg2 = CellValueHelpers.FormatCellText(arg2, this.Context.BookModel().xga());
-            if (arg2 is ErrorValue)
+            if (arg2 is ErrorValue2)
             {
                 return functionRet = arg2;
             }
 
-            return functionRet = ErrorValue.Div0;
+            return functionRet = ErrorValue2.Div0;
         }
 
         if (!(arg2 is Array))
         {
-            return functionRet = ErrorValue.NA;
+            return functionRet = ErrorValue2.NA;
         }
 
         if (!JaggedArrayZalnenor.HaveSameShape((Array)arg, (Array)arg2))
         {
-            return functionRet = ErrorValue.NA;
+            return functionRet = ErrorValue2.NA;
         }
 
         ArrayList v_times = new ArrayList();
@@ -457,7 +457,7 @@ internal partial class FormulaEvaluator
 
         if (v_times.Count < 2)
         {
-            return functionRet = ErrorValue.Div0;
+            return functionRet = ErrorValue2.Div0;
         }
 
         return functionRet = MatrixStatistics.ArrayListCorrelation(v_times, v_values);
@@ -481,7 +481,7 @@ internal partial class FormulaEvaluator
 
         if (aryYExp.Length != aryXExp.Length)
         {
-            return ErrorValue.NA;
+            return ErrorValue2.NA;
         }
 
         return MatrixStatistics.PairedStatistic(aryYExp, aryXExp);
@@ -511,7 +511,7 @@ internal partial class FormulaEvaluator
                     double d = (double)dummyRef;
                     if (args < 1d || args > d)
                     {
-                        return ErrorValue.Num;
+                        return ErrorValue2.Num;
                     }
 
                     var variedRef = CellValueHelpers.FormatCellText(this.Evaluate((FormulaNode2)a.pdj()[3], dg), this.Context.BookModel().xga());

@@ -31,7 +31,7 @@ internal partial class FormulaEvaluator
 		{
 			if (knownY[index] <= 0d)
 			{
-				return ErrorValue.Num;
+				return ErrorValue2.Num;
 			}
 			knownY[index] = Math.Log(knownY[index]);
 		}
@@ -76,7 +76,7 @@ internal partial class FormulaEvaluator
 			return null;
 		}
 		object first = CellValueHelpers.ToNumericArray(value, cell, Context.BookModel().xga(), true);
-		if (first is ErrorValue)
+		if (first is ErrorValue2)
 		{
 			return first;
 		}
@@ -87,13 +87,13 @@ internal partial class FormulaEvaluator
 			return null;
 		}
 		object second = CellValueHelpers.ToNumericArray(value, cell, Context.BookModel().xga(), true);
-		if (second is ErrorValue)
+		if (second is ErrorValue2)
 		{
 			return second;
 		}
 		double[] secondValues = (double[])second;
 		object lower = CellValueHelpers.FormatCellText(Evaluate((FormulaNode2)node.pdj()[2], cell), Context.BookModel().xga());
-		if (lower is ErrorValue)
+		if (lower is ErrorValue2)
 		{
 			return lower;
 		}
@@ -103,7 +103,7 @@ internal partial class FormulaEvaluator
 			return DistributionFunctions.SumWhereValueEquals(firstValues, secondValues, lowerBound);
 		}
 		object upper = CellValueHelpers.FormatCellText(Evaluate((FormulaNode2)node.pdj()[3], cell), Context.BookModel().xga());
-		if (upper is ErrorValue)
+		if (upper is ErrorValue2)
 		{
 			return upper;
 		}
@@ -119,7 +119,7 @@ internal partial class FormulaEvaluator
 			return null;
 		}
 		value = CellValueHelpers.ToNumericArray(value, cell, Context.BookModel().xga(), true);
-		if (value is ErrorValue)
+		if (value is ErrorValue2)
 		{
 			return value;
 		}
@@ -130,23 +130,23 @@ internal partial class FormulaEvaluator
 			return null;
 		}
 		value = CellValueHelpers.ToNumericArray(value, cell, Context.BookModel().xga(), true);
-		if (value is ErrorValue)
+		if (value is ErrorValue2)
 		{
 			return value;
 		}
 		double[] secondValues = (double[])value;
 		object tailsValue = CellValueHelpers.FormatCellText(Evaluate((FormulaNode2)node.pdj()[2], cell), Context.BookModel().xga());
-		if (tailsValue is ErrorValue)
+		if (tailsValue is ErrorValue2)
 		{
 			return tailsValue;
 		}
 		int tails = (int)ValueConverter2.ToDouble(tailsValue);
 		if (tails != 1 && tails != 2)
 		{
-			return ErrorValue.Num;
+			return ErrorValue2.Num;
 		}
 		object typeValue = CellValueHelpers.FormatCellText(Evaluate((FormulaNode2)node.pdj()[3], cell), Context.BookModel().xga());
-		if (typeValue is ErrorValue)
+		if (typeValue is ErrorValue2)
 		{
 			return typeValue;
 		}
@@ -158,7 +158,7 @@ internal partial class FormulaEvaluator
 		case 3:
 			return IndexedZalnenor.ayal(firstValues, secondValues, tails, type);
 		}
-		return ErrorValue.Num;
+		return ErrorValue2.Num;
 	}
 
 	private object EvaluateArrayArguments2(FormulaNode2 node, Cell3 cell, int argumentCount)
@@ -169,7 +169,7 @@ internal partial class FormulaEvaluator
 			FormulaNode2 argument = (FormulaNode2)node.pdj()[index];
 			object value = Evaluate(argument, cell);
 			value = CellValueHelpers.NormalizeArrayValue(value, Context.BookModel().xga());
-			if (value != null && value is ErrorValue)
+			if (value != null && value is ErrorValue2)
 			{
 				return value;
 			}
@@ -200,7 +200,7 @@ internal partial class FormulaEvaluator
 			{
 				return MatrixStatistics.Determinant(first);
 			}
-			return ErrorValue.Value;
+			return ErrorValue2.Value;
 		}
 		if (name == RecordTableEnumerator.b("", 6))
 		{
@@ -212,7 +212,7 @@ internal partial class FormulaEvaluator
 			{
 				return CellValueHelpers.CopyJaggedToObjects(MatrixStatistics.MultiplyMatrices(first, second));
 			}
-			return ErrorValue.Value;
+			return ErrorValue2.Value;
 		}
 		return null;
 	}
@@ -225,7 +225,7 @@ internal partial class FormulaEvaluator
 		{
 			return null;
 		}
-		if (knownYValue is ErrorValue)
+		if (knownYValue is ErrorValue2)
 		{
 			return knownYValue;
 		}
@@ -249,7 +249,7 @@ internal partial class FormulaEvaluator
 		if (node.pdj().Count > 1)
 		{
 			knownXValue = Evaluate((FormulaNode2)node.pdj()[1], cell);
-			if (knownXValue != null && knownXValue is ErrorValue)
+			if (knownXValue != null && knownXValue is ErrorValue2)
 			{
 				return knownXValue;
 			}
@@ -282,7 +282,7 @@ internal partial class FormulaEvaluator
 		}
 		else if (knownX.Length != knownY.Length)
 		{
-			return ErrorValue.Ref;
+			return ErrorValue2.Ref;
 		}
 		object[][] result = MatrixStatistics.FitModel(knownY, knownX);
 		if (cell != null && !cell.IsFormula() && !includeStatistics)

@@ -20,11 +20,11 @@ internal partial class FormulaEvaluator
 
 	private object EvaluateComparison(object left, object right, byte operatorToken, bool strictEquality)
 	{
-		if (left is ErrorValue)
+		if (left is ErrorValue2)
 		{
 			return left;
 		}
-		if (right is ErrorValue)
+		if (right is ErrorValue2)
 		{
 			return right;
 		}
@@ -280,7 +280,7 @@ internal partial class FormulaEvaluator
 			{
 				return true;
 			}
-			if (right is ErrorValue)
+			if (right is ErrorValue2)
 			{
 				return right;
 			}
@@ -288,7 +288,7 @@ internal partial class FormulaEvaluator
 		}
 		if (right == null)
 		{
-			if (left is ErrorValue)
+			if (left is ErrorValue2)
 			{
 				return left;
 			}
@@ -353,7 +353,7 @@ internal partial class FormulaEvaluator
 		else
 		{
 			left = CellValueHelpers.ToStringValue(left);
-			if (left is ErrorValue)
+			if (left is ErrorValue2)
 			{
 				return left;
 			}
@@ -370,7 +370,7 @@ internal partial class FormulaEvaluator
 		else
 		{
 			right = CellValueHelpers.ToStringValue(right);
-			if (right is ErrorValue)
+			if (right is ErrorValue2)
 			{
 				return right;
 			}
@@ -392,11 +392,11 @@ internal partial class FormulaEvaluator
 		{
 			right = 0d;
 		}
-		if (left is ErrorValue)
+		if (left is ErrorValue2)
 		{
 			return left;
 		}
-		if (right is ErrorValue)
+		if (right is ErrorValue2)
 		{
 			return right;
 		}
@@ -425,20 +425,20 @@ internal partial class FormulaEvaluator
 		}
 		if (divisor == null)
 		{
-			return ErrorValue.DivideByZero;
+			return ErrorValue2.DivideByZero;
 		}
 		value = CellValueHelpers.FormatCellText(value, Context.BookModel().IsDate1904());
-		if (value is ErrorValue)
+		if (value is ErrorValue2)
 		{
 			return value;
 		}
 		offset = CellValueHelpers.FormatCellText(offset, Context.BookModel().IsDate1904());
-		if (offset is ErrorValue)
+		if (offset is ErrorValue2)
 		{
 			return offset;
 		}
 		divisor = CellValueHelpers.FormatCellText(divisor, Context.BookModel().IsDate1904());
-		if (divisor is ErrorValue)
+		if (divisor is ErrorValue2)
 		{
 			return divisor;
 		}
@@ -447,7 +447,7 @@ internal partial class FormulaEvaluator
 		double denominator = (double)divisor;
 		if (denominator == 0d)
 		{
-			return ErrorValue.DivideByZero;
+			return ErrorValue2.DivideByZero;
 		}
 		return (numerator - subtrahend) / denominator;
 	}

@@ -9,7 +9,7 @@ internal partial class FormulaEvaluator
             return null;
         }
 
-        if (knownYValue is ErrorValue)
+        if (knownYValue is ErrorValue2)
         {
             return knownYValue;
         }
@@ -40,7 +40,7 @@ internal partial class FormulaEvaluator
         {
             argument = (FormulaNode2)node.pdj()[2];
             object newXValue = Evaluate(argument, cell);
-            if (newXValue is ErrorValue)
+            if (newXValue is ErrorValue2)
             {
                 return newXValue;
             }
@@ -66,7 +66,7 @@ internal partial class FormulaEvaluator
         {
             argument = (FormulaNode2)node.pdj()[1];
             object knownXValue = Evaluate(argument, cell);
-            if (knownXValue is ErrorValue)
+            if (knownXValue is ErrorValue2)
             {
                 return knownXValue;
             }
@@ -111,7 +111,7 @@ internal partial class FormulaEvaluator
         // The x and y counts must match before fitting. A mismatch yields #REF!.
         if (xValues.Length != knownY.Length)
         {
-            return ErrorValue.Ref;
+            return ErrorValue2.Ref;
         }
 
         double[] line = MatrixStatistics.FitLine(knownY, xValues, hasConstant);
@@ -151,7 +151,7 @@ internal partial class FormulaEvaluator
             return null;
         }
 
-        if (knownYValue is ErrorValue)
+        if (knownYValue is ErrorValue2)
         {
             return knownYValue;
         }
@@ -182,7 +182,7 @@ internal partial class FormulaEvaluator
         {
             argument = (FormulaNode2)node.pdj()[1];
             knownXValue = Evaluate(argument, cell);
-            if (knownXValue is ErrorValue)
+            if (knownXValue is ErrorValue2)
             {
                 return knownXValue;
             }
@@ -193,7 +193,7 @@ internal partial class FormulaEvaluator
         {
             argument = (FormulaNode2)node.pdj()[2];
             object newXValue = Evaluate(argument, cell);
-            if (newXValue is ErrorValue)
+            if (newXValue is ErrorValue2)
             {
                 return newXValue;
             }
@@ -247,7 +247,7 @@ internal partial class FormulaEvaluator
 
         if (xValues.Length != knownY.Length)
         {
-            return ErrorValue.Ref;
+            return ErrorValue2.Ref;
         }
 
         // The logarithm is taken after the length check and before fitting. Math.Log gives
@@ -298,7 +298,7 @@ internal partial class FormulaEvaluator
         {
             FormulaNode2 argument = (FormulaNode2)node.pdj()[argumentIndex];
             object value = Evaluate(argument, cell);
-            if (value is ErrorValue)
+            if (value is ErrorValue2)
             {
                 return value;
             }
@@ -322,7 +322,7 @@ internal partial class FormulaEvaluator
             }
             else if (rowCount != rows.Length)
             {
-                return ErrorValue.Value;
+                return ErrorValue2.Value;
             }
         }
 
@@ -371,7 +371,7 @@ internal partial class FormulaEvaluator
                 // Values taken from an array are multiplied in without the zero and negative
                 // checks applied to single values.
                 value = CellValueHelpers.CollectArrayValuesExtended(values, value, cell, false, false, false, false, Context.BookModel().xga(), false);
-                if (value is ErrorValue)
+                if (value is ErrorValue2)
                 {
                     return value;
                 }
@@ -395,7 +395,7 @@ internal partial class FormulaEvaluator
                 value = 0d;
             }
 
-            if (value is ErrorValue)
+            if (value is ErrorValue2)
             {
                 return value;
             }
@@ -411,7 +411,7 @@ internal partial class FormulaEvaluator
             // A negative single value yields #NUM!.
             if (number < 0d)
             {
-                return ErrorValue.Num;
+                return ErrorValue2.Num;
             }
 
             product = product * number;
@@ -421,7 +421,7 @@ internal partial class FormulaEvaluator
         // When no values were collected, there is no root to take, so the result is #NUM!.
         if (count == 0)
         {
-            return ErrorValue.Num;
+            return ErrorValue2.Num;
         }
 
         return System.Math.Pow(product, 1d / count);
@@ -439,7 +439,7 @@ internal partial class FormulaEvaluator
         {
             target = 0d;
         }
-        else if (target is ErrorValue)
+        else if (target is ErrorValue2)
         {
             return target;
         }
@@ -449,7 +449,7 @@ internal partial class FormulaEvaluator
         // The two ranges are combined into an array pair, with y values at index 0 and x values at
         // index 1. An error value from the combination is returned as is.
         object pairs = CellValueHelpers.ApplyArrayOperation(knownYValue, knownXValue, Context.BookModel());
-        if (pairs is ErrorValue)
+        if (pairs is ErrorValue2)
         {
             return pairs;
         }

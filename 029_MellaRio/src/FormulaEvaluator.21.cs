@@ -11,7 +11,7 @@ internal partial class FormulaEvaluator
         {
             FormulaNode2 child = (FormulaNode2)node.Children()[index];
             object value = Evaluate(child, cell);
-            if (value is ErrorValue)
+            if (value is ErrorValue2)
                 return value;
             if (value is double)
             {
@@ -44,7 +44,7 @@ internal partial class FormulaEvaluator
             double result = Math.Sqrt((count * sumOfSquares - sum * sum) / (count * (count - 1)));
             return result;
         }
-        return ErrorValue.DivideByZero;
+        return ErrorValue2.DivideByZero;
     }
 
     private object PopulationStandardDeviation(FormulaNode2 node, Cell3 cell)
@@ -56,7 +56,7 @@ internal partial class FormulaEvaluator
         {
             FormulaNode2 child = (FormulaNode2)node.Children()[index];
             object value = Evaluate(child, cell);
-            if (value is ErrorValue)
+            if (value is ErrorValue2)
                 return value;
             if (value is double)
             {
@@ -89,7 +89,7 @@ internal partial class FormulaEvaluator
             double result = Math.Sqrt((count * sumOfSquares - sum * sum) / (count * count));
             return result;
         }
-        return ErrorValue.DivideByZero;
+        return ErrorValue2.DivideByZero;
     }
 
     private object SumValues(FormulaNode2 node, Cell3 cell)
@@ -101,7 +101,7 @@ internal partial class FormulaEvaluator
             object value = Evaluate(child, cell);
             if (value == null)
                 continue;
-            if (value is ErrorValue)
+            if (value is ErrorValue2)
                 return value;
             bool fromReference = true;
             if (value is CellRange5)
@@ -133,10 +133,10 @@ internal partial class FormulaEvaluator
                     {
                         if (row[columnIndex] == null)
                             continue;
-                        if (row[columnIndex] is ErrorValue)
+                        if (row[columnIndex] is ErrorValue2)
                             return row[columnIndex];
                         object item = CellValueHelpers.ConvertCellValue(Context, row[columnIndex], fromReference);
-                        if (item is ErrorValue)
+                        if (item is ErrorValue2)
                             return item;
                         sum += (double)item;
                     }
@@ -145,7 +145,7 @@ internal partial class FormulaEvaluator
             else
             {
                 value = CellValueHelpers.ConvertCellValue(Context, value, fromReference);
-                if (value is ErrorValue)
+                if (value is ErrorValue2)
                     return value;
                 sum += (double)value;
             }
@@ -157,7 +157,7 @@ internal partial class FormulaEvaluator
     {
         int key = 2;
         object first = Evaluate((FormulaNode2)node.Children()[0], cell);
-        if (first is ErrorValue)
+        if (first is ErrorValue2)
             return first;
         int offset = 1;
         int pairCount = (node.Children().Count - 1) / 2;
@@ -170,7 +170,7 @@ internal partial class FormulaEvaluator
             object criterion = Evaluate((FormulaNode2)node.Children()[index * 2 + offset + 1], cell);
             if (criterion == null || criterion is Array)
                 criterion = CellValueHelpers.ToStringFromArray(criterion);
-            if (criterion is ErrorValue)
+            if (criterion is ErrorValue2)
                 return criterion;
             if (criterion is string)
             {
@@ -228,7 +228,7 @@ internal partial class FormulaEvaluator
             ranges[index] = Evaluate((FormulaNode2)node.Children()[index * 2 + offset], cell);
             object criterion = Evaluate((FormulaNode2)node.Children()[index * 2 + offset + 1], cell);
             criterion = CellValueHelpers.ToStringFromArray(criterion);
-            if (criterion is ErrorValue)
+            if (criterion is ErrorValue2)
                 return criterion;
             object[] parsed = ValueComparer.ParseCriteria((string)criterion);
             operators[index] = (string)parsed[0];
@@ -240,7 +240,7 @@ internal partial class FormulaEvaluator
     private object ParseNamedPairs(FormulaNode2 node, Cell3 cell)
     {
         object first = Evaluate((FormulaNode2)node.Children()[0], cell);
-        if (first is ErrorValue)
+        if (first is ErrorValue2)
             return first;
         int offset = 1;
         int pairCount = (node.Children().Count - 1) / 2;
@@ -252,7 +252,7 @@ internal partial class FormulaEvaluator
             ranges[index] = Evaluate((FormulaNode2)node.Children()[index * 2 + offset], cell);
             object criterion = Evaluate((FormulaNode2)node.Children()[index * 2 + offset + 1], cell);
             criterion = CellValueHelpers.ToStringFromArray(criterion);
-            if (criterion is ErrorValue)
+            if (criterion is ErrorValue2)
                 return criterion;
             object[] parsed = ValueComparer.ParseCriteria((string)criterion);
             operators[index] = (string)parsed[0];
@@ -271,7 +271,7 @@ internal partial class FormulaEvaluator
         object value = Evaluate((FormulaNode2)node.Children()[0], cell);
         if (value == null)
             return true;
-        if (value is ErrorValue)
+        if (value is ErrorValue2)
             return value;
         if (value is Array)
             return JaggedArrayZalnenor.MapUnaryOperation(Context, value);
@@ -288,9 +288,9 @@ internal partial class FormulaEvaluator
             return value;
         probability = (double)value;
         if (probability < 0d)
-            return ErrorValue.Number;
+            return ErrorValue2.Number;
         if (probability > 1d)
-            return ErrorValue.Number;
+            return ErrorValue2.Number;
         value = CellValueHelpers.FormatCellText(Evaluate((FormulaNode2)node.Children()[1], cell), Context.BookModel().UseDate1904());
         if (!(value is double))
             return value;
@@ -300,7 +300,7 @@ internal partial class FormulaEvaluator
             return value;
         deviation = (double)value;
         if (deviation < 0d)
-            return ErrorValue.Number;
+            return ErrorValue2.Number;
         return ArrayFunction.Calculate(probability, mean, deviation);
     }
 }

@@ -10,7 +10,7 @@ internal partial class FormulaEvaluator {
         }
         periods = (double)value;
         if (periods < 0d) {
-            return ErrorValue.Number;
+            return ErrorValue2.Number;
         }
         value = CellValueHelpers.FormatCellText(Evaluate((FormulaNode2)node.pdj()[1], cell), Context.BookModel().xga());
         if (!(value is double)) {
@@ -18,7 +18,7 @@ internal partial class FormulaEvaluator {
         }
         amount = (double)value;
         if (amount <= 0d) {
-            return ErrorValue.Number;
+            return ErrorValue2.Number;
         }
         value = CellValueHelpers.FormatCellText(Evaluate((FormulaNode2)node.pdj()[2], cell), Context.BookModel().xga());
         if (!(value is double)) {
@@ -54,7 +54,7 @@ internal partial class FormulaEvaluator {
         }
         third = (double)value;
         if (third < 0d) {
-            return ErrorValue.Number;
+            return ErrorValue2.Number;
         }
         value = CellValueHelpers.FormatCellText(Evaluate((FormulaNode2)node.pdj()[3], cell), Context.BookModel().xga());
         if (!(value is double)) {
@@ -96,12 +96,12 @@ internal partial class FormulaEvaluator {
         total = 0d;
         value = Evaluate((FormulaNode2)node.pdj()[0], cell);
         value = CellValueHelpers.FormatCellText(value, Context.BookModel().xga());
-        if (value is ErrorValue) {
+        if (value is ErrorValue2) {
             return value;
         }
         double rate = (double)value;
         if (rate + 1d < double.Epsilon) {
-            return ErrorValue.DivisionByZero;
+            return ErrorValue2.DivisionByZero;
         }
         int period = 1;
         for (int index = 1; index < node.pdj().Count; ++index) {
@@ -110,7 +110,7 @@ internal partial class FormulaEvaluator {
             if (value == null) {
                 continue;
             }
-            if (value is ErrorValue) {
+            if (value is ErrorValue2) {
                 return value;
             }
             double amount;
@@ -122,14 +122,14 @@ internal partial class FormulaEvaluator {
                 break;
             case System.TypeCode.String:
                 if (!TextHelper.ayjt((string)value)) {
-                    return ErrorValue.Value;
+                    return ErrorValue2.Value;
                 }
                 try {
                     amount = System.Double.Parse((string)value);
                     total += amount / System.Math.Pow(1d + rate, (double)period);
                     period++;
                 } catch {
-                    return ErrorValue.Value;
+                    return ErrorValue2.Value;
                 }
                 break;
             case System.TypeCode.Boolean:
@@ -156,7 +156,7 @@ internal partial class FormulaEvaluator {
                             if (item == null) {
                                 continue;
                             }
-                            if (item is ErrorValue) {
+                            if (item is ErrorValue2) {
                                 return item;
                             }
                             switch (System.Type.GetTypeCode(item.GetType())) {
@@ -190,14 +190,14 @@ internal partial class FormulaEvaluator {
             if (value == null) {
                 continue;
             }
-            if (value is ErrorValue) {
+            if (value is ErrorValue2) {
                 return value;
             }
             System.TypeCode typeCode = System.Type.GetTypeCode(value.GetType());
             if (typeCode == System.TypeCode.Double) {
                 values[index] = (double)value;
             } else if (typeCode == System.TypeCode.String) {
-                return ErrorValue.Value;
+                return ErrorValue2.Value;
             }
         }
         return FinancialFunctions.iic(values[0], values[1], values[2], values[3], values[4]);
@@ -213,18 +213,18 @@ internal partial class FormulaEvaluator {
             if (value == null) {
                 continue;
             }
-            if (value is ErrorValue) {
+            if (value is ErrorValue2) {
                 return value;
             }
             System.TypeCode typeCode = System.Type.GetTypeCode(value.GetType());
             if (typeCode == System.TypeCode.Double) {
                 values[index] = (double)value;
             } else if (typeCode == System.TypeCode.String) {
-                return ErrorValue.Value;
+                return ErrorValue2.Value;
             }
         }
         if (values[0] == 0d && values[1] == 0d) {
-            return ErrorValue.DivisionByZero;
+            return ErrorValue2.DivisionByZero;
         }
         return FinancialFunctions.iie(values[0], values[1], values[2], values[3], values[4]);
     }
@@ -239,14 +239,14 @@ internal partial class FormulaEvaluator {
             if (value == null) {
                 continue;
             }
-            if (value is ErrorValue) {
+            if (value is ErrorValue2) {
                 return value;
             }
             System.TypeCode typeCode = System.Type.GetTypeCode(value.GetType());
             if (typeCode == System.TypeCode.Double) {
                 values[index] = (double)value;
             } else if (typeCode == System.TypeCode.String) {
-                return ErrorValue.Value;
+                return ErrorValue2.Value;
             }
         }
         return FinancialFunctions.ihx(values[0], values[1], values[2], values[3], values[4]);
@@ -316,7 +316,7 @@ internal partial class FormulaEvaluator {
             default:
                 if (value is System.Array) {
                     total += JaggedArrayZalnenor.CountNumericElements(value);
-                } else if (!(value is ErrorValue)) {
+                } else if (!(value is ErrorValue2)) {
                     total++;
                 }
                 break;

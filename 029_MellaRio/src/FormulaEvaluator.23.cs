@@ -127,7 +127,7 @@ internal partial class FormulaEvaluator
                     continue;
                 }
 
-                if ( value is ErrorValue )
+                if ( value is ErrorValue2 )
                 {
                     return value;
                 }
@@ -195,7 +195,7 @@ internal partial class FormulaEvaluator
             }
 
             object value = Evaluate ( operand, cell ) ;
-            if ( value is ErrorValue )
+            if ( value is ErrorValue2 )
             {
                 return value;
             }
@@ -208,7 +208,7 @@ internal partial class FormulaEvaluator
 
             if ( Type . GetTypeCode ( value . GetType ( ) ) != TypeCode.Double )
             {
-                return (ErrorValue)( 8 );
+                return (ErrorValue2)( 8 );
             }
 
             return value;
@@ -248,7 +248,7 @@ internal partial class FormulaEvaluator
             }
 
             object value = Evaluate ( operand, cell ) ;
-            if ( value is ErrorValue )
+            if ( value is ErrorValue2 )
             {
                 return value;
             }
@@ -263,7 +263,7 @@ internal partial class FormulaEvaluator
                 return value;
             }
 
-            return (ErrorValue)( 8 );
+            return (ErrorValue2)( 8 );
         }
         
         
@@ -273,10 +273,10 @@ internal partial class FormulaEvaluator
             object value = Evaluate ( operand, cell ) ;
             if ( value == null )
             {
-                return (ErrorValue)( 8 );
+                return (ErrorValue2)( 8 );
             }
 
-            if ( value is ErrorValue )
+            if ( value is ErrorValue2 )
             {
                 return value;
             }
@@ -287,7 +287,7 @@ internal partial class FormulaEvaluator
             {
                 if ( !( (bool)( value ) ) )
                 {
-                    return (ErrorValue)( 8 );
+                    return (ErrorValue2)( 8 );
                 }
 
                 code = 1;
@@ -300,21 +300,21 @@ internal partial class FormulaEvaluator
                     code = (int)( ValueConverter2 . ToDouble ( value ) ) ;
                     if ( code <= 0 || code > 255 )
                     {
-                        return (ErrorValue)( 8 );
+                        return (ErrorValue2)( 8 );
                     }
                     return ( (char)( code ) ) . ToString ( );
                 case TypeCode.DateTime:
                     code = (int)( DateConverter . asia ( (DateTime)( value ), Context . BookModel ( ) . xga ( ) ) ) ;
                     if ( code <= 0 || code > 255 )
                     {
-                        return (ErrorValue)( 8 );
+                        return (ErrorValue2)( 8 );
                     }
                     return ( (char)( code ) ) . ToString ( );
                 case TypeCode.String:
                     string text = (string)( value ) ;
                     if ( !TextHelper . ayjt ( text ) )
                     {
-                        return (ErrorValue)( 8 );
+                        return (ErrorValue2)( 8 );
                     }
 
                     object result;
@@ -326,16 +326,16 @@ internal partial class FormulaEvaluator
                             return ( (char)( code ) ) . ToString ( );
                         }
 
-                        result = (ErrorValue)( 8 );
+                        result = (ErrorValue2)( 8 );
                     }
                     catch
                     {
-                        result = (ErrorValue)( 8 );
+                        result = (ErrorValue2)( 8 );
                     }
 
                     return result;
                 default:
-                    return (ErrorValue)( 8 );
+                    return (ErrorValue2)( 8 );
             }
         }
         
@@ -350,29 +350,29 @@ internal partial class FormulaEvaluator
             object value = Evaluate ( (FormulaNode2)( node . pdj ( ) [ 0 ] ), cell ) ;
             if ( value == null )
             {
-                return (ErrorValue)( 8 );
+                return (ErrorValue2)( 8 );
             }
 
             value = CellValueHelpers . FormatCellText ( value, Context . BookModel ( ) . xga ( ) ) ;
-            if ( value is ErrorValue )
+            if ( value is ErrorValue2 )
             {
                 return value;
             }
 
             if ( value is string )
             {
-                return (ErrorValue)( 8 );
+                return (ErrorValue2)( 8 );
             }
 
             int index = (int)( ValueConverter2 . ToDouble ( value ) ) ;
             if ( index <= 0 )
             {
-                return (ErrorValue)( 8 );
+                return (ErrorValue2)( 8 );
             }
 
             if ( index >= node . pdj ( ) . Count )
             {
-                return (ErrorValue)( 8 );
+                return (ErrorValue2)( 8 );
             }
 
             return Evaluate ( (FormulaNode2)( node . pdj ( ) [ index ] ), cell ) ;
@@ -393,7 +393,7 @@ internal partial class FormulaEvaluator
             }
 
             first = CellValueHelpers . FormatCellText ( first, Context . BookModel ( ) . xga ( ) ) ;
-            if ( first is ErrorValue )
+            if ( first is ErrorValue2 )
             {
                 return first;
             }
@@ -406,7 +406,7 @@ internal partial class FormulaEvaluator
             }
 
             second = CellValueHelpers . FormatCellText ( second, Context . BookModel ( ) . xga ( ) ) ;
-            if ( second is ErrorValue )
+            if ( second is ErrorValue2 )
             {
                 return second;
             }
@@ -420,7 +420,7 @@ internal partial class FormulaEvaluator
             double quotient = Math . Ceiling ( number / significance ) ;
             if ( quotient < 0d )
             {
-                return (ErrorValue)( 5 );
+                return (ErrorValue2)( 5 );
             }
 
             return quotient * significance;

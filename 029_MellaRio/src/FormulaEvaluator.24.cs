@@ -22,7 +22,7 @@ internal partial class FormulaEvaluator
                 }
                 continue;
             }
-            if (subresult is ErrorValue)
+            if (subresult is ErrorValue2)
                 return subresult;
             if (!result)
             {
@@ -51,7 +51,7 @@ internal partial class FormulaEvaluator
                     break;
                 case TypeCode.String:
                     if (!CellValueHelpers.IsIdentifierByte(operand.TokenBytes()[0]))
-                        return ErrorValue.Value;
+                        return ErrorValue2.Value;
                     break;
                 default:
                     {
@@ -69,7 +69,7 @@ internal partial class FormulaEvaluator
                                 object item = row.GetValue(t);
                                 if (item == null)
                                     continue;
-                                if (item is ErrorValue)
+                                if (item is ErrorValue2)
                                     return item;
                                 if (!result)
                                     continue;
@@ -100,7 +100,7 @@ internal partial class FormulaEvaluator
             }
         }
         if (count == 0)
-            return ErrorValue.Value;
+            return ErrorValue2.Value;
         return result;
     }
 
@@ -129,7 +129,7 @@ internal partial class FormulaEvaluator
                         object item = row[n];
                         if (item == null)
                             continue;
-                        if (item is ErrorValue)
+                        if (item is ErrorValue2)
                             return item;
                         switch (Type.GetTypeCode(item.GetType()))
                         {
@@ -147,7 +147,7 @@ internal partial class FormulaEvaluator
                 depth = 0;
                 continue;
             }
-            if (subresult is ErrorValue)
+            if (subresult is ErrorValue2)
                 return subresult;
             bool strict = true;
             if (operand.TokenBytes() != null)
@@ -164,14 +164,14 @@ internal partial class FormulaEvaluator
                 }
             }
             subresult = CellValueHelpers.ConvertCellValue(Context, subresult, strict);
-            if (subresult is ErrorValue)
+            if (subresult is ErrorValue2)
                 return subresult;
             result += (double)subresult;
             count += depth + 1;
             depth = 0;
         }
         if (count == 0)
-            return ErrorValue.Div0;
+            return ErrorValue2.Div0;
         result /= count;
         depth = 0;
         return result;
@@ -209,7 +209,7 @@ internal partial class FormulaEvaluator
             return tempResult;
         double result = (double)tempResult;
         if (Math.Abs(result) > 1)
-            return ErrorValue.Num;
+            return ErrorValue2.Num;
         return Math.Acos(result);
     }
 
@@ -223,7 +223,7 @@ internal partial class FormulaEvaluator
             return tempResult;
         double result = (double)tempResult;
         if (result > 1 || result < -1)
-            return ErrorValue.Num;
+            return ErrorValue2.Num;
         return Math.Asin(result);
     }
 

@@ -15,7 +15,7 @@ internal partial class FormulaEvaluator
         object values = Evaluate(valuesNode, cell);
         if (values != null)
         {
-            if (values is ErrorValue)
+            if (values is ErrorValue2)
             {
                 return values;
             }
@@ -27,7 +27,7 @@ internal partial class FormulaEvaluator
         }
         FormulaNode2 positionNode = (FormulaNode2)node.GetArguments()[1];
         object position = Evaluate(positionNode, cell);
-        if (position is ErrorValue)
+        if (position is ErrorValue2)
         {
             return position;
         }
@@ -36,7 +36,7 @@ internal partial class FormulaEvaluator
             object[][] rows = (object[][])values;
             if (!(position is double))
             {
-                return ErrorValue.Value;
+                return ErrorValue2.Value;
             }
             int k;
             if (truncate)
@@ -49,7 +49,7 @@ internal partial class FormulaEvaluator
             }
             if (k <= 0)
             {
-                return ErrorValue.Num;
+                return ErrorValue2.Num;
             }
             object[] firstRow = rows[0];
             SortedDoubleList sorted = new SortedDoubleList(k, !truncate);
@@ -72,15 +72,15 @@ internal partial class FormulaEvaluator
             {
                 return sorted[k - 1];
             }
-            return ErrorValue.Num;
+            return ErrorValue2.Num;
         }
         if (!(values is double))
         {
-            return ErrorValue.Num;
+            return ErrorValue2.Num;
         }
         if (!(position is double))
         {
-            return ErrorValue.Num;
+            return ErrorValue2.Num;
         }
         int single;
         if (truncate)
@@ -93,7 +93,7 @@ internal partial class FormulaEvaluator
         }
         if (single != 1)
         {
-            return ErrorValue.Num;
+            return ErrorValue2.Num;
         }
         return values;
     }
@@ -119,7 +119,7 @@ internal partial class FormulaEvaluator
         FormulaNode2 argument = (FormulaNode2)node.GetArguments()[0];
         object value = Evaluate(argument, cell);
         value = CellValueHelpers.ToStringFromArray(value);
-        if (value is ErrorValue)
+        if (value is ErrorValue2)
         {
             return value;
         }
@@ -127,7 +127,7 @@ internal partial class FormulaEvaluator
         argument = (FormulaNode2)node.GetArguments()[1];
         value = Evaluate(argument, cell);
         value = CellValueHelpers.ToStringFromArray(value);
-        if (value is ErrorValue)
+        if (value is ErrorValue2)
         {
             return value;
         }
@@ -135,7 +135,7 @@ internal partial class FormulaEvaluator
         argument = (FormulaNode2)node.GetArguments()[2];
         value = Evaluate(argument, cell);
         value = CellValueHelpers.ToStringFromArray(value);
-        if (value is ErrorValue)
+        if (value is ErrorValue2)
         {
             return value;
         }
@@ -148,17 +148,17 @@ internal partial class FormulaEvaluator
         value = Evaluate(argument, cell);
         if (value is bool)
         {
-            return ErrorValue.Value;
+            return ErrorValue2.Value;
         }
         value = CellValueHelpers.FormatCellText(value, Context.BookModel().IsDate1904());
-        if (value is ErrorValue)
+        if (value is ErrorValue2)
         {
             return value;
         }
         int instance = (int)ValueConverter2.ToDouble(value);
         if (instance <= 0)
         {
-            return ErrorValue.Value;
+            return ErrorValue2.Value;
         }
         int position = 0;
         for (int i = 0; i < instance; i++)
@@ -180,7 +180,7 @@ internal partial class FormulaEvaluator
         {
             object value = Evaluate((FormulaNode2)node.GetArguments()[i], cell);
             value = CellValueHelpers.CollectArrayValuesExtended(arrayList, value, cell, includeText, includeLogical, includeHidden, includeErrors, this.Context.BookModel().IsDate1904(), false);
-            if (value != null && value is ErrorValue)
+            if (value != null && value is ErrorValue2)
             {
                 return value;
             }
@@ -267,12 +267,12 @@ internal partial class FormulaEvaluator
                 array[i] = 0.0;
                 continue;
             }
-            if (value is ErrorValue)
+            if (value is ErrorValue2)
             {
                 return value;
             }
             object converted = CellValueHelpers.ConvertCellValue(this.Context, value, false);
-            if (converted is ErrorValue)
+            if (converted is ErrorValue2)
             {
                 return converted;
             }
@@ -282,7 +282,7 @@ internal partial class FormulaEvaluator
         if (node.GetArguments().Count > 5)
         {
             object factorValue = EvaluateOptionalArgument((FormulaNode2)node.GetArguments()[5], cell);
-            if (factorValue is ErrorValue)
+            if (factorValue is ErrorValue2)
             {
                 return factorValue;
             }
@@ -293,7 +293,7 @@ internal partial class FormulaEvaluator
         {
             object switchValue = Evaluate((FormulaNode2)node.GetArguments()[6], cell);
             switchValue = CellValueHelpers.ToBooleanValue(switchValue, this.Context.BookModel().IsDate1904());
-            if (switchValue is ErrorValue)
+            if (switchValue is ErrorValue2)
             {
                 return switchValue;
             }
@@ -310,12 +310,12 @@ internal partial class FormulaEvaluator
             object value = Evaluate((FormulaNode2)node.GetArguments()[i], cell);
             if (value != null)
             {
-                if (value is ErrorValue)
+                if (value is ErrorValue2)
                 {
                     return value;
                 }
                 object converted = CellValueHelpers.ConvertCellValue(this.Context, value, false);
-                if (converted is ErrorValue)
+                if (converted is ErrorValue2)
                 {
                     return converted;
                 }
@@ -354,12 +354,12 @@ internal partial class FormulaEvaluator
             object value = Evaluate((FormulaNode2)node.GetArguments()[i], cell);
             if (value != null)
             {
-                if (value is ErrorValue)
+                if (value is ErrorValue2)
                 {
                     return value;
                 }
                 object converted = CellValueHelpers.ConvertCellValue(this.Context, value, false);
-                if (converted is ErrorValue)
+                if (converted is ErrorValue2)
                 {
                     return converted;
                 }
@@ -376,7 +376,7 @@ internal partial class FormulaEvaluator
             object suffix = Evaluate((FormulaNode2)node.GetArguments()[2], cell);
             if (suffix != null)
             {
-                if (suffix is ErrorValue)
+                if (suffix is ErrorValue2)
                 {
                     return suffix;
                 }
@@ -390,19 +390,19 @@ internal partial class FormulaEvaluator
     {
         object value = Evaluate((FormulaNode2)node.GetArguments()[0], cell);
         value = CellValueHelpers.ConvertCellValue(this.Context, value, false);
-        if (value is ErrorValue)
+        if (value is ErrorValue2)
         {
             return value;
         }
         double number = (double)value;
         value = Evaluate((FormulaNode2)node.GetArguments()[1], cell);
-        if (value is ErrorValue)
+        if (value is ErrorValue2)
         {
             return value;
         }
         string fromUnit = value.ToString();
         value = Evaluate((FormulaNode2)node.GetArguments()[2], cell);
-        if (value is ErrorValue)
+        if (value is ErrorValue2)
         {
             return value;
         }

@@ -10,7 +10,7 @@ internal partial class FormulaEvaluator
 		for (int index = 0; index < node.pdj().Count; index++)
 		{
 			object value = this.EvaluateOptionalArgument((FormulaNode2)node.pdj()[index], cell);
-			if (value is ErrorValue)
+			if (value is ErrorValue2)
 			{
 				return value;
 			}
@@ -176,11 +176,11 @@ internal partial class FormulaEvaluator
 			case 20:
 				if (args[0] <= 0d || args[1] <= 0d || args[2] <= 0d)
 				{
-					return ErrorValue.Num;
+					return ErrorValue2.Num;
 				}
 				if (args[3] < 1d || args[4] < 1d || args[3] > args[4])
 				{
-					return ErrorValue.Num;
+					return ErrorValue2.Num;
 				}
 				return (object)FinancialFunctions.iid(args[0], args[1], args[2], args[3], args[4], args[5]);
 			case 21:
@@ -218,13 +218,13 @@ internal partial class FormulaEvaluator
 			case 33:
 				if (args[0] < 0d)
 				{
-					return ErrorValue.Num;
+					return ErrorValue2.Num;
 				}
 				return (object)SpecialFunctions2.Factorial((int)args[0]);
 			case 34:
 				if (args[0] < 0d)
 				{
-					return ErrorValue.Num;
+					return ErrorValue2.Num;
 				}
 				return (object)SpecialFunctions2.DoubleFactorial((int)args[0]);
 			case 35:
@@ -236,7 +236,7 @@ internal partial class FormulaEvaluator
 			case 38:
 				if (args[0] < 0d || args[1] < 0d)
 				{
-					return ErrorValue.Num;
+					return ErrorValue2.Num;
 				}
 				return (object)SpecialFunctions2.GreatestCommonDivisor((int)args[0], (int)args[1]);
 			case 39:
@@ -254,13 +254,13 @@ internal partial class FormulaEvaluator
 			case 43:
 				if (args[0] < 0d || args[1] < 0d)
 				{
-					return ErrorValue.Num;
+					return ErrorValue2.Num;
 				}
 				return (object)SpecialFunctions2.LeastCommonMultiple((int)args[0], (int)args[1]);
 			case 44:
 				if (args[0] < 0d || (args.Length >= 2 && args[1] < 0d))
 				{
-					return ErrorValue.Num;
+					return ErrorValue2.Num;
 				}
 				if (args.Length < 2)
 				{
@@ -316,7 +316,7 @@ internal partial class FormulaEvaluator
 			case 64:
 				if (args[0] > args[1])
 				{
-					return ErrorValue.Num;
+					return ErrorValue2.Num;
 				}
 				return (object)(double)this.random.Next((int)args[0], (int)args[1]);
 			case 65:
@@ -331,14 +331,14 @@ internal partial class FormulaEvaluator
 				}
 				if (number < 0 || number > 3999)
 				{
-					return ErrorValue.Value;
+					return ErrorValue2.Value;
 				}
 				return SpecialFunctions2.ToRomanNumeral(number, form);
 			}
 			case 67:
 				if (args[0] < 0d)
 				{
-					return ErrorValue.Value;
+					return ErrorValue2.Value;
 				}
 				return (object)Math.Sqrt(args[0] * Math.PI);
 			case 68:

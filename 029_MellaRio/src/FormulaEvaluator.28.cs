@@ -63,7 +63,7 @@ internal partial class FormulaEvaluator
         double number = (double)value;
         if (number < 1.0)
         {
-            return ErrorValue.Number;
+            return ErrorValue2.Number;
         }
         return Math.Log(number + Math.Sqrt(number * number - 1.0));
     }
@@ -83,7 +83,7 @@ internal partial class FormulaEvaluator
         double number = (double)value;
         if (number <= -1.0 || number >= 1.0)
         {
-            return ErrorValue.Number;
+            return ErrorValue2.Number;
         }
         return Math.Log((1.0 + number) / (1.0 - number)) / 2.0;
     }
@@ -113,20 +113,20 @@ internal partial class FormulaEvaluator
         FormulaNode2 argument = (FormulaNode2)node.pdj()[0];
         object xValue = Evaluate(argument, cell);
         xValue = CellValueHelpers.FormatCellText(xValue, Context.BookModel().xga());
-        if (xValue is ErrorValue)
+        if (xValue is ErrorValue2)
         {
             return xValue;
         }
         argument = (FormulaNode2)node.pdj()[1];
         object yValue = Evaluate(argument, cell);
         yValue = CellValueHelpers.FormatCellText(yValue, Context.BookModel().xga());
-        if (yValue is ErrorValue)
+        if (yValue is ErrorValue2)
         {
             return yValue;
         }
         if ((double)yValue == 0.0 && (double)xValue == 0.0)
         {
-            return ErrorValue.DivisionByZero;
+            return ErrorValue2.DivisionByZero;
         }
         return Math.Atan2((double)yValue, (double)xValue);
     }
@@ -145,7 +145,7 @@ internal partial class FormulaEvaluator
         }
         if ((double)value < 0.0)
         {
-            return ErrorValue.Number;
+            return ErrorValue2.Number;
         }
         return Math.Sqrt((double)value);
     }
@@ -159,14 +159,14 @@ internal partial class FormulaEvaluator
         FormulaNode2 argument = (FormulaNode2)node.pdj()[0];
         object value = Evaluate(argument, cell);
         value = CellValueHelpers.FormatCellText(value, Context.BookModel().xga());
-        if (value is ErrorValue)
+        if (value is ErrorValue2)
         {
             return value;
         }
         double result = Math.Exp((double)value);
         if (double.IsInfinity(result))
         {
-            return ErrorValue.Number;
+            return ErrorValue2.Number;
         }
         return result;
     }
@@ -180,14 +180,14 @@ internal partial class FormulaEvaluator
         FormulaNode2 argument = (FormulaNode2)node.pdj()[0];
         object value = Evaluate(argument, cell);
         value = CellValueHelpers.FormatCellText(value, Context.BookModel().xga());
-        if (value is ErrorValue)
+        if (value is ErrorValue2)
         {
             return value;
         }
         double number = (double)value;
         if (number <= 0.0)
         {
-            return ErrorValue.Number;
+            return ErrorValue2.Number;
         }
         return Math.Log(number);
     }
@@ -201,13 +201,13 @@ internal partial class FormulaEvaluator
         FormulaNode2 argument = (FormulaNode2)node.pdj()[0];
         object value = Evaluate(argument, cell);
         value = CellValueHelpers.FormatCellText(value, Context.BookModel().xga());
-        if (value is ErrorValue)
+        if (value is ErrorValue2)
         {
             return value;
         }
         if ((double)value <= 0.0)
         {
-            return ErrorValue.Number;
+            return ErrorValue2.Number;
         }
         return Math.Log10((double)value);
     }
@@ -221,7 +221,7 @@ internal partial class FormulaEvaluator
         FormulaNode2 argument = (FormulaNode2)node.pdj()[0];
         object value = Evaluate(argument, cell);
         value = CellValueHelpers.FormatCellText(value, Context.BookModel().xga());
-        if (value is ErrorValue)
+        if (value is ErrorValue2)
         {
             return value;
         }
@@ -245,7 +245,7 @@ internal partial class FormulaEvaluator
         {
             return 0.0;
         }
-        if (value is ErrorValue)
+        if (value is ErrorValue2)
         {
             return value;
         }
@@ -265,7 +265,7 @@ internal partial class FormulaEvaluator
             case TypeCode.DateTime:
                 return Math.Abs(DateConverter.asia((DateTime)value, Context.BookModel().xga()));
             default:
-                return ErrorValue.Value;
+                return ErrorValue2.Value;
         }
     }
 
@@ -277,26 +277,26 @@ internal partial class FormulaEvaluator
         FormulaNode2 rowNode = (FormulaNode2)node.pdj()[0];
         object rowValue = Evaluate(rowNode, cell);
         rowValue = CellValueHelpers.FormatCellText(rowValue, Context.BookModel().xga());
-        if (rowValue is ErrorValue)
+        if (rowValue is ErrorValue2)
         {
             return rowValue;
         }
         row = (int)ValueConverter2.ToDouble(rowValue);
         if (row < 1)
         {
-            return ErrorValue.Value;
+            return ErrorValue2.Value;
         }
         FormulaNode2 columnNode = (FormulaNode2)node.pdj()[1];
         object columnValue = Evaluate(columnNode, cell);
         columnValue = CellValueHelpers.FormatCellText(columnValue, Context.BookModel().xga());
-        if (columnValue is ErrorValue)
+        if (columnValue is ErrorValue2)
         {
             return columnValue;
         }
         column = (int)ValueConverter2.ToDouble(columnValue);
         if (column < 1)
         {
-            return ErrorValue.Value;
+            return ErrorValue2.Value;
         }
         row--;
         column--;
@@ -314,7 +314,7 @@ internal partial class FormulaEvaluator
             {
                 kindValue = CellValueHelpers.FormatCellText(kindValue, Context.BookModel().xga());
             }
-            if (kindValue is ErrorValue)
+            if (kindValue is ErrorValue2)
             {
                 return kindValue;
             }
@@ -338,7 +338,7 @@ internal partial class FormulaEvaluator
                         absoluteRow = absoluteColumn = false;
                         break;
                     default:
-                        return ErrorValue.Value;
+                        return ErrorValue2.Value;
                 }
             }
         }
@@ -354,7 +354,7 @@ internal partial class FormulaEvaluator
             if (sheetValue != null)
             {
                 sheetValue = CellValueHelpers.ToStringFromArray(sheetValue);
-                if (sheetValue is ErrorValue)
+                if (sheetValue is ErrorValue2)
                 {
                     return sheetValue;
                 }

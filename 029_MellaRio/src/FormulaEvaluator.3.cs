@@ -21,36 +21,36 @@ internal partial class FormulaEvaluator {
         }
         if( null == Kp )
         {
-            return ErrorValue.DivisionByZero;
+            return ErrorValue2.DivisionByZero;
         }
         Ka = CellValueHelpers.FormatCellText( Ka, this.Context.BookModel().xga() );
-        if( Ka is ErrorValue )
+        if( Ka is ErrorValue2 )
         {
             return Ka;
         }
         Kb = CellValueHelpers.FormatCellText( Kb, this.Context.BookModel().xga() );
-        if( Kb is ErrorValue )
+        if( Kb is ErrorValue2 )
         {
             return Kb;
         }
         Kp = CellValueHelpers.FormatCellText( Kp, this.Context.BookModel().xga() );
-        if( Kp is ErrorValue )
+        if( Kp is ErrorValue2 )
         {
             return Kp;
         }
         Kr = CellValueHelpers.FormatCellText( Kr, this.Context.BookModel().xga() );
-        if( Kr is ErrorValue )
+        if( Kr is ErrorValue2 )
         {
             return Kr;
         }
         Kc = (double)Ka; Kd = (double)Kb; Ke = (double)Kp; Kf = (double)Kr;
         if( 0 == Ke )
         {
-            return ErrorValue.DivisionByZero;
+            return ErrorValue2.DivisionByZero;
         }
         if( Kf >= Ke + 1 )
         {
-            return ErrorValue.Number;
+            return ErrorValue2.Number;
         }
         else
         {
@@ -60,23 +60,23 @@ internal partial class FormulaEvaluator {
     private object EvaluateTrendFunction( FormulaNode2 node, Cell3 cell ) {
         object Ka1, Kb1, Kc, Kd; double Kf, Kg, Kh;
         Ka1 = this.EvaluateOptionalArgument( (FormulaNode2)(node.pdj()[0]), cell );
-        if( Ka1 is ErrorValue )
+        if( Ka1 is ErrorValue2 )
         {
             return Ka1;
         }
         Kb1 = this.EvaluateOptionalArgument( (FormulaNode2)(node.pdj()[1]), cell );
-        if( Kb1 is ErrorValue )
+        if( Kb1 is ErrorValue2 )
         {
             return Kb1;
         }
         Kc = this.EvaluateOptionalArgument( (FormulaNode2)(node.pdj()[2]), cell );
-        if( Kc is ErrorValue )
+        if( Kc is ErrorValue2 )
         {
             return Kc;
         }
         Kd = this.Evaluate( (FormulaNode2)(node.pdj()[3]), cell );
         Kd = CellValueHelpers.ToNumericArray( Kd, cell, this.Context.BookModel().xga(), true );
-        if( Kd is ErrorValue )
+        if( Kd is ErrorValue2 )
         {
             return Kd;
         }
@@ -93,27 +93,27 @@ internal partial class FormulaEvaluator {
             object database = this.Evaluate((FormulaNode2)node.pdj()[0], cell);
             if (database == null)
             {
-                return ErrorValue.Value;
+                return ErrorValue2.Value;
             }
-            if (database is ErrorValue)
+            if (database is ErrorValue2)
             {
                 return database;
             }
             if (!(database is Array))
             {
-                return ErrorValue.Value;
+                return ErrorValue2.Value;
             }
             object[][] rows = (object[][])database;
             if (rows.Length == 1)
             {
-                return ErrorValue.Value;
+                return ErrorValue2.Value;
             }
             object field = this.Evaluate((FormulaNode2)node.pdj()[1], cell);
             if (field == null)
             {
-                return ErrorValue.Value;
+                return ErrorValue2.Value;
             }
-            if (field is ErrorValue)
+            if (field is ErrorValue2)
             {
                 return field;
             }
@@ -125,7 +125,7 @@ internal partial class FormulaEvaluator {
                 fieldIndex = (int)ValueConverter2.ToDouble(field) - 1;
                 if (fieldIndex < 0 || fieldIndex >= rows[0].Length)
                 {
-                    return ErrorValue.Value;
+                    return ErrorValue2.Value;
                 }
                 for (int j = 0; j < rows[0].Length; j++)
                 {
@@ -153,21 +153,21 @@ internal partial class FormulaEvaluator {
                 }
                 if (!found)
                 {
-                    return ErrorValue.Value;
+                    return ErrorValue2.Value;
                 }
             }
             object criteriaValue = this.Evaluate((FormulaNode2)node.pdj()[2], cell);
             if (criteriaValue == null)
             {
-                return ErrorValue.Value;
+                return ErrorValue2.Value;
             }
-            if (criteriaValue is ErrorValue)
+            if (criteriaValue is ErrorValue2)
             {
                 return criteriaValue;
             }
             if (!(criteriaValue is Array))
             {
-                return ErrorValue.Value;
+                return ErrorValue2.Value;
             }
             object[][] criteria = JaggedArrayHelper.CloneJagged((object[][])criteriaValue);
             int[] columnMap = new int[criteria[0].Length];
@@ -190,7 +190,7 @@ internal partial class FormulaEvaluator {
                 }
                 if (!matched)
                 {
-                    return ErrorValue.Value;
+                    return ErrorValue2.Value;
                 }
             }
             for (int y = 1; y < criteria.Length; y++)
@@ -211,7 +211,7 @@ internal partial class FormulaEvaluator {
                     if (criteria[y][k] is string)
                     {
                         object parsed = ValueComparer.argg((string)criteria[y][k]);
-                        if (parsed != null && !(parsed is ErrorValue))
+                        if (parsed != null && !(parsed is ErrorValue2))
                         {
                             criteria[y][k] = parsed;
                         }
@@ -241,7 +241,7 @@ internal partial class FormulaEvaluator {
                         }
                         object[] condition = (object[])conditions[c];
                         object comparison = ValueComparer.argg(record[columnMap[c]], condition[1], (string)condition[0], this.Context.BookModel().xga());
-                        if (comparison is ErrorValue)
+                        if (comparison is ErrorValue2)
                         {
                             return comparison;
                         }
@@ -274,12 +274,12 @@ internal partial class FormulaEvaluator {
                     values.Add(value);
                     if (values.Count > 1)
                     {
-                        return ErrorValue.Number;
+                        return ErrorValue2.Number;
                     }
                     continue;
                 }
                 value = CellValueHelpers.FormatCellText(value, this.Context.BookModel().xga());
-                if (value is ErrorValue)
+                if (value is ErrorValue2)
                 {
                     continue;
                 }
@@ -315,11 +315,11 @@ internal partial class FormulaEvaluator {
                         case 2:
                             if (values.Count == 0)
                             {
-                                return ErrorValue.Value;
+                                return ErrorValue2.Value;
                             }
                             if (values.Count > 1)
                             {
-                                return ErrorValue.Number;
+                                return ErrorValue2.Number;
                             }
                             return values[0];
 
@@ -330,7 +330,7 @@ internal partial class FormulaEvaluator {
                         case 7:
                             if (values.Count == 0)
                             {
-                                return ErrorValue.DivisionByZero;
+                                return ErrorValue2.DivisionByZero;
                             }
                             break;
                     }
@@ -406,12 +406,12 @@ internal partial class FormulaEvaluator {
         FormulaNode2 c;
         double[] arrayA;
         a = this.EvaluateOptionalArgument((FormulaNode2)node.pdj()[0], cell);
-        if (!(a is ErrorValue))
+        if (!(a is ErrorValue2))
         {
             c = (FormulaNode2)node.pdj()[1];
             b = this.Evaluate(c, cell);
             b = CellValueHelpers.ToNumericArray(b, cell, this.Context.BookModel().xga(), true);
-            if (!(b is ErrorValue))
+            if (!(b is ErrorValue2))
             {
                 arrayA = (double[])b;
                 return FinancialFunctions.iid((double)a, arrayA);

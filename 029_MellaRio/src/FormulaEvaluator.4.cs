@@ -54,7 +54,7 @@ internal partial class FormulaEvaluator
                     // An empty operand negates to zero, and error values propagate unchanged.
                     return 0d;
                 }
-                if (o is ErrorValue)
+                if (o is ErrorValue2)
                 {
                     return o;
                 }
@@ -80,7 +80,7 @@ internal partial class FormulaEvaluator
                         {
                             return -1d * Double.Parse((string)o);
                         }
-                        return ErrorValue.Value;
+                        return ErrorValue2.Value;
                 }
                 break;
             case NodeKind.Name:
@@ -89,7 +89,7 @@ internal partial class FormulaEvaluator
                 {
                     return 0d;
                 }
-                if (o is ErrorValue)
+                if (o is ErrorValue2)
                 {
                     return o;
                 }
@@ -108,11 +108,11 @@ internal partial class FormulaEvaluator
                     case TypeCode.String:
                         // Unlike references, text from a name is always a value error, and a name
                         // yields an array only when it has a matching reference.
-                        return ErrorValue.Value;
+                        return ErrorValue2.Value;
                 }
                 if (!(o is object[][]) || !HasMatchingReference(operand))
                 {
-                    return ErrorValue.Value;
+                    return ErrorValue2.Value;
                 }
                 break;
             case NodeKind.Expression:
@@ -121,7 +121,7 @@ internal partial class FormulaEvaluator
                 {
                     return 0d;
                 }
-                if (o is ErrorValue)
+                if (o is ErrorValue2)
                 {
                     return o;
                 }
@@ -138,14 +138,14 @@ internal partial class FormulaEvaluator
                 }
                 // An expression result may only be a boolean or a number here; arrays and text are
                 // value errors.
-                return ErrorValue.Value;
+                return ErrorValue2.Value;
             default:
                 return null;
         }
 
         if (!(o is object[][]))
         {
-            return ErrorValue.Value;
+            return ErrorValue2.Value;
         }
         // Negation works on a copy, so the evaluated array is not changed in place. Empty cells
         // stay empty and non-numeric cells become value errors.
@@ -179,7 +179,7 @@ internal partial class FormulaEvaluator
                         arrT[j] = -1d * DateConverter.asia((System.DateTime)t, Context.BookModel().xga());
                         break;
                     default:
-                        arrT[j] = ErrorValue.Value;
+                        arrT[j] = ErrorValue2.Value;
                         break;
                 }
             }
@@ -237,7 +237,7 @@ internal partial class FormulaEvaluator
             }
             o = CellValueHelpers.FormatCellText(o, Context.BookModel().xga());
         }
-        if (o is ErrorValue)
+        if (o is ErrorValue2)
         {
             return o;
         }
@@ -250,7 +250,7 @@ internal partial class FormulaEvaluator
             return JaggedArrayZalnenor.ApplyOperationPairwise(Context, o, o2);
         }
         o2 = CellValueHelpers.FormatCellText(o2, Context.BookModel().xga());
-        if (o2 is ErrorValue)
+        if (o2 is ErrorValue2)
         {
             return o2;
         }
@@ -289,7 +289,7 @@ internal partial class FormulaEvaluator
         {
             o = 0d;
         }
-        else if (o is ErrorValue)
+        else if (o is ErrorValue2)
         {
             return o;
         }
@@ -312,9 +312,9 @@ internal partial class FormulaEvaluator
         // is even evaluated, so it takes precedence.
         if (o2 == null)
         {
-            return ErrorValue.DivisionByZero;
+            return ErrorValue2.DivisionByZero;
         }
-        if (o2 is ErrorValue)
+        if (o2 is ErrorValue2)
         {
             return o2;
         }
@@ -333,7 +333,7 @@ internal partial class FormulaEvaluator
             FormulaNode2 node = (FormulaNode2)A_0.pdj()[i];
             array[i] = Evaluate(node, A_1);
             array[i] = CellValueHelpers.FormatCellText(array[i], Context.BookModel().xga());
-            if (array[i] is ErrorValue)
+            if (array[i] is ErrorValue2)
             {
                 return array[i];
             }
@@ -361,7 +361,7 @@ internal partial class FormulaEvaluator
                     }
                     break;
                 default:
-                    return ErrorValue.Value;
+                    return ErrorValue2.Value;
             }
         }
         // Normalizes overflowing parts the way a time-of-day does: seconds carry into minutes,
@@ -377,7 +377,7 @@ internal partial class FormulaEvaluator
         // number error.
         if ((result = ((num * 3600) + (num2 * 60) + num3) / 86400d) < 0)
         {
-            return ErrorValue.Num;
+            return ErrorValue2.Num;
         }
         return result;
     }
@@ -387,7 +387,7 @@ internal partial class FormulaEvaluator
         FormulaNode2 node = (FormulaNode2)A_0.pdj()[0];
         object obj2 = Evaluate(node, A_1);
         obj2 = CellValueHelpers.FormatCellText(obj2, Context.BookModel().xga());
-        if (obj2 is ErrorValue)
+        if (obj2 is ErrorValue2)
         {
             return obj2;
         }
@@ -396,7 +396,7 @@ internal partial class FormulaEvaluator
         {
             d = Evaluate((FormulaNode2)A_0.pdj()[1], A_1);
             d = CellValueHelpers.FormatCellText(d, Context.BookModel().xga());
-            if (d is ErrorValue)
+            if (d is ErrorValue2)
             {
                 return d;
             }
@@ -477,7 +477,7 @@ internal partial class FormulaEvaluator
         // its ToString form using the current culture. A_2 selects upper case.
         if (obj != null)
         {
-            if (obj is ErrorValue)
+            if (obj is ErrorValue2)
             {
                 return obj;
             }

@@ -5,7 +5,7 @@ internal partial class FormulaEvaluator {
 		argument = (FormulaNode2)node.pdj()[0];
 		value = Evaluate(argument, cell);
 		if (value == null) return "";
-		if (value is ErrorValue) return value;
+		if (value is ErrorValue2) return value;
 		if (value is object[][]) {
 			object[][] rows;
 			rows = JaggedArrayHelper.CloneJagged((object[][])value);
@@ -23,7 +23,7 @@ internal partial class FormulaEvaluator {
 			return rows;
 		}
 		value = CellValueHelpers.ToStringValue(value);
-		if (value is ErrorValue) return value;
+		if (value is ErrorValue2) return value;
 		return TextFunctions.ajrq((string)value);
 	}
 	private object ResolveNumericArg(FormulaNode2 node, Cell3 cell) {
@@ -34,13 +34,13 @@ internal partial class FormulaEvaluator {
 		if (value == null) return 0d;
 		System.TypeCode typeCode;
 		typeCode = System.Type.GetTypeCode(value.GetType());
-		if (typeCode == System.TypeCode.Boolean) return ErrorValue.Value;
+		if (typeCode == System.TypeCode.Boolean) return ErrorValue2.Value;
 		if (typeCode != System.TypeCode.String) return value;
 		string text;
 		text = value.ToString().Replace("", (string)null);
-		if (text == null || text == "") return ErrorValue.Value;
+		if (text == null || text == "") return ErrorValue2.Value;
 		value = TextHelper.ayjn(text, true);
-		if (value is string) return ErrorValue.Value;
+		if (value is string) return ErrorValue2.Value;
 		return value;
 	}
 	private object ParsePercentValue(FormulaNode2 node, Cell3 cell) {
@@ -97,7 +97,7 @@ internal partial class FormulaEvaluator {
 		case System.TypeCode.Char:
 		case System.TypeCode.Byte:
 		case System.TypeCode.DateTime:
-			return ErrorValue.Value;
+			return ErrorValue2.Value;
 		case System.TypeCode.String:
 			break;
 		default:
@@ -106,10 +106,10 @@ internal partial class FormulaEvaluator {
 		string text;
 		text = value.ToString().Replace("", (string)null);
 		if (text == null || text == "") return 0d;
-		if (text.IndexOf(decimalSeparator) != text.LastIndexOf(decimalSeparator)) return ErrorValue.Value;
+		if (text.IndexOf(decimalSeparator) != text.LastIndexOf(decimalSeparator)) return ErrorValue2.Value;
 		int decimalIndex;
 		decimalIndex = text.IndexOf(decimalSeparator);
-		if (decimalIndex >= 0 && decimalIndex < text.LastIndexOf(groupSeparator)) return ErrorValue.Value;
+		if (decimalIndex >= 0 && decimalIndex < text.LastIndexOf(groupSeparator)) return ErrorValue2.Value;
 		text = text.Replace(groupSeparator, "");
 		int percentCount;
 		percentCount = 0;
@@ -117,13 +117,13 @@ internal partial class FormulaEvaluator {
 			int percentIndex;
 			percentIndex = text.IndexOf("");
 			for (int position = percentIndex; position < text.Length; position++) {
-				if (text[position] != '%') return ErrorValue.Value;
+				if (text[position] != '%') return ErrorValue2.Value;
 			}
 			percentCount = text.Length - percentIndex;
 			text = text.Replace("", "");
 		}
 		value = TextHelper.ayjn(text, true);
-		if (value is string) return ErrorValue.Value;
+		if (value is string) return ErrorValue2.Value;
 		if (!(value is double)) return value;
 		if (percentCount <= 0) return value;
 		return (double)value / System.Math.Pow(100d, (double)percentCount);
@@ -280,11 +280,11 @@ internal partial class FormulaEvaluator {
 			for (int column = firstColumn; column <= lastColumn; column++) {
 				Cell3 current;
 				current = track.FindAt(column);
-				if (current == null) return ErrorValue.Value;
+				if (current == null) return ErrorValue2.Value;
 				object value;
 				value = ResolveValue(current);
-				if (value == null) return ErrorValue.Value;
-				if (value is ErrorValue) return value;
+				if (value == null) return ErrorValue2.Value;
+				if (value is ErrorValue2) return value;
 				switch (System.Type.GetTypeCode(value.GetType()))
 				{
 				case System.TypeCode.Double:
@@ -294,7 +294,7 @@ internal partial class FormulaEvaluator {
 					values[row - firstRow][column - firstColumn] = DateConverter.asia((System.DateTime)value, Context.BookModel().xga());
 					break;
 				default:
-					return ErrorValue.Value;
+					return ErrorValue2.Value;
 				}
 			}
 		}
@@ -314,7 +314,7 @@ internal partial class FormulaEvaluator {
 				if (current == null) continue;
 				object value;
 				value = ResolveValue(current);
-				if (!ignoreErrors && value is ErrorValue) return value;
+				if (!ignoreErrors && value is ErrorValue2) return value;
 				if (value is double) {
 					values[row - firstRow][column - firstColumn] = (double)value;
 				} else {

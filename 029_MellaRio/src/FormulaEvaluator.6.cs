@@ -19,14 +19,14 @@ internal partial class FormulaEvaluator
             {
                 if (evalCell.GetRow() < firstRow || evalCell.GetRow() > lastRow)
                 {
-                    return ErrorValue.NA;
+                    return ErrorValue2.NA;
                 }
                 return ResolveReference(
                     node, sheet, evalCell, evalCell.GetRow(), firstColumn);
             }
             else
             {
-                return ErrorValue.NA;
+                return ErrorValue2.NA;
             }
         }
 

@@ -748,7 +748,7 @@ internal partial class FormulaEvaluator
 					case 214:
 						return EvaluateTypeConversion(node, cell);
 					case 215:
-						return (object)ErrorValue.NA;
+						return (object)ErrorValue2.NA;
 					case 216:
 						return Evaluate2(node, cell);
 					case 217:
@@ -1006,7 +1006,7 @@ internal partial class FormulaEvaluator
 
 		if (state == null)
 		{
-			return (object)ErrorValue.Name;
+			return (object)ErrorValue2.Name;
 		}
 
 		ArrayList arguments = new ArrayList();
@@ -1028,7 +1028,7 @@ internal partial class FormulaEvaluator
 		if (result is string)
 		{
 			bool isError = false;
-			ErrorValue error = ErrorConverter.Parse((string)result, out isError);
+			ErrorValue2 error = ErrorConverter.Parse((string)result, out isError);
 			if (!isError)
 			{
 				return result;

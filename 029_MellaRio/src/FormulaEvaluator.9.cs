@@ -16,9 +16,9 @@ internal partial class FormulaEvaluator
         {
             FormulaNode2 child = (FormulaNode2)node.pdj()[i];
             object value = Evaluate(child, cell);
-            if (value is ErrorValue)
+            if (value is ErrorValue2)
             {
-                value = ErrorConverter.vyi((ErrorValue)value);
+                value = ErrorConverter.vyi((ErrorValue2)value);
             }
             values.Add(value);
             StringBuilder builder = new StringBuilder();
@@ -51,7 +51,7 @@ internal partial class FormulaEvaluator
         {
             value = 0d;
         }
-        else if (value is ErrorValue)
+        else if (value is ErrorValue2)
         {
             return value;
         }
@@ -97,7 +97,7 @@ internal partial class FormulaEvaluator
         {
             return "";
         }
-        if (formatValue is ErrorValue)
+        if (formatValue is ErrorValue2)
         {
             return formatValue;
         }
@@ -105,7 +105,7 @@ internal partial class FormulaEvaluator
         TypeCode formatType = Type.GetTypeCode(formatValue.GetType());
         if (formatType == TypeCode.Boolean)
         {
-            return ErrorValue.Value;
+            return ErrorValue2.Value;
         }
         if (formatType == TypeCode.Double)
         {
@@ -128,7 +128,7 @@ internal partial class FormulaEvaluator
             }
             if ((double)value < 0d)
             {
-                return ErrorValue.Value;
+                return ErrorValue2.Value;
             }
             value = DateConverter.asia((double)value, Context.BookModel().xga());
             isNumeric = false;
@@ -155,27 +155,27 @@ internal partial class FormulaEvaluator
         }
         if (first == null || second == null)
         {
-            return ErrorValue.NotAvailable;
+            return ErrorValue2.NotAvailable;
         }
         if (!(first is Array))
         {
-            if (first is ErrorValue)
+            if (first is ErrorValue2)
             {
                 return first;
             }
             if (!(second is Array))
             {
-                return ErrorValue.NotAvailable;
+                return ErrorValue2.NotAvailable;
             }
-            return ErrorValue.Number;
+            return ErrorValue2.Number;
         }
         if (!(second is Array))
         {
-            if (second is ErrorValue)
+            if (second is ErrorValue2)
             {
                 return second;
             }
-            return ErrorValue.Number;
+            return ErrorValue2.Number;
         }
 
         Array firstRows = (Array)first;
@@ -201,7 +201,7 @@ internal partial class FormulaEvaluator
                         firstValues[row * columnCount + column] = DateConverter.asia((DateTime)item, Context.BookModel().xga());
                         break;
                     default:
-                        return ErrorValue.Value;
+                        return ErrorValue2.Value;
                 }
             }
         }
@@ -209,11 +209,11 @@ internal partial class FormulaEvaluator
         Array secondRows = (Array)second;
         if (secondRows.Length != rowCount)
         {
-            return ErrorValue.Number;
+            return ErrorValue2.Number;
         }
         if (((Array)secondRows.GetValue(0)).Length != columnCount)
         {
-            return ErrorValue.Number;
+            return ErrorValue2.Number;
         }
         double[] secondValues = new double[firstValues.Length];
         for (int row = 0; row < rowCount; row++)
@@ -235,7 +235,7 @@ internal partial class FormulaEvaluator
                         secondValues[row * columnCount + column] = DateConverter.asia((DateTime)item, Context.BookModel().xga());
                         break;
                     default:
-                        return ErrorValue.Value;
+                        return ErrorValue2.Value;
                 }
             }
         }
@@ -252,12 +252,12 @@ internal partial class FormulaEvaluator
         }
         double number = (double)converted;
         object first = Evaluate((FormulaNode2)node.pdj()[1], cell);
-        if (first != null && first is ErrorValue)
+        if (first != null && first is ErrorValue2)
         {
             return first;
         }
         object second = Evaluate((FormulaNode2)node.pdj()[2], cell);
-        if (second != null && second is ErrorValue)
+        if (second != null && second is ErrorValue2)
         {
             return second;
         }
@@ -265,7 +265,7 @@ internal partial class FormulaEvaluator
         ArrayList counts = new ArrayList();
         if (!(first is Array))
         {
-            return ErrorValue.Number;
+            return ErrorValue2.Number;
         }
         Array firstRows = (Array)first;
         if (!(second is Array))
@@ -278,7 +278,7 @@ internal partial class FormulaEvaluator
             counts.Add(count);
             if (firstRows.Length != 1)
             {
-                return ErrorValue.Number;
+                return ErrorValue2.Number;
             }
             Array row = (Array)firstRows.GetValue(0);
             if (row.Length == 1)
@@ -295,11 +295,11 @@ internal partial class FormulaEvaluator
         Array secondRows = (Array)second;
         if (firstRows.Length != secondRows.Length)
         {
-            return ErrorValue.Number;
+            return ErrorValue2.Number;
         }
         if (((Array)firstRows.GetValue(0)).Length != ((Array)secondRows.GetValue(0)).Length)
         {
-            return ErrorValue.Value;
+            return ErrorValue2.Value;
         }
         for (int i = 0; i < firstRows.Length; i++)
         {
@@ -310,7 +310,7 @@ internal partial class FormulaEvaluator
                 object value = valueRow.GetValue(j);
                 if (value == null)
                 {
-                    return ErrorValue.Value;
+                    return ErrorValue2.Value;
                 }
                 value = CellValueHelpers.FormatCellText(value, Context.BookModel().xga());
                 if (!(value is double))
@@ -321,7 +321,7 @@ internal partial class FormulaEvaluator
                 object count = countRow.GetValue(j);
                 if (count == null)
                 {
-                    return ErrorValue.Value;
+                    return ErrorValue2.Value;
                 }
                 count = CellValueHelpers.FormatCellText(count, Context.BookModel().xga());
                 if (!(count is double))
@@ -399,7 +399,7 @@ internal partial class FormulaEvaluator
                 }
                 return 0d;
             default:
-                return ErrorValue.Number;
+                return ErrorValue2.Number;
         }
     }
 }

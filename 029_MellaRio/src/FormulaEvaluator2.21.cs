@@ -50,26 +50,26 @@ internal partial class FormulaEvaluator2 : IDisposable
 			}
 			if (parsed)
 			{
-				cell.set_Author(Evaluate(cell.get_Subject()));
+				cell.set_Author(Evaluate(cell.Subject));
 			}
 			if (cell != null)
 			{
 				cell.afiz = afls;
 				GetCache().Add((object)CurrentCellKey, (object)cell);
-				text = cell.get_Author() != null ? cell.get_Author() : "";
+				text = cell.Author != null ? cell.Author : "";
 			}
 		}
 		if (cell != null)
 		{
 			if (IsResolvingReference)
 			{
-				text = Evaluate(cell.get_Subject());
+				text = Evaluate(cell.Subject);
 				cell.set_Author(text);
 				cell.afiz = afls;
 			}
 			else
 			{
-				text = cell.get_Author() != null ? cell.get_Author() : "";
+				text = cell.Author != null ? cell.Author : "";
 			}
 		}
 		if (text == null)
@@ -311,7 +311,7 @@ internal partial class FormulaEvaluator2 : IDisposable
 			if (GetCache().ContainsKey((object)key))
 			{
 				cell = GetCache()[(object)key] as Metadata;
-				if (args.Value != cell.get_Title() || cell.get_Subject() == null)
+				if (args.Value != cell.Title || cell.Subject == null)
 				{
 					cell.set_Title(args.Value);
 					try
@@ -326,8 +326,8 @@ internal partial class FormulaEvaluator2 : IDisposable
 				}
 				if (parsed)
 				{
-					computed = Evaluate(cell.get_Subject());
-					if (computed != cell.get_Author())
+					computed = Evaluate(cell.Subject);
+					if (computed != cell.Author)
 					{
 						changed = true;
 					}
@@ -358,7 +358,7 @@ internal partial class FormulaEvaluator2 : IDisposable
 				}
 				if (parsed)
 				{
-					cell.set_Author(Evaluate(cell.get_Subject()));
+					cell.set_Author(Evaluate(cell.Subject));
 				}
 				cell.afiz = afls;
 				if (!GetCache().ContainsKey((object)key))
@@ -376,7 +376,7 @@ internal partial class FormulaEvaluator2 : IDisposable
 			}
 			wasCalculating = IsCalculating;
 			IsCalculating = true;
-			engine.SetCaculateValue(cell.get_Author(), args.Row, args.Column);
+			engine.SetCaculateValue(cell.Author, args.Row, args.Column);
 			IsCalculating = wasCalculating;
 		}
 		else if (!IsFillingRange && GetCache().ContainsKey((object)key))

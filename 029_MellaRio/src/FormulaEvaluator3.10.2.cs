@@ -745,7 +745,7 @@ internal partial class FormulaEvaluator3
                     case 214:
                         return ykb(node, cell);
                     case 215:
-                        return ErrorValue.Value;
+                        return ErrorValue2.Value;
                     case 216:
                         return EvaluateFunction(node, cell);
                     case 217:
@@ -1001,7 +1001,7 @@ internal partial class FormulaEvaluator3
 
         if (Context == null)
         {
-            return ErrorValue.Ref;
+            return ErrorValue2.Ref;
         }
 
         ArrayList values = new ArrayList();
@@ -1024,7 +1024,7 @@ internal partial class FormulaEvaluator3
         if (result is string)
         {
             bool isError = false;
-            ErrorValue error = ErrorConverter.vyk((string)result, out isError);
+            ErrorValue2 error = ErrorConverter.vyk((string)result, out isError);
             if (!isError)
             {
                 return result;

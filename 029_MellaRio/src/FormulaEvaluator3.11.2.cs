@@ -40,11 +40,11 @@ internal partial class FormulaEvaluator3
 
 
 
-			if (obj1 is ErrorValue)
+			if (obj1 is ErrorValue2)
 
 			{
 
-				obj1 = ErrorConverter.vyi((ErrorValue)obj1);
+				obj1 = ErrorConverter.vyi((ErrorValue2)obj1);
 
 			}
 
@@ -62,11 +62,11 @@ internal partial class FormulaEvaluator3
 
 
 
-					if (obj2 is ErrorValue)
+					if (obj2 is ErrorValue2)
 
 					{
 
-						a.SetValue(ErrorConverter.vyi((ErrorValue)obj2), j);
+						a.SetValue(ErrorConverter.vyi((ErrorValue2)obj2), j);
 
 					}
 
@@ -84,9 +84,9 @@ internal partial class FormulaEvaluator3
 
 
 
-							if (obj3 is ErrorValue)
+							if (obj3 is ErrorValue2)
 
-								inner.SetValue(ErrorConverter.vyi((ErrorValue)obj3), k);
+								inner.SetValue(ErrorConverter.vyi((ErrorValue2)obj3), k);
 
 						}
 
@@ -182,7 +182,7 @@ internal partial class FormulaEvaluator3
 
 
 
-		if (str is ErrorValue)
+		if (str is ErrorValue2)
 
 		{
 
@@ -316,7 +316,7 @@ internal partial class FormulaEvaluator3
 
 
 
-		if (fmt is ErrorValue)
+		if (fmt is ErrorValue2)
 
 		{
 
@@ -336,7 +336,7 @@ internal partial class FormulaEvaluator3
 
 			case TypeCode.Boolean:
 
-				return ErrorValue.Value;
+				return ErrorValue2.Value;
 
 
 
@@ -382,7 +382,7 @@ internal partial class FormulaEvaluator3
 
 			{
 
-				return ErrorValue.Value;
+				return ErrorValue2.Value;
 
 			}
 
@@ -456,7 +456,7 @@ internal partial class FormulaEvaluator3
 
 		{
 
-			return ErrorValue.NotAvailable;
+			return ErrorValue2.NotAvailable;
 
 		}
 
@@ -466,7 +466,7 @@ internal partial class FormulaEvaluator3
 
 		{
 
-			if (dReferenceLine is ErrorValue)
+			if (dReferenceLine is ErrorValue2)
 
 			{
 
@@ -480,13 +480,13 @@ internal partial class FormulaEvaluator3
 
 			{
 
-				return ErrorValue.Reference;
+				return ErrorValue2.Reference;
 
 			}
 
 
 
-			return ErrorValue.NotAvailable;
+			return ErrorValue2.NotAvailable;
 
 		}
 
@@ -496,7 +496,7 @@ internal partial class FormulaEvaluator3
 
 		{
 
-			if (dValue is ErrorValue)
+			if (dValue is ErrorValue2)
 
 			{
 
@@ -506,7 +506,7 @@ internal partial class FormulaEvaluator3
 
 
 
-			return ErrorValue.Reference;
+			return ErrorValue2.Reference;
 
 		}
 
@@ -570,7 +570,7 @@ internal partial class FormulaEvaluator3
 
 					default:
 
-						return ErrorValue.Value;
+						return ErrorValue2.Value;
 
 				}
 
@@ -588,7 +588,7 @@ internal partial class FormulaEvaluator3
 
 		{
 
-			return ErrorValue.Reference;
+			return ErrorValue2.Reference;
 
 		}
 
@@ -598,7 +598,7 @@ internal partial class FormulaEvaluator3
 
 		{
 
-			return ErrorValue.Reference;
+			return ErrorValue2.Reference;
 
 		}
 
@@ -656,7 +656,7 @@ internal partial class FormulaEvaluator3
 
 					default:
 
-						return ErrorValue.Value;
+						return ErrorValue2.Value;
 
 				}
 
@@ -712,7 +712,7 @@ internal partial class FormulaEvaluator3
 
 		{
 
-			return ErrorValue.Reference;
+			return ErrorValue2.Reference;
 
 		}
 
@@ -734,7 +734,7 @@ internal partial class FormulaEvaluator3
 
 			{
 
-				return ErrorValue.Reference;
+				return ErrorValue2.Reference;
 
 			}
 
@@ -744,7 +744,7 @@ internal partial class FormulaEvaluator3
 
 			{
 
-				return ErrorValue.Value;
+				return ErrorValue2.Value;
 
 			}
 
@@ -772,7 +772,7 @@ internal partial class FormulaEvaluator3
 
 					{
 
-						return ErrorValue.Value;
+						return ErrorValue2.Value;
 
 					}
 
@@ -804,7 +804,7 @@ internal partial class FormulaEvaluator3
 
 					{
 
-						return ErrorValue.Value;
+						return ErrorValue2.Value;
 
 					}
 
@@ -860,7 +860,7 @@ internal partial class FormulaEvaluator3
 
 		{
 
-			return ErrorValue.Reference;
+			return ErrorValue2.Reference;
 
 		}
 

@@ -54,7 +54,7 @@ internal partial class FormulaEvaluator3 {
 				return DateBuilder.fmz(endDate, startDate, true, Context2.BookModel().xga()) / 360.0;
 			return 0.0;
 		default:
-			return ErrorValue.Num;
+			return ErrorValue2.Num;
 		}
 	}
 
@@ -67,7 +67,7 @@ internal partial class FormulaEvaluator3 {
 		if (node.pdj().Count > 1) {
 			object typeValue = Evaluate((FormulaNode2)node.pdj()[1], cell);
 			typeValue = CellValueHelpers.ConvertCellValue(Context2, typeValue, true);
-			if (typeValue is ErrorValue)
+			if (typeValue is ErrorValue2)
 				return typeValue;
 			returnType = (int)ValueConverter2.ToDouble(typeValue);
 		}
@@ -85,7 +85,7 @@ internal partial class FormulaEvaluator3 {
 					continue;
 				for (int column = 0; column < row.Length; column++) {
 					object item = CellValueHelpers.ConvertCellValue(Context2, row.GetValue(column), true);
-					if (item is ErrorValue)
+					if (item is ErrorValue2)
 						return item;
 					System.DateTime date = DateConverter.asia((double)item, Context2.BookModel().xga());
 					result[rowIndex][column] = ResultFactory.aoff(returnType, date);
@@ -95,7 +95,7 @@ internal partial class FormulaEvaluator3 {
 		}
 
 		value = CellValueHelpers.ConvertCellValue(Context2, value, true);
-		if (value is ErrorValue)
+		if (value is ErrorValue2)
 			return value;
 		double serial = (double)value;
 		if (serial < 60.0)
@@ -108,10 +108,10 @@ internal partial class FormulaEvaluator3 {
 		object value = Evaluate(node, cell);
 		if (value == null)
 			return DateConverter.asia(0.0, Context2.BookModel().xga());
-		if (value is ErrorValue)
+		if (value is ErrorValue2)
 			return value;
 		value = CellValueHelpers.ConvertCellValue(Context2, value, false);
-		if (value is ErrorValue)
+		if (value is ErrorValue2)
 			return value;
 		return DateConverter.asia((double)value, Context2.BookModel().xga());
 	}
@@ -120,7 +120,7 @@ internal partial class FormulaEvaluator3 {
 		object value = Evaluate(node, cell);
 		if (value == null)
 			return 0.0;
-		if (value is ErrorValue)
+		if (value is ErrorValue2)
 			return value;
 		return CellValueHelpers.ConvertCellValue(Context2, value, false);
 	}
@@ -128,7 +128,7 @@ internal partial class FormulaEvaluator3 {
 	private object EvaluateEdate(FormulaNode2 node, Cell3 cell, string functionName) {
 		int messageKey = 9;
 		object value = EvaluateNumericArgument((FormulaNode2)node.pdj()[0], cell);
-		if (value is ErrorValue)
+		if (value is ErrorValue2)
 			return value;
 		System.DateTime startDate = (System.DateTime)value;
 		object argument = null;
@@ -138,7 +138,7 @@ internal partial class FormulaEvaluator3 {
 
 		if (name == RecordTableEnumerator.b("", messageKey)) {
 			argument = EvaluateOptionalNumber((FormulaNode2)node.pdj()[1], cell);
-			if (argument is ErrorValue)
+			if (argument is ErrorValue2)
 				return argument;
 			int months = (int)ValueConverter2.ToDouble(argument);
 			return startDate.AddMonths(months);
@@ -146,14 +146,14 @@ internal partial class FormulaEvaluator3 {
 
 		if (name == RecordTableEnumerator.b("", messageKey)) {
 			argument = EvaluateOptionalNumber((FormulaNode2)node.pdj()[1], cell);
-			if (argument is ErrorValue)
+			if (argument is ErrorValue2)
 				return argument;
 			int days = (int)ValueConverter2.ToDouble(argument);
 			System.DateTime[] holidays = null;
 			if (node.pdj().Count >= 3) {
 				argument = Evaluate((FormulaNode2)node.pdj()[2], cell);
 				argument = CellValueHelpers.ToDateArray(argument, cell, Context2.BookModel().xga());
-				if (argument is ErrorValue)
+				if (argument is ErrorValue2)
 					return argument;
 				holidays = (System.DateTime[])argument;
 			}
@@ -166,10 +166,10 @@ internal partial class FormulaEvaluator3 {
 	private object EvaluateDateWithHolidays(FormulaNode2 node, Cell3 cell) {
 		int messageKey = 17;
 		object startValue = EvaluateNumericArgument((FormulaNode2)node.pdj()[0], cell);
-		if (startValue is ErrorValue)
+		if (startValue is ErrorValue2)
 			return startValue;
 		object endValue = EvaluateNumericArgument((FormulaNode2)node.pdj()[1], cell);
-		if (endValue is ErrorValue)
+		if (endValue is ErrorValue2)
 			return endValue;
 
 		System.DateTime startDate = (System.DateTime)startValue;
@@ -185,7 +185,7 @@ internal partial class FormulaEvaluator3 {
 		if (node.pdj().Count >= 3) {
 			holidayValue = Evaluate((FormulaNode2)node.pdj()[2], cell);
 			holidayValue = CellValueHelpers.ToDateArray(holidayValue, cell, Context2.BookModel().xga());
-			if (holidayValue is ErrorValue)
+			if (holidayValue is ErrorValue2)
 				return holidayValue;
 			holidays = (System.DateTime[])holidayValue;
 		}
@@ -199,7 +199,7 @@ internal partial class FormulaEvaluator3 {
 
 		object value = Evaluate((FormulaNode2)node.pdj()[0], cell);
 		value = CellValueHelpers.ConvertCellValue(Context2, value, true);
-		if (value is ErrorValue)
+		if (value is ErrorValue2)
 			return value;
 		System.DateTime date = DateConverter.asia((double)value, Context2.BookModel().xga());
 		int returnType = 1;
@@ -207,7 +207,7 @@ internal partial class FormulaEvaluator3 {
 		if (node.pdj().Count > 1) {
 			value = Evaluate((FormulaNode2)node.pdj()[1], cell);
 			value = CellValueHelpers.ConvertCellValue(Context2, value, true);
-			if (value is ErrorValue)
+			if (value is ErrorValue2)
 				return value;
 			returnType = (int)ValueConverter2.ToDouble(value);
 		}
@@ -255,7 +255,7 @@ internal partial class FormulaEvaluator3 {
 		FormulaNode2 argument = (FormulaNode2)node.pdj()[0];
 		object number = Evaluate(argument, cell);
 		number = CellValueHelpers.FormatCellText(number, Context2.BookModel().xga());
-		if (number is ErrorValue)
+		if (number is ErrorValue2)
 			return number;
 
 		object option;
@@ -268,7 +268,7 @@ internal partial class FormulaEvaluator3 {
 				option = 2.0;
 			} else {
 				option = CellValueHelpers.FormatCellText(option, Context2.BookModel().xga());
-				if (option is ErrorValue)
+				if (option is ErrorValue2)
 					return option;
 			}
 		}

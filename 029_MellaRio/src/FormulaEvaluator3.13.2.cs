@@ -11,17 +11,17 @@ internal partial class FormulaEvaluator3 {
             result = Evaluate(arg1, cell);
             if (result == null) return 0d;
             result = CellValueHelpers.FormatCellText(result, Context2.BookModel().xga());
-            if (result is ErrorValue) return result;
+            if (result is ErrorValue2) return result;
             if ((double)result == 0) return result;
             arg2 = node.pdj()[1] as FormulaNode2;
             val1 = Evaluate(arg2, cell);
-            if (val1 == null) return ErrorValue.Div0;
+            if (val1 == null) return ErrorValue2.Div0;
             val1 = CellValueHelpers.FormatCellText(val1, Context2.BookModel().xga());
-            if (val1 is ErrorValue) return val1;
+            if (val1 is ErrorValue2) return val1;
             dblOp1 = (double)result;
             dblOp2 = (double)val1;
-            if (dblOp2 == 0) return ErrorValue.Div0;
-            if (dblOp1 * dblOp2 < 0) return ErrorValue.Num;
+            if (dblOp2 == 0) return ErrorValue2.Div0;
+            if (dblOp1 * dblOp2 < 0) return ErrorValue2.Num;
             return (int)(dblOp1 / dblOp2) * dblOp2;
         }
         throw new RecordException(ErrorCode.WrongArgumentCount, RecordTableEnumerator.b("", 7) + cell.Workbook2().aead().jsx() + RecordTableEnumerator.b("", 7) + cell.Address());

@@ -175,7 +175,7 @@ internal partial class FormulaEvaluator3
 		{
 			object triple = Evaluate((FormulaNode2)node.pdj()[0], context);
 			triple = CellValueHelpers.ToStringFromArray(triple);
-			if (triple is ErrorValue)
+			if (triple is ErrorValue2)
 			{
 				return triple;
 			}
@@ -233,7 +233,7 @@ internal partial class FormulaEvaluator3
 		{
 			object triple = Evaluate((FormulaNode2)node.pdj()[0], context);
 			triple = CellValueHelpers.ToStringFromArray(triple);
-			if (triple is ErrorValue)
+			if (triple is ErrorValue2)
 			{
 				return triple;
 			}
@@ -243,7 +243,7 @@ internal partial class FormulaEvaluator3
 				return null;
 			}
 			triple2 = CellValueHelpers.FormatCellText(triple2, Context2.BookModel().xga());
-			if (triple2 is ErrorValue)
+			if (triple2 is ErrorValue2)
 			{
 				return triple2;
 			}
@@ -254,7 +254,7 @@ internal partial class FormulaEvaluator3
 			}
 			if (num2 < 0)
 			{
-				return ErrorValue.Value;
+				return ErrorValue2.Value;
 			}
 			if ((long)((string)triple).Length * num2 <= 32767)
 			{
@@ -267,7 +267,7 @@ internal partial class FormulaEvaluator3
 				}
 				return stringBuilder.ToString();
 			}
-			return ErrorValue.Value;
+			return ErrorValue2.Value;
 		}
 		throw new RecordException(ErrorCode.InvalidArgument, "Error_CannotCalculateParameterInformationIsInvalid" + context.Workbook2().aead().jsx() + "Error_CannotCalculateParameterInformationIsInvalid" + context.Address());
 	}
@@ -291,7 +291,7 @@ internal partial class FormulaEvaluator3
 			{
 				continue;
 			}
-			if (array2 is ErrorValue)
+			if (array2 is ErrorValue2)
 			{
 				return array2;
 			}
@@ -316,7 +316,7 @@ internal partial class FormulaEvaluator3
 			}
 			if (typeCode == TypeCode.String)
 			{
-				return ErrorValue.Value;
+				return ErrorValue2.Value;
 			}
 			if (array2 is Array)
 			{
@@ -357,7 +357,7 @@ internal partial class FormulaEvaluator3
 		}
 		if (flag)
 		{
-			return ErrorValue.Value;
+			return ErrorValue2.Value;
 		}
 		return false;
 	}

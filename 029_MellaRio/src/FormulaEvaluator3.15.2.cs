@@ -40,7 +40,7 @@ internal partial class FormulaEvaluator3
             {
                 continue;
             }
-            if (value is ErrorValue)
+            if (value is ErrorValue2)
             {
                 return value;
             }
@@ -133,7 +133,7 @@ internal partial class FormulaEvaluator3
                 case TypeCode.String:
                     if (argument.pdh() != null && argument.pdh()[0] == 23)
                     {
-                        return (ErrorValue)8;
+                        return (ErrorValue2)8;
                     }
                     break;
             }
@@ -168,7 +168,7 @@ internal partial class FormulaEvaluator3
             {
                 continue;
             }
-            if (value is ErrorValue)
+            if (value is ErrorValue2)
             {
                 return value;
             }
@@ -261,7 +261,7 @@ internal partial class FormulaEvaluator3
                 case TypeCode.String:
                     if (argument.pdh() != null && argument.pdh()[0] == 23)
                     {
-                        return (ErrorValue)8;
+                        return (ErrorValue2)8;
                     }
                     break;
             }
@@ -296,7 +296,7 @@ internal partial class FormulaEvaluator3
             {
                 continue;
             }
-            if (value is ErrorValue)
+            if (value is ErrorValue2)
             {
                 return value;
             }
@@ -314,7 +314,7 @@ internal partial class FormulaEvaluator3
                     {
                         object item = row.GetValue(columnIndex);
                         item = CellValueHelpers.ToDoubleValue(item, this.Context2.BookModel().xga());
-                        if (item is ErrorValue)
+                        if (item is ErrorValue2)
                         {
                             return item;
                         }
@@ -333,7 +333,7 @@ internal partial class FormulaEvaluator3
                 continue;
             }
             value = CellValueHelpers.ToDoubleValue(value, this.Context2.BookModel().xga());
-            if (value is ErrorValue)
+            if (value is ErrorValue2)
             {
                 return value;
             }
@@ -378,7 +378,7 @@ internal partial class FormulaEvaluator3
             {
                 continue;
             }
-            if (value is ErrorValue)
+            if (value is ErrorValue2)
             {
                 return value;
             }
@@ -396,7 +396,7 @@ internal partial class FormulaEvaluator3
                     {
                         object item = row.GetValue(columnIndex);
                         item = CellValueHelpers.ToDoubleValue(item, this.Context2.BookModel().xga());
-                        if (item is ErrorValue)
+                        if (item is ErrorValue2)
                         {
                             return item;
                         }
@@ -415,7 +415,7 @@ internal partial class FormulaEvaluator3
                 continue;
             }
             value = CellValueHelpers.ToDoubleValue(value, this.Context2.BookModel().xga());
-            if (value is ErrorValue)
+            if (value is ErrorValue2)
             {
                 return value;
             }

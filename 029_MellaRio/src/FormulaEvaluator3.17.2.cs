@@ -6,7 +6,7 @@ internal partial class FormulaEvaluator3 {
                 if (findValue == null) {
                     return 1;
                 }
-                if (findValue is ErrorValue) {
+                if (findValue is ErrorValue2) {
                     return findValue;
                 }
                 string findText = findValue.ToString();
@@ -15,30 +15,30 @@ internal partial class FormulaEvaluator3 {
                 }
                 object withinValue = Evaluate((FormulaNode2)node.pdj()[1], cell);
                 if (withinValue == null) {
-                    return ErrorValue.Value;
+                    return ErrorValue2.Value;
                 }
                 if (withinValue is System.Array) {
                     System.Array values;
                     values = (System.Array)withinValue;
                     if (values.Length > 1) {
-                        return ErrorValue.Value;
+                        return ErrorValue2.Value;
                     }
                     values = (System.Array)values.GetValue(0);
                     if (values.Length > 1) {
-                        return ErrorValue.Value;
+                        return ErrorValue2.Value;
                     }
                     withinValue = values.GetValue(0);
                     if (withinValue == null) {
-                        return ErrorValue.Value;
+                        return ErrorValue2.Value;
                     }
                 }
-                if (withinValue is ErrorValue) {
+                if (withinValue is ErrorValue2) {
                     return withinValue;
                 }
                 string withinText;
                 withinText = withinValue.ToString();
                 if (withinText == "") {
-                    return ErrorValue.Value;
+                    return ErrorValue2.Value;
                 }
                 if (node.pdj().Count == 2) {
                     if (useTextFunctions) {
@@ -50,23 +50,23 @@ internal partial class FormulaEvaluator3 {
                         position++;
                         return (double)position;
                     }
-                    return ErrorValue.Value;
+                    return ErrorValue2.Value;
                 } else {
                     object startValue;
                     startValue = Evaluate((FormulaNode2)node.pdj()[2], cell);
                     if (startValue == null) {
-                        return ErrorValue.Value;
+                        return ErrorValue2.Value;
                     }
                     int start;
                     start = CellValueHelpers.GetNumericCode(Context2, startValue, true);
                     if (start < 0) {
-                        return ErrorValue.Value;
+                        return ErrorValue2.Value;
                     }
                     if (useTextFunctions) {
                         return TextFunctions.ajrr(findText, withinText, start + 1);
                     }
                     if (start >= withinText.Length) {
-                        return ErrorValue.Value;
+                        return ErrorValue2.Value;
                     }
                     int index;
                     index = withinText.IndexOf(findText, start);
@@ -74,7 +74,7 @@ internal partial class FormulaEvaluator3 {
                         index++;
                         return (double)index;
                     }
-                    return ErrorValue.Value;
+                    return ErrorValue2.Value;
                 }
             } else {
                 throw new RecordException(ErrorCode.WrongArgumentCount, "" + cell.Workbook2().aead().jsx() + "" + cell.Address());
@@ -90,42 +90,42 @@ internal partial class FormulaEvaluator3 {
                 if (findValue == null) {
                     return 1;
                 }
-                if (findValue is ErrorValue) {
+                if (findValue is ErrorValue2) {
                     return findValue;
                 }
                 string findText = findValue.ToString().ToUpper();
                 object withinValue = Evaluate((FormulaNode2)node.pdj()[1], cell);
                 if (withinValue == null) {
-                    return ErrorValue.Value;
+                    return ErrorValue2.Value;
                 }
-                if (withinValue is ErrorValue) {
+                if (withinValue is ErrorValue2) {
                     return withinValue;
                 }
                 if (withinValue is System.Array) {
                     System.Array values;
                     values = (System.Array)withinValue;
                     if (values.Length > 1) {
-                        return ErrorValue.Value;
+                        return ErrorValue2.Value;
                     }
                     values = (System.Array)values.GetValue(0);
                     if (values.Length > 1) {
-                        return ErrorValue.Value;
+                        return ErrorValue2.Value;
                     }
                     withinValue = values.GetValue(0);
                     if (withinValue == null) {
-                        return ErrorValue.Value;
+                        return ErrorValue2.Value;
                     }
                 }
                 string withinText;
                 withinText = withinValue.ToString().ToUpper();
                 if (withinText == "") {
-                    return ErrorValue.Value;
+                    return ErrorValue2.Value;
                 }
                 object startValue = null;
                 if (node.pdj().Count > 2) {
                     startValue = Evaluate((FormulaNode2)node.pdj()[2], cell);
                     if (startValue == null) {
-                        return ErrorValue.Value;
+                        return ErrorValue2.Value;
                     }
                 }
                 if (findValue is object[][]) {
@@ -145,26 +145,26 @@ internal partial class FormulaEvaluator3 {
                 object textValue;
                 textValue = Evaluate((FormulaNode2)node.pdj()[0], cell);
                 textValue = CellValueHelpers.ToStringFromArray(textValue);
-                if (!(textValue is ErrorValue)) {
+                if (!(textValue is ErrorValue2)) {
                     string text;
                     text = (string)textValue;
                     object startValue = Evaluate((FormulaNode2)node.pdj()[1], cell);
                     if (startValue == null) {
-                        return ErrorValue.Value;
+                        return ErrorValue2.Value;
                     }
                     int start;
                     start = CellValueHelpers.GetNumericCode(Context2, startValue, true);
                     if (start < 0) {
-                        return ErrorValue.Value;
+                        return ErrorValue2.Value;
                     }
                     object lengthValue = Evaluate((FormulaNode2)node.pdj()[2], cell);
                     if (lengthValue == null) {
-                        return ErrorValue.Value;
+                        return ErrorValue2.Value;
                     }
                     int length;
                     length = CellValueHelpers.GetNumericCode(Context2, lengthValue, false);
                     if (length < 0) {
-                        return ErrorValue.Value;
+                        return ErrorValue2.Value;
                     }
                     object newValue;
                     newValue = Evaluate((FormulaNode2)node.pdj()[3], cell);
@@ -201,7 +201,7 @@ internal partial class FormulaEvaluator3 {
         value = Evaluate((FormulaNode2)node.pdj()[0], cell);
         if (value != null) {
             value = CellValueHelpers.ToStringFromArray(value);
-            if (!(value is ErrorValue)) {
+            if (!(value is ErrorValue2)) {
                 string text;
                 text = (string)value;
                 string result = text;
@@ -209,7 +209,7 @@ internal partial class FormulaEvaluator3 {
                     value = Evaluate((FormulaNode2)node.pdj()[1], cell);
                     if (value != null) {
                         value = CellValueHelpers.ToStringFromArray(value);
-                        if (!(value is ErrorValue)) {
+                        if (!(value is ErrorValue2)) {
                             result = (string)value;
                         } else {
                             return value;
@@ -239,17 +239,17 @@ internal partial class FormulaEvaluator3 {
                 object resultVector;
                 resultVector = Evaluate((FormulaNode2)node.pdj()[2], cell);
                 if (lookupValue == null) {
-                    return ErrorValue.NotAvailable;
+                    return ErrorValue2.NotAvailable;
                 }
                 if (resultVector is CellRange5) {
                     CellRange5 range;
                     range = (CellRange5)resultVector;
                     if (range.ayfq.abnv != range.ayfq.abnw && range.ayfq.abnx != range.ayfq.abny) {
-                        return ErrorValue.NotAvailable;
+                        return ErrorValue2.NotAvailable;
                     }
                 }
                 if (lookupValue is System.Array) {
-                    return ErrorValue.Value;
+                    return ErrorValue2.Value;
                 }
                 if (lookupVector is System.Array) {
                     System.Array rows;
@@ -264,7 +264,7 @@ internal partial class FormulaEvaluator3 {
                             if (item != null) {
                                 object comparison;
                                 comparison = ValueComparer.argh(lookupValue, item, Context2.BookModel().xga(), true);
-                                if (!(comparison is ErrorValue)) {
+                                if (!(comparison is ErrorValue2)) {
                                     double order;
                                     order = (double)comparison;
                                     if (order >= 0) {
@@ -282,10 +282,10 @@ internal partial class FormulaEvaluator3 {
                             row = (System.Array)rows.GetValue(rowIndex);
                             object item;
                             item = row.GetValue(0);
-                            if (item != null && !(item is ErrorValue)) {
+                            if (item != null && !(item is ErrorValue2)) {
                                 object comparison;
                                 comparison = ValueComparer.argh(lookupValue, item, Context2.BookModel().xga(), true);
-                                if (!(comparison is ErrorValue)) {
+                                if (!(comparison is ErrorValue2)) {
                                     double order;
                                     order = (double)comparison;
                                     if (order >= 0) {
@@ -297,9 +297,9 @@ internal partial class FormulaEvaluator3 {
                             }
                         }
                     }
-                    return ErrorValue.NotAvailable;
+                    return ErrorValue2.NotAvailable;
                 } else {
-                    return ErrorValue.NotAvailable;
+                    return ErrorValue2.NotAvailable;
                 }
             } else {
                 throw new RecordException(ErrorCode.WrongArgumentCount, "" + cell.Workbook2().aead().jsx() + "" + cell.Address());
@@ -311,7 +311,7 @@ internal partial class FormulaEvaluator3 {
     private object EvaluateArrayIf(FormulaNode2 node, Cell3 cell) {
         if (node.pdj() != null && (node.pdj().Count == 2 || node.pdj().Count == 3)) {
             object condition = Evaluate((FormulaNode2)node.pdj()[0], cell);
-            if (condition is ErrorValue) {
+            if (condition is ErrorValue2) {
                 return condition;
             }
             bool useZero = ((FormulaNode2)node.pdj()[1]).pdf();
@@ -408,7 +408,7 @@ internal partial class FormulaEvaluator3 {
                 return yhv(node, cell, true);
             }
             default:
-            return ErrorValue.Number;
+            return ErrorValue2.Number;
         }
     }
     private object EvaluateValueOf(FormulaNode2 node, Cell3 cell) {

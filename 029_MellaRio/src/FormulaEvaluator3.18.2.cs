@@ -19,7 +19,7 @@ internal partial class FormulaEvaluator3 {
         object unitValue = Evaluate((FormulaNode2)node.pdj()[2], cell);
         if (unitValue == null || !(unitValue is string))
         {
-            return ErrorValue.Num;
+            return ErrorValue2.Num;
         }
         string unit = ((string)unitValue).ToUpper();
         if (unit == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 7))
@@ -27,7 +27,7 @@ internal partial class FormulaEvaluator3 {
             double days = Math.Ceiling(endSerial - startSerial);
             if (days < 0d)
             {
-                return ErrorValue.Num;
+                return ErrorValue2.Num;
             }
             return days;
         }
@@ -42,7 +42,7 @@ internal partial class FormulaEvaluator3 {
             }
             catch
             {
-                return ErrorValue.Value;
+                return ErrorValue2.Value;
             }
         }
         if (unit == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 7))
@@ -64,10 +64,10 @@ internal partial class FormulaEvaluator3 {
             }
             catch
             {
-                return ErrorValue.Value;
+                return ErrorValue2.Value;
             }
         }
-        return ErrorValue.Num;
+        return ErrorValue2.Num;
     }
 
     private object CollectArguments(FormulaNode2 node, Cell3 cell) {
@@ -80,7 +80,7 @@ internal partial class FormulaEvaluator3 {
             {
                 values[index] = 0d;
             }
-            else if (values[index] is ErrorValue)
+            else if (values[index] is ErrorValue2)
             {
                 return values[index];
             }
@@ -124,7 +124,7 @@ internal partial class FormulaEvaluator3 {
     private object EvaluateFormatText(FormulaNode2 node, Cell3 cell) {
         int decimals = 2;
         object value = CellValueHelpers.FormatCellText(Evaluate((FormulaNode2)node.pdj()[0], cell), Context2.BookModel().xga());
-        if (value is ErrorValue)
+        if (value is ErrorValue2)
         {
             return value;
         }
@@ -132,7 +132,7 @@ internal partial class FormulaEvaluator3 {
         if (node.pdj().Count == 2)
         {
             value = CellValueHelpers.FormatCellText(Evaluate((FormulaNode2)node.pdj()[1], cell), Context2.BookModel().xga());
-            if (value is ErrorValue)
+            if (value is ErrorValue2)
             {
                 return value;
             }
@@ -140,7 +140,7 @@ internal partial class FormulaEvaluator3 {
         }
         if (decimals > 127)
         {
-            return ErrorValue.Value;
+            return ErrorValue2.Value;
         }
         bool negative = false;
         if (number < 0d)
@@ -221,7 +221,7 @@ internal partial class FormulaEvaluator3 {
                 continue;
             }
             result = CellValueHelpers.CollectArrayValues(values, result, cell, Context2.BookModel().xga());
-            if (result is ErrorValue)
+            if (result is ErrorValue2)
             {
                 return result;
             }
@@ -234,7 +234,7 @@ internal partial class FormulaEvaluator3 {
         string functionName = node.pdg();
         if (functionName == null)
         {
-            return ErrorValue.Name;
+            return ErrorValue2.Name;
         }
         if (functionName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 3))
         {
@@ -249,7 +249,7 @@ internal partial class FormulaEvaluator3 {
             int count = values.Count;
             if (count == 0)
             {
-                return ErrorValue.Num;
+                return ErrorValue2.Num;
             }
             values.Sort();
             if (count % 2 != 0)
@@ -260,7 +260,7 @@ internal partial class FormulaEvaluator3 {
             double upper = (double)values[count / 2];
             return (lower + upper) / 2d;
         }
-        return ErrorValue.Name;
+        return ErrorValue2.Name;
     }
 
     private object EvaluateLookup(FormulaNode2 node, Cell3 cell) {
@@ -268,41 +268,41 @@ internal partial class FormulaEvaluator3 {
         object first = Evaluate(firstArgument, cell);
         if (first == null)
         {
-            return ErrorValue.Value;
+            return ErrorValue2.Value;
         }
         FormulaNode2 secondArgument = (FormulaNode2)node.pdj()[1];
         object second = Evaluate(secondArgument, cell);
         if (second == null)
         {
-            return ErrorValue.Value;
+            return ErrorValue2.Value;
         }
         if (!(first is Array))
         {
             first = CellValueHelpers.FormatCellText(first, Context2.BookModel().xga());
-            if (first is ErrorValue)
+            if (first is ErrorValue2)
             {
                 return first;
             }
             if (second is Array)
             {
-                return ErrorValue.NA;
+                return ErrorValue2.NA;
             }
             second = CellValueHelpers.FormatCellText(second, Context2.BookModel().xga());
-            if (second is ErrorValue)
+            if (second is ErrorValue2)
             {
                 return second;
             }
-            return ErrorValue.Div0;
+            return ErrorValue2.Div0;
         }
         if (!(second is Array))
         {
-            return ErrorValue.NA;
+            return ErrorValue2.NA;
         }
         Array firstArray = (Array)first;
         Array secondArray = (Array)second;
         if (!JaggedArrayZalnenor.HaveSameShape(firstArray, secondArray))
         {
-            return ErrorValue.NA;
+            return ErrorValue2.NA;
         }
         ArrayList firstValues = new ArrayList();
         ArrayList secondValues = new ArrayList();
@@ -313,7 +313,7 @@ internal partial class FormulaEvaluator3 {
         }
         if (firstValues.Count < 2)
         {
-            return ErrorValue.Div0;
+            return ErrorValue2.Div0;
         }
         return MatrixStatistics.ArrayListCorrelation(firstValues, secondValues);
     }
@@ -333,7 +333,7 @@ internal partial class FormulaEvaluator3 {
         }
         if (first.Length != second.Length)
         {
-            return ErrorValue.NA;
+            return ErrorValue2.NA;
         }
         return MatrixStatistics.PairedStatistic(first, second);
     }
@@ -366,7 +366,7 @@ internal partial class FormulaEvaluator3 {
         double third = (double)value;
         if (second < 1d || second > third)
         {
-            return ErrorValue.Num;
+            return ErrorValue2.Num;
         }
         value = CellValueHelpers.FormatCellText(Evaluate((FormulaNode2)node.pdj()[3], cell), Context2.BookModel().xga());
         if (!(value is double))

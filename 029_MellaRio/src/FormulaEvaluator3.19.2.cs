@@ -15,7 +15,7 @@ internal partial class FormulaEvaluator3
 			{
 				continue;
 			}
-			if (value is ErrorValue)
+			if (value is ErrorValue2)
 			{
 				return value;
 			}
@@ -37,7 +37,7 @@ internal partial class FormulaEvaluator3
 							{
 								continue;
 							}
-							if (item is ErrorValue)
+							if (item is ErrorValue2)
 							{
 								return item;
 							}
@@ -87,7 +87,7 @@ internal partial class FormulaEvaluator3
 					}
 					if (!TextHelper.ayjt((string)value))
 					{
-						return ErrorValue.Value;
+						return ErrorValue2.Value;
 					}
 					try
 					{
@@ -123,10 +123,10 @@ internal partial class FormulaEvaluator3
 		}
 		if (first.Length != second.Length)
 		{
-			return ErrorValue.NotAvailable;
+			return ErrorValue2.NotAvailable;
 		}
 		object statistic = MatrixStatistics.PairedStatistic(first, second);
-		if (statistic is ErrorValue)
+		if (statistic is ErrorValue2)
 		{
 			return statistic;
 		}
@@ -152,12 +152,12 @@ internal partial class FormulaEvaluator3
 		object range = Evaluate(rangeNode, cell);
 		if (!(range is object[][]))
 		{
-			return ErrorValue.Number;
+			return ErrorValue2.Number;
 		}
 		object[][] rows = (object[][])range;
 		if (!(value is double))
 		{
-			return ErrorValue.Value;
+			return ErrorValue2.Value;
 		}
 		object[] firstRow = rows[0];
 		ArrayList sorted = new ArrayList();
@@ -186,7 +186,7 @@ internal partial class FormulaEvaluator3
 				object orderValue = Evaluate(orderNode, cell);
 				if (!(orderValue is double))
 				{
-					return ErrorValue.Value;
+					return ErrorValue2.Value;
 				}
 				int order = (int)ValueConverter2.ToDouble(orderValue);
 				if (order != 0)
@@ -201,7 +201,7 @@ internal partial class FormulaEvaluator3
 			}
 			return (double)(sorted.Count - next + 1);
 		}
-		return ErrorValue.NotAvailable;
+		return ErrorValue2.NotAvailable;
 	}
 
 	private object EvaluateStatistic(FormulaNode2 node, Cell3 cell)
@@ -286,11 +286,11 @@ internal partial class FormulaEvaluator3
 		}
 		if (first == 0.0)
 		{
-			return ErrorValue.Number;
+			return ErrorValue2.Number;
 		}
 		if (guess <= -1.0)
 		{
-			return ErrorValue.Value;
+			return ErrorValue2.Value;
 		}
 		return FinancialFunctions.ihx(first, second, third, fourth, type, guess);
 	}

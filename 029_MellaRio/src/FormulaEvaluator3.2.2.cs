@@ -2,10 +2,10 @@ using System;
 
 internal partial class FormulaEvaluator3 {
     private object EvaluateCriteria(object A_0, object A_1, byte A_2) {
-        if (A_0 is ErrorValue) {
+        if (A_0 is ErrorValue2) {
             return A_0;
         }
-        if (A_1 is ErrorValue) {
+        if (A_1 is ErrorValue2) {
             return A_1;
         }
         if (A_0 == null && A_1 == null) {
@@ -213,13 +213,13 @@ internal partial class FormulaEvaluator3 {
             if (right == null) {
                 return true;
             }
-            if (right is ErrorValue) {
+            if (right is ErrorValue2) {
                 return right;
             }
             return false;
         }
         if (right == null) {
-            if (left is ErrorValue) {
+            if (left is ErrorValue2) {
                 return left;
             }
             return false;
@@ -277,7 +277,7 @@ internal partial class FormulaEvaluator3 {
             left = "";
         } else {
             left = CellValueHelpers.ToStringValue(left);
-            if (left is ErrorValue) {
+            if (left is ErrorValue2) {
                 return left;
             }
         }
@@ -285,7 +285,7 @@ internal partial class FormulaEvaluator3 {
             right = "";
         } else {
             right = CellValueHelpers.ToStringValue(right);
-            if (right is ErrorValue) {
+            if (right is ErrorValue2) {
                 return right;
             }
         }
@@ -305,9 +305,9 @@ internal partial class FormulaEvaluator3 {
         if (right == null) {
             right = 0d;
         }
-        if (left is ErrorValue) {
+        if (left is ErrorValue2) {
             return left;
-        } else if (right is ErrorValue) {
+        } else if (right is ErrorValue2) {
             return right;
         } else if (left is Array) {
             return JaggedArrayZalnenor.ApplyOperationToColumns(Context2, left, right);
@@ -332,25 +332,25 @@ internal partial class FormulaEvaluator3 {
             s = 0d;
         }
         if (t == null) {
-            return ErrorValue.DivideByZero;
+            return ErrorValue2.DivideByZero;
         }
         r = CellValueHelpers.FormatCellText(r, Context2.BookModel().xga());
-        if (r is ErrorValue) {
+        if (r is ErrorValue2) {
             return r;
         }
         s = CellValueHelpers.FormatCellText(s, Context2.BookModel().xga());
-        if (s is ErrorValue) {
+        if (s is ErrorValue2) {
             return s;
         }
         t = CellValueHelpers.FormatCellText(t, Context2.BookModel().xga());
-        if (t is ErrorValue) {
+        if (t is ErrorValue2) {
             return t;
         }
         v = (double)r;
         w = (double)s;
         x = (double)t;
         if (x == 0) {
-            return ErrorValue.DivideByZero;
+            return ErrorValue2.DivideByZero;
         }
         return (v - w) / x;
     }

@@ -35,7 +35,7 @@ internal partial class FormulaEvaluator3
 		{
 			if (knownY[index] <= 0d)
 			{
-				return ErrorValue.Num;
+				return ErrorValue2.Num;
 			}
 			knownY[index] = Math.Log(knownY[index]);
 		}
@@ -87,7 +87,7 @@ internal partial class FormulaEvaluator3
 		}
 
 		object first = CellValueHelpers.ToNumericArray(value, cell, Context2.BookModel().xga(), true);
-		if (first is ErrorValue)
+		if (first is ErrorValue2)
 		{
 			return first;
 		}
@@ -100,14 +100,14 @@ internal partial class FormulaEvaluator3
 		}
 
 		object second = CellValueHelpers.ToNumericArray(value, cell, Context2.BookModel().xga(), true);
-		if (second is ErrorValue)
+		if (second is ErrorValue2)
 		{
 			return second;
 		}
 		double[] probabilities = (double[])second;
 
 		object lower = CellValueHelpers.FormatCellText(Evaluate((FormulaNode2)node.pdj()[2], cell), Context2.BookModel().xga());
-		if (lower is ErrorValue)
+		if (lower is ErrorValue2)
 		{
 			return lower;
 		}
@@ -119,7 +119,7 @@ internal partial class FormulaEvaluator3
 		}
 
 		object upper = CellValueHelpers.FormatCellText(Evaluate((FormulaNode2)node.pdj()[3], cell), Context2.BookModel().xga());
-		if (upper is ErrorValue)
+		if (upper is ErrorValue2)
 		{
 			return upper;
 		}
@@ -138,9 +138,9 @@ internal partial class FormulaEvaluator3
 		object value = Evaluate((FormulaNode2)node.pdj()[0], cell);
 		if (value == null)
 		{
-			return ErrorValue.Value;
+			return ErrorValue2.Value;
 		}
-		if (value is ErrorValue)
+		if (value is ErrorValue2)
 		{
 			return value;
 		}
@@ -148,7 +148,7 @@ internal partial class FormulaEvaluator3
 		string text = value.ToString();
 		if (text.Length == 0)
 		{
-			return ErrorValue.Value;
+			return ErrorValue2.Value;
 		}
 		return (double)text[0];
 	}
@@ -168,7 +168,7 @@ internal partial class FormulaEvaluator3
 		}
 
 		value = CellValueHelpers.ToNumericArray(value, cell, Context2.BookModel().xga(), true);
-		if (value is ErrorValue)
+		if (value is ErrorValue2)
 		{
 			return value;
 		}
@@ -181,14 +181,14 @@ internal partial class FormulaEvaluator3
 		}
 
 		value = CellValueHelpers.ToNumericArray(value, cell, Context2.BookModel().xga(), true);
-		if (value is ErrorValue)
+		if (value is ErrorValue2)
 		{
 			return value;
 		}
 		double[] second = (double[])value;
 
 		object tailsValue = CellValueHelpers.FormatCellText(Evaluate((FormulaNode2)node.pdj()[2], cell), Context2.BookModel().xga());
-		if (tailsValue is ErrorValue)
+		if (tailsValue is ErrorValue2)
 		{
 			return tailsValue;
 		}
@@ -196,11 +196,11 @@ internal partial class FormulaEvaluator3
 		int tails = (int)ValueConverter2.ToDouble(tailsValue);
 		if (tails != 1 && tails != 2)
 		{
-			return ErrorValue.Num;
+			return ErrorValue2.Num;
 		}
 
 		object typeValue = CellValueHelpers.FormatCellText(Evaluate((FormulaNode2)node.pdj()[3], cell), Context2.BookModel().xga());
-		if (typeValue is ErrorValue)
+		if (typeValue is ErrorValue2)
 		{
 			return typeValue;
 		}
@@ -214,7 +214,7 @@ internal partial class FormulaEvaluator3
 				return IndexedZalnenor.ayal(first, second, tails, type);
 		}
 
-		return ErrorValue.Num;
+		return ErrorValue2.Num;
 	}
 
 	private object EvaluateArrayArguments(FormulaNode2 node, Cell3 cell, int argumentCount)
@@ -225,7 +225,7 @@ internal partial class FormulaEvaluator3
 			FormulaNode2 argument = (FormulaNode2)node.pdj()[index];
 			object value = Evaluate(argument, cell);
 			value = CellValueHelpers.NormalizeArrayValue(value, Context2.BookModel().xga());
-			if (value != null && value is ErrorValue)
+			if (value != null && value is ErrorValue2)
 			{
 				return value;
 			}
@@ -260,7 +260,7 @@ internal partial class FormulaEvaluator3
 			{
 				return MatrixStatistics.Determinant(first);
 			}
-			return ErrorValue.Value;
+			return ErrorValue2.Value;
 		}
 
 		if (functionName == RecordTableEnumerator.b("", 10))
@@ -274,7 +274,7 @@ internal partial class FormulaEvaluator3
 			{
 				return CellValueHelpers.CopyJaggedToObjects(MatrixStatistics.MultiplyMatrices(first, second));
 			}
-			return ErrorValue.Value;
+			return ErrorValue2.Value;
 		}
 
 		return null;
@@ -289,7 +289,7 @@ internal partial class FormulaEvaluator3
 		{
 			return null;
 		}
-		if (value is ErrorValue)
+		if (value is ErrorValue2)
 		{
 			return value;
 		}
@@ -317,7 +317,7 @@ internal partial class FormulaEvaluator3
 		{
 			argument = (FormulaNode2)node.pdj()[1];
 			knownXValue = Evaluate(argument, cell);
-			if (knownXValue != null && knownXValue is ErrorValue)
+			if (knownXValue != null && knownXValue is ErrorValue2)
 			{
 				return knownXValue;
 			}
@@ -352,7 +352,7 @@ internal partial class FormulaEvaluator3
 		{
 			if (knownX[0].Length != knownY.Length)
 			{
-				return ErrorValue.Ref;
+				return ErrorValue2.Ref;
 			}
 			knownX = MatrixStatistics.Transpose(knownX);
 		}

@@ -10,7 +10,7 @@ internal partial class FormulaEvaluator3
         {
             return null;
         }
-        if (knownYValue is ErrorValue)
+        if (knownYValue is ErrorValue2)
         {
             return knownYValue;
         }
@@ -40,7 +40,7 @@ internal partial class FormulaEvaluator3
         {
             argument = (FormulaNode2)node.GetArguments()[2];
             object newXValue = Evaluate(argument, cell);
-            if (newXValue is ErrorValue)
+            if (newXValue is ErrorValue2)
             {
                 return newXValue;
             }
@@ -65,7 +65,7 @@ internal partial class FormulaEvaluator3
         {
             argument = (FormulaNode2)node.GetArguments()[1];
             object knownXValue = Evaluate(argument, cell);
-            if (knownXValue is ErrorValue)
+            if (knownXValue is ErrorValue2)
             {
                 return knownXValue;
             }
@@ -108,7 +108,7 @@ internal partial class FormulaEvaluator3
 
         if (xValues.Length != yValues.Length)
         {
-            return ErrorValue.Ref;
+            return ErrorValue2.Ref;
         }
 
         double[] coefficients = MatrixStatistics.FitLine(yValues, xValues, useConstant);
@@ -141,7 +141,7 @@ internal partial class FormulaEvaluator3
         {
             return null;
         }
-        if (knownYValue is ErrorValue)
+        if (knownYValue is ErrorValue2)
         {
             return knownYValue;
         }
@@ -169,7 +169,7 @@ internal partial class FormulaEvaluator3
         {
             argument = (FormulaNode2)node.GetArguments()[1];
             knownXValue = Evaluate(argument, cell);
-            if (knownXValue is ErrorValue)
+            if (knownXValue is ErrorValue2)
             {
                 return knownXValue;
             }
@@ -180,7 +180,7 @@ internal partial class FormulaEvaluator3
         {
             argument = (FormulaNode2)node.GetArguments()[2];
             object newXValue = Evaluate(argument, cell);
-            if (newXValue is ErrorValue)
+            if (newXValue is ErrorValue2)
             {
                 return newXValue;
             }
@@ -236,7 +236,7 @@ internal partial class FormulaEvaluator3
         // values, otherwise the result is a reference error.
         if (xValues.Length != yValues.Length)
         {
-            return ErrorValue.Ref;
+            return ErrorValue2.Ref;
         }
 
         for (int i = 0; i < yValues.Length; i++)
@@ -245,7 +245,7 @@ internal partial class FormulaEvaluator3
             // number error before fitting.
             if (yValues[i] <= 0d)
             {
-                return ErrorValue.Num;
+                return ErrorValue2.Num;
             }
             // Fitting a line to ln(y) gives y = exp(m*x + b); for example y values 2 and 8 at x 1
             // and 2 give ln-space slope ln 4.
@@ -347,7 +347,7 @@ internal partial class FormulaEvaluator3
                             continue;
                         }
                         // The first error found in any operand is returned as the result.
-                        if (item is ErrorValue)
+                        if (item is ErrorValue2)
                         {
                             return item;
                         }
@@ -377,7 +377,7 @@ internal partial class FormulaEvaluator3
                     }
                 }
             }
-            else if (value is ErrorValue)
+            else if (value is ErrorValue2)
             {
                 return value;
             }
@@ -390,7 +390,7 @@ internal partial class FormulaEvaluator3
             {
                 // A scalar that is neither a number nor an error, such as text, makes the whole
                 // result a value error.
-                return ErrorValue.Value;
+                return ErrorValue2.Value;
             }
         }
 
@@ -406,7 +406,7 @@ internal partial class FormulaEvaluator3
             }
             else if (width != operand.Length)
             {
-                return ErrorValue.Value;
+                return ErrorValue2.Value;
             }
         }
         return MatrixStatistics.SumOfProducts(operands);

@@ -17,7 +17,7 @@ internal partial class FormulaEvaluator3
 			{
 				arrayList = new ArrayList();
 				result = CellValueHelpers.CollectArrayValuesExtended(arrayList, result, cell, false, false, false, false, Context2.BookModel().xga(), false);
-				if (result is ErrorValue)
+				if (result is ErrorValue2)
 				{
 					return result;
 				}
@@ -36,7 +36,7 @@ internal partial class FormulaEvaluator3
 			{
 				result = CellValueHelpers.ConvertCellValue(Context2, result, false);
 			}
-			if (result is ErrorValue)
+			if (result is ErrorValue2)
 			{
 				return result;
 			}
@@ -47,14 +47,14 @@ internal partial class FormulaEvaluator3
 			}
 			if (num3 < 0.0)
 			{
-				return ErrorValue.Num;
+				return ErrorValue2.Num;
 			}
 			num *= num3;
 			num2++;
 		}
 		if (num2 == 0)
 		{
-			return ErrorValue.Num;
+			return ErrorValue2.Num;
 		}
 		return Math.Pow(num, 1.0 / (double)num2);
 	}
@@ -71,14 +71,14 @@ internal partial class FormulaEvaluator3
 		{
 			obj3 = 0.0;
 		}
-		else if (obj3 is ErrorValue)
+		else if (obj3 is ErrorValue2)
 		{
 			return obj3;
 		}
 		obj2 = Evaluate((FormulaNode2)node.pdj()[1], cell);
 		obj4 = Evaluate((FormulaNode2)node.pdj()[2], cell);
 		obj = CellValueHelpers.ApplyArrayOperation(obj2, obj4, Context2.BookModel());
-		if (obj is ErrorValue)
+		if (obj is ErrorValue2)
 		{
 			return obj;
 		}
@@ -97,7 +97,7 @@ internal partial class FormulaEvaluator3
 		{
 			FormulaNode2 formulaNode = (FormulaNode2)node.pdj()[i];
 			result = Evaluate(formulaNode, cell);
-			if (result is ErrorValue)
+			if (result is ErrorValue2)
 			{
 				return result;
 			}
@@ -134,7 +134,7 @@ internal partial class FormulaEvaluator3
 		}
 		if (num4 < 2)
 		{
-			return ErrorValue.Div0;
+			return ErrorValue2.Div0;
 		}
 		num = Math.Sqrt(((double)num4 * num2 - num3 * num3) / (double)(num4 * (num4 - 1)));
 		return num;
@@ -151,7 +151,7 @@ internal partial class FormulaEvaluator3
 		{
 			FormulaNode2 formulaNode = (FormulaNode2)node.pdj()[i];
 			result = Evaluate(formulaNode, cell);
-			if (result is ErrorValue)
+			if (result is ErrorValue2)
 			{
 				return result;
 			}
@@ -188,7 +188,7 @@ internal partial class FormulaEvaluator3
 		}
 		if (num4 < 1)
 		{
-			return ErrorValue.Div0;
+			return ErrorValue2.Div0;
 		}
 		num = Math.Sqrt(((double)num4 * num2 - num3 * num3) / (double)(num4 * num4));
 		return num;
@@ -206,7 +206,7 @@ internal partial class FormulaEvaluator3
 			result = Evaluate(ptg, cell);
 			if (result != null)
 			{
-				if (result is ErrorValue)
+				if (result is ErrorValue2)
 				{
 					return result;
 				}
@@ -228,7 +228,7 @@ internal partial class FormulaEvaluator3
 					}
 				}
 				result = CellValueHelpers.ConvertCellValue(Context2, result, value);
-				if (result is ErrorValue)
+				if (result is ErrorValue2)
 				{
 					return result;
 				}
@@ -264,7 +264,7 @@ internal partial class FormulaEvaluator3
 			isCaseSensetive = NodeMatcher.IsNamedSpecialNode(node);
 		}
 		object obj = Evaluate((FormulaNode2)node.pdj()[0], cell);
-		if (obj is ErrorValue)
+		if (obj is ErrorValue2)
 		{
 			return obj;
 		}
@@ -272,7 +272,7 @@ internal partial class FormulaEvaluator3
 		if (node.pdj().Count == 3)
 		{
 			value = Evaluate((FormulaNode2)node.pdj()[2], cell);
-			if (value is ErrorValue)
+			if (value is ErrorValue2)
 			{
 				return value;
 			}
@@ -285,9 +285,9 @@ internal partial class FormulaEvaluator3
 		{
 			return 0.0;
 		}
-		if (arrayValue is ErrorValue)
+		if (arrayValue is ErrorValue2)
 		{
-			arrayValue = ErrorConverter.vyi((ErrorValue)arrayValue);
+			arrayValue = ErrorConverter.vyi((ErrorValue2)arrayValue);
 		}
 		else
 		{
@@ -312,7 +312,7 @@ internal partial class FormulaEvaluator3
 						for (int k = 0; k < row.Length; k++)
 						{
 							object obj3 = CellValueHelpers.ToStringFromArray(row.GetValue(k));
-							if (obj3 is ErrorValue)
+							if (obj3 is ErrorValue2)
 							{
 								return obj3;
 							}
@@ -326,7 +326,7 @@ internal partial class FormulaEvaluator3
 						array3[j] = new string[1];
 						array4[j] = new object[1];
 						object obj4 = CellValueHelpers.ToStringFromArray(value2);
-						if (obj4 is ErrorValue)
+						if (obj4 is ErrorValue2)
 						{
 							return obj4;
 						}
@@ -345,7 +345,7 @@ internal partial class FormulaEvaluator3
 			else
 			{
 				object text = CellValueHelpers.ToStringFromArray(arrayValue);
-				if (text is ErrorValue)
+				if (text is ErrorValue2)
 				{
 					return text;
 				}
@@ -377,7 +377,7 @@ internal partial class FormulaEvaluator3
 	private object EvaluateCriteriaPairs(FormulaNode2 node, Cell3 cell)
 	{
 		object value = Evaluate((FormulaNode2)node.pdj()[0], cell);
-		if (value is ErrorValue)
+		if (value is ErrorValue2)
 		{
 			return value;
 		}
@@ -391,7 +391,7 @@ internal partial class FormulaEvaluator3
 			array[num3] = Evaluate((FormulaNode2)node.pdj()[(num3 * 2) + num], cell);
 			object obj = Evaluate((FormulaNode2)node.pdj()[(num3 * 2) + num + 1], cell);
 			obj = CellValueHelpers.ToStringFromArray(obj);
-			if (obj is ErrorValue)
+			if (obj is ErrorValue2)
 			{
 				return obj;
 			}

@@ -14,7 +14,7 @@ internal partial class FormulaEvaluator3
 			values[index] = Evaluate((FormulaNode2)A_0.pdj()[index * 2 + offset], A_1);
 			object result = Evaluate((FormulaNode2)A_0.pdj()[index * 2 + offset + 1], A_1);
 			result = CellValueHelpers.ToStringFromArray(result);
-			if (result is ErrorValue)
+			if (result is ErrorValue2)
 			{
 				return result;
 			}
@@ -28,7 +28,7 @@ internal partial class FormulaEvaluator3
 	private object EvaluateCallWithLeadingArg(FormulaNode2 A_0, Cell3 A_1)
 	{
 		object first = Evaluate((FormulaNode2)A_0.pdj()[0], A_1);
-		if (first is ErrorValue)
+		if (first is ErrorValue2)
 		{
 			return first;
 		}
@@ -42,7 +42,7 @@ internal partial class FormulaEvaluator3
 			values[index] = Evaluate((FormulaNode2)A_0.pdj()[index * 2 + offset], A_1);
 			object result = Evaluate((FormulaNode2)A_0.pdj()[index * 2 + offset + 1], A_1);
 			result = CellValueHelpers.ToStringFromArray(result);
-			if (result is ErrorValue)
+			if (result is ErrorValue2)
 			{
 				return result;
 			}
@@ -64,7 +64,7 @@ internal partial class FormulaEvaluator3
 		{
 			return true;
 		}
-		if (result is ErrorValue)
+		if (result is ErrorValue2)
 		{
 			return result;
 		}
@@ -80,7 +80,7 @@ internal partial class FormulaEvaluator3
 		case TypeCode.DateTime:
 			return DateConverter.asia((DateTime)result, Context2.BookModel().xga()) == 0.0;
 		default:
-			return ErrorValue.Value;
+			return ErrorValue2.Value;
 		}
 	}
 
@@ -94,7 +94,7 @@ internal partial class FormulaEvaluator3
 		double a = (double)result;
 		if (a < 0.0 || a > 1.0)
 		{
-			return ErrorValue.Number;
+			return ErrorValue2.Number;
 		}
 		result = CellValueHelpers.FormatCellText(Evaluate((FormulaNode2)A_0.pdj()[1], A_1), Context2.BookModel().xga());
 		if (!(result is double))
@@ -110,7 +110,7 @@ internal partial class FormulaEvaluator3
 		double c = (double)result;
 		if (c < 0.0)
 		{
-			return ErrorValue.Number;
+			return ErrorValue2.Number;
 		}
 		return ArrayFunction.rsv(a, b, c);
 	}
@@ -125,7 +125,7 @@ internal partial class FormulaEvaluator3
 		double a = (double)result;
 		if (a < 0.0)
 		{
-			return ErrorValue.Number;
+			return ErrorValue2.Number;
 		}
 		result = CellValueHelpers.FormatCellText(Evaluate((FormulaNode2)A_0.pdj()[1], A_1), Context2.BookModel().xga());
 		if (!(result is double))
@@ -135,7 +135,7 @@ internal partial class FormulaEvaluator3
 		double b = (double)result;
 		if (b <= 0.0)
 		{
-			return ErrorValue.Number;
+			return ErrorValue2.Number;
 		}
 		result = CellValueHelpers.FormatCellText(Evaluate((FormulaNode2)A_0.pdj()[2], A_1), Context2.BookModel().xga());
 		if (!(result is double))
@@ -168,7 +168,7 @@ internal partial class FormulaEvaluator3
 		double b = (double)result;
 		if (b < 0.0)
 		{
-			return ErrorValue.Number;
+			return ErrorValue2.Number;
 		}
 		result = CellValueHelpers.FormatCellText(Evaluate((FormulaNode2)A_0.pdj()[3], A_1), Context2.BookModel().xga());
 		if (!(result is double))
@@ -206,14 +206,14 @@ internal partial class FormulaEvaluator3
 		double total = 0.0;
 		object result = Evaluate((FormulaNode2)A_0.pdj()[0], A_1);
 		result = CellValueHelpers.FormatCellText(result, Context2.BookModel().xga());
-		if (result is ErrorValue)
+		if (result is ErrorValue2)
 		{
 			return result;
 		}
 		double rate = (double)result;
 		if (rate + 1.0 < double.Epsilon)
 		{
-			return ErrorValue.DivisionByZero;
+			return ErrorValue2.DivisionByZero;
 		}
 		int period = 1;
 		for (int index = 1; index < A_0.pdj().Count; index++)
@@ -224,7 +224,7 @@ internal partial class FormulaEvaluator3
 			{
 				continue;
 			}
-			if (result is ErrorValue)
+			if (result is ErrorValue2)
 			{
 				return result;
 			}
@@ -249,7 +249,7 @@ internal partial class FormulaEvaluator3
 						{
 							continue;
 						}
-						if (item is ErrorValue)
+						if (item is ErrorValue2)
 						{
 							return item;
 						}
@@ -290,7 +290,7 @@ internal partial class FormulaEvaluator3
 			case TypeCode.String:
 				if (!TextHelper.ayjt((string)result))
 				{
-					return ErrorValue.Value;
+					return ErrorValue2.Value;
 				}
 				try
 				{
@@ -300,7 +300,7 @@ internal partial class FormulaEvaluator3
 				}
 				catch
 				{
-					return ErrorValue.Value;
+					return ErrorValue2.Value;
 				}
 				break;
 			}
@@ -319,7 +319,7 @@ internal partial class FormulaEvaluator3
 			{
 				continue;
 			}
-			if (result is ErrorValue)
+			if (result is ErrorValue2)
 			{
 				return result;
 			}
@@ -330,7 +330,7 @@ internal partial class FormulaEvaluator3
 			}
 			else if (typeCode == TypeCode.String)
 			{
-				return ErrorValue.Value;
+				return ErrorValue2.Value;
 			}
 		}
 		return FinancialFunctions.iic(array[0], array[1], array[2], array[3], array[4]);
@@ -347,7 +347,7 @@ internal partial class FormulaEvaluator3
 			{
 				continue;
 			}
-			if (result is ErrorValue)
+			if (result is ErrorValue2)
 			{
 				return result;
 			}
@@ -358,12 +358,12 @@ internal partial class FormulaEvaluator3
 			}
 			else if (typeCode == TypeCode.String)
 			{
-				return ErrorValue.Value;
+				return ErrorValue2.Value;
 			}
 		}
 		if (array[0] == 0.0 && array[1] == 0.0)
 		{
-			return ErrorValue.DivisionByZero;
+			return ErrorValue2.DivisionByZero;
 		}
 		return FinancialFunctions.iie(array[0], array[1], array[2], array[3], array[4]);
 	}
@@ -379,7 +379,7 @@ internal partial class FormulaEvaluator3
 			{
 				continue;
 			}
-			if (result is ErrorValue)
+			if (result is ErrorValue2)
 			{
 				return result;
 			}
@@ -390,7 +390,7 @@ internal partial class FormulaEvaluator3
 			}
 			else if (typeCode == TypeCode.String)
 			{
-				return ErrorValue.Value;
+				return ErrorValue2.Value;
 			}
 		}
 		return FinancialFunctions.ihx(array[0], array[1], array[2], array[3], array[4]);

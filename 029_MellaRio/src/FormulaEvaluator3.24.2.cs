@@ -12,8 +12,8 @@ internal partial class FormulaEvaluator3
 
         object aValue = Evaluate((FormulaNode2)tReferProp.Parameters()[0], context);
         if (aValue == null)
-            return ErrorValue.Value;
-        if (aValue is ErrorValue)
+            return ErrorValue2.Value;
+        if (aValue is ErrorValue2)
             return aValue;
 
         switch (Type.GetTypeCode(aValue.GetType()))
@@ -33,16 +33,16 @@ internal partial class FormulaEvaluator3
                             nCount = (int)Double.Parse(sTemp);
                             if (nCount > 0 && nCount <= 255)
                                 return ((char)nCount).ToString();
-                            tReturn = ErrorValue.Value;
+                            tReturn = ErrorValue2.Value;
                         }
                         catch
                         {
-                            tReturn = ErrorValue.Value;
+                            tReturn = ErrorValue2.Value;
                         }
                     }
                     else
                     {
-                        tReturn = ErrorValue.Value;
+                        tReturn = ErrorValue2.Value;
                     }
                     return tReturn;
                 }
@@ -56,16 +56,16 @@ internal partial class FormulaEvaluator3
                     if ((bool)aValue)
                         nCount = 1;
                     else
-                        return ErrorValue.Value;
+                        return ErrorValue2.Value;
                     break;
                 }
             default:
-                return ErrorValue.Value;
+                return ErrorValue2.Value;
         }
 
         if (nCount > 0 && nCount <= 255)
             return ((char)nCount).ToString();
-        else return ErrorValue.Value;
+        else return ErrorValue2.Value;
     }
 
     private object Choose(FormulaNode2 tReferProp, Cell3 context)
@@ -78,19 +78,19 @@ internal partial class FormulaEvaluator3
 
         aReturn = Evaluate((FormulaNode2)tReferProp.Parameters()[0], context);
         if (aReturn == null)
-            return ErrorValue.Value;
+            return ErrorValue2.Value;
 
         aReturn = CellValueHelpers.FormatCellText(aReturn, Context2.BookModel().Date1904());
-        if (aReturn is ErrorValue)
+        if (aReturn is ErrorValue2)
             return aReturn;
         if (aReturn is string)
-            return ErrorValue.Value;
+            return ErrorValue2.Value;
 
         nIndex = (int)ValueConverter2.ToDouble(aReturn);
         if (nIndex > 0 && nIndex < tReferProp.Parameters().Count)
             return Evaluate((FormulaNode2)tReferProp.Parameters()[nIndex], context);
 
-        return ErrorValue.Value;
+        return ErrorValue2.Value;
     }
 
     private object Ceiling(FormulaNode2 tReferProp, Cell3 context)
@@ -105,7 +105,7 @@ internal partial class FormulaEvaluator3
         if (aReturn == null)
             return 0d;
         aReturn = CellValueHelpers.FormatCellText(aReturn, Context2.BookModel().Date1904());
-        if (aReturn is ErrorValue)
+        if (aReturn is ErrorValue2)
             return aReturn;
         nNumber = (double)aReturn;
 
@@ -113,7 +113,7 @@ internal partial class FormulaEvaluator3
         if (bReturn == null)
             return 0d;
         bReturn = CellValueHelpers.FormatCellText(bReturn, Context2.BookModel().Date1904());
-        if (bReturn is ErrorValue)
+        if (bReturn is ErrorValue2)
             return bReturn;
         nSignificance = (double)bReturn;
 
@@ -122,7 +122,7 @@ internal partial class FormulaEvaluator3
 
         nResult = Math.Ceiling(nNumber / nSignificance);
         if (nResult < 0d)
-            return ErrorValue.Num;
+            return ErrorValue2.Num;
 
         return nResult * nSignificance;
     }
@@ -150,7 +150,7 @@ internal partial class FormulaEvaluator3
                 continue;
             }
 
-            if (aValue is ErrorValue)
+            if (aValue is ErrorValue2)
                 return aValue;
 
             if (!bResult)
@@ -190,7 +190,7 @@ internal partial class FormulaEvaluator3
                 case TypeCode.String:
                     {
                         if (aOpt.Tokens()[0] != 34 && !CellValueHelpers.IsIdentifierByte(aOpt.Tokens()[0]))
-                            return ErrorValue.Value;
+                            return ErrorValue2.Value;
                         break;
                     }
                 default:
@@ -208,7 +208,7 @@ internal partial class FormulaEvaluator3
                                 {
                                     object res = aa.GetValue(t);
                                     if (res == null) continue;
-                                    if (res is ErrorValue)
+                                    if (res is ErrorValue2)
                                         return res;
                                     if (!bResult) continue;
 
@@ -243,7 +243,7 @@ internal partial class FormulaEvaluator3
         if (nChecked != 0)
             return bResult;
 
-        return ErrorValue.Value;
+        return ErrorValue2.Value;
     }
 
     private object Average(FormulaNode2 tReferProp, Cell3 context)
@@ -273,7 +273,7 @@ internal partial class FormulaEvaluator3
                         object nArry = bArray.GetValue(n);
                         if (nArry == null) continue;
 
-                        if (nArry is ErrorValue)
+                        if (nArry is ErrorValue2)
                             return nArry;
 
                         switch (Type.GetTypeCode(nArry.GetType()))
@@ -292,7 +292,7 @@ internal partial class FormulaEvaluator3
             }
             else
             {
-                if (aReturn is ErrorValue)
+                if (aReturn is ErrorValue2)
                     return aReturn;
 
                 bool bConvert = true;
@@ -304,7 +304,7 @@ internal partial class FormulaEvaluator3
                 }
 
                 aReturn = CellValueHelpers.ConvertCellValue(Context2, aReturn, bConvert);
-                if (aReturn is ErrorValue)
+                if (aReturn is ErrorValue2)
                     return aReturn;
 
                 nResult += (double)aReturn;
@@ -321,7 +321,7 @@ internal partial class FormulaEvaluator3
             return nResult;
         }
 
-        return ErrorValue.DivZero;
+        return ErrorValue2.DivZero;
     }
 
     private object Cos(FormulaNode2 tReferProp, Cell3 context)
@@ -367,7 +367,7 @@ internal partial class FormulaEvaluator3
             else return aReturn;
 
             if (Math.Abs(d) > 1)
-                return ErrorValue.Num;
+                return ErrorValue2.Num;
 
             return Math.Acos(d);
         }

@@ -20,7 +20,7 @@ internal partial class FormulaEvaluator3
         double number = (double)value;
         if (number > 1d || number < -1d)
         {
-            return ErrorValue.Num;
+            return ErrorValue2.Num;
         }
         return Math.Asin((double)value);
     }
@@ -63,13 +63,13 @@ internal partial class FormulaEvaluator3
         }
         FormulaNode2 arrayNode = (FormulaNode2)node.pdj()[0];
         object array = Evaluate(arrayNode, cell);
-        if (array != null && array is ErrorValue)
+        if (array != null && array is ErrorValue2)
         {
             return array;
         }
         FormulaNode2 positionNode = (FormulaNode2)node.pdj()[1];
         object position = Evaluate(positionNode, cell);
-        if (position != null && position is ErrorValue)
+        if (position != null && position is ErrorValue2)
         {
             return position;
         }
@@ -78,14 +78,14 @@ internal partial class FormulaEvaluator3
         {
             if (!(array is double) || !(position is double))
             {
-                return ErrorValue.Num;
+                return ErrorValue2.Num;
             }
             int singlePosition = smallest
                 ? (int)ValueConverter2.ToDouble(position)
                 : (int)Math.Ceiling(ValueConverter2.ToDouble(position));
             if (singlePosition != 1)
             {
-                return ErrorValue.Num;
+                return ErrorValue2.Num;
             }
             return array;
         }
@@ -93,14 +93,14 @@ internal partial class FormulaEvaluator3
         object[][] rows = (object[][])array;
         if (!(position is double))
         {
-            return ErrorValue.Value;
+            return ErrorValue2.Value;
         }
         int k = smallest
             ? (int)ValueConverter2.ToDouble(position)
             : (int)Math.Ceiling(ValueConverter2.ToDouble(position));
         if (k <= 0)
         {
-            return ErrorValue.Num;
+            return ErrorValue2.Num;
         }
 
         object[] firstRow = rows[0];
@@ -123,7 +123,7 @@ internal partial class FormulaEvaluator3
         numbers.Sort();
         if (k > numbers.Count)
         {
-            return ErrorValue.Num;
+            return ErrorValue2.Num;
         }
         if (smallest)
         {
@@ -137,7 +137,7 @@ internal partial class FormulaEvaluator3
         FormulaNode2 argument = (FormulaNode2)node.pdj()[0];
         object value = Evaluate(argument, cell);
         value = CellValueHelpers.ToStringFromArray(value);
-        if (value is ErrorValue)
+        if (value is ErrorValue2)
         {
             return value;
         }
@@ -146,7 +146,7 @@ internal partial class FormulaEvaluator3
         argument = (FormulaNode2)node.pdj()[1];
         value = Evaluate(argument, cell);
         value = CellValueHelpers.ToStringFromArray(value);
-        if (value is ErrorValue)
+        if (value is ErrorValue2)
         {
             return value;
         }
@@ -155,7 +155,7 @@ internal partial class FormulaEvaluator3
         argument = (FormulaNode2)node.pdj()[2];
         value = Evaluate(argument, cell);
         value = CellValueHelpers.ToStringFromArray(value);
-        if (value is ErrorValue)
+        if (value is ErrorValue2)
         {
             return value;
         }
@@ -170,17 +170,17 @@ internal partial class FormulaEvaluator3
         value = Evaluate(argument, cell);
         if (value is bool)
         {
-            return ErrorValue.Value;
+            return ErrorValue2.Value;
         }
         value = CellValueHelpers.FormatCellText(value, Context2.BookModel().xga());
-        if (value is ErrorValue)
+        if (value is ErrorValue2)
         {
             return value;
         }
         int instance = (int)ValueConverter2.ToDouble(value);
         if (instance <= 0)
         {
-            return ErrorValue.Value;
+            return ErrorValue2.Value;
         }
 
         int start = 0;
@@ -203,7 +203,7 @@ internal partial class FormulaEvaluator3
         {
             object result = Evaluate((FormulaNode2)node.pdj()[index], cell);
             result = CellValueHelpers.CollectArrayValuesExtended(values, result, cell, option1, option2, option3, option4, Context2.BookModel().xga(), false);
-            if (result != null && result is ErrorValue)
+            if (result != null && result is ErrorValue2)
             {
                 return result;
             }
@@ -290,12 +290,12 @@ internal partial class FormulaEvaluator3
                 arguments[index] = 0d;
                 continue;
             }
-            if (value is ErrorValue)
+            if (value is ErrorValue2)
             {
                 return value;
             }
             object converted = CellValueHelpers.ConvertCellValue(Context2, value, false);
-            if (converted is ErrorValue)
+            if (converted is ErrorValue2)
             {
                 return converted;
             }
@@ -306,7 +306,7 @@ internal partial class FormulaEvaluator3
         if (node.pdj().Count > 5)
         {
             object optional = EvaluateOptionalNumber((FormulaNode2)node.pdj()[5], cell);
-            if (optional is ErrorValue)
+            if (optional is ErrorValue2)
             {
                 return optional;
             }
@@ -318,7 +318,7 @@ internal partial class FormulaEvaluator3
         {
             object switchValue = Evaluate((FormulaNode2)node.pdj()[6], cell);
             switchValue = CellValueHelpers.ToBooleanValue(switchValue, Context2.BookModel().xga());
-            if (switchValue is ErrorValue)
+            if (switchValue is ErrorValue2)
             {
                 return switchValue;
             }
@@ -343,12 +343,12 @@ internal partial class FormulaEvaluator3
                 }
                 continue;
             }
-            if (value is ErrorValue)
+            if (value is ErrorValue2)
             {
                 return value;
             }
             object converted = CellValueHelpers.ConvertCellValue(Context2, value, false);
-            if (converted is ErrorValue)
+            if (converted is ErrorValue2)
             {
                 return converted;
             }
@@ -374,12 +374,12 @@ internal partial class FormulaEvaluator3
                 parts[index] = 0d;
                 continue;
             }
-            if (value is ErrorValue)
+            if (value is ErrorValue2)
             {
                 return value;
             }
             object converted = CellValueHelpers.ConvertCellValue(Context2, value, false);
-            if (converted is ErrorValue)
+            if (converted is ErrorValue2)
             {
                 return converted;
             }
@@ -392,7 +392,7 @@ internal partial class FormulaEvaluator3
             object suffixValue = Evaluate((FormulaNode2)node.pdj()[2], cell);
             if (suffixValue != null)
             {
-                if (suffixValue is ErrorValue)
+                if (suffixValue is ErrorValue2)
                 {
                     return suffixValue;
                 }
@@ -406,21 +406,21 @@ internal partial class FormulaEvaluator3
     {
         object value = Evaluate((FormulaNode2)node.pdj()[0], cell);
         value = CellValueHelpers.ConvertCellValue(Context2, value, false);
-        if (value is ErrorValue)
+        if (value is ErrorValue2)
         {
             return value;
         }
         double number = (double)value;
 
         value = Evaluate((FormulaNode2)node.pdj()[1], cell);
-        if (value is ErrorValue)
+        if (value is ErrorValue2)
         {
             return value;
         }
         string fromUnit = value.ToString();
 
         value = Evaluate((FormulaNode2)node.pdj()[2], cell);
-        if (value is ErrorValue)
+        if (value is ErrorValue2)
         {
             return value;
         }

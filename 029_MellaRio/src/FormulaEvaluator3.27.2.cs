@@ -11,7 +11,7 @@ internal partial class FormulaEvaluator3 {
         double[] args = new double[node.pdj().Count];
         for (int index = 0; index < node.pdj().Count; index++) {
             value = EvaluateOptionalNumber((FormulaNode2)node.pdj()[index], cell);
-            if (value is ErrorValue) {
+            if (value is ErrorValue2) {
                 return value;
             }
             args[index] = (double)value;
@@ -163,10 +163,10 @@ internal partial class FormulaEvaluator3 {
             return FinancialFunctions.ihx(DateConverter.asia(args[0], Context2.acyd().xga()), DateConverter.asia(args[1], Context2.acyd().xga()), (int)args[2], args.Length > 3 ? (int)args[3] : 0);
         case 20:
             if (args[0] <= 0 || args[1] <= 0 || args[2] <= 0) {
-                return ErrorValue.Num;
+                return ErrorValue2.Num;
             }
             if (args[3] < 1 || args[4] < 1 || args[3] > args[4]) {
-                return ErrorValue.Num;
+                return ErrorValue2.Num;
             }
             return FinancialFunctions.iid(args[0], args[1], args[2], args[3], args[4], args[5]);
         case 21:
@@ -203,12 +203,12 @@ internal partial class FormulaEvaluator3 {
             return EngineeringFunctions.Erfc(args[0]);
         case 33:
             if (args[0] < 0) {
-                return ErrorValue.Num;
+                return ErrorValue2.Num;
             }
             return SpecialFunctions2.Factorial((int)args[0]);
         case 34:
             if (args[0] < 0) {
-                return ErrorValue.Num;
+                return ErrorValue2.Num;
             }
             return SpecialFunctions2.DoubleFactorial((int)args[0]);
         case 35:
@@ -231,13 +231,13 @@ internal partial class FormulaEvaluator3 {
             return FinancialFunctions.iib(args[0], args[1], args[2], args[3]);
         case 42:
             if (args[0] < 0) {
-                return ErrorValue.Num;
+                return ErrorValue2.Num;
             }
             if (args.Length < 2) {
                 return Math.Log(args[0], 10);
             }
             if (args[1] < 0) {
-                return ErrorValue.Num;
+                return ErrorValue2.Num;
             }
             return Math.Log(args[0], args[1]);
         case 43:
@@ -291,7 +291,7 @@ internal partial class FormulaEvaluator3 {
             if (!(args[0] > args[1])) {
                 return (double)random.Next((int)args[0], (int)args[1]);
             }
-            return ErrorValue.Num;
+            return ErrorValue2.Num;
         case 63:
             return FinancialFunctions.iib(DateConverter.asia(args[0], Context2.acyd().xga()), DateConverter.asia(args[1], Context2.acyd().xga()), args[2], args[3], args.Length > 4 ? (int)args[4] : 0);
         case 64:
@@ -301,12 +301,12 @@ internal partial class FormulaEvaluator3 {
                 form = (int)args[1];
             }
             if (number < 0 || number > 3999) {
-                return ErrorValue.Value;
+                return ErrorValue2.Value;
             }
             return SpecialFunctions2.ToRomanNumeral(number, form);
         case 65:
             if (args[0] < 0) {
-                return ErrorValue.Value;
+                return ErrorValue2.Value;
             }
             return Math.Sqrt(args[0] * Math.PI);
         case 66:

@@ -48,7 +48,7 @@ internal partial class FormulaEvaluator3 {
         }
         double number = (double)value;
         if (number < 1d) {
-            return ErrorValue.Num;
+            return ErrorValue2.Num;
         }
         return System.Math.Log(number + System.Math.Sqrt(number * number - 1d));
     }
@@ -64,7 +64,7 @@ internal partial class FormulaEvaluator3 {
         }
         double number = (double)value;
         if (number <= -1d || number >= 1d) {
-            return ErrorValue.Num;
+            return ErrorValue2.Num;
         }
         return System.Math.Log((1d + number) / (1d - number)) / 2d;
     }
@@ -88,17 +88,17 @@ internal partial class FormulaEvaluator3 {
         FormulaNode2 argument = (FormulaNode2)node.pdj()[0];
         object x = Evaluate(argument, cell);
         x = CellValueHelpers.FormatCellText(x, Context2.BookModel().xga());
-        if (x is ErrorValue) {
+        if (x is ErrorValue2) {
             return x;
         }
         argument = (FormulaNode2)node.pdj()[1];
         object y = Evaluate(argument, cell);
         y = CellValueHelpers.FormatCellText(y, Context2.BookModel().xga());
-        if (y is ErrorValue) {
+        if (y is ErrorValue2) {
             return y;
         }
         if ((double)y == 0d && (double)x == 0d) {
-            return ErrorValue.DivisionByZero;
+            return ErrorValue2.DivisionByZero;
         }
         return System.Math.Atan2((double)y, (double)x);
     }
@@ -113,7 +113,7 @@ internal partial class FormulaEvaluator3 {
             return value;
         }
         if ((double)value < 0d) {
-            return ErrorValue.Num;
+            return ErrorValue2.Num;
         }
         return System.Math.Sqrt((double)value);
     }
@@ -125,12 +125,12 @@ internal partial class FormulaEvaluator3 {
         FormulaNode2 argument = (FormulaNode2)node.pdj()[0];
         object value = Evaluate(argument, cell);
         value = CellValueHelpers.FormatCellText(value, Context2.BookModel().xga());
-        if (value is ErrorValue) {
+        if (value is ErrorValue2) {
             return value;
         }
         double result = System.Math.Exp((double)value);
         if (double.IsInfinity(result)) {
-            return ErrorValue.Num;
+            return ErrorValue2.Num;
         }
         return result;
     }
@@ -142,12 +142,12 @@ internal partial class FormulaEvaluator3 {
         FormulaNode2 argument = (FormulaNode2)node.pdj()[0];
         object value = Evaluate(argument, cell);
         value = CellValueHelpers.FormatCellText(value, Context2.BookModel().xga());
-        if (value is ErrorValue) {
+        if (value is ErrorValue2) {
             return value;
         }
         double number = (double)value;
         if (number <= 0d) {
-            return ErrorValue.Num;
+            return ErrorValue2.Num;
         }
         return System.Math.Log(number);
     }
@@ -159,11 +159,11 @@ internal partial class FormulaEvaluator3 {
         FormulaNode2 argument = (FormulaNode2)node.pdj()[0];
         object value = Evaluate(argument, cell);
         value = CellValueHelpers.FormatCellText(value, Context2.BookModel().xga());
-        if (value is ErrorValue) {
+        if (value is ErrorValue2) {
             return value;
         }
         if ((double)value <= 0d) {
-            return ErrorValue.Num;
+            return ErrorValue2.Num;
         }
         return System.Math.Log10((double)value);
     }
@@ -175,7 +175,7 @@ internal partial class FormulaEvaluator3 {
         FormulaNode2 argument = (FormulaNode2)node.pdj()[0];
         object value = Evaluate(argument, cell);
         value = CellValueHelpers.FormatCellText(value, Context2.BookModel().xga());
-        if (value is ErrorValue) {
+        if (value is ErrorValue2) {
             return value;
         }
         double number = (double)value;
@@ -193,7 +193,7 @@ internal partial class FormulaEvaluator3 {
         if (value == null) {
             return 0d;
         }
-        if (value is ErrorValue) {
+        if (value is ErrorValue2) {
             return value;
         }
         if (value is System.Array) {
@@ -209,7 +209,7 @@ internal partial class FormulaEvaluator3 {
         case System.TypeCode.DateTime:
             return System.Math.Abs(DateConverter.asia((System.DateTime)value, Context2.BookModel().xga()));
         default:
-            return ErrorValue.Value;
+            return ErrorValue2.Value;
         }
     }
     private object FormatNumber(FormulaNode2 node, Cell3 cell) {
@@ -220,22 +220,22 @@ internal partial class FormulaEvaluator3 {
         FormulaNode2 rowNode = (FormulaNode2)node.pdj()[0];
         object rowValue = Evaluate(rowNode, cell);
         rowValue = CellValueHelpers.FormatCellText(rowValue, Context2.BookModel().xga());
-        if (rowValue is ErrorValue) {
+        if (rowValue is ErrorValue2) {
             return rowValue;
         }
         int row = (int)ValueConverter2.ToDouble(rowValue);
         if (row < 1) {
-            return ErrorValue.Value;
+            return ErrorValue2.Value;
         }
         FormulaNode2 columnNode = (FormulaNode2)node.pdj()[1];
         object columnValue = Evaluate(columnNode, cell);
         columnValue = CellValueHelpers.FormatCellText(columnValue, Context2.BookModel().xga());
-        if (columnValue is ErrorValue) {
+        if (columnValue is ErrorValue2) {
             return columnValue;
         }
         int column = (int)ValueConverter2.ToDouble(columnValue);
         if (column < 1) {
-            return ErrorValue.Value;
+            return ErrorValue2.Value;
         }
         row--;
         column--;
@@ -247,7 +247,7 @@ internal partial class FormulaEvaluator3 {
             } else {
                 modeValue = CellValueHelpers.FormatCellText(modeValue, Context2.BookModel().xga());
             }
-            if (modeValue is ErrorValue) {
+            if (modeValue is ErrorValue2) {
                 return modeValue;
             }
             if (modeValue != null) {
@@ -268,7 +268,7 @@ internal partial class FormulaEvaluator3 {
                     absoluteRow = absoluteColumn = false;
                     break;
                 default:
-                    return ErrorValue.Value;
+                    return ErrorValue2.Value;
                 }
             }
         }
@@ -280,7 +280,7 @@ internal partial class FormulaEvaluator3 {
             object sheetValue = Evaluate((FormulaNode2)node.pdj()[4], cell);
             if (sheetValue != null) {
                 sheetValue = CellValueHelpers.ToStringFromArray(sheetValue);
-                if (sheetValue is ErrorValue) {
+                if (sheetValue is ErrorValue2) {
                     return sheetValue;
                 }
                 sheetName = (string)sheetValue;

@@ -18,22 +18,22 @@ internal partial class FormulaEvaluator3 {
             salvageValue = 0d;
         }
         if (lifeValue == null) {
-            return ErrorValue.DivisionByZero;
+            return ErrorValue2.DivisionByZero;
         }
         costValue = CellValueHelpers.FormatCellText(costValue, Context2.BookModel().IsDate1904());
-        if (costValue is ErrorValue) {
+        if (costValue is ErrorValue2) {
             return costValue;
         }
         salvageValue = CellValueHelpers.FormatCellText(salvageValue, Context2.BookModel().IsDate1904());
-        if (salvageValue is ErrorValue) {
+        if (salvageValue is ErrorValue2) {
             return salvageValue;
         }
         lifeValue = CellValueHelpers.FormatCellText(lifeValue, Context2.BookModel().IsDate1904());
-        if (lifeValue is ErrorValue) {
+        if (lifeValue is ErrorValue2) {
             return lifeValue;
         }
         periodValue = CellValueHelpers.FormatCellText(periodValue, Context2.BookModel().IsDate1904());
-        if (periodValue is ErrorValue) {
+        if (periodValue is ErrorValue2) {
             return periodValue;
         }
         cost = (double)costValue;
@@ -42,12 +42,12 @@ internal partial class FormulaEvaluator3 {
         period = (double)periodValue;
         if (life != 0d) {
             if (period >= life + 1d) {
-                return ErrorValue.Number;
+                return ErrorValue2.Number;
             }
             return (cost - salvage) * (life - period + 1d) * 2d / (life * (life + 1d));
         }
         else {
-            return ErrorValue.DivisionByZero;
+            return ErrorValue2.DivisionByZero;
         }
     }
     private object EvaluateWithArguments(FormulaNode2 node, Cell3 cell) {
@@ -56,23 +56,23 @@ internal partial class FormulaEvaluator3 {
         object value;
         double[] coefficients;
         value = EvaluateOptionalNumber((FormulaNode2)node.GetArguments()[0], cell);
-        if (value is ErrorValue) {
+        if (value is ErrorValue2) {
             return value;
         }
         x = (double)value;
         value = EvaluateOptionalNumber((FormulaNode2)node.GetArguments()[1], cell);
-        if (value is ErrorValue) {
+        if (value is ErrorValue2) {
             return value;
         }
         power = (double)value;
         value = EvaluateOptionalNumber((FormulaNode2)node.GetArguments()[2], cell);
-        if (value is ErrorValue) {
+        if (value is ErrorValue2) {
             return value;
         }
         step = (double)value;
         coefficientsValue = Evaluate((FormulaNode2)node.GetArguments()[3], cell);
         coefficientsValue = CellValueHelpers.ToNumericArray(coefficientsValue, cell, Context2.BookModel().IsDate1904(), true);
-        if (coefficientsValue is ErrorValue) {
+        if (coefficientsValue is ErrorValue2) {
             return coefficientsValue;
         }
         coefficients = (double[])coefficientsValue;
@@ -82,20 +82,20 @@ internal partial class FormulaEvaluator3 {
         int stringKey = 6;
         object database = Evaluate((FormulaNode2)node.GetArguments()[0], cell);
         if (database == null) {
-            return ErrorValue.Value;
+            return ErrorValue2.Value;
         }
-        if (database is ErrorValue) {
+        if (database is ErrorValue2) {
             return database;
         }
         if (!(database is System.Array)) {
-            return ErrorValue.Value;
+            return ErrorValue2.Value;
         }
         object[][] records = (object[][])database;
         object field = Evaluate((FormulaNode2)node.GetArguments()[1], cell);
         if (field == null) {
-            return ErrorValue.Value;
+            return ErrorValue2.Value;
         }
-        if (field is ErrorValue) {
+        if (field is ErrorValue2) {
             return field;
         }
         int fieldIndex = -1;
@@ -104,7 +104,7 @@ internal partial class FormulaEvaluator3 {
         if (field is double) {
             fieldIndex = (int)ValueConverter2.ToDouble(field) - 1;
             if (fieldIndex < 0 || fieldIndex >= records[0].Length) {
-                return ErrorValue.Value;
+                return ErrorValue2.Value;
             }
             for (int i = 0; i < records[0].Length; i++) {
                 if (records[0][i] != null) {
@@ -125,18 +125,18 @@ internal partial class FormulaEvaluator3 {
                 }
             }
             if (!found) {
-                return ErrorValue.Value;
+                return ErrorValue2.Value;
             }
         }
         object criteria = Evaluate((FormulaNode2)node.GetArguments()[2], cell);
         if (criteria == null) {
-            return ErrorValue.Value;
+            return ErrorValue2.Value;
         }
-        if (criteria is ErrorValue) {
+        if (criteria is ErrorValue2) {
             return criteria;
         }
         if (!(criteria is System.Array)) {
-            return ErrorValue.Value;
+            return ErrorValue2.Value;
         }
         object[][] conditions = JaggedArrayHelper.CloneJagged((object[][])criteria);
         int[] columns = new int[conditions[0].Length];
@@ -174,13 +174,13 @@ internal partial class FormulaEvaluator3 {
                 }
                 switch (resultCode) {
                     case 0:
-                        return ErrorValue.Value;
+                        return ErrorValue2.Value;
                     case 1:
                     case 2:
                     case 3:
                     case 4:
                     case 5:
-                        return ErrorValue.DivisionByZero;
+                        return ErrorValue2.DivisionByZero;
                 }
                 return 0d;
             }
@@ -199,7 +199,7 @@ internal partial class FormulaEvaluator3 {
                 }
                 if (conditions[row][column] is string) {
                     object parsed = ValueComparer.ParseValue((string)conditions[row][column]);
-                    if (parsed != null && !(parsed is ErrorValue)) {
+                    if (parsed != null && !(parsed is ErrorValue2)) {
                         conditions[row][column] = parsed;
                     }
                 }
@@ -223,7 +223,7 @@ internal partial class FormulaEvaluator3 {
                     }
                     object[] condition = (object[])conditionRow[column];
                     object result = ValueComparer.Matches(records[recordIndex][columns[column]], condition[1], (string)condition[0], Context2.BookModel().IsDate1904());
-                    if (result is ErrorValue) {
+                    if (result is ErrorValue2) {
                         return result;
                     }
                     if (!(bool)result) {
@@ -248,12 +248,12 @@ internal partial class FormulaEvaluator3 {
             if (node.GetFunctionName() == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", stringKey)) {
                 values.Add(value);
                 if (values.Count > 1) {
-                    return ErrorValue.Number;
+                    return ErrorValue2.Number;
                 }
             }
             else {
                 value = CellValueHelpers.FormatCellText(value, Context2.BookModel().IsDate1904());
-                if (!(value is ErrorValue)) {
+                if (!(value is ErrorValue2)) {
                     values.Add(value);
                 }
             }
@@ -281,19 +281,19 @@ internal partial class FormulaEvaluator3 {
                         return (object)(double)nonBlankCount;
                     case 2:
                         if (values.Count == 0) {
-                            return ErrorValue.Value;
+                            return ErrorValue2.Value;
                         }
                         if (values.Count <= 1) {
                             return values[0];
                         }
-                        return ErrorValue.Number;
+                        return ErrorValue2.Number;
                     case 3:
                     case 4:
                     case 5:
                     case 6:
                     case 7:
                         if (values.Count == 0) {
-                            return ErrorValue.DivisionByZero;
+                            return ErrorValue2.DivisionByZero;
                         }
                         break;
                 }
@@ -355,13 +355,13 @@ internal partial class FormulaEvaluator3 {
         FormulaNode2 valuesNode;
         double[] values;
         rate = EvaluateOptionalNumber((FormulaNode2)node.GetArguments()[0], cell);
-        if (rate is ErrorValue) {
+        if (rate is ErrorValue2) {
             return rate;
         }
         valuesNode = (FormulaNode2)node.GetArguments()[1];
         valuesResult = Evaluate(valuesNode, cell);
         valuesResult = CellValueHelpers.ToNumericArray(valuesResult, cell, Context2.BookModel().IsDate1904(), true);
-        if (valuesResult is ErrorValue) {
+        if (valuesResult is ErrorValue2) {
             return valuesResult;
         }
         else {

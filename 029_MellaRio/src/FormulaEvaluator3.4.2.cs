@@ -28,7 +28,7 @@ internal partial class FormulaEvaluator3
             var spr = (FormulaNode2)A_0.pdj()[i];
             var obj = Evaluate(spr, A_1);
             obj = CellValueHelpers.ToNumericArray(obj, A_1, Context2.BookModel().xga(), true);
-            if (obj is ErrorValue)
+            if (obj is ErrorValue2)
             {
                 return obj;
             }
@@ -47,12 +47,12 @@ internal partial class FormulaEvaluator3
                 case 2:
                     {
                         var p = EvaluateOptionalNumber((FormulaNode2)A_0.pdj()[1], A_1);
-                        if (p is ErrorValue)
+                        if (p is ErrorValue2)
                         {
                             return p;
                         }
                         var q = EvaluateOptionalNumber((FormulaNode2)A_0.pdj()[2], A_1);
-                        if (q is ErrorValue)
+                        if (q is ErrorValue2)
                         {
                             return q;
                         }
@@ -61,7 +61,7 @@ internal partial class FormulaEvaluator3
                 case 3:
                     {
                         var s = EvaluateOptionalNumber((FormulaNode2)A_0.pdj()[1], A_1);
-                        if (s is ErrorValue)
+                        if (s is ErrorValue2)
                         {
                             return s;
                         }
@@ -70,7 +70,7 @@ internal partial class FormulaEvaluator3
                             return DistributionFunctions.Quantile((double[])array[0], (double)s);
                         }
                         var t = EvaluateOptionalNumber((FormulaNode2)A_0.pdj()[2], A_1);
-                        if (t is ErrorValue)
+                        if (t is ErrorValue2)
                         {
                             return t;
                         }
@@ -85,23 +85,23 @@ internal partial class FormulaEvaluator3
                     {
                         return SpecialFunctions2.DifferenceOfSquaresSum((double[])array[0], (double[])array[1]);
                     }
-                    return ErrorValue.Value;
+                    return ErrorValue2.Value;
                 case 7:
                     if (((double[])array[0]).Length == ((double[])array[1]).Length)
                     {
                         return SpecialFunctions2.SumOfSquaredPairs((double[])array[0], (double[])array[1]);
                     }
-                    return ErrorValue.Value;
+                    return ErrorValue2.Value;
                 case 8:
                     if (((double[])array[0]).Length == ((double[])array[1]).Length)
                     {
                         return SpecialFunctions2.SquaredEuclideanDistance((double[])array[0], (double[])array[1]);
                     }
-                    return ErrorValue.Value;
+                    return ErrorValue2.Value;
                 case 9:
                     {
                         var n = EvaluateOptionalNumber((FormulaNode2)A_0.pdj()[1], A_1);
-                        if (n is ErrorValue)
+                        if (n is ErrorValue2)
                         {
                             return n;
                         }
@@ -110,7 +110,7 @@ internal partial class FormulaEvaluator3
                 case 10:
                     {
                         var n = EvaluateOptionalNumber((FormulaNode2)A_0.pdj()[1], A_1);
-                        if (n is ErrorValue)
+                        if (n is ErrorValue2)
                         {
                             return n;
                         }
@@ -119,7 +119,7 @@ internal partial class FormulaEvaluator3
                             return DistributionFunctions.OneSampleTestPValue((double[])array[0], (double)n);
                         }
                         var o = EvaluateOptionalNumber((FormulaNode2)A_0.pdj()[2], A_1);
-                        if (o is ErrorValue)
+                        if (o is ErrorValue2)
                         {
                             return o;
                         }
@@ -151,29 +151,29 @@ internal partial class FormulaEvaluator3
         }
         if (obj4 == null)
         {
-            return ErrorValue.Null;
+            return ErrorValue2.Null;
         }
         if (obj5 == null)
         {
             obj5 = 0d;
         }
         obj2 = CellValueHelpers.FormatCellText(obj2, Context2.BookModel().xga());
-        if (obj2 is ErrorValue)
+        if (obj2 is ErrorValue2)
         {
             return obj2;
         }
         obj3 = CellValueHelpers.FormatCellText(obj3, Context2.BookModel().xga());
-        if (obj3 is ErrorValue)
+        if (obj3 is ErrorValue2)
         {
             return obj3;
         }
         obj4 = CellValueHelpers.FormatCellText(obj4, Context2.BookModel().xga());
-        if (obj4 is ErrorValue)
+        if (obj4 is ErrorValue2)
         {
             return obj4;
         }
         obj5 = CellValueHelpers.FormatCellText(obj5, Context2.BookModel().xga());
-        if (obj5 is ErrorValue)
+        if (obj5 is ErrorValue2)
         {
             return obj5;
         }
@@ -182,7 +182,7 @@ internal partial class FormulaEvaluator3
         var num3 = (double)obj4;
         if (num3 == 0d)
         {
-            return ErrorValue.Null;
+            return ErrorValue2.Null;
         }
         double n = (double)obj5;
         double start = 2d;
@@ -193,7 +193,7 @@ internal partial class FormulaEvaluator3
             obj6 = CellValueHelpers.FormatCellText(obj6, Context2.BookModel().xga());
             if (obj6 != null)
             {
-                if (obj6 is ErrorValue)
+                if (obj6 is ErrorValue2)
                 {
                     return obj6;
                 }

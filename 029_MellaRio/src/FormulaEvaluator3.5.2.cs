@@ -55,7 +55,7 @@ internal partial class FormulaEvaluator3
                 value = EvaluateReferenceNode(operand, cell);
                 if (value == null)
                     return 0d;
-                if (value is ErrorValue)
+                if (value is ErrorValue2)
                     return value;
                 switch (Type.GetTypeCode(value.GetType()))
                 {
@@ -70,13 +70,13 @@ internal partial class FormulaEvaluator3
                         return -1d * DateConverter.ToSerialNumber((DateTime)value, Context2.BookModel().IsDate1904());
                     case TypeCode.String:
                         if (!TextHelper.IsNumeric((string)value))
-                            return (ErrorValue)8;
+                            return (ErrorValue2)8;
                         // double.Parse uses the current culture, so the accepted decimal separator
                         // depends on it.
                         return -1d * double.Parse((string)value);
                 }
                 if (!(value is object[][]))
-                    return (ErrorValue)8;
+                    return (ErrorValue2)8;
                 // The loop writes into this clone, but the method returns the original value, not
                 // the negated clone.
                 object[][] rows = JaggedArrayHelper.CloneJagged((object[][])value);
@@ -102,7 +102,7 @@ internal partial class FormulaEvaluator3
                             // Any cell type other than bool, number or date, including text,
                             // becomes error code 8. Empty cells stay empty.
                             default:
-                                row[column] = (ErrorValue)8;
+                                row[column] = (ErrorValue2)8;
                                 break;
                         }
                     }
@@ -114,7 +114,7 @@ internal partial class FormulaEvaluator3
                 value = EvaluateOperand(operand, cell);
                 if (value == null)
                     return 0d;
-                if (value is ErrorValue)
+                if (value is ErrorValue2)
                     return value;
                 switch (Type.GetTypeCode(value.GetType()))
                 {
@@ -128,15 +128,15 @@ internal partial class FormulaEvaluator3
                         return -1d * DateConverter.ToSerialNumber((DateTime)value, Context2.BookModel().IsDate1904());
                     case TypeCode.String:
                         if (!TextHelper.IsNumeric((string)value))
-                            return (ErrorValue)8;
+                            return (ErrorValue2)8;
                         return -1d * double.Parse((string)value);
                 }
                 if (!(value is object[][]))
-                    return (ErrorValue)8;
+                    return (ErrorValue2)8;
                 // A sub-formula array is negated only when IsEmptyArgument holds for the operand.
                 // Otherwise the result is error code 8.
                 if (!IsEmptyArgument(operand))
-                    return (ErrorValue)8;
+                    return (ErrorValue2)8;
                 object[][] rows = JaggedArrayHelper.CloneJagged((object[][])value);
                 for (int rowIndex = 0; rowIndex < rows.Length; rowIndex++)
                 {
@@ -158,7 +158,7 @@ internal partial class FormulaEvaluator3
                                 row[column] = -1d * DateConverter.ToSerialNumber((DateTime)item, Context2.BookModel().IsDate1904());
                                 break;
                             default:
-                                row[column] = (ErrorValue)8;
+                                row[column] = (ErrorValue2)8;
                                 break;
                         }
                     }
@@ -170,7 +170,7 @@ internal partial class FormulaEvaluator3
                 value = EvaluateValueNode(operand, cell);
                 if (value == null)
                     return 0d;
-                if (value is ErrorValue)
+                if (value is ErrorValue2)
                     return value;
                 // This path accepts only booleans and numbers. Dates and text give error code 8.
                 TypeCode typeCode = Type.GetTypeCode(value.GetType());
@@ -182,7 +182,7 @@ internal partial class FormulaEvaluator3
                 }
                 if (typeCode == TypeCode.Double)
                     return -1d * (double)value;
-                return (ErrorValue)8;
+                return (ErrorValue2)8;
             }
             default:
                 // Operand kinds that are not handled here evaluate to null.
@@ -239,7 +239,7 @@ internal partial class FormulaEvaluator3
                 return JaggedArrayZalnenor.ApplyOperationPairwise(Context2, leftValue, rightValue);
             leftValue = CellValueHelpers.FormatCellText(leftValue, Context2.BookModel().IsDate1904());
         }
-        if (leftValue is ErrorValue)
+        if (leftValue is ErrorValue2)
             return leftValue;
         // An empty right operand gives 0 even if the left value is nonzero, because anything times
         // an empty cell is 0.
@@ -248,7 +248,7 @@ internal partial class FormulaEvaluator3
         if (rightValue is Array)
             return JaggedArrayZalnenor.ApplyOperationPairwise(Context2, leftValue, rightValue);
         rightValue = CellValueHelpers.FormatCellText(rightValue, Context2.BookModel().IsDate1904());
-        if (rightValue is ErrorValue)
+        if (rightValue is ErrorValue2)
             return rightValue;
 
         // These casts assume FormatCellText has turned every non-error scalar into a double.
@@ -287,7 +287,7 @@ internal partial class FormulaEvaluator3
         // errors are returned before the right side is evaluated.
         if (leftValue == null)
             leftValue = 0d;
-        else if (leftValue is ErrorValue)
+        else if (leftValue is ErrorValue2)
             return leftValue;
 
         object rightValue;
@@ -307,8 +307,8 @@ internal partial class FormulaEvaluator3
                 break;
         }
         if (rightValue == null)
-            return (ErrorValue)0;
-        if (rightValue is ErrorValue)
+            return (ErrorValue2)0;
+        if (rightValue is ErrorValue2)
             return rightValue;
 
         // Any array operand sends the whole division to the row-wise routine. Only two scalars
@@ -326,7 +326,7 @@ internal partial class FormulaEvaluator3
             FormulaNode2 argument = (FormulaNode2)node.GetChildren()[index];
             parts[index] = Evaluate(argument, cell);
             parts[index] = CellValueHelpers.FormatCellText(parts[index], Context2.BookModel().IsDate1904());
-            if (parts[index] is ErrorValue)
+            if (parts[index] is ErrorValue2)
                 return parts[index];
 
             switch (Type.GetTypeCode(parts[index].GetType()))
@@ -352,7 +352,7 @@ internal partial class FormulaEvaluator3
                     }
                     break;
                 default:
-                    return (ErrorValue)8;
+                    return (ErrorValue2)8;
             }
         }
 
@@ -370,7 +370,7 @@ internal partial class FormulaEvaluator3
         // sum below zero, which yields error code 5.
         double time = (hours * 3600 + minutes * 60 + seconds) / 86400d;
         if (time < 0d)
-            return (ErrorValue)5;
+            return (ErrorValue2)5;
         return time;
     }
 
@@ -380,7 +380,7 @@ internal partial class FormulaEvaluator3
         FormulaNode2 numberNode = (FormulaNode2)node.GetChildren()[0];
         object number = Evaluate(numberNode, cell);
         number = CellValueHelpers.FormatCellText(number, Context2.BookModel().IsDate1904());
-        if (number is ErrorValue)
+        if (number is ErrorValue2)
             return number;
 
         object digitsValue = null;
@@ -390,7 +390,7 @@ internal partial class FormulaEvaluator3
         {
             digitsValue = Evaluate((FormulaNode2)node.GetChildren()[1], cell);
             digitsValue = CellValueHelpers.FormatCellText(digitsValue, Context2.BookModel().IsDate1904());
-            if (digitsValue is ErrorValue)
+            if (digitsValue is ErrorValue2)
                 return digitsValue;
         }
 

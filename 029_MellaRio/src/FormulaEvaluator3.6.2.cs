@@ -14,7 +14,7 @@ internal partial class FormulaEvaluator3
 		{
 			return "";
 		}
-		if (obj is ErrorValue)
+		if (obj is ErrorValue2)
 		{
 			return obj;
 		}
@@ -33,7 +33,7 @@ internal partial class FormulaEvaluator3
 		{
 			return "";
 		}
-		if (obj is ErrorValue)
+		if (obj is ErrorValue2)
 		{
 			return obj;
 		}
@@ -59,7 +59,7 @@ internal partial class FormulaEvaluator3
 			return array;
 		}
 		obj = CellValueHelpers.ToStringValue(obj);
-		if (obj is ErrorValue)
+		if (obj is ErrorValue2)
 		{
 			return obj;
 		}
@@ -77,7 +77,7 @@ internal partial class FormulaEvaluator3
 		TypeCode typeCode = Type.GetTypeCode(obj.GetType());
 		if (typeCode == TypeCode.Boolean)
 		{
-			return ErrorValue.Value;
+			return ErrorValue2.Value;
 		}
 		if (typeCode != TypeCode.String)
 		{
@@ -86,12 +86,12 @@ internal partial class FormulaEvaluator3
 		string text = obj.ToString().Replace(RecordTableEnumerator.b("", 11), null);
 		if (string.IsNullOrEmpty(text))
 		{
-			return ErrorValue.Value;
+			return ErrorValue2.Value;
 		}
 		obj = TextHelper.ParseNumber(text, true);
 		if (obj is string)
 		{
-			return ErrorValue.Value;
+			return ErrorValue2.Value;
 		}
 		return obj;
 	}
@@ -198,7 +198,7 @@ internal partial class FormulaEvaluator3
 					{
 						return false;
 					}
-					if (obj is ErrorValue)
+					if (obj is ErrorValue2)
 					{
 						return obj;
 					}
@@ -307,7 +307,7 @@ internal partial class FormulaEvaluator3
 				{
 					if (!skipBlank)
 					{
-						return ErrorValue.Value;
+						return ErrorValue2.Value;
 					}
 					array[row - firstRow][column - firstColumn] = 0.0;
 					continue;
@@ -317,12 +317,12 @@ internal partial class FormulaEvaluator3
 				{
 					if (!skipBlank)
 					{
-						return ErrorValue.Value;
+						return ErrorValue2.Value;
 					}
 					array[row - firstRow][column - firstColumn] = 0.0;
 					continue;
 				}
-				if (value is ErrorValue)
+				if (value is ErrorValue2)
 				{
 					if (!skipInvalid)
 					{
@@ -342,7 +342,7 @@ internal partial class FormulaEvaluator3
 				default:
 					if (!skipInvalid)
 					{
-						return ErrorValue.Value;
+						return ErrorValue2.Value;
 					}
 					array[row - firstRow][column - firstColumn] = 0.0;
 					break;
@@ -380,7 +380,7 @@ internal partial class FormulaEvaluator3
 					array[row - firstRow][column - firstColumn] = 0.0;
 					continue;
 				}
-				if (value is ErrorValue)
+				if (value is ErrorValue2)
 				{
 					return value;
 				}

@@ -5,10 +5,10 @@ internal partial class FormulaEvaluator3 {
             && (functionName = node.GetParent().GetFunctionName()) != null
             && functionName == "" && firstRow != lastRow) {
             if (firstColumn != lastColumn) {
-                return ErrorValue.Value;
+                return ErrorValue2.Value;
             }
             if (cell.GetRow() < firstRow || cell.GetRow() > lastRow) {
-                return ErrorValue.Value;
+                return ErrorValue2.Value;
             }
             return ResolveCell(node, context, cell, cell.GetRow(), firstColumn);
         }
@@ -73,19 +73,19 @@ internal partial class FormulaEvaluator3 {
     private object EvaluateFunctionArguments(FormulaNode2 node, Cell3 cell) {
         object functionName = Evaluate((FormulaNode2)node.GetChildren()[0], cell);
         if (functionName == null) {
-            return ErrorValue.Value;
+            return ErrorValue2.Value;
         }
         object target = Evaluate((FormulaNode2)node.GetChildren()[1], cell);
         if (!(target is CellRange5)) {
-            return ErrorValue.Value;
+            return ErrorValue2.Value;
         }
         object[] arguments = new object[node.GetChildren().Count - 2];
         for (int index = 2; index < node.GetChildren().Count; index++) {
             object argument = Evaluate((FormulaNode2)node.GetChildren()[index], cell);
             if (argument == null) {
-                return ErrorValue.Value;
+                return ErrorValue2.Value;
             }
-            if (argument is ErrorValue) {
+            if (argument is ErrorValue2) {
                 return argument;
             }
             arguments[index - 2] = argument;

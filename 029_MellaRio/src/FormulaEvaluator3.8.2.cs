@@ -18,7 +18,7 @@ internal partial class FormulaEvaluator3 {
             }
             int[] clipped = NodeMatcher.ClipRange(cell, firstRow, firstColumn, lastRow, lastColumn);
             if (clipped == null) {
-                return ErrorValue.Value;
+                return ErrorValue2.Value;
             }
             return ResolveCell(node, sheet, cell, clipped[0], clipped[1]);
         }
@@ -122,7 +122,7 @@ internal partial class FormulaEvaluator3 {
                             if (value == null) {
                                 continue;
                             }
-                            if (value is ErrorValue) {
+                            if (value is ErrorValue2) {
                                 return value;
                             }
                             TypeCode typeCode = Type.GetTypeCode(value.GetType());
@@ -156,7 +156,7 @@ internal partial class FormulaEvaluator3 {
         case 3:
             return (double)(lastColumn - firstColumn + 1);
         case 4:
-            return ErrorValue.Value;
+            return ErrorValue2.Value;
         case 5:
         case 6: {
                 double counted = 0d;
@@ -189,21 +189,21 @@ internal partial class FormulaEvaluator3 {
                 return counted;
             }
         case 7:
-            return ErrorValue.Value;
+            return ErrorValue2.Value;
         case 8: {
                 if (inFormula || cell.IsFormula() || node.pdi().pdh()[0] != 66) {
                     return EvaluateRangeValues(node, sheet, cell, firstRow, lastRow, firstColumn, lastColumn);
                 }
                 if (node.pdi().pdh()[0] != 34) {
-                    return ErrorValue.Value;
+                    return ErrorValue2.Value;
                 }
                 if (node.pdi().pdi() == null) {
-                    return ErrorValue.Value;
+                    return ErrorValue2.Value;
                 }
                 FormulaNode2 outer = node.pdi().pdi();
                 string outerName = outer.pdg();
                 if (outerName == null || !(outerName == RecordTableEnumerator.b("", stringKey))) {
-                    return ErrorValue.Value;
+                    return ErrorValue2.Value;
                 }
                 if (outer.pdj()[1] == (object)node) {
                     return EvaluateRangeValues(node, sheet, cell, firstRow, lastRow, firstColumn, lastColumn);
@@ -227,7 +227,7 @@ internal partial class FormulaEvaluator3 {
                         } else {
                             value = ResolveCell(current);
                             value = CellValueHelpers.ToDoubleValue(value, Context2.acyd().xga());
-                            if (value is ErrorValue) {
+                            if (value is ErrorValue2) {
                                 return value;
                             }
                         }
@@ -261,7 +261,7 @@ internal partial class FormulaEvaluator3 {
                         if (value == null) {
                             continue;
                         }
-                        if (value is ErrorValue) {
+                        if (value is ErrorValue2) {
                             return value;
                         }
                         if (value is DateTime) {

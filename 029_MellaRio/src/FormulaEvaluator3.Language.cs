@@ -27,7 +27,7 @@ internal partial class FormulaEvaluator3
             double periodCount = (double)value;
             if ((period < 1.0) || (period > periodCount))
             {
-                return ErrorValue.NUM;
+                return ErrorValue2.NUM;
             }
             value = CellValueHelpers.FormatCellText(this.Evaluate((FormulaNode2)node.pdj()[3], cell), this.Context2.BookModel().xga());
             if (!(value is double))
@@ -57,7 +57,7 @@ internal partial class FormulaEvaluator3
             }
             if (paymentType < 0.0)
             {
-                return ErrorValue.NUM;
+                return ErrorValue2.NUM;
             }
 
             return FinancialFunctions.iie(rate, period, periodCount, presentValue, futureValue, paymentType);
@@ -68,39 +68,39 @@ internal partial class FormulaEvaluator3
             object values = this.Evaluate(tokenR, cell);
             if (!(values is Array))
             {
-                if (values is ErrorValue)
+                if (values is ErrorValue2)
                 {
                     return values;
                 }
                 if (!(values is double))
                 {
-                    return ErrorValue.VALUE;
+                    return ErrorValue2.VALUE;
                 }
                 if (node.pdj().Count <= 1)
                 {
-                    return ErrorValue.NUM;
+                    return ErrorValue2.NUM;
                 }
                 tokenR = (FormulaNode2)node.pdj()[1];
                 object guessValue = this.Evaluate(tokenR, cell);
                 if (!(guessValue is double))
                 {
-                    if (guessValue is ErrorValue)
+                    if (guessValue is ErrorValue2)
                     {
                         return guessValue;
                     }
-                    return ErrorValue.VALUE;
+                    return ErrorValue2.VALUE;
                 }
                 if ((double)guessValue + 1.0 <= double.Epsilon)
                 {
-                    return ErrorValue.VALUE;
+                    return ErrorValue2.VALUE;
                 }
-                return ErrorValue.NUM;
+                return ErrorValue2.NUM;
             }
             Array rows = (Array)values;
             object firstRow = rows.GetValue(0);
             if (!(firstRow is Array))
             {
-                return ErrorValue.NUM;
+                return ErrorValue2.NUM;
             }
             object firstElement = CellValueHelpers.FormatCellText(((Array)firstRow).GetValue(0), this.Context2.BookModel().xga());
             if (!(firstElement is double))
@@ -141,7 +141,7 @@ internal partial class FormulaEvaluator3
                     {
                         continue;
                     }
-                    if (element is ErrorValue)
+                    if (element is ErrorValue2)
                     {
                         return element;
                     }
@@ -157,7 +157,7 @@ internal partial class FormulaEvaluator3
                 }
             }
             if (cfs.Count < 1) {
-                return ErrorValue.NUM;
+                return ErrorValue2.NUM;
 			}
             double[] arrayCFs = (double[])cfs.ToArray(typeof(double));
             double Guess = 0.1;
@@ -177,9 +177,9 @@ internal partial class FormulaEvaluator3
         {
             FormulaNode2 tokenR = (FormulaNode2)node.pdj()[0];
             object objA = this.Evaluate(tokenR, cell);
-            if (objA is ErrorValue)
+            if (objA is ErrorValue2)
             {
-                return FormulaUtilities.IsStructural((ErrorValue)objA);
+                return FormulaUtilities.IsStructural((ErrorValue2)objA);
             }
             if (objA is object[][])
             {
@@ -191,17 +191,17 @@ internal partial class FormulaEvaluator3
         {
             FormulaNode2 tokenR = (FormulaNode2)node.pdj()[0];
             object objA = this.Evaluate(tokenR, cell);
-            if (objA is ErrorValue)
+            if (objA is ErrorValue2)
             {
-                switch ((ErrorValue)objA)
+                switch ((ErrorValue2)objA)
                 {
-                    case ErrorValue.NULL:
-                    case ErrorValue.NA:
-                    case ErrorValue.DIV0:
-                    case ErrorValue.REF:
-                    case ErrorValue.NUM:
-                    case ErrorValue.NAME:
-                    case ErrorValue.VALUE:
+                    case ErrorValue2.NULL:
+                    case ErrorValue2.NA:
+                    case ErrorValue2.DIV0:
+                    case ErrorValue2.REF:
+                    case ErrorValue2.NUM:
+                    case ErrorValue2.NAME:
+                    case ErrorValue2.VALUE:
                         tokenR = (FormulaNode2)node.pdj()[1];
                         return this.Evaluate(tokenR, cell);
                 }
@@ -216,18 +216,18 @@ internal partial class FormulaEvaluator3
             {
                 return true;
             }
-            if (!(objA is ErrorValue))
+            if (!(objA is ErrorValue2))
             {
                 return false;
             }
-            switch ((ErrorValue)objA)
+            switch ((ErrorValue2)objA)
             {
-                case ErrorValue.NULL:
-                case ErrorValue.DIV0:
-                case ErrorValue.REF:
-                case ErrorValue.NUM:
-                case ErrorValue.NAME:
-                case ErrorValue.VALUE:
+                case ErrorValue2.NULL:
+                case ErrorValue2.DIV0:
+                case ErrorValue2.REF:
+                case ErrorValue2.NUM:
+                case ErrorValue2.NAME:
+                case ErrorValue2.VALUE:
                     return true;
             }
             return false;
@@ -236,9 +236,9 @@ internal partial class FormulaEvaluator3
         {
             FormulaNode2 tokenR = (FormulaNode2)node.pdj()[0];
             object objA = this.Evaluate(tokenR, cell);
-            if (objA is ErrorValue)
+            if (objA is ErrorValue2)
             {
-                return ((ErrorValue)objA == ErrorValue.NA);
+                return ((ErrorValue2)objA == ErrorValue2.NA);
             }
             return false;
         }
@@ -308,7 +308,7 @@ internal partial class FormulaEvaluator3
             switch (num)
             {
                 case 0:
-                    if (resultA is ErrorValue)
+                    if (resultA is ErrorValue2)
                     {
                         return resultA;
                     }
@@ -361,14 +361,14 @@ internal partial class FormulaEvaluator3
             {
                 return 0.0;
             }
-            if (resultA is ErrorValue)
+            if (resultA is ErrorValue2)
             {
                 return resultA;
             }
             TypeCode typeType = Type.GetTypeCode(resultA.GetType());
             if (typeType != TypeCode.String)
             {
-                return ErrorValue.VALUE;
+                return ErrorValue2.VALUE;
             }
             StrValue = (string)resultA;
             try
@@ -377,7 +377,7 @@ internal partial class FormulaEvaluator3
                 double serial = Math.Floor(DateConverter.asia(parsed, this.Context2.BookModel().xga()));
                 if (serial <= 0.0)
                 {
-                    newVal = ErrorValue.VALUE;
+                    newVal = ErrorValue2.VALUE;
                 }
                 else
                 {
@@ -386,7 +386,7 @@ internal partial class FormulaEvaluator3
             }
             catch
             {
-                newVal = ErrorValue.VALUE;
+                newVal = ErrorValue2.VALUE;
             }
             return newVal;
         }
@@ -401,14 +401,14 @@ internal partial class FormulaEvaluator3
             {
                 return 0.0;
             }
-            if (resultA is ErrorValue)
+            if (resultA is ErrorValue2)
             {
                 return resultA;
             }
             TypeCode typeType = Type.GetTypeCode(resultA.GetType());
             if (typeType != TypeCode.String)
             {
-                return ErrorValue.VALUE;
+                return ErrorValue2.VALUE;
             }
             StrValue = (string)resultA;
             try
@@ -417,7 +417,7 @@ internal partial class FormulaEvaluator3
                 intObj = DateConverter.asia(parsed, this.Context2.BookModel().xga());
                 if (intObj <= 0.0)
                 {
-                    newVal = ErrorValue.VALUE;
+                    newVal = ErrorValue2.VALUE;
                 }
                 else
                 {
@@ -426,7 +426,7 @@ internal partial class FormulaEvaluator3
             }
             catch
             {
-                newVal = ErrorValue.VALUE;
+                newVal = ErrorValue2.VALUE;
             }
             return newVal;
         }

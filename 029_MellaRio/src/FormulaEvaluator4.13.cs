@@ -232,12 +232,12 @@ internal partial class FormulaEvaluator4
 		{
 			return null;
 		}
-		FormulaNode2 node = cellTable.get_Workbook().rew().khs((Cell3)null, data, 0);
+		FormulaNode2 node = cellTable.Workbook.rew().khs((Cell3)null, data, 0);
 		if (node == null)
 		{
 			return null;
 		}
-		CellStyle5 evaluator = new CellStyle5(cellTable.get_Workbook().rdq());
+		CellStyle5 evaluator = new CellStyle5(cellTable.Workbook.rdq());
 		return evaluator.ahwz(node, (Cell3)null);
 	}
 
@@ -251,9 +251,9 @@ internal partial class FormulaEvaluator4
 			return ResultFactory2.adax(style.oqy(), count, records, hasError);
 		}
 		isExporting = true;
-		cellTable.get_Workbook().rcx(this);
+		cellTable.Workbook.rcx(this);
 		object result = JoinItemsReversed(style.ooq.oon.anqx);
-		cellTable.get_Workbook().rcx(null);
+		cellTable.Workbook.rcx(null);
 		return result;
 	}
 

@@ -9,14 +9,14 @@ internal partial class FormulaEvaluator
 		{
 			FormulaNode2 argument = (FormulaNode2)function.GetArguments()[i];
 			object value = Evaluate(argument, cell);
-			if (value is ErrorValue)
+			if (value is ErrorValue2)
 			{
 				return value;
 			}
 			values[i] = value;
 		}
 		object result = CellValueHelpers.ApplyArrayOperation(values[0], values[1], Context.BookModel());
-		if (result is ErrorValue)
+		if (result is ErrorValue2)
 		{
 			return result;
 		}
@@ -39,7 +39,7 @@ internal partial class FormulaEvaluator
 			FormulaNode2 argument = (FormulaNode2)function.GetArguments()[i];
 			object value = Evaluate(argument, cell);
 			value = CellValueHelpers.ToNumericArray(value, cell, Context.BookModel().UsesDate1904(), false);
-			if (value is ErrorValue)
+			if (value is ErrorValue2)
 			{
 				return value;
 			}
@@ -52,12 +52,12 @@ internal partial class FormulaEvaluator
 			case "ARRAY_FUNCTION_1":
 			{
 				object first = EvaluateOptionalArgument((FormulaNode2)function.GetArguments()[1], cell);
-				if (first is ErrorValue)
+				if (first is ErrorValue2)
 				{
 					return first;
 				}
 				object second = EvaluateOptionalArgument((FormulaNode2)function.GetArguments()[2], cell);
-				if (second is ErrorValue)
+				if (second is ErrorValue2)
 				{
 					return second;
 				}
@@ -66,7 +66,7 @@ internal partial class FormulaEvaluator
 			case "ARRAY_FUNCTION_2":
 			{
 				object first = EvaluateOptionalArgument((FormulaNode2)function.GetArguments()[1], cell);
-				if (first is ErrorValue)
+				if (first is ErrorValue2)
 				{
 					return first;
 				}
@@ -75,7 +75,7 @@ internal partial class FormulaEvaluator
 					return DistributionFunctions.Quantile((double[])values[0], (double)first);
 				}
 				object second = EvaluateOptionalArgument((FormulaNode2)function.GetArguments()[2], cell);
-				if (second is ErrorValue)
+				if (second is ErrorValue2)
 				{
 					return second;
 				}
@@ -88,23 +88,23 @@ internal partial class FormulaEvaluator
 				{
 					return SpecialFunctions2.DifferenceOfSquaresSum((double[])values[0], (double[])values[1]);
 				}
-				return ErrorValue.NotAvailable;
+				return ErrorValue2.NotAvailable;
 			case "ARRAY_FUNCTION_5":
 				if (((double[])values[0]).Length == ((double[])values[1]).Length)
 				{
 					return SpecialFunctions2.SumOfSquaredPairs((double[])values[0], (double[])values[1]);
 				}
-				return ErrorValue.NotAvailable;
+				return ErrorValue2.NotAvailable;
 			case "ARRAY_FUNCTION_6":
 				if (((double[])values[0]).Length == ((double[])values[1]).Length)
 				{
 					return SpecialFunctions2.SquaredEuclideanDistance((double[])values[0], (double[])values[1]);
 				}
-				return ErrorValue.NotAvailable;
+				return ErrorValue2.NotAvailable;
 			case "ARRAY_FUNCTION_7":
 			{
 				object first = EvaluateOptionalArgument((FormulaNode2)function.GetArguments()[1], cell);
-				if (first is ErrorValue)
+				if (first is ErrorValue2)
 				{
 					return first;
 				}
@@ -113,7 +113,7 @@ internal partial class FormulaEvaluator
 			case "ARRAY_FUNCTION_8":
 			{
 				object first = EvaluateOptionalArgument((FormulaNode2)function.GetArguments()[1], cell);
-				if (first is ErrorValue)
+				if (first is ErrorValue2)
 				{
 					return first;
 				}
@@ -122,7 +122,7 @@ internal partial class FormulaEvaluator
 					return DistributionFunctions.OneSampleTestPValue((double[])values[0], (double)first);
 				}
 				object second = EvaluateOptionalArgument((FormulaNode2)function.GetArguments()[2], cell);
-				if (second is ErrorValue)
+				if (second is ErrorValue2)
 				{
 					return second;
 				}
@@ -152,29 +152,29 @@ internal partial class FormulaEvaluator
 		}
 		if (third == null)
 		{
-			return ErrorValue.Num;
+			return ErrorValue2.Num;
 		}
 		if (fourth == null)
 		{
 			fourth = 0d;
 		}
 		first = CellValueHelpers.FormatCellText(first, Context.BookModel().UsesDate1904());
-		if (first is ErrorValue)
+		if (first is ErrorValue2)
 		{
 			return first;
 		}
 		second = CellValueHelpers.FormatCellText(second, Context.BookModel().UsesDate1904());
-		if (second is ErrorValue)
+		if (second is ErrorValue2)
 		{
 			return second;
 		}
 		third = CellValueHelpers.FormatCellText(third, Context.BookModel().UsesDate1904());
-		if (third is ErrorValue)
+		if (third is ErrorValue2)
 		{
 			return third;
 		}
 		fourth = CellValueHelpers.FormatCellText(fourth, Context.BookModel().UsesDate1904());
-		if (fourth is ErrorValue)
+		if (fourth is ErrorValue2)
 		{
 			return fourth;
 		}
@@ -183,7 +183,7 @@ internal partial class FormulaEvaluator
 		double thirdValue = (double)third;
 		if (thirdValue == 0d)
 		{
-			return ErrorValue.Num;
+			return ErrorValue2.Num;
 		}
 		double fourthValue = (double)fourth;
 		double fifthValue = 2d;
@@ -198,7 +198,7 @@ internal partial class FormulaEvaluator
 			}
 			else
 			{
-				if (fifth is ErrorValue)
+				if (fifth is ErrorValue2)
 				{
 					return fifth;
 				}

@@ -16,9 +16,9 @@ internal class FormulaUtilities
             {
                 for (int j = 0; j < width; ++j)
                 {
-                    if (values[i][j] is ErrorValue)
+                    if (values[i][j] is ErrorValue2)
                     {
-                        retval[i][j] = IsStructural((ErrorValue)values[i][j]);
+                        retval[i][j] = IsStructural((ErrorValue2)values[i][j]);
                     }
                     else if (values[i][j] == null)
                     {
@@ -41,22 +41,22 @@ internal class FormulaUtilities
         return retval;
     }
 
-    internal static bool IsStructural(ErrorValue value)
+    internal static bool IsStructural(ErrorValue2 value)
     {
         switch (value)
         {
-            case ErrorValue.Null:
-            case ErrorValue.Value:
-            case ErrorValue.Reference:
-            case ErrorValue.Name:
-            case ErrorValue.Number:
-            case ErrorValue.NotAvailable:
-            case ErrorValue.Spill:
+            case ErrorValue2.Null:
+            case ErrorValue2.Value:
+            case ErrorValue2.Reference:
+            case ErrorValue2.Name:
+            case ErrorValue2.Number:
+            case ErrorValue2.NotAvailable:
+            case ErrorValue2.Spill:
             {
                 return true;
             }
-            case ErrorValue.DivideByZero:
-            case ErrorValue.GettingData:
+            case ErrorValue2.DivideByZero:
+            case ErrorValue2.GettingData:
             {
                 return false;
             }

@@ -43,7 +43,7 @@ internal class FormulaWriter2
 
     internal void WriteCell(SharedFormula cell)
     {
-        if (cell.get_IsClean())
+        if (cell.IsClean)
         {
             return;
         }
@@ -69,17 +69,17 @@ internal class FormulaWriter2
             return;
         }
         byte[] buffer = null;
-        if (cell.get_ValueKind() != HorizontalAlign.Any)
+        if (cell.ValueKind != HorizontalAlign.Any)
         {
-            if (!string.IsNullOrEmpty(cell.get_Text()) || cell.get_TextBytes() != null)
+            if (!string.IsNullOrEmpty(cell.Text) || cell.get_TextBytes() != null)
             {
                 if (cell.get_TextBytes() != null)
                 {
                     buffer = cell.get_TextBytes();
                 }
-                else if (cell.get_ValueKind() != HorizontalAlign.List && cell.get_Text()[0] == '=')
+                else if (cell.ValueKind != HorizontalAlign.List && cell.Text[0] == '=')
                 {
-                    buffer = sheet.Records().rhn().kkk(cell.get_Text(), MaxRow(), MaxColumn(), GridlineMode.Default, OperandKind.Reference, true, false);
+                    buffer = sheet.Records().rhn().kkk(cell.Text, MaxRow(), MaxColumn(), GridlineMode.Default, OperandKind.Reference, true, false);
                 }
                 else
                 {
@@ -89,12 +89,12 @@ internal class FormulaWriter2
             }
         }
         byte[] rgce = null;
-        PhaseKind mode = cell.get_Mode();
+        PhaseKind mode = cell.Mode;
         if (mode != PhaseKind.Between && mode != PhaseKind.NotBetween)
         {
             return;
         }
-        HorizontalAlign kind = cell.get_ValueKind();
+        HorizontalAlign kind = cell.ValueKind;
         if (kind == HorizontalAlign.List || kind == HorizontalAlign.Custom || kind == HorizontalAlign.Any)
         {
             return;
@@ -103,11 +103,11 @@ internal class FormulaWriter2
         {
             rgce = cell.get_FormulaBytes();
         }
-        else if (cell.get_Formula() != null)
+        else if (cell.Formula != null)
         {
-            if (cell.get_Formula()[0] == '=')
+            if (cell.Formula[0] == '=')
             {
-                rgce = sheet.Records().rhn().kkk(cell.get_Formula(), MaxRow(), MaxColumn(), GridlineMode.Default, OperandKind.Value, true, false);
+                rgce = sheet.Records().rhn().kkk(cell.Formula, MaxRow(), MaxColumn(), GridlineMode.Default, OperandKind.Value, true, false);
             }
             else
             {
@@ -119,7 +119,7 @@ internal class FormulaWriter2
 
     private byte[] BuildValueBytes(SharedFormula cell, int which)
     {
-        string str = which == 1 ? cell.get_Text() : cell.get_Formula();
+        string str = which == 1 ? cell.Text : cell.Formula;
         if (str == null || str == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("栆", 14))
         {
             byte[] missing = new byte[9];
@@ -130,7 +130,7 @@ internal class FormulaWriter2
         {
             throw new CriteriaException(StatusCode.InvalidValue, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("栤", 14));
         }
-        HorizontalAlign imG = cell.get_ValueKind();
+        HorizontalAlign imG = cell.ValueKind;
         switch (imG)
         {
             case HorizontalAlign.Integer:

@@ -54,29 +54,29 @@ internal class FrameShape : ShapeRenderer4 {
             {
                 // Each code maps to one slot, so if the same code appears twice, the last token in
                 // the list wins.
-                if (token.get_Code() == 327)
+                if (token.Code == 327)
                 {
-                    adjust1 = System.Convert.ToInt32(token.get_Value());
+                    adjust1 = System.Convert.ToInt32(token.Value);
                 }
-                if (token.get_Code() == 328)
+                if (token.Code == 328)
                 {
-                    adjust2 = System.Convert.ToInt32(token.get_Value());
+                    adjust2 = System.Convert.ToInt32(token.Value);
                 }
-                if (token.get_Code() == 329)
+                if (token.Code == 329)
                 {
-                    adjust3 = System.Convert.ToInt32(token.get_Value());
+                    adjust3 = System.Convert.ToInt32(token.Value);
                 }
-                if (token.get_Code() == 330)
+                if (token.Code == 330)
                 {
-                    adjust4 = System.Convert.ToInt32(token.get_Value());
+                    adjust4 = System.Convert.ToInt32(token.Value);
                 }
-                if (token.get_Code() == 331)
+                if (token.Code == 331)
                 {
-                    adjust5 = System.Convert.ToInt32(token.get_Value());
+                    adjust5 = System.Convert.ToInt32(token.Value);
                 }
-                if (token.get_Code() == 332)
+                if (token.Code == 332)
                 {
-                    adjust6 = System.Convert.ToInt32(token.get_Value());
+                    adjust6 = System.Convert.ToInt32(token.Value);
                 }
             }
             Adjustments = new int[]{adjust1, adjust2, adjust3, adjust4, adjust5, adjust6};

@@ -64,9 +64,9 @@ internal class GeometryShape : ShapeRenderer4
                     // Three entries are taken in order without checking their codes.
                     if (count == 3)
                     {
-                        adjust1 = System.Convert.ToInt32(((PathToken)Shape.canvas.adjustments[0]).get_Value());
-                        adjust2 = System.Convert.ToInt32(((PathToken)Shape.canvas.adjustments[1]).get_Value());
-                        adjust3 = System.Convert.ToInt32(((PathToken)Shape.canvas.adjustments[2]).get_Value());
+                        adjust1 = System.Convert.ToInt32(((PathToken)Shape.canvas.adjustments[0]).Value);
+                        adjust2 = System.Convert.ToInt32(((PathToken)Shape.canvas.adjustments[1]).Value);
+                        adjust3 = System.Convert.ToInt32(((PathToken)Shape.canvas.adjustments[2]).Value);
                     }
                     else
                     {
@@ -75,34 +75,34 @@ internal class GeometryShape : ShapeRenderer4
                         adjust3 = 18900;
                     }
                 }
-                else if (((PathToken)Shape.canvas.adjustments[0]).get_Code() == 327 && ((PathToken)Shape.canvas.adjustments[1]).get_Code() == 328)
+                else if (((PathToken)Shape.canvas.adjustments[0]).Code == 327 && ((PathToken)Shape.canvas.adjustments[1]).Code == 328)
                 {
-                    adjust1 = System.Convert.ToInt32(((PathToken)Shape.canvas.adjustments[0]).get_Value());
-                    adjust2 = System.Convert.ToInt32(((PathToken)Shape.canvas.adjustments[1]).get_Value());
+                    adjust1 = System.Convert.ToInt32(((PathToken)Shape.canvas.adjustments[0]).Value);
+                    adjust2 = System.Convert.ToInt32(((PathToken)Shape.canvas.adjustments[1]).Value);
                     adjust3 = 18900;
                 }
-                else if (((PathToken)Shape.canvas.adjustments[0]).get_Code() == 327 && ((PathToken)Shape.canvas.adjustments[1]).get_Code() == 329)
+                else if (((PathToken)Shape.canvas.adjustments[0]).Code == 327 && ((PathToken)Shape.canvas.adjustments[1]).Code == 329)
                 {
-                    adjust1 = System.Convert.ToInt32(((PathToken)Shape.canvas.adjustments[0]).get_Value());
+                    adjust1 = System.Convert.ToInt32(((PathToken)Shape.canvas.adjustments[0]).Value);
                     adjust2 = 5400;
-                    adjust3 = System.Convert.ToInt32(((PathToken)Shape.canvas.adjustments[1]).get_Value());
+                    adjust3 = System.Convert.ToInt32(((PathToken)Shape.canvas.adjustments[1]).Value);
                 }
-                else if (((PathToken)Shape.canvas.adjustments[0]).get_Code() == 328 && ((PathToken)Shape.canvas.adjustments[1]).get_Code() == 329)
+                else if (((PathToken)Shape.canvas.adjustments[0]).Code == 328 && ((PathToken)Shape.canvas.adjustments[1]).Code == 329)
                 {
                     adjust1 = 5400;
-                    adjust2 = System.Convert.ToInt32(((PathToken)Shape.canvas.adjustments[0]).get_Value());
-                    adjust3 = System.Convert.ToInt32(((PathToken)Shape.canvas.adjustments[1]).get_Value());
+                    adjust2 = System.Convert.ToInt32(((PathToken)Shape.canvas.adjustments[0]).Value);
+                    adjust3 = System.Convert.ToInt32(((PathToken)Shape.canvas.adjustments[1]).Value);
                 }
             }
-            else if (((PathToken)Shape.canvas.adjustments[0]).get_Code() == 328)
+            else if (((PathToken)Shape.canvas.adjustments[0]).Code == 328)
             {
                 adjust1 = 5400;
-                adjust2 = System.Convert.ToInt32(((PathToken)Shape.canvas.adjustments[0]).get_Value());
+                adjust2 = System.Convert.ToInt32(((PathToken)Shape.canvas.adjustments[0]).Value);
                 adjust3 = 18900;
             }
-            else if (((PathToken)Shape.canvas.adjustments[0]).get_Code() == 327)
+            else if (((PathToken)Shape.canvas.adjustments[0]).Code == 327)
             {
-                adjust1 = System.Convert.ToInt32(((PathToken)Shape.canvas.adjustments[0]).get_Value());
+                adjust1 = System.Convert.ToInt32(((PathToken)Shape.canvas.adjustments[0]).Value);
                 adjust2 = 5400;
                 adjust3 = 18900;
             }
@@ -110,7 +110,7 @@ internal class GeometryShape : ShapeRenderer4
             {
                 adjust1 = 5400;
                 adjust2 = 5400;
-                adjust3 = System.Convert.ToInt32(((PathToken)Shape.canvas.adjustments[0]).get_Value());
+                adjust3 = System.Convert.ToInt32(((PathToken)Shape.canvas.adjustments[0]).Value);
             }
             // A fresh array is assigned so the static tables are never touched; only this
             // instance's handle values change.

@@ -9,44 +9,44 @@ internal struct GraphicsHelper
 
     internal static Brush CreateFillBrushForPath(ShapeFormat3 format, GraphicsPath path)
     {
-        if (format.get_IsVisible())
+        if (format.IsVisible)
             return new SolidBrush(Color.Empty);
         if (!format.HasFill())
-            return new SolidBrush(format.get_OutlineColor());
-        Brush current = format.get_Fill().CreateBrush(path, null, false, 1f);
+            return new SolidBrush(format.OutlineColor);
+        Brush current = format.Fill.CreateBrush(path, null, false, 1f);
         return current;
     }
 
     internal static Brush CreateFillBrushForPathScaled(ShapeFormat3 format, GraphicsPath path, float factor, float offset)
     {
-        if (format.get_IsVisible())
+        if (format.IsVisible)
             return new SolidBrush(Color.Empty);
         if (!format.HasFill())
-            return new SolidBrush(format.get_OutlineColor());
-        return format.get_Fill().CreateBrush(format, path, factor, offset);
+            return new SolidBrush(format.OutlineColor);
+        return format.Fill.CreateBrush(format, path, factor, offset);
     }
 
     internal static Brush CreateFillBrushForRect(ShapeFormat3 format, RectangleF rect)
     {
-        if (format.get_IsVisible())
+        if (format.IsVisible)
             return new SolidBrush(Color.Empty);
         if (!format.HasFill())
-            return new SolidBrush(format.get_OutlineColor());
-        return format.get_Fill().CreateBrush(rect);
+            return new SolidBrush(format.OutlineColor);
+        return format.Fill.CreateBrush(rect);
     }
 
     internal static Brush CreateFillBrushForRectScaled(ShapeFormat3 format, RectangleF rect, float factor, float offset)
     {
-        if (format.get_IsVisible())
+        if (format.IsVisible)
             return new SolidBrush(Color.Empty);
         if (!format.HasFill())
             return new SolidBrush(GetShadedColor(format, factor, offset));
-        return format.get_Fill().CreateBrush(rect);
+        return format.Fill.CreateBrush(rect);
     }
 
     private static Color GetShadedColor(ShapeFormat3 format, float factor, float offset)
     {
-        Color color = format.get_OutlineColor();
+        Color color = format.OutlineColor;
         float alpha = color.A;
         float red = color.R + (int)offset;
         red = Math.Max(0f, Math.Min(red, 255f)) * factor;
@@ -1065,10 +1065,10 @@ internal struct GraphicsHelper
         {
             foreach (PathToken token in adjustments)
             {
-                if (token.get_Code() == 327)
-                    adjustX = Convert.ToSingle(token.get_Value());
-                if (token.get_Code() == 328)
-                    adjustY = Convert.ToSingle(token.get_Value());
+                if (token.Code == 327)
+                    adjustX = Convert.ToSingle(token.Value);
+                if (token.Code == 328)
+                    adjustY = Convert.ToSingle(token.Value);
             }
             labelWidth = Math.Abs(shape.getWidth() * (adjustX / 21600f));
             labelHeight = Math.Abs(shape.getHeight() * (adjustY / 21600f));
@@ -1235,10 +1235,10 @@ internal struct GraphicsHelper
         float offset = 0f;
         float lineWidth = 0f;
         float borderWidth = 0f;
-        if (shape.canvas.adjustments.Count > 0 && ((PathToken)shape.canvas.adjustments[0]).get_Code() == 327)
+        if (shape.canvas.adjustments.Count > 0 && ((PathToken)shape.canvas.adjustments[0]).Code == 327)
         {
             float size = shape.getWidth() > shape.getHeight() ? shape.getWidth() : shape.getHeight();
-            offset = size * (Convert.ToSingle(((PathToken)shape.canvas.adjustments[0]).get_Value()) - 10800f) / 21600f;
+            offset = size * (Convert.ToSingle(((PathToken)shape.canvas.adjustments[0]).Value) - 10800f) / 21600f;
         }
         ShapeStyle3 style = shape.getLineStyle();
         if (style.Offset() != PaperSize2.None)
@@ -1294,7 +1294,7 @@ internal struct GraphicsHelper
         if (shape.canvas != null)
         {
             float size = shape.getWidth() > shape.getHeight() ? shape.getWidth() : shape.getHeight();
-            offset = size * (Convert.ToSingle(((PathToken)shape.canvas.adjustments[0]).get_Value()) - 10800f) / 21600f;
+            offset = size * (Convert.ToSingle(((PathToken)shape.canvas.adjustments[0]).Value) - 10800f) / 21600f;
         }
         else
         {
@@ -1432,10 +1432,10 @@ internal struct GraphicsHelper
         float value = shape.getLineStyle().BorderWidth();
         if (shape.canvas.adjustments.Count > 0)
         {
-            adjustX1 = ((PathToken)shape.canvas.adjustments[0]).get_Value() / 21600f * width;
-            adjustY1 = ((PathToken)shape.canvas.adjustments[1]).get_Value() / 21600f * height;
-            adjustX2 = ((PathToken)shape.canvas.adjustments[2]).get_Value() / 21600f * width;
-            adjustY2 = ((PathToken)shape.canvas.adjustments[3]).get_Value() / 21600f * height;
+            adjustX1 = ((PathToken)shape.canvas.adjustments[0]).Value / 21600f * width;
+            adjustY1 = ((PathToken)shape.canvas.adjustments[1]).Value / 21600f * height;
+            adjustX2 = ((PathToken)shape.canvas.adjustments[2]).Value / 21600f * width;
+            adjustY2 = ((PathToken)shape.canvas.adjustments[3]).Value / 21600f * height;
         }
         shape.getIsHidden();
         shape.getIsLocked();

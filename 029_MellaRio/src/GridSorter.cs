@@ -386,7 +386,7 @@ internal   partial class  GridSorter
             range    =   style.ResolvedBounds();
         }
 
-        sheet.get_Workbook().rdq().acyk();
+        sheet.Workbook.rdq().acyk();
 
         for(int i = 0; i < entries.Count; i++)
         {

@@ -25,16 +25,16 @@ internal class HeptagonShape : ShapeRenderer4
             case 1:
                 // Here the lone token sets the head position and the stem keeps its default.
                 // Otherwise it sets the stem width.
-                if (((PathToken)Shape.canvas.aefw[0]).get_Code() == 327)
+                if (((PathToken)Shape.canvas.aefw[0]).Code == 327)
                 {
                     // headOffset is the stem length from the flat end. With height 100 and value
                     // 5400, that is 100 - 25 = 75.
-                    headOffset = bounds.Height - Convert.ToSingle(((PathToken)Shape.canvas.aefw[0]).get_Value()) / 21600F * bounds.Height;
+                    headOffset = bounds.Height - Convert.ToSingle(((PathToken)Shape.canvas.aefw[0]).Value) / 21600F * bounds.Height;
                     stemWidth = bounds.Width - 2.0F * (bounds.Width * 0.24842593F);
                 }
                 else
                 {
-                    stemWidth = bounds.Width - 2.0F * (Convert.ToSingle(((PathToken)Shape.canvas.aefw[0]).get_Value()) / 21600F) * bounds.Width;
+                    stemWidth = bounds.Width - 2.0F * (Convert.ToSingle(((PathToken)Shape.canvas.aefw[0]).Value) / 21600F) * bounds.Width;
                     // The default stem length is about 74.8% of the height, the same as the
                     // default branch below.
                     headOffset = bounds.Height * 0.74819446F;
@@ -44,8 +44,8 @@ internal class HeptagonShape : ShapeRenderer4
             case 2:
                 // With two tokens, the second is the stem margin and the first scales directly to
                 // headOffset, with no subtraction from the height.
-                stemWidth = bounds.Width - 2.0F * (Convert.ToSingle(((PathToken)Shape.canvas.aefw[1]).get_Value()) / 21600F) * bounds.Width;
-                headOffset = Convert.ToSingle(((PathToken)Shape.canvas.aefw[0]).get_Value()) / 21600F * bounds.Height;
+                stemWidth = bounds.Width - 2.0F * (Convert.ToSingle(((PathToken)Shape.canvas.aefw[1]).Value) / 21600F) * bounds.Width;
+                headOffset = Convert.ToSingle(((PathToken)Shape.canvas.aefw[0]).Value) / 21600F * bounds.Height;
                 break;
 
             default:

@@ -32,7 +32,7 @@ internal class HexagonArrowShape:ShapeRenderer4
 				{
 					// Only the first adjustment is used, as a fraction of 21600. For example,
 					// 16200 gives inset = width - width*0.75, a quarter of the width.
-					inset=((float) width-(float) width*(Convert.ToSingle(((PathToken) Shape.canvas.Adjustments[0]).get_Value())/21600));
+					inset=((float) width-(float) width*(Convert.ToSingle(((PathToken) Shape.canvas.Adjustments[0]).Value)/21600));
 				}
 				else
 				{

@@ -22,7 +22,7 @@ internal class HexagonShape4 : ShapeRenderer4
         {
             // The inset is the first adjustment's share of 21600, taken from the shorter side. For
             // example, 5400 on a 100x60 shape gives 15.
-            tempClip = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600;
+            tempClip = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600;
         }
         else
         {

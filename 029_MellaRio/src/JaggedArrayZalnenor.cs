@@ -124,7 +124,7 @@ internal class JaggedArrayZalnenor
 					}
 					for (int column = sourceColumns; column < columns; column++)
 					{
-						target[row][column] = ErrorValue.NotAvailable;
+						target[row][column] = ErrorValue2.NotAvailable;
 					}
 				}
 			}
@@ -139,7 +139,7 @@ internal class JaggedArrayZalnenor
 					{
 						for (int column = 0; column < columns; column++)
 						{
-							target[row][column] = ErrorValue.NotAvailable;
+							target[row][column] = ErrorValue2.NotAvailable;
 						}
 					}
 					else if (source[row] != null)
@@ -165,7 +165,7 @@ internal class JaggedArrayZalnenor
 					{
 						for (int column = 0; column < columns; column++)
 						{
-							target[row][column] = ErrorValue.NotAvailable;
+							target[row][column] = ErrorValue2.NotAvailable;
 						}
 						continue;
 					}
@@ -180,7 +180,7 @@ internal class JaggedArrayZalnenor
 					}
 					for (int column = sourceColumns; column < columns; column++)
 					{
-						target[row][column] = ErrorValue.NotAvailable;
+						target[row][column] = ErrorValue2.NotAvailable;
 					}
 				}
 			}
@@ -580,7 +580,7 @@ internal class JaggedArrayZalnenor
 			for (int j = 0; j < row.Length; j++)
 			{
 				object item = NumericZalnenor.AbsoluteValue(row.GetValue(j), workbook.BookModel().xga());
-				if (item is ErrorValue)
+				if (item is ErrorValue2)
 				{
 					return item;
 				}
@@ -631,11 +631,11 @@ internal class JaggedArrayZalnenor
 				}
 				// The left error is checked first, so when both cells are errors the left one
 				// wins.
-				if (value is ErrorValue)
+				if (value is ErrorValue2)
 				{
 					return value;
 				}
-				if (value2 is ErrorValue)
+				if (value2 is ErrorValue2)
 				{
 					return value2;
 				}
@@ -739,7 +739,7 @@ internal class JaggedArrayZalnenor
 
 	/// <summary>
 	/// Converts every cell with ToNumericValue. Input that is not a double or object table gives
-	/// ErrorValue.Value.
+	/// ErrorValue2.Value.
 	/// </summary>
 	internal static object MapWithFlag(object values, bool flag)
 	{
@@ -780,7 +780,7 @@ internal class JaggedArrayZalnenor
 			}
 			return result;
 		}
-		return ErrorValue.Value;
+		return ErrorValue2.Value;
 	}
 
 	/// <summary>

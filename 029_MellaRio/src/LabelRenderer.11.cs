@@ -154,7 +154,7 @@ internal partial struct LabelRenderer
         {
             ModelNode node = (ModelNode)nodes[index];
             string text = CellTextRenderer.FormatValue(preview.RendererHost(), node.__n5feceb66ffc86f38d952786c(), node.GetName(), node.HasValue());
-            System.Drawing.Size size = RotatedTextHelper.MeasureRotatedTextArea(canvas, text, angle, format.get_Font(), area, (PatternKind)1, (PatternKind)1);
+            System.Drawing.Size size = RotatedTextHelper.MeasureRotatedTextArea(canvas, text, angle, format.Font, area, (PatternKind)1, (PatternKind)1);
             if (size.Width > maxWidth)
             {
                 maxWidth = size.Width;
@@ -206,7 +206,7 @@ internal partial struct LabelRenderer
                 }
                 text = CellTextRenderer.FormatValue(preview.RendererHost(), (object)value, numberFormat, linked);
             }
-            System.Drawing.Size size = RotatedTextHelper.MeasureRotatedText(axis.Owner2().__nd59eced1ded07f84c145592f(), text, format.__nef2d127de37b942baad06145(), format.get_Font(), axis.Owner2().OverlayHost().gac.Size, (PatternKind)1, (PatternKind)1);
+            System.Drawing.Size size = RotatedTextHelper.MeasureRotatedText(axis.Owner2().__nd59eced1ded07f84c145592f(), text, format.__nef2d127de37b942baad06145(), format.Font, axis.Owner2().OverlayHost().gac.Size, (PatternKind)1, (PatternKind)1);
             if (index == 0)
             {
                 first = vertical ? size.Width / 2 : size.Height / 2;

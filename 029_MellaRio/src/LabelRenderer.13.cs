@@ -247,17 +247,17 @@ internal partial struct LabelRenderer
                     format.__nef2d127de37b942baad06145() == -90 || !anchored)
                 {
                     System.Drawing.Size size = RotatedTextHelper.MeasureRotatedTextArea(canvas, text, format.__nef2d127de37b942baad06145(),
-                        format.get_Font(), rc.Size, (PatternKind)1, (PatternKind)1);
-                    RotatedTextHelper.MeasureEllipsizedText(canvas, text, format.get_Font(), new System.Drawing.SizeF(rc.Height, rc.Width));
+                        format.Font, rc.Size, (PatternKind)1, (PatternKind)1);
+                    RotatedTextHelper.MeasureEllipsizedText(canvas, text, format.Font, new System.Drawing.SizeF(rc.Height, rc.Width));
                     // The measured rotated height replaces the slot height before drawing. This
                     // lets tall rotated text extend past the nominal margin.
                     rc.Height = size.Height;
-                    DrawRotatedText(canvas, System.Drawing.Rectangle.Round(rc), text, format.__nef2d127de37b942baad06145(), format.get_Font(), fontColor, (PatternKind)1, (PatternKind)1);
+                    DrawRotatedText(canvas, System.Drawing.Rectangle.Round(rc), text, format.__nef2d127de37b942baad06145(), format.Font, fontColor, (PatternKind)1, (PatternKind)1);
                 }
                 else
                 {
                     DrawAngledText(canvas, text, pts, new System.Drawing.SizeF(axis.bottomMargin, axis.rightMargin), format.__nef2d127de37b942baad06145(),
-                        format.get_Font(), fontColor, axis.Pane());
+                        format.Font, fontColor, axis.Pane());
                 }
             }
         }
@@ -287,7 +287,7 @@ internal partial struct LabelRenderer
             ModelNode node = (ModelNode)first[0];
             string caption = CellTextRenderer.FormatValue(preview.RendererHost(), node.__n5feceb66ffc86f38d952786c(), node.GetName(), node.HasValue());
 
-            RotatedTextHelper.MeasureRotatedTextArea(axis.Owner2().__nd59eced1ded07f84c145592f(), caption, 0, format.get_Font(), new System.Drawing.SizeF(bounds.Width, bounds.Height), (PatternKind)1, (PatternKind)1);
+            RotatedTextHelper.MeasureRotatedTextArea(axis.Owner2().__nd59eced1ded07f84c145592f(), caption, 0, format.Font, new System.Drawing.SizeF(bounds.Width, bounds.Height), (PatternKind)1, (PatternKind)1);
 
             if (axis.FitToPage()) 
                 posX = corners[1].X;

@@ -66,7 +66,7 @@ internal partial struct LabelRenderer {
                 color = CellTextRenderer.PickHighlightColor((object)value, numberFormat, color);
             }
             RectangleF bounds = new RectangleF(position - axis.leftMargin / 2f, top, axis.leftMargin, axis.topMargin);
-            DrawRotatedText(chart, Rectangle.Round(bounds), text, format.TextRotation(), format.get_Font(), color, PatternKind.Center, PatternKind.Top);
+            DrawRotatedText(chart, Rectangle.Round(bounds), text, format.TextRotation(), format.Font, color, PatternKind.Center, PatternKind.Top);
         }
         DrawBorders(chart, axis);
     }
@@ -217,7 +217,7 @@ internal partial struct LabelRenderer {
                 color = CellTextRenderer.PickHighlightColor(axis.values[index], format.Caption(), color);
             }
             RectangleF bounds = new RectangleF(left, top, axis.bottomMargin, axis.rightMargin);
-            DrawRotatedText(chart, Rectangle.Round(bounds), text, format.TextRotation(), format.get_Font(), color, horizontal, PatternKind.Center);
+            DrawRotatedText(chart, Rectangle.Round(bounds), text, format.TextRotation(), format.Font, color, horizontal, PatternKind.Center);
         }
         DrawTicks(chart, axis, offset, levelCount);
         ArrayList[] levels = preview.PageListHost().GetCategoryLevels();
@@ -227,7 +227,7 @@ internal partial struct LabelRenderer {
         IList firstLevel = levels[0];
         ModelNode firstNode = (ModelNode)firstLevel[0];
         string firstText = CellTextRenderer.FormatValue(preview.RendererHost(), firstNode.GetValue(), firstNode.GetName(), firstNode.HasValue());
-        RotatedTextHelper.MeasureRotatedTextArea(axis.Owner2().GetCanvas(), firstText, 0, format.get_Font(), new SizeF((float)rectangle.Width, (float)rectangle.Height), PatternKind.Center, PatternKind.Center);
+        RotatedTextHelper.MeasureRotatedTextArea(axis.Owner2().GetCanvas(), firstText, 0, format.Font, new SizeF((float)rectangle.Width, (float)rectangle.Height), PatternKind.Center, PatternKind.Center);
         float nodeTop;
         if (axis.FitToPage()) {
             nodeTop = corners[0].Y - preview.HeaderBandHost().GetHeight();

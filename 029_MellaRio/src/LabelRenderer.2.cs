@@ -165,14 +165,14 @@ internal partial struct LabelRenderer
         if (axis.index == 1)
         {
             left = axisPosition - axis.leftMargin;
-            renderer.get_SheetContext().gac.X = (int)left - renderer.get_SheetContext().gac.Width;
+            renderer.SheetContext.gac.X = (int)left - renderer.SheetContext.gac.Width;
         }
         else if (axis.index == 2)
         {
             alignment = PatternKind.Near;
             left = bounds.Right;
             left += gap;
-            renderer.get_SheetContext().gac.X = (int)(left + axis.leftMargin);
+            renderer.SheetContext.gac.X = (int)(left + axis.leftMargin);
         }
         else if (axis.index == 3)
         {
@@ -181,16 +181,16 @@ internal partial struct LabelRenderer
                 alignment = PatternKind.Near;
                 left = axisPosition;
                 left += gap;
-                renderer.get_SheetContext().gac.X = (int)(left + axis.leftMargin);
+                renderer.SheetContext.gac.X = (int)(left + axis.leftMargin);
             }
             else
             {
                 left = axisPosition - axis.leftMargin;
-                renderer.get_SheetContext().gac.X = (int)left - renderer.get_SheetContext().gac.Width;
+                renderer.SheetContext.gac.X = (int)left - renderer.SheetContext.gac.Width;
             }
         }
 
-        renderer.get_SheetContext().gac.Y = bounds.Y;
+        renderer.SheetContext.gac.Y = bounds.Y;
         ArrayList values = axis.values;
         double maximum = axis.IsAutoScaled() ? axis.apae(axis.LeftMargin()) : axis.LeftMargin();
         double minimum = axis.IsAutoScaled() ? axis.apae(axis.BottomMargin()) : axis.BottomMargin();
@@ -249,7 +249,7 @@ internal partial struct LabelRenderer
                         color = CellTextRenderer.PickHighlightColor(value, format.Caption(), color);
                     }
                     RectangleF labelBounds = new RectangleF(left, top - halfHeight, axis.leftMargin - gap, axis.topMargin);
-                    DrawRotatedText(canvas, Rectangle.Round(labelBounds), text, format.__nef2d127de37b942baad06145(), format.get_Font(), color, alignment, PatternKind.Center);
+                    DrawRotatedText(canvas, Rectangle.Round(labelBounds), text, format.__nef2d127de37b942baad06145(), format.Font, color, alignment, PatternKind.Center);
                 }
                 DrawDecoration(canvas, axis, opposite, axisPosition, top);
             }
@@ -301,7 +301,7 @@ internal partial struct LabelRenderer
                         color = CellTextRenderer.PickHighlightColor(value, format.Caption(), color);
                     }
                     RectangleF labelBounds = new RectangleF(left, top - halfHeight, axis.leftMargin - gap, axis.topMargin);
-                    DrawRotatedText(canvas, Rectangle.Round(labelBounds), text, format.__nef2d127de37b942baad06145(), format.get_Font(), color, alignment, PatternKind.Center);
+                    DrawRotatedText(canvas, Rectangle.Round(labelBounds), text, format.__nef2d127de37b942baad06145(), format.Font, color, alignment, PatternKind.Center);
                 }
                 DrawDecoration(canvas, axis, opposite, axisPosition, top);
             }

@@ -172,7 +172,7 @@ internal partial struct LabelRenderer
 				}
 
 				float labelHeight = axis.rightMargin;
-				Size measured = RotatedTextHelper.MeasureRotatedTextArea(canvas, labelText, format.Rotation(), format.get_Font(), labelArea, PatternKind.Center, PatternKind.Center);
+				Size measured = RotatedTextHelper.MeasureRotatedTextArea(canvas, labelText, format.Rotation(), format.Font, labelArea, PatternKind.Center, PatternKind.Center);
 				// Caps the label box at the measured height so short text is not padded out to the
 				// full margin.
 				if (measured.Height < axis.rightMargin)
@@ -201,8 +201,8 @@ internal partial struct LabelRenderer
 					PatternKind vertical = PatternKind.Center;
 					if (format.Rotation() == 90 || format.Rotation() == -90)
 					{
-						Size rotatedSize = RotatedTextHelper.MeasureRotatedTextArea(canvas, labelText, format.Rotation(), format.get_Font(), labelBounds.Size, horizontal, vertical);
-						SizeF textSize = RotatedTextHelper.MeasureEllipsizedText(canvas, labelText, format.get_Font(), new SizeF(labelBounds.Height, labelBounds.Width));
+						Size rotatedSize = RotatedTextHelper.MeasureRotatedTextArea(canvas, labelText, format.Rotation(), format.Font, labelBounds.Size, horizontal, vertical);
+						SizeF textSize = RotatedTextHelper.MeasureEllipsizedText(canvas, labelText, format.Font, new SizeF(labelBounds.Height, labelBounds.Width));
 						RectangleF textBounds = new RectangleF((float)(labelLeft + step / 2d - rotatedSize.Width / 2), top, (float)rotatedSize.Width, (float)rotatedSize.Height);
 						// Centres the vertical text on its own length rather than on the rotated
 						// measuring box.
@@ -211,16 +211,16 @@ internal partial struct LabelRenderer
 						{
 							textBounds.Width = textSize.Height + 1f;
 						}
-						DrawRotatedTrimmedText(canvas, Rectangle.Round(textBounds), labelText, format.Rotation(), format.get_Font(), color, horizontal, vertical);
+						DrawRotatedTrimmedText(canvas, Rectangle.Round(textBounds), labelText, format.Rotation(), format.Font, color, horizontal, vertical);
 					}
 					else
 					{
-						DrawRotatedTrimmedText(canvas, Rectangle.Round(labelBounds), labelText, format.Rotation(), format.get_Font(), color, horizontal, vertical);
+						DrawRotatedTrimmedText(canvas, Rectangle.Round(labelBounds), labelText, format.Rotation(), format.Font, color, horizontal, vertical);
 					}
 				}
 				else
 				{
-					DrawAngledText(preview.DrawingCanvas(), labelText, new PointF(labelCenter, anchor), new SizeF(axis.bottomMargin, labelHeight), format.Rotation(), format.get_Font(), color, axis.Pane());
+					DrawAngledText(preview.DrawingCanvas(), labelText, new PointF(labelCenter, anchor), new SizeF(axis.bottomMargin, labelHeight), format.Rotation(), format.Font, color, axis.Pane());
 				}
 			}
 
@@ -294,7 +294,7 @@ internal partial struct LabelRenderer
 		IList firstLevel = levels[0];
 		ModelNode firstNode = (ModelNode)firstLevel[0];
 		string sample = CellTextRenderer.FormatValue(preview.RendererHost(), firstNode.Value(), firstNode.GetName(), firstNode.HasValue());
-		Size sampleSize = RotatedTextHelper.MeasureRotatedText(axis.Owner2().DrawingCanvas(), sample, 0, format.get_Font(), bounds.Size, PatternKind.Center, PatternKind.Center);
+		Size sampleSize = RotatedTextHelper.MeasureRotatedText(axis.Owner2().DrawingCanvas(), sample, 0, format.Font, bounds.Size, PatternKind.Center, PatternKind.Center);
 		float lineStart = 0f;
 		bool upward = true;
 		if (axis.index == 1)

@@ -266,7 +266,7 @@ internal partial struct LabelRenderer
                     color = CellTextRenderer.PickHighlightColor(axis.values[index], format.Caption(), color);
                 }
                 height = axis.rightMargin;
-                measured = RotatedTextHelper.MeasureRotatedTextArea(canvas, text, format.Rotation(), format.get_Font(), labelArea, PatternKind.Center, PatternKind.Center);
+                measured = RotatedTextHelper.MeasureRotatedTextArea(canvas, text, format.Rotation(), format.Font, labelArea, PatternKind.Center, PatternKind.Center);
                 // The label height is capped at rightMargin but shrinks to the measured text
                 // height when that is smaller.
                 if (measured.Height < axis.rightMargin)
@@ -278,11 +278,11 @@ internal partial struct LabelRenderer
                 // around the anchor point.
                 if (format.Rotation() == 0 || format.Rotation() == 90 || format.Rotation() == -90)
                 {
-                    DrawRotatedTrimmedText(canvas, Rectangle.Round(labelRect), text, format.Rotation(), format.get_Font(), color, PatternKind.Center, PatternKind.Center);
+                    DrawRotatedTrimmedText(canvas, Rectangle.Round(labelRect), text, format.Rotation(), format.Font, color, PatternKind.Center, PatternKind.Center);
                 }
                 else
                 {
-                    DrawAngledText(canvas, text, new PointF(anchorX, textY), new SizeF(axis.leftMargin, height), format.Rotation(), format.get_Font(), color, axis.Pane());
+                    DrawAngledText(canvas, text, new PointF(anchorX, textY), new SizeF(axis.leftMargin, height), format.Rotation(), format.Font, color, axis.Pane());
                 }
             }
             // Guides are drawn every FirstPageNumber values, and only while guideX lies inside the

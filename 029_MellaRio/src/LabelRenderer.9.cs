@@ -72,7 +72,7 @@ internal partial struct LabelRenderer {
                     color = CellTextRenderer.PickHighlightColor(labelValue, firstPoint.GetSubtitleText(), color);
                 }
 
-                Font font = axis.Painter().get_Font();
+                Font font = axis.Painter().Font;
                 int rotation = axis.Painter().TextRotation();
                 Size textSize = RotatedTextHelper.MeasureRotatedText(axis.Owner2().GetCanvas(), text, rotation, font, bounds.Size, PatternKind.Center, PatternKind.Center);
                 labelX = labelX - textSize.Width - axis.Owner2().GetChartWidth() * 0.011;
@@ -209,7 +209,7 @@ internal partial struct LabelRenderer {
                 text = FormatAxisValue(axis, labelValue);
             }
 
-            Size textSize = RotatedTextHelper.MeasureRotatedText(axis.Owner2().GetCanvas(), text, textFormat.TextRotation(), textFormat.get_Font(), axis.Owner2().OverlayHost().bounds.Size, PatternKind.Center, PatternKind.Center);
+            Size textSize = RotatedTextHelper.MeasureRotatedText(axis.Owner2().GetCanvas(), text, textFormat.TextRotation(), textFormat.Font, axis.Owner2().OverlayHost().bounds.Size, PatternKind.Center, PatternKind.Center);
             if (textSize.Width > width) {
                 width = textSize.Width;
             }

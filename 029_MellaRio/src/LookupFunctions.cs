@@ -17,7 +17,7 @@ internal class LookupFunctions
             val = 0d;
         }
 
-        if (val is ErrorValue)
+        if (val is ErrorValue2)
         {
             return val;
         }
@@ -103,7 +103,7 @@ internal class LookupFunctions
             index++;
         }
 
-        return ErrorValue.NA;
+        return ErrorValue2.NA;
     }
 
     /// <summary>
@@ -142,7 +142,7 @@ internal class LookupFunctions
             if (searchTarget == null)
             {
                 result = Lookup(chain, val, index + 1, index2, arrayValues);
-                if (result is ErrorValue)
+                if (result is ErrorValue2)
                 {
                     return Lookup(chain, val, index1, index - 1, arrayValues);
                 }
@@ -215,7 +215,7 @@ internal class LookupFunctions
 
         if (position == -1)
         {
-            return ErrorValue.NA;
+            return ErrorValue2.NA;
         }
 
         return (double)position;
@@ -265,7 +265,7 @@ internal class LookupFunctions
                 if (bound != -1)
                 {
                     result = Lookup(chain, val, index + 1, bound, arrayValues);
-                    if (!(result is ErrorValue))
+                    if (!(result is ErrorValue2))
                     {
                         return result;
                     }
@@ -275,7 +275,7 @@ internal class LookupFunctions
                 if (bound != -1)
                 {
                     result = Lookup(chain, val, index1, bound, arrayValues);
-                    if (!(result is ErrorValue))
+                    if (!(result is ErrorValue2))
                     {
                         return result;
                     }
@@ -283,7 +283,7 @@ internal class LookupFunctions
 
                 if (position == -1)
                 {
-                    return ErrorValue.NA;
+                    return ErrorValue2.NA;
                 }
 
                 return (double)position;
@@ -343,7 +343,7 @@ internal class LookupFunctions
 
         if (position == -1)
         {
-            return ErrorValue.NA;
+            return ErrorValue2.NA;
         }
 
         return (double)position;
@@ -383,7 +383,7 @@ internal class LookupFunctions
             index++;
         }
 
-        return ErrorValue.NA;
+        return ErrorValue2.NA;
     }
 
     /// <summary>

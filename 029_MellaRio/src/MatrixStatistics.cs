@@ -117,7 +117,7 @@ internal class MatrixStatistics
             }
             result[2][0] = 1d;
             result[2][1] = 0d;
-            result[3][0] = ErrorValue.Num;
+            result[3][0] = ErrorValue2.Num;
             result[3][1] = (double)(count - variables);
             result[4][0] = 0d;
             result[4][1] = 0d;
@@ -765,7 +765,7 @@ internal class MatrixStatistics
 
         if (varianceFirst == 0d || varianceSecond == 0d)
         {
-            return ErrorValue.Div0;
+            return ErrorValue2.Div0;
         }
 
         // Dividing by n cancels out in the ratio; it only keeps the intermediates at population
@@ -840,7 +840,7 @@ internal class MatrixStatistics
         double denominator = Math.Sqrt((count * sumSquaresFirst - sumFirst * sumFirst) * (count * sumSquaresSecond - sumSecond * sumSecond));
         if (denominator == 0d)
         {
-            return ErrorValue.Div0;
+            return ErrorValue2.Div0;
         }
         return (count * sumProducts - sumFirst * sumSecond) / denominator;
     }

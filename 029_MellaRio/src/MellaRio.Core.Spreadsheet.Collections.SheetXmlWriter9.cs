@@ -70,7 +70,7 @@ internal partial class SheetXmlWriter9
     private void WriteSourceElement(XmlTextWriter writer, FormulaCell3 cell,
         bool extended)
     {
-        DataBarFormat format = cell.get_Criteria();
+        DataBarFormat format = cell.Criteria;
         if (extended)
         {
             writer.WriteStartElement("");
@@ -152,7 +152,7 @@ internal partial class SheetXmlWriter9
     private void WriteSeriesElement(XmlTextWriter writer, FormulaCell3 cell)
     {
         CellStyle4 style;
-        style = cell.get_Ranges();
+        style = cell.Ranges;
         writer.WriteStartElement("");
         this.WriteCursorElement(writer, style.NormalStyleValue, false, false);
         if (style.HasCustomStyles())

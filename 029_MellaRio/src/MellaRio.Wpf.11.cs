@@ -132,19 +132,19 @@ internal class ShapePainter4 : ShapeRenderer4
 		{
 			foreach (PathToken item in adjustments)
 			{
-				switch (item.get_Code())
+				switch (item.Code)
 				{
 				case 327:
-					adjust1 = Convert.ToInt32(item.get_Value());
+					adjust1 = Convert.ToInt32(item.Value);
 					break;
 				case 329:
-					adjust3 = Convert.ToInt32(item.get_Value());
+					adjust3 = Convert.ToInt32(item.Value);
 					break;
 				case 330:
-					adjust4 = Convert.ToInt32(item.get_Value());
+					adjust4 = Convert.ToInt32(item.Value);
 					break;
 				case 328:
-					adjust2 = Convert.ToInt32(item.get_Value());
+					adjust2 = Convert.ToInt32(item.Value);
 					break;
 				}
 			}
@@ -227,20 +227,20 @@ internal class ShapeOutline : ShapeRenderer4
 		// With a single adjustment, code 327 sets the head position and any other code sets the
 		// shaft height. The value that is not given uses its default.
 		case 1:
-			if (((PathToken)adjustments[0]).get_Code() == 327)
+			if (((PathToken)adjustments[0]).Code == 327)
 			{
-				headStart = bounds.Width - Convert.ToSingle(((PathToken)adjustments[0]).get_Value()) / 21600f * bounds.Width;
+				headStart = bounds.Width - Convert.ToSingle(((PathToken)adjustments[0]).Value) / 21600f * bounds.Width;
 				shaftHeight = bounds.Height - 2f * (bounds.Height * 0.2336574f);
 			}
 			else
 			{
 				headStart = bounds.Width * 0.74703705f;
-				shaftHeight = bounds.Height - 2f * (Convert.ToSingle(((PathToken)adjustments[0]).get_Value()) / 21600f * bounds.Height);
+				shaftHeight = bounds.Height - 2f * (Convert.ToSingle(((PathToken)adjustments[0]).Value) / 21600f * bounds.Height);
 			}
 			break;
 		case 2:
-			headStart = bounds.Width - Convert.ToSingle(((PathToken)adjustments[0]).get_Value()) / 21600f * bounds.Width;
-			shaftHeight = bounds.Height - 2f * (Convert.ToSingle(((PathToken)adjustments[1]).get_Value()) / 21600f * bounds.Height);
+			headStart = bounds.Width - Convert.ToSingle(((PathToken)adjustments[0]).Value) / 21600f * bounds.Width;
+			shaftHeight = bounds.Height - 2f * (Convert.ToSingle(((PathToken)adjustments[1]).Value) / 21600f * bounds.Height);
 			break;
 		default:
 			// By default the shaft takes about 53% of the height (1 - 2*0.2336574), and the head

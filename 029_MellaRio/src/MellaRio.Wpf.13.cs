@@ -43,7 +43,7 @@ internal partial struct LabelRenderer
                 }
                 float labelTop = downward ? y : y - labelSize.Height;
                 RectangleF labelBounds = new RectangleF(labelLeft, labelTop, (float)labelSize.Width, (float)labelSize.Height);
-                DrawRotatedTrimmedText(canvas, Rectangle.Round(labelBounds), text, rotation, format.get_Font(), format.ForeColor(), PatternKind.Center, verticalAlignment);
+                DrawRotatedTrimmedText(canvas, Rectangle.Round(labelBounds), text, rotation, format.Font, format.ForeColor(), PatternKind.Center, verticalAlignment);
                 axis.MajorAxis().DrawLine(x, lineTop, x, y);
                 if (axis.IsAutoScaled() != PaneKind.Compact)
                 {
@@ -327,7 +327,7 @@ internal partial struct LabelRenderer
         for (int index = 0; index < labels.Count; index++)
         {
             string text = GetLabelText(axis, axis.values[index]);
-            Size size = RotatedTextHelper.MeasureRotatedTextArea(canvas, text, painter.Rotation(), painter.get_Font(), cellSize, PatternKind.Center, PatternKind.Center);
+            Size size = RotatedTextHelper.MeasureRotatedTextArea(canvas, text, painter.Rotation(), painter.Font, cellSize, PatternKind.Center, PatternKind.Center);
             if (size.Width > maxWidth)
             {
                 maxWidth = size.Width;
@@ -338,7 +338,7 @@ internal partial struct LabelRenderer
             }
             if (index == 0)
             {
-                Size sample = RotatedTextHelper.MeasureRotatedText(axis.Owner2().GetCanvas(), RecordTableEnumerator.Decrypt("", 8), painter.Rotation(), painter.get_Font(), bounds.Size, PatternKind.Center, PatternKind.Center);
+                Size sample = RotatedTextHelper.MeasureRotatedText(axis.Owner2().GetCanvas(), RecordTableEnumerator.Decrypt("", 8), painter.Rotation(), painter.Font, bounds.Size, PatternKind.Center, PatternKind.Center);
                 axis.Painter().SetWidth(sample.Width * axis.Painter().Width() / baseWidth);
             }
         }

@@ -290,7 +290,7 @@ internal class WaveShape : ShapeRenderer4
 			// With exactly one adjustment, its token code decides what it means: code 327 sets the
 			// wave height and leaves the shift at zero, any other code is read as a horizontal
 			// shift centred on 10800 with the default height.
-			if (((PathToken)Shape.canvas.Properties[0]).get_Code() != 327)
+			if (((PathToken)Shape.canvas.Properties[0]).Code != 327)
 			{
 				// Default wave height is 2880 of 21600 units, about 13% of the height; for height
 				// 100 that is about 13.3.
@@ -298,17 +298,17 @@ internal class WaveShape : ShapeRenderer4
 				// The shift is measured from the midpoint 10800 of a 21600 unit box; for width 216
 				// a value of 12960 gives (12960 - 10800) * 216 / 21600 = 21.6 units to the right,
 				// and a value below 10800 gives a negative shift.
-				shift = (Convert.ToSingle(((PathToken)Shape.canvas.Properties[0]).get_Value()) - 10800f) * width / 21600f;
+				shift = (Convert.ToSingle(((PathToken)Shape.canvas.Properties[0]).Value) - 10800f) * width / 21600f;
 			}
 			else
 			{
-				waveHeight = Convert.ToSingle(((PathToken)Shape.canvas.Properties[0]).get_Value()) * height / 21600f;
+				waveHeight = Convert.ToSingle(((PathToken)Shape.canvas.Properties[0]).Value) * height / 21600f;
 				shift = 0f * width / 21600f;
 			}
 			break;
 		case 2:
-			waveHeight = Convert.ToSingle(((PathToken)Shape.canvas.Properties[0]).get_Value()) * height / 21600f;
-			shift = (Convert.ToSingle(((PathToken)Shape.canvas.Properties[1]).get_Value()) - 10800f) * width / 21600f;
+			waveHeight = Convert.ToSingle(((PathToken)Shape.canvas.Properties[0]).Value) * height / 21600f;
+			shift = (Convert.ToSingle(((PathToken)Shape.canvas.Properties[1]).Value) - 10800f) * width / 21600f;
 			break;
 		default:
 			waveHeight = 2880f * height / 21600f;

@@ -318,7 +318,7 @@ internal partial struct PieChartRenderer2
     {
         ChartView chartView = shape.Workbook();
         Canvas canvas = chartView.GetCanvas();
-        Rectangle rect = new Rectangle(0, 0, chartView.get_Width(), chartView.get_Height());
+        Rectangle rect = new Rectangle(0, 0, chartView.Width, chartView.get_Height());
         // The cached height is read as the slice offset in percent of the radius. Its sign sets
         // the direction of the loop below.
         float num = shape.GetCachedHeight();

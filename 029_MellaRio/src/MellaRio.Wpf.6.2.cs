@@ -64,7 +64,7 @@ internal partial class FormulaEvaluator3 {
                     default:
                         if (value is System.Array) {
                             total += JaggedArrayZalnenor.CountNumericElements(value);
-                        } else if (!(value is ErrorValue)) {
+                        } else if (!(value is ErrorValue2)) {
                             total++;
                         }
                         break;
@@ -176,7 +176,7 @@ internal partial class FormulaEvaluator3 {
             if (value == null) {
                 continue;
             }
-            if (value is ErrorValue) {
+            if (value is ErrorValue2) {
                 return value;
             }
             typeCode = System.Type.GetTypeCode(value.GetType());
@@ -231,7 +231,7 @@ internal partial class FormulaEvaluator3 {
             }
         }
         value = Evaluate(argument, cell);
-        if (value is ErrorValue) {
+        if (value is ErrorValue2) {
             return value;
         }
         if (value is System.Array) {
@@ -242,7 +242,7 @@ internal partial class FormulaEvaluator3 {
             if (typeCode == System.TypeCode.Double) {
                 return value;
             } else {
-                return (ErrorValue)((byte)8);
+                return (ErrorValue2)((byte)8);
             }
         }
     }
@@ -271,7 +271,7 @@ internal partial class FormulaEvaluator3 {
             }
         }
         value = Evaluate(argument, cell);
-        if (value is ErrorValue) {
+        if (value is ErrorValue2) {
             return value;
         }
         typeCode = System.Type.GetTypeCode(value.GetType());
@@ -281,6 +281,6 @@ internal partial class FormulaEvaluator3 {
         if (value is System.Array) {
             return value;
         }
-        return (ErrorValue)((byte)8);
+        return (ErrorValue2)((byte)8);
     }
 }

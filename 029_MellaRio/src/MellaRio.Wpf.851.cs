@@ -54,20 +54,20 @@ internal class RightArrowShape : ShapeRenderer4
         {
             foreach (PathToken item in adjustValues)
             {
-                switch (item.get_Code())
+                switch (item.Code)
                 {
                     // Codes 327 to 329 fill slots 0 to 2 in code order, not in the order the cases
                     // are listed; unknown codes are ignored.
                     case 327:
                         // Convert.ToInt32 throws if the value cannot be converted, which aborts
                         // the whole Draw.
-                        adjust1 = Convert.ToInt32(item.get_Value());
+                        adjust1 = Convert.ToInt32(item.Value);
                         break;
                     case 329:
-                        adjust3 = Convert.ToInt32(item.get_Value());
+                        adjust3 = Convert.ToInt32(item.Value);
                         break;
                     case 328:
-                        adjust2 = Convert.ToInt32(item.get_Value());
+                        adjust2 = Convert.ToInt32(item.Value);
                         break;
                 }
             }

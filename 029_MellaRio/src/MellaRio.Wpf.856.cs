@@ -66,26 +66,26 @@ internal class FrameShape2 : ShapeRenderer4
         {
             foreach (PathToken item in adjustValues)
             {
-                switch (item.get_Code())
+                switch (item.Code)
                 {
                     // Codes 327 to 332 map in order to slots 0 to 5.
                     case 327:
-                        adjust1 = Convert.ToInt32(item.get_Value());
+                        adjust1 = Convert.ToInt32(item.Value);
                         break;
                     case 329:
-                        adjust3 = Convert.ToInt32(item.get_Value());
+                        adjust3 = Convert.ToInt32(item.Value);
                         break;
                     case 328:
-                        adjust2 = Convert.ToInt32(item.get_Value());
+                        adjust2 = Convert.ToInt32(item.Value);
                         break;
                     case 330:
-                        adjust4 = Convert.ToInt32(item.get_Value());
+                        adjust4 = Convert.ToInt32(item.Value);
                         break;
                     case 331:
-                        adjust5 = Convert.ToInt32(item.get_Value());
+                        adjust5 = Convert.ToInt32(item.Value);
                         break;
                     case 332:
-                        adjust6 = Convert.ToInt32(item.get_Value());
+                        adjust6 = Convert.ToInt32(item.Value);
                         break;
                 }
             }

@@ -238,7 +238,7 @@ internal class ImageRecordFactory
         float y = 0f;
         while (shape.IsNestedShape())
         {
-            DrawingObject parent = (DrawingObject)shape.get_Tag();
+            DrawingObject parent = (DrawingObject)shape.Tag;
             x += parent.GetWidthPixels() * shape.get_Context().GetAnchor().GetX() / 4000f;
             y += parent.GetHeightPixels() * shape.get_Context().GetAnchor().GetY() / 4000f;
             shape = parent;
@@ -260,7 +260,7 @@ internal class ImageRecordFactory
             return;
         if (shape.IsHidden())
             return;
-        int[] bounds = shape.GetAngleBounds((double)shape.get_Height());
+        int[] bounds = shape.GetAngleBounds((double)shape.Height);
         if (!IsValidSize(shape))
             return;
 
@@ -463,7 +463,7 @@ internal class ImageRecordFactory
     {
         style.SetFlipVertical(shape.get_Context().GetTransform().IsFlippedVertically());
         style.SetFlipHorizontal(shape.get_Context().GetTransform().IsFlippedHorizontally());
-        style.SetRotation(shape.get_Height());
+        style.SetRotation(shape.Height);
     }
 
     private static void ApplyParagraphs(DrawingObject shape, ShapeStyle5 style)
@@ -786,7 +786,7 @@ internal class ImageRecordFactory
         if ((kind == CellErrorValue.StraightConnector || kind == CellErrorValue.BentConnector)
             && !shape.IsNestedShape() && !shape.IsGrouped2())
         {
-            double rotation = shape.get_HeightValue();
+            double rotation = shape.HeightValue;
             if (rotation == 0d && !flipH && !flipV)
                 style.FlipMode = 1;
             else if (rotation == 0d && flipH && !flipV)
@@ -1322,7 +1322,7 @@ internal class ImageRecordFactory
 
     private static void ApplyRotation(DrawingObject shape, ShapeStyle5 style)
     {
-        style.SetRotation((int)shape.get_HeightValue());
+        style.SetRotation((int)shape.HeightValue);
     }
 
     private static void ApplyFlip(DrawingObject shape, ShapeStyle5 style)

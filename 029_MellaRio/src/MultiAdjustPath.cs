@@ -34,19 +34,19 @@ internal class MultiAdjustPath : ShapeRenderer4
         float s;
         if (Shape.canvas.Adjustments.Count == 3)
         {
-            l = c * (Convert.ToSingle(((PathToken) Shape.canvas.Adjustments[0]).get_Value()) / 21600f);
-            n = c * Convert.ToSingle(((PathToken) Shape.canvas.Adjustments[1]).get_Value()) / 21600f;
-            o = d * Convert.ToSingle(((PathToken) Shape.canvas.Adjustments[2]).get_Value()) / 21600f;
+            l = c * (Convert.ToSingle(((PathToken) Shape.canvas.Adjustments[0]).Value) / 21600f);
+            n = c * Convert.ToSingle(((PathToken) Shape.canvas.Adjustments[1]).Value) / 21600f;
+            o = d * Convert.ToSingle(((PathToken) Shape.canvas.Adjustments[2]).Value) / 21600f;
         }
         else if (Shape.canvas.Adjustments.Count == 2)
         {
             l = c * 0.41351852f;
-            n = c * Convert.ToSingle(((PathToken) Shape.canvas.Adjustments[0]).get_Value()) / 21600f;
-            o = d * Convert.ToSingle(((PathToken) Shape.canvas.Adjustments[1]).get_Value()) / 21600f;
+            n = c * Convert.ToSingle(((PathToken) Shape.canvas.Adjustments[0]).Value) / 21600f;
+            o = d * Convert.ToSingle(((PathToken) Shape.canvas.Adjustments[1]).Value) / 21600f;
         }
         else if (Shape.canvas.Adjustments.Count == 1)
         {
-            l = c * (Convert.ToSingle(((PathToken) Shape.canvas.Adjustments[0]).get_Value()) / 21600f);
+            l = c * (Convert.ToSingle(((PathToken) Shape.canvas.Adjustments[0]).Value) / 21600f);
             n = c * 0.8565278f;
             o = d * 0.33185184f;
         }

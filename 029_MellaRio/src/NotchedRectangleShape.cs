@@ -118,10 +118,10 @@ internal override GraphicsPath CreatePath(RectangleF bounds) {
 }
 
 private float AdjustmentValue(int index) {
-    return Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[index]).get_Value());
+    return Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[index]).Value);
 }
 
 private int AdjustmentCode(int index) {
-    return ((PathToken)Shape.canvas.Adjustments[index]).get_Code();
+    return ((PathToken)Shape.canvas.Adjustments[index]).Code;
 }
 }

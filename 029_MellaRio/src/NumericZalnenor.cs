@@ -90,7 +90,7 @@ internal class NumericZalnenor
 		case TypeCode.DateTime:
 			return Math.Abs(DateConverter.asia((DateTime)value, date1904));
 		default:
-			return ErrorValue.Value;
+			return ErrorValue2.Value;
 		}
 	}
 
@@ -227,11 +227,11 @@ internal class NumericZalnenor
 		{
 			return 0.0;
 		}
-		if (left is ErrorValue)
+		if (left is ErrorValue2)
 		{
 			return left;
 		}
-		if (right is ErrorValue)
+		if (right is ErrorValue2)
 		{
 			return right;
 		}
@@ -242,13 +242,13 @@ internal class NumericZalnenor
 		double a = 0.0;
 		double b = 0.0;
 		left = CellValueHelpers.FormatCellText(left, book.BookModel().xga());
-		if (left is ErrorValue)
+		if (left is ErrorValue2)
 		{
 			return left;
 		}
 		a = (double)left;
 		right = CellValueHelpers.FormatCellText(right, book.BookModel().xga());
-		if (right is ErrorValue)
+		if (right is ErrorValue2)
 		{
 			return right;
 		}
@@ -259,12 +259,12 @@ internal class NumericZalnenor
 	internal static object Divide(Workbook3 book, object left, object right)
 	{
 		left = CellValueHelpers.FormatCellText(left, book.BookModel().xga());
-		if (left is ErrorValue)
+		if (left is ErrorValue2)
 		{
 			return left;
 		}
 		right = CellValueHelpers.FormatCellText(right, book.BookModel().xga());
-		if (right is ErrorValue)
+		if (right is ErrorValue2)
 		{
 			return right;
 		}
@@ -273,7 +273,7 @@ internal class NumericZalnenor
 		// Only an exact zero divisor is caught, since Epsilon is the smallest positive double.
 		if (Math.Abs(b) < double.Epsilon)
 		{
-			return ErrorValue.DivideByZero;
+			return ErrorValue2.DivideByZero;
 		}
 		double quotient = a / b;
 		return quotient;
@@ -281,11 +281,11 @@ internal class NumericZalnenor
 
 	internal static object AreEqual(Workbook3 book, object left, object right)
 	{
-		if (left is ErrorValue)
+		if (left is ErrorValue2)
 		{
 			return left;
 		}
-		if (right is ErrorValue)
+		if (right is ErrorValue2)
 		{
 			return right;
 		}
@@ -397,19 +397,19 @@ internal class NumericZalnenor
 			return number == 0.0;
 		default:
 			// Text and other types give the wrong-type error instead of a boolean.
-			return ErrorValue.Value;
+			return ErrorValue2.Value;
 		}
 	}
 
 	internal static object PowerOf(Workbook3 book, object left, object right)
 	{
 		left = CellValueHelpers.FormatCellText(left, book.BookModel().xga());
-		if (left is ErrorValue)
+		if (left is ErrorValue2)
 		{
 			return left;
 		}
 		right = CellValueHelpers.FormatCellText(right, book.BookModel().xga());
-		if (right is ErrorValue)
+		if (right is ErrorValue2)
 		{
 			return right;
 		}
@@ -421,11 +421,11 @@ internal class NumericZalnenor
 		{
 			if ((double)right < 0.0)
 			{
-				return ErrorValue.DivideByZero;
+				return ErrorValue2.DivideByZero;
 			}
 			if (Math.Abs(b) < double.Epsilon)
 			{
-				return ErrorValue.Number;
+				return ErrorValue2.Number;
 			}
 		}
 		double result;
@@ -442,12 +442,12 @@ internal class NumericZalnenor
 				double root = 1.0 / b;
 				if (root % 2.0 == 0.0)
 				{
-					return ErrorValue.Number;
+					return ErrorValue2.Number;
 				}
 				result = -Math.Pow(-a, b);
 				if (double.IsNaN(result))
 				{
-					return ErrorValue.Number;
+					return ErrorValue2.Number;
 				}
 				return result;
 			}
@@ -455,7 +455,7 @@ internal class NumericZalnenor
 		result = Math.Pow((double)left, (double)right);
 		if (double.IsNaN(result))
 		{
-			return ErrorValue.Number;
+			return ErrorValue2.Number;
 		}
 		return result;
 	}
@@ -477,7 +477,7 @@ internal class NumericZalnenor
 		// Below -308, 10^places underflows toward zero and the scaled division breaks down.
 		if (places < -308)
 		{
-			return ErrorValue.Number;
+			return ErrorValue2.Number;
 		}
 		double scale = Math.Pow(10.0, places);
 		number *= scale;
@@ -531,7 +531,7 @@ internal class NumericZalnenor
 		int places = (int)ValueConverter2.ToDouble(digits);
 		if (places < -308)
 		{
-			return ErrorValue.Number;
+			return ErrorValue2.Number;
 		}
 		double scale = Math.Pow(10.0, places);
 		number *= scale;

@@ -89,7 +89,7 @@ internal class ObjectGraphCopier
 			// An empty lookup value is matched as the number zero.
 			value = 0d;
 		}
-		if (value is ErrorValue)
+		if (value is ErrorValue2)
 		{
 			return value;
 		}
@@ -109,7 +109,7 @@ internal class ObjectGraphCopier
 		}
 		// Stays this error only when an array element has a type none of the cases handle; every
 		// scalar path overwrites it.
-		object result = (ErrorValue)8;
+		object result = (ErrorValue2)8;
 		switch (Type.GetTypeCode(value.GetType()))
 		{
 		case TypeCode.Double:
@@ -200,7 +200,7 @@ internal class ObjectGraphCopier
 					return (double)index;
 				}
 			}
-			return (ErrorValue)2;
+			return (ErrorValue2)2;
 		case 1:
 			while (low <= high)
 			{
@@ -211,7 +211,7 @@ internal class ObjectGraphCopier
 					// A null probe gives no order to steer by, so search the upper half first and
 					// fall back to the lower half only when it finds nothing.
 					object result = MatchText(key, table, middle + 1, high, fixedIndex, vertical, matchType);
-					if (result is ErrorValue)
+					if (result is ErrorValue2)
 					{
 						result = MatchText(key, table, low, middle - 1, fixedIndex, vertical, matchType);
 					}
@@ -252,7 +252,7 @@ internal class ObjectGraphCopier
 			}
 			if (found == -1)
 			{
-				return (ErrorValue)2;
+				return (ErrorValue2)2;
 			}
 			return (double)found;
 		case -1:
@@ -266,12 +266,12 @@ internal class ObjectGraphCopier
 					// lower half is tried, and the best candidate seen before the null probe is
 					// kept when the lower half fails.
 					object result = MatchText(key, table, middle + 1, high, fixedIndex, vertical, matchType);
-					if (!(result is ErrorValue))
+					if (!(result is ErrorValue2))
 					{
 						return result;
 					}
 					result = MatchText(key, table, low, middle - 1, fixedIndex, vertical, matchType);
-					if (!(result is ErrorValue) || found == -1)
+					if (!(result is ErrorValue2) || found == -1)
 					{
 						return result;
 					}
@@ -308,11 +308,11 @@ internal class ObjectGraphCopier
 			}
 			if (found == -1)
 			{
-				return (ErrorValue)2;
+				return (ErrorValue2)2;
 			}
 			return (double)found;
 		default:
-			return (ErrorValue)2;
+			return (ErrorValue2)2;
 		}
 	}
 
@@ -372,7 +372,7 @@ internal class ObjectGraphCopier
 					{
 						return (double)found;
 					}
-					return (ErrorValue)2;
+					return (ErrorValue2)2;
 				}
 				found = index;
 				break;
@@ -385,7 +385,7 @@ internal class ObjectGraphCopier
 					{
 						return (double)found;
 					}
-					return (ErrorValue)2;
+					return (ErrorValue2)2;
 				}
 				found = index;
 				break;
@@ -393,7 +393,7 @@ internal class ObjectGraphCopier
 		}
 		if (matchType == 0 || found == -1)
 		{
-			return (ErrorValue)2;
+			return (ErrorValue2)2;
 		}
 		return (double)found;
 	}

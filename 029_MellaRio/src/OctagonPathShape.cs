@@ -38,11 +38,11 @@ internal class OctagonPathShape : ShapeRenderer4
 		case 1:
 			// A single adjustment is matched by code: 327 sets num/num2, 328 sets num3/num4, 329
 			// sets num5/num6, and any other code sets num7/num8.
-			switch (((PathToken)Shape.canvas.Adjustments[0]).get_Code())
+			switch (((PathToken)Shape.canvas.Adjustments[0]).Code)
 			{
 			case 327:
-				num2 = A_0.Height * (Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600f);
-				num = A_0.Width * (Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600f);
+				num2 = A_0.Height * (Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600f);
+				num = A_0.Width * (Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600f);
 				// 0.24851851 in the default branches equals 5368 / 21600, so num2 and num get the
 				// same default fraction.
 				num4 = A_0.Height * 8048f / 21600f;
@@ -55,8 +55,8 @@ internal class OctagonPathShape : ShapeRenderer4
 			case 328:
 				num2 = A_0.Height * 0.24851851f;
 				num = A_0.Width * 5368f / 21600f;
-				num4 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600f;
-				num3 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600f;
+				num4 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600f;
+				num3 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600f;
 				num6 = A_0.Height * 2716f / 21600f;
 				num5 = A_0.Width * 2716f / 21600f;
 				num8 = A_0.Height * 9468f / 21600f;
@@ -67,8 +67,8 @@ internal class OctagonPathShape : ShapeRenderer4
 				num = A_0.Width * 5368f / 21600f;
 				num4 = A_0.Height * 8048f / 21600f;
 				num3 = A_0.Width * 8048f / 21600f;
-				num6 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600f;
-				num5 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600f;
+				num6 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600f;
+				num5 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600f;
 				num8 = A_0.Height * 9468f / 21600f;
 				num7 = A_0.Width * 9468f / 21600f;
 				break;
@@ -79,23 +79,23 @@ internal class OctagonPathShape : ShapeRenderer4
 				num3 = A_0.Width * 8048f / 21600f;
 				num6 = A_0.Height * 2716f / 21600f;
 				num5 = A_0.Width * 2716f / 21600f;
-				num8 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600f;
-				num7 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600f;
+				num8 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600f;
+				num7 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600f;
 				break;
 			}
 			break;
 		case 2:
 		{
-			int code0 = ((PathToken)Shape.canvas.Adjustments[0]).get_Code();
-			int code1 = ((PathToken)Shape.canvas.Adjustments[1]).get_Code();
+			int code0 = ((PathToken)Shape.canvas.Adjustments[0]).Code;
+			int code1 = ((PathToken)Shape.canvas.Adjustments[1]).Code;
 			// Pairs are matched only in ascending code order. Any other pairing sets no branch, so
 			// all eight sizes stay 0 and the polygon collapses onto the box midlines and corners.
 			if (code0 == 327 && code1 == 328)
 			{
-				num2 = A_0.Height * (Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600f);
-				num = A_0.Width * (Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600f);
-				num4 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).get_Value()) / 21600f;
-				num3 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).get_Value()) / 21600f;
+				num2 = A_0.Height * (Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600f);
+				num = A_0.Width * (Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600f);
+				num4 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).Value) / 21600f;
+				num3 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).Value) / 21600f;
 				num6 = A_0.Height * 2716f / 21600f;
 				num5 = A_0.Width * 2716f / 21600f;
 				num8 = A_0.Height * 9468f / 21600f;
@@ -103,34 +103,34 @@ internal class OctagonPathShape : ShapeRenderer4
 			}
 			else if (code0 == 327 && code1 == 329)
 			{
-				num2 = A_0.Height * (Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600f);
-				num = A_0.Width * (Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600f);
+				num2 = A_0.Height * (Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600f);
+				num = A_0.Width * (Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600f);
 				num4 = A_0.Height * 8048f / 21600f;
 				num3 = A_0.Width * 8048f / 21600f;
-				num6 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).get_Value()) / 21600f;
-				num5 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).get_Value()) / 21600f;
+				num6 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).Value) / 21600f;
+				num5 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).Value) / 21600f;
 				num8 = A_0.Height * 9468f / 21600f;
 				num7 = A_0.Width * 9468f / 21600f;
 			}
 			else if (code0 == 327 && code1 == 330)
 			{
-				num2 = A_0.Height * (Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600f);
-				num = A_0.Width * (Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600f);
+				num2 = A_0.Height * (Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600f);
+				num = A_0.Width * (Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600f);
 				num4 = A_0.Height * 8048f / 21600f;
 				num3 = A_0.Width * 8048f / 21600f;
 				num6 = A_0.Height * 2716f / 21600f;
 				num5 = A_0.Width * 2716f / 21600f;
-				num8 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).get_Value()) / 21600f;
-				num7 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).get_Value()) / 21600f;
+				num8 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).Value) / 21600f;
+				num7 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).Value) / 21600f;
 			}
 			else if (code0 == 328 && code1 == 329)
 			{
 				num2 = A_0.Height * 0.24851851f;
 				num = A_0.Width * 5368f / 21600f;
-				num4 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600f;
-				num3 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600f;
-				num6 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).get_Value()) / 21600f;
-				num5 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).get_Value()) / 21600f;
+				num4 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600f;
+				num3 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600f;
+				num6 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).Value) / 21600f;
+				num5 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).Value) / 21600f;
 				num8 = A_0.Height * 9468f / 21600f;
 				num7 = A_0.Width * 9468f / 21600f;
 			}
@@ -138,12 +138,12 @@ internal class OctagonPathShape : ShapeRenderer4
 			{
 				num2 = A_0.Height * 0.24851851f;
 				num = A_0.Width * 5368f / 21600f;
-				num4 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600f;
-				num3 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600f;
+				num4 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600f;
+				num3 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600f;
 				num6 = A_0.Height * 2716f / 21600f;
 				num5 = A_0.Width * 2716f / 21600f;
-				num8 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).get_Value()) / 21600f;
-				num7 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).get_Value()) / 21600f;
+				num8 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).Value) / 21600f;
+				num7 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).Value) / 21600f;
 			}
 			else if (code0 == 329 && code1 == 330)
 			{
@@ -151,77 +151,77 @@ internal class OctagonPathShape : ShapeRenderer4
 				num = A_0.Width * 5368f / 21600f;
 				num4 = A_0.Height * 8048f / 21600f;
 				num3 = A_0.Width * 8048f / 21600f;
-				num6 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600f;
-				num5 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600f;
-				num8 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).get_Value()) / 21600f;
-				num7 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).get_Value()) / 21600f;
+				num6 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600f;
+				num5 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600f;
+				num8 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).Value) / 21600f;
+				num7 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).Value) / 21600f;
 			}
 			break;
 		}
 		case 3:
 		{
-			int code0 = ((PathToken)Shape.canvas.Adjustments[0]).get_Code();
-			int code1 = ((PathToken)Shape.canvas.Adjustments[1]).get_Code();
-			int code2 = ((PathToken)Shape.canvas.Adjustments[2]).get_Code();
+			int code0 = ((PathToken)Shape.canvas.Adjustments[0]).Code;
+			int code1 = ((PathToken)Shape.canvas.Adjustments[1]).Code;
+			int code2 = ((PathToken)Shape.canvas.Adjustments[2]).Code;
 			// Only four of the possible three-code combinations are handled; any other leaves
 			// every size at 0, the same as an unmatched pair.
 			if (code0 == 327 && code1 == 328 && code2 == 329)
 			{
-				num2 = A_0.Height * (Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600f);
-				num = A_0.Width * (Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600f);
-				num4 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).get_Value()) / 21600f;
-				num3 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).get_Value()) / 21600f;
-				num6 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[2]).get_Value()) / 21600f;
-				num5 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[2]).get_Value()) / 21600f;
+				num2 = A_0.Height * (Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600f);
+				num = A_0.Width * (Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600f);
+				num4 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).Value) / 21600f;
+				num3 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).Value) / 21600f;
+				num6 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[2]).Value) / 21600f;
+				num5 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[2]).Value) / 21600f;
 				num8 = A_0.Height * 9468f / 21600f;
 				num7 = A_0.Width * 9468f / 21600f;
 			}
 			else if (code0 == 327 && code1 == 329 && code2 == 330)
 			{
-				num2 = A_0.Height * (Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600f);
-				num = A_0.Width * (Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600f);
+				num2 = A_0.Height * (Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600f);
+				num = A_0.Width * (Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600f);
 				num4 = A_0.Height * 8048f / 21600f;
 				num3 = A_0.Width * 8048f / 21600f;
-				num6 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).get_Value()) / 21600f;
-				num5 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).get_Value()) / 21600f;
-				num8 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[2]).get_Value()) / 21600f;
-				num7 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[2]).get_Value()) / 21600f;
+				num6 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).Value) / 21600f;
+				num5 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).Value) / 21600f;
+				num8 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[2]).Value) / 21600f;
+				num7 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[2]).Value) / 21600f;
 			}
 			else if (code0 == 328 && code1 == 329 && code2 == 330)
 			{
 				num2 = A_0.Height * 0.24851851f;
 				num = A_0.Width * 5368f / 21600f;
-				num4 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600f;
-				num3 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600f;
-				num6 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).get_Value()) / 21600f;
-				num5 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).get_Value()) / 21600f;
-				num8 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[2]).get_Value()) / 21600f;
-				num7 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[2]).get_Value()) / 21600f;
+				num4 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600f;
+				num3 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600f;
+				num6 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).Value) / 21600f;
+				num5 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).Value) / 21600f;
+				num8 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[2]).Value) / 21600f;
+				num7 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[2]).Value) / 21600f;
 			}
 			else if (code0 == 327 && code1 == 328 && code2 == 330)
 			{
-				num2 = A_0.Height * (Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600f);
-				num = A_0.Width * (Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600f);
-				num4 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).get_Value()) / 21600f;
-				num3 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).get_Value()) / 21600f;
+				num2 = A_0.Height * (Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600f);
+				num = A_0.Width * (Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600f);
+				num4 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).Value) / 21600f;
+				num3 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).Value) / 21600f;
 				num6 = A_0.Height * 2716f / 21600f;
 				num5 = A_0.Width * 2716f / 21600f;
-				num8 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[2]).get_Value()) / 21600f;
-				num7 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[2]).get_Value()) / 21600f;
+				num8 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[2]).Value) / 21600f;
+				num7 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[2]).Value) / 21600f;
 			}
 			break;
 		}
 		// With four adjustments the codes are not checked; entries 0 to 3 are taken in that order
 		// as the num/num2, num3/num4, num5/num6 and num7/num8 pairs.
 		case 4:
-			num2 = A_0.Height * (Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600f);
-			num = A_0.Width * (Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600f);
-			num4 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).get_Value()) / 21600f;
-			num3 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).get_Value()) / 21600f;
-			num6 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[2]).get_Value()) / 21600f;
-			num5 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[2]).get_Value()) / 21600f;
-			num8 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[3]).get_Value()) / 21600f;
-			num7 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[3]).get_Value()) / 21600f;
+			num2 = A_0.Height * (Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600f);
+			num = A_0.Width * (Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600f);
+			num4 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).Value) / 21600f;
+			num3 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).Value) / 21600f;
+			num6 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[2]).Value) / 21600f;
+			num5 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[2]).Value) / 21600f;
+			num8 = A_0.Height * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[3]).Value) / 21600f;
+			num7 = A_0.Width * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[3]).Value) / 21600f;
 			break;
 		// Zero adjustments, or more than four, fall back to all defaults.
 		default:

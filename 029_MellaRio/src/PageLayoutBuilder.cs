@@ -1320,18 +1320,18 @@ internal class PageLayoutBuilder
             for (int i = 0; i < sheet.Calculator().Count; i++)
             {
                 ColorAdjustment pageBreak = sheet.Calculator().GetBreak(i);
-                int span = pageBreak.get_Maximum() - pageBreak.get_Offset();
-                if (pageBreak.get_Offset() == 0 && span == 0)
+                int span = pageBreak.Maximum - pageBreak.Offset;
+                if (pageBreak.Offset == 0 && span == 0)
                     span = 1;
 
-                Rectangle breakBounds = new Rectangle(pageBreak.get_Offset(), pageBreak.get_BaseValue(), span, 0);
+                Rectangle breakBounds = new Rectangle(pageBreak.Offset, pageBreak.BaseValue, span, 0);
                 if (!bounds.IntersectsWith(breakBounds))
                     continue;
-                if (breaks.Contains(pageBreak.get_BaseValue()))
+                if (breaks.Contains(pageBreak.BaseValue))
                     continue;
 
-                breaks.Add(pageBreak.get_BaseValue());
-                manualBreaks.Add(pageBreak.get_BaseValue());
+                breaks.Add(pageBreak.BaseValue);
+                manualBreaks.Add(pageBreak.BaseValue);
             }
             breaks.Sort();
 

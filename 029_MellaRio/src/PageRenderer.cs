@@ -354,7 +354,7 @@ internal partial class PageRenderer
                 DrawingItem item = series.ValueItems().__n6b86b273ff34fce19d6b804e(styleIndex);
                 if (item != null)
                 {
-                    ApplyOutline((ElementRecord)shape, item.get_Style(), records.Host());
+                    ApplyOutline((ElementRecord)shape, item.Style, records.Host());
                 }
             }
         }
@@ -672,12 +672,12 @@ internal partial class PageRenderer
 
     private void ApplyFormat(ShapeStyle7 style, SymbolPainter painter)
     {
-        if (style.get_Kind() == default(spr3660))
+        if (style.Kind == default(spr3660))
         {
             style.AssignKind(Formatter.ToPatternCode(painter.__n4e07408562bedb8b60ce05c1()));
         }
-        ApplyFormat(style.get_Line(), painter.GetCanvas());
-        ApplyOutline(style.get_Fill(), painter.GetStroke(), style.GetShapeHost());
+        ApplyFormat(style.Line, painter.GetCanvas());
+        ApplyOutline(style.Fill, painter.GetStroke(), style.GetShapeHost());
     }
 
     private void ApplyFormat(ChartElementFormat format, LogarithmicAxis axis)
@@ -759,12 +759,12 @@ internal partial class PageRenderer
 
     private void ApplyFormat(ShapeStyle7 style, RenderContext renderContext)
     {
-        if (style.get_Kind() == default(spr3660))
+        if (style.Kind == default(spr3660))
         {
             style.AssignKind(Formatter.ToPatternCode(renderContext.__n4e07408562bedb8b60ce05c1()));
         }
-        ApplyFormat(style.get_Line(), renderContext.GetRendererInternal());
-        ApplyOutline(style.get_Fill(), renderContext.GetLayoutInternal(), style.GetShapeHost());
+        ApplyFormat(style.Line, renderContext.GetRendererInternal());
+        ApplyOutline(style.Fill, renderContext.GetLayoutInternal(), style.GetShapeHost());
     }
 
     /// <summary>

@@ -109,39 +109,39 @@ internal class PresetShapeOne : ShapeRenderer4
 			// token wins.
 			foreach (PathToken token in adjustments)
 			{
-				if (token.get_Code() == 327)
+				if (token.Code == 327)
 				{
 					// Convert.ToInt32 throws on values that are out of range or not numeric, so
 					// one bad token stops the render.
-					adjust1 = System.Convert.ToInt32(token.get_Value());
+					adjust1 = System.Convert.ToInt32(token.Value);
 				}
-				else if (token.get_Code() == 328)
+				else if (token.Code == 328)
 				{
-					adjust2 = System.Convert.ToInt32(token.get_Value());
+					adjust2 = System.Convert.ToInt32(token.Value);
 				}
-				else if (token.get_Code() == 329)
+				else if (token.Code == 329)
 				{
-					adjust3 = System.Convert.ToInt32(token.get_Value());
+					adjust3 = System.Convert.ToInt32(token.Value);
 				}
-				else if (token.get_Code() == 330)
+				else if (token.Code == 330)
 				{
-					adjust4 = System.Convert.ToInt32(token.get_Value());
+					adjust4 = System.Convert.ToInt32(token.Value);
 				}
-				else if (token.get_Code() == 331)
+				else if (token.Code == 331)
 				{
-					adjust5 = System.Convert.ToInt32(token.get_Value());
+					adjust5 = System.Convert.ToInt32(token.Value);
 				}
-				else if (token.get_Code() == 332)
+				else if (token.Code == 332)
 				{
-					adjust6 = System.Convert.ToInt32(token.get_Value());
+					adjust6 = System.Convert.ToInt32(token.Value);
 				}
-				else if (token.get_Code() == 333)
+				else if (token.Code == 333)
 				{
-					adjust7 = System.Convert.ToInt32(token.get_Value());
+					adjust7 = System.Convert.ToInt32(token.Value);
 				}
-				else if (token.get_Code() == 334)
+				else if (token.Code == 334)
 				{
-					adjust8 = System.Convert.ToInt32(token.get_Value());
+					adjust8 = System.Convert.ToInt32(token.Value);
 				}
 			}
 			// The array is rebuilt as a whole so that missing codes fall back to their defaults

@@ -23,7 +23,7 @@ internal class PresetShapeRenderer : ShapeRenderer4 {
         // gives a depth of 50. Without one, depth is 24 percent of the height.
         if (Shape.canvas.adjustValues.Count > 0) {
             depth = area.Height * System.Convert.ToSingle(
-                ((PathToken)Shape.canvas.adjustValues[0]).get_Value()) / 21600f;
+                ((PathToken)Shape.canvas.adjustValues[0]).Value) / 21600f;
         } else {
             depth = area.Height * 0.24f;
         }

@@ -32,7 +32,7 @@ internal class QuadrilateralRenderer : ShapeRenderer4
 			// The inset is a fraction of 21600 applied to each dimension. For example 3024 gives
 			// 0.14, so on a 100-wide box the inner edge sits 14 in from each side. Values over 0.5
 			// cross the inner corners over.
-			inset = Convert.ToSingle( ((PathToken)adjustValues[0]).get_Value()) / 21600f;
+			inset = Convert.ToSingle( ((PathToken)adjustValues[0]).Value) / 21600f;
 		}
 		else
 		{

@@ -123,7 +123,7 @@ internal class RadialGauge2 : ShapeRenderer4
         {
             // A token value that cannot convert to an integer throws here and aborts the whole
             // render.
-            adjustValue = System.Convert.ToInt32(((PathToken)Shape.canvas.aefw[0]).get_Value());
+            adjustValue = System.Convert.ToInt32(((PathToken)Shape.canvas.aefw[0]).Value);
             adjustValues = new int[1] { adjustValue };
         }
         else
@@ -155,7 +155,7 @@ internal class RadialGauge2 : ShapeRenderer4
         float boundsHeight = heightRect.Height;
         if (Shape.canvas.aefw.Count > 0)
         {
-            adjustValue = System.Convert.ToSingle(((PathToken)Shape.canvas.aefw[0]).get_Value());
+            adjustValue = System.Convert.ToSingle(((PathToken)Shape.canvas.aefw[0]).Value);
         }
         else
         {

@@ -22,7 +22,7 @@ internal override System.Drawing.Drawing2D.GraphicsPath
         // The first adjustment runs from 0 to 10800 (half of 21600): 0 puts the inner ends at the
         // outer edge, 10800 puts them at the centre. For ch = 100 and a value of 5400, innerOffset
         // is 50 * (1 - 0.5) = 25.
-        innerOffset = ch / 2f * (1f - System.Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 10800f);
+        innerOffset = ch / 2f * (1f - System.Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 10800f);
     }
     else
     {

@@ -308,7 +308,7 @@ internal partial class RecordParser4
 			while (enumerator.MoveNext())
 			{
 				DrawingObject drawingObject = (DrawingObject)enumerator.Current;
-				if (drawingObject.get_ZOrder() == objectId)
+				if (drawingObject.ZOrder == objectId)
 				{
 					found = drawingObject;
 					break;

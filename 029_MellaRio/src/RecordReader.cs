@@ -282,7 +282,7 @@ internal class RecordReader
                     EmbeddedObject embedded = new EmbeddedObject(shapes);
                     PropertyBag bag = new PropertyBag(true);
                     embedded.CopyFrom(shape, bag);
-                    embedded.set_ZOrder(shape.get_ZOrder());
+                    embedded.set_ZOrder(shape.ZOrder);
                     shape = embedded;
                     if (!IsTableOwner)
                     {
@@ -1092,9 +1092,9 @@ internal class RecordReader
     private void ApplyShapeHeader(DrawingObject shape, byte[] header)
     {
         shape.set_ZOrder(BitConverter.ToUInt16(header, 6));
-        if (shape.get_ZOrder() > shape.get_Sheet().trp())
+        if (shape.ZOrder > shape.Sheet.trp())
         {
-            shape.get_Sheet().trw((int)shape.get_ZOrder());
+            shape.Sheet.trw((int)shape.ZOrder);
         }
         shape.get_Link().tur((header[8] & 1) != 0);
         shape.get_Link().tuq((header[8] & 16) != 0);

@@ -56,7 +56,7 @@ class ReferenceFormula : ArrayBase
 		CellRange3 rangeAddress = this.GetSheetAddress(accessor);
 		if (rangeAddress != null && rangeAddress.FirstSheet != rangeAddress.LastSheet)
 		{
-			return ErrorValue.Reference;
+			return ErrorValue2.Reference;
 		}
 		if (this.arrayParams == null)
 		{
@@ -95,7 +95,7 @@ class ReferenceFormula : ArrayBase
 			}
 			else if (this.iWorkbook.FirstColumn() > myFirstCol || this.iWorkbook.LastColumn() < myFirstCol)
 			{
-				return ErrorValue.Value;
+				return ErrorValue2.Value;
 			}
 			else
 			{
@@ -106,7 +106,7 @@ class ReferenceFormula : ArrayBase
 		{
 			if (this.iWorkbook.FirstRow() > myFirstRow || this.iWorkbook.LastRow() < myFirstRow)
 			{
-				return ErrorValue.Value;
+				return ErrorValue2.Value;
 			}
 			if (this.iWorkbook.FirstColumn() == this.iWorkbook.LastColumn())
 			{
@@ -114,7 +114,7 @@ class ReferenceFormula : ArrayBase
 			}
 			else if (this.iWorkbook.FirstColumn() > myFirstCol || this.iWorkbook.LastColumn() < myFirstCol)
 			{
-				return ErrorValue.Value;
+				return ErrorValue2.Value;
 			}
 		}
 		return this.ReadCell(accessor, rangeAddress, myFirstRow, myFirstCol, allowArrays);
@@ -137,7 +137,7 @@ class ReferenceFormula : ArrayBase
 		}
 		else
 		{
-			return ErrorValue.Reference;
+			return ErrorValue2.Reference;
 		}
 		if (allowArrays)
 		{
@@ -179,7 +179,7 @@ class ReferenceFormula : ArrayBase
 	{
 		if (this.IsInSheet(this.GetSheetAddress(accessor), accessor))
 		{
-			return ErrorValue.Reference;
+			return ErrorValue2.Reference;
 		}
 		return this;
 	}
@@ -189,7 +189,7 @@ class ReferenceFormula : ArrayBase
 		CellRange3 address = this.GetSheetAddress(sheetAccessor);
 		if (this.IsInSheet(address, sheetAccessor))
 		{
-			return new EmptyResult((Operand)ErrorValue.Reference);
+			return new EmptyResult((Operand)ErrorValue2.Reference);
 		}
 		if (desiredClass == ValueKind2.Reference)
 		{

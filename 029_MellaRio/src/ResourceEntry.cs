@@ -130,7 +130,7 @@ internal class ResourceEntry
 		{
 			return false;
 		}
-		return A_0.get_Workbook().GetFormulaCodec().MatchesCellToken((byte) 2, obj);
+		return A_0.Workbook.GetFormulaCodec().MatchesCellToken((byte) 2, obj);
 	}
 
 	internal bool ValidateData (SheetDataWriter A_0)
@@ -149,7 +149,7 @@ internal class ResourceEntry
 		{
 			return false;
 		}
-		return A_0.get_Workbook().GetFormulaCodec().MatchesCellToken((byte) 1, obj);
+		return A_0.Workbook.GetFormulaCodec().MatchesCellToken((byte) 1, obj);
 	}
 
 	internal bool MatchesEntry (SheetDataWriter A_0, Workbook2 A_1, System.Collections.Hashtable A_2, System.Collections.Hashtable A_3)

@@ -161,7 +161,7 @@ internal class ResourceTreeWriter {
             column = range.FirstColumn();
             row = range.CurrentRange().FirstY;
             packet = new PacketWriter();
-            zOrder = item.get_ZOrder();
+            zOrder = item.ZOrder;
             // One anchor and one payload record are written per row span, each with the next
             // z-order, so one object yields several consecutive z-orders.
             while (row <= range.CurrentRange().LastY) {
@@ -208,7 +208,7 @@ internal class ResourceTreeWriter {
             builder.BuildAnchor(item, offset, addressRow, (byte) addressColumn);
             builder.Flush(writer);
             packet = new PacketWriter();
-            packet.WriteItem(item, item.get_ZOrder());
+            packet.WriteItem(item, item.ZOrder);
             packet.Flush(writer);
             return;
         }
@@ -216,7 +216,7 @@ internal class ResourceTreeWriter {
             scanner = (CellRangeScanner) cell.Source();
             columnIndex = (byte) (scanner.BaseColumn + 1);
             namePacket = new PacketWriter();
-            nameZOrder = item.get_ZOrder();
+            nameZOrder = item.ZOrder;
             names = scanner.Names();
             for (nameIndex = 0; nameIndex < names.Count(); nameIndex++) {
                 // Names are anchored on rows counting up to just above the base index; e.g. base

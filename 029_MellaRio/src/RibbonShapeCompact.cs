@@ -86,29 +86,29 @@ int adjust6;
 					{
 						PathToken token;
 						token=(PathToken) enumerator.Current;
-						if (token.get_Code()==327)
+						if (token.Code==327)
 						{
-							adjust1=Convert.ToInt32(token.get_Value());
+							adjust1=Convert.ToInt32(token.Value);
 						}
-						else if (token.get_Code()==329)
+						else if (token.Code==329)
 						{
-							adjust3=Convert.ToInt32(token.get_Value());
+							adjust3=Convert.ToInt32(token.Value);
 						}
-						else if (token.get_Code()==328)
+						else if (token.Code==328)
 						{
-							adjust2=Convert.ToInt32(token.get_Value());
+							adjust2=Convert.ToInt32(token.Value);
 						}
-						else if (token.get_Code()==332)
+						else if (token.Code==332)
 						{
-							adjust6=Convert.ToInt32(token.get_Value());
+							adjust6=Convert.ToInt32(token.Value);
 						}
-						else if (token.get_Code()==331)
+						else if (token.Code==331)
 						{
-							adjust5=Convert.ToInt32(token.get_Value());
+							adjust5=Convert.ToInt32(token.Value);
 						}
-						else if (token.get_Code()==330)
+						else if (token.Code==330)
 						{
-							adjust4=Convert.ToInt32(token.get_Value());
+							adjust4=Convert.ToInt32(token.Value);
 						}
 					}
 					// Ordered by code 327 to 332, not by the order of the checks above, so each

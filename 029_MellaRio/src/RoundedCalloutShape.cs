@@ -276,13 +276,13 @@ internal class RoundedCalloutShape : ShapeRenderer4
     {
         foreach (PathToken token in tokens)
         {
-            if (token.get_Code() == AdjustXCode)
+            if (token.Code == AdjustXCode)
             {
-                adjustX = Convert.ToSingle(token.get_Value());
+                adjustX = Convert.ToSingle(token.Value);
             }
-            if (token.get_Code() == AdjustYCode)
+            if (token.Code == AdjustYCode)
             {
-                adjustY = Convert.ToSingle(token.get_Value());
+                adjustY = Convert.ToSingle(token.Value);
             }
         }
     }

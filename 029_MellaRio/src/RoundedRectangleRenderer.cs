@@ -22,7 +22,7 @@ internal class RoundedRectangleRenderer : ShapeRenderer4
 		{
 			// The adjustment is a fraction of 21600. For example 3600 on a 100×60 box gives a
 			// radius of 60 × 3600 / 21600 = 10.
-			radius = Math.Min( bounds.Width, bounds.Height) * Convert.ToSingle( ((PathToken)Shape.canvas.aefw[0]).get_Value()) / 21600f;
+			radius = Math.Min( bounds.Width, bounds.Height) * Convert.ToSingle( ((PathToken)Shape.canvas.aefw[0]).Value) / 21600f;
 		}
 		else
 		{

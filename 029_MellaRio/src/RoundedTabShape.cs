@@ -68,26 +68,26 @@ internal class RoundedTabShape : ShapeRenderer4
 		// of the width.
 		if (count == 2)
 		{
-			this.bandOffset = Shape.getHeight() * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600f;
-			this.halfBandWidth = Shape.getWidth() / 3f * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).get_Value()) / 21600f;
+			this.bandOffset = Shape.getHeight() * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600f;
+			this.halfBandWidth = Shape.getWidth() / 3f * Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[1]).Value) / 21600f;
 		}
 		else if (count == 1)
 		{
 			PathToken token = (PathToken)Shape.canvas.Adjustments[0];
 			// A single adjustment sets only the value its code names, 327 for the offset and 328
 			// for the half width; the other keeps its default.
-			if (token.get_Code() == 327)
+			if (token.Code == 327)
 			{
-				this.bandOffset = Shape.getHeight() * Convert.ToSingle(token.get_Value()) / 21600f;
+				this.bandOffset = Shape.getHeight() * Convert.ToSingle(token.Value) / 21600f;
 			}
 			else
 			{
 				// Default offset: for a height of 216 this is 216 * 5452 / 21600 = 54.52.
 				this.bandOffset = Shape.getHeight() * 5452f / 21600f;
 			}
-			if (token.get_Code() == 328)
+			if (token.Code == 328)
 			{
-				this.halfBandWidth = Shape.getWidth() / 3f * Convert.ToSingle(token.get_Value()) / 21600f;
+				this.halfBandWidth = Shape.getWidth() / 3f * Convert.ToSingle(token.Value) / 21600f;
 			}
 			else
 			{

@@ -39,22 +39,22 @@ internal class ScrollShape : ShapeRenderer4
         {
             // Adjustment values are in 1/21600 units of the height, so a value of 2160 on a
             // 100-high shape gives a curl radius of 10.
-            round = height * Convert.ToSingle(((PathToken)Shape.canvas.Guides[0]).get_Value()) / 21600;
-            calculround = height * Convert.ToSingle(((PathToken)Shape.canvas.Guides[1]).get_Value()) / 21600;
+            round = height * Convert.ToSingle(((PathToken)Shape.canvas.Guides[0]).Value) / 21600;
+            calculround = height * Convert.ToSingle(((PathToken)Shape.canvas.Guides[1]).Value) / 21600;
         }
         else if (Shape.canvas.Guides.Count == 1)
         {
             // With one guide, code 327 supplies the curl size and code 328 supplies the split
             // point; whichever one is absent keeps its default.
-            if (((PathToken)Shape.canvas.Guides[0]).get_Code() != 327)
+            if (((PathToken)Shape.canvas.Guides[0]).Code != 327)
                 round = height / 10;
             else
-                round = height * Convert.ToSingle(((PathToken)Shape.canvas.Guides[0]).get_Value()) / 21600;
+                round = height * Convert.ToSingle(((PathToken)Shape.canvas.Guides[0]).Value) / 21600;
 
-            if (((PathToken)Shape.canvas.Guides[0]).get_Code() != 328)
+            if (((PathToken)Shape.canvas.Guides[0]).Code != 328)
                 calculround = 3 * height / 6;
             else
-                calculround = height * Convert.ToSingle(((PathToken)Shape.canvas.Guides[0]).get_Value()) / 21600;
+                calculround = height * Convert.ToSingle(((PathToken)Shape.canvas.Guides[0]).Value) / 21600;
         }
         else
         {

@@ -36,7 +36,7 @@ internal partial struct SeriesRenderer
 					GetSeriesData(series, axis, out yValues, out xValues);
 					double rSquared = 0d;
 					DrawingItem trendline = series.ValueItems().GetItem(index);
-					if (!trendline.get_Style().IsVisible())
+					if (!trendline.Style.IsVisible())
 					{
 						continue;
 					}
@@ -44,19 +44,19 @@ internal partial struct SeriesRenderer
 					{
 						continue;
 					}
-					switch (trendline.get_Kind())
+					switch (trendline.Kind)
 					{
 					case TrendType.Exponential:
-						trendline.SetCoefficients(FitExponential(yValues, xValues, trendline.get_SizeChanged(), trendline.get_Height(), out rSquared));
+						trendline.SetCoefficients(FitExponential(yValues, xValues, trendline.SizeChanged, trendline.Height, out rSquared));
 						break;
 					case TrendType.Linear:
-						trendline.SetCoefficients(FitLinear(yValues, xValues, trendline.get_SizeChanged(), trendline.get_Height(), out rSquared));
+						trendline.SetCoefficients(FitLinear(yValues, xValues, trendline.SizeChanged, trendline.Height, out rSquared));
 						break;
 					case TrendType.Logarithmic:
 						trendline.SetCoefficients(FitLogarithmic(yValues, xValues, out rSquared));
 						break;
 					case TrendType.Polynomial:
-						trendline.SetCoefficients(FitPolynomial(yValues, xValues, trendline.get_Row(), trendline.get_SizeChanged(), trendline.get_Height(), out rSquared));
+						trendline.SetCoefficients(FitPolynomial(yValues, xValues, trendline.Row, trendline.SizeChanged, trendline.Height, out rSquared));
 						break;
 					case TrendType.Power:
 						trendline.SetCoefficients(FitPower(yValues, xValues, out rSquared));
@@ -85,11 +85,11 @@ internal partial struct SeriesRenderer
 		for (int index = 0; index < series.ValueItems().Count; index++)
 		{
 			DrawingItem trendline = series.ValueItems().GetItem(index);
-			if (!trendline.get_Style().IsVisible() || !HasValidValues(trendline.get_Values()))
+			if (!trendline.Style.IsVisible() || !HasValidValues(trendline.Values))
 			{
 				continue;
 			}
-			switch (trendline.get_Kind())
+			switch (trendline.Kind)
 			{
 			case TrendType.Exponential:
 			case TrendType.Logarithmic:
@@ -109,7 +109,7 @@ internal partial struct SeriesRenderer
 
 	private static void DrawLinearTrendline(Canvas canvas, ChartSeries2 series, Rectangle plotBounds, float origin, double baseValue, DrawingItem trendline)
 	{
-		if (!trendline.get_Style().IsVisible())
+		if (!trendline.Style.IsVisible())
 		{
 			return;
 		}
@@ -196,13 +196,13 @@ internal partial struct SeriesRenderer
 		{
 			endTop -= endHeight;
 		}
-		trendline.get_Style().Draw((float)startLeft, (float)startTop, (float)endLeft, (float)endTop);
+		trendline.Style.Draw((float)startLeft, (float)startTop, (float)endLeft, (float)endTop);
 		trendline.Location = new PointF((float)endLeft, (float)endTop);
 	}
 
 	private static void DrawCurveTrendline(Canvas canvas, ChartSeries2 series, Rectangle plotBounds, float origin, double baseValue, DrawingItem trendline)
 	{
-		if (!trendline.get_Style().IsVisible())
+		if (!trendline.Style.IsVisible())
 		{
 			return;
 		}
@@ -287,7 +287,7 @@ internal partial struct SeriesRenderer
 
 	private static void DrawMovingAverageTrendline(Canvas canvas, ChartSeries2 series, Rectangle plotBounds, float origin, double baseValue, DrawingItem trendline)
 	{
-		if (!trendline.get_Style().IsVisible())
+		if (!trendline.Style.IsVisible())
 		{
 			return;
 		}
@@ -331,11 +331,11 @@ internal partial struct SeriesRenderer
 		ArrayList points = new ArrayList();
 		SampleCollection2 samples = series.Points();
 		ArrayList sorted = samples.GetSortedSamples();
-		for (int index = trendline.get_Column() - 1; index < sorted.Count; index++)
+		for (int index = trendline.Column - 1; index < sorted.Count; index++)
 		{
 			LayoutNode sample = (LayoutNode)sorted[index];
 			double average;
-			if (IsMovingAverageEmpty(index, trendline.get_Column(), sorted, out average))
+			if (IsMovingAverageEmpty(index, trendline.Column, sorted, out average))
 			{
 				continue;
 			}
@@ -380,11 +380,11 @@ internal partial struct SeriesRenderer
 		for (int index = 0; index < series.ValueItems().Count; index++)
 		{
 			DrawingItem trendline = series.ValueItems().GetItem(index);
-			if (!trendline.get_Style().IsVisible() || !HasValidValues(trendline.get_Values()))
+			if (!trendline.Style.IsVisible() || !HasValidValues(trendline.Values))
 			{
 				continue;
 			}
-			switch (trendline.get_Kind())
+			switch (trendline.Kind)
 			{
 			case TrendType.Exponential:
 			case TrendType.Logarithmic:
@@ -404,7 +404,7 @@ internal partial struct SeriesRenderer
 
 	private static void DrawRotatedLinearTrendline(Canvas canvas, ChartSeries2 series, Rectangle plotBounds, float origin, double baseValue, DrawingItem trendline)
 	{
-		if (!trendline.get_Style().IsVisible())
+		if (!trendline.Style.IsVisible())
 		{
 			return;
 		}
@@ -491,13 +491,13 @@ internal partial struct SeriesRenderer
 		{
 			endLeft += endWidth;
 		}
-		trendline.get_Style().Draw((float)startLeft, (float)startTop, (float)endLeft, (float)endTop);
+		trendline.Style.Draw((float)startLeft, (float)startTop, (float)endLeft, (float)endTop);
 		trendline.Location = new PointF((float)endLeft, (float)endTop);
 	}
 
 	private static void DrawRotatedCurveTrendline(Canvas canvas, ChartSeries2 series, Rectangle plotBounds, float origin, double baseValue, DrawingItem trendline)
 	{
-		if (!trendline.get_Style().IsVisible())
+		if (!trendline.Style.IsVisible())
 		{
 			return;
 		}
@@ -580,7 +580,7 @@ internal partial struct SeriesRenderer
 
 	private static void DrawRotatedMovingAverageTrendline(Canvas canvas, ChartSeries2 series, Rectangle plotBounds, float origin, double baseValue, DrawingItem trendline)
 	{
-		if (!trendline.get_Style().IsVisible())
+		if (!trendline.Style.IsVisible())
 		{
 			return;
 		}
@@ -624,11 +624,11 @@ internal partial struct SeriesRenderer
 		ArrayList points = new ArrayList();
 		SampleCollection2 samples = series.Points();
 		ArrayList sorted = samples.GetSortedSamples();
-		for (int index = trendline.get_Column() - 1; index < sorted.Count; index++)
+		for (int index = trendline.Column - 1; index < sorted.Count; index++)
 		{
 			LayoutNode sample = (LayoutNode)sorted[index];
 			double average;
-			if (IsMovingAverageEmpty(index, trendline.get_Column(), sorted, out average))
+			if (IsMovingAverageEmpty(index, trendline.Column, sorted, out average))
 			{
 				continue;
 			}
@@ -691,8 +691,8 @@ internal partial struct SeriesRenderer
 
 	private static double EvaluateTrendline(DrawingItem trendline, double x)
 	{
-		double[] coefficients = trendline.get_Values();
-		TrendType kind = trendline.get_Kind();
+		double[] coefficients = trendline.Values;
+		TrendType kind = trendline.Kind;
 		switch (kind)
 		{
 		case TrendType.Exponential:
@@ -734,7 +734,7 @@ internal partial struct SeriesRenderer
 		{
 			path.AddCurve(array);
 		}
-		trendline.get_Style().Draw(path);
+		trendline.Style.Draw(path);
 	}
 
 	private static void GetSeriesData(ChartSeries2 series, LogarithmicAxis axis, out double[] yValues, out double[] xValues)
@@ -817,7 +817,7 @@ internal partial struct SeriesRenderer
 			minimum = 0d;
 			maximum = 0d;
 		}
-		minimum = minimum - trendline.get_Angle();
+		minimum = minimum - trendline.Angle;
 		maximum = maximum + trendline.GetForward();
 	}
 
@@ -967,17 +967,17 @@ internal partial struct SeriesRenderer
 		for (int index = 0; index < series.ValueItems().Count; index++)
 		{
 			DrawingItem trendline = series.ValueItems().GetItem(index);
-			if (!trendline.get_Style().IsVisible() || !HasValidValues(trendline.get_Values()))
+			if (!trendline.Style.IsVisible() || !HasValidValues(trendline.Values))
 			{
 				continue;
 			}
 			string text = null;
-			if (trendline.get_Content().GetCaption() != null)
+			if (trendline.Content.GetCaption() != null)
 			{
-				text = trendline.get_Content().GetCaption();
-				if (trendline.get_Content().HasPages())
+				text = trendline.Content.GetCaption();
+				if (trendline.Content.HasPages())
 				{
-					PageRenderer2 content = trendline.get_Content();
+					PageRenderer2 content = trendline.Content;
 					Size contentSize = new Size(content.Source().GetWidth(), content.Source().GetHeight());
 					Rectangle contentBounds = new Rectangle((int)trendline.Location.X - contentSize.Width - 8, (int)trendline.Location.Y - contentSize.Height / 2, contentSize.Width, contentSize.Height);
 					if (isBarChart)
@@ -991,8 +991,8 @@ internal partial struct SeriesRenderer
 				}
 				else if (text != "")
 				{
-					PageRenderer2 label = trendline.get_Content();
-					SizeF area = new SizeF((float)trendline.get_Style().GetPlotArea().GetWidth(), (float)trendline.get_Style().GetPlotArea().GetHeight());
+					PageRenderer2 label = trendline.Content;
+					SizeF area = new SizeF((float)trendline.Style.GetPlotArea().GetWidth(), (float)trendline.Style.GetPlotArea().GetHeight());
 					Size textSize = RotatedTextHelper.MeasureRotatedTextArea(canvas, text, label.GetIndex(), label.Source().GetFont(), area, label.GetHorizontalAlign(), label.GetVerticalAlign());
 					Rectangle labelBounds = new Rectangle((int)trendline.Location.X - textSize.Width - 8, (int)trendline.Location.Y - textSize.Height / 2, textSize.Width, textSize.Height);
 					if (isBarChart)
@@ -1002,7 +1002,7 @@ internal partial struct SeriesRenderer
 					label.Source().Bounds = labelBounds;
 					label.Source().Arrange();
 					RectangleF actualBounds = new RectangleF(label.Source().ActualBounds.X, label.Source().ActualBounds.Y, label.Source().ActualBounds.Width, label.Source().ActualBounds.Height);
-					trendline.get_Style().GetPlotArea().Clamp(ref actualBounds);
+					trendline.Style.GetPlotArea().Clamp(ref actualBounds);
 					RectangleF frame = actualBounds;
 					frame.Inflate(0f, 4f);
 					label.Source().GetBackground().Fill(frame);
@@ -1015,9 +1015,9 @@ internal partial struct SeriesRenderer
 			ArrayList rSquaredLines = new ArrayList();
 			if (trendline.GetDisplayEquation())
 			{
-				double[] values = trendline.get_Values();
-				string[] coefficients = FormatCoefficients(series.Workbook(), trendline.get_Values(), trendline);
-				switch (trendline.get_Kind())
+				double[] values = trendline.Values;
+				string[] coefficients = FormatCoefficients(series.Workbook(), trendline.Values, trendline);
+				switch (trendline.Kind)
 				{
 				case TrendType.Exponential:
 					text = RecordTableEnumerator.Decrypt("", key);
@@ -1183,7 +1183,7 @@ internal partial struct SeriesRenderer
 					break;
 				}
 			}
-			if (trendline.get_Locked())
+			if (trendline.Locked)
 			{
 				text = "";
 				text += RecordTableEnumerator.Decrypt("", key);
@@ -1191,9 +1191,9 @@ internal partial struct SeriesRenderer
 				rSquaredLines.Add(RecordTableEnumerator.Decrypt("", key));
 				bool useDefaultFormat = true;
 				string format = RecordTableEnumerator.Decrypt("", key);
-				if (trendline.get_Content().GetNumberFormat() != "")
+				if (trendline.Content.GetNumberFormat() != "")
 				{
-					format = trendline.get_Content().GetNumberFormat();
+					format = trendline.Content.GetNumberFormat();
 					useDefaultFormat = false;
 					if (format.ToLower().Equals(RecordTableEnumerator.Decrypt("gec", key)))
 					{
@@ -1202,7 +1202,7 @@ internal partial struct SeriesRenderer
 					}
 				}
 				text = RecordTableEnumerator.Decrypt("", key);
-				string valueText = NumberFormatter.FormatWithContext(series.Workbook().RendererHost(), trendline.get_Scale(), format);
+				string valueText = NumberFormatter.FormatWithContext(series.Workbook().RendererHost(), trendline.Scale, format);
 				if (useDefaultFormat)
 				{
 					if (double.Parse(valueText) != 0d)
@@ -1211,7 +1211,7 @@ internal partial struct SeriesRenderer
 					}
 					else
 					{
-						double rSquared = trendline.get_Scale();
+						double rSquared = trendline.Scale;
 						valueText = rSquared.ToString(RecordTableEnumerator.Decrypt("MAM0ZQ==", key));
 						string[] parts = valueText.Split(new char[1] { 'E' });
 						if (parts.Length > 1)
@@ -1241,7 +1241,7 @@ internal partial struct SeriesRenderer
 			{
 				continue;
 			}
-			PageRenderer2 labelContent = trendline.get_Content();
+			PageRenderer2 labelContent = trendline.Content;
 			Font smallFont = new Font(labelContent.Source().GetFont().FontFamily, labelContent.Source().GetFont().Size * 0.7f);
 			SizeF equationSize = new SizeF(0f, 0f);
 			if (equationLines.Count > 0)
@@ -1295,7 +1295,7 @@ internal partial struct SeriesRenderer
 			labelContent.Source().Bounds = Rectangle.Round(box);
 			labelContent.Source().Arrange();
 			RectangleF labelBox = new RectangleF(labelContent.Source().ActualBounds.X, labelContent.Source().ActualBounds.Y, labelContent.Source().ActualBounds.Width, labelContent.Source().ActualBounds.Height);
-			trendline.get_Style().GetPlotArea().Clamp(ref labelBox);
+			trendline.Style.GetPlotArea().Clamp(ref labelBox);
 			RectangleF labelFrame = labelBox;
 			labelFrame.Inflate(2f, 4f);
 			labelContent.Source().GetBackground().Fill(labelFrame);

@@ -89,8 +89,8 @@ internal class SessionHolder
 
 	internal void ApplyPair(ShapeStyle7 A_0, Workbook2 A_1)
 	{
-		Apply(A_0.get_Line());
-		Apply(A_0.get_Fill());
+		Apply(A_0.Line);
+		Apply(A_0.Fill);
 	}
 
 	internal void Apply(ElementRecord A_0)

@@ -109,18 +109,18 @@ internal System.Drawing.Drawing2D.GraphicsPath GetPartPath(float left, float top
     if (Shape.canvas.Adjustments.Count == 2)
     {
         // For a height of 200 and a value of 5400, foldHeight is 50.
-        foldHeight = Shape.getHeight() * System.Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600f;
+        foldHeight = Shape.getHeight() * System.Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600f;
         // A larger second adjustment gives a narrower band. For a width of 300 and a value of
         // 2847, the result is 100 * 18753 / 21600 ≈ 86.8.
-        bandHalfWidth = Shape.getWidth() / 3f * System.Convert.ToSingle(21600f - ((PathToken)Shape.canvas.Adjustments[1]).get_Value()) / 21600f;
+        bandHalfWidth = Shape.getWidth() / 3f * System.Convert.ToSingle(21600f - ((PathToken)Shape.canvas.Adjustments[1]).Value) / 21600f;
     }
     else if (Shape.canvas.Adjustments.Count == 1)
     {
         // With a single adjustment, its code decides which offset it sets. The other offset keeps
         // its default.
-        if (((PathToken)Shape.canvas.Adjustments[0]).get_Code() == 327)
+        if (((PathToken)Shape.canvas.Adjustments[0]).Code == 327)
         {
-            foldHeight = Shape.getHeight() * System.Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600f;
+            foldHeight = Shape.getHeight() * System.Convert.ToSingle(((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600f;
         }
         else
         {
@@ -128,9 +128,9 @@ internal System.Drawing.Drawing2D.GraphicsPath GetPartPath(float left, float top
             foldHeight = Shape.getHeight() * 5452f / 21600f;
         }
 
-        if (((PathToken)Shape.canvas.Adjustments[0]).get_Code() == 328)
+        if (((PathToken)Shape.canvas.Adjustments[0]).Code == 328)
         {
-            bandHalfWidth = Shape.getWidth() / 3f * System.Convert.ToSingle(21600f - ((PathToken)Shape.canvas.Adjustments[0]).get_Value()) / 21600f;
+            bandHalfWidth = Shape.getWidth() / 3f * System.Convert.ToSingle(21600f - ((PathToken)Shape.canvas.Adjustments[0]).Value) / 21600f;
         }
         else
         {

@@ -171,7 +171,7 @@ internal class ShapeConverter {
         float offsetX = 0;
         float offsetY = 0;
         while (shape.IsNestedShape()) {
-            DrawingObject parent = (DrawingObject)shape.get_Tag();
+            DrawingObject parent = (DrawingObject)shape.Tag;
             offsetX += parent.GetWidthPixels() * shape.get_Context().GetGroupScale().ScaleX() / 4000f;
             offsetY += parent.GetHeightPixels() * shape.get_Context().GetGroupScale().ScaleY() / 4000f;
             shape = parent;
@@ -216,7 +216,7 @@ internal class ShapeConverter {
 
         // The angle bounds are read before the position is set. Their width and height entries
         // (indexes 2 and 3) become the size of every shape that is not line-like.
-        int[] bounds = shape.GetAngleBounds((double)shape.get_Height());
+        int[] bounds = shape.GetAngleBounds((double)shape.Height);
         // A nested shape is placed by the offset summed over its parent groups, not by its own
         // cell offsets.
         if (shape.IsNestedShape()) {
@@ -1206,14 +1206,14 @@ internal class ShapeConverter {
                 (int)_slAdjustValueType <= 336) {
                 int _slAdjustValue = _slAdjustValues.GetRawValue(_slAdjustValueType);
                 PathToken _slShapeAdjustValue = new PathToken();
-                _slShapeAdjustValue.set_Code((int)_slAdjustValueType);
-                _slShapeAdjustValue.set_Value(_slAdjustValue);
+                _slShapeAdjustValue.Code = (int)_slAdjustValueType;
+                _slShapeAdjustValue.Value = _slAdjustValue;
                 target.canvas.Items.Add(_slShapeAdjustValue);
             }
         }
     }
     private static void ApplyHeight(DrawingObject shape, Shape target) {
-        target.setAngle((int)shape.get_HeightValue());
+        target.setAngle((int)shape.HeightValue);
     }
     private static void ApplyShadow(DrawingObject shape, Shape target) {
         var _slShadow = shape.CreateFormatter();

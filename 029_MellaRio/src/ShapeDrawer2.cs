@@ -38,7 +38,7 @@ internal class ShapeDrawer2 : ShapeRenderer4
 		}
 		else
 		{
-			int adjustValue = Convert.ToInt32(((PathToken)Shape.canvas.aefw[0]).get_Value());
+			int adjustValue = Convert.ToInt32(((PathToken)Shape.canvas.aefw[0]).Value);
 			this.adjustValues = new int[1] { adjustValue };
 		}
 		PathGeometry2 shapePath = new PathGeometry2(ShapeDrawer2.Vertices, ShapeDrawer2.Segments, ShapeDrawer2.Guides, this.adjustValues, ShapeDrawer2.TextRectangles, 21600, 21600, int.MinValue, int.MinValue, ShapeDrawer2.ConnectionPoints);

@@ -69,13 +69,13 @@ internal class ShapeDrawer3 : ShapeRenderer4
 				while (enumerator.MoveNext())
 				{
 					PathToken token = (PathToken)enumerator.Current;
-					if (token.get_Code() == 327)
+					if (token.Code == 327)
 					{
-						num5 = Convert.ToInt32(token.get_Value());
+						num5 = Convert.ToInt32(token.Value);
 					}
-					else if (token.get_Code() == 328)
+					else if (token.Code == 328)
 					{
-						num6 = Convert.ToInt32(token.get_Value());
+						num6 = Convert.ToInt32(token.Value);
 					}
 				}
 			}

@@ -43,52 +43,52 @@ internal class ShapeEight : ShapeRenderer4
 			// A single token with any code other than 327 or 328 is treated as the third
 			// adjustment.
 			case 1:
-				if (((PathToken)adjustments[0]).get_Code() == 327)
+				if (((PathToken)adjustments[0]).Code == 327)
 				{
-					adjust1 = Convert.ToInt32(((PathToken)adjustments[0]).get_Value());
+					adjust1 = Convert.ToInt32(((PathToken)adjustments[0]).Value);
 					adjust2 = 19400;
 					adjust3 = 14400;
 				}
-				else if (((PathToken)adjustments[0]).get_Code() == 328)
+				else if (((PathToken)adjustments[0]).Code == 328)
 				{
 					adjust1 = 13000;
-					adjust2 = Convert.ToInt32(((PathToken)adjustments[0]).get_Value());
+					adjust2 = Convert.ToInt32(((PathToken)adjustments[0]).Value);
 					adjust3 = 14400;
 				}
 				else
 				{
 					adjust1 = 13000;
 					adjust2 = 19400;
-					adjust3 = Convert.ToInt32(((PathToken)adjustments[0]).get_Value());
+					adjust3 = Convert.ToInt32(((PathToken)adjustments[0]).Value);
 				}
 				break;
 			// A pair of codes outside the three ascending combinations leaves all three values at
 			// zero.
 			case 2:
-				if (((PathToken)adjustments[0]).get_Code() == 327 && ((PathToken)adjustments[1]).get_Code() == 328)
+				if (((PathToken)adjustments[0]).Code == 327 && ((PathToken)adjustments[1]).Code == 328)
 				{
-					adjust1 = Convert.ToInt32(((PathToken)adjustments[0]).get_Value());
-					adjust2 = Convert.ToInt32(((PathToken)adjustments[1]).get_Value());
+					adjust1 = Convert.ToInt32(((PathToken)adjustments[0]).Value);
+					adjust2 = Convert.ToInt32(((PathToken)adjustments[1]).Value);
 					adjust3 = 14400;
 				}
-				else if (((PathToken)adjustments[0]).get_Code() == 327 && ((PathToken)adjustments[1]).get_Code() == 329)
+				else if (((PathToken)adjustments[0]).Code == 327 && ((PathToken)adjustments[1]).Code == 329)
 				{
-					adjust1 = Convert.ToInt32(((PathToken)adjustments[0]).get_Value());
+					adjust1 = Convert.ToInt32(((PathToken)adjustments[0]).Value);
 					adjust2 = 19400;
-					adjust3 = Convert.ToInt32(((PathToken)adjustments[1]).get_Value());
+					adjust3 = Convert.ToInt32(((PathToken)adjustments[1]).Value);
 				}
-				else if (((PathToken)adjustments[0]).get_Code() == 328 && ((PathToken)adjustments[1]).get_Code() == 329)
+				else if (((PathToken)adjustments[0]).Code == 328 && ((PathToken)adjustments[1]).Code == 329)
 				{
 					adjust1 = 13000;
-					adjust2 = Convert.ToInt32(((PathToken)adjustments[0]).get_Value());
-					adjust3 = Convert.ToInt32(((PathToken)adjustments[1]).get_Value());
+					adjust2 = Convert.ToInt32(((PathToken)adjustments[0]).Value);
+					adjust3 = Convert.ToInt32(((PathToken)adjustments[1]).Value);
 				}
 				break;
 			// Three tokens are read by position without checking their codes.
 			case 3:
-				adjust1 = Convert.ToInt32(((PathToken)adjustments[0]).get_Value());
-				adjust2 = Convert.ToInt32(((PathToken)adjustments[1]).get_Value());
-				adjust3 = Convert.ToInt32(((PathToken)adjustments[2]).get_Value());
+				adjust1 = Convert.ToInt32(((PathToken)adjustments[0]).Value);
+				adjust2 = Convert.ToInt32(((PathToken)adjustments[1]).Value);
+				adjust3 = Convert.ToInt32(((PathToken)adjustments[2]).Value);
 				break;
 			default:
 				adjust1 = 13000;

@@ -149,56 +149,56 @@ class ShapeRenderer10 : ShapeRenderer4
             {
                 // For a single value, any code other than 327 or 328 is treated as the third
                 // adjustment.
-                if (((PathToken)adjusts[0]).get_Code() == 327)
+                if (((PathToken)adjusts[0]).Code == 327)
                 {
                     // Convert.ToInt32 rounds non-integral values and throws when a value falls
                     // outside the int range.
-                    adj2 = Convert.ToInt32(((PathToken)adjusts[0]).get_Value());
+                    adj2 = Convert.ToInt32(((PathToken)adjusts[0]).Value);
                     adj3 = 0;
                     adj4 = 5500;
                 }
-                else if (((PathToken)adjusts[0]).get_Code() == 328)
+                else if (((PathToken)adjusts[0]).Code == 328)
                 {
                     adj2 = 11796480;
-                    adj3 = Convert.ToInt32(((PathToken)adjusts[0]).get_Value());
+                    adj3 = Convert.ToInt32(((PathToken)adjusts[0]).Value);
                     adj4 = 5500;
                 }
                 else
                 {
                     adj2 = 11796480;
                     adj3 = 0;
-                    adj4 = Convert.ToInt32(((PathToken)adjusts[0]).get_Value());
+                    adj4 = Convert.ToInt32(((PathToken)adjusts[0]).Value);
                 }
             }
             else if (adjustCount == 2)
             {
                 // A pair in any other order or combination matches no branch, so all three
                 // adjustments stay at zero.
-                if (((PathToken)adjusts[0]).get_Code() == 327 && ((PathToken)adjusts[1]).get_Code() == 328)
+                if (((PathToken)adjusts[0]).Code == 327 && ((PathToken)adjusts[1]).Code == 328)
                 {
-                    adj2 = Convert.ToInt32(((PathToken)adjusts[0]).get_Value());
-                    adj3 = Convert.ToInt32(((PathToken)adjusts[1]).get_Value());
+                    adj2 = Convert.ToInt32(((PathToken)adjusts[0]).Value);
+                    adj3 = Convert.ToInt32(((PathToken)adjusts[1]).Value);
                     adj4 = 5500;
                 }
-                else if (((PathToken)adjusts[0]).get_Code() == 327 && ((PathToken)adjusts[1]).get_Code() == 329)
+                else if (((PathToken)adjusts[0]).Code == 327 && ((PathToken)adjusts[1]).Code == 329)
                 {
-                    adj2 = Convert.ToInt32(((PathToken)adjusts[0]).get_Value());
+                    adj2 = Convert.ToInt32(((PathToken)adjusts[0]).Value);
                     adj3 = 0;
-                    adj4 = Convert.ToInt32(((PathToken)adjusts[1]).get_Value());
+                    adj4 = Convert.ToInt32(((PathToken)adjusts[1]).Value);
                 }
-                else if (((PathToken)adjusts[0]).get_Code() == 328 && ((PathToken)adjusts[1]).get_Code() == 329)
+                else if (((PathToken)adjusts[0]).Code == 328 && ((PathToken)adjusts[1]).Code == 329)
                 {
                     adj2 = 11796480;
-                    adj3 = Convert.ToInt32(((PathToken)adjusts[0]).get_Value());
-                    adj4 = Convert.ToInt32(((PathToken)adjusts[1]).get_Value());
+                    adj3 = Convert.ToInt32(((PathToken)adjusts[0]).Value);
+                    adj4 = Convert.ToInt32(((PathToken)adjusts[1]).Value);
                 }
             }
             else if (adjustCount == 3)
             {
                 // With three values, they are taken by position and the codes are not checked.
-                adj2 = Convert.ToInt32(((PathToken)adjusts[0]).get_Value());
-                adj3 = Convert.ToInt32(((PathToken)adjusts[1]).get_Value());
-                adj4 = Convert.ToInt32(((PathToken)adjusts[2]).get_Value());
+                adj2 = Convert.ToInt32(((PathToken)adjusts[0]).Value);
+                adj3 = Convert.ToInt32(((PathToken)adjusts[1]).Value);
+                adj4 = Convert.ToInt32(((PathToken)adjusts[2]).Value);
             }
             else
             {

@@ -34,7 +34,7 @@ internal class ShapeRenderer11 : ShapeRenderer4
 		{
 			// Only the first stored adjustment is read; it replaces the default so the inner curve
 			// follows the saved shape.
-			int adjustment = Convert.ToInt32(((PathToken)Shape.canvas.Adjustments[0]).get_Value());
+			int adjustment = Convert.ToInt32(((PathToken)Shape.canvas.Adjustments[0]).Value);
 			adjustValues = new int[] { adjustment };
 		}
 		else

@@ -38,7 +38,7 @@ internal class ShapeRenderer12 : ShapeRenderer4
         // Only the first token is used. Any further tokens are ignored.
         if (Shape.canvas.aefw.Count > 0)
         {
-            int adjustValue = Convert.ToInt32(((PathToken)Shape.canvas.aefw[0]).get_Value());
+            int adjustValue = Convert.ToInt32(((PathToken)Shape.canvas.aefw[0]).Value);
             this.adjustValues = new int[] { adjustValue };
         }
         else

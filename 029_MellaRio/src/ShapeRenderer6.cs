@@ -45,51 +45,51 @@ internal partial class ShapeRenderer6 : ShapeRenderer4
 			int count = this.Shape.canvas.aefw.Count;
 			if (count == 1)
 			{
-				if (((PathToken)this.Shape.canvas.aefw[0]).get_Code() == 327)
+				if (((PathToken)this.Shape.canvas.aefw[0]).Code == 327)
 				{
-					a2 = Convert.ToInt32(((PathToken)this.Shape.canvas.aefw[0]).get_Value());
+					a2 = Convert.ToInt32(((PathToken)this.Shape.canvas.aefw[0]).Value);
 					y2 = 19400;
 					x = 7200;
 				}
-				else if (((PathToken)this.Shape.canvas.aefw[0]).get_Code() == 328)
+				else if (((PathToken)this.Shape.canvas.aefw[0]).Code == 328)
 				{
 					a2 = 13000;
-					y2 = Convert.ToInt32(((PathToken)this.Shape.canvas.aefw[0]).get_Value());
+					y2 = Convert.ToInt32(((PathToken)this.Shape.canvas.aefw[0]).Value);
 					x = 7200;
 				}
 				else
 				{
 					a2 = 13000;
 					y2 = 19400;
-					x = Convert.ToInt32(((PathToken)this.Shape.canvas.aefw[0]).get_Value());
+					x = Convert.ToInt32(((PathToken)this.Shape.canvas.aefw[0]).Value);
 				}
 			}
 			else if (count == 2)
 			{
-				if (((PathToken)this.Shape.canvas.aefw[0]).get_Code() == 327 && ((PathToken)this.Shape.canvas.aefw[1]).get_Code() == 328)
+				if (((PathToken)this.Shape.canvas.aefw[0]).Code == 327 && ((PathToken)this.Shape.canvas.aefw[1]).Code == 328)
 				{
-					a2 = Convert.ToInt32(((PathToken)this.Shape.canvas.aefw[0]).get_Value());
-					y2 = Convert.ToInt32(((PathToken)this.Shape.canvas.aefw[1]).get_Value());
+					a2 = Convert.ToInt32(((PathToken)this.Shape.canvas.aefw[0]).Value);
+					y2 = Convert.ToInt32(((PathToken)this.Shape.canvas.aefw[1]).Value);
 					x = 7200;
 				}
-				else if (((PathToken)this.Shape.canvas.aefw[0]).get_Code() == 327 && ((PathToken)this.Shape.canvas.aefw[1]).get_Code() == 329)
+				else if (((PathToken)this.Shape.canvas.aefw[0]).Code == 327 && ((PathToken)this.Shape.canvas.aefw[1]).Code == 329)
 				{
-					a2 = Convert.ToInt32(((PathToken)this.Shape.canvas.aefw[0]).get_Value());
+					a2 = Convert.ToInt32(((PathToken)this.Shape.canvas.aefw[0]).Value);
 					y2 = 19400;
-					x = Convert.ToInt32(((PathToken)this.Shape.canvas.aefw[1]).get_Value());
+					x = Convert.ToInt32(((PathToken)this.Shape.canvas.aefw[1]).Value);
 				}
-				else if (((PathToken)this.Shape.canvas.aefw[0]).get_Code() == 328 && ((PathToken)this.Shape.canvas.aefw[1]).get_Code() == 329)
+				else if (((PathToken)this.Shape.canvas.aefw[0]).Code == 328 && ((PathToken)this.Shape.canvas.aefw[1]).Code == 329)
 				{
 					a2 = 13000;
-					y2 = Convert.ToInt32(((PathToken)this.Shape.canvas.aefw[0]).get_Value());
-					x = Convert.ToInt32(((PathToken)this.Shape.canvas.aefw[1]).get_Value());
+					y2 = Convert.ToInt32(((PathToken)this.Shape.canvas.aefw[0]).Value);
+					x = Convert.ToInt32(((PathToken)this.Shape.canvas.aefw[1]).Value);
 				}
 			}
 			else if (count == 3)
 			{
-				a2 = Convert.ToInt32(((PathToken)this.Shape.canvas.aefw[0]).get_Value());
-				y2 = Convert.ToInt32(((PathToken)this.Shape.canvas.aefw[1]).get_Value());
-				x = Convert.ToInt32(((PathToken)this.Shape.canvas.aefw[2]).get_Value());
+				a2 = Convert.ToInt32(((PathToken)this.Shape.canvas.aefw[0]).Value);
+				y2 = Convert.ToInt32(((PathToken)this.Shape.canvas.aefw[1]).Value);
+				x = Convert.ToInt32(((PathToken)this.Shape.canvas.aefw[2]).Value);
 			}
 			else
 			{

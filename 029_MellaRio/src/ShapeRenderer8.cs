@@ -62,7 +62,7 @@ internal class ShapeRenderer8 : ShapeRenderer4
 			num = 2761f * (Shape.getWidth() > Shape.getHeight() ? Shape.getHeight() : Shape.getWidth()) / 21600f;
 		} else {
 			// Only the first aefw token is read, and its value must convert to a float.
-			num = System.Convert.ToSingle(((PathToken)Shape.canvas.aefw[0]).get_Value()) * (Shape.getWidth() > Shape.getHeight() ? Shape.getHeight() : Shape.getWidth()) / 21600f;
+			num = System.Convert.ToSingle(((PathToken)Shape.canvas.aefw[0]).Value) * (Shape.getWidth() > Shape.getHeight() ? Shape.getHeight() : Shape.getWidth()) / 21600f;
 		}
 		switch (Shape.arwl) {
 		case 1:

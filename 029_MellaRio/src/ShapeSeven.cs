@@ -45,52 +45,52 @@ internal class ShapeSeven : ShapeRenderer4
 			{
 			// A single token whose code is neither 327 nor 328 is taken as the third adjustment.
 			case 1:
-				if (((PathToken)Shape.canvas.aefw[0]).get_Code() == 327)
+				if (((PathToken)Shape.canvas.aefw[0]).Code == 327)
 				{
-					adjust1 = Convert.ToInt32(((PathToken)Shape.canvas.aefw[0]).get_Value());
+					adjust1 = Convert.ToInt32(((PathToken)Shape.canvas.aefw[0]).Value);
 					adjust2 = 19400;
 					adjust3 = 7200;
 				}
-				else if (((PathToken)Shape.canvas.aefw[0]).get_Code() == 328)
+				else if (((PathToken)Shape.canvas.aefw[0]).Code == 328)
 				{
 					adjust1 = 13000;
-					adjust2 = Convert.ToInt32(((PathToken)Shape.canvas.aefw[0]).get_Value());
+					adjust2 = Convert.ToInt32(((PathToken)Shape.canvas.aefw[0]).Value);
 					adjust3 = 7200;
 				}
 				else
 				{
 					adjust1 = 13000;
 					adjust2 = 19400;
-					adjust3 = Convert.ToInt32(((PathToken)Shape.canvas.aefw[0]).get_Value());
+					adjust3 = Convert.ToInt32(((PathToken)Shape.canvas.aefw[0]).Value);
 				}
 				break;
 			// Only the three ascending code pairs are recognised; any other pair leaves all three
 			// values at zero, and those zeros are stored below.
 			case 2:
-				if (((PathToken)Shape.canvas.aefw[0]).get_Code() == 327 && ((PathToken)Shape.canvas.aefw[1]).get_Code() == 328)
+				if (((PathToken)Shape.canvas.aefw[0]).Code == 327 && ((PathToken)Shape.canvas.aefw[1]).Code == 328)
 				{
-					adjust1 = Convert.ToInt32(((PathToken)Shape.canvas.aefw[0]).get_Value());
-					adjust2 = Convert.ToInt32(((PathToken)Shape.canvas.aefw[1]).get_Value());
+					adjust1 = Convert.ToInt32(((PathToken)Shape.canvas.aefw[0]).Value);
+					adjust2 = Convert.ToInt32(((PathToken)Shape.canvas.aefw[1]).Value);
 					adjust3 = 7200;
 				}
-				else if (((PathToken)Shape.canvas.aefw[0]).get_Code() == 327 && ((PathToken)Shape.canvas.aefw[1]).get_Code() == 329)
+				else if (((PathToken)Shape.canvas.aefw[0]).Code == 327 && ((PathToken)Shape.canvas.aefw[1]).Code == 329)
 				{
-					adjust1 = Convert.ToInt32(((PathToken)Shape.canvas.aefw[0]).get_Value());
+					adjust1 = Convert.ToInt32(((PathToken)Shape.canvas.aefw[0]).Value);
 					adjust2 = 19400;
-					adjust3 = Convert.ToInt32(((PathToken)Shape.canvas.aefw[1]).get_Value());
+					adjust3 = Convert.ToInt32(((PathToken)Shape.canvas.aefw[1]).Value);
 				}
-				else if (((PathToken)Shape.canvas.aefw[0]).get_Code() == 328 && ((PathToken)Shape.canvas.aefw[1]).get_Code() == 329)
+				else if (((PathToken)Shape.canvas.aefw[0]).Code == 328 && ((PathToken)Shape.canvas.aefw[1]).Code == 329)
 				{
 					adjust1 = 13000;
-					adjust2 = Convert.ToInt32(((PathToken)Shape.canvas.aefw[0]).get_Value());
-					adjust3 = Convert.ToInt32(((PathToken)Shape.canvas.aefw[1]).get_Value());
+					adjust2 = Convert.ToInt32(((PathToken)Shape.canvas.aefw[0]).Value);
+					adjust3 = Convert.ToInt32(((PathToken)Shape.canvas.aefw[1]).Value);
 				}
 				break;
 			// With three tokens the values are taken by position, and their codes are not checked.
 			case 3:
-				adjust1 = Convert.ToInt32(((PathToken)Shape.canvas.aefw[0]).get_Value());
-				adjust2 = Convert.ToInt32(((PathToken)Shape.canvas.aefw[1]).get_Value());
-				adjust3 = Convert.ToInt32(((PathToken)Shape.canvas.aefw[2]).get_Value());
+				adjust1 = Convert.ToInt32(((PathToken)Shape.canvas.aefw[0]).Value);
+				adjust2 = Convert.ToInt32(((PathToken)Shape.canvas.aefw[1]).Value);
+				adjust3 = Convert.ToInt32(((PathToken)Shape.canvas.aefw[2]).Value);
 				break;
 			default:
 				adjust1 = 13000;

@@ -44,15 +44,15 @@ internal class ShapeTypeRenderer : ShapeRenderer4
                     PathToken first = (PathToken)adjustments[0];
                     // Code 327 carries the first angle and 328 the second; a lone 328 keeps the
                     // default first angle of 17694720.
-                    if (first.get_Code() == 327)
+                    if (first.Code == 327)
                     {
-                        firstAdjust = Convert.ToInt32(first.get_Value());
+                        firstAdjust = Convert.ToInt32(first.Value);
                         secondAdjust = 0;
                     }
-                    else if (first.get_Code() == 328)
+                    else if (first.Code == 328)
                     {
                         firstAdjust = 17694720;
-                        secondAdjust = Convert.ToInt32(first.get_Value());
+                        secondAdjust = Convert.ToInt32(first.Value);
                     }
                     break;
                 }
@@ -62,20 +62,20 @@ internal class ShapeTypeRenderer : ShapeRenderer4
                 {
                     PathToken first = (PathToken)adjustments[0];
                     PathToken second = (PathToken)adjustments[1];
-                    if (first.get_Code() == 327 && second.get_Code() == 328)
+                    if (first.Code == 327 && second.Code == 328)
                     {
-                        firstAdjust = Convert.ToInt32(first.get_Value());
-                        secondAdjust = Convert.ToInt32(second.get_Value());
+                        firstAdjust = Convert.ToInt32(first.Value);
+                        secondAdjust = Convert.ToInt32(second.Value);
                     }
-                    else if (first.get_Code() == 327 && second.get_Code() == 329)
+                    else if (first.Code == 327 && second.Code == 329)
                     {
-                        firstAdjust = Convert.ToInt32(first.get_Value());
+                        firstAdjust = Convert.ToInt32(first.Value);
                         secondAdjust = 0;
                     }
-                    else if (first.get_Code() == 328 && second.get_Code() == 329)
+                    else if (first.Code == 328 && second.Code == 329)
                     {
                         firstAdjust = 17694720;
-                        secondAdjust = Convert.ToInt32(first.get_Value());
+                        secondAdjust = Convert.ToInt32(first.Value);
                     }
                     break;
                 }

@@ -160,7 +160,7 @@ internal partial class ShapeXmlWriter2
         {
             writer.WriteStartElement(m_prefix + RecordTableEnumerator.b("", key));
             writer.WriteStartElement(RecordTableEnumerator.b("", key));
-            if (m_shape.get_Locked())
+            if (m_shape.Locked)
                 writer.WriteAttributeString(RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key));
             writer.WriteEndElement();
             writer.WriteEndElement();
@@ -304,7 +304,7 @@ internal partial class ShapeXmlWriter2
             if (m_shape.Mode() == ShapeKind.TextBox)
                 writer.WriteAttributeString(RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key));
             writer.WriteStartElement(RecordTableEnumerator.b("", key));
-            if (m_shape.get_Locked())
+            if (m_shape.Locked)
                 writer.WriteAttributeString(RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key));
             if (m_shape.Mode() == ShapeKind.TextBox)
                 writer.WriteAttributeString(RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key));
@@ -378,12 +378,12 @@ internal partial class ShapeXmlWriter2
         WriteFill(writer);
 
         PropertyAccessor shadow = m_shape.Handle2();
-        if (shadow.get_AutoFit())
+        if (shadow.AutoFit)
         {
             writer.WriteStartElement(RecordTableEnumerator.b("", key));
             writer.WriteStartElement(RecordTableEnumerator.b("", key));
-            double offsetX = shadow.get_MarginLeft();
-            double offsetY = shadow.get_MarginRight();
+            double offsetX = shadow.MarginLeft;
+            double offsetY = shadow.MarginRight;
             double distance = Math.Sqrt(offsetX * offsetX + offsetY * offsetY);
             writer.WriteAttributeString(RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString((int)(distance * ExcelConstants.EmusPerPoint)));
 
@@ -407,18 +407,18 @@ internal partial class ShapeXmlWriter2
             }
             writer.WriteAttributeString(RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString((int)(direction * ExcelConstants.MsPerMinute)));
 
-            double zoom = shadow.get_Zoom();
+            double zoom = shadow.Zoom;
             if (zoom != 1d)
                 writer.WriteAttributeString(RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString((int)(zoom * ExcelConstants.CentiUnitsPerUnit)));
-            double step = shadow.get_Step();
+            double step = shadow.Step;
             if (step != 1d)
                 writer.WriteAttributeString(RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString((int)(step * ExcelConstants.CentiUnitsPerUnit)));
-            double skew = shadow.get_MinValue();
+            double skew = shadow.MinValue;
             if (skew != 0d)
                 writer.WriteAttributeString(RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString((int)(Math.Atan(skew) / Math.PI * 180d * ExcelConstants.MsPerMinute)));
 
-            double vertical = shadow.get_HeightInches();
-            double horizontal = shadow.get_WidthInches();
+            double vertical = shadow.HeightInches;
+            double horizontal = shadow.WidthInches;
             string alignment;
             if (vertical > 0d)
             {
@@ -451,9 +451,9 @@ internal partial class ShapeXmlWriter2
                 writer.WriteAttributeString(RecordTableEnumerator.b("", key), alignment);
 
             writer.WriteStartElement(RecordTableEnumerator.b("", key));
-            writer.WriteAttributeString(RecordTableEnumerator.b("", key), EnumTextConverter2.ColorToRgbHex(shadow.get_BorderColor()));
+            writer.WriteAttributeString(RecordTableEnumerator.b("", key), EnumTextConverter2.ColorToRgbHex(shadow.BorderColor));
             writer.WriteStartElement(RecordTableEnumerator.b("", key));
-            writer.WriteAttributeString(RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString((int)(shadow.get_ScaleFactor() * ExcelConstants.CentiUnitsPerUnit)));
+            writer.WriteAttributeString(RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString((int)(shadow.ScaleFactor * ExcelConstants.CentiUnitsPerUnit)));
             writer.WriteEndElement();
             writer.WriteEndElement();
             writer.WriteEndElement();
@@ -930,8 +930,8 @@ internal partial class ShapeXmlWriter2
         else
             writer.WriteStartElement(m_prefix + RecordTableEnumerator.b("", key));
 
-        if (m_shape.get_HeightValue() != 0d)
-            writer.WriteAttributeString(RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString((int)(m_shape.get_HeightValue() * 60000d)));
+        if (m_shape.HeightValue != 0d)
+            writer.WriteAttributeString(RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString((int)(m_shape.HeightValue * 60000d)));
         if (flipHorizontal)
             writer.WriteAttributeString(RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key));
         if (flipVertical)
@@ -945,7 +945,7 @@ internal partial class ShapeXmlWriter2
         if (m_shape.IsNestedShape())
         {
             RowFormat bounds = m_shape.get_Context().aubk();
-            ShapeGroup2 group = (ShapeGroup2)m_shape.get_Tag();
+            ShapeGroup2 group = (ShapeGroup2)m_shape.Tag;
             x = (int)(bounds.Index() * (group.GroupStyle().Top / 4000d) + 0.5) + group.GroupStyle().aasp;
             y = (int)(bounds.Level() * (group.GroupStyle().aass / 4000d) + 0.5) + group.GroupStyle().Right;
             width = (int)(bounds.Span() * (group.GroupStyle().Top / 4000d) + 0.5);

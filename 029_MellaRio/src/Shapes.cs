@@ -119,22 +119,22 @@ internal class ArrowPathShape : ShapeRenderer4
 		// 0.5 of the height.
 		if (Shape.canvas.adjustments.Count == 2)
 		{
-			headLength = width * (Convert.ToSingle(21600 - ((PathToken)Shape.canvas.adjustments[0]).get_Value()) / 21600f);
-			shaftHeight = height * Convert.ToSingle(10800 - ((PathToken)Shape.canvas.adjustments[1]).get_Value()) / 10800f;
+			headLength = width * (Convert.ToSingle(21600 - ((PathToken)Shape.canvas.adjustments[0]).Value) / 21600f);
+			shaftHeight = height * Convert.ToSingle(10800 - ((PathToken)Shape.canvas.adjustments[1]).Value) / 10800f;
 		}
 		else if (Shape.canvas.adjustments.Count == 1)
 		{
 			// With a single adjustment, code 327 means it sets the head length. Any other code
 			// means it sets the shaft height, and the other value uses its default.
-			if (((PathToken)Shape.canvas.adjustments[0]).get_Code() == 327)
+			if (((PathToken)Shape.canvas.adjustments[0]).Code == 327)
 			{
-				headLength = width * (Convert.ToSingle(21600 - ((PathToken)Shape.canvas.adjustments[0]).get_Value()) / 21600f);
+				headLength = width * (Convert.ToSingle(21600 - ((PathToken)Shape.canvas.adjustments[0]).Value) / 21600f);
 				shaftHeight = height * 0.46666667f;
 			}
 			else
 			{
 				headLength = width * 0.23333333f;
-				shaftHeight = height * Convert.ToSingle(10800 - ((PathToken)Shape.canvas.adjustments[0]).get_Value()) / 10800f;
+				shaftHeight = height * Convert.ToSingle(10800 - ((PathToken)Shape.canvas.adjustments[0]).Value) / 10800f;
 			}
 		}
 		else

@@ -1043,7 +1043,7 @@ internal struct SheetLayout2
         if (!layout.Metrics().IsFlowLayout())
         {
             Size fixedSize = layout.Metrics().GetFixedSize();
-            SizeF entries = MeasureEntries(canvas, layout, new SizeF((float)chart.get_Width(), (float)chart.get_Height()));
+            SizeF entries = MeasureEntries(canvas, layout, new SizeF((float)chart.Width, (float)chart.get_Height()));
             int entryWidth = DrawingUtils.RoundUp(spacing.Width + entries.Width);
             if (DrawingUtils.RoundDown(fixedSize.Width / entryWidth) < 2)
                 layout.AutoSize(true);
@@ -1063,7 +1063,7 @@ internal struct SheetLayout2
             || (layout.Mode() == LayoutMode2.Floating && !layout.Visible());
         if (horizontal)
         {
-            SizeF box = new SizeF((float)(chart.get_Width() - 2 * AxisScaleSolver.EdgeMargin), (float)(plotHeight / 2 - AxisScaleSolver.EdgeMargin));
+            SizeF box = new SizeF((float)(chart.Width - 2 * AxisScaleSolver.EdgeMargin), (float)(plotHeight / 2 - AxisScaleSolver.EdgeMargin));
             SizeF entrySize = MeasureEntries(canvas, layout, box);
             int entryWidth = DrawingUtils.RoundUp(spacing.Width + entrySize.Width);
             int available = DrawingUtils.RoundHalfUp(box.Width) - border;
@@ -1107,7 +1107,7 @@ internal struct SheetLayout2
         {
             layout.AutoSize(true);
             int maxHeight = plotHeight - 2 * AxisScaleSolver.EdgeMargin;
-            int maxWidth = chart.get_Width() / 3;
+            int maxWidth = chart.Width / 3;
             SizeF box = new SizeF((float)maxWidth, (float)maxHeight);
             SizeF entrySize = MeasureEntries(canvas, layout, box);
             width = DrawingUtils.RoundUp(border + spacing.Width + entrySize.Width);
@@ -1188,7 +1188,7 @@ internal struct SheetLayout2
         SizeF itemSize = SizeF.Empty;
         int entryWidth = 0;
         SizeF textBox = SizeF.Empty;
-        SizeF textSize = MeasureStrings(canvas, layout, new SizeF((float)chart.get_Width(), (float)chart.get_Height()));
+        SizeF textSize = MeasureStrings(canvas, layout, new SizeF((float)chart.Width, (float)chart.get_Height()));
         int totalWidth = (int)(keySize.Width * count + textSize.Width);
         bool singleRow = false;
         int columns;

@@ -200,7 +200,7 @@ internal partial class SheetRecordParser
             return;
         }
         ushort count = BitConverter.ToUInt16(payload, 0);
-        CellBoundsList bounds = auxiliaryRecords.get_Grid();
+        CellBoundsList bounds = auxiliaryRecords.Grid;
         for (int i = 0; i < count; i++)
         {
             if (8 * i + 9 > available)

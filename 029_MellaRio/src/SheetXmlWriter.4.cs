@@ -320,7 +320,7 @@ internal partial class SheetXmlWriter
 
     private void WriteShapeElement(XmlTextWriter writer, ShapeStyle7 style, bool useDefaults, object owner)
     {
-        FontWeight kind = style.get_Kind();
+        FontWeight kind = style.Kind;
         writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4), (string)null);
 
         if (kind == FontWeight.None)
@@ -337,7 +337,7 @@ internal partial class SheetXmlWriter
             {
                 CellEntry entry = ((TabState)owner).Context();
                 ShapeStyle7 inherited = entry.ResolveFormatProperties();
-                if (inherited != null && inherited.get_Kind() == kind)
+                if (inherited != null && inherited.Kind == kind)
                 {
                     writeKind = false;
                 }
@@ -351,14 +351,14 @@ internal partial class SheetXmlWriter
 
         if (!style.isValid)
         {
-            WriteValueElement(writer, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4), EnumTextConverter2.ToInvariantString(style.get_FontSize()));
+            WriteValueElement(writer, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4), EnumTextConverter2.ToInvariantString(style.FontSize));
         }
 
-        if (!style.get_Shadow().IsInitialized())
+        if (!style.Shadow.IsInitialized())
         {
-            style.get_Shadow().Initialize(useDefaults);
+            style.Shadow.Initialize(useDefaults);
         }
-        this.WriteElementContent(writer, style.get_Shadow());
+        this.WriteElementContent(writer, style.Shadow);
         writer.WriteEndElement();
     }
 

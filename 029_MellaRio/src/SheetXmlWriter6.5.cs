@@ -107,7 +107,7 @@ internal partial class SheetXmlWriter6
         if (!shape.IsGrouped2())
             return shape.BuildSummary();
 
-        SheetContext context = (SheetContext)((ShapeCollection)shape.get_Tag()).tro();
+        SheetContext context = (SheetContext)((ShapeCollection)shape.Tag).tro();
         StyledCell cell = context.ptf();
         Allocator layout = shape.GetSheetLayout().jvi();
         int left = (int)(cell.ResolveWidth() + shape.GetStoredWidth() * cell.GetWidthPixels() / 4000d + 0.5);
@@ -198,7 +198,7 @@ internal partial class SheetXmlWriter6
         }
         else
         {
-            SheetContext context = (SheetContext)((ShapeCollection)shape.get_Tag()).tro();
+            SheetContext context = (SheetContext)((ShapeCollection)shape.Tag).tro();
             StyledCell cell = context.ptf();
             shape.GetSheetLayout().jvi();
             int left = (int)(cell.ResolveWidth() + shape.GetStoredWidth() * cell.GetWidthPixels() / 4000d + 0.5);

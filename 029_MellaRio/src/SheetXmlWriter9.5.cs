@@ -213,12 +213,12 @@ internal partial class SheetXmlWriter9
             continue;
     }
             A_0.WriteStartElement("brk");
-            A_0.WriteAttributeString("id", EnumTextConverter2.ToInvariantString(rowBreak.get_BaseValue()));
-     if (rowBreak.get_Offset() != 0)
+            A_0.WriteAttributeString("id", EnumTextConverter2.ToInvariantString(rowBreak.BaseValue));
+     if (rowBreak.Offset != 0)
     {
-            A_0.WriteAttributeString("min", EnumTextConverter2.ToInvariantString(rowBreak.get_Offset()));
+            A_0.WriteAttributeString("min", EnumTextConverter2.ToInvariantString(rowBreak.Offset));
     }
-            A_0.WriteAttributeString("max", EnumTextConverter2.ToInvariantString(rowBreak.get_Maximum()));
+            A_0.WriteAttributeString("max", EnumTextConverter2.ToInvariantString(rowBreak.Maximum));
             A_0.WriteAttributeString("man", "1");
             A_0.WriteEndElement();
     }

@@ -28,9 +28,9 @@ internal partial class SheetXmlWriter9 {
   private string GetCellTypeName(FormulaCell3 cell)
   {
     int key = 12;
-    if (cell.get_ValueType() == RecordKind.Formula && cell.Kind != PhaseKind.Inline)
+    if (cell.ValueType == RecordKind.Formula && cell.Kind != PhaseKind.Inline)
       return EnumTextConverter2.ToValueKindLabel(cell.Kind);
-    switch (cell.get_ValueType())
+    switch (cell.ValueType)
     {
       case RecordKind.Number:
         return RecordTableEnumerator.b("識調謵諵識讀議讀議", key);
@@ -80,30 +80,30 @@ internal partial class SheetXmlWriter9 {
     else
       writer.WriteStartElement(RecordTableEnumerator.b("議讙讈讏", key));
     writer.WriteAttributeString(RecordTableEnumerator.b("讏讆讏讆", key), EnumTextConverter2.akpq(valueType));
-    string uniqueKey = cell.get_UniqueKey();
+    string uniqueKey = cell.UniqueKey;
     if (cell.HasInlineValue() && undo)
       writer.WriteAttributeString(RecordTableEnumerator.b("證識讆讅", key), uniqueKey);
-    else if (cell.get_Position() == 0)
+    else if (cell.Position == 0)
       writer.WriteAttributeString(RecordTableEnumerator.b("讑讆讅讋", key), EnumTextConverter2.ToInvariantString(position));
     else
-      writer.WriteAttributeString(RecordTableEnumerator.b("讑讆讅讋", key), EnumTextConverter2.ToInvariantString(cell.get_Position()));
-    if (cell.get_Revision() != -1 && !undo)
-      writer.WriteAttributeString(RecordTableEnumerator.b("讘", key), EnumTextConverter2.ToInvariantString(cell.get_Revision()));
+      writer.WriteAttributeString(RecordTableEnumerator.b("讑讆讅讋", key), EnumTextConverter2.ToInvariantString(cell.Position));
+    if (cell.Revision != -1 && !undo)
+      writer.WriteAttributeString(RecordTableEnumerator.b("讘", key), EnumTextConverter2.ToInvariantString(cell.Revision));
     string typeName = this.GetCellTypeName(cell);
     if (typeName != null)
       writer.WriteAttributeString(RecordTableEnumerator.b("初", key), typeName);
-    if (cell.get_IsShared())
+    if (cell.IsShared)
       writer.WriteAttributeString(RecordTableEnumerator.b("讕讎讏讆", key), RecordTableEnumerator.b("讔讋讌讏", key));
     switch (valueType)
     {
       case RecordKind.Layout:
       {
-        ToolOptions layout = cell.get_Layout();
-        if (layout.get_Limit() != 0)
-          writer.WriteAttributeString(RecordTableEnumerator.b("初", key), EnumTextConverter2.ToInvariantString(layout.get_Limit()));
-        if (layout.get_Visible())
+        ToolOptions layout = cell.Layout;
+        if (layout.Limit != 0)
+          writer.WriteAttributeString(RecordTableEnumerator.b("初", key), EnumTextConverter2.ToInvariantString(layout.Limit));
+        if (layout.Visible)
           writer.WriteAttributeString(RecordTableEnumerator.b("初", key), RecordTableEnumerator.b("初", key));
-        if (layout.get_Enabled())
+        if (layout.Enabled)
           writer.WriteAttributeString(RecordTableEnumerator.b("初", key), RecordTableEnumerator.b("初", key));
         break;
       }
@@ -112,26 +112,26 @@ internal partial class SheetXmlWriter9 {
       case RecordKind.Boolean:
       case RecordKind.Error:
       {
-        string text = cell.get_Text();
+        string text = cell.Text;
         if (text == null || text.Length <= 1 || text[0] != '=')
           writer.WriteAttributeString(RecordTableEnumerator.b("初", key), text);
         break;
       }
       case RecordKind.Comparison:
       {
-        string comparison = EnumTextConverter2.ComparisonResultToString(cell.get_Comparison());
+        string comparison = EnumTextConverter2.ComparisonResultToString(cell.Comparison);
         writer.WriteAttributeString(RecordTableEnumerator.b("初", key), comparison);
         break;
       }
       case RecordKind.Options:
       {
-        ViewSettings options = cell.get_Options();
+        ViewSettings options = cell.Options;
         if (!options.get_Visible())
           writer.WriteAttributeString(RecordTableEnumerator.b("初", key), RecordTableEnumerator.b("初", key));
         if (options.get_Locked())
           writer.WriteAttributeString(RecordTableEnumerator.b("初", key), RecordTableEnumerator.b("初", key));
         if (options.get_Level() != 0)
-          writer.WriteAttributeString(RecordTableEnumerator.b("初", key), EnumTextConverter2.ToInvariantString(cell.get_Options().get_Level()));
+          writer.WriteAttributeString(RecordTableEnumerator.b("初", key), EnumTextConverter2.ToInvariantString(cell.Options.get_Level()));
         break;
       }
     }
@@ -139,9 +139,9 @@ internal partial class SheetXmlWriter9 {
     {
       case RecordKind.Formula:
       case RecordKind.SharedFormula:
-        this.WriteTextElement(writer, cell.get_FormulaText(), undo);
+        this.WriteTextElement(writer, cell.FormulaText, undo);
         if (cell.Kind == PhaseKind.Default || cell.Kind == PhaseKind.Cached)
-          this.WriteTextElement(writer, cell.get_ValueText(), undo);
+          this.WriteTextElement(writer, cell.ValueText, undo);
         break;
       case RecordKind.Series:
         this.WriteSeriesElement(writer, cell);
@@ -155,7 +155,7 @@ internal partial class SheetXmlWriter9 {
         this.WriteFormattingRules(writer, cell, undo);
         break;
       default:
-        this.WriteTextElement(writer, cell.get_FormulaText(), undo);
+        this.WriteTextElement(writer, cell.FormulaText, undo);
         if (undo)
         {
           switch (valueType)
@@ -164,7 +164,7 @@ internal partial class SheetXmlWriter9 {
             case RecordKind.Text:
             case RecordKind.Boolean:
             case RecordKind.Error:
-              this.WriteTextElement(writer, cell.get_Text(), undo);
+              this.WriteTextElement(writer, cell.Text, undo);
               break;
           }
         }
@@ -172,10 +172,10 @@ internal partial class SheetXmlWriter9 {
     }
     if (undo)
     {
-      if (cell.get_Revision() == -1)
+      if (cell.Revision == -1)
         writer.WriteElementString(RecordTableEnumerator.b("讎讏讆讅", key), "");
       else
-        this.afev.WriteCellStyle(writer, cell.get_Encoder(), RecordTableEnumerator.b("讎讏讆讅", key));
+        this.afev.WriteCellStyle(writer, cell.Encoder, RecordTableEnumerator.b("讎讏讆讅", key));
     }
     writer.WriteEndElement();
   }
@@ -183,12 +183,12 @@ internal partial class SheetXmlWriter9 {
   private void WriteFormattingRules(XmlTextWriter writer, FormulaCell3 cell, bool undo)
   {
     int key = 14;
-    ColorScaleFormat rules = cell.get_Rules();
+    ColorScaleFormat rules = cell.Rules;
     if (undo)
       writer.WriteStartElement(RecordTableEnumerator.b("初", key));
     else
       writer.WriteStartElement(RecordTableEnumerator.b("初", key));
-    if (cell.get_Rules().HasColors())
+    if (cell.Rules.HasColors())
       writer.WriteAttributeString(RecordTableEnumerator.b("初", key), RecordTableEnumerator.b("初", key));
     else
       writer.WriteAttributeString(RecordTableEnumerator.b("初", key), EnumTextConverter2.FormatValueKind(rules.ValueType()));

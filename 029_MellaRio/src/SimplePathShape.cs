@@ -89,19 +89,19 @@ class SimplePathShape : ShapeRenderer4
 					PathToken obj = (PathToken)enumerator.Current;
 					// Only codes 327 to 330 are read; 331 and above are ignored because this shape
 					// has only four slots.
-					switch (obj.get_Code())
+					switch (obj.Code)
 					{
 					case 327:
-						num = Convert.ToInt32(obj.get_Value());
+						num = Convert.ToInt32(obj.Value);
 						break;
 					case 328:
-						num2 = Convert.ToInt32(obj.get_Value());
+						num2 = Convert.ToInt32(obj.Value);
 						break;
 					case 329:
-						num3 = Convert.ToInt32(obj.get_Value());
+						num3 = Convert.ToInt32(obj.Value);
 						break;
 					case 330:
-						num4 = Convert.ToInt32(obj.get_Value());
+						num4 = Convert.ToInt32(obj.Value);
 						break;
 					}
 				}

@@ -212,11 +212,11 @@ internal class SpecialFunctions2
 	{
 		if (n < k)
 		{
-			return ErrorValue.NotAvailable;
+			return ErrorValue2.NotAvailable;
 		}
 		if (n < 0.0 || k < 0.0)
 		{
-			return ErrorValue.NotAvailable;
+			return ErrorValue2.NotAvailable;
 		}
 		int total = (int)n;
 		int chosen = (int)k;

@@ -124,7 +124,7 @@ internal partial class SpreadsheetFunctions : IDisposable
             if (this.SymbolTable().ContainsKey(addr))
             {
                 cell = this.SymbolTable()[addr] as TextLabels;
-                if (A_1.Value != cell.get_Title() || cell.get_Caption() == null)
+                if (A_1.Value != cell.Title || cell.Caption == null)
                 {
                     cell.set_Title(A_1.Value);
                     try
@@ -139,8 +139,8 @@ internal partial class SpreadsheetFunctions : IDisposable
                 }
                 if (parsed)
                 {
-                    string value = this.ResolveReference(cell.get_Caption());
-                    recalculate = value != cell.get_Subtitle() || this.PreserveState;
+                    string value = this.ResolveReference(cell.Caption);
+                    recalculate = value != cell.Subtitle || this.PreserveState;
                     cell.set_Subtitle(value);
                 }
                 cell.lowestSentinel = this.afog;
@@ -164,7 +164,7 @@ internal partial class SpreadsheetFunctions : IDisposable
                 }
                 if (parsed)
                 {
-                    cell.set_Subtitle(this.ResolveReference(cell.get_Caption()));
+                    cell.set_Subtitle(this.ResolveReference(cell.Caption));
                 }
                 cell.lowestSentinel = this.afog;
                 if (this.SymbolTable().ContainsKey(addr))
@@ -184,7 +184,7 @@ internal partial class SpreadsheetFunctions : IDisposable
 
             bool hasErrors = this.HasErrors;
             this.HasErrors = true;
-            engine.SetCaculateValue(cell.get_Subtitle(), A_1.Row, A_1.Column);
+            engine.SetCaculateValue(cell.Subtitle, A_1.Row, A_1.Column);
             this.HasErrors = hasErrors;
         }
         else if (!this.IsSuspended && this.SymbolTable().ContainsKey(addr))
@@ -394,13 +394,13 @@ internal partial class SpreadsheetFunctions : IDisposable
             {
                 this.FunctionTable().Add(this.afok, RecordTableEnumerator.b("", 8));
             }
-            this.FunctionTable()[this.afok] = A_0.get_Subtitle().Length == 0 ? RecordTableEnumerator.b("", 8) : A_0.get_Subtitle();
-            A_0.set_Subtitle(this.ResolveReference(A_0.get_Caption()));
+            this.FunctionTable()[this.afok] = A_0.Subtitle.Length == 0 ? RecordTableEnumerator.b("", 8) : A_0.Subtitle;
+            A_0.set_Subtitle(this.ResolveReference(A_0.Caption));
             previous = current;
-            double.TryParse(A_0.get_Subtitle(), NumberStyles.Any, null, out current);
+            double.TryParse(A_0.Subtitle, NumberStyles.Any, null, out current);
             iteration++;
         }
-        this.FunctionTable()[this.afok] = A_0.get_Subtitle().Length == 0 ? RecordTableEnumerator.b("", 8) : A_0.get_Subtitle();
+        this.FunctionTable()[this.afok] = A_0.Subtitle.Length == 0 ? RecordTableEnumerator.b("", 8) : A_0.Subtitle;
         this.IsUpdating = false;
     }
 }

@@ -9,7 +9,7 @@ internal class StringTableRecord2 : PacketBase
 
   internal void WriteStringTable(NameDefinition name)
   {
-    this.Size((short) (27 + name.get_Areas().Count * 8 + 8 + 3 + name.get_Name().Length * 2));
+    this.Size((short) (27 + name.Areas.Count * 8 + 8 + 3 + name.Name.Length * 2));
     if (name.RawData != null)
       this.Size((short) ((int) this.Size() + name.RawData.Length));
     this.data = new byte[(int) this.Size()];
@@ -17,11 +17,11 @@ internal class StringTableRecord2 : PacketBase
     this.data[1] = (byte) 8;
     this.data[12] = (byte) 2;
     int offset = 19;
-    Array.Copy((Array) BitConverter.GetBytes((ushort) name.get_Areas().Count), 0, (Array) this.data, offset, 2);
+    Array.Copy((Array) BitConverter.GetBytes((ushort) name.Areas.Count), 0, (Array) this.data, offset, 2);
     offset += 8;
-    for (int index = 0; index < name.get_Areas().Count; ++index)
+    for (int index = 0; index < name.Areas.Count; ++index)
     {
-      RangeBounds bounds = (RangeBounds) name.get_Areas()[index];
+      RangeBounds bounds = (RangeBounds) name.Areas[index];
       Array.Copy((Array) BitConverter.GetBytes((ushort) bounds.FirstX), 0, (Array) this.data, offset, 2);
       Array.Copy((Array) BitConverter.GetBytes((ushort) bounds.LastX), 0, (Array) this.data, offset + 2, 2);
       Array.Copy((Array) BitConverter.GetBytes((ushort) bounds.FirstY), 0, (Array) this.data, offset + 4, 2);
@@ -31,13 +31,13 @@ internal class StringTableRecord2 : PacketBase
     if (name.RawData != null)
       this.data[offset] = (byte) 1;
     offset += 4;
-    Array.Copy((Array) BitConverter.GetBytes(name.get_SheetIndex()), 0, (Array) this.data, offset, 2);
+    Array.Copy((Array) BitConverter.GetBytes(name.SheetIndex), 0, (Array) this.data, offset, 2);
     offset += 4;
-    Array.Copy((Array) BitConverter.GetBytes((ushort) name.get_Name().Length), 0, (Array) this.data, offset, 2);
+    Array.Copy((Array) BitConverter.GetBytes((ushort) name.Name.Length), 0, (Array) this.data, offset, 2);
     this.data[offset + 2] = (byte) 1;
     offset += 3;
-    Array.Copy((Array) System.Text.Encoding.Unicode.GetBytes(name.get_Name()), 0, (Array) this.data, offset, name.get_Name().Length * 2);
-    offset += name.get_Name().Length * 2;
+    Array.Copy((Array) System.Text.Encoding.Unicode.GetBytes(name.Name), 0, (Array) this.data, offset, name.Name.Length * 2);
+    offset += name.Name.Length * 2;
     if (name.RawData != null)
       Array.Copy((Array) name.RawData, 0, (Array) this.data, offset, name.RawData.Length);
   }

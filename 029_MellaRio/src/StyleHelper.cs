@@ -4,7 +4,7 @@ internal class StyleHelper
 {
 	internal static SheetShape BuildGridStyle(SheetDataWriter writer, GridView grid, int dpi)
 	{
-		SheetShape shape = writer.get_Workbook().rdq().CreateStyleSheet();
+		SheetShape shape = writer.Workbook.rdq().CreateStyleSheet();
 		ApplyFont(shape.ChildShapes(), grid.Font, dpi);
 		shape.BackgroundColor(grid.ForeColor);
 		shape.ForegroundColor(grid.BackColor);

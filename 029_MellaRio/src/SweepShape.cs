@@ -45,17 +45,17 @@ internal class SweepShape : ShapeRenderer4
 			// are ignored, and if a code appears twice the last one wins.
 			foreach (PathToken token in mAryAdjData)
 			{
-				if (token.get_Code() == 327)
+				if (token.Code == 327)
 				{
-					num3 = Convert.ToInt32(token.get_Value());
+					num3 = Convert.ToInt32(token.Value);
 				}
-				else if (token.get_Code() == 328)
+				else if (token.Code == 328)
 				{
-					num4 = Convert.ToInt32(token.get_Value());
+					num4 = Convert.ToInt32(token.Value);
 				}
-				else if (token.get_Code() == 329)
+				else if (token.Code == 329)
 				{
-					num5 = Convert.ToInt32(token.get_Value());
+					num5 = Convert.ToInt32(token.Value);
 				}
 			}
 			// This is replaced only when at least one token exists; a list of unknown codes still

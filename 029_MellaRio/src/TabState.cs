@@ -209,7 +209,7 @@ internal class TabState
 
 	public FontWeight Padding()
 	{
-		return Appearance().get_Kind();
+		return Appearance().Kind;
 	}
 
 	public void Padding(FontWeight value)
@@ -219,7 +219,7 @@ internal class TabState
 
 	public int Spacing()
 	{
-		return Appearance().get_FontSize();
+		return Appearance().FontSize;
 	}
 
 	public void Spacing(int value)
@@ -235,7 +235,7 @@ internal class TabState
 
 	public Color Tint()
 	{
-		return Appearance().get_FillColor();
+		return Appearance().FillColor;
 	}
 
 	public void Tint(Color value)
@@ -245,7 +245,7 @@ internal class TabState
 
 	public Alignment4 Justify()
 	{
-		return Appearance().get_FillKind();
+		return Appearance().FillKind;
 	}
 
 	public void Justify(Alignment4 value)
@@ -255,7 +255,7 @@ internal class TabState
 
 	public Color Highlight()
 	{
-		return Appearance().get_LineColor();
+		return Appearance().LineColor;
 	}
 
 	public void Highlight(Color value)
@@ -265,7 +265,7 @@ internal class TabState
 
 	public Alignment4 Overflow()
 	{
-		return Appearance().get_LineKind();
+		return Appearance().LineKind;
 	}
 
 	public void Overflow(Alignment4 value)

@@ -21,7 +21,7 @@ internal class TickRingShape : ShapeRenderer4
 		{
 			// The first adjustment value is read on a 0..10800 scale; 10800 makes num zero, so the
 			// inner points collapse to the centre.
-			num = height / 2f * (1f - Convert.ToSingle(((PathToken)Shape.canvas.Items[0]).get_Value()) / 10800f);
+			num = height / 2f * (1f - Convert.ToSingle(((PathToken)Shape.canvas.Items[0]).Value) / 10800f);
 		}
 		else
 		{

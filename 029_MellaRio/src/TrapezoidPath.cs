@@ -28,7 +28,7 @@ internal class TrapezoidPath : ShapeRenderer4
             // 5400 on a width of 200 gives an inset of 50.
             g =
                 bounds.Width *
-                (Convert.ToSingle(((PathToken) Shape.canvas.Adjustments[0]).get_Value()) / 21600f);
+                (Convert.ToSingle(((PathToken) Shape.canvas.Adjustments[0]).Value) / 21600f);
         }
         else
         {

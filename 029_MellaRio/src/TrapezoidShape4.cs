@@ -24,7 +24,7 @@ internal class TrapezoidShape4 : ShapeRenderer4
 		}
 		else
 		{
-			inset = rect.Width * Convert.ToSingle(((PathToken)Shape.canvas.aefw[0]).get_Value()) / 21600f;
+			inset = rect.Width * Convert.ToSingle(((PathToken)Shape.canvas.aefw[0]).Value) / 21600f;
 		}
 		PointF[] points = default(PointF[]);
 		// A zero or negative inset falls back to the plain rectangle.

@@ -17,7 +17,7 @@ internal class TrianglePathBuilder2 : ShapeRenderer4 {
         {
             // For example, a value of 5400 with a width of 200 puts the apex 50 units from the
             // left.
-            width = bounds.Width * System.Convert.ToSingle(((PathToken)Shape.canvas.aefw[0]).get_Value()) / 21600f;
+            width = bounds.Width * System.Convert.ToSingle(((PathToken)Shape.canvas.aefw[0]).Value) / 21600f;
         }
         else width = bounds.Width / 2f;
         path = new System.Drawing.Drawing2D.GraphicsPath();

@@ -49,55 +49,55 @@ internal class TripleAdjustShape : ShapeRenderer4
                 // A single adjustment replaces only the value its code selects; the other two keep
                 // their defaults.
                 case 1:
-                    if (((PathToken) Shape.canvas.Adjustments[0]).get_Code() == 327)
+                    if (((PathToken) Shape.canvas.Adjustments[0]).Code == 327)
                     {
-                        k = Convert.ToInt32(((PathToken) Shape.canvas.Adjustments[0]).get_Value());
+                        k = Convert.ToInt32(((PathToken) Shape.canvas.Adjustments[0]).Value);
                         l = 19400;
                         m = 14400;
                     }
-                    else if (((PathToken) Shape.canvas.Adjustments[0]).get_Code() == 328)
+                    else if (((PathToken) Shape.canvas.Adjustments[0]).Code == 328)
                     {
                         k = 13000;
-                        l = Convert.ToInt32(((PathToken) Shape.canvas.Adjustments[0]).get_Value());
+                        l = Convert.ToInt32(((PathToken) Shape.canvas.Adjustments[0]).Value);
                         m = 14400;
                     }
                     else
                     {
                         k = 13000;
                         l = 19400;
-                        m = Convert.ToInt32(((PathToken) Shape.canvas.Adjustments[0]).get_Value());
+                        m = Convert.ToInt32(((PathToken) Shape.canvas.Adjustments[0]).Value);
                     }
                     break;
                 // With two adjustments, a code pair not listed here leaves all three values at
                 // zero, and that zero set replaces the defaults.
                 case 2:
-                    if (((PathToken) Shape.canvas.Adjustments[0]).get_Code() == 327
-                        && ((PathToken) Shape.canvas.Adjustments[1]).get_Code() == 328)
+                    if (((PathToken) Shape.canvas.Adjustments[0]).Code == 327
+                        && ((PathToken) Shape.canvas.Adjustments[1]).Code == 328)
                     {
-                        k = Convert.ToInt32(((PathToken) Shape.canvas.Adjustments[0]).get_Value());
-                        l = Convert.ToInt32(((PathToken) Shape.canvas.Adjustments[1]).get_Value());
+                        k = Convert.ToInt32(((PathToken) Shape.canvas.Adjustments[0]).Value);
+                        l = Convert.ToInt32(((PathToken) Shape.canvas.Adjustments[1]).Value);
                         m = 14400;
                     }
-                    else if (((PathToken) Shape.canvas.Adjustments[0]).get_Code() == 327
-                        && ((PathToken) Shape.canvas.Adjustments[1]).get_Code() == 329)
+                    else if (((PathToken) Shape.canvas.Adjustments[0]).Code == 327
+                        && ((PathToken) Shape.canvas.Adjustments[1]).Code == 329)
                     {
-                        k = Convert.ToInt32(((PathToken) Shape.canvas.Adjustments[0]).get_Value());
+                        k = Convert.ToInt32(((PathToken) Shape.canvas.Adjustments[0]).Value);
                         l = 19400;
-                        m = Convert.ToInt32(((PathToken) Shape.canvas.Adjustments[1]).get_Value());
+                        m = Convert.ToInt32(((PathToken) Shape.canvas.Adjustments[1]).Value);
                     }
-                    else if (((PathToken) Shape.canvas.Adjustments[0]).get_Code() == 328
-                        && ((PathToken) Shape.canvas.Adjustments[1]).get_Code() == 329)
+                    else if (((PathToken) Shape.canvas.Adjustments[0]).Code == 328
+                        && ((PathToken) Shape.canvas.Adjustments[1]).Code == 329)
                     {
                         k = 13000;
-                        l = Convert.ToInt32(((PathToken) Shape.canvas.Adjustments[0]).get_Value());
-                        m = Convert.ToInt32(((PathToken) Shape.canvas.Adjustments[1]).get_Value());
+                        l = Convert.ToInt32(((PathToken) Shape.canvas.Adjustments[0]).Value);
+                        m = Convert.ToInt32(((PathToken) Shape.canvas.Adjustments[1]).Value);
                     }
                     break;
                 // Three adjustments are taken by position, without checking their codes.
                 case 3:
-                    k = Convert.ToInt32(((PathToken) Shape.canvas.Adjustments[0]).get_Value());
-                    l = Convert.ToInt32(((PathToken) Shape.canvas.Adjustments[1]).get_Value());
-                    m = Convert.ToInt32(((PathToken) Shape.canvas.Adjustments[2]).get_Value());
+                    k = Convert.ToInt32(((PathToken) Shape.canvas.Adjustments[0]).Value);
+                    l = Convert.ToInt32(((PathToken) Shape.canvas.Adjustments[1]).Value);
+                    m = Convert.ToInt32(((PathToken) Shape.canvas.Adjustments[2]).Value);
                     break;
                 // Four or more adjustments are ignored and the defaults are used.
                 default:

@@ -7,7 +7,7 @@ internal class ValueCoercer
     /// </summary>
     private static object FindPosition(FormulaEvaluator3 context, object lookupValue, object lookupArray, bool approximateMatch)
     {
-        if (!(lookupValue is ErrorValue))
+        if (!(lookupValue is ErrorValue2))
         {
             TypeCode typeCode = Type.GetTypeCode(lookupValue.GetType());
             int position = -1;
@@ -51,11 +51,11 @@ internal class ValueCoercer
                 }
                 if (!approximateMatch)
                 {
-                    return ErrorValue.NotAvailable;
+                    return ErrorValue2.NotAvailable;
                 }
                 if (position == -1)
                 {
-                    return ErrorValue.NotAvailable;
+                    return ErrorValue2.NotAvailable;
                 }
                 return (double)position;
             }
@@ -75,12 +75,12 @@ internal class ValueCoercer
                     }
                     i++;
                 }
-                return ErrorValue.NotAvailable;
+                return ErrorValue2.NotAvailable;
             }
             default:
                 // Any other lookup type, such as an integer not boxed as double, gives a value
                 // error.
-                return ErrorValue.Value;
+                return ErrorValue2.Value;
             }
         }
         return lookupValue;
@@ -104,7 +104,7 @@ internal class ValueCoercer
                     return (double)index;
                 }
             }
-            return ErrorValue.NotAvailable;
+            return ErrorValue2.NotAvailable;
         }
         // The approximate search keeps the last numeric entry smaller than the lookup value. This
         // assumes ascending order, but nothing here checks it.
@@ -166,7 +166,7 @@ internal class ValueCoercer
         }
         if (result == -1)
         {
-            return ErrorValue.NotAvailable;
+            return ErrorValue2.NotAvailable;
         }
         return (double)result;
     }

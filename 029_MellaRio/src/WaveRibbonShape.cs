@@ -90,37 +90,37 @@ int adjust8;
 						token=(PathToken) enumerator.Current;
 						// Any code outside 327 to 334 is ignored, and a repeated code keeps the
 						// last value seen.
-						if (token.get_Code()==334)
+						if (token.Code==334)
 						{
-							adjust8=Convert.ToInt32(token.get_Value());
+							adjust8=Convert.ToInt32(token.Value);
 						}
-						else if (token.get_Code()==327)
+						else if (token.Code==327)
 						{
-							adjust1=Convert.ToInt32(token.get_Value());
+							adjust1=Convert.ToInt32(token.Value);
 						}
-						else if (token.get_Code()==328)
+						else if (token.Code==328)
 						{
-							adjust2=Convert.ToInt32(token.get_Value());
+							adjust2=Convert.ToInt32(token.Value);
 						}
-						else if (token.get_Code()==329)
+						else if (token.Code==329)
 						{
-							adjust3=Convert.ToInt32(token.get_Value());
+							adjust3=Convert.ToInt32(token.Value);
 						}
-						else if (token.get_Code()==330)
+						else if (token.Code==330)
 						{
-							adjust4=Convert.ToInt32(token.get_Value());
+							adjust4=Convert.ToInt32(token.Value);
 						}
-						else if (token.get_Code()==331)
+						else if (token.Code==331)
 						{
-							adjust5=Convert.ToInt32(token.get_Value());
+							adjust5=Convert.ToInt32(token.Value);
 						}
-						else if (token.get_Code()==332)
+						else if (token.Code==332)
 						{
-							adjust6=Convert.ToInt32(token.get_Value());
+							adjust6=Convert.ToInt32(token.Value);
 						}
-						else if (token.get_Code()==333)
+						else if (token.Code==333)
 						{
-							adjust7=Convert.ToInt32(token.get_Value());
+							adjust7=Convert.ToInt32(token.Value);
 						}
 					}
 					// Values are kept in guide order 327 to 334 whatever order the tokens arrived

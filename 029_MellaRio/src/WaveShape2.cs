@@ -156,7 +156,7 @@ internal class WaveShape2 : ShapeRenderer4
 		int adjust = 0;
 		if (Shape.canvas.AdjustValues.Count > 0)
 		{
-			adjust = Convert.ToInt32(((PathToken)Shape.canvas.AdjustValues[0]).get_Value());
+			adjust = Convert.ToInt32(((PathToken)Shape.canvas.AdjustValues[0]).Value);
 			adjustValues = new int[1] { adjust };
 		}
 		else

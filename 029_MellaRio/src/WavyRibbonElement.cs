@@ -29,18 +29,18 @@ internal class WavyRibbonElement : ShapeRenderer4 {
 		if (count==1) {
 			// With a single adjust value, code 327 marks it as the amplitude; any other code is
 			// read as the shift, and the amplitude falls back to its 2880 default.
-			if (((PathToken)this.Shape.canvas.Adjustments[0]).get_Code()==327) {
-				amplitude=Convert.ToSingle(((PathToken)this.Shape.canvas.Adjustments[0]).get_Value())*height/21600f;
+			if (((PathToken)this.Shape.canvas.Adjustments[0]).Code==327) {
+				amplitude=Convert.ToSingle(((PathToken)this.Shape.canvas.Adjustments[0]).Value)*height/21600f;
 				shift=0f;
 			}
 			else {
 				amplitude=2880f*height/21600f;
-				shift=(Convert.ToSingle(((PathToken)this.Shape.canvas.Adjustments[0]).get_Value())-10800f)*width/21600f;
+				shift=(Convert.ToSingle(((PathToken)this.Shape.canvas.Adjustments[0]).Value)-10800f)*width/21600f;
 			}
 		}
 		else if (count==2) {
-			amplitude=Convert.ToSingle(((PathToken)this.Shape.canvas.Adjustments[0]).get_Value())*height/21600f;
-			shift=(Convert.ToSingle(((PathToken)this.Shape.canvas.Adjustments[1]).get_Value())-10800f)*width/21600f;
+			amplitude=Convert.ToSingle(((PathToken)this.Shape.canvas.Adjustments[0]).Value)*height/21600f;
+			shift=(Convert.ToSingle(((PathToken)this.Shape.canvas.Adjustments[1]).Value)-10800f)*width/21600f;
 		}
 		else {
 			amplitude=2880f*height/21600f;

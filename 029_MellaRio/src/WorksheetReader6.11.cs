@@ -160,7 +160,7 @@ internal partial class WorksheetReader6
                             for (int itemIndex = 0; itemIndex < table.RecordCount(); itemIndex++)
                             {
                                 FormulaCell3 candidate = table.aygd(itemIndex);
-                                if (candidate.get_UniqueKey() == ruleId)
+                                if (candidate.UniqueKey == ruleId)
                                 {
                                     match = candidate;
                                     break;
@@ -199,7 +199,7 @@ internal partial class WorksheetReader6
                 else if (reader.LocalName == "" && !isExtension)
                 {
                     FormulaCell3 item = records.aygd(index);
-                    if (item.get_ValueType() != RecordKind.DataBar)
+                    if (item.ValueType != RecordKind.DataBar)
                     {
                         reader.Skip();
                     }
@@ -228,30 +228,30 @@ internal partial class WorksheetReader6
             {
                 if (rankText != null)
                 {
-                    rule.get_Layout().avdf(EnumTextConverter2.ParseInt(rankText));
+                    rule.Layout.avdf(EnumTextConverter2.ParseInt(rankText));
                 }
                 if (percentText == "")
                 {
-                    rule.get_Layout().avdf(true);
+                    rule.Layout.avdf(true);
                 }
                 if (bottomText == "")
                 {
-                    rule.get_Layout().avdg(true);
+                    rule.Layout.avdg(true);
                 }
             }
             else if (kind == RecordKind.AboveAverage)
             {
                 if (aboveAverageText == "")
                 {
-                    rule.get_Options().kqw(false);
+                    rule.Options.kqw(false);
                 }
                 if (equalAverageText == "")
                 {
-                    rule.get_Options().kqu(true);
+                    rule.Options.kqu(true);
                 }
                 if (stdDevText != null)
                 {
-                    rule.get_Options().kqu(EnumTextConverter2.ParseInt(stdDevText));
+                    rule.Options.kqu(EnumTextConverter2.ParseInt(stdDevText));
                 }
             }
             if (text != null)

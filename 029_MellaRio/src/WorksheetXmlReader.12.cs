@@ -226,13 +226,13 @@ internal partial class WorksheetXmlReader
             ZipEntry entry = dataHolder.GetArchiveItem(relation, drawingsPath);
             if (entry != null)
             {
-                Image image = dataHolder.ReadImage(entry.get_Name());
+                Image image = dataHolder.ReadImage(entry.Name);
                 picture.Picture = image;
                 picture.RelationId = relationId;
                 XlsWorkbook workbook = (XlsWorkbook)picture.Workbook;
                 BlipStoreEntry blipEntry = workbook.ShapesData.Pictures[(int)picture.BlipId - 1];
-                blipEntry.LinkPath(entry.get_Name());
-                formulaPictures[entry.get_Name()] = null;
+                blipEntry.LinkPath(entry.Name);
+                formulaPictures[entry.Name] = null;
             }
         }
         reader.MoveToElement();

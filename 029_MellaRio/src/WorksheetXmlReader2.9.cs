@@ -220,7 +220,7 @@ internal partial class WorksheetXmlReader2
             else if (reader.LocalName == RecordTableEnumerator.Decrypt("", key) && !reader.IsEmptyElement)
             {
                 level.SetEnabled(this.ReadFontProperties(reader, level.Appearance()));
-                if (level.Appearance().get_Kind() == FontWeight.Default)
+                if (level.Appearance().Kind == FontWeight.Default)
                 {
                     level.Appearance().set_Kind(entry.FormatProperties().get_Kind());
                 }
@@ -253,7 +253,7 @@ internal partial class WorksheetXmlReader2
             if (reader.NodeType == XmlNodeType.EndElement)
             {
                 reader.ReadEndElement();
-                return style.get_Shadow().HasValue();
+                return style.Shadow.HasValue();
             }
             reader.MoveToContent();
             if (reader.NodeType != XmlNodeType.Element)
@@ -279,7 +279,7 @@ internal partial class WorksheetXmlReader2
             }
             else if (reader.LocalName == RecordTableEnumerator.Decrypt("", key) && !reader.IsEmptyElement)
             {
-                this.ReadSheetElement(reader, style.get_Shadow());
+                this.ReadSheetElement(reader, style.Shadow);
             }
             else
             {

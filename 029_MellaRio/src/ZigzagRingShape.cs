@@ -21,7 +21,7 @@ internal class ZigzagRingShape : ShapeRenderer4
 		// 10800 gives none.
 		if (Shape.canvas.adjustments.Count > 0)
 		{
-			depth = 1f - System.Convert.ToSingle(((PathToken)Shape.canvas.adjustments[0]).get_Value()) / 10800f;
+			depth = 1f - System.Convert.ToSingle(((PathToken)Shape.canvas.adjustments[0]).Value) / 10800f;
 		}
 		else
 		{

@@ -107,7 +107,7 @@ internal partial class FormulaEvaluator
 				cell.Weight((byte)2);
 				if (!HasPending)
 				{
-					return ErrorValue.DivideByZero;
+					return ErrorValue2.DivideByZero;
 				}
 				cell.Enabled(true);
 				return cell.Value2();

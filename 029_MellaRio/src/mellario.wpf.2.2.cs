@@ -356,7 +356,7 @@ internal partial class FormulaCodec
 				for (int column = range.EndRow; column <= range.EndColumn; column++)
 				{
 					target = writer.GetCellAtWithFlag(row, column, false);
-					target.ApplyValue(ErrorValue.NotAvailable, 2);
+					target.ApplyValue(ErrorValue2.NotAvailable, 2);
 				}
 			}
 			return;
@@ -383,7 +383,7 @@ internal partial class FormulaCodec
 				for (int column = range.EndRow; column <= range.EndColumn; column++)
 				{
 					target = writer.GetCellAtWithFlag(row, column, false);
-					target.ApplyValue(ErrorValue.NotAvailable, 2);
+					target.ApplyValue(ErrorValue2.NotAvailable, 2);
 				}
 			}
 			else if (rowValue is Array)
@@ -397,7 +397,7 @@ internal partial class FormulaCodec
 				for (int column = range.EndRow + values.Length; column <= range.EndColumn; column++)
 				{
 					target = writer.GetCellAtWithFlag(row, column, false);
-					target.ApplyValue(ErrorValue.NotAvailable, 2);
+					target.ApplyValue(ErrorValue2.NotAvailable, 2);
 				}
 			}
 		}
@@ -408,7 +408,7 @@ internal partial class FormulaCodec
 				for (int column = range.EndRow; column <= range.EndColumn; column++)
 				{
 					target = writer.GetCellAtWithFlag(row, column, false);
-					target.ApplyValue(ErrorValue.NotAvailable, 2);
+					target.ApplyValue(ErrorValue2.NotAvailable, 2);
 				}
 			}
 		}

@@ -11,7 +11,7 @@ internal class BackgroundExporter
 
 	internal void WriteSection(WelriTec.Section section)
 	{
-		DocumentWriter writer = context.zsf();
+		MarkupWriter writer = context.zsf();
 		LoadSectionInfo(section, (WelriTec.Formatting.WordAttrCollection)section.SectPr);
 		if (settings.options != null)
 		{
@@ -28,7 +28,7 @@ internal class BackgroundExporter
 
 	internal void WriteColumns()
 	{
-		DocumentWriter writer = context.zsf();
+		MarkupWriter writer = context.zsf();
 		writer.jhn(WelriTec.BookmarkStart.b("", 4));
 		writer.pvq(WelriTec.BookmarkStart.b("", 4), settings.columns.Count.ToString());
 		if (settings.isLocked)
@@ -61,7 +61,7 @@ internal class BackgroundExporter
 		{
 			rightSpace = column.Space / 2f;
 		}
-		DocumentWriter writer = context.zsf();
+		MarkupWriter writer = context.zsf();
 		writer.pvl(WelriTec.BookmarkStart.b("", 1), new object[6]
 		{
 			WelriTec.BookmarkStart.b("", 1),

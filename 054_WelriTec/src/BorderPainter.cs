@@ -16,7 +16,7 @@ internal class BorderPainter
 	internal double OuterWidth = double.NaN;
 	internal double OuterExtent = double.NaN;
 
-	internal void WriteBorderLines(DocumentWriter writer, string side)
+	internal void WriteBorderLines(MarkupWriter writer, string side)
 	{
 		int key = 10;
 		writer.pvq(string.Format(WelriTec.BookmarkStart.b("水汮株た吸坻嘷嗶嚸坻唺嬼婾听呀婾坂垄奆噈吊壌奊坊嚌唎嗖坊奌", key), (object)side), TopLine);

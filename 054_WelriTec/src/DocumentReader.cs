@@ -8,6 +8,7 @@ using WelriTec.Documents;
 using WelriTec.Formatting;
 using WelriTec.Fields;
 using System.Globalization;
+using WelriTec.Documents.Convertors.NML;
 
 internal class DocumentReader : ContentReaderBase
 {
@@ -318,7 +319,7 @@ internal class DocumentReader : ContentReaderBase
         return lineWidth;
     }
 
-    internal PreferredWidth2 ReadTableWidth()
+    internal WelriTec.PreferredWidth2 ReadTableWidth()
     {
         int tableWidth = 0;
         WidthType2 unitType = WidthType2.Auto;
@@ -343,7 +344,7 @@ internal class DocumentReader : ContentReaderBase
         {
             tableWidth /= 50;
         }
-        return new PreferredWidth2(unitType, tableWidth);
+        return new WelriTec.PreferredWidth2(unitType, tableWidth);
     }
     internal PreferredWidth ReadPreferredWidth()
     {
@@ -375,71 +376,71 @@ internal class DocumentReader : ContentReaderBase
     }
     internal void ParseCellWidth(CellFormat cellFormat)
     {
-        PreferredWidth2 preferredWidth = ReadTableWidth();
+        WelriTec.PreferredWidth2 preferredWidth = ReadTableWidth();
         cellFormat.PreferredWidth = preferredWidth;
-        switch (preferredWidth.vqc())
+        switch (preferredWidth.GetEffectiveWidthType())
         {
             case WidthType2.Auto:
                 cellFormat.WidthUnit = WidthType2.Auto;
                 cellFormat.CellWidth = 0f;
                 return;
-            case WidthType2.Undefined:
-                cellFormat.WidthUnit = WidthType2.Undefined;
+            case WidthType2.None:
+                cellFormat.WidthUnit = WidthType2.None;
                 cellFormat.CellWidth = 0f;
                 return;
             case WidthType2.Percentage:
                 cellFormat.WidthUnit = WidthType2.Percentage;
-                cellFormat.CellScaling = preferredWidth.vqb() / 50.0f;
+                cellFormat.CellScaling = preferredWidth.GetWidthValue() / 50.0f;
                 return;
-            case WidthType2.FixedValue:
-                cellFormat.WidthUnit = WidthType2.FixedValue;
-                cellFormat.CellWidth = (float)preferredWidth.vqb() / 20.0f;
+            case WidthType2.Point:
+                cellFormat.WidthUnit = WidthType2.Point;
+                cellFormat.CellWidth = (float)preferredWidth.GetWidthValue() / 20.0f;
                 return;
         }
 
     }
     internal void ParseTableWidth(RowFormat rowFormat)
     {
-        PreferredWidth2 preferredWidth = ReadTableWidth();
-        PreferredWidth2 rWidth = rowFormat.TablePreferredWidthInfo;
-        switch (preferredWidth.vqc())
+        WelriTec.PreferredWidth2 preferredWidth = ReadTableWidth();
+        WelriTec.PreferredWidth2 rWidth = rowFormat.TablePreferredWidthInfo;
+        switch (preferredWidth.GetEffectiveWidthType())
         {
             case WidthType2.Auto:
-                rWidth.vqd(WidthType2.Auto);
-                rWidth.vqb(0f);
+                rWidth.SetWidthType(WidthType2.Auto);
+                rWidth.SetWidthValue(0f);
                 break;
-            case WidthType2.Undefined:
-                rWidth.vqd(WidthType2.Undefined);
-                rWidth.vqb(0f);
+            case WidthType2.None:
+                rWidth.SetWidthType(WidthType2.None);
+                rWidth.SetWidthValue(0f);
                 break;
             case WidthType2.Percentage:
-                rWidth.vqd(WidthType2.Percentage);
-                rWidth.vqb(preferredWidth.vqb());
+                rWidth.SetWidthType(WidthType2.Percentage);
+                rWidth.SetWidthValue(preferredWidth.GetWidthValue());
                 break;
-            case WidthType2.FixedValue:
-                rWidth.vqd(WidthType2.FixedValue);
-                rWidth.vqb(preferredWidth.vqb());
+            case WidthType2.Point:
+                rWidth.SetWidthType(WidthType2.Point);
+                rWidth.SetWidthValue(preferredWidth.GetWidthValue());
                 break;
         }
     }
 
     internal int ReadLeftMargin()
     {
-        return RoundOff(ParseMeasure(ReadValue(), MeasureUnit.HalfPoint));
+        return RoundOff(ParseMeasure(ReadValue(), NMLUnit.HalfPoints));
     }
 
     internal int ReadRightMargin()
     {
-        return RoundOff(ParseMeasure(ReadValue(), MeasureUnit.Twip));
+        return RoundOff(ParseMeasure(ReadValue(), NMLUnit.Twips));
     }
 
-    internal double ParseMeasure(string str, MeasureUnit defaultUnit)
+    internal double ParseMeasure(string str, NMLUnit defaultUnit)
     {
         double result = 0d;
         if (str != string.Empty)
         {
             double scaleFactor;
-            MeasureUnit unitType;
+            NMLUnit unitType;
 
             #region Parse Factor and Units
             int val;
@@ -480,25 +481,25 @@ internal class DocumentReader : ContentReaderBase
         }
         return false;
     }
-    private static double ConvertMeasure(double value, MeasureUnit unitType, MeasureUnit targetUnit)
+    private static double ConvertMeasure(double value, NMLUnit unitType, NMLUnit targetUnit)
     {
         double scaleFactor = value;
         if (unitType == targetUnit)
             return scaleFactor;
         switch (unitType)
         {
-            case MeasureUnit.Pica:
+            case NMLUnit.Pica:
                 scaleFactor *= 12.0;
                 break;
-            case MeasureUnit.Point:
+            case NMLUnit.Point:
                 break;
-            case MeasureUnit.Inch:
+            case NMLUnit.Inch:
                 scaleFactor = UnitConverter2.abox(value);
                 break;
-            case MeasureUnit.Centimeter:
+            case NMLUnit.Centimeter:
                 scaleFactor = UnitConverter2.aboz(value);
                 break;
-            case MeasureUnit.Millimeter:
+            case NMLUnit.Milimiter:
                 scaleFactor = UnitConverter2.abpg(value);
                 break;
             default:
@@ -507,33 +508,33 @@ internal class DocumentReader : ContentReaderBase
         scaleFactor *= GetConversionFactor(targetUnit);
         return scaleFactor;
     }
-    private static float GetConversionFactor(MeasureUnit unitType)
+    private static float GetConversionFactor(NMLUnit unitType)
     {
         switch (unitType)
         {
-            case MeasureUnit.HalfPoint:
+            case NMLUnit.HalfPoints:
                 return 2f;
-            case MeasureUnit.Twip:
+            case NMLUnit.Twips:
                 return 20f;
             default:
                 return 1f;
         }
     }
-    private static MeasureUnit ParseUnitType(string str, MeasureUnit defaultUnit)
+    private static NMLUnit ParseUnitType(string str, NMLUnit defaultUnit)
     {
         switch (str)
         {
             case RTFHelper.UnitIn:
-                return MeasureUnit.Inch;
+                return NMLUnit.Inch;
             case RTFHelper.UnitPt:
-                return MeasureUnit.Point;
+                return NMLUnit.Point;
             case RTFHelper.UnitCm:
-                return MeasureUnit.Centimeter;
+                return NMLUnit.Centimeter;
             case RTFHelper.UnitMm:
-                return MeasureUnit.Millimeter;
+                return NMLUnit.Milimiter;
             case RTFHelper.UnitPc:
             case RTFHelper.UnitPi:
-                return MeasureUnit.Pica;
+                return NMLUnit.Pica;
             case "":
                 return defaultUnit;
             default:
@@ -598,11 +599,11 @@ internal class DocumentReader : ContentReaderBase
 
     internal int ReadLeftMarginRaw()
     {
-        return RoundOff(ParseMeasure(jhn(), MeasureUnit.HalfPoint));
+        return RoundOff(ParseMeasure(jhn(), NMLUnit.HalfPoints));
     }
     internal int ReadRightMarginRaw()
     {
-        return RoundOff(ParseMeasure(jhn(), MeasureUnit.Twip));
+        return RoundOff(ParseMeasure(jhn(), NMLUnit.Twips));
     }
 
     internal float ReadSpacingPoints()

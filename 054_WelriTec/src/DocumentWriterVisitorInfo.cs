@@ -26,7 +26,7 @@ internal class FieldResultWriter
   }
   if (context.GetChannel () == Channel.Primary)
   {
-   DocumentWriter writer = context.GetWriter ();
+   MarkupWriter writer = context.GetWriter ();
    bookmarker.InsertBookmark ();
    writer.WriteStartElement (BookmarkStart.b("" ,  key));
    writer.WriteAttribute (BookmarkStart.b("" ,  key) ,  comment.Format.Author);
@@ -63,7 +63,7 @@ internal class FieldResultWriter
   {
    context.GetWriter ().WriteStartElement (BookmarkStart.b("" ,  key));
    context.GetWriter ().WriteAttributeRaw (BookmarkStart.b("" ,  key) ,  commentWriter.GetFontName ());
-   DocumentWriter writer = context.GetWriter ();
+   MarkupWriter writer = context.GetWriter ();
    char character = symbol.Text;
    writer.WriteText (character.ToString ());
    context.GetWriter ().WriteEndElement (BookmarkStart.b("" ,  key));

@@ -149,7 +149,7 @@ internal partial class DocxPackageWriter : IDisposable
                 this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], this.koe(width.vqb() * 50f));
                 this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], BookmarkStart.b("", key));
                 break;
-            case WidthType2.Twip:
+            case WidthType2.Point:
                 this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], this.koe(width.vqb()));
                 this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], BookmarkStart.b("", key));
                 break;

@@ -144,7 +144,7 @@ internal partial class HtmlDocumentImporter : ContentWriterBase, IDisposable
 				else
 				{
 					layout.sjj = Convert.ToSingle(this.ConvertLength(attribute.Value));
-					table.PreferredTableWidth.vqd(WidthType2.Twip);
+					table.PreferredTableWidth.vqd(WidthType2.Point);
 					table.PreferredTableWidth.vqb(Convert.ToSingle(this.ConvertLength(attribute.Value)) * 20f);
 					table.TableFormat.IsAutoResized = false;
 				}

@@ -16,7 +16,7 @@ internal class LineStyle3
         Left = new BorderPainter();
     }
 
-    internal void Write(DocumentWriter writer)
+    internal void Write(MarkupWriter writer)
     {
         Top.WriteBorderLines(writer, "");
         Right.WriteBorderLines(writer, "");

@@ -27,7 +27,7 @@ internal class ParagraphBookmarkWriter
     }
 
     internal void WriteNodeWithAttrs(IStorage node, FormatBase attrs, bool forceWrite) {
-        DocumentWriter writer = context.GetWriter();
+        MarkupWriter writer = context.GetWriter();
         state = new WriterState();
         CollectAttributes(node, attrs, forceWrite);
         if(state.Revision != null) {
@@ -131,7 +131,7 @@ internal class ParagraphBookmarkWriter
             }
             textLength = (length > 0 ? length : 1).ToString();
         }
-        DocumentWriter writer = context.GetWriter();
+        MarkupWriter writer = context.GetWriter();
         object[] values = new object[6];
         values[0] = BookmarkStart.b("", 16);
         values[1] = state.OutlineLevel != null ? state.OutlineLevel : BookmarkStart.b("", 16);
@@ -149,7 +149,7 @@ internal class ParagraphBookmarkWriter
         if(tabs == null || tabs.Count == 0) {
             return false;
         }
-        DocumentWriter writer = context.GetWriter();
+        MarkupWriter writer = context.GetWriter();
         bool nothingWritten = true;
         TabCollection styleTabs = null;
         if(paragraph != null && paragraph.ParaStyle != null && paragraph.Format.Tabs == null) {
@@ -193,7 +193,7 @@ internal class ParagraphBookmarkWriter
         if(CharacterCodes.TabJustificationToText(tab.Justification) == null) {
             return nothingWritten;
         }
-        DocumentWriter writer = context.GetWriter();
+        MarkupWriter writer = context.GetWriter();
         if(nothingWritten) {
             if(!isOpen) {
                 writer.WriteStartElement(BookmarkStart.b("", 9));

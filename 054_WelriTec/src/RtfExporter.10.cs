@@ -109,7 +109,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
                             + (tableRow.OwnerTable.PreferredTableWidth.GetValue() * 50f).ToString());
                         writer.Append(controlPrefix + BookmarkStart.b("", 11));
                         break;
-                    case WidthType2.Twips:
+                    case WidthType2.Point:
                         writer.Append(controlPrefix + BookmarkStart.b("", 11)
                             + tableRow.OwnerTable.PreferredTableWidth.GetValue().ToString());
                         writer.Append(controlPrefix + BookmarkStart.b("", 11));
@@ -133,7 +133,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
                         writer.Append(controlPrefix + BookmarkStart.b("", 11)
                             + (rowFormat.GridBeforeWidth.GetValue() * 50f).ToString());
                         break;
-                    case WidthType2.Twips:
+                    case WidthType2.Point:
                         writer.Append(controlPrefix + BookmarkStart.b("", 11));
                         writer.Append(controlPrefix + BookmarkStart.b("", 11)
                             + rowFormat.GridBeforeWidth.GetValue().ToString());
@@ -154,7 +154,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
                             + (rowFormat.GridAfterWidth.GetValue() * 50f).ToString());
                         writer.Append(controlPrefix + BookmarkStart.b("", 11));
                         break;
-                    case WidthType2.Twips:
+                    case WidthType2.Point:
                         writer.Append(controlPrefix + BookmarkStart.b("", 11)
                             + rowFormat.GridAfterWidth.GetValue().ToString());
                         writer.Append(controlPrefix + BookmarkStart.b("", 11));

@@ -1,6 +1,6 @@
 internal class SectionRenderer
 {
-	private readonly DocumentWriter writer;
+	private readonly MarkupWriter writer;
 
 	private readonly DocumentContext2 context;
 

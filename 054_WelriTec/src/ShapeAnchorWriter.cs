@@ -4,7 +4,7 @@ using WelriTec.Fields;
 
 internal class ShapeAnchorWriter
 {
-    private readonly DocumentWriter m_Document;
+    private readonly MarkupWriter m_Document;
     private int[] m_guide;
 
     internal ShapeAnchorWriter(DocumentContext2 context)
@@ -199,7 +199,7 @@ internal class ShapeAnchorWriter
             WriteShadow(shape);
             return;
         }
-        DocumentWriter local_wt = m_Document;
+        MarkupWriter local_wt = m_Document;
         local_wt.WriteStartElement("v:shape");
         WriteShapePr(shape);
         WriteHandles(shape);
@@ -467,7 +467,7 @@ internal class ShapeAnchorWriter
         {
             return;
         }
-        DocumentWriter local_wt = m_Document;
+        MarkupWriter local_wt = m_Document;
         foreach (FlaggedRecord local_h in local_handles)
         {
             local_wt.WriteStartElement("");
@@ -683,7 +683,7 @@ internal class ShapeAnchorWriter
 
     private void WriteShadow(ShapeObject shape)
     {
-        DocumentWriter local_wt = m_Document;
+        MarkupWriter local_wt = m_Document;
         local_wt.WriteStartElement("v:shadow");
         local_wt.WriteAttributeString("on", "t");
         object local_obj = shape.ShapePr.GetValue(327);

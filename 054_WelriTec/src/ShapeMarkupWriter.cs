@@ -29,7 +29,7 @@ internal class ShapeMarkupWriter
         {
             return;
         }
-        DocumentWriter writer = context.zsf();
+        MarkupWriter writer = context.zsf();
         writer.jhn(BookmarkStart.b("", key));
         writer.pvq(BookmarkStart.b("", key), shapeAttributes.Prefix);
         writer.pvq(BookmarkStart.b("", key), shapeAttributes.Suffix);

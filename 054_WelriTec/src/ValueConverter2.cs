@@ -1,4 +1,4 @@
-internal class ValueConverter2
+internal partial class ValueConverter2
 {
     private const string RfcDatePattern = "ddd, d MMM yyyy HH':'mm':'ss zzzz";
 

@@ -40,7 +40,7 @@ internal class TextPair
 		second = A_0;
 	}
 }
-internal class FormatHelper
+internal partial class FormatHelper
 {
 	private static readonly char[] hashChars;
 

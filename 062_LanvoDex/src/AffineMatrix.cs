@@ -1,6 +1,7 @@
+// The cubic curve element of 062's glyph path (ICloneableSink): class BezierSink (the name AffineMatrix is the 015 matrix the compiled 015 callers mean; LanvoDex.B.props).
 using System;
 
-internal class AffineMatrix : ICloneableSink
+internal class BezierSink : ICloneableSink
 {
 
     double x1;
@@ -13,7 +14,7 @@ internal class AffineMatrix : ICloneableSink
     TokenRuleCollection _flatness;
 
 
-    public AffineMatrix(double x1, double y1, double x2, double y2, double x3, double y3)
+    public BezierSink(double x1, double y1, double x2, double y2, double x3, double y3)
     {
         this.x1 = x1;
         this.y1 = y1;
@@ -61,7 +62,7 @@ internal class AffineMatrix : ICloneableSink
 
     public ICloneableSink Point()
     {
-        return new AffineMatrix(x1, y1, x2, y2, x3, y3);
+        return new BezierSink(x1, y1, x2, y2, x3, y3);
     }
 
     ICloneableSink ICloneableSink.Copy()
@@ -110,7 +111,7 @@ internal class AffineMatrix : ICloneableSink
 
     public object Clone()
     {
-        return new AffineMatrix(x1, y1, x2, y2, x3, y3);
+        return new BezierSink(x1, y1, x2, y2, x3, y3);
     }
 
     #endregion

@@ -10,7 +10,7 @@ internal class ChartSeriesCollection : ColorSource {
     private readonly TextFormatAdapter owner;
 
     public ChartSeriesCollection(ShapeContainer2 container, sprᾳ factory) {
-        this.owner = new TextFormatAdapter(container.TextFrame());
+        this.owner = new TextFormatAdapter(container.TextFrame);
         this.items = CreateItems(container, factory);
     }
 
@@ -27,7 +27,7 @@ internal class ChartSeriesCollection : ColorSource {
     private static sprḪ[] CreateItems(ShapeContainer2 container, sprᾳ factory) {
         ArrayList list = new ArrayList();
         // Children of any other type are left out.
-        foreach (ShapeContainer shape in container.Children()) {
+        foreach (ShapeContainer shape in container.Children) {
             if (shape is TextContent) {
                 list.Add(new MetafileAdapter((TextContent)shape, factory));
             } else if (shape is NullMetafilePlayer) {

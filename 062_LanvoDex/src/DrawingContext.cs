@@ -57,7 +57,7 @@ internal class DrawingContext
 
     public void AddCurve(ReadOnlyMatrix matrix)
     {
-        ICloneableSink point = new AffineMatrix(matrix.M11, matrix.M12, matrix.M21, matrix.M22, matrix.Dx, matrix.Dy);
+        ICloneableSink point = new BezierSink(matrix.M11, matrix.M12, matrix.M21, matrix.M22, matrix.Dx, matrix.Dy);
         point.SetPoint(tokenRules);
         glyph.Contours.Current.Add(point);
     }

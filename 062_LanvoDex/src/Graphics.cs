@@ -6,6 +6,8 @@ using System.Runtime.CompilerServices;
 using LanvoDex.Actions;
 using LanvoDex.General.Paper.Drawing.Rendering.Internal.Rendering;
 
+// Page writer over the HostAdapterOwner resource cache PdfResourceManager, made by nothing (out with it, LanvoDex.A.props)
+#if LANVODEX_024_HOSTADAPTER_WRITER
 internal class PdfGraphicsWriter
 {
     private readonly FontContext2 graphicsState;
@@ -266,6 +268,7 @@ internal class PdfGraphicsWriter
         }
     }
 }
+#endif
 
 internal class EmbeddedFontWriter : PdfObject2
 {

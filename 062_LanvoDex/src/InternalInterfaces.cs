@@ -289,7 +289,7 @@ internal interface ElementWriter : DocumentContext2
 
 	void Write(Vertex vertex);
 
-	void Write(AffineMatrix matrix);
+	void Write(BezierSink matrix);
 
 	void Close();
 }

@@ -4,7 +4,7 @@ using System.Drawing;
 /// <summary>
 /// Describes different font styles.
 /// </summary>
-internal class ScaledFont
+internal partial class ScaledFont
 {
     /// <summary>
     /// Oblique angle.

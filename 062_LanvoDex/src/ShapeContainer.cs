@@ -11,7 +11,7 @@ internal class ShapeContainer : IAttributeSource
     public virtual void Attributes(ShapeContainer2 A_0)
     {
         content = A_0;
-        Store().ApplyDefaults(A_0.TextFrame().ListStyle());
+        Store().ApplyDefaults(A_0.TextFrame.ListStyle());
     }
 
     [System.Runtime.CompilerServices.SpecialName]

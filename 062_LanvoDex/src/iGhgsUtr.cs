@@ -266,7 +266,7 @@ internal class ShapeContainer2 {
 	}
 
 	public void AddChild(IAttributeSource child) {
-		child.Attributes = this;
+		child.Attributes(this);
 		children.Add(child);
 	}
 

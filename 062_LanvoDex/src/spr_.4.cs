@@ -271,9 +271,9 @@ internal class Glyph
 					}
 					continue;
 				}
-				if (item is AffineMatrix)
+				if (item is BezierSink)
 				{
-					AffineMatrix affineMatrix = (AffineMatrix)item;
+					BezierSink affineMatrix = (BezierSink)item;
 					double num5 = affineMatrix.Dx;
 					double num6 = affineMatrix.Dy;
 					if (num5 != int.MinValue && num6 != int.MinValue)
@@ -322,9 +322,9 @@ internal class Glyph
 				vertex.Y(vertex.Y + A_1);
 				continue;
 			}
-			if (item is AffineMatrix)
+			if (item is BezierSink)
 			{
-				AffineMatrix affineMatrix = (AffineMatrix)item;
+				BezierSink affineMatrix = (BezierSink)item;
 				affineMatrix.M11(affineMatrix.M11 + A_0);
 				affineMatrix.M12(affineMatrix.M12 + A_1);
 				affineMatrix.M21(affineMatrix.M21 + A_0);
@@ -365,9 +365,9 @@ internal class Glyph
 				controlPoint.Y(y);
 				continue;
 			}
-			if (item is AffineMatrix)
+			if (item is BezierSink)
 			{
-				AffineMatrix affineMatrix = (AffineMatrix)item;
+				BezierSink affineMatrix = (BezierSink)item;
 				TransformCoordinates(affineMatrix.M11, affineMatrix.M12, A_0, out x, out y);
 				affineMatrix.M11(x);
 				affineMatrix.M12(y);

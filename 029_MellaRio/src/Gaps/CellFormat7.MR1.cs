@@ -107,4 +107,21 @@ internal partial class CellFormat7
   internal void SetApplied(RecordKind4 kind) => this.MarkChanged(kind);
 
   internal void apaj(RecordKind4 kind) => this.MarkChanged(kind);
+
+  // Text rotation in degrees (255 vertical text), indent level, number format index and the horizontal alignment code
+  // (the XF record's three low bits: 0 general, 1 left, 2 center ... 7 distributed) under the names the alignment
+  // record (Spire.cs PageRecord), the cell renderer and the formula text converter give them.
+  internal int apbn() => this.Rotation();
+
+  internal void apav(int value) => this.Rotation(value);
+
+  internal int apbk() => this.Indent();
+
+  internal void apao(int value) => this.Indent(value);
+
+  internal void apap(int value) => this.SetIndentRaw(value);
+
+  internal int apbs() => this.TagId();
+
+  internal Alignment2 apbq() => (Alignment2) ((int) this.alignment & 7);
 }

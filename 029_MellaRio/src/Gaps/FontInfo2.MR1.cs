@@ -29,6 +29,9 @@ internal partial class FontInfo2
     set { this.formatData = value; }
   }
 
+  // Font name.
+  internal void SetFontName(string name) => this.SetName(name);
+
   // Size in points.
   internal void vjc(double size) => this.SetSize(size);
 }

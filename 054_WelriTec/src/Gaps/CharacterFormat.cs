@@ -106,6 +106,13 @@ namespace WelriTec.Formatting
 			{
 				target.IsInsertRevision = IsInsertRevision;
 				target.IsDeleteRevision = IsDeleteRevision;
+				Border border = GetDirectValue(BorderKey) as Border;
+				if (border != null)
+				{
+					// A border of its own for the destination (stored under the key by OnChange).
+					target.m_propertiesHash.Remove(BorderKey);
+					border.CopyPropertiesTo(new Border(target, BorderKey));
+				}
 			}
 		}
 
@@ -113,6 +120,42 @@ namespace WelriTec.Formatting
 		/// The run is marked as inserted (deleted) text of a tracked change.
 		/// </summary>
 		internal bool IsInsertRevision { get; set; }
+
+		/// <summary>
+		/// Key of the character border (the binary writer's CBrc/CBrc80 records).
+		/// </summary>
+		internal const int BorderKey = 360;
+
+		private Border m_border;
+
+		/// <summary>
+		/// The border around the text; kept under <see cref="BorderKey" /> once it is changed.
+		/// </summary>
+		public Border Border
+		{
+			get
+			{
+				Border border = GetDirectValue(BorderKey) as Border;
+				if (border != null)
+				{
+					return border;
+				}
+				if (m_border == null)
+				{
+					m_border = new Border(this, BorderKey);
+				}
+				return m_border;
+			}
+		}
+
+		protected override void OnChange(FormatBase format, int key)
+		{
+			if (format != this && format is Border && format.ParentFormat == this && key == BorderKey)
+			{
+				m_propertiesHash[key] = format;
+			}
+			base.OnChange(format, key);
+		}
 
 		internal bool IsDeleteRevision { get; set; }
 

@@ -168,4 +168,13 @@ internal class MarkupWriter
 	internal void aext(string text) { WriteText(text); }
 	internal void aexw() { Flush(); }
 	internal void aexq(string name, string text) { DeclareNamespace(name, text); }
+	// The names of the XML pieces (shape anchors, sections, backgrounds, borders, bookmarks): start/end an element by name,
+	// an attribute on it, and the namespace declarations of the root element (jhj().aeyt(prefix, uri)).
+	internal void jhn(string localName) { WriteStartElement(localName); }
+	internal void jhp(string localName) { WriteEndElement(); }
+	internal void WriteEndElement(string localName) { WriteEndElement(); }
+	internal void pvq(string localName, string value) { WriteAttributeString(localName, value); }
+	internal void WriteIntAttribute(string localName, int value) { WriteAttributeString(localName, value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
+	internal MarkupWriter jhj() { return this; }
+	internal void aeyt(string prefix, string ns) { writer.WriteAttributeString("xmlns", prefix, "http://www.w3.org/2000/xmlns/", ns); }
 }

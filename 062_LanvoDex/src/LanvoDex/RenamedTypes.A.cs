@@ -220,10 +220,6 @@ global using CharacterSet = global::IntKeyedSortedList;
 // PdfWriterOptions.WriteCallback); sprặ is FontContext2.Catalog() = PdfDocument2.GetOptions(), a PdfWriterOptions.
 global using sprặ = global::PdfWriterOptions;
 global using GlyphCodec = global::FontInfo;
-// 062 UnicodeFont's ToUnicode stream sprᴖ (new sprᴖ(context, false)) is the PDF stream object ContentStream: Graphics.cs's EmbeddedFontWriter
-// makes its streams as `new PdfStream(context, bool)` (PdfStream = ContentStream, RenamedTypes.B.cs) and 024 CidFont, UnicodeFont's twin,
-// makes `new ContentStream(owner, false)` at the same spot.
-global using sprᴖ = global::ContentStream;
 // 024 CidFont and SymbolFont are 062 UnicodeFont and AnsiFont slot for slot over the other rendering of the small PDF writer (HostAdapterOwner;
 // base(owner, name, style, embed); char/glyph code maps, descriptor, ToUnicode stream / used-character range and widths); nothing compiled
 // makes them (024 CidFont.cs, SymbolFont.cs out, A.props); 024 abif.cs's PageContentWriter casts to them (EncodeToBytes = EncodeText,

@@ -152,5 +152,18 @@ global using IItemRemovedListener = global::IItemRemovedObserver;
 global using ShapeTransform = global::Placement;
 global using TransformableShape = global::Sprite;
 global using AnnotationActionTarget = global::Transformable;
-// 015 FontCore (FontWrapper.cs, out in LanvoDex.B.props) is a copy of 062 FontBase; 024 TextOperandParser.5 tests the render font against the name.
-global using FontCore = global::FontBase;
+// 015 FontCore (FontWrapper.cs, out in LanvoDex.B.props) is a copy of 062 FontBase, itself a copy of 015 PdfFont2 (062 FontBase.cs out,
+// LanvoDex.A.props); 024 TextOperandParser.5 tests the render font against the name: the built CFF/Type1 face PdfFont2.
+global using FontCore = global::PdfFont2;
+// The shared font cache: 015 NamedActionCache is 024 PdfFontCache (the same fields substitutions/entries/syncRoot/default name/
+// sources/fonts/name index and the same methods in the same order: Set/Get/ResetSources = SetFonts/GetFonts/ResetFonts,
+// ResolveFontWithFallback = ResolveFont, ResolveFontByName = LookupFont, ResolveDefaultFont, FindFirstFont, GroupByStyle,
+// SelectPreferred = PickPreferred, AddEntry/AddAlias/GetValue/SetData/RefreshEntries = RegisterFontObject/RegisterFontAlias/
+// GetFontTag/RegisterFontData/EmitFontResources; its Document4 = FontInfo, CacheEntry = FontResource, ActionCacheBase = FontFactory).
+global using NamedActionCache = global::PdfFontCache;
+// The scaled font: 015 FontMetrics2 is 062 ScaledFont (same ctor (size, style, face), Scale, Bold/Italic and synthetic flags, ascent/
+// descent/line gap and their rounded forms, glyph/text widths, kerning); the 015 names are forwarded in Gaps/B/ScaledFont.B.cs.
+global using FontMetrics2 = global::ScaledFont;
+// The message table: 062 PdfListWidgetItemCollection reads StringsResource.index_out_of_range where 015 TableRowSource reads
+// SR.index_out_of_range (the same index check); no folder holds a StringsResource, SR is the table (Gaps/B/SR.cs).
+global using StringsResource = global::SR;

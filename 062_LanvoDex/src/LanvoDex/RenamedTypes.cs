@@ -147,7 +147,6 @@ global using RandomSource = global::StreamHelper;
 global using SavePdfPrimitiveEventArgs = global::ItemEventArgs;
 global using ScriptPiece = global::TextSegment;
 global using SegmentFactory = global::ShapePathBuilder;
-global using Shapes = global::ChartReader;
 global using SpaceElement = global::ImageElement;
 global using SprmHeader = global::SprmRecord;
 global using SprmValue = global::SprmRecord;

@@ -69,6 +69,9 @@ internal partial class PdfDictionary
     internal const string B = "B";
     internal const string E = "E";
     internal const string Sound = "Sound";
+    // the sound file name in the appearance dictionary: 062 PdfSoundAnnotationWidget reads AP[FileName] where 015's copy of the
+    // same method reads AP[PdfDictionary.Name]
+    internal const string FileName = "Name";
 }
 
 // The 015 name of the date reader (015 PdfObjectDictionary.GetDate = GetDateTime; PdfAttachmentCollection reads

@@ -7,6 +7,8 @@ internal static partial class SR
     public const string InvalidFormat_KeyworkPropertyValue = "Invalid keyword property value.";
     public const string CssVolumeConverterUnknownEnumValue = "Unknown volume value.";
     public const string CssVolumeConverterInvalidKeyword = "Invalid volume keyword.";
+    // the list/table collections' index check (015 TableRowSource, 062 PdfListWidgetItemCollection as StringsResource)
+    public const string index_out_of_range = "Index was out of range.";
 
     // volume
     public const string CssSilentKeyword = "silent";

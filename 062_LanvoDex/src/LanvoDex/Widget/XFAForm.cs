@@ -153,7 +153,7 @@ namespace LanvoDex.Widget
                 return null;
             }
 
-            return this.XfaDoc.ᜉ(path);
+            return this.XfaDoc.GetNode(path);
         }
 
         private void CollectFields(ICollection fields, string prefix, Hashtable table)
@@ -801,7 +801,7 @@ namespace LanvoDex.Widget
         /// <returns></returns>
         internal XmlNode GetDatasetNode(string xpath)
         {
-            return this.XfaDoc.ᜇ(xpath);
+            return this.XfaDoc.GetOrCreateNode(xpath);
         }
 
         internal string NormalizePath(string path)
@@ -847,7 +847,7 @@ namespace LanvoDex.Widget
         {
             if (this.XfaDoc != null)
             {
-                this.XfaDoc.ᜉ();
+                this.XfaDoc.Resume();
             }
         }
 

@@ -71,7 +71,7 @@ namespace MellaRio.Core.Spreadsheet.Formula
 			if (GetCache().ContainsKey(key))
 			{
 				Metadata fragment = GetCache()[key] as Metadata;
-				string result = fragment.get_Title();
+				string result = fragment.Title;
 				this.RaiseReferenceChanged(ref result);
 				return result;
 			}

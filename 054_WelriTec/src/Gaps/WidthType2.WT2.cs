@@ -1,0 +1,2 @@
+// WidthType2: the preferred-width unit under another name; it is FtsWidth (None/Auto/Percentage/Point), the unit PreferredWidth2 stores.
+global using WidthType2 = WelriTec.FtsWidth;
