@@ -12,11 +12,11 @@ internal class CharMapper : CharMapBase {
 		if (code == null) {
 			return '\0';
 		}
-		if (font.__nbbb965ab0c80d6538cf2184b().antr() == null) {
+		if (font.Tables().Color == null) {
 			return '\0';
 		}
 		string name = 
-		font.__nbbb965ab0c80d6538cf2184b().antr().ajtv(code.GetValue());
+		font.Tables().Color.GetGlyphName(code.GetValue());
 		if (name == 
 		LanvoDex.Actions.PdfNamedAction.b("", 4)) {
 			return '\0';
@@ -27,7 +27,7 @@ internal class CharMapper : CharMapBase {
 	public void AddMapping(
 	ushort glyph, 
 	char character) {
-		font.__nbbb965ab0c80d6538cf2184b().anto().twd(character, 
+		font.Tables().Layout.twd(character, 
 		glyph);
 	}
 	public override
@@ -36,17 +36,17 @@ internal class CharMapper : CharMapBase {
 		ZeroValue result = null;
 		CmapSubtable table = null;
 		int glyph;
-		if (font.__nbbb965ab0c80d6538cf2184b().anto() != null) {
-			table = font.__nbbb965ab0c80d6538cf2184b().anto().twb();
+		if (font.Tables().Layout != null) {
+			table = font.Tables().Layout.FindFirstEntry();
 		}
 		if (table == null) {
 			return result;
 		}
 		glyph = 
-		table.GetGlyphIndex(character);
+		table.GetGlyphId(character);
 		if (glyph == 0 && character < 256) {
 			glyph = 
-			table.GetGlyphIndex((char)(61440 + character));
+			table.GetGlyphId((char)(61440 + character));
 		}
 		result = 
 		new ZeroValue(glyph);
@@ -64,9 +64,9 @@ internal class CharMapper : CharMapBase {
 		if (pair == null) {
 			return result;
 		}
-		tables = font.__nbbb965ab0c80d6538cf2184b().anto().twc(pair.Low, pair.High);
+		tables = font.Tables().Layout.GetEntries(pair.Low, pair.High);
 		result = 
-		new ZeroValue(tables[0].GetGlyphIndex(character));
+		new ZeroValue(tables[0].GetGlyphId(character));
 		return result;
 	}
 }

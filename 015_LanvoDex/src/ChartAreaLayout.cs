@@ -104,7 +104,7 @@ internal class ChartAreaLayout : IPlaneLayout
     {
         if (!skipMargins)
         {
-            __nef2d127de37b942baad06145(margin, margin, margin, margin);
+            SetBounds(margin, margin, margin, margin);
         }
         float diameter = HalfSmallerSpan() * 2f;
         if (diameter < AvailableWidth())

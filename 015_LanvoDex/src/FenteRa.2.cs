@@ -587,7 +587,7 @@ internal class ContentWriter2
 		}
 	}
 }
-internal class Position2
+internal partial class Position2
 {
 	private int positionX;
 	private int positionY;
@@ -617,7 +617,7 @@ internal class Position2
 	{
 	}
 }
-internal class ByteRunDecoder
+internal partial class ByteRunDecoder
 {
 	private byte[] data;
 	private byte flag;

@@ -13,6 +13,7 @@ using System.Runtime.InteropServices;
 
 
 
+using LanvoDex.General.Paper.Drawing.Rendering.Dml.Texts;
 using System.Drawing;
 
 internal class FontLoader :IDisposable

@@ -22,22 +22,22 @@ internal class FontSubsetWriter : StreamProcessor
         {
             Hashtable tx = new Hashtable();
             ArrayList ty = new ArrayList();
-            tx.Add(PdfNamedAction.b("soft23", 0x2), this.CreateEntry(PdfNamedAction.b("soft23", 0x2), (FontTable) font.__nbbb965ab0c80d6538cf2184b().antu()));
-            tx.Add(PdfNamedAction.b("soft23", 0x2), this.CreateEntry(PdfNamedAction.b("soft23", 0x2), (FontTable) font.__nbbb965ab0c80d6538cf2184b().antv()));
-            tx.Add(PdfNamedAction.b("soft23", 0x2), this.CreateEntry(PdfNamedAction.b("soft23", 0x2), (FontTable) font.__nbbb965ab0c80d6538cf2184b().antn()));
-            tx.Add(PdfNamedAction.b("soft23", 0x2), this.CreateEntry(PdfNamedAction.b("soft23", 0x2), (FontTable) font.__nbbb965ab0c80d6538cf2184b().antj()));
-            tx.Add(PdfNamedAction.b("soft23", 0x2), this.CreateEntry(PdfNamedAction.b("soft23", 0x2), (FontTable) font.__nbbb965ab0c80d6538cf2184b().antp()));
-            tx.Add(PdfNamedAction.b("soft23", 0x2), this.CreateEntry(PdfNamedAction.b("soft23", 0x2), (FontTable) font.__nbbb965ab0c80d6538cf2184b().antq()));
-            tx.Add(PdfNamedAction.b("soft23", 0x2), this.CreateEntry(PdfNamedAction.b("soft23", 0x2), (FontTable) font.__nbbb965ab0c80d6538cf2184b().antm()));
-            tx.Add(PdfNamedAction.b("soft23", 0x2), this.CreateEntry(PdfNamedAction.b("soft23", 0x2), (FontTable) font.__nbbb965ab0c80d6538cf2184b().antl()));
-            tx.Add(PdfNamedAction.b("soft23", 0x2), this.CreateEntry(PdfNamedAction.b("soft23", 0x2), (FontTable) font.__nbbb965ab0c80d6538cf2184b().antw()));
-            tx.Add(PdfNamedAction.b("soft23", 0x2), this.CreateEntry(PdfNamedAction.b("soft23", 0x2), (FontTable) font.__nbbb965ab0c80d6538cf2184b().antk()));
-            tx.Add(PdfNamedAction.b("soft23", 0x2), this.CreateEntry(PdfNamedAction.b("soft23", 0x2), (FontTable) font.__nbbb965ab0c80d6538cf2184b().anto()));
-            tx.Add(PdfNamedAction.b("soft23", 0x2), this.CreateEntry(PdfNamedAction.b("soft23", 0x2), (FontTable) font.__nbbb965ab0c80d6538cf2184b().antr()));
-            tx.Add(PdfNamedAction.b("soft23", 0x2), this.CreateEntry(PdfNamedAction.b("soft23", 0x2), (FontTable) font.__nbbb965ab0c80d6538cf2184b().antx()));
+            tx.Add(PdfNamedAction.b("soft23", 0x2), this.CreateEntry(PdfNamedAction.b("soft23", 0x2), (FontTable) font.Tables().Width));
+            tx.Add(PdfNamedAction.b("soft23", 0x2), this.CreateEntry(PdfNamedAction.b("soft23", 0x2), (FontTable) font.Tables().Height));
+            tx.Add(PdfNamedAction.b("soft23", 0x2), this.CreateEntry(PdfNamedAction.b("soft23", 0x2), (FontTable) font.Tables().Sibling));
+            tx.Add(PdfNamedAction.b("soft23", 0x2), this.CreateEntry(PdfNamedAction.b("soft23", 0x2), (FontTable) font.Tables().Next));
+            tx.Add(PdfNamedAction.b("soft23", 0x2), this.CreateEntry(PdfNamedAction.b("soft23", 0x2), (FontTable) font.Tables().Style));
+            tx.Add(PdfNamedAction.b("soft23", 0x2), this.CreateEntry(PdfNamedAction.b("soft23", 0x2), (FontTable) font.Tables().Border));
+            tx.Add(PdfNamedAction.b("soft23", 0x2), this.CreateEntry(PdfNamedAction.b("soft23", 0x2), (FontTable) font.Tables().Child));
+            tx.Add(PdfNamedAction.b("soft23", 0x2), this.CreateEntry(PdfNamedAction.b("soft23", 0x2), (FontTable) font.Tables().Parent));
+            tx.Add(PdfNamedAction.b("soft23", 0x2), this.CreateEntry(PdfNamedAction.b("soft23", 0x2), (FontTable) font.Tables().Align));
+            tx.Add(PdfNamedAction.b("soft23", 0x2), this.CreateEntry(PdfNamedAction.b("soft23", 0x2), (FontTable) font.Tables().Previous));
+            tx.Add(PdfNamedAction.b("soft23", 0x2), this.CreateEntry(PdfNamedAction.b("soft23", 0x2), (FontTable) font.Tables().Layout));
+            tx.Add(PdfNamedAction.b("soft23", 0x2), this.CreateEntry(PdfNamedAction.b("soft23", 0x2), (FontTable) font.Tables().Color));
+            tx.Add(PdfNamedAction.b("soft23", 0x2), this.CreateEntry(PdfNamedAction.b("soft23", 0x2), (FontTable) font.Tables().Action));
 
             SortedList sorted = new SortedList(new OrdinalStringComparer());
-            foreach (string name in font.__nbbb965ab0c80d6538cf2184b().antf)
+            foreach (string name in font.Tables().TableNames)
             {
                 foreach (string key in tx.Keys)
                 {

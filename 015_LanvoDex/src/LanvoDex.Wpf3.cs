@@ -1,7 +1,7 @@
 using Spire.License;
 using System;
 
-internal class SearchableTable
+internal partial class SearchableTable
 {
     private int length;
     private byte flags;

@@ -12,14 +12,14 @@ internal class FontTableReader : FontEncoding2
     [System.Runtime.CompilerServices.SpecialName]
     public long GetTableSize()
     {
-        if (font.__nbbb965ab0c80d6538cf2184b().antl() == null)
+        if (font.Tables().Parent == null)
         { return 0L; }
-        return font.__nbbb965ab0c80d6538cf2184b().antl().aiiw();
+        return font.Tables().Parent.NumGlyphs;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
     public bool HasNameRecords()
     {
-        return font.__nbbb965ab0c80d6538cf2184b().anto().twc(3, 0).Length > 0;
+        return font.Tables().Layout.GetEntries(3, 0).Length > 0;
     }
 }

@@ -1,6 +1,6 @@
 using System.Drawing.Drawing2D;
 
-internal class SessionState
+internal partial class SessionState
 {
 	private SearchableTable firstBuffer;
 

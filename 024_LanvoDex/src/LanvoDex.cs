@@ -146,6 +146,8 @@ internal class ArrayItemCollection : System.Collections.CollectionBase
         List.Add(item);
     }
 }
+// PostScript array parser on 024 PostScriptParser (out, LanvoDex.A.props); named by nothing
+#if LANVODEX_024_PS_ARRAY_PARSER
 internal class ArrayParser : PostScriptParser, IOperandStackOwner
 {
     private ArrayItem currentItem = null;
@@ -244,6 +246,7 @@ internal class ArrayParser : PostScriptParser, IOperandStackOwner
         base.HandleToken(token);
     }
 }
+#endif
 internal class ParseException3 : CmapException
 {
     public ParseException3()

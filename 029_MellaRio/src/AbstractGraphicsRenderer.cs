@@ -9,7 +9,7 @@ using System.Drawing.Text;
 using System.IO;
 using System.Linq;
 
-internal abstract class AbstractGraphicsRenderer : RenderContext {
+internal abstract class AbstractGraphicsRenderer : Canvas {
 	protected readonly int ScaleFactor = 1;
 	protected GraphicsStateHolder StateHolder;
 	protected Stack SavedStates;
@@ -681,7 +681,7 @@ internal abstract class AbstractGraphicsRenderer : RenderContext {
 		throw new NotSupportedException();
 	}
 	
-	public void SetClipFromTarget(RenderContext A_0) {
+	public void SetClipFromTarget(Canvas A_0) {
 		CombineClipRegion(A_0.__nef2d127de37b942baad06145(), CombineMode.Replace);
 	}
 
@@ -697,7 +697,7 @@ internal abstract class AbstractGraphicsRenderer : RenderContext {
 		CombineClipRegion(new Region(A_0), A_1);
 	}
 
-	public void CombineClipFrom(RenderContext A_0, CombineMode A_1) {
+	public void CombineClipFrom(Canvas A_0, CombineMode A_1) {
 		CombineClipRegion(A_0.__nef2d127de37b942baad06145(), A_1);
 	}
 

@@ -18,7 +18,7 @@ using System.Drawing.Drawing2D;
     private static readonly Point[] connectionSites;
     private static readonly PathSegment[] formulas;
     private static readonly PointPair[] textRectangles;
-    internal AdjustableShape(RenderContext context,float x,float y,DiagramShape shape):base(context,x,y,shape) {}
+    internal AdjustableShape(Canvas context,float x,float y,DiagramShape shape):base(context,x,y,shape) {}
     internal override void Draw() {
       int x = (int)element.X();
       int y = (int)element.Y();

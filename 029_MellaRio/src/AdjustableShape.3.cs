@@ -34,7 +34,7 @@ internal class AdjustableShape : ShapeRenderer2
 		18900
 	};
 
-	internal AdjustableShape(RenderContext context, float x, float y, ShapeNode node) : base(context, x, y, node)
+	internal AdjustableShape(Canvas context, float x, float y, ShapeNode node) : base(context, x, y, node)
 	{
 	}
 

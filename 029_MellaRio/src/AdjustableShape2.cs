@@ -1,6 +1,6 @@
 internal class AdjustableShape2 : ShapeBase
 {
-    internal AdjustableShape2(RenderContext context, float left, float top, ShapeStyle style) : base(context, left, top, style)
+    internal AdjustableShape2(Canvas context, float left, float top, ShapeStyle style) : base(context, left, top, style)
     {
     }
     /// <summary>

@@ -3,7 +3,7 @@ using System.Drawing;
 
 internal partial struct AngleSectorFinder
 {
-    internal static SizeF MeasureFormattedText(RenderContext context, SegmentCollection segments, int seriesIndex, int pointIndex, double percentage, float maxWidth, float maxHeight, double value)
+    internal static SizeF MeasureFormattedText(Canvas context, SegmentCollection segments, int seriesIndex, int pointIndex, double percentage, float maxWidth, float maxHeight, double value)
     {
         DataSeries2 series = segments.GetSeries(seriesIndex);
         PageRenderer2 owner = series.GetOwner();

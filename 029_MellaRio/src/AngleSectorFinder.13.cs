@@ -5,7 +5,7 @@ using System.Drawing.Text;
 
 internal partial struct AngleSectorFinder
 {
-	internal static void DrawWrappedCellText(RenderContext context, PageRenderer2 renderer, int seriesIndex, int pointIndex, double percent, RectangleF bounds, double value)
+	internal static void DrawWrappedCellText(Canvas context, PageRenderer2 renderer, int seriesIndex, int pointIndex, double percent, RectangleF bounds, double value)
 	{
 		DataSeries2 series;
 		DataPoint point;
@@ -267,7 +267,7 @@ internal partial struct AngleSectorFinder
 		}
 	}
 
-	public static void DrawRotatedText(RenderContext context, LabelElement label, Rectangle rect, string text, int angle, Font font, Color color, Alignment4 horizontalAlignment, Alignment4 verticalAlignment)
+	public static void DrawRotatedText(Canvas context, LabelElement label, Rectangle rect, string text, int angle, Font font, Color color, Alignment4 horizontalAlignment, Alignment4 verticalAlignment)
 	{
 		StringFormat format;
 		Brush brush;

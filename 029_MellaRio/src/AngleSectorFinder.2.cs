@@ -7,7 +7,7 @@ internal partial struct AngleSectorFinder
 {
     #region DrawConnectorOutline
 
-    private static void DrawConnectorOutline(RenderContext context, RectangleF bounds, ArrayList obstacles,
+    private static void DrawConnectorOutline(Canvas context, RectangleF bounds, ArrayList obstacles,
                                              CanvasSurface surface, RectangleF labelBounds, PointF target, float offset)
     {
         // The centre of the plot bounds decides which way the end point is nudged.
@@ -285,7 +285,7 @@ internal partial struct AngleSectorFinder
     /// The route counts as clear only if its region meets none of the obstacles. An empty obstacle
     /// list always counts as clear.
     /// </summary>
-    private static bool IsPathClear(RenderContext context, GraphicsPath path, ArrayList obstacles)
+    private static bool IsPathClear(Canvas context, GraphicsPath path, ArrayList obstacles)
     {
         for (int index = 0; index < obstacles.Count; index++)
         {
@@ -407,7 +407,7 @@ internal partial struct AngleSectorFinder
     private static void RotateAroundCenter(DataPoint point, RectangleF sliceBounds, double startAngle, double sweepAngle, double endAngle)
     {
         PageRenderer2 page = point.aouv();
-        RenderContext context = page.__nd59eced1ded07f84c145592f();
+        Canvas context = page.__nd59eced1ded07f84c145592f();
 
         // We check against this.
         Rectangle pageBounds = new Rectangle(0, 0, page.__n5feceb66ffc86f38d952786c(), page.ContentHeight());

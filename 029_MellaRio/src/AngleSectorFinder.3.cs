@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 
 internal partial struct AngleSectorFinder
 {
-    private static void LayoutPieSlices(RenderContext A_0, PageRenderer2 A_1, Rectangle A_2, DataSeries2 A_3)
+    private static void LayoutPieSlices(Canvas A_0, PageRenderer2 A_1, Rectangle A_2, DataSeries2 A_3)
     {
         A_1.Sheets();
         int num3 = A_3.aehv();

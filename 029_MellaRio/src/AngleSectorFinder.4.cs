@@ -1,5 +1,5 @@
 internal partial struct AngleSectorFinder {
-    private static void LayOutPieLabels(RenderContext context, PageRenderer2 renderer, System.Drawing.Rectangle bounds, DataSeries2 series) {
+    private static void LayOutPieLabels(Canvas context, PageRenderer2 renderer, System.Drawing.Rectangle bounds, DataSeries2 series) {
         int firstRadius = renderer.BorderWidth();
         int secondRadius = renderer.RowCount();
         int gapWidth = renderer.HeaderHeight();

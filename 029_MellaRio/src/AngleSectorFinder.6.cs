@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal partial struct AngleSectorFinder
 {
-    private static void PlaceLabels(RenderContext context, PageRenderer2 renderer, Rectangle bounds, DataSeries2 series)
+    private static void PlaceLabels(Canvas context, PageRenderer2 renderer, Rectangle bounds, DataSeries2 series)
     {
         int radius = renderer.BorderWidth();
         int barWidth = renderer.RowCount();

@@ -5,7 +5,7 @@ internal partial struct AngleSectorFinder
 	/// places each point's label. The label pass recomputes angles and centres instead of reusing
 	/// those from the outline pass.
 	/// </summary>
-	private static void PlaceLabels(RenderContext A_0, PageRenderer2 A_1, System.Drawing.Rectangle A_2, System.Collections.IList A_3)
+	private static void PlaceLabels(Canvas A_0, PageRenderer2 A_1, System.Drawing.Rectangle A_2, System.Collections.IList A_3)
 	{
 		DataSeries2 dataPoints = (DataSeries2)A_3[0];
 		int firstSliceAngle = dataPoints.__n624b60c58c9d8bfb6ff1886c();
@@ -210,7 +210,7 @@ internal partial struct AngleSectorFinder
 		}
 	}
 
-	private static void LayoutRectangle(RenderContext A_0, PageRenderer2 A_1, System.Drawing.Rectangle A_2, System.Collections.IList A_3)
+	private static void LayoutRectangle(Canvas A_0, PageRenderer2 A_1, System.Drawing.Rectangle A_2, System.Collections.IList A_3)
 	{
 		DataSeries2 dataPoints = (DataSeries2)A_3[0];
 		int firstSliceAngle = dataPoints.__n624b60c58c9d8bfb6ff1886c();

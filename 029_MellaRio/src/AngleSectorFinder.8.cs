@@ -4,7 +4,7 @@ using System.Collections;
 
 internal partial struct AngleSectorFinder
 {
-	internal static void LayoutNodes(RenderContext context, PageRenderer2 renderer, ref System.Drawing.Rectangle bounds, DataSeries2 series)
+	internal static void LayoutNodes(Canvas context, PageRenderer2 renderer, ref System.Drawing.Rectangle bounds, DataSeries2 series)
 	{
 		LayoutRectangle(context, renderer, bounds, series);
 		if (series.GetOwner().GetOptions().HasInnerRing())
@@ -157,13 +157,13 @@ internal partial struct AngleSectorFinder
 		return gap;
 	}
 
-	internal static void LayoutRectangle(RenderContext context, PageRenderer2 renderer, System.Drawing.Rectangle bounds, DataSeries2 series)
+	internal static void LayoutRectangle(Canvas context, PageRenderer2 renderer, System.Drawing.Rectangle bounds, DataSeries2 series)
 	{
 		System.Drawing.RectangleF area = new System.Drawing.RectangleF((float)bounds.X, (float)bounds.Y, (float)bounds.Width, (float)bounds.Height);
 		LayoutSegment(context, renderer, area, series);
 	}
 
-	internal static void LayoutSegment(RenderContext context, PageRenderer2 renderer, System.Drawing.RectangleF bounds, DataSeries2 series)
+	internal static void LayoutSegment(Canvas context, PageRenderer2 renderer, System.Drawing.RectangleF bounds, DataSeries2 series)
 	{
 		int seriesIndex = series.GetIndex();
 		double total = 0d;

@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 
 internal partial struct AngleSectorFinder
 {
-    private static bool IsLabelClear(RenderContext context, float startAngle, float endAngle, float sweepAngle, float radius, float offset, RectangleF bounds, LabelElement label)
+    private static bool IsLabelClear(Canvas context, float startAngle, float endAngle, float sweepAngle, float radius, float offset, RectangleF bounds, LabelElement label)
     {
         PageRenderer2 renderer = label.Owner().Renderer();
         GraphicsPath framePath = new GraphicsPath();
@@ -41,7 +41,7 @@ internal partial struct AngleSectorFinder
         return clear;
     }
 
-    private static PointF ComputeLabelPoint(RenderContext context, float startAngle, float endAngle, float sweepAngle, float radius, float offset, SizeF labelSize, LabelElement label)
+    private static PointF ComputeLabelPoint(Canvas context, float startAngle, float endAngle, float sweepAngle, float radius, float offset, SizeF labelSize, LabelElement label)
     {
         float midAngle = endAngle - sweepAngle / 2;
         // Midpoints in these quadrants search toward smaller angles first; the other direction is

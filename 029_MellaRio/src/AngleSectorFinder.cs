@@ -8,7 +8,7 @@ internal partial struct AngleSectorFinder
     private static float ArcScale;
     private static float BaseScale;
 
-    internal static void DrawChart(RenderContext context, Rectangle bounds, DataSeries2 series)
+    internal static void DrawChart(Canvas context, Rectangle bounds, DataSeries2 series)
     {
         PageRenderer2 renderer = series.GetRenderer();
         IList group = renderer.Sheets().GetSeriesOfTypes(series.GetAxis(), new TokenKind5[] { series.ChartType() });
@@ -40,7 +40,7 @@ internal partial struct AngleSectorFinder
         }
     }
 
-    private static void DrawSeriesSlices(RenderContext context, PageRenderer2 renderer, Rectangle bounds, DataSeries2 series)
+    private static void DrawSeriesSlices(Canvas context, PageRenderer2 renderer, Rectangle bounds, DataSeries2 series)
     {
         int stringKey = 12;
         int seriesIndex = series.GetSeriesIndex();

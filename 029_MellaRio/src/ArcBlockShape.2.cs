@@ -1,5 +1,5 @@
 internal class ArcBlockShape : ShapeRenderer3 {
-    internal ArcBlockShape(RenderContext context, float startX, float startY, LayoutItem item) : base(context, startX, startY, item)
+    internal ArcBlockShape(Canvas context, float startX, float startY, LayoutItem item) : base(context, startX, startY, item)
     {
     }
 

@@ -4,7 +4,7 @@
 /// </summary>
 internal class ArcFramePathBuilder : ShapeRenderer3
 {
-	internal ArcFramePathBuilder(RenderContext context, float startX, float startY, LayoutItem shape)
+	internal ArcFramePathBuilder(Canvas context, float startX, float startY, LayoutItem shape)
 		: base(context, startX, startY, shape)
 	{
 	}

@@ -8,7 +8,7 @@ using System.Drawing.Drawing2D;
 /// </summary>
 class ArcFrameShape : ShapeRenderer3
 {
-    internal ArcFrameShape(RenderContext A_0, float A_1, float A_2, LayoutItem A_3) : base(A_0, A_1, A_2, A_3)
+    internal ArcFrameShape(Canvas A_0, float A_1, float A_2, LayoutItem A_3) : base(A_0, A_1, A_2, A_3)
     {
     }
 

@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct ArcLayout
 {
-    internal static ArrayList BuildPlotPoints(RenderContext context, PlotContext plot, Cell3 series, Rectangle bounds, float baseLine, int pointCount)
+    internal static ArrayList BuildPlotPoints(Canvas context, PlotContext plot, Cell3 series, Rectangle bounds, float baseLine, int pointCount)
     {
         ArrayList result = new ArrayList();
         // At least two points are needed to form an area, so fewer than two returns an empty list.

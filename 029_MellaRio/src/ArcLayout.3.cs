@@ -9,7 +9,7 @@ internal partial struct ArcLayout
     /// and the series itself the last row. Each row is a list of PointF, one per category, ordered
     /// by InsertByX.
     /// </summary>
-    private static ArrayList BuildRows(RenderContext context, PlotContext plot, Cell3 series, Rectangle bounds, float baseY, AxisKind axisKind)
+    private static ArrayList BuildRows(Canvas context, PlotContext plot, Cell3 series, Rectangle bounds, float baseY, AxisKind axisKind)
     {
         ArrayList result = new ArrayList();
         TokenKind kind = TokenKind.Default;

@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct ArcLayout
 {
-    internal static ArrayList BuildSeriesPoints(RenderContext context, PlotContext plot, Cell3 series, Rectangle bounds, float baseline, int pointCount)
+    internal static ArrayList BuildSeriesPoints(Canvas context, PlotContext plot, Cell3 series, Rectangle bounds, float baseline, int pointCount)
     {
         ArrayList result = new ArrayList();
         // Fewer than two points cannot form a line, so nothing is drawn.

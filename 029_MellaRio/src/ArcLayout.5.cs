@@ -8,7 +8,7 @@ internal partial struct ArcLayout
     /// <summary>
     /// 计算百分比堆积系列的数据点和误差线，并绘制系列
     /// </summary>
-    private static ArrayList BuildSeriesPoints(RenderContext context, PlotContext chart, Cell3 serie, Rectangle rect, float baseLine, AxisKind axisKind)
+    private static ArrayList BuildSeriesPoints(Canvas context, PlotContext chart, Cell3 serie, Rectangle rect, float baseLine, AxisKind axisKind)
     {
         ArrayList labels = new ArrayList();
         TokenKind kind = TokenKind.SEL_ERROR_BAR;
@@ -308,7 +308,7 @@ internal partial struct ArcLayout
     /// <summary>
     /// 绘制一组点与基线之间的填充区域，并收集数据标签的位置
     /// </summary>
-    private static void DrawSeries(RenderContext context, Cell3 serie, IList points, ArrayList emptyIndexes, float baseLine, bool showDropLines, ByteStream dropLineStyle, ArrayList labels, AxisScale categoryAxis, Rectangle rect, int serieIndex)
+    private static void DrawSeries(Canvas context, Cell3 serie, IList points, ArrayList emptyIndexes, float baseLine, bool showDropLines, ByteStream dropLineStyle, ArrayList labels, AxisScale categoryAxis, Rectangle rect, int serieIndex)
     {
         // A fill needs at least two points. With fewer, nothing is drawn and no labels are
         // collected.

@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct ArcLayout
 {
-    internal static void BuildCurves(RenderContext context, PlotContext plot, float baseline, double offset, int pointCount, bool percentStacked)
+    internal static void BuildCurves(Canvas context, PlotContext plot, float baseline, double offset, int pointCount, bool percentStacked)
     {
         // Fewer than two points produces no outlines or labels at all.
         if (pointCount < 2)

@@ -5,7 +5,7 @@ internal partial struct ArcLayout
     /// series for the top of its band. Column k+1 is the top of series k and column k is its
     /// bottom.
     /// </summary>
-    private static void RenderStackedBands(RenderContext context, PlotContext plot, float baseY, double value, bool percent)
+    private static void RenderStackedBands(Canvas context, PlotContext plot, float baseY, double value, bool percent)
     {
         ItemList items = plot.rfm();
         _ = items.Count;
@@ -221,7 +221,7 @@ internal partial struct ArcLayout
     /// would index past the end. Fewer than four entries means there is no segment between two
     /// categories.
     /// </summary>
-    private static void DrawSeriesSides(RenderContext context, PlotContext plot, DataPoint3 point, System.Collections.IList columns)
+    private static void DrawSeriesSides(Canvas context, PlotContext plot, DataPoint3 point, System.Collections.IList columns)
     {
         if (columns.Count < 4 || point == null)
         {

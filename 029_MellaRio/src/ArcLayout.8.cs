@@ -3,7 +3,7 @@ using System.Drawing.Drawing2D;
 
 internal partial struct ArcLayout
 {
-    private static void DrawShadedFaces(RenderContext context, PlotContext plot, DataPoint3 point, PointF[] p)
+    private static void DrawShadedFaces(Canvas context, PlotContext plot, DataPoint3 point, PointF[] p)
     {
         FillSpec fill = point.GetFill();
         Pen pen = LineStyles.CreateStylePen(point.GetLineStyle());
@@ -45,7 +45,7 @@ internal partial struct ArcLayout
         finally { if (pen != null) pen.Dispose(); }
     }
 
-    private static void DrawShadedSides(RenderContext context, PlotContext plot, DataPoint3 point, PointF[] p0, PointF[] p4, PointF[] e0, PointF[] e4)
+    private static void DrawShadedSides(Canvas context, PlotContext plot, DataPoint3 point, PointF[] p0, PointF[] p4, PointF[] e0, PointF[] e4)
     {
         FillSpec fill = point.GetFill();
         Pen pen = LineStyles.CreateStylePen(point.GetLineStyle());
@@ -89,7 +89,7 @@ internal partial struct ArcLayout
         finally { if (pen != null) pen.Dispose(); }
     }
 
-    private static PointF[] CreateBorderPoints(PlotContext plot, float min, float max, float arch, RenderContext context)
+    private static PointF[] CreateBorderPoints(PlotContext plot, float min, float max, float arch, Canvas context)
     {
         PointF[] ret = new PointF[2];
         float center = plot.GetPlotArea().GetCenterY();

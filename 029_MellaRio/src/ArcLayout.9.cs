@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal partial struct ArcLayout
 {
-    private static void DrawSurfaceBands(RenderContext context, PlotContext plot, DataPoint3[] points, IList rows)
+    private static void DrawSurfaceBands(Canvas context, PlotContext plot, DataPoint3[] points, IList rows)
     {
         if (rows.Count < 2)
         {

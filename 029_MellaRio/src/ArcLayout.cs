@@ -9,7 +9,7 @@ internal partial struct ArcLayout
     /// error bars and hands everything to DrawSeries. The returned list is filled only by
     /// DrawSeries.
     /// </summary>
-    internal static ArrayList BuildSeriesPoints(RenderContext context, PlotContext plot, Cell3 series, Rectangle bounds, float baseline, double origin, int categoryCount)
+    internal static ArrayList BuildSeriesPoints(Canvas context, PlotContext plot, Cell3 series, Rectangle bounds, float baseline, double origin, int categoryCount)
     {
         ArrayList result = new ArrayList();
         // With fewer than two categories nothing is placed or drawn, and the caller gets an empty
@@ -218,7 +218,7 @@ internal partial struct ArcLayout
     /// overload, it applies no MathUtil.rdb conversion to the value axis and does its arithmetic in
     /// float.
     /// </summary>
-    private static ArrayList BuildSeriesPoints(RenderContext context, PlotContext plot, Cell3 series, Rectangle bounds, float baseline, float origin)
+    private static ArrayList BuildSeriesPoints(Canvas context, PlotContext plot, Cell3 series, Rectangle bounds, float baseline, float origin)
     {
         ArrayList result = new ArrayList();
         AxisKind axisKind = series.aqbq();

@@ -6,7 +6,7 @@ using System.Drawing;
 /// </summary>
 internal class ArcRectangleShape : ElementRenderer
 {
-	internal ArcRectangleShape(RenderContext context, float x, float y, DiagramShape shape) : base(context, x, y, shape)
+	internal ArcRectangleShape(Canvas context, float x, float y, DiagramShape shape) : base(context, x, y, shape)
 	{
 	}
 

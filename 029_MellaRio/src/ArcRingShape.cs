@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal class ArcRingShape : ShapeBase
 {
-	internal ArcRingShape( RenderContext shp, float width, float height, ShapeStyle ownerObject ) : base( shp, width, height, ownerObject )
+	internal ArcRingShape( Canvas shp, float width, float height, ShapeStyle ownerObject ) : base( shp, width, height, ownerObject )
 	{
 		
 	}

@@ -7,7 +7,7 @@ using System.Drawing.Imaging;
 
         internal class ArcShape : ElementRenderer
     {
-        internal ArcShape(RenderContext context, float x, float y, DiagramShape shape)
+        internal ArcShape(Canvas context, float x, float y, DiagramShape shape)
             : base(context, x, y, shape)
         { }
         internal override GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF bounds)

@@ -12,7 +12,7 @@ internal class ArcShape : ShapeRenderer2
 
 	private int[] adjustValues = new int[1];
 
-	internal ArcShape(RenderContext context, float x, float y, ShapeNode node) : base(context, x, y, node) {}
+	internal ArcShape(Canvas context, float x, float y, ShapeNode node) : base(context, x, y, node) {}
 
 	internal override void __n5feceb66ffc86f38d952786c()
 	{
@@ -95,7 +95,7 @@ internal class BorderShape : ShapeRenderer2
 		4050
 	};
 
-	internal BorderShape(RenderContext context, float x, float y, ShapeNode node) : base(context, x, y, node) {}
+	internal BorderShape(Canvas context, float x, float y, ShapeNode node) : base(context, x, y, node) {}
 
 	internal override void __n5feceb66ffc86f38d952786c()
 	{

@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal class ArcShape2 : ShapeBase
 {
-	internal ArcShape2(RenderContext context, float width, float height, ShapeStyle style)
+	internal ArcShape2(Canvas context, float width, float height, ShapeStyle style)
 		: base(context, width, height, style)
 	{
 	}

@@ -8,7 +8,7 @@ using System.Drawing;
 /// </summary>
 internal class ArrowGaugeShape : ShapeBase
 {
-	internal ArrowGaugeShape(RenderContext context, float width, float height, ShapeStyle style)
+	internal ArrowGaugeShape(Canvas context, float width, float height, ShapeStyle style)
 		: base(context, width, height, style)
 	{
 	}

@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal class ArrowGeometry : ShapeBase
 {
-	internal ArrowGeometry(RenderContext A_0, float A_1, float A_2, ShapeStyle A_3)
+	internal ArrowGeometry(Canvas A_0, float A_1, float A_2, ShapeStyle A_3)
 		: base(A_0, A_1, A_2, A_3)
 	{
 	}

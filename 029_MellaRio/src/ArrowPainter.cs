@@ -4,7 +4,7 @@
 /// </summary>
 class ArrowPainter:ShapeBase
 	{
-	internal ArrowPainter(RenderContext context,float left,float top,ShapeStyle style):base(context,left,top,style)
+	internal ArrowPainter(Canvas context,float left,float top,ShapeStyle style):base(context,left,top,style)
 		{
 		System.Drawing.Drawing2D.Matrix flip;
 		// Orientation 3 turns the canvas by 180 degrees, 2 mirrors it top to bottom and 4 mirrors

@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 
 internal class ArrowShape : ShapeRenderer3
 {
-    internal ArrowShape(RenderContext context, float x, float y, LayoutItem item)
+    internal ArrowShape(Canvas context, float x, float y, LayoutItem item)
         : base(context, x, y, item)
     {
 

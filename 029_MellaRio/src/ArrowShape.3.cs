@@ -1,6 +1,6 @@
 internal class ArrowShape : ShapeBase
 {
-    internal ArrowShape(RenderContext context, float left, float top, ShapeStyle style) : base(context, left, top, style)
+    internal ArrowShape(Canvas context, float left, float top, ShapeStyle style) : base(context, left, top, style)
     {
     }
     /// <summary>

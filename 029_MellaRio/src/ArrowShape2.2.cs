@@ -33,7 +33,7 @@ internal class ArrowShape2 : ElementRenderer
     /// </summary>
     private int[] adjustValues = new int[] { DefaultAngle, DefaultThickness };
 
-    internal ArrowShape2(RenderContext context, float offsetX, float offsetY, DiagramShape shape)
+    internal ArrowShape2(Canvas context, float offsetX, float offsetY, DiagramShape shape)
         : base(context, offsetX, offsetY, shape)
     {
     }

@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal class ArrowShape2 : ShapeBase
 {
-	internal ArrowShape2(RenderContext context, float width, float height, ShapeStyle style)
+	internal ArrowShape2(Canvas context, float width, float height, ShapeStyle style)
 		: base(context, width, height, style)
 	{
 	}

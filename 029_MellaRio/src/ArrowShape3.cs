@@ -5,7 +5,7 @@ using System.Drawing;
 #pragma warning disable 1591
 internal class ArrowShape3 : ElementRenderer
 {
-    internal ArrowShape3(RenderContext _shape, float _left, float _top, DiagramShape _geometry) : 
+    internal ArrowShape3(Canvas _shape, float _left, float _top, DiagramShape _geometry) : 
             base(_shape, _left, _top, _geometry)
     {
     }

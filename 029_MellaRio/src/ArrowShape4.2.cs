@@ -10,7 +10,7 @@ using System.Web;
 /// </summary>
 class ArrowShape4 : ElementRenderer
 {
-    internal ArrowShape4(RenderContext context, 
+    internal ArrowShape4(Canvas context, 
         float x, float y, 
         DiagramShape shape)
         : base(context, x, y, shape)

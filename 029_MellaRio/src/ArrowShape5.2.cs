@@ -7,7 +7,7 @@ using System.Drawing.Drawing2D;
 /// </summary>
 internal class ArrowShape5 : ElementRenderer
 {
-	internal ArrowShape5(RenderContext context, float x, float y, DiagramShape shape)
+	internal ArrowShape5(Canvas context, float x, float y, DiagramShape shape)
 		: base(context, x, y, shape)
 	{
 	}

@@ -7,7 +7,7 @@ using System.Drawing.Drawing2D;
 /// </summary>
 internal class ArrowShapeGeometry : ShapeRenderer2
 {
-	internal ArrowShapeGeometry(RenderContext A_0, float A_1, float A_2, ShapeNode A_3)
+	internal ArrowShapeGeometry(Canvas A_0, float A_1, float A_2, ShapeNode A_3)
 		: base(A_0, A_1, A_2, A_3)
 	{
 	}

@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal class ArrowShapeRenderer : ShapeRenderer3
 {
-    internal ArrowShapeRenderer(RenderContext context, float x, float y, LayoutItem item)
+    internal ArrowShapeRenderer(Canvas context, float x, float y, LayoutItem item)
         : base(context, x, y, item)
     {
     }

@@ -8,7 +8,7 @@ using System.Drawing.Drawing2D;
 /// </summary>
 internal class ArrowTabShape : ShapeRenderer2
 {
-	internal ArrowTabShape(RenderContext context, float offsetX, float offsetY, ShapeNode node)
+	internal ArrowTabShape(Canvas context, float offsetX, float offsetY, ShapeNode node)
 		: base(context, offsetX, offsetY, node)
 	{
 	}

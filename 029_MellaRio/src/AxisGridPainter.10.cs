@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct AxisGridPainter
 {
-	internal static void DrawRadialLabels(RenderContext context, SegmentCollection segments, AxisScale3 axis, Rectangle bounds)
+	internal static void DrawRadialLabels(Canvas context, SegmentCollection segments, AxisScale3 axis, Rectangle bounds)
 	{
 		if (GeometryHelper2.IsEmpty(bounds))
 		{
@@ -150,7 +150,7 @@ internal partial struct AxisGridPainter
 		}
 	}
 
-	internal static Size MeasureRadialLabels(RenderContext context, AxisScale3 axis, DataSeries2 series, bool vertical)
+	internal static Size MeasureRadialLabels(Canvas context, AxisScale3 axis, DataSeries2 series, bool vertical)
 	{
 		if (!axis.IsVisible())
 		{

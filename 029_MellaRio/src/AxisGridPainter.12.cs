@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct AxisGridPainter
 {
-    internal static Size MeasureCellSize(RenderContext context, AxisScale3 scale, Rectangle bounds, Rectangle plotArea, int categoryCount, bool vertical, DataSeries2 series)
+    internal static Size MeasureCellSize(Canvas context, AxisScale3 scale, Rectangle bounds, Rectangle plotArea, int categoryCount, bool vertical, DataSeries2 series)
     {
         if (!scale.__n19581e27de7ced00ff1ce50b())
             return new Size(0, 0);

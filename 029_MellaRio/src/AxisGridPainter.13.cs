@@ -122,7 +122,7 @@ internal partial struct AxisGridPainter
 		return true;
 	}
 
-	internal static System.Drawing.Size MeasureTextBlock(RenderContext fm, IList items, int rotation, LabelStyle style, System.Drawing.SizeF currWidth)
+	internal static System.Drawing.Size MeasureTextBlock(Canvas fm, IList items, int rotation, LabelStyle style, System.Drawing.SizeF currWidth)
 	{
 		LabelItem item;
 		System.Drawing.Size size;
@@ -156,7 +156,7 @@ internal partial struct AxisGridPainter
 		return new Size(width, height);
 	}
 
-	internal static void PositionCellText(RenderContext fm, AxisScale3 rec, DataSeries2 cf, bool horiz)
+	internal static void PositionCellText(Canvas fm, AxisScale3 rec, DataSeries2 cf, bool horiz)
 	{
 		if (rec.GetOrientation() == Orientation.None)
 			return;

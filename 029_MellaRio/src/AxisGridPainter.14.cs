@@ -8,7 +8,7 @@ internal partial struct AxisGridPainter
 {
     #region Methods
 
-    private static void LayoutColumns(RenderContext context, ArrayList[] columns, float left, float top,
+    private static void LayoutColumns(Canvas context, ArrayList[] columns, float left, float top,
         float spacing, bool downward, AxisScale3 scale, double unitWidth, LabelStyle style, Alignment4 verticalAlignment, float lineStart,
         Rectangle bounds, bool vertical)
     {
@@ -74,7 +74,7 @@ internal partial struct AxisGridPainter
         }
     }
 
-    private static void LayoutItems(RenderContext context, IEntryList entries, float left, float lineStart, float lineEnd,
+    private static void LayoutItems(Canvas context, IEntryList entries, float left, float lineStart, float lineEnd,
         bool downward, AxisScale3 scale, double unitWidth)
     {
         float position = left;
@@ -104,7 +104,7 @@ internal partial struct AxisGridPainter
         return null;
     }
 
-    public static void DrawRotatedText(RenderContext context, Rectangle bounds, string text, int angle, Font font, Color color,
+    public static void DrawRotatedText(Canvas context, Rectangle bounds, string text, int angle, Font font, Color color,
         Alignment4 horizontalAlignment, Alignment4 verticalAlignment)
     {
         StringFormat format = new StringFormat();
@@ -135,7 +135,7 @@ internal partial struct AxisGridPainter
         context.__n4e07408562bedb8b60ce05c1();
     }
 
-    public static void DrawTrimmedText(RenderContext context, Rectangle bounds, string text, int angle, Font font, Color color,
+    public static void DrawTrimmedText(Canvas context, Rectangle bounds, string text, int angle, Font font, Color color,
         Alignment4 horizontalAlignment, Alignment4 verticalAlignment)
     {
         StringFormat format = new StringFormat(StringFormat.GenericTypographic);
@@ -167,7 +167,7 @@ internal partial struct AxisGridPainter
         context.__n4e07408562bedb8b60ce05c1();
     }
 
-    internal static void DrawAngledText(RenderContext context, string text, PointF origin, SizeF available, int angle,
+    internal static void DrawAngledText(Canvas context, string text, PointF origin, SizeF available, int angle,
         Font font, Color color, AnchorMode anchor)
     {
         if (angle > 90 || angle < -90 || angle == 0)
@@ -237,7 +237,7 @@ internal partial struct AxisGridPainter
         context.__n4e07408562bedb8b60ce05c1();
     }
 
-    public static void DrawWrappedText(RenderContext context, Rectangle bounds, string text, int angle, Font font, Color color,
+    public static void DrawWrappedText(Canvas context, Rectangle bounds, string text, int angle, Font font, Color color,
         Alignment4 horizontalAlignment, Alignment4 verticalAlignment)
     {
         StringFormat format = new StringFormat(StringFormat.GenericTypographic);
@@ -292,7 +292,7 @@ internal partial struct AxisGridPainter
         }
     }
 
-    internal static Size MeasureColumns(RenderContext context, AxisScale3 scale, ArrayList values, Rectangle bounds)
+    internal static Size MeasureColumns(Canvas context, AxisScale3 scale, ArrayList values, Rectangle bounds)
     {
         if (scale.__n6f4b6612125fb3a0daecd279() == Orientation.None)
             return new Size(0, 0);

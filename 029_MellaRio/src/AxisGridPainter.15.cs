@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct AxisGridPainter
 {
-    internal static void DrawAxisLabels(RenderContext context, AxisScale3 axis)
+    internal static void DrawAxisLabels(Canvas context, AxisScale3 axis)
     {
         if (axis.GetPage().HeaderAccess().IsHidden())
         {
@@ -112,7 +112,7 @@ internal partial struct AxisGridPainter
         DrawLabelLine(context, axis, origin.X, origin.Y - header.GetOpacity(), origin.Y);
     }
 
-    private static void DrawLabelLine(RenderContext context, AxisScale3 axis, float x, float y)
+    private static void DrawLabelLine(Canvas context, AxisScale3 axis, float x, float y)
     {
         if (axis.MajorTickMark() == Direction.None)
         {
@@ -162,7 +162,7 @@ internal partial struct AxisGridPainter
         }
     }
 
-    private static void DrawLabelLine(RenderContext context, AxisScale3 axis, float x, float top, float bottom)
+    private static void DrawLabelLine(Canvas context, AxisScale3 axis, float x, float top, float bottom)
     {
         if (axis.MinorTickMark() == Direction.None)
         {

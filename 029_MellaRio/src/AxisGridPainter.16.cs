@@ -8,7 +8,7 @@ internal partial struct AxisGridPainter
     /// Draws category labels along one axis; Series-kind axes are handed to LayoutSegmentLabels,
     /// and nothing is drawn when the owner's header reports hidden.
     /// </summary>
-    internal static void DrawLabels(RenderContext context, AxisScale3 axis, int count, Rectangle bounds, bool isSecondary)
+    internal static void DrawLabels(Canvas context, AxisScale3 axis, int count, Rectangle bounds, bool isSecondary)
     {
         if (axis.GetOwner().HeaderAccess().IsHidden())
             return;

@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct AxisGridPainter
 {
-	private static void LayoutSegmentLabels(RenderContext context, AxisScale3 axis)
+	private static void LayoutSegmentLabels(Canvas context, AxisScale3 axis)
 	{
 		PageRenderer2 renderer = axis.GetRenderer();
 		renderer.HeaderStyle();

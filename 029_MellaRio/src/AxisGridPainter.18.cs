@@ -11,7 +11,7 @@ internal partial struct AxisGridPainter
     /// along the axis. A positive offset adds a second pass moved up by that many units, unless a
     /// negative gap already applied the shift.
     /// </summary>
-    private static void DrawDashes(RenderContext context, AxisScale3 axis, int offset, int count)
+    private static void DrawDashes(Canvas context, AxisScale3 axis, int offset, int count)
     {
         PageRenderer2 page = axis.GetRenderer();
         page.HeaderStyle();

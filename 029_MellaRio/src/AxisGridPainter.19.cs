@@ -6,7 +6,7 @@ internal partial struct AxisGridPainter
 	/// Draws major then minor tick marks along the axis. When offset is positive, the whole pass
 	/// runs a second time with the axis moved up by offset, so at most two passes are drawn.
 	/// </summary>
-	private static void DrawDashes(RenderContext context, AxisScale3 axis, int offset)
+	private static void DrawDashes(Canvas context, AxisScale3 axis, int offset)
 	{
 		PageRenderer2 renderer = axis.Renderer();
 		renderer.HeaderStyle();

@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct AxisGridPainter
 {
-    internal static void PlaceRadialLabels(RenderContext sheet, AxisScale3 axis, Rectangle rect, int majorStep)
+    internal static void PlaceRadialLabels(Canvas sheet, AxisScale3 axis, Rectangle rect, int majorStep)
     {
         if (GeometryHelper2.acfq(rect))
         {
@@ -116,7 +116,7 @@ internal partial struct AxisGridPainter
         #endregion
     }
 
-    internal static void RenderAxisSeries(RenderContext sheet, AxisScale3 axis, bool isXAxis, float areaWidth, Rectangle plotGArea, DataSeries2 cts)
+    internal static void RenderAxisSeries(Canvas sheet, AxisScale3 axis, bool isXAxis, float areaWidth, Rectangle plotGArea, DataSeries2 cts)
     {
         if (GeometryHelper2.acfq(plotGArea))
         {

@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct AxisGridPainter
 {
-    internal static void RenderLabels(RenderContext context, AxisScale3 axis)
+    internal static void RenderLabels(Canvas context, AxisScale3 axis)
     {
         int formatKey = 12;
         if (axis.Renderer().HeaderAccess().IsHidden())
@@ -92,7 +92,7 @@ internal partial struct AxisGridPainter
         DrawGridLines(context, axis);
     }
 
-    private static void DrawGridLines(RenderContext context, AxisScale3 axis)
+    private static void DrawGridLines(Canvas context, AxisScale3 axis)
     {
         PageRenderer2 renderer = axis.Renderer();
         renderer.HeaderStyle();
@@ -189,7 +189,7 @@ internal partial struct AxisGridPainter
         }
     }
 
-    internal static void PlaceRadialLabels(RenderContext context, AxisScale3 axis, int count, Rectangle bounds)
+    internal static void PlaceRadialLabels(Canvas context, AxisScale3 axis, int count, Rectangle bounds)
     {
         if (axis.Renderer().HeaderAccess().IsHidden())
         {

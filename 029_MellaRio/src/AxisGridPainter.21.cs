@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct AxisGridPainter
 {
-	private static void PaintLabels(RenderContext context, AxisScale3 scale)
+	private static void PaintLabels(Canvas context, AxisScale3 scale)
 	{
 		PageRenderer2 renderer = scale.Renderer();
 		HsvColorPicker header = renderer.HeaderStyle();
@@ -109,7 +109,7 @@ internal partial struct AxisGridPainter
 		PaintPolyline(context, crossOffset, scale);
 	}
 
-	private static void PaintSpline(RenderContext context, AxisScale3 scale, int offset, int divisions)
+	private static void PaintSpline(Canvas context, AxisScale3 scale, int offset, int divisions)
 	{
 		PageRenderer2 renderer = scale.Renderer();
 		HsvColorPicker header = renderer.HeaderStyle();
@@ -235,7 +235,7 @@ internal partial struct AxisGridPainter
 		}
 	}
 
-	private static void PaintPolyline(RenderContext context, int offset, AxisScale3 scale)
+	private static void PaintPolyline(Canvas context, int offset, AxisScale3 scale)
 	{
 		PageRenderer2 renderer = scale.Renderer();
 		HsvColorPicker header = renderer.HeaderStyle();

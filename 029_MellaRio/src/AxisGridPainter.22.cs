@@ -3,7 +3,7 @@ using System.Drawing;
 
 internal partial struct AxisGridPainter
 {
-	internal static void DrawSeriesItems(RenderContext context, AxisScale3 axis)
+	internal static void DrawSeriesItems(Canvas context, AxisScale3 axis)
 	{
 		if (axis.Renderer().HeaderAccess().fyp())
 		{

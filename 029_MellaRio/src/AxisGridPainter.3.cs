@@ -4,7 +4,7 @@ internal partial struct AxisGridPainter
     /// Draws one horizontal major tick at (x, y); after means toward larger x, before toward
     /// smaller x.
     /// </summary>
-    private static void DrawSegment(RenderContext context, AxisScale3 axis, bool flipped, float x, float y)
+    private static void DrawSegment(Canvas context, AxisScale3 axis, bool flipped, float x, float y)
     {
         AxisScale3 style = ResolveCellStyle(axis);
         bool drawAfter = false;
@@ -62,7 +62,7 @@ internal partial struct AxisGridPainter
     /// <summary>
     /// Repeats minor ticks along y between start and end at x.
     /// </summary>
-    private static void DrawSegmentBounded(RenderContext context, AxisScale3 axis, bool flipped, float x, float start, float end)
+    private static void DrawSegmentBounded(Canvas context, AxisScale3 axis, bool flipped, float x, float start, float end)
     {
         // No minor marks means nothing to draw, so the step computation is skipped entirely.
         if (axis.GetMinorTickMark() == Direction.None)

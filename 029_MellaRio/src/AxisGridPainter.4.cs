@@ -9,7 +9,7 @@ internal partial struct AxisGridPainter
 	/// gridline cells, then hands multi-level label rows to LayoutColumns. A vertical scale is sent
 	/// to RenderCells instead and gets no labels here.
 	/// </summary>
-	internal static void PaintCategoryAxis(RenderContext context, AxisScale3 scale, bool invert, float axisY, Rectangle bounds, int count, bool clip)
+	internal static void PaintCategoryAxis(Canvas context, AxisScale3 scale, bool invert, float axisY, Rectangle bounds, int count, bool clip)
 	{
 		if (GeometryHelper2.IsEmpty(bounds))
 		{
@@ -312,7 +312,7 @@ internal partial struct AxisGridPainter
 	/// Picks which sides of the axis the tick runs to. invert swaps inside and outside; a mirrored
 	/// style swaps them back again.
 	/// </summary>
-	private static void DrawTickMark(RenderContext context, AxisScale3 scale, bool invert, float x, float y, Rectangle bounds)
+	private static void DrawTickMark(Canvas context, AxisScale3 scale, bool invert, float x, float y, Rectangle bounds)
 	{
 		AxisScale3 resolved = ResolveCellStyle(scale);
 		bool drawUp = false;

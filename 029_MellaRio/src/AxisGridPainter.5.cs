@@ -5,7 +5,7 @@ internal partial struct AxisGridPainter
     /// at y, each TickLength long. isUpper and the style's IsOpposite flag each swap which half is
     /// drawn, so applying both brings back the unswapped choice.
     /// </summary>
-    private static void RenderCells(RenderContext context, AxisScale3 axis, bool isUpper, float x, float y, System.Drawing.Rectangle bounds)
+    private static void RenderCells(Canvas context, AxisScale3 axis, bool isUpper, float x, float y, System.Drawing.Rectangle bounds)
     {
         AxisScale3 style = null;
         bool hasFrom = false;
@@ -84,7 +84,7 @@ internal partial struct AxisGridPainter
     /// Draws the date axis line across bounds at axisY, then one label and an optional major tick
     /// per entry in axis.Values, then minor ticks until the running position leaves bounds.
     /// </summary>
-    private static void RenderCells(RenderContext context, AxisScale3 axis, bool isUpper, float axisY, System.Drawing.Rectangle bounds)
+    private static void RenderCells(Canvas context, AxisScale3 axis, bool isUpper, float axisY, System.Drawing.Rectangle bounds)
     {
         System.Collections.ArrayList values = null;
         PageRenderer2 renderer = null;

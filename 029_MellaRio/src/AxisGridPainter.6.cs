@@ -12,7 +12,7 @@ internal partial struct AxisGridPainter
     /// <param name="axisY">The vertical position of the axis line.</param>
     /// <param name="drawRect">The plot area.</param>
     /// <param name="data">The data.</param>
-    internal static void DrawDataLabels(RenderContext context, AxisScale3 m_axis, bool isXAxis, float axisY, Rectangle drawRect, DataSeries2 data)
+    internal static void DrawDataLabels(Canvas context, AxisScale3 m_axis, bool isXAxis, float axisY, Rectangle drawRect, DataSeries2 data)
     {
         if (GeometryHelper2.IsEmpty(drawRect))
         {
@@ -181,7 +181,7 @@ internal partial struct AxisGridPainter
     /// <param name="left">The left bound.</param>
     /// <param name="right">The right bound.</param>
     /// <param name="drawRect">The plot area.</param>
-    private static void DrawTickLabels(RenderContext context, AxisScale3 m_axis, bool isXAxis, float axisY, float left, float right, Rectangle drawRect)
+    private static void DrawTickLabels(Canvas context, AxisScale3 m_axis, bool isXAxis, float axisY, float left, float right, Rectangle drawRect)
     {
         if (m_axis.GetMinorTickMark() == Direction.None)
         {

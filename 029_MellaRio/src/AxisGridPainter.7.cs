@@ -8,7 +8,7 @@ internal partial struct AxisGridPainter
     /// Lays out a vertical axis: the axis line, tick labels, major ticks, half-interval ticks and,
     /// when present, the nested level labels. Horizontal axes are handed to PaintRows.
     /// </summary>
-    internal static void LayoutItems(RenderContext context, AxisScale3 axis, bool isRightSide, float axisX, Rectangle bounds, int itemCount)
+    internal static void LayoutItems(Canvas context, AxisScale3 axis, bool isRightSide, float axisX, Rectangle bounds, int itemCount)
     {
         // Empty bounds draw nothing, not even the axis line.
         if (GeometryHelper2.IsEmpty(bounds))
@@ -276,7 +276,7 @@ internal partial struct AxisGridPainter
     /// along the axis by the leaf counts of its entries. After each column, labelX moves outward by
     /// the last measured text width plus one gap.
     /// </summary>
-    private static void LayoutColumn(RenderContext context, ArrayList[] levels, bool leftSide, AxisScale3 axis, LabelStyle style, double unitHeight, Rectangle bounds, float gap, float lineX, float labelX, float startY)
+    private static void LayoutColumn(Canvas context, ArrayList[] levels, bool leftSide, AxisScale3 axis, LabelStyle style, double unitHeight, Rectangle bounds, float gap, float lineX, float labelX, float startY)
     {
         PageRenderer2 renderer = axis.GetOwner();
         float firstY = startY;
@@ -341,7 +341,7 @@ internal partial struct AxisGridPainter
     /// Draws a separator at the far edge of each child entry, stepping by each child's leaf span in
     /// the axis direction.
     /// </summary>
-    private static void MeasureItemTree(RenderContext context, IEntryList entries, float startX, float endX, float startY, AxisScale3 axis, double unitHeight)
+    private static void MeasureItemTree(Canvas context, IEntryList entries, float startX, float endX, float startY, AxisScale3 axis, double unitHeight)
     {
         float y = startY;
         for (int index = 0; index < entries.Count; index++)
@@ -366,7 +366,7 @@ internal partial struct AxisGridPainter
     /// mirrored for a right-side axis, and mirrored again when the resolved axis IsCrossed. Any
     /// other mark draws nothing.
     /// </summary>
-    private static void DrawBranch(RenderContext context, AxisScale3 axis, bool isRightSide, float x, float y, Rectangle bounds)
+    private static void DrawBranch(Canvas context, AxisScale3 axis, bool isRightSide, float x, float y, Rectangle bounds)
     {
         AxisScale3 tickAxis = ResolveCellStyle(axis);
         bool drawForward = false;

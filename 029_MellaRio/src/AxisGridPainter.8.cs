@@ -8,7 +8,7 @@ internal partial struct AxisGridPainter
     /// Draws a vertical date axis: the axis line, labels at each value in axis.Values, major tick
     /// marks, then minor marks between majors.
     /// </summary>
-    private static void PaintRows(RenderContext context, AxisScale3 axis, bool isOpposite, float axisPosition, Rectangle bounds)
+    private static void PaintRows(Canvas context, AxisScale3 axis, bool isOpposite, float axisPosition, Rectangle bounds)
     {
         ArrayList values = axis.Values;
         PageRenderer2 renderer = axis.GetRenderer();
@@ -203,7 +203,7 @@ internal partial struct AxisGridPainter
     /// Draws a horizontal value axis: the axis line, labels and ticks at each major step, tick
     /// labels, and the display-unit caption. An empty bounds draws nothing.
     /// </summary>
-    internal static void PaintAxisLabels(RenderContext context, AxisScale3 axis, bool isOpposite, float axisPosition, Rectangle bounds, DataSeries2 series)
+    internal static void PaintAxisLabels(Canvas context, AxisScale3 axis, bool isOpposite, float axisPosition, Rectangle bounds, DataSeries2 series)
     {
         if (GeometryHelper2.IsEmpty(bounds))
         {

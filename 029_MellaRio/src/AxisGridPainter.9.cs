@@ -5,7 +5,7 @@ using System.Collections;
 
 internal partial struct AxisGridPainter
 {
-	internal static void DrawRadialLabels2(RenderContext context, SegmentCollection segments, AxisScale3 scale, Rectangle bounds)
+	internal static void DrawRadialLabels2(Canvas context, SegmentCollection segments, AxisScale3 scale, Rectangle bounds)
 	{
         if (GeometryHelper2.acfq(bounds))
         {

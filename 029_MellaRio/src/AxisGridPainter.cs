@@ -7,7 +7,7 @@ internal partial struct AxisGridPainter
     /// Draws major, then minor gridlines across bounds for one axis. Does nothing for an empty
     /// rectangle or when neither gridline set is visible.
     /// </summary>
-    internal static void PaintAxisTicks(RenderContext context, AxisScale3 axis, Rectangle bounds, bool swapped, DataSeries2 series)
+    internal static void PaintAxisTicks(Canvas context, AxisScale3 axis, Rectangle bounds, bool swapped, DataSeries2 series)
     {
         if (GeometryHelper2.IsEmpty(bounds))
         {

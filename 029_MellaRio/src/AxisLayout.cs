@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 
 internal struct AxisLayout
 {
-	internal static ArrayList CollectAxisLabels(RenderContext context, Cell3 cell, Rectangle bounds, float baseline, double origin, int count)
+	internal static ArrayList CollectAxisLabels(Canvas context, Cell3 cell, Rectangle bounds, float baseline, double origin, int count)
 	{
 		// The state saved here is restored after the loop. The skipped points use continue, so
 		// they never bypass the restore.
@@ -185,7 +185,7 @@ internal struct AxisLayout
 	/// Returns false when nothing is drawn (zero size, or negative size without showNegative).
 	/// diameter is only set on success.
 	/// </summary>
-	private static bool DrawBubble(RenderContext context, PointF center, Cell3 cell, DataPoint3 point, double maxSize, int baseSize, ref float diameter)
+	private static bool DrawBubble(Canvas context, PointF center, Cell3 cell, DataPoint3 point, double maxSize, int baseSize, ref float diameter)
 	{
 		double size = point.__n9400f1b21cb527d7fa3d3eab();
 		float scale = cell.__nc6f3ac57944a531490cd3990() / 100f;
@@ -331,7 +331,7 @@ internal struct AxisLayout
 		return A_0.Width / 8f;
 	}
 
-	internal static void RenderAxisSeries(RenderContext context, ItemList items, Rectangle bounds, int count, bool autoMajorX, bool autoMinorX, bool autoMaxX, bool autoMinX, bool autoMajorY, bool autoMinorY, bool autoMaxY, bool autoMinY)
+	internal static void RenderAxisSeries(Canvas context, ItemList items, Rectangle bounds, int count, bool autoMajorX, bool autoMinorX, bool autoMaxX, bool autoMinX, bool autoMajorY, bool autoMinorY, bool autoMaxY, bool autoMinY)
 	{
 		PlotContext plot = items.adgg(0).aqax();
 		AxisScale categoryAxis = plot.rfh();

@@ -2,7 +2,7 @@ using System.Drawing.Drawing2D;
 using System.Drawing;
 internal class BadgeShape : ElementRenderer
 {
-  internal BadgeShape(RenderContext context, float offsetX, float offsetY, DiagramShape shape) : base(context, offsetX, offsetY, shape) { }
+  internal BadgeShape(Canvas context, float offsetX, float offsetY, DiagramShape shape) : base(context, offsetX, offsetY, shape) { }
   /// <summary>
   /// The outline is a fixed 28-point polygon given as fractions of the bounds, so it stretches with
   /// the shape and ignores any adjustments.

@@ -6,7 +6,7 @@ using System.Drawing.Drawing2D;
 /// </summary>
 internal class BannerShape : ShapeRenderer2
 {
-	internal BannerShape(RenderContext context, float x, float y, ShapeNode node) : base(context, x, y, node)
+	internal BannerShape(Canvas context, float x, float y, ShapeNode node) : base(context, x, y, node)
 	{
 	}
 

@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 
 internal partial struct BarChartLayout
 {
-    private static void DrawRadarCurve(RenderContext context, DataPoint3 dataPoint, ChartData chart, float offset, float height, float width, float baseValue, float depth, float topScale, float baseScale)
+    private static void DrawRadarCurve(Canvas context, DataPoint3 dataPoint, ChartData chart, float offset, float height, float width, float baseValue, float depth, float topScale, float baseScale)
     {
         ColorSwatch swatch = dataPoint.vuj();
         float headerValue = chart.GetHeader().gab();

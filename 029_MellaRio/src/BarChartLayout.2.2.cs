@@ -8,7 +8,7 @@ internal partial struct BarChartLayout
     /// flag saying whether the bar lies right of the origin. Empty points and bars clipped away add
     /// no entry.
     /// </summary>
-    private static System.Collections.ArrayList LayoutItems(RenderContext context, ChartData chart, DataSeries3 series, System.Drawing.Rectangle bounds, float originX, double crossValue)
+    private static System.Collections.ArrayList LayoutItems(Canvas context, ChartData chart, DataSeries3 series, System.Drawing.Rectangle bounds, float originX, double crossValue)
     {
         AxisKind axisKind = series.GetAxisKind();
         TokenKind5 chartKind = TokenKind5.Bar;

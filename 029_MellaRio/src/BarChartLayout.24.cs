@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 
 internal partial struct BarChartLayout
 {
-    internal static System.Collections.ArrayList BuildItemLayout(RenderContext context, ChartData chart, DataSeries3 series, System.Drawing.Rectangle bounds, float origin, double crossValue, int categoryCount)
+    internal static System.Collections.ArrayList BuildItemLayout(Canvas context, ChartData chart, DataSeries3 series, System.Drawing.Rectangle bounds, float origin, double crossValue, int categoryCount)
     {
         AxisScale2 valueAxis, categoryAxis;
         int groupCount;
@@ -308,7 +308,7 @@ internal partial struct BarChartLayout
         return result;
     }
 
-    private static void PaintItemCell(RenderContext context, DataPoint3 point, System.Drawing.RectangleF bounds, System.Drawing.Color color, float origin, AxisScale2 valueAxis)
+    private static void PaintItemCell(Canvas context, DataPoint3 point, System.Drawing.RectangleF bounds, System.Drawing.Color color, float origin, AxisScale2 valueAxis)
     {
         bool invert, flip;
         System.Drawing.Brush brush = null;
@@ -411,7 +411,7 @@ internal partial struct BarChartLayout
         }
     }
 
-    internal static void PaintItems(RenderContext context, ChartData chart, System.Drawing.Rectangle bounds, System.Collections.ArrayList items)
+    internal static void PaintItems(Canvas context, ChartData chart, System.Drawing.Rectangle bounds, System.Collections.ArrayList items)
     {
         SeriesCollection allSeries;
         int index, seriesIndex, pointIndex;
@@ -456,7 +456,7 @@ internal partial struct BarChartLayout
         }
     }
 
-    private static void PaintItemLabel(RenderContext context, AxisScale2 axis, SeriesCollection allSeries, int seriesIndex, int pointIndex, System.Drawing.RectangleF barRect, bool extendsRight, int width)
+    private static void PaintItemLabel(Canvas context, AxisScale2 axis, SeriesCollection allSeries, int seriesIndex, int pointIndex, System.Drawing.RectangleF barRect, bool extendsRight, int width)
     {
         LabelPosition4 position;
         CellData cell;

@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct BarChartLayout
 {
-	internal static ArrayList LayoutHorizontalBars(RenderContext context, ChartData chartData, DataSeries3 series, Rectangle bounds, int categoryCount)
+	internal static ArrayList LayoutHorizontalBars(Canvas context, ChartData chartData, DataSeries3 series, Rectangle bounds, int categoryCount)
 	{
 		AxisKind axisGroup = series.GetAxisGroup();
 		TokenKind5 chartKind = TokenKind5.Bar;
@@ -262,7 +262,7 @@ internal partial struct BarChartLayout
 	/// previous and current each hold a rectangle and a label side. The line joins the facing edges
 	/// of consecutive bars, on the end each label side points to.
 	/// </summary>
-	private static void DrawSeriesLine(RenderContext context, DataSeries3 series, ref ArrayList previous, ArrayList current)
+	private static void DrawSeriesLine(Canvas context, DataSeries3 series, ref ArrayList previous, ArrayList current)
 	{
 		if (previous.Count > 0 && current.Count > 0 && series.HasSeriesLines())
 		{

@@ -9,7 +9,7 @@ internal partial struct BarChartLayout
 	/// series index, point index, clipped rectangle, and whether the bar lies on the right of the
 	/// origin.
 	/// </summary>
-	private static ArrayList ArrangeSeries(RenderContext context, ChartData chart, DataSeries3 series, Rectangle bounds, float origin)
+	private static ArrayList ArrangeSeries(Canvas context, ChartData chart, DataSeries3 series, Rectangle bounds, float origin)
 	{
 		AxisKind axisKind = series.GetAxisKind();
 		TokenKind5 chartKind = TokenKind5.Bar;

@@ -9,7 +9,7 @@ internal partial struct BarChartLayout
     /// share of the category's absolute total, clipped to bounds and painted. Returns [seriesOrder,
     /// pointIndex, rect, isRight] for each non-blank bar drawn.
     /// </summary>
-    internal static ArrayList LayoutBars(RenderContext context, ChartData chart, DataSeries3 series, Rectangle bounds, int categoryCount)
+    internal static ArrayList LayoutBars(Canvas context, ChartData chart, DataSeries3 series, Rectangle bounds, int categoryCount)
     {
         AxisKind axisKind = series.GetAxisGroup();
         TokenKind5 chartKind = TokenKind5.ValCat;

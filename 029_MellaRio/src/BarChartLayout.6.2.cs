@@ -11,7 +11,7 @@ internal partial struct BarChartLayout
     /// per painted non-empty point; an empty list if the series is not found among bar series on
     /// its axis.
     /// </summary>
-    private static ArrayList LayoutRects(RenderContext context, ChartData chartData, DataSeries3 dual, Rectangle rect, float left)
+    private static ArrayList LayoutRects(Canvas context, ChartData chartData, DataSeries3 dual, Rectangle rect, float left)
     {
         AxisKind axisKind = dual.GetAxisKind();
         TokenKind5 chartKind = TokenKind5.Bar;
@@ -377,7 +377,7 @@ internal partial struct BarChartLayout
     /// Computes and draws data labels for every series of a bar chart; date category axes are
     /// handed to LayoutAxis since their slots follow date units, not category indexes.
     /// </summary>
-    internal static void LayoutBands(RenderContext context, ChartData chartData, float left, double baseValue, int categoryCount)
+    internal static void LayoutBands(Canvas context, ChartData chartData, float left, double baseValue, int categoryCount)
     {
         SeriesCollection seriesCollection = chartData.GetPictures();
         int seriesCount = seriesCollection.Count;
@@ -448,7 +448,7 @@ internal partial struct BarChartLayout
     /// Date-axis variant of LayoutBands: each category is placed by its date offset from the axis
     /// minimum, with series stacked one bar thickness apart within the slot.
     /// </summary>
-    private static void LayoutAxis(RenderContext context, ChartData chartData, float left, double baseValue)
+    private static void LayoutAxis(Canvas context, ChartData chartData, float left, double baseValue)
     {
         SeriesCollection seriesCollection = chartData.GetPictures();
         AxisScale header = chartData.GetHeader();

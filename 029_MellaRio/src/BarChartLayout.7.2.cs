@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct BarChartLayout
 {
-	internal static void LayoutRows(RenderContext context, ChartData chart, double scale, int rowCount)
+	internal static void LayoutRows(Canvas context, ChartData chart, double scale, int rowCount)
 	{
 		SeriesCollection seriesCollection = chart.GetPictures();
 		AxisScale2 valueAxis = chart.GetRightSection();
@@ -121,7 +121,7 @@ internal partial struct BarChartLayout
 		DrawLabels(context, chart, points);
 	}
 
-	private static void LayoutRowsMirrored(RenderContext context, ChartData chart, float baseline, double scale)
+	private static void LayoutRowsMirrored(Canvas context, ChartData chart, float baseline, double scale)
 	{
 		SeriesCollection seriesCollection = chart.GetPictures();
 		_ = seriesCollection.Count;
@@ -214,7 +214,7 @@ internal partial struct BarChartLayout
 		DrawLabels(context, chart, points);
 	}
 
-	internal static void LayoutColumns(RenderContext context, ChartData chart, double scale, int rowCount)
+	internal static void LayoutColumns(Canvas context, ChartData chart, double scale, int rowCount)
 	{
 		SeriesCollection seriesCollection = chart.GetPictures();
 		AxisScale2 valueAxis = chart.GetRightSection();
@@ -315,7 +315,7 @@ internal partial struct BarChartLayout
 		DrawLabels(context, chart, points);
 	}
 
-	private static void LayoutColumnsMirrored(RenderContext context, ChartData chart, float baseline, double scale)
+	private static void LayoutColumnsMirrored(Canvas context, ChartData chart, float baseline, double scale)
 	{
 		SeriesCollection seriesCollection = chart.GetPictures();
 		AxisScale2 valueAxis = chart.GetRightSection();

@@ -60,7 +60,7 @@ internal partial struct BarChartLayout
             2f*(start - data.GetHeader().gab()), depth, 1);
     }
 
-    private static void DrawLabels(RenderContext context, ChartData data, ArrayList labels)
+    private static void DrawLabels(Canvas context, ChartData data, ArrayList labels)
     {
         SeriesCollection series;
         int index;
@@ -89,7 +89,7 @@ internal partial struct BarChartLayout
         }
     }
 
-    private static void LayoutLabels(RenderContext context, DataPoint3 point, ChartData data, 
+    private static void LayoutLabels(Canvas context, DataPoint3 point, ChartData data, 
         float x, float y, float width, 
         float height, float depth, double gap)
     {

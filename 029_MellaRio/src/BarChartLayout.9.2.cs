@@ -7,7 +7,7 @@ internal partial struct BarChartLayout
     /// Draws one bar as two point rings: the start ring at A_6 (scaled by A_9) and the end ring at
     /// A_6 + A_7 (scaled by A_8).
     /// </summary>
-    private static void DrawTube(RenderContext A_0, DataPoint3 A_1, ChartData A_2, float A_3, float A_4, float A_5, float A_6, float A_7, float A_8, float A_9)
+    private static void DrawTube(Canvas A_0, DataPoint3 A_1, ChartData A_2, float A_3, float A_4, float A_5, float A_6, float A_7, float A_8, float A_9)
     {
         PointF[] pointF_0 = new PointF[8];
         float num3 = A_2.GetHeader().gab();

@@ -10,7 +10,7 @@ internal class BarChartRenderer : IDisposable
 
 	private Bitmap bitmap;
 
-	private RenderContext context;
+	private Canvas context;
 
 	private TrendDirection trend;
 
@@ -36,7 +36,7 @@ internal class BarChartRenderer : IDisposable
 
 	private float minimumValue;
 
-	internal BarChartRenderer(ChartTheme theme, DataPoint2[] points, int width, int height, Bitmap bitmap, RenderContext context)
+	internal BarChartRenderer(ChartTheme theme, DataPoint2[] points, int width, int height, Bitmap bitmap, Canvas context)
 	{
 		int count = points.Length;
 		this.theme = theme;

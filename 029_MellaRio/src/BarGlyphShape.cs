@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal class BarGlyphShape : ShapeBase
 {
-	internal BarGlyphShape(RenderContext context, float x, float y, ShapeStyle style) : base(context, x, y, style)
+	internal BarGlyphShape(Canvas context, float x, float y, ShapeStyle style) : base(context, x, y, style)
 	{
 	}
 

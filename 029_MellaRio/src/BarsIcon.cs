@@ -1,6 +1,6 @@
 internal class BarsIcon : ShapeBase
 {
-	internal BarsIcon(RenderContext context, float left, float top, ShapeStyle style)
+	internal BarsIcon(Canvas context, float left, float top, ShapeStyle style)
 		: base(context, left, top, style)
 	{
 	}

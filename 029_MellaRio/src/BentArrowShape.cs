@@ -27,7 +27,7 @@ internal class BentArrowShape : ElementRenderer
 
     private int[] adjustValues = new int[] { DefaultStartAngle, 0 };
 
-    internal BentArrowShape(RenderContext context, float offsetX, float offsetY, DiagramShape shape)
+    internal BentArrowShape(Canvas context, float offsetX, float offsetY, DiagramShape shape)
         : base(context, offsetX, offsetY, shape)
     {
     }

@@ -3,7 +3,7 @@ using System.Drawing.Drawing2D;
 using System.Drawing;
 
   internal class BevelRectangleShape:ElementRenderer {
-    internal BevelRectangleShape(RenderContext context,float x,float y,DiagramShape shape):base(context,x,y,shape) {}
+    internal BevelRectangleShape(Canvas context,float x,float y,DiagramShape shape):base(context,x,y,shape) {}
     /// <summary>
     /// Builds the outline from eight points joined by lines and quarter arcs; the corner inset is
     /// yr.

@@ -7,7 +7,7 @@ using System.Drawing.Drawing2D;
 /// </summary>
 internal class BevelShapeRenderer : ShapeRenderer3
 {
-	internal BevelShapeRenderer(RenderContext context, float x, float y, LayoutItem item) : base(context, x, y, item)
+	internal BevelShapeRenderer(Canvas context, float x, float y, LayoutItem item) : base(context, x, y, item)
 	{
 	}
 	

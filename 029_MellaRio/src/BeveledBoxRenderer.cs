@@ -7,7 +7,7 @@ using System.Web;
 
 internal class BeveledBoxRenderer : ElementRenderer
 {
-    internal BeveledBoxRenderer(RenderContext context, float x, float y, DiagramShape shape)
+    internal BeveledBoxRenderer(Canvas context, float x, float y, DiagramShape shape)
 		: base(context, x, y, shape)
     {
     }

@@ -11,7 +11,7 @@ using System.Windows.Forms;
 	/// </summary>
 	internal class BeveledFrameShape : ShapeRenderer3
 	{
-		internal BeveledFrameShape(RenderContext context, float offsetX, float offsetY, LayoutItem item) : base(context, offsetX, offsetY, item)
+		internal BeveledFrameShape(Canvas context, float offsetX, float offsetY, LayoutItem item) : base(context, offsetX, offsetY, item)
 		{
 		}
 

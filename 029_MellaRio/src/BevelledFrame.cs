@@ -9,7 +9,7 @@ using System.Drawing.Drawing2D;
 /// </summary>
 internal class BevelledFrame : ShapeRenderer3
 {
-	internal BevelledFrame(RenderContext context, float x, float y, LayoutItem item)
+	internal BevelledFrame(Canvas context, float x, float y, LayoutItem item)
     : base(context, x, y, item)
 	{
 	}

@@ -37,7 +37,7 @@ internal class BitmapEmfExporter : EmfExporterBase {
             if (this.converterSetting.ImageWysiwyg) {
                 this.memoryStream = new MemoryStream();
                 ConverterSetting setting = null;
-                RenderContext context = EmfRenderer.CalcAppropriateEMFBitmap(EmfRenderer.BaseEMFImage, this.bitImage.Width, this.bitImage.Height, ImageFormat.Emf, setting, this.memoryStream, this.sheetPage);
+                Canvas context = EmfRenderer.CalcAppropriateEMFBitmap(EmfRenderer.BaseEMFImage, this.bitImage.Width, this.bitImage.Height, ImageFormat.Emf, setting, this.memoryStream, this.sheetPage);
                 ((EmfPageExporter) (object) context).AutoPageUnitSetting = true;
                 context.Render();
                 this.RendererBitmap(this.bitImage, this.outStream);
@@ -59,7 +59,7 @@ internal class BitmapEmfExporter : EmfExporterBase {
             if (this.converterSetting.ImageWysiwyg) {
                 this.memoryStream = new MemoryStream();
                 ConverterSetting setting = null;
-                RenderContext context = EmfRenderer.CalcAppropriateEMFBitmap(EmfRenderer.BaseEMFImage, this.bitImage.Width, this.bitImage.Height, ImageFormat.Emf, setting, this.memoryStream, this.sheetPage);
+                Canvas context = EmfRenderer.CalcAppropriateEMFBitmap(EmfRenderer.BaseEMFImage, this.bitImage.Width, this.bitImage.Height, ImageFormat.Emf, setting, this.memoryStream, this.sheetPage);
                 ((EmfPageExporter) (object) context).AutoPageUnitSetting = true;
                 context.Render();
                 return this.ScaleToDpi(this.bitImage);

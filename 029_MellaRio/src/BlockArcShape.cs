@@ -6,7 +6,7 @@ internal class BlockArcShape : ShapeRenderer3
 {
 	#region 构造函数
 
-	internal BlockArcShape(RenderContext context, float width, float height, LayoutItem item)
+	internal BlockArcShape(Canvas context, float width, float height, LayoutItem item)
 		: base(context, width, height, item)
 	{
 

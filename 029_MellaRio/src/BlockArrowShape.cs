@@ -27,7 +27,7 @@ internal class BlockArrowShape : ElementRenderer
 		4050
 	};
 
-	internal BlockArrowShape(RenderContext context, float x, float y, DiagramShape shape)
+	internal BlockArrowShape(Canvas context, float x, float y, DiagramShape shape)
 		: base(context, x, y, shape)
 	{
 	}

@@ -8,7 +8,7 @@ internal class BorderCallout3Renderer : ShapeRenderer3
 	/// vertically, and 4 reaches the horizontal flip after the switch. Any other mode leaves the
 	/// transform untouched. The translation keeps the mirrored drawing inside the same bounds.
 	/// </summary>
-	internal BorderCallout3Renderer(RenderContext A_0, float A_1, float A_2, LayoutItem A_3) : base(A_0, A_1, A_2, A_3)
+	internal BorderCallout3Renderer(Canvas A_0, float A_1, float A_2, LayoutItem A_3) : base(A_0, A_1, A_2, A_3)
 	{
 		switch (Shape.FlipMode)
 		{

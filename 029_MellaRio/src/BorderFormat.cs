@@ -98,7 +98,7 @@ internal partial class BorderFormat
             case BorderEdge.All:
                 owner.Owner.EdgeMask |= 0x10000000u;
                 break;
-            case BorderEdge.Outline:
+            case BorderEdge.Diagonal:
                 owner.Owner.EdgeMask |= 0x80000000u;
                 break;
         }

@@ -3,7 +3,7 @@ using System.Drawing.Drawing2D;
 
 internal class BorderRenderer : ShapeRenderer3
 {
-    internal BorderRenderer(RenderContext context, float startX, float startY, LayoutItem item) : base(context, startX, startY, item)
+    internal BorderRenderer(Canvas context, float startX, float startY, LayoutItem item) : base(context, startX, startY, item)
     {
     }
 

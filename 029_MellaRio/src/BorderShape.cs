@@ -7,7 +7,7 @@ using System.Drawing.Drawing2D;
 /// </summary>
 internal class BorderShape : ElementRenderer
 {
-    internal BorderShape(RenderContext context, float originX, float originY, DiagramShape element)
+    internal BorderShape(Canvas context, float originX, float originY, DiagramShape element)
         : base(context, originX, originY, element)
     {
     }

@@ -3,7 +3,7 @@ using System.Drawing.Drawing2D;
 
 internal class BorderShape2 : ShapeRenderer3
 {
-    internal BorderShape2(RenderContext target, float posX, float posY, LayoutItem shape) : base(target, posX, posY, shape)
+    internal BorderShape2(Canvas target, float posX, float posY, LayoutItem shape) : base(target, posX, posY, shape)
     {
     }
 

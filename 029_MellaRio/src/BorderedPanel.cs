@@ -8,7 +8,7 @@ internal class BorderedPanel : ShapeBase
 
 	private float foldDepth;
 
-	internal BorderedPanel(RenderContext context, float width, float height, ShapeStyle style)
+	internal BorderedPanel(Canvas context, float width, float height, ShapeStyle style)
 		: base(context, width, height, style)
 	{
 	}

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 internal class BorderedPanelRenderer : ShapeRenderer3
 {
-	internal BorderedPanelRenderer(RenderContext pattern, float imageWidth, float imageHeight, LayoutItem shapeProperty) 
+	internal BorderedPanelRenderer(Canvas pattern, float imageWidth, float imageHeight, LayoutItem shapeProperty) 
 		: base(pattern, imageWidth, imageHeight, shapeProperty)
 	{
 	}

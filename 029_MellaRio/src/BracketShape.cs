@@ -2,7 +2,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 
 internal class BracketShape: ShapeRenderer3 {
-	internal BracketShape(RenderContext context, float startX, float startY, LayoutItem item): base(context, startX, startY, item) { }
+	internal BracketShape(Canvas context, float startX, float startY, LayoutItem item): base(context, startX, startY, item) { }
 	internal override GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF bounds) {
 		float x = bounds.X;
 		float y = bounds.Y;

@@ -14,7 +14,7 @@ internal partial struct PieChartRenderer
     /// area and paint the outline here; the other kinds go straight to their own routines with the
     /// bounds unchanged.
     /// </summary>
-    internal static void DrawChart(RenderContext graphics, System.Drawing.Rectangle rect, DataSeries3 plot)
+    internal static void DrawChart(Canvas graphics, System.Drawing.Rectangle rect, DataSeries3 plot)
     {
         var chartData = plot.GetChartData();
         var seriesList = chartData.GetPictures().FindSeries(plot.GetAxisKind(), new TokenKind5[] { plot.GetChartKind() });
@@ -138,7 +138,7 @@ internal partial struct PieChartRenderer
     /// Draws in three passes: the fills, then the borders over them, then the labels. Borders must
     /// come after every fill so a later slice does not paint over an earlier edge.
     /// </summary>
-    private static void DrawPieSeries(RenderContext graphics, ChartData chartData, System.Drawing.Rectangle rect, DataSeries3 plot)
+    private static void DrawPieSeries(Canvas graphics, ChartData chartData, System.Drawing.Rectangle rect, DataSeries3 plot)
     {
         var seriesIndex = plot.GetSeriesIndex();
         double total = 0d;

@@ -7,7 +7,7 @@ internal struct BrushFactory
     /// <summary>
     /// Fills a rectangle with the brush described by the fill, if any.
     /// </summary>
-    public static void Fill(RenderContext context, RectangleF rect, FillSpec fill)
+    public static void Fill(Canvas context, RectangleF rect, FillSpec fill)
     {
         // A fill type of 0 draws nothing and creates no brush.
         if (fill.GetFillType() != 0)

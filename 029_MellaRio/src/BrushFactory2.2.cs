@@ -3,7 +3,7 @@ using System.Drawing.Drawing2D;
 
 internal struct BrushFactory2
 {
-	public static void PaintRectangle(RenderContext context, RectangleF rect, ColorSwatch swatch)
+	public static void PaintRectangle(Canvas context, RectangleF rect, ColorSwatch swatch)
 	{
 		if (swatch.GetMode() == spr1082.None)
 		{

@@ -228,7 +228,7 @@ internal class BrushProvider
 			}
 		}
 
-		public void Paint(RenderContext context, GraphicsPath clipPath, RectangleF bounds, bool reversed)
+		public void Paint(Canvas context, GraphicsPath clipPath, RectangleF bounds, bool reversed)
 		{
 			// The graphics state is saved before clipping and restored at the end, so the clip
 			// does not carry over to later drawing.

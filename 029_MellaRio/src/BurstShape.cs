@@ -1,6 +1,6 @@
 internal class BurstShape : ShapeBase
 {
-	internal BurstShape(RenderContext context, float width, float height, ShapeStyle style)
+	internal BurstShape(Canvas context, float width, float height, ShapeStyle style)
 		: base(context, width, height, style)
 	{
 	}

@@ -4,7 +4,7 @@ internal class ButtonIconPainter : ShapeRenderer3
 
 	private float marginY;
 
-	internal ButtonIconPainter(RenderContext context, float startX, float startY, LayoutItem shape)
+	internal ButtonIconPainter(Canvas context, float startX, float startY, LayoutItem shape)
 		: base(context, startX, startY, shape)
 	{
 	}

@@ -70,7 +70,7 @@ internal class CalloutShape : ShapeRenderer2
 		PathSegmentKind.Right
 	};
 
-	internal CalloutShape(RenderContext context, Single x, Single y, ShapeNode node)
+	internal CalloutShape(Canvas context, Single x, Single y, ShapeNode node)
 		: base(context, x, y, node)
 	{
 	}

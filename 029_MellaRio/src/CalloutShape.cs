@@ -10,7 +10,7 @@ internal class CalloutShape : ElementRenderer
     private float marginX;
     private float marginY;
 
-    internal CalloutShape(RenderContext context, float x, float y, DiagramShape shape)
+    internal CalloutShape(Canvas context, float x, float y, DiagramShape shape)
     : base(context, x, y, shape)
     {
     }

@@ -3,7 +3,7 @@
 /// straight leg on the left.
 /// </summary>
 internal class CalloutShape2 : ElementRenderer {
-    internal CalloutShape2(RenderContext context, float offsetX, float offsetY, DiagramShape shape) : base(context, offsetX, offsetY, shape) {
+    internal CalloutShape2(Canvas context, float offsetX, float offsetY, DiagramShape shape) : base(context, offsetX, offsetY, shape) {
         // The flip code selects a mirror transform for the canvas. Codes 2, 3 and 4 flip
         // vertically, in both directions, and horizontally, each with a translate that keeps the
         // frame in place. Any other code leaves the canvas unchanged.

@@ -11,7 +11,7 @@ using System.Web;
 /// </summary>
 class CalloutShape3 : ElementRenderer
 {
-    internal CalloutShape3(RenderContext context,
+    internal CalloutShape3(Canvas context,
         float x, float y,
         DiagramShape shape)
         : base(context, x, y, shape)

@@ -30,7 +30,7 @@ internal class Canvas4 : CollectionBase
         return shape;
     }
 
-    public void AttachAll(RenderContext context)
+    public void AttachAll(Canvas context)
     {
         IEnumerator enumerator = this.InnerList.GetEnumerator();
         try

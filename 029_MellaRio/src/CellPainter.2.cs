@@ -6,7 +6,7 @@ using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 
 internal partial struct CellPainter {
 
-    internal static void PaintHeaderCell(RenderContext context, ShapeNode node) {
+    internal static void PaintHeaderCell(Canvas context, ShapeNode node) {
         PaintBackground(context, node);
         RectangleF bounds = node.apwh();
 
@@ -31,7 +31,7 @@ internal partial struct CellPainter {
         PaintFactory.auev(context, node, bounds, node.apvy(), node.apvt(), node.apvn(), node.apvo(), node.apvp(), node.apvq());
     }
 
-    internal static void PaintArrowConnector(RenderContext context, ShapeNode node) {
+    internal static void PaintArrowConnector(Canvas context, ShapeNode node) {
         if (node.apvf().afuo())
             return;
 
@@ -131,7 +131,7 @@ internal partial struct CellPainter {
         node.apur = bottomLeft;
     }
 
-    internal static void PaintFooterCell(RenderContext context, ShapeNode node) {
+    internal static void PaintFooterCell(Canvas context, ShapeNode node) {
         PaintBackground(context, node);
         RectangleF bounds = node.apvl();
 
@@ -156,7 +156,7 @@ internal partial struct CellPainter {
         PaintFactory.auev(context, node, bounds, node.apvy(), node.apvt(), node.apvn(), node.apvo(), node.apvp(), node.apvq());
     }
 
-    internal static void PaintLabelCell(RenderContext context, ShapeNode node) {
+    internal static void PaintLabelCell(Canvas context, ShapeNode node) {
         RectangleF bounds = node.apvl();
 
         if (!node.apvm().qtd()) {
@@ -192,7 +192,7 @@ internal partial struct CellPainter {
         PaintFactory.auev(context, node, textBounds, node.apvy(), node.apvt(), node.apvn(), node.apvo(), node.apvp(), node.apvq());
     }
 
-    internal static void PaintPlainCell(RenderContext context, ShapeNode node) {
+    internal static void PaintPlainCell(Canvas context, ShapeNode node) {
         RectangleF bounds = node.apvl();
 
         if (bounds.Height < node.apvn().Height) {
@@ -203,7 +203,7 @@ internal partial struct CellPainter {
         PaintFactory.auev(context, node, bounds, node.apvy(), ResizeMode.Clip, node.apvn(), Color.Black, ShapeKind2.Left, ShapeKind2.Center);
     }
 
-    internal static void PaintDimensionLine(RenderContext context, ShapeNode node) {
+    internal static void PaintDimensionLine(Canvas context, ShapeNode node) {
         float leftGap = 8f;
         float rightGap = 8f;
         Pen pen = new Pen(Color.Black);
@@ -227,7 +227,7 @@ internal partial struct CellPainter {
         context.__n5feceb66ffc86f38d952786c(node.apvy(), node.apvn(), (Brush)new SolidBrush(Color.Black), textRect);
     }
 
-    internal static void PaintBevelFrame(RenderContext context, ShapeNode node) {
+    internal static void PaintBevelFrame(Canvas context, ShapeNode node) {
         Color face = Color.FromKnownColor(KnownColor.Control);
         Color shadow = Color.FromKnownColor(KnownColor.ControlDark);
         Color highlight = Color.White;
@@ -257,7 +257,7 @@ internal partial struct CellPainter {
         context.__nd4735e3a265e16eee03f5971(previousClip);
     }
 
-    internal static void PaintCheckBox(RenderContext context, ShapeNode node) {
+    internal static void PaintCheckBox(Canvas context, ShapeNode node) {
         RectangleF bounds = new RectangleF(node.apvh(), node.apvj(), node.apve(), node.apvg());
         PaintBackground(context, node);
 
@@ -286,7 +286,7 @@ internal partial struct CellPainter {
         context.__nd4735e3a265e16eee03f5971(previousClip);
     }
 
-    internal static void PaintRadioButton(RenderContext context, ShapeNode node) {
+    internal static void PaintRadioButton(Canvas context, ShapeNode node) {
         RectangleF bounds = new RectangleF(node.apvh(), node.apvj(), node.apve(), node.apvg());
         PaintBackground(context, node);
 
@@ -311,7 +311,7 @@ internal partial struct CellPainter {
         context.__nd4735e3a265e16eee03f5971(previousClip);
     }
 
-    internal static void PaintListGrid(RenderContext context, ShapeNode node) {
+    internal static void PaintListGrid(Canvas context, ShapeNode node) {
         int num2 = 10;
 
         RectangleF rectangleF = node.apvl();
@@ -388,7 +388,7 @@ internal partial struct CellPainter {
         DrawButtonFace(context, thumb);
     }
 
-    private static void DrawButtonFace(RenderContext context, RectangleF bounds) {
+    private static void DrawButtonFace(Canvas context, RectangleF bounds) {
         context.__n6b86b273ff34fce19d6b804e((Brush)new SolidBrush(Color.FromKnownColor(KnownColor.Control)), bounds.X, bounds.Y, bounds.Width, bounds.Height);
         context.__n6b86b273ff34fce19d6b804e(new Pen(Color.White), bounds.X + 1f, bounds.Y + 1f,
             bounds.X + 1f, bounds.Bottom - 1f);
@@ -406,7 +406,7 @@ internal partial struct CellPainter {
         context.__n5feceb66ffc86f38d952786c(new Pen(Color.Black), graphicsPath);
     }
 
-    internal static void PaintComboBox(RenderContext context, ShapeNode node) {
+    internal static void PaintComboBox(Canvas context, ShapeNode node) {
         RectangleF bounds = node.apvl();
         context.__n6b86b273ff34fce19d6b804e((Brush)new SolidBrush(Color.White), bounds.X, bounds.Y, bounds.Width, bounds.Height);
 
@@ -454,7 +454,7 @@ internal partial struct CellPainter {
         context.__n5feceb66ffc86f38d952786c((Brush)new SolidBrush(Color.Black), arrowPath);
     }
 
-    internal static void PaintArrowLine(RenderContext context, ShapeNode node) {
+    internal static void PaintArrowLine(Canvas context, ShapeNode node) {
         PaintBackground(context, node);
 
         RectangleF textBounds = node.apvl();
@@ -483,7 +483,7 @@ internal partial struct CellPainter {
         }
     }
 
-    internal static void PaintPicture(RenderContext context, ShapeNode node) {
+    internal static void PaintPicture(Canvas context, ShapeNode node) {
         RectangleF bounds = new RectangleF(node.apvh(), node.apvj(), node.apve(), node.apvg());
 
         if (!node.apvm().qtd()) {
@@ -564,7 +564,7 @@ internal partial struct CellPainter {
         return bitmap;
     }
 
-    internal static void PaintEmbeddedImage(RenderContext context, ShapeNode node) {
+    internal static void PaintEmbeddedImage(Canvas context, ShapeNode node) {
         RectangleF bounds = new RectangleF(node.apvh(), node.apvj(), node.apve(), node.apvg());
         byte[] bytes = ((Descriptor)node.apup).ajrz();
 
@@ -677,7 +677,7 @@ internal partial struct CellPainter {
         return new RectangleF(left, top, side, side);
     }
 
-    private static void PaintBackground(RenderContext context, ShapeNode node) {
+    private static void PaintBackground(Canvas context, ShapeNode node) {
         if (!node.apvm().qtd()) {
             GraphicsPath graphicsPath = new GraphicsPath();
             graphicsPath.AddRectangle(node.apvl());
@@ -697,7 +697,7 @@ internal partial struct CellPainter {
         }
     }
 
-    internal static void PaintShapeA(RenderContext context, ShapeNode node) {
+    internal static void PaintShapeA(Canvas context, ShapeNode node) {
         FramePathShape shape = new FramePathShape(context, node.apvh(), node.apvj(), node);
 
         if (node.apvf().afuv() <= 1f) {
@@ -708,672 +708,672 @@ internal partial struct CellPainter {
         PaintArrowConnector(context, node);
     }
 
-    internal static void PaintAutoShape1(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape1(Canvas context, ShapeNode node) {
         spr1569 shape = new spr1569(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape2(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape2(Canvas context, ShapeNode node) {
         spr3552 shape = new spr3552(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape3(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape3(Canvas context, ShapeNode node) {
         spr518 shape = new spr518(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape4(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape4(Canvas context, ShapeNode node) {
         spr1863 shape = new spr1863(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintTriangle(RenderContext context, ShapeNode node) {
+    internal static void PaintTriangle(Canvas context, ShapeNode node) {
         TriangleShape shape = new TriangleShape(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintArc(RenderContext context, ShapeNode node) {
+    internal static void PaintArc(Canvas context, ShapeNode node) {
         ArcShape shape = new ArcShape(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape5(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape5(Canvas context, ShapeNode node) {
         spr655 shape = new spr655(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape6(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape6(Canvas context, ShapeNode node) {
         spr1732 shape = new spr1732(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape7(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape7(Canvas context, ShapeNode node) {
         spr2286 shape = new spr2286(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape8(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape8(Canvas context, ShapeNode node) {
         spr57 shape = new spr57(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape9(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape9(Canvas context, ShapeNode node) {
         spr4134 shape = new spr4134(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintMultiPath(RenderContext context, ShapeNode node) {
+    internal static void PaintMultiPath(Canvas context, ShapeNode node) {
         MultiPathShape2 shape = new MultiPathShape2(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintArrowTab(RenderContext context, ShapeNode node) {
+    internal static void PaintArrowTab(Canvas context, ShapeNode node) {
         ArrowTabShape shape = new ArrowTabShape(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape10(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape10(Canvas context, ShapeNode node) {
         spr3936 shape = new spr3936(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape11(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape11(Canvas context, ShapeNode node) {
         spr1414 shape = new spr1414(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape12(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape12(Canvas context, ShapeNode node) {
         belsarel70 shape = new belsarel70(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintCallout(RenderContext context, ShapeNode node) {
+    internal static void PaintCallout(Canvas context, ShapeNode node) {
         CalloutShape shape = new CalloutShape(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape13(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape13(Canvas context, ShapeNode node) {
         spr901 shape = new spr901(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape14(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape14(Canvas context, ShapeNode node) {
         spr1412 shape = new spr1412(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintArrowGeometry(RenderContext context, ShapeNode node) {
+    internal static void PaintArrowGeometry(Canvas context, ShapeNode node) {
         ArrowShapeGeometry shape = new ArrowShapeGeometry(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape15(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape15(Canvas context, ShapeNode node) {
         spr1542 shape = new spr1542(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintChevron(RenderContext context, ShapeNode node) {
+    internal static void PaintChevron(Canvas context, ShapeNode node) {
         ChevronShape2 shape = new ChevronShape2(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape16(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape16(Canvas context, ShapeNode node) {
         spr141 shape = new spr141(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape17(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape17(Canvas context, ShapeNode node) {
         spr3466 shape = new spr3466(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape18(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape18(Canvas context, ShapeNode node) {
         spr721 shape = new spr721(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape19(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape19(Canvas context, ShapeNode node) {
         spr1769 shape = new spr1769(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape20(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape20(Canvas context, ShapeNode node) {
         spr841 shape = new spr841(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape21(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape21(Canvas context, ShapeNode node) {
         spr1316 shape = new spr1316(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintPolygon(RenderContext context, ShapeNode node) {
+    internal static void PaintPolygon(Canvas context, ShapeNode node) {
         PolygonShape2 shape = new PolygonShape2(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape22(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape22(Canvas context, ShapeNode node) {
         spr474 shape = new spr474(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape23(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape23(Canvas context, ShapeNode node) {
         spr3776 shape = new spr3776(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintRectangle(RenderContext context, ShapeNode node) {
+    internal static void PaintRectangle(Canvas context, ShapeNode node) {
         RectangleShape2 shape = new RectangleShape2(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintCutCornerPath(RenderContext context, ShapeNode node) {
+    internal static void PaintCutCornerPath(Canvas context, ShapeNode node) {
         CutCornerPathBuilder shape = new CutCornerPathBuilder(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape24(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape24(Canvas context, ShapeNode node) {
         spr532 shape = new spr532(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape25(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape25(Canvas context, ShapeNode node) {
         spr3790 shape = new spr3790(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape26(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape26(Canvas context, ShapeNode node) {
         spr765 shape = new spr765(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintScroll2(RenderContext context, ShapeNode node) {
+    internal static void PaintScroll2(Canvas context, ShapeNode node) {
         ScrollShape2 shape = new ScrollShape2(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape27(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape27(Canvas context, ShapeNode node) {
         spr2589 shape = new spr2589(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintBanner(RenderContext context, ShapeNode node) {
+    internal static void PaintBanner(Canvas context, ShapeNode node) {
         BannerShape shape = new BannerShape(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape28(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape28(Canvas context, ShapeNode node) {
         spr3184 shape = new spr3184(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintCylinder(RenderContext context, ShapeNode node) {
+    internal static void PaintCylinder(Canvas context, ShapeNode node) {
         CylinderShape shape = new CylinderShape(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintCutCorner2(RenderContext context, ShapeNode node) {
+    internal static void PaintCutCorner2(Canvas context, ShapeNode node) {
         CutCornerShape2 shape = new CutCornerShape2(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape29(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape29(Canvas context, ShapeNode node) {
         spr4466 shape = new spr4466(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape30(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape30(Canvas context, ShapeNode node) {
         spr1674 shape = new spr1674(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintThumbIcon(RenderContext context, ShapeNode node) {
+    internal static void PaintThumbIcon(Canvas context, ShapeNode node) {
         ThumbIcon shape = new ThumbIcon(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape31(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape31(Canvas context, ShapeNode node) {
         spr718 shape = new spr718(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintSegmentedBar(RenderContext context, ShapeNode node) {
+    internal static void PaintSegmentedBar(Canvas context, ShapeNode node) {
         SegmentedBar shape = new SegmentedBar(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintRoundedTab(RenderContext context, ShapeNode node) {
+    internal static void PaintRoundedTab(Canvas context, ShapeNode node) {
         RoundedTabPathBuilder shape = new RoundedTabPathBuilder(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape32(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape32(Canvas context, ShapeNode node) {
         spr2355 shape = new spr2355(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape33(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape33(Canvas context, ShapeNode node) {
         spr113 shape = new spr113(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintScroll(RenderContext context, ShapeNode node) {
+    internal static void PaintScroll(Canvas context, ShapeNode node) {
         ScrollShape shape = new ScrollShape(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape34(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape34(Canvas context, ShapeNode node) {
         spr2446 shape = new spr2446(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape35(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape35(Canvas context, ShapeNode node) {
         spr887 shape = new spr887(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape36(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape36(Canvas context, ShapeNode node) {
         spr1062 shape = new spr1062(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintDiamond(RenderContext context, ShapeNode node) {
+    internal static void PaintDiamond(Canvas context, ShapeNode node) {
         DiamondShape shape = new DiamondShape(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape37(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape37(Canvas context, ShapeNode node) {
         spr5348 shape = new spr5348(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape38(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape38(Canvas context, ShapeNode node) {
         spr2226 shape = new spr2226(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape39(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape39(Canvas context, ShapeNode node) {
         spr3914 shape = new spr3914(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintEllipse(RenderContext context, ShapeNode node) {
+    internal static void PaintEllipse(Canvas context, ShapeNode node) {
         EllipseShape shape = new EllipseShape(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintClipShape(RenderContext context, ShapeNode node) {
+    internal static void PaintClipShape(Canvas context, ShapeNode node) {
         ClipShapeRenderer shape = new ClipShapeRenderer(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape40(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape40(Canvas context, ShapeNode node) {
         spr651 shape = new spr651(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape41(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape41(Canvas context, ShapeNode node) {
         spr136 shape = new spr136(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape42(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape42(Canvas context, ShapeNode node) {
         spr493 shape = new spr493(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintRoundRect(RenderContext context, ShapeNode node) {
+    internal static void PaintRoundRect(Canvas context, ShapeNode node) {
         RoundRectShape shape = new RoundRectShape(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape43(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape43(Canvas context, ShapeNode node) {
         spr2705 shape = new spr2705(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape44(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape44(Canvas context, ShapeNode node) {
         spr3332 shape = new spr3332(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintTriangle2(RenderContext context, ShapeNode node) {
+    internal static void PaintTriangle2(Canvas context, ShapeNode node) {
         TriangleShape2 shape = new TriangleShape2(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape45(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape45(Canvas context, ShapeNode node) {
         spr4609 shape = new spr4609(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape46(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape46(Canvas context, ShapeNode node) {
         spr5110 shape = new spr5110(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintCutCorner(RenderContext context, ShapeNode node) {
+    internal static void PaintCutCorner(Canvas context, ShapeNode node) {
         CutCornerShape shape = new CutCornerShape(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape47(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape47(Canvas context, ShapeNode node) {
         spr4828 shape = new spr4828(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape48(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape48(Canvas context, ShapeNode node) {
         spr3688 shape = new spr3688(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape49(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape49(Canvas context, ShapeNode node) {
         spr4479 shape = new spr4479(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape50(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape50(Canvas context, ShapeNode node) {
         spr3309 shape = new spr3309(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape51(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape51(Canvas context, ShapeNode node) {
         spr703 shape = new spr703(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintDial(RenderContext context, ShapeNode node) {
+    internal static void PaintDial(Canvas context, ShapeNode node) {
         DialRenderer shape = new DialRenderer(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintRing(RenderContext context, ShapeNode node) {
+    internal static void PaintRing(Canvas context, ShapeNode node) {
         RingShape shape = new RingShape(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape52(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape52(Canvas context, ShapeNode node) {
         spr268 shape = new spr268(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape53(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape53(Canvas context, ShapeNode node) {
         spr3891 shape = new spr3891(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape54(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape54(Canvas context, ShapeNode node) {
         spr5232 shape = new spr5232(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape55(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape55(Canvas context, ShapeNode node) {
         spr4544 shape = new spr4544(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape56(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape56(Canvas context, ShapeNode node) {
         spr1919 shape = new spr1919(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape57(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape57(Canvas context, ShapeNode node) {
         spr1762 shape = new spr1762(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintConnector(RenderContext context, ShapeNode node) {
+    internal static void PaintConnector(Canvas context, ShapeNode node) {
         ConnectorShape shape = new ConnectorShape(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape58(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape58(Canvas context, ShapeNode node) {
         spr4020 shape = new spr4020(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape59(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape59(Canvas context, ShapeNode node) {
         spr2742 shape = new spr2742(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape60(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape60(Canvas context, ShapeNode node) {
         spr4972 shape = new spr4972(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintPresetGeometry(RenderContext context, ShapeNode node) {
+    internal static void PaintPresetGeometry(Canvas context, ShapeNode node) {
         PresetGeometryShape shape = new PresetGeometryShape(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape61(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape61(Canvas context, ShapeNode node) {
         spr5103 shape = new spr5103(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintCloud(RenderContext context, ShapeNode node) {
+    internal static void PaintCloud(Canvas context, ShapeNode node) {
         CloudShape shape = new CloudShape(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape62(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape62(Canvas context, ShapeNode node) {
         spr2702 shape = new spr2702(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintPreset(RenderContext context, ShapeNode node) {
+    internal static void PaintPreset(Canvas context, ShapeNode node) {
         PresetShape shape = new PresetShape(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape63(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape63(Canvas context, ShapeNode node) {
         spr552 shape = new spr552(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintGauge(RenderContext context, ShapeNode node) {
+    internal static void PaintGauge(Canvas context, ShapeNode node) {
         GaugeDisplay shape = new GaugeDisplay(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape64(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape64(Canvas context, ShapeNode node) {
         spr4813 shape = new spr4813(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape65(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape65(Canvas context, ShapeNode node) {
         spr628 shape = new spr628(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintPresetGeometry2(RenderContext context, ShapeNode node) {
+    internal static void PaintPresetGeometry2(Canvas context, ShapeNode node) {
         PresetGeometryShape2 shape = new PresetGeometryShape2(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape66(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape66(Canvas context, ShapeNode node) {
         spr2234 shape = new spr2234(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape67(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape67(Canvas context, ShapeNode node) {
         spr4928 shape = new spr4928(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape68(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape68(Canvas context, ShapeNode node) {
         spr2583 shape = new spr2583(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintRadialSegment(RenderContext context, ShapeNode node) {
+    internal static void PaintRadialSegment(Canvas context, ShapeNode node) {
         RadialSegmentPathBuilder shape = new RadialSegmentPathBuilder(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape69(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape69(Canvas context, ShapeNode node) {
         spr5022 shape = new spr5022(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape70(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape70(Canvas context, ShapeNode node) {
         spr4205 shape = new spr4205(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintDialShape(RenderContext context, ShapeNode node) {
+    internal static void PaintDialShape(Canvas context, ShapeNode node) {
         DialShape shape = new DialShape(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape71(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape71(Canvas context, ShapeNode node) {
         spr2504 shape = new spr2504(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape72(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape72(Canvas context, ShapeNode node) {
         spr5250 shape = new spr5250(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape73(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape73(Canvas context, ShapeNode node) {
         spr3938 shape = new spr3938(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape74(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape74(Canvas context, ShapeNode node) {
         spr3380 shape = new spr3380(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape75(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape75(Canvas context, ShapeNode node) {
         spr2508 shape = new spr2508(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape76(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape76(Canvas context, ShapeNode node) {
         spr3322 shape = new spr3322(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape77(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape77(Canvas context, ShapeNode node) {
         spr3129 shape = new spr3129(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAdjustable(RenderContext context, ShapeNode node) {
+    internal static void PaintAdjustable(Canvas context, ShapeNode node) {
         AdjustableShape shape = new AdjustableShape(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape78(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape78(Canvas context, ShapeNode node) {
         spr5185 shape = new spr5185(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape79(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape79(Canvas context, ShapeNode node) {
         spr3028 shape = new spr3028(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape80(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape80(Canvas context, ShapeNode node) {
         spr1926 shape = new spr1926(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape81(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape81(Canvas context, ShapeNode node) {
         belsarel94 shape = new belsarel94(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape82(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape82(Canvas context, ShapeNode node) {
         spr2510 shape = new spr2510(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape83(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape83(Canvas context, ShapeNode node) {
         spr2564 shape = new spr2564(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintPreset3(RenderContext context, ShapeNode node) {
+    internal static void PaintPreset3(Canvas context, ShapeNode node) {
         PresetShape3 shape = new PresetShape3(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape84(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape84(Canvas context, ShapeNode node) {
         spr2085 shape = new spr2085(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape85(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape85(Canvas context, ShapeNode node) {
         spr1323 shape = new spr1323(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape86(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape86(Canvas context, ShapeNode node) {
         spr2625 shape = new spr2625(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape87(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape87(Canvas context, ShapeNode node) {
         belsarel31 shape = new belsarel31(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape88(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape88(Canvas context, ShapeNode node) {
         spr2723 shape = new spr2723(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape89(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape89(Canvas context, ShapeNode node) {
         spr170 shape = new spr170(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintCustomGeometry(RenderContext context, ShapeNode node) {
+    internal static void PaintCustomGeometry(Canvas context, ShapeNode node) {
         CustomGeometryShape shape = new CustomGeometryShape(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape90(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape90(Canvas context, ShapeNode node) {
         spr2424 shape = new spr2424(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape91(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape91(Canvas context, ShapeNode node) {
         spr1048 shape = new spr1048(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintPreset4(RenderContext context, ShapeNode node) {
+    internal static void PaintPreset4(Canvas context, ShapeNode node) {
         PresetShape4 shape = new PresetShape4(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintPreset2(RenderContext context, ShapeNode node) {
+    internal static void PaintPreset2(Canvas context, ShapeNode node) {
         PresetShape2 shape = new PresetShape2(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintBorder(RenderContext context, ShapeNode node) {
+    internal static void PaintBorder(Canvas context, ShapeNode node) {
         BorderShape shape = new BorderShape(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintGuidedPreset(RenderContext context, ShapeNode node) {
+    internal static void PaintGuidedPreset(Canvas context, ShapeNode node) {
         GuidedPresetShape shape = new GuidedPresetShape(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintCustomGeometry2(RenderContext context, ShapeNode node) {
+    internal static void PaintCustomGeometry2(Canvas context, ShapeNode node) {
         CustomGeometryShape2 shape = new CustomGeometryShape2(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }
 
-    internal static void PaintAutoShape92(RenderContext context, ShapeNode node) {
+    internal static void PaintAutoShape92(Canvas context, ShapeNode node) {
         spr1991 shape = new spr1991(context, node.apvh(), node.apvj(), node);
         shape.__n5feceb66ffc86f38d952786c();
     }

@@ -26,32 +26,32 @@ internal class CellRecord5 : ByteSegment
 		int sheetIndex = workbook.GetExternSheets().GetSheetIndex(refIndex);
 		if (bookIndex != workbook.GetSelfBookIndex())
 		{
-			return ErrorValue2.Ref;
+			return ErrorValue.RefError;
 		}
 		if (sheetIndex < 0)
 		{
-			return ErrorValue2.Ref;
+			return ErrorValue.RefError;
 		}
 		if (sheetIndex > workbook.Count)
 		{
-			return ErrorValue2.Ref;
+			return ErrorValue.RefError;
 		}
 		ushort options = BitConverter.ToUInt16(data, offset + 4);
 		int tableId = BitConverter.ToInt32(data, offset + 6);
 		CellFormula table = workbook.GetWorksheet(sheetIndex).GetTables().FindById(tableId);
 		if (table == null)
 		{
-			return ErrorValue2.Ref;
+			return ErrorValue.RefError;
 		}
 		if ((data[offset + 5] & 0x30) != 0)
 		{
-			return ErrorValue2.Ref;
+			return ErrorValue.RefError;
 		}
 		int firstColumn = BitConverter.ToUInt16(data, offset + 10);
 		int lastColumn = BitConverter.ToUInt16(data, offset + 12);
 		if (firstColumn >= table.GetColumns().Count)
 		{
-			return ErrorValue2.Ref;
+			return ErrorValue.RefError;
 		}
 		firstColumn = table.GetFirstColumn() + firstColumn;
 		lastColumn = table.GetFirstColumn() + lastColumn;
@@ -63,7 +63,7 @@ internal class CellRecord5 : ByteSegment
 		{
 			if (!table.IsTotalsRowShown())
 			{
-				return ErrorValue2.Ref;
+				return ErrorValue.RefError;
 			}
 			firstRow = (lastRow = table.GetLastRow());
 		}

@@ -58,11 +58,11 @@ internal partial class CellRecordWriter : IDisposable
         return true;
     }
 
-    private RenderContext CreateExport(Worksheet2 sheet, Stream stream, ImageFormat imageFormat)
+    private Canvas CreateExport(Worksheet2 sheet, Stream stream, ImageFormat imageFormat)
     {
         CreateChartRenderer(sheet);
         int mode = ImageExporter2.DefaultMode;
-        RenderContext result = ImageExporter2.ExportImage(mode, _writer.PageSize().Width, _writer.PageSize().Height, imageFormat, converterSetting, stream, (ElementBase)_writer);
+        Canvas result = ImageExporter2.ExportImage(mode, _writer.PageSize().Width, _writer.PageSize().Height, imageFormat, converterSetting, stream, (ElementBase)_writer);
         return result;
     }
 
@@ -89,7 +89,7 @@ internal partial class CellRecordWriter : IDisposable
             return null;
         }
         ImageFormat imageFormat = ImageFormat.Bmp;
-        RenderContext context = CreateExport(sheet, null, imageFormat);
+        Canvas context = CreateExport(sheet, null, imageFormat);
         if (context == null)
         {
             return null;
@@ -150,7 +150,7 @@ internal partial class CellRecordWriter : IDisposable
         FileStream fileStream = new FileStream(fileName, FileMode.Create);
         try
         {
-            RenderContext context = CreateExport(sheet, fileStream, imageFormat);
+            Canvas context = CreateExport(sheet, fileStream, imageFormat);
             if (context != null)
             {
                 context.Complete();
@@ -191,7 +191,7 @@ internal partial class CellRecordWriter : IDisposable
     {
         if (IsExportable(sheet))
         {
-            RenderContext context = CreateExport(sheet, stream, imageFormat);
+            Canvas context = CreateExport(sheet, stream, imageFormat);
             if (context != null)
             {
                 context.Complete();

@@ -9,7 +9,7 @@ internal partial struct CellRenderer2
     internal static float LineHeightRatio;
     internal static float DefaultPadding;
 
-    private static SizeF MeasureSeriesNameSize(RenderContext context, ResultSet legend)
+    private static SizeF MeasureSeriesNameSize(Canvas context, ResultSet legend)
     {
         SeriesCollection series = legend.GetLayout().GetChart().GetPictures();
         SizeF result = new SizeF(0f, 0f);
@@ -55,7 +55,7 @@ internal partial struct CellRenderer2
         return false;
     }
 
-    internal static SizeF MeasureAxisSize(RenderContext context, ResultSet legend)
+    internal static SizeF MeasureAxisSize(Canvas context, ResultSet legend)
     {
         SizeF nameSize = MeasureSeriesNameSize(context, legend);
         bool lineKeys = HasLineSeries(legend.GetLayout().GetChart().GetPictures());
@@ -139,7 +139,7 @@ internal partial struct CellRenderer2
         return false;
     }
 
-    internal static void DrawBarBody(RenderContext context, RectangleF bounds, DataSeries3 series)
+    internal static void DrawBarBody(Canvas context, RectangleF bounds, DataSeries3 series)
     {
         TokenKind5 type = series.GetChartType();
         if (UsesSwatchKey(type))
@@ -223,7 +223,7 @@ internal partial struct CellRenderer2
         return LabelKind.None;
     }
 
-    internal static void DrawMarker(RenderContext context, float x, float y, LineStyleSource marker, float size, bool bold)
+    internal static void DrawMarker(Canvas context, float x, float y, LineStyleSource marker, float size, bool bold)
     {
         if (marker.GetStyle() == LabelKind.None)
         {
@@ -459,7 +459,7 @@ internal partial struct CellRenderer2
         return true;
     }
 
-    internal static void DrawAxisLabels(RenderContext context, ResultSet legend, DataSeries3 series)
+    internal static void DrawAxisLabels(Canvas context, ResultSet legend, DataSeries3 series)
     {
         if (!legend.GetLayout().IsAutoSize())
         {
@@ -582,7 +582,7 @@ internal partial struct CellRenderer2
         context.Restore(state);
     }
 
-    internal static void DrawDataLabels(RenderContext context, ResultSet legend, DataSeries3 series)
+    internal static void DrawDataLabels(Canvas context, ResultSet legend, DataSeries3 series)
     {
         legend.GetLayout().Prepare();
         int count = legend.GetEntryCount(series);
@@ -721,7 +721,7 @@ internal partial struct CellRenderer2
         context.Restore(state);
     }
 
-    internal static void DrawDataPoint(RenderContext context, RectangleF bounds, DataSeries3 series, int index)
+    internal static void DrawDataPoint(Canvas context, RectangleF bounds, DataSeries3 series, int index)
     {
         TokenKind5 type = series.GetChartType();
         series.GetChart().GetSeriesStyle(series.GetIndex()).Apply(series.GetFormat());
@@ -788,7 +788,7 @@ internal partial struct CellRenderer2
         DrawMarker(context, centerX, centerY, point.GetMarker(), markerSize, true);
     }
 
-    internal static SizeF MeasureRowLabels(RenderContext context, ResultSet legend, DataSeries3 series, SizeF area)
+    internal static SizeF MeasureRowLabels(Canvas context, ResultSet legend, DataSeries3 series, SizeF area)
     {
         SeriesCollection2 points = series.GetPoints();
         SizeF result = new SizeF(0f, 0f);
@@ -861,7 +861,7 @@ internal partial struct CellRenderer2
         return ValueFormatter2.FormatWithEngine(chart.GetPageSetup(), node.GetValue(), format);
     }
 
-    internal static SizeF MeasureHeaderSize(RenderContext context, ResultSet legend, DataSeries3 series)
+    internal static SizeF MeasureHeaderSize(Canvas context, ResultSet legend, DataSeries3 series)
     {
         ChartData chart = legend.GetLayout().GetChart();
         SeriesCollection2 points = series.GetPoints();
@@ -910,7 +910,7 @@ internal partial struct CellRenderer2
         return result;
     }
 
-    internal static SizeF MeasureLegend(RenderContext context, ResultSet legend, DataSeries3 series)
+    internal static SizeF MeasureLegend(Canvas context, ResultSet legend, DataSeries3 series)
     {
         SizeF size = MeasureRowLabels(context, legend, series, new SizeF((float)legend.GetOwner().GetWidth(), legend.GetOwner().GetHeight() / 3f));
         float width = size.Height * LineHeightRatio;
@@ -918,7 +918,7 @@ internal partial struct CellRenderer2
         return new SizeF(width, height);
     }
 
-    internal static Size ComputeLayoutSize(RenderContext context, ResultSet legend, DataSeries3 series)
+    internal static Size ComputeLayoutSize(Canvas context, ResultSet legend, DataSeries3 series)
     {
         if (!legend.GetLayout().IsAutoSize())
         {
@@ -1003,7 +1003,7 @@ internal partial struct CellRenderer2
         return new Size(width, height);
     }
 
-    internal static Point PlaceLegendBoxRef(RenderContext context, ResultSet legend, DataSeries3 series, ref Rectangle plotArea)
+    internal static Point PlaceLegendBoxRef(Canvas context, ResultSet legend, DataSeries3 series, ref Rectangle plotArea)
     {
         float left = 0f;
         float top = 0f;
@@ -1064,7 +1064,7 @@ internal partial struct CellRenderer2
         return new Point(legend.GetLayout().Frame.X, legend.GetLayout().Frame.Y);
     }
 
-    internal static SizeF MeasureTextBlock(RenderContext context, ResultSet legend, DataSeries3 series, SizeF area)
+    internal static SizeF MeasureTextBlock(Canvas context, ResultSet legend, DataSeries3 series, SizeF area)
     {
         SeriesCollection2 points = series.GetPoints();
         SizeF result = new SizeF(0f, 0f);
@@ -1121,7 +1121,7 @@ internal partial struct CellRenderer2
         return result;
     }
 
-    internal static SizeF MeasureSeriesSize(RenderContext context, ResultSet legend, DataSeries3 series)
+    internal static SizeF MeasureSeriesSize(Canvas context, ResultSet legend, DataSeries3 series)
     {
         int span = legend.MeasureSpan();
         ChartData chart = legend.GetLayout().GetChart();
@@ -1180,7 +1180,7 @@ internal partial struct CellRenderer2
         return new SizeF((float)(legend.MeasureLabel() - 1), (float)legend.MeasureHeight());
     }
 
-    internal static Point PlaceLegendBox(RenderContext context, ResultSet legend, ref Rectangle plotArea)
+    internal static Point PlaceLegendBox(Canvas context, ResultSet legend, ref Rectangle plotArea)
     {
         float left = 0f;
         float top = 0f;
@@ -1241,7 +1241,7 @@ internal partial struct CellRenderer2
         return new Point(legend.GetLayout().Frame.X, legend.GetLayout().Frame.Y);
     }
 
-    internal static Size ComputeChartSize(RenderContext context, ResultSet legend)
+    internal static Size ComputeChartSize(Canvas context, ResultSet legend)
     {
         SizeF keySize = MeasureDefaultSize(context, legend);
         ChartData chart = legend.GetLayout().GetChart();
@@ -1345,7 +1345,7 @@ internal partial struct CellRenderer2
         return new Size(width, height);
     }
 
-    internal static SizeF MeasureWrappedText(RenderContext context, ResultSet legend, SizeF area)
+    internal static SizeF MeasureWrappedText(Canvas context, ResultSet legend, SizeF area)
     {
         legend.GetLayout().GetChart();
         ColumnSet items = legend.GetSecondaryList();
@@ -1369,7 +1369,7 @@ internal partial struct CellRenderer2
         return result;
     }
 
-    internal static SizeF MeasureDefaultSize(RenderContext context, ResultSet legend)
+    internal static SizeF MeasureDefaultSize(Canvas context, ResultSet legend)
     {
         if (legend.GetSecondaryList().IsCustom())
         {
@@ -1378,7 +1378,7 @@ internal partial struct CellRenderer2
         return new SizeF((float)legend.MeasureLabel(), legend.GetLayout().GetLineHeight());
     }
 
-    internal static SizeF MeasureItemSizes(RenderContext context, ResultSet legend, SizeF area)
+    internal static SizeF MeasureItemSizes(Canvas context, ResultSet legend, SizeF area)
     {
         ColumnSet items = legend.GetSecondaryList();
         SizeF result = new SizeF(0f, 0f);
@@ -1404,7 +1404,7 @@ internal partial struct CellRenderer2
         return result;
     }
 
-    internal static void DrawLegendEntries(RenderContext context, ResultSet legend, bool reverse, DataSeries3 series)
+    internal static void DrawLegendEntries(Canvas context, ResultSet legend, bool reverse, DataSeries3 series)
     {
         legend.GetLayout().Prepare();
         ArrayList items = legend.GetSecondaryList().GetVisibleItems(legend.IsVisible(), reverse);
@@ -1538,7 +1538,7 @@ internal partial struct CellRenderer2
         context.Restore(state);
     }
 
-    internal static void DrawSeriesSegment(RenderContext context, ResultSet legend, RectangleF bounds, ChartItem item)
+    internal static void DrawSeriesSegment(Canvas context, ResultSet legend, RectangleF bounds, ChartItem item)
     {
         if (item.GetKind() == BorderKind.Trendline)
         {

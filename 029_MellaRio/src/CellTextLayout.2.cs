@@ -8,7 +8,7 @@ internal struct CellTextLayout
 {
 	internal static int CellPadding;
 
-	internal static SizeF MeasureCell(RenderContext context, AxisScale2 scale, SeriesCollection seriesCollection, int seriesIndex, int pointIndex, int maxWidth)
+	internal static SizeF MeasureCell(Canvas context, AxisScale2 scale, SeriesCollection seriesCollection, int seriesIndex, int pointIndex, int maxWidth)
 	{
 		DataSeries3 series = seriesCollection.apay(seriesIndex);
 		ChartData chart = series.kzu();
@@ -166,13 +166,13 @@ internal struct CellTextLayout
 		return new SizeF((float)size.Width, (float)size.Height);
 	}
 
-	internal static void DrawCellInRectangle(RenderContext context, AxisScale2 scale, SeriesCollection seriesCollection, int seriesIndex, int pointIndex, Rectangle bounds)
+	internal static void DrawCellInRectangle(Canvas context, AxisScale2 scale, SeriesCollection seriesCollection, int seriesIndex, int pointIndex, Rectangle bounds)
 	{
 		RectangleF boundsF = new RectangleF((float)bounds.X, (float)bounds.Y, (float)bounds.Width, (float)bounds.Height);
 		DrawCellInBounds(context, scale, seriesCollection, seriesIndex, pointIndex, boundsF);
 	}
 
-	internal static void DrawCellInBounds(RenderContext context, AxisScale2 scale, SeriesCollection seriesCollection, int seriesIndex, int pointIndex, RectangleF bounds)
+	internal static void DrawCellInBounds(Canvas context, AxisScale2 scale, SeriesCollection seriesCollection, int seriesIndex, int pointIndex, RectangleF bounds)
 	{
 		DataSeries3 series = seriesCollection.apay(seriesIndex);
 		ChartData chart = series.kzu();
@@ -627,7 +627,7 @@ internal struct CellTextLayout
 		}
 	}
 
-	public static void DrawRotatedText(RenderContext context, CellData cell, Rectangle bounds, string text, int rotation, Font font, Color color, Alignment4 hAlignment, Alignment4 vAlignment)
+	public static void DrawRotatedText(Canvas context, CellData cell, Rectangle bounds, string text, int rotation, Font font, Color color, Alignment4 hAlignment, Alignment4 vAlignment)
 	{
 		bool hintChanged = false;
 		TextRenderingHint previousHint = context.__n4523540f1504cd17100c4835();

@@ -1,6 +1,6 @@
 internal class CellTextLayout2
 {
-  private RenderContext context;
+  private Canvas context;
   private System.Drawing.RectangleF bounds;
   private TextFormatOptions format;
   private System.Drawing.Font font;
@@ -34,7 +34,7 @@ internal class CellTextLayout2
     this.scaleY = scaleY;
   }
 
-  public void Render(RenderContext context)
+  public void Render(Canvas context)
   {
     if (!this.HasArea())
       return;
@@ -125,7 +125,7 @@ internal class CellTextLayout2
     }
   }
 
-  public void RenderRuns(RenderContext context, bool arrange)
+  public void RenderRuns(Canvas context, bool arrange)
   {
     if (!this.HasArea())
       return;

@@ -8,7 +8,7 @@ internal struct CellTextRenderer
 {
     internal static int Padding = 2;
 
-    internal static SizeF MeasureCellContent(RenderContext context, AxisScale3 scale, SegmentCollection segments, int seriesIndex, int pointIndex, int maxWidth)
+    internal static SizeF MeasureCellContent(Canvas context, AxisScale3 scale, SegmentCollection segments, int seriesIndex, int pointIndex, int maxWidth)
     {
         DataSeries2 series = segments.SeriesAt(seriesIndex);
         PageRenderer2 renderer = series.Renderer();
@@ -184,13 +184,13 @@ internal struct CellTextRenderer
         return new SizeF(size.Width + legendKeySize.Width, (float)size.Height);
     }
 
-    internal static void DrawCellContent(RenderContext context, AxisScale3 scale, SegmentCollection segments, int seriesIndex, int pointIndex, Rectangle bounds)
+    internal static void DrawCellContent(Canvas context, AxisScale3 scale, SegmentCollection segments, int seriesIndex, int pointIndex, Rectangle bounds)
     {
         RectangleF area = new RectangleF((float)bounds.X, (float)bounds.Y, (float)bounds.Width, (float)bounds.Height);
         DrawCellText(context, scale, segments, seriesIndex, pointIndex, area);
     }
 
-    internal static void DrawCellText(RenderContext context, AxisScale3 scale, SegmentCollection segments, int seriesIndex, int pointIndex, RectangleF area)
+    internal static void DrawCellText(Canvas context, AxisScale3 scale, SegmentCollection segments, int seriesIndex, int pointIndex, RectangleF area)
     {
         DataSeries2 series = segments.SeriesAt(seriesIndex);
         PageRenderer2 renderer = series.Renderer();
@@ -744,7 +744,7 @@ internal struct CellTextRenderer
         }
     }
 
-    public static void DrawRotatableText(RenderContext context, LabelElement label, Rectangle bounds, string text, int angle, Font font, Color color, Alignment4 alignment, Alignment4 lineAlignment)
+    public static void DrawRotatableText(Canvas context, LabelElement label, Rectangle bounds, string text, int angle, Font font, Color color, Alignment4 alignment, Alignment4 lineAlignment)
     {
         int num = Math.Abs(angle);
         StringFormat stringFormat = new StringFormat();

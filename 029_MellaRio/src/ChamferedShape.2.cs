@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal class ChamferedShape : ShapeRenderer3
 {
-    internal ChamferedShape(RenderContext context, float startX, float startY, LayoutItem item) : base(context, startX, startY, item)
+    internal ChamferedShape(Canvas context, float startX, float startY, LayoutItem item) : base(context, startX, startY, item)
     {
     }
 

@@ -6,7 +6,7 @@ using MellaRio.Core.Converter.Exporting.EMF;
 
 internal class ChartData : CellSink2
 {
-    private RenderContext host;
+    private Canvas host;
     internal bool IsLocked;
     private AxisScale2 topSection;
     private AxisScale2 leftSection;
@@ -594,7 +594,7 @@ internal class ChartData : CellSink2
                 Size size = page.GetOuterSize();
                 int width = size.Width;
                 Size heightSize = page.GetOuterSize();
-                RenderContext context = ImageExporter2.ExportImage(renderMode, width, heightSize.Height, ImageFormat.Emf, null, stream, page);
+                Canvas context = ImageExporter2.ExportImage(renderMode, width, heightSize.Height, ImageFormat.Emf, null, stream, page);
                 context.__n8527a891e224136950ff32ca();
                 if (stream.Length != 0L)
                 {
@@ -744,12 +744,12 @@ internal class ChartData : CellSink2
         BuildPages();
     }
 
-    public RenderContext GetHost()
+    public Canvas GetHost()
     {
         return host;
     }
 
-    public void SetHost(RenderContext value)
+    public void SetHost(Canvas value)
     {
         host = value;
     }

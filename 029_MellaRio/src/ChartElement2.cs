@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 
 internal class ChartElement2 : ShapeRenderer3
 {
-	internal ChartElement2(RenderContext target, float startX, float startY, LayoutItem shape)
+	internal ChartElement2(Canvas target, float startX, float startY, LayoutItem shape)
 		: base(target, startX, startY, shape)
 	{
 		switch (Shape.FlipMode)

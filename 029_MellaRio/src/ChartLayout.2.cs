@@ -9,7 +9,7 @@ internal struct ChartLayout {
     private static int borderGap;
 
     internal static void ArrangeElements(ChartData chart) {
-        RenderContext context = chart.__nd59eced1ded07f84c145592f();
+        Canvas context = chart.__nd59eced1ded07f84c145592f();
         chart.__nd59eced1ded07f84c145592f().__n4523540f1504cd17100c4835();
         SeriesCollection series = chart.GetPictures();
         if (chart.GetPictures().Count == 0) {
@@ -514,7 +514,7 @@ internal struct ChartLayout {
         // Layout is recomputed on every render. The empty-chart checks are repeated because
         // ArrangeElements returns silently in those cases.
         ArrangeElements(chart);
-        RenderContext context = chart.__nd59eced1ded07f84c145592f();
+        Canvas context = chart.__nd59eced1ded07f84c145592f();
         // The text hint saved here is restored after each anti-aliased block, under the same
         // condition that switched it. Changing one condition without the other leaves the hint
         // altered.
@@ -1146,7 +1146,7 @@ internal struct ChartLayout {
         return anchor;
     }
 
-    private static void RenderAxisTitle(ChartData chart, RenderContext context, AxisScale2 axis) {
+    private static void RenderAxisTitle(ChartData chart, Canvas context, AxisScale2 axis) {
         if (axis.ncy().GetOutline().aekj()) {
             return;
         }
@@ -1184,7 +1184,7 @@ internal struct ChartLayout {
         return across + slant;
     }
 
-    private static void PlaceAxisTitle(RenderContext context, AxisScale2 axis, Rectangle plotArea, ref Rectangle bounds, bool isProjected) {
+    private static void PlaceAxisTitle(Canvas context, AxisScale2 axis, Rectangle plotArea, ref Rectangle bounds, bool isProjected) {
         bool originalProjected = isProjected;
         Size titleSize = Size.Empty;
         ChartData chart = axis.ncy();
@@ -1286,7 +1286,7 @@ internal struct ChartLayout {
         ElementPainter.yzo(chart, bounds, isProjected);
     }
 
-    private static void PlaceSeriesAxisTitle(RenderContext context, AxisScale2 axis, ref Rectangle bounds) {
+    private static void PlaceSeriesAxisTitle(Canvas context, AxisScale2 axis, ref Rectangle bounds) {
         Size titleSize = Size.Empty;
         ChartData chart = axis.ncy();
         PointF[] edge = GetOuterCorners(chart);

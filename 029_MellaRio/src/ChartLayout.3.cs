@@ -13,7 +13,7 @@ internal struct ChartLayout
     internal static int CellPadding = 4;
     internal static float ItemScale = 0.4f;
 
-    private static SizeF MeasureMaxLabelSize(RenderContext context, SpriteLayout layout)
+    private static SizeF MeasureMaxLabelSize(Canvas context, SpriteLayout layout)
     {
         SizeF size = default(SizeF);
         DataPoint series;
@@ -36,7 +36,7 @@ internal struct ChartLayout
         return maxSize;
     }
 
-    internal static SizeF MeasureStackedSize(RenderContext context, SpriteLayout layout)
+    internal static SizeF MeasureStackedSize(Canvas context, SpriteLayout layout)
     {
         SizeF size = default(SizeF);
         DataPoint series;
@@ -73,7 +73,7 @@ internal struct ChartLayout
         return found;
     }
 
-    internal static SizeF MeasureCellSize(RenderContext context, SpriteLayout layout)
+    internal static SizeF MeasureCellSize(Canvas context, SpriteLayout layout)
     {
         SizeF labelSize = MeasureMaxLabelSize(context, layout);
         float width;
@@ -119,7 +119,7 @@ internal struct ChartLayout
         }
     }
 
-    internal static void DrawMarker(RenderContext context, RectangleF bounds, DataPoint series)
+    internal static void DrawMarker(Canvas context, RectangleF bounds, DataPoint series)
     {
         float centerX, centerY, markerSize, maxSize;
 
@@ -272,7 +272,7 @@ internal struct ChartLayout
         return true;
     }
 
-    internal static void DrawSeriesLabels(RenderContext context, SpriteLayout layout, DataPoint series)
+    internal static void DrawSeriesLabels(Canvas context, SpriteLayout layout, DataPoint series)
     {
         int columns, rows, totalWidth, index;
         float spacingX, spacingY, x, y, textWidth, textHeight;
@@ -361,7 +361,7 @@ internal struct ChartLayout
         }
     }
 
-    internal static void DrawDataPoint(RenderContext context, RectangleF bounds, DataPoint series, int pointIndex)
+    internal static void DrawDataPoint(Canvas context, RectangleF bounds, DataPoint series, int pointIndex)
     {
         float centerX, centerY, markerSize, ratio;
         DrawingElement element;
@@ -419,7 +419,7 @@ internal struct ChartLayout
         }
     }
 
-    internal static SizeF MeasureLabelBounds(RenderContext context, SpriteLayout layout, DataPoint series)
+    internal static SizeF MeasureLabelBounds(Canvas context, SpriteLayout layout, DataPoint series)
     {
         SizeF size = default(SizeF);
         SheetPreview preview;
@@ -502,7 +502,7 @@ internal struct ChartLayout
             return TextFormatter2.xvu(preview.PrintSetup(), cell.__n5feceb66ffc86f38d952786c(), format);
     }
 
-    internal static SizeF MeasureLegendSize(RenderContext context, SpriteLayout layout, DataPoint series)
+    internal static SizeF MeasureLegendSize(Canvas context, SpriteLayout layout, DataPoint series)
     {
         SizeF size = default(SizeF);
         SheetPreview preview;
@@ -554,7 +554,7 @@ internal struct ChartLayout
         return totalSize;
     }
 
-    internal static SizeF MeasureStackedRows(RenderContext context, SpriteLayout layout, SizeF area)
+    internal static SizeF MeasureStackedRows(Canvas context, SpriteLayout layout, SizeF area)
     {
         SizeF itemSize;
         string text;
@@ -579,7 +579,7 @@ internal struct ChartLayout
         return totalSize;
     }
 
-    internal static SizeF GetDefaultSize(RenderContext context, SpriteLayout layout)
+    internal static SizeF GetDefaultSize(Canvas context, SpriteLayout layout)
     {
         if (layout.GetPending().xry())
         {
@@ -589,7 +589,7 @@ internal struct ChartLayout
         return new SizeF(layout.ComputeWidth(), layout.GetModel().irc());
     }
 
-    internal static SizeF FitContentSize(RenderContext context, SpriteLayout layout, SizeF area)
+    internal static SizeF FitContentSize(Canvas context, SpriteLayout layout, SizeF area)
     {
         SizeF maxSize;
         ItemEntry entry;
@@ -616,7 +616,7 @@ internal struct ChartLayout
         return maxSize;
     }
 
-    internal static void DrawLegendEntries(RenderContext context, SpriteLayout layout, bool fitToArea, DataPoint series)
+    internal static void DrawLegendEntries(Canvas context, SpriteLayout layout, bool fitToArea, DataPoint series)
     {
         layout.GetModel().iqy();
         ArrayList entries = layout.GetPending().xry(layout.GetAutoSize(), fitToArea);
@@ -740,7 +740,7 @@ internal struct ChartLayout
         context.__n5feceb66ffc86f38d952786c(state);
     }
 
-    internal static void DrawLegendMarker(RenderContext context, SpriteLayout layout, RectangleF bounds, ItemEntry entry)
+    internal static void DrawLegendMarker(Canvas context, SpriteLayout layout, RectangleF bounds, ItemEntry entry)
     {
         float centerX, centerY, markerSize;
         int lineWidth = GetLineWidth(layout);
@@ -826,7 +826,7 @@ internal struct ChartLayout
 
     }
 
-    internal static Size ComputeChartSize(RenderContext context, SpriteLayout layout, DataPoint series)
+    internal static Size ComputeChartSize(Canvas context, SpriteLayout layout, DataPoint series)
     {
         PointList points;
         SizeF labelSize, cellSize, boundsSize, legendSize;
@@ -873,7 +873,7 @@ internal struct ChartLayout
         return new Size(width, height);
     }
 
-    internal static Point PlaceLabelInRect(RenderContext context, SpriteLayout layout, DataPoint series, ref Rectangle plotArea)
+    internal static Point PlaceLabelInRect(Canvas context, SpriteLayout layout, DataPoint series, ref Rectangle plotArea)
     {
         SheetPreview preview = layout.GetModel().iqp();
         float x = 0, y = 0;
@@ -960,7 +960,7 @@ internal struct ChartLayout
         return new Point(layout.GetModel().iqc.X, layout.GetModel().iqc.Y);
     }
 
-    internal static Point PlaceTitle(RenderContext context, SpriteLayout layout, ref Rectangle plotArea)
+    internal static Point PlaceTitle(Canvas context, SpriteLayout layout, ref Rectangle plotArea)
     {
         float x, y;
         Size size;
@@ -1028,7 +1028,7 @@ internal struct ChartLayout
         return new Point(layout.GetModel().iqc.X, layout.GetModel().iqc.Y);
     }
 
-    internal static Size ComputeLayoutSize(RenderContext context, SpriteLayout layout)
+    internal static Size ComputeLayoutSize(Canvas context, SpriteLayout layout)
     {
         Size size;
         int offset, columnGap, width = 0, height = 0, itemCount;
@@ -1130,7 +1130,7 @@ internal struct ChartLayout
         return new Size(width, height);
     }
 
-    internal static SizeF MeasureSquareItem(RenderContext context, SpriteLayout layout, DataPoint series)
+    internal static SizeF MeasureSquareItem(Canvas context, SpriteLayout layout, DataPoint series)
     {
         SizeF labelSize;
 

@@ -12,7 +12,7 @@ internal partial struct ChartLayout2
     /// series index, point index, centre and x axis. Points that are empty, outside the axis range
     /// or not drawn by DrawBubble produce no row.
     /// </summary>
-    internal static ArrayList BuildRows(RenderContext context, DataSeries2 series, Rectangle bounds, float baseline, double crossValue, int count)
+    internal static ArrayList BuildRows(Canvas context, DataSeries2 series, Rectangle bounds, float baseline, double crossValue, int count)
     {
         // The transform is reset and drawing is clipped to the plot area. The saved state is
         // restored before returning.
@@ -175,7 +175,7 @@ internal partial struct ChartLayout2
     /// Returns false and draws nothing for a zero size, or for a negative size unless negative
     /// bubbles are shown. The diameter output is set only when it returns true.
     /// </summary>
-    private static bool DrawBubble(RenderContext context, PointF center, DataSeries2 series, DataPoint point, double maxBubbleSize, int maxRadius, ref float diameter)
+    private static bool DrawBubble(Canvas context, PointF center, DataSeries2 series, DataPoint point, double maxBubbleSize, int maxRadius, ref float diameter)
     {
         double size = point.GetBubbleSize();
         float scale = series.GetBubbleScale() / 100f;
@@ -281,7 +281,7 @@ internal partial struct ChartLayout2
         return size / 8f;
     }
 
-    internal static void RenderSeries(RenderContext context, SegmentCollection seriesList, Rectangle bounds, int count, bool autoXMajor, bool autoXMinor, bool autoXMax, bool autoXMin, bool autoYMajor, bool autoYMinor, bool autoYMax, bool autoYMin)
+    internal static void RenderSeries(Canvas context, SegmentCollection seriesList, Rectangle bounds, int count, bool autoXMajor, bool autoXMinor, bool autoXMax, bool autoXMin, bool autoYMajor, bool autoYMinor, bool autoYMax, bool autoYMin)
     {
         PageRenderer2 page = seriesList.GetAt(0).GetPageRenderer();
         AxisScale3 xAxis = page.LeftMargin();

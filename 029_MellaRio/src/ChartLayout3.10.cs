@@ -9,7 +9,7 @@ internal partial struct ChartLayout3
     /// drawn category (series id, category index, unclipped rect, category axis, above-baseline
     /// flag); returns early with what it has if the series is not in the stacked list.
     /// </summary>
-    private static ArrayList BuildLayout(RenderContext context, DataSeries2 series, Rectangle plotArea)
+    private static ArrayList BuildLayout(Canvas context, DataSeries2 series, Rectangle plotArea)
     {
         PageRenderer2 renderer = series.aegz();
         AxisKind axis = series.aehs();

@@ -1,6 +1,6 @@
 internal partial struct ChartLayout3
 {
-	internal static System.Collections.ArrayList LayoutPlotRegions(RenderContext context, DataSeries2 series, System.Drawing.Rectangle bounds, float bottom, int count)
+	internal static System.Collections.ArrayList LayoutPlotRegions(Canvas context, DataSeries2 series, System.Drawing.Rectangle bounds, float bottom, int count)
 	{
 		PageRenderer2 chart = series.GetChart();
 		TokenKind5[] types = new TokenKind5[] { TokenKind5.Line, TokenKind5.LineMarkers };

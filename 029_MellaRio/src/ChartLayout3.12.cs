@@ -6,7 +6,7 @@ internal partial struct ChartLayout3
 {
     #region Private Methods
 
-    private static ArrayList LayoutSeries(RenderContext context, DataSeries2 series, Rectangle bounds, float dropLineEnd)
+    private static ArrayList LayoutSeries(Canvas context, DataSeries2 series, Rectangle bounds, float dropLineEnd)
     {
         PageRenderer2 renderer = series.GetRenderer();
         TokenKind5[] chartTypes = new TokenKind5[2];

@@ -7,7 +7,7 @@ internal partial struct ChartLayout3 {
     /// Lays out clustered columns on a category axis; a date category axis is handed to LayoutRows
     /// instead. categoryCount must be above zero, since it divides the plot width.
     /// </summary>
-    internal static void LayoutColumns(RenderContext context, PageRenderer2 renderer, float offset, double baseValue, int categoryCount) {
+    internal static void LayoutColumns(Canvas context, PageRenderer2 renderer, float offset, double baseValue, int categoryCount) {
         SegmentCollection sheets = renderer.Sheets();
         int sheetCount = sheets.Count;
         AxisScale3 valueAxis = renderer.TopMargin();
@@ -81,7 +81,7 @@ internal partial struct ChartLayout3 {
     /// Handles the date-axis form of LayoutColumns. Each category date is truncated to the base
     /// unit and placed in a slot counted from the axis minimum.
     /// </summary>
-    private static void LayoutRows(RenderContext context, PageRenderer2 renderer, float offset, double baseValue) {
+    private static void LayoutRows(Canvas context, PageRenderer2 renderer, float offset, double baseValue) {
         SegmentCollection sheets = renderer.Sheets();
         int sheetCount = sheets.Count;
         AxisScale3 valueAxis = renderer.TopMargin();
@@ -144,7 +144,7 @@ internal partial struct ChartLayout3 {
     /// Lays out stacked columns. stackMode comes from LayoutSolver.ClassifyCategory: with 1 or 2
     /// the stack starts at the axis minimum or maximum, and otherwise it starts at zero.
     /// </summary>
-    internal static void LayoutGrid(RenderContext context, PageRenderer2 renderer, double baseValue, int categoryCount) {
+    internal static void LayoutGrid(Canvas context, PageRenderer2 renderer, double baseValue, int categoryCount) {
         SegmentCollection sheets = renderer.Sheets();
         AxisScale3 valueAxis = renderer.TopMargin();
         AxisScale3 categoryAxis = renderer.LeftMargin();
@@ -237,7 +237,7 @@ internal partial struct ChartLayout3 {
     /// Handles the date-axis form of LayoutGrid. Unlike LayoutGrid, end is not shifted by origin
     /// and the first segment is not offset here.
     /// </summary>
-    private static void LayoutTiles(RenderContext context, PageRenderer2 renderer, float baseline, double baseValue) {
+    private static void LayoutTiles(Canvas context, PageRenderer2 renderer, float baseline, double baseValue) {
         SegmentCollection sheets = renderer.Sheets();
         AxisScale3 valueAxis = renderer.TopMargin();
         AxisScale3 categoryAxis = renderer.LeftMargin();

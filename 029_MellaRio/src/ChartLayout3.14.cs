@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct ChartLayout3
 {
-    internal static void PlaceSlices(RenderContext context, PageRenderer2 renderer, double baseValue, int categoryCount)
+    internal static void PlaceSlices(Canvas context, PageRenderer2 renderer, double baseValue, int categoryCount)
     {
         SegmentCollection collection = renderer.Sheets();
         AxisScale3 valueAxis = renderer.TopMargin();
@@ -134,7 +134,7 @@ internal partial struct ChartLayout3
         } // end each category
     }
 
-    private static void LayoutLabels(RenderContext context, PageRenderer2 renderer, float zeroLine, double baseValue)
+    private static void LayoutLabels(Canvas context, PageRenderer2 renderer, float zeroLine, double baseValue)
     {
         SegmentCollection collection = renderer.Sheets();
         AxisScale3 valueAxis = renderer.TopMargin();
@@ -238,7 +238,7 @@ internal partial struct ChartLayout3
         } // end each date
     }
 
-    internal static void LayoutOuterLabels(RenderContext context, PageRenderer2 renderer, float zeroLine, double baseValue, int categoryCount)
+    internal static void LayoutOuterLabels(Canvas context, PageRenderer2 renderer, float zeroLine, double baseValue, int categoryCount)
     {
         SegmentCollection collection = renderer.Sheets();
         AxisScale3 valueAxis = renderer.TopMargin();

@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct ChartLayout3
 {
-	private static void PlaceLabels (RenderContext A_0,
+	private static void PlaceLabels (Canvas A_0,
 		PageRenderer2 A_1,
 		float A_2,
 		double A_3)

@@ -6,7 +6,7 @@ internal partial struct ChartLayout3
     /// <summary>
     /// Lays out the bars of every series in drawing order for the current rotation and draws them with their labels.
     /// </summary>
-    internal static void Flatten(RenderContext context, PageRenderer2 renderer, float depth, double baseValue, int categoryCount)
+    internal static void Flatten(Canvas context, PageRenderer2 renderer, float depth, double baseValue, int categoryCount)
     {
         SegmentCollection sheets = renderer.Sheets();
         AxisScale3 valueAxis = renderer.TopMargin();

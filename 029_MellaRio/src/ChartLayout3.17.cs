@@ -3,7 +3,7 @@ using System.Drawing;
 
 internal partial struct ChartLayout3
 {
-    private static void PlaceNodes(RenderContext context, PageRenderer2 renderer, float depth, double baseValue)
+    private static void PlaceNodes(Canvas context, PageRenderer2 renderer, float depth, double baseValue)
     {
         SegmentCollection collection = renderer.Sheets();
         AxisScale3 valueAxis = renderer.TopMargin();
@@ -385,7 +385,7 @@ internal partial struct ChartLayout3
         return GetCornerPoint(renderer, baseY + offset / 2f, distance, extent, corner);
     }
 
-    internal static void DrawLabels(RenderContext context, PageRenderer2 renderer, ArrayList labels)
+    internal static void DrawLabels(Canvas context, PageRenderer2 renderer, ArrayList labels)
     {
         SegmentCollection collection = renderer.Sheets();
         for (int index = 0; index < labels.Count; index++)

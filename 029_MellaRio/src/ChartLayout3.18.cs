@@ -5,7 +5,7 @@ using System.Collections;
 internal partial struct ChartLayout3
 {
 
-    private static void ApplyPlacement(RenderContext context, DataPoint point, PageRenderer2 renderer, float left, float top, float width, float height, float depth, double value, ref double defaultRatio)
+    private static void ApplyPlacement(Canvas context, DataPoint point, PageRenderer2 renderer, float left, float top, float width, float height, float depth, double value, ref double defaultRatio)
     {
         // The series comes from the point's parent, so every point of one series is placed by the
         // same label position and stacking mode.

@@ -9,7 +9,7 @@ internal partial struct ChartLayout3
 	/// of the bar's depth. Both ends are chosen by the same series and center rules as the box
 	/// corners.
 	/// </summary>
-	internal static PointF[] ComputeArcPoints(RenderContext context, PageRenderer2 renderer, float left, float shift, float position, float depth, int index, int count)
+	internal static PointF[] ComputeArcPoints(Canvas context, PageRenderer2 renderer, float left, float shift, float position, float depth, int index, int count)
 	{
 		float depthScaled = depth * renderer.CellHeight() / 100.0f;
 		PointF[] points = new PointF[2];
@@ -67,7 +67,7 @@ internal partial struct ChartLayout3
 		return points;
 	}
 
-	private static void PlotSeries(RenderContext context, DataPoint point, PageRenderer2 renderer, float x, float y, float start, float width, float depth, int index, int count)
+	private static void PlotSeries(Canvas context, DataPoint point, PageRenderer2 renderer, float x, float y, float start, float width, float depth, int index, int count)
 	{
 		switch (point.Owner().Series().BarShape())
 		{
@@ -88,7 +88,7 @@ internal partial struct ChartLayout3
 		}
 	}
 
-	private static void PlotSegments(RenderContext context, DataPoint point, PageRenderer2 renderer, float x, float y, float start, float width, float depth, int index, int count, float ratio)
+	private static void PlotSegments(Canvas context, DataPoint point, PageRenderer2 renderer, float x, float y, float start, float width, float depth, int index, int count, float ratio)
 	{
 		float depthScaled = depth * renderer.CellHeight() / 100f;
 		PointF[] corners = new PointF[8];
@@ -173,7 +173,7 @@ internal partial struct ChartLayout3
 		DrawCuboid(context, renderer, point, corners, y);
 	}
 
-	private static void PlotRadialPoints(RenderContext context, DataPoint point, PageRenderer2 renderer, float x, float y, float start, float width, float depth, int index, int count, float ratio)
+	private static void PlotRadialPoints(Canvas context, DataPoint point, PageRenderer2 renderer, float x, float y, float start, float width, float depth, int index, int count, float ratio)
 	{
 		float center = renderer.HeaderStyle().CenterX();
 		Hashtable bottomPoints = new Hashtable();
@@ -285,7 +285,7 @@ internal partial struct ChartLayout3
 		return value;
 	}
 
-	private static void DrawPointGroups(RenderContext context, PageRenderer2 renderer, IList groups)
+	private static void DrawPointGroups(Canvas context, PageRenderer2 renderer, IList groups)
 	{
 		// Each entry is null or a pair of a DataPoint and a PointF[]. With fewer than two entries
 		// no outline can join a pair.

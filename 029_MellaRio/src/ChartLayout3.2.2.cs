@@ -5,7 +5,7 @@ using System.Drawing;
 
 internal partial struct ChartLayout3
 {
-	private static ArrayList BuildChartItems(RenderContext context, DataSeries2 series, Rectangle plotArea, float baseLine, double crossValue)
+	private static ArrayList BuildChartItems(Canvas context, DataSeries2 series, Rectangle plotArea, float baseLine, double crossValue)
 	{
 		PageRenderer2 renderer = series.Renderer();
 		SegmentCollection sheets = renderer.Sheets();
@@ -229,7 +229,7 @@ internal partial struct ChartLayout3
 		return items;
 	}
 
-	private static void FitLabelToBounds(RenderContext context, DataPoint point, RectangleF bounds, float baseLine, AxisScale3 valueAxis, Rectangle plotArea)
+	private static void FitLabelToBounds(Canvas context, DataPoint point, RectangleF bounds, float baseLine, AxisScale3 valueAxis, Rectangle plotArea)
 	{
 		// Bounds are stored only when the point has a fill or a visible border.
 		if (point.Fill().FillType() != 0 || point.Border().IsVisible())
@@ -278,7 +278,7 @@ internal partial struct ChartLayout3
 		}
 	}
 
-	internal static void DrawChartItems(RenderContext context, PageRenderer2 renderer, ArrayList items)
+	internal static void DrawChartItems(Canvas context, PageRenderer2 renderer, ArrayList items)
 	{
 		int i = 0;
 		while (i < items.Count)
@@ -295,7 +295,7 @@ internal partial struct ChartLayout3
 		}
 	}
 
-	private static void PlaceLabel(RenderContext context, AxisScale3 axis, int seriesIndex, int pointIndex, RectangleF bounds, bool isPositive, int fontSize)
+	private static void PlaceLabel(Canvas context, AxisScale3 axis, int seriesIndex, int pointIndex, RectangleF bounds, bool isPositive, int fontSize)
 	{
 		SegmentCollection sheets = axis.Renderer().Sheets();
 		LabelElement label = sheets.GetSeries(seriesIndex).Points().GetPoint(pointIndex).Label();

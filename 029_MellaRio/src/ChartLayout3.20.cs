@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 
 internal partial struct ChartLayout3
 {
-	private static void DrawSliceOutline(RenderContext context, PageRenderer2 renderer, DataPoint point, PointF[] front, PointF[] back)
+	private static void DrawSliceOutline(Canvas context, PageRenderer2 renderer, DataPoint point, PointF[] front, PointF[] back)
 	{
 		if (front == null || back == null || point == null)
 		{
@@ -241,7 +241,7 @@ internal partial struct ChartLayout3
 		}
 	}
 
-	private static void DrawCalloutBox(RenderContext context, DataPoint point, PageRenderer2 renderer, float start, float length, float size, float origin, float offset, float outerRatio, float innerRatio)
+	private static void DrawCalloutBox(Canvas context, DataPoint point, PageRenderer2 renderer, float start, float length, float size, float origin, float offset, float outerRatio, float innerRatio)
 	{
 		PointF[] corners = new PointF[8];
 		float center = renderer.HeaderStyle().GetCenter();

@@ -6,7 +6,7 @@ internal partial struct ChartLayout3 {
     /// Strokes one box from eight corners: 0-3 form one end face and 4-7 the other, with corner i
     /// joined to corner i+4. When depth is zero only the first four corners are read.
     /// </summary>
-    private static void DrawCuboid(RenderContext context, PageRenderer2 renderer, DataPoint point, PointF[] corners, float depth) {
+    private static void DrawCuboid(Canvas context, PageRenderer2 renderer, DataPoint point, PointF[] corners, float depth) {
         BrushFactory brushFactory = point.GetBrushFactory();
         GraphicsPath outline = new GraphicsPath();
         outline.AddPolygon(corners);

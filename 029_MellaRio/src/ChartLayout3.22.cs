@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 
 internal partial struct ChartLayout3
 {
-    private static void CollectArcSegments(RenderContext context, DataPoint point, PageRenderer2 view, float left, float width, float height, float top, float depth, float backScale, float frontScale)
+    private static void CollectArcSegments(Canvas context, DataPoint point, PageRenderer2 view, float left, float width, float height, float top, float depth, float backScale, float frontScale)
     {
         float lenX = 0f;
         double angleP180 = 0d;
@@ -92,7 +92,7 @@ internal partial struct ChartLayout3
         DrawArcOutline(context, point, valueRoutes, polarRoutes, depth);
     }
 
-    private static PointF GetArcPoint(RenderContext context, DataPoint point, PageRenderer2 view, float left, float width, float height, float top, float depth, float backScale, float frontScale, double angle)
+    private static PointF GetArcPoint(Canvas context, DataPoint point, PageRenderer2 view, float left, float width, float height, float top, float depth, float backScale, float frontScale, double angle)
     {
         float lenX;
         float radius = view.HeaderStyle().aeew();
@@ -123,7 +123,7 @@ internal partial struct ChartLayout3
         return GetCornerPoint(view, top, lenX, height * frontScale, 2);
     }
 
-    private static void DrawArcOutline(RenderContext context, DataPoint point, Hashtable valueRoutes, Hashtable polarRoutes, float offsetY)
+    private static void DrawArcOutline(Canvas context, DataPoint point, Hashtable valueRoutes, Hashtable polarRoutes, float offsetY)
     {
         point.aouu().fxb();
         PageRenderer2 view = point.aouv();
@@ -379,7 +379,7 @@ internal partial struct ChartLayout3
         return arr;
     }
 
-    internal static void DrawArcRange(RenderContext context, DataPoint point, int endAngle, int startAngle, Hashtable routes)
+    internal static void DrawArcRange(Canvas context, DataPoint point, int endAngle, int startAngle, Hashtable routes)
     {
         PointF[] ptfs;
         int start = 0, x = 0;

@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct ChartLayout3
 {
-	internal static ArrayList BuildColumnRegions(RenderContext context,
+	internal static ArrayList BuildColumnRegions(Canvas context,
 		DataSeries2 chart,
 		Rectangle rect,
 		float start_y,
@@ -217,7 +217,7 @@ internal partial struct ChartLayout3
 		return areaCollection;
 	}
 
-	private static void ApplyItemBounds(RenderContext context, CellEditor serie, RectangleF rect)
+	private static void ApplyItemBounds(Canvas context, CellEditor serie, RectangleF rect)
 	{
 		serie.Editor().SetBounds(rect);
 		if (serie.Layout().IsAdjustable())

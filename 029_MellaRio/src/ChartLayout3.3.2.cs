@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 
 internal partial struct ChartLayout3
 {
-	internal static void RenderPaths(RenderContext context, DataSeries2 series, ArrayList points, Rectangle clipRect)
+	internal static void RenderPaths(Canvas context, DataSeries2 series, ArrayList points, Rectangle clipRect)
 	{
 		// The graphics state and smoothing mode are saved here and restored at the end. This keeps
 		// the clip and smoothing changes made below from leaking to later drawing.
@@ -159,7 +159,7 @@ internal partial struct ChartLayout3
 		return Math.Acos(cosine);
 	}
 
-	private static void DrawCurveSegments(RenderContext context, PointF[] points, DataPoint dataPoint)
+	private static void DrawCurveSegments(Canvas context, PointF[] points, DataPoint dataPoint)
 	{
 		// With fewer than three points there is no bend to test, so the single edge is drawn
 		// directly.
@@ -203,7 +203,7 @@ internal partial struct ChartLayout3
 		}
 	}
 
-	private static void DrawPolyline(RenderContext context, ArrayList points, DataPoint dataPoint)
+	private static void DrawPolyline(Canvas context, ArrayList points, DataPoint dataPoint)
 	{
 		if (points.Count == 2)
 		{
@@ -302,7 +302,7 @@ internal partial struct ChartLayout3
 		return array;
 	}
 
-	private static void TraceStroke(RenderContext context, DataSeries2 series, ArrayList points, Rectangle clipRect)
+	private static void TraceStroke(Canvas context, DataSeries2 series, ArrayList points, Rectangle clipRect)
 	{
 		Pen pen = null;
 		using (GraphicsPath graphicsPath = new GraphicsPath())

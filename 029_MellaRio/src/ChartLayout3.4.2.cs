@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct ChartLayout3
 {
-    internal static void PositionLabel(RenderContext context, AxisScale3 axis, int seriesIndex, int pointIndex, PointF anchor, int zoom)
+    internal static void PositionLabel(Canvas context, AxisScale3 axis, int seriesIndex, int pointIndex, PointF anchor, int zoom)
     {
         LabelPosition4 position;
         SegmentCollection seriesList = axis.GetRenderer().Sheets();
@@ -75,7 +75,7 @@ internal partial struct ChartLayout3
         CellTextRenderer.DrawCellContent(context, axis, seriesList, seriesIndex, pointIndex, label.GetFrame().VisibleBounds);
     }
 
-    internal static void LayoutSeriesLabels(RenderContext context, PageRenderer2 renderer, ArrayList labels)
+    internal static void LayoutSeriesLabels(Canvas context, PageRenderer2 renderer, ArrayList labels)
     {
         for (int i = 0; i < labels.Count; i++)
         {
@@ -97,7 +97,7 @@ internal partial struct ChartLayout3
     /// high-low lines or up/down bars are on, every line series on the same axis is walked so the
     /// bars can span them all.
     /// </summary>
-    private static ArrayList BuildLabelRuns(RenderContext context, DataSeries2 series, Rectangle bounds, float baseline, double origin)
+    private static ArrayList BuildLabelRuns(Canvas context, DataSeries2 series, Rectangle bounds, float baseline, double origin)
     {
         PageRenderer2 renderer = series.GetRenderer();
         TokenKind5[] lineTypes = new TokenKind5[2];

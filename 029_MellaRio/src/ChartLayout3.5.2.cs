@@ -1,6 +1,6 @@
 internal partial struct ChartLayout3
 {
-    internal static System.Collections.ArrayList ComputeLayout(RenderContext context, DataSeries2 series, System.Drawing.Rectangle area, int categoryCount)
+    internal static System.Collections.ArrayList ComputeLayout(Canvas context, DataSeries2 series, System.Drawing.Rectangle area, int categoryCount)
     {
         PageRenderer2 renderer = series.Renderer();
         TokenKind5 chartType = TokenKind5.Column;

@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct ChartLayout3
 {
-    private static ArrayList BuildRows(RenderContext context, DataSeries2 series, Rectangle bounds)
+    private static ArrayList BuildRows(Canvas context, DataSeries2 series, Rectangle bounds)
     {
         PageRenderer2 page = series.Renderer();
         AxisKind axisKind = series.GetAxisKind();

@@ -4,7 +4,7 @@ internal partial struct ChartLayout3
 	/// Draws one stacked-line series and returns one object[4] per non-empty point of that series:
 	/// series number, point index, placed point and category axis.
 	/// </summary>
-	internal static System.Collections.ArrayList DrawSeries(RenderContext context, DataSeries2 series, System.Drawing.Rectangle bounds, float floorY, int pointCount)
+	internal static System.Collections.ArrayList DrawSeries(Canvas context, DataSeries2 series, System.Drawing.Rectangle bounds, float floorY, int pointCount)
 	{
 		PageRenderer2 renderer = series.Renderer();
 		TokenKind5[] chartTypes = new TokenKind5[2]

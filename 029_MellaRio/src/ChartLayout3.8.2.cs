@@ -1,5 +1,5 @@
 internal partial struct ChartLayout3 {
-    private static System.Collections.ArrayList LayoutLabels(RenderContext context, DataSeries2 series, System.Drawing.Rectangle bounds, float baseline) {
+    private static System.Collections.ArrayList LayoutLabels(Canvas context, DataSeries2 series, System.Drawing.Rectangle bounds, float baseline) {
         PageRenderer2 renderer = series.Renderer();
         TokenKind5[] kinds = new TokenKind5[2];
         kinds[0] = TokenKind5.StackedLine;

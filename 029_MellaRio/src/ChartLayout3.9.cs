@@ -1,5 +1,5 @@
 internal partial struct ChartLayout3 {
-    internal static System.Collections.ArrayList LayoutSeries(RenderContext context, DataSeries2 series, System.Drawing.Rectangle plotArea, int pointCount) {
+    internal static System.Collections.ArrayList LayoutSeries(Canvas context, DataSeries2 series, System.Drawing.Rectangle plotArea, int pointCount) {
         PageRenderer2 chart = series.Chart();
         AxisKind axisKind = series.AxisGroup();
         TokenKind5 chartType = TokenKind5.PercentStackedColumn;
@@ -253,7 +253,7 @@ internal partial struct ChartLayout3 {
         return labels;
     }
 
-    private static void BuildSegmentPoints(RenderContext context, DataSeries2 series, ref System.Collections.ArrayList previous, System.Collections.ArrayList current) {
+    private static void BuildSegmentPoints(Canvas context, DataSeries2 series, ref System.Collections.ArrayList previous, System.Collections.ArrayList current) {
         if (previous.Count > 0 && current.Count > 0 && series.HasSeriesLines()) {
             System.Drawing.RectangleF previousBounds = (System.Drawing.RectangleF) previous[0];
             bool previousAbove = (bool) previous[1];

@@ -49,7 +49,7 @@ internal partial struct ChartLayoutHelper {
         A_1.SetScaleFactor((float) num6);
     }
 
-    internal static void BuildChartSeries(RenderContext A_0, ChartData A_1)
+    internal static void BuildChartSeries(Canvas A_0, ChartData A_1)
     {
         DataSeries3 series = (DataSeries3) A_1.GetPictures().GetSeries()[0];
         SeriesCollection2 points = series.GetPoints();
@@ -150,7 +150,7 @@ internal partial struct ChartLayoutHelper {
     }
 
     internal static System.Drawing.Rectangle LayoutPlotArea(
-      RenderContext A_0,
+      Canvas A_0,
       DataSeries3 A_1,
       System.Drawing.Rectangle A_2,
       double[] A_3,
@@ -178,7 +178,7 @@ internal partial struct ChartLayoutHelper {
     }
 
     private static System.Collections.ArrayList MeasureLabels(
-      RenderContext A_0,
+      Canvas A_0,
       LabelLayout A_1)
     {
         ChartData chart = A_1.GetOwner().GetChart();

@@ -120,7 +120,7 @@ internal struct ChartPainter3
         }
     }
 
-    internal static void DrawAxisLabel(RenderContext context, DiagramShape shape, System.Drawing.RectangleF bounds, string text, BorderStyle8 orientation, System.Drawing.Font font, System.Drawing.Color color, ShapeKind2 alignment, ShapeKind2 lineAlignment)
+    internal static void DrawAxisLabel(Canvas context, DiagramShape shape, System.Drawing.RectangleF bounds, string text, BorderStyle8 orientation, System.Drawing.Font font, System.Drawing.Color color, ShapeKind2 alignment, ShapeKind2 lineAlignment)
     {
         if (shape.Children().Count > 0)
         {
@@ -147,7 +147,7 @@ internal struct ChartPainter3
         DrawRotatedText(context, shape, bounds, text, angle, font, color, alignment, lineAlignment);
     }
 
-    private static void DrawTextLayout(RenderContext context, DiagramShape shape, System.Drawing.RectangleF bounds)
+    private static void DrawTextLayout(Canvas context, DiagramShape shape, System.Drawing.RectangleF bounds)
     {
         TextFormatOptions options = new TextFormatOptions();
         options.Set(shape.Fill());
@@ -290,7 +290,7 @@ internal struct ChartPainter3
         layout.Render(context);
     }
 
-    private static void DrawRotatedText(RenderContext context, DiagramShape shape, System.Drawing.RectangleF bounds, string text, int angle, System.Drawing.Font font, System.Drawing.Color color, ShapeKind2 alignment, ShapeKind2 lineAlignment)
+    private static void DrawRotatedText(Canvas context, DiagramShape shape, System.Drawing.RectangleF bounds, string text, int angle, System.Drawing.Font font, System.Drawing.Color color, ShapeKind2 alignment, ShapeKind2 lineAlignment)
     {
         System.Drawing.StringFormat format = new System.Drawing.StringFormat(System.Drawing.StringFormat.GenericTypographic);
         System.Drawing.SizeF textSize = MeasureText(context, text, font, new System.Drawing.SizeF(2.1474836E+09f, 2.1474836E+09f));
@@ -444,7 +444,7 @@ internal struct ChartPainter3
         return (int)(value + 0.5);
     }
 
-    public static System.Drawing.SizeF MeasureText(RenderContext context, string text, System.Drawing.Font font, System.Drawing.SizeF maxSize)
+    public static System.Drawing.SizeF MeasureText(Canvas context, string text, System.Drawing.Font font, System.Drawing.SizeF maxSize)
     {
         int lineHeight = CeilToInt(context.FontMetrics().GetHeight(font));
         if (text == null || text.Length == 0)

@@ -23,7 +23,7 @@ internal struct ChartRenderHelper
         HeaderRowHeight = 34;
     }
 
-    internal static void DrawClippedSymbols(RenderContext context, BarRenderer renderer, TokenKind5 kind, Rectangle bounds)
+    internal static void DrawClippedSymbols(Canvas context, BarRenderer renderer, TokenKind5 kind, Rectangle bounds)
     {
         if (IsRectangleEmpty(bounds))
         {
@@ -349,7 +349,7 @@ internal struct ChartRenderHelper
         return true;
     }
 
-    internal static void FillDot(RenderContext context, float x, float y, Color color, int size)
+    internal static void FillDot(Canvas context, float x, float y, Color color, int size)
     {
         context.FillEllipse(new SolidBrush(color), x - size / 2, y - size / 2, (float)size, (float)size);
     }

@@ -65,7 +65,7 @@ internal partial struct ChartRenderer
         }
     }
 
-    internal static void DrawColumnTrendlines(RenderContext context, DataPoint series, Rectangle plotArea, float basePixel, double baseValue)
+    internal static void DrawColumnTrendlines(Canvas context, DataPoint series, Rectangle plotArea, float basePixel, double baseValue)
     {
         if (MathHelper.IsEmpty(plotArea))
         {
@@ -100,7 +100,7 @@ internal partial struct ChartRenderer
         }
     }
 
-    private static void DrawLinearTrendline(RenderContext context, DataPoint series, Rectangle plotArea, float basePixel, double baseValue, DataPoint2 trendline)
+    private static void DrawLinearTrendline(Canvas context, DataPoint series, Rectangle plotArea, float basePixel, double baseValue, DataPoint2 trendline)
     {
         if (!trendline.GetShape().IsVisible())
         {
@@ -193,7 +193,7 @@ internal partial struct ChartRenderer
         trendline.EndPoint = new PointF((float)x2, (float)y2);
     }
 
-    private static void DrawCurveTrendline(RenderContext context, DataPoint series, Rectangle plotArea, float basePixel, double baseValue, DataPoint2 trendline)
+    private static void DrawCurveTrendline(Canvas context, DataPoint series, Rectangle plotArea, float basePixel, double baseValue, DataPoint2 trendline)
     {
         if (!trendline.GetShape().IsVisible())
         {
@@ -278,7 +278,7 @@ internal partial struct ChartRenderer
         }
     }
 
-    private static void DrawMovingAverage(RenderContext context, DataPoint series, Rectangle plotArea, float basePixel, double baseValue, DataPoint2 trendline)
+    private static void DrawMovingAverage(Canvas context, DataPoint series, Rectangle plotArea, float basePixel, double baseValue, DataPoint2 trendline)
     {
         if (!trendline.GetShape().IsVisible())
         {
@@ -361,7 +361,7 @@ internal partial struct ChartRenderer
         BuildPath(context, points, trendline, false);
     }
 
-    internal static void DrawBarTrendlines(RenderContext context, DataPoint series, Rectangle plotArea, float basePixel, double baseValue)
+    internal static void DrawBarTrendlines(Canvas context, DataPoint series, Rectangle plotArea, float basePixel, double baseValue)
     {
         if (MathHelper.IsEmpty(plotArea))
         {
@@ -396,7 +396,7 @@ internal partial struct ChartRenderer
         }
     }
 
-    private static void DrawBarLinearTrendline(RenderContext context, DataPoint series, Rectangle plotArea, float basePixel, double baseValue, DataPoint2 trendline)
+    private static void DrawBarLinearTrendline(Canvas context, DataPoint series, Rectangle plotArea, float basePixel, double baseValue, DataPoint2 trendline)
     {
         if (!trendline.GetShape().IsVisible())
         {
@@ -489,7 +489,7 @@ internal partial struct ChartRenderer
         trendline.EndPoint = new PointF((float)x2, (float)y2);
     }
 
-    private static void DrawBarCurveTrendline(RenderContext context, DataPoint series, Rectangle plotArea, float basePixel, double baseValue, DataPoint2 trendline)
+    private static void DrawBarCurveTrendline(Canvas context, DataPoint series, Rectangle plotArea, float basePixel, double baseValue, DataPoint2 trendline)
     {
         if (!trendline.GetShape().IsVisible())
         {
@@ -572,7 +572,7 @@ internal partial struct ChartRenderer
         }
     }
 
-    private static void DrawBarMovingAverage(RenderContext context, DataPoint series, Rectangle plotArea, float basePixel, double baseValue, DataPoint2 trendline)
+    private static void DrawBarMovingAverage(Canvas context, DataPoint series, Rectangle plotArea, float basePixel, double baseValue, DataPoint2 trendline)
     {
         if (!trendline.GetShape().IsVisible())
         {
@@ -707,7 +707,7 @@ internal partial struct ChartRenderer
         }
     }
 
-    internal static void BuildPath(RenderContext context, IList points, DataPoint2 trendline, bool smooth)
+    internal static void BuildPath(Canvas context, IList points, DataPoint2 trendline, bool smooth)
     {
         PointF[] vertices = new PointF[points.Count];
         points.CopyTo(vertices, 0);
@@ -931,7 +931,7 @@ internal partial struct ChartRenderer
         return coefficients;
     }
 
-    internal static void DrawTrendlineLabels(RenderContext context, DataPoint series)
+    internal static void DrawTrendlineLabels(Canvas context, DataPoint series)
     {
         int textKey = 1;
         bool below = false;
@@ -1351,7 +1351,7 @@ internal partial struct ChartRenderer
         }
     }
 
-    private static void DrawRichTextLabel(RenderContext context, RectangleF bounds, ILabelStyle label)
+    private static void DrawRichTextLabel(Canvas context, RectangleF bounds, ILabelStyle label)
     {
         TextFormat format = new TextFormat();
         format.Alignment = TextMeasurer.ToStringAlignment(label.HorizontalAlignment);

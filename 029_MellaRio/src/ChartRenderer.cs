@@ -345,7 +345,7 @@ internal partial struct ChartRenderer
     /// <summary>
     /// Draws the trendlines of a series whose values run vertically.
     /// </summary>
-    internal static void RenderColumnPoints(RenderContext context, DataSeries2 series, Rectangle bounds, float baseline, double baseValue)
+    internal static void RenderColumnPoints(Canvas context, DataSeries2 series, Rectangle bounds, float baseline, double baseValue)
     {
         if (GeometryHelper2.IsEmpty(bounds))
             return;
@@ -376,7 +376,7 @@ internal partial struct ChartRenderer
         }
     }
 
-    private static void DrawColumnLinear(RenderContext context, DataSeries2 series, Rectangle bounds, float baseline, double baseValue, ItemFrame trendline)
+    private static void DrawColumnLinear(Canvas context, DataSeries2 series, Rectangle bounds, float baseline, double baseValue, ItemFrame trendline)
     {
         if (!trendline.Shape().IsVisible())
             return;
@@ -459,7 +459,7 @@ internal partial struct ChartRenderer
         trendline.EndPoint = new PointF((float)endX, (float)endY);
     }
 
-    private static void DrawColumnCurve(RenderContext context, DataSeries2 series, Rectangle bounds, float baseline, double baseValue, ItemFrame trendline)
+    private static void DrawColumnCurve(Canvas context, DataSeries2 series, Rectangle bounds, float baseline, double baseValue, ItemFrame trendline)
     {
         if (!trendline.Shape().IsVisible())
             return;
@@ -534,7 +534,7 @@ internal partial struct ChartRenderer
             trendline.EndPoint = (PointF)points[points.Count - 1];
     }
 
-    private static void DrawColumnMovingAverage(RenderContext context, DataSeries2 series, Rectangle bounds, float baseline, double baseValue, ItemFrame trendline)
+    private static void DrawColumnMovingAverage(Canvas context, DataSeries2 series, Rectangle bounds, float baseline, double baseValue, ItemFrame trendline)
     {
         if (!trendline.Shape().IsVisible())
             return;
@@ -613,7 +613,7 @@ internal partial struct ChartRenderer
     /// <summary>
     /// Draws the trendlines of a series whose values run horizontally.
     /// </summary>
-    internal static void RenderSeriesPoints(RenderContext context, DataSeries2 series, Rectangle bounds, float baseline, double baseValue)
+    internal static void RenderSeriesPoints(Canvas context, DataSeries2 series, Rectangle bounds, float baseline, double baseValue)
     {
         if (GeometryHelper2.IsEmpty(bounds))
             return;
@@ -644,7 +644,7 @@ internal partial struct ChartRenderer
         }
     }
 
-    private static void DrawBarLinear(RenderContext context, DataSeries2 series, Rectangle bounds, float baseline, double baseValue, ItemFrame trendline)
+    private static void DrawBarLinear(Canvas context, DataSeries2 series, Rectangle bounds, float baseline, double baseValue, ItemFrame trendline)
     {
         if (!trendline.Shape().IsVisible())
             return;
@@ -727,7 +727,7 @@ internal partial struct ChartRenderer
         trendline.EndPoint = new PointF((float)endX, (float)endY);
     }
 
-    private static void DrawBarCurve(RenderContext context, DataSeries2 series, Rectangle bounds, float baseline, double baseValue, ItemFrame trendline)
+    private static void DrawBarCurve(Canvas context, DataSeries2 series, Rectangle bounds, float baseline, double baseValue, ItemFrame trendline)
     {
         if (!trendline.Shape().IsVisible())
             return;
@@ -801,7 +801,7 @@ internal partial struct ChartRenderer
             trendline.EndPoint = (PointF)points[points.Count - 1];
     }
 
-    private static void DrawBarMovingAverage(RenderContext context, DataSeries2 series, Rectangle bounds, float baseline, double baseValue, ItemFrame trendline)
+    private static void DrawBarMovingAverage(Canvas context, DataSeries2 series, Rectangle bounds, float baseline, double baseValue, ItemFrame trendline)
     {
         if (!trendline.Shape().IsVisible())
             return;
@@ -880,7 +880,7 @@ internal partial struct ChartRenderer
     /// <summary>
     /// Turns the computed points into the trendline's path.
     /// </summary>
-    internal static void DrawPolyline(RenderContext context, IList points, ItemFrame trendline, bool smooth)
+    internal static void DrawPolyline(Canvas context, IList points, ItemFrame trendline, bool smooth)
     {
         PointF[] array = new PointF[points.Count];
         points.CopyTo(array, 0);
@@ -899,7 +899,7 @@ internal partial struct ChartRenderer
     /// <summary>
     /// Draws the labels of the trendlines: custom text, or the equation and the R-squared value.
     /// </summary>
-    internal static void RenderLegend(RenderContext context, DataSeries2 series)
+    internal static void RenderLegend(Canvas context, DataSeries2 series)
     {
         int stringKey = 7;
         bool isBarChart = false;
@@ -1266,7 +1266,7 @@ internal partial struct ChartRenderer
     /// <summary>
     /// Draws the rich text of a label inside the given bounds.
     /// </summary>
-    private static void DrawRichText(RenderContext context, RectangleF bounds, LabelElement label)
+    private static void DrawRichText(Canvas context, RectangleF bounds, LabelElement label)
     {
         CellStyle3 style = new CellStyle3();
         style.SetHorizontalAlignment(TextMeasurer2.ToStringAlignment(label.HorizontalAlignment()));

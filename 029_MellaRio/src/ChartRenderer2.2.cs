@@ -10,7 +10,7 @@ internal partial struct ChartRenderer2
 	/// the series index, the point index, the centre and the x-axis scale. The context's graphics
 	/// state is saved here and restored before returning.
 	/// </summary>
-	internal static ArrayList CollectPointLabels(RenderContext context, DataSeries3 series, Rectangle plotRect, float baseY, double baseValue, int pointCount)
+	internal static ArrayList CollectPointLabels(Canvas context, DataSeries3 series, Rectangle plotRect, float baseY, double baseValue, int pointCount)
 	{
 		GraphicsState state = context.__n4b227777d4dd1fc61c6f884f();
 		context.__ne7f6c011776e8db7cd330b54();
@@ -188,7 +188,7 @@ internal partial struct ChartRenderer2
 	/// Returns false without drawing for a size of zero, or for a negative size when negatives are
 	/// hidden. A negative size that is shown gets a white fill.
 	/// </summary>
-	private static bool DrawBubble(RenderContext context, PointF center, DataSeries3 series, DataPoint3 point, double maxBubbleSize, int maxRadius, ref float bubbleWidth)
+	private static bool DrawBubble(Canvas context, PointF center, DataSeries3 series, DataPoint3 point, double maxBubbleSize, int maxRadius, ref float bubbleWidth)
 	{
 		double size = point.__n9400f1b21cb527d7fa3d3eab();
 		float scale = series.__n9f14025af0065b30e47e23eb() / 100f;
@@ -308,7 +308,7 @@ internal partial struct ChartRenderer2
 		return shortSide / 8f;
 	}
 
-	internal static void RenderChart(RenderContext context, SeriesCollection seriesList, Rectangle plotRect, int pointCount, bool xAutoMajor, bool xAutoMinor, bool xAutoMax, bool xAutoMin, bool yAutoMajor, bool yAutoMinor, bool yAutoMax, bool yAutoMin)
+	internal static void RenderChart(Canvas context, SeriesCollection seriesList, Rectangle plotRect, int pointCount, bool xAutoMajor, bool xAutoMinor, bool xAutoMax, bool xAutoMin, bool yAutoMajor, bool yAutoMinor, bool yAutoMax, bool yAutoMin)
 	{
 		ChartData chartData = seriesList.apay(0).kzu();
 		AxisScale2 xAxis = chartData.GetTopSection();

@@ -1,7 +1,7 @@
 internal class ChartRenderer3 : System.IDisposable {
     private ChartTheme theme;
     private System.Drawing.Bitmap bitmap;
-    private RenderContext context;
+    private Canvas context;
     private int innerWidth;
     private int plotHeight;
     private int height;
@@ -12,7 +12,7 @@ internal class ChartRenderer3 : System.IDisposable {
     private TrendDirection direction;
     private float range;
     private float baseline;
-    internal ChartRenderer3(ChartTheme theme, DataPoint2[] points, int width, int height, System.Drawing.Bitmap bitmap, RenderContext context) {
+    internal ChartRenderer3(ChartTheme theme, DataPoint2[] points, int width, int height, System.Drawing.Bitmap bitmap, Canvas context) {
         this.theme = theme;
         innerWidth = width - System.Convert.ToInt32(width * 0.3d - width * 0.3d / points.Length * (points.Length - 1));
         plotHeight = height - 8;

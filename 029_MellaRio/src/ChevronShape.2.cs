@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 
 internal class ChevronShape : ShapeRenderer3
 {
-	internal ChevronShape(RenderContext target, float startX, float startY, LayoutItem shape)
+	internal ChevronShape(Canvas target, float startX, float startY, LayoutItem shape)
 		: base(target, startX, startY, shape)
 	{
 	}

@@ -1,6 +1,6 @@
 internal class ChevronShape : ShapeBase
 {
-    internal ChevronShape(RenderContext context, float x, float y, ShapeStyle style) : base(context, x, y, style) { }
+    internal ChevronShape(Canvas context, float x, float y, ShapeStyle style) : base(context, x, y, style) { }
 
     /// <summary>
     /// Builds the chevron outline; the notch depth is taken from the shorter side so it never

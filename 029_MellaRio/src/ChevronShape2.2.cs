@@ -7,7 +7,7 @@ using System.Drawing;
 /// </summary>
 internal class ChevronShape2 : ElementRenderer
 {
-	internal ChevronShape2(RenderContext context, float x, float y, DiagramShape shape) : base(context, x, y, shape)
+	internal ChevronShape2(Canvas context, float x, float y, DiagramShape shape) : base(context, x, y, shape)
 	{
 	}
 

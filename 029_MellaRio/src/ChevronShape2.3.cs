@@ -1,5 +1,5 @@
 internal class ChevronShape2 : ShapeRenderer2 {
-	internal ChevronShape2(RenderContext context, float x, float y, ShapeNode node) 
+	internal ChevronShape2(Canvas context, float x, float y, ShapeNode node) 
 		: base(context, x, y, node) {
     }
     internal override System.Drawing.Drawing2D.GraphicsPath __n5feceb66ffc86f38d952786c(System.Drawing.RectangleF bounds) {

@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal class ChevronShape3 : ElementRenderer
 {
-	internal ChevronShape3(RenderContext obj, float left, float top, DiagramShape effList)
+	internal ChevronShape3(Canvas obj, float left, float top, DiagramShape effList)
 		: base(obj, left, top, effList)
 	{
 	}

@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 class CircleSegmentPath : ElementRenderer
 {
-    internal CircleSegmentPath(RenderContext A_0, float A_1, float A_2, DiagramShape A_3) : base(A_0, A_1, A_2, A_3)
+    internal CircleSegmentPath(Canvas A_0, float A_1, float A_2, DiagramShape A_3) : base(A_0, A_1, A_2, A_3)
     {
     }
 

@@ -3,7 +3,7 @@ using System.Drawing.Drawing2D;
 
 internal class ClipShapeRenderer : ShapeRenderer2
 {
-    internal ClipShapeRenderer(RenderContext context, float x, float y, ShapeNode node)
+    internal ClipShapeRenderer(Canvas context, float x, float y, ShapeNode node)
         : base(context, x, y, node)
     {
     }
@@ -11,7 +11,7 @@ internal class ClipShapeRenderer : ShapeRenderer2
     /// <summary>
     /// Fills the shape's bounds and draws its border without line caps.
     /// </summary>
-    private static void DrawBackground(RenderContext context, ShapeNode node)
+    private static void DrawBackground(Canvas context, ShapeNode node)
     {
         if (!node.GetFill().IsNone())
         {

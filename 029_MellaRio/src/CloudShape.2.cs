@@ -27,7 +27,7 @@ internal class CloudShape : ElementRenderer
 
     private static readonly PointPair[] TextRects;
 
-    internal CloudShape(RenderContext context, float initialX, float initialY, DiagramShape shape)
+    internal CloudShape(Canvas context, float initialX, float initialY, DiagramShape shape)
         : base(context, initialX, initialY, shape)
     {
     }

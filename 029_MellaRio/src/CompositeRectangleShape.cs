@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal class CompositeRectangleShape : ShapeBase
 {
-    internal CompositeRectangleShape(RenderContext A_0, float A_1, float A_2, ShapeStyle A_3) :
+    internal CompositeRectangleShape(Canvas A_0, float A_1, float A_2, ShapeStyle A_3) :
         base(A_0, A_1, A_2, A_3)
     {
     }

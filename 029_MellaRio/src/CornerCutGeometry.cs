@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal class CornerCutGeometry : ShapeRenderer3
 {
-	internal CornerCutGeometry(RenderContext A_0, float A_1, float A_2, LayoutItem A_3) : base(A_0, A_1, A_2, A_3)
+	internal CornerCutGeometry(Canvas A_0, float A_1, float A_2, LayoutItem A_3) : base(A_0, A_1, A_2, A_3)
 	{
 	}
 

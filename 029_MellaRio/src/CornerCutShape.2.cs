@@ -3,7 +3,7 @@ using System.Drawing.Drawing2D;
 
 internal class CornerCutShape : ElementRenderer
 {
-    internal CornerCutShape(RenderContext context, float x, float y, DiagramShape shape) : base(context, x, y, shape)
+    internal CornerCutShape(Canvas context, float x, float y, DiagramShape shape) : base(context, x, y, shape)
     {
     }
 

@@ -1,6 +1,6 @@
 internal class CornerCutShape2 : ShapeRenderer3
 {
-    internal CornerCutShape2(RenderContext context, float left, float top, LayoutItem shape)
+    internal CornerCutShape2(Canvas context, float left, float top, LayoutItem shape)
         : base(context, left, top, shape)
     {
     }

@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal class CornerShape : ShapeRenderer3
 {
-    internal CornerShape(RenderContext renderContext, float left, float top, LayoutItem item)
+    internal CornerShape(Canvas renderContext, float left, float top, LayoutItem item)
         : base(renderContext, left, top, item)
     {
     }

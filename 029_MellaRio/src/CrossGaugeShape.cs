@@ -8,7 +8,7 @@ using System.Drawing;
 /// </summary>
 internal class CrossGaugeShape : ShapeBase
 {
-	internal CrossGaugeShape(RenderContext context, float width, float height, ShapeStyle style)
+	internal CrossGaugeShape(Canvas context, float width, float height, ShapeStyle style)
 		: base(context, width, height, style)
 	{
 	}

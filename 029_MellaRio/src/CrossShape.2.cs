@@ -11,7 +11,7 @@ using System.Windows.Forms;
 	/// </summary>
 	internal class CrossShape : ShapeRenderer3
 	{
-		internal CrossShape(RenderContext context, float offsetX, float offsetY, LayoutItem item) : base(context, offsetX, offsetY, item)
+		internal CrossShape(Canvas context, float offsetX, float offsetY, LayoutItem item) : base(context, offsetX, offsetY, item)
 		{
 		}
 

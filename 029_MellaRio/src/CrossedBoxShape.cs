@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal class CrossedBoxShape : ShapeRenderer3
 {
-    internal CrossedBoxShape(RenderContext context, float x, float y, LayoutItem item)
+    internal CrossedBoxShape(Canvas context, float x, float y, LayoutItem item)
         : base(context, x, y, item)
     {
 

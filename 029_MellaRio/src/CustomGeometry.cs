@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 
 class ArcSectorShape : ElementRenderer
 {
-	internal ArcSectorShape(RenderContext context, float left, float top, DiagramShape shape) : base(context, left, top, shape) { }
+	internal ArcSectorShape(Canvas context, float left, float top, DiagramShape shape) : base(context, left, top, shape) { }
 
 	internal override GraphicsPath CreatePath(RectangleF bounds)
 	{
@@ -47,7 +47,7 @@ class ArcSectorShape : ElementRenderer
 }
 class PathGroupShape : ElementRenderer
 {
-	internal PathGroupShape(RenderContext context, float left, float top, DiagramShape shape) : base(context, left, top, shape) { }
+	internal PathGroupShape(Canvas context, float left, float top, DiagramShape shape) : base(context, left, top, shape) { }
 
 	GraphicsPath[] CreatePaths(RectangleF bounds)
 	{
@@ -182,7 +182,7 @@ class GuidedPresetShape : ElementRenderer
 		new PathSegment(8192,327,21600,0)};
 	static readonly Point[] HandlePoints = new Point[0];
 
-	internal GuidedPresetShape(RenderContext context, float left, float top, DiagramShape shape) : base(context, left, top, shape) { }
+	internal GuidedPresetShape(Canvas context, float left, float top, DiagramShape shape) : base(context, left, top, shape) { }
 
 	private int[] adjustValues = new int[1];
 	internal override void Draw()
@@ -214,7 +214,7 @@ class GuidedPresetShape : ElementRenderer
 }
 class RectangleShape2 : ElementRenderer
 {
-	internal RectangleShape2(RenderContext context, float left, float top, DiagramShape shape) : base(context, left, top, shape) { }
+	internal RectangleShape2(Canvas context, float left, float top, DiagramShape shape) : base(context, left, top, shape) { }
 
 	internal override GraphicsPath CreatePath(RectangleF bounds)
 	{
@@ -225,7 +225,7 @@ class RectangleShape2 : ElementRenderer
 }
 class DoubleArcShape : ElementRenderer
 {
-	internal DoubleArcShape(RenderContext context, float left, float top, DiagramShape shape) : base(context, left, top, shape) { }
+	internal DoubleArcShape(Canvas context, float left, float top, DiagramShape shape) : base(context, left, top, shape) { }
 
 	internal override void Draw()
 	{
@@ -276,7 +276,7 @@ class DoubleArcShape : ElementRenderer
 }
 class QuadrilateralShape : ElementRenderer
 {
-	internal QuadrilateralShape(RenderContext context, float left, float top, DiagramShape shape) : base(context, left, top, shape) { }
+	internal QuadrilateralShape(Canvas context, float left, float top, DiagramShape shape) : base(context, left, top, shape) { }
 
 	internal override GraphicsPath CreatePath(RectangleF bounds)
 	{
@@ -309,7 +309,7 @@ class FramedPresetShape : ElementRenderer
 	/// is rebuilt from the per-id values below, missing ids keeping the same defaults.
 	/// </summary>
 	private int[] adjustValues = new int[]{-10080,24300,-3600,4050,-1800,4050,};
-	internal FramedPresetShape(RenderContext context, float left, float top, DiagramShape shape) : base(context, left, top, shape) { }
+	internal FramedPresetShape(Canvas context, float left, float top, DiagramShape shape) : base(context, left, top, shape) { }
 
 	internal override void Draw()
 	{

@@ -23,7 +23,7 @@ internal class CustomGeometryShape : ShapeRenderer2
     /// </summary>
     private int[] adjustValues = new int[4] { -1800, 24300, -1800, 4050 };
 
-    internal CustomGeometryShape(RenderContext context, float x, float y, ShapeNode node)
+    internal CustomGeometryShape(Canvas context, float x, float y, ShapeNode node)
       : base(context, x, y, node)
     {
     }

@@ -27,7 +27,7 @@ internal class CustomGeometryShape : ElementRenderer
         2900
     };
 
-    internal CustomGeometryShape(RenderContext context, float x, float y, DiagramShape shape)
+    internal CustomGeometryShape(Canvas context, float x, float y, DiagramShape shape)
     : base(context, x, y, shape)
     {
     }

@@ -53,7 +53,7 @@ internal class CustomGeometryShape2 : ShapeRenderer2 {
 						   23400, 24400, 25200, 21600,
 						   25200, 4050, 23400, 4050 };
 
-	internal CustomGeometryShape2(RenderContext context, float x, float y, ShapeNode node)
+	internal CustomGeometryShape2(Canvas context, float x, float y, ShapeNode node)
 		: base(context, x, y, node) {
 	}
 

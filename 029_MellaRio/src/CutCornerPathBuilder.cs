@@ -3,7 +3,7 @@
 /// </summary>
 class CutCornerPathBuilder:ShapeRenderer2
 	{
-	internal CutCornerPathBuilder(RenderContext context,float left,float top,ShapeNode node):base(context,left,top,node)
+	internal CutCornerPathBuilder(Canvas context,float left,float top,ShapeNode node):base(context,left,top,node)
 		{
 		}
 

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 
 internal class CutCornerPathBuilder2 : ShapeBase {
-    internal CutCornerPathBuilder2(RenderContext A_0, float A_1, float A_2, ShapeStyle A_3) : base(A_0, A_1, A_2, A_3) {
+    internal CutCornerPathBuilder2(Canvas A_0, float A_1, float A_2, ShapeStyle A_3) : base(A_0, A_1, A_2, A_3) {
     }
     internal override GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF A_0) {
         GraphicsPath a = new GraphicsPath();

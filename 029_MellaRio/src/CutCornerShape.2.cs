@@ -8,7 +8,7 @@ using System.Drawing.Drawing2D;
 /// </summary>
 internal class CutCornerShape : ShapeRenderer3
 {
-    internal CutCornerShape(RenderContext context, float startX, float startY, LayoutItem item)
+    internal CutCornerShape(Canvas context, float startX, float startY, LayoutItem item)
         : base(context, startX, startY, item)
     {
     }

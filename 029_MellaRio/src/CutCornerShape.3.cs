@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal class CutCornerShape : ShapeRenderer2
 {
-	internal CutCornerShape(RenderContext context, Single x, Single y, ShapeNode node)
+	internal CutCornerShape(Canvas context, Single x, Single y, ShapeNode node)
 		: base(context, x, y, node)
 	{
 	}

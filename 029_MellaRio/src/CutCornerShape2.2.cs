@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 internal class CutCornerShape2 : ShapeRenderer2
 {
 
-	internal CutCornerShape2(RenderContext shape, float x1, float y1, ShapeNode pen)
+	internal CutCornerShape2(Canvas shape, float x1, float y1, ShapeNode pen)
 		: base(shape, x1, y1, pen)
 	{
 	}

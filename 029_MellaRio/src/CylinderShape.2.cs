@@ -8,7 +8,7 @@ using System.Drawing.Drawing2D;
 /// </summary>
 internal class CylinderShape : ElementRenderer
 {
-    internal CylinderShape(RenderContext context, float x, float y, DiagramShape shape)
+    internal CylinderShape(Canvas context, float x, float y, DiagramShape shape)
     : base(context, x, y, shape)
     {
     }

@@ -2,7 +2,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 
 internal class CylinderShape : ShapeRenderer2 {
-	internal CylinderShape(RenderContext context, float x, float y, ShapeNode node)
+	internal CylinderShape(Canvas context, float x, float y, ShapeNode node)
 		: base(context, x, y, node) {
 	}
 

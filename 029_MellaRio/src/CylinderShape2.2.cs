@@ -9,7 +9,7 @@ using System.Drawing.Drawing2D;
 /// </summary>
 internal class CylinderShape2 : ShapeRenderer3
 {
-    internal CylinderShape2(RenderContext context, float x, float y, LayoutItem shape) : base(context, x, y, shape)
+    internal CylinderShape2(Canvas context, float x, float y, LayoutItem shape) : base(context, x, y, shape)
     {
     }
 

@@ -101,7 +101,7 @@ internal class DiagramShape : ElementBase
 
 	private ShapeKind5 tool;
 
-	private RenderContext renderContext;
+	private Canvas renderContext;
 
 	internal DisplaySettings Parent()
 	{
@@ -476,7 +476,7 @@ internal class DiagramShape : ElementBase
 	/// paints it with the routine chosen by Kind and, for kind 30, by Tool. Kinds with no case
 	/// paint nothing.
 	/// </summary>
-	public virtual void Draw(RenderContext context, bool applyOffset)
+	public virtual void Draw(Canvas context, bool applyOffset)
 	{
 		// This path leaves frameDirty untouched, though UpdateFrame clears it at its end anyway.
 		if (frameDirty)
@@ -1174,12 +1174,12 @@ internal class DiagramShape : ElementBase
 		tool = value;
 	}
 
-	public RenderContext Context()
+	public Canvas Context()
 	{
 		return renderContext;
 	}
 
-	public void SetContext(RenderContext value)
+	public void SetContext(Canvas value)
 	{
 		renderContext = value;
 	}

@@ -1,6 +1,6 @@
 internal class DialRenderer : ShapeRenderer2
 {
-    internal DialRenderer(RenderContext context, float x, float y, ShapeNode node)
+    internal DialRenderer(Canvas context, float x, float y, ShapeNode node)
         : base(context, x, y, node)
     {
     }

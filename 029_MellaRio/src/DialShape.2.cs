@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal class DialShape : ShapeRenderer2
 {
-    internal DialShape(RenderContext context, float left, float top, ShapeNode node)
+    internal DialShape(Canvas context, float left, float top, ShapeNode node)
         : base(context, left, top, node)
     {
     }

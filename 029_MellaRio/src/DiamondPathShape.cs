@@ -5,7 +5,7 @@
 internal class DiamondPathShape : ShapeRenderer3
 {
     internal DiamondPathShape(
-        RenderContext context,
+        Canvas context,
         float left,
         float top,
         LayoutItem item)

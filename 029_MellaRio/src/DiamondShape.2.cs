@@ -3,7 +3,7 @@ using System.Drawing.Drawing2D;
 
 internal class DiamondShape : ShapeRenderer2
 {
-	internal DiamondShape(RenderContext context, float x, float y, ShapeNode node) : base(context, x, y, node)
+	internal DiamondShape(Canvas context, float x, float y, ShapeNode node) : base(context, x, y, node)
 	{
 	}
 

@@ -3,7 +3,7 @@ using System.Drawing.Drawing2D;
 
 internal class DiamondShape : ShapeRenderer3
 {
-		internal DiamondShape(RenderContext context, float x, float y, LayoutItem shape) : base(context, x, y, shape)
+		internal DiamondShape(Canvas context, float x, float y, LayoutItem shape) : base(context, x, y, shape)
 	    {
 		}
 

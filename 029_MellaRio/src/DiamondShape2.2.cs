@@ -3,7 +3,7 @@ using System.Drawing.Drawing2D;
 
 internal class DiamondShape2 : ElementRenderer
 {
-	internal DiamondShape2(RenderContext context, float x, float y, DiagramShape shape)
+	internal DiamondShape2(Canvas context, float x, float y, DiagramShape shape)
 		: base(context, x, y, shape)
 	{
 	}

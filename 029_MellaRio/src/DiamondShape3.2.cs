@@ -9,7 +9,7 @@ using System.Web;
 /// </summary>
 internal class DiamondShape3 : ElementRenderer
 {
-    internal DiamondShape3(RenderContext context, float x, float y, DiagramShape shape)
+    internal DiamondShape3(Canvas context, float x, float y, DiagramShape shape)
 		: base(context, x, y, shape)
     {
     }

@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal class DoubleBarShape : ShapeRenderer3
 {
-	internal DoubleBarShape(RenderContext pattern, float imageWidth, float imageHeight, LayoutItem shapeProperty) 
+	internal DoubleBarShape(Canvas pattern, float imageWidth, float imageHeight, LayoutItem shapeProperty) 
 		: base(pattern, imageWidth, imageHeight, shapeProperty)
 	{
 	}

@@ -196,7 +196,7 @@ internal partial class ElementCollection3 : System.Collections.CollectionBase {
 
 internal class SpokedShape : ShapeRenderer3 {
 
-    internal SpokedShape(RenderContext context, float x, float y, LayoutItem item):base (context,x,y,item)
+    internal SpokedShape(Canvas context, float x, float y, LayoutItem item):base (context,x,y,item)
 	{
 	}
 

@@ -7,7 +7,7 @@ using System;
 internal class ElementRenderer : IDisposable
 {
 	protected const float FullTurnUnits = 21600;
-	protected RenderContext canvas;
+	protected Canvas canvas;
 	protected bool disposed;
 	
 	protected float originX,
@@ -25,7 +25,7 @@ internal class ElementRenderer : IDisposable
     {
     }
 	
-	internal ElementRenderer(RenderContext context, float x, float y, DiagramShape shape)
+	internal ElementRenderer(Canvas context, float x, float y, DiagramShape shape)
 	{
 		canvas = context;
 		element = shape;
@@ -202,7 +202,7 @@ internal class ElementRenderer : IDisposable
 		RenderShape();
 	}
 	
-	internal virtual void DrawOutline(RenderContext context, float x, float y, float width, float height)
+	internal virtual void DrawOutline(Canvas context, float x, float y, float width, float height)
 	{
 		System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(x, y, width, height);
 		System.Drawing.Drawing2D.GraphicsPath path = CreatePath(bounds);
@@ -221,7 +221,7 @@ internal class ElementRenderer : IDisposable
 		context.SetSmoothingMode(previousMode);
 	}
 	
-	internal virtual void FillShape(RenderContext context, float x, float y, float width, float height)
+	internal virtual void FillShape(Canvas context, float x, float y, float width, float height)
 	{
 		System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(x, y, width, height);
 		System.Drawing.Drawing2D.GraphicsPath path = CreatePath(bounds);

@@ -13,7 +13,7 @@ internal struct ElementRenderer2
 	/// </summary>
 	/// <param name="context">The render context.</param>
 	/// <param name="item">The element.</param>
-	internal static void PaintAlignedContent(RenderContext context, LayoutItem item)
+	internal static void PaintAlignedContent(Canvas context, LayoutItem item)
 	{
 		PaintBackground(context, item);
 		RectangleF bounds = item.OffsetBounds();
@@ -47,7 +47,7 @@ internal struct ElementRenderer2
 	/// </summary>
 	/// <param name="context">The render context.</param>
 	/// <param name="item">The element.</param>
-	internal static void PaintLabeledContent(RenderContext context, LayoutItem item)
+	internal static void PaintLabeledContent(Canvas context, LayoutItem item)
 	{
 		PaintBackground(context, item);
 		RectangleF bounds = item.OffsetBounds();
@@ -82,7 +82,7 @@ internal struct ElementRenderer2
 	/// </summary>
 	/// <param name="context">The render context.</param>
 	/// <param name="item">The element.</param>
-	internal static void PaintCenteredBox(RenderContext context, LayoutItem item)
+	internal static void PaintCenteredBox(Canvas context, LayoutItem item)
 	{
 		RectangleF bounds = item.OffsetBounds();
 		if (bounds.Height < item.Font().Height)
@@ -102,7 +102,7 @@ internal struct ElementRenderer2
 	/// </summary>
 	/// <param name="context">The render context.</param>
 	/// <param name="item">The element.</param>
-	internal static void PaintConnectorLine(RenderContext context, LayoutItem item)
+	internal static void PaintConnectorLine(Canvas context, LayoutItem item)
 	{
 		if (item.PaddingCalc().IsEmpty())
 			return;
@@ -206,7 +206,7 @@ internal struct ElementRenderer2
 	/// </summary>
 	/// <param name="context">The render context.</param>
 	/// <param name="item">The element.</param>
-	internal static void PaintElbowConnector(RenderContext context, LayoutItem item)
+	internal static void PaintElbowConnector(Canvas context, LayoutItem item)
 	{
 		PaintConnectorLine(context, item);
 	}
@@ -216,7 +216,7 @@ internal struct ElementRenderer2
 	/// </summary>
 	/// <param name="context">The render context.</param>
 	/// <param name="item">The element.</param>
-	internal static void PaintArrowLine(RenderContext context, LayoutItem item)
+	internal static void PaintArrowLine(Canvas context, LayoutItem item)
 	{
 		PaintBackground(context, item);
 		RectangleF textBounds = item.OffsetBounds();
@@ -257,7 +257,7 @@ internal struct ElementRenderer2
 	/// </summary>
 	/// <param name="context">The render context.</param>
 	/// <param name="item">The element.</param>
-	internal static void PaintBorderedFrame(RenderContext context, LayoutItem item)
+	internal static void PaintBorderedFrame(Canvas context, LayoutItem item)
 	{
 		bool borderDrawn = false;
 		RectangleF bounds = item.OffsetBounds();
@@ -453,7 +453,7 @@ internal struct ElementRenderer2
 	/// </summary>
 	/// <param name="context">The render context.</param>
 	/// <param name="item">The element.</param>
-	internal static void PaintDimensionTag(RenderContext context, LayoutItem item)
+	internal static void PaintDimensionTag(Canvas context, LayoutItem item)
 	{
 		float leftGap = 8f;
 		float rightGap = 8f;
@@ -486,7 +486,7 @@ internal struct ElementRenderer2
 	/// </summary>
 	/// <param name="context">The render context.</param>
 	/// <param name="item">The element.</param>
-	internal static void PaintBevelFrame(RenderContext context, LayoutItem item)
+	internal static void PaintBevelFrame(Canvas context, LayoutItem item)
 	{
 		Color face = Color.FromKnownColor(KnownColor.Control);
 		Color shadow = Color.FromKnownColor(KnownColor.ControlDark);
@@ -522,7 +522,7 @@ internal struct ElementRenderer2
 	/// </summary>
 	/// <param name="context">The render context.</param>
 	/// <param name="item">The element.</param>
-	internal static void PaintCheckBox(RenderContext context, LayoutItem item)
+	internal static void PaintCheckBox(Canvas context, LayoutItem item)
 	{
 		RectangleF bounds = new RectangleF(item.OffsetX(), item.OffsetY(), item.ContentWidth(), item.ContentHeight());
 		PaintBackground(context, item);
@@ -564,7 +564,7 @@ internal struct ElementRenderer2
 	/// </summary>
 	/// <param name="context">The render context.</param>
 	/// <param name="item">The element.</param>
-	internal static void PaintRadioButton(RenderContext context, LayoutItem item)
+	internal static void PaintRadioButton(Canvas context, LayoutItem item)
 	{
 		RectangleF bounds = new RectangleF(item.OffsetX(), item.OffsetY(), item.ContentWidth(), item.ContentHeight());
 		PaintBackground(context, item);
@@ -593,7 +593,7 @@ internal struct ElementRenderer2
 	/// </summary>
 	/// <param name="context">The render context.</param>
 	/// <param name="item">The element.</param>
-	internal static void PaintListColumn(RenderContext context, LayoutItem item)
+	internal static void PaintListColumn(Canvas context, LayoutItem item)
 	{
 		RectangleF bounds = item.OffsetBounds();
 		float scrollWidth = 14f;
@@ -660,7 +660,7 @@ internal struct ElementRenderer2
 	/// </summary>
 	/// <param name="context">The render context.</param>
 	/// <param name="item">The element.</param>
-	internal static void PaintDropdownButton(RenderContext context, LayoutItem item)
+	internal static void PaintDropdownButton(Canvas context, LayoutItem item)
 	{
 		RectangleF bounds = item.OffsetBounds();
 		context.FillRectangle(new SolidBrush(Color.White), bounds.X, bounds.Y, bounds.Width, bounds.Height);
@@ -714,7 +714,7 @@ internal struct ElementRenderer2
 	/// </summary>
 	/// <param name="context">The render context.</param>
 	/// <param name="bounds">The button bounds.</param>
-	private static void PaintScrollButton(RenderContext context, RectangleF bounds)
+	private static void PaintScrollButton(Canvas context, RectangleF bounds)
 	{
 		context.FillRectangle(new SolidBrush(Color.FromKnownColor(KnownColor.Control)), bounds.X, bounds.Y, bounds.Width, bounds.Height);
 		context.DrawLine(new Pen(Color.White), bounds.X + 1f, bounds.Y + 1f, bounds.X + 1f, bounds.Bottom - 1f);
@@ -733,7 +733,7 @@ internal struct ElementRenderer2
 	/// </summary>
 	/// <param name="context">The render context.</param>
 	/// <param name="item">The element.</param>
-	private static void PaintBackground(RenderContext context, LayoutItem item)
+	private static void PaintBackground(Canvas context, LayoutItem item)
 	{
 		if (!item.LayoutHandler().IsEmpty())
 		{
@@ -773,7 +773,7 @@ internal struct ElementRenderer2
 	/// </summary>
 	/// <param name="context">The render context.</param>
 	/// <param name="item">The element.</param>
-	internal static void PaintPictureElement(RenderContext context, LayoutItem item)
+	internal static void PaintPictureElement(Canvas context, LayoutItem item)
 	{
 		RectangleF bounds = new RectangleF(item.OffsetX(), item.OffsetY(), item.ContentWidth(), item.ContentHeight());
 		if (!item.LayoutHandler().IsEmpty())
@@ -825,7 +825,7 @@ internal struct ElementRenderer2
 	/// </summary>
 	/// <param name="context">The render context.</param>
 	/// <param name="item">The element.</param>
-	internal static void PaintBinaryImage(RenderContext context, LayoutItem item)
+	internal static void PaintBinaryImage(Canvas context, LayoutItem item)
 	{
 		RectangleF bounds = new RectangleF(item.OffsetX(), item.OffsetY(), item.ContentWidth(), item.ContentHeight());
 		byte[] data = ((BinaryImageSource)item.source).ImageData();
@@ -901,127 +901,127 @@ internal struct ElementRenderer2
 
 	#region Shapes
 
-	internal static void PaintRectangleElement(RenderContext context, LayoutItem item)
+	internal static void PaintRectangleElement(Canvas context, LayoutItem item)
 	{
 		RectangleShape shape = new RectangleShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintEllipseElement(RenderContext context, LayoutItem item)
+	internal static void PaintEllipseElement(Canvas context, LayoutItem item)
 	{
 		ShapeRenderer2 shape = new ShapeRenderer2(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintTextElement(RenderContext context, LayoutItem item)
+	internal static void PaintTextElement(Canvas context, LayoutItem item)
 	{
 		TextElementShape shape = new TextElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintImageElement(RenderContext context, LayoutItem item)
+	internal static void PaintImageElement(Canvas context, LayoutItem item)
 	{
 		ImageElementShape shape = new ImageElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintGroupElement(RenderContext context, LayoutItem item)
+	internal static void PaintGroupElement(Canvas context, LayoutItem item)
 	{
 		GroupElementShape shape = new GroupElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintTableElement(RenderContext context, LayoutItem item)
+	internal static void PaintTableElement(Canvas context, LayoutItem item)
 	{
 		CutCornerShape shape = new CutCornerShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintLineElement(RenderContext context, LayoutItem item)
+	internal static void PaintLineElement(Canvas context, LayoutItem item)
 	{
 		LineElementShape shape = new LineElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintPolygonElement(RenderContext context, LayoutItem item)
+	internal static void PaintPolygonElement(Canvas context, LayoutItem item)
 	{
 		TriangleShape3 shape = new TriangleShape3(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintCurveElement(RenderContext context, LayoutItem item)
+	internal static void PaintCurveElement(Canvas context, LayoutItem item)
 	{
 		CurveElementShape shape = new CurveElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintArcElement(RenderContext context, LayoutItem item)
+	internal static void PaintArcElement(Canvas context, LayoutItem item)
 	{
 		ArcElementShape shape = new ArcElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintChartElement(RenderContext context, LayoutItem item)
+	internal static void PaintChartElement(Canvas context, LayoutItem item)
 	{
 		ChartElementShape shape = new ChartElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintMarkerElement(RenderContext context, LayoutItem item)
+	internal static void PaintMarkerElement(Canvas context, LayoutItem item)
 	{
 		PentagonShape shape = new PentagonShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintSymbolElement(RenderContext context, LayoutItem item)
+	internal static void PaintSymbolElement(Canvas context, LayoutItem item)
 	{
 		SymbolElementShape shape = new SymbolElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintStampElement(RenderContext context, LayoutItem item)
+	internal static void PaintStampElement(Canvas context, LayoutItem item)
 	{
 		ChamferedShape shape = new ChamferedShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintBadgeElement(RenderContext context, LayoutItem item)
+	internal static void PaintBadgeElement(Canvas context, LayoutItem item)
 	{
 		BadgeElementShape shape = new BadgeElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintBannerElement(RenderContext context, LayoutItem item)
+	internal static void PaintBannerElement(Canvas context, LayoutItem item)
 	{
 		CornerCutGeometry shape = new CornerCutGeometry(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintFrameElement(RenderContext context, LayoutItem item)
+	internal static void PaintFrameElement(Canvas context, LayoutItem item)
 	{
 		FrameElementShape shape = new FrameElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintOverlayElement(RenderContext context, LayoutItem item)
+	internal static void PaintOverlayElement(Canvas context, LayoutItem item)
 	{
 		RoundedCornerShape2 shape = new RoundedCornerShape2(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintNoteElement(RenderContext context, LayoutItem item)
+	internal static void PaintNoteElement(Canvas context, LayoutItem item)
 	{
 		NoteElementShape shape = new NoteElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintHeaderElement(RenderContext context, LayoutItem item)
+	internal static void PaintHeaderElement(Canvas context, LayoutItem item)
 	{
 		RoundedCornerShape shape = new RoundedCornerShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintFooterElement(RenderContext context, LayoutItem item)
+	internal static void PaintFooterElement(Canvas context, LayoutItem item)
 	{
 		BorderShape2 shape = new BorderShape2(context, item.OffsetX(), item.OffsetY(), item);
 		if (item.PaddingCalc().Weight() <= 1f)
@@ -1034,799 +1034,799 @@ internal struct ElementRenderer2
 		}
 	}
 
-	internal static void PaintSidebarElement(RenderContext context, LayoutItem item)
+	internal static void PaintSidebarElement(Canvas context, LayoutItem item)
 	{
 		OrientedShape shape = new OrientedShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintLabelElement(RenderContext context, LayoutItem item)
+	internal static void PaintLabelElement(Canvas context, LayoutItem item)
 	{
 		OrientedMatrixLayer shape = new OrientedMatrixLayer(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintTagElement(RenderContext context, LayoutItem item)
+	internal static void PaintTagElement(Canvas context, LayoutItem item)
 	{
 		SplitArrowShape shape = new SplitArrowShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintCalloutElement(RenderContext context, LayoutItem item)
+	internal static void PaintCalloutElement(Canvas context, LayoutItem item)
 	{
 		NotchedArrowShape2 shape = new NotchedArrowShape2(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintBracketElement(RenderContext context, LayoutItem item)
+	internal static void PaintBracketElement(Canvas context, LayoutItem item)
 	{
 		BracketElementShape shape = new BracketElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintRibbonElement(RenderContext context, LayoutItem item)
+	internal static void PaintRibbonElement(Canvas context, LayoutItem item)
 	{
 		HeptagonPathShape shape = new HeptagonPathShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintPanelElement(RenderContext context, LayoutItem item)
+	internal static void PaintPanelElement(Canvas context, LayoutItem item)
 	{
 		PanelElementShape shape = new PanelElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintTabElement(RenderContext context, LayoutItem item)
+	internal static void PaintTabElement(Canvas context, LayoutItem item)
 	{
 		ArrowShape shape = new ArrowShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintMenuElement(RenderContext context, LayoutItem item)
+	internal static void PaintMenuElement(Canvas context, LayoutItem item)
 	{
 		MenuElementShape shape = new MenuElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintToolbarElement(RenderContext context, LayoutItem item)
+	internal static void PaintToolbarElement(Canvas context, LayoutItem item)
 	{
 		CylinderShape2 shape = new CylinderShape2(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintStatusElement(RenderContext context, LayoutItem item)
+	internal static void PaintStatusElement(Canvas context, LayoutItem item)
 	{
 		DiamondShape shape = new DiamondShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintScrollElement(RenderContext context, LayoutItem item)
+	internal static void PaintScrollElement(Canvas context, LayoutItem item)
 	{
 		ScrollElementShape shape = new ScrollElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintSliderElement(RenderContext context, LayoutItem item)
+	internal static void PaintSliderElement(Canvas context, LayoutItem item)
 	{
 		SliderElementShape shape = new SliderElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintProgressElement(RenderContext context, LayoutItem item)
+	internal static void PaintProgressElement(Canvas context, LayoutItem item)
 	{
 		BeveledFrameShape shape = new BeveledFrameShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintSpinnerElement(RenderContext context, LayoutItem item)
+	internal static void PaintSpinnerElement(Canvas context, LayoutItem item)
 	{
 		SpinnerElementShape shape = new SpinnerElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintGaugeElement(RenderContext context, LayoutItem item)
+	internal static void PaintGaugeElement(Canvas context, LayoutItem item)
 	{
 		BorderOutline shape = new BorderOutline(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintMeterElement(RenderContext context, LayoutItem item)
+	internal static void PaintMeterElement(Canvas context, LayoutItem item)
 	{
 		FrameRenderer shape = new FrameRenderer(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDialElement(RenderContext context, LayoutItem item)
+	internal static void PaintDialElement(Canvas context, LayoutItem item)
 	{
 		SpecialShape shape = new SpecialShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintKnobElement(RenderContext context, LayoutItem item)
+	internal static void PaintKnobElement(Canvas context, LayoutItem item)
 	{
 		KnobElementShape shape = new KnobElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintSwitchElement(RenderContext context, LayoutItem item)
+	internal static void PaintSwitchElement(Canvas context, LayoutItem item)
 	{
 		SwitchElementShape shape = new SwitchElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintToggleElement(RenderContext context, LayoutItem item)
+	internal static void PaintToggleElement(Canvas context, LayoutItem item)
 	{
 		HexagonShape shape = new HexagonShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintComboElement(RenderContext context, LayoutItem item)
+	internal static void PaintComboElement(Canvas context, LayoutItem item)
 	{
 		PieChartRenderer2 shape = new PieChartRenderer2(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintListElement(RenderContext context, LayoutItem item)
+	internal static void PaintListElement(Canvas context, LayoutItem item)
 	{
 		BorderRenderer shape = new BorderRenderer(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintTreeElement(RenderContext context, LayoutItem item)
+	internal static void PaintTreeElement(Canvas context, LayoutItem item)
 	{
 		BorderedPanelRenderer shape = new BorderedPanelRenderer(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintGridElement(RenderContext context, LayoutItem item)
+	internal static void PaintGridElement(Canvas context, LayoutItem item)
 	{
 		GridElementShape shape = new GridElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintMatrixElement(RenderContext context, LayoutItem item)
+	internal static void PaintMatrixElement(Canvas context, LayoutItem item)
 	{
 		MatrixElementShape shape = new MatrixElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintVectorElement(RenderContext context, LayoutItem item)
+	internal static void PaintVectorElement(Canvas context, LayoutItem item)
 	{
 		ArcFrameShape shape = new ArcFrameShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintPathElement(RenderContext context, LayoutItem item)
+	internal static void PaintPathElement(Canvas context, LayoutItem item)
 	{
 		PathElementShape shape = new PathElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintRegionElement(RenderContext context, LayoutItem item)
+	internal static void PaintRegionElement(Canvas context, LayoutItem item)
 	{
 		RegionElementShape shape = new RegionElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintLayerElement(RenderContext context, LayoutItem item)
+	internal static void PaintLayerElement(Canvas context, LayoutItem item)
 	{
 		LayerElementShape shape = new LayerElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintMaskElement(RenderContext context, LayoutItem item)
+	internal static void PaintMaskElement(Canvas context, LayoutItem item)
 	{
 		DoubleBarShape shape = new DoubleBarShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintFilterElement(RenderContext context, LayoutItem item)
+	internal static void PaintFilterElement(Canvas context, LayoutItem item)
 	{
 		FilterElementShape shape = new FilterElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintShadowElement(RenderContext context, LayoutItem item)
+	internal static void PaintShadowElement(Canvas context, LayoutItem item)
 	{
 		ShadowElementShape shape = new ShadowElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintGlowElement(RenderContext context, LayoutItem item)
+	internal static void PaintGlowElement(Canvas context, LayoutItem item)
 	{
 		GlowElementShape shape = new GlowElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintGradientElement(RenderContext context, LayoutItem item)
+	internal static void PaintGradientElement(Canvas context, LayoutItem item)
 	{
 		GradientElementShape shape = new GradientElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintPatternElement(RenderContext context, LayoutItem item)
+	internal static void PaintPatternElement(Canvas context, LayoutItem item)
 	{
 		PatternElementShape shape = new PatternElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintTextureElement(RenderContext context, LayoutItem item)
+	internal static void PaintTextureElement(Canvas context, LayoutItem item)
 	{
 		BevelledFrame shape = new BevelledFrame(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintSpotElement(RenderContext context, LayoutItem item)
+	internal static void PaintSpotElement(Canvas context, LayoutItem item)
 	{
 		SpotElementShape shape = new SpotElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintHighlightElement(RenderContext context, LayoutItem item)
+	internal static void PaintHighlightElement(Canvas context, LayoutItem item)
 	{
 		HighlightElementShape shape = new HighlightElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintOutlineElement(RenderContext context, LayoutItem item)
+	internal static void PaintOutlineElement(Canvas context, LayoutItem item)
 	{
 		ChartElement2 shape = new ChartElement2(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintFillElement(RenderContext context, LayoutItem item)
+	internal static void PaintFillElement(Canvas context, LayoutItem item)
 	{
 		FillElementShape shape = new FillElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintStrokeElement(RenderContext context, LayoutItem item)
+	internal static void PaintStrokeElement(Canvas context, LayoutItem item)
 	{
 		StrokeElementShape shape = new StrokeElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDividerElement(RenderContext context, LayoutItem item)
+	internal static void PaintDividerElement(Canvas context, LayoutItem item)
 	{
 		DividerElementShape shape = new DividerElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintSeparatorElement(RenderContext context, LayoutItem item)
+	internal static void PaintSeparatorElement(Canvas context, LayoutItem item)
 	{
 		SeparatorElementShape shape = new SeparatorElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintSpacerElement(RenderContext context, LayoutItem item)
+	internal static void PaintSpacerElement(Canvas context, LayoutItem item)
 	{
 		SpacerElementShape shape = new SpacerElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintPlaceholderElement(RenderContext context, LayoutItem item)
+	internal static void PaintPlaceholderElement(Canvas context, LayoutItem item)
 	{
 		BevelShapeRenderer shape = new BevelShapeRenderer(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintWatermarkElement(RenderContext context, LayoutItem item)
+	internal static void PaintWatermarkElement(Canvas context, LayoutItem item)
 	{
 		WatermarkElementShape shape = new WatermarkElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintCaptionElement(RenderContext context, LayoutItem item)
+	internal static void PaintCaptionElement(Canvas context, LayoutItem item)
 	{
 		CaptionElementShape shape = new CaptionElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintSubtitleElement(RenderContext context, LayoutItem item)
+	internal static void PaintSubtitleElement(Canvas context, LayoutItem item)
 	{
 		RectangleGridShape shape = new RectangleGridShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintFootnoteElement(RenderContext context, LayoutItem item)
+	internal static void PaintFootnoteElement(Canvas context, LayoutItem item)
 	{
 		ScrollShape shape = new ScrollShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintHyperlinkElement(RenderContext context, LayoutItem item)
+	internal static void PaintHyperlinkElement(Canvas context, LayoutItem item)
 	{
 		HyperlinkElementShape shape = new HyperlinkElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintButtonElement(RenderContext context, LayoutItem item)
+	internal static void PaintButtonElement(Canvas context, LayoutItem item)
 	{
 		TrapezoidShape shape = new TrapezoidShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintInputElement(RenderContext context, LayoutItem item)
+	internal static void PaintInputElement(Canvas context, LayoutItem item)
 	{
 		InputElementShape shape = new InputElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintSelectElement(RenderContext context, LayoutItem item)
+	internal static void PaintSelectElement(Canvas context, LayoutItem item)
 	{
 		SelectElementShape shape = new SelectElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintRadioElement(RenderContext context, LayoutItem item)
+	internal static void PaintRadioElement(Canvas context, LayoutItem item)
 	{
 		RadioElementShape shape = new RadioElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintCheckElement(RenderContext context, LayoutItem item)
+	internal static void PaintCheckElement(Canvas context, LayoutItem item)
 	{
 		CrossedBoxShape shape = new CrossedBoxShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintTextAreaElement(RenderContext context, LayoutItem item)
+	internal static void PaintTextAreaElement(Canvas context, LayoutItem item)
 	{
 		TextAreaElementShape shape = new TextAreaElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintPasswordElement(RenderContext context, LayoutItem item)
+	internal static void PaintPasswordElement(Canvas context, LayoutItem item)
 	{
 		DiamondPathShape shape = new DiamondPathShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintEmailElement(RenderContext context, LayoutItem item)
+	internal static void PaintEmailElement(Canvas context, LayoutItem item)
 	{
 		EmailElementShape shape = new EmailElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintUrlElement(RenderContext context, LayoutItem item)
+	internal static void PaintUrlElement(Canvas context, LayoutItem item)
 	{
 		UrlElementShape shape = new UrlElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDateElement(RenderContext context, LayoutItem item)
+	internal static void PaintDateElement(Canvas context, LayoutItem item)
 	{
 		RoundedRectangleShape3 shape = new RoundedRectangleShape3(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintTimeElement(RenderContext context, LayoutItem item)
+	internal static void PaintTimeElement(Canvas context, LayoutItem item)
 	{
 		ArcFramePathBuilder shape = new ArcFramePathBuilder(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintColorElement(RenderContext context, LayoutItem item)
+	internal static void PaintColorElement(Canvas context, LayoutItem item)
 	{
 		ColorElementShape shape = new ColorElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintRangeElement(RenderContext context, LayoutItem item)
+	internal static void PaintRangeElement(Canvas context, LayoutItem item)
 	{
 		RangeElementShape shape = new RangeElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintFileElement(RenderContext context, LayoutItem item)
+	internal static void PaintFileElement(Canvas context, LayoutItem item)
 	{
 		BracketShape shape = new BracketShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintSearchElement(RenderContext context, LayoutItem item)
+	internal static void PaintSearchElement(Canvas context, LayoutItem item)
 	{
 		SearchElementShape shape = new SearchElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintClockElement(RenderContext context, LayoutItem item)
+	internal static void PaintClockElement(Canvas context, LayoutItem item)
 	{
 		ClockElementShape shape = new ClockElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintCalendarElement(RenderContext context, LayoutItem item)
+	internal static void PaintCalendarElement(Canvas context, LayoutItem item)
 	{
 		CalendarElementShape shape = new CalendarElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintMapElement(RenderContext context, LayoutItem item)
+	internal static void PaintMapElement(Canvas context, LayoutItem item)
 	{
 		MapElementShape shape = new MapElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintChartAxisElement(RenderContext context, LayoutItem item)
+	internal static void PaintChartAxisElement(Canvas context, LayoutItem item)
 	{
 		ChartAxisElementShape shape = new ChartAxisElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintLegendElement(RenderContext context, LayoutItem item)
+	internal static void PaintLegendElement(Canvas context, LayoutItem item)
 	{
 		CornerShape shape = new CornerShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintTitleElement(RenderContext context, LayoutItem item)
+	internal static void PaintTitleElement(Canvas context, LayoutItem item)
 	{
 		RoundedRectangleShape2 shape = new RoundedRectangleShape2(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintAxisLabelElement(RenderContext context, LayoutItem item)
+	internal static void PaintAxisLabelElement(Canvas context, LayoutItem item)
 	{
 		StyledRoundedShape shape = new StyledRoundedShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintGridLineElement(RenderContext context, LayoutItem item)
+	internal static void PaintGridLineElement(Canvas context, LayoutItem item)
 	{
 		GridLineElementShape shape = new GridLineElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintTickElement(RenderContext context, LayoutItem item)
+	internal static void PaintTickElement(Canvas context, LayoutItem item)
 	{
 		CrossShape shape = new CrossShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintMarkerLabelElement(RenderContext context, LayoutItem item)
+	internal static void PaintMarkerLabelElement(Canvas context, LayoutItem item)
 	{
 		MarkerLabelElementShape shape = new MarkerLabelElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataPointElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataPointElement(Canvas context, LayoutItem item)
 	{
 		DataPointElementShape shape = new DataPointElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataBarElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataBarElement(Canvas context, LayoutItem item)
 	{
 		DataBarElementShape shape = new DataBarElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataLineElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataLineElement(Canvas context, LayoutItem item)
 	{
 		HexagonShape2 shape = new HexagonShape2(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataAreaElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataAreaElement(Canvas context, LayoutItem item)
 	{
 		NotchedRectangleShape shape = new NotchedRectangleShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataPieElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataPieElement(Canvas context, LayoutItem item)
 	{
 		DataPieElementShape shape = new DataPieElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataRingElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataRingElement(Canvas context, LayoutItem item)
 	{
 		DataRingElementShape shape = new DataRingElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataScatterElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataScatterElement(Canvas context, LayoutItem item)
 	{
 		OutlineRenderer shape = new OutlineRenderer(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataBubbleElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataBubbleElement(Canvas context, LayoutItem item)
 	{
 		RingPathShape shape = new RingPathShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataRadarElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataRadarElement(Canvas context, LayoutItem item)
 	{
 		DataRadarElementShape shape = new DataRadarElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataStockElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataStockElement(Canvas context, LayoutItem item)
 	{
 		DataStockElementShape shape = new DataStockElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataCandleElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataCandleElement(Canvas context, LayoutItem item)
 	{
 		SpokeShape shape = new SpokeShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataFunnelElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataFunnelElement(Canvas context, LayoutItem item)
 	{
 		ArcBlockShape shape = new ArcBlockShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataTreemapElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataTreemapElement(Canvas context, LayoutItem item)
 	{
 		DataTreemapElementShape shape = new DataTreemapElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataSunburstElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataSunburstElement(Canvas context, LayoutItem item)
 	{
 		ClockRingShape shape = new ClockRingShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataHeatmapElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataHeatmapElement(Canvas context, LayoutItem item)
 	{
 		BlockArcShape shape = new BlockArcShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataGaugeElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataGaugeElement(Canvas context, LayoutItem item)
 	{
 		SpokedShape shape = new SpokedShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataWaterfallElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataWaterfallElement(Canvas context, LayoutItem item)
 	{
 		SpokeRingShape shape = new SpokeRingShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataBoxElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataBoxElement(Canvas context, LayoutItem item)
 	{
 		MirroredCalloutShape shape = new MirroredCalloutShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataViolinElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataViolinElement(Canvas context, LayoutItem item)
 	{
 		DataViolinElementShape shape = new DataViolinElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataHistogramElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataHistogramElement(Canvas context, LayoutItem item)
 	{
 		ButtonIconPainter shape = new ButtonIconPainter(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataSparklineElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataSparklineElement(Canvas context, LayoutItem item)
 	{
 		ChevronShape shape = new ChevronShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataSeriesElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataSeriesElement(Canvas context, LayoutItem item)
 	{
 		DataSeriesElementShape shape = new DataSeriesElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataSeriesLabelElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataSeriesLabelElement(Canvas context, LayoutItem item)
 	{
 		FoldedCornerShape shape = new FoldedCornerShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataSeriesMarkerElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataSeriesMarkerElement(Canvas context, LayoutItem item)
 	{
 		PointerShape shape = new PointerShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataSeriesLineElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataSeriesLineElement(Canvas context, LayoutItem item)
 	{
 		DataSeriesLineElementShape shape = new DataSeriesLineElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataSeriesBarElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataSeriesBarElement(Canvas context, LayoutItem item)
 	{
 		DataSeriesBarElementShape shape = new DataSeriesBarElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataSeriesAreaElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataSeriesAreaElement(Canvas context, LayoutItem item)
 	{
 		DataSeriesAreaElementShape shape = new DataSeriesAreaElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataSeriesPieElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataSeriesPieElement(Canvas context, LayoutItem item)
 	{
 		BatteryShape shape = new BatteryShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataSeriesRingElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataSeriesRingElement(Canvas context, LayoutItem item)
 	{
 		DataSeriesRingElementShape shape = new DataSeriesRingElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataSeriesScatterElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataSeriesScatterElement(Canvas context, LayoutItem item)
 	{
 		OrientedIconPainter shape = new OrientedIconPainter(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataSeriesBubbleElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataSeriesBubbleElement(Canvas context, LayoutItem item)
 	{
 		OrientedShape2 shape = new OrientedShape2(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataSeriesRadarElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataSeriesRadarElement(Canvas context, LayoutItem item)
 	{
 		DataSeriesRadarElementShape shape = new DataSeriesRadarElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataSeriesStockElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataSeriesStockElement(Canvas context, LayoutItem item)
 	{
 		DataSeriesStockElementShape shape = new DataSeriesStockElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataSeriesCandleElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataSeriesCandleElement(Canvas context, LayoutItem item)
 	{
 		FlipAwareShape shape = new FlipAwareShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataSeriesFunnelElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataSeriesFunnelElement(Canvas context, LayoutItem item)
 	{
 		OrientedShape3 shape = new OrientedShape3(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataSeriesTreemapElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataSeriesTreemapElement(Canvas context, LayoutItem item)
 	{
 		OrientedGauge shape = new OrientedGauge(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataSeriesSunburstElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataSeriesSunburstElement(Canvas context, LayoutItem item)
 	{
 		OrientedIcon shape = new OrientedIcon(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataSeriesHeatmapElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataSeriesHeatmapElement(Canvas context, LayoutItem item)
 	{
 		OrientationPainter shape = new OrientationPainter(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataSeriesGaugeElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataSeriesGaugeElement(Canvas context, LayoutItem item)
 	{
 		FlippedShape shape = new FlippedShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataSeriesWaterfallElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataSeriesWaterfallElement(Canvas context, LayoutItem item)
 	{
 		MirroredArrowShape shape = new MirroredArrowShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataSeriesBoxElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataSeriesBoxElement(Canvas context, LayoutItem item)
 	{
 		RotatedPageRenderer shape = new RotatedPageRenderer(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataSeriesViolinElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataSeriesViolinElement(Canvas context, LayoutItem item)
 	{
 		DataSeriesViolinElementShape shape = new DataSeriesViolinElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataSeriesHistogramElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataSeriesHistogramElement(Canvas context, LayoutItem item)
 	{
 		CornerCutShape2 shape = new CornerCutShape2(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataSeriesSparklineElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataSeriesSparklineElement(Canvas context, LayoutItem item)
 	{
 		DataSeriesSparklineElementShape shape = new DataSeriesSparklineElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataSeriesFrameElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataSeriesFrameElement(Canvas context, LayoutItem item)
 	{
 		TabFrame shape = new TabFrame(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataSeriesGroupElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataSeriesGroupElement(Canvas context, LayoutItem item)
 	{
 		DataSeriesGroupElementShape shape = new DataSeriesGroupElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataSeriesSetElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataSeriesSetElement(Canvas context, LayoutItem item)
 	{
 		WavyBorderShape shape = new WavyBorderShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataSeriesListElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataSeriesListElement(Canvas context, LayoutItem item)
 	{
 		DataSeriesListElementShape shape = new DataSeriesListElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataSeriesTableElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataSeriesTableElement(Canvas context, LayoutItem item)
 	{
 		DataSeriesTableElementShape shape = new DataSeriesTableElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataSeriesMatrixElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataSeriesMatrixElement(Canvas context, LayoutItem item)
 	{
 		DataSeriesMatrixElementShape shape = new DataSeriesMatrixElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataSeriesVectorElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataSeriesVectorElement(Canvas context, LayoutItem item)
 	{
 		DataSeriesVectorElementShape shape = new DataSeriesVectorElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataSeriesPathElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataSeriesPathElement(Canvas context, LayoutItem item)
 	{
 		OutlineRenderer shape = new OutlineRenderer(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataSeriesRegionElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataSeriesRegionElement(Canvas context, LayoutItem item)
 	{
 		MirroredShape shape = new MirroredShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataSeriesLayerElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataSeriesLayerElement(Canvas context, LayoutItem item)
 	{
 		FlippedShapeRenderer shape = new FlippedShapeRenderer(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataSeriesMaskElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataSeriesMaskElement(Canvas context, LayoutItem item)
 	{
 		DataSeriesMaskElementShape shape = new DataSeriesMaskElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataSeriesFilterElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataSeriesFilterElement(Canvas context, LayoutItem item)
 	{
 		DataSeriesFilterElementShape shape = new DataSeriesFilterElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();
 	}
 
-	internal static void PaintDataSeriesShadowElement(RenderContext context, LayoutItem item)
+	internal static void PaintDataSeriesShadowElement(Canvas context, LayoutItem item)
 	{
 		DataSeriesShadowElementShape shape = new DataSeriesShadowElementShape(context, item.OffsetX(), item.OffsetY(), item);
 		shape.RenderShape();

@@ -4,7 +4,7 @@
 internal class EllipseShape : ShapeRenderer2
 {
     // Methods
-    internal EllipseShape(RenderContext context, float x, float y, ShapeNode node)
+    internal EllipseShape(Canvas context, float x, float y, ShapeNode node)
         : base(context, x, y, node)
     {
     }

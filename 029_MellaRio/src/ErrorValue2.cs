@@ -34,6 +34,10 @@ internal enum ErrorValue2
     Value = Value8,
     VALUE = Value8,
     InvalidValue = Value8,
+    // FIND/SEARCH and LOOKUP (FormulaEvaluator3.19): abex where the text is not found or the start is past its end
+    // (#VALUE!), abey where LOOKUP finds no match (#N/A).
+    abex = Value8,
+    abey = Value2,
     // Names with no code in the code: values of their own outside 0-8. No writer writes the number itself (PageTableBuilder
     // and CodeConverter write errors by name and skip these; PackedRecord.ToNibble gives Spill the nibble 2 by name).
     Spill = 1000,

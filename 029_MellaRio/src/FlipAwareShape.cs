@@ -9,7 +9,7 @@ using System.Drawing.Drawing2D;
 /// </summary>
 internal class FlipAwareShape : ShapeRenderer3
 {
-    internal FlipAwareShape(RenderContext context, float left, float top, LayoutItem item) : base(context, left, top, item)
+    internal FlipAwareShape(Canvas context, float left, float top, LayoutItem item) : base(context, left, top, item)
     {
         switch (Shape.Mode)
         {

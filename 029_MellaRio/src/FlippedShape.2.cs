@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal class FlippedShape : ShapeRenderer3
 {
-    internal FlippedShape(RenderContext renderContext, float left, float top, LayoutItem item)
+    internal FlippedShape(Canvas renderContext, float left, float top, LayoutItem item)
         : base(renderContext, left, top, item)
     {
         // Flip modes 3, 2 and 4 mirror the drawing surface about the shape's draw bounds before

@@ -9,7 +9,7 @@ using System.Drawing.Drawing2D;
 /// </summary>
 internal class FlippedShape : ShapeBase
 {
-	internal FlippedShape(RenderContext context, float x, float y, ShapeStyle style)
+	internal FlippedShape(Canvas context, float x, float y, ShapeStyle style)
 		: base(context, x, y, style)
 	{
 		// The flip is applied to the canvas once here, as an affine matrix that mirrors about the

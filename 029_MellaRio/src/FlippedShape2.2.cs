@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal class FlippedShape2 : ShapeBase
 {
-	internal FlippedShape2(RenderContext context, float x, float y, ShapeStyle style) : base(context, x, y, style)
+	internal FlippedShape2(Canvas context, float x, float y, ShapeStyle style) : base(context, x, y, style)
 	{
 		int flip = ShapeContext.Flip;
 		if (flip == 1 || flip == 4)

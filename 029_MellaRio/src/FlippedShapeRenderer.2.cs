@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal class FlippedShapeRenderer : ShapeRenderer3
 {
-    internal FlippedShapeRenderer(RenderContext context, float x, float y, LayoutItem item)
+    internal FlippedShapeRenderer(Canvas context, float x, float y, LayoutItem item)
 	: base(context, x, y, item)
 	{
 		if (Shape.aoop == 1 || Shape.aoop == 4)

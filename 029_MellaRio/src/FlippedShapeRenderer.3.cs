@@ -8,7 +8,7 @@ using System.Drawing.Drawing2D;
 /// </summary>
 internal class FlippedShapeRenderer : ShapeBase
 {
-	internal FlippedShapeRenderer(RenderContext renderContext, float x, float y, ShapeStyle style) : base(renderContext, x, y, style)
+	internal FlippedShapeRenderer(Canvas renderContext, float x, float y, ShapeStyle style) : base(renderContext, x, y, style)
 	{
 		switch (this.ShapeContext.Orientation)
 		{

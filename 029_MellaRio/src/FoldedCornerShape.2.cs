@@ -9,7 +9,7 @@ internal class FoldedCornerShape:ShapeRenderer3
 	/// Initializes a new instance of the <see cref="FoldedCornerShape"/> class.
 	/// </summary>
 	/// <param name="autoShapeType">The layout item of the shape.</param>
-	internal FoldedCornerShape(RenderContext worksheet,float left,float top,LayoutItem autoShapeType)
+	internal FoldedCornerShape(Canvas worksheet,float left,float top,LayoutItem autoShapeType)
 		:base(worksheet,left,top,autoShapeType)
 	{
 		// The flip is applied once to the target transform here, so the path built in CreatePath

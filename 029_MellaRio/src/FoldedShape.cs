@@ -27,7 +27,7 @@ internal class FoldedShape : ElementRenderer
 
     private static readonly PointPair[] TextRects;
 
-    internal FoldedShape(RenderContext context, float initialX, float initialY, DiagramShape shape)
+    internal FoldedShape(Canvas context, float initialX, float initialY, DiagramShape shape)
         : base(context, initialX, initialY, shape)
     {
     }

@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 internal class FrameRenderer : ShapeRenderer3
 {
     // Methods
-    internal FrameRenderer(RenderContext A_0, float A_1, float A_2, LayoutItem A_3) : base(A_0, A_1, A_2, A_3)
+    internal FrameRenderer(Canvas A_0, float A_1, float A_2, LayoutItem A_3) : base(A_0, A_1, A_2, A_3)
     {
     }
 

@@ -5,7 +5,7 @@ internal class FrameShape : ElementRenderer
 {
   private float bodyHalfWidth;
   private float bandHeight;
-  internal FrameShape(RenderContext context, float offsetX, float offsetY, DiagramShape shape) : base(context, offsetX, offsetY, shape)
+  internal FrameShape(Canvas context, float offsetX, float offsetY, DiagramShape shape) : base(context, offsetX, offsetY, shape)
   {
     // Flip modes 1, 3 and 4 mirror vertically, both ways and horizontally. Each matrix also
     // translates by the frame size so the mirrored drawing stays inside the frame.

@@ -1,6 +1,6 @@
 internal class FrameShape : ShapeBase
 {
-	internal FrameShape(RenderContext context, float left, float top, ShapeStyle style)
+	internal FrameShape(Canvas context, float left, float top, ShapeStyle style)
 		: base(context, left, top, style)
 	{
 	}

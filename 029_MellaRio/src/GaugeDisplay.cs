@@ -25,7 +25,7 @@ internal class GaugeDisplay : ShapeRenderer2
 	/// </summary>
 	private int[] adjustValues = new int[3] { 13000, 19400, 7200 };
 
-	internal GaugeDisplay(RenderContext context, float offsetX, float offsetY, ShapeNode node)
+	internal GaugeDisplay(Canvas context, float offsetX, float offsetY, ShapeNode node)
 		: base(context, offsetX, offsetY, node)
 	{
 	}

@@ -1,6 +1,6 @@
 internal class GaugeNeedleRenderer : ShapeBase
 {
-    internal GaugeNeedleRenderer(RenderContext context, float x, float y, ShapeStyle style)
+    internal GaugeNeedleRenderer(Canvas context, float x, float y, ShapeStyle style)
         : base(context, x, y, style)
     {
     }

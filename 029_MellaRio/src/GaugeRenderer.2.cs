@@ -6,7 +6,7 @@ using System.Web;
 
 internal class GaugeRenderer : ElementRenderer
 {
-    internal GaugeRenderer(RenderContext context, float x, float y, DiagramShape shape)
+    internal GaugeRenderer(Canvas context, float x, float y, DiagramShape shape)
 		: base(context, x, y, shape)
     {
     }

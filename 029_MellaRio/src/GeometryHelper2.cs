@@ -24,7 +24,7 @@ internal struct GeometryHelper2
 		DefaultRatio = 0.2f;
 	}
 
-	internal static void DrawErrorBars(RenderContext context, DrawingSurface surface, TokenKind5 kind, Rectangle bounds)
+	internal static void DrawErrorBars(Canvas context, DrawingSurface surface, TokenKind5 kind, Rectangle bounds)
 	{
 		if (IsEmpty(bounds))
 		{
@@ -345,7 +345,7 @@ internal struct GeometryHelper2
 		return true;
 	}
 
-	internal static void FillSquare(RenderContext context, float x, float y, Color color, int size)
+	internal static void FillSquare(Canvas context, float x, float y, Color color, int size)
 	{
 		context.__n6b86b273ff34fce19d6b804e(new SolidBrush(color), x - size / 2, y - size / 2, (float)size, (float)size);
 	}

@@ -7,7 +7,7 @@ using System.Drawing;
 /// </summary>
 internal class GraphicsPathHelper
 {
-	public static bool GetPathMinOffset(RenderContext context, GraphicsPath path, ref float x, ref float y)
+	public static bool GetPathMinOffset(Canvas context, GraphicsPath path, ref float x, ref float y)
 	{
 		float maxX = 0f;
 		float maxY = 0f;
@@ -65,7 +65,7 @@ internal class GraphicsPathHelper
 		return false;
 	}
 
-	public static bool GetPathMaxOffset(RenderContext context, GraphicsPath path, ref float x, ref float y)
+	public static bool GetPathMaxOffset(Canvas context, GraphicsPath path, ref float x, ref float y)
 	{
 		PointF[] points = null;
 		float maxX = 0f;
@@ -106,7 +106,7 @@ internal class GraphicsPathHelper
 		return false;
 	}
 
-	public static bool ConvertToDeviceUnits(RenderContext context, float width, float height, ref float x, ref float y)
+	public static bool ConvertToDeviceUnits(Canvas context, float width, float height, ref float x, ref float y)
 	{
 		// World and unknown units return false and leave x and y untouched.
 		GraphicsUnit graphicsUnit = context.PageUnit;

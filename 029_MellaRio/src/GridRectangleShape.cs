@@ -3,7 +3,7 @@ using System.Drawing.Drawing2D;
 
 internal class GridRectangleShape : ElementRenderer
 {
-	internal GridRectangleShape(RenderContext context, float x, float y, DiagramShape shape)
+	internal GridRectangleShape(Canvas context, float x, float y, DiagramShape shape)
 		: base(context, x, y, shape)
 	{
 	}

@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal class GridShape : ShapeBase
 {
-	internal GridShape( RenderContext shp, float width, float height, ShapeStyle ownerObject ) : base( shp, width, height, ownerObject )
+	internal GridShape( Canvas shp, float width, float height, ShapeStyle ownerObject ) : base( shp, width, height, ownerObject )
 	{
 		
 	}

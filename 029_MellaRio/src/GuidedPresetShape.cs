@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 
 internal class GuidedPresetShape : ShapeRenderer2
 {
-	internal GuidedPresetShape(RenderContext context, float x, float y, ShapeNode node) : base(context, x, y, node)
+	internal GuidedPresetShape(Canvas context, float x, float y, ShapeNode node) : base(context, x, y, node)
 	{
 	}
 

@@ -5,7 +5,7 @@
 internal class HeptagonPathShape : ShapeRenderer3
 {
     internal HeptagonPathShape(
-        RenderContext context,
+        Canvas context,
         float left,
         float top,
         LayoutItem item)

@@ -10,7 +10,7 @@ using System.Windows.Forms;
 	/// </summary>
 	internal class HexagonShape : ShapeRenderer3
 	{
-		internal HexagonShape(RenderContext context, float offsetX, float offsetY, LayoutItem item) : base(context, offsetX, offsetY, item)
+		internal HexagonShape(Canvas context, float offsetX, float offsetY, LayoutItem item) : base(context, offsetX, offsetY, item)
 		{
 		}
 

@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal class HexagonShape2 : ShapeRenderer3
 {
-    internal HexagonShape2(RenderContext context, float startX, float startY, LayoutItem item) : base(context, startX, startY, item)
+    internal HexagonShape2(Canvas context, float startX, float startY, LayoutItem item) : base(context, startX, startY, item)
     {
     }
 

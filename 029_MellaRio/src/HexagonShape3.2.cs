@@ -20,7 +20,7 @@ internal class HexagonShape3 : ElementRenderer
     /// <param name="x">The x.</param>
     /// <param name="y">The y.</param>
     /// <param name="label">The label.</param>
-    internal HexagonShape3(RenderContext owner, float x, float y, DiagramShape label)
+    internal HexagonShape3(Canvas owner, float x, float y, DiagramShape label)
         : base(owner, x, y, label)
     {
 

@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal class HexagonShape4 : ElementRenderer
 {
-	internal HexagonShape4(RenderContext A_0, float A_1, float A_2, DiagramShape A_3)
+	internal HexagonShape4(Canvas A_0, float A_1, float A_2, DiagramShape A_3)
 		: base(A_0, A_1, A_2, A_3)
 	{
 	}

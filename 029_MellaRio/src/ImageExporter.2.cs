@@ -53,7 +53,7 @@ internal partial class ImageExporter : ImageExporterBase
 			{
 				m_emfStream = new MemoryStream();
 				ConverterSetting emfSetting = null;
-				RenderContext renderer = ImageExporter2.ExportImage( ImageExporter2.ExportMode, image.Width, image.Height, ImageFormat.Emf, emfSetting, m_emfStream, m_graphicsRenderer );
+				Canvas renderer = ImageExporter2.ExportImage( ImageExporter2.ExportMode, image.Width, image.Height, ImageFormat.Emf, emfSetting, m_emfStream, m_graphicsRenderer );
 				((MetafileExporter)renderer).UseEmfPlusDualRender = true;
 				renderer.Render();
 				ConvertNormalImage( image, endStream );
@@ -84,7 +84,7 @@ internal partial class ImageExporter : ImageExporterBase
 			{
 				m_emfStream = new MemoryStream();
 				ConverterSetting emfSetting = null;
-				RenderContext renderer = ImageExporter2.ExportImage( ImageExporter2.ExportMode, image.Width, image.Height, ImageFormat.Emf, emfSetting, m_emfStream, m_graphicsRenderer );
+				Canvas renderer = ImageExporter2.ExportImage( ImageExporter2.ExportMode, image.Width, image.Height, ImageFormat.Emf, emfSetting, m_emfStream, m_graphicsRenderer );
 				((MetafileExporter)renderer).UseEmfPlusDualRender = true;
 				renderer.Render();
 				result = ScaleToDpi( image );

@@ -15,9 +15,9 @@ internal partial class ImageExporter2
         return new GraphicsTextMeasurer();
     }
 
-    public static RenderContext ExportImage(int mode, int width, int height, ImageFormat format, ConverterSetting setting, Stream stream, ElementBase element)
+    public static Canvas ExportImage(int mode, int width, int height, ImageFormat format, ConverterSetting setting, Stream stream, ElementBase element)
     {
-        RenderContext context;
+        Canvas context;
         if (mode != ImageExporter2.PrimaryMode)
         {
             ImageExportCanvas canvas = new ImageExportCanvas(width, height, format, setting, stream, element);

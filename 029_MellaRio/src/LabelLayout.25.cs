@@ -14,7 +14,7 @@ internal partial struct LabelLayout
 	/// </summary>
 	internal static void LayoutLabels(SheetPreview preview)
 	{
-		RenderContext context = preview.Renderer();
+		Canvas context = preview.Renderer();
 		RowCollection rows = preview.GetRowCollection();
 		if (rows.Count == 0)
 			return;
@@ -719,7 +719,7 @@ internal partial struct LabelLayout
 		// RenderChart lays the chart out first, and then checks the row counts again, because
 		// LayoutLabels returns silently on empty data and there would be nothing to draw.
 		LayoutLabels(preview);
-		RenderContext context = preview.Renderer();
+		Canvas context = preview.Renderer();
 		// The hint is saved so that the antialiasing switched on for axis labels and legend text
 		// can be put back afterwards.
 		TextRenderingHint savedHint = preview.Renderer().GetTextRenderingHint();
@@ -1171,7 +1171,7 @@ internal partial struct LabelLayout
 		}
 	}
 
-	private static void DrawAxisTitle(SheetPreview preview, RenderContext context, AxisRange axis)
+	private static void DrawAxisTitle(SheetPreview preview, Canvas context, AxisRange axis)
 	{
 		if (preview.GetOverlayView().IsHidden())
 			return;
@@ -1214,7 +1214,7 @@ internal partial struct LabelLayout
 		return along + extra;
 	}
 
-	private static void PlaceAxisTitle(RenderContext context, AxisRange axis, Rectangle plotBounds, ref Rectangle bounds, bool special)
+	private static void PlaceAxisTitle(Canvas context, AxisRange axis, Rectangle plotBounds, ref Rectangle bounds, bool special)
 	{
 		// The unflipped flag is kept because, for reversed axes, the title's vertical position
 		// still follows the chart kind rather than the flipped one.
@@ -1318,7 +1318,7 @@ internal partial struct LabelLayout
 		LayoutHelper.PlaceWithRotation(owner, bounds, special);
 	}
 
-	private static void PlaceDepthAxisTitle(RenderContext context, AxisRange axis, ref Rectangle bounds)
+	private static void PlaceDepthAxisTitle(Canvas context, AxisRange axis, ref Rectangle bounds)
 	{
 		if (MathHelper.IsEmptyArea(bounds))
 			return;

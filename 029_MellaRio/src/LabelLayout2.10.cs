@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct LabelLayout2
 {
-    internal static ArrayList BuildLayoutEntries(RenderContext context, SheetPreview preview, DataPoint series, Rectangle bounds, float origin, double crossValue, int categoryCount)
+    internal static ArrayList BuildLayoutEntries(Canvas context, SheetPreview preview, DataPoint series, Rectangle bounds, float origin, double crossValue, int categoryCount)
     {
         AxisKind axisKind = series.GetAxisKind();
         TokenKind kind = TokenKind.Bar;
@@ -254,7 +254,7 @@ internal partial struct LabelLayout2
         return entries;
     }
 
-    private static void ApplyBorderInset(RenderContext context, DrawingElement element, RectangleF bounds, float origin, AxisRange valueAxis)
+    private static void ApplyBorderInset(Canvas context, DrawingElement element, RectangleF bounds, float origin, AxisRange valueAxis)
     {
         if ((int)element.GetCanvas().GetFillType() != 0 || element.GetStyleSet().IsVisible())
         {
@@ -274,7 +274,7 @@ internal partial struct LabelLayout2
         element.GetStyleSet().SetBounds(bounds);
     }
 
-    internal static void RenderLayoutEntries(RenderContext context, SheetPreview preview, Rectangle bounds, ArrayList entries)
+    internal static void RenderLayoutEntries(Canvas context, SheetPreview preview, Rectangle bounds, ArrayList entries)
     {
         // An empty plot area has nowhere to place labels, so nothing is drawn.
         if (MathHelper.IsEmpty(bounds))
@@ -305,7 +305,7 @@ internal partial struct LabelLayout2
         }
     }
 
-    private static void DrawLabel(RenderContext context, AxisRange axis, RowCollection rows, int seriesIndex, int pointIndex, RectangleF rect, bool pointsRight, int width)
+    private static void DrawLabel(Canvas context, AxisRange axis, RowCollection rows, int seriesIndex, int pointIndex, RectangleF rect, bool pointsRight, int width)
     {
         ILabelStyle labelStyle = rows.GetItem(seriesIndex).GetPoints().GetItem(pointIndex).GetLayout();
         SizeF size = LabelRenderer.MeasureLabel(context, axis, rows, seriesIndex, pointIndex, width);

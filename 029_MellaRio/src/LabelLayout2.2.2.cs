@@ -5,7 +5,7 @@ using System.Drawing;
 internal partial struct LabelLayout2
 {
     internal static ArrayList ComputeSeriesPoints(
-      RenderContext context,
+      Canvas context,
       SheetPreview preview,
       DataPoint series,
       Rectangle bounds,
@@ -282,7 +282,7 @@ internal partial struct LabelLayout2
         return result;
     }
 
-    private static void DrawConnector(RenderContext context, DataPoint series, ref ArrayList previous, ArrayList current)
+    private static void DrawConnector(Canvas context, DataPoint series, ref ArrayList previous, ArrayList current)
     {
         if (previous.Count > 0 && current.Count > 0 && series.HasSeriesLines())
         {

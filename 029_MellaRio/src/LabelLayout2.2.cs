@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct LabelLayout2
 {
-	private static ArrayList LayoutBars(RenderContext context, PageRenderer2 renderer, DataSeries2 series, Rectangle bounds, float origin, double crossValue)
+	private static ArrayList LayoutBars(Canvas context, PageRenderer2 renderer, DataSeries2 series, Rectangle bounds, float origin, double crossValue)
 	{
 		AxisKind axisKind = series.GetAxisKind();
 		TokenKind5 chartKind = TokenKind5.Bar;

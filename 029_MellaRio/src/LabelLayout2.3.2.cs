@@ -8,7 +8,7 @@ internal partial struct LabelLayout2
     /// Computes the bar rectangles of a bar series, draws its error bars and
     /// returns the entries used to place the data labels.
     /// </summary>
-    private static ArrayList LayoutLabels(RenderContext context, SheetPreview chart, DataPoint series, Rectangle plotArea, float origin)
+    private static ArrayList LayoutLabels(Canvas context, SheetPreview chart, DataPoint series, Rectangle plotArea, float origin)
     {
         AxisKind axisGroup = series.GetAxisGroup();
         TokenKind chartKind = TokenKind.Bar;

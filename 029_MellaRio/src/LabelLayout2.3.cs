@@ -9,7 +9,7 @@ internal partial struct LabelLayout2
 	/// index, clipped bar rectangle, whether the label sits right of zero}, and adds error bars and
 	/// series lines along the way.
 	/// </summary>
-	internal static ArrayList BuildBarKeys(RenderContext context, PageRenderer2 renderer, DataSeries2 series, Rectangle bounds, int categoryCount)
+	internal static ArrayList BuildBarKeys(Canvas context, PageRenderer2 renderer, DataSeries2 series, Rectangle bounds, int categoryCount)
 	{
 		AxisKind axisKind = series.GetAxisKind();
 		TokenKind5 chartType = TokenKind5.Bar;
@@ -294,7 +294,7 @@ internal partial struct LabelLayout2
 	/// Links the previous and current bars at their facing edges, using each bar's label side for
 	/// x. previous only advances when current holds a bar.
 	/// </summary>
-	private static void DrawGuideLine(RenderContext context, DataSeries2 series, ref ArrayList previous, ArrayList current)
+	private static void DrawGuideLine(Canvas context, DataSeries2 series, ref ArrayList previous, ArrayList current)
 	{
 		if (previous.Count > 0 && current.Count > 0 && series.HasSeriesLines())
 		{

@@ -9,7 +9,7 @@ internal partial struct LabelLayout2
     /// positive-side flag}. Returns an empty list when the series is not found among the bar series
     /// of its axis group.
     /// </summary>
-    internal static ArrayList BuildRows(RenderContext context, SheetPreview preview, DataPoint series, Rectangle bounds, int categoryCount)
+    internal static ArrayList BuildRows(Canvas context, SheetPreview preview, DataPoint series, Rectangle bounds, int categoryCount)
     {
         AxisKind axisGroup = series.GetAxisGroup();
         TokenKind kind = TokenKind.Bar;

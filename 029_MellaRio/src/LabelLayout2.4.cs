@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct LabelLayout2
 {
-    private static ArrayList LayoutLabels(RenderContext context, PageRenderer2 page, DataSeries2 series, Rectangle plotArea, float origin)
+    private static ArrayList LayoutLabels(Canvas context, PageRenderer2 page, DataSeries2 series, Rectangle plotArea, float origin)
     {
         AxisKind axisKind = series.AxisGroup();
         TokenKind5 chartKind = TokenKind5.Bar;

@@ -4,7 +4,7 @@ internal partial struct LabelLayout2 {
     /// clipped rectangle, label-on-right flag}. Returns an empty list when the series is not among
     /// the percent-stacked series on its axis group.
     /// </summary>
-    private static System.Collections.ArrayList CollectLabelRects(RenderContext context, SheetPreview chart, DataPoint series, System.Drawing.Rectangle bounds, float originX) {
+    private static System.Collections.ArrayList CollectLabelRects(Canvas context, SheetPreview chart, DataPoint series, System.Drawing.Rectangle bounds, float originX) {
         AxisKind axisKind = series.GetAxisKind();
         TokenKind chartType = TokenKind.PercentStackedBar;
         RowCollection rows = chart.GetRowCollection();
@@ -271,7 +271,7 @@ internal partial struct LabelLayout2 {
     /// Lays out clustered bars slot by slot and collects {series index, point index, label point}
     /// for DrawLabels. A vertical category axis is handed to PlaceStackedLabels instead.
     /// </summary>
-    internal static void PlaceLabelsInColumns(RenderContext context, SheetPreview chart, float depth, double baseValue, int slotCount) {
+    internal static void PlaceLabelsInColumns(Canvas context, SheetPreview chart, float depth, double baseValue, int slotCount) {
         RowCollection rows = chart.GetRowCollection();
         int seriesCount = rows.Count;
         AxisRange valueAxis = chart.GetHorizontalScroll();
@@ -332,7 +332,7 @@ internal partial struct LabelLayout2 {
     /// Places bars by their actual category values rather than by sequential slot. Y starts one bar
     /// height down, and each series then moves one bar height up from it.
     /// </summary>
-    private static void PlaceStackedLabels(RenderContext context, SheetPreview chart, float depth, double baseValue) {
+    private static void PlaceStackedLabels(Canvas context, SheetPreview chart, float depth, double baseValue) {
         RowCollection rows = chart.GetRowCollection();
         BoundsInfo plot = chart.GetHeaderStyles();
         int seriesCount = rows.Count;

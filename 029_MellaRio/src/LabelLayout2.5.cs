@@ -5,7 +5,7 @@ using MellaRio;
 
 internal partial struct LabelLayout2
 {
-	internal static ArrayList LayoutItems(RenderContext A_0, PageRenderer2 A_1, DataSeries2 A_2, Rectangle A_3, int A_4)
+	internal static ArrayList LayoutItems(Canvas A_0, PageRenderer2 A_1, DataSeries2 A_2, Rectangle A_3, int A_4)
 	{
 		AxisKind axisKind = A_2.aehs();
 		TokenKind5 tokenKind = TokenKind5.RANGE_VALUE;

@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct LabelLayout2
 {
-    private static ArrayList LayoutBars(RenderContext context, PageRenderer2 renderer, DataSeries2 series, Rectangle plotArea, float crossX)
+    private static ArrayList LayoutBars(Canvas context, PageRenderer2 renderer, DataSeries2 series, Rectangle plotArea, float crossX)
     {
         AxisKind axisKind = series.GetAxisKind();
         TokenKind5 chartKind = TokenKind5.PercentStackedBar;
@@ -303,7 +303,7 @@ internal partial struct LabelLayout2
         return result;
     }
 
-    internal static void DrawConnectors(DataPoint point, Rectangle labelBounds, RenderContext context)
+    internal static void DrawConnectors(DataPoint point, Rectangle labelBounds, Canvas context)
     {
         RectangleF bounds = point.Bounds();
         bool fromTop = false;
@@ -353,7 +353,7 @@ internal partial struct LabelLayout2
         context.DrawLine(bottomPen, bottomStart, bottomElbow);
     }
 
-    internal static void CollectRows(RenderContext context, PageRenderer2 renderer, float crossValue, double baseValue, int categoryCount)
+    internal static void CollectRows(Canvas context, PageRenderer2 renderer, float crossValue, double baseValue, int categoryCount)
     {
         SegmentCollection allSeries = renderer.Sheets();
         int seriesCount = allSeries.Count;

@@ -45,7 +45,7 @@ internal partial struct LabelLayout2
     return GeometryHelper.GetPoint(preview, x - width / 2f, distance2, depth, 1);
   }
 
-  private static void DrawLabels(RenderContext context, SheetPreview preview, ArrayList labels)
+  private static void DrawLabels(Canvas context, SheetPreview preview, ArrayList labels)
   {
     RowCollection rows = preview.GetRowCollection();
     int index = 0;
@@ -66,7 +66,7 @@ internal partial struct LabelLayout2
     }
   }
 
-  private static void DrawSeries(RenderContext context, DrawingElement element, SheetPreview preview, float x, float width, float depth, float level, float delta, double gap)
+  private static void DrawSeries(Canvas context, DrawingElement element, SheetPreview preview, float x, float width, float depth, float level, float delta, double gap)
   {
     DataPoint point = element.GetParent().GetDataPoint();
     double scaleX = 1.0;
@@ -131,7 +131,7 @@ internal partial struct LabelLayout2
     scaleY = basis == 0.0 ? 1.0 : (basis - (gap - offset)) / basis;
   }
 
-  private static void DrawBarFaces(RenderContext context, DrawingElement element, SheetPreview preview, float x, float width, float depth, float level, float delta, float endScale, float startScale)
+  private static void DrawBarFaces(Canvas context, DrawingElement element, SheetPreview preview, float x, float width, float depth, float level, float delta, float endScale, float startScale)
   {
     CanvasRenderer canvas = element.GetCanvas();
     PathBuilder styles = element.GetStyleSet();

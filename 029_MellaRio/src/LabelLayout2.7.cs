@@ -1,5 +1,5 @@
 internal partial struct LabelLayout2 {
-    private static void LayoutSegments(RenderContext A_0, PageRenderer2 A_1, float A_2, double A_3) {
+    private static void LayoutSegments(Canvas A_0, PageRenderer2 A_1, float A_2, double A_3) {
         SegmentCollection dataSource = A_1.Sheets();
         HsvColorPicker style = A_1.HeaderStyle();
         int seriesCount = dataSource.Count;
@@ -75,7 +75,7 @@ internal partial struct LabelLayout2 {
     /// number of category slots. Date category axes use the cluster layout, which is sized by date
     /// span instead.
     /// </summary>
-    internal static void LayoutGroups(RenderContext A_0, PageRenderer2 A_1, double A_2, int A_3) {
+    internal static void LayoutGroups(Canvas A_0, PageRenderer2 A_1, double A_2, int A_3) {
         SegmentCollection dataSource = A_1.Sheets();
         AxisScale3 axis = A_1.TopMargin();
         AxisScale3 labelInfo = A_1.LeftMargin();
@@ -175,7 +175,7 @@ internal partial struct LabelLayout2 {
     /// Stacked bars for a date category axis; A_2 is the baseline from the caller, and each
     /// collected category date picks its slot by offset.
     /// </summary>
-    private static void LayoutClusters(RenderContext A_0, PageRenderer2 A_1, float A_2, double A_3) {
+    private static void LayoutClusters(Canvas A_0, PageRenderer2 A_1, float A_2, double A_3) {
         SegmentCollection dataSource = A_1.Sheets();
         AxisScale3 axis = A_1.TopMargin();
         AxisScale3 labelInfo = A_1.LeftMargin();
@@ -253,7 +253,7 @@ internal partial struct LabelLayout2 {
     /// Percent-stacked layout: like the stacked layout, except each segment is scaled against the
     /// sum of its category, so every bar fills the same span.
     /// </summary>
-    internal static void PlaceLabels(RenderContext A_0, PageRenderer2 A_1, double A_2, int A_3) {
+    internal static void PlaceLabels(Canvas A_0, PageRenderer2 A_1, double A_2, int A_3) {
         SegmentCollection dataSource = A_1.Sheets();
         AxisScale3 axis = A_1.TopMargin();
         AxisScale3 labelInfo = A_1.LeftMargin();

@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 
 internal partial struct LabelLayout2
 {
-	private static void DrawGaugeArcs(RenderContext worksheet, DrawingElement page, SheetPreview drawTool, float borderDistance, float angle, float angleDist, float ray, float x, float slavePointInterval, float weight)
+	private static void DrawGaugeArcs(Canvas worksheet, DrawingElement page, SheetPreview drawTool, float borderDistance, float angle, float angleDist, float ray, float x, float slavePointInterval, float weight)
 	{
 		CanvasRenderer renderer = page.GetCanvas();
 		float top = ray;

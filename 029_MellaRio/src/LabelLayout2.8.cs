@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct LabelLayout2
 {
-	private static void LayoutDateColumns(RenderContext g, PageRenderer2 page, float baseline, double gapRatio)
+	private static void LayoutDateColumns(Canvas g, PageRenderer2 page, float baseline, double gapRatio)
 	{
 		SegmentCollection sheets = page.Sheets();
 		AxisScale3 valueAxis = page.TopMargin();
@@ -180,7 +180,7 @@ internal partial struct LabelLayout2
 		return ChartLayout3.GetCornerPoint(page, position - width / 2f, height, depth, 1);
 	}
 
-	private static void DrawPlacedLabels(RenderContext g, PageRenderer2 page, ArrayList labels)
+	private static void DrawPlacedLabels(Canvas g, PageRenderer2 page, ArrayList labels)
 	{
 		SegmentCollection sheets = page.Sheets();
 		for (int b = 0; b < labels.Count; b++)
@@ -197,7 +197,7 @@ internal partial struct LabelLayout2
 		}
 	}
 
-	private static void DrawBarShape(RenderContext g, DataPoint point, PageRenderer2 page, float position, float width, float depth, float start, float length, double cumulative)
+	private static void DrawBarShape(Canvas g, DataPoint point, PageRenderer2 page, float position, float width, float depth, float start, float length, double cumulative)
 	{
 		DataSeries2 series = point.Collection().Owner();
 		double topRatio = 1d;

@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 
 internal partial struct LabelLayout2
 {
-	private static void DrawCubeFaces(RenderContext context, DataPoint point, PageRenderer2 renderer, float left, float height, float depth, float startAngle, float sweep, float endScale, float startScale)
+	private static void DrawCubeFaces(Canvas context, DataPoint point, PageRenderer2 renderer, float left, float height, float depth, float startAngle, float sweep, float endScale, float startScale)
 	{
 		BrushFactory brushes = point.GetBrushFactory();
 		CanvasSurface surface = point.GetSurface();
@@ -89,7 +89,7 @@ internal partial struct LabelLayout2
 		surface.Draw(face);
 	}
 
-	private static void BuildCurvedSegments(RenderContext context, DataPoint point, PageRenderer2 renderer, float y, float height, float radius, float startAngle, float sweep, float endScale, float startScale)
+	private static void BuildCurvedSegments(Canvas context, DataPoint point, PageRenderer2 renderer, float y, float height, float radius, float startAngle, float sweep, float endScale, float startScale)
 	{
 		BrushFactory brushes = point.GetBrushFactory();
 		float rotation = renderer.HeaderStyle().GetRotation();

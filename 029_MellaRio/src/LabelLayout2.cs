@@ -6,7 +6,7 @@ using System.Drawing;
 
 internal partial struct LabelLayout2
     {
-        internal static ArrayList LayoutColumns(RenderContext context,
+        internal static ArrayList LayoutColumns(Canvas context,
             PageRenderer2 renderer, 
             DataSeries2 series, 
             Rectangle bounds, 
@@ -226,7 +226,7 @@ internal partial struct LabelLayout2
 
             return result;
         }
-        private static void FitCellBounds(RenderContext context,
+        private static void FitCellBounds(Canvas context,
             DataPoint point,
             RectangleF rect,
             float origin, 
@@ -244,7 +244,7 @@ internal partial struct LabelLayout2
             point.Border().SetBounds(rect);
         }
 
-        internal static void RenderCachedEntries(RenderContext context, 
+        internal static void RenderCachedEntries(Canvas context, 
             PageRenderer2 renderer, 
             Rectangle bounds,
             ArrayList entries)
@@ -282,7 +282,7 @@ internal partial struct LabelLayout2
         /// Places a point's label inside or outside its bar according to the label position and the
         /// side the bar grows towards, then draws it.
         /// </summary>
-        private static void DrawAlignedLabel(RenderContext context,
+        private static void DrawAlignedLabel(Canvas context,
             AxisScale3 axis,
             SegmentCollection seriesList,
             int seriesIndex,

@@ -60,7 +60,7 @@ internal struct LabelPlacement
         plot.rfg((float) depthRatio);
     }
 
-    internal static void PlaceSeriesLabels(RenderContext context, PlotContext plot)
+    internal static void PlaceSeriesLabels(Canvas context, PlotContext plot)
     {
         Cell3 chart = (Cell3) plot.rfm().adgm()[0];
         ChannelSet points = chart.aqbf();
@@ -236,7 +236,7 @@ internal struct LabelPlacement
         return text;
     }
 
-    internal static Rectangle ComputePlotBounds(RenderContext context, Cell3 chart, Rectangle area, double[] values, Color[] colors,
+    internal static Rectangle ComputePlotBounds(Canvas context, Cell3 chart, Rectangle area, double[] values, Color[] colors,
         string[] labels)
     {
         PlotContext plot = chart.aqax();
@@ -268,7 +268,7 @@ internal struct LabelPlacement
         return result;
     }
 
-    private static ArrayList LayoutLabels(RenderContext context, LabelBox labelBox)
+    private static ArrayList LayoutLabels(Canvas context, LabelBox labelBox)
     {
         PlotContext plot = labelBox.adez().__n5feceb66ffc86f38d952786c();
         double total = 0d;

@@ -13,7 +13,7 @@ using System.Drawing.Drawing2D;
 /// </summary>
 internal class LabelRenderer : ElementRenderer
 {
-	internal LabelRenderer(RenderContext context, float x, float y, DiagramShape shape)
+	internal LabelRenderer(Canvas context, float x, float y, DiagramShape shape)
     : base(context, x, y, shape)
 	{
 	}

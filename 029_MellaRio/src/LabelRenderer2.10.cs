@@ -144,7 +144,7 @@ internal partial struct LabelRenderer2
 		return rotation != 0;
 	}
 
-	private static Size MeasureTextBlock(RenderContext context, IList nodes, int rotation, TextLabel label, SizeF maxSize)
+	private static Size MeasureTextBlock(Canvas context, IList nodes, int rotation, TextLabel label, SizeF maxSize)
 	{
 		maxSize.Width += 4f;
 		int width = 0;
@@ -163,7 +163,7 @@ internal partial struct LabelRenderer2
 		return new Size(width, height);
 	}
 
-	internal static void LayoutCellText(RenderContext context, AxisScale2 axis, DataSeries3 series, bool horizontal)
+	internal static void LayoutCellText(Canvas context, AxisScale2 axis, DataSeries3 series, bool horizontal)
 	{
 		if (axis.GetOrientation() == Orientation.Exponential)
 		{

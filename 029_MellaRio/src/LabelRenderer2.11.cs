@@ -1,5 +1,5 @@
 internal partial struct LabelRenderer2 {
- private static void DrawLevel(RenderContext context, System.Collections.ArrayList[] levels, float startX, float startY, float gap, bool forward, AxisScale2 axis, double unitSize, TextLabel label, Alignment4 lineAlignment, float lineTop, System.Drawing.Rectangle bounds, bool isVertical) {
+ private static void DrawLevel(Canvas context, System.Collections.ArrayList[] levels, float startX, float startY, float gap, bool forward, AxisScale2 axis, double unitSize, TextLabel label, Alignment4 lineAlignment, float lineTop, System.Drawing.Rectangle bounds, bool isVertical) {
   int rotation = 0;
   float y = startY;
   int levelIndex = 0;
@@ -69,7 +69,7 @@ internal partial struct LabelRenderer2 {
  /// Draws only the trailing-edge tick of each child, since x advances before drawing; the leading
  /// edge is the parent's tick.
  /// </summary>
- private static void DrawItems(RenderContext context, IEntryList items, float startX, float top, float bottom, bool forward, AxisScale2 axis, double unitSize) {
+ private static void DrawItems(Canvas context, IEntryList items, float startX, float top, float bottom, bool forward, AxisScale2 axis, double unitSize) {
   float x = startX;
   int index = 0;
   for (; index < items.get_Count(); index++) {
@@ -96,7 +96,7 @@ internal partial struct LabelRenderer2 {
   else if (axis.GetScaleMode() == ScaleMode.InverseDiagonal) style = axis.GetChartData().GetBottomSection();
   return style;
  }
- public static void DrawRotatedText(RenderContext context, System.Drawing.Rectangle bounds, string text, int angle, System.Drawing.Font font, System.Drawing.Color color, Alignment4 horizontalAlignment, Alignment4 verticalAlignment) {
+ public static void DrawRotatedText(Canvas context, System.Drawing.Rectangle bounds, string text, int angle, System.Drawing.Font font, System.Drawing.Color color, Alignment4 horizontalAlignment, Alignment4 verticalAlignment) {
   System.Drawing.StringFormat format = new System.Drawing.StringFormat();
   format.Alignment = TextLayoutHelper.ToStringAlignment(horizontalAlignment);
   format.LineAlignment = TextLayoutHelper.ToStringAlignment(verticalAlignment);
@@ -125,7 +125,7 @@ internal partial struct LabelRenderer2 {
    context.ResetTransform();
   }
  }
- internal static void DrawTrimmedText(RenderContext context, string text, System.Drawing.PointF location, System.Drawing.SizeF available, int angle, System.Drawing.Font font, System.Drawing.Color color, AnchorMode anchor) {
+ internal static void DrawTrimmedText(Canvas context, string text, System.Drawing.PointF location, System.Drawing.SizeF available, int angle, System.Drawing.Font font, System.Drawing.Color color, AnchorMode anchor) {
   System.Drawing.Brush brush = new System.Drawing.SolidBrush(color);
   try {
    System.Drawing.StringFormat format = new System.Drawing.StringFormat(System.Drawing.StringFormat.GenericTypographic);
@@ -203,7 +203,7 @@ internal partial struct LabelRenderer2 {
    if (brush != null) ((System.IDisposable)(brush)).Dispose();
   }
  }
- public static void DrawWrappedText(RenderContext context, System.Drawing.Rectangle bounds, string text, int angle, System.Drawing.Font font, System.Drawing.Color color, Alignment4 horizontalAlignment, Alignment4 verticalAlignment) {
+ public static void DrawWrappedText(Canvas context, System.Drawing.Rectangle bounds, string text, int angle, System.Drawing.Font font, System.Drawing.Color color, Alignment4 horizontalAlignment, Alignment4 verticalAlignment) {
   System.Drawing.StringFormat format = new System.Drawing.StringFormat(System.Drawing.StringFormat.GenericTypographic);
   format.Alignment = TextLayoutHelper.ToStringAlignment(horizontalAlignment);
   format.LineAlignment = TextLayoutHelper.ToStringAlignment(verticalAlignment);

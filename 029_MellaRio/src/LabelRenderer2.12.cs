@@ -10,7 +10,7 @@ using System.Web;
 
 internal partial struct LabelRenderer2
 {
-    internal static Size CalculateAutoSize(RenderContext context, AxisScale2 axis, Rectangle bounds, int count, bool vertical, DataSeries3 series)
+    internal static Size CalculateAutoSize(Canvas context, AxisScale2 axis, Rectangle bounds, int count, bool vertical, DataSeries3 series)
     {
         int stringKey = 8;
         ArrayList values = (ArrayList)axis.Values.Clone();

@@ -11,7 +11,7 @@ internal partial struct LabelRenderer2
     /// the work and sizes the level measurement, and shadow is passed through to the multi-level
     /// drawing.
     /// </summary>
-    internal static void LayoutLabels(RenderContext context, AxisScale2 axis, int count, Rectangle area, bool shadow)
+    internal static void LayoutLabels(Canvas context, AxisScale2 axis, int count, Rectangle area, bool shadow)
     {
         if (ChartRenderHelper.IsRectangleEmpty(area))
         {

@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct LabelRenderer2
 {
-	private static void DrawDataLabels(RenderContext A_0, AxisScale2 A_1)
+	private static void DrawDataLabels(Canvas A_0, AxisScale2 A_1)
 	{
 		ChartData chartData = A_1.GetChartData();
 		chartData.GetHeader();

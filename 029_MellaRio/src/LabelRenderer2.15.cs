@@ -9,7 +9,7 @@ internal partial struct LabelRenderer2
     /// or value positions. Nothing is drawn when both tick kinds are None or the axis line is
     /// hidden.
     /// </summary>
-    private static void DrawDashPattern(RenderContext context, AxisScale2 axis, int offset, int count)
+    private static void DrawDashPattern(Canvas context, AxisScale2 axis, int offset, int count)
     {
         ChartData chartData = axis.GetChartData();
         chartData.GetHeader();

@@ -3,7 +3,7 @@ using System.Drawing;
 
 internal partial struct LabelRenderer2
 {
-	private static void RenderStroke(RenderContext context, AxisScale2 axis, int offset)
+	private static void RenderStroke(Canvas context, AxisScale2 axis, int offset)
 	{
 		ChartData chartData = axis.ncy();
 		chartData.GetHeader();

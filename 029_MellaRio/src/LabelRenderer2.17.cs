@@ -1,7 +1,7 @@
 internal partial struct LabelRenderer2
 {
 
-	internal static void DrawDataLabels2(RenderContext context, AxisScale2 axis)
+	internal static void DrawDataLabels2(Canvas context, AxisScale2 axis)
 	{
 		ChartData chart;
 		TokenKind5 formatKind;
@@ -115,7 +115,7 @@ internal partial struct LabelRenderer2
 	}
 
 
-	private static void DrawConnectorLines(RenderContext context, AxisScale2 axis)
+	private static void DrawConnectorLines(Canvas context, AxisScale2 axis)
 	{
 		ChartData chart;
 		System.Drawing.PointF[] corners;
@@ -207,7 +207,7 @@ internal partial struct LabelRenderer2
 	}
 
 
-	internal static void DrawHierarchyLevel(RenderContext context, AxisScale2 axis, int levelCount, System.Drawing.Rectangle area)
+	internal static void DrawHierarchyLevel(Canvas context, AxisScale2 axis, int levelCount, System.Drawing.Rectangle area)
 	{
 		ChartData chart;
 		System.Drawing.PointF[] corners;

@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct LabelRenderer2
 {
-    private static void RenderLabels(RenderContext context, AxisScale2 axis)
+    private static void RenderLabels(Canvas context, AxisScale2 axis)
     {
         ChartData chart = axis.GetChartData();
         AxisScale plotArea = chart.GetHeader();
@@ -112,7 +112,7 @@ internal partial struct LabelRenderer2
         DrawCategoryTickMarks(context, crossOffset, axis);
     }
 
-    private static void RenderSeries(RenderContext context, AxisScale2 axis, int crossOffset, int divisions)
+    private static void RenderSeries(Canvas context, AxisScale2 axis, int crossOffset, int divisions)
     {
         ChartData chart = axis.GetChartData();
         AxisScale plotArea = chart.GetHeader();
@@ -233,7 +233,7 @@ internal partial struct LabelRenderer2
         }
     }
 
-    private static void DrawCategoryTickMarks(RenderContext context, int crossOffset, AxisScale2 axis)
+    private static void DrawCategoryTickMarks(Canvas context, int crossOffset, AxisScale2 axis)
     {
         ChartData chart = axis.GetChartData();
         AxisScale plotArea = chart.GetHeader();

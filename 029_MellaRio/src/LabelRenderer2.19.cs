@@ -3,7 +3,7 @@ using System.Drawing;
 
 internal partial struct LabelRenderer2
 {
-    internal static void LayoutLabels(RenderContext context, AxisScale2 axis)
+    internal static void LayoutLabels(Canvas context, AxisScale2 axis)
     {
         // Nothing is drawn, not even the dash pattern, when the chart outline reports this state.
         if (axis.ncy().GetOutline().aekj())

@@ -1,6 +1,6 @@
 internal partial struct LabelRenderer2
 {
-    internal static void DrawRadialAxis(RenderContext context, AxisScale2 scale, System.Drawing.Rectangle bounds, int count)
+    internal static void DrawRadialAxis(Canvas context, AxisScale2 scale, System.Drawing.Rectangle bounds, int count)
     {
         if (ChartRenderHelper.IsRectangleEmpty(bounds))
         {
@@ -94,7 +94,7 @@ internal partial struct LabelRenderer2
         }
     }
 
-    internal static void DrawAxisLabels(RenderContext context, AxisScale2 scale, bool opposite, float position, System.Drawing.Rectangle bounds, DataSeries3 series)
+    internal static void DrawAxisLabels(Canvas context, AxisScale2 scale, bool opposite, float position, System.Drawing.Rectangle bounds, DataSeries3 series)
     {
         if (ChartRenderHelper.IsRectangleEmpty(bounds))
         {

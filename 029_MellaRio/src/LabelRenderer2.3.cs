@@ -5,7 +5,7 @@ internal partial struct LabelRenderer2
     /// "backward" toward -x. Any other setting, including None, leaves both false, so nothing is
     /// drawn.
     /// </summary>
-    private static void PaintGlyphRun(RenderContext context, AxisScale2 scale, bool flip, float x, float y)
+    private static void PaintGlyphRun(Canvas context, AxisScale2 scale, bool flip, float x, float y)
     {
         AxisScale2 style = LabelRenderer2.ResolveStyle(scale);
         bool forward = false;
@@ -57,7 +57,7 @@ internal partial struct LabelRenderer2
         }
     }
 
-    private static void PaintGlyphRunAligned(RenderContext context, AxisScale2 scale, bool flip, float x, float start, float end)
+    private static void PaintGlyphRunAligned(Canvas context, AxisScale2 scale, bool flip, float x, float start, float end)
     {
         // Returns before any step arithmetic when there are no minor marks.
         if (scale.GetMinorTickMark() == Direction.None)

@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct LabelRenderer2
 {
-    internal static void DrawAxisLabels(RenderContext context, AxisScale2 axis, bool isOpposite, float axisPosition, Rectangle bounds, int categoryCount, bool drawLevelBorders)
+    internal static void DrawAxisLabels(Canvas context, AxisScale2 axis, bool isOpposite, float axisPosition, Rectangle bounds, int categoryCount, bool drawLevelBorders)
     {
         if (ChartRenderHelper.IsRectangleEmpty(bounds))
             return;
@@ -260,7 +260,7 @@ internal partial struct LabelRenderer2
             // here.
             TreeNode3 firstNode = (TreeNode3)firstLevel[0];
             string firstText = CellTextLayout.FormatValue(axis.GetChartData().GetPageSetup(), firstNode.GetValue(), firstNode.get_Label(), firstNode.get_Visible());
-            RenderContext measureContext = axis.GetChartData().GetRenderContext();
+            Canvas measureContext = axis.GetChartData().GetRenderContext();
             // The first node of the first level is measured at zero rotation. Only its height is
             // used, to pull the level rows back toward the axis when labels sit next to it.
             Size firstSize = TextLayoutHelper.MeasureRotatedText(measureContext, firstText, 0, textLabel.GetFont(), new SizeF(bounds.Size.Width, (float)bounds.Size.Height), Alignment4.Center, Alignment4.Center);
@@ -311,7 +311,7 @@ internal partial struct LabelRenderer2
     /// opposite axis or an axis crossing at its maximum flips the side for inside and outside
     /// marks; when both apply, the flips cancel.
     /// </summary>
-    private static void DrawTickMarks(RenderContext context, AxisScale2 axis, bool isOpposite, float x, float y, Rectangle bounds)
+    private static void DrawTickMarks(Canvas context, AxisScale2 axis, bool isOpposite, float x, float y, Rectangle bounds)
     {
         AxisScale2 style = ResolveStyle(axis);
         bool drawBefore = false;
@@ -380,7 +380,7 @@ internal partial struct LabelRenderer2
     /// Same side rules as DrawTickMarks but for the minor tick setting and length; keep both
     /// switches in step when changing either.
     /// </summary>
-    private static void DrawLabelRow(RenderContext context, AxisScale2 axis, bool isOpposite, float x, float y, Rectangle bounds)
+    private static void DrawLabelRow(Canvas context, AxisScale2 axis, bool isOpposite, float x, float y, Rectangle bounds)
     {
         AxisScale2 style = ResolveStyle(axis);
         bool drawBefore = false;

@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct LabelRenderer2
 {
-	private static void DrawSeries(RenderContext context, AxisScale2 axis, bool above, float axisY, Rectangle plotArea)
+	private static void DrawSeries(Canvas context, AxisScale2 axis, bool above, float axisY, Rectangle plotArea)
 	{
 		ArrayList values = axis.nce;
 		ChartData chart = axis.ncy();
@@ -227,7 +227,7 @@ internal partial struct LabelRenderer2
 		while (position >= plotArea.X && position <= plotArea.X + plotArea.Width);
 	}
 
-	internal static void DrawSeries(RenderContext context, AxisScale2 axis, bool above, float axisY, Rectangle plotArea, DataSeries3 series)
+	internal static void DrawSeries(Canvas context, AxisScale2 axis, bool above, float axisY, Rectangle plotArea, DataSeries3 series)
 	{
 		if (ChartRenderHelper.IsRectangleEmpty(plotArea))
 		{

@@ -7,7 +7,7 @@ internal partial struct LabelRenderer2
     /// <summary>
     /// 绘制横坐标刻度线
     /// </summary>
-    private static void DrawSpan(RenderContext A_0, AxisScale2 A_1, bool A_2, float A_3, float A_4, float A_5, Rectangle A_6)
+    private static void DrawSpan(Canvas A_0, AxisScale2 A_1, bool A_2, float A_3, float A_4, float A_5, Rectangle A_6)
     {
         // A tick direction of None means no tick marks, so nothing is drawn.
         if (A_1.__n4523540f1504cd17100c4835() == Direction.None)
@@ -104,7 +104,7 @@ internal partial struct LabelRenderer2
     /// <summary>
     /// 绘制纵坐标刻度标签
     /// </summary>
-    internal static void DrawLevels(RenderContext A_0, AxisScale2 A_1, bool A_2, float A_3, Rectangle A_4, int A_5)
+    internal static void DrawLevels(Canvas A_0, AxisScale2 A_1, bool A_2, float A_3, Rectangle A_4, int A_5)
     {
         if (ChartRenderHelper.IsRectangleEmpty(A_4))
             return;
@@ -335,7 +335,7 @@ internal partial struct LabelRenderer2
     /// <summary>
     /// 绘制多级分类标签
     /// </summary>
-    private static void DrawLabelColumn(RenderContext A_0, ArrayList[] A_1, bool A_2, AxisScale2 A_3, TextLabel A_4, double A_5, Rectangle A_6, float A_7, float A_8, float A_9, float A_10)
+    private static void DrawLabelColumn(Canvas A_0, ArrayList[] A_1, bool A_2, AxisScale2 A_3, TextLabel A_4, double A_5, Rectangle A_6, float A_7, float A_8, float A_9, float A_10)
     {
         // The start Y is saved so each level column restarts from the axis origin after it walks
         // along the axis.
@@ -399,7 +399,7 @@ internal partial struct LabelRenderer2
     /// <summary>
     /// 绘制分类之间的分隔线
     /// </summary>
-    private static void DrawRowLabels(RenderContext A_0, IEntryList A_1, float A_2, float A_3, float A_4, AxisScale2 A_5, double A_6)
+    private static void DrawRowLabels(Canvas A_0, IEntryList A_1, float A_2, float A_3, float A_4, AxisScale2 A_5, double A_6)
     {
         // This draws a separator at the trailing edge of each child node, stepping by its leaf
         // span in the axis direction.

@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct LabelRenderer2
 {
-    private static void DrawHorizontalItems(RenderContext context,
+    private static void DrawHorizontalItems(Canvas context,
                                             AxisScale2 axis,
                                             bool opposite,
                                             float x,
@@ -81,7 +81,7 @@ internal partial struct LabelRenderer2
         }
     }
 
-    private static void DrawVerticalItems(RenderContext context,
+    private static void DrawVerticalItems(Canvas context,
                                           AxisScale2 axis,
                                           bool opposite,
                                           float axisX,

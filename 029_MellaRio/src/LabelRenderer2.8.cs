@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct LabelRenderer2
 {
-	internal static void RenderAxisLabels(RenderContext context, AxisScale2 axis, bool isTop, float position, Rectangle bounds, DataSeries3 series)
+	internal static void RenderAxisLabels(Canvas context, AxisScale2 axis, bool isTop, float position, Rectangle bounds, DataSeries3 series)
 	{
 		if (ChartRenderHelper.IsRectangleEmpty(bounds))
 		{
@@ -156,7 +156,7 @@ internal partial struct LabelRenderer2
 		LayoutRenderer.RenderItem(axis.ncy(), cursor);
 	}
 
-	internal static void RenderRadialLabels(RenderContext context, SeriesCollection collection, AxisScale2 axis, Rectangle bounds)
+	internal static void RenderRadialLabels(Canvas context, SeriesCollection collection, AxisScale2 axis, Rectangle bounds)
 	{
 		if (ChartRenderHelper.IsRectangleEmpty(bounds))
 		{

@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct LabelRenderer2
 {
-	internal static void DrawSeries(RenderContext context, SeriesCollection series, AxisScale2 axis, Rectangle bounds)
+	internal static void DrawSeries(Canvas context, SeriesCollection series, AxisScale2 axis, Rectangle bounds)
 	{
 		if (ChartRenderHelper.IsRectangleEmpty(bounds))
 		{
@@ -151,7 +151,7 @@ internal partial struct LabelRenderer2
 		}
 	}
 
-	internal static Size MeasureDataLabel(RenderContext context, AxisScale2 axis, DataSeries3 dataSeries, bool padHeight)
+	internal static Size MeasureDataLabel(Canvas context, AxisScale2 axis, DataSeries3 dataSeries, bool padHeight)
 	{
 		if (!axis.__n19581e27de7ced00ff1ce50b())
 		{

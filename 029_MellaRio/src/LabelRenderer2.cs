@@ -8,7 +8,7 @@ internal partial struct LabelRenderer2
     /// measured from the axis minimum in pixels; DrawGridLine turns them into coordinates, so all
     /// values here stay in axis units (log10 units on a logarithmic axis).
     /// </summary>
-    internal static void PaintGridLines(RenderContext context, AxisScale2 scale, Rectangle bounds, bool isVertical, DataSeries3 series)
+    internal static void PaintGridLines(Canvas context, AxisScale2 scale, Rectangle bounds, bool isVertical, DataSeries3 series)
     {
         if (ChartRenderHelper.IsRectangleEmpty(bounds))
         {
@@ -250,7 +250,7 @@ internal partial struct LabelRenderer2
         }
     }
 
-    private static void DrawGridLine(RenderContext context, AxisScale2 scale, Rectangle bounds, bool horizontal, bool reversed, double offset, bool major)
+    private static void DrawGridLine(Canvas context, AxisScale2 scale, Rectangle bounds, bool horizontal, bool reversed, double offset, bool major)
     {
         if (horizontal)
         {

@@ -223,7 +223,7 @@ internal partial struct LayoutEngine {
 	}
 	#endregion
 	#region HandleValueAxis
-	internal static void ConfigureAxisCore (RenderContext context, AxisRange axis, double maxValue, double minValue, bool addMargin, System.Collections.ArrayList tickValues, TokenKind kind, System.Drawing.Rectangle bounds, bool horizontal, DataPoint point) {
+	internal static void ConfigureAxisCore (Canvas context, AxisRange axis, double maxValue, double minValue, bool addMargin, System.Collections.ArrayList tickValues, TokenKind kind, System.Drawing.Rectangle bounds, bool horizontal, DataPoint point) {
 		if (axis.IsLogarithmic())
 		{
 			LayoutItems (context, axis, maxValue, minValue, tickValues, kind, bounds, horizontal, point);

@@ -204,7 +204,7 @@ internal partial struct LayoutEngine
 	/// Returns the room the labels need along the axis: the size of the longest label times the
 	/// number of gaps between ticks. It returns 0 when labels are hidden.
 	/// </summary>
-	internal static int MeasureTextWidth(RenderContext context, AxisRange axis, bool horizontal, DataPoint point, Rectangle bounds)
+	internal static int MeasureTextWidth(Canvas context, AxisRange axis, bool horizontal, DataPoint point, Rectangle bounds)
 	{
 		if (axis.GetLabelAlignment() == Alignment.None)
 		{

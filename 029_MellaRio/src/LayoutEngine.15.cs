@@ -5,7 +5,7 @@ using MellaRio.Core.Converter.Spreadsheet;
 
 internal partial struct LayoutEngine
 {
-    internal static void WriteRange(RenderContext context, AxisRange axis, ArrayList values, Rectangle bounds, TokenKind kind, RowCollection rows, bool flag)
+    internal static void WriteRange(Canvas context, AxisRange axis, ArrayList values, Rectangle bounds, TokenKind kind, RowCollection rows, bool flag)
     {
         values.Clear();
         SheetPreview sheet = axis.GetSheet();

@@ -6,7 +6,7 @@ internal partial struct LayoutEngine
     /// Fits the date-axis labels into the given bounds. It may rotate them, and it sets the label
     /// step and unit. Each branch finishes by writing its results back onto the axis.
     /// </summary>
-    private static void LayOutLabels(RenderContext context, AxisRange axis, System.Drawing.Rectangle bounds, TokenKind kind, bool vertical, bool keepRotation)
+    private static void LayOutLabels(Canvas context, AxisRange axis, System.Drawing.Rectangle bounds, TokenKind kind, bool vertical, bool keepRotation)
     {
         float labelSize, available;
         SheetPreview preview = axis.algu();

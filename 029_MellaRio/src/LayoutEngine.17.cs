@@ -15,7 +15,7 @@ internal partial struct LayoutEngine
         return result;
     }
 
-    internal static void LayoutItems(RenderContext context, AxisRange axis, double firstValue, double secondValue, ArrayList values, TokenKind kind, Rectangle bounds, bool horizontal, DataPoint point)
+    internal static void LayoutItems(Canvas context, AxisRange axis, double firstValue, double secondValue, ArrayList values, TokenKind kind, Rectangle bounds, bool horizontal, DataPoint point)
     {
         double originalFirst = firstValue;
         double originalSecond = secondValue;
@@ -219,7 +219,7 @@ internal partial struct LayoutEngine
         return -(int)Math.Ceiling(-value);
     }
 
-    private static int MeasureLabels(RenderContext context, AxisRange axis, bool horizontal, DataPoint point, Rectangle bounds)
+    private static int MeasureLabels(Canvas context, AxisRange axis, bool horizontal, DataPoint point, Rectangle bounds)
     {
         if (axis.__n6f4b6612125fb3a0daecd279() == Alignment.None)
         {

@@ -11,7 +11,7 @@ internal partial struct LayoutEngine
     /// </summary>
     internal static void ArrangeItems(SheetPreview preview)
     {
-        RenderContext context = preview.GetRenderContext();
+        Canvas context = preview.GetRenderContext();
         RowCollection rows = preview.GetRowCollection();
         // An empty row collection leaves the preview untouched, so nothing below runs against
         // missing series.

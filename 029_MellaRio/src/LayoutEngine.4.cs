@@ -292,7 +292,7 @@ internal partial struct LayoutEngine
 	/// Makes room for the two label sizes on the placement side, either by growing the page bounds
 	/// or by shrinking the plot rectangle.
 	/// </summary>
-	private static void AdjustBoundsForPadding(SheetPreview preview, RenderContext context, AxisRange axis, Size first, Size second, ref Rectangle bounds, bool horizontal)
+	private static void AdjustBoundsForPadding(SheetPreview preview, Canvas context, AxisRange axis, Size first, Size second, ref Rectangle bounds, bool horizontal)
 	{
 		if(horizontal)
 		{

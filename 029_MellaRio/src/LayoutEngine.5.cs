@@ -15,7 +15,7 @@ internal partial struct LayoutEngine
         return view.OverlayView().HeaderStyles() || view.ReadOnly();
     }
 
-    private static void ArrangeRectangle(SheetPreview view, RenderContext context, AxisRange axis, Size size, int spacing, ref Rectangle rect, bool horizontal, bool unused)
+    private static void ArrangeRectangle(SheetPreview view, Canvas context, AxisRange axis, Size size, int spacing, ref Rectangle rect, bool horizontal, bool unused)
     {
         if (horizontal)
         {

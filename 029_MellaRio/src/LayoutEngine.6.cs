@@ -4,7 +4,7 @@ using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 
 internal partial struct LayoutEngine
 {
-    private static void ArrangeLabelPair(RenderContext context, SheetPreview preview, DataPoint first, DataPoint second, ref Rectangle bounds)
+    private static void ArrangeLabelPair(Canvas context, SheetPreview preview, DataPoint first, DataPoint second, ref Rectangle bounds)
     {
         if (first.IsScaled() || second.IsScaled())
         {

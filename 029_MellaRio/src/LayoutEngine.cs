@@ -4,7 +4,7 @@ internal partial struct LayoutEngine {
 	private static int InnerMargin;
 
 	internal static void ArrangeChartElements(PageRenderer2 page) {
-		RenderContext context = page.__nd59eced1ded07f84c145592f();
+		Canvas context = page.__nd59eced1ded07f84c145592f();
 		SegmentCollection sheets = page.Sheets();
 		if (page.Sheets().Count == 0) {
 			return;
@@ -547,7 +547,7 @@ internal partial struct LayoutEngine {
 
 	internal static void RenderChartElements(PageRenderer2 page) {
 		ArrangeChartElements(page);
-		RenderContext context = page.__nd59eced1ded07f84c145592f();
+		Canvas context = page.__nd59eced1ded07f84c145592f();
 		System.Drawing.Text.TextRenderingHint textRenderingHint = page.__nd59eced1ded07f84c145592f().__n4523540f1504cd17100c4835();
 		page.Sheets();
 		if (page.Sheets().Count == 0) {
@@ -904,7 +904,7 @@ internal partial struct LayoutEngine {
 		return anchor;
 	}
 
-	private static void DrawAxisTitle(PageRenderer2 page, RenderContext context, AxisScale3 axis) {
+	private static void DrawAxisTitle(PageRenderer2 page, Canvas context, AxisScale3 axis) {
 		if (page.HeaderAccess().fyp()) {
 			return;
 		}
@@ -936,7 +936,7 @@ internal partial struct LayoutEngine {
 		return along + rise;
 	}
 
-	private static void ReserveAxisTitleSpace(RenderContext context, AxisScale3 axis, System.Drawing.Rectangle plotArea, ref System.Drawing.Rectangle bounds, bool fromRight) {
+	private static void ReserveAxisTitleSpace(Canvas context, AxisScale3 axis, System.Drawing.Rectangle plotArea, ref System.Drawing.Rectangle bounds, bool fromRight) {
 		bool originalSide = fromRight;
 		PageRenderer2 page = axis.Renderer();
 		if (axis.aoxr() == ScaleMode.Center) {
@@ -1021,7 +1021,7 @@ internal partial struct LayoutEngine {
 		spr5313.pzd(page, bounds, fromRight);
 	}
 
-	private static void ReserveDepthTitleSpace(RenderContext context, AxisScale3 axis, ref System.Drawing.Rectangle bounds) {
+	private static void ReserveDepthTitleSpace(Canvas context, AxisScale3 axis, ref System.Drawing.Rectangle bounds) {
 		if (GeometryHelper2.acfq(bounds)) {
 			return;
 		}

@@ -260,7 +260,7 @@ internal struct LayoutHelper
         return false;
     }
 
-    internal static void DrawPolygonSet(RenderContext context, SheetPreview preview, bool vertical)
+    internal static void DrawPolygonSet(Canvas context, SheetPreview preview, bool vertical)
     {
         if (IsTopViewMode(preview))
             return;
@@ -551,7 +551,7 @@ internal struct LayoutHelper
         return (int)(crossValue / (maximum - minimum) * length);
     }
 
-    private static void DrawOutline(RenderContext context, SheetPreview preview, PointF[] corners, bool vertical)
+    private static void DrawOutline(Canvas context, SheetPreview preview, PointF[] corners, bool vertical)
     {
         // The outline is drawn only for a positive elevation, matching the floor condition in the
         // horizontal layout.
@@ -583,7 +583,7 @@ internal struct LayoutHelper
         return (int)axis.GetBaseUnitMode() == 0 && axis.GetOrientation() == Orientation.TimeScale;
     }
 
-    private static void DrawTickMarks(RenderContext context, AxisRange axis, PointF[] corners)
+    private static void DrawTickMarks(Canvas context, AxisRange axis, PointF[] corners)
     {
         SheetPreview owner = axis.GetOwner();
         ValueScale scale = axis.GetScale();

@@ -43,7 +43,7 @@ internal class LayoutItem : ElementBase {
     /// </summary>
     private bool boundsReady;
     public ShapeAdjustments placement;
-    private RenderContext context;
+    private Canvas context;
 
     internal bool IsLocked() {
         return isLocked;
@@ -422,7 +422,7 @@ internal class LayoutItem : ElementBase {
     /// old offset. Kinds without a case paint nothing. Only kind 30 falls through to the second
     /// switch, which picks a renderer by Command().
     /// </summary>
-    public virtual void Paint(RenderContext renderContext, bool adjustOffsets) {
+    public virtual void Paint(Canvas renderContext, bool adjustOffsets) {
         // This flag is shared with the layout bounds. If ComputeLayoutBounds ran first, the draw
         // bounds are not computed here and keep whatever value they last held.
         if (!boundsReady) {
@@ -901,11 +901,11 @@ internal class LayoutItem : ElementBase {
         }
     }
 
-    public RenderContext Context() {
+    public Canvas Context() {
         return context;
     }
 
-    public void SetContext(RenderContext value) {
+    public void SetContext(Canvas value) {
         context = value;
     }
 

@@ -17,7 +17,7 @@ internal struct LayoutRenderer
         {
             return;
         }
-        RenderContext context = data.GetRenderContext();
+        Canvas context = data.GetRenderContext();
         node.Layout().ApplyLayout();
         Rectangle bounds = node.Layout().bounds;
         using (Brush brush = BrushFactory2.CreateBrush(node.Layout().BorderPainter(), ImageUtil.ToRectangleF(bounds)))
@@ -48,7 +48,7 @@ internal struct LayoutRenderer
         {
             return;
         }
-        RenderContext context = data.GetRenderContext();
+        Canvas context = data.GetRenderContext();
         CellLayout layout = cursor.Engine();
         layout.ApplyLayout();
         Rectangle bounds = layout.bounds;
@@ -79,13 +79,13 @@ internal struct LayoutRenderer
         return size;
     }
 
-    public static Size MeasureText(RenderContext context, LayoutNode node, SizeF available)
+    public static Size MeasureText(Canvas context, LayoutNode node, SizeF available)
     {
         Size size = TextLayoutHelper.MeasureRotatedText(context, node.Text(), node.Rotation(), node.Layout().ResolvedFont(), available, node.HorizontalAlignment(), node.VerticalAlignment());
         return size;
     }
 
-    public static void DrawRotatedText(RenderContext context, Rectangle bounds, string text, int rotation, Font font, Color color, Alignment4 horizontal, Alignment4 vertical)
+    public static void DrawRotatedText(Canvas context, Rectangle bounds, string text, int rotation, Font font, Color color, Alignment4 horizontal, Alignment4 vertical)
     {
         StringFormat format = new StringFormat();
         format.Alignment = TextLayoutHelper.ToStringAlignment(horizontal);

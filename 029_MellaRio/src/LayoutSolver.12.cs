@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct LayoutSolver
 {
-	internal static void SolveLayout(RenderContext context, AxisScale3 axis, double maxValue, double minValue, bool checkSeriesKind, ArrayList values, TokenKind5 chartType, Rectangle bounds, bool isHorizontal, DataSeries2 series)
+	internal static void SolveLayout(Canvas context, AxisScale3 axis, double maxValue, double minValue, bool checkSeriesKind, ArrayList values, TokenKind5 chartType, Rectangle bounds, bool isHorizontal, DataSeries2 series)
 	{
 		if (axis.__n3fdba35f04dc8c462986c992())
 		{

@@ -230,7 +230,7 @@ internal partial struct LayoutSolver
 	/// <summary>
 	/// Returns the space taken by the labels of the axis, measured on the widest label.
 	/// </summary>
-	internal static int MeasureLabelWidth(RenderContext context, AxisScale3 scale, bool horizontal, DataSeries2 series, System.Drawing.Rectangle bounds)
+	internal static int MeasureLabelWidth(Canvas context, AxisScale3 scale, bool horizontal, DataSeries2 series, System.Drawing.Rectangle bounds)
 	{
 		if (scale.__n6f4b6612125fb3a0daecd279() == Orientation.None)
 		{

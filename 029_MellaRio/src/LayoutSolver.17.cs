@@ -1,5 +1,5 @@
 internal partial struct LayoutSolver {
-    internal static void WriteRecordValues(RenderContext context, AxisScale3 axis, System.Collections.ArrayList values, System.Drawing.Rectangle bounds, TokenKind5 kind, SegmentCollection series, bool flag) {
+    internal static void WriteRecordValues(Canvas context, AxisScale3 axis, System.Collections.ArrayList values, System.Drawing.Rectangle bounds, TokenKind5 kind, SegmentCollection series, bool flag) {
         values.Clear();
         PageRenderer2
             renderer = axis.GetRenderer();

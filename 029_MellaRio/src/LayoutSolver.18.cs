@@ -1,6 +1,6 @@
 internal partial struct LayoutSolver
 {
-	private static void BuildPivotLayout(RenderContext context, AxisScale3 scale, System.Drawing.Rectangle bounds, TokenKind5 kind, SegmentCollection segments, bool vertical)
+	private static void BuildPivotLayout(Canvas context, AxisScale3 scale, System.Drawing.Rectangle bounds, TokenKind5 kind, SegmentCollection segments, bool vertical)
 	{
 		PageRenderer2 page = scale.GetPage();
 		System.Collections.ArrayList ticks = scale.MajorTicks;

@@ -17,7 +17,7 @@ internal partial struct LayoutSolver
         }
         return result;
     }
-    internal static void ArrangeSegment(RenderContext context, AxisScale3 scale, double maxValue, double minValue, ArrayList ticks, TokenKind5 kind, Rectangle bounds, bool horizontal, DataSeries2 series)
+    internal static void ArrangeSegment(Canvas context, AxisScale3 scale, double maxValue, double minValue, ArrayList ticks, TokenKind5 kind, Rectangle bounds, bool horizontal, DataSeries2 series)
     {
         double startMax = maxValue;
         double startMin = minValue;
@@ -221,7 +221,7 @@ internal partial struct LayoutSolver
         }
         return -(int)Math.Ceiling(-value);
     }
-    private static int MeasureOffset(RenderContext context, AxisScale3 scale, bool horizontal, DataSeries2 series, Rectangle bounds)
+    private static int MeasureOffset(Canvas context, AxisScale3 scale, bool horizontal, DataSeries2 series, Rectangle bounds)
     {
         int formatKey = 18;
         if (scale.LabelOrientation() == Orientation.None)

@@ -19,7 +19,7 @@ internal partial struct LayoutSolver
 		// anti-aliased text below can restore it.
 		TextRenderingHint originalHint = renderer.__nd59eced1ded07f84c145592f().__n4523540f1504cd17100c4835();
 		ChartRenderer.RenderSeries(renderer);
-		RenderContext context = renderer.__nd59eced1ded07f84c145592f();
+		Canvas context = renderer.__nd59eced1ded07f84c145592f();
 		SegmentCollection sheets = renderer.Sheets();
 		// A page with no sheets, or whose sheets have no children, stops here after the series
 		// pass. The axes, legend and overlay are then never drawn.

@@ -280,7 +280,7 @@ internal partial struct LayoutSolver
     /// Reserves title and label space for one axis. In the first branch of each case the plot
     /// rectangle on the page grows outward; otherwise bounds shrink inward to make room.
     /// </summary>
-    private static void ApplyPadding(PageRenderer2 page, RenderContext context, AxisScale3 scale, Size titleSize, Size labelSize, ref Rectangle bounds, bool horizontal)
+    private static void ApplyPadding(PageRenderer2 page, Canvas context, AxisScale3 scale, Size titleSize, Size labelSize, ref Rectangle bounds, bool horizontal)
     {
         if (horizontal)
         {

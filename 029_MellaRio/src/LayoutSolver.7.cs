@@ -8,7 +8,7 @@ internal partial struct LayoutSolver
     /// Reserves room for a child block of the given size on the page or inside the bounds,
     /// depending on the axis placement.
     /// </summary>
-    private static void ArrangeChild(PageRenderer2 page, RenderContext context, AxisScale3 axis, Size size, int gap, ref Rectangle bounds, bool horizontal, bool unused)
+    private static void ArrangeChild(PageRenderer2 page, Canvas context, AxisScale3 axis, Size size, int gap, ref Rectangle bounds, bool horizontal, bool unused)
     {
         bool onPage;
         bool stacked;

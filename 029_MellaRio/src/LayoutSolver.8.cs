@@ -2,7 +2,7 @@ using System.Drawing;
 
 internal partial struct LayoutSolver
 {
-	private static void ApplyAutoFit(RenderContext A_0, PageRenderer2 A_1, DataSeries2 A_2, DataSeries2 A_3, ref Rectangle A_4)
+	private static void ApplyAutoFit(Canvas A_0, PageRenderer2 A_1, DataSeries2 A_2, DataSeries2 A_3, ref Rectangle A_4)
 	{
 		int key = 2;
 		if (A_2.IsSplitPie() || A_3.IsSplitPie())

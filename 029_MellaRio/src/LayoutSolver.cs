@@ -5,7 +5,7 @@ internal partial struct LayoutSolver
 {
     internal static void ArrangeLayout(PageRenderer2 page)
     {
-        RenderContext context = page.__nd59eced1ded07f84c145592f();
+        Canvas context = page.__nd59eced1ded07f84c145592f();
         SegmentCollection sheets = page.Sheets();
         if (page.Sheets().Count == 0)
         {

@@ -7,7 +7,7 @@ internal partial struct LineStyleRenderer
 	/// Nothing is drawn when the style is inactive. A new pen is created for each call and disposed
 	/// even if drawing throws.
 	/// </summary>
-	public static void DrawLineXY(RenderContext context, float x1, float y1, float x2, float y2, DataSeries style)
+	public static void DrawLineXY(Canvas context, float x1, float y1, float x2, float y2, DataSeries style)
 	{
 		if (style.IsActive)
 		{
@@ -23,12 +23,12 @@ internal partial struct LineStyleRenderer
 		}
 	}
 
-	public static void DrawLine(RenderContext context, PointF start, PointF end, DataSeries style)
+	public static void DrawLine(Canvas context, PointF start, PointF end, DataSeries style)
 	{
 		DrawLineXY(context, start.X, start.Y, end.X, end.Y, style);
 	}
 
-	public static void DrawRectangle(RenderContext context, RectangleF rect, DataSeries style)
+	public static void DrawRectangle(Canvas context, RectangleF rect, DataSeries style)
 	{
 		DrawRectangleXY(context, rect.X, rect.Y, rect.Width, rect.Height, style);
 	}
@@ -45,7 +45,7 @@ internal partial struct LineStyleRenderer
 	/// <summary>
 	/// Width and height are passed through unchanged to the context's DrawRectangle.
 	/// </summary>
-	public static void DrawRectangleXY(RenderContext context, float x, float y, float width, float height, DataSeries style)
+	public static void DrawRectangleXY(Canvas context, float x, float y, float width, float height, DataSeries style)
 	{
 		if (style.IsActive)
 		{
@@ -229,7 +229,7 @@ internal partial struct LineStyleRenderer
 		return pen;
 	}
 
-	public static void DrawLine(RenderContext context, Point start, Point end, DataSeries style)
+	public static void DrawLine(Canvas context, Point start, Point end, DataSeries style)
 	{
 		// Integer coordinates convert exactly to float, so these overloads simply delegate to the
 		// float versions.
@@ -238,7 +238,7 @@ internal partial struct LineStyleRenderer
 		DrawLine(context, startF, endF, style);
 	}
 
-	public static void DrawRectangle(RenderContext context, Rectangle rect, DataSeries style)
+	public static void DrawRectangle(Canvas context, Rectangle rect, DataSeries style)
 	{
 		RectangleF rectF = new RectangleF(rect.X, rect.Y, rect.Width, rect.Height);
 		DrawRectangle(context, rectF, style);

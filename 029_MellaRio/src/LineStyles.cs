@@ -5,7 +5,7 @@ using System.Windows.Forms;
 internal struct LineStyles
 {
     // Methods
-    public static void DrawSegment(RenderContext context, float x1, float y1, float x2, float y2, ByteStream style)
+    public static void DrawSegment(Canvas context, float x1, float y1, float x2, float y2, ByteStream style)
     {
         // An invisible style draws nothing and creates no pen.
         if (style.IsVisible())
@@ -17,12 +17,12 @@ internal struct LineStyles
         }
     }
 
-    public static void DrawLine(RenderContext context, PointF start, PointF end, ByteStream style)
+    public static void DrawLine(Canvas context, PointF start, PointF end, ByteStream style)
     {
         LineStyles.DrawSegment(context, start.X, start.Y, end.X, end.Y, style);
     }
 
-    public static void DrawRectangle(RenderContext context, RectangleF rectangle, ByteStream style)
+    public static void DrawRectangle(Canvas context, RectangleF rectangle, ByteStream style)
     {
         LineStyles.DrawStyledSegment(context, rectangle.X, rectangle.Y, rectangle.Width, rectangle.Height, style);
     }
@@ -40,7 +40,7 @@ internal struct LineStyles
     /// Despite the segment-style name, this draws the outline of a whole rectangle at (x, y) with
     /// the given size.
     /// </summary>
-    public static void DrawStyledSegment(RenderContext context, float x, float y, float width, float height, ByteStream style)
+    public static void DrawStyledSegment(Canvas context, float x, float y, float width, float height, ByteStream style)
     {
         if (style.IsVisible())
         {
@@ -162,14 +162,14 @@ internal struct LineStyles
         return pen;
     }
 
-    public static void DrawLine(RenderContext context, Point start, Point end, ByteStream style)
+    public static void DrawLine(Canvas context, Point start, Point end, ByteStream style)
     {
         // Integer points convert exactly to float points, so this draws the same line as the
         // PointF overload.
         LineStyles.DrawLine(context, new PointF(start.X, start.Y), new PointF(end.X, end.Y), style);
     }
 
-    public static void DrawRectangle(RenderContext context, Rectangle rectangle, ByteStream style)
+    public static void DrawRectangle(Canvas context, Rectangle rectangle, ByteStream style)
     {
         LineStyles.DrawRectangle(context, new RectangleF(rectangle.X, rectangle.Y, rectangle.Width, rectangle.Height), style);
     }

@@ -467,7 +467,7 @@ internal class EmfExportJob : ElementBase
 
     private Stream m_stream;
 
-    private RenderContext m_context;
+    private Canvas m_context;
 
     private string m_fileName = "";
     #endregion
@@ -510,12 +510,12 @@ internal class EmfExportJob : ElementBase
         m_height = height;
     }
 
-    public RenderContext GetContext()
+    public Canvas GetContext()
     {
         return m_context;
     }
 
-    public void SetContext(RenderContext context)
+    public void SetContext(Canvas context)
     {
         m_context = context;
     }
@@ -551,7 +551,7 @@ internal class EmfExportJob : ElementBase
 /// </summary>
 internal class BorderOutline : ShapeRenderer3
 {
-    internal BorderOutline(RenderContext context, float x, float y, LayoutItem item)
+    internal BorderOutline(Canvas context, float x, float y, LayoutItem item)
         : base(context, x, y, item)
     {
     }

@@ -6,7 +6,7 @@ using System.Drawing.Text;
 
 internal struct HeaderLayoutPainter
 {
-    internal static void DrawColumnLabels(RenderContext context, PageScroller style, int left, int top, int width, bool leftToRight)
+    internal static void DrawColumnLabels(Canvas context, PageScroller style, int left, int top, int width, bool leftToRight)
     {
         if (!style.Sheet().IsLayoutDirty() || style.Sheet().HeaderAccess().IsHidden())
         {
@@ -171,7 +171,7 @@ internal struct HeaderLayoutPainter
         }
     }
 
-    private static void DrawCategoryLevels(RenderContext context, ArrayList[] levels, float startX, float startY, float levelSpacing, bool downward, AxisScale3 axis, double columnWidth, PageScroller style, Alignment4 verticalAlignment, float lineTop, Rectangle bounds, bool flag)
+    private static void DrawCategoryLevels(Canvas context, ArrayList[] levels, float startX, float startY, float levelSpacing, bool downward, AxisScale3 axis, double columnWidth, PageScroller style, Alignment4 verticalAlignment, float lineTop, Rectangle bounds, bool flag)
     {
         PageRenderer2 sheet = style.Sheet();
         int rotation = 0;
@@ -230,7 +230,7 @@ internal struct HeaderLayoutPainter
         }
     }
 
-    internal static Size MeasureLabelList(RenderContext context, IList labels, int rotation, PageScroller style, SizeF maxSize)
+    internal static Size MeasureLabelList(Canvas context, IList labels, int rotation, PageScroller style, SizeF maxSize)
     {
         PageRenderer2 sheet = style.Sheet();
         int width = 0;
@@ -252,7 +252,7 @@ internal struct HeaderLayoutPainter
         return new Size(width, height);
     }
 
-    private static void DrawNestedTicks(RenderContext context, IEntryList entries, float startX, float top, float bottom, bool downward, AxisScale3 axis, double columnWidth)
+    private static void DrawNestedTicks(Canvas context, IEntryList entries, float startX, float top, float bottom, bool downward, AxisScale3 axis, double columnWidth)
     {
         float x = startX;
         for (int index = 0; index < entries.Count; index++)
@@ -272,7 +272,7 @@ internal struct HeaderLayoutPainter
         }
     }
 
-    internal static Size MeasureHeaderSize(RenderContext context, PageScroller style)
+    internal static Size MeasureHeaderSize(Canvas context, PageScroller style)
     {
         int width;
         int height;
@@ -310,7 +310,7 @@ internal struct HeaderLayoutPainter
         return new Size(width, height * style.Sheet().SheetsView().Count);
     }
 
-    private static SizeF MeasureSeriesNames(RenderContext context, PageScroller style)
+    private static SizeF MeasureSeriesNames(Canvas context, PageScroller style)
     {
         SegmentCollection seriesList = style.Sheet().Sheets();
         SizeF result = new SizeF(0f, 0f);
@@ -330,7 +330,7 @@ internal struct HeaderLayoutPainter
         return result;
     }
 
-    internal static int ComputeHeaderHeight(RenderContext context, PageScroller style, Rectangle bounds)
+    internal static int ComputeHeaderHeight(Canvas context, PageScroller style, Rectangle bounds)
     {
         PageRenderer2 sheet = style.Sheet();
         Size sampleSize = TextMeasurer2.MeasureTextSize(context, RecordTableEnumerator.GetString("", 15), style.Font());

@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct ChartLayout3
 {
-    private static void StrokeClippedPolyline(RenderContext context, Pen pen, PointF[] arr, float tickLength)
+    private static void StrokeClippedPolyline(Canvas context, Pen pen, PointF[] arr, float tickLength)
     {
         // With an empty array all four bounds stay 0, so both ranges are 0 and tickLength is
         // passed through unchanged.
@@ -71,7 +71,7 @@ internal partial struct ChartLayout3
         return false;
     }
 
-    internal static ArrayList BuildLayoutSegments(RenderContext context, DataSeries2 series, Rectangle rect, float y, double baseValue, int pointCount)
+    internal static ArrayList BuildLayoutSegments(Canvas context, DataSeries2 series, Rectangle rect, float y, double baseValue, int pointCount)
     {
         PageRenderer2 renderer = series.GetRenderer();
         TokenKind5[] kinds = new TokenKind5[2];

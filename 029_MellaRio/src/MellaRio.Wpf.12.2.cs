@@ -8,7 +8,7 @@ internal partial struct PieChartRenderer
     /// Runs the layout at least once per call; when the plot area is auto-sized it also shrinks
     /// drawingBounds in place, so the caller's rectangle is changed.
     /// </summary>
-    internal static void LayoutNodes(RenderContext row, ChartData autoShape, ref Rectangle drawingBounds, DataSeries3 op)
+    internal static void LayoutNodes(Canvas row, ChartData autoShape, ref Rectangle drawingBounds, DataSeries3 op)
     {
         LayoutNodes(row, autoShape, drawingBounds, op);
         if (op.GetChart().GetPlotArea().GetIsAutoSize())
@@ -179,13 +179,13 @@ internal partial struct PieChartRenderer
         return maxValue;
     }
 
-    internal static void LayoutNodes(RenderContext row, ChartData autoShape, Rectangle drawingBounds, DataSeries3 op)
+    internal static void LayoutNodes(Canvas row, ChartData autoShape, Rectangle drawingBounds, DataSeries3 op)
     {
         var bounds = new RectangleF(drawingBounds.X, drawingBounds.Y, drawingBounds.Width, drawingBounds.Height);
         LayoutNodes(row, autoShape, bounds, op);
     }
 
-    internal static void LayoutNodes(RenderContext row, ChartData autoShape, RectangleF drawingBounds, DataSeries3 op)
+    internal static void LayoutNodes(Canvas row, ChartData autoShape, RectangleF drawingBounds, DataSeries3 op)
     {
         // Builds each label box from the slice angle, the explosion and the label position, and
         // stores the mid-angle, edge point and bounds on the point's label data.

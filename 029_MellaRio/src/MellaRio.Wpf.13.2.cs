@@ -8,7 +8,7 @@ internal partial struct LabelRenderer2
     /// Returns the widest rendered width among all axis values, measured with the label font; 0
     /// when the axis has no values.
     /// </summary>
-    private static float ComputeExtent(RenderContext context, AxisScale2 axis, DataSeries3 series)
+    private static float ComputeExtent(Canvas context, AxisScale2 axis, DataSeries3 series)
     {
         ChartData chart = axis.ncy();
         ArrayList values = axis.nce;
@@ -76,7 +76,7 @@ internal partial struct LabelRenderer2
     /// Returns one integer rectangle enclosing every label box placed along the axis, or
     /// Rectangle.Empty when no box has positive size.
     /// </summary>
-    internal static Rectangle ComputeItemBounds(RenderContext context, AxisScale2 axis, int count, bool fixedStep)
+    internal static Rectangle ComputeItemBounds(Canvas context, AxisScale2 axis, int count, bool fixedStep)
     {
         // Works on a copy of the value list, so the axis list itself is not touched here.
         ArrayList values = (ArrayList)axis.nce.Clone();

@@ -1,5 +1,5 @@
 internal partial struct LayoutEngine {
-    private static void RenderSeries(RenderContext context, AxisRange axis, System.Drawing.Rectangle bounds, TokenKind kind, RowCollection rows, bool reverse) {
+    private static void RenderSeries(Canvas context, AxisRange axis, System.Drawing.Rectangle bounds, TokenKind kind, RowCollection rows, bool reverse) {
         System.Collections.ArrayList categories;
         int groupSize;
         bool useIndices = false;

@@ -13,7 +13,7 @@ internal partial struct ArcLayout
     /// Fills each stacked series band and queues its data-label anchors into labels as {series
     /// index, point index, position, axis}; point lists of fewer than two points are skipped.
     /// </summary>
-    private static void DrawTreeLinks(RenderContext context, System.Collections.IList series, System.Collections.IList pointLists, float baseY, bool drawDropLines, ByteStream dropLineStyle, System.Collections.ArrayList labels, AxisScale axis, System.Drawing.Rectangle plotArea)
+    private static void DrawTreeLinks(Canvas context, System.Collections.IList series, System.Collections.IList pointLists, float baseY, bool drawDropLines, ByteStream dropLineStyle, System.Collections.ArrayList labels, AxisScale axis, System.Drawing.Rectangle plotArea)
     {
         // The clip starts one pixel below the plot top and reaches one pixel past its bottom, so
         // the outline along baseY is not cut off.

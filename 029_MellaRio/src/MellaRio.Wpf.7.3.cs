@@ -7,7 +7,7 @@ internal partial struct ArcLayout
     /// Lays out one 3D bar per series and category on a horizontal category axis, drawing each
     /// series' polygons and then its labels before moving to the next series.
     /// </summary>
-    internal static void BuildContourPoints(RenderContext context, PlotContext plot, float depth, double baseValue, int pointCount)
+    internal static void BuildContourPoints(Canvas context, PlotContext plot, float depth, double baseValue, int pointCount)
     {
         if (pointCount < 2)
         {

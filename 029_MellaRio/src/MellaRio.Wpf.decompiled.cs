@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct LabelLayout2
 {
-    private static ArrayList LayoutBars(RenderContext context, SheetPreview preview, DataPoint point, Rectangle plotArea, float originX, double crossValue)
+    private static ArrayList LayoutBars(Canvas context, SheetPreview preview, DataPoint point, Rectangle plotArea, float originX, double crossValue)
     {
         AxisKind axisKind = point.GetAxisKind();
         TokenKind barKind = TokenKind.Bar;

@@ -6,7 +6,7 @@ using System;
 /// </summary>
 internal class MirroredArrowShape : ShapeRenderer3
 {
-	internal MirroredArrowShape(RenderContext context, float x, float y, LayoutItem item) : base(context, x, y, item)
+	internal MirroredArrowShape(Canvas context, float x, float y, LayoutItem item) : base(context, x, y, item)
 	{
 		// Transforms the target by the box size, so the flipped drawing stays inside the same
 		// bounds. For example, case 3 maps (x, y) to (W - x, H - y). Case 1 and other values leave

@@ -9,7 +9,7 @@ using System.Drawing.Drawing2D;
 /// </summary>
 internal class MirroredCalloutShape : ShapeRenderer3
 {
-	internal MirroredCalloutShape(RenderContext context, float x, float y, LayoutItem item) : base(context, x, y, item)
+	internal MirroredCalloutShape(Canvas context, float x, float y, LayoutItem item) : base(context, x, y, item)
 	{
 		// FlipMode 4 mirrors horizontally, 2 flips vertically and 3 does both; any other value
 		// leaves the target untransformed. The transform is applied once, here, so every later

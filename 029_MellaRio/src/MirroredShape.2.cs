@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal class MirroredShape : ShapeBase
 {
-    internal MirroredShape(RenderContext A_0, float A_1, float A_2, ShapeStyle A_3) :
+    internal MirroredShape(Canvas A_0, float A_1, float A_2, ShapeStyle A_3) :
         base(A_0, A_1, A_2, A_3)
     {
         switch (ShapeContext.acwe)

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 
 internal class MirroredShape: ShapeRenderer3 {
-	internal MirroredShape(RenderContext context, float startX, float startY, LayoutItem item): base(context, startX, startY, item) {
+	internal MirroredShape(Canvas context, float startX, float startY, LayoutItem item): base(context, startX, startY, item) {
 		if (Shape.aoop == 1 || Shape.aoop == 4) {
 			Matrix flip = new Matrix(-1, 0, 0, 1, Shape.ResolveDrawBounds().Width, 0);
 			Target.__n6b86b273ff34fce19d6b804e(flip);

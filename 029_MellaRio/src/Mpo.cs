@@ -500,7 +500,7 @@ internal class ElementStyle
 }
 internal class TrapezoidShape : ShapeRenderer3
 {
-	internal TrapezoidShape(RenderContext A_0, float A_1, float A_2, LayoutItem A_3)
+	internal TrapezoidShape(Canvas A_0, float A_1, float A_2, LayoutItem A_3)
 		: base(A_0, A_1, A_2, A_3)
 	{
 	}
@@ -538,7 +538,7 @@ internal class TrapezoidShape : ShapeRenderer3
 }
 internal class BatteryShape : ShapeRenderer3
 {
-	internal BatteryShape(RenderContext A_0, float A_1, float A_2, LayoutItem A_3)
+	internal BatteryShape(Canvas A_0, float A_1, float A_2, LayoutItem A_3)
 		: base(A_0, A_1, A_2, A_3)
 	{
 	}

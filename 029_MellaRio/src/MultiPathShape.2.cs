@@ -3,7 +3,7 @@ using System.Drawing.Drawing2D;
 
 internal class MultiPathShape : ShapeBase
 {
-	internal MultiPathShape( RenderContext shp, float width, float height, ShapeStyle ownerObject ) : base( shp, width, height, ownerObject )
+	internal MultiPathShape( Canvas shp, float width, float height, ShapeStyle ownerObject ) : base( shp, width, height, ownerObject )
 	{
 		
 	}

@@ -8,7 +8,7 @@ using System.Drawing.Drawing2D;
 /// </summary>
 internal class MultiPathShape2 : ShapeRenderer2
 {
-    internal MultiPathShape2(RenderContext context, float x, float y, ShapeNode node)
+    internal MultiPathShape2(Canvas context, float x, float y, ShapeNode node)
       : base(context, x, y, node)
     {
     }

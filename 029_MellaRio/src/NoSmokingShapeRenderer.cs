@@ -5,7 +5,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 
 internal class NoSmokingShapeRenderer : ShapeRenderer3
 {
-    internal NoSmokingShapeRenderer(RenderContext context, float x, float y, LayoutItem item)
+    internal NoSmokingShapeRenderer(Canvas context, float x, float y, LayoutItem item)
         : base(context, x, y, item)
     {
     }

@@ -25,7 +25,7 @@ internal class NotchedArrowShape : ElementRenderer
 		4050
 	};
 
-	internal NotchedArrowShape(RenderContext context, float x, float y, DiagramShape shape)
+	internal NotchedArrowShape(Canvas context, float x, float y, DiagramShape shape)
 		: base(context, x, y, shape)
 	{
 	}

@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal class NotchedRectangleShape : ShapeRenderer3
 {
-	internal NotchedRectangleShape(RenderContext pattern, float imageWidth, float imageHeight, LayoutItem shapeProperty) 
+	internal NotchedRectangleShape(Canvas pattern, float imageWidth, float imageHeight, LayoutItem shapeProperty) 
 		: base(pattern, imageWidth, imageHeight, shapeProperty)
 	{
 	}

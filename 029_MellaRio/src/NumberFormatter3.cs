@@ -8,7 +8,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 
 
-internal static class NumberFormatter3
+internal static partial class NumberFormatter3
 {
     private static readonly string[] FormatPatterns;
 

@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 internal class OrientationPainter : ShapeRenderer3
 {
     // Methods
-    internal OrientationPainter(RenderContext A_0, float A_1, float A_2, LayoutItem A_3)
+    internal OrientationPainter(Canvas A_0, float A_1, float A_2, LayoutItem A_3)
         : base(A_0, A_1, A_2, A_3)
     {
         ShapeKind2 prstGeom = Shape.Direction;

@@ -8,7 +8,7 @@ using System.Drawing.Drawing2D;
 /// </summary>
 internal class OrientedGauge : ShapeRenderer3
 {
-    internal OrientedGauge(RenderContext context, float startX, float startY, LayoutItem item) : base(context, startX, startY, item)
+    internal OrientedGauge(Canvas context, float startX, float startY, LayoutItem item) : base(context, startX, startY, item)
     {
         // Matrices map (x,y) to (a*x+c*y+e, b*x+d*y+f); const_3 flips both axes, const_2 only
         // vertically, const_4 only horizontally, each translated back into the draw bounds. Any

@@ -19,7 +19,7 @@ using System.Drawing.Imaging;
 /// </summary>
 internal class OrientedIcon : ShapeRenderer3
 {
-	internal OrientedIcon(RenderContext context, float x, float y, LayoutItem item)
+	internal OrientedIcon(Canvas context, float x, float y, LayoutItem item)
     : base(context, x, y, item)
 	{
 		Matrix matrix;

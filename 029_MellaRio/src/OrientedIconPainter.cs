@@ -4,7 +4,7 @@
 /// </summary>
 internal class OrientedIconPainter : ShapeRenderer3
 {
-	internal OrientedIconPainter(RenderContext context, float startX, float startY, LayoutItem shape)
+	internal OrientedIconPainter(Canvas context, float startX, float startY, LayoutItem shape)
 		: base(context, startX, startY, shape)
 	{
 		switch (Shape.Direction)

@@ -145,7 +145,7 @@ internal class OrientedMatrixLayer : ShapeRenderer3
         Target.SetSmoothingMode(smoothingMode);
     }
 
-    internal OrientedMatrixLayer(RenderContext context, float startX, float startY, LayoutItem shape)
+    internal OrientedMatrixLayer(Canvas context, float startX, float startY, LayoutItem shape)
         : base(context, startX, startY, shape)
     {
         Matrix matrix;

@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal class OrientedShape : ShapeRenderer3
 {
-    internal OrientedShape(RenderContext target, float x, float y, LayoutItem shape) : base(target, x, y, shape)
+    internal OrientedShape(Canvas target, float x, float y, LayoutItem shape) : base(target, x, y, shape)
     {
         // A flip is applied once to the whole render target, around the draw bounds. A scale of -1
         // is paired with a translation by the full width or height, so the mirrored shape lands

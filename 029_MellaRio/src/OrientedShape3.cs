@@ -8,7 +8,7 @@ using System.Drawing.Drawing2D;
 /// </summary>
 internal class OrientedShape3 : ShapeRenderer3
 {
-	internal OrientedShape3(RenderContext context, float left, float top, LayoutItem item)
+	internal OrientedShape3(Canvas context, float left, float top, LayoutItem item)
 		: base(context, left, top, item)
 	{
 		switch (Shape.FlipMode)

@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 internal class OutlineRenderer : ShapeRenderer3
 {
     // Methods
-    internal OutlineRenderer(RenderContext A_0, float A_1, float A_2, LayoutItem A_3) : base(A_0, A_1, A_2, A_3)
+    internal OutlineRenderer(Canvas A_0, float A_1, float A_2, LayoutItem A_3) : base(A_0, A_1, A_2, A_3)
     {
     }
 

@@ -52,7 +52,7 @@ internal class OutlinedTextPainter : TextBase
 		this.offsetY = dy;
 	}
 
-	public bool DrawText(RenderContext context, FontFamily fontFamily, FontStyle style, int emSize, string text, Point origin, StringFormat format)
+	public bool DrawText(Canvas context, FontFamily fontFamily, FontStyle style, int emSize, string text, Point origin, StringFormat format)
 	{
 		// The number of steps is the smaller of the two offsets. If either offset is zero nothing
 		// is drawn, yet the method still returns true.
@@ -81,7 +81,7 @@ internal class OutlinedTextPainter : TextBase
 		return true;
 	}
 
-	public bool DrawText(RenderContext context, FontFamily fontFamily, FontStyle style, int emSize, string text, Rectangle layoutRect, StringFormat format)
+	public bool DrawText(Canvas context, FontFamily fontFamily, FontStyle style, int emSize, string text, Rectangle layoutRect, StringFormat format)
 	{
 		int steps = Math.Min(Math.Abs(this.offsetX), Math.Abs(this.offsetY));
 		for (int step = 0; step < steps; step++)
@@ -104,7 +104,7 @@ internal class OutlinedTextPainter : TextBase
 		return true;
 	}
 
-	public bool MeasureText(RenderContext context, FontFamily fontFamily, FontStyle style, int emSize, string text, Point origin, StringFormat format, ref float width, ref float height)
+	public bool MeasureText(Canvas context, FontFamily fontFamily, FontStyle style, int emSize, string text, Point origin, StringFormat format, ref float width, ref float height)
 	{
 		GraphicsPath path = new GraphicsPath();
 		path.AddString(text, fontFamily, (int)style, emSize, origin, format);
@@ -128,7 +128,7 @@ internal class OutlinedTextPainter : TextBase
 		return true;
 	}
 
-	public bool MeasureText(RenderContext context, FontFamily fontFamily, FontStyle style, int emSize, string text, Rectangle layoutRect, StringFormat format, ref float width, ref float height)
+	public bool MeasureText(Canvas context, FontFamily fontFamily, FontStyle style, int emSize, string text, Rectangle layoutRect, StringFormat format, ref float width, ref float height)
 	{
 		GraphicsPath path = new GraphicsPath();
 		path.AddString(text, fontFamily, (int)style, emSize, layoutRect, format);

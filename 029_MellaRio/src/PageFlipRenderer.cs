@@ -8,7 +8,7 @@ using System.Drawing.Drawing2D;
 
 internal class PageFlipRenderer : ShapeBase
 {
-    internal PageFlipRenderer(RenderContext context, float x, float y, ShapeStyle style)
+    internal PageFlipRenderer(Canvas context, float x, float y, ShapeStyle style)
         : base(context, x, y, style) 
     {
         switch (this.ShapeContext.acwe)

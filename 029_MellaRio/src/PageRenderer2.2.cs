@@ -6,7 +6,7 @@ using System.IO;
 
 internal class PageRenderer2 : CellSink2
 {
-	private RenderContext canvas;
+	private Canvas canvas;
 
 	private AxisScale3 leftMargin;
 
@@ -758,7 +758,7 @@ internal class PageRenderer2 : CellSink2
 
 	internal bool IsDrawn => isDrawn;
 
-	public RenderContext Canvas
+	public Canvas Canvas
 	{
 		get
 		{
@@ -843,7 +843,7 @@ internal class PageRenderer2 : CellSink2
 				Size size = page.PageSize;
 				int width = size.Width;
 				Size size2 = page.PageSize;
-				RenderContext context = ImageExporter2.ExportImage(mode, width, size2.Height, ImageFormat.Emf, null, memoryStream, page);
+				Canvas context = ImageExporter2.ExportImage(mode, width, size2.Height, ImageFormat.Emf, null, memoryStream, page);
 				context.FlushPageCache();
 				if (memoryStream.Length != 0L)
 				{

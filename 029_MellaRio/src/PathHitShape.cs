@@ -99,7 +99,7 @@ internal class PathHitShape : IDisposable
     /// <param name="pen">画笔</param>
     /// <param name="brush">画刷</param>
     /// <param name="point">当前点</param>
-    public void Render(RenderContext context, Pen pen, Brush brush, DataPoint point)
+    public void Render(Canvas context, Pen pen, Brush brush, DataPoint point)
     {
         // The outline receives the path with a 0.5 flatness before the transform. The transform
         // then changes hitPath in place, so later Contains calls test the transformed points.

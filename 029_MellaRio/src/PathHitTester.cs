@@ -6,7 +6,7 @@ using System.Drawing;
     /// Returns false for an empty path; otherwise it passes on the extent minus the incoming
     /// offsets, converted to device units.
     /// </summary>
-    public static bool TryHitTestPath(RenderContext context,GraphicsPath path,ref float offsetX,ref float offsetY) {
+    public static bool TryHitTestPath(Canvas context,GraphicsPath path,ref float offsetX,ref float offsetY) {
       if(path.PathData.Points.Length<=0) {
         return false;
       }
@@ -48,7 +48,7 @@ using System.Drawing;
     /// Unlike TryHitTestPath, this adds minX and minY with their signs, so the result is maxX+minX
     /// rather than the width.
     /// </summary>
-    public static bool ConvertOffset(RenderContext context,GraphicsPath path,ref float offsetX,ref float offsetY) {
+    public static bool ConvertOffset(Canvas context,GraphicsPath path,ref float offsetX,ref float offsetY) {
       float maxX=0f;
       float maxY=0f;
       float minX=0f;
@@ -83,7 +83,7 @@ using System.Drawing;
     /// document unit, 1/25.4 inch per millimeter; for example, 72 points at 96 dpi gives 96.
     /// Unhandled units return false and leave the results unchanged.
     /// </summary>
-    public static bool ConvertOffset(RenderContext context,float valueX,float valueY,ref float resultX,ref float resultY) {
+    public static bool ConvertOffset(Canvas context,float valueX,float valueY,ref float resultX,ref float resultY) {
       GraphicsUnit graphicsUnit=context.GetPageUnit();
       float dpiX=context.GetDpiX();
       float dpiY=context.GetDpiY();

@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal class PentagonArrowShape : ElementRenderer
 {
-	internal PentagonArrowShape(RenderContext context, float x, float y, DiagramShape shape)
+	internal PentagonArrowShape(Canvas context, float x, float y, DiagramShape shape)
 		: base(context, x, y, shape)
 	{
 	}

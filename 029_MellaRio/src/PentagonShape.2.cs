@@ -1,6 +1,6 @@
 internal class PentagonShape : ShapeBase
 {
-	internal PentagonShape(RenderContext context, float left, float top, ShapeStyle style)
+	internal PentagonShape(Canvas context, float left, float top, ShapeStyle style)
 		: base(context, left, top, style)
 	{
 	}

@@ -9,7 +9,7 @@ using System.Windows.Forms;
 	/// </summary>
 	internal class PentagonShape : ShapeRenderer3
 	{
-		internal PentagonShape(RenderContext context, float offsetX, float offsetY, LayoutItem item) : base(context, offsetX, offsetY, item)
+		internal PentagonShape(Canvas context, float offsetX, float offsetY, LayoutItem item) : base(context, offsetX, offsetY, item)
 		{
 		}
 

@@ -422,7 +422,7 @@ internal class PieChart : IDisposable
 		}
 	}
 
-	public void Render(RenderContext context)
+	public void Render(Canvas context)
 	{
 		// This is a painter's order: shadows first, then sides (only when there is depth), then
 		// tops, so tops cover the sides.
@@ -434,7 +434,7 @@ internal class PieChart : IDisposable
 		TransformSlices(context);
 	}
 
-	public virtual void PaintChart(RenderContext context)
+	public virtual void PaintChart(Canvas context)
 	{
 		PageRenderer2 renderer = DataSeries.Renderer();
 		double total = 0d;
@@ -731,7 +731,7 @@ internal class PieChart : IDisposable
 		}
 	}
 
-	private void DrawLeaderLine(RenderContext context, RectangleF pieBounds, PieSlice slice, CanvasSurface surface, RectangleF labelRect, PointF anchor)
+	private void DrawLeaderLine(Canvas context, RectangleF pieBounds, PieSlice slice, CanvasSurface surface, RectangleF labelRect, PointF anchor)
 	{
 		RectangleF sliceBounds = slice.Bounds();
 		// The elbow is 5% of the slice radius. Example: width 200 gives 5.
@@ -1014,7 +1014,7 @@ internal class PieChart : IDisposable
 	/// Tests the line against both the top face and the bottom face of every slice. Any overlap
 	/// fails.
 	/// </summary>
-	private bool IsLineClear(RenderContext context, GraphicsPath line)
+	private bool IsLineClear(Canvas context, GraphicsPath line)
 	{
 		PieSlice[] array = SliceArray;
 		foreach (PieSlice slice in array)
@@ -1095,7 +1095,7 @@ internal class PieChart : IDisposable
 	/// fits when none of its rect falls there. Only the part of the rect inside the plot rectangle
 	/// is tested.
 	/// </summary>
-	private bool FitsLabel(RenderContext context, PieSlice slice, RectangleF labelRect)
+	private bool FitsLabel(Canvas context, PieSlice slice, RectangleF labelRect)
 	{
 		using (GraphicsPath area = new GraphicsPath())
 		{
@@ -1129,7 +1129,7 @@ internal class PieChart : IDisposable
 	/// failure after a run it returns the rect for offset - span / 2. Example: fits at 1.0 to 2.5
 	/// and failure at 3.0 give 3.0 - 1.0 = 2.0. It returns PointF.Empty when no run was closed.
 	/// </summary>
-	private PointF FindBestFit(RenderContext context, PieSlice slice, SizeF size, float angle)
+	private PointF FindBestFit(Canvas context, PieSlice slice, SizeF size, float angle)
 	{
 		float offset = 0f;
 		float span = 0f;
@@ -1560,7 +1560,7 @@ internal class PieChart : IDisposable
 	/// Draws the side walls back to front, starting with the slice that contains 270°, which
 	/// SliceArray holds first.
 	/// </summary>
-	protected void AdjustSliceAngles(RenderContext context)
+	protected void AdjustSliceAngles(Canvas context)
 	{
 		ArrayList arrayList = new ArrayList();
 		arrayList.AddRange(SliceArray);
@@ -1620,7 +1620,7 @@ internal class PieChart : IDisposable
 		((PieSlice)arrayList[back]).DrawSides(context);
 	}
 
-	protected void ShiftSlices(RenderContext context)
+	protected void ShiftSlices(Canvas context)
 	{
 		PieSlice[] array = SliceArray;
 		foreach (PieSlice slice in array)
@@ -1629,7 +1629,7 @@ internal class PieChart : IDisposable
 		}
 	}
 
-	protected void TransformSlices(RenderContext context)
+	protected void TransformSlices(Canvas context)
 	{
 		PieSlice[] array = SliceArray;
 		foreach (PieSlice slice in array)

@@ -6,7 +6,7 @@ using System.Drawing.Drawing2D;
 
 internal partial struct PieChartRenderer 
 {
-	private static void DrawConnector(RenderContext context, System.Drawing.RectangleF pieBounds, System.Collections.ArrayList obstacles, DataSeries series, System.Drawing.RectangleF labelBounds, PointF target, float margin)
+	private static void DrawConnector(Canvas context, System.Drawing.RectangleF pieBounds, System.Collections.ArrayList obstacles, DataSeries series, System.Drawing.RectangleF labelBounds, PointF target, float margin)
 	{
 		PointF center, probeEnd, left, top, right, bottom, elbow;
 		int region;
@@ -291,7 +291,7 @@ internal partial struct PieChartRenderer
 	/// Returns false at the first obstacle whose area overlaps the widened probe. An empty obstacle
 	/// list always yields true.
 	/// </summary>
-	private static bool IsPathClear(RenderContext context, GraphicsPath probe, System.Collections.ArrayList obstacles)
+	private static bool IsPathClear(Canvas context, GraphicsPath probe, System.Collections.ArrayList obstacles)
 	{
 		GraphicsPath obstacle;
 		Region overlap;
@@ -398,7 +398,7 @@ internal partial struct PieChartRenderer
 	private static void PlaceWithSpiralSearch(DataPoint3 point, RectangleF sliceBounds, double startAngle, double sweepAngle, double endAngle)
 	{
 		ChartData chart = point.GetChartData();
-		RenderContext context = chart.GetRenderContext();
+		Canvas context = chart.GetRenderContext();
 		Rectangle chartBounds = new Rectangle(0, 0, chart.GetWidth(), chart.GetHeight());
 		RectangleF moved, widened;
 		PointF pt;

@@ -9,7 +9,7 @@ internal partial struct PieChartRenderer
 	/// Draws each slice in turn, then places the labels in a second pass over the same points, so
 	/// both passes must walk the points in the same order and angles.
 	/// </summary>
-	private static void DrawPieSlices(RenderContext render, ChartData tuple, Rectangle plotBounds, DataSeries3 style)
+	private static void DrawPieSlices(Canvas render, ChartData tuple, Rectangle plotBounds, DataSeries3 style)
 	{
 		tuple.GetPictures();
 		int seriesSequence = style.GetSeriesIndex();

@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal partial struct PieChartRenderer {
    // Methods
-   private static void DrawPieChart(RenderContext context, ChartData chartData, Rectangle bounds, DataSeries3 series) {
+   private static void DrawPieChart(Canvas context, ChartData chartData, Rectangle bounds, DataSeries3 series) {
       int offsetX = chartData.GetOffsetX();
       int offset = chartData.GetOffset();
       chartData.GetOffsetY();

@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal partial struct PieChartRenderer
 {
-    private static void DrawBarOfPie(RenderContext canvas, ChartData chart, System.Drawing.Rectangle rect, DataSeries3 config)
+    private static void DrawBarOfPie(Canvas canvas, ChartData chart, System.Drawing.Rectangle rect, DataSeries3 config)
     {
         int radius = chart.GetOffsetX();
         int barSize = chart.GetOffset();

@@ -6,7 +6,7 @@ using System.Drawing.Drawing2D;
 internal partial struct PieChartRenderer
 {
     // Methods
-    private static void DrawSeries(RenderContext context, ChartData chart, Rectangle bounds, IList seriesList)
+    private static void DrawSeries(Canvas context, ChartData chart, Rectangle bounds, IList seriesList)
     {
         // seriesList must hold at least one series. The first series alone sets the start angle
         // and hole size for every ring.
@@ -188,7 +188,7 @@ internal partial struct PieChartRenderer
         }
     }
 
-    private static void DrawSeriesLayer(RenderContext context, ChartData chart, Rectangle bounds, IList seriesList)
+    private static void DrawSeriesLayer(Canvas context, ChartData chart, Rectangle bounds, IList seriesList)
     {
         DataSeries3 firstSeries = (DataSeries3)seriesList[0];
         int firstSliceAngle = firstSeries.GetFirstSliceAngle();

@@ -27,7 +27,7 @@ internal partial struct PieChartRenderer
 		return result;
 	}
 
-	internal static SizeF MeasureCellContent(RenderContext context, SeriesCollection seriesCollection, int seriesIndex, int pointIndex, double percent, float width, float height, double pointValue)
+	internal static SizeF MeasureCellContent(Canvas context, SeriesCollection seriesCollection, int seriesIndex, int pointIndex, double percent, float width, float height, double pointValue)
 	{
 		DataSeries3 series = seriesCollection.apay(seriesIndex);
 		ChartData chartData = series.kzu();
@@ -205,7 +205,7 @@ internal partial struct PieChartRenderer
 		return result;
 	}
 
-	internal static void DrawCellContent(RenderContext context, ChartData chartData, int seriesIndex, int pointIndex, double percent, RectangleF bounds, double pointValue)
+	internal static void DrawCellContent(Canvas context, ChartData chartData, int seriesIndex, int pointIndex, double percent, RectangleF bounds, double pointValue)
 	{
 		DataSeries3 series = chartData.GetPictures().apay(seriesIndex);
 		DataPoint3 point = series.lac().nai(pointIndex);

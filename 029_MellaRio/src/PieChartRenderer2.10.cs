@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal class PieChartRenderer2 : ShapeRenderer3
 {
-    internal PieChartRenderer2(RenderContext context, float startX, float startY, LayoutItem item) : base(context, startX, startY, item)
+    internal PieChartRenderer2(Canvas context, float startX, float startY, LayoutItem item) : base(context, startX, startY, item)
     {
     }
 

@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 internal class PieShape : ShapeBase
 {
     internal PieShape(
-      RenderContext context,
+      Canvas context,
       float left,
       float top,
       ShapeStyle style)

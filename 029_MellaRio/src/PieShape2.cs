@@ -1,6 +1,6 @@
 internal class PieShape2 : ShapeBase
 {
-    internal PieShape2(RenderContext context, float x, float y, ShapeStyle style) : base(context, x, y, style) {}
+    internal PieShape2(Canvas context, float x, float y, ShapeStyle style) : base(context, x, y, style) {}
 
     /// <summary>
     /// Fills the segment first and then strokes its outline, restoring the caller's smoothing mode

@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal class PlaqueShapeRenderer : ShapeRenderer3
 {
-    internal PlaqueShapeRenderer(RenderContext context, float x, float y, LayoutItem item)
+    internal PlaqueShapeRenderer(Canvas context, float x, float y, LayoutItem item)
         : base(context, x, y, item)
     {
     }

@@ -18,7 +18,7 @@ internal struct PlotLayout2
     /// location, x scale}. Points that are null, empty or hidden get a null slot in the drawn list
     /// so indexes stay aligned with the series points.
     /// </summary>
-    internal static ArrayList CollectSegments(RenderContext rc, DataSeries2 series, Rectangle vRectangle, float baseY, double crossValue, int count)
+    internal static ArrayList CollectSegments(Canvas rc, DataSeries2 series, Rectangle vRectangle, float baseY, double crossValue, int count)
     {
         PageRenderer2 chart = series.Owner();
         AxisKind axisKind = series.AxisGroup();
@@ -218,7 +218,7 @@ internal struct PlotLayout2
         return result;
     }
 
-    internal static void ClipPoints(RenderContext rc, DataSeries2 series, IList labelCoordinates, Rectangle area)
+    internal static void ClipPoints(Canvas rc, DataSeries2 series, IList labelCoordinates, Rectangle area)
     {
         // The area is inflated by one pixel so points on the plot border still get their markers
         // moved.

@@ -17,7 +17,7 @@ using System.Drawing.Drawing2D;
 /// </summary>
 internal class PointerShape : ShapeRenderer3
 {
-	internal PointerShape(RenderContext context, float x, float y, LayoutItem item)
+	internal PointerShape(Canvas context, float x, float y, LayoutItem item)
     : base(context, x, y, item)
 	{
 	}

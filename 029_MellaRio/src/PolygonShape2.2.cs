@@ -7,7 +7,7 @@ using System.Drawing;
 /// </summary>
 internal class PolygonShape2 : ElementRenderer
 {		
-	internal PolygonShape2(RenderContext context, float x, float y, DiagramShape shape) : base(context, x, y, shape)
+	internal PolygonShape2(Canvas context, float x, float y, DiagramShape shape) : base(context, x, y, shape)
 	{
 	}
 

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 
 internal class PolygonShape2 : ShapeRenderer2 {
-	internal PolygonShape2(RenderContext context, float x, float y, ShapeNode node)
+	internal PolygonShape2(Canvas context, float x, float y, ShapeNode node)
 		: base(context, x, y, node) {
 	}
 

@@ -114,7 +114,7 @@ internal partial class PresetGeometry : ElementRenderer
 	/// </summary>
 	private int[] adjustValues = new int[1] { 1800 };
 
-	internal PresetGeometry(RenderContext A_0, float A_1, float A_2, DiagramShape A_3)
+	internal PresetGeometry(Canvas A_0, float A_1, float A_2, DiagramShape A_3)
 		: base(A_0, A_1, A_2, A_3)
 	{
 	}

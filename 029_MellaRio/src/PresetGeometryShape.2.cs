@@ -72,7 +72,7 @@ internal class PresetGeometryShape : ShapeRenderer2
 
     #endregion
     #region method
-    internal PresetGeometryShape(RenderContext shape, float x1, float y1, ShapeNode pen)
+    internal PresetGeometryShape(Canvas shape, float x1, float y1, ShapeNode pen)
 		: base(shape, x1, y1, pen)
 	{
 	}

@@ -16,7 +16,7 @@ internal class PresetGeometryShape2 : ShapeRenderer2
     private int[] adjustments = new int[] { 1800 };
 
     // Methods
-    internal PresetGeometryShape2(RenderContext context, float x, float y, ShapeNode node)
+    internal PresetGeometryShape2(Canvas context, float x, float y, ShapeNode node)
         : base(context, x, y, node)
     {
     }

@@ -23,7 +23,7 @@ internal class PresetShape : ElementRenderer
 
 	private int[] adjustValues = new int[8] { 23400, 24400, 25200, 21600, 25200, 4050, 23400, 4050 };
 
-	internal PresetShape(RenderContext obj, float left, float top, DiagramShape effList)
+	internal PresetShape(Canvas obj, float left, float top, DiagramShape effList)
 		: base(obj, left, top, effList)
 	{
 	}

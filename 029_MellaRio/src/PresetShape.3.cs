@@ -18,7 +18,7 @@ internal class PresetShape : ShapeRenderer2
 
     private int[] adjustValues = new int[] { 13000, 19400, 7200 };
 
-    internal PresetShape(RenderContext context, float x, float y, ShapeNode node)
+    internal PresetShape(Canvas context, float x, float y, ShapeNode node)
         : base(context, x, y, node)
     {
     }

@@ -17,7 +17,7 @@ internal class PresetShape2 : ShapeRenderer2 {
     /// </summary>
     private int[] adjustValues = new int[]{-1800, 24300, -1800, 4050};
 
-    internal PresetShape2(RenderContext context, float offsetX, float offsetY, ShapeNode node) : base(context, offsetX, offsetY, node) {
+    internal PresetShape2(Canvas context, float offsetX, float offsetY, ShapeNode node) : base(context, offsetX, offsetY, node) {
     }
 
     internal override void __n5feceb66ffc86f38d952786c() {

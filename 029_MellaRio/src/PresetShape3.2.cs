@@ -96,7 +96,7 @@ internal class PresetShape3 : ElementRenderer
         7200
     };
 
-    internal PresetShape3(RenderContext _shape, float _left, float _top, DiagramShape _geometry) : base(_shape, _left, _top, _geometry)
+    internal PresetShape3(Canvas _shape, float _left, float _top, DiagramShape _geometry) : base(_shape, _left, _top, _geometry)
     {
     }
 

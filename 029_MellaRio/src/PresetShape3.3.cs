@@ -63,7 +63,7 @@ internal class PresetShape3 : ShapeRenderer2
 	/// </summary>
 	private int[] adjustValues = new int[] { -8280, 24300, -1800, 4050 };
 
-	internal PresetShape3(RenderContext context, float x, float y, ShapeNode node) : base(context, x, y, node)
+	internal PresetShape3(Canvas context, float x, float y, ShapeNode node) : base(context, x, y, node)
 	{
 	}
 

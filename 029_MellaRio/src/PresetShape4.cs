@@ -7,7 +7,7 @@ using System.Drawing.Text;
 
 internal class PresetShape4 : ShapeRenderer2
 {
-	internal PresetShape4(RenderContext context, float offsetX, float offsetY, ShapeNode shape) : base(context, offsetX, offsetY, shape)
+	internal PresetShape4(Canvas context, float offsetX, float offsetY, ShapeNode shape) : base(context, offsetX, offsetY, shape)
 	{
 	}
 	

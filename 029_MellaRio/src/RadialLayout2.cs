@@ -9,7 +9,7 @@ internal struct RadialLayout2
 	/// Returns one entry per non-null category: series index, category index, label position, label
 	/// axis, radius.
 	/// </summary>
-	internal static ArrayList LayoutRadialLabels(RenderContext A_0, DataSeries2 A_1, Rectangle A_2, int A_3)
+	internal static ArrayList LayoutRadialLabels(Canvas A_0, DataSeries2 A_1, Rectangle A_2, int A_3)
 	{
 		PageRenderer2 radarChart = A_1.aegz();
 		AxisKind radarChartType = A_1.aehs();
@@ -106,7 +106,7 @@ internal struct RadialLayout2
 		return array;
 	}
 
-	internal static void DrawLabelEntries(RenderContext A_0, PageRenderer2 A_1, ArrayList A_2)
+	internal static void DrawLabelEntries(Canvas A_0, PageRenderer2 A_1, ArrayList A_2)
 	{
 		for (int i = 0; i < A_2.Count; i++)
 		{
@@ -120,7 +120,7 @@ internal struct RadialLayout2
 		}
 	}
 
-	private static void AddFillRegion(RenderContext A_0, IList A_1, DataSeries2 A_2)
+	private static void AddFillRegion(Canvas A_0, IList A_1, DataSeries2 A_2)
 	{
 		PointF[] point = new PointF[A_1.Count];
 		for (int i = 0; i < A_1.Count; i++)

@@ -3,7 +3,7 @@
 /// </summary>
 class RadialSegmentPathBuilder:ShapeRenderer2
 	{
-	internal RadialSegmentPathBuilder(RenderContext context,float left,float top,ShapeNode node):base(context,left,top,node)
+	internal RadialSegmentPathBuilder(Canvas context,float left,float top,ShapeNode node):base(context,left,top,node)
 		{
 		}
 

@@ -12,7 +12,7 @@ internal class RangeImageExporter
 {
     public static void WriteImageFile(string A_0, ChartTheme A_1, RangeImage A_2, int A_3, int A_4)
     {
-        RenderContext a = null;
+        Canvas a = null;
         System.Drawing.Imaging.ImageFormat b;
         ElementBase c;
         System.IO.FileStream d = null;
@@ -48,7 +48,7 @@ internal class RangeImageExporter
     {
         System.Drawing.Imaging.ImageFormat a = A_0.ImageFormat;
         ElementBase b = new EmfExportJob(A_0, A_1, A_2, A_3, A_4);
-        RenderContext c = Render(A_3, A_4, null, a, A_0, b);
+        Canvas c = Render(A_3, A_4, null, a, A_0, b);
         if (c != null)
         {
             System.Drawing.Bitmap d = c.GetBitmap();
@@ -60,7 +60,7 @@ internal class RangeImageExporter
 
     public static void WriteImageFileWithSettings(string A_0, MellaRio.Core.Converter.Exporting.EMF.ConverterSetting A_1, ChartTheme A_2, RangeImage A_3, int A_4, int A_5)
     {
-        RenderContext a = null;
+        Canvas a = null;
         System.Drawing.Imaging.ImageFormat b;
         ElementBase c;
         System.IO.FileStream d = null;
@@ -94,7 +94,7 @@ internal class RangeImageExporter
 
     public static void WriteImageStream(System.IO.Stream A_0, MellaRio.Core.Converter.Exporting.EMF.ConverterSetting A_1, ChartTheme A_2, RangeImage A_3, int A_4, int A_5)
     {
-        RenderContext c = null;
+        Canvas c = null;
 
         if (A_0 != null)
         {
@@ -111,10 +111,10 @@ internal class RangeImageExporter
         return;
     }
 
-    private static RenderContext Render(int A_0, int A_1, System.IO.Stream A_2, System.Drawing.Imaging.ImageFormat A_3, MellaRio.Core.Converter.Exporting.EMF.ConverterSetting A_4, ElementBase A_5)
+    private static Canvas Render(int A_0, int A_1, System.IO.Stream A_2, System.Drawing.Imaging.ImageFormat A_3, MellaRio.Core.Converter.Exporting.EMF.ConverterSetting A_4, ElementBase A_5)
     {
         int a = ImageExporter2.DefaultMode;
-        RenderContext b = ImageExporter2.ExportImage(a, A_0, A_1, A_3, A_4, A_2, A_5);
+        Canvas b = ImageExporter2.ExportImage(a, A_0, A_1, A_3, A_4, A_2, A_5);
         return b;
     }
 }

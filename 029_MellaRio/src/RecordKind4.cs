@@ -95,6 +95,14 @@ internal enum RecordKind4
 	ForegroundColor = BackColor,
 	FillBackColor = ForeColor,
 	BackgroundColor = ForeColor,
+	// CellRangeScanner marks FillProps FillForeground and the pattern's second colour FillBackground; CellEntry3 marks
+	// the second colour FillForeColor; the writers ask Border / PatternStyle / DiagonalLine for the groups above.
+	FillForeground = BackColor,
+	FillBackground = ForeColor,
+	FillForeColor = ForeColor,
+	Border = Borders,
+	PatternStyle = Pattern,
+	DiagonalLine = DiagonalLines,
 	// Names with no code in the code: distinct values of their own, outside the project's 0-42.
 	All = 1000,
 	OutlineBorder = 1001,

@@ -1,5 +1,5 @@
 internal class RectangleGridShape : ShapeRenderer3 {
-    internal RectangleGridShape(RenderContext context, float startX, float startY, LayoutItem item) : base(context, startX, startY, item)
+    internal RectangleGridShape(Canvas context, float startX, float startY, LayoutItem item) : base(context, startX, startY, item)
     {
     }
 

@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal class RectangleShape : ShapeRenderer3
 {
-    internal RectangleShape(RenderContext context, float startX, float startY, LayoutItem item)
+    internal RectangleShape(Canvas context, float startX, float startY, LayoutItem item)
         : base(context, startX, startY, item)
     {
     }

@@ -6,7 +6,7 @@ using System.Drawing.Drawing2D;
 /// </summary>
 internal class RectangleShape : ShapeBase
 {
-    internal RectangleShape(RenderContext context, float x, float y, ShapeStyle style)
+    internal RectangleShape(Canvas context, float x, float y, ShapeStyle style)
         : base(context, x, y, style)
     {
     }

@@ -1,5 +1,5 @@
 internal class RectangleShape2 : ShapeRenderer2 {
-    internal RectangleShape2(RenderContext context, float offsetX, float offsetY, ShapeNode node) : base(context, offsetX, offsetY, node) {
+    internal RectangleShape2(Canvas context, float offsetX, float offsetY, ShapeNode node) : base(context, offsetX, offsetY, node) {
     }
 
     internal override System.Drawing.Drawing2D.GraphicsPath __n5feceb66ffc86f38d952786c(System.Drawing.RectangleF bounds) {

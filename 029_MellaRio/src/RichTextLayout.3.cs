@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 
 internal partial class RichTextLayout
 {
-    private RenderContext context;
+    private Canvas context;
     private RectangleF area;
     private TextFormat textFormat;
     private Font baseFont;
@@ -38,7 +38,7 @@ internal partial class RichTextLayout
         heightRatio = hRatio;
     }
 
-    public RectangleF ArrangeRuns(RenderContext R)
+    public RectangleF ArrangeRuns(Canvas R)
     {
         if (!HasArea())
         {
@@ -179,7 +179,7 @@ internal partial class RichTextLayout
         return new RectangleF(left, top, right - left, bottom - top);
     }
 
-    public void Draw(RenderContext R)
+    public void Draw(Canvas R)
     {
         if (!arranged)
         {
@@ -350,7 +350,7 @@ internal partial class RichTextLayout
         return MeasureText(context, text, textFont, new SizeF(int.MaxValue, int.MaxValue));
     }
 
-    private SizeF MeasureText(RenderContext renderContext, string text, Font textFont, SizeF layoutSize)
+    private SizeF MeasureText(Canvas renderContext, string text, Font textFont, SizeF layoutSize)
     {
         int height = (int)Math.Ceiling((double)renderContext.Metrics().GetLineHeight(textFont));
 

@@ -13,7 +13,7 @@ internal class RightTriangleShape : ElementRenderer
 
     private static readonly Point[] ConnectionPoints;
 
-    internal RightTriangleShape(RenderContext context, float x, float y, DiagramShape shape) : base(context, x, y, shape)
+    internal RightTriangleShape(Canvas context, float x, float y, DiagramShape shape) : base(context, x, y, shape)
     {
     }
 

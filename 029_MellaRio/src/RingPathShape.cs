@@ -5,7 +5,7 @@
 internal class RingPathShape : ShapeRenderer3
 {
     internal RingPathShape(
-        RenderContext context,
+        Canvas context,
         float left,
         float top,
         LayoutItem item)

@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal class RingShape : ShapeRenderer2
 {
-    internal RingShape(RenderContext context, float x, float y, ShapeNode node)
+    internal RingShape(Canvas context, float x, float y, ShapeNode node)
         : base(context, x, y, node)
     {
     }

@@ -5,7 +5,7 @@ using System.Drawing;
 internal class RotatedPageRenderer : ShapeRenderer3
 {
     // Methods
-    internal RotatedPageRenderer(RenderContext context, float startX, float startY, LayoutItem shape)
+    internal RotatedPageRenderer(Canvas context, float startX, float startY, LayoutItem shape)
         : base(context, startX, startY, shape)
     {
         switch (Shape.FlipMode)

@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal class RoundRectShape : ShapeRenderer2
 {
-	internal RoundRectShape(RenderContext context, Single x, Single y, ShapeNode node)
+	internal RoundRectShape(Canvas context, Single x, Single y, ShapeNode node)
 		: base(context, x, y, node)
 	{
 	}

@@ -8,7 +8,7 @@ using System.Drawing.Drawing2D;
 /// </summary>
 internal class RoundedCornerRectShape : ShapeBase
 {
-    internal RoundedCornerRectShape(RenderContext context, float x, float y, ShapeStyle style)
+    internal RoundedCornerRectShape(Canvas context, float x, float y, ShapeStyle style)
         : base(context, x, y, style)
     {
     }

@@ -9,7 +9,7 @@ using System.Drawing.Drawing2D;
 /// </summary>
 internal class RoundedCornerShape : ShapeRenderer3
 {
-    internal RoundedCornerShape(RenderContext context, float startX, float startY, LayoutItem item)
+    internal RoundedCornerShape(Canvas context, float startX, float startY, LayoutItem item)
         : base(context, startX, startY, item)
     {
     }

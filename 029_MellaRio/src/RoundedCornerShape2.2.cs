@@ -9,7 +9,7 @@ using System.Drawing.Drawing2D;
 /// </summary>
 internal class RoundedCornerShape2 : ShapeRenderer3
 {
-    internal RoundedCornerShape2(RenderContext context, float left, float top, LayoutItem item) : base(context, left, top, item)
+    internal RoundedCornerShape2(Canvas context, float left, float top, LayoutItem item) : base(context, left, top, item)
     {
     }
     internal override GraphicsPath CreatePath(RectangleF bounds)

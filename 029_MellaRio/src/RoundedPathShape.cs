@@ -6,7 +6,7 @@ using System;
 /// </summary>
 internal class RoundedPathShape : ElementRenderer
 {
-	internal RoundedPathShape(RenderContext canvas, float originX, float originY, DiagramShape element) : base(canvas, originX, originY, element)
+	internal RoundedPathShape(Canvas canvas, float originX, float originY, DiagramShape element) : base(canvas, originX, originY, element)
 	{
 	}
 

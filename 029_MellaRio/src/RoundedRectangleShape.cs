@@ -6,7 +6,7 @@ using System.Web;
 
 internal class RoundedRectangleShape : ElementRenderer
 {
-    internal RoundedRectangleShape(RenderContext context, float x, float y, DiagramShape shape)
+    internal RoundedRectangleShape(Canvas context, float x, float y, DiagramShape shape)
 		: base(context, x, y, shape)
     {
     }

@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal class RoundedRectangleShape2 : ShapeRenderer3
 {
-    internal RoundedRectangleShape2(RenderContext context, float startX, float startY, LayoutItem item) : base(context, startX, startY, item)
+    internal RoundedRectangleShape2(Canvas context, float startX, float startY, LayoutItem item) : base(context, startX, startY, item)
     {
     }
 

@@ -3,7 +3,7 @@ using System.Drawing.Drawing2D;
 
 internal class RoundedRectangleShape3 : ShapeRenderer3
 {
-    internal RoundedRectangleShape3(RenderContext context, float startX, float startY, LayoutItem item)
+    internal RoundedRectangleShape3(Canvas context, float startX, float startY, LayoutItem item)
         : base(context, startX, startY, item)
     {
     }

@@ -4,7 +4,7 @@
 /// </summary>
 class RoundedTabPathBuilder:ShapeRenderer2
 	{
-	internal RoundedTabPathBuilder(RenderContext context,float left,float top,ShapeNode node):base(context,left,top,node)
+	internal RoundedTabPathBuilder(Canvas context,float left,float top,ShapeNode node):base(context,left,top,node)
 		{
 		}
 

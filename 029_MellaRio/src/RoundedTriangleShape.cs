@@ -8,7 +8,7 @@ using System.Drawing.Drawing2D;
 /// </summary>
 internal class RoundedTriangleShape : ShapeBase
 {
-    internal RoundedTriangleShape(RenderContext context, float x, float y, ShapeStyle style)
+    internal RoundedTriangleShape(Canvas context, float x, float y, ShapeStyle style)
         : base(context, x, y, style)
     {
     }

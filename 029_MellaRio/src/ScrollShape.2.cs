@@ -7,7 +7,7 @@ using System.Drawing.Drawing2D;
 /// </summary>
 internal class ScrollShape : ShapeRenderer3
 {
-    internal ScrollShape(RenderContext context, float left, float top, LayoutItem item) : base(context, left, top, item)
+    internal ScrollShape(Canvas context, float left, float top, LayoutItem item) : base(context, left, top, item)
     {
     }
     internal override GraphicsPath CreatePath(RectangleF bounds)

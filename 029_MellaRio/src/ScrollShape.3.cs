@@ -1,5 +1,5 @@
 internal class ScrollShape : ShapeRenderer2 {
-    internal ScrollShape(RenderContext context, float offsetX, float offsetY, ShapeNode node) : base(context, offsetX, offsetY, node) {
+    internal ScrollShape(Canvas context, float offsetX, float offsetY, ShapeNode node) : base(context, offsetX, offsetY, node) {
     }
 
     internal override System.Drawing.Drawing2D.GraphicsPath __n5feceb66ffc86f38d952786c(System.Drawing.RectangleF bounds) {

@@ -5,7 +5,7 @@
 internal class ScrollShape2 : ShapeRenderer2
 {
     // Methods
-    internal ScrollShape2(RenderContext context, float x, float y, ShapeNode node)
+    internal ScrollShape2(Canvas context, float x, float y, ShapeNode node)
         : base(context, x, y, node)
     {
     }

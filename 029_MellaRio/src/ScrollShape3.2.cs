@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 internal class ScrollShape3 : ShapeBase
 {
     internal ScrollShape3(
-      RenderContext context,
+      Canvas context,
       float left,
       float top,
       ShapeStyle style)

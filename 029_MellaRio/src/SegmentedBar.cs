@@ -7,7 +7,7 @@ using System.Drawing.Drawing2D;
 /// </summary>
 internal class SegmentedBar : ShapeRenderer2
 {
-	internal SegmentedBar(RenderContext context, float x, float y, ShapeNode node)
+	internal SegmentedBar(Canvas context, float x, float y, ShapeNode node)
 		: base(context, x, y, node)
 	{
 	}

@@ -3,7 +3,7 @@
 /// </summary>
 class SegmentedBorderPainter:ShapeBase
 	{
-	internal SegmentedBorderPainter(RenderContext context,float left,float top,ShapeStyle style):base(context,left,top,style)
+	internal SegmentedBorderPainter(Canvas context,float left,float top,ShapeStyle style):base(context,left,top,style)
 		{
 		}
 

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using System.Drawing.Drawing2D;
 internal partial struct SeriesLayout
 {
-    internal static System.Collections.ArrayList BuildSeriesLayout(RenderContext context, DataSeries3 series, System.Drawing.Rectangle bounds, float baseY, double baseValue, int pointCount)
+    internal static System.Collections.ArrayList BuildSeriesLayout(Canvas context, DataSeries3 series, System.Drawing.Rectangle bounds, float baseY, double baseValue, int pointCount)
     {
         ChartData chart = series.GetChartData();
         AxisKind axisKind = series.GetAxisKind();

@@ -30,7 +30,7 @@ internal class ShapeCollection : CollectionBase
         return l;
     }
 
-    public void DrawAll(RenderContext context)
+    public void DrawAll(Canvas context)
     {
         foreach (ShapeStyle shape in (IEnumerable)this.InnerList)
             shape.acww(context, false);

@@ -41,7 +41,7 @@ internal partial class ShapeCollection2 : CollectionBase
 	/// <summary>
 	/// Renders every node in list order with the flag false.
 	/// </summary>
-	public void ApplyToAll(RenderContext context)
+	public void ApplyToAll(Canvas context)
 	{
 		var enumerator = InnerList.GetEnumerator();
 		try

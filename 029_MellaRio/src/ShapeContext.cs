@@ -6,7 +6,7 @@ using System.Drawing.Drawing2D;
 
 internal class PolygonShape : ElementRenderer
 {
-	internal PolygonShape(RenderContext A_0, float A_1, float A_2, DiagramShape A_3) : base (A_0, A_1, A_2, A_3)
+	internal PolygonShape(Canvas A_0, float A_1, float A_2, DiagramShape A_3) : base (A_0, A_1, A_2, A_3)
 	{
 	}
 
@@ -90,7 +90,7 @@ internal class PresetShape2 : ElementRenderer
 		0
 	};
 
-	internal PresetShape2(RenderContext A_0, float A_1, float A_2, DiagramShape A_3) : base (A_0, A_1, A_2, A_3)
+	internal PresetShape2(Canvas A_0, float A_1, float A_2, DiagramShape A_3) : base (A_0, A_1, A_2, A_3)
 	{
 	}
 

@@ -1,6 +1,6 @@
 internal class ShapeDrawer : ShapeBase
 {
-    internal ShapeDrawer(RenderContext context, float left, float top, ShapeStyle style) : base(context, left, top, style)
+    internal ShapeDrawer(Canvas context, float left, float top, ShapeStyle style) : base(context, left, top, style)
     {
     }
     internal override void Draw()

@@ -3,7 +3,7 @@ using System.Drawing.Drawing2D;
 
 internal class ShapeLabelRenderer : ElementRenderer
 {
-	internal ShapeLabelRenderer(RenderContext context, float x, float y, DiagramShape shape)
+	internal ShapeLabelRenderer(Canvas context, float x, float y, DiagramShape shape)
 		: base(context, x, y, shape)
 	{
 	}
@@ -12,7 +12,7 @@ internal class ShapeLabelRenderer : ElementRenderer
 	/// Arrowheads are cleared before the line pen is made so the border has no arrow caps, then put
 	/// back so the shape's settings stay as they were.
 	/// </summary>
-	private static void DrawBackground(RenderContext context, DiagramShape shape)
+	private static void DrawBackground(Canvas context, DiagramShape shape)
 	{
 		if (!shape.Handles().IsNone())
 		{

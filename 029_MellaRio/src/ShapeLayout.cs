@@ -31,7 +31,7 @@ internal partial class ShapeLayout : ElementRenderer
 
 	private static readonly Point[] connectionPoints;
 
-	internal ShapeLayout(RenderContext context, float x, float y, DiagramShape shape)
+	internal ShapeLayout(Canvas context, float x, float y, DiagramShape shape)
 		: base(context, x, y, shape)
 	{
 	}

@@ -105,7 +105,7 @@ internal partial class ShapeNode : ConverterContext
 
     private CommandId command;
 
-    private RenderContext context;
+    private Canvas context;
 
     /// <summary>
     /// Fill and border are always created here, so ComputeBounds can read border.Width without a
@@ -363,7 +363,7 @@ internal partial class ShapeNode : ConverterContext
         set { command = value; }
     }
 
-    public RenderContext Context
+    public Canvas Context
     {
         get { return context; }
         set { context = value; }
@@ -376,7 +376,7 @@ internal partial class ShapeNode : ConverterContext
     /// X and Y are moved for good, so calling Draw twice with true shifts the shape again each
     /// time.
     /// </summary>
-    public virtual void Draw(RenderContext context, bool applyOffset)
+    public virtual void Draw(Canvas context, bool applyOffset)
     {
         if (boundsDirty)
         {

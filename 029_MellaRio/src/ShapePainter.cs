@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 
 internal class ShapePainter : ShapeBase {
-    internal ShapePainter(RenderContext A_0, float A_1, float A_2, ShapeStyle A_3) : base(A_0, A_1, A_2, A_3) {
+    internal ShapePainter(Canvas A_0, float A_1, float A_2, ShapeStyle A_3) : base(A_0, A_1, A_2, A_3) {
     }
     internal override void __n5feceb66ffc86f38d952786c() {
         int tr = 17;

@@ -296,7 +296,7 @@ internal struct ShapeRenderer
     /// base outline and the edges. The quad order for each octant picks which walls face the
     /// viewer.
     /// </summary>
-    internal static void DrawShape(RenderContext ctx, PlotContext plot, bool horizontal)
+    internal static void DrawShape(Canvas ctx, PlotContext plot, bool horizontal)
     {
         if (IsSurfaceKind(plot))
             return;
@@ -676,7 +676,7 @@ internal struct ShapeRenderer
     /// Outlines the floor with the format border, only at a positive elevation. The pen is made
     /// before the check, so it is created and disposed even when nothing is drawn.
     /// </summary>
-    private static void DrawBaseOutline(RenderContext ctx, PlotContext plot, PointF[] points, bool horizontal)
+    private static void DrawBaseOutline(Canvas ctx, PlotContext plot, PointF[] points, bool horizontal)
     {
         using (Pen pen = LineStyles.CreateStylePen(plot.GetFormat().GetBorder()))
         {
@@ -704,7 +704,7 @@ internal struct ShapeRenderer
     /// Each is shifted along the axis direction guide[0] to guide[1] by the same amount, so a line
     /// runs across two walls.
     /// </summary>
-    private static void DrawGridlines(RenderContext ctx, AxisScale axis, PointF[] guide)
+    private static void DrawGridlines(Canvas ctx, AxisScale axis, PointF[] guide)
     {
         PlotContext plot = axis.GetPlot();
         ValueScale scale = axis.GetScale();

@@ -9,11 +9,11 @@ using System.Windows.Forms;
 	/// </summary>
 	internal class ShapeRenderer2 : ShapeRenderer3
 	{
-		internal ShapeRenderer2(RenderContext context, float offsetX, float offsetY, LayoutItem item) : base(context, offsetX, offsetY, item)
+		internal ShapeRenderer2(Canvas context, float offsetX, float offsetY, LayoutItem item) : base(context, offsetX, offsetY, item)
 		{
 		}
 
-		private void DrawFrame(RenderContext context, LayoutItem item)
+		private void DrawFrame(Canvas context, LayoutItem item)
 		{
 			if (!item.LayoutHandler().abqf())
 			{

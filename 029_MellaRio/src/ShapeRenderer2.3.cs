@@ -7,7 +7,7 @@ internal class ShapeRenderer2 : IDisposable
 {
     protected const float ArcMinutesPerTurn = 21600;
 
-    protected RenderContext Canvas;
+    protected Canvas Canvas;
 
     protected bool IsDisposed;
 
@@ -27,7 +27,7 @@ internal class ShapeRenderer2 : IDisposable
     {
     }
 
-    internal ShapeRenderer2(RenderContext canvas, float originX, float originY, ShapeNode item)
+    internal ShapeRenderer2(Canvas canvas, float originX, float originY, ShapeNode item)
     {
         Offset = 0;
         Canvas = canvas;
@@ -126,7 +126,7 @@ internal class ShapeRenderer2 : IDisposable
     }
 
     internal virtual void DrawShape(
-        RenderContext graphics,
+        Canvas graphics,
         float x, float y, float width, float height)
     {
         RectangleF bounds = new RectangleF(x, y, width, height);
@@ -145,7 +145,7 @@ internal class ShapeRenderer2 : IDisposable
     }
 
     internal virtual void FillShape(
-        RenderContext graphics,
+        Canvas graphics,
         float x, float y, float width, float height)
     {
         RectangleF bounds = new RectangleF(x, y, width, height);

@@ -7,7 +7,7 @@ internal partial class ShapeRenderer3 : System.IDisposable
 {
     protected const float MaxExtent = 100000;
 
-    protected RenderContext Target;
+    protected Canvas Target;
 
     protected bool IsDisposed = false;
 
@@ -26,7 +26,7 @@ internal partial class ShapeRenderer3 : System.IDisposable
     {
     }
 
-    internal ShapeRenderer3(RenderContext context, float left, float top, LayoutItem shape)
+    internal ShapeRenderer3(Canvas context, float left, float top, LayoutItem shape)
     {
         ShapeKind5 kind = default;
         Angle = 0;
@@ -142,7 +142,7 @@ internal partial class ShapeRenderer3 : System.IDisposable
         return new GraphicsPath();
     }
 
-    internal virtual void DrawOutline(RenderContext context,
+    internal virtual void DrawOutline(Canvas context,
         float left,
         float top,
         float width,
@@ -166,7 +166,7 @@ internal partial class ShapeRenderer3 : System.IDisposable
         context.SmoothingMode = pre;
     }
 
-    internal virtual void FillShape(RenderContext g,
+    internal virtual void FillShape(Canvas g,
         float left,
         float top,
         float width,

@@ -48,7 +48,7 @@ internal partial class ShapeRenderer4
             return PointF.Empty;
         }
         ImageFormat format = setting.ImageFormat;
-        RenderContext context = RenderShape(element, shape, stream, format, setting);
+        Canvas context = RenderShape(element, shape, stream, format, setting);
         if (context == null)
         {
             return PointF.Empty;
@@ -81,7 +81,7 @@ internal partial class ShapeRenderer4
         // A fresh setting is built that carries only the requested image format.
         ConverterSetting setting = new ConverterSetting();
         setting.ImageFormat = format;
-        RenderContext context = RenderShape(element, shape, stream, format, setting);
+        Canvas context = RenderShape(element, shape, stream, format, setting);
         if (context != null)
         {
             context.Flush();
@@ -115,7 +115,7 @@ internal partial class ShapeRenderer4
         // no context comes back it is left empty.
         using (FileStream stream = new FileStream(fileName, FileMode.Create))
         {
-            RenderContext context = RenderShape(element, shape, stream, format, setting);
+            Canvas context = RenderShape(element, shape, stream, format, setting);
             if (context != null)
             {
                 context.Flush();
@@ -143,7 +143,7 @@ internal partial class ShapeRenderer4
             return;
         }
         ImageFormat format = setting.ImageFormat;
-        RenderContext context = RenderShape(element, shape, stream, format, setting);
+        Canvas context = RenderShape(element, shape, stream, format, setting);
         if (context != null)
         {
             context.Flush();
@@ -171,7 +171,7 @@ internal partial class ShapeRenderer4
         ImageFormat format = ImageFormat.Bmp;
         // A null stream is passed because the result is taken from the context as a bitmap rather
         // than written out.
-        RenderContext context = RenderShape(element, shape, (Stream)null, format, setting);
+        Canvas context = RenderShape(element, shape, (Stream)null, format, setting);
         if (context == null)
         {
             return null;
@@ -179,12 +179,12 @@ internal partial class ShapeRenderer4
         return context.ToBitmap();
     }
 
-    private static RenderContext RenderShape(CellStyle9 element, DiagramShape shape, Stream stream, ImageFormat format, ConverterSetting setting)
+    private static Canvas RenderShape(CellStyle9 element, DiagramShape shape, Stream stream, ImageFormat format, ConverterSetting setting)
     {
         int resolution = ImageExporter2.Resolution;
         // The frame size is rounded up so that a partial pixel is not cut off. For example, a
         // width of 10.2 gives an 11-pixel image.
-        RenderContext context = ImageExporter2.ExportImage(resolution, (int)Math.Ceiling((double)shape.CurrentFrame().Width), (int)Math.Ceiling((double)shape.CurrentFrame().Height), format, setting, stream, (ElementBase)shape);
+        Canvas context = ImageExporter2.ExportImage(resolution, (int)Math.Ceiling((double)shape.CurrentFrame().Width), (int)Math.Ceiling((double)shape.CurrentFrame().Height), format, setting, stream, (ElementBase)shape);
         return context;
     }
 

@@ -6,7 +6,7 @@ internal class ShapeRenderer5 : ElementRenderer
 {
 	private float depth;
 
-	internal ShapeRenderer5(RenderContext context, float x, float y, DiagramShape shape)
+	internal ShapeRenderer5(Canvas context, float x, float y, DiagramShape shape)
 		: base(context, x, y, shape)
 	{
 	}

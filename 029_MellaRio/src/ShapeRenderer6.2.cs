@@ -477,7 +477,7 @@ internal partial class ShapeRenderer6
         return path;
     }
 
-    internal void Render(RenderContext context, DiagramShape shape, global::System.Drawing.RectangleF bounds)
+    internal void Render(Canvas context, DiagramShape shape, global::System.Drawing.RectangleF bounds)
     {
         context.__n5feceb66ffc86f38d952786c(SmoothingMode.HighQuality);
         Pen ownPen = new Pen(this.lineColor, this.lineWidth);

@@ -7,7 +7,7 @@ internal struct SheetPainter
     /// <summary>
     /// Takes into account rotation, stacking.
     /// </summary>
-    internal static void DrawSheet(RenderContext context, TextPainter painter, bool reversed)
+    internal static void DrawSheet(Canvas context, TextPainter painter, bool reversed)
     {
         if (!painter.Owner().GetIsAutoScale() || painter.Owner().GetOutline().aekj())
         {
@@ -166,7 +166,7 @@ internal struct SheetPainter
         }
     }
 
-    internal static void DrawCell(RenderContext context, TextPainter painter, RectangleF bounds, DataSeries3 series)
+    internal static void DrawCell(Canvas context, TextPainter painter, RectangleF bounds, DataSeries3 series)
     {
         if (series.__n8527a891e224136950ff32ca() == TokenKind5.Rectangle || series.__n8527a891e224136950ff32ca() == TokenKind5.Square)
         {
@@ -235,7 +235,7 @@ internal struct SheetPainter
     /// <summary>
     /// Takes into account rotation.
     /// </summary>
-    private static void DrawCategoryLevels(RenderContext context, ArrayList[] levels, float startX, float startY, float levelGap,
+    private static void DrawCategoryLevels(Canvas context, ArrayList[] levels, float startX, float startY, float levelGap,
         bool isNear, AxisScale2 axis, double columnWidth, TextPainter painter, Alignment4 verticalAlignment, float lineStart, Rectangle tableBounds,
         bool isValue)
     {
@@ -315,7 +315,7 @@ internal struct SheetPainter
         }
     }
 
-    internal static Size MeasureItems(RenderContext context, IList nodes, int rotation, TextPainter painter, SizeF cellSize)
+    internal static Size MeasureItems(Canvas context, IList nodes, int rotation, TextPainter painter, SizeF cellSize)
     {
         int maxWidth = 0;
         int maxHeight = 0;
@@ -336,7 +336,7 @@ internal struct SheetPainter
         return new Size(maxWidth, maxHeight);
     }
 
-    private static void DrawLevelSeparators(RenderContext context, IEntryList entries, float startX, float lineTop, float lineBottom,
+    private static void DrawLevelSeparators(Canvas context, IEntryList entries, float startX, float lineTop, float lineBottom,
         bool isNear, AxisScale2 axis, double columnWidth)
     {
         float lineX = startX;
@@ -358,7 +358,7 @@ internal struct SheetPainter
         }
     }
 
-    internal static Size MeasureGrid(RenderContext context, TextPainter painter, Rectangle bounds)
+    internal static Size MeasureGrid(Canvas context, TextPainter painter, Rectangle bounds)
     {
         if (!painter.Owner().GetIsAutoScale())
         {
@@ -397,7 +397,7 @@ internal struct SheetPainter
         return new Size(ChartRenderHelper.CeilingToInt(totalSize.Width), ChartRenderHelper.CeilingToInt(totalSize.Height));
     }
 
-    internal static int MeasureHeight(RenderContext context, TextPainter painter, Rectangle bounds)
+    internal static int MeasureHeight(Canvas context, TextPainter painter, Rectangle bounds)
     {
         int sampleTextId = 14;
         Size sampleSize = TextLayoutHelper.MeasureTextSize(context, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", sampleTextId), painter.__n5feceb66ffc86f38d952786c());

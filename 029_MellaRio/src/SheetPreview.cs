@@ -6,7 +6,7 @@ using System.IO;
 
 internal class SheetPreview : ElementBase
 {
-	private RenderContext _renderer;
+	private Canvas _renderer;
 	private AxisRange _rowHeaderBar;
 	private AxisRange _columnHeaderBar;
 	private AxisRange _horizontalScroll;
@@ -659,7 +659,7 @@ internal class SheetPreview : ElementBase
 		get { return _busy; }
 	}
 
-	public RenderContext Renderer
+	public Canvas Renderer
 	{
 		get { return _renderer; }
 		set { _renderer = value; }
@@ -731,7 +731,7 @@ internal class SheetPreview : ElementBase
 			{
 				int resolution = EmfRenderer.Resolution;
 				Size size = page.ContentSize;
-				RenderContext context = EmfRenderer.CreateContext(resolution, size.Width, size.Height, ImageFormat.Emf, (MellaRio.Core.Converter.Exporting.EMF.ConverterSetting)null, stream, page);
+				Canvas context = EmfRenderer.CreateContext(resolution, size.Width, size.Height, ImageFormat.Emf, (MellaRio.Core.Converter.Exporting.EMF.ConverterSetting)null, stream, page);
 				context.Close();
 				if (stream.Length == 0L)
 				{

@@ -20,7 +20,7 @@ using System.Drawing.Drawing2D;
 /// </summary>
 internal class SkewedPanel : ElementRenderer
 {
-	internal SkewedPanel(RenderContext context, float x, float y, DiagramShape shape)
+	internal SkewedPanel(Canvas context, float x, float y, DiagramShape shape)
     : base(context, x, y, shape)
 	{
 	}

@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal class SnipRoundedRectShape : ShapeBase
 {
-	internal SnipRoundedRectShape(RenderContext context, float width, float height, ShapeStyle style)
+	internal SnipRoundedRectShape(Canvas context, float width, float height, ShapeStyle style)
 		: base(context, width, height, style)
 	{
 	}

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 
 internal class SpokeRingShape: ShapeRenderer3 {
-	internal SpokeRingShape(RenderContext context, float startX, float startY, LayoutItem item): base(context, startX, startY, item) { }
+	internal SpokeRingShape(Canvas context, float startX, float startY, LayoutItem item): base(context, startX, startY, item) { }
 	internal override System.Drawing.Drawing2D.GraphicsPath __n5feceb66ffc86f38d952786c(System.Drawing.RectangleF bounds) {
 		RectangleF rect = bounds;
 		float x = rect.X;

@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal class SpokeShape : ShapeRenderer3
 {
-    internal SpokeShape(RenderContext context, float startX, float startY, LayoutItem item) : base(context, startX, startY, item)
+    internal SpokeShape(Canvas context, float startX, float startY, LayoutItem item) : base(context, startX, startY, item)
     {
     }
 

@@ -7,7 +7,7 @@ using System.Drawing.Drawing2D;
 /// </summary>
 internal class StarShape : ElementRenderer
 {
-	internal StarShape(RenderContext A_0, float A_1, float A_2, DiagramShape A_3)
+	internal StarShape(Canvas A_0, float A_1, float A_2, DiagramShape A_3)
 		: base(A_0, A_1, A_2, A_3)
 	{
 	}

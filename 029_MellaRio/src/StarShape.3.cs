@@ -1,6 +1,6 @@
 internal class StarShape : ShapeBase
 {
-	internal StarShape(RenderContext context, float width, float height, ShapeStyle style)
+	internal StarShape(Canvas context, float width, float height, ShapeStyle style)
 		: base(context, width, height, style)
 	{
 	}

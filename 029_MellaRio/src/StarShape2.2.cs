@@ -3,7 +3,7 @@ using System.Drawing.Drawing2D;
 
 internal class StarShape2 : ElementRenderer
 {
-    internal StarShape2(RenderContext context, float startX, float startY, DiagramShape shape) : base(context, startX, startY, shape)
+    internal StarShape2(Canvas context, float startX, float startY, DiagramShape shape) : base(context, startX, startY, shape)
     {
     }
 

@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal class StepPathShape : ShapeBase
 {
-    internal StepPathShape(RenderContext context, float left, float top, ShapeStyle style)
+    internal StepPathShape(Canvas context, float left, float top, ShapeStyle style)
         : base(context, left, top, style)
     {
     }

@@ -5,7 +5,7 @@
 /// </summary>
 internal class StyledRoundedShape : ShapeRenderer3
 {
-    internal StyledRoundedShape(RenderContext context, float x, float y, LayoutItem item) : base(context, x, y, item)
+    internal StyledRoundedShape(Canvas context, float x, float y, LayoutItem item) : base(context, x, y, item)
     {
     }
 

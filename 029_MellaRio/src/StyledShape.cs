@@ -6,7 +6,7 @@ internal class StyledShape : ShapeBase
 {
     private const long DefaultAdjustValue = 18750L;
 
-    internal StyledShape(RenderContext context, float x, float y, ShapeStyle style)
+    internal StyledShape(Canvas context, float x, float y, ShapeStyle style)
         : base(context, x, y, style)
     {
     }

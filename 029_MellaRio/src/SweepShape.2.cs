@@ -4,7 +4,7 @@ using System.Drawing;
 internal class SweepShape : ElementRenderer
 {
   private float innerRadius;
-  internal SweepShape(RenderContext context, float offsetX, float offsetY, DiagramShape shape) : base(context, offsetX, offsetY, shape) { }
+  internal SweepShape(Canvas context, float offsetX, float offsetY, DiagramShape shape) : base(context, offsetX, offsetY, shape) { }
   internal override GraphicsPath CreatePath(RectangleF bounds)
   {
     float x = bounds.X;

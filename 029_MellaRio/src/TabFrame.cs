@@ -8,7 +8,7 @@ internal class TabFrame : ShapeRenderer3
 
 	private float bandHeight;
 
-	internal TabFrame(RenderContext context, float offsetX, float offsetY, LayoutItem shape)
+	internal TabFrame(Canvas context, float offsetX, float offsetY, LayoutItem shape)
 		: base(context, offsetX, offsetY, shape)
 	{
 		// Hidden shapes keep a rotation of 0; all others are turned by 180.

@@ -1,6 +1,6 @@
 internal class TabShape : ShapeBase
 {
-	internal TabShape(RenderContext context, float width, float height, ShapeStyle style)
+	internal TabShape(Canvas context, float width, float height, ShapeStyle style)
 		: base(context, width, height, style)
 	{
 	}

@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 internal partial class TextBlockLayout
 {
     //Fields
-    private RenderContext m_graphics;
+    private Canvas m_graphics;
     private RectangleF m_bounds;
     private TextFormat m_textFormat;
     private Font m_of;
@@ -31,7 +31,7 @@ internal partial class TextBlockLayout
     }
 
     //Methods
-    public void Draw(RenderContext context)
+    public void Draw(Canvas context)
     {
         m_graphics = context;
         //default line height

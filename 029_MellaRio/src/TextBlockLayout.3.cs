@@ -12,7 +12,7 @@ internal class TextBlockLayout
 	/// <summary>
 	/// the interface for drawing
 	/// </summary>
-	RenderContext grap;
+	Canvas grap;
 	/// <summary>
 	/// the rectangle to fill the string
 	/// </summary>
@@ -56,7 +56,7 @@ internal class TextBlockLayout
 	/// execute draw
 	/// </summary>
 	/// <param name="g"></param>
-	public void Render(RenderContext g)
+	public void Render(Canvas g)
 	{
 		grap = g;
 		SizeF sz = grap.MeasureString(ExcelStyle.CellsColor.b("", 2), ft);

@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 
 internal class TextBox
 {
-    private RenderContext context;
+    private Canvas context;
 
     private RectangleF bounds;
 
@@ -47,7 +47,7 @@ internal class TextBox
         this.heightScale = heightScale;
     }
 
-    public RectangleF Layout(RenderContext renderContext)
+    public RectangleF Layout(Canvas renderContext)
     {
         if (!HasArea())
         {
@@ -175,7 +175,7 @@ internal class TextBox
         return new RectangleF(left, top, right - left, bottom - top);
     }
 
-    public void DrawRuns(RenderContext renderContext)
+    public void DrawRuns(Canvas renderContext)
     {
         if (!laidOut)
         {
@@ -347,7 +347,7 @@ internal class TextBox
         return Measure(context, text, font, new SizeF(2.1474836E+09f, 2.1474836E+09f));
     }
 
-    private SizeF Measure(RenderContext renderContext, string text, Font font, SizeF layoutArea)
+    private SizeF Measure(Canvas renderContext, string text, Font font, SizeF layoutArea)
     {
         int fontHeight = (int)Math.Ceiling((double)renderContext.Device().GetFontHeight(font));
         if (text == null || text.Length == 0)

@@ -318,7 +318,7 @@ class TextEffectLayer : RenderBase
     /// <param name="location">文本位置</param>
     /// <param name="format">文本布局</param>
     /// <returns>是否成功绘制</returns>
-    public bool DrawText(RenderContext context, FontFamily family, FontStyle style, int size, string text, Point location, StringFormat format)
+    public bool DrawText(Canvas context, FontFamily family, FontStyle style, int size, string text, Point location, StringFormat format)
     {
         // Layers paint from back to front: effect, then outline, then primary on top. Only the
         // first two are shifted by Offset; for example, location (10,20) with offset (2,3) draws
@@ -352,7 +352,7 @@ class TextEffectLayer : RenderBase
     /// <param name="bounds">文本区域</param>
     /// <param name="format">文本布局</param>
     /// <returns>是否成功绘制</returns>
-    public bool DrawText(RenderContext context, FontFamily family, FontStyle style, int size, string text, Rectangle bounds, StringFormat format)
+    public bool DrawText(Canvas context, FontFamily family, FontStyle style, int size, string text, Rectangle bounds, StringFormat format)
     {
         // The rectangle overload never paints the outline layer. The effect rectangle keeps its
         // size; only its origin moves by Offset.
@@ -380,7 +380,7 @@ class TextEffectLayer : RenderBase
     /// <param name="width">宽度</param>
     /// <param name="height">高度</param>
     /// <returns>是否成功测量</returns>
-    public bool MeasureText(RenderContext context, FontFamily family, FontStyle style, int size, string text, Point location, StringFormat format, ref float width, ref float height)
+    public bool MeasureText(Canvas context, FontFamily family, FontStyle style, int size, string text, Point location, StringFormat format, ref float width, ref float height)
     {
         // The primary layer is measured first. If that fails, the method returns false before the
         // effect is measured, and width and height keep their incoming values.
@@ -436,7 +436,7 @@ class TextEffectLayer : RenderBase
     /// <param name="width">宽度</param>
     /// <param name="height">高度</param>
     /// <returns>是否成功测量</returns>
-    public bool MeasureText(RenderContext context, FontFamily family, FontStyle style, int size, string text, Rectangle bounds, StringFormat format, ref float width, ref float height)
+    public bool MeasureText(Canvas context, FontFamily family, FontStyle style, int size, string text, Rectangle bounds, StringFormat format, ref float width, ref float height)
     {
         // Same rules as the point overload: primary first, and one whole pair is chosen.
         float primaryWidth = 0f;

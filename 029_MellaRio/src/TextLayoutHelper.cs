@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 
 internal struct TextLayoutHelper
 {
-	public static Size MeasureRotatedText(RenderContext context, string text, int degree, Font font, SizeF rect, Alignment4 horizontalAlign, Alignment4 verticalAlign)
+	public static Size MeasureRotatedText(Canvas context, string text, int degree, Font font, SizeF rect, Alignment4 horizontalAlign, Alignment4 verticalAlign)
 	{
 		Size mySize = MeasureAlignedText(context, text, font, rect, horizontalAlign, verticalAlign);
 		int angle = Math.Abs(degree);
@@ -27,7 +27,7 @@ internal struct TextLayoutHelper
 		return FitRotatedExtent(extent, rect, Math.Abs(degree));
 	}
 
-	private static Size MeasureAlignedText(RenderContext context, string text, Font font, SizeF rect, Alignment4 horizontalAlign, Alignment4 verticalAlign)
+	private static Size MeasureAlignedText(Canvas context, string text, Font font, SizeF rect, Alignment4 horizontalAlign, Alignment4 verticalAlign)
 	{
 		StringFormat sf = new StringFormat();
 		sf.Alignment = ToStringAlignment(horizontalAlign);
@@ -57,7 +57,7 @@ internal struct TextLayoutHelper
 		return new Size(ChartRenderHelper.CeilingToInt(width), ChartRenderHelper.CeilingToInt(height));
 	}
 
-	internal static Size MeasureTextSize(RenderContext context, string text, Font font)
+	internal static Size MeasureTextSize(Canvas context, string text, Font font)
 	{
 		SizeF sizef = context.MeasureString(text, font);
 		int width = ChartRenderHelper.CeilingToInt(sizef.Width);
@@ -65,7 +65,7 @@ internal struct TextLayoutHelper
 		return new Size(width, height);
 	}
 
-	public static Size MeasureRotatedWrappedText(RenderContext context, string text, int degree, Font font, SizeF rect, Alignment4 horizontalAlign, Alignment4 verticalAlign)
+	public static Size MeasureRotatedWrappedText(Canvas context, string text, int degree, Font font, SizeF rect, Alignment4 horizontalAlign, Alignment4 verticalAlign)
 	{
 		int angle = Math.Abs(degree);
 		if (angle == 0)
@@ -81,7 +81,7 @@ internal struct TextLayoutHelper
 		return FitRotatedExtent(extent, rect, Math.Abs(degree));
 	}
 
-	private static Size MeasureAlignedWrappedText(RenderContext context, string text, Font font, SizeF rect, Alignment4 horizontalAlign, Alignment4 verticalAlign)
+	private static Size MeasureAlignedWrappedText(Canvas context, string text, Font font, SizeF rect, Alignment4 horizontalAlign, Alignment4 verticalAlign)
 	{
 		StringFormat sf = new StringFormat(StringFormat.GenericTypographic);
 		sf.Alignment = ToStringAlignment(horizontalAlign);
@@ -92,7 +92,7 @@ internal struct TextLayoutHelper
 		return new Size(width, height);
 	}
 
-	public static SizeF MeasureUnboundedTextSize(RenderContext context, string text, Font font)
+	public static SizeF MeasureUnboundedTextSize(Canvas context, string text, Font font)
 	{
 		StringFormat sf = new StringFormat(StringFormat.GenericTypographic);
 		SizeF sizef = context.MeasureString(text, font, int.MaxValue, sf);
@@ -101,7 +101,7 @@ internal struct TextLayoutHelper
 		return new SizeF((float)width, (float)height);
 	}
 
-	public static SizeF MeasureWrappedTextBounds(RenderContext context, string text, Font font, SizeF rect)
+	public static SizeF MeasureWrappedTextBounds(Canvas context, string text, Font font, SizeF rect)
 	{
 		rect = new SizeF(rect.Width, rect.Height);
 		int lineHeight = ChartRenderHelper.CeilingToInt(context.GetFontMetrics().GetHeight(font));
@@ -224,7 +224,7 @@ internal struct TextLayoutHelper
 		return StringAlignment.Center;
 	}
 
-	public static float MeasureLongestLine(RenderContext context, string text, Font font)
+	public static float MeasureLongestLine(Canvas context, string text, Font font)
 	{
 		Regex regex = new Regex("\\n");
 		string[] textArray = regex.Split(text);
@@ -240,7 +240,7 @@ internal struct TextLayoutHelper
 		return max;
 	}
 
-	public static float MeasureLongestWrappedLine(RenderContext context, string text, Font font)
+	public static float MeasureLongestWrappedLine(Canvas context, string text, Font font)
 	{
 		Regex regex = new Regex("\\n");
 		string[] textArray = regex.Split(text);
@@ -256,7 +256,7 @@ internal struct TextLayoutHelper
 		return max;
 	}
 
-	public static SizeF MeasureTextPadding(RenderContext context, string text, Font font)
+	public static SizeF MeasureTextPadding(Canvas context, string text, Font font)
 	{
 		Size unbounded = new Size(int.MaxValue, int.MaxValue);
 		Size plainSize = MeasureTextSize(context, text, font);
@@ -264,31 +264,31 @@ internal struct TextLayoutHelper
 		return new SizeF(plainSize.Width - wrappedSize.Width, plainSize.Height - wrappedSize.Height);
 	}
 
-	public static Size MeasureRotatedTextFromSize(RenderContext context, string text, int degree, Font font, Size rect, Alignment4 horizontalAlign, Alignment4 verticalAlign)
+	public static Size MeasureRotatedTextFromSize(Canvas context, string text, int degree, Font font, Size rect, Alignment4 horizontalAlign, Alignment4 verticalAlign)
 	{
 		SizeF rect2 = new SizeF((float)rect.Width, (float)rect.Height);
 		return MeasureRotatedText(context, text, degree, font, rect2, horizontalAlign, verticalAlign);
 	}
 
-	public static Size MeasureRotatedWrappedSize(RenderContext context, string text, int degree, Font font, Size rect, Alignment4 horizontalAlign, Alignment4 verticalAlign)
+	public static Size MeasureRotatedWrappedSize(Canvas context, string text, int degree, Font font, Size rect, Alignment4 horizontalAlign, Alignment4 verticalAlign)
 	{
 		SizeF rect2 = new SizeF((float)rect.Width, (float)rect.Height);
 		return MeasureRotatedWrappedText(context, text, degree, font, rect2, horizontalAlign, verticalAlign);
 	}
 
-	public static Size MeasureAlignedWrappedSize(RenderContext context, string text, Font font, Size rect, Alignment4 horizontalAlign, Alignment4 verticalAlign)
+	public static Size MeasureAlignedWrappedSize(Canvas context, string text, Font font, Size rect, Alignment4 horizontalAlign, Alignment4 verticalAlign)
 	{
 		SizeF rect2 = new SizeF((float)rect.Width, (float)rect.Height);
 		return MeasureAlignedWrappedText(context, text, font, rect2, horizontalAlign, verticalAlign);
 	}
 
-	public static SizeF MeasureWrappedTextSize(RenderContext context, string text, Font font, Size rect)
+	public static SizeF MeasureWrappedTextSize(Canvas context, string text, Font font, Size rect)
 	{
 		SizeF rect2 = new SizeF((float)rect.Width, (float)rect.Height);
 		return MeasureWrappedTextBounds(context, text, font, rect2);
 	}
 
-	public static void DrawStackedText(RenderContext context, string text, Font font, Color color, float x, float y, float width, float height)
+	public static void DrawStackedText(Canvas context, string text, Font font, Color color, float x, float y, float width, float height)
 	{
 		if (string.IsNullOrEmpty(text))
 		{

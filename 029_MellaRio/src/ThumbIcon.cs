@@ -11,7 +11,7 @@ internal class ThumbIcon : ShapeRenderer2
 
 	private float offsetY;
 
-	internal ThumbIcon(RenderContext context, float x, float y, ShapeNode node) : base(context, x, y, node)
+	internal ThumbIcon(Canvas context, float x, float y, ShapeNode node) : base(context, x, y, node)
 	{
 	}
 

@@ -7,7 +7,7 @@ using System.Drawing.Drawing2D;
 /// </summary>
 internal class TrapezoidShape2 : ElementRenderer
 {
-    internal TrapezoidShape2(RenderContext context, float x, float y, DiagramShape shape)
+    internal TrapezoidShape2(Canvas context, float x, float y, DiagramShape shape)
     : base(context, x, y, shape)
     {
     }

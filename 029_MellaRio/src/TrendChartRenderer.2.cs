@@ -12,7 +12,7 @@ internal class TrendChartRenderer: IDisposable
 	private	ChartTheme	theme;
 	private	DataPoint2[]	points;
 	private	Bitmap	bitmap;
-	private	RenderContext	context;
+	private	Canvas	context;
 	private	int innerWidth;
 	private	int	plotHeight;
 	private	int height;
@@ -77,7 +77,7 @@ internal class TrendChartRenderer: IDisposable
 
 	#region method
 	internal TrendChartRenderer(ChartTheme	chartTheme,DataPoint2[] dataPoints,int chartWidth,int chartHeight,Bitmap image,
-		RenderContext	renderContext)
+		Canvas	renderContext)
 	{
 		theme = chartTheme;
 		points = dataPoints;

@@ -9,7 +9,7 @@ class TrendChartRenderer : IDisposable
     // Fields
     private ColorTheme theme;
     private Bitmap bitmap;
-    private RenderContext context;
+    private Canvas context;
     private int columnsWidth;
     private int plotHeight;
     private int imageHeight;
@@ -22,7 +22,7 @@ class TrendChartRenderer : IDisposable
     private float minimum;
 
     // Methods
-    internal TrendChartRenderer(ColorTheme theme, FormatToken[] tokens, int width, int height, Bitmap bitmap, RenderContext context)
+    internal TrendChartRenderer(ColorTheme theme, FormatToken[] tokens, int width, int height, Bitmap bitmap, Canvas context)
     {
         this.theme = theme;
         this.columnsWidth = width - Convert.ToInt32((((double)width) * 0.3) - (((((double)width) * 0.3) / ((double)tokens.Length)) * (tokens.Length - 1)));

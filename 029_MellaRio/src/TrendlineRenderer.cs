@@ -51,7 +51,7 @@ internal partial struct TrendlineRenderer
         }
     }
 
-    internal static void DrawColumnTrendlines(RenderContext context, DataSeries3 series, Rectangle bounds, float crossPosition, double crossValue)
+    internal static void DrawColumnTrendlines(Canvas context, DataSeries3 series, Rectangle bounds, float crossPosition, double crossValue)
     {
         if (ChartRenderHelper.IsRectangleEmpty(bounds))
             return;
@@ -80,7 +80,7 @@ internal partial struct TrendlineRenderer
         }
     }
 
-    private static void DrawColumnLinearTrendline(RenderContext context, DataSeries3 series, Rectangle bounds, float crossPosition, double crossValue, Cursor trendline)
+    private static void DrawColumnLinearTrendline(Canvas context, DataSeries3 series, Rectangle bounds, float crossPosition, double crossValue, Cursor trendline)
     {
         if (!trendline.zam().avlq())
             return;
@@ -153,7 +153,7 @@ internal partial struct TrendlineRenderer
         trendline.zaj = new PointF((float)endX, (float)endY);
     }
 
-    private static void DrawColumnCurveTrendline(RenderContext context, DataSeries3 series, Rectangle bounds, float crossPosition, double crossValue, Cursor trendline)
+    private static void DrawColumnCurveTrendline(Canvas context, DataSeries3 series, Rectangle bounds, float crossPosition, double crossValue, Cursor trendline)
     {
         if (!trendline.zam().avlq())
             return;
@@ -216,7 +216,7 @@ internal partial struct TrendlineRenderer
             trendline.zaj = (PointF)points[points.Count - 1];
     }
 
-    private static void DrawColumnMovingAverage(RenderContext context, DataSeries3 series, Rectangle bounds, float crossPosition, double crossValue, Cursor trendline)
+    private static void DrawColumnMovingAverage(Canvas context, DataSeries3 series, Rectangle bounds, float crossPosition, double crossValue, Cursor trendline)
     {
         if (!trendline.zam().avlq())
             return;
@@ -277,7 +277,7 @@ internal partial struct TrendlineRenderer
         DrawTrendlinePoints(context, points, trendline, false);
     }
 
-    internal static void DrawBarTrendlines(RenderContext context, DataSeries3 series, Rectangle bounds, float crossPosition, double crossValue)
+    internal static void DrawBarTrendlines(Canvas context, DataSeries3 series, Rectangle bounds, float crossPosition, double crossValue)
     {
         if (ChartRenderHelper.IsRectangleEmpty(bounds))
             return;
@@ -306,7 +306,7 @@ internal partial struct TrendlineRenderer
         }
     }
 
-    private static void DrawBarLinearTrendline(RenderContext context, DataSeries3 series, Rectangle bounds, float crossPosition, double crossValue, Cursor trendline)
+    private static void DrawBarLinearTrendline(Canvas context, DataSeries3 series, Rectangle bounds, float crossPosition, double crossValue, Cursor trendline)
     {
         if (!trendline.zam().avlq())
             return;
@@ -379,7 +379,7 @@ internal partial struct TrendlineRenderer
         trendline.zaj = new PointF((float)endX, (float)endY);
     }
 
-    private static void DrawBarCurveTrendline(RenderContext context, DataSeries3 series, Rectangle bounds, float crossPosition, double crossValue, Cursor trendline)
+    private static void DrawBarCurveTrendline(Canvas context, DataSeries3 series, Rectangle bounds, float crossPosition, double crossValue, Cursor trendline)
     {
         if (!trendline.zam().avlq())
             return;
@@ -440,7 +440,7 @@ internal partial struct TrendlineRenderer
             trendline.zaj = (PointF)points[points.Count - 1];
     }
 
-    private static void DrawBarMovingAverage(RenderContext context, DataSeries3 series, Rectangle bounds, float crossPosition, double crossValue, Cursor trendline)
+    private static void DrawBarMovingAverage(Canvas context, DataSeries3 series, Rectangle bounds, float crossPosition, double crossValue, Cursor trendline)
     {
         if (!trendline.zam().avlq())
             return;
@@ -549,7 +549,7 @@ internal partial struct TrendlineRenderer
         }
     }
 
-    internal static void DrawTrendlinePoints(RenderContext context, IList points, Cursor trendline, bool smooth)
+    internal static void DrawTrendlinePoints(Canvas context, IList points, Cursor trendline, bool smooth)
     {
         PointF[] pointArray = new PointF[points.Count];
         points.CopyTo(pointArray, 0);
@@ -725,7 +725,7 @@ internal partial struct TrendlineRenderer
         return coefficients;
     }
 
-    internal static void DrawTrendlineLabels(RenderContext context, DataSeries3 series)
+    internal static void DrawTrendlineLabels(Canvas context, DataSeries3 series)
     {
         int stringKey = 3;
         bool isBarChart = false;
@@ -1055,7 +1055,7 @@ internal partial struct TrendlineRenderer
         }
     }
 
-    private static void DrawLabelTextBox(RenderContext context, RectangleF bounds, CellData label)
+    private static void DrawLabelTextBox(Canvas context, RectangleF bounds, CellData label)
     {
         CellStyle3 style = new CellStyle3();
         style.amrs(TextLayoutHelper.ToStringAlignment(label.__n4a44dc15364204a80fe80e90()));

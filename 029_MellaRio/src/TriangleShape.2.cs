@@ -5,7 +5,7 @@ using System.Drawing;
 /// </summary>
 internal class TriangleShape : ElementRenderer
 {
-	internal TriangleShape(RenderContext context, float x, float y, DiagramShape shape) : base(context, x, y, shape)
+	internal TriangleShape(Canvas context, float x, float y, DiagramShape shape) : base(context, x, y, shape)
 	{
 	}
 

@@ -9,7 +9,7 @@ internal class TriangleShape : ShapeRenderer2
     private static readonly Point[] connectionSites;
 
     internal TriangleShape(
-      RenderContext context,
+      Canvas context,
       float left,
       float top,
       ShapeNode node)

@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal class TriangleShape2 : ElementRenderer
 {
-    internal TriangleShape2(RenderContext context, float initialX, float initialY, DiagramShape shape)
+    internal TriangleShape2(Canvas context, float initialX, float initialY, DiagramShape shape)
         : base(context, initialX, initialY, shape)
     {
     }

@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal class TriangleShape2 : ShapeRenderer2
 {
-	internal TriangleShape2(RenderContext context, Single x, Single y, ShapeNode node)
+	internal TriangleShape2(Canvas context, Single x, Single y, ShapeNode node)
 		: base(context, x, y, node)
 	{
 	}

@@ -10,7 +10,7 @@ using System.Windows.Forms;
 	/// </summary>
 	internal class TriangleShape3 : ShapeRenderer3
 	{
-		internal TriangleShape3(RenderContext context, float offsetX, float offsetY, LayoutItem item) : base(context, offsetX, offsetY, item)
+		internal TriangleShape3(Canvas context, float offsetX, float offsetY, LayoutItem item) : base(context, offsetX, offsetY, item)
 		{
 		}
 

@@ -1,6 +1,6 @@
 internal class TriangleShape3 : ShapeBase
 {
-	internal TriangleShape3(RenderContext context, float left, float top, ShapeStyle style)
+	internal TriangleShape3(Canvas context, float left, float top, ShapeStyle style)
 		: base(context, left, top, style)
 	{
 	}

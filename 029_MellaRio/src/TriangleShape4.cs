@@ -3,7 +3,7 @@ using System.Drawing.Drawing2D;
 
 internal class TriangleShape4 : ShapeBase
 {
-	internal TriangleShape4(RenderContext context, float width, float height, ShapeStyle style)
+	internal TriangleShape4(Canvas context, float width, float height, ShapeStyle style)
 		: base(context, width, height, style)
 	{
 	}

@@ -3,7 +3,7 @@ using System.Drawing.Drawing2D;
 
 internal class WaveShape : ElementRenderer
 {
-    internal WaveShape(RenderContext context, float initialX, float initialY, DiagramShape shape)
+    internal WaveShape(Canvas context, float initialX, float initialY, DiagramShape shape)
         : base(context, initialX, initialY, shape)
     {
     }

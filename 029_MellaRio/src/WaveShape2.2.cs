@@ -3,7 +3,7 @@
 /// each other.
 /// </summary>
 internal class WaveShape2 : ElementRenderer {
-    internal WaveShape2(RenderContext context, float offsetX, float offsetY, DiagramShape shape) : base(context, offsetX, offsetY, shape) {}
+    internal WaveShape2(Canvas context, float offsetX, float offsetY, DiagramShape shape) : base(context, offsetX, offsetY, shape) {}
 
     /// <summary>
     /// The bounds argument is ignored; the outline is placed from the element's own X, Y, Width and

@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal class WavyBorderShape : ShapeRenderer3
 {
-	internal WavyBorderShape(RenderContext pattern, float imageWidth, float imageHeight, LayoutItem shapeProperty) 
+	internal WavyBorderShape(Canvas pattern, float imageWidth, float imageHeight, LayoutItem shapeProperty) 
 		: base(pattern, imageWidth, imageHeight, shapeProperty)
 	{
 	}

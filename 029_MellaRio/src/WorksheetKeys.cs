@@ -546,7 +546,19 @@ internal enum BorderEdge
     Top = Edge4,
     Bottom = Edge8,
     DiagonalDown = Edge16,
-    DiagonalUp = Edge32
+    DiagonalUp = Edge32,
+    // The two edges past the six: the DXF reader (SheetRecordReader) reads the file's property 12 (inside horizontal
+    // border) into 63 and 11 (inside vertical) into 64; CellFormat2.2 and CellFormat7 mark 63 with the outline flag
+    // (0x10000000) and 64 with the diagonal flag (0x80000000); CellBorders keeps All in slot 6 and Diagonal in slot 7.
+    All = AllEdges,
+    Outline = AllEdges,
+    Inside = Edge64,
+    Inner = Edge64,
+    Diagonal = Edge64,
+    InsideHorizontal = AllEdges,
+    Horizontal = AllEdges,
+    InsideVertical = Edge64,
+    Vertical = Edge64
 }
 
 internal enum ExtendedRecordId

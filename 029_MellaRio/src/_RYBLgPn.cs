@@ -46,7 +46,7 @@ internal class OutlinedTextRenderer : TextBase
 		stepY = offsetY;
 	}
 
-	public bool DrawStringAtPoint(RenderContext context, FontFamily family, FontStyle style, int emSize, string text, Point origin, StringFormat format)
+	public bool DrawStringAtPoint(Canvas context, FontFamily family, FontStyle style, int emSize, string text, Point origin, StringFormat format)
 	{
 		// The number of shadow layers is the smaller of the two step sizes, so if either step is
 		// zero nothing is drawn and the method still returns true. Each layer moves by step *
@@ -74,7 +74,7 @@ internal class OutlinedTextRenderer : TextBase
 		return true;
 	}
 
-	public bool DrawStringInRectangle(RenderContext context, FontFamily family, FontStyle style, int emSize, string text, Rectangle layoutRect, StringFormat format)
+	public bool DrawStringInRectangle(Canvas context, FontFamily family, FontStyle style, int emSize, string text, Rectangle layoutRect, StringFormat format)
 	{
 		// Uses the same layering rule as DrawStringAtPoint, but moves the whole layout rectangle
 		// and keeps its size.
@@ -98,7 +98,7 @@ internal class OutlinedTextRenderer : TextBase
 		return true;
 	}
 
-	public bool MeasureStringAtPoint(RenderContext context, FontFamily family, FontStyle style, int emSize, string text, Point origin, StringFormat format, ref float offsetX, ref float offsetY)
+	public bool MeasureStringAtPoint(Canvas context, FontFamily family, FontStyle style, int emSize, string text, Point origin, StringFormat format, ref float offsetX, ref float offsetY)
 	{
 		GraphicsPath path = new GraphicsPath();
 		path.AddString(text, family, (int)style, emSize, origin, format);
@@ -119,7 +119,7 @@ internal class OutlinedTextRenderer : TextBase
 		return true;
 	}
 
-	public bool MeasureStringInRectangle(RenderContext context, FontFamily family, FontStyle style, int emSize, string text, Rectangle layoutRect, StringFormat format, ref float offsetX, ref float offsetY)
+	public bool MeasureStringInRectangle(Canvas context, FontFamily family, FontStyle style, int emSize, string text, Rectangle layoutRect, StringFormat format, ref float offsetX, ref float offsetY)
 	{
 		GraphicsPath path = new GraphicsPath();
 		path.AddString(text, family, (int)style, emSize, layoutRect, format);
@@ -291,7 +291,7 @@ internal class RotatedLabel : DisposableBase
 		{
 			return;
 		}
-		RenderContext context = layout.GetPreview().GetRenderContext();
+		Canvas context = layout.GetPreview().GetRenderContext();
 		TextRenderingHint previousHint = layout.GetPreview().GetRenderContext().GetTextRenderingHint();
 		if (layout.GetPreview().GetSheetView().GetFrame().IsVisible() && layout.GetFrame().IsVisible())
 		{

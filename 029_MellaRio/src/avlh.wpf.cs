@@ -5,7 +5,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 
 internal partial struct LabelRenderer2
 {
-	internal static void RenderCell(RenderContext context, AxisScale2 axis)
+	internal static void RenderCell(Canvas context, AxisScale2 axis)
 	{
 		if (axis.GetChart().GetOutline().IsDeleted())
 		{
@@ -138,7 +138,7 @@ internal partial struct LabelRenderer2
 		DrawBorderSpan(context, axis, anchor.X, anchor.Y - header.GetHeight(), anchor.Y);
 	}
 
-	private static void DrawBorderAt(RenderContext context, AxisScale2 axis, float x, float y)
+	private static void DrawBorderAt(Canvas context, AxisScale2 axis, float x, float y)
 	{
 		if (axis.GetMajorTickMark() == Direction.None)
 		{
@@ -185,7 +185,7 @@ internal partial struct LabelRenderer2
 		}
 	}
 
-	private static void DrawBorderSpan(RenderContext context, AxisScale2 axis, float x, float top, float bottom)
+	private static void DrawBorderSpan(Canvas context, AxisScale2 axis, float x, float top, float bottom)
 	{
 		if (axis.GetMinorTickMark() == Direction.None)
 		{

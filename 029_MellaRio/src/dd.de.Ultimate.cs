@@ -3,7 +3,7 @@ using System.Drawing;
 
 internal partial struct LayoutSolver
 {
-    private static void LayoutRotatedText(RenderContext context, AxisScale3 axis, Rectangle bounds, TokenKind5 kind, bool isVertical, bool keepRotation)
+    private static void LayoutRotatedText(Canvas context, AxisScale3 axis, Rectangle bounds, TokenKind5 kind, bool isVertical, bool keepRotation)
     {
         PageRenderer2 page = axis.Renderer();
         float extraWidth = 0f;

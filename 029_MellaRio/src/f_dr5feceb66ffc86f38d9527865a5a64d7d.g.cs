@@ -1,5 +1,5 @@
 internal class SplitArrowShape : ShapeRenderer3 {
-    internal SplitArrowShape(RenderContext context, float x, float y, LayoutItem item) : base(context, x, y, item) {
+    internal SplitArrowShape(Canvas context, float x, float y, LayoutItem item) : base(context, x, y, item) {
     }
     internal override System.Drawing.Drawing2D.GraphicsPath __n5feceb66ffc86f38d952786c(System.Drawing.RectangleF bounds) {
         int direction;

@@ -48,7 +48,7 @@ internal class OutlinedText : TextBase
 		this.FillOnce = fillOnce;
 	}
 
-	public Boolean DrawText(RenderContext context, FontFamily family, FontStyle style, Int32 size, String text, Point origin, StringFormat format)
+	public Boolean DrawText(Canvas context, FontFamily family, FontStyle style, Int32 size, String text, Point origin, StringFormat format)
 	{
 		var graphicsPath = new GraphicsPath();
 		graphicsPath.AddString(text, family, (int)style, (Single)size, origin, format);
@@ -56,7 +56,7 @@ internal class OutlinedText : TextBase
 		return true;
 	}
 
-	public Boolean DrawText(RenderContext context, FontFamily family, FontStyle style, Int32 size, String text, Rectangle layout, StringFormat format)
+	public Boolean DrawText(Canvas context, FontFamily family, FontStyle style, Int32 size, String text, Rectangle layout, StringFormat format)
 	{
 		var graphicsPath = new GraphicsPath();
 		graphicsPath.AddString(text, family, (int)style, (Single)size, layout, format);
@@ -64,7 +64,7 @@ internal class OutlinedText : TextBase
 		return true;
 	}
 
-	private void DrawPath(RenderContext context, GraphicsPath graphicsPath)
+	private void DrawPath(Canvas context, GraphicsPath graphicsPath)
 	{
 		// The path is stroked once for each width from 1 up to OutlineWidth, with round joins,
 		// which builds up a thick, solid outline; a width of zero or less draws no outline.
@@ -89,7 +89,7 @@ internal class OutlinedText : TextBase
 		}
 	}
 
-	private void FillPath(RenderContext context, GraphicsPath graphicsPath)
+	private void FillPath(Canvas context, GraphicsPath graphicsPath)
 	{
 		// The flag set by whichever SetOutline overload ran last decides whether the brush or the
 		// colour is used.
@@ -108,7 +108,7 @@ internal class OutlinedText : TextBase
 	/// The size starts from the origin, is adjusted from the path offsets, and then grows by the
 	/// outline width converted to device units; the result is false when either step fails.
 	/// </summary>
-	public Boolean MeasureText(RenderContext context, FontFamily family, FontStyle style, Int32 size, String text, Point origin, StringFormat format, ref Single width, ref Single height)
+	public Boolean MeasureText(Canvas context, FontFamily family, FontStyle style, Int32 size, String text, Point origin, StringFormat format, ref Single width, ref Single height)
 	{
 		var graphicsPath = new GraphicsPath();
 		graphicsPath.AddString(text, family, (int)style, (Single)size, origin, format);
@@ -130,7 +130,7 @@ internal class OutlinedText : TextBase
 		return false;
 	}
 
-	public Boolean MeasureText(RenderContext context, FontFamily family, FontStyle style, Int32 size, String text, Rectangle layout, StringFormat format, ref Single width, ref Single height)
+	public Boolean MeasureText(Canvas context, FontFamily family, FontStyle style, Int32 size, String text, Rectangle layout, StringFormat format, ref Single width, ref Single height)
 	{
 		var graphicsPath = new GraphicsPath();
 		graphicsPath.AddString(text, family, (int)style, (Single)size, layout, format);

@@ -237,6 +237,8 @@ class TextRecord : BinaryFieldBase
 		return text;
 	}
 }
+// Second copy of LicenseChecker (answers Free without a licence); the one built is src/SatcitumTernautOdules.cs.
+#if WELRITEC_ZZZ_LICENSECHECKER_COPY
 class LicenseChecker
 {
 	internal static string LicenseName;
@@ -264,3 +266,4 @@ class LicenseChecker
 		return Spire.License.LicenseType.Free;
 	}
 }
+#endif

@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using System.Text;
 
-internal class InvariantConvert
+internal partial class InvariantConvert
 {
     private const string RfcDateFormat = "ddd, d MMM yyyy HH':'mm':'ss zzzz";
     private const string SwissFrenchCulture = "fr-CH";

@@ -10,7 +10,7 @@ internal class PostScriptObject : CharStringReader
 
 	public PSObjectTypeEnum GetObjectType()
 	{
-		byte b = source.GetByte(position);
+		byte b = source[position];
 		if (b > 31)
 		{
 			return PSObjectTypeEnum.Int;
@@ -20,7 +20,7 @@ internal class PostScriptObject : CharStringReader
 
 	public int ReadInteger()
 	{
-		byte b = source.GetByte(position);
+		byte b = source[position];
 		if (b <= 31)
 		{
 			throw new FontParseException(PdfNamedAction.DecryptString("", 2));
@@ -35,7 +35,7 @@ internal class PostScriptObject : CharStringReader
 			{
 				return 0;
 			}
-			int num = source.GetByte(++position);
+			int num = source[++position];
 			return (b - 247) * 256 + num + 108;
 		}
 		if (b <= 254)
@@ -44,17 +44,17 @@ internal class PostScriptObject : CharStringReader
 			{
 				return 0;
 			}
-			int num2 = source.GetByte(++position);
+			int num2 = source[++position];
 			return -((b - 251) * 256) - num2 - 108;
 		}
 		if (position + 4 >= source.CurrentLength)
 		{
 			return 0;
 		}
-		int num3 = source.GetByte(++position);
-		int num4 = source.GetByte(++position);
-		int num5 = source.GetByte(++position);
-		int num6 = source.GetByte(++position);
+		int num3 = source[++position];
+		int num4 = source[++position];
+		int num5 = source[++position];
+		int num6 = source[++position];
 		return num3 << 24 | num4 << 16 | num5 << 8 | num6;
 	}
 
@@ -65,7 +65,7 @@ internal class PostScriptObject : CharStringReader
 
 	public string ReadString()
 	{
-		byte b = source.GetByte(position);
+		byte b = source[position];
 		if (b > 31)
 		{
 			throw new FontParseException(PdfNamedAction.DecryptString("", 15));
@@ -114,7 +114,7 @@ internal class PostScriptObject : CharStringReader
 			return PdfNamedAction.DecryptString("", 15);
 		}
 		position++;
-		int num = source.GetByte(position);
+		int num = source[position];
 		switch (num)
 		{
 		case 0:

@@ -94,7 +94,7 @@ internal class UnicodeFont : FontBase3
 	{
 		System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
 		stringBuilder.Append(LanvoDex.Actions.PdfNamedAction.DecryptString("EROt", 10));
-		string text = string.Format(LanvoDex.Actions.PdfNamedAction.DecryptString("BoBLLERyzNZRt", 10), get_ResourceId());
+		string text = string.Format(LanvoDex.Actions.PdfNamedAction.DecryptString("BoBLLERyzNZRt", 10), ResourceId);
 		for (int i = 0; i < text.Length; i++)
 		{
 			stringBuilder.Append((char)(text[i] + 17));

@@ -124,4 +124,32 @@ internal partial class CellFormat7
   internal int apbs() => this.TagId();
 
   internal Alignment2 apbq() => (Alignment2) ((int) this.alignment & 7);
+
+  // The pattern's second colour under the callers' other names: ForeProps (bits 7-13 of the XF pattern colours, which
+  // RecordWriter5 writes from BackFillProps; made as a system colour like ForeColorProps; CellRangeScanner copies
+  // BackgroundProps as the fill background and makes it the fill colour FillProps only for a solid fill).
+  internal ColorValue2 BackgroundProps
+  {
+    get { return this.ForeProps; }
+    set { this.ForeProps = value; }
+  }
+
+  internal ColorValue2 BackFillProps
+  {
+    get { return this.ForeProps; }
+    set { this.ForeProps = value; }
+  }
+
+  internal ColorValue2 ForeColorProps
+  {
+    get { return this.ForeProps; }
+    set { this.ForeProps = value; }
+  }
+
+  // The "changed" bits (borders from 0x01000000 up) that BorderFormat sets when an edge changes.
+  internal uint EdgeMask
+  {
+    get { return this.changeFlags; }
+    set { this.changeFlags = value; }
+  }
 }

@@ -34,4 +34,77 @@ internal partial class FontInfo2
 
   // Size in points.
   internal void vjc(double size) => this.SetSize(size);
+
+  // The font properties the record copier (vj*/vi* names) and the style merger (nt*/nu* names) copy one by one, in the
+  // same order in both: name with its font scheme (ConnectorKind2), size, italic, bold, underline, strikeout.
+  internal string vja() => this.FontName;
+
+  internal string ntk() => this.FontName;
+
+  internal ConnectorKind2 vjw() => this.LineMode;
+
+  internal ConnectorKind2 nuf() => this.LineMode;
+
+  internal void viv(string name, ConnectorKind2 mode) => this.SetNameMode(name, mode);
+
+  internal void ntf(string name, ConnectorKind2 mode) => this.SetNameMode(name, mode);
+
+  internal void SetFontName(string name, ConnectorKind2 mode) => this.SetNameMode(name, mode);
+
+  internal void SetName(string name, ConnectorKind2 mode) => this.SetNameMode(name, mode);
+
+  internal double vjp() => this.Size;
+
+  internal double nty() => this.Size;
+
+  internal void ntl(double size) => this.SetSize(size);
+
+  internal bool viz() => this.IsItalic;
+
+  internal bool ntj() => this.IsItalic;
+
+  internal void vja(bool value) => this.IsItalic = value;
+
+  internal void ntk(bool value) => this.IsItalic = value;
+
+  internal bool vjb() => this.IsBold;
+
+  internal bool ntd() => this.IsBold;
+
+  internal MellaRio.FontUnderlineType vjl() => this.UnderlineKind;
+
+  internal MellaRio.FontUnderlineType ntv() => this.UnderlineKind;
+
+  internal void viv(MellaRio.FontUnderlineType value) => this.UnderlineKind = value;
+
+  internal void ntf(MellaRio.FontUnderlineType value) => this.UnderlineKind = value;
+
+  internal bool vjf() => this.IsStrikeout;
+
+  internal bool ntp() => this.IsStrikeout;
+
+  internal void vjb(bool value) => this.IsStrikeout = value;
+
+  internal void ntd(bool value) => this.IsStrikeout = value;
+
+  // Font scheme (none / major / minor), the style builders' name for LineMode.
+  internal ConnectorKind2 FontScheme() => this.LineMode;
+
+  // The record readers' and built-in style builders' setters.
+  internal void SetItalic(bool value) => this.IsItalic = value;
+
+  internal void SetStrikeout(bool value) => this.IsStrikeout = value;
+
+  internal void SetUnderline(MellaRio.FontUnderlineType value) => this.UnderlineKind = value;
+
+  internal void SetWeight(int value) => this.Weight = value;
+
+  internal void SetFamily(int value) => this.FontFamily = (byte) value;
+
+  internal System.Drawing.Color GetColor() => this.Color;
+
+  internal ColorValue2 FontColor => this.formatData;
+
+  // Colour (RGB), as the chart and table style factories set it.
+  internal void viv(System.Drawing.Color value) => this.Color = value;
 }

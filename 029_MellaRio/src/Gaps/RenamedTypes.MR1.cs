@@ -22,3 +22,6 @@ global using PaddedObjSubRecord = global::RboSubRecord;
 global using BiffRecordBase3 = global::RawDataRecord;
 // The fill pattern types (none, solid, ... gray0625 on the file format's codes 0-18): the project's FillPattern3.
 global using FillPattern4 = global::FillPattern3;
+// The underline kinds the font setters take (None, Single, Double, SingleAccounting, DoubleAccounting): the public
+// MellaRio.FontUnderlineType.
+global using BorderKind3 = global::MellaRio.FontUnderlineType;

@@ -2,7 +2,7 @@ namespace LordeTo {
 	
 	
 	internal class FramePathShape : ShapeRenderer2 {
-		internal FramePathShape(RenderContext context, float originX, float originY, ShapeNode node) : 
+		internal FramePathShape(Canvas context, float originX, float originY, ShapeNode node) : 
 				base(context, originX, originY, node) {
 		}
 		internal override System.Drawing.Drawing2D.GraphicsPath @__n5feceb66ffc86f38d952786c(System.Drawing.RectangleF bounds) {

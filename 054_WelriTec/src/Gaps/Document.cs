@@ -286,11 +286,12 @@ namespace WelriTec
 		}
 
 		/// <summary>
-		/// The licence the document works under: no licence is held, so evaluation (what the licence check answers for none).
+		/// The licence the document works under, as the licence checker rates what the licence provider gives
+		/// (no licence: evaluation).
 		/// </summary>
 		internal Spire.License.LicenseType LicenseType
 		{
-			get { return Spire.License.LicenseType.Evaluation; }
+			get { return LicenseChecker.GetLicenseType(new Spire.License.LicenseProvider().GetLicense(typeof(Document), this, false)); }
 		}
 
 		/// <summary>

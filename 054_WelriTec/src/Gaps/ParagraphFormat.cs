@@ -38,6 +38,8 @@ namespace WelriTec.Formatting
 		internal const int RightBorderKey = 1380;
 		internal const int BetweenBorderKey = 1390;
 		internal const int BarBorderKey = 1400;
+		internal const int ShadingKey = 1460;
+		internal const int MirrorIndentsKey = 1145;
 
 		private static readonly int[] BorderKeys = new int[] { LeftBorderKey, TopBorderKey, BottomBorderKey, RightBorderKey, BetweenBorderKey, BarBorderKey };
 
@@ -83,6 +85,69 @@ namespace WelriTec.Formatting
 				}
 				return m_borders;
 			}
+		}
+
+		/// <summary>
+		/// The shading of the paragraph (texture, foreground and background colour), kept as a ShadingInfo under the
+		/// shading key; made when first asked for.
+		/// </summary>
+		internal global::ShadingInfo Shading
+		{
+			get
+			{
+				global::ShadingInfo shading = HasKey(ShadingKey) ? this[ShadingKey] as global::ShadingInfo : null;
+				if (shading == null)
+				{
+					shading = new global::ShadingInfo(this, ShadingKey);
+					m_propertiesHash[ShadingKey] = shading;
+				}
+				return shading;
+			}
+		}
+
+		/// <summary>
+		/// The shading in force: this format's own, else the one it inherits; null when there is none.
+		/// </summary>
+		private global::ShadingInfo InheritedShading
+		{
+			get { return this[ShadingKey] as global::ShadingInfo; }
+		}
+
+		/// <summary>
+		/// The background colour of the shading (its pattern colour).
+		/// </summary>
+		public System.Drawing.Color BackColor
+		{
+			get { return InheritedShading != null ? InheritedShading.PatternColor() : System.Drawing.Color.Empty; }
+			set { Shading.SetPatternColor(value); }
+		}
+
+		/// <summary>
+		/// The foreground colour of the shading pattern.
+		/// </summary>
+		public System.Drawing.Color ForeColor
+		{
+			get { return InheritedShading != null ? InheritedShading.ForeColor() : System.Drawing.Color.Empty; }
+			set { Shading.SetForeColor(value); }
+		}
+
+		/// <summary>
+		/// The shading pattern.
+		/// </summary>
+		public TextureStyle TextureStyle
+		{
+			get { return InheritedShading != null ? InheritedShading.Texture() : TextureStyle.TextureNone; }
+			set { Shading.SetTexture(value); }
+		}
+
+		/// <summary>
+		/// Left and right indents are inside and outside on facing pages (the .doc reader keeps PFMirrorIndents under
+		/// 1145; 1660 is the frame's suppress overlap).
+		/// </summary>
+		internal bool MirrorIndents
+		{
+			get { return HasValue(MirrorIndentsKey) && (bool)this[MirrorIndentsKey]; }
+			set { this[MirrorIndentsKey] = value; }
 		}
 
 		public HorizontalAlignment HorizontalAlignment

@@ -154,6 +154,14 @@ namespace WelriTec.Documents
 		}
 
 		/// <summary>
+		/// The built-in style this style is (its sti), looked up by its name; User for a style the user defined.
+		/// </summary>
+		internal StyleIdentifier StyleIdentifier
+		{
+			get { return EmptyMarker.ParseStyleIdentifier(m_name); }
+		}
+
+		/// <summary>
 		/// Whether the style is shown in the quick style gallery (w:qFormat).
 		/// </summary>
 		public bool IsPrimaryStyle

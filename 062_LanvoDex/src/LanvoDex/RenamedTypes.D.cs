@@ -60,8 +60,9 @@ global using RadarChartModel = global::RadarChartGroup;
 global using CartesianChartPlane = global::CartesianPlaneRenderer;
 // DmlChartPlaneRenderer: 015's name (CartesianPlaneRenderer.9, DmlChartPolarPlaneRenderer: base(horizontalAxis, verticalAxis, context, rect)) of the chart plane base 015 ChartPlaneLayout (ctor (ChartAxis, ChartAxis, ChartRenderContext, RectangleF), axis pair, offsets, layers).
 global using DmlChartPlaneRenderer = global::ChartPlaneLayout;
-// RenderCanvas: 024 RenderFactory's name (CreatePsContext/CreatePsContextWithMatrix: new RenderCanvas(context[, matrix]), the 024 copy of 015 LayerFactory.CreatePostScriptLayer) of the PostScript view layer's page canvas 015 PostScriptLayer; 024 RenderCanvas.cs, the same class step for step, is out (LanvoDex.D.props).
-global using RenderCanvas = global::PostScriptLayer;
+// RenderCanvas, PostScriptLayer: 024 RenderFactory's and 015 LayerFactory's names (CreatePsContext / CreatePostScriptLayer: new X(layer[, matrix]); 015 TextElement4: context as PostScriptLayer) of the PostScript view layer's page canvas 062 PageRenderer4 (built by 062 RenderObjectFactory; group/clip stacks, GDI caps/joins, alpha limits, text/image/shape appends); 024 RenderCanvas.cs and 015 PostScriptLayer.cs, the same class step for step in other namings, are out (LanvoDex.D.props).
+global using RenderCanvas = global::PageRenderer4;
+global using PostScriptLayer = global::PageRenderer4;
 // CartesianAxisRenderer: the 024 chart renderers' name (ChartRenderer, TrendlineRenderer.2: (CartesianAxisRenderer)plane, ToPoint, ComputeSpacing) of the 2D cartesian chart plane 015 CartesianPlaneRenderer.9; 024 CartesianAxisRenderer.2.cs, the same plane in another rendering, is out (LanvoDex.D.props).
 global using CartesianAxisRenderer = global::CartesianPlaneRenderer;
 // LayerRenderState, GraphicsStateWrapper: the 015 and 024 names (015 LayerFactory.CreateLayerSpec, 024 RenderFactory.CreateBaseLayer: new X(layerType); casts in the PS canvas) of the view layer's graphics-state decorator 062 GraphicsStateProxy; 015 LayerRenderState.cs and 024 GraphicsStateWrapper.2.cs, the same class under other member names, are out (LanvoDex.D.props).
