@@ -3,7 +3,7 @@ internal class LineSegment4 : EntryItem
   //[x, y]
   double startX;
   double startY;
-  ElementCollection tag;
+  TokenRuleCollection tag;
 
   public LineSegment4(double startX, double startY)
   {
@@ -23,7 +23,7 @@ internal class LineSegment4 : EntryItem
     set { this.startY = value; }
   }
 
-  public ElementCollection Tag
+  public TokenRuleCollection Tag
   {
     get { return this.tag; }
     set { this.tag = value; }

@@ -72,7 +72,7 @@ internal class ContentWriter
   
     public ContentWriter(GlyphPage A_0)
     {
-        this.owner = new ElementCollection();
+        this.owner = new TokenRuleCollection();
         this.page = A_0;
         A_0.PageNumber(1000);
     }
@@ -148,7 +148,7 @@ internal class ContentWriter
         }
     }
 
-    private ElementCollection owner;
+    private TokenRuleCollection owner;
 
     private GlyphPage page;
 }

@@ -64,8 +64,8 @@ internal class CurveSet : IRangeChecker
 {
     #region fds
 
-    private ElementCollection[] upperGroups;
-    private ElementCollection[] lowerGroups;
+    private TokenRuleCollection[] upperGroups;
+    private TokenRuleCollection[] lowerGroups;
 
     #endregion
 
@@ -73,12 +73,12 @@ internal class CurveSet : IRangeChecker
 
     public CurveSet(double[][] upper, double[][] lower)
     {
-        upperGroups = new ElementCollection[upper.Length];
-        lowerGroups = new ElementCollection[lower.Length];
+        upperGroups = new TokenRuleCollection[upper.Length];
+        lowerGroups = new TokenRuleCollection[lower.Length];
 
         for (int i = 0; i < upper.Length; i++)
         {
-            upperGroups[i] = new ElementCollection();
+            upperGroups[i] = new TokenRuleCollection();
             for (int j = 0; j < upper[i].Length; j++)
             {
                 upperGroups[i].Add(new SecondaryLinearSegment(upper[i][j], upper[i][++j]));
@@ -87,7 +87,7 @@ internal class CurveSet : IRangeChecker
 
         for (int i = 0; i < lower.Length; i++)
         {
-            lowerGroups[i] = new ElementCollection();
+            lowerGroups[i] = new TokenRuleCollection();
             for (int j = 0; j < lower[i].Length; j++)
             {
                 lowerGroups[i].Add(new LinearSegment(lower[i][j], lower[i][++j]));
@@ -95,19 +95,19 @@ internal class CurveSet : IRangeChecker
         }
     }
 
-    public ElementCollection[] GetUpperGroups()
+    public TokenRuleCollection[] GetUpperGroups()
     {
         return upperGroups;
     }
 
-    public ElementCollection[] GetLowerGroups()
+    public TokenRuleCollection[] GetLowerGroups()
     {
         return lowerGroups;
     }
 
     public bool IsInRange(double value)
     {
-        foreach (ElementCollection group in upperGroups)
+        foreach (TokenRuleCollection group in upperGroups)
         {
             foreach (SecondaryLinearSegment segment in group)
             {
@@ -118,7 +118,7 @@ internal class CurveSet : IRangeChecker
             }
         }
 
-        foreach (ElementCollection group in lowerGroups)
+        foreach (TokenRuleCollection group in lowerGroups)
         {
             foreach (SecondaryLinearSegment segment in group)
             {
@@ -133,7 +133,7 @@ internal class CurveSet : IRangeChecker
 
     public double Identity(double value)
     {
-        foreach (ElementCollection group in upperGroups)
+        foreach (TokenRuleCollection group in upperGroups)
         {
             foreach (SecondaryLinearSegment segment in group)
             {
@@ -144,7 +144,7 @@ internal class CurveSet : IRangeChecker
             }
         }
 
-        foreach (ElementCollection group in lowerGroups)
+        foreach (TokenRuleCollection group in lowerGroups)
         {
             foreach (SecondaryLinearSegment segment in group)
             {

@@ -1,12 +1,12 @@
 internal class PathDrawer
 {
-    private ElementCollection currentPath;
+    private TokenRuleCollection currentPath;
     private EmptyPlaceholder placeholder;
     private GlyphPage page;
 
     public PathDrawer(GlyphPage glyphPage)
     {
-        currentPath = new ElementCollection();
+        currentPath = new TokenRuleCollection();
         placeholder = new EmptyPlaceholder();
         page = glyphPage;
 
@@ -85,7 +85,7 @@ internal class PathDrawer
     public void CommitPath()
     {
         Page.GetMetrics().Add(currentPath);
-        currentPath = new ElementCollection();
+        currentPath = new TokenRuleCollection();
     }
 
     public void AddPoint(Size2D size)

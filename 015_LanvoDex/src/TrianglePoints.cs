@@ -12,7 +12,7 @@ internal class TrianglePoints : EntryItem
 
     double y3;
 
-    ElementCollection tag;
+    TokenRuleCollection tag;
 
     public TrianglePoints(double x1, double y1, double x2, double y2, double x3,
         double y3)
@@ -84,7 +84,7 @@ internal class TrianglePoints : EntryItem
         mat.Transform(x3, y3, out x3, out y3);
     }
 
-    public ElementCollection Tag
+    public TokenRuleCollection Tag
     {
         get { return tag; }
         set { tag = value; }

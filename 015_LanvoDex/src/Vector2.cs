@@ -2,7 +2,7 @@ internal class Vector2 : EntryItem
 {
     private double x;
     private double y;
-    private ElementCollection tag;
+    private TokenRuleCollection tag;
 
     public Vector2(double x, double y)
     {
@@ -32,7 +32,7 @@ internal class Vector2 : EntryItem
             y = value;
         }
     }
-    public ElementCollection Tag
+    public TokenRuleCollection Tag
     {
         get
         {

@@ -472,7 +472,7 @@ internal class Point2D : EntryItem
 {
   private double x;
   private double y;
-  private ElementCollection owner;
+  private TokenRuleCollection owner;
 
   public Point2D(double x, double y)
   {
@@ -504,7 +504,7 @@ internal class Point2D : EntryItem
     }
   }
 
-  public ElementCollection Tag
+  public TokenRuleCollection Tag
   {
     get
     {

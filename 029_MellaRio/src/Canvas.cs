@@ -100,4 +100,23 @@ interface Canvas
     void FillPie(System.Drawing.Brush brush, int x, int y, int width, int height, int startAngle, int sweepAngle);
     void FillPie(System.Drawing.Brush brush, float x, float y, float width, float height, float startAngle, float sweepAngle);
     void SetTransform(System.Drawing.Drawing2D.Matrix matrix);
+    // Further overloads of GraphicsWrapper and EmfGraphicsBase that the renderers call.
+    void DrawRectangle(System.Drawing.Pen pen, float x, float y, float width, float height);
+    void DrawPolygon(System.Drawing.Pen pen, System.Drawing.PointF[] points);
+    void DrawEllipse(System.Drawing.Pen pen, System.Drawing.Rectangle rect);
+    void DrawEllipse(System.Drawing.Pen pen, System.Drawing.RectangleF rect);
+    void DrawEllipse(System.Drawing.Pen pen, float x, float y, float width, float height);
+    void SetClip(System.Drawing.Rectangle rect);
+    void SetClip(System.Drawing.RectangleF rect);
+    void SetClip(System.Drawing.Drawing2D.GraphicsPath path);
+    void DrawImage(System.Drawing.Image image, System.Drawing.Point point);
+    void DrawImage(System.Drawing.Image image, System.Drawing.PointF point);
+    void DrawImage(System.Drawing.Image image, System.Drawing.Rectangle rect);
+    void DrawImage(System.Drawing.Image image, System.Drawing.RectangleF rect);
+    void DrawImage(System.Drawing.Image image, int x, int y);
+    void DrawImage(System.Drawing.Image image, float x, float y);
+    void DrawImage(System.Drawing.Image image, int x, int y, int width, int height);
+    void DrawImage(System.Drawing.Image image, float x, float y, float width, float height);
+    void DrawImage(System.Drawing.Image image, System.Drawing.Rectangle destRect, System.Drawing.Rectangle srcRect, System.Drawing.GraphicsUnit srcUnit);
+    void DrawImage(System.Drawing.Image image, System.Drawing.RectangleF destRect, System.Drawing.RectangleF srcRect, System.Drawing.GraphicsUnit srcUnit);
 }

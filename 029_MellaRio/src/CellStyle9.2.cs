@@ -88,7 +88,7 @@ internal partial class CellStyle9
 		{
 			this.SetAnnotation(null);
 		}
-		this.set_Formula(source.get_Formula());
+		this.Formula = source.Formula;
 		this.Hidden = source.Hidden;
 		this.caption2 = source.caption2;
 		this.Hidden = source.Hidden;

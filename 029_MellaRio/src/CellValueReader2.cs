@@ -12,9 +12,9 @@ internal class CellValueReader2
             if(names.Contains(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("阤", 13)))
             {
                 obj = names.__n5feceb66ffc86f38d952786c(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 13));
-                if(obj.get_Value() is byte[])
+                if(obj.Value is byte[])
                 {
-                    byte[] num = ((byte[])obj.get_Value());
+                    byte[] num = ((byte[])obj.Value);
                     registry.SetText7(System.Text.Encoding.Unicode.GetString(num, 0, num.Length - 2));
                 }
                 else

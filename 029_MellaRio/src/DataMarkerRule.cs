@@ -37,7 +37,7 @@ internal class DataMarkerRule : FormulaToken3
 		{
 			throw new ArgumentNullException("extension");
 		}
-		marker.set_Direction(direction);
+		marker.Direction = direction;
 	}
 
 	public override bool IsConstant()

@@ -379,7 +379,7 @@ internal partial class FontRegistry
             for (int code = start; code <= end; code++)
             {
                 PageMargins margins = metrics.GlyphMapper().auda(code);
-                table.abbs(code, margins.get_Top());
+                table.abbs(code, margins.Top);
             }
         }
 

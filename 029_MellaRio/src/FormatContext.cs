@@ -413,7 +413,7 @@ internal class FormatContext
         if (proxy == null)
         {
             ColorTagParser source = new ColorTagParser();
-            source.set_Source(this);
+            source.Source = this;
             proxy = new GeneralNumberFormat(source, null, null);
         }
         return proxy;

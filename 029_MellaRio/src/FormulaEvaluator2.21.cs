@@ -25,7 +25,7 @@ internal partial class FormulaEvaluator2 : IDisposable
 		if (text.Length > 0 && text[0] == FormulaEngine.FormulaCharacter && cell == null)
 		{
 			cell = new Metadata();
-			cell.set_Title(value.ToString());
+			cell.Title = value.ToString();
 			if (!afqz().ContainsKey((object)CurrentCellKey))
 			{
 				afqz().Add((object)CurrentCellKey, (object)new Hashtable());
@@ -33,13 +33,13 @@ internal partial class FormulaEvaluator2 : IDisposable
 			parsed = true;
 			try
 			{
-				cell.set_Subject(PrepareFormula(value.ToString()));
+				cell.Subject = PrepareFormula(value.ToString());
 			}
 			catch (Exception ex)
 			{
 				if (!IsResolvingReference)
 				{
-					cell.set_Author(ex.Message);
+					cell.Author = ex.Message;
 				}
 				else
 				{
@@ -50,7 +50,7 @@ internal partial class FormulaEvaluator2 : IDisposable
 			}
 			if (parsed)
 			{
-				cell.set_Author(Evaluate(cell.Subject));
+				cell.Author = Evaluate(cell.Subject);
 			}
 			if (cell != null)
 			{
@@ -64,7 +64,7 @@ internal partial class FormulaEvaluator2 : IDisposable
 			if (IsResolvingReference)
 			{
 				text = Evaluate(cell.Subject);
-				cell.set_Author(text);
+				cell.Author = text;
 				cell.afiz = afls;
 			}
 			else
@@ -313,14 +313,14 @@ internal partial class FormulaEvaluator2 : IDisposable
 				cell = GetCache()[(object)key] as Metadata;
 				if (args.Value != cell.Title || cell.Subject == null)
 				{
-					cell.set_Title(args.Value);
+					cell.Title = args.Value;
 					try
 					{
-						cell.set_Subject(PrepareFormula(args.Value));
+						cell.Subject = PrepareFormula(args.Value);
 					}
 					catch (Exception ex)
 					{
-						cell.set_Author(ex.Message);
+						cell.Author = ex.Message;
 						parsed = false;
 					}
 				}
@@ -335,30 +335,30 @@ internal partial class FormulaEvaluator2 : IDisposable
 					{
 						changed = UseEmptyValue;
 					}
-					cell.set_Author(computed);
+					cell.Author = computed;
 				}
 				cell.afiz = afls;
 			}
 			else
 			{
 				cell = new Metadata();
-				cell.set_Title(args.Value);
+				cell.Title = args.Value;
 				if (!afqz().ContainsKey((object)key))
 				{
 					afqz().Add((object)key, (object)new Hashtable());
 				}
 				try
 				{
-					cell.set_Subject(PrepareFormula(args.Value));
+					cell.Subject = PrepareFormula(args.Value);
 				}
 				catch (Exception ex)
 				{
-					cell.set_Author(ex.Message);
+					cell.Author = ex.Message;
 					parsed = false;
 				}
 				if (parsed)
 				{
-					cell.set_Author(Evaluate(cell.Subject));
+					cell.Author = Evaluate(cell.Subject);
 				}
 				cell.afiz = afls;
 				if (!GetCache().ContainsKey((object)key))

@@ -251,11 +251,11 @@ internal partial class FormulaWriter
 		this.ApplyScaledValue(A_0.GetEnvironment(), A_2);
 		if (A_2 && !this.CurrentFormatting.changeTracker.HasChange(ChangeFlag.WidthUnits))
 		{
-			this.CurrentFormatting.set_WidthUnits(360);
+			this.CurrentFormatting.WidthUnits = 360;
 		}
 		if (!this.CurrentFormatting.changeTracker.HasChange(ChangeFlag.Italic))
 		{
-			this.CurrentFormatting.set_Italic(true);
+			this.CurrentFormatting.Italic = true;
 		}
 		if (A_0.ResolveDisplay() != null)
 		{
@@ -548,14 +548,14 @@ internal partial class FormulaWriter
 				else
 				{
 					Workbook2 workbook = A_1.GetWorkbook();
-					if (string.IsNullOrEmpty(spr.get_Value()) && (!string.IsNullOrEmpty(spr.Title) || !string.IsNullOrEmpty(spr.Notes) || !string.IsNullOrEmpty(spr.Subtitle)))
+					if (string.IsNullOrEmpty(spr.Value) && (!string.IsNullOrEmpty(spr.Title) || !string.IsNullOrEmpty(spr.Notes) || !string.IsNullOrEmpty(spr.Subtitle)))
 					{
 						if ((int)workbook.Document().LanguageId() == 0)
 						{
-							string text = workbook.Services.TextResolver.Resolve(token.Rule.get_Comment(), token.Rule.get_Tag(), spr);
+							string text = workbook.Services.TextResolver.Resolve(token.Rule.Comment, token.Rule.Tag, spr);
 							if (text != null)
 							{
-								token.Rule.set_Value(text);
+								token.Rule.Value = text;
 							}
 						}
 						else
@@ -563,11 +563,11 @@ internal partial class FormulaWriter
 							string text2 = workbook.Services.TextResolver.Resolve(workbook.Document().LanguageId(), spr);
 							if (text2 != null)
 							{
-								token.Rule.set_Value(text2);
+								token.Rule.Value = text2;
 							}
 						}
 					}
-					else if (token.Rule.get_Value() == null && A_0.Range().StyleName() != null)
+					else if (token.Rule.Value == null && A_0.Range().StyleName() != null)
 					{
 						if ((int)workbook.Document().LanguageId() == 0)
 						{
@@ -576,10 +576,10 @@ internal partial class FormulaWriter
 							{
 								flag = false;
 							}
-							string text3 = workbook.Services.TextResolver.Resolve(token.Rule.get_Comment(), token.Rule.get_Tag(), flag);
+							string text3 = workbook.Services.TextResolver.Resolve(token.Rule.Comment, token.Rule.Tag, flag);
 							if (text3 != null)
 							{
-								token.Rule.set_Value(text3);
+								token.Rule.Value = text3;
 							}
 						}
 						else
@@ -592,11 +592,11 @@ internal partial class FormulaWriter
 							string text4 = workbook.Services.TextResolver.Resolve(workbook.Document().LanguageId(), flag2);
 							if (text4 != null)
 							{
-								token.Rule.set_Value(text4);
+								token.Rule.Value = text4;
 							}
 						}
 					}
-					if (token.Rule.get_Border() != null && token.Rule.get_Border().IsEmpty())
+					if (token.Rule.Border != null && token.Rule.Border.IsEmpty())
 					{
 						token.Rule.ApplyFrom(A_0.Range().formatData);
 					}

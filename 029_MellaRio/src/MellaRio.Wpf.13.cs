@@ -74,7 +74,7 @@ internal partial struct LabelRenderer
     private static void DrawItemSequence(Canvas canvas, ItemList2 items, float left, float top, float bottom, bool downward, LogarithmicAxis axis, double unitWidth)
     {
         float x = left;
-        for (int index = 0; index < items.get_Count(); index++)
+        for (int index = 0; index < items.Count; index++)
         {
             ModelNode node = (ModelNode)(object)items.GetItem(index);
             int span = GetLeafCount((IValueHolder)node);

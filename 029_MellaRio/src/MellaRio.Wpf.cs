@@ -557,7 +557,7 @@ class CustomDocumentProperties : MellaRio.Core.Spreadsheet.Collections.Collectio
     while (index < count)
     {
       PropertySet propertySet = propertySets[index];
-      if (propertySet.get_Identifier () == FormatId)
+      if (propertySet.Identifier == FormatId)
         MellaRio.Core.Spreadsheet.Collections.XlsBuiltInDocumentProperties.SetProperties (propertySet, propertiesByName, InnerList);
       index++;
     }

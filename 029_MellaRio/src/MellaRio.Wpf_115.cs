@@ -482,8 +482,8 @@ internal class ImageRecordFactory
             foreach (ItemHolder2 holder in paragraph.GetEntries())
             {
                 StateHolder state = new StateHolder();
-                state.set_Style(Map(holder.Owner()));
-                state.set_Items(holder.Items());
+                state.Style = Map(holder.Owner());
+                state.Items = holder.Items();
                 states.Add(state);
             }
             collection.Items(states);

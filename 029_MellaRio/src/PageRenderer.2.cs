@@ -376,11 +376,11 @@ internal partial class PageRenderer
 		HsvColorPicker header = page.HeaderStyle();
 		// Height subtracts half the opacity value before scaling. For example, saturation 100 and
 		// opacity 40 on a content height of 400 give (100 - 20) * 4000 / 400 = 800.
-		shapes.set_Width((int)(header.GetHuePosition() * 4000f / page.ContentWidth() + 0.5));
-		shapes.set_Height((int)((header.GetSaturation() - header.GetOpacity() / 2f) * 4000f / page.ContentHeight() + 0.5));
-		shapes.set_Padding((int)(header.GetValue() * 4000f / page.ContentWidth() + 0.5));
-		shapes.set_Offset((int)(header.GetOpacity() * 4000f / page.ContentHeight() + 0.5));
-		shapes.set_Spacing((int)(header.GetAlpha() * 4000f / page.ContentWidth() + 0.5));
+		shapes.Width = (int)(header.GetHuePosition() * 4000f / page.ContentWidth() + 0.5);
+		shapes.Height = (int)((header.GetSaturation() - header.GetOpacity() / 2f) * 4000f / page.ContentHeight() + 0.5);
+		shapes.Padding = (int)(header.GetValue() * 4000f / page.ContentWidth() + 0.5);
+		shapes.Offset = (int)(header.GetOpacity() * 4000f / page.ContentHeight() + 0.5);
+		shapes.Spacing = (int)(header.GetAlpha() * 4000f / page.ContentWidth() + 0.5);
 	}
 
 	/// <summary>

@@ -49,15 +49,15 @@ internal class PathRenderer : ShapeRenderer7
 			foreach (StateHolder item in collection.Items())
 			{
 				Point[] points = new Point[4];
-				int pointCount = item.get_Items().Count;
+				int pointCount = item.Items.Count;
 				if (pointCount >= 1 && pointCount <= 4)
 				{
 					for (int k = 0; k < pointCount; k++)
 					{
-						points[k] = (Point)item.get_Items()[k];
+						points[k] = (Point)item.Items[k];
 					}
 				}
-				switch (item.get_Style())
+				switch (item.Style)
 				{
 				case (PathCommand)0:
 					x1 = points[1].X * width / extentX + left;

@@ -282,7 +282,7 @@ internal class RecordReader
                     EmbeddedObject embedded = new EmbeddedObject(shapes);
                     PropertyBag bag = new PropertyBag(true);
                     embedded.CopyFrom(shape, bag);
-                    embedded.set_ZOrder(shape.ZOrder);
+                    embedded.ZOrder = shape.ZOrder;
                     shape = embedded;
                     if (!IsTableOwner)
                     {
@@ -1091,7 +1091,7 @@ internal class RecordReader
 
     private void ApplyShapeHeader(DrawingObject shape, byte[] header)
     {
-        shape.set_ZOrder(BitConverter.ToUInt16(header, 6));
+        shape.ZOrder = BitConverter.ToUInt16(header, 6);
         if (shape.ZOrder > shape.Sheet.trp())
         {
             shape.Sheet.trw((int)shape.ZOrder);

@@ -32,6 +32,16 @@ internal class RecordSerializer
 		return SerializeSpan(first, -1, data, offset, length, option);
 	}
 
+	internal string amfs(int first, byte[] data, int offset, int length, bool option)
+	{
+		return SerializeRange(first, data, offset, length, option);
+	}
+
+	internal string amfs(int first, int second, byte[] data, int offset, int length, bool option)
+	{
+		return SerializeSpan(first, second, data, offset, length, option);
+	}
+
 	internal string SerializeSpan(int first, int second, byte[] data, int offset, int length, bool option)
 	{
 		if (workbook.GetSettings().UseTokenDecoder())

@@ -55,7 +55,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
       {
         if (flag3)
         {
-          FormulaRecord formulaRecord = (FormulaRecord) RecordFactory.ParseRecord(dataProvider, index, get_ExcelVersion());
+          FormulaRecord formulaRecord = (FormulaRecord) RecordFactory.ParseRecord(dataProvider, index, ExcelVersion);
           string formula = "=" + xlsWorkbook.FormulaUtil.bazj(formulaRecord);
           flag5 = excelFindOptions != 0 ? TextMatches(formula, TextToFind, excelFindOptions, xlsWorkbook) : formula == TextToFind;
         }
@@ -74,7 +74,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
             index = nextIndex;
             if (flag4)
             {
-              StringRecord3 stringRecord = (StringRecord3) RecordFactory.ParseRecord(dataProvider, nextIndex, get_ExcelVersion());
+              StringRecord3 stringRecord = (StringRecord3) RecordFactory.ParseRecord(dataProvider, nextIndex, ExcelVersion);
               flag5 = excelFindOptions != 0 ? TextMatches(stringRecord.Text(), TextToFind, excelFindOptions, xlsWorkbook) : stringRecord.Text() == TextToFind;
             }
           }
@@ -82,7 +82,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
       }
       else if (tbiffRecord1 == TBIFFRecord.LabelSST)
       {
-        int sstIndex = LabelSstRecord.ReadIndex(dataProvider, index, get_ExcelVersion());
+        int sstIndex = LabelSstRecord.ReadIndex(dataProvider, index, ExcelVersion);
         string text = xlsWorkbook.InnerSST[sstIndex].hae();
         flag5 = excelFindOptions != 0 ? TextMatches(text, TextToFind, excelFindOptions, xlsWorkbook) : text.ToLower().Contains(TextToFind.ToLower());
       }
@@ -90,7 +90,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
       {
         if (flag1)
         {
-          LabelRecord2 labelRecord = (LabelRecord2) RecordFactory.ParseRecord(dataProvider, index, get_ExcelVersion());
+          LabelRecord2 labelRecord = (LabelRecord2) RecordFactory.ParseRecord(dataProvider, index, ExcelVersion);
           flag5 = excelFindOptions != 0 ? TextMatches(labelRecord.GetText(), TextToFind, excelFindOptions, xlsWorkbook) : labelRecord.GetText() == TextToFind;
         }
       }
@@ -98,7 +98,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
       {
         if (flag2)
         {
-          BoolErrRecord boolErrRecord = (BoolErrRecord) RecordFactory.ParseRecord(dataProvider, index, get_ExcelVersion());
+          BoolErrRecord boolErrRecord = (BoolErrRecord) RecordFactory.ParseRecord(dataProvider, index, ExcelVersion);
           flag5 = boolErrRecord.aarm() && boolErrRecord.ErrorValue() == errorCode;
         }
       }
@@ -171,7 +171,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
       {
         if (flag2)
         {
-          FormulaRecord formulaRecord = (FormulaRecord) RecordFactory.ParseRecord(dataProvider, index, get_ExcelVersion());
+          FormulaRecord formulaRecord = (FormulaRecord) RecordFactory.ParseRecord(dataProvider, index, ExcelVersion);
           flag3 = formulaRecord.Value() == valueToFind;
         }
         int nextIndex = index + num1 + 4;
@@ -188,7 +188,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
       {
         if (flag1)
         {
-          IRecordValue number_record = (IRecordValue) RecordFactory.ParseRecord(dataProvider, index, get_ExcelVersion());
+          IRecordValue number_record = (IRecordValue) RecordFactory.ParseRecord(dataProvider, index, ExcelVersion);
           flag3 = number_record.__n5feceb66ffc86f38d952786c() == valueToFind;
         }
       }
@@ -249,7 +249,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
       }
       else if (tbiffRecord == TBIFFRecord.BoolErr)
       {
-        BoolErrRecord boolErrRecord = (BoolErrRecord) RecordFactory.ParseRecord(dataProvider, index, get_ExcelVersion());
+        BoolErrRecord boolErrRecord = (BoolErrRecord) RecordFactory.ParseRecord(dataProvider, index, ExcelVersion);
         flag = boolErrRecord.aarm() == isError && boolErrRecord.ErrorValue() == valueToFind;
       }
       if (flag)
@@ -273,7 +273,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
     for (int index = 0; index < dataLength; index = SkipRecord(index))
     {
       TBIFFRecord tbiffRecord = (TBIFFRecord) dataProvider.ReadInt16(index);
-      if (tbiffRecord == TBIFFRecord.LabelSST && sstIndexes.ContainsKey(LabelSstRecord.ReadIndex(dataProvider, index, get_ExcelVersion())))
+      if (tbiffRecord == TBIFFRecord.LabelSST && sstIndexes.ContainsKey(LabelSstRecord.ReadIndex(dataProvider, index, ExcelVersion)))
       {
         int num1 = ReadXfIndex(index) + 1;
         int num2 = ReadRowIndex(index) + 1;

@@ -183,7 +183,7 @@ internal class ResourceTreeWriter {
                     }
                 }
                 BorderFormat2 format = cell.get_Context().GetFormat();
-                format.set_Width(format.get_Width() + 1);
+                format.Width = format.Width + 1;
                 builder.BuildAnchor(item, offset, column, row, nextRow);
                 builder.Flush(writer);
                 packet.WriteItem(item, zOrder++);
@@ -224,7 +224,7 @@ internal class ResourceTreeWriter {
                 // ushort.
                 rowIndex = (ushort) (scanner.BaseIndex - 1 - (names.Count() - nameIndex));
                 BorderFormat2 format = cell.get_Context().GetFormat();
-                format.set_Width(format.get_Width() + 1);
+                format.Width = format.Width + 1;
                 builder.BuildAnchor(item, offset, rowIndex, columnIndex, (byte) (columnIndex + 1));
                 builder.Flush(writer);
                 namePacket.WriteItem(item, nameZOrder++);

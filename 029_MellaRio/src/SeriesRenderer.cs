@@ -62,7 +62,7 @@ internal partial struct SeriesRenderer
 						trendline.SetCoefficients(FitPower(yValues, xValues, out rSquared));
 						break;
 					}
-					trendline.set_Scale(rSquared);
+					trendline.Scale = rSquared;
 				}
 			}
 		}

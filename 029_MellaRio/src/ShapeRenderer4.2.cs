@@ -213,7 +213,7 @@ internal partial class ShapeRenderer4
 
     internal static void ApplyElementProperties(CellStyle9 element, DiagramShape shape)
     {
-        ShapeFormat5 layout = element.get_Layout();
+        ShapeFormat5 layout = element.Layout;
         Margins margins = new Margins();
         if (layout.Visible())
         {
@@ -581,23 +581,23 @@ internal partial class ShapeRenderer4
         {
             return;
         }
-        options.set_IsStretched(picture.IsCertificateEncryptor());
+        options.IsStretched = picture.IsCertificateEncryptor();
         if (picture.IsCertificateEncryptor())
         {
-            options.set_OffsetX(picture.GetCertificateEncryptor().OffsetX());
-            options.set_OffsetY(picture.GetCertificateEncryptor().OffsetY());
-            options.set_WidthPercent(picture.GetCertificateEncryptor().WidthPercent());
-            options.set_HeightPercent(picture.GetCertificateEncryptor().HeightPercent());
-            options.set_RepeatMode(ToRepeatMode(picture.GetCertificateEncryptor().RepeatKind()));
-            options.set_FitMode(ToFitMode(picture.GetCertificateEncryptor().FitKind()));
+            options.OffsetX = picture.GetCertificateEncryptor().OffsetX();
+            options.OffsetY = picture.GetCertificateEncryptor().OffsetY();
+            options.WidthPercent = picture.GetCertificateEncryptor().WidthPercent();
+            options.HeightPercent = picture.GetCertificateEncryptor().HeightPercent();
+            options.RepeatMode = ToRepeatMode(picture.GetCertificateEncryptor().RepeatKind());
+            options.FitMode = ToFitMode(picture.GetCertificateEncryptor().FitKind());
             return;
         }
-        options.set_TileAlignment(ToTileAlignment(picture.GetPasswordEncryptor().Alignment()));
-        options.set_ShiftX(picture.GetPasswordEncryptor().ShiftX());
-        options.set_ShiftY(picture.GetPasswordEncryptor().ShiftY());
-        options.set_TrimLeft(picture.GetPasswordEncryptor().TrimLeft());
-        options.set_TrimBottom(picture.GetPasswordEncryptor().TrimBottom());
-        options.set_Scale(picture.GetPasswordEncryptor().Scale());
+        options.TileAlignment = ToTileAlignment(picture.GetPasswordEncryptor().Alignment());
+        options.ShiftX = picture.GetPasswordEncryptor().ShiftX();
+        options.ShiftY = picture.GetPasswordEncryptor().ShiftY();
+        options.TrimLeft = picture.GetPasswordEncryptor().TrimLeft();
+        options.TrimBottom = picture.GetPasswordEncryptor().TrimBottom();
+        options.Scale = picture.GetPasswordEncryptor().Scale();
     }
 
     private static RepeatMode ToRepeatMode(FormulaKind kind)
@@ -663,9 +663,9 @@ internal partial class ShapeRenderer4
             return;
         }
         FillStyle fill = element.get_Cell().NumberPart();
-        gradient.set_Angle((float)fill.Angle());
-        gradient.set_Kind(ToBorderStyle(fill.GetFillKind()));
-        gradient.set_Shape(ToVerticalAlignment(fill.GetHitZone()));
+        gradient.Angle = (float)fill.Angle();
+        gradient.Kind = ToBorderStyle(fill.GetFillKind());
+        gradient.Shape = ToVerticalAlignment(fill.GetHitZone());
         for (int index = 0; index < fill.Stops().Count; index++)
         {
             ColorEntry stop = fill.Stops()[index];
@@ -673,7 +673,7 @@ internal partial class ShapeRenderer4
             // Stop alpha is a percentage scaled to 0 to 255 with integer division. For example, 50
             // gives 50 * 255 / 100 = 127.
             Color stopColor = Color.FromArgb(stop.Alpha() * 255 / 100, color.R, color.G, color.B);
-            gradient.get_Stops().Add(stopColor, (float)stop.Position());
+            gradient.Stops.Add(stopColor, (float)stop.Position());
         }
     }
 
@@ -1260,14 +1260,14 @@ internal partial class ShapeRenderer4
     {
         FillSpec spec = element.CreateEditor();
         DisplaySettings settings = new DisplaySettings();
-        settings.set_IsVisible(spec.IsVisible());
-        settings.set_IsSelected(spec.IsSelected());
-        settings.set_Size(spec.Size());
-        settings.set_IsEnabled(spec.IsEnabled());
-        settings.set_Title(spec.Title());
-        settings.set_Label(spec.Label());
-        settings.set_Style(ToSettingsStyle(spec.LineStyle()));
-        settings.set_Theme(ToColorTheme(spec.Theme()));
+        settings.IsVisible = spec.IsVisible();
+        settings.IsSelected = spec.IsSelected();
+        settings.Size = spec.Size();
+        settings.IsEnabled = spec.IsEnabled();
+        settings.Title = spec.Title();
+        settings.Label = spec.Label();
+        settings.Style = ToSettingsStyle(spec.LineStyle());
+        settings.Theme = ToColorTheme(spec.Theme());
         shape.SetDisplaySettings(settings);
     }
 

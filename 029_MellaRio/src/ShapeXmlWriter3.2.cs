@@ -299,7 +299,7 @@ internal partial class ShapeXmlWriter3 : ShapeXmlWriter
     protected void WriteNonVisualProperties(XmlWriter writer, XlsShape shape, SpreadsheetPartWriter partWriter, string ns)
     {
         writer.WriteStartElement(RecordTableEnumerator.b("", 8), ns);
-        AnchorInfo package = partWriter.get_Package();
+        AnchorInfo package = partWriter.Package;
         int id = package.aiun() + 1;
         package.aiuo(id);
         writer.WriteAttributeString(RecordTableEnumerator.b("", 8), id.ToString());
@@ -324,7 +324,7 @@ internal partial class ShapeXmlWriter3 : ShapeXmlWriter
         if (shape.IsHyperlink)
         {
             writer.WriteStartElement(RecordTableEnumerator.b("", 8), RecordTableEnumerator.b("", 8));
-            string relationId = partWriter.get_ShapeRelations().Add(shape.ImageRelation);
+            string relationId = partWriter.ShapeRelations.Add(shape.ImageRelation);
             writer.WriteAttributeString(RecordTableEnumerator.b("", 8), RecordTableEnumerator.b("", 8), relationId);
             writer.WriteEndElement();
         }

@@ -609,7 +609,7 @@ internal class ShapeXmlWriter4
         }
 
         writer.WriteAttributeString(RecordTableEnumerator.b("", 19), compression);
-        ShapeFormat5 layout = shape.get_Layout();
+        ShapeFormat5 layout = shape.Layout;
         if (!layout.Visible())
         {
             writer.WriteAttributeString(RecordTableEnumerator.b("", 19), CellTokenMapper.ToInvariantString(layout.LeftEmu()));
@@ -649,7 +649,7 @@ internal class ShapeXmlWriter4
         writer.WriteStartElement(RecordTableEnumerator.b("", 11));
         writer.WriteAttributeString(RecordTableEnumerator.b("", 11), RecordTableEnumerator.b("", 11));
         writer.WriteAttributeString(RecordTableEnumerator.b("", 11), RecordTableEnumerator.b("", 11));
-        ShapeFormat5 layout = shape.get_Layout();
+        ShapeFormat5 layout = shape.Layout;
         if (!layout.Visible())
         {
             writer.WriteAttributeString(RecordTableEnumerator.b("", 11), CellTokenMapper.ToInvariantString(layout.LeftEmu()));
@@ -969,7 +969,7 @@ internal class ShapeXmlWriter4
         writer.WriteStartElement(RecordTableEnumerator.b("", 9));
         writer.WriteStartElement(RecordTableEnumerator.b("", 9));
         LayoutEngine2 layout = shape.Layout();
-        ArrayList paths = layout.get_Items();
+        ArrayList paths = layout.Items;
         layout.LayoutItems();
         for (int pathIndex = 0; pathIndex < paths.Count; pathIndex++)
         {
@@ -1353,16 +1353,16 @@ internal class ShapeXmlWriter4
             writer.WriteAttributeString(RecordTableEnumerator.b("", 5), context.Label);
         }
 
-        if (context.Owner.get_Border().edz != null)
+        if (context.Owner.Border.edz != null)
         {
             WriteBorderColors(writer);
         }
 
-        if (context.Owner.get_Border().eea != null)
+        if (context.Owner.Border.eea != null)
         {
-            for (int i = 0; i < context.Owner.get_Border().eea.Count; i++)
+            for (int i = 0; i < context.Owner.Border.eea.Count; i++)
             {
-                writer.WriteRaw((string)context.Owner.get_Border().eea[i]);
+                writer.WriteRaw((string)context.Owner.Border.eea[i]);
             }
         }
 
@@ -1383,17 +1383,17 @@ internal class ShapeXmlWriter4
     {
         writer.WriteStartElement(RecordTableEnumerator.b("", 18));
         writer.WriteStartElement(RecordTableEnumerator.b("", 18));
-        EffectWriter.apji(writer, context.Owner.get_Border().edz.ajhv.baef, context.Owner.get_Border().edz.ajhw, context.Table.zik);
+        EffectWriter.apji(writer, context.Owner.Border.edz.ajhv.baef, context.Owner.Border.edz.ajhw, context.Table.zik);
         writer.WriteEndElement();
         writer.WriteStartElement(RecordTableEnumerator.b("", 18));
-        EffectWriter.apji(writer, context.Owner.get_Border().edz.ajhx.baef, context.Owner.get_Border().edz.ajhy, context.Table.zik);
+        EffectWriter.apji(writer, context.Owner.Border.edz.ajhx.baef, context.Owner.Border.edz.ajhy, context.Table.zik);
         writer.WriteEndElement();
         writer.WriteEndElement();
     }
 
     private void WriteBodyInsets(System.Xml.XmlTextWriter writer)
     {
-        BorderSet border = shape.get_Border();
+        BorderSet border = shape.Border;
         double left = border.eeb();
         double top = border.eec();
         double right = border.eed();
@@ -1458,13 +1458,13 @@ internal class ShapeXmlWriter4
             writer.WriteAttributeString(RecordTableEnumerator.b("", 18), CellTokenMapper.EncodeName(summary));
         }
 
-        string label = shape.get_Label();
+        string label = shape.Label;
         if (label != null && label != "")
         {
             writer.WriteAttributeString(RecordTableEnumerator.b("", 18), label);
         }
 
-        string caption = shape.get_Caption();
+        string caption = shape.Caption;
         if (caption != null && caption != "")
         {
             writer.WriteAttributeString(RecordTableEnumerator.b("", 18), caption);
@@ -1550,9 +1550,9 @@ internal class ShapeXmlWriter4
         {
             writer.WriteAttributeString(RecordTableEnumerator.b("", 17), macro);
         }
-        else if (shape.get_Formula() != null)
+        else if (shape.Formula != null)
         {
-            writer.WriteAttributeString(RecordTableEnumerator.b("", 17), shape.get_Formula());
+            writer.WriteAttributeString(RecordTableEnumerator.b("", 17), shape.Formula);
         }
 
         string textLink = GetRaw(CellFlags.TextLink);

@@ -57,7 +57,7 @@ internal partial class SheetReader3
                 CellRecord2 style = (CellRecord2) this.context.BorderTable[styleName];
                 if (style != null)
                 {
-                    columnWidth = style.get_NumericValue();
+                    columnWidth = style.NumericValue;
                 }
             }
         }
@@ -297,7 +297,7 @@ internal partial class SheetReader3
         if (styleName != null)
         {
             CellRecord2 style = (CellRecord2) this.context.BorderTable[styleName];
-            if ((style == null) || (System.Math.Abs(style.get_NumericValue() - 64.8) < 0.0001))
+            if ((style == null) || (System.Math.Abs(style.NumericValue - 64.8) < 0.0001))
             {
                 this.defaultColumnCount += repeat;
             }

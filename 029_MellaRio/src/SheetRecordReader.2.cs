@@ -533,10 +533,10 @@ internal partial class SheetRecordReader
 		data = packageWriter.ReadPrefixedBytes(stream);
 		int kind = BitConverter.ToInt32(data, 0);
 		legend.ApplyKind(ByteCodec.aylu(kind));
-		legend.set_IsReversed((data[4] & 2) == 0);
+		legend.IsReversed = (data[4] & 2) == 0;
 		if ((data[4] & 4) != 0)
 		{
-			legend.set_IsDirty(true);
+			legend.IsDirty = true;
 		}
 		formula.Nodes(legend);
 		while (true)
@@ -550,7 +550,7 @@ internal partial class SheetRecordReader
 			if (recordType == 471)
 			{
 				CellData3 cellData = ReadCellData(formula);
-				legend.get_Items().arhs(cellData);
+				legend.Items.arhs(cellData);
 			}
 			else
 			{

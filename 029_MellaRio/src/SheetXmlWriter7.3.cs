@@ -229,7 +229,7 @@ internal partial class SheetXmlWriter7
 		AddQualifiedAttribute(chart, "Style", "style", attributeNamespace, "Default");
 		XmlElement stroke = AddQualifiedChildElement(chart, "Stroke", "Stroke", mainNamespace);
 		string dashStyle = "Solid";
-		if (node.get_Layout().atxp())
+		if (node.Layout.atxp())
 		{
 			dashStyle += "FlashRed";
 		}

@@ -126,14 +126,14 @@ internal partial class SpreadsheetFunctions : IDisposable
                 cell = this.SymbolTable()[addr] as TextLabels;
                 if (A_1.Value != cell.Title || cell.Caption == null)
                 {
-                    cell.set_Title(A_1.Value);
+                    cell.Title = A_1.Value;
                     try
                     {
-                        cell.set_Caption(this.PrepareFormulaText(A_1.Value));
+                        cell.Caption = this.PrepareFormulaText(A_1.Value);
                     }
                     catch (Exception ex)
                     {
-                        cell.set_Subtitle(ex.Message);
+                        cell.Subtitle = ex.Message;
                         parsed = false;
                     }
                 }
@@ -141,30 +141,30 @@ internal partial class SpreadsheetFunctions : IDisposable
                 {
                     string value = this.ResolveReference(cell.Caption);
                     recalculate = value != cell.Subtitle || this.PreserveState;
-                    cell.set_Subtitle(value);
+                    cell.Subtitle = value;
                 }
                 cell.lowestSentinel = this.afog;
             }
             else
             {
                 cell = new TextLabels();
-                cell.set_Title(A_1.Value);
+                cell.Title = A_1.Value;
                 if (!this.GetRowNames().ContainsKey(addr))
                 {
                     this.GetRowNames().Add(addr, new Hashtable());
                 }
                 try
                 {
-                    cell.set_Caption(this.PrepareFormulaText(A_1.Value));
+                    cell.Caption = this.PrepareFormulaText(A_1.Value);
                 }
                 catch (Exception ex)
                 {
-                    cell.set_Subtitle(ex.Message);
+                    cell.Subtitle = ex.Message;
                     parsed = false;
                 }
                 if (parsed)
                 {
-                    cell.set_Subtitle(this.ResolveReference(cell.Caption));
+                    cell.Subtitle = this.ResolveReference(cell.Caption);
                 }
                 cell.lowestSentinel = this.afog;
                 if (this.SymbolTable().ContainsKey(addr))
@@ -395,7 +395,7 @@ internal partial class SpreadsheetFunctions : IDisposable
                 this.FunctionTable().Add(this.afok, RecordTableEnumerator.b("", 8));
             }
             this.FunctionTable()[this.afok] = A_0.Subtitle.Length == 0 ? RecordTableEnumerator.b("", 8) : A_0.Subtitle;
-            A_0.set_Subtitle(this.ResolveReference(A_0.Caption));
+            A_0.Subtitle = this.ResolveReference(A_0.Caption);
             previous = current;
             double.TryParse(A_0.Subtitle, NumberStyles.Any, null, out current);
             iteration++;

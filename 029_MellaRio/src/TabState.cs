@@ -214,7 +214,7 @@ internal class TabState
 
 	public void Padding(FontWeight value)
 	{
-		Appearance().set_Kind(value);
+		Appearance().Kind = value;
 	}
 
 	public int Spacing()
@@ -230,7 +230,7 @@ internal class TabState
 		{
 			return;
 		}
-		Appearance().set_FontSize(value);
+		Appearance().FontSize = value;
 	}
 
 	public Color Tint()
@@ -240,7 +240,7 @@ internal class TabState
 
 	public void Tint(Color value)
 	{
-		Appearance().set_FillColor(value);
+		Appearance().FillColor = value;
 	}
 
 	public Alignment4 Justify()
@@ -250,7 +250,7 @@ internal class TabState
 
 	public void Justify(Alignment4 value)
 	{
-		Appearance().set_FillKind(value);
+		Appearance().FillKind = value;
 	}
 
 	public Color Highlight()
@@ -260,7 +260,7 @@ internal class TabState
 
 	public void Highlight(Color value)
 	{
-		Appearance().set_LineColor(value);
+		Appearance().LineColor = value;
 	}
 
 	public Alignment4 Overflow()
@@ -270,7 +270,7 @@ internal class TabState
 
 	public void Overflow(Alignment4 value)
 	{
-		Appearance().set_LineKind(value);
+		Appearance().LineKind = value;
 	}
 
 	/// <summary>

@@ -12,9 +12,9 @@ internal class UniquePathBuilder
 		if (workbook.DocumentProperties() != null)
 		{
 			ConverterOptionsBase options = workbook.DocumentProperties();
-			if (options.get_Password() != null)
+			if (options.Password != null)
 			{
-				Path = options.get_Password();
+				Path = options.Password;
 				char last = Path[Path.Length - 1];
 				if (last != '/' && last != '\\')
 				{

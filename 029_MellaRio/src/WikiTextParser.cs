@@ -366,7 +366,7 @@ internal class WikiTextParser : DateTimeFormatter
         {
             if (items.Count > 0)
             {
-                ((AffixedFormulaPart)items[items.Count - 1]).set_Suffix(Unquote(text));
+                ((AffixedFormulaPart)items[items.Count - 1]).Suffix = Unquote(text);
             }
             else
             {

@@ -418,7 +418,7 @@ internal class WorksheetReader3
         if (xf.EndRow != -1)
         {
             CellStyle8 font = (CellStyle8)m_fonts[xf.EndRow];
-            format.Rules().CopyFrom((FontInfo2)m_wbook.Fonts()[font.get_Index()]);
+            format.Rules().CopyFrom((FontInfo2)m_wbook.Fonts()[font.Index]);
         }
         if (xf.StartRow != -1 && (xf.StopIfTrue || isCellXf))
         {
@@ -518,7 +518,7 @@ internal class WorksheetReader3
         if (isDefault)
         {
             font.Index(0);
-            styleFont.set_Index(0);
+            styleFont.Index = 0;
             context.Fonts()[0] = font;
             return font;
         }
@@ -530,7 +530,7 @@ internal class WorksheetReader3
         {
             font.Index(context.Fonts().Count + 1);
         }
-        styleFont.set_Index(context.Fonts().Count);
+        styleFont.Index = context.Fonts().Count;
         context.Fonts().Add(font);
         return font;
     }
@@ -1324,7 +1324,7 @@ internal class WorksheetReader3
                 string size = reader.GetAttribute(RecordTableEnumerator.b("", 14), "");
                 if (size != null)
                 {
-                    font.set_Width(EnumTextConverter2.ParseDouble(size));
+                    font.Width = EnumTextConverter2.ParseDouble(size);
                 }
                 reader.Skip();
             }
@@ -1333,7 +1333,7 @@ internal class WorksheetReader3
                 string fontName = reader.GetAttribute(RecordTableEnumerator.b("", 14), "");
                 if (fontName != null)
                 {
-                    font.set_Value(EnumTextConverter2.DecodeXmlText(fontName));
+                    font.Value = EnumTextConverter2.DecodeXmlText(fontName);
                 }
                 reader.Skip();
             }
@@ -1342,7 +1342,7 @@ internal class WorksheetReader3
                 string value = reader.GetAttribute(RecordTableEnumerator.b("", 14), "");
                 if (value != null)
                 {
-                    font.set_Indentation(EnumTextConverter2.ParseInt(value));
+                    font.Indentation = EnumTextConverter2.ParseInt(value);
                 }
                 reader.Skip();
             }
@@ -1351,11 +1351,11 @@ internal class WorksheetReader3
                 string value = reader.GetAttribute(RecordTableEnumerator.b("", 14), "");
                 if (value == RecordTableEnumerator.b("", 14))
                 {
-                    font.set_Italic(false);
+                    font.Italic = false;
                 }
                 else
                 {
-                    font.set_Italic(true);
+                    font.Italic = true;
                 }
                 reader.Skip();
             }
@@ -1364,11 +1364,11 @@ internal class WorksheetReader3
                 string value = reader.GetAttribute(RecordTableEnumerator.b("", 14), "");
                 if (value == RecordTableEnumerator.b("", 14))
                 {
-                    font.set_Bold(false);
+                    font.Bold = false;
                 }
                 else
                 {
-                    font.set_Bold(true);
+                    font.Bold = true;
                 }
                 reader.Skip();
             }
@@ -1377,24 +1377,24 @@ internal class WorksheetReader3
                 string value = reader.GetAttribute(RecordTableEnumerator.b("", 14), "");
                 if (value != null)
                 {
-                    font.set_Font(EnumTextConverter2.ParseKindOf(value));
+                    font.Font = EnumTextConverter2.ParseKindOf(value);
                 }
                 else
                 {
-                    font.set_Font(MellaRio.FontUnderlineType.Single);
+                    font.Font = MellaRio.FontUnderlineType.Single;
                 }
                 reader.Skip();
             }
             else if (name == RecordTableEnumerator.b("", 14))
             {
-                font.set_Border(ReadGradientStop(reader, index));
+                font.Border = ReadGradientStop(reader, index);
             }
             else if (name == RecordTableEnumerator.b("", 14))
             {
                 string value = reader.GetAttribute(RecordTableEnumerator.b("", 14), "");
                 if (value != null)
                 {
-                    font.set_Depth((int)Convert.ToInt16(value));
+                    font.Depth = (int)Convert.ToInt16(value);
                 }
                 reader.Skip();
             }
@@ -1403,11 +1403,11 @@ internal class WorksheetReader3
                 string value = reader.GetAttribute(RecordTableEnumerator.b("", 14), "");
                 if (value == RecordTableEnumerator.b("", 14))
                 {
-                    font.set_Wrapped(false);
+                    font.Wrapped = false;
                 }
                 else
                 {
-                    font.set_Wrapped(true);
+                    font.Wrapped = true;
                 }
                 reader.Skip();
             }
@@ -1416,17 +1416,17 @@ internal class WorksheetReader3
                 string value = reader.GetAttribute(RecordTableEnumerator.b("", 14), "");
                 if (value == RecordTableEnumerator.b("", 14))
                 {
-                    font.set_Shrink(true);
+                    font.Shrink = true;
                 }
                 else if (value == RecordTableEnumerator.b("", 14))
                 {
-                    font.set_Merged(true);
+                    font.Merged = true;
                 }
                 reader.Skip();
             }
             else if (name == RecordTableEnumerator.b("", 14))
             {
-                font.set_Name(reader.GetAttribute(RecordTableEnumerator.b("", 14), ""));
+                font.Name = reader.GetAttribute(RecordTableEnumerator.b("", 14), "");
                 reader.Skip();
                 Workbook2 workbook = index.Context;
                 CellKind kind = CellKind.Default;
@@ -1439,15 +1439,15 @@ internal class WorksheetReader3
                 if (currentLcid != themeLcid)
                 {
                     bool isMajor = true;
-                    if (font.get_Name().ToLower() == RecordTableEnumerator.b("", 14))
+                    if (font.Name.ToLower() == RecordTableEnumerator.b("", 14))
                     {
                         isMajor = false;
                     }
                     string localName = workbook.Locale.FontNames.GetNameOrDefault(CultureInfo.CurrentCulture.Name, isMajor);
                     if (localName != null)
                     {
-                        font.set_DisplayValue(font.get_Value());
-                        font.set_Value(localName);
+                        font.DisplayValue = font.Value;
+                        font.Value = localName;
                     }
                 }
             }

@@ -131,7 +131,7 @@ internal partial class WorksheetReader6
                     index = records.AddRecordWithId(kind);
                     FormulaCell3 item = records.aygd(index);
                     ColorScaleFormat colorScale = this.ReadSheet(reader, item);
-                    item.set_Rules(colorScale);
+                    item.Rules = colorScale;
                 }
                 else if (reader.LocalName == "")
                 {
@@ -140,7 +140,7 @@ internal partial class WorksheetReader6
                     CellStyle4 ranges = this.ReadCellRange(reader, item);
                     if (ranges != null)
                     {
-                        item.set_Ranges(ranges);
+                        item.Ranges = ranges;
                     }
                 }
                 else if (reader.LocalName == "")
@@ -178,7 +178,7 @@ internal partial class WorksheetReader6
                         else
                         {
                             DataBarFormat dataBar = this.ReadFormatRecord(reader, match, isExtension);
-                            match.set_Criteria(dataBar);
+                            match.Criteria = dataBar;
                         }
                     }
                     else
@@ -186,7 +186,7 @@ internal partial class WorksheetReader6
                         index = records.AddRecordWithId(kind);
                         FormulaCell3 item = records.aygd(index);
                         DataBarFormat dataBar = this.ReadFormatRecord(reader, item, isExtension);
-                        item.set_Criteria(dataBar);
+                        item.Criteria = dataBar;
                     }
                 }
                 else if (reader.LocalName == "")
@@ -256,19 +256,19 @@ internal partial class WorksheetReader6
             }
             if (text != null)
             {
-                rule.set_Text(text);
+                rule.Text = text;
             }
             if (timePeriod != null)
             {
-                rule.set_Comparison(EnumTextConverter2.ParseNumberFormatKind(timePeriod));
+                rule.Comparison = EnumTextConverter2.ParseNumberFormatKind(timePeriod);
             }
             if (formulas[0] != null)
             {
-                rule.set_FormulaText(formulas[0]);
+                rule.FormulaText = formulas[0];
             }
             if (formulas[1] != null)
             {
-                rule.set_ValueText(formulas[1]);
+                rule.ValueText = formulas[1];
             }
         }
 

@@ -373,9 +373,9 @@ internal partial class WorksheetReader6
 				NameDefinition val = Context.Columns().ahoh(num2);
 				if (attribute2 != null && attribute2 != "")
 				{
-					val.set_SheetIndex(ushort.Parse(attribute2, NumberStyles.HexNumber, CultureInfo.InvariantCulture));
+					val.SheetIndex = ushort.Parse(attribute2, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
 				}
-				val.set_Description(attribute3);
+				val.Description = attribute3;
 			}
 			A_0.Skip();
 		}

@@ -20,13 +20,13 @@ internal partial class WorksheetXmlReader
       return holder;
     }
     if (reader.MoveToAttribute(RecordTableEnumerator.b("\r\u0007\u000f", 7)))
-      holder.set_Index(int.Parse(reader.Value));
+      holder.Index = int.Parse(reader.Value);
     if (reader.MoveToAttribute(RecordTableEnumerator.b("\r\u0007\u000f", 7), RecordTableEnumerator.b("\r\u0007\u000f", 7)))
     {
       string relationId = reader.Value;
       WorksheetPartWriter dataHolder = worksheet.DataHolder;
       dataHolder.WriteShapeImage(worksheet, relationId, oleObject);
-      holder.set_Label(relationId);
+      holder.Label = relationId;
     }
     reader.MoveToElement();
     reader.Read();
@@ -51,7 +51,7 @@ internal partial class WorksheetXmlReader
       if (reader.LocalName == RecordTableEnumerator.b("\r\u0007\u000f", 7))
         layout.InnerBounds(this.ReadBounds(reader));
     }
-    holder.set_Owner(layout);
+    holder.Owner = layout;
     return holder;
   }
 

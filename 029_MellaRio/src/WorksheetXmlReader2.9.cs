@@ -222,7 +222,7 @@ internal partial class WorksheetXmlReader2
                 level.SetEnabled(this.ReadFontProperties(reader, level.Appearance()));
                 if (level.Appearance().Kind == FontWeight.Default)
                 {
-                    level.Appearance().set_Kind(entry.FormatProperties().get_Kind());
+                    level.Appearance().Kind = entry.FormatProperties().get_Kind();
                 }
             }
             else
@@ -266,7 +266,7 @@ internal partial class WorksheetXmlReader2
                 string kind = this.ReadStringValue(reader);
                 if (kind != null)
                 {
-                    style.set_Kind(EnumTextConverter2.ParseTokenKind(kind));
+                    style.Kind = EnumTextConverter2.ParseTokenKind(kind);
                 }
             }
             else if (reader.LocalName == RecordTableEnumerator.Decrypt("", key))
@@ -274,7 +274,7 @@ internal partial class WorksheetXmlReader2
                 string size = this.ReadStringValue(reader);
                 if (size != null)
                 {
-                    style.set_FontSize(EnumTextConverter2.ParseInt(size));
+                    style.FontSize = EnumTextConverter2.ParseInt(size);
                 }
             }
             else if (reader.LocalName == RecordTableEnumerator.Decrypt("", key) && !reader.IsEmptyElement)

@@ -102,8 +102,8 @@ internal partial class WorksheetXmlReader {
     private void NormalizeStringFormula(XlsValidation dataValidation)
     {
         DataValidationRecord record = dataValidation.DVRecord;
-        Ptg[] ptgs = record.get_Formula1();
-        record.set_ImeMode(record.get_DataType() == CellDataType.User && ptgs != null && record.get_Formula2() == null && ptgs.Length == 1 && ptgs[0].TokenCode == FormulaToken.tStringConstant);
+        Ptg[] ptgs = record.Formula1;
+        record.set_ImeMode(record.DataType == CellDataType.User && ptgs != null && record.Formula2 == null && ptgs.Length == 1 && ptgs[0].TokenCode == FormulaToken.tStringConstant);
     }
 
     /// <summary>

@@ -49,12 +49,12 @@ internal class XmlReportWriter
         XmlElement documentElement = document.DocumentElement;
         XmlHelper2.RemoveAttributeByName(documentElement, RecordTableEnumerator.b("", key));
         XmlHelper2.RemoveAttributeByName(documentElement, RecordTableEnumerator.b("", key));
-        if (!options.get_Selectable())
+        if (!options.Selectable)
         {
             SetAttribute(documentElement, RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key));
         }
 
-        if (!options.get_Printable())
+        if (!options.Printable)
         {
             SetAttribute(documentElement, RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key));
         }

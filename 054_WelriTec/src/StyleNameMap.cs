@@ -144,12 +144,12 @@ internal class StyleNameMap
 		return (string)DictionaryHelper.GetValue(listStyleNames, style, string.Empty);
 	}
 
-	internal static WelriTec.Documents.BuiltinStyle ParseBuiltinStyle(string name)
+	internal static WelriTec.Documents.StyleIdentifier ParseBuiltinStyle(string name)
 	{
-		return (WelriTec.Documents.BuiltinStyle)DictionaryHelper.GetValue(builtinStylesByName, name, WelriTec.Documents.BuiltinStyle.NoStyle);
+		return (WelriTec.Documents.StyleIdentifier)DictionaryHelper.GetValue(builtinStylesByName, name, WelriTec.Documents.StyleIdentifier.NoStyle);
 	}
 
-	internal static string GetBuiltinStyleName(WelriTec.Documents.BuiltinStyle style)
+	internal static string GetBuiltinStyleName(WelriTec.Documents.StyleIdentifier style)
 	{
 		return (string)DictionaryHelper.GetValue(builtinStyleNames, style, string.Empty);
 	}

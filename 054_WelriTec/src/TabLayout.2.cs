@@ -237,7 +237,7 @@ internal class TabLayout : spr7265, System.IDisposable
             paragraphStyle = paragraph.Document.Styles.FindByName(Spire.CompoundFile.Doc.ClipboardData.b("漲澦濝濸澧澒瀕繎濊濚潞濎澚澈瀒澆澗澑澅瀉濶濇濑瀙澘濇濄瀽澺瀭濎濜瀢瀳澻瀔濺濌瀚瀂澀瀊瀏澯瀗", 3), WelriTec.Documents.StyleType.ParagraphStyle) as WelriTec.Interface.IParagraphStyle;
             if (paragraphStyle == null )
             {
-                paragraphStyle = (WelriTec.Documents.ParagraphStyle)WelriTec.Documents.Style.CreateBuiltinStyle(WelriTec.Documents.BuiltinStyle.Normal, paragraph.Document);
+                paragraphStyle = (WelriTec.Documents.ParagraphStyle)WelriTec.Documents.Style.CreateBuiltinStyle(WelriTec.Documents.StyleIdentifier.Normal, paragraph.Document);
             }
         }
         if (paragraphStyle.ParagraphFormat.Tabs.Count > 0)

@@ -211,7 +211,7 @@ internal class TabLayoutContainer : LayoutContainer, System.IDisposable {
         {
             style = paragraph.Document.Styles.FindByName(WelriTec.BookmarkStart.b("", 5), WelriTec.Documents.StyleType.ParagraphStyle) as WelriTec.Interface.IParagraphStyle;
             if (style == null)
-                style = (WelriTec.Documents.ParagraphStyle)WelriTec.Documents.Style.CreateBuiltinStyle(WelriTec.Documents.BuiltinStyle.Normal, paragraph.Document);
+                style = (WelriTec.Documents.ParagraphStyle)WelriTec.Documents.Style.CreateBuiltinStyle(WelriTec.Documents.StyleIdentifier.Normal, paragraph.Document);
         }
 
         if (style.ParagraphFormat.Tabs.Count > 0)

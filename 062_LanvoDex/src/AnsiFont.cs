@@ -55,7 +55,7 @@ internal class AnsiFont : FontBase3
 		writer.WriteInteger(LanvoDex.Actions.PdfNamedAction.DecryptString("DDNaRknLDDvtBNaZnkuD", 6), firstChar);
 		writer.WriteInteger(LanvoDex.Actions.PdfNamedAction.DecryptString("DDNaRknLDDvtBNaZnkuD", 6), lastChar);
 		widths = new sprỳ(owner, this.FontSubtype());
-		writer.WriteKeyValue(LanvoDex.Actions.PdfNamedAction.DecryptString("DDNaRknLDDvtBNaZnkuD", 6), widths.get_ResourceKey());
+		writer.WriteKeyValue(LanvoDex.Actions.PdfNamedAction.DecryptString("DDNaRknLDDvtBNaZnkuD", 6), widths.ResourceKey);
 		writer.WriteKeyValue(LanvoDex.Actions.PdfNamedAction.DecryptString("DDNaRknLDDvtBNaZnkuD", 6), fontFile.ResourceKey);
 		writer.WriteKeyValue(LanvoDex.Actions.PdfNamedAction.DecryptString("DDNaRknLDDvtBNaZnkuD", 6), LanvoDex.Actions.PdfNamedAction.DecryptString("RRtEskzwNtLos", 6));
 		writer.WriteSeparator();

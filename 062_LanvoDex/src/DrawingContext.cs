@@ -43,29 +43,29 @@ internal class DrawingContext
 
     public void AddPoint(PointOffset offset)
     {
-        ICloneableSink point = new Vertex(offset.OffsetX, offset.OffsetY);
-        point.SetPoint(tokenRules);
+        ICloneableSink point = new Vector2(offset.OffsetX, offset.OffsetY);
+        point.Tag = tokenRules;
         glyph.Contours.Current.Add(point);
     }
 
     public void AddMarker(Point2D marker)
     {
         ICloneableSink point = new MovablePoint(marker.X, marker.Y);
-        point.SetPoint(tokenRules);
+        point.Tag = tokenRules;
         glyph.Contours.Current.Add(point);
     }
 
     public void AddCurve(ReadOnlyMatrix matrix)
     {
         ICloneableSink point = new BezierSink(matrix.M11, matrix.M12, matrix.M21, matrix.M22, matrix.Dx, matrix.Dy);
-        point.SetPoint(tokenRules);
+        point.Tag = tokenRules;
         glyph.Contours.Current.Add(point);
     }
 
     public void AddText(Bounds2 bounds)
     {
         ICloneableSink point = new SegmentPoint(bounds.GetMin(), bounds.GetMax());
-        point.SetPoint(tokenRules);
+        point.Tag = tokenRules;
         glyph.Contours.Current.Add(point);
     }
 
@@ -81,8 +81,8 @@ internal class DrawingContext
     {
         foreach (ICloneableSink point in points.Storage)
         {
-            ICloneableSink copy = point.Copy();
-            copy.MoveTo(dx, dy);
+            ICloneableSink copy = point.Duplicate();
+            copy.Offset(dx, dy);
             glyph.Contours.Current.Add(copy);
         }
     }

@@ -239,6 +239,9 @@ internal interface IFontFaceFactory
 	IFontFace CreateFromSource(FindCriteria criteria);
 }
 
+// A copy of the glyph outline element EntryItem (Tag, Duplicate, Offset, Transform) under other member names; the name is
+// aliased to EntryItem (RenamedTypes.B.cs), this copy is not built.
+#if LANVODEX_062_DUPLICATE_COPIES
 internal interface ICloneableSink : ICloneable
 {
 	TokenRuleCollection Point { get; }
@@ -247,6 +250,7 @@ internal interface ICloneableSink : ICloneable
 	void MoveTo(double x, double y);
 	void Add(TransformMatrix2 matrix);
 }
+#endif
 
 /// <summary>
 /// Write takes the encryption handler and an object number together, so each object is written

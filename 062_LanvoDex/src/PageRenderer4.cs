@@ -90,13 +90,13 @@ internal class PageRenderer4 : RenderLayer, System.IDisposable
 		Compression().Clip().SetElements(elements[0], elements[1], elements[2], elements[3], elements[4], elements[5]);
 	}
 
-	public override ILayerRegistry GetPage()
+	public override ILayerRegistry Options()
 	{
 		Trace(LanvoDex.Actions.PdfNamedAction.DecryptString("", 11));
 		return registry;
 	}
 
-	public override bool CanRender()
+	public override bool IsOpen()
 	{
 		return true;
 	}
@@ -110,7 +110,7 @@ internal class PageRenderer4 : RenderLayer, System.IDisposable
 		return groupStack.Peek() as DocumentNode;
 	}
 
-	public override void ExportTo(System.IO.Stream A_0, ExportSettings A_1)
+	public override void WriteStreamEncoded(System.IO.Stream A_0, IEncodingOptions A_1)
 	{
 		Trace(LanvoDex.Actions.PdfNamedAction.DecryptString("", 8));
 	}
@@ -160,7 +160,7 @@ internal class PageRenderer4 : RenderLayer, System.IDisposable
 		}
 	}
 
-	protected override void PaintShape(IOpacity A_0, ShapeGeometry A_1)
+	protected override void PaintShape(IOpacity A_0, PathGeometry A_1)
 	{
 		if (isFilling && lastPath != null)
 		{
@@ -238,7 +238,7 @@ internal class PageRenderer4 : RenderLayer, System.IDisposable
 		CurrentLayer().Add3(path);
 	}
 
-	public override void PushClipState()
+	public override void BeginPage()
 	{
 		base.BeginPage();
 		savedGroups.Push(clipGroups);
@@ -259,7 +259,7 @@ internal class PageRenderer4 : RenderLayer, System.IDisposable
 		}
 	}
 
-	public override void RestoreState2()
+	public override void EndPage()
 	{
 		base.EndPage();
 		if (Compression() != null)
@@ -268,7 +268,7 @@ internal class PageRenderer4 : RenderLayer, System.IDisposable
 		}
 	}
 
-	protected override void DrawFilledPath(IArcBuilder A_0, ShapeGeometry A_1)
+	protected override void DrawFilledPath(IArcBuilder A_0, PathGeometry A_1)
 	{
 		float opacity = Compression().FillOpacity();
 		ApplyFillOpacity(ref opacity);
@@ -315,14 +315,14 @@ internal class PageRenderer4 : RenderLayer, System.IDisposable
 		}
 	}
 
-	protected override void ReadNext(VisualNode A_0, out ShapeGeometry A_1)
+	protected override void ReadNext(ContentNode A_0, out PathGeometry A_1)
 	{
 		GlyphRun run = A_0 as GlyphRun;
 		run.Children();
 		BuildText(A_0, out A_1);
 	}
 
-	public override void Translate(float A_0, float A_1)
+	public override void SetTextPosition(float A_0, float A_1)
 	{
 		Trace(string.Format(LanvoDex.Actions.PdfNamedAction.DecryptString("", 16), A_0, A_1));
 	}
@@ -336,7 +336,7 @@ internal class PageRenderer4 : RenderLayer, System.IDisposable
 		CurrentLayer().Add3(node);
 	}
 
-	public override void SetPattern(PatternFill A_0)
+	public override void SetPattern(PatternBrush A_0)
 	{
 		if (!visible)
 		{
@@ -347,7 +347,7 @@ internal class PageRenderer4 : RenderLayer, System.IDisposable
 		A_0.WritePaths((ContentGroup)CurrentLayer(), opacity, Offset());
 	}
 
-	protected override void FillPath(ShapeGeometry A_0, LanvoDex.General.Render.ViewLayer.Entities.FillMode A_1)
+	protected override void FillPath(PathGeometry A_0, LanvoDex.General.Render.ViewLayer.Entities.FillMode A_1)
 	{
 		if (A_0 == null)
 		{
@@ -374,7 +374,7 @@ internal class PageRenderer4 : RenderLayer, System.IDisposable
 		}
 	}
 
-	private void BuildText(VisualNode A_0, out ShapeGeometry A_1)
+	private void BuildText(ContentNode A_0, out PathGeometry A_1)
 	{
 		A_1 = null;
 		GlyphRun run = A_0 as GlyphRun;

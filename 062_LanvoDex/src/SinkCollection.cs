@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
 
+	// A copy of the glyph outline store 015 PathEntryCollection (Add, indexer); the name is aliased to it (RenamedTypes.B.cs), this copy is not built.
+#if LANVODEX_062_DUPLICATE_COPIES
 	/// <summary>
 	/// Provides a collection like object to hold sinks.
 	/// </summary>
@@ -27,6 +29,7 @@ using System.Collections;
 	  }	// end method Add
 	  #endregion public_methods
 	}	// end class SinkCollection
+#endif
 
 	/// <summary>
 	/// Provides a collection like object to hold token rule entries.

@@ -245,9 +245,9 @@ internal class Glyph
 					}
 					continue;
 				}
-				if (item is Vertex)
+				if (item is Vector2)
 				{
-					Vertex vertex = (Vertex)item;
+					Vector2 vertex = (Vector2)item;
 					double num5 = vertex.X;
 					double num6 = vertex.Y;
 					if (num5 != int.MinValue && num6 != int.MinValue)
@@ -274,8 +274,8 @@ internal class Glyph
 				if (item is BezierSink)
 				{
 					BezierSink affineMatrix = (BezierSink)item;
-					double num5 = affineMatrix.Dx;
-					double num6 = affineMatrix.Dy;
+					double num5 = affineMatrix.X3;
+					double num6 = affineMatrix.Y3;
 					if (num5 != int.MinValue && num6 != int.MinValue)
 					{
 						if (num5 < num3)
@@ -311,26 +311,26 @@ internal class Glyph
 			if (item is MovablePoint)
 			{
 				MovablePoint movablePoint = (MovablePoint)item;
-				movablePoint.X(movablePoint.X + A_0);
-				movablePoint.Y(movablePoint.Y + A_1);
+				movablePoint.X = movablePoint.X + A_0;
+				movablePoint.Y = movablePoint.Y + A_1;
 				continue;
 			}
-			if (item is Vertex)
+			if (item is Vector2)
 			{
-				Vertex vertex = (Vertex)item;
-				vertex.X(vertex.X + A_0);
-				vertex.Y(vertex.Y + A_1);
+				Vector2 vertex = (Vector2)item;
+				vertex.X = vertex.X + A_0;
+				vertex.Y = vertex.Y + A_1;
 				continue;
 			}
 			if (item is BezierSink)
 			{
 				BezierSink affineMatrix = (BezierSink)item;
-				affineMatrix.M11(affineMatrix.M11 + A_0);
-				affineMatrix.M12(affineMatrix.M12 + A_1);
-				affineMatrix.M21(affineMatrix.M21 + A_0);
-				affineMatrix.M22(affineMatrix.M22 + A_1);
-				affineMatrix.Dx(affineMatrix.Dx + A_0);
-				affineMatrix.Dy(affineMatrix.Dy + A_1);
+				affineMatrix.X1 = affineMatrix.X1 + A_0;
+				affineMatrix.Y1 = affineMatrix.Y1 + A_1;
+				affineMatrix.X2 = affineMatrix.X2 + A_0;
+				affineMatrix.Y2 = affineMatrix.Y2 + A_1;
+				affineMatrix.X3 = affineMatrix.X3 + A_0;
+				affineMatrix.Y3 = affineMatrix.Y3 + A_1;
 				continue;
 			}
 			if (!(item is ControlPoint))
@@ -338,8 +338,8 @@ internal class Glyph
 				continue;
 			}
 			ControlPoint controlPoint = (ControlPoint)item;
-			controlPoint.X(controlPoint.X() + A_0);
-			controlPoint.Y(controlPoint.Y() + A_1);
+			controlPoint.StartX = controlPoint.StartX + A_0;
+			controlPoint.StartY = controlPoint.StartY + A_1;
 		}
 	}
 
@@ -353,40 +353,40 @@ internal class Glyph
 			{
 				MovablePoint movablePoint = (MovablePoint)item;
 				TransformCoordinates(movablePoint.X, movablePoint.Y, A_0, out x, out y);
-				movablePoint.X(x);
-				movablePoint.Y(y);
+				movablePoint.X = x;
+				movablePoint.Y = y;
 				continue;
 			}
 			if (item is ControlPoint)
 			{
 				ControlPoint controlPoint = (ControlPoint)item;
-				TransformCoordinates(controlPoint.X(), controlPoint.Y(), A_0, out x, out y);
-				controlPoint.X(x);
-				controlPoint.Y(y);
+				TransformCoordinates(controlPoint.StartX, controlPoint.StartY, A_0, out x, out y);
+				controlPoint.StartX = x;
+				controlPoint.StartY = y;
 				continue;
 			}
 			if (item is BezierSink)
 			{
 				BezierSink affineMatrix = (BezierSink)item;
-				TransformCoordinates(affineMatrix.M11, affineMatrix.M12, A_0, out x, out y);
-				affineMatrix.M11(x);
-				affineMatrix.M12(y);
-				TransformCoordinates(affineMatrix.M21, affineMatrix.M22, A_0, out x, out y);
-				affineMatrix.M21(x);
-				affineMatrix.M22(y);
-				TransformCoordinates(affineMatrix.Dx, affineMatrix.Dy, A_0, out x, out y);
-				affineMatrix.Dx(x);
-				affineMatrix.Dy(y);
+				TransformCoordinates(affineMatrix.X1, affineMatrix.Y1, A_0, out x, out y);
+				affineMatrix.X1 = x;
+				affineMatrix.Y1 = y;
+				TransformCoordinates(affineMatrix.X2, affineMatrix.Y2, A_0, out x, out y);
+				affineMatrix.X2 = x;
+				affineMatrix.Y2 = y;
+				TransformCoordinates(affineMatrix.X3, affineMatrix.Y3, A_0, out x, out y);
+				affineMatrix.X3 = x;
+				affineMatrix.Y3 = y;
 				continue;
 			}
-			if (!(item is Vertex))
+			if (!(item is Vector2))
 			{
 				continue;
 			}
-			Vertex vertex = (Vertex)item;
+			Vector2 vertex = (Vector2)item;
 			TransformCoordinates(vertex.X, vertex.Y, A_0, out x, out y);
-			vertex.X(x);
-			vertex.Y(y);
+			vertex.X = x;
+			vertex.Y = y;
 		}
 	}
 

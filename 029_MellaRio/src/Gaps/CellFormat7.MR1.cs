@@ -87,6 +87,8 @@ internal partial class CellFormat7
 
   internal CellBorders GetBorders() => this.Annotation2();
 
+  internal CellBorders amir() => this.Annotation2();
+
   // Whether a property is set in the format, and marking it set.
   internal bool amim(RecordKind4 kind) => this.IsChanged(kind);
 
@@ -107,6 +109,14 @@ internal partial class CellFormat7
   internal void SetApplied(RecordKind4 kind) => this.MarkChanged(kind);
 
   internal void apaj(RecordKind4 kind) => this.MarkChanged(kind);
+
+  internal void SetOption(RecordKind4 kind) => this.MarkChanged(kind);
+
+  internal void SetModified(RecordKind4 kind) => this.MarkChanged(kind);
+
+  internal void SetFlag(RecordKind4 kind) => this.MarkChanged(kind);
+
+  internal bool IsPropertySet(RecordKind4 kind) => this.IsChanged(kind);
 
   // Text rotation in degrees (255 vertical text), indent level, number format index and the horizontal alignment code
   // (the XF record's three low bits: 0 general, 1 left, 2 center ... 7 distributed) under the names the alignment

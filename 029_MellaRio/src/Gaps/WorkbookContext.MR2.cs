@@ -8,6 +8,8 @@ internal partial class WorkbookContext
     private ObjectNameCollection tableStyles;
     private int[] cellFontMetrics;
     private SheetReferenceTable externSheets = new SheetReferenceTable();
+    private CellFormulaCodec cellFormulaCodec;
+    private RecordSerializer formulaTextSerializer;
 
     internal Workbook2 rgl()
     {
@@ -90,6 +92,22 @@ internal partial class WorkbookContext
     internal FormulaCodec FormulaCodec
     {
         get { return formulaCodec; }
+    }
+
+    // Formula text to token bytes of the cells (EncodeFormulaText, ParseFormulaFromReference).
+    internal CellFormulaCodec rhn()
+    {
+        if (cellFormulaCodec == null)
+            cellFormulaCodec = new CellFormulaCodec(this);
+        return cellFormulaCodec;
+    }
+
+    // Token bytes back to formula text.
+    internal RecordSerializer rfp()
+    {
+        if (formulaTextSerializer == null)
+            formulaTextSerializer = new RecordSerializer(this);
+        return formulaTextSerializer;
     }
 
     // Table styles of the workbook.

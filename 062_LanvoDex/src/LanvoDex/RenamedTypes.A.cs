@@ -226,6 +226,9 @@ global using GlyphCodec = global::FontInfo;
 // MarkAllowedChars = CollectChars, renamed there).
 global using CidFont = global::UnicodeFont;
 global using SymbolFont = global::AnsiFont;
+// 062 AnsiFont's widths object sprỳ (ctor(FontContext2, FontSubtype() text), Write(writer), ResourceKey) is 062 RawObject, the PdfObject2
+// that writes its text as the object body (RawObject.cs included in A.props).
+global using sprỳ = global::RawObject;
 // 024's FontProgram is 015 PdfFont2 slot for slot (char map, per-font-dict runs and current run, pending callbacks, base/font/family names,
 // primary/secondary name tables, style, glyph by key, FindFont = glyph index by name, LoadFont = the glyph's charstring run, GlyphIdType,
 // MeasureString); nothing compiled makes it (024 FontProgram.cs, with its glyph table FontTableLoader.cs and charstring block

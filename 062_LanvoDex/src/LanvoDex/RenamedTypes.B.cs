@@ -167,3 +167,16 @@ global using FontMetrics2 = global::ScaledFont;
 // The message table: 062 PdfListWidgetItemCollection reads StringsResource.index_out_of_range where 015 TableRowSource reads
 // SR.index_out_of_range (the same index check); no folder holds a StringsResource, SR is the table (Gaps/B/SR.cs).
 global using StringsResource = global::SR;
+// The hint-range entry of a glyph outline: 062 TokenRuleCollection/IRangeMapper name it Entry2, 015 IRangeChecker and the path hint collection
+// (015 ElementCollection.cs, a copy of TokenRuleCollection, out in LanvoDex.B.props) CurveItem (Gaps/B/CurveItem.cs).
+global using Entry2 = global::CurveItem;
+// One glyph outline element model (LanvoDex.B.props, third pass): 062's names for the 015 elements its copy DrawingContext and
+// 062 Glyph's outline walks use: the element interface, its store, move (MovablePoint, DrawingContext.AddMarker), curve
+// (BezierSink, AddCurve), and the close element (015 PathDrawer.AddMarker builds LineSegment4 where DrawingContext.AddText
+// builds SegmentPoint; 062 Glyph's walks test the same element as ControlPoint).
+global using ICloneableSink = global::EntryItem;
+global using SinkCollection = global::PathEntryCollection;
+global using MovablePoint = global::Point2D;
+global using BezierSink = global::TrianglePoints;
+global using SegmentPoint = global::LineSegment4;
+global using ControlPoint = global::LineSegment4;

@@ -5,7 +5,7 @@ using System;
 
 internal interface EntryItem : ICloneable
 {
-    ElementCollection Tag { get; set; }
+    TokenRuleCollection Tag { get; set; }
 
     EntryItem Duplicate();
 
