@@ -1,5 +1,7 @@
 internal partial class IntegerConstant : ValueExpression
 {
+    private int qan;
+
     public IntegerConstant(int value)
     {
         qan = value;
@@ -15,7 +17,7 @@ internal partial class IntegerConstant : ValueExpression
         return qan;
     }
 
-    public override string ToString8()
+    public override string ToString()
     {
         return Value.ToString();
     }

@@ -74,7 +74,7 @@ internal class ContentWriter
     {
         this.owner = new TokenRuleCollection();
         this.page = A_0;
-        A_0.PageNumber(1000);
+        A_0.PageNumber = 1000;
     }
 
     public GlyphPage Canvas 
@@ -84,21 +84,21 @@ internal class ContentWriter
 
     public void SetOffset(double A_0, double A_1)
     {
-        this.page.Left(A_0);
-        this.page.Top(A_1);
+        this.page.Left = A_0;
+        this.page.Top = A_1;
     }
 
     public void SetSize(double A_0, double A_1)
     {
-        this.page.OffsetX(A_0);
-        this.page.OffsetY(A_1);
+        this.page.OffsetX = A_0;
+        this.page.OffsetY = A_1;
     }
 
     public  void Flush()
     {
         for (; this.owner != null; this.owner = null)
         {
-            this.page.GetMetrics().AddRange(this.owner);
+            this.page.GetMetrics().Add(this.owner);
         }
     }
 

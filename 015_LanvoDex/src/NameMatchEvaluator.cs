@@ -20,7 +20,7 @@ internal class NameMatchEvaluator : ValueExpression
 		return double.NaN;
 	}
 
-	public override string UpperName()
+	public override string ToString()
 	{
 		return name;
 	}

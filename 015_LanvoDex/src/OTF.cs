@@ -311,6 +311,8 @@ return base.ToString3();
 }
 }
 
+// IdentifierLookup: the name lookup of the ValueExpression family again (015 NameMatchEvaluator.cs, built); no compiled file names it.
+#if LANVODEX_015_OTF_IDENTIFIERLOOKUP_COPY
 internal class IdentifierLookup : Expression {
 private string name;
 public IdentifierLookup (string propName) { name = propName.ToUpper(); }
@@ -327,17 +329,18 @@ public override string Key () {
 return name;
 }
 }
+#endif
 internal class SumExpression : BinaryExpression {
 
-public SumExpression (Expression left, Expression right) : base(left, right) {
+public SumExpression (ValueExpression left, ValueExpression right) : base(left, right) {
    
 }
-protected internal override double EvaluateSum (ItemCollection5 lstStyles) {
-    return Left ().Evaluate (lstStyles) + Right.Evaluate(lstStyles);
+protected internal override double Evaluate (ItemCollection5 lstStyles) {
+    return Left ().Evaluate (lstStyles) + Right().Evaluate(lstStyles);
 }
-public override string ToExpressionString () {
+public override string ToString () {
    
-    return Left() + " - " + Right;
+    return Left() + " - " + Right();
 }
 }
 internal class ColumnNameFormatter : CounterFormatter  {

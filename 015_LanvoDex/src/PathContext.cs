@@ -1,3 +1,5 @@
+// The outline-path state of the text-extraction TrueType glyph builder (015 General TrueTypeFont.cs, not compiled); no compiled file names it.
+#if LANVODEX_015_TRUETYPE_PATH_COPY
 class PathContext
 {
     internal LanvoDex.General.Render.Graphics.WPFGraphicsPath Path;
@@ -5,6 +7,7 @@ class PathContext
     internal GlyphPoint EndPoint;
     internal GlyphPoint ControlPoint;
 }
+#endif
 
 class GlyphPoint
 {

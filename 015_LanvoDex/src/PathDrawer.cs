@@ -10,7 +10,7 @@ internal class PathDrawer
         placeholder = new EmptyPlaceholder();
         page = glyphPage;
 
-        glyphPage.PageNumber(1000);
+        glyphPage.PageNumber = 1000;
     }
 
     public GlyphPage Page
@@ -23,14 +23,14 @@ internal class PathDrawer
 
     public void MoveTo(double x, double y)
     {
-        Page.Left(x);
-        Page.Top(y);
+        Page.Left = x;
+        Page.Top = y;
     }
 
     public void SetSize(double width, double height)
     {
-        Page.OffsetX(width);
-        Page.OffsetY(height);
+        Page.OffsetX = width;
+        Page.OffsetY = height;
     }
 
     public void EndPath()
@@ -52,7 +52,7 @@ internal class PathDrawer
                 {
                     continue;
                 }
-                first[row][column] = first[row][column] + Page.Top();
+                first[row][column] = first[row][column] + Page.Top;
             }
         }
 
@@ -64,7 +64,7 @@ internal class PathDrawer
                 {
                     continue;
                 }
-                second[row][column] = second[row][column] + Page.Left();
+                second[row][column] = second[row][column] + Page.Left;
             }
         }
 
@@ -74,12 +74,12 @@ internal class PathDrawer
 
     public void AddJitteredPoint(double x, double y)
     {
-        currentPath.Add(new SecondaryLinearSegment(x + Page.Top(), y));
+        currentPath.Add(new SecondaryLinearSegment(x + Page.Top, y));
     }
 
     public void AddJitteredLine(double x, double y)
     {
-        currentPath.Add(new LinearSegment(x + Page.Left(), y));
+        currentPath.Add(new LinearSegment(x + Page.Left, y));
     }
 
     public void CommitPath()
@@ -90,7 +90,7 @@ internal class PathDrawer
 
     public void AddPoint(Size2D size)
     {
-        EntryItem item = new Vector2(size.get_Width(), size.get_Height());
+        EntryItem item = new Vector2(size.Width, size.Height);
         item.Tag = currentPath;
         Page.GetElements().Store.Add(item);
     }
@@ -104,7 +104,7 @@ internal class PathDrawer
 
     public void AddCurve(AffineValues values)
     {
-        EntryItem item = new TrianglePoints(values.A(), values.B(), values.C(), values.D(), values.E(), values.F());
+        EntryItem item = new TrianglePoints(values.A, values.B, values.C, values.D, values.E, values.F);
         item.Tag = currentPath;
         Page.GetElements().Store.Add(item);
     }

@@ -237,7 +237,7 @@ internal class PdfFont2 : FontProgramBase, ITextRun
         GlyphPage page = new GlyphPage();
         ContentStreamProcessor processor = new ContentStreamProcessor(reader, this, run, page);
         reader.SetCurrentTarget(processor);
-        processor.GetPageInfo().OffsetX(offset);
+        processor.GetPageInfo().OffsetX = offset;
         reader.LoadObject(new SegmentedByteBuffer(charMap.FifthBuffer.aldy(), start, length));
         return page;
     }

@@ -13,18 +13,18 @@ internal class RatioExpression : BinaryExpression
     /// <summary>
     /// Get double value
     /// </summary>
-    protected internal override double ComputeRatio(ItemCollection5 context)
+    protected internal override double Evaluate(ItemCollection5 context)
     {
-        double numerator = Left.Evaluate(context);
-        double denominator = Right.Evaluate(context);
+        double numerator = Left().Evaluate(context);
+        double denominator = Right().Evaluate(context);
 
         // Floating-point division: a zero denominator yields infinity or NaN rather than an
         // exception.
         return numerator / denominator;
     }
 
-    public override string Describe()
+    public override string ToString()
     {
-        return Left + " / " + Right;
+        return Left() + " / " + Right();
     }
 }

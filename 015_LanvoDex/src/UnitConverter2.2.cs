@@ -43,16 +43,16 @@ internal class UnitConverter2
                 return value;
 
             case EmfPlusUnitType.UnitTypePixel:
-                return UnitConverter.PixelToPoint(value, dpiX);
+                return UnitConverter.ScaleToPoints(value, dpiX);
 
             case EmfPlusUnitType.UnitTypePoint:
                 return value;
 
             case EmfPlusUnitType.UnitTypeInch:
-                return UnitConverter.InchToPoint(value);
+                return UnitConverter.InchesToPoints(value);
 
             case EmfPlusUnitType.UnitTypeMillimeter:
-                return UnitConverter.MillimeterToPoint(value);
+                return UnitConverter.MillimetersToPoints(value);
 
             default:
                 throw new ArgumentOutOfRangeException(nameof(unit));
@@ -67,7 +67,7 @@ internal class UnitConverter2
                 return value;
 
             case EmfPlusUnitType.UnitTypeDocument:
-                return UnitConverter.PointToPixel(value / 300d, dpiX);
+                return UnitConverter.PointsToPixels(value / 300d, dpiX);
 
             case EmfPlusUnitType.UnitTypeDisplay:
                 return value;
@@ -77,15 +77,15 @@ internal class UnitConverter2
 
             case EmfPlusUnitType.UnitTypePoint:
 
-                return UnitConverter.PointToPixel(value, dpiX);
+                return UnitConverter.PointsToPixels(value, dpiX);
 
             case EmfPlusUnitType.UnitTypeInch:
 
-                return UnitConverter.InchToPixel(value, dpiX);
+                return UnitConverter.ScaleByFactor(value, dpiX);
 
             case EmfPlusUnitType.UnitTypeMillimeter:
 
-                return UnitConverter.MillimeterToPixel(value, dpiX);
+                return UnitConverter.MillimetersToPixelsAtDpi(value, dpiX);
 
             default:
                 throw new ArgumentOutOfRangeException(nameof(unit));

@@ -21,11 +21,14 @@ internal delegate void PairCallback(IEventSource source, IEvent evt);
 // Out: ComparisonHandler's one user (PageRecord in protected.cs) holds protected.cs's copy.
 internal delegate int ComparisonHandler(int first, int second, object state);
 #endif
+// Out: a copy of 024 V.cs's UShortPair (the cmap key 015 CharMapper reads as Low/High); this First/Second form is named by nothing.
+#if LANVODEX_015_DUPLICATE_COPIES
 internal struct UShortPair
 {
     public ushort First;
     public ushort Second;
 }
+#endif
 internal interface IElementHandle
 {
     bool IsActive { get; }

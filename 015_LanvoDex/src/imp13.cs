@@ -85,12 +85,12 @@ internal class MultiplyExpression : BinaryExpression
     {
     }
 
-    protected internal override double Evaluate3(ItemCollection5 items)
+    protected internal override double Evaluate(ItemCollection5 items)
     {
         return this.Left().Evaluate(items) * this.Right().Evaluate(items);
     }
 
-    public override string Describe()
+    public override string ToString()
     {
         return string.Concat(this.Left(), LanvoDex.Actions.PdfNamedAction.b("", 4), this.Right());
     }

@@ -129,13 +129,13 @@ internal class ImageFrame
 	[System.Runtime.CompilerServices.SpecialName]
 	public double PhysicalWidth()
 	{
-		return UnitConverter.PixelsToPointsAtDpi(width, horizontalResolution);
+		return UnitConverter.ScaleToPoints(width, horizontalResolution);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	public double PhysicalHeight()
 	{
-		return UnitConverter.PixelsToPointsAtDpi(height, verticalResolution);
+		return UnitConverter.ScaleToPoints(height, verticalResolution);
 	}
 
 	/// <summary>
@@ -145,13 +145,13 @@ internal class ImageFrame
 	[System.Runtime.CompilerServices.SpecialName]
 	public int RoundedPhysicalWidth()
 	{
-		return UnitConverter.PointsToEmu(PhysicalWidth());
+		return UnitConverter.PointsToEmuRounded(PhysicalWidth());
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	public int RoundedPhysicalHeight()
 	{
-		return UnitConverter.PointsToEmu(PhysicalHeight());
+		return UnitConverter.PointsToEmuRounded(PhysicalHeight());
 	}
 
 	/// <summary>
@@ -161,13 +161,13 @@ internal class ImageFrame
 	[System.Runtime.CompilerServices.SpecialName]
 	public int ScaledWidth()
 	{
-		return UnitConverter.PixelsToTwipsAtDpi(Width(), HorizontalResolution());
+		return UnitConverter.ToTwipsRounded(Width(), HorizontalResolution());
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	public int ScaledHeight()
 	{
-		return UnitConverter.PixelsToTwipsAtDpi(Height(), VerticalResolution());
+		return UnitConverter.ToTwipsRounded(Height(), VerticalResolution());
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]

@@ -99,7 +99,9 @@ internal interface IStackConsumer
 /// </summary>
 internal delegate void PointCallback(short code, long first, long second);
 
-internal struct UShortPair
+// The cmap lookup key of 015 CharMapper.GetGlyph(LookupKey, char) (`key as UShortPair`, null test, Low/High = platform/encoding id):
+// a class on the key base LookupKey (Gaps/A/LookupKey.cs); its First/Second struct copies (015 _.cs, 062 Records.cs) are out.
+internal class UShortPair : LookupKey
 {
     public ushort Low;
 

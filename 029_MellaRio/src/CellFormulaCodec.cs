@@ -93,6 +93,11 @@ internal class CellFormulaCodec
 		}
 	}
 
+	internal byte[] kkk(string A_0, int A_1, int A_2, GridlineMode A_3, OperandKind A_4, bool A_5, bool A_6)
+	{
+		return EncodeFormulaText(A_0, A_1, A_2, A_3, A_4, A_5, A_6);
+	}
+
 	internal byte[] EncodeFormulaText(string A_0, int A_1, int A_2, GridlineMode A_3, OperandKind A_4, bool A_5, bool A_6)
 	{
 		try

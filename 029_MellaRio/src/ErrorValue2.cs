@@ -38,6 +38,13 @@ internal enum ErrorValue2
     // (#VALUE!), abey where LOOKUP finds no match (#N/A).
     abex = Value8,
     abey = Value2,
+    // The upper-case names and the solvers' name for a result that does not converge (#NUM!, as Excel shows it).
+    DIV0 = Value0,
+    NAME = Value3,
+    NULL = Value4,
+    REF = Value6,
+    NoConvergence = Value5,
+    NotConverged = Value5,
     // Names with no code in the code: values of their own outside 0-8. No writer writes the number itself (PageTableBuilder
     // and CodeConverter write errors by name and skip these; PackedRecord.ToNibble gives Spill the nibble 2 by name).
     Spill = 1000,

@@ -103,6 +103,14 @@ internal enum RecordKind4
 	Border = Borders,
 	PatternStyle = Pattern,
 	DiagonalLine = DiagonalLines,
+	// The font writers' names for the font properties FontInfo2.ShouldNotify answers (bold is the weight).
+	Name = FontName,
+	Size = FontSize,
+	Bold = FontWeight,
+	FontPosture = FontItalic,
+	Underlined = FontUnderline,
+	Strikethrough = FontStrikeout,
+	FontCharset = FontCharSet,
 	// Names with no code in the code: distinct values of their own, outside the project's 0-42.
 	All = 1000,
 	OutlineBorder = 1001,

@@ -72,6 +72,15 @@ class RenderContext : IStreamReader
     }
     #endregion
 
+    // The names the chart layout calls the marker format's parts by: style, size, fill and border.
+    internal ImageFormat2 GetStyle() { return ImageFormat; }
+    internal void SetStyle(ImageFormat2 value) { ImageFormat = value; }
+    internal void SetFormat(ImageFormat2 value) { ImageFormat = value; }
+    internal int GetSize() { return Scale; }
+    internal bool IsVisible() { return IsActive(); }
+    internal TileStyle Fill() { return renderer; }
+    internal ElementStyle Border() { return layout; }
+
     public bool IsSameAppearance(RenderContext cf)
     {
         if (IsActive() != cf.IsActive()) return false;

@@ -119,19 +119,6 @@ internal class ShadingInfo : WordAttrCollection, ICopyable
         IsLocked();
     }
 
-    protected override object GetDefValue(int key)
-    {
-        switch (key)
-        {
-            case TextureKey:
-                return TextureStyle.TextureNone;
-            case ForeColorKey:
-            case PatternColorKey:
-                return System.Drawing.Color.Empty;
-        }
-        return base.GetDefValue(key);
-    }
-
     #region ICopyable Members
     [System.Runtime.CompilerServices.SpecialName]
     public bool IsFrozen()

@@ -9,7 +9,7 @@ internal class DrawingContext
     {
         tokenRules = new TokenRuleCollection();
         this.glyph = glyph;
-        glyph.Flags = 1000;
+        glyph.Flags(1000);
     }
 
     public Glyph Surface
@@ -22,21 +22,21 @@ internal class DrawingContext
 
     public void SetPosition(double x, double y)
     {
-        glyph.MinX = x;
-        glyph.MinY = y;
+        glyph.MinX(x);
+        glyph.MinY(y);
     }
 
     public void SetScale(double advance, double ascent)
     {
-        glyph.Advance = advance;
-        glyph.Ascent = ascent;
+        glyph.Advance(advance);
+        glyph.Ascent(ascent);
     }
 
     public void Flush()
     {
         if (tokenRules != null)
         {
-            glyph.Metrics.Merge(tokenRules);
+            glyph.Metrics().Add(tokenRules);
         }
         tokenRules = null;
     }
@@ -45,35 +45,35 @@ internal class DrawingContext
     {
         ICloneableSink point = new Vector2(offset.OffsetX, offset.OffsetY);
         point.Tag = tokenRules;
-        glyph.Contours.Current.Add(point);
+        glyph.Contours().Store.Add(point);
     }
 
     public void AddMarker(Point2D marker)
     {
         ICloneableSink point = new MovablePoint(marker.X, marker.Y);
         point.Tag = tokenRules;
-        glyph.Contours.Current.Add(point);
+        glyph.Contours().Store.Add(point);
     }
 
     public void AddCurve(ReadOnlyMatrix matrix)
     {
         ICloneableSink point = new BezierSink(matrix.M11, matrix.M12, matrix.M21, matrix.M22, matrix.Dx, matrix.Dy);
         point.Tag = tokenRules;
-        glyph.Contours.Current.Add(point);
+        glyph.Contours().Store.Add(point);
     }
 
     public void AddText(Bounds2 bounds)
     {
         ICloneableSink point = new SegmentPoint(bounds.GetMin(), bounds.GetMax());
         point.Tag = tokenRules;
-        glyph.Contours.Current.Add(point);
+        glyph.Contours().Store.Add(point);
     }
 
     internal void AddRange(PointList points)
     {
         foreach (ICloneableSink point in points.Storage)
         {
-            glyph.Contours.Current.Add(point);
+            glyph.Contours().Store.Add(point);
         }
     }
 
@@ -83,7 +83,7 @@ internal class DrawingContext
         {
             ICloneableSink copy = point.Duplicate();
             copy.Offset(dx, dy);
-            glyph.Contours.Current.Add(copy);
+            glyph.Contours().Store.Add(copy);
         }
     }
 }

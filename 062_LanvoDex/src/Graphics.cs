@@ -270,6 +270,8 @@ internal class PdfGraphicsWriter
 }
 #endif
 
+// Part of the small PDF writer of 062 (ContentStreamWriter/PdfDocument2), which nothing constructs: not built (LanvoDex.A.props).
+#if LANVODEX_062_SMALL_WRITER
 internal class EmbeddedFontWriter : PdfObject2
 {
     private PdfStream contentStream;
@@ -459,6 +461,7 @@ internal abstract class FontBase3 : PdfObject2
         return PdfResourceType.Font;
     }
 }
+#endif
 
 internal abstract class StreamWrapper : Stream
 {

@@ -8,6 +8,8 @@ using System.Text;
 using LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player;
 
 
+// Part of the small PDF writer of 062 (ContentStreamWriter/PdfDocument2), which nothing constructs: not built (LanvoDex.A.props).
+#if LANVODEX_062_SMALL_WRITER
 internal abstract class PdfPattern : PdfResourceObject
 {
     protected PdfContentStream content;
@@ -142,6 +144,7 @@ internal class PdfTilingPattern : PdfPattern
         }
     }
 }
+#endif
 
 internal class ObjectTable2
 {
@@ -303,6 +306,8 @@ internal class ObjectTable2
     }
 }
 
+// Part of the small PDF writer of 062 (ContentStreamWriter/PdfDocument2), which nothing constructs: not built (LanvoDex.A.props).
+#if LANVODEX_062_SMALL_WRITER
 internal class XmpMetadata2 : PdfObject2
 {
     private string creator;
@@ -395,3 +400,4 @@ internal class XmpMetadata2 : PdfObject2
         writer.WriteXrefHeader();
     }
 }
+#endif

@@ -334,6 +334,8 @@ internal struct QuadPoints
     }
 }
 
+// Part of the small PDF writer of 062 (ContentStreamWriter/PdfDocument2), which nothing constructs: not built (LanvoDex.A.props).
+#if LANVODEX_062_SMALL_WRITER
 internal class PdfShading : PdfObject2
 {
     private RectangleF bounds;
@@ -438,3 +440,4 @@ internal partial class CrossReferenceWriter : PdfFileStreamWriter
         offsets.SetItem(0, 0);
     }
 }
+#endif

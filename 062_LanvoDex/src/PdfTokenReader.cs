@@ -142,10 +142,10 @@ internal class PdfTokenReader
 		return true;
 	}
 
-	public FdfDocument ReadArray()
+	public XmlFormDocument ReadArray()
 	{
 		Reset();
-		return new FdfDocument(stream);
+		return new XmlFormDocument(stream);
 	}
 
 	public ZipEntryEnumerator ReadKeyword()

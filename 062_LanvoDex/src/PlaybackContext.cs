@@ -12,7 +12,7 @@ internal class PlaybackContext {
     private readonly MetafileBinaryReader reader;
     private readonly EmfRecordParser recordParser;
     private readonly GraphicsStateTracker stateTracker;
-    private readonly UnitConverter unitConverter;
+    private readonly UnitConverter2 unitConverter;
     private bool isEnabled;
 
     public PlaybackContext(MetafileImage document, SizeF size, MetafileRenderingOptions options) {
@@ -25,7 +25,7 @@ internal class PlaybackContext {
         this.pageLayout = new MetafilePageLayout(this, size);
         this.objectTable = new EmfPlusGeometryBuilder(this);
         this.stateTracker = new GraphicsStateTracker(this);
-        this.unitConverter = new UnitConverter();
+        this.unitConverter = new UnitConverter2();
         this.isEnabled = options.EmfPlusEnabled();
     }
 
@@ -90,7 +90,7 @@ internal class PlaybackContext {
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public UnitConverter UnitConverter() {
+    public UnitConverter2 UnitConverter() {
         return unitConverter;
     }
 

@@ -192,11 +192,14 @@ internal struct PositionedItem
 	public int Offset;
 }
 
+// Out: a copy of 024 V.cs's UShortPair (the cmap key 015 CharMapper reads as Low/High); this First/Second form is named by nothing.
+#if LANVODEX_062_DUPLICATE_COPIES
 internal struct UShortPair
 {
 	public ushort First;
 	public ushort Second;
 }
+#endif
 
 internal struct NativeTextMetric
 {

@@ -134,6 +134,8 @@ internal class EllipseArc
 
 
 
+// Part of the small PDF writer of 062 (ContentStreamWriter/PdfDocument2), which nothing constructs: not built (LanvoDex.A.props).
+#if LANVODEX_062_SMALL_WRITER
 internal class OutlineNode : PdfObject2
 {
     internal System.String ActionName;
@@ -224,6 +226,7 @@ internal class OutlineNode : PdfObject2
       return -count;
     }
 }
+#endif
 
 
 

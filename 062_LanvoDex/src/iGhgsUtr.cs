@@ -298,6 +298,9 @@ internal class AbsoluteOperation : IUnaryOperation {
 		return -1.0 * value;
 	}
 }
+// The two-operand step of this calculator under the name of 015 BinaryExpression.cs (the ValueExpression pair base the
+// compiled ExpressionRange/RatioExpression/MultiplyExpression/SumExpression derive from); no compiled file names this one.
+#if LANVODEX_062_CALC_BINARYEXPRESSION_COPY
 internal class BinaryExpression : ActionBase2 {
 	public string LeftOperand {
 		get { return left; }
@@ -330,6 +333,7 @@ internal class BinaryExpression : ActionBase2 {
 		this.operation = operation;
 	}
 }
+#endif
 internal class OperandParser {
 	public static double Parse(string text, EvaluationContext context) {
 		double value = InvariantConvert.TryParseDoubleInvariant(text);

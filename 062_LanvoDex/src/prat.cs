@@ -5,6 +5,8 @@ using System.IO;
 using LanvoDex.Actions;
 using LanvoDex.General.Paper.Drawing.Rendering.Internal.Rendering;
 
+// Part of the small PDF writer of 062 (ContentStreamWriter/PdfDocument2), which nothing constructs: not built (LanvoDex.A.props).
+#if LANVODEX_062_SMALL_WRITER
 internal class TextContentWriter
 {
     private const float ItalicSkew = 0.34906587f;
@@ -336,6 +338,7 @@ internal class PdfPreset
         blank = new PdfPreset(PdfNamedAction.DecryptString("ᜠᜪ᜶᜚ᜫᜮ᜕ᜡᜦ᜴ᜄ᜔ᜑᜢᜲᜠᜢ", num), string.Empty);
     }
 }
+#endif
 
 internal struct RasterSize
 {
@@ -362,6 +365,8 @@ internal struct RasterSize
     }
 }
 
+// Part of the small PDF writer of 062 (ContentStreamWriter/PdfDocument2), which nothing constructs: not built (LanvoDex.A.props).
+#if LANVODEX_062_SMALL_WRITER
 internal class CcittFilter : StreamFilter
 {
     private PdfImageCompressionCore compression;
@@ -411,3 +416,4 @@ internal class CcittFilter : StreamFilter
         get { return PdfNamedAction.DecryptString("ᜢᜮ᜔᜶ᜦᜳᜰ᜴ᜭᜰᜫᜮᜫ᜖ᜐᜬᜯᜓ", 14); }
     }
 }
+#endif

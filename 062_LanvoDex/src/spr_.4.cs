@@ -42,7 +42,7 @@ internal class Glyph
 		}
 	}
 
-	protected GlyphOutline Paths;
+	protected StateHolder Paths;
 
 	private double minX = double.MinValue;
 
@@ -90,17 +90,17 @@ internal class Glyph
 
 	public bool IsEmpty()
 	{
-		return Contours().Storage().Count == 0;
+		return Contours().Store.Count == 0;
 	}
 
 	public Glyph()
 	{
 		State(GliphStateEnum.Success);
 		metrics = new TokenRuleCollectionList();
-		Paths = new GlyphOutline();
+		Paths = new StateHolder();
 	}
 
-	public virtual GlyphOutline Contours()
+	public virtual StateHolder Contours()
 	{
 		return Paths;
 	}
@@ -207,7 +207,7 @@ internal class Glyph
 		{
 			return;
 		}
-		if (Contours().Storage().Count == 0)
+		if (Contours().Store.Count == 0)
 		{
 			A_0.XMin = (A_0.XMax = (A_0.YMin = (A_0.YMax = 0.0)));
 		}
@@ -217,7 +217,7 @@ internal class Glyph
 			double num2 = double.MinValue;
 			double num3 = double.MaxValue;
 			double num4 = double.MaxValue;
-			foreach (ICloneableSink item in Contours().Storage())
+			foreach (ICloneableSink item in Contours().Store)
 			{
 				if (item is MovablePoint)
 				{
@@ -306,7 +306,7 @@ internal class Glyph
 
 	public void Translate(double A_0, double A_1)
 	{
-		foreach (ICloneableSink item in Contours().Storage())
+		foreach (ICloneableSink item in Contours().Store)
 		{
 			if (item is MovablePoint)
 			{
@@ -347,7 +347,7 @@ internal class Glyph
 	{
 		double x;
 		double y;
-		foreach (ICloneableSink item in Contours().Storage())
+		foreach (ICloneableSink item in Contours().Store)
 		{
 			if (item is MovablePoint)
 			{

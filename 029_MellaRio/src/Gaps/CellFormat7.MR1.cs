@@ -49,6 +49,26 @@ internal partial class CellFormat7
     this.SetCustomValue(kind, value, (FormulaErrorKind) (int) colorKind, colorValue, tint);
   }
 
+  // The same by the edge (TableStyleFactory.8): the edges in SetCustomValue's order (the border slots of CellBorders),
+  // 63 and 64 being its kinds 7 and 8.
+  internal void apam(BorderEdge edge, string value, ColorKind colorKind, int colorValue, double tint)
+  {
+    int kind;
+    switch (edge)
+    {
+      case BorderEdge.Bottom: kind = 0; break;
+      case BorderEdge.DiagonalDown: kind = 1; break;
+      case BorderEdge.DiagonalUp: kind = 2; break;
+      case BorderEdge.Left: kind = 3; break;
+      case BorderEdge.Right: kind = 4; break;
+      case BorderEdge.Top: kind = 5; break;
+      case BorderEdge.AllEdges: kind = 7; break;
+      case BorderEdge.Edge64: kind = 8; break;
+      default: return;
+    }
+    this.SetCustomValue(kind, value, (FormulaErrorKind) (int) colorKind, colorValue, tint);
+  }
+
   // The six "apply" bits of the format (number format, font, alignment, borders, fill, protection): 0 none, 252 all.
   internal void apam(byte value) => this.Flags(value);
 

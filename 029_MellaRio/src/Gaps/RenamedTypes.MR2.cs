@@ -14,3 +14,5 @@ global using PtgBase = global::FormulaOperatorPtg;
 global using IRangeProvider = global::IRangeResolver;
 // The range tokens' bounds interface under the name the name-token (ExternNamePtg.cs) gives it.
 global using IFormulaRange = global::FormulaHolder;
+// The cell-key and column-letter helpers under the name the cell tables and AreaPtg give them.
+global using ColumnLetterConverter = global::MellaRio.Core.Spreadsheet.CellKeyHelper;

@@ -61,4 +61,36 @@ internal class SheetReferenceTable
         entries.Add(new CellAddress((ushort)book, (ushort)firstSheet, (ushort)lastSheet));
         return entries.Count - 1;
     }
+
+    // The same under the names the formula readers and builders give them.
+    internal CellAddress GetEntry(int index) { return klz(index); }
+    internal CellAddress GetReference(int index) { return klz(index); }
+    internal int GetBookIndex(int index) { return kmb(index); }
+    internal int GetSheetIndex(int index) { return kma(index); }
+    internal int GetFirstSheet(int index) { return kma(index); }
+    internal int GetLastSheet(int index) { return entries[index].SheetIndex; }
+    internal int AddReference(int book, int firstSheet, int lastSheet) { return kly(book, firstSheet, lastSheet); }
+    internal int GetOrAddReference(int book, int firstSheet, int lastSheet) { return klz(book, firstSheet, lastSheet); }
+
+    internal CellAddress GetAddress(int index) { return klz(index); }
+    internal int RegisterReference(int book, int firstSheet, int lastSheet) { return klz(book, firstSheet, lastSheet); }
+    internal int RegisterReference(int book, int sheet) { return FindReference(book, sheet); }
+
+    // Index of the reference to the sheets first..last of a linked book; -1 when there is none.
+    internal int LookupReference(int book, int firstSheet, int lastSheet)
+    {
+        for (int i = 0; i < entries.Count; i++)
+        {
+            CellAddress entry = entries[i];
+            if (entry.ColumnIndex == (ushort)book && entry.RowIndex == (ushort)firstSheet && entry.SheetIndex == (ushort)lastSheet)
+                return i;
+        }
+        return -1;
+    }
+
+    // Index of the reference to one sheet of a linked book; -1 when there is none.
+    internal int FindReference(int book, int sheet)
+    {
+        return LookupReference(book, sheet, sheet);
+    }
 }

@@ -78,6 +78,21 @@ internal partial class WorkbookContext
         return externSheets;
     }
 
+    internal SheetReferenceTable GetReferenceTable()
+    {
+        return externSheets;
+    }
+
+    internal SheetReferenceTable GetExternSheets()
+    {
+        return externSheets;
+    }
+
+    internal SheetReferenceTable ExternSheets()
+    {
+        return externSheets;
+    }
+
     // Defined names.
     internal NamedRangeCollection rft()
     {

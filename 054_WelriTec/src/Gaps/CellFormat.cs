@@ -23,6 +23,7 @@ namespace WelriTec.Formatting
 		internal const int HorizontalMergeKey = 3030;
 		internal const int TextDirectionKey = 7;
 		internal const int CellWidthKey = 8;
+		internal const int WidthUnitKey = 3014;
 		internal const int TextWrapKey = 3180;
 		internal const int FitTextKey = 3190;
 		internal const int SamePaddingsAsTableKey = 11;
@@ -118,6 +119,15 @@ namespace WelriTec.Formatting
 			set { this[CellWidthKey] = value; }
 		}
 
+		/// <summary>
+		/// The unit of the cell's preferred width (the readers keep the binary format's width unit under 3014).
+		/// </summary>
+		internal FtsWidth WidthUnit
+		{
+			get { return (FtsWidth)this[WidthUnitKey]; }
+			set { this[WidthUnitKey] = value; }
+		}
+
 		public bool TextWrap
 		{
 			get { return (bool)this[TextWrapKey]; }
@@ -182,6 +192,8 @@ namespace WelriTec.Formatting
 					return TextDirection.TopToBottom;
 				case CellWidthKey:
 					return 0f;
+				case WidthUnitKey:
+					return FtsWidth.None;
 				case TextWrapKey:
 				case SamePaddingsAsTableKey:
 					return true;

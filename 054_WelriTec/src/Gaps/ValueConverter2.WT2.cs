@@ -18,7 +18,7 @@ internal partial class ValueConverter2
     public static int wah(string text) { return ParseIntegerStrict(text); }
     public static int adfn(string text) { return ParseIntegerStrict(text); }
     public static int adfg(string text) { return ParseIntegerStrict(text); }
-    public static int vzz(string text) { return ParseIntegerStrict(text); }
+    public static int vzz(string text) { return ParseHexOrMin(text); }
     public static int __ne7f6c011776e8db7cd330b54(string text) { return ParseIntegerStrict(text); }
     public static int __nb17ef6d19c7a5b1ee83b907c(string text) { return ParseIntegerStrict(text); }
     public static bool IsInteger(string text) { return IsDecimalText(text); }
@@ -74,7 +74,6 @@ internal partial class ValueConverter2
     public static string adfq(int value) { return FormatIntegerInvariant(value); }
     public static string adfv(int value) { return FormatIntegerInvariant(value); }
     public static string adfg(int value) { return FormatIntegerInvariant(value); }
-    public static string adff(double value) { return FormatDoubleInvariant(value); }
     public static string adfi(double value) { return FormatDoubleInvariant(value); }
     public static string adfk(double value) { return FormatDoubleInvariant(value); }
     public static string adfm(double value) { return FormatDoubleInvariant(value); }
@@ -90,13 +89,8 @@ internal partial class ValueConverter2
     public static string wae(bool value) { return FormatBoolean(value); }
     public static string adfk(bool value) { return FormatBoolean(value); }
 
-    // hexadecimal text (ToArgb callers take Substring(2) of the eight-digit form)
-    public static string wae(int value) { return value.ToString("X8", System.Globalization.CultureInfo.InvariantCulture); }
-    public static string ToHexByte(int value) { return value.ToString("X2", System.Globalization.CultureInfo.InvariantCulture); }
-    public static string vzz(int value) { return value.ToString("X2", System.Globalization.CultureInfo.InvariantCulture); }
-    public static string ToHexDigit(int value) { return value.ToString("X", System.Globalization.CultureInfo.InvariantCulture); }
-    public static string war(int value) { return value.ToString("X", System.Globalization.CultureInfo.InvariantCulture); }
-    public static string adfx(int value) { return value.ToString("X", System.Globalization.CultureInfo.InvariantCulture); }
+    // hexadecimal text: the HexConverter copy HtmlColorCodec.cs formats IntToHex/ColorToHex with FormatIntegerPadSeven
+    public static string wae(int value) { return FormatIntegerPadSeven(value); }
 
     public static int wam(string text) { return ParseIntegerStrict(text); }
 
@@ -111,7 +105,7 @@ internal partial class ValueConverter2
     public static string ᜉ(int value) { return FormatIntegerInvariant(value); }
     public static int ᜑ(string text) { return ParseIntegerStrict(text); }
     public static int ᜊ(string text) { return ParseIntegerStrict(text); }
-    public static int ᜃ(string text) { return ParseIntegerStrict(text); }
+    public static int ᜃ(string text) { return ParseHexOrMin(text); }
     public static string ᜃ(double value) { return FormatDoubleInvariant(value); }
     public static double ᜏ(string text) { return ParseDoubleInvariant(text); }
     public static double ᜐ(string text) { return ParseDoubleInvariant(text); }

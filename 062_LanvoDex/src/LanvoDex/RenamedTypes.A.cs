@@ -200,35 +200,11 @@ global using OrderedMap = System.Collections.SortedList;
 // DataCodec.Decode: ReadByte/ReadInt16 of TrueType PUSHB/PUSHW operands, big-endian) is the big-endian font reader 062 BigEndianReader2;
 // the compiled class of that name, 024 FontDataReader2.2.cs, was a debug painter of layout blocks nothing calls (out, A.props).
 global using FontDataReader2 = global::BigEndianReader2;
-// The PDF writer's font resources over 062 Graphics.cs FontBase3 (FontBase3.Create(context, name, style, embed) makes
-// EmbeddedTrueTypeFont(context, name, style) or SystemTrueTypeFont(context, name, style); Graphics.cs sets EmbeddedTrueTypeFont.Written;
-// 062 prat.cs TextContentWriter collects a SimpleFont's characters with CollectChars) are 062 UnicodeFont (Type0/CID TrueType: ctor(FontContext2,
-// name, style), EncodeText, Written) and 062 AnsiFont (simple TrueType: ctor(FontContext2, name, style), CollectChars), both on FontBase3's
-// overrides (A.props). 024 EmbeddedTrueTypeFont.cs is UnicodeFont's copy over another writer (out); 024 cbd.cs's SimpleFont is a face class
-// in another sense (out).
-global using EmbeddedTrueTypeFont = global::UnicodeFont;
-global using SystemTrueTypeFont = global::AnsiFont;
-global using SimpleFont = global::AnsiFont;
-// 062 UnicodeFont's code maps spr᜔ (also the glyph set of 062 PdfWriterSettings.WriteDelegate) and 024 PdfWriterOptions' CharacterSet (the
-// glyph set of its WriteCallback; 024 EmbeddedTrueTypeFont's cid/gid maps) are the int-keyed sorted list, as 024 CidFont's AttributeList
-// at the same spots; UnicodeFont's scrambled calls on its maps are renamed there to the list's Add/indexer/Count/GetKeyAt/GetValueAt.
-global using spr᜔ = global::IntKeyedSortedList;
+// 024 PdfWriterOptions' CharacterSet (the glyph set of its WriteCallback) is the int-keyed sorted list; its GlyphCodec (the font metrics
+// handed to the callback) is FontInfo. (The small writer of 062 that called it - UnicodeFont/AnsiFont over FontBase3, PdfDocument2 - is out,
+// LanvoDex.A.props; its aliases EmbeddedTrueTypeFont/SystemTrueTypeFont/SimpleFont/CidFont/SymbolFont/spr᜔/sprặ/sprỳ went with it.)
 global using CharacterSet = global::IntKeyedSortedList;
-// The font-program writer callback: 062 PdfDocument2 hands 024 PdfWriterOptions.Writer (WriteCallback(GlyphCodec, CharacterSet, Stream))
-// to CrossReferenceWriter.CurrentReference, which Graphics.cs's font descriptor gives UnicodeFont.Written; UnicodeFont calls it with its
-// FontBase3 metrics (FontMetrics = FontInfo) and glyph map. The sites named it PdfExportOptions.WriteDelegate / sprặ.WriteDelegate (retyped to
-// PdfWriterOptions.WriteCallback); sprặ is FontContext2.Catalog() = PdfDocument2.GetOptions(), a PdfWriterOptions.
-global using sprặ = global::PdfWriterOptions;
 global using GlyphCodec = global::FontInfo;
-// 024 CidFont and SymbolFont are 062 UnicodeFont and AnsiFont slot for slot over the other rendering of the small PDF writer (HostAdapterOwner;
-// base(owner, name, style, embed); char/glyph code maps, descriptor, ToUnicode stream / used-character range and widths); nothing compiled
-// makes them (024 CidFont.cs, SymbolFont.cs out, A.props); 024 abif.cs's PageContentWriter casts to them (EncodeToBytes = EncodeText,
-// MarkAllowedChars = CollectChars, renamed there).
-global using CidFont = global::UnicodeFont;
-global using SymbolFont = global::AnsiFont;
-// 062 AnsiFont's widths object sprỳ (ctor(FontContext2, FontSubtype() text), Write(writer), ResourceKey) is 062 RawObject, the PdfObject2
-// that writes its text as the object body (RawObject.cs included in A.props).
-global using sprỳ = global::RawObject;
 // 024's FontProgram is 015 PdfFont2 slot for slot (char map, per-font-dict runs and current run, pending callbacks, base/font/family names,
 // primary/secondary name tables, style, glyph by key, FindFont = glyph index by name, LoadFont = the glyph's charstring run, GlyphIdType,
 // MeasureString); nothing compiled makes it (024 FontProgram.cs, with its glyph table FontTableLoader.cs and charstring block

@@ -180,3 +180,5 @@ global using MovablePoint = global::Point2D;
 global using BezierSink = global::TrianglePoints;
 global using SegmentPoint = global::LineSegment4;
 global using ControlPoint = global::LineSegment4;
+// A glyph's list of hint sets: 015 GlyphPage's ElementGroupCollection (out) is 062 TokenRuleCollectionList.
+global using ElementGroupCollection = global::TokenRuleCollectionList;

@@ -86,6 +86,15 @@ namespace LanvoDex.Fields
             dictionary.SetString("T", name);
         }
 
+        /// <summary>
+        /// The fully qualified name the field knows for itself (XFAForm keys its field table by it); "" when it knows
+        /// none, and the form walk then keys the field by the partial names it collected on the way down.
+        /// </summary>
+        internal virtual string ake()
+        {
+            return "";
+        }
+
         /// <summary>Called before the name changes; a loaded field lets its form refuse a name in use.</summary>
         protected virtual void OnNameChanging(string name)
         {

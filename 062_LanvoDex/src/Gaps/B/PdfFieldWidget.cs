@@ -69,6 +69,13 @@ namespace LanvoDex.Widget
             }
         }
 
+        /// <summary>A loaded field knows its fully qualified name from the parent chain.</summary>
+        internal override string ake()
+        {
+            string name = this.ActualFieldName;
+            return name == null ? "" : name;
+        }
+
         /// <summary>The loaded form the field belongs to.</summary>
         internal PdfFormWidget FormWidget
         {

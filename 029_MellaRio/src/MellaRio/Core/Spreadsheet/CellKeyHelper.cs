@@ -34,6 +34,22 @@ namespace MellaRio.Core.Spreadsheet
             return (int)(key & 0xFFFFFFFF);
         }
 
+        // The names the cell tables (CellBlock, ReferenceParser, WorksheetReader4) call these by as ColumnLetterConverter.
+        public static long ix(int column, int row)
+        {
+            return GetCellKey(column, row);
+        }
+
+        public static int ix(long key)
+        {
+            return GetColumn(key);
+        }
+
+        public static int iw(long key)
+        {
+            return GetRow(key);
+        }
+
         #endregion
 
         #region Names

@@ -36,6 +36,13 @@ namespace MellaRio.Core.Parser.Biff_Records.Formula
             return data;
         }
 
+        // Whether cell (row, column) lies in a cell rectangle whose Right and Bottom are the last column and row
+        // (a one-cell rectangle has width and height 0), the form the copy/move code passes to Offset.
+        protected static bool RectangleContains(Rectangle rect, int row, int column)
+        {
+            return row >= rect.Top && row <= rect.Bottom && column >= rect.Left && column <= rect.Right;
+        }
+
         public override string ToString() => TokenCode.ToString();
 
         // The shorter forms of the token's text (the ones some tokens override) go to the full one.
