@@ -27,7 +27,7 @@ internal class CharMapper : CharMapBase {
 	public void AddMapping(
 	ushort glyph, 
 	char character) {
-		font.Tables().Layout.twd(character, 
+		font.Tables().Layout.ApplyToEntries(character, 
 		glyph);
 	}
 	public override

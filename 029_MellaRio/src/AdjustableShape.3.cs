@@ -51,7 +51,7 @@ internal class AdjustableShape : ShapeRenderer2
 		RectangleF bounds = new RectangleF((float)left, (float)top, (float)width, (float)height);
 		// The returned smoothing mode is discarded, so anti-aliasing stays on after this method
 		// returns.
-		Canvas.GetSmoothingMode();
+		Canvas.SmoothingMode();
 		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		int adjust1 = 0;
 		int adjust2 = 0;

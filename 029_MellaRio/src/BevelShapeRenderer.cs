@@ -41,7 +41,7 @@ internal class BevelShapeRenderer : ShapeRenderer3
 		
 		// Anti-aliasing is switched on only for this shape; the previous mode is restored after
 		// the text is drawn.
-		SmoothingMode previousMode = Target.GetSmoothingMode();
+		SmoothingMode previousMode = Target.SmoothingMode();
 		Target.SetSmoothingMode(SmoothingMode.AntiAlias);
 		
 		System.Drawing.PointF[] outline = new System.Drawing.PointF[5], fold = new System.Drawing.PointF[3];

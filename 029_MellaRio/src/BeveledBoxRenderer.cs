@@ -15,7 +15,7 @@ internal class BeveledBoxRenderer : ElementRenderer
 
 	internal override void Draw()
 	{
-		SmoothingMode l_old = canvas.GetSmoothingMode();
+		SmoothingMode l_old = canvas.SmoothingMode();
 		canvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
 
 		float l_x = initialX;

@@ -43,7 +43,7 @@ internal class BlockArrowShape : ElementRenderer
 		int num3 = (int)element.Width();
 		int num4 = (int)element.Height();
 		RectangleF rect = new RectangleF(num, num2, num3, num4);
-		canvas.GetSmoothingMode();
+		canvas.SmoothingMode();
 		canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		ArrayList dJObjectCollection = element.Adjustments.Items;
 		// Defaults match the field initializer; an adjustment id that is absent keeps its default

@@ -293,7 +293,7 @@ internal class BorderShape2 : ShapeRenderer3
     {
         // The previous smoothing mode is saved first so it can be restored after drawing. Other
         // renderers sharing this target then keep their own mode.
-        SmoothingMode previousMode = Target.GetSmoothingMode();
+        SmoothingMode previousMode = Target.SmoothingMode();
         Target.SetSmoothingMode(SmoothingMode.AntiAlias);
         if (!Shape.PaddingCalc().IsHidden())
         {

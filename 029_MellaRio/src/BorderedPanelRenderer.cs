@@ -73,7 +73,7 @@ internal class BorderedPanelRenderer : ShapeRenderer3
 		}
 
 		RectangleF rect = new RectangleF(offsetX, offsetY, Shape.OffsetBounds().Width, Shape.OffsetBounds().Height);		
-		SmoothingMode oldMode = Target.GetSmoothingMode();
+		SmoothingMode oldMode = Target.SmoothingMode();
 		Target.SetSmoothingMode(SmoothingMode.AntiAlias);
 
 		GraphicsPath shapeSpace = new GraphicsPath();

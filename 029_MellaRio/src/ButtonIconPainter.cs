@@ -21,7 +21,7 @@ internal class ButtonIconPainter : ShapeRenderer3
 		marginY = 0.092f * Shape.OffsetBounds().Height;
 		// The smoothing mode is saved here and put back at the end, so that anti-aliasing does not
 		// leak into the shapes drawn after this one.
-		System.Drawing.Drawing2D.SmoothingMode smoothingMode = Target.GetSmoothingMode();
+		System.Drawing.Drawing2D.SmoothingMode smoothingMode = Target.SmoothingMode();
 		Target.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
 		// The front page starts two vertical margins down and is narrower by two horizontal
 		// margins, which leaves room for the two pages behind it.

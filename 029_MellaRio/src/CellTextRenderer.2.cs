@@ -751,7 +751,7 @@ internal struct CellTextRenderer
         stringFormat.Alignment = TextMeasurer2.ToStringAlignment(alignment);
         stringFormat.LineAlignment = TextMeasurer2.ToStringAlignment(lineAlignment);
         bool flag = false;
-        TextRenderingHint textRenderingHint = context.GetTextRenderingHint();
+        TextRenderingHint textRenderingHint = context.TextRenderingHint();
         if (label.Frame().Owner().Display().Format().IsAntiAliased() && label.Frame().Format().IsAntiAliased())
         {
             flag = true;

@@ -143,7 +143,7 @@ class PathGroupShape : ElementRenderer
 		RectangleF bounds = new RectangleF(x, y, width, height);
 		// The caller's smoothing mode is saved and restored at the end so anti-aliasing does not
 		// leak into later drawing.
-		SmoothingMode smoothingMode = canvas.GetSmoothingMode();
+		SmoothingMode smoothingMode = canvas.SmoothingMode();
 
 		canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 
@@ -232,7 +232,7 @@ class DoubleArcShape : ElementRenderer
 		float x = initialX, y = initialY;
 		float width = element.Bounds().Width, height = element.Bounds().Height;
 		RectangleF bounds = new RectangleF(x, y, width, height);
-		SmoothingMode smoothingMode = canvas.GetSmoothingMode();
+		SmoothingMode smoothingMode = canvas.SmoothingMode();
 
 		canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 
@@ -318,7 +318,7 @@ class FramedPresetShape : ElementRenderer
 		RectangleF rect = new RectangleF(x, y, width, height);
 		// The returned mode is discarded, so this method leaves anti-aliasing on after it
 		// finishes.
-		canvas.GetSmoothingMode();
+		canvas.SmoothingMode();
 
 		canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 

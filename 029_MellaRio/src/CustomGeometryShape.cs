@@ -40,7 +40,7 @@ internal class CustomGeometryShape : ElementRenderer
         int num = (int)element.Width();
         int num2 = (int)element.Height();
         RectangleF rect = new RectangleF((float)x, (float)y, (float)num, (float)num2);
-        canvas.GetSmoothingMode();
+        canvas.SmoothingMode();
         canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 
         int value = 0;

@@ -22,7 +22,7 @@ internal class CylinderShape : ElementRenderer
         float width = element.Bounds().Width;
         float height = element.Bounds().Height;
 
-        SmoothingMode smoothingMode = canvas.GetSmoothingMode();
+        SmoothingMode smoothingMode = canvas.SmoothingMode();
         canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 
         RectangleF rect = new RectangleF(x, y, width, height);

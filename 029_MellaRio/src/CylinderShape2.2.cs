@@ -24,8 +24,8 @@ internal class CylinderShape2 : ShapeRenderer3
         RectangleF bounds = new RectangleF(x, y, width, height);
         // Smoothing mode is switched to anti-alias for the whole draw and restored only at the
         // very end, after the base content is rendered.
-        SmoothingMode oldMode = Target.SmoothingMode;
-        Target.SmoothingMode = SmoothingMode.AntiAlias;
+        SmoothingMode oldMode = Target.SmoothingMode();
+        Target.SetSmoothingMode(SmoothingMode.AntiAlias);
         GraphicsPath boundsPath = new GraphicsPath();
         boundsPath.AddRectangle(bounds);
         // The brush is built against the full bounds rectangle so a gradient spans the whole
@@ -188,6 +188,6 @@ internal class CylinderShape2 : ShapeRenderer3
 
         // Base content is drawn after fill and outline so it sits on top of the shape.
         base.RenderContent();
-        Target.SmoothingMode = oldMode;
+        Target.SetSmoothingMode(oldMode);
     }
 }

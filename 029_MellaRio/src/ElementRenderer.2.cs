@@ -207,7 +207,7 @@ internal class ElementRenderer : IDisposable
 		System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(x, y, width, height);
 		System.Drawing.Drawing2D.GraphicsPath path = CreatePath(bounds);
 		System.Drawing.Pen pen = ChartPainter3.CreateLinePen(element.Spacing());
-		System.Drawing.Drawing2D.SmoothingMode previousMode = context.GetSmoothingMode();
+		System.Drawing.Drawing2D.SmoothingMode previousMode = context.SmoothingMode();
 		
 		// Both calls together end in HighQuality; smoothing is raised only for pens thicker than 2
 		// and is restored after drawing.
@@ -228,7 +228,7 @@ internal class ElementRenderer : IDisposable
 		
 		{
 			System.Drawing.Brush brush = ChartPainter3.CreatePathBrush(element.Handles(), path);
-			System.Drawing.Drawing2D.SmoothingMode previousMode = context.GetSmoothingMode();
+			System.Drawing.Drawing2D.SmoothingMode previousMode = context.SmoothingMode();
 			
 			if (element.Spacing().Thickness() > 2)
 			{

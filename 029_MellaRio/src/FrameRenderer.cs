@@ -37,7 +37,7 @@ internal class FrameRenderer : ShapeRenderer3
         float single3 = this.Shape.OffsetBounds.Width;
         float single4 = this.Shape.OffsetBounds.Height;
         RectangleF ef1 = new RectangleF(single1, single2, single3, single4);
-        SmoothingMode smoothingMode = this.Target.GetSmoothingMode();
+        SmoothingMode smoothingMode = this.Target.SmoothingMode();
         this.Target.SetSmoothingMode(SmoothingMode.AntiAlias);
         GraphicsPath path1 = new GraphicsPath();
         path1.AddRectangle(ef1);

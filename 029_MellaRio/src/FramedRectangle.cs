@@ -19,7 +19,7 @@ internal class FramedRectangle : ShapeRenderer7
         // Width 80 puts the bars at x + 10 and x + 70.
         RectangleF r = new RectangleF(OriginalLeft, OriginalTop, Shape.GetBounds().Width, Shape.GetBounds().Height);
         var oldMode = Canvas.SmoothingMode;
-        Canvas.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
+        Canvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
         PathFigure path = new PathFigure();
         path.AddRectangle(r);
         var brush = CapRenderer.CreatePathBrush(Shape.GetFill(), path);
@@ -39,6 +39,6 @@ internal class FramedRectangle : ShapeRenderer7
         }
 
         base.DrawLabel();
-        Canvas.SmoothingMode = oldMode;
+        Canvas.SetSmoothingMode(oldMode);
     }
 }

@@ -109,9 +109,9 @@ internal class GraphicsPathHelper
 	public static bool ConvertToDeviceUnits(Canvas context, float width, float height, ref float x, ref float y)
 	{
 		// World and unknown units return false and leave x and y untouched.
-		GraphicsUnit graphicsUnit = context.PageUnit;
-		float dpiX = context.DpiX;
-		float dpiY = context.DpiY;
+		GraphicsUnit graphicsUnit = context.PageUnit();
+		float dpiX = context.DpiX();
+		float dpiY = context.DpiY();
 		switch (graphicsUnit)
 		{
 		case GraphicsUnit.World:

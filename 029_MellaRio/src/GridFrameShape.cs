@@ -16,8 +16,8 @@ internal class GridFrameShape : ShapeRenderer7 {
         GraphicsPath path = new GraphicsPath();
         path.AddRectangle(bounds);
         Brush brush = CapRenderer.CreatePathBrush(Shape.aosj(), path);
-        SmoothingMode previousMode = Canvas.SmoothingMode;
-        Canvas.SmoothingMode = SmoothingMode.AntiAlias;
+        SmoothingMode previousMode = Canvas.SmoothingMode();
+        Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
         Pen pen = CapRenderer.CreatePen(Shape.aosk());
 
         if (!Shape.aosj().absu())
@@ -30,6 +30,6 @@ internal class GridFrameShape : ShapeRenderer7 {
         }
 
         DrawLabel();
-        Canvas.SmoothingMode = previousMode;
+        Canvas.SetSmoothingMode(previousMode);
     }
 }

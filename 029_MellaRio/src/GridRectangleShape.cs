@@ -24,7 +24,7 @@ internal class GridRectangleShape : ElementRenderer
 		var brush = ChartPainter3.CreatePathBrush(element.Handles(), graphicsPath);
 		// The current smoothing mode is saved so it can be put back once the shape is drawn with
 		// antialiasing.
-		var mode = canvas.GetSmoothingMode();
+		var mode = canvas.SmoothingMode();
 		canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		var pen = ChartPainter3.CreateLinePen(element.Spacing());
 

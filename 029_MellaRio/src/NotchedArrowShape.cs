@@ -41,7 +41,7 @@ internal class NotchedArrowShape : ElementRenderer
 		int num3 = (int)element.Width();
 		int num4 = (int)element.Height();
 		RectangleF rect = new RectangleF(num, num2, num3, num4);
-		canvas.GetSmoothingMode();
+		canvas.SmoothingMode();
 		canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		ArrayList dJObjectCollection = element.Adjustments.Items;
 		// Defaults equal the field initializer; ids 327 to 330 override them in order and any

@@ -120,7 +120,7 @@ internal class OrientedMatrixLayer : ShapeRenderer3
         RectangleF rectangleF3 = Shape.OffsetBounds();
         float height2 = rectangleF3.Height;
         RectangleF rectangleF = new RectangleF(num8, num9, width2, height2);
-        SmoothingMode smoothingMode = Target.GetSmoothingMode();
+        SmoothingMode smoothingMode = Target.SmoothingMode();
         Target.SetSmoothingMode(SmoothingMode.AntiAlias);
         Pen pen2 = GeometryHelper3.CreatePen(Shape.PaddingCalc());
         GraphicsPath[] array = chartModel.CreatePaths(rectangleF.X, rectangleF.Y, rectangleF.Width, rectangleF.Height);

@@ -107,7 +107,7 @@ internal class OutlineRenderer : ShapeRenderer3
     internal override void Render()
     {
         RectangleF ef1 = new RectangleF(this.Shape.OffsetBounds.X, this.Shape.OffsetBounds.Y, this.Shape.OffsetBounds.Width, this.Shape.OffsetBounds.Height);
-        SmoothingMode smoothingMode = this.Target.GetSmoothingMode();
+        SmoothingMode smoothingMode = this.Target.SmoothingMode();
         this.Target.SetSmoothingMode(SmoothingMode.AntiAlias);
         GraphicsPath path1 = new GraphicsPath();
         path1.AddRectangle(ef1);

@@ -12,8 +12,8 @@ internal class OutlinedRectangleRenderer : ShapeRenderer7
 	internal override void Render()
 	{
 		// The caller's smoothing mode is saved and put back after the label is drawn.
-		SmoothingMode smoothingMode = Canvas.SmoothingMode;
-		Canvas.SmoothingMode = SmoothingMode.AntiAlias;
+		SmoothingMode smoothingMode = Canvas.SmoothingMode();
+		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		float num = OriginalLeft;
 		float num2 = OriginalTop;
 		float width = Shape.GetBounds().Width;
@@ -39,6 +39,6 @@ internal class OutlinedRectangleRenderer : ShapeRenderer7
 			Canvas.DrawLine(pen, num + width / 2f + (float)((double)(width / 2f) * Math.Cos(AngleConverter3.ToRadians(135.0))), num2 + height / 2f - (float)((double)(height / 2f) * Math.Sin(AngleConverter3.ToRadians(135.0))), num + width / 2f + (float)((double)(width / 2f) * Math.Cos(AngleConverter3.ToRadians(315.0))), num2 + height / 2f - (float)((double)(height / 2f) * Math.Sin(AngleConverter3.ToRadians(315.0))));
 		}
 		base.DrawLabel();
-		Canvas.SmoothingMode = smoothingMode;
+		Canvas.SetSmoothingMode(smoothingMode);
 	}
 }

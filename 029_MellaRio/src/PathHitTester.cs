@@ -84,7 +84,7 @@ using System.Drawing;
     /// Unhandled units return false and leave the results unchanged.
     /// </summary>
     public static bool ConvertOffset(Canvas context,float valueX,float valueY,ref float resultX,ref float resultY) {
-      GraphicsUnit graphicsUnit=context.GetPageUnit();
+      GraphicsUnit graphicsUnit=context.PageUnit();
       float dpiX=context.GetDpiX();
       float dpiY=context.GetDpiY();
       switch(graphicsUnit) {

@@ -29,7 +29,7 @@ internal class PresetGeometryShape2 : ShapeRenderer2
         int height = (int)this.Item.GetHeight();
         System.Drawing.RectangleF bounds = new System.Drawing.RectangleF((float)left, (float)top, (float)width, (float)height);
         // The returned mode is discarded, so anti-aliasing stays switched on after drawing.
-        this.Canvas.GetSmoothingMode();
+        this.Canvas.SmoothingMode();
         this.Canvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
         // Only the first adjust value is read, and any further ones are ignored.
         if (this.Item.Cursor.AdjustValues.Count > 0)

@@ -30,7 +30,7 @@ internal class PresetShape : ShapeRenderer2
         int width = (int)Item.GetWidth();
         int height = (int)Item.GetHeight();
         RectangleF bounds = new RectangleF((float)left, (float)top, (float)width, (float)height);
-        Canvas.GetSmoothingMode();
+        Canvas.SmoothingMode();
         Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 
         int first = 0;

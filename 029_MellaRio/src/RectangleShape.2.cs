@@ -77,7 +77,7 @@ internal class RectangleShape : ShapeRenderer3
         RectangleF taskPaneRectangle2 = Shape.OffsetBounds();
         float height = taskPaneRectangle2.Height;
         RectangleF rectangleF = new RectangleF(locX, locY, width, height);
-        SmoothingMode smoothingMode = Target.GetSmoothingMode();
+        SmoothingMode smoothingMode = Target.SmoothingMode();
         Target.SetSmoothingMode(SmoothingMode.AntiAlias);
         GraphicsPath path = new GraphicsPath();
         path.AddRectangle(rectangleF);

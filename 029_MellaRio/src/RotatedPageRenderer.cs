@@ -171,7 +171,7 @@ internal class RotatedPageRenderer : ShapeRenderer3
         float width = Shape.OffsetBounds().Width;
         float height = Shape.OffsetBounds().Height;
         RectangleF rectangleF = new RectangleF(x, y, width, height);
-        SmoothingMode smoothingMode = Target.GetSmoothingMode();
+        SmoothingMode smoothingMode = Target.SmoothingMode();
         Target.SetSmoothingMode(SmoothingMode.AntiAlias);
         Pen pen = GeometryHelper3.CreatePen(Shape.PaddingCalc());
         GraphicsPath[] paths = model.CreatePaths(rectangleF.X, rectangleF.Y, rectangleF.Width, rectangleF.Height);

@@ -18,7 +18,7 @@ internal class ScrollShape2 : ShapeRenderer2
         float height = this.Item.GetBounds().Height;
         System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(left, top, width, height);
         // The old smoothing mode is kept so that it can be restored after drawing.
-        System.Drawing.Drawing2D.SmoothingMode oldMode = this.Canvas.GetSmoothingMode();
+        System.Drawing.Drawing2D.SmoothingMode oldMode = this.Canvas.SmoothingMode();
         this.Canvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
         System.Drawing.Drawing2D.GraphicsPath boundsPath = new System.Drawing.Drawing2D.GraphicsPath();
         boundsPath.AddRectangle(bounds);

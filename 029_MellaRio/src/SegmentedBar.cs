@@ -19,7 +19,7 @@ internal class SegmentedBar : ShapeRenderer2
 		float width = Item.GetBounds().Width;
 		float height = Item.GetBounds().Height;
 		RectangleF rect = new RectangleF(x, y, width, height);
-		SmoothingMode smoothingMode = Canvas.GetSmoothingMode();
+		SmoothingMode smoothingMode = Canvas.SmoothingMode();
 		// The previous smoothing mode is restored at the end of Render, after the text is drawn.
 		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		GraphicsPath graphicsPath = new GraphicsPath();

@@ -60,8 +60,8 @@ class ShapePainter3 : ShapeRenderer7
         System.Drawing.RectangleF frame2 = Shape.GetFrame();
         float height = frame2.Height;
         System.Drawing.RectangleF rectangleF = new System.Drawing.RectangleF(left, top, width, height);
-        SmoothingMode previousMode = Canvas.SmoothingMode;
-        Canvas.SmoothingMode = SmoothingMode.AntiAlias;
+        SmoothingMode previousMode = Canvas.SmoothingMode();
+        Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
         GraphicsPath fillPath = new GraphicsPath();
         fillPath.AddRectangle(rectangleF);
         CapRenderer.CreatePathBrush(Shape.GetFill(), fillPath);
@@ -80,6 +80,6 @@ class ShapePainter3 : ShapeRenderer7
             }
         }
         base.DrawLabel();
-        Canvas.SmoothingMode = previousMode;
+        Canvas.SetSmoothingMode(previousMode);
     }
 }

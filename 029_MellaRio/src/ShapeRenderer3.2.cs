@@ -152,18 +152,18 @@ internal partial class ShapeRenderer3 : System.IDisposable
         GraphicsPath path = this.CreateShapePath(rect);
         // The outline path is stored on the item before it is drawn.
         Shape.SetOutline(path);
-        SmoothingMode pre = context.SmoothingMode;
+        SmoothingMode pre = context.SmoothingMode();
         var p = GeometryHelper3.mxo(Shape.PaddingCalc());
         // Smoothing is turned on only for outlines of width 2 or more, and the previous mode is
         // restored afterwards.
         if (Shape.PaddingCalc().aiff() >= 2)
         {
-            context.SmoothingMode = SmoothingMode.AntiAlias;
-            context.SmoothingMode = SmoothingMode.HighQuality;
+            context.SetSmoothingMode(SmoothingMode.AntiAlias);
+            context.SetSmoothingMode(SmoothingMode.HighQuality);
         }
 
         context.DrawPath(p, path);
-        context.SmoothingMode = pre;
+        context.SetSmoothingMode(pre);
     }
 
     internal virtual void FillShape(Canvas g,
@@ -174,12 +174,12 @@ internal partial class ShapeRenderer3 : System.IDisposable
     {
         RectangleF rect = new RectangleF(left, top, width, height);
         GraphicsPath path = this.CreateShapePath(rect);
-        SmoothingMode pre = g.SmoothingMode;
+        SmoothingMode pre = g.SmoothingMode();
         Brush brush = GeometryHelper3.mxo(Shape.LayoutHandler(), path);
-        g.SmoothingMode = SmoothingMode.AntiAlias;
-        g.SmoothingMode = SmoothingMode.HighQuality;
+        g.SetSmoothingMode(SmoothingMode.AntiAlias);
+        g.SetSmoothingMode(SmoothingMode.HighQuality);
         g.FillPath(brush, path);
-        g.SmoothingMode = pre;
+        g.SetSmoothingMode(pre);
     }
 
     internal GraphicsPath CreateCapsulePath(RectangleF rect)

@@ -21,7 +21,7 @@ internal class ThumbIcon : ShapeRenderer2
 		// For a 100 by 50 item that gives 7.4 and 4.6.
 		this.offsetX = 0.074f * Item.GetBounds().Width;
 		this.offsetY = 0.092f * Item.GetBounds().Height;
-		SmoothingMode smoothingMode = Canvas.GetSmoothingMode();
+		SmoothingMode smoothingMode = Canvas.SmoothingMode();
 		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		float pageX = this.CurrentX;
 		// The front page starts two vertical offsets down at the left edge and is two offsets

@@ -45,7 +45,7 @@ internal class ChildWindow : DocumentSource {
 		return ((LayoutItem)this.parent).GetLayoutInfo();
 	}
 
-	public void AdjustLayout(DocumentPainter A_0, LayoutBlock A_1) {
+	public void AdjustLayout(FontResolver A_0, LayoutBlock A_1) {
 		if (A_1.Owner is ChildWindow && A_1.Children.Count > 0) {
 			LayoutBlock first = A_1.Children[0];
 			if (first.Owner is ChildWindow && first.Children.Count > 0) {
@@ -99,7 +99,7 @@ internal class ChildWindow : DocumentSource {
 		((LayoutItem)this.GetRoot()).AdjustLayout(A_0, A_1);
 	}
 
-	public void Layout(DocumentPainter A_0, LayoutBlock A_1) {
+	public void Layout(FontResolver A_0, LayoutBlock A_1) {
 		((LayoutItem)this.GetRoot()).Layout(A_0, A_1);
 	}
 

@@ -10,11 +10,11 @@ internal interface ITextElement : ElementLayout, TextMeasurer
         get;
         set;
     }
-    void Draw(DocumentPainter painter, LayoutBlock block, string text);
+    void Draw(FontResolver painter, LayoutBlock block, string text);
     /// <summary>
     /// Returns how many characters of text fit within width at x, y; nextText is passed alongside.
     /// </summary>
-    int GetFittingLength(DocumentPainter painter, double width, string text, string nextText, float x, float y);
-    double GetHeight(DocumentPainter painter);
-    FontMetrics CreateRange(DocumentPainter painter);
+    int GetFittingLength(FontResolver painter, double width, string text, string nextText, float x, float y);
+    double GetHeight(FontResolver painter);
+    FontMetrics CreateRange(FontResolver painter);
 }

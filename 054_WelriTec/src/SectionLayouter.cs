@@ -47,8 +47,8 @@ internal class SectionLayouter : ILayoutListener2
         set { this.lqp = value; }
         get { return lqp; }
     }
-    DocumentPainter lqq;
-    public DocumentPainter Painter
+    FontResolver lqq;
+    public FontResolver Painter
     {
         get { return lqq; }
     }
@@ -132,7 +132,7 @@ internal class SectionLayouter : ILayoutListener2
     /// <param name="target">Entity to layout</param>
     /// <param name="layoutArea">Layout area.</param>
     /// <param name="layouter">The layouter.</param>
-    public void LayoutContent(DocumentSource target, LayoutBase2 layoutArea, DocumentPainter layouter)
+    public void LayoutContent(DocumentSource target, LayoutBase2 layoutArea, FontResolver layouter)
     {
         isHeaderFooter = target is WelriTec.HeaderFooter;
 

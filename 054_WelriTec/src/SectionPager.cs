@@ -339,7 +339,7 @@ internal class SectionPager : System.IDisposable
 		m_shapeRegions = null;
 	}
 
-	private void DrawPageBorders(SectionPager page, DocumentPainter painter)
+	private void DrawPageBorders(SectionPager page, FontResolver painter)
 	{
 		bool isFirstPageBorderExists = false;
 		WelriTec.PageBordersApplyType pageBordersApplyType = page.PageSetup.PageBordersApplyType;
@@ -719,7 +719,7 @@ internal class SectionPager : System.IDisposable
 		return table != null && table.IsFrame;
 	}
 
-	internal float GetWrapOffset(WelriTec.Documents.Paragraph paragraph, ParagraphLayoutInfo layoutInfo, PointF location, DocumentPainter painter, WelriTec.Formatting.TextBoxFormat textBoxFormat)
+	internal float GetWrapOffset(WelriTec.Documents.Paragraph paragraph, ParagraphLayoutInfo layoutInfo, PointF location, FontResolver painter, WelriTec.Formatting.TextBoxFormat textBoxFormat)
 	{
 		if (layoutInfo != null)
 		{
@@ -729,18 +729,18 @@ internal class SectionPager : System.IDisposable
 		return GetWrapOffset(paragraph, location, painter);
 	}
 
-	internal float GetWrapOffset(WelriTec.Documents.Paragraph paragraph, PointF location, DocumentPainter painter)
+	internal float GetWrapOffset(WelriTec.Documents.Paragraph paragraph, PointF location, FontResolver painter)
 	{
 		bool isWrapped = false;
 		return GetWrapOffset(paragraph, location, painter, ref isWrapped);
 	}
 
-	internal float GetWrapOffset(WelriTec.Documents.Paragraph paragraph, PointF location, DocumentPainter painter, ref bool isWrapped)
+	internal float GetWrapOffset(WelriTec.Documents.Paragraph paragraph, PointF location, FontResolver painter, ref bool isWrapped)
 	{
 		return GetWrapOffset(paragraph, location, painter, ref isWrapped, (WelriTec.DocumentObject)null);
 	}
 
-	internal float GetWrapOffset(WelriTec.Documents.Paragraph paragraph, PointF location, DocumentPainter painter, ref bool isWrapped, WelriTec.DocumentObject current)
+	internal float GetWrapOffset(WelriTec.Documents.Paragraph paragraph, PointF location, FontResolver painter, ref bool isWrapped, WelriTec.DocumentObject current)
 	{
 		if (painter.IsRunning)
 		{
@@ -805,7 +805,7 @@ internal class SectionPager : System.IDisposable
 		return offset;
 	}
 
-	public void Paint(DocumentPainter painter)
+	public void Paint(FontResolver painter)
 	{
 		if (m_backgroundImage != null)
 		{
@@ -843,7 +843,7 @@ internal class SectionPager : System.IDisposable
 		}
 	}
 
-	internal void DrawFloatingItems(List<FloatingItemGroup> items, DocumentPainter painter, bool behindText)
+	internal void DrawFloatingItems(List<FloatingItemGroup> items, FontResolver painter, bool behindText)
 	{
 		if (items.Count <= 0)
 		{
@@ -895,7 +895,7 @@ internal class SectionPager : System.IDisposable
 		}
 	}
 
-	internal void DrawFloatingItems(SortedList<int, FloatingItemGroup> items, DocumentPainter painter, bool behindText)
+	internal void DrawFloatingItems(SortedList<int, FloatingItemGroup> items, FontResolver painter, bool behindText)
 	{
 		if (items.Count <= 0)
 		{

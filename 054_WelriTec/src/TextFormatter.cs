@@ -8,19 +8,19 @@ internal class TextFormatter
     private System.Drawing.SizeF layoutSize;
     private TextScanner scanner;
     private System.Drawing.Graphics graphics;
-    private DocumentPainter layoutEngine;
+    private FontResolver layoutEngine;
     private bool wrapping;
     private LayoutItem owner;
     private System.Text.RegularExpressions.Regex firstBreakRule;
     private System.Text.RegularExpressions.Regex secondBreakRule;
     private System.Text.RegularExpressions.Regex thirdBreakRule;
 
-    internal DocumentPainter GetLayoutEngine()
+    internal FontResolver GetLayoutEngine()
     {
         return layoutEngine;
     }
 
-    internal void SetLayoutEngine(DocumentPainter painter)
+    internal void SetLayoutEngine(FontResolver painter)
     {
         layoutEngine = painter;
     }

@@ -256,20 +256,20 @@ internal class XmlParagraphItem2 : ParagraphBase, LayoutElement, IDocumentObject
 
     #region layout
 
-    public SizeF GetSize(DocumentPainter painter)
+    public SizeF GetSize(FontResolver painter)
     {
         if (Drawing != null)
             return Drawing.eri();
         return SizeF.Empty;
     }
 
-    void LayoutItem.__n5feceb66ffc86f38d952786c(DocumentPainter painter, LayoutBlock block)
+    void LayoutItem.__n5feceb66ffc86f38d952786c(FontResolver painter, LayoutBlock block)
     {
         if (Drawing != null)
             Drawing.DrawImpl(painter, block);
     }
 
-    void LayoutItem.__n6b86b273ff34fce19d6b804e(DocumentPainter painter, LayoutBlock block)
+    void LayoutItem.__n6b86b273ff34fce19d6b804e(FontResolver painter, LayoutBlock block)
     {
     }
 

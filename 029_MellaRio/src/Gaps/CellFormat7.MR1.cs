@@ -153,6 +153,10 @@ internal partial class CellFormat7
 
   internal int apbs() => this.TagId();
 
+  internal int GetNumberFormatIndex() => this.TagId();
+
+  internal string apbw() => this.NameRaw();
+
   internal Alignment2 apbq() => (Alignment2) ((int) this.alignment & 7);
 
   // The pattern's second colour under the callers' other names: ForeProps (bits 7-13 of the XF pattern colours, which

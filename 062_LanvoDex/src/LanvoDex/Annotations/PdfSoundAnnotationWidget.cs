@@ -3,6 +3,7 @@ using System.IO;
 using System.Drawing;
 
 using LanvoDex.General;
+using LanvoDex.Annotations.Appearance;
 
 namespace LanvoDex.Annotations
 {

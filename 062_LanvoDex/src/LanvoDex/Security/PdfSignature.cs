@@ -1,4 +1,5 @@
 using System;
+using LanvoDex.Annotations.Appearance;
 
 namespace LanvoDex.Security
 {
