@@ -648,7 +648,7 @@ internal class BitmapWrapper : IDisposable
 				for (int x = 0; x < bitmapData.Width; x++)
 				{
 					ArgbColor color = GetPaletteColor(indices, bitsPerPixel, palette, rowOffset, x);
-					byte alpha = (byte)color.Alpha();
+					byte alpha = (byte)color.Alpha;
 					if (colorKey != null && colorKey.Contains(color))
 					{
 						alpha = 0;

@@ -15,10 +15,10 @@ internal class BrightnessTransform : ColorEffectBase
 
     public override ArgbColor Transform(ArgbColor color)
     {
-        Int32 red = this.AdjustComponent(color.Red());
-        Int32 green = this.AdjustComponent(color.Green());
-        Int32 blue = this.AdjustComponent(color.Blue());
-        return new ArgbColor(color.Alpha(), red, green, blue);
+        Int32 red = this.AdjustComponent(color.Red);
+        Int32 green = this.AdjustComponent(color.Green);
+        Int32 blue = this.AdjustComponent(color.Blue);
+        return new ArgbColor(color.Alpha, red, green, blue);
     }
 
     private Int32 AdjustComponent(Int32 component)

@@ -99,7 +99,7 @@ internal class EmfPlusRecordReader2
 	/// <summary>
 	/// برای خواندن داده های فونت در ای ام اف استفاده می شوند
 	/// </summary>
-	public FontMetrics ReadFont()
+	public ScaledFont ReadFont()
 	{
 		_reader.ReadInt32();
 		float emSize = _reader.ReadSingle();

@@ -55,7 +55,7 @@ internal class FillPathBatch
                     {
                         PsPen text4 = array[j];
                         ArgbColor text5 = text4.StrokeColor();
-                        text4.SetStrokeColor(ArgbColor.FromArgb(num, text5.Red(), text5.Green(), text5.Blue()));
+                        text4.SetStrokeColor(ArgbColor.FromArgb(num, text5.Red, text5.Green, text5.Blue));
                     }
                 }
                 else
@@ -64,7 +64,7 @@ internal class FillPathBatch
                     if (text != null)
                     {
                         ArgbColor text6 = text.Pattern();
-                        text.Pattern(ArgbColor.FromArgb(num, text6.Red(), text6.Green(), text6.Blue()));
+                        text.Pattern(ArgbColor.FromArgb(num, text6.Red, text6.Green, text6.Blue));
                     }
                 }
             }

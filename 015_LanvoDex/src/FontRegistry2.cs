@@ -16,7 +16,7 @@ using System.Drawing.Text;
             }
         }
         private FontRegistry2() { }
-        public static Font GetFont(FontMetrics metrics, PrivateFontLoader loader)
+        public static Font GetFont(ScaledFont metrics, PrivateFontLoader loader)
         {
             FontStyle fontStyle = metrics.Style;
             if (metrics.NeedsSyntheticItalic)
@@ -132,7 +132,7 @@ using System.Drawing.Text;
             return null;
         }
 
-        private static bool IsInstalled(FontMetrics metrics)
+        private static bool IsInstalled(ScaledFont metrics)
         {
             return installedFamilies.ContainsKey(metrics.Typeface.uin());
         }

@@ -53,5 +53,5 @@ internal interface IDocumentWriter
     /// <summary>
     /// Glyph overload that takes font metrics in place of name, size and style.
     /// </summary>
-    void WriteGlyphs(string text, FontMetrics metrics, Color color, int flags);
+    void WriteGlyphs(string text, ScaledFont metrics, Color color, int flags);
 }

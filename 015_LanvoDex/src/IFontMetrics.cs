@@ -13,7 +13,7 @@ internal interface IFontMetrics
 	TextMetrics2 Style();
 
 	[System.Runtime.CompilerServices.SpecialName]
-	FontMetrics Metrics();
+	ScaledFont Metrics();
 
 	IFlagHolder Flags();
 

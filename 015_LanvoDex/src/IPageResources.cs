@@ -13,5 +13,5 @@ internal interface IPageResources
     ArgbColor BackgroundColor();
 
     [System.Runtime.CompilerServices.SpecialName]
-    FontMetrics Alignment();
+    ScaledFont Alignment();
 }

@@ -6,5 +6,5 @@ interface ISegmentStyle
 
 	Brush2 End();
 
-	FontMetrics Brush();
+	ScaledFont Brush();
 }

@@ -315,9 +315,9 @@ internal class ImageFileHelper
         byte[] bytes = new byte[palette.Length * 4];
         for (int i = 0; i < palette.Length; i++)
         {
-            bytes[4 * i] = (byte)palette[i].Blue();
-            bytes[4 * i + 1] = (byte)palette[i].Green();
-            bytes[4 * i + 2] = (byte)palette[i].Red();
+            bytes[4 * i] = (byte)palette[i].Blue;
+            bytes[4 * i + 1] = (byte)palette[i].Green;
+            bytes[4 * i + 2] = (byte)palette[i].Red;
             bytes[4 * i + 3] = 0;
         }
         return bytes;

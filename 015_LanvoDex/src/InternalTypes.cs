@@ -301,7 +301,7 @@ internal interface DocumentState : FontEncoding2
 
 internal interface ResourceCacheBase
 {
-    FontMetrics GetMetrics(RunProperties properties);
+    ScaledFont GetMetrics(RunProperties properties);
 }
 
 internal struct MiterLimitRecord

@@ -523,7 +523,7 @@ internal class MetafilePlayer3 : IDisposable
 		int fontID = this.Header.Payload.GetObjectId();
 		// Drawing is skipped when no font object is stored under the ID, before any record data is
 		// read.
-		FontMetrics font = (FontMetrics) this.Objects.GetItem( fontID );
+		ScaledFont font = (ScaledFont) this.Objects.GetItem( fontID );
 		if( font == null )
 		{
 			return;
@@ -561,7 +561,7 @@ internal class MetafilePlayer3 : IDisposable
 		this.Renderer.AddElement( element );
 	}
 
-	private string GetGlyphText( FontMetrics font, int[] glyphs )
+	private string GetGlyphText( ScaledFont font, int[] glyphs )
 	{
 		StringBuilder builder = new StringBuilder();
 		foreach( int glyph in glyphs )

@@ -54,14 +54,14 @@ internal class MetafileRecordBuilder
 
 	public ChartSeriesElement BuildDrawStringRecord(string text, RectangleF layoutRect, int formatId, ObjectReferenceReader brushReader, int fontId)
 	{
-		FontMetrics font = (FontMetrics)Resources().GetItem(fontId);
+		ScaledFont font = (ScaledFont)Resources().GetItem(fontId);
 		if (font == null)
 		{
 			return null;
 		}
 		if (!font.Typeface().HasGlyphs(text))
 		{
-			FontMetrics fallback = FontResolver.GetInstance().ResolveFont("", font.Size(), font.Style(), "");
+			ScaledFont fallback = FontResolver.GetInstance().ResolveFont("", font.Size(), font.Style(), "");
 			if (fallback != null && fallback.Typeface().HasGlyphs(text))
 			{
 				font = fallback;
@@ -132,7 +132,7 @@ internal class MetafileRecordBuilder
 		return clipped;
 	}
 
-	public ChartSeriesElement BuildDriverStringRecord(string text, FontMetrics font, PointF[] positions, ObjectReferenceReader brushReader, EmfPlusDriverStringOptions options, TransformMatrix matrix)
+	public ChartSeriesElement BuildDriverStringRecord(string text, ScaledFont font, PointF[] positions, ObjectReferenceReader brushReader, EmfPlusDriverStringOptions options, TransformMatrix matrix)
 	{
 		if (matrix.GetDeterminant() == 0.0)
 		{

@@ -74,7 +74,7 @@ internal partial class PageElementSequence : LayoutElement, IEnumerator, IEnumer
 		return akxj.Page().Size;
 	}
 
-	internal FontMetrics Font
+	internal ScaledFont Font
 	{
 		get
 		{
@@ -82,7 +82,7 @@ internal partial class PageElementSequence : LayoutElement, IEnumerator, IEnumer
 		}
 	}
 
-	internal FontMetrics Font2
+	internal ScaledFont Font2
 	{
 		get
 		{

@@ -206,7 +206,7 @@ internal class PageScaler : Dispatcher
         result.Scale((float)(1 / this.GetScale()), (float)(1 / this.GetScale()), MatrixOrder.Prepend);
         return result;
     }
-    private void ScaleFontMetrics(FontMetrics metrics)
+    private void ScaleFontMetrics(ScaledFont metrics)
     {
         if (this.MarkVisited(metrics))
         {

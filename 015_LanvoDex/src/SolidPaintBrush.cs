@@ -27,6 +27,6 @@ internal class SolidPaintBrush : PsBrush
 
     public override bool IsTransparent()
     {
-        return _pattern.IsEmpty();
+        return _pattern.IsEmpty;
     }
 }

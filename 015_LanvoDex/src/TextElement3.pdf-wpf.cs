@@ -6,7 +6,7 @@ internal class TextElement3 : IContainerInfo, ITextAnchor, ElementCollectionBase
 {
 	private readonly PsBrush brush;
 
-	private readonly FontMetrics fontMetrics;
+	private readonly ScaledFont fontMetrics;
 
 	private readonly TextFormat format;
 
@@ -16,7 +16,7 @@ internal class TextElement3 : IContainerInfo, ITextAnchor, ElementCollectionBase
 
 	private readonly ScaledMeasurer measurer;
 
-	public TextElement3(string value, TextFormat textFormat, PsBrush textBrush, FontMetrics metrics, bool defaultAlignment)
+	public TextElement3(string value, TextFormat textFormat, PsBrush textBrush, ScaledFont metrics, bool defaultAlignment)
 	{
 		text = value;
 		format = textFormat;
@@ -167,7 +167,7 @@ internal class TextElement3 : IContainerInfo, ITextAnchor, ElementCollectionBase
 		return ArgbColor.ArgbZero;
 	}
 
-	FontMetrics IPageResources.Alignment()
+	ScaledFont IPageResources.Alignment()
 	{
 		return fontMetrics;
 	}

@@ -47,13 +47,13 @@ internal class TextElement4 : FontLayout, IDrawable
 		}
 		FontStyle style = GraphicsConverter.ToDrawingFontStyle(Content.Style());
 		PostScriptLayer layer = (object)context as PostScriptLayer;
-		FontMetrics metrics = null;
+		ScaledFont metrics = null;
 		if (layer != null && layer.UseEmbeddedFonts && Content.Name() != null && (object)Content is OpenTypeFace)
 		{
 			string key = string.Format(PdfNamedAction.b("", num), Content.Name(), fontSize, Content.Style());
 			if (metricsCache.ContainsKey(key))
 			{
-				metrics = metricsCache[key] as FontMetrics;
+				metrics = metricsCache[key] as ScaledFont;
 			}
 			else
 			{
@@ -69,7 +69,7 @@ internal class TextElement4 : FontLayout, IDrawable
 							StreamSource source = new StreamContentSource(memoryStream.ToArray());
 							TrueTypeFontReader reader = new TrueTypeFontReader();
 							FontDescriptor descriptor = reader.Load(source, Content.Name());
-							metrics = new FontMetrics(fontSize, style, descriptor);
+							metrics = new ScaledFont(fontSize, style, descriptor);
 							metricsCache[key] = metrics;
 						}
 					}

@@ -7,7 +7,7 @@ internal class TextElement5 : PathElement2, IProviderFactory
 {
 	private float thickness;
 	private ArgbColor fillColor;
-	private FontMetrics page;
+	private ScaledFont page;
 	private bool isRightToLeft;
 	private ArgbColor borderColor;
 	internal bool firstOption;
@@ -26,7 +26,7 @@ internal class TextElement5 : PathElement2, IProviderFactory
 	private TransformMatrix transform;
 	private PathGeometry2 shape;
 
-	public TextElement5(FontMetrics metrics, Color color, PointF point, string value)
+	public TextElement5(ScaledFont metrics, Color color, PointF point, string value)
 	{
 		location = PointF.Empty;
 		size = SizeF.Empty;
@@ -39,29 +39,29 @@ internal class TextElement5 : PathElement2, IProviderFactory
 		text = value;
 	}
 
-	public TextElement5(FontMetrics metrics, Color color, PointF point, string value, bool first, bool second)
+	public TextElement5(ScaledFont metrics, Color color, PointF point, string value, bool first, bool second)
 		: this(metrics, ArgbColor.FromColor(color), ArgbColor.ArgbZero, point, value, 0f)
 	{
 		secondOption = second;
 		firstOption = first;
 	}
 
-	public TextElement5(FontMetrics metrics, ArgbColor fill, ArgbColor border, PointF point, string value, float lineThickness)
+	public TextElement5(ScaledFont metrics, ArgbColor fill, ArgbColor border, PointF point, string value, float lineThickness)
 		: this(metrics, fill, border, point, value, metrics.MeasureSize(value), lineThickness)
 	{
 	}
 
-	public TextElement5(FontMetrics metrics, ArgbColor fill, ArgbColor border, PointF point, string value, SizeF textSize, float lineThickness)
+	public TextElement5(ScaledFont metrics, ArgbColor fill, ArgbColor border, PointF point, string value, SizeF textSize, float lineThickness)
 		: this(metrics, fill, border, point, value, textSize, lineThickness, 0f)
 	{
 	}
 
-	public TextElement5(FontMetrics metrics, ArgbColor fill, ArgbColor border, PointF point, string value, SizeF textSize, float lineThickness, float lineSpacing)
+	public TextElement5(ScaledFont metrics, ArgbColor fill, ArgbColor border, PointF point, string value, SizeF textSize, float lineThickness, float lineSpacing)
 		: this(metrics, fill, border, point, value, textSize, lineThickness, lineSpacing, false)
 	{
 	}
 
-	public TextElement5(FontMetrics metrics, ArgbColor fill, ArgbColor border, PointF point, string value, SizeF textSize, float lineThickness, float lineSpacing, bool rightToLeft)
+	public TextElement5(ScaledFont metrics, ArgbColor fill, ArgbColor border, PointF point, string value, SizeF textSize, float lineThickness, float lineSpacing, bool rightToLeft)
 	{
 		location = PointF.Empty;
 		size = SizeF.Empty;
@@ -102,12 +102,12 @@ internal class TextElement5 : PathElement2, IProviderFactory
 		bounds = RectangleF.Empty;
 	}
 
-	public FontMetrics Page()
+	public ScaledFont Page()
 	{
 		return page;
 	}
 
-	public void Page(FontMetrics value)
+	public void Page(ScaledFont value)
 	{
 		page = value;
 	}

@@ -27,7 +27,7 @@ internal class TextLayoutHelper
 
 	internal static TextElement5 BuildLayoutItem(string text, PointF location, ChartDocument2 document, ChartRenderContext context, bool alternate)
 	{
-		FontMetrics metrics = GetFontMetrics(document, alternate, context);
+		ScaledFont metrics = GetFontMetrics(document, alternate, context);
 		ArgbColor oasisFont = CreateStyledOutput(document, context);
 		ArgbColor asianFont = ResolveStyle(document, context);
 		location = new PointF(location.X, location.Y + metrics.Ascent);
@@ -36,17 +36,17 @@ internal class TextLayoutHelper
 
 	internal static float GetMinHeight(ChartDocument2 document, ChartRenderContext context, bool alternate)
 	{
-		FontMetrics metrics = GetFontMetrics(document, alternate, context);
+		ScaledFont metrics = GetFontMetrics(document, alternate, context);
 		return metrics.Size();
 	}
 
 	internal static float GetWidth(ChartDocument2 document, ChartRenderContext context, bool alternate)
 	{
-		FontMetrics metrics = GetFontMetrics(document, alternate, context);
+		ScaledFont metrics = GetFontMetrics(document, alternate, context);
 		return metrics.Height;
 	}
 
-	private static FontMetrics GetFontMetrics(ChartDocument2 document, bool alternate, ChartRenderContext context)
+	private static ScaledFont GetFontMetrics(ChartDocument2 document, bool alternate, ChartRenderContext context)
 	{
 		RunProperties properties = ((!alternate) ? context.StyleResolver().nip().nho() : context.StyleResolver().nip().nhp());
 		document.Metadata().CopyFrom(properties);
@@ -145,7 +145,7 @@ internal class TextLayoutHelper
 
 	internal static int CalculatePageCount(float lineHeight, ChartDocument2 document, ChartRenderContext context)
 	{
-		FontMetrics metrics = GetFontMetrics(document, false, context);
+		ScaledFont metrics = GetFontMetrics(document, false, context);
 		return (lineHeight >= metrics.Ascent) ? 1 : ((int)(metrics.Ascent / lineHeight + 1f));
 	}
 

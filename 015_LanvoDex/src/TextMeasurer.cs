@@ -36,7 +36,7 @@ internal class TextMeasurer : IDisposable
         return pageGraphics.MeasureString(text, font, PointF.Empty, typographicFormat);
     }
 
-    internal SizeF MeasureText(string text, FontMetrics metrics)
+    internal SizeF MeasureText(string text, ScaledFont metrics)
     {
         using (PrivateFontLoader loader = new PrivateFontLoader())
         {

@@ -393,9 +393,9 @@ internal class UnitConverter
 
     public static ArgbColor CopyOrSame(ArgbColor value)
     {
-        if (!value.IsEmpty())
+        if (!value.IsEmpty)
         {
-            return new ArgbColor(value.Red(), value.Green(), value.Blue());
+            return new ArgbColor(value.Red, value.Green, value.Blue);
         }
         return value;
     }

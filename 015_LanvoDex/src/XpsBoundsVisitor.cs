@@ -133,7 +133,7 @@ internal class XpsBoundsVisitor : Dispatcher
         Include(element.Size());
     }
 
-    private void Include(FontMetrics page)
+    private void Include(ScaledFont page)
     {
     }
 

@@ -473,6 +473,8 @@ internal struct IntQuad
 	internal int Third;
 	internal int Fourth;
 }
+#if LANVODEX_015_XREF_WRITER
+// Out with 015 XrefWriter (LanvoDex.A.props): a factory of font maps over its NamedResource, implemented and named by nothing.
 internal interface IObjectFactory
 {
 	FontEncodingMap Create(ComposedResult result);
@@ -481,6 +483,7 @@ internal interface IObjectFactory
 	FontEncodingMap Create(NamedResource resource, FontEncodingMap baseMap, spr3049 options);
 	FontEncodingMap Create(LayoutRequest request);
 }
+#endif
 #if LANVODEX_015_DUPLICATE_COPIES
 // Out: the stack holder interface is compiled once, as 024 V.cs's IStackHolder (ObjectVisitor implements it).
 internal interface IStackHolder

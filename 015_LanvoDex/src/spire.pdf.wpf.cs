@@ -86,6 +86,8 @@ internal class PageDrawingHelper {
     }
 }
 
+#if LANVODEX_015_XREF_WRITER
+// Out with 015 XrefWriter (LanvoDex.A.props): the shading resource of 015's PDF writer (made only by its GraphicsContentWriter/ResourceRegistry2) and its object writer.
 internal class ShadingResource : ContentElement {
     private DocumentContext context;
     private PageGeometry geometry;
@@ -173,6 +175,7 @@ internal class PdfObjectWriter : PdfContentWriter {
         return position;
     }
 }
+#endif
 
 #if LANVODEX_CSS_WORD_GROUP
 internal class WriterAdapter : PdfResourceBase, IProviderAccessor {

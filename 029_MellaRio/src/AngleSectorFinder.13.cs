@@ -225,7 +225,7 @@ internal partial struct AngleSectorFinder
 		if (pointIndex >= 0 && series.__n5f9c4ab08cac7457e9111a30() != null && series.__n5f9c4ab08cac7457e9111a30().Count > pointIndex)
 		{
 			extraText = series.__n5f9c4ab08cac7457e9111a30()[pointIndex];
-			extraSize = context.__n5feceb66ffc86f38d952786c(extraText, font);
+			extraSize = context.MeasureString(extraText, font);
 			oldWidth = width;
 			oldHeight = height;
 			if (width >= 0)
@@ -288,7 +288,7 @@ internal partial struct AngleSectorFinder
 				if (label.__n7902699be42c8a8e46fbbb45() == LabelPosition4.Center)
 				{
 					antiAliased = true;
-					context.__n5feceb66ffc86f38d952786c(TextRenderingHint.AntiAlias);
+					context.SetTextRenderingHint(TextRenderingHint.AntiAlias);
 				}
 			}
 		}
@@ -302,25 +302,25 @@ internal partial struct AngleSectorFinder
 		switch (absAngle)
 		{
 			case 0:
-				context.__n5feceb66ffc86f38d952786c(text, font, brush, rect, format);
+				context.DrawString(text, font, brush, rect, format);
 				break;
 
 			case 90:
 				context.__n4e07408562bedb8b60ce05c1((float) (rect.Left + rect.Width / 2), (float) (rect.Top + rect.Height / 2));
 				context.__n5feceb66ffc86f38d952786c((float) (-angle));
 				rect = new Rectangle(-rect.Height / 2, -rect.Width / 2, rect.Height, rect.Width);
-				context.__n5feceb66ffc86f38d952786c(text, font, brush, rect, format);
+				context.DrawString(text, font, brush, rect, format);
 				context.__n4e07408562bedb8b60ce05c1();
 				break;
 
 			default:
 				diagonal = Math.Sqrt(Math.Pow((double) rect.Width, 2) + Math.Pow((double) rect.Height, 2));
 				format.FormatFlags = StringFormatFlags.NoWrap;
-				size = context.__n5feceb66ffc86f38d952786c(text, font, (int) diagonal, format);
+				size = context.MeasureString(text, font, (int) diagonal, format);
 				context.__n4e07408562bedb8b60ce05c1((float) (rect.Left + rect.Width / 2), (float) (rect.Top + rect.Height / 2));
 				context.__n5feceb66ffc86f38d952786c((float) (-angle));
 				textBounds = new RectangleF(-size.Width / 2f, -size.Height / 2f, size.Width, size.Height);
-				context.__n5feceb66ffc86f38d952786c(text, font, brush, textBounds, format);
+				context.DrawString(text, font, brush, textBounds, format);
 				context.__n4e07408562bedb8b60ce05c1();
 				break;
 		}

@@ -105,7 +105,7 @@ internal class BorderShape : ShapeRenderer2
 		int height = (int)Item.apvg();
 		var bounds = new System.Drawing.RectangleF(left, top, width, height);
 		Canvas.__nb17ef6d19c7a5b1ee83b907c();
-		Canvas.__n5feceb66ffc86f38d952786c(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
+		Canvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
 		var commands = Item.Cursor.aire;
 		// These defaults match the field initializer, so an adjustment that is absent from the
 		// commands keeps the same value as when there are no commands at all.

@@ -88,7 +88,7 @@ internal class ArcShape3 : ShapeRenderer4
 		int num4 = (int)Shape.getHeight();
 		RectangleF rect = new RectangleF((int)num, (int)num2, (int)num3, (int)num4);
 		Canvas.SmoothingMode();
-		Canvas.__n5feceb66ffc86f38d952786c(SmoothingMode.AntiAlias);
+		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		int num5 = 0;
 		int num6 = 0;
 		if (Shape.canvas.aefw.Count > 0)

@@ -19,7 +19,7 @@ internal class ArcShapeRenderer : ShapeRenderer4
 		// The previous smoothing mode is saved here and restored at the end, so the anti-aliasing
 		// set next applies only to this shape.
 		SmoothingMode previousMode = Canvas.SmoothingMode();
-		Canvas.__n5feceb66ffc86f38d952786c(SmoothingMode.AntiAlias);
+		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		RectangleF faceBounds = new RectangleF(OriginX, OriginY, Shape.getBoundsRect().Width, Shape.getBoundsRect().Height);
 		GraphicsPath facePath = new GraphicsPath();
 		facePath.AddEllipse(faceBounds);

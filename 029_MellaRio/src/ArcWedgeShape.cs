@@ -12,7 +12,7 @@ internal class ArcWedgeShape : ShapeRenderer7
   internal override void __n5feceb66ffc86f38d952786c()
   {
     SmoothingMode oldMode = this.Canvas.SmoothingMode();
-    this.Canvas.__n5feceb66ffc86f38d952786c(SmoothingMode.AntiAlias);
+    this.Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
     RectangleF bounds = new RectangleF(this.Left, this.Top, this.Shape.aosi().Width, this.Shape.aosi().Height);
     GraphicsPath path = new GraphicsPath();
     path.AddRectangle(bounds);

@@ -87,7 +87,7 @@ internal class ArrowShape5 : ShapeRenderer4
 		int num4 = (int)Shape.getHeight();
 		RectangleF rect = new RectangleF((int)num, (int)num2, (int)num3, (int)num4);
 		Canvas.SmoothingMode();
-		Canvas.__n5feceb66ffc86f38d952786c(SmoothingMode.AntiAlias);
+		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		ArrayList tokens = Shape.canvas.aefw;
 		int num5 = -1800;
 		int num6 = 24300;

@@ -113,7 +113,7 @@ internal partial struct AxisGridPainter
         int absoluteAngle = Math.Abs(angle);
         if (absoluteAngle == 0)
         {
-            context.__n5feceb66ffc86f38d952786c(text, font, new SolidBrush(color), bounds, format);
+            context.DrawString(text, font, new SolidBrush(color), bounds, format);
             return;
         }
         if (absoluteAngle == 90)
@@ -121,17 +121,17 @@ internal partial struct AxisGridPainter
             context.__n4e07408562bedb8b60ce05c1((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
             context.__n5feceb66ffc86f38d952786c((float)(-angle));
             bounds = new Rectangle(-bounds.Height / 2, -bounds.Width / 2, bounds.Height, bounds.Width);
-            context.__n5feceb66ffc86f38d952786c(text, font, new SolidBrush(color), bounds, format);
+            context.DrawString(text, font, new SolidBrush(color), bounds, format);
             context.__n4e07408562bedb8b60ce05c1();
             return;
         }
         double diagonal = Math.Sqrt(Math.Pow(bounds.Width, 2) + Math.Pow(bounds.Height, 2));
         format.FormatFlags = StringFormatFlags.NoWrap;
-        SizeF size = context.__n5feceb66ffc86f38d952786c(text, font, (int)diagonal, format);
+        SizeF size = context.MeasureString(text, font, (int)diagonal, format);
         context.__n4e07408562bedb8b60ce05c1((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
         context.__n5feceb66ffc86f38d952786c((float)(-angle));
         RectangleF layout = new RectangleF(-size.Width / 2f, -size.Height / 2f, size.Width, size.Height);
-        context.__n5feceb66ffc86f38d952786c(text, font, new SolidBrush(color), layout, format);
+        context.DrawString(text, font, new SolidBrush(color), layout, format);
         context.__n4e07408562bedb8b60ce05c1();
     }
 
@@ -144,7 +144,7 @@ internal partial struct AxisGridPainter
         int absoluteAngle = Math.Abs(angle);
         if (absoluteAngle == 0)
         {
-            context.__n5feceb66ffc86f38d952786c(text, font, new SolidBrush(color), bounds, format);
+            context.DrawString(text, font, new SolidBrush(color), bounds, format);
             return;
         }
         if (absoluteAngle == 90)
@@ -153,17 +153,17 @@ internal partial struct AxisGridPainter
             context.__n5feceb66ffc86f38d952786c((float)(-angle));
             bounds = new Rectangle(-bounds.Height / 2, -bounds.Width / 2, bounds.Height, bounds.Width);
             format.Trimming = StringTrimming.EllipsisCharacter;
-            context.__n5feceb66ffc86f38d952786c(text, font, new SolidBrush(color), bounds, format);
+            context.DrawString(text, font, new SolidBrush(color), bounds, format);
             context.__n4e07408562bedb8b60ce05c1();
             return;
         }
         double diagonal = Math.Sqrt(Math.Pow(bounds.Width, 2) + Math.Pow(bounds.Height, 2));
         format.FormatFlags = StringFormatFlags.NoWrap;
-        SizeF size = context.__n5feceb66ffc86f38d952786c(text, font, (int)diagonal, format);
+        SizeF size = context.MeasureString(text, font, (int)diagonal, format);
         context.__n4e07408562bedb8b60ce05c1((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
         context.__n5feceb66ffc86f38d952786c((float)(-angle));
         RectangleF layout = new RectangleF(-size.Width / 2f, -size.Height / 2f, size.Width, size.Height);
-        context.__n5feceb66ffc86f38d952786c(text, font, new SolidBrush(color), layout, format);
+        context.DrawString(text, font, new SolidBrush(color), layout, format);
         context.__n4e07408562bedb8b60ce05c1();
     }
 
@@ -176,7 +176,7 @@ internal partial struct AxisGridPainter
         Brush brush = new SolidBrush(color);
         StringFormat format = new StringFormat(StringFormat.GenericTypographic);
         format.Trimming = StringTrimming.EllipsisCharacter;
-        SizeF size = context.__n5feceb66ffc86f38d952786c(text, font, origin, new StringFormat(StringFormat.GenericTypographic));
+        SizeF size = context.MeasureString(text, font, origin, new StringFormat(StringFormat.GenericTypographic));
         double radians = Math.Abs(angle) / 180d * Math.PI;
         float rotatedWidth = (float)(size.Width * Math.Cos(radians) + size.Height * Math.Sin(radians));
         float textWidth;
@@ -233,7 +233,7 @@ internal partial struct AxisGridPainter
             context.__n4e07408562bedb8b60ce05c1(offset, 0f);
         }
         layout.Height += 3f;
-        context.__n5feceb66ffc86f38d952786c(text, font, brush, layout, format);
+        context.DrawString(text, font, brush, layout, format);
         context.__n4e07408562bedb8b60ce05c1();
     }
 
@@ -248,7 +248,7 @@ internal partial struct AxisGridPainter
         int absoluteAngle = Math.Abs(angle);
         if (absoluteAngle == 0)
         {
-            context.__n5feceb66ffc86f38d952786c(text, font, new SolidBrush(color), bounds, format);
+            context.DrawString(text, font, new SolidBrush(color), bounds, format);
             return;
         }
         if (absoluteAngle == 90)
@@ -256,17 +256,17 @@ internal partial struct AxisGridPainter
             context.__n4e07408562bedb8b60ce05c1((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
             context.__n5feceb66ffc86f38d952786c((float)(-angle));
             bounds = new Rectangle(-bounds.Height / 2, -bounds.Width / 2, bounds.Height, bounds.Width);
-            context.__n5feceb66ffc86f38d952786c(text, font, new SolidBrush(color), bounds, format);
+            context.DrawString(text, font, new SolidBrush(color), bounds, format);
             context.__n4e07408562bedb8b60ce05c1();
             return;
         }
         double diagonal = Math.Sqrt(Math.Pow(bounds.Width, 2) + Math.Pow(bounds.Height, 2));
         format.FormatFlags = StringFormatFlags.NoWrap;
-        SizeF size = context.__n5feceb66ffc86f38d952786c(text, font, (int)diagonal, format);
+        SizeF size = context.MeasureString(text, font, (int)diagonal, format);
         context.__n4e07408562bedb8b60ce05c1((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
         context.__n5feceb66ffc86f38d952786c((float)(-angle));
         RectangleF layout = new RectangleF(-size.Width / 2f, -size.Height / 2f, size.Width, size.Height);
-        context.__n5feceb66ffc86f38d952786c(text, font, new SolidBrush(color), layout, format);
+        context.DrawString(text, font, new SolidBrush(color), layout, format);
         context.__n4e07408562bedb8b60ce05c1();
     }
 

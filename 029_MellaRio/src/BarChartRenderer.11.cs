@@ -104,7 +104,7 @@ internal class BarChartRenderer : IDisposable
 
 	internal Bitmap Render()
 	{
-		context.__n5feceb66ffc86f38d952786c(SmoothingMode.HighQuality);
+		context.SetSmoothingMode(SmoothingMode.HighQuality);
 		if (trend == TrendDirection.Mixed || trend == TrendDirection.Positive)
 		{
 			context.__n5feceb66ffc86f38d952786c(180f);

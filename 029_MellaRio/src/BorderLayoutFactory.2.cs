@@ -27,23 +27,23 @@ internal partial class BorderLayoutFactory
 
         eSR = new CellFormat7(book);
         arrayExcelStyle[ic++] = eSR;
-        eSR.GetOrCreateFont().SetBold(true);
+        eSR.SetFont().SetUnderline(true);
         eSR.SetStyle(0, ColorKind.Theme, 1, 0.0);
 
         eSR = new CellFormat7(book);
         arrayExcelStyle[ic++] = eSR;
-        eSR.GetOrCreateFont().SetBold(true);
+        eSR.SetFont().SetUnderline(true);
         eSR.SetStyle(0, ColorKind.Theme, 1, 0.0);
 
         eSR = new CellFormat7(book);
         arrayExcelStyle[ic++] = eSR;
-        eSR.GetOrCreateFont().SetBold(true);
+        eSR.SetFont().SetUnderline(true);
         eSR.SetStyle(0, ColorKind.Theme, 1, 0.0);
         eSR.SetStyle(5, CellsColor.GetColor("", color), ColorKind.Theme, 5, 0);
 
         eSR = new CellFormat7(book);
         arrayExcelStyle[ic++] = eSR;
-        eSR.GetOrCreateFont().SetBold(true);
+        eSR.SetFont().SetUnderline(true);
         eSR.SetStyle(0, ColorKind.Theme, 0, 0.0);
         eSR.SetStyle(FillPattern4.Solid);
         eSR.SetStyle(1, ColorKind.Theme, 5, 0.0);
@@ -96,23 +96,23 @@ internal partial class BorderLayoutFactory
 
         eSR = new CellFormat7(book);
         arrayExcelStyle[ic++] = eSR;
-        eSR.GetOrCreateFont().SetBold(true);
+        eSR.SetFont().SetUnderline(true);
         eSR.SetStyle(0, ColorKind.Theme, 1, 0.0);
 
         eSR = new CellFormat7(book);
         arrayExcelStyle[ic++] = eSR;
-        eSR.GetOrCreateFont().SetBold(true);
+        eSR.SetFont().SetUnderline(true);
         eSR.SetStyle(0, ColorKind.Theme, 1, 0.0);
 
         eSR = new CellFormat7(book);
         arrayExcelStyle[ic++] = eSR;
-        eSR.GetOrCreateFont().SetBold(true);
+        eSR.SetFont().SetUnderline(true);
         eSR.SetStyle(0, ColorKind.Theme, 1, 0.0);
         eSR.SetStyle(5, CellsColor.GetColor("", color), ColorKind.Theme, 6, 0);
 
         eSR = new CellFormat7(book);
         arrayExcelStyle[ic++] = eSR;
-        eSR.GetOrCreateFont().SetBold(true);
+        eSR.SetFont().SetUnderline(true);
         eSR.SetStyle(0, ColorKind.Theme, 0, 0.0);
         eSR.SetStyle(FillPattern4.Solid);
         eSR.SetStyle(1, ColorKind.Theme, 6, 0.0);
@@ -165,24 +165,24 @@ internal partial class BorderLayoutFactory
 
         eSR = new CellFormat7(book);
         arrayExcelStyle[ic++] = eSR;
-        eSR.GetOrCreateFont().SetBold(true);
+        eSR.SetFont().SetUnderline(true);
         eSR.SetStyle(0, ColorKind.Theme, 1, 0.0);
 
 
         eSR = new CellFormat7(book);
         arrayExcelStyle[ic++] = eSR;
-        eSR.GetOrCreateFont().SetBold(true);
+        eSR.SetFont().SetUnderline(true);
         eSR.SetStyle(0, ColorKind.Theme, 1, 0.0);
 
         eSR = new CellFormat7(book);
         arrayExcelStyle[ic++] = eSR;
-        eSR.GetOrCreateFont().SetBold(true);
+        eSR.SetFont().SetUnderline(true);
         eSR.SetStyle(0, ColorKind.Theme, 1, 0.0);
         eSR.SetStyle(5, CellsColor.GetColor("", color), ColorKind.Theme, 7, 0);
 
         eSR = new CellFormat7(book);
         arrayExcelStyle[ic++] = eSR;
-        eSR.GetOrCreateFont().SetBold(true);
+        eSR.SetFont().SetUnderline(true);
         eSR.SetStyle(0, ColorKind.Theme, 0, 0.0);
         eSR.SetStyle(FillPattern4.Solid);
         eSR.SetStyle(1, ColorKind.Theme, 7, 0.0);
@@ -235,24 +235,24 @@ internal partial class BorderLayoutFactory
 
         eSR = new CellFormat7(book);
         arrayExcelStyle[ic++] = eSR;
-        eSR.GetOrCreateFont().SetBold(true);
+        eSR.SetFont().SetUnderline(true);
         eSR.SetStyle(0, ColorKind.Theme, 1, 0.0);
 
 
         eSR = new CellFormat7(book);
         arrayExcelStyle[ic++] = eSR;
-        eSR.GetOrCreateFont().SetBold(true);
+        eSR.SetFont().SetUnderline(true);
         eSR.SetStyle(0, ColorKind.Theme, 1, 0.0);
 
         eSR = new CellFormat7(book);
         arrayExcelStyle[ic++] = eSR;
-        eSR.GetOrCreateFont().SetBold(true);
+        eSR.SetFont().SetUnderline(true);
         eSR.SetStyle(0, ColorKind.Theme, 1, 0.0);
         eSR.SetStyle(5, CellsColor.GetColor("", color), ColorKind.Theme, 8, 0);
 
         eSR = new CellFormat7(book);
         arrayExcelStyle[ic++] = eSR;
-        eSR.GetOrCreateFont().SetBold(true);
+        eSR.SetFont().SetUnderline(true);
         eSR.SetStyle(0, ColorKind.Theme, 0, 0.0);
         eSR.SetStyle(FillPattern4.Solid);
         eSR.SetStyle(1, ColorKind.Theme, 8, 0.0);
@@ -305,23 +305,23 @@ internal partial class BorderLayoutFactory
 
         eSR = new CellFormat7(book);
         arrayExcelStyle[ic++] = eSR;
-        eSR.GetOrCreateFont().SetBold(true);
+        eSR.SetFont().SetUnderline(true);
         eSR.SetStyle(0, ColorKind.Theme, 1, 0.0);
 
         eSR = new CellFormat7(book);
         arrayExcelStyle[ic++] = eSR;
-        eSR.GetOrCreateFont().SetBold(true);
+        eSR.SetFont().SetUnderline(true);
         eSR.SetStyle(0, ColorKind.Theme, 1, 0.0);
 
         eSR = new CellFormat7(book);
         arrayExcelStyle[ic++] = eSR;
-        eSR.GetOrCreateFont().SetBold(true);
+        eSR.SetFont().SetUnderline(true);
         eSR.SetStyle(0, ColorKind.Theme, 1, 0.0);
         eSR.SetStyle(5, CellsColor.GetColor("", color), ColorKind.Theme, 9, 0);
 
         eSR = new CellFormat7(book);
         arrayExcelStyle[ic++] = eSR;
-        eSR.GetOrCreateFont().SetBold(true);
+        eSR.SetFont().SetUnderline(true);
         eSR.SetStyle(0, ColorKind.Theme, 0, 0.0);
         eSR.SetStyle(FillPattern4.Solid);
         eSR.SetStyle(1, ColorKind.Theme, 9, 0.0);
@@ -370,24 +370,24 @@ internal partial class BorderLayoutFactory
 
         eSR = new CellFormat7(book);
         arrayExcelStyle[ic++] = eSR;
-        eSR.GetOrCreateFont().SetBold(true);
+        eSR.SetFont().SetUnderline(true);
         eSR.SetStyle(0, ColorKind.Theme, 1, 0.0);
 
 
         eSR = new CellFormat7(book);
         arrayExcelStyle[ic++] = eSR;
-        eSR.GetOrCreateFont().SetBold(true);
+        eSR.SetFont().SetUnderline(true);
         eSR.SetStyle(0, ColorKind.Theme, 1, 0.0);
 
         eSR = new CellFormat7(book);
         arrayExcelStyle[ic++] = eSR;
-        eSR.GetOrCreateFont().SetBold(true);
+        eSR.SetFont().SetUnderline(true);
         eSR.SetStyle(0, ColorKind.Theme, 1, 0.0);
         eSR.SetStyle(5, CellsColor.GetColor("", color), ColorKind.Theme, 1, 0);
 
         eSR = new CellFormat7(book);
         arrayExcelStyle[ic++] = eSR;
-        eSR.GetOrCreateFont().SetBold(true);
+        eSR.SetFont().SetUnderline(true);
         eSR.SetStyle(0, ColorKind.Theme, 1, 0.0);
         eSR.SetStyle(0, CellsColor.GetColor("", color), ColorKind.Theme, 1, 0);
 
@@ -434,24 +434,24 @@ internal partial class BorderLayoutFactory
 
         eSR = new CellFormat7(book);
         arrayExcelStyle[ic++] = eSR;
-        eSR.GetOrCreateFont().SetBold(true);
+        eSR.SetFont().SetUnderline(true);
         eSR.SetStyle(0, ColorKind.Theme, 1, 0.0);
 
 
         eSR = new CellFormat7(book);
         arrayExcelStyle[ic++] = eSR;
-        eSR.GetOrCreateFont().SetBold(true);
+        eSR.SetFont().SetUnderline(true);
         eSR.SetStyle(0, ColorKind.Theme, 1, 0.0);
 
         eSR = new CellFormat7(book);
         arrayExcelStyle[ic++] = eSR;
-        eSR.GetOrCreateFont().SetBold(true);
+        eSR.SetFont().SetUnderline(true);
         eSR.SetStyle(0, ColorKind.Theme, 1, 0.0);
         eSR.SetStyle(5, CellsColor.GetColor("", color), ColorKind.Theme, 4, 0);
 
         eSR = new CellFormat7(book);
         arrayExcelStyle[ic++] = eSR;
-        eSR.GetOrCreateFont().SetBold(true);
+        eSR.SetFont().SetUnderline(true);
         eSR.SetStyle(0, ColorKind.Theme, 1, 0.0);
         eSR.SetStyle(0, CellsColor.GetColor("", color), ColorKind.Theme, 4, 0);
 
@@ -498,24 +498,24 @@ internal partial class BorderLayoutFactory
 
         eSR = new CellFormat7(book);
         arrayExcelStyle[ic++] = eSR;
-        eSR.GetOrCreateFont().SetBold(true);
+        eSR.SetFont().SetUnderline(true);
         eSR.SetStyle(0, ColorKind.Theme, 1, 0.0);
 
 
         eSR = new CellFormat7(book);
         arrayExcelStyle[ic++] = eSR;
-        eSR.GetOrCreateFont().SetBold(true);
+        eSR.SetFont().SetUnderline(true);
         eSR.SetStyle(0, ColorKind.Theme, 1, 0.0);
 
         eSR = new CellFormat7(book);
         arrayExcelStyle[ic++] = eSR;
-        eSR.GetOrCreateFont().SetBold(true);
+        eSR.SetFont().SetUnderline(true);
         eSR.SetStyle(0, ColorKind.Theme, 1, 0.0);
         eSR.SetStyle(5, CellsColor.GetColor("", color), ColorKind.Theme, 5, 0);
 
         eSR = new CellFormat7(book);
         arrayExcelStyle[ic++] = eSR;
-        eSR.GetOrCreateFont().SetBold(true);
+        eSR.SetFont().SetUnderline(true);
         eSR.SetStyle(0, ColorKind.Theme, 1, 0.0);
         eSR.SetStyle(0, CellsColor.GetColor("", color), ColorKind.Theme, 5, 0);
 

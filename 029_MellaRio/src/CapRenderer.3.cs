@@ -17,7 +17,7 @@ internal partial struct CapRenderer
         Regex regex = new Regex(RecordTableEnumerator.b("", 14));
         if (regex.IsMatch(text) || regex.IsMatch(text.Substring(text.Length - 1)))
         {
-            SizeF c = canvas.__n5feceb66ffc86f38d952786c(text, font, new PointF(0, 0), new StringFormat(StringFormatFlags.MeasureTrailingSpaces));
+            SizeF c = canvas.MeasureString(text, font, new PointF(0, 0), new StringFormat(StringFormatFlags.MeasureTrailingSpaces));
             if (c.Height > lineHeight * 1.5f)
             {
                 return c;
@@ -40,13 +40,13 @@ internal partial struct CapRenderer
         }
         StringFormat stringFormat = new StringFormat(StringFormat.GenericTypographic);
         stringFormat.FormatFlags |= StringFormatFlags.MeasureTrailingSpaces;
-        SizeF size = canvas.__n5feceb66ffc86f38d952786c(text, font, layoutSize, stringFormat);
+        SizeF size = canvas.MeasureString(text, font, layoutSize, stringFormat);
         bool flag = false;
         if (size.Height < lineHeight * 1.5f)
         {
             text += RecordTableEnumerator.b("", 14);
             layoutSize.Width += lineHeight;
-            size = canvas.__n5feceb66ffc86f38d952786c(text, font, layoutSize, stringFormat);
+            size = canvas.MeasureString(text, font, layoutSize, stringFormat);
             flag = true;
         }
         int height = CeilingToInt((double)size.Height);

@@ -17,7 +17,7 @@ internal class CapsuleBorderPainter : ShapeRenderer4
         System.Drawing.RectangleF rectangle = new System.Drawing.RectangleF(x, y, wid, hgt);
 
         System.Drawing.Drawing2D.SmoothingMode smoothingMode = Canvas.SmoothingMode();
-        Canvas.__n5feceb66ffc86f38d952786c(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
+        Canvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
 
         System.Drawing.Drawing2D.GraphicsPath graphicsPath_1 = new System.Drawing.Drawing2D.GraphicsPath();
         graphicsPath_1.AddRectangle(rectangle);

@@ -89,7 +89,7 @@ internal struct CategoryLabelPainter
             System.Drawing.StringFormat format = new System.Drawing.StringFormat(System.Drawing.StringFormat.GenericTypographic);
             format.LineAlignment = System.Drawing.StringAlignment.Near;
             format.Alignment = System.Drawing.StringAlignment.Center;
-            graphics.__n5feceb66ffc86f38d952786c(text, font, brush, textBounds, format);
+            graphics.DrawString(text, font, brush, textBounds, format);
         }
 
         if (buckets != null && buckets.Length > 0 && sheet.PageListHost().PrimaryList().Count > 0)
@@ -130,7 +130,7 @@ internal struct CategoryLabelPainter
             string name = series.Name();
             System.Drawing.SizeF nameSize = RotatedTextHelper.MeasureUnwrappedText(graphics, name, font);
             System.Drawing.PointF namePosition = new System.Drawing.PointF(left - rowHeaderSize.Width + nameOffset, rowTop + rowHeight / 2f - nameSize.Height / 2f);
-            graphics.__n5feceb66ffc86f38d952786c(name, font, brush, namePosition);
+            graphics.DrawString(name, font, brush, namePosition);
 
             for (int column = 0; column < columnCount; column++)
             {
@@ -159,7 +159,7 @@ internal struct CategoryLabelPainter
                 string valueText = CellTextRenderer.FormatValue(sheet.RendererHost(), point.GetWidthValue(), subtitle, enabled);
                 System.Drawing.SizeF valueSize = RotatedTextHelper.MeasureUnwrappedText(graphics, valueText, font);
                 System.Drawing.PointF valuePosition = new System.Drawing.PointF(left + column * columnWidth + columnWidth / 2f - valueSize.Width / 2f, rowTop + rowHeight / 2f - valueSize.Height / 2f);
-                graphics.__n5feceb66ffc86f38d952786c(valueText, font, brush, valuePosition, new System.Drawing.StringFormat(System.Drawing.StringFormat.GenericTypographic));
+                graphics.DrawString(valueText, font, brush, valuePosition, new System.Drawing.StringFormat(System.Drawing.StringFormat.GenericTypographic));
             }
         }
 

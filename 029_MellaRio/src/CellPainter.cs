@@ -183,7 +183,7 @@ internal partial struct CellPainter {
       float leftGap = 8f;
       float rightGap = 8f;
       System.Drawing.Pen pen = new System.Drawing.Pen(System.Drawing.Color.Black);
-      System.Drawing.SizeF labelSize = canvas.__n5feceb66ffc86f38d952786c(shape.getLabel(), shape.getFont());
+      System.Drawing.SizeF labelSize = canvas.MeasureString(shape.getLabel(), shape.getFont());
       System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(shape.arxk(), shape.getY(), shape.getWidth(), shape.getHeight());
       if (labelSize.Width + leftGap + rightGap > shape.getWidth()) {
          labelSize.Width = shape.getWidth() - leftGap - rightGap;
@@ -199,7 +199,7 @@ internal partial struct CellPainter {
       frame.AddLine(bounds.Right, bounds.Y, bounds.Right - rightGap, bounds.Y);
       canvas.__n5feceb66ffc86f38d952786c(pen, frame);
       System.Drawing.RectangleF labelBounds = new System.Drawing.RectangleF(bounds.X + leftGap, bounds.Y - labelSize.Height / 2f, labelSize.Width, labelSize.Height);
-      canvas.__n5feceb66ffc86f38d952786c(shape.getLabel(), shape.getFont(), new System.Drawing.SolidBrush(System.Drawing.Color.Black), labelBounds);
+      canvas.DrawString(shape.getLabel(), shape.getFont(), new System.Drawing.SolidBrush(System.Drawing.Color.Black), labelBounds);
    }
    internal static void DrawRaisedBorder(Canvas canvas, Shape shape) {
       System.Drawing.Color faceColor = System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.Control);
@@ -242,11 +242,11 @@ internal partial struct CellPainter {
       }
 
       canvas.__nd4735e3a265e16eee03f5971(new System.Drawing.Pen(System.Drawing.Color.Black), box.X, box.Y, box.Width, box.Height);
-      System.Drawing.SizeF textSize = canvas.__n5feceb66ffc86f38d952786c(shape.getLabel(), shape.getFont());
+      System.Drawing.SizeF textSize = canvas.MeasureString(shape.getLabel(), shape.getFont());
       System.Drawing.RectangleF textBounds = new System.Drawing.RectangleF(box.Right + 1f, bounds.Y + (bounds.Height - textSize.Height) / 2f, bounds.Right - box.Right - 1f, textSize.Height);
       System.Drawing.RectangleF clip = canvas.ClipBounds();
       canvas.__nd4735e3a265e16eee03f5971(textBounds);
-      canvas.__n5feceb66ffc86f38d952786c(shape.getLabel(), shape.getFont(), new System.Drawing.SolidBrush(shape.getColor()), textBounds.Location);
+      canvas.DrawString(shape.getLabel(), shape.getFont(), new System.Drawing.SolidBrush(shape.getColor()), textBounds.Location);
       canvas.__nd4735e3a265e16eee03f5971(clip);
    }
    internal static void DrawRadioButton(Canvas canvas, Shape shape) {
@@ -262,11 +262,11 @@ internal partial struct CellPainter {
          canvas.__n5feceb66ffc86f38d952786c(new System.Drawing.SolidBrush(System.Drawing.Color.Black), box.X + 2.5f, box.Y + 2.5f, boxSize / 2f, boxSize / 2f, 0f, 360f);
       }
 
-      System.Drawing.SizeF textSize = canvas.__n5feceb66ffc86f38d952786c(shape.getLabel(), shape.getFont());
+      System.Drawing.SizeF textSize = canvas.MeasureString(shape.getLabel(), shape.getFont());
       System.Drawing.RectangleF textBounds = new System.Drawing.RectangleF(box.Right + 1f, bounds.Y + (bounds.Height - textSize.Height) / 2f, bounds.Right - box.Right - 1f, textSize.Height);
       System.Drawing.RectangleF clip = canvas.ClipBounds();
       canvas.__nd4735e3a265e16eee03f5971(textBounds);
-      canvas.__n5feceb66ffc86f38d952786c(shape.getLabel(), shape.getFont(), new System.Drawing.SolidBrush(shape.getColor()), textBounds.Location);
+      canvas.DrawString(shape.getLabel(), shape.getFont(), new System.Drawing.SolidBrush(shape.getColor()), textBounds.Location);
       canvas.__nd4735e3a265e16eee03f5971(clip);
    }
    internal static void DrawScrollableList(Canvas canvas, Shape shape) {
@@ -279,13 +279,13 @@ internal partial struct CellPainter {
       frame.AddLine(listBounds.X, listBounds.Y, listBounds.X, listBounds.Bottom);
       frame.AddLine(listBounds.X, listBounds.Bottom, listBounds.Right, listBounds.Bottom);
       canvas.__n5feceb66ffc86f38d952786c(new System.Drawing.Pen(System.Drawing.Color.Black), frame);
-      float rowHeight = canvas.__n5feceb66ffc86f38d952786c(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 14), shape.getFont()).Height;
+      float rowHeight = canvas.MeasureString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 14), shape.getFont()).Height;
       float rowTop = bounds.Y + 1f;
       int index = shape.getIndex();
       while (shape.getChildren() != null && index < shape.getChildren().Count && rowTop < bounds.Bottom - 1f) {
          string item = System.Convert.ToString(shape.getChildren()[index]);
          System.Drawing.RectangleF rowBounds = new System.Drawing.RectangleF(bounds.X + 1f, rowTop, listBounds.Width - 2f, rowHeight);
-         canvas.__n5feceb66ffc86f38d952786c(item, shape.getFont(), new System.Drawing.SolidBrush(shape.getColor()), rowBounds);
+         canvas.DrawString(item, shape.getFont(), new System.Drawing.SolidBrush(shape.getColor()), rowBounds);
          if (shape.getLinks() != null) {
             foreach (object selected in shape.getLinks()) {
                if (System.Convert.ToInt16(selected) == index) {

@@ -39,7 +39,7 @@ internal class CellTextLayout2
     if (!this.HasArea())
       return;
     this.context = context;
-    this.defaultLineHeight = context.__n5feceb66ffc86f38d952786c("", this.font).Height * this.scaleY;
+    this.defaultLineHeight = context.MeasureString("", this.font).Height * this.scaleY;
     if (this.runs == null)
       return;
     if (this.runs.Count <= 0)
@@ -130,7 +130,7 @@ internal class CellTextLayout2
     if (!this.HasArea())
       return;
     this.context = context;
-    this.context.__n5feceb66ffc86f38d952786c("", this.font);
+    this.context.MeasureString("", this.font);
     if (this.runs == null)
       return;
     if (this.runs.Count <= 0)

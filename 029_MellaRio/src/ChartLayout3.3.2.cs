@@ -11,7 +11,7 @@ internal partial struct ChartLayout3
 		// the clip and smoothing changes made below from leaking to later drawing.
 		GraphicsState state = context.__n4b227777d4dd1fc61c6f884f();
 		SmoothingMode smoothingMode = context.__nb17ef6d19c7a5b1ee83b907c();
-		context.__n5feceb66ffc86f38d952786c(SmoothingMode.HighQuality);
+		context.SetSmoothingMode(SmoothingMode.HighQuality);
 		RectangleF clipBounds = context.__ne7f6c011776e8db7cd330b54();
 		context.__n4e07408562bedb8b60ce05c1(clipRect);
 		for (int index = 0; index < points.Count; index++)

@@ -84,7 +84,7 @@ internal class ChartRenderer3 : System.IDisposable {
 
     internal System.Drawing.Bitmap Render() {
         float baseY = 0.0f;
-        context.__n5feceb66ffc86f38d952786c(System.Drawing.Drawing2D.SmoothingMode.HighQuality);
+        context.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.HighQuality);
         switch (direction) {
             case TrendDirection.Negative:
                 context.__n5feceb66ffc86f38d952786c(180f);

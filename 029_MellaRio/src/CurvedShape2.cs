@@ -216,7 +216,7 @@ internal class CurvedShape2 : ShapeRenderer7
         float height = shapeBounds.Height;
         RectangleF bounds = new RectangleF(left, top, width, height);
         SmoothingMode previousMode = Canvas.SmoothingMode();
-        Canvas.__n5feceb66ffc86f38d952786c(SmoothingMode.AntiAlias);
+        Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
         Pen pen = CapRenderer.CreatePen(Shape.aosk());
         GraphicsPath[] paths = geometry.BuildPaths(bounds.X, bounds.Y, bounds.Width, bounds.Height);
         int pathCount = paths.Length;

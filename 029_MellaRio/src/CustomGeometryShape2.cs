@@ -78,7 +78,7 @@ internal class CustomGeometryShape2 : ShapeRenderer2 {
 		height = (int)Item.apvg();
 		bounds = new RectangleF(left, top, width, height);
 		Canvas.__nb17ef6d19c7a5b1ee83b907c();
-		Canvas.__n5feceb66ffc86f38d952786c(SmoothingMode.AntiAlias);
+		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 
 		adjustments = Item.Cursor.aire;
 		adjust1 = 23400;

@@ -12,7 +12,7 @@ internal class DialRenderer : ShapeRenderer2
     internal override void __n5feceb66ffc86f38d952786c()
     {
         System.Drawing.Drawing2D.SmoothingMode oldMode = Canvas.__nb17ef6d19c7a5b1ee83b907c();
-        Canvas.__n5feceb66ffc86f38d952786c(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
+        Canvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
 
         System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(OriginX, OriginY, Item.apvl().Width, Item.apvl().Height);
         System.Drawing.Drawing2D.GraphicsPath facePath = new System.Drawing.Drawing2D.GraphicsPath();

@@ -36,7 +36,7 @@ internal class FrameShape : ShapeRenderer4 {
         height = (int)Shape.getHeight();
         bounds = new System.Drawing.RectangleF(left, top, width, height);
         Canvas.SmoothingMode();
-        Canvas.__n5feceb66ffc86f38d952786c(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
+        Canvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
         adjustments = Shape.canvas.aefw;
         // Locals start at the same defaults as the field, so a code missing from the list keeps
         // its default value.

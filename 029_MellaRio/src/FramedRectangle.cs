@@ -18,7 +18,7 @@ internal class FramedRectangle : ShapeRenderer7
     {
         // Width 80 puts the bars at x + 10 and x + 70.
         RectangleF r = new RectangleF(OriginalLeft, OriginalTop, Shape.GetBounds().Width, Shape.GetBounds().Height);
-        var oldMode = Canvas.SmoothingMode;
+        var oldMode = Canvas.SmoothingMode();
         Canvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
         PathFigure path = new PathFigure();
         path.AddRectangle(r);

@@ -25,7 +25,7 @@ class GridFrameShape2 : ShapeRenderer4
 		SmoothingMode smoothingMode = base.Canvas.SmoothingMode();
 		// The previous smoothing mode was saved just above and is restored at the end, so later
 		// shapes on this canvas are unaffected.
-		base.Canvas.__n5feceb66ffc86f38d952786c(SmoothingMode.AntiAlias);
+		base.Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		Pen narrPen = GraphicsHelper.CreatePen(base.Shape.arxi());
 		if (!base.Shape.getSelectionHandler().vsc())
 		{

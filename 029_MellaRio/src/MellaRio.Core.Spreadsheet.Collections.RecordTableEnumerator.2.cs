@@ -295,7 +295,7 @@ internal class FlippedShapeRenderer3 : ShapeRenderer7
 		float height = Shape.aosi().Height;
 		System.Drawing.RectangleF rectangleF = new System.Drawing.RectangleF(x, y, width, height);
 		System.Drawing.Drawing2D.SmoothingMode smoothingMode = Canvas.SmoothingMode();
-		Canvas.__n5feceb66ffc86f38d952786c(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
+		Canvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
 		System.Drawing.Pen pen = CapRenderer.CreatePen(Shape.aosk());
 		System.Drawing.Drawing2D.GraphicsPath[] graphicsPaths = geometry.BuildPaths(rectangleF.X, rectangleF.Y, rectangleF.Width, rectangleF.Height);
 		if (graphicsPaths.Length == 0)

@@ -135,7 +135,7 @@ internal class NoSmokingShapeRenderer : ShapeRenderer3
         float height = Shape.OffsetBounds().Height;
         RectangleF bounds = new RectangleF(left, top, width, height);
         SmoothingMode smoothingMode = Target.__nb17ef6d19c7a5b1ee83b907c();
-        Target.__n5feceb66ffc86f38d952786c(SmoothingMode.AntiAlias);
+        Target.SetSmoothingMode(SmoothingMode.AntiAlias);
         Pen pen = GeometryHelper3.mxo(Shape.PaddingCalc());
         GraphicsPath[] outlines = model.ayie(bounds.X, bounds.Y, bounds.Width, bounds.Height);
         if (outlines.Length == 0)

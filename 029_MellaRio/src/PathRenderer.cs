@@ -112,7 +112,7 @@ internal class PathRenderer : ShapeRenderer7
 		RectangleF size4 = Shape.aosi();
 		RectangleF rectangle = new RectangleF(x, y, width, size4.Height);
 		SmoothingMode previousMode = Canvas.SmoothingMode();
-		Canvas.__n5feceb66ffc86f38d952786c(SmoothingMode.AntiAlias);
+		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		GraphicsPath graphicsPath = new GraphicsPath();
 		graphicsPath.AddRectangle(rectangle);
 		Brush brush = CapRenderer.CreatePathBrush(Shape.aosj(), graphicsPath);

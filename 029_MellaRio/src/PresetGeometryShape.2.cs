@@ -87,7 +87,7 @@ internal class PresetGeometryShape : ShapeRenderer2
         int height = (int)Item.apvg();
         RectangleF rect = new RectangleF((float)left, (float)top, (float)width, (float)height);
         Canvas.__nb17ef6d19c7a5b1ee83b907c();
-        Canvas.__n5feceb66ffc86f38d952786c(SmoothingMode.AntiAlias);
+        Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
         int adjust1 = 0;
         int adjust2 = 0;
         // With no stored entries the earlier adjustValues stay in place; otherwise they are

@@ -18,7 +18,7 @@ internal class QuadrilateralRenderer : ShapeRenderer4
 	internal override void __n5feceb66ffc86f38d952786c()
 	{
 		SmoothingMode previousMode = Canvas.SmoothingMode();
-		Canvas.__n5feceb66ffc86f38d952786c(SmoothingMode.AntiAlias);
+		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		float left = StartX;
 		float top = StartY;
 		float width = Shape.getBoundsRect().Width;

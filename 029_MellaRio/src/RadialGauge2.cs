@@ -115,7 +115,7 @@ internal class RadialGauge2 : ShapeRenderer4
         int height = (int)Shape.getHeight();
         System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(left, top, width, height);
         Canvas.SmoothingMode();
-        Canvas.__n5feceb66ffc86f38d952786c(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
+        Canvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
         // With no adjust token the fallback is 1800, while RenderContent falls back to 1736, so
         // geometry and text inset can disagree.
         int adjustValue = 0;

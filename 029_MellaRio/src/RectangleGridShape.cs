@@ -16,7 +16,7 @@ internal class RectangleGridShape : ShapeRenderer3 {
         path.AddRectangle(rectangle);
         System.Drawing.Brush brush = GeometryHelper3.mxo(Shape.LayoutHandler(), path);
         System.Drawing.Drawing2D.SmoothingMode previousMode = Target.__nb17ef6d19c7a5b1ee83b907c();
-        Target.__n5feceb66ffc86f38d952786c(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
+        Target.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
         System.Drawing.Pen pen = GeometryHelper3.mxo(Shape.PaddingCalc());
         if (!Shape.LayoutHandler().abqf())
         {

@@ -31,7 +31,7 @@ internal class ShapeDrawer2 : ShapeRenderer4
 		int num5 = (int)Shape.getHeight();
 		RectangleF rect = new RectangleF(num2, num3, num4, num5);
 		Canvas.SmoothingMode();
-		Canvas.__n5feceb66ffc86f38d952786c(SmoothingMode.AntiAlias);
+		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		if (Shape.canvas.aefw.Count <= 0)
 		{
 			this.adjustValues = new int[1] { 1800 };

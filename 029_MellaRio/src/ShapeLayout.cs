@@ -44,7 +44,7 @@ internal partial class ShapeLayout : ElementRenderer
 		int height = (int)element.Height();
 		RectangleF bounds = new RectangleF(x, y, width, height);
 		canvas.__nb17ef6d19c7a5b1ee83b907c();
-		canvas.__n5feceb66ffc86f38d952786c(SmoothingMode.AntiAlias);
+		canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		int adjust1 = 0;
 		int adjust2 = 0;
 		int adjust3 = 0;

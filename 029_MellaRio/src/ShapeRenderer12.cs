@@ -33,7 +33,7 @@ internal class ShapeRenderer12 : ShapeRenderer4
         RectangleF bounds = new RectangleF(x, y, width, height);
         // Anti-aliasing is switched on here so that the bracket's curved corners render smoothly.
         Canvas.SmoothingMode();
-        Canvas.__n5feceb66ffc86f38d952786c(SmoothingMode.AntiAlias);
+        Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 
         // Only the first token is used. Any further tokens are ignored.
         if (Shape.canvas.aefw.Count > 0)

@@ -52,7 +52,7 @@ internal class ShapeRenderer13 : ShapeRenderer7
 		RectangleF size2 = Shape.aosi();
 		RectangleF rectangle = new RectangleF(left, top, width, size2.Height);
 		SmoothingMode previousMode = Canvas.SmoothingMode();
-		Canvas.__n5feceb66ffc86f38d952786c(SmoothingMode.AntiAlias);
+		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		GraphicsPath graphicsPath = new GraphicsPath();
 		graphicsPath.AddRectangle(rectangle);
 		CapRenderer.CreatePathBrush(Shape.aosj(), graphicsPath);

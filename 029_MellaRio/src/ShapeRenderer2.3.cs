@@ -137,8 +137,8 @@ internal class ShapeRenderer2 : IDisposable
         // and restored after drawing so later shapes are unaffected.
         if (Item.apvf().afuv() > 2)
         {
-            graphics.__n5feceb66ffc86f38d952786c(SmoothingMode.AntiAlias);
-            graphics.__n5feceb66ffc86f38d952786c(SmoothingMode.HighQuality);
+            graphics.SetSmoothingMode(SmoothingMode.AntiAlias);
+            graphics.SetSmoothingMode(SmoothingMode.HighQuality);
         }
         graphics.__n5feceb66ffc86f38d952786c(pen, path);
         graphics.__n5feceb66ffc86f38d952786c(previousMode);
@@ -155,8 +155,8 @@ internal class ShapeRenderer2 : IDisposable
         SmoothingMode previousMode = graphics.__nb17ef6d19c7a5b1ee83b907c();
         if (Item.apvf().afuv() > 2)
         {
-            graphics.__n5feceb66ffc86f38d952786c(SmoothingMode.AntiAlias);
-            graphics.__n5feceb66ffc86f38d952786c(SmoothingMode.HighQuality);
+            graphics.SetSmoothingMode(SmoothingMode.AntiAlias);
+            graphics.SetSmoothingMode(SmoothingMode.HighQuality);
         }
         graphics.__n5feceb66ffc86f38d952786c(brush, path);
         graphics.__n5feceb66ffc86f38d952786c(previousMode);

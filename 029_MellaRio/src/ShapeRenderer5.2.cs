@@ -24,7 +24,7 @@ internal class ShapeRenderer5 : ElementRenderer
 		float height = element.Bounds().Height;
 		RectangleF bounds = new RectangleF(x, y, width, height);
 		SmoothingMode smoothingMode = canvas.__nb17ef6d19c7a5b1ee83b907c();
-		canvas.__n5feceb66ffc86f38d952786c(SmoothingMode.AntiAlias);
+		canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		Pen pen = ChartPainter3.CreateLinePen(element.Spacing());
 		PointF[] points = new PointF[7];
 		if (element.arum.aedg.Count <= 0)

@@ -479,7 +479,7 @@ internal partial class ShapeRenderer6
 
     internal void Render(Canvas context, DiagramShape shape, global::System.Drawing.RectangleF bounds)
     {
-        context.__n5feceb66ffc86f38d952786c(SmoothingMode.HighQuality);
+        context.SetSmoothingMode(SmoothingMode.HighQuality);
         Pen ownPen = new Pen(this.lineColor, this.lineWidth);
         ownPen.StartCap = LineCap.Flat;
         ownPen.EndCap = LineCap.Flat;

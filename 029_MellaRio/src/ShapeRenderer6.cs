@@ -36,7 +36,7 @@ internal partial class ShapeRenderer6 : ShapeRenderer4
 		int d = (int)this.Shape.getHeight();
 		RectangleF rectangleF = new RectangleF((float)a, (float)b, (float)c, (float)d);
 		this.Canvas.SmoothingMode();
-		this.Canvas.__n5feceb66ffc86f38d952786c(SmoothingMode.AntiAlias);
+		this.Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		int a2 = 0;
 		int y2 = 0;
 		int x = 0;

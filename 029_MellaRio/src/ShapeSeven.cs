@@ -33,7 +33,7 @@ internal class ShapeSeven : ShapeRenderer4
 		int height = (int)Shape.getHeight();
 		RectangleF bounds = new RectangleF(x, y, width, height);
 		Canvas.SmoothingMode();
-		Canvas.__n5feceb66ffc86f38d952786c(SmoothingMode.AntiAlias);
+		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		int adjust1 = 0;
 		int adjust2 = 0;
 		int adjust3 = 0;

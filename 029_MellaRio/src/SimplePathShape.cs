@@ -72,7 +72,7 @@ class SimplePathShape : ShapeRenderer4
 		int height = (int)base.Shape.getHeight();
 		RectangleF rect = new RectangleF(left, top, width, height);
 		base.Canvas.SmoothingMode();
-		base.Canvas.__n5feceb66ffc86f38d952786c(SmoothingMode.AntiAlias);
+		base.Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		ArrayList adjs = base.Shape.canvas.aefw;
 		// Each default matches adjustValues, so a missing code keeps its default value.
 		int num = -8280;

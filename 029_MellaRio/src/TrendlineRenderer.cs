@@ -1019,7 +1019,7 @@ internal partial struct TrendlineRenderer
                     position.X += partSize.Width;
                     position.Y -= equationRaise;
                     string exponent = (string)equationParts[1];
-                    context.__n5feceb66ffc86f38d952786c(exponent, smallFont, new SolidBrush(label.zbx().__n4e07408562bedb8b60ce05c1()), position);
+                    context.DrawString(exponent, smallFont, new SolidBrush(label.zbx().__n4e07408562bedb8b60ce05c1()), position);
                     if (equationParts.Count > 2)
                     {
                         partSize = TextLayoutHelper.MeasureUnboundedTextSize(context, exponent, smallFont);
@@ -1042,7 +1042,7 @@ internal partial struct TrendlineRenderer
                 position.X += partSize.Width;
                 position.Y -= rSquaredRaise;
                 string exponent = (string)rSquaredParts[1];
-                context.__n5feceb66ffc86f38d952786c(exponent, smallFont, new SolidBrush(label.zbx().__n4e07408562bedb8b60ce05c1()), position);
+                context.DrawString(exponent, smallFont, new SolidBrush(label.zbx().__n4e07408562bedb8b60ce05c1()), position);
                 if (rSquaredParts.Count > 2)
                 {
                     partSize = TextLayoutHelper.MeasureUnboundedTextSize(context, exponent, smallFont);

@@ -220,7 +220,7 @@ internal class BracketShape : ShapeRenderer7
 		// The current smoothing mode is saved here and restored at the end, so antialiasing does
 		// not leak into later drawing.
 		SmoothingMode smoothingMode = Canvas.SmoothingMode();
-		Canvas.__n5feceb66ffc86f38d952786c(SmoothingMode.AntiAlias);
+		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		Pen pen = CapRenderer.CreatePen(Shape.aosk());
 		float curveHeight = 0f;
 		float middleOffset = 0f;

@@ -292,7 +292,7 @@ internal class ShapeRenderer : ShapeRenderer7
         float height = size2.Height;
         RectangleF rect = new RectangleF(x, y, width, height);
         System.Drawing.Drawing2D.SmoothingMode smoothingMode = Canvas.SmoothingMode();
-        Canvas.__n5feceb66ffc86f38d952786c(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
+        Canvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
         System.Drawing.Pen pen = CapRenderer.CreatePen(Shape.aosk());
         System.Drawing.Drawing2D.GraphicsPath[] paths = positionvector.BuildPaths(rect.X, rect.Y, rect.Width, rect.Height);
         int pathCount = paths.Length;

@@ -21,7 +21,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
     private bool shapeRunOpened;
     private RunFormatWriter runFormatWriter;
     internal EmbeddedObjectExporter documentContext;
-    private IPackageWriter writer;
+    private MarkupWriter writer;
     private Dictionary<string, int> listOverrideIds;
     private Paragraph lastSectionParagraph;
     private Section currentSection;
@@ -272,7 +272,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
             writer.ᜊ(BookmarkStart.b("", 8));
             writer.ᜊ(BookmarkStart.b("", 8));
             writer.ᜊ(BookmarkStart.b("", 8));
-            writer.ᜃ(BookmarkStart.b("", 8), BookmarkStart.b("", 8));
+            writer.WriteAttributeString(BookmarkStart.b("", 8), BookmarkStart.b("", 8));
             writer.ᜐ();
             hv.ᜀ(tableCell.CharacterFormat, (IRunAttrSource)null, (IWriterContext)this);
             writer.ᜐ();
@@ -416,7 +416,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         }
         writer.ᜊ(BookmarkStart.b("", 8));
         writer.ᜀ(BookmarkStart.b("", 8), id);
-        writer.ᜃ(BookmarkStart.b("", 8), BookmarkStart.b("", 8));
+        writer.WriteAttributeString(BookmarkStart.b("", 8), BookmarkStart.b("", 8));
         writer.ᜇ(BookmarkStart.b("", 8), bookmarkStart.Name);
         if (bookmarkStart.IsTableColumnBookmark)
         {
@@ -449,7 +449,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
 
         writer.ᜊ(BookmarkStart.b("", 14));
         writer.ᜀ(BookmarkStart.b("", 14), (int)bookmarkIds[bookmarkEnd.Name]);
-        writer.ᜃ(BookmarkStart.b("", 14), BookmarkStart.b("", 14));
+        writer.WriteAttributeString(BookmarkStart.b("", 14), BookmarkStart.b("", 14));
         BookmarkStart bookmarkStart = (BookmarkStart)columnBookmarks[bookmarkEnd.Name];
         if (bookmarkStart != null)
         {
@@ -479,18 +479,18 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
             permissionIds.Add(id, pIndex);
         }
         writer.ᜊ(BookmarkStart.b("", 17));
-        writer.ᜃ(BookmarkStart.b("", 17), pIndex.ToString());
+        writer.WriteAttributeString(BookmarkStart.b("", 17), pIndex.ToString());
         if (permStart.EditorGroup != EditingGroup.None)
         {
-            writer.ᜃ(BookmarkStart.b("", 17), GetEditingGroupName(permStart.EditorGroup));
+            writer.WriteAttributeString(BookmarkStart.b("", 17), GetEditingGroupName(permStart.EditorGroup));
         }
         if (permStart.DisplacedByCustomXml != DisplacedByCustomXml.None)
         {
-            writer.ᜃ(BookmarkStart.b("", 17), GetDisplacedName(permStart.DisplacedByCustomXml));
+            writer.WriteAttributeString(BookmarkStart.b("", 17), GetDisplacedName(permStart.DisplacedByCustomXml));
         }
         if (!string.IsNullOrEmpty(permStart.Editor) && !permStart.Editor.Equals(""))
         {
-            writer.ᜃ(BookmarkStart.b("", 17), permStart.Editor);
+            writer.WriteAttributeString(BookmarkStart.b("", 17), permStart.Editor);
         }
         if (permStart.ColumnFirst >= 0)
         {
@@ -521,7 +521,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         writer.ᜀ(BookmarkStart.b("", 19), permissionIds[permEnd.Id]);
         if (permEnd.DisplacedByCustomXml != DisplacedByCustomXml.None)
         {
-            writer.ᜃ(BookmarkStart.b("", 19), GetDisplacedName(permEnd.DisplacedByCustomXml));
+            writer.WriteAttributeString(BookmarkStart.b("", 19), GetDisplacedName(permEnd.DisplacedByCustomXml));
         }
         writer.ᜐ();
         return VisitorAction.Continue;
@@ -671,10 +671,10 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         runFormatWriter.ᜀ(comment.CharacterFormat, (IRunAttrSource)comment.OwnerParagraph, false);
         writer.ᜊ(BookmarkStart.b("", 10));
         writer.ᜀ(BookmarkStart.b("", 10), GetCommentId(comment.Format.CommentId));
-        writer.ᜃ(BookmarkStart.b("", 10), comment.Format.Author);
+        writer.WriteAttributeString(BookmarkStart.b("", 10), comment.Format.Author);
         writer.ᜂ(BookmarkStart.b("", 10), (object)comment.Format.DateTime);
-        writer.ᜃ(BookmarkStart.b("", 10), BookmarkStart.b("", 10));
-        writer.ᜃ(BookmarkStart.b("", 10), comment.Format.Initial);
+        writer.WriteAttributeString(BookmarkStart.b("", 10), BookmarkStart.b("", 10));
+        writer.WriteAttributeString(BookmarkStart.b("", 10), comment.Format.Initial);
         writer.ᜊ(BookmarkStart.b("", 10));
         return VisitorAction.Continue;
     }
@@ -692,7 +692,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
     {
         writer.ᜊ(BookmarkStart.b("", 11));
         writer.ᜀ(BookmarkStart.b("", 11), GetCommentId(mark.CommentId));
-        writer.ᜃ(BookmarkStart.b("", 11), BookmarkStart.b("", 11));
+        writer.WriteAttributeString(BookmarkStart.b("", 11), BookmarkStart.b("", 11));
         writer.ᜐ();
         return VisitorAction.Continue;
     }
@@ -701,7 +701,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
     {
         writer.ᜊ(BookmarkStart.b("", 3));
         writer.ᜀ(BookmarkStart.b("", 3), GetCommentId(mark.CommentId));
-        writer.ᜃ(BookmarkStart.b("", 3), BookmarkStart.b("", 3));
+        writer.WriteAttributeString(BookmarkStart.b("", 3), BookmarkStart.b("", 3));
         writer.ᜐ();
         return VisitorAction.Continue;
     }
@@ -735,7 +735,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
             default:
                 throw new InvalidOperationException(BookmarkStart.b("", 8));
         }
-        writer.ᜃ(BookmarkStart.b("", 8), !footnote.IsAutoNumbered);
+        writer.WriteAttributeString(BookmarkStart.b("", 8), !footnote.IsAutoNumbered);
         return VisitorAction.Continue;
     }
 
@@ -762,11 +762,11 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         writer.ᜊ(QualifyName(BookmarkStart.b("", 7), element.ᜅ(), element.ᜀ()));
         if (Utilities2.HasText(element.ᜂ()))
         {
-            writer.ᜃ(BookmarkStart.b("", 7), element.ᜂ());
+            writer.WriteAttributeString(BookmarkStart.b("", 7), element.ᜂ());
         }
         foreach (LinkInfo attribute in element.ᜃ())
         {
-            writer.ᜃ(QualifyName(BookmarkStart.b("", 7), attribute.Title, attribute.Name), attribute.Target);
+            writer.WriteAttributeString(QualifyName(BookmarkStart.b("", 7), attribute.Title, attribute.Name), attribute.Target);
         }
         return VisitorAction.Continue;
     }
@@ -946,7 +946,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
 
         writer.ᜊ(BookmarkStart.b("", 3));
         writer.ᜊ(BookmarkStart.b("", 3));
-        writer.ᜃ(BookmarkStart.b("", 3), BookmarkStart.b("", 3));
+        writer.WriteAttributeString(BookmarkStart.b("", 3), BookmarkStart.b("", 3));
         writer.ᜀ((Stream)documentContext.Archive);
         writer.ᜐ();
         writer.ᜐ();
@@ -961,7 +961,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
 
         writer.ᜊ(BookmarkStart.b("", 4));
         writer.ᜊ(BookmarkStart.b("", 4));
-        writer.ᜃ(BookmarkStart.b("", 4), BookmarkStart.b("", 4));
+        writer.WriteAttributeString(BookmarkStart.b("", 4), BookmarkStart.b("", 4));
         MemoryStream stream = new MemoryStream();
         Utilities2.WriteAsciiString(BookmarkStart.b("", 4), stream);
         Utilities2.WriteUInt32ToStream(4026597376u, stream);
@@ -1143,7 +1143,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
     {
         writer.ᜊ(BookmarkStart.b("", 14));
         writer.ᜀ(BookmarkStart.b("", 14), listLevel.LevelNumber);
-        writer.ᜃ(BookmarkStart.b("", 14), false);
+        writer.WriteAttributeString(BookmarkStart.b("", 14), false);
         writer.ᜂ(BookmarkStart.b("", 14), listLevel.StartAt);
 
         if (!string.IsNullOrEmpty(listLevel.ParaStyleName) && ((IWriterContext)this).ᜀ().StyleNameIds.ContainsKey(listLevel.ParaStyleName))
@@ -1177,7 +1177,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
             writer.ᜊ(BookmarkStart.b("", 14));
             if (listLevel.PatternType == ListPatternType.Bullet)
             {
-                writer.ᜃ(BookmarkStart.b("", 14), listLevel.BulletCharacter);
+                writer.WriteAttributeString(BookmarkStart.b("", 14), listLevel.BulletCharacter);
             }
             else
             {
@@ -1198,7 +1198,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
                 {
                     lvlText = listLevel.LevelText;
                 }
-                writer.ᜃ(BookmarkStart.b("", 14), lvlText);
+                writer.WriteAttributeString(BookmarkStart.b("", 14), lvlText);
             }
             writer.ᜐ();
         }
@@ -1388,7 +1388,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
     private void WriteConditionalStyle(ConditionalFormattingCode conditionType, ConditionalFormats formats)
     {
         writer.ᜊ(BookmarkStart.b("", 2));
-        writer.ᜃ(BookmarkStart.b("", 2), BorderTypeConverter.ᜀ(conditionType));
+        writer.WriteAttributeString(BookmarkStart.b("", 2), BorderTypeConverter.ᜀ(conditionType));
         if (!formats.ᜁ().IsDefault)
         {
             sprḛ.WriteParagraphFormat(formats.ᜁ(), this);
@@ -1439,19 +1439,19 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
 
         DocOleObject oleObject = shape.OleFormat;
         writer.ᜊ(BookmarkStart.b("", 16));
-        writer.ᜃ(BookmarkStart.b("", 16), oleObject.IsLink ? BookmarkStart.b("", 16) : BookmarkStart.b("", 16));
-        writer.ᜃ(BookmarkStart.b("", 16), oleObject.ObjectType);
-        writer.ᜃ(BookmarkStart.b("", 16), CoordinateFormatter.ᜀ((ShapeBase)shape));
-        writer.ᜃ(BookmarkStart.b("", 16), oleObject.DisplayAsIcon ? BookmarkStart.b("", 16) : BookmarkStart.b("", 16));
+        writer.WriteAttributeString(BookmarkStart.b("", 16), oleObject.IsLink ? BookmarkStart.b("", 16) : BookmarkStart.b("", 16));
+        writer.WriteAttributeString(BookmarkStart.b("", 16), oleObject.ObjectType);
+        writer.WriteAttributeString(BookmarkStart.b("", 16), CoordinateFormatter.ᜀ((ShapeBase)shape));
+        writer.WriteAttributeString(BookmarkStart.b("", 16), oleObject.DisplayAsIcon ? BookmarkStart.b("", 16) : BookmarkStart.b("", 16));
         if (oleObject.IsLink)
         {
-            writer.ᜃ(BookmarkStart.b("", 16), BookmarkStart.b("", 16));
+            writer.WriteAttributeString(BookmarkStart.b("", 16), BookmarkStart.b("", 16));
             writer.ᜂ(BookmarkStart.b("", 16), false);
             writer.ᜈ(BookmarkStart.b("", 16), string.Concat(BookmarkStart.b("", 16), '\\'.ToString(), '\\'.ToString(), BookmarkStart.b("", 16)));
         }
         else
         {
-            writer.ᜃ(BookmarkStart.b("", 16), BookmarkStart.b("", 16) + oleObject.OleStorageName);
+            writer.WriteAttributeString(BookmarkStart.b("", 16), BookmarkStart.b("", 16) + oleObject.OleStorageName);
         }
         writer.ᜐ();
     }
@@ -1468,15 +1468,15 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         stream.Write(oleObject.OlePicture.ImageBytes, 0, oleObject.OlePicture.ImageBytes.Length);
         string partName = documentContext.AddPart(BookmarkStart.b("", 11), BookmarkStart.b("", 11), stream);
         writer.ᜊ(BookmarkStart.b("", 11));
-        writer.ᜃ(BookmarkStart.b("", 11), partName);
+        writer.WriteAttributeString(BookmarkStart.b("", 11), partName);
         if (!shape.IsInline)
         {
-            writer.ᜃ(BookmarkStart.b("", 11), CoordinateFormatter.ᜁ((ShapeBase)shape));
-            writer.ᜃ(BookmarkStart.b("", 11), BookmarkStart.b("", 11));
+            writer.WriteAttributeString(BookmarkStart.b("", 11), CoordinateFormatter.ᜁ((ShapeBase)shape));
+            writer.WriteAttributeString(BookmarkStart.b("", 11), BookmarkStart.b("", 11));
         }
         writer.ᜀ(BookmarkStart.b("", 11), UnitConverter.PointsToDefaultPixels(shape.Width));
         writer.ᜀ(BookmarkStart.b("", 11), UnitConverter.PointsToDefaultPixels(shape.Height));
-        writer.ᜃ(BookmarkStart.b("", 11), BookmarkStart.b("", 11));
+        writer.WriteAttributeString(BookmarkStart.b("", 11), BookmarkStart.b("", 11));
         writer.ᜐ();
     }
 
@@ -1488,10 +1488,10 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
     private void WriteHyperlinkStart(string address, string subAddress, string target, string screenTip)
     {
         writer.ᜊ(BookmarkStart.b("", 16));
-        writer.ᜃ(BookmarkStart.b("", 16), address);
-        writer.ᜃ(BookmarkStart.b("", 16), subAddress);
-        writer.ᜃ(BookmarkStart.b("", 16), target);
-        writer.ᜃ(BookmarkStart.b("", 16), screenTip);
+        writer.WriteAttributeString(BookmarkStart.b("", 16), address);
+        writer.WriteAttributeString(BookmarkStart.b("", 16), subAddress);
+        writer.WriteAttributeString(BookmarkStart.b("", 16), target);
+        writer.WriteAttributeString(BookmarkStart.b("", 16), screenTip);
     }
 
     private void WriteHyperlinkEnd()
@@ -1584,8 +1584,8 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         writer.ᜁ(BookmarkStart.b("", 2), new object[] { BookmarkStart.b("", 2), markType });
         if (mark == null && documentContext.Options == null)
         {
-            writer.ᜃ(BookmarkStart.b("", 2), field.IsDirty);
-            writer.ᜃ(BookmarkStart.b("", 2), field.IsLocked);
+            writer.WriteAttributeString(BookmarkStart.b("", 2), field.IsDirty);
+            writer.WriteAttributeString(BookmarkStart.b("", 2), field.IsLocked);
         }
         WriteFormFieldData(field);
         writer.ᜐ();
@@ -1645,16 +1645,16 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         switch (br.BreakType)
         {
             case BreakType.PageBreak:
-                writer.ᜃ(BookmarkStart.b("", 11), BookmarkStart.b("", 11));
+                writer.WriteAttributeString(BookmarkStart.b("", 11), BookmarkStart.b("", 11));
                 break;
             case BreakType.ColumnBreak:
-                writer.ᜃ(BookmarkStart.b("", 11), BookmarkStart.b("", 11));
+                writer.WriteAttributeString(BookmarkStart.b("", 11), BookmarkStart.b("", 11));
                 break;
             case BreakType.LineBreak:
                 if (br.ClearType != BreakClearType.None)
                 {
-                    writer.ᜃ(BookmarkStart.b("", 11), BookmarkStart.b("", 11));
-                    writer.ᜃ(BookmarkStart.b("", 11), LocaleParser.ᜀ(br.ClearType));
+                    writer.WriteAttributeString(BookmarkStart.b("", 11), BookmarkStart.b("", 11));
+                    writer.WriteAttributeString(BookmarkStart.b("", 11), LocaleParser.ᜀ(br.ClearType));
                 }
                 break;
         }
@@ -1667,8 +1667,8 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         WriteRevisionStart(symbol.CharacterFormat);
         runFormatWriter.ᜀ(symbol.CharacterFormat, (IRunAttrSource)symbol.OwnerParagraph, false);
         writer.ᜊ(BookmarkStart.b("", 3));
-        writer.ᜃ(BookmarkStart.b("", 3), symbol.FontName);
-        writer.ᜃ(BookmarkStart.b("", 3), Convert.ToString((int)symbol.Text, 16).ToUpper());
+        writer.WriteAttributeString(BookmarkStart.b("", 3), symbol.FontName);
+        writer.WriteAttributeString(BookmarkStart.b("", 3), Convert.ToString((int)symbol.Text, 16).ToUpper());
         writer.ᜐ();
         runFormatWriter.ᜃ();
         WriteRevisionEnd(symbol.aib());
@@ -1681,8 +1681,8 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
             for (int i = 0; i < cellGroupBookmarkIds.Count; i++)
             {
                 writer.ᜊ(BookmarkStart.b("", 18));
-                writer.ᜃ(BookmarkStart.b("", 18), cellGroupBookmarkIds[i].ToString());
-                writer.ᜃ(BookmarkStart.b("", 18), BookmarkStart.b("", 18));
+                writer.WriteAttributeString(BookmarkStart.b("", 18), cellGroupBookmarkIds[i].ToString());
+                writer.WriteAttributeString(BookmarkStart.b("", 18), BookmarkStart.b("", 18));
                 writer.ᜐ();
             }
             cellGroupBookmarkIds.Clear();
@@ -1925,7 +1925,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
     void IWriterContext.ᜀ(HeaderFooter headerFooter)
     {
         writer.ᜊ(headerFooter.IsHeader ? BookmarkStart.b("", 9) : BookmarkStart.b("", 9));
-        writer.ᜃ(BookmarkStart.b("", 9), EnumLabels.ᜀ(headerFooter.Type, false));
+        writer.WriteAttributeString(BookmarkStart.b("", 9), EnumLabels.ᜀ(headerFooter.Type, false));
         headerFooter.Accept(this);
         writer.ᜐ();
     }

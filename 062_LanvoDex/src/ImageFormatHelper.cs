@@ -337,9 +337,9 @@ internal partial class ImageFormatHelper
 
       for (int i = 0; i < colors.Length; i++)
       {
-         bytes[4 * i] = (byte)colors[i].Blue();
-         bytes[4 * i + 1] = (byte)colors[i].Green();
-         bytes[4 * i + 2] = (byte)colors[i].Red();
+         bytes[4 * i] = (byte)colors[i].Blue;
+         bytes[4 * i + 1] = (byte)colors[i].Green;
+         bytes[4 * i + 2] = (byte)colors[i].Red;
          bytes[4 * i + 3] = 0;
       }
 

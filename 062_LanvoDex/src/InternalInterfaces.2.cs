@@ -359,7 +359,9 @@ internal interface IStackProperty
     void SetStack(Stack stack);
 }
 
+#if TRIAL_LXA
 internal interface IResolver
 {
     PathBuilder Resolve(NodeContext context);
 }
+#endif

@@ -231,7 +231,7 @@ internal class PageRenderer4 : RenderLayer, System.IDisposable
 				if (solidBrush != null)
 				{
 					ArgbColor color = solidBrush.CreateDefault();
-					solidBrush.Color(ArgbColor.FromArgb((int)(opacity * 255f), color.Red(), color.Green(), color.Blue()));
+					solidBrush.Color(ArgbColor.FromArgb((int)(opacity * 255f), color.Red, color.Green, color.Blue));
 				}
 			}
 		}
@@ -285,7 +285,7 @@ internal class PageRenderer4 : RenderLayer, System.IDisposable
 			if (solidBrush != null && opacity != 1f)
 			{
 				ArgbColor color = solidBrush.CreateDefault();
-				solidBrush.Color(ArgbColor.FromArgb((int)(opacity * 255f), color.Red(), color.Green(), color.Blue()));
+				solidBrush.Color(ArgbColor.FromArgb((int)(opacity * 255f), color.Red, color.Green, color.Blue));
 			}
 		}
 		if (isFilling)

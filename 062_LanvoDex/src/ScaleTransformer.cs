@@ -11,7 +11,7 @@ internal class ScaleTransformer : ScaledColorTransform
 
 	public override ArgbColor ApplyScale(ArgbColor color)
 	{
-		return new ArgbColor(color.Alpha(), ScaleChannel(color.Red()), ScaleChannel(color.Green()), ScaleChannel(color.Blue()));
+		return new ArgbColor(color.Alpha, ScaleChannel(color.Red), ScaleChannel(color.Green), ScaleChannel(color.Blue));
 	}
 
 	/// <summary>

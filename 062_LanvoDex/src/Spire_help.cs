@@ -230,6 +230,8 @@ internal class OutlineNode : PdfObject2
 
 
 
+#if LANVODEX_015_XREF_WRITER
+// Out with 015 XrefWriter (LanvoDex.A.props): an LZW encoding stream and its filter over a writer StreamFilter (CreateTransform/FilterName), named by nothing.
 internal class LzwEncoder : FilterStream
 {
     private const int TableSize = 5021;
@@ -376,6 +378,7 @@ internal class LzwFilterFactory : StreamFilter
       }
     }
 }
+#endif
 
 
 internal class MetafileHeader3

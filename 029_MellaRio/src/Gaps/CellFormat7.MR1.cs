@@ -81,6 +81,8 @@ internal partial class CellFormat7
 
   internal FontInfo2 GetOrCreateFont() => this.Rules();
 
+  internal FontInfo2 SetFont() => this.Rules();
+
   // Colours of the fill: FillProps (marked BackColor, written as the fill's first colour), ForeProps (ForeColor).
   internal ColorValue2 amhr
   {

@@ -97,6 +97,9 @@ internal partial class FontInfo2
 
   internal void SetUnderline(MellaRio.FontUnderlineType value) => this.UnderlineKind = value;
 
+  // Underlined (single) or not.
+  internal void SetUnderline(bool value) => this.UnderlineKind = value ? MellaRio.FontUnderlineType.Single : MellaRio.FontUnderlineType.None;
+
   internal void SetWeight(int value) => this.Weight = value;
 
   internal void SetFamily(int value) => this.FontFamily = (byte) value;

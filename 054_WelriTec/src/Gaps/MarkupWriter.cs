@@ -177,4 +177,13 @@ internal class MarkupWriter
 	internal void WriteIntAttribute(string localName, int value) { WriteAttributeString(localName, value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
 	internal MarkupWriter jhj() { return this; }
 	internal void aeyt(string prefix, string ns) { writer.WriteAttributeString("xmlns", prefix, "http://www.w3.org/2000/xmlns/", ns); }
+	internal void WriteStartDocument() { writer.WriteStartDocument(); }
+	// The names WordMlWriter.cs uses (its plain rendering WordMlWriter.2.cs: WriteStartDocument, WriteStartElement,
+	// WriteAttribute(name, int / string), WriteEndElement, Close); its WriteAttributeString calls are renamed at the call sites.
+	internal void ᜀ() { WriteStartDocument(); }
+	internal void ᜊ(string localName) { WriteStartElement(localName); }
+	internal void ᜀ(string localName, int value) { WriteIntAttribute(localName, value); }
+	internal void ᜇ(string localName, string value) { WriteAttribute(localName, value); }
+	internal void ᜐ() { WriteEndElement(); }
+	internal void ᜎ() { Close(); }
 }

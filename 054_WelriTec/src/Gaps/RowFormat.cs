@@ -33,6 +33,10 @@ namespace WelriTec.Formatting
 		internal const int CellSpacingExKey = 4290;
 		internal const int GridBeforeKey = 5104;
 		internal const int GridAfterKey = 5105;
+		// The table look (w:tblLook / TableStyleOptions, 4140) and the table's preferred width (4230, the PreferredWidth the
+		// binary table reader and most writers read and construct there).
+		internal const int TableOptionKey = 4140;
+		internal const int PreferredWidthKey = 4230;
 
 		// A table style's band sizes (w:tblStyleColBandSize, w:tblStyleRowBandSize), keys of 055's table style writer.
 		internal const int ColumnBandSizeKey = 4;
@@ -208,6 +212,38 @@ namespace WelriTec.Formatting
 			set { this[GridAfterWidthKey] = value; }
 		}
 
+		/// <summary>
+		/// The table's preferred width; the readers and writers also call it TablePreferredWidthInfo.
+		/// </summary>
+		internal PreferredWidth PreferredWidth
+		{
+			get { return GetWidth(PreferredWidthKey); }
+		}
+
+		internal PreferredWidth TablePreferredWidthInfo
+		{
+			get { return GetWidth(PreferredWidthKey); }
+			set { this[PreferredWidthKey] = value; }
+		}
+
+		/// <summary>
+		/// Which conditional parts of the table style apply (first row, banded rows, ...).
+		/// </summary>
+		internal WelriTec.Documents.Convertors.TableStyleOptions TableOption
+		{
+			get { return (WelriTec.Documents.Convertors.TableStyleOptions)this[TableOptionKey]; }
+			set { this[TableOptionKey] = value; }
+		}
+
+		/// <summary>
+		/// The row's indent from the left margin in points: the left indent under the name the readers and writers use.
+		/// </summary>
+		internal float RowIndent
+		{
+			get { return LeftIndent; }
+			set { LeftIndent = value; }
+		}
+
 		private PreferredWidth GetWidth(int key)
 		{
 			PreferredWidth width = GetDirectValue(key) as PreferredWidth;
@@ -236,6 +272,14 @@ namespace WelriTec.Formatting
 		internal void SetRowBandSize(long value) { this[RowBandSizeKey] = value; }
 
 		internal void SetColumnBandSize(long value) { this[ColumnBandSizeKey] = value; }
+
+		// The names the built-in table style loaders (WelriTec/Documents/Style*.cs) give the table borders, cell
+		// paddings and cell spacing.
+		internal Borders method_91() { return Borders; }
+
+		internal Paddings method_92() { return Paddings; }
+
+		internal void method_96(float value) { CellSpacing = value; }
 
 		/// <summary>
 		/// The row this format belongs to, or null for a table's format.
@@ -272,6 +316,8 @@ namespace WelriTec.Formatting
 					return RowAlignment.Left;
 				case BackColorKey:
 					return Color.Empty;
+				case TableOptionKey:
+					return WelriTec.Documents.Convertors.TableStyleOptions.Default;
 			}
 			return base.GetDefValue(key);
 		}

@@ -200,11 +200,6 @@ global using OrderedMap = System.Collections.SortedList;
 // DataCodec.Decode: ReadByte/ReadInt16 of TrueType PUSHB/PUSHW operands, big-endian) is the big-endian font reader 062 BigEndianReader2;
 // the compiled class of that name, 024 FontDataReader2.2.cs, was a debug painter of layout blocks nothing calls (out, A.props).
 global using FontDataReader2 = global::BigEndianReader2;
-// 024 PdfWriterOptions' CharacterSet (the glyph set of its WriteCallback) is the int-keyed sorted list; its GlyphCodec (the font metrics
-// handed to the callback) is FontInfo. (The small writer of 062 that called it - UnicodeFont/AnsiFont over FontBase3, PdfDocument2 - is out,
-// LanvoDex.A.props; its aliases EmbeddedTrueTypeFont/SystemTrueTypeFont/SimpleFont/CidFont/SymbolFont/spr᜔/sprặ/sprỳ went with it.)
-global using CharacterSet = global::IntKeyedSortedList;
-global using GlyphCodec = global::FontInfo;
 // 024's FontProgram is 015 PdfFont2 slot for slot (char map, per-font-dict runs and current run, pending callbacks, base/font/family names,
 // primary/secondary name tables, style, glyph by key, FindFont = glyph index by name, LoadFont = the glyph's charstring run, GlyphIdType,
 // MeasureString); nothing compiled makes it (024 FontProgram.cs, with its glyph table FontTableLoader.cs and charstring block

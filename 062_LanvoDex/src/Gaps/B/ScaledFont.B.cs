@@ -39,3 +39,44 @@ internal partial class ScaledFont
 		return MeasureText(text);
 	}
 }
+
+// 015 FontMetrics.cs (not compiled) is the same scaled font under 015 names, member for member; its compiled 015 callers
+// (TextElement3/4/5, MetafileRecordBuilder, MetafilePlayer3, FontRegistry2, PageElementSequence, TextLayoutHelper, ...)
+// now name ScaledFont (062's FontMetrics is the TrueType face FontInfo, RenamedTypes.A.cs); the 015 names they use:
+internal partial class ScaledFont
+{
+	public FontMetrics Typeface
+	{
+		get { return FontProgram; }
+	}
+
+	public bool IsScaled
+	{
+		get { return Modified; }
+	}
+
+	public bool NeedsSyntheticItalic
+	{
+		get { return SyntheticItalic; }
+	}
+
+	public string FontName
+	{
+		get { return FamilyName; }
+	}
+
+	public float GlyphAdvance(int code)
+	{
+		return CharWidth(code);
+	}
+
+	public float MeasureWidth(string text)
+	{
+		return TextWidth(text);
+	}
+
+	public SizeF MeasureSize(string text)
+	{
+		return MeasureText(text);
+	}
+}
