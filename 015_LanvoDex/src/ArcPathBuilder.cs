@@ -45,18 +45,18 @@ internal partial class ArcPathBuilder : PathElement2
         float halfDelta = delta / 2f;
         float factor = (float)((Math.Sin((double)delta) * (Math.Sqrt(4d + (3d * Math.Pow(Math.Tan((double)halfDelta), 2d))) - 1d)) / 3d);
         PointQuad segment = new PointQuad();
-        segment.TopLeft(this.PointAtAngle(start));
-        segment.BottomRight(this.PointAtAngle(start + sweep));
-        PointF first = segment.TopLeft();
+        segment.TopLeft = this.PointAtAngle(start);
+        segment.BottomRight = this.PointAtAngle(start + sweep);
+        PointF first = segment.TopLeft;
         PointF firstControl = new PointF();
         firstControl.X = first.X - factor * this.HalfRadius().Width * (float)Math.Sin((double)startAngle);
-        firstControl.Y = segment.TopLeft().Y - factor * this.HalfRadius().Height * (float)Math.Cos((double)startAngle);
-        segment.TopRight(firstControl);
-        PointF last = segment.BottomRight();
+        firstControl.Y = segment.TopLeft.Y - factor * this.HalfRadius().Height * (float)Math.Cos((double)startAngle);
+        segment.TopRight = firstControl;
+        PointF last = segment.BottomRight;
         PointF secondControl = new PointF();
         secondControl.X = last.X + factor * this.HalfRadius().Width * (float)Math.Sin((double)endAngle);
-        secondControl.Y = segment.BottomRight().Y + factor * this.HalfRadius().Height * (float)Math.Cos((double)endAngle);
-        segment.BottomLeft(secondControl);
+        secondControl.Y = segment.BottomRight.Y + factor * this.HalfRadius().Height * (float)Math.Cos((double)endAngle);
+        segment.BottomLeft = secondControl;
         return segment;
     }
 

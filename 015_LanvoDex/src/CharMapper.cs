@@ -1,4 +1,4 @@
-internal class CharMapper : CharMapBase {
+internal partial class CharMapper : CharMapBase {
 	private OpenTypeFace font;
 	private char[] characters;
 	public CharMapper(

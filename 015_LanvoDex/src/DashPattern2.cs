@@ -31,8 +31,8 @@ internal class DashPattern2 : DocumentHolder
 			array[i * 2] = (float)point.xuf().afcg();
 			array[i * 2 + 1] = (float)point.xug().afcg();
 		}
-		pen.DashStyle(DashStyle.Custom);
-		pen.DashPattern(array);
+		pen.DashStyle = DashStyle.Custom;
+		pen.DashPattern = array;
 	}
 
 	public override DocumentHolder Clone()

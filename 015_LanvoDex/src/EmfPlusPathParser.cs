@@ -120,7 +120,7 @@ internal class EmfPlusPathParser
                 case EmfPlusPathPointType.PathPointTypeStart:
                     if ((A_3[i - 1] & EmfPlusPathPointTypeFlags.PathPointTypeCloseSubpath) != 0)
                     {
-                        item.IsClosed(true);
+                        item.IsClosed = true;
                     }
                     item = new PathBuilder4();
                     A_0.hvi(item);
@@ -150,7 +150,7 @@ internal class EmfPlusPathParser
         }
         if ((A_3[A_1.Length - 1] & EmfPlusPathPointTypeFlags.PathPointTypeCloseSubpath) != 0)
         {
-            item.IsClosed(true);
+            item.IsClosed = true;
         }
     }
 

@@ -227,7 +227,7 @@ internal class EmfPlusRecordReader2
 		_reader.ReadInt32()/* version */;
 		_reader.ReadInt32();
 		PenSettings pen = ReadPenData();
-		pen.Brush(ReadBrush(size));
+		pen.Brush = ReadBrush(size);
 		return pen;
 	}
 
@@ -237,50 +237,50 @@ internal class EmfPlusRecordReader2
 		EmfPlusUnitType units = (EmfPlusUnitType)_reader.ReadInt32();
 		float penWidth = _reader.ReadSingle();
 		PenSettings pen = new PenSettings();
-		pen.Width((float)_renderer.UnitConverter().ToDeviceUnits((double)penWidth, units));
+		pen.Width = (float)_renderer.UnitConverter().ToDeviceUnits((double)penWidth, units);
 		if ((penFilter & 0x01) != 0)//Transform
 		{
 			_reader.ReadMatrix();
 		}
 		if ((penFilter & 0x02) != 0)//StartCap
 		{
-			pen.StartCap((LineCap)_reader.ReadInt32());
+			pen.StartCap = (LineCap)_reader.ReadInt32();
 		}
 		if ((penFilter & 0x04) != 0)//EndCap
 		{
-			pen.EndCap((LineCap)_reader.ReadInt32());
+			pen.EndCap = (LineCap)_reader.ReadInt32();
 		}
 		if ((penFilter & 0x08) != 0)//Join
 		{
-			pen.LineJoin((LineJoin)_reader.ReadInt32());
+			pen.LineJoin = (LineJoin)_reader.ReadInt32();
 		}
 		if ((penFilter & 0x10) != 0)//MiterLimit
 		{
-			pen.MiterLimit(_reader.ReadSingle());
+			pen.MiterLimit = _reader.ReadSingle();
 		}
 		if ((penFilter & 0x20) != 0)//DashStyle
 		{
-			pen.DashStyle((DashStyle)_reader.ReadInt32());
+			pen.DashStyle = (DashStyle)_reader.ReadInt32();
 		}
 		if ((penFilter & 0x40) != 0)//DashCap
 		{
-			pen.DashCapStyle((DashCap)_reader.ReadInt32());
+			pen.DashCapStyle = (DashCap)_reader.ReadInt32();
 		}
 		if ((penFilter & 0x80) != 0)//DashOffset
 		{
-			pen.DashOffset(_reader.ReadSingle());
+			pen.DashOffset = _reader.ReadSingle();
 		}
 		if ((penFilter & 0x100) != 0)//DashPattern
 		{
-			pen.DashPattern(ReadDashPattern());
+			pen.DashPattern = ReadDashPattern();
 		}
 		if ((penFilter & 0x200) != 0)//Alignment
 		{
-			pen.Alignment((PenAlignment)_reader.ReadInt32());
+			pen.Alignment = (PenAlignment)_reader.ReadInt32();
 		}
 		if ((penFilter & 0x400) != 0)//CompoundArray
 		{
-			pen.CompoundArray(ReadCompoundArray());
+			pen.CompoundArray = ReadCompoundArray();
 		}
 		if ((penFilter & 0x800) != 0)//CustomStartCap
 		{

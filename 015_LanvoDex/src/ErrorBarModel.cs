@@ -202,7 +202,7 @@ internal class ErrorBarModel
 		errBar = this.GetErrorAmount(refs);
 
 		// Null entries are skipped, so the bound series can have gaps.
-		for (i=0; i<refs.ActiveSeries.get_Index(); i++)
+		for (i=0; i<refs.ActiveSeries.Index; i++)
 		{
 			if ((valPt=refs.GetEntry(i)) == null)
 				continue;
@@ -244,8 +244,8 @@ internal class ErrorBarModel
 					break;
 			}
 			
-			plusSeries.ActiveSeries.Add(new FormattedNumericValue(valPt.get_Rank(), eUpper, null));
-			minusSeries.ActiveSeries.Add(new FormattedNumericValue(valPt.get_Rank(), eLower, null));
+			plusSeries.ActiveSeries.Add(new FormattedNumericValue(valPt.Rank, eUpper, null));
+			minusSeries.ActiveSeries.Add(new FormattedNumericValue(valPt.Rank, eLower, null));
 		}
 	}
 
@@ -290,7 +290,7 @@ internal class ErrorBarModel
 
 		sum = 0.0f;
 
-		for (i=0; i<vals.ActiveSeries.get_Index(); i++)
+		for (i=0; i<vals.ActiveSeries.Index; i++)
 		{
 			if ((valPt=vals.GetEntry(i)) == null)
 				continue;
@@ -300,7 +300,7 @@ internal class ErrorBarModel
 
 		// The divisor counts null entries too, so gaps pull the mean toward zero, e.g. values 2
 		// and 4 with one null give 2.
-		return new FormattedNumericValue(0, sum/vals.ActiveSeries.get_Index(), vals.ActiveSeries.get_Label());
+		return new FormattedNumericValue(0, sum/vals.ActiveSeries.Index, vals.ActiveSeries.Label);
 	}
 
 	/// <summary>
@@ -313,7 +313,7 @@ internal class ErrorBarModel
 		int i;
 		DataPoint2 valPt;
 
-		int count = reStrings.ActiveSeries.get_Index();
+		int count = reStrings.ActiveSeries.Index;
 		dev = 0.0f;
 
 		for (i=0; i<count; i++)
@@ -334,7 +334,7 @@ internal class ErrorBarModel
 	/// </summary>
 	private static float ComputeStandardError(SeriesData reStrings, DataPoint2 meanVal, float fixedErr)
 	{
-		int count = reStrings.ActiveSeries.get_Index();
+		int count = reStrings.ActiveSeries.Index;
 		float dev = ComputeStandardDeviation(reStrings, meanVal, fixedErr);
 
 		return (float)(dev/System.Math.Sqrt((double)count));
@@ -356,9 +356,9 @@ internal class ErrorBarModel
 	{
 		SeriesData res = new SeriesData();
 
-		res.ActiveSeries(new ChartValueSeries(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes.DmlChartValueType.Numeric, false));
-		res.ActiveSeries.set_Index(vals.ActiveSeries.get_Index());
-		res.ActiveSeries.SetLabel(vals.ActiveSeries.get_Label());
+		res.ActiveSeries = new ChartValueSeries(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes.DmlChartValueType.Numeric, false);
+		res.ActiveSeries.Index = vals.ActiveSeries.Index;
+		res.ActiveSeries.SetLabel(vals.ActiveSeries.Label);
 
 		return res;
 	}

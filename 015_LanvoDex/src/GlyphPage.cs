@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class GlyphPage
+internal partial class GlyphPage
 {
     protected StateHolder Elements;
 

@@ -82,7 +82,7 @@ internal class GraphicsPathFactory
 	  PathBuilder4 path = new PathBuilder4();
 	  geometry.Add(path);
 	  ArcPathBuilder arc = CreateArc(bounds, startPoint, endPoint);
-	  path.StartPoint(arc.StartPoint());
+	  path.StartPoint(arc.StartPoint);
 	  path.Add(arc);
 	  return geometry;
 	}
@@ -141,7 +141,7 @@ internal class GraphicsPathFactory
 	  // Both points are PointF.Empty, so their angles match and CreateArc returns a 360 degree
 	  // sweep.
 	  ArcPathBuilder arc = CreateArc(bounds, PointF.Empty, PointF.Empty);
-	  path.StartPoint(arc.StartPoint());
+	  path.StartPoint(arc.StartPoint);
 	  path.Add(arc);
 	  return geometry;
 	}
@@ -156,8 +156,8 @@ internal class GraphicsPathFactory
 	  // After the arc, lines run to the far corner and back to the arc's start angle, so the
 	  // figure is closed by two straight edges.
 	  PointListElement lines = new PointListElement();
-	  lines.Points().Add(arc.FarCorner());
-	  lines.Points().Add(arc.PointAtStartAngle());
+	  lines.Points.Add(arc.FarCorner());
+	  lines.Points.Add(arc.PointAtStartAngle());
 	  path.Add(lines);
 	  return geometry;
 	}
@@ -168,15 +168,15 @@ internal class GraphicsPathFactory
 	  PathBuilder4 path = new PathBuilder4();
 	  geometry.Add(path);
 	  ArcPathBuilder arc = CreateArc(bounds, startPoint, endPoint);
-	  path.StartPoint(arc.StartPoint());
+	  path.StartPoint(arc.StartPoint);
 	  path.Add(arc);
 	  // The arc is closed by a line from its edge point back to the path start, then the figure is
 	  // marked closed.
 	  PointListElement lines = new PointListElement();
-	  lines.Points().Add(arc.EdgePoint());
-	  lines.Points().Add(path.StartPoint());
+	  lines.Points.Add(arc.EdgePoint());
+	  lines.Points.Add(path.StartPoint);
 	  path.Add(lines);
-	  path.IsClosed(true);
+	  path.IsClosed = true;
 	  return geometry;
 	}
 
@@ -188,8 +188,8 @@ internal class GraphicsPathFactory
 	  ArcBezierBuilder arc = new ArcBezierBuilder(bounds, (double) startAngle, (double) sweepAngle);
 	  path.AddElements(arc);
 	  PointListElement lines = new PointListElement();
-	  lines.Points().Add(arc.FarCorner());
-	  lines.Points().Add(arc.PointAtStartAngle());
+	  lines.Points.Add(arc.FarCorner());
+	  lines.Points.Add(arc.PointAtStartAngle());
 	  path.Add(lines);
 	  return geometry;
 	}
@@ -203,7 +203,7 @@ internal class GraphicsPathFactory
 	  path.AddElements(arc);
 	  PointListElement lines = new PointListElement();
 	  // Only a single line back to the start-angle point is added, closing the arc with a chord.
-	  lines.Points().Add(arc.PointAtStartAngle());
+	  lines.Points.Add(arc.PointAtStartAngle());
 	  path.Add(lines);
 	  return geometry;
 	}
@@ -214,10 +214,10 @@ internal class GraphicsPathFactory
 	  PathBuilder4 path = new PathBuilder4();
 	  geometry.Add(path);
 	  ArcPathBuilder arc = CreateArc(bounds, startPoint, endPoint);
-	  path.StartPoint(arc.StartPoint());
+	  path.StartPoint(arc.StartPoint);
 	  path.Add(arc);
 	  PointListElement lines = new PointListElement();
-	  lines.Points().Add(path.StartPoint());
+	  lines.Points.Add(path.StartPoint);
 	  path.Add(lines);
 	  return geometry;
 	}
@@ -232,8 +232,8 @@ internal class GraphicsPathFactory
 	  // x+90.
 	  SizeF halfCorner = new SizeF(cornerSize.Width / 2f, cornerSize.Height / 2f);
 	  PointListElement topLine = new PointListElement();
-	  topLine.Points().Add(new PointF(bounds.Left + halfCorner.Width, bounds.Top));
-	  topLine.Points().Add(new PointF(bounds.Right - halfCorner.Width, bounds.Top));
+	  topLine.Points.Add(new PointF(bounds.Left + halfCorner.Width, bounds.Top));
+	  topLine.Points.Add(new PointF(bounds.Right - halfCorner.Width, bounds.Top));
 	  path.Add(topLine);
 	  ArcCalculator calculator = new ArcCalculator();
 	  // Corners are built in clockwise order from the top right, each arc starting where the
@@ -241,17 +241,17 @@ internal class GraphicsPathFactory
 	  ArcBezierBuilder topRight = calculator.CalculateArc(new RectangleF(bounds.Right - cornerSize.Width, bounds.Top, cornerSize.Width, cornerSize.Height), new PointF(bounds.Right - halfCorner.Width, bounds.Top), new PointF(bounds.Right, bounds.Top + halfCorner.Height));
 	  path.AddElements(topRight);
 	  PointListElement rightLine = new PointListElement();
-	  rightLine.Points().Add(new PointF(bounds.Right, bounds.Bottom - halfCorner.Height));
+	  rightLine.Points.Add(new PointF(bounds.Right, bounds.Bottom - halfCorner.Height));
 	  path.Add(rightLine);
 	  ArcBezierBuilder bottomRight = calculator.CalculateArc(new RectangleF(bounds.Right - cornerSize.Width, bounds.Bottom - cornerSize.Height, cornerSize.Width, cornerSize.Height), new PointF(bounds.Right, bounds.Bottom - halfCorner.Height), new PointF(bounds.Right - halfCorner.Width, bounds.Bottom));
 	  path.AddElements(bottomRight);
 	  PointListElement bottomLine = new PointListElement();
-	  bottomLine.Points().Add(new PointF(bounds.Left + halfCorner.Width, bounds.Bottom));
+	  bottomLine.Points.Add(new PointF(bounds.Left + halfCorner.Width, bounds.Bottom));
 	  path.Add(bottomLine);
 	  ArcBezierBuilder bottomLeft = calculator.CalculateArc(new RectangleF(bounds.Left, bounds.Bottom - cornerSize.Height, cornerSize.Width, cornerSize.Height), new PointF(bounds.Left + halfCorner.Width, bounds.Bottom), new PointF(bounds.Left, bounds.Bottom - halfCorner.Height));
 	  path.AddElements(bottomLeft);
 	  PointListElement leftLine = new PointListElement();
-	  leftLine.Points().Add(new PointF(bounds.Left, bounds.Top + halfCorner.Height));
+	  leftLine.Points.Add(new PointF(bounds.Left, bounds.Top + halfCorner.Height));
 	  path.Add(leftLine);
 	  ArcBezierBuilder topLeft = calculator.CalculateArc(new RectangleF(bounds.Left, bounds.Top, cornerSize.Width, cornerSize.Height), new PointF(bounds.Left, bounds.Top + halfCorner.Height), new PointF(bounds.Left + halfCorner.Width, bounds.Top));
 	  path.AddElements(topLeft);
@@ -266,24 +266,24 @@ internal class GraphicsPathFactory
 	  SizeF halfCorner = new SizeF(cornerSize.Width / 2f, cornerSize.Height / 2f);
 	  // This variant sets the start point explicitly because the arc builders added with Add do
 	  // not supply the first point the way AddElements does.
-	  path.StartPoint(new PointF(bounds.Left + halfCorner.Width, bounds.Top));
+	  path.StartPoint = new PointF(bounds.Left + halfCorner.Width, bounds.Top);
 	  PointListElement topLine = new PointListElement();
-	  topLine.Points().Add(new PointF(bounds.Right - halfCorner.Width, bounds.Top));
+	  topLine.Points.Add(new PointF(bounds.Right - halfCorner.Width, bounds.Top));
 	  path.Add(topLine);
 	  ArcPathBuilder topRight = CreateArc(new RectangleF(bounds.Right - cornerSize.Width, bounds.Top, cornerSize.Width, cornerSize.Height), new PointF(bounds.Right - halfCorner.Width, bounds.Top), new PointF(bounds.Right, bounds.Top + halfCorner.Height));
 	  path.Add(topRight);
 	  PointListElement rightLine = new PointListElement();
-	  rightLine.Points().Add(new PointF(bounds.Right, bounds.Bottom - halfCorner.Height));
+	  rightLine.Points.Add(new PointF(bounds.Right, bounds.Bottom - halfCorner.Height));
 	  path.Add(rightLine);
 	  ArcPathBuilder bottomRight = CreateArc(new RectangleF(bounds.Right - cornerSize.Width, bounds.Bottom - cornerSize.Height, cornerSize.Width, cornerSize.Height), new PointF(bounds.Right, bounds.Bottom - halfCorner.Height), new PointF(bounds.Right - halfCorner.Width, bounds.Bottom));
 	  path.Add(bottomRight);
 	  PointListElement bottomLine = new PointListElement();
-	  bottomLine.Points().Add(new PointF(bounds.Left + halfCorner.Width, bounds.Bottom));
+	  bottomLine.Points.Add(new PointF(bounds.Left + halfCorner.Width, bounds.Bottom));
 	  path.Add(bottomLine);
 	  ArcPathBuilder bottomLeft = CreateArc(new RectangleF(bounds.Left, bounds.Bottom - cornerSize.Height, cornerSize.Width, cornerSize.Height), new PointF(bounds.Left + halfCorner.Width, bounds.Bottom), new PointF(bounds.Left, bounds.Bottom - halfCorner.Height));
 	  path.Add(bottomLeft);
 	  PointListElement leftLine = new PointListElement();
-	  leftLine.Points().Add(new PointF(bounds.Left, bounds.Top + halfCorner.Height));
+	  leftLine.Points.Add(new PointF(bounds.Left, bounds.Top + halfCorner.Height));
 	  path.Add(leftLine);
 	  ArcPathBuilder topLeft = CreateArc(new RectangleF(bounds.Left, bounds.Top, cornerSize.Width, cornerSize.Height), new PointF(bounds.Left, bounds.Top + halfCorner.Height), new PointF(bounds.Left + halfCorner.Width, bounds.Top));
 	  path.Add(topLeft);
@@ -363,7 +363,7 @@ internal class GraphicsPathFactory
 	  PathGeometry2 geometry = new PathGeometry2();
 	  PathBuilder4 path = new PathBuilder4();
 	  geometry.Add(path);
-	  path.IsClosed(closed);
+	  path.IsClosed = closed;
 	  ArrayList segment = null;
 	  // A type change starts a new segment that repeats the previous point, so the polyline or
 	  // Bézier run joins the one before it without a gap.

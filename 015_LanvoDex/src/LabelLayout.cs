@@ -137,7 +137,7 @@ internal partial class LabelLayout
     if (!label.Delete)
     {
       ChartSeriesElement group = new ChartSeriesElement();
-      group.Data(new TransformMatrix());
+      group.Data = new TransformMatrix();
       ChartLabel text = LabelLayout.CreateLabel(label, context);
       group.hvi((PathElement2) text.aivu());
       System.Drawing.RectangleF labelBounds = text.aivv();
@@ -151,7 +151,7 @@ internal partial class LabelLayout
         // uses the combined size.
         text.aivu().Effect().ahbe(keyBounds.Right + context.StyleResolver().nhr, 0.0f);
         group.hvi((PathElement2) legendKey);
-        legendKey.Data(new TransformMatrix());
+        legendKey.Data = new TransformMatrix();
         legendKey.Effect.ahbe(0.0f, labelBounds.Y + (labelBounds.Height - keyBounds.Height));
         labelBounds = calculator.Measure((PathElement2) group);
       }

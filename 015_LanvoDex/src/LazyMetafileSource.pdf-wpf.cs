@@ -54,11 +54,11 @@ internal class EmfPlusMetafileSource : LazyMetafileSource
 		{
 			context.ReportWarning(LanvoDex.Actions.PdfNamedAction.b("", 16));
 		}
-		if (TransformMatrix.ahbg(element.Effect(), null))
+		if (TransformMatrix.ahbg(element.Effect, null))
 		{
-			element.Data(new TransformMatrix());
+			element.Data = new TransformMatrix();
 		}
-		TransformMatrix result = element.Effect();
+		TransformMatrix result = element.Effect;
 		System.Drawing.RectangleF bounds = renderer.Source().afab();
 		float x = bounds.X;
 		System.Drawing.RectangleF bounds2 = renderer.Source().afab();

@@ -45,13 +45,13 @@ internal class MetadorraRener
 		if (!RectangleInsets.IsNullOrEmpty(image.GetOwner()))
 		{
 			a = image.GetOwner().ApplyToRectF(a);
-			group.Parent(PathGeometry2.FromRect2(a));
+			group.Parent = PathGeometry2.FromRect2(a);
 		}
-		group.Data(new TransformMatrix());
+		group.Data = new TransformMatrix();
 		group.Effect.Translate(image.GetLocation().X, image.GetLocation().Y, MatrixOrder.Prepend);
 		group.Effect.Scale(image.GetSize().Width / a.Width, image.GetSize().Height / a.Height, MatrixOrder.Prepend);
 		group.Effect.Translate(0f - a.X, 0f - a.Y, MatrixOrder.Prepend);
-		group.Format(image.GetLink());
+		group.Format = image.GetLink();
 		return group;
 	}
 
@@ -71,7 +71,7 @@ internal class MetadorraRener
 		scaler.ScaleElement(element, num);
 		if (TransformMatrix.AreEqual(element.Effect, null))
 		{
-			element.Data(new TransformMatrix());
+			element.Data = new TransformMatrix();
 		}
 		element.Effect.Scale(1f / num, 1f / num, MatrixOrder.Prepend);
 	}

@@ -37,8 +37,8 @@ internal class MetafileRecordBuilder
 		rect = context.UnitConverter().ToPageUnits(rect, unit);
 		ChartSeriesElement group = new ChartSeriesElement();
 		group.Add(source.GetSource());
-		group.Data(TransformMatrix.CreateMapping(rect, sourceRect));
-		group.Parent(PathGeometry2.FromRect2(rect));
+		group.Data = TransformMatrix.CreateMapping(rect, sourceRect);
+		group.Parent = PathGeometry2.FromRect2(rect);
 		return group;
 	}
 
@@ -47,8 +47,8 @@ internal class MetafileRecordBuilder
 		rect = context.UnitConverter().ToPageUnits(rect, unit);
 		ChartSeriesElement group = new ChartSeriesElement();
 		group.Add(source.GetSource());
-		group.Data(TransformMatrix.CreateMapping(rect, points));
-		group.Parent(PathGeometry2.FromRect2(rect));
+		group.Data = TransformMatrix.CreateMapping(rect, points);
+		group.Parent = PathGeometry2.FromRect2(rect);
 		return group;
 	}
 
@@ -59,31 +59,31 @@ internal class MetafileRecordBuilder
 		{
 			return null;
 		}
-		if (!font.Typeface().HasGlyphs(text))
+		if (!font.Typeface.HasGlyphs(text))
 		{
-			ScaledFont fallback = FontResolver.GetInstance().ResolveFont("", font.Size(), font.Style(), "");
-			if (fallback != null && fallback.Typeface().HasGlyphs(text))
+			ScaledFont fallback = FontResolver.GetInstance().ResolveFont("", font.Size, font.Style, "");
+			if (fallback != null && fallback.Typeface.HasGlyphs(text))
 			{
 				font = fallback;
 			}
 			else
 			{
-				fallback = FontResolver.GetInstance().ResolveFont("", font.Size(), font.Style(), "");
-				if (fallback != null && fallback.Typeface().HasGlyphs(text))
+				fallback = FontResolver.GetInstance().ResolveFont("", font.Size, font.Style, "");
+				if (fallback != null && fallback.Typeface.HasGlyphs(text))
 				{
 					font = fallback;
 				}
 				else
 				{
-					fallback = FontResolver.GetInstance().ResolveFont("", font.Size(), font.Style(), "");
-					if (fallback != null && fallback.Typeface().HasGlyphs(text))
+					fallback = FontResolver.GetInstance().ResolveFont("", font.Size, font.Style, "");
+					if (fallback != null && fallback.Typeface.HasGlyphs(text))
 					{
 						font = fallback;
 					}
 				}
 			}
 		}
-		if (scale != 1f && !font.IsScaled())
+		if (scale != 1f && !font.IsScaled)
 		{
 			font.Scale(scale);
 		}
@@ -113,13 +113,13 @@ internal class MetafileRecordBuilder
 		ChartSeriesElement result = layouter.BuildTextRuns();
 		if (format.IsVertical())
 		{
-			if (TransformMatrix.AreEqual(result.Effect(), null))
+			if (TransformMatrix.AreEqual(result.Effect, null))
 			{
-				result.Data(new TransformMatrix());
+				result.Data = new TransformMatrix();
 			}
-			result.Effect().RotateAt(90f, layoutRect.Location);
-			TransformMatrix matrix = result.Effect();
-			float offset = (layoutRect.Width > 0f) ? layoutRect.Width : font.Height();
+			result.Effect.RotateAt(90f, layoutRect.Location);
+			TransformMatrix matrix = result.Effect;
+			float offset = (layoutRect.Width > 0f) ? layoutRect.Width : font.Height;
 			matrix.Translate(offset, 0f, MatrixOrder.Append);
 		}
 		if (format.NoClip() || layoutRect.IsEmpty)
@@ -127,7 +127,7 @@ internal class MetafileRecordBuilder
 			return result;
 		}
 		ChartSeriesElement clipped = new ChartSeriesElement();
-		clipped.Parent(PathGeometry2.FromRect2(layoutRect));
+		clipped.Parent = PathGeometry2.FromRect2(layoutRect);
 		clipped.Add(result);
 		return clipped;
 	}
@@ -146,7 +146,7 @@ internal class MetafileRecordBuilder
 		if ((options & EmfPlusDriverStringOptions.Vertical) != 0)
 		{
 			matrix.Rotate(90f);
-			new TransformMatrix(1f, 0f, 0f, 1f, -font.Descent(), 0f).TransformPoints(positions);
+			new TransformMatrix(1f, 0f, 0f, 1f, -font.Descent, 0f).TransformPoints(positions);
 		}
 		matrix.Inverse().TransformPoints(positions);
 		ArrayList arrayList = new ArrayList();
@@ -177,7 +177,7 @@ internal class MetafileRecordBuilder
 			}
 		}
 		ChartSeriesElement group = new ChartSeriesElement();
-		group.Data(matrix);
+		group.Data = matrix;
 		int num = 0;
 		foreach (int code in new TextCodeEnumerator(text))
 		{

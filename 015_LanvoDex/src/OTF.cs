@@ -248,6 +248,10 @@ m_bHeap.Write(desstore);
 }
 }
 #endif
+// TextNode: the DOM text node in the old (property/Kind) naming; the DOM document names the Get*-naming 015 TextNode.cs (: MutableText),
+// and this copy stands on a text base (TextElement over DocumentNode) held by no compiled file; unreached (the DOM reaches the front only
+// through 015 Segment.cs, a stream segment nothing constructs).
+#if LANVODEX_015_OTF_TEXTNODE_COPY
 internal class TextNode : TextElement  {
 internal TextNode (string t)
           : this(t, null)
@@ -310,6 +314,7 @@ public override string ToString3 ()
 return base.ToString3();
 }
 }
+#endif
 
 // IdentifierLookup: the name lookup of the ValueExpression family again (015 NameMatchEvaluator.cs, built); no compiled file names it.
 #if LANVODEX_015_OTF_IDENTIFIERLOOKUP_COPY

@@ -54,8 +54,8 @@ internal class PageScaler : Dispatcher
         {
             return;
         }
-        element.Data(this.ScaleTransform(element.Effect));
-        element.Format(this.ScaleHyperlink(element.Format));
+        element.Data = this.ScaleTransform(element.Effect);
+        element.Format = this.ScaleHyperlink(element.Format);
         if (element.Clip() != null)
         {
             element.Clip().Accept(this);
@@ -127,7 +127,7 @@ internal class PageScaler : Dispatcher
         curve.Control2 = this.ScalePoint(element.Points.Control2);
         curve.End = this.ScalePoint(element.Points.End);
         curve.Start = this.ScalePoint(element.Points.Start);
-        element.Points(curve);
+        element.Points = curve;
     }
     public override void Visit(EmbeddedImage element)
     {
@@ -263,7 +263,7 @@ internal class PageScaler : Dispatcher
         {
             return;
         }
-        pen.Width(pen.Width * this.GetScale());
+        pen.Width = pen.Width * this.GetScale();
     }
     private PointF ScalePoint(PointF point)
     {

@@ -27,7 +27,7 @@ internal class PathGeometry2 : PathElementGroup, IProviderFactory
     public PathGeometry2(RectangleF rect)
     {
         PathBuilder4 builder = new PathBuilder4(rect.Location);
-        builder.IsClosed(true);
+        builder.IsClosed = true;
         hvi(builder);
         PointListElement points = new PointListElement(new float[]
         {
@@ -108,7 +108,7 @@ internal class PathGeometry2 : PathElementGroup, IProviderFactory
             return false;
         }
 
-        return last.IsClosed();
+        return last.IsClosed;
     }
 
     [SpecialName]
@@ -163,7 +163,7 @@ internal class PathGeometry2 : PathElementGroup, IProviderFactory
     {
         PathGeometry2 geometry = new PathGeometry2();
         PathBuilder4 builder = new PathBuilder4(start);
-        builder.IsClosed(true);
+        builder.IsClosed = true;
         geometry.hvi(builder);
         PointListElement points = new PointListElement(new float[]
         {
@@ -198,7 +198,7 @@ internal class PathGeometry2 : PathElementGroup, IProviderFactory
     {
         PathGeometry2 geometry = new PathGeometry2();
         PathBuilder4 builder = new PathBuilder4(rect.Location);
-        builder.IsClosed(true);
+        builder.IsClosed = true;
         geometry.hvi(builder);
         PointListElement points;
         if (!includeStart)
@@ -279,7 +279,7 @@ internal class PathGeometry2 : PathElementGroup, IProviderFactory
         float kappa = 0.2761424f;
         PathGeometry2 geometry = new PathGeometry2();
         PathBuilder4 builder = new PathBuilder4(rect.Location);
-        builder.IsClosed(true);
+        builder.IsClosed = true;
         geometry.hvi(builder);
         PointF offset = new PointF(rect.Width * kappa, rect.Height * kappa);
         PointF center = new PointF(rect.Left + rect.Width / 2f, rect.Top + rect.Height / 2f);
@@ -320,17 +320,17 @@ internal class PathGeometry2 : PathElementGroup, IProviderFactory
         for (int i = 0; i < 12; i += 3)
         {
             PointQuad quad = new PointQuad();
-            quad.TopLeft(points[i]);
-            quad.TopRight(points[i + 1]);
-            quad.BottomLeft(points[i + 2]);
-            quad.BottomRight(points[i + 3]);
+            quad.TopLeft = points[i];
+            quad.TopRight = points[i + 1];
+            quad.BottomLeft = points[i + 2];
+            quad.BottomRight = points[i + 3];
             segments.Add(quad);
         }
 
         builder.hvi(segments);
         // The start point is set again after the segments are added, which moves it from the
         // rectangle corner to the left middle at points[0].
-        builder.StartPoint(points[0]);
+        builder.StartPoint = points[0];
         return geometry;
     }
 

@@ -219,7 +219,7 @@ internal class PdfPagePainter : Dispatcher
 
 		PushTextClip(text);
 		PointF origin = GetOrignPoint(text);
-		if (text.Page().IsItalic())
+		if (text.Page().IsItalic)
 		{
 			using (Matrix matrix = TransformHelper.ToSystemMatrix(text.CreateItalicTransform()))
 				graphics.MultiplyTransform(matrix, MatrixOrder.Prepend);
@@ -254,8 +254,8 @@ internal class PdfPagePainter : Dispatcher
 	private PointF GetOrignPoint(TextElement5 text)
 	{
 		PointF point = new PointF(text.Left(), text.Top());
-		if (text.Page().FontName() == LanvoDex.Actions.PdfNamedAction.b("", 12))
-			point.Y = -(text.Page().FontSize() + text.Page().Descent() * 2f - text.Page().Ascent());
+		if (text.Page().FontName == LanvoDex.Actions.PdfNamedAction.b("", 12))
+			point.Y = -(text.Page().FontSize() + text.Page().Descent * 2f - text.Page().Ascent);
 		return point;
 	}
 
@@ -451,9 +451,9 @@ internal class PdfPagePainter : Dispatcher
 			{
 				if (subMark is PointListElement)
 				{
-					ArrayList points = ((PointListElement)subMark).Points();
+					ArrayList points = ((PointListElement)subMark).Points;
 					PointF[] pointf = new PointF[points.Count + 1];
-					pointf[0] = figure.StartPoint();
+					pointf[0] = figure.StartPoint;
 					for (int i = 0; i < points.Count; i++)
 						pointf[i + 1] = (PointF)points[i];
 					path.AddLines(pointf);
@@ -462,13 +462,13 @@ internal class PdfPagePainter : Dispatcher
 				{
 					PointQuad[] segments = ((ArcPathBuilder)subMark).ToBezierSegments();
 					PointF[] beziers = new PointF[segments.Length * 3 + 1];
-					beziers[0] = figure.StartPoint();
+					beziers[0] = figure.StartPoint;
 					for (int i = 0; i < segments.Length; i++)
 					{
 						PointQuad segment = segments[i];
-						beziers[i * 3 + 1] = segment.TopRight();
-						beziers[i * 3 + 2] = segment.BottomLeft();
-						beziers[i * 3 + 3] = segment.BottomRight();
+						beziers[i * 3 + 1] = segment.TopRight;
+						beziers[i * 3 + 2] = segment.BottomLeft;
+						beziers[i * 3 + 3] = segment.BottomRight;
 					}
 					path.AddBeziers(beziers);
 				}
@@ -476,18 +476,18 @@ internal class PdfPagePainter : Dispatcher
 				{
 					ObjectList curve = (ObjectList)subMark;
 					PointF[] vert = new PointF[curve.GetItems().Count * 3 + 1];
-					vert[0] = figure.StartPoint();
+					vert[0] = figure.StartPoint;
 					for (int j = 0; j < curve.GetItems().Count; j++)
 					{
 						PointQuad point = (PointQuad)curve.GetItems()[j];
-						vert[j * 3 + 1] = point.TopRight();
-						vert[j * 3 + 2] = point.BottomLeft();
-						vert[j * 3 + 3] = point.BottomRight();
+						vert[j * 3 + 1] = point.TopRight;
+						vert[j * 3 + 2] = point.BottomLeft;
+						vert[j * 3 + 3] = point.BottomRight;
 					}
 					path.AddBeziers(vert);
 				}
 			}
-			if (figure.IsClosed())
+			if (figure.IsClosed)
 				path.CloseFigure();
 		}
 		graphics.SetClip(path, CombineMode.Intersect);

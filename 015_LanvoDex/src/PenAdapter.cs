@@ -38,12 +38,12 @@ internal class PenAdapter : PenBase
 	[System.Runtime.CompilerServices.SpecialName]
 	public float Width()
 	{
-		return this.pen.Width();
+		return this.pen.Width;
 	}
 	[System.Runtime.CompilerServices.SpecialName]
 	public void Width(float value)
 	{
-		this.pen.Width(value);
+		this.pen.Width = value;
 	}
     #endregion
 }

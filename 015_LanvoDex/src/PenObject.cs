@@ -148,19 +148,19 @@ internal class PenObject : MfObject
         switch (style)
         {
             case GdiPenStyle.Solid:
-                pen.DashStyle(DashStyle.Solid);
+                pen.DashStyle = DashStyle.Solid;
                 break;
             case GdiPenStyle.Dash:
-                pen.DashStyle(DashStyle.Dash);
+                pen.DashStyle = DashStyle.Dash;
                 break;
             case GdiPenStyle.Dot:
-                pen.DashStyle(DashStyle.Dot);
+                pen.DashStyle = DashStyle.Dot;
                 break;
             case GdiPenStyle.DashDot:
-                pen.DashStyle(DashStyle.DashDot);
+                pen.DashStyle = DashStyle.DashDot;
                 break;
             case GdiPenStyle.DashDotDot:
-                pen.DashStyle(DashStyle.DashDotDot);
+                pen.DashStyle = DashStyle.DashDotDot;
                 break;
         }
     }
@@ -182,8 +182,8 @@ internal class PenObject : MfObject
             default:
                 throw new System.InvalidOperationException();
         }
-        pen.StartCap(lineCap);
-        pen.EndCap(lineCap);
+        pen.StartCap = lineCap;
+        pen.EndCap = lineCap;
     }
 
     private static void ApplyLineJoin(PenSettings pen, GdiPenStyle style)
@@ -191,13 +191,13 @@ internal class PenObject : MfObject
         switch (style)
         {
             case GdiPenStyle.Solid:
-                pen.LineJoin(LineJoin.Round);
+                pen.LineJoin = LineJoin.Round;
                 return;
             case GdiPenStyle.JoinBevel:
-                pen.LineJoin(LineJoin.Bevel);
+                pen.LineJoin = LineJoin.Bevel;
                 return;
             case GdiPenStyle.JoinMiter:
-                pen.LineJoin(LineJoin.Miter);
+                pen.LineJoin = LineJoin.Miter;
                 return;
         }
         throw new System.InvalidOperationException();

@@ -6,7 +6,7 @@ using Drawing2D = System.Drawing.Drawing2D;
 /// <summary>
 /// Defines an object used to draw lines and curves.
 /// </summary>
-internal class PenSettings
+internal partial class PenSettings
 {
     #region Fields
     private readonly LineStyle m_info = new LineStyle();

@@ -449,7 +449,7 @@ internal partial class ShapeRegion : DrawableElement
   RectangleF empty = RectangleF.Empty;
   PathBuilder4 builder = A_0.ChildAt(0) as PathBuilder4;
   PointListElement element = builder.ChildAt(0) as PointListElement;
-  if (element != null && element.Points().Count == 4)
+  if (element != null && element.Points.Count == 4)
   {
    bool flag = true;
    bool flag2 = true;
@@ -460,8 +460,8 @@ internal partial class ShapeRegion : DrawableElement
     int num = (i == 3) ? 0 : i + 1;
     bool flag6 = flag3;
     bool flag7 = flag4;
-    PointF pointF = (PointF)element.Points()[i];
-    PointF pointF2 = (PointF)element.Points()[num];
+    PointF pointF = (PointF)element.Points[i];
+    PointF pointF2 = (PointF)element.Points[num];
     flag3 = !GeometryComparer.AreClose(pointF.X, pointF2.X, 0.009999999776482582);
     flag4 = !GeometryComparer.AreClose(pointF.Y, pointF2.Y, 0.009999999776482582);
     if (flag3 == flag4 || (!flag2 && ((flag6 && flag3) || (flag7 && flag4))))
@@ -473,7 +473,7 @@ internal partial class ShapeRegion : DrawableElement
    }
    if (flag)
    {
-    empty = ShapeRegion.BoundsOf(element.Points());
+    empty = ShapeRegion.BoundsOf(element.Points);
    }
   }
   return empty;

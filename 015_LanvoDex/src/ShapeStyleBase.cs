@@ -95,7 +95,7 @@ internal abstract class ShapeStyleBase : ChartModel
 
     internal PenSettings GetPen(int index)
     {
-        if (this.Theme().get_AxisRef() == null)
+        if (this.Theme().AxisRef == null)
         {
             return null;
         }
@@ -114,17 +114,17 @@ internal abstract class ShapeStyleBase : ChartModel
 
     private OutlineStyle2 GetOutline(int index)
     {
-        if (this.Theme().get_AxisRef() == null)
+        if (this.Theme().AxisRef == null)
         {
             return null;
         }
 
-        OutlineStyle2 outline = this.context.DataSet().Styles().GetLineStyle(this.Theme().get_AxisRef().Index());
+        OutlineStyle2 outline = this.context.DataSet().Styles().GetLineStyle(this.Theme().AxisRef.Index());
         // A positive theme line width overrides the stored style width; zero or less keeps the
         // style's own width.
-        if (this.Theme().get_AxisRef().LineWidth() > 0d)
+        if (this.Theme().AxisRef.LineWidth() > 0d)
         {
-            outline.Width = this.Theme().get_AxisRef().LineWidth();
+            outline.Width = this.Theme().AxisRef.LineWidth();
         }
 
         outline.Apply(this.GetColor(index));
@@ -133,12 +133,12 @@ internal abstract class ShapeStyleBase : ChartModel
 
     internal PsBrush CreateShape(int index, PathElement2 path)
     {
-        if (this.Theme().get_SeriesRef() == null)
+        if (this.Theme().SeriesRef == null)
         {
             return null;
         }
 
-        EffectBase fill = this.context.DataSet().Styles().GetFillStyle(this.Theme().get_SeriesRef().Index());
+        EffectBase fill = this.context.DataSet().Styles().GetFillStyle(this.Theme().SeriesRef.Index());
         fill.Apply(this.GetAltColor(index));
         // Bounds and shade are set on the shared ItemStyle before GetDefault reads them.
         this.ItemStyle().Bounds(this.Calculator().Measure(path));
@@ -148,42 +148,42 @@ internal abstract class ShapeStyleBase : ChartModel
 
     internal virtual IColorScheme GetColor(int index)
     {
-        if (this.Theme().get_AxisRef().Colors() == null)
+        if (this.Theme().AxisRef.Colors() == null)
         {
             return null;
         }
 
         // Colours repeat when the series index passes the array length, so series 7 with 3 colours
         // uses colour 1.
-        int position = index % this.Theme().get_AxisRef().Colors().Length;
-        LanvoDex.General.Paper.Drawing.Rendering.Dml.Themes.ThemeColor color = this.Theme().get_AxisRef().Colors()[position];
+        int position = index % this.Theme().AxisRef.Colors().Length;
+        LanvoDex.General.Paper.Drawing.Rendering.Dml.Themes.ThemeColor color = this.Theme().AxisRef.Colors()[position];
 
         return this.context.DataSet().Styles().GetColorScheme(color);
     }
 
     internal virtual ColorModifier GetShade(int index)
     {
-        if (this.Theme().get_AxisRef().Modifiers() == null)
+        if (this.Theme().AxisRef.Modifiers() == null)
         {
             return null;
         }
 
-        int position = index % this.Theme().get_AxisRef().Modifiers().Length;
-        return this.Theme().get_AxisRef().Modifiers()[position];
+        int position = index % this.Theme().AxisRef.Modifiers().Length;
+        return this.Theme().AxisRef.Modifiers()[position];
     }
 
     internal virtual IColorScheme GetAltColor(int index)
     {
-        int position = index % this.Theme().get_SeriesRef().Colors().Length;
-        LanvoDex.General.Paper.Drawing.Rendering.Dml.Themes.ThemeColor color = this.Theme().get_SeriesRef().Colors()[position];
+        int position = index % this.Theme().SeriesRef.Colors().Length;
+        LanvoDex.General.Paper.Drawing.Rendering.Dml.Themes.ThemeColor color = this.Theme().SeriesRef.Colors()[position];
 
         return this.context.DataSet().Styles().GetColorScheme(color);
     }
 
     internal virtual ColorModifier GetAltShade(int index)
     {
-        int position = index % this.Theme().get_SeriesRef().Modifiers().Length;
-        return this.Theme().get_SeriesRef().Modifiers()[position];
+        int position = index % this.Theme().SeriesRef.Modifiers().Length;
+        return this.Theme().SeriesRef.Modifiers()[position];
     }
 
     /// <summary>
@@ -221,22 +221,22 @@ internal abstract class ShapeStyleBase : ChartModel
     private ChartSheet CreateSheet()
     {
         ChartSheet result = new ChartSheet();
-        if (this.Theme().get_AxisRef() != null)
+        if (this.Theme().AxisRef != null)
         {
             result.Quaternary(new IndexedResolver());
-            result.Quaternary.Index(this.Theme().get_AxisRef().Index());
+            result.Quaternary.Index(this.Theme().AxisRef.Index());
         }
 
-        if (this.Theme().get_SeriesRef() != null)
+        if (this.Theme().SeriesRef != null)
         {
             result.Secondary(new SpanNode());
-            result.Secondary.CurrentIndex(this.Theme().get_SeriesRef().Index());
+            result.Secondary.CurrentIndex(this.Theme().SeriesRef.Index());
         }
 
-        if (this.Theme().get_TitleRef() != null)
+        if (this.Theme().TitleRef != null)
         {
             result.Primary(new FillStyle());
-            result.Primary.Index(this.Theme().get_TitleRef().Index());
+            result.Primary.Index(this.Theme().TitleRef.Index());
         }
 
         return result;

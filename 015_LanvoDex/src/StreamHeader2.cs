@@ -79,6 +79,8 @@ internal class StreamHeader2 : ReaderBase
   }
 #endif
 
+#if LANVODEX_015_UNNAMED_DRAWING_RECORDS
+// Out: a drawing container record (header, body, footer) that no compiled file names; RecordEntry and EncryptionEntry below stay.
   internal class ContainerRecord3 : SerializableBase
   {
     private PairRecord2 header;
@@ -148,6 +150,8 @@ internal class StreamHeader2 : ReaderBase
       this.footer = new RecordContainer();
     }
   }
+
+#endif
 
   internal partial class RecordEntry : SerializableBase
   {
@@ -243,6 +247,8 @@ internal class StreamHeader2 : ReaderBase
     }
   }
 
+#if LANVODEX_015_UNNAMED_DRAWING_RECORDS
+// Out: a drawing record chain (dictionary, object and stream records) that no compiled file names.
   internal class ActionChain : SerializableBase
   {
     private TableWriter dictionaryRecord;
@@ -420,6 +426,8 @@ internal class StreamHeader2 : ReaderBase
       this.listHolder = new DrawingRecordHeader();
     }
   }
+
+#endif
 
   internal class EncryptionEntry : BinaryRecord
   {

@@ -17,7 +17,7 @@ internal class StringChartValue : DataPoint2
 
     internal override float __n5feceb66ffc86f38d952786c()
     {
-        return get_Rank() + 1;
+        return Rank + 1;
     }
 
     internal override bool IsEmpty()

@@ -42,7 +42,7 @@ internal partial class StrokeStyle : IPaintable
     [System.Runtime.CompilerServices.SpecialName]
     public void Width(float width)
     {
-        this.style.Width(width);
+        this.style.Width = width;
     }
 
     void IPaintable.Paint(GraphicsContext graphics, float x, float y)

@@ -96,12 +96,12 @@ internal class TextElement3 : IContainerInfo, ITextAnchor, ElementCollectionBase
 
 	double ITextLayout.Height()
 	{
-		return format.GetLeftInset() * fontMetrics.Size();
+		return format.GetLeftInset() * fontMetrics.Size;
 	}
 
 	double ITextLayout.Baseline()
 	{
-		return format.GetRightInset() * fontMetrics.Size();
+		return format.GetRightInset() * fontMetrics.Size;
 	}
 
 	TransformBase2 ITextLayout.Outline()

@@ -87,7 +87,7 @@ internal class TextElement5 : PathElement2, IProviderFactory
 		fillColor = fill;
 		borderColor = border;
 		location = point;
-		text = metrics.Typeface().ujc(value);
+		text = metrics.Typeface.ujc(value);
 		size = textSize;
 		thickness = lineThickness;
 		spacing = lineSpacing;
@@ -320,24 +320,24 @@ internal class TextElement5 : PathElement2, IProviderFactory
 			{
 				return;
 			}
-			lineWidth = Page().Size() / 25.4f;
-			if (Page().IsBold())
+			lineWidth = Page().Size / 25.4f;
+			if (Page().IsBold)
 			{
 				lineWidth *= 1.65f;
 			}
-			PointF start = new PointF(Left(), Bottom() - Page().Size() / 50.8f);
-			line = PathGeometry2.FromLine(start, new PointF(Left() + Size().Width, Bottom() - Page().Size() / 50.8f));
+			PointF start = new PointF(Left(), Bottom() - Page().Size / 50.8f);
+			line = PathGeometry2.FromLine(start, new PointF(Left() + Size().Width, Bottom() - Page().Size / 50.8f));
 			line.Matrix(new PenSettings(FillColor()));
 			line.Effect(Effect());
-			line.Matrix().Width(lineWidth);
+			line.Matrix().Width = lineWidth;
 			line.Accept(dispatcher);
 			return;
 		}
 		case 2:
 		case 4:
 		{
-			lineWidth = Page().Size() / 10f;
-			if (Page().IsBold())
+			lineWidth = Page().Size / 10f;
+			if (Page().IsBold)
 			{
 				lineWidth *= 1.65f;
 			}
@@ -346,13 +346,13 @@ internal class TextElement5 : PathElement2, IProviderFactory
 			PenSettings pen = new PenSettings(FillColor());
 			line.Matrix(pen);
 			line.Effect(Effect());
-			line.Matrix().Width(lineWidth);
+			line.Matrix().Width = lineWidth;
 			line.Accept(dispatcher);
 			PointF lower = new PointF(Left(), Bottom() + 0.5f * lineWidth);
 			line = PathGeometry2.FromLine(lower, new PointF(Left() + Size().Width, Bottom() + 0.5f * lineWidth));
 			line.Effect(Effect());
 			line.Matrix(pen);
-			line.Matrix().Width(lineWidth);
+			line.Matrix().Width = lineWidth;
 			line.Accept(dispatcher);
 			return;
 		}

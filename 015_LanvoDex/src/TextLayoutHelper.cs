@@ -37,7 +37,7 @@ internal class TextLayoutHelper
 	internal static float GetMinHeight(ChartDocument2 document, ChartRenderContext context, bool alternate)
 	{
 		ScaledFont metrics = GetFontMetrics(document, alternate, context);
-		return metrics.Size();
+		return metrics.Size;
 	}
 
 	internal static float GetWidth(ChartDocument2 document, ChartRenderContext context, bool alternate)

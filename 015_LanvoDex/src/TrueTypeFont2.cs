@@ -2,7 +2,7 @@ using System;
 using LanvoDex.General.Paper.Font.Common;
 
 // Class named OpenTypeFace as 062 FontResolver names it (062 sprᩨ / 024 sprᜳ are its copies); TrueTypeFont2 is 062's TrueType file reader.
-internal class OpenTypeFace : FontProgramBase, ITextRun
+internal partial class OpenTypeFace : FontProgramBase, ITextRun
 {
     private FontTableReader tableReader;
     private CharMapper charMapper;

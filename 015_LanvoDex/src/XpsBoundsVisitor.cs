@@ -54,13 +54,13 @@ internal class XpsBoundsVisitor : Dispatcher
     public override void Visit12(ChartSeriesElement element)
     {
         elementCount++;
-        if (TransformMatrix.ahbe(element.Effect(), null))
+        if (TransformMatrix.ahbe(element.Effect, null))
         {
-            Include(element.Effect());
+            Include(element.Effect);
         }
-        if (element.Format() != null)
+        if (element.Format != null)
         {
-            Include(element.Format());
+            Include(element.Format);
         }
         VisitGeometry(element.__n4e07408562bedb8b60ce05c1());
     }
@@ -190,7 +190,7 @@ internal class XpsBoundsVisitor : Dispatcher
 
     private void Include(PenSettings pen)
     {
-        UpdateMaxX(pen.Width());
+        UpdateMaxX(pen.Width);
     }
 
     public override void Visit13(PointListElement element)
@@ -199,7 +199,7 @@ internal class XpsBoundsVisitor : Dispatcher
         {
             elementCount++;
         }
-        foreach (PointF point in element.Points())
+        foreach (PointF point in element.Points)
         {
             UpdateMaxX(point);
             if (insideGeometry)
@@ -227,24 +227,24 @@ internal class XpsBoundsVisitor : Dispatcher
         {
             elementCount++;
         }
-        CubicBezier3 spr5 = shape.Points();
-        UpdateMaxX(spr5.get_Control1());
-        CubicBezier3 spr6 = shape.Points();
-        UpdateMaxX(spr6.get_Control2());
-        CubicBezier3 spr7 = shape.Points();
-        UpdateMaxX(spr7.get_End());
-        CubicBezier3 spr8 = shape.Points();
-        UpdateMaxX(spr8.get_Start());
+        CubicBezier3 spr5 = shape.Points;
+        UpdateMaxX(spr5.Control1);
+        CubicBezier3 spr6 = shape.Points;
+        UpdateMaxX(spr6.Control2);
+        CubicBezier3 spr7 = shape.Points;
+        UpdateMaxX(spr7.End);
+        CubicBezier3 spr8 = shape.Points;
+        UpdateMaxX(spr8.Start);
         if (insideGeometry)
         {
-            CubicBezier3 spr = shape.Points();
-            UpdateMaxY(spr.get_Control1());
-            CubicBezier3 spr2 = shape.Points();
-            UpdateMaxY(spr2.get_Control2());
-            CubicBezier3 spr3 = shape.Points();
-            UpdateMaxY(spr3.get_Start());
-            CubicBezier3 spr4 = shape.Points();
-            UpdateMaxY(spr4.get_End());
+            CubicBezier3 spr = shape.Points;
+            UpdateMaxY(spr.Control1);
+            CubicBezier3 spr2 = shape.Points;
+            UpdateMaxY(spr2.Control2);
+            CubicBezier3 spr3 = shape.Points;
+            UpdateMaxY(spr3.Start);
+            CubicBezier3 spr4 = shape.Points;
+            UpdateMaxY(spr4.End);
         }
     }
 

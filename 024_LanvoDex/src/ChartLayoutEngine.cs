@@ -63,7 +63,7 @@ internal class ChartLayoutEngine
 			maxLabelWidth = rectangleF.Left;
 		}
 		int index = 0;
-		foreach (ChartBase chartBase in chart.get_Series())
+		foreach (ChartBase chartBase in chart.Series)
 		{
 			IEnumerator enumerator2 = chartBase.GetSeriesList().GetEnumerator();
 			try
@@ -323,7 +323,7 @@ internal class ChartLayoutEngine
 	[SpecialName]
 	private ChartFrame Frame()
 	{
-		return chart.get_Frame();
+		return chart.Frame;
 	}
 
 	[SpecialName]

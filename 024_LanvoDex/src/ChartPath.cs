@@ -164,11 +164,11 @@ internal class ChartPath
         RectangleF bounds;
         PointF origin;
 
-        origin = point.Origin();
+        origin = point.Origin;
         // A square of side Scale centred on the origin. Example: origin (10, 20) and scale 6 give
         // (7, 17, 6, 6). Start and end are both the origin.
-        bounds = new RectangleF(origin.X - point.Scale() / 2f, point.Origin().Y - point.Scale() / 2f, point.Scale(), point.Scale());
-        return CreateCore(element, series, index, bounds, point.Origin(), point.Origin(), 0.0, 0.0);
+        bounds = new RectangleF(origin.X - point.Scale / 2f, point.Origin.Y - point.Scale / 2f, point.Scale, point.Scale);
+        return CreateCore(element, series, index, bounds, point.Origin, point.Origin, 0.0, 0.0);
     }
 
     internal static ChartPath Create(PlacedElement element, int index, ChartSeries series, RectangleF pieBounds, RectangleF explodedBounds, double rotation, double offset)
@@ -241,7 +241,7 @@ internal class ChartPath
         {
             return null;
         }
-        if (label.Delete())
+        if (label.Delete)
         {
             return null;
         }
@@ -251,7 +251,7 @@ internal class ChartPath
         group.ᜁ(shape.Content());
         calculator = new BoundsCalculator2();
         bounds = calculator.ᜁ(shape.Content());
-        if (label.ShowLegendKey())
+        if (label.ShowLegendKey)
         {
             ShapeGroup2 legendKey;
             RectangleF keyBounds;
@@ -278,14 +278,14 @@ internal class ChartPath
         // Manual layout branch. The label is moved by fractions of the chart area, then shifted
         // back by the element origin, because KeepWithinChart adds that origin again. When this
         // condition holds, PositionLabel is not called.
-        if (label.Layout() != null && !label.Layout().ᜀ() && ((int)label.Layout().ᜅ() == 0 || (int)label.Layout().ᜁ() == 0))
+        if (label.Layout != null && !label.Layout.ᜀ() && ((int)label.Layout.ᜅ() == 0 || (int)label.Layout.ᜁ() == 0))
         {
             float x;
             float y;
 
             // Example: chart width 400, factor 0.25, element X 50 gives x = 400 * 0.25 - 50 = 50.
-            x = path.Context().ᜃ().Width * (float)label.Layout().ᜈ() - element.Bounds().X;
-            y = path.Context().ᜃ().Height * (float)label.Layout().ᜉ() - element.Bounds().Y;
+            x = path.Context().ᜃ().Width * (float)label.Layout.ᜈ() - element.Bounds().X;
+            y = path.Context().ᜃ().Height * (float)label.Layout.ᜉ() - element.Bounds().Y;
             path.Translate(x, y);
         }
         else
@@ -319,7 +319,7 @@ internal class ChartPath
 
     private static PlacedShape CreateLabelShape(DataLabelAccessor label, RenderContext3 context)
     {
-        return PlacedShape.Create(label.Text(), label.TextProperties(), label.ShapeProperties(), context.ᜄ().ᜑ().ᜁ(), context.ᜄ().ᜑ().ᜀ(), context.ᜈ(), context, (FillStyle)context.ᜄ().ᜍ(), true);
+        return PlacedShape.Create(label.Text, label.TextProperties(), label.ShapeProperties, context.ᜄ().ᜑ().ᜁ(), context.ᜄ().ᜑ().ᜀ(), context.ᜈ(), context, (FillStyle)context.ᜄ().ᜍ(), true);
     }
 
     private static ShapeGroup2 CreateLegendKey(ChartModel chart, ChartSeries series, int index, RenderContext3 context)
@@ -373,12 +373,12 @@ internal class ChartPath
 
         // The layout offset is composed first, and later placement adds to it instead of replacing
         // it.
-        if (dataLabel.Layout() != null)
+        if (dataLabel.Layout != null)
         {
-            offsetBounds = ChartGeometry.OffsetRectangle(new RectangleF(PointF.Empty, Context().ᜃ()), dataLabel.Layout(), Context());
+            offsetBounds = ChartGeometry.OffsetRectangle(new RectangleF(PointF.Empty, Context().ᜃ()), dataLabel.Layout, Context());
             Translate(offsetBounds.X, offsetBounds.Y);
         }
-        if (dataLabel.Layout() != null && !dataLabel.Layout().ᜀ() && ((int)dataLabel.Layout().ᜅ() == 0 || (int)dataLabel.Layout().ᜁ() == 0))
+        if (dataLabel.Layout != null && !dataLabel.Layout.ᜀ() && ((int)dataLabel.Layout.ᜅ() == 0 || (int)dataLabel.Layout.ᜁ() == 0))
         {
             return;
         }
@@ -419,7 +419,7 @@ internal class ChartPath
 
         // A position of 0 means none is set, so the chart type's default applies. Values not
         // listed fall back to Right.
-        position = ((dataLabel.Position() != 0) ? dataLabel.Position() : defaultPosition);
+        position = ((dataLabel.Position != 0) ? dataLabel.Position : defaultPosition);
         switch (position)
         {
         case DataLabelPosition.Bottom:
@@ -452,7 +452,7 @@ internal class ChartPath
         // InsideBase anchors at the bar's start and InsideEnd at its end; each draws the label
         // toward the bar's interior. The default anchors beyond the end, or at the centre for
         // stacked bars.
-        switch (dataLabel.Position())
+        switch (dataLabel.Position)
         {
         case DataLabelPosition.Center:
             anchor = new PointF(pointBounds.X + pointBounds.Width / 2f, pointBounds.Y + pointBounds.Height / 2f);
@@ -534,7 +534,7 @@ internal class ChartPath
         DmlChartDataLabelRenderPosition position;
         DataLabelPosition labelPosition;
 
-        labelPosition = dataLabel.Position();
+        labelPosition = dataLabel.Position;
         switch (labelPosition)
         {
         case DataLabelPosition.Bottom:
@@ -570,7 +570,7 @@ internal class ChartPath
         bool isDoughnut;
 
         isDoughnut = chart.ᜀ() == DmlChartType.DoughnutChart;
-        if (dataLabel.Layout() != null)
+        if (dataLabel.Layout != null)
         {
             // With manual layout, the stored Position is ignored.
             anchor = isDoughnut ? GetMidPoint() : GetOutsideEndPoint();
@@ -579,7 +579,7 @@ internal class ChartPath
         {
             // Without manual layout, doughnut labels always fall to the default case and so use
             // the best-fit point.
-            position = isDoughnut ? DataLabelPosition.InsideBase : dataLabel.Position();
+            position = isDoughnut ? DataLabelPosition.InsideBase : dataLabel.Position;
             switch (position)
             {
             case DataLabelPosition.Center:
@@ -621,7 +621,7 @@ internal class ChartPath
 
         // Leader lines are drawn only for labels with manual layout and leader lines turned on, or
         // for labels flagged as clipped.
-        if (!((dataLabel.Layout() != null && dataLabel.ShowLeaderLines()) || IsClipped()))
+        if (!((dataLabel.Layout != null && dataLabel.ShowLeaderLines()) || IsClipped()))
         {
             return;
         }
@@ -688,7 +688,7 @@ internal class ChartPath
         if (!(angle > 90.0))
         {
             path = PdfPath2.ᜀ(points, false);
-            ChartGeometry.DrawPlotSeries(path, dataLabel.LeaderLines(), (IBrushStyle)null, (FillStyle)Context().ᜄ().ᜉ(), dataLabel.Index());
+            ChartGeometry.DrawPlotSeries(path, dataLabel.LeaderLines(), (IBrushStyle)null, (FillStyle)Context().ᜄ().ᜉ(), dataLabel.Index);
             Context().ᜅ().ᜁ(path);
         }
     }

@@ -37,7 +37,7 @@ internal class LabelLayout2
 
         else
         {
-            baseRunProperties = workbook.get_Style();
+            baseRunProperties = workbook.Style;
         }
 
         RunProperties textRunProperties = baseRunProperties;
@@ -47,7 +47,7 @@ internal class LabelLayout2
         ParagraphProperties baseParagraphProperties;
         if (workbook != null)
         {
-            baseParagraphProperties = workbook.get_DataTable().GetParagraphProperties();
+            baseParagraphProperties = workbook.DataTable.GetParagraphProperties();
         }
 
         else
@@ -69,7 +69,7 @@ internal class LabelLayout2
         plotArea.SetData(source.GetData());
         if (workbook != null)
         {
-            plotArea.GetContent().GetLayout().Apply(workbook.get_LayoutOptions());
+            plotArea.GetContent().GetLayout().Apply(workbook.LayoutOptions);
         }
 
         foreach (ChartDataTable table in plotArea.GetContent().GetTables())

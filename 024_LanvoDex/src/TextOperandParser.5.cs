@@ -16,19 +16,19 @@ internal partial class TextOperandParser
             CharMap = new Dictionary<char, char>();
         }
 
-        FontProgram font = null;
+        OpenTypeFace font = null;
         if (FontViewer != null)
         {
             if (resources != null)
             {
                 KeyValuePair<string, string> pair = GetCurrentPair();
-                font = (FontProgram)resources.GetFontTag(pair.Value);
+                font = (OpenTypeFace)resources.GetFontTag(pair.Value);
             }
             else
             {
                 FontFactory2 factory = FontFactory2.GetInstance();
                 KeyValuePair<string, string> pair = GetCurrentPair();
-                font = (FontProgram)factory.GetFontTag(pair.Value);
+                font = (OpenTypeFace)factory.GetFontTag(pair.Value);
             }
         }
         if (font == null)

@@ -118,8 +118,8 @@ internal partial struct AxisGridPainter
         }
         if (absoluteAngle == 90)
         {
-            context.__n4e07408562bedb8b60ce05c1((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
-            context.__n5feceb66ffc86f38d952786c((float)(-angle));
+            context.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
+            context.RotateTransform((float)(-angle));
             bounds = new Rectangle(-bounds.Height / 2, -bounds.Width / 2, bounds.Height, bounds.Width);
             context.DrawString(text, font, new SolidBrush(color), bounds, format);
             context.__n4e07408562bedb8b60ce05c1();
@@ -128,8 +128,8 @@ internal partial struct AxisGridPainter
         double diagonal = Math.Sqrt(Math.Pow(bounds.Width, 2) + Math.Pow(bounds.Height, 2));
         format.FormatFlags = StringFormatFlags.NoWrap;
         SizeF size = context.MeasureString(text, font, (int)diagonal, format);
-        context.__n4e07408562bedb8b60ce05c1((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
-        context.__n5feceb66ffc86f38d952786c((float)(-angle));
+        context.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
+        context.RotateTransform((float)(-angle));
         RectangleF layout = new RectangleF(-size.Width / 2f, -size.Height / 2f, size.Width, size.Height);
         context.DrawString(text, font, new SolidBrush(color), layout, format);
         context.__n4e07408562bedb8b60ce05c1();
@@ -149,8 +149,8 @@ internal partial struct AxisGridPainter
         }
         if (absoluteAngle == 90)
         {
-            context.__n4e07408562bedb8b60ce05c1((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
-            context.__n5feceb66ffc86f38d952786c((float)(-angle));
+            context.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
+            context.RotateTransform((float)(-angle));
             bounds = new Rectangle(-bounds.Height / 2, -bounds.Width / 2, bounds.Height, bounds.Width);
             format.Trimming = StringTrimming.EllipsisCharacter;
             context.DrawString(text, font, new SolidBrush(color), bounds, format);
@@ -160,8 +160,8 @@ internal partial struct AxisGridPainter
         double diagonal = Math.Sqrt(Math.Pow(bounds.Width, 2) + Math.Pow(bounds.Height, 2));
         format.FormatFlags = StringFormatFlags.NoWrap;
         SizeF size = context.MeasureString(text, font, (int)diagonal, format);
-        context.__n4e07408562bedb8b60ce05c1((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
-        context.__n5feceb66ffc86f38d952786c((float)(-angle));
+        context.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
+        context.RotateTransform((float)(-angle));
         RectangleF layout = new RectangleF(-size.Width / 2f, -size.Height / 2f, size.Width, size.Height);
         context.DrawString(text, font, new SolidBrush(color), layout, format);
         context.__n4e07408562bedb8b60ce05c1();
@@ -185,8 +185,8 @@ internal partial struct AxisGridPainter
         else
             textWidth = (float)((available.Width - size.Height * Math.Sin(radians)) / Math.Cos(radians));
         float offset = (float)(size.Height * Math.Sin(radians)) / 2f;
-        context.__n4e07408562bedb8b60ce05c1(origin.X, origin.Y);
-        context.__n5feceb66ffc86f38d952786c((float)(-angle));
+        context.TranslateTransform(origin.X, origin.Y);
+        context.RotateTransform((float)(-angle));
         RectangleF layout;
         if (anchor == AnchorMode.Bottom)
         {
@@ -194,13 +194,13 @@ internal partial struct AxisGridPainter
             {
                 layout = new RectangleF(0f, 0f, textWidth, size.Height);
                 format.Alignment = StringAlignment.Near;
-                context.__n4e07408562bedb8b60ce05c1(offset, 0f);
+                context.TranslateTransform(offset, 0f);
             }
             else
             {
                 layout = new RectangleF(-textWidth, 0f, textWidth, size.Height);
                 format.Alignment = StringAlignment.Far;
-                context.__n4e07408562bedb8b60ce05c1(-offset, 0f);
+                context.TranslateTransform(-offset, 0f);
             }
             layout.Y -= size.Height / 2f;
         }
@@ -210,13 +210,13 @@ internal partial struct AxisGridPainter
             {
                 layout = new RectangleF(0f, 0f, textWidth, size.Height);
                 format.Alignment = StringAlignment.Near;
-                context.__n4e07408562bedb8b60ce05c1(offset, 0f);
+                context.TranslateTransform(offset, 0f);
             }
             else
             {
                 layout = new RectangleF(-textWidth, 0f, textWidth, size.Height);
                 format.Alignment = StringAlignment.Far;
-                context.__n4e07408562bedb8b60ce05c1(-offset, 0f);
+                context.TranslateTransform(-offset, 0f);
             }
             layout.Y -= size.Height / 2f;
         }
@@ -224,13 +224,13 @@ internal partial struct AxisGridPainter
         {
             layout = new RectangleF(-textWidth, -size.Height / 2f, textWidth, size.Height);
             format.Alignment = StringAlignment.Far;
-            context.__n4e07408562bedb8b60ce05c1(-offset, 0f);
+            context.TranslateTransform(-offset, 0f);
         }
         else
         {
             layout = new RectangleF(0f, -size.Height / 2f, textWidth, size.Height);
             format.Alignment = StringAlignment.Near;
-            context.__n4e07408562bedb8b60ce05c1(offset, 0f);
+            context.TranslateTransform(offset, 0f);
         }
         layout.Height += 3f;
         context.DrawString(text, font, brush, layout, format);
@@ -253,8 +253,8 @@ internal partial struct AxisGridPainter
         }
         if (absoluteAngle == 90)
         {
-            context.__n4e07408562bedb8b60ce05c1((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
-            context.__n5feceb66ffc86f38d952786c((float)(-angle));
+            context.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
+            context.RotateTransform((float)(-angle));
             bounds = new Rectangle(-bounds.Height / 2, -bounds.Width / 2, bounds.Height, bounds.Width);
             context.DrawString(text, font, new SolidBrush(color), bounds, format);
             context.__n4e07408562bedb8b60ce05c1();
@@ -263,8 +263,8 @@ internal partial struct AxisGridPainter
         double diagonal = Math.Sqrt(Math.Pow(bounds.Width, 2) + Math.Pow(bounds.Height, 2));
         format.FormatFlags = StringFormatFlags.NoWrap;
         SizeF size = context.MeasureString(text, font, (int)diagonal, format);
-        context.__n4e07408562bedb8b60ce05c1((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
-        context.__n5feceb66ffc86f38d952786c((float)(-angle));
+        context.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
+        context.RotateTransform((float)(-angle));
         RectangleF layout = new RectangleF(-size.Width / 2f, -size.Height / 2f, size.Width, size.Height);
         context.DrawString(text, font, new SolidBrush(color), layout, format);
         context.__n4e07408562bedb8b60ce05c1();

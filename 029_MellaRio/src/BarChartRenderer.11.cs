@@ -108,9 +108,9 @@ internal class BarChartRenderer : IDisposable
 		if (trend == TrendDirection.Mixed || trend == TrendDirection.Positive)
 		{
 			context.__n5feceb66ffc86f38d952786c(180f);
-			context.__n4e07408562bedb8b60ce05c1(0f, 0f);
+			context.TranslateTransform(0f, 0f);
 			context.__n6b86b273ff34fce19d6b804e(-1f, 1f);
-			context.__n4e07408562bedb8b60ce05c1(0f, -height);
+			context.TranslateTransform(0f, -height);
 		}
 		IEnumerator enumerator = bars.GetEnumerator();
 		try

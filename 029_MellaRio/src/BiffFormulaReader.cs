@@ -346,7 +346,7 @@ internal class BiffFormulaReader : RecordReader2
                 case 74: 
                 case 106: 
                 {
-                    ErrorPtg error = new ErrorPtg(ErrorValue.Ref);
+                    ErrorPtg error = new ErrorPtg(ErrorValue2.Ref);
                     offset += 7;
                     return error;
                 }
@@ -354,7 +354,7 @@ internal class BiffFormulaReader : RecordReader2
                 case 75: 
                 case 107: 
                 {
-                    ErrorPtg error = new ErrorPtg(ErrorValue.Ref);
+                    ErrorPtg error = new ErrorPtg(ErrorValue2.Ref);
                     offset += 13;
                     return error;
                 }
@@ -362,7 +362,7 @@ internal class BiffFormulaReader : RecordReader2
                 case 92: 
                 case 124: 
                 {
-                    ErrorPtg error = new ErrorPtg(ErrorValue.Ref, context.fmd().rdz()[System.BitConverter.ToUInt16(data, offset + 1)]);
+                    ErrorPtg error = new ErrorPtg(ErrorValue2.Ref, context.fmd().rdz()[System.BitConverter.ToUInt16(data, offset + 1)]);
                     offset += 9;
                     return error;
                 }
@@ -370,7 +370,7 @@ internal class BiffFormulaReader : RecordReader2
                 case 93: 
                 case 125: 
                 {
-                    ErrorPtg error = new ErrorPtg(ErrorValue.Ref, context.fmd().rdz()[System.BitConverter.ToUInt16(data, offset + 1)]);
+                    ErrorPtg error = new ErrorPtg(ErrorValue2.Ref, context.fmd().rdz()[System.BitConverter.ToUInt16(data, offset + 1)]);
                     offset += 15;
                     return error;
                 }

@@ -317,7 +317,7 @@ internal partial class Cell3
         if (kind == ValueKind9.Error)
         {
             ErrorPtg error = (ErrorPtg)expression;
-            if (error.GetErrorCode() != ErrorValue.Num)
+            if (error.GetErrorCode() != ErrorValue2.Num)
             {
                 entry.Origin = ErrorConverter.ToText(error.GetErrorCode());
                 return;

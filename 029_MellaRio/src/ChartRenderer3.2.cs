@@ -88,20 +88,20 @@ internal class ChartRenderer3 : System.IDisposable {
         switch (direction) {
             case TrendDirection.Negative:
                 context.__n5feceb66ffc86f38d952786c(180f);
-                context.__n4e07408562bedb8b60ce05c1(0.0f, 0.0f);
+                context.TranslateTransform(0.0f, 0.0f);
                 context.__n6b86b273ff34fce19d6b804e(-1f, 1f);
-                context.__n4e07408562bedb8b60ce05c1(0.0f, -height);
+                context.TranslateTransform(0.0f, -height);
                 baseY = System.Math.Abs(plotHeight * values[values.Length - 1] / range) + 4f;
                 break;
             case TrendDirection.Positive:
-                context.__n4e07408562bedb8b60ce05c1(0.0f, 0.0f);
+                context.TranslateTransform(0.0f, 0.0f);
                 baseY = System.Math.Abs(plotHeight * values[values.Length - 1] / range) + 4f;
                 break;
             case TrendDirection.Mixed:
                 context.__n5feceb66ffc86f38d952786c(180f);
-                context.__n4e07408562bedb8b60ce05c1(0.0f, 0.0f);
+                context.TranslateTransform(0.0f, 0.0f);
                 context.__n6b86b273ff34fce19d6b804e(-1f, 1f);
-                context.__n4e07408562bedb8b60ce05c1(0.0f, -height);
+                context.TranslateTransform(0.0f, -height);
                 baseY = System.Math.Abs(plotHeight * values[values.Length - 1] / range) + 4f;
                 break;
         }

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using MellaRio.Core.Spreadsheet.Collections;
 
 
-internal class CodeConverter
+internal partial class CodeConverter
 {
 
 	internal static SourceKind MapIntToFlag(int value)

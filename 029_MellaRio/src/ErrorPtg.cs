@@ -13,21 +13,21 @@ internal class ErrorPtg : ExprNode
 	public static ErrorPtg NullIntersectionError;
 	public static ErrorPtg SingleValueError;
 
-	private ErrorValue m_errorCode;
+	private ErrorValue2 m_errorCode;
 	private Triplet m_area;
 
-	public ErrorPtg(ErrorValue type)
+	public ErrorPtg(ErrorValue2 type)
 	{
 		m_errorCode = type;
 	}
 
-	public ErrorPtg(ErrorValue type, Triplet area)
+	public ErrorPtg(ErrorValue2 type, Triplet area)
 	{
 		m_errorCode = type;
 		m_area = area;
 	}
 
-	public ErrorValue GetErrorCode()
+	public ErrorValue2 GetErrorCode()
 	{
 		return m_errorCode;
 	}
@@ -88,14 +88,14 @@ internal class ErrorPtg : ExprNode
 
 	static ErrorPtg()
 	{
-		NullError = new ErrorPtg(ErrorValue.ErrorNull);
-		ReferenceError = new ErrorPtg(ErrorValue.ErrorReferenceField);
-		NumberError = new ErrorPtg(ErrorValue.ErrorNumber);
-		DivisionByZeroError = new ErrorPtg(ErrorValue.ErrorDivisionByZero);
-		ValueError = new ErrorPtg(ErrorValue.ErrorValue);
-		NameError = new ErrorPtg(ErrorValue.ErrorNamedName);
-		NotAvailableError = new ErrorPtg(ErrorValue.ErrorNotAvailable);
-		NullIntersectionError = new ErrorPtg(ErrorValue.ErrorNullIntersection);
-		SingleValueError = new ErrorPtg(ErrorValue.ErrorSingleValue);
+		NullError = new ErrorPtg(ErrorValue2.ErrorNull);
+		ReferenceError = new ErrorPtg(ErrorValue2.ErrorReferenceField);
+		NumberError = new ErrorPtg(ErrorValue2.ErrorNumber);
+		DivisionByZeroError = new ErrorPtg(ErrorValue2.ErrorDivisionByZero);
+		ValueError = new ErrorPtg(ErrorValue2.ErrorValue);
+		NameError = new ErrorPtg(ErrorValue2.ErrorNamedName);
+		NotAvailableError = new ErrorPtg(ErrorValue2.ErrorNotAvailable);
+		NullIntersectionError = new ErrorPtg(ErrorValue2.ErrorNullIntersection);
+		SingleValueError = new ErrorPtg(ErrorValue2.ErrorSingleValue);
 	}
 }

@@ -45,6 +45,14 @@ internal enum ErrorValue2
     REF = Value6,
     NoConvergence = Value5,
     NotConverged = Value5,
+    // The formula error token's names (ErrorPtg): the seven error texts. Its ErrorNull, ErrorNullIntersection and
+    // ErrorSingleValue have no code of their own in the code and get none here.
+    ErrorDivisionByZero = Value0,
+    ErrorNotAvailable = Value2,
+    ErrorNamedName = Value3,
+    ErrorNumber = Value5,
+    ErrorReferenceField = Value6,
+    ErrorValue = Value8,
     // Names with no code in the code: values of their own outside 0-8. No writer writes the number itself (PageTableBuilder
     // and CodeConverter write errors by name and skip these; PackedRecord.ToNibble gives Spill the nibble 2 by name).
     Spill = 1000,

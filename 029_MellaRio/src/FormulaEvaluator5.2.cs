@@ -138,7 +138,7 @@ internal abstract partial class FormulaEvaluator5
             else
             {
                 ErrorPtg error = ParseErrorName(operandText);
-                if (error.GetErrorCode() != ErrorValue.None)
+                if (error.GetErrorCode() != ErrorValue2.None)
                 {
                     operand = error;
                 }
@@ -204,7 +204,7 @@ internal abstract partial class FormulaEvaluator5
                 return FromDate((DateTime)value, context);
             case TypeCode.String:
                 ErrorPtg error = ParseErrorName((string)value);
-                if (error.GetErrorCode() != ErrorValue.None)
+                if (error.GetErrorCode() != ErrorValue2.None)
                     return error;
                 return new StringValue((string)value);
             default:
@@ -1005,7 +1005,7 @@ internal abstract partial class FormulaEvaluator5
         }
     }
 
-    internal static ErrorPtg FromErrorCode(ErrorValue code)
+    internal static ErrorPtg FromErrorCode(ErrorValue2 code)
     {
         return new ErrorPtg(code);
     }

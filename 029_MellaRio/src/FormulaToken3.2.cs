@@ -53,7 +53,7 @@ internal partial class FormulaToken3 : ExprNode
             int column = data[offset + 4] & 255;
             return new AreaPtg2(new AreaRange((Triplet)null, row, column, 65535, column));
         }
-        return new ErrorPtg(ErrorValue.NA);
+        return new ErrorPtg(ErrorValue2.NA);
     }
 
     public override void AppendTo3(StringBuilder builder, ParseContext context)

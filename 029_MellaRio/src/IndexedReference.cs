@@ -354,7 +354,7 @@ internal partial class IndexedReference : ExprNode
 		case 125:
 			// Unlike the reference cases, the external index here is read from the token itself,
 			// not taken from this.index.
-			return new ErrorPtg(ErrorValue.Ref, context.Workbook().References()[BitConverter.ToUInt16(data, offset + 1)]);
+			return new ErrorPtg(ErrorValue2.Ref, context.Workbook().References()[BitConverter.ToUInt16(data, offset + 1)]);
 		default:
 			return ErrorPtg.Invalid;
 		}

@@ -352,17 +352,17 @@ internal struct PointGeometry
             {
                 if ((int)owner.aorz() == 0)
                 {
-                    canvas.__n4e07408562bedb8b60ce05c1(bounds.X, bounds.Y);
-                    canvas.__n4e07408562bedb8b60ce05c1(halfWidth, halfHeight);
-                    canvas.__n5feceb66ffc86f38d952786c((float)style.aosh());
-                    canvas.__n4e07408562bedb8b60ce05c1(-halfWidth, -halfHeight);
-                    canvas.__n4e07408562bedb8b60ce05c1(-bounds.X, -bounds.Y);
+                    canvas.TranslateTransform(bounds.X, bounds.Y);
+                    canvas.TranslateTransform(halfWidth, halfHeight);
+                    canvas.RotateTransform((float)style.aosh());
+                    canvas.TranslateTransform(-halfWidth, -halfHeight);
+                    canvas.TranslateTransform(-bounds.X, -bounds.Y);
                 }
                 else
                 {
-                    canvas.__n4e07408562bedb8b60ce05c1(centerX, centerY);
-                    canvas.__n5feceb66ffc86f38d952786c((float)style.aosh());
-                    canvas.__n4e07408562bedb8b60ce05c1(-halfWidth, -halfHeight);
+                    canvas.TranslateTransform(centerX, centerY);
+                    canvas.RotateTransform((float)style.aosh());
+                    canvas.TranslateTransform(-halfWidth, -halfHeight);
                 }
             }
         }
@@ -380,23 +380,23 @@ internal struct PointGeometry
             {
                 if ((int)owner.aorz() == 0)
                 {
-                    canvas.__n4e07408562bedb8b60ce05c1(bounds.X, bounds.Y);
-                    canvas.__n4e07408562bedb8b60ce05c1(halfWidth, halfHeight);
-                    canvas.__n5feceb66ffc86f38d952786c((float)style.aosh());
-                    canvas.__n4e07408562bedb8b60ce05c1(-halfWidth, -halfHeight);
-                    canvas.__n4e07408562bedb8b60ce05c1(-bounds.X, -bounds.Y);
+                    canvas.TranslateTransform(bounds.X, bounds.Y);
+                    canvas.TranslateTransform(halfWidth, halfHeight);
+                    canvas.RotateTransform((float)style.aosh());
+                    canvas.TranslateTransform(-halfWidth, -halfHeight);
+                    canvas.TranslateTransform(-bounds.X, -bounds.Y);
                 }
                 else
                 {
-                    canvas.__n4e07408562bedb8b60ce05c1(centerX, centerY);
-                    canvas.__n5feceb66ffc86f38d952786c((float)style.aosh());
-                    canvas.__n4e07408562bedb8b60ce05c1(-halfWidth, -halfHeight);
+                    canvas.TranslateTransform(centerX, centerY);
+                    canvas.RotateTransform((float)style.aosh());
+                    canvas.TranslateTransform(-halfWidth, -halfHeight);
                 }
             }
         }
         else
         {
-            canvas.__n5feceb66ffc86f38d952786c((float)style.aosh());
+            canvas.RotateTransform((float)style.aosh());
         }
         if (!style.aosj().absu())
         {
@@ -829,11 +829,11 @@ internal struct PointGeometry
         {
             int halfWidth = (int)(style.aosb() / 2f);
             int halfHeight = (int)(style.aosd() / 2f);
-            canvas.__n4e07408562bedb8b60ce05c1(style.aosf(), style.aosg());
-            canvas.__n4e07408562bedb8b60ce05c1((float)halfWidth, (float)halfHeight);
-            canvas.__n5feceb66ffc86f38d952786c((float)style.aosh());
-            canvas.__n4e07408562bedb8b60ce05c1(-style.aosb() / 2f, -style.aosd() / 2f);
-            canvas.__n4e07408562bedb8b60ce05c1(-style.aosf(), -style.aosg());
+            canvas.TranslateTransform(style.aosf(), style.aosg());
+            canvas.TranslateTransform((float)halfWidth, (float)halfHeight);
+            canvas.RotateTransform((float)style.aosh());
+            canvas.TranslateTransform(-style.aosb() / 2f, -style.aosd() / 2f);
+            canvas.TranslateTransform(-style.aosf(), -style.aosg());
         }
         if (cropLeft + cropRight + cropTop + cropBottom == 0.0)
         {

@@ -1,6 +1,6 @@
 using System.Runtime.CompilerServices;
 
-internal class RecordStream
+internal partial class RecordStream
 {
 	private readonly EndianReader reader;
 

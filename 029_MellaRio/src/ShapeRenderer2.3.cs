@@ -291,7 +291,7 @@ internal class ShapeRenderer2 : IDisposable
             bounds.Y + (bounds.Height / 2));
         Canvas.__n4e07408562bedb8b60ce05c1(center.X,
             center.Y);
-        Canvas.__n5feceb66ffc86f38d952786c(angle);
+        Canvas.RotateTransform(angle);
         Canvas.__n4e07408562bedb8b60ce05c1(-center.X,
             -center.Y);
     }

@@ -185,16 +185,16 @@ internal class ChartErrorBars
             ChartValue value = values.GetEntry(index);
             if (value != null)
             {
-                float upper = value.Value();
-                float lower = value.Value();
+                float upper = value.Value;
+                float lower = value.Value;
                 switch (ValueType())
                 {
                     case ErrorValueType.CustomErrorBars:
                         {
                             ChartValue plus = CustomPlusValues().GetEntry(index);
                             ChartValue minus = PlusValues().GetEntry(index);
-                            float plusAmount = (plus != null) ? plus.Value() : 0f;
-                            float minusAmount = (minus != null) ? minus.Value() : 0f;
+                            float plusAmount = (plus != null) ? plus.Value : 0f;
+                            float minusAmount = (minus != null) ? minus.Value : 0f;
                             upper += IsPercentStacked() ? (plusAmount / weights[index]) : plusAmount;
                             lower -= IsPercentStacked() ? (minusAmount / weights[index]) : minusAmount;
                             break;
@@ -209,16 +209,16 @@ internal class ChartErrorBars
                         lower -= IsPercentStacked() ? (amount / weights[index]) : amount;
                         break;
                     case ErrorValueType.StandardDeviation:
-                        upper = Point().Value() + amount;
-                        lower = Point().Value() - amount;
+                        upper = Point().Value + amount;
+                        lower = Point().Value - amount;
                         break;
                     default:
                         upper += amount;
                         lower -= amount;
                         break;
                 }
-                customMinusValues.get_Source().Add(new NumericChartValue(value.Index(), upper, null));
-                minusValues.get_Source().Add(new NumericChartValue(value.Index(), lower, null));
+                customMinusValues.get_Source().Add(new NumericChartValue(value.Index, upper, null));
+                minusValues.get_Source().Add(new NumericChartValue(value.Index, lower, null));
             }
             index++;
         }
@@ -251,7 +251,7 @@ internal class ChartErrorBars
             ChartValue value = values.GetEntry(index);
             if (value != null)
             {
-                sum += value.Value();
+                sum += value.Value;
             }
             index++;
         }
@@ -268,7 +268,7 @@ internal class ChartErrorBars
             ChartValue value = values.GetEntry(index);
             if (value != null)
             {
-                sum += (float)Math.Pow(value.Value() - mean.Value(), 2.0);
+                sum += (float)Math.Pow(value.Value - mean.Value, 2.0);
             }
             index++;
         }
@@ -296,7 +296,7 @@ internal class ChartErrorBars
     {
         if (value != null)
         {
-            return value.Value() * percent / 100f;
+            return value.Value * percent / 100f;
         }
         return 0f;
     }

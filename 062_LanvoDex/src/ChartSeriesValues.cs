@@ -76,7 +76,7 @@ internal class ChartSeriesValues
 
 	public void Add(ChartValue value)
 	{
-		entries[(object)value.Index()] = (object)value;
+		entries[(object)value.Index] = (object)value;
 	}
 
 	internal void ConvertToString()

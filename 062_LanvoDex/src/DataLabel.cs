@@ -175,7 +175,7 @@ internal class DataLabel {
         if (this.GetNumberFormat() == null) {
             return "";
         }
-        return this.GetNumberFormat().get_Name();
+        return this.GetNumberFormat().Name;
     }
 
     internal void ApplyDataSource(ChartModel chart) {

@@ -170,7 +170,7 @@ internal class ExtentCalculator : ElementVisitor
     {
         if (!insideClip)
             operationCount += 1;
-        foreach (System.Drawing.PointF point in polyline.get_Points())
+        foreach (System.Drawing.PointF point in polyline.Points)
         {
             ExtendVertical(point);
             if (insideClip)

@@ -20,21 +20,21 @@ internal class GraphicsPathVisitor : sprẸ {
 	}
 
 	public override void Exit(PathFigure2 A_0) {
-		if (A_0.get_IsClosed()) {
+		if (A_0.IsClosed) {
 			this.path.CloseFigure();
 		}
 	}
 
 	public override void Enter(Polyline A_0) {
 		PathFigure2 figure = A_0.dfg() as PathFigure2;
-		ArrayList points = A_0.get_Points();
-		figure.get_StartPoint();
+		ArrayList points = A_0.Points;
+		_ = figure.StartPoint;
 		if (points != null && points.Count > 0) {
-			PointF start = figure.get_StartPoint();
+			PointF start = figure.StartPoint;
 			// The figure's start point is prepended only when an owner is set and it differs from
 			// the first point, which joins the figure to its first segment.
 			if (!start.Equals(points[0]) && this.Owner != null) {
-				points.Insert(0, figure.get_StartPoint());
+				points.Insert(0, figure.StartPoint);
 			}
 		}
 		// The point list must hold only PointF values, or the array conversion fails.

@@ -359,9 +359,7 @@ internal interface IStackProperty
     void SetStack(Stack stack);
 }
 
-#if TRIAL_LXA
 internal interface IResolver
 {
     PathBuilder Resolve(NodeContext context);
 }
-#endif

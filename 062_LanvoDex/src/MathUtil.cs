@@ -1,6 +1,6 @@
 using System;
 
-internal class MathUtil
+internal partial class MathUtil
 {
 	private MathUtil()
 	{

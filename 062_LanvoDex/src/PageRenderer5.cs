@@ -550,7 +550,7 @@ internal class PageRenderer5 : MetafileRenderer
 		{
 			return;
 		}
-		this.currentFigure.set_IsClosed(closed);
+		this.currentFigure.IsClosed = closed;
 		if (this.currentPath == null && this.alternateGeometry)
 		{
 			this.currentPath = new sprḖ();

@@ -113,8 +113,8 @@ internal class PathBuilder
         {
             return;
         }
-        OffsetPoint(polyline.get_Points(), 0, startX, startY);
-        OffsetPoint(polyline.get_Points(), 1, endX, endY);
+        OffsetPoint(polyline.Points, 0, startX, startY);
+        OffsetPoint(polyline.Points, 1, endX, endY);
     }
 
     private void OffsetPoint(ArrayList points, int index, float dx, float dy)

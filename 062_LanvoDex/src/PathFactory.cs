@@ -105,7 +105,7 @@ internal class PathFactory
         ArcSegment arc = CreateArcSegment(value, start, end);
         // The figure's start point has to be set to the arc's first point before the arc is added.
         // Otherwise the figure would begin somewhere else and draw a stray line to the arc.
-        figure.set_StartPoint(arc.StartPoint());
+        figure.StartPoint = arc.StartPoint();
         figure.Add3(arc);
         return path;
     }
@@ -180,7 +180,7 @@ internal class PathFactory
         // Both points are PointF.Empty, so the angles are equal and CreateArcSegment produces a
         // 360° sweep.
         ArcSegment arc = CreateArcSegment(value, PointF.Empty, PointF.Empty);
-        figure.set_StartPoint(arc.StartPoint());
+        figure.StartPoint = arc.StartPoint();
         figure.Add3(arc);
         return path;
     }
@@ -198,8 +198,8 @@ internal class PathFactory
         Polyline line = new Polyline();
         // This draws a line from the arc's MaxCorner point back to its start point, joining the
         // arc to where it began.
-        line.get_Points().Add(arc.get_MaxCorner());
-        line.get_Points().Add(arc.StartPoint());
+        line.Points.Add(arc.MaxCorner);
+        line.Points.Add(arc.StartPoint());
         figure.Add3(line);
         return path;
     }
@@ -213,15 +213,15 @@ internal class PathFactory
         PathFigure2 figure = new PathFigure2();
         path.Add3(figure);
         ArcSegment arc = CreateArcSegment(value, start, end);
-        figure.set_StartPoint(arc.StartPoint());
+        figure.StartPoint = arc.StartPoint();
         figure.Add3(arc);
         Polyline line = new Polyline();
         // The line runs from the arc's end to the ellipse center and back to the start point.
         // Together with IsClosed, this forms the slice's two radii.
-        line.get_Points().Add(arc.Center());
-        line.get_Points().Add(figure.get_StartPoint());
+        line.Points.Add(arc.Center());
+        line.Points.Add(figure.StartPoint);
         figure.Add3(line);
-        figure.set_IsClosed(true);
+        figure.IsClosed = true;
         return path;
     }
 
@@ -236,8 +236,8 @@ internal class PathFactory
         EllipseArc arc = new EllipseArc(value, (double)startAngle, (double)sweepAngle);
         figure.AddSegments(arc);
         Polyline line = new Polyline();
-        line.get_Points().Add(arc.get_MaxCorner());
-        line.get_Points().Add(arc.StartPoint());
+        line.Points.Add(arc.MaxCorner);
+        line.Points.Add(arc.StartPoint());
         figure.Add3(line);
         return path;
     }
@@ -253,7 +253,7 @@ internal class PathFactory
         EllipseArc arc = new ArcGeometry().ComputeArc(value, start, end, PsArcRotationDirection.Counterclockwise);
         figure.AddSegments(arc);
         Polyline line = new Polyline();
-        line.get_Points().Add(arc.StartPoint());
+        line.Points.Add(arc.StartPoint());
         figure.Add3(line);
         return path;
     }
@@ -267,11 +267,11 @@ internal class PathFactory
         PathFigure2 figure = new PathFigure2();
         path.Add3(figure);
         ArcSegment arc = CreateArcSegment(value, start, end);
-        figure.set_StartPoint(arc.StartPoint());
+        figure.StartPoint = arc.StartPoint();
         figure.Add3(arc);
         Polyline line = new Polyline();
         // A single point that returns to the start draws the chord closing the arc.
-        line.get_Points().Add(figure.get_StartPoint());
+        line.Points.Add(figure.StartPoint);
         figure.Add3(line);
         return path;
     }
@@ -297,8 +297,8 @@ internal class PathFactory
         Polyline topLine = new Polyline();
         // The figure starts here, and the corners are then added clockwise in screen space: top
         // right, bottom right, bottom left, top left.
-        topLine.get_Points().Add(new PointF(value.Left + arcSizeHalf.Width, value.Top));
-        topLine.get_Points().Add(new PointF(value.Right - arcSizeHalf.Width, value.Top));
+        topLine.Points.Add(new PointF(value.Left + arcSizeHalf.Width, value.Top));
+        topLine.Points.Add(new PointF(value.Right - arcSizeHalf.Width, value.Top));
         figure.Add3(topLine);
         ArcGeometry geometry = new ArcGeometry();
         EllipseArc topRight = geometry.ComputeArc(new RectangleF(value.Right - arcSize.Width, value.Top, arcSize.Width, arcSize.Height),
@@ -306,21 +306,21 @@ internal class PathFactory
             new PointF(value.Right, value.Top + arcSizeHalf.Height));
         figure.AddSegments(topRight);
         Polyline rightLine = new Polyline();
-        rightLine.get_Points().Add(new PointF(value.Right, value.Bottom - arcSizeHalf.Height));
+        rightLine.Points.Add(new PointF(value.Right, value.Bottom - arcSizeHalf.Height));
         figure.Add3(rightLine);
         EllipseArc bottomRight = geometry.ComputeArc(new RectangleF(value.Right - arcSize.Width, value.Bottom - arcSize.Height, arcSize.Width, arcSize.Height),
             new PointF(value.Right, value.Bottom - arcSizeHalf.Height),
             new PointF(value.Right - arcSizeHalf.Width, value.Bottom));
         figure.AddSegments(bottomRight);
         Polyline bottomLine = new Polyline();
-        bottomLine.get_Points().Add(new PointF(value.Left + arcSizeHalf.Width, value.Bottom));
+        bottomLine.Points.Add(new PointF(value.Left + arcSizeHalf.Width, value.Bottom));
         figure.Add3(bottomLine);
         EllipseArc bottomLeft = geometry.ComputeArc(new RectangleF(value.Left, value.Bottom - arcSize.Height, arcSize.Width, arcSize.Height),
             new PointF(value.Left + arcSizeHalf.Width, value.Bottom),
             new PointF(value.Left, value.Bottom - arcSizeHalf.Height));
         figure.AddSegments(bottomLeft);
         Polyline leftLine = new Polyline();
-        leftLine.get_Points().Add(new PointF(value.Left, value.Top + arcSizeHalf.Height));
+        leftLine.Points.Add(new PointF(value.Left, value.Top + arcSizeHalf.Height));
         figure.Add3(leftLine);
         EllipseArc topLeft = geometry.ComputeArc(new RectangleF(value.Left, value.Top, arcSize.Width, arcSize.Height),
             new PointF(value.Left, value.Top + arcSizeHalf.Height),
@@ -346,30 +346,30 @@ internal class PathFactory
         SizeF arcSizeHalf = new SizeF(arcSize.Width / 2f, arcSize.Height / 2f);
         // The start point is set explicitly here because the first segment is a bare polyline
         // point, not a two-point line.
-        figure.set_StartPoint(new PointF(value.Left + arcSizeHalf.Width, value.Top));
+        figure.StartPoint = new PointF(value.Left + arcSizeHalf.Width, value.Top);
         Polyline topLine = new Polyline();
-        topLine.get_Points().Add(new PointF(value.Right - arcSizeHalf.Width, value.Top));
+        topLine.Points.Add(new PointF(value.Right - arcSizeHalf.Width, value.Top));
         figure.Add3(topLine);
         ArcSegment topRight = CreateArcSegment(new RectangleF(value.Right - arcSize.Width, value.Top, arcSize.Width, arcSize.Height),
             new PointF(value.Right - arcSizeHalf.Width, value.Top),
             new PointF(value.Right, value.Top + arcSizeHalf.Height));
         figure.Add3(topRight);
         Polyline rightLine = new Polyline();
-        rightLine.get_Points().Add(new PointF(value.Right, value.Bottom - arcSizeHalf.Height));
+        rightLine.Points.Add(new PointF(value.Right, value.Bottom - arcSizeHalf.Height));
         figure.Add3(rightLine);
         ArcSegment bottomRight = CreateArcSegment(new RectangleF(value.Right - arcSize.Width, value.Bottom - arcSize.Height, arcSize.Width, arcSize.Height),
             new PointF(value.Right, value.Bottom - arcSizeHalf.Height),
             new PointF(value.Right - arcSizeHalf.Width, value.Bottom));
         figure.Add3(bottomRight);
         Polyline bottomLine = new Polyline();
-        bottomLine.get_Points().Add(new PointF(value.Left + arcSizeHalf.Width, value.Bottom));
+        bottomLine.Points.Add(new PointF(value.Left + arcSizeHalf.Width, value.Bottom));
         figure.Add3(bottomLine);
         ArcSegment bottomLeft = CreateArcSegment(new RectangleF(value.Left, value.Bottom - arcSize.Height, arcSize.Width, arcSize.Height),
             new PointF(value.Left + arcSizeHalf.Width, value.Bottom),
             new PointF(value.Left, value.Bottom - arcSizeHalf.Height));
         figure.Add3(bottomLeft);
         Polyline leftLine = new Polyline();
-        leftLine.get_Points().Add(new PointF(value.Left, value.Top + arcSizeHalf.Height));
+        leftLine.Points.Add(new PointF(value.Left, value.Top + arcSizeHalf.Height));
         figure.Add3(leftLine);
         ArcSegment topLeft = CreateArcSegment(new RectangleF(value.Left, value.Top, arcSize.Width, arcSize.Height),
             new PointF(value.Left, value.Top + arcSizeHalf.Height),
@@ -470,7 +470,7 @@ internal class PathFactory
         ShapePath path = new ShapePath();
         PathFigure2 figure = new PathFigure2();
         path.Add3(figure);
-        figure.set_IsClosed(closed);
+        figure.IsClosed = closed;
         ArrayList points = null;
         GdiPathPointType lastType = GdiPathPointType.Start;
         for (int j = 0; j < value.Length; j++)

@@ -65,7 +65,7 @@ internal class PathShape : ContentGroup, IShapeNode
         // The figure starts at the top-left corner, and the polyline adds the other three corners.
         // Because the figure is closed, the edge back to the top-left is implied.
         var figure = new PathFigure2(rect.Location);
-        figure.set_IsClosed(true);
+        figure.IsClosed = true;
         Add3(figure);
         var polyline = new Polyline(new float[]{rect.Right, rect.Top, rect.Right, rect.Bottom,
             rect.Left, rect.Bottom});
@@ -171,7 +171,7 @@ internal class PathShape : ContentGroup, IShapeNode
             return false;
         }
 
-        return lastFigure.get_IsClosed();
+        return lastFigure.IsClosed;
     }
 
     /// <summary>
@@ -267,7 +267,7 @@ internal class PathShape : ContentGroup, IShapeNode
     {
         var shape = new PathShape();
         var figure = new PathFigure2(start);
-        figure.set_IsClosed(true);
+        figure.IsClosed = true;
         shape.Add3(figure);
         // The polyline ends back at the start point even though the figure is also marked closed.
         // The closing edge is therefore drawn explicitly.
@@ -309,7 +309,7 @@ internal class PathShape : ContentGroup, IShapeNode
     {
         var shape = new PathShape();
         var figure = new PathFigure2(rect.Location);
-        figure.set_IsClosed(true);
+        figure.IsClosed = true;
         shape.Add3(figure);
         Polyline polyline;
         // Without allCorners, the figure start supplies the top-left corner and only three corners
@@ -389,7 +389,7 @@ internal class PathShape : ContentGroup, IShapeNode
         float kappa = 0.2761424f;
         var shape = new PathShape();
         var figure = new PathFigure2(rect.Location);
-        figure.set_IsClosed(true);
+        figure.IsClosed = true;
         shape.Add3(figure);
 
         var offset = new PointF(rect.Width * kappa,
@@ -456,7 +456,7 @@ internal class PathShape : ContentGroup, IShapeNode
         // The figure was created at rect.Location, but the first curve starts at the left
         // mid-point. The start point must be moved there, or the path would begin with a line from
         // the corner.
-        figure.set_StartPoint(points[0]);
+        figure.StartPoint = points[0];
         return shape;
     }
 

@@ -69,11 +69,11 @@ internal abstract class ShapeNodeBase : DrawingNode
     protected ShapeScaler CreateScaler(LayoutInfo info)
     {
         ChartElement element = new ChartElement(this, info.get_Document(), Format());
-        element.Bounds(Layout().get_Bounds());
+        element.Bounds(Layout().Bounds);
         element.Margin(info.get_Width());
         element.Spacing(info.get_Height());
         element.Padding(info.get_Depth());
-        ShapeScaler result = new ShapeScaler(Layout().get_Width(), Layout().get_Height(), Style(), Adjustments(), element, Builder().EmptyShape());
+        ShapeScaler result = new ShapeScaler(Layout().Width, Layout().Height, Style(), Adjustments(), element, Builder().EmptyShape());
         return result;
     }
 
@@ -86,7 +86,7 @@ internal abstract class ShapeNodeBase : DrawingNode
         }
         else
         {
-            bounds = Layout().get_Bounds();
+            bounds = Layout().Bounds;
         }
         ScaleTransform scale = transforms.GetScale(bounds);
         for (int i = 0; i < node.GetCount(); i++)

@@ -108,7 +108,7 @@ internal class SignatureHandler : BrilaLioSignatureBuilder
 		this._pdfSignature = pdfSignature;
 		this._pdfCertificate = pdfCertificate;
 
-		pdfDoc.DocumentSaved += new PdfDocumentBase.DocumentSavedEventHandler(this.OnDocumentSaved);
+		pdfDoc.DocumentSaved += new DocumentSavedHandler(this.OnDocumentSaved);
 		this._signatureDict.AddBeginSaveHandler(new ChangeHandler(this.OnBeginSave));
 	}
 
@@ -365,7 +365,7 @@ internal class SignatureHandler : BrilaLioSignatureBuilder
 	/// </summary>
 	/// <param name="sender">Event raiser.</param>
 	/// <param name="args">The event argument.</param>
-	private void OnDocumentSaved(object sender, WidgetEventArgs args)
+	private void OnDocumentSaved(object sender, ElementEventArgs args)
 	{
 		int key = 12;
 
@@ -381,11 +381,11 @@ internal class SignatureHandler : BrilaLioSignatureBuilder
 		bool backupEncryption = this._pdfDoc.Security.Enabled;
 		this._pdfDoc.Security.Enabled = false;
 
-		PdfWriter writer = args.Widget;
+		PdfWriter writer = args.Writer;
 
 		byte[] sigData = new byte[this._certSizeHolderIndex];
 
-		int encryptionSize = (int)args.Widget.Length3() - this._sigSizeHolderIndex;
+		int encryptionSize = (int)args.Writer.Length3() - this._sigSizeHolderIndex;
 		byte[] encryptionData = new byte[encryptionSize];
 
 		string cSizeHolder = PdfNamedAction.DecryptString("", key);
@@ -398,22 +398,22 @@ internal class SignatureHandler : BrilaLioSignatureBuilder
 		posAppend = this.WritePdfLiteral(writer, cSizeHolder, this._sigTimeHolderIndex);
 		posAppend = this.WritePdfLiteral(writer, sigSize, posAppend);
 		posAppend = this.WritePdfLiteral(writer, encSize, posAppend);
-		this.WritePdfLiteral(args.Widget, encData, posAppend);
+		this.WritePdfLiteral(args.Writer, encData, posAppend);
 
 		if (this._pdfSignature.Certificated && this.IsFirstSignature())
 		{
 			DocumentIdGenerator idGenerator = new DocumentIdGenerator();
-			byte[] id = idGenerator.ComputeFileId(args.Widget.Document2());
-			args.Widget.Seek((long)this._sigRectHolderIndex);
-			args.Widget.WriteEncoded(new PdfString(id));
+			byte[] id = idGenerator.ComputeFileId(args.Writer.Document2());
+			args.Writer.Seek((long)this._sigRectHolderIndex);
+			args.Writer.WriteEncoded(new PdfString(id));
 
 			idGenerator = new DocumentIdGenerator();
 			id = idGenerator.ComputePageId(this._pdfSignature.Field.Page as PdfNewPage);
-			args.Widget.Seek((long)this._sigAtrributesIndex);
-			args.Widget.WriteEncoded(new PdfString(id));
+			args.Writer.Seek((long)this._sigAtrributesIndex);
+			args.Writer.WriteEncoded(new PdfString(id));
 		}
 
-		Stream s = writer.Document;
+		Stream s = writer.GetBaseStream();
 		writer.Seek(0L);
 		s.Read(sigData, 0, sigData.Length);
 		writer.Seek((long)this._sigSizeHolderIndex);
@@ -423,8 +423,8 @@ internal class SignatureHandler : BrilaLioSignatureBuilder
 		byte[] signature = this._pdfCertificate.Sign(parts);
 		PdfString signatureString = new PdfString(signature);
 
-		args.Widget.Seek((long)this._certSizeHolderIndex);
-		args.Widget.WriteBytes(signatureString.Encrypt(writer.Document2()));
+		args.Writer.Seek((long)this._certSizeHolderIndex);
+		args.Writer.WriteBytes(signatureString.Encrypt(writer.Document2()));
 
 		byte[] signedContent = new byte[sigData.Length + encryptionData.Length];
 		sigData.CopyTo(signedContent, 0);
@@ -435,13 +435,13 @@ internal class SignatureHandler : BrilaLioSignatureBuilder
 		if (timeStamp != null)
 		{
 			string timeStampHex = PdfString.EscapeString(timeStamp);
-			PdfWriter output = args.Widget;
+			PdfWriter output = args.Writer;
 			output.Seek(output.Position2() - 1L);
-			args.Widget.WriteName(timeStampHex);
+			args.Writer.WriteName(timeStampHex);
 
-			int paddingSize = (this._sigSizeHolderIndex - (int)args.Widget.Position2()) / 2;
-			args.Widget.WriteName(PdfString.EscapeString(new byte[paddingSize]));
-			args.Widget.WriteName(PdfNamedAction.DecryptString("", key));
+			int paddingSize = (this._sigSizeHolderIndex - (int)args.Writer.Position2()) / 2;
+			args.Writer.WriteName(PdfString.EscapeString(new byte[paddingSize]));
+			args.Writer.WriteName(PdfNamedAction.DecryptString("", key));
 		}
 
 		this._pdfDoc.Security.Enabled = backupEncryption;
@@ -451,7 +451,7 @@ internal class SignatureHandler : BrilaLioSignatureBuilder
 	{
 		byte[] tmp = System.Text.Encoding.UTF8.GetBytes(data);
 		writer.Seek((long)placeholderIndex);
-		Stream s = writer.Document;
+		Stream s = writer.GetBaseStream();
 		s.Write(tmp, 0, tmp.Length);
 		int pos = placeholderIndex + data.Length;
 		return pos;
@@ -559,12 +559,12 @@ internal class SignatureHandler : BrilaLioSignatureBuilder
 		// 禁用密码保护
 		this._pdfDoc.Security.Enabled = false;
 
-		this.WriteContents(args.Resource);
-		this.WriteByteRange(args.Resource);
+		this.WriteContents(args.Resource());
+		this.WriteByteRange(args.Resource());
 
 		if (this._pdfSignature.Certificated)
 		{
-			this.WritePdfObject(args.Resource);
+			this.WritePdfObject(args.Resource());
 		}
 
 		// 恢复密码保护
@@ -588,6 +588,8 @@ internal class SignatureHandler : BrilaLioSignatureBuilder
 	#endregion
 }
 
+#if LANVODEX_062_ASN1_HOLDER
+// Out: an ASN.1 item holder no compiled file names (its Asn1Object.GetKind and one-argument Asn1Sequence are held nowhere).
 internal sealed class Asn1Holder
 {
 	private readonly int _offset;
@@ -627,3 +629,4 @@ internal sealed class Asn1Holder
 		}
 	}
 }
+#endif

@@ -2,6 +2,9 @@ using System;
 using System.Collections;
 using LanvoDex.General.Paper.Font.Common;
 
+#if LANVODEX_062_GLYPH_COPY
+// Out: another copy of the glyph outline 015 GlyphPage (the one the compiled fonts build; same fields and members under
+// 062 names); Glyph is an alias of GlyphPage (RenamedTypes.B.cs), the 062 names forwarded in Gaps/B/GlyphPage.B.cs. GlyphNameMap below stays.
 internal class Glyph
 {
 	internal class GlyphDescriptor
@@ -396,6 +399,7 @@ internal class Glyph
 		A_4 = A_0 * A_2.C + A_1 * A_2.D;
 	}
 }
+#endif
 internal abstract class GlyphNameMap
 {
 	protected const int NotDefCode = 0;

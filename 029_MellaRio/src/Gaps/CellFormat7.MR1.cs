@@ -74,6 +74,31 @@ internal partial class CellFormat7
 
   internal void apam(CellFormat7 source) => this.CopyFrom(source);
 
+  // The six "apply" bits one by one (as Merge reads them: 4 number format, 8 font, 16 alignment, 32 borders, 64 fill,
+  // 128 protection): the style merger's and style readers' names.
+  internal bool apbd() => this.HasBottomBorder();
+
+  internal bool apbe() => this.HasLeftBorder();
+
+  internal bool apay() => this.HasDiagonal();
+
+  internal bool apbc() => this.HasPattern();
+
+  internal void apax(bool value) => this.HasTopBorder(value);
+
+  internal void apaj(bool value) => this.HasBottomBorder(value);
+
+  internal void apbf(bool value) => this.HasLeftBorder(value);
+
+  internal void apav(bool value) => this.HasRightBorder(value);
+
+  internal void apat(bool value) => this.HasDiagonal(value);
+
+  internal void apbi(bool value) => this.HasPattern(value);
+
+  // Index of the parent (style) format.
+  internal int apax() => this.SheetIndex();
+
   // Font of the format.
   internal FontInfo2 apbm() => this.Rules();
 
@@ -156,6 +181,27 @@ internal partial class CellFormat7
   internal int apbs() => this.TagId();
 
   internal int GetNumberFormatIndex() => this.TagId();
+
+  internal void SetNumberFormatIndex(int value) => this.TagId(value);
+
+  // Number format text (null or empty clears it), and the indent, as the BIFF8 XF reader sets them.
+  internal void SetNumberFormat(string value) => this.Name2(value);
+
+  internal void SetIndent(int value) => this.Indent(value);
+
+  // Reading order (LockMode: context, left-to-right, right-to-left), as the XF readers and writers name it.
+  internal LockMode amjy() => this.ReadingOrder();
+
+  internal LockMode LockState() => this.ReadingOrder();
+
+  internal void LockState(LockMode value) => this.ReadingOrder(value);
+
+  internal void SetLockMode(LockMode value) => this.ReadingOrder(value);
+
+  internal void SetReadingOrder(LockMode value) => this.ReadingOrder(value);
+
+  // Index of the parent (style) format, as the style table builder names it.
+  internal int GetParentIndex() => this.SheetIndex();
 
   internal string apbw() => this.NameRaw();
 

@@ -79,6 +79,15 @@ internal partial class FontInfo2
 
   internal void ntf(MellaRio.FontUnderlineType value) => this.UnderlineKind = value;
 
+  // Super/subscript (FontScript in both lists): the offset from the baseline, which holds both.
+  internal int vjh() => this.RawScriptOffset;
+
+  internal int ntr() => this.RawScriptOffset;
+
+  internal void vit(int value) => this.RawScriptOffset = value;
+
+  internal void ntm(int value) => this.RawScriptOffset = value;
+
   internal bool vjf() => this.IsStrikeout;
 
   internal bool ntp() => this.IsStrikeout;
@@ -94,6 +103,10 @@ internal partial class FontInfo2
   internal void SetItalic(bool value) => this.IsItalic = value;
 
   internal void SetStrikeout(bool value) => this.IsStrikeout = value;
+
+  internal void SetSuperscript(bool value) => this.IsSuperscript = value;
+
+  internal void SetSubscript(bool value) => this.IsSubscript = value;
 
   internal void SetUnderline(MellaRio.FontUnderlineType value) => this.UnderlineKind = value;
 

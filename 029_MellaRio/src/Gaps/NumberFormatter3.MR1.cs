@@ -14,6 +14,26 @@ internal static partial class NumberFormatter3
   internal static string FormatNumber(double value) => DoubleToString(value);
   internal static double ToDouble(string text) => ParseDouble(text);
 
+  // Numbers to their invariant text (the XML writers' attribute values).
+  internal static string adru(int value) => IntToString(value);
+  internal static string adru(uint value) => value.ToString(System.Globalization.CultureInfo.InvariantCulture);
+  internal static string adru(double value) => DoubleToString(value);
+
+  // Number from its text (the XML readers' attribute values).
+  internal static double adtk(string text) => ParseDouble(text);
+
+  // The general number form of a cell too narrow for all digits (CellRecordWriter4.5, as ToGeneralString): scientific
+  // and fixed forms of a number, fitted to a width; built-in date patterns 14 and 22.
+  internal static string ardn(double value, int digits) => ToScientificString(value, digits);
+  internal static string ardm(double value, int digits) => ToFixedString(value, digits);
+  internal static string ardm(int width, string text, int charWidth, char fill) => FitScientificToWidth(width, text, charWidth, fill);
+  internal static string ardn(int width, string text, int charWidth, char fill) => FitToWidth(width, text, charWidth, fill);
+  internal static string ardn(int formatIndex, int country) => GetBuiltInFormat(formatIndex, country);
+
+  // ARGB as eight hex digits (callers drop the first two for RRGGBB), and one colour byte as two.
+  internal static string ardm(int argb) => argb.ToString("X8", System.Globalization.CultureInfo.InvariantCulture);
+  internal static string ToHexPair(byte value) => value.ToString("X2", System.Globalization.CultureInfo.InvariantCulture);
+
   // Flag from its text.
   internal static bool advo(string text) => ParseBool(text);
   internal static bool ToBoolean(string text) => ParseBool(text);

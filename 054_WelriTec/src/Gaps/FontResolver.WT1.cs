@@ -1,5 +1,6 @@
 // FontResolver page canvas half: the Graphics the DocumentPaginator rendering draws on, set by the constructor its callers use.
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 
 internal partial class FontResolver
@@ -7,8 +8,13 @@ internal partial class FontResolver
     private Graphics canvas;
     private SizeF pageSize;
 
+    // Measuring without a page: a 1x1 bitmap's graphics in points, as the other renderings of the class make it.
     internal FontResolver()
     {
+        Bitmap scratch = new Bitmap(1, 1);
+        scratch.SetResolution(120f, 120f);
+        this.canvas = Graphics.FromImage(scratch);
+        this.canvas.PageUnit = GraphicsUnit.Point;
     }
 
     internal FontResolver(Graphics graphics, GraphicsUnit unit, SizeF size)
@@ -28,5 +34,30 @@ internal partial class FontResolver
     internal bool HasCanvas()
     {
         return this.canvas != null;
+    }
+
+    // The canvas under the name the drawing and measuring pieces (FontResolver.18, .19, .27 ...) call it by.
+    internal Graphics eml()
+    {
+        return this.canvas;
+    }
+
+    // Text measurement under the name the layout callers use: MeasureString7 of FontResolver.27.
+    internal SizeF MeasureText(string text, Font font, StringFormat format)
+    {
+        return this.MeasureString7(text, font, format);
+    }
+
+    // The page being drawn: the paginator hands it over as it sets its own depth (FontResolver.25 reads GetDepth() parity
+    // as the page number for mirrored margins).
+    internal void SetPageNumber(int value)
+    {
+        SetDepth(value);
+    }
+
+    // The bookmark scopes the paginator handed over (SetBookmarkScopes), filled while drawing the page.
+    internal List<Dictionary<string, BookmarkEntry2>> GetBookmarkEntries()
+    {
+        return GetBookmarkScopes();
     }
 }

@@ -12,6 +12,8 @@ global using ActionIo = global::BinaryHelper;
 global using EditablePdfDocument = global::LoadedDocument;
 global using LoadedPdfDocument = global::LoadedDocument;
 global using PdfFileDocument = global::LoadedDocument;
+// 062 PdfSignature.Certificate reads a signature's contents from the loaded document under the name LoadedNorvoTor.
+global using LoadedNorvoTor = global::LoadedDocument;
 // 062 XFAForm(sprἠ document, PdfDictionary) is 015 XFAForm(EditablePdfDocument document, PdfObjectDictionary).
 global using sprἠ = global::LoadedDocument;
 // The char-string reader's parts: 015 IDocumentParts (Pages/Resources/Fonts/Images/Annotations/Links/Outlines,
@@ -182,3 +184,9 @@ global using SegmentPoint = global::LineSegment4;
 global using ControlPoint = global::LineSegment4;
 // A glyph's list of hint sets: 015 GlyphPage's ElementGroupCollection (out) is 062 TokenRuleCollectionList.
 global using ElementGroupCollection = global::TokenRuleCollectionList;
+// 062 Glyph (spr_.4.cs, under #if) is another copy of the glyph outline 015 GlyphPage, which the compiled fonts build (GlyfTable,
+// DocumentFont, PdfFont2, TrueTypeFont2); 062 member names (MinX/MinY/Advance/Ascent/Flags/Metrics/Contours) in Gaps/B/GlyphPage.B.cs.
+global using Glyph = global::GlyphPage;
+// 062 SignatureHandler (the signature dictionary writer) implements `PdfObject BrilaLioSignatureBuilder.Element`, and 062 PdfSignature
+// hands it on as a wrapper (GetElement(), new PdfReferenceHolder(handler)): the wrapper interface BrilaLioWrapper.
+global using BrilaLioSignatureBuilder = global::BrilaLioWrapper;

@@ -63,7 +63,7 @@ namespace LanvoDex.Security
                 part.CopyTo(data, offset);
                 offset += part.Length;
             }
-            SignedCms cms = new SignedCms(new ContentInfo(data), true);
+            SignedCms cms = new SignedCms(new System.Security.Cryptography.Pkcs.ContentInfo(data), true);
             cms.ComputeSignature(new CmsSigner(this.certificate));
             return cms.Encode();
         }

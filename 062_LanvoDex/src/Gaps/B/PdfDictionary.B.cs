@@ -105,6 +105,10 @@ internal partial class PdfDictionary
     internal void ᜃ(bool value) { IsModified = value; }
     internal void fgu(bool value) { IsModified = value; }
     internal void SetTracked(bool value) { IsLocal = value; }
+    // 062 SignatureHandler's names for the same flags (its 024 copy PdfSignatureWriter: GetTracked/SetTracked, SetAutoSave).
+    internal bool GetEncrypt() { return IsLocal; }
+    internal void SetEncrypt(bool value) { IsLocal = value; }
+    internal void SetSecurityState(bool value) { IsModified = value; }
     internal bool GetFrozen() { return IsReadOnly; }
     internal void MarkModified() { MarkChanged(); }
     internal void Modify() { MarkChanged(); }

@@ -459,7 +459,7 @@ namespace LanvoDex.Security
             signatureField.Dictionary.SetProperty(LanvoDex.Actions.PdfNamedAction.DecryptString("", 5), new PdfReferenceHolder(signatureHandler));
             signatureField.Dictionary.SetProperty(LanvoDex.Actions.PdfNamedAction.DecryptString("", 5), new PdfNumber(0));
 
-            signatureHandler.SecurityEnabled(false);
+            signatureHandler.SecurityEnabled = false;
 
         }
 
@@ -512,7 +512,7 @@ namespace LanvoDex.Security
             signatureField.Dictionary.SetProperty(LanvoDex.Actions.PdfNamedAction.DecryptString("", 1), new PdfReferenceHolder(signatureHandler));
             signatureField.Dictionary.SetProperty(LanvoDex.Actions.PdfNamedAction.DecryptString("", 1), new PdfNumber(0));
 
-            signatureHandler.SecurityEnabled(false);
+            signatureHandler.SecurityEnabled = false;
 
         }
 
@@ -558,7 +558,7 @@ namespace LanvoDex.Security
             signatureFieldWidget.Dictionary.SetProperty(LanvoDex.Actions.PdfNamedAction.DecryptString("", 6), new PdfReferenceHolder(signatureHandler));
             signatureFieldWidget.Dictionary.SetProperty(LanvoDex.Actions.PdfNamedAction.DecryptString("", 6), new PdfNumber(0));
 
-            signatureHandler.SecurityEnabled(false);
+            signatureHandler.SecurityEnabled = false;
         }
 
 
