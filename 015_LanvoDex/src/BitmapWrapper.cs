@@ -913,16 +913,16 @@ internal class BitmapWrapper : IDisposable
 		{
 			return;
 		}
-		bool isBlackAndWhite = options.ColorMode() == ImageColorModeCore.BlackAndWhite;
+		bool isBlackAndWhite = options.ColorMode == ImageColorModeCore.BlackAndWhite;
 		if (isBlackAndWhite)
 		{
-			Bitmap adjusted = BitmapWrapper.ApplyToneCurve(this.bitmap, options.Softness(), options.Strength());
-			this.bitmap = BitmapWrapper.ApplyColorMode(adjusted, options.ColorMode());
+			Bitmap adjusted = BitmapWrapper.ApplyToneCurve(this.bitmap, options.Softness, options.Strength);
+			this.bitmap = BitmapWrapper.ApplyColorMode(adjusted, options.ColorMode);
 		}
 		else
 		{
-			Bitmap converted = BitmapWrapper.ApplyColorMode(this.bitmap, options.ColorMode());
-			this.bitmap = BitmapWrapper.ApplyToneCurve(converted, options.Softness(), options.Strength());
+			Bitmap converted = BitmapWrapper.ApplyColorMode(this.bitmap, options.ColorMode);
+			this.bitmap = BitmapWrapper.ApplyToneCurve(converted, options.Softness, options.Strength);
 		}
 	}
 

@@ -87,11 +87,11 @@ internal class DataPoint
     [System.Runtime.CompilerServices.SpecialName]
     internal int GetValueCount()
     {
-        if (this.GetLabels().ActiveSeries != null && this.GetLabels().ActiveSeries.get_Index() > 0)
-            return this.GetLabels().ActiveSeries.get_Index();
+        if (this.GetLabels().ActiveSeries != null && this.GetLabels().ActiveSeries.Index > 0)
+            return this.GetLabels().ActiveSeries.Index;
 
-        if (this.GetBubbleSizes().ActiveSeries != null && this.GetBubbleSizes().ActiveSeries.get_Index() > 0)
-            return this.GetBubbleSizes().ActiveSeries.get_Index();
+        if (this.GetBubbleSizes().ActiveSeries != null && this.GetBubbleSizes().ActiveSeries.Index > 0)
+            return this.GetBubbleSizes().ActiveSeries.Index;
 
         return 0;
     }
@@ -206,9 +206,9 @@ internal class DataPoint
             return;
 
         this.GetCategories().ActiveSeries(new ChartValueSeries(this.GetBubbleSizes().ActiveSeries().get_ValueType(), false));
-        this.GetCategories().ActiveSeries.SetLabel(this.GetBubbleSizes().ActiveSeries.get_Label());
+        this.GetCategories().ActiveSeries.SetLabel(this.GetBubbleSizes().ActiveSeries.Label);
 
-        for (int i = 0; i < this.GetBubbleSizes().ActiveSeries.get_Index(); i++)
+        for (int i = 0; i < this.GetBubbleSizes().ActiveSeries.Index; i++)
         {
             DataPoint2 cateAnchor = this.GetBubbleSizes().GetEntry(i);
             if (cateAnchor != null)

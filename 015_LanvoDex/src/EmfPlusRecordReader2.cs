@@ -182,7 +182,7 @@ internal class EmfPlusRecordReader2
 					PathGeometry2 path = ReadPath();
 					PathBuilder3 cPath = new PathBuilder3();
 					path.Accept(cPath);
-					return new Region(cPath.Path());
+					return new Region(cPath.Path);
 				}
 			case EmfPlusRegionNodeDataType.Empty:
 				return new Region(new RectangleF(0, 0, 0, 0));

@@ -195,6 +195,8 @@ internal class NumberParser
 	{
 	}
 }
+#if LANVODEX_015_TYPE1_FONT_SERIALIZER
+// Out: a Type 1 font serializer (over 015 PdfObjectStream.cs, made only here, LanvoDex.A.props) named by no compiled file.
 internal class Type1FontSerializer : SourcedNode, IByteWriter
 {
 	private byte[] data;
@@ -316,6 +318,7 @@ internal class Type1FontSerializer : SourcedNode, IByteWriter
 		base.__n5feceb66ffc86f38d952786c(node);
 	}
 }
+#endif
 internal class TwoLevelIndex : Hashtable
 {
 	public void AddEntry(int key, Position3 entry)

@@ -59,7 +59,7 @@ internal class GlyfTable : FontTable
         }
         else
         {
-            result = glyphIndex < this.Source.Parent.aiiw();
+            result = glyphIndex < this.Source.Parent.NumGlyphs;
         }
 
         return result;
@@ -75,8 +75,8 @@ internal class GlyfTable : FontTable
         BigEndianReader tableReader = new BigEndianReader(this.Font.Value.abju());
         try
         {
-            UInt32 start = this.Source.Child.__n434c9b5ae514646bbd91b500().zzv(glyphIndex);
-            UInt32 end = this.Source.Child.__n434c9b5ae514646bbd91b500().zzv(glyphIndex + 1);
+            UInt32 start = this.Source.Child.Offsets[glyphIndex];
+            UInt32 end = this.Source.Child.Offsets[glyphIndex + 1];
             if (Math.Abs((long)(end - start)) > 0)
             {
                 tableReader.Seek((long)(this.Offset + start));
@@ -143,13 +143,13 @@ internal class GlyfTable : FontTable
         try
         {
             this.ReadGlyph(tableReader, glyphIndex, out parsedGlyph, 0);
-            parsedGlyph.PageNumber = (int)this.Source.Next.aiki();
+            parsedGlyph.PageNumber = (int)this.Source.Next.UnitsPerEm();
         }
         catch (EndOfStreamException ex)
         {
             DebugLog.WriteMessage(string.Format(PdfNamedAction.b("埣侥䷔爜ɛ䣟吡佣㉥幧天巫㍭屯報又噳奵德琹㙻㑽䕿䟁吃充共台噉妋此给端仑潓濕㭙匛媝ㅟㅡ屣欥潧尩䭫尭㵯晱害張⹷又", 19), glyphIndex, ex.ToString()));
             parsedGlyph = new GlyphPage();
-            parsedGlyph.PageNumber = (int)this.Source.Next.aiki();
+            parsedGlyph.PageNumber = (int)this.Source.Next.UnitsPerEm();
             parsedGlyph.GlyphState = GliphStateEnum.ParsedWithErrors;
         }
         finally
@@ -164,8 +164,8 @@ internal class GlyfTable : FontTable
 
     private void ReadGlyph(BigEndianReader reader, int glyphIndex, out GlyphPage glyph, int depth)
     {
-        UInt32 start = this.Source.Child.__n434c9b5ae514646bbd91b500().zzv(glyphIndex);
-        UInt32 end = this.Source.Child.__n434c9b5ae514646bbd91b500().zzv(glyphIndex + 1);
+        UInt32 start = this.Source.Child.Offsets[glyphIndex];
+        UInt32 end = this.Source.Child.Offsets[glyphIndex + 1];
         double lsbLeft = 0;
         double glyphTop = 0;
         double advanceWidth = 0;
@@ -173,22 +173,22 @@ internal class GlyfTable : FontTable
         BoundingBox3 characterBoundingBox = new BoundingBox3();
         lsbLeft = 0;
         glyphTop = 0;
-        if (this.Source.Border.agob().agoj() == 1)
+        if (this.Source.Border.Metrics().Count() == 1)
         {
-            lsbLeft = this.Source.Border.agoc()[0];
-            advanceWidth = this.Source.Border.agob().agoj(0).agod;
+            lsbLeft = this.Source.Border.LeftSideBearings()[0];
+            advanceWidth = this.Source.Border.Metrics().Get(0).AdvanceWidth;
         }
         else
         {
-            if (glyphIndex <= this.Source.Border.agob().agoj() - 1)
+            if (glyphIndex <= this.Source.Border.Metrics().Count() - 1)
             {
-                lsbLeft = this.Source.Border.agob().agoj(glyphIndex).agoh;
-                advanceWidth = this.Source.Border.agob().agoj(glyphIndex).agod;
+                lsbLeft = this.Source.Border.Metrics().Get(glyphIndex).LeftSideBearing;
+                advanceWidth = this.Source.Border.Metrics().Get(glyphIndex).AdvanceWidth;
             }
             else
             {
-                lsbLeft = this.Source.Border.agoc()[glyphIndex - this.Source.Border.agob().agoj()];
-                advanceWidth = this.Source.Style.adlb();
+                lsbLeft = this.Source.Border.LeftSideBearings()[glyphIndex - this.Source.Border.Metrics().Count()];
+                advanceWidth = this.Source.Style.AdvanceWidthMax;
             }
         }
         if (Math.Abs((long)(end - start)) > 0)
@@ -591,10 +591,10 @@ internal class GlyfTable : FontTable
                     int offsetY = (int)component.hva().M32;
                     glyphOutput.WriteInt16((short)offsetX);
                     glyphOutput.WriteInt16((short)offsetY);
-                    glyphOutput.WriteF2Dot14(component.hva().M11);
-                    glyphOutput.WriteF2Dot14(component.hva().M12);
-                    glyphOutput.WriteF2Dot14(component.hva().M21);
-                    glyphOutput.WriteF2Dot14(component.hva().M22);
+                    glyphOutput.WriteF2Dot14((float)component.hva().M11);
+                    glyphOutput.WriteF2Dot14((float)component.hva().M12);
+                    glyphOutput.WriteF2Dot14((float)component.hva().M21);
+                    glyphOutput.WriteF2Dot14((float)component.hva().M22);
                 }
                 glyphBytes = output.ToArray();
             }

@@ -82,7 +82,7 @@ internal class GraphicsPathFactory
 	  PathBuilder4 path = new PathBuilder4();
 	  geometry.Add(path);
 	  ArcPathBuilder arc = CreateArc(bounds, startPoint, endPoint);
-	  path.StartPoint(arc.StartPoint);
+	  path.StartPoint = arc.StartPoint();
 	  path.Add(arc);
 	  return geometry;
 	}
@@ -141,7 +141,7 @@ internal class GraphicsPathFactory
 	  // Both points are PointF.Empty, so their angles match and CreateArc returns a 360 degree
 	  // sweep.
 	  ArcPathBuilder arc = CreateArc(bounds, PointF.Empty, PointF.Empty);
-	  path.StartPoint(arc.StartPoint);
+	  path.StartPoint = arc.StartPoint();
 	  path.Add(arc);
 	  return geometry;
 	}
@@ -168,7 +168,7 @@ internal class GraphicsPathFactory
 	  PathBuilder4 path = new PathBuilder4();
 	  geometry.Add(path);
 	  ArcPathBuilder arc = CreateArc(bounds, startPoint, endPoint);
-	  path.StartPoint(arc.StartPoint);
+	  path.StartPoint = arc.StartPoint();
 	  path.Add(arc);
 	  // The arc is closed by a line from its edge point back to the path start, then the figure is
 	  // marked closed.
@@ -214,7 +214,7 @@ internal class GraphicsPathFactory
 	  PathBuilder4 path = new PathBuilder4();
 	  geometry.Add(path);
 	  ArcPathBuilder arc = CreateArc(bounds, startPoint, endPoint);
-	  path.StartPoint(arc.StartPoint);
+	  path.StartPoint = arc.StartPoint();
 	  path.Add(arc);
 	  PointListElement lines = new PointListElement();
 	  lines.Points.Add(path.StartPoint);

@@ -226,7 +226,7 @@ internal class ImageWrapper : IDisposable
         {
             this.Init((Bitmap)texture.Image);
             m_jpegNativeResolution =
-                ImageLoader.icu(brush.ImageData()).ieg() || ImageLoader.icp(brush.ImageData());
+                ImageLoader.icu(brush.ImageData).ieg() || ImageLoader.icp(brush.ImageData);
         }
     }
 

@@ -423,11 +423,13 @@ internal struct PolyPolyline16Record
     public PackedPoint[] Points;
 }
 
+#if LANVODEX_HTML_DOM_GROUP // INodeFactory: out with the HTML DOM group (named by nothing the public front reaches; session 16)
 internal interface INodeFactory
 {
     IElementCursor CreateCursor(DomNode2 node, int filter, ElementState state, bool expand);
     NodeEnumerator2 CreateEnumerator(DomNode2 node, int filter, ElementState state, bool expand);
 }
+#endif
 
 internal interface LayerBase
 {

@@ -6,6 +6,8 @@ using LanvoDex.Actions;
 using LanvoDex.Graphics;
 using LanvoDex.Security;
 
+#if LANVODEX_015_XREF_WRITER
+// Out: a cross-reference table writer (offsets of 015's writer objects) named by no compiled file.
 internal class PdfXrefWriter : PdfStreamContent
 {
     // Fields
@@ -105,6 +107,7 @@ internal class PdfXrefWriter : PdfStreamContent
         }
     }
 }
+#endif
 
 internal partial class TransparencySettings : IFlagProvider
 {

@@ -335,6 +335,7 @@ return name;
 }
 }
 #endif
+#if LANVODEX_HTML_DOM_GROUP // SumExpression: out with the HTML DOM group (named by nothing the public front reaches; session 16)
 internal class SumExpression : BinaryExpression {
 
 public SumExpression (ValueExpression left, ValueExpression right) : base(left, right) {
@@ -348,6 +349,7 @@ public override string ToString () {
     return Left() + " - " + Right();
 }
 }
+#endif
 internal class ColumnNameFormatter : CounterFormatter  {
 public ColumnNameFormatter (AlphabetSource isr) : base(isr){   }
 public override string FormatNumber (int u)  

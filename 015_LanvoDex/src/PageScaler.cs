@@ -172,7 +172,7 @@ internal class PageScaler : Dispatcher
         }
         element.ShapeBounds(this.ScaleRectangle(element.GetRectangle()));
         // The corner radius scales with the rectangle so the rounding keeps its proportion.
-        element.Radius(element.Radius * this.GetScale());
+        element.Radius = element.Radius * this.GetScale();
     }
     public override void Visit(TextBlock element)
     {

@@ -282,7 +282,7 @@ internal class PdfPagePainter : Dispatcher
 	public override void Process(PathGeometry2 path)
 	{
 		pathBuilder.Process(path);
-		GraphicsPath graphicsPath = pathBuilder.Path();
+		GraphicsPath graphicsPath = pathBuilder.Path;
 		try
 		{
 			if (path.Style() != null)
@@ -436,7 +436,7 @@ internal class PdfPagePainter : Dispatcher
 			return;
 		}
 		structure.ClipPath().Accept(pathBuilder);
-		using (GraphicsPath path = pathBuilder.Path())
+		using (GraphicsPath path = pathBuilder.Path)
 		{
 			graphics.SetClip(path, CombineMode.Intersect);
 		}

@@ -42,8 +42,8 @@ internal class SurfaceSeriesRenderer : ChartSeriesBuilder
 			for (int i = 0; i < array.Length; i++)
 			{
 				Anchor anchor = array[i];
-				PointF pointF = anchor.Origin();
-				RectangleF bounds = new RectangleF(pointF.X - anchor.Scale() / 2f, pointF.Y - anchor.Scale() / 2f, anchor.Scale(), anchor.Scale());
+				PointF pointF = anchor.Origin;
+				RectangleF bounds = new RectangleF(pointF.X - anchor.Scale / 2f, pointF.Y - anchor.Scale / 2f, anchor.Scale, anchor.Scale);
 				PathGeometry2 bubble = CreateBubbleShape(dataPoint.GetIndex(), dataPoint.GetRenderer().pvs(i), bounds, context);
 				context.CurrentState().hvi(bubble);
 				LabelLayout label = LabelLayout.CreateFromMarker(i, dataPoint, (DmlChartBase)series, context, anchor);

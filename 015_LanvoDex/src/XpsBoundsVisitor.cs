@@ -288,7 +288,7 @@ internal class XpsBoundsVisitor : Dispatcher
     {
         elementCount++;
         UpdateMaxX(shape.kkd());
-        UpdateMaxX(shape.Radius());
+        UpdateMaxX(shape.Radius);
     }
 
     public override void Visit20(TextBlock block)

@@ -1,8 +1,10 @@
+#if LANVODEX_HTML_DOM_GROUP // IGlyphEncoder: out with the HTML DOM group (named by nothing the public front reaches; session 16)
 internal interface IGlyphEncoder
 {
     DomBuilder Encode(DomNode node, int index, IGlyphReader reader, bool flag);
     GlyphTransform Transform(DomNode node, int index, IGlyphReader reader, bool flag);
 }
+#endif
 #if LANVODEX_015_TABLERECORD_STRUCT
 // Out: the compiled TableRecord is the TrueType table-directory record class (024 TableRecord.cs); no compiled user means this struct.
 internal struct TableRecord
@@ -146,10 +148,12 @@ internal interface ITextStyle
     float Size { get; }
     System.Collections.Generic.IList<TextRun> Runs { get; }
 }
+#if LANVODEX_HTML_DOM_GROUP // IGlyphReader: out with the HTML DOM group (named by nothing the public front reaches; session 16)
 internal interface IGlyphReader
 {
     short ReadGlyph(DomNode node);
 }
+#endif
 internal struct TableTags
 {
     public const string Cmap = "cmap";

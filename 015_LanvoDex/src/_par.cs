@@ -1,3 +1,4 @@
+#if LANVODEX_HTML_DOM_GROUP // PrefixedName: out with the HTML DOM group (named by nothing the public front reaches; session 16)
 internal class PrefixedName {
     private string localName;
 
@@ -93,6 +94,7 @@ internal class PrefixedName {
         return false;
     }
 }
+#endif
 
 #if LANVODEX_CSS_WORD_GROUP
 internal static class CssGrammar {

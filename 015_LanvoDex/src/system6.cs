@@ -230,6 +230,8 @@ internal class TypedItemList : CollectionBase
   }
 }
 
+#if LANVODEX_015_TYPE1_OBJECT_PARSER
+// Out: a Type 1 font object parser (with its charstring writer Type1CharstringWriter.cs, LanvoDex.A.props) named by no compiled file.
 internal class Type1ObjectParser : SourcedNode, ContainerNode, IByteWriter
 {
   private TypedItem currentItem;
@@ -322,6 +324,7 @@ internal class Type1ObjectParser : SourcedNode, ContainerNode, IByteWriter
     base.__n5feceb66ffc86f38d952786c(token);
   }
 }
+#endif
 
 internal class CoefficientSet
 {

@@ -862,15 +862,15 @@ internal class BitmapImage : IDisposable
         {
             return;
         }
-        bool blackAndWhite = options.ColorMode() == ImageColorModeCore.BlackAndWhite;
+        bool blackAndWhite = options.ColorMode == ImageColorModeCore.BlackAndWhite;
         if (blackAndWhite)
         {
-            Bitmap adjusted = BitmapImage.ApplyContrastAndLightness(this.bitmap, options.Contrast(), options.Lightness());
-            this.bitmap = BitmapImage.ApplyColorMode(adjusted, options.ColorMode());
+            Bitmap adjusted = BitmapImage.ApplyContrastAndLightness(this.bitmap, options.Contrast, options.Lightness);
+            this.bitmap = BitmapImage.ApplyColorMode(adjusted, options.ColorMode);
             return;
         }
-        Bitmap converted = BitmapImage.ApplyColorMode(this.bitmap, options.ColorMode());
-        this.bitmap = BitmapImage.ApplyContrastAndLightness(converted, options.Contrast(), options.Lightness());
+        Bitmap converted = BitmapImage.ApplyColorMode(this.bitmap, options.ColorMode);
+        this.bitmap = BitmapImage.ApplyContrastAndLightness(converted, options.Contrast, options.Lightness);
     }
 
     private static Bitmap ApplyColorMode(Bitmap source, ImageColorModeCore colorMode)

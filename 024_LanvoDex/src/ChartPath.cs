@@ -67,7 +67,7 @@ internal class ChartPath
         RectangleF elementBounds;
 
         transform = new TransformMatrix3();
-        elementBounds = element.Bounds();
+        elementBounds = element.Bounds;
         // labelBounds is relative to the element, so adding the element origin gives chart-area
         // coordinates. The chart area starts at the origin.
         transform.ᜀ(elementBounds.X, elementBounds.Y);
@@ -182,7 +182,7 @@ internal class ChartPath
         // The arc ends at rotation + offset / 2. Example: rotation 30 and offset 60 end at 60. An
         // exploded slice takes its start point from the exploded arc at the same angle.
         arc = new EllipticalArc2(pieBounds, rotation, offset / 2.0);
-        startPoint = arc.CornerPoint();
+        startPoint = arc.CornerPoint;
         endPoint = arc.EndPoint();
         if (!explodedBounds.IsEmpty)
         {
@@ -284,8 +284,8 @@ internal class ChartPath
             float y;
 
             // Example: chart width 400, factor 0.25, element X 50 gives x = 400 * 0.25 - 50 = 50.
-            x = path.Context().ᜃ().Width * (float)label.Layout.ᜈ() - element.Bounds().X;
-            y = path.Context().ᜃ().Height * (float)label.Layout.ᜉ() - element.Bounds().Y;
+            x = path.Context().ᜃ().Width * (float)label.Layout.ᜈ() - element.Bounds.X;
+            y = path.Context().ᜃ().Height * (float)label.Layout.ᜉ() - element.Bounds.Y;
             path.Translate(x, y);
         }
         else
@@ -713,7 +713,7 @@ internal class ChartPath
         double arcAngle;
         double lineAngle;
 
-        arcAngle = Math.Atan2(arc.CornerPoint().Y - first.Y, arc.CornerPoint().X - first.X);
+        arcAngle = Math.Atan2(arc.CornerPoint.Y - first.Y, arc.CornerPoint.X - first.X);
         lineAngle = Math.Atan2(first.Y - second.Y, first.X - second.X);
         return MathUtil.ᜄ(Math.Abs(arcAngle - lineAngle));
     }

@@ -132,6 +132,7 @@ internal class ItemList : RecordBase2 {
 }
 
 #endif
+#if LANVODEX_HTML_DOM_GROUP // NodeSet: out with the HTML DOM group (named by nothing the public front reaches; session 16)
 internal class NodeSet : WriteEntries {
     public override void __n5feceb66ffc86f38d952786c() {
         Container2 container = (Container2)flg;
@@ -159,6 +160,7 @@ internal class NodeSet : WriteEntries {
         base.__n5feceb66ffc86f38d952786c();
     }
 }
+#endif
 
 internal class LabeledShape : ElementBase {
     private ArgbColor alignment;

@@ -134,7 +134,7 @@ internal partial class ImageBrush : EffectBase, IBrushFactory {
     if (Color == 0) {
       return image;
     }
-    return RasterImage.Create(image.Pixels(), image.Width(), image.Height(), image.Format(), Color, Color);
+    return RasterImage.Create(image.Pixels(), image.Width, image.Height, image.Format(), Color, Color);
   }
 
   private void ApplyCenterTransform(Surface surface, RenderContext context) {

@@ -229,6 +229,8 @@ internal interface IMetricsProvider
     double Clamp(double value);
 }
 
+#if LANVODEX_SMALL_WRITER_FONT_CONTEXT
+// Out: a font-context interface over the small writer's PdfObject2 (two copies: 024 LanvoDex.9.cs, Interfaces.cs), named by no compiled file.
 internal interface IFontContext
 {
     Font FontHandle();
@@ -252,6 +254,7 @@ internal interface IFontContext
     bool CanEncode(string text);
     void Flush();
 }
+#endif
 
 internal interface ITextLayout
 {

@@ -139,6 +139,7 @@ internal class StringHelper
     }
 }
 
+#if LANVODEX_HTML_DOM_GROUP // VisitableElement: out with the HTML DOM group (named by nothing the public front reaches; session 16)
 internal class VisitableElement : NodeList
 {
     public override void Apply(MessageProcessor processor)
@@ -152,6 +153,7 @@ internal class VisitableElement : NodeList
     {
     }
 }
+#endif
 
 internal class HatchBrush2 : BrushElement
 {
@@ -501,6 +503,7 @@ internal class KeyValueList
     }
 }
 
+#if LANVODEX_HTML_DOM_GROUP // DocumentFragmentNode: out with the HTML DOM group (named by nothing the public front reaches; session 16)
 internal class DocumentFragmentNode : DomNode
 {
     protected internal DocumentFragmentNode(DomDocument document)
@@ -528,6 +531,7 @@ internal class DocumentFragmentNode : DomNode
         return fragment;
     }
 }
+#endif
 
 #if LANVODEX_CSS_WORD_GROUP
 internal class BackgroundPositionParser : ValueParser<ComputedLength>

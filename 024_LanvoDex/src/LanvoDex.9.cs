@@ -197,6 +197,8 @@ double Clip(double value);
 double Wrap(double value);
 }
 internal struct ByteTable10 { public byte Byte1; public byte Byte2; public byte Byte3; public byte Byte4; public byte Byte5; public byte Byte6; public byte Byte7; public byte Byte8; public byte Byte9; public byte Byte10; }
+#if LANVODEX_SMALL_WRITER_FONT_CONTEXT
+// Out: a font-context interface over the small writer's PdfObject2 (two copies: 024 LanvoDex.9.cs, Interfaces.cs), named by no compiled file.
 internal interface IFontContext
 {
 [System.Runtime.CompilerServices.SpecialName] System.Drawing.Font Font();
@@ -212,6 +214,7 @@ bool CanEncode(char character);
 bool CanEncodeText(string text);
 void Flush();
 }
+#endif
 internal interface ITextLayoutOptions
 {
 [System.Runtime.CompilerServices.SpecialName] LanvoDex.General.Paper.Drawing.Rendering.BasicLayout.TextAlignment Alignment();
@@ -262,6 +265,7 @@ internal struct Word8 { public ushort Word1; public ushort Word2; public ushort 
 uint reserved); [MethodImplAttribute(MethodImplOptions.PreserveSig)]
 [return: MarshalAs(UnmanagedType.I4)] int SetZoneMapping(uint zone, [In, MarshalAs(UnmanagedType.LPWStr)] string pattern, uint flags); [MethodImplAttribute(MethodImplOptions.PreserveSig)]
 [return: MarshalAs(UnmanagedType.I4)] int GetZoneMappings([In] uint zone, out System.Runtime.InteropServices.ComTypes.IEnumString mappings, [In] uint flags); }
+#if LANVODEX_HTML_DOM_GROUP // IDisposableResource: out with the HTML DOM group (named by nothing the public front reaches; session 16)
 internal interface IDisposableResource : System.IDisposable
 {
 [System.Runtime.CompilerServices.SpecialName] DomNode Node();
@@ -276,7 +280,10 @@ DomNode Seek();
 DomNode Flush();
 DomNode Close();
 }
+#endif
+#if LANVODEX_HTML_DOM_GROUP // IResourceFactory: out with the HTML DOM group (named by nothing the public front reaches; session 16)
 internal interface IResourceFactory { IStreamResult Create(DomNode node, int mode, StreamOptions options, bool readOnly); IDisposableResource Open(DomNode node, int mode, StreamOptions options, bool readOnly); }
+#endif
 internal struct Margins3 {
 public int Left; public int Top; public int Right; public int Bottom; public BoundingBox3 Style; }
 internal interface IValidator { bool Validate(IValidationRule rule); }

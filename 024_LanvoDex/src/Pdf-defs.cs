@@ -367,6 +367,7 @@ internal class ListMatcher : Matcher
 }
 #endif
 
+#if LANVODEX_HTML_DOM_GROUP // EntityReferenceNode: out with the HTML DOM group (named by nothing the public front reaches; session 16)
 internal class EntityReferenceNode : Node3
 {
 	private string entityName;
@@ -400,3 +401,4 @@ internal class EntityReferenceNode : Node3
 		return jmy().ajme( entityName );
 	}
 }
+#endif

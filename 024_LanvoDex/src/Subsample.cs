@@ -258,6 +258,7 @@ internal interface IWarningSink
     void Warn(LanvoDex.General.Paper.Base.WarningTypeCore type, LanvoDex.General.Paper.Base.WarningSourceCore source, string message, object data);
 }
 
+#if LANVODEX_HTML_DOM_GROUP // IDomEvent: out with the HTML DOM group (named by nothing the public front reaches; session 16)
 /// <summary>
 /// InitEvent takes the event type plus bubbling and cancel flags; StopPropagation and
 /// PreventDefault act on the event after that.
@@ -287,6 +288,7 @@ internal interface IDomEvent
 
     void PreventDefault();
 }
+#endif
 
 internal interface IDocumentNode2 : FontProgram3
 {
@@ -528,6 +530,7 @@ internal interface IByteBuffer
     byte[] Data { get; }
 }
 
+#if LANVODEX_HTML_DOM_GROUP // IDrawingStyle: out with the HTML DOM group (named by nothing the public front reaches; session 16)
 internal interface IDrawingStyle
 {
     ActionDictionary Source { get; }
@@ -544,6 +547,7 @@ internal interface IDrawingStyle
 
     MaterialSettings Layout { get; }
 }
+#endif
 
 /// <summary>
 /// Length has a setter, so the stream can be grown or truncated through this interface; Position is

@@ -114,10 +114,12 @@ internal interface PageFontResolver
     IFontFace Resolve(PageTreeNode node, BinaryStateReader reader);
 }
 
+#if LANVODEX_HTML_DOM_GROUP // IOperationHandler: out with the HTML DOM group (named by nothing the public front reaches; session 16)
 internal interface IOperationHandler
 {
     void Handle(LanvoDex.General.Paper.Dom.OperationType operation, string name, object value, ElementCursor start, ElementCursor end);
 }
+#endif
 
 /// <summary>
 /// The extra fields after Color describe a clip box and an offset, and Key is kept with them so a

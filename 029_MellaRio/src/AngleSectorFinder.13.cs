@@ -329,7 +329,7 @@ internal partial struct AngleSectorFinder
 
 		if (antiAliased)
 		{
-			context.__n5feceb66ffc86f38d952786c(oldHint);
+			context.SetTextRenderingHint(oldHint);
 		}
 	}
 

@@ -58,7 +58,7 @@ internal partial struct AngleSectorFinder
                     GraphicsPath line = new GraphicsPath();
                     line.AddLine(right, elbow);
                     line.AddLine(elbow, target);
-                    context.__n5feceb66ffc86f38d952786c(pen, line);
+                    context.DrawPath(pen, line);
                     line.Dispose();
                 }
                 break;
@@ -76,7 +76,7 @@ internal partial struct AngleSectorFinder
                     GraphicsPath line = new GraphicsPath();
                     line.AddLine(right, elbow);
                     line.AddLine(elbow, target);
-                    context.__n5feceb66ffc86f38d952786c(pen, line);
+                    context.DrawPath(pen, line);
                     line.Dispose();
                 }
                 else
@@ -96,7 +96,7 @@ internal partial struct AngleSectorFinder
                         GraphicsPath line = new GraphicsPath();
                         line.AddLine(bottom, elbow);
                         line.AddLine(elbow, target);
-                        context.__n5feceb66ffc86f38d952786c(pen, line);
+                        context.DrawPath(pen, line);
                         line.Dispose();
                     }
                 }
@@ -115,7 +115,7 @@ internal partial struct AngleSectorFinder
                     GraphicsPath line = new GraphicsPath();
                     line.AddLine(bottom, elbow);
                     line.AddLine(elbow, target);
-                    context.__n5feceb66ffc86f38d952786c(pen, line);
+                    context.DrawPath(pen, line);
                     line.Dispose();
                 }
                 break;
@@ -134,7 +134,7 @@ internal partial struct AngleSectorFinder
                     GraphicsPath line = new GraphicsPath();
                     line.AddLine(left, elbow);
                     line.AddLine(elbow, target);
-                    context.__n5feceb66ffc86f38d952786c(pen, line);
+                    context.DrawPath(pen, line);
                     line.Dispose();
                 }
                 else
@@ -152,7 +152,7 @@ internal partial struct AngleSectorFinder
                         GraphicsPath line = new GraphicsPath();
                         line.AddLine(bottom, elbow);
                         line.AddLine(elbow, target);
-                        context.__n5feceb66ffc86f38d952786c(pen, line);
+                        context.DrawPath(pen, line);
                         line.Dispose();
                     }
                 }
@@ -171,7 +171,7 @@ internal partial struct AngleSectorFinder
                     GraphicsPath line = new GraphicsPath();
                     line.AddLine(left, elbow);
                     line.AddLine(elbow, target);
-                    context.__n5feceb66ffc86f38d952786c(pen, line);
+                    context.DrawPath(pen, line);
                     line.Dispose();
                 }
                 break;
@@ -190,7 +190,7 @@ internal partial struct AngleSectorFinder
                     GraphicsPath line = new GraphicsPath();
                     line.AddLine(left, elbow);
                     line.AddLine(elbow, target);
-                    context.__n5feceb66ffc86f38d952786c(pen, line);
+                    context.DrawPath(pen, line);
                     line.Dispose();
                 }
                 else
@@ -208,7 +208,7 @@ internal partial struct AngleSectorFinder
                         GraphicsPath line = new GraphicsPath();
                         line.AddLine(top, elbow);
                         line.AddLine(elbow, target);
-                        context.__n5feceb66ffc86f38d952786c(pen, line);
+                        context.DrawPath(pen, line);
                         line.Dispose();
                     }
                 }
@@ -227,7 +227,7 @@ internal partial struct AngleSectorFinder
                     GraphicsPath line = new GraphicsPath();
                     line.AddLine(top, elbow);
                     line.AddLine(elbow, target);
-                    context.__n5feceb66ffc86f38d952786c(pen, line);
+                    context.DrawPath(pen, line);
                     line.Dispose();
                 }
                 break;
@@ -246,7 +246,7 @@ internal partial struct AngleSectorFinder
                     GraphicsPath line = new GraphicsPath();
                     line.AddLine(right, elbow);
                     line.AddLine(elbow, target);
-                    context.__n5feceb66ffc86f38d952786c(pen, line);
+                    context.DrawPath(pen, line);
                     line.Dispose();
                 }
                 else
@@ -264,7 +264,7 @@ internal partial struct AngleSectorFinder
                         GraphicsPath line = new GraphicsPath();
                         line.AddLine(top, elbow);
                         line.AddLine(elbow, target);
-                        context.__n5feceb66ffc86f38d952786c(pen, line);
+                        context.DrawPath(pen, line);
                         line.Dispose();
                     }
                 }

@@ -391,7 +391,7 @@ internal partial struct ArcLayout
                 Brush brush = BrushFactory.CreateBrush(serie.aqbc(), bounds);
                 try
                 {
-                    context.__n6b86b273ff34fce19d6b804e(brush, polygon);
+                    context.FillPolygon(brush, polygon);
                     context.__n4b227777d4dd1fc61c6f884f(LineStyles.CreateStylePen(serie.aqbb()), polygon);
                 }
                 finally
@@ -426,6 +426,6 @@ internal partial struct ArcLayout
         serie.__n3d914f9348c9cc0ff8a79716();
         // Restores the graphics state saved before clipping, so the clip does not leak into later
         // drawing.
-        context.__n5feceb66ffc86f38d952786c(graphicsState);
+        context.Restore(graphicsState);
     }
 }

@@ -57,9 +57,9 @@ internal partial struct ArcLayout
                     startPath.AddPolygon(quad);
                     using (Brush startBrush = BrushFactory.CreateBrushScaled(fill, DimensionReader.npy(startPath), 0.6666667f))
                     {
-                        context.__n5feceb66ffc86f38d952786c(startBrush, startPath);
+                        context.FillPath(startBrush, startPath);
                     }
-                    context.__n5feceb66ffc86f38d952786c(pen, startPath);
+                    context.DrawPath(pen, startPath);
 
                     outer = (PointF[])outerRow[column];
                     if (crossing[0].Y >= outer[0].Y)
@@ -79,9 +79,9 @@ internal partial struct ArcLayout
                     endPath.AddPolygon(quad);
                     using (Brush endBrush = BrushFactory.CreateBrushScaled(fill, DimensionReader.npy(endPath), 0.6666667f))
                     {
-                        context.__n5feceb66ffc86f38d952786c(endBrush, endPath);
+                        context.FillPath(endBrush, endPath);
                     }
-                    context.__n5feceb66ffc86f38d952786c(pen, endPath);
+                    context.DrawPath(pen, endPath);
                 }
                 else if (LiesAbove(lastRow, firstRow, column))
                 {
@@ -99,9 +99,9 @@ internal partial struct ArcLayout
                         path.AddPolygon(quad);
                         using (Brush brush = BrushFactory.CreateBrushScaled(fill, DimensionReader.npy(path), 0.6666667f))
                         {
-                            context.__n5feceb66ffc86f38d952786c(brush, path);
+                            context.FillPath(brush, path);
                         }
-                        context.__n5feceb66ffc86f38d952786c(pen, path);
+                        context.DrawPath(pen, path);
                     }
                 }
             }
@@ -137,9 +137,9 @@ internal partial struct ArcLayout
                 side.AddPolygon(corners);
                 using (Brush sideBrush = BrushFactory.CreateBrushScaled(sideFill, DimensionReader.npy(side), 0.5f))
                 {
-                    context.__n5feceb66ffc86f38d952786c(sideBrush, side);
+                    context.FillPath(sideBrush, side);
                 }
-                context.__n5feceb66ffc86f38d952786c(sidePen, side);
+                context.DrawPath(sidePen, side);
             }
         }
 
@@ -183,9 +183,9 @@ internal partial struct ArcLayout
                 band.AddPolygon(outline);
                 using (Brush bandBrush = BrushFactory.CreateBrush(bandFill, DimensionReader.npy(band)))
                 {
-                    context.__n5feceb66ffc86f38d952786c(bandBrush, band);
+                    context.FillPath(bandBrush, band);
                 }
-                context.__n5feceb66ffc86f38d952786c(bandPen, band);
+                context.DrawPath(bandPen, band);
             }
         }
     }

@@ -156,7 +156,7 @@ internal class ArcShape3 : ShapeRenderer4
 			// border.
 			if (!Shape.arxi().avic())
 			{
-				Canvas.__n5feceb66ffc86f38d952786c(myPen, rect);
+				Canvas.DrawEllipse(myPen, rect);
 			}
 			if (!Shape.getSelectionHandler().vsc())
 			{

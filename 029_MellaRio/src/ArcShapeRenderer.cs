@@ -26,7 +26,7 @@ internal class ArcShapeRenderer : ShapeRenderer4
 		Brush faceBrush = GraphicsHelper.CreateFillBrushForPath(Shape.getSelectionHandler(), facePath);
 		Pen pen = GraphicsHelper.CreatePen(Shape.arxi());
 		Canvas.__n5feceb66ffc86f38d952786c(faceBrush, faceBounds);
-		Canvas.__n5feceb66ffc86f38d952786c(GraphicsHelper.CreatePen(Shape.arxi()), faceBounds);
+		Canvas.DrawEllipse(GraphicsHelper.CreatePen(Shape.arxi()), faceBounds);
 		Shape.getSelectionHandler().vsd();
 
 		GraphicsPath leftEyePath = new GraphicsPath();
@@ -122,6 +122,6 @@ internal class ArcShapeRenderer : ShapeRenderer4
 		// Base content is drawn after the face so it lies on top, and the smoothing mode is
 		// restored only after that.
 		base.RenderContent();
-		Canvas.__n5feceb66ffc86f38d952786c(previousMode);
+		Canvas.SetSmoothingMode(previousMode);
 	}
 }

@@ -19,7 +19,7 @@ internal class ArcWedgeShape : ShapeRenderer7
     Brush brush = CapRenderer.CreatePathBrush(this.Shape.aosj(), path);
     Pen pen = CapRenderer.CreatePen(this.Shape.aosk());
     this.Canvas.__n5feceb66ffc86f38d952786c(brush, bounds);
-    this.Canvas.__n5feceb66ffc86f38d952786c(pen, bounds);
+    this.Canvas.DrawEllipse(pen, bounds);
     this.Shape.aosj().absv();
 
     float width = this.Shape.aosi().Width;
@@ -59,13 +59,13 @@ internal class ArcWedgeShape : ShapeRenderer7
 
     float arcX = mouthLeft + mouthWidth / 2f - radius + this.Padding + offsetX;
     if (smile < 0f)
-      this.Canvas.__n5feceb66ffc86f38d952786c(pen, arcX, mouthTop + mouthHeight / 2f - depth + this.Padding + offsetY, 2f * radius, 2f * radius, 270f - sweep, 2f * sweep);
+      this.Canvas.DrawArc(pen, arcX, mouthTop + mouthHeight / 2f - depth + this.Padding + offsetY, 2f * radius, 2f * radius, 270f - sweep, 2f * sweep);
     else if (smile > 0f)
-      this.Canvas.__n5feceb66ffc86f38d952786c(pen, arcX, mouthTop + mouthHeight / 2f + depth - 2f * radius + this.Padding + offsetY, 2f * radius, 2f * radius, 90f - sweep, 2f * sweep);
+      this.Canvas.DrawArc(pen, arcX, mouthTop + mouthHeight / 2f + depth - 2f * radius + this.Padding + offsetY, 2f * radius, 2f * radius, 90f - sweep, 2f * sweep);
     else
       this.Canvas.__n6b86b273ff34fce19d6b804e(pen, mouthLeft + this.Padding + offsetX, mouthTop + mouthHeight / 2f + this.Padding + offsetY, mouthLeft + mouthWidth + this.Padding + offsetX, mouthTop + mouthHeight / 2f + this.Padding + offsetY);
 
     base.DrawLabel();
-    this.Canvas.__n5feceb66ffc86f38d952786c(oldMode);
+    this.Canvas.SetSmoothingMode(oldMode);
   }
 }

@@ -46,7 +46,7 @@ internal class ArrowShape2 : ElementRenderer
         int height = (int)element.Height();
         RectangleF bounds = new RectangleF((float)x, (float)y, (float)width, (float)height);
 
-        canvas.Reset();
+        canvas.SmoothingMode();
         canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 
         ArrayList adjustments = element.AdjustData.Values;

@@ -177,7 +177,7 @@ internal struct AxisLayout
 			point.lrp = diameter;
 			labels.Add(label);
 		}
-		context.__n5feceb66ffc86f38d952786c(state);
+		context.Restore(state);
 		return labels;
 	}
 
@@ -263,7 +263,7 @@ internal struct AxisLayout
 		Pen pen = LineStyles.CreateStylePen(point.lrz());
 		try
 		{
-			context.__n5feceb66ffc86f38d952786c(pen, rect);
+			context.DrawEllipse(pen, rect);
 		}
 		finally
 		{

@@ -403,7 +403,7 @@ internal partial struct BarChartLayout
             {
                 path.AddLine(bounds.Right + shift, bounds.Bottom + shift, bounds.Right + shift, bounds.Y + inset);
             }
-            context.__n5feceb66ffc86f38d952786c(pen, path);
+            context.DrawPath(pen, path);
         }
         finally
         {

@@ -69,7 +69,7 @@ internal partial struct BarChartLayout
                 });
                 using (Brush brush = BrushFactory2.CreateBrush(swatch, ImageUtil.GetBounds(path)))
                 {
-                    A_0.__n5feceb66ffc86f38d952786c(brush, path);
+                    A_0.FillPath(brush, path);
                 }
                 GraphicsPath path2 = new GraphicsPath();
                 path2.AddPolygon(new PointF[]
@@ -81,11 +81,11 @@ internal partial struct BarChartLayout
                 });
                 using (Brush brush2 = BrushFactory2.CreateBrushScaled(swatch, ImageUtil.GetBounds(path2), 0.666666627f))
                 {
-                    A_0.__n5feceb66ffc86f38d952786c(brush2, path2);
+                    A_0.FillPath(brush2, path2);
                 }
                 // Outlines are drawn after both fills so that neither fill covers them.
-                A_0.__n5feceb66ffc86f38d952786c(pen, path);
-                A_0.__n5feceb66ffc86f38d952786c(pen, path2);
+                A_0.DrawPath(pen, path);
+                A_0.DrawPath(pen, path2);
             }
             // The sign of A_7 decides the cap: growth uses slots 1-2-6-5, and shrinking or flat
             // uses 0-3-7-4, each with its own shade factor.
@@ -101,9 +101,9 @@ internal partial struct BarChartLayout
                 });
                 using (Brush brush3 = BrushFactory2.CreateBrushScaled(swatch, ImageUtil.GetBounds(path3), 0.5f))
                 {
-                    A_0.__n5feceb66ffc86f38d952786c(brush3, path3);
+                    A_0.FillPath(brush3, path3);
                 }
-                A_0.__n5feceb66ffc86f38d952786c(pen, path3);
+                A_0.DrawPath(pen, path3);
             }
             else if (A_7 < 0f)
             {
@@ -117,9 +117,9 @@ internal partial struct BarChartLayout
                 });
                 using (Brush brush4 = BrushFactory2.CreateBrushScaled(swatch, ImageUtil.GetBounds(path4), 0f))
                 {
-                    A_0.__n5feceb66ffc86f38d952786c(brush4, path4);
+                    A_0.FillPath(brush4, path4);
                 }
-                A_0.__n5feceb66ffc86f38d952786c(pen, path4);
+                A_0.DrawPath(pen, path4);
             }
             else
             {
@@ -133,9 +133,9 @@ internal partial struct BarChartLayout
                 });
                 using (Brush brush5 = BrushFactory2.CreateBrushScaled(swatch, ImageUtil.GetBounds(path5), 0.5f))
                 {
-                    A_0.__n5feceb66ffc86f38d952786c(brush5, path5);
+                    A_0.FillPath(brush5, path5);
                 }
-                A_0.__n5feceb66ffc86f38d952786c(pen, path5);
+                A_0.DrawPath(pen, path5);
             }
         }
     }

@@ -107,7 +107,7 @@ internal class BarChartRenderer : IDisposable
 		context.SetSmoothingMode(SmoothingMode.HighQuality);
 		if (trend == TrendDirection.Mixed || trend == TrendDirection.Positive)
 		{
-			context.__n5feceb66ffc86f38d952786c(180f);
+			context.RotateTransform(180f);
 			context.TranslateTransform(0f, 0f);
 			context.__n6b86b273ff34fce19d6b804e(-1f, 1f);
 			context.TranslateTransform(0f, -height);

@@ -345,7 +345,7 @@ internal class BrushFactory : BrushHost {
         }
         Brush brush = CreateBrush(brushPath, brightness);
         Canvas canvas = preview.__nd59eced1ded07f84c145592f();
-        canvas.__n5feceb66ffc86f38d952786c(brush, path);
+        canvas.FillPath(brush, path);
         ReleaseBrush(brush);
     }
 

@@ -236,7 +236,7 @@ internal class BrushProvider
 			context.__ne7f6c011776e8db7cd330b54();
 			if (clipPath != null)
 			{
-				context.__n5feceb66ffc86f38d952786c(clipPath);
+				context.SetClip(clipPath);
 			}
 			bool useBrush = false;
 			if (kind == BrushKind.Gradient)
@@ -268,7 +268,7 @@ internal class BrushProvider
 						// A bell shape with focus 1 and scale 1 puts the full end color at the far
 						// edge with a smooth fall-off.
 						linearGradientBrush.SetSigmaBellShape(1f, 1f);
-						context.__n6b86b273ff34fce19d6b804e(linearGradientBrush, new PointF[]
+						context.FillPolygon(linearGradientBrush, new PointF[]
 						{
 							topLeft,
 							bottomLeft,
@@ -277,7 +277,7 @@ internal class BrushProvider
 						linearGradientBrush = new LinearGradientBrush(bounds, startColor, endColor, 0f, true);
 						linearGradientBrush.WrapMode = WrapMode.TileFlipXY;
 						linearGradientBrush.SetSigmaBellShape(1f, 1f);
-						context.__n6b86b273ff34fce19d6b804e(linearGradientBrush, new PointF[]
+						context.FillPolygon(linearGradientBrush, new PointF[]
 						{
 							topLeft,
 							topRight,
@@ -290,7 +290,7 @@ internal class BrushProvider
 						linearGradientBrush = new LinearGradientBrush(bounds, endColor, startColor, 0f, true);
 						linearGradientBrush.WrapMode = WrapMode.TileFlipXY;
 						linearGradientBrush.SetSigmaBellShape(1f, 1f);
-						context.__n6b86b273ff34fce19d6b804e(linearGradientBrush, new PointF[]
+						context.FillPolygon(linearGradientBrush, new PointF[]
 						{
 							topLeft,
 							topRight,
@@ -299,7 +299,7 @@ internal class BrushProvider
 						linearGradientBrush = new LinearGradientBrush(bounds, startColor, endColor, 90f, true);
 						linearGradientBrush.WrapMode = WrapMode.TileFlipXY;
 						linearGradientBrush.SetSigmaBellShape(1f, 1f);
-						context.__n6b86b273ff34fce19d6b804e(linearGradientBrush, new PointF[]
+						context.FillPolygon(linearGradientBrush, new PointF[]
 						{
 							topRight,
 							bottomLeft,
@@ -310,7 +310,7 @@ internal class BrushProvider
 						linearGradientBrush = new LinearGradientBrush(bounds, endColor, startColor, 90f, true);
 						linearGradientBrush.WrapMode = WrapMode.TileFlipXY;
 						linearGradientBrush.SetSigmaBellShape(1f, 1f);
-						context.__n6b86b273ff34fce19d6b804e(linearGradientBrush, new PointF[]
+						context.FillPolygon(linearGradientBrush, new PointF[]
 						{
 							topLeft,
 							topRight,
@@ -319,7 +319,7 @@ internal class BrushProvider
 						linearGradientBrush = new LinearGradientBrush(bounds, startColor, endColor, 0f, true);
 						linearGradientBrush.WrapMode = WrapMode.TileFlipXY;
 						linearGradientBrush.SetSigmaBellShape(1f, 1f);
-						context.__n6b86b273ff34fce19d6b804e(linearGradientBrush, new PointF[]
+						context.FillPolygon(linearGradientBrush, new PointF[]
 						{
 							topRight,
 							bottomLeft,
@@ -330,7 +330,7 @@ internal class BrushProvider
 						linearGradientBrush = new LinearGradientBrush(bounds, endColor, startColor, 0f, true);
 						linearGradientBrush.WrapMode = WrapMode.TileFlipXY;
 						linearGradientBrush.SetSigmaBellShape(1f, 1f);
-						context.__n6b86b273ff34fce19d6b804e(linearGradientBrush, new PointF[]
+						context.FillPolygon(linearGradientBrush, new PointF[]
 						{
 							topLeft,
 							bottomLeft,
@@ -339,7 +339,7 @@ internal class BrushProvider
 						linearGradientBrush = new LinearGradientBrush(bounds, endColor, startColor, 90f, true);
 						linearGradientBrush.WrapMode = WrapMode.TileFlipXY;
 						linearGradientBrush.SetSigmaBellShape(1f, 1f);
-						context.__n6b86b273ff34fce19d6b804e(linearGradientBrush, new PointF[]
+						context.FillPolygon(linearGradientBrush, new PointF[]
 						{
 							topLeft,
 							topRight,
@@ -364,14 +364,14 @@ internal class BrushProvider
 				Brush value = CreateBrush(bounds, reversed);
 				if (clipPath != null)
 				{
-					context.__n5feceb66ffc86f38d952786c(value, clipPath);
+					context.FillPath(value, clipPath);
 				}
 				else
 				{
 					context.__n6b86b273ff34fce19d6b804e(value, bounds);
 				}
 			}
-			context.__n5feceb66ffc86f38d952786c(gstate);
+			context.Restore(gstate);
 		}
 
 		public Brush CreateBrush(GraphicsPath path, bool reversed, float factor)

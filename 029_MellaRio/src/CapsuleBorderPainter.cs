@@ -102,7 +102,7 @@ internal class CapsuleBorderPainter : ShapeRenderer4
                         graphicsPath_2.AddLine(points[2], points[1]);
                         graphicsPath_2.CloseFigure();
 
-                        Canvas.__n5feceb66ffc86f38d952786c(brush_fill, graphicsPath_2);
+                        Canvas.FillPath(brush_fill, graphicsPath_2);
                         break;
                     }
 
@@ -145,7 +145,7 @@ internal class CapsuleBorderPainter : ShapeRenderer4
                         graphicsPath_3.AddLine(points[2], points[1]);
                         graphicsPath_3.CloseFigure();
 
-                        Canvas.__n5feceb66ffc86f38d952786c(brush_fill, graphicsPath_3);
+                        Canvas.FillPath(brush_fill, graphicsPath_3);
                         break;
                     }
                 }
@@ -176,12 +176,12 @@ internal class CapsuleBorderPainter : ShapeRenderer4
 
                         // The cap is outlined as a whole ellipse; the arcs and side lines then
                         // trace only the visible edges of the body.
-                        Canvas.__n5feceb66ffc86f38d952786c(pen_frame, ellipseTop);
-                        Canvas.__n5feceb66ffc86f38d952786c(pen_frame, arcTop, 0f, 180f);
-                        Canvas.__n5feceb66ffc86f38d952786c(pen_frame, points[0], points[3]);
+                        Canvas.DrawEllipse(pen_frame, ellipseTop);
+                        Canvas.DrawArc(pen_frame, arcTop, 0f, 180f);
+                        Canvas.DrawLine(pen_frame, points[0], points[3]);
                         arcTop.Y = capHeight + (rectangle.Height - 2f * capHeight + StartY);
-                        Canvas.__n5feceb66ffc86f38d952786c(pen_frame, arcTop, 180f, -180f);
-                        Canvas.__n5feceb66ffc86f38d952786c(pen_frame, points[2], points[1]);
+                        Canvas.DrawArc(pen_frame, arcTop, 180f, -180f);
+                        Canvas.DrawLine(pen_frame, points[2], points[1]);
                         break;
                     }
 
@@ -195,12 +195,12 @@ internal class CapsuleBorderPainter : ShapeRenderer4
                         points[2] = new System.Drawing.PointF(rectangle.Width + StartX, capHeight / 2f + StartY);
                         points[3] = new System.Drawing.PointF(StartX, capHeight / 2f + StartY);
 
-                        Canvas.__n5feceb66ffc86f38d952786c(pen_frame, ellipseBottom);
-                        Canvas.__n5feceb66ffc86f38d952786c(pen_frame, arcBottom, 0f, -180f);
-                        Canvas.__n5feceb66ffc86f38d952786c(pen_frame, points[0], points[3]);
+                        Canvas.DrawEllipse(pen_frame, ellipseBottom);
+                        Canvas.DrawArc(pen_frame, arcBottom, 0f, -180f);
+                        Canvas.DrawLine(pen_frame, points[0], points[3]);
                         arcBottom.Y = StartY;
-                        Canvas.__n5feceb66ffc86f38d952786c(pen_frame, arcBottom, 180f, 180f);
-                        Canvas.__n5feceb66ffc86f38d952786c(pen_frame, points[2], points[1]);
+                        Canvas.DrawArc(pen_frame, arcBottom, 180f, 180f);
+                        Canvas.DrawLine(pen_frame, points[2], points[1]);
                         break;
                     }
                 }
@@ -209,7 +209,7 @@ internal class CapsuleBorderPainter : ShapeRenderer4
 
         // Text is drawn before the smoothing mode is restored, so it too is anti-aliased.
         RenderContent();
-        Canvas.__n5feceb66ffc86f38d952786c(smoothingMode);
+        Canvas.SetSmoothingMode(smoothingMode);
     }
 
     internal override void RenderContent()

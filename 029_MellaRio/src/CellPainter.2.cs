@@ -51,13 +51,13 @@ internal partial struct CellPainter {
             if (node.apui == 1 || node.apui == 4) {
                 start.Y += (float)beginOffset;
                 end.Y -= (float)endOffset;
-                context.__n5feceb66ffc86f38d952786c(pen, start, end);
+                context.DrawLine(pen, start, end);
                 return;
             }
 
             end.Y -= (float)beginOffset;
             start.Y += (float)endOffset;
-            context.__n5feceb66ffc86f38d952786c(pen, end, start);
+            context.DrawLine(pen, end, start);
             return;
         }
 
@@ -68,13 +68,13 @@ internal partial struct CellPainter {
             if (node.apui == 1 || node.apui == 2) {
                 start.X += (float)beginOffset;
                 end.X -= (float)endOffset;
-                context.__n5feceb66ffc86f38d952786c(pen, start, end);
+                context.DrawLine(pen, start, end);
                 return;
             }
 
             end.X -= (float)beginOffset;
             start.X += (float)endOffset;
-            context.__n5feceb66ffc86f38d952786c(pen, end, start);
+            context.DrawLine(pen, end, start);
             return;
         }
 
@@ -94,7 +94,7 @@ internal partial struct CellPainter {
             topLeft.Y += (float)beginY;
             bottomRight.X -= (float)endX;
             bottomRight.Y -= (float)endY;
-            context.__n5feceb66ffc86f38d952786c(pen, topLeft, bottomRight);
+            context.DrawLine(pen, topLeft, bottomRight);
             node.StartPoint = topLeft;
             node.apur = bottomRight;
             return;
@@ -105,7 +105,7 @@ internal partial struct CellPainter {
             bottomLeft.Y -= (float)beginY;
             topRight.X -= (float)endX;
             topRight.Y += (float)endY;
-            context.__n5feceb66ffc86f38d952786c(pen, bottomLeft, topRight);
+            context.DrawLine(pen, bottomLeft, topRight);
             node.StartPoint = bottomLeft;
             node.apur = topRight;
             return;
@@ -116,7 +116,7 @@ internal partial struct CellPainter {
             bottomRight.Y -= (float)beginY;
             topLeft.X += (float)endX;
             topLeft.Y += (float)endY;
-            context.__n5feceb66ffc86f38d952786c(pen, bottomRight, topLeft);
+            context.DrawLine(pen, bottomRight, topLeft);
             node.StartPoint = bottomRight;
             node.apur = topLeft;
             return;
@@ -126,7 +126,7 @@ internal partial struct CellPainter {
         topRight.Y += (float)beginY;
         bottomLeft.X += (float)endX;
         bottomLeft.Y -= (float)endY;
-        context.__n5feceb66ffc86f38d952786c(pen, topRight, bottomLeft);
+        context.DrawLine(pen, topRight, bottomLeft);
         node.StartPoint = topRight;
         node.apur = bottomLeft;
     }
@@ -221,7 +221,7 @@ internal partial struct CellPainter {
         graphicsPath.AddLine(frame.X, frame.Bottom - 1f, frame.Right, frame.Bottom - 1f);
         graphicsPath.AddLine(frame.Right, frame.Bottom - 1f, frame.Right, frame.Y);
         graphicsPath.AddLine(frame.Right, frame.Y, frame.Right - rightGap, frame.Y);
-        context.__n5feceb66ffc86f38d952786c(pen, graphicsPath);
+        context.DrawPath(pen, graphicsPath);
 
         RectangleF textRect = new RectangleF(frame.X + leftGap, frame.Y - textSize.Height / 2f, textSize.Width, textSize.Height);
         context.__n5feceb66ffc86f38d952786c(node.apvy(), node.apvn(), (Brush)new SolidBrush(Color.Black), textRect);
@@ -239,22 +239,22 @@ internal partial struct CellPainter {
         GraphicsPath shadowPath = new GraphicsPath();
         shadowPath.AddLine(bounds.X + 1f, bounds.Bottom - 1f, bounds.Right - 1f, bounds.Bottom - 1f);
         shadowPath.AddLine(bounds.Right - 1f, bounds.Y + 1f, bounds.Right - 1f, bounds.Bottom - 1f);
-        context.__n5feceb66ffc86f38d952786c(new Pen(shadow), shadowPath);
+        context.DrawPath(new Pen(shadow), shadowPath);
 
         GraphicsPath highlightPath = new GraphicsPath();
         highlightPath.AddLine(bounds.X, bounds.Y, bounds.Right, bounds.Y);
         highlightPath.AddLine(bounds.X, bounds.Y, bounds.X, bounds.Bottom);
-        context.__n5feceb66ffc86f38d952786c(new Pen(highlight), highlightPath);
+        context.DrawPath(new Pen(highlight), highlightPath);
 
         GraphicsPath darkPath = new GraphicsPath();
         darkPath.AddLine(bounds.X, bounds.Bottom, bounds.Right, bounds.Bottom);
         darkPath.AddLine(bounds.Right, bounds.Y, bounds.Right, bounds.Bottom);
-        context.__n5feceb66ffc86f38d952786c(new Pen(dark), darkPath);
+        context.DrawPath(new Pen(dark), darkPath);
 
         RectangleF previousClip = context.__ne7f6c011776e8db7cd330b54();
         context.__nd4735e3a265e16eee03f5971(node.apvl());
         PaintFactory.auev(context, node, node.apvl(), node.apvy(), node.apvt(), node.apvn(), node.apvo(), node.apvp(), node.apvq());
-        context.__nd4735e3a265e16eee03f5971(previousClip);
+        context.SetClip(previousClip);
     }
 
     internal static void PaintCheckBox(Canvas context, ShapeNode node) {
@@ -269,7 +269,7 @@ internal partial struct CellPainter {
             GraphicsPath checkMark = new GraphicsPath();
             checkMark.AddLine(box.X + 3f, box.Y + 6f, box.X + 5f, box.Y + 8f);
             checkMark.AddLine(box.X + 5f, box.Y + 8f, box.X + 7f, box.Y + 4f);
-            context.__n5feceb66ffc86f38d952786c(new Pen(Color.Black), checkMark);
+            context.DrawPath(new Pen(Color.Black), checkMark);
         } else if (node.apwa() == Hyperlink.Mixed) {
             Brush hatch = new HatchBrush(HatchStyle.Percent50, Color.Black, Color.White);
             context.__n6b86b273ff34fce19d6b804e(hatch, box.X, box.Y, box.Width, box.Height);
@@ -281,9 +281,9 @@ internal partial struct CellPainter {
         RectangleF textRect = new RectangleF(box.Right + 1f, bounds.Y + (bounds.Height - textSize.Height) / 2f, bounds.Right - box.Right - 1f, textSize.Height);
 
         RectangleF previousClip = context.__ne7f6c011776e8db7cd330b54();
-        context.__nd4735e3a265e16eee03f5971(textRect);
+        context.SetClip(textRect);
         context.__n5feceb66ffc86f38d952786c(node.apvy(), node.apvn(), (Brush)new SolidBrush(node.apvo()), textRect.Location);
-        context.__nd4735e3a265e16eee03f5971(previousClip);
+        context.SetClip(previousClip);
     }
 
     internal static void PaintRadioButton(Canvas context, ShapeNode node) {
@@ -294,21 +294,21 @@ internal partial struct CellPainter {
         float circleSize = 10f;
         RectangleF circle = new RectangleF(bounds.X + margin, bounds.Y + (bounds.Height - circleSize) / 2f, circleSize, circleSize);
 
-        context.__n6b86b273ff34fce19d6b804e(new Pen(Color.Black), circle.X, circle.Y, circle.Width, circle.Height, 0f, 360f);
+        context.DrawArc(new Pen(Color.Black), circle.X, circle.Y, circle.Width, circle.Height, 0f, 360f);
 
         Brush background = new SolidBrush(Color.White);
-        context.__n5feceb66ffc86f38d952786c(background, circle.X + 1f, circle.Y + 1f, circle.Width - 2f, circle.Height - 2f, -90f, 450f);
+        context.FillPie(background, circle.X + 1f, circle.Y + 1f, circle.Width - 2f, circle.Height - 2f, -90f, 450f);
 
         if (node.apwa() == Hyperlink.Checked)
-            context.__n5feceb66ffc86f38d952786c((Brush)new SolidBrush(Color.Black), circle.X + 2.5f, circle.Y + 2.5f, circleSize / 2f, circleSize / 2f, 0f, 360f);
+            context.FillPie((Brush)new SolidBrush(Color.Black), circle.X + 2.5f, circle.Y + 2.5f, circleSize / 2f, circleSize / 2f, 0f, 360f);
 
         SizeF textSize = context.__n5feceb66ffc86f38d952786c(node.apvy(), node.apvn());
         RectangleF textRect = new RectangleF(circle.Right + 1f, bounds.Y + (bounds.Height - textSize.Height) / 2f, bounds.Right - circle.Right - 1f, textSize.Height);
 
         RectangleF previousClip = context.__ne7f6c011776e8db7cd330b54();
-        context.__nd4735e3a265e16eee03f5971(textRect);
+        context.SetClip(textRect);
         context.__n5feceb66ffc86f38d952786c(node.apvy(), node.apvn(), (Brush)new SolidBrush(node.apvo()), textRect.Location);
-        context.__nd4735e3a265e16eee03f5971(previousClip);
+        context.SetClip(previousClip);
     }
 
     internal static void PaintListGrid(Canvas context, ShapeNode node) {
@@ -325,7 +325,7 @@ internal partial struct CellPainter {
         graphicsPath.AddLine(layoutRectangle.X, layoutRectangle.Y, layoutRectangle.Right, layoutRectangle.Y);
         graphicsPath.AddLine(layoutRectangle.X, layoutRectangle.Y, layoutRectangle.X, layoutRectangle.Bottom);
         graphicsPath.AddLine(layoutRectangle.X, layoutRectangle.Bottom, layoutRectangle.Right, layoutRectangle.Bottom);
-        context.__n5feceb66ffc86f38d952786c(new Pen(Color.Black), graphicsPath);
+        context.DrawPath(new Pen(Color.Black), graphicsPath);
 
         SizeF sizeF = context.__n5feceb66ffc86f38d952786c(CellsColor.b("_", num2), node.apvn());
         float rowHeight = sizeF.Height;
@@ -366,7 +366,7 @@ internal partial struct CellPainter {
         GraphicsPath graphicsPath2 = new GraphicsPath();
         graphicsPath2.AddLine(arrowUp.Right, arrowUp.Y, arrowUp.Right, arrowUp.Bottom);
         graphicsPath2.AddLine(arrowUp.Right - 1f, arrowUp.Bottom, arrowUp.Right, arrowUp.Bottom);
-        context.__n5feceb66ffc86f38d952786c(new Pen(Color.Black), graphicsPath2);
+        context.DrawPath(new Pen(Color.Black), graphicsPath2);
         context.__n6b86b273ff34fce19d6b804e((Brush)new SolidBrush(Color.Black), arrowUp.X + 5f, arrowUp.Y + 5f, 2f, 2f);
 
         RectangleF rectangleF2 = new RectangleF(scrollBar.X, scrollBar.Bottom - 11f, num3, 11f);
@@ -403,7 +403,7 @@ internal partial struct CellPainter {
         graphicsPath.AddLine(bounds.Right - 1f, bounds.Bottom, bounds.Right, bounds.Bottom);
         graphicsPath.AddLine(bounds.Right - 1f, bounds.Bottom, bounds.Right - 1f, bounds.Bottom + 1f);
         graphicsPath.AddLine(bounds.X, bounds.Bottom + 1f, bounds.Right - 1f, bounds.Bottom + 1f);
-        context.__n5feceb66ffc86f38d952786c(new Pen(Color.Black), graphicsPath);
+        context.DrawPath(new Pen(Color.Black), graphicsPath);
     }
 
     internal static void PaintComboBox(Canvas context, ShapeNode node) {
@@ -424,7 +424,7 @@ internal partial struct CellPainter {
             framePath.AddLine(textArea.X, textArea.Y, textArea.Right, textArea.Y);
             framePath.AddLine(textArea.X, textArea.Y, textArea.X, textArea.Bottom);
             framePath.AddLine(textArea.X, textArea.Bottom, textArea.Right, textArea.Bottom);
-            context.__n5feceb66ffc86f38d952786c(new Pen(Color.Black), framePath);
+            context.DrawPath(new Pen(Color.Black), framePath);
 
             if (node.apwe() != null && node.apwe() != "") {
                 RectangleF textRect = new RectangleF(node.apvh(), node.apvj(), node.apve(), node.apvg());
@@ -442,7 +442,7 @@ internal partial struct CellPainter {
         GraphicsPath edgePath = new GraphicsPath();
         edgePath.AddLine(button.Right, button.Y, button.Right, button.Bottom);
         edgePath.AddLine(button.Right, button.Bottom, button.X, button.Bottom);
-        context.__n5feceb66ffc86f38d952786c(new Pen(Color.Black), edgePath);
+        context.DrawPath(new Pen(Color.Black), edgePath);
 
         PointF arrowOrigin = new PointF(button.X + 7f * button.Width / 25f, bounds.Y + 10f * button.Height / 25f);
         float arrowSize = 6f * buttonSize / 25f;
@@ -451,7 +451,7 @@ internal partial struct CellPainter {
         arrowPath.AddLine(arrowOrigin, new PointF(arrowOrigin.X + 2f * arrowSize, arrowOrigin.Y));
         arrowPath.AddLine(new PointF(arrowOrigin.X + 2f * arrowSize, arrowOrigin.Y), new PointF(arrowOrigin.X + arrowSize, arrowOrigin.Y + arrowSize));
         arrowPath.AddLine(new PointF(arrowOrigin.X + arrowSize, arrowOrigin.Y + arrowSize), arrowOrigin);
-        context.__n5feceb66ffc86f38d952786c((Brush)new SolidBrush(Color.Black), arrowPath);
+        context.FillPath((Brush)new SolidBrush(Color.Black), arrowPath);
     }
 
     internal static void PaintArrowLine(Canvas context, ShapeNode node) {
@@ -479,7 +479,7 @@ internal partial struct CellPainter {
             else
                 target = point3;
 
-            context.__n5feceb66ffc86f38d952786c(pen, node.StartPoint, target);
+            context.DrawLine(pen, node.StartPoint, target);
         }
     }
 
@@ -510,9 +510,9 @@ internal partial struct CellPainter {
         if (cropLeft + cropRight + cropTop + cropBottom == 0d) {
             if (crop.acjs() || crop.acjw()) {
                 image = ToGrayscale(image, node);
-                context.__n5feceb66ffc86f38d952786c(image, node.apvh(), node.apvj(), node.apve(), node.apvg());
+                context.DrawImage(image, node.apvh(), node.apvj(), node.apve(), node.apvg());
             } else {
-                context.__n5feceb66ffc86f38d952786c(image, node.apvh(), node.apvj(), node.apve(), node.apvg());
+                context.DrawImage(image, node.apvh(), node.apvj(), node.apve(), node.apvg());
             }
         } else {
             context.__n5feceb66ffc86f38d952786c(image, new Rectangle((int)node.apvh(), (int)node.apvj(), (int)node.apve(), (int)node.apvg()), sourceX, sourceY, sourceWidth, sourceHeight, GraphicsUnit.Pixel);
@@ -573,7 +573,7 @@ internal partial struct CellPainter {
 
             if (stream.Length != 0L) {
                 Image image = Image.FromStream(stream);
-                context.__n5feceb66ffc86f38d952786c(image, node.apvh(), node.apvj(), node.apve(), node.apvg());
+                context.DrawImage(image, node.apvh(), node.apvj(), node.apve(), node.apvg());
 
                 if (image != null)
                     image.Dispose();

@@ -38,11 +38,11 @@ internal partial struct CellPainter {
          if (shape.arwl == 1 || shape.arwl == 4) {
             top.Y += (float)startInset;
             bottom.Y -= (float)endInset;
-            canvas.__n5feceb66ffc86f38d952786c(pen, top, bottom);
+            canvas.DrawLine(pen, top, bottom);
          } else {
             bottom.Y -= (float)startInset;
             top.Y += (float)endInset;
-            canvas.__n5feceb66ffc86f38d952786c(pen, bottom, top);
+            canvas.DrawLine(pen, bottom, top);
          }
 
          return;
@@ -54,11 +54,11 @@ internal partial struct CellPainter {
          if (shape.arwl == 1 || shape.arwl == 2) {
             left.X += (float)startInset;
             right.X -= (float)endInset;
-            canvas.__n5feceb66ffc86f38d952786c(pen, left, right);
+            canvas.DrawLine(pen, left, right);
          } else {
             right.X -= (float)startInset;
             left.X += (float)endInset;
-            canvas.__n5feceb66ffc86f38d952786c(pen, right, left);
+            canvas.DrawLine(pen, right, left);
          }
 
          return;
@@ -80,7 +80,7 @@ internal partial struct CellPainter {
             topLeft.Y += (float)startDy;
             bottomRight.X -= (float)endDx;
             bottomRight.Y -= (float)endDy;
-            canvas.__n5feceb66ffc86f38d952786c(pen, topLeft, bottomRight);
+            canvas.DrawLine(pen, topLeft, bottomRight);
             shape.arwt = topLeft;
             shape.pivot = bottomRight;
             break;
@@ -89,7 +89,7 @@ internal partial struct CellPainter {
             bottomLeft.Y -= (float)startDy;
             topRight.X -= (float)endDx;
             topRight.Y += (float)endDy;
-            canvas.__n5feceb66ffc86f38d952786c(pen, bottomLeft, topRight);
+            canvas.DrawLine(pen, bottomLeft, topRight);
             shape.arwt = bottomLeft;
             shape.pivot = topRight;
             break;
@@ -98,7 +98,7 @@ internal partial struct CellPainter {
             bottomRight.Y -= (float)startDy;
             topLeft.X += (float)endDx;
             topLeft.Y += (float)endDy;
-            canvas.__n5feceb66ffc86f38d952786c(pen, bottomRight, topLeft);
+            canvas.DrawLine(pen, bottomRight, topLeft);
             shape.arwt = bottomRight;
             shape.pivot = topLeft;
             break;
@@ -107,7 +107,7 @@ internal partial struct CellPainter {
             topRight.Y += (float)startDy;
             bottomLeft.X += (float)endDx;
             bottomLeft.Y -= (float)endDy;
-            canvas.__n5feceb66ffc86f38d952786c(pen, topRight, bottomLeft);
+            canvas.DrawLine(pen, topRight, bottomLeft);
             shape.arwt = topRight;
             shape.pivot = bottomLeft;
             break;
@@ -197,7 +197,7 @@ internal partial struct CellPainter {
       frame.AddLine(bounds.X, bounds.Bottom - 1f, bounds.Right, bounds.Bottom - 1f);
       frame.AddLine(bounds.Right, bounds.Bottom - 1f, bounds.Right, bounds.Y);
       frame.AddLine(bounds.Right, bounds.Y, bounds.Right - rightGap, bounds.Y);
-      canvas.__n5feceb66ffc86f38d952786c(pen, frame);
+      canvas.DrawPath(pen, frame);
       System.Drawing.RectangleF labelBounds = new System.Drawing.RectangleF(bounds.X + leftGap, bounds.Y - labelSize.Height / 2f, labelSize.Width, labelSize.Height);
       canvas.DrawString(shape.getLabel(), shape.getFont(), new System.Drawing.SolidBrush(System.Drawing.Color.Black), labelBounds);
    }
@@ -211,19 +211,19 @@ internal partial struct CellPainter {
       System.Drawing.Drawing2D.GraphicsPath shadow = new System.Drawing.Drawing2D.GraphicsPath();
       shadow.AddLine(bounds.X + 1f, bounds.Bottom - 1f, bounds.Right - 1f, bounds.Bottom - 1f);
       shadow.AddLine(bounds.Right - 1f, bounds.Y + 1f, bounds.Right - 1f, bounds.Bottom - 1f);
-      canvas.__n5feceb66ffc86f38d952786c(new System.Drawing.Pen(shadowColor), shadow);
+      canvas.DrawPath(new System.Drawing.Pen(shadowColor), shadow);
       System.Drawing.Drawing2D.GraphicsPath highlight = new System.Drawing.Drawing2D.GraphicsPath();
       highlight.AddLine(bounds.X, bounds.Y, bounds.Right, bounds.Y);
       highlight.AddLine(bounds.X, bounds.Y, bounds.X, bounds.Bottom);
-      canvas.__n5feceb66ffc86f38d952786c(new System.Drawing.Pen(highlightColor), highlight);
+      canvas.DrawPath(new System.Drawing.Pen(highlightColor), highlight);
       System.Drawing.Drawing2D.GraphicsPath outline = new System.Drawing.Drawing2D.GraphicsPath();
       outline.AddLine(bounds.X, bounds.Bottom, bounds.Right, bounds.Bottom);
       outline.AddLine(bounds.Right, bounds.Y, bounds.Right, bounds.Bottom);
-      canvas.__n5feceb66ffc86f38d952786c(new System.Drawing.Pen(darkColor), outline);
+      canvas.DrawPath(new System.Drawing.Pen(darkColor), outline);
       System.Drawing.RectangleF clip = canvas.ClipBounds();
-      canvas.__nd4735e3a265e16eee03f5971(shape.getBoundsRect());
+      canvas.SetClip(shape.getBoundsRect());
       GraphicsHelper.DrawTextInBounds(canvas, shape, shape.getBoundsRect(), shape.getLabel(), shape.getAlignment(), shape.getFont(), shape.getColor(), shape.getStartCap(), shape.getEndCap());
-      canvas.__nd4735e3a265e16eee03f5971(clip);
+      canvas.SetClip(clip);
    }
    internal static void DrawCheckBox(Canvas canvas, Shape shape) {
       System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(shape.arxk(), shape.getY(), shape.getWidth(), shape.getHeight());
@@ -235,7 +235,7 @@ internal partial struct CellPainter {
          System.Drawing.Drawing2D.GraphicsPath check = new System.Drawing.Drawing2D.GraphicsPath();
          check.AddLine(box.X + 3f, box.Y + 6f, box.X + 5f, box.Y + 8f);
          check.AddLine(box.X + 5f, box.Y + 8f, box.X + 7f, box.Y + 4f);
-         canvas.__n5feceb66ffc86f38d952786c(new System.Drawing.Pen(System.Drawing.Color.Black), check);
+         canvas.DrawPath(new System.Drawing.Pen(System.Drawing.Color.Black), check);
       } else if (shape.getTextStyle() == (SheetState2)2) {
          System.Drawing.Brush hatch = new System.Drawing.Drawing2D.HatchBrush(System.Drawing.Drawing2D.HatchStyle.Percent50, System.Drawing.Color.Black, System.Drawing.Color.White);
          canvas.__n6b86b273ff34fce19d6b804e(hatch, box.X, box.Y, box.Width, box.Height);
@@ -245,9 +245,9 @@ internal partial struct CellPainter {
       System.Drawing.SizeF textSize = canvas.MeasureString(shape.getLabel(), shape.getFont());
       System.Drawing.RectangleF textBounds = new System.Drawing.RectangleF(box.Right + 1f, bounds.Y + (bounds.Height - textSize.Height) / 2f, bounds.Right - box.Right - 1f, textSize.Height);
       System.Drawing.RectangleF clip = canvas.ClipBounds();
-      canvas.__nd4735e3a265e16eee03f5971(textBounds);
+      canvas.SetClip(textBounds);
       canvas.DrawString(shape.getLabel(), shape.getFont(), new System.Drawing.SolidBrush(shape.getColor()), textBounds.Location);
-      canvas.__nd4735e3a265e16eee03f5971(clip);
+      canvas.SetClip(clip);
    }
    internal static void DrawRadioButton(Canvas canvas, Shape shape) {
       System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(shape.arxk(), shape.getY(), shape.getWidth(), shape.getHeight());
@@ -255,19 +255,19 @@ internal partial struct CellPainter {
       float margin = 5f;
       float boxSize = 10f;
       System.Drawing.RectangleF box = new System.Drawing.RectangleF(bounds.X + margin, bounds.Y + (bounds.Height - boxSize) / 2f, boxSize, boxSize);
-      canvas.__n6b86b273ff34fce19d6b804e(new System.Drawing.Pen(System.Drawing.Color.Black), box.X, box.Y, box.Width, box.Height, 0f, 360f);
+      canvas.DrawArc(new System.Drawing.Pen(System.Drawing.Color.Black), box.X, box.Y, box.Width, box.Height, 0f, 360f);
       System.Drawing.Brush background = new System.Drawing.SolidBrush(System.Drawing.Color.White);
-      canvas.__n5feceb66ffc86f38d952786c(background, box.X + 1f, box.Y + 1f, box.Width - 2f, box.Height - 2f, -90f, 450f);
+      canvas.FillPie(background, box.X + 1f, box.Y + 1f, box.Width - 2f, box.Height - 2f, -90f, 450f);
       if (shape.getTextStyle() == (SheetState2)1) {
-         canvas.__n5feceb66ffc86f38d952786c(new System.Drawing.SolidBrush(System.Drawing.Color.Black), box.X + 2.5f, box.Y + 2.5f, boxSize / 2f, boxSize / 2f, 0f, 360f);
+         canvas.FillPie(new System.Drawing.SolidBrush(System.Drawing.Color.Black), box.X + 2.5f, box.Y + 2.5f, boxSize / 2f, boxSize / 2f, 0f, 360f);
       }
 
       System.Drawing.SizeF textSize = canvas.MeasureString(shape.getLabel(), shape.getFont());
       System.Drawing.RectangleF textBounds = new System.Drawing.RectangleF(box.Right + 1f, bounds.Y + (bounds.Height - textSize.Height) / 2f, bounds.Right - box.Right - 1f, textSize.Height);
       System.Drawing.RectangleF clip = canvas.ClipBounds();
-      canvas.__nd4735e3a265e16eee03f5971(textBounds);
+      canvas.SetClip(textBounds);
       canvas.DrawString(shape.getLabel(), shape.getFont(), new System.Drawing.SolidBrush(shape.getColor()), textBounds.Location);
-      canvas.__nd4735e3a265e16eee03f5971(clip);
+      canvas.SetClip(clip);
    }
    internal static void DrawScrollableList(Canvas canvas, Shape shape) {
       System.Drawing.RectangleF bounds = shape.getBoundsRect();
@@ -278,7 +278,7 @@ internal partial struct CellPainter {
       frame.AddLine(listBounds.X, listBounds.Y, listBounds.Right, listBounds.Y);
       frame.AddLine(listBounds.X, listBounds.Y, listBounds.X, listBounds.Bottom);
       frame.AddLine(listBounds.X, listBounds.Bottom, listBounds.Right, listBounds.Bottom);
-      canvas.__n5feceb66ffc86f38d952786c(new System.Drawing.Pen(System.Drawing.Color.Black), frame);
+      canvas.DrawPath(new System.Drawing.Pen(System.Drawing.Color.Black), frame);
       float rowHeight = canvas.MeasureString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 14), shape.getFont()).Height;
       float rowTop = bounds.Y + 1f;
       int index = shape.getIndex();
@@ -309,7 +309,7 @@ internal partial struct CellPainter {
       System.Drawing.Drawing2D.GraphicsPath upEdge = new System.Drawing.Drawing2D.GraphicsPath();
       upEdge.AddLine(upButton.Right, upButton.Y, upButton.Right, upButton.Bottom);
       upEdge.AddLine(upButton.Right - 1f, upButton.Bottom, upButton.Right, upButton.Bottom);
-      canvas.__n5feceb66ffc86f38d952786c(new System.Drawing.Pen(System.Drawing.Color.Black), upEdge);
+      canvas.DrawPath(new System.Drawing.Pen(System.Drawing.Color.Black), upEdge);
       canvas.__n6b86b273ff34fce19d6b804e(new System.Drawing.SolidBrush(System.Drawing.Color.Black), upButton.X + 5f, upButton.Y + 5f, 2f, 2f);
       System.Drawing.RectangleF downButton = new System.Drawing.RectangleF(scrollBar.X, scrollBar.Bottom - 11f, scrollBarWidth, 11f);
       DrawScrollButton(canvas, downButton);
@@ -331,7 +331,7 @@ internal partial struct CellPainter {
       edge.AddLine(button.Right - 1f, button.Bottom, button.Right, button.Bottom);
       edge.AddLine(button.Right - 1f, button.Bottom, button.Right - 1f, button.Bottom + 1f);
       edge.AddLine(button.X, button.Bottom + 1f, button.Right - 1f, button.Bottom + 1f);
-      canvas.__n5feceb66ffc86f38d952786c(new System.Drawing.Pen(System.Drawing.Color.Black), edge);
+      canvas.DrawPath(new System.Drawing.Pen(System.Drawing.Color.Black), edge);
    }
    internal static void DrawComboBox(Canvas canvas, Shape shape) {
       System.Drawing.RectangleF bounds = shape.getBoundsRect();
@@ -344,7 +344,7 @@ internal partial struct CellPainter {
          frame.AddLine(textArea.X, textArea.Y, textArea.Right, textArea.Y);
          frame.AddLine(textArea.X, textArea.Y, textArea.X, textArea.Bottom);
          frame.AddLine(textArea.X, textArea.Bottom, textArea.Right, textArea.Bottom);
-         canvas.__n5feceb66ffc86f38d952786c(new System.Drawing.Pen(System.Drawing.Color.Black), frame);
+         canvas.DrawPath(new System.Drawing.Pen(System.Drawing.Color.Black), frame);
          if (shape.getText() != null && shape.getText() != "") {
             System.Drawing.RectangleF textBounds = new System.Drawing.RectangleF(shape.arxk(), shape.getY(), shape.getWidth(), shape.getHeight());
             textBounds.X += 5f;
@@ -360,14 +360,14 @@ internal partial struct CellPainter {
       System.Drawing.Drawing2D.GraphicsPath edge = new System.Drawing.Drawing2D.GraphicsPath();
       edge.AddLine(button.Right, button.Y, button.Right, button.Bottom);
       edge.AddLine(button.Right, button.Bottom, button.X, button.Bottom);
-      canvas.__n5feceb66ffc86f38d952786c(new System.Drawing.Pen(System.Drawing.Color.Black), edge);
+      canvas.DrawPath(new System.Drawing.Pen(System.Drawing.Color.Black), edge);
       System.Drawing.PointF arrowOrigin = new System.Drawing.PointF(button.X + 7f * button.Width / 25f, bounds.Y + 10f * button.Height / 25f);
       float arrowSize = 6f * buttonWidth / 25f;
       System.Drawing.Drawing2D.GraphicsPath arrow = new System.Drawing.Drawing2D.GraphicsPath();
       arrow.AddLine(arrowOrigin, new System.Drawing.PointF(arrowOrigin.X + 2f * arrowSize, arrowOrigin.Y));
       arrow.AddLine(new System.Drawing.PointF(arrowOrigin.X + 2f * arrowSize, arrowOrigin.Y), new System.Drawing.PointF(arrowOrigin.X + arrowSize, arrowOrigin.Y + arrowSize));
       arrow.AddLine(new System.Drawing.PointF(arrowOrigin.X + arrowSize, arrowOrigin.Y + arrowSize), arrowOrigin);
-      canvas.__n5feceb66ffc86f38d952786c(new System.Drawing.SolidBrush(System.Drawing.Color.Black), arrow);
+      canvas.FillPath(new System.Drawing.SolidBrush(System.Drawing.Color.Black), arrow);
    }
    internal static void DrawArrowLine(Canvas canvas, Shape shape) {
       DrawBackground(canvas, shape);

@@ -601,7 +601,7 @@ internal class ChartData : CellSink2
                     stream.Seek(0L, SeekOrigin.Begin);
                     using (Image image = Image.FromStream(stream))
                     {
-                        GetHost().__n5feceb66ffc86f38d952786c(image, page.GetTopMargin(), page.GetLeftMargin(), page.GetWidth(), page.GetHeight());
+                        GetHost().DrawImage(image, page.GetTopMargin(), page.GetLeftMargin(), page.GetWidth(), page.GetHeight());
                     }
                 }
             }

@@ -144,8 +144,8 @@ internal partial struct ChartLayout3
 				DrawCurveSegments(context, ToPointArray(run), runPoint);
 			}
 		}
-		context.__n5feceb66ffc86f38d952786c(smoothingMode);
-		context.__n5feceb66ffc86f38d952786c(state);
+		context.SetSmoothingMode(smoothingMode);
+		context.Restore(state);
 	}
 
 	private static double AngleBetween(PointF first, PointF vertex, PointF last)
@@ -217,7 +217,7 @@ internal partial struct ChartLayout3
 			// The pen is created for this path and disposed after use. The caller keeps no
 			// reference to it.
 			Pen pen = dataPoint.aoux().__n6b86b273ff34fce19d6b804e(graphicsPath);
-			context.__n5feceb66ffc86f38d952786c(pen, graphicsPath);
+			context.DrawPath(pen, graphicsPath);
 			pen.Dispose();
 		}
 	}

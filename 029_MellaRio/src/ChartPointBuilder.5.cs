@@ -125,6 +125,6 @@ internal partial struct ChartPointBuilder {
 				num3++;
 			}
 		}
-		A_0.__n5feceb66ffc86f38d952786c(gstate);
+		A_0.Restore(gstate);
 	}
 }

@@ -180,7 +180,7 @@ internal partial struct ChartRenderer2
 			result.Add(info);
 		}
 
-		context.__n5feceb66ffc86f38d952786c(state);
+		context.Restore(state);
 		return result;
 	}
 
@@ -248,7 +248,7 @@ internal partial struct ChartRenderer2
 
 		using (Pen pen = LineStyleRenderer.CreatePen(point.vuk()))
 		{
-			context.__n5feceb66ffc86f38d952786c(pen, bounds);
+			context.DrawEllipse(pen, bounds);
 		}
 		bubbleWidth = bounds.Width;
 		return true;

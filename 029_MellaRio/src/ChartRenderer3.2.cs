@@ -87,7 +87,7 @@ internal class ChartRenderer3 : System.IDisposable {
         context.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.HighQuality);
         switch (direction) {
             case TrendDirection.Negative:
-                context.__n5feceb66ffc86f38d952786c(180f);
+                context.RotateTransform(180f);
                 context.TranslateTransform(0.0f, 0.0f);
                 context.__n6b86b273ff34fce19d6b804e(-1f, 1f);
                 context.TranslateTransform(0.0f, -height);
@@ -98,7 +98,7 @@ internal class ChartRenderer3 : System.IDisposable {
                 baseY = System.Math.Abs(plotHeight * values[values.Length - 1] / range) + 4f;
                 break;
             case TrendDirection.Mixed:
-                context.__n5feceb66ffc86f38d952786c(180f);
+                context.RotateTransform(180f);
                 context.TranslateTransform(0.0f, 0.0f);
                 context.__n6b86b273ff34fce19d6b804e(-1f, 1f);
                 context.TranslateTransform(0.0f, -height);

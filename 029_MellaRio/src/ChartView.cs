@@ -655,7 +655,7 @@ internal class ChartView : IRecordReader
                     Image image = Image.FromStream(ms);
                     try
                     {
-                        this.GetRenderContext().__n5feceb66ffc86f38d952786c(image, childView.OffsetX(), childView.GetSpacing(), childView.Width, childView.get_Height());
+                        this.GetRenderContext().DrawImage(image, childView.OffsetX(), childView.GetSpacing(), childView.Width, childView.get_Height());
                     }
                     finally { if (image != null) image.Dispose(); }
                 }

@@ -49,6 +49,6 @@ internal class CrossedBoxShape : ShapeRenderer3
         // back.
         base.RenderContent();
 
-        Target.__n5feceb66ffc86f38d952786c(smo);
+        Target.SetSmoothingMode(smo);
     }
 }

@@ -229,15 +229,15 @@ internal class CurvedShape2 : ShapeRenderer7
             if (!Shape.aosj().absu())
             {
                 Brush brush = CapRenderer.CreatePathBrush(Shape.aosj(), paths[index]);
-                Canvas.__n5feceb66ffc86f38d952786c(brush, paths[index]);
+                Canvas.FillPath(brush, paths[index]);
             }
             if (!Shape.aosk().aihl())
             {
-                Canvas.__n5feceb66ffc86f38d952786c(pen, paths[index]);
+                Canvas.DrawPath(pen, paths[index]);
             }
         }
         base.DrawLabel();
-        Canvas.__n5feceb66ffc86f38d952786c(previousMode);
+        Canvas.SetSmoothingMode(previousMode);
     }
 
 }

@@ -508,7 +508,7 @@ internal class DiagramShape : ElementBase
 					Image image = Image.FromStream(memoryStream);
 					RectangleF srcRect = new RectangleF(0f, 0f, image.Width, image.Height);
 					RectangleF destRect = child.Bounds();
-					context.__n5feceb66ffc86f38d952786c(image, destRect, srcRect, GraphicsUnit.Pixel);
+					context.DrawImage(image, destRect, srcRect, GraphicsUnit.Pixel);
 					memoryStream.Close();
 					image.Dispose();
 				}

@@ -106,6 +106,6 @@ internal class DialRenderer : ShapeRenderer2
         }
 
         base.RenderItem();
-        Canvas.__n5feceb66ffc86f38d952786c(oldMode);
+        Canvas.SetSmoothingMode(oldMode);
     }
 }

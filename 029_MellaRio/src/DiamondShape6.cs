@@ -30,7 +30,7 @@ internal class DiamondShape6 : ShapeRenderer4
         float scale;
         RectangleF textBounds;
         float offset;
-        Canvas.Reset();
+        Canvas.ResetTransform();
         // Text box is 47% by 60% of the shape, roughly the largest rectangle that stays inside the
         // diamond once shifted by 26% and 20% below.
         textBounds = new RectangleF(Shape.getBoundsRect().X, Shape.getBoundsRect().Y, Shape.getBoundsRect().Width * 0.47f, Shape.getBoundsRect().Height * 0.6f);

@@ -19,15 +19,15 @@ internal class FlipAwareShape : ShapeRenderer3
                 // Mode 2 mirrors vertically across the draw height, mode 3 mirrors both ways, and
                 // mode 4 mirrors horizontally across the width.
                 Matrix c = new Matrix(1, 0, 0, -1, 0, Shape.ResolveDrawBounds().Height);
-                Target.ApplyTransform(c);
+                Target.MultiplyTransform(c);
                 break;
             case 3:
                 Matrix m = new Matrix(-1, 0, 0, -1, Shape.ResolveDrawBounds().Width, Shape.ResolveDrawBounds().Height);
-                Target.ApplyTransform(m);
+                Target.MultiplyTransform(m);
                 break;
             case 4:
                 Matrix myMatrix = new Matrix(-1, 0, 0, 1, Shape.ResolveDrawBounds().Width, 0);
-                Target.ApplyTransform(myMatrix);
+                Target.MultiplyTransform(myMatrix);
                 break;
             default:
                 break;

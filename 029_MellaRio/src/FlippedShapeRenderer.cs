@@ -152,7 +152,7 @@ internal class FlippedShapeRenderer : ShapeRenderer7
 			if (!Shape.aosj().absu())
 			{
 				graphicsPath.AddRectangle(bounds);
-				Canvas.__n5feceb66ffc86f38d952786c(brush, graphicsPath);
+				Canvas.FillPath(brush, graphicsPath);
 			}
 			// The three leader segments run from point 1 to 2 to 3 to 4, all with the same offset
 			// as the box.

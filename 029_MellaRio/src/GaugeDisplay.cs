@@ -37,7 +37,7 @@ internal class GaugeDisplay : ShapeRenderer2
 		int width = Convert.ToInt32(Item.GetWidth());
 		int height = Convert.ToInt32(Item.GetHeight());
 		RectangleF bounds = new RectangleF(left, top, width, height);
-		Canvas.Reset();
+		Canvas.SmoothingMode();
 		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		int adjust1 = 0;
 		int adjust2 = 0;

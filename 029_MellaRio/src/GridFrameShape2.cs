@@ -41,6 +41,6 @@ class GridFrameShape2 : ShapeRenderer4
 		}
 		// Content is drawn after the fill and outline so that it stays on top of them.
 		base.RenderContent();
-		base.Canvas.__n5feceb66ffc86f38d952786c(smoothingMode);
+		base.Canvas.SetSmoothingMode(smoothingMode);
 	}
 }

@@ -407,7 +407,7 @@ internal partial struct LabelLayout
             {
                 graphicsPath.AddLine(bounds.X + num3, bounds.Bottom + num4, bounds.Right + num4, bounds.Bottom + num4);
             }
-            canvas.__n5feceb66ffc86f38d952786c(pen, graphicsPath);
+            canvas.DrawPath(pen, graphicsPath);
         }
         finally
         {

@@ -74,6 +74,6 @@ internal partial struct LabelLayout
         }
         GraphicsPath path = new GraphicsPath();
         path.AddCurve(tfArray);
-        graph.__n5feceb66ffc86f38d952786c(arcPen, path);
+        graph.DrawPath(arcPen, path);
     }
 }

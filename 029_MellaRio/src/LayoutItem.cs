@@ -471,7 +471,7 @@ internal class LayoutItem : ElementBase {
                     if (target.Y <= 2f) {
                         target.Y = 2f;
                     }
-                    renderContext.__n5feceb66ffc86f38d952786c(image, target, source, GraphicsUnit.Pixel);
+                    renderContext.DrawImage(image, target, source, GraphicsUnit.Pixel);
                     // The stream and image are released only after the draw call. If that call
                     // throws, they are not released.
                     stream.Close();

@@ -307,14 +307,14 @@ internal class FlippedShapeRenderer3 : ShapeRenderer7
 			if (!Shape.aosj().absu())
 			{
 				System.Drawing.Brush brush = CapRenderer.CreatePathBrush(Shape.aosj(), graphicsPaths[i]);
-				Canvas.__n5feceb66ffc86f38d952786c(brush, graphicsPaths[i]);
+				Canvas.FillPath(brush, graphicsPaths[i]);
 			}
 			if (!Shape.aosk().aihl())
 			{
-				Canvas.__n5feceb66ffc86f38d952786c(pen, graphicsPaths[i]);
+				Canvas.DrawPath(pen, graphicsPaths[i]);
 			}
 		}
 		base.DrawLabel();
-		Canvas.__n5feceb66ffc86f38d952786c(smoothingMode);
+		Canvas.SetSmoothingMode(smoothingMode);
 	}
 }

@@ -351,6 +351,6 @@ internal partial struct PieChartRenderer2
         // The translation is the final offset of the centre, and it is applied to the canvas for
         // whatever is drawn next.
         matrix.Translate((float)((double)pointF.X - num2), (float)((double)pointF.Y - num3));
-        canvas.ApplyTransform(matrix);
+        canvas.MultiplyTransform(matrix);
     }
 }

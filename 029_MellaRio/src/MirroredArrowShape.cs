@@ -134,7 +134,7 @@ internal class MirroredArrowShape : ShapeRenderer3
 		if (!Shape.LayoutHandler().abqf())
 		{
 			graphicsPath.AddRectangle(bounds);
-			Target.__n5feceb66ffc86f38d952786c(brush, graphicsPath);
+			Target.FillPath(brush, graphicsPath);
 		}
 		Target.__n6b86b273ff34fce19d6b804e(pen, offsetX + x1 + shiftX, offsetY + y1 + shiftY, offsetX + x2 + shiftX, offsetY + y2 + shiftY);
 		Target.__n6b86b273ff34fce19d6b804e(pen, offsetX + x2 + shiftX, offsetY + y2 + shiftY, offsetX + x3 + shiftX, offsetY + y3 + shiftY);

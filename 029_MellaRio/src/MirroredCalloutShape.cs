@@ -22,21 +22,21 @@ internal class MirroredCalloutShape : ShapeRenderer3
 			// Scaling x by -1 and translating by the width keeps the mirrored box in the same
 			// place instead of moving it to negative x.
 			matrix = new Matrix(-1f, 0f, 0f, 1f, this.Shape.ResolveDrawBounds().Width, 0f);
-			this.Target.ApplyTransform(matrix);
+			this.Target.MultiplyTransform(matrix);
 			break;
 		}
 		case 2:
 		{
 			Matrix matrix;
 			matrix = new Matrix(1f, 0f, 0f, -1f, 0f, this.Shape.ResolveDrawBounds().Height);
-			this.Target.ApplyTransform(matrix);
+			this.Target.MultiplyTransform(matrix);
 			break;
 		}
 		case 3:
 		{
 			Matrix matrix;
 			matrix = new Matrix(-1f, 0f, 0f, -1f, this.Shape.ResolveDrawBounds().Width, this.Shape.ResolveDrawBounds().Height);
-			this.Target.ApplyTransform(matrix);
+			this.Target.MultiplyTransform(matrix);
 			break;
 		}
 		}

@@ -103,7 +103,7 @@ internal class MirroredShape : ShapeBase
         if (!ShapeContext.acxn().auba())
         {
             path.AddRectangle(recTF);
-            Canvas.__n5feceb66ffc86f38d952786c(brush, path);
+            Canvas.FillPath(brush, path);
         }
         Canvas.__n6b86b273ff34fce19d6b804e(pen, x + startX + offsetLeft, y + startY + offsetTop, x + endX + offsetLeft, y + endY + offsetTop);
         RenderContent();

@@ -597,13 +597,13 @@ internal class BatteryShape : ShapeRenderer3
 		{
 			Target.__n6b86b273ff34fce19d6b804e(brush, rectangleF);
 			Target.__n6b86b273ff34fce19d6b804e(brush, rectangleF2);
-			Target.__n5feceb66ffc86f38d952786c(brush, graphicsPath);
+			Target.FillPath(brush, graphicsPath);
 		}
 		if (!Shape.PaddingCalc.aiey())
 		{
 			Target.__nd4735e3a265e16eee03f5971(pen, num, num2 + num9, num15, num10);
 			Target.__nd4735e3a265e16eee03f5971(pen, num + 0.06444f * num14, num2 + num9, width, num10);
-			Target.__n5feceb66ffc86f38d952786c(pen, graphicsPath);
+			Target.DrawPath(pen, graphicsPath);
 		}
 		base.RenderContent();
 	}

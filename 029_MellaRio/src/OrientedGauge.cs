@@ -124,7 +124,7 @@ internal class OrientedGauge : ShapeRenderer3
         if (!Shape.LayoutHandler().abqf())
         {
             fillPath.AddRectangle(rectangleF);
-            Target.__n5feceb66ffc86f38d952786c(brush, fillPath);
+            Target.FillPath(brush, fillPath);
         }
 
         // First the leader from (x1,y1) to (x2,y2), then a full-height vertical line at x1, both

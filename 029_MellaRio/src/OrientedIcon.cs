@@ -31,15 +31,15 @@ internal class OrientedIcon : ShapeRenderer3
 				// The Height translation keeps the flipped drawing inside the shape's bounds;
 				// without it a scale of -1 would move it above the origin.
 				matrix = new Matrix(1f, 0f, 0f, -1f, 0f, this.Shape.ResolveDrawBounds().Height);
-				this.Target.ApplyTransform(matrix);
+				this.Target.MultiplyTransform(matrix);
 				break;
 			case 3:
 				matrix = new Matrix(-1f, 0f, 0f, -1f, this.Shape.ResolveDrawBounds().Width, this.Shape.ResolveDrawBounds().Height);
-				this.Target.ApplyTransform(matrix);
+				this.Target.MultiplyTransform(matrix);
 				break;
 			case 4:
 				matrix = new Matrix(-1f, 0f, 0f, 1f, this.Shape.ResolveDrawBounds().Width, 0f);
-				this.Target.ApplyTransform(matrix);
+				this.Target.MultiplyTransform(matrix);
 				break;
 			default:
 				break;

@@ -15,19 +15,19 @@ internal class OrientedShape : ShapeRenderer3
             case ShapeFlip.Both:
                 {
                     Matrix flipBoth = new Matrix(-1f, 0f, 0f, -1f, this.Shape.ResolveDrawBounds().Width, this.Shape.ResolveDrawBounds().Height);
-                    this.Target.ApplyTransform(flipBoth);
+                    this.Target.MultiplyTransform(flipBoth);
                     return;
                 }
             case ShapeFlip.Vertical:
                 {
                     Matrix flipVertical = new Matrix(1f, 0f, 0f, -1f, 0f, this.Shape.ResolveDrawBounds().Height);
-                    this.Target.ApplyTransform(flipVertical);
+                    this.Target.MultiplyTransform(flipVertical);
                     return;
                 }
             case ShapeFlip.Horizontal:
                 {
                     Matrix matrix = new Matrix(-1f, 0f, 0f, 1f, this.Shape.ResolveDrawBounds().Width, 0f);
-                    this.Target.ApplyTransform(matrix);
+                    this.Target.MultiplyTransform(matrix);
                     return;
                 }
         }
@@ -431,12 +431,12 @@ internal class OrientedShape : ShapeRenderer3
         // counter-shift by the same amount.
         if (this.Shape.Flip == ShapeFlip.Vertical)
         {
-            this.Target.ApplyTransform(new Matrix(-1f, 0f, 0f, -1f, this.Shape.ResolveDrawBounds().Width + textBounds.X - this.Shape.OffsetX(), this.Shape.ResolveDrawBounds().Height));
+            this.Target.MultiplyTransform(new Matrix(-1f, 0f, 0f, -1f, this.Shape.ResolveDrawBounds().Width + textBounds.X - this.Shape.OffsetX(), this.Shape.ResolveDrawBounds().Height));
         }
         if (this.Shape.Flip == ShapeFlip.Horizontal)
         {
             Matrix matrix = new Matrix(1f, 0f, 0f, 1f, -textBounds.X + this.Shape.OffsetX(), 0f);
-            this.Target.ApplyTransform(matrix);
+            this.Target.MultiplyTransform(matrix);
         }
 
         GeometryHelper3.DrawText(this.Target, this.Shape, drawBounds, this.Shape.Text(), this.Shape.Orientation(), this.Shape.Font(), this.Shape.Color(), this.Shape.Alignment(), this.Shape.VerticalAlignment());

@@ -20,7 +20,7 @@ internal class OrientedShape3 : ShapeRenderer3
 			// Mode 3 mirrors both axes; translating by the full width and height keeps the
 			// mirrored drawing inside the same bounds.
 			Matrix matrix = new Matrix(-1f, 0f, 0f, -1f, Shape.ResolveDrawBounds().Width, Shape.ResolveDrawBounds().Height);
-			Target.ApplyTransform(matrix);
+			Target.MultiplyTransform(matrix);
 			break;
 		}
 		case 2:
@@ -28,13 +28,13 @@ internal class OrientedShape3 : ShapeRenderer3
 			RectangleF drawBounds = Shape.ResolveDrawBounds();
 			// Mode 2 mirrors vertically only, so only the height is added back.
 			Matrix matrix2 = new Matrix(1f, 0f, 0f, -1f, 0f, drawBounds.Height);
-			Target.ApplyTransform(matrix2);
+			Target.MultiplyTransform(matrix2);
 			break;
 		}
 		case 4:
 		{
 			Matrix matrix3 = new Matrix(-1f, 0f, 0f, 1f, Shape.ResolveDrawBounds().Width, 0f);
-			Target.ApplyTransform(matrix3);
+			Target.MultiplyTransform(matrix3);
 			break;
 		}
 		}

@@ -52,7 +52,7 @@ internal class OutlineShape : ShapeRenderer4
     {
         // Clears any transform left by the outline drawing so text is placed in untransformed
         // coordinates.
-        Canvas.Reset();
+        Canvas.ResetTransform();
         RectangleF textRectF = Shape.getBoundsRect();
         if (!Shape.getLine().isEmpty())
         {

@@ -46,7 +46,7 @@ internal class OutlinedTextStyle : TextEffectBase
         {
             System.Drawing.Pen pen = new System.Drawing.Pen(outlineColor, (float)pen_width);
             pen.LineJoin = System.Drawing.Drawing2D.LineJoin.Round;
-            canvas.__n5feceb66ffc86f38d952786c(pen, path);
+            canvas.DrawPath(pen, path);
         }
 
         // The fill goes on after the strokes, so it covers their inner half and only the outer
@@ -54,11 +54,11 @@ internal class OutlinedTextStyle : TextEffectBase
         if (useSolidFill)
         {
             System.Drawing.Brush solidBrush = new System.Drawing.SolidBrush(fillColor);
-            canvas.__n5feceb66ffc86f38d952786c(solidBrush, path);
+            canvas.FillPath(solidBrush, path);
         }
         else
         {
-            canvas.__n5feceb66ffc86f38d952786c(fillBrush, path);
+            canvas.FillPath(fillBrush, path);
         }
         return true;
     }
@@ -72,17 +72,17 @@ internal class OutlinedTextStyle : TextEffectBase
         {
             System.Drawing.Pen pen = new System.Drawing.Pen(outlineColor, (float)pen_width);
             pen.LineJoin = System.Drawing.Drawing2D.LineJoin.Round;
-            canvas.__n5feceb66ffc86f38d952786c(pen, path);
+            canvas.DrawPath(pen, path);
         }
 
         if (useSolidFill)
         {
             System.Drawing.Brush solidBrush = new System.Drawing.SolidBrush(fillColor);
-            canvas.__n5feceb66ffc86f38d952786c(solidBrush, path);
+            canvas.FillPath(solidBrush, path);
         }
         else
         {
-            canvas.__n5feceb66ffc86f38d952786c(fillBrush, path);
+            canvas.FillPath(fillBrush, path);
         }
         return true;
     }

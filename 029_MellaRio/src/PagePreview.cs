@@ -779,7 +779,7 @@ internal class PagePreview : IRecordReader
 				strEmf.Seek(0L, SeekOrigin.Begin);
 				using (Image emfImage = Image.FromStream(strEmf))
 				{
-					Canvas.__n5feceb66ffc86f38d952786c(emfImage, bg.OffsetX, bg.OffsetY, bg.Width, bg.Height);
+					Canvas.DrawImage(emfImage, bg.OffsetX, bg.OffsetY, bg.Width, bg.Height);
 				}
 			}
 		}

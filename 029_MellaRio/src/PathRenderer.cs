@@ -131,14 +131,14 @@ internal class PathRenderer : ShapeRenderer7
 		{
 			if (!Shape.aosj().absu())
 			{
-				Canvas.__n5feceb66ffc86f38d952786c(brush, array[index]);
+				Canvas.FillPath(brush, array[index]);
 			}
 			if (!Shape.aosk().aihl())
 			{
-				Canvas.__n5feceb66ffc86f38d952786c(pen, array[index]);
+				Canvas.DrawPath(pen, array[index]);
 			}
 		}
 		base.DrawLabel();
-		Canvas.__n5feceb66ffc86f38d952786c(previousMode);
+		Canvas.SetSmoothingMode(previousMode);
 	}
 }

@@ -882,7 +882,7 @@ internal class PieChart : IDisposable
      GraphicsPath path = new GraphicsPath();
      pen = line.CreatePenForPath(path);
      path.AddLine(from, to);
-     canvas.__n5feceb66ffc86f38d952786c(pen, path);
+     canvas.DrawPath(pen, path);
      path.Dispose();
     }
     break;
@@ -917,7 +917,7 @@ internal class PieChart : IDisposable
   GraphicsPath leader = new GraphicsPath();
   leader.AddLine(edge, elbow);
   leader.AddLine(elbow, anchor);
-  canvas.__n5feceb66ffc86f38d952786c(pen, leader);
+  canvas.DrawPath(pen, leader);
   leader.Dispose();
   return true;
  }

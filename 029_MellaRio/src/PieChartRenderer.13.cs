@@ -444,6 +444,6 @@ internal partial struct PieChartRenderer
 		// Only the difference between the shifted centre and the original centre is translated, so
 		// explosion 0 gives an identity shift.
 		transform.Translate((float)(pt.X - centerX), (float)(pt.Y - centerY));
-		context.ApplyTransform(transform);
+		context.MultiplyTransform(transform);
 	}
 }

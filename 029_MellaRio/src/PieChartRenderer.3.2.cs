@@ -115,7 +115,7 @@ internal partial struct PieChartRenderer {
             RectangleF brushBounds = GetWidenedPieBounds(mainBounds, (float)startAngle, (float)sweepAngle);
             brush = BrushFactory2.CreateBrush(point.vuj(), brushBounds);
          }
-         context.__n5feceb66ffc86f38d952786c(brush, path);
+         context.FillPath(brush, path);
          if (brush != null) {
             brush.Dispose();
          }
@@ -172,7 +172,7 @@ internal partial struct PieChartRenderer {
          } else {
             path.AddPie(mainBounds.X, mainBounds.Y, mainBounds.Width, mainBounds.Height, (float)startAngle, (float)sweepAngle);
          }
-         context.__n5feceb66ffc86f38d952786c(pen, path);
+         context.DrawPath(pen, path);
          if (point.__n785f3ec7eb32f30b90cd0fcf() > 0f) {
             context.__n4e07408562bedb8b60ce05c1();
          }
@@ -212,7 +212,7 @@ internal partial struct PieChartRenderer {
          RectangleF brushBounds = GetWidenedPieBounds(secondaryBounds, (float)startAngle, (float)sweepAngle);
          Brush brush = BrushFactory2.CreateBrush(point.vuj(), brushBounds);
          try {
-            context.__n5feceb66ffc86f38d952786c(brush, path);
+            context.FillPath(brush, path);
          } finally {
             if (brush != null) {
                ((IDisposable)brush).Dispose();
@@ -256,7 +256,7 @@ internal partial struct PieChartRenderer {
             } else {
                path.AddArc(secondaryBounds, (float)startAngle, (float)sweepAngle);
             }
-            context.__n5feceb66ffc86f38d952786c(pen, path);
+            context.DrawPath(pen, path);
             if (point.__n785f3ec7eb32f30b90cd0fcf() > 0f) {
                context.__n4e07408562bedb8b60ce05c1();
             }

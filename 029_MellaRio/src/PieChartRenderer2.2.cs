@@ -55,14 +55,14 @@ internal partial struct PieChartRenderer2
             RectangleF pieBounds = GetPieBounds(sliceRect, (double)(float)startAngle, (double)(float)sweepAngle);
             using (Brush brush = BrushFactory3.CreateBrush(point.PageSetup(), pieBounds))
             {
-                canvas.__n5feceb66ffc86f38d952786c(brush, slicePath);
+                canvas.FillPath(brush, slicePath);
             }
 
             piePath.AddPath(slicePath, false);
             slicePaths.Add(slicePath);
             using (Pen pen = LineStyleRenderer.CreateDashedPen(point.CommandQueue()))
             {
-                canvas.__n5feceb66ffc86f38d952786c(pen, slicePath);
+                canvas.DrawPath(pen, slicePath);
             }
 
             startAngle += sweepAngle;

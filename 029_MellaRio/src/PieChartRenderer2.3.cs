@@ -153,7 +153,7 @@ internal partial struct PieChartRenderer2
             {
                 brush = new SolidBrush(color);
             }
-            canvas.__n5feceb66ffc86f38d952786c(brush, path);
+            canvas.FillPath(brush, path);
             if (brush != null)
             {
                 brush.Dispose();
@@ -226,7 +226,7 @@ internal partial struct PieChartRenderer2
             {
                 path.AddPie(primaryBounds.X, primaryBounds.Y, primaryBounds.Width, primaryBounds.Height, (float)startAngle, (float)sweepAngle);
             }
-            canvas.__n5feceb66ffc86f38d952786c(pen, path);
+            canvas.DrawPath(pen, path);
             if (shape.GetCachedHeight() > 0f)
             {
                 canvas.__n4e07408562bedb8b60ce05c1();
@@ -275,7 +275,7 @@ internal partial struct PieChartRenderer2
             RectangleF brushBounds = GetPieBounds(secondaryBounds, (float)startAngle, (float)sweepAngle);
             using (Brush brush = BrushFactory3.CreateBrush(shape.PageSetup(), brushBounds))
             {
-                canvas.__n5feceb66ffc86f38d952786c(brush, path);
+                canvas.FillPath(brush, path);
             }
             if (shape.GetCachedHeight() > 0f)
             {
@@ -324,7 +324,7 @@ internal partial struct PieChartRenderer2
                 {
                     path.AddPie(secondaryBounds.X, secondaryBounds.Y, secondaryBounds.Width, secondaryBounds.Height, (float)startAngle, (float)sweepAngle);
                 }
-                canvas.__n5feceb66ffc86f38d952786c(pen, path);
+                canvas.DrawPath(pen, path);
                 if (shape.GetCachedHeight() > 0f)
                 {
                     canvas.__n4e07408562bedb8b60ce05c1();

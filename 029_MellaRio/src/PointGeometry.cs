@@ -98,7 +98,7 @@ internal struct PointGeometry
                 topLeft.Y += (float)startDy;
                 bottomRight.X -= (float)endDx;
                 bottomRight.Y -= (float)endDy;
-                canvas.__n5feceb66ffc86f38d952786c(pen, topLeft, bottomRight);
+                canvas.DrawLine(pen, topLeft, bottomRight);
                 style.aori = topLeft;
                 style.endPoint = bottomRight;
                 return;
@@ -109,7 +109,7 @@ internal struct PointGeometry
                 bottomLeft.Y -= (float)startDy;
                 topRight.X -= (float)endDx;
                 topRight.Y += (float)endDy;
-                canvas.__n5feceb66ffc86f38d952786c(pen, bottomLeft, topRight);
+                canvas.DrawLine(pen, bottomLeft, topRight);
                 style.aori = bottomLeft;
                 style.endPoint = topRight;
                 return;
@@ -120,7 +120,7 @@ internal struct PointGeometry
                 bottomRight.Y -= (float)startDy;
                 topLeft.X += (float)endDx;
                 topLeft.Y += (float)endDy;
-                canvas.__n5feceb66ffc86f38d952786c(pen, bottomRight, topLeft);
+                canvas.DrawLine(pen, bottomRight, topLeft);
                 style.aori = bottomRight;
                 style.endPoint = topLeft;
                 return;
@@ -129,7 +129,7 @@ internal struct PointGeometry
             topRight.Y += (float)startDy;
             bottomLeft.X += (float)endDx;
             bottomLeft.Y -= (float)endDy;
-            canvas.__n5feceb66ffc86f38d952786c(pen, topRight, bottomLeft);
+            canvas.DrawLine(pen, topRight, bottomLeft);
             style.aori = topRight;
             style.endPoint = bottomLeft;
             return;
@@ -144,12 +144,12 @@ internal struct PointGeometry
             {
                 start.Y += (float)startOffset;
                 end.Y -= (float)endOffset;
-                canvas.__n5feceb66ffc86f38d952786c(pen, start, end);
+                canvas.DrawLine(pen, start, end);
                 return;
             }
             end.Y -= (float)startOffset;
             start.Y += (float)endOffset;
-            canvas.__n5feceb66ffc86f38d952786c(pen, end, start);
+            canvas.DrawLine(pen, end, start);
             return;
         }
         start = new System.Drawing.PointF(style.aosf(), style.aosg());
@@ -158,12 +158,12 @@ internal struct PointGeometry
         {
             start.X += (float)startOffset;
             end.X -= (float)endOffset;
-            canvas.__n5feceb66ffc86f38d952786c(pen, start, end);
+            canvas.DrawLine(pen, start, end);
             return;
         }
         end.X -= (float)startOffset;
         start.X += (float)endOffset;
-        canvas.__n5feceb66ffc86f38d952786c(pen, end, start);
+        canvas.DrawLine(pen, end, start);
     }
 
     /// <summary>
@@ -230,7 +230,7 @@ internal struct PointGeometry
                 topLeft.Y += (float)startDy;
                 bottomRight.X -= (float)endDx;
                 bottomRight.Y -= (float)endDy;
-                canvas.__n5feceb66ffc86f38d952786c(pen, topLeft, bottomRight);
+                canvas.DrawLine(pen, topLeft, bottomRight);
                 style.aori = topLeft;
                 style.endPoint = bottomRight;
                 return;
@@ -241,7 +241,7 @@ internal struct PointGeometry
                 bottomLeft.Y -= (float)startDy;
                 topRight.X -= (float)endDx;
                 topRight.Y += (float)endDy;
-                canvas.__n5feceb66ffc86f38d952786c(pen, bottomLeft, topRight);
+                canvas.DrawLine(pen, bottomLeft, topRight);
                 style.aori = bottomLeft;
                 style.endPoint = topRight;
                 return;
@@ -252,7 +252,7 @@ internal struct PointGeometry
                 bottomRight.Y -= (float)startDy;
                 topLeft.X += (float)endDx;
                 topLeft.Y += (float)endDy;
-                canvas.__n5feceb66ffc86f38d952786c(pen, bottomRight, topLeft);
+                canvas.DrawLine(pen, bottomRight, topLeft);
                 style.aori = bottomRight;
                 style.endPoint = topLeft;
                 return;
@@ -261,7 +261,7 @@ internal struct PointGeometry
             topRight.Y += (float)startDy;
             bottomLeft.X += (float)endDx;
             bottomLeft.Y -= (float)endDy;
-            canvas.__n5feceb66ffc86f38d952786c(pen, topRight, bottomLeft);
+            canvas.DrawLine(pen, topRight, bottomLeft);
             style.aori = topRight;
             style.endPoint = bottomLeft;
             return;
@@ -276,12 +276,12 @@ internal struct PointGeometry
             {
                 start.Y += (float)startOffset;
                 end.Y -= (float)endOffset;
-                canvas.__n5feceb66ffc86f38d952786c(pen, start, end);
+                canvas.DrawLine(pen, start, end);
                 return;
             }
             end.Y -= (float)startOffset;
             start.Y += (float)endOffset;
-            canvas.__n5feceb66ffc86f38d952786c(pen, end, start);
+            canvas.DrawLine(pen, end, start);
             return;
         }
         start = new System.Drawing.PointF(style.aosf(), style.aosg());
@@ -290,12 +290,12 @@ internal struct PointGeometry
         {
             start.X += (float)startOffset;
             end.X -= (float)endOffset;
-            canvas.__n5feceb66ffc86f38d952786c(pen, start, end);
+            canvas.DrawLine(pen, start, end);
             return;
         }
         end.X -= (float)startOffset;
         start.X += (float)endOffset;
-        canvas.__n5feceb66ffc86f38d952786c(pen, end, start);
+        canvas.DrawLine(pen, end, start);
     }
 
     /// <summary>
@@ -336,7 +336,7 @@ internal struct PointGeometry
         System.Drawing.RectangleF bounds = style.aosi();
         if (style.aosh() == 0)
         {
-            canvas.__n5feceb66ffc86f38d952786c(0.01f);
+            canvas.RotateTransform(0.01f);
         }
         else if ((object)canvas is EmfExporter)
         {
@@ -459,7 +459,7 @@ internal struct PointGeometry
         float leftGap = 8f;
         float rightGap = 8f;
         System.Drawing.Pen pen = new System.Drawing.Pen(System.Drawing.Color.Black);
-        System.Drawing.SizeF textSize = canvas.__n5feceb66ffc86f38d952786c(style.aosw(), style.aosl());
+        System.Drawing.SizeF textSize = canvas.MeasureString(style.aosw(), style.aosl());
         System.Drawing.RectangleF frame = new System.Drawing.RectangleF(style.aosf(), style.aosg(), style.aosb(), style.aosd());
         if (textSize.Width + leftGap + rightGap > style.aosb())
         {
@@ -475,9 +475,9 @@ internal struct PointGeometry
         graphicsPath.AddLine(frame.X, frame.Bottom - 1f, frame.Right, frame.Bottom - 1f);
         graphicsPath.AddLine(frame.Right, frame.Bottom - 1f, frame.Right, frame.Y);
         graphicsPath.AddLine(frame.Right, frame.Y, frame.Right - rightGap, frame.Y);
-        canvas.__n5feceb66ffc86f38d952786c(pen, graphicsPath);
+        canvas.DrawPath(pen, graphicsPath);
         System.Drawing.RectangleF captionRectangle = new System.Drawing.RectangleF(frame.X + leftGap, frame.Y - textSize.Height / 2f, textSize.Width, textSize.Height);
-        canvas.__n5feceb66ffc86f38d952786c(style.aosw(), style.aosl(), new System.Drawing.SolidBrush(System.Drawing.Color.Black), captionRectangle);
+        canvas.DrawString(style.aosw(), style.aosl(), new System.Drawing.SolidBrush(System.Drawing.Color.Black), captionRectangle);
     }
 
     /// <summary>
@@ -494,20 +494,20 @@ internal struct PointGeometry
         System.Drawing.Drawing2D.GraphicsPath graphicsPath = new System.Drawing.Drawing2D.GraphicsPath();
         graphicsPath.AddLine(bounds.X + 1f, bounds.Bottom - 1f, bounds.Right - 1f, bounds.Bottom - 1f);
         graphicsPath.AddLine(bounds.Right - 1f, bounds.Y + 1f, bounds.Right - 1f, bounds.Bottom - 1f);
-        canvas.__n5feceb66ffc86f38d952786c(new System.Drawing.Pen(color2), graphicsPath);
+        canvas.DrawPath(new System.Drawing.Pen(color2), graphicsPath);
         System.Drawing.Drawing2D.GraphicsPath graphicsPath2 = new System.Drawing.Drawing2D.GraphicsPath();
         graphicsPath2.AddLine(bounds.X, bounds.Y, bounds.Right, bounds.Y);
         graphicsPath2.AddLine(bounds.X, bounds.Y, bounds.X, bounds.Bottom);
-        canvas.__n5feceb66ffc86f38d952786c(new System.Drawing.Pen(white), graphicsPath2);
+        canvas.DrawPath(new System.Drawing.Pen(white), graphicsPath2);
         System.Drawing.Drawing2D.GraphicsPath graphicsPath3 = new System.Drawing.Drawing2D.GraphicsPath();
         graphicsPath3.AddLine(bounds.X, bounds.Bottom, bounds.Right, bounds.Bottom);
         graphicsPath3.AddLine(bounds.Right, bounds.Y, bounds.Right, bounds.Bottom);
-        canvas.__n5feceb66ffc86f38d952786c(new System.Drawing.Pen(black), graphicsPath3);
+        canvas.DrawPath(new System.Drawing.Pen(black), graphicsPath3);
         System.Drawing.Drawing2D.GraphicsState gstate = canvas.Save();
         canvas.ClipBounds();
-        canvas.__nd4735e3a265e16eee03f5971(style.aosi());
+        canvas.SetClip(style.aosi());
         CapRenderer.DrawRotatedText(canvas, style, style.aosi(), style.aosw(), style.aosr(), style.aosl(), style.aosm(), style.aosn(), style.aoso());
-        canvas.__n5feceb66ffc86f38d952786c(gstate);
+        canvas.Restore(gstate);
     }
 
     /// <summary>
@@ -535,16 +535,16 @@ internal struct PointGeometry
             System.Drawing.Drawing2D.GraphicsPath graphicsPath = new System.Drawing.Drawing2D.GraphicsPath();
             graphicsPath.AddLine(box.X + 3f, box.Y + 6f, box.X + 5f, box.Y + 8f);
             graphicsPath.AddLine(box.X + 5f, box.Y + 8f, box.X + 7f, box.Y + 4f);
-            canvas.__n5feceb66ffc86f38d952786c(new System.Drawing.Pen(System.Drawing.Color.Black, 0.5f), graphicsPath);
+            canvas.DrawPath(new System.Drawing.Pen(System.Drawing.Color.Black, 0.5f), graphicsPath);
         }
         canvas.__nd4735e3a265e16eee03f5971(new System.Drawing.Pen(System.Drawing.Color.Black, 0.5f), box.X, box.Y, box.Width, box.Height);
-        System.Drawing.SizeF textSize = canvas.__n5feceb66ffc86f38d952786c(style.aosw(), style.aosl());
+        System.Drawing.SizeF textSize = canvas.MeasureString(style.aosw(), style.aosl());
         System.Drawing.RectangleF clientRectangle = new System.Drawing.RectangleF(box.Right + 1f, bounds.Y + (bounds.Height - textSize.Height) / 2f, bounds.Right - box.Right - 1f, textSize.Height);
         System.Drawing.Drawing2D.GraphicsState gstate = canvas.Save();
         canvas.ClipBounds();
-        canvas.__nd4735e3a265e16eee03f5971(clientRectangle);
-        canvas.__n5feceb66ffc86f38d952786c(style.aosw(), style.aosl(), new System.Drawing.SolidBrush(style.aosm()), clientRectangle.Location);
-        canvas.__n5feceb66ffc86f38d952786c(gstate);
+        canvas.SetClip(clientRectangle);
+        canvas.DrawString(style.aosw(), style.aosl(), new System.Drawing.SolidBrush(style.aosm()), clientRectangle.Location);
+        canvas.Restore(gstate);
     }
 
     /// <summary>
@@ -557,20 +557,20 @@ internal struct PointGeometry
         float margin = 5f;
         float circleSize = 10f;
         System.Drawing.RectangleF circle = new System.Drawing.RectangleF(bounds.X + margin, bounds.Y + (bounds.Height - circleSize) / 2f, circleSize, circleSize);
-        canvas.__n6b86b273ff34fce19d6b804e(new System.Drawing.Pen(System.Drawing.Color.Black), circle.X, circle.Y, circle.Width, circle.Height, 0f, 360f);
+        canvas.DrawArc(new System.Drawing.Pen(System.Drawing.Color.Black), circle.X, circle.Y, circle.Width, circle.Height, 0f, 360f);
         System.Drawing.Brush brush = new System.Drawing.SolidBrush(System.Drawing.Color.White);
-        canvas.__n5feceb66ffc86f38d952786c(brush, circle.X + 1f, circle.Y + 1f, circle.Width - 2f, circle.Height - 2f, -90f, 450f);
+        canvas.FillPie(brush, circle.X + 1f, circle.Y + 1f, circle.Width - 2f, circle.Height - 2f, -90f, 450f);
         if (style.aosy() == SelectionMode.Checked)
         {
-            canvas.__n5feceb66ffc86f38d952786c(new System.Drawing.SolidBrush(System.Drawing.Color.Black), circle.X + 2.5f, circle.Y + 2.5f, circleSize / 2f, circleSize / 2f, 0f, 360f);
+            canvas.FillPie(new System.Drawing.SolidBrush(System.Drawing.Color.Black), circle.X + 2.5f, circle.Y + 2.5f, circleSize / 2f, circleSize / 2f, 0f, 360f);
         }
-        System.Drawing.SizeF textSize = canvas.__n5feceb66ffc86f38d952786c(style.aosw(), style.aosl());
+        System.Drawing.SizeF textSize = canvas.MeasureString(style.aosw(), style.aosl());
         System.Drawing.RectangleF clientRectangle = new System.Drawing.RectangleF(circle.Right + 1f, bounds.Y + (bounds.Height - textSize.Height) / 2f, bounds.Right - circle.Right - 1f, textSize.Height);
         System.Drawing.Drawing2D.GraphicsState gstate = canvas.Save();
         canvas.ClipBounds();
-        canvas.__nd4735e3a265e16eee03f5971(clientRectangle);
-        canvas.__n5feceb66ffc86f38d952786c(style.aosw(), style.aosl(), new System.Drawing.SolidBrush(style.aosm()), clientRectangle.Location);
-        canvas.__n5feceb66ffc86f38d952786c(gstate);
+        canvas.SetClip(clientRectangle);
+        canvas.DrawString(style.aosw(), style.aosl(), new System.Drawing.SolidBrush(style.aosm()), clientRectangle.Location);
+        canvas.Restore(gstate);
     }
 
     /// <summary>
@@ -586,8 +586,8 @@ internal struct PointGeometry
         graphicsPath.AddLine(listRectangle.X, listRectangle.Y, listRectangle.Right, listRectangle.Y);
         graphicsPath.AddLine(listRectangle.X, listRectangle.Y, listRectangle.X, listRectangle.Bottom);
         graphicsPath.AddLine(listRectangle.X, listRectangle.Bottom, listRectangle.Right, listRectangle.Bottom);
-        canvas.__n5feceb66ffc86f38d952786c(new System.Drawing.Pen(System.Drawing.Color.Black), graphicsPath);
-        System.Drawing.SizeF sizeF = canvas.__n5feceb66ffc86f38d952786c("", style.aosl());
+        canvas.DrawPath(new System.Drawing.Pen(System.Drawing.Color.Black), graphicsPath);
+        System.Drawing.SizeF sizeF = canvas.MeasureString("", style.aosl());
         float itemHeight = sizeF.Height;
         float itemTop = bounds.Y + 1f;
         int index = style.aota();
@@ -595,7 +595,7 @@ internal struct PointGeometry
         {
             string text = Convert.ToString(style.aosz()[index]);
             System.Drawing.RectangleF itemRectangle = new System.Drawing.RectangleF(bounds.X + 1f, itemTop, listRectangle.Width - 2f, itemHeight);
-            canvas.__n5feceb66ffc86f38d952786c(text, style.aosl(), new System.Drawing.SolidBrush(style.aosm()), itemRectangle);
+            canvas.DrawString(text, style.aosl(), new System.Drawing.SolidBrush(style.aosm()), itemRectangle);
             if (style.aotb() != null)
             {
                 foreach (object selected in style.aotb())
@@ -620,7 +620,7 @@ internal struct PointGeometry
         System.Drawing.Drawing2D.GraphicsPath graphicsPath2 = new System.Drawing.Drawing2D.GraphicsPath();
         graphicsPath2.AddLine(upButton.Right, upButton.Y, upButton.Right, upButton.Bottom);
         graphicsPath2.AddLine(upButton.Right - 1f, upButton.Bottom, upButton.Right, upButton.Bottom);
-        canvas.__n5feceb66ffc86f38d952786c(new System.Drawing.Pen(System.Drawing.Color.Black), graphicsPath2);
+        canvas.DrawPath(new System.Drawing.Pen(System.Drawing.Color.Black), graphicsPath2);
         canvas.__n6b86b273ff34fce19d6b804e(new System.Drawing.SolidBrush(System.Drawing.Color.Black), upButton.X + 5f, upButton.Y + 5f, 2f, 2f);
         System.Drawing.RectangleF downButton = new System.Drawing.RectangleF(scrollRectangle.X, scrollRectangle.Bottom - 11f, scrollWidth, 11f);
         DrawScrollButton(canvas, downButton);
@@ -657,7 +657,7 @@ internal struct PointGeometry
             graphicsPath.AddLine(textArea.X, textArea.Y, textArea.Right, textArea.Y);
             graphicsPath.AddLine(textArea.X, textArea.Y, textArea.X, textArea.Bottom);
             graphicsPath.AddLine(textArea.X, textArea.Bottom, textArea.Right, textArea.Bottom);
-            canvas.__n5feceb66ffc86f38d952786c(new System.Drawing.Pen(System.Drawing.Color.Black), graphicsPath);
+            canvas.DrawPath(new System.Drawing.Pen(System.Drawing.Color.Black), graphicsPath);
             if (style.aotc() != null && style.aotc() != "")
             {
                 System.Drawing.RectangleF clientRectangle = new System.Drawing.RectangleF(style.aosf(), style.aosg(), style.aosb(), style.aosd());
@@ -673,14 +673,14 @@ internal struct PointGeometry
         System.Drawing.Drawing2D.GraphicsPath graphicsPath2 = new System.Drawing.Drawing2D.GraphicsPath();
         graphicsPath2.AddLine(button.Right, button.Y, button.Right, button.Bottom);
         graphicsPath2.AddLine(button.Right, button.Bottom, button.X, button.Bottom);
-        canvas.__n5feceb66ffc86f38d952786c(new System.Drawing.Pen(System.Drawing.Color.Black), graphicsPath2);
+        canvas.DrawPath(new System.Drawing.Pen(System.Drawing.Color.Black), graphicsPath2);
         System.Drawing.PointF location = new System.Drawing.PointF(button.X + 7f * button.Width / 25f, bounds.Y + 10f * button.Height / 25f);
         float arrowSize = 6f * buttonSize / 25f;
         System.Drawing.Drawing2D.GraphicsPath graphicsPath3 = new System.Drawing.Drawing2D.GraphicsPath();
         graphicsPath3.AddLine(location, new System.Drawing.PointF(location.X + 2f * arrowSize, location.Y));
         graphicsPath3.AddLine(new System.Drawing.PointF(location.X + 2f * arrowSize, location.Y), new System.Drawing.PointF(location.X + arrowSize, location.Y + arrowSize));
         graphicsPath3.AddLine(new System.Drawing.PointF(location.X + arrowSize, location.Y + arrowSize), location);
-        canvas.__n5feceb66ffc86f38d952786c(new System.Drawing.SolidBrush(System.Drawing.Color.Black), graphicsPath3);
+        canvas.FillPath(new System.Drawing.SolidBrush(System.Drawing.Color.Black), graphicsPath3);
     }
 
     /// <summary>
@@ -796,7 +796,7 @@ internal struct PointGeometry
         {
             target = topRight;
         }
-        canvas.__n5feceb66ffc86f38d952786c(pen, style.aori, target);
+        canvas.DrawLine(pen, style.aori, target);
     }
 
     /// <summary>
@@ -848,7 +848,7 @@ internal struct PointGeometry
                     image.RotateFlip(System.Drawing.RotateFlipType.Rotate180FlipX);
                 }
             }
-            canvas.__n5feceb66ffc86f38d952786c(image, style.aosf(), style.aosg(), style.aosb(), style.aosd());
+            canvas.DrawImage(image, style.aosf(), style.aosg(), style.aosb(), style.aosd());
         }
         else if (style.aord && (style.aote() || style.aotd()))
         {
@@ -863,11 +863,11 @@ internal struct PointGeometry
             {
                 cropped.RotateFlip(System.Drawing.RotateFlipType.Rotate180FlipX);
             }
-            canvas.__n5feceb66ffc86f38d952786c((System.Drawing.Image)cropped, bounds, new System.Drawing.RectangleF(0f, 0f, sourceRectangle.Width, sourceRectangle.Height), System.Drawing.GraphicsUnit.Pixel);
+            canvas.DrawImage((System.Drawing.Image)cropped, bounds, new System.Drawing.RectangleF(0f, 0f, sourceRectangle.Width, sourceRectangle.Height), System.Drawing.GraphicsUnit.Pixel);
         }
         else
         {
-            canvas.__n5feceb66ffc86f38d952786c(image, bounds, sourceRectangle, System.Drawing.GraphicsUnit.Pixel);
+            canvas.DrawImage(image, bounds, sourceRectangle, System.Drawing.GraphicsUnit.Pixel);
         }
         image.Dispose();
         if (!style.aosk().aihl())
@@ -897,7 +897,7 @@ internal struct PointGeometry
             if (stream != null && stream.Length != 0L)
             {
                 System.Drawing.Image image = System.Drawing.Image.FromStream(stream);
-                canvas.__n5feceb66ffc86f38d952786c(image, style.aosf(), style.aosg(), style.aosb(), style.aosd());
+                canvas.DrawImage(image, style.aosf(), style.aosg(), style.aosb(), style.aosd());
                 image.Dispose();
             }
             stream.Close();
@@ -1046,7 +1046,7 @@ internal struct PointGeometry
         graphicsPath.AddLine(bounds.Right - 1f, bounds.Bottom, bounds.Right, bounds.Bottom);
         graphicsPath.AddLine(bounds.Right - 1f, bounds.Bottom, bounds.Right - 1f, bounds.Bottom + 1f);
         graphicsPath.AddLine(bounds.X, bounds.Bottom + 1f, bounds.Right - 1f, bounds.Bottom + 1f);
-        canvas.__n5feceb66ffc86f38d952786c(new System.Drawing.Pen(System.Drawing.Color.Black), graphicsPath);
+        canvas.DrawPath(new System.Drawing.Pen(System.Drawing.Color.Black), graphicsPath);
     }
 
     internal static void RenderShapeA(Canvas canvas, ShapeStyle5 style)

@@ -67,11 +67,11 @@ internal class QuadrilateralRenderer : ShapeRenderer4
 		// independent of each other.
 		if( !Shape.getSelectionHandler().vsc())
 		{
-			Canvas.__n6b86b273ff34fce19d6b804e(lightBrush, topSide);
-			Canvas.__n6b86b273ff34fce19d6b804e(darkBrush, rightSide);
-			Canvas.__n6b86b273ff34fce19d6b804e(mediumBrush, bottomSide);
-			Canvas.__n6b86b273ff34fce19d6b804e(lightBrush, leftSide);
-			Canvas.__n6b86b273ff34fce19d6b804e(centerBrush, center);
+			Canvas.FillPolygon(lightBrush, topSide);
+			Canvas.FillPolygon(darkBrush, rightSide);
+			Canvas.FillPolygon(mediumBrush, bottomSide);
+			Canvas.FillPolygon(lightBrush, leftSide);
+			Canvas.FillPolygon(centerBrush, center);
 		}
 
 		if( !Shape.arxi().avic())
@@ -84,6 +84,6 @@ internal class QuadrilateralRenderer : ShapeRenderer4
 		}
 
 		base.RenderContent();
-		Canvas.__n5feceb66ffc86f38d952786c(previousMode);
+		Canvas.SetSmoothingMode(previousMode);
 	}
 }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class RecordList2
+internal partial class RecordList2
 {
 	internal ArrayList items;
 

@@ -236,7 +236,7 @@ internal partial class RecordParser3
 				}
 				shape = sheet.apiw();
 				shape = ParseShapeRecords(out length, shape, data, 0, m_data);
-				SheetRecordReader reader = new SheetRecordReader(m_reader, m_stream, m_workbook, m_context);
+				MellaRio.Core.Converter.Spreadsheet.Excel2007.SheetRecordReader reader = new MellaRio.Core.Converter.Spreadsheet.Excel2007.SheetRecordReader(m_reader, m_stream, m_workbook, m_context);
 				reader.ParseRecords(sheet);
 				return shape;
 			}

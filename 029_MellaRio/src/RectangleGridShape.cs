@@ -31,6 +31,6 @@ internal class RectangleGridShape : ShapeRenderer3 {
         }
 
         base.RenderContent();
-        Target.__n5feceb66ffc86f38d952786c(previousMode);
+        Target.SetSmoothingMode(previousMode);
     }
 }

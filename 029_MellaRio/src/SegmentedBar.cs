@@ -42,7 +42,7 @@ internal class SegmentedBar : ShapeRenderer2
 
 	internal override void RenderItem()
 	{
-		Canvas.Reset();
+		Canvas.ResetTransform();
 		// The text box spans 3/4 of the width and is later moved right by 1/8, so it fills the
 		// middle segment between the dividers; for a width of 80 it runs from 10 to 70.
 		RectangleF rectangleF = new RectangleF(Item.GetBounds().X, Item.GetBounds().Y, Item.GetBounds().Width * 3f / 4f, Item.GetBounds().Height);

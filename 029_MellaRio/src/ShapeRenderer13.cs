@@ -67,10 +67,10 @@ internal class ShapeRenderer13 : ShapeRenderer7
 		{
 			if (!Shape.aosk().aihl())
 			{
-				Canvas.__n5feceb66ffc86f38d952786c(pen, array[index]);
+				Canvas.DrawPath(pen, array[index]);
 			}
 		}
 		base.DrawLabel();
-		Canvas.__n5feceb66ffc86f38d952786c(previousMode);
+		Canvas.SetSmoothingMode(previousMode);
 	}
 }

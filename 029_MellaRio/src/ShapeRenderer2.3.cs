@@ -140,8 +140,8 @@ internal class ShapeRenderer2 : IDisposable
             graphics.SetSmoothingMode(SmoothingMode.AntiAlias);
             graphics.SetSmoothingMode(SmoothingMode.HighQuality);
         }
-        graphics.__n5feceb66ffc86f38d952786c(pen, path);
-        graphics.__n5feceb66ffc86f38d952786c(previousMode);
+        graphics.DrawPath(pen, path);
+        graphics.SetSmoothingMode(previousMode);
     }
 
     internal virtual void FillShape(
@@ -158,8 +158,8 @@ internal class ShapeRenderer2 : IDisposable
             graphics.SetSmoothingMode(SmoothingMode.AntiAlias);
             graphics.SetSmoothingMode(SmoothingMode.HighQuality);
         }
-        graphics.__n5feceb66ffc86f38d952786c(brush, path);
-        graphics.__n5feceb66ffc86f38d952786c(previousMode);
+        graphics.FillPath(brush, path);
+        graphics.SetSmoothingMode(previousMode);
     }
 
     internal GraphicsPath CreateCapsulePath(RectangleF bounds)

@@ -72,7 +72,7 @@ internal class ShapeRenderer5 : ElementRenderer
 					// the front face uses the plain path brush, so the three faces are shaded
 					// apart.
 					Brush topBrush = ChartPainter3.CreateSizedPathBrush(element.Handles(), top, 1f, 20f);
-					canvas.__n5feceb66ffc86f38d952786c(topBrush, top);
+					canvas.FillPath(topBrush, top);
 					GraphicsPath front = new GraphicsPath();
 					front.AddLine(points[0], points[3]);
 					front.AddLine(points[3], points[5]);
@@ -80,7 +80,7 @@ internal class ShapeRenderer5 : ElementRenderer
 					front.AddLine(points[6], points[0]);
 					front.CloseFigure();
 					Brush frontBrush = ChartPainter3.CreatePathBrush(element.Handles(), front);
-					canvas.__n5feceb66ffc86f38d952786c(frontBrush, front);
+					canvas.FillPath(frontBrush, front);
 					GraphicsPath side = new GraphicsPath();
 					side.AddLine(points[3], points[2]);
 					side.AddLine(points[2], points[4]);
@@ -88,7 +88,7 @@ internal class ShapeRenderer5 : ElementRenderer
 					side.AddLine(points[5], points[3]);
 					side.CloseFigure();
 					Brush sideBrush = ChartPainter3.CreateSizedPathBrush(element.Handles(), side, 0.8f, 0f);
-					canvas.__n5feceb66ffc86f38d952786c(sideBrush, side);
+					canvas.FillPath(sideBrush, side);
 					break;
 				}
 				case 2:
@@ -109,7 +109,7 @@ internal class ShapeRenderer5 : ElementRenderer
 					front.AddLine(points[3], points[0]);
 					front.CloseFigure();
 					Brush frontBrush = ChartPainter3.CreatePathBrush(element.Handles(), front);
-					canvas.__n5feceb66ffc86f38d952786c(frontBrush, front);
+					canvas.FillPath(frontBrush, front);
 					GraphicsPath side = new GraphicsPath();
 					side.AddLine(points[3], points[2]);
 					side.AddLine(points[2], points[4]);
@@ -117,7 +117,7 @@ internal class ShapeRenderer5 : ElementRenderer
 					side.AddLine(points[5], points[3]);
 					side.CloseFigure();
 					Brush sideBrush = ChartPainter3.CreateSizedPathBrush(element.Handles(), side, 0.8f, 0f);
-					canvas.__n5feceb66ffc86f38d952786c(sideBrush, side);
+					canvas.FillPath(sideBrush, side);
 					GraphicsPath bottom = new GraphicsPath();
 					bottom.AddLine(points[0], points[3]);
 					bottom.AddLine(points[3], points[5]);
@@ -125,7 +125,7 @@ internal class ShapeRenderer5 : ElementRenderer
 					bottom.AddLine(points[6], points[0]);
 					bottom.CloseFigure();
 					Brush bottomBrush = ChartPainter3.CreateSizedPathBrush(element.Handles(), bottom, 1f, 20f);
-					canvas.__n5feceb66ffc86f38d952786c(bottomBrush, bottom);
+					canvas.FillPath(bottomBrush, bottom);
 					break;
 				}
 				case 3:
@@ -146,7 +146,7 @@ internal class ShapeRenderer5 : ElementRenderer
 					front.AddLine(points[4], points[1]);
 					front.CloseFigure();
 					Brush frontBrush = ChartPainter3.CreatePathBrush(element.Handles(), front);
-					canvas.__n5feceb66ffc86f38d952786c(frontBrush, front);
+					canvas.FillPath(frontBrush, front);
 					GraphicsPath side = new GraphicsPath();
 					side.AddLine(points[1], points[4]);
 					side.AddLine(points[4], points[5]);
@@ -154,7 +154,7 @@ internal class ShapeRenderer5 : ElementRenderer
 					side.AddLine(points[0], points[1]);
 					side.CloseFigure();
 					Brush sideBrush = ChartPainter3.CreateSizedPathBrush(element.Handles(), side, 0.8f, 0f);
-					canvas.__n5feceb66ffc86f38d952786c(sideBrush, side);
+					canvas.FillPath(sideBrush, side);
 					GraphicsPath bottom = new GraphicsPath();
 					bottom.AddLine(points[4], points[5]);
 					bottom.AddLine(points[5], points[6]);
@@ -162,7 +162,7 @@ internal class ShapeRenderer5 : ElementRenderer
 					bottom.AddLine(points[3], points[4]);
 					bottom.CloseFigure();
 					Brush bottomBrush = ChartPainter3.CreateSizedPathBrush(element.Handles(), bottom, 1f, 20f);
-					canvas.__n5feceb66ffc86f38d952786c(bottomBrush, bottom);
+					canvas.FillPath(bottomBrush, bottom);
 					break;
 				}
 				case 4:
@@ -183,7 +183,7 @@ internal class ShapeRenderer5 : ElementRenderer
 					top.AddLine(points[3], points[0]);
 					top.CloseFigure();
 					Brush topBrush = ChartPainter3.CreateSizedPathBrush(element.Handles(), top, 1f, 20f);
-					canvas.__n5feceb66ffc86f38d952786c(topBrush, top);
+					canvas.FillPath(topBrush, top);
 					GraphicsPath side = new GraphicsPath();
 					side.AddLine(points[3], points[0]);
 					side.AddLine(points[0], points[6]);
@@ -191,7 +191,7 @@ internal class ShapeRenderer5 : ElementRenderer
 					side.AddLine(points[5], points[3]);
 					side.CloseFigure();
 					Brush sideBrush = ChartPainter3.CreateSizedPathBrush(element.Handles(), side, 0.8f, 0f);
-					canvas.__n5feceb66ffc86f38d952786c(sideBrush, side);
+					canvas.FillPath(sideBrush, side);
 					GraphicsPath front = new GraphicsPath();
 					front.AddLine(points[3], points[2]);
 					front.AddLine(points[2], points[4]);
@@ -199,7 +199,7 @@ internal class ShapeRenderer5 : ElementRenderer
 					front.AddLine(points[5], points[3]);
 					front.CloseFigure();
 					Brush frontBrush = ChartPainter3.CreatePathBrush(element.Handles(), front);
-					canvas.__n5feceb66ffc86f38d952786c(frontBrush, front);
+					canvas.FillPath(frontBrush, front);
 					break;
 				}
 				}
@@ -246,7 +246,7 @@ internal class ShapeRenderer5 : ElementRenderer
 					outline.AddLine(points[4], points[5]);
 					outline.AddLine(points[5], points[3]);
 					outline.CloseFigure();
-					canvas.__n5feceb66ffc86f38d952786c(pen, outline);
+					canvas.DrawPath(pen, outline);
 					break;
 				}
 				case 2:
@@ -272,7 +272,7 @@ internal class ShapeRenderer5 : ElementRenderer
 					outline.AddLine(points[5], points[6]);
 					outline.AddLine(points[6], points[0]);
 					outline.CloseFigure();
-					canvas.__n5feceb66ffc86f38d952786c(pen, outline);
+					canvas.DrawPath(pen, outline);
 					break;
 				}
 				case 3:
@@ -298,7 +298,7 @@ internal class ShapeRenderer5 : ElementRenderer
 					outline.AddLine(points[6], points[3]);
 					outline.AddLine(points[3], points[4]);
 					outline.CloseFigure();
-					canvas.__n5feceb66ffc86f38d952786c(pen, outline);
+					canvas.DrawPath(pen, outline);
 					break;
 				}
 				case 4:
@@ -324,7 +324,7 @@ internal class ShapeRenderer5 : ElementRenderer
 					outline.AddLine(points[4], points[5]);
 					outline.AddLine(points[5], points[3]);
 					outline.CloseFigure();
-					canvas.__n5feceb66ffc86f38d952786c(pen, outline);
+					canvas.DrawPath(pen, outline);
 					break;
 				}
 				}
@@ -334,7 +334,7 @@ internal class ShapeRenderer5 : ElementRenderer
 		// The text goes on after the faces and outline so it is never painted over, and before
 		// smoothing is restored so it is drawn anti-aliased.
 		RenderShape();
-		canvas.__n5feceb66ffc86f38d952786c(smoothingMode);
+		canvas.SetSmoothingMode(smoothingMode);
 	}
 
 	/// <summary>

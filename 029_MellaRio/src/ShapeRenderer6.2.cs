@@ -538,14 +538,14 @@ internal partial class ShapeRenderer6
             {
                 if (command.Brush != null)
                 {
-                    context.__n5feceb66ffc86f38d952786c(command.Brush, command.Path);
+                    context.FillPath(command.Brush, command.Path);
                 }
             }
             foreach (ShapeDrawCommand command in drawCommands)
             {
                 if (command.Pen != null)
                 {
-                    context.__n5feceb66ffc86f38d952786c(command.Pen, command.Path);
+                    context.DrawPath(command.Pen, command.Path);
                 }
             }
         }

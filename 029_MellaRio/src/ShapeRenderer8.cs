@@ -29,20 +29,20 @@ internal class ShapeRenderer8 : ShapeRenderer4
 		// Fills are skipped entirely when vsc() is true. Parts 3 and 2 are filled after the rest
 		// so they sit on top of the body and the strip.
 		if (!Shape.getSelectionHandler().vsc()) {
-			Canvas.__n5feceb66ffc86f38d952786c(brush, path);
-			Canvas.__n5feceb66ffc86f38d952786c(brush2, path2);
-			Canvas.__n5feceb66ffc86f38d952786c(brush4, path4);
-			Canvas.__n5feceb66ffc86f38d952786c(brush3, path3);
-			Canvas.__n5feceb66ffc86f38d952786c(brush5, path5);
+			Canvas.FillPath(brush, path);
+			Canvas.FillPath(brush2, path2);
+			Canvas.FillPath(brush4, path4);
+			Canvas.FillPath(brush3, path3);
+			Canvas.FillPath(brush5, path5);
 		}
 		// Outlines are drawn after every fill so that no fill covers a stroke, and they are
 		// skipped when avic() is true.
 		if (!Shape.arxi().avic()) {
-			Canvas.__n5feceb66ffc86f38d952786c(p, path);
-			Canvas.__n5feceb66ffc86f38d952786c(p, path2);
-			Canvas.__n5feceb66ffc86f38d952786c(p, path3);
-			Canvas.__n5feceb66ffc86f38d952786c(p, path4);
-			Canvas.__n5feceb66ffc86f38d952786c(p, path5);
+			Canvas.DrawPath(p, path);
+			Canvas.DrawPath(p, path2);
+			Canvas.DrawPath(p, path3);
+			Canvas.DrawPath(p, path4);
+			Canvas.DrawPath(p, path5);
 		}
 		// Content is rendered last so that it appears over the border.
 		base.RenderContent();

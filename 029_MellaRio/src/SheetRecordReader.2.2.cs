@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 using System.IO;
+namespace MellaRio.Core.Converter.Spreadsheet.Excel2007;
 
 internal partial class SheetRecordReader
 {

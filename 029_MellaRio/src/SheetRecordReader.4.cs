@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
+namespace MellaRio.Core.Converter.Spreadsheet.Excel2007;
 
 internal partial class SheetRecordReader
 {

@@ -3,6 +3,7 @@ using System.Collections;
 using System.IO;
 using System.Text;
 using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
+namespace MellaRio.Core.Converter.Spreadsheet.Excel2007;
 
 internal partial class SheetRecordReader
 {

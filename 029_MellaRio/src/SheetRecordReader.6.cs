@@ -2,6 +2,7 @@ using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 using System;
 using System.Drawing;
 using System.IO;
+namespace MellaRio.Core.Converter.Spreadsheet.Excel2007;
 
 internal partial class SheetRecordReader
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+namespace MellaRio.Core.Converter.Spreadsheet.Excel2007;
 
 internal partial class SheetRecordReader
 {

@@ -1,3 +1,5 @@
+namespace MellaRio.Core.Converter.Spreadsheet.Excel2007;
+
 internal partial class SheetRecordReader
 {
     /// <summary>

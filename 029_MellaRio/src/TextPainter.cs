@@ -56,16 +56,16 @@ internal partial class TextPainter : TextEffectBase
         System.Drawing.Pen pen = new System.Drawing.Pen(OutlineColor, OutlineWidth);
         // Round joins stop sharp glyph corners from producing long miter spikes on thick outlines.
         pen.LineJoin = System.Drawing.Drawing2D.LineJoin.Round;
-        canvas.__n5feceb66ffc86f38d952786c(pen, graphicsPath);
+        canvas.DrawPath(pen, graphicsPath);
         if (UseSolidFill)
         {
             System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(FillColor);
-            canvas.__n5feceb66ffc86f38d952786c(brush, graphicsPath);
+            canvas.FillPath(brush, graphicsPath);
         }
         else
         {
             // If SetBrushPaint was never called, FillBrush is still null in this branch.
-            canvas.__n5feceb66ffc86f38d952786c(FillBrush, graphicsPath);
+            canvas.FillPath(FillBrush, graphicsPath);
         }
         return true;
     }
@@ -79,15 +79,15 @@ internal partial class TextPainter : TextEffectBase
         graphicsPath.AddString(text, fontFamily, (int)fontStyle, emSize, layoutRect, format);
         System.Drawing.Pen pen = new System.Drawing.Pen(OutlineColor, OutlineWidth);
         pen.LineJoin = System.Drawing.Drawing2D.LineJoin.Round;
-        canvas.__n5feceb66ffc86f38d952786c(pen, graphicsPath);
+        canvas.DrawPath(pen, graphicsPath);
         if (UseSolidFill)
         {
             System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(FillColor);
-            canvas.__n5feceb66ffc86f38d952786c(brush, graphicsPath);
+            canvas.FillPath(brush, graphicsPath);
         }
         else
         {
-            canvas.__n5feceb66ffc86f38d952786c(FillBrush, graphicsPath);
+            canvas.FillPath(FillBrush, graphicsPath);
         }
         return true;
     }

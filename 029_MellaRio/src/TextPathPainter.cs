@@ -93,7 +93,7 @@ internal class TextPathPainter : TextEffectBase {
             System.Drawing.Pen pen = new System.Drawing.Pen(OutlineColor, (float)width);
             // Round joins stop sharp glyph corners from spiking outward on the wider strokes.
             pen.LineJoin = System.Drawing.Drawing2D.LineJoin.Round;
-            canvas.__n5feceb66ffc86f38d952786c(pen, path);
+            canvas.DrawPath(pen, path);
         }
 
         // When Outlined is false the fill repeats once per outline pass, so an OutlineWidth of
@@ -116,11 +116,11 @@ internal class TextPathPainter : TextEffectBase {
         if (UseSolidColor)
         {
             System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(FillColor);
-            canvas.__n5feceb66ffc86f38d952786c((System.Drawing.Brush)brush, path);
+            canvas.FillPath((System.Drawing.Brush)brush, path);
         }
         else
         {
-            canvas.__n5feceb66ffc86f38d952786c(FillBrush, path);
+            canvas.FillPath(FillBrush, path);
         }
     }
 

@@ -265,16 +265,16 @@ internal class BracketShape : ShapeRenderer7
 				graphicsPath.AddArc(left - width / 2f, top + height - 2f * curveHeight, width, 2f * curveHeight, 0f, 90f);
 				graphicsPath.CloseFigure();
 				Brush brush = CapRenderer.CreatePathBrush(Shape.aosj(), graphicsPath);
-				Canvas.__n5feceb66ffc86f38d952786c(brush, graphicsPath);
+				Canvas.FillPath(brush, graphicsPath);
 			}
 			if (!Shape.aosk().aihl())
 			{
 				// The outline is stroked piece by piece rather than as the closed fill path. This
 				// way the closing chord between the two ends is never drawn.
-				Canvas.__n5feceb66ffc86f38d952786c(pen, left - width / 2f, top, width, 2f * curveHeight, 270f, 90f);
-				Canvas.__n5feceb66ffc86f38d952786c(pen, left + width / 2f, top + middleOffset - 2f * curveHeight, width, 2f * curveHeight, 180f, -90f);
-				Canvas.__n5feceb66ffc86f38d952786c(pen, left + width / 2f, top + middleOffset, width, 2f * curveHeight, 270f, -90f);
-				Canvas.__n5feceb66ffc86f38d952786c(pen, left - width / 2f, top + height - 2f * curveHeight, width, 2f * curveHeight, 0f, 90f);
+				Canvas.DrawArc(pen, left - width / 2f, top, width, 2f * curveHeight, 270f, 90f);
+				Canvas.DrawArc(pen, left + width / 2f, top + middleOffset - 2f * curveHeight, width, 2f * curveHeight, 180f, -90f);
+				Canvas.DrawArc(pen, left + width / 2f, top + middleOffset, width, 2f * curveHeight, 270f, -90f);
+				Canvas.DrawArc(pen, left - width / 2f, top + height - 2f * curveHeight, width, 2f * curveHeight, 0f, 90f);
 				Canvas.__n6b86b273ff34fce19d6b804e(pen, left + width / 2f, top + curveHeight, left + width / 2f, top + middleOffset - curveHeight);
 				Canvas.__n6b86b273ff34fce19d6b804e(pen, left + width / 2f, top + middleOffset + curveHeight, left + width / 2f, top + height - curveHeight);
 			}
@@ -292,14 +292,14 @@ internal class BracketShape : ShapeRenderer7
 				graphicsPath2.AddArc(left + width / 2f, top + height - 2f * curveHeight, width, 2f * curveHeight, 180f, -90f);
 				graphicsPath2.CloseFigure();
 				Brush brush2 = CapRenderer.CreatePathBrush(Shape.aosj(), graphicsPath2);
-				Canvas.__n5feceb66ffc86f38d952786c(brush2, graphicsPath2);
+				Canvas.FillPath(brush2, graphicsPath2);
 			}
 			if (!Shape.aosk().aihl())
 			{
-				Canvas.__n5feceb66ffc86f38d952786c(pen, left + width / 2f, top, width, 2f * curveHeight, 270f, -90f);
-				Canvas.__n5feceb66ffc86f38d952786c(pen, left - width / 2f, top + middleOffset - 2f * curveHeight, width, 2f * curveHeight, 0f, 90f);
-				Canvas.__n5feceb66ffc86f38d952786c(pen, left - width / 2f, top + middleOffset, width, 2f * curveHeight, 270f, 90f);
-				Canvas.__n5feceb66ffc86f38d952786c(pen, left + width / 2f, top + height - 2f * curveHeight, width, 2f * curveHeight, 180f, -90f);
+				Canvas.DrawArc(pen, left + width / 2f, top, width, 2f * curveHeight, 270f, -90f);
+				Canvas.DrawArc(pen, left - width / 2f, top + middleOffset - 2f * curveHeight, width, 2f * curveHeight, 0f, 90f);
+				Canvas.DrawArc(pen, left - width / 2f, top + middleOffset, width, 2f * curveHeight, 270f, 90f);
+				Canvas.DrawArc(pen, left + width / 2f, top + height - 2f * curveHeight, width, 2f * curveHeight, 180f, -90f);
 				Canvas.__n6b86b273ff34fce19d6b804e(pen, left + width / 2f, top + curveHeight, left + width / 2f, top + middleOffset - curveHeight);
 				Canvas.__n6b86b273ff34fce19d6b804e(pen, left + width / 2f, top + middleOffset + curveHeight, left + width / 2f, top + height - curveHeight);
 			}
@@ -308,7 +308,7 @@ internal class BracketShape : ShapeRenderer7
 		// The label is drawn before the smoothing mode is restored, so text also renders
 		// antialiased.
 		base.DrawLabel();
-		Canvas.__n5feceb66ffc86f38d952786c(smoothingMode);
+		Canvas.SetSmoothingMode(smoothingMode);
 	}
 }
 

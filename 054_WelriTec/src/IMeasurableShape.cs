@@ -1,7 +1,7 @@
 #nullable disable
 using System.Drawing;
 
-internal interface IMeasurableShape : LayoutItem
+internal interface IMeasurableShape : DocElement
 {
     /// <summary>
     /// <para>

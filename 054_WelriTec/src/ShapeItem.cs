@@ -10,7 +10,7 @@ using WelriTec.Interface;
 using Spire.Layouting;
 
 
-internal partial class ShapeItem : DefaultDocumentItem, LayoutElement
+internal partial class ShapeItem : DefaultDocumentItem, DocElement
 {
 	[SpecialName]
 	public override DocumentObjectType DocumentObjectType
@@ -147,12 +147,12 @@ internal partial class ShapeItem : DefaultDocumentItem, LayoutElement
 		adn.__n5feceb66ffc86f38d952786c(false);
 	}
 
-	void LayoutItem.__n5feceb66ffc86f38d952786c(FontResolver painter, LayoutBlock block)
+	void DocElement.__n5feceb66ffc86f38d952786c(FontResolver painter, LayoutBlock block)
 	{
 		painter.DrawObject(this, block);
 	}
 
-	void LayoutItem.__n6b86b273ff34fce19d6b804e(FontResolver painter, LayoutBlock block)
+	void DocElement.__n6b86b273ff34fce19d6b804e(FontResolver painter, LayoutBlock block)
 	{
 	}
 
@@ -237,7 +237,7 @@ internal partial class ShapeItem : DefaultDocumentItem, LayoutElement
 		XDLSHolder.AddElement(Spire.CompoundFile.Doc.ClipboardData.b("", key), m_charFormat);
 	}
 
-	System.Drawing.SizeF LayoutElement.__nd4735e3a265e16eee03f5971(FontResolver painter)
+	System.Drawing.SizeF DocElement.__nd4735e3a265e16eee03f5971(FontResolver painter)
 	{
 		return painter.MeasureObject(this);
 	}

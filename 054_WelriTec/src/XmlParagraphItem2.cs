@@ -13,7 +13,7 @@ using WelriTec.Formatting;
 /// <summary>
 /// Represent xmlparaitem class in the document.
 /// </summary>
-internal class XmlParagraphItem2 : ParagraphBase, LayoutElement, IDocumentObject
+internal class XmlParagraphItem2 : ParagraphBase, DocElement, IDocumentObject
 {
     private DocPicture m_picture;
     private ShapeObject2 m_drawing;
@@ -263,13 +263,15 @@ internal class XmlParagraphItem2 : ParagraphBase, LayoutElement, IDocumentObject
         return SizeF.Empty;
     }
 
-    void LayoutItem.__n5feceb66ffc86f38d952786c(FontResolver painter, LayoutBlock block)
+    SizeF DocElement.__nd4735e3a265e16eee03f5971(FontResolver painter) { return GetSize(painter); }
+
+    void DocElement.__n5feceb66ffc86f38d952786c(FontResolver painter, LayoutBlock block)
     {
         if (Drawing != null)
             Drawing.DrawImpl(painter, block);
     }
 
-    void LayoutItem.__n6b86b273ff34fce19d6b804e(FontResolver painter, LayoutBlock block)
+    void DocElement.__n6b86b273ff34fce19d6b804e(FontResolver painter, LayoutBlock block)
     {
     }
 

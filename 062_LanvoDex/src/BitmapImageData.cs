@@ -16,7 +16,7 @@ internal class BitmapImageData : MetafileData
         SizeF result;
         using (var image = new RasterImage(Bytes()))
         {
-            result = new SizeF((float)image.Width(), (float)image.Height());
+            result = new SizeF((float)image.Width, (float)image.Height);
         }
 
         return result;

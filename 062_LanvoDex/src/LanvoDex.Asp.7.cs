@@ -188,6 +188,9 @@ internal class Bounds3
     }
 }
 
+// 062's 'head' table and Windows-Unicode cmap subtable (HeadTable : FontTable with Write(BigEndianWriter), EncodedCmapTable : CmapTable
+// over CharMapDictionary) are named by no compiled file (the built 'head' table is 015 FontHeaderTable2; 024's `HeadTable` is a field): out.
+#if LANVODEX_062_FONT_TABLE_COPY
 internal class HeadTable : FontTable
 {
     internal uint ChecksumAdjustment;
@@ -314,6 +317,7 @@ internal class EncodedCmapTable : CmapTable
         return new CmapRecord[] { new CmapEncodingRecord(this.platformId, this.encodingId, CharMap, TableOffset) };
     }
 }
+#endif
 
 // 062 IdentityLookup : LookupBase is 024 DocumentWriter : FontWriter (the font-writer family), named by no compiled file; its base
 // LookupBase is held by no folder: out with that family (024 FontInfo.CreateWriter, which nothing calls).

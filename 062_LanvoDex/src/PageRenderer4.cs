@@ -231,7 +231,7 @@ internal class PageRenderer4 : RenderLayer, System.IDisposable
 				if (solidBrush != null)
 				{
 					ArgbColor color = solidBrush.CreateDefault();
-					solidBrush.Color(ArgbColor.FromArgb((int)(opacity * 255f), color.Red, color.Green, color.Blue));
+					solidBrush.Color = ArgbColor.FromArgb((int)(opacity * 255f), color.Red, color.Green, color.Blue);
 				}
 			}
 		}
@@ -285,7 +285,7 @@ internal class PageRenderer4 : RenderLayer, System.IDisposable
 			if (solidBrush != null && opacity != 1f)
 			{
 				ArgbColor color = solidBrush.CreateDefault();
-				solidBrush.Color(ArgbColor.FromArgb((int)(opacity * 255f), color.Red, color.Green, color.Blue));
+				solidBrush.Color = ArgbColor.FromArgb((int)(opacity * 255f), color.Red, color.Green, color.Blue);
 			}
 		}
 		if (isFilling)
@@ -298,7 +298,7 @@ internal class PageRenderer4 : RenderLayer, System.IDisposable
 	private void ApplyFillOpacity(ref float A_0)
 	{
 		ViewLayer2 layer = (ViewLayer2)((GraphicsStateProxy)Compression()).GetViewLayer();
-		while (layer.IsEmpty())
+		while (layer.IsEmpty)
 		{
 			layer = (ViewLayer2)layer.GetPreviousLayer();
 			A_0 = System.Math.Min(A_0, ((IGraphicsState)layer).FillOpacity());
@@ -308,7 +308,7 @@ internal class PageRenderer4 : RenderLayer, System.IDisposable
 	private void ApplyStrokeOpacity(ref float A_0)
 	{
 		ViewLayer2 layer = (ViewLayer2)((GraphicsStateProxy)Compression()).GetViewLayer();
-		while (layer.IsEmpty())
+		while (layer.IsEmpty)
 		{
 			layer = (ViewLayer2)layer.GetPreviousLayer();
 			A_0 = System.Math.Min(A_0, ((IGraphicsState)layer).Opacity());

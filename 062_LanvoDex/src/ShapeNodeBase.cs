@@ -69,10 +69,10 @@ internal abstract class ShapeNodeBase : DrawingNode
     protected ShapeScaler CreateScaler(LayoutInfo info)
     {
         ChartElement element = new ChartElement(this, info.get_Document(), Format());
-        element.Bounds(Layout().Bounds);
-        element.Margin(info.get_Width());
-        element.Spacing(info.get_Height());
-        element.Padding(info.get_Depth());
+        element.Bounds = Layout().Bounds;
+        element.Margin = info.get_Width();
+        element.Spacing = info.get_Height();
+        element.Padding = info.get_Depth();
         ShapeScaler result = new ShapeScaler(Layout().Width, Layout().Height, Style(), Adjustments(), element, Builder().EmptyShape());
         return result;
     }

@@ -103,18 +103,18 @@ internal class ShapeScaler : IScalableShape
 
 	public PsBrush Draw(FillFormat A_0, PsPath A_1)
 	{
-		FillFormat previousFill = this.Shape().Fill();
-		PsPath previousLayout = this.Shape().Layout();
+		FillFormat previousFill = this.Shape().Fill;
+		PsPath previousLayout = this.Shape().Layout;
 		try
 		{
-			this.Shape().Fill(A_0);
-			this.Shape().Layout(A_1);
+			this.Shape().Fill = A_0;
+			this.Shape().Layout = A_1;
 			return this.brushFactory.CreateBrush(this.Shape());
 		}
 		finally
 		{
-			this.Shape().Fill(previousFill);
-			this.Shape().Layout(previousLayout);
+			this.Shape().Fill = previousFill;
+			this.Shape().Layout = previousLayout;
 		}
 	}
 

@@ -3,6 +3,9 @@ using System.Collections;
 using System.IO;
 using LanvoDex.Actions;
 
+// Out: a Word-file font table reader (DocumentStorage's resource/content tables, embedded font data through FontSubsetter),
+// named by no compiled file; 062 FontSubsetter.cs, made only here, out with it (LanvoDex.A.props).
+#if LANVODEX_062_WORD_FONT_TABLE
 class FontResourceRegistry
 {
 	internal ResourceEntryTable PrimaryTable = new ResourceEntryTable();
@@ -101,6 +104,7 @@ class FontResourceRegistry
 		storage.WriteRecord(contentRecords);
 	}
 }
+#endif
 
 // ObservedFont is 062's copy of 015 CacheWrapper (the observed font wrapper: glyph use list, used names, refresh/clear
 // listeners) over PageFontBase, the copy of 015 DocumentFont that is out; no other file names it.

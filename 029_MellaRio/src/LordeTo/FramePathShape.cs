@@ -597,7 +597,7 @@ namespace LordeTo {
 			}
 			// The restore is not in a finally block, so an exception thrown during drawing leaves
 			// the canvas in AntiAlias mode.
-			Canvas.__n5feceb66ffc86f38d952786c(previousMode);
+			Canvas.SetSmoothingMode(previousMode);
 		}
 	}
 }

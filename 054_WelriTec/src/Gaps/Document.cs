@@ -731,8 +731,8 @@ namespace WelriTec
 		}
 
 		/// <summary>
-		/// Saves the document through the writer of the format. PDF, XPS and images need the PDF library
-		/// and are not written here.
+		/// Saves the document through the writer of the format. PDF, XPS and images need the PDF library:
+		/// their exporters (PageImageExporter.2, PdfExporter) wait on LanvoDex and are not called here yet.
 		/// </summary>
 		public void SaveToStream(Stream stream, FileFormat fileFormat)
 		{

@@ -2,6 +2,9 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using WelriTec;
+using WelriTec.Documents;
+using WelriTec.Formatting;
 
 internal partial class FontResolver
 {
@@ -46,6 +49,39 @@ internal partial class FontResolver
     internal SizeF MeasureText(string text, Font font, StringFormat format)
     {
         return this.MeasureString7(text, font, format);
+    }
+
+    // Text measurement with a plain font, as FontResolver.27.2 of the PageLayouter rendering measures it (no text, no size).
+    internal SizeF MeasureTextWithFont(string text, Font font, StringFormat format)
+    {
+        if (text == null || text.Length == 0)
+            return SizeF.Empty;
+        return this.MeasureText(text, font, format);
+    }
+
+    // Whether the page goes to the PostScript canvas instead of a Graphics: the PS-conversion switch of the paginator
+    // (FontResolver.26 draws on the canvas exactly when GetUsePsConversion() is set).
+    internal bool IsCanvasOutput()
+    {
+        return GetUsePsConversion();
+    }
+
+    // Two borders draw alike: same style, colour and width (BordersEquivalent/AreBordersEqual of the other renderings).
+    internal bool elx(Border first, Border second)
+    {
+        return first.BorderType == second.BorderType && first.Color == second.Color && first.LineWidth == second.LineWidth;
+    }
+
+    // Draws one border line on the page (DrawBorderLine of the other renderings); a cleared border, and a border of no
+    // style that has no width, draws nothing.
+    internal void elx(Border border, PointF start, PointF end)
+    {
+        if (border.BorderType == BorderStyle.Cleared)
+            return;
+        if (border.BorderType == BorderStyle.None && (border.HasNoneStyle || border.LineWidth <= 0f))
+            return;
+        Pen pen = CreateBorderPen(border);
+        this.eml().DrawLine(pen, start, end);
     }
 
     // The page being drawn: the paginator hands it over as it sets its own depth (FontResolver.25 reads GetDepth() parity

@@ -102,10 +102,6 @@ global using CssUnexpectedTokenException = global::UnexpectedTokenException;
 // Reset3/GetGaps/GetSpacings/FindIndex/ComputeRowHeight/GetHorizontalAlignment; the same merge of
 // a run into a line at the same overlap threshold).
 global using ParagraphElement = global::ElementGroup3;
-// The registry element (an empty LayoutElement holding a table of entries by order and one
-// renderer; same overrides in the same order, Register/GetLinks/SetLinks/GetRegistry =
-// AddEntry/GetRenderer/SetRenderer/GetEntries): 015 ElementCursor (kept) and 024 FlowElement.
-global using FlowElement = global::ElementCursor;
 // The CSS token under a third name: ~40 015 and ~30 024 CSS files (TokenReader source,
 // IList<TokenReader> values; TokenReader.Empty()/CreateEmpty()) name the token TokenReader. The 024
 // tokenizer that stood under that name (TokenReader.cs) is 015 CssTokenizer (LanvoDex.C.props); the
@@ -131,10 +127,6 @@ global using CssParseException = global::UnexpectedTokenException;
 // Restore/BeginText/EndText/SetPen/BeginGroup/EndGroup/BeginLayer/DrawTextRun/DrawTextBlock/DrawLabel/DrawHeading,
 // the rest public with the same signatures) = 062 Interfaces.cs IFlowWriter (FlowDocumentWriter's, same members).
 global using IDocumentRenderer = global::IFlowWriter;
-// The DOM element in the property naming (015 ElementNode2, out: the same members as DomElement in the same order):
-// its selector and style callers (AttributeMatcher, CssSelector, StyleSet.2, CssPropertyBase.2, TagNameSelector, ...)
-// mean the compiled element DomElement, which MatchContext hands them.
-global using ElementNode2 = global::DomElement;
 // The page of the flow model the PDF-to-HTML writer (062 HtmlWriter.2) draws into an SVG block (new SvgPage(width, height),
 // WidthValue/HeightValue, Add3(node), GetCount, items by index): 062 PageNode (ContentGroup of DocumentNodes), held nowhere
 // under the name SvgPage.
