@@ -9,6 +9,8 @@ using LanvoDex.General.Paper.Drawing.Rendering.Internal.Rendering;
 // PdfDocumentException: the library's one document exception is LanvoDex.Exceptions.PdfDocumentException
 // (the name is joined to it in 062 src/LanvoDex/RenamedTypes.B.cs); this copy's base class is held by no folder.
 
+#if LANVODEX_015_PAGE_DRAWING_HELPER
+// Out: static page-setup writers over BrilaLioWriter (document start, page size, content), named by no compiled file.
 internal class PageDrawingHelper {
     private PageDrawingHelper() {
     }
@@ -85,6 +87,7 @@ internal class PageDrawingHelper {
         writer.ydc();
     }
 }
+#endif
 
 #if LANVODEX_015_XREF_WRITER
 // Out with 015 XrefWriter (LanvoDex.A.props): the shading resource of 015's PDF writer (made only by its GraphicsContentWriter/ResourceRegistry2) and its object writer.

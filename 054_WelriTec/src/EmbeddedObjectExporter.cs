@@ -15,7 +15,7 @@ internal class EmbeddedObjectExporter : IPicturePartContext
 
     private readonly IExportContext context;
 
-    private readonly IPackageWriter writer;
+    private readonly MarkupWriter writer;
 
     private readonly StyleTable styles;
 
@@ -31,7 +31,7 @@ internal class EmbeddedObjectExporter : IPicturePartContext
 
     private bool isActive;
 
-    internal EmbeddedObjectExporter(IExportContext exportContext, IPackageWriter packageWriter)
+    internal EmbeddedObjectExporter(IExportContext exportContext, MarkupWriter packageWriter)
     {
         imageCache = new Hashtable();
         partIndex = 1;
@@ -40,7 +40,7 @@ internal class EmbeddedObjectExporter : IPicturePartContext
         styles = new StyleTable(context.Document.Styles);
     }
 
-    internal EmbeddedObjectExporter(IExportContext exportContext, Document sourceDocument, IPackageWriter packageWriter)
+    internal EmbeddedObjectExporter(IExportContext exportContext, Document sourceDocument, MarkupWriter packageWriter)
     {
         imageCache = new Hashtable();
         partIndex = 1;
@@ -50,7 +50,7 @@ internal class EmbeddedObjectExporter : IPicturePartContext
         styles = new StyleTable(document.Styles);
     }
 
-    internal EmbeddedObjectExporter(IExportContext exportContext, Document sourceDocument, IPackageWriter packageWriter, IExportOptions exportOptions)
+    internal EmbeddedObjectExporter(IExportContext exportContext, Document sourceDocument, MarkupWriter packageWriter, IExportOptions exportOptions)
     {
         imageCache = new Hashtable();
         partIndex = 1;
@@ -74,7 +74,7 @@ internal class EmbeddedObjectExporter : IPicturePartContext
         get { return context.Host; }
     }
 
-    internal IPackageWriter Writer
+    internal MarkupWriter Writer
     {
         get { return writer; }
     }

@@ -70,7 +70,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         IExportContext context = new IExportContext(doc, stream, string.Empty, format);
         context.ᜃ();
         document = doc;
-        writer = new IPackageWriter(stream, context.jjs.ᜈ());
+        writer = new MarkupWriter(stream, context.jjs.ᜈ());
         documentContext = new EmbeddedObjectExporter(context, doc, writer, options);
         ((sprṨ)documentContext).ᜀ(true);
         runFormatWriter = new RunFormatWriter(this);
@@ -85,7 +85,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
     {
         context.ᜃ();
         document = context.jjp;
-        writer = new IPackageWriter(context.jjq, context.jjs.ᜈ());
+        writer = new MarkupWriter(context.jjq, context.jjs.ᜈ());
         documentContext = new EmbeddedObjectExporter(context, writer);
         runFormatWriter = new RunFormatWriter(this);
         fieldMarkStack = new Stack();
@@ -107,7 +107,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         IExportContext context = new IExportContext(doc, stream, string.Empty, format);
         context.ᜃ();
         document = doc;
-        writer = new IPackageWriter(stream, context.jjs.ᜈ());
+        writer = new MarkupWriter(stream, context.jjs.ᜈ());
         documentContext = new EmbeddedObjectExporter(context, doc, writer);
         runFormatWriter = new RunFormatWriter(this);
         fieldMarkStack = new Stack();
@@ -165,14 +165,14 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         {
             writer.ᜏ().ᜃ(string.Format(BookmarkStart.b("", 13), (object)BookmarkStart.b("", 13)));
         }
-        vk.ᜀ(document, (BookmarkWriter2)writer, false);
+        vk.ᜀ(document, writer, false);
         sprᤚ.ᜀ(document, writer);
-        vj.ᜀ(document, (BookmarkWriter2)writer, false);
+        vj.ᜀ(document, writer, false);
         WriteNumbering();
         ᜄ();
         WriteOleData();
         WriteCustomData();
-        WriteBackground(document.Background, (BookmarkWriter2)writer, (sprṨ)documentContext);
+        WriteBackground(document.Background, writer, (sprṨ)documentContext);
         fm.ᜀ(this);
         writer.ᜊ(BookmarkStart.b("", 13));
         DocumentObject child = document.FirstChild;
@@ -222,7 +222,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         }
         writer.ᜊ(BookmarkStart.b("", 9));
         xh.ᜀ(table.TableFormat, true, false, (IWriterContext)this);
-        spr᷎.ᜀ((BookmarkWriter2)writer, table);
+        spr᷎.ᜀ(writer, table);
         return VisitorAction.Continue;
     }
 
@@ -571,13 +571,13 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         {
             OpenShapeRun((ShapeObject)shape);
         }
-        yx.ᜀ((ShapeBase)shape, (BookmarkWriter2)writer, (sprṨ)documentContext);
+        yx.ᜀ((ShapeBase)shape, writer, (sprṨ)documentContext);
         return VisitorAction.Continue;
     }
 
     public override VisitorAction LeaveShapeGroup(ShapeGroup shape)
     {
-        yx.ᜀ((ShapeBase)shape, (BookmarkWriter2)writer);
+        yx.ᜀ((ShapeBase)shape, writer);
         if (shape.HasChildElements && !shape.IsGroup && !documentContext.Source.ᜎ.ᜁ(shape.Id))
         {
             writer.ᜐ();
@@ -614,7 +614,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         }
         if (!IsInlineOleControl(shape))
         {
-            yx.ᜀ((ShapeBase)shape, (BookmarkWriter2)writer, (sprṨ)documentContext);
+            yx.ᜀ((ShapeBase)shape, writer, (sprṨ)documentContext);
         }
         if (shape.HasChildElements && documentContext != null && ((sprṨ)documentContext).ᜄ() && documentContext.Options != null)
         {
@@ -634,7 +634,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         }
         if (!IsInlineOleControl(shape))
         {
-            yx.ᜀ((ShapeBase)shape, (BookmarkWriter2)writer);
+            yx.ᜀ((ShapeBase)shape, writer);
             writer.ᜐ();
         }
         if (shape.IsOle)
@@ -779,7 +779,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
     #endregion
 
     #region Background
-    private void WriteBackground(Background background, BookmarkWriter2 output, sprṨ context)
+    private void WriteBackground(Background background, MarkupWriter output, sprṨ context)
     {
         if (background.Type == BackgroundType.NoBackground)
         {
@@ -822,7 +822,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         output.ᜐ();
     }
 
-    private void WriteGradient(BackgroundGradient gradient, BookmarkWriter2 output)
+    private void WriteGradient(BackgroundGradient gradient, MarkupWriter output)
     {
         output.ᜊ(BookmarkStart.b("", 13));
         if (gradient.Color1 != System.Drawing.Color.White)
@@ -836,7 +836,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         output.ᜐ();
     }
 
-    private void WriteGradientShading(BackgroundGradient gradient, BookmarkWriter2 output)
+    private void WriteGradientShading(BackgroundGradient gradient, MarkupWriter output)
     {
         switch (gradient.ShadingStyle)
         {
@@ -913,7 +913,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         }
     }
 
-    private void WriteGradientColors(BackgroundGradient gradient, BookmarkWriter2 output)
+    private void WriteGradientColors(BackgroundGradient gradient, MarkupWriter output)
     {
         if (gradient.Color2 != System.Drawing.Color.White)
         {
@@ -1057,7 +1057,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
                 writer.ᜊ(BookmarkStart.b("", 9));
                 writer.ᜀ(BookmarkStart.b("", 9), (int)level.PicBulletId);
                 writer.ᜊ(BookmarkStart.b("", 9));
-                yx.ᜀ((ShapeBase)level.PicBullet, (BookmarkWriter2)writer, (sprṨ)documentContext);
+                yx.ᜀ((ShapeBase)level.PicBullet, writer, (sprṨ)documentContext);
                 writer.ᜐ();
                 writer.ᜐ();
                 writer.ᜐ();
@@ -1896,7 +1896,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         return documentContext.ResolveStyle(styleName);
     }
 
-    BookmarkWriter2 IWriterContext.ᜁ()
+    MarkupWriter IWriterContext.ᜁ()
     {
         return writer;
     }

@@ -43,17 +43,24 @@ internal class DigitalSignatureHandler : Asn1Element, IPayloadCodec
 		return new X509Certificate(_certificate);
 	}
 
-	byte[] IPayloadCodec.Payload
+	byte[] IPayloadCodec.Payload()
 	{
-		get
-		{
-			return _certificate;
-		}
+		return _certificate;
+	}
+
+	string IPayloadCodec.Name()
+	{
+		return Name;
+	}
+
+	string IPayloadCodec.Version()
+	{
+		return Version;
 	}
 
 	public bool CheckCertificate() { return false; }
 
-	bool IPayloadCodec.CanVerify()
+	public bool CanVerify()
 	{
 		return this.CheckCertificate();
 	}
@@ -70,7 +77,7 @@ internal class DigitalSignatureHandler : Asn1Element, IPayloadCodec
 		byte[] Hasharray = sha1.ComputeHash(strToHash);
 
 		//Load the RSA key from the pfx store
-		RSAPKCS1SignatureFormatter Signer = new RSAPKCS1SignatureFormatter((RSA)certStore.PrivateKeys[0]);
+		RSAPKCS1SignatureFormatter Signer = new RSAPKCS1SignatureFormatter((RSA)certStore.PrivateKeys()[0]);
 		Signer.SetHashAlgorithm("SHA1");
 
 		//Create the signature and encode it with ASN1 format

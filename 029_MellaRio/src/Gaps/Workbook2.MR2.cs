@@ -1,5 +1,5 @@
 // Rest of Workbook2 (src/Workbook2.cs), written from its callers: the names the other renderings of the callers give
-// to the workbook options, the sheet list (WorkbookContext) and its sheet count.
+// to the workbook options, the sheet list (WorkbookContext) and its sheet count; its owner, table styles and content index.
 using System;
 
 internal partial class Workbook2
@@ -17,5 +17,38 @@ internal partial class Workbook2
     internal int Count
     {
         get { return sheets.Count; }
+    }
+
+    // The workbook a Workbook3 holds (Workbook3.InnerWorkbook): set up as Workbook2(), with its owner for rdq().
+    private Workbook3 owner;
+
+    internal Workbook2(Workbook3 owner)
+        : this()
+    {
+        this.owner = owner;
+    }
+
+    internal Workbook3 rdq()
+    {
+        return owner;
+    }
+
+    // The table styles (NamedItemCollection3 names this class as its owner); made on first use.
+    private NamedItemCollection3 tableStyles;
+
+    internal NamedItemCollection3 fhi()
+    {
+        if (tableStyles == null)
+        {
+            tableStyles = new NamedItemCollection3(this);
+        }
+        return tableStyles;
+    }
+
+    // The embedded-content index the package readers and writers set and read (field contentIndex).
+    internal ContentIndex adae
+    {
+        get { return contentIndex; }
+        set { contentIndex = value; }
     }
 }

@@ -11,6 +11,7 @@ using System.Xml;
 internal class MarkupWriter
 {
 	private readonly XmlWriter writer;
+	private readonly Dictionary<string, string> namespaces;
 
 	/// <summary>
 	/// A writer over <paramref name="stream" />; <paramref name="namespaceMap" /> is the callers' name-to-URI map,
@@ -19,6 +20,12 @@ internal class MarkupWriter
 	internal MarkupWriter(Stream stream, XmlWriterSettings settings, Dictionary<string, string> namespaceMap)
 	{
 		writer = XmlWriter.Create(stream, settings);
+		namespaces = namespaceMap ?? new Dictionary<string, string>();
+	}
+
+	internal MarkupWriter(Stream stream, XmlWriterSettings settings)
+		: this(stream, settings, null)
+	{
 	}
 
 	internal XmlWriter GetXmlWriter()
@@ -186,4 +193,79 @@ internal class MarkupWriter
 	internal void ᜇ(string localName, string value) { WriteAttribute(localName, value); }
 	internal void ᜐ() { WriteEndElement(); }
 	internal void ᜎ() { Close(); }
+	// WordMlWriter.cs (plain rendering WordMlWriter.2.cs): GetXmlWriter().RegisterPrefix / .WriteRaw (ᜏ().ᜄ / ᜏ().ᜃ),
+	// WriteValue (ᜂ(name, int / bool)), WriteStringValue (ᜆ); EmbeddedObjectExporter: WriteBase64.
+	internal MarkupWriter ᜏ() { return this; }
+	internal void ᜄ(string prefix, string ns) { RegisterPrefix(prefix, ns); }
+	internal void ᜃ(string text) { WriteRaw(text); }
+	internal void ᜂ(string name, int value) { WriteValue(name, value); }
+	internal void ᜂ(string name, bool value) { WriteValue(name, value); }
+	internal void ᜆ(string name, string value) { WriteStringValue(name, value); }
+
+	/// <summary>
+	/// Records the namespace URI of a prefix in the name map (the root element's xmlns attribute is written after it).
+	/// </summary>
+	internal void RegisterPrefix(string prefix, string ns)
+	{
+		namespaces[prefix] = ns;
+	}
+
+	internal void WriteRaw(string text)
+	{
+		writer.WriteRaw(text);
+	}
+
+	internal void WriteBase64(byte[] buffer, int index, int count)
+	{
+		writer.WriteBase64(buffer, index, count);
+	}
+
+	// As WelriTec/ContentWriter.cs WriteValue / WriteBoolFlag / WriteNonEmptyString: an element whose value attribute
+	// holds the value; a true flag is the empty element.
+	internal void WriteValue(string name, object value)
+	{
+		if (value == null)
+			return;
+
+		if (value is bool)
+		{
+			if ((bool)value)
+			{
+				WriteStartElement(name);
+				WriteEndElement();
+			}
+			else
+			{
+				WriteStringValue(name, BookmarkStart.b("", 18));
+			}
+		}
+		else if (value is System.Drawing.Color)
+		{
+			WriteStringValue(name, HtmlColorCodec.ColorToHex((System.Drawing.Color)value));
+		}
+		else if (value is int)
+		{
+			WriteStringValue(name, ValueConverter2.FormatIntegerDefault((int)value));
+		}
+		else if (value is string)
+		{
+			WriteStringValue(name, (string)value);
+		}
+		else
+		{
+			WriteStringValue(name, value.ToString());
+		}
+	}
+
+	// ContentWriter.WriteNonEmptyString (ContentWriter's own WriteStringValue writes a bare attribute; the WordML callers
+	// write element values with it: list and style names, base/next/link styles).
+	internal void WriteStringValue(string name, string value)
+	{
+		if (!string.IsNullOrEmpty(value))
+		{
+			WriteStartElement(name);
+			WriteAttributeString(WelriTec.ContentWriter.GetPrefix(name) + BookmarkStart.b("", 18), value);
+			WriteEndElement();
+		}
+	}
 }
