@@ -942,7 +942,7 @@ internal class BitmapWrapper : IDisposable
 		{
 			Layer2 blackAndWhiteLayer = new Layer2();
 			blackAndWhiteLayer.MergeTarget(ToneCurveFactory.CreateLuminanceMatrix());
-			blackAndWhiteLayer.Opacity(0.5f);
+			blackAndWhiteLayer.Opacity = 0.5f;
 			return BitmapWrapper.ApplyAttributes(source, blackAndWhiteLayer);
 		}
 		default:
@@ -977,21 +977,21 @@ internal class BitmapWrapper : IDisposable
 	private static ImageAttributes CreateImageAttributes(Layer2 layer)
 	{
 		ImageAttributes imageAttributes = new ImageAttributes();
-		if (layer.IsOpacityValid())
+		if (layer.IsOpacityValid)
 		{
-			imageAttributes.SetThreshold(layer.Opacity());
+			imageAttributes.SetThreshold(layer.Opacity);
 		}
-		if (layer.Elements().Length > 0)
+		if (layer.Elements.Length > 0)
 		{
-			imageAttributes.SetRemapTable(BitmapWrapper.ToColorMaps(layer.Elements()));
+			imageAttributes.SetRemapTable(BitmapWrapper.ToColorMaps(layer.Elements));
 		}
-		if (!layer.Target().IsIdentity())
+		if (!layer.Target.IsIdentity())
 		{
-			imageAttributes.SetColorMatrix(BitmapWrapper.ToColorMatrix(layer.Target()));
+			imageAttributes.SetColorMatrix(BitmapWrapper.ToColorMatrix(layer.Target));
 		}
-		if (layer.Handler() != null)
+		if (layer.Handler != null)
 		{
-			BitmapWrapper.ApplyColorKey(imageAttributes, layer.Handler());
+			BitmapWrapper.ApplyColorKey(imageAttributes, layer.Handler);
 		}
 		return imageAttributes;
 	}

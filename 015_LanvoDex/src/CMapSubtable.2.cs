@@ -145,7 +145,7 @@ internal abstract class CMapSubtable : ContentSerializer
                 result.Register(entry);
                 if (entry.Top == 0)
                 {
-                    result.Fallback(entry);
+                    result.Fallback = entry;
                 }
             }
             return result;
@@ -159,7 +159,7 @@ internal abstract class CMapSubtable : ContentSerializer
             result.Register(entry);
             if (entry.Top == 0)
             {
-                result.Fallback(entry);
+                result.Fallback = entry;
             }
         }
         return result;

@@ -64,7 +64,7 @@ abstract partial class CaptureBase : System.IDisposable
         {
             // Any exception marks the recorder hidden and yields null, so callers must handle a
             // null element.
-            GetHost().IsHidden(true);
+            GetHost().IsHidden = true;
             result = null;
         }
 

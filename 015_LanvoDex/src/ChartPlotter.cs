@@ -112,7 +112,7 @@ internal class AxisCollection
                 cs1.Trailing().LayoutSeries(ser.GetBubbleSizes(), ser.GetYErrorBar(), ser.GetValueCount());
             }
 
-            cs1.Trailing().HasPendingLayout(IsPercentStacked(cs));
+            cs1.Trailing().HasPendingLayout = IsPercentStacked(cs);
         }
     }
 

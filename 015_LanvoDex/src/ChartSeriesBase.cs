@@ -223,20 +223,20 @@ internal abstract class ChartSeriesBase : IProvider
 		ServiceLocator obj = new ServiceLocator();
 		if (Options().adoz() != null)
 		{
-			obj.Converter(new NumberedItem());
-			obj.Converter().Level(Options().adoz()
+			obj.Converter = new NumberedItem();
+			obj.Converter.Level(Options().adoz()
 				.abkc());
 		}
 		if (Options().adpa() != null)
 		{
-			obj.Layout(new ColorScheme());
-			obj.Layout().adlk(Options().adpa()
+			obj.Layout = new ColorScheme();
+			obj.Layout.adlk(Options().adpa()
 				.abkc());
 		}
 		if (Options().adpb() != null)
 		{
-			obj.Renderer(new LevelledItem());
-			obj.Renderer().Depth(Options()
+			obj.Renderer = new LevelledItem();
+			obj.Renderer.Depth(Options()
 				.adpb()
 				.abkc());
 		}

@@ -41,7 +41,7 @@ internal class DataLabelDefaults
         {
             target = defaults;
         }
-        this.resolver.Parent(new ParentLookup(target));
+        this.resolver.Parent = new ParentLookup(target);
     }
 
     internal void SetAttribute(DmlChartDataLabelAttrs attribute, object value)

@@ -400,7 +400,7 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
 			}
 		}
 		VerticalSpan span = new VerticalSpan(num, val - num + 1f);
-		BrushState().kvi(span);
+		BrushState.kvi(span);
 	}
 
 	private void SetIcmMode(IntPtr A_0)

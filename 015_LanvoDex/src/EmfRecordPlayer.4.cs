@@ -94,7 +94,7 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
             {
                 Point location = rec.Location;
                 VerticalSpan span = new VerticalSpan((float)location.Y, (float)rec.Height);
-                BrushState().AddSpan(span);
+                BrushState.AddSpan(span);
             }
             if (bitmap == null)
             {
@@ -215,7 +215,7 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
                 stringFormat.FormatFlags &= ~StringFormatFlags.NoClip;
                 if ((options & LanvoDex.Native.ETO.OPAQUE) != 0)
                 {
-                    Brush brush = new SolidBrush(DeviceContext().BackgroundColor());
+                    Brush brush = new SolidBrush(DeviceContext().BackgroundColor);
                     try
                     {
                         Context.FillRectangles(brush, new RectangleF[] { rectangleF });
@@ -251,9 +251,9 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
                 {
                     PointF location = rectangleF.Location;
                     PageSpan span = new PageSpan(location.Y, rectangleF.Height);
-                    PenState().AddSpan(span);
+                    PenState.AddSpan(span);
                 }
-                if (((int)DeviceContext().TextAlign() & 1) > 0)
+                if (((int)DeviceContext().TextAlign & 1) > 0)
                 {
                     int num3 = record.Text.DxOffset - 2 * IntSize;
                     IntPtr ptr2 = new IntPtr(recordPtr.ToInt64() + num3);

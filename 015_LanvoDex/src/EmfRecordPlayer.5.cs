@@ -180,7 +180,7 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
             {
                 PointF point = destRect.Location;
                 VerticalSpan span = new VerticalSpan(point.Y, destRect.Height);
-                this.BrushState().AddSpan(span);
+                this.BrushState.AddSpan(span);
             }
         }
         if (DeviceContext().GetBrush() is SolidBrush)

@@ -369,7 +369,7 @@ internal class SecondaryLinearSegment : IRangeChecker {
 		return num;
 	}
 }
-internal class Type1FontData {
+internal partial class Type1FontData {
 	private NameList glyphSet;
 
 	private FontMetrics3 encodingMap;

@@ -447,7 +447,7 @@ internal class HorizontalMetricsTable : FontTable
         base.ReadContent(reader);
 
         // A table created from a font object rather than read from a file starts empty.
-        if (SourceOnly())
+        if (SourceOnly)
         {
             metrics = new HorizontalMetricList();
             leftSideBearings = new short[0];
@@ -459,7 +459,7 @@ internal class HorizontalMetricsTable : FontTable
         reader.Seek(Offset);
 
         // Gets the count of the long horizontal metrics.
-        int longHorzMetricsCount = Source().Style().adkz();
+        int longHorzMetricsCount = Source.Style().adkz();
 
         // The capacity is only a hint. The loop below reads exactly longHorzMetricsCount records
         // of 4 bytes each.
@@ -482,8 +482,8 @@ internal class HorizontalMetricsTable : FontTable
         }
 
         // Gets the number of glyphs without long metrics.
-        int numGlyphs = Source().Parent().aiiw() -
-            Source().Style().adkz();
+        int numGlyphs = Source.Parent().aiiw() -
+            Source.Style().adkz();
 
         // A glyph count smaller than the long metric count stops parsing here, before
         // leftSideBearings is assigned.
@@ -528,7 +528,7 @@ internal class HorizontalMetricsTable : FontTable
     {
         // A table that came from a file is copied byte for byte. It is rebuilt only when it was
         // created from a font object.
-        if (!SourceOnly())
+        if (!SourceOnly)
         {
             base.ReadRawTable(out data, out offset, out length);
             return;
@@ -584,10 +584,10 @@ internal class HorizontalMetricsTable : FontTable
         // declare. For example, with 100 glyphs and 90 long metrics it needs exactly 90 metrics
         // and 10 bearings.
         return metrics.Count() !=
-            Source().Style().adkz() ||
+            Source.Style().adkz() ||
             leftSideBearings.Length !=
-            Source().Parent().aiiw() -
-            Source().Style().adkz() ? false : true;
+            Source.Parent().aiiw() -
+            Source.Style().adkz() ? false : true;
     }
     #endregion
 
@@ -917,8 +917,8 @@ internal class GlyphDataBuilder
                 if (!countOnly)
                 {
                     CloseContour();
-                    x = (long)moveTo.get_X();
-                    y = (long)moveTo.get_Y();
+                    x = (long)moveTo.X;
+                    y = (long)moveTo.Y;
                 }
             }
             else if (lineTo != null)

@@ -25,7 +25,7 @@ internal class GraphicsConverter
         ColorValue2 value = color as ColorValue2;
         if (value != null)
         {
-            return new Color2((int)(alpha * 255.00), (int)value.Red(), (int)value.Green(), (int)value.Blue());
+            return new Color2((int)(alpha * 255.00), (int)value.Red, (int)value.Green, (int)value.Blue);
         }
         return new Color2(0, 0, 0);
     }

@@ -217,7 +217,7 @@ internal class ImageWrapper : IDisposable
     public ImageWrapper(
         TextureBrush2 brush)
     {
-        if (brush.BrushType() != PsBrushType.Texture)
+        if (brush.BrushType != PsBrushType.Texture)
         {
             throw new ArgumentException(PdfNamedAction.b("", 7));
         }

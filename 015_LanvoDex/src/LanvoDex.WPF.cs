@@ -109,6 +109,8 @@ internal class PdfXrefWriter : PdfStreamContent
 }
 #endif
 
+#if LANVODEX_015_XREF_WRITER
+// Out with 015 XrefWriter (LanvoDex.A.props): the writer's transparency group settings, named by no compiled file.
 internal partial class TransparencySettings : IFlagProvider
 {
     // Fields
@@ -192,6 +194,7 @@ internal partial class TransparencySettings : IFlagProvider
         return base.GetHashCode();
     }
 }
+#endif
 
 internal class TextMetrics2 : ICloneable
 {
@@ -296,6 +299,9 @@ internal abstract class WidthTable : ICloneable
     public abstract int Count { get; }
 }
 
+#if LANVODEX_015_XREF_WRITER
+// Out with 015 XrefWriter (LanvoDex.A.props): the writer's /W width arrays (ArrayWidthTable, ListWidthTable over
+// IWidthRange, which no file holds, WidthRange), named by no compiled file; their base WidthTable stays.
 internal class ArrayWidthTable : WidthTable
 {
     // Fields
@@ -478,3 +484,4 @@ internal class WidthRange : IWidthRange
         }
     }
 }
+#endif

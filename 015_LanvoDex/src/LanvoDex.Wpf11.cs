@@ -15,7 +15,7 @@ internal class TableWriter2
     public void BuildTables(WordTablePair tables)
     {
         int count = font.GetCharMap().xpg().Length();
-        tables.Primary(new ushort[count]);
+        tables.Primary = new ushort[count];
         if (font.GetCurrentRun().ainv().xqd <= 2L)
         {
             int predefined = (int)font.GetCurrentRun().ainv().xqd;
@@ -90,7 +90,7 @@ internal class TableWriter2
             }
         }
         highest++;
-        tables.Secondary(new ushort[highest]);
+        tables.Secondary = new ushort[highest];
         for (int index = 0; index < highest; index++)
         {
             tables.Secondary[index] = 0;

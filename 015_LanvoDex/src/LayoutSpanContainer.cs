@@ -31,7 +31,7 @@ internal abstract class LayoutSpanContainer : ILayoutSpan
             }
         }
 
-        element.Data(new TransformMatrix());
+        element.Data = new TransformMatrix();
         element.Effect.Translate((float)this.Position(), 0f);
         return element;
     }

@@ -45,12 +45,12 @@ internal class EmfPlusMetafileSource : LazyMetafileSource
 	protected override PathElement2 CreateSource()
 	{
 		RenderingOptions options = new RenderingOptions();
-		options.MetafileRenderingMode(LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Core.MetafileRenderingModeCore.Vector);
-		options.EmfPlusDualRenderingMode(LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Core.EmfPlusDualRenderingModeCore.EmfPlus);
+		options.MetafileRenderingMode = LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Core.MetafileRenderingModeCore.Vector;
+		options.EmfPlusDualRenderingMode = LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Core.EmfPlusDualRenderingModeCore.EmfPlus;
 		PageRecorder snapshotHandler = new PageRecorder();
 		MetafileRenderer renderer = MetafileRenderer.Create(Data(), snapshotHandler);
 		ChartSeriesElement element = renderer.Render(renderer.Source().afac(), options);
-		if (snapshotHandler.IsHidden())
+		if (snapshotHandler.IsHidden)
 		{
 			context.ReportWarning(LanvoDex.Actions.PdfNamedAction.b("", 16));
 		}

@@ -66,7 +66,7 @@ internal class LegendModel
 
 	internal void AddEntry(SeriesState value)
 	{
-		entries[value.Index()] = value;
+		entries[value.Index] = value;
 	}
 
 	internal SeriesState GetEntry(int serIdx)

@@ -65,7 +65,7 @@ class LineLayoutBuilder:IListTransformer
     {
         ArrayListWindow spanLite = new ArrayListWindow(sourceItems);
         spanLite.Seek(lineStartIndex);
-        spanLite.EndOffset(CurrentIndex);
+        spanLite.EndOffset = CurrentIndex;
         ParagraphLayout2 line = new ParagraphLayout2(maxWidth, spanLite);
         lines.Add(line);
         lineStartIndex = CurrentIndex;

@@ -5,14 +5,14 @@ internal class MatrixFactory
     public static TransformMatrix CreateMatrix(ChartElementLayout layout)
     {
         TransformMatrix matrix = new TransformMatrix();
-        matrix.ahbe((float)MathUtil.ToDegrees(layout.OffsetX()));
+        matrix.ahbe((float)MathUtil.ToDegrees(layout.OffsetX));
         return matrix;
     }
 
     public static TransformMatrix CreateMatrixAt(ChartElementLayout layout, PointF center)
     {
         TransformMatrix matrix = new TransformMatrix();
-        matrix.ahbe((float)MathUtil.ToDegrees(layout.OffsetX()), center);
+        matrix.ahbe((float)MathUtil.ToDegrees(layout.OffsetX), center);
         return matrix;
     }
 

@@ -1950,7 +1950,7 @@ internal partial class MatrixHelper
 			}
 			else if (obj is PdfName)
 			{
-				return ((PdfName)obj).Encoded();
+				return ((PdfName)obj).Encoded;
 			}
 		}
 		return null;

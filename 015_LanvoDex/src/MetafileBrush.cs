@@ -191,7 +191,7 @@ internal class MetafileBrush : IGdiObject
                 break;
             case GdiBrushStyle.Textured:
                 TextureBrush2 textureBrush = new TextureBrush2(bitmapData, wrapMode);
-                textureBrush.Transform(transform);
+                textureBrush.Transform = transform;
                 brush = textureBrush;
                 break;
         }

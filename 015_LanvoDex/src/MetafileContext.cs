@@ -27,7 +27,7 @@ resultCollector =new PageRenderer(this,size);
 painter =new MetafileRecordBuilder(this);
 dispatcher =new MetafilePlayer3(this);
 unitConverter =new UnitConverter2();
-isComplete =recorder .IsCollecting();
+isComplete =recorder .IsCollecting;
 }
 public bool IsComplete(){
 return isComplete ;
@@ -70,15 +70,15 @@ return unitConverter ;
 }
 public void MarkRecordApplied(GdiEmfPlusRecordType recordType){
 MetafileRecordNames.GetEmfPlusRecordName(recordType);
-RenderState().IsHidden(true);
+RenderState().IsHidden = true;
 }
 public void ReportWarning(string message){
 WarningLog().Warn(WarningTypeCore.Layout,WarningSourceCore.Metafile,message);
-RenderState().IsHidden(true);
+RenderState().IsHidden = true;
 }
 public void ReportWarning(string message,string argument){
 WarningLog().Warn(WarningTypeCore.Layout,WarningSourceCore.Metafile,message ,(object)argument);
-RenderState().IsHidden(true);
+RenderState().IsHidden = true;
 }
 public void ValidateRecord(GdiEmfPlusRecordType recordType){
 }

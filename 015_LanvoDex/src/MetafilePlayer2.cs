@@ -42,7 +42,7 @@ internal class MetafilePlayer2 : CaptureBase {
         reader = new MetafileReader2(stream);
         recordReader = new WmfRecordReader(reader);
         while (stream.Position < stream.Length) {
-            if (GetHost().IsHidden() && IsFrozen()) {
+            if (GetHost().IsHidden && IsFrozen()) {
                 return;
             }
             if (stream.Position + 6L > stream.Length) {
@@ -542,7 +542,7 @@ internal class MetafilePlayer2 : CaptureBase {
     }
     private void ReportUnsupportedRasterOperation(GdiTernaryRasterOperation operation) {
         GetSurface().__n5feceb66ffc86f38d952786c(WarningTypeCore.MainContent, WarningSourceCore.Metafile, PdfNamedAction.b("", 8), MetafileRecordNames.GetTernaryRasterOperationName(operation));
-        GetHost().IsHidden(true);
+        GetHost().IsHidden = true;
     }
     private void Escape() {
         reader.ReadInt16();

@@ -21,10 +21,10 @@ internal class NameTable3 : FontTable
     {
         recordsById = new System.Collections.Hashtable();
         rawData = new byte[(long)Length];
-        long savedPosition = node.Value().abju().__nd4735e3a265e16eee03f5971().Position;
-        node.Value().abju().__nd4735e3a265e16eee03f5971().Position = (long)offset;
-        node.Value().abju().__nd4735e3a265e16eee03f5971().Read(rawData, 0, (int)length);
-        node.Value().abju().__nd4735e3a265e16eee03f5971().Position = savedPosition;
+        long savedPosition = node.Value.abju().__nd4735e3a265e16eee03f5971().Position;
+        node.Value.abju().__nd4735e3a265e16eee03f5971().Position = (long)offset;
+        node.Value.abju().__nd4735e3a265e16eee03f5971().Read(rawData, 0, (int)length);
+        node.Value.abju().__nd4735e3a265e16eee03f5971().Position = savedPosition;
     }
     internal override void ReadTable(BigEndianReader reader)
     {

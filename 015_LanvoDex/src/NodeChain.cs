@@ -5,7 +5,7 @@ internal class NodeChain
         for (int i = 0; i < this.nodes.Length; i++)
         {
             this.nodes[i] = new ParagraphSettings();
-            this.nodes[i].Indent(i);
+            this.nodes[i].Indent = i;
             bool flag = i > 0;
             if (flag)
             {

@@ -9,13 +9,13 @@ private LocaTable.OffsetList offsets;
 private LocaTable           source;
 
 public
-OffsetIndex         (LocaTable A_0) : base(A_0.Font(), 0u, 0u, 0u)
+OffsetIndex         (LocaTable A_0) : base(A_0.Font, 0u, 0u, 0u)
 {
 	// Starts out all zeros. While dirty is false the table is not rebuilt, so these zeros are what
 	// gets returned.
-	offsets = new LocaTable.OffsetList(A_0.Offsets().Count());
+	offsets = new LocaTable.OffsetList(A_0.Offsets.Count());
 	for (        int           index = 0;
-        index < A_0.Offsets().Count();
+        index < A_0.Offsets.Count();
         index++)
 		offsets.AddInt(0);
 	source = A_0;
@@ -57,17 +57,17 @@ RecalculateOffsets  ()
 
 		offset = 0;
 		for (        index = 0;
-		             index < offsets.Count();
+		             index < offsets.Count;
 		             index++) {
 			// An unused glyph gets the same offset as the glyph after it, which makes its length
 			// zero.
 			offsets.zzv(index, offset);
 			if (wrapper.Buffer.mua(index)) {
-				start = source.Offsets().zzv(index);
+				start = source.Offsets.zzv(index);
 				// Each used glyph's size is taken from its original entry and the next one, so the
 				// source table needs one entry past the last index. Example: source offsets 10 and
 				// 30 give a length of 20.
-				length = source.Offsets().zzv(index + 1) - start;
+				length = source.Offsets.zzv(index + 1) - start;
 				offset += length;
 			}
 		}

@@ -145,7 +145,7 @@ internal class PageScaler : Dispatcher
         {
             return;
         }
-        element.Location(this.ScalePoint(element.Location));
+        element.Location = this.ScalePoint(element.Location);
     }
     public override void Visit(TextMarker element)
     {

@@ -61,7 +61,7 @@ internal class ParagraphLayout2 : ITextSpacing
             element.Add(span.CreatePath());
         }
 
-        element.Data(new TransformMatrix());
+        element.Data = new TransformMatrix();
         element.Effect.Translate((float)LineX(), (float)Spacing());
         return element;
     }

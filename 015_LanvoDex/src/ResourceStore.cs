@@ -61,6 +61,6 @@ internal class ResourceStore
 
 	private void Pad(BigEndianWriter2 writer)
 	{
-		DataUtilities.ExtendStreamTo(writer.BaseStream(), 4);
+		DataUtilities.ExtendStreamTo(writer.BaseStream, 4);
 	}
 }

@@ -100,7 +100,7 @@ internal class SeriesNameSource
                     while (enumerator.MoveNext())
                     {
                         ChangeNotifier notifier = (ChangeNotifier)enumerator.Current;
-                        IEnumerator enumerator2 = notifier.Observers().GetEnumerator();
+                        IEnumerator enumerator2 = notifier.Observers.GetEnumerator();
                         {
                             try
                             {

@@ -27,9 +27,9 @@ internal class SeriesTextSource
 
     public string ResolveSeriesName()
     {
-        if (!DataUtilities.IsNonEmpty(seriesName) && textData != null && textData.Target().advj()[0] != null)
+        if (!DataUtilities.IsNonEmpty(seriesName) && textData != null && textData.Target.advj()[0] != null)
         {
-            seriesName = ((DataPoint2)textData.Target().advj()[0]).GetLabel();
+            seriesName = ((DataPoint2)textData.Target.advj()[0]).GetLabel();
         }
         return seriesName;
     }
@@ -61,7 +61,7 @@ internal class SeriesTextSource
                 while (enumerator.MoveNext())
                 {
                     ChartSection c = (ChartSection)enumerator.Current;
-                    using (var enumerator2 = c.Children().GetEnumerator())
+                    using (var enumerator2 = c.Children.GetEnumerator())
                     {
                         while (enumerator2.MoveNext())
                         {

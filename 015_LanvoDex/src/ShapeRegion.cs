@@ -46,7 +46,7 @@ internal partial class ShapeRegion : DrawableElement
  {
   this.borderColor = Color.Empty;
   this.fillColor = Color.Empty;
-  this.bounds = new RectangleF(0f, 0f, A_0.Width(), A_0.Height());
+  this.bounds = new RectangleF(0f, 0f, A_0.Width, A_0.Height);
   this.hasFill = true;
   this.fillColor = Color.White;
  }

@@ -21,8 +21,8 @@ internal abstract class ShapeStyleBase : ChartModel
         if (this.itemStyle == null)
         {
             this.itemStyle = new ChartElementLayout(this, this.context.DataSet(), this.Sheet());
-            this.itemStyle.OffsetY(1d);
-            this.itemStyle.Margin(1d);
+            this.itemStyle.OffsetY = 1d;
+            this.itemStyle.Margin = 1d;
         }
 
         return this.itemStyle;
@@ -108,7 +108,7 @@ internal abstract class ShapeStyleBase : ChartModel
 
         // ItemStyle is one shared, lazily built instance, so the shade must be cached into it
         // right before the pen is made.
-        this.ItemStyle().Cache(this.GetShade(index));
+        this.ItemStyle().Cache = this.GetShade(index);
         return outline.CreatePen(this.ItemStyle());
     }
 
@@ -141,8 +141,8 @@ internal abstract class ShapeStyleBase : ChartModel
         EffectBase fill = this.context.DataSet().Styles().GetFillStyle(this.Theme().SeriesRef.Index());
         fill.Apply(this.GetAltColor(index));
         // Bounds and shade are set on the shared ItemStyle before GetDefault reads them.
-        this.ItemStyle().Bounds(this.Calculator().Measure(path));
-        this.ItemStyle().Cache(this.GetAltShade(index));
+        this.ItemStyle().Bounds = this.Calculator().Measure(path);
+        this.ItemStyle().Cache = this.GetAltShade(index);
         return fill.GetDefault(this.ItemStyle());
     }
 
@@ -223,19 +223,19 @@ internal abstract class ShapeStyleBase : ChartModel
         ChartSheet result = new ChartSheet();
         if (this.Theme().AxisRef != null)
         {
-            result.Quaternary(new IndexedResolver());
-            result.Quaternary.Index(this.Theme().AxisRef.Index());
+            result.Quaternary = new IndexedResolver();
+            result.Quaternary.Index = this.Theme().AxisRef.Index();
         }
 
         if (this.Theme().SeriesRef != null)
         {
-            result.Secondary(new SpanNode());
-            result.Secondary.CurrentIndex(this.Theme().SeriesRef.Index());
+            result.Secondary = new SpanNode();
+            result.Secondary.CurrentIndex = this.Theme().SeriesRef.Index();
         }
 
         if (this.Theme().TitleRef != null)
         {
-            result.Primary(new FillStyle());
+            result.Primary = new FillStyle();
             result.Primary.Index(this.Theme().TitleRef.Index());
         }
 

@@ -309,7 +309,7 @@ class TextFlowLayout : ContentNode2
         {
             ChartSeriesElement series = new ChartSeriesElement();
             // The top-level series starts with the identity transform.
-            series.Data(new TransformMatrix(1f, 0f, 0f, 1f, 0f, 0f));
+            series.Data = new TransformMatrix(1f, 0f, 0f, 1f, 0f, 0f);
             stack.Push(series);
         }
 

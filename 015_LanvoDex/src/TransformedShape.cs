@@ -39,7 +39,7 @@ internal class TransformedShape
 		style.anvc(source.GetChartText());
 		foreach (ChangeNotifier notifier in style.anve().aeya())
 			{
-			notifier.Geometry().agse().adke(chartDocument);
+			notifier.Geometry.agse().adke(chartDocument);
 			}
 		Frame frame = new Frame(0d, 0d, null, null, series.Series(), new Settings2());
 		TextBoxLayout layout = new TextBoxLayout(context.DataSet());
@@ -54,8 +54,8 @@ internal class TransformedShape
 		DrawingElement element = new DrawingElement();
 		element.hvf((IDrawable)outline);
 		element.hvf(text);
-		element.Next(new TransformMatrix());
-		element.Source().agyn(-textBounds.X, -textBounds.Y);
+		element.Next = new TransformMatrix();
+		element.Source.agyn(-textBounds.X, -textBounds.Y);
 		return new TransformedShape(element, new RectangleF(0f, 0f, textBounds.Width, textBounds.Height));
 		}
 	}

@@ -268,7 +268,7 @@ internal class XpsBoundsVisitor : Dispatcher
     public override void Visit10(LocatedText text)
     {
         elementCount++;
-        UpdateMaxX(text.Location());
+        UpdateMaxX(text.Location);
     }
 
     public override void Visit11(TextMarker marker)

@@ -68,7 +68,7 @@ internal class HueOffset : ColorFilter
     public override ArgbColor Apply(ArgbColor color)
     {
         ColorComponents components = new ColorComponents(color);
-        components.Hue(components.Hue + Parameter().Value());
+        components.Hue = components.Hue + Parameter().Value();
         return new ArgbColor(color.Alpha, components.ToColor());
     }
 
@@ -327,7 +327,7 @@ internal class HueFilter : ColorFilter
     public override ArgbColor Apply(ArgbColor color)
     {
         ColorComponents components = new ColorComponents(color);
-        components.Hue(Parameter().Value());
+        components.Hue = Parameter().Value();
         return new ArgbColor(color.Alpha, components.ToColor());
     }
 
@@ -342,7 +342,7 @@ internal class SaturationMultiplier : ColorFilter
     public override ArgbColor Apply(ArgbColor color)
     {
         ColorComponents components = new ColorComponents(color);
-        components.Saturation(components.Saturation * Parameter().Value());
+        components.Saturation = components.Saturation * Parameter().Value();
         return new ArgbColor(color.Alpha, components.ToColor());
     }
 

@@ -117,7 +117,7 @@ internal partial class sprḊ
 
             if (tprepen.ᜈ == 0f)
             {
-                A_0.Outline(null);
+                A_0.Outline = null;
             }
             else if (A_0.Outline is BorderSegment)
             {
@@ -180,7 +180,7 @@ internal partial class sprḊ
                     }
                 }
 
-                A_0.Owner(tpen);
+                A_0.Owner = tpen;
             }
         }
         catch (Exception)

@@ -238,7 +238,7 @@ internal class Bitmap2 : IDisposable
     /// </param>
     public Bitmap2(TextureBrush2 brush)
     {
-        if (brush.BrushType() == PsBrushType.Texture)
+        if (brush.BrushType == PsBrushType.Texture)
         {
             TextureBrush tb = (TextureBrush)BrushFactory.CreateBrush(brush);
             try
@@ -828,7 +828,7 @@ internal class Bitmap2 : IDisposable
                 for (int x = 0; x < bmd.Width; x++)
                 {
                     ColorValue2 argb = GetPaletteColor(retBytes, colorDepth, palette, rowOffset, x);
-                    byte alpha = (byte)argb.Alpha();
+                    byte alpha = (byte)argb.Alpha;
                     if (rAlphaMask != null && rAlphaMask.ᜀ(argb))
                         alpha = 0;
                     alphaDataBytes[index++] = alpha;

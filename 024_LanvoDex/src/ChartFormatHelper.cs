@@ -75,7 +75,7 @@ internal class ChartFormatHelper
     internal static Pen2 BuildPlotElementCore(IChainable element, FillStyle style, int index)
     {
         LineFormat line = element as LineFormat;
-        if (line != null && line.FillFormat() is EmptyBrush)
+        if (line != null && line.FillFormat is EmptyBrush)
         {
             return new Pen2(ArgbColor.abhb, 0f);
         }

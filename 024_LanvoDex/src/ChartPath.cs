@@ -267,7 +267,7 @@ internal class ChartPath
             keyTransform = legendKey.ᜀ();
             // Aligns the key's bottom with the bottom of the text shape. Bounds are then
             // recomputed over both.
-            keyTransform.ᜀ(0f, bounds.Y + (shape.Bounds().Height - keyBounds.Height));
+            keyTransform.ᜀ(0f, bounds.Y + (shape.Bounds.Height - keyBounds.Height));
             bounds = calculator.ᜁ(group);
         }
         path = new ChartPath(element, label, group, bounds, pointBounds, startPoint, endPoint, rotation, offset);

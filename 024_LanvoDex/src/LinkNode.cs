@@ -46,8 +46,8 @@ internal class LinkNode : PropertyBase2
 	{
 		System.Collections.ArrayList arrayList = new System.Collections.ArrayList();
 		ActionInfo actionInfo = new ActionInfo(@"", title);
-		actionInfo.Name(@"");
-		actionInfo.Title(@"");
+		actionInfo.Name = @"";
+		actionInfo.Title = @"";
 		arrayList.Add(actionInfo);
 		arrayList.Add(new ActionInfo(@"", description));
 		arrayList.Add(new ActionInfo(@"", target));

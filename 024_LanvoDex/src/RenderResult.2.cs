@@ -48,7 +48,7 @@ internal partial class RenderResult
 			item.qxz().akgv().agpi(labelStyle);
 		}
 
-		LayoutOptions options = new LayoutOptions(0d, 0d, null, null, series.Layout(), new DefaultFormat());
+		LayoutOptions options = new LayoutOptions(0d, 0d, null, null, series.Layout, new DefaultFormat());
 		RenderContext4 layoutContext = new RenderContext4(renderContext.DataSet());
 		IElement content = page.aske(layoutContext, area, options, true);
 

@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
 
+#if LANVODEX_024_GLYPH_METRICS_INTERFACE
+// Out: a glyph-metrics interface (inverse, label, segments, face, weight, ...) implemented and named by no compiled file.
 internal interface IGlyphMetrics
 {
     IGlyphMetrics Inverse { get; }
@@ -40,6 +42,7 @@ internal interface IGlyphMetrics
 
     spr6695 CellAt(int index);
 }
+#endif
 
 internal interface IResourceLocator
 {

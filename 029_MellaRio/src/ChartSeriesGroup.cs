@@ -245,6 +245,11 @@ internal class ChartSeriesGroup : CellItem
 		m_view = value;
 	}
 
+	// The names the renderers give the view.
+	internal ChartView GetChart() { return m_view; }
+
+	internal ChartView lcm() { return m_view; }
+
 	internal PageOverlay GetOverlay()
 	{
 		return m_overlay;
@@ -372,6 +377,11 @@ internal class ChartSeriesGroup : CellItem
 	{
 		return m_points;
 	}
+
+	// The names the renderers give the points.
+	internal SampleCollection GetSamples() { return m_points; }
+
+	internal SampleCollection lcu() { return m_points; }
 
 	public IFormulaCollection PointsRef()
 	{
@@ -738,6 +748,11 @@ internal class ChartSeriesGroup : CellItem
 	{
 		m_baseType = value;
 	}
+
+	// The names the renderers and the axis solver (which sets it from NextToken, narrowed) give the resolved type.
+	internal PatternKind2 GetKind() { return m_baseType; }
+
+	internal void SetResolvedKind(PatternKind2 value) { m_baseType = value; }
 
 	internal bool IsAnyType(PatternKind2[] types)
 	{

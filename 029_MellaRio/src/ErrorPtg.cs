@@ -1,7 +1,7 @@
 using System.Text;
 
 #pragma warning disable 0282
-internal class ErrorPtg : ExprNode
+internal partial class ErrorPtg : ExprNode
 {
 	public static ErrorPtg NullError;
 	public static ErrorPtg ReferenceError;

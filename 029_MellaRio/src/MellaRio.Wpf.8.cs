@@ -45,6 +45,27 @@ internal class SampleCollection : CollectionBase, IFormulaCollection
         return (ShapeElement)this.InnerList[A_0];
     }
 
+    // The names the renderers give GetElement and the series the points belong to.
+    internal ShapeElement GetItem(int A_0) { return GetElement(A_0); }
+
+    internal ShapeElement GetPoint(int A_0) { return GetElement(A_0); }
+
+    internal ShapeElement GetSample(int A_0) { return GetElement(A_0); }
+
+    internal ShapeElement ItemAt(int A_0) { return GetElement(A_0); }
+
+    internal ShapeElement GetShape(int A_0) { return GetElement(A_0); }
+
+    internal ShapeElement PointAt(int A_0) { return GetElement(A_0); }
+
+    internal ShapeElement GetPointAt(int A_0) { return GetElement(A_0); }
+
+    internal ShapeElement ncx(int A_0) { return GetElement(A_0); }
+
+    internal ChartSeriesGroup ncx() { return this.axis; }
+
+    internal ChartSeriesGroup GetSeriesGroup() { return this.axis; }
+
     public ChartView View
     {
         get

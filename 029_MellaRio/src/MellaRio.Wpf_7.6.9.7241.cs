@@ -1,3 +1,5 @@
+namespace MellaRio.Core.Converter.Spreadsheet.Excel2007;
+
 internal partial class SheetRecordReader
 {
     private void ReadCell(Cell2 owner, Cell2 source, CellBlock block)

@@ -4,6 +4,7 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using WelriTec;
 using WelriTec.Documents;
+using WelriTec.Formatting;
 
 internal partial class FontResolver : DocumentPaginator, IDisposable
 {

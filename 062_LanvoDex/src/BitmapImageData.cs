@@ -8,13 +8,13 @@ internal class BitmapImageData : MetafileData
 
     protected override RenderElement CreateRecord()
     {
-        return new ImageElement(new PointF(0f, 0f), GetSize(), Bytes());
+        return new ImageElement(new PointF(0f, 0f), GetSize(), Bytes);
     }
 
     private SizeF GetSize()
     {
         SizeF result;
-        using (var image = new RasterImage(Bytes()))
+        using (var image = new RasterImage(Bytes))
         {
             result = new SizeF((float)image.Width, (float)image.Height);
         }

@@ -117,10 +117,10 @@ internal class BubbleSeriesRenderer : ChartPlotter
 		// gets half that radius. With Width, it is linear. A maximum of zero gives a non-finite
 		// size.
 		float num = System.Math.Min(plane.ᜢ(), plane.ᜤ()) / 8f;
-		float radius = ((group.BubbleSizeBasis() == SizeRepresents.Area) ? ((float)System.Math.Sqrt(value.Value * (num * num) / MaxBubbleValue)) : (value.Value * num / MaxBubbleValue));
+		float radius = ((group.BubbleSizeBasis == SizeRepresents.Area) ? ((float)System.Math.Sqrt(value.Value * (num * num) / MaxBubbleValue)) : (value.Value * num / MaxBubbleValue));
 		// Converts radius to diameter and applies the bubble scale as a percentage, so 100 leaves
 		// it unchanged.
-		return 2f * radius * group.BubbleScale() / 100f;
+		return 2f * radius * group.BubbleScale / 100f;
 	}
 
 	private void ComputeMaxBubbleValue()

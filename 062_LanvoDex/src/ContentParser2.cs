@@ -155,9 +155,9 @@ class ContentParser2
                 }
             }
 
-            _lexer.CurrentChar(savedChar);
-            _lexer.NextChar(savedNextChar);
-            _lexer.Position(savedPosition);
+            _lexer.CurrentChar = savedChar;
+            _lexer.NextChar = savedNextChar;
+            _lexer.Position = savedPosition;
 
             if (isEnd)
             {

@@ -5,6 +5,6 @@ internal class FlagApplier : ITableWriter
 {
     public void WriteTable(ShapeElement shape, PathFigure2 figure)
     {
-        figure.set_IsClosed(true);
+        figure.IsClosed = true;
     }
 }

@@ -194,13 +194,13 @@ internal abstract class HtmlWriter : IDocumentRenderer, IDisposable
 	private void WriteTableStyles()
 	{
 		HtmlListStyleSettings cellStyle = new HtmlListStyleSettings();
-		cellStyle.Position(PdfNamedAction.DecryptString("", 19));
-		cellStyle.Top(PdfNamedAction.DecryptString("", 19));
-		cellStyle.VerticalAlign(PdfNamedAction.DecryptString("", 19));
+		cellStyle.Position = PdfNamedAction.DecryptString("", 19);
+		cellStyle.Top = PdfNamedAction.DecryptString("", 19);
+		cellStyle.VerticalAlign = PdfNamedAction.DecryptString("", 19);
 		HtmlListStyleSettings cellStyle2 = new HtmlListStyleSettings();
-		cellStyle2.Position(PdfNamedAction.DecryptString("", 19));
-		cellStyle2.Top(PdfNamedAction.DecryptString("", 19));
-		cellStyle2.VerticalAlign(PdfNamedAction.DecryptString("", 19));
+		cellStyle2.Position = PdfNamedAction.DecryptString("", 19);
+		cellStyle2.Top = PdfNamedAction.DecryptString("", 19);
+		cellStyle2.VerticalAlign = PdfNamedAction.DecryptString("", 19);
 		htmlBuilder.AddStyledText(PdfNamedAction.DecryptString("", 19), cellStyle).AddStyledText(PdfNamedAction.DecryptString("", 19), cellStyle2);
 	}
 

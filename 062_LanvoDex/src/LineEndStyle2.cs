@@ -100,9 +100,9 @@ internal abstract class LineEndStyle2
 	protected LineEndStyle ToPsLineStyle()
 	{
 		LineEndStyle obj = new LineEndStyle();
-		obj.LineType((PsLineEndType)DictionaryUtil.GetValue2(lineEndTypes, ArrowType()));
-		obj.StartSize((PsLineEndSize)DictionaryUtil.GetValue2(lineEndSizes, StartSize()));
-		obj.EndSize((PsLineEndSize)DictionaryUtil.GetValue2(lineEndSizes, EndSize()));
+		obj.LineType = (PsLineEndType)DictionaryUtil.GetValue2(lineEndTypes, ArrowType());
+		obj.StartSize = (PsLineEndSize)DictionaryUtil.GetValue2(lineEndSizes, StartSize());
+		obj.EndSize = (PsLineEndSize)DictionaryUtil.GetValue2(lineEndSizes, EndSize());
 		return obj;
 	}
 }

@@ -7,7 +7,7 @@ internal class ObjectTransformer : ChildElement
     }
     internal override void Visit(ImageExporter exporter)
     {
-        exporter.Image().ReplaceColors(range);
+        exporter.Image.ReplaceColors(range);
     }
     internal override void Visit(PathShape shape)
     {

@@ -45,14 +45,14 @@ internal partial class PdfGraphicsAdapter : IDisposable
             if (ResourceMap().Count > 0 && ResourceMap().ContainsKey(originalKey))
             {
                 FontResource2 resource = ResourceMap()[originalKey];
-                PrivateFontCollection collection = resource.FontCollection();
+                PrivateFontCollection collection = resource.FontCollection;
                 font = new Font(collection.Families[0], font.Size, font.Style);
                 IsTransparent(true);
             }
             else if (ResourceMap().Count > 0 && ResourceMap().ContainsKey(originalName))
             {
                 FontResource2 resource = ResourceMap()[originalName];
-                PrivateFontCollection collection = resource.FontCollection();
+                PrivateFontCollection collection = resource.FontCollection;
                 font = new Font(collection.Families[0], font.Size, font.Style);
                 IsTransparent(true);
             }
@@ -81,14 +81,14 @@ internal partial class PdfGraphicsAdapter : IDisposable
                 return pdfFont;
             }
             FontResource2 resource = ResourceMap()[key];
-            if (!string.IsNullOrEmpty(resource.FileName()))
+            if (!string.IsNullOrEmpty(resource.FileName))
             {
-                pdfFont = new PdfTrueTypeFont(resource.FileName(), font.Size, (PdfFontStyle)font.Style);
+                pdfFont = new PdfTrueTypeFont(resource.FileName, font.Size, (PdfFontStyle)font.Style);
             }
-            else if (resource.ContentStream() != null)
+            else if (resource.ContentStream != null)
             {
-                resource.ContentStream().Position = 0L;
-                pdfFont = new PdfTrueTypeFont(resource.ContentStream(), font.Size, (PdfFontStyle)font.Style);
+                resource.ContentStream.Position = 0L;
+                pdfFont = new PdfTrueTypeFont(resource.ContentStream, font.Size, (PdfFontStyle)font.Style);
             }
             IsTransparent(false);
         }
@@ -319,7 +319,7 @@ internal partial class PdfGraphicsAdapter : IDisposable
             }
             PdfLinearGradientBrush gradientBrush = new PdfLinearGradientBrush(rectangle, startColor, endColor, PdfLinearGradientMode.Horizontal);
             Transform2 transform = new Transform2();
-            transform.Matrix(linearBrush.Transform);
+            transform.Matrix = linearBrush.Transform;
             gradientBrush.Matrix = transform;
             if (interpolation != null)
             {

@@ -9,7 +9,7 @@ internal class PenResolver : IColorResolver
 
 	public ArgbColor ResolveFill(RunProperties properties)
 	{
-		return properties.Fill().GetColor(element);
+		return properties.Fill.GetColor(element);
 	}
 
 	ArgbColor IColorResolver.Resolve(RunProperties properties)
@@ -19,10 +19,10 @@ internal class PenResolver : IColorResolver
 
 	public ArgbColor ResolveOutline(RunProperties properties)
 	{
-		if (properties.Outline().GetFill() == null)
+		if (properties.Outline.GetFill() == null)
 		{
 			return ArgbColor.PredefinedColor142;
 		}
-		return properties.Outline().GetFill().GetColor(element);
+		return properties.Outline.GetFill().GetColor(element);
 	}
 }

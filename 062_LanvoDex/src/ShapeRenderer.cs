@@ -33,7 +33,7 @@ internal class ShapeRenderer : sprἩ
 
     public sprἄ Render(RectangleF A, ChartElement A_1, bool sf)
     {
-        var value = new GradientBrush(A, Style.Gradians(), IsVisible);
+        var value = new GradientBrush(A, Style.Gradians, IsVisible);
         if (sf)
         {
             ((PsWrappedBrush)value).SetTransform(LabelPositionFactory.CreateOffset(A_1));

@@ -126,7 +126,7 @@ internal class TileFill : FillBase, IPaintSink
 	{
 		RectangleF rectangleF = this.GetTileBounds(A_0);
 		PsGradientBrush brush = this.Transform().Render(rectangleF, A_0, this.RotateWithShape());
-		brush.Stops(this.GetStops(A_0));
+		brush.Stops = this.GetStops(A_0);
 		((PsWrappedBrush)brush).SetWrapMode(WrapMode.TileFlipXY);
 		return brush;
 	}

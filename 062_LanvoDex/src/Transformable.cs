@@ -141,7 +141,7 @@ internal class Transformable
 		matrix.Scale(scaleX, scaleY, MatrixOrder.Append);
 		// Rotation is applied after the flips, so a flipped shape turns in the mirrored direction
 		// on screen.
-		matrix.Rotate((float)Zoom.Gradians(), MatrixOrder.Append);
+		matrix.Rotate((float)Zoom.Gradians, MatrixOrder.Append);
 		matrix.Translate(center.X, center.Y, MatrixOrder.Append);
 		return matrix;
 	}

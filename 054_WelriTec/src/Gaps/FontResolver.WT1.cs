@@ -10,6 +10,7 @@ internal partial class FontResolver
 {
     private Graphics canvas;
     private SizeF pageSize;
+    private Dictionary<Font, FontMetrics> fontMetricsCache = new Dictionary<Font, FontMetrics>();
 
     // Measuring without a page: a 1x1 bitmap's graphics in points, as the other renderings of the class make it.
     internal FontResolver()
@@ -82,6 +83,12 @@ internal partial class FontResolver
             return;
         Pen pen = CreateBorderPen(border);
         this.eml().DrawLine(pen, start, end);
+    }
+
+    // The metrics GetFontMetrics (FontResolver.28) worked out for each font, kept for the resolver's life.
+    internal Dictionary<Font, FontMetrics> GetFontMetricsCache()
+    {
+        return this.fontMetricsCache;
     }
 
     // The page being drawn: the paginator hands it over as it sets its own depth (FontResolver.25 reads GetDepth() parity

@@ -135,4 +135,10 @@ internal partial class PdfCrossTable
     {
         return FormatXrefLine(offset, generation, isFree);
     }
+
+    // 024 ByteTextParser's name for dereferencing an entry (a form field, its options and arrays, a page font): ResolveReference.
+    internal IStatusHolder GetObject(IStatusHolder obj)
+    {
+        return ResolveReference(obj);
+    }
 }
