@@ -985,7 +985,7 @@ internal class BitmapWrapper : IDisposable
 		{
 			imageAttributes.SetRemapTable(BitmapWrapper.ToColorMaps(layer.Elements));
 		}
-		if (!layer.Target.IsIdentity())
+		if (!layer.Target.IsIdentity)
 		{
 			imageAttributes.SetColorMatrix(BitmapWrapper.ToColorMatrix(layer.Target));
 		}

@@ -224,8 +224,8 @@ internal abstract class ChartSeriesBase : IProvider
 		if (Options().adoz() != null)
 		{
 			obj.Converter = new NumberedItem();
-			obj.Converter.Level(Options().adoz()
-				.abkc());
+			obj.Converter.Level = Options().adoz()
+				.abkc();
 		}
 		if (Options().adpa() != null)
 		{

@@ -205,7 +205,7 @@ internal class DataPoint
         if (this.GetBubbleSizes().ActiveSeries == null)
             return;
 
-        this.GetCategories().ActiveSeries = new ChartValueSeries(this.GetBubbleSizes().ActiveSeries.get_ValueType(), false);
+        this.GetCategories().ActiveSeries = new ChartValueSeries(this.GetBubbleSizes().ActiveSeries.ValueType, false);
         this.GetCategories().ActiveSeries.SetLabel(this.GetBubbleSizes().ActiveSeries.Label);
 
         for (int i = 0; i < this.GetBubbleSizes().ActiveSeries.Index; i++)

@@ -459,7 +459,7 @@ internal class HorizontalMetricsTable : FontTable
         reader.Seek(Offset);
 
         // Gets the count of the long horizontal metrics.
-        int longHorzMetricsCount = Source.Style().adkz();
+        int longHorzMetricsCount = Source.Style.adkz();
 
         // The capacity is only a hint. The loop below reads exactly longHorzMetricsCount records
         // of 4 bytes each.
@@ -482,8 +482,8 @@ internal class HorizontalMetricsTable : FontTable
         }
 
         // Gets the number of glyphs without long metrics.
-        int numGlyphs = Source.Parent().aiiw() -
-            Source.Style().adkz();
+        int numGlyphs = Source.Parent.aiiw() -
+            Source.Style.adkz();
 
         // A glyph count smaller than the long metric count stops parsing here, before
         // leftSideBearings is assigned.
@@ -584,10 +584,10 @@ internal class HorizontalMetricsTable : FontTable
         // declare. For example, with 100 glyphs and 90 long metrics it needs exactly 90 metrics
         // and 10 bearings.
         return metrics.Count() !=
-            Source.Style().adkz() ||
+            Source.Style.adkz() ||
             leftSideBearings.Length !=
-            Source.Parent().aiiw() -
-            Source.Style().adkz() ? false : true;
+            Source.Parent.aiiw() -
+            Source.Style.adkz() ? false : true;
     }
     #endregion
 

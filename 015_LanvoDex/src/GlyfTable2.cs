@@ -18,7 +18,7 @@ internal class GlyfTable2 : GlyfTable
     {
         if (this.glyphSet.Buffer.mua(glyphIndex))
         {
-            return this.Font.Owner().Sibling().IsValidGlyphIndex(glyphIndex);
+            return this.Font.Owner.Sibling.IsValidGlyphIndex(glyphIndex);
         }
         return false;
     }
@@ -27,20 +27,20 @@ internal class GlyfTable2 : GlyfTable
     {
         if (this.glyphSet.Buffer.mua(glyphIndex))
         {
-            return this.Font.Owner().Sibling().GetGlyph(glyphIndex);
+            return this.Font.Owner.Sibling.GetGlyph(glyphIndex);
         }
         return null;
     }
 
     internal override void BuildGlyphData(out byte[] data, out uint length, out uint checksum)
     {
-        using (BigEndianReader reader = new BigEndianReader(this.Font.Value().abju()))
+        using (BigEndianReader reader = new BigEndianReader(this.Font.Value.abju()))
         {
             length = 0u;
             foreach (int glyph in this.glyphSet.Buffer)
             {
-                uint start = this.Source.Child().__n434c9b5ae514646bbd91b500().zzv(glyph);
-                uint end = this.Source.Child().__n434c9b5ae514646bbd91b500().zzv(glyph + 1);
+                uint start = this.Source.Child.__n434c9b5ae514646bbd91b500().zzv(glyph);
+                uint end = this.Source.Child.__n434c9b5ae514646bbd91b500().zzv(glyph + 1);
                 length += (uint) Math.Abs((long) (end - start));
             }
 
@@ -48,15 +48,15 @@ internal class GlyfTable2 : GlyfTable
             {
                 BigEndianWriter3 writer = new BigEndianWriter3(stream, true);
                 byte[] buffer = new byte[0x100];
-                for (int index = 0; index < this.Source.Child().__n434c9b5ae514646bbd91b500().zzv(); index++)
+                for (int index = 0; index < this.Source.Child.__n434c9b5ae514646bbd91b500().zzv(); index++)
                 {
                     if (!this.glyphSet.Buffer.mua(index))
                     {
                         continue;
                     }
-                    uint start = this.Source.Child().__n434c9b5ae514646bbd91b500().zzv(index);
-                    uint end = this.Source.Child().__n434c9b5ae514646bbd91b500().zzv(index + 1);
-                    reader.Seek((long) (this.Source.Sibling().Offset() + start));
+                    uint start = this.Source.Child.__n434c9b5ae514646bbd91b500().zzv(index);
+                    uint end = this.Source.Child.__n434c9b5ae514646bbd91b500().zzv(index + 1);
+                    reader.Seek((long) (this.Source.Sibling.Offset + start));
                     int size = (int) Math.Abs((long) (end - start));
                     this.glyphSet.__nbbb965ab0c80d6538cf2184b().Child().__n434c9b5ae514646bbd91b500().zzv(index);
                     if (buffer.Length < size)

@@ -11,4 +11,6 @@ internal class NumericArrayHolder
         get { return m_values; }
         set { m_values = value; }
     }
+
+    public double[] aiia() { return Values; }
 }

@@ -13,9 +13,9 @@ OffsetIndex         (LocaTable A_0) : base(A_0.Font, 0u, 0u, 0u)
 {
 	// Starts out all zeros. While dirty is false the table is not rebuilt, so these zeros are what
 	// gets returned.
-	offsets = new LocaTable.OffsetList(A_0.Offsets.Count());
+	offsets = new LocaTable.OffsetList(A_0.Offsets.Count);
 	for (        int           index = 0;
-        index < A_0.Offsets.Count();
+        index < A_0.Offsets.Count;
         index++)
 		offsets.AddInt(0);
 	source = A_0;

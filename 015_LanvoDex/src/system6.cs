@@ -341,6 +341,8 @@ internal class CoefficientSet
       this.coefficients = value;
     }
   }
+
+  public double[] phs() { return Coefficients; }
 }
 
 internal class ParseException2 : FontException2

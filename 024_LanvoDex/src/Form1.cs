@@ -84,32 +84,32 @@ internal class PageMetrics
 
 	public double WidthInches()
 	{
-		return UnitConverter.PixelsToInches(pixelWidth, dpiX);
+		return UnitConverter.ScaleToPoints(pixelWidth, dpiX);
 	}
 
 	public double HeightInches()
 	{
-		return UnitConverter.PixelsToInches(pixelHeight, dpiY);
+		return UnitConverter.ScaleToPoints(pixelHeight, dpiY);
 	}
 
 	public int WidthInchesRounded()
 	{
-		return UnitConverter.RoundToInt(WidthInches());
+		return UnitConverter.PointsToEmuRounded(WidthInches());
 	}
 
 	public int HeightInchesRounded()
 	{
-		return UnitConverter.RoundToInt(HeightInches());
+		return UnitConverter.PointsToEmuRounded(HeightInches());
 	}
 
 	public int ScaledWidth()
 	{
-		return UnitConverter.ScalePixels(PixelWidth(), DpiX());
+		return UnitConverter.ToTwipsRounded(PixelWidth(), DpiX());
 	}
 
 	public int ScaledHeight()
 	{
-		return UnitConverter.ScalePixels(PixelHeight(), DpiY());
+		return UnitConverter.ToTwipsRounded(PixelHeight(), DpiY());
 	}
 
 	public Size ToSize()
@@ -147,8 +147,8 @@ internal class PageMetrics
 		int num2 = A_3 - A_1;
 		// Derives dpi from pixel extent over scaled extent, e.g. 200 pixels across 2 inches gives
 		// 100 dpi; a zero scaled extent yields 0, which the constructor turns into 96.
-		double num3 = ((A_4 == 0) ? 0.0 : ((double)num / UnitConverter.ToInches(A_4)));
-		double num4 = ((A_5 == 0) ? 0.0 : ((double)num2 / UnitConverter.ToInches(A_5)));
+		double num3 = ((A_4 == 0) ? 0.0 : ((double)num / UnitConverter.EmuToInches(A_4)));
+		double num4 = ((A_5 == 0) ? 0.0 : ((double)num2 / UnitConverter.EmuToInches(A_5)));
 		return new PageMetrics(A_0, A_1, num, num2, num3, num4);
 	}
 }

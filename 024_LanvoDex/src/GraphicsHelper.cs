@@ -239,8 +239,8 @@ internal class GraphicsHelper
     {
         byte[] result;
 
-        int width = UnitConverter.alek(bounds.Width);
-        int height = UnitConverter.alek(bounds.Height);
+        int width = UnitConverter.PointsToPixelsRounded(bounds.Width);
+        int height = UnitConverter.PointsToPixelsRounded(bounds.Height);
 
         if (TransformMatrix.akpq(group.GetTarget(), null))
         {

@@ -51,7 +51,7 @@ internal class PageSizeItem : ContainerNode2
     {
         get
         {
-            return UnitConverter.PointsToPixelsInt(this.Width);
+            return UnitConverter.PointsToPixelsRounded(this.Width);
         }
     }
 
@@ -59,7 +59,7 @@ internal class PageSizeItem : ContainerNode2
     {
         get
         {
-            return UnitConverter.PointsToPixelsInt(this.Height);
+            return UnitConverter.PointsToPixelsRounded(this.Height);
         }
     }
 

@@ -78,32 +78,32 @@ internal class DpiRect
 
 	public double WidthInches()
 	{
-		return UnitConverter.alwy( width, dpiX );
+		return UnitConverter.ScaleToPoints( width, dpiX );
 	}
 
 	public double HeightInches()
 	{
-		return UnitConverter.alwy( height, dpiY );
+		return UnitConverter.ScaleToPoints( height, dpiY );
 	}
 
 	public int RoundedWidthInches()
 	{
-		return UnitConverter.alxr( WidthInches() );
+		return UnitConverter.PointsToEmuRounded( WidthInches() );
 	}
 
 	public int RoundedHeightInches()
 	{
-		return UnitConverter.alxr( HeightInches() );
+		return UnitConverter.PointsToEmuRounded( HeightInches() );
 	}
 
 	public int ScaledWidth()
 	{
-		return UnitConverter.alwz( Width(), DpiX() );
+		return UnitConverter.ToTwipsRounded( Width(), DpiX() );
 	}
 
 	public int ScaledHeight()
 	{
-		return UnitConverter.alwz( Height(), DpiY() );
+		return UnitConverter.ToTwipsRounded( Height(), DpiY() );
 	}
 
 	public Size AsSize()
@@ -142,8 +142,8 @@ internal class DpiRect
 		int height = bottom - top;
 		// Here dpi is derived from the pixel extent divided by the converted resolution; zero
 		// resolution leaves dpi 0, which the constructor turns into 96.
-		double dpiX = resolutionX != 0 ? width / UnitConverter.alxq( resolutionX ) : 0;
-		double dpiY = resolutionY != 0 ? height / UnitConverter.alxq( resolutionY ) : 0;
+		double dpiX = resolutionX != 0 ? width / UnitConverter.EmuToInches( resolutionX ) : 0;
+		double dpiY = resolutionY != 0 ? height / UnitConverter.EmuToInches( resolutionY ) : 0;
 
 		return new DpiRect( left, top, width, height, dpiX, dpiY );
 	}

@@ -39,7 +39,7 @@ internal class PdfToHtmlExporter
 	{
 		int stringKey = 15;
 		byte[] someStr1 = System.Text.Encoding.UTF8.GetBytes(LanvoDex.Actions.PdfNamedAction.b("", stringKey));
-		System.Collections.Generic.List<byte[]> byteList = PdfImageExporter.RenderToBytes(document, fileName, false);
+		System.Collections.Generic.List<byte[]> byteList = SvgConverter.ConvertDocument(document, fileName, false);
 		System.IO.FileStream fileStream = new System.IO.FileStream(fileName, System.IO.FileMode.Create, System.IO.FileAccess.ReadWrite, System.IO.FileShare.Read);
 		try
 		{
@@ -65,7 +65,7 @@ internal class PdfToHtmlExporter
 	{
 		int stringKey = 2;
 		byte[] someStr1 = System.Text.Encoding.UTF8.GetBytes(LanvoDex.Actions.PdfNamedAction.b("", stringKey));
-		System.Collections.Generic.List<byte[]> byteList = PdfImageExporter.RenderToBytes(document, LanvoDex.Actions.PdfNamedAction.b("", stringKey), false, startIndex, endIndex);
+		System.Collections.Generic.List<byte[]> byteList = SvgConverter.ConvertPageRange(document, LanvoDex.Actions.PdfNamedAction.b("", stringKey), false, startIndex, endIndex);
 		WriteHeader(stream, "");
 		WriteBodyStart(stream);
 		foreach (byte[] someStr2 in byteList)
@@ -82,7 +82,7 @@ internal class PdfToHtmlExporter
 		HtmlExportOptionsBase builder;
 		System.Collections.ArrayList pages = new System.Collections.ArrayList();
 		PrepareFonts(document, pageCount);
-		FontCache fc = document.DocumentFontCache;
+		PdfFontCache fc = document.DocumentFontCache;
 		fc.EmitFontResources();
 		if (useXhtml)
 		{
@@ -144,25 +144,25 @@ internal class PdfToHtmlExporter
 
 	private static void PrepareFonts(LanvoDex.PdfDocumentBase document, int pageCount)
 	{
-		FontCache fc = document.DocumentFontCache;
+		PdfFontCache fc = document.DocumentFontCache;
 		fc.ResetFonts();
 		int i = 0;
 		for (; i < pageCount; i++)
 		{
-			document.bie(i);
+			document.ᜃ(i);
 		}
 		foreach (string fontName in fc.GetNameMap().Values)
 		{
-			if (fc.__nef2d127de37b942baad06145(fontName) == null)
+			if (fc.GetFontTag(fontName) == null)
 			{
 				continue;
 			}
-			EmbeddedFont place = (EmbeddedFont)fc.__nef2d127de37b942baad06145(fontName);
+			ITextRun place = (ITextRun)fc.GetFontTag(fontName);
 			System.IO.MemoryStream fs = new System.IO.MemoryStream();
 			try
 			{
-				FontSubsetBuilder fontLoader = FontSubsetBuilder.aeuf((FontProgram3)place, fs);
-				fontLoader.aeuf();
+				StreamProcessor fontLoader = StreamProcessor.Create(place, fs);
+				fontLoader.Process();
 				fc.RegisterFontData(fontName, fs.ToArray(), true);
 			}
 			finally

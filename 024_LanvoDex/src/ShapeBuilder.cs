@@ -12,8 +12,8 @@ internal class ShapeBuilder
         record.Header.GetPictureProperties().SetLeftBorder(new BorderSpec((short) 0, (short) 0, (short) 0, (byte) 0, false, false));
         record.Header.GetPictureProperties().SetBottomBorder(new BorderSpec((short) 0, (short) 0, (short) 0, (byte) 0, false, false));
         record.Header.GetPictureProperties().SetRightBorder(new BorderSpec((short) 0, (short) 0, (short) 0, (byte) 0, false, false));
-        record.Header.GetPictureProperties().SetGoalWidth((short) UnitConverter.PointsToTwips((double) page.GetSize().Width));
-        record.Header.GetPictureProperties().SetGoalHeight((short) UnitConverter.PointsToTwips((double) page.GetSize().Height));
+        record.Header.GetPictureProperties().SetGoalWidth((short) UnitConverter.PointsToTwipsRounded((double) page.GetSize().Width));
+        record.Header.GetPictureProperties().SetGoalHeight((short) UnitConverter.PointsToTwipsRounded((double) page.GetSize().Height));
         record.Header.GetPictureProperties().SetScaleX(1000);
         record.Header.GetPictureProperties().SetScaleY(1000);
         ShapeRecord shape = new ShapeRecord();

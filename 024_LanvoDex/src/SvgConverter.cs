@@ -55,11 +55,11 @@ internal class SvgConverter
         File.Delete(fileName);
         using (FileStream stream = new FileStream(fileName, FileMode.Create))
         {
-            ArchiveWriter writer = new ArchiveWriter(stream);
+            ZipWriter writer = new ZipWriter(stream);
             while (pageFiles.Count > 0)
             {
                 PageFile pageFile = pageFiles.Dequeue();
-                writer.WriteEntry(Path.GetFileName(pageFile.FileName), pageFile.Data);
+                writer.AddBytes(Path.GetFileName(pageFile.FileName), pageFile.Data);
             }
             writer.Finish();
         }
@@ -138,26 +138,26 @@ internal class SvgConverter
 
     private static void PrepareFonts(PdfDocumentBase document, int pageCount)
     {
-        FontCache fontCache = document.DocumentFontCache;
-        fontCache.BeginCollect();
+        PdfFontCache fontCache = document.DocumentFontCache;
+        fontCache.ResetFonts();
         for (int i = 0; i < pageCount; i++)
         {
             document.CollectPageFonts(i, false);
         }
-        foreach (string fontKey in fontCache.GetFontNames().Values)
+        foreach (string fontKey in fontCache.GetNameMap().Values)
         {
-            if (fontCache.GetFont(fontKey) != null)
+            if (fontCache.GetFontTag(fontKey) != null)
             {
-                EmbeddedFontInfo info = (EmbeddedFontInfo)fontCache.GetFont(fontKey);
+                ITextRun info = (ITextRun)fontCache.GetFontTag(fontKey);
                 using (MemoryStream stream = new MemoryStream())
                 {
-                    FontSubsetWriter subsetWriter = FontSubsetWriter.Create(info, stream);
-                    subsetWriter.Write();
-                    fontCache.SetFontData(fontKey, stream.ToArray(), true);
+                    StreamProcessor subsetWriter = StreamProcessor.Create(info, stream);
+                    subsetWriter.Process();
+                    fontCache.RegisterFontData(fontKey, stream.ToArray(), true);
                 }
             }
         }
-        fontCache.EndCollect();
+        fontCache.EmitFontResources();
     }
 
     protected class PageFile
@@ -173,6 +173,7 @@ internal class SvgConverter
     }
 }
 
+#if LANVODEX_024_AUTOFIELD_PLACEMENT_COPY // copy of 062 AutomaticFieldPlacement.cs (the built one)
 internal class AutomaticFieldPlacement
 {
     private PdfAutomaticField field;
@@ -266,7 +267,9 @@ internal class AutomaticFieldPlacement
         }
     }
 }
+#endif
 
+#if LANVODEX_024_AUTOFIELD_COLLECTION_UNNAMED // named by nothing (PdfPageBase/PdfTemplate implement the interface IAutomaticFieldCollection)
 internal class AutomaticFieldCollection : PdfCollection, IAutomaticFieldCollection
 {
     public AutomaticFieldItem this[int index]
@@ -377,3 +380,4 @@ internal class AutomaticFieldCollection : PdfCollection, IAutomaticFieldCollecti
         }
     }
 }
+#endif

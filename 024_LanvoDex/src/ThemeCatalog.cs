@@ -53,7 +53,7 @@ internal class ThemeCatalog {
 		int group = (index - 1) / 8;
 		ThemeColor[] colors = GetColors(index);
 		INodeCollection[] modifiers = GetModifiers(index);
-		float width = (float)UnitConverter.alxp(lineWidths[group]);
+		float width = (float)UnitConverter.PixelsToEmu(lineWidths[group]);
 		return new ColorReference(0, colors, modifiers, (double)width);
 	}
 	

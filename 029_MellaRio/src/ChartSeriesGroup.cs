@@ -250,6 +250,8 @@ internal class ChartSeriesGroup : CellItem
 
 	internal ChartView lcm() { return m_view; }
 
+	internal ChartView GetChartView() { return m_view; }
+
 	internal PageOverlay GetOverlay()
 	{
 		return m_overlay;
@@ -382,6 +384,10 @@ internal class ChartSeriesGroup : CellItem
 	internal SampleCollection GetSamples() { return m_points; }
 
 	internal SampleCollection lcu() { return m_points; }
+
+	internal SampleCollection Points() { return m_points; }
+
+	internal SampleCollection GetValues() { return m_points; }
 
 	public IFormulaCollection PointsRef()
 	{

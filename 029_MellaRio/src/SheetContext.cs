@@ -7,7 +7,7 @@ using System.Text;
 using Spire.License;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class SheetContext
+internal partial class SheetContext
 {
     internal ReferenceRecord Reference;
     internal ArrayList PendingItems;

@@ -15,7 +15,7 @@ internal partial class LayoutNode : IDisposable
 	{
 		float top = bounds.Y;
 		float bottom = bounds.Bottom;
-		ElementCollection collected = new ElementCollection();
+		LayoutNodeCollection collected = new LayoutNodeCollection();
 		int count = iub().Count;
 		for (int i = 0; i < count; i++)
 		{
@@ -100,7 +100,7 @@ internal partial class LayoutNode : IDisposable
 	{
 		float top = bounds.Y;
 		float bottom = bounds.Bottom;
-		ElementCollection collected = new ElementCollection();
+		LayoutNodeCollection collected = new LayoutNodeCollection();
 		int count = iub().Count;
 		for (int i = 0; i < count; i++)
 		{

@@ -328,7 +328,8 @@ class PageItem
 	}
 }
 
-class LayoutNode
+// Outline-tree node (name, title, depth, child list); named apart from the layout engine's laid-out LayoutNode.
+class OutlineTreeNode
 {
 
 	private string name;
@@ -341,11 +342,11 @@ class LayoutNode
 
 	private bool isSelected;
 
-	private LayoutNode parent;
+	private OutlineTreeNode parent;
 
 	private RectangleF bounds = default(RectangleF);
 
-	private List<LayoutNode> children = new List<LayoutNode>();
+	private List<OutlineTreeNode> children = new List<OutlineTreeNode>();
 
 	public string Name
 	{
@@ -371,7 +372,7 @@ class LayoutNode
 		}
 	}
 
-	public LayoutNode Parent
+	public OutlineTreeNode Parent
 	{
 		get
 		{
@@ -395,7 +396,7 @@ class LayoutNode
 		}
 	}
 
-	public List<LayoutNode> Children
+	public List<OutlineTreeNode> Children
 	{
 		get
 		{
@@ -439,7 +440,7 @@ class LayoutNode
 		}
 	}
 
-	public bool TryAddChild(LayoutNode A_0)
+	public bool TryAddChild(OutlineTreeNode A_0)
 	{
 		if (A_0 == null)
 		{
@@ -456,7 +457,7 @@ class LayoutNode
 		return true;
 	}
 
-	public LayoutNode()
+	public OutlineTreeNode()
 	{
 	}
 }

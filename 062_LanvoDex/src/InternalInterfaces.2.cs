@@ -359,7 +359,11 @@ internal interface IStackProperty
     void SetStack(Stack stack);
 }
 
+// 062's IResolver (Resolve(NodeContext) -> PathBuilder): no compiled file names it (015/024's IResolver copies are out too) and
+// NodeContext is held by no file; kept out of the build.
+#if LANVODEX_062_IRESOLVER_UNUSED
 internal interface IResolver
 {
     PathBuilder Resolve(NodeContext context);
 }
+#endif

@@ -29,7 +29,7 @@ internal partial class KerningTable
 	/// Skips the version, then walks each subtable and always seeks to start+length afterwards, so
 	/// skipped or partly read subtables leave the stream aligned.
 	/// </summary>
-	public static KerningTable Load(FontDataReader reader, TableCursor entry)
+	public static KerningTable Load(BigEndianReader2 reader, TableCursor entry)
 	{
 		reader.Seek((long)entry.Current);
 		reader.ReadUInt16();
@@ -61,7 +61,7 @@ internal partial class KerningTable
 		return (value & flag) != 0;
 	}
 
-	private static void ReadPairs(FontDataReader reader, Hashtable target)
+	private static void ReadPairs(BigEndianReader2 reader, Hashtable target)
 	{
 		// The three words after the count are skipped; only pairs are used.
 		int pairCount = reader.ReadUInt16();

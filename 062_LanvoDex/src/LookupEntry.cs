@@ -21,7 +21,7 @@ internal class LookupEntry
 	/// <summary>
 	/// The nested table offset is relative to this entry's own position, baseOffset+offset.
 	/// </summary>
-	public void Read(int baseOffset, FontDataReader reader)
+	public void Read(int baseOffset, BigEndianReader2 reader)
 	{
 		reader.Seek((long)(baseOffset + offset));
 		tableOffset = reader.ReadUInt16();

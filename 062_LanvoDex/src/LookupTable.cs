@@ -16,7 +16,7 @@ internal class LookupTable
 		this.offset = offset;
 	}
 
-	public void Read(int baseOffset, FontDataReader reader)
+	public void Read(int baseOffset, BigEndianReader2 reader)
 	{
 		reader.Seek((long)(baseOffset + offset));
 		index = reader.ReadUInt16();

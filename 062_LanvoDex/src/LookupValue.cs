@@ -14,7 +14,7 @@ internal class LookupValue
 	/// <summary>
 	/// Offset is relative to the owning lookup table; format is read to advance but not used.
 	/// </summary>
-	public void Read(int baseOffset, FontDataReader reader)
+	public void Read(int baseOffset, BigEndianReader2 reader)
 	{
 		reader.Seek((long)(baseOffset + offset));
 		format = reader.ReadUInt16();

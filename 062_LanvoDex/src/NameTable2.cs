@@ -28,7 +28,7 @@ internal class NameTable2
 	/// Offsets nest: the string and record lists sit at tableStart+offset plus their own offsets,
 	/// and each record's offset is relative to the record list start.
 	/// </summary>
-	public void Read(int tableStart, ushort offset, FontDataReader reader)
+	public void Read(int tableStart, ushort offset, BigEndianReader2 reader)
 	{
 		reader.Seek((long)(tableStart + offset));
 		stringListOffset = reader.ReadUInt16();

@@ -139,7 +139,7 @@ internal class RenderObjectFactory {
     }
 
     public static IColorSpaceInfo LayoutGlyphs(IPageRenderer renderer, bool isIndexed, bool isDevice, IColorSpace colorSpace) {
-        LayerType lT = renderer.Layer();
+        LayerType lT = renderer.Layer;
         switch (lT) {
             case LayerType.PS :
                 return new PageColorSpace(renderer, isIndexed, isDevice, colorSpace);
@@ -149,7 +149,7 @@ internal class RenderObjectFactory {
     }
 
     public static GlyphRun LayoutGlyphs(IPageRenderer renderer, IFontFace fontFace, string text, EquatableKey[] glyphs, byte[] codes, int bytesPerChar, double fontSize, Hashtable positions, FontFlags flags, double extraSpacing, double horizontalScale, bool primaryFlag, bool secondaryFlag, FontRegistry fontRegistry) {
-        LayerType lT = renderer.Layer();
+        LayerType lT = renderer.Layer;
         switch (lT) {
             case LayerType.PS :
                 return new GlyphRun(renderer, text, glyphs, codes, bytesPerChar, fontSize, positions, extraSpacing, flags, 0.0, horizontalScale, null, primaryFlag, secondaryFlag, fontFace, fontRegistry);
@@ -159,7 +159,7 @@ internal class RenderObjectFactory {
     }
 
     public static GlyphRun LayoutGlyphs(IPageRenderer renderer, string text, Vector4[] charPositions, IFontFace fontFace, double fontSize, double extraSpacing, double horizontalScale, bool primaryFlag, FontRegistry fontRegistry) {
-        LayerType lT = renderer.Layer();
+        LayerType lT = renderer.Layer;
         EquatableKey[] glyphs = new EquatableKey[text.Length];
         byte[] codes = new byte[text.Length * 2];
         Hashtable positions = new Hashtable(text.Length);

@@ -3,7 +3,7 @@ namespace LanvoDex
     /// <summary>
     /// pdf转为其他格式的配置信息
     /// </summary>
-    public class ZalviTraOptions
+    public partial class ZalviTraOptions
     {
         /// <summary>
         /// 是否使用真实的高清图像转换(默认为false)

@@ -339,18 +339,18 @@ namespace LanvoDex
 				if ((f & FileAttributes.ReadOnly) != 0)
 					throw new ArgumentException(PdfNamedAction.DecodeString("", 9) + fileName);
 			}
-            HtmlExporter convertToHtml = new HtmlExporter();
+            PdfToHtmlExporter convertToHtml = new PdfToHtmlExporter();
             if (ConvertOptions.UseEmbeddedSvgMode)
             {
-                convertToHtml.ConvertWithSvg(this, filename);
+                convertToHtml.WriteHtmlFile(this, filename);
                 return;
             }
 
             PdfToHtmlParameter convertParameter = new PdfToHtmlParameter();
             convertParameter.IsEmbedImage = ConvertOptions.UseEmbeddedImage;
             convertParameter.SplitHtmlNumber = ConvertOptions.MaxPageInOneFile;
-            convertToHtml.SetParameter(convertParameter);
-            convertToHtml.ConvertDocument(this, filename);
+            convertToHtml.Parameter = convertParameter;
+            convertToHtml.Save(this, filename);
 		}
 
         /// <summary> 
@@ -361,8 +361,8 @@ namespace LanvoDex
         /// <param name="stream">Html stream.</param>
         internal void WriteHtmlRange(int firstPageIndex, int lastPageIndex, Stream stream)
         {
-            HtmlExporter convertToHtml = new HtmlExporter();
-            convertToHtml.ConvertPageRange(this, stream, firstPageIndex, lastPageIndex);
+            PdfToHtmlExporter convertToHtml = new PdfToHtmlExporter();
+            convertToHtml.WriteHtmlPages(this, stream, firstPageIndex, lastPageIndex);
         }
 
         /// <summary>

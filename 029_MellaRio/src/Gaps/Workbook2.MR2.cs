@@ -51,4 +51,10 @@ internal partial class Workbook2
         get { return contentIndex; }
         set { contentIndex = value; }
     }
+
+    // The same index under the name the readers that use its readable members (ExportOptions, Notifier, ActivePath) give it.
+    internal ContentIndex Source
+    {
+        get { return contentIndex; }
+    }
 }

@@ -236,7 +236,7 @@ internal class MarkupWriter
 			}
 			else
 			{
-				WriteStringValue(name, BookmarkStart.b("", 18));
+				WriteStringValue(name, WelriTec.BookmarkStart.b("", 18));
 			}
 		}
 		else if (value is System.Drawing.Color)
@@ -264,7 +264,7 @@ internal class MarkupWriter
 		if (!string.IsNullOrEmpty(value))
 		{
 			WriteStartElement(name);
-			WriteAttributeString(WelriTec.ContentWriter.GetPrefix(name) + BookmarkStart.b("", 18), value);
+			WriteAttributeString(WelriTec.ContentWriter.GetPrefix(name) + WelriTec.BookmarkStart.b("", 18), value);
 			WriteEndElement();
 		}
 	}

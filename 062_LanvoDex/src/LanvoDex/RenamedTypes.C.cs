@@ -144,3 +144,5 @@ global using LowercaseKeyProvider = global::InvariantNameNormalizer;
 global using ListStyleWriter = global::HtmlListStyleSettings;
 // The HTML writer's list style (list type and name, its items by index): 024 ListFormatEntry.
 global using ListStyleInfo = global::ListFormatEntry;
+// The PDF-to-SVG page writer PdfDocumentBase.2 calls as ConvertSvg (SavePageRange): 024 SvgConverter.
+global using ConvertSvg = global::SvgConverter;

@@ -1,0 +1,217 @@
+// Core of the laid-out node (widget) of the FontResolver page renderer: laid-out item, children, bounds, parent.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+
+/// <summary>
+/// One laid-out item: the document item it shows (iua), the nodes laid out inside it (iub: lines of a
+/// paragraph, runs of a line, rows of a table ...), its bounds on the page (itw/isl) and the node it
+/// sits in (ity). The other parts of the class (LayoutNode.cs, .4, .6) justify lines and fit header,
+/// footer and frame bounds over these members.
+/// </summary>
+internal partial class LayoutNode : IDisposable
+{
+	private IHasIdentity widget;
+
+	private LayoutNodeCollection children;
+
+	private RectangleF bounds;
+
+	private LayoutNode parent;
+
+	internal LayoutNode()
+	{
+	}
+
+	internal LayoutNode(IHasIdentity item)
+	{
+		this.widget = item;
+	}
+
+	internal IHasIdentity iua()
+	{
+		return this.widget;
+	}
+
+	internal LayoutNodeCollection iub()
+	{
+		if (this.children == null)
+		{
+			this.children = new LayoutNodeCollection(this);
+		}
+		return this.children;
+	}
+
+	internal RectangleF itw()
+	{
+		return this.bounds;
+	}
+
+	internal void isl(RectangleF value)
+	{
+		this.bounds = value;
+	}
+
+	internal LayoutNode ity()
+	{
+		return this.parent;
+	}
+
+	internal void SetParentNode(LayoutNode node)
+	{
+		this.parent = node;
+	}
+
+	// The same members under the names the other layout passes call them by.
+	internal IHasIdentity GetElement()
+	{
+		return this.iua();
+	}
+
+	internal LayoutNodeCollection GetChildren()
+	{
+		return this.iub();
+	}
+
+	internal LayoutNodeCollection Children()
+	{
+		return this.iub();
+	}
+
+	internal IHasIdentity GetModel()
+	{
+		return this.iua();
+	}
+
+	internal IHasIdentity GetSource()
+	{
+		return this.iua();
+	}
+
+	internal IHasIdentity GetItem()
+	{
+		return this.iua();
+	}
+
+	internal IHasIdentity GetObject()
+	{
+		return this.iua();
+	}
+
+	internal IHasIdentity GetContent()
+	{
+		return this.iua();
+	}
+
+	internal RectangleF GetBounds()
+	{
+		return this.itw();
+	}
+
+	internal void SetBounds(RectangleF value)
+	{
+		this.isl(value);
+	}
+
+	public void Dispose()
+	{
+		if (this.children != null)
+		{
+			foreach (LayoutNode child in this.children)
+			{
+				child.Dispose();
+			}
+			this.children.Clear();
+		}
+		this.widget = null;
+		this.parent = null;
+	}
+}
+
+/// <summary>
+/// The child nodes of a laid-out node, in layout order; a node added here gets the owner as its parent.
+/// </summary>
+internal class LayoutNodeCollection : List<LayoutNode>
+{
+	private readonly LayoutNode owner;
+
+	internal LayoutNodeCollection()
+	{
+	}
+
+	internal LayoutNodeCollection(LayoutNode owner)
+	{
+		this.owner = owner;
+	}
+
+	internal LayoutNode iuu(int index)
+	{
+		return this[index];
+	}
+
+	internal void iuu(LayoutNode node)
+	{
+		this.ius(node);
+	}
+
+	internal void ius(LayoutNode node)
+	{
+		if (this.owner != null)
+		{
+			node.SetParentNode(this.owner);
+		}
+		base.Add(node);
+	}
+
+	internal void iut(LayoutNode node)
+	{
+		base.Remove(node);
+	}
+
+	// First node, or null when there is none.
+	internal LayoutNode iuq()
+	{
+		return this.Count > 0 ? this[0] : null;
+	}
+
+	// The same members under the names the other layout passes call them by.
+	internal LayoutNode ItemAt(int index)
+	{
+		return this[index];
+	}
+
+	internal LayoutNode GetItem(int index)
+	{
+		return this[index];
+	}
+
+	internal LayoutNode GetAt(int index)
+	{
+		return this[index];
+	}
+
+	internal LayoutNode GetNode(int index)
+	{
+		return this[index];
+	}
+
+	internal LayoutNode GetChild(int index)
+	{
+		return this[index];
+	}
+
+	internal LayoutNode GetLast()
+	{
+		return this.Count > 0 ? this[this.Count - 1] : null;
+	}
+
+	internal LayoutNode LastItem()
+	{
+		return this.GetLast();
+	}
+
+	internal LayoutNode FirstItem()
+	{
+		return this.iuq();
+	}
+}
