@@ -1,6 +1,6 @@
 using System.IO;
 
-abstract partial class BinaryRecord : SerializableBase
+abstract partial class BlipBinaryRecord : SerializableBase
 {
     private byte[] data;
     private byte[] extra;
@@ -49,7 +49,7 @@ abstract partial class BinaryRecord : SerializableBase
         }
     }
 
-    internal PackedHeader Header
+    internal DrawingRecordHeader Header
     {
         get
         {

@@ -27,7 +27,7 @@ internal class CmapHeader : EncryptionEntry
         return CreateDefault();
     }
 
-    protected override bool IsLastRecord()
+    protected override bool HasValidTag()
     {
         return this.Header().Category() == 1761;
     }
@@ -42,7 +42,7 @@ internal class CmapHeader : EncryptionEntry
         return (0x11);
     }
 
-    protected override short ConvertRecordDataToByte()
+    protected override short ResolveCategory()
     {
         int tx;
         if (this.Extra() != null && this.Trailer() != null)
@@ -57,7 +57,7 @@ internal class CmapHeader : EncryptionEntry
         return ((short) tx);
     }
 
-    protected override void ReadContent(BinaryReader reader)
+    protected override void VerifySignature(BinaryReader reader)
     {
         int z = 0xF;
 

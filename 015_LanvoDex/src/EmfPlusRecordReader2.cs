@@ -110,7 +110,7 @@ internal class EmfPlusRecordReader2
 		int length = ReadCount(2);
 		string fontName = _reader.ReadUnicodeString(length);
 		fontName = DataUtilities.TransformChars(fontName);
-		float size = (float)_renderer.UnitConverter().ToDeviceUnits((double)emSize, unitType);
+		float size = (float)_renderer.UnitConverter().ToPixels((double)emSize, unitType);
 		if (_renderer.Document().FontProvider() != null)
 		{
 			return _renderer.Document().FontProvider().CreateFont(fontName, size, fontStyle, "");
@@ -237,7 +237,7 @@ internal class EmfPlusRecordReader2
 		EmfPlusUnitType units = (EmfPlusUnitType)_reader.ReadInt32();
 		float penWidth = _reader.ReadSingle();
 		PenSettings pen = new PenSettings();
-		pen.Width = (float)_renderer.UnitConverter().ToDeviceUnits((double)penWidth, units);
+		pen.Width = (float)_renderer.UnitConverter().ToPixels((double)penWidth, units);
 		if ((penFilter & 0x01) != 0)//Transform
 		{
 			_reader.ReadMatrix();

@@ -429,7 +429,7 @@ internal class StreamHeader2 : ReaderBase
 
 #endif
 
-  internal class EncryptionEntry : BinaryRecord
+  internal class EncryptionEntry : BlipBinaryRecord
   {
     private short kind;
 
@@ -477,7 +477,7 @@ internal class StreamHeader2 : ReaderBase
       return EncryptionEntry.CreateSignature();
     }
 
-    protected override void Deserialize(BinaryReader A_0)
+    protected override void SerializeBody(BinaryReader A_0)
     {
       this.ReadPayload(A_0);
       this.Header.Read(A_0);
@@ -488,7 +488,7 @@ internal class StreamHeader2 : ReaderBase
       this.Data = A_0.ReadBytes((int) this.Header.Offset);
     }
 
-    protected override void Serialize(BinaryWriter A_0)
+    protected override void SerializeBody(BinaryWriter A_0)
     {
       ValueStore progID = this.CreateBuffer();
       progID.ReplaceShort(this.ResolveCategory());
@@ -509,7 +509,9 @@ internal class StreamHeader2 : ReaderBase
       A_0.BaseStream.Position = position3;
     }
 
-    protected override bool HasValidTag()
+    protected override bool HasExtra => this.HasValidTag();
+
+    protected virtual bool HasValidTag()
     {
       if ((int) this.Header.Category == 1131)
         return true;
@@ -528,7 +530,9 @@ internal class StreamHeader2 : ReaderBase
       return this.Header.Category;
     }
 
-    protected override void VerifySignature(BinaryReader A_0)
+    protected override void ReadPayload(BinaryReader A_0) => this.VerifySignature(A_0);
+
+    protected virtual void VerifySignature(BinaryReader A_0)
     {
       int reason = 10;
       if (!ValueStore.ReadAndMatch(EncryptionEntry.CreateSignature(), A_0))
@@ -559,7 +563,7 @@ internal class StreamHeader2 : ReaderBase
       return EncryptionEntryV2.CreateSignatureLegacy();
     }
 
-    protected override bool HasValidTag2()
+    protected override bool HasValidTag()
     {
       return (int) this.Header.Category == 1961;
     }
@@ -581,7 +585,7 @@ internal class StreamHeader2 : ReaderBase
       return (short) num1;
     }
 
-    protected override void VerifySignatureLegacy(BinaryReader A_0)
+    protected override void VerifySignature(BinaryReader A_0)
     {
       int reason = 16;
       if (!ValueStore.ReadAndMatch(EncryptionEntryV2.CreateSignatureLegacy(), A_0))

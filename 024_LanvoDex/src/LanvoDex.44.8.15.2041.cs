@@ -323,7 +323,7 @@ internal class InnerShadowEffect : ShapeEffectBase
                 ShapeGroup2 source = new ShapeGroup2();
                 source.Add(path);
                 ShadowBuilder builder = new ShadowBuilder(RenderSettings);
-                builder.SetBlurRadius(UnitConverter.FromEmu((int)BlurRadius()));
+                builder.SetBlurRadius(UnitConverter.EmuToPixelsFloat((int)BlurRadius()));
                 builder.SetOffset(new ColorValue2(1, color));
                 shadow = builder.ApplyEffect(source);
             }

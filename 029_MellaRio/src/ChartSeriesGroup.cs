@@ -252,6 +252,8 @@ internal class ChartSeriesGroup : CellItem
 
 	internal ChartView GetChartView() { return m_view; }
 
+	internal void SetChartView(ChartView value) { m_view = value; }
+
 	internal PageOverlay GetOverlay()
 	{
 		return m_overlay;
@@ -388,6 +390,10 @@ internal class ChartSeriesGroup : CellItem
 	internal SampleCollection Points() { return m_points; }
 
 	internal SampleCollection GetValues() { return m_points; }
+
+	internal SampleCollection GetDataPoints() { return m_points; }
+
+	internal SampleCollection DataPoints() { return m_points; }
 
 	public IFormulaCollection PointsRef()
 	{
@@ -759,6 +765,8 @@ internal class ChartSeriesGroup : CellItem
 	internal PatternKind2 GetKind() { return m_baseType; }
 
 	internal void SetResolvedKind(PatternKind2 value) { m_baseType = value; }
+
+	internal PatternKind2 GetResolvedKind() { return m_baseType; }
 
 	internal bool IsAnyType(PatternKind2[] types)
 	{

@@ -172,6 +172,9 @@ internal class ShapeElement : IWorkbookObject
         return pageOverlay;
     }
 
+    // The name the label layout gives the point's overlay.
+    internal PageOverlay GetOverlay() { return pageOverlay; }
+
     public IWorkbookStream ChildShapesView()
     {
         return pageOverlay;

@@ -170,7 +170,10 @@ global using sprẶ = global::CssParsingHelper;
 global using sprể = global::CssLength;
 global using sprệ = global::PdfArray;
 global using sprὐ = global::PaperImage;
-global using sprᾖ = global::PdfCrossTable;
+// sprᾖ: every compiled user is chart code casting the chart group to the bar chart group (062 LanvoDex.Asp.2.cs ErrorBarRenderer:
+// series list, gap width, bar direction), the bar chart group 015 BarChart2 (LXD's built copy); the cross-table sense is only 015
+// Reader/PdfDocument.cs, which is not built.
+global using sprᾖ = global::BarChart2;
 global using sprᾘ = global::NameComparer;
 global using sprᾪ = global::BigEndianReader;
 global using sprᾶ = global::RangeEntry;
