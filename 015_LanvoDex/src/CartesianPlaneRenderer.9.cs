@@ -118,7 +118,7 @@ internal partial class CartesianPlaneRenderer : DmlChartPlaneRenderer
 
     private int GetTickLblSkipVertAxis()
     {
-        return ChartMath.CalculateSkipValue(GetContentVertAxisLabelsOffsetFactor(), VerticalAxisRenderer.TextProperties, RenderContext);
+        return TextLayoutHelper.CalculatePageCount(GetContentVertAxisLabelsOffsetFactor(), VerticalAxisRenderer.TextProperties, RenderContext);
     }
 
     private float GetContentHorzAxisLabelsOffsetFactor()
@@ -128,7 +128,7 @@ internal partial class CartesianPlaneRenderer : DmlChartPlaneRenderer
 
     private int GetTickLblSkipHorzAxis()
     {
-        return ChartMath.CalculateSkipValue(GetContentHorzAxisLabelsOffsetFactor(), HorizontalAxisRenderer.TextProperties, RenderContext);
+        return TextLayoutHelper.CalculatePageCount(GetContentHorzAxisLabelsOffsetFactor(), HorizontalAxisRenderer.TextProperties, RenderContext);
     }
 
     private float GetContentHorzAxisLabelsOffset()

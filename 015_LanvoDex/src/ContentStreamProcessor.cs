@@ -257,7 +257,7 @@ internal class ContentStreamProcessor : DelegatingWrapper
       double dx = this.Style().Pop();
       if (this.Style().Count() == 1)
         this.SetWidth(this.Style().Pop());
-      this.writer.AddPath(PathBuilder.MoveRelative(this, dx, dy));
+      this.writer.AddPath(OutlinePathBuilder.MoveRelative(this, dx, dy));
     }
     else
       this.Diagnostics().Warn(PdfNamedAction.DecodeString("", 19));
@@ -272,7 +272,7 @@ internal class ContentStreamProcessor : DelegatingWrapper
       double dx = this.Style().Pop();
       if (this.Style().Count() == 1)
         this.SetWidth(this.Style().Pop());
-      this.writer.AddPath(PathBuilder.MoveRelative(this, dx, 0.0));
+      this.writer.AddPath(OutlinePathBuilder.MoveRelative(this, dx, 0.0));
     }
     else
       this.Diagnostics().Warn(PdfNamedAction.DecodeString("", 10));
@@ -293,7 +293,7 @@ internal class ContentStreamProcessor : DelegatingWrapper
       double dy = this.Style().Pop();
       if (this.Style().Count() == 1)
         this.SetWidth(this.Style().Pop());
-      this.writer.AddPath(PathBuilder.MoveRelative(this, 0.0, dy));
+      this.writer.AddPath(OutlinePathBuilder.MoveRelative(this, 0.0, dy));
     }
     else
       this.Diagnostics().Warn(PdfNamedAction.DecodeString("", 14));
@@ -314,7 +314,7 @@ internal class ContentStreamProcessor : DelegatingWrapper
     {
       double dx = this.operands[index++];
       double dy = this.operands[index++];
-      this.writer.AddShape(PathBuilder.MoveToAbsolute(this, dx, dy));
+      this.writer.AddShape(OutlinePathBuilder.MoveToAbsolute(this, dx, dy));
     }
     for (int remaining = keep; remaining > 0; --remaining)
     {
@@ -342,7 +342,7 @@ internal class ContentStreamProcessor : DelegatingWrapper
     while (index < count)
     {
       double delta = this.operands[index++];
-      Size2D line = horizontal ? PathBuilder.MoveToAbsolute(this, delta, 0.0) : PathBuilder.MoveToAbsolute(this, 0.0, delta);
+      Size2D line = horizontal ? OutlinePathBuilder.MoveToAbsolute(this, delta, 0.0) : OutlinePathBuilder.MoveToAbsolute(this, 0.0, delta);
       this.writer.AddShape(line);
       horizontal = !horizontal;
     }
@@ -366,7 +366,7 @@ internal class ContentStreamProcessor : DelegatingWrapper
       double dy2 = this.operands[index++];
       double dx3 = this.operands[index++];
       double dy3 = this.operands[index++];
-      this.writer.AddImage(PathBuilder.CurveTo(this, dx1, dy1, dx2, dy2, dx3, dy3));
+      this.writer.AddImage(OutlinePathBuilder.CurveTo(this, dx1, dy1, dx2, dy2, dx3, dy3));
     }
     for (int remaining = keep; remaining > 0; --remaining)
     {
@@ -389,7 +389,7 @@ internal class ContentStreamProcessor : DelegatingWrapper
       double dx2 = this.operands[index++];
       double dy2 = this.operands[index++];
       double dx3 = this.operands[index++];
-      this.writer.AddImage(PathBuilder.CurveTo(this, dx1, dy1, dx2, dy2, dx3, dy3));
+      this.writer.AddImage(OutlinePathBuilder.CurveTo(this, dx1, dy1, dx2, dy2, dx3, dy3));
     }
     this.Style().Clear();
   }
@@ -444,7 +444,7 @@ internal class ContentStreamProcessor : DelegatingWrapper
         if (position == count - 1 && count % 4 > 0)
           dx3 = this.operands[position++];
       }
-      this.writer.AddImage(PathBuilder.CurveTo(this, dx1, dy1, dx2, dy2, dx3, dy3));
+      this.writer.AddImage(OutlinePathBuilder.CurveTo(this, dx1, dy1, dx2, dy2, dx3, dy3));
     }
   }
 
@@ -482,7 +482,7 @@ internal class ContentStreamProcessor : DelegatingWrapper
       double dx2 = this.operands[index++];
       double dy2 = this.operands[index++];
       double dy3 = this.operands[index++];
-      this.writer.AddImage(PathBuilder.CurveTo(this, dx1, dy1, dx2, dy2, dx3, dy3));
+      this.writer.AddImage(OutlinePathBuilder.CurveTo(this, dx1, dy1, dx2, dy2, dx3, dy3));
     }
     this.Style().Clear();
   }
@@ -504,8 +504,8 @@ internal class ContentStreamProcessor : DelegatingWrapper
       double dx2 = this.Style().Pop();
       double dy1 = this.Style().Pop();
       double dx1 = this.Style().Pop();
-      this.writer.AddImage(PathBuilder.CurveTo(this, dx1, dy1, dx2, dy2, dx3, dy3));
-      this.writer.AddImage(PathBuilder.CurveTo(this, dx4, dy4, dx5, dy5, dx6, dy6));
+      this.writer.AddImage(OutlinePathBuilder.CurveTo(this, dx1, dy1, dx2, dy2, dx3, dy3));
+      this.writer.AddImage(OutlinePathBuilder.CurveTo(this, dx4, dy4, dx5, dy5, dx6, dy6));
     }
     else
       this.Diagnostics().Warn(PdfNamedAction.DecodeString("", 10));
@@ -528,8 +528,8 @@ internal class ContentStreamProcessor : DelegatingWrapper
       double dx2 = this.Style().Pop();
       double dy1 = 0.0;
       double dx1 = this.Style().Pop();
-      this.writer.AddImage(PathBuilder.CurveTo(this, dx1, dy1, dx2, dy2, dx3, dy3));
-      this.writer.AddImage(PathBuilder.CurveTo(this, dx4, dy4, dx5, dy5, dx6, dy6));
+      this.writer.AddImage(OutlinePathBuilder.CurveTo(this, dx1, dy1, dx2, dy2, dx3, dy3));
+      this.writer.AddImage(OutlinePathBuilder.CurveTo(this, dx4, dy4, dx5, dy5, dx6, dy6));
     }
     else
       this.Diagnostics().Warn(PdfNamedAction.DecodeString("", 15));
@@ -552,8 +552,8 @@ internal class ContentStreamProcessor : DelegatingWrapper
       double dx2 = this.Style().Pop();
       double dy1 = this.Style().Pop();
       double dx1 = this.Style().Pop();
-      this.writer.AddImage(PathBuilder.CurveTo(this, dx1, dy1, dx2, dy2, dx3, dy3));
-      this.writer.AddImage(PathBuilder.CurveTo(this, dx4, dy4, dx5, dy5, dx6, dy6));
+      this.writer.AddImage(OutlinePathBuilder.CurveTo(this, dx1, dy1, dx2, dy2, dx3, dy3));
+      this.writer.AddImage(OutlinePathBuilder.CurveTo(this, dx4, dy4, dx5, dy5, dx6, dy6));
     }
     else
       this.Diagnostics().Warn(PdfNamedAction.DecodeString("", 7));
@@ -583,8 +583,8 @@ internal class ContentStreamProcessor : DelegatingWrapper
         dx6 = last;
       else
         dy6 = last;
-      this.writer.AddImage(PathBuilder.CurveTo(this, dx1, dy1, dx2, dy2, dx3, dy3));
-      this.writer.AddImage(PathBuilder.CurveTo(this, dx4, dy4, dx5, dy5, dx6, dy6));
+      this.writer.AddImage(OutlinePathBuilder.CurveTo(this, dx1, dy1, dx2, dy2, dx3, dy3));
+      this.writer.AddImage(OutlinePathBuilder.CurveTo(this, dx4, dy4, dx5, dy5, dx6, dy6));
     }
     else
       this.Diagnostics().Warn(PdfNamedAction.DecodeString("", 1));
@@ -1009,7 +1009,7 @@ internal class ContentStreamProcessor : DelegatingWrapper
 
   public void FlushCurrentPath()
   {
-    ClosePath path = PathBuilder.ExtractLastPoint(this);
+    ClosePath path = OutlinePathBuilder.ExtractLastPoint(this);
     if (path != null)
       this.writer.AddText(path);
   }

@@ -69,7 +69,7 @@ internal partial class DocumentFont : FontProgramBase, ITextRun
     [System.Runtime.CompilerServices.SpecialName]
     public virtual System.String Family()
     {
-        return this.FontData().GetEncodingMap().hre();
+        return this.FontData().GetEncodingMap().GetFamilyName();
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -127,7 +127,7 @@ internal partial class DocumentFont : FontProgramBase, ITextRun
     [System.Runtime.CompilerServices.SpecialName]
     public virtual System.String Text()
     {
-        return this.FontData().GetEncodingMap().hrg();
+        return this.FontData().GetEncodingMap().GetFullName();
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -305,8 +305,8 @@ internal partial class DocumentFont : FontProgramBase, ITextRun
     private FontStyle ComputeStyle()
     {
         FontStyle result = default;
-        System.String familyName = this.FontData().GetEncodingMap().hrg();
-        System.Double italicAngle = this.FontData().GetEncodingMap().hrh();
+        System.String familyName = this.FontData().GetEncodingMap().GetFullName();
+        System.Double italicAngle = this.FontData().GetEncodingMap().GetItalicAngle();
         if (familyName != null)
         {
             System.String lowered = familyName.ToLower();

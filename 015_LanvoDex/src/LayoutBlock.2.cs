@@ -24,18 +24,18 @@ internal class LayoutBlock : LayoutContainer
 		bool flag = true;
 		if (A_0 is TextLine || A_0 is LayoutElementGroup)
 		{
-			if (GeometryUtil.OverlapRatio(A_0, this) >= OverlapThreshold || GeometryUtil.OverlapRatio(this, A_0) >= OverlapThreshold)
+			if (LayoutGeometry.GetVerticalOverlapRatio(A_0, this) >= OverlapThreshold || LayoutGeometry.GetVerticalOverlapRatio(this, A_0) >= OverlapThreshold)
 			{
 				bool merged = false;
 				foreach (Cursor cursor in this)
 				{
 					PointF pointF = cursor.Element().GetLocation();
-					if (!GeometryUtil.AreClose(pointF.Y, A_0.IsEnabled().Y))
+					if (!LayoutGeometry.IsNearlyEqual(pointF.Y, A_0.IsEnabled().Y))
 					{
 						continue;
 					}
 					RectangleF rectangleF = cursor.Element().Bounds();
-					if (!GeometryUtil.AreClose(rectangleF.Y, A_0.Bounds().Y, LineTolerance))
+					if (!LayoutGeometry.IsNearlyEqualWithin(rectangleF.Y, A_0.Bounds().Y, LineTolerance))
 					{
 						continue;
 					}

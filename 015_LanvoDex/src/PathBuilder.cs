@@ -1,8 +1,8 @@
-internal class PathBuilder
+internal class OutlinePathBuilder
 {
     public static PointD MoveRelative(IObjectModel model, double dx, double dy)
     {
-        TableOptions lpio = model.Bounds().GetOptions();
+        TableOptions lpio = model.Bounds().Resource;
 
         double x = dx;
         double y = dy;
@@ -13,13 +13,13 @@ internal class PathBuilder
         lpio.GetReporter().Transform(lpio.GetPolicy().X, lpio.GetPolicy().Y, out x1, out y1);
 
         PointD lobject = new PointD(x1, y1);
-        lpio.GetCache().Segments().Add(lobject);
+        lpio.GetCache().Model().AddItem(lobject);
         return lobject;
     }
 
     public static Size2D MoveTo(IObjectModel model, double dx, double dy)
     {
-        TableOptions lpio = model.Bounds().GetOptions();
+        TableOptions lpio = model.Bounds().Resource;
 
         double x = dx;
         double y = dy;
@@ -30,13 +30,13 @@ internal class PathBuilder
         lpio.GetReporter().Transform(lpio.GetPolicy().X, lpio.GetPolicy().Y, out x1, out y1);
 
         Size2D lobject = new Size2D(x1, y1);
-        lpio.GetCache().Segments().Add(lobject);
+        lpio.GetCache().Model().AddItem(lobject);
         return lobject;
     }
 
     public static Size2D MoveToAbsolute(IObjectModel model, double dx, double dy)
     {
-        TableOptions lpio = model.Bounds().GetOptions();
+        TableOptions lpio = model.Bounds().Resource;
 
         double x = dx;
         double y = dy;
@@ -48,13 +48,13 @@ internal class PathBuilder
         lpio.GetReporter().Transform(lpio.GetPolicy().X, lpio.GetPolicy().Y, out x1, out y1);
 
         Size2D lobject = new Size2D(x1, y1);
-        lpio.GetCache().Segments().Add(lobject);
+        lpio.GetCache().Model().AddItem(lobject);
         return lobject;
     }
 
     public static AffineValues CurveTo(IObjectModel model, double dx1, double dy1, double dx2, double dy2, double dx3, double dy3)
     {
-        TableOptions lpio = model.Bounds().GetOptions();
+        TableOptions lpio = model.Bounds().Resource;
 
         double oldX = lpio.GetPolicy().X;
         double oldY = lpio.GetPolicy().Y;
@@ -81,7 +81,7 @@ internal class PathBuilder
         lpio.GetReporter().Transform(x, y, out x3, out y3);
 
         AffineValues lobject = new AffineValues(x1, y1, x2, y2, x3, y3);
-        lpio.GetCache().Segments().Add(lobject);
+        lpio.GetCache().Model().AddItem(lobject);
         return lobject;
     }
 
@@ -89,16 +89,16 @@ internal class PathBuilder
 
     internal static ClosePath ExtractLastPoint(IObjectModel model)
     {
-        TableOptions lpio = model.Bounds().GetOptions();
+        TableOptions lpio = model.Bounds().Resource;
         ClosePath lpiu = null;
 
-        for (int i = lpio.GetCache().Segments().Count - 1; i >= 0; i--)
+        for (int i = lpio.GetCache().Model().Count - 1; i >= 0; i--)
         {
-            if (lpio.GetCache().Segments().GetAt(i) is PointD)
+            if (lpio.GetCache().Model().GetItem(i) is PointD)
             {
-                PointD start = (PointD)lpio.GetCache().Segments().GetAt(i);
+                PointD start = (PointD)lpio.GetCache().Model().GetItem(i);
                 lpiu = new ClosePath(start.X, start.Y);
-                lpio.GetCache().Segments().Add(lpiu);
+                lpio.GetCache().Model().AddItem(lpiu);
                 break;
             }
         }

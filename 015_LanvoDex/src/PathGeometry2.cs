@@ -55,6 +55,17 @@ internal class PathGeometry2 : PathElementGroup, IProviderFactory
         penSettings = value;
     }
 
+    // Options: the 062 renderers' name (PageRenderer4/5, EffectRendererBase, PathFill2, MarkerRenderer) for the pen pair Matrix.
+    public PenSettings Options()
+    {
+        return Matrix();
+    }
+
+    public void Options(PenSettings value)
+    {
+        Matrix(value);
+    }
+
     [SpecialName]
     public PsBrush Style()
     {

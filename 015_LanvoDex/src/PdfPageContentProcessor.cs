@@ -184,7 +184,7 @@ internal class PdfPageContentProcessor : DelegatingWrapper
 
     public void AddPath()
     {
-        ClosePath context = PathBuilder.ExtractLastPoint(this);
+        ClosePath context = OutlinePathBuilder.ExtractLastPoint(this);
         pathDrawer.AddMarker(context);
     }
 
@@ -194,7 +194,7 @@ internal class PdfPageContentProcessor : DelegatingWrapper
         if (stackGuard.HasItems())
         {
             double op = this.Style().ailx();
-            Size2D StackOp = PathBuilder.MoveToAbsolute(this, op, 0);
+            Size2D StackOp = OutlinePathBuilder.MoveToAbsolute(this, op, 0);
             pathDrawer.AddPoint(StackOp);
         }
         else
@@ -213,7 +213,7 @@ internal class PdfPageContentProcessor : DelegatingWrapper
                 return;
             }
 
-            PointD StackOp1 = PathBuilder.MoveRelative(this, delta, 0);
+            PointD StackOp1 = OutlinePathBuilder.MoveRelative(this, delta, 0);
             pathDrawer.AddVector(StackOp1);
         }
         else
@@ -228,7 +228,7 @@ internal class PdfPageContentProcessor : DelegatingWrapper
             double lx = this.Style().ailx();
             double ly = this.Style().ailx();
             double rx = this.Style().ailx();
-            AffineValues StackOp = PathBuilder.CurveTo(this, rx, 0, ly, lx, 0, op);
+            AffineValues StackOp = OutlinePathBuilder.CurveTo(this, rx, 0, ly, lx, 0, op);
             pathDrawer.AddCurve(StackOp);
         }
         else
@@ -242,7 +242,7 @@ internal class PdfPageContentProcessor : DelegatingWrapper
         {
             double py = this.Style().ailx();
             double px = this.Style().ailx();
-            Size2D StackOp = PathBuilder.MoveToAbsolute(this, px, py);
+            Size2D StackOp = OutlinePathBuilder.MoveToAbsolute(this, px, py);
             pathDrawer.AddPoint(StackOp);
         }
         else
@@ -263,7 +263,7 @@ internal class PdfPageContentProcessor : DelegatingWrapper
                 return;
             }
 
-            PointD StackOp = PathBuilder.MoveRelative(this, px, py);
+            PointD StackOp = OutlinePathBuilder.MoveRelative(this, px, py);
             pathDrawer.AddVector(StackOp);
         }
         else
@@ -280,7 +280,7 @@ internal class PdfPageContentProcessor : DelegatingWrapper
             double cx2 = this.Style().ailx();
             double cy2 = this.Style().ailx();
             double cx1 = this.Style().ailx();
-            AffineValues StackOp = PathBuilder.CurveTo(this, cx1, cy2, cx2, lx, ly, rx);
+            AffineValues StackOp = OutlinePathBuilder.CurveTo(this, cx1, cy2, cx2, lx, ly, rx);
             pathDrawer.AddCurve(StackOp);
         }
         else
@@ -295,7 +295,7 @@ internal class PdfPageContentProcessor : DelegatingWrapper
             double lx = this.Style().ailx();
             double ly = this.Style().ailx();
             double rx = this.Style().ailx();
-            AffineValues StackOp = PathBuilder.CurveTo(this, 0, rx, ly, lx, op, 0);
+            AffineValues StackOp = OutlinePathBuilder.CurveTo(this, 0, rx, ly, lx, op, 0);
             pathDrawer.AddCurve(StackOp);
         }
         else
@@ -307,7 +307,7 @@ internal class PdfPageContentProcessor : DelegatingWrapper
         if (stackGuard.HasItems())
         {
             double delta = this.Style().ailx();
-            Size2D StackOp = PathBuilder.MoveToAbsolute(this, 0, delta);
+            Size2D StackOp = OutlinePathBuilder.MoveToAbsolute(this, 0, delta);
             pathDrawer.AddPoint(StackOp);
         }
         else
@@ -319,7 +319,7 @@ internal class PdfPageContentProcessor : DelegatingWrapper
         if (stackGuard.HasItems())
         {
             double delta = this.Style().ailx();
-            PointD StackOp = PathBuilder.MoveRelative(this, 0, delta);
+            PointD StackOp = OutlinePathBuilder.MoveRelative(this, 0, delta);
             pathDrawer.AddVector(StackOp);
         }
         else

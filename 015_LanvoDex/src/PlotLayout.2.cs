@@ -54,7 +54,7 @@ internal class PlotLayout
     private void CalculatePlotLayout()
     {
         RectangleF rect = GetBounds();
-        ShapePath shape = ShapePath.FromRectangleFigure(rect);
+        ShapePath shape = ShapePath.FromRect2(rect);
         ShapeStyler.ApplyStyle(shape, _plot.GetPlotAreaStyle(), (ChartStyle)_chart.GetStyleSheet().GetPlotAreaStyle(), 1);
         _chart.GetContext().DrawRect((ContentElement)shape);
     }
@@ -123,7 +123,7 @@ internal class PlotLayout
         ChartDrawContext l = GetLayoutManager(sheet);
         l.Calculate();
         ContentStream buffer = new ContentStream();
-        buffer.SetClip(ShapePath.FromRectangleFigure(l.GetPlotRect()));
+        buffer.SetClip(ShapePath.FromRect2(l.GetPlotRect()));
         _chart.Add(buffer);
         sheet.PutAxis(l, _chart);
         _chart.Dec();

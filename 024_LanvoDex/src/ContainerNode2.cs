@@ -3,7 +3,7 @@ using System.Collections;
 using LanvoDex.Actions;
 
 [System.Reflection.DefaultMember("Item")]
-internal abstract class ContainerNode2 : TreeNode
+internal abstract partial class ContainerNode2 : TreeNode
 {
   private ArrayList children = new ArrayList();
 

@@ -28,6 +28,9 @@ internal interface IResolver3
     FontSet Find(XmlReaderBase reader);
 }
 
+// 024's segment-length path interface (GetSegmentLengths/GetSubPath/GetSegmentIndex): implemented only by 024 PointPath (not built) and
+// called by no compiled file; the name IPathGeometry belongs to 062 Interfaces.cs's view-layer path (IPathBuilder.Append, IArcBuilder.ArcTo).
+#if LANVODEX_024_PATH_SEGMENTS_COPY
 /// <summary>
 /// Figures are addressed by a zero-based figure index, and points inside a figure by a point index,
 /// which GetSegmentIndex maps to a segment position.
@@ -54,6 +57,7 @@ internal interface IPathGeometry
     int FigureCount();
     int GetSegmentIndex(int figure, int point);
 }
+#endif
 
 internal interface IPositioned
 {

@@ -46,7 +46,7 @@ internal partial class LayoutElement2 : ContainerNode2, IPageSource
 		elementStyle = value;
 	}
 
-	public override void Accept5(ExportState visitor)
+	public override void Accept(ExportState visitor)
 	{
 		if (GetClipRegion() == null)
 		{

@@ -1,4 +1,4 @@
-internal class NumberFormatter2
+internal partial class NumberFormatter2
 {
     internal static string FormatFloat(float A_0)
 	{

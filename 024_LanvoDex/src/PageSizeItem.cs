@@ -83,7 +83,7 @@ internal class PageSizeItem : ContainerNode2
         }
     }
 
-    public override void Accept3(ExportState visitor)
+    public override void Accept(ExportState visitor)
     {
         visitor.Visit(this);
         base.Accept(visitor);

@@ -94,10 +94,10 @@ internal class PdfToImageConverter {
 			if (fontCache.ᜃ(item) == null) {
 				continue;
 			}
-			sprᜳ fontData = (sprᜳ)fontCache.ᜃ(item);
+			ITextRun fontData = (ITextRun)fontCache.ᜃ(item);
 			MemoryStream fontStream = new MemoryStream();
 			try {
-				FontSubsetWriter subsetWriter = FontSubsetWriter.Create(fontData, fontStream);
+				StreamProcessor subsetWriter = StreamProcessor.Create(fontData, fontStream);
 				subsetWriter.Process();
 				fontCache.ᜀ(item, fontStream.ToArray(), true);
 			} finally {
@@ -126,8 +126,8 @@ internal class PdfToImageConverter {
 			EmfPagePlayer player = new EmfPagePlayer(bounds, textState);
 			ShapeGroup2 shapes = player.ᜀ(size, false);
 			player.Dispose();
-			RenderContext context = new RenderContext(size.Width, size.Height);
-			context.ᜁ(shapes);
+			PageSizeItem context = new PageSizeItem(size.Width, size.Height);
+			context.Add3(shapes);
 			writer.ᜀ(context);
 			pageIndex++;
 			num++;
@@ -136,7 +136,7 @@ internal class PdfToImageConverter {
 		writer.ᜄ();
 		writer.ᜁ().ᜀ(output);
 		fontCache.Dispose();
-		CharCodeConverter.ᜀ().Dispose();
+		ResourceIndex.GetInstance().Dispose();
 	}
 
 	private void ConvertPagesInMemory(PdfDocumentBase document, Stream output, int startPage, int endPage) {
@@ -153,10 +153,10 @@ internal class PdfToImageConverter {
 			if (fontCache.ᜃ(item) == null) {
 				continue;
 			}
-			sprᜳ fontData = (sprᜳ)fontCache.ᜃ(item);
+			ITextRun fontData = (ITextRun)fontCache.ᜃ(item);
 			MemoryStream fontStream = new MemoryStream();
 			try {
-				FontSubsetWriter subsetWriter = FontSubsetWriter.Create(fontData, fontStream);
+				StreamProcessor subsetWriter = StreamProcessor.Create(fontData, fontStream);
 				subsetWriter.Process();
 				fontCache.ᜀ(item, fontStream.ToArray(), true);
 			} finally {
@@ -188,8 +188,8 @@ internal class PdfToImageConverter {
 			EmfPagePlayer player = new EmfPagePlayer(bounds, textState);
 			ShapeGroup2 shapes = player.ᜀ(size, false);
 			player.Dispose();
-			RenderContext context = new RenderContext(size.Width, size.Height);
-			context.ᜁ(shapes);
+			PageSizeItem context = new PageSizeItem(size.Width, size.Height);
+			context.Add3(shapes);
 			writer.ᜀ(context);
 			pageIndex++;
 			num++;
@@ -222,10 +222,10 @@ internal class PdfToImageConverter {
 			if (fontCache.ᜃ(item) == null) {
 				continue;
 			}
-			sprᜳ fontData = (sprᜳ)fontCache.ᜃ(item);
+			ITextRun fontData = (ITextRun)fontCache.ᜃ(item);
 			MemoryStream memoryStream = new MemoryStream();
 			try {
-				FontSubsetWriter subsetWriter = FontSubsetWriter.Create(fontData, memoryStream);
+				StreamProcessor subsetWriter = StreamProcessor.Create(fontData, memoryStream);
 				subsetWriter.Process();
 				fontCache.ᜀ(item, memoryStream.ToArray(), true);
 			} finally {

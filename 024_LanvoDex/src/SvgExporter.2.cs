@@ -122,8 +122,8 @@ internal class SvgExporter
                 page.Accept(visitor);
             }
 
-            float width = page.IntWidth();
-            float height = page.IntHeight();
+            float width = page.IntWidth;
+            float height = page.IntHeight;
 
             if (width < 300)
             {
@@ -282,7 +282,7 @@ internal class SvgExporter
         Bitmap bitmap;
         String result;
 
-        using (Image source = Image.FromStream(new MemoryStream(image.ImageData())))
+        using (Image source = Image.FromStream(new MemoryStream(image.ImageData)))
         {
             bitmap = null;
             try
@@ -297,20 +297,20 @@ internal class SvgExporter
                 }
 
                 StringBuilder builder = new StringBuilder(String.Format("{0}<image", Tabs(indent)));
-                float width = image.Size().Width;
-                float height = image.Size().Height;
+                float width = image.Size.Width;
+                float height = image.Size.Height;
                 builder.Append(String.Format(" x=\"{0}\" y=\"{1}\"",
-                        image.Position().X.ToString(numberCulture), image.Position().Y.ToString(numberCulture)));
+                        image.Position.X.ToString(numberCulture), image.Position.Y.ToString(numberCulture)));
 
                 byte[] data;
 
-                if (image.Parent2() != null && !image.Parent2().IsEmpty())
+                if (image.Parent2 != null && !image.Parent2.IsEmpty())
                 {
-                    ImageAttributes2 attributes = image.Parent2();
+                    ImageAttributes2 attributes = image.Parent2;
                     GraphicsUnit unit = GraphicsUnit.Pixel;
                     RectangleF bounds = source.GetBounds(ref unit);
 
-                    image.Bounds();
+                    _ = image.Bounds;
 
                     bounds = attributes.Intersect(bounds); //还要根据图象大小进行裁剪
 
@@ -323,7 +323,7 @@ internal class SvgExporter
                 }
                 else if (ImageFormat.Png.Equals(source.RawFormat))
                 {
-                    data = image.ImageData();
+                    data = image.ImageData;
                 }
                 else
                 {
@@ -636,9 +636,9 @@ internal class SvgExporter
                 else
                 {
                     gradient += String.Format("<stop offset=\"0\" style=\"stop-color:rgb({0})\"/>\n",
-                        String.Concat(fillGradient.EndColor().R(), ",", fillGradient.EndColor().G(), ",", fillGradient.EndColor().B()));
+                        String.Concat(fillGradient.EndColor().R, ",", fillGradient.EndColor().G, ",", fillGradient.EndColor().B));
                     gradient += String.Format("<stop offset=\"1\" style=\"stop-color:rgb({0})\"/>\n",
-                        String.Concat(fillGradient.StartColor().R(), ",", fillGradient.StartColor().G(), ",", fillGradient.StartColor().B()));
+                        String.Concat(fillGradient.StartColor().R, ",", fillGradient.StartColor().G, ",", fillGradient.StartColor().B));
                 }
 
                 gradient += String.Format("{0}</linearGradient>", Tabs(1));
@@ -771,7 +771,7 @@ internal class SvgExporter
             return (string.Empty);
         }
 
-        if (text.Text().Contains("id"))
+        if (text.Text.Contains("id"))
         {
             return (string.Empty);
         }
@@ -784,31 +784,31 @@ internal class SvgExporter
         style = writer.Style();
         style.AppendElement(text.Color());
 
-        if (text.Font().Definition().IsEmbedded())
+        if (text.Font.Definition().IsEmbedded())
         {
-            if (!fontIds.ContainsKey(text.Font().ResourceKey()))
+            if (!fontIds.ContainsKey(text.Font.ResourceKey()))
             {
-                fontIds.Add(text.Font().ResourceKey(), String.Format("t{0}{1}", fontPrefix, fontCounter++));
-                fonts.Add(fontIds[text.Font().ResourceKey()], text.Font());
+                fontIds.Add(text.Font.ResourceKey(), String.Format("t{0}{1}", fontPrefix, fontCounter++));
+                fonts.Add(fontIds[text.Font.ResourceKey()], text.Font);
             }
-            style.AppendValue(fontIds[text.Font().ResourceKey()]);
+            style.AppendValue(fontIds[text.Font.ResourceKey()]);
         }
         else
         {
-            style.AppendValue(text.Font().ResourceKey());
+            style.AppendValue(text.Font.ResourceKey());
         }
 
-        if (text.Font().Definition().IsMask())
+        if (text.Font.Definition().IsMask())
         {
             style.AppendRaw("userSpaceOnUse");
         }
 
-        if (text.Font().Definition().IsClipPath())
+        if (text.Font.Definition().IsClipPath())
         {
             style.AppendQuoted("userSpaceOnUse");
         }
 
-        style.Finish().WriteAttribute("id", text.Font().Name());
+        style.Finish().WriteAttribute("id", text.Font.Name());
 
         if (TransformMatrix2.AreNotEqual(text.Page(), null))
         {
@@ -827,7 +827,7 @@ internal class SvgExporter
             writer.WriteAttribute("height", text.Height());
         }
 
-        writer.CloseStartTag().WriteText(text.Text()).WriteEndElement();
+        writer.CloseStartTag().WriteText(text.Text).WriteEndElement();
 
         return writer.GetResult();
     }
@@ -911,7 +911,7 @@ internal class SvgExporter
         private float pageHeight;
         public override void Visit(PageSizeItem page)
         {
-            pageHeight = page.Height();
+            pageHeight = page.Height;
         }
 
         public override void Visit(TextElement2 text)
@@ -930,7 +930,7 @@ internal class SvgExporter
         public override void Visit(PaperImage image)
         {
             LayoutElement2 parent;
-            if (image.Size().Height < 0)
+            if (image.Size.Height < 0)
             {
                 parent = (image.Parent()) as LayoutElement2;
                 if (parent != null)
@@ -960,7 +960,7 @@ internal class SvgExporter
                 if (element.Count() == 1 && element.ChildAt(0) is PaperImage)
                 {
                     PaperImage image = (PaperImage)(element.ChildAt(0));
-                    element.Page().Multiply(new TransformMatrix2(1 / image.Size().Width, 0, 0, -1 / image.Size().Height, 0, 1), MatrixOrder.Prepend);
+                    element.Page().Multiply(new TransformMatrix2(1 / image.Size.Width, 0, 0, -1 / image.Size.Height, 0, 1), MatrixOrder.Prepend);
 
                     element.Page().Multiply(new TransformMatrix2(1, 0, 0, -1, 0, pageHeight), MatrixOrder.Append);
 

@@ -152,7 +152,7 @@ internal class CellReferenceHelper
             int column = 0;
             value.GetAnchor(out row, out column);
             ReferenceFormatter2 formatter = new ReferenceFormatter2(context.jsn());
-            int count = value.Rectangles().Count;
+            int count = value.Rectangles.Count;
             if (count == 0)
             {
                 return null;
@@ -160,15 +160,15 @@ internal class CellReferenceHelper
 
             string[] result = new string[2];
 
-            if (value.Data() != null)
+            if (value.Data != null)
             {
-                byte[] data = value.Data();
+                byte[] data = value.Data;
                 result[0] = formatter.abdw(0, data, row, column, true);
             }
 
-            if (value.AltData() != null)
+            if (value.AltData != null)
             {
-                byte[] altData = value.AltData();
+                byte[] altData = value.AltData;
                 result[1] = formatter.abdw(0, altData, row, column, true);
             }
 

@@ -66,7 +66,7 @@ internal partial class CellWriter
         }
 
         byte[] data = null;
-        if (value.Format != CellDataType2.Any)
+        if (value.Format != DataValidationType.AnyValue)
         {
             bool hasText = value.Text != null && value.Text != "";
             if (hasText || value.Data != null)
@@ -75,7 +75,7 @@ internal partial class CellWriter
                 {
                     data = value.Data;
                 }
-                else if (value.Format == CellDataType2.List || value.Text[0] != '=')
+                else if (value.Format == DataValidationType.List || value.Text[0] != '=')
                 {
                     data = ConvertValue(value, 1);
                 }
@@ -90,8 +90,8 @@ internal partial class CellWriter
         byte[] altData = null;
         if (value.Kind == ValueKind10.Between || value.Kind == ValueKind10.NotBetween)
         {
-            CellDataType2 format = value.Format;
-            if (format != CellDataType2.List && format != CellDataType2.Custom && format != CellDataType2.Any)
+            DataValidationType format = value.Format;
+            if (format != DataValidationType.List && format != DataValidationType.Custom && format != DataValidationType.AnyValue)
             {
                 if (value.AltData != null)
                 {
@@ -131,15 +131,15 @@ internal partial class CellWriter
 
         switch (value.Format)
         {
-            case CellDataType2.Integer:
-            case CellDataType2.Decimal:
-            case CellDataType2.TextLength:
+            case DataValidationType.WholeNumber:
+            case DataValidationType.Decimal:
+            case DataValidationType.TextLength:
                 return EncodeNumber(text);
-            case CellDataType2.List:
+            case DataValidationType.List:
                 return EncodeList(text);
-            case CellDataType2.Date:
+            case DataValidationType.Date:
                 return EncodeDate(text, false);
-            case CellDataType2.Time:
+            case DataValidationType.Time:
                 return EncodeDate(text, true);
         }
         return null;

@@ -675,34 +675,22 @@ internal class ChartView : IRecordReader
         return this.chartArea.__n4e07408562bedb8b60ce05c1();
     }
 
-    internal int get_ExportWidth()
+    internal int ExportWidth
     {
-        return exportWidth;
+        get { return exportWidth; }
+        set { exportWidth = value; }
     }
 
-    internal void set_ExportWidth(int value)
+    internal int ExportHeight
     {
-        exportWidth = value;
+        get { return exportHeight; }
+        set { exportHeight = value; }
     }
 
-    internal int get_ExportHeight()
+    internal int ExportScale
     {
-        return exportHeight;
-    }
-
-    internal void set_ExportHeight(int value)
-    {
-        exportHeight = value;
-    }
-
-    internal int get_ExportScale()
-    {
-        return exportScale;
-    }
-
-    internal void set_ExportScale(int value)
-    {
-        exportScale = value;
+        get { return exportScale; }
+        set { exportScale = value; }
     }
 
     internal RectangleF GetBounds()
@@ -821,6 +809,11 @@ internal class ChartView : IRecordReader
     {
         this.renderContext = value;
     }
+
+    // The names the renderers give the render canvas and the width.
+    internal Canvas GetCanvas() { return this.renderContext; }
+
+    internal int GetWidth() { return Width; }
 
     #region IDisposable 成员
 

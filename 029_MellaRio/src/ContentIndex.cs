@@ -34,6 +34,23 @@ internal class ContentIndex
 
 	internal bool IsUpdating;
 
+	// The names the package readers and writers give the notifier, the part pairs (FilePair) and the entries (FilePathInfo).
+	internal ReferenceUpdater glu
+	{
+		get { return Notifier; }
+	}
+
+	internal ArrayList glw
+	{
+		get { return Children; }
+	}
+
+	internal ArrayList glv
+	{
+		get { return Items; }
+		set { Items = value; }
+	}
+
 	internal ContentIndex(Workbook2 A_0)
 	{
 		Owner = A_0;

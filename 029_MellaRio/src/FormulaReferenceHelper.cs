@@ -741,21 +741,21 @@ int row=0;
 int column=0;
 A_0.GetAnchor(out row, out column);
 EncoderSelector encoder=new EncoderSelector(A_1.GetWorkbook());
-int count=A_0.Rectangles().Count;
+int count=A_0.Rectangles.Count;
 
 if (count == 0)
 {
 return null;
 }
 string[] result=new string[2];
-if (A_0.Data() != null)
+if (A_0.Data != null)
 {
-byte[] data=A_0.Data();
+byte[] data=A_0.Data;
 result[0]=encoder.Encode(0, data, row, column, true);
 }
-if (A_0.AltData() != null)
+if (A_0.AltData != null)
 {
-byte[] altData=A_0.AltData();
+byte[] altData=A_0.AltData;
 result[1]=encoder.Encode(0, altData, row, column, true);
 }
 return result;

@@ -11,9 +11,9 @@ internal partial struct PieChartRenderer2
     /// </summary>
     private static void RenderPieChart(Canvas canvas, ChartView view, Rectangle bounds, ChartSeriesGroup group)
     {
-        int primarySize = view.get_ExportWidth();
-        int secondarySize = view.get_ExportHeight();
-        view.get_ExportScale();
+        int primarySize = view.ExportWidth;
+        int secondarySize = view.ExportHeight;
+        _ = view.ExportScale;
         ShapeElement groupShape = group.lcl();
         // The main pie's center is placed primarySize to the right of the left edge, and the
         // secondary pie's center secondarySize to the left of the right edge, both at mid-height.

@@ -19,8 +19,8 @@ internal partial struct PieChartRenderer2
     {
         // Only the pie centre offset and the bar width are taken from the export size; the same
         // two values also set the pie radius and the bar's half-height.
-        int space = view.get_ExportWidth();
-        int markerSize = view.get_ExportHeight();
+        int space = view.ExportWidth;
+        int markerSize = view.ExportHeight;
         ShapeElement otherSlice = data.GetOtherSlice();
 
         int pieX = rect.X + space;

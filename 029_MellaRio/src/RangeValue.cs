@@ -6,7 +6,7 @@ internal class RangeValue
 {
 	private NodeCollection owner;
 
-	private CellDataType2 format;
+	private DataValidationType format;
 
 	private string formula;
 
@@ -32,7 +32,7 @@ internal class RangeValue
 
 	private ValueKind10 kind = ValueKind10.GreaterOrEqual;
 
-	private CellScope scope = CellScope.Default;
+	private CellScope scope = CellScope.Stop;
 
 	private bool isVisible = true;
 
@@ -81,14 +81,14 @@ internal class RangeValue
 		set
 		{
 			scope = value;
-			if (scope != CellScope.Default)
+			if (scope != CellScope.Stop)
 			{
 				isDefault = false;
 			}
 		}
 	}
 
-	public CellDataType2 Format
+	public DataValidationType Format
 	{
 		get
 		{
@@ -97,7 +97,7 @@ internal class RangeValue
 		set
 		{
 			format = value;
-			if (format != CellDataType2.AnyValue)
+			if (format != DataValidationType.AnyValue)
 			{
 				isDefault = false;
 			}
@@ -304,11 +304,11 @@ internal class RangeValue
 		num = (double)A_0;
 		switch (Format)
 		{
-		case CellDataType2.Integer:
-		case CellDataType2.Decimal:
-		case CellDataType2.Date:
-		case CellDataType2.Time:
-		case CellDataType2.TextLength:
+		case DataValidationType.WholeNumber:
+		case DataValidationType.Decimal:
+		case DataValidationType.Date:
+		case DataValidationType.Time:
+		case DataValidationType.TextLength:
 			break;
 		default:
 			return null;
@@ -1127,7 +1127,7 @@ internal class RangeValue
 		return false;
 	}
 
-	internal static object DecodeValue(Workbook2 A_0, byte[] A_1, int A_2, CellDataType2 A_3)
+	internal static object DecodeValue(Workbook2 A_0, byte[] A_1, int A_2, DataValidationType A_3)
 	{
 		object obj = null;
 		if (A_1.Length == 0)
@@ -1141,11 +1141,11 @@ internal class RangeValue
 		}
 		switch (A_3)
 		{
-		case CellDataType2.Integer:
-		case CellDataType2.Decimal:
-		case CellDataType2.Date:
-		case CellDataType2.Time:
-		case CellDataType2.TextLength:
+		case DataValidationType.WholeNumber:
+		case DataValidationType.Decimal:
+		case DataValidationType.Date:
+		case DataValidationType.Time:
+		case DataValidationType.TextLength:
 			break;
 		default:
 			return obj;
@@ -1165,20 +1165,20 @@ internal class RangeValue
 		}
 		switch (A_3)
 		{
-		case CellDataType2.Integer:
-		case CellDataType2.TextLength:
+		case DataValidationType.WholeNumber:
+		case DataValidationType.TextLength:
 			return (int)num;
-		case CellDataType2.Decimal:
+		case DataValidationType.Decimal:
 			return num;
-		case CellDataType2.Date:
-		case CellDataType2.Time:
+		case DataValidationType.Date:
+		case DataValidationType.Time:
 			return DateConverter.asia(num, A_0.rdq().acyd().xga());
 		default:
 			return obj;
 		}
 	}
 
-	internal static string DecodeText(Workbook2 A_0, byte[] A_1, int A_2, CellDataType2 A_3, int A_4, int A_5)
+	internal static string DecodeText(Workbook2 A_0, byte[] A_1, int A_2, DataValidationType A_3, int A_4, int A_5)
 	{
 		string result = null;
 		if (A_1.Length == 0)
@@ -1191,7 +1191,7 @@ internal class RangeValue
 			string text = formatter.amdi(0, A_1, A_4, A_5, true);
 			switch (A_3)
 			{
-			case CellDataType2.List:
+			case DataValidationType.List:
 				if (StreamFormatRouter.Route(A_0, A_1, A_2))
 				{
 					if (text.IndexOf("﻿") != -1)
@@ -1205,7 +1205,7 @@ internal class RangeValue
 					text = text.Replace('\0', ',');
 				}
 				break;
-			case CellDataType2.Date:
+			case DataValidationType.Date:
 			{
 				string number = text.Substring(1);
 				if (TextHelper.ayjs(number))
@@ -1239,7 +1239,7 @@ internal class RangeValue
 				}
 				break;
 			}
-			case CellDataType2.Time:
+			case DataValidationType.Time:
 			{
 				string number = text.Substring(1);
 				if (TextHelper.ayjs(number))

@@ -693,55 +693,55 @@ internal partial class SheetRecordReader
 				switch (data[0] & 15)
 				{
 				case 0:
-					value.Format(CellDataType2.Between);
+					value.Format = DataValidationType.AnyValue;
 					break;
 				case 1:
-					value.Format(CellDataType2.NotBetween);
+					value.Format = DataValidationType.WholeNumber;
 					break;
 				case 2:
-					value.Format(CellDataType2.Equal);
+					value.Format = DataValidationType.Decimal;
 					break;
 				case 3:
-					value.Format(CellDataType2.NotEqual);
+					value.Format = DataValidationType.List;
 					break;
 				case 4:
-					value.Format(CellDataType2.GreaterThan);
+					value.Format = DataValidationType.Date;
 					break;
 				case 5:
-					value.Format(CellDataType2.LessThan);
+					value.Format = DataValidationType.Time;
 					break;
 				case 6:
-					value.Format(CellDataType2.GreaterOrEqual);
+					value.Format = DataValidationType.TextLength;
 					break;
 				case 7:
-					value.Format(CellDataType2.LessOrEqual);
+					value.Format = DataValidationType.Custom;
 					break;
 				}
 				switch (data[0] & 112)
 				{
 				case 0:
-					value.Scope(CellScope.Sheet);
+					value.Scope = CellScope.Stop;
 					break;
 				case 16:
-					value.Scope(CellScope.Table);
+					value.Scope = CellScope.Warning;
 					break;
 				case 32:
-					value.Scope(CellScope.Range);
+					value.Scope = CellScope.Info;
 					break;
 				}
-				value.IsReadOnly((data[1] & 1) != 0);
-				value.IsCalculated((data[1] & 2) == 0);
+				value.IsReadOnly = (data[1] & 1) != 0;
+				value.IsCalculated = (data[1] & 2) == 0;
 				switch (((data[2] & 3) << 6) + ((data[1] & 252) >> 2))
 				{
 				case 0:
 				case 3:
-					value.Style(LevelKind.None);
+					value.Style = LevelKind.None;
 					break;
 				case 1:
-					value.Style(LevelKind.Low);
+					value.Style = LevelKind.Low;
 					break;
 				case 2:
-					value.Style(LevelKind.High);
+					value.Style = LevelKind.High;
 					break;
 				case 4:
 				case 5:
@@ -752,36 +752,36 @@ internal partial class SheetRecordReader
 				case 10:
 					break;
 				default:
-					value.Style(LevelKind.None);
+					value.Style = LevelKind.None;
 					break;
 				}
-				value.IsVisible((data[2] & 4) != 0);
-				value.IsHidden((data[2] & 8) != 0);
+				value.IsVisible = (data[2] & 4) != 0;
+				value.IsHidden = (data[2] & 8) != 0;
 				switch (data[2] & 240)
 				{
 				case 0:
-					value.Kind(ValueKind10.CellValue);
+					value.Kind = ValueKind10.CellValue;
 					break;
 				case 16:
-					value.Kind(ValueKind10.DuplicateValues);
+					value.Kind = ValueKind10.DuplicateValues;
 					break;
 				case 32:
-					value.Kind(ValueKind10.Expression);
+					value.Kind = ValueKind10.Expression;
 					break;
 				case 48:
-					value.Kind(ValueKind10.AboveAverage);
+					value.Kind = ValueKind10.AboveAverage;
 					break;
 				case 64:
-					value.Kind(ValueKind10.ColorScale);
+					value.Kind = ValueKind10.ColorScale;
 					break;
 				case 80:
-					value.Kind(ValueKind10.IconSet);
+					value.Kind = ValueKind10.IconSet;
 					break;
 				case 96:
-					value.Kind(ValueKind10.DataBar);
+					value.Kind = ValueKind10.DataBar;
 					break;
 				case 112:
-					value.Kind(ValueKind10.TopBottom);
+					value.Kind = ValueKind10.TopBottom;
 					break;
 				}
 				int offset = 4;
@@ -794,37 +794,37 @@ internal partial class SheetRecordReader
 					range.StartColumn = BitConverter.ToInt32(data, offset + 4);
 					range.EndRow = BitConverter.ToInt32(data, offset + 8);
 					range.EndColumn = BitConverter.ToInt32(data, offset + 12);
-					value.Rectangles().Add(range);
+					value.Rectangles.Add(range);
 					offset += 16;
 				}
-				value.Tag(BinarySerializer.ReadString(data, ref offset));
-				value.Label(BinarySerializer.ReadString(data, ref offset));
-				value.Comment(BinarySerializer.ReadString(data, ref offset));
-				value.Formula(BinarySerializer.ReadString(data, ref offset));
+				value.Tag = BinarySerializer.ReadString(data, ref offset);
+				value.Label = BinarySerializer.ReadString(data, ref offset);
+				value.Comment = BinarySerializer.ReadString(data, ref offset);
+				value.Formula = BinarySerializer.ReadString(data, ref offset);
 				int length = BitConverter.ToInt32(data, offset);
 				EnsureAvailable(offset + 4, length);
-				value.Data(new byte[length]);
+				value.Data = new byte[length];
 				offset += 4;
-				Array.Copy(data, offset, value.Data(), 0, length);
+				Array.Copy(data, offset, value.Data, 0, length);
 				offset += length + 4;
 				length = BitConverter.ToInt32(data, offset);
 				EnsureAvailable(offset + 4, length);
-				value.AltData(new byte[length]);
+				value.AltData = new byte[length];
 				offset += 4;
-				Array.Copy(data, offset, value.AltData(), 0, length);
+				Array.Copy(data, offset, value.AltData, 0, length);
 				int firstRow = 1048575;
 				int lastRow = 0;
-				for (int i = value.Rectangles().Count - 1; i >= 0; i--)
+				for (int i = value.Rectangles.Count - 1; i >= 0; i--)
 				{
-					CellRange7 range = (CellRange7)value.Rectangles()[i];
+					CellRange7 range = (CellRange7)value.Rectangles[i];
 					if (range.StartRow < firstRow)
 					{
 						firstRow = range.StartRow;
 						lastRow = range.EndRow;
 					}
 				}
-				string text = RangeValue.DecodeText(workbook.acym(), value.Data(), 0, value.Format(), firstRow, lastRow);
-				string displayText = RangeValue.DecodeText(workbook.acym(), value.AltData(), 0, value.Format(), firstRow, lastRow);
+				string text = RangeValue.DecodeText(workbook.acym(), value.Data, 0, value.Format, firstRow, lastRow);
+				string displayText = RangeValue.DecodeText(workbook.acym(), value.AltData, 0, value.Format, firstRow, lastRow);
 				value.SetText(text);
 				value.SetDisplayText(displayText);
 			}
@@ -866,7 +866,7 @@ internal partial class SheetRecordReader
 					range.StartColumn = BitConverter.ToInt32(data, offset + 4);
 					range.EndRow = BitConverter.ToInt32(data, offset + 8);
 					range.EndColumn = BitConverter.ToInt32(data, offset + 12);
-					value.Rectangles().Add(range);
+					value.Rectangles.Add(range);
 					offset += 16;
 				}
 				if (hasText)
@@ -875,29 +875,29 @@ internal partial class SheetRecordReader
 					offset += 4;
 					int length = BitConverter.ToInt32(data, offset);
 					EnsureAvailable(offset + 8, length);
-					value.Data(new byte[length]);
+					value.Data = new byte[length];
 					offset += 4;
 					int altLength = BitConverter.ToInt32(data, offset);
 					EnsureAvailable(offset + 4 + length, altLength);
-					value.AltData(new byte[altLength]);
+					value.AltData = new byte[altLength];
 					offset += 4;
-					Array.Copy(data, offset, value.Data(), 0, length);
+					Array.Copy(data, offset, value.Data, 0, length);
 					offset += length;
-					Array.Copy(data, offset, value.AltData(), 0, altLength);
+					Array.Copy(data, offset, value.AltData, 0, altLength);
 					offset += altLength;
 					int firstRow = 1048575;
 					int lastRow = 0;
-					for (int i = value.Rectangles().Count - 1; i >= 0; i--)
+					for (int i = value.Rectangles.Count - 1; i >= 0; i--)
 					{
-						CellRange7 range = (CellRange7)value.Rectangles()[i];
+						CellRange7 range = (CellRange7)value.Rectangles[i];
 						if (range.StartRow < firstRow)
 						{
 							firstRow = range.StartRow;
 							lastRow = range.EndRow;
 						}
 					}
-					string text = RangeValue.DecodeText(workbook.acym(), value.Data(), 0, value.Format(), firstRow, lastRow);
-					string displayText = RangeValue.DecodeText(workbook.acym(), value.AltData(), 0, value.Format(), firstRow, lastRow);
+					string text = RangeValue.DecodeText(workbook.acym(), value.Data, 0, value.Format, firstRow, lastRow);
+					string displayText = RangeValue.DecodeText(workbook.acym(), value.AltData, 0, value.Format, firstRow, lastRow);
 					value.SetText(text);
 					value.SetDisplayText(displayText);
 				}
@@ -929,55 +929,55 @@ internal partial class SheetRecordReader
 		switch (data[offset] & 15)
 		{
 		case 0:
-			value.Format(CellDataType2.Between);
+			value.Format = DataValidationType.AnyValue;
 			break;
 		case 1:
-			value.Format(CellDataType2.NotBetween);
+			value.Format = DataValidationType.WholeNumber;
 			break;
 		case 2:
-			value.Format(CellDataType2.Equal);
+			value.Format = DataValidationType.Decimal;
 			break;
 		case 3:
-			value.Format(CellDataType2.NotEqual);
+			value.Format = DataValidationType.List;
 			break;
 		case 4:
-			value.Format(CellDataType2.GreaterThan);
+			value.Format = DataValidationType.Date;
 			break;
 		case 5:
-			value.Format(CellDataType2.LessThan);
+			value.Format = DataValidationType.Time;
 			break;
 		case 6:
-			value.Format(CellDataType2.GreaterOrEqual);
+			value.Format = DataValidationType.TextLength;
 			break;
 		case 7:
-			value.Format(CellDataType2.LessOrEqual);
+			value.Format = DataValidationType.Custom;
 			break;
 		}
 		switch (data[offset] & 112)
 		{
 		case 0:
-			value.Scope(CellScope.Sheet);
+			value.Scope = CellScope.Stop;
 			break;
 		case 16:
-			value.Scope(CellScope.Table);
+			value.Scope = CellScope.Warning;
 			break;
 		case 32:
-			value.Scope(CellScope.Range);
+			value.Scope = CellScope.Info;
 			break;
 		}
-		value.IsReadOnly((data[offset + 1] & 1) != 0);
-		value.IsCalculated((data[offset + 1] & 2) == 0);
+		value.IsReadOnly = (data[offset + 1] & 1) != 0;
+		value.IsCalculated = (data[offset + 1] & 2) == 0;
 		switch (((data[offset + 2] & 3) << 6) + ((data[offset + 1] & 252) >> 2))
 		{
 		case 0:
 		case 3:
-			value.Style(LevelKind.None);
+			value.Style = LevelKind.None;
 			break;
 		case 1:
-			value.Style(LevelKind.Low);
+			value.Style = LevelKind.Low;
 			break;
 		case 2:
-			value.Style(LevelKind.High);
+			value.Style = LevelKind.High;
 			break;
 		case 4:
 		case 5:
@@ -988,36 +988,36 @@ internal partial class SheetRecordReader
 		case 10:
 			break;
 		default:
-			value.Style(LevelKind.None);
+			value.Style = LevelKind.None;
 			break;
 		}
-		value.IsVisible((data[offset + 2] & 4) != 0);
-		value.IsHidden((data[offset + 2] & 8) != 0);
+		value.IsVisible = (data[offset + 2] & 4) != 0;
+		value.IsHidden = (data[offset + 2] & 8) != 0;
 		switch (data[offset + 2] & 240)
 		{
 		case 0:
-			value.Kind(ValueKind10.CellValue);
+			value.Kind = ValueKind10.CellValue;
 			break;
 		case 16:
-			value.Kind(ValueKind10.DuplicateValues);
+			value.Kind = ValueKind10.DuplicateValues;
 			break;
 		case 32:
-			value.Kind(ValueKind10.Expression);
+			value.Kind = ValueKind10.Expression;
 			break;
 		case 48:
-			value.Kind(ValueKind10.AboveAverage);
+			value.Kind = ValueKind10.AboveAverage;
 			break;
 		case 64:
-			value.Kind(ValueKind10.ColorScale);
+			value.Kind = ValueKind10.ColorScale;
 			break;
 		case 80:
-			value.Kind(ValueKind10.IconSet);
+			value.Kind = ValueKind10.IconSet;
 			break;
 		case 96:
-			value.Kind(ValueKind10.DataBar);
+			value.Kind = ValueKind10.DataBar;
 			break;
 		case 112:
-			value.Kind(ValueKind10.TopBottom);
+			value.Kind = ValueKind10.TopBottom;
 			break;
 		}
 	}

@@ -9,7 +9,7 @@ internal partial class SheetXmlWriter8
             while (enumerator.MoveNext())
             {
                 RangeValue rangeValue = (RangeValue)enumerator.Current;
-                if (rangeValue.Rectangles().Count > 0)
+                if (rangeValue.Rectangles.Count > 0)
                 {
                     arrayList.Add(rangeValue);
                 }
@@ -35,9 +35,9 @@ internal partial class SheetXmlWriter8
         while (num3 < count)
         {
             RangeValue rangeValue = (RangeValue)arrayList[num3];
-            if (rangeValue.Rectangles().Count > num)
+            if (rangeValue.Rectangles.Count > num)
             {
-                num2 += (rangeValue.Rectangles().Count - 1) / num;
+                num2 += (rangeValue.Rectangles.Count - 1) / num;
             }
             num2++;
             num3++;
@@ -47,18 +47,18 @@ internal partial class SheetXmlWriter8
         while (j < count)
         {
             RangeValue rangeValue = (RangeValue)arrayList[j];
-            if (rangeValue.Rectangles().Count > num)
+            if (rangeValue.Rectangles.Count > num)
             {
-                int num4 = rangeValue.Rectangles().Count / num;
+                int num4 = rangeValue.Rectangles.Count / num;
                 for (int i = 0; i < num4; i++)
                 {
                     this.WriteRowCells(rangeValue, i * num, (i + 1) * num, a_0);
                 }
-                this.WriteRowCells(rangeValue, num4 * num, rangeValue.Rectangles().Count, a_0);
+                this.WriteRowCells(rangeValue, num4 * num, rangeValue.Rectangles.Count, a_0);
             }
             else
             {
-                this.WriteRowCells(rangeValue, 0, rangeValue.Rectangles().Count, a_0);
+                this.WriteRowCells(rangeValue, 0, rangeValue.Rectangles.Count, a_0);
             }
             j++;
         }
@@ -73,67 +73,67 @@ internal partial class SheetXmlWriter8
             return;
         }
         a_3.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num));
-        if (a_0.Scope() != CellScope.Warning)
+        if (a_0.Scope != CellScope.Warning)
         {
-            if (a_0.Scope() == 0)
+            if (a_0.Scope == 0)
             {
                 a_3.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num));
             }
-            else if (a_0.Scope() == CellScope.Information)
+            else if (a_0.Scope == CellScope.Info)
             {
                 a_3.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num));
             }
         }
-        if (a_0.Format() != 0)
+        if (a_0.Format != 0)
         {
-            a_3.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num), CellTokenMapper.DataTypeToName(a_0.Format()));
+            a_3.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num), CellTokenMapper.DataTypeToName(a_0.Format));
         }
-        if (a_0.Kind() != 0 && a_0.Kind() != ValueKind10.None)
+        if (a_0.Kind != 0 && a_0.Kind != ValueKind10.None)
         {
-            a_3.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num), CellTokenMapper.ValueKindToName(a_0.Kind()));
+            a_3.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num), CellTokenMapper.ValueKindToName(a_0.Kind));
         }
-        if (a_0.IsReadOnly())
-        {
-            a_3.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num));
-        }
-        if (a_0.Format() == CellDataType2.List && !a_0.IsCalculated())
+        if (a_0.IsReadOnly)
         {
             a_3.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num));
         }
-        if (a_0.IsVisible())
+        if (a_0.Format == DataValidationType.List && !a_0.IsCalculated)
         {
             a_3.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num));
         }
-        if (a_0.IsHidden())
+        if (a_0.IsVisible)
         {
             a_3.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num));
         }
-        if (a_0.Comment() != null && a_0.Comment().Length > 0)
+        if (a_0.IsHidden)
         {
-            a_3.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num), a_0.Comment());
+            a_3.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num));
         }
-        if (a_0.Formula() != null && a_0.Formula().Length > 0)
+        if (a_0.Comment != null && a_0.Comment.Length > 0)
         {
-            a_3.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num), a_0.Formula());
+            a_3.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num), a_0.Comment);
         }
-        if (a_0.Tag() != null && a_0.Tag().Length > 0)
+        if (a_0.Formula != null && a_0.Formula.Length > 0)
         {
-            a_3.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num), a_0.Tag());
+            a_3.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num), a_0.Formula);
         }
-        if (a_0.Label() != null && a_0.Label().Length > 0)
+        if (a_0.Tag != null && a_0.Tag.Length > 0)
         {
-            a_3.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num), a_0.Label());
+            a_3.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num), a_0.Tag);
         }
-        if (a_0.Style() != 0)
+        if (a_0.Label != null && a_0.Label.Length > 0)
         {
-            a_3.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num), CellTokenMapper.StyleToName(a_0.Style()));
+            a_3.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num), a_0.Label);
         }
-        string value = CellTokenMapper.FormatRectangles(a_0.Rectangles(), a_1, a_2);
+        if (a_0.Style != 0)
+        {
+            a_3.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num), CellTokenMapper.StyleToName(a_0.Style));
+        }
+        string value = CellTokenMapper.FormatRectangles(a_0.Rectangles, a_1, a_2);
         a_3.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num), value);
-        if (a_0.Text() != null && a_0.Text().Length > 0)
+        if (a_0.Text != null && a_0.Text.Length > 0)
         {
-            string text = a_0.Text();
-            if (a_0.Format() == CellDataType2.List)
+            string text = a_0.Text;
+            if (a_0.Format == DataValidationType.List)
             {
                 if (text[0] == '=')
                 {
@@ -144,7 +144,7 @@ internal partial class SheetXmlWriter8
                     text = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num) + text + MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num);
                 }
             }
-            else if (a_0.Format() == CellDataType2.Date || a_0.Format() == CellDataType2.Time)
+            else if (a_0.Format == DataValidationType.Date || a_0.Format == DataValidationType.Time)
             {
                 if (text[0] == '=')
                 {
@@ -155,7 +155,7 @@ internal partial class SheetXmlWriter8
                     try
                     {
                         System.DateTime value2 = System.DateTime.Parse(text);
-                        if (a_0.Format() != CellDataType2.Time)
+                        if (a_0.Format != DataValidationType.Time)
                         {
                             text = CellTokenMapper.ToInvariantString(DateConverter.ToSerialDate(value2, this.context.BookModel().Use1904Dates()));
                         }
@@ -179,16 +179,16 @@ internal partial class SheetXmlWriter8
             a_3.WriteString(CellTokenMapper.EncodeName(text));
             a_3.WriteEndElement();
         }
-        if ((a_0.Kind() == 0 || a_0.Kind() == ValueKind10.NotBetween) && a_0.DisplayText() != null && a_0.DisplayText().Length > 0)
+        if ((a_0.Kind == 0 || a_0.Kind == ValueKind10.NotBetween) && a_0.DisplayText != null && a_0.DisplayText.Length > 0)
         {
             a_3.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num));
-            string text2 = CellTokenMapper.NormalizeFormula(a_0.DisplayText());
-            if ((a_0.Format() == CellDataType2.Date || a_0.Format() == CellDataType2.Time) && !TextHelper.IsExpression(text2))
+            string text2 = CellTokenMapper.NormalizeFormula(a_0.DisplayText);
+            if ((a_0.Format == DataValidationType.Date || a_0.Format == DataValidationType.Time) && !TextHelper.IsExpression(text2))
             {
                 try
                 {
                     System.DateTime value3 = System.DateTime.Parse(text2);
-                    if (a_0.Format() != CellDataType2.Time)
+                    if (a_0.Format != DataValidationType.Time)
                     {
                         text2 = CellTokenMapper.ToInvariantString(DateConverter.ToSerialDate(value3, this.context.BookModel().Use1904Dates()));
                     }

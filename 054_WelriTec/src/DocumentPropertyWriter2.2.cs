@@ -6,13 +6,13 @@ internal class DocumentPropertyWriter2
 {
 	private DocumentPropertyWriter2() {}
 
-	internal static void WriteDocumentProperties(Document document, ContentWriter writer, bool normalize)
+	internal static void WriteDocumentProperties(Document document, WelriTec.ContentWriter writer, bool normalize)
 	{
 		WriteBuiltinProperties(document.BuiltinDocumentProperties, writer, normalize);
 		WriteCustomProperties(document.CustomDocumentProperties, writer, normalize);
 	}
 
-	private static void WriteBuiltinProperties(BuiltinDocumentProperties properties, ContentWriter writer, bool normalize)
+	private static void WriteBuiltinProperties(BuiltinDocumentProperties properties, WelriTec.ContentWriter writer, bool normalize)
 	{
 		string tagName = BookmarkStart.b("",18);
 		writer.jha(tagName);
@@ -41,7 +41,7 @@ internal class DocumentPropertyWriter2
 		writer.jhb();
 	}
 
-	private static void WriteTextProperty(ContentWriter writer, string tagName, string value, bool normalize)
+	private static void WriteTextProperty(WelriTec.ContentWriter writer, string tagName, string value, bool normalize)
 	{
 		writer.jgy(tagName,PrepareText(value,normalize));
 	}
@@ -56,7 +56,7 @@ internal class DocumentPropertyWriter2
 			text.Replace(BookmarkStart.b("",5),BookmarkStart.b("",5));
 	}
 
-	private static void WriteCustomProperties(CustomDocumentProperties properties, ContentWriter writer, bool normalize)
+	private static void WriteCustomProperties(CustomDocumentProperties properties, WelriTec.ContentWriter writer, bool normalize)
 	{
 		if (!HasWritableProperties(properties))
 		{
@@ -77,7 +77,7 @@ internal class DocumentPropertyWriter2
 		writer.jhb();
 	}
 
-	private static void WriteCustomProperty(DocumentProperty property, ContentWriter writer, bool normalize)
+	private static void WriteCustomProperty(DocumentProperty property, WelriTec.ContentWriter writer, bool normalize)
 	{
 		PropertyValueType valueType = property.ValueType;
 		writer.jha(EncodeName(property.Name));
@@ -189,7 +189,7 @@ internal class DocumentPropertyWriter2
 		}
 	}
 
-	internal static void WriteLinkTargets(DocumentSettings settings, ContentWriter writer, string target)
+	internal static void WriteLinkTargets(DocumentSettings settings, WelriTec.ContentWriter writer, string target)
 	{
 		if (StringHelper.nns(settings.languageTag))
 		{

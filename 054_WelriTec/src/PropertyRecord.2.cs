@@ -2,7 +2,7 @@ using System;
 using System.Drawing.Imaging;
 internal class PropertyRecord
 {
-    private ContentWriter writer;
+    private WelriTec.ContentWriter writer;
     private int propertyCount = 0;
     private Object rootValue;
     private string title;
@@ -24,7 +24,7 @@ internal class PropertyRecord
     private string manager;
     private string lastAuthor;
     private string status;
-    internal PropertyRecord(ContentWriter writer)
+    internal PropertyRecord(WelriTec.ContentWriter writer)
     {
         this.writer = writer;
     }

@@ -4,7 +4,7 @@ using System.Text;
 using WelriTec;
 using WelriTec.Formatting;
 
-internal class Utf8RtfWriter : ContentWriter
+internal class Utf8RtfWriter : WelriTec.ContentWriter
 {
 	internal Utf8RtfWriter(Stream stream, bool shouldCloseStream) : base(stream, new UTF8Encoding(false), shouldCloseStream, true)
 	{
@@ -35,9 +35,9 @@ internal class Utf8RtfWriter : ContentWriter
 				BookmarkStart.b(string.Empty, bookmarkIndex),
 				border.Color,
 				BookmarkStart.b(string.Empty, bookmarkIndex),
-				ContentWriter.BoxIfTrue(border.Shadow),
+				WelriTec.ContentWriter.BoxIfTrue(border.Shadow),
 				BookmarkStart.b(string.Empty, bookmarkIndex),
-				ContentWriter.BoxIfTrue(border.Frame)
+				WelriTec.ContentWriter.BoxIfTrue(border.Frame)
 			});
 		}
 		else
@@ -55,9 +55,9 @@ internal class Utf8RtfWriter : ContentWriter
 				BookmarkStart.b(string.Empty, bookmarkIndex),
 				border.Color,
 				BookmarkStart.b(string.Empty, bookmarkIndex),
-				ContentWriter.BoxIfTrue(border.Shadow),
+				WelriTec.ContentWriter.BoxIfTrue(border.Shadow),
 				BookmarkStart.b(string.Empty, bookmarkIndex),
-				ContentWriter.BoxIfTrue(border.Frame)
+				WelriTec.ContentWriter.BoxIfTrue(border.Frame)
 			});
 		}
 	}

@@ -49,7 +49,7 @@ internal sealed class HeaderFooterEmitter
 	}
 }
 
-internal class MarkupWriter2 : ContentWriter
+internal class MarkupWriter2 : WelriTec.ContentWriter
 {
 	internal MarkupWriter2(DocumentPart3 part, bool flag)
 		: base((Stream)part.dhc(), (Encoding)new UTF8Encoding(encoderShouldEmitUTF8Identifier: false), flag, false)

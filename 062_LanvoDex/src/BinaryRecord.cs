@@ -16,7 +16,7 @@ internal abstract class BinaryRecord : IBinarySerializable
 		ReadContent(reader);
 	}
 
-	void IBinarySerializable.Deserialize(BinaryReader reader)
+	void IBinarySerializable.Read(BinaryReader reader)
 	{
 		ReadFrom(reader);
 	}
@@ -30,7 +30,7 @@ internal abstract class BinaryRecord : IBinarySerializable
 		WriteContent(writer);
 	}
 
-	void IBinarySerializable.Serialize(BinaryWriter writer)
+	void IBinarySerializable.Write(BinaryWriter writer)
 	{
 		WriteTo(writer);
 	}

@@ -1,12 +1,18 @@
 internal delegate void ProgressCallback();
 
+// the FreeType-style outline/state-node delegates used only by 062 FontTables.cs (out with GlyphOutline.cs/StateNode.cs, see LanvoDex.A.props); the compiled ItemHandler is 024 V.cs's (another sense)
+#if LANVODEX_062_FONT_TABLES
 internal delegate void ItemHandler(StateNode node, RectBounds bounds);
+#endif
 
 internal delegate void MessageHandler(string message);
 
 internal delegate int ItemComparer(ItemInfo item, object state);
 
+// the FreeType-style outline/state-node delegates used only by 062 FontTables.cs (out with GlyphOutline.cs/StateNode.cs, see LanvoDex.A.props)
+#if LANVODEX_062_FONT_TABLES
 internal delegate int ItemVisitor(StateNode node, LongQuad range, ItemInfo item);
+#endif
 
 /// <summary>
 /// Receives the whole entry array with a start and count, so a handler should read only entries
@@ -21,7 +27,10 @@ internal delegate void DataCallback(ImageState state, byte[] data, ulong length)
 
 internal delegate int ItemComparerFn(ItemInfo first, ItemInfo second, ItemInfo third, object state);
 
+// the FreeType-style outline/state-node delegates used only by 062 FontTables.cs (out with GlyphOutline.cs/StateNode.cs, see LanvoDex.A.props)
+#if LANVODEX_062_FONT_TABLES
 internal delegate int ItemSearch(StateNode node, uint key, ItemInfo item);
+#endif
 
 internal delegate void ItemEventHandler(object sender, ItemEventArgs e);
 
@@ -38,7 +47,10 @@ internal delegate int ItemPredicate(ItemInfo item, object state);
 /// </summary>
 internal delegate void ShortPairAdjuster(ref short first, ref short second);
 
+// a callback over 062 StateNode (out with GlyphOutline.cs/FontTables.cs, see LanvoDex.A.props); named by no file
+#if LANVODEX_062_FONT_TABLES
 internal delegate int StateNodeCallback(StateNode node);
+#endif
 
 /// <summary>
 /// offset and length are 64-bit, so this suits sources beyond 2 GB.

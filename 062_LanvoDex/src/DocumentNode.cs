@@ -8,7 +8,7 @@ internal class DocumentNode : ContentGroup, IHandleOwner
 
 	private NodeSettings settings;
 
-	private PathGeometry handle;
+	private PathGeometry2 handle;
 
 	[System.Runtime.CompilerServices.SpecialName]
 	public NodeSettings GetSettings()
@@ -47,18 +47,18 @@ internal class DocumentNode : ContentGroup, IHandleOwner
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public PathGeometry GetHandle()
+	public PathGeometry2 GetHandle()
 	{
 		return this.handle;
 	}
 
-	PathGeometry IHandleOwner.GetHandle()
+	PathGeometry2 IHandleOwner.GetHandle()
 	{
 		return this.GetHandle();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public void SetHandle(PathGeometry value)
+	public void SetHandle(PathGeometry2 value)
 	{
 		this.handle = value;
 	}
@@ -137,7 +137,7 @@ internal class DocumentNode : ContentGroup, IHandleOwner
 		}
 		if (this.GetHandle() != null)
 		{
-			documentNode.SetHandle((PathGeometry)this.GetHandle().Clone());
+			documentNode.SetHandle((PathGeometry2)this.GetHandle().Clone());
 		}
 		return documentNode;
 	}

@@ -74,11 +74,11 @@ internal class ElementVisitor
 	{
 	}
 
-	public virtual void Enter(PathElement element)
+	public virtual void Enter(PathGeometry2 element)
 	{
 	}
 
-	public virtual void Exit(PathElement element)
+	public virtual void Exit(PathGeometry2 element)
 	{
 	}
 

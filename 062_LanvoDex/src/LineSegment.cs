@@ -54,7 +54,7 @@ internal class LineSegment : DrawableBase
     /// Creates a line from a path geometry that holds a single two point polyline.
     /// </summary>
     /// <param name="geometry">The path geometry.</param>
-    internal LineSegment(PathGeometry geometry)
+    internal LineSegment(PathGeometry2 geometry)
     {
         if (geometry.Options.Brush.GetBrushType() == PsBrushType.Solid)
         {
@@ -228,7 +228,7 @@ internal class LineSegment : DrawableBase
     /// </summary>
     /// <param name="geometry">The path geometry.</param>
     /// <returns>True if the geometry is an open, unstyled, two point polyline.</returns>
-    internal static bool IsLineDefinition(PathGeometry geometry)
+    internal static bool IsLineDefinition(PathGeometry2 geometry)
     {
         if (geometry.Style != null)
         {

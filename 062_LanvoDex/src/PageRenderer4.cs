@@ -10,7 +10,7 @@ internal class PageRenderer4 : RenderLayer, System.IDisposable
 
 	private System.Collections.Stack clipGroups;
 
-	private PathElement lastPath;
+	private PathGeometry2 lastPath;
 
 	private PostScriptLayerRegistry registry;
 
@@ -214,7 +214,7 @@ internal class PageRenderer4 : RenderLayer, System.IDisposable
 		pen.SetJoin(ToGdiLineJoin(Compression().LineJoinStyle()));
 		pen.SetWidth(Compression().LineWidth());
 		pen.SetEndCap(lineCap);
-		PathElement path = A_1.GetPath() as PathElement;
+		PathGeometry2 path = A_1.GetPath() as PathGeometry2;
 		path.Options(A_0.GetPen() as PenSettings);
 		float opacity = Compression().Opacity();
 		ApplyStrokeOpacity(ref opacity);
@@ -272,7 +272,7 @@ internal class PageRenderer4 : RenderLayer, System.IDisposable
 	{
 		float opacity = Compression().FillOpacity();
 		ApplyFillOpacity(ref opacity);
-		PathElement path = A_1.GetPath() as PathElement;
+		PathGeometry2 path = A_1.GetPath() as PathGeometry2;
 		path.Style(A_0.GetBrush() as PsBrush);
 		ImageBrush imageBrush = path.Style() as ImageBrush;
 		if (imageBrush != null)
@@ -359,8 +359,8 @@ internal class PageRenderer4 : RenderLayer, System.IDisposable
 		A_0 = A_0.Copy();
 		A_0.Transform(Compression().Clip());
 		A_0.Transform(MatrixHelper.Create(1f, 0f, 0f, -1f, 0f, (float)Offset(), Layer()));
-		PathElement path = A_0.GetPath() as PathElement;
-		node.SetHandle(path.Copy());
+		PathGeometry2 path = A_0.GetPath() as PathGeometry2;
+		node.SetHandle(path.Duplicate());
 		switch (A_1)
 		{
 		case LanvoDex.General.Render.ViewLayer.Entities.FillMode.Alternate:

@@ -6,16 +6,16 @@ internal partial class PathBuilder : IPath
 {
     private PointF currentPoint;
     private PathFigure2 currentFigure;
-    private PathGeometry geometry;
+    private PathGeometry2 geometry;
     public PathBuilder()
     {
-        this.geometry = new PathGeometry();
+        this.geometry = new PathGeometry2();
     }
     public PathBuilder(float x, float y) : this()
     {
         this.currentPoint = new PointF(x, y);
     }
-    private PathBuilder(PathGeometry geometry, float x, float y)
+    private PathBuilder(PathGeometry2 geometry, float x, float y)
     {
         this.geometry = geometry;
         this.currentPoint = new PointF(x, y);
@@ -37,7 +37,7 @@ internal partial class PathBuilder : IPath
         }
         set
         {
-            this.geometry = (value as PathGeometry);
+            this.geometry = (value as PathGeometry2);
         }
     }
     public void AddShape(AffineMatrix2 matrix)
@@ -124,7 +124,7 @@ internal partial class PathBuilder : IPath
     }
     public void AppendPath(IPath path)
     {
-        PathGeometry other = (PathGeometry)path.Segments;
+        PathGeometry2 other = (PathGeometry2)path.Segments;
         for (int i = 0; i < other.GetCount(); i++)
         {
             this.geometry.Add3(((ContentGroup)other).GetItem(i));

@@ -34,6 +34,10 @@ internal static partial class NumberFormatter3
   internal static string ardm(int argb) => argb.ToString("X8", System.Globalization.CultureInfo.InvariantCulture);
   internal static string ToHexPair(byte value) => value.ToString("X2", System.Globalization.CultureInfo.InvariantCulture);
 
+  // An attribute's value, null when the node has no such attribute (StyleReader.7 tests both null and ""): the
+  // attribute lookup of CellTokenMapper.17.cs.
+  internal static string adrv(System.Xml.XmlNode node, string name) => CellTokenMapper.GetAttributeValue(node, name);
+
   // Flag from its text.
   internal static bool advo(string text) => ParseBool(text);
   internal static bool ToBoolean(string text) => ParseBool(text);

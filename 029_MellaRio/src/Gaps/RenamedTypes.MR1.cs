@@ -25,3 +25,6 @@ global using FillPattern4 = global::FillPattern3;
 // The underline kinds the font setters take (None, Single, Double, SingleAccounting, DoubleAccounting): the public
 // MellaRio.FontUnderlineType.
 global using BorderKind3 = global::MellaRio.FontUnderlineType;
+// The error alert style of a data validation (bits 4-6 of the DV flags: 0 stop, 1 warning, 2 information), which the
+// range values' Scope and their .xlsb reader/XML writer name CellScope: the public MellaRio.AlertStyleType.
+global using CellScope = global::MellaRio.AlertStyleType;

@@ -91,6 +91,31 @@ internal partial class FontResolver
         return this.fontMetricsCache;
     }
 
+    // Run fonts by name/size/style key (GetOrCacheFont, FontResolver.31) and their metrics (GetRunFontMetrics, FontResolver.28).
+    private Dictionary<string, ResolvedFont> fontCache = new Dictionary<string, ResolvedFont>();
+    private Dictionary<ResolvedFont, FontMetrics> resolvedFontMetricsCache = new Dictionary<ResolvedFont, FontMetrics>();
+
+    internal Dictionary<string, ResolvedFont> GetFontCache()
+    {
+        return this.fontCache;
+    }
+
+    internal Dictionary<ResolvedFont, FontMetrics> GetResolvedFontMetricsCache()
+    {
+        return this.resolvedFontMetricsCache;
+    }
+
+    // The run font of a text range / the font of a character format, under the name FontResolver.10 calls them by.
+    internal ResolvedFont GetResolvedFont(WelriTec.Fields.TextRange range)
+    {
+        return this.GetTextRangeFont(range);
+    }
+
+    internal ResolvedFont GetResolvedFont(CharacterFormat format)
+    {
+        return this.ResolveDefaultFont(format);
+    }
+
     // The page being drawn: the paginator hands it over as it sets its own depth (FontResolver.25 reads GetDepth() parity
     // as the page number for mirrored margins).
     internal void SetPageNumber(int value)

@@ -6,12 +6,12 @@ using System.Drawing;
 /// <summary>
 /// One laid-out item: the document item it shows (iua), the nodes laid out inside it (iub: lines of a
 /// paragraph, runs of a line, rows of a table ...), its bounds on the page (itw/isl) and the node it
-/// sits in (ity). The other parts of the class (LayoutNode.cs, .4, .6) justify lines and fit header,
-/// footer and frame bounds over these members.
+/// sits in (ity). The other parts of the class (LayoutNode.cs, .2, .4, .6) justify lines, fit header,
+/// footer and frame bounds and draw the node over these members.
 /// </summary>
 internal partial class LayoutNode : IDisposable
 {
-	private IHasIdentity widget;
+	private IHasIdentity contentNode;
 
 	private LayoutNodeCollection children;
 
@@ -25,12 +25,12 @@ internal partial class LayoutNode : IDisposable
 
 	internal LayoutNode(IHasIdentity item)
 	{
-		this.widget = item;
+		this.contentNode = item;
 	}
 
 	internal IHasIdentity iua()
 	{
-		return this.widget;
+		return this.contentNode;
 	}
 
 	internal LayoutNodeCollection iub()
@@ -73,6 +73,11 @@ internal partial class LayoutNode : IDisposable
 		return this.iub();
 	}
 
+	internal LayoutNode GetParent()
+	{
+		return this.ity();
+	}
+
 	internal LayoutNodeCollection Children()
 	{
 		return this.iub();
@@ -108,9 +113,63 @@ internal partial class LayoutNode : IDisposable
 		return this.itw();
 	}
 
+	internal RectangleF GetClientBounds()
+	{
+		return this.itw();
+	}
+
 	internal void SetBounds(RectangleF value)
 	{
 		this.isl(value);
+	}
+
+	// Text of a field result or page number the node shows, and the spacing a justified line spreads over its spaces.
+	private string text;
+
+	private int spaceCount;
+
+	private float spaceWidth;
+
+	private float extraWidth;
+
+	internal string GetText()
+	{
+		return this.text;
+	}
+
+	internal void SetText(string value)
+	{
+		this.text = value;
+	}
+
+	internal int GetSpaceCount()
+	{
+		return this.spaceCount;
+	}
+
+	internal void SetSpaceCount(int value)
+	{
+		this.spaceCount = value;
+	}
+
+	internal float GetSpaceWidth()
+	{
+		return this.spaceWidth;
+	}
+
+	internal void SetSpaceWidth(float value)
+	{
+		this.spaceWidth = value;
+	}
+
+	internal float GetExtraWidth()
+	{
+		return this.extraWidth;
+	}
+
+	internal void SetExtraWidth(float value)
+	{
+		this.extraWidth = value;
 	}
 
 	public void Dispose()
@@ -123,7 +182,7 @@ internal partial class LayoutNode : IDisposable
 			}
 			this.children.Clear();
 		}
-		this.widget = null;
+		this.contentNode = null;
 		this.parent = null;
 	}
 }

@@ -72,3 +72,9 @@ global using GraphicsStateWrapper = global::GraphicsStateProxy;
 global using SizedLayout = global::ChartAreaLayout;
 // sprᯩ: the 062 name (casts of path/figure/node elements added to layers and groups; ElementList4 and LayoutRectangle derive from it overriding Accept(sprẸ)) of the content element base 062 ContentNode; 024 spr_.48.cs, an unrelated polar chart plane of that name, is out (LanvoDex.D.props).
 global using sprᯩ = global::ContentNode;
+// ShapePath: the 062 renderers' and 015 chart layout's name (new ShapePath(), FromLine, FromRect2, Options/Style pairs) of the path geometry 015 PathGeometry2; 015 ShapePath.cs, the same class as properties, is out (LanvoDex.D.props).
+global using ShapePath = global::PathGeometry2;
+// PathGeometry: the view layer's name (062 RenderLayer: pending sub-paths AddPath(sub.Clone()), AddRectangle, CloseFigure, IsEmpty, Transform; 015 GraphicsStateTracker.PushClip; PageRenderer4's Paint/Fill overrides) of the view-layer path interface 062 IPathGeometry (Interfaces.cs; the 024 segment-length interface of that name is under #if).
+global using PathGeometry = global::IPathGeometry;
+// sprẸ: the 062 element tree's name (ContentNode/ContentGroup/ElementList4/PathShape Accept(sprẸ); GraphicsPathVisitor and Cursor2.Recorder derive from it overriding Enter/Exit of DocumentNode, ImageElement, PathFigure2, Polyline, ElementList4, sprḖ) of the element visitor 062 ElementVisitor (those Enter/Exit virtuals; DocumentNode, ImageElement, PathFigure2, PositionedText override Accept(ElementVisitor)).
+global using sprẸ = global::ElementVisitor;

@@ -1,7 +1,7 @@
 // The 'kern' table as the TrueType parser reads it (024 TrueTypeFontParser.ReadExtrasTable: FontExtrasTable.ajit(reader)
 // at the table's start, new FontExtrasTable() when the font has none, extrasTable.ajit() = the pairs for FontInfo.GlyphCache;
-// 062 KerningTable.2.cs, the same class over BigEndianReader2: Read(reader), Pairs()). Load(FontDataReader, TableCursor)
-// reads the same table after seeking to it; this reads from where the reader stands.
+// 062 KerningTable.2.cs, the same class over BigEndianReader2: Read(reader), Pairs()). Load(BigEndianReader2, TableCursor)
+// reads the same table after seeking to it; this reads from where the reader stands (pairs through its ReadPairs).
 using System.Collections;
 
 internal partial class KerningTable
@@ -25,21 +25,6 @@ internal partial class KerningTable
             reader.BaseStream.Position = start + length;
         }
         return new KerningTable(hashtable);
-    }
-
-    private static void ReadPairs(BigEndianReader2 reader, Hashtable target)
-    {
-        int pairCount = reader.ReadUInt16();
-        reader.ReadUInt16();
-        reader.ReadUInt16();
-        reader.ReadUInt16();
-        for (int i = 0; i < pairCount; i++)
-        {
-            int left = reader.ReadUInt16();
-            int right = reader.ReadUInt16();
-            int value = reader.ReadInt16();
-            target[new CodePair(left, right)] = value;
-        }
     }
 
     // 024's names.

@@ -4,6 +4,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using LanvoDex.Graphics;
 
 namespace LanvoDex
 {
@@ -43,6 +44,32 @@ namespace LanvoDex
                     }
                 }
             }
+        }
+
+        // The page as a page-shape document for the SVG writer (024 SvgConverter names it CreatePageContext, 024
+        // PdfImageExporter GetPage): recorded as a metafile, played back into a shape group by the metafile
+        // page player over the document's font cache, and held by a PageSizeItem of the page's size in points (the
+        // steps 024 PdfToImageConverter.ConvertPagesInMemory runs for each page).
+        internal PageSizeItem CreatePageContext(int index)
+        {
+            MemoryStream memoryStream = new MemoryStream();
+            ᜀ(memoryStream, index);
+            memoryStream.Position = 0L;
+            PdfUnitConvertor pdfUnitConvertor = new PdfUnitConvertor();
+            Rectangle rect = Pages[index].RenderPage.PageRect;
+            float width = pdfUnitConvertor.ConvertFromPixels(rect.Width, PdfGraphicsUnit.Point);
+            float height = pdfUnitConvertor.ConvertFromPixels(Math.Abs(rect.Height), PdfGraphicsUnit.Point);
+            SizeF size = new SizeF(width, height);
+            Bounds3 bounds = new Bounds3(memoryStream);
+            bounds.Owner = DocumentFontCache;
+            PageTextState textState = new PageTextState();
+            textState.IsSuppressed = true;
+            EmfPagePlayer player = new EmfPagePlayer(bounds, textState);
+            TreeNode shapes = player.ᜀ(size, false);
+            player.Dispose();
+            PageSizeItem page = new PageSizeItem(size.Width, size.Height);
+            page.Add3(shapes);
+            return page;
         }
     }
 }
