@@ -102,6 +102,17 @@ internal class PathGeometry2 : PathElementGroup, IProviderFactory
         fillRule = value;
     }
 
+    // FillMode: the 062 renderers' name (GraphicsPathVisitor: new GraphicsPath(shape.FillMode()); PageRenderer4: clip handle FillMode(mode)) for the fill rule pair FillRule.
+    public FillMode FillMode()
+    {
+        return FillRule();
+    }
+
+    public void FillMode(FillMode value)
+    {
+        FillRule(value);
+    }
+
     /// <summary>
     /// Only the last figure is checked. A geometry with no figures counts as not closed.
     /// </summary>

@@ -281,6 +281,10 @@ internal class SyntaxException : ParseException3
     {
     }
 }
+// A cmap format 6 (trimmed table) subtable on a subtable base (ctor(platformId, encodingId), ReadData, GetGlyphIndex) no file holds
+// (TableBase is aliased to FontTable, the sfnt table); constructed by no file (024 Project.cs CodeTableBase is its copy; 024 FileRecord's
+// GlyphMap(context, font) is another sense, under #if): out with 024 ByteTable.cs (LanvoDex.A.props).
+#if LANVODEX_024_CMAP_FORMAT6_COPY
 internal class GlyphMap : TableBase
 {
     private ushort firstCode = 0;
@@ -322,6 +326,7 @@ internal class GlyphMap : TableBase
         return 0;
     }
 }
+#endif
 internal class FontFormatException : CmapFormatException
 {
     public FontFormatException()

@@ -1,3 +1,6 @@
+// A cmap format 6 subtable of 024's cmap family (024 CmapTable.2.cs's factory over CmapSubtable3, which no file holds); named only by
+// 024 CmapTable.2.cs and CodeTable.cs, not built: out (its copy GlyphMap in 024 LanvoDex.cs likewise).
+#if LANVODEX_024_CMAP_FORMAT6_COPY
 internal class CodeTableBase : CmapSubtable3
 {
 	private ushort firstCode;
@@ -35,6 +38,7 @@ internal class CodeTableBase : CmapSubtable3
 		return (int)glyphIds[(int)(code - firstCode)];
 	}
 }
+#endif
 #if LANVODEX_024_VECTOR2_COPY
 // Out: the line element of the glyph outline, compiled as 015 Vector2.cs (the GlyfTable/PathDrawer/GlyphPage path store, EntryItem).
 internal class Vector2 : Geometry

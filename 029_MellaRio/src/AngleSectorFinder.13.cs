@@ -279,7 +279,7 @@ internal partial struct AngleSectorFinder
 		TextRenderingHint oldHint;
 
 		antiAliased = false;
-		oldHint = context.__n4523540f1504cd17100c4835();
+		oldHint = context.TextRenderingHint();
 
 		if (label.ascl().fyb().aima().fyd().aijr())
 		{

@@ -1,7 +1,4 @@
 internal interface IHasIdentity
 {
-	ISettings Identity
-	{
-		get;
-	}
+	ISettings Identity();
 }

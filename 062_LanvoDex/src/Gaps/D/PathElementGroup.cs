@@ -4,7 +4,7 @@ using System.Collections;
 /// The element group of the 015 element tree (the base of shapes, path geometries, figures and series
 /// elements that hold child elements). The 015 files call it ChartElement, a name this build gives to
 /// another class (062 ChartElement, the shape-rendering context); 062 names the same group ContentGroup.
-/// Written from its callers: children are added (hvi/Add/AddElement), read (hvg/hvh/hvk/Items/GetCount),
+/// Written from its callers: children are added (hvi/Add/AddElement/AddChild), read (hvg/hvh/hvk/Items/GetCount/ChildCount/GetChild/ChildAt),
 /// visited in order by a dispatcher (hvg/VisitChildren/AcceptChildren) and deep-copied (DeepCopy/Clone).
 /// </summary>
 internal abstract class PathElementGroup : PathElement2
@@ -39,6 +39,26 @@ internal abstract class PathElementGroup : PathElement2
     public int GetCount()
     {
         return items.Count;
+    }
+
+    public int ChildCount()
+    {
+        return items.Count;
+    }
+
+    public int AddChild(PathElement2 element)
+    {
+        return hvi(element);
+    }
+
+    public PathElement2 GetChild(int index)
+    {
+        return hvg(index);
+    }
+
+    public PathElement2 ChildAt(int index)
+    {
+        return hvg(index);
     }
 
     public ArrayList hvk()
