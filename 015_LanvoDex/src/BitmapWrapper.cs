@@ -106,7 +106,7 @@ internal class BitmapWrapper : IDisposable
 				throw;
 			}
 		}
-		this.useDefaultResolution = ImageFileHelper.ReadImageInfoFromBytes(data).ien();
+		this.useDefaultResolution = ImageFileHelper.ReadImageInfoFromBytes(data).IsDefaultResolution();
 	}
 
 	public BitmapWrapper(PsTextureBrush brush)
@@ -119,7 +119,7 @@ internal class BitmapWrapper : IDisposable
 		try
 		{
 			this.SetBitmap((Bitmap)textureBrush.Image);
-			this.useDefaultResolution = (ImageFileHelper.ReadImageInfoFromBytes(brush.ImageBytes()).ien() || ImageFileHelper.IsMetafileBytes(brush.ImageBytes()));
+			this.useDefaultResolution = (ImageFileHelper.ReadImageInfoFromBytes(brush.ImageBytes()).IsDefaultResolution() || ImageFileHelper.IsMetafileBytes(brush.ImageBytes()));
 		}
 		finally
 		{

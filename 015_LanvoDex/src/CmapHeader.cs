@@ -29,12 +29,12 @@ internal class CmapHeader : EncryptionEntry
 
     protected override bool HasValidTag()
     {
-        return this.Header().Category() == 1761;
+        return this.Header.Category == 1761;
     }
 
     protected override int ComputeLength()
     {
-        if (this.Header().Category() != 1760)
+        if (this.Header.Category != 1760)
         {
             return 33;
         }
@@ -45,7 +45,7 @@ internal class CmapHeader : EncryptionEntry
     protected override short ResolveCategory()
     {
         int tx;
-        if (this.Extra() != null && this.Trailer() != null)
+        if (this.Extra != null && this.Trailer != null)
         {
             tx = 1761;
         }

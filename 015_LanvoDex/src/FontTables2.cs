@@ -8,6 +8,6 @@ internal class FontTables2
     public EnumCallback Hhea;
     public MaxpTable3 Maxp;
     public PostTable Post;
-    public HmtxTable Hmtx;
+    public HorizontalMetricsTable Hmtx;
     public GlyphRecord Loca;
 }

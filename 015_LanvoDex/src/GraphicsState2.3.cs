@@ -11,7 +11,7 @@ internal class GraphicsState2 {
     private CMapTable shading;
 
     private DashPattern2 dash;
-    private HmtxTable opacity;
+    private HorizontalMetricsTable opacity;
     private NameTable3 cap;
     private JoinStyle join;
     private CffTable miter;
@@ -144,12 +144,12 @@ internal class GraphicsState2 {
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public HmtxTable Opacity() {
+    public HorizontalMetricsTable Opacity() {
         return opacity;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void Opacity(HmtxTable value) {
+    public void Opacity(HorizontalMetricsTable value) {
         int key = 13;
         opacity = value;
         ChangeLog.Add(LanvoDex.Actions.PdfNamedAction.b("", key));

@@ -207,6 +207,12 @@ internal class PathGeometry2 : PathElementGroup, IProviderFactory
         return geometry;
     }
 
+    // FromRectangleSegment: the 062 metafile renderers' name (PageRenderer5, RecordScaler; 015 ScaledMetafilePlayer calls FromRect2 at the same steps) for FromRect2.
+    public static PathGeometry2 FromRectangleSegment(RectangleF rect)
+    {
+        return FromRect2(rect);
+    }
+
     public static PathGeometry2 FromRect(RectangleF rect)
     {
         return FromRectOption(rect, false);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 
+#if LANVODEX_024_IMAGE_BOUNDS_COPY // DpiRect: a third copy of the image bounds-and-resolution result 062 ImageBounds (spr.cs; X/Y/Right/Bottom/Width/Height, DpiX/DpiY/UsesDefaultDpi, scaled sizes, Empty/Create/FromCorners in the same order), named only by 024 files that are not built
 internal class DpiRect
 {
 	private readonly int height;
@@ -148,6 +149,7 @@ internal class DpiRect
 		return new DpiRect( left, top, width, height, dpiX, dpiY );
 	}
 }
+#endif
 
 internal class ChunkCodec
 {

@@ -132,6 +132,9 @@ internal interface IReaderFactory
     IFlaggedValue Create();
 }
 
+// A font-making interface (Create from a field descriptor, keyed item, reader or font query) over FontProgram3, which no file holds;
+// named and implemented by no file: out.
+#if LANVODEX_024_FONT_BUILDER_INTERFACE
 internal interface IElementBuilder
 {
     FontProgram3 Create(FieldDescriptor descriptor);
@@ -146,6 +149,7 @@ internal interface IElementBuilder
 
     FontProgram3 Create(FontQuery query);
 }
+#endif
 
 internal interface IBinder
 {

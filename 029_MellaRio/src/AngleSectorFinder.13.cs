@@ -306,22 +306,22 @@ internal partial struct AngleSectorFinder
 				break;
 
 			case 90:
-				context.__n4e07408562bedb8b60ce05c1((float) (rect.Left + rect.Width / 2), (float) (rect.Top + rect.Height / 2));
+				context.TranslateTransform((float) (rect.Left + rect.Width / 2), (float) (rect.Top + rect.Height / 2));
 				context.RotateTransform((float) (-angle));
 				rect = new Rectangle(-rect.Height / 2, -rect.Width / 2, rect.Height, rect.Width);
 				context.DrawString(text, font, brush, rect, format);
-				context.__n4e07408562bedb8b60ce05c1();
+				context.ResetTransform();
 				break;
 
 			default:
 				diagonal = Math.Sqrt(Math.Pow((double) rect.Width, 2) + Math.Pow((double) rect.Height, 2));
 				format.FormatFlags = StringFormatFlags.NoWrap;
 				size = context.MeasureString(text, font, (int) diagonal, format);
-				context.__n4e07408562bedb8b60ce05c1((float) (rect.Left + rect.Width / 2), (float) (rect.Top + rect.Height / 2));
+				context.TranslateTransform((float) (rect.Left + rect.Width / 2), (float) (rect.Top + rect.Height / 2));
 				context.RotateTransform((float) (-angle));
 				textBounds = new RectangleF(-size.Width / 2f, -size.Height / 2f, size.Width, size.Height);
 				context.DrawString(text, font, brush, textBounds, format);
-				context.__n4e07408562bedb8b60ce05c1();
+				context.ResetTransform();
 				break;
 		}
 

@@ -319,7 +319,7 @@ internal partial struct ArcLayout
         // The clip is widened by 2 pixels and shifted down by 1. This stops edge strokes on the
         // plot border from being cut off.
         Rectangle clip = new Rectangle(rect.X, rect.Y + 1, rect.Width + 2, rect.Height);
-        GraphicsState graphicsState = context.__n4b227777d4dd1fc61c6f884f();
+        GraphicsState graphicsState = context.Save();
         context.__ne7f6c011776e8db7cd330b54();
         context.__n4e07408562bedb8b60ce05c1(clip);
 

@@ -182,7 +182,7 @@ internal class ArcShape3 : ShapeRenderer4
 
 	internal override void RenderContent()
 	{
-		Canvas.__n4e07408562bedb8b60ce05c1();
+		Canvas.ResetTransform();
 		RectangleF r = Shape.getBoundsRect();
 		// Text origin is shifted by a quarter of the width and height while the full bounds size
 		// is kept.

@@ -122,7 +122,7 @@ internal partial struct AxisGridPainter
             context.RotateTransform((float)(-angle));
             bounds = new Rectangle(-bounds.Height / 2, -bounds.Width / 2, bounds.Height, bounds.Width);
             context.DrawString(text, font, new SolidBrush(color), bounds, format);
-            context.__n4e07408562bedb8b60ce05c1();
+            context.ResetTransform();
             return;
         }
         double diagonal = Math.Sqrt(Math.Pow(bounds.Width, 2) + Math.Pow(bounds.Height, 2));
@@ -132,7 +132,7 @@ internal partial struct AxisGridPainter
         context.RotateTransform((float)(-angle));
         RectangleF layout = new RectangleF(-size.Width / 2f, -size.Height / 2f, size.Width, size.Height);
         context.DrawString(text, font, new SolidBrush(color), layout, format);
-        context.__n4e07408562bedb8b60ce05c1();
+        context.ResetTransform();
     }
 
     public static void DrawTrimmedText(Canvas context, Rectangle bounds, string text, int angle, Font font, Color color,
@@ -154,7 +154,7 @@ internal partial struct AxisGridPainter
             bounds = new Rectangle(-bounds.Height / 2, -bounds.Width / 2, bounds.Height, bounds.Width);
             format.Trimming = StringTrimming.EllipsisCharacter;
             context.DrawString(text, font, new SolidBrush(color), bounds, format);
-            context.__n4e07408562bedb8b60ce05c1();
+            context.ResetTransform();
             return;
         }
         double diagonal = Math.Sqrt(Math.Pow(bounds.Width, 2) + Math.Pow(bounds.Height, 2));
@@ -164,7 +164,7 @@ internal partial struct AxisGridPainter
         context.RotateTransform((float)(-angle));
         RectangleF layout = new RectangleF(-size.Width / 2f, -size.Height / 2f, size.Width, size.Height);
         context.DrawString(text, font, new SolidBrush(color), layout, format);
-        context.__n4e07408562bedb8b60ce05c1();
+        context.ResetTransform();
     }
 
     internal static void DrawAngledText(Canvas context, string text, PointF origin, SizeF available, int angle,
@@ -234,7 +234,7 @@ internal partial struct AxisGridPainter
         }
         layout.Height += 3f;
         context.DrawString(text, font, brush, layout, format);
-        context.__n4e07408562bedb8b60ce05c1();
+        context.ResetTransform();
     }
 
     public static void DrawWrappedText(Canvas context, Rectangle bounds, string text, int angle, Font font, Color color,
@@ -257,7 +257,7 @@ internal partial struct AxisGridPainter
             context.RotateTransform((float)(-angle));
             bounds = new Rectangle(-bounds.Height / 2, -bounds.Width / 2, bounds.Height, bounds.Width);
             context.DrawString(text, font, new SolidBrush(color), bounds, format);
-            context.__n4e07408562bedb8b60ce05c1();
+            context.ResetTransform();
             return;
         }
         double diagonal = Math.Sqrt(Math.Pow(bounds.Width, 2) + Math.Pow(bounds.Height, 2));
@@ -267,7 +267,7 @@ internal partial struct AxisGridPainter
         context.RotateTransform((float)(-angle));
         RectangleF layout = new RectangleF(-size.Width / 2f, -size.Height / 2f, size.Width, size.Height);
         context.DrawString(text, font, new SolidBrush(color), layout, format);
-        context.__n4e07408562bedb8b60ce05c1();
+        context.ResetTransform();
     }
 
     internal static void ResetCellBorders(PageRenderer2 renderer)

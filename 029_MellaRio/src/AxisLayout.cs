@@ -9,7 +9,7 @@ internal struct AxisLayout
 	{
 		// The state saved here is restored after the loop. The skipped points use continue, so
 		// they never bypass the restore.
-		GraphicsState state = context.__n4b227777d4dd1fc61c6f884f();
+		GraphicsState state = context.Save();
 		context.__ne7f6c011776e8db7cd330b54();
 		context.__n4e07408562bedb8b60ce05c1(bounds);
 		PlotContext plot = cell.aqax();

@@ -193,6 +193,12 @@ internal class AxisScale3
         minorUnit = value;
     }
 
+    // The layout sets the minor unit under this name (a half or a fifth of the major unit it has just set).
+    internal void aoxp(double value)
+    {
+        minorUnit = value;
+    }
+
     internal double CrossValue()
     {
         return crossValue;

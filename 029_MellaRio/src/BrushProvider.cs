@@ -232,7 +232,7 @@ internal class BrushProvider
 		{
 			// The graphics state is saved before clipping and restored at the end, so the clip
 			// does not carry over to later drawing.
-			GraphicsState gstate = context.__n4b227777d4dd1fc61c6f884f();
+			GraphicsState gstate = context.Save();
 			context.__ne7f6c011776e8db7cd330b54();
 			if (clipPath != null)
 			{

@@ -214,7 +214,7 @@ internal class CapsuleBorderPainter : ShapeRenderer4
 
     internal override void RenderContent()
     {
-        Canvas.__n4e07408562bedb8b60ce05c1();
+        Canvas.ResetTransform();
         System.Drawing.RectangleF rectangle = Shape.getBoundsRect();
 
         if (!Shape.arxi().avic())

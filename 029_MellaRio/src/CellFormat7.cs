@@ -49,6 +49,12 @@ internal partial class CellFormat7
     this.alignment = (byte) 8;
   }
 
+  // The table-style builders pass the Workbook2 itself; its format tables are those of its WorkbookContext.
+  internal CellFormat7(Workbook2 workbook)
+    : this(workbook.adbc())
+  {
+  }
+
   public WeightedBinding FontColorInfo()
   {
     if (this.ForeProps.Kind() != FormulaErrorKind.Theme)

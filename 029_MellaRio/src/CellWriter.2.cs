@@ -88,7 +88,7 @@ internal partial class CellWriter
         }
 
         byte[] altData = null;
-        if (value.Kind == ValueKind10.Between || value.Kind == ValueKind10.NotBetween)
+        if (value.Kind == MellaRio.ValidationComparisonOperator.Between || value.Kind == MellaRio.ValidationComparisonOperator.NotBetween)
         {
             DataValidationType format = value.Format;
             if (format != DataValidationType.List && format != DataValidationType.Custom && format != DataValidationType.AnyValue)

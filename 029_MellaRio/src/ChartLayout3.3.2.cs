@@ -9,8 +9,8 @@ internal partial struct ChartLayout3
 	{
 		// The graphics state and smoothing mode are saved here and restored at the end. This keeps
 		// the clip and smoothing changes made below from leaking to later drawing.
-		GraphicsState state = context.__n4b227777d4dd1fc61c6f884f();
-		SmoothingMode smoothingMode = context.__nb17ef6d19c7a5b1ee83b907c();
+		GraphicsState state = context.Save();
+		SmoothingMode smoothingMode = context.SmoothingMode();
 		context.SetSmoothingMode(SmoothingMode.HighQuality);
 		RectangleF clipBounds = context.__ne7f6c011776e8db7cd330b54();
 		context.__n4e07408562bedb8b60ce05c1(clipRect);

@@ -12,7 +12,7 @@ internal partial struct ChartRenderer2
 	/// </summary>
 	internal static ArrayList CollectPointLabels(Canvas context, DataSeries3 series, Rectangle plotRect, float baseY, double baseValue, int pointCount)
 	{
-		GraphicsState state = context.__n4b227777d4dd1fc61c6f884f();
+		GraphicsState state = context.Save();
 		context.__ne7f6c011776e8db7cd330b54();
 		context.__n4e07408562bedb8b60ce05c1(plotRect);
 		ChartData chartData = series.kzu();

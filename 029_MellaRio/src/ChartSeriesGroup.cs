@@ -344,6 +344,11 @@ internal class ChartSeriesGroup : CellItem
 		return m_shapeProperties;
 	}
 
+	// The marker (style, size, fill, border) under the names the legend and colouring code give it.
+	internal RenderContext GetMarker() { return m_shapeProperties; }
+
+	internal RenderContext MarkerFormat() { return m_shapeProperties; }
+
 	public string Name()
 	{
 		if (m_name == null)
@@ -523,6 +528,11 @@ internal class ChartSeriesGroup : CellItem
 	{
 		return m_lineStyle;
 	}
+
+	// The series line: the automatic colour set through LineFormat() is the one GetLineStyle() draws with.
+	internal ElementStyle GetLineFormat() { return m_lineStyle; }
+
+	internal ElementStyle LineFormat() { return m_lineStyle; }
 
 	internal ElementStyle GetSeriesLineStyle()
 	{

@@ -51,6 +51,18 @@ internal class ContentIndex
 		set { Items = value; }
 	}
 
+	// The source-package reader (its lgx is the archive the loaders open) and the names of the parts already read
+	// (ContainsName: the writer copies only parts not in this list).
+	internal EmbeddedStreamReader gll
+	{
+		get { return ExportOptions; }
+	}
+
+	internal ArrayList glt
+	{
+		get { return Names; }
+	}
+
 	internal ContentIndex(Workbook2 A_0)
 	{
 		Owner = A_0;

@@ -14,7 +14,7 @@ internal class CrossedBoxShape : ShapeRenderer3
     {
         // The smoothing mode is saved here and restored at the end so the anti-aliasing switch
         // does not leak into shapes drawn after this one.
-        SmoothingMode smo = Target.__nb17ef6d19c7a5b1ee83b907c();
+        SmoothingMode smo = Target.SmoothingMode();
         Target.SetSmoothingMode(SmoothingMode.AntiAlias);
         float sh = StartX;
         float sv = StartY;

@@ -11,7 +11,7 @@ internal class DialRenderer : ShapeRenderer2
     /// </summary>
     internal override void __n5feceb66ffc86f38d952786c()
     {
-        System.Drawing.Drawing2D.SmoothingMode oldMode = Canvas.__nb17ef6d19c7a5b1ee83b907c();
+        System.Drawing.Drawing2D.SmoothingMode oldMode = Canvas.SmoothingMode();
         Canvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
 
         System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(OriginX, OriginY, Item.apvl().Width, Item.apvl().Height);

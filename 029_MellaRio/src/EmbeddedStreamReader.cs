@@ -5,6 +5,17 @@ internal class EmbeddedStreamReader
 	internal MemoryStream CopyBuffer;
 	internal RecordTable6 Document;
 
+	// The archive read from the stream, under the names the package loader and writer give it.
+	internal RecordTable6 lgx
+	{
+		get { return Document; }
+	}
+
+	internal RecordTable6 Records
+	{
+		get { return Document; }
+	}
+
 	internal void LoadFromStream(Stream stream)
 	{
 		long length = stream.Length;

@@ -1158,7 +1158,7 @@ internal partial struct LayoutEngine {
 		}
 		axis.__nef2d127de37b942baad06145(0d);
 		axis.__n6b86b273ff34fce19d6b804e((double)seriesList.Count);
-		axis.__ne7f6c011776e8db7cd330b54((double)axis.__nb7a56873cd771f2c446d369b());
+		axis.SetMajorUnit((double)axis.__nb7a56873cd771f2c446d369b());
 		axis.aoxp(axis.MajorUnit() / 2d);
 	}
 

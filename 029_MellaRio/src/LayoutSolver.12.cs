@@ -118,7 +118,7 @@ internal partial struct LayoutSolver
 		axis.__nef2d127de37b942baad06145((double)values[values.Count - 1]);
 		if (axis.__n35135aaa6cc23891b40cb3f3())
 		{
-			axis.__ne7f6c011776e8db7cd330b54(unit);
+			axis.SetMajorUnit(unit);
 		}
 		if (axis.__n624b60c58c9d8bfb6ff1886c())
 		{

@@ -86,7 +86,7 @@ internal partial struct LayoutSolver
 		{
 			axis.__n6b86b273ff34fce19d6b804e((double) keys[0]);
 			axis.__nef2d127de37b942baad06145((double) keys[keys.Count - 1]);
-			axis.__ne7f6c011776e8db7cd330b54(tickUnit);
+			axis.SetMajorUnit(tickUnit);
 			if (axis.__n624b60c58c9d8bfb6ff1886c())
 			{
 				axis.aoxp(axis.MajorUnit() / 5.0);

@@ -122,7 +122,7 @@ internal partial struct PieChartRenderer {
          // This call follows every draw done after PlaceWithSpiralSearch for an exploded slice, so
          // each placement is paired with it.
          if (point.__n785f3ec7eb32f30b90cd0fcf() > 0f) {
-            context.__n4e07408562bedb8b60ce05c1();
+            context.ResetTransform();
          }
          startAngle += sweepAngle;
          reverseAngle -= sweepAngle;
@@ -174,7 +174,7 @@ internal partial struct PieChartRenderer {
          }
          context.DrawPath(pen, path);
          if (point.__n785f3ec7eb32f30b90cd0fcf() > 0f) {
-            context.__n4e07408562bedb8b60ce05c1();
+            context.ResetTransform();
          }
          if (pen != null) {
             pen.Dispose();
@@ -219,7 +219,7 @@ internal partial struct PieChartRenderer {
             }
          }
          if (point.__n785f3ec7eb32f30b90cd0fcf() > 0f) {
-            context.__n4e07408562bedb8b60ce05c1();
+            context.ResetTransform();
          }
          startAngle += sweepAngle;
          reverseAngle -= sweepAngle;
@@ -258,7 +258,7 @@ internal partial struct PieChartRenderer {
             }
             context.DrawPath(pen, path);
             if (point.__n785f3ec7eb32f30b90cd0fcf() > 0f) {
-               context.__n4e07408562bedb8b60ce05c1();
+               context.ResetTransform();
             }
          } finally {
             if (pen != null) {

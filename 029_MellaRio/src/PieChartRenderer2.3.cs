@@ -160,7 +160,7 @@ internal partial struct PieChartRenderer2
             }
             if (shape.GetCachedHeight() > 0f)
             {
-                canvas.__n4e07408562bedb8b60ce05c1();
+                canvas.ResetTransform();
             }
             startAngle += sweepAngle;
             remainingAngle -= sweepAngle;
@@ -229,7 +229,7 @@ internal partial struct PieChartRenderer2
             canvas.DrawPath(pen, path);
             if (shape.GetCachedHeight() > 0f)
             {
-                canvas.__n4e07408562bedb8b60ce05c1();
+                canvas.ResetTransform();
             }
             if (pen != null)
             {
@@ -279,7 +279,7 @@ internal partial struct PieChartRenderer2
             }
             if (shape.GetCachedHeight() > 0f)
             {
-                canvas.__n4e07408562bedb8b60ce05c1();
+                canvas.ResetTransform();
             }
             startAngle += sweepAngle;
             remainingAngle -= sweepAngle;
@@ -327,7 +327,7 @@ internal partial struct PieChartRenderer2
                 canvas.DrawPath(pen, path);
                 if (shape.GetCachedHeight() > 0f)
                 {
-                    canvas.__n4e07408562bedb8b60ce05c1();
+                    canvas.ResetTransform();
                 }
             }
             secondaryStarts[index] = startAngle;

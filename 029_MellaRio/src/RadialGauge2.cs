@@ -146,7 +146,7 @@ internal class RadialGauge2 : ShapeRenderer4
 
     internal override void RenderContent()
     {
-        Canvas.__n4e07408562bedb8b60ce05c1();
+        Canvas.ResetTransform();
         System.Drawing.RectangleF bounds = Shape.getBoundsRect();
         float adjustValue = 0f;
         System.Drawing.RectangleF widthRect = Shape.getBoundsRect();

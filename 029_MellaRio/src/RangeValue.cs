@@ -30,7 +30,7 @@ internal class RangeValue
 
 	private bool isDefault = true;
 
-	private ValueKind10 kind = ValueKind10.GreaterOrEqual;
+	private MellaRio.ValidationComparisonOperator kind = MellaRio.ValidationComparisonOperator.GreaterOrEqual;
 
 	private CellScope scope = CellScope.Stop;
 
@@ -56,7 +56,7 @@ internal class RangeValue
 		}
 	}
 
-	public ValueKind10 Kind
+	public MellaRio.ValidationComparisonOperator Kind
 	{
 		get
 		{
@@ -65,7 +65,7 @@ internal class RangeValue
 		set
 		{
 			kind = value;
-			if (kind != ValueKind10.GreaterOrEqual)
+			if (kind != MellaRio.ValidationComparisonOperator.GreaterOrEqual)
 			{
 				isDefault = false;
 			}
@@ -836,7 +836,7 @@ internal class RangeValue
 		{
 			return true;
 		}
-		if (Kind != ValueKind10.Between && Kind != ValueKind10.NotBetween)
+		if (Kind != MellaRio.ValidationComparisonOperator.Between && Kind != MellaRio.ValidationComparisonOperator.NotBetween)
 		{
 			return false;
 		}

@@ -15,7 +15,7 @@ internal class RectangleGridShape : ShapeRenderer3 {
         System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
         path.AddRectangle(rectangle);
         System.Drawing.Brush brush = GeometryHelper3.mxo(Shape.LayoutHandler(), path);
-        System.Drawing.Drawing2D.SmoothingMode previousMode = Target.__nb17ef6d19c7a5b1ee83b907c();
+        System.Drawing.Drawing2D.SmoothingMode previousMode = Target.SmoothingMode();
         Target.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
         System.Drawing.Pen pen = GeometryHelper3.mxo(Shape.PaddingCalc());
         if (!Shape.LayoutHandler().abqf())

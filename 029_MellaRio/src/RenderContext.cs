@@ -77,6 +77,8 @@ class RenderContext : IStreamReader
     internal void SetStyle(ImageFormat2 value) { ImageFormat = value; }
     internal void SetFormat(ImageFormat2 value) { ImageFormat = value; }
     internal int GetSize() { return Scale; }
+    internal int Size() { return Scale; }
+    internal void SetScale(int value) { Scale = value; }
     internal bool IsVisible() { return IsActive(); }
     internal TileStyle Fill() { return renderer; }
     internal ElementStyle Border() { return layout; }

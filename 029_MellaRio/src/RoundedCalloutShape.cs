@@ -182,7 +182,7 @@ internal class RoundedCalloutShape : ShapeRenderer4
     /// </summary>
     internal override void RenderContent()
     {
-        Canvas.__n4e07408562bedb8b60ce05c1();
+        Canvas.ResetTransform();
 
         float width = Shape.getWidth();
         float height = Shape.getHeight();

@@ -275,7 +275,7 @@ internal class ShapeGeometry : ShapeRenderer4
 	/// </summary>
 	internal override void RenderContent()
 	{
-		Canvas.__n4e07408562bedb8b60ce05c1();
+		Canvas.ResetTransform();
 		float offsetX = 0;
 		float offsetY = 0;
 		float adjustX = 1111;

@@ -132,7 +132,7 @@ internal class ShapeRenderer2 : IDisposable
         RectangleF bounds = new RectangleF(x, y, width, height);
         GraphicsPath path = this.CreatePath(bounds);
         Pen pen = PaintFactory.auev(Item.apvf());
-        SmoothingMode previousMode = graphics.__nb17ef6d19c7a5b1ee83b907c();
+        SmoothingMode previousMode = graphics.SmoothingMode();
         // Smoothing is switched on only for outlines wider than 2; the earlier mode is read first
         // and restored after drawing so later shapes are unaffected.
         if (Item.apvf().afuv() > 2)
@@ -152,7 +152,7 @@ internal class ShapeRenderer2 : IDisposable
         GraphicsPath path = this.CreatePath(bounds);
         // The brush is built from the path, so the path must exist before the brush is requested.
         Brush brush = PaintFactory.auev(Item.apvm(), path);
-        SmoothingMode previousMode = graphics.__nb17ef6d19c7a5b1ee83b907c();
+        SmoothingMode previousMode = graphics.SmoothingMode();
         if (Item.apvf().afuv() > 2)
         {
             graphics.SetSmoothingMode(SmoothingMode.AntiAlias);
@@ -229,7 +229,7 @@ internal class ShapeRenderer2 : IDisposable
 
     internal virtual void RenderItem()
     {
-        Canvas.__n4e07408562bedb8b60ce05c1();
+        Canvas.ResetTransform();
         RectangleF textBounds = Item.apvl();
         if (!Item.apvf().afuo())
         {

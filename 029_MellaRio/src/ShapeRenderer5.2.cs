@@ -23,7 +23,7 @@ internal class ShapeRenderer5 : ElementRenderer
 		float width = element.Bounds().Width;
 		float height = element.Bounds().Height;
 		RectangleF bounds = new RectangleF(x, y, width, height);
-		SmoothingMode smoothingMode = canvas.__nb17ef6d19c7a5b1ee83b907c();
+		SmoothingMode smoothingMode = canvas.SmoothingMode();
 		canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		Pen pen = ChartPainter3.CreateLinePen(element.Spacing());
 		PointF[] points = new PointF[7];
@@ -344,7 +344,7 @@ internal class ShapeRenderer5 : ElementRenderer
 	internal override void RenderShape()
 	{
 		float indent = 0f;
-		canvas.__n4e07408562bedb8b60ce05c1();
+		canvas.ResetTransform();
 		RectangleF area = element.Bounds();
 		area.Width -= depth;
 		if (!element.Spacing().avfu())

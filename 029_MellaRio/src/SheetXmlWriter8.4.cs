@@ -179,7 +179,7 @@ internal partial class SheetXmlWriter8
             a_3.WriteString(CellTokenMapper.EncodeName(text));
             a_3.WriteEndElement();
         }
-        if ((a_0.Kind == 0 || a_0.Kind == ValueKind10.NotBetween) && a_0.DisplayText != null && a_0.DisplayText.Length > 0)
+        if ((a_0.Kind == 0 || a_0.Kind == MellaRio.ValidationComparisonOperator.NotBetween) && a_0.DisplayText != null && a_0.DisplayText.Length > 0)
         {
             a_3.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num));
             string text2 = CellTokenMapper.NormalizeFormula(a_0.DisplayText);

@@ -75,7 +75,7 @@ internal class TrapezoidShape4 : ShapeRenderer4
 
 	internal override void RenderContent()
 	{
-		Canvas.__n4e07408562bedb8b60ce05c1();
+		Canvas.ResetTransform();
 		RectangleF textBounds = Shape.getBoundsRect();
 		if (!Shape.arxi().avic())
 		{

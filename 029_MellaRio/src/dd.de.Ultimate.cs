@@ -73,7 +73,7 @@ internal partial struct LayoutSolver
             {
                 if (count * (labelExtent + extraWidth) < available)
                 {
-                    axis.__ne7f6c011776e8db7cd330b54(1d);
+                    axis.SetMajorUnit(1d);
                     axis.aoxp(1d);
                     axis.aoxu(axis.__nd4735e3a265e16eee03f5971());
                     axis.aoxk(axis.__nd4735e3a265e16eee03f5971());
@@ -110,35 +110,35 @@ internal partial struct LayoutSolver
             {
                 if (step <= 2)
                 {
-                    axis.__ne7f6c011776e8db7cd330b54(step);
+                    axis.SetMajorUnit(step);
                     axis.aoxp(1d);
                     axis.aoxu(axis.__nd4735e3a265e16eee03f5971());
                     axis.aoxk(axis.__nd4735e3a265e16eee03f5971());
                 }
                 else if (step <= 7)
                 {
-                    axis.__ne7f6c011776e8db7cd330b54(7d);
+                    axis.SetMajorUnit(7d);
                     axis.aoxp(1d);
                     axis.aoxu(axis.__nd4735e3a265e16eee03f5971());
                     axis.aoxk(axis.__nd4735e3a265e16eee03f5971());
                 }
                 else if (step <= 14)
                 {
-                    axis.__ne7f6c011776e8db7cd330b54(14d);
+                    axis.SetMajorUnit(14d);
                     axis.aoxp(7d);
                     axis.aoxu(axis.__nd4735e3a265e16eee03f5971());
                     axis.aoxk(axis.__nd4735e3a265e16eee03f5971());
                 }
                 else if (step <= 30)
                 {
-                    axis.__ne7f6c011776e8db7cd330b54(1d);
+                    axis.SetMajorUnit(1d);
                     axis.aoxp(1d);
                     axis.aoxu(ScaleInfo.Months);
                     axis.aoxk(ScaleInfo.Months);
                 }
                 else if (step <= 360)
                 {
-                    axis.__ne7f6c011776e8db7cd330b54(step % 30 == 0 ? step / 30 : step / 30 + 1);
+                    axis.SetMajorUnit(step % 30 == 0 ? step / 30 : step / 30 + 1);
                     int half = (int)(axis.MajorUnit() / 2d);
                     axis.aoxp(half == 0 ? 1 : half);
                     axis.aoxu(ScaleInfo.Months);
@@ -146,7 +146,7 @@ internal partial struct LayoutSolver
                 }
                 else
                 {
-                    axis.__ne7f6c011776e8db7cd330b54(step % 360 == 0 ? step / 360 : step / 360 + 1);
+                    axis.SetMajorUnit(step % 360 == 0 ? step / 360 : step / 360 + 1);
                     int half = (int)(axis.MajorUnit() / 2d);
                     axis.aoxp(half == 0 ? 1 : half);
                     axis.aoxu(ScaleInfo.Years);
@@ -157,7 +157,7 @@ internal partial struct LayoutSolver
             {
                 if (step < 12)
                 {
-                    axis.__ne7f6c011776e8db7cd330b54(step);
+                    axis.SetMajorUnit(step);
                     int half = (int)(axis.MajorUnit() / 2d);
                     axis.aoxp(half == 0 ? 1 : half);
                     axis.aoxu(ScaleInfo.Months);
@@ -165,7 +165,7 @@ internal partial struct LayoutSolver
                 }
                 else
                 {
-                    axis.__ne7f6c011776e8db7cd330b54(step % 12 == 0 ? step / 12 : step / 12 + 1);
+                    axis.SetMajorUnit(step % 12 == 0 ? step / 12 : step / 12 + 1);
                     int half = (int)(axis.MajorUnit() / 2d);
                     axis.aoxp(half == 0 ? 1 : half);
                     axis.aoxu(ScaleInfo.Years);
@@ -174,7 +174,7 @@ internal partial struct LayoutSolver
             }
             else
             {
-                axis.__ne7f6c011776e8db7cd330b54(step);
+                axis.SetMajorUnit(step);
                 int half = (int)(axis.MajorUnit() / 2d);
                 axis.aoxp(half == 0 ? 1 : half);
                 axis.aoxu(ScaleInfo.Years);
@@ -202,7 +202,7 @@ internal partial struct LayoutSolver
                 if (count * (labelExtent + extraWidth) < available)
                 {
                     axis.aoxu(axis.__n9400f1b21cb527d7fa3d3eab());
-                    axis.__ne7f6c011776e8db7cd330b54(axis.__n4ec9599fc203d176a301536c());
+                    axis.SetMajorUnit(axis.__n4ec9599fc203d176a301536c());
                     return;
                 }
                 if (autoRotate && !keepRotation)
@@ -237,14 +237,14 @@ internal partial struct LayoutSolver
                     if (axis.__n9400f1b21cb527d7fa3d3eab() > axis.__nd4735e3a265e16eee03f5971())
                     {
                         axis.aoxu(axis.__n9400f1b21cb527d7fa3d3eab());
-                        axis.__ne7f6c011776e8db7cd330b54(axis.__n4ec9599fc203d176a301536c());
+                        axis.SetMajorUnit(axis.__n4ec9599fc203d176a301536c());
                         return;
                     }
                     axis.aoxu(axis.__nd4735e3a265e16eee03f5971());
-                    axis.__ne7f6c011776e8db7cd330b54(step);
+                    axis.SetMajorUnit(step);
                     if (axis.MajorUnit() < axis.__n4ec9599fc203d176a301536c())
                     {
-                        axis.__ne7f6c011776e8db7cd330b54(axis.__n4ec9599fc203d176a301536c());
+                        axis.SetMajorUnit(axis.__n4ec9599fc203d176a301536c());
                     }
                 }
                 else if (step <= 7)
@@ -252,14 +252,14 @@ internal partial struct LayoutSolver
                     if (axis.__n9400f1b21cb527d7fa3d3eab() > axis.__nd4735e3a265e16eee03f5971())
                     {
                         axis.aoxu(axis.__n9400f1b21cb527d7fa3d3eab());
-                        axis.__ne7f6c011776e8db7cd330b54(axis.__n4ec9599fc203d176a301536c());
+                        axis.SetMajorUnit(axis.__n4ec9599fc203d176a301536c());
                         return;
                     }
                     axis.aoxu(axis.__nd4735e3a265e16eee03f5971());
-                    axis.__ne7f6c011776e8db7cd330b54(7d);
+                    axis.SetMajorUnit(7d);
                     if (axis.MajorUnit() < axis.__n4ec9599fc203d176a301536c())
                     {
-                        axis.__ne7f6c011776e8db7cd330b54(axis.__n4ec9599fc203d176a301536c());
+                        axis.SetMajorUnit(axis.__n4ec9599fc203d176a301536c());
                     }
                 }
                 else if (step <= 14)
@@ -267,14 +267,14 @@ internal partial struct LayoutSolver
                     if (axis.__n9400f1b21cb527d7fa3d3eab() > axis.__nd4735e3a265e16eee03f5971())
                     {
                         axis.aoxu(axis.__n9400f1b21cb527d7fa3d3eab());
-                        axis.__ne7f6c011776e8db7cd330b54(axis.__n4ec9599fc203d176a301536c());
+                        axis.SetMajorUnit(axis.__n4ec9599fc203d176a301536c());
                         return;
                     }
                     axis.aoxu(axis.__nd4735e3a265e16eee03f5971());
-                    axis.__ne7f6c011776e8db7cd330b54(14d);
+                    axis.SetMajorUnit(14d);
                     if (axis.MajorUnit() < axis.__n4ec9599fc203d176a301536c())
                     {
-                        axis.__ne7f6c011776e8db7cd330b54(axis.__n4ec9599fc203d176a301536c());
+                        axis.SetMajorUnit(axis.__n4ec9599fc203d176a301536c());
                     }
                 }
                 else if (step <= 30)
@@ -282,15 +282,15 @@ internal partial struct LayoutSolver
                     if (axis.__n9400f1b21cb527d7fa3d3eab() == ScaleInfo.Years)
                     {
                         axis.aoxu(axis.__n9400f1b21cb527d7fa3d3eab());
-                        axis.__ne7f6c011776e8db7cd330b54(axis.__n4ec9599fc203d176a301536c());
+                        axis.SetMajorUnit(axis.__n4ec9599fc203d176a301536c());
                         return;
                     }
                     axis.aoxu(ScaleInfo.Months);
-                    axis.__ne7f6c011776e8db7cd330b54(1d);
+                    axis.SetMajorUnit(1d);
                     if (axis.MajorUnit() < axis.__n4ec9599fc203d176a301536c()
                         && axis.__n9400f1b21cb527d7fa3d3eab() == ScaleInfo.Months)
                     {
-                        axis.__ne7f6c011776e8db7cd330b54(axis.__n4ec9599fc203d176a301536c());
+                        axis.SetMajorUnit(axis.__n4ec9599fc203d176a301536c());
                     }
                 }
                 else if (step <= 360)
@@ -298,25 +298,25 @@ internal partial struct LayoutSolver
                     if (axis.__n9400f1b21cb527d7fa3d3eab() == ScaleInfo.Years)
                     {
                         axis.aoxu(axis.__n9400f1b21cb527d7fa3d3eab());
-                        axis.__ne7f6c011776e8db7cd330b54(axis.__n4ec9599fc203d176a301536c());
+                        axis.SetMajorUnit(axis.__n4ec9599fc203d176a301536c());
                         return;
                     }
                     axis.aoxu(ScaleInfo.Months);
-                    axis.__ne7f6c011776e8db7cd330b54(step % 30 == 0 ? step / 30 : step / 30 + 1);
+                    axis.SetMajorUnit(step % 30 == 0 ? step / 30 : step / 30 + 1);
                     if (axis.MajorUnit() < axis.__n4ec9599fc203d176a301536c()
                         && axis.__n9400f1b21cb527d7fa3d3eab() == ScaleInfo.Months)
                     {
-                        axis.__ne7f6c011776e8db7cd330b54(axis.__n4ec9599fc203d176a301536c());
+                        axis.SetMajorUnit(axis.__n4ec9599fc203d176a301536c());
                     }
                 }
                 else
                 {
-                    axis.__ne7f6c011776e8db7cd330b54(step % 360 == 0 ? step / 360 : step / 360 + 1);
+                    axis.SetMajorUnit(step % 360 == 0 ? step / 360 : step / 360 + 1);
                     axis.aoxu(ScaleInfo.Years);
                     if (axis.MajorUnit() < axis.__n4ec9599fc203d176a301536c()
                         && axis.__n9400f1b21cb527d7fa3d3eab() == ScaleInfo.Years)
                     {
-                        axis.__ne7f6c011776e8db7cd330b54(axis.__n4ec9599fc203d176a301536c());
+                        axis.SetMajorUnit(axis.__n4ec9599fc203d176a301536c());
                     }
                 }
             }
@@ -326,18 +326,18 @@ internal partial struct LayoutSolver
                 {
                     if (axis.__n9400f1b21cb527d7fa3d3eab() != ScaleInfo.Months)
                     {
-                        axis.__ne7f6c011776e8db7cd330b54(axis.__n4ec9599fc203d176a301536c());
+                        axis.SetMajorUnit(axis.__n4ec9599fc203d176a301536c());
                         axis.aoxu(ScaleInfo.Years);
                         return;
                     }
                     if (axis.__n4ec9599fc203d176a301536c() <= step)
                     {
-                        axis.__ne7f6c011776e8db7cd330b54(step);
+                        axis.SetMajorUnit(step);
                         axis.aoxu(ScaleInfo.Months);
                     }
                     else
                     {
-                        axis.__ne7f6c011776e8db7cd330b54(axis.__n4ec9599fc203d176a301536c());
+                        axis.SetMajorUnit(axis.__n4ec9599fc203d176a301536c());
                         axis.aoxu(ScaleInfo.Months);
                     }
                 }
@@ -346,18 +346,18 @@ internal partial struct LayoutSolver
                     step = step % 12 == 0 ? step / 12 : step / 12 + 1;
                     if (axis.__n9400f1b21cb527d7fa3d3eab() == ScaleInfo.Months)
                     {
-                        axis.__ne7f6c011776e8db7cd330b54(step);
+                        axis.SetMajorUnit(step);
                         axis.aoxu(ScaleInfo.Years);
                         return;
                     }
                     if (axis.__n4ec9599fc203d176a301536c() <= step)
                     {
-                        axis.__ne7f6c011776e8db7cd330b54(step);
+                        axis.SetMajorUnit(step);
                         axis.aoxu(ScaleInfo.Years);
                     }
                     else
                     {
-                        axis.__ne7f6c011776e8db7cd330b54(axis.__n4ec9599fc203d176a301536c());
+                        axis.SetMajorUnit(axis.__n4ec9599fc203d176a301536c());
                         axis.aoxu(ScaleInfo.Years);
                     }
                 }
@@ -366,11 +366,11 @@ internal partial struct LayoutSolver
             {
                 if (axis.__n4ec9599fc203d176a301536c() <= step)
                 {
-                    axis.__ne7f6c011776e8db7cd330b54(step);
+                    axis.SetMajorUnit(step);
                 }
                 else
                 {
-                    axis.__ne7f6c011776e8db7cd330b54(axis.__n4ec9599fc203d176a301536c());
+                    axis.SetMajorUnit(axis.__n4ec9599fc203d176a301536c());
                 }
                 axis.aoxu(ScaleInfo.Years);
             }

@@ -1,4 +1,4 @@
-internal class ArchiveStreamWriter
+internal partial class ArchiveStreamWriter
 {
 	private XmlContentWriter writer;
 

@@ -1,6 +1,6 @@
 using System;
 
-internal struct FontMetrics
+internal partial struct FontMetrics
 {
 	private double lowerBound;
 

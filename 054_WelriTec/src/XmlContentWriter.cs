@@ -2,7 +2,7 @@ using System.Xml;
 using System.Text;
 using System.Collections.Generic;
 
-internal class XmlContentWriter
+internal partial class XmlContentWriter
 {
 	private XmlWriter writer;
 

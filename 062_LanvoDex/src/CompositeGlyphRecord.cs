@@ -40,7 +40,7 @@ internal class CompositeGlyphRecord : GlyphRecord
     {
         using (MemoryStream stream = new MemoryStream())
         {
-            BigEndianWriter context = new BigEndianWriter(stream);
+            BigEndianWriter3 context = new BigEndianWriter3(stream);
 
             while (true)
             {
@@ -64,7 +64,7 @@ internal class CompositeGlyphRecord : GlyphRecord
         }
     }
 
-    public override void Write(BigEndianWriter A_0)
+    public override void Write(BigEndianWriter3 A_0)
     {
         base.Write(A_0);
         A_0.WriteBytes(this.Trailer, 0, this.Trailer.Length);

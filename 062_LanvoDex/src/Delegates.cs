@@ -7,7 +7,10 @@ internal delegate void ItemHandler(StateNode node, RectBounds bounds);
 
 internal delegate void MessageHandler(string message);
 
+// declared twice: the built ItemComparer is 024 Subsample.cs's; this one over ItemInfo is named by no file
+#if LANVODEX_062_DELEGATE_COPIES
 internal delegate int ItemComparer(ItemInfo item, object state);
+#endif
 
 // the FreeType-style outline/state-node delegates used only by 062 FontTables.cs (out with GlyphOutline.cs/StateNode.cs, see LanvoDex.A.props)
 #if LANVODEX_062_FONT_TABLES
@@ -20,10 +23,13 @@ internal delegate int ItemVisitor(StateNode node, LongQuad range, ItemInfo item)
 /// </summary>
 internal delegate void GlyphRunCallback(int start, int count, GlyphEntry[] entries, object state);
 
+// named by no file, over ImageState, which no file holds
+#if LANVODEX_062_DELEGATE_COPIES
 /// <summary>
 /// length is ulong and may differ from data.Length; a handler should not read past the array.
 /// </summary>
 internal delegate void DataCallback(ImageState state, byte[] data, ulong length);
+#endif
 
 internal delegate int ItemComparerFn(ItemInfo first, ItemInfo second, ItemInfo third, object state);
 
@@ -38,9 +44,15 @@ internal delegate void RangeCallback(int start, int count, object state);
 
 internal delegate void GlyphCallback(int start, int count, GlyphEntry entry, object state);
 
+// named by no file, over ImageState, which no file holds
+#if LANVODEX_062_DELEGATE_COPIES
 internal delegate void ImageStateCallback(ImageState state);
+#endif
 
+// declared twice: the built ItemPredicate is 024 V.cs's; this one over ItemInfo is named by no file
+#if LANVODEX_062_DELEGATE_COPIES
 internal delegate int ItemPredicate(ItemInfo item, object state);
+#endif
 
 /// <summary>
 /// Both values pass by reference, so the adjuster changes the caller's pair in place.

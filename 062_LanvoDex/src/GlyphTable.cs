@@ -1,6 +1,6 @@
 using System;
 
-internal class GlyphTable : sprỷ 
+internal class GlyphTable : GlyphRecord 
 {
 	private const byte OnCurvePoint = 1;
 	private const byte XShortVector = 2;
@@ -102,7 +102,7 @@ internal class GlyphTable : sprỷ
 			base.Extra = Math.Max(base.Extra, (short)shapeBounds.Height);
 		}
 	}
-	public override void Write(sprṮ A_0)
+	public override void Write(BigEndianWriter3 A_0)
 	{
 		if (IsEmpty())
 		{
@@ -113,7 +113,7 @@ internal class GlyphTable : sprỷ
 		WritePayload(A_0);
 		WritePoints(A_0);
 	}
-	private void WriteEndPoints(sprṮ A_0)
+	private void WriteEndPoints(BigEndianWriter3 A_0)
 	{
 		for (int i = 0; i < Glyphs.Length; i++)
 		{
@@ -123,12 +123,12 @@ internal class GlyphTable : sprỷ
 			}
 		}
 	}
-	private void WritePayload(sprṮ A_0)
+	private void WritePayload(BigEndianWriter3 A_0)
 	{
 		A_0.WriteUInt16(Payload.Length);
 		A_0.WriteBytes(Payload, 0, Payload.Length);
 	}
-	private void WritePoints(sprṮ A_0)
+	private void WritePoints(BigEndianWriter3 A_0)
 	{
 		byte[] array = BuildFlags();
 		WriteFlags(A_0, array);
@@ -149,18 +149,18 @@ internal class GlyphTable : sprỷ
 		}
 		return array;
 	}
-	private void WriteFlags(sprṮ A_0, byte[] A_1)
+	private void WriteFlags(BigEndianWriter3 A_0, byte[] A_1)
 	{
 		A_0.WriteBytes(A_1, 0, A_1.Length);
 	}
-	private void WriteXCoordinates(sprṮ A_0, byte[] A_1)
+	private void WriteXCoordinates(BigEndianWriter3 A_0, byte[] A_1)
 	{
 		for (int i = 0; i < Glyphs.Length; i++)
 		{
 			A_0.WriteInt16(Glyphs[i].X);
 		}
 	}
-	private void WriteYCoordinates(sprṮ A_0, byte[] A_1)
+	private void WriteYCoordinates(BigEndianWriter3 A_0, byte[] A_1)
 	{
 		for (int i = 0; i < Glyphs.Length; i++)
 		{

@@ -14,6 +14,9 @@ internal delegate void UrlActionEventHandler(object sender, UrlActionEventArgs e
 
 internal delegate IByteProperty ObjectSource(double x, double y, object[] arguments, object state);
 
+// used only by 062 FontTables.cs and GlyphFormatInfo.cs (out, LanvoDex.A.props); over CharMapContext, which no file holds
+#if LANVODEX_062_FONT_TABLES
 internal delegate int CharMapTable(FontRecord record, CharMapContext context);
+#endif
 
 internal delegate int OffsetTable(ulong code, char[] buffer);

@@ -81,12 +81,12 @@ internal class PageContentWriter
       SetLayer(sprḢ.ᜀ(registry, matrix));
       RectangleF clipRect = page.CropBox();
       spr᷹ graphicsPath = sprḢ.ᜁ(registry.LayerType());
-      graphicsPath.ᜁ((float) clipRect.Left, (float) clipRect.Top);
-      graphicsPath.ᜂ((float) clipRect.Left, (float) clipRect.Bottom);
-      graphicsPath.ᜂ((float) clipRect.Right, (float) clipRect.Bottom);
-      graphicsPath.ᜂ((float) clipRect.Right, (float) clipRect.Top);
-      graphicsPath.ᜂ((float) clipRect.Left, (float) clipRect.Top);
-      graphicsPath.__n31947bfb9e0da96472aaac41();
+      graphicsPath.MoveTo((float) clipRect.Left, (float) clipRect.Top);
+      graphicsPath.LineTo((float) clipRect.Left, (float) clipRect.Bottom);
+      graphicsPath.LineTo((float) clipRect.Right, (float) clipRect.Bottom);
+      graphicsPath.LineTo((float) clipRect.Right, (float) clipRect.Top);
+      graphicsPath.LineTo((float) clipRect.Left, (float) clipRect.Top);
+      graphicsPath.CloseFigure();
       Layer().Scale((float) clipRect.Left, (float) clipRect.Top);
       Layer().Resources().ᜁ(graphicsPath);
       Layer().__n7d47d6f177ecfcc035affa0d();

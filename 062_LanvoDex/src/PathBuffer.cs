@@ -9,14 +9,14 @@ internal class PathBuffer : IEnumerable
     /// <summary>
     /// 将指定的元素添加到集合顶部。
     /// </summary>
-    public void Push(spr᷹ A_0)
+    public void Add(spr᷹ A_0)
     {
         this.items.Push(A_0);
     }
     /// <summary>
     /// 移除并返回集合顶部的元素。
     /// </summary>
-    public spr᷹ Pop()
+    public spr᷹ Take()
     {
         if (this.items.Count == 0)
         {
@@ -27,7 +27,7 @@ internal class PathBuffer : IEnumerable
     /// <summary>
     /// 返回位于集合顶部的元素。
     /// </summary>
-    public spr᷹ Peek()
+    public spr᷹ Current()
     {
         if (this.items.Count == 0)
         {
@@ -38,7 +38,7 @@ internal class PathBuffer : IEnumerable
     /// <summary>
     /// 从集合中移除所有的元素。
     /// </summary>
-    public void Clear()
+    public void Reset()
     {
         this.items.Clear();
     }

@@ -269,7 +269,7 @@ internal abstract class GlyphRecord
         return Kind == 0;
     }
 
-    public virtual void Write(BigEndianWriter2 writer)
+    public virtual void Write(BigEndianWriter3 writer)
     {
         writer.WriteInt16(Kind);
         writer.WriteInt16(Offset);
@@ -284,7 +284,7 @@ internal abstract class GlyphRecord
         reader.BaseStream.Position -= 2L;
         if (kind < 0)
         {
-            return CompositeGlyph.Read(reader);
+            return CompositeGlyphRecord.Read(reader);
         }
         return GlyphTable.Read(reader);
     }

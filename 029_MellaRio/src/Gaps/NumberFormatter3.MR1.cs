@@ -41,4 +41,21 @@ internal static partial class NumberFormatter3
   // Flag from its text.
   internal static bool advo(string text) => ParseBool(text);
   internal static bool ToBoolean(string text) => ParseBool(text);
+
+  // One colour byte as two hex digits (CellReferenceHelper.ColorToHex's "#RRGGBB").
+  internal static string ardt(byte value) => ToHexPair(value);
+
+  // Formula text as the XML keeps it (no leading '='; CellTokenMapper.8.cs) and cell/validation text with the
+  // characters XML cannot hold written as _xHHHH_ (CellTokenMapper.cs).
+  internal static string adtq(string formula) => CellTokenMapper.NormalizeFormula(formula);
+  internal static string adrw(string text) => CellTokenMapper.EncodeName(text);
+
+  // A range reference ("A1:B2", or one cell) read into a CellRange5 (StyleSheetReader4.2/4.4).
+  internal static CellRange5 adsb(string reference)
+  {
+    int colon = reference.IndexOf(':');
+    if (colon < 0)
+      return CellRange5.Parse(reference, reference);
+    return CellRange5.Parse(reference.Substring(0, colon), reference.Substring(colon + 1));
+  }
 }

@@ -588,7 +588,7 @@ namespace LordeTo {
 		/// This keeps the mode from leaking into shapes painted later on the same canvas.
 		/// </summary>
 		internal override void @__n5feceb66ffc86f38d952786c() {
-			System.Drawing.Drawing2D.SmoothingMode previousMode = Canvas.__nb17ef6d19c7a5b1ee83b907c();
+			System.Drawing.Drawing2D.SmoothingMode previousMode = Canvas.SmoothingMode();
 			Canvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
 			// Drawing is skipped when afuo is true, matching the early empty-path return above.
 			// The smoothing mode is still restored in that case.

@@ -28,7 +28,7 @@ internal abstract class LayoutBase
 	/// <summary>
 	/// Lays the owner out in the given area and returns the laid-out node.
 	/// </summary>
-	public abstract LayoutNode Layout(RectangleF bounds);
+	public abstract LayoutElement Layout(RectangleF bounds);
 
 	/// <summary>
 	/// Steps run after the layout pass; the base pass adds none of its own.

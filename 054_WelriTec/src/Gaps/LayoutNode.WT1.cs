@@ -123,6 +123,22 @@ internal partial class LayoutNode : IDisposable
 		this.isl(value);
 	}
 
+	// The body layouter's names: gbv the laid-out item, gba the children, gbu the bounds.
+	internal IHasIdentity gbv()
+	{
+		return this.iua();
+	}
+
+	internal LayoutNodeCollection gba()
+	{
+		return this.iub();
+	}
+
+	internal RectangleF gbu()
+	{
+		return this.itw();
+	}
+
 	// Text of a field result or page number the node shows, and the spacing a justified line spreads over its spaces.
 	private string text;
 

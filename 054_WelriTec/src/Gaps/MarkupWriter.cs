@@ -1,115 +1,58 @@
+// MarkupWriter: the package writers' XML writer under another name; it is XmlContentWriter (054, an XmlWriter over the
+// part's stream with the prefix-to-namespace map; 055's renderings of ArchiveStreamWriter/ContentWriter name it MarkupWriter).
+// This half holds the members the MarkupWriter callers use, forwarding to XmlContentWriter's own.
+global using MarkupWriter = XmlContentWriter;
+
 using System.Collections.Generic;
 using System.IO;
 using System.Xml;
 
 /// <summary>
 /// The XML writer of the package writers (document, styles, numbering, comments, notes, settings parts): a
-/// System.Xml.XmlWriter over the part's stream. The callers look the namespace URIs up in their own name map and
-/// pass them with each element and attribute. The pieces of the writers call the same operations under several
-/// names; each group of names below is one such set, forwarding to the same XmlWriter calls.
+/// System.Xml.XmlWriter over the part's stream. The pieces of the writers call the same operations under several
+/// names; each group of names below is one such set, forwarding to the same calls.
 /// </summary>
-internal class MarkupWriter
+internal partial class XmlContentWriter
 {
-	private readonly XmlWriter writer;
-	private readonly Dictionary<string, string> namespaces;
-
-	/// <summary>
-	/// A writer over <paramref name="stream" />; <paramref name="namespaceMap" /> is the callers' name-to-URI map,
-	/// which they index themselves.
-	/// </summary>
-	internal MarkupWriter(Stream stream, XmlWriterSettings settings, Dictionary<string, string> namespaceMap)
-	{
-		writer = XmlWriter.Create(stream, settings);
-		namespaces = namespaceMap ?? new Dictionary<string, string>();
-	}
-
-	internal MarkupWriter(Stream stream, XmlWriterSettings settings)
-		: this(stream, settings, null)
+	internal XmlContentWriter(Stream stream, XmlWriterSettings settings)
+		: this(stream, settings, new Dictionary<string, string>())
 	{
 	}
 
-	internal XmlWriter GetXmlWriter()
-	{
-		return writer;
-	}
+	internal XmlWriter GetXmlWriter() { return Writer; }
 
-	internal void WriteStartElement(string localName)
-	{
-		writer.WriteStartElement(localName);
-	}
+	internal Dictionary<string, string> GetNamespaces() { return NamespaceUris; }
 
-	internal void WriteStartElement(string localName, string ns)
-	{
-		writer.WriteStartElement(localName, ns);
-	}
+	internal void WriteStartElement(string localName) { StartElement(localName); }
 
-	internal void WriteStartElement(string prefix, string localName, string ns)
-	{
-		writer.WriteStartElement(prefix, localName, ns);
-	}
+	internal void WriteStartElement(string localName, string ns) { StartElementInNamespace(localName, ns); }
 
-	internal void WriteAttributeString(string localName, string value)
-	{
-		writer.WriteAttributeString(localName, value);
-	}
+	internal void WriteStartElement(string prefix, string localName, string ns) { StartFullElement(prefix, localName, ns); }
 
-	internal void WriteAttributeString(string localName, string ns, string value)
-	{
-		writer.WriteAttributeString(localName, ns, value);
-	}
+	internal void WriteAttributeString(string localName, string value) { WriteQualifiedAttribute(localName, value); }
 
-	internal void WriteAttributeString(string prefix, string localName, string ns, string value)
-	{
-		writer.WriteAttributeString(prefix, localName, ns, value);
-	}
+	internal void WriteAttributeString(string localName, string ns, string value) { writer.WriteAttributeString(localName, ns, value); }
 
-	internal void WriteEndElement()
-	{
-		writer.WriteEndElement();
-	}
+	internal void WriteAttributeString(string prefix, string localName, string ns, string value) { WriteFullAttribute(prefix, localName, ns, value); }
 
-	internal void WriteElementString(string localName, string ns, string value)
-	{
-		writer.WriteElementString(localName, ns, value);
-	}
+	internal void WriteEndElement() { EndElement(); }
 
-	internal void WriteString(string text)
-	{
-		writer.WriteString(text);
-	}
+	internal void WriteElementString(string localName, string ns, string value) { WriteFullElement(localName, ns, value); }
 
-	internal void WriteText(string text)
-	{
-		WriteString(text);
-	}
+	internal void WriteString(string text) { AddText(text); }
 
-	internal void WriteWhitespace(string text)
-	{
-		writer.WriteWhitespace(text);
-	}
+	internal void WriteText(string text) { AddText(text); }
+
+	internal void WriteWhitespace(string text) { AddWhitespace(text); }
 
 	/// <summary>
 	/// The XML declaration (or another processing instruction) at the start of the part.
 	/// </summary>
-	internal void DeclareNamespace(string name, string text)
-	{
-		writer.WriteProcessingInstruction(name, text);
-	}
+	internal void DeclareNamespace(string name, string text) { AddProcessingInstruction(name, text); }
 
-	internal void WriteEndDocument()
-	{
-		writer.WriteEndDocument();
-	}
+	internal void WriteEndDocument() { EndDocument(); }
 
-	internal void Flush()
-	{
-		writer.Flush();
-	}
-
-	internal void Close()
-	{
-		writer.Close();
-	}
+	internal void Close() { writer.Close(); }
 
 	// The same operations under the names the other writer pieces use.
 
@@ -125,7 +68,6 @@ internal class MarkupWriter
 	internal void AddAttribute(string prefix, string localName, string ns, string value) { WriteAttributeString(prefix, localName, ns, value); }
 	internal void WriteNamespace(string prefix, string localName, string ns, string value) { WriteAttributeString(prefix, localName, ns, value); }
 	internal void AddStrucTag2(string prefix, string localName, string ns, string value) { WriteAttributeString(prefix, localName, ns, value); }
-	internal void EndElement() { WriteEndElement(); }
 	internal void End() { WriteEndElement(); }
 
 	internal void ᜅ(string localName) { WriteStartElement(localName); }
@@ -184,7 +126,7 @@ internal class MarkupWriter
 	internal void WriteIntAttribute(string localName, int value) { WriteAttributeString(localName, value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
 	internal MarkupWriter jhj() { return this; }
 	internal void aeyt(string prefix, string ns) { writer.WriteAttributeString("xmlns", prefix, "http://www.w3.org/2000/xmlns/", ns); }
-	internal void WriteStartDocument() { writer.WriteStartDocument(); }
+	internal void WriteStartDocument() { StartDocument(); }
 	// The names WordMlWriter.cs uses (its plain rendering WordMlWriter.2.cs: WriteStartDocument, WriteStartElement,
 	// WriteAttribute(name, int / string), WriteEndElement, Close); its WriteAttributeString calls are renamed at the call sites.
 	internal void ᜀ() { WriteStartDocument(); }
@@ -207,12 +149,12 @@ internal class MarkupWriter
 	/// </summary>
 	internal void RegisterPrefix(string prefix, string ns)
 	{
-		namespaces[prefix] = ns;
+		MapNamespace(prefix, ns);
 	}
 
 	internal void WriteRaw(string text)
 	{
-		writer.WriteRaw(text);
+		AddRaw(text);
 	}
 
 	internal void WriteBase64(byte[] buffer, int index, int count)

@@ -1,4 +1,4 @@
-// TableLayoutEngine state half: the table being laid out (set from the laid-out item at the start of Layout).
+// TableLayoutEngine state half: the table being laid out (set from the laid-out item at the start of Layout) and its current row.
 internal partial class TableLayoutEngine
 {
 	private WelriTec.Table qbe;
@@ -10,5 +10,32 @@ internal partial class TableLayoutEngine
 		{
 			return this.qbe;
 		}
+	}
+
+	private WelriTec.Table currentTable
+	{
+		get
+		{
+			return this.qbe;
+		}
+	}
+
+	// Index of the row being laid out (AdjustRowCountForKeepWithNext moves it back by reference).
+	private int currentRowIndex;
+
+	// The row index under the names the other parts read it by (each compares it with qbe.Rows.Count - 1).
+	private int GetCurrentRowIndex()
+	{
+		return this.currentRowIndex;
+	}
+
+	private int GetRowIndex()
+	{
+		return this.currentRowIndex;
+	}
+
+	private int qbt()
+	{
+		return this.currentRowIndex;
 	}
 }

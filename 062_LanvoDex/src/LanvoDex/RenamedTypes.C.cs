@@ -62,11 +62,11 @@ global using BlockElement = global::ElementGroup3;
 global using StyledTextRun = global::TextRunSequence;
 // The element group's row class (same members in the same order): 015 RowCollection (kept), 062
 // PointList, 015 PolylinePath, 015 PointPath, 062 PointCollection. (015 ShapePath/LineShape and 024's
-// chart and vector-path files use the names PointList/PointCollection/PointPath for point lists of
-// other kinds, held by no compiled file.)
+// chart and vector-path files use the names PointList/PointCollection for point lists of other kinds,
+// held by no compiled file. The compiled users of PointPath - 024 ExportState, BoundsMeasurer,
+// LineElement, PdfPath2, SvgExporter.2 - mean the page tree's polyline, 024 PointPath.2.cs, built.)
 global using PointList = global::RowCollection;
 global using PolylinePath = global::RowCollection;
-global using PointPath = global::RowCollection;
 global using PointCollection = global::RowCollection;
 // The text run sequence (same members in the same order): 062 TextRunSequence (kept), 015
 // CompositeTextRun, 015 ScriptGroup, 062 ScriptRun.

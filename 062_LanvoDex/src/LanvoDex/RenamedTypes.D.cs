@@ -78,3 +78,8 @@ global using ShapePath = global::PathGeometry2;
 global using PathGeometry = global::IPathGeometry;
 // sprẸ: the 062 element tree's name (ContentNode/ContentGroup/ElementList4/PathShape Accept(sprẸ); GraphicsPathVisitor and Cursor2.Recorder derive from it overriding Enter/Exit of DocumentNode, ImageElement, PathFigure2, Polyline, ElementList4, sprḖ) of the element visitor 062 ElementVisitor (those Enter/Exit virtuals; DocumentNode, ImageElement, PathFigure2, PositionedText override Accept(ElementVisitor)).
 global using sprẸ = global::ElementVisitor;
+// ImageFileHelper, TileMetrics: 015's second names (BitmapWrapper, EmbeddedImage, ImageThumbnail, MetafileImage, PenObject, StretchDibExtractor, TextMeasurer, MetafilePlayer2; IVisitorFactory) of the image file format helper 062 ImageFormatHelper and its result 062 ImageBounds; 015 ImageFileHelper.cs and TileMetrics.cs, the same classes under other member names, are out (LanvoDex.D.props; the called names are forwarded in Gaps/D/ImageFormatHelper.D.cs).
+global using ImageFileHelper = global::ImageFormatHelper;
+global using TileMetrics = global::ImageBounds;
+// spr᷹: the 062 view layer's scrambled name (PsPathLayer's IArcBuilder.ArcTo(spr᷹, x, y) where 062 Interfaces.cs IArcBuilder takes IPathGeometry; PathBuffer's pending paths; CanvasRenderer's stroke/fill/clip overrides, the scrambled rendering of RenderLayer's PathGeometry ones; GraphicsStateLayer) of the view-layer path interface 062 IPathGeometry.
+global using spr᷹ = global::IPathGeometry;

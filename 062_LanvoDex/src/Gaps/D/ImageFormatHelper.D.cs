@@ -1,4 +1,6 @@
 using System.IO;
+using FileFormat = LanvoDex.General.Paper.Base.FileFormat;
+using LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Core;
 
 /// <summary>
 /// The members of the image file format helper under the names its 015 rendering ImageFormatDetector (out of the
@@ -31,5 +33,53 @@ internal partial class ImageFormatHelper
    public static bool IsFormatDetected(byte[] rawData)
    {
       return IsMetafile(rawData);
+   }
+
+   // The same members under the names of the helper's second 015 rendering ImageFileHelper (out of the build; alias
+   // ImageFileHelper = ImageFormatHelper), as its compiled callers call them (015 BitmapWrapper, EmbeddedImage,
+   // ImageThumbnail, MetafileImage, PenObject, StretchDibExtractor, TextMeasurer, MetafilePlayer2).
+   public static bool IsDibHeaderBytes(byte[] data)
+   {
+      return IsDibHeader(data);
+   }
+
+   public static byte[] ReadLengthPrefixedBlock(BinaryReader reader, int length)
+   {
+      return ReadEmfRecord(reader, length);
+   }
+
+   public static byte[] ReadSizedBlock(BinaryReader reader, int headerLength, int dataLength)
+   {
+      return ReadEmfRecordWithPayload(reader, headerLength, dataLength);
+   }
+
+   public static ImageBounds ReadImageInfoFromBytes(byte[] data)
+   {
+      return LoadFromBytes(data);
+   }
+
+   public static bool IsMetafileBytes(byte[] data)
+   {
+      return IsMetafile(data);
+   }
+
+   public static bool IsLargeImage(int width, int height)
+   {
+      return IsOversized(width, height);
+   }
+
+   public static FileFormat DetectFileFormat(byte[] data)
+   {
+      return DetectFormat(data);
+   }
+
+   public static MfMetafileType DetectMetafileKindFromStream(Stream stream)
+   {
+      return ParseMetafileTypeFromStream(stream);
+   }
+
+   public static System.Drawing.Graphics CreateGraphicsFromImage(System.Drawing.Image image)
+   {
+      return CreateGraphics(image);
    }
 }
