@@ -3,7 +3,7 @@ using System.Collections;
 // The Type 1 char strings of a font (glyph name lookup and the char string entries); 062 Type1FontData
 // names this class CharsetTable. (It was named CrossReferenceTable here, the name of the xref parser.)
 
-internal class CharsetTable
+internal partial class CharsetTable
 {
     public Hashtable Lookup;
 

@@ -31,6 +31,8 @@ internal partial class DocumentFont : FontProgramBase, ITextRun
 
     private System.Object metricsLock = new();
 
+    private CostModel vvw;
+
     internal DocumentFont(NamePair2 encoding)
         : base()
     {

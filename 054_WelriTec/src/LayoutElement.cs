@@ -338,22 +338,15 @@ internal partial class LayoutElement : IDisposable
 		}
 	}
 
-	public System.Drawing.RectangleF Bounds
-	{
-		get { return bounds; }
-		set { bounds = value; }
-	}
+	public System.Drawing.RectangleF Bounds() { return bounds; }
 
-	internal System.Drawing.RectangleF LayoutRect
-	{
-		get { return boundsCache; }
-		set { boundsCache = value; }
-	}
+	public void Bounds(System.Drawing.RectangleF value) { bounds = value; }
 
-	internal LayoutElement Parent
-	{
-		get { return parent; }
-	}
+	internal System.Drawing.RectangleF LayoutRect() { return boundsCache; }
+
+	internal void LayoutRect(System.Drawing.RectangleF value) { boundsCache = value; }
+
+	internal LayoutElement Parent() { return parent; }
 
 	/// <summary>
 	/// Walks up the parent chain to the nearest element that has its own layout style. The result
@@ -375,46 +368,40 @@ internal partial class LayoutElement : IDisposable
 		}
 	}
 
-	internal IRenderSurface Owner
-	{
-		get { return owner; }
-	}
+	internal IRenderSurface Owner() { return owner; }
 
 	/// <summary>
 	/// The child list is created on first access, so reading Children never returns null. It does
 	/// allocate a list even when only a count is needed.
 	/// </summary>
-	public ElementList Children
+	public ElementList Children()
 	{
-		get
+		if (children == null)
 		{
-			if (children == null)
-			{
-				children = new ElementList(this);
-			}
-			return children;
+			children = new ElementList(this);
 		}
+		return children;
 	}
 
 	public LayoutElement NextSibling
 	{
 		get
 		{
-			if (Parent == null)
+			if (Parent() == null)
 			{
 				return null;
 			}
 			// IndexOf returns -1 when this element is not in its parent's list. The bounds checks
 			// below then return null instead of indexing out of range.
-			int i = Parent.Children.IndexOf(this);
-			int count = Parent.Children.Count;
+			int i = Parent().Children().IndexOf(this);
+			int count = Parent().Children().Count;
 			if (i < 1)
 			{
 				return null;
 			}
 			if (i <= count - 1)
 			{
-				return Parent.Children[i - 1];
+				return Parent().Children()[i - 1];
 			}
 			return null;
 		}
@@ -424,19 +411,19 @@ internal partial class LayoutElement : IDisposable
 	{
 		get
 		{
-			if (Parent == null)
+			if (Parent() == null)
 			{
 				return null;
 			}
-			int i = Parent.Children.IndexOf(this);
-			int count = Parent.Children.Count;
+			int i = Parent().Children().IndexOf(this);
+			int count = Parent().Children().Count;
 			if (i < 0)
 			{
 				return null;
 			}
 			if (i <= count - 2)
 			{
-				return Parent.Children[i + 1];
+				return Parent().Children()[i + 1];
 			}
 			return null;
 		}
@@ -494,25 +481,25 @@ internal partial class LayoutElement : IDisposable
 	private float ComputeMinimumWidth()
 	{
 		float @float = System.Single.MaxValue;
-		if (Children.Count == 0)
+		if (Children().Count == 0)
 		{
 			return @float;
 		}
-		int count = Children.Count;
+		int count = Children().Count;
 		for (int i = 0; i < count; i++)
 		{
-			LayoutElement element = Children[i];
+			LayoutElement element = Children()[i];
 			// An owner is either a table or a paragraph, so at most one of the two checks below
 			// applies to each child. Children with any other owner never affect the result.
-			WelriTec.Table table = element.Owner as WelriTec.Table;
+			WelriTec.Table table = element.Owner() as WelriTec.Table;
 			if (table != null && table.TableFormat.HorizontalAlignment == WelriTec.Documents.RowAlignment.Left)
 			{
-				@float = System.Math.Min(element.Bounds.X, @float);
+				@float = System.Math.Min(element.Bounds().X, @float);
 			}
-			WelriTec.Documents.Paragraph paragraph = element.Owner as WelriTec.Documents.Paragraph;
+			WelriTec.Documents.Paragraph paragraph = element.Owner() as WelriTec.Documents.Paragraph;
 			if (paragraph != null && paragraph.Format.HorizontalAlignment == WelriTec.Documents.HorizontalAlignment.Left)
 			{
-				@float = System.Math.Min(element.Bounds.X, @float);
+				@float = System.Math.Min(element.Bounds().X, @float);
 			}
 		}
 		return @float;

@@ -98,46 +98,46 @@ internal class CollectionSlice : IIndexedCollection
 
 	public void Arrange(spr᪼ context, LayoutElement element)
 	{
-		if (element.Owner is CollectionSlice && element.Children.Count > 0)
+		if (element.Owner() is CollectionSlice && element.Children().Count > 0)
 		{
-			LayoutElement first = element.Children[0];
-			if (first.Owner is CollectionSlice && first.Children.Count > 0)
+			LayoutElement first = element.Children()[0];
+			if (first.Owner() is CollectionSlice && first.Children().Count > 0)
 			{
-				LayoutElement line = first.Children[first.Children.Count - 1];
-				int itemCount = line.Children.Count;
-				if (itemCount > 0 && line.Children[0].Alignment != Spire.Layouting.HorizontalAlignment.Distributed && (line.Children[itemCount - 1].Owner is FieldLayout || line.Children[itemCount - 1].Owner is WelriTec.Fields.TextRange))
+				LayoutElement line = first.Children()[first.Children().Count - 1];
+				int itemCount = line.Children().Count;
+				if (itemCount > 0 && line.Children()[0].Alignment != Spire.Layouting.HorizontalAlignment.Distributed && (line.Children()[itemCount - 1].Owner() is FieldLayout || line.Children()[itemCount - 1].Owner() is WelriTec.Fields.TextRange))
 				{
-					for (int i = 0; i < line.Children.Count; i++)
+					for (int i = 0; i < line.Children().Count; i++)
 					{
-						line.Children[i].IsStart = true;
+						line.Children()[i].IsStart = true;
 					}
-					LayoutElement head = line.Children[0];
-					RectangleF headBounds = head.Bounds;
-					head.Bounds = new RectangleF(headBounds.X, headBounds.Y, headBounds.Width - Convert.ToSingle(head.Level * head.Indent), headBounds.Height);
-					for (int j = 1; j < line.Children.Count; j++)
+					LayoutElement head = line.Children()[0];
+					RectangleF headBounds = head.Bounds();
+					head.Bounds(new RectangleF(headBounds.X, headBounds.Y, headBounds.Width - Convert.ToSingle(head.Level * head.Indent), headBounds.Height));
+					for (int j = 1; j < line.Children().Count; j++)
 					{
-						LayoutElement p = line.Children[j - 1];
-						LayoutElement s = line.Children[j];
-						if (p.Owner is WelriTec.Table && ((WelriTec.Table)p.Owner).TextBoxFormat.TextWrappingStyle != TextWrappingStyle.Inline)
+						LayoutElement p = line.Children()[j - 1];
+						LayoutElement s = line.Children()[j];
+						if (p.Owner() is WelriTec.Table && ((WelriTec.Table)p.Owner()).TextBoxFormat.TextWrappingStyle != TextWrappingStyle.Inline)
 						{
 							continue;
 						}
-						if (s.Owner is WelriTec.Table && ((WelriTec.Table)s.Owner).TextBoxFormat.TextWrappingStyle != TextWrappingStyle.Inline)
+						if (s.Owner() is WelriTec.Table && ((WelriTec.Table)s.Owner()).TextBoxFormat.TextWrappingStyle != TextWrappingStyle.Inline)
 						{
 							continue;
 						}
-						if (p.Owner is WelriTec.Fields.DocPicture && ((WelriTec.Fields.DocPicture)p.Owner).TextWrappingStyle != TextWrappingStyle.Inline)
+						if (p.Owner() is WelriTec.Fields.DocPicture && ((WelriTec.Fields.DocPicture)p.Owner()).TextWrappingStyle != TextWrappingStyle.Inline)
 						{
 							continue;
 						}
-						if (s.Owner is WelriTec.Fields.DocPicture && ((WelriTec.Fields.DocPicture)s.Owner).TextWrappingStyle != TextWrappingStyle.Inline)
+						if (s.Owner() is WelriTec.Fields.DocPicture && ((WelriTec.Fields.DocPicture)s.Owner()).TextWrappingStyle != TextWrappingStyle.Inline)
 						{
 							continue;
 						}
-						float width = s.Bounds.Width;
+						float width = s.Bounds().Width;
 						float indent = ((s.Width != 0f) ? Convert.ToSingle(s.Level * s.Indent) : 0f);
-						RectangleF previousBounds = p.Bounds;
-						s.Bounds = new RectangleF(previousBounds.X + previousBounds.Width, s.Bounds.Y, width - indent, s.Bounds.Height);
+						RectangleF previousBounds = p.Bounds();
+						s.Bounds(new RectangleF(previousBounds.X + previousBounds.Width, s.Bounds().Y, width - indent, s.Bounds().Height));
 					}
 				}
 			}

@@ -18,6 +18,8 @@ internal class Placeholder
     }
 }
 
+// The outline path point is built from 015 PointD.cs (X()/Y() on Coordinate2, what the compiled callers use): this copy is not built (LanvoDex.B.props).
+#if LANVODEX_062_POINTD_COPY
 internal class PointD
 {
     private double x;
@@ -76,6 +78,7 @@ internal class PointD
         MinimumPoint = new PointD(double.MinValue, double.MinValue);
     }
 }
+#endif
 
 internal class FileStreamSource : StreamSource
 {

@@ -58,4 +58,8 @@ internal static partial class NumberFormatter3
       return CellRange5.Parse(reference, reference);
     return CellRange5.Parse(reference.Substring(0, colon), reference.Substring(colon + 1));
   }
+  internal static CellRange5 ParseRange(string reference) => adsb(reference);
+
+  // Integer as invariant text (SheetXmlWriter8.2's calculation attributes).
+  internal static string ToInvariantString(int value) => IntToString(value);
 }

@@ -1,58 +1,58 @@
-// Names the layouters give the laid-out element's owner, children and bounds (each forwards to the member LayoutElement.cs declares).
+// Names the layouters give the laid-out element's owner, children and bounds (each forwards to the method LayoutElement.cs declares).
 internal partial class LayoutElement
 {
 	internal ElementList GetChildren()
 	{
-		return Children;
+		return Children();
 	}
 
 	internal ElementList cvr()
 	{
-		return Children;
+		return Children();
 	}
 
 	internal System.Drawing.RectangleF GetBounds()
 	{
-		return Bounds;
+		return Bounds();
 	}
 
 	internal System.Drawing.RectangleF sli()
 	{
-		return Bounds;
+		return Bounds();
 	}
 
 	internal System.Drawing.RectangleF cwu()
 	{
-		return Bounds;
+		return Bounds();
 	}
 
 	internal IRenderSurface GetOwner()
 	{
-		return Owner;
+		return Owner();
 	}
 
 	internal IRenderSurface GetEntity()
 	{
-		return Owner;
+		return Owner();
 	}
 
 	internal IRenderSurface GetWidget()
 	{
-		return Owner;
+		return Owner();
 	}
 
 	internal IRenderSurface GetSource()
 	{
-		return Owner;
+		return Owner();
 	}
 
 	internal IRenderSurface skh()
 	{
-		return Owner;
+		return Owner();
 	}
 
 	internal IRenderSurface cwv()
 	{
-		return Owner;
+		return Owner();
 	}
 }
