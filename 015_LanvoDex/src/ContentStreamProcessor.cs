@@ -27,7 +27,7 @@ internal class ContentStreamProcessor : DelegatingWrapper
 
   public void InitializeState()
   {
-    this.Bounds().GetCurrentPoint().SetValue(new DoublePair(0.0, 0.0));
+    this.Bounds().Resource.SetPolicy(new DoublePair(0.0, 0.0));
     this.writer = new ContentWriter(this.glyph);
     this.operands = new double[48];
     this.storage = new double[32];

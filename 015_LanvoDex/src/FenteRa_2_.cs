@@ -429,7 +429,7 @@ internal class HorizontalMetricsTable : FontTable
 
     #region Load(BigEndianReader reader)
 
-    internal override void Load(BigEndianReader reader)
+    internal override void ReadTable(BigEndianReader reader)
     {
         base.ReadTable(reader);
     }
@@ -442,7 +442,7 @@ internal class HorizontalMetricsTable : FontTable
     /// adkz() glyphs. After those come bare left side bearings for the remaining glyphs, which
     /// reuse the last advance.
     /// </summary>
-    protected override void Parse(BigEndianReader reader)
+    protected override void ReadContent(BigEndianReader reader)
     {
         base.ReadContent(reader);
 
@@ -521,7 +521,7 @@ internal class HorizontalMetricsTable : FontTable
     /// <param name="offset">The offset of the table's data
     /// in the TTF.</param>
     /// <param name="length">The length of the table in the TTF.</param>
-    internal override void Write(
+    internal override void ReadRawTable(
         out byte[] data,
         out uint offset,
         out uint length)

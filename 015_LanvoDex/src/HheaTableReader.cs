@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-internal class HheaTableReader : FontTable
+internal partial class HheaTableReader : FontTable
 {
     /// <summary>
     /// Name of "Horizontal header" table.

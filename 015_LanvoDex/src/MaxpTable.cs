@@ -7,7 +7,7 @@ using System.IO;
 /// <remarks>
 /// See http://developer.apple.com/fonts/ttrefman/RM06/Chap6maxp.html for more details.
 /// </remarks>
-internal class MaxpTable : FontTable
+internal partial class MaxpTable : FontTable
 {
     public const string tag = "maxp";
     public const string LookupTag = "maxp";

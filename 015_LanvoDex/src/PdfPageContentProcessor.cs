@@ -65,14 +65,14 @@ internal class PdfPageContentProcessor : DelegatingWrapper
         pathDrawer = new PathDrawer(page);
         flexBuilder = new PathBuilder2(this);
         curveBuilder = new CurveBuilder();
-        if (font.Store().aado().vyb(typeof(SampledRange)) == false)
+        if (font.Store().GetState().ContainsType(typeof(SampledRange)) == false)
         {
             SampledRange context = new SampledRange(
                 font.FontData().adjh().kgd(),
                 font.FontData().adjh().kge(),
                 font.FontData().adjh().kgg(),
                 font.FontData().adjh().kgh());
-            font.Store().aado().vyb(context);
+            font.Store().GetState().Add(context);
         }
     }
 
@@ -98,7 +98,7 @@ internal class PdfPageContentProcessor : DelegatingWrapper
             this.InitializeBuilders();
 
             DoublePair context = new DoublePair(tempMargin, 0);
-            this.Bounds().pio().aadt(context);
+            this.Bounds().Resource.SetPolicy(context);
 
             pathDrawer.MoveTo(x, 0);
             pathDrawer.SetSize(y, 0);
@@ -171,7 +171,7 @@ internal class PdfPageContentProcessor : DelegatingWrapper
 
             {
                 DoublePair context = new DoublePair(tempMargin, bottomMargin);
-                this.Bounds().pio().aadt(context);
+                this.Bounds().Resource.SetPolicy(context);
             }
 
             pathDrawer.MoveTo(tempMargin, bottomMargin);

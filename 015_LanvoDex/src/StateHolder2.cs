@@ -1,13 +1,13 @@
 internal class StateHolder2
 {
-    private ElementCollection state;
+    private TokenRuleCollection state;
 
     public StateHolder2()
     {
-        this.state = new ElementCollection();
+        this.state = new TokenRuleCollection();
     }
 
-    public ElementCollection GetState()
+    public TokenRuleCollection GetState()
     {
         return this.state;
     }

@@ -80,7 +80,7 @@ internal class StreamHeader2 : ReaderBase
 #endif
 
 #if LANVODEX_015_UNNAMED_DRAWING_RECORDS
-// Out: a drawing container record (header, body, footer) that no compiled file names; RecordEntry and EncryptionEntry below stay.
+// Out: a drawing container record (header, body, footer) that no compiled file names; EncryptionEntry below stays.
   internal class ContainerRecord3 : SerializableBase
   {
     private PairRecord2 header;
@@ -153,6 +153,8 @@ internal class StreamHeader2 : ReaderBase
 
 #endif
 
+#if LANVODEX_015_UNNAMED_DRAWING_RECORDS
+// Out: a copy of the drawing property entry 015 AttributeRecord (14-bit id, two flags, complex-data record); 062 Frame's RecordEntry is its record header (RecordHeader).
   internal partial class RecordEntry : SerializableBase
   {
     private int code;
@@ -246,6 +248,7 @@ internal class StreamHeader2 : ReaderBase
     {
     }
   }
+#endif
 
 #if LANVODEX_015_UNNAMED_DRAWING_RECORDS
 // Out: a drawing record chain (dictionary, object and stream records) that no compiled file names.

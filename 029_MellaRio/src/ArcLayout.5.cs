@@ -392,7 +392,7 @@ internal partial struct ArcLayout
                 try
                 {
                     context.FillPolygon(brush, polygon);
-                    context.__n4b227777d4dd1fc61c6f884f(LineStyles.CreateStylePen(serie.aqbb()), polygon);
+                    context.DrawPolygon(LineStyles.CreateStylePen(serie.aqbb()), polygon);
                 }
                 finally
                 {

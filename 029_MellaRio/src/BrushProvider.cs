@@ -17,11 +17,11 @@ internal class BrushProvider
 
 		private GradientBrushBuilder pathBrushFactory;
 
-		private ElementStyle host;
+		private ElementStyle2 host;
 
 		private FillStyle renderState;
 
-		public BrushProvider(ElementStyle host)
+		public BrushProvider(ElementStyle2 host)
 	    {
 			this.host = host;
 			textureFill = new TextureFill();

@@ -17,7 +17,7 @@ internal class LayoutItem : ElementBase {
     private float offsetX;
     private float offsetY;
     private int rotation;
-    private ElementStyle layoutHandler;
+    private ElementStyle2 layoutHandler;
     private PaddingCalculator paddingCalc;
     private Effect effect;
     private int zOrder;
@@ -128,7 +128,7 @@ internal class LayoutItem : ElementBase {
         this.owner = owner;
         this.kind = kind;
         boundsReady = false;
-        layoutHandler = new ElementStyle(this);
+        layoutHandler = new ElementStyle2(this);
         paddingCalc = new PaddingCalculator(this);
     }
 
@@ -214,11 +214,11 @@ internal class LayoutItem : ElementBase {
         return new RectangleF(offsetX, offsetY, contentWidth, contentHeight);
     }
 
-    public ElementStyle LayoutHandler() {
+    public ElementStyle2 LayoutHandler() {
         return layoutHandler;
     }
 
-    public void SetLayoutHandler(ElementStyle value) {
+    public void SetLayoutHandler(ElementStyle2 value) {
         layoutHandler = value;
     }
 

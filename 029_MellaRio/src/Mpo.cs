@@ -425,6 +425,9 @@ internal class Margins2
 		}
 	}
 }
+// Another rendering of ElementStyle2 (the fill settings of a shape: tint, visible flag, brush); the shape items
+// (LayoutItem) use ElementStyle2, and the chart line style ElementStyle is src/ElementStyle.cs.
+#if MELLARIO_MPO_ELEMENTSTYLE_COPY
 internal class ElementStyle
 {
 	private LayoutItem owner;
@@ -498,6 +501,7 @@ internal class ElementStyle
 
 	public bool HasDetail => detail != null;
 }
+#endif
 internal class TrapezoidShape : ShapeRenderer3
 {
 	internal TrapezoidShape(Canvas A_0, float A_1, float A_2, LayoutItem A_3)

@@ -76,11 +76,11 @@ internal class QuadrilateralRenderer : ShapeRenderer4
 
 		if( !Shape.arxi().avic())
 		{
-			Canvas.__n4b227777d4dd1fc61c6f884f(pen, topSide);
-			Canvas.__n4b227777d4dd1fc61c6f884f(pen, rightSide);
-			Canvas.__n4b227777d4dd1fc61c6f884f(pen, bottomSide);
-			Canvas.__n4b227777d4dd1fc61c6f884f(pen, leftSide);
-			Canvas.__n4b227777d4dd1fc61c6f884f(pen, center);
+			Canvas.DrawPolygon(pen, topSide);
+			Canvas.DrawPolygon(pen, rightSide);
+			Canvas.DrawPolygon(pen, bottomSide);
+			Canvas.DrawPolygon(pen, leftSide);
+			Canvas.DrawPolygon(pen, center);
 		}
 
 		base.RenderContent();

@@ -145,12 +145,12 @@ internal struct SheetLayout2
         float centerX = bounds.X + bounds.Width / 2f;
         float centerY = bounds.Y + bounds.Height / 2f;
         float markerSize;
-        if (group.GetMarker().Scale() != 0)
+        if (group.GetMarker().Scale != 0)
         {
             int lineWidth = (int)(group.ShapePropertiesRef().GetLineWidth() * 72 / canvas.PageScale());
             if (lineWidth <= bounds.Height * LineSpacingFactor)
             {
-                markerSize = group.GetMarker().Scale();
+                markerSize = group.GetMarker().Scale;
             }
             else
             {
@@ -166,7 +166,7 @@ internal struct SheetLayout2
             markerSize = bounds.Height * LineSpacingFactor;
         }
         group.GetMarker().SetScale((int)markerSize);
-        DrawMarkerShape(canvas, centerX, centerY, group.GetMarker(), (float)group.GetMarker().Scale(), true);
+        DrawMarkerShape(canvas, centerX, centerY, group.GetMarker(), (float)group.GetMarker().Scale, true);
     }
 
     internal static ImageFormat2 GetMarkerKind(ChartSeriesGroup group, int index)
@@ -624,12 +624,12 @@ internal struct SheetLayout2
         float centerX = bounds.X + bounds.Width / 2f;
         float centerY = bounds.Y + bounds.Height / 2f;
         float markerSize;
-        if (group.GetMarker().Scale() != 0)
+        if (group.GetMarker().Scale != 0)
         {
             int lineWidth = (int)(group.ShapePropertiesRef().GetLineWidth() * 72 / canvas.PageScale());
             if (lineWidth <= bounds.Height * LineSpacingFactor)
             {
-                markerSize = group.GetMarker().Scale();
+                markerSize = group.GetMarker().Scale;
             }
             else
             {
@@ -1325,12 +1325,12 @@ internal struct SheetLayout2
         float centerX = bounds.X + bounds.Width / 2f;
         float centerY = bounds.Y + bounds.Height / 2f;
         float markerSize;
-        if (group.GetMarker().Scale() != 0)
+        if (group.GetMarker().Scale != 0)
         {
             int lineWidth = (int)(group.ShapePropertiesRef().GetLineWidth() * 72 / canvas.PageScale());
             if (lineWidth <= bounds.Height * LineSpacingFactor)
             {
-                markerSize = group.GetMarker().Scale();
+                markerSize = group.GetMarker().Scale;
             }
             else
             {

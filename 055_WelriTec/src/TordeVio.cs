@@ -174,7 +174,7 @@ internal partial class LayoutItem : IDisposable
 	}
 }
 
-internal class ElementList : IDisposable
+internal partial class ElementList : IDisposable
 {
 	private List<LayoutElement> elements;
 

@@ -6,6 +6,20 @@ using System.Drawing;
 
 internal partial class ElementStyle2
 {
+    // The shape item whose fill this is, when the settings belong to a LayoutItem rather than a ShapeStyle5.
+    private LayoutItem owner;
+
+    internal ElementStyle2(LayoutItem owner)
+    {
+        this.tint = Color.Empty;
+        this.owner = owner;
+    }
+
+    internal LayoutItem Owner()
+    {
+        return owner;
+    }
+
     internal bool IsNone()
     {
         return HasCustomStyle();

@@ -72,6 +72,26 @@ internal partial class WorkbookContext
         return hyperlinks;
     }
 
+    internal NameCollection GetNames()
+    {
+        return hyperlinks;
+    }
+
+    internal NameCollection Names()
+    {
+        return hyperlinks;
+    }
+
+    internal NameCollection GetExternalLinks()
+    {
+        return hyperlinks;
+    }
+
+    internal void SetNames(NameCollection value)
+    {
+        hyperlinks = value;
+    }
+
     // The reference table (EXTERNSHEET entries) of formulas' 3-D references.
     internal SheetReferenceTable rgr()
     {
@@ -149,6 +169,17 @@ internal partial class WorkbookContext
     }
 
     internal ObjectNameCollection NamedStyles()
+    {
+        return rix();
+    }
+
+    internal ObjectNameCollection Styles()
+    {
+        return rix();
+    }
+
+    // The collection a new NamedStyle belongs to (the preset style factories' new NamedStyle(context.GetOwner(), name)).
+    internal ObjectNameCollection GetOwner()
     {
         return rix();
     }

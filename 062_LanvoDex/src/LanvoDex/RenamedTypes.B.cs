@@ -190,3 +190,6 @@ global using Glyph = global::GlyphPage;
 // 062 SignatureHandler (the signature dictionary writer) implements `PdfObject BrilaLioSignatureBuilder.Element`, and 062 PdfSignature
 // hands it on as a wrapper (GetElement(), new PdfReferenceHolder(handler)): the wrapper interface BrilaLioWrapper.
 global using BrilaLioSignatureBuilder = global::BrilaLioWrapper;
+// 062 Frame's extent (new RecordEntry(), = MatchCriteria.BuildEntry(), Load/Level/Offset/Save) is the drawing record header
+// 062 RecordHeader; 015 StreamHeader2's RecordEntry under the name is an AttributeRecord copy, not built.
+global using RecordEntry = global::RecordHeader;

@@ -1,9 +1,22 @@
 // The head table's flags and macStyle bit sets 015 FontHeaderTable2 reads (FontFlagsEnum/MacStyleEnum, nested there as in its copy
-// 062 HeadTable.cs, not built, whose enums these are).
+// 062 HeadTable.cs, not built, whose enums these are). 015 FenteRa_2_.cs (the face's metrics) reads it under scrambled names: aiki()
+// the units per em it divides advances by (aikj(value) sets it), aikm..aikp the font box xMin, yMin, xMax, yMax of its BoundingBox3.
 using System;
 
 internal partial class FontHeaderTable2
 {
+  public uint aiki() { return UnitsPerEm(); }
+
+  public void aikj(uint value) { SetUnitsPerEm(value); }
+
+  public short aikm() { return XMin(); }
+
+  public short aikn() { return YMin(); }
+
+  public short aiko() { return XMax(); }
+
+  public short aikp() { return YMax(); }
+
   [Flags]
   public enum FontFlagsEnum {
     Baseline = 1,
