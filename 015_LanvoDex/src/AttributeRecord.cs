@@ -60,7 +60,7 @@ internal partial class AttributeRecord : RecordBase
 
     protected override void ReadContent(BinaryReader reader)
     {
-        int num = BinaryHelper.hmg(reader);
+        int num = BinaryHelper.ReadUInt16Value(reader);
         Index = num & 16383;
         IsHidden = ((num >> 14) & 1) == 1;
         IsLocked = ((num >> 15) & 1) == 1;
@@ -69,7 +69,7 @@ internal partial class AttributeRecord : RecordBase
     protected override void WriteContent(BinaryWriter writer)
     {
         int num = Index | (IsHidden ? 16384 : 0) | (IsLocked ? 32768 : 0);
-        BinaryHelper.hme(writer, num);
+        BinaryHelper.WriteInt16FromInt(writer, num);
     }
 
     public AttributeRecord()
