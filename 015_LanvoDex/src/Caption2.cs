@@ -243,7 +243,7 @@ internal partial class Caption2 : CostModel
 		{
 			return num;
 		}
-		GlyphPage page = ((!(ajri is ReadOnlyFont)) ? ajri.__n6b51d431df5d7f141cbececc(value) : null);
+		GlyphPage page = ((!(ajri is ReadOnlyFont)) ? ajri.FindGlyph(value) : null);
 		if (page != null)
 		{
 			return page.OffsetX;

@@ -1,4 +1,4 @@
-class DataBlock
+class Subroutine
 {
     private byte[] data;
 

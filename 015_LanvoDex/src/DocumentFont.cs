@@ -265,7 +265,7 @@ internal partial class DocumentFont : FontProgramBase, ITextRun
     public System.Double MeasureWidth(System.String text, System.Double fontSize)
     {
         System.Double result = 0;
-        System.Collections.Hashtable codes = ((GlyphEncoding2)this.Glyph()).__n5feceb66ffc86f38d952786c();
+        System.Collections.Hashtable codes = ((GlyphEncoding2)this.Glyph()).GetNameTable();
         for (System.Int32 i = 0; i < text.Length; i++)
         {
             System.String[] names = SharedInstanceHolder.GetInstance().GetNames((System.Int32)text[i]);

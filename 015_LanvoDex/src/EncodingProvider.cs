@@ -6,11 +6,11 @@ internal class EncodingProvider : StreamLengthReader
 
     public override long GetTableSize()
     {
-        if (wrapped.__n6f4b6612125fb3a0daecd279() == null)
+        if (wrapped.Glyph() == null)
         {
             return 0L;
         }
 
-        return ((GlyphEncoding2)wrapped.__n6f4b6612125fb3a0daecd279()).__n5feceb66ffc86f38d952786c().Count;
+        return ((GlyphEncoding2)wrapped.Glyph()).GetNameTable().Count;
     }
 }

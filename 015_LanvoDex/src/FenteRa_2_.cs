@@ -111,7 +111,18 @@ internal class FontMetricsProvider : CostModel
 
     #endregion
     #region Vertical metrics
-    public override double Ascent2()
+    public override double Weight
+    {
+        get { return Ascent2(); }
+        set { Ascent2(value); }
+    }
+
+    public override double Descent
+    {
+        get { return Descent2(); }
+    }
+
+    public double Ascent2()
     {
         if (font.Style != null)
             return font.Style.adlc();
@@ -130,7 +141,7 @@ internal class FontMetricsProvider : CostModel
     }
 
 
-    public override double Descent2()
+    public double Descent2()
     {
         if (font.Style != null)
             return font.Style.adld();
@@ -141,7 +152,7 @@ internal class FontMetricsProvider : CostModel
     /// The value is cast to short, so fractions are truncated and values outside the short range
     /// wrap.
     /// </summary>
-    public override void Ascent(double value)
+    public void Ascent2(double value)
     {
         if (font.Style != null)
             font.Style.adlc((short)value);

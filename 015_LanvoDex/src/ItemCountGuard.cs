@@ -23,20 +23,4 @@ internal class ItemCountGuard
     {
         return this.stack.Count() >= count;
     }
-
-    // the names the char-string interpreter ContentRenderer (ContentRenderer.4.cs) checks its operands by
-    public bool HasOperand()
-    {
-        return this.HasItems();
-    }
-
-    public bool HasTwoOperands()
-    {
-        return this.HasAtLeastTwo();
-    }
-
-    public bool HasOperands(int count)
-    {
-        return this.HasAtLeast(count);
-    }
 }

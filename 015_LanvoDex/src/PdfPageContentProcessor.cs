@@ -125,13 +125,13 @@ internal class PdfPageContentProcessor : DelegatingWrapper
                 ValueBase start = new NameValue(actionTable.GetEntry((int)(ushort)accentCode));
                 GlyphPage startLayout = null;
 
-                startLayout = this.font.__n6b51d431df5d7f141cbececc(start);
+                startLayout = this.font.FindGlyph(start);
 
 
                 ValueBase end = new NameValue(actionTable.GetEntry((int)(ushort)baseCode));
                 GlyphPage endLayout = null;
 
-                endLayout = this.font.__n6b51d431df5d7f141cbececc(end);
+                endLayout = this.font.FindGlyph(end);
 
                 double x = 0;
                 double y = 0;
@@ -480,7 +480,7 @@ internal class ResourceList2
 {
     public ResourceList2()
     {
-        Entries = new DataBlock[0];
+        Entries = new Subroutine[0];
     }
-    public DataBlock[] Entries;
+    public Subroutine[] Entries;
 }

@@ -137,7 +137,7 @@ internal class CellReferenceHelper
             }
 
             if (record.AltParsedFormula() != null
-                && (record.Kind() == ValueKind10.Between || record.Kind() == ValueKind10.NotBetween))
+                && (record.Kind() == MellaRio.ComparisonOperatorType.Between || record.Kind() == MellaRio.ComparisonOperatorType.NotBetween))
             {
                 byte[] altParsed = record.AltParsedFormula();
                 result[1] = formatter.abdw(-1, altParsed, firstRow, firstColumn, true);

@@ -6,7 +6,7 @@ using System.Text;
 internal partial class FormulaRecord2
 {
     internal RecordList Sheet;
-    internal ValueKind10 KindValue;
+    internal MellaRio.ComparisonOperatorType KindValue;
     internal TokenKind Token;
     private byte[] parsedFormula;
     private byte[] altParsedFormula;
@@ -55,7 +55,7 @@ internal partial class FormulaRecord2
         this.index = -1;
         this.Sheet = sheet;
         this.Token = global::TokenKind.CellValue;
-        this.KindValue = ValueKind10.Between;
+        this.KindValue = MellaRio.ComparisonOperatorType.Between;
     }
     internal void CopyFromWithContext(FormulaRecord2 source, CopyOptions copyOptions)
     {
@@ -284,12 +284,12 @@ internal partial class FormulaRecord2
             return null;
     }
     [System.Runtime.CompilerServices.SpecialName]
-    public ValueKind10 Kind()
+    public MellaRio.ComparisonOperatorType Kind()
     {
         return KindValue;
     }
     [System.Runtime.CompilerServices.SpecialName]
-    public void Kind(ValueKind10 value)
+    public void Kind(MellaRio.ComparisonOperatorType value)
     {
         KindValue = value;
     }
@@ -369,31 +369,31 @@ internal partial class FormulaRecord2
         switch (kindCode)
         {
             case 0:
-                this.KindValue = ValueKind10.None;
+                this.KindValue = MellaRio.ComparisonOperatorType.None;
                 break;
             case 1:
-                this.KindValue = ValueKind10.Between;
+                this.KindValue = MellaRio.ComparisonOperatorType.Between;
                 break;
             case 2:
-                this.KindValue = ValueKind10.NotBetween;
+                this.KindValue = MellaRio.ComparisonOperatorType.NotBetween;
                 break;
             case 3:
-                this.KindValue = ValueKind10.Equal;
+                this.KindValue = MellaRio.ComparisonOperatorType.Equal;
                 break;
             case 4:
-                this.KindValue = ValueKind10.NotEqual;
+                this.KindValue = MellaRio.ComparisonOperatorType.NotEqual;
                 break;
             case 5:
-                this.KindValue = ValueKind10.Greater;
+                this.KindValue = MellaRio.ComparisonOperatorType.Greater;
                 break;
             case 6:
-                this.KindValue = ValueKind10.Less;
+                this.KindValue = MellaRio.ComparisonOperatorType.Less;
                 break;
             case 7:
-                this.KindValue = ValueKind10.GreaterOrEqual;
+                this.KindValue = MellaRio.ComparisonOperatorType.GreaterOrEqual;
                 break;
             case 8:
-                this.KindValue = ValueKind10.LessOrEqual;
+                this.KindValue = MellaRio.ComparisonOperatorType.LessOrEqual;
                 break;
         }
         int length = BitConverter.ToInt16(data, 2);
@@ -402,7 +402,7 @@ internal partial class FormulaRecord2
         Array.Copy(BitConverter.GetBytes(length), 0, formula, 0, 2);
         Array.Copy(data, position, formula, 2, length);
         this.parsedFormula = formula;
-        if (this.KindValue == ValueKind10.Between || this.KindValue == ValueKind10.NotBetween)
+        if (this.KindValue == MellaRio.ComparisonOperatorType.Between || this.KindValue == MellaRio.ComparisonOperatorType.NotBetween)
         {
             position += length;
             length = BitConverter.ToInt16(data, 4);

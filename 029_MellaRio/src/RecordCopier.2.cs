@@ -1190,7 +1190,7 @@ internal partial class RecordCopier
                     return new DeferredFormulaValue(record.FunctionNode(), style, cell, range);
                 }
 
-                if (record.Kind() == ValueKind10.None)
+                if (record.Kind() == MellaRio.ComparisonOperatorType.None)
                 {
                     return null;
                 }
@@ -1204,19 +1204,19 @@ internal partial class RecordCopier
                 bool singleOperand = true;
                 switch (record.Kind())
                 {
-                    case ValueKind10.Between:
-                    case ValueKind10.NotBetween:
+                    case MellaRio.ComparisonOperatorType.Between:
+                    case MellaRio.ComparisonOperatorType.NotBetween:
                         comparison = RecordTableEnumerator.b("", 1);
                         singleOperand = false;
                         break;
-                    case ValueKind10.Equal:
+                    case MellaRio.ComparisonOperatorType.Equal:
                         singleOperand = true;
                         break;
-                    case ValueKind10.NotEqual:
-                    case ValueKind10.Greater:
-                    case ValueKind10.Less:
-                    case ValueKind10.GreaterOrEqual:
-                    case ValueKind10.LessOrEqual:
+                    case MellaRio.ComparisonOperatorType.NotEqual:
+                    case MellaRio.ComparisonOperatorType.Greater:
+                    case MellaRio.ComparisonOperatorType.Less:
+                    case MellaRio.ComparisonOperatorType.GreaterOrEqual:
+                    case MellaRio.ComparisonOperatorType.LessOrEqual:
                         comparison = RecordTableEnumerator.b("", 1);
                         singleOperand = true;
                         break;

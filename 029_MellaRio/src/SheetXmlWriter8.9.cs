@@ -57,7 +57,7 @@ internal partial class SheetXmlWriter8 {
 
 	private string GetCellValueType(FormulaRecord2 rule) {
 		string result = null;
-		if (rule.TokenKind() == TokenKind.CellIs && rule.KindValue != ValueKind10.None)
+		if (rule.TokenKind() == TokenKind.CellIs && rule.KindValue != MellaRio.ComparisonOperatorType.None)
 		{
 			result = CellTokenMapper.ValueKindToName(rule.KindValue);
 			return result;
@@ -198,7 +198,7 @@ internal partial class SheetXmlWriter8 {
 			case TokenKind.CellIs:
 			case TokenKind.Expression:
 				this.WriteTextElement(writer, rule.FormulaText(), extended);
-				if (rule.KindValue == ValueKind10.Between || rule.KindValue == ValueKind10.NotBetween)
+				if (rule.KindValue == MellaRio.ComparisonOperatorType.Between || rule.KindValue == MellaRio.ComparisonOperatorType.NotBetween)
 				{
 					this.WriteTextElement(writer, rule.AltFormulaText(), extended);
 				}

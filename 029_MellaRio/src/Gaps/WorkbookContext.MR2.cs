@@ -77,11 +77,6 @@ internal partial class WorkbookContext
         return hyperlinks;
     }
 
-    internal NameCollection Names()
-    {
-        return hyperlinks;
-    }
-
     internal NameCollection GetExternalLinks()
     {
         return hyperlinks;
@@ -90,6 +85,52 @@ internal partial class WorkbookContext
     internal void SetNames(NameCollection value)
     {
         hyperlinks = value;
+    }
+
+    internal void rfo(NameCollection value)
+    {
+        SetNames(value);
+    }
+
+    // The compound file the workbook was read from / is written into (the writers' rfo(new CompoundDocument2(rdw))
+    // then rfv().Root()).
+    internal CompoundDocument2 rfv()
+    {
+        return GetCompoundDocument();
+    }
+
+    internal void rfo(CompoundDocument2 document)
+    {
+        AttachDocument(document);
+    }
+
+    internal static Guid rdw
+    {
+        get { return StorageVersion; }
+    }
+
+    // The workbook's colour palette (Workbook2 keeps it in its options; the readers' Palette().SetColor(color, i + 8)
+    // matches Workbook2.SetPaletteColor).
+    internal ColorPalette2 Palette()
+    {
+        return workbook.Document.Styles();
+    }
+
+    internal ColorPalette2 GetColorTable()
+    {
+        return workbook.Document.Styles();
+    }
+
+    // CellFormat7.GetPaletteColor(index) reads workbook.rgk().phf(index).
+    internal ColorPalette2 rgk()
+    {
+        return workbook.Document.Styles();
+    }
+
+    // The file version the workbook is held in (Workbook2.LoadStage), which the record writers write by.
+    internal Session GetSession()
+    {
+        return workbook.LoadStage;
     }
 
     // The reference table (EXTERNSHEET entries) of formulas' 3-D references.
@@ -178,8 +219,7 @@ internal partial class WorkbookContext
         return rix();
     }
 
-    // The collection a new NamedStyle belongs to (the preset style factories' new NamedStyle(context.GetOwner(), name)).
-    internal ObjectNameCollection GetOwner()
+    internal ObjectNameCollection GetStyleCollection()
     {
         return rix();
     }

@@ -131,7 +131,6 @@ global using PositionFactory = global::NumberFormatter2;
 global using RandomSource = global::StreamHelper;
 global using SavePdfPrimitiveEventArgs = global::ItemEventArgs;
 global using ScriptPiece = global::TextSegment;
-global using SegmentFactory = global::ShapePathBuilder;
 global using SpaceElement = global::ImageElement;
 global using SprmHeader = global::SprmRecord;
 global using SprmValue = global::SprmRecord;

@@ -1,6 +1,6 @@
 // 015 FenteRa_2_.cs's scrambled names on the 'hhea' table (the face's Style): adkz() the count of long horizontal metrics the hmtx
 // table reads ("count of the long horizontal metrics"; the field numberOfHMetrics, which the AdvanceWidthMax property wraps), adlc()
-// the ascender FontMetricsProvider's Ascent2()/Ascent(value) read and set, adld() the descender its Descent2() reads.
+// the ascender FontMetricsProvider's Ascent2()/Ascent2(value) read and set (its Weight, the ascent CostModel names), adld() the descender its Descent2() reads.
 internal partial class HheaTableReader
 {
     public int adkz() { return numberOfHMetrics; }
