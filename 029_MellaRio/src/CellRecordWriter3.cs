@@ -22,7 +22,7 @@ internal class CellRecordWriter3 : PacketBase
 		int dataLength = 0;
 		int altLength = 0;
 		TokenKind token = formula.Token;
-		ValueKind10 kind = formula.KindValue;
+		MellaRio.ComparisonOperatorType kind = formula.KindValue;
 		byte[] data;
 		if (reader.Data == null)
 		{
@@ -36,11 +36,11 @@ internal class CellRecordWriter3 : PacketBase
 		}
 		if (token == TokenKind.Kind1)
 		{
-			kind = ValueKind10.Kind6;
+			kind = MellaRio.ComparisonOperatorType.None;
 		}
 		length += data.Length - 2;
 		dataLength = data.Length - 2;
-		if (token == TokenKind.Kind0 && formula.AltParsedFormula() != null && (kind == ValueKind10.Kind0 || kind == ValueKind10.Kind7))
+		if (token == TokenKind.Kind0 && formula.AltParsedFormula() != null && (kind == MellaRio.ComparisonOperatorType.Between || kind == MellaRio.ComparisonOperatorType.NotBetween))
 		{
 			length += formula.AltParsedFormula().Length - 2;
 			altLength = formula.AltParsedFormula().Length - 2;
@@ -73,7 +73,7 @@ internal class CellRecordWriter3 : PacketBase
 		}
 		Array.Copy(data, 2, this.data, offset, data.Length - 2);
 		offset += data.Length - 2;
-		if (kind == ValueKind10.Kind0 || kind == ValueKind10.Kind7)
+		if (kind == MellaRio.ComparisonOperatorType.Between || kind == MellaRio.ComparisonOperatorType.NotBetween)
 		{
 			byte[] alt = formula.AltParsedFormula();
 			Array.Copy(alt, 2, this.data, offset, alt.Length - 2);
@@ -81,25 +81,25 @@ internal class CellRecordWriter3 : PacketBase
 		}
 	}
 
-	internal static byte ToTypeCode(ValueKind10 kind)
+	internal static byte ToTypeCode(MellaRio.ComparisonOperatorType kind)
 	{
 		switch (kind)
 		{
-		case ValueKind10.Kind0:
+		case MellaRio.ComparisonOperatorType.Between:
 			return 1;
-		case ValueKind10.Kind1:
+		case MellaRio.ComparisonOperatorType.Equal:
 			return 3;
-		case ValueKind10.Kind2:
+		case MellaRio.ComparisonOperatorType.Greater:
 			return 5;
-		case ValueKind10.Kind3:
+		case MellaRio.ComparisonOperatorType.GreaterOrEqual:
 			return 7;
-		case ValueKind10.Kind4:
+		case MellaRio.ComparisonOperatorType.Less:
 			return 6;
-		case ValueKind10.Kind5:
+		case MellaRio.ComparisonOperatorType.LessOrEqual:
 			return 8;
-		case ValueKind10.Kind7:
+		case MellaRio.ComparisonOperatorType.NotBetween:
 			return 2;
-		case ValueKind10.Kind8:
+		case MellaRio.ComparisonOperatorType.NotEqual:
 			return 4;
 		default:
 			return 0;

@@ -72,7 +72,7 @@ internal class FormulaRecordWriter : PacketBase
 		data[1] = 8;
 		int offset = 12;
 		data[offset] = conditionType;
-		data[offset + 1] = CellRecordWriter3.ToTypeCode(conditionType == 1 ? formula.Kind() : ValueKind10.None);
+		data[offset + 1] = CellRecordWriter3.ToTypeCode(conditionType == 1 ? formula.Kind() : MellaRio.ComparisonOperatorType.None);
 		offset += 2;
 		if (formula1 != null)
 		{

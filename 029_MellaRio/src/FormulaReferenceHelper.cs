@@ -727,7 +727,7 @@ if (A_0.ParsedFormula() != null)
 byte[] data=A_0.ParsedFormula();
 result[0]=encoder.Encode(-1, data, row, column, true);
 }
-if (A_0.AltParsedFormula() != null && (A_0.Kind() == ValueKind10.Kind0 || A_0.Kind() == ValueKind10.Kind7))
+if (A_0.AltParsedFormula() != null && (A_0.Kind() == MellaRio.ComparisonOperatorType.Between || A_0.Kind() == MellaRio.ComparisonOperatorType.NotBetween))
 {
 byte[] altData=A_0.AltParsedFormula();
 result[1]=encoder.Encode(-1, altData, row, column, true);
