@@ -99,7 +99,7 @@ internal class NameTableReader : BinaryFontParser
             {
                 postScriptNames.Register((string)valuePairs[key], (CultureNameTable.LanguageID)key);
             }
-            m_names = new NamePair2(fullNames, postScriptNames, (NamedItem)SharedServices.GetDefault(), new FileEntry(m_stream));
+            m_names = new NamePair2(fullNames, postScriptNames, (NamedItem)SharedServices.FontActions, new FileEntry(m_stream));
         }
     }
 

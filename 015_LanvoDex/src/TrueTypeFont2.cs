@@ -83,7 +83,7 @@ internal partial class OpenTypeFace : FontProgramBase, ITextRun
 
     public NamedItem DefaultItem()
     {
-        return SharedServices.DefaultItem();
+        return SharedServices.FontActions;
     }
 
     public virtual string Family()

@@ -2,7 +2,7 @@ internal interface IScalarSource
 {
 	char Symbol();
 
-	GlyphInfo Glyph();
+	GlyphPage Glyph();
 
 	StyleInfo Style();
 

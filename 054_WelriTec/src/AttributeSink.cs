@@ -4,7 +4,7 @@ using System.Text;
 using WelriTec.Formatting;
 using WelriTec.Documents;
 
-internal class AttributeSink : ArchiveStreamWriter
+internal partial class AttributeSink : ArchiveStreamWriter
 {
     private readonly bool useAlternateFormat;
     private int nestingLevel;

@@ -46,25 +46,25 @@ internal class ChildWindow : DocumentSource {
 	}
 
 	public void AdjustLayout(FontResolver A_0, LayoutBlock A_1) {
-		if (A_1.Owner is ChildWindow && A_1.Children.Count > 0) {
-			LayoutBlock first = A_1.Children[0];
-			if (first.Owner is ChildWindow && first.Children.Count > 0) {
-				LayoutBlock row = first.Children[first.Children.Count - 1];
-				int cellCount = row.Children.Count;
-				if (cellCount > 0 && row.Children[0].Alignment != Spire.Layouting.HorizontalAlignment.Distributed) {
-					object lastOwner = row.Children[cellCount - 1].Owner;
+		if (A_1.Owner() is ChildWindow && A_1.Children().Count > 0) {
+			LayoutBlock first = A_1.Children()[0];
+			if (first.Owner() is ChildWindow && first.Children().Count > 0) {
+				LayoutBlock row = first.Children()[first.Children().Count - 1];
+				int cellCount = row.Children().Count;
+				if (cellCount > 0 && row.Children()[0].Alignment != Spire.Layouting.HorizontalAlignment.Distributed) {
+					object lastOwner = row.Children()[cellCount - 1].Owner();
 					if (lastOwner is TextSegment || lastOwner is WelriTec.Fields.TextRange) {
-						for (int cgl = 0; cgl < row.Children.Count; cgl++) {
-							row.Children[cgl].IsPlaceholder = true;
+						for (int cgl = 0; cgl < row.Children().Count; cgl++) {
+							row.Children()[cgl].IsPlaceholder = true;
 						}
 
-						LayoutBlock firstCell = row.Children[0];
-						System.Drawing.RectangleF cgn = firstCell.Bounds;
-						firstCell.Bounds = new System.Drawing.RectangleF(cgn.X, cgn.Y, cgn.Width - System.Convert.ToSingle(firstCell.Level * firstCell.Spacing), cgn.Height);
+						LayoutBlock firstCell = row.Children()[0];
+						System.Drawing.RectangleF cgn = firstCell.Bounds();
+						firstCell.Bounds(new System.Drawing.RectangleF(cgn.X, cgn.Y, cgn.Width - System.Convert.ToSingle(firstCell.Level * firstCell.Spacing), cgn.Height));
 
-						for (int cgm = 1; cgm < row.Children.Count; cgm++) {
-							LayoutBlock p = row.Children[cgm - 1];
-							LayoutBlock interval = row.Children[cgm];
+						for (int cgm = 1; cgm < row.Children().Count; cgm++) {
+							LayoutBlock p = row.Children()[cgm - 1];
+							LayoutBlock interval = row.Children()[cgm];
 							object previousOwner = p.Owner;
 							object currentOwner = interval.Owner;
 
@@ -81,7 +81,7 @@ internal class ChildWindow : DocumentSource {
 								continue;
 							}
 
-							System.Drawing.RectangleF cgo = interval.Bounds;
+							System.Drawing.RectangleF cgo = interval.Bounds();
 							float cgp = cgo.Width;
 
 							float cgq = 0;
@@ -89,7 +89,7 @@ internal class ChildWindow : DocumentSource {
 								cgq = System.Convert.ToSingle(interval.Level * interval.Spacing);
 							}
 							float cgr = cgp - cgq;
-							interval.Bounds = new System.Drawing.RectangleF(p.Bounds.X + p.Bounds.Width, interval.Bounds.Y, cgr, interval.Bounds.Height);
+							interval.Bounds(new System.Drawing.RectangleF(p.Bounds().X + p.Bounds().Width, interval.Bounds().Y, cgr, interval.Bounds().Height));
 						}
 					}
 				}

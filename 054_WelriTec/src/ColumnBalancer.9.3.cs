@@ -38,10 +38,10 @@ internal partial class ColumnBalancer : LayoutBase
         {
             LayoutBlock lastLine = PageBounds.Children[PageBounds.Children.Count - 1];
             Paragraph frameParagraph = PageBounds.Owner as Paragraph;
-            LayoutItem lastItem = lastLine.Owner;
-            if (lastLine.Children.Count > 0)
+            LayoutItem lastItem = lastLine.Owner();
+            if (lastLine.Children().Count > 0)
             {
-                lastItem = lastLine.Children[lastLine.Children.Count - 1].Owner;
+                lastItem = lastLine.Children()[lastLine.Children().Count - 1].Owner();
             }
             if (lastItem is TextSegment)
             {

@@ -422,16 +422,16 @@ internal class LayoutArea : ILayoutArea
 		// paragraphs; the moved elements' lines sit there.
 		while (block != null)
 		{
-			if (block.Children.Count <= 0)
+			if (block.Children().Count <= 0)
 			{
 				break;
 			}
-			if (block.Owner is Paragraph && block.Children.ItemAt(0).Owner is Paragraph)
+			if (block.Owner() is Paragraph && block.Children().ItemAt(0).Owner() is Paragraph)
 			{
 				target = block;
 				break;
 			}
-			block = block.Children.ItemAt(block.Children.Count - 1);
+			block = block.Children().ItemAt(block.Children().Count - 1);
 		}
 		if (target == null)
 		{
@@ -439,13 +439,13 @@ internal class LayoutArea : ILayoutArea
 		}
 		// Scans lines from the end, since the moved elements are the last ones laid out, and stops
 		// once every moved element has been removed.
-		for (int i = target.Children.Count - 1; i >= 0 && moved.Count > 0; i--)
+		for (int i = target.Children().Count - 1; i >= 0 && moved.Count > 0; i--)
 		{
-			LayoutBlock line = target.Children.ItemAt(i);
-			for (int j = line.Children.Count - 1; j >= 0; j--)
+			LayoutBlock line = target.Children().ItemAt(i);
+			for (int j = line.Children().Count - 1; j >= 0; j--)
 			{
-				LayoutBlock child = line.Children.ItemAt(j);
-				LayoutElement2 owner = child.Owner;
+				LayoutBlock child = line.Children().ItemAt(j);
+				LayoutElement2 owner = child.Owner();
 				// A text box shape is matched by its TextBox, since the moved list holds the
 				// document objects and not their shapes.
 				if (owner is TextBoxShape)
@@ -458,7 +458,7 @@ internal class LayoutArea : ILayoutArea
 					// removed, so it no longer draws on this area.
 					line.Section.Unregister(child);
 					line.Section.Detach(child);
-					line.Children.Remove(child);
+					line.Children().Remove(child);
 					moved.Remove(owner);
 				}
 				if (moved.Count <= 0)

@@ -28,30 +28,30 @@ internal partial class LayoutBlock : IDisposable
         if (container is Section && Label == BookmarkStart.DecryptString("", 18))
             layouter.DrawLeadingLine(this);
 
-        int count = Children.Count;
+        int count = Children().Count;
         for (int i = 0; i < count; i++)
         {
-            LayoutBlock child = Children[i];
+            LayoutBlock child = Children()[i];
             if (child == null)
                 continue;
 
             // Cells of the first row of a table are marked as measured.
-            if (container is LayoutContainer && i == 0 && child.Owner is Table && child.Children.Count > 0
-                && child.Children[0].Owner is TableRow && child.Children[0].Children.Count > 0
-                && child.Children[0].Children[0].Owner is TableCell)
+            if (container is LayoutContainer && i == 0 && child.Owner() is Table && child.Children().Count > 0
+                && child.Children()[0].Owner() is TableRow && child.Children()[0].Children().Count > 0
+                && child.Children()[0].Children()[0].Owner() is TableCell)
             {
-                foreach (LayoutBlock cellBlock in child.Children[0].Children)
+                foreach (LayoutBlock cellBlock in child.Children()[0].Children())
                 {
-                    if (cellBlock.Owner is TableCell)
+                    if (cellBlock.Owner() is TableCell)
                         cellBlock.IsMeasured = true;
                 }
             }
 
             // Tables inside rotated text boxes.
-            if (child.Owner is Table)
+            if (child.Owner() is Table)
             {
                 float rotation = 0f;
-                Table ownerTable = child.Owner as Table;
+                Table ownerTable = child.Owner() as Table;
                 if (ownerTable.TextBoxFormat != null && ownerTable.TextBoxFormat.Rotation != 0f && ownerTable.TextBoxFormat.TextboxRotateText)
                     rotation = ownerTable.TextBoxFormat.Rotation;
                 if (rotation == 0f)
@@ -60,7 +60,7 @@ internal partial class LayoutBlock : IDisposable
                     continue;
                 }
 
-                RectangleF bounds = child.Bounds;
+                RectangleF bounds = child.Bounds();
                 float centerX = bounds.X + bounds.Width / 2f;
                 float centerY = bounds.Y + bounds.Height / 2f;
                 GraphicsState state = null;
@@ -90,10 +90,10 @@ internal partial class LayoutBlock : IDisposable
             }
 
             // Rows of framed tables are kept inside the table bounds.
-            if (child.Owner is TableRow && (child.Owner as TableRow).OwnerTable.IsFrame && !Bounds.IsEmpty)
+            if (child.Owner() is TableRow && (child.Owner() as TableRow).OwnerTable.IsFrame && !Bounds().IsEmpty)
             {
-                RectangleF rowBounds = child.Bounds;
-                Table frameTable = (child.Owner as TableRow).OwnerTable;
+                RectangleF rowBounds = child.Bounds();
+                Table frameTable = (child.Owner() as TableRow).OwnerTable;
                 bool clipped = false;
                 if (frameTable.FrameFormat.FrameHeightRule == FrameSizeRule.Exact && frameTable.FrameFormat.FrameHeightEx < rowBounds.Height)
                 {
@@ -125,18 +125,18 @@ internal partial class LayoutBlock : IDisposable
 
             // Cell content is clipped to the cell.
             TableCell containerCell = container as TableCell;
-            if (containerCell != null && child.Owner is TableCell && containerCell.OwnerRow != null
-                && !Bounds.IsEmpty && !containerCell.OwnerRow.OwnerTable.IsSDTTable)
+            if (containerCell != null && child.Owner() is TableCell && containerCell.OwnerRow != null
+                && !Bounds().IsEmpty && !containerCell.OwnerRow.OwnerTable.IsSDTTable)
             {
-                RectangleF clip = Bounds;
+                RectangleF clip = Bounds();
                 if (containerCell.OwnerRow.HeightType == TableRowHeightType.Exactly)
                 {
                     float rowHeight = Math.Abs(containerCell.OwnerRow.Height);
                     if (clip.Height > rowHeight && rowHeight != 0f
-                        && (child.Owner as TableCell).CellFormat.VerticalMerge != CellMerge.Start)
+                        && (child.Owner() as TableCell).CellFormat.VerticalMerge != CellMerge.Start)
                         clip = new RectangleF(clip.X, clip.Y, clip.Width, rowHeight);
                 }
-                if (child.Bounds.IsEmpty && containerCell.OwnerRow.OwnerTable.IsTextBox)
+                if (child.Bounds().IsEmpty && containerCell.OwnerRow.OwnerTable.IsTextBox)
                 {
                     float minLeft = child.ComputeMinLeft();
                     if (FloatComparer.Compare(minLeft, clip.X, 0.005f) < 0)
@@ -157,9 +157,9 @@ internal partial class LayoutBlock : IDisposable
             }
 
             // Framed paragraphs outside tables.
-            if (child.Children.Count > 0 && !(child.Children[0].Owner is Paragraph)
-                && (IsFrameOutsideCell(child.Owner as Paragraph)
-                    || (child.Owner is LayoutContainer && IsFrameOutsideCell((child.Owner as LayoutContainer).Root as Paragraph))))
+            if (child.Children().Count > 0 && !(child.Children()[0].Owner() is Paragraph)
+                && (IsFrameOutsideCell(child.Owner() as Paragraph)
+                    || (child.Owner() is LayoutContainer && IsFrameOutsideCell((child.Owner() as LayoutContainer).Root as Paragraph))))
             {
                 child.FitWidth();
                 RectangleF frameBounds = GetParentWideBounds(child);
@@ -175,13 +175,13 @@ internal partial class LayoutBlock : IDisposable
             }
 
             // Lines with exact line spacing are clipped to the line height.
-            if (child.Children.Count > 0
-                && ((child.Owner is Paragraph && !(child.Children[0].Owner is Paragraph))
-                    || (child.Owner is LayoutContainer && (child.Owner as LayoutContainer).Root is Paragraph
-                        && !(child.Children[0].Owner is LayoutContainer)))
-                && (child.Owner.LayoutInfo as LayoutBase).LineSpacingRule == LineSpacingRule.Exactly)
+            if (child.Children().Count > 0
+                && ((child.Owner() is Paragraph && !(child.Children()[0].Owner() is Paragraph))
+                    || (child.Owner() is LayoutContainer && (child.Owner() as LayoutContainer).Root is Paragraph
+                        && !(child.Children()[0].Owner() is LayoutContainer)))
+                && (child.Owner().LayoutInfo as LayoutBase).LineSpacingRule == LineSpacingRule.Exactly)
             {
-                LayoutBase format = child.Owner.LayoutInfo as LayoutBase;
+                LayoutBase format = child.Owner().LayoutInfo as LayoutBase;
                 float lineHeight = Math.Abs(format.LineSpacing);
                 float spaceAfter = format.SpaceAfter;
                 float spaceBefore = format.SpaceBefore;
@@ -212,14 +212,14 @@ internal partial class LayoutBlock : IDisposable
                 }
                 lineBounds = new RectangleF(lineBounds.X, lineBounds.Y, lineBounds.Width, height);
 
-                Paragraph paragraph = child.Owner as Paragraph;
+                Paragraph paragraph = child.Owner() as Paragraph;
                 if (paragraph != null && paragraph.IsInCell)
                 {
                     TableCell cell = paragraph.Owner as TableCell;
-                    RectangleF cellBounds = child.Parent.Parent.Parent.Owner is TableCell
-                        ? child.Parent.Parent.Parent.Bounds
+                    RectangleF cellBounds = child.Parent().Parent().Parent().Owner() is TableCell
+                        ? child.Parent().Parent().Parent().Bounds()
                         : default(RectangleF);
-                    RectangleF parentBounds = child.Parent.Bounds;
+                    RectangleF parentBounds = child.Parent().Bounds();
                     float left = parentBounds.IsEmpty ? lineBounds.X : parentBounds.X;
                     TextDirection direction = cell.CellFormat.TextDirection;
                     if (direction == TextDirection.RightToLeft || direction == TextDirection.LeftToRight)
@@ -246,9 +246,9 @@ internal partial class LayoutBlock : IDisposable
     private static RectangleF GetParentWideBounds(LayoutBlock block)
     {
         if (block.Parent == null)
-            return block.Bounds;
-        return new RectangleF(block.Bounds.Location,
-            new SizeF(Math.Max(block.Parent.Bounds.Width, block.Bounds.Width), block.Bounds.Height));
+            return block.Bounds();
+        return new RectangleF(block.Bounds().Location,
+            new SizeF(Math.Max(block.Parent().Bounds().Width, block.Bounds().Width), block.Bounds().Height));
     }
 
     private void RenderClipped(ParagraphLayouter layouter, LayoutBlock child, RectangleF clip, bool renderContainer)

@@ -9,7 +9,7 @@ partial class LayoutBlock : IDisposable
     public void JustifyParagraph(ParagraphLayouter layouter, double extraWidth, ref int breakIndex)
     {
         bool isParagraph = this.container is Paragraph;
-        List<LayoutBlock> list = new List<LayoutBlock>(this.Children);
+        List<LayoutBlock> list = new List<LayoutBlock>(this.Children());
         int[] spaceCounts = new int[list.Count];
         int totalSpaces = 0;
         int trimmedTotal = 0;
@@ -17,18 +17,18 @@ partial class LayoutBlock : IDisposable
         int lastIndex = 0;
         if (list.Count > 0)
         {
-            firstIndex = layouter.FindContainingIndex(this.Children, list[0], true);
-            lastIndex = layouter.FindContainingIndex(this.Children, list[list.Count - 1], false);
+            firstIndex = layouter.FindContainingIndex(this.Children(), list[0], true);
+            lastIndex = layouter.FindContainingIndex(this.Children(), list[list.Count - 1], false);
         }
         for (int i = 0; i < spaceCounts.Length; i++)
         {
             LayoutBlock block = list[i];
-            TextElement textElement = block.Owner as TextElement;
+            TextElement textElement = block.Owner() as TextElement;
             string text = null;
             if (textElement != null)
             {
                 text = textElement.Text;
-                TextRange range = block.Owner as TextRange;
+                TextRange range = block.Owner() as TextRange;
                 if (range != null)
                 {
                     if (i == firstIndex && i == lastIndex)
@@ -43,17 +43,17 @@ partial class LayoutBlock : IDisposable
                     {
                         text = range.Text.TrimEnd(new char[] { ' ' });
                     }
-                    if (text != range.Text && (!block.Parent.IsVisible || !block.Parent.IsPageBreak))
+                    if (text != range.Text && (!block.Parent().IsVisible || !block.Parent().IsPageBreak))
                     {
                         if (i == lastIndex)
                         {
-                            if (FloatComparer.Compare(block.Parent.Bounds.Right, block.Bounds.Right, 0.0001f) >= 0)
+                            if (FloatComparer.Compare(block.Parent().Bounds().Right, block.Bounds().Right, 0.0001f) >= 0)
                             {
                                 block.Label = range.Text.TrimEnd(new char[] { ' ' });
                                 SizeF size = layouter.MeasureRunSize(range, block.Label);
-                                float remainder = block.Bounds.Width - size.Width;
-                                extraWidth = block.Owner.GetLayoutInfo().IsLineStart() ? remainder : remainder + extraWidth;
-                                block.Bounds = new RectangleF(block.Bounds.Location, size);
+                                float remainder = block.Bounds().Width - size.Width;
+                                extraWidth = block.Owner().GetLayoutInfo().IsLineStart() ? remainder : remainder + extraWidth;
+                                block.Bounds(new RectangleF(block.Bounds().Location, size));
                                 block.IsSplit = true;
                             }
                         }
@@ -70,7 +70,7 @@ partial class LayoutBlock : IDisposable
             }
             else
             {
-                DrawingShape shape = block.Owner as DrawingShape;
+                DrawingShape shape = block.Owner() as DrawingShape;
                 if (shape == null || shape.GetText() == null)
                 {
                     spaceCounts[i] = 0;
@@ -88,7 +88,7 @@ partial class LayoutBlock : IDisposable
                     else if (i > firstIndex && i > lastIndex)
                     {
                         shape.SetText(shape.GetText().TrimEnd(new char[] { ' ' }));
-                        block.Bounds = new RectangleF(block.Bounds.Location, new SizeF(shape.Measure(layouter).Width, block.Bounds.Height));
+                        block.Bounds(new RectangleF(block.Bounds().Location, new SizeF(shape.Measure(layouter).Width, block.Bounds().Height)));
                     }
                     else if (i == lastIndex)
                     {
@@ -102,8 +102,8 @@ partial class LayoutBlock : IDisposable
                         if (trimmedTotal > 0)
                         {
                             SizeF size = shape.Measure(layouter);
-                            extraWidth += (double)(block.Bounds.Width - size.Width);
-                            block.Bounds = new RectangleF(block.Bounds.X, block.Bounds.Y, size.Width, block.Bounds.Height);
+                            extraWidth += (double)(block.Bounds().Width - size.Width);
+                            block.Bounds(new RectangleF(block.Bounds().X, block.Bounds().Y, size.Width, block.Bounds().Height));
                         }
                     }
                     text = shape.GetDisplayText();
@@ -138,27 +138,27 @@ partial class LayoutBlock : IDisposable
         for (int j = breakIndex; j < spaceCounts.Length; j++)
         {
             LayoutBlock block = list[j];
-            TextElement textElement = block.Owner as TextElement;
+            TextElement textElement = block.Owner() as TextElement;
             DrawingShape shape = null;
             block.Move(offset, 0.0, true);
             if (textElement == null)
             {
-                shape = block.Owner as DrawingShape;
+                shape = block.Owner() as DrawingShape;
             }
             if (textElement == null && shape == null)
             {
                 continue;
             }
-            RectangleF rectangle = block.Bounds;
+            RectangleF rectangle = block.Bounds();
             double growth = spacing * spaceCounts[j];
-            if (j != spaceCounts.Length - 1 && this.Children.ItemAt(j + 1).Owner != null && this.Children.ItemAt(j + 1).Owner.GetLayoutInfo() is TabStopLayout)
+            if (j != spaceCounts.Length - 1 && this.Children().ItemAt(j + 1).Owner() != null && this.Children().ItemAt(j + 1).Owner().GetLayoutInfo() is TabStopLayout)
             {
                 growth = 0.0;
                 remainingSpaces -= spaceCounts[j];
                 spacing = this.ScaleSegments(remainingSpaces, extraWidth - offset, spaceCounts, j + 1);
             }
             rectangle.Width += (float)growth;
-            block.Bounds = rectangle;
+            block.Bounds(rectangle);
             offset += growth;
         }
     }
@@ -182,31 +182,31 @@ partial class LayoutBlock : IDisposable
             runs[i].NestingLevel -= trailing;
             if (trailing == texts[i].Length)
             {
-                if (this.Descent > 0f && runs[i].Bounds.Right <= this.Descent)
+                if (this.Descent > 0f && runs[i].Bounds().Right <= this.Descent)
                 {
-                    extraWidth += (double)runs[i].Bounds.Width;
+                    extraWidth += (double)runs[i].Bounds().Width;
                 }
-                runs[i].Bounds = new RectangleF(runs[i].Bounds.Location, new SizeF(0f, runs[i].Bounds.Height));
+                runs[i].Bounds(new RectangleF(runs[i].Bounds().Location, new SizeF(0f, runs[i].Bounds().Height)));
             }
             else if (trailing > 0)
             {
-                if (runs[i].Owner is TextElement)
+                if (runs[i].Owner() is TextElement)
                 {
-                    TextRange range = runs[i].Owner as TextRange;
+                    TextRange range = runs[i].Owner() as TextRange;
                     runs[i].Label = texts[i].TrimEnd(new char[] { ' ' });
                     SizeF size = layouter.MeasureRunSize(range, range.Text.TrimEnd(new char[] { ' ' }));
-                    float remainder = runs[i].Bounds.Width - size.Width;
-                    extraWidth = runs[i].Owner.GetLayoutInfo().IsLineStart() ? remainder : remainder + extraWidth;
-                    runs[i].Bounds = new RectangleF(runs[i].Bounds.Location, new SizeF(size.Width, runs[i].Bounds.Height));
+                    float remainder = runs[i].Bounds().Width - size.Width;
+                    extraWidth = runs[i].Owner().GetLayoutInfo().IsLineStart() ? remainder : remainder + extraWidth;
+                    runs[i].Bounds(new RectangleF(runs[i].Bounds().Location, new SizeF(size.Width, runs[i].Bounds().Height)));
                 }
-                else if (runs[i].Owner is DrawingShape)
+                else if (runs[i].Owner() is DrawingShape)
                 {
-                    DrawingShape shape = runs[i].Owner as DrawingShape;
+                    DrawingShape shape = runs[i].Owner() as DrawingShape;
                     shape.SetText(texts[i].TrimEnd(new char[] { ' ' }));
                     SizeF size = shape.Measure(layouter);
-                    float remainder = runs[i].Bounds.Width - size.Width;
-                    extraWidth = runs[i].Owner.GetLayoutInfo().IsLineStart() ? remainder : remainder + extraWidth;
-                    runs[i].Bounds = new RectangleF(runs[i].Bounds.Location, new SizeF(size.Width, runs[i].Bounds.Height));
+                    float remainder = runs[i].Bounds().Width - size.Width;
+                    extraWidth = runs[i].Owner().GetLayoutInfo().IsLineStart() ? remainder : remainder + extraWidth;
+                    runs[i].Bounds(new RectangleF(runs[i].Bounds().Location, new SizeF(size.Width, runs[i].Bounds().Height)));
                 }
                 runs[i].IsSplit = true;
                 return;

@@ -15,9 +15,9 @@ internal partial class LayoutBlock : IDisposable
 			return 0.0;
 		}
 		double offset = 0.0;
-		RectangleF blockBounds = block.Bounds;
+		RectangleF blockBounds = block.Bounds();
 		double height = blockBounds.Height;
-		RectangleF parentBounds = block.Parent.Bounds;
+		RectangleF parentBounds = block.Parent().Bounds();
 		double width = parentBounds.Width;
 		double lineHeight = lineMetrics.HasExtraSpacing() ? lineMetrics.GetLineHeight() : lineMetrics.Height;
 		LineSpacingRule lineSpacingRule = paragraph.Format.LineSpacingRule;
@@ -96,28 +96,28 @@ internal partial class LayoutBlock : IDisposable
 	{
 		float ratio = (count != 0) ? (Convert.ToSingle(length) / (float)count) : 0f;
 		LineSpacing = Convert.ToSingle(length);
-		for (int i = startIndex; i < Children.Count; i++)
+		for (int i = startIndex; i < Children().Count; i++)
 		{
 			if (ratio < 1f)
 			{
-				Children.ItemAt(i).AbsoluteOffset = Convert.ToSingle(ratio) * -1f;
+				Children().ItemAt(i).AbsoluteOffset = Convert.ToSingle(ratio) * -1f;
 			}
 			else
 			{
-				Children.ItemAt(i).AbsoluteOffset = Convert.ToSingle(ratio);
+				Children().ItemAt(i).AbsoluteOffset = Convert.ToSingle(ratio);
 			}
-			Children.ItemAt(i).LineSpacing = weights[i] * ratio;
+			Children().ItemAt(i).LineSpacing = weights[i] * ratio;
 		}
 		return ratio;
 	}
 
 	internal bool EndsWithBreak()
 	{
-		LayoutBlock last = Children.ItemAt(Children.Count - 1);
+		LayoutBlock last = Children().ItemAt(Children().Count - 1);
 		object owner = last.Owner;
-		while (last != null && last.Children.Count > 0)
+		while (last != null && last.Children().Count > 0)
 		{
-			last = last.Children.ItemAt(last.Children.Count - 1);
+			last = last.Children().ItemAt(last.Children().Count - 1);
 			owner = last.Owner;
 		}
 		if (owner is Break)
@@ -145,7 +145,7 @@ internal partial class LayoutBlock : IDisposable
 		if (obj is LayoutBlock)
 		{
 			LayoutBlock other = obj as LayoutBlock;
-			if (Bounds == other.Bounds)
+			if (Bounds() == other.Bounds)
 			{
 				return Owner == other.Owner;
 			}
@@ -157,16 +157,16 @@ internal partial class LayoutBlock : IDisposable
 	internal float GetMaxRowHeight()
 	{
 		float num = 0f;
-		if (Owner is TableRow)
+		if (Owner() is TableRow)
 		{
-			int count = Children.Count;
+			int count = Children().Count;
 			for (int i = 0; i < count; i++)
 			{
-				LayoutBlock cell = Children.ItemAt(i);
-				if (cell.Owner is TableCell && cell.Children.Count > 0 && cell.Children.ItemAt(0).Owner is TableCell)
+				LayoutBlock cell = Children().ItemAt(i);
+				if (cell.Owner() is TableCell && cell.Children().Count > 0 && cell.Children().ItemAt(0).Owner() is TableCell)
 				{
 					float num2 = num;
-					RectangleF rectangleF = cell.Children.ItemAt(0).Bounds;
+					RectangleF rectangleF = cell.Children().ItemAt(0).Bounds();
 					num = Math.Max(num2, rectangleF.Height);
 				}
 			}
@@ -177,7 +177,7 @@ internal partial class LayoutBlock : IDisposable
 	internal float GetMaxChildMetric()
 	{
 		float num = 0f;
-		List<LayoutBlock>.Enumerator enumerator = Children.GetEnumerator();
+		List<LayoutBlock>.Enumerator enumerator = Children().GetEnumerator();
 		try
 		{
 			while (enumerator.MoveNext())
@@ -196,14 +196,14 @@ internal partial class LayoutBlock : IDisposable
 	internal float GetMaxWidth()
 	{
 		float num = 0f;
-		List<LayoutBlock>.Enumerator enumerator = Children.GetEnumerator();
+		List<LayoutBlock>.Enumerator enumerator = Children().GetEnumerator();
 		try
 		{
 			while (enumerator.MoveNext())
 			{
 				LayoutBlock current = enumerator.Current;
 				float num2 = num;
-				RectangleF rectangleF = current.Bounds;
+				RectangleF rectangleF = current.Bounds();
 				num = Math.Max(num2, rectangleF.Width);
 			}
 		}
@@ -217,13 +217,13 @@ internal partial class LayoutBlock : IDisposable
 	internal bool IsTopAligned()
 	{
 		bool result = true;
-		List<LayoutBlock>.Enumerator enumerator = Children.GetEnumerator();
+		List<LayoutBlock>.Enumerator enumerator = Children().GetEnumerator();
 		try
 		{
 			while (enumerator.MoveNext())
 			{
 				LayoutBlock current = enumerator.Current;
-				RectangleF rectangleF = current.Bounds;
+				RectangleF rectangleF = current.Bounds();
 				if (rectangleF.Top > bounds.Top)
 				{
 					continue;
@@ -244,10 +244,10 @@ internal partial class LayoutBlock : IDisposable
 		lineHeight = 0.0;
 		textHeight = 0.0;
 		objectHeight = 0.0;
-		for (int i = 0; i < Children.Count; i++)
+		for (int i = 0; i < Children().Count; i++)
 		{
-			LayoutBlock child = Children.ItemAt(i);
-			RectangleF childBounds = child.Bounds;
+			LayoutBlock child = Children().ItemAt(i);
+			RectangleF childBounds = child.Bounds();
 			if (childBounds.Height <= 0f)
 			{
 				continue;
@@ -256,11 +256,11 @@ internal partial class LayoutBlock : IDisposable
 			{
 				continue;
 			}
-			if (child.Owner.GetLayoutInfo().IsSkipped())
+			if (child.Owner().GetLayoutInfo().IsSkipped())
 			{
 				continue;
 			}
-			lineHeight = Math.Max(lineHeight, (double)child.Bounds.Height);
+			lineHeight = Math.Max(lineHeight, (double)child.Bounds().Height);
 			object owner = child.Owner;
 			if (owner is TextRunBase || owner is DrawingShape)
 			{
@@ -317,7 +317,7 @@ internal partial class LayoutBlock : IDisposable
 			else if (!(owner is BookmarkEnd) && !(owner is BookmarkStart) && !(owner is FieldMark))
 			{
 				textHeight = lineHeight;
-				if (child.Owner.GetLayoutInfo().IsFloating())
+				if (child.Owner().GetLayoutInfo().IsFloating())
 				{
 					if (owner is ShapeObject && (owner as ShapeObject).IsHorizontalRule)
 					{
@@ -329,7 +329,7 @@ internal partial class LayoutBlock : IDisposable
 							currentIndex = i;
 						}
 					}
-					objectHeight = Math.Max(objectHeight, (double)child.Bounds.Height);
+					objectHeight = Math.Max(objectHeight, (double)child.Bounds().Height);
 				}
 			}
 		}

@@ -310,22 +310,15 @@ internal partial class LayoutBlock : IDisposable
         }
     }
 
-    public RectangleF Bounds
-    {
-        get { return bounds; }
-        set { bounds = value; }
-    }
+    public RectangleF Bounds() { return bounds; }
 
-    internal RectangleF LayoutBounds
-    {
-        get { return layoutBounds; }
-        set { layoutBounds = value; }
-    }
+    public void Bounds(RectangleF value) { bounds = value; }
 
-    internal LayoutBlock Parent
-    {
-        get { return parent; }
-    }
+    internal RectangleF LayoutBounds() { return layoutBounds; }
+
+    internal void LayoutBounds(RectangleF value) { layoutBounds = value; }
+
+    internal LayoutBlock Parent() { return parent; }
 
     internal PageLayoutCalculator Section
     {
@@ -346,42 +339,36 @@ internal partial class LayoutBlock : IDisposable
         }
     }
 
-    internal LayoutElement2 Owner
-    {
-        get { return container; }
-    }
+    internal LayoutElement2 Owner() { return container; }
 
-    public ChildItemList Children
+    public ChildItemList Children()
     {
-        get
+        if (children == null)
         {
-            if (children == null)
-            {
-                // The new list is created with this block as its owner.
-                children = new ChildItemList(this);
-            }
-            return children;
+            // The new list is created with this block as its owner.
+            children = new ChildItemList(this);
         }
+        return children;
     }
 
     public LayoutBlock PreviousSibling
     {
         get
         {
-            if (Parent == null)
+            if (Parent() == null)
             {
                 return null;
             }
             // If this block is not in its parent's list, IndexOf gives -1 and the range check
             // below returns null.
-            int index = Parent.Children.IndexOf(this);
-            int count = Parent.Children.Count;
+            int index = Parent().Children().IndexOf(this);
+            int count = Parent().Children().Count;
             // The first child (index 0) has no previous sibling.
             if (index < 1 || index > count - 1)
             {
                 return null;
             }
-            return Parent.Children.GetItem(index - 1);
+            return Parent().Children().GetItem(index - 1);
         }
     }
 
@@ -389,19 +376,19 @@ internal partial class LayoutBlock : IDisposable
     {
         get
         {
-            if (Parent == null)
+            if (Parent() == null)
             {
                 return null;
             }
-            int index = Parent.Children.IndexOf(this);
-            int count = Parent.Children.Count;
+            int index = Parent().Children().IndexOf(this);
+            int count = Parent().Children().Count;
             // The last child (index count - 1) has no next sibling. An index of -1 also lands
             // here.
             if (index < 0 || index > count - 2)
             {
                 return null;
             }
-            return Parent.Children.GetItem(index + 1);
+            return Parent().Children().GetItem(index + 1);
         }
     }
 
@@ -445,25 +432,25 @@ internal partial class LayoutBlock : IDisposable
         float minLeft = float.MaxValue;
         // Reading Children here creates the list if it does not exist yet, so this check never
         // sees null.
-        if (Children.Count == 0)
+        if (Children().Count == 0)
         {
             return minLeft;
         }
-        int count = Children.Count;
+        int count = Children().Count;
         // Both kinds of children count toward the minimum. For example, a left table at X 30 and a
         // left paragraph at X 12 give 12. Children whose Owner is anything else are skipped.
         for (int i = 0; i < count; i++)
         {
-            LayoutBlock child = Children.GetItem(i);
-            Table table = child.Owner as Table;
+            LayoutBlock child = Children().GetItem(i);
+            Table table = child.Owner() as Table;
             if (table != null && table.TableFormat.HorizontalAlignment == RowAlignment.Left)
             {
-                minLeft = Math.Min(child.Bounds.X, minLeft);
+                minLeft = Math.Min(child.Bounds().X, minLeft);
             }
-            Paragraph paragraph = child.Owner as Paragraph;
+            Paragraph paragraph = child.Owner() as Paragraph;
             if (paragraph != null && paragraph.Format.HorizontalAlignment == WelriTec.Documents.HorizontalAlignment.Left)
             {
-                minLeft = Math.Min(child.Bounds.X, minLeft);
+                minLeft = Math.Min(child.Bounds().X, minLeft);
             }
         }
         return minLeft;

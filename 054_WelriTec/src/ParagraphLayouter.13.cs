@@ -139,10 +139,10 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 		{
 			return;
 		}
-		RectangleF bounds = block.Bounds;
-		if (shape.TextWrappingStyle == TextWrappingStyle.Inline && shape.Rotation != 0d && !block.LayoutBounds.IsEmpty)
+		RectangleF bounds = block.Bounds();
+		if (shape.TextWrappingStyle == TextWrappingStyle.Inline && shape.Rotation != 0d && !block.LayoutBounds().IsEmpty)
 		{
-			bounds = block.LayoutBounds;
+			bounds = block.LayoutBounds();
 		}
 		if (byx())
 		{

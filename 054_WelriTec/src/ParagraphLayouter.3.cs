@@ -8,7 +8,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 {
     internal void LayoutParagraph(Paragraph paragraph, LayoutBlock block)
     {
-        if (block.Bounds.Height <= 0)
+        if (block.Bounds().Height <= 0)
             return;
         CurrentParagraph = paragraph;
         CurrentBounds = ComputeColumnBounds(paragraph, block);
@@ -19,51 +19,51 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 
         if (block.IsPlaced)
         {
-            for (int rowIndex = 0, rowCount = block.Children.Count; rowIndex < rowCount; rowIndex++)
+            for (int rowIndex = 0, rowCount = block.Children().Count; rowIndex < rowCount; rowIndex++)
             {
-                LayoutBlock row = block.Children.ItemAt(rowIndex);
+                LayoutBlock row = block.Children().ItemAt(rowIndex);
                 if (!row.IsPlaced)
                     continue;
 
-                HorizontalAlignment alignment = (block.Owner.GetParagraphFormatBase() as ParagraphFormatCore).GetHorizontalAlignment();
-                for (int index = 0, count = row.Children.Count; index < count; index++)
+                HorizontalAlignment alignment = (block.Owner().GetParagraphFormatBase() as ParagraphFormatCore).GetHorizontalAlignment();
+                for (int index = 0, count = row.Children().Count; index < count; index++)
                 {
-                    LayoutBlock item = row.Children.ItemAt(index);
-                    if (!item.IsPlaced || !(item.Owner is Field))
+                    LayoutBlock item = row.Children().ItemAt(index);
+                    if (!item.IsPlaced || !(item.Owner() is Field))
                         continue;
 
-                    Field field = item.Owner as Field;
-                    SizeF itemSize = item.Bounds.Size;
+                    Field field = item.Owner() as Field;
+                    SizeF itemSize = item.Bounds().Size;
                     SizeF textSize = MeasureRunSize((TextRange)field, item.Label);
                     float shrink = itemSize.Width - textSize.Width;
-                    item.Bounds = new RectangleF(item.Bounds.Location, new SizeF(item.Bounds.Width - shrink, item.Bounds.Height));
+                    item.Bounds(new RectangleF(item.Bounds().Location, new SizeF(item.Bounds().Width - shrink, item.Bounds().Height)));
 
                     switch (alignment)
                     {
                         case HorizontalAlignment.Left:
                             for (int next = index + 1; next < count; next++)
                             {
-                                LayoutBlock following = row.Children.ItemAt(next);
-                                following.Bounds = new RectangleF(new PointF(following.Bounds.X - shrink, following.Bounds.Y), following.Bounds.Size);
+                                LayoutBlock following = row.Children().ItemAt(next);
+                                following.Bounds(new RectangleF(new PointF(following.Bounds().X - shrink, following.Bounds().Y), following.Bounds().Size));
                             }
                             break;
                         case HorizontalAlignment.Center:
                             for (int next = index + 1; next < count; next++)
                             {
-                                LayoutBlock following = row.Children.ItemAt(next);
-                                following.Bounds = new RectangleF(new PointF(following.Bounds.X - shrink, following.Bounds.Y), following.Bounds.Size);
+                                LayoutBlock following = row.Children().ItemAt(next);
+                                following.Bounds(new RectangleF(new PointF(following.Bounds().X - shrink, following.Bounds().Y), following.Bounds().Size));
                             }
                             for (int all = 0; all < count; all++)
                             {
-                                LayoutBlock member = row.Children.ItemAt(all);
-                                member.Bounds = new RectangleF(new PointF(member.Bounds.X + shrink / 2f, member.Bounds.Y), member.Bounds.Size);
+                                LayoutBlock member = row.Children().ItemAt(all);
+                                member.Bounds(new RectangleF(new PointF(member.Bounds().X + shrink / 2f, member.Bounds().Y), member.Bounds().Size));
                             }
                             break;
                         case HorizontalAlignment.Right:
                             for (int previous = index; previous >= 0; previous--)
                             {
-                                LayoutBlock preceding = row.Children.ItemAt(previous);
-                                preceding.Bounds = new RectangleF(new PointF(preceding.Bounds.X + shrink, preceding.Bounds.Y), preceding.Bounds.Size);
+                                LayoutBlock preceding = row.Children().ItemAt(previous);
+                                preceding.Bounds(new RectangleF(new PointF(preceding.Bounds().X + shrink, preceding.Bounds().Y), preceding.Bounds().Size));
                             }
                             break;
                     }
@@ -85,31 +85,31 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
             DrawTextureWithPercent(paragraph.Format.TextureStyle, paragraph.Format.ForeColor, paragraph.Format.BackColor, textureBounds);
         }
 
-        if (block.Owner is Paragraph && block.Children.Count > 0 && block.Children.ItemAt(0).Owner is Paragraph)
+        if (block.Owner() is Paragraph && block.Children().Count > 0 && block.Children().ItemAt(0).Owner() is Paragraph)
         {
-            LayoutBlock firstLine = block.Children.ItemAt(0);
+            LayoutBlock firstLine = block.Children().ItemAt(0);
             firstLine.IsVisible = true;
-            for (int i = 0; i < firstLine.Children.Count; i++)
+            for (int i = 0; i < firstLine.Children().Count; i++)
             {
-                firstLine.Children.ItemAt(i).IsVisible = true;
+                firstLine.Children().ItemAt(i).IsVisible = true;
             }
 
             if (block.Label != BookmarkStart.b("", 2))
             {
-                LayoutBlock lastLine = block.Children.ItemAt(block.Children.Count - 1);
+                LayoutBlock lastLine = block.Children().ItemAt(block.Children().Count - 1);
                 lastLine.IsPageBreak = true;
-                for (int i = 0; i < lastLine.Children.Count; i++)
+                for (int i = 0; i < lastLine.Children().Count; i++)
                 {
-                    lastLine.Children.ItemAt(i).IsPageBreak = true;
+                    lastLine.Children().ItemAt(i).IsPageBreak = true;
                 }
             }
         }
 
-        if (block.Label != BookmarkStart.b("", 2) && block.Children.Count > 0)
+        if (block.Label != BookmarkStart.b("", 2) && block.Children().Count > 0)
         {
-            for (int lineIndex = 0, lastIndex = block.Children.Count - 1; lineIndex < block.Children.Count; lineIndex++)
+            for (int lineIndex = 0, lastIndex = block.Children().Count - 1; lineIndex < block.Children().Count; lineIndex++)
             {
-                LayoutBlock line = block.Children.ItemAt(lineIndex);
+                LayoutBlock line = block.Children().ItemAt(lineIndex);
                 bool endsWithBreak = false;
                 if (lineIndex >= lastIndex)
                 {
@@ -117,14 +117,14 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
                 }
                 else
                 {
-                    LayoutBlock nextLine = block.Children.ItemAt(lineIndex + 1);
-                    if (nextLine.Owner is Break)
+                    LayoutBlock nextLine = block.Children().ItemAt(lineIndex + 1);
+                    if (nextLine.Owner() is Break)
                     {
                         endsWithBreak = true;
                     }
-                    else if (nextLine.Owner is InlineContainer)
+                    else if (nextLine.Owner() is InlineContainer)
                     {
-                        InlineContainer container = nextLine.Owner as InlineContainer;
+                        InlineContainer container = nextLine.Owner() as InlineContainer;
                         if (container.ItemAt(0) is Break)
                             endsWithBreak = true;
                     }
@@ -133,44 +133,44 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
                 if (!endsWithBreak)
                     continue;
 
-                for (int i = 0; i < line.Children.Count; i++)
+                for (int i = 0; i < line.Children().Count; i++)
                 {
-                    line.Children.ItemAt(i).IsPageBreak = true;
+                    line.Children().ItemAt(i).IsPageBreak = true;
                 }
 
-                if (line.Children.Count <= 0 || line.Children.ItemAt(0).Alignment != Spire.Layouting.HorizontalAlignment.Justify)
+                if (line.Children().Count <= 0 || line.Children().ItemAt(0).Alignment != Spire.Layouting.HorizontalAlignment.Justify)
                     continue;
 
-                LayoutBlock first = line.Children.ItemAt(0);
-                first.Bounds = new RectangleF(first.Bounds.X, first.Bounds.Y, first.Bounds.Width - Convert.ToSingle(first.NestingLevel * first.AbsoluteOffset), first.Bounds.Height);
+                LayoutBlock first = line.Children().ItemAt(0);
+                first.Bounds(new RectangleF(first.Bounds().X, first.Bounds().Y, first.Bounds().Width - Convert.ToSingle(first.NestingLevel * first.AbsoluteOffset), first.Bounds().Height));
 
-                for (int i = 1; i < line.Children.Count; i++)
+                for (int i = 1; i < line.Children().Count; i++)
                 {
-                    LayoutBlock previous = line.Children.ItemAt(i - 1);
-                    LayoutBlock current = line.Children.ItemAt(i);
-                    if (previous.Owner.GetParagraphFormatBase().GetDocument() || previous.Owner.GetParagraphFormatBase().StartsWithColumnBreak())
+                    LayoutBlock previous = line.Children().ItemAt(i - 1);
+                    LayoutBlock current = line.Children().ItemAt(i);
+                    if (previous.Owner().GetParagraphFormatBase().GetDocument() || previous.Owner().GetParagraphFormatBase().StartsWithColumnBreak())
                     {
-                        if (current.Owner is DocPicture)
+                        if (current.Owner() is DocPicture)
                             continue;
-                        if (current.Owner is DocOleObject && (current.Owner as DocOleObject).OlePicture != null)
+                        if (current.Owner() is DocOleObject && (current.Owner() as DocOleObject).OlePicture != null)
                             continue;
 
-                        float width = current.Bounds.Width - (current.LineSpacing != 0f ? Convert.ToSingle(current.NestingLevel * current.AbsoluteOffset) : 0f);
+                        float width = current.Bounds().Width - (current.LineSpacing != 0f ? Convert.ToSingle(current.NestingLevel * current.AbsoluteOffset) : 0f);
                         if (current.TabAlignment == WelriTec.Documents.TabJustification.Right || current.TabAlignment == WelriTec.Documents.TabJustification.Centered)
                             continue;
 
-                        current.Bounds = new RectangleF(previous.Bounds.X + previous.Bounds.Width, current.Bounds.Y, width, current.Bounds.Height);
+                        current.Bounds(new RectangleF(previous.Bounds().X + previous.Bounds().Width, current.Bounds().Y, width, current.Bounds().Height));
                     }
                     else
                     {
                         if (!(current.AbsoluteOffset > 0f))
                             continue;
 
-                        float width = current.Bounds.Width - (current.LineSpacing != 0f ? Convert.ToSingle(current.NestingLevel * current.AbsoluteOffset) : 0f);
+                        float width = current.Bounds().Width - (current.LineSpacing != 0f ? Convert.ToSingle(current.NestingLevel * current.AbsoluteOffset) : 0f);
                         if (current.TabAlignment == WelriTec.Documents.TabJustification.Right || current.TabAlignment == WelriTec.Documents.TabJustification.Centered)
                             continue;
 
-                        current.Bounds = new RectangleF(current.Bounds.X, current.Bounds.Y, width, current.Bounds.Height);
+                        current.Bounds(new RectangleF(current.Bounds().X, current.Bounds().Y, width, current.Bounds().Height));
                     }
                 }
             }
@@ -178,9 +178,9 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
             DrawTabLines(paragraph, block);
         }
 
-        for (int i = 0; i < block.Children.Count; i++)
+        for (int i = 0; i < block.Children().Count; i++)
         {
-            AdjustTabPositions(block.Children.ItemAt(i));
+            AdjustTabPositions(block.Children().ItemAt(i));
         }
 
         if (!HasVisibleCellBreak(block))
@@ -193,7 +193,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 
     private RectangleF ComputeColumnBounds(Paragraph paragraph, LayoutBlock block)
     {
-        RectangleF bounds = block.Bounds;
+        RectangleF bounds = block.Bounds();
         Section section = paragraph.GetOwnerSection();
         if (section == null)
             return bounds;
@@ -229,8 +229,8 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
                 continue;
             }
 
-            PointF start = new PointF(paragraph.Format.Tabs[i].Position + block.Bounds.X, block.Bounds.Y);
-            PointF end = new PointF(paragraph.Format.Tabs[i].Position + block.Bounds.X, block.Bounds.Bottom + paragraph.Format.AfterSpacing);
+            PointF start = new PointF(paragraph.Format.Tabs[i].Position + block.Bounds().X, block.Bounds().Y);
+            PointF end = new PointF(paragraph.Format.Tabs[i].Position + block.Bounds().X, block.Bounds().Bottom + paragraph.Format.AfterSpacing);
             Graphics.DrawLine(Pens.Black, start, end);
         }
     }
@@ -238,7 +238,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
     internal void DrawBackground(Paragraph paragraph, LayoutBlock block)
     {
         DocumentObject container = FindSectionOrCell(paragraph.Owner);
-        RectangleF bounds = block.Bounds;
+        RectangleF bounds = block.Bounds();
         float top = ComputeBorderExtent(block);
         if (top != bounds.Top)
         {

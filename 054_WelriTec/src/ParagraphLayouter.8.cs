@@ -15,13 +15,13 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
     private void LayoutBlock(LayoutBlock block, bool isFinalPass)
     {
         Paragraph paragraph;
-        if (block.Owner is Paragraph)
+        if (block.Owner() is Paragraph)
         {
-            paragraph = block.Owner as Paragraph;
+            paragraph = block.Owner() as Paragraph;
         }
-        else if (block.Owner is LayoutContainer && (block.Owner as LayoutContainer).Root is Paragraph)
+        else if (block.Owner() is LayoutContainer && (block.Owner() as LayoutContainer).Root is Paragraph)
         {
-            paragraph = (block.Owner as LayoutContainer).Root as Paragraph;
+            paragraph = (block.Owner() as LayoutContainer).Root as Paragraph;
         }
         else
         {
@@ -32,7 +32,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
             return;
         }
 
-        ParagraphLayoutInfo layoutInfo = block.Owner.GetLayoutInfo() as ParagraphLayoutInfo;
+        ParagraphLayoutInfo layoutInfo = block.Owner().GetLayoutInfo() as ParagraphLayoutInfo;
         // Only the magnitude of the stored spacing is used, so both rules below work on a
         // non-negative height.
         float lineSpacing = Math.Abs(layoutInfo.GetLineSpacing());
@@ -41,37 +41,37 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
         {
             case WelriTec.LineSpacingRule.AtLeast:
                 {
-                    RectangleF blockBounds = block.Bounds;
+                    RectangleF blockBounds = block.Bounds();
                     // At-least spacing is a minimum. A line already taller than it, with a 0.005
                     // tolerance, keeps its positions.
                     if (FloatComparer.Compare(blockBounds.Height, lineSpacing, 0.005f) > 0)
                     {
                         return;
                     }
-                    int count = block.Children.Count;
+                    int count = block.Children().Count;
                     for (int i = 0; i < count; i++)
                     {
-                        LayoutBlock item = block.Children.GetItem(i);
-                        if (item.Owner.GetLayoutInfo().IsSkipped())
+                        LayoutBlock item = block.Children().GetItem(i);
+                        if (item.Owner().GetLayoutInfo().IsSkipped())
                         {
                             continue;
                         }
                         // Items without font metrics (neither a text range nor a drawing shape)
                         // take the whole spare height and sit at the bottom.
                         float ratio = 1f;
-                        if (item.Owner is TextRange || item.Owner is DrawingShape)
+                        if (item.Owner() is TextRange || item.Owner() is DrawingShape)
                         {
-                            TextRange textRange = item.Owner is TextRange
-                                ? item.Owner as TextRange
-                                : (item.Owner as DrawingShape).GetOwnerRange() as TextRange;
+                            TextRange textRange = item.Owner() is TextRange
+                                ? item.Owner() as TextRange
+                                : (item.Owner() as DrawingShape).GetOwnerRange() as TextRange;
                             FontMetrics metrics = MeasureRange2(textRange);
                             // This is the ascent's share of the font height. With ascent 8 and
                             // descent 2 the ratio is 0.8, so a spacing of 20 on an item 10 high
                             // moves it down (20 - 10) * 0.8 = 8.
                             ratio = (float)(metrics.GetAscent() / (metrics.GetAscent() + metrics.GetDescent()));
                         }
-                        RectangleF bounds = item.Bounds;
-                        item.Bounds = new RectangleF(bounds.X, bounds.Y + (lineSpacing - bounds.Height) * ratio, bounds.Width, bounds.Height);
+                        RectangleF bounds = item.Bounds();
+                        item.Bounds(new RectangleF(bounds.X, bounds.Y + (lineSpacing - bounds.Height) * ratio, bounds.Width, bounds.Height));
                     }
                     break;
                 }
@@ -85,11 +85,11 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
                     {
                         return;
                     }
-                    int count = block.Children.Count;
+                    int count = block.Children().Count;
                     for (int i = 0; i < count; i++)
                     {
-                        LayoutBlock item = block.Children.GetItem(i);
-                        if (item.Owner.GetLayoutInfo().IsSkipped())
+                        LayoutBlock item = block.Children().GetItem(i);
+                        if (item.Owner().GetLayoutInfo().IsSkipped())
                         {
                             continue;
                         }
@@ -101,8 +101,8 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
                             // With spacing 20, ascent 8, descent 2 and a row 12 high, the shift is
                             // 20 * 0.8 - (12 - 2) = 6.
                             float offset = rowHeight - (float)spacing.GetDescent();
-                            RectangleF bounds = item.Bounds;
-                            item.Bounds = new RectangleF(bounds.X, bounds.Y + (lineSpacing * ascentRatio - offset), bounds.Width, bounds.Height);
+                            RectangleF bounds = item.Bounds();
+                            item.Bounds(new RectangleF(bounds.X, bounds.Y + (lineSpacing * ascentRatio - offset), bounds.Width, bounds.Height));
                         }
                         else
                         {
@@ -119,7 +119,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
     /// </summary>
     private void AlignLine(float lineSpacing, float rowHeight, LayoutBlock item, Paragraph paragraph, FontMetrics metrics)
     {
-        RectangleF bounds = item.Bounds;
+        RectangleF bounds = item.Bounds();
         // Alignments not listed here, including Top, leave the item where it is.
         switch (paragraph.Format.TextAlignment)
         {
@@ -127,7 +127,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
                 {
                     // Centering splits the spare height, so spacing 20 on a row 12 high moves
                     // items down by 4.
-                    item.Bounds = new RectangleF(bounds.X, bounds.Y + (lineSpacing - rowHeight) / 2f, bounds.Width, bounds.Height);
+                    item.Bounds(new RectangleF(bounds.X, bounds.Y + (lineSpacing - rowHeight) / 2f, bounds.Width, bounds.Height));
                     break;
                 }
             case WelriTec.Documents.TextAlignment.Baseline:
@@ -142,12 +142,12 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
                         ? (float)((metrics.GetLineHeight() - metrics.GetHeight()) * (1f - ascentRatio))
                         : 0f;
                     float offset = rowHeight - (float)metrics.GetDescent() - gap;
-                    item.Bounds = new RectangleF(bounds.X, bounds.Y + (lineSpacing * ascentRatio - offset), bounds.Width, bounds.Height);
+                    item.Bounds(new RectangleF(bounds.X, bounds.Y + (lineSpacing * ascentRatio - offset), bounds.Width, bounds.Height));
                     break;
                 }
             case WelriTec.Documents.TextAlignment.Bottom:
                 {
-                    item.Bounds = new RectangleF(bounds.X, bounds.Y + (lineSpacing - rowHeight), bounds.Width, bounds.Height);
+                    item.Bounds(new RectangleF(bounds.X, bounds.Y + (lineSpacing - rowHeight), bounds.Width, bounds.Height));
                     break;
                 }
         }
@@ -159,16 +159,16 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
     private float MeasureRowHeight(LayoutBlock block)
     {
         float height = 0f;
-        int count = block.Children.Count;
+        int count = block.Children().Count;
         for (int i = 0; i < count; i++)
         {
-            LayoutBlock item = block.Children.GetItem(i);
-            if (item.Owner.GetLayoutInfo().IsSkipped())
+            LayoutBlock item = block.Children().GetItem(i);
+            if (item.Owner().GetLayoutInfo().IsSkipped())
             {
                 continue;
             }
             // Items that are skipped in layout never raise the row height.
-            height = Math.Max(height, item.Bounds.Height);
+            height = Math.Max(height, item.Bounds().Height);
         }
         return height;
     }
@@ -183,10 +183,10 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
         bool isStart = false;
         int startIndex = 0;
         float tabWidth = 0f;
-        for (int i = 0; i < block.Children.Count; i++)
+        for (int i = 0; i < block.Children().Count; i++)
         {
-            LayoutBlock item = block.Children.GetItem(i);
-            TabLayoutInfo tabInfo = item.Owner.GetLayoutInfo() as TabLayoutInfo;
+            LayoutBlock item = block.Children().GetItem(i);
+            TabLayoutInfo tabInfo = item.Owner().GetLayoutInfo() as TabLayoutInfo;
             // A tab, or an item that is not decimal-aligned, closes the current run. ShiftItems
             // always returns true, so the next decimal item starts a new run measured from its own
             // index.
@@ -205,14 +205,14 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 
             // The last item flushes any open run. A trailing decimal tab is stretched so that its
             // right edge reaches the tab stop position.
-            if (i == block.Children.Count - 1)
+            if (i == block.Children().Count - 1)
             {
                 shifted = ShiftItems(block, startIndex, isStart, i, tabWidth, false);
-                TabLayoutInfo lastTab = item.Owner.GetLayoutInfo() as TabLayoutInfo;
+                TabLayoutInfo lastTab = item.Owner().GetLayoutInfo() as TabLayoutInfo;
                 if (lastTab != null && lastTab.currentTab.GetJustification() == WelriTec.Documents.TabJustification.Decimal)
                 {
-                    RectangleF bounds = item.Bounds;
-                    item.Bounds = new RectangleF(bounds.X, bounds.Y, lastTab.currentTab.GetPosition() - bounds.X, bounds.Height);
+                    RectangleF bounds = item.Bounds();
+                    item.Bounds(new RectangleF(bounds.X, bounds.Y, lastTab.currentTab.GetPosition() - bounds.X, bounds.Height));
                 }
             }
         }
@@ -232,7 +232,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
         {
             return;
         }
-        for (int i = 0; i < block.Children.Count; i++)
+        for (int i = 0; i < block.Children().Count; i++)
         {
             // This test depends only on the paragraph, not on i, so a paragraph fails it for every
             // item or passes it for every item.
@@ -244,7 +244,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
                 continue;
             }
             // A one-item line is only measured here and is moved by the i == 0 step below.
-            if (shifted || block.Children.Count == 1)
+            if (shifted || block.Children().Count == 1)
             {
                 shifted = false;
                 tabWidth = MeasureTabWidth(block, startIndex, true);
@@ -271,7 +271,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
         // does not change.
         for (; startIndex <= endIndex; startIndex++)
         {
-            LayoutBlock item = block.Children.GetItem(startIndex);
+            LayoutBlock item = block.Children().GetItem(startIndex);
             bool move;
             if (shiftAll)
             {
@@ -282,13 +282,13 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
                 // Outside cells, an item moves only if it is decimal-aligned, is not a tab itself,
                 // and the run was opened by a decimal item.
                 move = item.TabAlignment == WelriTec.Documents.TabJustification.Decimal
-                    && !(item.Owner.GetLayoutInfo() is TabLayoutInfo)
+                    && !(item.Owner().GetLayoutInfo() is TabLayoutInfo)
                     && isStart;
             }
             if (move)
             {
-                RectangleF bounds = item.Bounds;
-                item.Bounds = new RectangleF(bounds.X + offset, bounds.Y, bounds.Width, bounds.Height);
+                RectangleF bounds = item.Bounds();
+                item.Bounds(new RectangleF(bounds.X + offset, bounds.Y, bounds.Width, bounds.Height));
             }
         }
         // Always true, which callers use as the signal to start the next run.
@@ -310,7 +310,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
         float tabPosition = paragraph.Format.Tabs.Count > 0 ? paragraph.Format.Tabs[0].Position : 0f;
         for (int i = startIndex; i <= endIndex; i++)
         {
-            textWidth += block.Children.GetItem(i).Bounds.Width;
+            textWidth += block.Children().GetItem(i).Bounds().Width;
         }
         if (inCell)
         {
@@ -323,8 +323,8 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
             availableWidth = GetSectionWidth(paragraph);
             // Outside cells, the item before startIndex must be a tab, so startIndex is at least 1
             // here. The stop position is taken relative to the first item of the run.
-            TabLayoutInfo previousTab = block.Children.GetItem(startIndex - 1).Owner.GetLayoutInfo() as TabLayoutInfo;
-            tabPosition = previousTab.currentTab.GetPosition() - block.Children.GetItem(startIndex).Bounds.X;
+            TabLayoutInfo previousTab = block.Children().GetItem(startIndex - 1).Owner().GetLayoutInfo() as TabLayoutInfo;
+            tabPosition = previousTab.currentTab.GetPosition() - block.Children().GetItem(startIndex).Bounds().X;
         }
         // No shift happens once the text before the separator already reaches the tab position.
         if (measuredWidth < tabPosition)
@@ -417,7 +417,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
     internal float MeasureTextAt(LayoutBlock block, int p, int tabjudge)
     {
         float width = 0f;
-        if (block.Children.Count == 0)
+        if (block.Children().Count == 0)
         {
             return width;
         }
@@ -427,12 +427,12 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
         index = MeasureElementWidth(block, p, tabjudge, ref width, ref separator, ref found);
         // The same rule as for paragraphs applies, but to laid-out items: the partial run is added
         // only when the separator was found in a text range.
-        if (!(block.Children.GetItem(index).Owner is TextRange) || !found)
+        if (!(block.Children().GetItem(index).Owner() is TextRange) || !found)
         {
             return width;
         }
-        string[] parts = (block.Children.GetItem(index).Owner as TextRange).Text.Split(new char[] { (char)separator });
-        width += MeasureRunSize(block.Children.GetItem(index).Owner as TextRange, parts[0]).Width;
+        string[] parts = (block.Children().GetItem(index).Owner() as TextRange).Text.Split(new char[] { (char)separator });
+        width += MeasureRunSize(block.Children().GetItem(index).Owner() as TextRange, parts[0]).Width;
         return width;
     }
 }

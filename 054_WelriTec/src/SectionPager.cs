@@ -1177,14 +1177,14 @@ internal class SectionPager : System.IDisposable
 		}
 
 		LayoutBlock block = PageParts[PageParts.Count - 1];
-		while (block != null && block.Children.Count > 0)
+		while (block != null && block.Children().Count > 0)
 		{
 			if ((object)block.Owner is WelriTec.Documents.Paragraph)
 			{
 				return (object)block.Owner as WelriTec.Documents.Paragraph;
 			}
 
-			block = block.Children[block.Children.Count - 1];
+			block = block.Children()[block.Children().Count - 1];
 		}
 
 		return null;
@@ -1198,14 +1198,14 @@ internal class SectionPager : System.IDisposable
 		}
 
 		LayoutBlock block = PageParts[PageParts.Count - 1];
-		while (block != null && block.Children.Count > 0)
+		while (block != null && block.Children().Count > 0)
 		{
 			if ((object)block.Owner is WelriTec.Documents.Paragraph)
 			{
 				return block;
 			}
 
-			block = block.Children[block.Children.Count - 1];
+			block = block.Children()[block.Children().Count - 1];
 		}
 
 		return null;
@@ -1219,7 +1219,7 @@ internal class SectionPager : System.IDisposable
 		}
 
 		LayoutBlock block = PageParts[PageParts.Count - 1];
-		while (block != null && block.Children.Count > 0)
+		while (block != null && block.Children().Count > 0)
 		{
 			if ((object)block.Owner is WelriTec.Section)
 			{
@@ -1231,7 +1231,7 @@ internal class SectionPager : System.IDisposable
 				return block;
 			}
 
-			block = block.Children[block.Children.Count - 1];
+			block = block.Children()[block.Children().Count - 1];
 		}
 
 		return null;

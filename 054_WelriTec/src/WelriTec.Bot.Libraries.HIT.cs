@@ -74,16 +74,16 @@ internal partial class DocumentLayouter : LayoutBase2, IDisposable
 
 	internal void ResetTextWrapping(LayoutBlock block)
 	{
-		for (int i = 0; i < block.Children.Count; i++)
+		for (int i = 0; i < block.Children().Count; i++)
 		{
-			LayoutBlock child = block.Children[i];
+			LayoutBlock child = block.Children()[i];
 			if (child == null)
 			{
 				continue;
 			}
-			if (child.Owner is Table)
+			if (child.Owner() is Table)
 			{
-				Table table = child.Owner as Table;
+				Table table = child.Owner() as Table;
 				if (table.TableFormat.WrapTextAround)
 				{
 					table.TableFormat.WrapTextAround = false;
@@ -93,9 +93,9 @@ internal partial class DocumentLayouter : LayoutBase2, IDisposable
 					table.TableFormat.WrapTextAround = false;
 				}
 			}
-			if (child.Owner is DocPicture)
+			if (child.Owner() is DocPicture)
 			{
-				DocPicture picture = child.Owner as DocPicture;
+				DocPicture picture = child.Owner() as DocPicture;
 				if (picture.TextWrappingStyle != TextWrappingStyle.Inline)
 				{
 					picture.TextWrappingStyle = TextWrappingStyle.Square;
