@@ -84,12 +84,9 @@ internal class ColorPalette2
 		colors[0x3f] =  (int) ( 3355443);
 	}
 
-	internal SortedList IndexedColors
+	internal SortedList IndexedColors()
 	{
-		get
-		{
-			return colors;
-		}
+		return colors;
 	}
 
 	private int IndexOfValue(int value)
