@@ -75,7 +75,7 @@ internal interface IChainedFlag : IFlagged
 
 internal interface IRenderSurface
 {
-	LayoutParent Parent { get; }
+	LayoutParent Parent();
 	void Render(LayoutContext context, LayoutElement element);
 	void Arrange(LayoutContext context, LayoutElement element);
 }

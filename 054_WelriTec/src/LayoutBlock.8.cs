@@ -145,9 +145,9 @@ internal partial class LayoutBlock : IDisposable
 		if (obj is LayoutBlock)
 		{
 			LayoutBlock other = obj as LayoutBlock;
-			if (Bounds() == other.Bounds)
+			if (Bounds() == other.Bounds())
 			{
-				return Owner == other.Owner;
+				return Owner() == other.Owner();
 			}
 			return false;
 		}

@@ -663,7 +663,7 @@ internal class TextLayouter
 
             if (range.StartPos == 0 && text == range.Text && range.OwnerParagraph != null)
             {
-                LayoutInfo info = ((IRenderSurface)range.OwnerParagraph).Parent as LayoutInfo;
+                LayoutInfo info = ((IRenderSurface)range.OwnerParagraph).Parent() as LayoutInfo;
                 width += info.LeadingWidth;
             }
         }

@@ -84,16 +84,13 @@ internal class CollectionSlice : IIndexedCollection
 	{
 		get
 		{
-			return ((IRenderSurface)source).Parent;
+			return ((IRenderSurface)source).Parent();
 		}
 	}
 
-	sprẩ IRenderSurface.Parent
+	sprẩ IRenderSurface.Parent()
 	{
-		get
-		{
-			return Children;
-		}
+		return Children;
 	}
 
 	public void Arrange(spr᪼ context, LayoutElement element)

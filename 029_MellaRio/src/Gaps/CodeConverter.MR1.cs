@@ -31,4 +31,8 @@ internal partial class CodeConverter
   internal static bool vyi(string text, ref bool isLast) => TryMatchKey(text, ref isLast);
 
   internal static ItemKind vyi(int value, bool special) => ResolveSpecial(value, special);
+
+  // Conditional-format operator byte (CF12 record, SheetRecordParser.8) to the operator: codes 0-8 are the enum's values,
+  // as FormulaRecord2's own reader of the CF record takes them.
+  internal static MellaRio.ComparisonOperatorType vyi(byte value) => (MellaRio.ComparisonOperatorType)value;
 }
