@@ -439,7 +439,7 @@ internal partial class ShapeRegion : DrawableElement
   bool result = false;
   if (A_0.Style() != null && A_0.Matrix() == null && A_0.ChildCount() == 1 && A_0.IsLastFigureClosed() && (A_0.Style().BrushType() == 0) && (A_0.ChildAt(0) is PathBuilder4) && (((PathBuilder4)A_0.ChildAt(0)).ChildAt(0) is PointListElement))
   {
-   result = (((PointListElement)((PathBuilder4)A_0.ChildAt(0)).ChildAt(0)).Points().Count == 4);
+   result = (((PointListElement)((PathBuilder4)A_0.ChildAt(0)).ChildAt(0)).Points.Count == 4);
   }
   return result;
  }

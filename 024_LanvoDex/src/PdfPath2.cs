@@ -156,18 +156,18 @@ internal class PdfPath2 : ContainerNode2
     public void AddLine(PointF start, PointF end)
     {
         PointPath line = new PointPath();
-        line.Points().Add(start);
-        line.Points().Add(end);
+        line.Points.Add(start);
+        line.Points.Add(end);
         Add3(line);
     }
 
     public void AddRectangle(RectangleF rectangle)
     {
         PointPath outline = new PointPath();
-        outline.Points().Add(new PointF(rectangle.Left, rectangle.Top));
-        outline.Points().Add(new PointF(rectangle.Right, rectangle.Top));
-        outline.Points().Add(new PointF(rectangle.Right, rectangle.Bottom));
-        outline.Points().Add(new PointF(rectangle.Left, rectangle.Bottom));
+        outline.Points.Add(new PointF(rectangle.Left, rectangle.Top));
+        outline.Points.Add(new PointF(rectangle.Right, rectangle.Top));
+        outline.Points.Add(new PointF(rectangle.Right, rectangle.Bottom));
+        outline.Points.Add(new PointF(rectangle.Left, rectangle.Bottom));
         Add3(outline);
     }
 

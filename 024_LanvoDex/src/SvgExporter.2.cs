@@ -735,9 +735,9 @@ internal class SvgExporter
     {
         StringBuilder builder = new StringBuilder("");
         int index = 0;
-        while (index < path.Points().Count)
+        while (index < path.Points.Count)
         {
-            PointF point = (PointF)path.Points()[index];
+            PointF point = (PointF)path.Points[index];
             builder.Append(String.Format("{0} {1} ", point.X.ToString(numberCulture), AdjustY(page, point.Y).ToString(numberCulture)));
 
             index++;
@@ -837,9 +837,9 @@ internal class SvgExporter
         ContentWriter3 writer = new ContentWriter3();
 
         int pointIndex = 0;
-        while (pointIndex < path.Points().Count)
+        while (pointIndex < path.Points.Count)
         {
-            PointF point = (PointF)path.Points()[pointIndex];
+            PointF point = (PointF)path.Points[pointIndex];
             if (index == 0 && pointIndex == 0)
             {
                 writer.MoveTo(point);

@@ -20,9 +20,9 @@ internal abstract class EffectRendererBase : IEffectRenderer
         // The options may be null, so the pen brush is only checked when options exist.
         if (A_0.Options() != null)
         {
-            if (A_0.Options().Brush() is SolidBrush2)
+            if (A_0.Options().Brush is SolidBrush2)
             {
-                A_0.Options().Brush((PsBrush)ApplyEffect((SolidBrush2)A_0.Options().Brush(), A_1));
+                A_0.Options().Brush = (PsBrush)ApplyEffect((SolidBrush2)A_0.Options().Brush, A_1);
             }
         }
         if (A_0.Style() is SolidBrush2)

@@ -220,14 +220,14 @@ internal class PageRenderer4 : RenderLayer, System.IDisposable
 		ApplyStrokeOpacity(ref opacity);
 		if (opacity != 1f)
 		{
-			ImageBrush imageBrush = path.Options().Brush() as ImageBrush;
+			ImageBrush imageBrush = path.Options().Brush as ImageBrush;
 			if (imageBrush != null)
 			{
 				imageBrush.SetScale(opacity);
 			}
 			else
 			{
-				SolidBrush2 solidBrush = path.Options().Brush() as SolidBrush2;
+				SolidBrush2 solidBrush = path.Options().Brush as SolidBrush2;
 				if (solidBrush != null)
 				{
 					ArgbColor color = solidBrush.CreateDefault();

@@ -100,7 +100,7 @@ internal class PathBuilder
         {
             return;
         }
-        float half = path.Options().Width() / 2f;
+        float half = path.Options().Width / 2f;
         OffsetSegment(figure, 0, 0f - half, 0f - half, half, 0f - half);
         OffsetSegment(figure, 1, half, 0f - half, half, half);
         OffsetSegment(figure, 2, half, half, 0f - half, half);
