@@ -251,6 +251,7 @@ internal interface IUpdatable
     void EndUpdate();
 }
 
+#if LANVODEX_015_DUPLICATE_COPIES // Graphics2: the view-layer path interface, built once as 062 Interfaces.cs IPathGeometry (alias in RenamedTypes.A.cs)
 internal interface Graphics2 : IDrawable
 {
     void CurveTo(float x1, float y1, float x2, float y2, float x3, float y3);
@@ -270,6 +271,7 @@ internal interface Graphics2 : IDrawable
     bool IsClosed();
     bool HasNoSegments();
 }
+#endif
 
 internal struct HheaTable
 {

@@ -1,6 +1,6 @@
 using System.Drawing;
 
-internal class PathBuilder4 : PathElementGroup 
+internal partial class PathBuilder4 : PathElementGroup 
 {
     private bool isClosed;
 

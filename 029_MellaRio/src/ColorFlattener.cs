@@ -8,24 +8,24 @@ internal class ColorFlattener
     internal static System.Drawing.Color[] ToColorArray(Workbook2 book)
     {
         System.Collections.ArrayList colors = new System.Collections.ArrayList();
-        for (int i = 0; i < book.Sheets.Fonts.Count; i++)
+        for (int i = 0; i < book.Sheets().Fonts.Count; i++)
         {
-            FontInfo2 font = (FontInfo2)book.Sheets.Fonts[i];
+            FontInfo2 font = (FontInfo2)book.Sheets().Fonts[i];
             AddColors(font, colors);
         }
-        for (int i = 0; i < book.Sheets.Styles.Count; i++)
+        for (int i = 0; i < book.Sheets().Styles.Count; i++)
         {
-            CellFormat7 style = book.Sheets.Styles.GetStyle(i);
+            CellFormat7 style = book.Sheets().Styles.GetStyle(i);
             CollectStyles(style, colors);
         }
-        for (int i = 0; i < book.Sheets.Formats.Count; i++)
+        for (int i = 0; i < book.Sheets().Formats.Count; i++)
         {
-            CellFormat7 format = book.Sheets.Formats.GetFormat(i);
+            CellFormat7 format = book.Sheets().Formats.GetFormat(i);
             AddColors(format, colors);
         }
-        for (int i = 0; i < book.Sheets.Count; i++)
+        for (int i = 0; i < book.Sheets().Count; i++)
         {
-            ShapeCollection2 shapes = book.Sheets.GetSheet(i).Shapes;
+            ShapeCollection2 shapes = book.Sheets().GetSheet(i).Shapes;
             for (int j = 0; j < shapes.Count; j++)
             {
                 AddColors(shapes.GetShape(j), colors);

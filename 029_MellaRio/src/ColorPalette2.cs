@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Collections;
 
 [Serializable]
-internal class ColorPalette2
+internal partial class ColorPalette2
 {
 	#region Fields
 

@@ -53,36 +53,36 @@ internal class DynamicValue
     /// <summary>
     /// Unlike Kind, this property has no Int32 case, so a boxed int falls through to Text.
     /// </summary>
-    internal ValueKind10 Category
+    internal MellaRio.Core.Spreadsheet.XlsWorksheet.TRangeValueType Category
     {
         get
         {
             if (rawValue == null)
             {
-                return ValueKind10.Empty;
+                return MellaRio.Core.Spreadsheet.XlsWorksheet.TRangeValueType.Blank;
             }
             if (rawValue is ErrorValue2)
             {
-                return ValueKind10.Error;
+                return MellaRio.Core.Spreadsheet.XlsWorksheet.TRangeValueType.Error;
             }
             System.TypeCode code = System.Type.GetTypeCode(rawValue.GetType());
             if (code == System.TypeCode.Boolean)
             {
-                return ValueKind10.Boolean;
+                return MellaRio.Core.Spreadsheet.XlsWorksheet.TRangeValueType.Boolean;
             }
             if (code == System.TypeCode.Double)
             {
-                return ValueKind10.Number;
+                return MellaRio.Core.Spreadsheet.XlsWorksheet.TRangeValueType.Number;
             }
             if (code == System.TypeCode.String)
             {
                 if (!CodeConverter.IsValidIdentifier((string)rawValue))
                 {
-                    return ValueKind10.Text;
+                    return MellaRio.Core.Spreadsheet.XlsWorksheet.TRangeValueType.String;
                 }
-                return ValueKind10.Error;
+                return MellaRio.Core.Spreadsheet.XlsWorksheet.TRangeValueType.Error;
             }
-            return ValueKind10.Text;
+            return MellaRio.Core.Spreadsheet.XlsWorksheet.TRangeValueType.String;
         }
     }
 

@@ -185,8 +185,8 @@ internal partial class FontInfo2
 			}
 			else
 			{
-				fontName = context.rgl().Document.xkn();
-				heightTwips = context.rgl().Document.xjh();
+				fontName = context.rgl().Document().xkn();
+				heightTwips = context.rgl().Document().xjh();
 			}
 			sheet = context;
 		}

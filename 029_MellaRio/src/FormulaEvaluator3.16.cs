@@ -39,7 +39,7 @@ internal partial class FormulaEvaluator3
                     break;
 
                 case TypeCode.DateTime:
-                    rownum = (int) FormatDetector.ToSerialDate((DateTime) rowOffset, this.Context.Document.xip());
+                    rownum = (int) FormatDetector.ToSerialDate((DateTime) rowOffset, this.Context.Document().xip());
                     break;
 
                 case TypeCode.String:
@@ -81,7 +81,7 @@ internal partial class FormulaEvaluator3
                     break;
 
                 case TypeCode.DateTime:
-                    colnum = (int) FormatDetector.ToSerialDate((DateTime) colOffset, this.Context.Document.xip());
+                    colnum = (int) FormatDetector.ToSerialDate((DateTime) colOffset, this.Context.Document().xip());
                     break;
 
                 case TypeCode.String:
@@ -115,7 +115,7 @@ internal partial class FormulaEvaluator3
         bounds.FirstY = bounds.FirstY + colnum;
         if (node.Children.Count > 3)
         {
-            object height = FormulaHelper.ParseNumericText(EvaluateToken((DocumentNode) node.Children[3], srcElement), this.Context.Document.xip());
+            object height = FormulaHelper.ParseNumericText(EvaluateToken((DocumentNode) node.Children[3], srcElement), this.Context.Document().xip());
             if (!(height is double))
             {
                 node.Name = RecordTableEnumerator.b("", 15);
@@ -138,7 +138,7 @@ internal partial class FormulaEvaluator3
         }
         if (node.Children.Count > 4)
         {
-            object width = FormulaHelper.ParseNumericText(EvaluateToken((DocumentNode) node.Children[4], srcElement), this.Context.Document.xip());
+            object width = FormulaHelper.ParseNumericText(EvaluateToken((DocumentNode) node.Children[4], srcElement), this.Context.Document().xip());
             if (!(width is double))
             {
                 node.Name = RecordTableEnumerator.b("", 15);
@@ -206,7 +206,7 @@ internal partial class FormulaEvaluator3
         object result;
         if ((bounds.FirstX != bounds.LastX) || (bounds.FirstY != bounds.LastY))
         {
-            result = ReadRangeValues(node, this.Context.Sheets.rgm(anchor.ayhw), srcElement, bounds.FirstX, bounds.LastX, bounds.FirstY, bounds.LastY);
+            result = ReadRangeValues(node, this.Context.Sheets().rgm(anchor.ayhw), srcElement, bounds.FirstX, bounds.LastX, bounds.FirstY, bounds.LastY);
             node.Name = RecordTableEnumerator.b("", 15);
             return result;
         }
@@ -216,7 +216,7 @@ internal partial class FormulaEvaluator3
             anchor.ayhy = bounds;
             return anchor;
         }
-        result = EvaluateCellValue(node, this.Context.Sheets.rgm(anchor.ayhw), srcElement, bounds.FirstX, bounds.FirstY);
+        result = EvaluateCellValue(node, this.Context.Sheets().rgm(anchor.ayhw), srcElement, bounds.FirstX, bounds.FirstY);
         node.Name = RecordTableEnumerator.b("", 15);
         return result;
     }

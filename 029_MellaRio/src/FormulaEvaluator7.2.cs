@@ -84,7 +84,7 @@ internal partial class FormulaEvaluator7
 
         if (cell != null)
         {
-            return BuildValueGridWithFlag(node, Context.Sheets.GetSheet(start.SheetIndex), cell, top, bottom, leftColumn, rightColumn, arrayMode);
+            return BuildValueGridWithFlag(node, Context.Sheets().GetSheet(start.SheetIndex), cell, top, bottom, leftColumn, rightColumn, arrayMode);
         }
 
         CellAnchor range = default(CellAnchor);

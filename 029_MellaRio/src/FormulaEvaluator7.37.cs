@@ -21,8 +21,8 @@ internal partial class FormulaEvaluator7
           if (cell.Mode != 0)
             break;
           cell.Mode = 1;
-          DocumentNode formula = this.Context.Sheets.rhn().ParseCellFormula(cell);
-          if (this.KeepCache && this.Context.Sheets.rhn().IsStoreReady)
+          DocumentNode formula = this.Context.Sheets().rhn().ParseCellFormula(cell);
+          if (this.KeepCache && this.Context.Sheets().rhn().IsStoreReady)
             formula = null;
           if (formula == null)
           {
@@ -49,14 +49,14 @@ internal partial class FormulaEvaluator7
     {
       this.IsRecalculating = true;
       int initialCount = this.EntryList.Count;
-      for (int pass = 0; pass < this.Context.Document.xje(); ++pass)
+      for (int pass = 0; pass < this.Context.Document().xje(); ++pass)
       {
         bool converged = true;
         for (int index = 0; index < this.EntryList.Count; ++index)
         {
           CacheEntry entry = (CacheEntry) this.EntryList[index];
           object value = this.ResolveValue(entry.owner, entry.cell);
-          object comparison = CriteriaEvaluator.CompareObjectsDefault(value, entry.value, "WebServerIsDown", this.Context.Document.xip());
+          object comparison = CriteriaEvaluator.CompareObjectsDefault(value, entry.value, "WebServerIsDown", this.Context.Document().xip());
           if (!(comparison is bool) || !(bool) comparison)
             converged = false;
           entry.value = value;
@@ -83,7 +83,7 @@ internal partial class FormulaEvaluator7
       {
         case 0:
         {
-          if (cell.RawData != null && this.Context.Sheets.rhn().CheckRecordMarker(1, cell.RawData))
+          if (cell.RawData != null && this.Context.Sheets().rhn().CheckRecordMarker(1, cell.RawData))
           {
             Cell source = cell.ResolveCell();
             if (source != null && source.Mode == 0 && source.Handle != null && !source.Handle.abqx())
@@ -92,8 +92,8 @@ internal partial class FormulaEvaluator7
           if (cell.Mode != 0)
             return cell.ConvertValue();
           cell.Mode = 1;
-          DocumentNode formula = this.Context.Sheets.rhn().ParseCellFormula(cell);
-          if (this.KeepCache && this.Context.Sheets.rhn().IsStoreReady)
+          DocumentNode formula = this.Context.Sheets().rhn().ParseCellFormula(cell);
+          if (this.KeepCache && this.Context.Sheets().rhn().IsStoreReady)
             formula = null;
           if (formula == null)
           {
@@ -117,7 +117,7 @@ internal partial class FormulaEvaluator7
         }
         case 1:
         {
-          if (!this.Context.Document.xjc())
+          if (!this.Context.Document().xjc())
           {
             cell.Mode = 2;
             if (!this.KeepCache)
@@ -129,7 +129,7 @@ internal partial class FormulaEvaluator7
           if (this.EntryMap[(object) key] == null)
           {
             CacheEntry created = new CacheEntry();
-            DocumentNode owner = this.Context.Sheets.rhn().ParseCellFormula(cell);
+            DocumentNode owner = this.Context.Sheets().rhn().ParseCellFormula(cell);
             created.owner = owner;
             created.count = 1;
             created.value = cell.ComputedValue;
@@ -168,7 +168,7 @@ internal partial class FormulaEvaluator7
     internal void FlushPending()
     {
       bool resetNeeded = true;
-      this.byteCount += this.Context.Document.xjj();
+      this.byteCount += this.Context.Document().xjj();
       while (this.pendingStack.Count > 0)
       {
         if (resetNeeded)
@@ -194,9 +194,9 @@ internal partial class FormulaEvaluator7
         catch (RecordParseException)
         {
           resetNeeded = true;
-          this.byteCount += this.Context.Document.xjj();
+          this.byteCount += this.Context.Document().xjj();
         }
       }
-      this.byteCount = this.Context.Document.xjj();
+      this.byteCount = this.Context.Document().xjj();
     }
 }

@@ -53,17 +53,17 @@ internal partial class CellStyle4
 		if (source.TotalStyleValue != null)
 		{
 			TotalStyleValue = new CellValue3(cell);
-			TotalStyleValue.Rebuild(source.TotalStyleValue, source.workbook.Sheets, workbook.Sheets, properties, rowOffset, columnOffset);
+			TotalStyleValue.Rebuild(source.TotalStyleValue, source.workbook.Sheets(), workbook.Sheets(), properties, rowOffset, columnOffset);
 		}
 		if (source.HeaderStyleValue != null)
 		{
 			HeaderStyleValue = new CellValue3(cell);
-			HeaderStyleValue.Rebuild(source.HeaderStyleValue, source.workbook.Sheets, workbook.Sheets, properties, rowOffset, columnOffset);
+			HeaderStyleValue.Rebuild(source.HeaderStyleValue, source.workbook.Sheets(), workbook.Sheets(), properties, rowOffset, columnOffset);
 		}
 		if (source.NormalStyleValue != null)
 		{
 			NormalStyleValue = new CellValue3(cell);
-			NormalStyleValue.Rebuild(source.NormalStyleValue, source.workbook.Sheets, workbook.Sheets, properties, rowOffset, columnOffset);
+			NormalStyleValue.Rebuild(source.NormalStyleValue, source.workbook.Sheets(), workbook.Sheets(), properties, rowOffset, columnOffset);
 		}
 		BackColorStore.CopyFrom(source.BackColorStore);
 		ForeColorStore.CopyFrom(source.ForeColorStore);

@@ -300,7 +300,7 @@ internal class NodeCollection : CollectionBase {
       node.RawData = data;
     }
     // The alternate bytes are shifted only for None or Binary kinds.
-    if ((node.Kind == ValueKind10.None || node.Kind == ValueKind10.Binary) && node.RawAltData != null) {
+    if ((node.Kind == MellaRio.ValidationComparisonOperator.Between || node.Kind == MellaRio.ValidationComparisonOperator.NotBetween) && node.RawAltData != null) {
       byte[] altData = node.RawAltData;
       BinaryFieldCodec.DispatchWrite(range, delta, anchor, context, flag, altData, 0, altData.Length - 1, row, column, originalRow, originalColumn);
       node.RawAltData = altData;

@@ -36,7 +36,7 @@ internal class PageTableBuilder : PacketBase
 		for (int i = 0; i < values.Count; i++)
 		{
 			DynamicValue value = (DynamicValue)values[i];
-			if (value.Category() != ValueKind10.String)
+			if (value.Category() != MellaRio.Core.Spreadsheet.XlsWorksheet.TRangeValueType.String)
 			{
 				continue;
 			}
@@ -90,7 +90,7 @@ internal class PageTableBuilder : PacketBase
 			for (int i = 0; i < values.Count; i++)
 			{
 				DynamicValue value = (DynamicValue)values[i];
-				if (value.Category() == ValueKind10.String)
+				if (value.Category() == MellaRio.Core.Spreadsheet.XlsWorksheet.TRangeValueType.String)
 				{
 					// The 4-byte string header must not straddle two records.
 					if (offset + 4 > buffer.Length)
@@ -173,20 +173,20 @@ internal class PageTableBuilder : PacketBase
 				}
 				switch (value.Category())
 				{
-				case ValueKind10.Empty:
+				case MellaRio.Core.Spreadsheet.XlsWorksheet.TRangeValueType.Blank:
 					offset += 9;
 					break;
-				case ValueKind10.Number:
+				case MellaRio.Core.Spreadsheet.XlsWorksheet.TRangeValueType.Number:
 					buffer[offset] = 1;
 					Array.Copy(BitConverter.GetBytes(value.AsDouble()), 0, buffer, offset + 1, 8);
 					offset += 9;
 					break;
-				case ValueKind10.Error:
+				case MellaRio.Core.Spreadsheet.XlsWorksheet.TRangeValueType.Error:
 					buffer[offset] = 16;
 					WriteErrorCode(value.Parsed(), buffer, offset);
 					offset += 9;
 					break;
-				case ValueKind10.Boolean:
+				case MellaRio.Core.Spreadsheet.XlsWorksheet.TRangeValueType.Boolean:
 					buffer[offset] = 4;
 					if (value.AsBool())
 					{
@@ -231,20 +231,20 @@ internal class PageTableBuilder : PacketBase
 			}
 			switch (item.Category())
 			{
-			case ValueKind10.Empty:
+			case MellaRio.Core.Spreadsheet.XlsWorksheet.TRangeValueType.Blank:
 				cursor += 9;
 				break;
-			case ValueKind10.Number:
+			case MellaRio.Core.Spreadsheet.XlsWorksheet.TRangeValueType.Number:
 				data[cursor] = 1;
 				Array.Copy(BitConverter.GetBytes(item.AsDouble()), 0, data, cursor + 1, 8);
 				cursor += 9;
 				break;
-			case ValueKind10.Error:
+			case MellaRio.Core.Spreadsheet.XlsWorksheet.TRangeValueType.Error:
 				data[cursor] = 16;
 				WriteErrorCode(item.Parsed(), data, cursor);
 				cursor += 9;
 				break;
-			case ValueKind10.Boolean:
+			case MellaRio.Core.Spreadsheet.XlsWorksheet.TRangeValueType.Boolean:
 				data[cursor] = 4;
 				if (item.AsBool())
 				{
@@ -252,7 +252,7 @@ internal class PageTableBuilder : PacketBase
 				}
 				cursor += 9;
 				break;
-			case ValueKind10.String:
+			case MellaRio.Core.Spreadsheet.XlsWorksheet.TRangeValueType.String:
 			default:
 			{
 				string itemText = item.rawValue.ToString();

@@ -119,14 +119,14 @@ internal class PivotCache2
             {
                 Workbook.Document.rfo(new CompoundDocument2(WorkbookContext.rdw));
             }
-            StreamStore container = Workbook.Document.rfv().Root.FindContainer(RecordTableEnumerator.b("", 14));
+            StreamStore container = Workbook.Document.rfv().Root().FindContainer(RecordTableEnumerator.b("", 14));
             if (container == null)
             {
                 container = new StreamStore(new Guid(RecordTableEnumerator.b("", 14)));
-                Workbook.Document.rfv().Root.AddContainer(RecordTableEnumerator.b("", 14), container);
+                Workbook.Document.rfv().Root().AddContainer(RecordTableEnumerator.b("", 14), container);
             }
             string streamName = ValueConverter2.IntegerToTrimmedString(SourceId);
-            MemoryStream stream = other.Workbook.Document.rfv().Root.FindContainer(RecordTableEnumerator.b("", 14)).FindStream(ValueConverter2.IntegerToTrimmedString(other.SourceId));
+            MemoryStream stream = other.Workbook.Document.rfv().Root().FindContainer(RecordTableEnumerator.b("", 14)).FindStream(ValueConverter2.IntegerToTrimmedString(other.SourceId));
             if (stream != null)
             {
                 container.Put(streamName, stream);

@@ -21,20 +21,20 @@ internal class RecordEnumerator
 	{
 		get
 		{
-			CompoundDocument2 storage = this.table.Sheets.GetStorage();
+			CompoundDocument2 storage = this.table.Sheets().GetStorage();
 			if (storage != null)
 			{
-				return storage.Root.ContainsKey(SharedStringsKey);
+				return storage.Root().ContainsKey(SharedStringsKey);
 			}
 
-			if (!this.table.Document.UsesStorage())
+			if (!this.table.Document().UsesStorage())
 			{
 				return false;
 			}
 
-			if (this.table.Sheets.GetStorage() != null)
+			if (this.table.Sheets().GetStorage() != null)
 			{
-				return this.table.Sheets.GetStorage().Root.Find(SharedStringsKey) != null;
+				return this.table.Sheets().GetStorage().Root().Find(SharedStringsKey) != null;
 			}
 
 			if (this.table.externalLinks == null)
@@ -58,7 +58,7 @@ internal class RecordEnumerator
 	{
 		get
 		{
-			this.table.Sheets.GetStorage();
+			this.table.Sheets().GetStorage();
 			return false;
 		}
 	}
@@ -69,24 +69,24 @@ internal class RecordEnumerator
 
 	internal void ResetRecords()
 	{
-		this.table.Document.SetUsesStorage(false);
+		this.table.Document().SetUsesStorage(false);
 
-		CompoundDocument2 storage = this.table.Sheets.GetStorage();
+		CompoundDocument2 storage = this.table.Sheets().GetStorage();
 
 		if (storage == null)
 		{
 			return;
 		}
 
-		storage.Root.Remove(SharedStringsKey);
-		storage.Root.Remove(SharedStringsKey);
-		this.table.Sheets.GetEmbeddedItems().Clear();
-		this.table.Sheets.SetHasStorage(false);
-		this.table.Document.SetModified(false);
+		storage.Root().Remove(SharedStringsKey);
+		storage.Root().Remove(SharedStringsKey);
+		this.table.Sheets().GetEmbeddedItems().Clear();
+		this.table.Sheets().SetHasStorage(false);
+		this.table.Document().SetModified(false);
 
-		for (int i = 0; i < this.table.Sheets.Count; i++)
+		for (int i = 0; i < this.table.Sheets().Count; i++)
 		{
-			Worksheet2 sheet = this.table.Sheets.GetWorksheet(i);
+			Worksheet2 sheet = this.table.Sheets().GetWorksheet(i);
 			sheet.Merges.Clear();
 		}
 	}

@@ -17,7 +17,7 @@ internal class RecordIndex2
     internal static RecordIndex2 BuildIndex(Workbook2 workbook)
     {
         RecordIndex2 abjb = new RecordIndex2();
-        ArrayList abja = workbook.Sheets.GetFonts();
+        ArrayList abja = workbook.Sheets().GetFonts();
         IEnumerator enumerator = abja.GetEnumerator();
         try
         {

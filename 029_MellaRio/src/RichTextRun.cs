@@ -133,8 +133,8 @@ internal class RichTextRun
 			{
 				if (formatting == null || !fontCreated)
 				{
-					formatting = new FontInfo2(workbook.Sheets, null, false);
-					formatting.CopyFrom(workbook.Sheets.rid());
+					formatting = new FontInfo2(workbook.Sheets(), null, false);
+					formatting.CopyFrom(workbook.Sheets().rid());
 				}
 				fontCreated = true;
 			}

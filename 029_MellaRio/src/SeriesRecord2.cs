@@ -35,7 +35,7 @@ internal class SeriesRecord2 : PacketBase
 		{
 			kind = (int)formula.Kind();
 		}
-		data[offset] = CellRecordWriter3.ToTypeCode((ValueKind10)kind);
+		data[offset] = CellRecordWriter3.ToTypeCode((MellaRio.ComparisonOperatorType)kind);
 		offset++;
 		data[offset] = (byte)FormulaRecordWriter.GetPtgCode(formula);
 		offset++;

@@ -7,7 +7,7 @@ internal partial class SheetReader3
     private bool ReadSheetData(XmlTextReader reader, RecordList records, bool lookupShared)
     {
         string typeName = null;
-        ValueKind10 valueKind = ValueKind10.Unspecified;
+        MellaRio.ComparisonOperatorType valueKind = MellaRio.ComparisonOperatorType.None;
         bool marked = false;
         string[] formulas = new string[2];
         int layoutIndex = -1;

@@ -9,7 +9,7 @@ internal partial class SheetReader3
     rangeValue.IsReadOnly = false;
     rangeValue.IsVisible = false;
     rangeValue.IsHidden = false;
-    rangeValue.Kind = ValueKind10.None;
+    rangeValue.Kind = MellaRio.ValidationComparisonOperator.Between;
     if (reader.HasAttributes)
     {
       while (reader.MoveToNextAttribute())

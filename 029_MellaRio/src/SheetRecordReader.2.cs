@@ -760,28 +760,28 @@ internal partial class SheetRecordReader
 				switch (data[2] & 240)
 				{
 				case 0:
-					value.Kind = ValueKind10.CellValue;
+					value.Kind = MellaRio.ValidationComparisonOperator.Between;
 					break;
 				case 16:
-					value.Kind = ValueKind10.DuplicateValues;
+					value.Kind = MellaRio.ValidationComparisonOperator.NotBetween;
 					break;
 				case 32:
-					value.Kind = ValueKind10.Expression;
+					value.Kind = MellaRio.ValidationComparisonOperator.Equal;
 					break;
 				case 48:
-					value.Kind = ValueKind10.AboveAverage;
+					value.Kind = MellaRio.ValidationComparisonOperator.NotEqual;
 					break;
 				case 64:
-					value.Kind = ValueKind10.ColorScale;
+					value.Kind = MellaRio.ValidationComparisonOperator.Greater;
 					break;
 				case 80:
-					value.Kind = ValueKind10.IconSet;
+					value.Kind = MellaRio.ValidationComparisonOperator.Less;
 					break;
 				case 96:
-					value.Kind = ValueKind10.DataBar;
+					value.Kind = MellaRio.ValidationComparisonOperator.GreaterOrEqual;
 					break;
 				case 112:
-					value.Kind = ValueKind10.TopBottom;
+					value.Kind = MellaRio.ValidationComparisonOperator.LessOrEqual;
 					break;
 				}
 				int offset = 4;

@@ -30,7 +30,7 @@ internal class SheetRecordReader3
     internal SheetRecordReader3(Workbook2 workbook, ViewOptions options)
     {
         _workbook = workbook;
-        _context = _workbook.Sheets;
+        _context = _workbook.Sheets();
         _context.rhq();
         _buffer = new byte[2];
         _options = options;
@@ -230,9 +230,9 @@ internal class SheetRecordReader3
                         Array.Copy(_data, 38, verifierHash, 0, 16);
                         try
                         {
-                            if (_workbook.Document.xjp() != null && _workbook.Document.xjp() != "")
+                            if (_workbook.Document().xjp() != null && _workbook.Document().xjp() != "")
                             {
-                                _cipher = new RecordCipher(_workbook.Document.xjp(), salt, verifier, verifierHash);
+                                _cipher = new RecordCipher(_workbook.Document().xjp(), salt, verifier, verifierHash);
                             }
                             else
                             {
@@ -242,7 +242,7 @@ internal class SheetRecordReader3
                         }
                         catch
                         {
-                            if (_workbook.Document.xjp() == null || _workbook.Document.xjp() == "")
+                            if (_workbook.Document().xjp() == null || _workbook.Document().xjp() == "")
                             {
                                 throw new CriteriaException(StatusCode.InvalidPassword, "");
                             }
@@ -702,9 +702,9 @@ internal class SheetRecordReader3
     {
         ReadRecordData(reader);
         byte flags = _data[8];
-        _context.rgl().Document.xjp((flags & 8) != 0);
-        _context.rgl().Document.xjr((flags & 16) != 0);
-        _context.rgl().Document.xio((flags & 32) != 0);
+        _context.rgl().Document().xjp((flags & 8) != 0);
+        _context.rgl().Document().xjr((flags & 16) != 0);
+        _context.rgl().Document().xio((flags & 32) != 0);
         _context.rfj(BitConverter.ToUInt16(_data, 10));
         _context.rgr(BitConverter.ToUInt16(_data, 12));
     }
@@ -1417,10 +1417,10 @@ internal class SheetRecordReader3
 
     internal void LoadStreamContent(CompoundDocument2 document)
     {
-        MemoryStream stream = document.Root.FindStream("");
+        MemoryStream stream = document.Root().FindStream("");
         if (stream == null)
         {
-            stream = document.Root.FindStream("");
+            stream = document.Root().FindStream("");
         }
         if (stream == null)
         {

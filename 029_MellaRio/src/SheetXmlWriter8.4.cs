@@ -88,7 +88,7 @@ internal partial class SheetXmlWriter8
         {
             a_3.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num), CellTokenMapper.DataTypeToName(a_0.Format));
         }
-        if (a_0.Kind != 0 && a_0.Kind != ValueKind10.None)
+        if (a_0.Kind != 0 && a_0.Kind != MellaRio.ValidationComparisonOperator.Between)
         {
             a_3.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num), CellTokenMapper.ValueKindToName(a_0.Kind));
         }

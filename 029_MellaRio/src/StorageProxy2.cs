@@ -21,13 +21,13 @@ internal class StorageProxy2
     {
         // The formula text is compiled relative to this cell's row and column, then turned into a
         // tree and evaluated without being stored on the cell.
-        byte[] array = workbook.Sheets.GetParser().Compile(formula, cell.Row, cell.Column, GridlineMode.None, OperandKind.Value, flag: true, flag2: false);
-        DocumentNode node = workbook.Sheets.GetParser().BuildTree(cell, array, 0);
+        byte[] array = workbook.Sheets().GetParser().Compile(formula, cell.Row, cell.Column, GridlineMode.None, OperandKind.Value, flag: true, flag2: false);
+        DocumentNode node = workbook.Sheets().GetParser().BuildTree(cell, array, 0);
         return ReadEntry(node, cell);
     }
     internal object Find(Cell cell)
     {
-        DocumentNode node = workbook.Sheets.GetParser().GetTree(cell);
+        DocumentNode node = workbook.Sheets().GetParser().GetTree(cell);
         if (node != null)
         {
             return ReadEntry(node, cell);
@@ -123,7 +123,7 @@ internal class StorageProxy2
                 {
                     continue;
                 }
-                DocumentNode node = workbook.Sheets.GetParser().GetTree(current);
+                DocumentNode node = workbook.Sheets().GetParser().GetTree(current);
                 if (node == null)
                 {
                     // Mode 2 marks a record with no formula tree; Mode 1 is set before evaluating,

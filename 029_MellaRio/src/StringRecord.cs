@@ -5,7 +5,7 @@ internal class StringRecord : PacketBase
 {
 	internal StringRecord(Workbook2 workbook)
 	{
-		string text = workbook.Sheets.riy();
+		string text = workbook.Sheets().riy();
 		if (text == null)
 		{
 			text = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 8);
@@ -14,11 +14,11 @@ internal class StringRecord : PacketBase
 		Tag = 91;
 		Size = (short)(7 + bytes.Length);
 		data = new byte[Size];
-		if (workbook.Document.xkb())
+		if (workbook.Document().xkb())
 		{
 			data[0] = 1;
 		}
-		Array.Copy(BitConverter.GetBytes(workbook.Document.xkc()), 0, data, 2, 2);
+		Array.Copy(BitConverter.GetBytes(workbook.Document().xkc()), 0, data, 2, 2);
 		data[4] = (byte)bytes.Length;
 		Array.Copy(bytes, 0, data, 7, bytes.Length);
 	}

@@ -33,16 +33,20 @@ internal partial class Workbook2
 
     internal string MapName(string name)
     {
-        string mapped = (string)Document.NameMap[name];
+        string mapped = (string)Document().NameMap()[name];
         if (mapped == null)
             return name;
         return mapped;
     }
 
-    public WorkbookOptions2 Document
+    public WorkbookOptions2 Document()
     {
-        get { return options; }
-        set { options = value; }
+        return options;
+    }
+
+    public void Document(WorkbookOptions2 value)
+    {
+        options = value;
     }
 
     public MellaRio.Core.Converter.Exporting.EMF.ConverterSetting ExportSettings
@@ -148,15 +152,15 @@ internal partial class Workbook2
 
     internal void WriteCells()
     {
-        if (Document.AutoRecalc)
+        if (Document().AutoRecalc())
             return;
-        if (Document.IsDisposed)
+        if (Document().IsDisposed)
             return;
         if (PendingState != ChangeState.Pending)
             return;
-        for (int i = 0; i < Sheets.Count; i++)
+        for (int i = 0; i < Sheets().Count; i++)
         {
-            Allocator allocator = Sheets.GetSheet(i).Context;
+            Allocator allocator = Sheets().GetSheet(i).Context;
             IEnumerator rows = allocator.GetRowEnumerator();
             while (rows.MoveNext())
             {
@@ -166,24 +170,24 @@ internal partial class Workbook2
                 {
                     Cell cell = (Cell)cells.Current;
                     if (cell.IsRecord && cell.GetRecord().Content == null)
-                        Sheets.GetFormulaCodec().WriteFormulaToCell(cell, cell.GetRecord().Name, (byte)0, false);
+                        Sheets().GetFormulaCodec().WriteFormulaToCell(cell, cell.GetRecord().Name, (byte)0, false);
                 }
             }
         }
-        Document.IsDisposed = true;
+        Document().IsDisposed = true;
     }
 
     private void LoadFromFile(string fileName, LoadOptions loadOptions)
     {
         options = new WorkbookOptions2(this, loadOptions.Kind);
         sheets = new WorkbookContext(this);
-        Document.IsCalculated = loadOptions.IsCalculated;
-        Document.AutoRecalc = loadOptions.AutoRecalc;
-        Document.IsPrepared = loadOptions.IsPrepared;
+        Document().IsCalculated(loadOptions.IsCalculated);
+        Document().AutoRecalc(loadOptions.AutoRecalc);
+        Document().IsPrepared(loadOptions.IsPrepared);
         if (loadOptions.UseCulture)
-            Document.Culture = loadOptions.Culture;
+            Document().Culture(loadOptions.Culture);
         if (loadOptions.UseGridSetting)
-            Document.ShowGrid = loadOptions.ShowGrid;
+            Document().ShowGrid(loadOptions.ShowGrid);
         options.IsClosing = loadOptions.IsClosing;
         options.IsOpen = loadOptions.IsOpen;
         encryption = loadOptions.Encryption;
@@ -225,7 +229,7 @@ internal partial class Workbook2
                 else
                 {
                     CompoundDocument2 document = new CompoundDocument2(stream);
-                    if (document.Root.FindStream(RecordTableEnumerator.b("", 11)) != null)
+                    if (document.Root().FindStream(RecordTableEnumerator.b("", 11)) != null)
                     {
                         Stream decrypted = DecryptPackage(document);
                         FileFormat2 format = FileFormat2.Xlsx;
@@ -258,8 +262,8 @@ internal partial class Workbook2
                     }
                     else
                     {
-                        if (document.Root.FindStream(RecordTableEnumerator.b("", 11)) == null
-                            && document.Root.FindStream(RecordTableEnumerator.b("", 11)) != null)
+                        if (document.Root().FindStream(RecordTableEnumerator.b("", 11)) == null
+                            && document.Root().FindStream(RecordTableEnumerator.b("", 11)) != null)
                             throw new CriteriaException(StatusCode.UnsupportedFormat, RecordTableEnumerator.b("", 11));
                         ResetForSession(Session.Excel97, true);
                         if (loadOptions.UseFastReader)
@@ -270,13 +274,13 @@ internal partial class Workbook2
                         else if (loadOptions.CompoundOnly)
                         {
                             RemoveUnknownStreams(document);
-                            Sheets.AttachDocument(document);
+                            Sheets().AttachDocument(document);
                         }
                         else
                         {
                             RecordParser4 parser = new RecordParser4(this);
                             parser.ReadDocument(document);
-                            Sheets.AttachDocument(document);
+                            Sheets().AttachDocument(document);
                         }
                     }
                 }
@@ -297,14 +301,14 @@ internal partial class Workbook2
             options = new WorkbookOptions2(this, loadOptions.Kind);
             sheets = new WorkbookContext(this);
         }
-        Document.IsCalculated = loadOptions.IsCalculated;
-        Document.AutoRecalc = loadOptions.AutoRecalc;
-        Document.IsPrepared = loadOptions.IsPrepared;
-        Document.ActiveFormat = loadOptions.Kind;
+        Document().IsCalculated(loadOptions.IsCalculated);
+        Document().AutoRecalc(loadOptions.AutoRecalc);
+        Document().IsPrepared(loadOptions.IsPrepared);
+        Document().ActiveFormat(loadOptions.Kind);
         if (loadOptions.UseCulture)
-            Document.Culture = loadOptions.Culture;
+            Document().Culture(loadOptions.Culture);
         if (loadOptions.UseGridSetting)
-            Document.ShowGrid = loadOptions.ShowGrid;
+            Document().ShowGrid(loadOptions.ShowGrid);
         options.IsClosing = loadOptions.IsClosing;
         options.IsOpen = loadOptions.IsOpen;
         encryption = loadOptions.Encryption;
@@ -371,7 +375,7 @@ internal partial class Workbook2
                 else if (loadOptions.Format == FileFormat2.Excel97)
                 {
                     CompoundDocument2 document = new CompoundDocument2(stream);
-                    if (document.Root.FindStream(RecordTableEnumerator.b("", 2)) != null)
+                    if (document.Root().FindStream(RecordTableEnumerator.b("", 2)) != null)
                     {
                         Stream decrypted = DecryptPackage(document);
                         FileFormat2 format = FileFormat2.Xlsx;
@@ -409,12 +413,12 @@ internal partial class Workbook2
                     if (loadOptions.CompoundOnly)
                     {
                         RemoveUnknownStreams(document);
-                        Sheets.AttachDocument(document);
+                        Sheets().AttachDocument(document);
                         return;
                     }
                     RecordParser4 parser = new RecordParser4(this);
                     parser.ReadDocument(document);
-                    Sheets.AttachDocument(document);
+                    Sheets().AttachDocument(document);
                     return;
                 }
             }
@@ -473,12 +477,12 @@ internal partial class Workbook2
                 {
                     CompoundDocument2 document = new CompoundDocument2(stream);
                     RemoveUnknownStreams(document);
-                    Sheets.AttachDocument(document);
+                    Sheets().AttachDocument(document);
                     return;
                 }
                 RecordParser4 parser = new RecordParser4(this);
                 CompoundDocument2 parsed = parser.ReadStream(stream);
-                Sheets.AttachDocument(parsed);
+                Sheets().AttachDocument(parsed);
                 return;
             }
         }
@@ -487,7 +491,7 @@ internal partial class Workbook2
     private void RemoveUnknownStreams(CompoundDocument2 document)
     {
         ArrayList unknown = new ArrayList();
-        foreach (string key in document.Root.Keys)
+        foreach (string key in document.Root().Keys)
         {
             if (key != null)
             {
@@ -499,7 +503,7 @@ internal partial class Workbook2
             unknown.Add(key);
         }
         for (int i = 0; i < unknown.Count; i++)
-            document.Root.Remove(unknown[i]);
+            document.Root().Remove(unknown[i]);
     }
 
     public void Save(Stream stream, BuiltinFormat format)
@@ -522,9 +526,9 @@ internal partial class Workbook2
         saveOptions = config;
         if (config.IsFixed)
         {
-            for (int i = 0; i < Sheets.Count; i++)
+            for (int i = 0; i < Sheets().Count; i++)
             {
-                Worksheet2 sheet = Sheets.GetSheet(i);
+                Worksheet2 sheet = Sheets().GetSheet(i);
                 for (int j = 0; j < sheet.Children.Count; j++)
                     sheet.Children.GetShape(j).UpdateLayout();
             }
@@ -545,22 +549,22 @@ internal partial class Workbook2
             case BuiltinFormat.Xlsm:
             case BuiltinFormat.Xltx:
             case BuiltinFormat.Xltm:
-                if (Document.ActiveSheetName == null || Document.ActiveSheetName == "")
+                if (Document().ActiveSheetName() == null || Document().ActiveSheetName() == "")
                 {
-                    if (Document.CanSave && Sheets.GetProtectedCount() != 0)
-                        Document.ActiveSheetName = RecordTableEnumerator.b("", 12);
+                    if (Document().CanSave() && Sheets().GetProtectedCount() != 0)
+                        Document().ActiveSheetName(RecordTableEnumerator.b("", 12));
                 }
-                if (Document.ActiveSheetName != null && Document.ActiveSheetName != "")
+                if (Document().ActiveSheetName() != null && Document().ActiveSheetName() != "")
                 {
                     MemoryStream content = new MemoryStream();
                     WorkbookExporter.Export(this, content, session, config);
                     content.Seek(0L, SeekOrigin.Begin);
-                    EncryptedContainer container = new EncryptedContainer(Document.ActiveSheetName, blockSize);
+                    EncryptedContainer container = new EncryptedContainer(Document().ActiveSheetName(), blockSize);
                     MemoryStream header = container.BuildHeader();
                     content = container.Decrypt(content);
                     CompoundDocument2 document = new CompoundDocument2(WorkbookContext.StorageVersion);
-                    document.Root.SetStream(RecordTableEnumerator.b("", 12), header);
-                    document.Root.SetStream(RecordTableEnumerator.b("", 12), content);
+                    document.Root().SetStream(RecordTableEnumerator.b("", 12), header);
+                    document.Root().SetStream(RecordTableEnumerator.b("", 12), content);
                     document.Save(stream);
                 }
                 else
@@ -588,23 +592,23 @@ internal partial class Workbook2
                 return;
             }
             case BuiltinFormat.Xlsb:
-                if (Document.ActiveSheetName == null || Document.ActiveSheetName == "")
+                if (Document().ActiveSheetName() == null || Document().ActiveSheetName() == "")
                 {
-                    if (Document.CanSave && Sheets.GetProtectedCount() != 0)
-                        Document.ActiveSheetName = RecordTableEnumerator.b("", 12);
+                    if (Document().CanSave() && Sheets().GetProtectedCount() != 0)
+                        Document().ActiveSheetName(RecordTableEnumerator.b("", 12));
                 }
-                if (Document.ActiveSheetName != null && Document.ActiveSheetName != "")
+                if (Document().ActiveSheetName() != null && Document().ActiveSheetName() != "")
                 {
                     MemoryStream content = new MemoryStream();
                     SpreadsheetPackageWriter packageWriter = new SpreadsheetPackageWriter(this, UsesCompoundStorage);
                     packageWriter.SaveToStream(content);
                     content.Seek(0L, SeekOrigin.Begin);
-                    EncryptedContainer container = new EncryptedContainer(Document.ActiveSheetName, blockSize);
+                    EncryptedContainer container = new EncryptedContainer(Document().ActiveSheetName(), blockSize);
                     MemoryStream header = container.BuildHeader();
                     content = container.Decrypt(content);
                     CompoundDocument2 document = new CompoundDocument2(WorkbookContext.StorageVersion);
-                    document.Root.SetStream(RecordTableEnumerator.b("", 12), header);
-                    document.Root.SetStream(RecordTableEnumerator.b("", 12), content);
+                    document.Root().SetStream(RecordTableEnumerator.b("", 12), header);
+                    document.Root().SetStream(RecordTableEnumerator.b("", 12), content);
                     document.Save(stream);
                 }
                 else
@@ -640,9 +644,9 @@ internal partial class Workbook2
         }
     }
 
-    public WorkbookContext Sheets
+    public WorkbookContext Sheets()
     {
-        get { return sheets; }
+        return sheets;
     }
 
     internal PageList SharedStrings
@@ -861,7 +865,7 @@ internal partial class Workbook2
         get
         {
             if (sheets.GetCompoundDocument() != null
-                && sheets.GetCompoundDocument().Root.Contains((object)RecordTableEnumerator.b("", 4))
+                && sheets.GetCompoundDocument().Root().Contains((object)RecordTableEnumerator.b("", 4))
                 && sheets.HasProject()
                 && !sheets.IsProjectRemoved())
                 return true;
@@ -878,7 +882,7 @@ internal partial class Workbook2
         get
         {
             if (sheets.GetCompoundDocument() != null
-                && sheets.GetCompoundDocument().Root.Contains((object)RecordTableEnumerator.b("", 18)))
+                && sheets.GetCompoundDocument().Root().Contains((object)RecordTableEnumerator.b("", 18)))
                 return true;
             if (contentIndex == null)
                 return false;
@@ -894,9 +898,9 @@ internal partial class Workbook2
         {
             if (contentIndex != null)
                 return contentIndex.IsUpdating;
-            if (Sheets.GetCompoundDocument() == null)
+            if (Sheets().GetCompoundDocument() == null)
                 return false;
-            return Sheets.GetCompoundDocument().Root.ContainsKey((object)RecordTableEnumerator.b("", 6));
+            return Sheets().GetCompoundDocument().Root().ContainsKey((object)RecordTableEnumerator.b("", 6));
         }
     }
 
@@ -993,9 +997,9 @@ internal partial class Workbook2
 
     public bool HasCustomStyles()
     {
-        for (int i = 0; i < Sheets.GetHyperlinks().Count; i++)
+        for (int i = 0; i < Sheets().GetHyperlinks().Count; i++)
         {
-            Hyperlink3 link = Sheets.GetHyperlinks().GetItem(i);
+            Hyperlink3 link = Sheets().GetHyperlinks().GetItem(i);
             RecordKind2 kind = link.Kind;
             if (kind == RecordKind2.External)
                 return true;
@@ -1008,9 +1012,9 @@ internal partial class Workbook2
         if (!HasCustomStyles())
             return;
         CommitChanges();
-        for (int i = 0; i < Sheets.GetHyperlinks().Count; i++)
+        for (int i = 0; i < Sheets().GetHyperlinks().Count; i++)
         {
-            Hyperlink3 link = Sheets.GetHyperlinks().GetItem(i);
+            Hyperlink3 link = Sheets().GetHyperlinks().GetItem(i);
             RecordKind2 kind = link.Kind;
             if (kind != RecordKind2.External)
                 continue;
@@ -1042,52 +1046,52 @@ internal partial class Workbook2
                 details.Clear();
             if (link.SubAddresses == null)
             {
-                link.SubAddresses = new string[source.Sheets.Count];
-                for (int j = 0; j < source.Sheets.Count; j++)
-                    link.SubAddresses[j] = source.Sheets.GetSheet(j).SheetName;
+                link.SubAddresses = new string[source.Sheets().Count];
+                for (int j = 0; j < source.Sheets().Count; j++)
+                    link.SubAddresses[j] = source.Sheets().GetSheet(j).SheetName;
                 for (int j = 0; j < link.Entries.Count; j++)
                 {
                     CellRecord3 entry = (CellRecord3)link.Entries[j];
                     string name = entry.Text;
                     if (entry.ShortIndex != 0)
-                        name = source.Sheets.GetSheet(entry.ShortIndex - 1).SheetName + RecordTableEnumerator.b("", 15) + name;
-                    CellRecord match = source.Sheets.GetNamedRanges().FindByName(name);
+                        name = source.Sheets().GetSheet(entry.ShortIndex - 1).SheetName + RecordTableEnumerator.b("", 15) + name;
+                    CellRecord match = source.Sheets().GetNamedRanges().FindByName(name);
                     if (match != null && match.Formula != null)
-                        entry.SetFormula(Sheets, match.Formula);
+                        entry.SetFormula(Sheets(), match.Formula);
                     if (entry.Data != null)
-                        SerializerDispatch.WriteValue(entry.Data, -1, -1, source.Sheets, source.Sheets, 0, link, true, this);
+                        SerializerDispatch.WriteValue(entry.Data, -1, -1, source.Sheets(), source.Sheets(), 0, link, true, this);
                 }
                 continue;
             }
             string[] oldNames = link.SubAddresses;
-            link.SubAddresses = new string[source.Sheets.Count];
-            for (int j = 0; j < source.Sheets.Count; j++)
-                link.SubAddresses[j] = source.Sheets.GetSheet(j).SheetName;
+            link.SubAddresses = new string[source.Sheets().Count];
+            for (int j = 0; j < source.Sheets().Count; j++)
+                link.SubAddresses[j] = source.Sheets().GetSheet(j).SheetName;
             Hashtable sheetMap = new Hashtable();
             for (int j = 0; j < oldNames.Length; j++)
             {
                 string oldName = oldNames[j].ToUpper();
-                for (int k = 0; k < source.Sheets.Count; k++)
+                for (int k = 0; k < source.Sheets().Count; k++)
                 {
-                    if (source.Sheets.GetSheet(k).SheetName.ToUpper() == oldName)
+                    if (source.Sheets().GetSheet(k).SheetName.ToUpper() == oldName)
                     {
                         sheetMap.Add((object)j, (object)k);
                         break;
                     }
                 }
             }
-            Sheets.GetExternalReferences().RemapSheets(i, sheetMap);
+            Sheets().GetExternalReferences().RemapSheets(i, sheetMap);
             for (int j = 0; j < link.Entries.Count; j++)
             {
                 CellRecord3 entry = (CellRecord3)link.Entries[j];
                 string name = entry.Text;
                 if (entry.ShortIndex != 0)
-                    name = source.Sheets.GetSheet(entry.ShortIndex - 1).SheetName + RecordTableEnumerator.b("", 15) + name;
-                CellRecord match = source.Sheets.GetNamedRanges().FindByName(name);
+                    name = source.Sheets().GetSheet(entry.ShortIndex - 1).SheetName + RecordTableEnumerator.b("", 15) + name;
+                CellRecord match = source.Sheets().GetNamedRanges().FindByName(name);
                 if (match != null && match.Formula != null)
-                    entry.SetFormula(Sheets, match.Formula);
+                    entry.SetFormula(Sheets(), match.Formula);
                 if (entry.Data != null)
-                    SerializerDispatch.WriteValue(entry.Data, -1, -1, source.Sheets, source.Sheets, 0, link, true, this);
+                    SerializerDispatch.WriteValue(entry.Data, -1, -1, source.Sheets(), source.Sheets(), 0, link, true, this);
             }
             for (int j = 0; j < sheets.Count; j++)
             {
@@ -1101,9 +1105,9 @@ internal partial class Workbook2
                         if (!cell.IsRecord)
                             continue;
                         Entry2 record = cell.GetRecord();
-                        SerializerDispatch.WriteValue(record.Content, -1, -1, sheets, source.Sheets, i, link, false, this);
+                        SerializerDispatch.WriteValue(record.Content, -1, -1, sheets, source.Sheets(), i, link, false, this);
                         if (record.Handle != null)
-                            SerializerDispatch.WriteValue(record.Handle.GetData(), -1, -1, sheets, source.Sheets, i, link, false, this);
+                            SerializerDispatch.WriteValue(record.Handle.GetData(), -1, -1, sheets, source.Sheets(), i, link, false, this);
                     }
                 }
                 ShapeCollection2 shapes = sheets.GetSheet(j).Children;
@@ -1120,7 +1124,7 @@ internal partial class Workbook2
                             continue;
                         if (!SerializerDispatch.IsValid(data, -1, -1, sheets))
                             continue;
-                        SerializerDispatch.WriteValue(data, -1, -1, sheets, source.Sheets, i, link, false, this);
+                        SerializerDispatch.WriteValue(data, -1, -1, sheets, source.Sheets(), i, link, false, this);
                     }
                 }
             }
@@ -1128,19 +1132,19 @@ internal partial class Workbook2
             {
                 CellRecord name = sheets.GetNamedRanges().GetItem(j);
                 if (name.Data != null)
-                    SerializerDispatch.WriteValue(name.Data, -1, -1, sheets, source.Sheets, i, link, false, this);
+                    SerializerDispatch.WriteValue(name.Data, -1, -1, sheets, source.Sheets(), i, link, false, this);
             }
         }
     }
 
     internal PropertyRegistry Styles
     {
-        get { return Sheets.GetStyles(); }
+        get { return Sheets().GetStyles(); }
     }
 
     internal DefinedNameCollection2 Themes
     {
-        get { return Sheets.GetThemes(); }
+        get { return Sheets().GetThemes(); }
     }
 
     internal Session LoadStage
@@ -1429,17 +1433,17 @@ internal partial class Workbook2
         Stream result;
         try
         {
-            string password = Document.ActiveSheetName;
+            string password = Document().ActiveSheetName();
             if (password == null || password == "")
                 password = RecordTableEnumerator.b("", 19);
             EncryptedContainer container = new EncryptedContainer(password, salt, verifier, verifierHash, "", providerKind, 0u, keyBits, headerFlags);
             if (!container.VerifyPassword())
                 throw new CriteriaException(StatusCode.InvalidPassword, RecordTableEnumerator.b("", 19));
-            result = container.Encrypt(document.Root.FindStream(RecordTableEnumerator.b("", 19)));
+            result = container.Encrypt(document.Root().FindStream(RecordTableEnumerator.b("", 19)));
         }
         catch
         {
-            if (Document.ActiveSheetName == null || Document.ActiveSheetName == "")
+            if (Document().ActiveSheetName() == null || Document().ActiveSheetName() == "")
                 throw new CriteriaException(StatusCode.InvalidPassword, RecordTableEnumerator.b("", 19));
             throw new CriteriaException(StatusCode.InvalidPassword, RecordTableEnumerator.b("", 19));
         }
@@ -1448,7 +1452,7 @@ internal partial class Workbook2
 
     private Stream DecryptPackage(CompoundDocument2 document)
     {
-        MemoryStream infoStream = document.Root.FindStream(RecordTableEnumerator.b("", 5));
+        MemoryStream infoStream = document.Root().FindStream(RecordTableEnumerator.b("", 5));
         byte[] info = new byte[(int)infoStream.Length];
         infoStream.Read(info, 0, info.Length);
         if (info.Length < 4)
@@ -1456,8 +1460,8 @@ internal partial class Workbook2
         if (info[0] != 4 || info[2] != 4)
             return DecryptStandard(document, info);
         string password = RecordTableEnumerator.b("", 5);
-        if (Document.ActiveSheetName != null && Document.ActiveSheetName != "")
-            password = Document.ActiveSheetName;
+        if (Document().ActiveSheetName() != null && Document().ActiveSheetName() != "")
+            password = Document().ActiveSheetName();
         EncryptedPackageReader reader = new EncryptedPackageReader(document, info, Encoding.Unicode.GetBytes(password));
         if (!reader.VerifyKey())
             throw new CriteriaException(StatusCode.InvalidPassword, RecordTableEnumerator.b("", 5));
@@ -1499,14 +1503,14 @@ internal partial class Workbook2
         string header = EnumTextConverter2.BuildRecordHeader(xml, list);
         list.Items.Add((object)header);
         ConditionalFormatInfo info = new ConditionalFormatInfo();
-        info.Priority = Sheets.GetConditionalFormats().Count + 1;
-        Sheets.GetConditionalFormats().Priorities.Add((object)EnumTextConverter2.WrapValue(Sheets.GetConditionalFormats().Count + 1));
-        Sheets.GetConditionalFormats().Name = "";
-        info.Suffix = string.Concat(RecordTableEnumerator.b("", 8), Sheets.GetConditionalFormats().Count + 1);
+        info.Priority = Sheets().GetConditionalFormats().Count + 1;
+        Sheets().GetConditionalFormats().Priorities.Add((object)EnumTextConverter2.WrapValue(Sheets().GetConditionalFormats().Count + 1));
+        Sheets().GetConditionalFormats().Name = "";
+        info.Suffix = string.Concat(RecordTableEnumerator.b("", 8), Sheets().GetConditionalFormats().Count + 1);
         info.style = new TextContainer();
         info.style.IsEnabled = true;
-        Sheets.GetConditionalFormats().Add(info);
-        Worksheet2 sheet = Sheets.FindSheet(sheetName);
+        Sheets().GetConditionalFormats().Add(info);
+        Worksheet2 sheet = Sheets().FindSheet(sheetName);
         SheetRegion region = new SheetRegion(sheet.GetRegions());
         region.SetDisplayName(RecordTableEnumerator.b("", 8));
         sheet.GetRegions().Add(region);

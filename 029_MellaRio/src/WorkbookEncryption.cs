@@ -30,7 +30,7 @@ internal class WorkbookEncryption
 		if (encryptionHeader == null && encryptionType != (ChannelKind)24)
 		{
 			encryptionHeader = new Picture2();
-			encryptionHeader.LoadFromBytes(TrackCodec.GetFormatBytes(encryptionType), workbook.Sheets.rii());
+			encryptionHeader.LoadFromBytes(TrackCodec.GetFormatBytes(encryptionType), workbook.Sheets().rii());
 		}
 		return encryptionHeader;
 	}
@@ -156,7 +156,7 @@ internal class WorkbookEncryption
 
 	public void LoadEncryptionHeader(byte[] data)
 	{
-		encryptionHeader = new Picture2(data, workbook.Sheets.rii());
+		encryptionHeader = new Picture2(data, workbook.Sheets().rii());
 		byte[] array = encryptionHeader.GetData();
 		if (array != null)
 		{

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Globalization;
 using System.Text;
 
-internal class WorkbookOptions2
+internal partial class WorkbookOptions2
 {
 	private Workbook2 workbook;
 

@@ -91,11 +91,9 @@ internal partial class LayoutBlock : IDisposable
         set { isPlaced = value; }
     }
 
-    internal Field SourceField
-    {
-        get { return sourceField; }
-        set { sourceField = value; }
-    }
+    internal Field SourceField() { return sourceField; }
+
+    internal void SourceField(Field value) { sourceField = value; }
 
     internal int Ordinal
     {
@@ -113,17 +111,13 @@ internal partial class LayoutBlock : IDisposable
         get { return context; }
     }
 
-    internal float PreferredWidth
-    {
-        get { return preferredWidth; }
-        set { preferredWidth = value; }
-    }
+    internal float PreferredWidth() { return preferredWidth; }
 
-    internal float LeftEdge
-    {
-        get { return leftEdge; }
-        set { leftEdge = value; }
-    }
+    internal void PreferredWidth(float value) { preferredWidth = value; }
+
+    internal float LeftEdge() { return leftEdge; }
+
+    internal void LeftEdge(float value) { leftEdge = value; }
 
     internal float RightEdge
     {
@@ -149,11 +143,9 @@ internal partial class LayoutBlock : IDisposable
         set { height = value; }
     }
 
-    internal float TopEdge
-    {
-        get { return topEdge; }
-        set { topEdge = value; }
-    }
+    internal float TopEdge() { return topEdge; }
+
+    internal void TopEdge(float value) { topEdge = value; }
 
     internal float TrailingSpace
     {
@@ -161,11 +153,9 @@ internal partial class LayoutBlock : IDisposable
         set { trailingSpace = value; }
     }
 
-    internal float Ascent
-    {
-        get { return ascent; }
-        set { ascent = value; }
-    }
+    internal float Ascent() { return ascent; }
+
+    internal void Ascent(float value) { ascent = value; }
 
     internal float Descent
     {
@@ -173,11 +163,9 @@ internal partial class LayoutBlock : IDisposable
         set { descent = value; }
     }
 
-    internal float Leading
-    {
-        get { return leading; }
-        set { leading = value; }
-    }
+    internal float Leading() { return leading; }
+
+    internal void Leading(float value) { leading = value; }
 
     internal bool IsFirstOnLine
     {
@@ -215,11 +203,9 @@ internal partial class LayoutBlock : IDisposable
         set { isSplit = value; }
     }
 
-    internal bool IsContinued
-    {
-        get { return isContinued; }
-        set { isContinued = value; }
-    }
+    internal bool IsContinued() { return isContinued; }
+
+    internal void IsContinued(bool value) { isContinued = value; }
 
     internal bool IsAnchored
     {
@@ -297,17 +283,14 @@ internal partial class LayoutBlock : IDisposable
         set { isWhitespace = value; }
     }
 
-    internal List<RectangleF> Segments
+    internal List<RectangleF> Segments()
     {
-        get
+        // Created on first access, so callers always get a list, never null.
+        if (segments == null)
         {
-            // Created on first access, so callers always get a list, never null.
-            if (segments == null)
-            {
-                segments = new List<RectangleF>();
-            }
-            return segments;
+            segments = new List<RectangleF>();
         }
+        return segments;
     }
 
     public RectangleF Bounds() { return bounds; }
@@ -351,52 +334,44 @@ internal partial class LayoutBlock : IDisposable
         return children;
     }
 
-    public LayoutBlock PreviousSibling
+    public LayoutBlock PreviousSibling()
     {
-        get
+        if (Parent() == null)
         {
-            if (Parent() == null)
-            {
-                return null;
-            }
-            // If this block is not in its parent's list, IndexOf gives -1 and the range check
-            // below returns null.
-            int index = Parent().Children().IndexOf(this);
-            int count = Parent().Children().Count;
-            // The first child (index 0) has no previous sibling.
-            if (index < 1 || index > count - 1)
-            {
-                return null;
-            }
-            return Parent().Children().GetItem(index - 1);
+            return null;
         }
+        // If this block is not in its parent's list, IndexOf gives -1 and the range check
+        // below returns null.
+        int index = Parent().Children().IndexOf(this);
+        int count = Parent().Children().Count;
+        // The first child (index 0) has no previous sibling.
+        if (index < 1 || index > count - 1)
+        {
+            return null;
+        }
+        return Parent().Children().GetItem(index - 1);
     }
 
-    public LayoutBlock NextSibling
+    public LayoutBlock NextSibling()
     {
-        get
+        if (Parent() == null)
         {
-            if (Parent() == null)
-            {
-                return null;
-            }
-            int index = Parent().Children().IndexOf(this);
-            int count = Parent().Children().Count;
-            // The last child (index count - 1) has no next sibling. An index of -1 also lands
-            // here.
-            if (index < 0 || index > count - 2)
-            {
-                return null;
-            }
-            return Parent().Children().GetItem(index + 1);
+            return null;
         }
+        int index = Parent().Children().IndexOf(this);
+        int count = Parent().Children().Count;
+        // The last child (index count - 1) has no next sibling. An index of -1 also lands
+        // here.
+        if (index < 0 || index > count - 2)
+        {
+            return null;
+        }
+        return Parent().Children().GetItem(index + 1);
     }
 
-    internal int Depth
-    {
-        get { return depth; }
-        set { depth = value; }
-    }
+    internal int Depth() { return depth; }
+
+    internal void Depth(int value) { depth = value; }
 
     internal bool IsInline
     {

@@ -4,6 +4,14 @@ using System.Drawing;
 
 internal partial class SubdocumentWriters : DocumentWriterBase
 {
+	// The document being built; set first by ConvertDocument.
+	private WelriTec.Document mzz;
+
+	private void nae(WelriTec.Document document)
+	{
+		this.mzz = document;
+	}
+
 	public void ConvertDocument(DocumentContext context, WelriTec.Document document)
 	{
 		ListNameRegistry.mze().mzg().Clear();
@@ -376,81 +384,81 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 
 	private void WriteBuiltInProperties(DocumentContext context)
 	{
-		this.mzz.arw.ParagraphCount = context.__n6f4b6612125fb3a0daecd279().ParagraphCount;
+		this.mzz.BuiltinDocumentProperties.ParagraphCount = context.__n6f4b6612125fb3a0daecd279().ParagraphCount;
 		if (context.__n6f4b6612125fb3a0daecd279().ApplicationName != null)
 		{
-			this.mzz.arw.ApplicationName = context.__n6f4b6612125fb3a0daecd279().ApplicationName.ToString();
+			this.mzz.BuiltinDocumentProperties.ApplicationName = context.__n6f4b6612125fb3a0daecd279().ApplicationName.ToString();
 		}
 		if (context.__n6f4b6612125fb3a0daecd279().Author != null)
 		{
-			this.mzz.arw.Author = context.__n6f4b6612125fb3a0daecd279().Author.ToString();
+			this.mzz.BuiltinDocumentProperties.Author = context.__n6f4b6612125fb3a0daecd279().Author.ToString();
 		}
 		if (context.__n6f4b6612125fb3a0daecd279().LastAuthor != null)
 		{
-			this.mzz.arw.LastAuthor = context.__n6f4b6612125fb3a0daecd279().LastAuthor.ToString();
+			this.mzz.BuiltinDocumentProperties.LastAuthor = context.__n6f4b6612125fb3a0daecd279().LastAuthor.ToString();
 		}
 		if (context.__n6f4b6612125fb3a0daecd279().Category != null)
 		{
-			this.mzz.arw.Category = context.__n6f4b6612125fb3a0daecd279().Category.ToString();
+			this.mzz.BuiltinDocumentProperties.Category = context.__n6f4b6612125fb3a0daecd279().Category.ToString();
 		}
 		if (context.__n6f4b6612125fb3a0daecd279().Comments != null)
 		{
-			this.mzz.arw.Comments = context.__n6f4b6612125fb3a0daecd279().Comments.ToString();
+			this.mzz.BuiltinDocumentProperties.Comments = context.__n6f4b6612125fb3a0daecd279().Comments.ToString();
 		}
 		if (context.__n6f4b6612125fb3a0daecd279().Keywords != null)
 		{
-			this.mzz.arw.Keywords = context.__n6f4b6612125fb3a0daecd279().Keywords.ToString();
+			this.mzz.BuiltinDocumentProperties.Keywords = context.__n6f4b6612125fb3a0daecd279().Keywords.ToString();
 		}
 		if (context.__n6f4b6612125fb3a0daecd279().Title != null)
 		{
-			this.mzz.arw.Title = context.__n6f4b6612125fb3a0daecd279().Title.ToString();
+			this.mzz.BuiltinDocumentProperties.Title = context.__n6f4b6612125fb3a0daecd279().Title.ToString();
 		}
 		if (context.__n6f4b6612125fb3a0daecd279().Subject != null)
 		{
-			this.mzz.arw.Subject = context.__n6f4b6612125fb3a0daecd279().Subject.ToString();
+			this.mzz.BuiltinDocumentProperties.Subject = context.__n6f4b6612125fb3a0daecd279().Subject.ToString();
 		}
 		if (context.__n6f4b6612125fb3a0daecd279().Template != null)
 		{
-			this.mzz.arw.Template = context.__n6f4b6612125fb3a0daecd279().Template.ToString();
+			this.mzz.BuiltinDocumentProperties.Template = context.__n6f4b6612125fb3a0daecd279().Template.ToString();
 		}
 		if (context.__n6f4b6612125fb3a0daecd279().Company != null)
 		{
-			this.mzz.arw.Company = context.__n6f4b6612125fb3a0daecd279().Company.ToString();
+			this.mzz.BuiltinDocumentProperties.Company = context.__n6f4b6612125fb3a0daecd279().Company.ToString();
 		}
 		if (context.__n6f4b6612125fb3a0daecd279().Manager != null)
 		{
-			this.mzz.arw.Manager = context.__n6f4b6612125fb3a0daecd279().Manager.ToString();
+			this.mzz.BuiltinDocumentProperties.Manager = context.__n6f4b6612125fb3a0daecd279().Manager.ToString();
 		}
 		if (context.__n6f4b6612125fb3a0daecd279().RevisionNumber != null)
 		{
-			this.mzz.arw.RevisionNumber = context.__n6f4b6612125fb3a0daecd279().RevisionNumber.ToString();
+			this.mzz.BuiltinDocumentProperties.RevisionNumber = context.__n6f4b6612125fb3a0daecd279().RevisionNumber.ToString();
 		}
 		if (context.__n6f4b6612125fb3a0daecd279().Thumbnail != null)
 		{
-			this.mzz.arw.Thumbnail = context.__n6f4b6612125fb3a0daecd279().Thumbnail;
+			this.mzz.BuiltinDocumentProperties.Thumbnail = context.__n6f4b6612125fb3a0daecd279().Thumbnail;
 		}
-		this.mzz.arw.CharCount = context.__n6f4b6612125fb3a0daecd279().CharCount;
+		this.mzz.BuiltinDocumentProperties.CharCount = context.__n6f4b6612125fb3a0daecd279().CharCount;
 		if (context.__n6f4b6612125fb3a0daecd279().CreateDate.CompareTo(new DateTime(1900, 12, 31)) > 0)
 		{
-			this.mzz.arw.CreateDate = context.__n6f4b6612125fb3a0daecd279().CreateDate;
+			this.mzz.BuiltinDocumentProperties.CreateDate = context.__n6f4b6612125fb3a0daecd279().CreateDate;
 		}
 		if (context.__n6f4b6612125fb3a0daecd279().LastPrinted.CompareTo(new DateTime(1900, 12, 31)) > 0)
 		{
-			this.mzz.arw.LastPrinted = context.__n6f4b6612125fb3a0daecd279().LastPrinted;
+			this.mzz.BuiltinDocumentProperties.LastPrinted = context.__n6f4b6612125fb3a0daecd279().LastPrinted;
 		}
 		if (context.__n6f4b6612125fb3a0daecd279().LastSaveDate.CompareTo(new DateTime(1900, 12, 31)) > 0)
 		{
-			this.mzz.arw.LastSaveDate = context.__n6f4b6612125fb3a0daecd279().LastSaveDate;
+			this.mzz.BuiltinDocumentProperties.LastSaveDate = context.__n6f4b6612125fb3a0daecd279().LastSaveDate;
 		}
-		this.mzz.arw.DocSecurity = context.__n6f4b6612125fb3a0daecd279().DocSecurity;
-		this.mzz.arw.TotalEditingTime = context.__n6f4b6612125fb3a0daecd279().TotalEditingTime;
-		this.mzz.arw.WordCount = context.__n6f4b6612125fb3a0daecd279().WordCount;
-		this.mzz.arw.BytesCount = context.__n6f4b6612125fb3a0daecd279().BytesCount;
-		this.mzz.arw.HiddenCount = context.__n6f4b6612125fb3a0daecd279().HiddenCount;
-		this.mzz.arw.LinesCount = context.__n6f4b6612125fb3a0daecd279().LinesCount;
-		this.mzz.arw.NoteCount = context.__n6f4b6612125fb3a0daecd279().NoteCount;
-		this.mzz.arw.PageCount = context.__n6f4b6612125fb3a0daecd279().PageCount;
-		this.mzz.arw.SlideCount = context.__n6f4b6612125fb3a0daecd279().SlideCount;
+		this.mzz.BuiltinDocumentProperties.DocSecurity = context.__n6f4b6612125fb3a0daecd279().DocSecurity;
+		this.mzz.BuiltinDocumentProperties.TotalEditingTime = context.__n6f4b6612125fb3a0daecd279().TotalEditingTime;
+		this.mzz.BuiltinDocumentProperties.WordCount = context.__n6f4b6612125fb3a0daecd279().WordCount;
+		this.mzz.BuiltinDocumentProperties.BytesCount = context.__n6f4b6612125fb3a0daecd279().BytesCount;
+		this.mzz.BuiltinDocumentProperties.HiddenCount = context.__n6f4b6612125fb3a0daecd279().HiddenCount;
+		this.mzz.BuiltinDocumentProperties.LinesCount = context.__n6f4b6612125fb3a0daecd279().LinesCount;
+		this.mzz.BuiltinDocumentProperties.NoteCount = context.__n6f4b6612125fb3a0daecd279().NoteCount;
+		this.mzz.BuiltinDocumentProperties.PageCount = context.__n6f4b6612125fb3a0daecd279().PageCount;
+		this.mzz.BuiltinDocumentProperties.SlideCount = context.__n6f4b6612125fb3a0daecd279().SlideCount;
 	}
 
 	private void WriteDocumentOptions(DocumentContext context)

@@ -34,13 +34,13 @@ internal class BoundsCalculator2 : DrawingSessionBase
     [System.Runtime.CompilerServices.SpecialName]
     private RenderContext GetRenderContext()
     {
-        return renderer.Player().GetRenderContext();
+        return renderer.Player().CurrentState;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
     private ObjectTable2 GetObjectTable()
     {
-        return renderer.Player().GetObjectTable();
+        return renderer.Player().Options;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -151,12 +151,12 @@ internal class BoundsCalculator2 : DrawingSessionBase
             }
             case GdiWmfRecordType.WmfLineTo:
             {
-                renderer.Player().LineTo(reader.ReadPointF());
+                renderer.Player().MoveTo(reader.ReadPointF());
                 break;
             }
             case GdiWmfRecordType.WmfMoveTo:
             {
-                renderer.Player().MoveTo(reader.ReadPointF(), true);
+                renderer.Player().DrawSegment(reader.ReadPointF(), true);
                 break;
             }
             case GdiWmfRecordType.WmfSetMapMode:
@@ -215,12 +215,12 @@ internal class BoundsCalculator2 : DrawingSessionBase
             }
             case GdiWmfRecordType.WmfSaveDC:
             {
-                renderer.Player().SaveState();
+                renderer.Player().PushState();
                 break;
             }
             case GdiWmfRecordType.WmfRestoreDC:
             {
-                renderer.Player().RestoreState();
+                renderer.Player().PopState();
                 break;
             }
             case GdiWmfRecordType.WmfExcludeClipRect:
@@ -589,7 +589,7 @@ internal class BoundsCalculator2 : DrawingSessionBase
         }
 
         SizeF[] array2 = ReadCharacterOffsets(num, wmfExtTextOutOptions);
-        renderer.Player().SaveState();
+        renderer.Player().PushState();
         if ((wmfExtTextOutOptions & WmfExtTextOutOptions.Opaque) != 0)
         {
             renderer.DrawRectangle(rect);
@@ -601,7 +601,7 @@ internal class BoundsCalculator2 : DrawingSessionBase
         }
 
         DrawText(p, text, array2);
-        renderer.Player().RestoreState();
+        renderer.Player().PopState();
     }
 
     private string GlyphsToText(int[] A_0)

@@ -48,12 +48,12 @@ internal class GraphicsPathVisitor : sprẸ {
 		}
 	}
 
-	public override void Enter(sprỴ A_0) {
-		this.path.AddArc(A_0.Origin().X, A_0.Origin().Y, A_0.Size().Width, A_0.Size().Height, A_0.StartAngle(), A_0.SweepAngle());
+	public override void Enter(ArcElement A_0) {
+		this.path.AddArc(A_0.Center().X, A_0.Center().Y, A_0.Radius().Width, A_0.Radius().Height, A_0.StartAngle(), A_0.SweepAngle());
 	}
 
-	public override void Enter(sprᴔ A_0) {
-		this.path.AddBezier(A_0.Quad().ᜂ(), A_0.Quad().ᜄ(), A_0.Quad().ᜃ(), A_0.Quad().ᜀ());
+	public override void Enter(QuadElement A_0) {
+		this.path.AddBezier(A_0.Points.Start, A_0.Points.Control1, A_0.Points.Control2, A_0.Points.End);
 	}
 
 	private GraphicsPath path;

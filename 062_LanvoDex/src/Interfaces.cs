@@ -355,9 +355,13 @@ internal interface IPathGeometry : IRenderable
 	void AddPath(IPathGeometry path);
 	void MoveTo(float x, float y);
 	void LineTo(float x, float y);
-	void Transform(MatrixValue matrix);
+	void Transform(AffineMatrix2 matrix);
 	void CloseFigure();
 	IPathGeometry Clone();
+	IPathGeometry Copy();
+	object GetPath();
+	void SetFillMode(LanvoDex.General.Render.ViewLayer.Entities.FillMode fillMode);
+	void StartAt(float x, float y);
 	float CurrentX { get; }
 	float CurrentY { get; }
 	/// <summary>

@@ -7,7 +7,7 @@ using LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player;
 /// </summary>
 internal abstract class MetafileRenderer
 {
-    private readonly MetafilePlayer player;
+    private readonly MetafilePlaybackState player;
 
     internal abstract void DrawArc(RectangleF A_0, PointF A_1, PointF A_2);
 
@@ -73,11 +73,11 @@ internal abstract class MetafileRenderer
     /// </summary>
     protected MetafileRenderer(MetafileImage A_0, bool A_1)
     {
-        player = new MetafilePlayer(A_0, this, A_1);
+        player = new MetafilePlaybackState(A_0, this, A_1);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public MetafilePlayer Player()
+    public MetafilePlaybackState Player()
     {
         return player;
     }

@@ -31,11 +31,11 @@ internal class PageRenderer5 : MetafileRenderer
 	{
 		get
 		{
-			return Player().ᜂ();
+			return Player().Position;
 		}
 		set
 		{
-			Player().ᜁ(value);
+			Player().Position = value;
 		}
 	}
 
@@ -76,7 +76,7 @@ internal class PageRenderer5 : MetafileRenderer
 
 	internal override void DrawString(PointF origin, string text, SizeF[] advances, LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player.GdiGraphicsMode graphicsMode, float scaleX, float scaleY)
 	{
-		RenderContext context = Player().ᜁ();
+		RenderContext context = Player().CurrentState;
 		bool updateCurrentPoint = (context.TextAlignment & LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player.GdiTextAlign.UpdateCP) != 0;
 		text = this.ReplaceControlCharacters(text);
 		if (advances == null)
@@ -87,8 +87,8 @@ internal class PageRenderer5 : MetafileRenderer
 		SizeF boxSize = this.AddDescent(textSize);
 		if (updateCurrentPoint)
 		{
-			origin = Player().ᜂ();
-			Player().ᜁ(sprᾘ.AddSize(origin, textSize));
+			origin = Player().Position;
+			Player().Position = sprᾘ.AddSize(origin, textSize);
 		}
 		TransformMatrix transform = context.BuildTransform(origin, boxSize, graphicsMode, scaleX, scaleY);
 		this.DrawTextBackground(boxSize, transform);
@@ -124,7 +124,7 @@ internal class PageRenderer5 : MetafileRenderer
 		ArrayList advances = new ArrayList();
 		foreach (int codePoint in new CodePointEnumerator(text))
 		{
-			SizeF size = Player().ᜁ().MeasureText(sprḽ.FromCodePoint(codePoint));
+			SizeF size = Player().CurrentState.MeasureText(sprḽ.FromCodePoint(codePoint));
 			advances.Add(new SizeF(size.Width, 0f));
 		}
 		return (SizeF[])advances.ToArray(typeof(SizeF));
@@ -142,12 +142,12 @@ internal class PageRenderer5 : MetafileRenderer
 
 	private SizeF AddDescent(SizeF size)
 	{
-		return new SizeF(size.Width, size.Height + Player().ᜁ().CurrentFont.ᜇ());
+		return new SizeF(size.Width, size.Height + Player().CurrentState.CurrentFont.ᜇ());
 	}
 
 	private void DrawGlyphs(string text, SizeF[] advances, TransformMatrix transform, LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player.GdiGraphicsMode graphicsMode, float scaleX, float scaleY)
 	{
-		RenderContext context = Player().ᜁ();
+		RenderContext context = Player().CurrentState;
 		DocumentNode group = new DocumentNode();
 		group.SetParent(transform);
 		PointF position = new PointF();
@@ -164,19 +164,19 @@ internal class PageRenderer5 : MetafileRenderer
 
 	private void DrawTextBackground(SizeF size, TransformMatrix transform)
 	{
-		if (Player().ᜁ().EffectiveBackgroundColor.Alpha == 0)
+		if (Player().CurrentState.EffectiveBackgroundColor.Alpha == 0)
 		{
 			return;
 		}
 		sprḖ background = this.CreateTextBox(new PointF(), size);
-		background.Style = new SolidBrush2(Player().ᜁ().EffectiveBackgroundColor);
+		background.Style = new SolidBrush2(Player().CurrentState.EffectiveBackgroundColor);
 		background.Owner = transform.ᜎ();
 		this.AddElement(background);
 	}
 
 	private sprḖ CreateTextBox(PointF origin, SizeF size)
 	{
-		return sprḖ.FromRectangleSegment(new RectangleF(new PointF(origin.X, origin.Y - Player().ᜁ().CurrentFont.ᜃ()), size));
+		return sprḖ.FromRectangleSegment(new RectangleF(new PointF(origin.X, origin.Y - Player().CurrentState.CurrentFont.ᜃ()), size));
 	}
 
 	internal override void DrawText(PointF point, ArgbColor color)
@@ -190,13 +190,13 @@ internal class PageRenderer5 : MetafileRenderer
 	{
 		if (!this.inPath)
 		{
-			sprḖ line = sprḖ.FromLine(Player().ᜂ(), point);
+			sprḖ line = sprḖ.FromLine(Player().Position, point);
 			this.Emit(line, true, false);
 			return;
 		}
 		this.EnsureFigure();
 		PointF[] points = new PointF[2];
-		points[0] = Player().ᜂ();
+		points[0] = Player().Position;
 		points[1] = point;
 		if (!this.alternateGeometry)
 		{
@@ -405,7 +405,7 @@ internal class PageRenderer5 : MetafileRenderer
 		SizeF size = new SizeF(destination.Width, destination.Height);
 		ImageElement image = new ImageElement(location, size, data);
 		node.Add3(image);
-		node.SetParent(Player().ᜁ().Renderer.ᜉ().ᜎ());
+		node.SetParent(Player().CurrentState.Renderer.ᜉ().ᜎ());
 		this.AddElement(node);
 	}
 
@@ -416,7 +416,7 @@ internal class PageRenderer5 : MetafileRenderer
 		SizeF size = new SizeF(destination.Width, destination.Height);
 		ImageElement image = new ImageElement(location, size, data);
 		node.Add3(image);
-		node.SetParent(Player().ᜁ().Renderer.ᜉ().ᜎ());
+		node.SetParent(Player().CurrentState.Renderer.ᜉ().ᜎ());
 		node.GetParent().ᜀ(transform, MatrixOrder.Prepend);
 		this.AddElement(node);
 	}
@@ -428,7 +428,7 @@ internal class PageRenderer5 : MetafileRenderer
 
 	private void Emit(sprḖ shape, bool stroke, bool fill, bool useBackground)
 	{
-		RenderContext context = Player().ᜁ();
+		RenderContext context = Player().CurrentState;
 		sprỞ pen = stroke ? CopyBrush(context.CurrentPen) : null;
 		PsBrush brush = fill ? context.CurrentBrush : null;
 		if (useBackground && brush != null)
@@ -486,7 +486,7 @@ internal class PageRenderer5 : MetafileRenderer
 		}
 		shape.Options = pen;
 		shape.Style = brush;
-		RenderContext context = Player().ᜁ();
+		RenderContext context = Player().CurrentState;
 		shape.FillMode = sprᷴ.ᜀ(context.FillMode);
 		shape.Owner = context.Renderer.ᜉ().ᜎ();
 		this.AddElement(shape);
@@ -496,7 +496,7 @@ internal class PageRenderer5 : MetafileRenderer
 	{
 		if (this.inPath)
 		{
-			currentPath.FillMode = sprᷴ.ᜀ(Player().ᜁ().FillMode);
+			currentPath.FillMode = sprᷴ.ᜀ(Player().CurrentState.FillMode);
 		}
 	}
 
@@ -540,7 +540,7 @@ internal class PageRenderer5 : MetafileRenderer
 		}
 		if (spr៦.ᜁ(this.currentPath.Owner, (TransformMatrix)null))
 		{
-			this.currentPath.Owner = Player().ᜁ().Renderer.ᜉ().ᜎ();
+			this.currentPath.Owner = Player().CurrentState.Renderer.ᜉ().ᜎ();
 		}
 	}
 
@@ -561,7 +561,7 @@ internal class PageRenderer5 : MetafileRenderer
 
 	internal override void ClosePath()
 	{
-		PsBrush brush = Player().ᜁ().CurrentBrush;
+		PsBrush brush = Player().CurrentState.CurrentBrush;
 		if (this.currentPath == null || brush == null)
 		{
 			return;
@@ -573,7 +573,7 @@ internal class PageRenderer5 : MetafileRenderer
 
 	internal override void StrokePath()
 	{
-		sprỞ pen = Player().ᜁ().CurrentPen;
+		sprỞ pen = Player().CurrentState.CurrentPen;
 		if (this.currentPath == null || pen == null)
 		{
 			return;
@@ -585,8 +585,8 @@ internal class PageRenderer5 : MetafileRenderer
 
 	internal override void FillPath()
 	{
-		PsBrush brush = Player().ᜁ().CurrentBrush;
-		sprỞ pen = Player().ᜁ().CurrentPen;
+		PsBrush brush = Player().CurrentState.CurrentBrush;
+		sprỞ pen = Player().CurrentState.CurrentPen;
 		if (this.currentPath == null)
 		{
 			return;
@@ -614,14 +614,14 @@ internal class PageRenderer5 : MetafileRenderer
 			return;
 		}
 		this.SetAntiAlias(true);
-		Player().ᜁ().ApplyClipPath(this.currentPath, mode);
+		Player().CurrentState.ApplyClipPath(this.currentPath, mode);
 		this.currentPath = null;
 	}
 
 	private void AddElement(sprᯩ element)
 	{
 		DocumentNode node = new DocumentNode();
-		node.SetHandle(Player().ᜁ().ClipSource);
+		node.SetHandle(Player().CurrentState.ClipSource);
 		node.Add3(element);
 		this.rootNode.Add3(node);
 	}

@@ -29,18 +29,15 @@ internal partial class PathBuilder : IPath
         }
         ((ContentGroup)this.currentFigure).Add3(element);
     }
-    public object Segments
+    public object GetPath()
     {
-        get
-        {
-            return this.geometry;
-        }
-        set
-        {
-            this.geometry = (value as PathGeometry2);
-        }
+        return this.geometry;
     }
-    public void AddShape(AffineMatrix2 matrix)
+    public void SetPath(object path)
+    {
+        this.geometry = (path as PathGeometry2);
+    }
+    public void Transform(AffineMatrix2 matrix)
     {
         if (matrix == null)
         {
@@ -48,11 +45,7 @@ internal partial class PathBuilder : IPath
         }
         this.geometry.AssignOwner(RenderConverter.ToFontInfo(matrix));
     }
-    void IPath.AddShape(AffineMatrix2 matrix)
-    {
-        this.AddShape(matrix);
-    }
-    public void CloseSegment()
+    public void CloseFigure()
     {
         if (this.currentFigure != null)
         {
@@ -60,9 +53,13 @@ internal partial class PathBuilder : IPath
             this.currentFigure = null;
         }
     }
-    public IPath Duplicate()
+    public IPath Clone()
     {
         return new PathBuilder(this.geometry.Copy(), this.CurrentX, this.CurrentY);
+    }
+    public IPath Copy()
+    {
+        return this.Clone();
     }
     public void CurveTo(float x1, float y1, float x2, float y2, float x3, float y3)
     {
@@ -76,25 +73,13 @@ internal partial class PathBuilder : IPath
         this.currentPoint.X = x3;
         this.currentPoint.Y = y3;
     }
-    void IPath.CurveTo(float x1, float y1, float x2, float y2, float x3, float y3)
-    {
-        this.CurveTo(x1, y1, x2, y2, x3, y3);
-    }
     public void QuadraticTo(float x2, float y2, float x3, float y3)
     {
         this.CurveTo(this.CurrentX, this.CurrentY, x2, y2, x3, y3);
     }
-    void IPath.QuadraticTo(float x2, float y2, float x3, float y3)
-    {
-        this.QuadraticTo(x2, y2, x3, y3);
-    }
     public void SmoothCurveTo(float x1, float y1, float x3, float y3)
     {
         this.CurveTo(x1, y1, x3, y3, x3, y3);
-    }
-    void IPath.SmoothCurveTo(float x1, float y1, float x3, float y3)
-    {
-        this.SmoothCurveTo(x1, y1, x3, y3);
     }
     public void AddRectangle(float x, float y, float width, float height)
     {
@@ -102,16 +87,12 @@ internal partial class PathBuilder : IPath
         this.LineTo(x + width, y + height);
         this.LineTo(x, y + height);
     }
-    void IPath.AddRectangle(float x, float y, float width, float height)
-    {
-        this.AddRectangle(x, y, width, height);
-    }
     public void MoveTo(float x, float y)
     {
         this.currentPoint.X = x;
         this.currentPoint.Y = y;
     }
-    void IPath.MoveTo(float x, float y)
+    public void StartAt(float x, float y)
     {
         this.MoveTo(x, y);
     }
@@ -122,17 +103,13 @@ internal partial class PathBuilder : IPath
         this.currentPoint.X = x;
         this.currentPoint.Y = y;
     }
-    public void AppendPath(IPath path)
+    public void AddPath(IPath path)
     {
-        PathGeometry2 other = (PathGeometry2)path.Segments;
+        PathGeometry2 other = (PathGeometry2)path.GetPath();
         for (int i = 0; i < other.GetCount(); i++)
         {
             this.geometry.Add3(((ContentGroup)other).GetItem(i));
         }
-    }
-    void IPath.AppendPath(IPath path)
-    {
-        this.AppendPath(path);
     }
     public float CurrentY
     {
@@ -148,7 +125,7 @@ internal partial class PathBuilder : IPath
             return this.currentPoint.X;
         }
     }
-    public FillMode FillRule
+    public FillMode FillMode
     {
         get
         {
@@ -182,6 +159,10 @@ internal partial class PathBuilder : IPath
                     throw new ArgumentOutOfRangeException("fillMode");
             }
         }
+    }
+    public void SetFillMode(FillMode fillMode)
+    {
+        this.FillMode = fillMode;
     }
     public bool IsClosed()
     {

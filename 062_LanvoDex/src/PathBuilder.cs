@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class PathBuilder
+internal partial class PathBuilder
 {
     private string text;
 

@@ -86,7 +86,7 @@ internal class RenderObjectFactory {
             case LayerType.GDIPlus :
                 return new RecordLayerB();
             case LayerType.PS :
-                return new PsPath();
+                return new PathBuilder();
             default :
                 throw new ArgumentOutOfRangeException("LayerType");
         }

@@ -113,18 +113,18 @@ internal partial class WorkbookContext
     // matches Workbook2.SetPaletteColor).
     internal ColorPalette2 Palette()
     {
-        return workbook.Document.Styles();
+        return workbook.Document().Styles();
     }
 
     internal ColorPalette2 GetColorTable()
     {
-        return workbook.Document.Styles();
+        return workbook.Document().Styles();
     }
 
     // CellFormat7.GetPaletteColor(index) reads workbook.rgk().phf(index).
     internal ColorPalette2 rgk()
     {
-        return workbook.Document.Styles();
+        return workbook.Document().Styles();
     }
 
     // The file version the workbook is held in (Workbook2.LoadStage), which the record writers write by.

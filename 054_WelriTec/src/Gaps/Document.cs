@@ -674,7 +674,9 @@ namespace WelriTec
 			{
 				case FileFormat.Doc:
 				case FileFormat.Dot:
-					new CompoundDocumentFile(stream).ReadDocument(this);
+					CompoundDocumentFile docReader = new CompoundDocumentFile(stream);
+					docReader.ReadDocument(this);
+					new SubdocumentWriters().ConvertDocument(docReader, this);
 					break;
 				case FileFormat.Docx:
 				case FileFormat.Docx2010:

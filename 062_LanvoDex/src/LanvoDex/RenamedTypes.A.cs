@@ -206,3 +206,13 @@ global using FontDataReader2 = global::BigEndianReader2;
 // BlockDescriptor.cs made only by it, out, A.props). The name's compiled users (062 FontBase/IFont.Program(), FontTable3, 024
 // TextOperandParser.5 casts of a page font) mean that face.
 global using FontProgram = global::PdfFont2;
+// IPath, Graphics2: the 062 factory's (RenderObjectFactory.CreatePath) and 015's (LayerFactory.CreateBrushLayer, PathElement,
+// ItemStack) names of the view-layer path interface 062 Interfaces.cs IPathGeometry, whose member names (Transform, AddPath,
+// Clone, GetPath, CloseFigure, FillMode) most compiled callers use (RenderLayer, PageRenderer4, RenderContext, GraphicsStateLayer);
+// Gaps/D/IPath.cs is out (A.props) and 015 InternalTypes' Graphics2 stands under #if.
+global using IPath = global::IPathGeometry;
+global using Graphics2 = global::IPathGeometry;
+// PathBuilder7: 015 LayerFactory's name (CreateBrushLayer: new PathBuilder7() for LayerType.PS) of the PostScript layer's path,
+// built once as 062 PathBuilder (PathBuilder.2.cs, which 062 RenderObjectFactory.CreatePath makes for LayerType.PS); 015
+// spr.PdfTransformations' PathBuilder7, the same class whose fields stand nowhere, is under #if.
+global using PathBuilder7 = global::PathBuilder;

@@ -83,3 +83,6 @@ global using ImageFileHelper = global::ImageFormatHelper;
 global using TileMetrics = global::ImageBounds;
 // spr᷹: the 062 view layer's scrambled name (PsPathLayer's IArcBuilder.ArcTo(spr᷹, x, y) where 062 Interfaces.cs IArcBuilder takes IPathGeometry; PathBuffer's pending paths; CanvasRenderer's stroke/fill/clip overrides, the scrambled rendering of RenderLayer's PathGeometry ones; GraphicsStateLayer) of the view-layer path interface 062 IPathGeometry.
 global using spr᷹ = global::IPathGeometry;
+// ArcElement / QuadElement: the 062 element visitor's names (ElementVisitor Enter(ArcElement)/Enter(QuadElement), between Enter(ElementList4) and Enter(ImageElement)) of the 015 arc and bezier path elements ArcPathBuilder and QuadrilateralShape (015 Dispatcher visits the same list in the same order: PointListElement, ObjectList, ArcPathBuilder, QuadrilateralShape, EmbeddedImage).
+global using ArcElement = global::ArcPathBuilder;
+global using QuadElement = global::QuadrilateralShape;

@@ -21,6 +21,16 @@ internal abstract class PathElementGroup : PathElement2
         return hvi(element);
     }
 
+    public int Add3(PathElement2 element)
+    {
+        return hvi(element);
+    }
+
+    public PathElement2 GetItem(int index)
+    {
+        return hvg(index);
+    }
+
     public int AddElement(PathElement2 element)
     {
         return hvi(element);

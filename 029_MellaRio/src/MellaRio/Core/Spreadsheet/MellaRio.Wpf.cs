@@ -358,16 +358,13 @@ namespace MellaRio.Core.Spreadsheet
             return this.directory.FindRecord(name) != null;
         }
 
-        public StreamStore Root
+        public StreamStore Root()
         {
-            get
+            if (this.root == null)
             {
-                if (this.root == null)
-                {
-                    this.LoadRoot();
-                }
-                return this.root;
+                this.LoadRoot();
             }
+            return this.root;
         }
 
         internal SectorTable GetSectorTable()

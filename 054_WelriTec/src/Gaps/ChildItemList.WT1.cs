@@ -1,0 +1,43 @@
+// Child blocks of a laid-out block (or header/footer blocks of a page calculator), in layout order.
+using System.Collections.Generic;
+
+/// <summary>
+/// The blocks laid out inside a <see cref="LayoutBlock"/>; header and footer lists of a
+/// <see cref="PageLayoutCalculator"/> have no owner block and the calculator as owner.
+/// </summary>
+internal class ChildItemList : List<LayoutBlock>
+{
+    private readonly LayoutBlock owner;
+
+    private readonly PageLayoutCalculator calculator;
+
+    internal ChildItemList()
+    {
+    }
+
+    internal ChildItemList(LayoutBlock owner)
+    {
+        this.owner = owner;
+    }
+
+    internal ChildItemList(LayoutBlock owner, PageLayoutCalculator calculator)
+    {
+        this.owner = owner;
+        this.calculator = calculator;
+    }
+
+    internal LayoutBlock ItemAt(int index)
+    {
+        return this[index];
+    }
+
+    internal LayoutBlock GetItem(int index)
+    {
+        return this[index];
+    }
+
+    internal LayoutBlock ᜀ(int index)
+    {
+        return this[index];
+    }
+}
