@@ -223,8 +223,8 @@ internal partial class PathBuilder4 : PathElementGroup
         copy.startPoint = startPoint;
         for (int i = 0; i < ChildCount(); i++)
         {
-            ITextStyleSource source = (ITextStyleSource) GetChild(i);
-            copy.AddChild(source.CloneElement());
+            PathElement2 source = GetChild(i);
+            copy.AddChild(source.Clone());
         }
         return copy;
     }

@@ -87,12 +87,12 @@ internal partial class WorksheetReader
             }
             if(reader.LocalName == Excel.Collections.RecordTableEnumerator.Get(605) && object.ReferenceEquals(reader.NamespaceURI, m_mainNamespace))
             {
-                this.recordIndex.Context.Document.References.FormulaText = reader.ReadOuterXml();
+                this.recordIndex.Context.Document().References.FormulaText = reader.ReadOuterXml();
                 continue;
             }
             if(reader.LocalName == Excel.Collections.RecordTableEnumerator.Get(606))
             {
-                this.recordIndex.Context.Document.References.ResultText = reader.ReadOuterXml();
+                this.recordIndex.Context.Document().References.ResultText = reader.ReadOuterXml();
                 continue;
             }
             reader.Skip();
@@ -375,7 +375,7 @@ internal partial class WorksheetReader
             reader.Skip();
             return;
         }
-        ReferenceUpdater references = this.recordIndex.Context.Document.References;
+        ReferenceUpdater references = this.recordIndex.Context.Document().References;
         while (reader.MoveToNextAttribute())
         {
             if(reader.LocalName == Excel.Collections.RecordTableEnumerator.Get(641))

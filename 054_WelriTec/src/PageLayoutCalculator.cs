@@ -490,11 +490,11 @@ internal partial class PageLayoutCalculator : IDisposable
 		// the first two blocks' bounds frame the page borders and any further blocks are ignored.
 		if (A_0.HeaderFooters.Count <= 1)
 		{
-			A_1.DrawSectionBorders(section as Section, A_0.HeaderFooters.GetItem(0).Bounds);
+			A_1.DrawSectionBorders(section as Section, A_0.HeaderFooters.GetItem(0).Bounds());
 			return;
 		}
 		// The cast assumes section is a Section; any other ISection gives null here.
-		A_1.DrawPageBorders((section as Section).PageSetup, A_0.HeaderFooters.GetItem(0).Bounds, A_0.HeaderFooters.GetItem(1).Bounds);
+		A_1.DrawPageBorders((section as Section).PageSetup, A_0.HeaderFooters.GetItem(0).Bounds(), A_0.HeaderFooters.GetItem(1).Bounds());
 	}
 
 	internal void InitializeFloatingShapes()

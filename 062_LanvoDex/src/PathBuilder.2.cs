@@ -55,7 +55,7 @@ internal partial class PathBuilder : IPath
     }
     public IPath Clone()
     {
-        return new PathBuilder(this.geometry.Copy(), this.CurrentX, this.CurrentY);
+        return new PathBuilder(this.geometry.Duplicate(), this.CurrentX, this.CurrentY);
     }
     public IPath Copy()
     {
@@ -129,7 +129,7 @@ internal partial class PathBuilder : IPath
     {
         get
         {
-            switch (this.geometry.FillMode)
+            switch (this.geometry.FillMode())
             {
                 case System.Drawing.Drawing2D.FillMode.Alternate:
                 {
@@ -150,10 +150,10 @@ internal partial class PathBuilder : IPath
             switch (value)
             {
                 case FillMode.Alternate:
-                    this.geometry.FillMode = System.Drawing.Drawing2D.FillMode.Alternate;
+                    this.geometry.FillMode(System.Drawing.Drawing2D.FillMode.Alternate);
                     break;
                 case FillMode.Winding:
-                    this.geometry.FillMode = System.Drawing.Drawing2D.FillMode.Winding;
+                    this.geometry.FillMode(System.Drawing.Drawing2D.FillMode.Winding);
                     break;
                 default:
                     throw new ArgumentOutOfRangeException("fillMode");

@@ -40,4 +40,26 @@ internal class ChildItemList : List<LayoutBlock>
     {
         return this[index];
     }
+
+    internal LayoutBlock GetAt(int index)
+    {
+        return this[index];
+    }
+
+    // First block, or null when there is none.
+    internal LayoutBlock FirstItem()
+    {
+        return this.Count > 0 ? this[0] : null;
+    }
+
+    // Last block, or null when there is none.
+    internal LayoutBlock GetLast()
+    {
+        return this.Count > 0 ? this[this.Count - 1] : null;
+    }
+
+    internal void ClearItems()
+    {
+        this.Clear();
+    }
 }
