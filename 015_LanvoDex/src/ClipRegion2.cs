@@ -1,6 +1,10 @@
 using System.Drawing;
 
 internal partial class ClipRegion2 : ClipRegionBase {
+    private System.Drawing.Region xsz;
+
+    private System.Drawing.Region xta;
+
     public ClipRegion2(System.Drawing.RectangleF bounds) : base(bounds) {
     }
 
@@ -77,7 +81,7 @@ internal partial class ClipRegion2 : ClipRegionBase {
         return region;
     }
 
-    protected override System.Drawing.Region GetRegion() {
+    protected override System.Drawing.Region CreateRegion() {
         if (this.xta == null) {
             return this.xsz;
         }

@@ -1,6 +1,7 @@
 internal abstract partial class ClipRegionBase
 {
     protected System.Drawing.RectangleF ClipBounds;
+    private PathGeometry2 slm;
     protected abstract System.Drawing.Region CreateRegion();
     protected ClipRegionBase(System.Drawing.RectangleF bounds)
     {
