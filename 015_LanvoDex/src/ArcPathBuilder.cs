@@ -3,6 +3,14 @@ using System.Drawing;
 
 internal partial class ArcPathBuilder : PathElement2
 {
+    private PointF skj;
+
+    private SizeF skk;
+
+    private float skl;
+
+    private float skm;
+
     // Metodi
     public PointF StartPoint()
     {

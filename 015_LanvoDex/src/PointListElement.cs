@@ -4,6 +4,8 @@ using System.Collections;
 
 internal partial class PointListElement : PathElement2, ContentElement, ITextStyleSource
 {
+    private ArrayList aafz;
+
     public PointListElement()
     {
         this.aafz = new ArrayList();

@@ -342,14 +342,14 @@ internal struct RawHeaderBlock
 	public int Length;
 	public byte[] Data;
 }
-internal struct ClipRegion
+internal struct EmfTextRecord
 {
-	public PointConverter Origin;
-	public int X;
-	public int Y;
-	public int Kind;
-	public BoundsHelper Bounds;
-	public int Flags;
+	public PointConverter Reference;
+	public int CharCount;
+	public int StringOffset;
+	public int Options;
+	public BoundsHelper ClipRect;
+	public int DxOffset;
 }
 internal struct HuffmanTables
 {
@@ -403,7 +403,7 @@ internal struct TextPositionInfo
 	public int Index;
 	public float X;
 	public float Y;
-	public ClipRegion Clip;
+	public EmfTextRecord Text;
 }
 internal interface IResourceHost
 {

@@ -22,7 +22,7 @@ internal class EncoderRouter
     {
         get
         {
-            if (workbook.IsPendingState)
+            if (workbook.IsPendingState())
             {
                 return recordEncoder.IsExtended;
             }
@@ -44,7 +44,7 @@ internal class EncoderRouter
 
     internal byte[] EncodeMessage(DocumentNode node, WorkbookContext context, Cell cell, int row, int column, int sheetIndex, OperandKind operandKind, GridlineMode gridlineMode, bool flag)
     {
-        if (workbook.IsPendingState)
+        if (workbook.IsPendingState())
         {
             RecordEncoder encoder = recordEncoder;
             encoder.Cell = cell;
@@ -66,7 +66,7 @@ internal class EncoderRouter
     internal byte[] BuildHeader(byte kind, int first, int second)
     {
         byte[] array;
-        if (workbook.IsPendingState)
+        if (workbook.IsPendingState())
         {
             array = new byte[15];
             array[0] = 7;
@@ -89,7 +89,7 @@ internal class EncoderRouter
 
     internal void WriteFrame(Cell cell, int row, int column, int sheetIndex)
     {
-        if (workbook.IsPendingState)
+        if (workbook.IsPendingState())
         {
             recordEncoder.Initialize(cell, row, column, sheetIndex);
         }
@@ -104,7 +104,7 @@ internal class EncoderRouter
     /// </summary>
     internal bool TryReadFrame(string text, out int row, out int column, bool option, ref bool firstFlag, ref bool secondFlag, ref bool thirdFlag, ref bool fourthFlag)
     {
-        if (workbook.IsPendingState)
+        if (workbook.IsPendingState())
         {
             return RecordEncoder.TryParseCellAddress(text, out row, out column, option, ref firstFlag, ref secondFlag, ref thirdFlag, ref fourthFlag);
         }
@@ -120,7 +120,7 @@ internal class CodecSelector
 {
     internal static bool VerifyData(WorkbookContext context, byte[] data, int offset)
     {
-        if (context.rgl().IsPendingState)
+        if (context.rgl().IsPendingState())
         {
             return FormulaTokenEncoder.IsValidRecord(data, offset);
         }
@@ -129,7 +129,7 @@ internal class CodecSelector
 
     internal static byte[] ReadPayload(WorkbookContext context, int sheetIndex, string formula, bool firstOption, bool secondOption, out bool result)
     {
-        if (context.rgl().IsPendingState)
+        if (context.rgl().IsPendingState())
         {
             return FormulaTokenEncoder.BuildRangeTokens(context, sheetIndex, formula, firstOption, secondOption, out result);
         }
@@ -138,7 +138,7 @@ internal class CodecSelector
 
     internal static byte[] ReadSecurePayload(WorkbookContext context, int sheetIndex, string formula, bool firstOption, bool secondOption, bool thirdOption, out bool result)
     {
-        if (context.rgl().IsPendingState)
+        if (context.rgl().IsPendingState())
         {
             return FormulaTokenEncoder.BuildFormulaTokens(context, sheetIndex, formula, firstOption, secondOption, thirdOption, out result);
         }

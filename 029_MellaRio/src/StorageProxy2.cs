@@ -8,7 +8,7 @@ internal class StorageProxy2
         workbook = book;
         // The engine is chosen once here; if IsPendingState later changes, the other field is null
         // and calls through it fail.
-        if (workbook.IsPendingState)
+        if (workbook.IsPendingState())
         {
             calculator = new FormulaEvaluator7(workbook);
         }
@@ -39,7 +39,7 @@ internal class StorageProxy2
     {
         get
         {
-            if (workbook.IsPendingState)
+            if (workbook.IsPendingState())
             {
                 return calculator.CalcSettings;
             }
@@ -47,7 +47,7 @@ internal class StorageProxy2
         }
         set
         {
-            if (workbook.IsPendingState)
+            if (workbook.IsPendingState())
             {
                 calculator.CalcSettings = value;
             }
@@ -59,7 +59,7 @@ internal class StorageProxy2
     }
     internal void Commit()
     {
-        if (workbook.IsPendingState)
+        if (workbook.IsPendingState())
         {
             calculator.Reset();
         }
@@ -74,14 +74,14 @@ internal class StorageProxy2
     /// </summary>
     internal void SetEnabled(bool enabled)
     {
-        if (workbook.IsPendingState)
+        if (workbook.IsPendingState())
         {
             calculator.HasChanges = enabled;
         }
     }
     internal object ReadEntry(DocumentNode node, Cell cell)
     {
-        if (workbook.IsPendingState)
+        if (workbook.IsPendingState())
         {
             return calculator.ResolveValue(node, cell);
         }
@@ -89,7 +89,7 @@ internal class StorageProxy2
     }
     internal object LoadItem(Cell cell)
     {
-        if (workbook.IsPendingState)
+        if (workbook.IsPendingState())
         {
             return calculator.GetCellValue(cell);
         }
@@ -97,7 +97,7 @@ internal class StorageProxy2
     }
     internal void Clear()
     {
-        if (!workbook.IsPendingState)
+        if (!workbook.IsPendingState())
         {
             evaluator.DrainPending();
         }
@@ -133,7 +133,7 @@ internal class StorageProxy2
                 }
                 current.Mode = 1;
                 object obj = null;
-                if (workbook.IsPendingState)
+                if (workbook.IsPendingState())
                 {
                     obj = calculator.ResolveValue(node, current);
                 }
@@ -147,7 +147,7 @@ internal class StorageProxy2
     }
     internal void StoreItem(bool enabled, FormatOptions options)
     {
-        if (workbook.IsPendingState)
+        if (workbook.IsPendingState())
         {
             calculator.Configure(enabled, options);
         }

@@ -49,10 +49,14 @@ internal partial class Workbook2
         options = value;
     }
 
-    public MellaRio.Core.Converter.Exporting.EMF.ConverterSetting ExportSettings
+    public MellaRio.Core.Converter.Exporting.EMF.ConverterSetting ExportSettings()
     {
-        get { return exportSettings; }
-        set { exportSettings = value; }
+        return exportSettings;
+    }
+
+    public void ExportSettings(MellaRio.Core.Converter.Exporting.EMF.ConverterSetting value)
+    {
+        exportSettings = value;
     }
 
     public Workbook2()
@@ -571,7 +575,7 @@ internal partial class Workbook2
                 {
                     WorkbookExporter.Export(this, stream, session, config);
                 }
-                if (!SaveOptions.IsLocked)
+                if (!SaveOptions().IsLocked)
                 {
                     Flush();
                     return;
@@ -583,7 +587,7 @@ internal partial class Workbook2
                 WriteCells();
                 SpreadsheetWriter writer = new SpreadsheetWriter(this);
                 writer.WriteToStream(stream);
-                if (!SaveOptions.IsLocked)
+                if (!SaveOptions().IsLocked)
                 {
                     Flush();
                     return;
@@ -600,7 +604,7 @@ internal partial class Workbook2
                 if (Document().ActiveSheetName() != null && Document().ActiveSheetName() != "")
                 {
                     MemoryStream content = new MemoryStream();
-                    SpreadsheetPackageWriter packageWriter = new SpreadsheetPackageWriter(this, UsesCompoundStorage);
+                    SpreadsheetPackageWriter packageWriter = new SpreadsheetPackageWriter(this, UsesCompoundStorage());
                     packageWriter.SaveToStream(content);
                     content.Seek(0L, SeekOrigin.Begin);
                     EncryptedContainer container = new EncryptedContainer(Document().ActiveSheetName(), blockSize);
@@ -613,10 +617,10 @@ internal partial class Workbook2
                 }
                 else
                 {
-                    SpreadsheetPackageWriter packageWriter = new SpreadsheetPackageWriter(this, UsesCompoundStorage);
+                    SpreadsheetPackageWriter packageWriter = new SpreadsheetPackageWriter(this, UsesCompoundStorage());
                     packageWriter.SaveToStream(stream);
                 }
-                if (!SaveOptions.IsLocked)
+                if (!SaveOptions().IsLocked)
                 {
                     Flush();
                     return;
@@ -634,7 +638,7 @@ internal partial class Workbook2
                     new SpreadsheetWriter2(this).Save((Stream)buffer);
                     buffer.WriteTo(stream);
                 }
-                if (!SaveOptions.IsLocked)
+                if (!SaveOptions().IsLocked)
                 {
                     Flush();
                     return;
@@ -860,21 +864,18 @@ internal partial class Workbook2
         return result;
     }
 
-    internal bool UsesCompoundStorage
+    internal bool UsesCompoundStorage()
     {
-        get
-        {
-            if (sheets.GetCompoundDocument() != null
-                && sheets.GetCompoundDocument().Root().Contains((object)RecordTableEnumerator.b("", 4))
-                && sheets.HasProject()
-                && !sheets.IsProjectRemoved())
-                return true;
-            if (contentIndex == null)
-                return false;
-            if (contentIndex.ActivePath == null)
-                return false;
+        if (sheets.GetCompoundDocument() != null
+            && sheets.GetCompoundDocument().Root().Contains((object)RecordTableEnumerator.b("", 4))
+            && sheets.HasProject()
+            && !sheets.IsProjectRemoved())
             return true;
-        }
+        if (contentIndex == null)
+            return false;
+        if (contentIndex.ActivePath == null)
+            return false;
+        return true;
     }
 
     internal bool HasBinaryData
@@ -913,10 +914,14 @@ internal partial class Workbook2
         }
     }
 
-    public string FilePath
+    public string FilePath()
     {
-        get { return filePath; }
-        set { SetFilePath(value); }
+        return filePath;
+    }
+
+    public void FilePath(string value)
+    {
+        SetFilePath(value);
     }
 
     private void SetFilePath(string fileName)
@@ -934,10 +939,14 @@ internal partial class Workbook2
         contentIndex.ExportOptions.LoadFromStream(stream);
     }
 
-    internal PictureStretch ExportFormat
+    internal PictureStretch ExportFormat()
     {
-        get { return exportFormat; }
-        set { exportFormat = value; }
+        return exportFormat;
+    }
+
+    internal void ExportFormat(PictureStretch value)
+    {
+        exportFormat = value;
     }
 
     internal int BlockSize
@@ -951,15 +960,16 @@ internal partial class Workbook2
         return saveOptions;
     }
 
-    internal ConfigBase SaveOptions
+    internal ConfigBase SaveOptions()
     {
-        get
-        {
-            if (saveOptions == null)
-                saveOptions = new ConfigBase();
-            return saveOptions;
-        }
-        set { saveOptions = value; }
+        if (saveOptions == null)
+            saveOptions = new ConfigBase();
+        return saveOptions;
+    }
+
+    internal void SaveOptions(ConfigBase value)
+    {
+        saveOptions = value;
     }
 
     internal bool ColorsModified2
@@ -1027,7 +1037,7 @@ internal partial class Workbook2
                 for (int j = 0; j < workbooks.Length; j++)
                 {
                     Workbook2 candidate = workbooks[j];
-                    if (candidate.FilePath.ToUpper() == path.ToUpper())
+                    if (candidate.FilePath().ToUpper() == path.ToUpper())
                     {
                         source = candidate;
                         break;
@@ -1228,9 +1238,9 @@ internal partial class Workbook2
         get { return pendingState == ChangeState.Pending; }
     }
 
-    internal bool IsPendingState
+    internal bool IsPendingState()
     {
-        get { return pendingState == ChangeState.Pending; }
+        return pendingState == ChangeState.Pending;
     }
 
     private void ChangeEncoding(ChangeState from, ChangeState to)
@@ -1480,14 +1490,11 @@ internal partial class Workbook2
         set { encryption = value; }
     }
 
-    public NamedValueCollection DocumentProperties
+    public NamedValueCollection DocumentProperties()
     {
-        get
-        {
-            if (documentProperties == null)
-                documentProperties = new NamedValueCollection();
-            return documentProperties;
-        }
+        if (documentProperties == null)
+            documentProperties = new NamedValueCollection();
+        return documentProperties;
     }
 
     public string Subject
@@ -1518,8 +1525,8 @@ internal partial class Workbook2
         XmlPathIndexer.LoadSheetFromXml(info, xml, sheet, region, row, column);
     }
 
-    internal Hashtable NameIndex
+    internal Hashtable NameIndex()
     {
-        get { return nameIndex; }
+        return nameIndex;
     }
 }

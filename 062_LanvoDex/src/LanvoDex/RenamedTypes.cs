@@ -181,7 +181,6 @@ global using tzp = global::Token;
 global using zkq = global::IntValue;
 global using ᜁ = global::Offset;
 global using ᜂ = global::Metrics;
-global using ᜆ = global::DashPattern;
 global using ᜋ = global::LanvoDex.HtmlConverter.Qt.Size;
 global using CssTokenReader = global::Token;
 global using sprḖ = global::PathGeometry2;
