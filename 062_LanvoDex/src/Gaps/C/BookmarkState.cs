@@ -1,9 +1,0 @@
-// CSS keyword set BookmarkState, with the members its callers name (order as in PrivateImplementationDetails.cs).
-namespace LanvoDex.General.Paper.Css.Model
-{
-    internal enum BookmarkState
-    {
-        Open,
-        Closed
-    }
-}
