@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using LanvoDex.Actions;
 
-internal class ArchiveEntry
+internal partial class ArchiveEntry
 {
     private readonly string FSourcePath;
     private readonly NamedDestinationCollection FDestinations;

@@ -1,6 +1,6 @@
 using System; using System.Collections.Generic; using System.Text; using System.IO;
 
-internal abstract class CommandBase : SerializableBase
+internal abstract partial class CommandBase : SerializableBase
 {
     private SerializableBase inner;
     protected CommandBase()

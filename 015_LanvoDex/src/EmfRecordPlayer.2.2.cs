@@ -206,40 +206,40 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
 	private void SetWindowOrigin(IntPtr A_0)
 	{
 		ExtentRecord2 extentRecord = (ExtentRecord2)MarshalStructure(A_0, typeof(ExtentRecord2));
-		SizeRecord size = extentRecord.acei;
+		IntSize size = extentRecord.Extent;
 		PointConverter previous = default(PointConverter);
-		GdiNative.SetWindowOrgEx(DeviceContext().smu(), size.acdi, size.acdj, ref previous);
+		GdiNative.SetWindowOrgEx(DeviceContext().smu(), size.Width, size.Height, ref previous);
 	}
 
 	private void SetWindowExtent(IntPtr A_0)
 	{
 		ExtentRecord2 extentRecord = (ExtentRecord2)MarshalStructure(A_0, typeof(ExtentRecord2));
-		SizeRecord size = extentRecord.acei;
-		SizeRecord previous = default(SizeRecord);
-		GdiNative.SetWindowExtEx(DeviceContext().smu(), size.acdi, size.acdj, ref previous);
+		IntSize size = extentRecord.Extent;
+		IntSize previous = default(IntSize);
+		GdiNative.SetWindowExtEx(DeviceContext().smu(), size.Width, size.Height, ref previous);
 	}
 
 	private void SetViewportOrigin(IntPtr A_0)
 	{
-		OriginRecord originRecord = (OriginRecord)MarshalStructure(A_0, typeof(OriginRecord));
-		PointConverter origin = originRecord.acej;
+		ViewportOriginRecord originRecord = (ViewportOriginRecord)MarshalStructure(A_0, typeof(ViewportOriginRecord));
+		PointConverter origin = originRecord.Origin;
 		PointConverter previous = default(PointConverter);
-		GdiNative.SetViewportOrgEx(DeviceContext().smu(), origin.accm, origin.accn, ref previous);
+		GdiNative.SetViewportOrgEx(DeviceContext().smu(), origin.X, origin.Y, ref previous);
 	}
 
 	private void SetViewportExtent(IntPtr A_0)
 	{
 		ExtentRecord2 extentRecord = (ExtentRecord2)MarshalStructure(A_0, typeof(ExtentRecord2));
-		SizeRecord size = extentRecord.acei;
-		SizeRecord previous = default(SizeRecord);
-		GdiNative.SetViewportExtEx(DeviceContext().smu(), size.acdi, size.acdj, ref previous);
+		IntSize size = extentRecord.Extent;
+		IntSize previous = default(IntSize);
+		GdiNative.SetViewportExtEx(DeviceContext().smu(), size.Width, size.Height, ref previous);
 	}
 
-	private bool IsUnitExtent(SizeRecord A_0)
+	private bool IsUnitExtent(IntSize A_0)
 	{
-		if (A_0.acdi <= 1)
+		if (A_0.Width <= 1)
 		{
-			return A_0.acdj <= 1;
+			return A_0.Height <= 1;
 		}
 		return false;
 	}
@@ -247,16 +247,16 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
 	private void ScaleViewportExtent(IntPtr A_0)
 	{
 		ScaleRecord scaleRecord = (ScaleRecord)MarshalStructure(A_0, typeof(ScaleRecord));
-		SizeRecord previous = default(SizeRecord);
-		bool result = GdiNative.ScaleViewportExtEx(DeviceContext().smu(), scaleRecord.acek, scaleRecord.acel, scaleRecord.acem, scaleRecord.acen, ref previous);
+		IntSize previous = default(IntSize);
+		bool result = GdiNative.ScaleViewportExtEx(DeviceContext().smu(), scaleRecord.XNumerator, scaleRecord.XDenominator, scaleRecord.YNumerator, scaleRecord.YDenominator, ref previous);
 		CheckLastError(result);
 	}
 
 	private void ScaleWindowExtent(IntPtr A_0)
 	{
 		ScaleRecord scaleRecord = (ScaleRecord)MarshalStructure(A_0, typeof(ScaleRecord));
-		SizeRecord previous = default(SizeRecord);
-		bool result = GdiNative.ScaleWindowExtEx(DeviceContext().smu(), scaleRecord.acek, scaleRecord.acel, scaleRecord.acem, scaleRecord.acen, ref previous);
+		IntSize previous = default(IntSize);
+		bool result = GdiNative.ScaleWindowExtEx(DeviceContext().smu(), scaleRecord.XNumerator, scaleRecord.XDenominator, scaleRecord.YNumerator, scaleRecord.YDenominator, ref previous);
 		CheckLastError(result);
 	}
 
@@ -272,16 +272,16 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
 	private void MoveToPoint(IntPtr A_0)
 	{
 		MoveToRecord moveToRecord = (MoveToRecord)MarshalStructure(A_0, typeof(MoveToRecord));
-		PointConverter point = moveToRecord.aceo;
-		DeviceContext().smw(PointConverter.accp(point));
+		PointConverter point = moveToRecord.Point;
+		DeviceContext().smw(PointConverter.ToPointF(point));
 	}
 
 	private void DrawLineSegment2(IntPtr A_0)
 	{
 		MoveToRecord record = (MoveToRecord)MarshalStructure(A_0, typeof(MoveToRecord));
-		PointConverter point = record.aceo;
+		PointConverter point = record.Point;
 		PointF pointF = DeviceContext().snd();
-		PointF pointF2 = new PointF(point.accm, point.accn);
+		PointF pointF2 = new PointF(point.X, point.Y);
 		pointF = TransformPointToDevice(pointF);
 		if (DeviceContext().smz() != null)
 		{
@@ -294,7 +294,7 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
 			pointF2.X += (float)DeviceContext().smz().Width / 2f;
 			pointF2.Y += (float)DeviceContext().smz().Width / 2f;
 		}
-		bool num = GdiNative.LineTo(DeviceContext().smu(), point.accm, point.accn);
+		bool num = GdiNative.LineTo(DeviceContext().smu(), point.X, point.Y);
 		CheckLastError(num);
 		if (DeviceContext().sne())
 		{

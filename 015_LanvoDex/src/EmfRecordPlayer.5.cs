@@ -21,7 +21,7 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
         if (text == null)
             throw new ArgumentNullException(PdfNamedAction.b("画㰗㙙잛等惝ᜟᚡ攣", 17));
 
-        SizeRecord ret = new SizeRecord();
+        IntSize ret = new IntSize();
         GdiNative.GetTextExtentPoint32(DeviceContext().GetHdc(), text, text.Length, out ret);
         // Retrieves text metrics
         float textWidth = ScalePageToDocumentX((float)ret.Width);

@@ -520,7 +520,7 @@ internal class MemoryStreamSource : ContentSource2
 	{
 		return new MemoryStream(data);
 	}
-	public override object GetContentBytes()
+	public override object Clone()
 	{
 		return new MemoryStreamSource(data);
 	}

@@ -312,7 +312,7 @@ internal class TableWriter : ContainerRecord4
 	}
 }
 
-internal class BaseRecord : BinaryRecord
+internal class BaseRecord : BlipBinaryRecord
 {
 	private Envelope footer;
 
@@ -397,12 +397,16 @@ internal class BaseRecord : BinaryRecord
 		return 50;
 	}
 
-	protected override bool IsExtended()
+	protected override bool HasExtra => IsExtended();
+
+	protected virtual bool IsExtended()
 	{
 		return Header.Category == 981;
 	}
 
-	protected override void ValidateHeader(BinaryReader reader)
+	protected override void ReadPayload(BinaryReader reader) => ValidateHeader(reader);
+
+	protected virtual void ValidateHeader(BinaryReader reader)
 	{
 		if (!ValueStore.ReadAndMatch(CreateTemplate(), reader))
 		{
@@ -446,7 +450,7 @@ internal class AlternateRecord : BaseRecord
 		return 66;
 	}
 
-	protected override void ValidateAlternateHeader(BinaryReader reader)
+	protected override void ValidateHeader(BinaryReader reader)
 	{
 		if (!ValueStore.ReadAndMatch(CreateAlternateTemplate(), reader))
 		{
@@ -490,7 +494,7 @@ internal class LegacyRecord : BaseRecord
 		return 50;
 	}
 
-	protected override void ValidateLegacyHeader(BinaryReader reader)
+	protected override void ValidateHeader(BinaryReader reader)
 	{
 		if (!ValueStore.ReadAndMatch(CreateLegacyTemplate(), reader))
 		{

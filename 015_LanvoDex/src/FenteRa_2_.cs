@@ -36,7 +36,7 @@ internal class FontMetricsProvider : CostModel
             if (source.Layout != null)
             {
                 CmapSubtable[] subtables =
-                    source.Layout.twc((ushort)3, (ushort)1);
+                    source.Layout.GetEntries((ushort)3, (ushort)1);
                 if (subtables != null)
                 {
                     if (subtables.Length > 0)
@@ -134,7 +134,7 @@ internal class FontMetricsProvider : CostModel
     /// The value is cast to short, so fractions are truncated and values outside the short range
     /// wrap.
     /// </summary>
-    public override void __nd59eced1ded07f84c145592f(double value)
+    public void __nd59eced1ded07f84c145592f(double value)
     {
         if (font.Style != null)
             font.Style.adla((short)value);
@@ -159,7 +159,12 @@ internal class FontMetricsProvider : CostModel
     }
 
 
-    public override double __n31489056e0916d59fe3add79()
+    public override double RightSide
+    {
+        get { return __n31489056e0916d59fe3add79(); }
+    }
+
+    public double __n31489056e0916d59fe3add79()
     {
         if (font.Style != null)
             return font.Style.adla();
@@ -170,7 +175,12 @@ internal class FontMetricsProvider : CostModel
     #region TopExtent
 
 
-    public override double TopExtent()
+    public override double Ascent
+    {
+        get { return TopExtent(); }
+    }
+
+    public double TopExtent()
     {
         if (font.Action != null)
             return font.Action.aacz();
@@ -183,7 +193,12 @@ internal class FontMetricsProvider : CostModel
     #endregion
 
     #region BottomExtent
-    public override double BottomExtent()
+    public override double Spacing
+    {
+        get { return BottomExtent(); }
+    }
+
+    public double BottomExtent()
     {
         if (font.Action != null)
             return font.Action.aada();
@@ -194,7 +209,12 @@ internal class FontMetricsProvider : CostModel
     #endregion
 
     #region LeftExtent
-    public override double LeftExtent()
+    public override double LeftSide
+    {
+        get { return LeftExtent(); }
+    }
+
+    public double LeftExtent()
     {
         if (font.Action != null)
             return font.Action.aacy();
@@ -300,8 +320,8 @@ internal class FontMetricsProvider : CostModel
 
         if (font.Font != null)
         {
-            if (font.Font.adkj().mwu.Count > 0)
-                return font.Font.adkj().
+            if (font.Font.KerningTable.distances.Count > 0)
+                return font.Font.KerningTable.
                     Distance(first, second);
         }
 

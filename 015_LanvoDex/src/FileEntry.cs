@@ -28,6 +28,12 @@ internal class FileEntry
         get { return size; }
     }
 
+    // The font tables' scrambled name of the source (015 GlyfTable/FontTable/CffTable/NameTable3, EexecFontWriter).
+    public ContentSource2 abju()
+    {
+        return source;
+    }
+
     public FileEntry(ContentSource2 source) : this(null, null, source, 0L)
     {
     }

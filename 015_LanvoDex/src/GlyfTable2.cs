@@ -16,7 +16,7 @@ internal class GlyfTable2 : GlyfTable
 
     public override bool HasGlyph(int glyphIndex)
     {
-        if (this.glyphSet.Buffer.mua(glyphIndex))
+        if (this.glyphSet.Buffer.Contains(glyphIndex))
         {
             return this.Font.Owner.Sibling.IsValidGlyphIndex(glyphIndex);
         }
@@ -25,7 +25,7 @@ internal class GlyfTable2 : GlyfTable
 
     public override GlyphPage GetGlyph(int glyphIndex)
     {
-        if (this.glyphSet.Buffer.mua(glyphIndex))
+        if (this.glyphSet.Buffer.Contains(glyphIndex))
         {
             return this.Font.Owner.Sibling.GetGlyph(glyphIndex);
         }
@@ -50,7 +50,7 @@ internal class GlyfTable2 : GlyfTable
                 byte[] buffer = new byte[0x100];
                 for (int index = 0; index < this.Source.Child.__n434c9b5ae514646bbd91b500().zzv(); index++)
                 {
-                    if (!this.glyphSet.Buffer.mua(index))
+                    if (!this.glyphSet.Buffer.Contains(index))
                     {
                         continue;
                     }

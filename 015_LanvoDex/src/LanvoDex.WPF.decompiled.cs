@@ -92,7 +92,7 @@ internal class ObjectTable : ListRecord2
         return (object)BinaryHelper.ReadUInt32AsLong(reader);
     }
 
-    protected override object ReadEntry2(System.IO.BinaryReader reader)
+    protected override object ReadItem(System.IO.BinaryReader reader)
     {
         long start = reader.BaseStream.Position;
         PacketHeader header = new PacketHeader();
@@ -101,12 +101,12 @@ internal class ObjectTable : ListRecord2
         return header;
     }
 
-    protected override void WriteValue(System.IO.BinaryWriter writer, object value)
+    protected override void WriteEntry(System.IO.BinaryWriter writer, object value)
     {
         BinaryHelper.WriteInt32FromLong(writer, (long)value);
     }
 
-    protected override void WriteEntry2(System.IO.BinaryWriter writer, object value)
+    protected override void WriteItem(System.IO.BinaryWriter writer, object value)
     {
         long start = writer.BaseStream.Position;
         PacketHeader header = (PacketHeader)value;

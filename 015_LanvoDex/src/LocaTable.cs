@@ -1,4 +1,4 @@
-internal class LocaTable : FontTable
+internal partial class LocaTable : FontTable
 {
     public const string TableTag = "loca";
     public const string TableTagAlias = "loca";
@@ -85,7 +85,7 @@ internal class LocaTable : FontTable
         }
     }
 
-    internal class OffsetList
+    internal partial class OffsetList
     {
         private System.Collections.Generic.List<uint> items;
 

@@ -62,7 +62,7 @@ RecalculateOffsets  ()
 			// An unused glyph gets the same offset as the glyph after it, which makes its length
 			// zero.
 			offsets.zzv(index, offset);
-			if (wrapper.Buffer.mua(index)) {
+			if (wrapper.Buffer.Contains(index)) {
 				start = source.Offsets.zzv(index);
 				// Each used glyph's size is taken from its original entry and the next one, so the
 				// source table needs one entry past the last index. Example: source offsets 10 and

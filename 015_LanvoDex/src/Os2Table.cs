@@ -1,6 +1,6 @@
 using System.IO;
 
-internal class Os2Table : FontTable
+internal partial class Os2Table : FontTable
 {
     public const string Os2Tag = "OS/2";
     public const string Os2TagLowercase = "os/2";

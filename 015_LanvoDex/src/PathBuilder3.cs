@@ -108,7 +108,7 @@ class PathBuilder3 : Dispatcher
             LineSegment lineSegment = new LineSegment(new Point(d1, d2), true);
             figure.Segments.Add(lineSegment);
         }
-        BezierSegment bezierSegment = new BezierSegment(new Point(d3, d4), new Point(d5, d6), new Point(d7, d8), true);
+        System.Windows.Media.BezierSegment bezierSegment = new System.Windows.Media.BezierSegment(new Point(d3, d4), new Point(d5, d6), new Point(d7, d8), true);
         figure.Segments.Add(bezierSegment);
         CurrentPoint = new Point(d7, d8);
     }
@@ -128,19 +128,19 @@ class PathBuilder3 : Dispatcher
     {
         get { return gdiPath; }
     }
-    public override void Begin(PathGeometry2 source)
+    public override void Visit(PathGeometry2 source)
     {
         gdiPath = new System.Drawing.Drawing2D.GraphicsPath(source.FillRule);
         this.geometry = new System.Windows.Media.PathGeometry();
         geometry.FillRule = (source.FillRule == System.Drawing.Drawing2D.FillMode.Winding) ? System.Windows.Media.FillRule.Nonzero : System.Windows.Media.FillRule.EvenOdd;
     }
 
-    public override void BeginFigure(PathBuilder4 figure)
+    public override void Visit(PathBuilder4 figure)
     {
         this.gdiPath.StartFigure();
         StartNewFigure();
     }
-    public override void EndFigure(PathBuilder4 figure)
+    public override void Process(PathBuilder4 figure)
     {
         if (figure.IsClosed)
         {
@@ -148,7 +148,7 @@ class PathBuilder3 : Dispatcher
             CloseCurrentFigure();
         }
     }
-    public override void AddLines(PointListElement element)
+    public override void Visit(PointListElement element)
     {
         System.Drawing.PointF start = new System.Drawing.PointF();
         PathBuilder4 pathItem = element.ExtendItem as PathBuilder4;
@@ -170,20 +170,20 @@ class PathBuilder3 : Dispatcher
         gdiPath.AddLines(points);
         AppendLines(ToWindowsPoints(points));
     }
-    public override void AddBeziers(ObjectList items)
+    public override void Visit(ObjectList items)
     {
         foreach (PointQuad pathItem in items.GetItems())
         {
             this.gdiPath.AddBezier(pathItem.TopLeft, pathItem.TopRight, pathItem.BottomLeft, pathItem.BottomRight);
         }
     }
-    public override void AddArc(ArcPathBuilder arc)
+    public override void Visit(ArcPathBuilder arc)
     {
         this.gdiPath.AddArc(arc.Center.X, arc.Center.Y, arc.Radius.Width, arc.Radius.Height, arc.StartAngle, arc.SweepAngle);
 
     }
 
-    public override void AddBezier(QuadrilateralShape pathItem)
+    public override void Visit(QuadrilateralShape pathItem)
     {
         this.gdiPath.AddBezier(pathItem.Points.StartPoint, pathItem.Points.FirstControl, pathItem.Points.SecondControl, pathItem.Points.EndPoint);
 

@@ -2,7 +2,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Runtime.CompilerServices;
 
-internal class PathGeometry2 : PathElementGroup, IProviderFactory
+internal partial class PathGeometry2 : PathElementGroup, IProviderFactory
 {
     private PenSettings penSettings;
     private PsBrush style;

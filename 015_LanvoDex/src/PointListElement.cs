@@ -90,7 +90,7 @@ internal partial class PointListElement : PathElement2, ContentElement, ITextSty
         A_0.Visit(this);
     }
 
-    public override PathElement2 Duplicate()
+    public override PathElement2 Clone()
     {
         return this.__n5feceb66ffc86f38d952786c();
     }

@@ -1,7 +1,7 @@
 /// <summary>
 /// Holds the shared action registries.
 /// </summary>
-internal class SharedServices
+internal partial class SharedServices
 {
     private static NamedActionKeys actionKeys;
     private static TrueTypeActions fontActions;

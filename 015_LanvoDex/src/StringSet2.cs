@@ -3,7 +3,7 @@ using System.Collections;
 /// <summary>
 /// A set of strings that can be locked.
 /// </summary>
-internal class StringSet2 : IEnumerable
+internal partial class StringSet2 : IEnumerable
 {
     private bool isLocked;
     private Hashtable items;

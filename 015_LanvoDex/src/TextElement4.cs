@@ -65,7 +65,7 @@ internal class TextElement4 : FontLayout, IDrawable
 						if (font.Encoding() != null)
 						{
 							FileEntry entry = font.Encoding().Files()[0];
-							DataUtilities.CopyStream(entry.Source.IsAvailable(), memoryStream);
+							DataUtilities.CopyStream(entry.Source.OpenStream(), memoryStream);
 							StreamSource source = new StreamContentSource(memoryStream.ToArray());
 							TrueTypeFontReader reader = new TrueTypeFontReader();
 							FontDescriptor descriptor = reader.Load(source, Content.Name());

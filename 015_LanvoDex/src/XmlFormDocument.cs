@@ -76,7 +76,7 @@ internal class XmlFormDocument : ResourceContainerBase
         return context;
     }
 
-    public override void WriteXml(Stream stream)
+    public override void WriteTo(Stream stream)
     {
         XmlContentWriter writer = new XmlContentWriter(stream, true);
         writer.Writer.WriteStartDocument(true);

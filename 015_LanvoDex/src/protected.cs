@@ -88,8 +88,8 @@ internal interface IStateVisitor
 internal struct SizedPoint
 {
 	public PointConverter Origin;
-	public int Index;
-	public float Size;
+	public int Radius;
+	public float StartAngle;
 	public float Offset;
 }
 [System.Runtime.InteropServices.ComImport]

@@ -1,6 +1,6 @@
 #pragma warning disable 1591
 
-internal class ExportState
+internal partial class ExportState
 {
     private bool active;
 
@@ -24,7 +24,7 @@ internal class ExportState
     {
     }
 
-    public virtual void Visit2(PageSizeItem A_0)
+    public virtual void Leave(PageSizeItem A_0)
     {
     }
 
@@ -36,7 +36,7 @@ internal class ExportState
     {
     }
 
-    public virtual void Visit2(LayoutElement2 A_0)
+    public virtual void Leave(LayoutElement2 A_0)
     {
     }
 
@@ -48,7 +48,7 @@ internal class ExportState
     {
     }
 
-    public virtual void Accept(LineShape A_0)
+    public virtual void Leave(LineShape A_0)
     {
     }
 
@@ -56,7 +56,7 @@ internal class ExportState
     {
     }
 
-    public virtual void Visit2(PdfPath2 A_0)
+    public virtual void Leave(PdfPath2 A_0)
     {
     }
 

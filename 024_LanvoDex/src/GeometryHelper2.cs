@@ -40,7 +40,7 @@ internal class GeometryHelper2 {
 	}
 
 	public static PointF[] ScaledCorners(RectangleF rect, float factor) {
-		TransformMatrix2 matrix = new TransformMatrix2();
+		TransformMatrix matrix = new TransformMatrix();
 		matrix.alhe(factor, Center(rect));
 		PointF[] corners = Corners(rect);
 		matrix.alhe(corners);
@@ -48,7 +48,7 @@ internal class GeometryHelper2 {
 	}
 
 	public static PointF RotateAround(PointF point, PointF center, float angle) {
-		TransformMatrix2 matrix = new TransformMatrix2();
+		TransformMatrix matrix = new TransformMatrix();
 		matrix.alhe(angle, center);
 		return matrix.alhe(point);
 	}

@@ -157,19 +157,19 @@ internal class GraphicElement
 		return new SizeF((float)Width, (float)Height);
 	}
 
-	public virtual TransformMatrix2 GetTranslation()
+	public virtual TransformMatrix GetTranslation()
 	{
-		TransformMatrix2 result = new TransformMatrix2(1f, 0f, 0f, 1f, (float)X, (float)Y);
+		TransformMatrix result = new TransformMatrix(1f, 0f, 0f, 1f, (float)X, (float)Y);
 		return result;
 	}
 
 	/// <summary>
 	/// Translation first, then the centre-based transform is appended to it.
 	/// </summary>
-	public virtual TransformMatrix2 GetFullTransform()
+	public virtual TransformMatrix GetFullTransform()
 	{
-		TransformMatrix2 result = GetTranslation();
-		TransformMatrix2 rotation = GetRotationTransform();
+		TransformMatrix result = GetTranslation();
+		TransformMatrix rotation = GetRotationTransform();
 		result.alhe(rotation, MatrixOrder.Append);
 		return result;
 	}
@@ -179,10 +179,10 @@ internal class GraphicElement
 	/// Transform.aovl(), then moves back. The steps are appended in that order, so the flips and
 	/// that value act about the centre and not the origin.
 	/// </summary>
-	public virtual TransformMatrix2 GetRotationTransform()
+	public virtual TransformMatrix GetRotationTransform()
 	{
 		PointF center = GetCenter();
-		TransformMatrix2 matrix = new TransformMatrix2();
+		TransformMatrix matrix = new TransformMatrix();
 		matrix.alhe(0f - center.X, 0f - center.Y, MatrixOrder.Append);
 		// Visible drives the horizontal flip and Locked the vertical one. A true value gives -1.
 		float scaleX = Visible ? -1f : 1f;
@@ -200,7 +200,7 @@ internal class GraphicElement
 	/// </summary>
 	public virtual void Scale(double factorX, double factorY)
 	{
-		TransformMatrix2 matrix = new TransformMatrix2();
+		TransformMatrix matrix = new TransformMatrix();
 		PointF center = GetCenter();
 		matrix.alhe(0f - center.X, 0f - center.Y, MatrixOrder.Append);
 		matrix.alhg((float)factorX, (float)factorY, MatrixOrder.Append);

@@ -7,7 +7,7 @@ using System.Web.SessionState;
 /// </summary>
 internal interface ISvgConverter
 {
-	string Convert(byte[] data, LanvoDex.General.Paper.Svg.SvgImageType imageType, string name);
+	string SaveImage(byte[] data, LanvoDex.General.Paper.Svg.SvgImageType imageType, string name);
 
 	string Convert(byte[] data, string name);
 

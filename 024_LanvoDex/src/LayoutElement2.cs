@@ -1,6 +1,6 @@
 internal partial class LayoutElement2 : ContainerNode2, IPageSource
 {
-	private TransformMatrix2 parentElement;
+	private TransformMatrix parentElement;
 
 	private PsHyperlink pageContext;
 
@@ -26,12 +26,12 @@ internal partial class LayoutElement2 : ContainerNode2, IPageSource
 		clipRegion = value;
 	}
 
-	public TransformMatrix2 Page()
+	public TransformMatrix Page()
 	{
 		return parentElement;
 	}
 
-	public void SetParentElement(TransformMatrix2 value)
+	public void SetParentElement(TransformMatrix value)
 	{
 		parentElement = value;
 	}
@@ -52,15 +52,15 @@ internal partial class LayoutElement2 : ContainerNode2, IPageSource
 		{
 			visitor.Visit(this);
 			base.Accept(visitor);
-			visitor.Visit2(this);
+			visitor.Leave(this);
 			return;
 		}
 		if (GetClipRegion().Contains(visitor.CurrentCell))
 		{
 			visitor.Visit(this);
 			base.Accept(visitor);
-			visitor.Visit2(this);
-			if (TransformMatrix2.NotEquals(Page(), null))
+			visitor.Leave(this);
+			if (TransformMatrix.NotEquals(Page(), null))
 			{
 				SetParentElement(null);
 			}
@@ -68,7 +68,7 @@ internal partial class LayoutElement2 : ContainerNode2, IPageSource
 		}
 		if (!GetClipRegion().Intersects(visitor.CurrentCell))
 		{
-			if (TransformMatrix2.NotEquals(Page(), null))
+			if (TransformMatrix.NotEquals(Page(), null))
 			{
 				SetParentElement(null);
 			}
@@ -91,8 +91,8 @@ internal partial class LayoutElement2 : ContainerNode2, IPageSource
 		}
 		visitor.Visit(this);
 		base.Accept(visitor);
-		visitor.Visit2(this);
-		if (GetClipRegion().TileCount <= GetClipRegion().TileIndex && TransformMatrix2.NotEquals(Page(), null))
+		visitor.Leave(this);
+		if (GetClipRegion().TileCount <= GetClipRegion().TileIndex && TransformMatrix.NotEquals(Page(), null))
 		{
 			SetParentElement(null);
 		}
@@ -118,7 +118,7 @@ internal partial class LayoutElement2 : ContainerNode2, IPageSource
 	public override TreeNode Clone()
 	{
 		LayoutElement2 copy = (LayoutElement2)base.Clone();
-		if (TransformMatrix2.NotEquals(Page(), null))
+		if (TransformMatrix.NotEquals(Page(), null))
 		{
 			copy.SetParentElement(Page().Copy());
 		}

@@ -87,6 +87,6 @@ internal class PageSizeItem : ContainerNode2
     {
         visitor.Visit(this);
         base.Accept(visitor);
-        visitor.Visit2(this);
+        visitor.Leave(this);
     }
 }

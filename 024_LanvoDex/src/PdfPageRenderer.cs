@@ -148,7 +148,7 @@ internal class PdfPageRenderer
             pageHeight = page.Height();
         }
 
-        public override void ExitPage(PageSizeItem page)
+        public override void Leave(PageSizeItem page)
         {
         }
 
@@ -166,7 +166,7 @@ internal class PdfPageRenderer
                 }
             }
 
-            transformStack.Push(group.Page() != null ? group.Page() : new TransformMatrix2(1f, 0f, 0f, 1f, 0f, 0f));
+            transformStack.Push(group.Page() != null ? group.Page() : new TransformMatrix(1f, 0f, 0f, 1f, 0f, 0f));
 
             LayoutElement2 copy = new LayoutElement2();
             copy.SetParentElement(group.Page());
@@ -176,7 +176,7 @@ internal class PdfPageRenderer
             elementStack.Push(copy);
         }
 
-        public override void ExitGroup(LayoutElement2 group)
+        public override void Leave(LayoutElement2 group)
         {
             if (group.Clip() != null && clipStack.Count > 0)
             {
@@ -191,11 +191,11 @@ internal class PdfPageRenderer
             elementStack.Pop();
         }
 
-        private TransformMatrix2 CurrentTransform()
+        private TransformMatrix CurrentTransform()
         {
-            TransformMatrix2 result = new TransformMatrix2(1f, 0f, 0f, 1f, 0f, 0f);
+            TransformMatrix result = new TransformMatrix(1f, 0f, 0f, 1f, 0f, 0f);
 
-            foreach (TransformMatrix2 matrix in transformStack)
+            foreach (TransformMatrix matrix in transformStack)
             {
                 result.Multiply(matrix, MatrixOrder.Append);
             }
@@ -219,7 +219,7 @@ internal class PdfPageRenderer
             {
                 if (renderOptions.FlipYAxis())
                 {
-                    text.SetTransform(new TransformMatrix2(1f, 0f, 0f, -1f, 0f, pageHeight));
+                    text.SetTransform(new TransformMatrix(1f, 0f, 0f, -1f, 0f, pageHeight));
                 }
                 else
                 {
@@ -228,11 +228,11 @@ internal class PdfPageRenderer
             }
             else
             {
-                text.Transform().Multiply(new TransformMatrix2(1f, 0f, 0f, -1f, 0f, 0f), MatrixOrder.Prepend);
+                text.Transform().Multiply(new TransformMatrix(1f, 0f, 0f, -1f, 0f, 0f), MatrixOrder.Prepend);
 
                 if (renderOptions.FlipYAxis())
                 {
-                    text.Transform().Multiply(new TransformMatrix2(1f, 0f, 0f, -1f, 0f, pageHeight), MatrixOrder.Append);
+                    text.Transform().Multiply(new TransformMatrix(1f, 0f, 0f, -1f, 0f, pageHeight), MatrixOrder.Append);
                 }
                 else
                 {
@@ -240,7 +240,7 @@ internal class PdfPageRenderer
                 }
             }
 
-            TransformMatrix2 transform = text.Transform();
+            TransformMatrix transform = text.Transform();
             PointF position = text.Transform().TransformPoint(text.Origin());
             float fontSize = (Math.Abs(transform.M11()) + Math.Abs(transform.M22())) / 2f * text.Font().Size();
 
@@ -436,19 +436,19 @@ internal class PdfPageRenderer
 
             if (copy.Transform() == null)
             {
-                copy.SetTransform(new TransformMatrix2(1f, 0f, 0f, 1f, 0f, 0f));
+                copy.SetTransform(new TransformMatrix(1f, 0f, 0f, 1f, 0f, 0f));
             }
 
             if (renderOptions.FlipYAxis())
             {
-                copy.Transform().Multiply(new TransformMatrix2(1f, 0f, 0f, -1f, 0f, pageHeight), MatrixOrder.Append);
+                copy.Transform().Multiply(new TransformMatrix(1f, 0f, 0f, -1f, 0f, pageHeight), MatrixOrder.Append);
             }
 
             ((ContainerNode2)elementStack.Peek()).Add3(copy);
             elementStack.Push(copy);
         }
 
-        public override void EndContainer(LineShape line)
+        public override void Leave(LineShape line)
         {
             elementStack.Pop();
         }
@@ -462,7 +462,7 @@ internal class PdfPageRenderer
             elementStack.Push(copy);
         }
 
-        public override void ExitLink(PdfPath2 path)
+        public override void Leave(PdfPath2 path)
         {
             elementStack.Pop();
         }
@@ -477,7 +477,7 @@ internal class PdfPageRenderer
             ((ContainerNode2)elementStack.Peek()).Add3(segment);
         }
 
-        private Bitmap CreateBitmap(int width, int height, PixelFormat format, TransformMatrix2 scale, int retries)
+        private Bitmap CreateBitmap(int width, int height, PixelFormat format, TransformMatrix scale, int retries)
         {
             int actualWidth = width;
             int actualHeight = height;
@@ -485,7 +485,7 @@ internal class PdfPageRenderer
 
             if (actualWidth != width || actualHeight != height)
             {
-                scale.Concat(new TransformMatrix2((float)actualWidth / (float)width, 0f, 0f, (float)actualHeight / (float)height, 0f, 0f));
+                scale.Concat(new TransformMatrix((float)actualWidth / (float)width, 0f, 0f, (float)actualHeight / (float)height, 0f, 0f));
             }
 
             return bitmap;
@@ -520,9 +520,9 @@ internal class PdfPageRenderer
             return value;
         }
 
-        private TransformMatrix2 Snap(TransformMatrix2 matrix)
+        private TransformMatrix Snap(TransformMatrix matrix)
         {
-            return new TransformMatrix2(RoundNearZero(matrix.M11()), RoundNearZero(matrix.M12()), RoundNearZero(matrix.M21()), RoundNearZero(matrix.M22()), 0f, 0f);
+            return new TransformMatrix(RoundNearZero(matrix.M11()), RoundNearZero(matrix.M12()), RoundNearZero(matrix.M21()), RoundNearZero(matrix.M22()), 0f, 0f);
         }
 
         public void DrawImageElement(PaperImage image)
@@ -535,16 +535,16 @@ internal class PdfPageRenderer
 
             try
             {
-                TransformMatrix2 transform = CurrentTransform();
-                TransformMatrix2 flip = new TransformMatrix2(1f, 0f, 0f, 1f, 0f, 0f);
-                TransformMatrix2 snapped = Snap(transform);
+                TransformMatrix transform = CurrentTransform();
+                TransformMatrix flip = new TransformMatrix(1f, 0f, 0f, 1f, 0f, 0f);
+                TransformMatrix snapped = Snap(transform);
 
                 if (snapped.M12() == 0f && snapped.M21() == 0f
                     && ((snapped.M11() > 0f && snapped.M22() > 0f)
                         || (snapped.M11() < 0f && snapped.M22() < 0f)
                         || (snapped.M11() > 0f && snapped.M22() < 0f)))
                 {
-                    flip = new TransformMatrix2(1f, 0f, 0f, -1f, 0f, 0f);
+                    flip = new TransformMatrix(1f, 0f, 0f, -1f, 0f, 0f);
                 }
 
                 Matrix imageMatrix = new Matrix(transform.M11(), -transform.M12(), -transform.M21(), transform.M22(), 0f, 0f);
@@ -598,7 +598,7 @@ internal class PdfPageRenderer
 
                 bool rotated = imageMatrix.Elements[1] != 0f && imageMatrix.Elements[2] != 0f;
                 Image source = LoadImage(image.ImageData(), rotated);
-                TransformMatrix2 bitmapScale = new TransformMatrix2(1f, 0f, 0f, 1f, 0f, 0f);
+                TransformMatrix bitmapScale = new TransformMatrix(1f, 0f, 0f, 1f, 0f, 0f);
 
                 PixelFormat format = !rotated && source.PixelFormat == PixelFormat.Format24bppRgb ? PixelFormat.Format24bppRgb : PixelFormat.Format32bppArgb;
                 Bitmap bitmap = CreateBitmap(pixelWidth, pixelHeight, format, bitmapScale, 5);
@@ -647,9 +647,9 @@ internal class PdfPageRenderer
         {
             try
             {
-                TransformMatrix2 transform = CurrentTransform();
+                TransformMatrix transform = CurrentTransform();
                 PaperImage placed = null;
-                TransformMatrix2 flip = new TransformMatrix2(1f, 0f, 0f, -1f, 0f, pageHeight);
+                TransformMatrix flip = new TransformMatrix(1f, 0f, 0f, -1f, 0f, pageHeight);
 
                 Matrix imageMatrix = new Matrix(transform.M11(), -transform.M12(), -transform.M21(), transform.M22(), 0f, 0f);
                 imageMatrix.Multiply(new Matrix(flip.M11(), flip.M12(), flip.M21(), flip.M22(), 0f, 0f));
@@ -681,7 +681,7 @@ internal class PdfPageRenderer
 
                 bool rotated = imageMatrix.Elements[1] != 0f && imageMatrix.Elements[2] != 0f;
                 Image source = LoadImage(image.ImageData(), rotated);
-                TransformMatrix2 bitmapScale = new TransformMatrix2(1f, 0f, 0f, 1f, 0f, 0f);
+                TransformMatrix bitmapScale = new TransformMatrix(1f, 0f, 0f, 1f, 0f, 0f);
 
                 PixelFormat format = !rotated && source.PixelFormat == PixelFormat.Format24bppRgb ? PixelFormat.Format24bppRgb : PixelFormat.Format32bppArgb;
 

@@ -34,11 +34,11 @@ internal class PdfPath2 : ContainerNode2
         origin = start;
     }
 
-    public override void Accept7(ExportState visitor)
+    public override void Accept(ExportState visitor)
     {
         visitor.Visit(this);
         base.Accept(visitor);
-        visitor.Visit2(this);
+        visitor.Leave(this);
     }
 
     public static PdfPath2 CreatePath(PointF[] points, bool isClosed)
@@ -192,7 +192,7 @@ internal class PdfPath2 : ContainerNode2
         }
     }
 
-    public void Apply(TransformMatrix2 matrix)
+    public void Apply(TransformMatrix matrix)
     {
         for (int i = 0; i < Count(); i++)
         {

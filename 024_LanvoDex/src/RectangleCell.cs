@@ -66,7 +66,7 @@ internal partial class RectangleCell : TreeNode
         return overlap.Size.Height > 1f && overlap.Size.Width > 1f;
     }
 
-    public override void Accept6(ExportState state)
+    public override void Accept(ExportState state)
     {
     }
 }

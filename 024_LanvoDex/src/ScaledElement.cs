@@ -106,9 +106,9 @@ internal class ScaledElement : GraphicElement
 	/// Maps the reference frame's centre onto the current centre. The factors are applied in
 	/// between.
 	/// </summary>
-	public TransformMatrix2 CreateScaleMatrix(double factorX, double factorY)
+	public TransformMatrix CreateScaleMatrix(double factorX, double factorY)
 	{
-		TransformMatrix2 matrix = new TransformMatrix2();
+		TransformMatrix matrix = new TransformMatrix();
 		PointF offsetCenter = GetOffsetCenter();
 		PointF center = GetCenter();
 		matrix.alhe(0f - offsetCenter.X, 0f - offsetCenter.Y, MatrixOrder.Append);
@@ -117,10 +117,10 @@ internal class ScaledElement : GraphicElement
 		return matrix;
 	}
 
-	public override TransformMatrix2 GetFullTransform()
+	public override TransformMatrix GetFullTransform()
 	{
-		TransformMatrix2 result = GetTranslation();
-		TransformMatrix2 rotation = GetRotationTransform();
+		TransformMatrix result = GetTranslation();
+		TransformMatrix rotation = GetRotationTransform();
 		result.alhe(rotation, MatrixOrder.Append);
 		return result;
 	}
@@ -130,13 +130,13 @@ internal class ScaledElement : GraphicElement
 	/// Height). For example, Width=20 and ScaleX=10 give ratioX=2, and dx = X - 2*OffsetX, so
 	/// OffsetX lands on X.
 	/// </summary>
-	public override TransformMatrix2 GetTranslation()
+	public override TransformMatrix GetTranslation()
 	{
 		float ratioY = GetScaleYRatio();
 		float ratioX = GetScaleXRatio();
 		float dx = (float)(X - ratioX * OffsetX);
 		float dy = (float)(Y - ratioY * OffsetY);
-		return new TransformMatrix2(ratioX, 0f, 0f, ratioY, dx, dy);
+		return new TransformMatrix(ratioX, 0f, 0f, ratioY, dx, dy);
 	}
 
 	private float GetScaleYRatio()
@@ -178,7 +178,7 @@ internal class ScaledElement : GraphicElement
 	public override void Scale(double factorX, double factorY)
 	{
 		base.Scale(factorX, factorY);
-		TransformMatrix2 matrix = new TransformMatrix2();
+		TransformMatrix matrix = new TransformMatrix();
 		PointF center = GetCenter();
 		matrix.alhe(0f - center.X, 0f - center.Y, MatrixOrder.Append);
 		matrix.alhg((float)factorX, (float)factorY, MatrixOrder.Append);

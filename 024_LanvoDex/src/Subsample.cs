@@ -89,6 +89,8 @@ internal delegate void ProgressChangedHandler(object sender, ProgressEventArgs a
 
 internal delegate int ItemComparer(ItemRecord2 item);
 
+// Out: a second declaration of the name (CS0101); the build keeps 015 FenteRa.8.cs NativeRecord; nothing compiled names this one.
+#if LANVODEX_024_DUPLICATE_COPIES
 /// <summary>
 /// Native interop record; field order and widths determine the unmanaged layout, so fields are kept
 /// in declared order including the reserved slots.
@@ -117,7 +119,10 @@ internal struct NativeRecord
     public LinkInfo ExtraInfo;
     public IntPtr Reserved6;
 }
+#endif
 
+// Out: a second declaration of the name (CS0101); the build keeps 024 Project.cs Interval; nothing compiled names this one.
+#if LANVODEX_024_DUPLICATE_COPIES
 /// <summary>
 /// Start and End are 64-bit, so intervals can span positions beyond the int range.
 /// </summary>
@@ -126,6 +131,7 @@ internal struct Interval
     public long Start;
     public long End;
 }
+#endif
 
 internal interface IReaderFactory
 {
@@ -211,6 +217,8 @@ internal interface IChannelPair
     ChartAxis Secondary { get; }
 }
 
+// Out: a second declaration of the name (CS0101); the build keeps 024 Interfaces.cs IBoundedShape; nothing compiled names this one.
+#if LANVODEX_024_DUPLICATE_COPIES
 /// <summary>
 /// Each rectangle property has a matching method that returns it under a given matrix, so callers
 /// can get transformed bounds without changing Transform.
@@ -248,19 +256,26 @@ internal interface IBoundedShape
 
     bool ContainsRect(RectangleF rect);
 }
+#endif
 
+// Out: a second struct of the name of 015 protected.cs IndexedEntry (CS0101); the name's only compiled user, the EMF player (015 EmfRecordPlayer.2.2 CreateBrush), reads the 015 one (index + brush entry); nothing compiled reads Value.
+#if LANVODEX_024_DUPLICATE_COPIES
 internal struct IndexedEntry
 {
     public int Index;
     public IIndexValue Value;
 }
+#endif
 
+// Out: a second declaration of the name (CS0101); the build keeps 015 FenteRa.8.cs IWarningSink (the same two Warn overloads).
+#if LANVODEX_024_DUPLICATE_COPIES
 internal interface IWarningSink
 {
     void Warn(LanvoDex.General.Paper.Base.WarningTypeCore type, LanvoDex.General.Paper.Base.WarningSourceCore source, string message);
 
     void Warn(LanvoDex.General.Paper.Base.WarningTypeCore type, LanvoDex.General.Paper.Base.WarningSourceCore source, string message, object data);
 }
+#endif
 
 #if LANVODEX_HTML_DOM_GROUP // IDomEvent: out with the HTML DOM group (named by nothing the public front reaches; session 16)
 /// <summary>
@@ -491,6 +506,8 @@ internal class KeywordTables
 
 internal delegate void RenderHandler(int x, int y, GlyphPoint point, object state);
 
+// Out: a second declaration of the name (CS0101); the build keeps 015 _.cs NativeHandleInfo; nothing compiled names this one.
+#if LANVODEX_024_DUPLICATE_COPIES
 /// <summary>
 /// IsValid is tracked separately from Handle, so a non-zero handle alone does not show the handle
 /// can be used.
@@ -501,6 +518,7 @@ internal struct NativeHandleInfo
     public bool IsValid;
     public IHandleContext Context;
 }
+#endif
 
 internal struct IntSize
 {

@@ -169,9 +169,9 @@ internal class SvgExporter
                 if (page.ChildAt(index) is LayoutElement2)
                 {
                     element = (LayoutElement2)(page.ChildAt(index));
-                    if (TransformMatrix2.AreEqual(element.Page(), null) && index == 0)
+                    if (TransformMatrix.AreEqual(element.Page(), null) && index == 0)
                     {
-                        element.SetParentElement(new TransformMatrix2(4.0f / 3.0f, 0, 0, 4.0f / 3.0f, 0, 0));
+                        element.SetParentElement(new TransformMatrix(4.0f / 3.0f, 0, 0, 4.0f / 3.0f, 0, 0));
                     }
 
                     if (fixedWidth != -1)
@@ -248,7 +248,7 @@ internal class SvgExporter
         return cropped;
     }
 
-    private static object[] MatrixElements(TransformMatrix2 matrix)
+    private static object[] MatrixElements(TransformMatrix matrix)
     {
         return new object[]
         {
@@ -360,23 +360,23 @@ internal class SvgExporter
 
         int index;
 
-        if (group.ClipShape() != null && group.ClipShape().Count() > 0)
+        if (group.GetElementStyle() != null && group.GetElementStyle().Count() > 0)
         {
             clipCounter++;
             definitions += String.Format("{0}<clipPath id=\"{1}\">\n", Tabs(2), "clip" + clipCounter);
-            definitions += this.BuildShape(page, group.ClipShape(), false, 3);
+            definitions += this.BuildShape(page, group.GetElementStyle(), false, 3);
             definitions += String.Format("{0}</clipPath>\n", Tabs(2));
         }
 
         writer = new ContentWriter3();
         writer.NewLine().Indent(indent).StartGroup();
 
-        if (TransformMatrix2.AreNotEqual(group.Page(), null))
+        if (TransformMatrix.AreNotEqual(group.Page(), null))
         {
             writer.WriteTransform(group.Page());
         }
 
-        if (group.ClipShape() != null && group.ClipShape().Count() > 0)
+        if (group.GetElementStyle() != null && group.GetElementStyle().Count() > 0)
         {
             writer.Write(String.Format(" clip-path=\"url(#{0})\"", "clip" + clipCounter));
         }
@@ -457,14 +457,14 @@ internal class SvgExporter
 
     private String BuildPattern(TextureBrush2 brush, String patternId)
     {
-        ImageFrame frame = ImageFormatHelper.LoadImageBytesDetected(brush.ImageBytes());
+        ImageFrame frame = ImageFormatHelper.LoadImageBytesDetected(brush.ImageData);
         RectangleF area = new RectangleF(0, 0, frame.Width(), frame.Height());
         StringBuilder pattern = new StringBuilder();
         pattern.Append(Tabs(1)).Append("<pattern");
 
-        if (TransformMatrix2.AreNotEqual(brush.BrushTransform(), null))
+        if (TransformMatrix.AreNotEqual(brush.Transform, null))
         {
-            pattern.AppendFormat(" patternTransform=\"matrix({0} {1} {2} {3} {4} {5})\"", MatrixElements(brush.BrushTransform()));
+            pattern.AppendFormat(" patternTransform=\"matrix({0} {1} {2} {3} {4} {5})\"", MatrixElements(brush.Transform));
         }
 
         pattern.AppendFormat(" id=\"pattern{0}\" patternUnits=\"userSpaceOnUse\" width=\"{1}\" height=\"{2}\">\n", patternId,
@@ -473,7 +473,7 @@ internal class SvgExporter
         pattern.Append(" x=\"0\" y=\"0\"");
         pattern.Append(String.Format(" width=\"{0}\" height=\"{1}\"", area.Width.ToString(numberCulture), area.Height.ToString(numberCulture)));
 
-        AppendImageSource(pattern, brush.ImageBytes());
+        AppendImageSource(pattern, brush.ImageData);
 
         pattern.Append("/>\n");
         pattern.AppendFormat("{0}</pattern>", Tabs(1)).Append("\n");
@@ -488,20 +488,20 @@ internal class SvgExporter
         {
             float strokeOpacity = 1, fillOpacity = 1;
 
-            if (shape.Pen() != null && shape.Pen().Brush() != null)
+            if (shape.Pen() != null && shape.Pen().Brush != null)
             {
-                if (shape.Pen().Brush() is ChildInfo && ArgbColor.AreNotEqual(((ChildInfo)shape.Pen().Brush()).Color(), null))
+                if (shape.Pen().Brush is ChildInfo && ArgbColor.AreNotEqual(((ChildInfo)shape.Pen().Brush).CreateDefault, null))
                 {
-                    ChildInfo strokeInfo = (ChildInfo)(shape.Pen().Brush());
-                    builder.Append(String.Concat(" stroke=\"#", NumberFormatter2.ToHex(strokeInfo.Color().R()), NumberFormatter2.ToHex(strokeInfo.Color().G()), NumberFormatter2.ToHex(strokeInfo.Color().B()), "\"")); //颜色
-                    builder.Append(String.Format(" stroke-width=\"{0}\"", shape.Pen().Width())); //线宽
+                    ChildInfo strokeInfo = (ChildInfo)(shape.Pen().Brush);
+                    builder.Append(String.Concat(" stroke=\"#", NumberFormatter2.ToHex(strokeInfo.CreateDefault.GetRed()), NumberFormatter2.ToHex(strokeInfo.CreateDefault.GetGreen()), NumberFormatter2.ToHex(strokeInfo.CreateDefault.GetBlue()), "\"")); //颜色
+                    builder.Append(String.Format(" stroke-width=\"{0}\"", shape.Pen().Width)); //线宽
 
-                    if (strokeInfo.Color().A() != 1)
+                    if (strokeInfo.CreateDefault.GetAlpha() != 1)
                     {
-                        strokeOpacity = strokeInfo.Color().A() / 255f;
+                        strokeOpacity = strokeInfo.CreateDefault.GetAlpha() / 255f;
                     }
 
-                    switch (shape.Pen().LineCap())
+                    switch (shape.Pen().StartCap)
                     {
                         case LineCap.Square:
                             builder.Append(" stroke-linecap=\"square\"");
@@ -511,29 +511,29 @@ internal class SvgExporter
                             break;
                     }
 
-                    if (shape.Pen().Dashes().Length > 0)
+                    if (shape.Pen().DashPattern.Length > 0)
                     {
                         builder.Append(" stroke-dasharray=\"");
                         int dashIndex = 0;
-                        while (dashIndex < shape.Pen().Dashes().Length)
+                        while (dashIndex < shape.Pen().DashPattern.Length)
                         {
                             if (dashIndex > 0)
                             {
                                 builder.Append(",");
                             }
-                            builder.Append(System.Convert.ToString(shape.Pen().Dashes()[dashIndex]));
+                            builder.Append(System.Convert.ToString(shape.Pen().DashPattern[dashIndex]));
                             dashIndex++;
                         }
                         builder.Append("\"");
                     }
                 }
-                else if (shape.Pen().Brush() is LinearGradientBrush2)
+                else if (shape.Pen().Brush is LinearGradientBrush2)
                 {
-                    LinearGradientBrush2 strokeGradient = shape.Pen().Brush() as LinearGradientBrush2;
+                    LinearGradientBrush2 strokeGradient = shape.Pen().Brush as LinearGradientBrush2;
                     String gradientId = (definitions.Length + 1).ToString();
                     String gradient = Tabs(1) + "<linearGradient";
 
-                    if (TransformMatrix2.AreNotEqual(strokeGradient.BrushTransform(), null))
+                    if (TransformMatrix.AreNotEqual(strokeGradient.BrushTransform(), null))
                     {
                         gradient += String.Format(" gradientTransform=\"matrix({0} {1} {2} {3} {4} {5})\"", MatrixElements(strokeGradient.BrushTransform()));
                     }
@@ -546,10 +546,10 @@ internal class SvgExporter
                     definitions = definitions + gradient + "\n";
                     builder.Append(String.Format(" stroke=\"url(#grad{0})\"", gradientId));
                 }
-                else if (shape.Pen().Brush() is TextureBrush2)
+                else if (shape.Pen().Brush is TextureBrush2)
                 {
                     String patternId = (definitions.Length + 1).ToString();
-                    definitions += BuildPattern(shape.Pen().Brush() as TextureBrush2, patternId);
+                    definitions += BuildPattern(shape.Pen().Brush as TextureBrush2, patternId);
                     builder.AppendFormat(" stroke=\"url(#pattern{0})\"", patternId);
                 }
             }
@@ -560,12 +560,12 @@ internal class SvgExporter
             }
             else if (shape.Brush() is ChildInfo)
             {
-                ArgbColor fillColor = ((ChildInfo)shape.Brush()).Color();
-                builder.AppendFormat(" fill=\"#{0}{1}{2}\"", NumberFormatter2.ToHex(fillColor.R()), NumberFormatter2.ToHex(fillColor.G()), NumberFormatter2.ToHex(fillColor.B()));
+                ArgbColor fillColor = ((ChildInfo)shape.Brush()).CreateDefault;
+                builder.AppendFormat(" fill=\"#{0}{1}{2}\"", NumberFormatter2.ToHex(fillColor.GetRed()), NumberFormatter2.ToHex(fillColor.GetGreen()), NumberFormatter2.ToHex(fillColor.GetBlue()));
 
-                if (fillColor.A() != 1)
+                if (fillColor.GetAlpha() != 1)
                 {
-                    fillOpacity = fillColor.A() / 255f;
+                    fillOpacity = fillColor.GetAlpha() / 255f;
                 }
 
                 switch (shape.FillMode())
@@ -584,7 +584,7 @@ internal class SvgExporter
                 String gradientId = (definitions.Length + 1).ToString();
                 String gradient = Tabs(1) + "<linearGradient";
 
-                if (TransformMatrix2.AreNotEqual(fillGradient.BrushTransform(), null))
+                if (TransformMatrix.AreNotEqual(fillGradient.BrushTransform(), null))
                 {
                     gradient += String.Format(" gradientTransform=\"matrix({0} {1} {2} {3} {4} {5})\"", MatrixElements(fillGradient.BrushTransform()));
                 }
@@ -722,7 +722,7 @@ internal class SvgExporter
         }
         builder.Append("\"");
 
-        if (TransformMatrix2.AreNotEqual(shape.Page(), null))
+        if (TransformMatrix.AreNotEqual(shape.Page(), null))
         {
             builder.Append(String.Format(" transform=\"matrix({0} {1} {2} {3} {4} {5})\"", MatrixElements(shape.Page())));
         }
@@ -758,9 +758,9 @@ internal class SvgExporter
     private static String ColorHex(ArgbColor color)
     {
         String hex = "#";
-        hex += NumberFormatter2.ToHex(color.R());
-        hex += NumberFormatter2.ToHex(color.G());
-        hex += NumberFormatter2.ToHex(color.B());
+        hex += NumberFormatter2.ToHex(color.GetRed());
+        hex += NumberFormatter2.ToHex(color.GetGreen());
+        hex += NumberFormatter2.ToHex(color.GetBlue());
         return hex;
     }
 
@@ -810,7 +810,7 @@ internal class SvgExporter
 
         style.Finish().WriteAttribute("id", text.Font.Name());
 
-        if (TransformMatrix2.AreNotEqual(text.Page(), null))
+        if (TransformMatrix.AreNotEqual(text.Page(), null))
         {
             writer.WriteTransform(text.Page());
         }
@@ -916,14 +916,14 @@ internal class SvgExporter
 
         public override void Visit(TextElement2 text)
         {
-            if (TransformMatrix2.AreEqual(text.Page(), null))
+            if (TransformMatrix.AreEqual(text.Page(), null))
             {
                 text.SetLocation(new PointF(text.Location().X, pageHeight - text.Location().Y));
             }
             else
             {
-                text.Page().Multiply(new TransformMatrix2(1, 0, 0, -1, 0, 0), MatrixOrder.Prepend);
-                text.Page().Multiply(new TransformMatrix2(1, 0, 0, -1, 0, pageHeight), MatrixOrder.Append);
+                text.Page().Multiply(new TransformMatrix(1, 0, 0, -1, 0, 0), MatrixOrder.Prepend);
+                text.Page().Multiply(new TransformMatrix(1, 0, 0, -1, 0, pageHeight), MatrixOrder.Append);
             }
         }
 
@@ -935,34 +935,34 @@ internal class SvgExporter
                 parent = (image.Parent()) as LayoutElement2;
                 if (parent != null)
                 {
-                    if (TransformMatrix2.AreEqual(parent.Page(), null))
+                    if (TransformMatrix.AreEqual(parent.Page(), null))
                     {
-                        parent.SetParentElement(new TransformMatrix2());
+                        parent.SetParentElement(new TransformMatrix());
                     }
-                    parent.Page().Multiply(new TransformMatrix2(1, 0, 0, -1, 0, 0));
+                    parent.Page().Multiply(new TransformMatrix(1, 0, 0, -1, 0, 0));
                 }
             }
         }
 
         public override void Visit(LineShape shape)
         {
-            if (TransformMatrix2.AreEqual(shape.Page(), null))
+            if (TransformMatrix.AreEqual(shape.Page(), null))
             {
-                shape.SetTransform(new TransformMatrix2(1, 0, 0, 1, 0, 0));
+                shape.SetTransform(new TransformMatrix(1, 0, 0, 1, 0, 0));
             }
-            shape.Page().Multiply(new TransformMatrix2(1, 0, 0, -1, 0, pageHeight), MatrixOrder.Append);
+            shape.Page().Multiply(new TransformMatrix(1, 0, 0, -1, 0, pageHeight), MatrixOrder.Append);
         }
 
         public override void Visit(LayoutElement2 element)
         {
-            if (TransformMatrix2.AreNotEqual(element.Page(), null))
+            if (TransformMatrix.AreNotEqual(element.Page(), null))
             {
                 if (element.Count() == 1 && element.ChildAt(0) is PaperImage)
                 {
                     PaperImage image = (PaperImage)(element.ChildAt(0));
-                    element.Page().Multiply(new TransformMatrix2(1 / image.Size.Width, 0, 0, -1 / image.Size.Height, 0, 1), MatrixOrder.Prepend);
+                    element.Page().Multiply(new TransformMatrix(1 / image.Size.Width, 0, 0, -1 / image.Size.Height, 0, 1), MatrixOrder.Prepend);
 
-                    element.Page().Multiply(new TransformMatrix2(1, 0, 0, -1, 0, pageHeight), MatrixOrder.Append);
+                    element.Page().Multiply(new TransformMatrix(1, 0, 0, -1, 0, pageHeight), MatrixOrder.Append);
 
                 }
             }

@@ -189,7 +189,7 @@ internal partial class TextOperandParser
         return result;
     }
 
-    private ActionBase CreateEncoding()
+    private EncodingMap CreateEncoding()
     {
         string name = string.Empty;
         IStatusHolder baseEncoding = LanvoDex.General.Render.Font.PDFFontViewer.ᜁ(fontSource, Convert.ᜬ((15 << 2) - 1, "ѱѴ"));
@@ -222,14 +222,14 @@ internal partial class TextOperandParser
         {
             case LanvoDex.General.Render.PdfElement.EncodingType.PDFDocEncoding:
                 {
-                    currentEncoding = NamedActionBase.ᜀ(encoding);
+                    currentEncoding = PdfEncodings.ForEncoding(encoding);
                     break;
                 }
             case LanvoDex.General.Render.PdfElement.EncodingType.MacRomanEncoding:
             case LanvoDex.General.Render.PdfElement.EncodingType.WinAnsiEncoding:
             case LanvoDex.General.Render.PdfElement.EncodingType.StandardEncoding:
                 {
-                    currentEncoding = NamedActionBase.ᜀ(encoding);
+                    currentEncoding = PdfEncodings.ForEncoding(encoding);
                     break;
                 }
             case LanvoDex.General.Render.PdfElement.EncodingType.MacExpertEncoding:
@@ -249,7 +249,7 @@ internal partial class TextOperandParser
                 }
             case LanvoDex.General.Render.PdfElement.EncodingType.MacOsRomanEncoding:
                 {
-                    currentEncoding = new NamedActionSequence();
+                    currentEncoding = new NamedActionPairTable();
                     break;
                 }
         }

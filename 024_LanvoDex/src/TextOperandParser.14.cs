@@ -82,7 +82,7 @@ internal partial class TextOperandParser
 					}
 					if (currentEncoding != null && currentEncoding is CustomEncoding)
 					{
-						string glyphName = currentEncoding.GetGlyphName((int)chr);
+						string glyphName = currentEncoding.GetName((int)chr);
 						int unicode = DefaultFactory.GetInstance().GetCharCode(glyphName);
 						if (unicode > 0)
 						{

@@ -65,7 +65,7 @@ internal partial class TextOperandParser
 
 	internal Dictionary<char, char> CharMap;
 
-	private ActionBase charEncoding;
+	private EncodingMap charEncoding;
 
 	private bool isLoaded;
 

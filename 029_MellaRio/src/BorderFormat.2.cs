@@ -20,7 +20,7 @@ internal partial class BorderFormat
 
     internal bool IsCompact;
 
-    private void ApplyEdge(SeriesLabel edge, CellFormat2 format)
+    private void ApplyEdge(SeriesLabel edge, ShapeBorderEdge format)
     {
         if (edge.Label != null && edge.Label.Length > 0)
         {
@@ -49,12 +49,12 @@ internal partial class BorderFormat
         }
         if (Outline != null)
         {
-            shape.TextBody().ypk(new CellFormat2(shape.TextBody(), BorderEdge.Outline));
+            shape.TextBody().ypk(new ShapeBorderEdge(shape.TextBody(), BorderEdge.Outline));
             ApplyEdge(Outline, shape.TextBody().ypj());
         }
         if (Inside != null)
         {
-            shape.TextBody().ypm(new CellFormat2(shape.TextBody(), BorderEdge.Inside));
+            shape.TextBody().ypm(new ShapeBorderEdge(shape.TextBody(), BorderEdge.Inside));
             ApplyEdge(Inside, shape.TextBody().ypl());
         }
         if (DiagonalEdge != null)

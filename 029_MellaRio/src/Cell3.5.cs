@@ -254,7 +254,7 @@ internal partial class Cell3
           PushEdge(Workbook.GetCellAt(Row + 1, Column), BorderEdge.Top, shape.TextBody()[BorderEdge.Bottom]);
       }
 
-      private static void PushEdge(Cell3 neighbour, BorderEdge edge, CellFormat2 source)
+      private static void PushEdge(Cell3 neighbour, BorderEdge edge, ShapeBorderEdge source)
       {
         if (neighbour == null || !neighbour.IsValid())
           return;

@@ -15,16 +15,16 @@ internal partial class Cell3
 		bool propagate;
 		Cell3 above;
 		SheetShape aboveShape;
-		CellFormat2 topFormat;
+		ShapeBorderEdge topFormat;
 		Cell3 below;
 		SheetShape belowShape;
-		CellFormat2 bottomFormat;
+		ShapeBorderEdge bottomFormat;
 		Cell3 left;
 		SheetShape leftShape;
-		CellFormat2 leftFormat;
+		ShapeBorderEdge leftFormat;
 		Cell3 right;
 		SheetShape rightShape;
-		CellFormat2 rightFormat;
+		ShapeBorderEdge rightFormat;
 		if (!A_1)
 		{
 			UpdateCells(A_0);

@@ -3,16 +3,16 @@ using System.Drawing;
 using System.Runtime.CompilerServices;
 
 [Serializable]
-internal class CellFormat2
+internal partial class ShapeBorderEdge
 {
-	internal CellFormat2(RecordIndex2 record)
+	internal ShapeBorderEdge(ShapeBorders record)
 	{
 		this.record = record;
 		this.ColorValue = new ColorSpec(false);
 		this.ColorValue.IsRelative = true;
 	}
 
-	internal CellFormat2(RecordIndex2 record, BorderEdge kind)
+	internal ShapeBorderEdge(ShapeBorders record, BorderEdge kind)
 	{
 		this.record = record;
 		this.ColorValue = new ColorSpec(false);
@@ -20,19 +20,18 @@ internal class CellFormat2
 		this.kind = kind;
 	}
 
-	public Color Color
+	public System.Drawing.Color Color()
 	{
-		get
-		{
 			if (this.ColorValue.IsRelative)
 			{
-				return Color.Black;
+				return System.Drawing.Color.Black;
 			}
-			return this.ColorValue.ToColor(this.record.Shape.Drawing.Workbook);
-		}
-		set
-		{
-			if (ColorHelper.IsEmpty(value) || value == Color.Black)
+			return this.ColorValue.ToColor(this.record.Shape.Drawing());
+	}
+
+	public void Color(System.Drawing.Color value)
+	{
+			if (ColorHelper.IsEmpty(value) || value == System.Drawing.Color.Black)
 			{
 				this.ColorValue.IsRelative = true;
 			}
@@ -41,39 +40,38 @@ internal class CellFormat2
 				this.ColorValue.SetMode((ColorMode)2, value.ToArgb());
 			}
 			this.ColorValue.ClearStops();
-			if (!this.record.Shape.IsDisplayed)
+			if (!this.record.Shape.IsDisplayed())
 			{
-				this.record.Shape.IsDisplayed = true;
+				this.record.Shape.IsDisplayed(true);
 			}
 			SheetShape shape = this.record.Shape;
 			switch (this.kind)
 			{
 			case (BorderEdge)1:
-				shape.ChangeMask = shape.ChangeMask | 16777216u;
+				shape.ChangeMask(shape.ChangeMask() | 16777216u);
 				break;
 			case (BorderEdge)2:
-				shape.ChangeMask = shape.ChangeMask | 33554432u;
+				shape.ChangeMask(shape.ChangeMask() | 33554432u);
 				break;
 			case (BorderEdge)4:
-				shape.ChangeMask = shape.ChangeMask | 67108864u;
+				shape.ChangeMask(shape.ChangeMask() | 67108864u);
 				break;
 			case (BorderEdge)8:
-				shape.ChangeMask = shape.ChangeMask | 134217728u;
+				shape.ChangeMask(shape.ChangeMask() | 134217728u);
 				break;
 			case (BorderEdge)16:
-				shape.ChangeMask = shape.ChangeMask | 1073741824u;
+				shape.ChangeMask(shape.ChangeMask() | 1073741824u);
 				break;
 			case (BorderEdge)32:
-				shape.ChangeMask = shape.ChangeMask | 536870912u;
+				shape.ChangeMask(shape.ChangeMask() | 536870912u);
 				break;
 			case (BorderEdge)63:
-				shape.ChangeMask = shape.ChangeMask | 268435456u;
+				shape.ChangeMask(shape.ChangeMask() | 268435456u);
 				break;
 			case (BorderEdge)64:
-				shape.ChangeMask = shape.ChangeMask | 2147483648u;
+				shape.ChangeMask(shape.ChangeMask() | 2147483648u);
 				break;
 			}
-		}
 	}
 
 	internal BorderEdge Kind
@@ -88,61 +86,59 @@ internal class CellFormat2
 		}
 	}
 
-	public BitField Pattern
+	public ImageLayer Pattern()
 	{
-		get
-		{
 			return this.pattern;
-		}
-		set
-		{
+	}
+
+	public void Pattern(ImageLayer value)
+	{
 			this.pattern = value;
 			SheetShape shape = this.record.Shape;
 			if (shape == null)
 			{
 				return;
 			}
-			shape.IsDisplayed = true;
+			shape.IsDisplayed(true);
 			switch (this.kind)
 			{
 			case (BorderEdge)1:
-				shape.ChangeMask = shape.ChangeMask | 16777216u;
+				shape.ChangeMask(shape.ChangeMask() | 16777216u);
 				break;
 			case (BorderEdge)2:
-				shape.ChangeMask = shape.ChangeMask | 33554432u;
+				shape.ChangeMask(shape.ChangeMask() | 33554432u);
 				break;
 			case (BorderEdge)4:
-				shape.ChangeMask = shape.ChangeMask | 67108864u;
+				shape.ChangeMask(shape.ChangeMask() | 67108864u);
 				break;
 			case (BorderEdge)8:
-				shape.ChangeMask = shape.ChangeMask | 134217728u;
+				shape.ChangeMask(shape.ChangeMask() | 134217728u);
 				break;
 			case (BorderEdge)16:
-				shape.ChangeMask = shape.ChangeMask | 1073741824u;
+				shape.ChangeMask(shape.ChangeMask() | 1073741824u);
 				break;
 			case (BorderEdge)32:
-				shape.ChangeMask = shape.ChangeMask | 536870912u;
+				shape.ChangeMask(shape.ChangeMask() | 536870912u);
 				break;
 			case (BorderEdge)63:
-				shape.ChangeMask = shape.ChangeMask | 268435456u;
+				shape.ChangeMask(shape.ChangeMask() | 268435456u);
 				break;
 			case (BorderEdge)64:
-				shape.ChangeMask = shape.ChangeMask | 2147483648u;
+				shape.ChangeMask(shape.ChangeMask() | 2147483648u);
 				break;
 			}
-		}
 	}
 
-	internal void SetPattern(BitField pattern)
+	internal void SetPattern(ImageLayer pattern)
 	{
 		this.pattern = pattern;
 	}
 
-	internal void CopyFrom(CellFormat2 other)
+	internal void CopyFrom(ShapeBorderEdge other)
 	{
-		if (other.ColorValue.Mode == (ColorMode)3 && other.record.Shape.Drawing != this.record.Shape.Drawing)
+		if (other.ColorValue.Mode == (ColorMode)3 && other.record.Shape.Drawing() != this.record.Shape.Drawing())
 		{
-			this.ColorValue.SetMode((ColorMode)2, other.ColorValue.ToRgb(other.record.Shape.Drawing.Workbook));
+			this.ColorValue.SetMode((ColorMode)2, other.ColorValue.ToRgb(other.record.Shape.Drawing()));
 		}
 		else
 		{
@@ -151,21 +147,21 @@ internal class CellFormat2
 		this.pattern = other.pattern;
 	}
 
-	internal bool DiffersFromInRange(CellFormat2 other, Workbook3 first, Workbook3 second)
+	internal bool DiffersFromInRange(ShapeBorderEdge other, Workbook3 first, Workbook3 second)
 	{
 		return this.pattern == other.pattern && (this.pattern == 0 || !this.ColorValue.IsDifferentAppearance(other.ColorValue, first, second));
 	}
 
-	internal bool DiffersFrom(CellFormat2 other)
+	internal bool DiffersFrom(ShapeBorderEdge other)
 	{
 		return this.pattern == other.pattern && (this.pattern == 0 || !this.ColorValue.IsDifferentFrom(other.ColorValue));
 	}
 
-	private RecordIndex2 record;
+	private ShapeBorders record;
 
 	internal ColorSpec ColorValue;
 
 	private BorderEdge kind;
 
-	private BitField pattern;
+	private ImageLayer pattern;
 }

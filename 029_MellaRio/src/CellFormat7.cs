@@ -291,7 +291,7 @@ internal partial class CellFormat7
       this.workbook.rht()[0] = (object) this.Rules();
       this.workbook.rih();
     }
-    RecordCollection4 records = this.workbook.rhv();
+    CellFormatRecords records = this.workbook.rhv();
     bool found = false;
     int index;
     for (index = 0; index < records.Count; ++index)

@@ -385,7 +385,7 @@ internal class CellRange2
       }
    }
 
-   public void ApplyBorders(BitField lineStyle, Color color)
+   public void ApplyBorders(ImageLayer lineStyle, Color color)
    {
       SheetShape style;
       Cell3 cell;
@@ -569,7 +569,7 @@ internal class CellRange2
       }
    }
 
-   public void ApplyBorders(BitField[] lineStyles, Color[] colors)
+   public void ApplyBorders(ImageLayer[] lineStyles, Color[] colors)
    {
       SheetShape style;
       Cell3 cell;
@@ -753,9 +753,9 @@ internal class CellRange2
       }
    }
 
-   public void ApplyBorder(BorderEdge edge, BitField lineStyle, Color color)
+   public void ApplyBorder(BorderEdge edge, ImageLayer lineStyle, Color color)
    {
-      CellFormat2 border;
+      ShapeBorderEdge border;
       SheetShape style;
       CellRange7 bounds = this.range;
       Hashtable cache = new Hashtable();
@@ -771,8 +771,8 @@ internal class CellRange2
                {
                   style = cell.NewNode();
                   border = style.TextBody[BorderEdge.Left];
-                  border.Pattern = lineStyle;
-                  border.Color = color;
+                  border.Pattern(lineStyle);
+                  border.Color(color);
                   cell.ResolveIndex(style);
                   cache.Add(key, cell.StyleIndex);
                }
@@ -790,8 +790,8 @@ internal class CellRange2
                {
                   style = cell.NewNode();
                   border = style.TextBody[BorderEdge.Right];
-                  border.Pattern = lineStyle;
-                  border.Color = color;
+                  border.Pattern(lineStyle);
+                  border.Color(color);
                   cell.ResolveIndex(style);
                   cache.Add(key, cell.StyleIndex);
                }
@@ -809,8 +809,8 @@ internal class CellRange2
                {
                   style = cell.NewNode();
                   border = style.TextBody[BorderEdge.Top];
-                  border.Pattern = lineStyle;
-                  border.Color = color;
+                  border.Pattern(lineStyle);
+                  border.Color(color);
                   cell.ResolveIndex(style);
                   cache.Add(key, cell.StyleIndex);
                }
@@ -828,8 +828,8 @@ internal class CellRange2
                {
                   style = cell.NewNode();
                   border = style.TextBody[BorderEdge.Bottom];
-                  border.Pattern = lineStyle;
-                  border.Color = color;
+                  border.Pattern(lineStyle);
+                  border.Color(color);
                   cell.ResolveIndex(style);
                   cache.Add(key, cell.StyleIndex);
                }
@@ -1217,7 +1217,7 @@ internal class CellRange2
       if (index != -1 && index != 15)
          style = workbook.rff()[index];
 
-      if (row == this.range.StartRow && row != 0 && (int) style.TextBody[BorderEdge.Top].Pattern == 0)
+      if (row == this.range.StartRow && row != 0 && (int) style.TextBody[BorderEdge.Top].Pattern() == 0)
       {
          Cell3 above = this.worksheet.GetCellAt(row - 1, column);
 
@@ -1225,13 +1225,13 @@ internal class CellRange2
          {
             SheetShape aboveStyle = above.NewNode();
 
-            if ((int) aboveStyle.TextBody[BorderEdge.Bottom].Pattern != 0)
+            if ((int) aboveStyle.TextBody[BorderEdge.Bottom].Pattern() != 0)
             {
                result = new SheetShape(workbook);
                result.CopyFrom(style);
 
-               CellFormat2 border = result.TextBody[BorderEdge.Top];
-               border.Pattern = aboveStyle.TextBody[BorderEdge.Bottom].Pattern;
+               ShapeBorderEdge border = result.TextBody[BorderEdge.Top];
+               border.Pattern(aboveStyle.TextBody[BorderEdge.Bottom].Pattern());
                border.aybo.fnq(aboveStyle.TextBody[BorderEdge.Bottom].aybo);
             }
          }

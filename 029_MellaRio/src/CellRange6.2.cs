@@ -23,17 +23,17 @@ internal partial class CellRange6
         parent;
     internal Hashtable
         attributes;
-    private CellFormat2
+    private ShapeBorderEdge
         top;
-    private CellFormat2
+    private ShapeBorderEdge
         bottom;
-    private CellFormat2
+    private ShapeBorderEdge
         left;
-    private CellFormat2
+    private ShapeBorderEdge
         right;
-    public CellFormat2
+    public ShapeBorderEdge
         DiagonalDown;
-    public CellFormat2
+    public ShapeBorderEdge
         DiagonalUp;
     private SplitSegment
         style;
@@ -186,7 +186,7 @@ internal partial class CellRange6
             value;
     }
 
-    public CellFormat2
+    public ShapeBorderEdge
         Top()
     {
         return
@@ -194,14 +194,14 @@ internal partial class CellRange6
     }
 
     public void
-        Top(CellFormat2
+        Top(ShapeBorderEdge
             value)
     {
         top =
             value;
     }
 
-    public CellFormat2
+    public ShapeBorderEdge
         Bottom()
     {
         return
@@ -209,14 +209,14 @@ internal partial class CellRange6
     }
 
     public void
-        Bottom(CellFormat2
+        Bottom(ShapeBorderEdge
             value)
     {
         bottom =
             value;
     }
 
-    public CellFormat2
+    public ShapeBorderEdge
         Left()
     {
         return
@@ -224,14 +224,14 @@ internal partial class CellRange6
     }
 
     public void
-        Left(CellFormat2
+        Left(ShapeBorderEdge
             value)
     {
         left =
             value;
     }
 
-    public CellFormat2
+    public ShapeBorderEdge
         Right()
     {
         return
@@ -239,7 +239,7 @@ internal partial class CellRange6
     }
 
     public void
-        Right(CellFormat2
+        Right(ShapeBorderEdge
             value)
     {
         right =

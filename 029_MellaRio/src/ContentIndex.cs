@@ -63,6 +63,114 @@ internal class ContentIndex
 		get { return Names; }
 	}
 
+	// The names the callers of Workbook3's rendering (its ActiveSheet field) and the package readers give the package
+	// paths and flags: the part path first read (ActivePath, cleared by ClearPath), the flags set round the theme part
+	// (IsHidden: read from the source; IsLocked: changed since), that part's path (RootPath).
+	internal string glo
+	{
+		get { return ActivePath; }
+		set { ActivePath = value; }
+	}
+
+	internal bool glp
+	{
+		get { return IsHidden; }
+		set { IsHidden = value; }
+	}
+
+	internal bool glq
+	{
+		get { return IsLocked; }
+		set { IsLocked = value; }
+	}
+
+	internal string glr
+	{
+		get { return RootPath; }
+		set { RootPath = value; }
+	}
+
+	internal string gja
+	{
+		get { return ActivePath; }
+		set { ActivePath = value; }
+	}
+
+	internal bool gjb
+	{
+		get { return IsHidden; }
+		set { IsHidden = value; }
+	}
+
+	internal bool gjc
+	{
+		get { return IsLocked; }
+		set { IsLocked = value; }
+	}
+
+	internal string gjd
+	{
+		get { return RootPath; }
+		set { RootPath = value; }
+	}
+
+	internal EmbeddedStreamReader gix
+	{
+		get { return ExportOptions; }
+	}
+
+	internal ArrayList gjf
+	{
+		get { return Names; }
+	}
+
+	internal ReferenceUpdater gjg
+	{
+		get { return Notifier; }
+	}
+
+	internal ArrayList gjh
+	{
+		get { return Items; }
+		set { Items = value; }
+	}
+
+	internal ArrayList gji
+	{
+		get { return Children; }
+	}
+
+	// A part the readers have read leaves the pairs copied unread (RemoveFile); ContainsName, FindFolder, MergeCollection.
+	internal void gmb(string A_0)
+	{
+		RemoveFile(A_0);
+	}
+
+	internal void gjn(string A_0)
+	{
+		RemoveFile(A_0);
+	}
+
+	internal bool gmc(string A_0)
+	{
+		return ContainsName(A_0);
+	}
+
+	internal bool gjo(string A_0)
+	{
+		return ContainsName(A_0);
+	}
+
+	internal LinkInfo gjp(string A_0)
+	{
+		return FindFolder(A_0);
+	}
+
+	internal void gjl(ICollection A_0)
+	{
+		MergeCollection(A_0);
+	}
+
 	internal ContentIndex(Workbook2 A_0)
 	{
 		Owner = A_0;

@@ -5,7 +5,7 @@ using System.Drawing;
 /// <summary>
 /// Line style for a chart element: colour, dash segments, mode and visibility.
 /// </summary>
-internal class ElementStyle : BorderWriter
+internal partial class ElementStyle : BorderWriter
 {
 	private ChartView host;
 

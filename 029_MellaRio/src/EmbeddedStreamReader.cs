@@ -16,6 +16,23 @@ internal class EmbeddedStreamReader
 		get { return Document; }
 	}
 
+	// The same archive and the release/reset calls under the names of the callers that reach this reader through
+	// Workbook3's ActiveSheet (ContentIndex.gix).
+	internal RecordTable6 lee
+	{
+		get { return Document; }
+	}
+
+	internal void lef()
+	{
+		Release();
+	}
+
+	internal void leg()
+	{
+		Reset();
+	}
+
 	internal void LoadFromStream(Stream stream)
 	{
 		long length = stream.Length;

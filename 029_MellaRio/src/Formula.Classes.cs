@@ -546,7 +546,7 @@ internal class AxisScale : DimensionCalculatorBase
 		FontInfo2 defaultFont = workbook.PageLayout.amjm();
 		FontCacheKey defaultKey = new FontCacheKey(defaultFont.FontName, defaultFont.IntegerSize, defaultFont.ToFontStyle(), true, (FontCacheKey)null);
 		double defaultWidth = __n5feceb66ffc86f38d952786c(defaultKey);
-		RecordCollection4 records = workbook.Sheets().rhv();
+		CellFormatRecords records = workbook.Sheets().rhv();
 		fontKeys = new FontCacheKey[records.Count];
 		widthRatios = new double[fontKeys.Length];
 		fontKeys[0] = defaultKey;

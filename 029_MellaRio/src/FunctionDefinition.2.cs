@@ -2,11 +2,11 @@ using System.Collections;
 
 internal partial class FunctionDefinition
 {
-	private static Hashtable functionIdsByName;
+	private static Hashtable idsByName;
 
-	private static Hashtable registeredFunctions;
+	private static Hashtable instancesByName;
 
-	private static FunctionDefinition[] definitionsById;
+	private static FunctionDefinition[] instancesById;
 
 	private string name;
 
@@ -19,7 +19,7 @@ internal partial class FunctionDefinition
 
 	public FunctionId GetFunctionId()
 	{
-		object obj = functionIdsByName[name];
+		object obj = idsByName[name];
 		if (obj != null)
 		{
 			return (FunctionId)obj;
@@ -80,39 +80,39 @@ internal partial class FunctionDefinition
 	public static FunctionDefinition GetById(int A_0)
 	{
 		bool lockTaken = false;
-		if (A_0 >= definitionsById.Length)
+		if (A_0 >= instancesById.Length)
 		{
 			return null;
 		}
-		if (definitionsById[A_0] == null)
+		if (instancesById[A_0] == null)
 		{
 			try
 			{
-				System.Threading.Monitor.Enter(definitionsById, ref lockTaken);
-				if (definitionsById[A_0] == null)
+				System.Threading.Monitor.Enter(instancesById, ref lockTaken);
+				if (instancesById[A_0] == null)
 				{
-					definitionsById[A_0] = CreateForId((FunctionId)A_0);
+					instancesById[A_0] = CreateForId((FunctionId)A_0);
 				}
 			}
 			finally
 			{
 				if (lockTaken)
 				{
-					System.Threading.Monitor.Exit(definitionsById);
+					System.Threading.Monitor.Exit(instancesById);
 				}
 			}
 		}
-		return definitionsById[A_0];
+		return instancesById[A_0];
 	}
 
 	public static FunctionDefinition GetByName(string A_0)
 	{
-		object obj = functionIdsByName[A_0];
+		object obj = idsByName[A_0];
 		if (obj != null)
 		{
 			return GetById((int)obj);
 		}
-		obj = registeredFunctions[A_0];
+		obj = instancesByName[A_0];
 		if (obj != null)
 		{
 			return (FunctionDefinition)obj;
@@ -127,12 +127,12 @@ internal partial class FunctionDefinition
 			return null;
 		}
 		A_0 = text;
-		obj = functionIdsByName[A_0];
+		obj = idsByName[A_0];
 		if (obj != null)
 		{
 			return GetById((int)obj);
 		}
-		obj = registeredFunctions[A_0];
+		obj = instancesByName[A_0];
 		if (obj != null)
 		{
 			return (FunctionDefinition)obj;
@@ -157,9 +157,9 @@ internal partial class FunctionDefinition
 	public static void Register(string A_0, int A_1, int A_2, ValueKind A_3, ValueKind[] A_4)
 	{
 		string text = A_0.ToUpper();
-		if (registeredFunctions[text] == null)
+		if (instancesByName[text] == null)
 		{
-			registeredFunctions.Add(text, CreateFromTokens(A_0, A_1, A_2, A_3, A_4));
+			instancesByName.Add(text, CreateFromTokens(A_0, A_1, A_2, A_3, A_4));
 		}
 	}
 

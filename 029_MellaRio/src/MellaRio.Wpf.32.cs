@@ -603,7 +603,15 @@ internal enum RecordKind2 : int
     Kind2 = 2,
     Kind3 = 3,
     Kind4 = 4,
-    Kind5 = 5
+    Kind5 = 5,
+    // Kinds of a linked book (SUPBOOK): the workbook's own sheets, another file, add-in functions, DDE and OLE links, as the
+    // BIFF reader (RecordParser4.3) tells them apart and NameTableRecord writes them; the file keeps no number for them,
+    // so these are numbered from 1000, clear of the values above.
+    Internal = 1000,
+    External = 1001,
+    AddIn = 1002,
+    Dde = 1003,
+    Ole = 1004
 }
 
 /// <summary>
@@ -645,7 +653,42 @@ internal enum SegmentKind : byte
     Segment13 = 0x0D,
     Segment14 = 0x0E,
     Segment15 = 0x0F,
-    Segment16 = 0x10
+    Segment16 = 0x10,
+    // shape guide formula operators (DrawingML fmla order: */ +- +/ ?: abs at2 cat2 cos max min mod pin sat2 sin sqrt tan val)
+    MultiplyDivide = Segment0,
+    multiply = Segment0,
+    AddSubtract = Segment1,
+    addSubtract = Segment1,
+    AddDivide = Segment2,
+    addDivide = Segment2,
+    IfElse = Segment3,
+    Absolute = Segment4,
+    ArcTangent = Segment5,
+    At2 = Segment5,
+    ArcTan2 = Segment5,
+    ArcTan = Segment5,
+    CosineArcTangent = Segment6,
+    Cat2 = Segment6,
+    Cosine = Segment7,
+    Cos = Segment7,
+    Maximum = Segment8,
+    Max = Segment8,
+    Minimum = Segment9,
+    Min = Segment9,
+    min = Segment9,
+    Modulus = Segment10,
+    Mod = Segment10,
+    Pin = Segment11,
+    pin = Segment11,
+    SineArcTangent = Segment12,
+    Sat2 = Segment12,
+    Sine = Segment13,
+    Sin = Segment13,
+    SquareRoot = Segment14,
+    Sqrt = Segment14,
+    sqrt = Segment14,
+    Tangent = Segment15,
+    Value = Segment16
 }
 
 internal enum ChangeState : int
@@ -1365,7 +1408,18 @@ internal enum PathCommand
         Type2,
         Type3,
         Type4,
-        Type5
+        Type5,
+        // path commands by the code's own tables and PathGeometry's switch (0 ends a figure, 1 takes 2 values, 2 takes 2,
+        // 3 takes 4, 4 takes 4, 5 takes 6)
+        Close = Type0,
+        close = Type0,
+        MoveTo = Type1,
+        LineTo = Type2,
+        ArcTo = Type3,
+        arcTo = Type3,
+        QuadBezierTo = Type4,
+        QuadraticBezierTo = Type4,
+        CubicBezierTo = Type5
     }
 
 /// <summary>

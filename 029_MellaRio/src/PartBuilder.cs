@@ -16,7 +16,7 @@ internal class PartBuilder
         builder.package=writer;
         builder.AddDefaultFormats();
         builder.AddDefaultBorder();
-        RecordCollection4 records=writer.Workbook.Sheets().rhv();
+        CellFormatRecords records=writer.Workbook.Sheets().rhv();
         CellFormat7 format=records.yqz(0);
         format.SetMerged(false);
         builder.AddCellRecord(format,0);

@@ -1,10 +1,10 @@
 using System.Collections;
 
-internal class RecordCollection4 : CollectionBase
+internal class CellFormatRecords : CollectionBase
 {
 	private WorkbookContext workbook;
 
-	internal RecordCollection4(WorkbookContext workbook)
+	internal CellFormatRecords(WorkbookContext workbook)
 	{
 		this.workbook = workbook;
 	}
@@ -25,6 +25,22 @@ internal class RecordCollection4 : CollectionBase
 	{
 		base.InnerList.Add(item);
 		return Count - 1;
+	}
+
+	// The names the XF readers give the entry at an index, the find-or-insert under a parent and the append.
+	internal CellFormat7 yqz(int index)
+	{
+		return this[index];
+	}
+
+	internal int yqz(CellFormat7 value, int index)
+	{
+		return FindOrInsertAt(value, index);
+	}
+
+	internal int yra(CellFormat7 item)
+	{
+		return Append(item);
 	}
 
 	internal CellFormat7 FindByName(string name)
@@ -297,7 +313,7 @@ internal class RecordCollection4 : CollectionBase
 		return Count - 1;
 	}
 
-	internal void CopyFrom(RecordCollection4 src)
+	internal void CopyFrom(CellFormatRecords src)
 	{
 		for (int i = 0; i < src.Count; i++)
 		{

@@ -4,7 +4,7 @@ internal class SeriesLabel
 {
 	internal string Label;
 	internal ColorSpec Flags = new ColorSpec(false);
-	internal BitField Bounds;
+	internal ImageLayer Bounds;
 
 	internal static SeriesLabel FromItem(SheetShape shape, BorderEdge edge)
 	{
@@ -19,7 +19,7 @@ internal class SeriesLabel
 		return label;
 	}
 
-	internal static SeriesLabel FromSummary(CellFormat2 format)
+	internal static SeriesLabel FromSummary(ShapeBorderEdge format)
 	{
 		SeriesLabel label = new SeriesLabel();
 		label.Flags.CopyFrom(format.FillColor);

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 
-internal class Shape : IObjectReference
+internal partial class Shape : IObjectReference
 {
 	private ShapeCollection3 owner;
 

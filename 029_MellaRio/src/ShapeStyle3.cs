@@ -4,7 +4,7 @@ using System.Drawing;
 /// Holds the outline and fill settings for one shape; defaults are a solid black border on a white
 /// fill.
 /// </summary>
-internal class ShapeStyle3
+internal partial class ShapeStyle3
 {
     private Shape shape;
     private bool isActive;

@@ -107,7 +107,7 @@ internal class SheetRecordReader
             this.model.Pending().Add(i, font.Index());
         }
 
-        RecordCollection4 records = this.context.rhv();
+        CellFormatRecords records = this.context.rhv();
         Hashtable styleIndexes = new Hashtable(this.styleFormats.Count);
         for (int i = 0; i < this.styleFormats.Count; i++)
         {

@@ -11,7 +11,7 @@ internal class SheetShape
     internal ColorSpec BackgroundFill;
     private string name;
     private AlignmentCode placement;
-    private RecordIndex2 textFrame;
+    private ShapeBorders textFrame;
     private int shapeIndex;
     private uint changeMask;
     private byte transparency;
@@ -117,14 +117,14 @@ internal class SheetShape
         this.IsGrouped(true);
         changeMask = changeMask | 524288;
     }
-    internal RecordIndex2 ExistingTextFrame()
+    internal ShapeBorders ExistingTextFrame()
     {
         return this.textFrame;
     }
-    internal RecordIndex2 TextBody()
+    internal ShapeBorders TextBody()
     {
         if (this.textFrame == null)
-            textFrame = new RecordIndex2(this);
+            textFrame = new ShapeBorders(this);
         return this.textFrame;
     }
 
@@ -260,7 +260,7 @@ internal class SheetShape
         this.appearanceBits = rStyle.appearanceBits;
         if (rStyle.HasTextBody())
         {
-            this.textFrame = new RecordIndex2(this);
+            this.textFrame = new ShapeBorders(this);
             this.textFrame.ypm(rStyle.TextBody());
         }
         if (rStyle.drawing == this.drawing)
@@ -702,47 +702,47 @@ internal class SheetShape
         switch (styleCode)
         {
             case 1:
-                this.TextBody()[which].SetPattern(BitField.Thin);
+                this.TextBody()[which].SetPattern(ImageLayer.Thin);
                 break;
             case 2:
-                this.TextBody()[which].SetPattern(BitField.Medium);
+                this.TextBody()[which].SetPattern(ImageLayer.Medium);
                 break;
             case 3:
-                this.TextBody()[which].SetPattern(BitField.Dashed);
+                this.TextBody()[which].SetPattern(ImageLayer.Dashed);
                 break;
             case 4:
-                this.TextBody()[which].SetPattern(BitField.Dotted);
+                this.TextBody()[which].SetPattern(ImageLayer.Dotted);
                 break;
             case 5:
-                this.TextBody()[which].SetPattern(BitField.Thick);
+                this.TextBody()[which].SetPattern(ImageLayer.Thick);
                 break;
             case 6:
-                this.TextBody()[which].SetPattern(BitField.Double);
+                this.TextBody()[which].SetPattern(ImageLayer.Double);
                 break;
             case 7:
-                this.TextBody()[which].SetPattern(BitField.Hair);
+                this.TextBody()[which].SetPattern(ImageLayer.Hair);
                 break;
             case 8:
-                this.TextBody()[which].SetPattern(BitField.MediumDashed);
+                this.TextBody()[which].SetPattern(ImageLayer.MediumDashed);
                 break;
             case 9:
-                this.TextBody()[which].SetPattern(BitField.DashDot);
+                this.TextBody()[which].SetPattern(ImageLayer.DashDot);
                 break;
             case 10:
-                this.TextBody()[which].SetPattern(BitField.MediumDashDot);
+                this.TextBody()[which].SetPattern(ImageLayer.MediumDashDot);
                 break;
             case 11:
-                this.TextBody()[which].SetPattern(BitField.DashDotDot);
+                this.TextBody()[which].SetPattern(ImageLayer.DashDotDot);
                 break;
             case 12:
-                this.TextBody()[which].SetPattern(BitField.MediumDashDotDot);
+                this.TextBody()[which].SetPattern(ImageLayer.MediumDashDotDot);
                 break;
             case 13:
-                this.TextBody()[which].SetPattern(BitField.SlantedDashDot);
+                this.TextBody()[which].SetPattern(ImageLayer.SlantedDashDot);
                 break;
             default:
                 if (this.textFrame != null)
-                    this.textFrame[which].SetPattern(BitField.None);
+                    this.textFrame[which].SetPattern(ImageLayer.None);
                 break;
         }
     }
@@ -1033,8 +1033,8 @@ internal class SheetShape
             if (this.textFrame == null)
                 return false;
 
-            CellFormat2 leftinfo = this.TextBody()[BorderEdge.Bottom];
-            CellFormat2 rightinfo = s.TextBody()[BorderEdge.Bottom];
+            ShapeBorderEdge leftinfo = this.TextBody()[BorderEdge.Bottom];
+            ShapeBorderEdge rightinfo = s.TextBody()[BorderEdge.Bottom];
             if (!ColorsMatch(leftinfo.Color(), rightinfo.Color()) || leftinfo.Pattern() != rightinfo.Pattern())
                 return false;
             leftinfo = this.TextBody()[BorderEdge.DiagonalDown];
@@ -1343,7 +1343,7 @@ internal class SheetShape
     }
     private void AppendBorders(StringBuilder _sb)
     {
-        CellFormat2 styleInfo = this.TextBody()[BorderEdge.Bottom];
+        ShapeBorderEdge styleInfo = this.TextBody()[BorderEdge.Bottom];
         this.AppendBorder(styleInfo, _sb);
         styleInfo = this.TextBody()[BorderEdge.DiagonalDown];
         this.AppendBorder(styleInfo, _sb);
@@ -1357,7 +1357,7 @@ internal class SheetShape
         this.AppendBorder(styleInfo, _sb);
     }
 
-    private void AppendBorder(CellFormat2 info, StringBuilder _sb)
+    private void AppendBorder(ShapeBorderEdge info, StringBuilder _sb)
     {
         _sb.Append(CellFormatter.gco(info.Kind()));
         _sb.Append(info.Color().ToString());
@@ -1631,24 +1631,24 @@ internal class SheetShape
         this.level = value;
     }
 
-    internal bool SetPartColor(BorderEdge palette, BitField bordertype, System.Drawing.Color color)
+    internal bool SetPartColor(BorderEdge palette, ImageLayer bordertype, System.Drawing.Color color)
     {
-        if (bordertype == BitField.None)
+        if (bordertype == ImageLayer.None)
         {
             if (this.textFrame == null)
                 return false;
-            if (this.textFrame[palette].Pattern() == BitField.None)
+            if (this.textFrame[palette].Pattern() == ImageLayer.None)
                 return false;
         }
         else
         {
-            CellFormat2 current = this.TextBody()[palette];
+            ShapeBorderEdge current = this.TextBody()[palette];
             if (bordertype == current.Pattern()
                 && current.aybo.ColorsEqual(color, System.Drawing.Color.Black, this.drawing.rdq()))
                 return false;
         }
 
-        CellFormat2 styleInfo = this.TextBody()[palette];
+        ShapeBorderEdge styleInfo = this.TextBody()[palette];
 
         styleInfo.Pattern(bordertype);
         styleInfo.Color(color);
@@ -2044,11 +2044,11 @@ internal class SheetShape
                 this.TextBody().ypk(CellTokenMapper.ParseKind(value));
                 break;
             case 7:
-                this.TextBody().ypk(new CellFormat2(this.TextBody(), BorderEdge.Outline));
+                this.TextBody().ypk(new ShapeBorderEdge(this.TextBody(), BorderEdge.Outline));
                 this.TextBody().ypj().Pattern(CellTokenMapper.ParseKind(value));
                 break;
             case 8:
-                this.TextBody().ypm(new CellFormat2(this.TextBody(), BorderEdge.Inside));
+                this.TextBody().ypm(new ShapeBorderEdge(this.TextBody(), BorderEdge.Inside));
                 this.TextBody().ypl().Pattern(CellTokenMapper.ParseKind(value));
                 break;
         }
@@ -2111,7 +2111,7 @@ internal class SheetShape
                 this.SetChangeFlag(NodeFlag.DiagonalBorders);
                 break;
             case 7:
-                this.TextBody().ypk(new CellFormat2(this.TextBody(), BorderEdge.Outline));
+                this.TextBody().ypk(new ShapeBorderEdge(this.TextBody(), BorderEdge.Outline));
                 if (value != null)
                     this.TextBody().ypj().Pattern(CellTokenMapper.ParseKind(value));
                 this.TextBody().ypj().aybo.SetMode(mode, colorValue);
@@ -2119,7 +2119,7 @@ internal class SheetShape
                 this.SetChangeFlag(NodeFlag.OutlineBorder);
                 break;
             case 8:
-                this.TextBody().ypm(new CellFormat2(this.TextBody(), BorderEdge.Inside));
+                this.TextBody().ypm(new ShapeBorderEdge(this.TextBody(), BorderEdge.Inside));
                 if (value != null)
                     this.TextBody().ypl().Pattern(CellTokenMapper.ParseKind(value));
                 this.TextBody().ypl().aybo.SetMode(mode, colorValue);

@@ -715,7 +715,7 @@ internal class SpreadsheetHelpers
 
         object[] value = new object[3];
         value[0] = A_0.Sheets().rht();
-        RecordCollection4 sharedFormulas = A_0.Sheets().rhv();
+        CellFormatRecords sharedFormulas = A_0.Sheets().rhv();
         value[1] = A_0.Sheets().rhv();
         ArrayList extLst = new ArrayList();
         value[2] = extLst;

@@ -1,4 +1,4 @@
-internal class ValueConverter
+internal partial class ValueConverter
 {
 	internal static long ToInt64(object value)
 	{

@@ -283,7 +283,7 @@ internal class WorksheetReader3
 
     private string[] GetStyleNames()
     {
-        RecordCollection4 records = m_wbook.StyleRecords();
+        CellFormatRecords records = m_wbook.StyleRecords();
         ArrayList names = new ArrayList();
         for (int i = 0; i < records.Count; i++)
         {
@@ -304,7 +304,7 @@ internal class WorksheetReader3
     private void BuildFormats()
     {
         CreateFonts();
-        RecordCollection4 records = m_wbook.StyleRecords();
+        CellFormatRecords records = m_wbook.StyleRecords();
         string[] styleNames = GetStyleNames();
         int styleCount = m_styles != null ? m_styles.Count : 0;
         int styleXfCount = m_arrStyleXFs != null ? m_arrStyleXFs.Count : 0;

@@ -116,7 +116,7 @@ internal class CellLayout : CellBorderState
         // CellLayout, starts at column 0.
         if (cell.PreviousSibling != null)
         {
-            previous = ((object)(cell.PreviousSibling as LayoutElement2).ᜁ()) as CellLayout;
+            previous = ((object)(cell.PreviousSibling as LayoutElement2).GetLayoutInfo()) as CellLayout;
         }
         if (previous != null)
         {
@@ -159,7 +159,7 @@ internal class CellLayout : CellBorderState
         float top = this.cell.CellFormat.Paddings.Top;
         float bottom = this.cell.CellFormat.Paddings.Bottom;
         int column = this.ColumnIndex;
-        int row = (((object)((LayoutElement2)this.cell.OwnerRow).ᜁ()) as CellBorderState).ᜣ();
+        int row = (((object)((LayoutElement2)this.cell.OwnerRow).GetLayoutInfo()) as CellBorderState).ᜣ();
         int lastColumn = this.cell.OwnerRow.Cells.Count - 1;
         int lastRow = this.cell.OwnerRow.OwnerTable.Rows.Count - 1;
         float leftBorder = this.GetLeftBorderWidth(column);
@@ -432,15 +432,15 @@ internal class CellLayout : CellBorderState
         // neighbour's row up to this one. Those layouts must already exist.
         if (cellBorders.Right.BorderType == WelriTec.Documents.BorderStyle.Cleared)
         {
-            int nextRow = (((object)((LayoutElement2)nextCell.OwnerRow).ᜁ()) as CellBorderState).ᜣ();
-            int ownRow = (((object)((LayoutElement2)this.cell.OwnerRow).ᜁ()) as CellBorderState).ᜣ();
+            int nextRow = (((object)((LayoutElement2)nextCell.OwnerRow).GetLayoutInfo()) as CellBorderState).ᜣ();
+            int ownRow = (((object)((LayoutElement2)this.cell.OwnerRow).GetLayoutInfo()) as CellBorderState).ᜣ();
             if (nextRow < ownRow)
             {
                 if (nextCell.CellFormat.Borders.Left.BorderType == WelriTec.Documents.BorderStyle.Cleared)
                 {
-                    (((object)((LayoutElement2)nextCell).ᜁ()) as CellLayout).IsHorizontalMergeStart = true;
+                    (((object)((LayoutElement2)nextCell).GetLayoutInfo()) as CellLayout).IsHorizontalMergeStart = true;
                 }
-                int nextCellColumn = (((object)((LayoutElement2)nextCell).ᜁ()) as CellLayout).ColumnIndex;
+                int nextCellColumn = (((object)((LayoutElement2)nextCell).GetLayoutInfo()) as CellLayout).ColumnIndex;
                 if (nextCellColumn > 0)
                 {
                     for (int rowIndex = nextRow; rowIndex < ownRow; rowIndex++)
@@ -448,7 +448,7 @@ internal class CellLayout : CellBorderState
                         int mappedColumn = this.MapColumnIndex(nextCell, nextCellColumn, rowIndex);
                         if (mappedColumn > 0)
                         {
-                            (((object)((LayoutElement2)this.cell.OwnerRow.OwnerTable.Rows[rowIndex].Cells[mappedColumn - 1]).ᜁ()) as CellLayout).IsVerticalMergeStart = false;
+                            (((object)((LayoutElement2)this.cell.OwnerRow.OwnerTable.Rows[rowIndex].Cells[mappedColumn - 1]).GetLayoutInfo()) as CellLayout).IsVerticalMergeStart = false;
                         }
                     }
                 }
@@ -539,7 +539,7 @@ internal class CellLayout : CellBorderState
     /// </summary>
     private WelriTec.TableCell GetVerticalMergeOrigin(int column)
     {
-        int row = (((object)((LayoutElement2)this.cell.OwnerRow).ᜁ()) as CellBorderState).ᜣ();
+        int row = (((object)((LayoutElement2)this.cell.OwnerRow).GetLayoutInfo()) as CellBorderState).ᜣ();
         if (row > 0 && this.cell.CellFormat.VerticalMerge == WelriTec.Documents.CellMerge.Continue)
         {
             int mappedColumn = this.MapColumnIndex(this.cell, column, row - 1);

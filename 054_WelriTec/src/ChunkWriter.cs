@@ -106,18 +106,18 @@ internal abstract class ChunkWriter : IDocumentEditor
     public ListStyleTracker Selection()
     {
         if (Styles == null)
-            Styles = new ListStyleTracker(Model.Styles().fel(), Format);
+            Styles = new ListStyleTracker(Model.Styles.fel(), Format);
         return Styles;
     }
 
     public DocumentDrawing GetDrawing()
     {
-        return Model.Styles().feo();
+        return Model.Styles.feo();
     }
 
     public void SetDrawing(DocumentDrawing value)
     {
-        Model.Styles().fea(value);
+        Model.Styles.fea(value);
     }
 
     public CompoundStorage GetStreams()
@@ -128,7 +128,7 @@ internal abstract class ChunkWriter : IDocumentEditor
     public BinaryWriter GetWriter()
     {
         if (Writer == null)
-            Writer = new BinaryWriter(Streams.due(), Model.Model().omb());
+            Writer = new BinaryWriter(Streams.due(), Model.Model.omb());
         return Writer;
     }
 
@@ -537,7 +537,7 @@ internal abstract class ChunkWriter : IDocumentEditor
             ImageOffset = (int)Streams.dug().Position;
             Target().ees(ImageOffset);
             Target().eet(true);
-            Model.Parser().tsk(picture, height, width);
+            Model.Parser.tsk(picture, height, width);
             WriteChunk(WordChunkType.Image);
             Target().eet(false);
         }
@@ -576,7 +576,7 @@ internal abstract class ChunkWriter : IDocumentEditor
                     break;
 
                 format.hnw(keys[i]);
-                Model.Styles().fdu().ioi((ShapeProperties2)format, Subdocument2, offset);
+                Model.Styles.fdu().ioi((ShapeProperties2)format, Subdocument2, offset);
                 reused = true;
                 break;
             }
@@ -586,7 +586,7 @@ internal abstract class ChunkWriter : IDocumentEditor
         {
             AssignShapeId(format);
             SavePicture(picture, existing, format);
-            Model.Styles().fdu().ioi((ShapeProperties2)format, Subdocument2, offset);
+            Model.Styles.fdu().ioi((ShapeProperties2)format, Subdocument2, offset);
         }
     }
 
@@ -610,7 +610,7 @@ internal abstract class ChunkWriter : IDocumentEditor
         int offset = CurrentCharOffset();
         ShapeProperties2 properties = new ShapeProperties2();
         TextBoxFormatConverter.WriteShapeProperties(properties, format);
-        Model.Styles().fdu().ioi(properties, Subdocument2, offset);
+        Model.Styles.fdu().ioi(properties, Subdocument2, offset);
         WriteChunk(WordChunkType.Shape);
         return format.TextBoxShapeID;
     }
@@ -630,13 +630,13 @@ internal abstract class ChunkWriter : IDocumentEditor
         properties.hoh(0);
         properties.hop(true);
         properties.hoh(TextWrappingStyle.InFrontOfText);
-        Model.Styles().fdu().ioi(properties, Subdocument2, offset);
+        Model.Styles.fdu().ioi(properties, Subdocument2, offset);
         WriteChunk(WordChunkType.Shape);
 
         ImageOffset = (int)Streams.dug().Position;
         Target().ees(ImageOffset);
         Target().eet(true);
-        ImageOffset = Model.Parser().tsk(format);
+        ImageOffset = Model.Parser.tsk(format);
         WriteChunk(WordChunkType.Image);
         Target().eet(false);
         IsEmpty();
@@ -662,7 +662,7 @@ internal abstract class ChunkWriter : IDocumentEditor
         }
 
         int offset = CurrentCharOffset();
-        Model.Styles().fdu().ioi(group.ewe(), Subdocument2, offset);
+        Model.Styles.fdu().ioi(group.ewe(), Subdocument2, offset);
         WriteChunk(WordChunkType.Shape);
     }
 
@@ -681,7 +681,7 @@ internal abstract class ChunkWriter : IDocumentEditor
             int position = (int)Streams.dug().Position;
             ImageOffset = position;
             Target().ees(ImageOffset);
-            ImageOffset = Model.Parser().tsk(image);
+            ImageOffset = Model.Parser.tsk(image);
             if (position == ImageOffset)
                 Streams.dug().Position += 1L;
         }
@@ -696,15 +696,15 @@ internal abstract class ChunkWriter : IDocumentEditor
     /// <param name="name">Bookmark Name.</param>
     public void SaveBookmarkStart(string name, BookmarkStart bookmarkStart)
     {
-        Model.Styles().fei().ehs(name);
+        Model.Styles.fei().ehs(name);
         int offset = CurrentCharOffset();
-        Model.Styles().fej().mle(offset);
-        int id = Model.Styles().fei().ehr(name);
+        Model.Styles.fej().mle(offset);
+        int id = Model.Styles.fei().ehr(name);
 
         if (bookmarkStart.ColumnLast <= -1 || id == -1)
             return;
 
-        ListLevelTable bookmarks = Model.Styles().fej();
+        ListLevelTable bookmarks = Model.Styles.fej();
         bookmarks.mla(id, true);
         bookmarks.mla(id, bookmarkStart.ColumnFirst);
         bookmarks.mkz(id, bookmarkStart.ColumnLast + 1);
@@ -716,11 +716,11 @@ internal abstract class ChunkWriter : IDocumentEditor
     /// <param name="name">Bookmark Name.</param>
     public void RemoveBookmark(string name)
     {
-        int index = Model.Styles().fei().ehr(name);
+        int index = Model.Styles.fei().ehr(name);
         if (index == -1)
             return;
         int offset = CurrentCharOffset();
-        Model.Styles().fej().mld(index, offset);
+        Model.Styles.fej().mld(index, offset);
     }
 
     /// <summary>
@@ -742,7 +742,7 @@ internal abstract class ChunkWriter : IDocumentEditor
         GetDrawing().AddSubdocumentShape(WordSubdocument.HeaderFooter, curShape);
 
         int offset = CurrentCharOffset();
-        Model.Styles().fdu().ioi(group, Subdocument2, offset);
+        Model.Styles.fdu().ioi(group, Subdocument2, offset);
         WriteChunk(WordChunkType.Shape);
     }
 
@@ -764,7 +764,7 @@ internal abstract class ChunkWriter : IDocumentEditor
         if (value == null || value == string.Empty)
             return;
 
-        byte[] bytes = Model.Model().omb().GetBytes(value);
+        byte[] bytes = Model.Model.omb().GetBytes(value);
         Streams.due().Write(bytes, 0, bytes.Length);
 
         AppendCharProperties(false);
@@ -782,7 +782,7 @@ internal abstract class ChunkWriter : IDocumentEditor
         else
             properties = OtherProps.efe();
 
-        Model.Navigator().pee((uint)Streams.due().Position, properties);
+        Model.Navigator.pee((uint)Streams.due().Position, properties);
     }
 
     /// <summary>
@@ -797,7 +797,7 @@ internal abstract class ChunkWriter : IDocumentEditor
             record.SetListOverrideId((ushort)Length());
 
         record.__n5feceb66ffc86f38d952786c((ushort)Length());
-        Model.Navigator().pee((uint)stream.Position, record, Streams.dug());
+        Model.Navigator.pee((uint)stream.Position, record, Streams.dug());
     }
 
     /// <summary>
@@ -806,7 +806,7 @@ internal abstract class ChunkWriter : IDocumentEditor
     protected void WriteRawChar(char value)
     {
         MemoryStream dest = Streams.due();
-        byte[] text = Model.Model().omb().GetBytes(value.ToString());
+        byte[] text = Model.Model.omb().GetBytes(value.ToString());
         dest.Write(text, 0, text.Length);
     }
 
@@ -836,7 +836,7 @@ internal abstract class ChunkWriter : IDocumentEditor
     internal virtual int CurrentCharOffset()
     {
         int byteOffset = (int)(Streams.due().Position - StreamBase);
-        return byteOffset / Model.Model().omd();
+        return byteOffset / Model.Model.omd();
     }
 
     private void AssignShapeId(ShapeAlignmentBase shape)
@@ -915,7 +915,7 @@ internal abstract class ChunkWriter : IDocumentEditor
 
     protected void AddFieldChar(ChunkInfo info, int offset)
     {
-        Model.Styles().fep().hqn(Subdocument2, info, offset);
+        Model.Styles.fep().hqn(Subdocument2, info, offset);
     }
 
     public void WriteTextBoxFormat(TextBoxFormat format)

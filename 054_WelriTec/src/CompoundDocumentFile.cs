@@ -15,7 +15,7 @@ using Spire.CompoundFile.Doc.Native;
 using WelriTec.Documents;
 
 [CLSCompliant(false)]
-internal class CompoundDocumentFile : DocumentChunkReader, DocumentChunk, System.IDisposable
+internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk, System.IDisposable
 {
 	protected bool IsOpen;
 	protected bool IsClosed;

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Text;
-internal class CompoundStorage
+internal partial class CompoundStorage
 {
     private Fat fat;
     private Stream stream;

@@ -11,7 +11,7 @@ using WelriTec.Documents;
 
 
 [CLSCompliant(false)]
-internal abstract class DocumentChunkReader : IWordChunk
+internal abstract partial class DocumentChunkReader : IWordChunk
 {
     #region Fileds
     private const int NIL = -1;

@@ -11,14 +11,14 @@ internal partial class DocumentLayout : IDisposable
 {
     internal bool CollectVisibleOverlap(RectangleF A_0, DocumentElement2 A_1, bool A_2)
     {
-        if (Items().Count <= 0)
+        if (Items.Count <= 0)
         {
             return false;
         }
         bool flag = false;
         A_0 = new RectangleF(A_0.X, A_0.Y, A_0.Width, A_0.Height);
-        Items().hka();
-        foreach (FloatingItem item in Items())
+        Items.hka();
+        foreach (FloatingItem item in Items)
         {
             using (System.Drawing.Region region = item.hjq().Clone())
             {
@@ -51,14 +51,14 @@ internal partial class DocumentLayout : IDisposable
 
     internal bool HasIntersectingItem(RectangleF A_0)
     {
-        if (Items().Count <= 0)
+        if (Items.Count <= 0)
         {
             return false;
         }
         bool flag = false;
         A_0 = new RectangleF(A_0.X, A_0.Y, A_0.Width, A_0.Height);
-        Items().hka();
-        foreach (FloatingItem item in Items())
+        Items.hka();
+        foreach (FloatingItem item in Items)
         {
             using (System.Drawing.Region region = item.hjq().Clone())
             {

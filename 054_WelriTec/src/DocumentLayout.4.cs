@@ -15,32 +15,32 @@ internal partial class DocumentLayout : IDisposable
     /// </summary>
     public void DrawPage(FontResolver resolver)
     {
-        if (PageSetup().Document.ViewSetup.DisplayBackgroundShape)
+        if (PageSetup.Document.ViewSetup.DisplayBackgroundShape)
         {
             if (background != null)
             {
-                resolver.DrawBackgroundImage(background, PageSetup());
+                resolver.DrawBackgroundImage(background, PageSetup);
             }
             // The fill runs after the background image, so the image does not show beneath it
             // unless FillBackground leaves it visible.
-            resolver.FillBackground(backgroundColor, (int)PageSetup().PageSize.Width, (int)PageSetup().PageSize.Height);
+            resolver.FillBackground(backgroundColor, (int)PageSetup.PageSize.Width, (int)PageSetup.PageSize.Height);
         }
-        if (FirstFrames().Count > 2)
+        if (FirstFrames.Count > 2)
         {
-            resolver.DrawWatermark(CurrentHeaderFooter().Watermark, this);
+            resolver.DrawWatermark(CurrentHeaderFooter.Watermark, this);
         }
         // The page border goes either beneath all content (drawn here) or on top of it (drawn
         // after the frames), never both, depending on IsFrontPageBorder.
-        if (!PageSetup().IsFrontPageBorder)
+        if (!PageSetup.IsFrontPageBorder)
         {
             ApplyPageBorders(this, resolver);
         }
-        RenderItemList(TopBorder(), resolver, true);
+        RenderItemList(TopBorder, resolver, true);
         // Frame index decides the layer: index 0 draws as background, index 1 as body, every later
         // index as overlay. The watermark above is drawn only when more than two frames exist.
-        for (int i = 0; i < FirstFrames().Count; i++)
+        for (int i = 0; i < FirstFrames.Count; i++)
         {
-            LayoutItem frame = FirstFrames().ItemAt(i);
+            LayoutItem frame = FirstFrames.ItemAt(i);
             if (i < 1)
             {
                 currentLayer = LayoutMode.Background;
@@ -59,14 +59,14 @@ internal partial class DocumentLayout : IDisposable
             // any overlay frame.
             if (i == 1)
             {
-                RenderItemList(LeftBorder(), resolver, true);
-                RenderItemList(RightBorder(), resolver, true);
-                RenderItemList(TopBorder(), resolver, false);
+                RenderItemList(LeftBorder, resolver, true);
+                RenderItemList(RightBorder, resolver, true);
+                RenderItemList(TopBorder, resolver, false);
             }
         }
-        RenderItemList(LeftBorder(), resolver, false);
-        RenderItemList(RightBorder(), resolver, false);
-        if (PageSetup().IsFrontPageBorder)
+        RenderItemList(LeftBorder, resolver, false);
+        RenderItemList(RightBorder, resolver, false);
+        if (PageSetup.IsFrontPageBorder)
         {
             ApplyPageBorders(this, resolver);
         }
@@ -76,20 +76,20 @@ internal partial class DocumentLayout : IDisposable
 
     private void DrawHeaderRule(FontResolver resolver)
     {
-        if (EvenFrames().Count <= 0)
+        if (EvenFrames.Count <= 0)
         {
             return;
         }
-        RectangleF box = EvenFrames().ItemAt(0).Box();
+        RectangleF box = EvenFrames.ItemAt(0).Box();
         // The separator sits 6 points above the first frame and is 144 points long. For a box at
         // (72, 600) it runs from (72, 594) to (216, 594).
         PointF start = new PointF(box.X, box.Y - 6f);
         PointF end = new PointF(start.X + 144f, start.Y);
         // When the first frame belongs to an ElementWrapper, the rule spans the full client width
         // instead of the fixed 144 points.
-        if (EvenFrames().ItemAt(0).Owner() is ElementWrapper)
+        if (EvenFrames.ItemAt(0).Owner() is ElementWrapper)
         {
-            end = new PointF(start.X + PageSetup().ClientWidth, start.Y);
+            end = new PointF(start.X + PageSetup.ClientWidth, start.Y);
         }
         if (resolver.HasCanvas())
         {
@@ -105,7 +105,7 @@ internal partial class DocumentLayout : IDisposable
                 resolver.GetGraphics().DrawLine(pen, start, end);
             }
         }
-        foreach (LayoutItem item in EvenFrames())
+        foreach (LayoutItem item in EvenFrames)
         {
             item.RenderFrameContent(resolver);
         }
@@ -113,11 +113,11 @@ internal partial class DocumentLayout : IDisposable
 
     private void DrawBorderLines(FontResolver resolver)
     {
-        if (DefaultFrames().Count <= 0)
+        if (DefaultFrames.Count <= 0)
         {
             return;
         }
-        RectangleF box = DefaultFrames().ItemAt(0).Box();
+        RectangleF box = DefaultFrames.ItemAt(0).Box();
         PointF start = new PointF(box.X, box.Y - 6f);
         PointF end = new PointF(start.X + 144f, start.Y);
         if (resolver.HasCanvas())
@@ -134,7 +134,7 @@ internal partial class DocumentLayout : IDisposable
                 resolver.GetGraphics().DrawLine(pen, start, end);
             }
         }
-        foreach (LayoutItem item in DefaultFrames())
+        foreach (LayoutItem item in DefaultFrames)
         {
             item.RenderFrameContent(resolver);
         }
@@ -290,7 +290,7 @@ internal partial class DocumentLayout : IDisposable
     /// </summary>
     public void UpdateFieldText(int pageNumber, bool sectionPages)
     {
-        List<IField> fields = sectionPages ? HeaderFields() : Fields();
+        List<IField> fields = sectionPages ? HeaderFields : Fields;
         FieldType fieldType = sectionPages ? FieldType.FieldSectionPages : FieldType.FieldNumPages;
         for (int i = 0; i < fields.Count; i++)
         {
@@ -301,7 +301,7 @@ internal partial class DocumentLayout : IDisposable
             {
                 continue;
             }
-            foreach (LayoutItem item in Frames())
+            foreach (LayoutItem item in Frames)
             {
                 IField owner;
                 // A layout item belongs to the field either directly or through its FieldResult.
@@ -325,16 +325,16 @@ internal partial class DocumentLayout : IDisposable
                 // A section-page-count field from another section keeps its label, but only if it
                 // already has one. An unlabelled item still gets this section's count.
                 if (field.Type == FieldType.FieldSectionPages
-                    && CurrentSection() != null
+                    && CurrentSection != null
                     && field.OwnerParagraph != null
                     && !string.IsNullOrEmpty(item.Label())
-                    && CurrentSection() != field.OwnerParagraph.GetOwnerSection())
+                    && CurrentSection != field.OwnerParagraph.GetOwnerSection())
                 {
                     continue;
                 }
                 // This call reads CurrentSection().PageSetup, so a null current section fails here
                 // even though the check above allows it.
-                item.Label((field as Field).FormatPageNumber(pageNumber.ToString(), (field as Field).FormattingString, CurrentSection().PageSetup.PageNumberStyle));
+                item.Label((field as Field).FormatPageNumber(pageNumber.ToString(), (field as Field).FormattingString, CurrentSection.PageSetup.PageNumberStyle));
             }
         }
     }

@@ -17,7 +17,7 @@ internal partial class DocumentLayout : IDisposable
 		float left;
 		// On odd section indexes with mirrored margins the left and right margins swap, so the
 		// outer margin becomes the leading edge. -0.05 marks an unset margin and counts as zero.
-		if (SectionIndex() % 2 == 1 && section.Document.Settings.MirrorMargins)
+		if (SectionIndex % 2 == 1 && section.Document.Settings.MirrorMargins)
 		{
 			left = margins.Right != -0.05f ? margins.Right : 0f;
 		}
@@ -26,7 +26,7 @@ internal partial class DocumentLayout : IDisposable
 			left = margins.Left != -0.05f ? margins.Left : 0f;
 		}
 		float right;
-		if (SectionIndex() % 2 == 1 && section.Document.Settings.MirrorMargins)
+		if (SectionIndex % 2 == 1 && section.Document.Settings.MirrorMargins)
 		{
 			right = margins.Left != -0.05f ? margins.Left : 0f;
 		}
@@ -85,7 +85,7 @@ internal partial class DocumentLayout : IDisposable
 	{
 		MarginsF margins = this.pageSetup.Margins;
 		float num;
-		if (SectionIndex() % 2 == 1 && this.section.Document.Settings.MirrorMargins)
+		if (SectionIndex % 2 == 1 && this.section.Document.Settings.MirrorMargins)
 		{
 			num = margins.Right != -0.05f ? margins.Right : 0f;
 		}
@@ -125,7 +125,7 @@ internal partial class DocumentLayout : IDisposable
 		float height = pageSize2.Height;
 		float top = Math.Abs(margins.Top != -0.05f ? margins.Top : 0f);
 		float left;
-		if (SectionIndex() % 2 == 1 && this.section.Document.Settings.MirrorMargins)
+		if (SectionIndex % 2 == 1 && this.section.Document.Settings.MirrorMargins)
 		{
 			left = margins.Right != -0.05f ? margins.Right : 0f;
 		}
@@ -134,7 +134,7 @@ internal partial class DocumentLayout : IDisposable
 			left = margins.Left != -0.05f ? margins.Left : 0f;
 		}
 		float right;
-		if (SectionIndex() % 2 == 1 && this.section.Document.Settings.MirrorMargins)
+		if (SectionIndex % 2 == 1 && this.section.Document.Settings.MirrorMargins)
 		{
 			right = margins.Left != -0.05f ? margins.Left : 0f;
 		}
@@ -152,11 +152,11 @@ internal partial class DocumentLayout : IDisposable
 		{
 			headerHeight = 0f;
 		}
-		else if (this.FirstFrames().Count > 0 && this.FirstFrames().ItemAt(0).Box().Height > 0f)
+		else if (this.FirstFrames.Count > 0 && this.FirstFrames.ItemAt(0).Box().Height > 0f)
 		{
-			headerHeight = this.pageSetup.HeaderDistance + this.FirstFrames().ItemAt(0).Box().Height;
+			headerHeight = this.pageSetup.HeaderDistance + this.FirstFrames.ItemAt(0).Box().Height;
 		}
-		else if (this.FirstFrames().Count > 0 && this.FirstFrames().ItemAt(0).Box().Height <= 0f && this.FirstFrames().ItemAt(0).Children().Count == 0)
+		else if (this.FirstFrames.Count > 0 && this.FirstFrames.ItemAt(0).Box().Height <= 0f && this.FirstFrames.ItemAt(0).Children().Count == 0)
 		{
 			headerHeight = 0f;
 		}
@@ -174,11 +174,11 @@ internal partial class DocumentLayout : IDisposable
 		{
 			footerHeight = 0f;
 		}
-		else if (this.FirstFrames().Count > 1 && this.FirstFrames().ItemAt(1).Box().Height > 0f)
+		else if (this.FirstFrames.Count > 1 && this.FirstFrames.ItemAt(1).Box().Height > 0f)
 		{
-			footerHeight = this.pageSetup.FooterDistance + this.FirstFrames().ItemAt(1).Box().Height;
+			footerHeight = this.pageSetup.FooterDistance + this.FirstFrames.ItemAt(1).Box().Height;
 		}
-		else if (this.FirstFrames().Count > 1 && this.FirstFrames().ItemAt(1).Box().Height <= 0f && this.FirstFrames().ItemAt(1).Children().Count == 0)
+		else if (this.FirstFrames.Count > 1 && this.FirstFrames.ItemAt(1).Box().Height <= 0f && this.FirstFrames.ItemAt(1).Children().Count == 0)
 		{
 			footerHeight = 0f;
 		}
@@ -232,7 +232,7 @@ internal partial class DocumentLayout : IDisposable
 			{
 				x = result.Left + gutter;
 			}
-			else if ((SectionIndex() + 1) % 2 == 1)
+			else if ((SectionIndex + 1) % 2 == 1)
 			{
 				x = result.Left + gutter;
 			}
@@ -252,11 +252,11 @@ internal partial class DocumentLayout : IDisposable
 	internal Paragraph FindLastParagraph()
 	{
 		Paragraph paragraph = null;
-		if (this.FirstFrames().Count <= 2)
+		if (this.FirstFrames.Count <= 2)
 		{
 			return paragraph;
 		}
-		LayoutItem item = this.FirstFrames().ItemAt(this.FirstFrames().Count - 1);
+		LayoutItem item = this.FirstFrames.ItemAt(this.FirstFrames.Count - 1);
 		while (item != null && item.Children().Count > 0)
 		{
 			if (item.Owner() is Paragraph)
@@ -272,11 +272,11 @@ internal partial class DocumentLayout : IDisposable
 	internal LayoutItem FindLastParagraphContainer()
 	{
 		LayoutItem result = null;
-		if (this.FirstFrames().Count <= 2)
+		if (this.FirstFrames.Count <= 2)
 		{
 			return result;
 		}
-		LayoutItem item = this.FirstFrames().ItemAt(this.FirstFrames().Count - 1);
+		LayoutItem item = this.FirstFrames.ItemAt(this.FirstFrames.Count - 1);
 		while (item != null && item.Children().Count > 0)
 		{
 			if (item.Owner() is Paragraph)
@@ -292,11 +292,11 @@ internal partial class DocumentLayout : IDisposable
 	internal LayoutItem FindLastSectionContainer()
 	{
 		LayoutItem result = null;
-		if (this.FirstFrames().Count <= 2)
+		if (this.FirstFrames.Count <= 2)
 		{
 			return result;
 		}
-		LayoutItem item = this.FirstFrames().ItemAt(this.FirstFrames().Count - 1);
+		LayoutItem item = this.FirstFrames.ItemAt(this.FirstFrames.Count - 1);
 		while (item != null && item.Children().Count > 0)
 		{
 			// Sections can appear directly or wrapped in an ElementWrapper.

@@ -36,7 +36,7 @@ internal partial class DocumentLayout : IDisposable
         // On odd-indexed sections, when the zga setting is on, the left and right margins swap so
         // facing pages mirror each other. A margin equal to -0.05 is treated as unset and counts
         // as zero.
-        if (SectionIndex() % 2 == 1 && section.Document.Settings.zga)
+        if (SectionIndex % 2 == 1 && section.Document.Settings.zga)
         {
             if (marginsF.Right != -0.05f)
             {
@@ -60,7 +60,7 @@ internal partial class DocumentLayout : IDisposable
         }
 
         float right;
-        if (SectionIndex() % 2 == 1 && section.Document.Settings.zga)
+        if (SectionIndex % 2 == 1 && section.Document.Settings.zga)
         {
             if (marginsF.Left != -0.05f)
             {
@@ -176,11 +176,11 @@ internal partial class DocumentLayout : IDisposable
         {
             headerSpace = 0f;
         }
-        else if (FirstFrames().Count > 0 && FirstFrames().ivk(0).ium().Height > 0f)
+        else if (FirstFrames.Count > 0 && FirstFrames.ivk(0).ium().Height > 0f)
         {
-            headerSpace = pageSetup.HeaderDistance + FirstFrames().ivk(0).ium().Height;
+            headerSpace = pageSetup.HeaderDistance + FirstFrames.ivk(0).ium().Height;
         }
-        else if (FirstFrames().Count > 0 && FirstFrames().ivk(0).iur().Count == 0)
+        else if (FirstFrames.Count > 0 && FirstFrames.ivk(0).iur().Count == 0)
         {
             headerSpace = 0f;
         }
@@ -200,11 +200,11 @@ internal partial class DocumentLayout : IDisposable
         {
             footerSpace = 0f;
         }
-        else if (FirstFrames().Count > 1 && FirstFrames().ivk(1).ium().Height > 0f)
+        else if (FirstFrames.Count > 1 && FirstFrames.ivk(1).ium().Height > 0f)
         {
-            footerSpace = pageSetup.FooterDistance + FirstFrames().ivk(1).ium().Height;
+            footerSpace = pageSetup.FooterDistance + FirstFrames.ivk(1).ium().Height;
         }
-        else if (FirstFrames().Count > 1 && FirstFrames().ivk(1).iur().Count == 0)
+        else if (FirstFrames.Count > 1 && FirstFrames.ivk(1).iur().Count == 0)
         {
             footerSpace = 0f;
         }

@@ -8,28 +8,24 @@ using WelriTec;
 [CLSCompliant(false)]
 internal class DocumentReaderHost
 {
-	[SpecialName]
-	internal FileInformationBlock Model()
+	internal FileInformationBlock Model
 	{
-		return this.fileInformationBlock;
+		get { return this.fileInformationBlock; }
 	}
 
-	[SpecialName]
-	internal WordBinaryDocument Styles()
+	internal WordBinaryDocument Styles
 	{
-		return this.binaryDocument;
+		get { return this.binaryDocument; }
 	}
 
-	[SpecialName]
-	internal ChunkReader Navigator()
+	internal ChunkReader Navigator
 	{
-		return this.chunkReader;
+		get { return this.chunkReader; }
 	}
 
-	[SpecialName]
-	internal ImageStreamWriter Parser()
+	internal ImageStreamWriter Parser
 	{
-		return this.imageStreamWriter;
+		get { return this.imageStreamWriter; }
 	}
 
 	internal ChunkStream CreateChunkStream(CompoundStorage storage, int offset, Document document)

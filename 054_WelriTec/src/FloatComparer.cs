@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class FloatComparer : IComparer
+internal partial class FloatComparer : IComparer
 {
     public static readonly FloatComparer Instance = new FloatComparer();
 

@@ -138,7 +138,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 			(textRange.CharacterFormat.Font.Underline || textRange.CharacterFormat.Font.Strikeout))
 			WrapRunWords(textRange, textPainter, format, ref newStr);
 
-		switch (tabStop.CurrentLeader())
+		switch (tabStop.CurrentLeader)
 		{
 			case PageNumberStyle2.Dotted:
 				WrapRunText(textRange, textPainter, format, ref newStr);

@@ -89,11 +89,11 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                     // area is clamped so the gap it reserves ends at that edge.
                     if ((compatibility >= 15) && (previousTab.currentStop.evt() > rightEdge))
                     {
-                        previousTab.Margin(rightEdge - node.iub().iuu(groupStart).itw().X);
+                        previousTab.Margin = rightEdge - node.iub().iuu(groupStart).itw().X;
                     }
                     // A non-zero Margin on the tab overrides the distance from the group start to
                     // the tab stop position.
-                    float space = (previousTab.Margin() != 0f) ? previousTab.Margin() : (previousTab.currentStop.evt() - node.iub().iuu(groupStart).itw().X);
+                    float space = (previousTab.Margin != 0f) ? previousTab.Margin : (previousTab.currentStop.evt() - node.iub().iuu(groupStart).itw().X);
                     // The tab item is widened to fill the gap when the group fits inside the
                     // space, or when the group already reaches the right edge. For example, space
                     // 40 and group width 25 give a tab width of 15 and a shift of 15.

@@ -43,8 +43,8 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable {
                         lastIndex = FindLastItemIndex(line, i + 1);
                     }
                     float tabOffset;
-                    if (tabStop.Margin() != 0f) {
-                        tabOffset = tabStop.Margin();
+                    if (tabStop.Margin != 0f) {
+                        tabOffset = tabStop.Margin;
                     } else {
                         tabOffset = tabStop.currentStop.evt() - child.itw().X;
                     }

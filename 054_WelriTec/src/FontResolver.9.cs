@@ -229,8 +229,8 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         {
             DrawRun(A_0, A_1, ref A_2);
             A_0.Text = WelriTec.BookmarkStart.b("", 12);
-            if (tab.CurrentLeader() == 0)
-                tab_margin = (float)tab.Margin();
+            if (tab.CurrentLeader == 0)
+                tab_margin = (float)tab.Margin;
         }
 
         CharacterFormat fc = A_0.CharacterFormat;

@@ -20,13 +20,13 @@ internal partial class ParagraphLayouter : RendererBase, System.IDisposable
 		{
 			return num;
 		}
-		if (!(A_0.Owner() as Paragraph).Format.Borders.NoBorder && !(A_0.Owner().LayoutInfo() as LayoutBase).IsBorderIgnored())
+		if (!(A_0.Owner() as Paragraph).Format.Borders.NoBorder && !(A_0.Owner().GetLayoutInfo() as LayoutBase).IsBorderIgnored())
 		{
 			return num;
 		}
 		LayoutBlock parentBlock = A_0;
 		A_0 = A_0.Children().ItemAt(0);
-		if (A_0.Label() == BookmarkStart.DecryptString("", 9) && FloatComparer.Compare((double)A_0.Bounds().Width, 0.0, 0.005) <= 0)
+		if (A_0.Label == BookmarkStart.DecryptString("", 9) && FloatComparer.Compare((double)A_0.Bounds().Width, 0.0, 0.005) <= 0)
 		{
 			num = A_0.Bounds().Bottom;
 			int num2 = 1;
@@ -34,7 +34,7 @@ internal partial class ParagraphLayouter : RendererBase, System.IDisposable
 			while (num2 < count)
 			{
 				LayoutBlock nextBlock = parentBlock.Children().ItemAt(num2);
-				if (nextBlock.Label() != BookmarkStart.DecryptString("", 9) || FloatComparer.Compare((double)A_0.Bounds().Width, 0.0, 0.005) > 0)
+				if (nextBlock.Label != BookmarkStart.DecryptString("", 9) || FloatComparer.Compare((double)A_0.Bounds().Width, 0.0, 0.005) > 0)
 				{
 					A_0 = nextBlock;
 					break;
@@ -56,7 +56,7 @@ internal partial class ParagraphLayouter : RendererBase, System.IDisposable
 			{
 				num = Math.Min(num, A_0.Children().ItemAt(num4).Bounds().Top);
 			}
-			else if (A_0.Label() == BookmarkStart.DecryptString("", 9) && A_0.Bounds().Width <= 0f)
+			else if (A_0.Label == BookmarkStart.DecryptString("", 9) && A_0.Bounds().Width <= 0f)
 			{
 				num = A_0.Bounds().Bottom;
 			}
@@ -152,8 +152,8 @@ internal partial class ParagraphLayouter : RendererBase, System.IDisposable
 		}
 		if (A_1.Children().Count > 0)
 		{
-			(A_1.Children().ItemAt(0).Owner().LayoutInfo() as CellBorderState).SetHasTopBorder(true);
-			(A_1.Children().ItemAt(A_1.Children().Count - 1).Owner().LayoutInfo() as CellBorderState).SetHasBottomBorder(true);
+			(A_1.Children().ItemAt(0).Owner().GetLayoutInfo() as CellBorderState).SetHasTopBorder(true);
+			(A_1.Children().ItemAt(A_1.Children().Count - 1).Owner().GetLayoutInfo() as CellBorderState).SetHasBottomBorder(true);
 		}
 	}
 
@@ -172,7 +172,7 @@ internal partial class ParagraphLayouter : RendererBase, System.IDisposable
 			throw new ArgumentNullException(BookmarkStart.DecryptString("", 15));
 		}
 		RectangleF rectangleF = A_1.Bounds();
-		if (A_1.Label() == BookmarkStart.DecryptString("", 15) && rectangleF.Width > 0f)
+		if (A_1.Label == BookmarkStart.DecryptString("", 15) && rectangleF.Width > 0f)
 		{
 			rectangleF.Width -= rectangleF.Right - A_1.Ascent();
 		}
@@ -181,10 +181,10 @@ internal partial class ParagraphLayouter : RendererBase, System.IDisposable
 		{
 			num3 = A_0.OwnerRow.OwnerTable.TableFormat.CellSpacingEx * 2f;
 		}
-		float num4 = (float)(A_1.Owner().LayoutInfo().Paddings().Top() - num3);
-		float num5 = (float)(A_1.Owner().LayoutInfo().Paddings().Bottom() - num3);
-		float num6 = (float)(A_1.Owner().LayoutInfo().Paddings().Left() - num3);
-		float num7 = (float)(A_1.Owner().LayoutInfo().Paddings().Right() - num3);
+		float num4 = (float)(A_1.Owner().GetLayoutInfo().Paddings().Top() - num3);
+		float num5 = (float)(A_1.Owner().GetLayoutInfo().Paddings().Bottom() - num3);
+		float num6 = (float)(A_1.Owner().GetLayoutInfo().Paddings().Left() - num3);
+		float num7 = (float)(A_1.Owner().GetLayoutInfo().Paddings().Right() - num3);
 		rectangleF = new RectangleF(rectangleF.X + num6, rectangleF.Y + num4, rectangleF.Width - num6 - num7, rectangleF.Height - num4 - num5);
 		if (!rectangleF.IsEmpty)
 		{
@@ -254,7 +254,7 @@ internal partial class ParagraphLayouter : RendererBase, System.IDisposable
 		}
 		if (tableCell != null)
 		{
-			CellLayout cellLayout = ((LayoutElement2)tableCell).LayoutInfo() as CellLayout;
+			CellLayout cellLayout = ((LayoutElement2)tableCell).GetLayoutInfo() as CellLayout;
 			if (cellLayout.IsBordersResolved())
 			{
 				float num = FloatComparer.Round(cellLayout.PaddingBottom() * 0.65f);
@@ -263,7 +263,7 @@ internal partial class ParagraphLayouter : RendererBase, System.IDisposable
 		}
 		if (upperCell != null)
 		{
-			CellLayout cellLayout2 = ((LayoutElement2)upperCell).LayoutInfo() as CellLayout;
+			CellLayout cellLayout2 = ((LayoutElement2)upperCell).GetLayoutInfo() as CellLayout;
 			if (cellLayout2.IsHorizontalMergeContinue())
 			{
 				float num2 = FloatComparer.Round(cellLayout2.PaddingRight() * 0.65f);

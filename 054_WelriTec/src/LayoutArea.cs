@@ -393,7 +393,7 @@ internal class LayoutArea : ILayoutArea
 			container = element as LayoutContainer;
 			element = container.Owner;
 		}
-		if (container == null || !(element is DocumentObject) || !element.LayoutInfo.AllowsKeepWithNext)
+		if (container == null || !(element is DocumentObject) || !element.GetLayoutInfo().AllowsKeepWithNext)
 		{
 			return;
 		}
@@ -403,7 +403,7 @@ internal class LayoutArea : ILayoutArea
 		LayoutElement2 previous = (first as DocumentObject).PreviousSibling as LayoutElement2;
 		// Each preceding sibling marked keep-with-next moves the start back one position; if none
 		// is marked the offset is unchanged and nothing moves.
-		while (previous != null && previous.LayoutInfo.KeepWithNext)
+		while (previous != null && previous.GetLayoutInfo().KeepWithNext)
 		{
 			offset--;
 			first = previous;

@@ -116,7 +116,7 @@ internal partial class LayoutBlock : IDisposable
                     continue;
                 }
 
-                var paddings = container.LayoutInfo.Paddings;
+                var paddings = container.GetLayoutInfo().Paddings;
                 rowBounds = new RectangleF((float)(rowBounds.X + paddings.Left), (float)(rowBounds.Y + paddings.Top),
                     (float)(rowBounds.Width - paddings.Right), (float)(rowBounds.Height - paddings.Bottom));
                 RenderClipped(layouter, child, rowBounds, false);
@@ -146,9 +146,9 @@ internal partial class LayoutBlock : IDisposable
                         clip.Width += shift;
                     }
                 }
-                if (containerCell.OwnerRow.OwnerTable.TextBoxFormat != null && container.LayoutInfo.Paddings != null)
+                if (containerCell.OwnerRow.OwnerTable.TextBoxFormat != null && container.GetLayoutInfo().Paddings != null)
                 {
-                    var paddings = container.LayoutInfo.Paddings;
+                    var paddings = container.GetLayoutInfo().Paddings;
                     if (clip.Width - (paddings.Right + paddings.Left) > 0d && clip.Height - (paddings.Top + paddings.Bottom) > 0d)
                         clip = new RectangleF(clip.X, clip.Y, (float)(clip.Width - paddings.Right), (float)(clip.Height - paddings.Bottom));
                 }
@@ -163,7 +163,7 @@ internal partial class LayoutBlock : IDisposable
             {
                 child.FitWidth();
                 RectangleF frameBounds = GetParentWideBounds(child);
-                var paddings = container.LayoutInfo.Paddings;
+                var paddings = container.GetLayoutInfo().Paddings;
                 frameBounds = new RectangleF((float)(frameBounds.X + paddings.Left), frameBounds.Y,
                     (float)(frameBounds.Width - paddings.Right), frameBounds.Height);
                 if (child.IsVisible)
@@ -179,9 +179,9 @@ internal partial class LayoutBlock : IDisposable
                 && ((child.Owner() is Paragraph && !(child.Children()[0].Owner() is Paragraph))
                     || (child.Owner() is LayoutContainer && (child.Owner() as LayoutContainer).Root is Paragraph
                         && !(child.Children()[0].Owner() is LayoutContainer)))
-                && (child.Owner().LayoutInfo as LayoutBase).LineSpacingRule == LineSpacingRule.Exactly)
+                && (child.Owner().GetLayoutInfo() as LayoutBase).LineSpacingRule == LineSpacingRule.Exactly)
             {
-                LayoutBase format = child.Owner().LayoutInfo as LayoutBase;
+                LayoutBase format = child.Owner().GetLayoutInfo() as LayoutBase;
                 float lineHeight = Math.Abs(format.LineSpacing);
                 float spaceAfter = format.SpaceAfter;
                 float spaceBefore = format.SpaceBefore;
@@ -195,7 +195,7 @@ internal partial class LayoutBlock : IDisposable
                 if (child.IsVisible && !child.IsPageBreak)
                 {
                     lineBounds.Y = lineBounds.Y - spaceBefore;
-                    height = lineHeight + spaceBefore + (float)container.LayoutInfo.Paddings.Top;
+                    height = lineHeight + spaceBefore + (float)container.GetLayoutInfo().Paddings.Top;
                 }
                 else if (!child.IsVisible && child.IsPageBreak)
                 {
@@ -204,7 +204,7 @@ internal partial class LayoutBlock : IDisposable
                 else if (child.IsVisible)
                 {
                     lineBounds.Y = lineBounds.Y - spaceBefore;
-                    height = lineHeight + spaceBefore + (float)container.LayoutInfo.Paddings.Top + spaceAfter;
+                    height = lineHeight + spaceBefore + (float)container.GetLayoutInfo().Paddings.Top + spaceAfter;
                 }
                 else
                 {

@@ -22,7 +22,7 @@ internal partial class LayoutBlock : IDisposable
         float result = Single.MaxValue;
         foreach (LayoutBlock layoutedWidget in Children())
         {
-            if (layoutedWidget.Owner().LayoutInfo().IsSkipped())
+            if (layoutedWidget.Owner().GetLayoutInfo().IsSkipped())
             {
                 continue;
             }
@@ -59,15 +59,15 @@ internal partial class LayoutBlock : IDisposable
             return;
         }
         parent = parentBlock;
-        if (parent.IsHidden())
+        if (parent.IsHidden)
         {
             return;
         }
-        if (!IsHidden())
+        if (!IsHidden)
         {
             return;
         }
-        parent.IsHidden(IsHidden());
+        parent.IsHidden = IsHidden;
     }
     public void SetContainer(PageLayoutCalculator calculator)
     {
@@ -101,7 +101,7 @@ internal partial class LayoutBlock : IDisposable
         for (int i = 0; i < Children().Count; i++)
         {
             LayoutBlock layoutedWidget = Children().ItemAt(i);
-            if (layoutedWidget.Owner().LayoutInfo().IsSkipped())
+            if (layoutedWidget.Owner().GetLayoutInfo().IsSkipped())
             {
                 continue;
             }
@@ -133,7 +133,7 @@ internal partial class LayoutBlock : IDisposable
             // not change inside it, so every call passes the same value.
             if (container is TableCell && !(container as TableCell).OwnerRow.OwnerTable.IsTextBox)
             {
-                (container.LayoutInfo() as CellBorderState).UpdateTop(bounds.Y);
+                (container.GetLayoutInfo() as CellBorderState).UpdateTop(bounds.Y);
             }
 
             LayoutBlock lW = Children().ItemAt(i);
@@ -289,11 +289,11 @@ internal partial class LayoutBlock : IDisposable
             {
                 if (maxHeight != 0f)
                 {
-                    height = maxHeight - (float)(((LayoutElement2)(owner as TableCell)).LayoutInfo().Paddings().Vertical() + ((LayoutElement2)(owner as TableCell)).LayoutInfo().Borders().Vertical());
+                    height = maxHeight - (float)(((LayoutElement2)(owner as TableCell)).GetLayoutInfo().Paddings().Vertical() + ((LayoutElement2)(owner as TableCell)).GetLayoutInfo().Borders().Vertical());
                 }
                 else
                 {
-                    width = maxWidth - (float)(((LayoutElement2)(owner as TableCell)).LayoutInfo().Paddings().Horizontal() + ((LayoutElement2)(owner as TableCell)).LayoutInfo().Borders().Horizontal()) - currWidth;
+                    width = maxWidth - (float)(((LayoutElement2)(owner as TableCell)).GetLayoutInfo().Paddings().Horizontal() + ((LayoutElement2)(owner as TableCell)).GetLayoutInfo().Borders().Horizontal()) - currWidth;
                 }
             }
 

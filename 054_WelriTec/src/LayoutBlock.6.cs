@@ -46,17 +46,17 @@ internal partial class LayoutBlock : IDisposable
         // A zero or negative spacing height means no usable metrics are stored, so they are
         // measured from the paragraph. A line owned by neither a paragraph nor a text segment
         // keeps the stored spacing.
-        if (Spacing().Height() <= 0d && paragraph != null)
+        if (Spacing.Height() <= 0d && paragraph != null)
         {
             metrics = layouter.MeasureParagraph(paragraph);
         }
         else
         {
-            metrics = Spacing();
+            metrics = Spacing;
         }
         // Content more than 1.2 times the font height, such as a large inline object, sets the
         // line height instead of the font metrics.
-        if (contentHeight / Spacing().FontHeight() > 1.2f)
+        if (contentHeight / Spacing.FontHeight() > 1.2f)
         {
             metrics.LineHeight(contentHeight);
         }
@@ -202,7 +202,7 @@ internal partial class LayoutBlock : IDisposable
                 // A raise of 10 with an ascent of 7 adds 3, and a negative result is clamped to 0.
                 if (hasRaised && !hasLowered && !hasUnshifted)
                 {
-                    raise -= (float)Spacing().Ascent();
+                    raise -= (float)Spacing.Ascent();
                     if (raise < 0f)
                     {
                         raise = 0f;
@@ -210,7 +210,7 @@ internal partial class LayoutBlock : IDisposable
                 }
                 else if (!hasRaised && hasLowered && !hasUnshifted)
                 {
-                    lower -= (float)Spacing().Descent();
+                    lower -= (float)Spacing.Descent();
                     if (lower < 0f)
                     {
                         lower = 0f;
@@ -220,7 +220,7 @@ internal partial class LayoutBlock : IDisposable
                 // widen the lowered depth, never add to it.
                 if (hasScriptLowered)
                 {
-                    scriptLower -= (float)Spacing().Descent();
+                    scriptLower -= (float)Spacing.Descent();
                     if (scriptLower < 0f)
                     {
                         scriptLower = 0f;
@@ -294,13 +294,13 @@ internal partial class LayoutBlock : IDisposable
                                 // its content is kept, then the lowered depth or the descent plus
                                 // the full raise and lower is added back.
                                 float excess = height - (float)contentHeight;
-                                if (raise + (float)Spacing().Descent() < contentHeight)
+                                if (raise + (float)Spacing.Descent() < contentHeight)
                                 {
                                     height = (float)contentHeight + excess + lower;
                                 }
                                 else
                                 {
-                                    height = excess + (float)Spacing().Descent() + extra;
+                                    height = excess + (float)Spacing.Descent() + extra;
                                 }
                             }
                             bounds = new RectangleF(new PointF(bounds.X, bounds.Y), new SizeF(bounds.Width, height));

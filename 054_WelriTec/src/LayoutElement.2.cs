@@ -9,7 +9,7 @@ internal partial class LayoutElement : IDisposable
     {
         List<TextRange> list = new List<TextRange>();
         FieldLayout fieldLayout = null;
-        for (int i = Index(); i < Children().Count; i++)
+        for (int i = Index; i < Children().Count; i++)
         {
             LayoutElement child = Children().GetItem(i);
             object owner = child.Owner();

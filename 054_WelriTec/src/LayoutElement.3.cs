@@ -9,7 +9,7 @@ internal partial class LayoutElement : IDisposable
 {
     public void Render(RenderContext context)
     {
-        if (IsKeepTogether())
+        if (IsKeepTogether)
         {
             Table textBoxTable = owner as Table;
             if (textBoxTable == null || !textBoxTable.IsTextBox)
@@ -31,7 +31,7 @@ internal partial class LayoutElement : IDisposable
         }
 
         owner.Render(context, this);
-        if (owner is Section && Text() == BookmarkStart.GetResourceString(string.Empty, 1))
+        if (owner is Section && Text == BookmarkStart.GetResourceString(string.Empty, 1))
         {
             context.RegisterElement(this);
         }
@@ -54,7 +54,7 @@ internal partial class LayoutElement : IDisposable
                 {
                     if (cell.Owner() is TableCell)
                     {
-                        cell.IsMeasured(true);
+                        cell.IsMeasured = true;
                     }
                 }
             }
@@ -236,12 +236,12 @@ internal partial class LayoutElement : IDisposable
                     }
 
                     frameBounds = new RectangleF((float)(frameBounds.X + owner.Parent().Paddings().Left()), (float)frameBounds.Y, (float)(frameBounds.Width - owner.Parent().Paddings().Right()), (float)frameBounds.Height);
-                    if (child.IsWrapped())
+                    if (child.IsWrapped)
                     {
                         frameBounds = new RectangleF((float)frameBounds.X, (float)(frameBounds.Y + owner.Parent().Paddings().Top()), (float)frameBounds.Width, (float)frameBounds.Height);
                     }
 
-                    if (child.IsStart())
+                    if (child.IsStart)
                     {
                         frameBounds = new RectangleF((float)frameBounds.X, (float)frameBounds.Y, (float)frameBounds.Width, (float)(frameBounds.Height - owner.Parent().Paddings().Bottom()));
                     }
@@ -308,16 +308,16 @@ internal partial class LayoutElement : IDisposable
             }
 
             float lineHeight;
-            if (child.IsWrapped() && !child.IsStart())
+            if (child.IsWrapped && !child.IsStart)
             {
                 lineBounds.Y = lineBounds.Y - spacingBefore;
                 lineHeight = lineSpacing + spacingBefore + (float)owner.Parent().Paddings().Top();
             }
-            else if (!child.IsWrapped() && child.IsStart())
+            else if (!child.IsWrapped && child.IsStart)
             {
                 lineHeight = lineSpacing + spacingAfter;
             }
-            else if (child.IsWrapped() && child.IsStart())
+            else if (child.IsWrapped && child.IsStart)
             {
                 lineBounds.Y = lineBounds.Y - spacingBefore;
                 lineHeight = lineSpacing + spacingBefore + (float)owner.Parent().Paddings().Top() + spacingAfter;

@@ -75,9 +75,9 @@ internal partial class LayoutElement : IDisposable
             return;
         }
 
-        if(IsLastLine())
+        if(IsLastLine)
         {
-            dom.IsLastLine(IsLastLine());
+            dom.IsLastLine = IsLastLine;
         }
     }
 
@@ -232,13 +232,13 @@ internal partial class LayoutElement : IDisposable
                 // Cached rectangles are value copies, so each one is changed and then written back
                 // to the list. Changing the local alone would leave the list as it was.
                 for(int id = 0;
-                    id < textboxLine.CachedRects().Count;
+                    id < textboxLine.CachedRects.Count;
                     id++)
                 {
-                    RectangleF cachedRect = textboxLine.CachedRects()[id];
+                    RectangleF cachedRect = textboxLine.CachedRects[id];
                     cachedRect.X = (float)(cachedRect.X + offsetX);
                     cachedRect.Y = (float)(cachedRect.Y + offsetY);
-                    textboxLine.CachedRects()[id] = cachedRect;
+                    textboxLine.CachedRects[id] = cachedRect;
                 }
             }
 
@@ -469,7 +469,7 @@ internal partial class LayoutElement : IDisposable
            currentIndex < Children().Count)
         {
             RectangleF rectLocation = Children()[currentIndex].Bounds();
-            Descent(rectLocation.Y);
+            Descent = rectLocation.Y;
             // The minimum height is the current child's top plus the cursor's line height. For
             // example, Y 50 with a line height of 14 gives 64, and it is pushed down to every
             // child.
@@ -478,7 +478,7 @@ internal partial class LayoutElement : IDisposable
 
             foreach(LayoutElement textboxLine in Children())
             {
-                textboxLine.MinHeight(minHeight);
+                textboxLine.MinHeight = minHeight;
             }
         }
     }

@@ -39,18 +39,18 @@ internal partial class LayoutElement
         MeasureContent(context, out contentHeight, out textHeight, out lineHeight);
 
         FontMetrics metrics;
-        if (Style().FontSize() <= 0d && paragraph != null)
+        if (Style.FontSize() <= 0d && paragraph != null)
         {
             metrics = context.GetMetrics(paragraph);
         }
         else
         {
-            metrics = Style();
+            metrics = Style;
         }
 
         // A line whose measured height is more than 1.2 times the style's line height overrides
         // the metrics height, so tall content drives the spacing calculations below.
-        if (lineHeight / Style().LineHeight() > 1.2f)
+        if (lineHeight / Style.LineHeight() > 1.2f)
         {
             metrics.Height(lineHeight);
         }
@@ -168,13 +168,13 @@ internal partial class LayoutElement
             else
             {
                 float height;
-                if (MaxWidth() == 0f)
+                if (MaxWidth == 0f)
                 {
                     height = dno.Height;
                 }
                 else
                 {
-                    height = MaxWidth();
+                    height = MaxWidth;
                 }
 
                 doi.RaiseOffset((double)maxRaise);
@@ -197,7 +197,7 @@ internal partial class LayoutElement
                 // example, raise 6 with ascent 10 adds nothing.
                 if (hasRaised && !hasLowered && !hasUnpositioned)
                 {
-                    raise -= (float)Style().Ascent();
+                    raise -= (float)Style.Ascent();
                     if (raise < 0f)
                     {
                         raise = 0f;
@@ -205,7 +205,7 @@ internal partial class LayoutElement
                 }
                 else if (!hasRaised && hasLowered && !hasUnpositioned)
                 {
-                    lower -= (float)Style().Descent();
+                    lower -= (float)Style.Descent();
                     if (lower < 0f)
                     {
                         lower = 0f;
@@ -214,7 +214,7 @@ internal partial class LayoutElement
 
                 if (hasLoweredObject)
                 {
-                    objectLower -= (float)Style().Descent();
+                    objectLower -= (float)Style.Descent();
                     if (objectLower < 0f)
                     {
                         objectLower = 0f;
@@ -276,12 +276,12 @@ internal partial class LayoutElement
                     {
                         // This is the spacing added beyond the measured line height.
                         float baseHeight = newHeight - (float)lineHeight;
-                        float raisedBottom = raise + (float)Style().Descent();
+                        float raisedBottom = raise + (float)Style.Descent();
                         // A raise plus descent that reaches the line height replaces the line
                         // height with the descent, then adds the full shift.
                         if (!(raisedBottom < lineHeight))
                         {
-                            newHeight = baseHeight + (float)Style().Descent();
+                            newHeight = baseHeight + (float)Style.Descent();
                             newHeight += extra;
                         }
                         else

@@ -55,7 +55,7 @@ internal partial class LayoutElement
                         text = txt.Text.TrimEnd(' ');
                     }
 
-                    if (text != txt.Text && !(itr.Parent().IsWrapped() && itr.Parent().IsStart()))
+                    if (text != txt.Text && !(itr.Parent().IsWrapped && itr.Parent().IsStart))
                     {
                         if (j == endTextItr)
                         {
@@ -63,9 +63,9 @@ internal partial class LayoutElement
 
                             if (FloatComparer.Compare(parentBounds.Right, itr.Bounds().Right, 0.0001f) >= 0)
                             {
-                                itr.Text(txt.Text.TrimEnd(' '));
+                                itr.Text = txt.Text.TrimEnd(' ');
 
-                                SizeF size = context.MeasureString(txt, itr.Text());
+                                SizeF size = context.MeasureString(txt, itr.Text);
 
                                 float trimmedWidth = itr.Bounds().Width - size.Width;
 
@@ -73,16 +73,16 @@ internal partial class LayoutElement
 
                                 itr.Bounds(new RectangleF(itr.Bounds().Location, size));
 
-                                itr.IsTableRow(true);
+                                itr.IsTableRow = true;
                             }
                         }
                         else if (j <= beginTextItr)
                         {
                             startIndex = j;
                         }
-                        else if (j > endTextItr && !string.IsNullOrEmpty(itr.Text()))
+                        else if (j > endTextItr && !string.IsNullOrEmpty(itr.Text))
                         {
-                            itr.Text(itr.Text().TrimEnd(' '));
+                            itr.Text = itr.Text.TrimEnd(' ');
                         }
                     }
                 }
@@ -167,7 +167,7 @@ internal partial class LayoutElement
 
                 aryWordSpaceCount[j] = spaceCount;
 
-                itr.Level(spaceCount);
+                itr.Level = spaceCount;
 
                 totalSpaceCount += spaceCount;
             }
@@ -182,9 +182,9 @@ internal partial class LayoutElement
 
         bounds.Width += (float)extraWidth;
 
-        if (bounds.Right > RightMargin())
+        if (bounds.Right > RightMargin)
         {
-            bounds.Width -= bounds.Right - RightMargin();
+            bounds.Width -= bounds.Right - RightMargin;
         }
 
         float spaceWidth = ScaleChildren(totalSpaceCount, extraWidth, aryWordSpaceCount, startIndex);
@@ -247,11 +247,11 @@ internal partial class LayoutElement
 
             totalSpaceCount -= _value;
 
-            elements[j].Level(elements[j].Level() - _value);
+            elements[j].Level = elements[j].Level - _value;
 
             if (_value == texts[j].Length)
             {
-                if (RightMargin() > 0 && elements[j].Bounds().Right <= RightMargin())
+                if (RightMargin > 0 && elements[j].Bounds().Right <= RightMargin)
                 {
                     extraWidth += elements[j].Bounds().Width;
                 }
@@ -270,7 +270,7 @@ internal partial class LayoutElement
             {
                 TextRange txt = elements[j].Owner() as TextRange;
 
-                elements[j].Text(texts[j].TrimEnd(' '));
+                elements[j].Text = texts[j].TrimEnd(' ');
 
                 SizeF _wid = context.MeasureString(txt, txt.Text.TrimEnd(' '));
 
@@ -295,7 +295,7 @@ internal partial class LayoutElement
                 elements[j].Bounds(new RectangleF(elements[j].Bounds().Location, new SizeF(_wid.Width, elements[j].Bounds().Height)));
             }
 
-            elements[j].IsTableRow(true);
+            elements[j].IsTableRow = true;
 
             return;
         }

@@ -155,16 +155,16 @@ internal partial class LayoutElement : IDisposable
 
         }
 
-        Width(Convert.ToSingle(lineWidth));
+        Width = Convert.ToSingle(lineWidth);
         for (int i = startIndex; i < Children().Count; i++)
         {
             // Widths under one point are applied as a negative indent.
             if (width < 1f)
-                Children().GetItem(i).Indent(Convert.ToSingle(width) * -1f);
+                Children().GetItem(i).Indent = Convert.ToSingle(width) * -1f;
             else
-                Children().GetItem(i).Indent(Convert.ToSingle(width));
+                Children().GetItem(i).Indent = Convert.ToSingle(width);
             // widthList must hold an entry for every child index from startIndex onward.
-            Children().GetItem(i).Width(widthList[i] * width);
+            Children().GetItem(i).Width = widthList[i] * width;
         }
         return width;
     }
@@ -218,7 +218,7 @@ internal partial class LayoutElement : IDisposable
     {
         float x = 0;
         foreach (LayoutElement item in Children())
-           x = Math.Max(x, item.Baseline());
+           x = Math.Max(x, item.Baseline);
 
         return x;
     }

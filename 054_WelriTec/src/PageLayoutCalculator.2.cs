@@ -9,17 +9,17 @@ internal partial class PageLayoutCalculator : IDisposable
 {
     internal void ApplyLineNumbering()
     {
-        PageLayoutCalculator previous = PreviousSection();
+        PageLayoutCalculator previous = PreviousSection;
         Section section = null;
         // The previous section's current section takes priority. The header/footer lookup is used
         // only when it is unavailable.
-        if (previous == null || previous.CurrentSection() == null)
+        if (previous == null || previous.CurrentSection == null)
         {
             section = FindSection();
         }
         else
         {
-            section = previous.CurrentSection();
+            section = previous.CurrentSection;
         }
         if (section == null)
         {
@@ -39,30 +39,30 @@ internal partial class PageLayoutCalculator : IDisposable
         // when there is none.
         if (setup.LineNumberingRestartMode == LineNumberingRestartMode.RestartPage)
         {
-            PageCount(num);
+            PageCount = num;
             return;
         }
         if (setup.LineNumberingRestartMode == LineNumberingRestartMode.None)
         {
-            PageCount(num);
+            PageCount = num;
             return;
         }
         if (previous != null)
         {
-            PageCount(previous.PageCount());
+            PageCount = previous.PageCount;
             return;
         }
-        PageCount(num);
+        PageCount = num;
     }
 
     private Section FindSection()
     {
         // Index 2 is read below, so at least three header/footer blocks must exist.
-        if (HeaderFooters().Count <= 2)
+        if (HeaderFooters.Count <= 2)
         {
             return null;
         }
-        LayoutBlock block = HeaderFooters().GetItem(2);
+        LayoutBlock block = HeaderFooters.GetItem(2);
         DocumentObject container = GetContainer(block.Children().FirstItem());
         if (container is Section)
         {
@@ -102,9 +102,9 @@ internal partial class PageLayoutCalculator : IDisposable
 
     internal void RemoveFootnote(LayoutBlock block)
     {
-        for (int i = 0; i < FirstPageHeaders().Count; i++)
+        for (int i = 0; i < FirstPageHeaders.Count; i++)
         {
-            if ((object)FirstPageHeaders().GetItem(i).Parent() != (object)block)
+            if ((object)FirstPageHeaders.GetItem(i).Parent() != (object)block)
             {
                 continue;
             }
@@ -114,23 +114,23 @@ internal partial class PageLayoutCalculator : IDisposable
             Paragraph paragraph = (block.Owner() as Footnote).OwnerParagraph;
             LayoutElement paraElement = paragraph.LayoutInfo as LayoutElement;
             float paraHeight = paraElement.GetHeight();
-            RectangleF bounds = FirstPageHeaders().GetItem(i).Bounds();
+            RectangleF bounds = FirstPageHeaders.GetItem(i).Bounds();
             paraElement.SetHeight(paraHeight - bounds.Height);
             if (paragraph.IsInCell)
             {
                 TableRow row = paragraph.Owner.Owner as TableRow;
                 LayoutElement rowElement = row.LayoutInfo as LayoutElement;
                 float rowHeight = rowElement.GetHeight();
-                RectangleF rowBounds = FirstPageHeaders().GetItem(i).Bounds();
+                RectangleF rowBounds = FirstPageHeaders.GetItem(i).Bounds();
                 rowElement.SetHeight(rowHeight - rowBounds.Height);
                 LayoutElement tableElement = row.OwnerTable.LayoutInfo as LayoutElement;
                 float tableHeight = tableElement.GetHeight();
-                RectangleF tableBounds = FirstPageHeaders().GetItem(i).Bounds();
+                RectangleF tableBounds = FirstPageHeaders.GetItem(i).Bounds();
                 tableElement.SetHeight(tableHeight - tableBounds.Height);
             }
-            FirstPageHeaders().RemoveItem(i);
+            FirstPageHeaders.RemoveItem(i);
             // Keeps Distance in step with the number of entries just removed.
-            Distance(Distance() - 1);
+            Distance = Distance - 1;
             ((block.Owner() as Footnote).LayoutInfo as LayoutElement).SetLayouted(false);
             // Only the first entry whose parent is the block is removed.
             return;
@@ -139,16 +139,16 @@ internal partial class PageLayoutCalculator : IDisposable
 
     internal void Track(WrapShape shape)
     {
-        if (!FloatingShapes().Contains(shape))
+        if (!FloatingShapes.Contains(shape))
         {
-            FloatingShapes().Add(shape);
+            FloatingShapes.Add(shape);
         }
         // Hidden shapes still count as floating but are never added to the inline set.
-        if (shape.IsHidden() || InlineShapes().Contains(shape))
+        if (shape.IsHidden || InlineShapes.Contains(shape))
         {
             return;
         }
-        InlineShapes().Add(shape);
+        InlineShapes.Add(shape);
     }
 
     internal void Attach(BlockReference item)
@@ -156,21 +156,21 @@ internal partial class PageLayoutCalculator : IDisposable
         // Any earlier reference to the same block is dropped first, so the list keeps at most one
         // entry per block. The match uses Equals, while RemovePending compares references.
         Detach(item.Block());
-        if (!BorderSetFirst().Contains(item))
+        if (!BorderSetFirst.Contains(item))
         {
-            BorderSetFirst().Add(item);
+            BorderSetFirst.Add(item);
         }
     }
 
     internal void Detach(LayoutBlock block)
     {
-        int count = BorderSetFirst().Count;
+        int count = BorderSetFirst.Count;
         for (int i = 0; i < count; i++)
         {
-            BlockReference item = BorderSetFirst()[i];
+            BlockReference item = BorderSetFirst[i];
             if (item.Block().Equals(block))
             {
-                BorderSetFirst().RemoveAt(i);
+                BorderSetFirst.RemoveAt(i);
                 return;
             }
         }
@@ -178,17 +178,17 @@ internal partial class PageLayoutCalculator : IDisposable
 
     internal void Untrack(LayoutBlock block)
     {
-        for (int i = 0; i < FloatingShapes().Count; i++)
+        for (int i = 0; i < FloatingShapes.Count; i++)
         {
-            if ((object)FloatingShapes()[i].Parent() != (object)block.Owner())
+            if ((object)FloatingShapes[i].Parent != (object)block.Owner())
             {
                 continue;
             }
-            WrapShape shape = FloatingShapes()[i];
-            FloatingShapes().Remove(shape);
-            if (InlineShapes().Contains(shape))
+            WrapShape shape = FloatingShapes[i];
+            FloatingShapes.Remove(shape);
+            if (InlineShapes.Contains(shape))
             {
-                InlineShapes().Remove(shape);
+                InlineShapes.Remove(shape);
             }
             // Stops after the first shape owned by the block's owner.
             return;
@@ -197,21 +197,21 @@ internal partial class PageLayoutCalculator : IDisposable
 
     internal void AddToPending(BlockReference item)
     {
-        if (!BorderSetPrimary().Contains(item))
+        if (!BorderSetPrimary.Contains(item))
         {
-            BorderSetPrimary().Add(item);
+            BorderSetPrimary.Add(item);
         }
     }
 
     internal void RemovePending(LayoutBlock block)
     {
-        int count = BorderSetPrimary().Count;
+        int count = BorderSetPrimary.Count;
         for (int i = 0; i < count; i++)
         {
-            BlockReference item = BorderSetPrimary()[i];
+            BlockReference item = BorderSetPrimary[i];
             if ((object)item.Block() == (object)block)
             {
-                BorderSetPrimary().RemoveAt(i);
+                BorderSetPrimary.RemoveAt(i);
                 return;
             }
         }
@@ -219,9 +219,9 @@ internal partial class PageLayoutCalculator : IDisposable
 
     internal void Register(BlockReference item)
     {
-        if (!BorderSetFirst().Contains(item))
+        if (!BorderSetFirst.Contains(item))
         {
-            BorderSetFirst().Add(item);
+            BorderSetFirst.Add(item);
         }
     }
 
@@ -280,20 +280,20 @@ internal partial class PageLayoutCalculator : IDisposable
     internal float GetMaxBottom(LayoutElement2 element)
     {
         float bottom = 0f;
-        if (FloatingShapes().Count <= 0)
+        if (FloatingShapes.Count <= 0)
         {
             return bottom;
         }
         // Normalised before reading bounds. Shapes owned by the given element are skipped, so the
         // element does not limit itself.
-        FloatingShapes().Normalize();
-        foreach (WrapShape shape in FloatingShapes())
+        FloatingShapes.Normalize();
+        foreach (WrapShape shape in FloatingShapes)
         {
-            if (element != null && shape.Parent() != null && (object)element == (object)shape.Parent())
+            if (element != null && shape.Parent != null && (object)element == (object)shape.Parent)
             {
                 continue;
             }
-            bottom = Math.Max(bottom, shape.Bounds().Bottom);
+            bottom = Math.Max(bottom, shape.Bounds.Bottom);
         }
         return bottom;
     }

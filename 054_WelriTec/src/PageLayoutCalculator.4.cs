@@ -59,14 +59,14 @@ internal partial class PageLayoutCalculator : IDisposable
 
         while (true)
         {
-            RectangleF shapeBounds = shape.Bounds();
+            RectangleF shapeBounds = shape.Bounds;
             if (!shapeBounds.IsEmpty)
             {
-                TextWrappingStyle style = shape.Format().ᜁ();
+                TextWrappingStyle style = shape.Format.ᜁ();
                 if (style == TextWrappingStyle.Square || style == TextWrappingStyle.Through || style == TextWrappingStyle.Tight)
                 {
                     bool place = true;
-                    object parent = shape.Parent();
+                    object parent = shape.Parent;
                     if (parent != null && parent is ParagraphBase && paragraph.Items.Contains((DocumentObject)parent))
                     {
                         hasWrappedShape = true;
@@ -104,7 +104,7 @@ internal partial class PageLayoutCalculator : IDisposable
 
             RectangleF next = new RectangleF(new PointF(offset, limit.Y), size);
             shape = FindTopLayoutItem(next, (LayoutElement2)range);
-            RectangleF nextBounds = shape.Bounds();
+            RectangleF nextBounds = shape.Bounds;
             if (nextBounds.IsEmpty)
             {
                 return offset;
@@ -127,10 +127,10 @@ internal partial class PageLayoutCalculator : IDisposable
             return default(RectangleF);
         }
 
-        RectangleF shapeBounds = shape.Bounds();
-        if (position.X >= shapeBounds.X && position.X < shape.Bounds().Right && shape.Bounds().Right < right)
+        RectangleF shapeBounds = shape.Bounds;
+        if (position.X >= shapeBounds.X && position.X < shape.Bounds.Right && shape.Bounds.Right < right)
         {
-            offset = shape.Bounds().Right;
+            offset = shape.Bounds.Right;
             return new RectangleF(new PointF(offset, position.Y), size);
         }
 
@@ -150,29 +150,29 @@ internal partial class PageLayoutCalculator : IDisposable
     /// </summary>
     public void DrawPage(ParagraphLayouter layouter)
     {
-        if (Layout().Document.ViewSetup.DisplayBackgroundShape)
+        if (Layout.Document.ViewSetup.DisplayBackgroundShape)
         {
             if (backgroundImage != null)
             {
-                layouter.DrawBackgroundImage(backgroundImage, Layout());
+                layouter.DrawBackgroundImage(backgroundImage, Layout);
             }
-            layouter.FillBackground(backgroundColor, (int)Layout().PageSize.Width, (int)Layout().PageSize.Height);
+            layouter.FillBackground(backgroundColor, (int)Layout.PageSize.Width, (int)Layout.PageSize.Height);
         }
 
-        if (HeaderFooters().Count > 2)
+        if (HeaderFooters.Count > 2)
         {
-            layouter.DrawWatermark(CurrentHeaderFooter().Watermark, this);
+            layouter.DrawWatermark(CurrentHeaderFooter.Watermark, this);
         }
 
-        if (!Layout().IsFrontPageBorder)
+        if (!Layout.IsFrontPageBorder)
         {
             ApplyPageBorders(this, layouter);
         }
 
-        DrawShapes(BorderSetPrimary(), layouter, true);
-        for (int i = 0; i < HeaderFooters().Count; i++)
+        DrawShapes(BorderSetPrimary, layouter, true);
+        for (int i = 0; i < HeaderFooters.Count; i++)
         {
-            LayoutBlock block = HeaderFooters().ᜀ(i);
+            LayoutBlock block = HeaderFooters.ᜀ(i);
             if (i < 1)
             {
                 drawState = DrawPageState.DrawHeader;
@@ -189,15 +189,15 @@ internal partial class PageLayoutCalculator : IDisposable
             block.Render(layouter);
             if (i == 1)
             {
-                DrawShapes(BorderSetEven(), layouter, true);
-                DrawShapes(BorderSetFirst(), layouter, true);
-                DrawShapes(BorderSetPrimary(), layouter, false);
+                DrawShapes(BorderSetEven, layouter, true);
+                DrawShapes(BorderSetFirst, layouter, true);
+                DrawShapes(BorderSetPrimary, layouter, false);
             }
         }
 
-        DrawShapes(BorderSetEven(), layouter, false);
-        DrawShapes(BorderSetFirst(), layouter, false);
-        if (Layout().IsFrontPageBorder)
+        DrawShapes(BorderSetEven, layouter, false);
+        DrawShapes(BorderSetFirst, layouter, false);
+        if (Layout.IsFrontPageBorder)
         {
             ApplyPageBorders(this, layouter);
         }
@@ -211,21 +211,21 @@ internal partial class PageLayoutCalculator : IDisposable
     /// </summary>
     private void DrawColumnLines(ParagraphLayouter layouter)
     {
-        if (FirstPageFooters().Count <= 0)
+        if (FirstPageFooters.Count <= 0)
         {
             return;
         }
 
-        RectangleF firstBounds = FirstPageFooters().ᜀ(0).Bounds();
+        RectangleF firstBounds = FirstPageFooters.ᜀ(0).Bounds();
         float x = firstBounds.Location.X;
-        RectangleF topBounds = FirstPageFooters().ᜀ(0).Bounds();
+        RectangleF topBounds = FirstPageFooters.ᜀ(0).Bounds();
         PointF start = new PointF(x, topBounds.Y - 6f);
         PointF end = new PointF(start.X + 144f, start.Y);
 
-        object owner = FirstPageFooters().ᜀ(0).Owner();
+        object owner = FirstPageFooters.ᜀ(0).Owner();
         if (owner is sprẎ)
         {
-            end = new PointF(start.X + Layout().ClientWidth, start.Y);
+            end = new PointF(start.X + Layout.ClientWidth, start.Y);
         }
 
         if (!layouter.byx())
@@ -243,7 +243,7 @@ internal partial class PageLayoutCalculator : IDisposable
             }
         }
 
-        foreach (LayoutBlock block in FirstPageFooters())
+        foreach (LayoutBlock block in FirstPageFooters)
         {
             block.Render(layouter);
         }
@@ -254,14 +254,14 @@ internal partial class PageLayoutCalculator : IDisposable
     /// </summary>
     private void DrawPageLines(ParagraphLayouter layouter)
     {
-        if (FirstPageHeaders().Count <= 0)
+        if (FirstPageHeaders.Count <= 0)
         {
             return;
         }
 
-        RectangleF firstBounds = FirstPageHeaders().ᜀ(0).Bounds();
+        RectangleF firstBounds = FirstPageHeaders.ᜀ(0).Bounds();
         float x = firstBounds.Location.X;
-        RectangleF topBounds = FirstPageHeaders().ᜀ(0).Bounds();
+        RectangleF topBounds = FirstPageHeaders.ᜀ(0).Bounds();
         PointF start = new PointF(x, topBounds.Y - 6f);
         PointF end = new PointF(start.X + 144f, start.Y);
 
@@ -280,7 +280,7 @@ internal partial class PageLayoutCalculator : IDisposable
             }
         }
 
-        foreach (LayoutBlock block in FirstPageHeaders())
+        foreach (LayoutBlock block in FirstPageHeaders)
         {
             block.Render(layouter);
         }

@@ -14,7 +14,7 @@ internal partial class PageLayoutCalculator : IDisposable
 	{
 		MarginsF Margins = pageSetup.Margins;
 		float left = 0;
-		if((SectionIndex() % 2 == 1) && (section.Document.Settings.MirrorMargins))
+		if((SectionIndex % 2 == 1) && (section.Document.Settings.MirrorMargins))
 		{
 			// On odd section indexes with mirrored margins, left and right swap: the inner edge
 			// takes the right margin. A margin of -0.05 marks it as unset and leaves the side at
@@ -27,7 +27,7 @@ internal partial class PageLayoutCalculator : IDisposable
 		if(left == - 0.05f)
 			left = 0f;
 		float right = 0;
-		if((SectionIndex() % 2 == 1) && (section.Document.Settings.MirrorMargins))
+		if((SectionIndex % 2 == 1) && (section.Document.Settings.MirrorMargins))
 		{
 			if(Margins.Left != (- 0.05f))
 				right = Margins.Left;
@@ -76,7 +76,7 @@ internal partial class PageLayoutCalculator : IDisposable
 	{
 		MarginsF Margins = pageSetup.Margins;
 		float left = 0;
-		if((SectionIndex() % 2 == 1) && (section.Document.Settings.MirrorMargins))
+		if((SectionIndex % 2 == 1) && (section.Document.Settings.MirrorMargins))
 		{
 			if(Margins.Right != (- 0.05f))
 				left = Margins.Right;
@@ -86,7 +86,7 @@ internal partial class PageLayoutCalculator : IDisposable
 		if(left == - 0.05f)
 			left = 0f;
 		float right = 0;
-		if((SectionIndex() % 2 == 1) && (section.Document.Settings.MirrorMargins))
+		if((SectionIndex % 2 == 1) && (section.Document.Settings.MirrorMargins))
 		{
 			if(Margins.Left != (- 0.05f))
 				right = Margins.Left;
@@ -122,7 +122,7 @@ internal partial class PageLayoutCalculator : IDisposable
 				top += gutter;
 			else if(pageSetup.DifferentOddAndEvenPagesHeaderFooter)
 			{
-				if((SectionIndex() + 1) % 2 == 1)
+				if((SectionIndex + 1) % 2 == 1)
 					left += gutter;
 				else
 					right += gutter;
@@ -141,7 +141,7 @@ internal partial class PageLayoutCalculator : IDisposable
 	{
 		MarginsF Margins = description.Margins;
 		float left = 0;
-		if((SectionIndex() % 2 == 1) && (section.Document.Settings.MirrorMargins))
+		if((SectionIndex % 2 == 1) && (section.Document.Settings.MirrorMargins))
 		{
 			if(Margins.Right != (- 0.05f))
 				left = Margins.Right;
@@ -151,7 +151,7 @@ internal partial class PageLayoutCalculator : IDisposable
 		if(left == - 0.05f)
 			left = 0f;
 		float right = 0;
-		if((SectionIndex() % 2 == 1) && (section.Document.Settings.MirrorMargins))
+		if((SectionIndex % 2 == 1) && (section.Document.Settings.MirrorMargins))
 		{
 			if(Margins.Left != (- 0.05f))
 				right = Margins.Left;
@@ -200,7 +200,7 @@ internal partial class PageLayoutCalculator : IDisposable
 	{
 		MarginsF Margins = pageSetup.Margins;
 		float x = 0;
-		if((SectionIndex() % 2 == 1) && (section.Document.Settings.MirrorMargins))
+		if((SectionIndex % 2 == 1) && (section.Document.Settings.MirrorMargins))
 		{
 			if(Margins.Right != - 0.05f)
 				x = Margins.Right;

@@ -31,7 +31,7 @@ internal partial class PageLayoutCalculator : IDisposable
         float left;
         // With mirrored margins, an odd SectionIndex swaps the left and right margins. The same
         // test is repeated for right, so both sides swap together.
-        if ((this.SectionIndex() % 2) == 1 && this.section.Document.Settings.MirrorMargins)
+        if ((this.SectionIndex % 2) == 1 && this.section.Document.Settings.MirrorMargins)
         {
             left = margins.Right != -0.05f ? margins.Right : 0f;
         }
@@ -40,7 +40,7 @@ internal partial class PageLayoutCalculator : IDisposable
             left = margins.Left != -0.05f ? margins.Left : 0f;
         }
         float right;
-        if ((this.SectionIndex() % 2) == 1 && this.section.Document.Settings.MirrorMargins)
+        if ((this.SectionIndex % 2) == 1 && this.section.Document.Settings.MirrorMargins)
         {
             right = margins.Left != -0.05f ? margins.Left : 0f;
         }
@@ -68,11 +68,11 @@ internal partial class PageLayoutCalculator : IDisposable
         {
             headerExtent = 0f;
         }
-        else if ((this.HeaderFooters().Count > 0) && (this.HeaderFooters().GetItem(0).Bounds().Height > 0f))
+        else if ((this.HeaderFooters.Count > 0) && (this.HeaderFooters.GetItem(0).Bounds().Height > 0f))
         {
-            headerExtent = this.pageSetup.HeaderDistance + this.HeaderFooters().GetItem(0).Bounds().Height;
+            headerExtent = this.pageSetup.HeaderDistance + this.HeaderFooters.GetItem(0).Bounds().Height;
         }
-        else if ((this.HeaderFooters().Count > 0) && (this.HeaderFooters().GetItem(0).Children().Count == 0))
+        else if ((this.HeaderFooters.Count > 0) && (this.HeaderFooters.GetItem(0).Children().Count == 0))
         {
             headerExtent = 0f;
         }
@@ -91,11 +91,11 @@ internal partial class PageLayoutCalculator : IDisposable
         {
             footerExtent = 0f;
         }
-        else if ((this.HeaderFooters().Count > 1) && (this.HeaderFooters().GetItem(1).Bounds().Height > 0f))
+        else if ((this.HeaderFooters.Count > 1) && (this.HeaderFooters.GetItem(1).Bounds().Height > 0f))
         {
-            footerExtent = this.pageSetup.FooterDistance + this.HeaderFooters().GetItem(1).Bounds().Height;
+            footerExtent = this.pageSetup.FooterDistance + this.HeaderFooters.GetItem(1).Bounds().Height;
         }
-        else if ((this.HeaderFooters().Count > 1) && (this.HeaderFooters().GetItem(1).Children().Count == 0))
+        else if ((this.HeaderFooters.Count > 1) && (this.HeaderFooters.GetItem(1).Children().Count == 0))
         {
             footerExtent = 0f;
         }
@@ -162,7 +162,7 @@ internal partial class PageLayoutCalculator : IDisposable
                 {
                     gutterLeft = bounds.Left + gutter;
                 }
-                else if (((this.SectionIndex() + 1) % 2) == 1)
+                else if (((this.SectionIndex + 1) % 2) == 1)
                 {
                     gutterLeft = bounds.Left + gutter;
                 }
@@ -185,11 +185,11 @@ internal partial class PageLayoutCalculator : IDisposable
     internal Paragraph FindLastParagraph()
     {
         Paragraph paragraph = null;
-        if (this.HeaderFooters().Count <= 2)
+        if (this.HeaderFooters.Count <= 2)
         {
             return paragraph;
         }
-        LayoutBlock block = this.HeaderFooters().GetItem(this.HeaderFooters().Count - 1);
+        LayoutBlock block = this.HeaderFooters.GetItem(this.HeaderFooters.Count - 1);
         // Only blocks with children are examined, so a leaf whose owner is a Paragraph is never
         // returned.
         while ((block != null) && (block.Children().Count > 0))
@@ -210,11 +210,11 @@ internal partial class PageLayoutCalculator : IDisposable
     internal LayoutBlock FindLastNode()
     {
         LayoutBlock result = null;
-        if (this.HeaderFooters().Count <= 2)
+        if (this.HeaderFooters.Count <= 2)
         {
             return result;
         }
-        LayoutBlock block = this.HeaderFooters().GetItem(this.HeaderFooters().Count - 1);
+        LayoutBlock block = this.HeaderFooters.GetItem(this.HeaderFooters.Count - 1);
         while ((block != null) && (block.Children().Count > 0))
         {
             if (block.Owner() is Paragraph)
@@ -234,11 +234,11 @@ internal partial class PageLayoutCalculator : IDisposable
     internal LayoutBlock FindEnclosingSection()
     {
         LayoutBlock result = null;
-        if (this.HeaderFooters().Count <= 2)
+        if (this.HeaderFooters.Count <= 2)
         {
             return result;
         }
-        LayoutBlock block = this.HeaderFooters().GetItem(this.HeaderFooters().Count - 1);
+        LayoutBlock block = this.HeaderFooters.GetItem(this.HeaderFooters.Count - 1);
         while ((block != null) && (block.Children().Count > 0))
         {
             if (block.Owner() is Section)
@@ -290,7 +290,7 @@ internal partial class PageLayoutCalculator : IDisposable
         float pageWidth = this.section.PageSetup.PageSize.Width;
         float pageHeight = this.section.PageSetup.PageSize.Height;
         float left;
-        if ((this.SectionIndex() % 2) == 1 && this.section.Document.Settings.MirrorMargins)
+        if ((this.SectionIndex % 2) == 1 && this.section.Document.Settings.MirrorMargins)
         {
             left = margins.Right != -0.05f ? margins.Right : 0f;
         }
@@ -299,7 +299,7 @@ internal partial class PageLayoutCalculator : IDisposable
             left = margins.Left != -0.05f ? margins.Left : 0f;
         }
         float right;
-        if ((this.SectionIndex() % 2) == 1 && this.section.Document.Settings.MirrorMargins)
+        if ((this.SectionIndex % 2) == 1 && this.section.Document.Settings.MirrorMargins)
         {
             right = margins.Left != -0.05f ? margins.Left : 0f;
         }

@@ -172,7 +172,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 
         SizeF fontSize = MeasureRunSize(renderTextRange, renderStr);
         top = rangeRec.Y;
-        RectangleF renderRectangleRun = new RectangleF(left, top, fontSize.Width + renderPage.LineSpacing() + tabSpacing, height);
+        RectangleF renderRectangleRun = new RectangleF(left, top, fontSize.Width + renderPage.LineSpacing + tabSpacing, height);
         ParagraphFormat paragraphFormat = null;
         if (renderTextRange.OwnerParagraph != null)
         {
@@ -203,15 +203,15 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
             fontSize.Width += spaceWidth * spaceCount;
         }
 
-        bool isJustified = renderPage.Alignment() == Spire.Layouting.HorizontalAlignment.Distributed
-            || renderPage.Alignment() == Spire.Layouting.HorizontalAlignment.Justify;
+        bool isJustified = renderPage.Alignment == Spire.Layouting.HorizontalAlignment.Distributed
+            || renderPage.Alignment == Spire.Layouting.HorizontalAlignment.Justify;
         if (renderTextRange.IsAddForEmptyPara)
         {
             renderStr = string.Empty;
         }
 
-        if ((isJustified && !renderPage.IsPageBreak())
-            || renderPage.Alignment() == Spire.Layouting.HorizontalAlignment.Distributed
+        if ((isJustified && !renderPage.IsPageBreak)
+            || renderPage.Alignment == Spire.Layouting.HorizontalAlignment.Distributed
             || MatchesEmptyBookmark(renderStr))
         {
             if (isJustified)
@@ -221,7 +221,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
         }
         else
         {
-            if (renderPage.IsPageBreak() && tabLayout == null)
+            if (renderPage.IsPageBreak && tabLayout == null)
             {
                 renderRectangleRun = new RectangleF(left, top, fontSize.Width, height);
             }
@@ -267,7 +267,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
         if (nextRange != null
             && nextRange.CharacterFormat.Border.BorderType != BorderStyle.None
             && nextRange.CharacterFormat.Border.BorderType != BorderStyle.Cleared
-            && !renderRectangle.IsSplit())
+            && !renderRectangle.IsSplit)
         {
             joinedToNext = true;
         }
@@ -313,7 +313,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 
         SizeF textSize = MeasureRunSize(tr, renderStr);
         top = rangeRec.Y;
-        RectangleF renderRectangleRun = new RectangleF(left, top, textSize.Width + renderRectangle.LineSpacing(), height);
+        RectangleF renderRectangleRun = new RectangleF(left, top, textSize.Width + renderRectangle.LineSpacing, height);
         DrawingTextFormat drawingInfo = new DrawingTextFormat();
         drawingInfo.DrawingTextDirection = DrawingTextDirection.Horizontal;
         DrawText(renderStr, characterFormat, footnote.OwnerParagraph.Format, renderRectangleRun, renderRectangle.Bounds().Width, drawingInfo);

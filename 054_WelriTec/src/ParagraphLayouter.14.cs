@@ -67,7 +67,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
     }
     // An inline picture squeezed narrower than its own size is widened back to that size, except
     // when the owner check below selects the rotated path.
-    if (float.IsNaN(imageBounds.Width) || (picture.TextWrappingStyle == TextWrappingStyle.Inline && imageBounds.Width < pictureSize.Width && !block.Owner().ᜁ().ᜟ()))
+    if (float.IsNaN(imageBounds.Width) || (picture.TextWrappingStyle == TextWrappingStyle.Inline && imageBounds.Width < pictureSize.Width && !block.Owner().GetLayoutInfo().ᜟ()))
     {
       bounds.Width = pictureSize.Width;
       imageBounds.Width = pictureSize.Width;
@@ -90,7 +90,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
     float firstAngle = 0f;
     float secondAngle = 0f;
     sprᯯ direction = new sprᯯ();
-    if (block.Owner().ᜁ().__n01485efd6a05ab365aec7ee8())
+    if (block.Owner().GetLayoutInfo().__n01485efd6a05ab365aec7ee8())
     {
       TableCell cell = (block.Owner() as DocPicture).OwnerParagraph.OwnerTextBody as TableCell;
       CellBorderState borderState = (object)((DocumentBase)cell).ᜀ as CellBorderState;
@@ -171,7 +171,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
     {
       this.ᜍ().ᜀ(clipBounds);
     }
-    else if (!block.Owner().ᜁ().ᜟ())
+    else if (!block.Owner().GetLayoutInfo().ᜟ())
     {
       // Floating pictures drop any clip inherited from the paragraph. Inline pictures keep it and
       // intersect it with their own bounds.
@@ -205,7 +205,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
       Image image = ApplyPictureEffects(picture, bounds.Width, bounds.Height);
       if (this.byx())
       {
-        if (block.Owner().ᜁ().ᜟ())
+        if (block.Owner().GetLayoutInfo().ᜟ())
         {
           this.ᜍ().ᜀ();
           PointF origin = RotatePointByRightAngle(new PointF(bounds.X, bounds.Y), 0f, 0);
@@ -262,7 +262,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
         }
         else
         {
-          if (block.Owner().ᜁ().ᜟ())
+          if (block.Owner().GetLayoutInfo().ᜟ())
             this.ᜐ().SetClip(clipBounds, CombineMode.Intersect);
           this.ᜐ().DrawImage(image, new RectangleF(bounds.Location, imageBounds.Size));
         }

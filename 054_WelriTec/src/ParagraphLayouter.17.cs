@@ -90,7 +90,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
             runText = runText.ToUpper();
         }
 
-        if (block.IsSplit())
+        if (block.IsSplit)
         {
             runText = runText.TrimEnd(' ');
         }
@@ -122,13 +122,13 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
             }
 
             if (byx())
-                ᜍ().ᜀ(format.HighlightColor, area.X, area.Y, sz.Width + block.LineSpacing(), sz.Height);
+                ᜍ().ᜀ(format.HighlightColor, area.X, area.Y, sz.Width + block.LineSpacing, sz.Height);
             else
             {
                 SolidBrush solidBrush = new SolidBrush(format.HighlightColor);
                 try
                 {
-                    ᜐ().FillRectangle(solidBrush, area.X, area.Y, sz.Width + block.LineSpacing(), sz.Height);
+                    ᜐ().FillRectangle(solidBrush, area.X, area.Y, sz.Width + block.LineSpacing, sz.Height);
                 }
                 finally
                 {
@@ -162,19 +162,19 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 
         RectangleF rt;
         rt = block.Bounds();
-        if (rt.Width < Convert.ToSingle(szText.Width + block.LineSpacing()))
+        if (rt.Width < Convert.ToSingle(szText.Width + block.LineSpacing))
         {
             if (runText != string.Empty)
             {
                 RectangleF areaToWriteF = block.Bounds();
-                float suppliedWidth = areaToWriteF.Width - Convert.ToSingle(szText.Width + block.LineSpacing());
-                block.LineSpacing(block.LineSpacing() + suppliedWidth);
-                block.AbsoluteOffset((block.NestingLevel() != 0) ? Convert.ToSingle(block.LineSpacing() / block.NestingLevel()) : 0);
+                float suppliedWidth = areaToWriteF.Width - Convert.ToSingle(szText.Width + block.LineSpacing);
+                block.LineSpacing = block.LineSpacing + suppliedWidth;
+                block.AbsoluteOffset = (block.NestingLevel != 0) ? Convert.ToSingle(block.LineSpacing / block.NestingLevel) : 0;
             }
         }
 
         string trimmedText = runText.Replace(LeadingText, string.Empty).Replace('\x0016', ' ');
-        if (strArray.Length != block.NestingLevel() + 1)
+        if (strArray.Length != block.NestingLevel + 1)
         {
             string leftMarker = string.Empty;
             string rightMarker = string.Empty;
@@ -216,15 +216,15 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
                 isRightMarker = true;
             }
 
-            if (strArray.Length - leftMarkerCount == block.NestingLevel() + 1)
+            if (strArray.Length - leftMarkerCount == block.NestingLevel + 1)
             {
                 trimmedText = leftMarker + runText.Replace(BookmarkStart.b("", 5), string.Empty);
             }
-            else if (strArray.Length - leftMarkerCount - rightMarkerCount == block.NestingLevel() + 1)
+            else if (strArray.Length - leftMarkerCount - rightMarkerCount == block.NestingLevel + 1)
             {
                 trimmedText = leftMarker + runText.Replace(BookmarkStart.b("", 5), string.Empty) + rightMarker;
             }
-            else if (strArray.Length - rightMarkerCount == block.NestingLevel() + 1)
+            else if (strArray.Length - rightMarkerCount == block.NestingLevel + 1)
             {
                 trimmedText = runText.Replace(BookmarkStart.b("", 5), string.Empty) + rightMarker;
             }
@@ -270,15 +270,15 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 
         float trimmedWidth = Math.Abs(szText.Width);
 
-        if (strArray.Length > 1 && block.NestingLevel() == 0)
+        if (strArray.Length > 1 && block.NestingLevel == 0)
         {
-            block.NestingLevel(strArray.Length);
+            block.NestingLevel = strArray.Length;
         }
 
         float gap;
-        if (block.NestingLevel() != 0)
+        if (block.NestingLevel != 0)
         {
-            gap = (end - trimmedWidth) / block.NestingLevel();
+            gap = (end - trimmedWidth) / block.NestingLevel;
         }
         else
         {
@@ -393,7 +393,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
                     MeasureTextLength(subText, textInfo, font, color, spanRect, stringFormat);
             }
 
-            if (block.IsPageBreak())
+            if (block.IsPageBreak)
             {
                 if (flag)
                     area.X = area.X + spanWidth - gap;
@@ -418,7 +418,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
                     if (m < n - 1)
                     {
                         float lineWidth = gap;
-                        float lineBreakWhiteSpace = gap + block.AbsoluteOffset();
+                        float lineBreakWhiteSpace = gap + block.AbsoluteOffset;
                         float gapWidth = lineBreakWhiteSpace % gap;
                         int lineMultiplier = (int)(lineBreakWhiteSpace / gap);
                         if (gapWidth > 0.0f)
@@ -448,7 +448,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
                 }
                 else
                 {
-                    float spaceWidth = gap + block.AbsoluteOffset();
+                    float spaceWidth = gap + block.AbsoluteOffset;
                     RectangleF spaceRect = new RectangleF(area.X, area.Y, spaceWidth, area.Height);
                     if (byx())
                         DrawText(LeadingText, textInfo, drawingKey, color, spaceRect, stringFormat);

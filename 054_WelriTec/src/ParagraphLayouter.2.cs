@@ -10,8 +10,8 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
       {
         if (paragraph.Format.SuppressLineNumbers || paragraph.IsInCell || paragraph.Format.IsFrame)
           return;
-        PageLayoutCalculator page = block.Section();
-        if (page == null || page.DrawState() != WelriTec.Documents.Rendering.DrawPageState.DrawBody)
+        PageLayoutCalculator page = block.Section;
+        if (page == null || page.DrawState != WelriTec.Documents.Rendering.DrawPageState.DrawBody)
           return;
         WelriTec.Section section = paragraph.GetOwnerSection();
         if (section == null)
@@ -28,9 +28,9 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
         if (s == 0)
           s = 1;
         WelriTec.LineNumberingRestartMode lineNumberingRestartMode = pageSetup.LineNumberingRestartMode;
-        if (lineNumberingRestartMode == WelriTec.LineNumberingRestartMode.RestartSection && page.CurrentSection() != null && !object.ReferenceEquals((object) page.CurrentSection(), (object) section))
-          page.PageCount(p);
-        string text = page.PageCount().ToString();
+        if (lineNumberingRestartMode == WelriTec.LineNumberingRestartMode.RestartSection && page.CurrentSection != null && !object.ReferenceEquals((object) page.CurrentSection, (object) section))
+          page.PageCount = p;
+        string text = page.PageCount.ToString();
         RunFont runFont;
         Font font;
         if (this.UseFontEngine())
@@ -63,12 +63,12 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
         int count = block.Children().Count;
         while (index < count)
         {
-          if (page.PageCount() % s == 0)
+          if (page.PageCount % s == 0)
           {
             LayoutBlock line = block.Children().ItemAt(index);
             RectangleF lineBounds = line.Bounds();
             SizeF size = SizeF.Empty;
-            FontMetrics lineMetrics = line.Spacing();
+            FontMetrics lineMetrics = line.Spacing;
             if (this.UseFontEngine())
               size = this.MeasureString7(text, runFont, format);
             else
@@ -84,13 +84,13 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
             else
               this.GetDrawingGraphics().DrawString(text, font, (Brush) new SolidBrush(black), point.X, point.Y, format);
           }
-          page.PageCount(page.PageCount() + 1);
-          text = page.PageCount().ToString();
+          page.PageCount = page.PageCount + 1;
+          text = page.PageCount.ToString();
           index++;
         }
-        if (object.ReferenceEquals((object) page.CurrentSection(), (object) section))
+        if (object.ReferenceEquals((object) page.CurrentSection, (object) section))
           return;
-        page.CurrentSection(section);
+        page.CurrentSection = section;
       }
       else
         return;

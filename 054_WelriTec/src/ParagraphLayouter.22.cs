@@ -30,7 +30,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
             var spacing = table != null && table.TableFormat.CellSpacingEx > 0f
                 ? table.TableFormat.CellSpacingEx * 2f
                 : 0f;
-            var layout = (previous as LayoutElement2).ᜁ() as CellLayout;
+            var layout = (previous as LayoutElement2).GetLayoutInfo() as CellLayout;
             var resolved = layout.IsBordersResolved();
             var padding = layout.PaddingBottom();
             var right = previous.Bounds.Right + padding + spacing;
@@ -44,7 +44,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
         FillSolidRectangle(color, bounds);
 
         var half = Math.Max(cell.CellFormat.Borders.Top.LineWidth / 2f, cell.CellFormat.Borders.Bottom.LineWidth / 2f);
-        var column = ((cell as LayoutElement2).ᜁ() as CellLayout).ColumnIndex();
+        var column = ((cell as LayoutElement2).GetLayoutInfo() as CellLayout).ColumnIndex;
 
         if (column == 0 && cell.CellFormat.Borders.Left.BorderType == BorderStyle.Cleared)
         {

@@ -50,8 +50,8 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 		bool leftNeighbourCleared = false;
 		bool rightNeighbourOpen = false;
 		bool hasCellSpacing = cell.OwnerRow.OwnerTable.TableFormat.CellSpacing > 0f;
-		int column = ((object)((LayoutElement2)cell).LayoutInfo() as CellLayout).ColumnIndex();
-		int rowIndex = ((object)((LayoutElement2)cell.OwnerRow).LayoutInfo() as CellBorderState).RowIndex();
+		int column = ((object)((LayoutElement2)cell).GetLayoutInfo() as CellLayout).ColumnIndex;
+		int rowIndex = ((object)((LayoutElement2)cell.OwnerRow).GetLayoutInfo() as CellBorderState).RowIndex();
 		int lastColumn = cell.OwnerRow.Cells.Count - 1;
 		if (cell.OwnerRow.Cells[lastColumn].CellFormat.HorizontalMerge == CellMerge.Continue)
 		{
@@ -107,11 +107,11 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 		}
 
 		Border nextLeft = cell.OwnerRow.Cells[nextColumn].CellFormat.Borders.Left;
-		CellBorderState borderState = (object)block.Owner().LayoutInfo() as CellBorderState;
-		CellLayout cellLayout = (object)block.Owner().LayoutInfo() as CellLayout;
+		CellBorderState borderState = (object)block.Owner().GetLayoutInfo() as CellBorderState;
+		CellLayout cellLayout = (object)block.Owner().GetLayoutInfo() as CellLayout;
 		bool isSplitRow = ((object)parentBlock.Owner() as FrameHost).HostRow().IsSplitted;
-		bool isFirstFragment = ((object)outerBlock.Owner().LayoutInfo() as CellBorderState).IsFirstFragment();
-		bool isLastFragment = ((object)outerBlock.Owner().LayoutInfo() as CellBorderState).IsLastFragment();
+		bool isFirstFragment = ((object)outerBlock.Owner().GetLayoutInfo() as CellBorderState).IsFirstFragment();
+		bool isLastFragment = ((object)outerBlock.Owner().GetLayoutInfo() as CellBorderState).IsLastFragment();
 
 		bool skipTop = cellLayout.IsMergedWithPrevious() && (!isFirstFragment || !isSplitRow);
 		bool skipBottom = cellLayout.IsSpanStart() && (!isLastFragment || isFirstFragment || !isSplitRow);
@@ -141,7 +141,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 			skipBottom = mergedBottom.BorderType == BorderStyle.None || mergedBottom.BorderType == BorderStyle.Cleared;
 		}
 
-		if (block.Label() == BookmarkStart.GetString("", 4) && bounds.Width > 0f)
+		if (block.Label == BookmarkStart.GetString("", 4) && bounds.Width > 0f)
 		{
 			bounds.Width = bounds.Width - (bounds.Right - block.Ascent());
 			skipRight = true;

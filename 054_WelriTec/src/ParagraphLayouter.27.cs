@@ -24,7 +24,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 		}
 		// The page setup is fetched only for anchored pictures, because the inline path returns
 		// before this line.
-		PageSetup pageSetup = calculator.Layout();
+		PageSetup pageSetup = calculator.Layout;
 		switch (watermark.WordPicture.HorizontalOrigin)
 		{
 		case HorizontalOrigin.Margin:

@@ -140,7 +140,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 
             if (info.ᜎ() != UnderlineStyle.None || info.ᜏ().Strikeout)
             {
-                if (textRange.Text.Trim(new char[] { ' ' }) == string.Empty && !(((LayoutElement2)textRange).ᜁ() is sprᾪ))
+                if (textRange.Text.Trim(new char[] { ' ' }) == string.Empty && !(((LayoutElement2)textRange).GetLayoutInfo() is sprᾪ))
                 {
                     if (textRange.NextSibling == null)
                     {

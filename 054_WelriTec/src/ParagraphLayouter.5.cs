@@ -123,9 +123,9 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 		else
 		{
 			Section section;
-			if (block.Section() != null && block.Section().SourceSection() != null)
+			if (block.Section != null && block.Section.SourceSection() != null)
 			{
-				section = block.Section().SourceSection() as Section;
+				section = block.Section.SourceSection() as Section;
 			}
 			else
 			{
@@ -187,9 +187,9 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 		}
 		// With more than two regions in the body pass, anything below the top of region 1 is cut
 		// off, unless the paragraph is inside a text box.
-		if (block.Section() != null && block.Section().DrawState() == DrawPageState.DrawBody && block.Section().Regions().Count > 2 && !paragraph.IsInTextBox() && bounds.Bottom > block.Section().Regions().GetItem(1).Bounds().Top)
+		if (block.Section != null && block.Section.DrawState == DrawPageState.DrawBody && block.Section.Regions().Count > 2 && !paragraph.IsInTextBox() && bounds.Bottom > block.Section.Regions().GetItem(1).Bounds().Top)
 		{
-			float overflow = bounds.Bottom - block.Section().Regions().GetItem(1).Bounds().Top;
+			float overflow = bounds.Bottom - block.Section.Regions().GetItem(1).Bounds().Top;
 			bounds = new RectangleF(bounds.Location, new SizeF(bounds.Width, bounds.Height - overflow));
 		}
 		if (leftBorder != null)

@@ -72,7 +72,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
             TabStopCollection tabs = current.Owner().GetLayoutInfo() as TabStopCollection;
             // A child counts as right-aligned text only if it follows a right tab and is not
             // itself a tab, since tab children carry a TabStopCollection.
-            bool isRightText = current.TabAlignment() == WelriTec.Documents.TabJustification.Right && tabs == null;
+            bool isRightText = current.TabAlignment == WelriTec.Documents.TabJustification.Right && tabs == null;
             bool isLast = i == block.Children().Count - 1;
 
             if (isRightText)
@@ -148,7 +148,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
                 while (start <= i)
                 {
                     LayoutBlock item = block.Children().GetItem(start);
-                    if (item.TabAlignment() == WelriTec.Documents.TabJustification.Right
+                    if (item.TabAlignment == WelriTec.Documents.TabJustification.Right
                         && !(item.Owner().GetLayoutInfo() is TabStopCollection))
                     {
                         DocPicture picture = item.Owner() as DocPicture;
@@ -186,7 +186,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
         {
             LayoutBlock current = block.Children().GetItem(i);
             TabStopCollection tabs = current.Owner().GetLayoutInfo() as TabStopCollection;
-            bool isCenteredText = current.TabAlignment() == WelriTec.Documents.TabJustification.Centered && tabs == null;
+            bool isCenteredText = current.TabAlignment == WelriTec.Documents.TabJustification.Centered && tabs == null;
             bool isLast = i == block.Children().Count - 1;
 
             if (isCenteredText && pendingCenter)
@@ -240,7 +240,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
                 while (centerStart <= i)
                 {
                     LayoutBlock item = block.Children().GetItem(centerStart);
-                    if (item.TabAlignment() == WelriTec.Documents.TabJustification.Centered
+                    if (item.TabAlignment == WelriTec.Documents.TabJustification.Centered
                         && !(item.Owner().GetLayoutInfo() is TabStopCollection))
                     {
                         RectangleF itemBounds = item.Bounds();

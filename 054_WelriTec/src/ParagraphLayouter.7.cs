@@ -17,7 +17,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 		if (count > 0)
 		{
 			A_0.Children().ItemAt(0).IsContinued(true);
-			A_0.Children().ItemAt(count - 1).IsSplit(true);
+			A_0.Children().ItemAt(count - 1).IsSplit = true;
 		}
 		if (count > 1)
 		{
@@ -51,7 +51,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 				if (alignment == HorizontalAlignment.Center || alignment == HorizontalAlignment.Right)
 				{
 					TabStopLayout tabStopLayout = layoutBlock.Owner().GetLayoutInfo() as TabStopLayout;
-					if (tabStopLayout != null && (layoutBlock.TabAlignment() == TabJustification.Right || layoutBlock.TabAlignment() == TabJustification.Centered))
+					if (tabStopLayout != null && (layoutBlock.TabAlignment == TabJustification.Right || layoutBlock.TabAlignment == TabJustification.Centered))
 					{
 						int num2 = i;
 						if (i < count - 1)
@@ -80,11 +80,11 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 				rectangleF = layoutBlock.Bounds();
 				num = (rectangleF.Width < 0f) ? rectangleF.Left : rectangleF.Right;
 			}
-			result = A_0.Descent() - num - obj.GetPaddings().GetRight();
+			result = A_0.Descent - num - obj.GetPaddings().GetRight();
 		}
 		else
 		{
-			result = A_0.Descent() - A_0.Bounds().Right - obj.GetPaddings().GetRight();
+			result = A_0.Descent - A_0.Bounds().Right - obj.GetPaddings().GetRight();
 		}
 		return result;
 	}

@@ -181,7 +181,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
     {
         for (int i = start; i < block.Children().Count; i++)
         {
-            TabLayoutInfo info = block.Children().GetItem(i).Owner().LayoutInfo() as TabLayoutInfo;
+            TabLayoutInfo info = block.Children().GetItem(i).Owner().GetLayoutInfo() as TabLayoutInfo;
             if (info != null)
             {
                 return i - 1;
@@ -192,7 +192,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 
     private RectangleF LayoutParagraphBounds(Paragraph paragraph, LayoutBlock block, ref float offset)
     {
-        LayoutBase label = block.Owner().LayoutInfo() as LayoutBase;
+        LayoutBase label = block.Owner().GetLayoutInfo() as LayoutBase;
         if (block.Children().Count == 0 || string.IsNullOrEmpty(label.GetLabelText()))
         {
             return RectangleF.Empty;
@@ -293,7 +293,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
             return;
         }
 
-        LayoutBase label = block.Owner().LayoutInfo() as LayoutBase;
+        LayoutBase label = block.Owner().GetLayoutInfo() as LayoutBase;
         float x = bounds.X;
         float y = bounds.Y;
         SizeF size = bounds.Size;
@@ -350,7 +350,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
         if (block.Children().Count > 1
             && block.Children().GetItem(0).Children().Count == 1
             && block.Children().GetItem(0).Children().GetItem(0).Bounds().Width == 0f
-            && block.Children().GetItem(0).Label() == "")
+            && block.Children().GetItem(0).Label == "")
         {
             int index = 0;
             int count = block.Children().Count;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 
 [CLSCompliant(false)]
-internal class PropertyCollection : BinaryIoHelper, ICollection
+internal partial class PropertyCollection : BinaryIoHelper, ICollection
 {
     private List<WordSprm> sprms = new List<WordSprm>();
 

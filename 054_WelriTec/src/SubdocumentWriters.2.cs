@@ -19,7 +19,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
             }
         }
 
-        internal override void WriteContent(DocumentContext context)
+        internal override void WriteBody(CompoundDocumentFile context)
         {
             // The iterator is attached to the main stream before any text box is read, so header
             // text boxes are built first and later header bodies can pick them up by shape id.
@@ -30,7 +30,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
                 SwitchSubdocument(context, WelriTec.Core.WordSubdocument.HeaderTextBox);
             }
 
-            int sectionCount = document.Sections.Count;
+            int sectionCount = mzz.Sections.Count;
             WelriTec.Interface.ISection section = null;
             paragraphStarted = false;
             // Sections are numbered from 1 for the iterator but from 0 in the document model.
@@ -41,21 +41,21 @@ internal partial class SubdocumentWriters : DocumentWriterBase
                 // headerFooterIndex, so the body chosen here changes between passes.
                 while (!isDocumentEnd)
                 {
-                    WelriTec.Body body = document.Sections[i].HeadersFooters[headerFooterIndex];
-                    ReadBody(iterator, body);
+                    WelriTec.Body body = mzz.Sections[i].HeadersFooters[headerFooterIndex];
+                    nae(iterator, body);
                 }
                 // Both counters are reset so the next section starts again at slot 0 and does not
                 // inherit the end-of-document flag.
                 isDocumentEnd = false;
                 headerFooterIndex = 0;
-                section = document.Sections[i];
+                section = mzz.Sections[i];
                 // Runs after every slot of the section has been read, so only the trailing empty
                 // paragraph of a finished body is removed.
                 ClearHeaderFooter(section);
             }
         }
 
-        protected override bool IsSubdocumentEnd(ContentChunk chunk, WelriTec.Core.WordChunkType chunkType)
+        protected override bool IsSectionEnd(DocumentChunkReader chunk, WelriTec.Core.WordChunkType chunkType)
         {
             // The index is capped at 5 so it never leaves the six slots; further end-of-text
             // chunks keep writing into the last slot.
@@ -68,7 +68,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
             return chunkType == WelriTec.Core.WordChunkType.EndOfSubdocText;
         }
 
-        protected override void WriteTextBox(ContentChunk chunk, ShapeProperties2 shape)
+        protected override void WriteTextBox(DocumentChunkReader chunk, ShapeProperties2 shape)
         {
             // Version values above 193 select the newer text-box format rules.
             bool isNewerFormat = chunk.GetReader().GetFib().GetVersion() > 193;
@@ -83,17 +83,17 @@ internal partial class SubdocumentWriters : DocumentWriterBase
             }
             // The order index comes from the drawing containers by shape id, which keeps the text
             // box's stacking order.
-            textBox.Format.OrderIndex = GetOrderIndex(document.Escher.GetContainers(), shape.GetShapeId());
+            textBox.Format.OrderIndex = GetOrderIndex(mzz.Escher.GetContainers(), shape.GetShapeId());
             CharacterSprmHelper.ApplyFromPropertyContainer(chunk, textBox.CharacterFormat);
-            CurrentParagraph().Items.Add(textBox);
+            naa().Items.Add(textBox);
         }
 
-        protected override bool CanWrite(ContentChunk chunk)
+        protected override bool CanWrite(DocumentChunkReader chunk)
         {
-            return chunk.CanWriteTo(document);
+            return chunk.ReadWatermark(mzz);
         }
 
-        protected override void AddTextBox(int childId, ShapeItem shapeItem)
+        protected override void WriteShape(int childId, ShapeItem shapeItem)
         {
             if (textBoxWriter == null)
             {
@@ -109,7 +109,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
             shapeItem.GetTextBoxes().Add(textBox);
         }
 
-        protected override void ApplyPictureBody(PartBase part, WelriTec.Fields.DocPicture docPicture)
+        protected override void WritePictureBody(PartBase part, WelriTec.Fields.DocPicture docPicture)
         {
             if (textBoxWriter == null)
             {
@@ -124,7 +124,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
             docPicture.EmbedBody = textBox.Body;
         }
 
-        private void SwitchSubdocument(DocumentContext context, WelriTec.Core.WordSubdocument subdocument)
+        private void SwitchSubdocument(CompoundDocumentFile context, WelriTec.Core.WordSubdocument subdocument)
         {
             SubdocumentWriters.SubdocumentWriter writer = null;
             if (subdocument == WelriTec.Core.WordSubdocument.HeaderTextBox)
@@ -136,7 +136,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
             }
             if (writer != null)
             {
-                writer.WriteWithDocument(context, document);
+                writer.WriteWithDocument(context, mzz);
             }
         }
 
@@ -192,7 +192,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
             comments = new List<WelriTec.Fields.Comment>();
         }
 
-        internal override void WriteContent(DocumentContext context)
+        internal override void WriteBody(CompoundDocumentFile context)
         {
             CommentSubdocument iterator = context.CreateIterator(WelriTec.Core.WordSubdocument.Annotation) as CommentSubdocument;
             iterator.Attach(context.GetMainStream());
@@ -201,7 +201,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
             do
             {
                 AddComment(iterator);
-                ReadBody(iterator, lastComment.Body);
+                nae(iterator, lastComment.Body);
                 commentIndex++;
             }
             while (iterator.PeekChunkType() != WelriTec.Core.WordChunkType.DocumentEnd);
@@ -220,12 +220,12 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 
         private void AddComment(CommentSubdocument iterator)
         {
-            lastComment = new WelriTec.Fields.Comment(document);
+            lastComment = new WelriTec.Fields.Comment(mzz);
             ApplyCommentFormat(iterator, lastComment.Format);
             comments.Add(lastComment);
         }
 
-        protected override bool IsSubdocumentEnd(ContentChunk chunk, WelriTec.Core.WordChunkType chunkType)
+        protected override bool IsSectionEnd(DocumentChunkReader chunk, WelriTec.Core.WordChunkType chunkType)
         {
             // A body ends when the iterator moves on to a different comment index, not only at the
             // end of the document.
@@ -260,7 +260,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
             footnotes = new List<WelriTec.Fields.Footnote>();
         }
 
-        internal override void WriteContent(DocumentContext context)
+        internal override void WriteBody(CompoundDocumentFile context)
         {
             ChunkIteratorBase iterator = CreateFootnoteSubdocument(context);
             iterator.Attach(context.GetMainStream());
@@ -272,7 +272,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
                 // Seeking by index before each body keeps a short or long body from spilling into
                 // the next note.
                 iterator.SeekTo(footnoteIndex);
-                ReadBody(iterator, currentFootnote.TextBody);
+                nae(iterator, currentFootnote.TextBody);
                 footnoteIndex++;
             }
             // Reset so NextFootnote hands out notes from the first one.
@@ -288,7 +288,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
             return null;
         }
 
-        protected virtual ChunkIteratorBase CreateFootnoteSubdocument(DocumentContext context)
+        protected virtual ChunkIteratorBase CreateFootnoteSubdocument(CompoundDocumentFile context)
         {
             footnoteCount = context.GetReader().GetFootnoteTable().GetCount() - 1;
             return context.CreateIterator(WelriTec.Core.WordSubdocument.Footnote) as FootnoteChunkIterator;
@@ -296,12 +296,12 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 
         protected virtual void CreateFootnote(NoteSubdocumentBase noteSubdocument)
         {
-            currentFootnote = new WelriTec.Fields.Footnote(document);
+            currentFootnote = new WelriTec.Fields.Footnote(mzz);
             currentFootnote.FootnoteType = WelriTec.FootnoteType.Footnote;
             footnotes.Add(currentFootnote);
         }
 
-        protected override bool IsSubdocumentEnd(ContentChunk chunk, WelriTec.Core.WordChunkType chunkType)
+        protected override bool IsSectionEnd(DocumentChunkReader chunk, WelriTec.Core.WordChunkType chunkType)
         {
             // While still on the same note only the end of the document ends it; moving to another
             // index always ends it.
@@ -315,7 +315,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 
     internal class EndnoteWriter : FootnoteWriter
     {
-        protected override ChunkIteratorBase CreateFootnoteSubdocument(DocumentContext context)
+        protected override ChunkIteratorBase CreateFootnoteSubdocument(CompoundDocumentFile context)
         {
             footnoteCount = context.GetReader().GetEndnoteTable().GetCount() - 1;
             return context.CreateIterator(WelriTec.Core.WordSubdocument.Endnote) as EndnoteChunkIterator;
@@ -323,7 +323,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 
         protected override void CreateFootnote(NoteSubdocumentBase noteSubdocument)
         {
-            currentFootnote = new WelriTec.Fields.Footnote(document);
+            currentFootnote = new WelriTec.Fields.Footnote(mzz);
             currentFootnote.FootnoteType = WelriTec.FootnoteType.Endnote;
             footnotes.Add(currentFootnote);
         }
@@ -336,7 +336,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
             textBoxes = new WelriTec.Collections.ShapeObjectTextCollection();
         }
 
-        internal override void WriteContent(DocumentContext context)
+        internal override void WriteBody(CompoundDocumentFile context)
         {
             ChunkIteratorBase iterator = CreateTextBoxSubdocument(context);
             iterator.Attach(context.GetMainStream());
@@ -349,7 +349,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
                 if (CreateTextBox(context))
                 {
                     iterator.SeekTo(textBoxIndex);
-                    ReadBody(iterator, currentTextBox.Body);
+                    nae(iterator, currentTextBox.Body);
                     // Pending items from one box are dropped so they never land in the next one.
                     pendingItems.Clear();
                     // Header text boxes lose a trailing empty paragraph, but only when another
@@ -366,7 +366,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
             }
         }
 
-        protected override bool IsSubdocumentEnd(ContentChunk chunk, WelriTec.Core.WordChunkType chunkType)
+        protected override bool IsSectionEnd(DocumentChunkReader chunk, WelriTec.Core.WordChunkType chunkType)
         {
             if (chunkType != WelriTec.Core.WordChunkType.DocumentEnd)
             {
@@ -375,7 +375,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
             return true;
         }
 
-        protected virtual ChunkIteratorBase CreateTextBoxSubdocument(DocumentContext context)
+        protected virtual ChunkIteratorBase CreateTextBoxSubdocument(CompoundDocumentFile context)
         {
             if (context.GetReader().GetTextBoxTable().GetTextBoxes() != null)
             {
@@ -386,13 +386,13 @@ internal partial class SubdocumentWriters : DocumentWriterBase
             return context.CreateIterator(WelriTec.Core.WordSubdocument.TextBox) as TextBoxChunkIterator;
         }
 
-        private bool CreateTextBox(ContentChunk chunk)
+        private bool CreateTextBox(DocumentChunkReader chunk)
         {
             bool result = false;
             int shapeId = chunk.GetReader().GetTextBoxTable().GetShapeId(subdocumentType, textBoxIndex);
             if (shapeId != 0)
             {
-                currentTextBox = new WelriTec.Fields.TextBox(document);
+                currentTextBox = new WelriTec.Fields.TextBox(mzz);
                 textBoxes.AddTextBox(shapeId, currentTextBox);
                 result = true;
             }
@@ -407,9 +407,9 @@ internal partial class SubdocumentWriters : DocumentWriterBase
                 return null;
             }
             ShapeContainer container = null;
-            if (document.Escher.GetContainers().ContainsKey(shape.GetShapeId()))
+            if (mzz.Escher.GetContainers().ContainsKey(shape.GetShapeId()))
             {
-                container = document.Escher.GetContainers()[shape.GetShapeId()] as ShapeContainer;
+                container = mzz.Escher.GetContainers()[shape.GetShapeId()] as ShapeContainer;
             }
             ShapeFormatHelper.ApplyTextBoxFormat(container, shape, textBox.Format, isNewerFormat);
             return textBox;
@@ -428,9 +428,9 @@ internal partial class SubdocumentWriters : DocumentWriterBase
                 return textBox;
             }
             ShapeContainer container = null;
-            if (document.Escher.GetContainers().ContainsKey(shapeId))
+            if (mzz.Escher.GetContainers().ContainsKey(shapeId))
             {
-                container = document.Escher.GetContainers()[shapeId] as ShapeContainer;
+                container = mzz.Escher.GetContainers()[shapeId] as ShapeContainer;
             }
             // Always uses the newer format rules, unlike the overload that checks the file
             // version.
@@ -441,7 +441,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 
     internal class HeaderTextBoxWriter : TextBoxWriter
     {
-        protected override ChunkIteratorBase CreateTextBoxSubdocument(DocumentContext context)
+        protected override ChunkIteratorBase CreateTextBoxSubdocument(CompoundDocumentFile context)
         {
             if (context.GetReader().GetTextBoxTable().GetHeaderTextBoxes() != null)
             {
@@ -451,7 +451,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
             return context.CreateIterator(WelriTec.Core.WordSubdocument.HeaderTextBox) as HeaderTextBoxChunkIterator;
         }
 
-        protected override bool IsSubdocumentEnd(ContentChunk chunk, WelriTec.Core.WordChunkType chunkType)
+        protected override bool IsSectionEnd(DocumentChunkReader chunk, WelriTec.Core.WordChunkType chunkType)
         {
             if (chunkType != WelriTec.Core.WordChunkType.DocumentEnd)
             {

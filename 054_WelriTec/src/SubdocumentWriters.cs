@@ -4,15 +4,7 @@ using System.Drawing;
 
 internal partial class SubdocumentWriters : DocumentWriterBase
 {
-	// The document being built; set first by ConvertDocument.
-	private WelriTec.Document mzz;
-
-	private void nae(WelriTec.Document document)
-	{
-		this.mzz = document;
-	}
-
-	public void ConvertDocument(DocumentContext context, WelriTec.Document document)
+	public void ConvertDocument(CompoundDocumentFile context, WelriTec.Document document)
 	{
 		ListNameRegistry.mze().mzg().Clear();
 		ListNameRegistry.mze().mzf().Clear();
@@ -29,7 +21,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 		document.arp = true;
 		this.WriteStyles(context);
 		this.WriteDefaultFonts(document, context.jtf());
-		document.FontSubstitutionTable = ((ContentChunk)context).__n6b86b273ff34fce19d6b804e().GetProperties();
+		document.FontSubstitutionTable = ((DocumentChunkReader)context).__n6b86b273ff34fce19d6b804e().GetProperties();
 		this.WriteEscherData(context);
 		this.ResetState();
 		this.WriteSubdocument(context, WelriTec.Core.WordSubdocument.Footnote);
@@ -40,7 +32,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 		do
 		{
 			section = document.AddSection();
-			this.nae((ContentChunk)context, section.Body);
+			this.nae((DocumentChunkReader)context, section.Body);
 			this.WriteSectionContent(context, section);
 		}
 		while (context.__n4e07408562bedb8b60ce05c1() != WelriTec.Core.WordChunkType.DocumentEnd);
@@ -77,7 +69,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 		}
 	}
 
-	private void WriteFontTable(DocumentContext context)
+	private void WriteFontTable(CompoundDocumentFile context)
 	{
 		if (this.mzz.azq() != null && this.mzz.azq() != string.Empty)
 		{
@@ -85,9 +77,9 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 		}
 	}
 
-	private void WriteStyles(DocumentContext context)
+	private void WriteStyles(CompoundDocumentFile context)
 	{
-		StyleSheet2 styleSheet = ((ContentChunk)context).__n6b86b273ff34fce19d6b804e();
+		StyleSheet2 styleSheet = ((DocumentChunkReader)context).__n6b86b273ff34fce19d6b804e();
 		int styleCount = styleSheet.GetStyleCount();
 		Dictionary<string, int> nameCounts = new Dictionary<string, int>();
 		for (int i = 0; i < styleCount; i++)
@@ -172,7 +164,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 				{
 					int listId = styleInfo.ek().mhn();
 					int levelNumber = styleInfo.ek().mhq();
-					ListStyleCopier.uoh(listId, levelNumber, paragraphStyle.ListFormat, (ContentChunk)context);
+					ListStyleCopier.uoh(listId, levelNumber, paragraphStyle.ListFormat, (DocumentChunkReader)context);
 					if (paragraphStyle.ListFormat.CurrentListLevel != null)
 					{
 						paragraphStyle.ListFormat.CurrentListLevel.ParaStyleName = paragraphStyle.StyleId.Replace(Convert.ToChar(13).ToString(), string.Empty);
@@ -250,7 +242,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 		return null;
 	}
 
-	private void WriteEscherData(DocumentContext context)
+	private void WriteEscherData(CompoundDocumentFile context)
 	{
 		if (context.jtd() != null)
 		{
@@ -263,7 +255,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 		this.mzz.azr();
 	}
 
-	private void WriteSubdocument(DocumentContext context, WelriTec.Core.WordSubdocument subdocument)
+	private void WriteSubdocument(CompoundDocumentFile context, WelriTec.Core.WordSubdocument subdocument)
 	{
 		if (!this.HasSubdocument(context, subdocument))
 		{
@@ -309,20 +301,20 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 		}
 	}
 
-	private void WriteSectionContent(DocumentContext context, WelriTec.Interface.ISection section)
+	private void WriteSectionContent(CompoundDocumentFile context, WelriTec.Interface.ISection section)
 	{
 		if (context.__n4e07408562bedb8b60ce05c1() != WelriTec.Core.WordChunkType.DocumentEnd)
 		{
-			this.nae((ContentChunk)context, this.naa().ListFormat);
-			this.nae((ContentChunk)context, this.naa().BreakCharacterFormat);
-			this.nae((ContentChunk)context, (WelriTec.Interface.IParagraph)this.naa());
-			this.nae((WelriTec.Interface.IParagraph)this.naa(), (ContentChunk)context);
+			this.nae((DocumentChunkReader)context, this.naa().ListFormat);
+			this.nae((DocumentChunkReader)context, this.naa().BreakCharacterFormat);
+			this.nae((DocumentChunkReader)context, (WelriTec.Interface.IParagraph)this.naa());
+			this.nae((WelriTec.Interface.IParagraph)this.naa(), (DocumentChunkReader)context);
 		}
 		HeaderFooterPropagator.unz(context.__nf5ca38f748a1d6eaf726b8a4(), section as WelriTec.Section, true);
 		this.mzj = null;
 	}
 
-	private void WriteViewAndSettings(DocumentContext context)
+	private void WriteViewAndSettings(CompoundDocumentFile context)
 	{
 		this.WriteBuiltInProperties(context);
 		this.mzz.arx = context.__n4523540f1504cd17100c4835();
@@ -382,7 +374,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 		this.mzz.Properties.bad(context.jtl());
 	}
 
-	private void WriteBuiltInProperties(DocumentContext context)
+	private void WriteBuiltInProperties(CompoundDocumentFile context)
 	{
 		this.mzz.BuiltinDocumentProperties.ParagraphCount = context.__n6f4b6612125fb3a0daecd279().ParagraphCount;
 		if (context.__n6f4b6612125fb3a0daecd279().ApplicationName != null)
@@ -461,7 +453,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 		this.mzz.BuiltinDocumentProperties.SlideCount = context.__n6f4b6612125fb3a0daecd279().SlideCount;
 	}
 
-	private void WriteDocumentOptions(DocumentContext context)
+	private void WriteDocumentOptions(CompoundDocumentFile context)
 	{
 		if (context.__n535fa30d7e25dd8a49f15367() != null)
 		{
@@ -469,21 +461,21 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 		}
 	}
 
-	private bool HasSubdocument(DocumentContext context, WelriTec.Core.WordSubdocument subdocument)
+	private bool HasSubdocument(CompoundDocumentFile context, WelriTec.Core.WordSubdocument subdocument)
 	{
 		return context.jtf().HasSubdocument(subdocument);
 	}
 
-	protected override bool IsSectionEnd(ContentChunk chunk, WelriTec.Core.WordChunkType chunkType)
+	protected override bool IsSectionEnd(DocumentChunkReader chunk, WelriTec.Core.WordChunkType chunkType)
 	{
 		return chunkType == WelriTec.Core.WordChunkType.SectionEnd || chunkType == WelriTec.Core.WordChunkType.DocumentEnd;
 	}
 
-	protected override void WriteComments(ContentChunk chunk)
+	protected override void WriteComments(DocumentChunkReader chunk)
 	{
 		if (this.nbi != null)
 		{
-			WelriTec.Fields.Comment comment = this.nbi.__n5feceb66ffc86f38d952786c();
+			WelriTec.Fields.Comment comment = this.nbi.NextComment();
 			if (comment != null)
 			{
 				if (comment.Format.TagBkmk == -1)
@@ -496,10 +488,10 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 		}
 	}
 
-	protected override void WriteFootnotes(ContentChunk chunk)
+	protected override void WriteFootnotes(DocumentChunkReader chunk)
 	{
 		WelriTec.Fields.Footnote footnote = null;
-		DocumentContext context = chunk as DocumentContext;
+		CompoundDocumentFile context = chunk as CompoundDocumentFile;
 		bool flag = true;
 		string text = string.Empty;
 		while (context != null && flag)
@@ -508,11 +500,11 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 			text = chunk.__nef2d127de37b942baad06145();
 			if (context.__n4523540f1504cd17100c4835())
 			{
-				footnote = this.nbj.__n5feceb66ffc86f38d952786c();
+				footnote = this.nbj.NextFootnote();
 			}
 			else if (context.__n4ec9599fc203d176a301536c())
 			{
-				footnote = this.nbk.__n5feceb66ffc86f38d952786c();
+				footnote = this.nbk.NextFootnote();
 			}
 			flag = this.ResolveFootnoteMarker(ref text, context, footnote);
 			if (footnote == null)
@@ -544,7 +536,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 		}
 	}
 
-	private bool ResolveFootnoteMarker(ref string marker, DocumentContext context, WelriTec.Fields.Footnote footnote)
+	private bool ResolveFootnoteMarker(ref string marker, CompoundDocumentFile context, WelriTec.Fields.Footnote footnote)
 	{
 		string text = context.__nef2d127de37b942baad06145();
 		if (footnote == null)
@@ -566,31 +558,31 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 		}
 		text = text.Replace(marker, string.Empty);
 		WelriTec.Documents.Paragraph paragraph = null;
-		if (context.__n4523540f1504cd17100c4835() && this.nbj.ncf < this.nbj.ncd.Count)
+		if (context.__n4523540f1504cd17100c4835() && this.nbj.footnoteIndex < this.nbj.footnotes.Count)
 		{
-			paragraph = this.nbj.ncd[this.nbj.ncf].TextBody.Paragraphs[0];
+			paragraph = this.nbj.footnotes[this.nbj.footnoteIndex].TextBody.Paragraphs[0];
 		}
-		else if (context.__n4ec9599fc203d176a301536c() && this.nbk.ncf < this.nbk.ncd.Count)
+		else if (context.__n4ec9599fc203d176a301536c() && this.nbk.footnoteIndex < this.nbk.footnotes.Count)
 		{
-			paragraph = this.nbk.ncd[this.nbk.ncf].TextBody.Paragraphs[0];
+			paragraph = this.nbk.footnotes[this.nbk.footnoteIndex].TextBody.Paragraphs[0];
 		}
 		if (paragraph != null && paragraph.Text.StartsWith(text))
 		{
-			((ContentChunk)context).__n5feceb66ffc86f38d952786c(text);
+			((DocumentChunkReader)context).__n5feceb66ffc86f38d952786c(text);
 			return true;
 		}
 		marker = context.__nef2d127de37b942baad06145();
 		return false;
 	}
 
-	protected override void SkipChunk(ContentChunk chunk)
+	protected override void SkipChunk(DocumentChunkReader chunk)
 	{
 	}
 
-	protected override void WriteTextBox(ContentChunk chunk, ShapeProperties2 properties)
+	protected override void WriteTextBox(DocumentChunkReader chunk, ShapeProperties2 properties)
 	{
 		bool flag = chunk.jtf().GetFib().onf() > 193;
-		WelriTec.Fields.TextBox textBox = this.nbl.__n5feceb66ffc86f38d952786c(properties, flag);
+		WelriTec.Fields.TextBox textBox = this.nbl.GetTextBox(properties, flag);
 		if (textBox != null)
 		{
 			textBox.Format.OrderIndex = this.nae(this.mzz.Escher.mew(), properties.hoj());
@@ -605,7 +597,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 		{
 			return;
 		}
-		WelriTec.Fields.TextBox textBox = this.nbl.__n5feceb66ffc86f38d952786c(part.ParentPart.hoj());
+		WelriTec.Fields.TextBox textBox = this.nbl.GetTextBox(part.ParentPart.hoj());
 		if (textBox != null)
 		{
 			picture.EmbedBody = textBox.Body;
@@ -619,7 +611,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 			WelriTec.Fields.TextBox textBox = null;
 			if (shape.GetFormat().hoj() > 0)
 			{
-				textBox = this.nbl.__n5feceb66ffc86f38d952786c(shape.GetFormat(), false);
+				textBox = this.nbl.GetTextBox(shape.GetFormat(), false);
 			}
 			else
 			{
@@ -634,9 +626,9 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 		}
 	}
 
-	protected override void WriteParagraph(ContentChunk chunk, WelriTec.Documents.Paragraph paragraph)
+	protected override void WriteParagraph(DocumentChunkReader chunk, WelriTec.Documents.Paragraph paragraph)
 	{
-		if (!(chunk is DocumentContext) || this.nbi == null || paragraph == null)
+		if (!(chunk is CompoundDocumentFile) || this.nbi == null || paragraph == null)
 		{
 			return;
 		}
@@ -644,11 +636,11 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 		{
 			return;
 		}
-		if (this.nbi.Comments() == null || this.nbi.Comments().Count == 0)
+		if (this.nbi.Comments == null || this.nbi.Comments.Count == 0)
 		{
 			return;
 		}
-		WelriTec.Fields.Comment comment = this.nbi.CurrentComment();
+		WelriTec.Fields.Comment comment = this.nbi.CurrentComment;
 		if (comment == null)
 		{
 			return;
@@ -783,9 +775,9 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 
 	internal abstract class SubdocumentWriter : DocumentWriterBase
 	{
-		internal abstract void WriteBody(DocumentContext context);
+		internal abstract void WriteBody(CompoundDocumentFile context);
 
-		internal void WriteWithDocument(DocumentContext context, WelriTec.Document document)
+		internal void WriteWithDocument(CompoundDocumentFile context, WelriTec.Document document)
 		{
 			this.nae(document);
 			this.WriteBody(context);

@@ -441,8 +441,8 @@ partial class ParagraphLayouter : RendererBase, IDisposable
 
         var width = cell.LayoutWidth;
 
-        var firstPadding = (float)(((LayoutElement2)cell).ᜁ().ᜠ().ᜅ() + ((LayoutElement2)cell).ᜁ().ᜡ().ᜅ() - spacing);
-        var secondPadding = (float)(((LayoutElement2)cell).ᜁ().ᜠ().ᜇ() + ((LayoutElement2)cell).ᜁ().ᜡ().ᜇ() - spacing);
+        var firstPadding = (float)(((LayoutElement2)cell).GetLayoutInfo().ᜠ().ᜅ() + ((LayoutElement2)cell).GetLayoutInfo().ᜡ().ᜅ() - spacing);
+        var secondPadding = (float)(((LayoutElement2)cell).GetLayoutInfo().ᜠ().ᜇ() + ((LayoutElement2)cell).GetLayoutInfo().ᜡ().ᜇ() - spacing);
 
         width = width - firstPadding - secondPadding;
 

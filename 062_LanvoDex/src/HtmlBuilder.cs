@@ -3,7 +3,7 @@ using LanvoDex.Implementation.Exporting.PdfToHtml.Html;
 using System.Drawing;
 using System.Text;
 
-internal class HtmlBuilder
+internal partial class HtmlBuilder
 {
     private HtmlElementWriter writer;
 

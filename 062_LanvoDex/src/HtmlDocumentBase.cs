@@ -1,6 +1,6 @@
 using LanvoDex.Implementation.Exporting.PdfToHtml;
 
-internal abstract class HtmlDocumentBase
+internal abstract partial class HtmlDocumentBase
 {
     private bool isEnabled;
     private bool isVisible;

@@ -20,14 +20,14 @@ internal partial class PathBuilder : IPath
         this.geometry = geometry;
         this.currentPoint = new PointF(x, y);
     }
-    private void AddElement(GraphicsElement element)
+    private void AddElement(PathElement2 element)
     {
         if (this.currentFigure == null)
         {
             this.currentFigure = new PathFigure2();
             this.geometry.Add3(this.currentFigure);
         }
-        ((ContentGroup)this.currentFigure).Add3(element);
+        this.currentFigure.Add3(element);
     }
     public object GetPath()
     {
@@ -68,7 +68,7 @@ internal partial class PathBuilder : IPath
         curve.SecondControl = new PointF(x2, y2);
         curve.EndPoint = new PointF(x3, y3);
         curve.StartPoint = this.currentPoint;
-        BezierShape bezier = new BezierShape(curve);
+        QuadElement bezier = new QuadElement(curve.StartPoint, curve.FirstControl, curve.SecondControl, curve.EndPoint);
         this.AddElement(bezier);
         this.currentPoint.X = x3;
         this.currentPoint.Y = y3;
@@ -108,7 +108,7 @@ internal partial class PathBuilder : IPath
         PathGeometry2 other = (PathGeometry2)path.GetPath();
         for (int i = 0; i < other.GetCount(); i++)
         {
-            this.geometry.Add3(((ContentGroup)other).GetItem(i));
+            this.geometry.Add3(other.GetItem(i));
         }
     }
     public float CurrentY

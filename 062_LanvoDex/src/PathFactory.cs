@@ -218,7 +218,7 @@ internal class PathFactory
         Polyline line = new Polyline();
         // The line runs from the arc's end to the ellipse center and back to the start point.
         // Together with IsClosed, this forms the slice's two radii.
-        line.Points.Add(arc.Center());
+        line.Points.Add(arc.EdgePoint());
         line.Points.Add(figure.StartPoint);
         figure.Add3(line);
         figure.IsClosed = true;

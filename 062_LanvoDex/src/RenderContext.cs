@@ -580,7 +580,7 @@ class RenderContext
 
     internal void ApplyClipPath(PsPath mfRegion, GdiRegionMode regionMode)
     {
-        var pathVisitor = new GraphicsPathVisitor();
+        var pathVisitor = new PathBuilder3();
         mfRegion.Accept(pathVisitor);
         var region = new Region(pathVisitor.Path);
         if (mfRegion.Owner != null)

@@ -49,7 +49,7 @@ internal abstract class RenderLayer : IRenderTarget
     }
 
     protected RenderLayer(LanvoDex.General.Render.ViewLayer.LayerType type, ILayerRegistry registry)
-        : this(type, registry, LayerFactory.CreateMatrix(type))
+        : this(type, registry, RenderObjectFactory.CreateMatrix(type))
     {
     }
 
@@ -62,8 +62,8 @@ internal abstract class RenderLayer : IRenderTarget
             throw new System.ArgumentOutOfRangeException(LanvoDex.Actions.PdfNamedAction.DecryptString("", 16), string.Format(LanvoDex.Actions.PdfNamedAction.DecryptString("", 16), rows, columns));
         }
         layerType = type;
-        compression = LayerFactory.CreateGraphicsState(layerType);
-        filter = LayerFactory.CreateTextState(layerType);
+        compression = RenderObjectFactory.CreateGraphicsState(layerType);
+        filter = RenderObjectFactory.CreateFilterSettings(layerType);
         count = rows;
         offset = columns;
         Compression().Clip().Concat(matrix);
@@ -181,7 +181,7 @@ internal abstract class RenderLayer : IRenderTarget
 
     public void ClosePath()
     {
-        PathGeometry path = LayerFactory.CreatePath(layerType);
+        PathGeometry path = RenderObjectFactory.CreatePath(layerType);
         pathBuffer.Current().CloseFigure();
         PathGeometry subPath;
         while ((subPath = pathBuffer.Take()) != null)
@@ -202,7 +202,7 @@ internal abstract class RenderLayer : IRenderTarget
 
     public void StrokePath()
     {
-        PathGeometry path = LayerFactory.CreatePath(layerType);
+        PathGeometry path = RenderObjectFactory.CreatePath(layerType);
         pathBuffer.Current().CloseFigure();
         PathGeometry subPath;
         while ((subPath = pathBuffer.Take()) != null)
@@ -228,7 +228,7 @@ internal abstract class RenderLayer : IRenderTarget
 
     public void DrawEllipse()
     {
-        PathGeometry path = LayerFactory.CreatePath(layerType);
+        PathGeometry path = RenderObjectFactory.CreatePath(layerType);
         PathGeometry subPath;
         while ((subPath = pathBuffer.Take()) != null)
         {
@@ -248,7 +248,7 @@ internal abstract class RenderLayer : IRenderTarget
 
     public void ClipToRect()
     {
-        PathGeometry path = LayerFactory.CreatePath(layerType);
+        PathGeometry path = RenderObjectFactory.CreatePath(layerType);
         PathGeometry subPath;
         while ((subPath = pathBuffer.Take()) != null)
         {
@@ -268,7 +268,7 @@ internal abstract class RenderLayer : IRenderTarget
 
     public void SetDashPattern()
     {
-        PathGeometry path = LayerFactory.CreatePath(layerType);
+        PathGeometry path = RenderObjectFactory.CreatePath(layerType);
         PathGeometry subPath;
         while ((subPath = pathBuffer.Take()) != null)
         {
@@ -279,7 +279,7 @@ internal abstract class RenderLayer : IRenderTarget
 
     public void ShowText()
     {
-        PathGeometry path = LayerFactory.CreatePath(layerType);
+        PathGeometry path = RenderObjectFactory.CreatePath(layerType);
         PathGeometry subPath;
         while ((subPath = pathBuffer.Take()) != null)
         {
@@ -292,7 +292,7 @@ internal abstract class RenderLayer : IRenderTarget
     {
         if (Compression().FillPaint() != null)
         {
-            IOpacity brush = LayerFactory.CreateBrush(Compression().FillPaint(), Compression().Opacity(), Layer(), this);
+            IOpacity brush = RenderObjectFactory.CreatePen(Compression().FillPaint(), Compression().Opacity(), Layer(), this);
             PathGeometry copy = path.Clone();
             if (copy != null)
             {
@@ -307,7 +307,7 @@ internal abstract class RenderLayer : IRenderTarget
 
     public void MoveTo()
     {
-        PathGeometry path = LayerFactory.CreatePath(layerType);
+        PathGeometry path = RenderObjectFactory.CreatePath(layerType);
         PathGeometry subPath;
         while ((subPath = pathBuffer.Take()) != null)
         {
@@ -318,7 +318,7 @@ internal abstract class RenderLayer : IRenderTarget
 
     public void FillSubpaths()
     {
-        PathGeometry path = LayerFactory.CreatePath(layerType);
+        PathGeometry path = RenderObjectFactory.CreatePath(layerType);
         PathGeometry subPath;
         while ((subPath = pathBuffer.Take()) != null)
         {
@@ -329,7 +329,7 @@ internal abstract class RenderLayer : IRenderTarget
 
     public void CurveTo()
     {
-        PathGeometry path = LayerFactory.CreatePath(layerType);
+        PathGeometry path = RenderObjectFactory.CreatePath(layerType);
         PathGeometry subPath;
         while ((subPath = pathBuffer.Take()) != null)
         {
@@ -348,7 +348,7 @@ internal abstract class RenderLayer : IRenderTarget
 
     public virtual void SetMatrix(float m11, float m12, float m21, float m22, float dx, float dy)
     {
-        AffineMatrix2 matrix = LayerFactory.CreateMatrix(m11, m12, m21, m22, dx, dy, Layer());
+        AffineMatrix2 matrix = RenderObjectFactory.LayoutGlyphs(m11, m12, m21, m22, dx, dy, Layer());
         Compression().Clip().Concat(matrix);
     }
 
@@ -383,7 +383,7 @@ internal abstract class RenderLayer : IRenderTarget
 
     public void MoveTextPosition(float x, float y)
     {
-        AffineMatrix2 matrix = LayerFactory.CreateMatrix(Layer());
+        AffineMatrix2 matrix = RenderObjectFactory.CreateMatrix(Layer());
         matrix.Multiply(Filter().Rise(), System.Drawing.Drawing2D.MatrixOrder.Append);
         matrix.Translate(x, y);
         Filter().LineMatrix().CopyFrom(matrix);
@@ -397,14 +397,14 @@ internal abstract class RenderLayer : IRenderTarget
 
     public void ConcatMatrix(float m11, float m12, float m21, float m22, float dx, float dy)
     {
-        AffineMatrix2 matrix = LayerFactory.CreateMatrix(m11, m12, m21, m22, dx, dy, Layer());
+        AffineMatrix2 matrix = RenderObjectFactory.LayoutGlyphs(m11, m12, m21, m22, dx, dy, Layer());
         Filter().LineMatrix().CopyFrom(matrix);
         Filter().Rise().CopyFrom(matrix);
     }
 
     public void Scale(float x, float y)
     {
-        PathGeometry path = LayerFactory.CreatePath(Layer(), x, y);
+        PathGeometry path = RenderObjectFactory.CreatePath(Layer(), x, y);
         pathBuffer.Add(path);
     }
 
@@ -418,7 +418,7 @@ internal abstract class RenderLayer : IRenderTarget
 
     protected void FillPathWith(PathGeometry path, LanvoDex.General.Render.ViewLayer.Entities.FillMode fillMode)
     {
-        using (IArcBuilder pen = LayerFactory.CreatePen(Compression().StrokePaint(), Compression().FillOpacity(), Layer(), this))
+        using (IArcBuilder pen = RenderObjectFactory.LayoutGlyphs(Compression().StrokePaint(), Compression().FillOpacity(), Layer(), this))
         {
             PathGeometry copy = path.Clone();
             if (copy != null)

@@ -4,7 +4,7 @@ using System;
 /// <summary>
 /// 单色画刷。
 /// </summary>
-internal class SolidBrush2 : PsBrush
+internal partial class SolidBrush2 : PsBrush
 {
   private ArgbColor _color;
 

@@ -4,7 +4,7 @@ using LanvoDex.Actions;
 using LanvoDex.General;
 using LanvoDex.Graphics.Layer;
 
-internal abstract class StreamSource
+internal abstract partial class StreamSource
 {
     public abstract Stream OpenStream();
     public virtual object Clone() { return MemberwiseClone(); }

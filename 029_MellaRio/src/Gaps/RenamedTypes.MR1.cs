@@ -28,3 +28,9 @@ global using BorderKind3 = global::MellaRio.FontUnderlineType;
 // The error alert style of a data validation (bits 4-6 of the DV flags: 0 stop, 1 warning, 2 information), which the
 // range values' Scope and their .xlsb reader/XML writer name CellScope: the public MellaRio.AlertStyleType.
 global using CellScope = global::MellaRio.AlertStyleType;
+// The workbook under the name of its second rendering (src/Workbook3.cs, out of the build): Workbook2, whose options
+// (Workbook3's BookModel, ArrayOperation) are WorkbookOptions2.
+global using Workbook3 = global::Workbook2;
+global using ArrayOperation = global::WorkbookOptions2;
+// Workbook3's package content index (its ActiveSheet field, OptionalPart): Workbook2's ContentIndex.
+global using OptionalPart = global::ContentIndex;

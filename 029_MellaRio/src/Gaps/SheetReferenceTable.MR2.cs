@@ -72,6 +72,12 @@ internal class SheetReferenceTable
     internal int AddReference(int book, int firstSheet, int lastSheet) { return kly(book, firstSheet, lastSheet); }
     internal int GetOrAddReference(int book, int firstSheet, int lastSheet) { return klz(book, firstSheet, lastSheet); }
 
+    // The same under the names of the callers that reach this table as Workbook2.rdz() (BIFF readers and codecs).
+    internal int kji(int index) { return kma(index); }
+    internal int kjj(int index) { return kmb(index); }
+    internal int kjg(int book, int firstSheet, int lastSheet) { return kly(book, firstSheet, lastSheet); }
+    internal int kjg(int book, int sheet) { return kly(book, sheet); }
+
     internal CellAddress GetAddress(int index) { return klz(index); }
     internal int RegisterReference(int book, int firstSheet, int lastSheet) { return klz(book, firstSheet, lastSheet); }
     internal int RegisterReference(int book, int sheet) { return FindReference(book, sheet); }

@@ -19,18 +19,11 @@ internal partial class Workbook2
         get { return sheets.Count; }
     }
 
-    // The workbook a Workbook3 holds (Workbook3.InnerWorkbook): set up as Workbook2(), with its owner for rdq().
-    private Workbook3 owner;
-
-    internal Workbook2(Workbook3 owner)
-        : this()
+    // The workbook under the name the callers that see it as Workbook3's inner part give it: the workbook itself
+    // (Workbook3 is this class under another name, see Gaps/Workbook2.MR1.cs).
+    internal Workbook2 rdq()
     {
-        this.owner = owner;
-    }
-
-    internal Workbook3 rdq()
-    {
-        return owner;
+        return this;
     }
 
     // The table styles (NamedItemCollection3 names this class as its owner); made on first use.

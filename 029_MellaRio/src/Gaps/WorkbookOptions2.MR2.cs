@@ -22,6 +22,11 @@ internal partial class WorkbookOptions2
 		return isDate1904;
 	}
 
+	internal bool xga()
+	{
+		return isDate1904;
+	}
+
 	internal bool Use1904DateSystem()
 	{
 		return isDate1904;

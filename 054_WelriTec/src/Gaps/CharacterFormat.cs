@@ -252,6 +252,11 @@ namespace WelriTec.Formatting
 			set { this[TextColorKey] = value; }
 		}
 
+		internal void SetTextColor(Color color)
+		{
+			TextColor = color;
+		}
+
 		public Color HighlightColor
 		{
 			get { return (Color)this[HighlightColorKey]; }

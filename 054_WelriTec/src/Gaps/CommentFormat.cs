@@ -43,5 +43,21 @@ namespace WelriTec.Formatting
 			get { return m_commentId; }
 			set { m_commentId = value; }
 		}
+
+		// Where a .doc annotation stands: the character position of its reference mark, the bookmark tag of the
+		// commented range (-1 when it has none) and the range's ends relative to the reference mark.
+		internal int Position { get; set; }
+
+		internal int TagBkmk { get; set; } = -1;
+
+		internal int BookmarkStartOffset { get; set; }
+
+		internal int BookmarkEndOffset { get; set; }
+
+		// The character position where the commented range starts.
+		internal int StartTextPos
+		{
+			get { return Position + BookmarkStartOffset; }
+		}
 	}
 }

@@ -674,8 +674,8 @@ namespace WelriTec
 			{
 				case FileFormat.Doc:
 				case FileFormat.Dot:
+					// The text import reads the file's tables itself (ReadDocument) before the text.
 					CompoundDocumentFile docReader = new CompoundDocumentFile(stream);
-					docReader.ReadDocument(this);
 					new SubdocumentWriters().ConvertDocument(docReader, this);
 					break;
 				case FileFormat.Docx:

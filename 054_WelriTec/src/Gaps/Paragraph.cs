@@ -145,6 +145,11 @@ namespace WelriTec.Documents
 			}
 		}
 
+		internal ParagraphStyle GetStyle()
+		{
+			return ParaStyle;
+		}
+
 		/// <summary>
 		/// The section the paragraph belongs to, through its owners (cells, tables, headers and footers and their
 		/// holder); null when it is in none.

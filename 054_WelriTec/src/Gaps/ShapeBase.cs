@@ -248,6 +248,8 @@ namespace WelriTec.Fields.Shape
 
 		internal void SetAttribute(int key, object value) { SetShapeAttr(key, value); }
 
+		internal void __n5feceb66ffc86f38d952786c(int key, object value) { SetShapeAttr(key, value); }
+
 		internal void SetPropertyValue(int key, object value) { SetShapeAttr(key, value); }
 
 		internal void imethod_3(int key, object value) { SetShapeAttr(key, value); }
@@ -269,6 +271,8 @@ namespace WelriTec.Fields.Shape
 		internal object GetShapeAttribute(int key) { return GetShapeAttr(key); }
 
 		internal object GetShapeProperty(int key) { return GetShapeAttr(key); }
+
+		internal object __nd4735e3a265e16eee03f5971(int key) { return GetShapeAttr(key); }
 
 		internal object imethod_2(int key) { return GetShapeAttr(key); }
 

@@ -21,6 +21,8 @@ namespace WelriTec
 
 		internal static string GetText(string text, int key) { return text; }
 
+		internal static string HasPropertyValue(string text, int key) { return text; }
+
 		internal static string ResolveString(string text, int key) { return text; }
 
 		internal static string smethod_0(string text, int key) { return text; }

@@ -216,3 +216,8 @@ global using Graphics2 = global::IPathGeometry;
 // built once as 062 PathBuilder (PathBuilder.2.cs, which 062 RenderObjectFactory.CreatePath makes for LayerType.PS); 015
 // spr.PdfTransformations' PathBuilder7, the same class whose fields stand nowhere, is under #if.
 global using PathBuilder7 = global::PathBuilder;
+// 015's ContentSource2 (FileEntry.Source, NameTableReader, CffTable, MemoryStreamSource) is the font data source 062 StreamSource:
+// OpenStream, GetContentBytes = Clone (MemoryStreamSource returns a copy of itself), CanSeek = IsAvailable (true); its Position is
+// in Gaps/A/StreamSource.A.cs. 015 FileEntry(FileInfo) already makes the 062 FileSource : StreamSource, and 015's BigEndianReader over a
+// ContentSource2 is the 062 reader over a StreamSource.
+global using ContentSource2 = global::StreamSource;

@@ -100,6 +100,9 @@ global using PdfFontOptions = global::PdfResources;
 // The tag-sorted table list of the TrueType table-directory writer: 015 PackageWriter's EntryDictionary(true) is 024
 // ObjectTableWriter's SortedNameList(true) (same place, same Add(tag, bytes) / Count / DictionaryEntry walk).
 global using EntryDictionary = global::SortedNameList;
+// 015 SortedListWithDefaults is another copy of 024 SortedNameList (a SortedList whose default ctor calls (true); the
+// (bool) ctor its callers use - NamedDestinationCollection, EntryList, ResourceStore - is SortedNameList's, Gaps/A).
+global using SortedListWithDefaults = global::SortedNameList;
 // The Type 3 glyph painter of the GDI renderer (024 Type3Font.painter, 024 TextOperandParser.GlyphSource): 024
 // LanvoDex.9.cs Type3GlyphFactory (glyph procedure, font resources, System.Drawing Matrix, cached Type3FontGraphics,
 // ref width -> Type3FontGraphics; the shape of 024 GraphicsRenderer.13 DrawGlyph). 015's WPF twin is FontResources.

@@ -146,3 +146,16 @@ global using ListStyleWriter = global::HtmlListStyleSettings;
 global using ListStyleInfo = global::ListFormatEntry;
 // The PDF-to-SVG page writer PdfDocumentBase.2 calls as ConvertSvg (SavePageRange): 024 SvgConverter.
 global using ConvertSvg = global::SvgConverter;
+// The solid brush of one ArgbColor (constructed from an ArgbColor; 024 SvgExporter.2 writes it as a stroke or fill colour, ReferenceRewriter/ArcPresenter/BrushFactory.2 test for it): 062 SolidBrush2.
+global using ChildInfo = global::SolidBrush2;
+// The HTML document writers and their options under the names 024 PdfToHtmlExporter gives them (ExportDocument, ConvertDocument,
+// CreateHtmlExporter; 024's own copies Html5Exporter.cs, HtmlExportOptionsBase.cs, XhtmlExportOptions.cs are not built): the
+// 062 writer family HtmlWriter.2 builds through HtmlWriter.Create. The XHTML writer (HtmlWriter.2's XhtmlDocumentWriter) is 062
+// XhtmlTransitionalWriter.
+global using HtmlExporter = global::HtmlWriter;
+global using Html5Exporter = global::Html5DocumentWriter;
+global using TableRowElement = global::LanvoDex.Implementation.Exporting.PdfToHtml.Writers.Impl.XhtmlTransitionalWriter;
+global using XhtmlDocumentWriter = global::LanvoDex.Implementation.Exporting.PdfToHtml.Writers.Impl.XhtmlTransitionalWriter;
+global using HtmlExportOptionsBase = global::HtmlDocumentBase;
+global using XhtmlExportOptions = global::XhtmlDocument;
+global using HtmlOptions = global::Html5ListStyleNames;

@@ -74,6 +74,23 @@ global using SizedLayout = global::ChartAreaLayout;
 global using sprᯩ = global::ContentNode;
 // ShapePath: the 062 renderers' and 015 chart layout's name (new ShapePath(), FromLine, FromRect2, Options/Style pairs) of the path geometry 015 PathGeometry2; 015 ShapePath.cs, the same class as properties, is out (LanvoDex.D.props).
 global using ShapePath = global::PathGeometry2;
+// PathShape: the 062 name (062 ChartSeriesRenderer/ShapeFactory FromPoints/FromRectangleSegment, EmfPlusPathReader, ExtentCalculator Enter(PathShape) = ElementVisitor Enter(PathGeometry2), HtmlWriter.2, Interfaces IDmlEffect) of the path geometry 015 PathGeometry2 (same fields and members: pen, brush, fill mode, Previous = Next, Owner = Effect, IsClosed = IsLastFigureClosed, AssignOwner = ApplyEffect, Copy/Clone(bool) = Duplicate/CopyWith); 062 PathShape.cs is out (LanvoDex.D.props), the 062 member names are forwarded in Gaps/D/PathGeometry2.D.cs.
+global using PathShape = global::PathGeometry2;
+// PsPath: the 062 element-tree name (BoundsVisitor Enter/Exit(PsPath) = ElementVisitor Enter/Exit(PathGeometry2); PathGradientBrush2(PsPath boundary, center), built by 015 EmfPlusRecordReader2 from a PathGeometry2; RenderContext.ApplyClipPath/ClipSource, fed PageRenderer5's current path and read into DocumentNode.SetHandle(PathGeometry2); ShapeScaler) of the path geometry 015 PathGeometry2. (024 RenderFactory.CreatePath's PsPath, a view-layer ClipState2, means another class.)
+global using PsPath = global::PathGeometry2;
+// PsPen, sprỞ: the 062 names (RenderContext.CurrentPen, Graphics.WriteStyle/WriteStrokeStyle, ShapeScaler, 015 ChartData/EmfPlusRecordReader2/FillPathBatch; PageRenderer5's scrambled sprỞ: new sprỞ(color), CopyBrush, shape.Options = pen) of the pen 015 PenSettings (the path geometry's Options): the same fields, constructors and members (BaseColor = Tint, Kind = PenKind, Join = LineJoin, DashEnd = DashCapStyle, Dashing = DashStyle, CreatePen = ToPen; forwarded in Gaps/D/PenSettings.D.cs); 062 PsPen.cs is out (LanvoDex.D.props).
+global using PsPen = global::PenSettings;
+global using sprỞ = global::PenSettings;
+// PenOptions: the 062 metafile renderer base's name (MetafileRenderer.DrawImage(region, pen, brush), overridden by PageRenderer5 with its pen and called by BoundsCalculator2 with RenderContext's pen; ClonableNode.Apply; ObjectTransformer over shape.Options()) of the same pen 015 PenSettings.
+global using PenOptions = global::PenSettings;
+// Polyline: the 062 name (062 PathFactory/PathRasterizer/PathBuilder.2 new Polyline(...), LineSegment/HtmlWriter.2 figure.GetItem(i) as Polyline, ElementVisitor Enter(Polyline) = Dispatcher Visit(PointListElement)) of the 015 point-list path element PointListElement (same constructors, Points list, deep copy, in-place transform); 062 Polyline.cs, on a PsNode base that stands nowhere, is out (LanvoDex.D.props).
+global using Polyline = global::PointListElement;
+// PointConverter: the EMF players' name (015 EmfRecordPlayer.2.2/.3/.4, protected.cs record fields, ItemCount, 024 Surface, V: a 32-bit x/y point read from a record, PointConverter.ToPoint/ToPointF/FromPoint, fields X/Y) of the 015 POINTL struct PackedPoint (the same fields and the same three statics); without it the name meant System.Drawing.PointConverter, a type converter.
+global using PointConverter = global::PackedPoint;
+// BoundsHelper: the EMF players' name (015 EmfRecordPlayer.3/.4/.6 BoundsHelper.ToRectangleF/ToRectangle, Marshal.SizeOf(typeof(BoundsHelper)); the rectangle fields of the record structs in protected.cs and GlyphRef) of the 32-bit left/top/right/bottom rectangle 062 IntRectangle (the same statics; InternalTypes' record structs already use it).
+global using BoundsHelper = global::IntRectangle;
+// RectRecord: 015 EmfRecordPlayer.3's name (PlayRectangle/PlayEllipse: MarshalStructure(record, typeof(RectRecord)).Bounds) of the one-rectangle EMF record body 015 Wrapper3 (read the same way by 015 MetafileRenderer3.4).
+global using RectRecord = global::Wrapper3;
 // PathGeometry: the view layer's name (062 RenderLayer: pending sub-paths AddPath(sub.Clone()), AddRectangle, CloseFigure, IsEmpty, Transform; 015 GraphicsStateTracker.PushClip; PageRenderer4's Paint/Fill overrides) of the view-layer path interface 062 IPathGeometry (Interfaces.cs; the 024 segment-length interface of that name is under #if).
 global using PathGeometry = global::IPathGeometry;
 // sprẸ: the 062 element tree's name (ContentNode/ContentGroup/ElementList4/PathShape Accept(sprẸ); GraphicsPathVisitor and Cursor2.Recorder derive from it overriding Enter/Exit of DocumentNode, ImageElement, PathFigure2, Polyline, ElementList4, sprḖ) of the element visitor 062 ElementVisitor (those Enter/Exit virtuals; DocumentNode, ImageElement, PathFigure2, PositionedText override Accept(ElementVisitor)).
@@ -86,3 +103,5 @@ global using spr᷹ = global::IPathGeometry;
 // ArcElement / QuadElement: the 062 element visitor's names (ElementVisitor Enter(ArcElement)/Enter(QuadElement), between Enter(ElementList4) and Enter(ImageElement)) of the 015 arc and bezier path elements ArcPathBuilder and QuadrilateralShape (015 Dispatcher visits the same list in the same order: PointListElement, ObjectList, ArcPathBuilder, QuadrilateralShape, EmbeddedImage).
 global using ArcElement = global::ArcPathBuilder;
 global using QuadElement = global::QuadrilateralShape;
+// ArcSegment: 062 PathFactory's name (CreateArcSegment: new ArcSegment(), Origin/Size of the bounding box, StartAngle/SweepAngle, StartPoint; added to a PathFigure2) of the same 015 arc element ArcPathBuilder (the setters are forwarded in Gaps/D/ArcPathBuilder.D.cs).
+global using ArcSegment = global::ArcPathBuilder;

@@ -1,7 +1,7 @@
 // Two fields of TextOperandParser.cs under the names the parts TextOperandParser.4-.14 and _10 use: the font dictionary
 // (fontSource; TextOperandParser.cs holds it as fontDictionary, set by the constructor; BindFontContext "sets the font
 // dictionary" through fontSource) and the simple font's encoding (currentEncoding; TextOperandParser.cs declares it as
-// charEncoding, ActionBase, the type CreateEncoding returns, and uses it nowhere else).
+// charEncoding, the type CreateEncoding returns, and uses it nowhere else; 062 EncodingMap, of which 024 ActionBase is a copy).
 using System.Collections.Generic;
 
 internal partial class TextOperandParser
@@ -12,7 +12,7 @@ internal partial class TextOperandParser
         set { fontDictionary = value; }
     }
 
-    private ActionBase currentEncoding
+    private EncodingMap currentEncoding
     {
         get { return charEncoding; }
         set { charEncoding = value; }

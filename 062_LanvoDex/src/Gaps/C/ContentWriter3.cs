@@ -54,12 +54,12 @@ internal class ContentWriter3
     }
 
     // the transform attribute as SvgExporter.2 writes it for shapes (" transform=\"matrix(...)\"", its MatrixElements order a b c d e f)
-    internal ContentWriter3 WriteTransform(TransformMatrix2 matrix)
+    internal ContentWriter3 WriteTransform(TransformMatrix matrix)
     {
         builder.AppendFormat(" transform=\"matrix({0} {1} {2} {3} {4} {5})\"",
-            matrix.A.ToString(numberCulture), matrix.B.ToString(numberCulture),
-            matrix.C.ToString(numberCulture), matrix.D.ToString(numberCulture),
-            matrix.E.ToString(numberCulture), matrix.F.ToString(numberCulture));
+            matrix.M11().ToString(numberCulture), matrix.M12().ToString(numberCulture),
+            matrix.M21().ToString(numberCulture), matrix.M22().ToString(numberCulture),
+            matrix.Dx().ToString(numberCulture), matrix.Dy().ToString(numberCulture));
         return this;
     }
 

@@ -16,4 +16,40 @@ internal partial class PenSettings
     public void SetDashPattern(float[] value) { DashPattern = value; }
 
     public void SetDashArray(float[] value) { CompoundArray = value; }
+
+    // The 062 pen's names (PsPen, now an alias of PenSettings: 062 Graphics, RenderContext, PageRenderer5.CopyBrush, ShapeScaler), each onto the PenSettings member of the same job.
+    public System.Drawing.Color BaseColor
+    {
+        get { return Tint; }
+        set { Tint = value; }
+    }
+
+    public System.Drawing.Drawing2D.PenType Kind
+    {
+        get { return PenKind; }
+        set { PenKind = value; }
+    }
+
+    public System.Drawing.Drawing2D.LineJoin Join
+    {
+        get { return LineJoin; }
+        set { LineJoin = value; }
+    }
+
+    public System.Drawing.Drawing2D.DashCap DashEnd
+    {
+        get { return DashCapStyle; }
+        set { DashCapStyle = value; }
+    }
+
+    public System.Drawing.Drawing2D.DashStyle Dashing
+    {
+        get { return DashStyle; }
+        set { DashStyle = value; }
+    }
+
+    internal static System.Drawing.Pen CreatePen(PenSettings pen)
+    {
+        return ToPen(pen);
+    }
 }

@@ -1,4 +1,3 @@
-using LanvoDex.Exporting.XPS.PPML;
 using LanvoDex.Implementation.Exporting.PdfToHtml.Html;
 
 

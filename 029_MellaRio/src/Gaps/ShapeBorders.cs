@@ -1,0 +1,146 @@
+// A cell style's (SheetShape's) border edges, written from its callers (they name it RecordIndex2 in this sense).
+using System.Drawing;
+
+internal class ShapeBorders
+{
+	private SheetShape shape;
+
+	private ShapeBorderEdge left;
+
+	private ShapeBorderEdge right;
+
+	private ShapeBorderEdge top;
+
+	private ShapeBorderEdge bottom;
+
+	private ShapeBorderEdge diagonalDown;
+
+	private ShapeBorderEdge diagonalUp;
+
+	// the two edges past the six (BorderEdge 63 and 64), absent until set
+	private ShapeBorderEdge edge63;
+
+	private ShapeBorderEdge edge64;
+
+	internal ShapeBorders(SheetShape shape)
+	{
+		this.shape = shape;
+		left = new ShapeBorderEdge(this, BorderEdge.Left);
+		right = new ShapeBorderEdge(this, BorderEdge.Right);
+		top = new ShapeBorderEdge(this, BorderEdge.Top);
+		bottom = new ShapeBorderEdge(this, BorderEdge.Bottom);
+		diagonalDown = new ShapeBorderEdge(this, BorderEdge.DiagonalDown);
+		diagonalUp = new ShapeBorderEdge(this, BorderEdge.DiagonalUp);
+	}
+
+	internal SheetShape Shape
+	{
+		get
+		{
+			return shape;
+		}
+	}
+
+	internal ShapeBorderEdge this[BorderEdge edge]
+	{
+		get
+		{
+			switch (edge)
+			{
+			case BorderEdge.Left:
+				return left;
+			case BorderEdge.Right:
+				return right;
+			case BorderEdge.Top:
+				return top;
+			case BorderEdge.Bottom:
+				return bottom;
+			case BorderEdge.DiagonalDown:
+				return diagonalDown;
+			case BorderEdge.DiagonalUp:
+				return diagonalUp;
+			case BorderEdge.AllEdges:
+				return edge63;
+			case BorderEdge.Edge64:
+				return edge64;
+			default:
+				return null;
+			}
+		}
+	}
+
+	internal ShapeBorderEdge ypj()
+	{
+		return edge63;
+	}
+
+	internal void ypk(ShapeBorderEdge edge)
+	{
+		edge63 = edge;
+	}
+
+	internal ShapeBorderEdge ypl()
+	{
+		return edge64;
+	}
+
+	internal void ypm(ShapeBorderEdge edge)
+	{
+		edge64 = edge;
+	}
+
+	// copies every edge of another style's borders (SheetShape's copy)
+	internal void ypm(ShapeBorders other)
+	{
+		left.CopyFrom(other.left);
+		right.CopyFrom(other.right);
+		top.CopyFrom(other.top);
+		bottom.CopyFrom(other.bottom);
+		diagonalDown.CopyFrom(other.diagonalDown);
+		diagonalUp.CopyFrom(other.diagonalUp);
+		edge63 = CopyOf(other.edge63, BorderEdge.AllEdges);
+		edge64 = CopyOf(other.edge64, BorderEdge.Edge64);
+	}
+
+	private ShapeBorderEdge CopyOf(ShapeBorderEdge source, BorderEdge kind)
+	{
+		if (source == null)
+		{
+			return null;
+		}
+		ShapeBorderEdge edge = new ShapeBorderEdge(this, kind);
+		edge.CopyFrom(source);
+		return edge;
+	}
+
+	// the diagonal mode as the cell's XF keeps it: 1 down, 2 up, 3 both
+	internal int ypp()
+	{
+		int mode = 0;
+		if (diagonalDown.Pattern() != ImageLayer.None)
+		{
+			mode |= 1;
+		}
+		if (diagonalUp.Pattern() != ImageLayer.None)
+		{
+			mode |= 2;
+		}
+		return mode;
+	}
+
+	// the XF's one diagonal colour (both diagonals are read with it)
+	internal ColorSpec ypn()
+	{
+		return (diagonalDown.Pattern() != ImageLayer.None ? diagonalDown : diagonalUp).ColorValue;
+	}
+
+	// one line style and colour on the four outer edges
+	internal void SetBorder(ImageLayer pattern, Color color)
+	{
+		foreach (ShapeBorderEdge edge in new ShapeBorderEdge[] { left, right, top, bottom })
+		{
+			edge.Pattern(pattern);
+			edge.Color(color);
+		}
+	}
+}

@@ -1,0 +1,62 @@
+// Rest of Workbook2 (src/Workbook2.cs): the names the callers of its second rendering (Workbook3, out of the build) give
+// to its members.
+using System;
+
+internal partial class Workbook2
+{
+    // Workbook3.BookModel(): the workbook options (Document()).
+    internal WorkbookOptions2 acyd()
+    {
+        return options;
+    }
+
+    internal WorkbookOptions2 BookModel()
+    {
+        return options;
+    }
+
+    // Workbook3.InnerWorkbook(), which its callers type Workbook2: their sheet-list members are this class's.
+    internal Workbook2 acym()
+    {
+        return this;
+    }
+
+    // Workbook3's ActiveSheet field (type OptionalPart, set to null on Reset as contentIndex is): the package content
+    // index the .xlsx readers and writers keep.
+    internal ContentIndex ActiveSheet
+    {
+        get { return contentIndex; }
+        set { contentIndex = value; }
+    }
+
+    // Workbook3's IsExcel97()/IsExcelFormat() (both: file format is the default one), which its callers name aczl/aczk:
+    // IsPendingState() here.
+    internal bool aczl()
+    {
+        return IsPendingState();
+    }
+
+    internal bool aczk()
+    {
+        return IsPendingState();
+    }
+
+    // The names the callers that type the sheet list Workbook2 give its EXTERNSHEET table (WorkbookContext.rgr()) and
+    // the workbook settings (the options, as GetSettings().IsDate1904()/SetDate1904 show).
+    internal SheetReferenceTable rdz()
+    {
+        return sheets.rgr();
+    }
+
+    internal WorkbookOptions2 GetSettings()
+    {
+        return options;
+    }
+
+    // Index of the workbook's own linked-book entry (WorkbookContext.rgu()): the callers compare rdz().kjj(reference)
+    // with it as the others compare rgr().kmb(reference) with rgu().
+    internal int red()
+    {
+        return sheets.rgu();
+    }
+}

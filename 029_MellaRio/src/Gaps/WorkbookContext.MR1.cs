@@ -1,0 +1,48 @@
+// Rest of WorkbookContext (src/WorkbookContext.cs), written from its callers: the index of the workbook's own entry
+// (kind Internal) in the linked-book list rgg(), which the SUPBOOK reader sets (RecordParser4.3: rge) and the formula
+// and reference codecs compare EXTERNSHEET book indexes with (rgu).
+using System;
+
+internal partial class WorkbookContext
+{
+    private int internalBookIndex = -1;
+
+    internal void rge(int index)
+    {
+        internalBookIndex = index;
+    }
+
+    // Before any was read or made, the own entry is added as the reader adds it when the file has none (ReadCellRecords).
+    internal int rgu()
+    {
+        if (internalBookIndex < 0)
+        {
+            Hyperlink3 link = new Hyperlink3(RecordKind2.Internal);
+            internalBookIndex = rgg().Count;
+            rgg().AddEntry(link);
+        }
+        return internalBookIndex;
+    }
+
+    // The workbook's cell formats (XF records: RecordCollection4.PF.M4.cs, class CellFormatRecords), made on first use.
+    private CellFormatRecords cellFormats;
+
+    internal CellFormatRecords rhv()
+    {
+        if (cellFormats == null)
+        {
+            cellFormats = new CellFormatRecords(this);
+        }
+        return cellFormats;
+    }
+
+    internal CellFormatRecords StyleRecords()
+    {
+        return rhv();
+    }
+
+    internal CellFormatRecords GetCellFormats()
+    {
+        return rhv();
+    }
+}

@@ -1,0 +1,118 @@
+// Rest of WorkbookOptions2 (src/WorkbookOptions2.cs): the names the callers of its other rendering (Workbook3's BookModel,
+// ArrayOperation) and the formula evaluators give to its members.
+using System;
+
+internal partial class WorkbookOptions2
+{
+	// The 1904 date system flag (Gaps/WorkbookOptions2.MR2.cs), which the evaluators pass as the date-window argument of
+	// the value converters (FormatCellText, ToNumericArray, ParseNumericText, ToSerialDate).
+	internal bool ConversionFlag()
+	{
+		return isDate1904;
+	}
+
+	internal bool Is1904()
+	{
+		return isDate1904;
+	}
+
+	internal bool UsesDate1904()
+	{
+		return isDate1904;
+	}
+
+	internal bool UseDate1904()
+	{
+		return isDate1904;
+	}
+
+	internal bool DateSystem()
+	{
+		return isDate1904;
+	}
+
+	internal bool AllowTextNumbers()
+	{
+		return isDate1904;
+	}
+
+	// The open password: Workbook2's decryption reads it as ActiveSheetName() where Workbook3's reads BookModel().Password().
+	internal string Password()
+	{
+		return activeSheetName;
+	}
+
+	internal string GetPassword()
+	{
+		return activeSheetName;
+	}
+
+	internal string xjp()
+	{
+		return activeSheetName;
+	}
+
+	// The calculation mode (field protection, type CalcMode).
+	internal CalcMode CalcMode()
+	{
+		return protection;
+	}
+
+	internal CalcMode CalculationMode()
+	{
+		return protection;
+	}
+
+	// Iterative calculation: on/off (isCalculated), maximum count (iterations, 100) and maximum change (tolerance, 0.001),
+	// as the iteration loops (FormulaEvaluator7.37 and its copy) and the workbook XML writers read them.
+	internal bool xjc()
+	{
+		return isCalculated;
+	}
+
+	internal bool IterationEnabled()
+	{
+		return isCalculated;
+	}
+
+	internal bool IsIterationEnabled()
+	{
+		return isCalculated;
+	}
+
+	internal bool IsIterative()
+	{
+		return isCalculated;
+	}
+
+	internal int xje()
+	{
+		return iterations;
+	}
+
+	internal int MaxIterations()
+	{
+		return iterations;
+	}
+
+	internal int IterateCount()
+	{
+		return iterations;
+	}
+
+	internal double MaxChange()
+	{
+		return tolerance;
+	}
+
+	internal double IterateDelta()
+	{
+		return tolerance;
+	}
+
+	// The sheet tab ratio (padding, 600 by default; the writers leave the attribute out at 600).
+	internal int TabRatio()
+	{
+		return padding;
+	}
+}

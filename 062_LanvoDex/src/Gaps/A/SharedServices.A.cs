@@ -1,0 +1,10 @@
+// The scrambled getters 015's fonts call on SharedServices: its three registries in declaration order, muh() = ActionKeys (the
+// four-extension font kind DocumentFont and PageParser's NamePair2 name), mui() = FontActions (the TrueType kind: 015
+// ObjectConverter makes a TrueTypeFont2 for it, TrueTypeParser compares its extensions), muj() = Entry (the "None" kind PdfFont2
+// reports).
+internal partial class SharedServices
+{
+    public static NamedActionKeys muh() { return ActionKeys; }
+
+    public static NamedEntry muj() { return Entry; }
+}

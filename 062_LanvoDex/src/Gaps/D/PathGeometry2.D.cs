@@ -1,0 +1,28 @@
+// The 062 member names (PathShape, now an alias of PathGeometry2) that compiled callers use on the path geometry, each onto the 015 member that does the same.
+internal partial class PathGeometry2
+{
+    // PageRenderer5/spr_.2 set and ExtentCalculator reads the shape's owner transform as a property: the geometry's effect transform.
+    public TransformMatrix Owner
+    {
+        get { return Effect(); }
+        set { Effect(value); }
+    }
+
+    // LineSegment reads it as a property: only the last figure decides.
+    public bool IsClosed
+    {
+        get { return IsLastFigureClosed(); }
+    }
+
+    // PathBuilder.2: applies the transform to every figure in place.
+    public void AssignOwner(TransformMatrix matrix)
+    {
+        ApplyEffect(matrix);
+    }
+
+    // HtmlWriter.2 writes the linked shape into its definitions (062 PathShape.Previous): the geometry's next link.
+    public PathGeometry2 Previous()
+    {
+        return Next();
+    }
+}
