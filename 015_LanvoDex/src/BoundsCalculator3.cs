@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Drawing;
 
-internal class BoundsCalculator3 : Dispatcher
+internal partial class BoundsCalculator3 : Dispatcher
 {
     private BezierBoundsCalculator bezierCalculator;
     private int depth;

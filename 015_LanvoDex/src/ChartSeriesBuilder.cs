@@ -206,7 +206,7 @@ internal abstract class ChartSeriesBuilder
     internal static void DrawLine(PointF pStart, PointF pEnd, ElementConfig pLines,ChartRenderContext pFormat)
     {
         PathGeometry2 shape = PathGeometry2.FromLine(pStart,pEnd);
-        shape.Outline = TextLayoutHelper.GetOrCreateItem(pLines, (ShapeStyleBase)pFormat.StyleResolver().GetShapeStyle(), 0);
+        shape.Outline(TextLayoutHelper.GetOrCreateItem(pLines, (ShapeStyleBase)pFormat.StyleResolver().GetShapeStyle(), 0));
         pFormat.CurrentState().AddElement((PathElement2)shape);
     }
 

@@ -1,4 +1,4 @@
-internal class ChartSeriesElement : PathElementGroup, IProviderFactory
+internal partial class ChartSeriesElement : PathElementGroup, IProviderFactory
 {
 	private TransformMatrix data;
 

@@ -5,7 +5,7 @@ using System.Drawing.Imaging;
 /// Base visitor whose Visit and Process overloads do nothing, so a subclass overrides only the
 /// element kinds it handles.
 /// </summary>
-internal class Dispatcher
+internal partial class Dispatcher
 {
 	public ArrayList entries = new ArrayList();
 

@@ -3,7 +3,7 @@ using System.IO;
 using LanvoDex.General.Paper.Base;
 using FileFormat = LanvoDex.General.Paper.Base.FileFormat;
 
-internal class EmbeddedImage : PathElement2
+internal partial class EmbeddedImage : PathElement2
 {
 	private ColorRange action;
 

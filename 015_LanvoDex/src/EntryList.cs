@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 
-internal class EntryList : IEnumerable {
+internal partial class EntryList : IEnumerable {
     private readonly SortedListWithDefaults _entries = new SortedListWithDefaults(false);
 
     private ZipWriter _writer;
@@ -33,18 +33,18 @@ internal class EntryList : IEnumerable {
     public void Add(ArchiveEntry entry) {
         if (_writer != null) {
             entry.ContentStream().Position = 0L;
-            _writer.AddEntry(StripLeadingSlash(entry.EntryName()), entry.ContentStream());
+            _writer.AddEntry(StripLeadingSlash(entry.GetPath()), entry.ContentStream());
             entry.ContentStream().Close();
             entry.SetContentStream((Stream)null);
         }
 
-        _entries.Add(entry.EntryName(), entry);
+        _entries.Add(entry.GetPath(), entry);
     }
 
     public void SaveAll() {
         foreach (ArchiveEntry entry in _pending) {
             entry.ContentStream().Position = 0L;
-            _writer.AddEntry(StripLeadingSlash(entry.EntryName()), entry.ContentStream());
+            _writer.AddEntry(StripLeadingSlash(entry.GetPath()), entry.ContentStream());
             entry.ContentStream().Close();
             entry.SetContentStream((Stream)null);
         }

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-internal class FileEntry
+internal partial class FileEntry
 {
     private string name;
     private string extension;
@@ -26,12 +26,6 @@ internal class FileEntry
     public long Size
     {
         get { return size; }
-    }
-
-    // The font tables' scrambled name of the source (015 GlyfTable/FontTable/CffTable/NameTable3, EexecFontWriter).
-    public ContentSource2 abju()
-    {
-        return source;
     }
 
     public FileEntry(ContentSource2 source) : this(null, null, source, 0L)

@@ -1089,8 +1089,8 @@ internal class ImageWrapper : IDisposable
     private static void WritePngWithResolution(Stream source, Stream destination, double pixelsPerInchX, double pixelsPerInchY)
     {
         source.Position = 0;
-        DataReader reader = new DataReader(source);
-        OutputWriter writer = new OutputWriter(destination);
+        BigEndianReader2 reader = new BigEndianReader2(source);
+        BigEndianWriter2 writer = new BigEndianWriter2(destination);
         byte[] signature = reader.yjo(8);
         writer.yjd(signature, 0, 8);
         bool resolutionWritten = false;

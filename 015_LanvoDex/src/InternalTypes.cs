@@ -298,7 +298,7 @@ internal interface TextSourceBase
 
 internal interface DocumentState : FontEncoding2
 {
-    bool IsCompressed { get; }
+    bool IsCompressed();
 }
 
 internal interface ResourceCacheBase

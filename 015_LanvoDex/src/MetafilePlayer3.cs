@@ -653,7 +653,7 @@ internal class MetafilePlayer3 : IDisposable
 		// int.MaxValue stands in for a pen ID on fill records, where the brush comes from
 		// objectReader instead of a pen.
 		PathGeometry2 element = this.Builder.CreateClosedCurveRecord( points, tension, int.MaxValue, this.objectReader );
-		element.FillRule = fillMode;
+		element.FillRule(fillMode);
 		this.Renderer.AddElement( element );
 	}
 

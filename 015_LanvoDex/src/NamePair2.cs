@@ -1,5 +1,5 @@
 #region Members
-internal class NamePair2
+internal partial class NamePair2
 {
 	#region Methods
 	protected NamePair2()

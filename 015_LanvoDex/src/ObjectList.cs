@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class ObjectList : PathElement2
+internal partial class ObjectList : PathElement2
 {
     private ArrayList items;
 

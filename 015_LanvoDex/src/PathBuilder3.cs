@@ -80,7 +80,7 @@ class PathBuilder3 : Dispatcher
             figure.StartPoint = new System.Windows.Point(points[0].X, points[0].Y);
             for (int i = 1; i < count; i++)
             {
-                LineSegment lineSegment = new LineSegment(new Point(points[i].X, points[i].Y), true);
+                System.Windows.Media.LineSegment lineSegment = new System.Windows.Media.LineSegment(new Point(points[i].X, points[i].Y), true);
                 figure.Segments.Add(lineSegment);
                 CurrentPoint = new Point(points[i].X, points[i].Y);
             }
@@ -89,7 +89,7 @@ class PathBuilder3 : Dispatcher
         {
             for (int i = 0; i < count; i++)
             {
-                LineSegment lineSegment = new LineSegment(new Point(points[i].X, points[i].Y), true);
+                System.Windows.Media.LineSegment lineSegment = new System.Windows.Media.LineSegment(new Point(points[i].X, points[i].Y), true);
                 figure.Segments.Add(lineSegment);
                 CurrentPoint = new Point(points[i].X, points[i].Y);
             }
@@ -105,7 +105,7 @@ class PathBuilder3 : Dispatcher
         }
         else
         {
-            LineSegment lineSegment = new LineSegment(new Point(d1, d2), true);
+            System.Windows.Media.LineSegment lineSegment = new System.Windows.Media.LineSegment(new Point(d1, d2), true);
             figure.Segments.Add(lineSegment);
         }
         System.Windows.Media.BezierSegment bezierSegment = new System.Windows.Media.BezierSegment(new Point(d3, d4), new Point(d5, d6), new Point(d7, d8), true);
@@ -130,9 +130,9 @@ class PathBuilder3 : Dispatcher
     }
     public override void Visit(PathGeometry2 source)
     {
-        gdiPath = new System.Drawing.Drawing2D.GraphicsPath(source.FillRule);
+        gdiPath = new System.Drawing.Drawing2D.GraphicsPath(source.FillRule());
         this.geometry = new System.Windows.Media.PathGeometry();
-        geometry.FillRule = (source.FillRule == System.Drawing.Drawing2D.FillMode.Winding) ? System.Windows.Media.FillRule.Nonzero : System.Windows.Media.FillRule.EvenOdd;
+        geometry.FillRule = (source.FillRule() == System.Drawing.Drawing2D.FillMode.Winding) ? System.Windows.Media.FillRule.Nonzero : System.Windows.Media.FillRule.EvenOdd;
     }
 
     public override void Visit(PathBuilder4 figure)
@@ -179,7 +179,7 @@ class PathBuilder3 : Dispatcher
     }
     public override void Visit(ArcPathBuilder arc)
     {
-        this.gdiPath.AddArc(arc.Center.X, arc.Center.Y, arc.Radius.Width, arc.Radius.Height, arc.StartAngle, arc.SweepAngle);
+        this.gdiPath.AddArc(arc.Center().X, arc.Center().Y, arc.Radius().Width, arc.Radius().Height, arc.StartAngle(), arc.SweepAngle());
 
     }
 

@@ -44,7 +44,7 @@ internal class PrivateFontLoader : IDisposable
 	{
 		if (content is FileStreamSource)
 		{
-			fonts.AddFontFile(((FileStreamSource)content).FilePath());
+			fonts.AddFontFile(((FileStreamSource)content).GetFilePath());
 		}
 		else if (content is ByteStreamSource2)
 		{

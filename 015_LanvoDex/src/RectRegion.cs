@@ -1,6 +1,6 @@
  using System.Drawing;
 
-internal class RectRegion : PathElement2
+internal partial class RectRegion : PathElement2
 {
 	private RectangleF rectangle;
 	private int regionIndex;

@@ -16,13 +16,13 @@ internal class ScopedNodeRewriter : ElementVisitor
 
 	internal override void Visit(PathGeometry2 path)
 	{
-		if (path.Matrix != null)
+		if (path.Matrix() != null)
 		{
-			path.Matrix = Filter(path.Matrix);
+			path.Matrix(Filter(path.Matrix()));
 		}
-		if (path.Style != null)
+		if (path.Style() != null)
 		{
-			path.Style = Filter(path.Style);
+			path.Style(Filter(path.Style()));
 		}
 	}
 
@@ -35,7 +35,7 @@ internal class ScopedNodeRewriter : ElementVisitor
 
 	private PsBrush Filter(PsBrush brush)
 	{
-		if (brush.BrushType == PsBrushType.Solid)
+		if (brush.BrushType() == PsBrushType.Solid)
 		{
 			SolidPaintBrush solidBrush = (SolidPaintBrush)brush;
 			if (range.Contains(solidBrush.Pattern))

@@ -137,6 +137,9 @@ internal class NumberReader : ByteReader
 		return PdfNamedAction.b("", 1);
 	}
 }
+// CharStringWriter: the charstring step of the CFF reader 015 DocumentLoader.cs (DocumentWriter), which alone makes it;
+// that reader is constructed by no compiled file and is out of the build, so this class is too.
+#if LANVODEX_015_CFF_READER_FAMILY
 internal class CharStringWriter
 {
 	private SubStreamReader reader;
@@ -179,6 +182,7 @@ internal class CharStringWriter
 		context.Position().Add(documentWriter.ResolveCode((ushort)context.Block().Length()));
 	}
 }
+#endif
 internal class OperandWriter
 {
 	private SubStreamReader reader;

@@ -4,7 +4,7 @@ using LanvoDex.General.Paper.Base;
 using LanvoDex.General.Paper.Drawing;
 using LanvoDex.General.Paper.Utility;
 
-internal class XpsBoundsVisitor : Dispatcher
+internal partial class XpsBoundsVisitor : Dispatcher
 {
     private int elementCount;
 
@@ -51,7 +51,7 @@ internal class XpsBoundsVisitor : Dispatcher
         groupCount = 0;
     }
 
-    public override void Visit12(ChartSeriesElement element)
+    public override void Visit(ChartSeriesElement element)
     {
         elementCount++;
         if (TransformMatrix.ahbe(element.Effect, null))
@@ -117,7 +117,7 @@ internal class XpsBoundsVisitor : Dispatcher
         insideGeometry = false;
     }
 
-    public override void Visit14(TextElement5 element)
+    public override void Visit(TextElement5 element)
     {
         elementCount++;
         VisitGeometry(element.__n4e07408562bedb8b60ce05c1());
@@ -137,7 +137,7 @@ internal class XpsBoundsVisitor : Dispatcher
     {
     }
 
-    public override void Visit23(PathGeometry2 geometry)
+    public override void Visit(PathGeometry2 geometry)
     {
         if (!insideGeometry)
         {
@@ -193,7 +193,7 @@ internal class XpsBoundsVisitor : Dispatcher
         UpdateMaxX(pen.Width);
     }
 
-    public override void Visit13(PointListElement element)
+    public override void Visit(PointListElement element)
     {
         if (!insideGeometry)
         {
@@ -221,7 +221,7 @@ internal class XpsBoundsVisitor : Dispatcher
         UpdateMaxY(point.Y);
     }
 
-    public override void Visit18(QuadrilateralShape shape)
+    public override void Visit(QuadrilateralShape shape)
     {
         if (!insideGeometry)
         {
@@ -248,7 +248,7 @@ internal class XpsBoundsVisitor : Dispatcher
         }
     }
 
-    public override void Visit19(EmbeddedImage image)
+    public override void Visit(EmbeddedImage image)
     {
         elementCount++;
         if (image.GetLink() != null)
@@ -265,50 +265,50 @@ internal class XpsBoundsVisitor : Dispatcher
         UpdateMaxX(size.Height);
     }
 
-    public override void Visit10(LocatedText text)
+    public override void Visit(LocatedText text)
     {
         elementCount++;
         UpdateMaxX(text.Location);
     }
 
-    public override void Visit11(TextMarker marker)
+    public override void Visit(TextMarker marker)
     {
         elementCount++;
         UpdateMaxX(marker.GetLocation());
     }
 
-    public override void Visit16(TextElement2 element)
+    public override void Visit(TextElement2 element)
     {
         elementCount++;
         UpdateMaxX(element.kkd());
         Include(element.GetSize());
     }
 
-    public override void Visit21(RectangleShape shape)
+    public override void Visit(RectangleShape shape)
     {
         elementCount++;
         UpdateMaxX(shape.kkd());
         UpdateMaxX(shape.Radius);
     }
 
-    public override void Visit20(TextBlock block)
+    public override void Visit(TextBlock block)
     {
         elementCount++;
         UpdateMaxX(block.kkd());
     }
 
-    public override bool Visit22(ValueHolder holder)
+    public override bool Visit(ValueHolder holder)
     {
         elementCount++;
         return true;
     }
 
-    public override void Visit17(SizedShape shape)
+    public override void Visit(SizedShape shape)
     {
         elementCount++;
     }
 
-    public override void Visit15(PathBuilder4 builder)
+    public override void Visit(PathBuilder4 builder)
     {
         if (!insideGeometry)
         {

@@ -193,6 +193,7 @@ internal class BasicXmpSchema : XmpSchema
     }
 }
 
+#if LANVODEX_015_PAGETEXTELEMENT // page text element on sprḩ over a spr៣ source: neither type is held by any file; named by nothing compiled
 internal partial class PageTextElement : sprḩ, IEnumerable, IEnumerator
 {
     static PageTextElement()
@@ -356,6 +357,7 @@ internal partial class PageTextElement : sprḩ, IEnumerable, IEnumerator
         return true;
     }
 }
+#endif
 
 internal class AlternateNode : sprᴌ
 {

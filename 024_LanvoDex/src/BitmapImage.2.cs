@@ -729,7 +729,7 @@ internal class BitmapImage : IDisposable
     {
         source.Position = 0L;
         BinaryInput reader = new BinaryInput(source);
-        ByteWriter writer = new ByteWriter(destination);
+        BigEndianWriter2 writer = new BigEndianWriter2(destination);
         byte[] signature = reader.abrq(8);
         writer.abrh(signature, 0, 8);
         bool resolutionWritten = false;

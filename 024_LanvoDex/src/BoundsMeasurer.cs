@@ -54,7 +54,7 @@ internal class BoundsMeasurer : ExportState
         }
     }
 
-    public override void Visit(TextElement2 element)
+    public override void Visit(PageTextNode element)
     {
         Enter((IPageSource)element);
         AddRectangle(element.jbd());

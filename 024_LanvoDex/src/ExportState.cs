@@ -40,7 +40,7 @@ internal partial class ExportState
     {
     }
 
-    public virtual void Visit(TextElement2 A_0)
+    public virtual void Visit(PageTextNode A_0)
     {
     }
 

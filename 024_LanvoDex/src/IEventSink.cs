@@ -6,5 +6,5 @@ using System.Web.SessionState;
 /// </summary>
 internal interface IEventSink
 {
-	void Notify(TransformMatrix2 matrix);
+	void Transform(TransformMatrix matrix);
 }

@@ -3,7 +3,7 @@ using System.Drawing;
 /// <summary>
 ///     Represents the Textual Element.
 /// </summary>
-internal partial class MultiLineText : ElementBase2
+internal partial class MultiLineText : PositionedNode
 {
     #region Variable
     private static readonly FontDescriptor2 defaultFont;
@@ -144,7 +144,7 @@ internal partial class MultiLineText : ElementBase2
         float width = size.Width + 3.5F;
 
         this.TextSize = new SizeF(width, ((textHeight > height) ? textHeight : height));
-        this.Location = new PointF(this.Location().X, this.Location().Y + this.TextSize.Height - height - 1.75f);
+        this.Location = new PointF(this.Location.X, this.Location.Y + this.TextSize.Height - height - 1.75f);
     }
     #endregion
 }

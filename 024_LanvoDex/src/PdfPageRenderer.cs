@@ -18,7 +18,7 @@ internal class PdfPageRenderer
         ElementStore.Initialize(true);
     }
 
-    private PageSizeItem RenderPage(PageSizeItem page, int index, ConversionOptions options, int retries)
+    private PageSizeItem RenderPage(PageSizeItem page, int index, ConversionOptionsStore options, int retries)
     {
         PageSizeItem result;
 
@@ -27,7 +27,7 @@ internal class PdfPageRenderer
             ContentRenderer renderer = new ContentRenderer();
             renderer.renderOptions = options;
             renderer.allowDownscale = options.FallbackProvider() == null;
-            renderer.pageRotation = page.RotationAngle();
+            renderer.pageRotation = page.RotationAngle;
             result = renderer.TakeResult(page);
         }
         catch (Exception ex)
@@ -37,13 +37,13 @@ internal class PdfPageRenderer
                 throw;
             }
 
-            result = RenderPage((PageSizeItem)((IPageFallback)options.FallbackProvider()).CreateFallbackPage(index, ex), index, options, retries - 1);
+            result = RenderPage((PageSizeItem)((IExceptionMapper)options.FallbackProvider()).Map(index, ex), index, options, retries - 1);
         }
 
         return result;
     }
 
-    public void RenderPages(ArrayList pages, IPageWriter writer, ConversionOptions options)
+    public void RenderPages(ArrayList pages, IPageWriter writer, ConversionOptionsStore options)
     {
         FlowDocumentBuilder2 builder = new FlowDocumentBuilder2(options);
         int index = 0;
@@ -114,7 +114,7 @@ internal class PdfPageRenderer
         private const float DownscaleFactor = 0.6666667f;
 
         private float pageHeight;
-        internal ConversionOptions renderOptions;
+        internal ConversionOptionsStore renderOptions;
         internal PageSizeItem currentContainer;
         internal PdfPageRotateAngle pageRotation;
 
@@ -143,9 +143,9 @@ internal class PdfPageRenderer
 
         public override void Visit(PageSizeItem page)
         {
-            currentContainer = new PageSizeItem(page.Width(), page.Height());
+            currentContainer = new PageSizeItem(page.Width, page.Height);
             elementStack.Push(currentContainer);
-            pageHeight = page.Height();
+            pageHeight = page.Height;
         }
 
         public override void Leave(PageSizeItem page)
@@ -213,7 +213,7 @@ internal class PdfPageRenderer
             return RectangleF.Empty;
         }
 
-        public override void Visit(TextElement2 text)
+        public override void Visit(PageTextNode text)
         {
             if (text.Transform() == null)
             {
@@ -242,39 +242,39 @@ internal class PdfPageRenderer
 
             TransformMatrix transform = text.Transform();
             PointF position = text.Transform().TransformPoint(text.Origin());
-            float fontSize = (Math.Abs(transform.M11()) + Math.Abs(transform.M22())) / 2f * text.Font().Size();
+            float fontSize = (Math.Abs(transform.M11()) + Math.Abs(transform.M22())) / 2f * text.Font().Size;
 
-            FontDescriptor2 font;
+            ScaledFont font;
 
-            if (renderOptions.UseEmbeddedFonts() && text.Font().FontData() != null)
+            if (renderOptions.UseEmbeddedFonts() && text.Font().FontProgram != null)
             {
-                font = new FontDescriptor2(fontSize, text.Font().Style(), text.Font().FontData());
+                font = new ScaledFont(fontSize, text.Font().Style, text.Font().FontProgram);
             }
             else
             {
-                font = ((FontFactory)FontFactory3.Instance()).CreateFont(text.Font().FamilyName(), fontSize, text.Font().Style());
+                font = ((FontFactory)FontFactory3.Instance()).CreateFont(text.Font().FamilyName, fontSize, text.Font().Style);
             }
 
-            float wholeSize = (float)Math.Floor((double)font.Size());
-            float originalSize = font.Size();
-            float fraction = font.Size() - wholeSize;
+            float wholeSize = (float)Math.Floor((double)font.Size);
+            float originalSize = font.Size;
+            float fraction = font.Size - wholeSize;
 
-            if (font.Size() == 0f)
+            if (font.Size == 0f)
             {
                 return;
             }
 
             if (fraction <= 0.25)
             {
-                font.SetSize(wholeSize);
+                font.Size = wholeSize;
             }
             else if (fraction <= 0.75)
             {
-                font.SetSize(wholeSize + 0.5f);
+                font.Size = wholeSize + 0.5f;
             }
             else
             {
-                font.SetSize(wholeSize + 1f);
+                font.Size = wholeSize + 1f;
             }
 
             bool splitGlyphs = text.Kind() != null && text.Kind().Equals(PdfNamedAction.GetString("", 11));
@@ -290,11 +290,11 @@ internal class PdfPageRenderer
                     for (int n = 0; n < glyphSpacing.Count(); n++)
                     {
                         float advance = glyphSpacing.Advance(n);
-                        float sourceWidth = text.Font().MeasureString(text.Text()[n].ToString()).Width;
+                        float sourceWidth = text.Font().MeasureText(text.Text()[n].ToString()).Width;
                         float offset = glyphSpacing.Offset(n);
                         PointF glyphPosition = new PointF(position.X + Math.Abs(transform.M11() * offset) + Math.Abs(transform.M11() * advanceSum), position.Y);
 
-                        SizeF glyphSize = font.MeasureString(text.Text()[n].ToString());
+                        SizeF glyphSize = font.MeasureText(text.Text()[n].ToString());
                         glyphSize = new SizeF(Math.Abs(transform.M11() * sourceWidth), glyphSize.Height);
 
                         if (glyphSize.Width == 0f)
@@ -306,7 +306,7 @@ internal class PdfPageRenderer
 
                         if (visible && (text.Text()[n] != ' ' || glyphSize.Width < font.CharWidth(32)))
                         {
-                            TextElement2 glyph = new TextElement2(font, text.FillColor(), text.StrokeColor(), glyphPosition, text.Text()[n].ToString(), glyphSize, text.Flags());
+                            PageTextNode glyph = new PageTextNode(font, text.FillColor(), text.StrokeColor(), glyphPosition, text.Text()[n].ToString(), glyphSize, text.Flags());
                             glyph.SetAttributes(text.Attributes());
                             glyph.SetAnnotation(text.Annotation());
                             currentContainer.Add3(glyph);
@@ -318,7 +318,7 @@ internal class PdfPageRenderer
                     return;
                 }
 
-                SizeF measured = font.MeasureString(text.Text());
+                SizeF measured = font.MeasureText(text.Text());
                 SizeF currentSize = text.Size();
 
                 if (currentSize.Width == 0f || currentSize.Height == 0f)
@@ -339,7 +339,7 @@ internal class PdfPageRenderer
                     return;
                 }
 
-                TextElement2 whole = new TextElement2(font, text.FillColor(), text.StrokeColor(), position, text.Text(), text.Size(), text.Flags());
+                PageTextNode whole = new PageTextNode(font, text.FillColor(), text.StrokeColor(), position, text.Text(), text.Size(), text.Flags());
                 whole.SetAttributes(text.Attributes());
                 currentContainer.Add3(whole);
                 return;
@@ -362,7 +362,7 @@ internal class PdfPageRenderer
                     }
                     else
                     {
-                        charWidth = text.Font().MeasureString(text.Text()[index].ToString()).Width;
+                        charWidth = text.Font().MeasureText(text.Text()[index].ToString()).Width;
                     }
 
                     if (advance != 0f && index == 0 && text.Text()[0] == ' ')
@@ -393,12 +393,12 @@ internal class PdfPageRenderer
                 }
 
                 text.SetText(visibleText);
-                float sizeRatio = 1f - (originalSize - font.Size()) / font.Size();
+                float sizeRatio = 1f - (originalSize - font.Size) / font.Size;
                 text.SetSize(new SizeF(Math.Abs(transform.M11() * totalWidth * sizeRatio), text.Size().Height));
             }
             else
             {
-                SizeF measured = font.MeasureString(text.Text());
+                SizeF measured = font.MeasureText(text.Text());
                 SizeF currentSize = text.Size();
 
                 if (currentSize.Width == 0f || currentSize.Height == 0f)
@@ -415,7 +415,7 @@ internal class PdfPageRenderer
                 }
             }
 
-            TextElement2 element = new TextElement2(font, text.FillColor(), text.StrokeColor(), position, text.Text(), text.Size(), text.Flags());
+            PageTextNode element = new PageTextNode(font, text.FillColor(), text.StrokeColor(), position, text.Text(), text.Size(), text.Flags());
             LayoutElement2 group = elementStack.Peek() as LayoutElement2;
 
             if (group != null)
@@ -549,9 +549,9 @@ internal class PdfPageRenderer
 
                 Matrix imageMatrix = new Matrix(transform.M11(), -transform.M12(), -transform.M21(), transform.M22(), 0f, 0f);
                 imageMatrix.Multiply(new Matrix(flip.M11(), flip.M12(), flip.M21(), flip.M22(), 0f, 0f));
-                imageMatrix.Multiply(new Matrix(1f / image.Size().Width, 0f, 0f, -1f / image.Size().Height, 0f, 0f));
+                imageMatrix.Multiply(new Matrix(1f / image.Size.Width, 0f, 0f, -1f / image.Size.Height, 0f, 0f));
 
-                RectangleF imageRect = new RectangleF(0f, 0f, image.Size().Width, image.Size().Height);
+                RectangleF imageRect = new RectangleF(0f, 0f, image.Size.Width, image.Size.Height);
                 PointF[] corners = new PointF[] { new PointF(imageRect.Left, imageRect.Top), new PointF(imageRect.Right, imageRect.Top), new PointF(imageRect.Left, imageRect.Bottom), new PointF(imageRect.Right, imageRect.Bottom) };
 
                 float minX = 0f, minY = 0f, maxX = 0f, maxY = 0f;
@@ -588,7 +588,7 @@ internal class PdfPageRenderer
 
                 float boundsWidth = Math.Abs(maxX - minX);
                 float boundsHeight = Math.Abs(maxY - minY);
-                float resolution = Math.Max(image.Size().Width, image.Size().Height) / Math.Max(boundsWidth, boundsHeight);
+                float resolution = Math.Max(image.Size.Width, image.Size.Height) / Math.Max(boundsWidth, boundsHeight);
                 float scaledWidth = boundsWidth * resolution;
                 float scaledHeight = boundsHeight * resolution;
                 int pixelWidth = (int)Math.Ceiling((double)scaledWidth);
@@ -597,7 +597,7 @@ internal class PdfPageRenderer
                 float roundingY = pixelHeight / scaledHeight;
 
                 bool rotated = imageMatrix.Elements[1] != 0f && imageMatrix.Elements[2] != 0f;
-                Image source = LoadImage(image.ImageData(), rotated);
+                Image source = LoadImage(image.ImageData, rotated);
                 TransformMatrix bitmapScale = new TransformMatrix(1f, 0f, 0f, 1f, 0f, 0f);
 
                 PixelFormat format = !rotated && source.PixelFormat == PixelFormat.Format24bppRgb ? PixelFormat.Format24bppRgb : PixelFormat.Format32bppArgb;
@@ -636,7 +636,7 @@ internal class PdfPageRenderer
             {
                 if (ex is OutOfMemoryException || ex is ArgumentException)
                 {
-                    image.ImageData(null);
+                    image.ImageData = null;
                 }
 
                 throw;
@@ -653,9 +653,9 @@ internal class PdfPageRenderer
 
                 Matrix imageMatrix = new Matrix(transform.M11(), -transform.M12(), -transform.M21(), transform.M22(), 0f, 0f);
                 imageMatrix.Multiply(new Matrix(flip.M11(), flip.M12(), flip.M21(), flip.M22(), 0f, 0f));
-                imageMatrix.Multiply(new Matrix(1f / image.Size().Width, 0f, 0f, -1f / image.Size().Height, 0f, 0f));
+                imageMatrix.Multiply(new Matrix(1f / image.Size.Width, 0f, 0f, -1f / image.Size.Height, 0f, 0f));
 
-                RectangleF imageRect = new RectangleF(0f, 0f, image.Size().Width, image.Size().Height);
+                RectangleF imageRect = new RectangleF(0f, 0f, image.Size.Width, image.Size.Height);
                 PointF[] corners = new PointF[] { new PointF(imageRect.Left, imageRect.Top), new PointF(imageRect.Right, imageRect.Top), new PointF(imageRect.Left, imageRect.Bottom), new PointF(imageRect.Right, imageRect.Bottom) };
                 imageMatrix.TransformPoints(corners);
 
@@ -671,7 +671,7 @@ internal class PdfPageRenderer
 
                 float width = Math.Abs(maxX - minX);
                 float height = Math.Abs(maxY - minY);
-                float resolution = Math.Max(image.Size().Width, image.Size().Height) / Math.Max(width, height);
+                float resolution = Math.Max(image.Size.Width, image.Size.Height) / Math.Max(width, height);
                 float scaledWidth = width * resolution;
                 float scaledHeight = height * resolution;
                 int pixelWidth = (int)Math.Ceiling((double)scaledWidth);
@@ -680,7 +680,7 @@ internal class PdfPageRenderer
                 float roundingY = pixelHeight / scaledHeight;
 
                 bool rotated = imageMatrix.Elements[1] != 0f && imageMatrix.Elements[2] != 0f;
-                Image source = LoadImage(image.ImageData(), rotated);
+                Image source = LoadImage(image.ImageData, rotated);
                 TransformMatrix bitmapScale = new TransformMatrix(1f, 0f, 0f, 1f, 0f, 0f);
 
                 PixelFormat format = !rotated && source.PixelFormat == PixelFormat.Format24bppRgb ? PixelFormat.Format24bppRgb : PixelFormat.Format32bppArgb;
@@ -725,7 +725,7 @@ internal class PdfPageRenderer
             {
                 if (ex is OutOfMemoryException || ex is ArgumentException)
                 {
-                    image.ImageData(null);
+                    image.ImageData = null;
                 }
 
                 throw;

@@ -185,7 +185,7 @@ internal class PdfToHtmlExporter
 		using (HtmlExporter pages = CreateHtmlExporter(options, fileName, System.IO.Path.GetFileNameWithoutExtension(fileName)))
 		{
 			PdfPageRenderer beton = new PdfPageRenderer();
-			ConversionOptions tfp = new ConversionOptions();
+			ConversionOptionsStore tfp = new ConversionOptionsStore();
 			tfp.qrw((!options.IsEnabled) ? LanvoDex.General.Paper.Word.ToFlowDoucment.RecognitionMode.Connotative : LanvoDex.General.Paper.Word.ToFlowDoucment.RecognitionMode.Apparent);
 			tfp.qsd(true);
 			tfp.qrw(true);

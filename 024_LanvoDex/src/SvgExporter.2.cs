@@ -398,9 +398,9 @@ internal class SvgExporter
             {
                 writer.Write(this.BuildImage((PaperImage)(group.ChildAt(index)), indent + 1));
             }
-            else if (group.ChildAt(index) is TextElement2)
+            else if (group.ChildAt(index) is PageTextNode)
             {
-                writer.Write(this.BuildText(page, (TextElement2)(group.ChildAt(index)), indent + 1));
+                writer.Write(this.BuildText(page, (PageTextNode)(group.ChildAt(index)), indent + 1));
             }
             else if (group.ChildAt(index) is LineShape)
             {
@@ -764,14 +764,14 @@ internal class SvgExporter
         return hex;
     }
 
-    private String BuildText(PageSizeItem page, TextElement2 text, int indent)
+    private String BuildText(PageSizeItem page, PageTextNode text, int indent)
     {
         if (text.IsHidden())
         {
             return (string.Empty);
         }
 
-        if (text.Text.Contains("id"))
+        if (text.Text().Contains("id"))
         {
             return (string.Empty);
         }
@@ -784,31 +784,31 @@ internal class SvgExporter
         style = writer.Style();
         style.AppendElement(text.Color());
 
-        if (text.Font.Definition().IsEmbedded())
+        if (text.Font().Definition().IsEmbedded())
         {
-            if (!fontIds.ContainsKey(text.Font.ResourceKey()))
+            if (!fontIds.ContainsKey(text.Font().ResourceKey()))
             {
-                fontIds.Add(text.Font.ResourceKey(), String.Format("t{0}{1}", fontPrefix, fontCounter++));
-                fonts.Add(fontIds[text.Font.ResourceKey()], text.Font);
+                fontIds.Add(text.Font().ResourceKey(), String.Format("t{0}{1}", fontPrefix, fontCounter++));
+                fonts.Add(fontIds[text.Font().ResourceKey()], text.Font());
             }
-            style.AppendValue(fontIds[text.Font.ResourceKey()]);
+            style.AppendValue(fontIds[text.Font().ResourceKey()]);
         }
         else
         {
-            style.AppendValue(text.Font.ResourceKey());
+            style.AppendValue(text.Font().ResourceKey());
         }
 
-        if (text.Font.Definition().IsMask())
+        if (text.Font().Definition().IsMask())
         {
             style.AppendRaw("userSpaceOnUse");
         }
 
-        if (text.Font.Definition().IsClipPath())
+        if (text.Font().Definition().IsClipPath())
         {
             style.AppendQuoted("userSpaceOnUse");
         }
 
-        style.Finish().WriteAttribute("id", text.Font.Name());
+        style.Finish().WriteAttribute("id", text.Font().Name());
 
         if (TransformMatrix.AreNotEqual(text.Page(), null))
         {
@@ -827,7 +827,7 @@ internal class SvgExporter
             writer.WriteAttribute("height", text.Height());
         }
 
-        writer.CloseStartTag().WriteText(text.Text).WriteEndElement();
+        writer.CloseStartTag().WriteText(text.Text()).WriteEndElement();
 
         return writer.GetResult();
     }
@@ -855,7 +855,7 @@ internal class SvgExporter
         return writer.GetResult();
     }
 
-    private String BuildFontDefinitions(Dictionary<String, FontDescriptor2> fontTable, int indent)
+    private String BuildFontDefinitions(Dictionary<String, ScaledFont> fontTable, int indent)
     {
         if (fontTable == null)
         {
@@ -868,7 +868,7 @@ internal class SvgExporter
         }
 
         StringBuilder builder = new StringBuilder();
-        foreach (KeyValuePair<String, FontDescriptor2> entry in fontTable)
+        foreach (KeyValuePair<String, ScaledFont> entry in fontTable)
         {
             builder.Append("\n" + Tabs(indent) + "<image id=\"");
             builder.Append(entry.Key);
@@ -897,11 +897,11 @@ internal class SvgExporter
         fixedHeight = -1;
         fontPrefix = "1";
         this.fontIds = new Dictionary<String, String>();
-        this.fonts = new Dictionary<String, FontDescriptor2>();
+        this.fonts = new Dictionary<String, ScaledFont>();
         this.definitions = "";
     }
     private Dictionary<String, String> fontIds;
-    private Dictionary<String, FontDescriptor2> fonts;
+    private Dictionary<String, ScaledFont> fonts;
     private static List<String> installedFontNames;
     internal static int fontCounter;
     internal static int clipCounter;
@@ -914,7 +914,7 @@ internal class SvgExporter
             pageHeight = page.Height;
         }
 
-        public override void Visit(TextElement2 text)
+        public override void Visit(PageTextNode text)
         {
             if (TransformMatrix.AreEqual(text.Page(), null))
             {

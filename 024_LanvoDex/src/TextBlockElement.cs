@@ -2,7 +2,7 @@ using System.Collections;
 using System.Drawing;
 using LanvoDex.Actions;
 
-internal partial class TextBlockElement : ElementBase2
+internal partial class TextBlockElement : PositionedNode
 {
     static TextBlockElement()
     {

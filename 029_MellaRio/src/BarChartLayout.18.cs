@@ -290,7 +290,7 @@ internal partial struct BarChartLayout
 				hasPlacement = true;
 				below = (bool)entry[3];
 			}
-			PageRenderer2 renderer = segments.SegmentAt(seriesIndex).Points().GetSample(sampleIndex).GetFooterElement();
+			DataLabelRenderer renderer = segments.SegmentAt(seriesIndex).Points().GetSample(sampleIndex).GetFooterElement();
 			SizeF size = CellTextRenderer.MeasureContent(A_0, A_1.HorizontalBar(), segments, seriesIndex, sampleIndex, (int)A_1.HeaderBandHost().GetWidth());
 			float x = point.X - size.Width / 2f;
 			float y = point.Y - size.Height / 2f;

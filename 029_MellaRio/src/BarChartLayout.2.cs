@@ -252,7 +252,7 @@ internal partial struct BarChartLayout
     private static void DrawLabel(Canvas A_0, LogarithmicAxis A_1, int A_2, int A_3, RectangleF A_4, bool A_5, int A_6)
     {
         SegmentCollection segments = A_1.Owner2().PageListHost();
-        PageRenderer2 label = segments.SegmentAt(A_2).Points().ItemAt(A_3).GetFooterElement();
+        DataLabelRenderer label = segments.SegmentAt(A_2).Points().ItemAt(A_3).GetFooterElement();
         SizeF size = CellTextRenderer.MeasureContent(A_0, A_1, segments, A_2, A_3, A_6);
         // Labels are always centred horizontally on the unclipped bar.
         float x = A_4.X + A_4.Width / 2f - size.Width / 2f;

@@ -266,7 +266,7 @@ internal partial struct BarChartLayout
 		SegmentCollection segments = axis.Owner2().PageListHost();
 		ChartSeries2 series = segments.SegmentAt(seriesIndex);
 		LayoutNode point = series.Points().GetSample(pointIndex);
-		PageRenderer2 label = point.GetFooterElement();
+		DataLabelRenderer label = point.GetFooterElement();
 		SizeF size = CellTextRenderer.MeasureContent(canvas, axis, segments, seriesIndex, pointIndex, scale);
 		float left = 0f;
 		float top = 0f;

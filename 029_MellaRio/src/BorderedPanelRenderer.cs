@@ -39,27 +39,27 @@ internal class BorderedPanelRenderer : ShapeRenderer3
 		values[0] = new NamedValue("", adjust1);
 		values[1] = new NamedValue("", adjust2);
 
-		FormulaToken4[] formulas = new FormulaToken4[4];
-		formulas[0] = new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329602L, 27273042316901L, 100000L, false);
-		formulas[1] = new FormulaToken4("", ShapeKind3.AddDivide, -27273042329612L, -27273042329610L, 2L, false);
-		formulas[2] = new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329603L, 27273042316902L, 100000L, false);
-		formulas[3] = new FormulaToken4("", ShapeKind3.AddDivide, -27273042329609L, -27273042329614L, 2L, false);
+		FormulaToken5[] formulas = new FormulaToken5[4];
+		formulas[0] = new FormulaToken5("", SegmentKind.MultiplyDivide, -27273042329602L, 27273042316901L, 100000L, false);
+		formulas[1] = new FormulaToken5("", SegmentKind.AddDivide, -27273042329612L, -27273042329610L, 2L, false);
+		formulas[2] = new FormulaToken5("", SegmentKind.MultiplyDivide, -27273042329603L, 27273042316902L, 100000L, false);
+		formulas[3] = new FormulaToken5("", SegmentKind.AddDivide, -27273042329609L, -27273042329614L, 2L, false);
 
-		LayoutRecord[] handles = new LayoutRecord[2];
-		handles[0] = new LayoutRecord(false, 27273042316901L, -2147483647L, 2147483647L, long.MaxValue, long.MaxValue, long.MaxValue, -27273042329612L, -27273042329615L);
-		handles[1] = new LayoutRecord(false, long.MaxValue, long.MaxValue, long.MaxValue, 27273042316902L, -2147483647L, 2147483647L, -27273042329613L, -27273042329614L);
+		FontMetricsData[] handles = new FontMetricsData[2];
+		handles[0] = new FontMetricsData(false, 27273042316901L, -2147483647L, 2147483647L, long.MaxValue, long.MaxValue, long.MaxValue, -27273042329612L, -27273042329615L);
+		handles[1] = new FontMetricsData(false, long.MaxValue, long.MaxValue, long.MaxValue, 27273042316902L, -2147483647L, 2147483647L, -27273042329613L, -27273042329614L);
 
-		AxisRecord[] outlines = new AxisRecord[1];
-		PointKind[] kinds = new PointKind[5];
-		kinds[0] = PointKind.MoveTo;
-		kinds[1] = PointKind.LineTo;
-		kinds[2] = PointKind.LineTo;
-		kinds[3] = PointKind.LineTo;
-		kinds[4] = PointKind.LineTo;
-		outlines[0] = new AxisRecord(kinds, new long[] { -27273042329608L, -27273042329609L, -27273042329612L, -27273042329609L, -27273042329612L, -27273042329614L, -27273042329610L, -27273042329614L, -27273042329610L, -27273042329611L }, 0L, 0L, FillMode2.Normal, true, true);
+		PathGeometry[] outlines = new PathGeometry[1];
+		PathPointType[] kinds = new PathPointType[5];
+		kinds[0] = PathPointType.MoveTo;
+		kinds[1] = PathPointType.LineTo;
+		kinds[2] = PathPointType.LineTo;
+		kinds[3] = PathPointType.LineTo;
+		kinds[4] = PathPointType.LineTo;
+		outlines[0] = new PathGeometry(kinds, new long[] { -27273042329608L, -27273042329609L, -27273042329612L, -27273042329609L, -27273042329612L, -27273042329614L, -27273042329610L, -27273042329614L, -27273042329610L, -27273042329611L }, 0L, 0L, FillMode2.Normal, true, true);
 
-		ChartModel shape = new ChartModel(values, formulas, null, handles, outlines, new Span(-27273042329608L, -27273042329609L), new Span(-27273042329610L, -27273042329611L));
-		shape.Layout(ChartLayoutMode.Normal);
+		PresetGeometry shape = new PresetGeometry(values, formulas, null, handles, outlines, new SegmentBounds(-27273042329608L, -27273042329609L), new SegmentBounds(-27273042329610L, -27273042329611L));
+		shape.Kind = RenderFlags.None;
 
 		if (Shape.isAnchored || Shape.isEdited)
 		{
@@ -81,7 +81,7 @@ internal class BorderedPanelRenderer : ShapeRenderer3
 		GeometryHelper3.FillPath(Shape.LayoutHandler(), shapeSpace);
 		Pen pen = GeometryHelper3.CreatePen(Shape.PaddingCalc());
 
-		GraphicsPath[] paths = shape.CreatePaths(rect.X, rect.Y, rect.Width, rect.Height);
+		GraphicsPath[] paths = shape.BuildPaths(rect.X, rect.Y, rect.Width, rect.Height);
 		int length = paths.Length;
 		if (length == 0)
 		{

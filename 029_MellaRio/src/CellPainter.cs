@@ -29,8 +29,8 @@ internal partial struct CellPainter {
 
       System.Drawing.Pen pen = GraphicsHelper.CreatePen(shape.arxi());
       double lineWidth = shape.arxi().avij();
-      double startInset = shape.arxi().avik() == (PaperSize2)5 ? lineWidth * 0.6000000238418579 : 0d;
-      double endInset = shape.arxi().avin() == (PaperSize2)5 ? lineWidth * 0.6000000238418579 : 0d;
+      double startInset = shape.arxi().avik() == (ArrowHead)5 ? lineWidth * 0.6000000238418579 : 0d;
+      double endInset = shape.arxi().avin() == (ArrowHead)5 ? lineWidth * 0.6000000238418579 : 0d;
 
       if (shape.getWidth() == 0f) {
          System.Drawing.PointF top = new System.Drawing.PointF(shape.GetBounds().X, shape.GetBounds().Y);
@@ -144,8 +144,8 @@ internal partial struct CellPainter {
       }
 
       if (!shape.arxi().avic()) {
-         shape.arxi().avid((PaperSize2)0);
-         shape.arxi().avig((PaperSize2)0);
+         shape.arxi().avid((ArrowHead)0);
+         shape.arxi().avig((ArrowHead)0);
          System.Drawing.Pen pen = GraphicsHelper.CreatePen(shape.arxi());
          canvas.__n5feceb66ffc86f38d952786c(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
       }
@@ -427,10 +427,10 @@ internal partial struct CellPainter {
 
       image.Dispose();
       if (!shape.arxi().avic()) {
-         PaperSize2 startArrow = shape.arxi().avik();
-         PaperSize2 endArrow = shape.arxi().avin();
-         shape.arxi().avid((PaperSize2)0);
-         shape.arxi().avig((PaperSize2)0);
+         ArrowHead startArrow = shape.arxi().avik();
+         ArrowHead endArrow = shape.arxi().avin();
+         shape.arxi().avid((ArrowHead)0);
+         shape.arxi().avig((ArrowHead)0);
          System.Drawing.Pen pen = GraphicsHelper.CreatePen(shape.arxi());
          bounds.Inflate(shape.arxi().avij() / 2f, shape.arxi().avij() / 2f);
          canvas.__nd4735e3a265e16eee03f5971(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
@@ -479,10 +479,10 @@ internal partial struct CellPainter {
       }
 
       if (!shape.arxi().avic()) {
-         PaperSize2 startArrow = shape.arxi().avik();
-         PaperSize2 endArrow = shape.arxi().avin();
-         shape.arxi().avid((PaperSize2)0);
-         shape.arxi().avig((PaperSize2)0);
+         ArrowHead startArrow = shape.arxi().avik();
+         ArrowHead endArrow = shape.arxi().avin();
+         shape.arxi().avid((ArrowHead)0);
+         shape.arxi().avig((ArrowHead)0);
          System.Drawing.Pen pen = GraphicsHelper.CreatePen(shape.arxi());
          bounds.Inflate(shape.arxi().avij() / 2f, shape.arxi().avij() / 2f);
          canvas.__nd4735e3a265e16eee03f5971(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
@@ -571,10 +571,10 @@ internal partial struct CellPainter {
       }
 
       if (!shape.arxi().avic()) {
-         PaperSize2 startArrow = shape.arxi().avik();
-         PaperSize2 endArrow = shape.arxi().avin();
-         shape.arxi().avid((PaperSize2)0);
-         shape.arxi().avig((PaperSize2)0);
+         ArrowHead startArrow = shape.arxi().avik();
+         ArrowHead endArrow = shape.arxi().avin();
+         shape.arxi().avid((ArrowHead)0);
+         shape.arxi().avig((ArrowHead)0);
          System.Drawing.Pen pen = GraphicsHelper.CreatePen(shape.arxi());
          canvas.__nd4735e3a265e16eee03f5971(pen, shape.arxk(), shape.getY(), shape.getWidth(), shape.getHeight());
          shape.arxi().avid(startArrow);

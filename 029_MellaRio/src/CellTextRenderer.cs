@@ -17,7 +17,7 @@ internal struct CellTextRenderer
 		ChartSeries2 series = segments.SegmentAt(seriesIndex);
 		PagePreview chart = series.Workbook();
 		LayoutNode point = series.Points().ItemAt(pointIndex);
-		PageRenderer2 label = point.GetFooterElement();
+		DataLabelRenderer label = point.GetFooterElement();
 		if (!label.CanRender())
 		{
 			return new SizeF(0f, 0f);
@@ -201,7 +201,7 @@ internal struct CellTextRenderer
 		ChartSeries2 series = segments.SegmentAt(seriesIndex);
 		PagePreview chart = series.Workbook();
 		LayoutNode point = series.Points().ItemAt(pointIndex);
-		PageRenderer2 label = point.GetFooterElement();
+		DataLabelRenderer label = point.GetFooterElement();
 		if (!label.CanRender() && series.Categories() == null)
 		{
 			return;

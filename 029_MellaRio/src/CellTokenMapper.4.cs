@@ -1,42 +1,42 @@
 internal partial class CellTokenMapper
 {
-	internal static string KindToString(BitField A_0)
+	internal static string KindToString(ImageLayer A_0)
 	{
 		switch (A_0)
 		{
-		case BitField.a:
+		case ImageLayer.Layer0:
 			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15);
-		case BitField.b:
+		case ImageLayer.Layer1:
 			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15);
-		case BitField.c:
+		case ImageLayer.Layer2:
 			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15);
-		case BitField.d:
+		case ImageLayer.Layer3:
 			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15);
-		case BitField.e:
+		case ImageLayer.Layer4:
 			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15);
-		case BitField.f:
+		case ImageLayer.Layer5:
 			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15);
-		case BitField.g:
+		case ImageLayer.Layer6:
 			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15);
-		case BitField.h:
+		case ImageLayer.Layer7:
 			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15);
-		case BitField.i:
+		case ImageLayer.Layer8:
 			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15);
-		case BitField.j:
+		case ImageLayer.Layer9:
 			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15);
-		case BitField.k:
+		case ImageLayer.Layer10:
 			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15);
-		case BitField.l:
+		case ImageLayer.Layer11:
 			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15);
-		case BitField.m:
+		case ImageLayer.Layer12:
 			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15);
-		case BitField.n:
+		case ImageLayer.Layer13:
 			return global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15);
 		}
 		throw new RecordException(ErrorCode.g, global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15));
 	}
 
-	internal static BitField ParseKind(string A_0)
+	internal static ImageLayer ParseKind(string A_0)
 	{
 		if (A_0 != null)
 		{
@@ -65,33 +65,33 @@ internal partial class CellTokenMapper
 				switch (num)
 				{
 				case 0:
-					return BitField.e;
+					return ImageLayer.Layer4;
 				case 1:
-					return BitField.d;
+					return ImageLayer.Layer3;
 				case 2:
-					return BitField.f;
+					return ImageLayer.Layer5;
 				case 3:
-					return BitField.c;
+					return ImageLayer.Layer2;
 				case 4:
-					return BitField.n;
+					return ImageLayer.Layer13;
 				case 5:
-					return BitField.b;
+					return ImageLayer.Layer1;
 				case 6:
-					return BitField.l;
+					return ImageLayer.Layer11;
 				case 7:
-					return BitField.j;
+					return ImageLayer.Layer9;
 				case 8:
-					return BitField.h;
+					return ImageLayer.Layer7;
 				case 9:
-					return BitField.k;
+					return ImageLayer.Layer10;
 				case 10:
-					return BitField.a;
+					return ImageLayer.Layer0;
 				case 11:
-					return BitField.i;
+					return ImageLayer.Layer8;
 				case 12:
-					return BitField.m;
+					return ImageLayer.Layer12;
 				case 13:
-					return BitField.g;
+					return ImageLayer.Layer6;
 				}
 			}
 		}

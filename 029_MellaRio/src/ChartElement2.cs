@@ -46,57 +46,57 @@ internal class ChartElement2 : ShapeRenderer3
 		{
 			new NamedValue(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), cornerCurvature)
 		};
-		FormulaToken4[] formulas = new FormulaToken4[]
+		FormulaToken5[] formulas = new FormulaToken5[]
 		{
-			new FormulaToken4(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), ShapeKind3.Pin, 0L, 27273042316901L, 200000L, false),
-			new FormulaToken4(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), ShapeKind3.SquareRoot, 2L, 0L, 0L, false),
-			new FormulaToken4(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), ShapeKind3.MultiplyDivide, -27273042329630L, -27273042329613L, 1L, false),
-			new FormulaToken4(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), ShapeKind3.MultiplyDivide, -27273042329631L, -27273042329613L, 1L, false),
-			new FormulaToken4(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), ShapeKind3.MultiplyDivide, -27273042329614L, -27273042329612L, 100000L, false),
-			new FormulaToken4(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), ShapeKind3.MultiplyDivide, -27273042329615L, -27273042329612L, 100000L, false),
-			new FormulaToken4(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), ShapeKind3.Cosine, -27273042329616L, 2700000L, 0L, false),
-			new FormulaToken4(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), ShapeKind3.Sine, -27273042329617L, 2700000L, 0L, false),
-			new FormulaToken4(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), ShapeKind3.AddSubtract, -27273042329606L, -27273042329618L, 0L, false),
-			new FormulaToken4(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), ShapeKind3.AddSubtract, -27273042329607L, 0L, -27273042329619L, false),
-			new FormulaToken4(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), ShapeKind3.AddDivide, -27273042329606L, -27273042329620L, 2L, false),
-			new FormulaToken4(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), ShapeKind3.AddDivide, -27273042329607L, -27273042329621L, 2L, false),
-			new FormulaToken4(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), ShapeKind3.Cosine, -27273042329630L, 2700000L, 0L, false),
-			new FormulaToken4(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), ShapeKind3.Sine, -27273042329631L, 2700000L, 0L, false),
-			new FormulaToken4(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), ShapeKind3.AddSubtract, -27273042329606L, 0L, -27273042329624L, false),
-			new FormulaToken4(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), ShapeKind3.AddSubtract, -27273042329606L, -27273042329624L, 0L, false),
-			new FormulaToken4(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), ShapeKind3.AddSubtract, -27273042329607L, 0L, -27273042329625L, false),
-			new FormulaToken4(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), ShapeKind3.AddSubtract, -27273042329607L, -27273042329625L, 0L, false),
-			new FormulaToken4(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), ShapeKind3.MultiplyDivide, -27273042329602L, 1L, 2L, true),
-			new FormulaToken4(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), ShapeKind3.MultiplyDivide, -27273042329603L, 1L, 2L, true),
-			new FormulaToken4(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), ShapeKind3.MultiplyDivide, -27273042329601L, 1L, 4L, true),
-			new FormulaToken4(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), ShapeKind3.MultiplyDivide, -27273042329601L, 1L, 2L, true),
-			new FormulaToken4(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), ShapeKind3.MultiplyDivide, -27273042329601L, 3L, 4L, true)
+			new FormulaToken5(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), SegmentKind.Pin, 0L, 27273042316901L, 200000L, false),
+			new FormulaToken5(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), SegmentKind.SquareRoot, 2L, 0L, 0L, false),
+			new FormulaToken5(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), SegmentKind.MultiplyDivide, -27273042329630L, -27273042329613L, 1L, false),
+			new FormulaToken5(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), SegmentKind.MultiplyDivide, -27273042329631L, -27273042329613L, 1L, false),
+			new FormulaToken5(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), SegmentKind.MultiplyDivide, -27273042329614L, -27273042329612L, 100000L, false),
+			new FormulaToken5(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), SegmentKind.MultiplyDivide, -27273042329615L, -27273042329612L, 100000L, false),
+			new FormulaToken5(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), SegmentKind.Cosine, -27273042329616L, 2700000L, 0L, false),
+			new FormulaToken5(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), SegmentKind.Sine, -27273042329617L, 2700000L, 0L, false),
+			new FormulaToken5(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), SegmentKind.AddSubtract, -27273042329606L, -27273042329618L, 0L, false),
+			new FormulaToken5(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), SegmentKind.AddSubtract, -27273042329607L, 0L, -27273042329619L, false),
+			new FormulaToken5(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), SegmentKind.AddDivide, -27273042329606L, -27273042329620L, 2L, false),
+			new FormulaToken5(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), SegmentKind.AddDivide, -27273042329607L, -27273042329621L, 2L, false),
+			new FormulaToken5(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), SegmentKind.Cosine, -27273042329630L, 2700000L, 0L, false),
+			new FormulaToken5(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), SegmentKind.Sine, -27273042329631L, 2700000L, 0L, false),
+			new FormulaToken5(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), SegmentKind.AddSubtract, -27273042329606L, 0L, -27273042329624L, false),
+			new FormulaToken5(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), SegmentKind.AddSubtract, -27273042329606L, -27273042329624L, 0L, false),
+			new FormulaToken5(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), SegmentKind.AddSubtract, -27273042329607L, 0L, -27273042329625L, false),
+			new FormulaToken5(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), SegmentKind.AddSubtract, -27273042329607L, -27273042329625L, 0L, false),
+			new FormulaToken5(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), SegmentKind.MultiplyDivide, -27273042329602L, 1L, 2L, true),
+			new FormulaToken5(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), SegmentKind.MultiplyDivide, -27273042329603L, 1L, 2L, true),
+			new FormulaToken5(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), SegmentKind.MultiplyDivide, -27273042329601L, 1L, 4L, true),
+			new FormulaToken5(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), SegmentKind.MultiplyDivide, -27273042329601L, 1L, 2L, true),
+			new FormulaToken5(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 17), SegmentKind.MultiplyDivide, -27273042329601L, 3L, 4L, true)
 		};
-		ShapeEntry[] entries = new ShapeEntry[]
+		ArchiveEntry2[] entries = new ArchiveEntry2[]
 		{
-			new ShapeEntry(-27273042329610L, -27273042329607L, 0L),
-			new ShapeEntry(-27273042329627L, -27273042329629L, -27273042329632L),
-			new ShapeEntry(-27273042329606L, -27273042329611L, -27273042329632L),
-			new ShapeEntry(-27273042329626L, -27273042329629L, -27273042329632L),
-			new ShapeEntry(-27273042329608L, -27273042329607L, -27273042329633L),
-			new ShapeEntry(-27273042329626L, -27273042329628L, -27273042329634L),
-			new ShapeEntry(-27273042329606L, -27273042329609L, -27273042329634L),
-			new ShapeEntry(-27273042329620L, -27273042329621L, -27273042329634L)
+			new ArchiveEntry2(-27273042329610L, -27273042329607L, 0L),
+			new ArchiveEntry2(-27273042329627L, -27273042329629L, -27273042329632L),
+			new ArchiveEntry2(-27273042329606L, -27273042329611L, -27273042329632L),
+			new ArchiveEntry2(-27273042329626L, -27273042329629L, -27273042329632L),
+			new ArchiveEntry2(-27273042329608L, -27273042329607L, -27273042329633L),
+			new ArchiveEntry2(-27273042329626L, -27273042329628L, -27273042329634L),
+			new ArchiveEntry2(-27273042329606L, -27273042329609L, -27273042329634L),
+			new ArchiveEntry2(-27273042329620L, -27273042329621L, -27273042329634L)
 		};
-		LayoutRecord[] records = new LayoutRecord[]
+		FontMetricsData[] records = new FontMetricsData[]
 		{
-			new LayoutRecord(false, 27273042316901L, 0L, 200000L, long.MaxValue, long.MaxValue, long.MaxValue, -27273042329620L, -27273042329609L)
+			new FontMetricsData(false, 27273042316901L, 0L, 200000L, long.MaxValue, long.MaxValue, long.MaxValue, -27273042329620L, -27273042329609L)
 		};
-		PointKind[] pointKinds = new PointKind[7];
-		pointKinds[0] = PointKind.MoveTo;
-		pointKinds[1] = PointKind.ArcTo;
-		pointKinds[2] = PointKind.QuadBezierTo;
-		pointKinds[3] = PointKind.QuadBezierTo;
-		pointKinds[4] = PointKind.ArcTo;
-		pointKinds[5] = PointKind.ArcTo;
-		AxisRecord[] pathRecords = new AxisRecord[]
+		PathPointType[] pointKinds = new PathPointType[7];
+		pointKinds[0] = PathPointType.MoveTo;
+		pointKinds[1] = PathPointType.ArcTo;
+		pointKinds[2] = PathPointType.QuadBezierTo;
+		pointKinds[3] = PathPointType.QuadBezierTo;
+		pointKinds[4] = PathPointType.ArcTo;
+		pointKinds[5] = PathPointType.ArcTo;
+		PathGeometry[] pathRecords = new PathGeometry[]
 		{
-			new AxisRecord(pointKinds, new long[]
+			new PathGeometry(pointKinds, new long[]
 			{
 				-27273042329608L,
 				-27273042329607L,
@@ -122,8 +122,8 @@ internal class ChartElement2 : ShapeRenderer3
 				-27273042329632L
 			}, 0L, 0L, FillMode2.Normal, true, true)
 		};
-		ChartModel model = new ChartModel(adjustValues, formulas, entries, records, pathRecords, new Span(-27273042329626L, -27273042329628L), new Span(-27273042329627L, -27273042329629L));
-		model.Prepare(ChartLayoutMode.Default);
+		PresetGeometry model = new PresetGeometry(adjustValues, formulas, entries, records, pathRecords, new SegmentBounds(-27273042329626L, -27273042329628L), new SegmentBounds(-27273042329627L, -27273042329629L));
+		model.Kind = RenderFlags.None;
 		float x = StartX;
 		float y = StartY;
 		float width = Shape.OffsetBounds().Width;
@@ -132,7 +132,7 @@ internal class ChartElement2 : ShapeRenderer3
 		SmoothingMode smoothingMode = Target.SmoothingMode();
 		Target.SetSmoothingMode(SmoothingMode.AntiAlias);
 		Pen pen = GeometryHelper3.CreatePen(Shape.PaddingCalc());
-		GraphicsPath[] paths = model.CreatePaths(rectangleF.X, rectangleF.Y, rectangleF.Width, rectangleF.Height);
+		GraphicsPath[] paths = model.BuildPaths(rectangleF.X, rectangleF.Y, rectangleF.Width, rectangleF.Height);
 		int count = paths.Length;
 		if (count == 0)
 		{

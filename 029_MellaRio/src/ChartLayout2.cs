@@ -133,7 +133,7 @@ internal partial struct ChartLayout2
         LayoutNode point = shapeFormat.Points().GetSample(index);
         ArrayList objectList = style.PageListHost().GetCategoryList();
         LogarithmicAxis dataTable = style.HorizontalBar();
-        PageRenderer2 dataLabel = point.GetFooterElement();
+        DataLabelRenderer dataLabel = point.GetFooterElement();
         bool isLinked = dataLabel.GetIsLinked();
         bool useCategoryFormat = dataLabel.GetIsActive();
         string valueFormat = dataLabel.ShowPercentage() ? "" : dataLabel.NumberFormat();
@@ -278,7 +278,7 @@ internal partial struct ChartLayout2
 
             LayoutNode dataPointFormat = part.GetDataPoint();
             ChartSeries2 series = dataPointFormat.GetParentHost().GetSeries();
-            PageRenderer2 dataLabel = dataPointFormat.GetFooterElement();
+            DataLabelRenderer dataLabel = dataPointFormat.GetFooterElement();
             double fraction;
             if (total != 0d)
             {
@@ -377,7 +377,7 @@ internal partial struct ChartLayout2
         for (int a = 0; a < shapeFormat.Points().Count; a++)
         {
             LayoutNode dataPoint = shapeFormat.Points().GetSample(a);
-            PageRenderer2 datalabel = dataPoint.GetFooterElement();
+            DataLabelRenderer datalabel = dataPoint.GetFooterElement();
             LabelPosition position = datalabel.GetAnchor();
             if (position != LabelPosition.Automatic && position != LabelPosition.OutsideEnd && position != LabelPosition.BestFit)
             {

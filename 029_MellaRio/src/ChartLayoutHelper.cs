@@ -257,7 +257,7 @@ internal partial struct ChartLayoutHelper {
 
     private static void PlaceLabel(Canvas canvas, LogarithmicAxis axis, SegmentCollection segments, int seriesIndex, int pointIndex, RectangleF cellRect, bool extendsRight, int width) {
         segments.SegmentAt(seriesIndex);
-        PageRenderer2 curDataTable = segments.SegmentAt(seriesIndex).Points().GetSample(pointIndex).GetFooterElement();
+        DataLabelRenderer curDataTable = segments.SegmentAt(seriesIndex).Points().GetSample(pointIndex).GetFooterElement();
         SizeF curCellSize = CellTextRenderer.MeasureContent(canvas, axis, segments, seriesIndex, pointIndex, width);
         float curCellLeft = 0f;
         // The label is centred vertically on the bar, whatever the anchor.

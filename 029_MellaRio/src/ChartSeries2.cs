@@ -6,7 +6,7 @@ internal class ChartSeries2 : CellItem
 {
     private PagePreview workbook;
 
-    private PageRenderer2 dataLabels;
+    private DataLabelRenderer dataLabels;
 
     private ChartSeries4 fillFormat;
 
@@ -111,7 +111,7 @@ internal class ChartSeries2 : CellItem
         this.workbook = A_0;
         this.chart = A_1;
         this.NextToken(A_2);
-        this.dataLabels = new PageRenderer2(A_0, this, AreaKind.Value12);
+        this.dataLabels = new DataLabelRenderer(A_0, this, AreaKind.Value12);
         this.markerFormat = new LineFormat(A_0, BrushStyle.Value8);
         this.errorBars = new BrushFactory(A_0, this, AreaKind.Value6);
         this.shapeProperties = new SymbolPainter(A_0, this);
@@ -223,7 +223,7 @@ internal class ChartSeries2 : CellItem
         this.workbook = A_0;
     }
 
-    internal PageRenderer2 DataLabels() => this.dataLabels;
+    internal DataLabelRenderer DataLabels() => this.dataLabels;
 
     public IWorkbookStream DataLabelsRef() => this.dataLabels;
 

@@ -16,6 +16,10 @@ internal class ColorHelper
 	{
 		return c.IsEmpty;
 	}
+	internal static bool IsEmpty(Color c)
+	{
+		return IsEmptyColor(c);
+	}
 	internal static bool IsNamedColor(Color c)
 	{
 		return c.IsKnownColor;

@@ -15,7 +15,7 @@ internal class DrawingItem : ItemBase
     private int row;
     private int column;
     private TrendType kind;
-    private PageRenderer2 content;
+    private DataLabelRenderer content;
     private double[] values;
     private double scale;
     private bool sizeChanged;
@@ -38,7 +38,7 @@ internal class DrawingItem : ItemBase
         row = 2;
         column = 2;
         kind = TrendType.Exponential;
-        content = new PageRenderer2(preview, this, AreaKind.TrendLineLabel);
+        content = new DataLabelRenderer(preview, this, AreaKind.TrendLineLabel);
     }
 
     internal DrawingItemCollection Owner
@@ -164,7 +164,7 @@ internal class DrawingItem : ItemBase
         set { kind = value; }
     }
 
-    internal PageRenderer2 Content
+    internal DataLabelRenderer Content
     {
         get { return content; }
     }

@@ -11,17 +11,17 @@ internal class FrameRenderer : ShapeRenderer3
     internal override void Render()
     {
         NamedValue[] E_0 = new NamedValue[0];
-        FormulaToken4[] E_1 = new FormulaToken4[]
+        FormulaToken5[] E_1 = new FormulaToken5[]
         {
-            new FormulaToken4("", default(ShapeKind3), -27273042329601L, 1L, 4L, true),
-            new FormulaToken4("", default(ShapeKind3), -27273042329601L, 3L, 4L, true)
+            new FormulaToken5("", default(SegmentKind), -27273042329601L, 1L, 4L, true),
+            new FormulaToken5("", default(SegmentKind), -27273042329601L, 3L, 4L, true)
         };
-        ShapeEntry[] E_2 = new ShapeEntry[] { new ShapeEntry(-27273042329608L, -27273042329609L, -27273042329612L), new ShapeEntry(-27273042329610L, -27273042329611L, -27273042329613L) };
-        AxisRecord[] E_3 = new AxisRecord[1];
-        PointKind[] E_4 = new PointKind[] { PointKind.MoveTo, PointKind.LineTo };
-        E_3[0] = new AxisRecord(E_4, new long[] { -27273042329608L, -27273042329609L, -27273042329610L, -27273042329611L }, 0L, 0L, FillMode2.Normal, true, true);
-        ChartModel interface1 = new ChartModel(E_0, E_1, E_2, null, E_3, null, null);
-        interface1.SetLayoutMode(default(ChartLayoutMode));
+        ArchiveEntry2[] E_2 = new ArchiveEntry2[] { new ArchiveEntry2(-27273042329608L, -27273042329609L, -27273042329612L), new ArchiveEntry2(-27273042329610L, -27273042329611L, -27273042329613L) };
+        PathGeometry[] E_3 = new PathGeometry[1];
+        PathPointType[] E_4 = new PathPointType[] { PathPointType.MoveTo, PathPointType.LineTo };
+        E_3[0] = new PathGeometry(E_4, new long[] { -27273042329608L, -27273042329609L, -27273042329610L, -27273042329611L }, 0L, 0L, FillMode2.Normal, true, true);
+        PresetGeometry interface1 = new PresetGeometry(E_0, E_1, E_2, null, E_3, null, null);
+        interface1.Kind = RenderFlags.None;
         float single1;
         float single2;
         if (this.Shape.HasStartPoint)
@@ -43,7 +43,7 @@ internal class FrameRenderer : ShapeRenderer3
         path1.AddRectangle(ef1);
         GeometryHelper3.CreateBrush(this.Shape.LayoutHandler, path1);
         Pen pen1 = GeometryHelper3.CreatePen(this.Shape.PaddingCalc);
-        GraphicsPath[] pathArray1 = interface1.CreatePaths(ef1.X, ef1.Y, ef1.Width, ef1.Height);
+        GraphicsPath[] pathArray1 = interface1.BuildPaths(ef1.X, ef1.Y, ef1.Width, ef1.Height);
         int num1 = pathArray1.Length;
         if (num1 == 0)
         {

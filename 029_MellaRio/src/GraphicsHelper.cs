@@ -117,13 +117,13 @@ internal struct GraphicsHelper
 
     private static void ApplyArrowCaps(Pen pen, ShapeStyle3 style)
     {
-        if (style.Offset() != PaperSize2.None)
+        if (style.Offset() != ArrowHead.None)
             SetArrowCap(pen, style.Offset(), style.Target(), style.Effect(), true, style);
-        if (style.Origin() != PaperSize2.None)
+        if (style.Origin() != ArrowHead.None)
             SetArrowCap(pen, style.Origin(), style.Source(), style.Mask(), false, style);
     }
 
-    private static void SetArrowCap(Pen pen, PaperSize2 kind, Anchor width, ArrowShapeKind length, bool isStart, ShapeStyle3 style)
+    private static void SetArrowCap(Pen pen, ArrowHead kind, Anchor width, ArrowShapeKind length, bool isStart, ShapeStyle3 style)
     {
         float capWidth = 0f;
         float capHeight = 0f;
@@ -131,13 +131,13 @@ internal struct GraphicsHelper
         {
             switch (kind)
             {
-                case PaperSize2.Triangle:
-                case PaperSize2.Stealth:
-                case PaperSize2.Diamond:
-                case PaperSize2.Oval:
+                case ArrowHead.Triangle:
+                case ArrowHead.Stealth:
+                case ArrowHead.Diamond:
+                case ArrowHead.Oval:
                     capWidth = 4f;
                     break;
-                case PaperSize2.Open:
+                case ArrowHead.Open:
                     capWidth = 8f;
                     break;
             }
@@ -145,13 +145,13 @@ internal struct GraphicsHelper
             {
                 switch (kind)
                 {
-                    case PaperSize2.Triangle:
-                    case PaperSize2.Stealth:
-                    case PaperSize2.Diamond:
-                    case PaperSize2.Oval:
+                    case ArrowHead.Triangle:
+                    case ArrowHead.Stealth:
+                    case ArrowHead.Diamond:
+                    case ArrowHead.Oval:
                         capHeight = 4f;
                         break;
-                    case PaperSize2.Open:
+                    case ArrowHead.Open:
                         capHeight = 8f;
                         break;
                 }
@@ -160,15 +160,15 @@ internal struct GraphicsHelper
             {
                 switch (kind)
                 {
-                    case PaperSize2.Triangle:
+                    case ArrowHead.Triangle:
                         capHeight = 6f;
                         break;
-                    case PaperSize2.Stealth:
-                    case PaperSize2.Diamond:
-                    case PaperSize2.Oval:
+                    case ArrowHead.Stealth:
+                    case ArrowHead.Diamond:
+                    case ArrowHead.Oval:
                         capHeight = 4f;
                         break;
-                    case PaperSize2.Open:
+                    case ArrowHead.Open:
                         capHeight = 10f;
                         break;
                 }
@@ -177,13 +177,13 @@ internal struct GraphicsHelper
             {
                 switch (kind)
                 {
-                    case PaperSize2.Triangle:
-                    case PaperSize2.Stealth:
-                    case PaperSize2.Diamond:
-                    case PaperSize2.Oval:
+                    case ArrowHead.Triangle:
+                    case ArrowHead.Stealth:
+                    case ArrowHead.Diamond:
+                    case ArrowHead.Oval:
                         capHeight = 6f;
                         break;
-                    case PaperSize2.Open:
+                    case ArrowHead.Open:
                         capHeight = 10f;
                         break;
                 }
@@ -207,7 +207,7 @@ internal struct GraphicsHelper
 
         switch (kind)
         {
-            case PaperSize2.Triangle:
+            case ArrowHead.Triangle:
                 {
                     AdjustableArrowCap cap = new AdjustableArrowCap(capWidth, capHeight);
                     if (isStart)
@@ -216,7 +216,7 @@ internal struct GraphicsHelper
                         pen.CustomEndCap = cap;
                     return;
                 }
-            case PaperSize2.Stealth:
+            case ArrowHead.Stealth:
                 {
                     AdjustableArrowCap cap = new AdjustableArrowCap(capWidth, capHeight);
                     cap.MiddleInset = 0.9f;
@@ -226,7 +226,7 @@ internal struct GraphicsHelper
                         pen.CustomEndCap = cap;
                     return;
                 }
-            case PaperSize2.Diamond:
+            case ArrowHead.Diamond:
                 {
                     GraphicsPath path = new GraphicsPath();
                     PointF[] ap = new PointF[4] {
@@ -241,7 +241,7 @@ internal struct GraphicsHelper
                         pen.CustomEndCap = cap;
                     return;
                 }
-            case PaperSize2.Oval:
+            case ArrowHead.Oval:
                 {
                     GraphicsPath path = new GraphicsPath();
                     RectangleF rect = new RectangleF(-capWidth / 2f, -capHeight / 2f, capWidth, capHeight);
@@ -253,7 +253,7 @@ internal struct GraphicsHelper
                         pen.CustomEndCap = cap;
                     return;
                 }
-            case PaperSize2.Open:
+            case ArrowHead.Open:
                 {
                     capWidth += 0.5f;
                     capHeight += 0.5f;
@@ -666,7 +666,7 @@ internal struct GraphicsHelper
                 startWidth = 5f * lineWidth;
                 break;
         }
-        if (style.Offset() == PaperSize2.Open)
+        if (style.Offset() == ArrowHead.Open)
         {
             startWidth += 2f * lineWidth;
             startLength += 2f * lineWidth;
@@ -676,9 +676,9 @@ internal struct GraphicsHelper
         double offsetY = 0d;
         switch (style.Offset())
         {
-            case PaperSize2.Triangle:
-            case PaperSize2.Stealth:
-            case PaperSize2.Open:
+            case ArrowHead.Triangle:
+            case ArrowHead.Stealth:
+            case ArrowHead.Open:
                 offsetX = shape.getWidth() * startLength / diagonal;
                 offsetY = shape.getHeight() * startLength / diagonal;
                 break;
@@ -728,12 +728,12 @@ internal struct GraphicsHelper
                 break;
         }
         PointF[] startPoints;
-        if (style.Offset() == PaperSize2.None)
+        if (style.Offset() == ArrowHead.None)
             startPoints = GetPerpendicularPoints(startX, startY, startX, startY, lineWidth, endX, endY);
         else
             startPoints = GetPerpendicularPoints(startX, startY, tipX, tipY, startWidth, endX, endY);
         points.AddRange(startPoints);
-        if (style.Offset() == PaperSize2.Diamond || style.Offset() == PaperSize2.Oval)
+        if (style.Offset() == ArrowHead.Diamond || style.Offset() == ArrowHead.Oval)
         {
             double half = startLength / 2f;
             offsetX = shape.getWidth() * half / diagonal;
@@ -777,7 +777,7 @@ internal struct GraphicsHelper
                 endWidth = 5f * lineWidth;
                 break;
         }
-        if (style.Origin() == PaperSize2.Open)
+        if (style.Origin() == ArrowHead.Open)
         {
             endWidth += 2f * lineWidth;
             endLength += 2f * lineWidth;
@@ -787,9 +787,9 @@ internal struct GraphicsHelper
         double endOffsetY = 0d;
         switch (style.Origin())
         {
-            case PaperSize2.Triangle:
-            case PaperSize2.Stealth:
-            case PaperSize2.Open:
+            case ArrowHead.Triangle:
+            case ArrowHead.Stealth:
+            case ArrowHead.Open:
                 endOffsetX = shape.getWidth() * endLength / endDiagonal;
                 endOffsetY = shape.getHeight() * endLength / endDiagonal;
                 break;
@@ -839,12 +839,12 @@ internal struct GraphicsHelper
                 break;
         }
         PointF[] endPoints;
-        if (style.Origin() == PaperSize2.None)
+        if (style.Origin() == ArrowHead.None)
             endPoints = GetPerpendicularPoints(lineEndX, lineEndY, lineEndX, lineEndY, lineWidth, lineStartX, lineStartY);
         else
             endPoints = GetPerpendicularPoints(lineEndX, lineEndY, endTipX, endTipY, endWidth, lineStartX, lineStartY);
         points.AddRange(endPoints);
-        if (style.Origin() == PaperSize2.Diamond || style.Origin() == PaperSize2.Oval)
+        if (style.Origin() == ArrowHead.Diamond || style.Origin() == ArrowHead.Oval)
         {
             double half = endLength / 2f;
             endOffsetX = shape.getWidth() * half / endDiagonal;
@@ -860,7 +860,7 @@ internal struct GraphicsHelper
             else
                 cornerY = bounds.Bottom + endOffsetY;
             points.Add(new PointF((float)cornerX, (float)cornerY));
-            if (style.Origin() == PaperSize2.Oval)
+            if (style.Origin() == ArrowHead.Oval)
             {
                 points.Add(new PointF((float)(lineEndX - endLength / 2f), (float)lineEndY));
                 points.Add(new PointF((float)(lineEndX + endLength / 2f), (float)lineEndY));
@@ -972,13 +972,13 @@ internal struct GraphicsHelper
         double startInset = 0d;
         switch (style.Offset())
         {
-            case PaperSize2.Triangle:
-            case PaperSize2.Stealth:
-            case PaperSize2.Diamond:
-            case PaperSize2.Open:
+            case ArrowHead.Triangle:
+            case ArrowHead.Stealth:
+            case ArrowHead.Diamond:
+            case ArrowHead.Open:
                 startInset = lineWidth;
                 break;
-            case PaperSize2.Oval:
+            case ArrowHead.Oval:
                 startInset = Math.Sqrt(2d) * lineWidth;
                 break;
         }
@@ -1006,7 +1006,7 @@ internal struct GraphicsHelper
             lineStartY = bounds.Bottom - shiftY;
             startY = bounds.Bottom - startInsetY;
         }
-        if (style.Offset() != PaperSize2.None)
+        if (style.Offset() != ArrowHead.None)
             shape.startPoint = new PointF((float)startX, (float)startY);
         else
             shape.startPoint = new PointF((float)lineStartX, (float)lineStartY);
@@ -1014,13 +1014,13 @@ internal struct GraphicsHelper
         double endInset = 0d;
         switch (style.Origin())
         {
-            case PaperSize2.Triangle:
-            case PaperSize2.Stealth:
-            case PaperSize2.Diamond:
-            case PaperSize2.Open:
+            case ArrowHead.Triangle:
+            case ArrowHead.Stealth:
+            case ArrowHead.Diamond:
+            case ArrowHead.Open:
                 endInset = lineWidth;
                 break;
-            case PaperSize2.Oval:
+            case ArrowHead.Oval:
                 endInset = Math.Sqrt(2d) * lineWidth;
                 break;
         }
@@ -1048,7 +1048,7 @@ internal struct GraphicsHelper
             lineEndY = bounds.Bottom - shiftY;
             endY = bounds.Bottom - endInsetY;
         }
-        if (style.Origin() != PaperSize2.None)
+        if (style.Origin() != ArrowHead.None)
             shape.pivot = new PointF((float)endX, (float)endY);
         else
             shape.pivot = new PointF((float)lineEndX, (float)lineEndY);
@@ -1115,13 +1115,13 @@ internal struct GraphicsHelper
         RectangleF result = default(RectangleF);
         bool hasStartArrow = false;
         bool hasEndArrow = false;
-        PaperSize2 kind = PaperSize2.Triangle;
-        if (shape.getLineStyle().Offset() != PaperSize2.None)
+        ArrowHead kind = ArrowHead.Triangle;
+        if (shape.getLineStyle().Offset() != ArrowHead.None)
         {
             kind = shape.getLineStyle().Offset();
             hasStartArrow = true;
         }
-        if (shape.getLineStyle().Origin() != PaperSize2.None)
+        if (shape.getLineStyle().Origin() != ArrowHead.None)
         {
             kind = shape.getLineStyle().Origin();
             hasEndArrow = true;
@@ -1134,7 +1134,7 @@ internal struct GraphicsHelper
         float y = shape.getY();
         switch (kind)
         {
-            case PaperSize2.Stealth:
+            case ArrowHead.Stealth:
                 if (bounds.Height <= lineWidth)
                     result = new RectangleF(x, y, bounds.Width + lineWidth / 2f + 1f, 9f * lineWidth);
                 else if (bounds.Width <= lineWidth)
@@ -1146,7 +1146,7 @@ internal struct GraphicsHelper
                 else
                     result = new RectangleF(x, y, bounds.Width, bounds.Height);
                 break;
-            case PaperSize2.Diamond:
+            case ArrowHead.Diamond:
                 if (bounds.Height <= lineWidth)
                 {
                     float capSize = 12f * lineWidth;
@@ -1166,7 +1166,7 @@ internal struct GraphicsHelper
                 else
                     result = new RectangleF(x, y, bounds.Width + 2f * (4f * lineWidth), bounds.Height + 2f * (4f * lineWidth));
                 break;
-            case PaperSize2.Oval:
+            case ArrowHead.Oval:
                 if (bounds.Height <= lineWidth)
                 {
                     float capSize = 12f * lineWidth;
@@ -1186,7 +1186,7 @@ internal struct GraphicsHelper
                 else
                     result = new RectangleF(x, y, bounds.Width + 2f * (5f * lineWidth), bounds.Height + 2f * (5f * lineWidth));
                 break;
-            case PaperSize2.Open:
+            case ArrowHead.Open:
                 if (bounds.Height <= lineWidth)
                     result = new RectangleF(x, y, bounds.Width + lineWidth / 2f + 1f, 12f * lineWidth);
                 else if (bounds.Width <= lineWidth)
@@ -1198,7 +1198,7 @@ internal struct GraphicsHelper
                 else
                     result = new RectangleF(x, y, bounds.Width, bounds.Height);
                 break;
-            case PaperSize2.Triangle:
+            case ArrowHead.Triangle:
             default:
                 if (bounds.Height <= lineWidth)
                     result = new RectangleF(x, y, bounds.Width + lineWidth / 2f + 1f, 9f * lineWidth);
@@ -1241,9 +1241,9 @@ internal struct GraphicsHelper
             offset = size * (Convert.ToSingle(((PathToken)shape.canvas.adjustments[0]).Value) - 10800f) / 21600f;
         }
         ShapeStyle3 style = shape.getLineStyle();
-        if (style.Offset() != PaperSize2.None)
+        if (style.Offset() != ArrowHead.None)
             GetArrowSize(style.Offset(), style.Target(), style.Effect(), style, ref arrowWidth, ref startHeight);
-        if (style.Origin() != PaperSize2.None)
+        if (style.Origin() != ArrowHead.None)
             GetArrowSize(style.Origin(), style.Source(), style.Mask(), style, ref arrowWidth, ref endHeight);
         if (shape.getWidth() > shape.getHeight())
         {
@@ -1302,9 +1302,9 @@ internal struct GraphicsHelper
             offset = size * 10800f / 21600f;
         }
         ShapeStyle3 style = shape.getLineStyle();
-        if (style.Offset() != PaperSize2.None)
+        if (style.Offset() != ArrowHead.None)
             GetArrowSize(style.Offset(), style.Target(), style.Effect(), style, ref arrowWidth, ref startHeight);
-        if (style.Origin() != PaperSize2.None)
+        if (style.Origin() != ArrowHead.None)
             GetArrowSize(style.Origin(), style.Source(), style.Mask(), style, ref arrowWidth, ref endHeight);
         if (shape.getWidth() > shape.getHeight())
         {
@@ -1322,7 +1322,7 @@ internal struct GraphicsHelper
         return new RectangleF(shape.getX(), shape.getY(), bounds.Width + extraWidth, bounds.Height + extraHeight);
     }
 
-    private static void GetArrowSize(PaperSize2 kind, Anchor width, ArrowShapeKind length, ShapeStyle3 style, ref float arrowWidth, ref float arrowHeight)
+    private static void GetArrowSize(ArrowHead kind, Anchor width, ArrowShapeKind length, ShapeStyle3 style, ref float arrowWidth, ref float arrowHeight)
     {
         if (style.BorderWidth() <= 1f)
         {
@@ -1330,13 +1330,13 @@ internal struct GraphicsHelper
             {
                 switch (kind)
                 {
-                    case PaperSize2.Triangle:
-                    case PaperSize2.Stealth:
-                    case PaperSize2.Diamond:
-                    case PaperSize2.Oval:
+                    case ArrowHead.Triangle:
+                    case ArrowHead.Stealth:
+                    case ArrowHead.Diamond:
+                    case ArrowHead.Oval:
                         arrowWidth = 4f;
                         break;
-                    case PaperSize2.Open:
+                    case ArrowHead.Open:
                         arrowWidth = 8f;
                         break;
                 }
@@ -1345,13 +1345,13 @@ internal struct GraphicsHelper
             {
                 switch (kind)
                 {
-                    case PaperSize2.Triangle:
-                    case PaperSize2.Stealth:
-                    case PaperSize2.Diamond:
-                    case PaperSize2.Oval:
+                    case ArrowHead.Triangle:
+                    case ArrowHead.Stealth:
+                    case ArrowHead.Diamond:
+                    case ArrowHead.Oval:
                         arrowHeight = 4f;
                         break;
-                    case PaperSize2.Open:
+                    case ArrowHead.Open:
                         arrowHeight = 8f;
                         break;
                 }
@@ -1360,13 +1360,13 @@ internal struct GraphicsHelper
             {
                 switch (kind)
                 {
-                    case PaperSize2.Triangle:
-                    case PaperSize2.Stealth:
-                    case PaperSize2.Diamond:
-                    case PaperSize2.Oval:
+                    case ArrowHead.Triangle:
+                    case ArrowHead.Stealth:
+                    case ArrowHead.Diamond:
+                    case ArrowHead.Oval:
                         arrowHeight = 4f;
                         break;
-                    case PaperSize2.Open:
+                    case ArrowHead.Open:
                         arrowHeight = 8f;
                         break;
                 }
@@ -1375,15 +1375,15 @@ internal struct GraphicsHelper
             {
                 switch (kind)
                 {
-                    case PaperSize2.Triangle:
+                    case ArrowHead.Triangle:
                         arrowHeight = 6f;
                         break;
-                    case PaperSize2.Stealth:
-                    case PaperSize2.Diamond:
-                    case PaperSize2.Oval:
+                    case ArrowHead.Stealth:
+                    case ArrowHead.Diamond:
+                    case ArrowHead.Oval:
                         arrowHeight = 4f;
                         break;
-                    case PaperSize2.Open:
+                    case ArrowHead.Open:
                         arrowHeight = 10f;
                         break;
                 }
@@ -1392,13 +1392,13 @@ internal struct GraphicsHelper
             {
                 switch (kind)
                 {
-                    case PaperSize2.Triangle:
-                    case PaperSize2.Stealth:
-                    case PaperSize2.Diamond:
-                    case PaperSize2.Oval:
+                    case ArrowHead.Triangle:
+                    case ArrowHead.Stealth:
+                    case ArrowHead.Diamond:
+                    case ArrowHead.Oval:
                         arrowHeight = 6f;
                         break;
-                    case PaperSize2.Open:
+                    case ArrowHead.Open:
                         arrowHeight = 10f;
                         break;
                 }

@@ -12,7 +12,7 @@ internal partial class LayoutNode : IWorkbookObject
     private BrushFactory childLayout;
     private LineFormat lineFormat;
     private SymbolPainter symbolPainter;
-    private PageRenderer2 footerElement;
+    private DataLabelRenderer footerElement;
     private double scaleFactor;
     private object cachedValue;
     private double widthValue;
@@ -104,7 +104,7 @@ internal partial class LayoutNode : IWorkbookObject
         childLayout = new BrushFactory(A_0, this, AreaKind.Plot);
         lineFormat = new LineFormat(A_0, BrushStyle.Automatic);
         symbolPainter = new SymbolPainter(A_0, this);
-        footerElement = new PageRenderer2(A_0, this, AreaKind.Footer);
+        footerElement = new DataLabelRenderer(A_0, this, AreaKind.Footer);
     }
 
     /// <summary>
@@ -218,7 +218,7 @@ internal partial class LayoutNode : IWorkbookObject
         return symbolPainter;
     }
 
-    internal PageRenderer2 GetFooterElement()
+    internal DataLabelRenderer GetFooterElement()
     {
         return footerElement;
     }

@@ -199,7 +199,7 @@ internal partial struct PieChartRenderer
 			if (points.GetDataPoint(num).DataLabels().Position() == LabelPosition.BestFit)
 			{
 				LayoutNode node = points.GetSample(num);
-				PageRenderer2 label = node.GetFooterElement();
+				DataLabelRenderer label = node.GetFooterElement();
 				label.HasLeaderLine = true;
 				if (label.ElbowPoint.IsEmpty)
 				{
@@ -236,7 +236,7 @@ internal partial struct PieChartRenderer
 			while (num3 < group.Count)
 			{
 				LayoutNode node = series.Points().GetSample((int)group[num3]);
-				PageRenderer2 label = node.GetFooterElement();
+				DataLabelRenderer label = node.GetFooterElement();
 				label.HasLeaderLine = true;
 				if (label.ElbowPoint.IsEmpty)
 				{
@@ -298,7 +298,7 @@ internal partial struct PieChartRenderer
 				if (match == excluded.Count)
 				{
 					LayoutNode node = series.Points().GetSample((int)group[num3]);
-					PageRenderer2 label = node.GetFooterElement();
+					DataLabelRenderer label = node.GetFooterElement();
 					if (label.IsFacingLeft())
 					{
 						label.EdgePoint = new PointF(label.LabelBounds.Right, label.LabelBounds.Top + label.LabelBounds.Height / 2f);
@@ -333,7 +333,7 @@ internal partial struct PieChartRenderer
 		int num2 = 0;
 		while (num2 < indices.Count)
 		{
-			PageRenderer2 label = series.Points().GetSample((int)indices[num2]).GetFooterElement();
+			DataLabelRenderer label = series.Points().GetSample((int)indices[num2]).GetFooterElement();
 			label.LabelBounds = label.OriginalBounds;
 			label.EdgePoint = PointF.Empty;
 			label.ElbowPoint = PointF.Empty;

@@ -275,7 +275,8 @@ internal enum ArrowHead : int
     Stealth = 0x02,
     Diamond = 0x03,
     Oval = 0x04,
-    Open = 0x05
+    Open = 0x05,
+    Triangle = Arrow
 }
 
     internal enum BorderKind2
@@ -669,6 +670,7 @@ internal enum SegmentKind : byte
     ArcTan = Segment5,
     CosineArcTangent = Segment6,
     Cat2 = Segment6,
+    CosArcTan2 = Segment6,
     Cosine = Segment7,
     Cos = Segment7,
     Maximum = Segment8,
@@ -682,6 +684,7 @@ internal enum SegmentKind : byte
     pin = Segment11,
     SineArcTangent = Segment12,
     Sat2 = Segment12,
+    SinArcTan2 = Segment12,
     Sine = Segment13,
     Sin = Segment13,
     SquareRoot = Segment14,

@@ -142,6 +142,11 @@ internal class NamedRangeCollection : System.Collections.CollectionBase
 	internal int ouo(string name, int sheetIndex, bool fallbackToGlobal) { return Resolve(name, sheetIndex, fallbackToGlobal); }
 	internal int ouo(CellRecord record, bool register) { return AddItem(record, register); }
 	internal int[] ouo(int sheetIndex, string name, bool setFlags, bool create) { return ResolveExternal(sheetIndex, name, setFlags, create); }
+	internal CellRecord Find(string name) { return FindByName(name); }
+	internal CellRecord Find(string name, int sheetIndex) { return FindByName(name, sheetIndex); }
+	internal CellRecord GetAt(int index) { return GetItem(index); }
+	internal CellRecord ItemAt(int index) { return GetItem(index); }
+	internal int Add(CellRecord record, bool register) { return AddItem(record, register); }
 
 	public CellRecord FindByName(string name)
 	{

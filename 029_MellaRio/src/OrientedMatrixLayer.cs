@@ -50,69 +50,69 @@ internal class OrientedMatrixLayer : ShapeRenderer3
             new NamedValue("", val),
             new NamedValue("", num3)
         };
-        FormulaToken4[] handles = new FormulaToken4[32]
+        FormulaToken5[] handles = new FormulaToken5[32]
         {
-            new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329602L, 27273042316901L, 100000L, false),
-            new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329603L, 27273042316902L, 100000L, false),
-            new FormulaToken4("", ShapeKind3.AddSubtract, -27273042329606L, -27273042329612L, 0L, false),
-            new FormulaToken4("", ShapeKind3.AddSubtract, -27273042329607L, -27273042329613L, 0L, false),
-            new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329612L, -27273042329603L, 1L, false),
-            new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329613L, -27273042329602L, 1L, false),
-            new FormulaToken4("", ShapeKind3.ArcTan2, -27273042329616L, -27273042329617L, 0L, false),
-            new FormulaToken4("", ShapeKind3.AddSubtract, -27273042329618L, 660000L, 0L, false),
-            new FormulaToken4("", ShapeKind3.AddSubtract, -27273042329618L, 0L, 660000L, false),
-            new FormulaToken4("", ShapeKind3.Cos, -27273042329640L, -27273042329619L, 0L, false),
-            new FormulaToken4("", ShapeKind3.Sin, -27273042329641L, -27273042329619L, 0L, false),
-            new FormulaToken4("", ShapeKind3.AddSubtract, -27273042329606L, -27273042329621L, 0L, false),
-            new FormulaToken4("", ShapeKind3.AddSubtract, -27273042329607L, -27273042329622L, 0L, false),
-            new FormulaToken4("", ShapeKind3.Cos, -27273042329640L, -27273042329620L, 0L, false),
-            new FormulaToken4("", ShapeKind3.Sin, -27273042329641L, -27273042329620L, 0L, false),
-            new FormulaToken4("", ShapeKind3.AddSubtract, -27273042329606L, -27273042329625L, 0L, false),
-            new FormulaToken4("", ShapeKind3.AddSubtract, -27273042329607L, -27273042329626L, 0L, false),
-            new FormulaToken4("", ShapeKind3.ArcTan2, -27273042329621L, -27273042329622L, 0L, false),
-            new FormulaToken4("", ShapeKind3.ArcTan2, -27273042329625L, -27273042329626L, 0L, false),
-            new FormulaToken4("", ShapeKind3.AddSubtract, -27273042329630L, 0L, -27273042329629L, false),
-            new FormulaToken4("", ShapeKind3.AddSubtract, -27273042329631L, 21600000L, 0L, false),
-            new FormulaToken4("", ShapeKind3.IfElse, -27273042329631L, -27273042329631L, -27273042329632L, false),
-            new FormulaToken4("", ShapeKind3.Cos, -27273042329640L, 2700000L, 0L, false),
-            new FormulaToken4("", ShapeKind3.Sin, -27273042329641L, 2700000L, 0L, false),
-            new FormulaToken4("", ShapeKind3.AddSubtract, -27273042329606L, 0L, -27273042329634L, false),
-            new FormulaToken4("", ShapeKind3.AddSubtract, -27273042329606L, -27273042329634L, 0L, false),
-            new FormulaToken4("", ShapeKind3.AddSubtract, -27273042329607L, 0L, -27273042329635L, false),
-            new FormulaToken4("", ShapeKind3.AddSubtract, -27273042329607L, -27273042329635L, 0L, false),
-            new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329602L, 1L, 2L, true),
-            new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329603L, 1L, 2L, true),
-            new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329601L, 3L, 4L, true),
-            new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329601L, 1L, 4L, true)
+            new FormulaToken5("", SegmentKind.MultiplyDivide, -27273042329602L, 27273042316901L, 100000L, false),
+            new FormulaToken5("", SegmentKind.MultiplyDivide, -27273042329603L, 27273042316902L, 100000L, false),
+            new FormulaToken5("", SegmentKind.AddSubtract, -27273042329606L, -27273042329612L, 0L, false),
+            new FormulaToken5("", SegmentKind.AddSubtract, -27273042329607L, -27273042329613L, 0L, false),
+            new FormulaToken5("", SegmentKind.MultiplyDivide, -27273042329612L, -27273042329603L, 1L, false),
+            new FormulaToken5("", SegmentKind.MultiplyDivide, -27273042329613L, -27273042329602L, 1L, false),
+            new FormulaToken5("", SegmentKind.ArcTan2, -27273042329616L, -27273042329617L, 0L, false),
+            new FormulaToken5("", SegmentKind.AddSubtract, -27273042329618L, 660000L, 0L, false),
+            new FormulaToken5("", SegmentKind.AddSubtract, -27273042329618L, 0L, 660000L, false),
+            new FormulaToken5("", SegmentKind.Cos, -27273042329640L, -27273042329619L, 0L, false),
+            new FormulaToken5("", SegmentKind.Sin, -27273042329641L, -27273042329619L, 0L, false),
+            new FormulaToken5("", SegmentKind.AddSubtract, -27273042329606L, -27273042329621L, 0L, false),
+            new FormulaToken5("", SegmentKind.AddSubtract, -27273042329607L, -27273042329622L, 0L, false),
+            new FormulaToken5("", SegmentKind.Cos, -27273042329640L, -27273042329620L, 0L, false),
+            new FormulaToken5("", SegmentKind.Sin, -27273042329641L, -27273042329620L, 0L, false),
+            new FormulaToken5("", SegmentKind.AddSubtract, -27273042329606L, -27273042329625L, 0L, false),
+            new FormulaToken5("", SegmentKind.AddSubtract, -27273042329607L, -27273042329626L, 0L, false),
+            new FormulaToken5("", SegmentKind.ArcTan2, -27273042329621L, -27273042329622L, 0L, false),
+            new FormulaToken5("", SegmentKind.ArcTan2, -27273042329625L, -27273042329626L, 0L, false),
+            new FormulaToken5("", SegmentKind.AddSubtract, -27273042329630L, 0L, -27273042329629L, false),
+            new FormulaToken5("", SegmentKind.AddSubtract, -27273042329631L, 21600000L, 0L, false),
+            new FormulaToken5("", SegmentKind.IfElse, -27273042329631L, -27273042329631L, -27273042329632L, false),
+            new FormulaToken5("", SegmentKind.Cos, -27273042329640L, 2700000L, 0L, false),
+            new FormulaToken5("", SegmentKind.Sin, -27273042329641L, 2700000L, 0L, false),
+            new FormulaToken5("", SegmentKind.AddSubtract, -27273042329606L, 0L, -27273042329634L, false),
+            new FormulaToken5("", SegmentKind.AddSubtract, -27273042329606L, -27273042329634L, 0L, false),
+            new FormulaToken5("", SegmentKind.AddSubtract, -27273042329607L, 0L, -27273042329635L, false),
+            new FormulaToken5("", SegmentKind.AddSubtract, -27273042329607L, -27273042329635L, 0L, false),
+            new FormulaToken5("", SegmentKind.MultiplyDivide, -27273042329602L, 1L, 2L, true),
+            new FormulaToken5("", SegmentKind.MultiplyDivide, -27273042329603L, 1L, 2L, true),
+            new FormulaToken5("", SegmentKind.MultiplyDivide, -27273042329601L, 3L, 4L, true),
+            new FormulaToken5("", SegmentKind.MultiplyDivide, -27273042329601L, 1L, 4L, true)
         };
-        ShapeEntry[] varadjustHandles = new ShapeEntry[8]
+        ArchiveEntry2[] varadjustHandles = new ArchiveEntry2[8]
         {
-            new ShapeEntry(-27273042329606L, -27273042329609L, -27273042329642L),
-            new ShapeEntry(-27273042329636L, -27273042329638L, -27273042329642L),
-            new ShapeEntry(-27273042329636L, -27273042329639L, -27273042329643L),
-            new ShapeEntry(-27273042329606L, -27273042329611L, -27273042329643L),
-            new ShapeEntry(-27273042329637L, -27273042329639L, -27273042329643L),
-            new ShapeEntry(-27273042329610L, -27273042329607L, 0L),
-            new ShapeEntry(-27273042329637L, -27273042329638L, -27273042329642L),
-            new ShapeEntry(-27273042329614L, -27273042329615L, -27273042329618L)
+            new ArchiveEntry2(-27273042329606L, -27273042329609L, -27273042329642L),
+            new ArchiveEntry2(-27273042329636L, -27273042329638L, -27273042329642L),
+            new ArchiveEntry2(-27273042329636L, -27273042329639L, -27273042329643L),
+            new ArchiveEntry2(-27273042329606L, -27273042329611L, -27273042329643L),
+            new ArchiveEntry2(-27273042329637L, -27273042329639L, -27273042329643L),
+            new ArchiveEntry2(-27273042329610L, -27273042329607L, 0L),
+            new ArchiveEntry2(-27273042329637L, -27273042329638L, -27273042329642L),
+            new ArchiveEntry2(-27273042329614L, -27273042329615L, -27273042329618L)
         };
-        LayoutRecord[] shapeGuides = new LayoutRecord[1]
+        FontMetricsData[] shapeGuides = new FontMetricsData[1]
         {
-            new LayoutRecord(false, 27273042316901L, -2147483647L, 2147483647L, 27273042316902L, -2147483647L, 2147483647L, -27273042329614L, -27273042329615L)
+            new FontMetricsData(false, 27273042316901L, -2147483647L, 2147483647L, 27273042316902L, -2147483647L, 2147483647L, -27273042329614L, -27273042329615L)
         };
-        AxisRecord[] pathList = new AxisRecord[1];
-        PointKind[] array3 = new PointKind[4];
-        array3[0] = PointKind.MoveTo;
-        array3[1] = PointKind.LineTo;
-        array3[2] = PointKind.ArcTo;
+        PathGeometry[] pathList = new PathGeometry[1];
+        PathPointType[] array3 = new PathPointType[4];
+        array3[0] = PathPointType.MoveTo;
+        array3[1] = PathPointType.LineTo;
+        array3[2] = PathPointType.ArcTo;
         long[] avPiecewiseFunc = new long[8]
         {
             -27273042329614L, -27273042329615L, -27273042329623L, -27273042329624L,
             -27273042329640L, -27273042329641L, -27273042329629L, -27273042329633L
         };
-        pathList[0] = new AxisRecord(array3, avPiecewiseFunc, 0L, 0L, FillMode2.Normal, true, true);
-        ChartModel chartModel = new ChartModel(avlist, handles, varadjustHandles, shapeGuides, pathList, new Span(-27273042329636L, -27273042329638L), new Span(-27273042329637L, -27273042329639L));
-        chartModel.SetLayoutMode(ChartLayoutMode.Default);
+        pathList[0] = new PathGeometry(array3, avPiecewiseFunc, 0L, 0L, FillMode2.Normal, true, true);
+        PresetGeometry chartModel = new PresetGeometry(avlist, handles, varadjustHandles, shapeGuides, pathList, new SegmentBounds(-27273042329636L, -27273042329638L), new SegmentBounds(-27273042329637L, -27273042329639L));
+        chartModel.Kind = RenderFlags.None;
         float num8 = StartX;
         float num9 = StartY;
         RectangleF rectangleF2 = Shape.OffsetBounds();
@@ -123,7 +123,7 @@ internal class OrientedMatrixLayer : ShapeRenderer3
         SmoothingMode smoothingMode = Target.SmoothingMode();
         Target.SetSmoothingMode(SmoothingMode.AntiAlias);
         Pen pen2 = GeometryHelper3.CreatePen(Shape.PaddingCalc());
-        GraphicsPath[] array = chartModel.CreatePaths(rectangleF.X, rectangleF.Y, rectangleF.Width, rectangleF.Height);
+        GraphicsPath[] array = chartModel.BuildPaths(rectangleF.X, rectangleF.Y, rectangleF.Width, rectangleF.Height);
         int count = array.Length;
         if (count == 0)
         {

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
 
-internal class PageRenderer2 : IWorkbookStream
+internal class DataLabelRenderer : IWorkbookStream
 {
     internal System.Drawing.RectangleF outerBounds;
     internal System.Drawing.RectangleF innerBounds;
@@ -28,7 +28,7 @@ internal class PageRenderer2 : IWorkbookStream
     private TextItemCollection2 textItems;
     private bool disposed;
 
-    internal PageRenderer2(PagePreview A_0, object A_1, AreaKind A_2)
+    internal DataLabelRenderer(PagePreview A_0, object A_1, AreaKind A_2)
     {
         this.source = new CellViewport(A_0, A_1, A_2, BrushStyle.Text);
         this.isBusy = false;
@@ -52,7 +52,7 @@ internal class PageRenderer2 : IWorkbookStream
         this.textItems = new TextItemCollection2();
     }
 
-    ~PageRenderer2()
+    ~DataLabelRenderer()
     {
         this.Dispose16(false);
     }

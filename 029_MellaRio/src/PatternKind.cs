@@ -12,5 +12,26 @@ internal enum PatternKind : int
     Pattern6 = 6,
     Pattern7 = 7,
     Pattern8 = 8,
-    Pattern9 = 9
+    Pattern9 = 9,
+    // the text alignment names the renderers pass (TextMeasure/RotatedTextHelper.ToStringAlignment read them); the
+    // code's own casts give (PatternKind)1 for centred text. Value0..9 are the codes as Formatter.ToWeightKind passes them.
+    Left = Pattern0,
+    Center = Pattern1,
+    Right = Pattern2,
+    Top = Pattern3,
+    Bottom = Pattern4,
+    Near = Left,
+    Far = Right,
+    Middle = Center,
+    Centered = Center,
+    Value0 = Pattern0,
+    Value1 = Pattern1,
+    Value2 = Pattern2,
+    Value3 = Pattern3,
+    Value4 = Pattern4,
+    Value5 = Pattern5,
+    Value6 = Pattern6,
+    Value7 = Pattern7,
+    Value8 = Pattern8,
+    Value9 = Pattern9
 }

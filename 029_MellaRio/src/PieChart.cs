@@ -438,7 +438,7 @@ internal class PieChart : IDisposable
    explode[index] = points.__n5feceb66ffc86f38d952786c(index).__n785f3ec7eb32f30b90cd0fcf() / 100f;
   }
   this.SetExplode(explode);
-  PageRenderer2 dataLabels = series.DataLabels();
+  DataLabelRenderer dataLabels = series.DataLabels();
   this.LabelFont = dataLabels.Source().__n670671cd97404156226e5079();
   this.SetLabelColor(dataLabels.Source().__n4e07408562bedb8b60ce05c1());
   this.Layout();
@@ -487,7 +487,7 @@ internal class PieChart : IDisposable
    }
    LayoutNode node = slice.ascz();
    ChartSeries2 series = node.GetParentHost().Axis();
-   PageRenderer2 label = node.GetFooterElement();
+   DataLabelRenderer label = node.GetFooterElement();
    if (!label.CanRender())
    {
     continue;

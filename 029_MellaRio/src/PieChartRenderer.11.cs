@@ -24,7 +24,7 @@ internal partial struct PieChartRenderer
       axis = workbook.VerticalBar();
       arrayList = workbook.PageListHost().SecondaryList();
     }
-    PageRenderer2 options = point.GetFooterElement();
+    DataLabelRenderer options = point.GetFooterElement();
     string seriesName = series.Name();
     string categoryFormat = "";
     if (A_3 >= 0 && A_3 < arrayList.Count)

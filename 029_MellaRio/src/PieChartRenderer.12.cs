@@ -33,7 +33,7 @@ internal partial struct PieChartRenderer
             items = preview.PageListHost().VerticalItems();
         }
 
-        PageRenderer2 label = point.GetFooterElement();
+        DataLabelRenderer label = point.GetFooterElement();
         string seriesName = series.Name();
 
         // Category text of the point

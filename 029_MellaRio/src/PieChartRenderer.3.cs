@@ -78,7 +78,7 @@ internal partial struct PieChartRenderer
         for (int j = 0; j < points.Count; j++)
         {
             LayoutNode point = points.GetSample(j);
-            PageRenderer2 renderer = point.GetFooterElement();
+            DataLabelRenderer renderer = point.GetFooterElement();
 
             double dot = defaultRatio;
             if (total != 0)

@@ -380,7 +380,7 @@ internal partial struct PieChartRenderer
         }
 
         // Data labels
-        PageRenderer2 labels = series.DataLabels();
+        DataLabelRenderer labels = series.DataLabels();
         // Labels run counter-clockwise in screen terms. startAngle decreases by each sweep, and
         // labelAngle tracks the same position in the opposite sign.
         startAngle = mainSum == 0d ? 0d : Math.Abs(values[0]) / mainSum * 180d;

@@ -232,7 +232,7 @@ internal partial struct PieChartRenderer
             series.SurfaceFormat().Add(lowerStart, lowerEnd);
         }
 
-        PageRenderer2 labels = series.DataLabels();
+        DataLabelRenderer labels = series.DataLabels();
         // Label angles run counterclockwise with y up, and the y value is flipped when it is
         // converted to page coordinates below. Here the walk starts at half the grouped sweep and
         // steps backwards through each sweep.

@@ -132,7 +132,7 @@ internal partial struct PieChartRenderer
 				{
 					continue;
 				}
-				PageRenderer2 label = points.GetSample(pointIndex).GetFooterElement();
+				DataLabelRenderer label = points.GetSample(pointIndex).GetFooterElement();
 				float fontSize;
 				// Bold labels use a slightly smaller font factor, 0.175 instead of 0.2, which
 				// offsets the wider glyphs.
@@ -320,7 +320,7 @@ internal partial struct PieChartRenderer
 				{
 					continue;
 				}
-				PageRenderer2 label = points.GetSample(pointIndex).GetFooterElement();
+				DataLabelRenderer label = points.GetSample(pointIndex).GetFooterElement();
 				float fontSize;
 				if (!label.Source().GetTextFormat().IsBold())
 				{

@@ -57,7 +57,7 @@ internal partial struct PieChartRenderer
                     continue;
                 }
                 LayoutNode point = series.Points().GetSample(pointIndex);
-                PageRenderer2 label = point.GetFooterElement();
+                DataLabelRenderer label = point.GetFooterElement();
                 if (label.GetAnchor() == LabelPosition.Automatic || label.GetAnchor() == LabelPosition.OutsideEnd)
                 {
                     GetShiftFromRectangle(bounds, label.LabelBounds, ref shift);
@@ -150,7 +150,7 @@ internal partial struct PieChartRenderer
                 continue;
             }
             LayoutNode point = series.Points().GetSample(pointIndex);
-            PageRenderer2 label = point.GetFooterElement();
+            DataLabelRenderer label = point.GetFooterElement();
             if (label.GetAnchor() == LabelPosition.Automatic || label.GetAnchor() == LabelPosition.OutsideEnd)
             {
                 ComputeMinimalShift(bounds, label.LabelBounds, ref inset);
@@ -184,7 +184,7 @@ internal partial struct PieChartRenderer
         for (int pointIndex = 0; pointIndex < points.Count; pointIndex++)
         {
             LayoutNode point = points.GetSample(pointIndex);
-            PageRenderer2 label = point.GetFooterElement();
+            DataLabelRenderer label = point.GetFooterElement();
             float spacing;
             if (!label.Source().GetFrame().HasBorder())
             {

@@ -159,7 +159,7 @@ internal partial struct PieChartRenderer
         for (int stri = 0; stri < points.Count; stri++)      // 计算各扇区的百分比文本
         {
             LayoutNode point = points.GetSample(stri);
-            PageRenderer2 label = point.GetFooterElement();
+            DataLabelRenderer label = point.GetFooterElement();
             double percent = sum != 0d ? Math.Abs(point.GetWidthValue()) / sum : 0.01;
             if (label.GetIsActive())
             {
@@ -203,7 +203,7 @@ internal partial struct PieChartRenderer
         for (int i = 0; i < points.Count; i++)           // 绘制各数据标签
         {
             LayoutNode point = points.GetSample(i);
-            PageRenderer2 label = point.GetFooterElement();
+            DataLabelRenderer label = point.GetFooterElement();
             if (!label.HasPendingWork() && series.Categories() == null)
                 continue;
             double value = Convert.ToDouble(strs[i, 0]);

@@ -163,7 +163,7 @@ internal struct PolylineBuilder
 
 			PointF point = new PointF((float)posX, (float)posY);
 			points.Add(point);
-			PageRenderer2 label = node.GetFooterElement();
+			DataLabelRenderer label = node.GetFooterElement();
 			// Rounding to the value's significant digits stops tiny floating-point drift from
 			// pushing an edge point out of range.
 			int xDigits = categoryAxis.IsAutoScaled() ? RenderHelpers.CountSignificantDigits((double)node.GetCachedValue()) : 0;

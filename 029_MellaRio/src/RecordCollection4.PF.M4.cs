@@ -48,7 +48,7 @@ internal class CellFormatRecords : CollectionBase
 		for (int i = 0; i < Count; i++)
 		{
 			CellFormat7 format = (CellFormat7)base.InnerList[i];
-			if (format.Text == name)
+			if (format.Text() == name)
 			{
 				return format;
 			}
@@ -58,7 +58,7 @@ internal class CellFormatRecords : CollectionBase
 
 	internal int FindOrInsertAt(CellFormat7 value, int index)
 	{
-		bool wasMerged = value.IsMerged;
+		bool wasMerged = value.IsMerged();
 		value.SetMerged(true);
 		for (int i = index + 1; i < Count; i++)
 		{
@@ -67,7 +67,7 @@ internal class CellFormatRecords : CollectionBase
 			{
 				return i;
 			}
-			if (index != format.SheetIndex)
+			if (index != format.SheetIndex())
 			{
 				continue;
 			}
@@ -78,7 +78,7 @@ internal class CellFormatRecords : CollectionBase
 		}
 		CellFormat7 inserted = new CellFormat7(workbook);
 		inserted.CopyFrom(value);
-		inserted.SheetIndex = index;
+		inserted.SheetIndex(index);
 		base.InnerList.Add(inserted);
 		value.SetMerged(wasMerged);
 		return Count - 1;
@@ -98,18 +98,18 @@ internal class CellFormatRecords : CollectionBase
 
 	public int UpsertRecord(CellFormat7 value)
 	{
-		if (value.SheetIndex > 0 && value.SheetIndex != 4095)
+		if (value.SheetIndex() > 0 && value.SheetIndex() != 4095)
 		{
-			if (value.Workbook == workbook)
+			if (value.Workbook() == workbook)
 			{
-				for (int i = value.SheetIndex + 1; i < InnerList.Count; i++)
+				for (int i = value.SheetIndex() + 1; i < InnerList.Count; i++)
 				{
 					CellFormat7 format = (CellFormat7)InnerList[i];
 					if (value == format)
 					{
 						return i;
 					}
-					if (value.SheetIndex == format.SheetIndex && value.MatchesStyle(format))
+					if (value.SheetIndex() == format.SheetIndex() && value.MatchesStyle(format))
 					{
 						return i;
 					}
@@ -120,13 +120,13 @@ internal class CellFormatRecords : CollectionBase
 				return InnerList.Count - 1;
 			}
 
-			CellFormat7 parent = value.Workbook.GetCellFormats()[value.SheetIndex];
+			CellFormat7 parent = value.Workbook().GetCellFormats()[value.SheetIndex()];
 			bool parentFound = false;
 			int parentIndex = 0;
 			for (; parentIndex < InnerList.Count; parentIndex++)
 			{
 				CellFormat7 format = (CellFormat7)InnerList[parentIndex];
-				if (format != null && format.Text == parent.Text)
+				if (format != null && format.Text() == parent.Text())
 				{
 					parentFound = true;
 					break;
@@ -136,13 +136,13 @@ internal class CellFormatRecords : CollectionBase
 			{
 				CellFormat7 parentCopy = new CellFormat7(workbook);
 				parentCopy.CopyFrom(parent);
-				parentCopy.SetText(parent.Text);
+				parentCopy.SetText(parent.Text());
 				parentCopy.SetMerged(false);
 				InnerList.Add(parentCopy);
 				CellFormat7 child = new CellFormat7(workbook);
 				child.CopyFrom(value);
 				child.SetMerged(true);
-				child.SheetIndex = InnerList.Count - 1;
+				child.SheetIndex(InnerList.Count - 1);
 				InnerList.Add(child);
 				return InnerList.Count - 1;
 			}
@@ -153,19 +153,19 @@ internal class CellFormatRecords : CollectionBase
 				{
 					return i;
 				}
-				if (parentIndex == format.SheetIndex && value.MatchesStyle(format))
+				if (parentIndex == format.SheetIndex() && value.MatchesStyle(format))
 				{
 					return i;
 				}
 			}
 			CellFormat7 inserted = new CellFormat7(workbook);
 			inserted.CopyFrom(value);
-			inserted.SheetIndex = parentIndex;
+			inserted.SheetIndex(parentIndex);
 			InnerList.Add(inserted);
 			return InnerList.Count - 1;
 		}
 
-		if (value.Text != null && value.Text != "")
+		if (value.Text() != null && value.Text() != "")
 		{
 			bool found = false;
 			int styleIndex = 0;
@@ -176,7 +176,7 @@ internal class CellFormatRecords : CollectionBase
 				{
 					continue;
 				}
-				if (format == value || format.Text == value.Text)
+				if (format == value || format.Text() == value.Text())
 				{
 					if (format != value)
 					{
@@ -193,18 +193,18 @@ internal class CellFormatRecords : CollectionBase
 				CellFormat7 child = new CellFormat7(workbook);
 				child.CopyFrom(value);
 				child.SetMerged(true);
-				child.Flags = 0;
-				child.SheetIndex = InnerList.Count - 1;
+				child.Flags(0);
+				child.SheetIndex(InnerList.Count - 1);
 				InnerList.Add(child);
 				return InnerList.Count - 1;
 			}
 			int parentIndex = styleIndex;
 			value.SetMerged(true);
-			byte flags = value.Flags;
+			byte flags = value.Flags();
 			for (int i = styleIndex + 1; i < InnerList.Count; i++)
 			{
 				CellFormat7 format = (CellFormat7)InnerList[i];
-				if (format != null && format.SheetIndex == parentIndex && format.MatchesMask(value, flags))
+				if (format != null && format.SheetIndex() == parentIndex && format.MatchesMask(value, flags))
 				{
 					value.SetMerged(false);
 					return i;
@@ -213,11 +213,11 @@ internal class CellFormatRecords : CollectionBase
 			CellFormat7 inserted = new CellFormat7(workbook);
 			inserted.CopyFrom(value);
 			inserted.SetMerged(true);
-			inserted.Flags = 0;
-			inserted.SheetIndex = parentIndex;
+			inserted.Flags(0);
+			inserted.SheetIndex(parentIndex);
 			InnerList.Add(inserted);
 			value.SetMerged(false);
-			value.Flags = flags;
+			value.Flags(flags);
 			return InnerList.Count - 1;
 		}
 
@@ -228,7 +228,7 @@ internal class CellFormatRecords : CollectionBase
 		for (int i = InnerList.Count - 1; i >= 16; i--)
 		{
 			CellFormat7 format = (CellFormat7)InnerList[i];
-			if (format.SheetIndex == 0 && value.MatchesStyle(format))
+			if (format.SheetIndex() == 0 && value.MatchesStyle(format))
 			{
 				return i;
 			}
@@ -260,7 +260,7 @@ internal class CellFormatRecords : CollectionBase
 			{
 				return i;
 			}
-			if (format.Text == value.Text)
+			if (format.Text() == value.Text())
 			{
 				InnerList[i] = value;
 				return i;
@@ -280,7 +280,7 @@ internal class CellFormatRecords : CollectionBase
 			{
 				continue;
 			}
-			if (format == value || format.Text == value.Text)
+			if (format == value || format.Text() == value.Text())
 			{
 				return i;
 			}
@@ -303,7 +303,7 @@ internal class CellFormatRecords : CollectionBase
 			{
 				return i;
 			}
-			if (format.Text == value.Text)
+			if (format.Text() == value.Text())
 			{
 				InnerList[i] = value;
 				return i;
@@ -320,7 +320,7 @@ internal class CellFormatRecords : CollectionBase
 			CellFormat7 copy = new CellFormat7(workbook);
 			CellFormat7 source = (CellFormat7)src.InnerList[i];
 			copy.CopyFrom(source);
-			copy.SetText(source.Text);
+			copy.SetText(source.Text());
 			InnerList.Add(copy);
 		}
 	}
@@ -347,18 +347,18 @@ internal class CellFormatRecords : CollectionBase
 		CellFormat7 format = new CellFormat7(workbook);
 		format.SetMerged(false);
 		format.SetText("");
-		format.Rules.Index = 0;
-		format.OutlineLevel = 0;
-		format.Flags = 252;
+		format.Rules().Index = 0;
+		format.OutlineLevel(0);
+		format.Flags(252);
 		InnerList.Add(format);
 
 		for (int i = 0; i < 2; i++)
 		{
 			format = new CellFormat7(workbook);
 			format.SetMerged(false);
-			format.Rules.Index = 1;
-			format.OutlineLevel = 0;
-			format.Flags = 8;
+			format.Rules().Index = 1;
+			format.OutlineLevel(0);
+			format.Flags(8);
 			InnerList.Add(format);
 		}
 
@@ -366,49 +366,49 @@ internal class CellFormatRecords : CollectionBase
 		{
 			format = new CellFormat7(workbook);
 			format.SetMerged(false);
-			format.Rules.Index = 2;
-			format.OutlineLevel = 0;
-			format.Flags = 8;
+			format.Rules().Index = 2;
+			format.OutlineLevel(0);
+			format.Flags(8);
 			InnerList.Add(format);
 		}
 
 		for (int i = 0; i < 16; i++)
 		{
 			format = new CellFormat7(workbook);
-			format.Rules.Index = 0;
+			format.Rules().Index = 0;
 			format.SetMerged(i == 10);
 			switch (i)
 			{
 			case 10:
-				format.Flags = 0;
+				format.Flags(0);
 				break;
 			case 11:
-				format.OutlineLevel = 9;
+				format.OutlineLevel(9);
 				format.SetText("");
-				format.Flags = 4;
+				format.Flags(4);
 				break;
 			case 12:
-				format.OutlineLevel = 44;
+				format.OutlineLevel(44);
 				format.SetText("");
-				format.Flags = 4;
+				format.Flags(4);
 				break;
 			case 13:
-				format.OutlineLevel = 42;
+				format.OutlineLevel(42);
 				format.SetText("");
-				format.Flags = 4;
+				format.Flags(4);
 				break;
 			case 14:
-				format.OutlineLevel = 43;
+				format.OutlineLevel(43);
 				format.SetText("");
-				format.Flags = 4;
+				format.Flags(4);
 				break;
 			case 15:
-				format.OutlineLevel = 41;
+				format.OutlineLevel(41);
 				format.SetText("");
-				format.Flags = 4;
+				format.Flags(4);
 				break;
 			default:
-				format.Flags = 8;
+				format.Flags(8);
 				break;
 			}
 			InnerList.Add(format);

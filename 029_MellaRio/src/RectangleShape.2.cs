@@ -36,40 +36,40 @@ internal class RectangleShape : ShapeRenderer3
             new NamedValue("", adjust1),
             new NamedValue("", adjust2)
         };
-        FormulaToken4[] gdsArray = new FormulaToken4[10]
+        FormulaToken5[] gdsArray = new FormulaToken5[10]
         {
-            new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329602L, 27273042316901L, 100000L, false),
-            new FormulaToken4("", ShapeKind3.AddDivide, -27273042329608L, -27273042329612L, 2L, false),
-            new FormulaToken4("", ShapeKind3.AddDivide, -27273042329610L, -27273042329612L, 2L, false),
-            new FormulaToken4("", ShapeKind3.AddDivide, -27273042329612L, -27273042329614L, 2L, false),
-            new FormulaToken4("", ShapeKind3.AddDivide, -27273042329614L, -27273042329610L, 2L, false),
-            new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329603L, 27273042316902L, 100000L, false),
-            new FormulaToken4("", ShapeKind3.AddDivide, -27273042329609L, -27273042329617L, 2L, false),
-            new FormulaToken4("", ShapeKind3.AddDivide, -27273042329609L, -27273042329618L, 2L, false),
-            new FormulaToken4("", ShapeKind3.AddDivide, -27273042329618L, -27273042329617L, 2L, false),
-            new FormulaToken4("", ShapeKind3.AddDivide, -27273042329611L, -27273042329617L, 2L, false)
+            new FormulaToken5("", SegmentKind.MultiplyDivide, -27273042329602L, 27273042316901L, 100000L, false),
+            new FormulaToken5("", SegmentKind.AddDivide, -27273042329608L, -27273042329612L, 2L, false),
+            new FormulaToken5("", SegmentKind.AddDivide, -27273042329610L, -27273042329612L, 2L, false),
+            new FormulaToken5("", SegmentKind.AddDivide, -27273042329612L, -27273042329614L, 2L, false),
+            new FormulaToken5("", SegmentKind.AddDivide, -27273042329614L, -27273042329610L, 2L, false),
+            new FormulaToken5("", SegmentKind.MultiplyDivide, -27273042329603L, 27273042316902L, 100000L, false),
+            new FormulaToken5("", SegmentKind.AddDivide, -27273042329609L, -27273042329617L, 2L, false),
+            new FormulaToken5("", SegmentKind.AddDivide, -27273042329609L, -27273042329618L, 2L, false),
+            new FormulaToken5("", SegmentKind.AddDivide, -27273042329618L, -27273042329617L, 2L, false),
+            new FormulaToken5("", SegmentKind.AddDivide, -27273042329611L, -27273042329617L, 2L, false)
         };
-        LayoutRecord[] connectionSites = new LayoutRecord[2]
+        FontMetricsData[] connectionSites = new FontMetricsData[2]
         {
-            new LayoutRecord(false, 27273042316901L, -2147483647L, 2147483647L, long.MaxValue, long.MaxValue, long.MaxValue, -27273042329612L, -27273042329618L),
-            new LayoutRecord(false, long.MaxValue, long.MaxValue, long.MaxValue, 27273042316902L, -2147483647L, 2147483647L, -27273042329614L, -27273042329617L)
+            new FontMetricsData(false, 27273042316901L, -2147483647L, 2147483647L, long.MaxValue, long.MaxValue, long.MaxValue, -27273042329612L, -27273042329618L),
+            new FontMetricsData(false, long.MaxValue, long.MaxValue, long.MaxValue, 27273042316902L, -2147483647L, 2147483647L, -27273042329614L, -27273042329617L)
         };
-        AxisRecord[] pathList = new AxisRecord[1];
-        PointKind[] commands = new PointKind[4]
+        PathGeometry[] pathList = new PathGeometry[1];
+        PathPointType[] commands = new PathPointType[4]
         {
-            PointKind.MoveTo,
-            PointKind.CubicBezierTo,
-            PointKind.CubicBezierTo,
-            PointKind.CubicBezierTo
+            PathPointType.MoveTo,
+            PathPointType.CubicBezierTo,
+            PathPointType.CubicBezierTo,
+            PathPointType.CubicBezierTo
         };
         long[] points = new long[20]
         {
             -27273042329608L, -27273042329609L, -27273042329613L, -27273042329609L, -27273042329612L, -27273042329619L, -27273042329612L, -27273042329618L, -27273042329612L, -27273042329620L,
             -27273042329615L, -27273042329617L, -27273042329614L, -27273042329617L, -27273042329616L, -27273042329617L, -27273042329610L, -27273042329621L, -27273042329610L, -27273042329611L
         };
-        pathList[0] = new AxisRecord(commands, points, 0L, 0L, FillMode2.Normal, true, true);
-        ChartModel templateGeometry = new ChartModel(adjustableArray, gdsArray, null, connectionSites, pathList, new Span(-27273042329608L, -27273042329609L), new Span(-27273042329610L, -27273042329611L));
-        templateGeometry.SetLayoutMode(ChartLayoutMode.Default);
+        pathList[0] = new PathGeometry(commands, points, 0L, 0L, FillMode2.Normal, true, true);
+        PresetGeometry templateGeometry = new PresetGeometry(adjustableArray, gdsArray, null, connectionSites, pathList, new SegmentBounds(-27273042329608L, -27273042329609L), new SegmentBounds(-27273042329610L, -27273042329611L));
+        templateGeometry.Kind = RenderFlags.None;
         float locX = StartX;
         float locY = StartY;
         RectangleF taskPaneRectangle = Shape.OffsetBounds();
@@ -83,7 +83,7 @@ internal class RectangleShape : ShapeRenderer3
         path.AddRectangle(rectangleF);
         GeometryHelper3.ApplyFill(Shape.LayoutHandler(), path);
         Pen pen = GeometryHelper3.CreatePen(Shape.PaddingCalc());
-        GraphicsPath[] paths = templateGeometry.CreatePaths(rectangleF.X, rectangleF.Y, rectangleF.Width, rectangleF.Height);
+        GraphicsPath[] paths = templateGeometry.BuildPaths(rectangleF.X, rectangleF.Y, rectangleF.Width, rectangleF.Height);
         int pathCount = paths.Length;
         if (pathCount == 0)
         {

@@ -38,80 +38,80 @@ internal class RotatedPageRenderer : ShapeRenderer3
         }
 
         NamedValue[] values = new NamedValue[] { new NamedValue("", adjust1), new NamedValue("", adjust2) };
-        FormulaToken4[] wires = new FormulaToken4[]
+        FormulaToken5[] wires = new FormulaToken5[]
         {
-            new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329602, 27273042316901, 100000, false),
-            new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329603, 27273042316902, 100000, false),
-            new FormulaToken4("", ShapeKind3.AddSubtract, -27273042329606, -27273042329612, 0, false),
-            new FormulaToken4("", ShapeKind3.AddSubtract, -27273042329607, -27273042329613, 0, false),
-            new FormulaToken4("", ShapeKind3.CosArcTan2, -27273042329655, -27273042329612, -27273042329613, false),
-            new FormulaToken4("", ShapeKind3.SinArcTan2, -27273042329656, -27273042329612, -27273042329613, false),
-            new FormulaToken4("", ShapeKind3.CosArcTan2, -27273042329656, -27273042329616, -27273042329617, false),
-            new FormulaToken4("", ShapeKind3.SinArcTan2, -27273042329655, -27273042329616, -27273042329617, false),
-            new FormulaToken4("", ShapeKind3.AddSubtract, -27273042329606, -27273042329618, 0, false),
-            new FormulaToken4("", ShapeKind3.AddSubtract, -27273042329607, -27273042329619, 0, false),
-            new FormulaToken4("", ShapeKind3.AddSubtract, -27273042329620, 0, -27273042329614, false),
-            new FormulaToken4("", ShapeKind3.AddSubtract, -27273042329621, 0, -27273042329615, false),
-            new FormulaToken4("", ShapeKind3.Modulus, -27273042329622, -27273042329623, 0, false),
-            new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329604, 6600, 21600, false),
-            new FormulaToken4("", ShapeKind3.AddSubtract, -27273042329624, 0, -27273042329625, false),
-            new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329626, 1, 3, false),
-            new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329604, 1800, 21600, false),
-            new FormulaToken4("", ShapeKind3.AddSubtract, -27273042329627, -27273042329628, 0, false),
-            new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329629, -27273042329622, -27273042329624, false),
-            new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329629, -27273042329623, -27273042329624, false),
-            new FormulaToken4("", ShapeKind3.AddSubtract, -27273042329630, -27273042329614, 0, false),
-            new FormulaToken4("", ShapeKind3.AddSubtract, -27273042329631, -27273042329615, 0, false),
-            new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329604, 4800, 21600, false),
-            new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329627, 2, 1, false),
-            new FormulaToken4("", ShapeKind3.AddSubtract, -27273042329634, -27273042329635, 0, false),
-            new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329636, -27273042329622, -27273042329624, false),
-            new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329636, -27273042329623, -27273042329624, false),
-            new FormulaToken4("", ShapeKind3.AddSubtract, -27273042329637, -27273042329614, 0, false),
-            new FormulaToken4("", ShapeKind3.AddSubtract, -27273042329638, -27273042329615, 0, false),
-            new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329604, 1200, 21600, false),
-            new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329604, 600, 21600, false),
-            new FormulaToken4("", ShapeKind3.AddSubtract, -27273042329614, -27273042329642, 0, false),
-            new FormulaToken4("", ShapeKind3.AddSubtract, -27273042329632, -27273042329641, 0, false),
-            new FormulaToken4("", ShapeKind3.AddSubtract, -27273042329639, -27273042329628, 0, false),
-            new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329602, 2977, 21600, false),
-            new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329603, 3262, 21600, false),
-            new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329602, 17087, 21600, false),
-            new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329603, 17337, 21600, false),
-            new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329602, 67, 21600, false),
-            new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329603, 21577, 21600, false),
-            new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329602, 21582, 21600, false),
-            new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329603, 1235, 21600, false),
-            new FormulaToken4("", ShapeKind3.ArcTan2, -27273042329612, -27273042329613, 0, false),
-            new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329603, 1, 2, true),
-            new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329602, 1, 2, true),
-            new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329601, 1, 2, true),
-            new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329601, 1, 4, true),
-            new FormulaToken4("", ShapeKind3.MultiplyDivide, -27273042329601, 3, 4, true)
+            new FormulaToken5("", SegmentKind.MultiplyDivide, -27273042329602, 27273042316901, 100000, false),
+            new FormulaToken5("", SegmentKind.MultiplyDivide, -27273042329603, 27273042316902, 100000, false),
+            new FormulaToken5("", SegmentKind.AddSubtract, -27273042329606, -27273042329612, 0, false),
+            new FormulaToken5("", SegmentKind.AddSubtract, -27273042329607, -27273042329613, 0, false),
+            new FormulaToken5("", SegmentKind.CosArcTan2, -27273042329655, -27273042329612, -27273042329613, false),
+            new FormulaToken5("", SegmentKind.SinArcTan2, -27273042329656, -27273042329612, -27273042329613, false),
+            new FormulaToken5("", SegmentKind.CosArcTan2, -27273042329656, -27273042329616, -27273042329617, false),
+            new FormulaToken5("", SegmentKind.SinArcTan2, -27273042329655, -27273042329616, -27273042329617, false),
+            new FormulaToken5("", SegmentKind.AddSubtract, -27273042329606, -27273042329618, 0, false),
+            new FormulaToken5("", SegmentKind.AddSubtract, -27273042329607, -27273042329619, 0, false),
+            new FormulaToken5("", SegmentKind.AddSubtract, -27273042329620, 0, -27273042329614, false),
+            new FormulaToken5("", SegmentKind.AddSubtract, -27273042329621, 0, -27273042329615, false),
+            new FormulaToken5("", SegmentKind.Modulus, -27273042329622, -27273042329623, 0, false),
+            new FormulaToken5("", SegmentKind.MultiplyDivide, -27273042329604, 6600, 21600, false),
+            new FormulaToken5("", SegmentKind.AddSubtract, -27273042329624, 0, -27273042329625, false),
+            new FormulaToken5("", SegmentKind.MultiplyDivide, -27273042329626, 1, 3, false),
+            new FormulaToken5("", SegmentKind.MultiplyDivide, -27273042329604, 1800, 21600, false),
+            new FormulaToken5("", SegmentKind.AddSubtract, -27273042329627, -27273042329628, 0, false),
+            new FormulaToken5("", SegmentKind.MultiplyDivide, -27273042329629, -27273042329622, -27273042329624, false),
+            new FormulaToken5("", SegmentKind.MultiplyDivide, -27273042329629, -27273042329623, -27273042329624, false),
+            new FormulaToken5("", SegmentKind.AddSubtract, -27273042329630, -27273042329614, 0, false),
+            new FormulaToken5("", SegmentKind.AddSubtract, -27273042329631, -27273042329615, 0, false),
+            new FormulaToken5("", SegmentKind.MultiplyDivide, -27273042329604, 4800, 21600, false),
+            new FormulaToken5("", SegmentKind.MultiplyDivide, -27273042329627, 2, 1, false),
+            new FormulaToken5("", SegmentKind.AddSubtract, -27273042329634, -27273042329635, 0, false),
+            new FormulaToken5("", SegmentKind.MultiplyDivide, -27273042329636, -27273042329622, -27273042329624, false),
+            new FormulaToken5("", SegmentKind.MultiplyDivide, -27273042329636, -27273042329623, -27273042329624, false),
+            new FormulaToken5("", SegmentKind.AddSubtract, -27273042329637, -27273042329614, 0, false),
+            new FormulaToken5("", SegmentKind.AddSubtract, -27273042329638, -27273042329615, 0, false),
+            new FormulaToken5("", SegmentKind.MultiplyDivide, -27273042329604, 1200, 21600, false),
+            new FormulaToken5("", SegmentKind.MultiplyDivide, -27273042329604, 600, 21600, false),
+            new FormulaToken5("", SegmentKind.AddSubtract, -27273042329614, -27273042329642, 0, false),
+            new FormulaToken5("", SegmentKind.AddSubtract, -27273042329632, -27273042329641, 0, false),
+            new FormulaToken5("", SegmentKind.AddSubtract, -27273042329639, -27273042329628, 0, false),
+            new FormulaToken5("", SegmentKind.MultiplyDivide, -27273042329602, 2977, 21600, false),
+            new FormulaToken5("", SegmentKind.MultiplyDivide, -27273042329603, 3262, 21600, false),
+            new FormulaToken5("", SegmentKind.MultiplyDivide, -27273042329602, 17087, 21600, false),
+            new FormulaToken5("", SegmentKind.MultiplyDivide, -27273042329603, 17337, 21600, false),
+            new FormulaToken5("", SegmentKind.MultiplyDivide, -27273042329602, 67, 21600, false),
+            new FormulaToken5("", SegmentKind.MultiplyDivide, -27273042329603, 21577, 21600, false),
+            new FormulaToken5("", SegmentKind.MultiplyDivide, -27273042329602, 21582, 21600, false),
+            new FormulaToken5("", SegmentKind.MultiplyDivide, -27273042329603, 1235, 21600, false),
+            new FormulaToken5("", SegmentKind.ArcTan2, -27273042329612, -27273042329613, 0, false),
+            new FormulaToken5("", SegmentKind.MultiplyDivide, -27273042329603, 1, 2, true),
+            new FormulaToken5("", SegmentKind.MultiplyDivide, -27273042329602, 1, 2, true),
+            new FormulaToken5("", SegmentKind.MultiplyDivide, -27273042329601, 1, 2, true),
+            new FormulaToken5("", SegmentKind.MultiplyDivide, -27273042329601, 1, 4, true),
+            new FormulaToken5("", SegmentKind.MultiplyDivide, -27273042329601, 3, 4, true)
         };
-        ShapeEntry[] rts = new ShapeEntry[]
+        ArchiveEntry2[] rts = new ArchiveEntry2[]
         {
-            new ShapeEntry(-27273042329650, -27273042329607, -27273042329657),
-            new ShapeEntry(-27273042329606, -27273042329651, -27273042329658),
-            new ShapeEntry(-27273042329652, -27273042329607, 0),
-            new ShapeEntry(-27273042329606, -27273042329653, -27273042329659),
-            new ShapeEntry(-27273042329614, -27273042329615, -27273042329654)
+            new ArchiveEntry2(-27273042329650, -27273042329607, -27273042329657),
+            new ArchiveEntry2(-27273042329606, -27273042329651, -27273042329658),
+            new ArchiveEntry2(-27273042329652, -27273042329607, 0),
+            new ArchiveEntry2(-27273042329606, -27273042329653, -27273042329659),
+            new ArchiveEntry2(-27273042329614, -27273042329615, -27273042329654)
         };
-        LayoutRecord[] cnRules = new LayoutRecord[]
+        FontMetricsData[] cnRules = new FontMetricsData[]
         {
-            new LayoutRecord(false, 27273042316901, -2147483647L, 2147483647, 27273042316902, -2147483647L, 2147483647, -27273042329614, -27273042329615)
+            new FontMetricsData(false, 27273042316901, -2147483647L, 2147483647, 27273042316902, -2147483647L, 2147483647, -27273042329614, -27273042329615)
         };
-        AxisRecord[] bones = new AxisRecord[5];
+        PathGeometry[] bones = new PathGeometry[5];
         int index = 0;
-        PointKind[] vertices = new PointKind[]
+        PathPointType[] vertices = new PathPointType[]
         {
-            PointKind.MoveTo,
-            PointKind.ArcTo, PointKind.ArcTo, PointKind.ArcTo, PointKind.ArcTo,
-            PointKind.ArcTo, PointKind.ArcTo, PointKind.ArcTo, PointKind.ArcTo,
-            PointKind.ArcTo, PointKind.ArcTo, PointKind.ArcTo,
-            PointKind.Close
+            PathPointType.MoveTo,
+            PathPointType.ArcTo, PathPointType.ArcTo, PathPointType.ArcTo, PathPointType.ArcTo,
+            PathPointType.ArcTo, PathPointType.ArcTo, PathPointType.ArcTo, PathPointType.ArcTo,
+            PathPointType.ArcTo, PathPointType.ArcTo, PathPointType.ArcTo,
+            PathPointType.Close
         };
-        bones[index] = new AxisRecord(vertices, new long[]
+        bones[index] = new PathGeometry(vertices, new long[]
         {
             3900, 14370,
             6753, 9190, -11429249, 7426832,
@@ -127,30 +127,30 @@ internal class RotatedPageRenderer : ShapeRenderer3
             4345, 5945, -14809710, 9151131
         }, 43200L, 43200L, FillMode2.Normal, true, true);
         index = 1;
-        vertices = new PointKind[] { PointKind.MoveTo, PointKind.ArcTo, PointKind.Close };
-        bones[index] = new AxisRecord(vertices, new long[] { -27273042329643, -27273042329615, -27273042329642, -27273042329642, 0, 21600000 }, 0L, 0L, FillMode2.Normal, true, true);
+        vertices = new PathPointType[] { PathPointType.MoveTo, PathPointType.ArcTo, PathPointType.Close };
+        bones[index] = new PathGeometry(vertices, new long[] { -27273042329643, -27273042329615, -27273042329642, -27273042329642, 0, 21600000 }, 0L, 0L, FillMode2.Normal, true, true);
         index = 2;
-        vertices = new PointKind[] { PointKind.MoveTo, PointKind.ArcTo, PointKind.Close };
-        bones[index] = new AxisRecord(vertices, new long[] { -27273042329644, -27273042329633, -27273042329641, -27273042329641, 0, 21600000 }, 0L, 0L, FillMode2.Normal, true, true);
+        vertices = new PathPointType[] { PathPointType.MoveTo, PathPointType.ArcTo, PathPointType.Close };
+        bones[index] = new PathGeometry(vertices, new long[] { -27273042329644, -27273042329633, -27273042329641, -27273042329641, 0, 21600000 }, 0L, 0L, FillMode2.Normal, true, true);
         index = 3;
-        vertices = new PointKind[] { PointKind.MoveTo, PointKind.ArcTo, PointKind.Close };
-        bones[index] = new AxisRecord(vertices, new long[] { -27273042329645, -27273042329640, -27273042329628, -27273042329628, 0, 21600000 }, 0L, 0L, FillMode2.Normal, true, true);
+        vertices = new PathPointType[] { PathPointType.MoveTo, PathPointType.ArcTo, PathPointType.Close };
+        bones[index] = new PathGeometry(vertices, new long[] { -27273042329645, -27273042329640, -27273042329628, -27273042329628, 0, 21600000 }, 0L, 0L, FillMode2.Normal, true, true);
         index = 4;
-        vertices = new PointKind[]
+        vertices = new PathPointType[]
         {
-            PointKind.MoveTo, PointKind.ArcTo,
-            PointKind.MoveTo, PointKind.ArcTo,
-            PointKind.MoveTo, PointKind.ArcTo,
-            PointKind.MoveTo, PointKind.ArcTo,
-            PointKind.MoveTo, PointKind.ArcTo,
-            PointKind.MoveTo, PointKind.ArcTo,
-            PointKind.MoveTo, PointKind.ArcTo,
-            PointKind.MoveTo, PointKind.ArcTo,
-            PointKind.MoveTo, PointKind.ArcTo,
-            PointKind.MoveTo, PointKind.ArcTo,
-            PointKind.MoveTo, PointKind.ArcTo
+            PathPointType.MoveTo, PathPointType.ArcTo,
+            PathPointType.MoveTo, PathPointType.ArcTo,
+            PathPointType.MoveTo, PathPointType.ArcTo,
+            PathPointType.MoveTo, PathPointType.ArcTo,
+            PathPointType.MoveTo, PathPointType.ArcTo,
+            PathPointType.MoveTo, PathPointType.ArcTo,
+            PathPointType.MoveTo, PathPointType.ArcTo,
+            PathPointType.MoveTo, PathPointType.ArcTo,
+            PathPointType.MoveTo, PathPointType.ArcTo,
+            PathPointType.MoveTo, PathPointType.ArcTo,
+            PathPointType.MoveTo, PathPointType.ArcTo
         };
-        bones[index] = new AxisRecord(vertices, new long[]
+        bones[index] = new PathGeometry(vertices, new long[]
         {
             4693, 26177, 4345, 5945, 5204520, 1585770,
             6928, 34899, 4360, 5918, 4416628, 686848,
@@ -164,8 +164,8 @@ internal class RotatedPageRenderer : ShapeRenderer3
             14000, 5192, 6753, 9190, -4002417, 739161,
             4127, 15789, 6753, 9190, 9459261, 711490
         }, 43200L, 43200L, FillMode2.None, true, false);
-        ChartModel model = new ChartModel(values, wires, rts, cnRules, bones, new Span(-27273042329646, -27273042329647), new Span(-27273042329648, -27273042329649));
-        model.Calculate(ChartLayoutMode.Default);
+        PresetGeometry model = new PresetGeometry(values, wires, rts, cnRules, bones, new SegmentBounds(-27273042329646, -27273042329647), new SegmentBounds(-27273042329648, -27273042329649));
+        model.Kind = RenderFlags.None;
         float x = this.StartX;
         float y = this.StartY;
         float width = Shape.OffsetBounds().Width;
@@ -174,7 +174,7 @@ internal class RotatedPageRenderer : ShapeRenderer3
         SmoothingMode smoothingMode = Target.SmoothingMode();
         Target.SetSmoothingMode(SmoothingMode.AntiAlias);
         Pen pen = GeometryHelper3.CreatePen(Shape.PaddingCalc());
-        GraphicsPath[] paths = model.CreatePaths(rectangleF.X, rectangleF.Y, rectangleF.Width, rectangleF.Height);
+        GraphicsPath[] paths = model.BuildPaths(rectangleF.X, rectangleF.Y, rectangleF.Width, rectangleF.Height);
         int pathCount = paths.Length;
         if (pathCount == 0)
         {

@@ -977,7 +977,7 @@ internal partial struct SeriesRenderer
 				text = trendline.Content.GetCaption();
 				if (trendline.Content.HasPages())
 				{
-					PageRenderer2 content = trendline.Content;
+					DataLabelRenderer content = trendline.Content;
 					Size contentSize = new Size(content.Source().GetWidth(), content.Source().GetHeight());
 					Rectangle contentBounds = new Rectangle((int)trendline.Location.X - contentSize.Width - 8, (int)trendline.Location.Y - contentSize.Height / 2, contentSize.Width, contentSize.Height);
 					if (isBarChart)
@@ -991,7 +991,7 @@ internal partial struct SeriesRenderer
 				}
 				else if (text != "")
 				{
-					PageRenderer2 label = trendline.Content;
+					DataLabelRenderer label = trendline.Content;
 					SizeF area = new SizeF((float)trendline.Style.GetPlotArea().GetWidth(), (float)trendline.Style.GetPlotArea().GetHeight());
 					Size textSize = RotatedTextHelper.MeasureRotatedTextArea(canvas, text, label.GetIndex(), label.Source().GetFont(), area, label.GetHorizontalAlign(), label.GetVerticalAlign());
 					Rectangle labelBounds = new Rectangle((int)trendline.Location.X - textSize.Width - 8, (int)trendline.Location.Y - textSize.Height / 2, textSize.Width, textSize.Height);
@@ -1241,7 +1241,7 @@ internal partial struct SeriesRenderer
 			{
 				continue;
 			}
-			PageRenderer2 labelContent = trendline.Content;
+			DataLabelRenderer labelContent = trendline.Content;
 			Font smallFont = new Font(labelContent.Source().GetFont().FontFamily, labelContent.Source().GetFont().Size * 0.7f);
 			SizeF equationSize = new SizeF(0f, 0f);
 			if (equationLines.Count > 0)

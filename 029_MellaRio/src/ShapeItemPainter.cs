@@ -14,10 +14,10 @@ private static void DrawFrame(Canvas canvas, Shape shape) {
     // Arrow heads are cleared while the pen is built so the ellipse outline carries none, then
     // restored so the border keeps them.
     if (!shape.getBorder().isHidden()) {
-        PaperSize2 c = shape.getBorder().getBeginArrow();
-        PaperSize2 d = shape.getBorder().getEndArrow();
-        shape.getBorder().setBeginArrow(default(PaperSize2));
-        shape.getBorder().setEndArrow(default(PaperSize2));
+        ArrowHead c = shape.getBorder().getBeginArrow();
+        ArrowHead d = shape.getBorder().getEndArrow();
+        shape.getBorder().setBeginArrow(default(ArrowHead));
+        shape.getBorder().setEndArrow(default(ArrowHead));
         Pen e = GraphicsHelper.CreatePen(shape.getBorder());
         canvas.DrawEllipse(e, shape.getX(), shape.getY(), shape.getWidth(), shape.getHeight());
         shape.getBorder().setBeginArrow(c);

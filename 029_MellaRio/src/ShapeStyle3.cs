@@ -11,10 +11,10 @@ internal partial class ShapeStyle3
     private PivotFieldKind fill;
     private Pen2 outline;
     private float borderWidth;
-    private PaperSize2 offset;
+    private ArrowHead offset;
     private Anchor target;
     private ArrowShapeKind effect;
-    private PaperSize2 origin;
+    private ArrowHead origin;
     private Anchor source;
     private ArrowShapeKind mask;
     private DashStyleKind kind = DashStyleKind.Solid;
@@ -30,166 +30,140 @@ internal partial class ShapeStyle3
     /// When false, the diamond renderer shrinks its text box by half the border width on every side
     /// to keep text clear of the stroke.
     /// </summary>
-    public bool IsActive
+    public bool IsActive()
     {
-        get
+        // An empty border colour with no outline pen counts as active whatever was assigned,
+        // so the stored flag is ignored in that case.
+        if (ColorHelper.IsEmptyColor(borderColor) && Outline() == Pen2.None)
         {
-            // An empty border colour with no outline pen counts as active whatever was assigned,
-            // so the stored flag is ignored in that case.
-            if (ColorHelper.IsEmptyColor(borderColor) && Outline == Pen2.None)
-            {
-                return true;
-            }
-            // Otherwise the value last set is returned, false until a setter runs.
-            return isActive;
+            return true;
         }
-        set
-        {
-            isActive = value;
-        }
+        // Otherwise the value last set is returned, false until a setter runs.
+        return isActive;
     }
 
-    public PivotFieldKind Fill
+    public void IsActive(bool value)
     {
-        get
-        {
-            return fill;
-        }
-        set
-        {
-            fill = value;
-        }
+        isActive = value;
     }
 
-    public Color BorderColor
+    public PivotFieldKind Fill()
     {
-        get
-        {
-            return borderColor;
-        }
-        set
-        {
-            borderColor = value;
-        }
+        return fill;
     }
 
-    public Color FillColor
+    public void Fill(PivotFieldKind value)
     {
-        get
-        {
-            return fillColor;
-        }
-        set
-        {
-            fillColor = value;
-        }
+        fill = value;
     }
 
-    public DashStyleKind Kind
+    public Color BorderColor()
     {
-        get
-        {
-            return kind;
-        }
-        set
-        {
-            kind = value;
-        }
+        return borderColor;
     }
 
-    public Pen2 Outline
+    public void BorderColor(Color value)
     {
-        get
-        {
-            return outline;
-        }
-        set
-        {
-            outline = value;
-        }
+        borderColor = value;
     }
 
-    public float BorderWidth
+    public Color FillColor()
     {
-        get
-        {
-            return borderWidth;
-        }
-        set
-        {
-            borderWidth = value;
-        }
+        return fillColor;
     }
 
-    public PaperSize2 Offset
+    public void FillColor(Color value)
     {
-        get
-        {
-            return offset;
-        }
-        set
-        {
-            offset = value;
-        }
+        fillColor = value;
     }
 
-    public Anchor Target
+    public DashStyleKind Kind()
     {
-        get
-        {
-            return target;
-        }
-        set
-        {
-            target = value;
-        }
+        return kind;
     }
 
-    public ArrowShapeKind Effect
+    public void Kind(DashStyleKind value)
     {
-        get
-        {
-            return effect;
-        }
-        set
-        {
-            effect = value;
-        }
+        kind = value;
     }
 
-    public PaperSize2 Origin
+    public Pen2 Outline()
     {
-        get
-        {
-            return origin;
-        }
-        set
-        {
-            origin = value;
-        }
+        return outline;
     }
 
-    public Anchor Source
+    public void Outline(Pen2 value)
     {
-        get
-        {
-            return source;
-        }
-        set
-        {
-            source = value;
-        }
+        outline = value;
     }
 
-    public ArrowShapeKind Mask
+    public float BorderWidth()
     {
-        get
-        {
-            return mask;
-        }
-        set
-        {
-            mask = value;
-        }
+        return borderWidth;
+    }
+
+    public void BorderWidth(float value)
+    {
+        borderWidth = value;
+    }
+
+    public ArrowHead Offset()
+    {
+        return offset;
+    }
+
+    public void Offset(ArrowHead value)
+    {
+        offset = value;
+    }
+
+    public Anchor Target()
+    {
+        return target;
+    }
+
+    public void Target(Anchor value)
+    {
+        target = value;
+    }
+
+    public ArrowShapeKind Effect()
+    {
+        return effect;
+    }
+
+    public void Effect(ArrowShapeKind value)
+    {
+        effect = value;
+    }
+
+    public ArrowHead Origin()
+    {
+        return origin;
+    }
+
+    public void Origin(ArrowHead value)
+    {
+        origin = value;
+    }
+
+    public Anchor Source()
+    {
+        return source;
+    }
+
+    public void Source(Anchor value)
+    {
+        source = value;
+    }
+
+    public ArrowShapeKind Mask()
+    {
+        return mask;
+    }
+
+    public void Mask(ArrowShapeKind value)
+    {
+        mask = value;
     }
 }

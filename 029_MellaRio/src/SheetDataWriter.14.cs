@@ -41,29 +41,29 @@ internal partial class SheetDataWriter : IEnumerable
         switch (cell.BorderStyle)
         {
             case BorderStyle.Dotted:
-                shape.TextBody().SetBorder(BitField.Dotted, cell.BorderColor);
+                shape.TextBody().SetBorder(ImageLayer.Dotted, cell.BorderColor);
                 break;
             case BorderStyle.Dashed:
-                shape.TextBody().SetBorder(BitField.Dashed, cell.BorderColor);
+                shape.TextBody().SetBorder(ImageLayer.Dashed, cell.BorderColor);
                 break;
             case BorderStyle.Solid:
                 // The point width picks the line weight: below 0.5 pt is thin, above 2 pt is
                 // thick, and 0.5 to 2 pt inclusive is medium. For example, a 1 px border at 96 DPI
                 // is 0.75 pt, which gives medium.
                 double width = ConvertToPoints(cell.BorderWidth, 1);
-                BitField lineStyle = BitField.Medium;
+                ImageLayer lineStyle = ImageLayer.Medium;
                 if (width < 0.5)
                 {
-                    lineStyle = BitField.Thin;
+                    lineStyle = ImageLayer.Thin;
                 }
                 else if (width > 2)
                 {
-                    lineStyle = BitField.Thick;
+                    lineStyle = ImageLayer.Thick;
                 }
                 shape.TextBody().SetBorder(lineStyle, cell.BorderColor);
                 break;
             case BorderStyle.Double:
-                shape.TextBody().SetBorder(BitField.Double, cell.BorderColor);
+                shape.TextBody().SetBorder(ImageLayer.Double, cell.BorderColor);
                 break;
         }
         switch (cell.HorizontalAlign)

@@ -14,8 +14,8 @@ internal class Span
     /// </summary>
     public Span(string startText, string endText, IDictionary lookup, ArrayList items)
     {
-        Start = ChartModel.Resolve(startText, lookup, items);
-        End = ChartModel.Resolve(endText, lookup, items);
+        Start = PresetGeometry.ParseValue(startText, lookup, items);
+        End = PresetGeometry.ParseValue(endText, lookup, items);
     }
 
     public Span(long start, long end)

@@ -9,7 +9,7 @@ internal partial class BodyLayouter : LayoutBase
     /// </summary>
     static BodyLayouter()
     {
-        wrappedBounds = new List<RectangleF>();
-        wrappingStyles = new List<WelriTec.Documents.TextWrappingStyle>();
+        WrapBounds = new List<RectangleF>();
+        WrapStyles = new List<WelriTec.Documents.TextWrappingStyle>();
     }
 }

@@ -664,7 +664,7 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 		{
 			throw new System.InvalidOperationException(Spire.CompoundFile.Doc.ClipboardData.b("", 9));
 		}
-		return base.Kind;
+		return base.Kind();
 	}
 
 	public void Close()

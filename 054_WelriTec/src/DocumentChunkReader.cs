@@ -116,7 +116,7 @@ internal abstract partial class DocumentChunkReader : IWordChunk
         get { return m_paragraphProperties; }
     }
 
-    public ParagraphProperties2 NextChunk
+    public ParagraphProperties2 NextChunkProperties
     {
         get { return m_sectionParagraphProperties; }
     }

@@ -341,7 +341,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
 		ParagraphBase paragraphBase = item as ParagraphBase;
 		if (item is TextSegment)
 		{
-			paragraphBase = (item as TextSegment).Source() as ParagraphBase;
+			paragraphBase = (item as TextSegment).Source as ParagraphBase;
 		}
 		Paragraph ownerParagraph = paragraphBase.OwnerParagraph;
 		// Inside inline SDT content, the owning paragraph is the SDT's paragraph, not the direct

@@ -138,7 +138,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
         WelriTec.Fields.ParagraphBase paragraphItem = item as WelriTec.Fields.ParagraphBase;
         if (item is TextSegment)
         {
-            paragraphItem = (item as TextSegment).Source() as WelriTec.Fields.ParagraphBase;
+            paragraphItem = (item as TextSegment).Source as WelriTec.Fields.ParagraphBase;
         }
         WelriTec.Documents.Paragraph paragraph = paragraphItem.OwnerParagraph;
         if (paragraphItem.Owner is WelriTec.Documents.SDTInlineContent)

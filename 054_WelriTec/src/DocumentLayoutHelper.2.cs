@@ -42,9 +42,9 @@ internal partial class DocumentLayoutHelper : LayoutBase
 		{
 			textRange = GetOwner() as TextRange;
 		}
-		else if (GetOwner() is TextSegment && (GetOwner() as TextSegment).Source() is TextRange)
+		else if (GetOwner() is TextSegment && (GetOwner() as TextSegment).Source is TextRange)
 		{
-			textRange = (GetOwner() as TextSegment).Source() as TextRange;
+			textRange = (GetOwner() as TextSegment).Source as TextRange;
 		}
 
 		TabLayout tabs = ((IIndexable)owner).Indexer() as TabLayout;
@@ -89,7 +89,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
 			}
 			else
 			{
-				ownerText = (GetOwner() as TextSegment).Text();
+				ownerText = (GetOwner() as TextSegment).Text;
 			}
 			Paragraph ownerParagraph = textRange.OwnerParagraph;
 			if (textRange.StartPos == 0 && !string.IsNullOrEmpty(ownerText) && ownerText == textRange.Text && ownerParagraph != null)

@@ -199,8 +199,8 @@ internal partial class DocumentLayoutHelper : LayoutBase
                         IIndexable laidOut = GetTarget().eir().slk()[GetTarget().eir().slk().Count - runCount].skh();
                         if (laidOut is TextRange && runText.Length != (laidOut as TextRange).Text.Length)
                             runText = (laidOut as TextRange).Text;
-                        else if (laidOut is TextSegment && runText.Length != (laidOut as TextSegment).Text().Length)
-                            runText = (laidOut as TextSegment).Text();
+                        else if (laidOut is TextSegment && runText.Length != (laidOut as TextSegment).Text.Length)
+                            runText = (laidOut as TextSegment).Text;
 
                         if (runText == run.Text)
                         {
@@ -358,8 +358,8 @@ internal partial class DocumentLayoutHelper : LayoutBase
                         IIndexable laidOut = GetTarget().eir().slk()[GetTarget().eir().slk().Count - runCount].skh();
                         if (laidOut is TextRange && runText.Length != (laidOut as TextRange).Text.Length)
                             runText = (laidOut as TextRange).Text;
-                        else if (laidOut is TextSegment && runText.Length != (laidOut as TextSegment).Text().Length)
-                            runText = (laidOut as TextSegment).Text();
+                        else if (laidOut is TextSegment && runText.Length != (laidOut as TextSegment).Text.Length)
+                            runText = (laidOut as TextSegment).Text;
 
                         GetTarget().htv(GetTarget().htu() - runCount);
                         location = GetTarget().eir().slk()[GetTarget().eir().slk().Count - runCount].sli();

@@ -217,7 +217,7 @@ internal partial class DocumentLayoutHelper : LayoutBase {
             return true;
         }
         if (this.GetOwner() is TextSegment) {
-            string text = (this.GetOwner() as TextSegment).Text();
+            string text = (this.GetOwner() as TextSegment).Text;
             return text != null && text.Contains("FreeHand");
         }
         return false;

@@ -172,7 +172,7 @@ internal partial class DocumentLayoutHelper : LayoutBase {
         if (GetOwner() is WelriTec.Fields.TextRange) {
             textRange = GetOwner() as WelriTec.Fields.TextRange;
         } else if (GetOwner() is TextSegment) {
-            textRange = (GetOwner() as TextSegment).Source() as WelriTec.Fields.TextRange;
+            textRange = (GetOwner() as TextSegment).Source as WelriTec.Fields.TextRange;
         } else {
             textRange = null;
         }
@@ -181,8 +181,8 @@ internal partial class DocumentLayoutHelper : LayoutBase {
         // available width.
         if ((textRange != null && textRange.Text.Length == 1)
             || (GetOwner() is TextSegment
-                && (GetOwner() as TextSegment).Text() != null
-                && (GetOwner() as TextSegment).Text().Length == 1)) {
+                && (GetOwner() as TextSegment).Text != null
+                && (GetOwner() as TextSegment).Text.Length == 1)) {
             // This relies on textRange being non-null here. A one-character segment whose source
             // is not a TextRange fails at this point.
             if (textRange.OwnerParagraph != null) {

@@ -254,8 +254,8 @@ internal partial class DocumentLayoutHelper : LayoutBase
 
         if (this.GetOwner() is TextRange)
             text = this.GetOwner() as TextRange;
-        else if (this.GetOwner() is TextSegment && (this.GetOwner() as TextSegment).Source() is TextRange)
-            text = (this.GetOwner() as TextSegment).Source() as TextRange;
+        else if (this.GetOwner() is TextSegment && (this.GetOwner() as TextSegment).Source is TextRange)
+            text = (this.GetOwner() as TextSegment).Source as TextRange;
 
         // Text that is not owned by a paragraph falls back to its empty-paragraph owner.
         if (text.OwnerParagraph != null)
@@ -307,10 +307,10 @@ internal partial class DocumentLayoutHelper : LayoutBase
             tempStr = text.Text;
         }
         else if (this.GetOwner() is TextSegment &&
-            ((this.GetOwner() as TextSegment).Source() is TextRange))
+            ((this.GetOwner() as TextSegment).Source is TextRange))
         {
-            text = (this.GetOwner() as TextSegment).Source() as TextRange;
-            tempStr = (this.GetOwner() as TextSegment).Text();
+            text = (this.GetOwner() as TextSegment).Source as TextRange;
+            tempStr = (this.GetOwner() as TextSegment).Text;
         }
 
         if (text == null || tempStr == null)

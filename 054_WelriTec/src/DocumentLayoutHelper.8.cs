@@ -32,9 +32,9 @@ internal partial class DocumentLayoutHelper : LayoutBase
 		{
 			textRange = GetOwner() as WelriTec.Fields.TextRange;
 		}
-		else if (GetOwner() is TextSegment && (GetOwner() as TextSegment).Source() is WelriTec.Fields.TextRange)
+		else if (GetOwner() is TextSegment && (GetOwner() as TextSegment).Source is WelriTec.Fields.TextRange)
 		{
-			textRange = (GetOwner() as TextSegment).Source() as WelriTec.Fields.TextRange;
+			textRange = (GetOwner() as TextSegment).Source as WelriTec.Fields.TextRange;
 		}
 		if (textRange == null)
 		{

@@ -237,7 +237,7 @@ internal partial class DocumentPaginator : LayoutBase, IDisposable
 		return sizes;
 	}
 
-	private void AddPageToDocument(int pageIndex, SizeF[] pageSizes, Image image, List<Dictionary<string, RectangleF>> floatingBounds, List<Dictionary<string, BookmarkEntry2>> bookmarkEntries, int pageCount, ElementList pages)
+	private void AddPageToDocument(int pageIndex, SizeF[] pageSizes, Image image, List<Dictionary<string, RectangleF>> floatingBounds, List<Dictionary<string, BookmarkEntry2>> bookmarkEntries, int pageCount, List<PageLayoutCalculator> pages)
 	{
 		if (!((object)document is Document))
 		{

@@ -139,9 +139,9 @@ PageIndex = CurrentPage.lii();
 }
 }
 ApplyNoteOptions(true, c);
-BodyLayoutPass.oyd = new System.Collections.Generic.List<System.Drawing.RectangleF>();
-BodyLayoutPass.oye = new System.Collections.Generic.List<WelriTec.Documents.TextWrappingStyle>();
-Pages.AddElement(CurrentPage);
+BodyLayouter.WrapBounds = new System.Collections.Generic.List<System.Drawing.RectangleF>();
+BodyLayouter.WrapStyles = new System.Collections.Generic.List<WelriTec.Documents.TextWrappingStyle>();
+Pages.Add(CurrentPage);
 PageIndex = PageIndex + 1;
 ColumnOffset = 0;
 columnIndex = 0;

@@ -295,7 +295,7 @@ internal partial class DocumentPaginator : LayoutBase, System.IDisposable
     }
 
     /// <summary>List of pages rendered.</summary>
-    private ElementList Pages = new ElementList();
+    private List<PageLayoutCalculator> Pages = new List<PageLayoutCalculator>();
     /// <summary>
     /// Current layouted page.
     /// </summary>
@@ -535,7 +535,7 @@ internal partial class DocumentPaginator : LayoutBase, System.IDisposable
         System.GC.SuppressFinalize(this);
     }
 
-    public ElementList Initialize(IDocument source)
+    public List<PageLayoutCalculator> Initialize(IDocument source)
     {
         Document doc = this.PrepareInitialization(source);
         if (doc == null)
@@ -556,7 +556,7 @@ internal partial class DocumentPaginator : LayoutBase, System.IDisposable
         return this.Pages;
     }
 
-    internal ElementList InitializeLight(IDocument source)
+    internal List<PageLayoutCalculator> InitializeLight(IDocument source)
     {
         Document doc = this.PrepareInitialization(source);
         if (doc == null)

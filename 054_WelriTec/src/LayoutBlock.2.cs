@@ -58,7 +58,7 @@ internal partial class LayoutBlock : IDisposable
             // trailing punctuation on the line is never counted.
             if ((((DocumentBase)obj).ᜀ as LayoutElement).cfu().Count > 0
                 && obj.TextLength > 0
-                && CharClassifier.ᜂ(obj.Text[obj.TextLength - 1]))
+                && PunctuationRules.IsPunctuation(obj.Text[obj.TextLength - 1]))
             {
                 (((DocumentBase)obj).ᜀ as LayoutElement).cfu().RemoveAt((((DocumentBase)obj).ᜀ as LayoutElement).cfu().Count - 1);
             }
@@ -120,15 +120,15 @@ internal partial class LayoutBlock : IDisposable
         // The shape's trailing mark is dropped unless the following text also starts with a mark
         // of the same kind.
         if (!string.IsNullOrEmpty(fieldResult.ᜅ())
-            && CharClassifier.ᜀ(fieldResult.ᜅ()[fieldResult.ᜅ().Length - 1])
-            && !CharClassifier.ᜂ(firstTextRange.Text[0])
+            && PunctuationRules.IsClosingPunctuation(fieldResult.ᜅ()[fieldResult.ᜅ().Length - 1])
+            && !PunctuationRules.IsPunctuation(firstTextRange.Text[0])
             && fieldResult.ᜃ().Count > 0)
         {
             fieldResult.ᜃ().RemoveAt(fieldResult.ᜃ().Count - 1);
         }
         if (!string.IsNullOrEmpty(fieldResult.ᜅ())
-            && !CharClassifier.ᜁ(fieldResult.ᜅ()[fieldResult.ᜅ().Length - 1])
-            && CharClassifier.ᜁ(firstTextRange.Text[0])
+            && !PunctuationRules.IsOpeningPunctuation(fieldResult.ᜅ()[fieldResult.ᜅ().Length - 1])
+            && PunctuationRules.IsOpeningPunctuation(firstTextRange.Text[0])
             && (((DocumentBase)firstTextRange).ᜀ as LayoutElement).cfu().Count > 0)
         {
             (((DocumentBase)firstTextRange).ᜀ as LayoutElement).cfu().RemoveAt(0);
@@ -147,12 +147,12 @@ internal partial class LayoutBlock : IDisposable
         {
             if (nextRange.Text.Length > 0
                 && firstRange.TextLength > 0
-                && CharClassifier.ᜂ(firstRange.Text[firstRange.TextLength - 1])
-                && !CharClassifier.ᜂ(nextRange.Text[0]))
+                && PunctuationRules.IsPunctuation(firstRange.Text[firstRange.TextLength - 1])
+                && !PunctuationRules.IsPunctuation(nextRange.Text[0]))
             {
                 (((DocumentBase)firstRange).ᜀ as LayoutElement).cfu().RemoveAt((((DocumentBase)firstRange).ᜀ as LayoutElement).cfu().Count - 1);
             }
-            else if (CharClassifier.ᜂ(firstRange.Text[firstRange.TextLength - 1])
+            else if (PunctuationRules.IsPunctuation(firstRange.Text[firstRange.TextLength - 1])
                 && nextRange.CompressedPunctuations.Count == 0)
             {
                 (((DocumentBase)firstRange).ᜀ as LayoutElement).cfu().RemoveAt((((DocumentBase)firstRange).ᜀ as LayoutElement).cfu().Count - 1);
@@ -160,8 +160,8 @@ internal partial class LayoutBlock : IDisposable
         }
         if ((((DocumentBase)nextRange).ᜀ as LayoutElement).cfu().Count > 0
             && firstRange.TextLength > 0
-            && !CharClassifier.ᜁ(firstRange.Text[firstRange.TextLength - 1])
-            && CharClassifier.ᜁ(nextRange.Text[0]))
+            && !PunctuationRules.IsOpeningPunctuation(firstRange.Text[firstRange.TextLength - 1])
+            && PunctuationRules.IsOpeningPunctuation(nextRange.Text[0]))
         {
             (((DocumentBase)nextRange).ᜀ as LayoutElement).cfu().RemoveAt(0);
         }
@@ -184,25 +184,25 @@ internal partial class LayoutBlock : IDisposable
         // tests are re-evaluated against the shrunken list.
         for (int num = 0; num < lists.Count; num++)
         {
-            if (num == 0 && lists[num].ᜂ() != 0 && CharClassifier.ᜁ(lists[num].ᜁ()))
+            if (num == 0 && lists[num].ᜂ() != 0 && PunctuationRules.IsOpeningPunctuation(lists[num].ᜁ()))
             {
                 RemoveMark(lists[num]);
                 lists.RemoveAt(num);
                 num--;
             }
-            else if (num == lists.Count - 1 && lists[num].ᜂ() != textCount - 1 && CharClassifier.ᜀ(lists[num].ᜁ()))
+            else if (num == lists.Count - 1 && lists[num].ᜂ() != textCount - 1 && PunctuationRules.IsClosingPunctuation(lists[num].ᜁ()))
             {
                 RemoveMark(lists[num]);
                 lists.RemoveAt(num);
                 num--;
             }
-            else if (num > 0 && CharClassifier.ᜁ(lists[num].ᜁ()) && lists[num - 1].ᜂ() + 1 != lists[num].ᜂ())
+            else if (num > 0 && PunctuationRules.IsOpeningPunctuation(lists[num].ᜁ()) && lists[num - 1].ᜂ() + 1 != lists[num].ᜂ())
             {
                 RemoveMark(lists[num]);
                 lists.RemoveAt(num);
                 num--;
             }
-            else if (num < lists.Count - 1 && CharClassifier.ᜀ(lists[num].ᜁ()) && lists[num].ᜂ() + 1 != lists[num + 1].ᜂ())
+            else if (num < lists.Count - 1 && PunctuationRules.IsClosingPunctuation(lists[num].ᜁ()) && lists[num].ᜂ() + 1 != lists[num + 1].ᜂ())
             {
                 RemoveMark(lists[num]);
                 lists.RemoveAt(num);

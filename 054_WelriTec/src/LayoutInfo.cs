@@ -229,7 +229,7 @@ internal class LayoutInfo : sprẃ
                 || (region.Row() is WelriTec.Fields.DocPicture && movedObjects.Contains(region.Row() as WelriTec.Fields.DocPicture));
             if (shift)
             {
-                RectangleF bounds = region.Bounds();
+                RectangleF bounds = region.Bounds;
                 region.ᜀ(new RectangleF(bounds.X, bounds.Y + offset, bounds.Width, bounds.Height));
             }
         }

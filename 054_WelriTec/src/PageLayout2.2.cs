@@ -107,7 +107,7 @@ internal partial class PageLayout2 : IDisposable
             this.Shapes().Add(paraLineInformation);
         // Invisible shapes go into both lists, so removing one must also clear it from the extra
         // list.
-        if (!paraLineInformation.IsVisible())
+        if (!paraLineInformation.IsVisible)
         {
             if (!this.ExtraShapes().Contains(paraLineInformation))
                 this.ExtraShapes().Add(paraLineInformation);
@@ -242,7 +242,7 @@ internal partial class PageLayout2 : IDisposable
                 // lowest point of everything else; 0 when nothing remains.
                 if (surface != null && objLineInfo.Row() != null && surface == objLineInfo.Row())
                     continue;
-                maxBottom = Math.Max(maxBottom, objLineInfo.Bounds().Bottom);
+                maxBottom = Math.Max(maxBottom, objLineInfo.Bounds.Bottom);
             }
         }
 

@@ -70,7 +70,7 @@ internal partial class PageLayout2 : IDisposable
         {
             // The clip region is cloned so that Intersect changes only the copy and the shape's
             // own region stays whole for later calls.
-            Region region = itemInfo.ClipRegion().Clone();
+            Region region = itemInfo.ClipRegion.Clone();
             try
             {
                 region.Intersect(floatBody);
@@ -78,7 +78,7 @@ internal partial class PageLayout2 : IDisposable
                 // when the shape actually reaches into floatBody.
                 if (!region.IsVisible(floatBody))
                     continue;
-                if (itemIsTextBox && itemInfo.IsMerged())
+                if (itemIsTextBox && itemInfo.IsMerged)
                     continue;
                 // A shape whose row is the item itself is skipped, so an item never reports an
                 // overlap with its own shape.
@@ -90,13 +90,13 @@ internal partial class PageLayout2 : IDisposable
                 // that same cell. Content neither in a cell nor framed matches any shape once
                 // there are two or more frames, and otherwise only unmerged ones. Framed content
                 // in a cell matches only shapes that are both locked and merged.
-                if (itemIsTextBoxInTable && !itemIsTextBox && itemInfo.IsLocked() && !itemInfo.IsMerged()
-                    && object.ReferenceEquals(itemInfo.Cell(), existTextBoxCellInTable))
+                if (itemIsTextBoxInTable && !itemIsTextBox && itemInfo.IsLocked && !itemInfo.IsMerged
+                    && object.ReferenceEquals(itemInfo.Cell, existTextBoxCellInTable))
                     matched = true;
                 else if (!itemIsTextBoxInTable && !itemIsTextBox)
-                    matched = this.Frames().Count >= 2 || !itemInfo.IsMerged();
+                    matched = this.Frames().Count >= 2 || !itemInfo.IsMerged;
                 else
-                    matched = itemIsTextBoxInTable && itemIsTextBox && itemInfo.IsLocked() && itemInfo.IsMerged();
+                    matched = itemIsTextBoxInTable && itemIsTextBox && itemInfo.IsLocked && itemInfo.IsMerged;
 
                 if (matched)
                 {
@@ -126,17 +126,17 @@ internal partial class PageLayout2 : IDisposable
             this.Shapes().RemoveNotVisible();
             foreach (ShapeRegion temp in this.Shapes())
             {
-                Region region = temp.ClipRegion().Clone();
+                Region region = temp.ClipRegion.Clone();
                 try
                 {
                     region.Intersect(floatBody);
                     // The test is on the whole clip region, not on the intersected copy, so any
                     // shape reaching into floatBody counts.
-                    if (temp.ClipRegion().IsVisible(floatBody))
+                    if (temp.ClipRegion.IsVisible(floatBody))
                     {
                         // A shape counts only when its locked flag equals isTextBox and item is
                         // found among the owners of the shape's row.
-                        if (temp.IsLocked() == isTextBox && IsOwnedBy(item, temp.Row() as DocumentObject))
+                        if (temp.IsLocked == isTextBox && IsOwnedBy(item, temp.Row() as DocumentObject))
                         {
                             isRepeat = true;
                             break;
@@ -178,11 +178,11 @@ internal partial class PageLayout2 : IDisposable
             this.Shapes().RemoveNotVisible();
             foreach (ShapeRegion temp in this.Shapes())
             {
-                Region region = temp.ClipRegion().Clone();
+                Region region = temp.ClipRegion.Clone();
                 try
                 {
                     region.Intersect(Rect);
-                    if (temp.ClipRegion().IsVisible(Rect))
+                    if (temp.ClipRegion.IsVisible(Rect))
                     {
                         isMatch = true;
                         break;
@@ -205,7 +205,7 @@ internal partial class PageLayout2 : IDisposable
         ShapeRegion rectItem = lis[0];
         for (int i = 1; i < lis.Count; i++)
         {
-            if (rectItem.Bounds().Bottom < lis[i].Bounds().Bottom)
+            if (rectItem.Bounds.Bottom < lis[i].Bounds.Bottom)
             {
                 rectItem = lis[i];
             }

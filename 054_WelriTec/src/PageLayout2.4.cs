@@ -51,7 +51,7 @@ internal partial class PageLayout2 : IDisposable
         while (true)
         {
             bool wrapsText = false;
-            if (!region.Bounds().IsEmpty)
+            if (!region.Bounds.IsEmpty)
             {
                 TextWrappingStyle wrapping = region.Style().TextWrapping();
                 wrapsText = wrapping == TextWrappingStyle.Square
@@ -91,7 +91,7 @@ internal partial class PageLayout2 : IDisposable
             }
             RectangleF layoutArea = new RectangleF(new PointF(borderLeft, lineOrigin.Y), sizeF);
             region = FindLayoutEntry(layoutArea, (IRenderSurface)m_defaultTextRange);
-            if (region.Bounds().IsEmpty)
+            if (region.Bounds.IsEmpty)
             {
                 return borderLeft;
             }
@@ -108,9 +108,9 @@ internal partial class PageLayout2 : IDisposable
             zorderPar = 0f;
             return RectangleF.Empty;
         }
-        if (lineTop.X >= region.Bounds().X && lineTop.X < region.Bounds().Right && region.Bounds().Right < innerRight)
+        if (lineTop.X >= region.Bounds.X && lineTop.X < region.Bounds.Right && region.Bounds.Right < innerRight)
         {
-            zorderPar = region.Bounds().Right;
+            zorderPar = region.Bounds.Right;
             return new RectangleF(new PointF(zorderPar, lineTop.Y), textSize);
         }
         if (zorderPar >= innerRight)

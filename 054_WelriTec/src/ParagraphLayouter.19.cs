@@ -29,14 +29,14 @@ internal partial class ParagraphLayouter : RendererBase, System.IDisposable
 			textSize = MeasureTextWithPadding(text, font, format, info.HorizontalScale);
 			if (text.Length == 1 && compressPunctuation)
 			{
-				if (CharClassifier.IsOpeningPunctuation(text[0]))
+				if (PunctuationRules.IsOpeningPunctuation(text[0]))
 				{
 					textSize.Width = textSize.Width / 2f;
 					// Opening punctuation keeps its right half: the run is shifted left by the
 					// halved width, so a 12-unit bracket moves 6 units left and reports 6.
 					bounds.X -= textSize.Width;
 				}
-				else if (CharClassifier.IsClosingPunctuation(text[0]))
+				else if (PunctuationRules.IsClosingPunctuation(text[0]))
 				{
 					// Closing punctuation keeps its left half, so only the reported width shrinks
 					// and the position stays.

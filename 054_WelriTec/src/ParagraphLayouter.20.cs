@@ -17,12 +17,12 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
         text = StripControlChars(text);
         if (text.Length == 1 && compressPunctuation)
         {
-            if (CharClassifier.IsOpeningPunctuation(text[0]))
+            if (PunctuationRules.IsOpeningPunctuation(text[0]))
             {
                 size.Width = size.Width / 2f;
                 bounds.X -= size.Width;
             }
-            else if (CharClassifier.IsClosingPunctuation(text[0]))
+            else if (PunctuationRules.IsClosingPunctuation(text[0]))
             {
                 size.Width = size.Width / 2f;
             }
@@ -57,7 +57,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
                     TransformMatrix charMatrix = isWide
                         ? ComputeRunPosition(info, x, y, ref charOrigin, angle, true, charSize.Height)
                         : ComputeRunPosition(info, x, y, ref charOrigin, angle);
-                    Canvas().DrawString(charText, charFont, color, charOrigin, charSize, charMatrix, format);
+                    PdfCanvas.DrawString(charText, charFont, color, charOrigin, charSize, charMatrix, format);
                 }
 
                 x += charSize.Width;
@@ -80,7 +80,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
         if (HasCanvas())
         {
             TransformMatrix matrix = ComputeRunPosition(info, x, y, ref origin, angle);
-            Canvas().DrawString(text, font, color, origin, size, matrix, format);
+            PdfCanvas.DrawString(text, font, color, origin, size, matrix, format);
         }
         return size.Width;
     }
@@ -175,16 +175,16 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
             count = count + 1;
         }
 
-        Canvas().SaveState();
-        Canvas().SetClip(bounds);
+        PdfCanvas.SaveState();
+        PdfCanvas.SetClip(bounds);
         float x = bounds.X;
         for (int i = 0; i < count; i++)
         {
-            Canvas().DrawString(mark, font, color, x, bounds.Y, format);
+            PdfCanvas.DrawString(mark, font, color, x, bounds.Y, format);
             x += markWidth;
         }
-        Canvas().ResetClip();
-        Canvas().RestoreState();
+        PdfCanvas.ResetClip();
+        PdfCanvas.RestoreState();
     }
 
     private void DrawUnderlinedText(Font font, Color color, RectangleF bounds, StringFormat format)

@@ -37,8 +37,8 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
             {
                 // The previous clip and state are saved so the restore at the end can undo only
                 // this clip. The canvas and GDI+ paths keep state differently.
-                Canvas().SaveState();
-                Canvas().SetClip(clip);
+                PdfCanvas.SaveState();
+                PdfCanvas.SetClip(clip);
             }
             else
             {
@@ -456,8 +456,8 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
         {
             if (IsCanvasOutput())
             {
-                Canvas().ResetClip();
-                Canvas().RestoreState();
+                PdfCanvas.ResetClip();
+                PdfCanvas.RestoreState();
             }
             else if (graphicsState != null)
             {

@@ -7,7 +7,7 @@ using System.Runtime.CompilerServices;
 /// <summary>
 /// Author stays null until set; a null date means none was given.
 /// </summary>
-internal class RevisionInfo2
+internal partial class RevisionInfo2
 {
 	private EditRevisionType revisionType;
 

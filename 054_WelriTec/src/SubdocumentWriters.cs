@@ -79,7 +79,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 
 	private void WriteStyles(CompoundDocumentFile context)
 	{
-		StyleSheet2 styleSheet = ((DocumentChunkReader)context).__n6b86b273ff34fce19d6b804e();
+		Spire.CompoundFile.Doc.StyleSheet2 styleSheet = ((DocumentChunkReader)context).__n6b86b273ff34fce19d6b804e();
 		int styleCount = styleSheet.GetStyleCount();
 		Dictionary<string, int> nameCounts = new Dictionary<string, int>();
 		for (int i = 0; i < styleCount; i++)

@@ -1,4 +1,4 @@
-internal class CropMargins
+internal partial class CropMargins
 {
     [System.Runtime.CompilerServices.SpecialName]
     public bool IsZero()

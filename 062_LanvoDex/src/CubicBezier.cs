@@ -5,7 +5,7 @@ using System.Drawing;
 /// Cubic Bezier segment stored as start, two control points and end. Values are plain copies, so
 /// setters on an element of an array change that element in place.
 /// </summary>
-internal struct CubicBezier
+internal partial struct CubicBezier
 {
 	PointF firstControl;
 	PointF secondControl;

@@ -1,16 +1,11 @@
 using LanvoDex.Actions;
 using LanvoDex.Attachments;
-using LanvoDex.Barcode;
 using LanvoDex.Bookmarks;
 using LanvoDex.ColorSpace;
 using LanvoDex.General;
-using LanvoDex.General.Encrypt;
-using LanvoDex.General.Render.Decode.Jbig2.AdaptiveTemplate;
-using LanvoDex.General.Render.Decode.Jbig2.Segments;
 using LanvoDex.Graphics;
 using LanvoDex.Graphics.Fonts;
 using LanvoDex.HtmlConverter.Qt;
-using LanvoDex.Lists;
 using LanvoDex.Security;
 using LanvoDex.Texts;
 
@@ -36,7 +31,7 @@ internal class CustomEncodingTable : EncodingMap
 				while (!streamReader.EndOfStream)
 				{
 					string line = streamReader.ReadLine();
-					GlyphEntry entry = new GlyphEntry(line);
+					GlyphCodeEntry entry = new GlyphCodeEntry(line);
 					int value = entry.Code();
 					int code = EncodingMap.ParseOctal(value.ToString());
 					string name = entry.Label();

@@ -1,31 +1,20 @@
-using LanvoDex.Asn.Builders;
-using LanvoDex.Asn.Types;
 using LanvoDex.Attachments;
-using LanvoDex.General.Render.Decode.Tiff.Interfaces;
-using LanvoDex.Graphics.Latex;
-using LanvoDex.Graphics.Layout;
-using LanvoDex.Graphics.Shadings;
-using LanvoDex.General.Encrypt;
 using LanvoDex.HtmlConverter.Qt;
 using System;
 using LanvoDex.Actions;
-using LanvoDex.Barcode;
 using LanvoDex.ColorSpace;
 using LanvoDex.General;
-using LanvoDex.General.Render.Decode.Jbig2.AdaptiveTemplate;
-using LanvoDex.General.Render.Decode.Jbig2.Segments;
 using LanvoDex.Graphics;
-using LanvoDex.Lists;
 using LanvoDex.Security;
 using LanvoDex.Texts;
 
-internal class GlyphEntry
+internal class GlyphCodeEntry
 {
 	private string label;
 
 	private int code;
 
-	public GlyphEntry(string line)
+	public GlyphCodeEntry(string line)
 	{
 		int stringId = 19;
 		string[] parts = line.Split(' ');
@@ -37,7 +26,7 @@ internal class GlyphEntry
 		SetCode(int.Parse(parts[1]));
 	}
 
-	public GlyphEntry(string name, int value)
+	public GlyphCodeEntry(string name, int value)
 	{
 		int stringId = 14;
 		SetLabel(name);

@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 
-internal class GlyphEntry
+internal class GlyphListEntry
 {
 	private string glyphName;
 
@@ -9,7 +9,7 @@ internal class GlyphEntry
 
 	private int[] codePoints;
 
-	public GlyphEntry(string mapping)
+	public GlyphListEntry(string mapping)
 	{
 		string[] array = mapping.Split(';');
 		if (array.Length != 2)
@@ -20,7 +20,7 @@ internal class GlyphEntry
 		SetHexCodes(array[1].Replace("(", ""));
 	}
 
-	public GlyphEntry(string name, string hex)
+	public GlyphListEntry(string name, string hex)
 	{
 		SetGlyphName(name);
 		SetHexCodes(hex);

@@ -40,7 +40,7 @@ internal class GlyphNameTable : IDisposable
 				while (!reader.EndOfStream)
 				{
 					string line = reader.ReadLine();
-					GlyphEntry entry = new GlyphEntry(line);
+					GlyphListEntry entry = new GlyphListEntry(line);
 					glyphsByName.Add(entry.GlyphName(), entry);
 					if (!glyphsByCode.ContainsKey(entry.FirstCode()))
 					{
@@ -49,7 +49,7 @@ internal class GlyphNameTable : IDisposable
 					else
 					{
 						object existing = glyphsByCode[entry.FirstCode()];
-						if (existing is GlyphEntry)
+						if (existing is GlyphListEntry)
 						{
 							ArrayList list = new ArrayList();
 							list.Add(existing);
@@ -64,7 +64,7 @@ internal class GlyphNameTable : IDisposable
 					else
 					{
 						object existing = glyphsByHex[entry.HexCodes()];
-						if (existing is GlyphEntry)
+						if (existing is GlyphListEntry)
 						{
 							ArrayList list = new ArrayList();
 							list.Add(existing);
@@ -88,7 +88,7 @@ internal class GlyphNameTable : IDisposable
 		{
 			return new int[1];
 		}
-		return ((GlyphEntry)glyphsByName[name]).CodePoints();
+		return ((GlyphListEntry)glyphsByName[name]).CodePoints();
 	}
 
 	public static int LookupCode(int code, EncodingMap encoding)
@@ -126,14 +126,14 @@ internal class GlyphNameTable : IDisposable
 		{
 			return new string[1]
 			{
-				((GlyphEntry)obj).GlyphName()
+				((GlyphListEntry)obj).GlyphName()
 			};
 		}
 		IList list = (IList)obj;
 		string[] array = new string[list.Count];
 		for (int i = 0; i < list.Count; i++)
 		{
-			array[i] = ((GlyphEntry)list[i]).GlyphName();
+			array[i] = ((GlyphListEntry)list[i]).GlyphName();
 		}
 		return array;
 	}
@@ -149,14 +149,14 @@ internal class GlyphNameTable : IDisposable
 		{
 			return new string[1]
 			{
-				((GlyphEntry)obj).GlyphName()
+				((GlyphListEntry)obj).GlyphName()
 			};
 		}
 		IList list = (IList)obj;
 		string[] array = new string[list.Count];
 		for (int i = 0; i < list.Count; i++)
 		{
-			array[i] = ((GlyphEntry)list[i]).GlyphName();
+			array[i] = ((GlyphListEntry)list[i]).GlyphName();
 		}
 		return array;
 	}

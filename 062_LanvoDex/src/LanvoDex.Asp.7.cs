@@ -152,6 +152,9 @@ internal class SampleBuffer : ContentSerializer
     }
 }
 
+// An int rectangle under the name Bounds3 (GetLeft/GetTop/GetRight/GetBottom): named by no compiled file; the Bounds3
+// the compiled 015 IntervalCollection (PdfViewerControlHelper.cs) uses is 015 Bounds3.cs (float interval), built instead.
+#if LANVODEX_062_INT_BOUNDS
 internal class Bounds3
 {
     private readonly int left;
@@ -187,6 +190,7 @@ internal class Bounds3
         return this.bottom;
     }
 }
+#endif
 
 // 062's 'head' table and Windows-Unicode cmap subtable (HeadTable : FontTable with Write(BigEndianWriter), EncodedCmapTable : CmapTable
 // over CharMapDictionary) are named by no compiled file (the built 'head' table is 015 FontHeaderTable2; 024's `HeadTable` is a field): out.

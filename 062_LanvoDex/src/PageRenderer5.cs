@@ -169,7 +169,7 @@ internal class PageRenderer5 : MetafileRenderer
 			return;
 		}
 		sprḖ background = this.CreateTextBox(new PointF(), size);
-		background.Style = new SolidBrush2(Player().CurrentState.EffectiveBackgroundColor);
+		background.Style(new SolidBrush2(Player().CurrentState.EffectiveBackgroundColor));
 		background.Owner = transform.ᜎ();
 		this.AddElement(background);
 	}
@@ -182,7 +182,7 @@ internal class PageRenderer5 : MetafileRenderer
 	internal override void DrawText(PointF point, ArgbColor color)
 	{
 		sprḖ pixel = sprḖ.FromLine(point, point);
-		pixel.Options = new sprỞ(color);
+		pixel.Options(new sprỞ(color));
 		this.Emit(pixel, false, false);
 	}
 
@@ -484,10 +484,10 @@ internal class PageRenderer5 : MetafileRenderer
 		{
 			return;
 		}
-		shape.Options = pen;
-		shape.Style = brush;
+		shape.Options(pen);
+		shape.Style(brush);
 		RenderContext context = Player().CurrentState;
-		shape.FillMode = sprᷴ.ᜀ(context.FillMode);
+		shape.FillMode(sprᷴ.ᜀ(context.FillMode));
 		shape.Owner = context.Renderer.ᜉ().ᜎ();
 		this.AddElement(shape);
 	}
@@ -496,7 +496,7 @@ internal class PageRenderer5 : MetafileRenderer
 	{
 		if (this.inPath)
 		{
-			currentPath.FillMode = sprᷴ.ᜀ(Player().CurrentState.FillMode);
+			currentPath.FillMode(sprᷴ.ᜀ(Player().CurrentState.FillMode));
 		}
 	}
 
@@ -567,7 +567,7 @@ internal class PageRenderer5 : MetafileRenderer
 			return;
 		}
 		this.SetAntiAlias(true);
-		this.currentPath.Style = brush;
+		this.currentPath.Style(brush);
 		this.FlushPath();
 	}
 
@@ -579,7 +579,7 @@ internal class PageRenderer5 : MetafileRenderer
 			return;
 		}
 		this.SetAntiAlias(false);
-		this.currentPath.Options = pen;
+		this.currentPath.Options(pen);
 		this.FlushPath();
 	}
 
@@ -596,8 +596,8 @@ internal class PageRenderer5 : MetafileRenderer
 			return;
 		}
 		this.SetAntiAlias(false);
-		this.currentPath.Style = brush;
-		this.currentPath.Options = pen;
+		this.currentPath.Style(brush);
+		this.currentPath.Options(pen);
 		this.FlushPath();
 	}
 

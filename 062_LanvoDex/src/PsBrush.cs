@@ -1,4 +1,4 @@
-internal abstract class PsBrush
+internal abstract partial class PsBrush
 {
 	private readonly LanvoDex.General.Paper.Drawing.PsBrushType brushType;
 

@@ -140,7 +140,7 @@ using System.IO;
 	  #region overloaded_operators
 	  void System.IDisposable.Dispose()
 	  {
-		if(m_source.OwnsStream())
+		if(m_source.OwnsStream)
 		{
 		  m_stream.Close();
 		}

@@ -79,6 +79,13 @@ internal class ShapeBorders
 		edge63 = edge;
 	}
 
+	// the one diagonal line style, on both diagonals (SheetShape's part 6 sets their one colour with it)
+	internal void ypk(ImageLayer pattern)
+	{
+		diagonalDown.Pattern(pattern);
+		diagonalUp.Pattern(pattern);
+	}
+
 	internal ShapeBorderEdge ypl()
 	{
 		return edge64;

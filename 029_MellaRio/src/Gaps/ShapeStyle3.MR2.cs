@@ -3,18 +3,18 @@ using System.Drawing;
 
 internal partial class ShapeStyle3
 {
-	internal bool avic() => IsActive;
+	internal bool avic() => IsActive();
 
-	internal Color avif() => BorderColor;
+	internal Color avif() => BorderColor();
 
-	internal float avij() => BorderWidth;
+	internal float avij() => BorderWidth();
 
 	// start and end arrow heads
-	internal PaperSize2 avik() => Offset;
+	internal ArrowHead avik() => Offset();
 
-	internal void avid(PaperSize2 value) => Offset = value;
+	internal void avid(ArrowHead value) => Offset(value);
 
-	internal PaperSize2 avin() => Origin;
+	internal ArrowHead avin() => Origin();
 
-	internal void avig(PaperSize2 value) => Origin = value;
+	internal void avig(ArrowHead value) => Origin(value);
 }

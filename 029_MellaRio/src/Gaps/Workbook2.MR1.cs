@@ -59,4 +59,16 @@ internal partial class Workbook2
     {
         return sheets.rgu();
     }
+
+    // The screen resolution of the sheet list's cell-font metrics (WorkbookContext.GetDpi() and rii()), which the
+    // point/twip conversions of the callers that type the sheet list Workbook2 read.
+    internal int GetDpi()
+    {
+        return sheets.GetDpi();
+    }
+
+    internal int rfs()
+    {
+        return sheets.rii();
+    }
 }

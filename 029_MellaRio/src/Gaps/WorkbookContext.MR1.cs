@@ -45,4 +45,34 @@ internal partial class WorkbookContext
     {
         return rhv();
     }
+
+    // The workbook's fonts (FontInfo2, in FONT record order; the readers add them, the cell formats index them).
+    private System.Collections.ArrayList fonts = new System.Collections.ArrayList();
+
+    internal System.Collections.ArrayList rht()
+    {
+        return fonts;
+    }
+
+    internal System.Collections.ArrayList GetFonts()
+    {
+        return fonts;
+    }
+
+    internal System.Collections.ArrayList Fonts()
+    {
+        return fonts;
+    }
+
+    // The defined names (NAME records: GetNamedRanges()) under the names the formula parsers and record readers give them
+    // (Names().Find(name), ItemAt(i), Add(record, false)).
+    internal NamedRangeCollection DefinedNames()
+    {
+        return namedRanges;
+    }
+
+    internal NamedRangeCollection Names()
+    {
+        return namedRanges;
+    }
 }

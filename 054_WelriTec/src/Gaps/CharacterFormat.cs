@@ -106,6 +106,8 @@ namespace WelriTec.Formatting
 			{
 				target.IsInsertRevision = IsInsertRevision;
 				target.IsDeleteRevision = IsDeleteRevision;
+				target.InsertRevision = InsertRevision;
+				target.DeleteRevision = DeleteRevision;
 				Border border = GetDirectValue(BorderKey) as Border;
 				if (border != null)
 				{
@@ -158,6 +160,11 @@ namespace WelriTec.Formatting
 		}
 
 		internal bool IsDeleteRevision { get; set; }
+
+		// Who made the insertion (deletion) and when; null when the file gives no record.
+		internal RevisionInfo InsertRevision { get; set; }
+
+		internal RevisionInfo DeleteRevision { get; set; }
 
 		public bool Bold
 		{

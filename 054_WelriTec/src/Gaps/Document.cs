@@ -436,6 +436,63 @@ namespace WelriTec
 		}
 
 		/// <summary>
+		/// True while the document is being saved as a template (dotx, dotm): the package writers then write the
+		/// template's content type and its glossary.
+		/// </summary>
+		internal bool IsSaveTemplate
+		{
+			get
+			{
+				switch (m_saveFormat)
+				{
+					case FileFormat.Dotx:
+					case FileFormat.Dotx2010:
+					case FileFormat.Dotx2013:
+					case FileFormat.Dotm:
+					case FileFormat.Dotm2010:
+					case FileFormat.Dotm2013:
+						return true;
+					default:
+						return false;
+				}
+			}
+		}
+
+		// Settings the readers take from the file and the writers write back: whether TrueType fonts are embedded and
+		// whether the protection (ProtectionType) is enforced are the settings model's; whether the common system fonts
+		// are embedded too (the package's embedSystemFonts; false unless a file sets it).
+		internal bool EmbedFontsInFile
+		{
+			get { return m_settings.EmbedTrueTypeFonts; }
+			set { m_settings.EmbedTrueTypeFonts = value; }
+		}
+
+		internal bool EmbedSystemFonts { get; set; }
+
+		internal bool EnforceDocProt
+		{
+			get { return m_settings.EnforceDocumentProtection; }
+			set { m_settings.EnforceDocumentProtection = value; }
+		}
+
+		/// <summary>
+		/// The document properties record (DOP) of the binary format: the callers' name of the settings model.
+		/// </summary>
+		internal SettingsModel DOP
+		{
+			get { return m_settings; }
+		}
+
+		// The document's standard font names per script (ascii, far east, non-far-east, bidi): the .doc reader sets them, the package writers write them.
+		internal string StandardAsciiFont { get; set; }
+
+		internal string StandardFarEastFont { get; set; }
+
+		internal string StandardNonFarEastFont { get; set; }
+
+		internal string StandardBidiFont { get; set; }
+
+		/// <summary>
 		/// The Word version the package being saved is written for (the compatibility mode the writers compare with
 		/// the settings' one): 15 for the 2013 kinds, 14 for the 2010 kinds, else 12. At 15 the writers declare the
 		/// Word 2012 namespaces.

@@ -43,4 +43,20 @@ internal abstract partial class DocumentChunkReader
 	{
 		return this.EndCp;
 	}
+
+	// The sprms of the current run's character properties (its CHPX); null before the first run.
+	internal PropertyCollection CharacterSprms()
+	{
+		PropertySet2 entry = this.PieceDescriptors != null ? this.PieceDescriptors.GetCurrentEntry() : null;
+		return entry != null ? entry.Buffer : null;
+	}
+
+	/// <summary>
+	/// Reads the next chunk and returns its kind; the subdocument readers and the file reader override it (the last
+	/// note of a note story reports the document end).
+	/// </summary>
+	public virtual WelriTec.Core.WordChunkType NextChunk()
+	{
+		return this.Kind();
+	}
 }

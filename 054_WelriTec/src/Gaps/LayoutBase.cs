@@ -1,7 +1,7 @@
 // Base class of the layouters (the LayoutBase rendering of the layout engine), written from its implementers and callers.
 using System.Drawing;
 
-internal abstract class LayoutBase
+internal abstract partial class LayoutBase
 {
 	private object m_owner;
 

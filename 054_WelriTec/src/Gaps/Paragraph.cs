@@ -35,6 +35,12 @@ namespace WelriTec.Documents
 			get { return (ParagraphItemCollection)ChildObjects; }
 		}
 
+		// The last item of the paragraph; null when it has none.
+		internal ParagraphBase LastItem
+		{
+			get { return Items.LastItem as ParagraphBase; }
+		}
+
 		protected override DocumentObjectCollection CreateChildObjects()
 		{
 			return new ParagraphItemCollection(this);

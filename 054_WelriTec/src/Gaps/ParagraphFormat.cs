@@ -356,6 +356,14 @@ namespace WelriTec.Formatting
 			set { Frame[FrameProperties.HeightRuleKey] = value; }
 		}
 
+		/// <summary>
+		/// How the frame's width is set: exactly (FrameWidth) when it has one, else by its content.
+		/// </summary>
+		internal FrameSizeRule FrameWidthRule
+		{
+			get { return FrameWidth > 0 ? FrameSizeRule.Exact : FrameSizeRule.Auto; }
+		}
+
 		internal bool FrameAnchorLock
 		{
 			get { return (bool)Frame[FrameProperties.AnchorLockKey]; }

@@ -16,6 +16,16 @@ internal partial class ParagraphLayouter
 		return byo;
 	}
 
+	internal bool HasCanvas()
+	{
+		return byo;
+	}
+
+	internal bool IsCanvasOutput()
+	{
+		return byo;
+	}
+
 	internal bool UsePdfCanvas
 	{
 		get

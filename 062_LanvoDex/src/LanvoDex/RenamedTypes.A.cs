@@ -221,3 +221,6 @@ global using PathBuilder7 = global::PathBuilder;
 // in Gaps/A/StreamSource.A.cs. 015 FileEntry(FileInfo) already makes the 062 FileSource : StreamSource, and 015's BigEndianReader over a
 // ContentSource2 is the 062 reader over a StreamSource.
 global using ContentSource2 = global::StreamSource;
+// 024 TextOperandParser's CustomEncoding (the simple-font encoding for EncodingType.ZapfDingbatsEncoding; `is CustomEncoding` maps the
+// glyph names through the glyph list) is 062's ZapfDingbats encoding table CustomEncodingTable (062 LanvoDex.Asp.3 makes it for the same type).
+global using CustomEncoding = global::CustomEncodingTable;

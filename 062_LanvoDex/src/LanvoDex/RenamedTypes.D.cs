@@ -70,8 +70,8 @@ global using LayerRenderState = global::GraphicsStateProxy;
 global using GraphicsStateWrapper = global::GraphicsStateProxy;
 // SizedLayout: 015 PlotLayout.2's name (new SizedLayout(chartRect.Size, inner) for pie and doughnut charts) of the pie chart plane 015 ChartAreaLayout (ctor (SizeF, bool), IPlaneLayout, PlaneType Pie).
 global using SizedLayout = global::ChartAreaLayout;
-// sprᯩ: the 062 name (casts of path/figure/node elements added to layers and groups; ElementList4 and LayoutRectangle derive from it overriding Accept(sprẸ)) of the content element base 062 ContentNode; 024 spr_.48.cs, an unrelated polar chart plane of that name, is out (LanvoDex.D.props).
-global using sprᯩ = global::ContentNode;
+// sprᯩ: the 062 name (casts of path/figure/node elements added to layers and groups; ElementList4 and LayoutRectangle derive from it overriding Accept(sprẸ)) of the content element base 062 ContentNode, now the 015 element base PathElement2 (below); 024 spr_.48.cs, an unrelated polar chart plane of that name, is out (LanvoDex.D.props).
+global using sprᯩ = global::PathElement2;
 // ShapePath: the 062 renderers' and 015 chart layout's name (new ShapePath(), FromLine, FromRect2, Options/Style pairs) of the path geometry 015 PathGeometry2; 015 ShapePath.cs, the same class as properties, is out (LanvoDex.D.props).
 global using ShapePath = global::PathGeometry2;
 // PathShape: the 062 name (062 ChartSeriesRenderer/ShapeFactory FromPoints/FromRectangleSegment, EmfPlusPathReader, ExtentCalculator Enter(PathShape) = ElementVisitor Enter(PathGeometry2), HtmlWriter.2, Interfaces IDmlEffect) of the path geometry 015 PathGeometry2 (same fields and members: pen, brush, fill mode, Previous = Next, Owner = Effect, IsClosed = IsLastFigureClosed, AssignOwner = ApplyEffect, Copy/Clone(bool) = Duplicate/CopyWith); 062 PathShape.cs is out (LanvoDex.D.props), the 062 member names are forwarded in Gaps/D/PathGeometry2.D.cs.
@@ -93,8 +93,8 @@ global using BoundsHelper = global::IntRectangle;
 global using RectRecord = global::Wrapper3;
 // PathGeometry: the view layer's name (062 RenderLayer: pending sub-paths AddPath(sub.Clone()), AddRectangle, CloseFigure, IsEmpty, Transform; 015 GraphicsStateTracker.PushClip; PageRenderer4's Paint/Fill overrides) of the view-layer path interface 062 IPathGeometry (Interfaces.cs; the 024 segment-length interface of that name is under #if).
 global using PathGeometry = global::IPathGeometry;
-// sprẸ: the 062 element tree's name (ContentNode/ContentGroup/ElementList4/PathShape Accept(sprẸ); GraphicsPathVisitor and Cursor2.Recorder derive from it overriding Enter/Exit of DocumentNode, ImageElement, PathFigure2, Polyline, ElementList4, sprḖ) of the element visitor 062 ElementVisitor (those Enter/Exit virtuals; DocumentNode, ImageElement, PathFigure2, PositionedText override Accept(ElementVisitor)).
-global using sprẸ = global::ElementVisitor;
+// sprẸ: the 062 element tree's name (ContentNode/ContentGroup/ElementList4/PathShape Accept(sprẸ); GraphicsPathVisitor and Cursor2.Recorder derive from it overriding Enter/Exit of DocumentNode, ImageElement, PathFigure2, Polyline, ElementList4, sprḖ) of the element visitor 062 ElementVisitor, the same visitor kind for kind as 015 Dispatcher (Enter = Visit, Exit = Process), which the 015 elements' Accept calls; 062 ElementVisitor.cs is out (LanvoDex.D.props).
+global using sprẸ = global::Dispatcher;
 // ImageFileHelper, TileMetrics: 015's second names (BitmapWrapper, EmbeddedImage, ImageThumbnail, MetafileImage, PenObject, StretchDibExtractor, TextMeasurer, MetafilePlayer2; IVisitorFactory) of the image file format helper 062 ImageFormatHelper and its result 062 ImageBounds; 015 ImageFileHelper.cs and TileMetrics.cs, the same classes under other member names, are out (LanvoDex.D.props; the called names are forwarded in Gaps/D/ImageFormatHelper.D.cs).
 global using ImageFileHelper = global::ImageFormatHelper;
 global using TileMetrics = global::ImageBounds;
@@ -105,3 +105,22 @@ global using ArcElement = global::ArcPathBuilder;
 global using QuadElement = global::QuadrilateralShape;
 // ArcSegment: 062 PathFactory's name (CreateArcSegment: new ArcSegment(), Origin/Size of the bounding box, StartAngle/SweepAngle, StartPoint; added to a PathFigure2) of the same 015 arc element ArcPathBuilder (the setters are forwarded in Gaps/D/ArcPathBuilder.D.cs).
 global using ArcSegment = global::ArcPathBuilder;
+// CubicBezier3: 015's name (ArcBezierBuilder.BuildBezierSegments, PathBuilder4 arcs, QuadrilateralShape.Points, PageScaler, XpsBoundsVisitor, BezierBoundsCalculator, PathBuilder3) of the cubic Bezier segment 062 CubicBezier (the same fields, constructor and split); 015 CubicBezier3.cs is out (LanvoDex.D.props), its member names forwarded in Gaps/D/CubicBezier.D.cs.
+global using CubicBezier3 = global::CubicBezier;
+// DocumentNode: the 062 name (PageRenderer4/5 groups and root node, RecordScaler, BoundsCalculator2, ChartPlotter, HtmlWriter.2 node.GetItem(i) is PathShape, ExtentCalculator/BoundsVisitor Enter/Exit(DocumentNode) = Dispatcher Visit/Process(ChartSeriesElement)) of the 015 element group ChartSeriesElement (settings = Format, region = Line, transform = Effect/Data, clip = Parent; children are 015 path elements); 062 DocumentNode.cs is out (LanvoDex.D.props), its member names forwarded in Gaps/D/ChartSeriesElement.D.cs.
+global using DocumentNode = global::ChartSeriesElement;
+// ContentNode, ContentGroup: the 062 names (PageRenderer4/5 layers and groups, MarkerRenderer/BubbleSeriesRenderer/LanvoDex.Asp.2 casts of path geometries and figures, PathBuilder, ExtentCalculator) of the 015 element base PathElement2 and element group PathElementGroup (Gaps/D; parent link, GetAt/Insert/AddRange/RemoveAt/IndexOf/GetItems added there); 062 ContentNode.cs and ContentGroup.cs are out (LanvoDex.D.props).
+global using ContentNode = global::PathElement2;
+global using ContentGroup = global::PathElementGroup;
+// ElementList4: the 062 name (ElementVisitor Enter(ElementList4) = Dispatcher Visit(ObjectList); GraphicsPathVisitor reads Items) of the 015 bezier-quad list element ObjectList; 062 ElementList4.cs is out (LanvoDex.D.props).
+global using ElementList4 = global::ObjectList;
+// LayoutRectangle: the 062 name (ElementVisitor.Owner, the tiled region of 062 DocumentNode) of the 015 region RectRegion (Dispatcher's current region; ChartSeriesElement.Line); 062 LayoutRectangle.cs is out (LanvoDex.D.props).
+global using LayoutRectangle = global::RectRegion;
+// BoundsVisitor: the 062/024 name (024 GraphicsHelper, RenderResult.2, p1362_SeriesBase; 062 DataLabelLayout, HtmlWriter.2, MarkerRenderer: new BoundsVisitor().MeasureBounds(node)) of the element-tree bounds visitor 015 BoundsCalculator3; 062 BoundsVisitor.cs is out (LanvoDex.D.props), MeasureBounds forwarded in Gaps/D/BoundsCalculator3.D.cs.
+global using BoundsVisitor = global::BoundsCalculator3;
+// ExtentCalculator: 062 RecordScaler's name (new ExtentCalculator(), MeasureNode(group), MaxAbsVertical) of the element-tree extent visitor 015 XpsBoundsVisitor; 062 ExtentCalculator.cs is out (LanvoDex.D.props), its member names forwarded in Gaps/D/XpsBoundsVisitor.D.cs.
+global using ExtentCalculator = global::XpsBoundsVisitor;
+// ImageElement: the 062/024 name (new ImageElement(location, size, data) in BitmapImageData/BitmapRecord/ShadowBuilder/BitmapLayer; PageRenderer4/5, RecordScaler, HtmlWriter.2; Dispatcher Visit(EmbeddedImage) = ElementVisitor Enter(ImageElement)) of the 015 image element EmbeddedImage; 062 ImageElement.cs is out (LanvoDex.D.props), the 062 property names forwarded in Gaps/D/EmbeddedImage.D.cs.
+global using ImageElement = global::EmbeddedImage;
+// RectangleInsets: 015's name (EmbeddedImage owner; MetadorraRener, PdfPagePainter, HtmlFragmentBuilder: ComputeHash, IsNullOrEmpty, ApplyToRectF, IsEmpty) of the image crop margins 062 CropMargins (062 ImageElement.Parent); the 015 names forwarded in Gaps/D/CropMargins.D.cs.
+global using RectangleInsets = global::CropMargins;

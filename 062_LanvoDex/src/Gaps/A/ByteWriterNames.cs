@@ -36,6 +36,18 @@ internal static class ByteWriterNames
     {
         writer.WriteInt32(value);
     }
+
+    // By 024 BitmapImage.2.WritePngWithResolution (= 015 ImageWrapper's yjd/yjg, PNG chunks copied through the stream writer):
+    // abrh(bytes, offset, count) a run of bytes, abrj() the closing flush.
+    internal static void abrh(this BigEndianWriter2 writer, byte[] bytes, int offset, int count)
+    {
+        writer.WriteBytes(bytes, offset, count);
+    }
+
+    internal static void abrj(this BigEndianWriter2 writer)
+    {
+        writer.Flush();
+    }
 }
 
 // 062 MaxpTable.WriteContent writes its ushort fields through WriteInt16 (the 2-byte big-endian value; 015 MaxpTable2, the

@@ -1,4 +1,4 @@
-// The page tree's path shape (a container of PdfPath2, PointPath and BezierSegment children drawn with a pen and a fill brush), written from its callers: 024 SvgExporter.2, FillEffect, ReferenceRewriter, officeToPdf, ChartLayouter, PaperImageRenderer, BoundsMeasurer and ExportState.
+// The page tree's path shape (a container of PdfPath2, PointPath and BezierSegment children drawn with a pen and a fill brush), written from its callers: 024 SvgExporter.2, PdfPageRenderer, FillEffect, ReferenceRewriter, officeToPdf, ChartLayouter, PaperImageRenderer, BoundsMeasurer and ExportState.
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
@@ -82,6 +82,32 @@ internal class LineShape : ContainerNode2
     public void SetFill(PsBrush value)
     {
         brush = value;
+    }
+
+    // 024 PdfPageRenderer's ContentRenderer copies a shape through these names.
+    public void SetPen(PenSettings value)
+    {
+        pen = value;
+    }
+
+    public void SetBrush(PsBrush value)
+    {
+        brush = value;
+    }
+
+    public LineShape Clip()
+    {
+        return clipShape;
+    }
+
+    public void SetClip(LineShape value)
+    {
+        clipShape = value;
+    }
+
+    public TransformMatrix Transform()
+    {
+        return transform;
     }
 
     // officeToPdf and ReferenceRewriter set the pen and the brush through one name, by argument type.

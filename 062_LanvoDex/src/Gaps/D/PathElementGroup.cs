@@ -3,7 +3,7 @@ using System.Collections;
 /// <summary>
 /// The element group of the 015 element tree (the base of shapes, path geometries, figures and series
 /// elements that hold child elements). The 015 files call it ChartElement, a name this build gives to
-/// another class (062 ChartElement, the shape-rendering context); 062 names the same group ContentGroup.
+/// another class (062 ChartElement, the shape-rendering context); 062 names the same group ContentGroup (alias).
 /// Written from its callers: children are added (hvi/Add/AddElement/AddChild), read (hvg/hvh/hvk/Items/GetCount/ChildCount/GetChild/ChildAt),
 /// visited in order by a dispatcher (hvg/VisitChildren/AcceptChildren) and deep-copied (DeepCopy/Clone).
 /// </summary>
@@ -23,7 +23,48 @@ internal abstract class PathElementGroup : PathElement2
 
     public int Add3(PathElement2 element)
     {
+        element.SetParent(this);
         return hvi(element);
+    }
+
+    // The 062 names of the same group (ContentGroup): PageRenderer4/5, PathBuilder, ExtentCalculator, HtmlWriter.2.
+    public PathElement2 GetAt(int index)
+    {
+        return hvg(index);
+    }
+
+    public void Insert(int index, PathElement2 element)
+    {
+        element.SetParent(this);
+        items.Insert(index, element);
+    }
+
+    public void AddRange(PathElement2[] elements)
+    {
+        for (int i = 0; i < elements.Length; i++)
+        {
+            Add3(elements[i]);
+        }
+    }
+
+    public void RemoveAt(int index)
+    {
+        items.RemoveAt(index);
+    }
+
+    public void Clear()
+    {
+        items.Clear();
+    }
+
+    public int IndexOf(PathElement2 element)
+    {
+        return items.IndexOf(element);
+    }
+
+    public ArrayList GetItems()
+    {
+        return items;
     }
 
     public PathElement2 GetItem(int index)

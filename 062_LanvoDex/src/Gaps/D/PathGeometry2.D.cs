@@ -25,4 +25,10 @@ internal partial class PathGeometry2
     {
         return Next();
     }
+
+    // 015 ChartLabel/ChartSeriesBuilder/ChartPlaneLayout/RenderNode set the outline from a pen (TextLayoutHelper.GetOrCreateItem, canvas.CreatePen()): the geometry's pen, as TextLayoutHelper.AddSeriesItems sets it through Matrix.
+    public void Outline(PenSettings value)
+    {
+        Matrix(value);
+    }
 }

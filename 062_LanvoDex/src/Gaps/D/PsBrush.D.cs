@@ -1,0 +1,9 @@
+// The 015 member name (015 PsBrush.cs, the same brush base, is not built) that compiled callers use on the brush base 062 PsBrush.
+internal abstract partial class PsBrush
+{
+    // 015 PageScaler/ScopedNodeRewriter/ShapeRegion/TextLayoutHelper/XpsBoundsVisitor: the brush kind.
+    public LanvoDex.General.Paper.Drawing.PsBrushType BrushType()
+    {
+        return GetBrushType();
+    }
+}
