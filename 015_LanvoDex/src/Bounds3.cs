@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-internal class Bounds3
+internal class FloatInterval
 {
     private float start;
 
@@ -35,11 +35,11 @@ internal class Bounds3
         }
     }
 
-    public Bounds3()
+    public FloatInterval()
     {
     }
 
-    public Bounds3(float start, float length)
+    public FloatInterval(float start, float length)
     {
         if (length < 0f)
         {
@@ -49,7 +49,7 @@ internal class Bounds3
         Length = length;
     }
 
-    public static Bounds3 Union(Bounds3 first, Bounds3 second)
+    public static FloatInterval Union(FloatInterval first, FloatInterval second)
     {
         if (first == null)
         {
@@ -63,7 +63,7 @@ internal class Bounds3
         {
             throw new System.ArgumentException("resuults to be computed is not rectangle.");
         }
-        Bounds3 result = new Bounds3();
+        FloatInterval result = new FloatInterval();
         float num = Math.Min(first.Start, second.Start);
         float value = Math.Max(first.Start + first.Length, second.Start + second.Length) - num;
         result.Start = num;
@@ -71,7 +71,7 @@ internal class Bounds3
         return result;
     }
 
-    public bool Overlaps(Bounds3 other)
+    public bool Overlaps(FloatInterval other)
     {
         if (other == null)
         {

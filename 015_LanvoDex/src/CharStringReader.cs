@@ -2,9 +2,9 @@ using LanvoDex.General.Paper.Font.PostScript.Objects;
 using System.Globalization;
 using System.Text;
 
-internal class CharStringReader : ByteReader
+internal class CffDictOperandReader : ByteReader
 {
-    public CharStringReader(SegmentedByteBuffer A_0) : base(A_0)
+    public CffDictOperandReader(SegmentedByteBuffer A_0) : base(A_0)
     {
     }
 

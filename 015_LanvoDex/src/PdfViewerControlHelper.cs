@@ -20,12 +20,12 @@ internal class IntervalCollection
     }
 
     // Methods
-    public void Add(Bounds3 interval)
+    public void Add(FloatInterval interval)
     {
         if (interval == null)
             throw new ArgumentNullException("point");
-        Bounds3[] overlapping = FindOverlapping(interval);
-        Bounds3 merged = Merge(overlapping, interval);
+        FloatInterval[] overlapping = FindOverlapping(interval);
+        FloatInterval merged = Merge(overlapping, interval);
         intervals.Add(merged);
         RemoveAll(overlapping);
     }
@@ -33,42 +33,42 @@ internal class IntervalCollection
     public float FindLowerBound(float value)
     {
         float result = value;
-        Bounds3 probe = new Bounds3(value, 1);
-        Bounds3[] overlapping = FindOverlapping(probe);
+        FloatInterval probe = new FloatInterval(value, 1);
+        FloatInterval[] overlapping = FindOverlapping(probe);
         if (overlapping == null)
             return result;
         if (1 != overlapping.Length)
         {
             if (overlapping.Length < 2)
                 return result;
-            Bounds3 first = overlapping[0];
-            Bounds3 second = overlapping[1];
+            FloatInterval first = overlapping[0];
+            FloatInterval second = overlapping[1];
             if (first.Start < second.Start)
                 return first.Start;
             return second.Start;
         }
-        Bounds3 only = overlapping[0];
+        FloatInterval only = overlapping[0];
         return only.Start;
     }
 
     internal float FindUpperBound(float value)
     {
         float result = value;
-        Bounds3 probe = new Bounds3(value, 1);
-        Bounds3[] overlapping = FindOverlapping(probe);
+        FloatInterval probe = new FloatInterval(value, 1);
+        FloatInterval[] overlapping = FindOverlapping(probe);
         if (overlapping == null)
             return result;
         if (0 != overlapping.Length)
         {
             if (1 != overlapping.Length)
             {
-                Bounds3 first = overlapping[0];
-                Bounds3 second = overlapping[1];
+                FloatInterval first = overlapping[0];
+                FloatInterval second = overlapping[1];
                 if (first.Start < second.Start)
                     return first.Start;
                 return second.Start;
             }
-            Bounds3 only = overlapping[0];
+            FloatInterval only = overlapping[0];
             return only.Start;
         }
         return 0;
@@ -79,7 +79,7 @@ internal class IntervalCollection
         intervals.Clear();
     }
 
-    private Bounds3[] FindOverlapping(Bounds3 interval)
+    private FloatInterval[] FindOverlapping(FloatInterval interval)
     {
         if (interval == null)
             throw new ArgumentNullException("context");
@@ -88,33 +88,33 @@ internal class IntervalCollection
         int count = intervals.Count;
         while (i < count)
         {
-            Bounds3 item = (Bounds3)intervals[i];
+            FloatInterval item = (FloatInterval)intervals[i];
             if (interval.Overlaps(item))
                 found.Add(item);
             i++;
         }
-        return (Bounds3[])found.ToArray(typeof(Bounds3));
+        return (FloatInterval[])found.ToArray(typeof(FloatInterval));
     }
 
-    private void Remove(Bounds3 interval)
+    private void Remove(FloatInterval interval)
     {
         if (interval == null)
             throw new ArgumentNullException("point");
         intervals.Remove(interval);
     }
 
-    private void RemoveAll(Bounds3[] items)
+    private void RemoveAll(FloatInterval[] items)
     {
         if (items == null)
             throw new ArgumentNullException("points");
         for (int i = 0; i < items.Length; i++)
         {
-            Bounds3 item = items[i];
+            FloatInterval item = items[i];
             intervals.Remove(item);
         }
     }
 
-    private Bounds3 Merge(Bounds3[] items, Bounds3 interval)
+    private FloatInterval Merge(FloatInterval[] items, FloatInterval interval)
     {
         if (items == null)
             throw new ArgumentNullException("points");
@@ -124,9 +124,9 @@ internal class IntervalCollection
         int count = items.Length;
         while (i < count)
         {
-            Bounds3 item = items[i];
+            FloatInterval item = items[i];
             if (interval.Overlaps(item))
-                interval = Bounds3.Union(interval, item);
+                interval = FloatInterval.Union(interval, item);
             i++;
         }
         return interval;

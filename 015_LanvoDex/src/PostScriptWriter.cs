@@ -4,7 +4,7 @@ internal class PostScriptWriter : ObjectLoaderBase
 {
     protected override void ProcessObject(ByteReader source)
     {
-        CharStringReader reader = (CharStringReader)source;
+        CffDictOperandReader reader = (CffDictOperandReader)source;
         IRecordSink sink = CurrentTarget as IRecordSink;
         int start = reader.GetPosition();
         if (sink != null)
@@ -47,7 +47,7 @@ internal class PostScriptWriter : ObjectLoaderBase
 
     protected override ByteReader CreateObject(SegmentedByteBuffer buffer)
     {
-        return new CharStringReader(buffer);
+        return new CffDictOperandReader(buffer);
     }
 
     public PostScriptWriter()

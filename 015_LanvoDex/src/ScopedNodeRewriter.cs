@@ -35,10 +35,10 @@ internal class ScopedNodeRewriter : ElementVisitor
 
 	private PsBrush Filter(PsBrush brush)
 	{
-		if (brush.BrushType() == PsBrushType.Solid)
+		if (brush.BrushType() == LanvoDex.General.Paper.Drawing.PsBrushType.Solid)
 		{
 			SolidPaintBrush solidBrush = (SolidPaintBrush)brush;
-			if (range.Contains(solidBrush.Pattern))
+			if (range.Contains(solidBrush.Pattern()))
 			{
 				return new SolidPaintBrush(ArgbColor.ArgbPos16777215);
 			}

@@ -176,7 +176,7 @@ internal class ShapeRecord : SerializableBase
 		return options;
 	}
 
-	protected override void Read(System.IO.BinaryReader reader)
+	protected override void SerializeBody(System.IO.BinaryReader reader)
 	{
 		// The header is read first and is not checked here; the fixed body below follows it
 		// directly.
@@ -259,7 +259,7 @@ internal class ShapeRecord : SerializableBase
 		}
 	}
 
-	protected override void Write10(System.IO.BinaryWriter writer)
+	protected override void SerializeBody(System.IO.BinaryWriter writer)
 	{
 		WriteRecords(writer);
 	}

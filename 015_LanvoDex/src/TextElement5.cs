@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Text;
 
-internal class TextElement5 : PathElement2, IProviderFactory
+internal partial class TextElement5 : PathElement2, IProviderFactory
 {
 	private float thickness;
 	private ArgbColor fillColor;
@@ -302,7 +302,7 @@ internal class TextElement5 : PathElement2, IProviderFactory
 		fontName = value;
 	}
 
-	public override void Render(Dispatcher dispatcher)
+	public override void Accept(Dispatcher dispatcher)
 	{
 		dispatcher.Visit(this);
 		if (decorationType == 0)

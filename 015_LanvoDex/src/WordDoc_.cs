@@ -195,10 +195,10 @@ internal class OperandWriter
 	internal void WriteOperands(SearchableTable block)
 	{
 		block.Start(reader.Position);
-		block.Length(reader.ReadUInt16LittleEndian());
+		block.Length(reader.ReadUInt16Strict());
 		if (block.Length() > 0)
 		{
-			block.Flags(reader.ReadRequiredByte());
+			block.Flags(reader.ReadByteChecked());
 			if (block.Flags() < 1 || block.Flags() > 4)
 			{
 				throw new FontParseException3("Invalid index offset size.");
@@ -207,7 +207,7 @@ internal class OperandWriter
 			int previousOffset = 1;
 			for (int i = 0; i <= block.Length(); i++)
 			{
-				int entryOffset = reader.ReadBytesAsInt(block.Flags());
+				int entryOffset = reader.ReadBigEndianInt(block.Flags());
 				if (entryOffset < previousOffset)
 				{
 					throw new FontParseException3("Invalid index offset.");
@@ -281,7 +281,7 @@ internal class ContentStreamInfo : DocumentState
 	[SpecialName]
 	public bool IsCompressed()
 	{
-		return font.GetCurrentRun().Sink().Compressed;
+		return font.GetCurrentRun().Sink().IsEnabled;
 	}
 
 	[SpecialName]

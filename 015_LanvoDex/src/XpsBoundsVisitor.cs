@@ -62,7 +62,7 @@ internal partial class XpsBoundsVisitor : Dispatcher
         {
             Include(element.Format);
         }
-        VisitGeometry(element.__n4e07408562bedb8b60ce05c1());
+        VisitGeometry(element.Clip());
     }
 
     private void Include(PsHyperlink link)
@@ -120,7 +120,7 @@ internal partial class XpsBoundsVisitor : Dispatcher
     public override void Visit(TextElement5 element)
     {
         elementCount++;
-        VisitGeometry(element.__n4e07408562bedb8b60ce05c1());
+        VisitGeometry(element.Clip());
         if (TransformMatrix.ahbe(element.Effect(), null))
         {
             Include(element.Effect());
@@ -156,7 +156,7 @@ internal partial class XpsBoundsVisitor : Dispatcher
         {
             Include(geometry.Style());
         }
-        VisitGeometry(geometry.__n4e07408562bedb8b60ce05c1());
+        VisitGeometry(geometry.Clip());
     }
 
     private void Include(PsBrush brush)

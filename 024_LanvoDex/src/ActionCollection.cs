@@ -1,7 +1,7 @@
 using System.Collections;
 
-internal partial class ActionCollection : TreeNode {
-	public ActionCollection() {
+internal partial class BezierPointList : TreeNode {
+	public BezierPointList() {
 		items = new ArrayList();
 	}
 	public void Add(BezierPoint point) {
@@ -12,7 +12,7 @@ internal partial class ActionCollection : TreeNode {
 			return items;
 		}
 	}
-	public override void Accept2(ExportState visitor) {
+	public override void Accept(ExportState visitor) {
 		visitor.Visit(this);
 	}
 }

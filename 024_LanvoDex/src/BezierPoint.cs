@@ -1,6 +1,6 @@
 using System.Drawing;
 
-internal struct BezierPoint
+internal partial struct BezierPoint
 {
 	private PointF topLeft;
 

@@ -64,7 +64,7 @@ internal partial class ExportState
     {
     }
 
-    public virtual void Visit(ActionCollection A_0)
+    public virtual void Visit(BezierPointList A_0)
     {
     }
 

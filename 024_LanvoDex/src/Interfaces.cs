@@ -133,6 +133,7 @@ internal interface IIndexedData
     byte[] Data();
 }
 
+#if LANVODEX_015_ACTION_DICTIONARY // IDrawingContext: named by no compiled file; out with IEvaluator/015 ActionDictionary (LanvoDex.B.props)
 /// <summary>
 /// Groups the current canvas, brush, pen, font and transform. Only the brush and the font have
 /// setters here, so the other members are read-only through this interface.
@@ -149,6 +150,7 @@ internal interface IDrawingContext
     void SetFont(FrameAxis font);
     LabelAxis Transform();
 }
+#endif
 
 internal interface IGeometryBuilder
 {

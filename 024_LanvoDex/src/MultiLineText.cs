@@ -6,14 +6,14 @@ using System.Drawing;
 internal partial class MultiLineText : PositionedNode
 {
     #region Variable
-    private static readonly FontDescriptor2 defaultFont;
+    private static readonly ScaledFont defaultFont;
 
     private static char[] newLineChars = new char[] { '\n', '\r' };
 
     private bool isWrapped;
     private string wrappedText;
     private string text;
-    private FontDescriptor2 brush;
+    private ScaledFont brush;
     private ArgbColor format;
     private int measuredLineCount;
     private int lineCount;
@@ -90,7 +90,7 @@ internal partial class MultiLineText : PositionedNode
         }
     }
 
-    public FontDescriptor2 Brush
+    public ScaledFont Brush
     {
         get { return this.brush; }
         set { this.brush = value; }
@@ -136,7 +136,7 @@ internal partial class MultiLineText : PositionedNode
     private void UpdateSize(SizeF size)
     {
         float height = size.Height;
-        float b = this.brush.GetLineHeight();
+        float b = this.brush.Height;
         string[] texts = this.DisplayText.Split(newLineChars);
         this.measuredLineCount = texts.Length;
 

@@ -116,7 +116,7 @@ internal class PdfPath2 : ContainerNode2
             bezier.SetControlPoint1(points[index + 1]);
             bezier.SetControlPoint2(points[index + 2]);
             bezier.SetEndPoint(points[index + 3]);
-            ActionCollection segment = new ActionCollection();
+            BezierPointList segment = new BezierPointList();
             segment.Add(bezier);
             path.Add3(segment);
             index += 3;
@@ -146,7 +146,7 @@ internal class PdfPath2 : ContainerNode2
             bezier.SetControlPoint1(points[index + 1]);
             bezier.SetControlPoint2(points[index + 2]);
             bezier.SetEndPoint(points[index + 3]);
-            ActionCollection segment = new ActionCollection();
+            BezierPointList segment = new BezierPointList();
             segment.Add(bezier);
             path.Add3(segment);
             index += 3;
@@ -184,10 +184,10 @@ internal class PdfPath2 : ContainerNode2
 
     public void AddSegments(ArcBezierBuilder builder)
     {
-        BezierSegment2[] array = builder.ToBezierSegments();
-        foreach (BezierSegment2 source in array)
+        CubicBezier3[] array = builder.BuildBezierSegments();
+        foreach (CubicBezier3 source in array)
         {
-            BezierSegment segment = new BezierSegment(source);
+            BezierSegment segment = new BezierSegment(source.Start, source.Control1, source.Control2, source.End);
             Add3(segment);
         }
     }
@@ -208,7 +208,7 @@ internal class PdfPath2 : ContainerNode2
         path.origin = origin;
         for (int i = 0; i < Count(); i++)
         {
-            CloneableItem item = (CloneableItem) GetItem(i);
+            TreeNode item = GetItem(i);
             path.Add3(item.Clone());
         }
         return path;

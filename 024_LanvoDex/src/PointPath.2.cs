@@ -1,7 +1,7 @@
 /// <summary>
 /// Polyline stored as a list of boxed PointF values, which can be copied or transformed in place.
 /// </summary>
-internal class PointPath : TreeNode, IEventSink, CloneableItem
+internal class PointPath : TreeNode, IEventSink
 {
     private readonly global::System.Collections.ArrayList points = new global::System.Collections.ArrayList();
 

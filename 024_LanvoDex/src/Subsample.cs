@@ -316,10 +316,12 @@ internal interface IDocumentNode2 : FontProgram3
     FontProgram3 Parent { get; }
 }
 
+#if LANVODEX_015_ACTION_DICTIONARY // IEvaluator: named only by IDrawingContext (Interfaces.cs, under the same #if); out with 015 ActionDictionary
 internal interface IEvaluator
 {
     ActionDictionary Evaluate(XmlStreamReader reader);
 }
+#endif
 
 /// <summary>
 /// Clone and Merge both return or take the same interface, so merged writers can be combined again.

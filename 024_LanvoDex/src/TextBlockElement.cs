@@ -6,10 +6,10 @@ internal partial class TextBlockElement : PositionedNode
 {
     static TextBlockElement()
     {
-        wnd = ((FontFactory)FontFactory3.xbv()).__n5feceb66ffc86f38d952786c(PdfNamedAction.b("", 3), 12f, FontStyle.Regular);
+        wnd = ((FontFactory)FontFactory3.GetInstance()).CreateFont(PdfNamedAction.b("", 3), 12f, FontStyle.Regular);
     }
 
-    public FontDescriptor2 Metrics
+    public ScaledFont Metrics
     {
         get { return wng; }
         set { wng = value; }
@@ -27,12 +27,12 @@ internal partial class TextBlockElement : PositionedNode
 
     public override RectangleF GetBounds()
     {
-        float width = wng.zal();
-        float height = wng.zal();
+        float width = wng.Size;
+        float height = wng.Size;
         for (int index = 0; index < wne.Count; index++)
         {
             string line = (string)wne[index];
-            SizeF size = wng.zai(line);
+            SizeF size = wng.MeasureText(line);
             if (size.Width > width)
             {
                 width = size.Width;

@@ -100,8 +100,8 @@ internal partial class CellRecordWriter4 : ExportPage
                 break;
               }
               cell.ColumnCount(cell.ColumnCount() + 1);
-              last.Bottom((CellFormat2) null);
-              next.Top((CellFormat2) null);
+              last.Bottom((ShapeBorderEdge) null);
+              next.Top((ShapeBorderEdge) null);
               last = next;
             }
           }
@@ -187,8 +187,8 @@ internal partial class CellRecordWriter4 : ExportPage
         fits = true;
       if (!fits)
         return true;
-      next.Top((CellFormat2) null);
-      previous.Bottom((CellFormat2) null);
+      next.Top((ShapeBorderEdge) null);
+      previous.Bottom((ShapeBorderEdge) null);
       if (metrics.GetColumnWidthPixels(next.Column()) != 0)
         cell.ColumnCount(cell.ColumnCount() + 1);
       column = column + 1;
@@ -263,8 +263,8 @@ internal partial class CellRecordWriter4 : ExportPage
         space -= metrics.GetColumnWidthPixels(previous.Column());
         cell.aspo = -1;
         ++count;
-        previous.Bottom((CellFormat2) null);
-        current.Top((CellFormat2) null);
+        previous.Bottom((ShapeBorderEdge) null);
+        current.Top((ShapeBorderEdge) null);
         current = previous;
       }
       cell.ColumnCount(count);

@@ -466,7 +466,7 @@ internal struct CellTextRenderer
 		return strValue;
 	}
 
-	internal static string FormatCellText(PageRenderer2 label)
+	internal static string FormatCellText(DataLabelRenderer label)
 	{
 		string strValue = "";
 		switch (label.GetSeparator())
@@ -657,7 +657,7 @@ internal struct CellTextRenderer
 		}
 	}
 
-	public static void DrawRotatedText(Canvas canvas, PageRenderer2 label, Rectangle bounds, string text, int angle, Font font, Color color, PatternKind horizontalAlign, PatternKind verticalAlign)
+	public static void DrawRotatedText(Canvas canvas, DataLabelRenderer label, Rectangle bounds, string text, int angle, Font font, Color color, PatternKind horizontalAlign, PatternKind verticalAlign)
 	{
 		bool hintChanged = false;
 		TextRenderingHint pri = canvas.TextRenderingHint();

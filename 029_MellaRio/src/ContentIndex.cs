@@ -40,6 +40,12 @@ internal class ContentIndex
 		get { return Notifier; }
 	}
 
+	// The notifier under the name the .xlsx part writers give it (Workbook2.ExternalData.Updater.ResultText).
+	internal ReferenceUpdater Updater
+	{
+		get { return Notifier; }
+	}
+
 	internal ArrayList glw
 	{
 		get { return Children; }

@@ -19,7 +19,7 @@ internal class GlyphSubsetWriter
 		UseMyMetrics = 0x200
 	}
 
-	private RecordReader reader;
+	private EndianReader reader;
 
 	private bool shortOffsets;
 
@@ -57,7 +57,7 @@ internal class GlyphSubsetWriter
 		return this.auxStream;
 	}
 
-	internal GlyphSubsetWriter(RecordReader reader, bool shortOffsets, ColorPalette2 palette)
+	internal GlyphSubsetWriter(EndianReader reader, bool shortOffsets, ColorPalette2 palette)
 	{
 		this.reader = reader;
 		this.shortOffsets = shortOffsets;

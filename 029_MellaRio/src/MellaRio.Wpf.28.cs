@@ -10,7 +10,7 @@ internal partial struct PieChartRenderer
 	/// the exploded slice. The slice is shifted by explosion along its middle angle, as in
 	/// ComputeLabelBounds.
 	/// </summary>
-	private static bool IsLabelVisible(Canvas canvas, float startAngle, float endAngle, float sweepAngle, float radius, float explosion, RectangleF labelBounds, PageRenderer2 label)
+	private static bool IsLabelVisible(Canvas canvas, float startAngle, float endAngle, float sweepAngle, float radius, float explosion, RectangleF labelBounds, DataLabelRenderer label)
 	{
 		PagePreview frame = label.Source().Frame();
 		GraphicsPath framePath = new GraphicsPath();
@@ -47,7 +47,7 @@ internal partial struct PieChartRenderer
 	/// which quadrant the slice middle lies in, and the opposite direction is tried only if the
 	/// first finds nothing. Returns PointF.Empty when no angle fits.
 	/// </summary>
-	private static PointF FindLabelLocation(Canvas canvas, float startAngle, float endAngle, float sweepAngle, float radius, float explosion, SizeF labelSize, PageRenderer2 label)
+	private static PointF FindLabelLocation(Canvas canvas, float startAngle, float endAngle, float sweepAngle, float radius, float explosion, SizeF labelSize, DataLabelRenderer label)
 	{
 		float middle = endAngle - sweepAngle / 2f;
 		float offset = 0f;

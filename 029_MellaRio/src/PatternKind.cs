@@ -13,13 +13,16 @@ internal enum PatternKind : int
     Pattern7 = 7,
     Pattern8 = 8,
     Pattern9 = 9,
-    // the text alignment names the renderers pass (TextMeasure/RotatedTextHelper.ToStringAlignment read them); the
-    // code's own casts give (PatternKind)1 for centred text. Value0..9 are the codes as Formatter.ToWeightKind passes them.
-    Left = Pattern0,
+    // the text alignment names the renderers pass (TextMeasure/RotatedTextHelper.ToStringAlignment read them), on the
+    // codes of the cell alignment ItemKind (Formatter.ToWeightKind passes ItemKind's codes on unchanged; the code's own
+    // casts give (PatternKind)1 for centred text). Value0..9 are the codes as ToWeightKind names them.
+    Bottom = Pattern0,
     Center = Pattern1,
-    Right = Pattern2,
-    Top = Pattern3,
-    Bottom = Pattern4,
+    Distributed = Pattern3,
+    General = Pattern5,
+    Left = Pattern7,
+    Right = Pattern8,
+    Top = Pattern9,
     Near = Left,
     Far = Right,
     Middle = Center,

@@ -206,7 +206,7 @@ internal partial struct PieChartRenderer
     }
     #endregion
 
-    public static void DrawRotatedText(Canvas canvas, PageRenderer2 label, Rectangle rect, string txtValue, int angle, Font font, Color color, PatternKind horzAlign, PatternKind vertAlign)
+    public static void DrawRotatedText(Canvas canvas, DataLabelRenderer label, Rectangle rect, string txtValue, int angle, Font font, Color color, PatternKind horzAlign, PatternKind vertAlign)
     {
         bool hintChanged = false;
         TextRenderingHint oldHint = canvas.TextRenderingHint();

@@ -43,6 +43,23 @@ internal class CellFormatRecords : CollectionBase
 		return Append(item);
 	}
 
+	// The workbook-part reader's add of a named cell style (yrd: the read style takes the place of the one of its name)
+	// and the stylesheet reader's entry access (GetRecord/SetRecordAt: the built-in XFs 0 and 15 are set in place).
+	internal int yrd(CellFormat7 value)
+	{
+		return FindOrAppendValue(value);
+	}
+
+	internal CellFormat7 GetRecord(int index)
+	{
+		return this[index];
+	}
+
+	internal void SetRecordAt(int index, CellFormat7 value)
+	{
+		this[index] = value;
+	}
+
 	internal CellFormat7 FindByName(string name)
 	{
 		for (int i = 0; i < Count; i++)

@@ -249,7 +249,7 @@ internal class EndianWriter
 /// Reads multi-byte numbers with their bytes reversed relative to what BinaryReader reads on its
 /// own, matching EndianWriter.
 /// </summary>
-internal class EndianReader
+internal partial class EndianReader
 {
     private BinaryReader reader;
 

@@ -5,8 +5,8 @@ internal class RecordWriter: BiffRecord{
     FontFormat font;
     LineFormat line;
     StyleEntry entry;
-    RecordIndex2 frames;
-    CellFormat2 format;
+    ShapeBorders frames;
+    ShapeBorderEdge format;
     int size,offset,rotation,level,placement;
     records=new System.Collections.ArrayList();
     size=6;
@@ -164,13 +164,13 @@ internal class RecordWriter: BiffRecord{
     System.Array.Copy((System.Array)b,0,(System.Array)a,6,b.Length);
     return a;
   }
-  private byte[]BuildRecord(int code,BorderEdge edge,CellFormat2 format,SheetShape shape,bool useDefault,Workbook3 workbook)
+  private byte[]BuildRecord(int code,BorderEdge edge,ShapeBorderEdge format,SheetShape shape,bool useDefault,Workbook3 workbook)
   {
     int pattern;
     payload=new byte[14];
     System.Array.Copy((System.Array)System.BitConverter.GetBytes((ushort)code),0,(System.Array)payload,0,2);
     payload[2]=(byte)14;
-    if(!useDefault)WriteCellValue(payload,4,format.Color,64,workbook);
+    if(!useDefault)WriteCellValue(payload,4,format.ColorValue,64,workbook);
     else payload[4]=4;
     pattern=ByteCodec.ToCode(format.Pattern());
     System.Array.Copy((System.Array)System.BitConverter.GetBytes((ushort)pattern),0,(System.Array)payload,12,2);

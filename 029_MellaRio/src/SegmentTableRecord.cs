@@ -1,5 +1,5 @@
 internal partial class SegmentTableRecord : Record {
-    internal SegmentTableRecord(RecordReader reader) {
+    internal SegmentTableRecord(EndianReader reader) {
         int tableStart = (int)reader.afjp().Position;
         int version = reader.afjt();
         if (version != 0) {
@@ -30,7 +30,7 @@ internal partial class SegmentTableRecord : Record {
         }
         throw new System.InvalidOperationException(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 10));
     }
-    private void ReadSegmentTable(RecordReader reader) {
+    private void ReadSegmentTable(EndianReader reader) {
         int start = (int)reader.afjp().Position;
         int format = reader.afjt();
         if (format != 4) {
@@ -154,14 +154,14 @@ internal partial class SegmentTableRecord : Record {
         WriteArray(afhq, writer);
         WriteArray(afhr, writer);
     }
-    private static int[] ReadUnsignedArray(RecordReader reader, int count) {
+    private static int[] ReadUnsignedArray(EndianReader reader, int count) {
         int[] values = new int[count];
         for (int index = 0; index < count; index++) {
             values[index] = reader.afjt();
         }
         return values;
     }
-    private static int[] ReadSignedArray(RecordReader reader, int count) {
+    private static int[] ReadSignedArray(EndianReader reader, int count) {
         int[] values = new int[count];
         for (int index = 0; index < count; index++) {
             values[index] = reader.afjs();

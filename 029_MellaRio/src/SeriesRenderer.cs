@@ -1363,7 +1363,7 @@ internal partial struct SeriesRenderer
 		}
 	}
 
-	private static void DrawLabelText(Canvas canvas, RectangleF bounds, PageRenderer2 label)
+	private static void DrawLabelText(Canvas canvas, RectangleF bounds, DataLabelRenderer label)
 	{
 		TextAlignment alignment = new TextAlignment();
 		alignment.Horizontal(RotatedTextHelper.ToStringAlignment(label.GetHorizontalAlign()));

@@ -13,4 +13,14 @@ internal enum ShapeStyleKind : int
     Style7 = 7,
     Style8 = 8,
     Style9 = 9,
+    // a shape's text alignment names, on the cell alignment codes of ItemKind: the painters test (ShapeStyleKind)7 or 9
+    // (left, top) against 0 or 8 (bottom, right) for the start side, as GraphicsHelper.ToStringAlignment pairs them
+    Bottom = Style0,
+    Center = Style1,
+    Distributed = Style3,
+    General = Style5,
+    Justify = Style6,
+    Left = Style7,
+    Right = Style8,
+    Top = Style9,
 }

@@ -115,10 +115,10 @@ internal partial class SheetRecordParser
         return nodes;
     }
 
-    internal void ReadShapeRecord(CellFormat2 format, byte[] data, int offset)
+    internal void ReadShapeRecord(ShapeBorderEdge format, byte[] data, int offset)
     {
         bool isIgnored = false;
-        format.BorderColor = this.ReadRichValue(data, offset, out isIgnored);
+        format.ColorValue = this.ReadRichValue(data, offset, out isIgnored);
         offset += 8;
         format.Pattern(ByteCodec.ToLineStyle(payload[offset]));
     }

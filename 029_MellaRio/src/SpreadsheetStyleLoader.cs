@@ -23,7 +23,7 @@ internal partial class SpreadsheetStyleLoader
     internal static ArrayList InputPaths;
     internal static ArrayList ExtraPaths;
     private static string currentPath;
-    internal RecordReader Reader;
+    internal EndianReader Reader;
     public SortedList SectionIndex;
     private HeaderInfo header;
     private StyleRecord layout;
@@ -194,7 +194,7 @@ internal partial class SpreadsheetStyleLoader
         currentPath = path;
         using (Stream stream = File.OpenRead(path))
         {
-            this.Reader = new RecordReader(stream);
+            this.Reader = new EndianReader(stream);
             if (path.ToLower().EndsWith(CellsColor.Decode("", 17)))
             {
                 uint count = this.ReadOffset(this.Reader);
@@ -276,7 +276,7 @@ internal partial class SpreadsheetStyleLoader
         }
         using (Stream stream = File.OpenRead(format.GetFilePath()))
         {
-            this.Reader = new RecordReader(stream);
+            this.Reader = new EndianReader(stream);
             long offset = 0L;
             if (format.GetFilePath().ToLower().EndsWith(CellsColor.Decode("", 6)))
             {
@@ -346,7 +346,7 @@ internal partial class SpreadsheetStyleLoader
         long offset = 0L;
         using (Stream stream = File.OpenRead(format.GetFilePath()))
         {
-            this.Reader = new RecordReader(stream);
+            this.Reader = new EndianReader(stream);
             if (format.GetFilePath().ToLower().EndsWith(CellsColor.Decode("", 13)))
             {
                 uint total = this.ReadOffset(this.Reader);
@@ -400,7 +400,7 @@ internal partial class SpreadsheetStyleLoader
         }
         using (Stream stream = File.OpenRead(format.GetFilePath()))
         {
-            this.Reader = new RecordReader(stream);
+            this.Reader = new EndianReader(stream);
             long offset = 0L;
             if (format.GetFilePath().ToLower().EndsWith(CellsColor.Decode("", 12)))
             {
@@ -440,7 +440,7 @@ internal partial class SpreadsheetStyleLoader
         }
         using (Stream stream = File.OpenRead(source.GetFilePath()))
         {
-            this.Reader = new RecordReader(stream);
+            this.Reader = new EndianReader(stream);
             long offset = 0L;
             if (source.GetFilePath().ToLower().EndsWith(CellsColor.Decode("", 2)))
             {
@@ -916,7 +916,7 @@ internal partial class SpreadsheetStyleLoader
         FlagDecoder.PadTo(this.writer.GetStream(), 4);
     }
 
-    internal uint ReadOffset(RecordReader reader)
+    internal uint ReadOffset(EndianReader reader)
     {
         reader.ReadBytes(8);
         return reader.ReadUInt32();
@@ -933,7 +933,7 @@ internal partial class SpreadsheetStyleLoader
         string family = "";
         using (Stream stream = File.OpenRead(path))
         {
-            this.Reader = new RecordReader(stream);
+            this.Reader = new EndianReader(stream);
             Hashtable tables = null;
             string extension = Path.GetExtension(path).ToLower();
             if (extension == CellsColor.Decode("", 6))

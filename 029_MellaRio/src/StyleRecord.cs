@@ -37,7 +37,7 @@ internal partial class StyleRecord
 
 	internal ushort Part16;
 
-	internal StyleRecord(RecordReader A_0)
+	internal StyleRecord(EndianReader A_0)
 	{
 		Signature = A_0.afjr();
 		if (Signature != 65536)

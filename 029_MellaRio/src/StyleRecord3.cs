@@ -21,7 +21,7 @@ internal class StyleRecord3
     internal ushort TwelfthValue;
     internal ushort ThirteenthValue;
 
-    internal StyleRecord3(RecordReader input)
+    internal StyleRecord3(EndianReader input)
     {
         Signature = input.afjr();
         Version = input.afjt();

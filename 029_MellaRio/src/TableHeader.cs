@@ -7,7 +7,7 @@ internal class TableHeader
     private int entrySize;
     internal TableEntry[] Entries;
 
-    internal TableHeader(RecordReader reader, FileHeader header, int length)
+    internal TableHeader(EndianReader reader, FileHeader header, int length)
     {
         if (header != null)
         {

@@ -923,7 +923,11 @@ internal enum FillMode2 : byte
     Mode2,
     Mode3,
     Mode4,
-    Mode5
+    Mode5,
+    // a shape path's fill mode (PathGeometry), in the DrawingML order: none, norm, lighten, lightenLess, darken, darkenLess
+    None = Mode0,
+    Normal = Mode1,
+    DarkenLess = Mode5
 }
 
 internal enum PresetKind

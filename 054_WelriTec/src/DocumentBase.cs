@@ -454,7 +454,7 @@ internal abstract class DocumentBase : ParagraphWriter
 		WriteFieldEnd();
 	}
 
-	public void WriteFormField(string code, FormField formField)
+	public void WriteFormField(string code, FormFieldRecord formField)
 	{
 		if (code == null || code.Length == 0)
 		{

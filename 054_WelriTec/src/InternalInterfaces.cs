@@ -76,6 +76,8 @@ internal interface IChainedFlag : IFlagged
 internal interface IRenderSurface
 {
 	LayoutParent Parent();
+	// The layout data of the item (cell, tab, paragraph layout data ...); the table layouter tests it against the kind it expects.
+	object Indexer();
 	void Render(LayoutContext context, LayoutElement element);
 	void Arrange(LayoutContext context, LayoutElement element);
 }

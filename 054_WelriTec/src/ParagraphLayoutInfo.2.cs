@@ -6,7 +6,7 @@ using WelriTec.Formatting;
 using WelriTec.Interface;
 using Spire.Layouting;
 
-internal class ParagraphLayoutInfo : LayoutContainer
+internal partial class ParagraphLayoutInfo : LayoutContainer
 {
     #region Fields
 

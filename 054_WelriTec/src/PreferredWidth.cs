@@ -2,7 +2,7 @@ using System;
 using WelriTec;
 using WelriTec.Formatting;
 
-internal class PreferredWidth : WordAttrCollection
+internal partial class PreferredWidth : WordAttrCollection
 {
 	internal const short WidthValueKey = 1;
 

@@ -42,7 +42,8 @@ internal class FieldNames
 		defaultText = value;
 	}
 }
-internal class FormField
+// The binary form field data (FFData) of a .doc file; named FormFieldRecord, as FormField hid WelriTec.Fields.FormField from its callers.
+internal class FormFieldRecord
 {
 	internal const int DefaultCode = 25;
 
@@ -323,7 +324,7 @@ internal class FormField
 		flags = (ushort)((flags & -14337) | ((int)value << 11));
 	}
 
-	internal FormField(FieldType type)
+	internal FormFieldRecord(FieldType type)
 	{
 		fieldType = type;
 		switch (type)
@@ -345,7 +346,7 @@ internal class FormField
 		SubType(DefaultCode);
 	}
 
-	internal FormField(FieldType type, BinaryReader reader)
+	internal FormFieldRecord(FieldType type, BinaryReader reader)
 	{
 		fieldType = type;
 		long position = reader.BaseStream.Position;

@@ -1,6 +1,6 @@
 using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes;
 
-internal class ChartDataSource
+internal partial class ChartDataSource
 {
 	private ChartSeriesValues source;
 

@@ -40,7 +40,7 @@ internal class Frame : BinaryRecord {
 		Extent.Load(reader);
 		int num = (int)Extent.Level;
 		for (int i = 0; i < num; i++) {
-			ShapeRecord shape = new ShapeRecord();
+			MruColorRecord shape = new MruColorRecord();
 			shape.Load(reader);
 			Segments.Add(shape);
 		}
@@ -51,7 +51,7 @@ internal class Frame : BinaryRecord {
 		Extent.Level = (short)Segments.Count;
 		Extent.Offset = (long)(Segments.Count * 4);
 		Extent.Save(writer);
-		foreach (ShapeRecord shape in Segments) {
+		foreach (MruColorRecord shape in Segments) {
 			shape.Save(writer);
 		}
 	}

@@ -8,7 +8,7 @@ using LanvoDex.Actions;
 /// </summary>
 internal class GlyphRun : TextRun, IRenderable
 {
-	private readonly TextElement2 _img;
+	private readonly TextElement5 _img;
 	//fonts loaded from embedded font programs, shared between pages
 	private static readonly System.Collections.Hashtable _storedImages = new System.Collections.Hashtable();
 
@@ -100,7 +100,7 @@ internal class GlyphRun : TextRun, IRenderable
 
 		_ = fnt.Style;
 
-		_img = new TextElement2(fnt, mo, ms, GetOrigin(renderer), text, m9, (float)settings.ᜀ());
+		_img = new TextElement5(fnt, mo, ms, GetOrigin(renderer), text, m9, (float)settings.ᜀ());
 
 		renderer.Compression().__nb90eea43b1018d208bd0d121();
 		TransformMatrix me = Depth().ᜃ() as TransformMatrix;

@@ -28,7 +28,7 @@ internal abstract class LayoutSpan : ILayoutSpan
         DocumentNode node = new DocumentNode();
         foreach (LayoutItem item in this.items)
         {
-            TextElement2 element = item.Element();
+            TextElement5 element = item.Element();
             if (element != null)
             {
                 node.Add3(element);

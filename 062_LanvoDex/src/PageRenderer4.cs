@@ -378,7 +378,7 @@ internal class PageRenderer4 : RenderLayer, System.IDisposable
 	{
 		A_1 = null;
 		GlyphRun run = A_0 as GlyphRun;
-		TextElement2 text = run.Children() as TextElement2;
+		TextElement5 text = run.Children() as TextElement5;
 		if (text == null)
 		{
 			return;

@@ -154,7 +154,7 @@ internal class PageRenderer5 : MetafileRenderer
 		int index = 0;
 		foreach (int codePoint in new CodePointEnumerator(text))
 		{
-			TextElement2 glyph = new TextElement2(context.CurrentFont, context.PenColor, ArgbColor.PredefinedColor142, new PointF(), sprḽ.FromCodePoint(codePoint), 0f);
+			TextElement5 glyph = new TextElement5(context.CurrentFont, context.PenColor, ArgbColor.PredefinedColor142, new PointF(), sprḽ.FromCodePoint(codePoint), 0f);
 			glyph.ᜀ(context.BuildScaleTransform(position, graphicsMode, scaleX, scaleY));
 			group.Add3(glyph);
 			position = sprᾘ.AddSize(position, advances[index++]);

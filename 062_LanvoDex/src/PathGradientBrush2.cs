@@ -2,7 +2,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using LanvoDex.General.Paper.Drawing;
 
-internal class PathGradientBrush2 : PsGradientBrush
+internal partial class PathGradientBrush2 : PsGradientBrush
 {
 	private PsPath path;
 

@@ -1,6 +1,6 @@
 using System.Drawing.Drawing2D;
 
-internal abstract class PsWrappedBrush : PsBrush
+internal abstract partial class PsWrappedBrush : PsBrush
 {
 	private TransformMatrix transform;
 

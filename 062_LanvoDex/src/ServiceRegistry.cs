@@ -1,4 +1,4 @@
-internal class ServiceRegistry : IServiceRegistry
+internal partial class ServiceRegistry : IServiceRegistry
 {
     private static ServiceRegistry instance;
 

@@ -1,12 +1,12 @@
 using System.IO;
 
-internal class ShapeRecord : TableRecord
+internal class MruColorRecord : TableRecord
 {
-    internal ShapeRecord()
+    internal MruColorRecord()
     {
     }
 
-    internal ShapeRecord(short A_0, short A_1, short A_2, bool A_3)
+    internal MruColorRecord(short A_0, short A_1, short A_2, bool A_3)
     {
         this.endCode = A_0;
         this.deltaId = A_2;

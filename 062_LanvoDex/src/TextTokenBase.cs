@@ -47,14 +47,14 @@ internal abstract class TextTokenBase : sprẶ
         return context.ᜀ();
     }
 
-    public TextElement2 CreateToken()
+    public TextElement5 CreateToken()
     {
         SizeF size = new SizeF((float)Width, (float)Ascent);
         double baseline = GetLayout().GetItems.ᜁ(this);
         PointF location = new PointF((float)Offset, 0f);
         ArgbColor foreground = GetLayout().GetOwner;
         ArgbColor background = GetLayout().Background;
-        return new TextElement2(run, foreground, background, location, Text(), size, (float)baseline);
+        return new TextElement5(run, foreground, background, location, Text(), size, (float)baseline);
     }
 
     public TextTokenType TokenType

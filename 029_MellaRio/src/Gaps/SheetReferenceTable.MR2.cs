@@ -78,6 +78,14 @@ internal class SheetReferenceTable
     internal int kjg(int book, int firstSheet, int lastSheet) { return kly(book, firstSheet, lastSheet); }
     internal int kjg(int book, int sheet) { return kly(book, sheet); }
 
+    // The same under the names of the callers that reach this table as Workbook2.ffa() (BIFF name and formula readers).
+    internal CellAddress wuu(int index) { return klz(index); }
+    internal int wuu(int book, int firstSheet, int lastSheet) { return klz(book, firstSheet, lastSheet); }
+    internal int wut(int book, int firstSheet, int lastSheet) { return kly(book, firstSheet, lastSheet); }
+    internal int wut(int book, int sheet) { return kly(book, sheet); }
+    internal int wuv(int index) { return kma(index); }
+    internal int wuw(int index) { return kmb(index); }
+
     internal CellAddress GetAddress(int index) { return klz(index); }
     internal int RegisterReference(int book, int firstSheet, int lastSheet) { return klz(book, firstSheet, lastSheet); }
     internal int RegisterReference(int book, int sheet) { return FindReference(book, sheet); }

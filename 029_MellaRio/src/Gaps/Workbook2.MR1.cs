@@ -71,4 +71,43 @@ internal partial class Workbook2
     {
         return sheets.rii();
     }
+
+    // The sheet list's formula codec (WorkbookContext.GetFormulaCodec(): SetSharedFormula, MatchesCellToken,
+    // ReadDimensions, ParseCellFormula), which those callers reach as rew().
+    internal FormulaCodec rew()
+    {
+        return sheets.GetFormulaCodec();
+    }
+
+    // The sheet list (Sheets()) under the name the package readers and the formula evaluators give it
+    // (Context.GetWorkbook().SetActiveSheetIndex(...), GetWorkbook().GetOwner().GetSettings()).
+    internal WorkbookContext GetWorkbook()
+    {
+        return sheets;
+    }
+
+    // The package content index (contentIndex: Files, Updater) under the name the .xlsx part writers give it.
+    internal ContentIndex ExternalData
+    {
+        get { return contentIndex; }
+    }
+
+    // The EXTERNSHEET table and the own linked-book index under the names the BIFF name/formula readers of another
+    // rendering give them (ffa().wuw(reference) == ffe(), as the others compare rdz().kjj(reference) with red()).
+    internal SheetReferenceTable ffa()
+    {
+        return sheets.rgr();
+    }
+
+    internal int ffe()
+    {
+        return sheets.rgu();
+    }
+
+    // Workbook3.Commit() (its members are named in declaration order: acyd BookModel, ..., acyi Commit): the sheet-data
+    // writers call it before they write cells, the track-change edits after they change them.
+    internal void acyi()
+    {
+        CommitChanges();
+    }
 }

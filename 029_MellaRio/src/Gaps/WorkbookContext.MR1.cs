@@ -75,4 +75,28 @@ internal partial class WorkbookContext
     {
         return namedRanges;
     }
+
+    // The workbook that owns these sheets (GetWorkbook()) under the name the package readers and formula decoders give
+    // it (GetOwner().GetSettings(), GetOwner().GetFullPath()).
+    internal Workbook2 GetOwner()
+    {
+        return workbook;
+    }
+
+    // The standard font (the first FONT record; before any is read, one made from the option defaults as FontInfo2's
+    // own constructor makes it), which the cell formats copy and compare with and the header measuring uses.
+    internal FontInfo2 rid()
+    {
+        if (fonts.Count == 0)
+        {
+            return new FontInfo2(this, null, false);
+        }
+        return (FontInfo2)fonts[0];
+    }
+
+    // The workbook's 1904 date system flag (its options), which the formula evaluators read through the sheet list.
+    internal bool IsDate1904()
+    {
+        return workbook.Document().IsDate1904();
+    }
 }

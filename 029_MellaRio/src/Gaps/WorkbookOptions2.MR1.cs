@@ -115,4 +115,65 @@ internal partial class WorkbookOptions2
 	{
 		return padding;
 	}
+
+	// The iteration count under the names the calculation loops give it: their step budget is set to it and raised by
+	// it again after each circular pass (FormulaEvaluator7.37, FormulaEvaluator3.36, class.withfixedcode).
+	internal int xjj()
+	{
+		return iterations;
+	}
+
+	internal int IterationBudget()
+	{
+		return iterations;
+	}
+
+	// The cell kind the number parsers take with the date flag (FormulaHelper.ToNumericValue(value, xip(), xjx())).
+	internal CellKind xjx()
+	{
+		return format;
+	}
+
+	// WINDOW1 display flags (bit 3 horizontal scroll bar, bit 4 vertical scroll bar, bit 5 sheet tabs; all shown by
+	// default): the BIFF readers set them as xjp/xjr/xio, the workbook XML writers read them.
+	private bool showHorizontalScroll = true;
+
+	private bool showVerticalScroll = true;
+
+	private bool showSheetTabs = true;
+
+	internal void xjp(bool value)
+	{
+		showHorizontalScroll = value;
+	}
+
+	internal void xjr(bool value)
+	{
+		showVerticalScroll = value;
+	}
+
+	internal void xio(bool value)
+	{
+		showSheetTabs = value;
+	}
+
+	internal bool ShowHorizontalScroll()
+	{
+		return showHorizontalScroll;
+	}
+
+	internal bool ShowVerticalScroll()
+	{
+		return showVerticalScroll;
+	}
+
+	internal bool ShowSheetTabs()
+	{
+		return showSheetTabs;
+	}
+
+	internal void SetTabsVisible(bool value)
+	{
+		showSheetTabs = value;
+	}
 }

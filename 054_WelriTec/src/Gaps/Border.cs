@@ -89,6 +89,17 @@ namespace WelriTec.Formatting
 			set { m_isChanged = value; }
 		}
 
+		// The setters under the names the CSS border parser calls.
+		internal void SetColor(Color color)
+		{
+			Color = color;
+		}
+
+		internal void SetLineWidth(float lineWidth)
+		{
+			LineWidth = lineWidth;
+		}
+
 		/// <summary>
 		/// True when nothing is set on the border.
 		/// </summary>

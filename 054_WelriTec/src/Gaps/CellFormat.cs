@@ -24,6 +24,8 @@ namespace WelriTec.Formatting
 		internal const int TextDirectionKey = 7;
 		internal const int CellWidthKey = 8;
 		internal const int WidthUnitKey = 3014;
+		// The number of grid columns the cell spans (w:gridSpan), the key of the RTF table grid helper.
+		internal const int GridSpanKey = 3900;
 		internal const int TextWrapKey = 3180;
 		internal const int FitTextKey = 3190;
 		internal const int SamePaddingsAsTableKey = 11;
@@ -128,6 +130,12 @@ namespace WelriTec.Formatting
 			set { this[WidthUnitKey] = value; }
 		}
 
+		internal short GridSpan
+		{
+			get { return (short)this[GridSpanKey]; }
+			set { this[GridSpanKey] = value; }
+		}
+
 		public bool TextWrap
 		{
 			get { return (bool)this[TextWrapKey]; }
@@ -194,6 +202,8 @@ namespace WelriTec.Formatting
 					return 0f;
 				case WidthUnitKey:
 					return FtsWidth.None;
+				case GridSpanKey:
+					return (short)1;
 				case TextWrapKey:
 				case SamePaddingsAsTableKey:
 					return true;

@@ -716,6 +716,15 @@ namespace WelriTec
 		}
 
 		/// <summary>
+		/// Loads the document; the validation type is that of the HTML reader, which loads no other format and
+		/// which this document does not have (LoadFromStream(Stream, FileFormat) refuses HTML).
+		/// </summary>
+		public void LoadFromStream(Stream stream, FileFormat fileFormat, XHTMLValidationType validationType)
+		{
+			LoadFromStream(stream, fileFormat);
+		}
+
+		/// <summary>
 		/// Loads the document through the reader of the format: .doc through the compound file reader,
 		/// the Office Open XML kinds through the package reader, RTF through the RTF reader, text line by line.
 		/// </summary>

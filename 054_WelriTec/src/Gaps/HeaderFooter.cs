@@ -65,5 +65,10 @@ namespace WelriTec
 				}
 			}
 		}
+
+		/// <summary>
+		/// True when this header carries the document's watermark (the readers mark the header they found it in).
+		/// </summary>
+		internal bool WriteWatermark { get; set; }
 	}
 }

@@ -59,6 +59,33 @@ namespace WelriTec.Fields
 		/// <summary>
 		/// The group (region) name after the prefix.
 		/// </summary>
+		/// <summary>
+		/// The items of the field's result: those after its separator up to its end mark, in the separator's paragraph;
+		/// empty when the field has no separator.
+		/// </summary>
+		internal System.Collections.Generic.List<ParagraphBase> TextItems
+		{
+			get
+			{
+				System.Collections.Generic.List<ParagraphBase> items = new System.Collections.Generic.List<ParagraphBase>();
+				Paragraph paragraph = Separator != null ? Separator.OwnerParagraph : null;
+				if (paragraph == null)
+				{
+					return items;
+				}
+				for (int i = paragraph.Items.IndexOf(Separator) + 1; i < paragraph.Items.Count; i++)
+				{
+					ParagraphBase item = paragraph.Items[i];
+					if (item == End)
+					{
+						break;
+					}
+					items.Add(item);
+				}
+				return items;
+			}
+		}
+
 		internal string RegionName
 		{
 			get { return m_fieldName.Substring(m_fieldName.IndexOf(':') + 1); }

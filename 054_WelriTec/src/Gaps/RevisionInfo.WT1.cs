@@ -40,6 +40,7 @@ internal partial class RevisionInfo2
 	internal DateTime Date
 	{
 		get { return this.GetDate().GetValueOrDefault(); }
+		set { this.SetDate(value); }
 	}
 
 	internal DateTime DateTime

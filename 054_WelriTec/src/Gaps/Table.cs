@@ -32,6 +32,85 @@ namespace WelriTec
 		}
 
 		/// <summary>
+		/// The table's grid (w:tblGrid) as the readers keep it: the edges of the grid columns from the table's left
+		/// edge, the first 0; empty until a reader fills it.
+		/// </summary>
+		internal System.Collections.Generic.List<float> TableGrid
+		{
+			get
+			{
+				if (m_tableGrid == null)
+				{
+					m_tableGrid = new System.Collections.Generic.List<float>();
+				}
+				return m_tableGrid;
+			}
+		}
+
+		private System.Collections.Generic.List<float> m_tableGrid;
+
+		/// <summary>
+		/// The name of the table's style (w:tblStyle); null when the table has none.
+		/// </summary>
+		internal string TableStyleName { get; set; }
+
+		// Which conditional parts of the table's style apply (w:tblLook): flags of the table format's TableOption.
+		internal bool ApplyStyleForHeaderRow
+		{
+			get { return HasTableOption(WelriTec.Documents.Convertors.TableStyleOptions.FirstRow); }
+			set { SetTableOption(WelriTec.Documents.Convertors.TableStyleOptions.FirstRow, value); }
+		}
+
+		internal bool ApplyStyleForLastRow
+		{
+			get { return HasTableOption(WelriTec.Documents.Convertors.TableStyleOptions.LastRow); }
+			set { SetTableOption(WelriTec.Documents.Convertors.TableStyleOptions.LastRow, value); }
+		}
+
+		internal bool ApplyStyleForFirstColumn
+		{
+			get { return HasTableOption(WelriTec.Documents.Convertors.TableStyleOptions.FirstColumn); }
+			set { SetTableOption(WelriTec.Documents.Convertors.TableStyleOptions.FirstColumn, value); }
+		}
+
+		internal bool ApplyStyleForLastColumn
+		{
+			get { return HasTableOption(WelriTec.Documents.Convertors.TableStyleOptions.LastColumn); }
+			set { SetTableOption(WelriTec.Documents.Convertors.TableStyleOptions.LastColumn, value); }
+		}
+
+		internal bool ApplyStyleForBandedRows
+		{
+			get { return HasTableOption(WelriTec.Documents.Convertors.TableStyleOptions.RowBands); }
+			set { SetTableOption(WelriTec.Documents.Convertors.TableStyleOptions.RowBands, value); }
+		}
+
+		internal bool ApplyStyleForBandedColumns
+		{
+			get { return HasTableOption(WelriTec.Documents.Convertors.TableStyleOptions.ColumnBands); }
+			set { SetTableOption(WelriTec.Documents.Convertors.TableStyleOptions.ColumnBands, value); }
+		}
+
+		private bool HasTableOption(WelriTec.Documents.Convertors.TableStyleOptions option)
+		{
+			return (TableFormat.TableOption & option) != 0;
+		}
+
+		private void SetTableOption(WelriTec.Documents.Convertors.TableStyleOptions option, bool value)
+		{
+			TableFormat.TableOption = value ? TableFormat.TableOption | option : TableFormat.TableOption & ~option;
+		}
+
+		/// <summary>
+		/// The table's preferred width: the table format's (TablePreferredWidthInfo).
+		/// </summary>
+		internal PreferredWidth PreferredTableWidth
+		{
+			get { return TableFormat.TablePreferredWidthInfo; }
+			set { TableFormat.TablePreferredWidthInfo = value; }
+		}
+
+		/// <summary>
 		/// The format of the table; the rows inherit unset values from it.
 		/// </summary>
 		public RowFormat TableFormat
@@ -198,6 +277,7 @@ namespace WelriTec
 		{
 			Table clone = (Table)base.CloneImpl();
 			clone.m_tableFormat = null;
+			clone.m_tableGrid = m_tableGrid != null ? new System.Collections.Generic.List<float>(m_tableGrid) : null;
 			if (m_tableFormat != null)
 			{
 				m_tableFormat.CopyPropertiesTo(clone.TableFormat);

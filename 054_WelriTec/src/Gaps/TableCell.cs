@@ -48,6 +48,24 @@ namespace WelriTec
 		}
 
 		/// <summary>
+		/// The number of grid columns the cell spans: the cell format's.
+		/// </summary>
+		internal short GridSpan
+		{
+			get { return CellFormat.GridSpan; }
+			set { CellFormat.GridSpan = value; }
+		}
+
+		/// <summary>
+		/// The unit of Width (points, percent of the table, automatic): the cell format's width unit.
+		/// </summary>
+		internal FtsWidth WidthType
+		{
+			get { return CellFormat.WidthUnit; }
+			set { CellFormat.WidthUnit = value; }
+		}
+
+		/// <summary>
 		/// The shading pattern colour and pattern of the cell (kept in the cell format).
 		/// </summary>
 		internal System.Drawing.Color ForeColor

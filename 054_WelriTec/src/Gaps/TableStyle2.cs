@@ -31,6 +31,12 @@ internal partial class TableStyle2
 		return this.m_tableFormat;
 	}
 
+	// The list format as the package writer calls it (GetListFormat).
+	internal WelriTec.Formatting.ListFormat ListFormat()
+	{
+		return this.GetListFormat();
+	}
+
 	// The names the built-in table styles (WelriTec/Documents/Style*.cs, TableFormatHandler) give the same holders.
 	internal ExtendedCellFormat method_53()
 	{

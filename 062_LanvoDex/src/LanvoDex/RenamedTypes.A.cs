@@ -224,3 +224,6 @@ global using ContentSource2 = global::StreamSource;
 // 024 TextOperandParser's CustomEncoding (the simple-font encoding for EncodingType.ZapfDingbatsEncoding; `is CustomEncoding` maps the
 // glyph names through the glyph list) is 062's ZapfDingbats encoding table CustomEncodingTable (062 LanvoDex.Asp.3 makes it for the same type).
 global using CustomEncoding = global::CustomEncodingTable;
+// 024 TextOperandParser.3's XpselneTraHost (ᜀ() the instance, ᜃ() the font-face factory, ᜀ(source) a face of a font source) is the
+// font service registry 062 ServiceRegistry (Instance(), Factory(), IFontFaceFactory.Create); names in Gaps/A/ServiceRegistry.A.cs.
+global using XpselneTraHost = global::ServiceRegistry;

@@ -133,10 +133,8 @@ global using TrueTypeFontReader = global::TrueTypeFontParser;
 // (ctor(sprỘ writer), Resource()): every raiser (015 PdfDictionary BeginSave/EndSave, 062 ContentStream, Pdf3DStream) builds
 // ResourceEventArgs, so 015 InternalTypes' ChangeHandler(sender, PayloadEventArgs) takes it; no compiled handler reads Payload().
 global using PayloadEventArgs = global::ResourceEventArgs;
-// The shape container's 0xF122 property table (015 TaggedObjectList.Outlines: new, Read, Write): 015 protected.cs's HeaderedRecord
-// is the hashed copy of 015 CompositeRecord (same tag check (3, 61730), header instance = record count, length patched after
-// the body); both HeaderedRecord copies (protected.cs, ke.cs) are under #if.
-global using HeaderedRecord = global::CompositeRecord;
+// HeaderedRecord (= 015 CompositeRecord, the 0xF122 property table) dropped (S17 second pass): its one user 015 TaggedObjectList
+// is out with ListContainer and CompositeRecord (LanvoDex.B.props); both HeaderedRecord copies (protected.cs, ke.cs) are under #if.
 // The parsed content operations list: 015 OperatorCollection (Texts.cs: same List<ContentOperation>, Add, GetEnumerator;
 // its users assign 062 ContentStreamParser.Parse() to it) is 062 OperationCollection; the 015 name's GetCount()/ParseOperations
 // are Count()/Parse(), its ToContentString in Gaps/B/OperationCollection.B.cs.
@@ -198,3 +196,7 @@ global using BrilaLioSignatureBuilder = global::BrilaLioWrapper;
 global using RecordEntry = global::RecordHeader;
 // PathFigure2: the 062 name of the path figure 015 PathBuilder4 (062 PathFigure2.cs, the same class in the 062 element tree, is out).
 global using PathFigure2 = global::PathBuilder4;
+// Bounds3: what most compiled callers mean by it (024 PdfToImageConverter, BoundsRenderer, EmfPagePlayer, Gaps/C PdfDocumentBase:
+// new Bounds3(stream), played by the metafile renderer) is the metafile image; 024 Bounds3.cs is a copy of the compiled 015
+// MetafileImage (same members under other names), not built. The float interval 015 Bounds3.cs is renamed FloatInterval.
+global using Bounds3 = global::MetafileImage;

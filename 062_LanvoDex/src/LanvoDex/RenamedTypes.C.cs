@@ -127,6 +127,13 @@ global using CssParseException = global::UnexpectedTokenException;
 // Restore/BeginText/EndText/SetPen/BeginGroup/EndGroup/BeginLayer/DrawTextRun/DrawTextBlock/DrawLabel/DrawHeading,
 // the rest public with the same signatures) = 062 Interfaces.cs IFlowWriter (FlowDocumentWriter's, same members).
 global using IDocumentRenderer = global::IFlowWriter;
+// The same writer interface in a reduced 024 rendering (IPageWriter.cs, out): 024 PdfPageRenderer.RenderPages takes the HTML writer
+// (HtmlWriter, an IFlowWriter) as IPageWriter, and the flow nodes (024 PaperNode) call BeginPage/EndPage on it.
+global using IPageWriter = global::IFlowWriter;
+// The shared font cache under a third name: 024 MultiLineText, TextBlockElement and PdfPageRenderer take it by FontFactory3.GetInstance()/
+// Instance() and cast it to FontFactory for CreateFont(name, size, style); that is 024 PdfFontCache (FontCache.2.cs, : FontFactory),
+// whose shared instance Gaps/A and Gaps/B give under those names (FontFactory2 and FontRegistry are aliases of it, RenamedTypes.A.cs).
+global using FontFactory3 = global::PdfFontCache;
 // The page of the flow model the PDF-to-HTML writer (062 HtmlWriter.2) draws into an SVG block (new SvgPage(width, height),
 // WidthValue/HeightValue, Add3(node), GetCount, items by index): 062 PageNode (ContentGroup of DocumentNodes), held nowhere
 // under the name SvgPage.

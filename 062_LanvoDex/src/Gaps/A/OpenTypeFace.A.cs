@@ -1,5 +1,16 @@
 // The TrueType face's character map under the name 024 TextOperandParser.5 gives it (the face registered as a font tag, its GetCharMap()).
+// 024 TextOperandParser.3's names from 024's copy of the face (024 spr_.6.cs sprᜳ, out): ᜁ() the font name (the key of its font
+// cache; sprᜳ's familyName, which its ᜄ(string) sets with the full and PostScript names = Name()/SetFamilyName here), and ᜀ(bool)
+// the embedded flag it sets on the face it rebuilds from an embedded font program.
 internal partial class OpenTypeFace
 {
+    private bool embedded;
+
     internal CharMapper GetCharMap() { return charMapper; }
+
+    public string ᜁ() { return Name(); }
+
+    public void ᜄ(string value) { SetFamilyName(value); }
+
+    internal void ᜀ(bool value) { embedded = value; }
 }

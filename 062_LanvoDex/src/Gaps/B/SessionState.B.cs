@@ -31,6 +31,9 @@ internal partial class SessionState
 
 	public SearchableTable GlobalSubroutines() { return FourthBuffer; }
 
+	// the CharStrings INDEX, whose count is the glyph count 015 ContentStreamInfo.GetTableSize reports (as xpg above)
+	public SearchableTable GetTable() { return FifthBuffer; }
+
 	// the FDSelect lookup (glyph -> font DICT) of CostCalculator
 	public ByteRunDecoder RunTable
 	{

@@ -1,4 +1,4 @@
-// The page tree's text node (a run of text at a point in one font, with fill and stroke colours, a size, a transform and a clip), written from its callers: 024 PdfPageRenderer (ContentRenderer.Visit), SvgExporter.2 (BuildText, FlipVisitor), BoundsMeasurer and ExportState; its origin as 024 TextElement2.cs (the same node in another naming) computes it.
+// The page tree's text node (a run of text at a point in one font, with fill and stroke colours, a size, a transform and the clip region of its group), written from its callers: 024 PdfPageRenderer (ContentRenderer.Visit), SvgExporter.2 (BuildText, FlipVisitor), BoundsMeasurer and ExportState; its origin as 024 TextElement2.cs (the same node in another naming) computes it.
 using System.Drawing;
 
 internal class PageTextNode : TreeNode
@@ -19,7 +19,7 @@ internal class PageTextNode : TreeNode
 
     private TransformMatrix transform;
 
-    private LineShape clip;
+    private RectangleCell clip;
 
     private string kind;
 
@@ -136,12 +136,13 @@ internal class PageTextNode : TreeNode
         transform = value;
     }
 
-    public LineShape Clip()
+    // The clip region of the enclosing shape group (LayoutElement2.Clip()).
+    public RectangleCell Clip()
     {
         return clip;
     }
 
-    public void SetClip(LineShape value)
+    public void SetClip(RectangleCell value)
     {
         clip = value;
     }

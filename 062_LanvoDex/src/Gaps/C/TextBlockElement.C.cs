@@ -3,9 +3,9 @@ using System.Collections;
 
 internal partial class TextBlockElement
 {
-    private static FontDescriptor2 wnd;
+    private static ScaledFont wnd;
 
-    private FontDescriptor2 wng;
+    private ScaledFont wng;
 
     private ArrayList wne = new ArrayList();
 

@@ -39,4 +39,20 @@ internal partial class ChartSeriesElement
     {
         return Clone();
     }
+
+    // IProviderFactory (the stateful element BoundsCalculator3/PageScaler/PdfPagePainter push): transform and clip path.
+    TransformMatrix IProviderFactory.Effect()
+    {
+        return Effect;
+    }
+
+    public PathGeometry2 Clip()
+    {
+        return Parent;
+    }
+
+    public PathGeometry2 ClipPath()
+    {
+        return Parent;
+    }
 }

@@ -31,4 +31,15 @@ internal partial class PathGeometry2
     {
         Matrix(value);
     }
+
+    // IProviderFactory: the clip path of the geometry is its linked geometry (062 PathShape.Previous, read by the extent visitor as the clip).
+    public PathGeometry2 Clip()
+    {
+        return Next();
+    }
+
+    public PathGeometry2 ClipPath()
+    {
+        return Next();
+    }
 }

@@ -52,4 +52,27 @@ internal partial class PenSettings
     {
         return ToPen(pen);
     }
+
+    // 024 GdiPenObject (EMF pen style bits): the scrambled setters of dash style, start cap, line join and end cap.
+    public void ygu(System.Drawing.Drawing2D.DashStyle value) { DashStyle = value; }
+
+    public void ygu(System.Drawing.Drawing2D.LineCap value) { StartCap = value; }
+
+    public void ygu(System.Drawing.Drawing2D.LineJoin value) { LineJoin = value; }
+
+    public void ygx(System.Drawing.Drawing2D.LineCap value) { EndCap = value; }
+
+    // 015 spr_.2 (pen from an annotation border style): the same setters under the scrambled names ᜀ (dash cap, start cap, line join) and ᜁ (end cap; dash pattern and offset below).
+    public void ᜀ(System.Drawing.Drawing2D.DashCap value) { DashCapStyle = value; }
+
+    public void ᜀ(System.Drawing.Drawing2D.LineCap value) { StartCap = value; }
+
+    public void ᜀ(System.Drawing.Drawing2D.LineJoin value) { LineJoin = value; }
+
+    public void ᜁ(System.Drawing.Drawing2D.LineCap value) { EndCap = value; }
+
+    // 015 spr_.2: ᜁ also sets the dash pattern (the border's dash array) and the dash offset.
+    public void ᜁ(float[] value) { DashPattern = value; }
+
+    public void ᜁ(float value) { DashOffset = value; }
 }

@@ -145,6 +145,12 @@ internal partial class TransformMatrix
     {
         return !object.Equals(a, b);
     }
+
+    // 015 XpsBoundsVisitor/TextElement5: the scrambled name of the same test (TransformMatrix.ahbe(element.Effect(), null): a transform is set).
+    public static bool ahbe(TransformMatrix a, TransformMatrix b)
+    {
+        return NotEqual(a, b);
+    }
     public void Reset()
     {
         m11 = 1; m12 = 0; m21 = 0; m22 = 1; offsetX = 0; offsetY = 0;

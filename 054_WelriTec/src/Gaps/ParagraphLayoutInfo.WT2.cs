@@ -1,0 +1,113 @@
+// Data half of the paragraph layout data (ParagraphLayoutInfo.2.cs): the values its initializers store and the layouters and renderer read, written from those callers.
+using WelriTec;
+using WelriTec.Documents;
+using WelriTec.Fields;
+using WelriTec.Formatting;
+
+internal partial class ParagraphLayoutInfo
+{
+	private BorderSpacing margins = new BorderSpacing();
+
+	private BorderSpacing paddings = new BorderSpacing();
+
+	/// <summary>
+	/// Outer spacing of the paragraph: left indent, spacing before (top) and after (bottom), in points.
+	/// </summary>
+	internal BorderSpacing Margins
+	{
+		get { return margins; }
+	}
+
+	internal BorderSpacing Paddings
+	{
+		get { return paddings; }
+	}
+
+	internal float FirstLineIndent { get; set; }
+
+	internal float SpacingBefore { get; set; }
+
+	internal float SpacingAfter { get; set; }
+
+	internal float LineSpacing { get; set; }
+
+	internal LineSpacingRule LineSpacingRule { get; set; }
+
+	internal bool KeepLines { get; set; }
+
+	internal bool KeepWithNext { get; set; }
+
+	internal bool WidowControl { get; set; }
+
+	internal bool AutoSpaceDE { get; set; }
+
+	internal bool AutoSpaceDN { get; set; }
+
+	/// <summary>
+	/// Alignment from the paragraph format.
+	/// </summary>
+	internal WelriTec.Documents.HorizontalAlignment ParagraphAlignment { get; set; }
+
+	/// <summary>
+	/// Alignment the layouter applies (mirrored for right-to-left paragraphs).
+	/// </summary>
+	internal Spire.Layouting.HorizontalAlignment HorizontalAlignment { get; set; }
+
+	internal bool HasFixedHeight { get; set; }
+
+	internal bool IsAjustLayoutHeight { get; set; }
+
+	internal bool IsRestartPageLayout { get; set; }
+
+	internal bool IsSectionBreak { get; set; }
+
+	internal SectionBreakType SectionBreak { get; set; }
+
+	internal bool PageBreakAfter { get; set; }
+
+	internal bool NextPageBreakBefore { get; set; }
+
+	internal bool BreakAfter { get; set; }
+
+	internal bool DrawTopBorder { get; set; }
+
+	internal bool DrawBottomBorder { get; set; }
+
+	// List label of a numbered or bulleted paragraph.
+	internal int ListLevelNumber { get; set; }
+
+	internal string ListText { get; set; }
+
+	internal CharacterFormat ListCharacterFormat { get; set; }
+
+	internal float ListLabelSpace { get; set; }
+
+	internal float TabPosition { get; set; }
+
+	internal ListNumberAlignment NumberAlignment { get; set; }
+
+	internal bool HasPictureBullet { get; set; }
+
+	internal DocPicture PictureBullet { get; set; }
+
+	// Names the page renderer (FontResolver) reads the list label by.
+	internal string pcp()
+	{
+		return ListText;
+	}
+
+	internal CharacterFormat pct()
+	{
+		return ListCharacterFormat;
+	}
+
+	internal bool pby()
+	{
+		return HasPictureBullet;
+	}
+
+	internal DocPicture pcy()
+	{
+		return PictureBullet;
+	}
+}
