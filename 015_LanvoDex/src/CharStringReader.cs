@@ -27,7 +27,7 @@ internal class CffDictOperandReader : ByteReader
         byte b = base.Source.GetByte(this.Position);
         if (b == 28)
         {
-            if (this.Position + 2 >= base.Source.CurrentLength())
+            if (this.Position + 2 >= base.Source.CurrentLength)
             {
                 return 0;
             }
@@ -37,7 +37,7 @@ internal class CffDictOperandReader : ByteReader
         }
         if (b == 29)
         {
-            if (this.Position + 4 >= base.Source.CurrentLength())
+            if (this.Position + 4 >= base.Source.CurrentLength)
             {
                 return 0;
             }
@@ -53,7 +53,7 @@ internal class CffDictOperandReader : ByteReader
         }
         if (b <= 250)
         {
-            if (this.Position + 1 >= base.Source.CurrentLength())
+            if (this.Position + 1 >= base.Source.CurrentLength)
             {
                 return 0;
             }
@@ -62,7 +62,7 @@ internal class CffDictOperandReader : ByteReader
         }
         if (b <= 254)
         {
-            if (this.Position + 1 >= base.Source.CurrentLength())
+            if (this.Position + 1 >= base.Source.CurrentLength)
             {
                 return 0;
             }
@@ -141,7 +141,7 @@ internal class CffDictOperandReader : ByteReader
             case 5:
                 return "";
             case 12:
-                if (this.Position + 1 >= base.Source.CurrentLength())
+                if (this.Position + 1 >= base.Source.CurrentLength)
                 {
                     return "";
                 }

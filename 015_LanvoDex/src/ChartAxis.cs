@@ -658,13 +658,13 @@ internal class ChartAxis : ITitleSettings
         CollectPoints(series, count);
         if (errorBars != null)
         {
-            if (errorBars.HasPlus)
+            if (errorBars.HasPlus())
             {
-                CollectPoints(errorBars.PlusSeries, count);
+                CollectPoints(errorBars.PlusSeries(), count);
             }
-            if (errorBars.HasMinus)
+            if (errorBars.HasMinus())
             {
-                CollectPoints(errorBars.MinusSeries2, count);
+                CollectPoints(errorBars.MinusSeries2(), count);
             }
         }
     }

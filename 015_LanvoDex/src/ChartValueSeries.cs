@@ -2,7 +2,7 @@ using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes;
 using LanvoDex.Actions;
 using System.Collections;
 
-internal class ChartValueSeries
+internal partial class ChartValueSeries
 {
     private readonly bool isHidden;
 

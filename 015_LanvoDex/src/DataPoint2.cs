@@ -2,7 +2,7 @@ using System;
 using System.Drawing.Text;
 using System.Drawing;
 
-abstract class DataPoint2 : IComparable
+abstract partial class DataPoint2 : IComparable
 {
     private readonly int pointIndex;
 

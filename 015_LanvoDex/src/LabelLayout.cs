@@ -217,7 +217,7 @@ internal partial class LabelLayout
     if (this.dataLabel.Layout != null)
     {
       System.Drawing.RectangleF layoutBounds = TextLayoutHelper.ComputeBounds(new System.Drawing.RectangleF(System.Drawing.PointF.Empty, this.context.PlotSize()), this.dataLabel.Layout, this.context);
-      this.allq.Effect().ahbe(layoutBounds.X, layoutBounds.Y);
+      this.allq.Effect.ahbe(layoutBounds.X, layoutBounds.Y);
     }
     switch (chart.__n5feceb66ffc86f38d952786c())
     {
@@ -437,23 +437,23 @@ internal partial class LabelLayout
     // below zero (the legend-key case) is nudged before the alignment offset is applied; both
     // translations accumulate on the group's transform, so their order does not matter but neither
     // may be dropped.
-    this.allq.Effect().ahbe(point.X, point.Y - this.labelBounds.Y / 2f);
+    this.allq.Effect.ahbe(point.X, point.Y - this.labelBounds.Y / 2f);
     switch (position)
     {
       case LabelLayout.DataLabelRenderPosition.Center:
-        this.allq.Effect().ahbe((float) (-(double) this.labelBounds.Width / 2.0), (float) (-(double) this.labelBounds.Height / 2.0));
+        this.allq.Effect.ahbe((float) (-(double) this.labelBounds.Width / 2.0), (float) (-(double) this.labelBounds.Height / 2.0));
         break;
       case LabelLayout.DataLabelRenderPosition.Left:
-        this.allq.Effect().ahbe((float) (-((double) this.labelBounds.Width + (double) this.LabelMargin())), (float) (-(double) this.labelBounds.Height / 2.0));
+        this.allq.Effect.ahbe((float) (-((double) this.labelBounds.Width + (double) this.LabelMargin())), (float) (-(double) this.labelBounds.Height / 2.0));
         break;
       case LabelLayout.DataLabelRenderPosition.Right:
-        this.allq.Effect().ahbe(this.LabelMargin(), (float) (-(double) this.labelBounds.Height / 2.0));
+        this.allq.Effect.ahbe(this.LabelMargin(), (float) (-(double) this.labelBounds.Height / 2.0));
         break;
       case LabelLayout.DataLabelRenderPosition.Top:
-        this.allq.Effect().ahbe((float) (-(double) this.labelBounds.Width / 2.0), (float) (-((double) this.labelBounds.Height + (double) this.LabelMargin())));
+        this.allq.Effect.ahbe((float) (-(double) this.labelBounds.Width / 2.0), (float) (-((double) this.labelBounds.Height + (double) this.LabelMargin())));
         break;
       default:
-        this.allq.Effect().ahbe((float) (-(double) this.labelBounds.Width / 2.0), this.LabelMargin());
+        this.allq.Effect.ahbe((float) (-(double) this.labelBounds.Width / 2.0), this.LabelMargin());
         break;
     }
   }

@@ -1,6 +1,6 @@
 using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes;
 
-internal class SeriesData
+internal partial class SeriesData
 {
     private ChartValueSeries activeSeries;
     private NamedAction2 source;

@@ -18,7 +18,7 @@ internal class ShapeRecord : SerializableBase
 
 	private byte[] identifier;
 
-	private PackedHeader header;
+	private DrawingRecordHeader header;
 
 	private long left;
 
@@ -110,7 +110,7 @@ internal class ShapeRecord : SerializableBase
 		}
 	}
 
-	internal PackedHeader Header
+	internal DrawingRecordHeader Header
 	{
 		get
 		{
@@ -180,7 +180,7 @@ internal class ShapeRecord : SerializableBase
 	{
 		// The header is read first and is not checked here; the fixed body below follows it
 		// directly.
-		Header.__n5feceb66ffc86f38d952786c(reader);
+		Header.Read(reader);
 		SecondaryShapeType = (LanvoDex.General.Paper.Word.Doc.Structures.ODRAW.Msobliptype)BinaryHelper.ReadByteAsShort(reader);
 		ShapeType = (LanvoDex.General.Paper.Word.Doc.Structures.ODRAW.Msobliptype)BinaryHelper.ReadByteAsShort(reader);
 		// The identifier is always 16 bytes, so writing an Identifier of another length shifts
@@ -205,7 +205,7 @@ internal class ShapeRecord : SerializableBase
 			return;
 		}
 		ClientRecord = new ValueReader2();
-		ClientRecord.__n5feceb66ffc86f38d952786c(reader);
+		ClientRecord.Read(reader);
 	}
 
 	private void WriteRecords(System.IO.BinaryWriter writer)
@@ -250,12 +250,12 @@ internal class ShapeRecord : SerializableBase
 			}
 			// A follow-on that holds another ShapeRecord is written by looping rather than by
 			// recursion; any other follow-on is written once and ends the chain.
-			if (!(record.clientRecord.tpy() is ShapeRecord))
+			if (!(record.clientRecord.Value is ShapeRecord))
 			{
 				record.clientRecord.Write(writer);
 				return;
 			}
-			record = record.clientRecord.tpy() as ShapeRecord;
+			record = record.clientRecord.Value as ShapeRecord;
 		}
 	}
 
@@ -267,6 +267,6 @@ internal class ShapeRecord : SerializableBase
 	public ShapeRecord()
 	{
 		shapeName = "";
-		header = new PackedHeader();
+		header = new DrawingRecordHeader();
 	}
 }

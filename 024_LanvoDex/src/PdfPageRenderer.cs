@@ -156,7 +156,7 @@ internal class PdfPageRenderer
         {
             if (group.Clip() != null)
             {
-                PathBuilder4 builder = new PathBuilder4();
+                PagePathBuilder builder = new PagePathBuilder();
                 ((TreeNode)group.Clip()).Accept(builder);
 
                 if (builder.Path() != null)
@@ -428,7 +428,7 @@ internal class PdfPageRenderer
 
         public override void Visit(LineShape line)
         {
-            LineShape copy = new LineShape(line.Geometry());
+            LineShape copy = new LineShape(line.FillMode());
             copy.SetPen(line.Pen());
             copy.SetBrush(line.Brush());
             copy.SetClip(line.Clip());

@@ -11,4 +11,15 @@ internal enum Alignment2
     Slot5 = 0x5,
     Slot6 = 0x6,
     Slot7 = 0x7,
+    // the alignment names, on the cell alignment codes of ItemKind: RecordParser3 sets 7, 1, 8, 6, 3 (left, center,
+    // right, justify, distributed) as horizontal and 9, 1, 0, 6, 3 (top, center, bottom, ...) as vertical alignment
+    Bottom = 0,
+    Center = 1,
+    Distributed = 3,
+    Fill = 4,
+    General = 5,
+    Justify = 6,
+    Left = 7,
+    Right = 8,
+    Top = 9,
 }

@@ -17,6 +17,10 @@ using MellaRio.Core.Spreadsheet.Charts;
 [MsoRecordTypeAttribute(MsoRecordType.msofbtClientData)]
 internal partial class ClientDataRecord : MsoRecordBase
 {
+	// The records that follow the client data (OBJ first), which the constructors make and every member reads; no
+	// rendering declares the field.
+	private List<BiffRecordRaw> ankc;
+
 	#region properties
 
 	public ObjRecord2 Marker

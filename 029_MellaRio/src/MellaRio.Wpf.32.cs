@@ -422,7 +422,19 @@ internal interface IColorStyle
         Kind2 = 0x02,
         Kind3 = 0x03,
         Kind4 = 0x04,
-        Kind5 = 0x05
+        Kind5 = 0x05,
+        // the text alignment names, on the cell alignment codes of ItemKind: shapes start at (ShapeKind2)7 (left) and
+        // (ShapeKind2)9 (top), and the painters test 7 or 9 against 0 or 8 (bottom, right) for the start side
+        Bottom = 0,
+        Center = 1,
+        CenterAcross = 2,
+        Distributed = 3,
+        Fill = 4,
+        General = 5,
+        Justify = 6,
+        Left = 7,
+        Right = 8,
+        Top = 9
     }
 
     internal enum OperandKind2 : int

@@ -51,6 +51,13 @@ abstract class PacketBase
 		return data;
 	}
 
+	// The payload under the name the packet classes set and fill it by (Data = new byte[...]; Data[i] = ...).
+	internal byte[] Data
+	{
+		get { return data; }
+		set { data = value; }
+	}
+
 	internal short Tag()
 	{
 		return tag;

@@ -4,9 +4,9 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
 
-internal class DataLabelRenderer : IWorkbookStream
+internal partial class DataLabelRenderer : IWorkbookStream
 {
-    internal System.Drawing.RectangleF outerBounds;
+    internal System.Drawing.RectangleF LabelBounds;
     internal System.Drawing.RectangleF innerBounds;
     internal System.Drawing.PointF startPoint;
     internal System.Drawing.PointF endPoint;

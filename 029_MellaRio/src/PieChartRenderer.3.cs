@@ -87,7 +87,7 @@ internal partial struct PieChartRenderer
             sweepAngle = ComputeArcAngle(points.__n5feceb66ffc86f38d952786c(j).GetWidthValue(), total);
             double wisCen = (labelAngleBase - sweepAngle / 2) % 360;
             double wigCenterToGet = wisCen * System.Math.PI / 180;
-            renderer.aset = wigCenterToGet;
+            renderer.Angle = wigCenterToGet;
 
             double labelFactor = point.GetCachedHeight() / 100f;
             // Labels sit one explode fraction beyond the slice's own offset from the centre.
@@ -97,16 +97,16 @@ internal partial struct PieChartRenderer
             dX = cx + dX;
             dY = cy - dY;
 
-            System.Drawing.RectangleF rect = renderer.aseo;
+            System.Drawing.RectangleF rect = renderer.LabelBounds;
             preview.aiok(ref rect);
             DrawCellText(canvas, preview, seriesIndex, j, dot, rect, 0);
 
-            renderer.aseq = new System.Drawing.PointF((float) dX, (float) dY);
+            renderer.LabelAnchorPoint = new System.Drawing.PointF((float) dX, (float) dY);
             float calloutGap = (float) (radius * LabelScale);
 
             if (series.IsEnabled() && renderer.GetAnchor() == LabelPosition.BestFit)
             {
-                DrawCalloutOutline(canvas, cirleRectToGet, arrayList, series.AreaFormat(), rect, renderer.aseq, calloutGap);
+                DrawCalloutOutline(canvas, cirleRectToGet, arrayList, series.AreaFormat(), rect, renderer.LabelAnchorPoint, calloutGap);
             }
 
             labelAngleBase -= sweepAngle;

@@ -19,12 +19,12 @@ internal partial struct PieChartRenderer
 			SampleCollection2 samples = A_0.Points();
 			PagePreview preview = A_0.Workbook();
 			ArrayList group;
-			PageRenderer2 current;
-			PageRenderer2 neighbor;
+			DataLabelRenderer current;
+			DataLabelRenderer neighbor;
 			if (A_1.Count >= 1)
 			{
 				int value = (int)A_1[0];
-				PageRenderer2 first = samples.GetSample(value).aoxj();
+				DataLabelRenderer first = samples.GetSample(value).GetFooterElement();
 				A_1.RemoveAt(0);
 				group = new ArrayList
 				{
@@ -42,53 +42,53 @@ internal partial struct PieChartRenderer
 					// The direction flag decides which label anchors the stack. Quadrants 1 and 3
 					// pass true, while quadrants 2 and 4 pass false.
 					PieChartRenderer.ReorderRange(A_0, group, 0, group.Count - 1, true);
-					current = A_0.Points().GetSample((int)group[0]).aoxj();
+					current = A_0.Points().GetSample((int)group[0]).GetFooterElement();
 					// The points form a ring, so the last index wraps to 0 when looking for the
 					// next neighbour.
 					if ((int)group[0] == samples.Count - 1)
 					{
-						neighbor = samples.GetSample(0).aoxj();
+						neighbor = samples.GetSample(0).GetFooterElement();
 					}
 					else
 					{
-						neighbor = samples.GetSample((int)group[0] + 1).aoxj();
+						neighbor = samples.GetSample((int)group[0] + 1).GetFooterElement();
 					}
-					if (PieChartRenderer.AreRectanglesWithinGap(current.aseo, neighbor.aseo, gap))
+					if (PieChartRenderer.AreRectanglesWithinGap(current.LabelBounds, neighbor.LabelBounds, gap))
 					{
 						// When the neighbour has aseu set, both labels move by half of distance
 						// plus gap in opposite directions. For example, a distance of 4 and a gap
 						// of 2 give a half of 3, so each label moves 3. When aseu is not set, only
 						// the current label moves, by the full 6.
-						float distance = Math.Abs(neighbor.aseo.Y - current.aseo.Bottom);
+						float distance = Math.Abs(neighbor.LabelBounds.Y - current.LabelBounds.Bottom);
 						float half = (distance + gap) / 2f;
 						if (neighbor.aseu)
 						{
-							current.aseo.Y -= half;
-							neighbor.aseo.Y += half;
+							current.LabelBounds.Y -= half;
+							neighbor.LabelBounds.Y += half;
 						}
 						else
 						{
 							// Only the current label moves here, by the full distance plus gap,
 							// and the neighbour stays where it is.
-							current.aseo.Y -= distance + gap;
+							current.LabelBounds.Y -= distance + gap;
 						}
 					}
 					int num = 1;
 					while (num < group.Count)
 					{
-						PageRenderer2 next = A_0.Points().GetSample((int)group[num]).aoxj();
-						float offset = Math.Abs(current.aseo.Y - next.aseo.Bottom);
+						DataLabelRenderer next = A_0.Points().GetSample((int)group[num]).GetFooterElement();
+						float offset = Math.Abs(current.LabelBounds.Y - next.LabelBounds.Bottom);
 						// Each later label is moved so that its bottom sits one gap above the top
 						// of the label before it. The labels in the group end up stacked upward in
 						// the order ReorderRange left them.
-						next.aseo.Y -= offset + gap;
+						next.LabelBounds.Y -= offset + gap;
 						current = next;
 						num++;
 					}
-					PageRenderer2 last = A_0.Points().GetSample((int)group[group.Count - 1]).aoxj();
+					DataLabelRenderer last = A_0.Points().GetSample((int)group[group.Count - 1]).GetFooterElement();
 					// After an upward stack, the last label is the highest one. A negative Y means
 					// the group has run past the top of the page.
-					if (last.aseo.Y < 0f)
+					if (last.LabelBounds.Y < 0f)
 					{
 						int num2 = 0;
 						while (num2 < group.Count)
@@ -104,47 +104,47 @@ internal partial struct PieChartRenderer
 				case 2:
 				{
 					PieChartRenderer.ReorderRange(A_0, group, 0, group.Count - 1, false);
-					current = A_0.Points().GetSample((int)group[0]).aoxj();
+					current = A_0.Points().GetSample((int)group[0]).GetFooterElement();
 					// Here the neighbour is the previous point, so index 0 wraps to the last
 					// point.
 					if ((int)group[0] == 0)
 					{
-						neighbor = samples.GetSample(samples.Count - 1).aoxj();
+						neighbor = samples.GetSample(samples.Count - 1).GetFooterElement();
 					}
 					else
 					{
-						neighbor = samples.GetSample((int)group[0] - 1).aoxj();
+						neighbor = samples.GetSample((int)group[0] - 1).GetFooterElement();
 					}
-					if (PieChartRenderer.AreRectanglesWithinGap(current.aseo, neighbor.aseo, gap))
+					if (PieChartRenderer.AreRectanglesWithinGap(current.LabelBounds, neighbor.LabelBounds, gap))
 					{
-						float distance = Math.Abs(neighbor.aseo.Bottom - current.aseo.Y);
+						float distance = Math.Abs(neighbor.LabelBounds.Bottom - current.LabelBounds.Y);
 						float half = (distance + gap) / 2f;
 						if (neighbor.aseu)
 						{
-							current.aseo.Y += half;
-							neighbor.aseo.Y -= half;
+							current.LabelBounds.Y += half;
+							neighbor.LabelBounds.Y -= half;
 						}
 						else
 						{
-							current.aseo.Y += distance + gap;
+							current.LabelBounds.Y += distance + gap;
 						}
 					}
 					int num = 1;
 					while (num < group.Count)
 					{
-						PageRenderer2 next = A_0.Points().GetSample((int)group[num]).aoxj();
+						DataLabelRenderer next = A_0.Points().GetSample((int)group[num]).GetFooterElement();
 						// In quadrants 2 and 3 the stacking runs downward. Each label's top is
 						// placed one gap below the previous label's bottom.
-						float offset = Math.Abs(current.aseo.Bottom - next.aseo.Y);
-						next.aseo.Y += offset + gap;
+						float offset = Math.Abs(current.LabelBounds.Bottom - next.LabelBounds.Y);
+						next.LabelBounds.Y += offset + gap;
 						current = next;
 						num++;
 					}
-					PageRenderer2 last = A_0.Points().GetSample((int)group[group.Count - 1]).aoxj();
+					DataLabelRenderer last = A_0.Points().GetSample((int)group[group.Count - 1]).GetFooterElement();
 					// After a downward stack, only the last label can pass the page height, so the
 					// whole group is recorded for the caller. The test uses Y, so a label that
 					// starts inside the page but runs past its bottom edge is not recorded.
-					if (last.aseo.Y > preview.Height())
+					if (last.LabelBounds.Y > preview.Height())
 					{
 						int num2 = 0;
 						while (num2 < group.Count)
@@ -158,42 +158,42 @@ internal partial struct PieChartRenderer
 				case 3:
 				{
 					PieChartRenderer.ReorderRange(A_0, group, 0, group.Count - 1, true);
-					current = A_0.Points().GetSample((int)group[0]).aoxj();
+					current = A_0.Points().GetSample((int)group[0]).GetFooterElement();
 					if ((int)group[0] == samples.Count - 1)
 					{
-						neighbor = samples.GetSample(0).aoxj();
+						neighbor = samples.GetSample(0).GetFooterElement();
 					}
 					else
 					{
-						neighbor = samples.GetSample((int)group[0] + 1).aoxj();
+						neighbor = samples.GetSample((int)group[0] + 1).GetFooterElement();
 					}
-					if (PieChartRenderer.AreRectanglesWithinGap(current.aseo, neighbor.aseo, gap))
+					if (PieChartRenderer.AreRectanglesWithinGap(current.LabelBounds, neighbor.LabelBounds, gap))
 					{
 						// Quadrant 3 finds its neighbour the same way as quadrant 1, but it pushes
 						// downward like quadrant 2.
-						float distance = Math.Abs(neighbor.aseo.Bottom - current.aseo.Y);
+						float distance = Math.Abs(neighbor.LabelBounds.Bottom - current.LabelBounds.Y);
 						float half = (distance + gap) / 2f;
 						if (neighbor.aseu)
 						{
-							current.aseo.Y += half;
-							neighbor.aseo.Y -= half;
+							current.LabelBounds.Y += half;
+							neighbor.LabelBounds.Y -= half;
 						}
 						else
 						{
-							current.aseo.Y += distance + gap;
+							current.LabelBounds.Y += distance + gap;
 						}
 					}
 					int num = 1;
 					while (num < group.Count)
 					{
-						PageRenderer2 next = A_0.Points().GetSample((int)group[num]).aoxj();
-						float offset = Math.Abs(current.aseo.Bottom - next.aseo.Y);
-						next.aseo.Y += offset + gap;
+						DataLabelRenderer next = A_0.Points().GetSample((int)group[num]).GetFooterElement();
+						float offset = Math.Abs(current.LabelBounds.Bottom - next.LabelBounds.Y);
+						next.LabelBounds.Y += offset + gap;
 						current = next;
 						num++;
 					}
-					PageRenderer2 last = A_0.Points().GetSample((int)group[group.Count - 1]).aoxj();
-					if (last.aseo.Y > preview.Height())
+					DataLabelRenderer last = A_0.Points().GetSample((int)group[group.Count - 1]).GetFooterElement();
+					if (last.LabelBounds.Y > preview.Height())
 					{
 						int num2 = 0;
 						while (num2 < group.Count)
@@ -207,42 +207,42 @@ internal partial struct PieChartRenderer
 				case 4:
 				{
 					PieChartRenderer.ReorderRange(A_0, group, 0, group.Count - 1, false);
-					current = A_0.Points().GetSample((int)group[0]).aoxj();
+					current = A_0.Points().GetSample((int)group[0]).GetFooterElement();
 					if ((int)group[0] == 0)
 					{
-						neighbor = samples.GetSample(samples.Count - 1).aoxj();
+						neighbor = samples.GetSample(samples.Count - 1).GetFooterElement();
 					}
 					else
 					{
-						neighbor = samples.GetSample((int)group[0] - 1).aoxj();
+						neighbor = samples.GetSample((int)group[0] - 1).GetFooterElement();
 					}
-					if (PieChartRenderer.AreRectanglesWithinGap(current.aseo, neighbor.aseo, gap))
+					if (PieChartRenderer.AreRectanglesWithinGap(current.LabelBounds, neighbor.LabelBounds, gap))
 					{
 						// Quadrant 4 finds its neighbour the same way as quadrant 2, but it pushes
 						// upward like quadrant 1.
-						float distance = Math.Abs(neighbor.aseo.Y - current.aseo.Bottom);
+						float distance = Math.Abs(neighbor.LabelBounds.Y - current.LabelBounds.Bottom);
 						float half = (distance + gap) / 2f;
 						if (neighbor.aseu)
 						{
-							current.aseo.Y -= half;
-							neighbor.aseo.Y += half;
+							current.LabelBounds.Y -= half;
+							neighbor.LabelBounds.Y += half;
 						}
 						else
 						{
-							current.aseo.Y -= distance + gap;
+							current.LabelBounds.Y -= distance + gap;
 						}
 					}
 					int num = 1;
 					while (num < group.Count)
 					{
-						PageRenderer2 next = A_0.Points().GetSample((int)group[num]).aoxj();
-						float offset = Math.Abs(current.aseo.Y - next.aseo.Bottom);
-						next.aseo.Y -= offset + gap;
+						DataLabelRenderer next = A_0.Points().GetSample((int)group[num]).GetFooterElement();
+						float offset = Math.Abs(current.LabelBounds.Y - next.LabelBounds.Bottom);
+						next.LabelBounds.Y -= offset + gap;
 						current = next;
 						num++;
 					}
-					PageRenderer2 last = A_0.Points().GetSample((int)group[group.Count - 1]).aoxj();
-					if (last.aseo.Y < 0f)
+					DataLabelRenderer last = A_0.Points().GetSample((int)group[group.Count - 1]).GetFooterElement();
+					if (last.LabelBounds.Y < 0f)
 					{
 						int num2 = 0;
 						while (num2 < group.Count)
@@ -264,12 +264,12 @@ internal partial struct PieChartRenderer
 		/// This moves every index in A_2 whose quadrant matches A_3 into A_1, keeping their
 		/// relative order, and returns A_1.
 		/// </summary>
-		private static ArrayList CollectOverlapping(ChartSeries2 A_0, ArrayList A_1, ArrayList A_2, PageRenderer2 A_3)
+		private static ArrayList CollectOverlapping(ChartSeries2 A_0, ArrayList A_1, ArrayList A_2, DataLabelRenderer A_3)
 		{
 			int num = 0;
 			while (num < A_2.Count)
 			{
-				PageRenderer2 renderer = A_0.Points().GetSample((int)A_2[num]).aoxj();
+				DataLabelRenderer renderer = A_0.Points().GetSample((int)A_2[num]).GetFooterElement();
 				if (renderer.GetAngleQuadrant() == A_3.GetAngleQuadrant())
 				{
 					A_1.Add(A_2[num]);
@@ -296,7 +296,7 @@ internal partial struct PieChartRenderer
 			int num = 0;
 			while (num < A_1.Count)
 			{
-				PageRenderer2 renderer = A_0.Points().GetSample((int)A_1[num]).aoxj();
+				DataLabelRenderer renderer = A_0.Points().GetSample((int)A_1[num]).GetFooterElement();
 				int num2 = renderer.GetAngleQuadrant();
 				int num3 = num2;
 				switch (num3)
@@ -336,12 +336,12 @@ internal partial struct PieChartRenderer
 			SampleCollection2 samples = A_0.Points();
 			PagePreview preview = A_0.Workbook();
 			ArrayList group;
-			PageRenderer2 current;
-			PageRenderer2 neighbor;
+			DataLabelRenderer current;
+			DataLabelRenderer neighbor;
 			if (A_1.Count >= 1)
 			{
 				int value = (int)A_1[0];
-				PageRenderer2 first = samples.GetSample(value).aoxj();
+				DataLabelRenderer first = samples.GetSample(value).GetFooterElement();
 				A_1.RemoveAt(0);
 				group = new ArrayList
 				{
@@ -353,40 +353,40 @@ internal partial struct PieChartRenderer
 				case 1:
 				{
 					PieChartRenderer.ReorderRange(A_0, group, 0, group.Count - 1, true);
-					current = A_0.Points().GetSample((int)group[0]).aoxj();
+					current = A_0.Points().GetSample((int)group[0]).GetFooterElement();
 					if ((int)group[0] == samples.Count - 1)
 					{
-						neighbor = samples.GetSample(0).aoxj();
+						neighbor = samples.GetSample(0).GetFooterElement();
 					}
 					else
 					{
-						neighbor = samples.GetSample((int)group[0] + 1).aoxj();
+						neighbor = samples.GetSample((int)group[0] + 1).GetFooterElement();
 					}
-					if (PieChartRenderer.AreRectanglesWithinGap(current.aseo, neighbor.aseo, gap))
+					if (PieChartRenderer.AreRectanglesWithinGap(current.LabelBounds, neighbor.LabelBounds, gap))
 					{
-						float distance = Math.Abs(neighbor.aseo.Y - current.aseo.Bottom);
+						float distance = Math.Abs(neighbor.LabelBounds.Y - current.LabelBounds.Bottom);
 						float half = (distance + gap) / 2f;
 						if (neighbor.aseu)
 						{
-							current.aseo.Y -= half;
-							neighbor.aseo.Y += half;
+							current.LabelBounds.Y -= half;
+							neighbor.LabelBounds.Y += half;
 						}
 						else
 						{
-							current.aseo.Y -= distance + gap;
+							current.LabelBounds.Y -= distance + gap;
 						}
 					}
 					int num = 1;
 					while (num < group.Count)
 					{
-						PageRenderer2 next = A_0.Points().GetSample((int)group[num]).aoxj();
-						float offset = Math.Abs(current.aseo.Y - next.aseo.Bottom);
-						next.aseo.Y -= offset + gap;
+						DataLabelRenderer next = A_0.Points().GetSample((int)group[num]).GetFooterElement();
+						float offset = Math.Abs(current.LabelBounds.Y - next.LabelBounds.Bottom);
+						next.LabelBounds.Y -= offset + gap;
 						current = next;
 						num++;
 					}
-					PageRenderer2 last = A_0.Points().GetSample((int)group[group.Count - 1]).aoxj();
-					if (last.aseo.Y < 0f)
+					DataLabelRenderer last = A_0.Points().GetSample((int)group[group.Count - 1]).GetFooterElement();
+					if (last.LabelBounds.Y < 0f)
 					{
 						int num2 = 0;
 						while (num2 < group.Count)
@@ -400,40 +400,40 @@ internal partial struct PieChartRenderer
 				case 2:
 				{
 					PieChartRenderer.ReorderRange(A_0, group, 0, group.Count - 1, false);
-					current = A_0.Points().GetSample((int)group[0]).aoxj();
+					current = A_0.Points().GetSample((int)group[0]).GetFooterElement();
 					if ((int)group[0] == 0)
 					{
-						neighbor = samples.GetSample(samples.Count - 1).aoxj();
+						neighbor = samples.GetSample(samples.Count - 1).GetFooterElement();
 					}
 					else
 					{
-						neighbor = samples.GetSample((int)group[0] - 1).aoxj();
+						neighbor = samples.GetSample((int)group[0] - 1).GetFooterElement();
 					}
-					if (PieChartRenderer.AreRectanglesWithinGap(current.aseo, neighbor.aseo, gap))
+					if (PieChartRenderer.AreRectanglesWithinGap(current.LabelBounds, neighbor.LabelBounds, gap))
 					{
-						float distance = Math.Abs(neighbor.aseo.Bottom - current.aseo.Y);
+						float distance = Math.Abs(neighbor.LabelBounds.Bottom - current.LabelBounds.Y);
 						float half = (distance + gap) / 2f;
 						if (neighbor.aseu)
 						{
-							current.aseo.Y += half;
-							neighbor.aseo.Y -= half;
+							current.LabelBounds.Y += half;
+							neighbor.LabelBounds.Y -= half;
 						}
 						else
 						{
-							current.aseo.Y += distance + gap;
+							current.LabelBounds.Y += distance + gap;
 						}
 					}
 					int num = 1;
 					while (num < group.Count)
 					{
-						PageRenderer2 next = A_0.Points().GetSample((int)group[num]).aoxj();
-						float offset = Math.Abs(current.aseo.Bottom - next.aseo.Y);
-						next.aseo.Y += offset + gap;
+						DataLabelRenderer next = A_0.Points().GetSample((int)group[num]).GetFooterElement();
+						float offset = Math.Abs(current.LabelBounds.Bottom - next.LabelBounds.Y);
+						next.LabelBounds.Y += offset + gap;
 						current = next;
 						num++;
 					}
-					PageRenderer2 last = A_0.Points().GetSample((int)group[group.Count - 1]).aoxj();
-					if (last.aseo.Y > preview.Height())
+					DataLabelRenderer last = A_0.Points().GetSample((int)group[group.Count - 1]).GetFooterElement();
+					if (last.LabelBounds.Y > preview.Height())
 					{
 						int num2 = 0;
 						while (num2 < group.Count)
@@ -447,40 +447,40 @@ internal partial struct PieChartRenderer
 				case 3:
 				{
 					PieChartRenderer.ReorderRange(A_0, group, 0, group.Count - 1, true);
-					current = A_0.Points().GetSample((int)group[0]).aoxj();
+					current = A_0.Points().GetSample((int)group[0]).GetFooterElement();
 					if ((int)group[0] == samples.Count - 1)
 					{
-						neighbor = samples.GetSample(0).aoxj();
+						neighbor = samples.GetSample(0).GetFooterElement();
 					}
 					else
 					{
-						neighbor = samples.GetSample((int)group[0] + 1).aoxj();
+						neighbor = samples.GetSample((int)group[0] + 1).GetFooterElement();
 					}
-					if (PieChartRenderer.AreRectanglesWithinGap(current.aseo, neighbor.aseo, gap))
+					if (PieChartRenderer.AreRectanglesWithinGap(current.LabelBounds, neighbor.LabelBounds, gap))
 					{
-						float distance = Math.Abs(neighbor.aseo.Bottom - current.aseo.Y);
+						float distance = Math.Abs(neighbor.LabelBounds.Bottom - current.LabelBounds.Y);
 						float half = (distance + gap) / 2f;
 						if (neighbor.aseu)
 						{
-							current.aseo.Y += half;
-							neighbor.aseo.Y -= half;
+							current.LabelBounds.Y += half;
+							neighbor.LabelBounds.Y -= half;
 						}
 						else
 						{
-							current.aseo.Y += distance + gap;
+							current.LabelBounds.Y += distance + gap;
 						}
 					}
 					int num = 1;
 					while (num < group.Count)
 					{
-						PageRenderer2 next = A_0.Points().GetSample((int)group[num]).aoxj();
-						float offset = Math.Abs(current.aseo.Bottom - next.aseo.Y);
-						next.aseo.Y += offset + gap;
+						DataLabelRenderer next = A_0.Points().GetSample((int)group[num]).GetFooterElement();
+						float offset = Math.Abs(current.LabelBounds.Bottom - next.LabelBounds.Y);
+						next.LabelBounds.Y += offset + gap;
 						current = next;
 						num++;
 					}
-					PageRenderer2 last = A_0.Points().GetSample((int)group[group.Count - 1]).aoxj();
-					if (last.aseo.Y > preview.Height())
+					DataLabelRenderer last = A_0.Points().GetSample((int)group[group.Count - 1]).GetFooterElement();
+					if (last.LabelBounds.Y > preview.Height())
 					{
 						int num2 = 0;
 						while (num2 < group.Count)
@@ -494,40 +494,40 @@ internal partial struct PieChartRenderer
 				case 4:
 				{
 					PieChartRenderer.ReorderRange(A_0, group, 0, group.Count - 1, false);
-					current = A_0.Points().GetSample((int)group[0]).aoxj();
+					current = A_0.Points().GetSample((int)group[0]).GetFooterElement();
 					if ((int)group[0] == 0)
 					{
-						neighbor = samples.GetSample(samples.Count - 1).aoxj();
+						neighbor = samples.GetSample(samples.Count - 1).GetFooterElement();
 					}
 					else
 					{
-						neighbor = samples.GetSample((int)group[0] - 1).aoxj();
+						neighbor = samples.GetSample((int)group[0] - 1).GetFooterElement();
 					}
-					if (PieChartRenderer.AreRectanglesWithinGap(current.aseo, neighbor.aseo, gap))
+					if (PieChartRenderer.AreRectanglesWithinGap(current.LabelBounds, neighbor.LabelBounds, gap))
 					{
-						float distance = Math.Abs(neighbor.aseo.Y - current.aseo.Bottom);
+						float distance = Math.Abs(neighbor.LabelBounds.Y - current.LabelBounds.Bottom);
 						float half = (distance + gap) / 2f;
 						if (neighbor.aseu)
 						{
-							current.aseo.Y -= half;
-							neighbor.aseo.Y += half;
+							current.LabelBounds.Y -= half;
+							neighbor.LabelBounds.Y += half;
 						}
 						else
 						{
-							current.aseo.Y -= distance + gap;
+							current.LabelBounds.Y -= distance + gap;
 						}
 					}
 					int num = 1;
 					while (num < group.Count)
 					{
-						PageRenderer2 next = A_0.Points().GetSample((int)group[num]).aoxj();
-						float offset = Math.Abs(current.aseo.Y - next.aseo.Bottom);
-						next.aseo.Y -= offset + gap;
+						DataLabelRenderer next = A_0.Points().GetSample((int)group[num]).GetFooterElement();
+						float offset = Math.Abs(current.LabelBounds.Y - next.LabelBounds.Bottom);
+						next.LabelBounds.Y -= offset + gap;
 						current = next;
 						num++;
 					}
-					PageRenderer2 last = A_0.Points().GetSample((int)group[group.Count - 1]).aoxj();
-					if (last.aseo.Y < 0f)
+					DataLabelRenderer last = A_0.Points().GetSample((int)group[group.Count - 1]).GetFooterElement();
+					if (last.LabelBounds.Y < 0f)
 					{
 						int num2 = 0;
 						while (num2 < group.Count)

@@ -10,6 +10,10 @@ using MellaRio.Core.Spreadsheet.Collections;
 [CLSCompliant(false)]
 internal partial class RecordContainer : EscherRecord
 {
+	// The records that follow the client text box (TXO first, then its CONTINUE records), which the members read and the
+	// constructors make; no rendering declares the field.
+	private List<BiffRecordRaw> records;
+
 	[SpecialName]
 	public TextObjectRecord GetHead()
 	{

@@ -446,6 +446,17 @@ internal class RecordFactory
         return record;
     }
 
+    // The same under the names the record buffer (aqur) and the format and picture-fill code (GetRecord) give them.
+    public static Parser.Biff_Records.BiffRecordRaw aqur(Parser.Biff_Records.DataProvider provider, int offset, MellaRio.ExcelVersion version)
+    {
+        return ParseRecord(provider, offset, version);
+    }
+
+    public static Parser.Biff_Records.BiffRecordRaw GetRecord(Parser.Biff_Records.TBIFFRecord recordType)
+    {
+        return CreateRecord(recordType);
+    }
+
 
     #endregion
 

@@ -27,6 +27,15 @@ internal class RecordList5 : CollectionBase
         get { return (CellEntry)InnerList[index]; }
     }
 
+    // The entry at an index under the names the sheet, chart and XML writer code gives it.
+    internal CellEntry GetAt(int index) { return this[index]; }
+    internal CellEntry GetRecord(int index) { return this[index]; }
+    internal CellEntry Get(int index) { return this[index]; }
+    internal CellEntry GetItem(int index) { return this[index]; }
+    internal CellEntry ItemAt(int index) { return this[index]; }
+    internal CellEntry RecordAt(int index) { return this[index]; }
+    internal CellEntry aicp(int index) { return this[index]; }
+
     public void RemoveRecordAt(int index)
     {
         InnerList.RemoveAt(index);

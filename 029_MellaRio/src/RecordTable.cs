@@ -44,6 +44,11 @@ internal partial class RecordTable
         }
     }
 
+    // The record at an index under the names the name collection and the writers give it.
+    internal FormulaCell3 GetRecord(int index) { return this[index]; }
+
+    internal FormulaCell3 aygd(int index) { return this[index]; }
+
     internal bool HasMarkedRecord
     {
         get

@@ -1,4 +1,4 @@
-internal class FormatAttributes {
+internal partial class FormatAttributes {
     private readonly System.Collections.Hashtable attributes = new System.Collections.Hashtable();
     internal void Add(LanvoDex.General.Paper.Word.ToFlowDoucment.Format.FormatAttributeEnum key, object value) {
         attributes.Add((object)key, value);

@@ -22,7 +22,7 @@ internal abstract class HtmlWriter : IDocumentRenderer, IDisposable
 {
 	private HtmlMarkupWriter writer;
 
-	private ResourceStore resources;
+	private ResourceFileSaver resources;
 
 	/// <summary>
 	/// 出力フォーマット
@@ -89,7 +89,7 @@ internal abstract class HtmlWriter : IDocumentRenderer, IDisposable
 		htmlBuilder = new HtmlBuilder(writer);
 		this.title = title;
 		this.document = document;
-		resources = new ResourceStore(Culture.GetResourcePath(fileName));
+		resources = new ResourceFileSaver(Culture.GetResourcePath(fileName));
 	}
 
 	protected HtmlWriter(HtmlDocumentBase document, string fileName)
@@ -519,7 +519,7 @@ internal abstract class HtmlWriter : IDocumentRenderer, IDisposable
 		}
 		location.Y += pageOffset;
 		string resourceName;
-		resources.Add(data, ResourceStore.ResourceFormat.Image, out resourceName);
+		resources.SaveResource(data, ResourceFileSaver.ResourceFormat.Image, out resourceName);
 		htmlBuilder.AddImage(resourceName, size, "", location);
 	}
 
@@ -527,7 +527,7 @@ internal abstract class HtmlWriter : IDocumentRenderer, IDisposable
 	{
 		location.Y += pageOffset;
 		string resourceName;
-		resources.Add(data, ResourceStore.ResourceFormat.Svg, out resourceName);
+		resources.SaveResource(data, ResourceFileSaver.ResourceFormat.Svg, out resourceName);
 		htmlBuilder.AddImageWithZIndex(resourceName, size, "", location, zIndex);
 	}
 
@@ -679,16 +679,16 @@ internal abstract class HtmlWriter : IDocumentRenderer, IDisposable
 		}
 		float strokeOpacity = 1f;
 		float fillOpacity = 1f;
-		if (path.Options() != null && path.Options().Brush != null && ((SolidBrush2)path.Options().Brush).CreateDefault() != null)
+		if (path.Options() != null && path.Options().Brush != null && ((SolidBrush2)path.Options().Brush).GetColor() != null)
 		{
-			ArgbColor strokeColor = ((SolidBrush2)path.Options().Brush).CreateDefault();
+			ArgbColor strokeColor = ((SolidBrush2)path.Options().Brush).GetColor();
 			stringBuilder.Append(PdfNamedAction.DecryptString("", 5) + InvariantConvert.FormatIntWithSignPattern(strokeColor.Red) + InvariantConvert.FormatIntWithSignPattern(strokeColor.Green) + InvariantConvert.FormatIntWithSignPattern(strokeColor.Blue) + PdfNamedAction.DecryptString("", 5));
 			stringBuilder.Append(PdfNamedAction.DecryptString("", 5) + path.Options().Width + PdfNamedAction.DecryptString("", 5));
 			if (strokeColor.Alpha != 1)
 			{
 				strokeOpacity = strokeColor.Alpha / 255f;
 			}
-			switch (path.Options().LineCap())
+			switch (path.Options().StartCap)
 			{
 			case LineCap.Square:
 				stringBuilder.Append(PdfNamedAction.DecryptString("", 5));
@@ -721,7 +721,7 @@ internal abstract class HtmlWriter : IDocumentRenderer, IDisposable
 		}
 		else if (path.Style() is SolidBrush2)
 		{
-			ArgbColor fillColor = ((SolidBrush2)path.Style()).CreateDefault();
+			ArgbColor fillColor = ((SolidBrush2)path.Style()).GetColor();
 			stringBuilder.Append(PdfNamedAction.DecryptString("", 5) + InvariantConvert.FormatIntWithSignPattern(fillColor.Red) + InvariantConvert.FormatIntWithSignPattern(fillColor.Green) + InvariantConvert.FormatIntWithSignPattern(fillColor.Blue) + PdfNamedAction.DecryptString("", 5));
 			if (fillColor.Alpha != 1)
 			{
@@ -1012,7 +1012,7 @@ internal abstract class HtmlWriter : IDocumentRenderer, IDisposable
 		text = xmlDocument.SelectSingleNode(PdfNamedAction.DecryptString("", 13), xmlNamespaceManager).OuterXml;
 		byte[] bytes = Encoding.UTF8.GetBytes(text);
 		string resourceName;
-		resources.Add(bytes, ResourceStore.ResourceFormat.Svg, out resourceName);
+		resources.SaveResource(bytes, ResourceFileSaver.ResourceFormat.Svg, out resourceName);
 		htmlBuilder.AddObject(resourceName, SizeF.Empty, "", new PointF(0f, pageOffset));
 		RecordHeight(bounds.Bottom);
 	}

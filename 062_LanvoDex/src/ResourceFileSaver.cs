@@ -36,9 +36,9 @@ internal class ResourceFileSaver
         string fileName = GetFileName(format);
         if (format == ResourceFormat.Image)
         {
-            sprḿ image = new sprḿ(staticResource);
+            BitmapImage image = new BitmapImage(staticResource);
 
-            switch (image.ᜎ())
+            switch (image.GetFormat())
             {
                 case LanvoDex.General.Paper.Base.FileFormat.Png:
                     fileName += ".png";

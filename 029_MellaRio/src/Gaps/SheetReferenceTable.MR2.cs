@@ -77,6 +77,9 @@ internal class SheetReferenceTable
     internal int kjj(int index) { return kmb(index); }
     internal int kjg(int book, int firstSheet, int lastSheet) { return kly(book, firstSheet, lastSheet); }
     internal int kjg(int book, int sheet) { return kly(book, sheet); }
+    internal int kjh(int book, int firstSheet, int lastSheet) { return klz(book, firstSheet, lastSheet); }
+    // (the callers pass true: add the reference when it is missing; false only looks it up)
+    internal int kjh(int book, int firstSheet, int lastSheet, bool add) { return add ? klz(book, firstSheet, lastSheet) : LookupReference(book, firstSheet, lastSheet); }
 
     // The same under the names of the callers that reach this table as Workbook2.ffa() (BIFF name and formula readers).
     internal CellAddress wuu(int index) { return klz(index); }

@@ -110,4 +110,21 @@ internal partial class Workbook2
     {
         CommitChanges();
     }
+
+    // The palette and the standard font's character width and padding per 256 characters (WorkbookContext.rgk(), rif(),
+    // rie()) under the names the column-width and colour code that types the sheet list Workbook2 gives them.
+    internal ColorPalette2 rdp()
+    {
+        return options.Styles();
+    }
+
+    internal int rfp()
+    {
+        return sheets.rif();
+    }
+
+    internal int rfo()
+    {
+        return sheets.rie();
+    }
 }

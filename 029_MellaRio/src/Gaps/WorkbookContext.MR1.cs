@@ -99,4 +99,43 @@ internal partial class WorkbookContext
     {
         return workbook.Document().IsDate1904();
     }
+
+    // The index of the workbook's own linked-book entry (rgu()) under the names the formula evaluators and reference
+    // builders give it.
+    internal int GetSelfIndex()
+    {
+        return rgu();
+    }
+
+    internal int GetSelfBookIndex()
+    {
+        return rgu();
+    }
+
+    internal int GetBookIndex()
+    {
+        return rgu();
+    }
+
+    // The workbook settings (its options), the palette (rgk()) and the standard font's maximum digit width and padding
+    // in pixels (rif(), rig()) under the names the record serializers, colour code and column-width code give them.
+    internal WorkbookOptions2 GetSettings()
+    {
+        return workbook.GetSettings();
+    }
+
+    internal ColorPalette2 GetPalette()
+    {
+        return rgk();
+    }
+
+    internal int GetMaxDigitWidth()
+    {
+        return rif();
+    }
+
+    internal int GetPadding()
+    {
+        return rig();
+    }
 }

@@ -86,6 +86,14 @@ namespace WelriTec.Formatting
 			set { m_baseFormat = value; }
 		}
 
+		/// <summary>
+		/// Makes <paramref name="baseFormat" /> the format this one inherits unset values from (BaseFormat).
+		/// </summary>
+		internal void ApplyBase(FormatBase baseFormat)
+		{
+			BaseFormat = baseFormat;
+		}
+
 		internal FormatBase ParentFormat
 		{
 			get { return m_parentFormat; }

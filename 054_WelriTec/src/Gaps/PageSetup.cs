@@ -122,6 +122,43 @@ namespace WelriTec
 			set { m_differentOddAndEvenPagesHeaderFooter = value; }
 		}
 
+		/// <summary>
+		/// Line numbering of the section: every how many lines a number is shown (0: no numbering), where the count
+		/// restarts, the first number (0 when not given) and the distance of the numbers from the text in points.
+		/// </summary>
+		public int LineNumberingStep
+		{
+			get { return (int)OwnerSection.SectPr[SectionFormat.LineNumberingStepKey]; }
+			set { OwnerSection.SectPr[SectionFormat.LineNumberingStepKey] = value; }
+		}
+
+		public LineNumberingRestartMode LineNumberingRestartMode
+		{
+			get { return (LineNumberingRestartMode)OwnerSection.SectPr[SectionFormat.LineNumberingRestartKey]; }
+			set { OwnerSection.SectPr[SectionFormat.LineNumberingRestartKey] = value; }
+		}
+
+		public int LineNumberingStartValue
+		{
+			get { return (int)OwnerSection.SectPr[SectionFormat.LineNumberingStartKey]; }
+			set { OwnerSection.SectPr[SectionFormat.LineNumberingStartKey] = value; }
+		}
+
+		public float LineNumberingDistanceFromText
+		{
+			get { return (float)OwnerSection.SectPr[SectionFormat.LineNumberingDistanceKey]; }
+			set { OwnerSection.SectPr[SectionFormat.LineNumberingDistanceKey] = value; }
+		}
+
+		/// <summary>
+		/// The section's text columns are of equal width (the section format's w:cols equalWidth).
+		/// </summary>
+		public bool EqualColumnWidth
+		{
+			get { return (bool)OwnerSection.SectPr[SectionFormat.EqualWidthKey]; }
+			set { OwnerSection.SectPr[SectionFormat.EqualWidthKey] = value; }
+		}
+
 		public bool RestartPageNumbering
 		{
 			get { return m_restartPageNumbering; }

@@ -62,6 +62,7 @@ internal class SectionFormat : WordAttrCollection
 			case LineNumberingRestartKey:
 				return LineNumberingRestartMode.RestartPage;
 			case LineNumberingStepKey:
+			case LineNumberingStartKey:
 				return 0;
 			case PageNumberingRestartKey:
 			case LineBetweenKey:

@@ -54,6 +54,21 @@ namespace WelriTec
 		/// </summary>
 		internal string TableStyleName { get; set; }
 
+		/// <summary>
+		/// The document's table style named TableStyleName; null when the table has none.
+		/// </summary>
+		internal TableStyle2 TableStyle
+		{
+			get
+			{
+				if (Document == null || string.IsNullOrEmpty(TableStyleName))
+				{
+					return null;
+				}
+				return Document.Styles.FindByName(TableStyleName, StyleType.TableStyle) as TableStyle2;
+			}
+		}
+
 		// Which conditional parts of the table's style apply (w:tblLook): flags of the table format's TableOption.
 		internal bool ApplyStyleForHeaderRow
 		{

@@ -193,6 +193,7 @@ global using Glyph = global::GlyphPage;
 global using BrilaLioSignatureBuilder = global::BrilaLioWrapper;
 // 062 Frame's extent (new RecordEntry(), = MatchCriteria.BuildEntry(), Load/Level/Offset/Save) is the drawing record header
 // 062 RecordHeader; 015 StreamHeader2's RecordEntry under the name is an AttributeRecord copy, not built.
+// (S17 second pass: 062 Frame.cs is out, LanvoDex.B.props; the alias is kept for the name.)
 global using RecordEntry = global::RecordHeader;
 // PathFigure2: the 062 name of the path figure 015 PathBuilder4 (062 PathFigure2.cs, the same class in the 062 element tree, is out).
 global using PathFigure2 = global::PathBuilder4;

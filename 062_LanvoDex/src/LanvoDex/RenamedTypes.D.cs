@@ -124,3 +124,7 @@ global using ExtentCalculator = global::XpsBoundsVisitor;
 global using ImageElement = global::EmbeddedImage;
 // RectangleInsets: 015's name (EmbeddedImage owner; MetadorraRener, PdfPagePainter, HtmlFragmentBuilder: ComputeHash, IsNullOrEmpty, ApplyToRectF, IsEmpty) of the image crop margins 062 CropMargins (062 ImageElement.Parent); the 015 names forwarded in Gaps/D/CropMargins.D.cs.
 global using RectangleInsets = global::CropMargins;
+// ChartSeries: 024 IGeometryBuilder's name (TransformPoints(ChartSeries), a chart plane interface named by nothing compiled) of the chart series 015 DataPoint (IPlaneLayout.GetPoints(DataPoint)); 015 ChartSeries.cs, a third rendering of the series, is out (LanvoDex.D.props).
+global using ChartSeries = global::DataPoint;
+// ChartTextElement: 015 CartesianPlaneRenderer.9's name (axis tick labels: GetBounds(), GetShape() placed and added to the axis group) of the chart label 015 ChartLabel (Bounds, Content); 024 ChartTextElement.cs, a text-sink chart element under that name, is out (LanvoDex.D.props).
+global using ChartTextElement = global::ChartLabel;

@@ -173,7 +173,9 @@ global using sprὐ = global::PaperImage;
 // series list, gap width, bar direction), the bar chart group 015 BarChart2 (LXD's built copy); the cross-table sense is only 015
 // Reader/PdfDocument.cs, which is not built.
 global using sprᾖ = global::BarChart2;
-global using sprᾘ = global::NameComparer;
+// sprᾘ is the general helper 062 CommonHelper (its users call IsNotNullOrEmpty, ToHexString(bytes, offset, count, reverse), CopyStream,
+// AddSize: all CommonHelper's; 015 NameComparer is a name comparer none of them uses) (S17 LXA).
+global using sprᾘ = global::CommonHelper;
 global using sprᾪ = global::BigEndianReader;
 global using sprᾶ = global::RangeEntry;
 global using spr⃖ = global::ArgbColor;

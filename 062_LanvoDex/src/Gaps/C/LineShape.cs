@@ -23,6 +23,12 @@ internal class LineShape : ContainerNode2
         this.pen = pen;
     }
 
+    // 024 PdfPageRenderer copies a shape with its fill rule (new LineShape(line.FillMode())), then its pen, brush, clip and transform.
+    public LineShape(FillMode fillMode)
+    {
+        this.fillMode = fillMode;
+    }
+
     public PenSettings Pen()
     {
         return pen;

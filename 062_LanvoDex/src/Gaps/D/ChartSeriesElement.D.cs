@@ -29,6 +29,12 @@ internal partial class ChartSeriesElement
         return Effect;
     }
 
+    // 015 CartesianPlaneRenderer.9 (axis labels placed by a translation): the group's transform.
+    public TransformMatrix GetTransform()
+    {
+        return Effect;
+    }
+
     public void SetParent(TransformMatrix value)
     {
         Data = value;

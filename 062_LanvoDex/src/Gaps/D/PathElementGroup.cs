@@ -82,6 +82,12 @@ internal abstract class PathElementGroup : PathElement2
         return (PathElement2)items[index];
     }
 
+    // 015 LegendLayout.AddBackground (hvg(0, background)): the element put in at an index.
+    public void hvg(int index, PathElement2 element)
+    {
+        Insert(index, element);
+    }
+
     public int hvh()
     {
         return items.Count;
