@@ -77,12 +77,12 @@ internal class CMapSerializer : FontTable
 					{
 						CMapEntry entry = (CMapEntry)enumerator2.Current;
 						CmapSubtable subtable = entry.Mapping;
-						ushort platformId = subtable.PlatformId();
+						ushort platformId = subtable.PlatformId;
 						switch (platformId)
 						{
 						case 0:
 						{
-							ushort encodingId = subtable.EncodingId();
+							ushort encodingId = subtable.EncodingId;
 							if (encodingId == 4)
 							{
 								arrayList.Insert(0, subtable);
@@ -97,16 +97,16 @@ internal class CMapSerializer : FontTable
 							arrayList.Add(subtable);
 							break;
 						case 3:
-							if (subtable.EncodingId() == 0)
+							if (subtable.EncodingId == 0)
 							{
 								arrayList.Insert(0, subtable);
 								found = true;
 							}
-							else if (subtable.EncodingId() == 1)
+							else if (subtable.EncodingId == 1)
 							{
 								arrayList.Add(subtable);
 							}
-							else if (subtable.EncodingId() == 10)
+							else if (subtable.EncodingId == 10)
 							{
 								arrayList.Insert(0, subtable);
 								found = true;

@@ -43,10 +43,10 @@ internal partial class CharMapper : CharMapBase {
 			return result;
 		}
 		glyph = 
-		table.GetGlyphId(character);
+		table.GetGlyphIndex(character);
 		if (glyph == 0 && character < 256) {
 			glyph = 
-			table.GetGlyphId((char)(61440 + character));
+			table.GetGlyphIndex((char)(61440 + character));
 		}
 		result = 
 		new ZeroValue(glyph);
@@ -66,7 +66,7 @@ internal partial class CharMapper : CharMapBase {
 		}
 		tables = font.Tables().Layout.GetEntries(pair.Low, pair.High);
 		result = 
-		new ZeroValue(tables[0].GetGlyphId(character));
+		new ZeroValue(tables[0].GetGlyphIndex(character));
 		return result;
 	}
 }

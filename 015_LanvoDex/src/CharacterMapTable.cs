@@ -18,7 +18,7 @@ internal class CharacterMapTable : CmapSubtable
     {
     }
 
-    override internal void Read4(BigEndianReader reader)
+    override internal void Read(BigEndianReader reader)
     {
         reader.ReadUInt32();
         reader.ReadUInt32();
@@ -42,7 +42,7 @@ internal class CharacterMapTable : CmapSubtable
         base.Read(reader);
     }
 
-    public override int LookupGlyph(char character)
+    public override int GetGlyphIndex(char character)
     {
         for (int index = 0; index < groups.Length; index++)
         {

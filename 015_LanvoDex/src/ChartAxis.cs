@@ -610,7 +610,7 @@ internal class ChartAxis : ITitleSettings
     {
         get
         {
-            return Scaling.Orientation == Orientation.MaxMin;
+            return Scaling.Orientation() == Orientation.MaxMin;
         }
     }
 
@@ -632,7 +632,7 @@ internal class ChartAxis : ITitleSettings
         {
             if (NumberFormat != null)
             {
-                return NumberFormat.Name;
+                return NumberFormat.Name();
             }
             return "";
         }
@@ -769,7 +769,7 @@ internal class ChartAxis : ITitleSettings
         {
             step = -step;
         }
-        if (axisType == DmlChartAxisType.Date || (axisType == DmlChartAxisType.Category && edge.IsEmpty))
+        if (axisType == DmlChartAxisType.Date || (axisType == DmlChartAxisType.Category && edge.IsEmpty()))
         {
             return (float)AddTimeUnits(DateTime.FromOADate(edge.Value), step).ToOADate();
         }
@@ -778,9 +778,9 @@ internal class ChartAxis : ITitleSettings
 
     private DataPoint2[] BuildDateScale(DataPoint2[] values)
     {
-        string format = NumberFormat.Name;
-        DateTime start = (double.IsNaN(Scaling.Maximum) ? DateTime.FromOADate(values[0].Value) : DateTime.FromOADate(Scaling.Maximum));
-        DateTime end = (double.IsNaN(Scaling.Minimum) ? DateTime.FromOADate(values[values.Length - 1].Value) : DateTime.FromOADate(Scaling.Minimum));
+        string format = NumberFormat.Name();
+        DateTime start = (double.IsNaN(Scaling.Maximum()) ? DateTime.FromOADate(values[0].Value) : DateTime.FromOADate(Scaling.Maximum()));
+        DateTime end = (double.IsNaN(Scaling.Minimum()) ? DateTime.FromOADate(values[values.Length - 1].Value) : DateTime.FromOADate(Scaling.Minimum()));
         double step = (double.IsNaN(MajorUnit) ? 1.0 : ((float)MajorUnit));
         ArrayList dates = new ArrayList();
         DateTime current = start;
@@ -814,13 +814,13 @@ internal class ChartAxis : ITitleSettings
 
     private DataPoint2[] BuildValueScale(DataPoint2[] values)
     {
-        bool hasLowerBound = !double.IsNaN(Scaling.Maximum);
-        bool hasUpperBound = !double.IsNaN(Scaling.Minimum);
+        bool hasLowerBound = !double.IsNaN(Scaling.Maximum());
+        bool hasUpperBound = !double.IsNaN(Scaling.Minimum());
         bool hasMajorUnit = !double.IsNaN(MajorUnit);
         double minimum;
         if (hasLowerBound)
         {
-            minimum = Scaling.Maximum;
+            minimum = Scaling.Maximum();
         }
         else if (values[0].Value > 0f)
         {
@@ -833,7 +833,7 @@ internal class ChartAxis : ITitleSettings
         double maximum;
         if (hasUpperBound)
         {
-            maximum = Scaling.Minimum;
+            maximum = Scaling.Minimum();
         }
         else
         {
@@ -1016,7 +1016,7 @@ internal class ChartAxis : ITitleSettings
         {
             return LabelValues;
         }
-        if (axisType == DmlChartAxisType.Category && first.IsEmpty)
+        if (axisType == DmlChartAxisType.Category && first.IsEmpty())
         {
             return LabelValues;
         }

@@ -6,7 +6,7 @@ using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts;
 /// Builds legend entries, connector lines and label layouts for one chart. It needs at least one
 /// series whenever the first series is read.
 /// </summary>
-internal abstract class ChartSeriesBuilder
+internal abstract partial class ChartSeriesBuilder
 {
     #region 字段
     private readonly DmlChartBase chart;
@@ -155,7 +155,7 @@ internal abstract class ChartSeriesBuilder
     /// </summary>
     private void DrawConnectorLines(CartesianPlaneRenderer pChart, ChartRenderContext pRenderer,bool pConnect)
     {
-        PointF origin = pChart.Origin;
+        PointF origin = pChart.Origin();
         ElementConfig connectLines=null;
         DataPoint2 dataYs, dataXs, dataYs2;
         PointF beginPoints, endPoints;

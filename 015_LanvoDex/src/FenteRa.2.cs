@@ -565,6 +565,7 @@ internal class ParseException : FontException2
 	{
 	}
 }
+#if LANVODEX_015_UNNAMED_COPIES // ContentWriter2: a CFF writer named by no compiled file (the CFF reader family is out) (S17 LXB)
 internal class ContentWriter2
 {
 	private BigEndianWriter4 writer;
@@ -590,6 +591,7 @@ internal class ContentWriter2
 		}
 	}
 }
+#endif
 internal partial class Position2
 {
 	private int positionX;

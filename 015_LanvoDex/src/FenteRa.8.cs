@@ -226,7 +226,8 @@ internal interface IRenderStep
     #endregion
 }
 
-internal struct GlyphEntry
+// A header + MWT_DATA pair (015's copy of 062 Records.cs MwtEntry / 015 MwtRecord); renamed from GlyphEntry, a name held by 062 Records.cs's glyph entry.
+internal struct MwtHeaderEntry
 {
     #region 字段
 

@@ -528,6 +528,7 @@ internal partial class Type1FontData {
 		streamSource = value;
 	}
 }
+#if LANVODEX_015_UNNAMED_COPIES // AsciiTextWriter: named by no compiled file, on members held nowhere (S17 LXB)
 internal class AsciiTextWriter : SourcedNode, IByteWriter {
 	private string text;
 
@@ -569,3 +570,4 @@ internal class AsciiTextWriter : SourcedNode, IByteWriter {
 		base.NotifyOwner();
 	}
 }
+#endif

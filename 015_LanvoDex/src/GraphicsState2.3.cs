@@ -4,7 +4,7 @@ using System.Collections;
 internal class GraphicsState2 {
     private FontDescriptor font;
     private CurveOperator fill;
-    private NameTable4 stroke;
+    private NameTable3 stroke;
     private FillOperator lineWidth;
     private MatrixValue matrix;
     private ClipPath clip;
@@ -72,12 +72,12 @@ internal class GraphicsState2 {
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public NameTable4 Stroke() {
+    public NameTable3 Stroke() {
         return stroke;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void Stroke(NameTable4 value) {
+    public void Stroke(NameTable3 value) {
         int key = 13;
         stroke = value;
         ChangeLog.Add(LanvoDex.Actions.PdfNamedAction.b("", key));

@@ -71,7 +71,7 @@ internal class KerningTableReader : FontTable
                 ushort g1 = chunk.ReadUInt16();
                 ushort g2 = chunk.ReadUInt16();
                 short offsetX = chunk.ReadShort();
-                this.kerning.Update(
+                this.kerning.SetDistance(
                     new ZeroValue(g1),
                     new ZeroValue(g2),
                     (double)offsetX);

@@ -149,7 +149,7 @@ internal partial class LabelLayout
         // The text is shifted right past the key plus one style unit of gap, and the key is
         // aligned to the bottom of the text bounds; the group is then measured again so layout
         // uses the combined size.
-        text.aivu().Effect().ahbe(keyBounds.Right + context.StyleResolver().nhr, 0.0f);
+        text.aivu().Effect.ahbe(keyBounds.Right + context.StyleResolver().nhr, 0.0f);
         group.hvi((PathElement2) legendKey);
         legendKey.Data = new TransformMatrix();
         legendKey.Effect.ahbe(0.0f, labelBounds.Y + (labelBounds.Height - keyBounds.Height));

@@ -105,7 +105,7 @@ internal partial class LegendLayout
             if (this.legend == null)
                 return LegendPosition.None;
 
-            return this.legend.Position2;
+            return this.legend.Position2();
         }
     }
 
@@ -147,7 +147,7 @@ internal partial class LegendLayout
             if (this.ManualLayout != null)
                 return false;
 
-            switch (this.legend.Position2)
+            switch (this.legend.Position2())
             {
                 case LegendPosition.Bottom:
                 case LegendPosition.Top:
@@ -330,8 +330,8 @@ internal partial class LegendLayout
     /// </summary>
     private SizeF MeasureEntry(TextElement5 label)
     {
-        float height = Math.Max(this.lineHeight, label.Frame.Height);
-        return new SizeF(label.Location().X + label.Frame.Width + this.lineHeight, height + this.lineHeight / 2f);
+        float height = Math.Max(this.lineHeight, label.Frame().Height);
+        return new SizeF(label.Location().X + label.Frame().Width + this.lineHeight, height + this.lineHeight / 2f);
     }
 
     /// <summary>

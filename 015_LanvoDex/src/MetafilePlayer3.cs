@@ -65,17 +65,17 @@ internal class MetafilePlayer3 : IDisposable
 
 	public EmfPlusRecordReader Header
 	{
-		get { return this.renderContext.Parser; }
+		get { return this.renderContext.Parser(); }
 	}
 
 	public MetafileReader DataReader
 	{
-		get { return this.renderContext.Reader; }
+		get { return this.renderContext.Reader(); }
 	}
 
 	protected EmfPlusPathParser Points
 	{
-		get { return this.renderContext.PathHandler; }
+		get { return this.renderContext.PathHandler(); }
 	}
 
 	private PageRenderer Renderer
@@ -85,12 +85,12 @@ internal class MetafilePlayer3 : IDisposable
 
 	private MetafileRecordBuilder Builder
 	{
-		get { return this.renderContext.Painter; }
+		get { return this.renderContext.Painter(); }
 	}
 
 	private ItemTable2 Objects
 	{
-		get { return this.renderContext.RecordHandler; }
+		get { return this.renderContext.RecordHandler(); }
 	}
 
 	#endregion
@@ -112,7 +112,7 @@ internal class MetafilePlayer3 : IDisposable
 		{
 			// The stop request only ends playback when the caller passes bStopOnRequest; otherwise
 			// every record is played even while a stop is pending.
-			if( this.renderContext.RenderState.IsStopRequested && bStopOnRequest )
+			if( this.renderContext.RenderState().IsStopRequested && bStopOnRequest )
 			{
 				return;
 			}
@@ -321,8 +321,8 @@ internal class MetafilePlayer3 : IDisposable
 		// Version and flags are read only to advance the stream past them to the DPI values.
 		this.DataReader.ReadInt32(); // Version
 		this.DataReader.ReadInt32(); // Flags
-		this.renderContext.UnitConverter.SetDpiX( (double) this.DataReader.ReadUInt32() );
-		this.renderContext.UnitConverter.SetDpiY( (double) this.DataReader.ReadUInt32() );
+		this.renderContext.UnitConverter().SetDpiX( (double) this.DataReader.ReadUInt32() );
+		this.renderContext.UnitConverter().SetDpiY( (double) this.DataReader.ReadUInt32() );
 	}
 
 	/// <summary>EmfPlusEndContainerRecord</summary>
@@ -484,21 +484,21 @@ internal class MetafilePlayer3 : IDisposable
 
 	private void ApplyHyperlink( ChartSeriesElement element, RectangleF layoutRect )
 	{
-		if( this.renderContext.RenderState.HyperlinkPositions == null )
+		if( this.renderContext.RenderState().HyperlinkPositions == null )
 		{
 			return;
 		}
 
 		// Hyperlinks apply only to text whose layout origin exactly matches a registered hyperlink
 		// position. Float equality is used, so any rounding difference means no link is applied.
-		if( !this.renderContext.RenderState.HyperlinkPositions.ContainsKey( new PointF( layoutRect.X, layoutRect.Y ) ) )
+		if( !this.renderContext.RenderState().HyperlinkPositions.ContainsKey( new PointF( layoutRect.X, layoutRect.Y ) ) )
 		{
 			return;
 		}
 
-		for( int i = 0; i < this.renderContext.RenderState.HyperlinkAreas.Count; i++ )
+		for( int i = 0; i < this.renderContext.RenderState().HyperlinkAreas.Count; i++ )
 		{
-			foreach( KeyValuePair<string, RectangleF> link in this.renderContext.RenderState.HyperlinkAreas[i] )
+			foreach( KeyValuePair<string, RectangleF> link in this.renderContext.RenderState().HyperlinkAreas[i] )
 			{
 				RectangleF rectangle = link.Value;
 				string key = link.Key;
@@ -820,7 +820,7 @@ internal class MetafilePlayer3 : IDisposable
 	{
 		EmfPlusUnitType unit = (EmfPlusUnitType) this.Header.Payload.UnitType;
 		float scaling = this.DataReader.ReadSingle();
-		this.Renderer.CurrentState.ApplyTransform( this.renderContext.UnitConverter.CreatePageScale( (double) scaling, unit ) );
+		this.Renderer.CurrentState.ApplyTransform( this.renderContext.UnitConverter().CreatePageScale( (double) scaling, unit ) );
 	}
 
 	/// <summary>RotateWorldTransformRecord</summary>

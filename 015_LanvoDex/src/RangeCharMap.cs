@@ -6,7 +6,7 @@ internal class RangeCharMap : CmapSubtable {
 			base(platformId, encodingId) {
 		
 	}
-	internal override void ReadTable(
+	internal override void Read(
 	BigEndianReader reader) {
 		reader.ReadUInt32();
 		reader.ReadUInt32();
@@ -28,7 +28,7 @@ internal class RangeCharMap : CmapSubtable {
 		segments = list.ToArray();
 		base.Read(reader);
 	}
-	public override int LookupGlyph(
+	public override int GetGlyphIndex(
 	char character) {
 		for (int i = 0; i < segments.Length; i++) {
 			if (character >= segments[i].Start && character <= segments[i].End) {

@@ -6,7 +6,7 @@ internal class SingleByteCharMap : CmapSubtable {
 			base(platformId, encodingId) {
 		
 	}
-	internal override void ReadTable(
+	internal override void Read(
 	BigEndianReader reader) {
 		reader.ReadUInt16();
 		reader.ReadUInt16();
@@ -17,7 +17,7 @@ internal class SingleByteCharMap : CmapSubtable {
 		}
 		base.Read(reader);
 	}
-	public override int LookupGlyph(
+	public override int GetGlyphIndex(
 	char character) {
 		if (character < '\0') {
 			return 0;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class StateCache
+internal partial class StateCache
 {
 	private readonly DataPoint owner;
 

@@ -5,7 +5,7 @@ internal class TrimmedCMapTable : CmapSubtable
         : base(platformId, encodingId)
     {
     }
-    internal override void ReadSubtable(BigEndianReader reader)
+    internal override void Read(BigEndianReader reader)
     {
         reader.ReadUInt32();
         reader.ReadUInt32();
@@ -24,7 +24,7 @@ internal class TrimmedCMapTable : CmapSubtable
         }
         base.Read(reader);
     }
-    public override int GetGlyphIndex3(char character)
+    public override int GetGlyphIndex(char character)
     {
         if (character < this.firstCode)
         {

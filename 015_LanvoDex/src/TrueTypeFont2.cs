@@ -378,9 +378,9 @@ internal partial class OpenTypeFace : FontProgramBase, ITextRun
             {
                 if (!innerFontResolved)
                 {
-                    if (Tables().Size != null && Tables().Size.FontData() != null)
+                    if (Tables().Size != null && Tables().Size.CffFont != null)
                     {
-                        innerFont = ServiceLocator2.GetInstance().FontProvider().CreateFont((NamedItem)SharedServices.FallbackItem(), Tables().Size.FontData());
+                        innerFont = ServiceRegistry.Instance().Factory().CreateFromFile(SharedRegistry.Config(), Tables().Size.CffFont);
                     }
                     innerFontResolved = true;
                 }

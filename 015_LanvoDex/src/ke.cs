@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 
+#if LANVODEX_015_UNNAMED_COPIES // ListRecord: named by no compiled file, on types held nowhere (S17 LXB)
 internal class ListRecord : BinaryRecord
 {
     private short _flags;
@@ -66,6 +67,7 @@ internal class ListRecord : BinaryRecord
         }
     }
 }
+#endif
 
 #if LANVODEX_015_HEADEREDRECORD_COPY
 // Out: no user. The HeaderedRecord TaggedObjectList.Outlines reads/writes (the 0xF122 property table) is CompositeRecord

@@ -139,12 +139,14 @@ internal interface ILinkResolver
 {
 	FunctionBase Resolve(string name);
 }
+#if LANVODEX_015_UNNAMED_COPIES // IDrawingSink: named by no compiled file, on types held nowhere (S17 LXB)
 internal interface IDrawingSink
 {
 	void Draw(FontEncodingMap map, int index);
 	void Draw(FontEncodingMap map, int index, AffineTransform transform);
 	void Draw(FontEncodingMap map, CharComparer comparer);
 }
+#endif
 internal delegate string StringTransform(string value);
 internal interface IErrorMapper
 {
@@ -491,6 +493,7 @@ internal interface IStackHolder
 	System.Collections.Stack Stack { get; set; }
 }
 #endif
+#if LANVODEX_015_UNNAMED_COPIES // RelativeFileSpecification: a file specification kind named by no compiled file, on fields held nowhere (S17 LXB)
 internal partial class RelativeFileSpecification : LanvoDex.General.PdfFileSpecificationBase
 {
 	public RelativeFileSpecification(string fileName) : base(fileName)
@@ -532,6 +535,7 @@ internal partial class RelativeFileSpecification : LanvoDex.General.PdfFileSpeci
 		Dictionary.fgw(LanvoDex.Actions.PdfNamedAction.b("", key), (IToggle)new PdfString(FileName));
 	}
 }
+#endif
 internal class StackSwapper : OperandConverter, IStackOperation
 {
 	public override void ApplyToStack(System.Collections.Generic.Stack<object> stack)
@@ -545,6 +549,7 @@ internal class StackSwapper : OperandConverter, IStackOperation
 	{
 	}
 }
+#if LANVODEX_015_UNNAMED_COPIES // AbsoluteFileSpecification: copy of 062 PdfFileSpecificationForPath (file name + PdfFilePathType), named by no compiled file (S17 LXB)
 internal partial class AbsoluteFileSpecification : LanvoDex.General.PdfFileSpecificationBase
 {
 	public AbsoluteFileSpecification(string fileName, LanvoDex.Actions.PdfFilePathType pathType) : base(fileName)
@@ -589,6 +594,7 @@ internal partial class AbsoluteFileSpecification : LanvoDex.General.PdfFileSpeci
 		Dictionary.fgw(LanvoDex.Actions.PdfNamedAction.b("", key), (IToggle)new PdfString(name));
 	}
 }
+#endif
 internal partial class ObjectListRecord : spr2862
 {
 	internal ObjectListRecord(long size) : base(size)
@@ -631,6 +637,7 @@ internal partial class ObjectListRecord : spr2862
 		sector.__n353767b239099863e13ca954(writer);
 	}
 }
+#if LANVODEX_015_UNNAMED_COPIES // SimpleRecord: record named by no compiled file, on hashed members held nowhere (S17 LXB)
 internal class SimpleRecord : RecordContainer
 {
 	protected override RecordBase2 __na4ecdd704d258aa841bb3f9a()
@@ -645,6 +652,7 @@ internal class SimpleRecord : RecordContainer
 	{
 	}
 }
+#endif
 #if LANVODEX_015_HEADEREDRECORD_COPY
 // Out: the hashed copy of CompositeRecord (the 0xF122 property table, tag check, header instance = count, length
 // patched after the body): alias HeaderedRecord = CompositeRecord (RenamedTypes.B.cs).
@@ -737,6 +745,7 @@ internal partial class PaddedShortRecord : RecordBase2
 	{
 	}
 }
+#if LANVODEX_015_UNNAMED_COPIES // CountedListRecord: named by no compiled file, on types held nowhere (S17 LXB)
 internal partial class CountedListRecord : RecordBase2
 {
 	public spr862 Items
@@ -766,3 +775,4 @@ internal partial class CountedListRecord : RecordBase2
 		emk = new spr862();
 	}
 }
+#endif

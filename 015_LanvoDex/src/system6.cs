@@ -405,7 +405,7 @@ internal class GlyphIndexMap : CmapSubtable
   {
   }
 
-  internal override void ReadContent(BigEndianReader reader)
+  internal override void Read(BigEndianReader reader)
   {
     reader.ReadUInt16();
     reader.ReadUInt16();
@@ -417,7 +417,7 @@ internal class GlyphIndexMap : CmapSubtable
     base.Read(reader);
   }
 
-  public override int GetGlyphIndex4(char character)
+  public override int GetGlyphIndex(char character)
   {
     if (character >= this.firstCode && character < this.firstCode + this.entryCount)
       return this.glyphIds[character - this.firstCode];

@@ -84,6 +84,7 @@ internal class PageStreamAdapter : PropertyHolderBase
         return font.CharMap().aapz().aqdh();
     }
 }
+#if LANVODEX_024_UNNAMED_INTERFACES // ActionHelper: a copy of 015 WordDoc_.cs EmptyChecks (IsZeroSize/HasContent under other names), named by no compiled file (S17 LXB)
 internal class ActionHelper
 {
     public static bool IsEmptyAction(IPageSource source)
@@ -131,6 +132,7 @@ internal class ActionHelper
         return true;
     }
 }
+#endif
 internal struct BezierSegment2
 {
     private PointF firstControl;

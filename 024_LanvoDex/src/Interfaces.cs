@@ -7,6 +7,7 @@ using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.Renderers;
 using LanvoDex.General.Paper.Drawing.Rendering.Dml.Common;
 using LanvoDex.Graphics;
 
+#if LANVODEX_024_UNNAMED_INTERFACES // ITransformer: named by no compiled file, on types held nowhere (S17 LXB)
 /// <summary>
 /// A transformer reads from an XmlReaderBase and either writes straight to an ElementWriter3 or
 /// returns the parsed value as a DmlEffect.
@@ -16,6 +17,7 @@ internal interface ITransformer
     void Transform(ElementWriter3 writer, XmlReaderBase reader);
     DmlEffect Read(XmlReaderBase reader);
 }
+#endif
 
 internal interface IMessageSink2
 {
@@ -115,16 +117,20 @@ internal interface ITextRun
 }
 #endif
 
+#if LANVODEX_024_UNNAMED_INTERFACES // IStyledNode: named by no compiled file, on types held nowhere (S17 LXB)
 internal interface IStyledNode : ContentStream4
 {
     GlyphEntryList Entries();
     ContentStream4 Parent();
 }
+#endif
 
+#if LANVODEX_024_UNNAMED_INTERFACES // IConverterFactory: named by no compiled file, on types held nowhere (S17 LXB)
 internal interface IConverterFactory
 {
     ActionWriter Create(XmlReaderBase reader);
 }
+#endif
 
 internal interface IIndexedData
 {
@@ -185,6 +191,7 @@ internal interface IVisitorTarget
     void Accept(VisitorNode node);
 }
 
+#if LANVODEX_024_UNNAMED_INTERFACES // ICharMetrics: named by no compiled file, on types held nowhere (S17 LXB)
 internal interface ICharMetrics
 {
     char Character();
@@ -195,6 +202,7 @@ internal interface ICharMetrics
     int GlyphIndex();
     int Code();
 }
+#endif
 
 internal interface IIndexPair
 {
@@ -209,6 +217,7 @@ internal interface IPageVisitor
     void VisitPage(ActionNode node);
 }
 
+#if LANVODEX_024_UNNAMED_INTERFACES // IMetricsProvider: named by no compiled file, on types held nowhere (S17 LXB)
 /// <summary>
 /// Apart from the arithmetic helpers, SetScale and SetRotation are the only members that change
 /// state, so Scale() and Rotation() can differ between calls.
@@ -234,6 +243,7 @@ internal interface IMetricsProvider
     double Subtract(double value);
     double Clamp(double value);
 }
+#endif
 
 #if LANVODEX_SMALL_WRITER_FONT_CONTEXT
 // Out: a font-context interface over the small writer's PdfObject2 (two copies: 024 LanvoDex.9.cs, Interfaces.cs), named by no compiled file.
@@ -279,6 +289,7 @@ internal interface INodeCollection
     INodeCollection Clone();
 }
 
+#if LANVODEX_024_UNNAMED_INTERFACES // IScalarValue: named by no compiled file, on types held nowhere (S17 LXB)
 internal interface IScalarValue
 {
     double Value();
@@ -288,7 +299,9 @@ internal interface IScalarValue
     void SetValue(double value);
     void SetMinimum(double value);
 }
+#endif
 
+#if LANVODEX_024_UNNAMED_INTERFACES // IExtendedSurface: named by no compiled file, on types held nowhere (S17 LXB)
 /// <summary>
 /// Has two Fill overloads, one for a width-by-height rectangle and one for a single run of a given
 /// length that starts at x, y.
@@ -298,6 +311,7 @@ internal interface IExtendedSurface : DocumentContext4
     void Fill(int x, int y, int width, int height);
     void Fill(int x, int y, int length);
 }
+#endif
 
 internal interface IFactoryPair
 {
@@ -305,6 +319,7 @@ internal interface IFactoryPair
     ColorValue CreateSecond(ChartDataSource source);
 }
 
+#if LANVODEX_024_UNNAMED_INTERFACES // IDocumentContext: named by no compiled file, on types held nowhere (S17 LXB)
 internal interface IDocumentContext
 {
     StreamHandle Document();
@@ -316,3 +331,4 @@ internal interface IDocumentContext
     FontCollection Cache();
     void Attach(SegmentedByteBuffer buffer);
 }
+#endif

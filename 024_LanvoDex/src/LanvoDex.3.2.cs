@@ -96,6 +96,7 @@ internal class IfOperator : OperatorBase, IStackConsumer
 	}
 }
 
+#if LANVODEX_024_UNNAMED_INTERFACES // JpegInputSource: part of the embedded JPEG library copy (JPEG goes through the BitMiracle.LibJpeg.NET package), named by no compiled file (S17 LXB)
 internal partial class JpegInputSource : InputSource
 {
 	public JpegInputSource(CellValue handler)
@@ -135,6 +136,7 @@ internal partial class JpegInputSource : InputSource
 		return true;
 	}
 }
+#endif
 
 #if LANVODEX_024_IMAGE_ELEMENT_COPY
 // 024's copy of the image layout element; the compiled copy is 015 LayoutElementGroup (same ctors over the image, same members).
@@ -388,6 +390,7 @@ internal partial class BorderSpec2 : RecordBase
 }
 #endif
 
+#if LANVODEX_024_UNNAMED_INTERFACES // EntryCollection: a drawing record named by no compiled file, on members held nowhere (S17 LXB)
 internal partial class EntryCollection : RecordBase
 {
 	internal ArrayList Items()
@@ -449,6 +452,7 @@ internal partial class EntryCollection : RecordBase
 		this.items = new ArrayList();
 	}
 }
+#endif
 
 // A Word property modifier (sprm) copy of the Word model (CSS/Word group, LanvoDex.C.props).
 #if LANVODEX_CSS_WORD_GROUP

@@ -232,6 +232,7 @@ internal class ChunkCodec
 	}
 }
 
+#if LANVODEX_024_GLYF_RECORD_COPY // Record2: 024's copy of the glyf record base 062 GlyphRecord (spr.cs; Read picks the composite or simple glyph by the sign of the contour count: 062 CompositeGlyphRecord / GlyphTable); named only by its simple glyph 024 CompoundGlyph.cs (out, A.props)
 internal abstract class Record2
 {
 	public short Tag;
@@ -268,6 +269,7 @@ internal abstract class Record2
 		return CompoundGlyph.ReadGlyph( reader );
 	}
 }
+#endif
 
 internal abstract class Section2
 {

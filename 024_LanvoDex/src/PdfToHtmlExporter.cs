@@ -102,7 +102,7 @@ internal class PdfToHtmlExporter
 		int i = 0;
 		for (; i < pageCount; i++)
 		{
-			pages.Add(document.bih(i));
+			pages.Add(document.CreatePageContext(i));
 			if (pages.Count % Parameter.SplitHtmlNumber == 0)
 			{
 				serialNo++;

@@ -58,7 +58,7 @@ internal class PointPath : TreeNode, IEventSink
         return copy;
     }
 
-    public void Transform(TransformMatrix2 matrix)
+    public void Transform(TransformMatrix matrix)
     {
         // The points are copied into an array because the matrix works on an array, then the
         // results are written back in place.

@@ -7,14 +7,14 @@ internal class StreamDocument : IProvider
 
 	private StreamSource source;
 
-	private FontDataReader reader;
+	private BigEndianReader reader;
 
 	public StreamDocument(StreamSource streamSource)
 	{
 		source = streamSource;
 	}
 
-	public StreamDocument(StreamSource streamSource, FontDataReader dataReader)
+	public StreamDocument(StreamSource streamSource, BigEndianReader dataReader)
 	{
 		source = streamSource;
 		reader = dataReader;
@@ -32,9 +32,9 @@ internal class StreamDocument : IProvider
 			}
 			else
 			{
-				using (FontDataReader fontReader = new FontDataReader(source))
+				using (BigEndianReader fontReader = new BigEndianReader(source))
 				{
-					string text = fontReader.ReadString(4, LanvoDex.Actions.PdfNamedAction.b("", key));
+					string text = fontReader.ReadEncodedString(4, LanvoDex.Actions.PdfNamedAction.b("", key));
 					if (string.Compare(text, LanvoDex.Actions.PdfNamedAction.b("", key), ignoreCase: true) != 0)
 					{
 						throw new ActionException(LanvoDex.Actions.PdfNamedAction.b("", key));
@@ -54,9 +54,9 @@ internal class StreamDocument : IProvider
 		}
 	}
 
-	private void ReadCollection(ArrayList fonts, FontDataReader dataReader)
+	private void ReadCollection(ArrayList fonts, BigEndianReader dataReader)
 	{
-		dataReader.SkipVersion();
+		dataReader.ReadFixed();
 		uint count = dataReader.ReadUInt32();
 		int index = 0;
 		while (true)

@@ -70,6 +70,7 @@ internal interface IObserverRegistry
     void Unsubscribe(IMessageSink sink);
 }
 
+#if LANVODEX_024_UNNAMED_INTERFACES // IDistanceMeasure: named by no compiled file, on types held nowhere (S17 LXB)
 internal interface IDistanceMeasure
 {
     /// <summary>
@@ -77,13 +78,16 @@ internal interface IDistanceMeasure
     /// </summary>
     double GetDistance(IPosition first, IPosition second);
 }
+#endif
 
+#if LANVODEX_024_UNNAMED_INTERFACES // IDataSeries: named by no compiled file, on types held nowhere (S17 LXB)
 internal interface IDataSeries : DisposableBase
 {
     IBitmapLayer Owner { get; }
 
     double[] Values { get; }
 }
+#endif
 
 internal delegate void ProgressChangedHandler(object sender, ProgressEventArgs args);
 
@@ -203,12 +207,14 @@ internal struct FixedBlock
     public byte[] Buffer16;
 }
 
+#if LANVODEX_024_UNNAMED_INTERFACES // CellEntry: named by no compiled file, on types held nowhere (S17 LXB)
 internal struct CellEntry
 {
     public int Row;
     public int Column;
     public CellValue Value;
 }
+#endif
 
 internal interface IChannelPair
 {
@@ -309,12 +315,14 @@ internal interface IDomEvent
 }
 #endif
 
+#if LANVODEX_024_UNNAMED_INTERFACES // IDocumentNode2: named by no compiled file, on types held nowhere (S17 LXB)
 internal interface IDocumentNode2 : FontProgram3
 {
     IDocumentOwner OwnerDocument { get; }
 
     FontProgram3 Parent { get; }
 }
+#endif
 
 #if LANVODEX_015_ACTION_DICTIONARY // IEvaluator: named only by IDrawingContext (Interfaces.cs, under the same #if); out with 015 ActionDictionary
 internal interface IEvaluator
@@ -323,6 +331,7 @@ internal interface IEvaluator
 }
 #endif
 
+#if LANVODEX_024_UNNAMED_INTERFACES // IMergeableWriter: named by no compiled file, on types held nowhere (S17 LXB)
 /// <summary>
 /// Clone and Merge both return or take the same interface, so merged writers can be combined again.
 /// </summary>
@@ -334,6 +343,7 @@ internal interface IMergeableWriter : IMatrixBase
 
     IMergeableWriter Clone();
 }
+#endif
 
 internal interface IGdiObjectInfo
 {
@@ -586,7 +596,9 @@ internal interface IDocumentStream
     LanvoDex.PdfDocumentBase Document { get; set; }
 }
 
+#if LANVODEX_024_UNNAMED_INTERFACES // SelectionChangedHandler: named by no compiled file, on types held nowhere (S17 LXB)
 internal delegate void SelectionChangedHandler(ISelectionSource source, ComparedItem item);
+#endif
 
 // Out: the chart plane interface 015 IPlaneLayout.cs in another rendering (OffsetPoint/ConvertPoints/GetAnchorPoint/ClearBounds = ToPoint/GetPoints/Origin/Reset); its implementer 015 ChartPlaneLayout and the chart renderers use that form.
 #if LANVODEX_024_DUPLICATE_COPIES
@@ -663,6 +675,7 @@ internal interface IAcceptor2
     void Accept(IVisitorTarget target);
 }
 
+#if LANVODEX_024_UNNAMED_INTERFACES // ComDataRecord: named by no compiled file, on types held nowhere (S17 LXB)
 /// <summary>
 /// Record exchanged with COM; field order and the MarshalAs types define the native layout, so
 /// fields must not be reordered, added or removed.
@@ -713,6 +726,7 @@ internal struct ComDataRecord
     [MarshalAs(UnmanagedType.U4)]
     public uint Status;
 }
+#endif
 
 /// <summary>
 /// Count and Index describe a position within a sequence; Index is expected to lie in the range 0

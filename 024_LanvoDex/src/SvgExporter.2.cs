@@ -312,7 +312,7 @@ internal class SvgExporter
 
                     _ = image.Bounds;
 
-                    bounds = attributes.Intersect(bounds); //还要根据图象大小进行裁剪
+                    bounds = attributes.ApplyTo(bounds); //还要根据图象大小进行裁剪
 
                     using (Bitmap cropped = CropBitmap(bitmap, bounds))
                     using (MemoryStream stream = new MemoryStream())

@@ -17,10 +17,10 @@ internal partial class TextOperandParser
     private static void ReadFontNames(Hashtable A_0, string A_1)
     {
         FileSource fileSource = new FileSource(A_1);
-        FontDataReader reader = new FontDataReader(fileSource);
+        BigEndianReader reader = new BigEndianReader(fileSource);
         try
         {
-            string tag = reader.ᜀ(4, "");
+            string tag = reader.ReadEncodedString(4, "");
             bool flag = string.IsNullOrEmpty(tag);
             if (flag)
             {
@@ -34,7 +34,7 @@ internal partial class TextOperandParser
             bool flag2 = codes == LanvoDex.Actions.PdfNamedAction.b("", 16) || codes == LanvoDex.Actions.PdfNamedAction.b("", 16);
             if (flag2)
             {
-                FontSource source = new FontSource(Context2.ᜁ(), fileSource);
+                FontSource source = new FontSource(SharedRegistry.Context(), fileSource);
                 TrueTypeRenderFont font = XpselneTraHost.ᜀ().ᜃ().ᜀ(source, reader);
                 bool flag3 = A_0.ContainsKey(font.Name());
                 if (!flag3)
@@ -63,10 +63,10 @@ internal partial class TextOperandParser
     private static void CollectFontNames(Hashtable A_0, string A_1)
     {
         FileSource fileSource = new FileSource(A_1);
-        FontDataReader reader = new FontDataReader(fileSource);
+        BigEndianReader reader = new BigEndianReader(fileSource);
         try
         {
-            string tag = reader.ᜀ(4, "");
+            string tag = reader.ReadEncodedString(4, "");
             bool flag = tag.ToLower() == "98CC";
             if (flag)
             {
@@ -82,7 +82,7 @@ internal partial class TextOperandParser
         }
     }
 
-    private static void CollectFontNamesFrom(Hashtable A_0, FileSource A_1, FontDataReader A_2, string A_3)
+    private static void CollectFontNamesFrom(Hashtable A_0, FileSource A_1, BigEndianReader A_2, string A_3)
     {
         IProvider provider = new StreamDocument(A_1, A_2);
         FontSource[] array = provider.GetItems();
@@ -105,7 +105,7 @@ internal partial class TextOperandParser
         for (int i = 0; i < array.Length; i++)
         {
             FontSource source = array[i];
-            bool flag = source.ᜀ() == A_1;
+            bool flag = source.NameText() == A_1;
             if (flag)
             {
                 font = (sprᜳ)XpselneTraHost.ᜀ().ᜃ().ᜀ(source);
@@ -131,7 +131,7 @@ internal partial class TextOperandParser
     {
         sprᵷ factory = new sprᵷ();
         SourceFile sourceFile = new SourceFile(new FileSource(A_0));
-        FontSource item = new FontSource(Context2.ᜁ(), sourceFile);
+        FontSource item = new FontSource(SharedRegistry.Context(), sourceFile);
         return (sprᜳ)factory.ᜀ(item);
     }
 
@@ -318,7 +318,7 @@ internal partial class TextOperandParser
         SerializerBase serializer = fontCache.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 3), System.Drawing.FontStyle.Regular, string.Empty).ᜡ();
         byte[] array = new byte[serializer.OpenStream().Length];
         serializer.OpenStream().Read(array, 0, array.Length);
-        sprᜳ font = (sprᜳ)XpselneTraHost.ᜀ().ᜃ().ᜀ(Context2.ᜁ(), new XpsByteSource(array));
+        sprᜳ font = (sprᜳ)XpselneTraHost.ᜀ().ᜃ().ᜀ(SharedRegistry.Context(), new XpsByteSource(array));
         font.Tables().ᜂ().ᜀ(GetCurrentPair().Value);
         MemoryStream memoryStream = new MemoryStream();
         try

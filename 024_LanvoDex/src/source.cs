@@ -5,6 +5,7 @@ using System.Drawing.Drawing2D;
 using System.IO;
 using System.Text.RegularExpressions;
 
+#if LANVODEX_024_UNNAMED_INTERFACES // PackedRecord: a drawing record named by no compiled file, on members held nowhere (S17 LXB)
 internal class PackedRecord : RecordBase {
 	internal short Kind { get; set; }
 
@@ -32,7 +33,9 @@ internal class PackedRecord : RecordBase {
 		: base() {
 	}
 }
+#endif
 
+#if LANVODEX_024_UNNAMED_INTERFACES // EntryList2: a drawing record named by no compiled file, on members held nowhere (S17 LXB)
 internal class EntryList2 : RecordBase {
 	public ArrayList Entries { get; }
 
@@ -59,6 +62,7 @@ internal class EntryList2 : RecordBase {
 		}
 	}
 }
+#endif
 
 #if LANVODEX_CSS_WORD_GROUP
 internal class OptionalPayload : RecordBase {
@@ -94,6 +98,7 @@ internal class OptionalPayload : RecordBase {
 }
 #endif
 
+#if LANVODEX_024_UNNAMED_INTERFACES // CountedValue: a drawing record named by no compiled file, on members held nowhere (S17 LXB)
 internal partial class CountedValue : RecordBase {
 	internal short Count { get; set; }
 
@@ -119,7 +124,9 @@ internal partial class CountedValue : RecordBase {
 		stream = new StructureStream();
 	}
 }
+#endif
 
+#if LANVODEX_024_UNNAMED_INTERFACES // RecordHeader2: a drawing record named by no compiled file, on members held nowhere (S17 LXB)
 internal partial class RecordHeader2 : RecordBase {
 	internal int Size { get; set; }
 
@@ -141,6 +148,7 @@ internal partial class RecordHeader2 : RecordBase {
 		: base() {
 	}
 }
+#endif
 
 internal class LocatedText : IDrawable {
 	public PointF Location { get; set; }

@@ -54,6 +54,25 @@ internal class AxisScale3
         return renderer;
     }
 
+    // The chart renderer that owns the axis, under the other names the painters and LayoutSolver use.
+    internal PageRenderer2 GetOwner()
+    {
+        return renderer;
+    }
+
+    internal PageRenderer2 GetPage()
+    {
+        return renderer;
+    }
+
+    internal PageRenderer2 Page()
+    {
+        return renderer;
+    }
+
+    // Where the axis labels go (0 none, 1 low side, 2 high side, 3 next to the crossing); set and read by LayoutSolver.
+    internal int Placement;
+
     internal ScaleMode GetMode()
     {
         return Mode;
@@ -123,6 +142,16 @@ internal class AxisScale3
     }
 
     internal void SetMaximum(double value)
+    {
+        SetMaxValue(value);
+    }
+
+    internal void SetMin(double value)
+    {
+        SetMinValue(value);
+    }
+
+    internal void SetMax(double value)
     {
         SetMaxValue(value);
     }
@@ -217,6 +246,11 @@ internal class AxisScale3
     internal void SetCrossValue(double value)
     {
         crossValue = value;
+    }
+
+    internal void SetCrossesAt(double value)
+    {
+        SetCrossValue(value);
     }
 
     // Whether the other axis crosses between categories (not on a category).

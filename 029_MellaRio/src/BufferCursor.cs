@@ -3,6 +3,11 @@ using System.Text;
 
 internal class BufferCursor : FormulaParserBase
 {
+  // The parser base's token position and token bytes (currIdx, data) under the names this cursor gives them.
+  private int position { get { return currIdx; } set { currIdx = value; } }
+
+  private byte[] buffer { get { return data; } set { data = value; } }
+
   public override void Load(byte[] data, int offset, int endOffset)
   {
     this.buffer = data;

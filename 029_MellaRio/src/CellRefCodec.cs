@@ -172,6 +172,47 @@ class CellRefCodec
         }
         return System.BitConverter.ToUInt16(data, offset) & 0x3fff;
     }
+
+    // The same under the names the token scanners and encoders give them (they call this class BitHelper).
+    internal static int amcp(byte[] data, int offset)
+    {
+        return ReadColumnIndex(data, offset);
+    }
+
+    internal static int amcp(byte[] data, int offset, int delta, byte flags)
+    {
+        return ResolveRelativeRow(data, offset, delta, flags);
+    }
+
+    internal static int amco(byte[] data, int offset, int delta, byte flags)
+    {
+        return ResolveRelativeColumn(data, offset, delta, flags);
+    }
+
+    internal static void amcq(byte[] data, int offset, int rowNumber, int number, bool forceRow, bool forceCol)
+    {
+        WriteRowReference(data, offset, rowNumber, number, forceRow, forceCol);
+    }
+
+    internal static void WriteRow(byte[] data, int offset, int rowNumber, int number, bool forceRow, bool forceCol)
+    {
+        WriteRowReference(data, offset, rowNumber, number, forceRow, forceCol);
+    }
+
+    internal static void WriteColumn(byte[] data, int offset, int columnNumber, int number, bool forceRow, bool forceCol)
+    {
+        WriteColumnReference(data, offset, columnNumber, number, forceRow, forceCol);
+    }
+
+    internal static int ReadIndex(byte[] data, int offset)
+    {
+        return ReadColumnIndex(data, offset);
+    }
+
+    internal static int ReadIndex(byte[] data, int offset, int delta, byte flags)
+    {
+        return ResolveRelativeRow(data, offset, delta, flags);
+    }
 }
 
 class DefinedName

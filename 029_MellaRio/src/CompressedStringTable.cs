@@ -84,7 +84,7 @@ internal class CompressedStringTable : ReaderBase
         }
     }
 
-    internal override void Write(BinaryStreamWriter writer)
+    internal override void Write(EndianWriter writer)
     {
         int key = 12;
         writer.WriteInt32(Version);
@@ -178,7 +178,7 @@ internal class CompressedStringTable : ReaderBase
         return aSCII.GetString(bytes);
     }
 
-    private static void WriteName(string name, BinaryStreamWriter writer)
+    private static void WriteName(string name, EndianWriter writer)
     {
         int key = 19;
         if (name.Length > 255)

@@ -30,7 +30,7 @@ internal class FileHeader2
 	/// 将记录存储到流的方法.
 	/// </summary>
 	/// <param name="bw">要保存到的流.</param>
-	internal void Write(BinaryStreamWriter bw)
+	internal void Write(EndianWriter bw)
 	{
 		// 保存名称.
 		for (int i = 0; i < this.Signature.Length; i++)

@@ -25,7 +25,7 @@ internal partial class FontRegistry
     private FontFile fontFile;
     private EntryTable entryTable;
     private CompressedStringTable stringTable;
-    private BinaryStreamWriter writer;
+    private EndianWriter writer;
     private MemoryStream mainStream;
     private MemoryStream dataStream;
     private MemoryStream tableStream;
@@ -603,7 +603,7 @@ internal partial class FontRegistry
             tableStream = workbookWriter.TableStream;
             format.Version = glyphCount;
             header.flags = glyphCount;
-            writer = new BinaryStreamWriter(output);
+            writer = new EndianWriter(output);
             int dataOffset = this.WriteTableDirectory();
             writer.OutputStream().Position = dataOffset;
             this.WriteTables();
@@ -686,7 +686,7 @@ internal partial class FontRegistry
             tableStream = workbookWriter.TableStream;
             format.Version = glyphCount;
             header.flags = glyphCount;
-            writer = new BinaryStreamWriter(output);
+            writer = new EndianWriter(output);
             int dataOffset = this.WriteTableDirectory();
             writer.OutputStream().Position = dataOffset;
             this.WriteTables();
@@ -704,7 +704,7 @@ internal partial class FontRegistry
 
     private void WriteOutput(bool includeLookups, Stream output)
     {
-        writer = new BinaryStreamWriter(output);
+        writer = new EndianWriter(output);
         int dataOffset = this.WriteDirectory(includeLookups);
         writer.OutputStream().Position = dataOffset;
         this.WriteAllTables(includeLookups);

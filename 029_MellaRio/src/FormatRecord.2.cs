@@ -59,7 +59,7 @@ internal partial class FormatRecord
 		}
 	}
 
-	internal void WriteTo(BinaryStreamWriter writer)
+	internal void WriteTo(EndianWriter writer)
 	{
 		writer.WriteUInt32(Signature);
 		writer.WriteUInt16(Version);
@@ -84,7 +84,7 @@ internal partial class FormatRecord
 	internal MemoryStream ToStream()
 	{
 		MemoryStream memoryStream = new MemoryStream();
-		BinaryStreamWriter writer = new BinaryStreamWriter((Stream)memoryStream);
+		EndianWriter writer = new EndianWriter((Stream)memoryStream);
 		WriteTo(writer);
 		writer.Flush();
 		return memoryStream;

@@ -60,7 +60,7 @@ internal partial class HeaderRecord
 		flags = reader.ReadUShort();
 	}
 
-	internal void WriteTo(BinaryStreamWriter writer)
+	internal void WriteTo(EndianWriter writer)
 	{
 		writer.WriteUInt32(signature);
 		writer.WriteInt16(left);
@@ -84,7 +84,7 @@ internal partial class HeaderRecord
 	internal System.IO.MemoryStream ToStream()
 	{
 		System.IO.MemoryStream stream = new System.IO.MemoryStream();
-		BinaryStreamWriter writer = new BinaryStreamWriter(stream);
+		EndianWriter writer = new EndianWriter(stream);
 		WriteTo(writer);
 		writer.Flush();
 		return stream;

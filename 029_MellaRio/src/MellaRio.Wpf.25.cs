@@ -576,6 +576,8 @@ internal partial class TextFormat : IDocumentReader
     }
 }
 
+// ColorStop copy (colour and width) left out: the built ColorStop is in SpreadsheetCursor.cs
+#if MELLARIO_WPF25_COLORSTOP_COPY
 internal class ColorStop : IColorStyle
 {
     private System.Drawing.Color color;
@@ -636,3 +638,4 @@ internal class ColorStop : IColorStyle
         return true;
     }
 }
+#endif

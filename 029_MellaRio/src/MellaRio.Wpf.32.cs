@@ -909,6 +909,9 @@ internal interface IRefreshable
 internal enum RenderFlags : int
     {
         None = -1,
+        // shape type numbers of the drawing format (MS-ODRAW MSOSPT): 0 = not a preset, 76 = quad arrow (ShapeSettingsRegistry registers 76)
+        NotPrimitive = 0,
+        QuadArrow = 76,
         Item0 = 0,
         Item1 = 1,
         Item2 = 2,

@@ -106,13 +106,12 @@ internal partial class PresetGeometry
 		}
 		return sign * number;
 	}
-	internal RenderFlags Kind
+	internal RenderFlags Kind()
 	{
-		get
-		{
 			return this.kind;
-		}
-		set
+	}
+	internal void Kind(RenderFlags value)
+	{
 		{
 			if (this.kind != value && value != RenderFlags.NotPrimitive)
 			{

@@ -185,7 +185,7 @@ internal class RecordMetadata
 /// Writes multi-byte numbers with their bytes reversed relative to what BinaryWriter writes on its
 /// own.
 /// </summary>
-internal class EndianWriter
+internal partial class EndianWriter
 {
     private BinaryWriter writer;
 

@@ -233,7 +233,7 @@ internal partial class RecordTable4 : ReaderBase
         }
     }
 
-    internal override void WriteBody(BinaryStreamWriter writer)
+    internal override void WriteBody(EndianWriter writer)
     {
         writer.WriteInt16(0);
         writer.WriteInt16(1);
@@ -243,7 +243,7 @@ internal partial class RecordTable4 : ReaderBase
         WriteTable(writer);
     }
 
-    private void WriteTable(BinaryStreamWriter writer)
+    private void WriteTable(EndianWriter writer)
     {
         writer.WriteInt16(4);
         int length = 16 + entryCount * 4 + extras.Length * 2;
@@ -281,7 +281,7 @@ internal partial class RecordTable4 : ReaderBase
         return values;
     }
 
-    private static void WriteArray(int[] values, BinaryStreamWriter writer)
+    private static void WriteArray(int[] values, EndianWriter writer)
     {
         foreach (int value in values)
         {

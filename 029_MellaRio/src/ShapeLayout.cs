@@ -6,7 +6,7 @@ using System.Drawing.Drawing2D;
 /// Outline built from three adjust values in a 21600 by 21600 coordinate space; the geometry tables
 /// are shared by every instance and only the adjust values vary per shape.
 /// </summary>
-internal partial class ShapeLayout : ElementRenderer
+internal partial class AdjustedOutlineShape : ElementRenderer
 {
 	internal const int NoLimit = -2147483648;
 
@@ -31,7 +31,7 @@ internal partial class ShapeLayout : ElementRenderer
 
 	private static readonly Point[] connectionPoints;
 
-	internal ShapeLayout(Canvas context, float x, float y, DiagramShape shape)
+	internal AdjustedOutlineShape(Canvas context, float x, float y, DiagramShape shape)
 		: base(context, x, y, shape)
 	{
 	}
@@ -137,7 +137,7 @@ internal partial class ShapeLayout : ElementRenderer
 		base.RenderShape();
 	}
 
-	static ShapeLayout()
+	static AdjustedOutlineShape()
 	{
 		vertices = new Point[]
 		{

@@ -52,7 +52,7 @@ class ShapePainter3 : ShapeRenderer7
             , -27273042329611L}, 0L, 0L, FillMode2.Normal, true, true);
         PresetGeometry geometry = new PresetGeometry(values, formulas, (ArchiveEntry2[])null, handles, pathGeometries,
             new SegmentBounds(-27273042329608L, -27273042329609L), new SegmentBounds(-27273042329610L, -27273042329611L));
-        geometry.Kind = RenderFlags.None;
+        geometry.Kind(RenderFlags.None);
         float left = OriginalLeft;
         float top = OriginalTop;
         System.Drawing.RectangleF frame = Shape.GetFrame();

@@ -35,7 +35,7 @@ internal partial class ShapeStyle5 : IObjectReference
     private System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(0, 0, 0, 0);
     private string text = "";
     private System.Collections.ArrayList children = new System.Collections.ArrayList();
-    private Margins geometry;
+    private ShapeAdjustments geometry;
     private System.Drawing.Drawing2D.GraphicsPath path;
     private SelectionMode formatting;
     private System.Collections.IList itemList = new System.Collections.ArrayList();
@@ -89,7 +89,7 @@ internal partial class ShapeStyle5 : IObjectReference
         set { container = value; }
     }
 
-    internal Margins Geometry
+    internal ShapeAdjustments Geometry
     {
         get { return geometry; }
         set { geometry = value; }

@@ -9,6 +9,11 @@ internal partial class TextFormat
     private StringAlignment alignment;
     private StringAlignment lineAlignment;
 
+    // the chart text half (MellaRio.Wpf.25.cs) declares a constructor; alignment-only callers construct it bare
+    internal TextFormat()
+    {
+    }
+
     public StringAlignment Alignment
     {
         get { return this.alignment; }

@@ -259,7 +259,7 @@ internal partial class WorkbookWriter
     private void WriteOffsets()
     {
         mainStream = new System.IO.MemoryStream();
-        BinaryStreamWriter writer = new BinaryStreamWriter(mainStream);
+        EndianWriter writer = new EndianWriter(mainStream);
         if (shortOffsets)
         {
             for (int i = 0; i < newOffsets.Count; i++)
@@ -292,9 +292,9 @@ internal partial class WorkbookWriter
 
         newOffsets = new System.Collections.ArrayList();
         dataStream = new System.IO.MemoryStream();
-        BinaryStreamWriter dataWriter = new BinaryStreamWriter(dataStream);
+        EndianWriter dataWriter = new EndianWriter(dataStream);
         tableStream = new System.IO.MemoryStream();
-        BinaryStreamWriter tableWriter = new BinaryStreamWriter(tableStream);
+        EndianWriter tableWriter = new EndianWriter(tableStream);
 
         for (int i = 0; i < Offsets.GetCount(); i++)
         {

@@ -276,7 +276,15 @@ internal enum Orientation3
     Orientation32,
     Orientation4,
     Orientation5,
-    Orientation6
+    Orientation6,
+    // a two-colour gradient's shading style as GradientFill (the copy of FillStyle) and its painters name it, with
+    // ColorMode2's values (the Office gradient style values: 1 horizontal .. 5 from corner, 7 from centre)
+    Horizontal = 1,
+    Vertical = 2,
+    DiagonalUp = 3,
+    DiagonalDown = 4,
+    FromCorner = 5,
+    FromCenter = 7
 }
 
 /// <summary>

@@ -8,7 +8,7 @@ internal class DocumentBuilder : IDocumentWriter
 
     private WelriTec.DocumentObject shapeParent;
 
-    private WelriTec.Fields.ShapeObject oleShape;
+    private global::ShapeObject oleShape;
 
     private readonly MarkupSkipTracker markupTracker;
 
@@ -20,7 +20,7 @@ internal class DocumentBuilder : IDocumentWriter
 
     private System.Collections.Generic.Stack<FieldSeparatorData> separatorStack = new System.Collections.Generic.Stack<FieldSeparatorData>();
 
-    private System.Collections.Generic.Stack<WelriTec.Fields.ShapeObject> pendingShapes = new System.Collections.Generic.Stack<WelriTec.Fields.ShapeObject>();
+    private System.Collections.Generic.Stack<global::ShapeObject> pendingShapes = new System.Collections.Generic.Stack<global::ShapeObject>();
 
     private System.Collections.Generic.Stack<WelriTec.Documents.CommentMark> commentMarks = new System.Collections.Generic.Stack<WelriTec.Documents.CommentMark>();
 
@@ -798,7 +798,7 @@ internal class DocumentBuilder : IDocumentWriter
 
     private void ConvertToOleObject(WelriTec.Fields.Field field, FieldSeparatorData separatorData)
     {
-        WelriTec.Fields.ShapeObject shape = oleShape == null ? pendingShapes.Pop() : oleShape;
+        global::ShapeObject shape = oleShape == null ? pendingShapes.Pop() : oleShape;
         shape.SetShapeType(WelriTec.Documents.ShapeType.OleObject);
         shape.OleFormat.Field = field;
         shape.OleFormat.SetLinkType(field.Type == WelriTec.FieldType.FieldEmbed ? WelriTec.Documents.OleLinkType.Embed : WelriTec.Documents.OleLinkType.Link);
@@ -837,7 +837,7 @@ internal class DocumentBuilder : IDocumentWriter
     {
         if (!shape.IsGroup && shape.IsPictureBullet)
         {
-            WelriTec.Fields.DocPicture bulletPicture = ((WelriTec.Fields.ShapeObject)shape).ImageData;
+            WelriTec.Fields.DocPicture bulletPicture = ((global::ShapeObject)shape).ImageData;
             pictureBullets.Add(pictureBullets.Keys.Count.ToString(), bulletPicture);
             foreach (WelriTec.Documents.ListStyle listStyle in document.ListStyles)
             {
@@ -863,7 +863,7 @@ internal class DocumentBuilder : IDocumentWriter
         if ((shape.ShapeType == WelriTec.Documents.ShapeType.Image
                 || shape.ShapeType == WelriTec.Documents.ShapeType.NonPrimitive
                 || shape.ShapeType == WelriTec.Documents.ShapeType.CustomShape)
-            && (shape as WelriTec.Fields.ShapeObject).HasImage)
+            && (shape as global::ShapeObject).HasImage)
         {
             if (inHeader && shape.Name.StartsWith(WelriTec.BookmarkStart.b("", 6)))
             {
@@ -872,12 +872,12 @@ internal class DocumentBuilder : IDocumentWriter
                     headerFooter.WriteWatermark = true;
                 }
 
-                headerFooter.Watermark = (shape as WelriTec.Fields.ShapeObject).CreatePictureWatermark();
+                headerFooter.Watermark = (shape as global::ShapeObject).CreatePictureWatermark();
                 return;
             }
 
             ((WelriTec.OwnerHolder)shape).SetOwner(current);
-            WelriTec.Fields.DocPicture picture = (shape as WelriTec.Fields.ShapeObject).ImageData;
+            WelriTec.Fields.DocPicture picture = (shape as global::ShapeObject).ImageData;
             picture.CharacterFormat.ImportFormat(shape.CharacterFormat);
             picture.IsShape = true;
             current.AddChild(picture);
@@ -894,17 +894,17 @@ internal class DocumentBuilder : IDocumentWriter
                     headerFooter.WriteWatermark = true;
                 }
 
-                headerFooter.Watermark = (shape as WelriTec.Fields.ShapeObject).CreateTextWatermark();
+                headerFooter.Watermark = (shape as global::ShapeObject).CreateTextWatermark();
                 return;
             }
 
             current.AddChild(shape);
         }
 
-        pendingShapes.Push(shape as WelriTec.Fields.ShapeObject);
+        pendingShapes.Push(shape as global::ShapeObject);
     }
 
-    void IDocumentWriter.StartShape(WelriTec.Fields.ShapeObject shape)
+    void IDocumentWriter.StartShape(global::ShapeObject shape)
     {
         if (shape.ShapeType == WelriTec.Documents.ShapeType.OleObject && current.ChildObjects.IndexOf(shape) > -1)
         {
@@ -922,7 +922,7 @@ internal class DocumentBuilder : IDocumentWriter
         }
     }
 
-    void IDocumentWriter.EndShape(WelriTec.Fields.ShapeObject shape)
+    void IDocumentWriter.EndShape(global::ShapeObject shape)
     {
         if (shape.ShapeType == WelriTec.Documents.ShapeType.OleObject
             && shape.Owner == null

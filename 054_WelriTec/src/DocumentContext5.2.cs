@@ -45,7 +45,7 @@ internal partial class DocumentContext5 : DocumentLoaderBase
         shapeTable = new ShapeTable(document);
         shapeTable.ReadShapes(tfa(), tfc().rbp.odz.StartPosition, tfc().rbp.odz.EndPosition, tey());
 
-        if (WelriTec.Fields.ShapeObject.rh(shapeTable.GetCurrentShape()))
+        if (ShapeObject.rh(shapeTable.GetCurrentShape()))
         {
             document.Background = new WelriTec.Background(document, (WelriTec.Fields.Shape.ShapeBase)shapeTable.GetCurrentShape());
         }
@@ -92,7 +92,7 @@ internal partial class DocumentContext5 : DocumentLoaderBase
         CustomXmlSerializer.SaveParts(tex(), document.CustomXmlParts);
     }
 
-    private void ApplyBackgroundFill(WelriTec.Fields.ShapeObject shape)
+    private void ApplyBackgroundFill(ShapeObject shape)
     {
         if (shape.Fill.FillType == FillKind.Picture)
         {
@@ -250,7 +250,7 @@ internal partial class DocumentContext5 : DocumentLoaderBase
         return shape;
     }
 
-    internal WelriTec.Fields.ShapeObject GetShapeObject(int id)
+    internal ShapeObject GetShapeObject(int id)
     {
         return ShapeBinaryWriter.aaek(shapeTable, tfb(), id);
     }

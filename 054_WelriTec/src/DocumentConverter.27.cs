@@ -832,7 +832,7 @@ internal partial class DocumentConverter
             return;
         }
 
-        WelriTec.Fields.ShapeObject shape = new WelriTec.Fields.ShapeObject((WelriTec.Interface.IDocument)m_document.Document2());
+        global::ShapeObject shape = new global::ShapeObject((WelriTec.Interface.IDocument)m_document.Document2());
         shape.SetShapeType(WelriTec.Documents.ShapeType.OleObject);
         shape.CharacterFormat.CopyFrom(a_format);
         shape.TextWrappingStyle = WelriTec.Documents.TextWrappingStyle.Inline;
@@ -891,7 +891,7 @@ internal partial class DocumentConverter
         {
             int size = ClampToRemaining(m_document.DataReader(), record.Identifier - record.ShapeCode);
             byte[] imageBytes = m_document.DataReader().ReadBytes(size);
-            WelriTec.Fields.ShapeObject shape = new WelriTec.Fields.ShapeObject((WelriTec.Interface.IDocument)m_document.Document2(), WelriTec.Documents.ShapeType.Image);
+            global::ShapeObject shape = new global::ShapeObject((WelriTec.Interface.IDocument)m_document.Document2(), WelriTec.Documents.ShapeType.Image);
             shape.TextWrappingStyle = WelriTec.Documents.TextWrappingStyle.Inline;
             if (imageBytes.Length > 0)
             {
@@ -923,7 +923,7 @@ internal partial class DocumentConverter
 
     private void WriteEmbeddedShape(ShapeRecord2 a_record, WelriTec.Formatting.CharacterFormat a_format, int a_shapeOffset)
     {
-        WelriTec.Fields.ShapeObject shape = m_document.GetShapeObject(a_shapeOffset);
+        global::ShapeObject shape = m_document.GetShapeObject(a_shapeOffset);
         if (shape == null)
         {
             return;
@@ -956,7 +956,7 @@ internal partial class DocumentConverter
         }
     }
 
-    private static bool IsMissingImage(WelriTec.Fields.ShapeObject a_shape, ShapeRecord2 a_record)
+    private static bool IsMissingImage(global::ShapeObject a_shape, ShapeRecord2 a_record)
     {
         if (!a_shape.IsImage)
         {
@@ -1014,7 +1014,7 @@ internal partial class DocumentConverter
             return;
         }
 
-        WelriTec.Fields.ShapeObject shape = (WelriTec.Fields.ShapeObject)a_shape;
+        global::ShapeObject shape = (global::ShapeObject)a_shape;
         if (shape.ShapeType != WelriTec.Documents.ShapeType.OleObject)
         {
             shape.IsTextbox = true;

@@ -200,7 +200,7 @@ internal partial class DocumentFieldWriter : System.IDisposable {
 
     private bool IsFieldContentOpen(WelriTec.Fields.ParagraphBase item) {
         if (item is WelriTec.Fields.DocPicture || item is WelriTec.Fields.TextBox
-            || item is WelriTec.Fields.ShapeObject || item is WelriTec.Fields.ShapeGroup)
+            || item is global::ShapeObject || item is WelriTec.Fields.ShapeGroup)
         {
             if (fieldStack != null && fieldStack.Count > 0)
             {

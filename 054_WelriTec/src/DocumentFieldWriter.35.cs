@@ -84,7 +84,7 @@ internal partial class DocumentFieldWriter : System.IDisposable
 		return container;
 	}
 
-	private void ExportShape(WelriTec.Fields.ShapeObject shape)
+	private void ExportShape(global::ShapeObject shape)
 	{
 		int stringKey = 17;
 		writer.StartElementInNamespace(WelriTec.BookmarkStart.GetString(string.Empty, stringKey), namespaceMap[WelriTec.BookmarkStart.GetString(string.Empty, stringKey)]);
@@ -100,7 +100,7 @@ internal partial class DocumentFieldWriter : System.IDisposable
 		writer.EndElement();
 	}
 
-	private void ExportShapeGroup(WelriTec.Fields.ShapeObject shape, AttributeSink sink, ShapeTreeWalker walker)
+	private void ExportShapeGroup(global::ShapeObject shape, AttributeSink sink, ShapeTreeWalker walker)
 	{
 		new ShapeTreeWalker(writer, document, this);
 		if (!shape.IsGroup)
@@ -109,7 +109,7 @@ internal partial class DocumentFieldWriter : System.IDisposable
 		}
 		foreach (WelriTec.DocumentObject child in shape.ChildObjects)
 		{
-			ExportShapeGroup(child as WelriTec.Fields.ShapeObject, sink, walker);
+			ExportShapeGroup(child as global::ShapeObject, sink, walker);
 			sink.GetWriter().EndElement();
 			sink.GetWriter().Flush();
 		}

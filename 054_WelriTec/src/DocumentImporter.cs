@@ -489,7 +489,7 @@ internal class DocumentImporter
 
     internal static bool DispatchElement(DocumentImporter importer, WelriTec.DocumentObject owner, WelriTec.Formatting.CharacterFormat format, WelriTec.Documents.Style style)
     {
-        if (owner is WelriTec.Fields.ShapeObject && !(owner is WelriTec.Fields.ShapeGroup))
+        if (owner is global::ShapeObject && !(owner is WelriTec.Fields.ShapeGroup))
         {
             return false;
         }
@@ -729,7 +729,7 @@ internal class DocumentImporter
         shape.SetAttr(4128, height);
     }
 
-    internal static bool ReadShapeContent(DocumentImporter importer, WelriTec.Fields.ShapeObject shape)
+    internal static bool ReadShapeContent(DocumentImporter importer, global::ShapeObject shape)
     {
         AttributeReader reader = importer.Tokenizer();
         string text = reader.ᜭ();
@@ -917,7 +917,7 @@ internal class DocumentImporter
         return WelriTec.FileFormat.Auto;
     }
 
-    internal void AppendShapeContent(WelriTec.DocumentObject owner, WelriTec.Fields.ShapeObject shape)
+    internal void AppendShapeContent(WelriTec.DocumentObject owner, global::ShapeObject shape)
     {
         if (paragraphList.Count > 0)
         {
@@ -938,7 +938,7 @@ internal class DocumentImporter
         }
     }
 
-    internal void AttachShapeData(WelriTec.Fields.ShapeObject shape, WelriTec.DocumentObject target)
+    internal void AttachShapeData(global::ShapeObject shape, WelriTec.DocumentObject target)
     {
         WelriTec.Documents.ShapeType shapeType = shape.ShapeType;
         if (shapeType == WelriTec.Documents.ShapeType.Image)

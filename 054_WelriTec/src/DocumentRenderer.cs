@@ -446,7 +446,7 @@ internal sealed class DocumentRenderer
 			shapeNode.ᜀ().ᜀ(new RectangleF(new PointF(0f, 0f), shapeNode.ᜀ().ᜀ().Size));
 		}
 		spr䟑 outerNode = shapeNode;
-		if (shape.method_45() is WelriTec.Fields.ShapeObject)
+		if (shape.method_45() is global::ShapeObject)
 		{
 			outerNode = new spr䟗(spr䟘.const_4);
 			outerNode.ᜀ(shapeNode);

@@ -302,7 +302,7 @@ abstract class DocumentVisitor2
 	/// </summary>
 	/// <param name="shape">The ShapeObject instance.</param>
 	/// <returns>Next visit result.</returns>
-	public virtual VisitResult LeaveShapeObject(WelriTec.Fields.ShapeObject shape)
+	public virtual VisitResult LeaveShapeObject(global::ShapeObject shape)
 	{
 		return VisitResult.Continue;
 	}
@@ -311,7 +311,7 @@ abstract class DocumentVisitor2
 	/// </summary>
 	/// <param name="shape">The ShapeObject instance.</param>
 	/// <returns>Next visit result.</returns>
-	public virtual VisitResult VisitShapeObject(WelriTec.Fields.ShapeObject shape)
+	public virtual VisitResult VisitShapeObject(global::ShapeObject shape)
 	{
 		return VisitResult.Continue;
 	}

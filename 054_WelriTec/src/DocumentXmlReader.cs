@@ -200,7 +200,7 @@ internal partial class DocxReader : System.IDisposable
     }
     ReadTextBoxContent(xmlReader, (WelriTec.Interface.IDocumentObject) shapeBox);
     WelriTec.Fields.Shape.ShapeBase shapeBase = ParseShape(shapeStream);
-    shapeBox.ShapeInfo = shapeBase as WelriTec.Fields.ShapeObject;
+    shapeBox.ShapeInfo = shapeBase as global::ShapeObject;
     return shapeBox;
   }
 

@@ -152,7 +152,7 @@ internal partial class DocumentXmlWriter
 			}
 			case WelriTec.Documents.DocumentObjectType.Shape:
 			{
-				WriteShape((WelriTec.Fields.ShapeObject)A_0);
+				WriteShape((global::ShapeObject)A_0);
 				return;
 			}
 			case WelriTec.Documents.DocumentObjectType.Comment:
@@ -211,14 +211,14 @@ internal partial class DocumentXmlWriter
 		}
 		return;
 	}
-	private void WriteShape(WelriTec.Fields.ShapeObject A_0)
+	private void WriteShape(global::ShapeObject A_0)
 	{
 		if (A_0.ShapeType == WelriTec.Documents.ShapeType.Rectangle && A_0.HorizontalRule.IsHorizontalRule())
 		{
 			WriteShapeStyle(A_0);
 		}
 	}
-	private void WriteShapeStyle(WelriTec.Fields.ShapeObject A_0)
+	private void WriteShapeStyle(global::ShapeObject A_0)
 	{
 		writer.WriteStartElement(zyo.az.aab(17283));
 		string a = string.Empty;

@@ -152,7 +152,7 @@ internal partial class DocxPackageWriter : System.IDisposable
                     headerFooterType = (GetOwnerContainer((WelriTec.DocumentObject)item.OwnerParagraph) as WelriTec.HeaderFooter).Type;
                     adlr = true;
                 }
-                WriteShape(item as WelriTec.Fields.ShapeObject);
+                WriteShape(item as global::ShapeObject);
                 adlr = false;
                 break;
             case WelriTec.Documents.DocumentObjectType.ShapeGroup:

@@ -245,7 +245,7 @@ internal partial class DocxPackageWriter : System.IDisposable
             {
                 if (steps >= 2)
                 {
-                    if (current is WelriTec.Fields.ShapeObject)
+                    if (current is global::ShapeObject)
                     {
                         return false;
                     }

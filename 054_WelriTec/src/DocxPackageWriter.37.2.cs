@@ -51,12 +51,12 @@ internal partial class DocxPackageWriter : System.IDisposable
   {
     if (group == null)
       return;
-    this.ExportShape((WelriTec.Fields.ShapeObject) group);
+    this.ExportShape((global::ShapeObject) group);
   }
 
   private string GetDocumentObjectText(WelriTec.Interface.IDocumentObject documentObject) => new System.Text.StringBuilder().ToString();
 
-  private string GetShapeAttributes(WelriTec.Fields.ShapeObject shape)
+  private string GetShapeAttributes(global::ShapeObject shape)
   {
     System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
     if (shape.TextWrappingStyle != WelriTec.Documents.TextWrappingStyle.Inline)

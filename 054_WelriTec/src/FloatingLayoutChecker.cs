@@ -5,9 +5,9 @@ internal partial class FloatingLayoutChecker : LayoutBase {
 		rco = new System.Text.RegularExpressions.Regex(WelriTec.BookmarkStart.b(patternText, patternKey));
 	}
 
-	public LayoutElement Owner {
+	public object Owner {
 		get {
-			return jeq as LayoutElement;
+			return jeq;
 		}
 	}
 

@@ -118,8 +118,8 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable {
             }
             return trimmed.Length <= 0;
         }
-        if (node.iua() is WelriTec.Fields.ShapeObject) {
-            WelriTec.Fields.ShapeObject shape = node.iua() as WelriTec.Fields.ShapeObject;
+        if (node.iua() is global::ShapeObject) {
+            global::ShapeObject shape = node.iua() as global::ShapeObject;
             return shape.TextWrappingStyle == WelriTec.Documents.TextWrappingStyle.InFrontOfText
                 || shape.TextWrappingStyle == WelriTec.Documents.TextWrappingStyle.Behind;
         }

@@ -2,7 +2,7 @@ using System;
 using WelriTec.Core;
 
 [CLSCompliant(false)]
-internal class HeaderFooterPart : ChunkBase
+internal class HeaderFooterPart : ChunkBase, FootnotePart
 {
 	public ComplexRunReader HeaderFooterStory()
 	{

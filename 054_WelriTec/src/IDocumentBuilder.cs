@@ -41,9 +41,9 @@ internal interface IDocumentBuilder
 
     void InsertShape(WelriTec.Fields.Shape.ShapeBase shape);
 
-    void InsertShapeObject(WelriTec.Fields.ShapeObject shape);
+    void InsertShapeObject(global::ShapeObject shape);
 
-    void InsertFloatingShape(WelriTec.Fields.ShapeObject shape);
+    void InsertFloatingShape(global::ShapeObject shape);
 
     /// <summary>
     /// The end call carries only the name, so the name alone links a bookmark end to its start.

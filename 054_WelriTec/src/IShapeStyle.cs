@@ -16,9 +16,9 @@ internal interface IShapeStyle {
     System.Drawing.RectangleF GetOuterBounds(object shape);
     System.Drawing.PointF GetOrigin(object shape);
     int GetCount(object shape);
-    object Create(WelriTec.Fields.ShapeObject shape, IShapeMeasurer measurer);
+    object Create(global::ShapeObject shape, IShapeMeasurer measurer);
     CompositeShape Build(object shape, System.Drawing.SizeF size, float width, System.Drawing.Color color);
-    bool IsSupported(WelriTec.Fields.ShapeObject shape);
+    bool IsSupported(global::ShapeObject shape);
     bool IsEnabled {
         get;
     }

@@ -55,7 +55,7 @@ internal class ListStyleReader
 		AttributeReader xmlReader = docx.GetDocumentState();
 		int id = xmlReader.jgr(BookmarkStart.b("", 3), 0);
 		string xmlName;
-		WelriTec.Fields.ShapeObject word_shape = null;
+		global::ShapeObject word_shape = null;
 		while (xmlReader.jgy(BookmarkStart.b("", 3)))
 		{
 			if ((xmlName = xmlReader.jgq()) == null || xmlName != BookmarkStart.b("", 3))
@@ -63,7 +63,7 @@ internal class ListStyleReader
 				xmlReader.jgy();
 				continue;
 			}
-			word_shape = ShapeImporter2.ImportShapeElement((IDocumentHost)docx) as WelriTec.Fields.ShapeObject;
+			word_shape = ShapeImporter2.ImportShapeElement((IDocumentHost)docx) as global::ShapeObject;
 			if (word_shape == null)
 				continue;
 			WelriTec.Fields.DocPicture picture = word_shape.ImageData;

@@ -35,7 +35,7 @@ internal class OleFieldWriter
 		reader = new StreamDocumentReader(entry.dig());
 	}
 
-	internal void LoadShape(DocumentContext8 documentContext, DocumentObject owner, WelriTec.Fields.ShapeObject shape)
+	internal void LoadShape(DocumentContext8 documentContext, DocumentObject owner, ShapeObject shape)
 	{
 		if (reader == null)
 		{

@@ -17,7 +17,7 @@ internal partial class ParagraphLayouter : RendererBase, System.IDisposable {
         }
         return GetFontMetrics(symbol.CharacterFormat.Font);
     }
-    internal FontMetrics MeasureShape(WelriTec.Fields.ShapeObject shape) {
+    internal FontMetrics MeasureShape(global::ShapeObject shape) {
         if (byx()) {
             return GetRunMetrics(GetAsciiFormat(shape.CharacterFormat));
         }

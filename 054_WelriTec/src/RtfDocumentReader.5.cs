@@ -16,7 +16,7 @@ internal partial class RtfDocumentReader
 		}
 	}
 
-	private void ApplyBackground(WelriTec.Fields.ShapeObject shape)
+	private void ApplyBackground(global::ShapeObject shape)
 	{
 		WelriTec.Fields.DocPicture docPicture;
 		switch (shape.Fill.FillType)

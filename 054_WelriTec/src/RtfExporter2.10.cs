@@ -80,11 +80,11 @@ internal partial class RtfExporter2 : RtfWriterBase, System.IDisposable
                 break;
 
             case WelriTec.Documents.DocumentObjectType.Shape:
-                WriteShape2(paragraphItem as WelriTec.Fields.ShapeObject);
+                WriteShape2(paragraphItem as global::ShapeObject);
                 break;
 
             case WelriTec.Documents.DocumentObjectType.ShapeGroup:
-                WriteShapeTree(paragraphItem as WelriTec.Fields.ShapeObject);
+                WriteShapeTree(paragraphItem as global::ShapeObject);
                 break;
 
             case WelriTec.Documents.DocumentObjectType.ShapeLine:
@@ -217,7 +217,7 @@ internal partial class RtfExporter2 : RtfWriterBase, System.IDisposable
         ColorBuffer().Add2(builder);
 
         builder = new RtfExporter2.RtfBuilder();
-        foreach (WelriTec.Fields.ShapeObject child in shape.ChildObjects)
+        foreach (global::ShapeObject child in shape.ChildObjects)
         {
             if (child.ShapeType == WelriTec.Documents.ShapeType.Group)
             {
@@ -299,11 +299,11 @@ internal partial class RtfExporter2 : RtfWriterBase, System.IDisposable
         builder.AppendText(WelriTec.BookmarkStart.b("", key));
         builder.AppendText(System.Environment.NewLine);
 
-        if ((shape as WelriTec.Fields.ShapeObject).ChildObjects.Count > 0)
+        if ((shape as global::ShapeObject).ChildObjects.Count > 0)
         {
             builder.AppendText(WelriTec.BookmarkStart.b("", key) + separator + WelriTec.BookmarkStart.b("", key));
             ColorBuffer().Add2(builder);
-            WriteBodyItems((shape as WelriTec.Fields.ShapeObject).InternerTextbox.Body.Items);
+            WriteBodyItems((shape as global::ShapeObject).InternerTextbox.Body.Items);
             builder = new RtfExporter2.RtfBuilder();
             builder.AppendText(WelriTec.BookmarkStart.b("", key));
             builder.AppendText(System.Environment.NewLine);
@@ -330,7 +330,7 @@ internal partial class RtfExporter2 : RtfWriterBase, System.IDisposable
         RtfExporter2.RtfBuilder builder = new RtfExporter2.RtfBuilder();
         builder.AppendText(PositionAttributes((float)shape.Left, (float)shape.Top, (int)System.Math.Round(shape.Width * 20d), (int)System.Math.Round(shape.Height * 20d)));
 
-        if ((shape as WelriTec.Fields.ShapeObject).IsHeaderAutoShape)
+        if ((shape as global::ShapeObject).IsHeaderAutoShape)
         {
             builder.AppendText(separator + WelriTec.BookmarkStart.b("", key));
         }

@@ -881,7 +881,7 @@ internal enum ViewOptions {
     Flag1 = 1,
 }
 internal interface IShapeMeasurer {
-    System.Drawing.SizeF[] Measure(WelriTec.Fields.ShapeObject[] shapes);
+    System.Drawing.SizeF[] Measure(global::ShapeObject[] shapes);
 }
 /// <summary>
 /// Members are listed from high bit to low bit. The values are explicit, so the order has no

@@ -239,7 +239,7 @@ internal partial class ShapeAttributeApplier
         }
     }
 
-    private static void ApplyShapeObjectImageAttributes(WelriTec.Fields.ShapeObject shape, ConversionContext context)
+    private static void ApplyShapeObjectImageAttributes(global::ShapeObject shape, ConversionContext context)
     {
         int stringKey = 3;
         ShapeAttributeReader reader = context.GetAttributeReader();

@@ -5,10 +5,10 @@ internal partial class ShapeAttributeApplier
     private ShapeAttributeApplier()
     {
     }
-    internal static WelriTec.Fields.ShapeObject BuildShape(ConversionContext context)
+    internal static global::ShapeObject BuildShape(ConversionContext context)
     {
-        WelriTec.Fields.ShapeObject shapeObject;
-        shapeObject = new WelriTec.Fields.ShapeObject((WelriTec.Interface.IDocument)context.__n5feceb66ffc86f38d952786c(), WelriTec.Documents.ShapeType.Rectangle);
+        global::ShapeObject shapeObject;
+        shapeObject = new global::ShapeObject((WelriTec.Interface.IDocument)context.__n5feceb66ffc86f38d952786c(), WelriTec.Documents.ShapeType.Rectangle);
         context.__n5feceb66ffc86f38d952786c().avy(shapeObject);
         ShapeAttributeReader reader = context.__n8527a891e224136950ff32ca();
         while (reader.ecn())
@@ -58,8 +58,8 @@ internal partial class ShapeAttributeApplier
     }
     internal static void BuildBackgroundShape(ConversionContext context)
     {
-        WelriTec.Fields.ShapeObject shapeObject;
-        shapeObject = new WelriTec.Fields.ShapeObject((WelriTec.Interface.IDocument)context.__n5feceb66ffc86f38d952786c(), WelriTec.Documents.ShapeType.Rectangle);
+        global::ShapeObject shapeObject;
+        shapeObject = new global::ShapeObject((WelriTec.Interface.IDocument)context.__n5feceb66ffc86f38d952786c(), WelriTec.Documents.ShapeType.Rectangle);
         context.__n5feceb66ffc86f38d952786c().Background = new WelriTec.Background(context.__n5feceb66ffc86f38d952786c(), shapeObject);
         ShapeAttributeReader reader = context.__n8527a891e224136950ff32ca();
         while (reader.__n4e07408562bedb8b60ce05c1(WelriTec.Collections.ColumnCollection.b("", 15)))
@@ -114,8 +114,8 @@ internal partial class ShapeAttributeApplier
     }
     internal static ShapeAttributes CreateShapePr(ConversionContext context)
     {
-        WelriTec.Fields.ShapeObject shapeObject;
-        shapeObject = new WelriTec.Fields.ShapeObject((WelriTec.Interface.IDocument)context.__n5feceb66ffc86f38d952786c());
+        global::ShapeObject shapeObject;
+        shapeObject = new global::ShapeObject((WelriTec.Interface.IDocument)context.__n5feceb66ffc86f38d952786c());
         ApplyDefaultShape(context, shapeObject);
         return shapeObject.ShapePr;
     }
@@ -195,24 +195,24 @@ internal partial class ShapeAttributeApplier
                 break;
             case 3:
             case 4:
-                shapeObject = new WelriTec.Fields.ShapeObject((WelriTec.Interface.IDocument)context.__n5feceb66ffc86f38d952786c());
+                shapeObject = new global::ShapeObject((WelriTec.Interface.IDocument)context.__n5feceb66ffc86f38d952786c());
                 shapeObject.SetShapeType(WelriTec.Documents.ShapeType.NonPrimitive);
                 ApplyShapeProperties(context, shapeObject, forBackground);
                 break;
             case 5:
-                shapeObject = new WelriTec.Fields.ShapeObject((WelriTec.Interface.IDocument)context.__n5feceb66ffc86f38d952786c(), WelriTec.Documents.ShapeType.Rectangle);
+                shapeObject = new global::ShapeObject((WelriTec.Interface.IDocument)context.__n5feceb66ffc86f38d952786c(), WelriTec.Documents.ShapeType.Rectangle);
                 ApplyShapeProperties(context, shapeObject, forBackground);
                 break;
             case 6:
-                shapeObject = new WelriTec.Fields.ShapeObject((WelriTec.Interface.IDocument)context.__n5feceb66ffc86f38d952786c(), WelriTec.Documents.ShapeType.RoundRectangle);
+                shapeObject = new global::ShapeObject((WelriTec.Interface.IDocument)context.__n5feceb66ffc86f38d952786c(), WelriTec.Documents.ShapeType.RoundRectangle);
                 ApplyShapeProperties(context, shapeObject, forBackground);
                 break;
             case 7:
-                shapeObject = new WelriTec.Fields.ShapeObject((WelriTec.Interface.IDocument)context.__n5feceb66ffc86f38d952786c(), WelriTec.Documents.ShapeType.Line);
+                shapeObject = new global::ShapeObject((WelriTec.Interface.IDocument)context.__n5feceb66ffc86f38d952786c(), WelriTec.Documents.ShapeType.Line);
                 ApplyShapeProperties(context, shapeObject, forBackground);
                 break;
             case 8:
-                shapeObject = new WelriTec.Fields.ShapeObject((WelriTec.Interface.IDocument)context.__n5feceb66ffc86f38d952786c(), WelriTec.Documents.ShapeType.Ellipse);
+                shapeObject = new global::ShapeObject((WelriTec.Interface.IDocument)context.__n5feceb66ffc86f38d952786c(), WelriTec.Documents.ShapeType.Ellipse);
                 ApplyShapeProperties(context, shapeObject, forBackground);
                 break;
             case 9:
@@ -239,10 +239,10 @@ internal partial class ShapeAttributeApplier
 
         return shapeObject;
     }
-    private static WelriTec.Fields.ShapeObject CreateImageShape(ConversionContext context)
+    private static global::ShapeObject CreateImageShape(ConversionContext context)
     {
-        WelriTec.Fields.ShapeObject shapeObject;
-        shapeObject = new WelriTec.Fields.ShapeObject((WelriTec.Interface.IDocument)context.__n5feceb66ffc86f38d952786c());
+        global::ShapeObject shapeObject;
+        shapeObject = new global::ShapeObject((WelriTec.Interface.IDocument)context.__n5feceb66ffc86f38d952786c());
         shapeObject.SetShapeType(WelriTec.Documents.ShapeType.Image);
         shapeObject.__n5feceb66ffc86f38d952786c(959, false);
         shapeObject.__n5feceb66ffc86f38d952786c(508, false);

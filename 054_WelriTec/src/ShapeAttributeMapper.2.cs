@@ -241,7 +241,7 @@ internal partial class ShapeAttributeMapper
 		}
 	}
 
-	private static void ApplyImageDataAttributes(WelriTec.Fields.ShapeObject A_0, DocumentContext A_1)
+	private static void ApplyImageDataAttributes(global::ShapeObject A_0, DocumentContext A_1)
 	{
 		int key = 2;
 		DocFieldReader reader = A_1.GetReader();

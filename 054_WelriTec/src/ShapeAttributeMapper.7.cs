@@ -401,7 +401,7 @@ internal partial class ShapeAttributeMapper
                         case 5:
                             if (!shape.IsGroup)
                             {
-                                WelriTec.Fields.ShapeObject shapeObject = (WelriTec.Fields.ShapeObject)shape;
+                                global::ShapeObject shapeObject = (global::ShapeObject)shape;
                                 ReadShapeData(shapeObject, context);
                                 if (shapeObject.HasImage && shape.ShapeType == WelriTec.Documents.ShapeType.NonPrimitive)
                                 {
@@ -480,7 +480,7 @@ internal partial class ShapeAttributeMapper
             }
             else
             {
-                WelriTec.Fields.TextBox textBox = (child as WelriTec.Fields.ShapeObject).InternerTextbox;
+                WelriTec.Fields.TextBox textBox = (child as global::ShapeObject).InternerTextbox;
                 shape.ChildObjects.Add(textBox);
             }
         }

@@ -394,7 +394,7 @@ internal partial class ShapeImporter
 			case 5:
 				if (!shape.IsGroup)
 				{
-					WelriTec.Fields.ShapeObject picture = (WelriTec.Fields.ShapeObject)shape;
+					global::ShapeObject picture = (global::ShapeObject)shape;
 					WritePictureOptions(picture, context);
 					if (picture.HasImage && shape.ShapeType == WelriTec.Documents.ShapeType.NonPrimitive)
 					{
@@ -469,7 +469,7 @@ internal partial class ShapeImporter
 						}
 						else
 						{
-							WelriTec.Fields.TextBox textBox = ((WelriTec.Fields.ShapeObject)child).InternerTextbox;
+							WelriTec.Fields.TextBox textBox = ((global::ShapeObject)child).InternerTextbox;
 							shape.ChildObjects.Add(textBox);
 						}
 					}

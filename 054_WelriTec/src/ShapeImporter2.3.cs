@@ -241,7 +241,7 @@ internal partial class ShapeImporter2
         }
     }
 
-    private static void ApplyPictureStyle(WelriTec.Fields.ShapeObject shape, IDocumentHost host)
+    private static void ApplyPictureStyle(ShapeObject shape, IDocumentHost host)
     {
         int stringKey = 15;
         AttributeReader reader = host.GetDocumentState();

@@ -388,7 +388,7 @@ internal partial class ShapeImporter2
 				case 5:
 					if (!shape.IsGroup)
 					{
-						WelriTec.Fields.ShapeObject shapeObject = (WelriTec.Fields.ShapeObject)shape;
+						global::ShapeObject shapeObject = (global::ShapeObject)shape;
 						abjo(shapeObject, host);
 						if (shapeObject.HasImage && shape.ShapeType == WelriTec.Documents.ShapeType.NonPrimitive)
 							SetIntAttribute(shape, 4155, WelriTec.BookmarkStart.b("", stringKey));
@@ -454,7 +454,7 @@ internal partial class ShapeImporter2
 						{
 							if (child.ShapeType == WelriTec.Documents.ShapeType.TextBox)
 							{
-								WelriTec.Fields.TextBox textbox = (child as WelriTec.Fields.ShapeObject).InternerTextbox;
+								WelriTec.Fields.TextBox textbox = (child as global::ShapeObject).InternerTextbox;
 								shape.ChildObjects.Add(textbox);
 							}
 							else

@@ -7,7 +7,7 @@ internal class ShapeInserter
 	internal static void InsertShape(DocumentContext4 context, WelriTec.DocumentObject owner, WelriTec.Formatting.CharacterFormat characterFormat)
 	{
 		string text = context.wwf().jgq();
-		WelriTec.Fields.ShapeObject shapeObject = new WelriTec.Fields.ShapeObject(context.wwd());
+		global::ShapeObject shapeObject = new global::ShapeObject(context.wwd());
 		if (characterFormat != null)
 		{
 			characterFormat.dbw(shapeObject.CharacterFormat);

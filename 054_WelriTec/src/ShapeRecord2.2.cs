@@ -182,7 +182,7 @@ internal class ShapeRecord2
 				break;
 			case WelriTec.Documents.ShapeType.Image:
 			{
-				WelriTec.Fields.ShapeObject shapeObject = (WelriTec.Fields.ShapeObject)shape;
+				global::ShapeObject shapeObject = (global::ShapeObject)shape;
 				WrapType = ((!shapeObject.ImageData.IsLink || shapeObject.HasImageBytes) ? ShapeKind4.Embedded : ShapeKind4.Linked);
 				GeometryType = PictureKind.Picture;
 				break;
@@ -193,7 +193,7 @@ internal class ShapeRecord2
 		float heightScale = 1f;
 		if (shape.ShapeType == WelriTec.Documents.ShapeType.Image || shape.ShapeType == WelriTec.Documents.ShapeType.OleObject)
 		{
-			WelriTec.Fields.DocPicture imageData = ((WelriTec.Fields.ShapeObject)shape).ImageData;
+			WelriTec.Fields.DocPicture imageData = ((global::ShapeObject)shape).ImageData;
 			widthScale = (float)imageData.WidthScale / 100f;
 			heightScale = (float)imageData.HeightScale / 100f;
 		}

@@ -17,7 +17,7 @@ partial class ShapeTable
 
 	private ShapeList _containers = null;
 	internal static bool isEnabled = false;
-	private WelriTec.Fields.ShapeObject _shapeCurrent = null;
+	private ShapeObject _shapeCurrent = null;
 
 	///<summary>
 	///The constructor.
@@ -287,13 +287,13 @@ partial class ShapeTable
 	//
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal WelriTec.Fields.ShapeObject GetCurrentShape()
+	internal ShapeObject GetCurrentShape()
 	{
 		return _shapeCurrent;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal void SetCurrentShape(WelriTec.Fields.ShapeObject value)
+	internal void SetCurrentShape(ShapeObject value)
 	{
 		_shapeCurrent = value;
 	}

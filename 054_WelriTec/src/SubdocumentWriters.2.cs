@@ -23,7 +23,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
         {
             // The iterator is attached to the main stream before any text box is read, so header
             // text boxes are built first and later header bodies can pick them up by shape id.
-            HeaderFooterSubdocument iterator = context.CreateIterator(WelriTec.Core.WordSubdocument.HeaderFooter) as HeaderFooterSubdocument;
+            HeaderFooterSubdocument iterator = context.OpenSubdocument(WelriTec.Core.WordSubdocument.HeaderFooter) as HeaderFooterSubdocument;
             iterator.Attach(context.GetMainStream());
             if (context.GetReader().HasSubdocument(WelriTec.Core.WordSubdocument.HeaderTextBox))
             {
@@ -194,7 +194,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 
         internal override void WriteBody(CompoundDocumentFile context)
         {
-            CommentSubdocument iterator = context.CreateIterator(WelriTec.Core.WordSubdocument.Annotation) as CommentSubdocument;
+            AnnotationReader iterator = context.OpenSubdocument(WelriTec.Core.WordSubdocument.Annotation) as AnnotationReader;
             iterator.Attach(context.GetMainStream());
             // Runs at least once, so a comment is created even when the first chunk is already the
             // end of the document.
@@ -204,7 +204,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
                 nae(iterator, lastComment.Body);
                 commentIndex++;
             }
-            while (iterator.PeekChunkType() != WelriTec.Core.WordChunkType.DocumentEnd);
+            while (iterator.ChunkType != WelriTec.Core.WordChunkType.DocumentEnd);
             // Reset so NextComment and CurrentComment then walk the comments from the start.
             commentIndex = 0;
         }
@@ -218,7 +218,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
             return null;
         }
 
-        private void AddComment(CommentSubdocument iterator)
+        private void AddComment(AnnotationReader iterator)
         {
             lastComment = new WelriTec.Fields.Comment(mzz);
             ApplyCommentFormat(iterator, lastComment.Format);
@@ -229,25 +229,25 @@ internal partial class SubdocumentWriters : DocumentWriterBase
         {
             // A body ends when the iterator moves on to a different comment index, not only at the
             // end of the document.
-            if (((chunk as CommentSubdocument).GetCurrentIndex() != commentIndex) || (chunkType == WelriTec.Core.WordChunkType.DocumentEnd))
+            if (((chunk as AnnotationReader).ChunkIndex != commentIndex) || (chunkType == WelriTec.Core.WordChunkType.DocumentEnd))
             {
                 return true;
             }
             return false;
         }
 
-        private void ApplyCommentFormat(CommentSubdocument iterator, WelriTec.Formatting.CommentFormat commentFormat)
+        private void ApplyCommentFormat(AnnotationReader iterator, WelriTec.Formatting.CommentFormat commentFormat)
         {
-            CommentMarkInfo markInfo = iterator.GetCommentMark();
+            AnnotationItem markInfo = iterator.CurrentAnnotation;
             // With no mark, the comment keeps default format, including no author or position.
             if (markInfo == null)
             {
                 return;
             }
             commentFormat.Initial = markInfo.GetInitial();
-            commentFormat.Author = iterator.GetAuthor();
-            commentFormat.BookmarkStartOffset = iterator.GetBookmarkStartOffset();
-            commentFormat.BookmarkEndOffset = iterator.GetBookmarkEndOffset();
+            commentFormat.Author = iterator.AnnotationAuthor;
+            commentFormat.BookmarkStartOffset = iterator.AnnotationStart;
+            commentFormat.BookmarkEndOffset = iterator.AnnotationEnd;
             commentFormat.Position = iterator.GetPosition();
             commentFormat.TagBkmk = markInfo.GetTagBookmark();
         }
@@ -262,16 +262,16 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 
         internal override void WriteBody(CompoundDocumentFile context)
         {
-            ChunkIteratorBase iterator = CreateFootnoteSubdocument(context);
+            SubdocumentReader iterator = CreateFootnoteSubdocument(context);
             iterator.Attach(context.GetMainStream());
             // footnoteCount is the table count minus one, for example 4 entries give 3 notes; an
             // empty table gives -1 and the loop does not run.
             for (int i = 0; i < footnoteCount; i++)
             {
-                CreateFootnote((NoteSubdocumentBase)iterator);
+                CreateFootnote((FootnoteReader)iterator);
                 // Seeking by index before each body keeps a short or long body from spilling into
                 // the next note.
-                iterator.SeekTo(footnoteIndex);
+                iterator.SelectPiece(footnoteIndex);
                 nae(iterator, currentFootnote.TextBody);
                 footnoteIndex++;
             }
@@ -288,13 +288,13 @@ internal partial class SubdocumentWriters : DocumentWriterBase
             return null;
         }
 
-        protected virtual ChunkIteratorBase CreateFootnoteSubdocument(CompoundDocumentFile context)
+        protected virtual SubdocumentReader CreateFootnoteSubdocument(CompoundDocumentFile context)
         {
             footnoteCount = context.GetReader().GetFootnoteTable().GetCount() - 1;
-            return context.CreateIterator(WelriTec.Core.WordSubdocument.Footnote) as FootnoteChunkIterator;
+            return context.OpenSubdocument(WelriTec.Core.WordSubdocument.Footnote) as FootnoteReader;
         }
 
-        protected virtual void CreateFootnote(NoteSubdocumentBase noteSubdocument)
+        protected virtual void CreateFootnote(FootnoteReader noteSubdocument)
         {
             currentFootnote = new WelriTec.Fields.Footnote(mzz);
             currentFootnote.FootnoteType = WelriTec.FootnoteType.Footnote;
@@ -305,7 +305,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
         {
             // While still on the same note only the end of the document ends it; moving to another
             // index always ends it.
-            if ((chunk as FootnoteChunkIterator).GetCurrentIndex() == footnoteIndex)
+            if ((chunk as FootnoteReader).ChunkIndex == footnoteIndex)
             {
                 return chunkType == WelriTec.Core.WordChunkType.DocumentEnd;
             }
@@ -315,13 +315,13 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 
     internal class EndnoteWriter : FootnoteWriter
     {
-        protected override ChunkIteratorBase CreateFootnoteSubdocument(CompoundDocumentFile context)
+        protected override SubdocumentReader CreateFootnoteSubdocument(CompoundDocumentFile context)
         {
             footnoteCount = context.GetReader().GetEndnoteTable().GetCount() - 1;
-            return context.CreateIterator(WelriTec.Core.WordSubdocument.Endnote) as EndnoteChunkIterator;
+            return context.OpenSubdocument(WelriTec.Core.WordSubdocument.Endnote) as EndnoteSource;
         }
 
-        protected override void CreateFootnote(NoteSubdocumentBase noteSubdocument)
+        protected override void CreateFootnote(FootnoteReader noteSubdocument)
         {
             currentFootnote = new WelriTec.Fields.Footnote(mzz);
             currentFootnote.FootnoteType = WelriTec.FootnoteType.Endnote;
@@ -338,7 +338,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 
         internal override void WriteBody(CompoundDocumentFile context)
         {
-            ChunkIteratorBase iterator = CreateTextBoxSubdocument(context);
+            SubdocumentReader iterator = CreateTextBoxSubdocument(context);
             iterator.Attach(context.GetMainStream());
             paragraphStarted = false;
             // The last table entry is not read as a box, for example 5 entries give 4 boxes.
@@ -348,13 +348,13 @@ internal partial class SubdocumentWriters : DocumentWriterBase
                 // rest stay aligned.
                 if (CreateTextBox(context))
                 {
-                    iterator.SeekTo(textBoxIndex);
+                    iterator.SelectPiece(textBoxIndex);
                     nae(iterator, currentTextBox.Body);
                     // Pending items from one box are dropped so they never land in the next one.
                     pendingItems.Clear();
                     // Header text boxes lose a trailing empty paragraph, but only when another
                     // child remains, so the body is never emptied.
-                    if (iterator.GetSubdocumentType() == WelriTec.Core.WordSubdocument.HeaderTextBox
+                    if (iterator.SubdocumentType == WelriTec.Core.WordSubdocument.HeaderTextBox
                         && currentTextBox.Body.ChildObjects.Count > 1
                         && currentTextBox.Body.ChildObjects.LastItem is WelriTec.Documents.Paragraph
                         && (currentTextBox.Body.ChildObjects.LastItem as WelriTec.Documents.Paragraph).Items.Count == 0)
@@ -370,12 +370,12 @@ internal partial class SubdocumentWriters : DocumentWriterBase
         {
             if (chunkType != WelriTec.Core.WordChunkType.DocumentEnd)
             {
-                return textBoxIndex != (chunk as TextBoxChunkIterator).GetCurrentIndex();
+                return textBoxIndex != (chunk as TextBoxReader).ChunkIndex;
             }
             return true;
         }
 
-        protected virtual ChunkIteratorBase CreateTextBoxSubdocument(CompoundDocumentFile context)
+        protected virtual SubdocumentReader CreateTextBoxSubdocument(CompoundDocumentFile context)
         {
             if (context.GetReader().GetTextBoxTable().GetTextBoxes() != null)
             {
@@ -383,7 +383,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
                 textBoxCount = context.GetReader().GetTextBoxTable().GetTextBoxes().Count;
             }
             subdocumentType = WelriTec.Core.WordSubdocument.TextBox;
-            return context.CreateIterator(WelriTec.Core.WordSubdocument.TextBox) as TextBoxChunkIterator;
+            return context.OpenSubdocument(WelriTec.Core.WordSubdocument.TextBox) as TextBoxReader;
         }
 
         private bool CreateTextBox(DocumentChunkReader chunk)
@@ -441,21 +441,21 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 
     internal class HeaderTextBoxWriter : TextBoxWriter
     {
-        protected override ChunkIteratorBase CreateTextBoxSubdocument(CompoundDocumentFile context)
+        protected override SubdocumentReader CreateTextBoxSubdocument(CompoundDocumentFile context)
         {
             if (context.GetReader().GetTextBoxTable().GetHeaderTextBoxes() != null)
             {
                 textBoxCount = context.GetReader().GetTextBoxTable().GetHeaderTextBoxes().Count;
             }
             subdocumentType = WelriTec.Core.WordSubdocument.HeaderTextBox;
-            return context.CreateIterator(WelriTec.Core.WordSubdocument.HeaderTextBox) as HeaderTextBoxChunkIterator;
+            return context.OpenSubdocument(WelriTec.Core.WordSubdocument.HeaderTextBox) as HeaderTextBocydaRel;
         }
 
         protected override bool IsSectionEnd(DocumentChunkReader chunk, WelriTec.Core.WordChunkType chunkType)
         {
             if (chunkType != WelriTec.Core.WordChunkType.DocumentEnd)
             {
-                return textBoxIndex != (chunk as HeaderTextBoxChunkIterator).GetCurrentIndex();
+                return textBoxIndex != (chunk as HeaderTextBocydaRel).ChunkIndex;
             }
             return true;
         }

@@ -413,17 +413,17 @@ internal interface ITextContent : ILayoutElement, IElementHost, ITextSource, Int
 }
 internal interface IShapeProcessor
 {
-    void Process(WelriTec.Fields.ShapeObject shape);
+    void Process(global::ShapeObject shape);
 }
 internal interface IShapeHandler
 {
-    bool CanHandle(WelriTec.Fields.ShapeObject shape, bool flag);
+    bool CanHandle(global::ShapeObject shape, bool flag);
 
-    WelriTec.Fields.ShapeObject Clone(WelriTec.DocumentBase document, WelriTec.Fields.ShapeObject shape);
+    global::ShapeObject Clone(WelriTec.DocumentBase document, global::ShapeObject shape);
 
     void UpdateListStyles(WelriTec.Collections.ListStyleCollection listStyles);
 
-    void Remove(WelriTec.Fields.ShapeObject shape);
+    void Remove(global::ShapeObject shape);
 
     System.Collections.Hashtable Map { get; }
 }
@@ -657,17 +657,17 @@ internal interface IShapeLayouter
 
     int GetIndex(object item);
 
-    object Prepare(WelriTec.Fields.ShapeObject shape, IShapeMeasurer measurer);
+    object Prepare(global::ShapeObject shape, IShapeMeasurer measurer);
 
     spr䟎 Render(object item, System.Drawing.SizeF size, float scale, System.Drawing.Color color);
 
-    bool CanLayout(WelriTec.Fields.ShapeObject shape);
+    bool CanLayout(global::ShapeObject shape);
 
     bool IsEnabled { get; }
 }
 internal interface IShapeMeasurer
 {
-    System.Drawing.SizeF[] Measure(WelriTec.Fields.ShapeObject[] shapes);
+    System.Drawing.SizeF[] Measure(global::ShapeObject[] shapes);
 }
 internal interface IElementHost
 {

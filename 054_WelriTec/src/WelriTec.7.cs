@@ -103,9 +103,9 @@ internal class ShapeExporter {
         string elementName = "";
         writer.WriteStartElement(elementName);
         if ((context as ContextProvider).GetImageStorage() != null &&
-            ((shape as WelriTec.Fields.ShapeObject).ShapeType == WelriTec.Documents.ShapeType.Image ||
-             (shape as WelriTec.Fields.ShapeObject).HasImage)) {
-            writer.WriteAttribute(context.GetSourceAttributeName(), (context as ContextProvider).StoreImage(ImageData, shape as WelriTec.Fields.ShapeObject));
+            ((shape as global::ShapeObject).ShapeType == WelriTec.Documents.ShapeType.Image ||
+             (shape as global::ShapeObject).HasImage)) {
+            writer.WriteAttribute(context.GetSourceAttributeName(), (context as ContextProvider).StoreImage(ImageData, shape as global::ShapeObject));
         }
         else {
             if (imageData != null && name != label) {

@@ -9,9 +9,9 @@ internal partial class ShapeImporter2
 	private ShapeImporter2()
 	{
 	}
-	internal static WelriTec.Fields.ShapeObject ImportRectangle(IDocumentHost host)
+	internal static global::ShapeObject ImportRectangle(IDocumentHost host)
 	{
-		WelriTec.Fields.ShapeObject shapeObject = new WelriTec.Fields.ShapeObject(host.GetDocument(), WelriTec.Documents.ShapeType.Rectangle);
+		global::ShapeObject shapeObject = new global::ShapeObject(host.GetDocument(), WelriTec.Documents.ShapeType.Rectangle);
 		host.GetDocument().RegisterShape(shapeObject);
 		AttributeReader reader = host.GetDocumentState();
 		while (reader.MoveToNextAttribute())
@@ -58,7 +58,7 @@ internal partial class ShapeImporter2
 	}
 	internal static void ImportBackground(IDocumentHost host)
 	{
-		WelriTec.Fields.ShapeObject shapeObject = new WelriTec.Fields.ShapeObject(host.GetDocument(), WelriTec.Documents.ShapeType.Rectangle);
+		global::ShapeObject shapeObject = new global::ShapeObject(host.GetDocument(), WelriTec.Documents.ShapeType.Rectangle);
 		host.GetDocument().Background = new WelriTec.Background(host.GetDocument(), shapeObject);
 		AttributeReader reader = host.GetDocumentState();
 		while (reader.ReadChildElement(WelriTec.BookmarkStart.b("", 13)))
@@ -111,7 +111,7 @@ internal partial class ShapeImporter2
 	}
 	internal static ShapeProperties ImportShapeProperties(IDocumentHost host)
 	{
-		WelriTec.Fields.ShapeObject shapeObject = new WelriTec.Fields.ShapeObject(host.GetDocument());
+		global::ShapeObject shapeObject = new global::ShapeObject(host.GetDocument());
 		ApplyShapeDefaults(host, shapeObject);
 		return shapeObject.ShapePr;
 	}
@@ -188,24 +188,24 @@ internal partial class ShapeImporter2
 			break;
 		case 3:
 		case 4:
-			shapeBase = new WelriTec.Fields.ShapeObject(host.GetDocument());
+			shapeBase = new global::ShapeObject(host.GetDocument());
 			shapeBase.SetShapeType(WelriTec.Documents.ShapeType.NonPrimitive);
 			ApplyShapeAttributes(host, shapeBase, isInline);
 			break;
 		case 5:
-			shapeBase = new WelriTec.Fields.ShapeObject(host.GetDocument(), WelriTec.Documents.ShapeType.Rectangle);
+			shapeBase = new global::ShapeObject(host.GetDocument(), WelriTec.Documents.ShapeType.Rectangle);
 			ApplyShapeAttributes(host, shapeBase, isInline);
 			break;
 		case 6:
-			shapeBase = new WelriTec.Fields.ShapeObject(host.GetDocument(), WelriTec.Documents.ShapeType.RoundRectangle);
+			shapeBase = new global::ShapeObject(host.GetDocument(), WelriTec.Documents.ShapeType.RoundRectangle);
 			ApplyShapeAttributes(host, shapeBase, isInline);
 			break;
 		case 7:
-			shapeBase = new WelriTec.Fields.ShapeObject(host.GetDocument(), WelriTec.Documents.ShapeType.Line);
+			shapeBase = new global::ShapeObject(host.GetDocument(), WelriTec.Documents.ShapeType.Line);
 			ApplyShapeAttributes(host, shapeBase, isInline);
 			break;
 		case 8:
-			shapeBase = new WelriTec.Fields.ShapeObject(host.GetDocument(), WelriTec.Documents.ShapeType.Ellipse);
+			shapeBase = new global::ShapeObject(host.GetDocument(), WelriTec.Documents.ShapeType.Ellipse);
 			ApplyShapeAttributes(host, shapeBase, isInline);
 			break;
 		case 9:
@@ -231,9 +231,9 @@ internal partial class ShapeImporter2
 		}
 		return shapeBase;
 	}
-	private static WelriTec.Fields.ShapeObject ImportImageShape(IDocumentHost host)
+	private static global::ShapeObject ImportImageShape(IDocumentHost host)
 	{
-		WelriTec.Fields.ShapeObject shapeObject = new WelriTec.Fields.ShapeObject(host.GetDocument());
+		global::ShapeObject shapeObject = new global::ShapeObject(host.GetDocument());
 		shapeObject.SetShapeType(WelriTec.Documents.ShapeType.Image);
 		shapeObject.SetShapeAttr(959, false);
 		shapeObject.SetShapeAttr(508, false);

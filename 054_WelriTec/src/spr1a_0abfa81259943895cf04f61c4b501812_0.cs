@@ -42,7 +42,7 @@ internal partial class spr᪼ : cj, System.IDisposable
 
     }
 
-    internal cm ᜁ(WelriTec.Fields.ShapeObject A_0)
+    internal cm ᜁ(global::ShapeObject A_0)
     {
         if (byr())
         {

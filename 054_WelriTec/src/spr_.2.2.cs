@@ -206,9 +206,9 @@ namespace WelriTec.ᜪ᜴
                 return sentenceString.Length <= 0;
             }
 
-            if (para.dpy() is Fields.ShapeObject)
+            if (para.dpy() is global::ShapeObject)
             {
-                Fields.ShapeObject shape = para.dpy() as Fields.ShapeObject;
+                global::ShapeObject shape = para.dpy() as global::ShapeObject;
                 // Shapes in front of or behind text take no room on the line, so they count as
                 // blank.
                 return shape.TextWrappingStyle == TextWrappingStyle.InFrontOfText

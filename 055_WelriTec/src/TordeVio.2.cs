@@ -201,6 +201,9 @@ internal class MergePropertiesWriter
         writer.EndLine();
     }
 }
+// Piece-table writer rendering under the name SubdocumentReader; nothing built names it. The built SubdocumentReader (base of
+// FootnoteReader, AnnotationReader, TextBoxReader) is src/SubdocumentReader.cs.
+#if WELRITEC_TORDEVIO_SUBDOCUMENTREADER_COPY
 [System.CLSCompliant(false)]
 internal class SubdocumentReader : sprᶑ
 {
@@ -392,3 +395,4 @@ internal class SubdocumentReader : sprᶑ
         }
     }
 }
+#endif

@@ -195,12 +195,12 @@ internal partial class sprḮ : LayoutBase
                                         && floatingObject.ᜂ().WrapType != WelriTec.Documents.TextWrappingStyle.Behind
                                         && floatingObject.ᜂ().WrapType != WelriTec.Documents.TextWrappingStyle.InFrontOfText)
                                     {
-                                        widgetWidth = bon().ᜀ(floatingObject.ᜂ() as WelriTec.Fields.ShapeObject).Width;
+                                        widgetWidth = bon().ᜀ(floatingObject.ᜂ() as global::ShapeObject).Width;
                                     }
                                 }
-                                else if (firstWidget is WelriTec.Fields.ShapeObject)
+                                else if (firstWidget is global::ShapeObject)
                                 {
-                                    WelriTec.Fields.ShapeObject shape = firstWidget as WelriTec.Fields.ShapeObject;
+                                    global::ShapeObject shape = firstWidget as global::ShapeObject;
                                     if (shape.WrapType != WelriTec.Documents.TextWrappingStyle.Behind
                                         && shape.WrapType != WelriTec.Documents.TextWrappingStyle.InFrontOfText)
                                     {
@@ -233,9 +233,9 @@ internal partial class sprḮ : LayoutBase
                                         {
                                             lineWidth = (item as WelriTec.Fields.TextBox).Format.Width;
                                         }
-                                        else if (item is WelriTec.Fields.ShapeObject)
+                                        else if (item is global::ShapeObject)
                                         {
-                                            lineWidth = bon().ᜀ(item as WelriTec.Fields.ShapeObject).Width;
+                                            lineWidth = bon().ᜀ(item as global::ShapeObject).Width;
                                         }
                                     }
                                     if (horizontalText)

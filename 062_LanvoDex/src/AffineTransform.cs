@@ -47,49 +47,49 @@ internal class AffineTransform : AffineMatrix2, IDisposable
     /// <summary>
     /// Gets the horizontal scaling.
     /// </summary>
-    public float M11
+    public float M11()
     {
-        get { return m_matrix.M11; }
+        return m_matrix.M11();
     }
 
     /// <summary>
     /// Gets the vertical shearing.
     /// </summary>
-    public float M12
+    public float M12()
     {
-        get { return m_matrix.M12; }
+        return m_matrix.M12();
     }
 
     /// <summary>
     /// Gets the horizontal shearing.
     /// </summary>
-    public float M21
+    public float M21()
     {
-        get { return m_matrix.M21; }
+        return m_matrix.M21();
     }
 
     /// <summary>
     /// Gets the vertical scaling.
     /// </summary>
-    public float M22
+    public float M22()
     {
-        get { return m_matrix.M22; }
+        return m_matrix.M22();
     }
 
     /// <summary>
     /// Gets the horizontal position (translation).
     /// </summary>
-    public float OffsetX
+    public float OffsetX()
     {
-        get { return m_matrix.OffsetX; }
+        return m_matrix.OffsetX();
     }
 
     /// <summary>
     /// Gets the vertical position (translation).
     /// </summary>
-    public float OffsetY
+    public float OffsetY()
     {
-        get { return m_matrix.OffsetY; }
+        return m_matrix.OffsetY();
     }
 
     /// <summary>
@@ -162,7 +162,7 @@ internal class AffineTransform : AffineMatrix2, IDisposable
     /// <param name="matrix">The matrix.</param>
     public void CopyFrom(AffineMatrix2 matrix)
     {
-        this.SetElements(matrix.M11, matrix.M12, matrix.M21, matrix.M22, matrix.OffsetX, matrix.OffsetY);
+        this.SetElements(matrix.M11(), matrix.M12(), matrix.M21(), matrix.M22(), matrix.OffsetX(), matrix.OffsetY());
     }
 
     /// <summary>

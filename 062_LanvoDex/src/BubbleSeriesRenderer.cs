@@ -103,7 +103,7 @@ internal class BubbleSeriesRenderer : ChartPlotter
 			{
 				continue;
 			}
-			list.Add(new spr᳑(plane.ᜍ(xValue.Value, yValue.Value), CalculateBubbleSize(plane, sizeValue)));
+			list.Add(new spr᳑(plane.ᜍ(xValue.Value(), yValue.Value()), CalculateBubbleSize(plane, sizeValue)));
 		}
 		spr᳑[] result = new spr᳑[list.Count];
 		list.CopyTo(result, 0);
@@ -117,7 +117,7 @@ internal class BubbleSeriesRenderer : ChartPlotter
 		// gets half that radius. With Width, it is linear. A maximum of zero gives a non-finite
 		// size.
 		float num = System.Math.Min(plane.ᜢ(), plane.ᜤ()) / 8f;
-		float radius = ((group.BubbleSizeBasis == SizeRepresents.Area) ? ((float)System.Math.Sqrt(value.Value * (num * num) / MaxBubbleValue)) : (value.Value * num / MaxBubbleValue));
+		float radius = ((group.BubbleSizeBasis == SizeRepresents.Area) ? ((float)System.Math.Sqrt(value.Value() * (num * num) / MaxBubbleValue)) : (value.Value() * num / MaxBubbleValue));
 		// Converts radius to diameter and applies the bubble scale as a percentage, so 100 leaves
 		// it unchanged.
 		return 2f * radius * group.BubbleScale / 100f;
@@ -133,7 +133,7 @@ internal class BubbleSeriesRenderer : ChartPlotter
 				ChartValue value = series.MainSeries().ᜀ(i);
 				if (value != null)
 				{
-					maxBubbleValue = System.Math.Max(maxBubbleValue, value.Value);
+					maxBubbleValue = System.Math.Max(maxBubbleValue, value.Value());
 				}
 			}
 		}

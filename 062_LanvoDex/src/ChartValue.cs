@@ -7,11 +7,11 @@ internal abstract class ChartValue : IComparable
 
     private readonly DmlChartValueType valueKind;
 
-    internal abstract string Text { get; }
+    internal abstract string Text();
 
-    internal abstract float Value { get; }
+    internal abstract float Value();
 
-    internal abstract bool HasValue { get; }
+    internal abstract bool HasValue();
 
     internal ChartValue(int order, DmlChartValueType chartValueType)
     {
@@ -37,7 +37,7 @@ internal abstract class ChartValue : IComparable
 
     public int CompareTo(object other)
     {
-        return Value.CompareTo(((ChartValue)other).Value);
+        return Value().CompareTo(((ChartValue)other).Value());
     }
 
     internal PlacedShape CreateElement(float width, spr᳨ font, SeriesStyle style, ChartContext2 context)
@@ -49,7 +49,7 @@ internal abstract class ChartValue : IComparable
 
     protected virtual string[] GetLabelLines()
     {
-        int spaceIndex = Text.IndexOf(' ');
+        int spaceIndex = Text().IndexOf(' ');
         if (spaceIndex >= 22)
         {
             return new[] { sprᾫ.TruncateLabel(this) };
@@ -57,15 +57,15 @@ internal abstract class ChartValue : IComparable
 
         if (spaceIndex >= 0)
         {
-            return new[] { Text };
+            return new[] { Text() };
         }
 
-        if (Text.Length > 22)
+        if (Text().Length > 22)
         {
             return new[] { sprᾫ.TruncateLabel(this) };
         }
 
-        return new[] { Text };
+        return new[] { Text() };
     }
 
     internal ChartValue Clone()

@@ -60,11 +60,11 @@ internal class GlyphRun : TextRun, IRenderable
 						{
 							try
 							{
-								if ((Height() as sprᩨ).ᜑ() != null)
+								if ((Height() as sprᩨ).Encoding() != null)
 								{
 									sprᩨ font11 = Height() as sprᩨ;
-									ResourceFile fontFile = font11.ᜑ().ᜅ()[0];
-									sprᾘ.CopyStream(fontFile.Source().ᜀ(), (System.IO.Stream)buffer);
+									ResourceFile fontFile = font11.Encoding().Items[0];
+									sprᾘ.CopyStream(fontFile.Source.ᜀ(), (System.IO.Stream)buffer);
 
 									StreamSource fcf = new ByteArraySource(buffer.ToArray());
 									DeflateWriter fontReader = new DeflateWriter();

@@ -569,7 +569,7 @@ internal abstract class HtmlWriter : IDocumentRenderer, IDisposable
 		return text;
 	}
 
-	private static string FormatBezier(int index, SvgPage page, BezierSegment segment, int level)
+	private static string FormatBezier(int index, SvgPage page, QuadElement segment, int level)
 	{
 		StringBuilder stringBuilder = new StringBuilder(PdfNamedAction.DecryptString("", 16) + Indent(level) + PdfNamedAction.DecryptString("", 16));
 		stringBuilder.Append(FormatBezierData(index, page, segment) + PdfNamedAction.DecryptString("", 16));
@@ -578,10 +578,10 @@ internal abstract class HtmlWriter : IDocumentRenderer, IDisposable
 		return stringBuilder.ToString();
 	}
 
-	private static string FormatBezierData(int index, SvgPage page, BezierSegment segment)
+	private static string FormatBezierData(int index, SvgPage page, QuadElement segment)
 	{
 		ContentStreamWriter2 contentWriter = new ContentStreamWriter2();
-		contentWriter.WriteCurveTo(segment.Quad().StartPoint(), segment.Quad().FirstControlPoint(), segment.Quad().SecondControlPoint(), segment.Quad().EndPoint(), index != 0);
+		contentWriter.WriteCurveTo(segment.Points.StartPoint, segment.Points.FirstControl, segment.Points.SecondControl, segment.Points.EndPoint, index != 0);
 		return contentWriter.GetContent;
 	}
 
@@ -621,14 +621,14 @@ internal abstract class HtmlWriter : IDocumentRenderer, IDisposable
 	{
 		StringBuilder stringBuilder = new StringBuilder("");
 		stringBuilder.Append(PdfNamedAction.DecryptString("", 5) + Indent(level) + PdfNamedAction.DecryptString("", 5));
-		if (path.Owner() != null)
+		if (path.Owner != null)
 		{
-			stringBuilder.Append(PdfNamedAction.DecryptString("", 5) + path.Owner().M11().ToString(culture)
-				+ PdfNamedAction.DecryptString("", 5) + path.Owner().M12().ToString(culture)
-				+ PdfNamedAction.DecryptString("", 5) + path.Owner().M21().ToString(culture)
-				+ PdfNamedAction.DecryptString("", 5) + path.Owner().M22().ToString(culture)
-				+ PdfNamedAction.DecryptString("", 5) + path.Owner().Dx().ToString(culture)
-				+ PdfNamedAction.DecryptString("", 5) + path.Owner().Dy().ToString(culture)
+			stringBuilder.Append(PdfNamedAction.DecryptString("", 5) + path.Owner.M11().ToString(culture)
+				+ PdfNamedAction.DecryptString("", 5) + path.Owner.M12().ToString(culture)
+				+ PdfNamedAction.DecryptString("", 5) + path.Owner.M21().ToString(culture)
+				+ PdfNamedAction.DecryptString("", 5) + path.Owner.M22().ToString(culture)
+				+ PdfNamedAction.DecryptString("", 5) + path.Owner.Dx().ToString(culture)
+				+ PdfNamedAction.DecryptString("", 5) + path.Owner.Dy().ToString(culture)
 				+ PdfNamedAction.DecryptString("", 5));
 		}
 		if (path.Previous() != null)
@@ -647,9 +647,9 @@ internal abstract class HtmlWriter : IDocumentRenderer, IDisposable
 				PathFigure2 figure = (PathFigure2)path.GetItem(i);
 				for (int j = 0; j < figure.GetCount(); j++)
 				{
-					if (figure.GetItem(j) is BezierSegment)
+					if (figure.GetItem(j) is QuadElement)
 					{
-						stringBuilder.Append(FormatBezierData(j, page, (BezierSegment)figure.GetItem(j)));
+						stringBuilder.Append(FormatBezierData(j, page, (QuadElement)figure.GetItem(j)));
 					}
 					if (figure.GetItem(j) is Polyline)
 					{
@@ -662,9 +662,9 @@ internal abstract class HtmlWriter : IDocumentRenderer, IDisposable
 				}
 				continue;
 			}
-			if (path.GetItem(i) is BezierSegment)
+			if (path.GetItem(i) is QuadElement)
 			{
-				stringBuilder.Append(FormatBezierData(i, page, (BezierSegment)path.GetItem(i)));
+				stringBuilder.Append(FormatBezierData(i, page, (QuadElement)path.GetItem(i)));
 			}
 			if (path.GetItem(i) is Polyline)
 			{
@@ -813,7 +813,7 @@ internal abstract class HtmlWriter : IDocumentRenderer, IDisposable
 		return text;
 	}
 
-	private static string FormatText(SvgPage page, TextElement2 element, int level)
+	private static string FormatText(SvgPage page, TextElement5 element, int level)
 	{
 		ContentStreamWriter2 contentWriter = new ContentStreamWriter2();
 		contentWriter.WriteLineBreak().WriteIndent(level).WriteNextLine();
@@ -825,18 +825,18 @@ internal abstract class HtmlWriter : IDocumentRenderer, IDisposable
 			.WriteNamedValue(PdfNamedAction.DecryptString("", 13), TransformY(page, element.Location().Y));
 		ContentBlockWriter block = contentWriter.BeginScope();
 		block.Name(element.StyleName());
-		block.Tag(element.Font.FamilyName);
-		if (element.Font.IsItalic)
+		block.Tag(element.Page().FamilyName);
+		if (element.Page().IsItalic)
 		{
 			block.Name(PdfNamedAction.DecryptString("", 13));
 		}
-		if (element.Font.IsBold)
+		if (element.Page().IsBold)
 		{
 			block.Label(PdfNamedAction.DecryptString("", 13));
 		}
-		block.End().WriteNamedValue(PdfNamedAction.DecryptString("", 13), element.Font.Size).WriteClosePath()
+		block.End().WriteNamedValue(PdfNamedAction.DecryptString("", 13), element.Page().Size).WriteClosePath()
 			.WriteLineBreak()
-			.WriteEscaped(element.Text)
+			.WriteEscaped(element.Text())
 			.WriteLineBreak()
 			.WriteIndent(level)
 			.CloseBlock();
@@ -900,9 +900,9 @@ internal abstract class HtmlWriter : IDocumentRenderer, IDisposable
 		contentWriter.WriteClosePath();
 		for (int i = 0; i < node.GetCount(); i++)
 		{
-			if (node.GetItem(i) is BezierSegment)
+			if (node.GetItem(i) is QuadElement)
 			{
-				contentWriter.Write(FormatBezier(i, page, (BezierSegment)node.GetItem(i), level + 1));
+				contentWriter.Write(FormatBezier(i, page, (QuadElement)node.GetItem(i), level + 1));
 			}
 			if (node.GetItem(i) is PathShape)
 			{
@@ -912,9 +912,9 @@ internal abstract class HtmlWriter : IDocumentRenderer, IDisposable
 			{
 				contentWriter.Write(FormatPolyline(page, (Polyline)node.GetItem(i), level + 1));
 			}
-			if (node.GetItem(i) is TextElement2)
+			if (node.GetItem(i) is TextElement5)
 			{
-				contentWriter.Write(FormatText(page, (TextElement2)node.GetItem(i), level + 1));
+				contentWriter.Write(FormatText(page, (TextElement5)node.GetItem(i), level + 1));
 			}
 			if (node.GetItem(i) is DocumentNode)
 			{

@@ -2,9 +2,10 @@ using System;
 using System.Collections;
 using System.Drawing;
 
+// Typed as its implementer 062 FontProgramParser reads it: the name record of a font source (015 FontNameInfo of a FontSource).
 internal interface ICodeLookup
 {
-	FontData Lookup(FontFile file);
+	FontNameInfo Lookup(FontSource file);
 }
 
 internal interface IPaintSink

@@ -11,7 +11,7 @@ internal class ObjectFactory2 : sprᴫ
     {
         try
         {
-            IFontLoader charStringsZalnenorExecutor = ServiceRegistry.Instance().Resolver().ᜀ(charProcs.ᜁ());
+            IFontLoader charStringsZalnenorExecutor = ServiceRegistry.Instance().Resolver().ᜀ(charProcs.Style());
             return charStringsZalnenorExecutor.LoadWithOptions(charProcs, resDic);
         }
         catch (System.Exception ex)
@@ -26,7 +26,7 @@ internal class ObjectFactory2 : sprᴫ
     {
         try
         {
-            IFontLoader charStringsZalnenorExecutor = ServiceRegistry.Instance().Resolver().ᜀ(charProcs.ᜁ());
+            IFontLoader charStringsZalnenorExecutor = ServiceRegistry.Instance().Resolver().ᜀ(charProcs.Style());
             return charStringsZalnenorExecutor.Load(charProcs);
         }
         catch (System.Exception ex)
@@ -62,7 +62,7 @@ internal class ObjectFactory2 : sprᴫ
         if (objectType == SharedRegistry.Context())
         {
             cIDFontCharStringToken = new sprᩨ();
-            if (!resDic.Enabled())
+            if (!resDic.IsEnabled)
             {
                 return cIDFontCharStringToken;
             }
@@ -109,7 +109,7 @@ internal class ObjectFactory2 : sprᴫ
 
     public IFontFace CreateFromSource(FindCriteria srcCsFormat)
     {
-        FontSource charProcs = ServiceRegistry.Instance().Catalog().ᜀ(srcCsFormat);
+        FontSource charProcs = ServiceRegistry.Instance().Catalog().Find(srcCsFormat);
         if (charProcs != null)
         {
             return Create(charProcs);

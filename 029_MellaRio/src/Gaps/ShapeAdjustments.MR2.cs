@@ -10,4 +10,6 @@ internal partial class ShapeAdjustments
     internal ArrayList AdjValList => Values;
 
     internal ArrayList AdjustList => Values;
+
+    internal ArrayList AdjustValueList => Values;
 }

@@ -77,6 +77,10 @@ internal class SheetReferenceTable
     internal int kjj(int index) { return kmb(index); }
     internal int kjg(int book, int firstSheet, int lastSheet) { return kly(book, firstSheet, lastSheet); }
     internal int kjg(int book, int sheet) { return kly(book, sheet); }
+    // ... and as Workbook2.GetReferenceTable()/ReferenceTable() (reference writers): look up (-1 when missing) and append.
+    internal int IndexOf(int book, int sheet) { return FindReference(book, sheet); }
+    internal int IndexOfReference(int book, int sheet) { return FindReference(book, sheet); }
+    internal int Add(int book, int firstSheet, int lastSheet) { return kly(book, firstSheet, lastSheet); }
     internal int kjh(int book, int firstSheet, int lastSheet) { return klz(book, firstSheet, lastSheet); }
     // (the callers pass true: add the reference when it is missing; false only looks it up)
     internal int kjh(int book, int firstSheet, int lastSheet, bool add) { return add ? klz(book, firstSheet, lastSheet) : LookupReference(book, firstSheet, lastSheet); }

@@ -127,4 +127,26 @@ internal partial class Workbook2
     {
         return sheets.rie();
     }
+
+    // The EXTERNSHEET table (WorkbookContext.rgr()) and the palette under the names the reference writers and the BIFF
+    // sheet reader give them.
+    internal SheetReferenceTable GetReferenceTable()
+    {
+        return sheets.rgr();
+    }
+
+    internal SheetReferenceTable ReferenceTable()
+    {
+        return sheets.rgr();
+    }
+
+    internal ColorPalette2 GetPalette()
+    {
+        return options.Styles();
+    }
+
+    internal int GetSelfLinkIndex()
+    {
+        return sheets.rgu();
+    }
 }

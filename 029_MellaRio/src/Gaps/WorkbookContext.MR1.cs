@@ -138,4 +138,46 @@ internal partial class WorkbookContext
     {
         return rig();
     }
+
+    // The workbook window's active sheet and first visible sheet tab (WINDOW1 itabCur/itabFirst; workbookView
+    // activeTab/firstSheet), which the readers set (rfj/rgr(int) in the BIFF readers) and the formula encoders read.
+    private int activeSheetIndex;
+
+    private int firstVisibleTab;
+
+    internal void SetActiveSheetIndex(int index)
+    {
+        activeSheetIndex = index;
+    }
+
+    internal int GetActiveSheetIndex()
+    {
+        return activeSheetIndex;
+    }
+
+    internal void rfj(int index)
+    {
+        activeSheetIndex = index;
+    }
+
+    internal void SetFirstVisibleTab(int index)
+    {
+        firstVisibleTab = index;
+    }
+
+    internal int GetFirstVisibleTab()
+    {
+        return firstVisibleTab;
+    }
+
+    internal void rgr(int index)
+    {
+        firstVisibleTab = index;
+    }
+
+    // Iterative calculation on or off (the options' IsCalculated flag), as the workbook XML reader sets it (calcPr iterate).
+    internal void SetIterationEnabled(bool value)
+    {
+        workbook.Document().IsCalculated(value);
+    }
 }

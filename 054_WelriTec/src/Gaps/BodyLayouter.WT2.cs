@@ -14,4 +14,15 @@ internal partial class BodyLayouter
 	/// Wrapping style of each entry of <see cref="WrapBounds"/>.
 	/// </summary>
 	internal static List<TextWrappingStyle> WrapStyles;
+
+	// The same two lists under the names the body layouter's region code and FloatingLayoutChecker read them by.
+	internal static List<RectangleF> jft
+	{
+		get { return WrapBounds; }
+	}
+
+	internal static List<TextWrappingStyle> jfu
+	{
+		get { return WrapStyles; }
+	}
 }

@@ -50,9 +50,9 @@ internal interface IDocumentVisitor
 
 	void ᜀ(WelriTec.Fields.Shape.ShapeBase shapeBase);
 
-	void ᜀ(WelriTec.Fields.ShapeObject shape);
+	void ᜀ(global::ShapeObject shape);
 
-	void ᜁ(WelriTec.Fields.ShapeObject shape);
+	void ᜁ(global::ShapeObject shape);
 
 	void ᜀ(WelriTec.FootnoteType type, bool isAutoNumbered, string customMarker, WelriTec.Formatting.CharacterFormat markerFormat);
 

@@ -24,6 +24,15 @@ internal abstract partial class LayoutBase
 	}
 
 	/// <summary>
+	/// The item this layouter lays out, as the floating-item checker and the body layouter read it.
+	/// </summary>
+	protected object jeq
+	{
+		get { return GetOwner(); }
+		set { m_owner = value; }
+	}
+
+	/// <summary>
 	/// The item this layouter lays out, as the table layouter reads it.
 	/// </summary>
 	protected object eid

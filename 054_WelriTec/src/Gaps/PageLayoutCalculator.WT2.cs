@@ -1,4 +1,4 @@
-// The page setup of a page layout calculator under the name the paginator and page renderers call it by (forwarder).
+// The page setup and the laid-out items of a page layout calculator under the names the paginator and page renderers call them by (forwarders).
 using WelriTec;
 using WelriTec.Documents;
 using WelriTec.Documents.Rendering;
@@ -9,5 +9,10 @@ internal partial class PageLayoutCalculator
 	internal PageSetup GetPageSetup()
 	{
 		return Layout;
+	}
+
+	internal ChildItemList GetLayoutItems()
+	{
+		return layoutItems;
 	}
 }

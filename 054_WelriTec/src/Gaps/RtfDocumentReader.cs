@@ -17,7 +17,7 @@ internal partial class RtfDocumentReader
 	private Table currentTable;
 	private WelriTec.Documents.Paragraph currentParagraph;
 	private WelriTec.Documents.Paragraph clonedParagraph;
-	private WelriTec.Fields.ShapeObject currentShape;
+	private global::ShapeObject currentShape;
 	// The picture or shape properties read so far (Gaps/ListState.cs).
 	private ListState layout;
 	private WelriTec.Fields.TextBox currentTextBox;

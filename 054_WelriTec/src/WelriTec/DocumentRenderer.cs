@@ -330,14 +330,14 @@ namespace WelriTec
             ᜀ(picture, layout, isHyperlinkPicture);
         }
 
-        internal SizeF GetShapeSize(Fields.ShapeObject shape)
+        internal SizeF GetShapeSize(global::ShapeObject shape)
         {
             float width = (float)shape.Width;
             float height = (float)shape.Height;
             return new SizeF(width, height);
         }
 
-        internal void DrawInlineShape(WelriTec.Fields.ShapeObject shape, spr᪁ layout)
+        internal void DrawInlineShape(global::ShapeObject shape, spr᪁ layout)
         {
             if (shape == null)
             {

@@ -393,9 +393,9 @@ internal partial class ParagraphLayout : ParagraphLayoutBase, IDisposable
 				}
 				return false;
 			}
-			if (box.Element is WelriTec.Fields.ShapeObject)
+			if (box.Element is global::ShapeObject)
 			{
-				WelriTec.Fields.ShapeObject shapeObject = box.Element as WelriTec.Fields.ShapeObject;
+				global::ShapeObject shapeObject = box.Element as global::ShapeObject;
 				if (shapeObject.TextWrappingStyle != WelriTec.Documents.TextWrappingStyle.InFrontOfText && shapeObject.TextWrappingStyle != WelriTec.Documents.TextWrappingStyle.Behind)
 				{
 					return false;

@@ -9,7 +9,7 @@ namespace WelriTec
         internal static void InsertShape(DocumentContext3 context, WelriTec.DocumentObject owner, WelriTec.Formatting.CharacterFormat format)
         {
             string elementName = context.syy().ecd();
-            WelriTec.Fields.ShapeObject shape = new WelriTec.Fields.ShapeObject((WelriTec.Interface.IDocument) context.syw());
+            global::ShapeObject shape = new global::ShapeObject((WelriTec.Interface.IDocument) context.syw());
             if (format != null)
             {
                 format.ebj(shape.CharacterFormat);
@@ -25,7 +25,7 @@ namespace WelriTec
             owner.anf(shape);
         }
 
-        private static void ReadChildren(DocumentContext3 context, string elementName, WelriTec.Fields.ShapeObject shape, ShapeAttributes attributes)
+        private static void ReadChildren(DocumentContext3 context, string elementName, global::ShapeObject shape, ShapeAttributes attributes)
         {
             while (context.syy().__n4e07408562bedb8b60ce05c1(elementName))
             {

@@ -49,9 +49,9 @@ namespace WelriTec
 
         void WriteShape(Fields.Shape.ShapeBase A_0);
 
-        void StartShapeObject(Fields.ShapeObject A_0);
+        void StartShapeObject(global::ShapeObject A_0);
 
-        void EndShapeObject(Fields.ShapeObject A_0);
+        void EndShapeObject(global::ShapeObject A_0);
 
         /// <summary>
         /// The bookmark is opened under a name and closed by the same string in EndBookmark, so the

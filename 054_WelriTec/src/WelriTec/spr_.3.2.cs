@@ -39,7 +39,7 @@ namespace WelriTec
 			return this.ᜉ(symbol.CharacterFormat.Font);
 		}
 
-		internal cn ᜁ(Fields.ShapeObject shape)
+		internal cn ᜁ(global::ShapeObject shape)
 		{
 			if (this.bya())
 			{

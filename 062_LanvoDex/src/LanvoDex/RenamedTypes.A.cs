@@ -227,3 +227,6 @@ global using CustomEncoding = global::CustomEncodingTable;
 // 024 TextOperandParser.3's XpselneTraHost (ᜀ() the instance, ᜃ() the font-face factory, ᜀ(source) a face of a font source) is the
 // font service registry 062 ServiceRegistry (Instance(), Factory(), IFontFaceFactory.Create); names in Gaps/A/ServiceRegistry.A.cs.
 global using XpselneTraHost = global::ServiceRegistry;
+// 062's ResourceFile (a font file entry: name, extension, source, length; FontSource's files, ChainLink's node, GlyphRun, ObjectFactory2)
+// is 015's FileEntry member for member (its getters as properties; same constructors); one copy built (062 ResourceFile.cs out, A.props).
+global using ResourceFile = global::FileEntry;

@@ -134,6 +134,10 @@ global using IPageWriter = global::IFlowWriter;
 // Instance() and cast it to FontFactory for CreateFont(name, size, style); that is 024 PdfFontCache (FontCache.2.cs, : FontFactory),
 // whose shared instance Gaps/A and Gaps/B give under those names (FontFactory2 and FontRegistry are aliases of it, RenamedTypes.A.cs).
 global using FontFactory3 = global::PdfFontCache;
+// The crop margins of a page-tree image (024 PaperImage's attributes/Parent2; SvgExporter.2 crops the bitmap to
+// attributes.Intersect(bounds) where 062 HtmlWriter.2, the same code over the 062 image, uses CropMargins.ApplyTo, the call
+// now renamed) are 062 CropMargins under a 024 name held nowhere.
+global using ImageAttributes2 = global::CropMargins;
 // The page of the flow model the PDF-to-HTML writer (062 HtmlWriter.2) draws into an SVG block (new SvgPage(width, height),
 // WidthValue/HeightValue, Add3(node), GetCount, items by index): 062 PageNode (ContentGroup of DocumentNodes), held nowhere
 // under the name SvgPage.

@@ -128,3 +128,5 @@ global using RectangleInsets = global::CropMargins;
 global using ChartSeries = global::DataPoint;
 // ChartTextElement: 015 CartesianPlaneRenderer.9's name (axis tick labels: GetBounds(), GetShape() placed and added to the axis group) of the chart label 015 ChartLabel (Bounds, Content); 024 ChartTextElement.cs, a text-sink chart element under that name, is out (LanvoDex.D.props).
 global using ChartTextElement = global::ChartLabel;
+// sprἄ: 062 GradientBrush's scrambled base (base(PsBrushType.LinearGradient)) = the brush with a transform and wrap mode 062 PsWrappedBrush (protected ctor (PsBrushType), on PsBrush); so HtmlWriter.2's path.Style() is GradientBrush test and gradient.Transform() hold.
+global using sprἄ = global::PsWrappedBrush;

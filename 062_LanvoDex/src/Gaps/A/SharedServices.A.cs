@@ -7,8 +7,4 @@ internal partial class SharedServices
     public static NamedActionKeys muh() { return ActionKeys; }
 
     public static NamedEntry muj() { return Entry; }
-
-    // TrueTypeFont2.ResolveInnerFont's kind for the font program in its 'CFF ' table (Tables().Size = CffTable): the CFF kind
-    // PdfFont2 (015's CFF font) reports, Entry.
-    public static NamedEntry FallbackItem() { return Entry; }
 }

@@ -34,6 +34,17 @@ internal class LineShape : ContainerNode2
         return pen;
     }
 
+    // The pen and fill brush under the names most 024 users of the page tree's shape read them (BoundsMeasurer, FilteredStreamWriter, ChartFormatHelper, Layer2, LineSegment.2: izq() the pen, its width and brush; izs() the fill brush, its type).
+    public PenSettings izq()
+    {
+        return pen;
+    }
+
+    public PsBrush izs()
+    {
+        return brush;
+    }
+
     public PsBrush Brush()
     {
         return brush;

@@ -1,4 +1,4 @@
-// The names 015 CartesianPlaneRenderer.9 calls on an axis label (ChartTextElement, an alias of 015 ChartLabel): its size box and its element group.
+// The names 015 CartesianPlaneRenderer.9 (ChartTextElement, an alias of 015 ChartLabel) and 015 LabelLayout call on a chart label: its size box, its element group and its factory.
 using System.Drawing;
 
 internal partial class ChartLabel
@@ -14,5 +14,21 @@ internal partial class ChartLabel
     internal ChartSeriesElement GetShape()
     {
         return Content;
+    }
+
+    // 015 LabelLayout (data labels): the same three under the scrambled names (aivu() group, aivv() box, static aivu(...) = Create).
+    internal ChartSeriesElement aivu()
+    {
+        return Content;
+    }
+
+    internal RectangleF aivv()
+    {
+        return Bounds;
+    }
+
+    internal static ChartLabel aivu(SeriesTextSource source, ChartDocument2 document, ElementConfig config, RunProperties runProperties, float width, ChartRenderContext context, ShapeStyleBase style, bool useConfigOutline)
+    {
+        return Create(source, document, config, runProperties, width, context, style, useConfigOutline);
     }
 }

@@ -1,4 +1,4 @@
-// The names the 015 chart renderers call on a series' value column (015 SeriesData: the active value series or the one its source reference names), its value series (015 ChartValueSeries) and a chart value (015 DataPoint2), each onto the member that holds it.
+// The names the 015 chart renderers call on a series' value column (015 SeriesData: the active value series or the one its source reference names), its value series (015 ChartValueSeries) a chart value (015 DataPoint2) and a series' point options (015 StateCache), each onto the member that holds it.
 using System.Collections;
 using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes;
 
@@ -74,5 +74,14 @@ internal abstract partial class DataPoint2
     internal string ToText()
     {
         return GetLabel();
+    }
+}
+
+internal partial class StateCache
+{
+    // ChartSeriesBuilder legend keys: the options of the point at an index (the indexer).
+    internal ParseState2 GetPointStyle(int index)
+    {
+        return this[index];
     }
 }

@@ -15,6 +15,17 @@ internal partial class TextElement5
         Transform(value);
     }
 
+    // 062 HtmlWriter.2 FormatText: the text transform read (the setter is Transform(value)) and the style name written as the text's class (the element's font name).
+    public TransformMatrix Transform()
+    {
+        return Effect();
+    }
+
+    public string StyleName()
+    {
+        return FontName();
+    }
+
     // IProviderFactory: the clip path of the text (062 text element Clip, the 015 shape field).
     public PathGeometry2 Clip()
     {

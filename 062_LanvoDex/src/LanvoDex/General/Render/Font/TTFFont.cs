@@ -17,8 +17,8 @@ namespace LanvoDex.General.Render.Font
 
         internal IFontFace GetEmbeddedRenderFont()
         {
-            return ServiceRegistry.Instance().Factory().CreateFont(SharedRegistry.Context(),
-        new MemoryFontSource(((fontFile as PdfReference).Resolve() as ContentStream).GetBuffer().GetBuffer()));
+            return ServiceRegistry.Instance().Factory().CreateFromFile(SharedRegistry.Context(),
+        new ByteArraySource(((fontFile as PdfReference).Resolve() as ContentStream).GetBuffer().GetBuffer()));
         }
 
         internal byte[] GetFontProgramBytes()
@@ -187,13 +187,13 @@ namespace LanvoDex.General.Render.Font
         {
             if (trueTypeFont != null)
             {
-                return ServiceRegistry.Instance().Factory().CreateFont(SharedRegistry.Context(),
-                        new MemoryFontSource(((fontFile as PdfReference).Resolve() as ContentStream).GetBuffer().GetBuffer()));
+                return ServiceRegistry.Instance().Factory().CreateFromFile(SharedRegistry.Context(),
+                        new ByteArraySource(((fontFile as PdfReference).Resolve() as ContentStream).GetBuffer().GetBuffer()));
             }
             else if (fontFile != null)
             {
-                return ServiceRegistry.Instance().Factory().CreateFont(SharedRegistry.Config(),
-                        new MemoryFontSource(((fontFile as PdfReference).Resolve() as ContentStream).GetBuffer().GetBuffer()));
+                return ServiceRegistry.Instance().Factory().CreateFromFile(SharedRegistry.Config(),
+                        new ByteArraySource(((fontFile as PdfReference).Resolve() as ContentStream).GetBuffer().GetBuffer()));
             }
             return null;
         }

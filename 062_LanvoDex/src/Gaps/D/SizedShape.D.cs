@@ -1,0 +1,7 @@
+// The fields 015 SizedShape's members read and write (the page size and its layer) that no built half declares.
+internal partial class SizedShape
+{
+    private System.Drawing.SizeF xrb;
+
+    private int xra;
+}
