@@ -29,14 +29,14 @@ internal abstract class EmfRecordHandlerBase : CaptureBase, IDisposable
         OnBegin();
         while (stream.Position < stream.Length)
         {
-            if (GetHost().IsHidden && IsFrozen)
+            if (GetHost().IsHidden && IsFrozen())
                 break;
             if (stream.Position + 8L > stream.Length)
                 break;
             RecordReader.ReadHeader();
-            if (RecordReader.RecordSize < 8L)
+            if (RecordReader.RecordSize() < 8L)
                 break;
-            if (RecordReader.RecordType == 0 || RecordReader.RecordType == GdiEmfRecordType.EmfEOF)
+            if (RecordReader.RecordType() == 0 || RecordReader.RecordType() == GdiEmfRecordType.EmfEOF)
                 break;
             OnEnd();
             RecordReader.SeekToRecordEnd();

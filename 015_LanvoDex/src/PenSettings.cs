@@ -104,7 +104,7 @@ internal partial class PenSettings
                 pen = new Pen(item.StrokeColor);
                 break;
             default:
-                pen = new Pen(((SolidPaintBrush)item.Brush).Pattern.ToColor());
+                pen = new Pen(((SolidPaintBrush)item.Brush).Pattern().ToColor());
                 break;
         }
         pen.Width = item.Width;
@@ -179,9 +179,9 @@ internal partial class PenSettings
     {
         get
         {
-            if (Tint.IsEmpty && Brush is SolidPaintBrush && !((SolidPaintBrush)Brush).Pattern.IsEmpty)
+            if (Tint.IsEmpty && Brush is SolidPaintBrush && !((SolidPaintBrush)Brush).Pattern().IsEmpty)
             {
-                return ((SolidPaintBrush)Brush).Pattern.ToColor();
+                return ((SolidPaintBrush)Brush).Pattern().ToColor();
             }
             return Tint;
         }

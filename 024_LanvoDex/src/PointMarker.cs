@@ -1,4 +1,4 @@
-internal class PointMarker
+internal partial class PointMarker
 {
     private System.Drawing.PointF position;
 

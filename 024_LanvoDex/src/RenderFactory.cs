@@ -107,7 +107,7 @@ internal class RenderFactory
         {
             case LayerType.GDIPlus:
                 {
-                    return new MatrixWrapper(source.M11, source.M12, source.M21, source.M22, source.OffsetX, source.OffsetY);
+                    return new MatrixWrapper(source.M11(), source.M12(), source.M21(), source.M22(), source.OffsetX(), source.OffsetY());
                 }
             case LayerType.PS:
                 {

@@ -1,7 +1,9 @@
 using System;
 using System.Collections;
 
-internal class StreamDocument : IProvider
+// The font-collection reader (GetItems: the fonts of a TrueType collection); the provider interface its callers named IProvider is held
+// by no file (the built IProvider is the element-template parent, another sense), so callers hold it as StreamDocument.
+internal class StreamDocument
 {
 	private const string CollectionTag = "ttcf";
 

@@ -84,7 +84,7 @@ internal partial class TextOperandParser
 
     private static void CollectFontNamesFrom(Hashtable A_0, FileSource A_1, BigEndianReader A_2, string A_3)
     {
-        IProvider provider = new StreamDocument(A_1, A_2);
+        StreamDocument provider = new StreamDocument(A_1, A_2);
         FontSource[] array = provider.GetItems();
         for (int i = 0; i < array.Length; i++)
         {
@@ -99,7 +99,7 @@ internal partial class TextOperandParser
 
     public static TrueTypeRenderFont FindRenderFont(string A_0, string A_1)
     {
-        IProvider provider = new StreamDocument(new FileSource(A_0));
+        StreamDocument provider = new StreamDocument(new FileSource(A_0));
         sprᜳ font = null;
         FontSource[] array = provider.GetItems();
         for (int i = 0; i < array.Length; i++)
@@ -121,7 +121,7 @@ internal partial class TextOperandParser
 
     public static TrueTypeRenderFont GetRenderFontAt(string A_0, int A_1)
     {
-        IProvider provider = new StreamDocument(new FileSource(A_0));
+        StreamDocument provider = new StreamDocument(new FileSource(A_0));
         sprᜳ font = null;
         font = (sprᜳ)XpselneTraHost.ᜀ().ᜃ().ᜀ(provider.GetItems()[A_1]);
         return font;
@@ -129,7 +129,7 @@ internal partial class TextOperandParser
 
     public static TrueTypeRenderFont CreateRenderFont(string A_0)
     {
-        sprᵷ factory = new sprᵷ();
+        ObjectFactory2 factory = new ObjectFactory2();
         SourceFile sourceFile = new SourceFile(new FileSource(A_0));
         FontSource item = new FontSource(SharedRegistry.Context(), sourceFile);
         return (sprᜳ)factory.ᜀ(item);

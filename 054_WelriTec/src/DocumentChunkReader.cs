@@ -670,7 +670,7 @@ internal abstract partial class DocumentChunkReader : IWordChunk
         currentText = ValueEncoding.GetString(buffer);
     }
 
-    protected int GetCharacterDistance(int cp, int delta)
+    protected int GetCharacterPosition(int cp, int delta)
     {
         uint current = Context.Styles.FindCharacterOffset((uint)FileStream.due().Position);
         uint start = Context.Styles.FindCharacterOffset((uint)cp);

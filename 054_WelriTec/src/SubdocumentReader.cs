@@ -13,8 +13,8 @@ internal abstract class SubdocumentReader : DocumentChunkReader, FootnotePart
     public SubdocumentReader(CompoundDocumentFile document) : base(document.FileStream)
     {
         this.document = document;
-        this.TextStore = ((DocumentChunkReader) document).Owner();
-        this.CharacterOffset = document.GetCharacterOffset();
+        this.TextStore = ((DocumentChunkReader) document).Owner;
+        this.CharacterOffset = document.CurrentStyleIndex;
         this.document.ResetPosition();
         this.Setup();
     }
@@ -84,9 +84,9 @@ internal abstract class SubdocumentReader : DocumentChunkReader, FootnotePart
         this.SelectPiece(0);
     }
 
-    protected override long ClampLength(long length)
+    protected override long FindNextBoundary(long length)
     {
-        long limited = base.LimitLength(length);
+        long limited = base.FindNextBoundary(length);
         return Math.Min(limited, (long) this.Cursor.GetEndOffset());
     }
 
@@ -100,10 +100,10 @@ internal abstract class SubdocumentReader : DocumentChunkReader, FootnotePart
         this.FileStream.GetStream().Position = (long) this.Cursor.GetAdjustment(this.ChunkIndex2);
     }
 
-    protected override void MoveTo(long offset)
+    protected override void SeekTo(long offset)
     {
         this.pieceAdvanced = false;
-        base.Advance(offset);
+        base.SeekTo(offset);
         if (this.Subdocument == WordSubdocument.HeaderFooter)
         {
             if ((this.Cursor as HeaderCursor).IsHeaderEnd(offset, this.HeaderKind2))

@@ -97,7 +97,7 @@ internal class AffineTransform : AffineMatrix2, IDisposable
     /// </summary>
     public float[] ToArray()
     {
-        return new float[] { M11, M12, M21, M22, OffsetX, OffsetY };
+        return new float[] { M11(), M12(), M21(), M22(), OffsetX(), OffsetY() };
     }
 
     /// <summary>
@@ -188,8 +188,8 @@ internal class AffineTransform : AffineMatrix2, IDisposable
     /// <param name="outputY">The forward application results Y.</param>
     void AffineMatrix2.TransformVector(float inputX, float inputY, out float outputX, out float outputY)
     {
-        outputX = M11 * inputX + M21 * inputY;
-        outputY = M12 * inputX + M22 * inputY;
+        outputX = M11() * inputX + M21() * inputY;
+        outputY = M12() * inputX + M22() * inputY;
     }
 
     /// <summary>
@@ -201,8 +201,8 @@ internal class AffineTransform : AffineMatrix2, IDisposable
     /// <param name="outputY">The inverse application results Y.</param>
     public void InverseTransformPoint(float inputX, float inputY, out float outputX, out float outputY)
     {
-        outputX = (M22 * inputX - M21 * inputY) / (M11 * M22 - M21 * M12);
-        outputY = (M11 * inputY - M12 * inputX) / (M11 * M22 - M21 * M12);
+        outputX = (M22() * inputX - M21() * inputY) / (M11() * M22() - M21() * M12());
+        outputY = (M11() * inputY - M12() * inputX) / (M11() * M22() - M21() * M12());
     }
 
     /// <summary>
@@ -214,8 +214,8 @@ internal class AffineTransform : AffineMatrix2, IDisposable
     /// <param name="outputY">The translation application results Y.</param>
     public void TransformPoint(float inputX, float inputY, out float outputX, out float outputY)
     {
-        outputX = M11 * inputX + M21 * inputY + OffsetX;
-        outputY = M12 * inputX + M22 * inputY + OffsetY;
+        outputX = M11() * inputX + M21() * inputY + OffsetX();
+        outputY = M12() * inputX + M22() * inputY + OffsetY();
     }
 
     public void Dispose()
@@ -227,7 +227,7 @@ internal class AffineTransform : AffineMatrix2, IDisposable
     /// </summary>
     public override string ToString()
     {
-        return string.Format("[{0} {1} {2} {3} {4} {5}]", M11, M12, M21, M22, OffsetX, OffsetY);
+        return string.Format("[{0} {1} {2} {3} {4} {5}]", M11(), M12(), M21(), M22(), OffsetX(), OffsetY());
     }
 
     internal static TransformMatrix FromMatrix(Matrix matrix)

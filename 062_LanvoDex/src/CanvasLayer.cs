@@ -51,7 +51,7 @@ internal sealed partial class CanvasLayer : GraphicsStateBase, FilterSettings
     {
         get
         {
-            return this.InnerSettings.WordSpacing;
+            return this.InnerSettings.WordSpacing();
         }
     }
 
@@ -65,7 +65,7 @@ internal sealed partial class CanvasLayer : GraphicsStateBase, FilterSettings
     {
         get
         {
-            return this.InnerSettings.HorizontalScaling;
+            return this.InnerSettings.HorizontalScaling();
         }
     }
 
@@ -79,7 +79,7 @@ internal sealed partial class CanvasLayer : GraphicsStateBase, FilterSettings
     {
         get
         {
-            return this.InnerSettings.FontSize;
+            return this.InnerSettings.FontSize();
         }
     }
 
@@ -93,7 +93,7 @@ internal sealed partial class CanvasLayer : GraphicsStateBase, FilterSettings
     {
         get
         {
-            return this.InnerSettings.TextMatrix;
+            return this.InnerSettings.TextMatrix();
         }
     }
 
@@ -121,7 +121,7 @@ internal sealed partial class CanvasLayer : GraphicsStateBase, FilterSettings
     {
         get
         {
-            return this.InnerSettings.RenderingMode;
+            return this.InnerSettings.RenderingMode();
         }
     }
 
@@ -135,7 +135,7 @@ internal sealed partial class CanvasLayer : GraphicsStateBase, FilterSettings
     {
         get
         {
-            return this.InnerSettings.Leading;
+            return this.InnerSettings.Leading();
         }
     }
 
@@ -157,7 +157,7 @@ internal sealed partial class CanvasLayer : GraphicsStateBase, FilterSettings
     {
         get
         {
-            return this.InnerSettings.Rise;
+            return this.InnerSettings.Rise();
         }
     }
 

@@ -6,7 +6,7 @@ using LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player;
 
 internal class EmfPlusPathReader
 {
-	public EmfPlusPathReader(PlaybackContext context) : this(context.Reader, context)
+	public EmfPlusPathReader(PlaybackContext context) : this(context.Reader(), context)
 	{
 	}
 
@@ -27,13 +27,13 @@ internal class EmfPlusPathReader
 		}
 		RecordFlags readerState = new RecordFlags();
 		readerState.Read(this.reader);
-		if (readerState.IsBitThree)
+		if (readerState.IsBitThree())
 		{
 			this.ReportUnsupported();
 			return result;
 		}
 		this.reader.ReadInt16();
-		PointF[] pointsF = this.ReadPoints(num, readerState.IsBitFour, readerState.IsBitOne);
+		PointF[] pointsF = this.ReadPoints(num, readerState.IsBitFour(), readerState.IsBitOne());
 		EmfPlusPathPointType[] pathPointTypes = new EmfPlusPathPointType[num];
 		EmfPlusPathPointTypeFlags[] flags = new EmfPlusPathPointTypeFlags[num];
 		this.ReadPointTypes(readerState, pathPointTypes, flags);
@@ -141,7 +141,7 @@ internal class EmfPlusPathReader
 
 	private void ReadPointTypes(RecordFlags readerState, EmfPlusPathPointType[] types, EmfPlusPathPointTypeFlags[] typeFlags)
 	{
-		if (readerState.IsBitThree)
+		if (readerState.IsBitThree())
 		{
 			this.ReportUnsupported();
 			return;

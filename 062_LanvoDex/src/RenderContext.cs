@@ -48,7 +48,7 @@ class RenderContext
     {
         get
         {
-            return Renderer.GetFullTransform().M11 < 0f || Renderer.GetFullTransform().M22 < 0f;
+            return Renderer.GetFullTransform().M11() < 0f || Renderer.GetFullTransform().M22() < 0f;
         }
     }
 
@@ -56,12 +56,12 @@ class RenderContext
 
     public float HorizontalDirection
     {
-        get { return Math.Sign(Renderer.GetFullTransform().M11); }
+        get { return Math.Sign(Renderer.GetFullTransform().M11()); }
     }
 
     public float VerticalDirection 
     {
-        get { return Math.Sign(Renderer.GetFullTransform().M22); }
+        get { return Math.Sign(Renderer.GetFullTransform().M22()); }
     }
 
     internal PsPen CurrentPen
@@ -407,7 +407,7 @@ class RenderContext
 
         var fake = Renderer.GetFullTransform().TransformPoint(Destination);
         result.Translate(-fake.X, -fake.Y, MatrixOrder.Append);
-        result.Rotate(-fontObject.PointSize, MatrixOrder.Append);
+        result.Rotate(-fontObject.PointSize(), MatrixOrder.Append);
         if (graphicsMode == GdiGraphicsMode.Compatible)
         {
             AdjustScale(result, xSca, ySca);
@@ -529,7 +529,7 @@ class RenderContext
 
     private PointF GetOrigin()
     {
-        if (reader.IsWmfPlaceable)
+        if (reader.IsWmfPlaceable())
         {
             return reader.GetBounds().Location;
         }

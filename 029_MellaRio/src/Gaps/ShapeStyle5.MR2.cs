@@ -21,6 +21,62 @@ internal partial class ShapeStyle5
         get { return adjustments; }
     }
 
+    // How the shape is mirrored, as the converter (MellaRio.Wpf_115 ApplyOrientation) sets it from the drawing's
+    // flips and rotation: 1 none, 2 mirrored top to bottom, 3 both ways, 4 mirrored left to right (FlipLayer's
+    // matrices); the preset renderers read it also as aora and Flip.
+    internal int FlipMode;
+
+    internal int aora
+    {
+        get { return FlipMode; }
+    }
+
+    internal int Flip
+    {
+        get { return FlipMode; }
+        set { FlipMode = value; }
+    }
+
+    // The drawing's own horizontal and vertical flips (set by the converter from the shape's transform).
+    private bool flipHorizontal;
+    private bool flipVertical;
+
+    internal void SetFlipHorizontal(bool value)
+    {
+        flipHorizontal = value;
+    }
+
+    internal void SetFlipVertical(bool value)
+    {
+        flipVertical = value;
+    }
+
+    internal bool IsFlippedHorizontally()
+    {
+        return flipHorizontal;
+    }
+
+    internal bool IsFlipHorizontal()
+    {
+        return flipHorizontal;
+    }
+
+    internal bool IsFlippedVertically()
+    {
+        return flipVertical;
+    }
+
+    internal bool IsFlipVertical()
+    {
+        return flipVertical;
+    }
+
+    // Set on an unrotated child that Render turns against a rotated ancestor (ShapeStyle5.cs).
+    internal bool IsFlipped()
+    {
+        return flipped;
+    }
+
     // Start point of a connector line.
     internal PointF aori
     {

@@ -30,6 +30,7 @@ namespace WelriTec.Fields
 		private float m_cropFromRight;
 		private float m_cropFromBottom;
 		private Borders m_borders;
+		private ImageData m_imageRecord;
 
 		public DocPicture(Document doc)
 			: base(doc)
@@ -91,6 +92,7 @@ namespace WelriTec.Fields
 		{
 			m_image = image;
 			m_imageBytes = null;
+			m_imageRecord = null;
 			if (image == null)
 			{
 				return;
@@ -104,6 +106,27 @@ namespace WelriTec.Fields
 			float dpiY = image.VerticalResolution > 0 ? image.VerticalResolution : 96f;
 			m_width = image.Width * 72f / dpiX;
 			m_height = image.Height * 72f / dpiY;
+		}
+
+		/// <summary>
+		/// The picture's entry for the document's image store (the .doc, docx, RTF and HTML writers key images by it):
+		/// made over the picture bytes on first use; setting it takes the entry's bytes as the picture bytes.
+		/// </summary>
+		internal ImageData ImageRecord
+		{
+			get
+			{
+				if (m_imageRecord == null && m_imageBytes != null)
+				{
+					m_imageRecord = new ImageData(Document, m_imageBytes);
+				}
+				return m_imageRecord;
+			}
+			set
+			{
+				m_imageRecord = value;
+				m_imageBytes = value != null ? value.imageBytes : null;
+			}
 		}
 
 		public void LoadImage(byte[] imageBytes)

@@ -230,3 +230,9 @@ global using XpselneTraHost = global::ServiceRegistry;
 // 062's ResourceFile (a font file entry: name, extension, source, length; FontSource's files, ChainLink's node, GlyphRun, ObjectFactory2)
 // is 015's FileEntry member for member (its getters as properties; same constructors); one copy built (062 ResourceFile.cs out, A.props).
 global using ResourceFile = global::FileEntry;
+// 024's XpsByteSource (TextOperandParser.3 SerializeFont, GlyphsRenderer.8, 024 TTFFont: new XpsByteSource(bytes) handed to the face
+// factory as the font program's source) is 062's byte-array stream source ByteArraySource; no folder holds a class of that name.
+global using XpsByteSource = global::ByteArraySource;
+// 024's SourceFile (TextOperandParser.3 CreateRenderFont, StreamDocument: a font file entry of name, extension, source, length) is a third
+// copy of 015's FileEntry (same constructors; 024 SourceFile.cs out, A.props).
+global using SourceFile = global::FileEntry;

@@ -130,3 +130,5 @@ global using ChartSeries = global::DataPoint;
 global using ChartTextElement = global::ChartLabel;
 // sprἄ: 062 GradientBrush's scrambled base (base(PsBrushType.LinearGradient)) = the brush with a transform and wrap mode 062 PsWrappedBrush (protected ctor (PsBrushType), on PsBrush); so HtmlWriter.2's path.Style() is GradientBrush test and gradient.Transform() hold.
 global using sprἄ = global::PsWrappedBrush;
+// spr᳑: 062 BubbleSeriesRenderer's name (new spr᳑(plane point, bubble size); point.ᜀ()/ᜁ(); passed to DataLabelLayout.CreateCentered(..., PointMarker marker)) of the bubble point 024 PointMarker (ctor (PointF, float)); 015 PointMarker.cs, an action element under that name, is out (LanvoDex.D.props).
+global using spr᳑ = global::PointMarker;

@@ -13,4 +13,16 @@ internal static class FontFaceFactoryNames
     {
         return factory.Create(data);
     }
+
+    // ᜀ(source, reader): the face of a font source read through an open reader (CreateWithOptions; TextOperandParser.3 reads the
+    // tag first); ᜀ(kind, source): the face of a font program of the given kind (CreateFromFile).
+    internal static IFontFace ᜀ(this sprᴫ factory, FontSource data, BigEndianReader reader)
+    {
+        return factory.CreateWithOptions(data, reader);
+    }
+
+    internal static IFontFace ᜀ(this sprᴫ factory, FontLocator kind, StreamSource source)
+    {
+        return factory.CreateFromFile(kind, source);
+    }
 }

@@ -8,4 +8,6 @@ internal partial class BigEndianReader
     public sbyte ReadPackedSByte() { return ReadCffNumber(); }
 
     public System.DateTime ReadLongDateTime(bool ignoreOutOfRange) { return ReadDateTolerant(ignoreOutOfRange); }
+
+    public void ReadInto(int count, byte[] buffer, int offset) { ReadBytesInto(count, buffer, offset); }
 }

@@ -32,6 +32,12 @@ internal class PdfBoolean : PdfObject
         set { this.value = value; }
     }
 
+    // The 024 decoders' name of the value (CCITTFaxDecode's decode parameters such as /EncodedByteAlign, /BlackIs1).
+    internal bool BoolValue()
+    {
+        return value;
+    }
+
     public void Accept(BrilaLioWriter writer)
     {
         writer.WriteName(value ? "true" : "false");

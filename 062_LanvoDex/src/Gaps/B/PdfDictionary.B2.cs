@@ -79,4 +79,6 @@ internal partial class PdfDictionary
 internal partial class PdfDictionary
 {
     internal System.DateTime GetDate(PdfString value) { return GetDateTime(value); }
+    // the 024 annotation widgets' name (PdfFreeTextAnnotationWidget/PdfTextAnnotationWidget creation and modified dates)
+    internal System.DateTime DateTimeDictionaryStrToDt(PdfString value) { return GetDateTime(value); }
 }

@@ -9,6 +9,12 @@ internal partial class ScaledFont
 		get { return FontProgram; }
 	}
 
+	// 015 PdfPagePainter's name of the em size it draws text paths at (text.Page().FontSize() beside Ascent/Descent)
+	public float FontSize()
+	{
+		return Size;
+	}
+
 	public bool IsModified
 	{
 		get { return Modified; }

@@ -1,16 +1,16 @@
-// A page-tree node wrapping one content node (BoundsMeasurer measures the wrapped node it returns by aoom()), written from its callers: ExportState and 024 PdfPageRenderer visit it, BoundsMeasurer descends into its content.
+// A page-tree marker node holding one anchor point on the page (the bookmark destination 024 Layer2.AddBookmarkAt takes from aoom()), written from its callers: ExportState and 024 PdfPageRenderer visit it, BoundsMeasurer counts its anchor into the bounds (as 024 ElementBoundsVisitor measures its Anchor).
 internal class ContentControlPart : TreeNode
 {
-    private TreeNode content;
+    private global::System.Drawing.PointF anchor;
 
-    public ContentControlPart(TreeNode content)
+    public ContentControlPart(global::System.Drawing.PointF anchor)
     {
-        this.content = content;
+        this.anchor = anchor;
     }
 
-    public TreeNode aoom()
+    public global::System.Drawing.PointF aoom()
     {
-        return content;
+        return anchor;
     }
 
     public override void Accept(ExportState visitor)

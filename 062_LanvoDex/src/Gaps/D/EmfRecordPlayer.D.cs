@@ -14,6 +14,12 @@ internal partial class EmfRecordPlayer
     private Font selectedFont;
     private float worldAngle;
 
+    // .5 (text records): the selected font read under the name Font.
+    private Font Font
+    {
+        get { return selectedFont; }
+    }
+
     // Logical-to-device conversions of rectangles and lengths and the angle of a point about a
     // centre, which the record handlers (.3 arcs/pies/rectangles/pens, .4 bitmaps and text widths)
     // call; translated from 024 MetafilePlayer.14 (ToDeviceRect, ToDeviceWidth, ToDeviceHeight,
