@@ -14,7 +14,7 @@ internal class GlyfTable2 : GlyfTable
         this.glyphSet = glyphSet;
     }
 
-    public override bool HasGlyph(int glyphIndex)
+    public override bool IsValidGlyphIndex(int glyphIndex)
     {
         if (this.glyphSet.Buffer.Contains(glyphIndex))
         {
@@ -32,7 +32,7 @@ internal class GlyfTable2 : GlyfTable
         return null;
     }
 
-    internal override void BuildGlyphData(out byte[] data, out uint length, out uint checksum)
+    internal override void ReadRawTable(out byte[] data, out uint length, out uint checksum)
     {
         using (BigEndianReader reader = new BigEndianReader(this.Font.Value.abju()))
         {

@@ -12,7 +12,7 @@ internal class PageCountChecker
 
     public bool HasAny()
     {
-        return stack.get_Count() > 0;
+        return stack.Count() > 0;
     }
     public bool HasAtLeastTwo()
     {
@@ -20,6 +20,6 @@ internal class PageCountChecker
     }
     public bool HasAtLeast(int count)
     {
-        return stack.get_Count() >= count;
+        return stack.Count() >= count;
     }
 }

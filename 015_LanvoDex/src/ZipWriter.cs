@@ -1,49 +1,30 @@
 using System.IO;
 
-// The archive writer of the package and SVG-page writers over System.IO.Compression: the zip library it was written on
-// (RecordWriter2 with its entry class StreamCopier2) is held nowhere. Entries are gathered in memory and the archive is
-// written to the target stream by Finish, as before.
 internal class ZipWriter
 {
     private readonly Stream m_data;
-    private readonly MemoryStream m_buffer;
-    private readonly System.IO.Compression.ZipArchive m_zipOutputStream;
-    private System.IO.Compression.CompressionLevel m_level;
+    private readonly RecordWriter2 m_zipOutputStream;
     public ZipWriter(Stream data)
     {
-        m_buffer = new MemoryStream();
-        m_zipOutputStream = new System.IO.Compression.ZipArchive(m_buffer, System.IO.Compression.ZipArchiveMode.Create, true);
-        // Level5 of the old library: the middle (default) level.
-        m_level = System.IO.Compression.CompressionLevel.Optimal;
+        m_zipOutputStream = new RecordWriter2();
+        m_zipOutputStream.nua(LanvoDex.General.Paper.Base.Zip.CompressionLevel.Level5);
         this.m_data = data;
     }
     public void AddEntry(string entryName, Stream stream)
     {
-        using (Stream entry = m_zipOutputStream.CreateEntry(entryName, m_level).Open())
-        {
-            stream.CopyTo(entry);
-        }
+        m_zipOutputStream.nty(entryName, null, stream);
     }
     public void SetCompressionLevel(int level)
     {
-        // The old library's levels run 0 (none) .. 9 (best); 1 is its fastest.
-        if (level == 0)
-            m_level = System.IO.Compression.CompressionLevel.NoCompression;
-        else if (level == 1)
-            m_level = System.IO.Compression.CompressionLevel.Fastest;
-        else
-            m_level = System.IO.Compression.CompressionLevel.Optimal;
+        m_zipOutputStream.nua((LanvoDex.General.Paper.Base.Zip.CompressionLevel)level);
     }
     public void AddBytes(string entryName, byte[] data)
     {
-        using (Stream entry = m_zipOutputStream.CreateEntry(entryName, m_level).Open())
-        {
-            entry.Write(data, 0, data.Length);
-        }
+        StreamCopier2 entry = m_zipOutputStream.nua(entryName, null, data);
+        entry.aoim((short)0);
     }
     public void Finish()
     {
-        m_zipOutputStream.Dispose();
-        m_buffer.WriteTo(m_data);
+        m_zipOutputStream.nty(m_data);
     }
 }

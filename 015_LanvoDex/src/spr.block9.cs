@@ -119,6 +119,7 @@ internal class ListCursor
         m_invalidIndex = -1;
     }
 }
+#if LANVODEX_015_BLOCK9_COPIES
 internal class BoundsCalculator3 : ElementVisitor2
 {
     private float m_minX;
@@ -349,3 +350,4 @@ internal abstract partial class ContainerBox : RecordBase
         writer.BaseStream.Position = position2;
     }
 }
+#endif

@@ -506,6 +506,7 @@ internal sealed class ColorChannel
 }
 #endif
 
+#if LANVODEX_024_FONT_KIND_COPY // ObjectDescriptor: a font-format kind (key, label, category) on 024's key base KeyedItem (now 015 NamedItem, RenamedTypes.A.cs; the built kinds are 015 NamedActionKeys/TrueTypeActions/NamedEntry); named by nothing built
 internal class ObjectDescriptor : KeyedItem
 {
 	[SpecialName]
@@ -538,6 +539,7 @@ internal class ObjectDescriptor : KeyedItem
 		return PdfNamedAction.b("", 17);
 	}
 }
+#endif
 
 internal class SizedDataSource : DataSourceBase
 {

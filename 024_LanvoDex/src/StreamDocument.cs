@@ -68,11 +68,11 @@ internal class StreamDocument
 				break;
 			}
 			uint offset = dataReader.ReadUInt32();
-			SourceFile entry = new IndexEntry(index, Context2.Current().Key(), source, offset);
-			FontSource font = new FontSource(Context2.Current(), entry);
+			SourceFile entry = new IndexEntry(index, SharedRegistry.Context().Name, source, offset);
+			FontSource font = new FontSource(SharedRegistry.Context(), entry);
 			FontParser parser = new FontParser();
 			FontHeader header = (FontHeader)parser.Parse(font);
-			font = new FontSource(header.FamilyName(), header.StyleName(), Context2.Current(), entry);
+			font = new FontSource(header.FamilyName(), header.StyleName(), SharedRegistry.Context(), entry);
 			fonts.Add(font);
 			index++;
 		}

@@ -105,7 +105,7 @@ internal partial class TextOperandParser
         for (int i = 0; i < array.Length; i++)
         {
             FontSource source = array[i];
-            bool flag = source.NameText() == A_1;
+            bool flag = source.FirstText == A_1;
             if (flag)
             {
                 font = (sprᜳ)XpselneTraHost.ᜀ().ᜃ().ᜀ(source);

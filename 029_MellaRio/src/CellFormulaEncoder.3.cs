@@ -41,21 +41,21 @@ internal partial class CellFormulaEncoder
 
     private byte[] ParseReference(DocumentNode node, OperandKind kind)
     {
-        int colon = node.Name.IndexOf(':');
+        int colon = node.Name().IndexOf(':');
         if (colon == -1)
         {
-            return this.EncodeReference(node, node.Name, kind);
+            return this.EncodeReference(node, node.Name(), kind);
         }
-        int lastColon = node.Name.LastIndexOf(':');
-        if (colon != node.Name.Length - 1 && node.Name[colon + 1] == '\\')
+        int lastColon = node.Name().LastIndexOf(':');
+        if (colon != node.Name().Length - 1 && node.Name()[colon + 1] == '\\')
         {
             colon = lastColon;
         }
-        int bang = node.Name.LastIndexOf('!');
+        int bang = node.Name().LastIndexOf('!');
         if (colon == lastColon)
         {
-            string left = node.Name.Substring(0, colon);
-            string right = node.Name.Substring(colon + 1).TrimEnd();
+            string left = node.Name().Substring(0, colon);
+            string right = node.Name().Substring(colon + 1).TrimEnd();
             int sheetEnd = left.LastIndexOf('!');
             if (sheetEnd != -1)
             {
@@ -65,13 +65,13 @@ internal partial class CellFormulaEncoder
         }
         if (bang != -1)
         {
-            string firstSheet = node.Name.Substring(0, colon);
-            string lastSheet = node.Name.Substring(colon + 1, bang - colon - 1);
-            string start = node.Name.Substring(bang + 1, lastColon - bang - 1);
-            string end = node.Name.Substring(lastColon + 1);
+            string firstSheet = node.Name().Substring(0, colon);
+            string lastSheet = node.Name().Substring(colon + 1, bang - colon - 1);
+            string start = node.Name().Substring(bang + 1, lastColon - bang - 1);
+            string end = node.Name().Substring(lastColon + 1);
             return this.WriteRangeRecord(node, firstSheet, lastSheet, start, end, kind);
         }
-        string[] parts = node.Name.Split(new char[] { ':' });
+        string[] parts = node.Name().Split(new char[] { ':' });
         ArrayList pieces = new ArrayList();
         int total = 0;
         for (int i = 0; i < parts.Length; i += 2)
@@ -132,12 +132,12 @@ internal partial class CellFormulaEncoder
                 {
                     kind = OperandKind.Reference;
                 }
-                node.Name = first;
-                node.Payload = null;
-                byte[] array2 = this.EncodeReference(node, node.Name, kind);
-                node.Name = second;
-                node.Payload = null;
-                byte[] array3 = this.EncodeReference(node, node.Name, kind);
+                node.Name(first);
+                node.Payload(null);
+                byte[] array2 = this.EncodeReference(node, node.Name(), kind);
+                node.Name(second);
+                node.Payload(null);
+                byte[] array3 = this.EncodeReference(node, node.Name(), kind);
                 array = new byte[array2.Length + array3.Length + 1];
                 Array.Copy(array2, 0, array, 0, array2.Length);
                 Array.Copy(array3, 0, array, array2.Length, array3.Length);

@@ -5,7 +5,7 @@ internal partial class CellFormulaEncoder
     #region Methods
     private OperandKind[] WriteCellRecord(DocumentNode node, OperandKind kind, GridlineMode mode)
     {
-        string name = node.Name;
+        string name = node.Name();
         if (name.StartsWith(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0)))
         {
             name = name.Substring(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0).Length);
@@ -20,7 +20,7 @@ internal partial class CellFormulaEncoder
         if (definition == null)
         {
             node.Kind = OperandKind2.NameReference;
-            node.Payload = this.BuildNameRecord(node, node.Title, kind);
+            node.Payload(this.BuildNameRecord(node, node.Title, kind));
             return RecordDefinition.UnsetKinds;
         }
 
@@ -33,58 +33,58 @@ internal partial class CellFormulaEncoder
 
         if (definition.MinArgs == definition.MaxArgs)
         {
-            node.Payload = new byte[3];
+            node.Payload(new byte[3]);
             if (this.IsVolatile)
             {
-                node.Payload[0] = 33;
+                node.Payload()[0] = 33;
             }
             else
             {
                 switch (kind)
                 {
                     case OperandKind.Reference:
-                        node.Payload[0] = 33;
+                        node.Payload()[0] = 33;
                         break;
                     case OperandKind.Value:
-                        if (definition.ResultKind == OperandKind.Array && node.Parent != null)
+                        if (definition.ResultKind == OperandKind.Array && node.Parent() != null)
                         {
-                            node.Payload[0] = 97;
+                            node.Payload()[0] = 97;
                         }
                         else
                         {
-                            node.Payload[0] = 65;
+                            node.Payload()[0] = 65;
                         }
                         break;
                     case OperandKind.Array:
-                        node.Payload[0] = 97;
+                        node.Payload()[0] = 97;
                         break;
                 }
             }
 
-            System.Array.Copy(BitConverter.GetBytes(definition.Code), 0, node.Payload, 1, 2);
+            System.Array.Copy(BitConverter.GetBytes(definition.Code), 0, node.Payload(), 1, 2);
             return definition.ArgKinds;
         }
 
-        node.Payload = new byte[4];
+        node.Payload(new byte[4]);
         switch (kind)
         {
             case OperandKind.Reference:
-                node.Payload[0] = 34;
+                node.Payload()[0] = 34;
                 break;
             case OperandKind.Value:
-                node.Payload[0] = 66;
+                node.Payload()[0] = 66;
                 break;
             case OperandKind.Array:
-                node.Payload[0] = 98;
+                node.Payload()[0] = 98;
                 break;
         }
 
-        if (node.Children != null && node.Children.Count != 0)
+        if (node.Children() != null && node.Children().Count != 0)
         {
-            node.Payload[1] = (byte)node.Children.Count;
+            node.Payload()[1] = (byte)node.Children().Count;
         }
 
-        System.Array.Copy(BitConverter.GetBytes(definition.Code), 0, node.Payload, 2, 2);
+        System.Array.Copy(BitConverter.GetBytes(definition.Code), 0, node.Payload(), 2, 2);
         return definition.ArgKinds;
     }
 

@@ -170,17 +170,17 @@ internal partial class CellFormulaEncoder
         OperandKind[] argumentKinds = this.GetArgumentKinds(array, arrayType, arrayOrient);
         if (arrayType != OperandKind.Array && bLast)
         {
-            byte token = array.Payload[0];
+            byte token = array.Payload()[0];
             if ((token >= 65 && token <= 73) || (token >= 90 && token <= 93))
             {
-                array.Payload[0] += 32;
+                array.Payload()[0] += 32;
             }
         }
-        if (array.Kind != OperandKind2.Reference && array.Children != null && array.Children.Count > 0)
+        if (array.Kind != OperandKind2.Reference && array.Children() != null && array.Children().Count > 0)
         {
-            for (int i = 0; i < array.Children.Count; i++)
+            for (int i = 0; i < array.Children().Count; i++)
             {
-                DocumentNode child = (DocumentNode)array.Children[i];
+                DocumentNode child = (DocumentNode)array.Children()[i];
                 OperandKind childKind;
                 if (argumentKinds == null || argumentKinds.Length == 0)
                 {
@@ -211,15 +211,15 @@ internal partial class CellFormulaEncoder
                 num += this.WriteNode(child, childKind, arrayOrient, childArray);
             }
         }
-        int num2 = num + array.Payload.Length;
+        int num2 = num + array.Payload().Length;
         switch (array.Kind)
         {
             case OperandKind2.SpecialReference:
                 {
-                    string text = array.Name;
+                    string text = array.Name();
                     if (text != null && text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 1))
                     {
-                        num2 += array.Children.Count * 4;
+                        num2 += array.Children().Count * 4;
                     }
                     break;
                 }
@@ -227,7 +227,7 @@ internal partial class CellFormulaEncoder
                 num2 += 4;
                 break;
             case OperandKind2.ExpressionList:
-                num2 += array.Children.Count - 1;
+                num2 += array.Children().Count - 1;
                 break;
         }
         return num2;
@@ -238,19 +238,19 @@ internal partial class CellFormulaEncoder
         switch (array.Kind)
         {
             case OperandKind2.Reference:
-                Array.Copy(array.Payload, 0, bytes, offset, array.Payload.Length);
-                offset += array.Payload.Length;
+                Array.Copy(array.Payload, 0, bytes, offset, array.Payload().Length);
+                offset += array.Payload().Length;
                 return offset;
             case OperandKind2.SpecialReference:
-                if (array.Children != null && array.Children.Count > 0)
+                if (array.Children() != null && array.Children().Count > 0)
                 {
-                    string text = array.Name;
+                    string text = array.Name();
                     if (text != null && text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0))
                     {
                         int jumpOffset = 0;
-                        for (int i = 0; i < array.Children.Count; i++)
+                        for (int i = 0; i < array.Children().Count; i++)
                         {
-                            DocumentNode child = (DocumentNode)array.Children[i];
+                            DocumentNode child = (DocumentNode)array.Children()[i];
                             offset = this.WriteTree(child, bytes, offset);
                             switch (i)
                             {
@@ -263,7 +263,7 @@ internal partial class CellFormulaEncoder
                                 case 1:
                                     bytes[offset] = 25;
                                     bytes[offset + 1] = 8;
-                                    if (array.Children.Count <= 2)
+                                    if (array.Children().Count <= 2)
                                     {
                                         bytes[offset + 2] = 3;
                                         bytes[offset + 3] = 0;
@@ -290,28 +290,28 @@ internal partial class CellFormulaEncoder
                     }
                     else
                     {
-                        for (int i = 0; i < array.Children.Count; i++)
+                        for (int i = 0; i < array.Children().Count; i++)
                         {
-                            DocumentNode child = (DocumentNode)array.Children[i];
+                            DocumentNode child = (DocumentNode)array.Children()[i];
                             offset = this.WriteTree(child, bytes, offset);
                         }
                     }
                 }
-                Array.Copy(array.Payload, 0, bytes, offset, array.Payload.Length);
-                offset += array.Payload.Length;
+                Array.Copy(array.Payload, 0, bytes, offset, array.Payload().Length);
+                offset += array.Payload().Length;
                 return offset;
             case OperandKind2.FieldReference:
-                Array.Copy(array.Payload, 0, bytes, offset, array.Payload.Length);
-                offset += array.Payload.Length;
-                if (array.Children != null && array.Children.Count > 0)
+                Array.Copy(array.Payload, 0, bytes, offset, array.Payload().Length);
+                offset += array.Payload().Length;
+                if (array.Children() != null && array.Children().Count > 0)
                 {
-                    for (int i = 0; i < array.Children.Count; i++)
+                    for (int i = 0; i < array.Children().Count; i++)
                     {
-                        DocumentNode child = (DocumentNode)array.Children[i];
+                        DocumentNode child = (DocumentNode)array.Children()[i];
                         offset = this.WriteTree(child, bytes, offset);
                     }
                 }
-                if (array.Payload[0] != 99)
+                if (array.Payload()[0] != 99)
                 {
                     bytes[offset] = 66;
                 }
@@ -319,9 +319,9 @@ internal partial class CellFormulaEncoder
                 {
                     bytes[offset] = 98;
                 }
-                if (array.Children != null)
+                if (array.Children() != null)
                 {
-                    bytes[offset + 1] = (byte)(array.Children.Count + 1);
+                    bytes[offset + 1] = (byte)(array.Children().Count + 1);
                 }
                 else
                 {
@@ -331,11 +331,11 @@ internal partial class CellFormulaEncoder
                 offset += 4;
                 return offset;
             case OperandKind2.ExpressionList:
-                if (array.Children != null && array.Children.Count > 0)
+                if (array.Children() != null && array.Children().Count > 0)
                 {
-                    for (int i = 0; i < array.Children.Count; i++)
+                    for (int i = 0; i < array.Children().Count; i++)
                     {
-                        DocumentNode child = (DocumentNode)array.Children[i];
+                        DocumentNode child = (DocumentNode)array.Children()[i];
                         offset = this.WriteTree(child, bytes, offset);
                         if (i != 0)
                         {
@@ -346,16 +346,16 @@ internal partial class CellFormulaEncoder
                 bytes[offset++] = 21;
                 return offset;
             default:
-                if (array.Children != null && array.Children.Count > 0)
+                if (array.Children() != null && array.Children().Count > 0)
                 {
-                    for (int i = 0; i < array.Children.Count; i++)
+                    for (int i = 0; i < array.Children().Count; i++)
                     {
-                        DocumentNode child = (DocumentNode)array.Children[i];
+                        DocumentNode child = (DocumentNode)array.Children()[i];
                         offset = this.WriteTree(child, bytes, offset);
                     }
                 }
-                Array.Copy(array.Payload, 0, bytes, offset, array.Payload.Length);
-                offset += array.Payload.Length;
+                Array.Copy(array.Payload, 0, bytes, offset, array.Payload().Length);
+                offset += array.Payload().Length;
                 return offset;
         }
     }

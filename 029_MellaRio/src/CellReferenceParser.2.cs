@@ -11,26 +11,26 @@ internal partial class CellReferenceParser
     private ValueKind2[] EncodeCellRecords(SpreadsheetNode node, ValueKind2 valueKind, ParseFlags flags)
     {
         int stringKey = 2;
-        string label = node.Label;
+        string label = node.Label();
         if (label == null)
         {
-            node.Payload = RecordTokens.awcq;
+            node.Payload(RecordTokens.awcq);
             return FunctionDef.RefParams;
         }
 
-        switch (node.NodeKind)
+        switch (node.NodeKind())
         {
             case NodeKind3.Array:
             {
-                if (node.Children == null || node.Children.Count == 0)
+                if (node.Children() == null || node.Children().Count == 0)
                 {
                     throw new FormulaException3(ErrorCode.lpb, DefaultPrefix);
                 }
-                object first = node.Children[0];
+                object first = node.Children()[0];
                 if (first == null)
                 {
-                    node.Payload = new byte[15];
-                    node.Payload[0] = 96;
+                    node.Payload(new byte[15]);
+                    node.Payload()[0] = 96;
                     PayloadSize += 8;
                     Chunks.Add(new byte[8]);
                     return FunctionDef.ArrayParams;
@@ -40,14 +40,14 @@ internal partial class CellReferenceParser
                 {
                     return FunctionDef.ArrayParams;
                 }
-                node.Payload = new byte[15];
+                node.Payload(new byte[15]);
                 if (valueKind != ValueKind2.Value)
                 {
-                    node.Payload[0] = 96;
+                    node.Payload()[0] = 96;
                 }
                 else
                 {
-                    node.Payload[0] = 64;
+                    node.Payload()[0] = 64;
                 }
                 ArrayList parts = new ArrayList();
                 int size = 8;
@@ -57,8 +57,8 @@ internal partial class CellReferenceParser
                     {
                         SpreadsheetNode item = rows[row][column];
                         WriteConstant(item);
-                        parts.Add(item.Payload);
-                        size += item.Payload.Length;
+                        parts.Add(item.Payload());
+                        size += item.Payload().Length;
                     }
                 }
                 byte[] buffer = new byte[size];
@@ -102,38 +102,38 @@ internal partial class CellReferenceParser
                     {
                         case 0:
                         case 1:
-                            node.Payload = new byte[3];
-                            node.Payload[0] = 23;
+                            node.Payload(new byte[3]);
+                            node.Payload()[0] = 23;
                             return FunctionDef.ValueParams;
                         case 2:
-                            node.Payload = new byte[] { 28, 0 };
+                            node.Payload(new byte[] { 28, 0 });
                             return FunctionDef.ValueParams;
                         case 3:
-                            node.Payload = new byte[] { 28, 7 };
+                            node.Payload(new byte[] { 28, 7 });
                             return FunctionDef.ValueParams;
                         case 4:
-                            node.Payload = new byte[] { 28, 15 };
+                            node.Payload(new byte[] { 28, 15 });
                             return FunctionDef.ValueParams;
                         case 5:
-                            node.Payload = new byte[] { 28, 23 };
+                            node.Payload(new byte[] { 28, 23 });
                             return FunctionDef.ValueParams;
                         case 6:
-                            node.Payload = new byte[] { 28, 29 };
+                            node.Payload(new byte[] { 28, 29 });
                             return FunctionDef.ValueParams;
                         case 7:
-                            node.Payload = new byte[] { 28, 36 };
+                            node.Payload(new byte[] { 28, 36 });
                             return FunctionDef.ValueParams;
                         case 8:
-                            node.Payload = new byte[] { 28, 42 };
+                            node.Payload(new byte[] { 28, 42 });
                             return FunctionDef.ValueParams;
                         case 9:
-                            node.Payload = new byte[] { 29, 0 };
+                            node.Payload(new byte[] { 29, 0 });
                             return FunctionDef.RefParams;
                         case 10:
-                            node.Payload = new byte[] { 29, 1 };
+                            node.Payload(new byte[] { 29, 1 });
                             return FunctionDef.RefParams;
                         case 11:
-                            node.Payload = new byte[] { 21 };
+                            node.Payload(new byte[] { 21 });
                             return new ValueKind2[] { valueKind };
                     }
                 }
@@ -142,26 +142,26 @@ internal partial class CellReferenceParser
             }
             case NodeKind3.UserFunction:
             {
-                int argumentCount = node.Children == null ? 0 : node.Children.Count;
+                int argumentCount = node.Children() == null ? 0 : node.Children().Count;
                 if (argumentCount > 254)
                 {
                     throw new FormulaException3(ErrorCode.lpb, DefaultPrefix);
                 }
-                node.Payload = new byte[4];
+                node.Payload(new byte[4]);
                 switch (valueKind)
                 {
                     case ValueKind2.Reference:
-                        node.Payload[0] = 34;
+                        node.Payload()[0] = 34;
                         break;
                     case ValueKind2.Value:
-                        node.Payload[0] = 66;
+                        node.Payload()[0] = 66;
                         break;
                     case ValueKind2.Array:
-                        node.Payload[0] = 98;
+                        node.Payload()[0] = 98;
                         break;
                 }
-                node.Payload[1] = (byte)(argumentCount + 1);
-                node.Payload[2] = 255;
+                node.Payload()[1] = (byte)(argumentCount + 1);
+                node.Payload()[2] = 255;
                 return FunctionDef.RefParams;
             }
         }
@@ -439,102 +439,102 @@ internal partial class CellReferenceParser
         if (functionCodes.TryGetValue(label, out functionIndex))
         {
             // -1 when the node carries no argument list
-            int count = node.Children != null ? node.Children.Count : -1;
+            int count = node.Children() != null ? node.Children().Count : -1;
             ValueKind2[] result;
             switch (functionIndex)
             {
                 case 0:
                     if (count == 2)
                     {
-                        node.Payload = RecordTokens.awdd;
+                        node.Payload(RecordTokens.awdd);
                         return FunctionDef.RefParams;
                     }
                     break;
                 case 1:
                     if (count == 1)
                     {
-                        node.Payload = RecordTokens.awcm;
+                        node.Payload(RecordTokens.awcm);
                         return FunctionDef.ValueParams;
                     }
                     if (count == 2)
                     {
-                        node.Payload = RecordTokens.awcr;
+                        node.Payload(RecordTokens.awcr);
                         return FunctionDef.ValueParams;
                     }
                     break;
                 case 2:
                     if (count == 1)
                     {
-                        node.Payload = RecordTokens.awcn;
+                        node.Payload(RecordTokens.awcn);
                         return FunctionDef.ValueParams;
                     }
                     if (count == 2)
                     {
-                        node.Payload = RecordTokens.awcs;
+                        node.Payload(RecordTokens.awcs);
                         return FunctionDef.ValueParams;
                     }
                     break;
                 case 3:
                     if (count == 2)
                     {
-                        node.Payload = RecordTokens.awct;
+                        node.Payload(RecordTokens.awct);
                         return FunctionDef.ValueParams;
                     }
                     break;
                 case 4:
                     if (count == 2)
                     {
-                        node.Payload = RecordTokens.awcu;
+                        node.Payload(RecordTokens.awcu);
                         return FunctionDef.ValueParams;
                     }
                     break;
                 case 5:
                     if (count == 2)
                     {
-                        node.Payload = RecordTokens.awcv;
+                        node.Payload(RecordTokens.awcv);
                         return FunctionDef.ValueParams;
                     }
                     break;
                 case 6:
                     if (count == 2)
                     {
-                        node.Payload = RecordTokens.awcw;
+                        node.Payload(RecordTokens.awcw);
                         return FunctionDef.ValueParams;
                     }
                     break;
                 case 7:
-                    node.Payload = RecordTokens.awde;
+                    node.Payload(RecordTokens.awde);
                     return FunctionDef.RefParams;
                 case 8:
                     if (count == 2)
                     {
-                        node.Payload = RecordTokens.awdf;
+                        node.Payload(RecordTokens.awdf);
                         return FunctionDef.RefParams;
                     }
                     break;
                 case 9:
-                    node.Payload = RecordTokens.awco;
+                    node.Payload(RecordTokens.awco);
                     return FunctionDef.ValueParams;
                 case 10:
-                    node.Payload = RecordTokens.awcp;
+                    node.Payload(RecordTokens.awcp);
                     return new ValueKind2[] { valueKind };
                 case 11:
-                    node.Payload = RecordTokens.awcx;
+                    node.Payload(RecordTokens.awcx);
                     return FunctionDef.ValueParams;
                 case 12:
-                    node.Payload = RecordTokens.awcz;
+                    node.Payload(RecordTokens.awcz);
                     return FunctionDef.ValueParams;
                 case 13:
-                    node.Payload = RecordTokens.awcy;
+                    node.Payload(RecordTokens.awcy);
                     return FunctionDef.ValueParams;
                 case 14:
-                    node.Payload = RecordTokens.awda;
+                    node.Payload(RecordTokens.awda);
                     return FunctionDef.ValueParams;
                 case 15:
-                    node.Payload = RecordTokens.awdb;
+                    node.Payload(RecordTokens.awdb);
                     return FunctionDef.ValueParams;
                 case 16:
-                    node.Payload = RecordTokens.awdc;
+                    node.Payload(RecordTokens.awdc);
                     return FunctionDef.ValueParams;
                 case 17:
                     if (count == 1) return EncodeCellRecord(node, 24, valueKind, flags);
@@ -1087,33 +1087,33 @@ internal partial class CellReferenceParser
                     if (count == 1)
                     {
                         SpreadsheetNode missing = new SpreadsheetNode();
-                        missing.Label = CellsColor.b("", stringKey);
-                        missing.NodeKind = NodeKind3.Literal;
+                        missing.Label(CellsColor.b("", stringKey));
+                        missing.NodeKind(NodeKind3.Literal);
                         node.AddChild(missing);
                     }
-                    if (node.Children.Count == 2) return EncodeCellRecord(node, 27, valueKind, flags);
+                    if (node.Children().Count == 2) return EncodeCellRecord(node, 27, valueKind, flags);
                     break;
                 case 198:
                     if (count == -1) break;
                     if (count == 1)
                     {
                         SpreadsheetNode missing = new SpreadsheetNode();
-                        missing.Label = CellsColor.b("", stringKey);
-                        missing.NodeKind = NodeKind3.Literal;
+                        missing.Label(CellsColor.b("", stringKey));
+                        missing.NodeKind(NodeKind3.Literal);
                         node.AddChild(missing);
                     }
-                    if (node.Children.Count == 2) return EncodeCellRecord(node, 213, valueKind, flags);
+                    if (node.Children().Count == 2) return EncodeCellRecord(node, 213, valueKind, flags);
                     break;
                 case 199:
                     if (count == -1) break;
                     if (count == 1)
                     {
                         SpreadsheetNode missing = new SpreadsheetNode();
-                        missing.Label = CellsColor.b("", stringKey);
-                        missing.NodeKind = NodeKind3.Literal;
+                        missing.Label(CellsColor.b("", stringKey));
+                        missing.NodeKind(NodeKind3.Literal);
                         node.AddChild(missing);
                     }
-                    if (node.Children.Count == 2) return EncodeCellRecord(node, 212, valueKind, flags);
+                    if (node.Children().Count == 2) return EncodeCellRecord(node, 212, valueKind, flags);
                     break;
                 case 200:
                     if (count <= 1) return EncodeIndexedRecord(node, 8, valueKind, flags);

@@ -7,7 +7,7 @@ internal partial class CellReferenceParser
 {
 	private void WriteFormula(SpreadsheetNode A_0, ValueKind2 A_1)
 	{
-		string text = A_0.Label;
+		string text = A_0.Label();
 		if (text[0] == '"' && text[text.Length - 1] == '"')
 		{
 			try
@@ -19,8 +19,8 @@ internal partial class CellReferenceParser
 				}
 				if (num3 == 0)
 				{
-					A_0.Payload = new byte[3];
-					A_0.Payload[0] = 23;
+					A_0.Payload(new byte[3]);
+					A_0.Payload()[0] = 23;
 					return;
 				}
 				if (this.Workbook.fev().ahgo().abxj)
@@ -29,10 +29,10 @@ internal partial class CellReferenceParser
 					num3 = text.Length - 2;
 				}
 				byte[] bytes = Encoding.Unicode.GetBytes(text);
-				A_0.Payload = new byte[3 + num3 * 2];
-				A_0.Payload[0] = 23;
-				Array.Copy(BitConverter.GetBytes(num3), 0, A_0.Payload, 1, 2);
-				Array.Copy(bytes, 2, A_0.Payload, 3, num3 + num3);
+				A_0.Payload(new byte[3 + num3 * 2]);
+				A_0.Payload()[0] = 23;
+				Array.Copy(BitConverter.GetBytes(num3), 0, A_0.Payload(), 1, 2);
+				Array.Copy(bytes, 2, A_0.Payload(), 3, num3 + num3);
 				return;
 			}
 			catch
@@ -46,34 +46,34 @@ internal partial class CellReferenceParser
 			if (num >= 0.0 && !(num > 65535.0) && num - (double)(ushort)num <= double.Epsilon)
 			{
 				ushort value = (ushort)num;
-				A_0.Payload = new byte[3];
-				A_0.Payload[0] = 30;
-				Array.Copy(BitConverter.GetBytes(value), 0, A_0.Payload, 1, 2);
+				A_0.Payload(new byte[3]);
+				A_0.Payload()[0] = 30;
+				Array.Copy(BitConverter.GetBytes(value), 0, A_0.Payload(), 1, 2);
 				return;
 			}
-			A_0.Payload = new byte[9];
-			A_0.Payload[0] = 31;
-			Array.Copy(BitConverter.GetBytes(num), 0, A_0.Payload, 1, 8);
+			A_0.Payload(new byte[9]);
+			A_0.Payload()[0] = 31;
+			Array.Copy(BitConverter.GetBytes(num), 0, A_0.Payload(), 1, 8);
 			return;
 		}
 		if (this.HasInvalidChars(text))
 		{
 			int[] array = ReferenceCollection.ParseReference(this.Workbook, text);
-			A_0.Payload = new byte[7];
+			A_0.Payload(new byte[7]);
 			switch (A_1)
 			{
 			case ValueKind2.Reference:
-				A_0.Payload[0] = 57;
+				A_0.Payload()[0] = 57;
 				break;
 			case ValueKind2.Value:
-				A_0.Payload[0] = 89;
+				A_0.Payload()[0] = 89;
 				break;
 			case ValueKind2.Array:
-				A_0.Payload[0] = 121;
+				A_0.Payload()[0] = 121;
 				break;
 			}
-			Array.Copy(BitConverter.GetBytes((ushort)array[0]), 0, A_0.Payload, 1, 2);
-			Array.Copy(BitConverter.GetBytes((ushort)array[1]), 0, A_0.Payload, 3, 2);
+			Array.Copy(BitConverter.GetBytes((ushort)array[0]), 0, A_0.Payload(), 1, 2);
+			Array.Copy(BitConverter.GetBytes((ushort)array[1]), 0, A_0.Payload(), 3, 2);
 			return;
 		}
 		if (this.Workbook.fdz() == null && this.IsTableReference(text))
@@ -84,7 +84,7 @@ internal partial class CellReferenceParser
 				num4 = this.Sheet.GetCell().GetWorksheet().argb();
 			}
 			bool flag;
-			A_0.Payload = FormulaEvaluator4.wlq(this.Workbook, num4, this.FirstRow, this.LastRow, A_0.Label, A_1, out flag);
+			A_0.Payload(FormulaEvaluator4.wlq(this.Workbook, num4, this.FirstRow, this.LastRow, A_0.Label, A_1, out flag));
 			if (flag)
 			{
 				this.SetIsLocked(true);
@@ -93,11 +93,11 @@ internal partial class CellReferenceParser
 		}
 		if (this.NeedsQuoting(text))
 		{
-			A_0.Payload = this.EncodeReference2(A_0, A_0.Label, A_1);
+			A_0.Payload(this.EncodeReference2(A_0, A_0.Label(), A_1));
 		}
 		else
 		{
-			A_0.Payload = this.EncodeRange(A_0, A_1);
+			A_0.Payload(this.EncodeRange(A_0, A_1));
 		}
 	}
 
@@ -181,7 +181,7 @@ internal partial class CellReferenceParser
 				}
 				else
 				{
-					return this.EncodeExternalName(this.Workbook, num3, num2, n, value, A_0.NodeKind, A_2);
+					return this.EncodeExternalName(this.Workbook, num3, num2, n, value, A_0.NodeKind(), A_2);
 				}
 				Array.Copy(BitConverter.GetBytes((ushort)num2), 0, array, 1, 2);
 				return array;
@@ -245,11 +245,11 @@ internal partial class CellReferenceParser
 
 	private byte[] EncodeRange(SpreadsheetNode A_0, ValueKind2 A_1)
 	{
-		string text = A_0.Label;
+		string text = A_0.Label();
 		int num = text.IndexOf(':');
 		if (num == -1)
 		{
-			return this.EncodeReference2(A_0, A_0.Label, A_1);
+			return this.EncodeReference2(A_0, A_0.Label(), A_1);
 		}
 		int num3 = text.LastIndexOf(':');
 		if (num != text.Length - 1 && text[num + 1] == '\\')
@@ -343,12 +343,12 @@ internal partial class CellReferenceParser
 				{
 					A_3 = ValueKind2.Reference;
 				}
-				A_0.Label = A_1;
-				A_0.Payload = null;
-				byte[] result = this.EncodeReference2(A_0, A_0.Label, A_3);
-				A_0.Label = A_2;
-				A_0.Payload = null;
-				byte[] result2 = this.EncodeReference2(A_0, A_0.Label, A_3);
+				A_0.Label(A_1);
+				A_0.Payload(null);
+				byte[] result = this.EncodeReference2(A_0, A_0.Label(), A_3);
+				A_0.Label(A_2);
+				A_0.Payload(null);
+				byte[] result2 = this.EncodeReference2(A_0, A_0.Label(), A_3);
 				byte[] array2 = new byte[result.Length + result2.Length + 1];
 				Array.Copy(result, 0, array2, 0, result.Length);
 				Array.Copy(result2, 0, array2, result.Length, result2.Length);

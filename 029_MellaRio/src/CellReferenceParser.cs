@@ -145,10 +145,10 @@ internal partial class CellReferenceParser
         {
             int retVal = 0;
 
-            if (item.Payload != null)
+            if (item.Payload() != null)
             {
                 ValueKind2 childClass = isArray ? ValueKind2.Array : ValueKind2.Value;
-                foreach (SpreadsheetNode subItem in item.Children)
+                foreach (SpreadsheetNode subItem in item.Children())
                 {
                     retVal += EncodeNode(subItem, childClass, extClass, isArray);
                 }
@@ -156,11 +156,11 @@ internal partial class CellReferenceParser
             else
             {
                 ValueKind2[] operandClasses = EncodeCellRecords(item, operandClass, extClass);
-                if (item.NodeKind != NodeKind3.Operand && item.Children != null && item.Children.Count > 0)
+                if (item.NodeKind != NodeKind3.Operand && item.Children() != null && item.Children().Count > 0)
                 {
-                    for (int j = 0; j < item.Children.Count; j++)
+                    for (int j = 0; j < item.Children().Count; j++)
                     {
-                        SpreadsheetNode subItem = (SpreadsheetNode)item.Children[j];
+                        SpreadsheetNode subItem = (SpreadsheetNode)item.Children()[j];
                         ValueKind2 subClass;
                         if (operandClasses == null || operandClasses.Length == 0)
                             subClass = ValueKind2.Reference;
@@ -194,19 +194,19 @@ internal partial class CellReferenceParser
                 }
             }
 
-            int length = retVal + item.Payload.Length;
-            switch (item.NodeKind)
+            int length = retVal + item.Payload().Length;
+            switch (item.NodeKind())
             {
                 case NodeKind3.Function:
-                    string label = item.Label;
+                    string label = item.Label();
                     if (label != null && label == CellsColor.b("", 5))
-                        length += item.Children.Count * 4;
+                        length += item.Children().Count * 4;
                     break;
                 case NodeKind3.CustomFunction:
                     length += 4;
                     break;
                 case NodeKind3.Union:
-                    length += item.Children.Count - 1;
+                    length += item.Children().Count - 1;
                     break;
             }
             return length;
@@ -214,23 +214,23 @@ internal partial class CellReferenceParser
 
         internal int WriteNode(SpreadsheetNode item, byte[] array, int pos)
         {
-            switch (item.NodeKind)
+            switch (item.NodeKind())
             {
                 case NodeKind3.Operand:
-                    Array.Copy(item.Payload, 0, array, pos, item.Payload.Length);
-                    pos += item.Payload.Length;
+                    Array.Copy(item.Payload, 0, array, pos, item.Payload().Length);
+                    pos += item.Payload().Length;
                     return pos;
 
                 case NodeKind3.Function:
-                    if (item.Children != null && item.Children.Count > 0)
+                    if (item.Children() != null && item.Children().Count > 0)
                     {
-                        string label = item.Label;
+                        string label = item.Label();
                         if (label != null && label == CellsColor.b("", 13))
                         {
                             int position = 0;
-                            for (int j = 0; j < item.Children.Count; j++)
+                            for (int j = 0; j < item.Children().Count; j++)
                             {
-                                pos = WriteNode((SpreadsheetNode)item.Children[j], array, pos);
+                                pos = WriteNode((SpreadsheetNode)item.Children()[j], array, pos);
                                 switch (j)
                                 {
                                     case 0:
@@ -242,7 +242,7 @@ internal partial class CellReferenceParser
                                     case 1:
                                         array[pos] = 0x19;
                                         array[pos + 1] = 0x08;
-                                        if (item.Children.Count > 2)
+                                        if (item.Children().Count > 2)
                                         {
                                             pos += 4;
                                             Array.Copy(BitConverter.GetBytes((ushort)(pos - position)), 0, array, position - 2, 2);
@@ -269,7 +269,7 @@ internal partial class CellReferenceParser
                         }
                         else
                         {
-                            foreach (SpreadsheetNode subItems in item.Children)
+                            foreach (SpreadsheetNode subItems in item.Children())
                             {
                                 pos = WriteNode(subItems, array, pos);
                             }
@@ -278,23 +278,23 @@ internal partial class CellReferenceParser
                     break;
 
                 case NodeKind3.CustomFunction:
-                    Array.Copy(item.Payload, 0, array, pos, item.Payload.Length);
-                    pos += item.Payload.Length;
-                    if (item.Children != null && item.Children.Count > 0)
+                    Array.Copy(item.Payload, 0, array, pos, item.Payload().Length);
+                    pos += item.Payload().Length;
+                    if (item.Children() != null && item.Children().Count > 0)
                     {
-                        foreach (SpreadsheetNode subItems in item.Children)
+                        foreach (SpreadsheetNode subItems in item.Children())
                         {
                             pos = WriteNode(subItems, array, pos);
                         }
                     }
 
-                    if (item.Payload[0] != 0x63)
+                    if (item.Payload()[0] != 0x63)
                         array[pos] = 0x42;
                     else
                         array[pos] = 0x62;
 
-                    if (item.Children != null)
-                        array[pos + 1] = (byte)(item.Children.Count + 1);
+                    if (item.Children() != null)
+                        array[pos + 1] = (byte)(item.Children().Count + 1);
                     else
                         array[pos + 1] = 0x01;
 
@@ -303,11 +303,11 @@ internal partial class CellReferenceParser
                     return pos;
 
                 case NodeKind3.Union:
-                    if (item.Children != null && item.Children.Count > 0)
+                    if (item.Children() != null && item.Children().Count > 0)
                     {
-                        for (int j = 0; j < item.Children.Count; j++)
+                        for (int j = 0; j < item.Children().Count; j++)
                         {
-                            pos = WriteNode((SpreadsheetNode)item.Children[j], array, pos);
+                            pos = WriteNode((SpreadsheetNode)item.Children()[j], array, pos);
                             if (j != 0)
                                 array[pos++] = 0x10;
                         }
@@ -316,9 +316,9 @@ internal partial class CellReferenceParser
                     return pos;
 
                 default:
-                    if (item.Children != null && item.Children.Count > 0)
+                    if (item.Children() != null && item.Children().Count > 0)
                     {
-                        foreach (SpreadsheetNode subItems in item.Children)
+                        foreach (SpreadsheetNode subItems in item.Children())
                         {
                             pos = WriteNode(subItems, array, pos);
                         }
@@ -326,8 +326,8 @@ internal partial class CellReferenceParser
                     break;
             }
 
-            Array.Copy(item.Payload, 0, array, pos, item.Payload.Length);
-            pos += item.Payload.Length;
+            Array.Copy(item.Payload, 0, array, pos, item.Payload().Length);
+            pos += item.Payload().Length;
             return pos;
         }
 
@@ -335,11 +335,11 @@ internal partial class CellReferenceParser
         {
             double doubleValue;
 
-            string strVal = item.Label;
+            string strVal = item.Label();
             if (strVal == null || strVal.Length == 0)
             {
-                item.Payload = new byte[3];
-                item.Payload[0] = 0x01;
+                item.Payload(new byte[3]);
+                item.Payload()[0] = 0x01;
                 return;
             }
 
@@ -349,56 +349,56 @@ internal partial class CellReferenceParser
                 strVal = strVal.Substring(1, strVal.Length - 2);
                 if (strVal.Length == 0)
                 {
-                    item.Payload = new byte[3];
-                    item.Payload[0] = 0x01;
+                    item.Payload(new byte[3]);
+                    item.Payload()[0] = 0x01;
                     return;
                 }
             }
             else if (AddressEncoder.aiut(strVal))
             {
-                item.Payload = new byte[5];
-                item.Payload[0] = 0x04;
+                item.Payload(new byte[5]);
+                item.Payload()[0] = 0x04;
                 if (strVal == CellsColor.b("", 16))
-                    item.Payload[1] = 0x07;
+                    item.Payload()[1] = 0x07;
                 else if (strVal == CellsColor.b("", 16))
-                    item.Payload[1] = 0x00;
+                    item.Payload()[1] = 0x00;
                 else if (strVal == CellsColor.b("", 16))
-                    item.Payload[1] = 0x2A;
+                    item.Payload()[1] = 0x2A;
                 else if (strVal == CellsColor.b("", 16))
-                    item.Payload[1] = 0x1D;
+                    item.Payload()[1] = 0x1D;
                 else if (strVal == CellsColor.b("", 16))
-                    item.Payload[1] = 0x24;
+                    item.Payload()[1] = 0x24;
                 else if (strVal == CellsColor.b("", 16))
-                    item.Payload[1] = 0x17;
+                    item.Payload()[1] = 0x17;
                 else if (strVal == CellsColor.b("", 16))
-                    item.Payload[1] = 0x0F;
+                    item.Payload()[1] = 0x0F;
                 return;
             }
             else if (NameValidator.adjw(strVal))
             {
                 doubleValue = Double.Parse(strVal, CultureInfo.InvariantCulture);
-                item.Payload = new byte[9];
-                item.Payload[0] = 0x00;
-                Array.Copy(BitConverter.GetBytes(doubleValue), 0, item.Payload, 1, 8);
+                item.Payload(new byte[9]);
+                item.Payload()[0] = 0x00;
+                Array.Copy(BitConverter.GetBytes(doubleValue), 0, item.Payload(), 1, 8);
                 return;
             }
             else if (strVal.ToUpper().Equals(CellsColor.b("", 16)))
             {
-                item.Payload = new byte[2];
-                item.Payload[0] = 0x02;
-                item.Payload[1] = 0x01;
+                item.Payload(new byte[2]);
+                item.Payload()[0] = 0x02;
+                item.Payload()[1] = 0x01;
                 return;
             }
             else if (strVal.ToUpper().Equals(CellsColor.b("", 16)))
             {
-                item.Payload = new byte[2];
-                item.Payload[0] = 0x02;
+                item.Payload(new byte[2]);
+                item.Payload()[0] = 0x02;
                 return;
             }
 
-            item.Payload = new byte[3 + strVal.Length * 2];
-            item.Payload[0] = 0x01;
-            Array.Copy(BitConverter.GetBytes(strVal.Length), 0, item.Payload, 1, 2);
-            Array.Copy(Encoding.Unicode.GetBytes(strVal), 0, item.Payload, 3, strVal.Length * 2);
+            item.Payload(new byte[3 + strVal.Length * 2]);
+            item.Payload()[0] = 0x01;
+            Array.Copy(BitConverter.GetBytes(strVal.Length), 0, item.Payload(), 1, 2);
+            Array.Copy(Encoding.Unicode.GetBytes(strVal), 0, item.Payload(), 3, strVal.Length * 2);
         }
     }

@@ -258,30 +258,30 @@ internal partial class CellReferenceParser2
 
     private ValueKind2[] WriteTokenHeader(SpreadsheetNode node, ValueKind2 valueKind)
     {
-        if (node.Children == null || node.Children.Count == 0)
+        if (node.Children() == null || node.Children().Count == 0)
         {
-            node.Payload = new byte[4];
-            node.Payload[0] = 25;
-            node.Payload[1] = 16;
+            node.Payload(new byte[4]);
+            node.Payload()[0] = 25;
+            node.Payload()[1] = 16;
         }
-        else if (node.Children.Count > 255)
+        else if (node.Children().Count > 255)
         {
             throw new FormulaException3(ErrorCode.InvalidFormula, errorMessage);
         }
         else
         {
-            node.Payload = new byte[4];
+            node.Payload(new byte[4]);
             if (valueKind != ValueKind2.Array)
             {
-                node.Payload[0] = 66;
+                node.Payload()[0] = 66;
             }
             else
             {
-                node.Payload[0] = 98;
+                node.Payload()[0] = 98;
             }
 
-            node.Payload[1] = (byte)node.Children.Count;
-            node.Payload[2] = 4;
+            node.Payload()[1] = (byte)node.Children().Count;
+            node.Payload()[2] = 4;
         }
 
         return FunctionDef.RefParams;
@@ -289,61 +289,61 @@ internal partial class CellReferenceParser2
 
     private ValueKind2[] WriteRowReference(SpreadsheetNode node, ushort index, ValueKind2 valueKind, ParseFlags flags)
     {
-        node.Payload = new byte[4];
+        node.Payload(new byte[4]);
         switch (valueKind)
         {
             case ValueKind2.Reference:
-                node.Payload[0] = 34;
+                node.Payload()[0] = 34;
                 break;
             case ValueKind2.Value:
-                node.Payload[0] = 66;
+                node.Payload()[0] = 66;
                 break;
             case ValueKind2.Array:
-                node.Payload[0] = 98;
+                node.Payload()[0] = 98;
                 break;
         }
 
-        if (node.Children != null && node.Children.Count != 0)
+        if (node.Children() != null && node.Children().Count != 0)
         {
-            node.Payload[1] = (byte)node.Children.Count;
+            node.Payload()[1] = (byte)node.Children().Count;
         }
 
-        System.Array.Copy(System.BitConverter.GetBytes(index), 0, node.Payload, 2, 2);
+        System.Array.Copy(System.BitConverter.GetBytes(index), 0, node.Payload(), 2, 2);
         return ValueConverter.lhn((int)index, flags);
     }
 
     private ValueKind2[] WriteColumnReference(SpreadsheetNode node, ushort index, ValueKind2 valueKind, ParseFlags flags)
     {
-        node.Payload = new byte[3];
+        node.Payload(new byte[3]);
         if (IsLocked)
         {
-            node.Payload[0] = 33;
+            node.Payload()[0] = 33;
         }
         else
         {
             switch (valueKind)
             {
                 case ValueKind2.Reference:
-                    node.Payload[0] = 33;
+                    node.Payload()[0] = 33;
                     break;
                 case ValueKind2.Value:
-                    if (ValueConverter.lhl((int)index, flags) == ValueKind2.Array && node.Parent != null)
+                    if (ValueConverter.lhl((int)index, flags) == ValueKind2.Array && node.Parent() != null)
                     {
-                        node.Payload[0] = 97;
+                        node.Payload()[0] = 97;
                     }
                     else
                     {
-                        node.Payload[0] = 65;
+                        node.Payload()[0] = 65;
                     }
 
                     break;
                 case ValueKind2.Array:
-                    node.Payload[0] = 97;
+                    node.Payload()[0] = 97;
                     break;
             }
         }
 
-        System.Array.Copy(System.BitConverter.GetBytes(index), 0, node.Payload, 1, 2);
+        System.Array.Copy(System.BitConverter.GetBytes(index), 0, node.Payload(), 1, 2);
         return ValueConverter.lhn((int)index, flags);
     }
 
@@ -418,7 +418,7 @@ internal partial class CellReferenceParser2
                 break;
         }
 
-        node.NodeKind = NodeKind3.ExternalName;
-        node.Payload = token;
+        node.NodeKind(NodeKind3.ExternalName);
+        node.Payload(token);
     }
 }

@@ -136,7 +136,7 @@ internal partial class CellReferenceParser2
 		ValueKind2[] childKinds = CompileTokens(node, valueKind, parseFlags);
 		if (valueKind != ValueKind2.Array && isArray)
 		{
-			byte token = node.Payload[0];
+			byte token = node.Payload()[0];
 			switch (token)
 			{
 			case 65:
@@ -152,15 +152,15 @@ internal partial class CellReferenceParser2
 			case 91:
 			case 92:
 			case 93:
-				node.Payload[0] += 32;
+				node.Payload()[0] += 32;
 				break;
 			}
 		}
-		if (node.NodeKind != NodeKind3.Operand && node.Children != null && node.Children.Count > 0)
+		if (node.NodeKind != NodeKind3.Operand && node.Children() != null && node.Children().Count > 0)
 		{
-			for (int i = 0; i < node.Children.Count; i++)
+			for (int i = 0; i < node.Children().Count; i++)
 			{
-				SpreadsheetNode child = (SpreadsheetNode)node.Children[i];
+				SpreadsheetNode child = (SpreadsheetNode)node.Children()[i];
 				ValueKind2 childKind;
 				if (childKinds == null || childKinds.Length == 0)
 				{
@@ -191,20 +191,20 @@ internal partial class CellReferenceParser2
 				childrenSize += SerializeNode(child, childKind, parseFlags, childIsArray);
 			}
 		}
-		int size = childrenSize + node.Payload.Length;
-		switch (node.NodeKind)
+		int size = childrenSize + node.Payload().Length;
+		switch (node.NodeKind())
 		{
 		case NodeKind3.Function:
-			if (node.Label != null && node.Label == "quarter")
+			if (node.Label() != null && node.Label() == "quarter")
 			{
-				size += node.Children.Count * 4;
+				size += node.Children().Count * 4;
 			}
 			break;
 		case NodeKind3.UserFunction:
 			size += 4;
 			break;
 		case NodeKind3.Union:
-			size += node.Children.Count - 1;
+			size += node.Children().Count - 1;
 			break;
 		}
 		return size;
@@ -215,21 +215,21 @@ internal partial class CellReferenceParser2
 		NodeKind3 kind = node.NodeKind;
 		if (kind == NodeKind3.Operand)
 		{
-			Array.Copy(node.Payload, 0, buffer, offset, node.Payload.Length);
-			offset += node.Payload.Length;
+			Array.Copy(node.Payload, 0, buffer, offset, node.Payload().Length);
+			offset += node.Payload().Length;
 			return offset;
 		}
 		switch (kind)
 		{
 		case NodeKind3.Function:
-			if (node.Children != null && node.Children.Count > 0)
+			if (node.Children() != null && node.Children().Count > 0)
 			{
-				if (node.Label != null && node.Label == "quarter")
+				if (node.Label() != null && node.Label() == "quarter")
 				{
 					int jumpStart = 0;
-					for (int i = 0; i < node.Children.Count; i++)
+					for (int i = 0; i < node.Children().Count; i++)
 					{
-						offset = WriteNode((SpreadsheetNode)node.Children[i], buffer, offset);
+						offset = WriteNode((SpreadsheetNode)node.Children()[i], buffer, offset);
 						switch (i)
 						{
 						case 0:
@@ -241,7 +241,7 @@ internal partial class CellReferenceParser2
 						case 1:
 							buffer[offset] = 25;
 							buffer[offset + 1] = 8;
-							if (node.Children.Count <= 2)
+							if (node.Children().Count <= 2)
 							{
 								buffer[offset + 2] = 3;
 								buffer[offset + 3] = 0;
@@ -268,26 +268,26 @@ internal partial class CellReferenceParser2
 				}
 				else
 				{
-					for (int i = 0; i < node.Children.Count; i++)
+					for (int i = 0; i < node.Children().Count; i++)
 					{
-						offset = WriteNode((SpreadsheetNode)node.Children[i], buffer, offset);
+						offset = WriteNode((SpreadsheetNode)node.Children()[i], buffer, offset);
 					}
 				}
 			}
-			Array.Copy(node.Payload, 0, buffer, offset, node.Payload.Length);
-			offset += node.Payload.Length;
+			Array.Copy(node.Payload, 0, buffer, offset, node.Payload().Length);
+			offset += node.Payload().Length;
 			return offset;
 		case NodeKind3.UserFunction:
-			Array.Copy(node.Payload, 0, buffer, offset, node.Payload.Length);
-			offset += node.Payload.Length;
-			if (node.Children != null && node.Children.Count > 0)
+			Array.Copy(node.Payload, 0, buffer, offset, node.Payload().Length);
+			offset += node.Payload().Length;
+			if (node.Children() != null && node.Children().Count > 0)
 			{
-				for (int i = 0; i < node.Children.Count; i++)
+				for (int i = 0; i < node.Children().Count; i++)
 				{
-					offset = WriteNode((SpreadsheetNode)node.Children[i], buffer, offset);
+					offset = WriteNode((SpreadsheetNode)node.Children()[i], buffer, offset);
 				}
 			}
-			if (node.Payload[0] != 99)
+			if (node.Payload()[0] != 99)
 			{
 				buffer[offset] = 66;
 			}
@@ -295,9 +295,9 @@ internal partial class CellReferenceParser2
 			{
 				buffer[offset] = 98;
 			}
-			if (node.Children != null)
+			if (node.Children() != null)
 			{
-				buffer[offset + 1] = (byte)(node.Children.Count + 1);
+				buffer[offset + 1] = (byte)(node.Children().Count + 1);
 			}
 			else
 			{
@@ -307,11 +307,11 @@ internal partial class CellReferenceParser2
 			offset += 4;
 			return offset;
 		case NodeKind3.Union:
-			if (node.Children != null && node.Children.Count > 0)
+			if (node.Children() != null && node.Children().Count > 0)
 			{
-				for (int i = 0; i < node.Children.Count; i++)
+				for (int i = 0; i < node.Children().Count; i++)
 				{
-					offset = WriteNode((SpreadsheetNode)node.Children[i], buffer, offset);
+					offset = WriteNode((SpreadsheetNode)node.Children()[i], buffer, offset);
 					if (i != 0)
 					{
 						buffer[offset++] = 16;
@@ -321,15 +321,15 @@ internal partial class CellReferenceParser2
 			buffer[offset++] = 21;
 			return offset;
 		default:
-			if (node.Children != null && node.Children.Count > 0)
+			if (node.Children() != null && node.Children().Count > 0)
 			{
-				for (int i = 0; i < node.Children.Count; i++)
+				for (int i = 0; i < node.Children().Count; i++)
 				{
-					offset = WriteNode((SpreadsheetNode)node.Children[i], buffer, offset);
+					offset = WriteNode((SpreadsheetNode)node.Children()[i], buffer, offset);
 				}
 			}
-			Array.Copy(node.Payload, 0, buffer, offset, node.Payload.Length);
-			offset += node.Payload.Length;
+			Array.Copy(node.Payload, 0, buffer, offset, node.Payload().Length);
+			offset += node.Payload().Length;
 			return offset;
 		}
 	}

@@ -51,52 +51,44 @@ class DocumentNode
         children.Add(nodes);
     }
 
-    internal string Name
+    internal string Name()
     {
-        get
-        {
             return name;
-        }
-        set
-        {
+    }
+
+    internal void Name(string value)
+    {
             name = value;
-        }
     }
 
-    internal DocumentNode Parent
+    internal DocumentNode Parent()
     {
-        get
-        {
             return parent;
-        }
-        set
-        {
+    }
+
+    internal void Parent(DocumentNode value)
+    {
             parent = value;
-        }
     }
 
-    internal ArrayList Children
+    internal ArrayList Children()
     {
-        get
-        {
             return children;
-        }
-        set
-        {
-            children = value;
-        }
     }
 
-    internal byte[] Payload
+    internal void Children(ArrayList value)
     {
-        get
-        {
+            children = value;
+    }
+
+    internal byte[] Payload()
+    {
             return payload;
-        }
-        set
-        {
+    }
+
+    internal void Payload(byte[] value)
+    {
             payload = value;
-        }
     }
 
     internal OperandKind2 Kind

@@ -20,7 +20,7 @@ internal partial class FontRegistry
     public SortedList RecordIndex;
     private DocumentSummary summary;
     private HeaderRecord header;
-    private FormatRecord format;
+    private MaxProfileTable format;
     private Hashtable names;
     private FontFile fontFile;
     private EntryTable entryTable;
@@ -841,7 +841,7 @@ internal partial class FontRegistry
     internal void ReadFormatRecord()
     {
         this.SeekTable(RecordTableEnumerator.b("", 17));
-        format = new FormatRecord(reader);
+        format = new MaxProfileTable(reader);
     }
 
     internal Hashtable ReadAllNames()

@@ -1,7 +1,8 @@
 using System;
 using System.IO;
 
-internal partial class FormatRecord
+// TrueType 'maxp' (maximum profile) table of FontRegistry; stands apart from the BIFF FORMAT record (FormatRecord.3.cs).
+internal class MaxProfileTable
 {
 	internal uint Signature;
 
@@ -33,7 +34,7 @@ internal partial class FormatRecord
 
 	internal ushort Slot13;
 
-	internal FormatRecord(BinaryStreamReader2 reader)
+	internal MaxProfileTable(BinaryStreamReader2 reader)
 	{
 		Signature = reader.ReadUInt();
 		Version = reader.ReadUShort();

@@ -5,7 +5,7 @@ using CellsColor = MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor;
 
 [RecordType(TBIFFRecord.Format)]
 [CLSCompliant(false)]
-internal partial class FormatRecord : BiffRecordRaw, IRecordStorage
+internal class FormatRecord : BiffRecordRaw, IRecordStorage
 {
 	private string m_text = string.Empty;
 

@@ -5,25 +5,25 @@ internal partial class FormulaEvaluator3
 {
     private object EvaluateToken2(DocumentNode node, Cell srcElement)
     {
-        if ((node.Children == null) || (node.Children.Count < 3) || (node.Children.Count > 5))
+        if ((node.Children() == null) || (node.Children().Count < 3) || (node.Children().Count > 5))
         {
             throw new CriteriaException(StatusCode.InvalidArgumentCount, spr4076.rzg(1) + srcElement.Context.aect().jvp() + spr4076.rzg(1) + srcElement.Address);
         }
-        object reference = EvaluateToken((DocumentNode) node.Children[0], srcElement);
+        object reference = EvaluateToken((DocumentNode) node.Children()[0], srcElement);
         if (reference is ErrorValue2)
         {
             return reference;
         }
-        node.Name = "";
-        object rowOffset = EvaluateToken((DocumentNode) node.Children[1], srcElement);
+        node.Name("");
+        object rowOffset = EvaluateToken((DocumentNode) node.Children()[1], srcElement);
         if (rowOffset is ErrorValue2)
         {
             return rowOffset;
         }
-        object colOffset = EvaluateToken((DocumentNode) node.Children[2], srcElement);
+        object colOffset = EvaluateToken((DocumentNode) node.Children()[2], srcElement);
         if (!(reference is CellAnchor))
         {
-            node.Name = RecordTableEnumerator.b("", 15);
+            node.Name(RecordTableEnumerator.b("", 15));
             return null;
         }
         CellAnchor anchor = (CellAnchor) reference;
@@ -47,7 +47,7 @@ internal partial class FormulaEvaluator3
                     string str = (string) rowOffset;
                     if (!SpreadsheetUtilities.IsNumericLiteral(str))
                     {
-                        node.Name = RecordTableEnumerator.b("", 15);
+                        node.Name(RecordTableEnumerator.b("", 15));
                         return ErrorValue2.Value;
                     }
                     try
@@ -56,14 +56,14 @@ internal partial class FormulaEvaluator3
                     }
                     catch
                     {
-                        node.Name = RecordTableEnumerator.b("", 15);
+                        node.Name(RecordTableEnumerator.b("", 15));
                         return ErrorValue2.Value;
                     }
                     break;
                 }
 
                 default:
-                    node.Name = RecordTableEnumerator.b("", 15);
+                    node.Name(RecordTableEnumerator.b("", 15));
                     return ErrorValue2.Value;
             }
         }
@@ -71,7 +71,7 @@ internal partial class FormulaEvaluator3
         {
             if (colOffset is ErrorValue2)
             {
-                node.Name = RecordTableEnumerator.b("", 15);
+                node.Name(RecordTableEnumerator.b("", 15));
                 return colOffset;
             }
             switch (Type.GetTypeCode(colOffset.GetType()))
@@ -89,7 +89,7 @@ internal partial class FormulaEvaluator3
                     string text = (string) colOffset;
                     if (!SpreadsheetUtilities.IsNumericCandidate(text))
                     {
-                        node.Name = RecordTableEnumerator.b("", 15);
+                        node.Name(RecordTableEnumerator.b("", 15));
                         return ErrorValue2.Value;
                     }
                     try
@@ -98,14 +98,14 @@ internal partial class FormulaEvaluator3
                     }
                     catch
                     {
-                        node.Name = RecordTableEnumerator.b("", 15);
+                        node.Name(RecordTableEnumerator.b("", 15));
                         return ErrorValue2.Value;
                     }
                     break;
                 }
 
                 default:
-                    node.Name = RecordTableEnumerator.b("", 15);
+                    node.Name(RecordTableEnumerator.b("", 15));
                     return ErrorValue2.Value;
             }
         }
@@ -113,18 +113,18 @@ internal partial class FormulaEvaluator3
         bounds.LastX = bounds.LastX + rownum;
         bounds.LastY = bounds.LastY + colnum;
         bounds.FirstY = bounds.FirstY + colnum;
-        if (node.Children.Count > 3)
+        if (node.Children().Count > 3)
         {
-            object height = FormulaHelper.ParseNumericText(EvaluateToken((DocumentNode) node.Children[3], srcElement), this.Context.Document().xip());
+            object height = FormulaHelper.ParseNumericText(EvaluateToken((DocumentNode) node.Children()[3], srcElement), this.Context.Document().xip());
             if (!(height is double))
             {
-                node.Name = RecordTableEnumerator.b("", 15);
+                node.Name(RecordTableEnumerator.b("", 15));
                 return height;
             }
             int rows = (int) ValueConverter.ToDouble(height);
             if (rows == 0)
             {
-                node.Name = RecordTableEnumerator.b("", 15);
+                node.Name(RecordTableEnumerator.b("", 15));
                 return ErrorValue2.Reference;
             }
             if (rows > 0)
@@ -136,18 +136,18 @@ internal partial class FormulaEvaluator3
                 bounds.FirstX = bounds.FirstX + (rows + 1);
             }
         }
-        if (node.Children.Count > 4)
+        if (node.Children().Count > 4)
         {
-            object width = FormulaHelper.ParseNumericText(EvaluateToken((DocumentNode) node.Children[4], srcElement), this.Context.Document().xip());
+            object width = FormulaHelper.ParseNumericText(EvaluateToken((DocumentNode) node.Children()[4], srcElement), this.Context.Document().xip());
             if (!(width is double))
             {
-                node.Name = RecordTableEnumerator.b("", 15);
+                node.Name(RecordTableEnumerator.b("", 15));
                 return width;
             }
             int cols = (int) ValueConverter.ToDouble(width);
             if (cols == 0)
             {
-                node.Name = RecordTableEnumerator.b("", 15);
+                node.Name(RecordTableEnumerator.b("", 15));
                 return ErrorValue2.Reference;
             }
             if (cols > 0)
@@ -162,7 +162,7 @@ internal partial class FormulaEvaluator3
         if ((bounds.FirstY < 0) || (bounds.FirstY > 255) || (bounds.LastY < 0) || (bounds.LastY > 255)
             || (bounds.FirstX < 0) || (bounds.FirstX > 65535) || (bounds.LastX < 0) || (bounds.LastX > 65535))
         {
-            node.Name = RecordTableEnumerator.b("", 15);
+            node.Name(RecordTableEnumerator.b("", 15));
             return ErrorValue2.Reference;
         }
         if (bounds.FirstX > bounds.LastX)
@@ -177,7 +177,7 @@ internal partial class FormulaEvaluator3
             bounds.FirstY = bounds.LastY;
             bounds.LastY = firstColumn;
         }
-        if (node.Parent == null)
+        if (node.Parent() == null)
         {
             if (srcElement == null)
             {
@@ -185,9 +185,9 @@ internal partial class FormulaEvaluator3
                 return anchor;
             }
         }
-        else if (node.Parent.Kind == OperandKind2.Function)
+        else if (node.Parent().Kind == OperandKind2.Function)
         {
-            string functionName = node.Parent.Name;
+            string functionName = node.Parent().Name;
             if ((functionName != null)
                 && ((functionName == RecordTableEnumerator.b("", 15))
                     || (functionName == RecordTableEnumerator.b("", 15))
@@ -198,7 +198,7 @@ internal partial class FormulaEvaluator3
                 return anchor;
             }
         }
-        else if ((node.Parent.Payload != null) && (node.Parent.Payload[0] == 17))
+        else if ((node.Parent().Payload != null) && (node.Parent().Payload[0] == 17))
         {
             anchor.ayhy = bounds;
             return anchor;
@@ -207,30 +207,30 @@ internal partial class FormulaEvaluator3
         if ((bounds.FirstX != bounds.LastX) || (bounds.FirstY != bounds.LastY))
         {
             result = ReadRangeValues(node, this.Context.Sheets().rgm(anchor.ayhw), srcElement, bounds.FirstX, bounds.LastX, bounds.FirstY, bounds.LastY);
-            node.Name = RecordTableEnumerator.b("", 15);
+            node.Name(RecordTableEnumerator.b("", 15));
             return result;
         }
-        if ((node.Parent != null) && (node.Parent.Payload != null) && (node.Parent.Payload.Length > 0) && (node.Parent.Payload[0] == 17))
+        if ((node.Parent() != null) && (node.Parent().Payload != null) && (node.Parent().Payload.Length > 0) && (node.Parent().Payload[0] == 17))
         {
-            node.Name = RecordTableEnumerator.b("", 15);
+            node.Name(RecordTableEnumerator.b("", 15));
             anchor.ayhy = bounds;
             return anchor;
         }
         result = EvaluateCellValue(node, this.Context.Sheets().rgm(anchor.ayhw), srcElement, bounds.FirstX, bounds.FirstY);
-        node.Name = RecordTableEnumerator.b("", 15);
+        node.Name(RecordTableEnumerator.b("", 15));
         return result;
     }
 
     private object HasTrueValue(DocumentNode node, Cell srcElement)
     {
-        if ((node.Children == null) || (node.Children.Count == 0) || (node.Children.Count > 30))
+        if ((node.Children() == null) || (node.Children().Count == 0) || (node.Children().Count > 30))
         {
             throw new CriteriaException(StatusCode.InvalidArgumentCount, spr4076.rzg(1) + srcElement.Context.aect().jvp() + spr4076.rzg(1) + srcElement.Address);
         }
         bool flag = true;
-        for (int index = 0; index < node.Children.Count; index++)
+        for (int index = 0; index < node.Children().Count; index++)
         {
-            object obj2 = EvaluateToken((DocumentNode) node.Children[index], srcElement);
+            object obj2 = EvaluateToken((DocumentNode) node.Children()[index], srcElement);
             if (obj2 == null)
             {
                 continue;

@@ -8,7 +8,7 @@ internal partial class FormulaEvaluator3
 	{
 		int key = 17;
 
-		object database = ahxo((SpreadsheetNode)node.Children[0], context);
+		object database = ahxo((SpreadsheetNode)node.Children()[0], context);
 		if (database == null)
 		{
 			return ErrorValue3.Value;
@@ -23,7 +23,7 @@ internal partial class FormulaEvaluator3
 		}
 		object[][] rows = (object[][])database;
 
-		object field = ahxo((SpreadsheetNode)node.Children[1], context);
+		object field = ahxo((SpreadsheetNode)node.Children()[1], context);
 		if (field == null)
 		{
 			return ErrorValue3.Value;
@@ -73,7 +73,7 @@ internal partial class FormulaEvaluator3
 			}
 		}
 
-		object criteria = ahxo((SpreadsheetNode)node.Children[2], context);
+		object criteria = ahxo((SpreadsheetNode)node.Children()[2], context);
 		if (criteria == null)
 		{
 			return ErrorValue3.Value;
@@ -107,7 +107,7 @@ internal partial class FormulaEvaluator3
 			}
 			if (!matched)
 			{
-				string name = node.Label;
+				string name = node.Label();
 				if (name == CellsColor.b("", key))
 				{
 					return ErrorValue3.Value;
@@ -195,7 +195,7 @@ internal partial class FormulaEvaluator3
 			{
 				nonEmptyCount++;
 			}
-			if (node.Label == CellsColor.b("", key))
+			if (node.Label() == CellsColor.b("", key))
 			{
 				values.Add(value);
 				if (values.Count > 1)
@@ -213,7 +213,7 @@ internal partial class FormulaEvaluator3
 			}
 		}
 
-		string functionName = node.Label;
+		string functionName = node.Label();
 		if (functionName == CellsColor.b("", key))
 		{
 			return (double)values.Count;
@@ -291,12 +291,12 @@ internal partial class FormulaEvaluator3
 
 	private object EvaluateBinaryOperation(SpreadsheetNode node, EvaluationContext2 context)
 	{
-		object rate = EvaluateOptionalNumber((SpreadsheetNode)node.Children[0], context);
+		object rate = EvaluateOptionalNumber((SpreadsheetNode)node.Children()[0], context);
 		if (rate is ErrorValue3)
 		{
 			return rate;
 		}
-		SpreadsheetNode valuesNode = (SpreadsheetNode)node.Children[1];
+		SpreadsheetNode valuesNode = (SpreadsheetNode)node.Children()[1];
 		object values = ahxo(valuesNode, context);
 		values = ValueConverter.lhn(values, context, Context2.ahgo().abzi(), true);
 		if (values is ErrorValue3)

@@ -4,14 +4,14 @@ internal partial class FormulaEvaluator5
 {
     internal static object EvaluateFunction(FormulaEvaluator7 evaluator, DocumentNode node, Cell cell)
     {
-        if (node.Children == null || (node.Children.Count != 4 && node.Children.Count != 3))
+        if (node.Children() == null || (node.Children().Count != 4 && node.Children().Count != 3))
         {
             throw new CriteriaException(StatusCode.InvalidArgumentCount,
                 MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0) + cell.Context.aect().SheetName
                 + MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0) + cell.Address);
         }
 
-        object lookupValue = evaluator.ResolveValue((DocumentNode)node.Children[0], cell);
+        object lookupValue = evaluator.ResolveValue((DocumentNode)node.Children()[0], cell);
         if (lookupValue == null)
         {
             lookupValue = 0d;
@@ -21,7 +21,7 @@ internal partial class FormulaEvaluator5
             return lookupValue;
         }
 
-        object columnArgument = FormulaHelper.ParseNumericText(evaluator.ResolveValue((DocumentNode)node.Children[2], cell), evaluator.Context.adat().xip());
+        object columnArgument = FormulaHelper.ParseNumericText(evaluator.ResolveValue((DocumentNode)node.Children()[2], cell), evaluator.Context.adat().xip());
         if (columnArgument is ErrorValue2)
         {
             return columnArgument;
@@ -37,9 +37,9 @@ internal partial class FormulaEvaluator5
         }
 
         bool approximate = true;
-        if (node.Children.Count == 4)
+        if (node.Children().Count == 4)
         {
-            object rangeLookup = evaluator.ResolveValue((DocumentNode)node.Children[3], cell);
+            object rangeLookup = evaluator.ResolveValue((DocumentNode)node.Children()[3], cell);
             if (rangeLookup != null)
             {
                 if (rangeLookup is ErrorValue2)
@@ -75,12 +75,12 @@ internal partial class FormulaEvaluator5
             else
             {
                 // 22 is the token of a missing argument
-                DocumentNode argumentNode = (DocumentNode)node.Children[3];
-                approximate = argumentNode.Payload != null && argumentNode.Payload[0] == 22;
+                DocumentNode argumentNode = (DocumentNode)node.Children()[3];
+                approximate = argumentNode.Payload() != null && argumentNode.Payload()[0] == 22;
             }
         }
 
-        object table = evaluator.ResolveValue((DocumentNode)node.Children[1], cell);
+        object table = evaluator.ResolveValue((DocumentNode)node.Children()[1], cell);
         if (table is ErrorValue2)
         {
             return table;

@@ -4,8 +4,8 @@ internal partial class FormulaEvaluator7
 {
     private object EvaluateComparison(DocumentNode node, Cell cell)
     {
-        DocumentNode leftNode = (DocumentNode)node.Children[0];
-        DocumentNode rightNode = (DocumentNode)node.Children[1];
+        DocumentNode leftNode = (DocumentNode)node.Children()[0];
+        DocumentNode rightNode = (DocumentNode)node.Children()[1];
 
         object left = ResolveValue(leftNode, cell);
         if (left is ErrorValue2)
@@ -69,7 +69,7 @@ internal partial class FormulaEvaluator7
         int bottom = Math.Max(start.Area.LastRow, end.Area.LastRow);
         int rightColumn = Math.Max(start.Area.LastColumn, end.Area.LastColumn);
 
-        if (node.Parent != null && node.Name == "")
+        if (node.Parent() != null && node.Name() == "")
         {
             if (rightColumn < leftColumn)
             {
@@ -98,8 +98,8 @@ internal partial class FormulaEvaluator7
 
     private object EvaluateArray(DocumentNode node, Cell cell)
     {
-        DocumentNode leftNode = (DocumentNode)node.Children[0];
-        DocumentNode rightNode = (DocumentNode)node.Children[1];
+        DocumentNode leftNode = (DocumentNode)node.Children()[0];
+        DocumentNode rightNode = (DocumentNode)node.Children()[1];
 
         object left;
         switch (leftNode.Kind)
@@ -149,12 +149,12 @@ internal partial class FormulaEvaluator7
                     for (int column = 0; column < leftRow.Length; column++)
                     {
                         object item = leftRow[column];
-                        result[row][column] = EvaluateOperand(item, right, node.Payload[0]);
+                        result[row][column] = EvaluateOperand(item, right, node.Payload()[0]);
                     }
                 }
                 else
                 {
-                    object value = EvaluateOperand((object)null, right, node.Payload[0]);
+                    object value = EvaluateOperand((object)null, right, node.Payload()[0]);
                     for (int column = 0; column < columnCount; column++)
                     {
                         result[row][column] = value;
@@ -175,7 +175,7 @@ internal partial class FormulaEvaluator7
                 for (int column = 0; column < rightRow.Length; column++)
                 {
                     object item = rightRow[column];
-                    result[row][column] = EvaluateOperand(left, item, node.Payload[0]);
+                    result[row][column] = EvaluateOperand(left, item, node.Payload()[0]);
                 }
             }
             return result;
@@ -194,12 +194,12 @@ internal partial class FormulaEvaluator7
         }
 
         bool strict = true;
-        if (node.Parent != null && node.Parent.Name == "")
+        if (node.Parent() != null && node.Parent().Name == "")
         {
             strict = false;
         }
 
-        return CompareOperands(left, right, node.Payload[0], strict);
+        return CompareOperands(left, right, node.Payload()[0], strict);
     }
 
     private object EvaluateOperand(object left, object right, byte operatorCode)

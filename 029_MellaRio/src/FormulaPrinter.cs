@@ -123,7 +123,7 @@ internal partial class FormulaPrinter
 	internal void AppendToken(StringBuilder builder, DocumentNode node, int row, int column, bool isShared)
 	{
 		int offset = 0;
-		byte[] data = node.Payload;
+		byte[] data = node.Payload();
 		switch (data[0])
 		{
 		case 3:
@@ -141,22 +141,22 @@ internal partial class FormulaPrinter
 		case 15:
 		case 16:
 		case 17:
-			AppendToken(builder, (DocumentNode)node.Children[0], row, column, isShared);
-			builder.Append(node.Name);
-			AppendToken(builder, (DocumentNode)node.Children[1], row, column, isShared);
+			AppendToken(builder, (DocumentNode)node.Children()[0], row, column, isShared);
+			builder.Append(node.Name());
+			AppendToken(builder, (DocumentNode)node.Children()[1], row, column, isShared);
 			break;
 		case 18:
 		case 19:
-			builder.Append(node.Name);
-			AppendToken(builder, (DocumentNode)node.Children[0], row, column, isShared);
+			builder.Append(node.Name());
+			AppendToken(builder, (DocumentNode)node.Children()[0], row, column, isShared);
 			break;
 		case 20:
-			AppendToken(builder, (DocumentNode)node.Children[0], row, column, isShared);
-			builder.Append(node.Name);
+			AppendToken(builder, (DocumentNode)node.Children()[0], row, column, isShared);
+			builder.Append(node.Name());
 			break;
 		case 21:
 			builder.Append(Environment.NewLine);
-			AppendToken(builder, (DocumentNode)node.Children[0], row, column, isShared);
+			AppendToken(builder, (DocumentNode)node.Children()[0], row, column, isShared);
 			builder.Append(Environment.NewLine);
 			break;
 		case 23:
@@ -188,15 +188,15 @@ internal partial class FormulaPrinter
 			builder.Append(ReadOperand(data, ref offset, row, column));
 			break;
 		case 25:
-			if (node.Name == null || node.Children.Count <= 0)
+			if (node.Name() == null || node.Children().Count <= 0)
 			{
 				break;
 			}
-			builder.Append(node.Name);
+			builder.Append(node.Name());
 			builder.Append(Environment.NewLine);
-			for (int i = 0; i < node.Children.Count; i++)
+			for (int i = 0; i < node.Children().Count; i++)
 			{
-				AppendToken(builder, (DocumentNode)node.Children[i], row, column, isShared);
+				AppendToken(builder, (DocumentNode)node.Children()[i], row, column, isShared);
 			}
 			builder.Append(Environment.NewLine);
 			break;
@@ -238,9 +238,9 @@ internal partial class FormulaPrinter
 		case 96:
 		{
 			object[][] rows = null;
-			if (node.Children != null && node.Children.Count != 0)
+			if (node.Children() != null && node.Children().Count != 0)
 			{
-				rows = (object[][])node.Children[0];
+				rows = (object[][])node.Children()[0];
 			}
 			for (int i = 0; i < rows.Length; i++)
 			{
@@ -265,11 +265,11 @@ internal partial class FormulaPrinter
 		case 66:
 		case 97:
 		case 98:
-			builder.Append(node.Name);
+			builder.Append(node.Name());
 			builder.Append(Environment.NewLine);
-			for (int i = 0; i < node.Children.Count; i++)
+			for (int i = 0; i < node.Children().Count; i++)
 			{
-				AppendToken(builder, (DocumentNode)node.Children[i], row, column, isShared);
+				AppendToken(builder, (DocumentNode)node.Children()[i], row, column, isShared);
 			}
 			builder.Append(Environment.NewLine);
 			break;

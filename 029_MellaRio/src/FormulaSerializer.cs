@@ -96,8 +96,8 @@ internal class FormulaSerializer
 			SpreadsheetNode node = ParseFormula(formula);
 			if (node.NodeKind == NodeKind3.Formula)
 			{
-				node.NodeKind = NodeKind3.ValidationFormula;
-				text = node.Label;
+				node.NodeKind(NodeKind3.ValidationFormula);
+				text = node.Label();
 				byte[] bin = m_evaluator.Serialize(node, m_book, context, 0, 0, 0, ValueKind2.Value, ParseFlags.None, false);
 				byte[] result = new byte[bin.Length + 5];
 				result[0] = 0x39;

@@ -105,9 +105,9 @@ internal class FormulaTokenParser
                         node = CreateOperator(token);
                         node.Kind = OperandKind2.Operator;
                         DocumentNode operand = (DocumentNode)stack[stack.Count - 1];
-                        operand.Parent = node;
-                        node.Children = new ArrayList();
-                        node.Children.Add(operand);
+                        operand.Parent(node);
+                        node.Children(new ArrayList());
+                        node.Children().Add(operand);
                         stack[stack.Count - 1] = node;
                         offset++;
                         if (offset >= data.Length)
@@ -116,8 +116,8 @@ internal class FormulaTokenParser
                     }
                 case 22:
                     node = new DocumentNode(context);
-                    node.Payload = new byte[1];
-                    node.Payload[0] = 22;
+                    node.Payload(new byte[1]);
+                    node.Payload()[0] = 22;
                     node.Kind = OperandKind2.Missing;
                     offset++;
                     if (offset >= data.Length)
@@ -171,12 +171,12 @@ internal class FormulaTokenParser
                         }
                         else if (offset < data.Length)
                         {
-                            if (node.Name != "")
+                            if (node.Name() != "")
                                 stack.Add(node);
                         }
                         else
                         {
-                            if (node.Name != "")
+                            if (node.Name() != "")
                                 return node;
                             return (DocumentNode)stack[stack.Count - 1];
                         }
@@ -215,9 +215,9 @@ internal class FormulaTokenParser
                 case 65:
                 case 97:
                     node = ParseFunction(data, offset, stack);
-                    node.Payload = new byte[3];
-                    Array.Copy(data, offset, node.Payload, 0, 3);
-                    node.Payload[0] = 33;
+                    node.Payload(new byte[3]);
+                    Array.Copy(data, offset, node.Payload(), 0, 3);
+                    node.Payload()[0] = 33;
                     offset += 3;
                     if (offset >= data.Length)
                         return node;
@@ -226,9 +226,9 @@ internal class FormulaTokenParser
                 case 66:
                 case 98:
                     node = ParseFunctionVar(data, offset, stack);
-                    node.Payload = new byte[4];
-                    Array.Copy(data, offset, node.Payload, 0, 4);
-                    node.Payload[0] = 34;
+                    node.Payload(new byte[4]);
+                    Array.Copy(data, offset, node.Payload(), 0, 4);
+                    node.Payload()[0] = 34;
                     offset += 4;
                     if (offset >= data.Length)
                         return node;
@@ -329,17 +329,17 @@ internal class FormulaTokenParser
     private DocumentNode CreateOperator(byte token)
     {
         DocumentNode node = new DocumentNode(context);
-        node.Name = "";
-        node.Payload = new byte[1];
-        node.Payload[0] = token;
+        node.Name("");
+        node.Payload(new byte[1]);
+        node.Payload()[0] = token;
         return node;
     }
 
     private DocumentNode CreateOperand(byte[] data, int offset, int size)
     {
         DocumentNode node = new DocumentNode(context);
-        node.Payload = new byte[size];
-        Array.Copy(data, offset, node.Payload, 0, size);
+        node.Payload(new byte[size]);
+        Array.Copy(data, offset, node.Payload(), 0, size);
         return node;
     }
 
@@ -359,7 +359,7 @@ internal class FormulaTokenParser
 
         if (type == 64)
         {
-            node.Name = "";
+            node.Name("");
             offset += 4;
             return node;
         }
@@ -378,8 +378,8 @@ internal class FormulaTokenParser
                 byte[] part = new byte[size];
                 Array.Copy(data, offset + 4 + jumps[n], part, 0, size);
                 DocumentNode child = ParseTokens(cell, part, 0);
-                node.Children.Add(child);
-                child.Parent = node;
+                node.Children().Add(child);
+                child.Parent(node);
             }
 
             int last = BitConverter.ToUInt16(data, offset + 4 + 2 * count);
@@ -397,28 +397,28 @@ internal class FormulaTokenParser
     private void TakeLastOperand(DocumentNode node, ArrayList stack)
     {
         DocumentNode operand = (DocumentNode)stack[stack.Count - 1];
-        operand.Parent = node;
+        operand.Parent(node);
         ArrayList children = new ArrayList();
         children.Add(operand);
-        node.Children = children;
+        node.Children(children);
         stack.RemoveAt(stack.Count - 1);
         node.Kind = OperandKind2.Function;
-        node.Name = "";
+        node.Name("");
     }
 
     private DocumentNode BuildExternalFunctionNode(string name, int argCount, ArrayList stack)
     {
         DocumentNode node = new DocumentNode(context);
         node.Kind = OperandKind2.Function;
-        node.Name = name;
+        node.Name(name);
         ArrayList children = new ArrayList();
         for (int count = argCount - 1; count > 0; count--)
         {
             DocumentNode argument = (DocumentNode)stack[stack.Count - count];
-            argument.Parent = node;
+            argument.Parent(node);
             children.Add(argument);
         }
-        node.Children = children;
+        node.Children(children);
         for (int i = 0; i < argCount; i++)
             stack.RemoveAt(stack.Count - 1);
         stack.Add(node);
@@ -429,15 +429,15 @@ internal class FormulaTokenParser
     {
         DocumentNode node = new DocumentNode(context);
         node.Kind = OperandKind2.Function;
-        node.Name = name;
+        node.Name(name);
         ArrayList children = new ArrayList();
         for (int count = argCount; count > 0; count--)
         {
             DocumentNode argument = (DocumentNode)stack[stack.Count - count];
-            argument.Parent = node;
+            argument.Parent(node);
             children.Add(argument);
         }
-        node.Children = children;
+        node.Children(children);
         for (int i = 0; i < argCount; i++)
             stack.RemoveAt(stack.Count - 1);
         stack.Add(node);
@@ -625,7 +625,7 @@ internal class FormulaTokenParser
             case 255:
                 {
                     DocumentNode nameNode = (DocumentNode)stack[stack.Count - argCount];
-                    byte[] payload = nameNode.Payload;
+                    byte[] payload = nameNode.Payload();
                     if (payload[0] == 35 || payload[0] == 67)
                     {
                         stack.RemoveAt(stack.Count - argCount);
@@ -672,23 +672,23 @@ internal class FormulaTokenParser
         node.Kind = OperandKind2.Operator;
         ArrayList children = new ArrayList();
         DocumentNode operand = (DocumentNode)stack[stack.Count - 2];
-        operand.Parent = node;
+        operand.Parent(node);
         children.Add(operand);
         operand = (DocumentNode)stack[stack.Count - 1];
-        operand.Parent = node;
+        operand.Parent(node);
         children.Add(operand);
         stack.RemoveAt(stack.Count - 1);
         stack.RemoveAt(stack.Count - 1);
-        node.Children = children;
+        node.Children(children);
     }
 
     private void ParseArray(DocumentNode node, byte[] data, ref int position)
     {
         int columns = data[position] + 1;
         int rows = BitConverter.ToUInt16(data, position + 1) + 1;
-        node.Children = new ArrayList();
+        node.Children(new ArrayList());
         object[][] values = new object[rows][];
-        node.Children.Add(values);
+        node.Children().Add(values);
         position = position + 3;
 
         for (int row = 0; row < rows; row++)

@@ -242,11 +242,11 @@ internal class PageRenderer2 : CellSink2
 		}
 	}
 
-	internal AxisScale3 LeftMargin => leftMargin;
+	internal AxisScale3 LeftMargin() => leftMargin;
 
 	public AttributeSource LeftMarginView => leftMargin;
 
-	internal AxisScale3 RightMargin => rightMargin;
+	internal AxisScale3 RightMargin() => rightMargin;
 
 	public AttributeSource RightMarginView => rightMargin;
 
@@ -373,16 +373,14 @@ internal class PageRenderer2 : CellSink2
 
 	public ElementOptions Formatter => formatter;
 
-	public bool IsLayoutDirty
+	public bool IsLayoutDirty()
 	{
-		get
-		{
 			return isLayoutDirty;
-		}
-		set
-		{
+	}
+
+	public void IsLayoutDirty(bool value)
+	{
 			isLayoutDirty = value;
-		}
 	}
 
 	public bool AutoFit
@@ -413,11 +411,11 @@ internal class PageRenderer2 : CellSink2
 
 	public IOverlay OverlayView => overlay;
 
-	internal SegmentCollection Sheets => sheets;
+	internal SegmentCollection Sheets() => sheets;
 
 	public ISegmentContainer SheetsView => sheets;
 
-	internal CellEditor HeaderAccess => header;
+	internal CellEditor HeaderAccess() => header;
 
 	public CellBase HeaderView => header;
 
@@ -445,11 +443,11 @@ internal class PageRenderer2 : CellSink2
 		}
 	}
 
-	internal AxisScale3 TopMargin => topMargin;
+	internal AxisScale3 TopMargin() => topMargin;
 
 	public AttributeSource TopMarginView => topMargin;
 
-	internal AxisScale3 BottomMargin => bottomMargin;
+	internal AxisScale3 BottomMargin() => bottomMargin;
 
 	public AttributeSource BottomMarginView => bottomMargin;
 
@@ -473,7 +471,7 @@ internal class PageRenderer2 : CellSink2
 		}
 	}
 
-	internal HsvColorPicker HeaderStyle => headerStyle;
+	internal HsvColorPicker HeaderStyle() => headerStyle;
 
 	public ControlBase HeaderStyleView => headerStyle;
 
@@ -485,16 +483,14 @@ internal class PageRenderer2 : CellSink2
 
 	public ControlBase BodyStyleView => bodyStyle;
 
-	public bool IsPrintable
+	public bool IsPrintable()
 	{
-		get
-		{
 			return isPrintable;
-		}
-		set
-		{
+	}
+
+	public void IsPrintable(bool value)
+	{
 			isPrintable = value;
-		}
 	}
 
 	public string Title
@@ -728,16 +724,14 @@ internal class PageRenderer2 : CellSink2
 		}
 	}
 
-	public ColorPalette PrintOptions
+	public ColorPalette PrintOptions()
 	{
-		get
-		{
 			return printOptions;
-		}
-		set
-		{
+	}
+
+	public void PrintOptions(ColorPalette value)
+	{
 			printOptions = value;
-		}
 	}
 
 	public void RenderPage()

@@ -9,10 +9,10 @@ internal partial class RecordEncoder
 	private OperandKind[] EncodeRecord(DocumentNode node, OperandKind operandKind, GridlineMode mode)
 	{
 		int textKey = 17;
-		string name = node.Name;
+		string name = node.Name();
 		if (name == null)
 		{
-			node.Payload = ByteConstants.aric;
+			node.Payload(ByteConstants.aric);
 			return RecordDefinition.UnsetKinds;
 		}
 
@@ -20,13 +20,13 @@ internal partial class RecordEncoder
 		{
 			case OperandKind2.Array:
 			{
-				if (node.Children == null || node.Children.Count == 0)
+				if (node.Children() == null || node.Children().Count == 0)
 					throw new CriteriaException(StatusCode.FunctionNotSupported, ErrorMessage);
-				object first = node.Children[0];
+				object first = node.Children()[0];
 				if (first == null)
 				{
-					node.Payload = new byte[15];
-					node.Payload[0] = 96;
+					node.Payload(new byte[15]);
+					node.Payload()[0] = 96;
 					count += 8;
 					parts.Add(new byte[8]);
 					return RecordDefinition.ListKinds;
@@ -34,11 +34,11 @@ internal partial class RecordEncoder
 				DocumentNode[][] rows = first as DocumentNode[][];
 				if (rows == null)
 					return RecordDefinition.ListKinds;
-				node.Payload = new byte[15];
+				node.Payload(new byte[15]);
 				if (operandKind == OperandKind.Value)
-					node.Payload[0] = 64;
+					node.Payload()[0] = 64;
 				else
-					node.Payload[0] = 96;
+					node.Payload()[0] = 96;
 				ArrayList encodedValues = new ArrayList();
 				int totalSize = 8;
 				for (int row = 0; row < rows.Length; row++)
@@ -47,8 +47,8 @@ internal partial class RecordEncoder
 					{
 						DocumentNode item = rows[row][column];
 						EncodeValue(item);
-						encodedValues.Add(item.Payload);
-						totalSize += item.Payload.Length;
+						encodedValues.Add(item.Payload());
+						totalSize += item.Payload().Length;
 					}
 				}
 				byte[] buffer = new byte[totalSize];
@@ -93,56 +93,56 @@ internal partial class RecordEncoder
 					{
 						case 0:
 						case 1:
-							node.Payload = new byte[3];
-							node.Payload[0] = 23;
+							node.Payload(new byte[3]);
+							node.Payload()[0] = 23;
 							return RecordDefinition.ScalarKinds;
 						case 2:
-							node.Payload = new byte[2];
-							node.Payload[0] = 28;
-							node.Payload[1] = 0;
+							node.Payload(new byte[2]);
+							node.Payload()[0] = 28;
+							node.Payload()[1] = 0;
 							return RecordDefinition.ScalarKinds;
 						case 3:
-							node.Payload = new byte[2];
-							node.Payload[0] = 28;
-							node.Payload[1] = 7;
+							node.Payload(new byte[2]);
+							node.Payload()[0] = 28;
+							node.Payload()[1] = 7;
 							return RecordDefinition.ScalarKinds;
 						case 4:
-							node.Payload = new byte[2];
-							node.Payload[0] = 28;
-							node.Payload[1] = 15;
+							node.Payload(new byte[2]);
+							node.Payload()[0] = 28;
+							node.Payload()[1] = 15;
 							return RecordDefinition.ScalarKinds;
 						case 5:
-							node.Payload = new byte[2];
-							node.Payload[0] = 28;
-							node.Payload[1] = 23;
+							node.Payload(new byte[2]);
+							node.Payload()[0] = 28;
+							node.Payload()[1] = 23;
 							return RecordDefinition.ScalarKinds;
 						case 6:
-							node.Payload = new byte[2];
-							node.Payload[0] = 28;
-							node.Payload[1] = 29;
+							node.Payload(new byte[2]);
+							node.Payload()[0] = 28;
+							node.Payload()[1] = 29;
 							return RecordDefinition.ScalarKinds;
 						case 7:
-							node.Payload = new byte[2];
-							node.Payload[0] = 28;
-							node.Payload[1] = 36;
+							node.Payload(new byte[2]);
+							node.Payload()[0] = 28;
+							node.Payload()[1] = 36;
 							return RecordDefinition.ScalarKinds;
 						case 8:
-							node.Payload = new byte[2];
-							node.Payload[0] = 28;
-							node.Payload[1] = 42;
+							node.Payload(new byte[2]);
+							node.Payload()[0] = 28;
+							node.Payload()[1] = 42;
 							return RecordDefinition.ScalarKinds;
 						case 9:
-							node.Payload = new byte[2];
-							node.Payload[0] = 29;
+							node.Payload(new byte[2]);
+							node.Payload()[0] = 29;
 							return RecordDefinition.UnsetKinds;
 						case 10:
-							node.Payload = new byte[2];
-							node.Payload[0] = 29;
-							node.Payload[1] = 1;
+							node.Payload(new byte[2]);
+							node.Payload()[0] = 29;
+							node.Payload()[1] = 1;
 							return RecordDefinition.UnsetKinds;
 						case 11:
-							node.Payload = new byte[1];
-							node.Payload[0] = 21;
+							node.Payload(new byte[1]);
+							node.Payload()[0] = 21;
 							OperandKind[] kinds = new OperandKind[1];
 							kinds[0] = operandKind;
 							return kinds;
@@ -154,24 +154,24 @@ internal partial class RecordEncoder
 
 			case OperandKind2.UserFunction:
 			{
-				int argumentTotal = node.Children == null ? 0 : node.Children.Count;
+				int argumentTotal = node.Children() == null ? 0 : node.Children().Count;
 				if (argumentTotal > 254)
 					throw new CriteriaException(StatusCode.FunctionNotSupported, ErrorMessage);
-				node.Payload = new byte[4];
+				node.Payload(new byte[4]);
 				switch (operandKind)
 				{
 					case OperandKind.Reference:
-						node.Payload[0] = 34;
+						node.Payload()[0] = 34;
 						break;
 					case OperandKind.Value:
-						node.Payload[0] = 66;
+						node.Payload()[0] = 66;
 						break;
 					case OperandKind.Array:
-						node.Payload[0] = 98;
+						node.Payload()[0] = 98;
 						break;
 				}
-				node.Payload[1] = (byte)(argumentTotal + 1);
-				node.Payload[2] = 255;
+				node.Payload()[1] = (byte)(argumentTotal + 1);
+				node.Payload()[2] = 255;
 				return RecordDefinition.UnsetKinds;
 			}
 
@@ -449,13 +449,13 @@ internal partial class RecordEncoder
 				int functionIndex;
 				if (LookupTables.azel.TryGetValue(name, out functionIndex) && functionIndex >= 0 && functionIndex <= 262)
 				{
-					int argumentCount = node.Children == null ? -1 : node.Children.Count;
+					int argumentCount = node.Children() == null ? -1 : node.Children().Count;
 					switch (functionIndex)
 					{
 						case 0:
 							if (argumentCount == 2)
 							{
-								node.Payload = ByteConstants.arip;
+								node.Payload(ByteConstants.arip);
 								return RecordDefinition.UnsetKinds;
 							}
 							break;
@@ -463,9 +463,9 @@ internal partial class RecordEncoder
 							if (argumentCount == 1 || argumentCount == 2)
 							{
 								if (argumentCount == 1)
-									node.Payload = ByteConstants.arhy;
+									node.Payload(ByteConstants.arhy);
 								else
-									node.Payload = ByteConstants.arid;
+									node.Payload(ByteConstants.arid);
 								return RecordDefinition.ScalarKinds;
 							}
 							break;
@@ -473,77 +473,77 @@ internal partial class RecordEncoder
 							if (argumentCount == 1 || argumentCount == 2)
 							{
 								if (argumentCount == 1)
-									node.Payload = ByteConstants.Tag19;
+									node.Payload(ByteConstants.Tag19);
 								else
-									node.Payload = ByteConstants.arie;
+									node.Payload(ByteConstants.arie);
 								return RecordDefinition.ScalarKinds;
 							}
 							break;
 						case 3:
 							if (argumentCount == 2)
 							{
-								node.Payload = ByteConstants.arif;
+								node.Payload(ByteConstants.arif);
 								return RecordDefinition.ScalarKinds;
 							}
 							break;
 						case 4:
 							if (argumentCount == 2)
 							{
-								node.Payload = ByteConstants.arig;
+								node.Payload(ByteConstants.arig);
 								return RecordDefinition.ScalarKinds;
 							}
 							break;
 						case 5:
 							if (argumentCount == 2)
 							{
-								node.Payload = ByteConstants.arih;
+								node.Payload(ByteConstants.arih);
 								return RecordDefinition.ScalarKinds;
 							}
 							break;
 						case 6:
 							if (argumentCount == 2)
 							{
-								node.Payload = ByteConstants.arii;
+								node.Payload(ByteConstants.arii);
 								return RecordDefinition.ScalarKinds;
 							}
 							break;
 						case 7:
-							node.Payload = ByteConstants.ariq;
+							node.Payload(ByteConstants.ariq);
 							return RecordDefinition.UnsetKinds;
 						case 8:
 							if (argumentCount == 2)
 							{
-								node.Payload = ByteConstants.arir;
+								node.Payload(ByteConstants.arir);
 								return RecordDefinition.UnsetKinds;
 							}
 							break;
 						case 9:
-							node.Payload = ByteConstants.aria;
+							node.Payload(ByteConstants.aria);
 							return RecordDefinition.ScalarKinds;
 						case 10:
 						{
-							node.Payload = ByteConstants.arib;
+							node.Payload(ByteConstants.arib);
 							OperandKind[] kinds = new OperandKind[1];
 							kinds[0] = operandKind;
 							return kinds;
 						}
 						case 11:
-							node.Payload = ByteConstants.arij;
+							node.Payload(ByteConstants.arij);
 							return RecordDefinition.ScalarKinds;
 						case 12:
-							node.Payload = ByteConstants.aril;
+							node.Payload(ByteConstants.aril);
 							return RecordDefinition.ScalarKinds;
 						case 13:
-							node.Payload = ByteConstants.arik;
+							node.Payload(ByteConstants.arik);
 							return RecordDefinition.ScalarKinds;
 						case 14:
-							node.Payload = ByteConstants.arim;
+							node.Payload(ByteConstants.arim);
 							return RecordDefinition.ScalarKinds;
 						case 15:
-							node.Payload = ByteConstants.arin;
+							node.Payload(ByteConstants.arin);
 							return RecordDefinition.ScalarKinds;
 						case 16:
-							node.Payload = ByteConstants.ario;
+							node.Payload(ByteConstants.ario);
 							return RecordDefinition.ScalarKinds;
 						case 17:
 							if (argumentCount == 1)
@@ -1271,11 +1271,11 @@ internal partial class RecordEncoder
 							if (argumentCount == 1)
 							{
 								DocumentNode defaultArgument = new DocumentNode();
-								defaultArgument.Name = RecordTableEnumerator.b("", textKey);
+								defaultArgument.Name(RecordTableEnumerator.b("", textKey));
 								defaultArgument.Kind = OperandKind2.Identifier;
 								node.AddChild(defaultArgument);
 							}
-							if (node.Children.Count == 2)
+							if (node.Children().Count == 2)
 								return EncodeRefOneByteOperand(node, 27, operandKind, mode);
 							break;
 						case 198:
@@ -1284,11 +1284,11 @@ internal partial class RecordEncoder
 							if (argumentCount == 1)
 							{
 								DocumentNode defaultArgument = new DocumentNode();
-								defaultArgument.Name = RecordTableEnumerator.b("", textKey);
+								defaultArgument.Name(RecordTableEnumerator.b("", textKey));
 								defaultArgument.Kind = OperandKind2.Identifier;
 								node.AddChild(defaultArgument);
 							}
-							if (node.Children.Count == 2)
+							if (node.Children().Count == 2)
 								return EncodeRefOneByteOperand(node, 213, operandKind, mode);
 							break;
 						case 199:
@@ -1297,11 +1297,11 @@ internal partial class RecordEncoder
 							if (argumentCount == 1)
 							{
 								DocumentNode defaultArgument = new DocumentNode();
-								defaultArgument.Name = RecordTableEnumerator.b("", textKey);
+								defaultArgument.Name(RecordTableEnumerator.b("", textKey));
 								defaultArgument.Kind = OperandKind2.Identifier;
 								node.AddChild(defaultArgument);
 							}
-							if (node.Children.Count == 2)
+							if (node.Children().Count == 2)
 								return EncodeRefOneByteOperand(node, 212, operandKind, mode);
 							break;
 						case 200:

@@ -31,12 +31,12 @@ internal partial class RecordEncoder
 				{
 					kind = OperandKind.Reference;
 				}
-				node.Name = firstCell;
-				node.Payload = null;
-				byte[] firstData = EncodeSheetReference(node, node.Name, kind);
-				node.Name = lastCell;
-				node.Payload = null;
-				byte[] lastData = EncodeSheetReference(node, node.Name, kind);
+				node.Name(firstCell);
+				node.Payload(null);
+				byte[] firstData = EncodeSheetReference(node, node.Name(), kind);
+				node.Name(lastCell);
+				node.Payload(null);
+				byte[] lastData = EncodeSheetReference(node, node.Name(), kind);
 				data = new byte[firstData.Length + lastData.Length + 1];
 				Array.Copy(firstData, 0, data, 0, firstData.Length);
 				Array.Copy(lastData, 0, data, firstData.Length, lastData.Length);
@@ -177,12 +177,12 @@ internal partial class RecordEncoder
 				{
 					kind = OperandKind.Reference;
 				}
-				node.Name = reference;
-				node.Payload = null;
-				byte[] firstData = EncodeSheetReference(node, node.Name, kind);
-				node.Name = lastCell;
-				node.Payload = null;
-				byte[] lastData = EncodeSheetReference(node, node.Name, kind);
+				node.Name(reference);
+				node.Payload(null);
+				byte[] firstData = EncodeSheetReference(node, node.Name(), kind);
+				node.Name(lastCell);
+				node.Payload(null);
+				byte[] lastData = EncodeSheetReference(node, node.Name(), kind);
 				data = new byte[firstData.Length + lastData.Length + 1];
 				Array.Copy(firstData, 0, data, 0, firstData.Length);
 				Array.Copy(lastData, 0, data, firstData.Length, lastData.Length);
@@ -264,84 +264,84 @@ internal partial class RecordEncoder
 
 	private OperandKind[] WriteArrayHeader(DocumentNode node, OperandKind kind)
 	{
-		if (node.Children == null || node.Children.Count == 0)
+		if (node.Children() == null || node.Children().Count == 0)
 		{
-			node.Payload = new byte[4];
-			node.Payload[0] = 25;
-			node.Payload[1] = 16;
+			node.Payload(new byte[4]);
+			node.Payload()[0] = 25;
+			node.Payload()[1] = 16;
 			return RecordDefinition.UnsetKinds;
 		}
-		if (node.Children.Count > 255)
+		if (node.Children().Count > 255)
 		{
 			throw new CriteriaException(StatusCode.InvalidFormula, ErrorMessage);
 		}
-		node.Payload = new byte[4];
+		node.Payload(new byte[4]);
 		if (kind != OperandKind.Array)
 		{
-			node.Payload[0] = 66;
+			node.Payload()[0] = 66;
 		}
 		else
 		{
-			node.Payload[0] = 98;
+			node.Payload()[0] = 98;
 		}
-		node.Payload[1] = (byte)node.Children.Count;
-		node.Payload[2] = 4;
+		node.Payload()[1] = (byte)node.Children().Count;
+		node.Payload()[2] = 4;
 		return RecordDefinition.UnsetKinds;
 	}
 
 	private OperandKind[] EncodeRefTwoByteOperand(DocumentNode node, ushort index, OperandKind kind, GridlineMode mode)
 	{
-		node.Payload = new byte[4];
+		node.Payload(new byte[4]);
 		switch (kind)
 		{
 		case OperandKind.Reference:
-			node.Payload[0] = 34;
+			node.Payload()[0] = 34;
 			break;
 		case OperandKind.Value:
-			node.Payload[0] = 66;
+			node.Payload()[0] = 66;
 			break;
 		case OperandKind.Array:
-			node.Payload[0] = 98;
+			node.Payload()[0] = 98;
 			break;
 		}
-		if (node.Children != null && node.Children.Count != 0)
+		if (node.Children() != null && node.Children().Count != 0)
 		{
-			node.Payload[1] = (byte)node.Children.Count;
+			node.Payload()[1] = (byte)node.Children().Count;
 		}
-		Array.Copy(BitConverter.GetBytes(index), 0, node.Payload, 2, 2);
+		Array.Copy(BitConverter.GetBytes(index), 0, node.Payload(), 2, 2);
 		return FormulaHelper.GetErrorArray((int)index, mode);
 	}
 
 	private OperandKind[] EncodeRefOneByteOperand(DocumentNode node, ushort index, OperandKind kind, GridlineMode mode)
 	{
-		node.Payload = new byte[3];
+		node.Payload(new byte[3]);
 		if (IsFlagged)
 		{
-			node.Payload[0] = 33;
+			node.Payload()[0] = 33;
 		}
 		else
 		{
 			switch (kind)
 			{
 			case OperandKind.Reference:
-				node.Payload[0] = 33;
+				node.Payload()[0] = 33;
 				break;
 			case OperandKind.Value:
-				if (FormulaHelper.GetCellErrorCode((int)index, mode) == OperandKind.Array && node.Parent != null)
+				if (FormulaHelper.GetCellErrorCode((int)index, mode) == OperandKind.Array && node.Parent() != null)
 				{
-					node.Payload[0] = 97;
+					node.Payload()[0] = 97;
 				}
 				else
 				{
-					node.Payload[0] = 65;
+					node.Payload()[0] = 65;
 				}
 				break;
 			case OperandKind.Array:
-				node.Payload[0] = 97;
+				node.Payload()[0] = 97;
 				break;
 			}
 		}
-		Array.Copy(BitConverter.GetBytes(index), 0, node.Payload, 1, 2);
+		Array.Copy(BitConverter.GetBytes(index), 0, node.Payload(), 1, 2);
 		return FormulaHelper.GetErrorArray((int)index, mode);
 	}
 
@@ -417,6 +417,6 @@ internal partial class RecordEncoder
 			break;
 		}
 		node.Kind = OperandKind2.ExternalName;
-		node.Payload = data;
+		node.Payload(data);
 	}
 }

@@ -4,7 +4,7 @@ internal partial class RecordEncoder
 {
     private OperandKind[] BuildOperandTypes(DocumentNode node, OperandKind kind, GridlineMode mode)
     {
-        string name = node.Name;
+        string name = node.Name();
         bool isLocalName = false;
         bool hasPrefix = false;
         if (name.StartsWith(""))
@@ -39,10 +39,10 @@ internal partial class RecordEncoder
             }
 
             node.Kind = OperandKind2.Name;
-            node.Payload = EncodeNameReference(node, node.Title, kind);
+            node.Payload(EncodeNameReference(node, node.Title, kind));
             if (name == "")
             {
-                OperandKind[] alternating = new OperandKind[node.Children.Count];
+                OperandKind[] alternating = new OperandKind[node.Children().Count];
                 for (int index = 0; index < alternating.Length; index++)
                 {
                     alternating[index] = index % 2 != 0 ? OperandKind.Value : OperandKind.Reference;
@@ -51,7 +51,7 @@ internal partial class RecordEncoder
             }
             if (name == "")
             {
-                OperandKind[] values = new OperandKind[node.Children.Count];
+                OperandKind[] values = new OperandKind[node.Children().Count];
                 for (int index = 0; index < values.Length; index++)
                 {
                     values[index] = OperandKind.Value;
@@ -70,55 +70,55 @@ internal partial class RecordEncoder
 
         if (definition.MinArgs == definition.MaxArgs)
         {
-            node.Payload = new byte[3];
+            node.Payload(new byte[3]);
             if (IsFlagged)
             {
-                node.Payload[0] = 33;
+                node.Payload()[0] = 33;
             }
             else
             {
                 switch (kind)
                 {
                     case OperandKind.Reference:
-                        node.Payload[0] = 33;
+                        node.Payload()[0] = 33;
                         break;
                     case OperandKind.Value:
-                        if (definition.ResultKind == OperandKind.Array && node.Parent != null)
+                        if (definition.ResultKind == OperandKind.Array && node.Parent() != null)
                         {
-                            node.Payload[0] = 97;
+                            node.Payload()[0] = 97;
                         }
                         else
                         {
-                            node.Payload[0] = 65;
+                            node.Payload()[0] = 65;
                         }
                         break;
                     case OperandKind.Array:
-                        node.Payload[0] = 97;
+                        node.Payload()[0] = 97;
                         break;
                 }
             }
-            Array.Copy(BitConverter.GetBytes(definition.Code), 0, node.Payload, 1, 2);
+            Array.Copy(BitConverter.GetBytes(definition.Code), 0, node.Payload(), 1, 2);
             return definition.ArgKinds;
         }
 
-        node.Payload = new byte[4];
+        node.Payload(new byte[4]);
         switch (kind)
         {
             case OperandKind.Reference:
-                node.Payload[0] = 34;
+                node.Payload()[0] = 34;
                 break;
             case OperandKind.Value:
-                node.Payload[0] = 66;
+                node.Payload()[0] = 66;
                 break;
             case OperandKind.Array:
-                node.Payload[0] = 98;
+                node.Payload()[0] = 98;
                 break;
         }
-        if (node.Children != null && node.Children.Count != 0)
+        if (node.Children() != null && node.Children().Count != 0)
         {
-            node.Payload[1] = (byte)node.Children.Count;
+            node.Payload()[1] = (byte)node.Children().Count;
         }
-        Array.Copy(BitConverter.GetBytes(definition.Code), 0, node.Payload, 2, 2);
+        Array.Copy(BitConverter.GetBytes(definition.Code), 0, node.Payload(), 2, 2);
         return definition.ArgKinds;
     }
 

@@ -156,27 +156,27 @@ internal partial class RecordEncoder
 	private int ComputeSize(DocumentNode node, OperandKind operandKind, GridlineMode mode, bool asValue)
 	{
 		int size = 0;
-		if (node.Payload != null)
+		if (node.Payload() != null)
 		{
 			OperandKind childKind = OperandKind.Value;
 			if (asValue)
 			{
 				childKind = OperandKind.Array;
 			}
-			for (int i = 0; i < node.Children.Count; i++)
+			for (int i = 0; i < node.Children().Count; i++)
 			{
-				DocumentNode child = (DocumentNode)node.Children[i];
+				DocumentNode child = (DocumentNode)node.Children()[i];
 				size += ComputeSize(child, childKind, mode, asValue);
 			}
 		}
 		else
 		{
 			OperandKind[] kinds = EncodeRecord(node, operandKind, mode);
-			if (node.Kind != OperandKind2.Operand && node.Children != null && node.Children.Count > 0)
+			if (node.Kind != OperandKind2.Operand && node.Children() != null && node.Children().Count > 0)
 			{
-				for (int i = 0; i < node.Children.Count; i++)
+				for (int i = 0; i < node.Children().Count; i++)
 				{
-					DocumentNode child = (DocumentNode)node.Children[i];
+					DocumentNode child = (DocumentNode)node.Children()[i];
 					OperandKind childKind;
 					if (kinds == null || kinds.Length == 0)
 					{
@@ -215,20 +215,20 @@ internal partial class RecordEncoder
 				}
 			}
 		}
-		int total = size + node.Payload.Length;
+		int total = size + node.Payload().Length;
 		switch (node.Kind)
 		{
 		case OperandKind2.Function:
-			if (node.Name != null && node.Name == "SUM")
+			if (node.Name() != null && node.Name() == "SUM")
 			{
-				total += node.Children.Count * 4;
+				total += node.Children().Count * 4;
 			}
 			break;
 		case OperandKind2.AddInFunction:
 			total += 4;
 			break;
 		case OperandKind2.Union:
-			total += node.Children.Count - 1;
+			total += node.Children().Count - 1;
 			break;
 		}
 		return total;
@@ -239,21 +239,21 @@ internal partial class RecordEncoder
 		OperandKind2 kind = node.Kind;
 		if (kind == OperandKind2.Operand)
 		{
-			Array.Copy(node.Payload, 0, buffer, position, node.Payload.Length);
-			position += node.Payload.Length;
+			Array.Copy(node.Payload, 0, buffer, position, node.Payload().Length);
+			position += node.Payload().Length;
 			return position;
 		}
 		switch (kind)
 		{
 		case OperandKind2.Function:
-			if (node.Children != null && node.Children.Count > 0)
+			if (node.Children() != null && node.Children().Count > 0)
 			{
-				if (node.Name != null && node.Name == "SUM")
+				if (node.Name() != null && node.Name() == "SUM")
 				{
 					int jumpStart = 0;
-					for (int i = 0; i < node.Children.Count; i++)
+					for (int i = 0; i < node.Children().Count; i++)
 					{
-						position = WriteTo((DocumentNode)node.Children[i], buffer, position);
+						position = WriteTo((DocumentNode)node.Children()[i], buffer, position);
 						switch (i)
 						{
 						case 0:
@@ -265,7 +265,7 @@ internal partial class RecordEncoder
 						case 1:
 							buffer[position] = 25;
 							buffer[position + 1] = 8;
-							if (node.Children.Count <= 2)
+							if (node.Children().Count <= 2)
 							{
 								buffer[position + 2] = 3;
 								buffer[position + 3] = 0;
@@ -292,29 +292,29 @@ internal partial class RecordEncoder
 				}
 				else
 				{
-					foreach (DocumentNode child in node.Children)
+					foreach (DocumentNode child in node.Children())
 					{
 						position = WriteTo(child, buffer, position);
 					}
 				}
 			}
-			Array.Copy(node.Payload, 0, buffer, position, node.Payload.Length);
-			position += node.Payload.Length;
+			Array.Copy(node.Payload, 0, buffer, position, node.Payload().Length);
+			position += node.Payload().Length;
 			return position;
 		case OperandKind2.AddInFunction:
-			Array.Copy(node.Payload, 0, buffer, position, node.Payload.Length);
-			position += node.Payload.Length;
-			if (node.Children != null && node.Children.Count > 0)
+			Array.Copy(node.Payload, 0, buffer, position, node.Payload().Length);
+			position += node.Payload().Length;
+			if (node.Children() != null && node.Children().Count > 0)
 			{
-				foreach (DocumentNode child in node.Children)
+				foreach (DocumentNode child in node.Children())
 				{
 					position = WriteTo(child, buffer, position);
 				}
 			}
-			buffer[position] = (byte)((node.Payload[0] != 99) ? 66 : 98);
-			if (node.Children != null)
+			buffer[position] = (byte)((node.Payload()[0] != 99) ? 66 : 98);
+			if (node.Children() != null)
 			{
-				buffer[position + 1] = (byte)(node.Children.Count + 1);
+				buffer[position + 1] = (byte)(node.Children().Count + 1);
 			}
 			else
 			{
@@ -324,11 +324,11 @@ internal partial class RecordEncoder
 			position += 4;
 			return position;
 		case OperandKind2.Union:
-			if (node.Children != null && node.Children.Count > 0)
+			if (node.Children() != null && node.Children().Count > 0)
 			{
-				for (int i = 0; i < node.Children.Count; i++)
+				for (int i = 0; i < node.Children().Count; i++)
 				{
-					position = WriteTo((DocumentNode)node.Children[i], buffer, position);
+					position = WriteTo((DocumentNode)node.Children()[i], buffer, position);
 					if (i != 0)
 					{
 						buffer[position++] = 16;
@@ -338,26 +338,26 @@ internal partial class RecordEncoder
 			buffer[position++] = 21;
 			return position;
 		default:
-			if (node.Children != null && node.Children.Count > 0)
+			if (node.Children() != null && node.Children().Count > 0)
 			{
-				foreach (DocumentNode child in node.Children)
+				foreach (DocumentNode child in node.Children())
 				{
 					position = WriteTo(child, buffer, position);
 				}
 			}
-			Array.Copy(node.Payload, 0, buffer, position, node.Payload.Length);
-			position += node.Payload.Length;
+			Array.Copy(node.Payload, 0, buffer, position, node.Payload().Length);
+			position += node.Payload().Length;
 			return position;
 		}
 	}
 
 	private void EncodeValue(DocumentNode node)
 	{
-		string text = node.Name;
+		string text = node.Name();
 		if (text == null || text.Length == 0)
 		{
-			node.Payload = new byte[3];
-			node.Payload[0] = 1;
+			node.Payload(new byte[3]);
+			node.Payload()[0] = 1;
 			return;
 		}
 		if (text[0] == '"')
@@ -365,15 +365,15 @@ internal partial class RecordEncoder
 			text = text.Substring(1, text.Length - 2);
 			if (text.Length == 0)
 			{
-				node.Payload = new byte[3];
-				node.Payload[0] = 1;
+				node.Payload(new byte[3]);
+				node.Payload()[0] = 1;
 				return;
 			}
 		}
 		else if (CodeConverter.IsValidIdentifier(text))
 		{
-			node.Payload = new byte[5];
-			node.Payload[0] = 4;
+			node.Payload(new byte[5]);
+			node.Payload()[0] = 4;
 			if (LookupTables.LookupTable029 == null)
 			{
 				Dictionary<string, int> table = new Dictionary<string, int>(7);
@@ -394,25 +394,25 @@ internal partial class RecordEncoder
 			switch (errorIndex)
 			{
 			case 0:
-				node.Payload[1] = 7;
+				node.Payload()[1] = 7;
 				break;
 			case 1:
-				node.Payload[1] = 0;
+				node.Payload()[1] = 0;
 				break;
 			case 2:
-				node.Payload[1] = 42;
+				node.Payload()[1] = 42;
 				break;
 			case 3:
-				node.Payload[1] = 29;
+				node.Payload()[1] = 29;
 				break;
 			case 4:
-				node.Payload[1] = 36;
+				node.Payload()[1] = 36;
 				break;
 			case 5:
-				node.Payload[1] = 23;
+				node.Payload()[1] = 23;
 				break;
 			case 6:
-				node.Payload[1] = 15;
+				node.Payload()[1] = 15;
 				break;
 			}
 			return;
@@ -420,27 +420,27 @@ internal partial class RecordEncoder
 		else if (SpreadsheetUtilities.IsValidNumericText(text))
 		{
 			double result = double.Parse(text, CultureInfo.InvariantCulture);
-			node.Payload = new byte[9];
-			node.Payload[0] = 0;
-			Array.Copy(BitConverter.GetBytes(result), 0, node.Payload, 1, 8);
+			node.Payload(new byte[9]);
+			node.Payload()[0] = 0;
+			Array.Copy(BitConverter.GetBytes(result), 0, node.Payload(), 1, 8);
 			return;
 		}
 		else if (text.ToUpper().Equals(""))
 		{
-			node.Payload = new byte[2];
-			node.Payload[0] = 2;
-			node.Payload[1] = 1;
+			node.Payload(new byte[2]);
+			node.Payload()[0] = 2;
+			node.Payload()[1] = 1;
 			return;
 		}
 		else if (text.ToUpper().Equals(""))
 		{
-			node.Payload = new byte[2];
-			node.Payload[0] = 2;
+			node.Payload(new byte[2]);
+			node.Payload()[0] = 2;
 			return;
 		}
-		node.Payload = new byte[3 + text.Length * 2];
-		node.Payload[0] = 1;
-		Array.Copy(BitConverter.GetBytes(text.Length), 0, node.Payload, 1, 2);
-		Array.Copy(Encoding.Unicode.GetBytes(text), 0, node.Payload, 3, text.Length * 2);
+		node.Payload(new byte[3 + text.Length * 2]);
+		node.Payload()[0] = 1;
+		Array.Copy(BitConverter.GetBytes(text.Length), 0, node.Payload(), 1, 2);
+		Array.Copy(Encoding.Unicode.GetBytes(text), 0, node.Payload(), 3, text.Length * 2);
 	}
 }

@@ -34,8 +34,8 @@ internal class RecordList7 : CollectionBase
         InnerList.RemoveAt(Count - 1);
         DocumentNode node = new DocumentNode();
         node.Kind = OperandKind2.UnaryOperator;
-        node.Name = RecordTableEnumerator.b("", 19);
-        node.Payload = ByteConstants.aria;
+        node.Name(RecordTableEnumerator.b("", 19));
+        node.Payload(ByteConstants.aria);
         node.AddChild(last);
         InnerList.Add(node);
         return true;
@@ -45,7 +45,7 @@ internal class RecordList7 : CollectionBase
     {
         DocumentNode node = new DocumentNode();
         node.Kind = OperandKind2.BinaryOperator;
-        node.Name = name;
+        node.Name(name);
         node.Index = 3;
         if (text.Length != 0)
         {
@@ -64,11 +64,11 @@ internal class RecordList7 : CollectionBase
             if (unary)
             {
                 node.Kind = OperandKind2.UnaryOperator;
-                node.Payload = flag ? ByteConstants.arhy : ByteConstants.Tag19;
+                node.Payload(flag ? ByteConstants.arhy : ByteConstants.Tag19);
             }
             else
             {
-                node.Payload = flag ? ByteConstants.arid : ByteConstants.arie;
+                node.Payload(flag ? ByteConstants.arid : ByteConstants.arie);
             }
         }
         InnerList.Add(node);
@@ -95,8 +95,8 @@ internal class RecordList7 : CollectionBase
             throw new CriteriaException(StatusCode.InvalidFormula, RecordTableEnumerator.b("", 10));
         }
         DocumentNode node = new DocumentNode();
-        node.Name = name;
-        node.Payload = payload;
+        node.Name(name);
+        node.Payload(payload);
         node.Kind = OperandKind2.BinaryOperator;
         node.Index = index;
         InnerList.Add(node);
@@ -130,7 +130,7 @@ internal class RecordList7 : CollectionBase
     internal void FlushText(StringBuilder text)
     {
         DocumentNode node = new DocumentNode();
-        node.Name = text.ToString();
+        node.Name(text.ToString());
         text.Remove(0, text.Length);
         node.Kind = OperandKind2.Operand;
         bool first = true;
@@ -143,11 +143,11 @@ internal class RecordList7 : CollectionBase
             }
             if (first)
             {
-                if (previous.Name == RecordTableEnumerator.b("", 8) && SpreadsheetUtilities.IsValidNumericText(node.Name))
+                if (previous.Name() == RecordTableEnumerator.b("", 8) && SpreadsheetUtilities.IsValidNumericText(node.Name()))
                 {
                     previous.Kind = OperandKind2.Operand;
-                    previous.Name = RecordTableEnumerator.b("", 8) + node.Name;
-                    previous.Payload = null;
+                    previous.Name(RecordTableEnumerator.b("", 8) + node.Name());
+                    previous.Payload(null);
                 }
                 else
                 {

@@ -8,14 +8,14 @@ internal class ReferenceMatcher
     {
         bool bFound = false;
 
-        if (node == null || node.Parent == null)
+        if (node == null || node.Parent() == null)
         {
             return true;
         }
 
         if (!bQualified)
         {
-            byte cFirstByte = node.Payload[0];
+            byte cFirstByte = node.Payload()[0];
             switch (cFirstByte)
             {
                 case 69:
@@ -25,28 +25,28 @@ internal class ReferenceMatcher
                     bQualified = true;
                     break;
                 case 24:
-                    if (node.Payload[1] == 7)
+                    if (node.Payload()[1] == 7)
                         bQualified = true;
                     break;
                 default:
-                    OperandKind2 parentKind = node.Parent.Kind;
+                    OperandKind2 parentKind = node.Parent().Kind;
                     if (parentKind == OperandKind2.Date ||
                         parentKind == OperandKind2.Elapsed ||
                         parentKind == OperandKind2.Bool)
                     {
-                        string strName = node.Parent.Name;
+                        string strName = node.Parent().Name;
                         if (strName != null)
                         {
                             if (strName == "")
                             {
-                                if (node.Parent.Children[0] != (object)node)
+                                if (node.Parent().Children[0] != (object)node)
                                 {
-                                    return MatchesNode(node.Parent, true);
+                                    return MatchesNode(node.Parent(), true);
                                 }
                             }
                             else if (strName == "")
                             {
-                                if (node.Parent.Children[2] == (object)node)
+                                if (node.Parent().Children[2] == (object)node)
                                 {
                                     return true;
                                 }
@@ -62,7 +62,7 @@ internal class ReferenceMatcher
             return bFound;
         }
 
-        DocumentNode parent = node.Parent;
+        DocumentNode parent = node.Parent();
         switch (parent.Kind)
         {
             case OperandKind2.Standard:
@@ -72,7 +72,7 @@ internal class ReferenceMatcher
             case OperandKind2.Date:
             case OperandKind2.Elapsed:
             case OperandKind2.Bool:
-                string strFunction = parent.Name;
+                string strFunction = parent.Name();
                 if (strFunction == null)
                 {
                     break;
@@ -104,23 +104,23 @@ internal class ReferenceMatcher
                         bFound = true;
                         break;
                     case 2:
-                        if (parent.Children[0] == (object)node && parent.Payload[0] == 34)
+                        if (parent.Children()[0] == (object)node && parent.Payload()[0] == 34)
                         {
                             bFound = true;
                         }
                         break;
                     case 3:
                     case 4:
-                        if (parent.Children[0] == (object)node)
+                        if (parent.Children()[0] == (object)node)
                         {
                             bFound = true;
                         }
                         break;
                     case 5:
                     case 6:
-                        for (int nOffset = 0; nOffset < parent.Children.Count; nOffset++)
+                        for (int nOffset = 0; nOffset < parent.Children().Count; nOffset++)
                         {
-                            if (parent.Children[nOffset] == (object)node && nOffset % 2 == 1)
+                            if (parent.Children()[nOffset] == (object)node && nOffset % 2 == 1)
                             {
                                 return true;
                             }
@@ -177,10 +177,10 @@ internal class ReferenceMatcher
 
     internal static bool HasQualifier(DocumentNode node)
     {
-        while (node.Parent != null)
+        while (node.Parent() != null)
         {
-            node = node.Parent;
-            if (node.Kind == OperandKind2.Date && node.Name == "General")
+            node = node.Parent();
+            if (node.Kind == OperandKind2.Date && node.Name() == "General")
             {
                 return true;
             }

@@ -83,63 +83,53 @@ internal class SpreadsheetNode
 		children.Add(A_0);
 	}
 
-	internal string Label
+	internal string Label()
 	{
-		get
-		{
 			return label;
-		}
-		set
-		{
+	}
+
+	internal void Label(string value)
+	{
 			label = value;
-		}
 	}
 
-	internal SpreadsheetNode Parent
+	internal SpreadsheetNode Parent()
 	{
-		get
-		{
 			return parent;
-		}
-		set
-		{
+	}
+
+	internal void Parent(SpreadsheetNode value)
+	{
 			parent = value;
-		}
 	}
 
-	internal System.Collections.ArrayList Children
+	internal System.Collections.ArrayList Children()
 	{
-		get
-		{
 			return children;
-		}
-		set
-		{
+	}
+
+	internal void Children(System.Collections.ArrayList value)
+	{
 			children = value;
-		}
 	}
 
-	internal byte[] Payload
+	internal byte[] Payload()
 	{
-		get
-		{
 			return payload;
-		}
-		set
-		{
-			payload = value;
-		}
 	}
 
-	internal NodeKind3 NodeKind
+	internal void Payload(byte[] value)
 	{
-		get
-		{
+			payload = value;
+	}
+
+	internal NodeKind3 NodeKind()
+	{
 			return nodeKind;
-		}
-		set
-		{
+	}
+
+	internal void NodeKind(NodeKind3 value)
+	{
 			nodeKind = value;
-		}
 	}
 }

@@ -62,9 +62,9 @@ internal class SpreadsheetRecordReader2
                 case 4:
                 case 5:
                     node = new DocumentNode(context);
-                    node.Name = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15);
-                    node.Payload = new byte[1];
-                    node.Payload[0] = token;
+                    node.Name(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15));
+                    node.Payload(new byte[1]);
+                    node.Payload()[0] = token;
                     CombineAsOperator(node, stack);
                     offset++;
                     if (stack.Count == 0 && offset >= data.Length)
@@ -86,9 +86,9 @@ internal class SpreadsheetRecordReader2
                 case 16:
                 case 17:
                     node = new DocumentNode(context);
-                    node.Name = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15);
-                    node.Payload = new byte[1];
-                    node.Payload[0] = token;
+                    node.Name(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15));
+                    node.Payload(new byte[1]);
+                    node.Payload()[0] = token;
                     CombineAsOperator(node, stack);
                     offset++;
                     if (offset >= data.Length)
@@ -112,14 +112,14 @@ internal class SpreadsheetRecordReader2
                         return null;
                     }
                     node = new DocumentNode(context);
-                    node.Name = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15);
-                    node.Payload = new byte[1];
-                    node.Payload[0] = token;
+                    node.Name(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15));
+                    node.Payload(new byte[1]);
+                    node.Payload()[0] = token;
                     node.Kind = OperandKind2.Operator;
                     operand = (DocumentNode)stack[stack.Count - 1];
-                    operand.Parent = node;
-                    node.Children = new System.Collections.ArrayList();
-                    node.Children.Add(operand);
+                    operand.Parent(node);
+                    node.Children(new System.Collections.ArrayList());
+                    node.Children().Add(operand);
                     stack[stack.Count - 1] = node;
                     offset++;
                     if (offset >= data.Length)
@@ -129,8 +129,8 @@ internal class SpreadsheetRecordReader2
                     break;
                 case 22:
                     node = new DocumentNode(context);
-                    node.Payload = new byte[1];
-                    node.Payload[0] = 22;
+                    node.Payload(new byte[1]);
+                    node.Payload()[0] = 22;
                     node.Kind = OperandKind2.Operand;
                     offset++;
                     if (offset >= data.Length)
@@ -143,8 +143,8 @@ internal class SpreadsheetRecordReader2
                     {
                         node = new DocumentNode(context);
                         int size = System.BitConverter.ToUInt16(data, offset + 1) * 2 + 3;
-                        node.Payload = new byte[size];
-                        System.Array.Copy(data, offset, node.Payload, 0, size);
+                        node.Payload(new byte[size]);
+                        System.Array.Copy(data, offset, node.Payload(), 0, size);
                         offset += size;
                         if (offset >= data.Length)
                         {
@@ -157,8 +157,8 @@ internal class SpreadsheetRecordReader2
                     if (data[offset + 1] == 25)
                     {
                         node = new DocumentNode(context);
-                        node.Payload = new byte[14];
-                        System.Array.Copy(data, offset, node.Payload, 0, 14);
+                        node.Payload(new byte[14]);
+                        System.Array.Copy(data, offset, node.Payload(), 0, 14);
                         if (offset >= data.Length)
                         {
                             return node;
@@ -169,8 +169,8 @@ internal class SpreadsheetRecordReader2
                     else if (data[offset + 1] == 29)
                     {
                         node = new DocumentNode(context);
-                        node.Payload = new byte[6];
-                        System.Array.Copy(data, offset, node.Payload, 0, 6);
+                        node.Payload(new byte[6]);
+                        System.Array.Copy(data, offset, node.Payload(), 0, 6);
                         if (offset >= data.Length)
                         {
                             return node;
@@ -196,14 +196,14 @@ internal class SpreadsheetRecordReader2
                         }
                         else if (offset < data.Length)
                         {
-                            if (node.Name != MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15))
+                            if (node.Name() != MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15))
                             {
                                 stack.Add(node);
                             }
                         }
                         else
                         {
-                            if (node.Name == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15))
+                            if (node.Name() == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15))
                             {
                                 return (DocumentNode)stack[stack.Count - 1];
                             }
@@ -218,8 +218,8 @@ internal class SpreadsheetRecordReader2
                 case 28:
                 case 29:
                     node = new DocumentNode(context);
-                    node.Payload = new byte[2];
-                    System.Array.Copy(data, offset, node.Payload, 0, 2);
+                    node.Payload(new byte[2]);
+                    System.Array.Copy(data, offset, node.Payload(), 0, 2);
                     offset += 2;
                     if (offset >= data.Length)
                     {
@@ -229,8 +229,8 @@ internal class SpreadsheetRecordReader2
                     break;
                 case 30:
                     node = new DocumentNode(context);
-                    node.Payload = new byte[3];
-                    System.Array.Copy(data, offset, node.Payload, 0, 3);
+                    node.Payload(new byte[3]);
+                    System.Array.Copy(data, offset, node.Payload(), 0, 3);
                     offset += 3;
                     if (offset >= data.Length)
                     {
@@ -246,8 +246,8 @@ internal class SpreadsheetRecordReader2
                 case 122:
                 case 124:
                     node = new DocumentNode(context);
-                    node.Payload = new byte[9];
-                    System.Array.Copy(data, offset, node.Payload, 0, 9);
+                    node.Payload(new byte[9]);
+                    System.Array.Copy(data, offset, node.Payload(), 0, 9);
                     offset += 9;
                     if (offset >= data.Length)
                     {
@@ -259,9 +259,9 @@ internal class SpreadsheetRecordReader2
                 case 64:
                 case 96:
                     node = new DocumentNode(context);
-                    node.Name = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15);
-                    node.Payload = new byte[1];
-                    node.Payload[0] = 96;
+                    node.Name(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15));
+                    node.Payload(new byte[1]);
+                    node.Payload()[0] = 96;
                     ReadArrayConstant(node, data, offset, ref arrayOffset);
                     offset += 15;
                     if (offset >= data.Length)
@@ -274,9 +274,9 @@ internal class SpreadsheetRecordReader2
                 case 65:
                 case 97:
                     node = ReadFixedFunction(data, offset, stack, cell);
-                    node.Payload = new byte[3];
-                    System.Array.Copy(data, offset, node.Payload, 0, 3);
-                    node.Payload[0] = 33;
+                    node.Payload(new byte[3]);
+                    System.Array.Copy(data, offset, node.Payload(), 0, 3);
+                    node.Payload()[0] = 33;
                     offset += 3;
                     if (offset >= data.Length)
                     {
@@ -291,9 +291,9 @@ internal class SpreadsheetRecordReader2
                     {
                         return null;
                     }
-                    node.Payload = new byte[4];
-                    System.Array.Copy(data, offset, node.Payload, 0, 4);
-                    node.Payload[0] = 34;
+                    node.Payload(new byte[4]);
+                    System.Array.Copy(data, offset, node.Payload(), 0, 4);
+                    node.Payload()[0] = 34;
                     offset += 4;
                     if (offset >= data.Length)
                     {
@@ -304,8 +304,8 @@ internal class SpreadsheetRecordReader2
                 case 67:
                 case 99:
                     node = new DocumentNode(context);
-                    node.Payload = new byte[5];
-                    System.Array.Copy(data, offset, node.Payload, 0, 5);
+                    node.Payload(new byte[5]);
+                    System.Array.Copy(data, offset, node.Payload(), 0, 5);
                     offset += 5;
                     if (offset >= data.Length)
                     {
@@ -323,8 +323,8 @@ internal class SpreadsheetRecordReader2
                 case 108:
                 case 121:
                     node = new DocumentNode(context);
-                    node.Payload = new byte[7];
-                    System.Array.Copy(data, offset, node.Payload, 0, 7);
+                    node.Payload(new byte[7]);
+                    System.Array.Copy(data, offset, node.Payload(), 0, 7);
                     offset += 7;
                     if (offset >= data.Length)
                     {
@@ -339,8 +339,8 @@ internal class SpreadsheetRecordReader2
                 case 101:
                 case 109:
                     node = new DocumentNode(context);
-                    node.Payload = new byte[13];
-                    System.Array.Copy(data, offset, node.Payload, 0, 13);
+                    node.Payload(new byte[13]);
+                    System.Array.Copy(data, offset, node.Payload(), 0, 13);
                     offset += 13;
                     if (offset >= data.Length)
                     {
@@ -368,8 +368,8 @@ internal class SpreadsheetRecordReader2
                 case 74:
                 case 106:
                     node = new DocumentNode(context);
-                    node.Payload = new byte[7];
-                    System.Array.Copy(data, offset, node.Payload, 0, 7);
+                    node.Payload(new byte[7]);
+                    System.Array.Copy(data, offset, node.Payload(), 0, 7);
                     offset += 7;
                     stack.Add(node);
                     break;
@@ -377,8 +377,8 @@ internal class SpreadsheetRecordReader2
                 case 75:
                 case 107:
                     node = new DocumentNode(context);
-                    node.Payload = new byte[13];
-                    System.Array.Copy(data, offset, node.Payload, 0, 13);
+                    node.Payload(new byte[13]);
+                    System.Array.Copy(data, offset, node.Payload(), 0, 13);
                     offset += 13;
                     stack.Add(node);
                     break;
@@ -389,8 +389,8 @@ internal class SpreadsheetRecordReader2
                 case 123:
                 case 125:
                     node = new DocumentNode(context);
-                    node.Payload = new byte[15];
-                    System.Array.Copy(data, offset, node.Payload, 0, 15);
+                    node.Payload(new byte[15]);
+                    System.Array.Copy(data, offset, node.Payload(), 0, 15);
                     offset += 15;
                     if (offset >= data.Length)
                     {
@@ -426,13 +426,13 @@ internal class SpreadsheetRecordReader2
                 case 4:
                     {
                         DocumentNode operand = (DocumentNode)stack[stack.Count - 1];
-                        operand.Parent = node;
+                        operand.Parent(node);
                         System.Collections.ArrayList children = new System.Collections.ArrayList();
                         children.Add(operand);
-                        node.Children = children;
+                        node.Children(children);
                         stack.RemoveAt(stack.Count - 1);
                         node.Kind = OperandKind2.Function;
-                        node.Name = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 11);
+                        node.Name(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 11));
                         int count = System.BitConverter.ToUInt16(data, offset + 2);
                         int[] jumps = new int[count + 1];
                         for (int i = 0; i < count; i++)
@@ -446,8 +446,8 @@ internal class SpreadsheetRecordReader2
                             byte[] part = new byte[size];
                             System.Array.Copy(data, offset + 4 + start, part, 0, size);
                             DocumentNode child = ReadRecord(cell, part, 0);
-                            node.Children.Add(child);
-                            child.Parent = node;
+                            node.Children().Add(child);
+                            child.Parent(node);
                         }
                         int skip = System.BitConverter.ToUInt16(data, offset + 4 + 2 * count);
                         offset += skip + 8;
@@ -466,20 +466,20 @@ internal class SpreadsheetRecordReader2
                 return null;
             }
             DocumentNode operand = (DocumentNode)stack[stack.Count - 1];
-            operand.Parent = node;
+            operand.Parent(node);
             System.Collections.ArrayList children = new System.Collections.ArrayList();
             children.Add(operand);
-            node.Children = children;
+            node.Children(children);
             stack.RemoveAt(stack.Count - 1);
             node.Kind = OperandKind2.Function;
-            node.Name = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 11);
+            node.Name(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 11));
             offset += 4;
             return node;
         }
 
         if (attribute == 64)
         {
-            node.Name = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 11);
+            node.Name(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 11));
             offset += 4;
             return node;
         }
@@ -491,15 +491,15 @@ internal class SpreadsheetRecordReader2
     {
         DocumentNode node = new DocumentNode(context);
         node.Kind = OperandKind2.Function;
-        node.Name = name;
+        node.Name(name);
         System.Collections.ArrayList children = new System.Collections.ArrayList();
         for (int index = argCount - 1; index > 0; index--)
         {
             DocumentNode child = (DocumentNode)stack[stack.Count - index];
-            child.Parent = node;
+            child.Parent(node);
             children.Add(child);
         }
-        node.Children = children;
+        node.Children(children);
         for (int i = 0; i < argCount; i++)
         {
             stack.RemoveAt(stack.Count - 1);
@@ -512,15 +512,15 @@ internal class SpreadsheetRecordReader2
     {
         DocumentNode node = new DocumentNode(context);
         node.Kind = OperandKind2.Function;
-        node.Name = name;
+        node.Name(name);
         System.Collections.ArrayList children = new System.Collections.ArrayList();
         for (int index = argCount; index > 0; index--)
         {
             DocumentNode child = (DocumentNode)stack[stack.Count - index];
-            child.Parent = node;
+            child.Parent(node);
             children.Add(child);
         }
-        node.Children = children;
+        node.Children(children);
         for (int i = 0; i < argCount; i++)
         {
             stack.RemoveAt(stack.Count - 1);
@@ -720,7 +720,7 @@ internal class SpreadsheetRecordReader2
             case 255:
                 {
                     DocumentNode nameNode = (DocumentNode)stack[stack.Count - argCount];
-                    byte[] payload = nameNode.Payload;
+                    byte[] payload = nameNode.Payload();
                     if (payload[0] == 35 || payload[0] == 67)
                     {
                         stack.RemoveAt(stack.Count - argCount);
@@ -757,15 +757,15 @@ internal class SpreadsheetRecordReader2
     {
         node.Kind = OperandKind2.Function;
         DocumentNode operand = (DocumentNode)stack[stack.Count - 2];
-        operand.Parent = node;
+        operand.Parent(node);
         operand = (DocumentNode)stack[stack.Count - 1];
-        operand.Parent = node;
+        operand.Parent(node);
         System.Collections.ArrayList children = new System.Collections.ArrayList();
         children.Add(stack[stack.Count - 2]);
         children.Add(stack[stack.Count - 1]);
         stack.RemoveAt(stack.Count - 1);
         stack.RemoveAt(stack.Count - 1);
-        node.Children = children;
+        node.Children(children);
     }
 
     private void CombineAsOperator(DocumentNode node, System.Collections.ArrayList stack)
@@ -774,14 +774,14 @@ internal class SpreadsheetRecordReader2
         DocumentNode operand = null;
         System.Collections.ArrayList children = new System.Collections.ArrayList();
         operand = (DocumentNode)stack[stack.Count - 2];
-        operand.Parent = node;
+        operand.Parent(node);
         children.Add(operand);
         operand = (DocumentNode)stack[stack.Count - 1];
-        operand.Parent = node;
+        operand.Parent(node);
         children.Add(operand);
         stack.RemoveAt(stack.Count - 1);
         stack.RemoveAt(stack.Count - 1);
-        node.Children = children;
+        node.Children(children);
     }
 
     private void ReadArrayConstant(DocumentNode node, byte[] data, int offset, ref int position)
@@ -793,9 +793,9 @@ internal class SpreadsheetRecordReader2
         {
             throw new System.ArgumentOutOfRangeException("position");
         }
-        node.Children = new System.Collections.ArrayList();
+        node.Children(new System.Collections.ArrayList());
         object[][] values = new object[rows][];
-        node.Children.Add(values);
+        node.Children().Add(values);
         for (int row = 0; row < rows; row++)
         {
             values[row] = new object[columns];

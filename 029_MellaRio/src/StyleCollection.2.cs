@@ -39,7 +39,7 @@ internal class StyleCollection : CollectionExtended<CellFormat11>, ICloneParent
         {
             CellFormat11 original = format;
             format = this.m_styleLookup[format];
-            if (this.GetWorkbook().Version == ExcelVersion.Version97to2003 && format.GetExtendedFormatIndex() != 0 && format.GetExtendedFormatIndex() < 15)
+            if (this.GetWorkbook().Version == ExcelVersion.Version97to2003 && format.GetInternalIndex() != 0 && format.GetInternalIndex() < 15)
             {
                 format = original;
             }
@@ -67,11 +67,11 @@ internal class StyleCollection : CollectionExtended<CellFormat11>, ICloneParent
         }
         if (addToList)
         {
-            format.SetExtendedFormatIndex((ushort)base.List.Count);
+            format.SetInternalIndex((ushort)base.List.Count);
             base.Add(format);
         }
         XlsWorkbook owner = format.GetParentWorkbook();
-        int index = format.GetExtendedFormatIndex();
+        int index = format.GetInternalIndex();
         if (owner.FormatUsageCounts.ContainsKey(index))
         {
             int count;
@@ -97,7 +97,7 @@ internal class StyleCollection : CollectionExtended<CellFormat11>, ICloneParent
         {
             this.m_styleLookup.Add(format, format);
         }
-        format.SetExtendedFormatIndex((ushort)base.List.Count);
+        format.SetInternalIndex((ushort)base.List.Count);
         base.Add(format);
         return format;
     }
@@ -112,21 +112,21 @@ internal class StyleCollection : CollectionExtended<CellFormat11>, ICloneParent
         {
             throw new ArgumentNullException(CellsColor.b("㮲겵ा࡜㢞㶠䪢んアꪤﮦ⫨ᆪ䚬԰臾㎰㧲㖴⊶ꢸହ훺㼼༾⽀몂މ捆၈⹊❌Ĵ넰", 6));
         }
-        int index = format.GetExtendedFormatIndex();
+        int index = format.GetInternalIndex();
         int count = base.Count;
         if (index < count && object.ReferenceEquals(this.GetStyleAt(index), format))
         {
             return index;
         }
-        CellFormat11 copy = format.CloneWithParent(this);
-        int key = copy.GetXfIndex();
+        CellFormat11 copy = format.CloneInternal(this);
+        int key = copy.GetMaxXfIndex();
         if (xfIndexMap.ContainsKey(key))
         {
             key = xfIndexMap[key];
         }
-        copy.SetXfIndex(key);
+        copy.SetDataIndex(key);
         copy = this.AddOrReuse(copy);
-        return copy.GetExtendedFormatIndex();
+        return copy.GetInternalIndex();
     }
 
     public Dictionary<int, int> MergeStyles(IList<CellFormat11> styles, out Dictionary<int, int> fontMap)
@@ -183,9 +183,9 @@ internal class StyleCollection : CollectionExtended<CellFormat11>, ICloneParent
         visited.Add(index, null);
         CellFormat11 extendedFormat = this.GetStyleAt(index);
         styles.Add(extendedFormat);
-        if (extendedFormat.IsCustomized())
+        if (extendedFormat.IsCustomXf())
         {
-            this.CollectStyle(visited, styles, extendedFormat.GetXfIndex());
+            this.CollectStyle(visited, styles, extendedFormat.GetMaxXfIndex());
         }
     }
 
@@ -204,7 +204,7 @@ internal class StyleCollection : CollectionExtended<CellFormat11>, ICloneParent
             CellFormat11 extendedFormat = this.GetStyleAt(targetIndex);
             CellFormat11 extendedFormat2 = this.GetStyleAt(sourceIndex);
 
-            CellFormat11 format_ = (CellFormat11)extendedFormat.CloneFormat();
+            CellFormat11 format_ = (CellFormat11)extendedFormat.CloneObject();
             IBorder border;
             IBorder bottomBorder;
             IBorder border2;
@@ -215,7 +215,7 @@ internal class StyleCollection : CollectionExtended<CellFormat11>, ICloneParent
             }
             else
             {
-                CellFormat11 parentStyle = this.GetStyleAt(extendedFormat2.GetXfIndex());
+                CellFormat11 parentStyle = this.GetStyleAt(extendedFormat2.GetMaxXfIndex());
                 border = parentStyle.GetBorders()[BordersLineType.EdgeRight];
                 bottomBorder = parentStyle.GetBorders()[BordersLineType.EdgeBottom];
             }
@@ -231,7 +231,7 @@ internal class StyleCollection : CollectionExtended<CellFormat11>, ICloneParent
         }
         else
         {
-            return (CellFormat11)this.GetStyleAt(targetIndex).CloneFormat();
+            return (CellFormat11)this.GetStyleAt(targetIndex).CloneObject();
         }
     }
 
@@ -251,11 +251,11 @@ internal class StyleCollection : CollectionExtended<CellFormat11>, ICloneParent
         for (int i = 0; i < count; i++)
         {
             extendedFormat = this.GetStyleAt(i);
-            if (extendedFormat != null && extendedFormat.GetXfIndex() == removedIndex)
+            if (extendedFormat != null && extendedFormat.GetMaxXfIndex() == removedIndex)
             {
                 this.m_styleLookup.Remove(extendedFormat);
-                extendedFormat.SetXfIndex(0);
-                extendedFormat.SyncRecordFromFormat();
+                extendedFormat.SetDataIndex(0);
+                extendedFormat.SyncRecordFields();
                 sortedList.Add(i, null);
             }
         }
@@ -294,7 +294,7 @@ internal class StyleCollection : CollectionExtended<CellFormat11>, ICloneParent
             {
                 int newIndex = t - removed;
                 dictionary.Add(t, newIndex);
-                extendedFormat.SetExtendedFormatIndex((ushort)newIndex);
+                extendedFormat.SetInternalIndex((ushort)newIndex);
             }
         }
         keys = sortedList.Keys;
@@ -302,17 +302,17 @@ internal class StyleCollection : CollectionExtended<CellFormat11>, ICloneParent
         {
             int index = keys[k];
             extendedFormat = sortedList[index];
-            dictionary[index] = extendedFormat.GetExtendedFormatIndex();
+            dictionary[index] = extendedFormat.GetInternalIndex();
         }
         for (int j = 0; j < count; j++)
         {
             extendedFormat = this.GetStyleAt(j);
             if (extendedFormat != null)
             {
-                int xfIndex = extendedFormat.GetXfIndex();
+                int xfIndex = extendedFormat.GetMaxXfIndex();
                 if (xfIndex != 4095 && dictionary.ContainsKey(xfIndex))
                 {
-                    extendedFormat.SetXfIndex((ushort)dictionary[xfIndex]);
+                    extendedFormat.SetDataIndex((ushort)dictionary[xfIndex]);
                 }
             }
         }
@@ -346,7 +346,7 @@ internal class StyleCollection : CollectionExtended<CellFormat11>, ICloneParent
                 {
                     this.m_styleLookup.Add(key, key);
                 }
-                key.SetExtendedFormatIndex(i);
+                key.SetInternalIndex(i);
                 i++;
             }
             return styleCollection;
@@ -373,9 +373,9 @@ internal class StyleCollection : CollectionExtended<CellFormat11>, ICloneParent
         while (i < count2)
         {
             extendedFormat = innerList[i];
-            if (extendedFormat.GetXfIndex() == maxXFCount)
+            if (extendedFormat.GetMaxXfIndex() == maxXFCount)
             {
-                extendedFormat.SetXfIndex(newCount);
+                extendedFormat.SetDataIndex(newCount);
             }
             i++;
         }
@@ -419,7 +419,7 @@ internal class StyleCollection : CollectionExtended<CellFormat11>, ICloneParent
         while (i < count)
         {
             CellFormat11 extendedFormat = styles[i];
-            int index = extendedFormat.GetExtendedFormatIndex();
+            int index = extendedFormat.GetInternalIndex();
             if (!dictionary.ContainsKey(index))
             {
                 this.CopyStyle(extendedFormat, dictionary, fontMap, formatMap);
@@ -440,8 +440,8 @@ internal class StyleCollection : CollectionExtended<CellFormat11>, ICloneParent
             throw new ArgumentNullException(CellsColor.b("㮲겵ा࡜㢞㶠䪢んアꪤﮦ⫨ᆪ䚬԰臾㎰㧲㖴⊶ꢸହ훺㼼༾⽀몂މ捆၈⹊❌Ĵ넰", 18));
         }
         StyleCollection sourceStyles = format.GetExtFormatList();
-        int xfIndex = format.GetXfIndex();
-        if (format.IsCustomized())
+        int xfIndex = format.GetMaxXfIndex();
+        if (format.IsCustomXf())
         {
             if (!indexMap.ContainsKey(xfIndex))
             {
@@ -449,22 +449,22 @@ internal class StyleCollection : CollectionExtended<CellFormat11>, ICloneParent
             }
             xfIndex = indexMap[xfIndex];
         }
-        int oldIndex = format.GetExtendedFormatIndex();
-        CellFormat11 extendedFormat = format.CloneWithParent(this);
-        int key = format.GetRecord().GetFormatIndex();
-        int fontIndex = format.GetRecord().GetFontIndex();
-        if (format.IsCustomized())
+        int oldIndex = format.GetInternalIndex();
+        CellFormat11 extendedFormat = format.CloneInternal(this);
+        int key = format.GetRecord().b();
+        int fontIndex = format.GetRecord().ab();
+        if (format.IsCustomXf())
         {
-            extendedFormat.SetXfIndex(xfIndex);
+            extendedFormat.SetDataIndex(xfIndex);
         }
-        extendedFormat.GetRecord().SetFontIndex((ushort)fontMap[fontIndex]);
+        extendedFormat.GetRecord().i((ushort)fontMap[fontIndex]);
         if (formatMap != null && formatMap.ContainsKey(key))
         {
             key = formatMap[key];
-            extendedFormat.GetRecord().SetFormatIndex((ushort)key);
+            extendedFormat.GetRecord().h((ushort)key);
         }
         extendedFormat = this.AddOrReuse(extendedFormat);
-        indexMap.Add(oldIndex, extendedFormat.GetExtendedFormatIndex());
+        indexMap.Add(oldIndex, extendedFormat.GetInternalIndex());
     }
 
     private Dictionary<int, int> MapFonts(IList<CellFormat11> styles)
@@ -480,7 +480,7 @@ internal class StyleCollection : CollectionExtended<CellFormat11>, ICloneParent
         while (i < count)
         {
             CellFormat11 extendedFormat = styles[i];
-            dictionary[extendedFormat.GetFontIndex()] = -1;
+            dictionary[extendedFormat.GetXfIndex()] = -1;
             i++;
         }
         XlsWorkbook xlsWorkbook = styles[0].GetParentWorkbook();

@@ -10,18 +10,18 @@ internal class StyleMatcher
         {
             return true;
         }
-        if (node.Parent == null)
+        if (node.Parent() == null)
         {
             return true;
         }
-        SpreadsheetNode parent = node.Parent;
+        SpreadsheetNode parent = node.Parent();
         if (!matched)
         {
-            byte code = node.Payload[0];
+            byte code = node.Payload()[0];
             bool inspectParent = false;
             if (code == 24)
             {
-                if (node.Payload[1] == 7)
+                if (node.Payload()[1] == 7)
                 {
                     matched = true;
                 }
@@ -40,19 +40,19 @@ internal class StyleMatcher
                 NodeKind3 kind = parent.NodeKind;
                 if (kind == NodeKind3.Style || kind == NodeKind3.Font || kind == NodeKind3.Format)
                 {
-                    string label = parent.Label;
+                    string label = parent.Label();
                     if (label != null)
                     {
                         if (label == "Jokerman")
                         {
-                            if (parent.Children[0] != node)
+                            if (parent.Children()[0] != node)
                             {
                                 return MatchesCell(parent, true);
                             }
                         }
                         else if (label == MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 16))
                         {
-                            if (parent.Children[2] == node)
+                            if (parent.Children()[2] == node)
                             {
                                 return true;
                             }
@@ -67,7 +67,7 @@ internal class StyleMatcher
             return false;
         }
 
-        switch (parent.NodeKind)
+        switch (parent.NodeKind())
         {
             case NodeKind3.Row:
             case NodeKind3.Cell:
@@ -75,21 +75,21 @@ internal class StyleMatcher
             case NodeKind3.Style:
             case NodeKind3.Font:
             case NodeKind3.Format:
-                switch (parent.Label)
+                switch (parent.Label())
                 {
                     case "SwitzerlandBlack":
                     case "MSYaheiLight":
                         return true;
                     case "Terminal":
-                        return parent.Children[0] == node && parent.Payload[0] == 34;
+                        return parent.Children()[0] == node && parent.Payload()[0] == 34;
                     case "MSItalic":
                     case "MSBoldItalic":
-                        return parent.Children[0] == node;
+                        return parent.Children()[0] == node;
                     case "SwitzerlandBold":
                     case "FreestyleScript":
-                        for (int index = 0; index < parent.Children.Count; index++)
+                        for (int index = 0; index < parent.Children().Count; index++)
                         {
-                            if (parent.Children[index] == node && index % 2 == 1)
+                            if (parent.Children()[index] == node && index % 2 == 1)
                             {
                                 return true;
                             }
@@ -142,10 +142,10 @@ internal class StyleMatcher
 
     internal static bool IsBoldStyle(SpreadsheetNode node)
     {
-        while (node.Parent != null)
+        while (node.Parent() != null)
         {
-            node = node.Parent;
-            if (node.NodeKind == NodeKind3.Style && node.Label == "Benguiat")
+            node = node.Parent();
+            if (node.NodeKind == NodeKind3.Style && node.Label() == "Benguiat")
             {
                 return true;
             }

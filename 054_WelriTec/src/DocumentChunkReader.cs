@@ -1165,7 +1165,7 @@ internal abstract partial class DocumentChunkReader : IWordChunk
         }
 
         SubdocumentReader subdocumentReader = this as SubdocumentReader;
-        if (subdocumentReader != null && subdocumentReader.HasAdvanced())
+        if (subdocumentReader != null && subdocumentReader.HasAdvanced)
         {
             CurrentChunkType = WordChunkType.Text;
             return 0;
@@ -1184,7 +1184,7 @@ internal abstract partial class DocumentChunkReader : IWordChunk
 
         FootnoteReader footnoteReader = this as FootnoteReader;
         if (footnoteReader != null)
-            return footnoteReader.HasMoved();
+            return footnoteReader.HasMoved;
 
         return false;
     }

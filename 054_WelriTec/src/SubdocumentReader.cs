@@ -106,7 +106,7 @@ internal abstract class SubdocumentReader : DocumentChunkReader, FootnotePart
         base.SeekTo(offset);
         if (this.Subdocument == WordSubdocument.HeaderFooter)
         {
-            if ((this.Cursor as HeaderCursor).IsHeaderEnd(offset, this.HeaderKind2))
+            if ((this.Cursor as HeaderCursor).TryAdvanceStory(offset, this.HeaderKind2))
             {
                 this.HeaderKind2++;
             }

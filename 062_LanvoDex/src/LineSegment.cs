@@ -56,11 +56,11 @@ internal class LineSegment : DrawableBase
     /// <param name="geometry">The path geometry.</param>
     internal LineSegment(PathGeometry2 geometry)
     {
-        if (geometry.Options.Brush.GetBrushType() == PsBrushType.Solid)
+        if (geometry.Options().Brush.GetBrushType() == PsBrushType.Solid)
         {
-            this.penColor = ColorHelper.ToColor(((SolidBrush2)geometry.Options.Brush).CreateDefault());
+            this.penColor = ColorHelper.ToColor(((SolidBrush2)geometry.Options().Brush).CreateDefault);
         }
-        this.penWidthTolerance = geometry.Options.LineWidth;
+        this.penWidthTolerance = geometry.Options().Width;
         PathFigure2 figure = geometry.GetItem(0) as PathFigure2;
         Polyline polyline = figure.GetItem(0) as Polyline;
         if (polyline != null && polyline.Points.Count == 2)
@@ -230,11 +230,11 @@ internal class LineSegment : DrawableBase
     /// <returns>True if the geometry is an open, unstyled, two point polyline.</returns>
     internal static bool IsLineDefinition(PathGeometry2 geometry)
     {
-        if (geometry.Style != null)
+        if (geometry.Style() != null)
         {
             return false;
         }
-        if (geometry.Options == null)
+        if (geometry.Options() == null)
         {
             return false;
         }

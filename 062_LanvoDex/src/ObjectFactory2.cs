@@ -11,7 +11,7 @@ internal class ObjectFactory2 : sprᴫ
     {
         try
         {
-            IFontLoader charStringsZalnenorExecutor = ServiceRegistry.Instance().Resolver().ᜀ(charProcs.Style());
+            IFontLoader charStringsZalnenorExecutor = ServiceRegistry.Instance().Resolver().ᜀ(charProcs.Target);
             return charStringsZalnenorExecutor.LoadWithOptions(charProcs, resDic);
         }
         catch (System.Exception ex)
@@ -26,7 +26,7 @@ internal class ObjectFactory2 : sprᴫ
     {
         try
         {
-            IFontLoader charStringsZalnenorExecutor = ServiceRegistry.Instance().Resolver().ᜀ(charProcs.Style());
+            IFontLoader charStringsZalnenorExecutor = ServiceRegistry.Instance().Resolver().ᜀ(charProcs.Target);
             return charStringsZalnenorExecutor.Load(charProcs);
         }
         catch (System.Exception ex)

@@ -31,7 +31,7 @@ internal class ObjectTransformer : ChildElement
         if (brush.GetBrushType() == BrushType.Solid)
         {
             SolidBrush2 solidBrush = (SolidBrush2)brush;
-            if (range.Contains(solidBrush.CreateDefault()))
+            if (range.Contains(solidBrush.CreateDefault))
             {
                 return new SolidBrush2(ArgbColor.PredefinedColor141);
             }

@@ -220,7 +220,7 @@ internal class PageRenderer4 : RenderLayer, System.IDisposable
 		ApplyStrokeOpacity(ref opacity);
 		if (opacity != 1f)
 		{
-			ImageBrush imageBrush = path.Options().Brush as ImageBrush;
+			PsTextureBrush imageBrush = path.Options().Brush as PsTextureBrush;
 			if (imageBrush != null)
 			{
 				imageBrush.SetScale(opacity);
@@ -230,7 +230,7 @@ internal class PageRenderer4 : RenderLayer, System.IDisposable
 				SolidBrush2 solidBrush = path.Options().Brush as SolidBrush2;
 				if (solidBrush != null)
 				{
-					ArgbColor color = solidBrush.CreateDefault();
+					ArgbColor color = solidBrush.CreateDefault;
 					solidBrush.Color = ArgbColor.FromArgb((int)(opacity * 255f), color.Red, color.Green, color.Blue);
 				}
 			}
@@ -274,7 +274,7 @@ internal class PageRenderer4 : RenderLayer, System.IDisposable
 		ApplyFillOpacity(ref opacity);
 		PathGeometry2 path = A_1.GetPath() as PathGeometry2;
 		path.Style(A_0.GetBrush() as PsBrush);
-		ImageBrush imageBrush = path.Style() as ImageBrush;
+		PsTextureBrush imageBrush = path.Style() as PsTextureBrush;
 		if (imageBrush != null)
 		{
 			imageBrush.SetScale(opacity);
@@ -284,7 +284,7 @@ internal class PageRenderer4 : RenderLayer, System.IDisposable
 			SolidBrush2 solidBrush = path.Style() as SolidBrush2;
 			if (solidBrush != null && opacity != 1f)
 			{
-				ArgbColor color = solidBrush.CreateDefault();
+				ArgbColor color = solidBrush.CreateDefault;
 				solidBrush.Color = ArgbColor.FromArgb((int)(opacity * 255f), color.Red, color.Green, color.Blue);
 			}
 		}

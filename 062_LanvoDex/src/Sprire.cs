@@ -258,6 +258,7 @@ partial class ObservedFont : PageFontBase, IFontHandle, IItemHandler, IRefreshLi
 }
 #endif
 
+#if LANVODEX_062_FONT_KIND_COPY // TrueTypeFormat: 062's copy of the TrueType font kind 015 TrueTypeActions (the "ttf" kind with three names; 062's registry names it RegistryContext, aliased to TrueTypeActions in RenamedTypes.A.cs); named by nothing built
 class TrueTypeFormat : FontLocator
 {
 	private const string Extension = "ttf";
@@ -282,6 +283,7 @@ class TrueTypeFormat : FontLocator
 		return PdfNamedAction.DecryptString("", 18);
 	}
 }
+#endif
 
 // TrueTypeFontInfo is 062's copy of 015 FontTableReader (LanvoDex.Wpf4.cs, built: the OpenType face's program-size view, glyph data
 // size and the (3,0) symbol cmap check, which OpenTypeFace makes itself); nothing compiled makes or names it.

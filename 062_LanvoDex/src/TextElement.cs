@@ -19,7 +19,7 @@ class TextElement {
 			float left = 0f;
 			float right = 0f;
 			if (first != null) {
-				left = first.get_Offset();
+				left = first.Offset;
 			} else {
 				sprẎ element = A_0 as sprẎ;
 				if (element == null) {
@@ -28,7 +28,7 @@ class TextElement {
 				left = element.ᜆ().X;
 			}
 			if (second != null) {
-				right = second.get_Offset();
+				right = second.Offset;
 			} else {
 				sprẎ element2 = A_1 as sprẎ;
 				if (element2 == null) {
@@ -68,20 +68,14 @@ class TextElement {
 
 	private int order;
 
-	public SizeF get_Size() {
-		return size;
+	public SizeF Size {
+		get { return size; }
+		set { size = value; }
 	}
 
-	public void set_Size(SizeF A_0) {
-		size = A_0;
-	}
-
-	internal int get_Order() {
-		return order;
-	}
-
-	internal void set_Order(int A_0) {
-		order = A_0;
+	internal int Order {
+		get { return order; }
+		set { order = value; }
 	}
 
 	internal TextElement(sprᬀ A_0, bool A_1, SuperscriptStateEnum A_2) {
@@ -117,13 +111,13 @@ class TextElement {
 	}
 
 	internal bool IsSameAs(TextElement A_0) {
-		if (get_Superscript() != A_0.get_Superscript()) {
+		if (Superscript != A_0.Superscript) {
 			return false;
 		}
 		if (!sprᝓ.ᜀ(get_Font(), A_0.get_Font())) {
 			return false;
 		}
-		if (get_Baseline() != A_0.get_Baseline()) {
+		if (Baseline != A_0.Baseline) {
 			return false;
 		}
 		if (get_FontName() != A_0.get_FontName()) {
@@ -139,28 +133,22 @@ class TextElement {
 		return new LineHeightComparer();
 	}
 
-	internal string get_Text() {
-		return text;
+	internal string Text {
+		get { return text; }
+		set { text = value; }
 	}
 
-	internal void set_Text(string A_0) {
-		text = A_0;
+	internal float Offset {
+		get { return offset; }
 	}
 
-	internal float get_Offset() {
-		return offset;
+	internal SuperscriptStateEnum Superscript {
+		get { return superscript; }
 	}
 
-	internal SuperscriptStateEnum get_Superscript() {
-		return superscript;
-	}
-
-	internal float get_Baseline() {
-		return baseline;
-	}
-
-	internal void set_Baseline(float A_0) {
-		baseline = A_0;
+	internal float Baseline {
+		get { return baseline; }
+		set { baseline = value; }
 	}
 
 	internal string get_FontName() {
@@ -175,8 +163,8 @@ class TextElement {
 		return style;
 	}
 
-	internal RectangleF get_Area() {
-		return area;
+	internal RectangleF Area {
+		get { return area; }
 	}
 
 	internal ArgbColor get_Format() {
@@ -187,12 +175,12 @@ class TextElement {
 		if (!sprᝓ.ᜀ(A_0.get_Font(), get_Font())) {
 			return false;
 		}
-		return sprᝓ.ᜀ(A_0.get_Area(), get_Area(), get_Font());
+		return sprᝓ.ᜀ(A_0.Area, Area, get_Font());
 	}
 
 	internal string WrapText(float A_0, float A_1, ref float A_2) {
 		StringBuilder stringBuilder = new StringBuilder();
-		float num = get_Offset() - A_0;
+		float num = Offset - A_0;
 		float num2 = MeasureWidth();
 		if (num / num2 > 0.6f && (A_2 + num) / num2 > 0.6f) {
 			num += A_2;
@@ -203,7 +191,7 @@ class TextElement {
 		if (num3 > 0.6000000238418579) {
 			int num5 = (int)Math.Floor(num3);
 			if (A_1 != -1f) {
-				if (num3 - num5 > 0.6000000238418579 && num2 * (num5 + 1) + get_Offset() + get_Size().Width < A_1) {
+				if (num3 - num5 > 0.6000000238418579 && num2 * (num5 + 1) + Offset + Size.Width < A_1) {
 					num4 = num5 + 1;
 				} else {
 					num4 = num5;
@@ -235,7 +223,7 @@ class TextElement {
 		if (font != null) {
 			scaledFont = font;
 		} else {
-			scaledFont = ((sprᵽ)FontProvider.ᜁ()).CreateFont(get_FontName(), get_Baseline(), fontStyle);
+			scaledFont = ((sprᵽ)FontProvider.ᜁ()).CreateFont(get_FontName(), Baseline, fontStyle);
 		}
 		SizeF sizeF = scaledFont.MeasureText(PdfNamedAction.DecryptString("", 14));
 		return sizeF.Width;

@@ -36,3 +36,5 @@ global using ArrayOperation = global::WorkbookOptions2;
 global using OptionalPart = global::ContentIndex;
 // BitHelper: the token scanners' and encoders' name for the cell-reference byte codec CellRefCodec (src/CellRefCodec.cs).
 global using BitHelper = global::CellRefCodec;
+// The cell format (XF) class under the name of its CellFormat11.cs rendering (StyleCollection.2, ForwardingContext).
+global using CellFormat11 = global::XlsExtendedFormat;

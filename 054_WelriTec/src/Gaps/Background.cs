@@ -19,6 +19,8 @@ namespace WelriTec
 
 		private Image m_picture;
 
+		private ImageData m_imageRecord;
+
 		public Background()
 			: this(BackgroundType.NoBackground)
 		{
@@ -63,6 +65,7 @@ namespace WelriTec
 			{
 				m_picture = value;
 				m_imageBytes = null;
+				m_imageRecord = null;
 				if (value != null)
 				{
 					using (MemoryStream stream = new MemoryStream())
@@ -84,10 +87,32 @@ namespace WelriTec
 			{
 				m_imageBytes = value;
 				m_picture = null;
+				m_imageRecord = null;
 				if (value != null)
 				{
 					m_picture = Image.FromStream(new MemoryStream(value));
 				}
+			}
+		}
+
+		/// <summary>
+		/// The picture's entry for the document's image store (the writers key the background image by it): made over
+		/// the picture bytes on first use; setting it takes the entry's bytes as the picture.
+		/// </summary>
+		internal ImageData ImageRecord
+		{
+			get
+			{
+				if (m_imageRecord == null && m_imageBytes != null)
+				{
+					m_imageRecord = new ImageData(m_imageBytes);
+				}
+				return m_imageRecord;
+			}
+			set
+			{
+				ImageBytes = value != null ? value.imageBytes : null;
+				m_imageRecord = value;
 			}
 		}
 	}

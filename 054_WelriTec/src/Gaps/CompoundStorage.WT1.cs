@@ -43,6 +43,12 @@ internal partial class CompoundStorage
 		return this.wordDocumentStream;
 	}
 
+	// The WordDocument stream, under the name the subdocument readers (FootnoteReader, SubdocumentReader) call it by.
+	internal MemoryStream GetStream()
+	{
+		return this.due();
+	}
+
 	// The table stream (1Table or 0Table).
 	internal MemoryStream duf()
 	{

@@ -59,4 +59,12 @@ internal abstract partial class DocumentChunkReader
 	{
 		return this.Kind();
 	}
+
+	/// <summary>
+	/// The style sheet the reader reads styles by (the .doc text import walks its styles).
+	/// </summary>
+	internal Spire.CompoundFile.Doc.StyleSheet2 __n6b86b273ff34fce19d6b804e()
+	{
+		return this.Owner;
+	}
 }

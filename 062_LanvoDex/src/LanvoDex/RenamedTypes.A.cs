@@ -168,8 +168,8 @@ global using GlyphKey = global::EquatableKey;
 global using FontInstance = global::PdfFont2;
 // 062's FontLocator (IFontFaceFactory.CreateFromFile/CreateFromPath/CreateDerived, IFontDataFinder.Find(locators, criteria)) is the
 // font-format key KeyedItem its implementer ObjectFactory2 takes at those spots (objectType == SharedRegistry.Context()) and
-// PageFontBase returns as IFontFace.Name; 015 renders it as NamedItem.
-global using FontLocator = global::KeyedItem;
+// PageFontBase returns as IFontFace.Name; 015 renders it as NamedItem, the one built (KeyedItem = NamedItem below).
+global using FontLocator = global::NamedItem;
 // 062 FontBase's FontFace (PrimaryFont/SecondaryFont: `new FontFace(FontName())`, the IFont slot IFontFace names Ascent/Descent:
 // CultureNameTable) is the localized name table CultureNameTable, which 015's copy DocumentFont builds at the same spot
 // (`new CultureNameTable(Name())`); the compiled class of that name was 024 FontFace.cs, a copy of FontBase itself (out, A.props).
@@ -236,3 +236,19 @@ global using XpsByteSource = global::ByteArraySource;
 // 024's SourceFile (TextOperandParser.3 CreateRenderFont, StreamDocument: a font file entry of name, extension, source, length) is a third
 // copy of 015's FileEntry (same constructors; 024 SourceFile.cs out, A.props).
 global using SourceFile = global::FileEntry;
+// The font-format kinds: 024/062's key base KeyedItem (abstract Key(); Equals/GetHashCode by key) is 015's NamedItem (abstract Name; the
+// same Equals/GetHashCode), and 062's registry of the three shared kinds SharedRegistry (Options(), Context(), Config()) is 015's
+// SharedServices (ActionKeys, FontActions, Entry; forwarders in Gaps/A/SharedServices.A.cs), kind for kind: 062 ActionNames (four key
+// names) = NamedActionKeys, RegistryContext (held by no file: the TrueType kind, whose three extensions 062 FontTableParser asks for)
+// = TrueTypeActions (three names), StandardNameProvider (the key alone; 062 TTFFont's kind for a FontFile3 program) = NamedEntry.
+// One copy built (024 KeyedItem.2.cs, 062 SharedRegistry.cs, ActionNames.cs, StandardNameProvider.cs out, A.props), so the kinds the
+// 062 face factory compares (objectType == SharedRegistry.Context()) are the ones the 015 fonts report.
+global using KeyedItem = global::NamedItem;
+global using SharedRegistry = global::SharedServices;
+global using ActionNames = global::NamedActionKeys;
+global using RegistryContext = global::TrueTypeActions;
+global using StandardNameProvider = global::NamedEntry;
+// 062's FontSource (the face factory's input: IFontFaceFactory/IFontLoader/IFontDataFinder, 024 StreamDocument/TextOperandParser.3) is
+// 015's NamePair2 (a font's names, kind and file entries; its kind FontLocator = NamedItem and files ResourceFile = FileEntry already
+// joined above); one copy built (062 FontSource.cs out, A.props).
+global using FontSource = global::NamePair2;

@@ -7,4 +7,12 @@ internal partial class SharedServices
     public static NamedActionKeys muh() { return ActionKeys; }
 
     public static NamedEntry muj() { return Entry; }
+
+    // 062's names of the same registry (062 SharedRegistry, aliased here: ObjectFactory2, TTFFont, TextOperandParser.3): Options() the
+    // four-key kind, Context() the TrueType kind, Config() the kind of a bare font program (FontFile3).
+    public static NamedActionKeys Options() { return ActionKeys; }
+
+    public static TrueTypeActions Context() { return FontActions; }
+
+    public static NamedEntry Config() { return Entry; }
 }

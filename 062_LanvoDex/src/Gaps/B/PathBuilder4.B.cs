@@ -65,4 +65,10 @@ internal partial class PathBuilder4
     {
         return Clone();
     }
+
+    // 015 RenderNode's name of the number of segments (the figure's children) before it flushes or appends the figure
+    public int SegmentCount()
+    {
+        return ChildCount();
+    }
 }
