@@ -23,7 +23,7 @@ internal class ReadOnlyFont : DocumentFont, ITextRun
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override CharMapBase GlyphMap()
+    public override CharMapBase Glyph()
     {
         return base.Glyph();
     }
@@ -53,7 +53,7 @@ internal class ReadOnlyFont : DocumentFont, ITextRun
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override FontEncoding2 __nf74efabef12ea619e30b79bd()
+    public override FontEncoding2 Transform()
     {
         return this.encodingProvider;
     }
@@ -63,12 +63,12 @@ internal class ReadOnlyFont : DocumentFont, ITextRun
         throw new FontParseException4(PdfNamedAction.b("", 6));
     }
 
-    public override GlyphPage __nc75cb66ae28d8ebc6eded002(ValueBase glyphId)
+    public override GlyphPage FindGlyph(ValueBase glyphId)
     {
         throw new FontParseException4(PdfNamedAction.b("", 18));
     }
 
-    public override ValueBase[] GetGlyphReferences()
+    public override ValueBase[] GetChars()
     {
         throw new FontParseException4(PdfNamedAction.b("", 11));
     }

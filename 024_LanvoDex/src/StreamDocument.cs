@@ -39,7 +39,7 @@ internal class StreamDocument
 					string text = fontReader.ReadEncodedString(4, LanvoDex.Actions.PdfNamedAction.b("", key));
 					if (string.Compare(text, LanvoDex.Actions.PdfNamedAction.b("", key), ignoreCase: true) != 0)
 					{
-						throw new ActionException(LanvoDex.Actions.PdfNamedAction.b("", key));
+						throw new FontLoadException(LanvoDex.Actions.PdfNamedAction.b("", key));
 					}
 					ReadCollection(arrayList, fontReader);
 				}
@@ -52,7 +52,7 @@ internal class StreamDocument
 		}
 		catch (Exception innerException)
 		{
-			throw new ActionException(LanvoDex.Actions.PdfNamedAction.b("", key), innerException);
+			throw new FontLoadException(LanvoDex.Actions.PdfNamedAction.b("", key), innerException);
 		}
 	}
 
@@ -68,7 +68,7 @@ internal class StreamDocument
 				break;
 			}
 			uint offset = dataReader.ReadUInt32();
-			SourceFile entry = new IndexEntry(index, SharedRegistry.Context().Name, source, offset);
+			SourceFile entry = new PrioritizedFileEntry(index, SharedRegistry.Context().Name, source, offset);
 			FontSource font = new FontSource(SharedRegistry.Context(), entry);
 			FontParser parser = new FontParser();
 			FontHeader header = (FontHeader)parser.Parse(font);

@@ -23,7 +23,7 @@ internal partial class Cell3 {
             if (reader.HasRemaining()) {
                 return null;
             }
-            Cell3 source = Workbook.GetCellAt(area.GetFirstRow(), area.GetFirstColumn());
+            Cell3 source = Workbook.GetCellAt(area.abdc(), area.abdf());
             if (source == null) {
                 return null;
             }

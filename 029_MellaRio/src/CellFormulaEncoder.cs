@@ -238,7 +238,7 @@ internal partial class CellFormulaEncoder
         switch (array.Kind)
         {
             case OperandKind2.Reference:
-                Array.Copy(array.Payload, 0, bytes, offset, array.Payload().Length);
+                Array.Copy(array.Payload(), 0, bytes, offset, array.Payload().Length);
                 offset += array.Payload().Length;
                 return offset;
             case OperandKind2.SpecialReference:
@@ -297,11 +297,11 @@ internal partial class CellFormulaEncoder
                         }
                     }
                 }
-                Array.Copy(array.Payload, 0, bytes, offset, array.Payload().Length);
+                Array.Copy(array.Payload(), 0, bytes, offset, array.Payload().Length);
                 offset += array.Payload().Length;
                 return offset;
             case OperandKind2.FieldReference:
-                Array.Copy(array.Payload, 0, bytes, offset, array.Payload().Length);
+                Array.Copy(array.Payload(), 0, bytes, offset, array.Payload().Length);
                 offset += array.Payload().Length;
                 if (array.Children() != null && array.Children().Count > 0)
                 {
@@ -354,7 +354,7 @@ internal partial class CellFormulaEncoder
                         offset = this.WriteTree(child, bytes, offset);
                     }
                 }
-                Array.Copy(array.Payload, 0, bytes, offset, array.Payload().Length);
+                Array.Copy(array.Payload(), 0, bytes, offset, array.Payload().Length);
                 offset += array.Payload().Length;
                 return offset;
         }

@@ -217,7 +217,7 @@ internal partial class CellReferenceParser
             switch (item.NodeKind())
             {
                 case NodeKind3.Operand:
-                    Array.Copy(item.Payload, 0, array, pos, item.Payload().Length);
+                    Array.Copy(item.Payload(), 0, array, pos, item.Payload().Length);
                     pos += item.Payload().Length;
                     return pos;
 
@@ -278,7 +278,7 @@ internal partial class CellReferenceParser
                     break;
 
                 case NodeKind3.CustomFunction:
-                    Array.Copy(item.Payload, 0, array, pos, item.Payload().Length);
+                    Array.Copy(item.Payload(), 0, array, pos, item.Payload().Length);
                     pos += item.Payload().Length;
                     if (item.Children() != null && item.Children().Count > 0)
                     {
@@ -326,7 +326,7 @@ internal partial class CellReferenceParser
                     break;
             }
 
-            Array.Copy(item.Payload, 0, array, pos, item.Payload().Length);
+            Array.Copy(item.Payload(), 0, array, pos, item.Payload().Length);
             pos += item.Payload().Length;
             return pos;
         }

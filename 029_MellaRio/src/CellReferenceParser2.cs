@@ -215,7 +215,7 @@ internal partial class CellReferenceParser2
 		NodeKind3 kind = node.NodeKind;
 		if (kind == NodeKind3.Operand)
 		{
-			Array.Copy(node.Payload, 0, buffer, offset, node.Payload().Length);
+			Array.Copy(node.Payload(), 0, buffer, offset, node.Payload().Length);
 			offset += node.Payload().Length;
 			return offset;
 		}
@@ -274,11 +274,11 @@ internal partial class CellReferenceParser2
 					}
 				}
 			}
-			Array.Copy(node.Payload, 0, buffer, offset, node.Payload().Length);
+			Array.Copy(node.Payload(), 0, buffer, offset, node.Payload().Length);
 			offset += node.Payload().Length;
 			return offset;
 		case NodeKind3.UserFunction:
-			Array.Copy(node.Payload, 0, buffer, offset, node.Payload().Length);
+			Array.Copy(node.Payload(), 0, buffer, offset, node.Payload().Length);
 			offset += node.Payload().Length;
 			if (node.Children() != null && node.Children().Count > 0)
 			{
@@ -328,7 +328,7 @@ internal partial class CellReferenceParser2
 					offset = WriteNode((SpreadsheetNode)node.Children()[i], buffer, offset);
 				}
 			}
-			Array.Copy(node.Payload, 0, buffer, offset, node.Payload().Length);
+			Array.Copy(node.Payload(), 0, buffer, offset, node.Payload().Length);
 			offset += node.Payload().Length;
 			return offset;
 		}

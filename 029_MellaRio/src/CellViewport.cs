@@ -37,7 +37,7 @@ internal class CellViewport : ITextLayout
         this.brushFactory = new BrushFactory(preview, source, kind);
         this.lineFormat = new LineFormat(preview, brushStyle);
         this.useDefaultColor = true;
-        this.color = preview.StyleSetHost.qcd().akix("Control");
+        this.color = preview.StyleSetHost().qcd().akix("Control");
         this.Bounds = Rectangle.Empty;
         this.OriginalBounds = Rectangle.Empty;
         this.source = source;
@@ -104,7 +104,7 @@ internal class CellViewport : ITextLayout
                 }
                 else
                 {
-                    Font baseFont = this.Preview.FontValue;
+                    Font baseFont = this.Preview.FontValue();
                     switch (this.kind)
                     {
                     case AreaKind.ChartTitle:
@@ -145,12 +145,12 @@ internal class CellViewport : ITextLayout
                 return this.color;
             }
 
-            if (this.Preview.ActivePage > 40)
+            if (this.Preview.ActivePage() > 40)
             {
-                return this.Preview.StyleSetHost.qcd().akix("Window");
+                return this.Preview.StyleSetHost().qcd().akix("Window");
             }
 
-            return this.Preview.StyleSetHost.qcd().akix("Window");
+            return this.Preview.StyleSetHost().qcd().akix("Window");
         }
 
         set
@@ -392,18 +392,18 @@ internal class CellViewport : ITextLayout
                 newTop = this.Bounds.Y;
                 newTop += this.GetPixelTop();
                 this.Bounds.Y = newTop >= 0 ? newTop : 0;
-                if (this.Bounds.Bottom > this.preview.Height)
+                if (this.Bounds.Bottom > this.preview.Height())
                 {
-                    this.Bounds.Y = this.preview.Height - this.Bounds.Height;
+                    this.Bounds.Y = this.preview.Height() - this.Bounds.Height;
                 }
             }
             else if (this.kind != AreaKind.PlotArea)
             {
                 newTop = this.GetPixelTop();
                 this.Bounds.Y = newTop >= 0 ? newTop : 0;
-                if (this.Bounds.Bottom > this.preview.Height)
+                if (this.Bounds.Bottom > this.preview.Height())
                 {
-                    this.Bounds.Y = this.preview.Height - this.Bounds.Height;
+                    this.Bounds.Y = this.preview.Height() - this.Bounds.Height;
                 }
             }
         }
@@ -441,7 +441,7 @@ internal class CellViewport : ITextLayout
         case AreaKind.Legend:
         case AreaKind.DataLabel:
         case AreaKind.DataTable:
-            return this.preview.CenteredBounds.Width;
+            return this.preview.CenteredBounds().Width;
         }
 
         return this.referenceWidth;
@@ -457,7 +457,7 @@ internal class CellViewport : ITextLayout
         case AreaKind.Legend:
         case AreaKind.DataLabel:
         case AreaKind.DataTable:
-            return this.preview.CenteredBounds.Height;
+            return this.preview.CenteredBounds().Height;
         }
 
         return this.referenceHeight;

@@ -83,13 +83,10 @@ internal class ChartOptions
         this.owner = A_0;
     }
 
-    internal GroupItemCollection Owner
+    internal GroupItemCollection Owner()
     {
-        get
-        {
             return this.owner;
         }
-    }
 
     internal void Refresh()
     {
@@ -122,17 +119,15 @@ internal class ChartOptions
         }
     }
 
-    internal ViewState2 Details
+    internal ViewState2 Details()
     {
-        get
-        {
             return this.details;
         }
-        set
-        {
+
+    internal void Details(ViewState2 value)
+    {
             this.details = value;
         }
-    }
 
     internal ViewState2 GetDetails()
     {
@@ -282,14 +277,13 @@ internal class ChartOptions
         return this.details.GetZoomDirect();
     }
 
-    internal FunctionId Kind
+    internal FunctionId Kind()
     {
-        get
-        {
             return this.kind;
         }
-        set
-        {
+
+    internal void Kind(FunctionId value)
+    {
             if (this.kind == value)
             {
                 return;
@@ -297,17 +291,14 @@ internal class ChartOptions
             this.kind = value;
             this.Refresh();
         }
-    }
 
     internal void SetKind(FunctionId A_0)
     {
         this.kind = A_0;
     }
 
-    internal int IndexInOwner
+    internal int IndexInOwner()
     {
-        get
-        {
             for (int i = 0; i < this.owner.Count; i++)
             {
                 if (object.ReferenceEquals(this, this.owner.krn(i)))
@@ -317,7 +308,6 @@ internal class ChartOptions
             }
             throw new CriteriaException((StatusCode)0, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 12));
         }
-    }
 
     internal int CountInOwner
     {
@@ -335,58 +325,49 @@ internal class ChartOptions
         }
     }
 
-    public bool Enabled
+    public bool Enabled()
     {
-        get
-        {
             return this.enabled;
         }
-        set
-        {
+
+    public void Enabled(bool value)
+    {
             this.enabled = value;
         }
-    }
 
-    public bool IsEditable
+    public bool IsEditable()
     {
-        get
-        {
             if (ShapeCollection2.IsLegacyDrawing(this.kind))
             {
                 return this.isEditable;
             }
             return false;
         }
-        set
-        {
+
+    public void IsEditable(bool value)
+    {
             if (ShapeCollection2.IsLegacyDrawing(this.kind))
             {
                 this.isEditable = value;
             }
         }
-    }
 
     internal void SetFlagged(bool A_0)
     {
         this.isEditable = A_0;
     }
 
-    public ElementRecord PrimaryLabel
+    public ElementRecord PrimaryLabel()
     {
-        get
-        {
             if (this.primaryLabel == null)
             {
                 this.primaryLabel = new ElementRecord(this.owner.GetOwner(), this);
             }
             return this.primaryLabel;
         }
-    }
 
-    public bool AutoSize
+    public bool AutoSize()
     {
-        get
-        {
             switch ((int)this.kind)
             {
                 case 7: case 8: case 15: case 16: case 46: case 49:
@@ -394,8 +375,9 @@ internal class ChartOptions
             }
             return false;
         }
-        set
-        {
+
+    public void AutoSize(bool value)
+    {
             switch ((int)this.kind)
             {
                 case 7: case 8: case 15: case 16: case 46: case 49:
@@ -403,109 +385,92 @@ internal class ChartOptions
                     break;
             }
         }
-    }
 
     internal void SetAutoSize(bool A_0)
     {
         this.autoSize = A_0;
     }
 
-    public ElementRecord SecondaryLabel
+    public ElementRecord SecondaryLabel()
     {
-        get
-        {
             if (this.secondaryLabel == null)
             {
                 this.secondaryLabel = new ElementRecord(this.owner.GetOwner(), this);
             }
             return this.secondaryLabel;
         }
-    }
 
-    public bool Transparent
+    public bool Transparent()
     {
-        get
-        {
             if (ShapeCollection2.IsLegacyDrawing(this.kind) || ShapeCollection2.IsWordArt(this.kind))
             {
                 return this.transparent;
             }
             return false;
         }
-        set
-        {
+
+    public void Transparent(bool value)
+    {
             if (ShapeCollection2.IsLegacyDrawing(this.kind) || ShapeCollection2.IsWordArt(this.kind))
             {
                 this.transparent = value;
             }
         }
-    }
 
     internal void SetTransparent(bool A_0)
     {
         this.transparent = A_0;
     }
 
-    public ElementRecord TertiaryLabel
+    public ElementRecord TertiaryLabel()
     {
-        get
-        {
             if (this.tertiaryLabel == null)
             {
                 this.tertiaryLabel = new ElementRecord(this.owner.GetOwner(), this);
             }
             return this.tertiaryLabel;
         }
-    }
 
-    public bool Hidden
+    public bool Hidden()
     {
-        get
-        {
             if (!ShapeCollection2.IsLegacyDrawing(this.kind))
             {
                 return false;
             }
             return this.hidden;
         }
-        set
-        {
+
+    public void Hidden(bool value)
+    {
             if (!ShapeCollection2.IsLegacyDrawing(this.kind))
             {
                 return;
             }
             this.hidden = value;
         }
-    }
 
     internal void SetHidden(bool A_0)
     {
         this.hidden = A_0;
     }
 
-    internal WorkbookPartHost LeftBorder
+    internal WorkbookPartHost LeftBorder()
     {
-        get
-        {
             if (this.leftBorder == null)
             {
                 this.leftBorder = new WorkbookPartHost(this.owner.GetOwner());
             }
             return this.leftBorder;
         }
-    }
 
-    public WorkbookPartHost RightBorder
+    public WorkbookPartHost RightBorder()
     {
-        get
-        {
             if (this.rightBorder == null)
             {
                 this.rightBorder = new WorkbookPartHost(this.owner.GetOwner());
             }
             return this.rightBorder;
         }
-    }
 
     internal WorkbookPartHost GetLeftBorder()
     {
@@ -517,222 +482,189 @@ internal class ChartOptions
         return this.rightBorder;
     }
 
-    public bool Printable
+    public bool Printable()
     {
-        get
-        {
             return this.printable;
         }
-        set
-        {
+
+    public void Printable(bool value)
+    {
             this.printable = value;
         }
-    }
 
-    public int ZoomPercent
+    public int ZoomPercent()
     {
-        get
-        {
             return this.zoomPercent;
         }
-        set
-        {
+
+    public void ZoomPercent(int value)
+    {
             if (value < 0 || value > 500)
             {
                 throw new ArgumentException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 7));
             }
             this.zoomPercent = value;
         }
-    }
 
-    public int Rotation
+    public int Rotation()
     {
-        get
-        {
             return this.rotation;
         }
-        set
-        {
+
+    public void Rotation(int value)
+    {
             if (value < 0 || value > 360)
             {
                 throw new ArgumentException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 3));
             }
             this.rotation = value;
         }
-    }
 
-    public int Overlap
+    public int Overlap()
     {
-        get
-        {
             return this.overlap;
         }
-        set
-        {
+
+    public void Overlap(int value)
+    {
             if (value < -100 || value > 100)
             {
                 throw new CriteriaException((StatusCode)0, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15));
             }
             this.overlap = value;
         }
-    }
 
-    public int HoleSizePercent
+    public int HoleSizePercent()
     {
-        get
-        {
             return this.holeSizePercent;
         }
-        set
-        {
+
+    public void HoleSizePercent(int value)
+    {
             if (value < 5 || value > 200)
             {
                 throw new CriteriaException((StatusCode)0, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 9));
             }
             this.holeSizePercent = value;
         }
-    }
 
-    public ViewMode4 FillFormat
+    public ViewMode4 FillFormat()
     {
-        get
-        {
             return this.fillFormat;
         }
-        set
-        {
+
+    public void FillFormat(ViewMode4 value)
+    {
             this.fillFormat = value;
         }
-    }
 
-    public double ScaleFactor
+    public double ScaleFactor()
     {
-        get
-        {
             return this.scaleFactor;
         }
-        set
-        {
+
+    public void ScaleFactor(double value)
+    {
             this.scaleFactor = value;
             this.useAutoScale = false;
         }
-    }
 
-    internal bool UseAutoScale
+    internal bool UseAutoScale()
     {
-        get
-        {
             return this.useAutoScale;
         }
-        set
-        {
+
+    internal void UseAutoScale(bool value)
+    {
             this.useAutoScale = value;
         }
-    }
 
-    public int ScalePercent
+    public int ScalePercent()
     {
-        get
-        {
             return this.scalePercent;
         }
-        set
-        {
+
+    public void ScalePercent(int value)
+    {
             if (value < 0 || value > 300)
             {
                 throw new ArgumentException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 11));
             }
             this.scalePercent = value;
         }
-    }
 
-    public GradientDirection LineFormat
+    public GradientDirection LineFormat()
     {
-        get
-        {
             return this.lineFormat;
         }
-        set
-        {
+
+    public void LineFormat(GradientDirection value)
+    {
             this.lineFormat = value;
         }
-    }
 
-    public bool SizeWithWindow
+    public bool SizeWithWindow()
     {
-        get
-        {
             return this.sizeWithWindow;
         }
-        set
-        {
+
+    public void SizeWithWindow(bool value)
+    {
             this.sizeWithWindow = value;
         }
-    }
 
-    public int DepthPercent
+    public int DepthPercent()
     {
-        get
-        {
             return this.depthPercent;
         }
-        set
-        {
+
+    public void DepthPercent(int value)
+    {
             if (value != 0 && (value < 10 || value > 90))
             {
                 throw new CriteriaException((StatusCode)0, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15));
             }
             this.depthPercent = value;
         }
-    }
 
-    internal bool Reversed
+    internal bool Reversed()
     {
-        get
-        {
             return this.reversed;
         }
-        set
-        {
+
+    internal void Reversed(bool value)
+    {
             this.reversed = value;
         }
-    }
 
-    public bool Shadow
+    public bool Shadow()
     {
-        get
-        {
             return this.shadow;
         }
-        set
-        {
+
+    public void Shadow(bool value)
+    {
             this.shadow = value;
         }
-    }
 
-    internal bool ShowLabels
+    internal bool ShowLabels()
     {
-        get
-        {
             return this.showLabels;
         }
-        set
-        {
+
+    internal void ShowLabels(bool value)
+    {
             this.showLabels = value;
         }
-    }
 
-    internal ElementRecord TitleLabel
+    internal ElementRecord TitleLabel()
     {
-        get
-        {
             if (this.titleLabel == null)
             {
                 this.titleLabel = new ElementRecord(this.owner.GetOwner(), this);
             }
             return this.titleLabel;
         }
-    }
 
     internal ElementRecord GetTitleLabel()
     {
@@ -754,41 +686,32 @@ internal class ChartOptions
         return this.secondaryLabel;
     }
 
-    internal ChartItem Markers
+    internal ChartItem Markers()
     {
-        get
-        {
             if (this.markers == null)
             {
                 this.markers = new ChartItem(this.owner.GetOwner(), this, (ChartElementType)12);
             }
             return this.markers;
         }
-    }
 
-    internal ChartItem DataLabels
+    internal ChartItem DataLabels()
     {
-        get
-        {
             if (this.dataLabels == null)
             {
                 this.dataLabels = new ChartItem(this.owner.GetOwner(), this, (ChartElementType)13);
             }
             return this.dataLabels;
         }
-    }
 
-    internal ChartItem ErrorBars
+    internal ChartItem ErrorBars()
     {
-        get
-        {
             if (this.errorBars == null)
             {
                 this.errorBars = new ChartItem(this.owner.GetOwner(), this, (ChartElementType)14);
             }
             return this.errorBars;
         }
-    }
 
     internal ChartItem Trendlines
     {

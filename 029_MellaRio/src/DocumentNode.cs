@@ -20,17 +20,14 @@ class DocumentNode
         this.context = context;
     }
 
-    internal bool HasPayloadMarker
+    internal bool HasPayloadMarker()
     {
-        get
-        {
             if (payload != null)
             {
                 return payload[0] == 22;
             }
             return false;
         }
-    }
 
     internal void AddChild(DocumentNode child)
     {
@@ -91,15 +88,13 @@ class DocumentNode
             payload = value;
     }
 
-    internal OperandKind2 Kind
+    internal OperandKind2 Kind()
     {
-        get
-        {
             return kind;
         }
-        set
-        {
+
+    internal void Kind(OperandKind2 value)
+    {
             kind = value;
         }
-    }
 }

@@ -187,7 +187,7 @@ internal partial class FormulaEvaluator3
         }
         else if (node.Parent().Kind == OperandKind2.Function)
         {
-            string functionName = node.Parent().Name;
+            string functionName = node.Parent().Name();
             if ((functionName != null)
                 && ((functionName == RecordTableEnumerator.b("", 15))
                     || (functionName == RecordTableEnumerator.b("", 15))
@@ -198,7 +198,7 @@ internal partial class FormulaEvaluator3
                 return anchor;
             }
         }
-        else if ((node.Parent().Payload != null) && (node.Parent().Payload[0] == 17))
+        else if ((node.Parent().Payload() != null) && (node.Parent().Payload()[0] == 17))
         {
             anchor.ayhy = bounds;
             return anchor;
@@ -210,7 +210,7 @@ internal partial class FormulaEvaluator3
             node.Name(RecordTableEnumerator.b("", 15));
             return result;
         }
-        if ((node.Parent() != null) && (node.Parent().Payload != null) && (node.Parent().Payload.Length > 0) && (node.Parent().Payload[0] == 17))
+        if ((node.Parent() != null) && (node.Parent().Payload() != null) && (node.Parent().Payload().Length > 0) && (node.Parent().Payload()[0] == 17))
         {
             node.Name(RecordTableEnumerator.b("", 15));
             anchor.ayhy = bounds;

@@ -194,7 +194,7 @@ internal partial class FormulaEvaluator7
         }
 
         bool strict = true;
-        if (node.Parent() != null && node.Parent().Name == "")
+        if (node.Parent() != null && node.Parent().Name() == "")
         {
             strict = false;
         }

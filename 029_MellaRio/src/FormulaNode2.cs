@@ -27,11 +27,11 @@ internal class FormulaNode2
         get { return pcz; }
     }
 
-    internal NodeKind Kind
-    {
-        get { return kind; }
-        set { kind = value; }
-    }
+    internal NodeKind Kind()
+    { return kind; }
+
+    internal void Kind(NodeKind value)
+    { kind = value; }
 
     internal byte[] Data
     {
@@ -45,16 +45,14 @@ internal class FormulaNode2
         set { data = value; }
     }
 
-    internal FormulaNode2 Parent
-    {
-        get { return parent; }
-        set { parent = value; }
-    }
+    internal FormulaNode2 Parent()
+    { return parent; }
 
-    internal ArrayList Arguments
-    {
-        get { return children; }
-    }
+    internal void Parent(FormulaNode2 value)
+    { parent = value; }
+
+    internal ArrayList Arguments()
+    { return children; }
 
     internal void Add(FormulaNode2 child)
     {

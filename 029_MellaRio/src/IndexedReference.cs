@@ -227,7 +227,7 @@ internal partial class IndexedReference : ExprNode
 			return expression;
 		}
 		AreaRange area = ((AreaPtg2)expression).GetWorksheet();
-		Triplet triplet = area.GetSheetTriplet();
+		Triplet triplet = area.abdb();
 		// The localization applies only when both sheet numbers in the triplet are 65534; any
 		// other triplet is returned unchanged.
 		if (triplet == null || triplet.Minor != 65534 || triplet.Build != 65534)
@@ -242,7 +242,7 @@ internal partial class IndexedReference : ExprNode
 		// LocalSheet is one-based, and a value of 0 or less means the name is not sheet-local, so
 		// that case returns earlier.
 		int sheet = ((NameRecord)this.record).LocalSheet() - 1;
-		area.SetSheets(context.GetSheetReference(context.CurrentBookIndex(), sheet, sheet));
+		area.abda(context.GetSheetReference(context.CurrentBookIndex(), sheet, sheet));
 		return new AreaPtg2(area);
 	}
 
@@ -316,15 +316,15 @@ internal partial class IndexedReference : ExprNode
 			AreaRange reference = new AreaRange();
 			// The layout is sheet-first and sheet-last at +1 and +3, then the row at +5 and the
 			// column at +7; only the low 14 bits of the column are kept.
-			reference.SetSheets(context.GetSheetReference(context.Workbook().References()[this.index - 1].Major, BitConverter.ToUInt16(data, offset + 1), BitConverter.ToUInt16(data, offset + 3)));
-			reference.SetFirstRow(BitConverter.ToUInt16(data, offset + 5));
-			reference.SetFirstColumn(BitConverter.ToUInt16(data, offset + 7) & 16383);
+			reference.abda(context.GetSheetReference(context.Workbook().References()[this.index - 1].Major, BitConverter.ToUInt16(data, offset + 1), BitConverter.ToUInt16(data, offset + 3)));
+			reference.abdd(BitConverter.ToUInt16(data, offset + 5));
+			reference.abdf(BitConverter.ToUInt16(data, offset + 7) & 16383);
 			// This byte is the high byte of the column word read at +7; a set bit 7 or bit 6 marks
 			// the row or column as relative, so a clear bit means fixed.
 			byte flags = data[offset + 8];
-			reference.SetFirstRowFixed((flags & 128) == 0);
-			reference.SetFirstColumnFixed((flags & 64) == 0);
-			reference.MakeSingleCell();
+			reference.abdd((flags & 128) == 0);
+			reference.abdh((flags & 64) == 0);
+			reference.abdd();
 			return new AreaPtg2(reference);
 		}
 		case 59:
@@ -332,18 +332,18 @@ internal partial class IndexedReference : ExprNode
 		case 123:
 		{
 			AreaRange area = new AreaRange();
-			area.SetSheets(context.GetSheetReference(context.Workbook().References()[this.index - 1].Major, BitConverter.ToUInt16(data, offset + 1), BitConverter.ToUInt16(data, offset + 3)));
-			area.SetFirstRow(BitConverter.ToUInt16(data, offset + 5));
-			area.SetLastRow(BitConverter.ToUInt16(data, offset + 7));
-			area.SetFirstColumn(BitConverter.ToUInt16(data, offset + 9) & 16383);
-			area.SetLastColumn(BitConverter.ToUInt16(data, offset + 11) & 16383);
+			area.abda(context.GetSheetReference(context.Workbook().References()[this.index - 1].Major, BitConverter.ToUInt16(data, offset + 1), BitConverter.ToUInt16(data, offset + 3)));
+			area.abdd(BitConverter.ToUInt16(data, offset + 5));
+			area.abda(BitConverter.ToUInt16(data, offset + 7));
+			area.abdf(BitConverter.ToUInt16(data, offset + 9) & 16383);
+			area.abdh(BitConverter.ToUInt16(data, offset + 11) & 16383);
 			// These are the high bytes of the first-column and last-column words, at +9 and +11.
 			byte flags = data[offset + 10];
-			area.SetFirstRowFixed((flags & 128) == 0);
-			area.SetFirstColumnFixed((flags & 64) == 0);
+			area.abdd((flags & 128) == 0);
+			area.abdh((flags & 64) == 0);
 			flags = data[offset + 12];
-			area.SetLastRowFixed((flags & 128) == 0);
-			area.SetLastColumnFixed((flags & 64) == 0);
+			area.abdf((flags & 128) == 0);
+			area.abdc((flags & 64) == 0);
 			return new AreaPtg2(area);
 		}
 		case 60:
@@ -460,7 +460,7 @@ internal partial class IndexedReference : ExprNode
 			AreaRange area = ((AreaPtg2)expression).GetWorksheet();
 			// Any relative edge makes the area depend on where it is evaluated, so it returns 2
 			// before the reference-context check.
-			if (!area.IsFirstRowFixed() || !area.IsLastRowFixed() || !area.IsLastColumnFixed() || !area.IsFirstColumnFixed())
+			if (!area.abde() || !area.abdj() || !area.abdh() || !area.abdg())
 			{
 				return 2;
 			}
@@ -468,7 +468,7 @@ internal partial class IndexedReference : ExprNode
 			{
 				return 0;
 			}
-			if (area.RowCount() > 1 || area.ColumnCount() > 1)
+			if (area.abdm() > 1 || area.abda() > 1)
 			{
 				return 1;
 			}

@@ -16,13 +16,10 @@ internal class LayoutElement : IPropertyHolder
 		this.secondSet = new ItemCollection2(app);
 	}
 
-	internal CellViewport Metrics
+	internal CellViewport Metrics()
 	{
-		get
-		{
 			return this.metrics;
 		}
-	}
 
 	public ITextLayout MetricsView
 	{
@@ -32,70 +29,53 @@ internal class LayoutElement : IPropertyHolder
 		}
 	}
 
-	public LayoutMode2 Mode
+	public LayoutMode2 Mode()
 	{
-		get
-		{
 			return this.mode;
 		}
-		set
-		{
+
+	public void Mode(LayoutMode2 value)
+	{
 			this.mode = value;
 		}
-	}
 
-	public IElementSet Frame
+	public IElementSet Frame()
 	{
-		get
-		{
 			return this.firstSet;
 		}
-	}
 
-	internal ItemCollection2 FirstSet
+	internal ItemCollection2 FirstSet()
 	{
-		get
-		{
 			return this.firstSet;
 		}
-	}
 
-	internal ItemCollection2 SecondSet
+	internal ItemCollection2 SecondSet()
 	{
-		get
-		{
 			return this.secondSet;
 		}
-	}
 
-	internal bool IsVisible
+	internal bool IsVisible()
 	{
-		get
-		{
 			return this.isVisible;
 		}
-		set
-		{
+
+	internal void IsVisible(bool value)
+	{
 			this.isVisible = value;
 		}
-	}
 
-	public bool Visible
+	public bool Visible()
 	{
-		get
-		{
 			return this.visible;
 		}
-		set
-		{
+
+	public void Visible(bool value)
+	{
 			this.visible = value;
 		}
-	}
 
-	internal int GetInnerPadding
+	internal int GetInnerPadding()
 	{
-		get
-		{
 			if (this.metrics.Font == null)
 			{
 				return 0;
@@ -109,12 +89,9 @@ internal class LayoutElement : IPropertyHolder
 			}
 			return num;
 		}
-	}
 
-	internal int GetOuterPadding
+	internal int GetOuterPadding()
 	{
-		get
-		{
 			// Floored differently from inner padding: a result under 3 becomes 4, so 3 itself
 			// stays 3.
 			int num = (int)Math.Ceiling((double)this.metrics.Size * 0.2);
@@ -128,12 +105,9 @@ internal class LayoutElement : IPropertyHolder
 			}
 			return num;
 		}
-	}
 
-	internal int GetLabelWidth
+	internal int GetLabelWidth()
 	{
-		get
-		{
 			float num;
 			if (this.metrics.Font == null)
 			{
@@ -157,7 +131,6 @@ internal class LayoutElement : IPropertyHolder
 			}
 			return num2;
 		}
-	}
 
 	internal int GetWidth
 	{
@@ -173,18 +146,13 @@ internal class LayoutElement : IPropertyHolder
 		}
 	}
 
-	internal System.Drawing.SizeF GetPreferredSize
+	internal System.Drawing.SizeF GetPreferredSize()
 	{
-		get
-		{
 			return new System.Drawing.SizeF((float)this.GetWidth, this.metrics.Size);
 		}
-	}
 
-	internal float GetOffsetX
+	internal float GetOffsetX()
 	{
-		get
-		{
 			if (this.metrics.Font == null)
 			{
 				return 0f;
@@ -192,12 +160,9 @@ internal class LayoutElement : IPropertyHolder
 			// Shifts left by a quarter of the size, e.g. -5 for size 20.
 			return -(this.metrics.Size * 0.25f);
 		}
-	}
 
-	internal float GetOffsetY
+	internal float GetOffsetY()
 	{
-		get
-		{
 			float num;
 			if (this.metrics.Font == null)
 			{
@@ -220,7 +185,6 @@ internal class LayoutElement : IPropertyHolder
 			}
 			return (float)num2;
 		}
-	}
 
 	private bool HasStyledItems()
 	{

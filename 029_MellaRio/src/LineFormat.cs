@@ -167,15 +167,15 @@ internal class LineFormat : ICloneable, BorderWriter
             case BrushStyle.Callout:
             case BrushStyle.Oval:
             case BrushStyle.Arc:
-                if (_context.ActivePage > 32)
+                if (_context.ActivePage() > 32)
                 {
-                    _color = _context.StyleSetHost.Theme.GetColor("");
-                    _color = _context.StyleSetHost.Theme.Shade(_color, 0.75);
+                    _color = _context.StyleSetHost().Theme.GetColor("");
+                    _color = _context.StyleSetHost().Theme.Shade(_color, 0.75);
                 }
                 else
                 {
-                    _color = _context.StyleSetHost.Theme.GetColor("");
-                    _color = _context.StyleSetHost.Theme.Shade(_color, 0.75);
+                    _color = _context.StyleSetHost().Theme.GetColor("");
+                    _color = _context.StyleSetHost().Theme.Shade(_color, 0.75);
                 }
                 _color = Color.FromArgb(255, _color);
                 break;
@@ -188,23 +188,23 @@ internal class LineFormat : ICloneable, BorderWriter
                 _color = Color.Empty;
                 break;
             case BrushStyle.Chart:
-                if (_context.ActivePage > 32)
+                if (_context.ActivePage() > 32)
                 {
-                    if (_context.ActivePage > 40)
+                    if (_context.ActivePage() > 40)
                     {
-                        _color = _context.StyleSetHost.Theme.GetColor("");
-                        _color = _context.StyleSetHost.Theme.Shade(_color, 0.9);
+                        _color = _context.StyleSetHost().Theme.GetColor("");
+                        _color = _context.StyleSetHost().Theme.Shade(_color, 0.9);
                     }
                     else
                     {
-                        _color = _context.StyleSetHost.Theme.GetColor("");
-                        _color = _context.StyleSetHost.Theme.Shade(_color, 0.5);
+                        _color = _context.StyleSetHost().Theme.GetColor("");
+                        _color = _context.StyleSetHost().Theme.Shade(_color, 0.5);
                     }
                 }
                 else
                 {
-                    _color = _context.StyleSetHost.Theme.GetColor("");
-                    _color = _context.StyleSetHost.Theme.Shade(_color, 0.5);
+                    _color = _context.StyleSetHost().Theme.GetColor("");
+                    _color = _context.StyleSetHost().Theme.Shade(_color, 0.5);
                 }
                 _color = Color.FromArgb(255, _color);
                 break;
@@ -217,27 +217,27 @@ internal class LineFormat : ICloneable, BorderWriter
                 break;
             case BrushStyle.Label:
             case BrushStyle.GroupBox:
-                if (_context.ActivePage > 16)
+                if (_context.ActivePage() > 16)
                 {
-                    if (_context.ActivePage > 32)
+                    if (_context.ActivePage() > 32)
                     {
-                        if (_context.ActivePage > 34)
+                        if (_context.ActivePage() > 34)
                         {
-                            if (_context.ActivePage > 40)
+                            if (_context.ActivePage() > 40)
                             {
                                 _color = Color.Empty;
                             }
                             else
                             {
-                                int index = _context.ActivePage - 34;
-                                _color = _context.StyleSetHost.Theme.GetColor("" + index);
-                                _color = _context.StyleSetHost.Theme.Tint(_color, 0.25);
+                                int index = _context.ActivePage() - 34;
+                                _color = _context.StyleSetHost().Theme.GetColor("" + index);
+                                _color = _context.StyleSetHost().Theme.Tint(_color, 0.25);
                                 _color = Color.FromArgb(255, _color);
                             }
                         }
                         else
                         {
-                            _color = _context.StyleSetHost.Theme.GetColor("");
+                            _color = _context.StyleSetHost().Theme.GetColor("");
                             _color = Color.FromArgb(255, _color);
                         }
                     }
@@ -248,7 +248,7 @@ internal class LineFormat : ICloneable, BorderWriter
                 }
                 else
                 {
-                    _color = _context.StyleSetHost.Theme.GetColor("");
+                    _color = _context.StyleSetHost().Theme.GetColor("");
                     _color = Color.FromArgb(255, _color);
                 }
                 break;
@@ -258,23 +258,23 @@ internal class LineFormat : ICloneable, BorderWriter
             case BrushStyle.CurvedConnector:
             case BrushStyle.Arrow:
             case BrushStyle.DoubleArrow:
-                if (_context.ActivePage > 32)
+                if (_context.ActivePage() > 32)
                 {
-                    if (_context.ActivePage > 34)
+                    if (_context.ActivePage() > 34)
                     {
-                        if (_context.ActivePage > 40)
-                            _color = _context.StyleSetHost.Theme.GetColor("");
+                        if (_context.ActivePage() > 40)
+                            _color = _context.StyleSetHost().Theme.GetColor("");
                         else
-                            _color = _context.StyleSetHost.Theme.GetColor("");
+                            _color = _context.StyleSetHost().Theme.GetColor("");
                     }
                     else
                     {
-                        _color = _context.StyleSetHost.Theme.GetColor("");
+                        _color = _context.StyleSetHost().Theme.GetColor("");
                     }
                 }
                 else
                 {
-                    _color = _context.StyleSetHost.Theme.GetColor("");
+                    _color = _context.StyleSetHost().Theme.GetColor("");
                 }
                 _color = Color.FromArgb(255, _color);
                 break;

@@ -103,21 +103,15 @@ internal class ShapeGroup2 : DrawingObject
         groupStyle = new Insets2();
     }
 
-    internal Insets2 GroupStyle
+    internal Insets2 GroupStyle()
     {
-        get
-        {
             return groupStyle;
         }
-    }
 
-    internal int GroupIndex
+    internal int GroupIndex()
     {
-        get
-        {
             return groupIndex;
         }
-    }
 
     internal void SetGroupIndex(int value)
     {

@@ -38,7 +38,7 @@ internal partial class FormulaEvaluator3 {
         if (node.Parent() == null) {
             return BuildResultGrid(node, workbook, context, firstRow, lastRow, firstColumn, lastColumn);
         }
-        string functionName = node.Parent().Label;
+        string functionName = node.Parent().Label();
         if (functionName == null) {
             return BuildResultGrid(node, workbook, context, firstRow, lastRow, firstColumn, lastColumn);
         }
@@ -122,7 +122,7 @@ internal partial class FormulaEvaluator3 {
                         switch (System.Type.GetTypeCode(value.GetType())) {
                         case System.TypeCode.Double:
                             sum += (double)value;
-                            if (node.Parent().Label == MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey)) {
+                            if (node.Parent().Label() == MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey)) {
                                 count++;
                                 isEmpty = false;
                             }
@@ -130,7 +130,7 @@ internal partial class FormulaEvaluator3 {
                         case System.TypeCode.DateTime:
                             double serial = DateConverter.anfe((System.DateTime)value, Context2.ahgo().abzi());
                             sum += serial;
-                            if (node.Parent().Label == MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey)) {
+                            if (node.Parent().Label() == MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey)) {
                                 count++;
                                 isEmpty = false;
                             }
@@ -139,7 +139,7 @@ internal partial class FormulaEvaluator3 {
                     }
                 }
             }
-            if (node.Parent().Label == MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey)) {
+            if (node.Parent().Label() == MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey)) {
                 if (isEmpty) {
                     return null;
                 }
@@ -173,7 +173,7 @@ internal partial class FormulaEvaluator3 {
                     if (value == null) {
                         continue;
                     }
-                    if (!(node.Parent().Label == MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey))) {
+                    if (!(node.Parent().Label() == MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey))) {
                         counted++;
                     } else if (System.Type.GetTypeCode(value.GetType()) == System.TypeCode.Double) {
                         counted++;
@@ -185,16 +185,16 @@ internal partial class FormulaEvaluator3 {
         case 7:
             return ErrorValue3.Value;
         case 8: {
-            if (arrayMode || context.lnf() || node.Parent().Payload[0] != 66) {
+            if (arrayMode || context.lnf() || node.Parent().Payload()[0] != 66) {
                 return BuildResultGrid(node, workbook, context, firstRow, lastRow, firstColumn, lastColumn);
             }
-            if (node.Parent().Payload[0] != 34) {
+            if (node.Parent().Payload()[0] != 34) {
                 return ErrorValue3.Value;
             }
-            if (node.Parent().Parent == null) {
+            if (node.Parent().Parent() == null) {
                 return ErrorValue3.Value;
             }
-            SpreadsheetNode grandParent = node.Parent().Parent;
+            SpreadsheetNode grandParent = node.Parent().Parent();
             string parentName = grandParent.Label();
             if (parentName == null || !(parentName == MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey))) {
                 return ErrorValue3.Value;
@@ -231,7 +231,7 @@ internal partial class FormulaEvaluator3 {
                     if (isEmpty) {
                         extreme = (double)value;
                         isEmpty = false;
-                    } else if (node.Parent().Label == MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey)) {
+                    } else if (node.Parent().Label() == MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey)) {
                         if ((double)value > extreme) {
                             extreme = (double)value;
                         }
@@ -266,7 +266,7 @@ internal partial class FormulaEvaluator3 {
                     if (!(value is double)) {
                         continue;
                     }
-                    if (node.Parent().Label == MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey)) {
+                    if (node.Parent().Label() == MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey)) {
                         if (isEmpty) {
                             extreme = (double)value;
                             isEmpty = false;
@@ -349,7 +349,7 @@ internal partial class FormulaEvaluator3 {
             return false;
         }
         case 15: {
-            if (node.Parent().Children[0] != node) {
+            if (node.Parent().Children()[0] != node) {
                 return BuildResultGrid(node, workbook, context, firstRow, lastRow, firstColumn, lastColumn);
             }
             RangeReference range = default(RangeReference);
@@ -363,7 +363,7 @@ internal partial class FormulaEvaluator3 {
         case 16:
         case 17:
         case 18: {
-            if (node.Parent().Children[1] != node) {
+            if (node.Parent().Children()[1] != node) {
                 return BuildResultGrid(node, workbook, context, firstRow, lastRow, firstColumn, lastColumn);
             }
             RangeReference range = default(RangeReference);
@@ -375,7 +375,7 @@ internal partial class FormulaEvaluator3 {
             return range;
         }
         case 19: {
-            if (node.Parent().Children.Count <= 2 || node.Parent().Children[2] != node) {
+            if (node.Parent().Children().Count <= 2 || node.Parent().Children()[2] != node) {
                 return BuildResultGrid(node, workbook, context, firstRow, lastRow, firstColumn, lastColumn);
             }
             RangeReference range = default(RangeReference);
@@ -399,7 +399,7 @@ internal partial class FormulaEvaluator3 {
         case 21:
         case 22:
         case 23: {
-            if (node.Parent().Children[1] == node) {
+            if (node.Parent().Children()[1] == node) {
                 return BuildResultGrid(node, workbook, context, firstRow, lastRow, firstColumn, lastColumn);
             }
             if (workbook.ardu().xlc(0) < lastRow) {
@@ -441,7 +441,7 @@ internal partial class FormulaEvaluator3 {
         case 29:
             return (double)(lastRow - firstRow + 1);
         case 30: {
-            if (node.Parent().Children[0] == node) {
+            if (node.Parent().Children()[0] == node) {
                 return BuildResultGrid(node, workbook, context, firstRow, lastRow, firstColumn, lastColumn);
             }
             RangeReference range = default(RangeReference);
@@ -480,7 +480,7 @@ internal partial class FormulaEvaluator3 {
             return range;
         }
         case 43: {
-            if (node.Parent().Children[1] != node) {
+            if (node.Parent().Children()[1] != node) {
                 return BuildResultGrid(node, workbook, context, firstRow, lastRow, firstColumn, lastColumn);
             }
             RangeReference range = default(RangeReference);

@@ -121,47 +121,43 @@ internal class PagePreview : IRecordReader
 		rendererHost = new FormatContext();
 	}
 
-	public int Width
+	public int Width()
 	{
-		get
-		{
 			if (canvasViewport.__n4523540f1504cd17100c4835() == 0)
 				return 1;
 
 			return canvasViewport.__n4523540f1504cd17100c4835();
 		}
-		set
-		{
+
+	public void Width(int value)
+	{
 			if (value < 1)
 				throw new Exception(RecordTableEnumerator.b("E40A3AA628A096705201972763A229E6BC59", 10));
 
 			canvasViewport.__ne7f6c011776e8db7cd330b54(value);
 		}
-	}
 
-	public int Height
+	public int Height()
 	{
-		get
-		{
 			if (canvasViewport.__n535fa30d7e25dd8a49f15367() == 0)
 				return 1;
 
 			return canvasViewport.__n535fa30d7e25dd8a49f15367();
 		}
-		set
-		{
+
+	public void Height(int value)
+	{
 			if (value < 1)
 				throw new Exception(RecordTableEnumerator.b("F81A045760AAEBFC8739B85D5384EF340390BE65DEFB7D5945A32F359D3E82", 13));
 
 			canvasViewport.__n6b86b273ff34fce19d6b804e(value);
 		}
-	}
 
-	public int OffsetX
-	{
-		get { return offsetX; }
-		set { offsetX = value; }
-	}
+	public int OffsetX()
+	{ return offsetX; }
+
+	public void OffsetX(int value)
+	{ offsetX = value; }
 
 	public int OffsetY
 	{
@@ -169,30 +165,20 @@ internal class PagePreview : IRecordReader
 		set { offsetY = value; }
 	}
 
-	internal LogarithmicAxis HorizontalBar
-	{
-		get { return horizontalBar; }
-	}
+	internal LogarithmicAxis HorizontalBar()
+	{ return horizontalBar; }
 
-	public CellWriter2 HorizontalBarView
-	{
-		get { return horizontalBar; }
-	}
+	public CellWriter2 HorizontalBarView()
+	{ return horizontalBar; }
 
-	internal LogarithmicAxis VerticalBar
-	{
-		get { return verticalBar; }
-	}
+	internal LogarithmicAxis VerticalBar()
+	{ return verticalBar; }
 
-	public CellWriter2 VerticalBarView
-	{
-		get { return verticalBar; }
-	}
+	public CellWriter2 VerticalBarView()
+	{ return verticalBar; }
 
-	internal CellViewport CanvasHost
-	{
-		get { return canvasViewport; }
-	}
+	internal CellViewport CanvasHost()
+	{ return canvasViewport; }
 
 	public ITextLayout CanvasView
 	{
@@ -204,40 +190,36 @@ internal class PagePreview : IRecordReader
 		get { return renderer; }
 	}
 
-	public ControlBase RendererView
-	{
-		get { return renderer; }
-	}
+	public ControlBase RendererView()
+	{ return renderer; }
 
-	public int ZoomWidth
+	public int ZoomWidth()
+	{ return zoomWidth; }
+
+	public void ZoomWidth(int value)
 	{
-		get { return zoomWidth; }
-		set
-		{
 			if (value < 20 || value > 2000)
 				return;
 
 			zoomWidth = value;
 		}
-	}
 
-	public int ZoomHeight
+	public int ZoomHeight()
+	{ return zoomHeight; }
+
+	public void ZoomHeight(int value)
 	{
-		get { return zoomHeight; }
-		set
-		{
 			if (value < 0 || value > 500)
 				return;
 
 			zoomHeight = value;
 		}
-	}
 
-	public int GapVertical
+	public int GapVertical()
+	{ return gapVertical; }
+
+	public void GapVertical(int value)
 	{
-		get { return gapVertical; }
-		set
-		{
 			if (value < 0 || value > 500)
 				return;
 
@@ -247,18 +229,15 @@ internal class PagePreview : IRecordReader
 				series.GapWidth = value;
 			}
 		}
-	}
 
-	public int BorderSize
-	{
-		get { return borderSize; }
-		set { borderSize = value; }
-	}
+	public int BorderSize()
+	{ return borderSize; }
 
-	public int PageSpacing
-	{
-		get { return pageSpacing; }
-	}
+	public void BorderSize(int value)
+	{ borderSize = value; }
+
+	public int PageSpacing()
+	{ return pageSpacing; }
 
 	public void set_BorderWidth(int value)
 	{
@@ -287,17 +266,17 @@ internal class PagePreview : IRecordReader
 		return brushHolder;
 	}
 
-	public bool IsPrinting
-	{
-		get { return isPrinting; }
-		set { isPrinting = value; }
-	}
+	public bool IsPrinting()
+	{ return isPrinting; }
 
-	public bool IsGridVisible
-	{
-		get { return isGridVisible; }
-		set { isGridVisible = value; }
-	}
+	public void IsPrinting(bool value)
+	{ isPrinting = value; }
+
+	public bool IsGridVisible()
+	{ return isGridVisible; }
+
+	public void IsGridVisible(bool value)
+	{ isGridVisible = value; }
 
 	public bool AllowZoom
 	{
@@ -305,112 +284,84 @@ internal class PagePreview : IRecordReader
 		set { allowZoom = value; }
 	}
 
-	internal LayoutElement ToolbarHost
-	{
-		get { return toolbar; }
-	}
+	internal LayoutElement ToolbarHost()
+	{ return toolbar; }
 
 	public IPropertyHolder ToolbarView
 	{
 		get { return toolbar; }
 	}
 
-	internal SegmentCollection PageListHost
-	{
-		get { return pageList; }
-	}
+	internal SegmentCollection PageListHost()
+	{ return pageList; }
 
-	public IRecordCollection PageListView
-	{
-		get { return pageList; }
-	}
+	public IRecordCollection PageListView()
+	{ return pageList; }
 
-	internal CellViewport OverlayHost
-	{
-		get { return overlay; }
-	}
+	internal CellViewport OverlayHost()
+	{ return overlay; }
 
-	public ITextLayout OverlayView
-	{
-		get { return overlay; }
-	}
+	public ITextLayout OverlayView()
+	{ return overlay; }
 
-	public bool IsReadOnly
-	{
-		get { return isReadOnly; }
-		set { isReadOnly = value; }
-	}
+	public bool IsReadOnly()
+	{ return isReadOnly; }
 
-	public int ShadowSize
-	{
-		get { return shadowSize; }
-	}
+	public void IsReadOnly(bool value)
+	{ isReadOnly = value; }
+
+	public int ShadowSize()
+	{ return shadowSize; }
 
 	public void SetDpi(int value)
 	{
 		shadowSize = value;
 	}
 
-	internal LogarithmicAxis RulerTopHost
-	{
-		get { return rulerTop; }
-	}
+	internal LogarithmicAxis RulerTopHost()
+	{ return rulerTop; }
 
-	public CellWriter2 RulerTopView
-	{
-		get { return rulerTop; }
-	}
+	public CellWriter2 RulerTopView()
+	{ return rulerTop; }
 
-	internal LogarithmicAxis RulerLeftHost
-	{
-		get { return rulerLeft; }
-	}
+	internal LogarithmicAxis RulerLeftHost()
+	{ return rulerLeft; }
 
 	public CellWriter2 RulerLeftView
 	{
 		get { return rulerLeft; }
 	}
 
-	internal LogarithmicAxis CornerBarHost
-	{
-		get { return cornerBar; }
-	}
+	internal LogarithmicAxis CornerBarHost()
+	{ return cornerBar; }
 
 	public CellWriter2 CornerBarView
 	{
 		get { return cornerBar; }
 	}
 
-	internal RotatedTextBox ZoomControlHost
-	{
-		get { return zoomControl; }
-	}
+	internal RotatedTextBox ZoomControlHost()
+	{ return zoomControl; }
 
-	public IDocumentSession ZoomControlView
-	{
-		get { return zoomControl; }
-	}
+	public IDocumentSession ZoomControlView()
+	{ return zoomControl; }
 
-	public PatternKind2 ViewModeValue
-	{
-		get { return viewMode; }
-		set { viewMode = value; }
-	}
+	public PatternKind2 ViewModeValue()
+	{ return viewMode; }
 
-	internal ShapeStyle HeaderBandHost
-	{
-		get { return headerBand; }
-	}
+	public void ViewModeValue(PatternKind2 value)
+	{ viewMode = value; }
+
+	internal ShapeStyle HeaderBandHost()
+	{ return headerBand; }
 
 	public ISessionHost HeaderBandView
 	{
 		get { return headerBand; }
 	}
 
-	internal ShapeStyle FooterBandHost
-	{
-		get { return footerBand; }
-	}
+	internal ShapeStyle FooterBandHost()
+	{ return footerBand; }
 
 	public ISessionHost FooterBandView
 	{
@@ -427,11 +378,11 @@ internal class PagePreview : IRecordReader
 		get { return bodyBand; }
 	}
 
-	public bool IsDirty
-	{
-		get { return isDirty; }
-		set { isDirty = value; }
-	}
+	public bool IsDirty()
+	{ return isDirty; }
+
+	public void IsDirty(bool value)
+	{ isDirty = value; }
 
 	public string StatusText
 	{
@@ -458,16 +409,14 @@ internal class PagePreview : IRecordReader
 		get { return pages; }
 	}
 
-	public int ActivePage
-	{
-		get { return activePage; }
-		set { activePage = value; }
-	}
+	public int ActivePage()
+	{ return activePage; }
 
-	internal ContextHolder StyleSetHost
-	{
-		get { return styleSet; }
-	}
+	public void ActivePage(int value)
+	{ activePage = value; }
+
+	internal ContextHolder StyleSetHost()
+	{ return styleSet; }
 
 	public void SetPalette(Color[] colors)
 	{
@@ -476,7 +425,7 @@ internal class PagePreview : IRecordReader
 
 	internal bool CanRenderPage()
 	{
-		PatternKind2 style = ViewModeValue;
+		PatternKind2 style = ViewModeValue();
 		switch (style)
 		{
 			case (PatternKind2)3:
@@ -564,21 +513,17 @@ internal class PagePreview : IRecordReader
 		set { layoutEngine = value; }
 	}
 
-	internal Font FontValue
-	{
-		get { return canvasViewport.__n670671cd97404156226e5079(); }
-	}
+	internal Font FontValue()
+	{ return canvasViewport.__n670671cd97404156226e5079(); }
 
-	internal Color ColorValue
-	{
-		get { return canvasViewport.__n4e07408562bedb8b60ce05c1(); }
-	}
+	internal Color ColorValue()
+	{ return canvasViewport.__n4e07408562bedb8b60ce05c1(); }
 
-	internal int DpiValueHost
-	{
-		get { return dpiValue; }
-		set { dpiValue = value; }
-	}
+	internal int DpiValueHost()
+	{ return dpiValue; }
+
+	internal void DpiValueHost(int value)
+	{ dpiValue = value; }
 
 	internal int DeviceDpi
 	{
@@ -586,11 +531,11 @@ internal class PagePreview : IRecordReader
 		set { deviceDpi = value; }
 	}
 
-	internal int ScreenDpiHost
-	{
-		get { return screenDpi; }
-		set { screenDpi = value; }
-	}
+	internal int ScreenDpiHost()
+	{ return screenDpi; }
+
+	internal void ScreenDpiHost(int value)
+	{ screenDpi = value; }
 
 	internal RectangleF ViewBounds
 	{
@@ -598,20 +543,17 @@ internal class PagePreview : IRecordReader
 		set { viewBounds = value; }
 	}
 
-	internal float ScaleFactor
-	{
-		get { return scaleFactor; }
-		set { scaleFactor = value; }
-	}
+	internal float ScaleFactor()
+	{ return scaleFactor; }
 
-	internal Rectangle PageBounds
+	internal void ScaleFactor(float value)
+	{ scaleFactor = value; }
+
+	internal Rectangle PageBounds()
 	{
-		get
-		{
-			return new Rectangle((int)(ClipX * 4000f / Width + 0.5), (int)(ClipY * 4000f / Height + 0.5),
-				(int)(ClipWidth * 4000f / Width + 0.5), (int)(ClipHeight * 4000f / Height + 0.5));
+			return new Rectangle((int)(ClipX * 4000f / Width() + 0.5), (int)(ClipY * 4000f / Height() + 0.5),
+				(int)(ClipWidth * 4000f / Width() + 0.5), (int)(ClipHeight * 4000f / Height() + 0.5));
 		}
-	}
 
 	internal void SetClipBounds(int x, int y, int width, int height)
 	{
@@ -625,29 +567,26 @@ internal class PagePreview : IRecordReader
 	{
 		get
 		{
-			CanvasHost.gat().aelo();
-			int snapRectangle = CanvasHost.gat().__n6b86b273ff34fce19d6b804e();
+			CanvasHost().gat().aelo();
+			int snapRectangle = CanvasHost().gat().__n6b86b273ff34fce19d6b804e();
 			if (snapRectangle > 1)
 			{
-				return new Size(Width + snapRectangle, Height + snapRectangle);
+				return new Size(Width() + snapRectangle, Height() + snapRectangle);
 			}
 
-			return new Size(Width, Height);
+			return new Size(Width(), Height());
 		}
 	}
 
-	internal Rectangle CenteredBounds
+	internal Rectangle CenteredBounds()
 	{
-		get
-		{
-			CanvasHost.gat().aelo();
-			int snapRectangle = CanvasHost.gat().__n6b86b273ff34fce19d6b804e();
+			CanvasHost().gat().aelo();
+			int snapRectangle = CanvasHost().gat().__n6b86b273ff34fce19d6b804e();
 			int scaleWidth = snapRectangle / 2;
 			int originRectangle = scaleWidth;
 
-			return new Rectangle(scaleWidth, originRectangle, Width, Height);
+			return new Rectangle(scaleWidth, originRectangle, Width(), Height());
 		}
-	}
 
 	internal void AdjustRectBorderLimit(ref RectangleF rect)
 	{
@@ -657,23 +596,23 @@ internal class PagePreview : IRecordReader
 		if (rect.Y < 0f)
 			rect.Y = 0f;
 
-		if (rect.Right > Width)
-			rect.X = Width - rect.Width;
+		if (rect.Right > Width())
+			rect.X = Width() - rect.Width;
 
-		if (rect.Bottom > Height)
-			rect.Y = Height - rect.Height;
+		if (rect.Bottom > Height())
+			rect.Y = Height() - rect.Height;
 	}
 
-	public FormatContext RendererHost
-	{
-		get { return rendererHost; }
-		set { rendererHost = value; }
-	}
+	public FormatContext RendererHost()
+	{ return rendererHost; }
+
+	public void RendererHost(FormatContext value)
+	{ rendererHost = value; }
 
 	public void RenderPreview()
 	{
-		CanvasHost.gat().aelo();
-		CanvasHost.gas().aimf();
+		CanvasHost().gat().aelo();
+		CanvasHost().gas().aimf();
 		renderPending = true;
 		if (CanRenderPage())
 			LayoutPlanner.RenderElement(this);
@@ -682,10 +621,8 @@ internal class PagePreview : IRecordReader
 		renderPending = false;
 	}
 
-	internal bool IsRenderPending
-	{
-		get { return renderPending; }
-	}
+	internal bool IsRenderPending()
+	{ return renderPending; }
 
 	public Canvas Canvas
 	{
@@ -713,29 +650,29 @@ internal class PagePreview : IRecordReader
 		Rectangle clipRect;
 		float w, h;
 
-		snapRectangle = CanvasHost.gat().__n6b86b273ff34fce19d6b804e();
-		CanvasHost.gat().aelo();
-		CanvasHost.gas().aimf();
+		snapRectangle = CanvasHost().gat().__n6b86b273ff34fce19d6b804e();
+		CanvasHost().gat().aelo();
+		CanvasHost().gas().aimf();
 		imgSize = PageSize;
 		clipRect = new Rectangle(0, 0, imgSize.Width, imgSize.Height);
 
 		if (snapRectangle > 1)
 		{
-			w = Width;
-			h = Height;
+			w = Width();
+			h = Height();
 			rtImg = new RectangleF(snapRectangle / 2f, snapRectangle / 2f, w, h);
 		}
 		else
 		{
-			w = Width - 1;
-			h = Height - 1;
+			w = Width() - 1;
+			h = Height() - 1;
 			rtImg = new RectangleF(0f, 0f, w, h);
 		}
 
 		if (AllowZoom)
 		{
-			CanvasHost.gas().__n5feceb66ffc86f38d952786c(clipRect);
-			CanvasHost.gat().aelk(rtImg);
+			CanvasHost().gas().__n5feceb66ffc86f38d952786c(clipRect);
+			CanvasHost().gat().aelk(rtImg);
 			return;
 		}
 
@@ -754,8 +691,8 @@ internal class PagePreview : IRecordReader
 		path.AddLine(x, y + height - r * 2, x, y + r);
 		path.AddArc(x, y, r * 2, r * 2, 180f, 90f);
 		path.CloseFigure();
-		CanvasHost.gas().__n5feceb66ffc86f38d952786c(path);
-		CanvasHost.gat().aelk(path);
+		CanvasHost().gas().__n5feceb66ffc86f38d952786c(path);
+		CanvasHost().gat().aelk(path);
 	}
 
 	private void SavePicture()
@@ -779,7 +716,7 @@ internal class PagePreview : IRecordReader
 				strEmf.Seek(0L, SeekOrigin.Begin);
 				using (Image emfImage = Image.FromStream(strEmf))
 				{
-					Canvas.DrawImage(emfImage, bg.OffsetX, bg.OffsetY, bg.Width, bg.Height);
+					Canvas.DrawImage(emfImage, bg.OffsetX(), bg.OffsetY, bg.Width(), bg.Height());
 				}
 			}
 		}

@@ -177,38 +177,35 @@ internal class PageRenderer2 : CellSink2
 		printOptions = new ColorPalette();
 	}
 
-	public int ContentWidth
+	public int ContentWidth()
 	{
-		get
-		{
 			if (display.Width == 0)
 			{
 				return 1;
 			}
 			return display.Width;
 		}
-		set
-		{
+
+	public void ContentWidth(int value)
+	{
 			if (value < 1)
 			{
 				throw new Exception("BottomMargin should not be less than 0.");
 			}
 			display.Width = value;
 		}
-	}
 
-	public int ContentHeight
+	public int ContentHeight()
 	{
-		get
-		{
 			if (display.Height == 0)
 			{
 				return 1;
 			}
 			return display.Height;
 		}
-		set
-		{
+
+	public void ContentHeight(int value)
+	{
 			if (value >= 1)
 			{
 				display.Height = value;
@@ -216,7 +213,6 @@ internal class PageRenderer2 : CellSink2
 			}
 			throw new Exception("Columns option value should not be less than 1.");
 		}
-	}
 
 	public int LeftOffset
 	{
@@ -244,28 +240,27 @@ internal class PageRenderer2 : CellSink2
 
 	internal AxisScale3 LeftMargin() => leftMargin;
 
-	public AttributeSource LeftMarginView => leftMargin;
+	public AttributeSource LeftMarginView() => leftMargin;
 
 	internal AxisScale3 RightMargin() => rightMargin;
 
-	public AttributeSource RightMarginView => rightMargin;
+	public AttributeSource RightMarginView() => rightMargin;
 
-	internal CellEditor Display => display;
+	internal CellEditor Display() => display;
 
 	public CellBase DisplayView => display;
 
-	internal PageScroller Scroller => scroller;
+	internal PageScroller Scroller() => scroller;
 
-	public IScroller ScrollerView => scroller;
+	public IScroller ScrollerView() => scroller;
 
-	public int CellWidth
+	public int CellWidth()
 	{
-		get
-		{
 			return cellWidth;
 		}
-		set
-		{
+
+	public void CellWidth(int value)
+	{
 			if (value < 20)
 			{
 				return;
@@ -276,16 +271,14 @@ internal class PageRenderer2 : CellSink2
 			}
 			cellWidth = value;
 		}
-	}
 
-	public int CellHeight
+	public int CellHeight()
 	{
-		get
-		{
 			return cellHeight;
 		}
-		set
-		{
+
+	public void CellHeight(int value)
+	{
 			if (value < 0)
 			{
 				return;
@@ -296,16 +289,14 @@ internal class PageRenderer2 : CellSink2
 			}
 			cellHeight = value;
 		}
-	}
 
-	public int PageWidth
+	public int PageWidth()
 	{
-		get
-		{
 			return pageWidth;
 		}
-		set
-		{
+
+	public void PageWidth(int value)
+	{
 			if (value < 0)
 			{
 				return;
@@ -319,19 +310,16 @@ internal class PageRenderer2 : CellSink2
 				}
 			}
 		}
-	}
 
-	public int Gap
+	public int Gap()
 	{
-		get
-		{
 			return gap;
 		}
-		set
-		{
+
+	public void Gap(int value)
+	{
 			gap = value;
 		}
-	}
 
 	public int MaxHeight
 	{
@@ -369,7 +357,7 @@ internal class PageRenderer2 : CellSink2
 		}
 	}
 
-	internal FormatterBase FormatterAccess => formatter;
+	internal FormatterBase FormatterAccess() => formatter;
 
 	public ElementOptions Formatter => formatter;
 
@@ -383,17 +371,15 @@ internal class PageRenderer2 : CellSink2
 			isLayoutDirty = value;
 	}
 
-	public bool AutoFit
+	public bool AutoFit()
 	{
-		get
-		{
 			return autoFit;
 		}
-		set
-		{
+
+	public void AutoFit(bool value)
+	{
 			autoFit = value;
 		}
-	}
 
 	public bool IsGridVisible
 	{
@@ -407,75 +393,69 @@ internal class PageRenderer2 : CellSink2
 		}
 	}
 
-	internal ModelPartition OverlayAccess => overlay;
+	internal ModelPartition OverlayAccess() => overlay;
 
 	public IOverlay OverlayView => overlay;
 
 	internal SegmentCollection Sheets() => sheets;
 
-	public ISegmentContainer SheetsView => sheets;
+	public ISegmentContainer SheetsView() => sheets;
 
 	internal CellEditor HeaderAccess() => header;
 
-	public CellBase HeaderView => header;
+	public CellBase HeaderView() => header;
 
-	public bool IsDirty
+	public bool IsDirty()
 	{
-		get
-		{
 			return isDirty;
 		}
-		set
-		{
+
+	public void IsDirty(bool value)
+	{
 			isDirty = value;
 		}
-	}
 
-	public int Padding
+	public int Padding()
 	{
-		get
-		{
 			return padding;
 		}
-		set
-		{
+
+	public void Padding(int value)
+	{
 			padding = value;
 		}
-	}
 
 	internal AxisScale3 TopMargin() => topMargin;
 
-	public AttributeSource TopMarginView => topMargin;
+	public AttributeSource TopMarginView() => topMargin;
 
 	internal AxisScale3 BottomMargin() => bottomMargin;
 
 	public AttributeSource BottomMarginView => bottomMargin;
 
-	internal AxisScale3 CenterMargin => centerMargin;
+	internal AxisScale3 CenterMargin() => centerMargin;
 
 	public AttributeSource CenterMarginView => centerMargin;
 
-	internal ScrollBarControl ScrollBar => scrollBar;
+	internal ScrollBarControl ScrollBar() => scrollBar;
 
-	public CoordinateBox ScrollBarView => scrollBar;
+	public CoordinateBox ScrollBarView() => scrollBar;
 
-	public TokenKind5 ElementKindValue
+	public TokenKind5 ElementKindValue()
 	{
-		get
-		{
 			return elementKind;
 		}
-		set
-		{
+
+	public void ElementKindValue(TokenKind5 value)
+	{
 			elementKind = value;
 		}
-	}
 
 	internal HsvColorPicker HeaderStyle() => headerStyle;
 
 	public ControlBase HeaderStyleView => headerStyle;
 
-	internal HsvColorPicker FooterStyle => footerStyle;
+	internal HsvColorPicker FooterStyle() => footerStyle;
 
 	public ControlBase FooterStyleView => footerStyle;
 
@@ -519,19 +499,17 @@ internal class PageRenderer2 : CellSink2
 
 	public IImageList PageImages => pageImages;
 
-	public int Scale
+	public int Scale()
 	{
-		get
-		{
 			return scale;
 		}
-		set
-		{
+
+	public void Scale(int value)
+	{
 			scale = value;
 		}
-	}
 
-	internal ColorSchemeSet ColorScheme => colorScheme;
+	internal ColorSchemeSet ColorScheme() => colorScheme;
 
 	public void ApplyColors(Color[] colors)
 	{
@@ -586,69 +564,59 @@ internal class PageRenderer2 : CellSink2
 		}
 	}
 
-	internal Document3 EventRouterAccess
+	internal Document3 EventRouterAccess()
 	{
-		get
-		{
 			return eventRouter;
 		}
-		set
-		{
+
+	internal void EventRouterAccess(Document3 value)
+	{
 			eventRouter = value;
 		}
-	}
 
-	internal Font CellFont => display.ResolveFont();
+	internal Font CellFont() => display.ResolveFont();
 
 	internal Color CellColor => display.GetColor();
 
-	internal int BorderWidth
+	internal int BorderWidth()
 	{
-		get
-		{
 			return borderWidth;
 		}
-		set
-		{
+
+	internal void BorderWidth(int value)
+	{
 			borderWidth = value;
 		}
-	}
 
-	internal int RowCount
+	internal int RowCount()
 	{
-		get
-		{
 			return rowCount;
 		}
-		set
-		{
+
+	internal void RowCount(int value)
+	{
 			rowCount = value;
 		}
-	}
 
-	internal int HeaderHeight
+	internal int HeaderHeight()
 	{
-		get
-		{
 			return headerHeight;
 		}
-		set
-		{
+
+	internal void HeaderHeight(int value)
+	{
 			headerHeight = value;
 		}
-	}
 
-	internal RectangleF ClipBounds
+	internal RectangleF ClipBounds()
 	{
-		get
-		{
 			return clipBounds;
 		}
-		set
-		{
+
+	internal void ClipBounds(RectangleF value)
+	{
 			clipBounds = value;
 		}
-	}
 
 	internal float ZoomFactor
 	{
@@ -662,13 +630,10 @@ internal class PageRenderer2 : CellSink2
 		}
 	}
 
-	internal Rectangle ScaledBounds
+	internal Rectangle ScaledBounds()
 	{
-		get
-		{
 			return new Rectangle((int)(extentLeft * 4000f / ContentWidth + 0.5), (int)(extentTop * 4000f / ContentHeight + 0.5), (int)(extentWidth * 4000f / ContentWidth + 0.5), (int)(extentHeight * 4000f / ContentHeight + 0.5));
 		}
-	}
 
 	internal void SetExtents(int left, int top, int width, int height)
 	{
@@ -692,17 +657,14 @@ internal class PageRenderer2 : CellSink2
 		}
 	}
 
-	internal Rectangle PageBounds
+	internal Rectangle PageBounds()
 	{
-		get
-		{
 			Display.Layout.Update();
 			int num = Display.Layout.LineWidth;
 			int num2;
 			int y = (num2 = num / 2);
 			return new Rectangle(num2, y, ContentWidth, ContentHeight);
 		}
-	}
 
 	internal void ClampToPage(ref RectangleF A_0)
 	{
@@ -750,7 +712,7 @@ internal class PageRenderer2 : CellSink2
 		isDrawn = false;
 	}
 
-	internal bool IsDrawn => isDrawn;
+	internal bool IsDrawn() => isDrawn;
 
 	public Canvas Canvas
 	{

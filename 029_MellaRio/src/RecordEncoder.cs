@@ -239,7 +239,7 @@ internal partial class RecordEncoder
 		OperandKind2 kind = node.Kind;
 		if (kind == OperandKind2.Operand)
 		{
-			Array.Copy(node.Payload, 0, buffer, position, node.Payload().Length);
+			Array.Copy(node.Payload(), 0, buffer, position, node.Payload().Length);
 			position += node.Payload().Length;
 			return position;
 		}
@@ -298,11 +298,11 @@ internal partial class RecordEncoder
 					}
 				}
 			}
-			Array.Copy(node.Payload, 0, buffer, position, node.Payload().Length);
+			Array.Copy(node.Payload(), 0, buffer, position, node.Payload().Length);
 			position += node.Payload().Length;
 			return position;
 		case OperandKind2.AddInFunction:
-			Array.Copy(node.Payload, 0, buffer, position, node.Payload().Length);
+			Array.Copy(node.Payload(), 0, buffer, position, node.Payload().Length);
 			position += node.Payload().Length;
 			if (node.Children() != null && node.Children().Count > 0)
 			{
@@ -345,7 +345,7 @@ internal partial class RecordEncoder
 					position = WriteTo(child, buffer, position);
 				}
 			}
-			Array.Copy(node.Payload, 0, buffer, position, node.Payload().Length);
+			Array.Copy(node.Payload(), 0, buffer, position, node.Payload().Length);
 			position += node.Payload().Length;
 			return position;
 		}

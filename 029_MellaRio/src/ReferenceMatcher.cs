@@ -34,19 +34,19 @@ internal class ReferenceMatcher
                         parentKind == OperandKind2.Elapsed ||
                         parentKind == OperandKind2.Bool)
                     {
-                        string strName = node.Parent().Name;
+                        string strName = node.Parent().Name();
                         if (strName != null)
                         {
                             if (strName == "")
                             {
-                                if (node.Parent().Children[0] != (object)node)
+                                if (node.Parent().Children()[0] != (object)node)
                                 {
                                     return MatchesNode(node.Parent(), true);
                                 }
                             }
                             else if (strName == "")
                             {
-                                if (node.Parent().Children[2] == (object)node)
+                                if (node.Parent().Children()[2] == (object)node)
                                 {
                                     return true;
                                 }

@@ -103,7 +103,7 @@ internal partial class ShapeStyle : ISessionHost
                         int A_1,
                         int A_2)
     {
-        float adjustmentRatio = this.host.GapVertical / 100f;
+        float adjustmentRatio = this.host.GapVertical() / 100f;
         float amount = 0f;
         if (!A_0)
         {
@@ -121,7 +121,7 @@ internal partial class ShapeStyle : ISessionHost
     /// </summary>
     internal float ScaledHeight()
     {
-        float num = this.host.ZoomHeight / 100f;
+        float num = this.host.ZoomHeight() / 100f;
         return this.Height / (1f + num);
     }
 

@@ -172,11 +172,11 @@ internal class CharacterSprmHelper
 	{
 		lock (syncRoot)
 		{
-			if ((props.RecordGroup() != null) && (props.Entries() != null))
+			if ((props.RecordGroup != null) && (props.Entries != null))
 			{
 				// The format takes the entry collection itself, so later edits to format.Sprms
 				// also reach props.Entries().
-				format.Sprms = props.Entries();
+				format.Sprms = props.Entries;
 				format.jq(props);
 				format.jv(props);
 				format.jt(props);
@@ -188,15 +188,15 @@ internal class CharacterSprmHelper
 					// The indexer and FindRecord are both queried for record 18992; the first
 					// result sets CharStyleName and the second NewCharStyleName, each resolved
 					// through the shared string table.
-					spr = props.Entries()[18992];
+					spr = props.Entries[18992];
 					if (spr != null)
 					{
-						format.CharStyleName = props.SharedStrings().nhs(spr.ReadUInt16()).ei();
+						format.CharStyleName = props.SharedStrings.nhs(spr.ReadUInt16()).ei();
 					}
 					spr = props.FindRecord(18992);
 					if (spr != null)
 					{
-						format.NewCharStyleName = props.SharedStrings().nhs(spr.ReadUInt16()).ei();
+						format.NewCharStyleName = props.SharedStrings.nhs(spr.ReadUInt16()).ei();
 					}
 				}
 				// When records 2101 and 2140 are both present, record 26646 is added with a fixed
@@ -220,21 +220,21 @@ internal class CharacterSprmHelper
     {
         lock (syncRoot)
         {
-            if ((props.RecordGroup() != null) && (props.Entries() != null))
+            if ((props.RecordGroup != null) && (props.Entries != null))
             {
-                format.Sprms = props.Entries();
+                format.Sprms = props.Entries;
                 format.jq(props);
                 format.jv(props);
                 format.jt(props);
-                WordSprm spr = props.Entries()[18992];
+                WordSprm spr = props.Entries[18992];
                 if ((spr != null) && !skipStyleNames)
                 {
-                    format.CharStyleName = props.SharedStrings().nhs(spr.ReadUInt16()).ei();
+                    format.CharStyleName = props.SharedStrings.nhs(spr.ReadUInt16()).ei();
                 }
                 spr = props.FindRecord(18992);
                 if ((spr != null) && !skipStyleNames)
                 {
-                    format.NewCharStyleName = props.SharedStrings().nhs(spr.ReadUInt16()).ei();
+                    format.NewCharStyleName = props.SharedStrings.nhs(spr.ReadUInt16()).ei();
                 }
                 if (format.Sprms.vhg(2101) && format.Sprms.vhg(2140))
                 {
@@ -254,7 +254,7 @@ internal class CharacterSprmHelper
 	{
 		lock (syncRoot)
 		{
-			format.jv(props.SharedStrings());
+			format.jv(props.SharedStrings);
 			// Record 27139 is removed before filtering, and the remaining records are then reduced
 			// to those absent from the exclusion list.
 			if (format.Sprms != null)
@@ -266,28 +266,28 @@ internal class CharacterSprmHelper
 			for (int i = 0; i < format.CharacterProps.Entries().vhf(); i++)
 			{
 				spr = format.CharacterProps.Entries().vhe(i);
-				if (props.Entries()[spr.GetRawValue()] == null)
+				if (props.Entries[spr.GetRawValue()] == null)
 				{
-					props.Entries().__n5feceb66ffc86f38d952786c().Add(spr);
+					props.Entries.__n5feceb66ffc86f38d952786c().Add(spr);
 				}
 			}
 			// A bidirectional run that is bold or italic gets the matching complex-script flag,
 			// but only when props does not already carry record 2140 or 2141.
-			if (!props.Entries().vhf(2140) && format.Bidi && format.Bold)
+			if (!props.Entries.vhf(2140) && format.Bidi && format.Bold)
 			{
-				props.Indented(true);
+				props.Indented = true;
 			}
-			if (!props.Entries().vhf(2141) && format.Bidi && format.Italic)
+			if (!props.Entries.vhf(2141) && format.Bidi && format.Italic)
 			{
-				props.Vertical(true);
+				props.Vertical = true;
 			}
 			// With no grammar and spelling data and a default locale of 32767, all three locale
 			// fields are set to 1033 so none is left at that value.
-			if ((format.Document.GrammarSpellingData == null) && (props.DefaultLocale() == 32767))
+			if ((format.Document.GrammarSpellingData == null) && (props.DefaultLocale == 32767))
 			{
-				props.Locale((short)1033);
+				props.Locale = (short)1033;
 				props.efg((short)1033);
-				props.FarEastLocaleDefault((short)1033);
+				props.FarEastLocaleDefault = (short)1033;
 			}
 		}
 	}
@@ -345,26 +345,26 @@ internal class CharacterSprmHelper
 				// reader that understands only indexed colours still gets a close match.
 				Color color = (Color)value;
 				uint colorValue = IndexedColor.ToUint(color);
-				props.Pattern((byte)IndexedColor.FindNearestValueIndex(colorValue));
-				props.ForeColor(colorValue);
+				props.Pattern = (byte)IndexedColor.FindNearestValueIndex(colorValue);
+				props.ForeColor = colorValue;
 				break;
 			case 2:
-				props.Text3((string)value);
+				props.Text3 = (string)value;
 				break;
 			case 3:
-				props.FontSize((float)value);
+				props.FontSize = (float)value;
 				break;
 			case 4:
-				props.Wrapped((bool)value);
+				props.Wrapped = (bool)value;
 				break;
 			case 5:
-				props.Shrink((bool)value);
+				props.Shrink = (bool)value;
 				break;
 			case 6:
-				props.Bold((bool)value);
+				props.Bold = (bool)value;
 				break;
 			case 7:
-				props.Alignment((byte)(UnderlineStyle)value);
+				props.Alignment = (byte)(UnderlineStyle)value;
 				break;
 			// Keys 9, 80 and 81 all rebuild the whole shading record from the format's current
 			// values, so setting one of them also rewrites the other two. Keys 100 to 102 count as
@@ -388,141 +388,141 @@ internal class CharacterSprmHelper
 				format.CharacterProps.Stamp(shading);
 				break;
 			case 10:
-				props.Fill((byte)(SubSuperScript)value);
+				props.Fill = (byte)(SubSuperScript)value;
 				break;
 			case 14:
-				props.Border((bool)value);
+				props.Border = (bool)value;
 				break;
 			case 17:
 				// Font sizes are stored in half-points, for example 10.5 becomes 21. The cast
 				// truncates, so 10.3 becomes 20.
-				props.Width((short)((float)value * 2f));
+				props.Width = (short)((float)value * 2f);
 				break;
 			case 18:
 				// Spacing is stored in twentieths of a point, for example 1.5 becomes 30.
-				props.Spacing((short)((float)value * 20f));
+				props.Spacing = (short)((float)value * 20f);
 				break;
 			case 50:
-				props.Underline((bool)value);
+				props.Underline = (bool)value;
 				break;
 			case 51:
-				props.Gradient((bool)value);
+				props.Gradient = (bool)value;
 				break;
 			case 52:
-				props.Shaded((bool)value);
+				props.Shaded = (bool)value;
 				break;
 			case 53:
-				props.Outlined((bool)value);
+				props.Outlined = (bool)value;
 				break;
 			case 54:
-				props.Rotated((bool)value);
+				props.Rotated = (bool)value;
 				break;
 			case 55:
-				props.Strikeout((bool)value);
+				props.Strikeout = (bool)value;
 				break;
 			case 58:
-				props.Merged((bool)value);
+				props.Merged = (bool)value;
 				break;
 			case 59:
-				props.Indented((bool)value);
+				props.Indented = (bool)value;
 				break;
 			case 60:
-				props.Vertical((bool)value);
+				props.Vertical = (bool)value;
 				break;
 			case 61:
-				props.Text5((string)value);
+				props.Text5 = (string)value;
 				break;
 			case 62:
-				props.Rotation((ushort)(float)value);
+				props.Rotation = (ushort)(float)value;
 				break;
 			case 63:
-				props.Style((byte)IndexedColor.ToPaletteIndex((Color)value));
+				props.Style = (byte)IndexedColor.ToPaletteIndex((Color)value);
 				break;
 			case 67:
 				BorderInfo border = new BorderInfo();
 				BorderConverter.uny(border, (Border)value);
-				props.Guid(border);
+				props.Guid = border;
 				break;
 			case 68:
-				props.Text((string)value);
+				props.Text = (string)value;
 				break;
 			case 69:
-				props.Text4((string)value);
+				props.Text4 = (string)value;
 				break;
 			case 70:
-				props.Text2((string)value);
+				props.Text2 = (string)value;
 				break;
 			case 71:
-				props.Italic((bool)value);
+				props.Italic = (bool)value;
 				break;
 			case 72:
 				// The direction value may arrive as a bool, which maps to 0 or 1, or as a raw
 				// byte. Any other type is ignored.
 				if (value is bool)
 				{
-					props.Direction((byte)((bool)value ? 1 : 0));
+					props.Direction = (byte)((bool)value ? 1 : 0);
 				}
 				if (value is byte)
 				{
-					props.Direction((byte)value);
+					props.Direction = (byte)value;
 				}
 				break;
 			case 73:
-				props.Locale((short)value);
+				props.Locale = (short)value;
 				break;
 			case 74:
-				props.FarEastLocale((short)value);
+				props.FarEastLocale = (short)value;
 				break;
 			case 75:
 				props.efg((short)value);
 				break;
 			case 76:
-				props.FarEastLocaleDefault((short)value);
+				props.FarEastLocaleDefault = (short)value;
 				break;
 			case 77:
-				props.Priority((short)value);
+				props.Priority = (short)value;
 				break;
 			case 78:
-				props.Offset((short)value);
+				props.Offset = (short)value;
 				break;
 			case 79:
-				props.Hyphenated((bool)value);
+				props.Hyphenated = (bool)value;
 				break;
 			case 99:
-				props.Hidden((bool)value);
+				props.Hidden = (bool)value;
 				break;
 			case 103:
-				props.Justified((bool)value);
+				props.Justified = (bool)value;
 				break;
 			case 104:
-				props.Bordered((bool)value);
+				props.Bordered = (bool)value;
 				break;
 			case 105:
-				props.Prompt((bool)value);
+				props.Prompt = (bool)value;
 				break;
 			case 106:
-				props.Visible((bool)value);
+				props.Visible = (bool)value;
 				break;
 			case 107:
-				props.Rank((int)value);
+				props.Rank = (int)value;
 				break;
 			case 108:
-				props.Selected((bool)value);
+				props.Selected = (bool)value;
 				break;
 			case 109:
-				props.Distributed((bool)value);
+				props.Distributed = (bool)value;
 				break;
 			case 110:
-				props.Distributed((byte)value);
+				props.Distributed = (byte)value;
 				break;
 			case 111:
-				props.Ordinal((int)value);
+				props.Ordinal = (int)value;
 				break;
 			case 330:
-				props.Protected((bool)value);
+				props.Protected = (bool)value;
 				break;
 			case 331:
-				props.Angle((short)value);
+				props.Angle = (short)value;
 				break;
 			}
 		}

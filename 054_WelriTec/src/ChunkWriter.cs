@@ -145,11 +145,11 @@ internal abstract class ChunkWriter : IDocumentEditor
     public virtual void WriteMultilineText(string text)
     {
         bool targetFlag = Target().egg();
-        bool enabled = GetFormat().IsEnabled();
+        bool enabled = GetFormat().IsEnabled;
         bool otherFlag = GetOtherProps().egg();
-        bool bold = GetFormat().Bold();
-        bool hidden = GetFormat().Hidden();
-        bool vanish = GetFormat().Vanish();
+        bool bold = GetFormat().Bold;
+        bool hidden = GetFormat().Hidden;
+        bool vanish = GetFormat().Vanish;
 
         text = text.Replace(ClipboardData.b("", 18), ClipboardData.b("", 18));
         text = text.Replace('\n', '\r');
@@ -159,12 +159,12 @@ internal abstract class ChunkWriter : IDocumentEditor
         if (count > 1)
         {
             Target().ego(true);
-            GetFormat().IsEnabled(true);
+            GetFormat().IsEnabled = true;
             GetOtherProps().ego(true);
             if (hidden)
-                GetFormat().Sprms().vgn(9291);
+                GetFormat().Sprms.vgn(9291);
             if (vanish)
-                GetFormat().Sprms().vgn(9292);
+                GetFormat().Sprms.vgn(9292);
         }
 
         for (int i = 0; i < count; i++)
@@ -179,26 +179,26 @@ internal abstract class ChunkWriter : IDocumentEditor
             if (!targetFlag)
                 Target().eel().vgs();
             if (hidden)
-                GetFormat().Hidden(true);
+                GetFormat().Hidden = true;
             if (vanish)
-                GetFormat().Vanish(true);
+                GetFormat().Vanish = true;
         }
 
         Target().ego(targetFlag);
-        GetFormat().IsEnabled(enabled);
+        GetFormat().IsEnabled = enabled;
         GetOtherProps().ego(otherFlag);
         if (bold)
-            GetFormat().Bold(bold);
+            GetFormat().Bold = bold;
     }
 
     public virtual void InsertText(string text)
     {
-        bool bold = GetFormat().Bold();
+        bool bold = GetFormat().Bold;
         WriteText(text);
         if (!Target().egg())
             Target().eel().vgs();
         if (bold)
-            GetFormat().Bold(bold);
+            GetFormat().Bold = bold;
     }
 
     /// <summary>
@@ -212,9 +212,9 @@ internal abstract class ChunkWriter : IDocumentEditor
             return;
         }
 
-        GetFormat().Bold(true);
-        GetFormat().TabCount(depth);
-        GetFormat().Hidden(true);
+        GetFormat().Bold = true;
+        GetFormat().TabCount = depth;
+        GetFormat().Hidden = true;
         WriteTableEnd();
     }
 
@@ -230,17 +230,17 @@ internal abstract class ChunkWriter : IDocumentEditor
             return;
         }
 
-        if (!GetFormat().HasRowProperties())
-            GetFormat().Outline(CharPositionAt(cellCount));
-        if (!GetFormat().HasTableProperties())
-            GetFormat().Borders(NewRevisionMarker());
+        if (!GetFormat().HasRowProperties)
+            GetFormat().Outline = CharPositionAt(cellCount);
+        if (!GetFormat().HasTableProperties)
+            GetFormat().Borders = NewRevisionMarker();
 
-        GetFormat().Bold(true);
-        GetFormat().TabCount(depth);
-        GetFormat().Hidden(true);
-        GetFormat().Vanish(true);
+        GetFormat().Bold = true;
+        GetFormat().TabCount = depth;
+        GetFormat().Hidden = true;
+        GetFormat().Vanish = true;
         WriteTableEnd();
-        GetFormat().Bold(false);
+        GetFormat().Bold = false;
     }
 
     /// <summary>
@@ -274,18 +274,18 @@ internal abstract class ChunkWriter : IDocumentEditor
                 WriteCharChunk('\u0007');
                 return;
             case WordChunkType.TableRow:
-                if (!GetFormat().HasRowProperties())
-                    GetFormat().Outline(CurrentCharPosition());
-                if (!GetFormat().HasTableProperties())
-                    GetFormat().Borders(NewRevisionMarker());
-                GetFormat().Bold(true);
-                GetFormat().BoldCs(true);
+                if (!GetFormat().HasRowProperties)
+                    GetFormat().Outline = CurrentCharPosition();
+                if (!GetFormat().HasTableProperties)
+                    GetFormat().Borders = NewRevisionMarker();
+                GetFormat().Bold = true;
+                GetFormat().BoldCs = true;
                 WriteCharChunk('\u0007');
-                GetFormat().Bold(false);
+                GetFormat().Bold = false;
                 m_cellCount = 0;
                 return;
             case WordChunkType.TableCell:
-                GetFormat().Bold(true);
+                GetFormat().Bold = true;
                 WriteCharChunk('\u0007');
                 m_cellCount++;
                 return;
@@ -791,7 +791,7 @@ internal abstract class ChunkWriter : IDocumentEditor
     protected void WriteSpecialChunk()
     {
         MemoryStream stream = Streams.due();
-        ParagraphRecord container = Format.Container();
+        ParagraphRecord container = Format.Container;
         ParagraphSprmRecord record = new ParagraphSprmRecord(Format.CloneSprmStore());
         if (container.Sprms()[17920] != null)
             record.SetListOverrideId((ushort)Length());

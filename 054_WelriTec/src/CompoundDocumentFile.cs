@@ -688,20 +688,20 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 		return this.Context.Styles.ShapeTableOrNull.iol(this.Subdocument, position);
 	}
 
-	public override void __n785f3ec7eb32f30b90cd0fcf()
+	public override void SavePosition()
 	{
 		if (this.currentPart != null)
 		{
-			(this.currentPart as DocumentChunkReader).__n785f3ec7eb32f30b90cd0fcf();
+			(this.currentPart as DocumentChunkReader).SavePosition();
 		}
-		base.__n785f3ec7eb32f30b90cd0fcf();
+		base.SavePosition();
 	}
 
 	public override void Release()
 	{
 		if (this.currentPart != null)
 		{
-			(this.currentPart as DocumentChunkReader).__n785f3ec7eb32f30b90cd0fcf();
+			(this.currentPart as DocumentChunkReader).SavePosition();
 		}
 		base.Release();
 	}

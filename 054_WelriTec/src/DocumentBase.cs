@@ -134,9 +134,9 @@ internal abstract class DocumentBase : ParagraphWriter
 
 	public virtual void WriteString(string text)
 	{
-		bool charEnabled = CharacterLayer.Enabled();
+		bool charEnabled = CharacterLayer.Enabled;
 		bool keepTogether = ParagraphProperties.GetKeepTogether();
-		bool paraEnabled = ParagraphLayer.Enabled();
+		bool paraEnabled = ParagraphLayer.Enabled;
 		bool inTable = ParagraphProperties.GetInTable();
 		bool innerTableCell = ParagraphProperties.GetInnerTableCell();
 		bool innerTtp = ParagraphProperties.GetInnerTtp();
@@ -146,9 +146,9 @@ internal abstract class DocumentBase : ParagraphWriter
 		int count = lines.Length;
 		if (count > 1)
 		{
-			CharacterLayer.Enabled(true);
+			CharacterLayer.Enabled = true;
 			ParagraphProperties.SetKeepTogether(true);
-			ParagraphLayer.Enabled(true);
+			ParagraphLayer.Enabled = true;
 			if (innerTableCell)
 			{
 				ParagraphProperties.Sprms().Remove(9291);
@@ -170,7 +170,7 @@ internal abstract class DocumentBase : ParagraphWriter
 		{
 			if (!charEnabled)
 			{
-				CharacterLayer.Sprms().Clear();
+				CharacterLayer.Sprms.Clear();
 			}
 			if (innerTableCell)
 			{
@@ -181,9 +181,9 @@ internal abstract class DocumentBase : ParagraphWriter
 				ParagraphProperties.SetInnerTtp(true);
 			}
 		}
-		CharacterLayer.Enabled(charEnabled);
+		CharacterLayer.Enabled = charEnabled;
 		ParagraphProperties.SetKeepTogether(keepTogether);
-		ParagraphLayer.Enabled(paraEnabled);
+		ParagraphLayer.Enabled = paraEnabled;
 		if (inTable)
 		{
 			ParagraphProperties.SetInTable(inTable);
@@ -194,9 +194,9 @@ internal abstract class DocumentBase : ParagraphWriter
 	{
 		bool inTable = ParagraphProperties.GetInTable();
 		WriteText(text);
-		if (!CharacterLayer.Enabled())
+		if (!CharacterLayer.Enabled)
 		{
-			CharacterLayer.Sprms().Clear();
+			CharacterLayer.Sprms.Clear();
 		}
 		if (inTable)
 		{
@@ -255,10 +255,10 @@ internal abstract class DocumentBase : ParagraphWriter
 				WriteControlChar('\u0001');
 				return;
 			case WordChunkType.Shape:
-				CharacterLayer.Offset(0);
-				CharacterLayer.Emboss(true);
+				CharacterLayer.Offset = 0;
+				CharacterLayer.Emboss = true;
 				WriteControlChar('\b');
-				CharacterLayer.Emboss(false);
+				CharacterLayer.Emboss = false;
 				return;
 			case WordChunkType.Table:
 				WriteControlChar('\a');
@@ -284,40 +284,40 @@ internal abstract class DocumentBase : ParagraphWriter
 				cellIndex++;
 				return;
 			case WordChunkType.Footnote:
-				CharacterLayer.Emboss(true);
+				CharacterLayer.Emboss = true;
 				WriteControlChar('\u0002');
-				CharacterLayer.Emboss(false);
+				CharacterLayer.Emboss = false;
 				return;
 			case WordChunkType.FieldBeginMark:
-				CharacterLayer.Emboss(true);
+				CharacterLayer.Emboss = true;
 				WriteControlChar('\u0013');
-				CharacterLayer.Emboss(false);
+				CharacterLayer.Emboss = false;
 				return;
 			case WordChunkType.FieldSeparator:
-				CharacterLayer.Emboss(true);
+				CharacterLayer.Emboss = true;
 				WriteControlChar('\u0014');
-				CharacterLayer.Emboss(false);
+				CharacterLayer.Emboss = false;
 				return;
 			case WordChunkType.FieldEndMark:
-				CharacterLayer.Emboss(true);
+				CharacterLayer.Emboss = true;
 				WriteControlChar('\u0015');
-				CharacterLayer.Emboss(false);
+				CharacterLayer.Emboss = false;
 				return;
 			case WordChunkType.Tab:
 				WriteControlChar('\t');
 				return;
 			case WordChunkType.Annotation:
-				CharacterLayer.Emboss(true);
+				CharacterLayer.Emboss = true;
 				WriteControlChar('\u0005');
-				CharacterLayer.Emboss(false);
+				CharacterLayer.Emboss = false;
 				return;
 			case WordChunkType.LineBreak:
 				WriteControlChar('\u000B');
 				return;
 			case WordChunkType.Symbol:
-				CharacterLayer.Emboss(true);
+				CharacterLayer.Emboss = true;
 				WriteControlChar('(');
-				CharacterLayer.Emboss(false);
+				CharacterLayer.Emboss = false;
 				return;
 			default:
 				return;
@@ -345,13 +345,13 @@ internal abstract class DocumentBase : ParagraphWriter
 		{
 			throw new ArgumentException(ColumnCollection.b("", 1));
 		}
-		bool enabled = CharacterLayer.Enabled();
-		CharacterLayer.Enabled(true);
+		bool enabled = CharacterLayer.Enabled;
+		CharacterLayer.Enabled = true;
 		int position = GetTextPosition();
 		StoryRange fieldBegin = WriteFieldBeginMark(FieldCodeParser.GetFieldType(code));
 		AddFieldChar(fieldBegin, position);
 		WriteRun(code);
-		CharacterLayer.Enabled(enabled);
+		CharacterLayer.Enabled = enabled;
 		if (hasSeparator)
 		{
 			position = GetTextPosition();
@@ -369,8 +369,8 @@ internal abstract class DocumentBase : ParagraphWriter
 		{
 			throw new ArgumentException(ColumnCollection.b("", 16));
 		}
-		bool enabled = CharacterLayer.Enabled();
-		CharacterLayer.Enabled(true);
+		bool enabled = CharacterLayer.Enabled;
+		CharacterLayer.Enabled = true;
 		int position = GetTextPosition();
 		StoryRange fieldBegin = WriteFieldBeginMark(field.Type);
 		if (field.Type == FieldType.FieldUnknown)
@@ -391,7 +391,7 @@ internal abstract class DocumentBase : ParagraphWriter
 		{
 			WriteField(field);
 		}
-		CharacterLayer.Enabled(enabled);
+		CharacterLayer.Enabled = enabled;
 		if (hasSeparator)
 		{
 			position = GetTextPosition();
@@ -428,13 +428,13 @@ internal abstract class DocumentBase : ParagraphWriter
 
 	public void WriteSimpleField(string code)
 	{
-		bool enabled = CharacterLayer.Enabled();
-		CharacterLayer.Enabled(true);
+		bool enabled = CharacterLayer.Enabled;
+		CharacterLayer.Enabled = true;
 		WriteChunk(WordChunkType.FieldBeginMark);
 		WriteRun(code);
 		WriteChunk(WordChunkType.FieldEndMark);
-		CharacterLayer.Sprms().Clear();
-		CharacterLayer.Enabled(enabled);
+		CharacterLayer.Sprms.Clear();
+		CharacterLayer.Enabled = enabled;
 	}
 
 	public void WriteField(string code, string result)
@@ -460,8 +460,8 @@ internal abstract class DocumentBase : ParagraphWriter
 		{
 			throw new ArgumentException(ColumnCollection.b("", 11));
 		}
-		bool enabled = CharacterLayer.Enabled();
-		CharacterLayer.Enabled(true);
+		bool enabled = CharacterLayer.Enabled;
+		CharacterLayer.Enabled = true;
 		bool hasSeparator = false;
 		if (formField != null)
 		{
@@ -475,19 +475,19 @@ internal abstract class DocumentBase : ParagraphWriter
 		StoryRange fieldBegin = WriteFieldBeginMark(FieldCodeParser.GetFieldType(code));
 		AddFieldChar(fieldBegin, position);
 		WriteRun(code);
-		CharacterLayer.Enabled(false);
+		CharacterLayer.Enabled = false;
 		int dataPosition = (int)file.DataStream().Position;
 		if (formField != null)
 		{
 			formField.Save(file.DataStream());
-			CharacterLayer.Highlight(true);
-			CharacterLayer.Offset(dataPosition);
-			CharacterLayer.Tracked(true);
-			CharacterLayer.Emboss(true);
+			CharacterLayer.Highlight = true;
+			CharacterLayer.Offset = dataPosition;
+			CharacterLayer.Tracked = true;
+			CharacterLayer.Emboss = true;
 			WriteChunk(WordChunkType.Image);
-			CharacterLayer.Enabled(true);
+			CharacterLayer.Enabled = true;
 		}
-		CharacterLayer.Enabled(enabled);
+		CharacterLayer.Enabled = enabled;
 		StoryRange fieldChar = new StoryRange();
 		fieldChar.SetHasSeparator(hasSeparator);
 		fieldStack.Push(fieldChar);
@@ -514,11 +514,11 @@ internal abstract class DocumentBase : ParagraphWriter
 			return;
 		}
 		picStartPos = (int)file.DataStream().Position;
-		CharacterLayer.Offset(picStartPos);
-		CharacterLayer.Emboss(true);
+		CharacterLayer.Offset = picStartPos;
+		CharacterLayer.Emboss = true;
 		fs.Pictures().Write(picture, height, width);
 		WriteChunk(WordChunkType.Image);
-		CharacterLayer.Emboss(false);
+		CharacterLayer.Emboss = false;
 	}
 
 	public void WritePicture(DocPicture picture, PictureProperties properties)
@@ -609,11 +609,11 @@ internal abstract class DocumentBase : ParagraphWriter
 		fs.Structures().Anchors().Add(layout, subdocumentType, position);
 		WriteChunk(WordChunkType.Shape);
 		picStartPos = (int)file.DataStream().Position;
-		CharacterLayer.Offset(picStartPos);
-		CharacterLayer.Emboss(true);
+		CharacterLayer.Offset = picStartPos;
+		CharacterLayer.Emboss = true;
 		picStartPos = fs.Pictures().Write(txbxFormat);
 		WriteChunk(WordChunkType.Image);
-		CharacterLayer.Emboss(false);
+		CharacterLayer.Emboss = false;
 		WriteFieldEnd();
 		return txbxFormat.TextBoxShapeID;
 	}
@@ -812,8 +812,8 @@ internal abstract class DocumentBase : ParagraphWriter
 	{
 		if (shapeObj.ShapeType == ShapeType.OleObject)
 		{
-			CharacterLayer.Deleted(true);
-			CharacterLayer.Emboss(true);
+			CharacterLayer.Deleted = true;
+			CharacterLayer.Emboss = true;
 			WriteChunk(WordChunkType.Image);
 			return;
 		}
@@ -828,15 +828,15 @@ internal abstract class DocumentBase : ParagraphWriter
 		WriteChunk(WordChunkType.Shape);
 		int dataPosition = (int)file.DataStream().Position;
 		picStartPos = dataPosition;
-		CharacterLayer.Offset(picStartPos);
+		CharacterLayer.Offset = picStartPos;
 		picStartPos = fs.Pictures().WriteShape(shapeObj, this);
 		if (dataPosition == picStartPos)
 		{
 			file.DataStream().Position += 1L;
 		}
-		CharacterLayer.Emboss(true);
+		CharacterLayer.Emboss = true;
 		WriteChunk(WordChunkType.Image);
-		CharacterLayer.Emboss(false);
+		CharacterLayer.Emboss = false;
 		WriteFieldEnd();
 	}
 
@@ -1020,7 +1020,7 @@ internal abstract class DocumentBase : ParagraphWriter
 
 	protected void WriteField(Field field)
 	{
-		CharacterLayer.Enabled(false);
+		CharacterLayer.Enabled = false;
 		int dataPosition = (int)file.DataStream().Position;
 		BinaryWriter writer = new BinaryWriter(file.DataStream());
 		FieldHeader fieldData = new FieldHeader();
@@ -1054,12 +1054,12 @@ internal abstract class DocumentBase : ParagraphWriter
 
 		writer.Write(buffer);
 
-		CharacterLayer.Highlight(true);
-		CharacterLayer.Offset(dataPosition);
-		CharacterLayer.Tracked(true);
-		CharacterLayer.Emboss(true);
+		CharacterLayer.Highlight = true;
+		CharacterLayer.Offset = dataPosition;
+		CharacterLayer.Tracked = true;
+		CharacterLayer.Emboss = true;
 		WriteChunk(WordChunkType.Image);
-		CharacterLayer.Enabled(true);
+		CharacterLayer.Enabled = true;
 	}
 
 	protected void AddFieldChar(StoryRange fieldChar, int position)

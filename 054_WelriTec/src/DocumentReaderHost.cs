@@ -28,6 +28,11 @@ internal class DocumentReaderHost
 		get { return this.imageStreamWriter; }
 	}
 
+	// The names the subdocument readers use: the piece-table navigator the cursors take, and the table document.
+	internal ChunkReader GetPieceTable() { return this.chunkReader; }
+
+	internal WordBinaryDocument GetFileInfo() { return this.binaryDocument; }
+
 	internal ChunkStream CreateChunkStream(CompoundStorage storage, int offset, Document document)
 	{
 		return new ChunkStream(storage.dug(), offset, document);

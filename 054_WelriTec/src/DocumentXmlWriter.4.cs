@@ -3,6 +3,8 @@ using WelriTec;
 using WelriTec.Documents;
 using WelriTec.Fields;
 
+// Second copy of WriteParagraph/WriteShape/WriteShapeStyle; the one built is DocumentXmlWriter.20.cs (its fields stand in the built halves).
+#if WELRITEC_DOCUMENTXMLWRITER4_COPY
 internal partial class DocumentXmlWriter
 {
     private void WriteParagraph(ParagraphBase pb, ref bool ct, ref ParagraphBase preop)
@@ -207,3 +209,4 @@ internal partial class DocumentXmlWriter
         this.xmlWriter.WriteEndElement();
     }
 }
+#endif

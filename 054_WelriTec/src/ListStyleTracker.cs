@@ -17,7 +17,7 @@ internal class ListStyleTracker
 	[SpecialName]
 	public byte Level()
 	{
-		return this.properties.TableCellSpacing();
+		return this.properties.TableCellSpacing;
 	}
 
 	/// <summary>
@@ -26,8 +26,8 @@ internal class ListStyleTracker
 	[SpecialName]
 	public void Level(byte value)
 	{
-		this.properties.TableCellSpacing(value);
-		this.savedLevel = this.properties.TableCellSpacing();
+		this.properties.TableCellSpacing = value;
+		this.savedLevel = this.properties.TableCellSpacing;
 	}
 
 	[SpecialName]
@@ -41,22 +41,22 @@ internal class ListStyleTracker
 	/// </summary>
 	public void SaveLevel()
 	{
-		this.properties.FrameHeight(this.listIdProvider.loy());
-		this.savedListId = this.properties.FrameHeight();
-		this.properties.TableCellSpacing((byte)0);
+		this.properties.FrameHeight = this.listIdProvider.loy();
+		this.savedListId = this.properties.FrameHeight;
+		this.properties.TableCellSpacing = (byte)0;
 	}
 
 	public void RestoreLevel()
 	{
-		this.properties.FrameHeight(this.savedListId);
-		this.properties.TableCellSpacing(this.savedLevel);
+		this.properties.FrameHeight = this.savedListId;
+		this.properties.TableCellSpacing = this.savedLevel;
 	}
 
 	public void SaveListId()
 	{
-		this.properties.FrameHeight(this.listIdProvider.lpb());
-		this.savedListId = this.properties.FrameHeight();
-		this.properties.TableCellSpacing((byte)0);
+		this.properties.FrameHeight = this.listIdProvider.lpb();
+		this.savedListId = this.properties.FrameHeight;
+		this.properties.TableCellSpacing = (byte)0;
 	}
 
 	public void IncrementLevel()
@@ -72,8 +72,8 @@ internal class ListStyleTracker
 
 	public void Reset()
 	{
-		this.properties.FrameHeight((short)0);
-		this.properties.TableCellSpacing((byte)0);
+		this.properties.FrameHeight = (short)0;
+		this.properties.TableCellSpacing = (byte)0;
 	}
 
 	/// <summary>
@@ -88,19 +88,19 @@ internal class ListStyleTracker
 		{
 			if (this.lfoStyleIds.ContainsKey(lfoStyleName))
 			{
-				this.properties.FrameHeight(this.lfoStyleIds[lfoStyleName]);
+				this.properties.FrameHeight = this.lfoStyleIds[lfoStyleName];
 			}
 			else
 			{
-				this.properties.FrameHeight(this.listIdProvider.loy(context, listFormat, parent));
-				this.lfoStyleIds.Add(lfoStyleName, this.properties.FrameHeight());
+				this.properties.FrameHeight = this.listIdProvider.loy(context, listFormat, parent);
+				this.lfoStyleIds.Add(lfoStyleName, this.properties.FrameHeight);
 			}
 		}
 		else if (this.customStyleIds.ContainsKey(listFormat.CustomStyleName))
 		{
-			this.properties.FrameHeight(this.customStyleIds[listFormat.CustomStyleName]);
+			this.properties.FrameHeight = this.customStyleIds[listFormat.CustomStyleName];
 		}
-		this.properties.TableCellSpacing((byte)listFormat.ListLevelNumber);
+		this.properties.TableCellSpacing = (byte)listFormat.ListLevelNumber;
 	}
 
 	internal int ResolveListId(ListContext context, ListFormat listFormat, IParentNode parent, bool apply)
@@ -108,8 +108,8 @@ internal class ListStyleTracker
 		short listId = this.listIdProvider.loz(context, listFormat, parent);
 		if (apply)
 		{
-			this.properties.FrameHeight(listId);
-			this.properties.TableCellSpacing((byte)listFormat.ListLevelNumber);
+			this.properties.FrameHeight = listId;
+			this.properties.TableCellSpacing = (byte)listFormat.ListLevelNumber;
 		}
 		// The first id seen for an LFO style name is kept; later ids are not cached for it. Custom
 		// style names always take the latest id.
@@ -143,9 +143,9 @@ internal class ListStyleTracker
 	{
 		if (apply)
 		{
-			this.properties.TableCellSpacing(level);
+			this.properties.TableCellSpacing = level;
 		}
-		this.savedLevel = this.properties.TableCellSpacing();
+		this.savedLevel = this.properties.TableCellSpacing;
 	}
 
 	[SpecialName]

@@ -121,9 +121,9 @@ internal abstract class PictureWriterBase : ChunkSink
     public virtual void WriteText(string text)
     {
         int stringKey = 4;
-        bool mainEnabled = GetMainFormat().IsEnabled();
+        bool mainEnabled = GetMainFormat().IsEnabled;
         bool formatsFlag = GetFormats().mhl();
-        bool backupEnabled = GetBackupFormat().IsEnabled();
+        bool backupEnabled = GetBackupFormat().IsEnabled;
         bool savedFlag = GetFormats().mir();
         bool firstMarker = GetFormats().miz();
         bool secondMarker = GetFormats().mja();
@@ -135,9 +135,9 @@ internal abstract class PictureWriterBase : ChunkSink
 
         if (count > 1)
         {
-            GetMainFormat().IsEnabled(true);
+            GetMainFormat().IsEnabled = true;
             GetFormats().mhm(true);
-            GetBackupFormat().IsEnabled(true);
+            GetBackupFormat().IsEnabled = true;
             if (firstMarker)
             {
                 GetFormats().mgj().vhc(9291);
@@ -162,7 +162,7 @@ internal abstract class PictureWriterBase : ChunkSink
         {
             if (!mainEnabled)
             {
-                GetMainFormat().Entries().vhh();
+                GetMainFormat().Entries.vhh();
             }
 
             if (firstMarker)
@@ -176,9 +176,9 @@ internal abstract class PictureWriterBase : ChunkSink
             }
         }
 
-        GetMainFormat().IsEnabled(mainEnabled);
+        GetMainFormat().IsEnabled = mainEnabled;
         GetFormats().mhm(formatsFlag);
-        GetBackupFormat().IsEnabled(backupEnabled);
+        GetBackupFormat().IsEnabled = backupEnabled;
         if (savedFlag)
         {
             GetFormats().mis(savedFlag);
@@ -189,9 +189,9 @@ internal abstract class PictureWriterBase : ChunkSink
     {
         bool savedFlag = GetFormats().mir();
         WriteTextChunk(text);
-        if (!GetMainFormat().IsEnabled())
+        if (!GetMainFormat().IsEnabled)
         {
-            GetMainFormat().Entries().vhh();
+            GetMainFormat().Entries.vhh();
         }
 
         if (savedFlag)
@@ -263,10 +263,10 @@ internal abstract class PictureWriterBase : ChunkSink
                 WriteSpecialChar('\u0001');
                 return;
             case WelriTec.Core.WordChunkType.Shape:
-                GetMainFormat().Ordinal(0);
-                GetMainFormat().Visible(true);
+                GetMainFormat().Ordinal = 0;
+                GetMainFormat().Visible = true;
                 WriteSpecialChar('\b');
-                GetMainFormat().Visible(false);
+                GetMainFormat().Visible = false;
                 return;
             case WelriTec.Core.WordChunkType.Table:
                 WriteSpecialChar('\u0007');
@@ -294,40 +294,40 @@ internal abstract class PictureWriterBase : ChunkSink
                 cellCount++;
                 return;
             case WelriTec.Core.WordChunkType.Footnote:
-                GetMainFormat().Visible(true);
+                GetMainFormat().Visible = true;
                 WriteSpecialChar('\u0002');
-                GetMainFormat().Visible(false);
+                GetMainFormat().Visible = false;
                 return;
             case WelriTec.Core.WordChunkType.FieldBeginMark:
-                GetMainFormat().Visible(true);
+                GetMainFormat().Visible = true;
                 WriteSpecialChar('\u0013');
-                GetMainFormat().Visible(false);
+                GetMainFormat().Visible = false;
                 return;
             case WelriTec.Core.WordChunkType.FieldSeparator:
-                GetMainFormat().Visible(true);
+                GetMainFormat().Visible = true;
                 WriteSpecialChar('\u0014');
-                GetMainFormat().Visible(false);
+                GetMainFormat().Visible = false;
                 return;
             case WelriTec.Core.WordChunkType.FieldEndMark:
-                GetMainFormat().Visible(true);
+                GetMainFormat().Visible = true;
                 WriteSpecialChar('\u0015');
-                GetMainFormat().Visible(false);
+                GetMainFormat().Visible = false;
                 return;
             case WelriTec.Core.WordChunkType.Tab:
                 WriteSpecialChar('\t');
                 return;
             case WelriTec.Core.WordChunkType.Annotation:
-                GetMainFormat().Visible(true);
+                GetMainFormat().Visible = true;
                 WriteSpecialChar('\u0005');
-                GetMainFormat().Visible(false);
+                GetMainFormat().Visible = false;
                 return;
             case WelriTec.Core.WordChunkType.LineBreak:
                 WriteSpecialChar('\v');
                 return;
             case WelriTec.Core.WordChunkType.Symbol:
-                GetMainFormat().Visible(true);
+                GetMainFormat().Visible = true;
                 WriteSpecialChar('(');
-                GetMainFormat().Visible(false);
+                GetMainFormat().Visible = false;
                 return;
         }
     }
@@ -355,13 +355,13 @@ internal abstract class PictureWriterBase : ChunkSink
                             "", 3));
         }
 
-        bool mainEnabled = GetMainFormat().IsEnabled();
-        GetMainFormat().IsEnabled(true);
+        bool mainEnabled = GetMainFormat().IsEnabled;
+        GetMainFormat().IsEnabled = true;
         int position = GetCharacterPosition();
         FieldCode begin = WriteFieldBegin(FieldTypeNames.eem(code));
         AddFieldCode(begin, position);
         WriteRawText(code);
-        GetMainFormat().IsEnabled(mainEnabled);
+        GetMainFormat().IsEnabled = mainEnabled;
 
         if (hasSeparator)
         {
@@ -384,8 +384,8 @@ internal abstract class PictureWriterBase : ChunkSink
                             "", stringKey));
         }
 
-        bool mainEnabled = GetMainFormat().IsEnabled();
-        GetMainFormat().IsEnabled(true);
+        bool mainEnabled = GetMainFormat().IsEnabled;
+        GetMainFormat().IsEnabled = true;
         int position = GetCharacterPosition();
         FieldCode begin = WriteFieldBegin(field.Type);
         if (field.Type == WelriTec.FieldType.FieldUnknown)
@@ -411,7 +411,7 @@ internal abstract class PictureWriterBase : ChunkSink
             WriteFieldData(field);
         }
 
-        GetMainFormat().IsEnabled(mainEnabled);
+        GetMainFormat().IsEnabled = mainEnabled;
 
         if (hasSeparator)
         {
@@ -451,13 +451,13 @@ internal abstract class PictureWriterBase : ChunkSink
 
     public void WriteSimpleField(string text)
     {
-        bool mainEnabled = GetMainFormat().IsEnabled();
-        GetMainFormat().IsEnabled(true);
+        bool mainEnabled = GetMainFormat().IsEnabled;
+        GetMainFormat().IsEnabled = true;
         WriteChunk(WelriTec.Core.WordChunkType.FieldBeginMark);
         WriteRawText(text);
         WriteChunk(WelriTec.Core.WordChunkType.FieldEndMark);
-        GetMainFormat().Entries().vhh();
-        GetMainFormat().IsEnabled(mainEnabled);
+        GetMainFormat().Entries.vhh();
+        GetMainFormat().IsEnabled = mainEnabled;
     }
 
     public void WriteField(string code, string result)
@@ -485,8 +485,8 @@ internal abstract class PictureWriterBase : ChunkSink
                             "", 13));
         }
 
-        mainEnabled = GetMainFormat().IsEnabled();
-        GetMainFormat().IsEnabled(true);
+        mainEnabled = GetMainFormat().IsEnabled;
+        GetMainFormat().IsEnabled = true;
         isLocked = false;
         if (formField != null)
         {
@@ -501,21 +501,21 @@ internal abstract class PictureWriterBase : ChunkSink
         FieldCode begin = WriteFieldBegin(FieldTypeNames.eem(code));
         AddFieldCode(begin, position);
         WriteRawText(code);
-        GetMainFormat().IsEnabled(false);
+        GetMainFormat().IsEnabled = false;
         int dataOffset = (int)Output.duu().Position;
 
         if (formField != null)
         {
             formField.Save(Output.duu());
-            GetMainFormat().Distributed(true);
-            GetMainFormat().Ordinal(dataOffset);
-            GetMainFormat().Linked(true);
-            GetMainFormat().Visible(true);
+            GetMainFormat().Distributed = true;
+            GetMainFormat().Ordinal = dataOffset;
+            GetMainFormat().Linked = true;
+            GetMainFormat().Visible = true;
             WriteChunk(WelriTec.Core.WordChunkType.Image);
-            GetMainFormat().IsEnabled(true);
+            GetMainFormat().IsEnabled = true;
         }
 
-        GetMainFormat().IsEnabled(mainEnabled);
+        GetMainFormat().IsEnabled = mainEnabled;
         FieldCode pending = new FieldCode();
         pending.IsLocked(isLocked);
         fieldStack.Push(pending);
@@ -553,11 +553,11 @@ internal abstract class PictureWriterBase : ChunkSink
         }
 
         ImageOffset = (int)Output.duu().Position;
-        GetMainFormat().Ordinal(ImageOffset);
-        GetMainFormat().Visible(true);
+        GetMainFormat().Ordinal = ImageOffset;
+        GetMainFormat().Visible = true;
         Context.GetChunkWriter().tsz(picture, height, width);
         WriteChunk(WelriTec.Core.WordChunkType.Image);
-        GetMainFormat().Visible(false);
+        GetMainFormat().Visible = false;
     }
 
     public void WriteShapePicture(WelriTec.Fields.DocPicture picture, WatermarkSettings settings)
@@ -661,11 +661,11 @@ internal abstract class PictureWriterBase : ChunkSink
         Context.GetPageBuilder().fei().iow(properties, Subdocument, position);
         WriteChunk(WelriTec.Core.WordChunkType.Shape);
         ImageOffset = (int)Output.duu().Position;
-        GetMainFormat().Ordinal(ImageOffset);
-        GetMainFormat().Visible(true);
+        GetMainFormat().Ordinal = ImageOffset;
+        GetMainFormat().Visible = true;
         ImageOffset = Context.GetChunkWriter().tsz(format);
         WriteChunk(WelriTec.Core.WordChunkType.Image);
-        GetMainFormat().Visible(false);
+        GetMainFormat().Visible = false;
         EndField();
         return format.TextBoxShapeID;
     }
@@ -696,14 +696,14 @@ internal abstract class PictureWriterBase : ChunkSink
     {
         if (node.vno() && node.vnp() != -1)
         {
-            GetMainFormat().Ordinal(node.vnp());
-            GetMainFormat().HasFormula(true);
+            GetMainFormat().Ordinal = node.vnp();
+            GetMainFormat().HasFormula = true;
         }
         else
         {
             int offset = (int)Output.duu().Position;
             ImageOffset = offset;
-            GetMainFormat().Ordinal(ImageOffset);
+            GetMainFormat().Ordinal = ImageOffset;
             ImageOffset = Context.GetChunkWriter().tsz(node);
             if (offset == ImageOffset)
             {
@@ -711,7 +711,7 @@ internal abstract class PictureWriterBase : ChunkSink
             }
         }
 
-        GetMainFormat().Visible(true);
+        GetMainFormat().Visible = true;
         WriteChunk(WelriTec.Core.WordChunkType.Image);
     }
 
@@ -916,7 +916,7 @@ internal abstract class PictureWriterBase : ChunkSink
     protected void WriteFieldData(WelriTec.Fields.Field field)
     {
         int stringKey = 13;
-        GetMainFormat().IsEnabled(false);
+        GetMainFormat().IsEnabled = false;
         int offset = (int)Output.duu().Position;
         System.IO.BinaryWriter writer = new System.IO.BinaryWriter(Output.duu());
         ElementNode node = new ElementNode();
@@ -941,12 +941,12 @@ internal abstract class PictureWriterBase : ChunkSink
                             "", stringKey)).ToCharArray());
         valueBytes.CopyTo(data, 29);
         writer.Write(data);
-        GetMainFormat().Distributed(true);
-        GetMainFormat().Ordinal(offset);
-        GetMainFormat().Linked(true);
-        GetMainFormat().Visible(true);
+        GetMainFormat().Distributed = true;
+        GetMainFormat().Ordinal = offset;
+        GetMainFormat().Linked = true;
+        GetMainFormat().Visible = true;
         WriteChunk(WelriTec.Core.WordChunkType.Image);
-        GetMainFormat().IsEnabled(true);
+        GetMainFormat().IsEnabled = true;
     }
 
     protected void AddFieldCode(FieldCode field, int position)

@@ -4,7 +4,7 @@ using Spire.CompoundFile.Doc;
 using FillType = WelriTec.Fields.Shape.FillType;
 using FillDimensionType = WelriTec.Fields.Shape.FillDimensionType;
 
-internal class ShapeFill2
+internal partial class ShapeFill2
 {
 	private readonly DataStore dataStore;
 

@@ -16,7 +16,7 @@ using ShapeType = WelriTec.Fields.Shape.ShapeType;
 
 using OleObjectType = WelriTec.Fields.Shape.OleObjectType;
 
-internal class ShapeObject : ShapeObject2, IDocumentObject
+internal partial class ShapeObject : ShapeObject2, IDocumentObject
 {
 	[System.Runtime.CompilerServices.SpecialName]
 	public override DocumentObjectType DocumentObjectType
@@ -48,7 +48,7 @@ internal class ShapeObject : ShapeObject2, IDocumentObject
 		ShapeObject shape = new ShapeObject(document, ShapeType.Rectangle);
 		shape.eph(TextWrappingStyle.Inline);
 		shape.IsHidden(value: true);
-		shape.FillColor(BorderFormat2.nqd);
+		shape.FillColor = BorderFormat2.nqd;
 		shape.IsLineVisible(value: false);
 		shape.Border().nqe(value: true);
 		shape.Border().nqi(value: true);
@@ -74,15 +74,10 @@ internal class ShapeObject : ShapeObject2, IDocumentObject
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public Color FillColor()
+	public Color FillColor
 	{
-		return Fill().GetForeColor();
-	}
-
-	[System.Runtime.CompilerServices.SpecialName]
-	public void FillColor(Color color)
-	{
-		Fill().SetForeColor(color);
+		get { return Fill.GetForeColor(); }
+		set { Fill.SetForeColor(value); }
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -218,13 +213,16 @@ internal class ShapeObject : ShapeObject2, IDocumentObject
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal ShapeFill2 Fill()
+	internal ShapeFill2 Fill
 	{
-		if (etj == null)
+		get
 		{
-			etj = new ShapeFill2(this);
+			if (etj == null)
+			{
+				etj = new ShapeFill2(this);
+			}
+			return etj;
 		}
-		return etj;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]

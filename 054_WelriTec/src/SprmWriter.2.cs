@@ -169,7 +169,7 @@ internal class SprmWriter
             operand.SetDeletedPositions(deletedPositions);
         }
 
-        properties.TableBorders(operand);
+        properties.TableBorders = operand;
     }
     #endregion
 
@@ -197,26 +197,26 @@ internal class SprmWriter
     {
         // The format keeps a reference to the record's sprm collection, so later changes through
         // either one may be seen by the other.
-        paragraphFormat.Sprms = properties.Sprms();
+        paragraphFormat.Sprms = properties.Sprms;
 
         // The row alignment decides the paragraph alignment only when sprm 9281 is present and
         // CantSplitRow is set; without 9313 the paragraph alignment is copied directly.
-        if (properties.Sprms().HasEntry(9281) && properties.CantSplitRow())
+        if (properties.Sprms.HasEntry(9281) && properties.CantSplitRow)
         {
-            if (!properties.Sprms().HasEntry(9313))
+            if (!properties.Sprms.HasEntry(9313))
             {
-                paragraphFormat.ParaProps.Alignment(properties.Alignment());
+                paragraphFormat.ParaProps.Alignment(properties.Alignment);
             }
-            else if ((int)properties.RowAlignment() != 0 && properties.RowAlignment() != ParagraphJustify.Right)
+            else if ((int)properties.RowAlignment != 0 && properties.RowAlignment != ParagraphJustify.Right)
             {
                 // A non-zero row alignment other than Right is copied as it is.
-                paragraphFormat.ParaProps.Alignment(properties.RowAlignment());
+                paragraphFormat.ParaProps.Alignment(properties.RowAlignment);
             }
             else
             {
                 // A zero row alignment (Left) or Right is stored mirrored, so it is swapped back
                 // here; other values cannot reach this branch.
-                switch (properties.RowAlignment())
+                switch (properties.RowAlignment)
                 {
                     case ParagraphJustify.Left:
                         paragraphFormat.ParaProps.Alignment(ParagraphJustify.Right);
@@ -230,28 +230,28 @@ internal class SprmWriter
 
         // With no texture, only a back color that is not empty is copied, so an empty record color
         // never clears the existing back color.
-        if ((int)properties.Shading().GetTexture() == 0)
+        if ((int)properties.Shading.GetTexture() == 0)
         {
-            Color backColor = properties.Shading().GetBackColor();
+            Color backColor = properties.Shading.GetBackColor();
             if (!backColor.IsEmpty)
             {
-                paragraphFormat.BackColor = properties.Shading().GetBackColor();
+                paragraphFormat.BackColor = properties.Shading.GetBackColor();
             }
         }
 
         // With a texture, all three shading values are copied, including empty colors.
-        if ((int)properties.Shading().GetTexture() != 0)
+        if ((int)properties.Shading.GetTexture() != 0)
         {
-            paragraphFormat.TextureStyle = properties.Shading().GetTexture();
-            paragraphFormat.ForeColor = properties.Shading().GetForeColor();
-            paragraphFormat.BackColor = properties.Shading().GetBackColor();
+            paragraphFormat.TextureStyle = properties.Shading.GetTexture();
+            paragraphFormat.ForeColor = properties.Shading.GetForeColor();
+            paragraphFormat.BackColor = properties.Shading.GetBackColor();
         }
 
         // A TableCellMargin of 4 is skipped and leaves TextAlignment unchanged; any other value is
         // cast to TextAlignment.
-        if (properties.TableCellMargin() != 4)
+        if (properties.TableCellMargin != 4)
         {
-            paragraphFormat.TextAlignment = (TextAlignment)properties.TableCellMargin();
+            paragraphFormat.TextAlignment = (TextAlignment)properties.TableCellMargin;
         }
     }
 
@@ -317,7 +317,7 @@ internal class SprmWriter
                 || properties.ContainsSprm(50751)
                 || properties.ContainsSprm(50799))
             {
-                properties.Sprms().GetItems().Add(sprm);
+                properties.Sprms.GetItems().Add(sprm);
             }
         }
 
@@ -330,45 +330,45 @@ internal class SprmWriter
 
         // The row alignment comes from the first place that sets 9219 or 9313: the format itself,
         // then the paragraph's format, then its style, and finally the format's alignment.
-        if (properties.HasCellSpacing() && paragraph != null && !paragraphFormat.IsBidi
-            && !properties.Sprms().HasEntry(9313))
+        if (properties.HasCellSpacing && paragraph != null && !paragraphFormat.IsBidi
+            && !properties.Sprms.HasEntry(9313))
         {
             if (paragraphFormat.ParaProps.Sprms().HasEntry(9219))
             {
-                properties.RowAlignment(paragraphFormat.ParaProps.Alignment());
+                properties.RowAlignment = paragraphFormat.ParaProps.Alignment();
             }
             else if (paragraphFormat.ParaProps.Sprms().HasEntry(9313))
             {
-                properties.RowAlignment(paragraphFormat.ParaProps.RowAlignment());
+                properties.RowAlignment = paragraphFormat.ParaProps.RowAlignment();
             }
             else if (paragraph.Format.Sprms.HasEntry(9219))
             {
-                properties.RowAlignment(paragraph.Format.ParaProps.Alignment());
+                properties.RowAlignment = paragraph.Format.ParaProps.Alignment();
             }
             else if (paragraph.Format.Sprms.HasEntry(9313))
             {
-                properties.RowAlignment(paragraph.Format.ParaProps.RowAlignment());
+                properties.RowAlignment = paragraph.Format.ParaProps.RowAlignment();
             }
             else if (paragraph.ParaStyle != null && paragraph.ParaStyle.ParagraphFormat.Sprms.HasEntry(9219))
             {
-                properties.RowAlignment(paragraph.ParaStyle.ParagraphFormat.ParaProps.Alignment());
+                properties.RowAlignment = paragraph.ParaStyle.ParagraphFormat.ParaProps.Alignment();
             }
             else if (paragraph.ParaStyle != null && paragraph.ParaStyle.ParagraphFormat.Sprms.HasEntry(9313))
             {
-                properties.RowAlignment(paragraph.ParaStyle.ParagraphFormat.ParaProps.RowAlignment());
+                properties.RowAlignment = paragraph.ParaStyle.ParagraphFormat.ParaProps.RowAlignment();
             }
             else
             {
-                properties.RowAlignment(paragraphFormat.ParaProps.Alignment());
+                properties.RowAlignment = paragraphFormat.ParaProps.Alignment();
             }
         }
 
         // When both 9219 and 9313 are present for a paragraph that is not right-to-left, 9313 is
         // dropped and 9219 alone remains.
-        if (!paragraphFormat.IsBidi && properties.HasCellSpacing() && paragraph != null
-            && properties.Sprms().HasEntry(9219) && properties.Sprms().HasEntry(9313))
+        if (!paragraphFormat.IsBidi && properties.HasCellSpacing && paragraph != null
+            && properties.Sprms.HasEntry(9219) && properties.Sprms.HasEntry(9313))
         {
-            properties.Sprms().RemoveById(9313);
+            properties.Sprms.RemoveById(9313);
         }
 
         if (paragraph != null || (paragraphFormat.IsBidi && paragraphFormat.Sprms.HasEntry(9281)))
@@ -380,8 +380,8 @@ internal class SprmWriter
                     // paragraph alignment.
                     if (paragraphFormat.IsBidi)
                     {
-                        properties.Alignment(ParagraphJustify.Left);
-                        properties.RowAlignment(ParagraphJustify.Right);
+                        properties.Alignment = ParagraphJustify.Left;
+                        properties.RowAlignment = ParagraphJustify.Right;
                     }
                     else
                     {
@@ -389,35 +389,35 @@ internal class SprmWriter
                         // keeps the value it already had.
                         if (!inNestedTable)
                         {
-                            properties.CantSplitRow(false);
+                            properties.CantSplitRow = false;
                         }
-                        properties.Alignment(ParagraphJustify.Left);
-                        properties.RowAlignment(ParagraphJustify.Left);
+                        properties.Alignment = ParagraphJustify.Left;
+                        properties.RowAlignment = ParagraphJustify.Left;
                     }
                     break;
                 case HorizontalAlignment.Right:
                     if (paragraphFormat.IsBidi)
                     {
-                        properties.Alignment(ParagraphJustify.Right);
-                        properties.RowAlignment(ParagraphJustify.Left);
+                        properties.Alignment = ParagraphJustify.Right;
+                        properties.RowAlignment = ParagraphJustify.Left;
                     }
                     else
                     {
                         if (!inNestedTable)
                         {
-                            properties.CantSplitRow(false);
+                            properties.CantSplitRow = false;
                         }
-                        properties.Alignment(ParagraphJustify.Right);
-                        properties.RowAlignment(ParagraphJustify.Right);
+                        properties.Alignment = ParagraphJustify.Right;
+                        properties.RowAlignment = ParagraphJustify.Right;
                     }
                     break;
                 default:
-                    properties.RowAlignment(ToParagraphJustify(paragraphFormat.HorizontalAlignment));
+                    properties.RowAlignment = ToParagraphJustify(paragraphFormat.HorizontalAlignment);
                     // For the other alignments, CantSplitRow is kept when the format holds 9281,
                     // the paragraph is right-to-left, or the table is nested.
                     if (!paragraphFormat.ParaProps.Sprms().HasEntry(9281) && !paragraphFormat.IsBidi && !inNestedTable)
                     {
-                        properties.CantSplitRow(false);
+                        properties.CantSplitRow = false;
                     }
                     break;
             }
@@ -425,28 +425,28 @@ internal class SprmWriter
             // For a right-to-left format that holds 9281, 9219 is removed so that the alignment
             // comes from the row values.
             if (paragraphFormat.ParaProps.Sprms().HasEntry(9281) && paragraphFormat.IsBidi
-                && properties.Sprms().HasEntry(9219))
+                && properties.Sprms.HasEntry(9219))
             {
-                properties.Sprms().RemoveById(9219);
+                properties.Sprms.RemoveById(9219);
             }
         }
         else
         {
             // Without a paragraph, each paired value is filled from its partner only when the
             // partner is still zero, so values already set are not overwritten.
-            if (properties.SpaceAfter() != 0 && properties.CellSpacing() == 0)
+            if (properties.SpaceAfter != 0 && properties.CellSpacing == 0)
             {
-                properties.CellSpacing(properties.SpaceAfter());
+                properties.CellSpacing = properties.SpaceAfter;
             }
 
-            if (properties.SpaceBefore() != 0 && properties.RowIndent() == 0)
+            if (properties.SpaceBefore != 0 && properties.RowIndent == 0)
             {
-                properties.RowIndent(properties.SpaceBefore());
+                properties.RowIndent = properties.SpaceBefore;
             }
 
-            if (properties.LineSpacing() != 0 && properties.ColumnWidth() == 0)
+            if (properties.LineSpacing != 0 && properties.ColumnWidth == 0)
             {
-                properties.ColumnWidth(properties.LineSpacing());
+                properties.ColumnWidth = properties.LineSpacing;
             }
         }
 
@@ -490,7 +490,7 @@ internal class SprmWriter
                     || properties.ContainsSprm(50751)
                     || properties.ContainsSprm(50799))
                 {
-                    properties.Sprms().GetItems().Add(rowSprms[i]);
+                    properties.Sprms.GetItems().Add(rowSprms[i]);
                 }
             }
         }
@@ -513,27 +513,27 @@ internal class SprmWriter
                 height *= -1;
             }
             // The signed value is stored as its unsigned bit pattern, so -300 is stored as 65236.
-            properties.Spacing((ushort)height);
+            properties.Spacing = (ushort)height;
         }
 
         // A horizontal alignment of 0 is not written, so the default is left to the record.
         if ((int)row.RowFormat.HorizontalAlignment != 0)
         {
-            properties.TextAlignment((ParagraphJustify)row.RowFormat.HorizontalAlignment);
-            properties.CharacterAlignment((ParagraphJustify)row.RowFormat.HorizontalAlignment);
+            properties.TextAlignment = (ParagraphJustify)row.RowFormat.HorizontalAlignment;
+            properties.CharacterAlignment = (ParagraphJustify)row.RowFormat.HorizontalAlignment;
         }
 
         if (!row.RowFormat.IsBreakAcrossPages)
         {
-            properties.KeepLines(true);
-            properties.PageBreakInside(true);
+            properties.KeepLines = true;
+            properties.PageBreakInside = true;
         }
 
         // The row indent is written when it is non-zero or when the left indent is zero, so a zero
         // indent is written only when there is no left indent.
         if (row.RowFormat.RowIndent != 0f || row.RowFormat.LeftIndent == 0f)
         {
-            properties.OffsetValue((short)(row.RowFormat.RowIndent * 20f));
+            properties.OffsetValue = (short)(row.RowFormat.RowIndent * 20f);
         }
     }
 
@@ -547,39 +547,39 @@ internal class SprmWriter
         switch (key)
         {
             case 0:
-                properties.Alignment((ParagraphJustify)(HorizontalAlignment)value);
-                properties.RowAlignment((ParagraphJustify)(HorizontalAlignment)value);
+                properties.Alignment = (ParagraphJustify)(HorizontalAlignment)value;
+                properties.RowAlignment = (ParagraphJustify)(HorizontalAlignment)value;
                 break;
             case 2:
                 // Both paired values get the same twentieths-of-a-point value; 6 pt becomes 120.
-                properties.SpaceAfter((short)Math.Round((float)value * 20f));
-                properties.CellSpacing((short)Math.Round((float)value * 20f));
+                properties.SpaceAfter = (short)Math.Round((float)value * 20f);
+                properties.CellSpacing = (short)Math.Round((float)value * 20f);
                 break;
             case 3:
-                properties.LineSpacing((short)Math.Round((float)value * 20f));
-                properties.ColumnWidth((short)Math.Round((float)value * 20f));
+                properties.LineSpacing = (short)Math.Round((float)value * 20f);
+                properties.ColumnWidth = (short)Math.Round((float)value * 20f);
                 break;
             case 5:
-                properties.SpaceBefore((short)Math.Round((float)value * 20f));
-                properties.RowIndent((short)Math.Round((float)value * 20f));
+                properties.SpaceBefore = (short)Math.Round((float)value * 20f);
+                properties.RowIndent = (short)Math.Round((float)value * 20f);
                 break;
             case 6:
-                properties.KeepTogether((bool)value);
+                properties.KeepTogether = (bool)value;
                 break;
             case 8:
-                properties.LineHeight((ushort)Math.Round((float)value * 20f));
+                properties.LineHeight = (ushort)Math.Round((float)value * 20f);
                 break;
             case 9:
-                properties.HeightRuleFlags((ushort)Math.Round((float)value * 20f));
+                properties.HeightRuleFlags = (ushort)Math.Round((float)value * 20f);
                 break;
             case 10:
-                properties.WidowControl((bool)value);
+                properties.WidowControl = (bool)value;
                 break;
             case 11:
-                properties.IsBidirectional((bool)value);
+                properties.IsBidirectional = (bool)value;
                 break;
             case 12:
-                properties.PageBreakBefore((bool)value);
+                properties.PageBreakBefore = (bool)value;
                 break;
             case 20:
                 SetBorders(value as Borders, properties);
@@ -591,7 +591,7 @@ internal class SprmWriter
                 BuildTabOperand(value as TabCollection, properties);
                 break;
             case 31:
-                properties.CantSplitRow((bool)value);
+                properties.CantSplitRow = (bool)value;
                 break;
             case 32:
                 WriteShadingColor((Color)value, key, paragraphFormat, properties);
@@ -610,7 +610,7 @@ internal class SprmWriter
                     // The rule is taken from the format while the spacing comes from the value, so
                     // both halves of the record stay filled.
                     lineSpacing.SetRule(paragraphFormat.LineSpacingRule);
-                    properties.TableBorderRecord(lineSpacing);
+                    properties.TableBorderRecord = lineSpacing;
                 }
                 break;
             case 53:
@@ -619,75 +619,75 @@ internal class SprmWriter
                     // The spacing comes from the format while the rule comes from the value.
                     lineSpacingRule.SetSpacing((short)Math.Round(paragraphFormat.LineSpacing * 20f));
                     lineSpacingRule.SetRule((LineSpacingRule)value);
-                    properties.TableBorderRecord(lineSpacingRule);
+                    properties.TableBorderRecord = lineSpacingRule;
                 }
                 break;
             case 54:
-                properties.TableOverlap((byte)((bool)value ? 1 : 0));
+                properties.TableOverlap = (byte)((bool)value ? 1 : 0);
                 // Setting this flag also sets LineHeight to 100; clearing it leaves LineHeight
                 // unchanged.
-                if (properties.TableOverlap() == 1)
+                if (properties.TableOverlap == 1)
                 {
-                    properties.LineHeight((ushort)100);
+                    properties.LineHeight = (ushort)100;
                 }
                 break;
             case 55:
-                properties.TableJustification((byte)((bool)value ? 1 : 0));
+                properties.TableJustification = (byte)((bool)value ? 1 : 0);
                 // Setting this flag also sets HeightRuleFlags to 100; clearing it leaves
                 // HeightRuleFlags unchanged.
-                if (properties.TableJustification() == 1)
+                if (properties.TableJustification == 1)
                 {
-                    properties.HeightRuleFlags((ushort)100);
+                    properties.HeightRuleFlags = (ushort)100;
                 }
                 break;
             case 56:
-                properties.CellVerticalMerge((byte)value);
+                properties.CellVerticalMerge = (byte)value;
                 break;
             case 65:
-                properties.CellNoWrap((bool)value);
+                properties.CellNoWrap = (bool)value;
                 break;
             case 68:
-                properties.CellSpacing((short)Math.Round((float)value * 20f));
+                properties.CellSpacing = (short)Math.Round((float)value * 20f);
                 break;
             case 69:
-                properties.ColumnWidth((short)Math.Round((float)value * 20f));
+                properties.ColumnWidth = (short)Math.Round((float)value * 20f);
                 break;
             case 70:
-                properties.RowIndent((short)Math.Round((float)value * 20f));
+                properties.RowIndent = (short)Math.Round((float)value * 20f);
                 break;
             case 71:
-                properties.TableHeaderRow((bool)value);
+                properties.TableHeaderRow = (bool)value;
                 break;
             case 78:
-                properties.TableHeaderRepeat((bool)value);
+                properties.TableHeaderRepeat = (bool)value;
                 break;
             case 80:
-                properties.SuppressLineNumbers((bool)value);
+                properties.SuppressLineNumbers = (bool)value;
                 break;
             case 81:
-                properties.ContextualSpacing((bool)value);
+                properties.ContextualSpacing = (bool)value;
                 break;
             case 82:
-                properties.SuppressAutoHyphens((bool)value);
+                properties.SuppressAutoHyphens = (bool)value;
                 break;
             case 85:
                 // Indents are scaled by 100, not 20; 1.5 becomes 150.
-                properties.RightIndent((short)Math.Round((float)value * 100f));
+                properties.RightIndent = (short)Math.Round((float)value * 100f);
                 break;
             case 86:
-                properties.LeftIndent((short)Math.Round((float)value * 100f));
+                properties.LeftIndent = (short)Math.Round((float)value * 100f);
                 break;
             case 87:
-                properties.FirstLineIndent((short)Math.Round((float)value * 100f));
+                properties.FirstLineIndent = (short)Math.Round((float)value * 100f);
                 break;
             case 88:
-                properties.TableCellMargin((ushort)(int)(TextAlignment)value);
+                properties.TableCellMargin = (ushort)(int)(TextAlignment)value;
                 break;
             case 89:
-                properties.AllowAutoFit((bool)value);
+                properties.AllowAutoFit = (bool)value;
                 break;
             case 90:
-                properties.MirrorIndents((bool)value);
+                properties.MirrorIndents = (bool)value;
                 break;
         }
     }
@@ -744,8 +744,8 @@ internal class SprmWriter
         shading.SetBackColor(backColor);
         shading.SetForeColor(foreColor);
         shading.SetTexture(paragraphFormat.TextureStyle);
-        properties.TabDefinition(shading);
-        properties.Shading(shading);
+        properties.TabDefinition = shading;
+        properties.Shading = shading;
     }
 
     /// <summary>
@@ -757,22 +757,22 @@ internal class SprmWriter
         // so nothing carries over from one side to the next.
         BorderFormat borderFormat = new BorderFormat();
         WriteBorder(borderFormat, border.Top);
-        properties.PreferredWidth(borderFormat);
-        properties.ShadingFill(borderFormat);
+        properties.PreferredWidth = borderFormat;
+        properties.ShadingFill = borderFormat;
         WriteBorder(borderFormat, border.Left);
-        properties.CellPaddingValue(borderFormat);
-        properties.ShadingForeground(borderFormat);
+        properties.CellPaddingValue = borderFormat;
+        properties.ShadingForeground = borderFormat;
         WriteBorder(borderFormat, border.Bottom);
-        properties.CellWidthValue(borderFormat);
-        properties.ShadingBackground(borderFormat);
+        properties.CellWidthValue = borderFormat;
+        properties.ShadingBackground = borderFormat;
         WriteBorder(borderFormat, border.Right);
-        properties.CellMarginValue(borderFormat);
-        properties.ShadingPattern(borderFormat);
+        properties.CellMarginValue = borderFormat;
+        properties.ShadingPattern = borderFormat;
         // The horizontal and vertical borders are written to one property each, while the four
         // outer sides are written to two.
         WriteBorder(borderFormat, border.Horizontal);
-        properties.PreferredHeight(borderFormat);
+        properties.PreferredHeight = borderFormat;
         WriteBorder(borderFormat, border.Vertical);
-        properties.TableWidthValue(borderFormat);
+        properties.TableWidthValue = borderFormat;
     }
 }

@@ -69,8 +69,8 @@ internal abstract class SubdocumentReader : DocumentChunkReader, FootnotePart
     {
         this.Context = this.document.Context;
         this.Reset();
-        this.ReadText();
-        this.ReadChunk();
+        this.LoadRange();
+        this.LoadParagraph();
     }
 
     public virtual void SelectPiece(int index)
@@ -116,8 +116,8 @@ internal abstract class SubdocumentReader : DocumentChunkReader, FootnotePart
             this.ChunkIndex2++;
             this.pieceAdvanced = true;
         }
-        this.ReadText();
-        this.ReadChunk();
+        this.LoadRange();
+        this.LoadParagraph();
     }
 
     public override void Release()

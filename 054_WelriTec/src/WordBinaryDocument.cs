@@ -164,6 +164,12 @@ internal class WordBinaryDocument
         }
     }
 
+    // The annotation table under the name the subdocument readers use.
+    internal ResourceTable GetAnnotations() { return comments; }
+
+    // The drawing store, whose anchors the subdocument readers look up by position (as CompoundDocumentFile.GetCurrentChunk does).
+    internal OfficeArtStore GetChunkTable() { return OfficeArt; }
+
     internal FootnoteTable Footnotes
     {
         get

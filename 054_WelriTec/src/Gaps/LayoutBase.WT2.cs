@@ -1,6 +1,49 @@
-// Names the layouter files give the LayoutBase shared state: the laid-out owner and the element the pass builds (forwarders and the one field).
+// Names the layouter files give the LayoutBase shared state: the laid-out owner, the element the pass builds and the layout area (forwarders and fields).
 internal abstract partial class LayoutBase
 {
+	/// <summary>
+	/// The layout area of the current pass, made from the bounds Layout is given (ejc / ejq / CreateLayoutArea).
+	/// </summary>
+	private ClientLayoutArea m_layoutArea;
+
+	/// <summary>
+	/// The layout area, under the names the layouter files read it by (DocumentLayoutHelper/TableLayoutEngine: eii,
+	/// LayoutMetrics; FloatingLayoutChecker: layoutArea).
+	/// </summary>
+	protected ClientLayoutArea eii
+	{
+		get { return m_layoutArea; }
+	}
+
+	protected ClientLayoutArea LayoutMetrics
+	{
+		get { return m_layoutArea; }
+	}
+
+	protected ClientLayoutArea layoutArea
+	{
+		get { return m_layoutArea; }
+	}
+
+	/// <summary>
+	/// Makes the layout area for the given bounds (DocumentLayoutHelper/TableLayoutEngine: ejc; PictureLayouter: ejq;
+	/// FloatingLayoutChecker: CreateLayoutArea).
+	/// </summary>
+	protected void ejc(System.Drawing.RectangleF bounds)
+	{
+		m_layoutArea = new ClientLayoutArea(bounds);
+	}
+
+	protected void ejq(System.Drawing.RectangleF bounds)
+	{
+		ejc(bounds);
+	}
+
+	protected void CreateLayoutArea(System.Drawing.RectangleF bounds)
+	{
+		ejc(bounds);
+	}
+
 	/// <summary>
 	/// The element this layouter builds for its owner; Layout returns it (DocumentLayoutHelper, ColumnBalancer call it eie).
 	/// </summary>
@@ -30,6 +73,20 @@ internal abstract partial class LayoutBase
 	{
 		get { return GetOwner(); }
 		set { m_owner = value; }
+	}
+
+	/// <summary>
+	/// The context the layouter was made with (the column/section layouter it works for; callers cast it to
+	/// ColumnStateHandle), as DocumentLayoutHelper/ColumnBalancer read it (LayoutContext) and the table layouter (eij).
+	/// </summary>
+	protected object LayoutContext
+	{
+		get { return m_context; }
+	}
+
+	protected object eij
+	{
+		get { return m_context; }
 	}
 
 	/// <summary>

@@ -164,6 +164,13 @@ global using FontCore = global::PdfFont2;
 // SelectPreferred = PickPreferred, AddEntry/AddAlias/GetValue/SetData/RefreshEntries = RegisterFontObject/RegisterFontAlias/
 // GetFontTag/RegisterFontData/EmitFontResources; its Document4 = FontInfo, CacheEntry = FontResource, ActionCacheBase = FontFactory).
 global using NamedActionCache = global::PdfFontCache;
+// 015 FontCache3 (FontCache3.cs, out in LanvoDex.B.props) is the same font cache again: fields aliases/entries/syncRoot/default
+// name/sources/fonts/name map and ReplaceFonts/GetFonts/LoadDefaultFonts/ResolveFont/GetDefaultFont/FindAnyFont in the order of
+// SetFonts/GetFonts/ResetFonts/LookupFont/ResolveDefaultFont/FindFirstFont; the metafile image and the text layers carry it.
+global using FontCache3 = global::PdfFontCache;
+// The resource dictionary 015 PdfLayer.CreateGraphics asks the canvas for: 015 ResourceRegistry.cs (not built) is 062 PdfResources
+// method for method (ResolveName = GetResourceName, RegisterName, RegisterFont = AddFont, RegisterReference = AddReference, ...).
+global using ResourceRegistry = global::PdfResources;
 // The scaled font: 015 FontMetrics2 is 062 ScaledFont (same ctor (size, style, face), Scale, Bold/Italic and synthetic flags, ascent/
 // descent/line gap and their rounded forms, glyph/text widths, kerning); the 015 names are forwarded in Gaps/B/ScaledFont.B.cs.
 global using FontMetrics2 = global::ScaledFont;

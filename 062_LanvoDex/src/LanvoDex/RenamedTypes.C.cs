@@ -141,7 +141,7 @@ global using ImageAttributes2 = global::CropMargins;
 // The page of the flow model the PDF-to-HTML writer (062 HtmlWriter.2) draws into an SVG block (new SvgPage(width, height),
 // WidthValue/HeightValue, Add3(node), GetCount, items by index): 062 PageNode (ContentGroup of DocumentNodes), held nowhere
 // under the name SvgPage.
-global using SvgPage = global::PageNode;
+global using SvgPage = global::SizedShape;
 // The on/off property of the Word binary-format model under a second name: 024 CellFormat, StyleDefinition and
 // officeToPdf build new ToggleProperty(true) / new ToggleProperty(operand byte) as BandStyle builds CellMargin (Gaps/C).
 global using ToggleProperty = global::CellMargin;
@@ -170,3 +170,6 @@ global using XhtmlDocumentWriter = global::LanvoDex.Implementation.Exporting.Pdf
 global using HtmlExportOptionsBase = global::HtmlDocumentBase;
 global using XhtmlExportOptions = global::XhtmlDocument;
 global using HtmlOptions = global::Html5ListStyleNames;
+// The text flow's empty cell (the placeholder element 015 spr.block9.cs ListCursor.Initialize puts in a cell, that 015 TextFlow
+// skips with `is EmptyCell`): 015 EmptyElement.cs, "a layout element that occupies no space and has no content", named by no other file (S17 LXC4).
+global using EmptyCell = global::EmptyElement;

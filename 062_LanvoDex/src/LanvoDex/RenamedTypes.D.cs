@@ -132,3 +132,5 @@ global using ChartTextElement = global::ChartLabel;
 global using sprἄ = global::PsWrappedBrush;
 // spr᳑: 062 BubbleSeriesRenderer's name (new spr᳑(plane point, bubble size); point.ᜀ()/ᜁ(); passed to DataLabelLayout.CreateCentered(..., PointMarker marker)) of the bubble point 024 PointMarker (ctor (PointF, float)); 015 PointMarker.cs, an action element under that name, is out (LanvoDex.D.props).
 global using spr᳑ = global::PointMarker;
+// PageNode: the 062 name (PageRenderer4: new PageNode(width, height), AddChild(layer), added to the registry's page list; InternalInterfaces.2 PageNodeHandler; under SvgPage, HtmlWriter.2's page: WidthValue/HeightValue, GetCount/GetAt, Add3) of the 015 page element SizedShape (a PathElementGroup with a size and a layer: the same two constructors; RoundedWidth/RoundedHeight = WidthValue/HeightValue, forwarded in Gaps/D/SizedShape.D.cs); 062 PageNode.cs, on the 062 node base and visitor, is out (LanvoDex.D.props).
+global using PageNode = global::SizedShape;

@@ -1,0 +1,152 @@
+// Layout area of a LayoutBase layouter (client area, the active part still free, fit test), members as in 055 LayoutArea.2.cs under the names the layouters call.
+using System.Drawing;
+
+internal class ClientLayoutArea
+{
+	// The area the layouter was given.
+	private RectangleF m_originalBounds;
+
+	// The client area (055 CurrentBounds): set when the area is made.
+	private RectangleF m_currentBounds;
+
+	// The active part of the client area (055 Bounds): what is still free; SetBottom moves its top down.
+	private RectangleF m_bounds;
+
+	internal ClientLayoutArea(RectangleF rect)
+	{
+		m_originalBounds = rect;
+		m_currentBounds = m_originalBounds;
+		m_bounds = m_currentBounds;
+	}
+
+	/// <summary>
+	/// The client area (DocumentLayoutHelper, TableLayoutEngine: hva; PictureLayouter: hvo; FloatingLayoutChecker: GetClientArea).
+	/// </summary>
+	internal RectangleF hva()
+	{
+		return m_currentBounds;
+	}
+
+	internal RectangleF hvo()
+	{
+		return m_currentBounds;
+	}
+
+	internal RectangleF GetClientArea()
+	{
+		return m_currentBounds;
+	}
+
+	/// <summary>
+	/// The active area, the part of the client area still free (hvb; hvp; GetClientActiveArea).
+	/// </summary>
+	internal RectangleF hvb()
+	{
+		return m_bounds;
+	}
+
+	internal RectangleF hvp()
+	{
+		return m_bounds;
+	}
+
+	internal RectangleF GetClientActiveArea()
+	{
+		return m_bounds;
+	}
+
+	// The active area under the names PictureLayouter.7 (ClientArea, where DocumentLayoutHelper.7 reads hvb) and
+	// PictureLayouter.11 (GetLayoutArea, where DocumentLayoutHelper.11 reads hvb) call it.
+	internal RectangleF ClientArea()
+	{
+		return m_bounds;
+	}
+
+	internal RectangleF GetLayoutArea()
+	{
+		return m_bounds;
+	}
+
+	/// <summary>
+	/// Width and height of the client area (hus/hut; hvg/hvh).
+	/// </summary>
+	internal double hus()
+	{
+		return m_currentBounds.Width;
+	}
+
+	internal double hvg()
+	{
+		return m_currentBounds.Width;
+	}
+
+	// The client-area width under the names PictureLayouter.7 (AvailableWidth, for hus), ColumnBalancer.4.2 (GetWidth,
+	// where ColumnBalancer.4.3 reads hvg) and TableLayoutEngine.7.2 (GetClientWidth, where TableLayoutEngine.11.2 reads hus) call it.
+	internal double AvailableWidth()
+	{
+		return m_currentBounds.Width;
+	}
+
+	internal double GetWidth()
+	{
+		return m_currentBounds.Width;
+	}
+
+	internal double GetClientWidth()
+	{
+		return m_currentBounds.Width;
+	}
+
+	internal double hut()
+	{
+		return m_currentBounds.Height;
+	}
+
+	internal double hvh()
+	{
+		return m_currentBounds.Height;
+	}
+
+	/// <summary>
+	/// Whether a size fits in the active area (hur; hvf; CanFit).
+	/// </summary>
+	internal bool hur(SizeF size)
+	{
+		return FloatComparer.ᜀ(size.Width, m_bounds.Width, 0.0001) <= 0 && FloatComparer.ᜀ(size.Height, m_bounds.Height, 0.0001) <= 0;
+	}
+
+	internal bool hvf(SizeF size)
+	{
+		return hur(size);
+	}
+
+	internal bool CanFit(SizeF size)
+	{
+		return hur(size);
+	}
+
+	/// <summary>
+	/// Moves the top of the active area down to the given position (below a laid-out row or block): hvc; hvq.
+	/// A position outside the active area is clamped to it.
+	/// </summary>
+	internal void hvc(double value)
+	{
+		RectangleF bounds = m_bounds;
+		if (value < bounds.Top)
+		{
+			value = bounds.Top + 0.1f;
+		}
+		else if (value > bounds.Bottom)
+		{
+			value = bounds.Bottom;
+		}
+		bounds.Height = (float)(bounds.Bottom - value);
+		bounds.Y = (float)value;
+		m_bounds = bounds;
+	}
+
+	internal void hvq(double value)
+	{
+		hvc(value);
+	}
+}

@@ -1,0 +1,49 @@
+// ShapeObject members its callers use and src/ShapeObject.cs lacks: the key read it calls, and the line/fill flags as properties.
+internal partial class ShapeObject
+{
+	// The drawing property of a key (set on the shape, else the key's default), as src/ShapeObject.cs reads them.
+	internal object __n4fc82b26aecb47d2868c4efb(int key)
+	{
+		return GetShapeAttr(key);
+	}
+
+	// fFilled, bit 0x10 of the fill flags (AttributeFlagMap): key 443.
+	internal bool Filled
+	{
+		get { return (bool)GetShapeAttr(443); }
+		set { SetShapeAttr(443, value); }
+	}
+
+	// fLine, bit 8 of the line flags (AttributeFlagMap): key 508.
+	internal bool Stroked
+	{
+		get { return (bool)GetShapeAttr(508); }
+		set { SetShapeAttr(508, value); }
+	}
+
+	// lineWidth, key 459, kept in EMUs; callers use points.
+	internal double StrokeWeight
+	{
+		get { return UnitConverter.EmuToPoints((int)GetShapeAttr(459)); }
+		set { SetShapeAttr(459, UnitConverter.PointsToEmu(value)); }
+	}
+
+	// adjustValue .. adjust8Value, keys 327-334 ([MS-ODRAW] 0x0147-0x014E): the n-th adjust value, n from 1.
+	internal int rj(int index)
+	{
+		return (int)GetShapeAttr(326 + index);
+	}
+
+	// limoX / limoY, keys 339 and 340 ([MS-ODRAW] 0x0153, 0x0154).
+	internal int LimoX
+	{
+		get { return (int)GetShapeAttr(339); }
+		set { SetShapeAttr(339, value); }
+	}
+
+	internal int LimoY
+	{
+		get { return (int)GetShapeAttr(340); }
+		set { SetShapeAttr(340, value); }
+	}
+}
