@@ -96,7 +96,7 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
 				this.PlayPolyPolyline(this.CopyBytesFromPointer(data, dataSize), true);
 				break;
 			case EmfPlusRecordType.EmfPolyPolygon:
-				this.PlayPolyPolygon(this.CopyBytesFromPointer(data, dataSize), true);
+				this.DrawPolyPolygon(this.CopyBytesFromPointer(data, dataSize), true);
 				break;
 			case EmfPlusRecordType.EmfSetWindowExtEx:
 				this.SetWindowExtent(data);
@@ -294,10 +294,10 @@ internal partial class EmfRecordPlayer : GraphicsRendererBase
 				this.PlayPolylineTo16(data);
 				break;
 			case EmfPlusRecordType.EmfPolyPolyline16:
-				this.PlayPolyPolygon(this.CopyBytesFromPointer(data, dataSize), false);
+				this.DrawPolyPolygon(this.CopyBytesFromPointer(data, dataSize), false);
 				break;
 			case EmfPlusRecordType.EmfPolyPolygon16:
-				this.PlayPolyPolygon(this.CopyBytesFromPointer(data, dataSize), false);
+				this.DrawPolyPolygon(this.CopyBytesFromPointer(data, dataSize), false);
 				break;
 			case EmfPlusRecordType.EmfPolyDraw16:
 				this.PlayPolyDraw(this.CopyBytesFromPointer(data, dataSize), false);

@@ -367,6 +367,7 @@ internal class AlternateNode : sprᴌ
     }
 }
 
+#if LANVODEX_015_UNNAMED_COPIES // StringPairSetting: named by no compiled file, its fields held nowhere (S17 LXB)
 internal partial class StringPairSetting : hs
 {
     public string GetFirstValue()
@@ -415,3 +416,4 @@ internal partial class StringPairSetting : hs
         return copy;
     }
 }
+#endif

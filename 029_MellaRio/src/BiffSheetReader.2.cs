@@ -44,8 +44,8 @@ internal partial class BiffSheetReader
                 values.Add(item.payload);
                 lastCode = item.code;
             }
-            properties.__n5feceb66ffc86f38d952786c(values);
-            properties.__n5feceb66ffc86f38d952786c(kind);
+            properties.SetValues(values);
+            properties.SetValueType(kind);
             if (entry.aohq == 0)
             {
                 SheetCell cell = (SheetCell)entry.aohp;
@@ -54,7 +54,7 @@ internal partial class BiffSheetReader
                     case 1:
                         if (cell.FormulaObject() != null)
                         {
-                            cell.FormulaObject().__n5feceb66ffc86f38d952786c(values);
+                            cell.FormulaObject().SetValues(values);
                         }
                         else
                         {
@@ -64,7 +64,7 @@ internal partial class BiffSheetReader
                     case 2:
                         if (cell.DisplayFormulaObject() != null)
                         {
-                            cell.DisplayFormulaObject().__n5feceb66ffc86f38d952786c(values);
+                            cell.DisplayFormulaObject().SetValues(values);
                         }
                         else
                         {
@@ -74,7 +74,7 @@ internal partial class BiffSheetReader
                     case 3:
                         if (cell.ArrayFormulaObject() != null)
                         {
-                            cell.ArrayFormulaObject().__n5feceb66ffc86f38d952786c(values);
+                            cell.ArrayFormulaObject().SetValues(values);
                         }
                         else
                         {

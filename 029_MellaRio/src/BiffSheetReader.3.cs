@@ -358,13 +358,13 @@ internal partial class BiffSheetReader
 	{
 		if (!color.IsEmpty)
 		{
-			return font.Color.Equals(color);
+			return font.Color().Equals(color);
 		}
-		if (font.EffectiveColorIndex == -1)
+		if (font.EffectiveColorIndex() == -1)
 		{
 			return true;
 		}
-		return font.EffectiveColorIndex > 56;
+		return font.EffectiveColorIndex() > 56;
 	}
 
 	private FontFormat GetFormat(int index)

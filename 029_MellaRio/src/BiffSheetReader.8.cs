@@ -200,7 +200,7 @@ internal partial class BiffSheetReader {
 		case 57:
 		case 89:
 		case 121:
-			properties.__n5feceb66ffc86f38d952786c(ValueKind4.NameReference);
+			properties.SetValueType(ValueKind4.NameReference);
 			break;
 		case 58:
 		case 60:
@@ -208,9 +208,9 @@ internal partial class BiffSheetReader {
 		case 92:
 		case 122:
 		case 124:
-			properties.__n5feceb66ffc86f38d952786c(ValueKind4.CellReference);
+			properties.SetValueType(ValueKind4.CellReference);
 			if (num != 7) {
-				properties.__n5feceb66ffc86f38d952786c(ValueKind4.Formula);
+				properties.SetValueType(ValueKind4.Formula);
 			}
 			break;
 		case 59:
@@ -219,16 +219,16 @@ internal partial class BiffSheetReader {
 		case 93:
 		case 123:
 		case 125:
-			properties.__n5feceb66ffc86f38d952786c(ValueKind4.AreaReference);
+			properties.SetValueType(ValueKind4.AreaReference);
 			if (num != 11) {
-				properties.__n5feceb66ffc86f38d952786c(ValueKind4.Formula);
+				properties.SetValueType(ValueKind4.Formula);
 			}
 			break;
 		default:
-			properties.__n5feceb66ffc86f38d952786c(ValueKind4.Formula);
+			properties.SetValueType(ValueKind4.Formula);
 			break;
 		}
-		properties.__n5feceb66ffc86f38d952786c(array);
+		properties.SetTokenBytes(array);
 		switch (this.recordData[0]) {
 		case 0:
 			cell.AssignValue((object)array);

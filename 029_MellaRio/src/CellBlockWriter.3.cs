@@ -23,14 +23,14 @@ internal partial class CellBlockWriter
         //unknown functions are written as name references
         if (function == null)
         {
-            node.Kind = NodeKind.NameReference;
+            node.Kind(NodeKind.NameReference);
             node.Data = this.BuildReferenceRecord(node, node.Token, kind);
             return BinaryConstants.DefaultArgumentKinds;
         }
 
         if (function.Code == 255)
         {
-            node.Kind = NodeKind.NameReference;
+            node.Kind(NodeKind.NameReference);
             WriteSharedString(node, node.Token, kind);
             return function.ArgumentKinds;
         }
@@ -51,7 +51,7 @@ internal partial class CellBlockWriter
                         node.Data[0] = 33;
                         break;
                     case ValueKind.Value:
-                        if (function.ReturnKind != ValueKind.Array || node.Parent == null)
+                        if (function.ReturnKind != ValueKind.Array || node.Parent() == null)
                         {
                             node.Data[0] = 65;
                         }
@@ -83,9 +83,9 @@ internal partial class CellBlockWriter
                 node.Data[0] = 98;
                 break;
         }
-        if (node.Arguments != null && node.Arguments.Count != 0)
+        if (node.Arguments != null && node.Arguments().Count != 0)
         {
-            node.Data[1] = (byte)node.Arguments.Count;
+            node.Data[1] = (byte)node.Arguments().Count;
         }
         Array.Copy(BitConverter.GetBytes(function.Code), 0, node.Data, 2, 2);
         return function.ArgumentKinds;
@@ -136,14 +136,14 @@ internal partial class CellBlockWriter
                 }
             }
 
-            if (node.Kind == NodeKind.Identifier)
+            if (node.Kind() == NodeKind.Identifier)
             {
-                node.Kind = NodeKind.NameReference;
+                node.Kind(NodeKind.NameReference);
             }
 
             NameRecordCollection names = output.GetNames();
             int sheetIndex = owner == null ? -1 : owner.Workbook2.GetActiveSheet().GetIndex();
-            int[] location = names.LookupName(sheetIndex, name, node.Kind == NodeKind.NameReference, true);
+            int[] location = names.LookupName(sheetIndex, name, node.Kind() == NodeKind.NameReference, true);
             int externIndex = location[0];
             int nameIndex = location[1];
 
@@ -195,7 +195,7 @@ internal partial class CellBlockWriter
     {
         byte[] data;
         byte[] result;
-        node.Kind = NodeKind.NameReference;
+        node.Kind(NodeKind.NameReference);
         output.EnsureLocalReference();
         try
         {
@@ -215,7 +215,7 @@ internal partial class CellBlockWriter
                         data[0] = 35;
                         break;
                     case ValueKind.Value:
-                        if (node.Kind != NodeKind.NameReference)
+                        if (node.Kind() != NodeKind.NameReference)
                         {
                             data[0] = 67;
                         }

@@ -144,8 +144,8 @@ internal class CellEntry
 			if(formatInfo == null)
 			{
 				formatInfo = new ViewState2(this);
-				if(currentRecord.Details != null)
-					formatInfo.CopyFrom(currentRecord.Details);
+				if(currentRecord.Details() != null)
+					formatInfo.CopyFrom(currentRecord.Details());
 			}
 			return formatInfo;
 		}
@@ -423,7 +423,7 @@ internal class CellEntry
 			}
 			if(currentRecord.GetDetails() != null)
 			{
-				return currentRecord.Details.GetLocked();
+				return currentRecord.Details().GetLocked();
 			}
 			return false;
 		}
@@ -463,9 +463,9 @@ internal class CellEntry
 					return EnsureFormat.GetVisible();
 				}
 			}
-			if(currentRecord.Details != null)
+			if(currentRecord.Details() != null)
 			{
-				return this.currentRecord.Details.GetVisible();
+				return this.currentRecord.Details().GetVisible();
 			}
 			return false;
 		}
@@ -491,9 +491,9 @@ internal class CellEntry
 				return EnsureFormat.GetTarget();
 			}
 
-			if(currentRecord.Details != null)
+			if(currentRecord.Details() != null)
 			{
-				return this.currentRecord.Details.GetTarget();
+				return this.currentRecord.Details().GetTarget();
 			}
 
 			return default(TypeKind);
@@ -529,7 +529,7 @@ internal class CellEntry
 
 	internal void CopyFrom(CellEntry source, PropertyBag properties)
 	{
-		CurrentRecord = owner.Host.Records.Get(source.CurrentRecord.IndexInOwner);
+		CurrentRecord = owner.Host.Records.Get(source.CurrentRecord.IndexInOwner());
 
 		if(source.cellValue != null)
 		{
@@ -597,7 +597,7 @@ internal class CellEntry
 
 		if(source.changeHandler != null)
 		{
-			changeHandler = new ChartItem(currentRecord.Owner.GetContext(), this, ChartElementType.CellChangeCopy);
+			changeHandler = new ChartItem(currentRecord.Owner().GetContext(), this, ChartElementType.CellChangeCopy);
 			changeHandler.CopyFrom(source.changeHandler);
 		}
 
@@ -622,7 +622,7 @@ internal class CellEntry
 	{
 		get
 		{
-			return currentRecord.IndexInOwner;
+			return currentRecord.IndexInOwner();
 		}
 	}
 
@@ -630,13 +630,13 @@ internal class CellEntry
 	{
 		get
 		{
-			return currentRecord.Kind;
+			return currentRecord.Kind();
 		}
 	}
 
 	public void AssignValue(FunctionId value)
 	{
-		if(currentRecord.Kind == value)
+		if(currentRecord.Kind() == value)
 			return;
 
 		SheetContext context = owner.Host;
@@ -658,7 +658,7 @@ internal class CellEntry
 		if(ShapeCollection2.IsTextBox(value))
 			throw new CriteriaException(StatusCode.None, "The cell kind cannot be changed.");
 
-		if(ShapeCollection2.IsFormControl(value) && ShapeCollection2.IsFormControl(currentRecord.Kind))
+		if(ShapeCollection2.IsFormControl(value) && ShapeCollection2.IsFormControl(currentRecord.Kind()))
 		{
 			switch(value)
 			{
@@ -688,7 +688,7 @@ internal class CellEntry
 
 		if(ShapeCollection2.IsLegacyDrawing(value))
 		{
-			FunctionId current = currentRecord.Kind;
+			FunctionId current = currentRecord.Kind();
 			switch(value)
 			{
 				case FunctionId.DrawingLine:
@@ -736,9 +736,9 @@ internal class CellEntry
 			}
 		}
 
-		if(ShapeCollection2.IsOleObject(currentRecord.Kind))
+		if(ShapeCollection2.IsOleObject(currentRecord.Kind()))
 		{
-			FunctionId current = currentRecord.Kind;
+			FunctionId current = currentRecord.Kind();
 			switch(value)
 			{
 				case FunctionId.OleEmbedded:
@@ -750,7 +750,7 @@ internal class CellEntry
 					}
 					if(current == FunctionId.OleIcon)
 					{
-						currentRecord.Kind = value;
+						currentRecord.Kind(value);
 						return;
 					}
 					break;
@@ -763,31 +763,31 @@ internal class CellEntry
 					}
 					if(current == FunctionId.OleIcon)
 					{
-						currentRecord.Kind = value;
+						currentRecord.Kind(value);
 						return;
 					}
 					break;
 				case FunctionId.OleIcon:
-					currentRecord.Kind = value;
+					currentRecord.Kind(value);
 					break;
 			}
 		}
 
 		ChartOptions previous = currentRecord;
 		bool single = previous.CountInOwner == 1;
-		bool enabled = previous.Enabled;
+		bool enabled = previous.Enabled();
 		ResetTextRun();
-		if(!ShapeCollection2.IsCompatibleKind(previous.Kind, value))
+		if(!ShapeCollection2.IsCompatibleKind(previous.Kind(), value))
 		{
-			if(previous.Enabled)
+			if(previous.Enabled())
 				throw new CriteriaException(StatusCode.None, "The cell kind cannot be changed.");
 			enabled = true;
 			if(!context.Records.HasDefault())
 			{
 				if(single)
 				{
-					currentRecord.Kind = value;
-					CurrentRecord.Enabled = true;
+					currentRecord.Kind(value);
+					CurrentRecord.Enabled(true);
 				}
 				else
 				{
@@ -804,17 +804,17 @@ internal class CellEntry
 
 		foreach(ChartOptions record in context.Records)
 		{
-			if(record.Enabled != enabled)
+			if(record.Enabled() != enabled)
 				continue;
-			if(record.Kind == value)
+			if(record.Kind() == value)
 			{
 				currentRecord = record;
 				return;
 			}
-			if(ShapeCollection2.MatchesKind(record.Kind, value))
+			if(ShapeCollection2.MatchesKind(record.Kind(), value))
 			{
 				currentRecord = record;
-				record.Kind = value;
+				record.Kind(value);
 				return;
 			}
 		}
@@ -829,7 +829,7 @@ internal class CellEntry
 	}
 	internal FunctionId CurrentValue()
 	{
-		return currentRecord.Kind;
+		return currentRecord.Kind();
 	}
 	internal ChartOptions CurrentRecord
 	{
@@ -972,16 +972,16 @@ internal class CellEntry
 	{
 		get
 		{
-			return currentRecord.Enabled;
+			return currentRecord.Enabled();
 		}
 	}
 	public void SyncMerge(bool value)
 	{
-		if(currentRecord.Enabled == value)
+		if(currentRecord.Enabled() == value)
 			return;
-		if(ShapeCollection2.IsFormType(currentRecord.Kind))
+		if(ShapeCollection2.IsFormType(currentRecord.Kind()))
 			throw new CriteriaException(StatusCode.None, "The record state cannot be changed.");
-		if(!currentRecord.Enabled && owner.CountMatching(false) <= 1)
+		if(!currentRecord.Enabled() && owner.CountMatching(false) <= 1)
 			throw new CriteriaException(StatusCode.None, "The record state cannot be changed.");
 
 		SheetContext context = owner.Host;
@@ -993,28 +993,28 @@ internal class CellEntry
 		{
 			ChartOptions created = new ChartOptions(context.Records);
 			created.CopyFrom(currentRecord);
-			created.Enabled = value;
+			created.Enabled(value);
 			currentRecord = created;
 			context.Records.Add(created);
 			if(value && !context.GetPrimarySettings().IsFixed() && !context.GetSecondarySettings().IsFixed() && context.GetLayoutSettings().GetMode() == 0)
 				context.GetSecondarySettings().SetMode(ValueKind5.Manual);
 			return;
 		}
-		if(!ShapeCollection2.IsCompatibleKind(detectMatch.Kind, currentRecord.Kind))
+		if(!ShapeCollection2.IsCompatibleKind(detectMatch.Kind(), currentRecord.Kind()))
 			throw new CriteriaException(StatusCode.None, "The record state cannot be changed.");
 
 		foreach(ChartOptions xlsPtg in context.Records)
 		{
-			if(xlsPtg.Enabled != value)
+			if(xlsPtg.Enabled() != value)
 				continue;
-			if(xlsPtg.Kind == currentRecord.Kind)
+			if(xlsPtg.Kind() == currentRecord.Kind())
 			{
 				currentRecord = xlsPtg;
 				return;
 			}
-			if(ShapeCollection2.MatchesKind(xlsPtg.Kind, currentRecord.Kind))
+			if(ShapeCollection2.MatchesKind(xlsPtg.Kind(), currentRecord.Kind()))
 			{
-				xlsPtg.Kind = currentRecord.Kind;
+				xlsPtg.Kind(currentRecord.Kind());
 				currentRecord = xlsPtg;
 				return;
 			}
@@ -1022,7 +1022,7 @@ internal class CellEntry
 
 		ChartOptions copy = new ChartOptions(context.Records);
 		copy.CopyFrom(currentRecord);
-		copy.Enabled = value;
+		copy.Enabled(value);
 		currentRecord = copy;
 		context.Records.Add(copy);
 	}
@@ -1059,11 +1059,11 @@ internal class CellEntry
 	{
 		get
 		{
-			return currentRecord.IsEditable;
+			return currentRecord.IsEditable();
 		}
 		set
 		{
-			currentRecord.IsEditable = value;
+			currentRecord.IsEditable(value);
 		}
 	}
 
@@ -1071,7 +1071,7 @@ internal class CellEntry
 	{
 		get
 		{
-			return currentRecord.PrimaryLabel;
+			return currentRecord.PrimaryLabel();
 		}
 	}
 
@@ -1079,11 +1079,11 @@ internal class CellEntry
 	{
 		get
 		{
-			return currentRecord.AutoSize;
+			return currentRecord.AutoSize();
 		}
 		set
 		{
-			currentRecord.AutoSize = value;
+			currentRecord.AutoSize(value);
 		}
 	}
 
@@ -1091,18 +1091,18 @@ internal class CellEntry
 	{
 		get
 		{
-			return currentRecord.SecondaryLabel;
+			return currentRecord.SecondaryLabel();
 		}
 	}
 	public bool IsVerticalText
 	{
 		get
 		{
-			return currentRecord.Transparent;
+			return currentRecord.Transparent();
 		}
 		set
 		{
-			currentRecord.Transparent = value;
+			currentRecord.Transparent(value);
 		}
 	}
 
@@ -1110,18 +1110,18 @@ internal class CellEntry
 	{
 		get
 		{
-			return currentRecord.TertiaryLabel;
+			return currentRecord.TertiaryLabel();
 		}
 	}
 	public bool IsProtected
 	{
 		get
 		{
-			return currentRecord.Hidden;
+			return currentRecord.Hidden();
 		}
 		set
 		{
-			currentRecord.Hidden = value;
+			currentRecord.Hidden(value);
 		}
 	}
 
@@ -1129,7 +1129,7 @@ internal class CellEntry
 	{
 		get
 		{
-			return currentRecord.LeftBorder;
+			return currentRecord.LeftBorder();
 		}
 	}
 
@@ -1137,18 +1137,18 @@ internal class CellEntry
 	{
 		get
 		{
-			return currentRecord.RightBorder;
+			return currentRecord.RightBorder();
 		}
 	}
 	public bool IsHidden
 	{
 		get
 		{
-			return currentRecord.Printable;
+			return currentRecord.Printable();
 		}
 		set
 		{
-			currentRecord.Printable = value;
+			currentRecord.Printable(value);
 		}
 	}
 
@@ -1160,7 +1160,7 @@ internal class CellEntry
 		}
 		set
 		{
-			currentRecord.ZoomPercent = value;
+			currentRecord.ZoomPercent(value);
 		}
 	}
 
@@ -1172,7 +1172,7 @@ internal class CellEntry
 		}
 		set
 		{
-			currentRecord.Rotation = value;
+			currentRecord.Rotation(value);
 		}
 	}
 
@@ -1184,7 +1184,7 @@ internal class CellEntry
 		}
 		set
 		{
-			currentRecord.Overlap = value;
+			currentRecord.Overlap(value);
 		}
 	}
 
@@ -1196,30 +1196,30 @@ internal class CellEntry
 		}
 		set
 		{
-			currentRecord.HoleSizePercent = value;
+			currentRecord.HoleSizePercent(value);
 		}
 	}
 	public ViewMode4 DataValue
 	{
 		get
 		{
-			return currentRecord.FillFormat;
+			return currentRecord.FillFormat();
 		}
 		set
 		{
-			currentRecord.FillFormat = value;
-			currentRecord.UseAutoScale = false;
+			currentRecord.FillFormat(value);
+			currentRecord.UseAutoScale(false);
 		}
 	}
 	public double NumericValue
 	{
 		get
 		{
-			return currentRecord.ScaleFactor;
+			return currentRecord.ScaleFactor();
 		}
 		set
 		{
-			currentRecord.ScaleFactor = value;
+			currentRecord.ScaleFactor(value);
 		}
 	}
 
@@ -1227,29 +1227,29 @@ internal class CellEntry
 	{
 		get
 		{
-			return currentRecord.UseAutoScale;
+			return currentRecord.UseAutoScale();
 		}
 	}
 	public int Precision
 	{
 		get
 		{
-			return currentRecord.ScalePercent;
+			return currentRecord.ScalePercent();
 		}
 		set
 		{
-			currentRecord.ScalePercent = value;
+			currentRecord.ScalePercent(value);
 		}
 	}
 	public GradientDirection RichValue
 	{
 		get
 		{
-			return currentRecord.LineFormat;
+			return currentRecord.LineFormat();
 		}
 		set
 		{
-			currentRecord.LineFormat = value;
+			currentRecord.LineFormat(value);
 		}
 	}
 
@@ -1257,25 +1257,25 @@ internal class CellEntry
 	{
 		get
 		{
-			return currentRecord.SizeWithWindow;
+			return currentRecord.SizeWithWindow();
 		}
 	}
 	public bool IsAutoSized
 	{
 		set
 		{
-			currentRecord.SizeWithWindow = value;
+			currentRecord.SizeWithWindow(value);
 		}
 	}
 	public int AutoSizeWidth
 	{
 		get
 		{
-			return currentRecord.DepthPercent;
+			return currentRecord.DepthPercent();
 		}
 		set
 		{
-			currentRecord.DepthPercent = value;
+			currentRecord.DepthPercent(value);
 		}
 	}
 	public int IndentLevel
@@ -1289,14 +1289,14 @@ internal class CellEntry
 			}
 			if(currentRecord.GetDetails() == null)
 				return 0;
-			else if(currentRecord.Details.GetZoomDirect() == null)
+			else if(currentRecord.Details().GetZoomDirect() == null)
 				return 0;
 			else
-				return currentRecord.Details.GetZoom().Level;
+				return currentRecord.Details().GetZoom().Level;
 		}
 		set
 		{
-			if(ShapeCollection2.IsTextBased(currentRecord.Kind) || ShapeCollection2.IsCommentShape(currentRecord.Kind))
+			if(ShapeCollection2.IsTextBased(currentRecord.Kind()) || ShapeCollection2.IsCommentShape(currentRecord.Kind()))
 			{
 				EnsureFormat.GetZoom().Level = value;
 			}
@@ -1310,7 +1310,7 @@ internal class CellEntry
 				return false;
 			else if(currentRecord.GetDetails() == null)
 				return true;
-			else if(currentRecord.Details.GetZoomDirect() == null)
+			else if(currentRecord.Details().GetZoomDirect() == null)
 				return true;
 			else
 				return false;
@@ -1320,22 +1320,22 @@ internal class CellEntry
 	{
 		get
 		{
-			return currentRecord.Shadow;
+			return currentRecord.Shadow();
 		}
 		set
 		{
-			currentRecord.Shadow = value;
+			currentRecord.Shadow(value);
 		}
 	}
 	public bool HasSpill
 	{
 		get
 		{
-			return currentRecord.ShowLabels;
+			return currentRecord.ShowLabels();
 		}
 		set
 		{
-			currentRecord.ShowLabels = value;
+			currentRecord.ShowLabels(value);
 		}
 	}
 	internal bool IsFrozen
@@ -1387,7 +1387,7 @@ internal class CellEntry
 	{
 		get
 		{
-			return currentRecord.TitleLabel;
+			return currentRecord.TitleLabel();
 		}
 	}
 	internal ElementRecord ParentNoteValue(){
@@ -1399,7 +1399,7 @@ internal class CellEntry
 		get
 		{
 			if(changeHandler == null)
-				changeHandler = new ChartItem(currentRecord.Owner.GetContext(), this, ChartElementType.CellChange);
+				changeHandler = new ChartItem(currentRecord.Owner().GetContext(), this, ChartElementType.CellChange);
 			return changeHandler;
 		}
 	}
@@ -1439,7 +1439,7 @@ internal class CellEntry
 			if(formatInfo != null)
 				return formatInfo.Dirty;
 			if(currentRecord.GetDetails() != null)
-				return currentRecord.Details.Dirty;
+				return currentRecord.Details().Dirty;
 			return false;
 		}
 	}

@@ -76,7 +76,7 @@ internal class CellFormulaCodec
 		{
 			throw new CriteriaException(StatusCode.InvalidFormula, ExceptionMessages.FormulaError);
 		}
-		node.Kind = OperandKind2.ExternalName;
+		node.Kind(OperandKind2.ExternalName);
 		A_1 = node.Name();
 		byte[] encoded = encoder.EncodeMessage(node, workbook, A_2, 0, 0, 0, OperandKind.forOneCell, GridlineMode.forCellValueIs, false);
 		byte[] array = new byte[encoded.Length + 5];

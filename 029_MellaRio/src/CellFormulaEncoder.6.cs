@@ -19,14 +19,14 @@ internal partial class CellFormulaEncoder
 
         if (definition == null)
         {
-            node.Kind = OperandKind2.NameReference;
+            node.Kind(OperandKind2.NameReference);
             node.Payload(this.BuildNameRecord(node, node.Title, kind));
             return RecordDefinition.UnsetKinds;
         }
 
         if (definition.Code == 255)
         {
-            node.Kind = OperandKind2.NameReference;
+            node.Kind(OperandKind2.NameReference);
             this.RegisterDefinedName(node, node.Title, kind);
             return definition.ArgKinds;
         }
@@ -133,7 +133,7 @@ internal partial class CellFormulaEncoder
 
             if (node.Kind == OperandKind2.Identifier)
             {
-                node.Kind = OperandKind2.NameReference;
+                node.Kind(OperandKind2.NameReference);
             }
 
             NamedRangeCollection names = this.Context.GetNamedRanges();
@@ -192,7 +192,7 @@ internal partial class CellFormulaEncoder
     private byte[] BuildNameRecord(DocumentNode node, string name, OperandKind kind)
     {
         byte[] result;
-        node.Kind = OperandKind2.NameReference;
+        node.Kind(OperandKind2.NameReference);
         this.Context.GetActiveSheetIndex();
         try
         {
@@ -329,11 +329,11 @@ internal partial class CellFormulaEncoder
 
             name = name.ToUpper();
             Hyperlink3 link = context.GetLinks().GetEntry(sheetIndex);
-            if (link.Entries.Count > 0)
+            if (link.Entries().Count > 0)
             {
-                for (int i = 0; i < link.Entries.Count; i++)
+                for (int i = 0; i < link.Entries().Count; i++)
                 {
-                    CellRecord3 entry = (CellRecord3)link.Entries[i];
+                    CellRecord3 entry = (CellRecord3)link.Entries()[i];
                     if (entry.Text.ToUpper() == name)
                     {
                         index = i;
@@ -345,7 +345,7 @@ internal partial class CellFormulaEncoder
             {
                 CellRecord3 record = new CellRecord3(link);
                 record.SetText(name);
-                index = link.Entries.Add(record);
+                index = link.Entries().Add(record);
             }
         }
 
@@ -383,7 +383,7 @@ internal partial class CellFormulaEncoder
                 linkIndex = int.Parse(fileName);
                 int column = 0;
                 Hyperlink3 numberedLink = links.GetEntry(linkIndex);
-                int[] columns = FindColumnIndex(context, numberedLink, numberedLink.Address, sheetName, linkIndex);
+                int[] columns = FindColumnIndex(context, numberedLink, numberedLink.Address(), sheetName, linkIndex);
                 column = columns != null ? columns[0] : 0;
                 referenceIndex = context.GetReferenceTable().FindReference(linkIndex, column);
                 return new int[] { linkIndex, referenceIndex };
@@ -418,24 +418,24 @@ internal partial class CellFormulaEncoder
         {
             context.SetLinks(new NameCollection());
             Hyperlink3 selfLink = new Hyperlink3();
-            selfLink.Kind = RecordKind2.Internal;
+            selfLink.Kind(RecordKind2.Internal);
             context.GetLinks().AddEntry(selfLink);
         }
 
         Hyperlink3 created = new Hyperlink3();
-        created.Kind = RecordKind2.External;
-        created.Address = fileName;
+        created.Kind(RecordKind2.External);
+        created.Address(fileName);
         linkIndex = context.GetLinks().Count;
         context.GetLinks().AddEntry(created);
 
         if (sheetName == null || sheetName == "")
         {
-            created.SubAddresses = new string[] { MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 1) };
+            created.SubAddresses(new string[] { MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 1) });
             referenceIndex = context.GetReferenceTable().AddReference((ushort)(context.GetLinks().Count - 1), (ushort)65534, (ushort)65534);
         }
         else
         {
-            created.SubAddresses = new string[] { sheetName };
+            created.SubAddresses(new string[] { sheetName });
             referenceIndex = context.GetReferenceTable().AddReference((ushort)(context.GetLinks().Count - 1), (ushort)0, (ushort)0);
         }
 
@@ -445,7 +445,7 @@ internal partial class CellFormulaEncoder
     private static int[] FindColumnIndex(WorkbookContext context, Hyperlink3 link, string address, string sheetName, int linkIndex)
     {
         int index = -1;
-        if (string.Compare(link.Address, address, true) != 0)
+        if (string.Compare(link.Address(), address, true) != 0)
         {
             return null;
         }
@@ -463,9 +463,9 @@ internal partial class CellFormulaEncoder
         else
         {
             sheetName = sheetName.ToUpper();
-            for (int i = 0; i < link.SubAddresses.Length; i++)
+            for (int i = 0; i < link.SubAddresses().Length; i++)
             {
-                if (link.SubAddresses[i].ToUpper() == sheetName)
+                if (link.SubAddresses()[i].ToUpper() == sheetName)
                 {
                     index = i;
                     found = true;
@@ -476,7 +476,7 @@ internal partial class CellFormulaEncoder
             if (!found)
             {
                 link.AddSubAddress(sheetName);
-                index = link.SubAddresses.Length - 1;
+                index = link.SubAddresses().Length - 1;
                 context.GetReferenceTable().AddReference((ushort)linkIndex, (ushort)index, (ushort)index);
             }
         }

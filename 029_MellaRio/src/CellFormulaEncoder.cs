@@ -212,7 +212,7 @@ internal partial class CellFormulaEncoder
             }
         }
         int num2 = num + array.Payload().Length;
-        switch (array.Kind)
+        switch (array.Kind())
         {
             case OperandKind2.SpecialReference:
                 {
@@ -235,7 +235,7 @@ internal partial class CellFormulaEncoder
 
     internal int WriteTree(DocumentNode array, byte[] bytes, int offset)
     {
-        switch (array.Kind)
+        switch (array.Kind())
         {
             case OperandKind2.Reference:
                 Array.Copy(array.Payload(), 0, bytes, offset, array.Payload().Length);

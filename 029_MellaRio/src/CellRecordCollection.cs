@@ -246,7 +246,7 @@ internal class CellRecordCollection : CollectionBase {
 	internal void InitializeRows() {
 		for (int i = 0; i < 5; i++) {
 			FontFormat u = new FontFormat(workbook, null, false);
-			u.FontIndex = i;
+			u.FontIndex(i);
 			if (i == 4)
 				i = 5;
 			workbook.rfc().Add(u);
@@ -259,7 +259,7 @@ internal class CellRecordCollection : CollectionBase {
 		int key = 3;
 		for (int i = 0; i < 5; i++) {
 			FontFormat u = new FontFormat(workbook, null, false);
-			u.FontIndex = i;
+			u.FontIndex(i);
 			if (i == 4)
 				i = 5;
 			workbook.rfc().Add(u);

@@ -207,12 +207,12 @@ internal partial class CellRecordEncoder {
         }
     }
     private ValueKind[] EncodeSumFunction(FormulaNode2 node, ValueKind kind) {
-        if (node.Arguments == null || node.Arguments.Count == 0) {
+        if (node.Arguments == null || node.Arguments().Count == 0) {
             node.Bytes = new byte[4];
             node.Bytes[0] = 25;
             node.Bytes[1] = 16;
         } else {
-            if (node.Arguments.Count > 255) {
+            if (node.Arguments().Count > 255) {
                 throw new RecordException(ErrorCode.InvalidFormula, errorMessage);
             }
             node.Bytes = new byte[4];
@@ -221,7 +221,7 @@ internal partial class CellRecordEncoder {
             } else {
                 node.Bytes[0] = 98;
             }
-            node.Bytes[1] = (byte)node.Arguments.Count;
+            node.Bytes[1] = (byte)node.Arguments().Count;
             node.Bytes[2] = 4;
         }
         return BinaryConstants.SumArgumentKinds;
@@ -239,8 +239,8 @@ internal partial class CellRecordEncoder {
             node.Bytes[0] = 98;
             break;
         }
-        if (node.Arguments != null && node.Arguments.Count != 0) {
-            node.Bytes[1] = (byte)node.Arguments.Count;
+        if (node.Arguments != null && node.Arguments().Count != 0) {
+            node.Bytes[1] = (byte)node.Arguments().Count;
         }
         Array.Copy(BitConverter.GetBytes(functionId), 0, node.Bytes, 2, 2);
         return CellValueHelpers.GetErrorValues((int)functionId, options);
@@ -255,7 +255,7 @@ internal partial class CellRecordEncoder {
                 node.Bytes[0] = 33;
                 break;
             case ValueKind.Value:
-                if (CellValueHelpers.ToErrorCode((int)functionId, options) == ValueKind.Array && node.Parent != null) {
+                if (CellValueHelpers.ToErrorCode((int)functionId, options) == ValueKind.Array && node.Parent() != null) {
                     node.Bytes[0] = 97;
                 } else {
                     node.Bytes[0] = 65;
@@ -326,7 +326,7 @@ internal partial class CellRecordEncoder {
             array[0] = 121;
             break;
         }
-        node.Kind = NodeKind.ExternalName;
+        node.Kind(NodeKind.ExternalName);
         node.Bytes = array;
     }
 }

@@ -28,7 +28,7 @@ internal partial class CellRecordWriter : IDisposable
 			{
 				bool failed = false;
 				IRecordProperties properties = CellFactory.CreateRecord(source.Workbook(), source.Sheet());
-				properties.Load((byte[])source.RawValue());
+				properties.SetTokenBytes((byte[])source.RawValue());
 				ArrayList records = properties.Parse(false, _includeHidden, ref failed);
 
 				if (failed)

@@ -428,7 +428,7 @@ internal partial class CellRecordWriter : IDisposable
 
         cached = false;
         properties = CellFactory.CreateProperties(cell.Workbook(), cell.Sheet());
-        properties.Load((byte[])cell.RawValue());
+        properties.SetTokenBytes((byte[])cell.RawValue());
 
         records = properties.GetRecords(false, _includeHidden, ref cached);
 

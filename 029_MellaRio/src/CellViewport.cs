@@ -44,13 +44,10 @@ internal class CellViewport : ITextLayout
         this.kind = kind;
     }
 
-    internal PagePreview Preview
+    internal PagePreview Preview()
     {
-        get
-        {
             return this.preview;
         }
-    }
 
     internal object Source
     {
@@ -60,13 +57,10 @@ internal class CellViewport : ITextLayout
         }
     }
 
-    internal BrushFactory Fill
+    internal BrushFactory Fill()
     {
-        get
-        {
             return this.brushFactory;
         }
-    }
 
     public BrushHost Parent
     {
@@ -92,10 +86,8 @@ internal class CellViewport : ITextLayout
         }
     }
 
-    public Font Font
+    public Font Font()
     {
-        get
-        {
             if (this.font == null)
             {
                 if (this.kind == AreaKind.ChartArea)
@@ -104,7 +96,7 @@ internal class CellViewport : ITextLayout
                 }
                 else
                 {
-                    Font baseFont = this.Preview.FontValue();
+                    Font baseFont = this.Preview().FontValue();
                     switch (this.kind)
                     {
                     case AreaKind.ChartTitle:
@@ -118,47 +110,43 @@ internal class CellViewport : ITextLayout
                         break;
                     }
 
-                    this.SetFont(this.Preview.__n6b51d431df5d7f141cbececc().__n4e07408562bedb8b60ce05c1());
+                    this.SetFont(this.Preview().__n6b51d431df5d7f141cbececc().__n4e07408562bedb8b60ce05c1());
                 }
             }
 
             return this.font;
         }
 
-        set
-        {
+    public void Font(Font value)
+    {
             this.font = value;
         }
-    }
 
     internal void SetFont(Font value)
     {
         this.font = value;
     }
 
-    public Color Color
+    public Color Color()
     {
-        get
-        {
             if (!this.useDefaultColor)
             {
                 return this.color;
             }
 
-            if (this.Preview.ActivePage() > 40)
+            if (this.Preview().ActivePage() > 40)
             {
-                return this.Preview.StyleSetHost().qcd().akix("Window");
+                return this.Preview().StyleSetHost().qcd().akix("Window");
             }
 
-            return this.Preview.StyleSetHost().qcd().akix("Window");
+            return this.Preview().StyleSetHost().qcd().akix("Window");
         }
 
-        set
-        {
+    public void Color(Color value)
+    {
             this.useDefaultColor = false;
             this.color = value;
         }
-    }
 
     public virtual int Width
     {
@@ -249,44 +237,35 @@ internal class CellViewport : ITextLayout
         this.sizeAuto = false;
     }
 
-    public bool IsWrapped
+    public bool IsWrapped()
     {
-        get
-        {
             return this.leftAuto;
         }
 
-        set
-        {
+    public void IsWrapped(bool value)
+    {
             this.leftAuto = value;
         }
-    }
 
-    public bool IsVisible
+    public bool IsVisible()
     {
-        get
-        {
             return this.topAuto;
         }
 
-        set
-        {
+    public void IsVisible(bool value)
+    {
             this.topAuto = value;
         }
-    }
 
-    public bool IsEnabled
+    public bool IsEnabled()
     {
-        get
-        {
             return this.sizeAuto;
         }
 
-        set
-        {
+    public void IsEnabled(bool value)
+    {
             this.sizeAuto = value;
         }
-    }
 
     internal Size GetPixelSize()
     {
@@ -552,7 +531,7 @@ internal class CellViewport : ITextLayout
 
     internal float GetFontHeight()
     {
-        return RenderHelpers.CeilingToInt(this.Preview.__nd59eced1ded07f84c145592f().__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c(this.Font));
+        return RenderHelpers.CeilingToInt(this.Preview().__nd59eced1ded07f84c145592f().__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c(this.Font));
     }
 
     internal bool IsBoundsEmpty()
@@ -604,7 +583,7 @@ internal class CellViewport : ITextLayout
             this.Bounds.Width -= this.Bounds.X + this.Bounds.Width - this.preview.__n5feceb66ffc86f38d952786c() + 2;
         }
 
-        this.Fill.__n5feceb66ffc86f38d952786c(this.Bounds);
+        this.Fill().__n5feceb66ffc86f38d952786c(this.Bounds);
         this.Line.DrawRectangle(this.Bounds);
     }
 

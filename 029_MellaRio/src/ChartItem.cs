@@ -300,7 +300,7 @@ internal class ChartItem
 	/// </summary>
 	private bool IsDrawingCell(CellEntry cell)
 	{
-		FunctionId kind=cell.CurrentRecord.Kind;
+		FunctionId kind=cell.CurrentRecord.Kind();
 		bool isText=ShapeCollection2.IsLegacyDrawing(kind)||ShapeCollection2.IsTextBox(kind);
 		bool isControl=ShapeCollection2.IsFormControl(kind);
 		if(isText&&kind!=FunctionId.Note)
@@ -421,13 +421,13 @@ internal class ChartItem
 				case ChartElementType.View:
 					return ((ViewNode)this.target).GetSurface();
 				case ChartElementType.SecondaryLabel:
-					return ((ChartOptions)this.target).SecondaryLabel;
+					return ((ChartOptions)this.target).SecondaryLabel();
 				case ChartElementType.TertiaryLabel:
-					return ((ChartOptions)this.target).TertiaryLabel;
+					return ((ChartOptions)this.target).TertiaryLabel();
 				case ChartElementType.PrimaryLabel:
-					return ((ChartOptions)this.target).PrimaryLabel;
+					return ((ChartOptions)this.target).PrimaryLabel();
 				case ChartElementType.TitleLabel:
-					return ((ChartOptions)this.target).TitleLabel;
+					return ((ChartOptions)this.target).TitleLabel();
 				case ChartElementType.CellNote:
 					return ((CellEntry)this.target).SourceValue;
 				default:

@@ -42,13 +42,10 @@ internal class DrawingSurface : CellSink
 		this.Shapes.Add(marker);
 	}
 
-	internal CanvasSurface Canvas
+	internal CanvasSurface Canvas()
 	{
-		get
-		{
 			return this.canvas;
 		}
-	}
 
 	public CanvasView View
 	{
@@ -75,29 +72,25 @@ internal class DrawingSurface : CellSink
 		}
 	}
 
-	public double Scale
+	public double Scale()
 	{
-		get
-		{
 			return this.scale;
 		}
-		set
-		{
+
+	public void Scale(double value)
+	{
 			this.scale = value;
 		}
-	}
 
-	public LabelPosition3 Mode
+	public LabelPosition3 Mode()
 	{
-		get
-		{
 			return this.mode;
 		}
-		set
-		{
+
+	public void Mode(LabelPosition3 value)
+	{
 			this.mode = value;
 		}
-	}
 
 	public IList Items
 	{
@@ -125,41 +118,35 @@ internal class DrawingSurface : CellSink
 		}
 	}
 
-	public LabelPosition Tool
+	public LabelPosition Tool()
 	{
-		get
-		{
 			return this.tool;
 		}
-		set
-		{
+
+	public void Tool(LabelPosition value)
+	{
 			this.tool = value;
 		}
-	}
 
-	public bool Enabled
+	public bool Enabled()
 	{
-		get
-		{
 			return this.enabled;
 		}
-		set
-		{
+
+	public void Enabled(bool value)
+	{
 			this.enabled = value;
 		}
-	}
 
-	public bool ShowGrid
+	public bool ShowGrid()
 	{
-		get
-		{
 			return this.showGrid;
 		}
-		set
-		{
+
+	public void ShowGrid(bool value)
+	{
 			this.showGrid = value;
 		}
-	}
 
 	/// <summary>
 	/// Items are appended in argument order and duplicates are kept. A null array throws at

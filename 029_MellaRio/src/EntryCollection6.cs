@@ -38,7 +38,7 @@ internal class EntryCollection6
             Hyperlink3 existing = this[i].GetData();
             // Addresses are matched ignoring case, so "Book1.xlsx" and "BOOK1.XLSX" name the same
             // entry.
-            if (string.Compare(existing.BaseAddress, address, true) == 0)
+            if (string.Compare(existing.BaseAddress(), address, true) == 0)
             {
                 // A match swaps in the new updater at the same index and returns that index. The
                 // name collection is not touched, so nothing is registered twice for one address.
@@ -81,7 +81,7 @@ internal class EntryCollection6
         for (int i = 0; i < Count; i++)
         {
             Hyperlink3 existing = this[i].GetData();
-            if (string.Compare(existing.BaseAddress, address, true) == 0)
+            if (string.Compare(existing.BaseAddress(), address, true) == 0)
             {
                 entries[i] = updater;
                 return i;
@@ -109,12 +109,12 @@ internal class EntryCollection6
         for (int i = 0; i < names.Count; i++)
         {
             Hyperlink3 link = names.GetEntry(i);
-            if (link.IsFileLink)
+            if (link.IsFileLink())
             {
                 // If several file links are present, the index of the last one is kept.
                 fileLinkIndex = i;
             }
-            else if (link.IsEmpty)
+            else if (link.IsEmpty())
             {
                 ExternalLinkUpdater updater = new ExternalLinkUpdater(this);
                 updater.SetData(link);

@@ -219,7 +219,7 @@ internal partial class EnumTextConverter2
         for (int num = 0; num < items.Count; num++)
         {
             ChartOptions options = items.GetItem(num);
-            FunctionId kind = options.Kind;
+            FunctionId kind = options.Kind();
             if (!IsSuccessCode(kind))
             {
                 return false;

@@ -13,17 +13,17 @@ internal class FlipTransformedShape : ShapeRenderer7
         // bounds.
         if (Shape.FlipMode == 3)
         {
-            var matrix = new Matrix(-1, 0, 0, -1, Shape.Bounds.Width, Shape.Bounds.Height);
+            var matrix = new Matrix(-1, 0, 0, -1, Shape.Bounds().Width, Shape.Bounds().Height);
             Canvas.MultiplyTransform(matrix);
         }
         else if (Shape.FlipMode == 2)
         {
-            var matrix = new Matrix(1, 0, 0, -1, 0, Shape.Bounds.Height);
+            var matrix = new Matrix(1, 0, 0, -1, 0, Shape.Bounds().Height);
             Canvas.MultiplyTransform(matrix);
         }
         else if (Shape.FlipMode == 4)
         {
-            var matrix = new Matrix(-1, 0, 0, 1, Shape.Bounds.Width, 0);
+            var matrix = new Matrix(-1, 0, 0, 1, Shape.Bounds().Width, 0);
             Canvas.MultiplyTransform(matrix);
         }
     }
@@ -59,27 +59,27 @@ internal class FlipTransformedShape : ShapeRenderer7
         {
             // Odd indices are x positions scaled by width, even indices are y positions scaled by
             // height.
-            leftMin = Convert.ToSingle(Shape.Geometry.AdjustValues[1]) / 100000f * Shape.Width;
-            leftMax = Convert.ToSingle(Shape.Geometry.AdjustValues[0]) / 100000f * Shape.Height;
-            rightMin = Convert.ToSingle(Shape.Geometry.AdjustValues[3]) / 100000f * Shape.Width;
-            rightMax = Convert.ToSingle(Shape.Geometry.AdjustValues[2]) / 100000f * Shape.Height;
-            topMin = Convert.ToSingle(Shape.Geometry.AdjustValues[5]) / 100000f * Shape.Width;
-            topMax = Convert.ToSingle(Shape.Geometry.AdjustValues[4]) / 100000f * Shape.Height;
-            bottomMin = Convert.ToSingle(Shape.Geometry.AdjustValues[7]) / 100000f * Shape.Width;
-            bottomMax = Convert.ToSingle(Shape.Geometry.AdjustValues[6]) / 100000f * Shape.Height;
+            leftMin = Convert.ToSingle(Shape.Geometry.AdjustValues[1]) / 100000f * Shape.Width();
+            leftMax = Convert.ToSingle(Shape.Geometry.AdjustValues[0]) / 100000f * Shape.Height();
+            rightMin = Convert.ToSingle(Shape.Geometry.AdjustValues[3]) / 100000f * Shape.Width();
+            rightMax = Convert.ToSingle(Shape.Geometry.AdjustValues[2]) / 100000f * Shape.Height();
+            topMin = Convert.ToSingle(Shape.Geometry.AdjustValues[5]) / 100000f * Shape.Width();
+            topMax = Convert.ToSingle(Shape.Geometry.AdjustValues[4]) / 100000f * Shape.Height();
+            bottomMin = Convert.ToSingle(Shape.Geometry.AdjustValues[7]) / 100000f * Shape.Width();
+            bottomMax = Convert.ToSingle(Shape.Geometry.AdjustValues[6]) / 100000f * Shape.Height();
         }
         else
         {
             // Defaults place the leader to the left of the box and below it; on a 120x80 shape
             // leftMin is about -10 and bottomMax about 90.4.
-            leftMin = -0.08333f * Shape.Width;
-            leftMax = 0.1875f * Shape.Height;
-            rightMin = -0.16667f * Shape.Width;
-            rightMax = 0.1875f * Shape.Height;
-            topMin = -0.16667f * Shape.Width;
-            topMax = 1.0f * Shape.Height;
-            bottomMin = -0.08918f * Shape.Width;
-            bottomMax = 1.12963f * Shape.Height;
+            leftMin = -0.08333f * Shape.Width();
+            leftMax = 0.1875f * Shape.Height();
+            rightMin = -0.16667f * Shape.Width();
+            rightMax = 0.1875f * Shape.Height();
+            topMin = -0.16667f * Shape.Width();
+            topMax = 1.0f * Shape.Height();
+            bottomMin = -0.08918f * Shape.Width();
+            bottomMax = 1.12963f * Shape.Height();
         }
 
         // The min and max over the four leader x values, then the four y values, give the leader's
@@ -246,25 +246,25 @@ internal class FlipTransformedShape : ShapeRenderer7
         bottomMax = 0f;
         if (Shape.Geometry != null && Shape.Geometry.AdjustValues.Count > 0)
         {
-            leftMin = Convert.ToSingle(Shape.Geometry.AdjustValues[1]) / 100000f * Shape.Width;
-            leftMax = Convert.ToSingle(Shape.Geometry.AdjustValues[0]) / 100000f * Shape.Height;
-            rightMin = Convert.ToSingle(Shape.Geometry.AdjustValues[3]) / 100000f * Shape.Width;
-            rightMax = Convert.ToSingle(Shape.Geometry.AdjustValues[2]) / 100000f * Shape.Height;
-            topMin = Convert.ToSingle(Shape.Geometry.AdjustValues[5]) / 100000f * Shape.Width;
-            topMax = Convert.ToSingle(Shape.Geometry.AdjustValues[4]) / 100000f * Shape.Height;
-            bottomMin = Convert.ToSingle(Shape.Geometry.AdjustValues[7]) / 100000f * Shape.Width;
-            bottomMax = Convert.ToSingle(Shape.Geometry.AdjustValues[6]) / 100000f * Shape.Height;
+            leftMin = Convert.ToSingle(Shape.Geometry.AdjustValues[1]) / 100000f * Shape.Width();
+            leftMax = Convert.ToSingle(Shape.Geometry.AdjustValues[0]) / 100000f * Shape.Height();
+            rightMin = Convert.ToSingle(Shape.Geometry.AdjustValues[3]) / 100000f * Shape.Width();
+            rightMax = Convert.ToSingle(Shape.Geometry.AdjustValues[2]) / 100000f * Shape.Height();
+            topMin = Convert.ToSingle(Shape.Geometry.AdjustValues[5]) / 100000f * Shape.Width();
+            topMax = Convert.ToSingle(Shape.Geometry.AdjustValues[4]) / 100000f * Shape.Height();
+            bottomMin = Convert.ToSingle(Shape.Geometry.AdjustValues[7]) / 100000f * Shape.Width();
+            bottomMax = Convert.ToSingle(Shape.Geometry.AdjustValues[6]) / 100000f * Shape.Height();
         }
         else
         {
-            leftMin = -0.08333f * Shape.Width;
-            leftMax = 0.1875f * Shape.Height;
-            rightMin = -0.16667f * Shape.Width;
-            rightMax = 0.1875f * Shape.Height;
-            topMin = -0.16667f * Shape.Width;
-            topMax = 1.0f * Shape.Height;
-            bottomMin = -0.08918f * Shape.Width;
-            bottomMax = 1.12963f * Shape.Height;
+            leftMin = -0.08333f * Shape.Width();
+            leftMax = 0.1875f * Shape.Height();
+            rightMin = -0.16667f * Shape.Width();
+            rightMax = 0.1875f * Shape.Height();
+            topMin = -0.16667f * Shape.Width();
+            topMax = 1.0f * Shape.Height();
+            bottomMin = -0.08918f * Shape.Width();
+            bottomMax = 1.12963f * Shape.Height();
         }
 
         if (topMin > (leftMin > rightMin ? rightMin : leftMin))
@@ -385,7 +385,7 @@ internal class FlipTransformedShape : ShapeRenderer7
             rect2.Inflate(-(Shape.Outline.Width / 2f), -(Shape.Outline.Width / 2f));
         }
 
-        padding = CapRenderer.MeasureFontPadding(Shape.Font);
+        padding = CapRenderer.MeasureFontPadding(Shape.Font());
         // Padding is added on the side the text aligns to: left and justify move the start, right
         // and distributed shorten the width.
         if (Shape.HorizontalAlignment == ShapeStyleKind.Left ||

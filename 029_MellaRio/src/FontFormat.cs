@@ -21,10 +21,8 @@ internal class FontFormat
     int flags;
     short changeFlags;
 
-    internal string DisplayText
+    internal string DisplayText()
     {
-        get
-        {
             switch (this.Underline)
             {
                 case RecordFlags.Superscript:
@@ -34,7 +32,6 @@ internal class FontFormat
             }
             return null;
         }
-    }
 
     internal void ApplyFontName(string value)
     {
@@ -68,16 +65,13 @@ internal class FontFormat
         }
     }
 
-    internal int EffectiveColorIndex
+    internal int EffectiveColorIndex()
     {
-        get
-        {
             if (this.ColorData.IsRelative)
                 return 32767;
             bool found;
             return this.ColorData.ReadValue(this.Owner, 32767, out found);
         }
-    }
 
     internal FontFormat(Workbook2 _worksheets, object _font)
     {
@@ -98,7 +92,7 @@ internal class FontFormat
             if (_worksheets.Fonts.Count > 0)
             {
                 FontFormat font = (FontFormat)_worksheets.Fonts[0];
-                this.fontName = font.FontName;
+                this.fontName = font.FontName();
                 this.sizeTwips = font.sizeTwips;
 
             }
@@ -119,11 +113,11 @@ internal class FontFormat
         this.pitchFamily = 2;
     }
 
-    internal object Tag
-    {
-        get { return this.tag; }
-        set { this.tag = value; }
-    }
+    internal object Tag()
+    { return this.tag; }
+
+    internal void Tag(object value)
+    { this.tag = value; }
 
     internal bool IsFontHolderTag
     {
@@ -213,15 +207,11 @@ internal class FontFormat
         }
     }
 
-    public bool HasNoOutline
-    {
-        get { return this.OutlineKind == OutlineKind.Single; }
-    }
+    public bool HasNoOutline()
+    { return this.OutlineKind == OutlineKind.Single; }
 
-    public bool Outlined
+    public void Outlined(bool value)
     {
-        set
-        {
             if (value)
             {
                 this.OutlineKind = OutlineKind.Single;
@@ -235,19 +225,15 @@ internal class FontFormat
                 this.MarkChanged(NodeFlag.Strikethrough);
             }
         }
-    }
 
-    internal byte ScriptKind
+    internal byte ScriptKind()
     {
-        get
-        {
             if (this.scriptOffset > 0)
                 return 1;
             if (0 > this.scriptOffset)
                 return 2;
             return 0;
         }
-    }
 
     internal int ScriptOffset
     {
@@ -309,11 +295,11 @@ internal class FontFormat
         }
     }
 
-    internal int FontWeight
+    internal int FontWeight()
+    { return this.fontWeight; }
+
+    internal void FontWeight(int value)
     {
-        get { return this.fontWeight; }
-        set
-        {
             if (value < 0 || value > 900)
             {
                 return;
@@ -328,35 +314,32 @@ internal class FontFormat
             }
             this.MarkChanged(NodeFlag.Bold);
         }
-    }
 
-    public UnderlineStyle FontFamily
+    public UnderlineStyle FontFamily()
+    { return (UnderlineStyle)((this.flags & 126976) >> 12); }
+
+    public void FontFamily(UnderlineStyle value)
     {
-        get { return (UnderlineStyle)((this.flags & 126976) >> 12); }
-        set
-        {
             byte val = (byte)value;
             this.flags &= ~126976;
             this.flags |= (val << 12);
             this.MarkChanged(NodeFlag.Underline);
         }
-    }
 
-    internal byte PitchFamily
+    internal byte PitchFamily()
+    { return this.pitchFamily; }
+
+    internal void PitchFamily(byte value)
     {
-        get { return this.pitchFamily; }
-        set
-        {
             this.pitchFamily = value;
             this.MarkChanged(NodeFlag.PitchFamily);
         }
-    }
 
-    public string FontName
+    public string FontName()
+    { return this.fontName; }
+
+    public void FontName(string value)
     {
-        get { return this.fontName; }
-        set
-        {
             this.fontName = value;
             this.MarkChanged(NodeFlag.FontName);
             string name = this.fontName;
@@ -369,7 +352,6 @@ internal class FontFormat
             else this.charset = 0;
             this.Underline = RecordFlags.None;
         }
-    }
 
     internal void FontNameRaw(string A_0)
     {
@@ -404,17 +386,17 @@ internal class FontFormat
     internal string AlternateName
     { get { return string.IsNullOrEmpty(this.alternateName) ? this.fontName : this.alternateName; } set { this.alternateName = value; } }
 
-    public double FontSize
-    {
-        get { return this.sizeTwips / 20.0; }
-        set { if (value <= 409 && value >= 1) { this.sizeTwips = (ushort)(value * 20); this.MarkChanged(NodeFlag.Size); } else { throw new RecordException(ErrorCode.InvalidDataRangeError, RecordTableEnumerator.GetString("", 8)); } }
-    }
+    public double FontSize()
+    { return this.sizeTwips / 20.0; }
 
-    public int FontSizePoints
-    {
-        get { return (short)(this.sizeTwips / 20); }
-        set { if (value <= 409 && value >= 1) { this.sizeTwips = (ushort)(value * 20); this.MarkChanged(NodeFlag.Size); } else { throw new RecordException(ErrorCode.InvalidDataRangeError, RecordTableEnumerator.GetString("", 1)); } }
-    }
+    public void FontSize(double value)
+    { if (value <= 409 && value >= 1) { this.sizeTwips = (ushort)(value * 20); this.MarkChanged(NodeFlag.Size); } else { throw new RecordException(ErrorCode.InvalidDataRangeError, RecordTableEnumerator.GetString("", 8)); } }
+
+    public int FontSizePoints()
+    { return (short)(this.sizeTwips / 20); }
+
+    public void FontSizePoints(int value)
+    { if (value <= 409 && value >= 1) { this.sizeTwips = (ushort)(value * 20); this.MarkChanged(NodeFlag.Size); } else { throw new RecordException(ErrorCode.InvalidDataRangeError, RecordTableEnumerator.GetString("", 1)); } }
 
     internal void SetFontSizeRaw(double A_0)
     {
@@ -442,18 +424,17 @@ internal class FontFormat
         }
     }
 
-    public Color Color
+    public Color Color()
     {
-        get
-        {
             if (this.ColorData.IsRelative)
             {
-                return Color.Black;
+                return Color().Black;
             }
             return this.ColorData.ToColor(this.Owner.Book);
         }
-        set
-        {
+
+    public void Color(Color value)
+    {
             if (value.IsEmpty)
             {
                 this.ColorData.IsRelative = true;
@@ -465,7 +446,6 @@ internal class FontFormat
             this.ColorData.ClearStops();
             this.MarkChanged(NodeFlag.Color);
         }
-    }
 
     public bool IsSameFont(FontFormat A_0)
     {
@@ -504,11 +484,11 @@ internal class FontFormat
         this.scriptOffset = A_0.scriptOffset;
     }
 
-    internal int FontIndex
-    {
-        get { return this.fontIndex; }
-        set { this.fontIndex = value; }
-    }
+    internal int FontIndex()
+    { return this.fontIndex; }
+
+    internal void FontIndex(int value)
+    { this.fontIndex = value; }
 
     public bool IsSmallCaps { get { return (this.flags & 131072) != 0; } set { if (value) this.flags |= 131072; else this.flags &= ~131072; } }
 
@@ -587,7 +567,7 @@ internal class FontFormat
         }
         if (A_0.IsChangeFlagSet(NodeFlag.Size))
         {
-            this.FontSizePoints = A_0.FontSizePoints;
+            this.FontSizePoints(A_0.FontSizePoints);
         }
         if (A_0.IsChangeFlagSet(NodeFlag.Color))
         {
@@ -600,7 +580,7 @@ internal class FontFormat
         }
         if (A_0.IsChangeFlagSet(NodeFlag.Strikethrough))
         {
-            this.Outlined = A_0.HasNoOutline;
+            this.Outlined(A_0.HasNoOutline);
         }
         if (this.IsChangeFlagSet(NodeFlag.ScriptOffset))
         {
@@ -608,18 +588,18 @@ internal class FontFormat
         }
         if (A_0.IsChangeFlagSet(NodeFlag.Underline))
         {
-            this.FontFamily = A_0.FontFamily;
+            this.FontFamily(A_0.FontFamily);
         }
         if (A_0.IsChangeFlagSet(NodeFlag.Bold))
         {
-            this.FontWeight = A_0.FontWeight;
+            this.FontWeight(A_0.FontWeight);
         }
     }
 
     internal void AppendSummary(StringBuilder A_0)
     {
         A_0.Append(this.charset.ToString());
-        A_0.Append(this.Color.ToString());
+        A_0.Append(this.Color().ToString());
         A_0.Append(this.pitchFamily.ToString());
         A_0.Append(this.sizeTwips.ToString());
         A_0.Append(this.flags.ToString());
@@ -636,7 +616,7 @@ internal class FontFormat
         else
             this.fontWeight = 400;
         this.IsItalic = (A_0[2] & 2) != 0;
-        this.Outlined = (A_0[2] & 8) != 0;
+        this.Outlined((A_0[2] & 8) != 0);
 
         int colorIndex = BitConverter.ToUInt16(A_0, 4);
         if (colorIndex >= 64)
@@ -644,7 +624,7 @@ internal class FontFormat
         else
             this.ColorData.SetMode(ColorMode.Indexed, colorIndex);
 
-        this.FontWeight = BitConverter.ToUInt16(A_0, 6);
+        this.FontWeight(BitConverter.ToUInt16(A_0, 6));
         switch (A_0[8])
         {
             case 1:
@@ -657,19 +637,19 @@ internal class FontFormat
         switch (A_0[10])
         {
             case 1:
-                this.FontFamily = UnderlineStyle.Single;
+                this.FontFamily(UnderlineStyle.Single);
                 break;
             case 2:
-                this.FontFamily = UnderlineStyle.Double;
+                this.FontFamily(UnderlineStyle.Double);
                 break;
             case 33:
-                this.FontFamily = UnderlineStyle.SingleAccounting;
+                this.FontFamily(UnderlineStyle.SingleAccounting);
                 break;
             case 34:
-                this.FontFamily = UnderlineStyle.DoubleAccounting;
+                this.FontFamily(UnderlineStyle.DoubleAccounting);
                 break;
             default:
-                this.FontFamily = UnderlineStyle.None;
+                this.FontFamily(UnderlineStyle.None);
                 break;
         }
         this.pitchFamily = A_0[11];
@@ -817,42 +797,39 @@ internal class FontFormat
             case NodeFlag.PitchFamily:
             case NodeFlag.Bold:
             case NodeFlag.Italic:
-                layoutProps.UpdateBounds(this.FontSizePoints);
+                layoutProps.UpdateBounds(this.FontSizePoints());
                 break;
         }
     }
 
-    internal FontStyle Style
+    internal FontStyle Style()
     {
-        get
-        {
             FontStyle fs;
 
             int i = 0;
             if (this.IsBold) { i |= (int)System.Drawing.FontStyle.Bold; };
             if (this.IsItalic) { i |= (int)System.Drawing.FontStyle.Italic; };
-            if (this.HasNoOutline) { i |= (int)System.Drawing.FontStyle.Strikeout; };
-            if (this.FontFamily != UnderlineStyle.None) { i |= (int)System.Drawing.FontStyle.Underline; };
+            if (this.HasNoOutline()) { i |= (int)System.Drawing.FontStyle.Strikeout; };
+            if (this.FontFamily() != UnderlineStyle.None) { i |= (int)System.Drawing.FontStyle.Underline; };
 
             fs = (FontStyle)i;
 
             return fs;
         }
-    }
 
     public string ToString4()
     {
         StringBuilder builder = new StringBuilder();
         builder.Append(RecordTableEnumerator.GetString("", 0));
         builder.Append(this.fontName);
-        builder.Append(RecordTableEnumerator.GetString("", 0) + this.FontSize);
+        builder.Append(RecordTableEnumerator.GetString("", 0) + this.FontSize());
         if (!this.IsBold && !this.IsItalic)
             builder.Append(RecordTableEnumerator.GetString("", 0));
         if (this.IsBold)
             builder.Append(RecordTableEnumerator.GetString("", 0));
         if (this.IsItalic)
             builder.Append(RecordTableEnumerator.GetString("", 0));
-        UnderlineStyle underline = this.FontFamily;
+        UnderlineStyle underline = this.FontFamily();
         switch (underline)
         {
             case UnderlineStyle.None:
@@ -870,7 +847,7 @@ internal class FontFormat
                 builder.Append(RecordTableEnumerator.GetString("", 0));
                 break;
         }
-        builder.Append(RecordTableEnumerator.GetString("", 0) + this.Color);
+        builder.Append(RecordTableEnumerator.GetString("", 0) + this.Color());
 
         builder.Append(RecordTableEnumerator.GetString("", 0));
         return builder.ToString();

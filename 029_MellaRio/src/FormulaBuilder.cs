@@ -646,7 +646,7 @@ internal class FormulaBuilder : FormulaBase
     private void ReadExternalValues(ArrayList target, bool numeric, int firstRow, int firstColumn, int lastRow, int lastColumn, int bookIndex, int sheetIndex)
     {
         Hyperlink3 link = this.workbook.rgg().ahio(bookIndex);
-        if (sheetIndex < 0 || link.SubAddresses == null || sheetIndex > link.SubAddresses.Length)
+        if (sheetIndex < 0 || link.SubAddresses() == null || sheetIndex > link.SubAddresses().Length)
         {
             if (numeric)
             {
@@ -1440,9 +1440,9 @@ internal class FormulaBuilder : FormulaBase
         {
             Hyperlink3 link = this.workbook.rgg().ahio(bookIndex);
             int nameIndex = -1;
-            for (int i = 0; i < link.Entries.Count; i++)
+            for (int i = 0; i < link.Entries().Count; i++)
             {
-                CellRecord3 entry = (CellRecord3)link.Entries[i];
+                CellRecord3 entry = (CellRecord3)link.Entries()[i];
                 if (entry.Text.ToUpper() == address.ToUpper())
                 {
                     nameIndex = i;

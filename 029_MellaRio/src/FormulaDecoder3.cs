@@ -347,7 +347,7 @@ internal partial class FormulaDecoder3
                     if (workbook.rgg() != null && bookIndex < workbook.rgg().Count)
                     {
                         link = workbook.rgg().ahio(bookIndex);
-                        if (link.IsFileLink)
+                        if (link.IsFileLink())
                         {
                             link = null;
                         }
@@ -375,20 +375,20 @@ internal partial class FormulaDecoder3
                             formulaText.Append(record.Text);
                         }
                     }
-                    else if (link.IsUrlLink)
+                    else if (link.IsUrlLink())
                     {
-                        CellRecord3 entry = (CellRecord3)link.Entries[entryIndex - 1];
+                        CellRecord3 entry = (CellRecord3)link.Entries()[entryIndex - 1];
                         formulaText.Append(entry.Text.ToUpper());
                     }
-                    else if (link.Kind == RecordKind2.External)
+                    else if (link.Kind() == RecordKind2.External)
                     {
                         string sheetName = null;
-                        if (link.SubAddresses != null)
+                        if (link.SubAddresses() != null)
                         {
                             int sheetIndex = workbook.rgr().kma(nameIndex);
-                            if (sheetIndex >= 0 && sheetIndex < link.SubAddresses.Length)
+                            if (sheetIndex >= 0 && sheetIndex < link.SubAddresses().Length)
                             {
-                                sheetName = link.SubAddresses[sheetIndex];
+                                sheetName = link.SubAddresses()[sheetIndex];
                             }
                         }
                         if (formulaVersion == 1)
@@ -426,10 +426,10 @@ internal partial class FormulaDecoder3
                             formulaText.Append('\'');
                         }
                         formulaText.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
-                        CellRecord3 entry = (CellRecord3)link.Entries[entryIndex - 1];
+                        CellRecord3 entry = (CellRecord3)link.Entries()[entryIndex - 1];
                         formulaText.Append(entry.Text.ToUpper());
                     }
-                    else if (link.Kind != RecordKind2.Dde)
+                    else if (link.Kind() != RecordKind2.Dde)
                     {
                         return null;
                     }
@@ -451,7 +451,7 @@ internal partial class FormulaDecoder3
                             formulaText.Append(topic);
                         }
                         formulaText.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
-                        CellRecord3 entry = (CellRecord3)link.Entries[entryIndex - 1];
+                        CellRecord3 entry = (CellRecord3)link.Entries()[entryIndex - 1];
                         formulaText.Append('\'');
                         formulaText.Append(entry.Text.ToUpper());
                         formulaText.Append('\'');

@@ -102,7 +102,7 @@ internal partial class FormulaEvaluator7
         DocumentNode rightNode = (DocumentNode)node.Children()[1];
 
         object left;
-        switch (leftNode.Kind)
+        switch (leftNode.Kind())
         {
             case OperandKind2.Reference:
                 left = EvaluateToken(leftNode, cell);
@@ -119,7 +119,7 @@ internal partial class FormulaEvaluator7
         }
 
         object right;
-        switch (rightNode.Kind)
+        switch (rightNode.Kind())
         {
             case OperandKind2.Reference:
                 right = EvaluateToken(rightNode, cell);

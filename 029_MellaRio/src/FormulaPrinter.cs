@@ -38,7 +38,7 @@ internal partial class FormulaPrinter
 		for (int i = 0; i < tokens.rgg().Count; i++)
 		{
 			link = tokens.rgg().ahio(i);
-			if (link.IsFileLink || link.BaseAddress == null || link.BaseAddress.Trim() == "")
+			if (link.IsFileLink() || link.BaseAddress == null || link.BaseAddress().Trim() == "")
 			{
 				skipped++;
 				continue;
@@ -318,7 +318,7 @@ internal partial class FormulaPrinter
 			if (tokens.rgg() != null && linkIndex < tokens.rgg().Count)
 			{
 				link = tokens.rgg().ahio(linkIndex);
-				if (link.IsFileLink)
+				if (link.IsFileLink())
 				{
 					link = null;
 				}
@@ -342,20 +342,20 @@ internal partial class FormulaPrinter
 					builder.Append(sheetName + Environment.NewLine + name.Text);
 				}
 			}
-			else if (link.IsUrlLink)
+			else if (link.IsUrlLink())
 			{
-				CellRecord3 entry = (CellRecord3)link.Entries[nameIndex - 1];
+				CellRecord3 entry = (CellRecord3)link.Entries()[nameIndex - 1];
 				builder.Append(entry.Text.ToUpper());
 			}
-			else if (link.Kind == RecordKind2.External)
+			else if (link.Kind() == RecordKind2.External)
 			{
 				string sheet = null;
-				if (link.SubAddresses != null)
+				if (link.SubAddresses() != null)
 				{
 					int subIndex = tokens.rgr().kma(sheetIndex);
-					if (subIndex >= 0 && subIndex < link.SubAddresses.Length)
+					if (subIndex >= 0 && subIndex < link.SubAddresses().Length)
 					{
-						sheet = link.SubAddresses[subIndex];
+						sheet = link.SubAddresses()[subIndex];
 					}
 				}
 				if (baseRow == 1)
@@ -393,10 +393,10 @@ internal partial class FormulaPrinter
 					builder.Append('\'');
 				}
 				builder.Append(Environment.NewLine);
-				CellRecord3 entry = (CellRecord3)link.Entries[nameIndex - 1];
+				CellRecord3 entry = (CellRecord3)link.Entries()[nameIndex - 1];
 				builder.Append(entry.Text.ToUpper());
 			}
-			else if (link.Kind == RecordKind2.Dde)
+			else if (link.Kind() == RecordKind2.Dde)
 			{
 				if (baseRow == 1)
 				{
@@ -414,7 +414,7 @@ internal partial class FormulaPrinter
 					builder.Append(topic);
 				}
 				builder.Append(Environment.NewLine);
-				CellRecord3 item = (CellRecord3)link.Entries[nameIndex - 1];
+				CellRecord3 item = (CellRecord3)link.Entries()[nameIndex - 1];
 				builder.Append('\'');
 				builder.Append(item.Text.ToUpper());
 				builder.Append('\'');

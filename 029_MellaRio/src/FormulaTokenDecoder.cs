@@ -347,16 +347,16 @@ internal partial class FormulaTokenDecoder
 				if (formulaContext.GetExternalLinks() != null && linkIndex < formulaContext.GetExternalLinks().Count)
 				{
 					link = formulaContext.GetExternalLinks().GetItem(linkIndex);
-					if (link.IsFileLink)
+					if (link.IsFileLink())
 						link = null;
 				}
 				reader += 2;
 				entryIndex = BitConverter.ToUInt16(formula, reader);
 				if (link != null)
 				{
-					if (!link.IsUrlLink)
+					if (!link.IsUrlLink())
 						return null;
-					entry = (CellRecord3)link.Entries[entryIndex - 1];
+					entry = (CellRecord3)link.Entries()[entryIndex - 1];
 					formulaText.Append(entry.Text.ToUpper());
 				}
 				else

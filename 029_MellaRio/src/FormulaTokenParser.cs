@@ -103,7 +103,7 @@ internal class FormulaTokenParser
                         if (stack.Count < 1)
                             return null;
                         node = CreateOperator(token);
-                        node.Kind = OperandKind2.Operator;
+                        node.Kind(OperandKind2.Operator);
                         DocumentNode operand = (DocumentNode)stack[stack.Count - 1];
                         operand.Parent(node);
                         node.Children(new ArrayList());
@@ -118,7 +118,7 @@ internal class FormulaTokenParser
                     node = new DocumentNode(context);
                     node.Payload(new byte[1]);
                     node.Payload()[0] = 22;
-                    node.Kind = OperandKind2.Missing;
+                    node.Kind(OperandKind2.Missing);
                     offset++;
                     if (offset >= data.Length)
                         return node;
@@ -402,14 +402,14 @@ internal class FormulaTokenParser
         children.Add(operand);
         node.Children(children);
         stack.RemoveAt(stack.Count - 1);
-        node.Kind = OperandKind2.Function;
+        node.Kind(OperandKind2.Function);
         node.Name("");
     }
 
     private DocumentNode BuildExternalFunctionNode(string name, int argCount, ArrayList stack)
     {
         DocumentNode node = new DocumentNode(context);
-        node.Kind = OperandKind2.Function;
+        node.Kind(OperandKind2.Function);
         node.Name(name);
         ArrayList children = new ArrayList();
         for (int count = argCount - 1; count > 0; count--)
@@ -428,7 +428,7 @@ internal class FormulaTokenParser
     private DocumentNode BuildFunctionNode(string name, int argCount, ArrayList stack)
     {
         DocumentNode node = new DocumentNode(context);
-        node.Kind = OperandKind2.Function;
+        node.Kind(OperandKind2.Function);
         node.Name(name);
         ArrayList children = new ArrayList();
         for (int count = argCount; count > 0; count--)
@@ -644,7 +644,7 @@ internal class FormulaTokenParser
                         return null;
 
                     Hyperlink3 book = books.GetEntry(bookIndex);
-                    CellRecord3 externName = (CellRecord3)book.Entries[externIndex - 1];
+                    CellRecord3 externName = (CellRecord3)book.Entries()[externIndex - 1];
                     return BuildExternalFunctionNode(externName.Text.ToUpper(), argCount, stack);
                 }
             case 270: return BuildFunctionNode("", argCount, stack);
@@ -669,7 +669,7 @@ internal class FormulaTokenParser
 
     private void BuildBinaryOperator(DocumentNode node, ArrayList stack)
     {
-        node.Kind = OperandKind2.Operator;
+        node.Kind(OperandKind2.Operator);
         ArrayList children = new ArrayList();
         DocumentNode operand = (DocumentNode)stack[stack.Count - 2];
         operand.Parent(node);

@@ -34,10 +34,10 @@ internal class GroupItemCollection : CollectionBase {
     }
 
     internal int Add(ChartOptions item) {
-        if (!item.Enabled) {
+        if (!item.Enabled()) {
             for (int i = 0; i < InnerList.Count; i++) {
                 ChartOptions existing = (ChartOptions)InnerList[i];
-                if (existing.Enabled) {
+                if (existing.Enabled()) {
                     InnerList.Insert(i, item);
                     return Count - 1;
                 }
@@ -54,7 +54,7 @@ internal class GroupItemCollection : CollectionBase {
     internal bool HasAnyFlagged {
         get {
             foreach (ChartOptions item in this) {
-                if (item.Enabled)
+                if (item.Enabled())
                     return true;
             }
             return false;
@@ -63,7 +63,7 @@ internal class GroupItemCollection : CollectionBase {
 
     internal ChartOptions FindFirst(bool enabled) {
         foreach (ChartOptions item in this) {
-            if (item.Enabled == enabled)
+            if (item.Enabled() == enabled)
                 return item;
         }
         return null;

@@ -126,7 +126,7 @@ internal class Hyperlink2
 					CellRecord name = context.rft().ouq(nameIndex);
 					return "" + name.Text;
 				}
-				CellRecord3 entry = (CellRecord3)context.rgg().ahio(sheetIndex).Entries[nameIndex];
+				CellRecord3 entry = (CellRecord3)context.rgg().ahio(sheetIndex).Entries()[nameIndex];
 				if (sheetIndex < context.rgu())
 				{
 					sheetIndex++;

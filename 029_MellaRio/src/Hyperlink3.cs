@@ -21,26 +21,26 @@ internal class Hyperlink3
 		this.entries = new ArrayList();
 	}
 
-	internal RecordKind2 Kind
-	{
-		get { return this.kind; }
-		set { this.kind = value; }
-	}
+	internal RecordKind2 Kind()
+	{ return this.kind; }
 
-	internal ArrayList Entries
-	{
-		get { return this.entries; }
-		set { this.entries = value; }
-	}
+	internal void Kind(RecordKind2 value)
+	{ this.kind = value; }
+
+	internal ArrayList Entries()
+	{ return this.entries; }
+
+	internal void Entries(ArrayList value)
+	{ this.entries = value; }
 
 	internal int FindEntryIndex(WorkbookContext context, string text)
 	{
 		int num = -1;
 		bool flag = false;
 		int num2 = 0;
-		while (num2 < this.Entries.Count)
+		while (num2 < this.Entries().Count)
 		{
-			CellRecord3 entry = (CellRecord3)this.Entries[num2];
+			CellRecord3 entry = (CellRecord3)this.Entries()[num2];
 			if (entry.Text.ToUpper() == text.ToUpper())
 			{
 				num = num2 + 1;
@@ -54,8 +54,8 @@ internal class Hyperlink3
 			return num;
 		}
 		CellRecord3 created = new CellRecord3(this);
-		this.Entries.Add((object)created);
-		return this.Entries.Count;
+		this.Entries().Add((object)created);
+		return this.Entries().Count;
 	}
 
 	internal void AddSubAddress(string name)
@@ -75,11 +75,11 @@ internal class Hyperlink3
 		this.subAddresses = extended;
 	}
 
-	internal string[] SubAddresses
-	{
-		get { return this.subAddresses; }
-		set { this.subAddresses = value; }
-	}
+	internal string[] SubAddresses()
+	{ return this.subAddresses; }
+
+	internal void SubAddresses(string[] value)
+	{ this.subAddresses = value; }
 
 	internal int IndexOfSubAddress(string name)
 	{
@@ -180,21 +180,17 @@ internal class Hyperlink3
 		return this.GetOrCreateDetail(i);
 	}
 
-	internal bool IsFileLink
-	{
-		get { return this.kind == RecordKind2.SquareAreaBorder; }
-		set { this.kind = RecordKind2.SquareAreaBorder; }
-	}
+	internal bool IsFileLink()
+	{ return this.kind == RecordKind2.SquareAreaBorder; }
 
-	internal bool IsUrlLink
-	{
-		get { return this.kind == RecordKind2.IntersectionAreaBorder; }
-	}
+	internal void IsFileLink(bool value)
+	{ this.kind = RecordKind2.SquareAreaBorder; }
 
-	internal bool IsEmpty
-	{
-		get { return this.kind == RecordKind2.Border; }
-	}
+	internal bool IsUrlLink()
+	{ return this.kind == RecordKind2.IntersectionAreaBorder; }
+
+	internal bool IsEmpty()
+	{ return this.kind == RecordKind2.Border; }
 
 	internal void CopyFrom(Hyperlink3 source)
 	{
@@ -238,11 +234,11 @@ internal class Hyperlink3
 		}
 	}
 
-	internal string Address
-	{
-		get { return this.address; }
-		set { this.address = value; }
-	}
+	internal string Address()
+	{ return this.address; }
+
+	internal void Address(string value)
+	{ this.address = value; }
 
 	internal string GetDisplayAddress()
 	{
@@ -443,10 +439,8 @@ internal class Hyperlink3
 		this.address = null;
 	}
 
-	internal string BaseAddress
+	internal string BaseAddress()
 	{
-		get
-		{
 			if (this.kind == RecordKind2.ExternalNameBorder || this.kind == RecordKind2.ExternalNameIntersectionBorder)
 			{
 				string[] array = this.address.Split(new char[]
@@ -457,12 +451,9 @@ internal class Hyperlink3
 			}
 			return QuoteAddress(this.address);
 		}
-	}
 
-	internal string FilePath
+	internal string FilePath()
 	{
-		get
-		{
 			string text;
 			if (this.kind == RecordKind2.ExternalNameBorder || this.kind == RecordKind2.ExternalNameIntersectionBorder)
 			{
@@ -485,12 +476,9 @@ internal class Hyperlink3
 			}
 			return text;
 		}
-	}
 
-	internal string Location
+	internal void Location(string value)
 	{
-		set
-		{
 			string text = value;
 			if (text.StartsWith(new string('\\', 1)))
 			{
@@ -498,7 +486,6 @@ internal class Hyperlink3
 			}
 			this.address = EncodeAddress(text, ValidationType.None);
 		}
-	}
 
 	internal static string EncodeAddress(string path, ValidationType type)
 	{

@@ -2,37 +2,52 @@ using System.Collections;
 
 internal interface IRecordProperties
 {
-  bool IsEnabled { get; }
+  bool IsEnabled();
 
-  bool IsHidden { get; }
+  bool IsHidden();
 
-  bool IsReadOnly { get; }
+  bool IsReadOnly();
 
-  ArrayList Items { get; }
+  ArrayList Items();
 
-  byte[] Data { get; }
+  byte[] Data();
 
-  bool IsModified { get; }
+  bool IsModified();
 
-  string Title { get; }
+  string Title();
 
   string GetDisplayText();
 
-  int Index { get; }
+  int Index();
 
-  int Length { get; }
+  int Length();
 
-  CellRange2 Style { get; }
+  CellRange2 Style();
 
-  int Left { get; }
+  int Left();
 
-  int Top { get; }
+  int Top();
 
-  int Width { get; }
+  int Width();
 
-  int Height { get; }
+  int Height();
 
-  ValueKind4 Owner { get; }
+  ValueKind4 Owner();
 
   void Refresh();
+
+  // Members of the implementing formula object (FormulaExpression) its callers reach through this interface.
+  ArrayList GetValues();
+
+  void SetValues(ArrayList value);
+
+  void SetTokenBytes(byte[] value);
+
+  bool HasReference();
+
+  void SetValueType(ValueKind4 value);
+
+  void CopyWithRemap(IRecordProperties source, int sheetIndex, CopyOptions options);
+
+  ArrayList ExpandValues(bool byColumns, bool numeric, ref int count);
 }

@@ -32,8 +32,8 @@ class KeyedList {
 
                     flag = true;
 
-                    if (!obj.IndexByKey.Contains(font.FontIndex)) {
-                        obj.IndexByKey.Add(font.FontIndex, j);
+                    if (!obj.IndexByKey.Contains(font.FontIndex())) {
+                        obj.IndexByKey.Add(font.FontIndex(), j);
                     }
 
                     break;
@@ -45,8 +45,8 @@ class KeyedList {
 
                 int num = obj.Items.Add(font);
 
-                if (!obj.IndexByKey.Contains(font.FontIndex)) {
-                    obj.IndexByKey.Add(font.FontIndex, num);
+                if (!obj.IndexByKey.Contains(font.FontIndex())) {
+                    obj.IndexByKey.Add(font.FontIndex(), num);
                 }
             }
         }

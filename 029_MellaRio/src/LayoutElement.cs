@@ -76,7 +76,7 @@ internal class LayoutElement : IPropertyHolder
 
 	internal int GetInnerPadding()
 	{
-			if (this.metrics.Font == null)
+			if (this.metrics.Font() == null)
 			{
 				return 0;
 			}
@@ -95,7 +95,7 @@ internal class LayoutElement : IPropertyHolder
 			// Floored differently from inner padding: a result under 3 becomes 4, so 3 itself
 			// stays 3.
 			int num = (int)Math.Ceiling((double)this.metrics.Size * 0.2);
-			if (this.metrics.Font == null)
+			if (this.metrics.Font() == null)
 			{
 				return 0;
 			}
@@ -109,20 +109,20 @@ internal class LayoutElement : IPropertyHolder
 	internal int GetLabelWidth()
 	{
 			float num;
-			if (this.metrics.Font == null)
+			if (this.metrics.Font() == null)
 			{
 				return 0;
 			}
 			// Small fonts use a fixed 0.465 factor; larger ones use 0.6 plus 0.02 per point, e.g.
 			// 10pt gives 0.8 and size 20 gives 16.
-			if (this.metrics.Font.Size <= 6.0)
+			if (this.metrics.Font().Size <= 6.0)
 			{
 				num = 0.465f;
 			}
 			else
 			{
 				num = 0.6f;
-				num += this.metrics.Font.Size * 0.02f;
+				num += this.metrics.Font().Size * 0.02f;
 			}
 			int num2 = (int)Math.Ceiling((double)this.metrics.Size * (double)num);
 			if (num2 < 3)
@@ -153,7 +153,7 @@ internal class LayoutElement : IPropertyHolder
 
 	internal float GetOffsetX()
 	{
-			if (this.metrics.Font == null)
+			if (this.metrics.Font() == null)
 			{
 				return 0f;
 			}
@@ -164,19 +164,19 @@ internal class LayoutElement : IPropertyHolder
 	internal float GetOffsetY()
 	{
 			float num;
-			if (this.metrics.Font == null)
+			if (this.metrics.Font() == null)
 			{
 				return 0f;
 			}
 			// Same formula as GetLabelWidth, returned as a float.
-			if (this.metrics.Font.Size <= 6.0)
+			if (this.metrics.Font().Size <= 6.0)
 			{
 				num = 0.465f;
 			}
 			else
 			{
 				num = 0.6f;
-				num += this.metrics.Font.Size * 0.02f;
+				num += this.metrics.Font().Size * 0.02f;
 			}
 			int num2 = (int)Math.Ceiling((double)this.metrics.Size * (double)num);
 			if (num2 < 3)
@@ -188,7 +188,7 @@ internal class LayoutElement : IPropertyHolder
 
 	private bool HasStyledItems()
 	{
-		foreach (object obj in this.SecondSet)
+		foreach (object obj in this.SecondSet())
 		{
 			// Every item in the second set must be a CellTextStyle, or the cast throws.
 			CellTextStyle item = (CellTextStyle)obj;

@@ -25,7 +25,7 @@ internal class NameCollection : CollectionBase {
         int num = -1;
         for (int i = 0; (i < base.Count); i = (i + 1)) {
             item = this[i];
-            if ((item.Kind == RecordKind2.AddIn)) {
+            if ((item.Kind() == RecordKind2.AddIn)) {
                 num = i;
                 break;
             }
@@ -51,7 +51,7 @@ internal class NameCollection : CollectionBase {
     internal int IndexOfName(string name) {
         for (int i = 0; (i < base.Count); i = (i + 1)) {
             Hyperlink3 item = this[i];
-            if ((item.BaseAddress == name)) {
+            if ((item.BaseAddress() == name)) {
                 return i;
             }
         }
@@ -61,17 +61,17 @@ internal class NameCollection : CollectionBase {
     internal int IndexOfEntry(Hyperlink3 entry) {
         for (int i = 0; (i < base.Count); i = (i + 1)) {
             Hyperlink3 name2 = this[i];
-            if ((((name2.Kind != entry.Kind)
-                        || ((name2.Address == null)
-                            && (entry.Address != null)))
-                        || ((entry.Address == null)
-                            && (name2.Address != null)))) {
+            if ((((name2.Kind() != entry.Kind)
+                        || ((name2.Address() == null)
+                            && (entry.Address() != null)))
+                        || ((entry.Address() == null)
+                            && (name2.Address() != null)))) {
                 continue;
             }
-            if ((name2.Address == null)) {
+            if ((name2.Address() == null)) {
                 return i;
             }
-            if ((name2.Address.ToLower() == entry.Address.ToLower())) {
+            if ((name2.Address().ToLower() == entry.Address().ToLower())) {
                 return i;
             }
         }
@@ -82,19 +82,19 @@ internal class NameCollection : CollectionBase {
         Hyperlink3 name = sourceWorkbook.ExternalBooks()[bookIndex];
         string[] extSheetRanges = null;
         int index = -1;
-        if (name.IsFileLink
+        if (name.IsFileLink()
                     == false) {
             Hyperlink3 name2 = new Hyperlink3();
-            name2.Address = name.Address;
-            name2.Kind = name.Kind;
+            name2.Address(name.Address);
+            name2.Kind(name.Kind);
             index = base.InnerList.Count;
             base.InnerList.Add(name2);
-            if ((name.SubAddresses != null)) {
-                extSheetRanges = new string[name.SubAddresses.Length];
-                Array.Copy(name.SubAddresses, extSheetRanges, extSheetRanges.Length);
-                name2.SubAddresses = extSheetRanges;
+            if ((name.SubAddresses() != null)) {
+                extSheetRanges = new string[name.SubAddresses().Length];
+                Array.Copy(name.SubAddresses(), extSheetRanges, extSheetRanges.Length);
+                name2.SubAddresses(extSheetRanges);
             }
-            name2.Entries = name.Entries;
+            name2.Entries(name.Entries());
         }
         else {
             Hyperlink3 name3 = new Hyperlink3();
@@ -167,8 +167,8 @@ internal class NameCollection : CollectionBase {
             parts = reference.Split('|');
             for (int i = 0; (i < names.Count); i = (i + 1)) {
                 Hyperlink3 name = names[i];
-                if (((name.Kind == RecordKind2.Dde)
-                            || (name.Kind == RecordKind2.Ole))) {
+                if (((name.Kind() == RecordKind2.Dde)
+                            || (name.Kind() == RecordKind2.Ole))) {
                     string application;
                     string topic;
                     name.SplitAddress(out application, out topic);
@@ -193,7 +193,7 @@ internal class NameCollection : CollectionBase {
             }
         }
 
-        ArrayList entries = book.Entries;
+        ArrayList entries = book.Entries();
         for (int i = 0; (i < entries.Count); i = (i + 1)) {
             CellRecord3 entry = ((CellRecord3)(entries[i]));
             if ((entry.Text == referName)) {

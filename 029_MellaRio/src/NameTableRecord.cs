@@ -15,10 +15,10 @@ internal class NameTableRecord : PacketBase
 
 	internal void WriteRecord(Hyperlink3 link, int sheetCount)
 	{
-		switch (link.Kind)
+		switch (link.Kind())
 		{
 		case RecordKind2.External:
-			this.WriteNameTable(link.Address, link.SubAddresses);
+			this.WriteNameTable(link.Address(), link.SubAddresses());
 			return;
 		case RecordKind2.Internal:
 			this.WriteIndex((ushort)sheetCount);
@@ -28,7 +28,7 @@ internal class NameTableRecord : PacketBase
 			return;
 		case RecordKind2.Dde:
 		case RecordKind2.Ole:
-			this.WriteName(link.Address);
+			this.WriteName(link.Address());
 			return;
 		}
 	}

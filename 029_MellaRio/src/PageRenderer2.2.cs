@@ -179,11 +179,11 @@ internal class PageRenderer2 : CellSink2
 
 	public int ContentWidth()
 	{
-			if (display.Width == 0)
+			if (display.Width() == 0)
 			{
 				return 1;
 			}
-			return display.Width;
+			return display.Width();
 		}
 
 	public void ContentWidth(int value)
@@ -192,23 +192,23 @@ internal class PageRenderer2 : CellSink2
 			{
 				throw new Exception("BottomMargin should not be less than 0.");
 			}
-			display.Width = value;
+			display.Width(value);
 		}
 
 	public int ContentHeight()
 	{
-			if (display.Height == 0)
+			if (display.Height() == 0)
 			{
 				return 1;
 			}
-			return display.Height;
+			return display.Height();
 		}
 
 	public void ContentHeight(int value)
 	{
 			if (value >= 1)
 			{
-				display.Height = value;
+				display.Height(value);
 				return;
 			}
 			throw new Exception("Columns option value should not be less than 1.");
@@ -632,7 +632,7 @@ internal class PageRenderer2 : CellSink2
 
 	internal Rectangle ScaledBounds()
 	{
-			return new Rectangle((int)(extentLeft * 4000f / ContentWidth + 0.5), (int)(extentTop * 4000f / ContentHeight + 0.5), (int)(extentWidth * 4000f / ContentWidth + 0.5), (int)(extentHeight * 4000f / ContentHeight + 0.5));
+			return new Rectangle((int)(extentLeft * 4000f / ContentWidth() + 0.5), (int)(extentTop * 4000f / ContentHeight() + 0.5), (int)(extentWidth * 4000f / ContentWidth() + 0.5), (int)(extentHeight * 4000f / ContentHeight() + 0.5));
 		}
 
 	internal void SetExtents(int left, int top, int width, int height)
@@ -647,23 +647,23 @@ internal class PageRenderer2 : CellSink2
 	{
 		get
 		{
-			Display.Layout.Update();
-			int num = Display.Layout.LineWidth;
+			Display().Layout().Update();
+			int num = Display().Layout().LineWidth;
 			if (num <= 1)
 			{
-				return new Size(ContentWidth, ContentHeight);
+				return new Size(ContentWidth(), ContentHeight());
 			}
-			return new Size(ContentWidth + num, ContentHeight + num);
+			return new Size(ContentWidth() + num, ContentHeight() + num);
 		}
 	}
 
 	internal Rectangle PageBounds()
 	{
-			Display.Layout.Update();
-			int num = Display.Layout.LineWidth;
+			Display().Layout().Update();
+			int num = Display().Layout().LineWidth;
 			int num2;
 			int y = (num2 = num / 2);
-			return new Rectangle(num2, y, ContentWidth, ContentHeight);
+			return new Rectangle(num2, y, ContentWidth(), ContentHeight());
 		}
 
 	internal void ClampToPage(ref RectangleF A_0)
@@ -676,13 +676,13 @@ internal class PageRenderer2 : CellSink2
 		{
 			A_0.Y = 0f;
 		}
-		if (A_0.Right > ContentWidth)
+		if (A_0.Right > ContentWidth())
 		{
-			A_0.X = ContentWidth - A_0.Width;
+			A_0.X = ContentWidth() - A_0.Width;
 		}
-		if (A_0.Bottom > ContentHeight)
+		if (A_0.Bottom > ContentHeight())
 		{
-			A_0.Y = ContentHeight - A_0.Height;
+			A_0.Y = ContentHeight() - A_0.Height;
 		}
 	}
 
@@ -698,8 +698,8 @@ internal class PageRenderer2 : CellSink2
 
 	public void RenderPage()
 	{
-		Display.Layout.Update();
-		Display.Editor.Prepare();
+		Display().Layout().Update();
+		Display().Editor().Prepare();
 		isDrawn = true;
 		if (IsSupportedKind())
 		{
@@ -737,34 +737,34 @@ internal class PageRenderer2 : CellSink2
 		{
 			LayoutSolver.Render(this);
 		}
-		EventRouterAccess.Dispatch(Canvas);
+		EventRouterAccess().Dispatch(Canvas);
 		DrawPageImages();
 	}
 
 	private void DrawBackground()
 	{
-		int num = Display.Layout.LineWidth;
-		Display.Layout.Update();
-		Display.Editor.Prepare();
+		int num = Display().Layout().LineWidth;
+		Display().Layout().Update();
+		Display().Editor().Prepare();
 		Size size = PageSize;
 		Rectangle r = new Rectangle(0, 0, size.Width, size.Height);
 		RectangleF a_;
 		if (num > 1)
 		{
-			float width = ContentWidth;
-			float height = ContentHeight;
+			float width = ContentWidth();
+			float height = ContentHeight();
 			a_ = new RectangleF((float)num / 2f, (float)num / 2f, width, height);
 		}
 		else
 		{
-			float width2 = ContentWidth - 1;
-			float height2 = ContentHeight - 1;
+			float width2 = ContentWidth() - 1;
+			float height2 = ContentHeight() - 1;
 			a_ = new RectangleF(0f, 0f, width2, height2);
 		}
 		if (IsGridVisible)
 		{
-			Display.Editor.SetClip(r);
-			Display.Layout.Outline(a_);
+			Display().Editor().SetClip(r);
+			Display().Layout().Outline(a_);
 		}
 		else
 		{
@@ -784,8 +784,8 @@ internal class PageRenderer2 : CellSink2
 		graphicsPath.AddLine(A_0, A_1 + A_3 - A_4 * 2f, A_0, A_1 + A_4);
 		graphicsPath.AddArc(A_0, A_1, A_4 * 2f, A_4 * 2f, 180f, 90f);
 		graphicsPath.CloseFigure();
-		Display.Editor.SetClip(graphicsPath);
-		Display.Layout.Outline(graphicsPath);
+		Display().Editor().SetClip(graphicsPath);
+		Display().Layout().Outline(graphicsPath);
 	}
 
 	private void DrawPageImages()
@@ -806,7 +806,7 @@ internal class PageRenderer2 : CellSink2
 					memoryStream.Seek(0L, SeekOrigin.Begin);
 					using (Image image = Image.FromStream(memoryStream))
 					{
-						Canvas.DrawImage(image, page.LeftOffset, page.TopOffset, page.ContentWidth, page.ContentHeight);
+						Canvas.DrawImage(image, page.LeftOffset, page.TopOffset, page.ContentWidth(), page.ContentHeight());
 					}
 				}
 			}

@@ -784,7 +784,7 @@ internal partial class ParsedFormula : FormulaBase
     private void AddExternalValues(ArrayList values, bool asNumbers, int firstRow, int firstColumn, int lastRow, int lastColumn, int bookIndex, int sheetIndex, ref bool hasError)
     {
         Hyperlink3 link = m_book.rgg().ahio(bookIndex);
-        if (sheetIndex >= 0 && link.SubAddresses != null && sheetIndex <= link.SubAddresses.Length)
+        if (sheetIndex >= 0 && link.SubAddresses() != null && sheetIndex <= link.SubAddresses().Length)
         {
             SortedRecordList2 records = link.GetDetail(sheetIndex);
             bool hasRecords;
@@ -1463,9 +1463,9 @@ internal partial class ParsedFormula : FormulaBase
         {
             Hyperlink3 link = m_book.rgg().ahio(bookIndex);
             int nameIndex = -1;
-            for (int i = 0; i < link.Entries.Count; i++)
+            for (int i = 0; i < link.Entries().Count; i++)
             {
-                CellRecord3 entry = (CellRecord3)link.Entries[i];
+                CellRecord3 entry = (CellRecord3)link.Entries()[i];
                 if (entry.Text.ToUpper() == reference.ToUpper())
                 {
                     nameIndex = i;

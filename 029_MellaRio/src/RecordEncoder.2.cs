@@ -16,7 +16,7 @@ internal partial class RecordEncoder
 			return RecordDefinition.UnsetKinds;
 		}
 
-		switch (node.Kind)
+		switch (node.Kind())
 		{
 			case OperandKind2.Array:
 			{
@@ -1272,7 +1272,7 @@ internal partial class RecordEncoder
 							{
 								DocumentNode defaultArgument = new DocumentNode();
 								defaultArgument.Name(RecordTableEnumerator.b("", textKey));
-								defaultArgument.Kind = OperandKind2.Identifier;
+								defaultArgument.Kind(OperandKind2.Identifier);
 								node.AddChild(defaultArgument);
 							}
 							if (node.Children().Count == 2)
@@ -1285,7 +1285,7 @@ internal partial class RecordEncoder
 							{
 								DocumentNode defaultArgument = new DocumentNode();
 								defaultArgument.Name(RecordTableEnumerator.b("", textKey));
-								defaultArgument.Kind = OperandKind2.Identifier;
+								defaultArgument.Kind(OperandKind2.Identifier);
 								node.AddChild(defaultArgument);
 							}
 							if (node.Children().Count == 2)
@@ -1298,7 +1298,7 @@ internal partial class RecordEncoder
 							{
 								DocumentNode defaultArgument = new DocumentNode();
 								defaultArgument.Name(RecordTableEnumerator.b("", textKey));
-								defaultArgument.Kind = OperandKind2.Identifier;
+								defaultArgument.Kind(OperandKind2.Identifier);
 								node.AddChild(defaultArgument);
 							}
 							if (node.Children().Count == 2)

@@ -135,7 +135,7 @@ internal partial class RecordEncoder
 			for (int i = 0; i < context.GetNameCollection().Count; i++)
 			{
 				Hyperlink3 entry = context.GetNameCollection().GetAt(i);
-				if (entry.IsFileLink)
+				if (entry.IsFileLink())
 				{
 					bookIndex = i;
 					break;
@@ -359,7 +359,7 @@ internal partial class RecordEncoder
 		for (int i = 0; i < entries.Count; i++)
 		{
 			link = entries.GetAt(i);
-			if (link.IsUrlLink)
+			if (link.IsUrlLink())
 			{
 				entryIndex = i;
 				found = true;
@@ -371,9 +371,9 @@ internal partial class RecordEncoder
 		{
 			referenceIndex = context.GetReferenceTable().FindReference(entryIndex, 65534, 65534);
 			found = true;
-			for (int j = 0; j < link.Entries.Count; j++)
+			for (int j = 0; j < link.Entries().Count; j++)
 			{
-				CellRecord3 record = (CellRecord3)link.Entries[j];
+				CellRecord3 record = (CellRecord3)link.Entries()[j];
 				if (record.Text.ToUpper() == text.ToUpper())
 				{
 					nameIndex = j + 1;
@@ -385,17 +385,17 @@ internal partial class RecordEncoder
 			{
 				CellRecord3 added = new CellRecord3(link);
 				added.SetTextAndData(text, true);
-				link.Entries.Add(added);
-				nameIndex = link.Entries.Count;
+				link.Entries().Add(added);
+				nameIndex = link.Entries().Count;
 			}
 		}
 		else
 		{
 			link = new Hyperlink3();
-			link.Kind = RecordKind2.AddIn;
+			link.Kind(RecordKind2.AddIn);
 			CellRecord3 record = new CellRecord3(link);
 			record.SetTextAndData(text, true);
-			link.Entries.Add(record);
+			link.Entries().Add(record);
 			nameIndex = 1;
 			context.GetNameCollection().AddEntry(link);
 			referenceIndex = context.GetReferenceTable().AddReference((ushort)(context.GetNameCollection().Count - 1), (ushort)65534, (ushort)65534);
@@ -416,7 +416,7 @@ internal partial class RecordEncoder
 			data[0] = 121;
 			break;
 		}
-		node.Kind = OperandKind2.ExternalName;
+		node.Kind(OperandKind2.ExternalName);
 		node.Payload(data);
 	}
 }

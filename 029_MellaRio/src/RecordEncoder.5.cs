@@ -32,13 +32,13 @@ internal partial class RecordEncoder
         {
             if (isLocalName)
             {
-                node.Kind = OperandKind2.Name;
+                node.Kind(OperandKind2.Name);
                 node.Title = node.Title.Substring("".Length);
                 RegisterName(node, node.Title, kind);
                 return RecordDefinition.UnsetKinds;
             }
 
-            node.Kind = OperandKind2.Name;
+            node.Kind(OperandKind2.Name);
             node.Payload(EncodeNameReference(node, node.Title, kind));
             if (name == "")
             {
@@ -63,7 +63,7 @@ internal partial class RecordEncoder
 
         if (definition.Code == 255)
         {
-            node.Kind = OperandKind2.Name;
+            node.Kind(OperandKind2.Name);
             RegisterName(node, node.Title, kind);
             return definition.ArgKinds;
         }
@@ -166,7 +166,7 @@ internal partial class RecordEncoder
 
             if (node.Kind == OperandKind2.Unresolved)
             {
-                node.Kind = OperandKind2.Name;
+                node.Kind(OperandKind2.Name);
             }
 
             NamedRangeCollection names = context.GetNames();
@@ -232,7 +232,7 @@ internal partial class RecordEncoder
     private byte[] EncodeNameReference(DocumentNode node, string name, OperandKind kind)
     {
         byte[] result;
-        node.Kind = OperandKind2.Name;
+        node.Kind(OperandKind2.Name);
         context.GetCurrentSheetIndex();
         try
         {
@@ -350,11 +350,11 @@ internal partial class RecordEncoder
             }
             name = name.ToUpper();
             Hyperlink3 link = workbook.GetExternalLinks().GetLink(bookIndex);
-            if (link.Entries.Count > 0)
+            if (link.Entries().Count > 0)
             {
-                for (int index = 0; index < link.Entries.Count; index++)
+                for (int index = 0; index < link.Entries().Count; index++)
                 {
-                    CellRecord3 entry = (CellRecord3)link.Entries[index];
+                    CellRecord3 entry = (CellRecord3)link.Entries()[index];
                     if (entry.Text.ToUpper() == name)
                     {
                         nameIndex = index;
@@ -365,7 +365,7 @@ internal partial class RecordEncoder
             {
                 CellRecord3 newEntry = new CellRecord3(link);
                 newEntry.SetText(name);
-                nameIndex = link.Entries.Add(newEntry);
+                nameIndex = link.Entries().Add(newEntry);
             }
         }
 

@@ -216,7 +216,7 @@ internal partial class RecordEncoder
 			}
 		}
 		int total = size + node.Payload().Length;
-		switch (node.Kind)
+		switch (node.Kind())
 		{
 		case OperandKind2.Function:
 			if (node.Name() != null && node.Name() == "SUM")
@@ -236,7 +236,7 @@ internal partial class RecordEncoder
 
 	internal int WriteTo(DocumentNode node, byte[] buffer, int position)
 	{
-		OperandKind2 kind = node.Kind;
+		OperandKind2 kind = node.Kind();
 		if (kind == OperandKind2.Operand)
 		{
 			Array.Copy(node.Payload(), 0, buffer, position, node.Payload().Length);

@@ -469,7 +469,7 @@ internal class RecordList5 : CollectionBase
         int count = 0;
         foreach (CellEntry entry in this)
         {
-            if (entry.CurrentRecord.Enabled == enabled)
+            if (entry.CurrentRecord.Enabled() == enabled)
             {
                 count++;
             }

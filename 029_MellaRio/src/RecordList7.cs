@@ -33,7 +33,7 @@ internal class RecordList7 : CollectionBase
         }
         InnerList.RemoveAt(Count - 1);
         DocumentNode node = new DocumentNode();
-        node.Kind = OperandKind2.UnaryOperator;
+        node.Kind(OperandKind2.UnaryOperator);
         node.Name(RecordTableEnumerator.b("", 19));
         node.Payload(ByteConstants.aria);
         node.AddChild(last);
@@ -44,7 +44,7 @@ internal class RecordList7 : CollectionBase
     internal void AddText(StringBuilder text, string name, bool flag)
     {
         DocumentNode node = new DocumentNode();
-        node.Kind = OperandKind2.BinaryOperator;
+        node.Kind(OperandKind2.BinaryOperator);
         node.Name(name);
         node.Index = 3;
         if (text.Length != 0)
@@ -57,13 +57,13 @@ internal class RecordList7 : CollectionBase
             if (!unary)
             {
                 DocumentNode previous = (DocumentNode)InnerList[Count - 1];
-                OperandKind2 previousKind = previous.Kind;
+                OperandKind2 previousKind = previous.Kind();
                 unary = previousKind == OperandKind2.BinaryOperator
                     || (previousKind == OperandKind2.UnaryOperator && previous.Index == 3);
             }
             if (unary)
             {
-                node.Kind = OperandKind2.UnaryOperator;
+                node.Kind(OperandKind2.UnaryOperator);
                 node.Payload(flag ? ByteConstants.arhy : ByteConstants.Tag19);
             }
             else
@@ -85,7 +85,7 @@ internal class RecordList7 : CollectionBase
             throw new CriteriaException(StatusCode.InvalidFormula, RecordTableEnumerator.b("", 10));
         }
         DocumentNode last = (DocumentNode)InnerList[Count - 1];
-        OperandKind2 lastKind = last.Kind;
+        OperandKind2 lastKind = last.Kind();
         if (lastKind == OperandKind2.BinaryOperator)
         {
             throw new CriteriaException(StatusCode.InvalidFormula, RecordTableEnumerator.b("", 10));
@@ -97,7 +97,7 @@ internal class RecordList7 : CollectionBase
         DocumentNode node = new DocumentNode();
         node.Name(name);
         node.Payload(payload);
-        node.Kind = OperandKind2.BinaryOperator;
+        node.Kind(OperandKind2.BinaryOperator);
         node.Index = index;
         InnerList.Add(node);
         return true;
@@ -123,7 +123,7 @@ internal class RecordList7 : CollectionBase
     internal void AddBlank()
     {
         DocumentNode node = new DocumentNode();
-        node.Kind = OperandKind2.Operand;
+        node.Kind(OperandKind2.Operand);
         InnerList.Add(node);
     }
 
@@ -132,7 +132,7 @@ internal class RecordList7 : CollectionBase
         DocumentNode node = new DocumentNode();
         node.Name(text.ToString());
         text.Remove(0, text.Length);
-        node.Kind = OperandKind2.Operand;
+        node.Kind(OperandKind2.Operand);
         bool first = true;
         for (int i = Count - 1; i >= 0; i--)
         {
@@ -145,7 +145,7 @@ internal class RecordList7 : CollectionBase
             {
                 if (previous.Name() == RecordTableEnumerator.b("", 8) && SpreadsheetUtilities.IsValidNumericText(node.Name()))
                 {
-                    previous.Kind = OperandKind2.Operand;
+                    previous.Kind(OperandKind2.Operand);
                     previous.Name(RecordTableEnumerator.b("", 8) + node.Name());
                     previous.Payload(null);
                 }

@@ -86,7 +86,7 @@ internal partial class RecordParser4
 		bool found = false;
 		for (int index = 0; index < names.Count; index++)
 		{
-			if (names.ahio(index).IsFileLink)
+			if (names.ahio(index).IsFileLink())
 			{
 				found = true;
 				break;
@@ -150,18 +150,18 @@ internal partial class RecordParser4
 		{
 			if (recordData[2] == 1 && recordData[3] == 4)
 			{
-				link.Kind = RecordKind2.Internal;
+				link.Kind(RecordKind2.Internal);
 				context.rge(context.rgg().Count);
 			}
 			else if (recordData[0] == 1 && recordData[2] == 1 && recordData[3] == 58)
 			{
-				link.Kind = RecordKind2.AddIn;
+				link.Kind(RecordKind2.AddIn);
 			}
 		}
 		else
 		{
 			int sheetCount = BitConverter.ToUInt16(recordData, 0);
-			link.Kind = (sheetCount == 0) ? RecordKind2.Dde : RecordKind2.External;
+			link.Kind((sheetCount == 0) ? RecordKind2.Dde : RecordKind2.External);
 			int offset = 2;
 			int length = BitConverter.ToUInt16(recordData, offset);
 			if (recordData[offset + 2] != 1)
@@ -171,12 +171,12 @@ internal partial class RecordParser4
 				{
 					buffer[2 * i] = recordData[offset + 3 + i];
 				}
-				link.Address = Encoding.Unicode.GetString(buffer, 0, buffer.Length);
+				link.Address(Encoding.Unicode.GetString(buffer, 0, buffer.Length));
 				offset += 3 + length;
 			}
 			else
 			{
-				link.Address = Encoding.Unicode.GetString(recordData, offset + 3, length * 2);
+				link.Address(Encoding.Unicode.GetString(recordData, offset + 3, length * 2));
 				offset += 3 + length * 2;
 			}
 			if (sheetCount != 0)
@@ -212,7 +212,7 @@ internal partial class RecordParser4
 						offset = 0;
 					}
 				}
-				link.SubAddresses = sheetNames;
+				link.SubAddresses(sheetNames);
 			}
 		}
 		recordType = reader.ReadUInt16(headerBuffer);
@@ -299,11 +299,11 @@ internal partial class RecordParser4
 				Array.Copy(recordData, position, payload, 0, payload.Length);
 				entry.SetPayload(payload);
 			}
-			if (link.Kind == RecordKind2.Dde && link.Entries.Count == 0 && recordData.Length == 9)
+			if (link.Kind() == RecordKind2.Dde && link.Entries().Count == 0 && recordData.Length == 9)
 			{
-				link.Kind = RecordKind2.Ole;
+				link.Kind(RecordKind2.Ole);
 			}
-			link.Entries.Add(entry);
+			link.Entries().Add(entry);
 			recordType = reader.ReadUInt16(headerBuffer);
 		}
 		reader.SkipBytes(-2);

@@ -48,7 +48,7 @@ internal partial class RecordReader2
 		buffer = packageReader.ReadPrefixedBytes(reader);
 		CellRecord3 cell = new CellRecord3(target);
 		cell.SetText(BinaryCodec.ReadSizedString(buffer, 0));
-		target.Entries.Add(cell);
+		target.Entries().Add(cell);
 		while (true)
 		{
 			recordId = reader.ReadVarInt();
@@ -197,7 +197,7 @@ internal partial class RecordReader2
 		{
 			array[i] = BinaryCodec.ReadString(buffer, ref num);
 		}
-		target.SubAddresses = array;
+		target.SubAddresses(array);
 	}
 	private void ReadLocation()
 	{
@@ -208,16 +208,16 @@ internal partial class RecordReader2
 		switch (buffer[0])
 		{
 		case 0:
-			target.Kind = RecordKind2.File;
+			target.Kind(RecordKind2.File);
 			a = ((FilePathInfo)paths[a]).Path;
-			target.Location = Hyperlink3.EncodeAddress(a, ValidationType.None);
+			target.Location(Hyperlink3.EncodeAddress(a, ValidationType.None));
 			break;
 		case 1:
-			target.Kind = RecordKind2.Url;
+			target.Kind(RecordKind2.Url);
 			target.SetAddressWithPrefix(text, a);
 			break;
 		case 2:
-			target.Kind = RecordKind2.FileWithLocation;
+			target.Kind(RecordKind2.FileWithLocation);
 			a = ((FilePathInfo)paths[a]).Path;
 			target.SetAddressWithPrefix(text, a);
 			break;

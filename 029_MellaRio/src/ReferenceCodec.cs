@@ -34,15 +34,15 @@ internal class ReferenceCodec
 		}
 		StringBuilder stringBuilder = new StringBuilder();
 		Hyperlink3 link = context.GetExternalLinks().GetLink(bookIndex);
-		if (link.Kind == RecordKind2.AddIn)
+		if (link.Kind() == RecordKind2.AddIn)
 		{
 			return "";
 		}
-		if (link.SubAddresses == null || firstSheet < 0 || firstSheet >= link.SubAddresses.Length)
+		if (link.SubAddresses() == null || firstSheet < 0 || firstSheet >= link.SubAddresses().Length)
 		{
 			return Tools.defaultString;
 		}
-		string name = link.SubAddresses[firstSheet];
+		string name = link.SubAddresses()[firstSheet];
 		stringBuilder.Append('\'');
 		if (mode == 1)
 		{
@@ -81,7 +81,7 @@ internal class ReferenceCodec
 		if (firstSheet != lastSheet)
 		{
 			stringBuilder.Append(':');
-			name = link.SubAddresses[lastSheet];
+			name = link.SubAddresses()[lastSheet];
 			if (name.IndexOf('\'') != -1)
 			{
 				name = name.Replace(Tools.defaultString, Tools.defaultString);

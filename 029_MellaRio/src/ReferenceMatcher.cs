@@ -29,7 +29,7 @@ internal class ReferenceMatcher
                         bQualified = true;
                     break;
                 default:
-                    OperandKind2 parentKind = node.Parent().Kind;
+                    OperandKind2 parentKind = node.Parent().Kind();
                     if (parentKind == OperandKind2.Date ||
                         parentKind == OperandKind2.Elapsed ||
                         parentKind == OperandKind2.Bool)
@@ -63,7 +63,7 @@ internal class ReferenceMatcher
         }
 
         DocumentNode parent = node.Parent();
-        switch (parent.Kind)
+        switch (parent.Kind())
         {
             case OperandKind2.Standard:
             case OperandKind2.Text:

@@ -74,13 +74,13 @@ internal class SegmentCollection2 : CollectionBase
         {
             foreach (SheetCell cell in sheet.Cells())
             {
-                if (cell.FormulaObject() != null && cell.FormulaObject().GetBytes() != null)
+                if (cell.FormulaObject() != null && cell.FormulaObject().Data() != null)
                     cell.FormulaObject().Dispose();
 
-                if (cell.DisplayFormulaObject() != null && cell.DisplayFormulaObject().GetBytes() != null)
+                if (cell.DisplayFormulaObject() != null && cell.DisplayFormulaObject().Data() != null)
                     cell.DisplayFormulaObject().Dispose();
 
-                if (cell.ArrayFormulaObject() != null && cell.ArrayFormulaObject().GetBytes() != null)
+                if (cell.ArrayFormulaObject() != null && cell.ArrayFormulaObject().Data() != null)
                     cell.ArrayFormulaObject().Dispose();
             }
         }
@@ -100,25 +100,25 @@ internal class SegmentCollection2 : CollectionBase
                     BinaryFieldCodec.WriteFields(context, adjust, row, column, 0, 0, -1, -1, data);
                 }
 
-                if (cell.FormulaObject() != null && cell.FormulaObject().GetBytes() != null)
+                if (cell.FormulaObject() != null && cell.FormulaObject().Data() != null)
                 {
-                    data = cell.FormulaObject().GetBytes();
+                    data = cell.FormulaObject().Data();
                     BinaryFieldCodec.WriteFields(context, adjust, row, column, 0, 0, -1, -1, data);
-                    if (cell.FormulaObject().GetReferenceList() != null && cell.FormulaObject().HasReferenceList())
-                        cell.FormulaObject().SetReferenceList(null);
+                    if (cell.FormulaObject().GetValues() != null && cell.FormulaObject().HasReference())
+                        cell.FormulaObject().SetValues(null);
                 }
 
-                if (cell.DisplayFormulaObject() != null && cell.DisplayFormulaObject().GetBytes() != null)
+                if (cell.DisplayFormulaObject() != null && cell.DisplayFormulaObject().Data() != null)
                 {
-                    data = cell.DisplayFormulaObject().GetBytes();
+                    data = cell.DisplayFormulaObject().Data();
                     BinaryFieldCodec.WriteFields(context, adjust, row, column, 0, 0, -1, -1, data);
-                    if (cell.DisplayFormulaObject().GetReferenceList() != null && cell.DisplayFormulaObject().HasReferenceList())
-                        cell.DisplayFormulaObject().SetReferenceList(null);
+                    if (cell.DisplayFormulaObject().GetValues() != null && cell.DisplayFormulaObject().HasReference())
+                        cell.DisplayFormulaObject().SetValues(null);
                 }
 
-                if (cell.ArrayFormulaObject() != null && cell.ArrayFormulaObject().GetBytes() != null)
+                if (cell.ArrayFormulaObject() != null && cell.ArrayFormulaObject().Data() != null)
                 {
-                    data = cell.ArrayFormulaObject().GetBytes();
+                    data = cell.ArrayFormulaObject().Data();
                     BinaryFieldCodec.WriteFields(context, adjust, row, column, 0, 0, -1, -1, data);
                 }
             }
@@ -143,21 +143,21 @@ internal class SegmentCollection2 : CollectionBase
                     BinaryFieldCodec.WriteFieldsChecked(context, adjust, row, column, 0, 0, -1, -1, data);
                 }
 
-                if (cell.FormulaObject() != null && cell.FormulaObject().GetBytes() != null)
+                if (cell.FormulaObject() != null && cell.FormulaObject().Data() != null)
                 {
-                    data = cell.FormulaObject().GetBytes();
+                    data = cell.FormulaObject().Data();
                     BinaryFieldCodec.WriteFieldsChecked(context, adjust, row, column, 0, 0, -1, -1, data);
                 }
 
-                if (cell.DisplayFormulaObject() != null && cell.DisplayFormulaObject().GetBytes() != null)
+                if (cell.DisplayFormulaObject() != null && cell.DisplayFormulaObject().Data() != null)
                 {
-                    data = cell.DisplayFormulaObject().GetBytes();
+                    data = cell.DisplayFormulaObject().Data();
                     BinaryFieldCodec.WriteFieldsChecked(context, adjust, row, column, 0, 0, -1, -1, data);
                 }
 
-                if (cell.ArrayFormulaObject() != null && cell.ArrayFormulaObject().GetBytes() != null)
+                if (cell.ArrayFormulaObject() != null && cell.ArrayFormulaObject().Data() != null)
                 {
-                    data = cell.ArrayFormulaObject().GetBytes();
+                    data = cell.ArrayFormulaObject().Data();
                     BinaryFieldCodec.WriteFieldsChecked(context, adjust, row, column, 0, 0, -1, -1, data);
                 }
             }
@@ -178,21 +178,21 @@ internal class SegmentCollection2 : CollectionBase
                     BinaryFieldCodec.DispatchWrite(range, index, anchor, context, adjust, data, -1, -1, 0, 0, 0, 0);
                 }
 
-                if (cell.FormulaObject() != null && cell.FormulaObject().GetBytes() != null)
+                if (cell.FormulaObject() != null && cell.FormulaObject().Data() != null)
                 {
-                    data = cell.FormulaObject().GetBytes();
+                    data = cell.FormulaObject().Data();
                     BinaryFieldCodec.DispatchWrite(range, index, anchor, context, adjust, data, -1, -1, 0, 0, 0, 0);
                 }
 
-                if (cell.DisplayFormulaObject() != null && cell.DisplayFormulaObject().GetBytes() != null)
+                if (cell.DisplayFormulaObject() != null && cell.DisplayFormulaObject().Data() != null)
                 {
-                    data = cell.DisplayFormulaObject().GetBytes();
+                    data = cell.DisplayFormulaObject().Data();
                     BinaryFieldCodec.DispatchWrite(range, index, anchor, context, adjust, data, -1, -1, 0, 0, 0, 0);
                 }
 
-                if (cell.ArrayFormulaObject() != null && cell.ArrayFormulaObject().GetBytes() != null)
+                if (cell.ArrayFormulaObject() != null && cell.ArrayFormulaObject().Data() != null)
                 {
-                    data = cell.ArrayFormulaObject().GetBytes();
+                    data = cell.ArrayFormulaObject().Data();
                     BinaryFieldCodec.DispatchWrite(range, index, anchor, context, adjust, data, -1, -1, 0, 0, 0, 0);
                 }
             }
@@ -213,21 +213,21 @@ internal class SegmentCollection2 : CollectionBase
                     BinaryFieldCodec.WriteHashtable(data, -1, -1, table, _context.GetCodecState());
                 }
 
-                if (cell.FormulaObject() != null && cell.FormulaObject().GetBytes() != null)
+                if (cell.FormulaObject() != null && cell.FormulaObject().Data() != null)
                 {
-                    data = cell.FormulaObject().GetBytes();
+                    data = cell.FormulaObject().Data();
                     BinaryFieldCodec.WriteHashtable(data, -1, -1, table, _context.GetCodecState());
                 }
 
-                if (cell.DisplayFormulaObject() != null && cell.DisplayFormulaObject().GetBytes() != null)
+                if (cell.DisplayFormulaObject() != null && cell.DisplayFormulaObject().Data() != null)
                 {
-                    data = cell.DisplayFormulaObject().GetBytes();
+                    data = cell.DisplayFormulaObject().Data();
                     BinaryFieldCodec.WriteHashtable(data, -1, -1, table, _context.GetCodecState());
                 }
 
-                if (cell.ArrayFormulaObject() != null && cell.ArrayFormulaObject().GetBytes() != null)
+                if (cell.ArrayFormulaObject() != null && cell.ArrayFormulaObject().Data() != null)
                 {
-                    data = cell.ArrayFormulaObject().GetBytes();
+                    data = cell.ArrayFormulaObject().Data();
                     BinaryFieldCodec.WriteHashtable(data, -1, -1, table, _context.GetCodecState());
                 }
             }
@@ -249,23 +249,23 @@ internal class SegmentCollection2 : CollectionBase
                         return true;
                 }
 
-                if (cell.FormulaObject() != null && cell.FormulaObject().GetBytes() != null)
+                if (cell.FormulaObject() != null && cell.FormulaObject().Data() != null)
                 {
-                    data = cell.FormulaObject().GetBytes();
+                    data = cell.FormulaObject().Data();
                     if (BinaryFieldCodec.ReadBooleanAt(data, -1, -1, value, _context.GetCodecState()))
                         return true;
                 }
 
-                if (cell.DisplayFormulaObject() != null && cell.DisplayFormulaObject().GetBytes() != null)
+                if (cell.DisplayFormulaObject() != null && cell.DisplayFormulaObject().Data() != null)
                 {
-                    data = cell.DisplayFormulaObject().GetBytes();
+                    data = cell.DisplayFormulaObject().Data();
                     if (BinaryFieldCodec.ReadBooleanAt(data, -1, -1, value, _context.GetCodecState()))
                         return true;
                 }
 
-                if (cell.ArrayFormulaObject() != null && cell.ArrayFormulaObject().GetBytes() != null)
+                if (cell.ArrayFormulaObject() != null && cell.ArrayFormulaObject().Data() != null)
                 {
-                    data = cell.ArrayFormulaObject().GetBytes();
+                    data = cell.ArrayFormulaObject().Data();
                     if (BinaryFieldCodec.ReadBooleanAt(data, -1, -1, value, _context.GetCodecState()))
                         return true;
                 }
@@ -288,21 +288,21 @@ internal class SegmentCollection2 : CollectionBase
                     BinaryFieldCodec.WriteSortedList(data, -1, -1, list, _context.GetCodecState());
                 }
 
-                if (cell.FormulaObject() != null && cell.FormulaObject().GetBytes() != null)
+                if (cell.FormulaObject() != null && cell.FormulaObject().Data() != null)
                 {
-                    data = cell.FormulaObject().GetBytes();
+                    data = cell.FormulaObject().Data();
                     BinaryFieldCodec.WriteSortedList(data, -1, -1, list, _context.GetCodecState());
                 }
 
-                if (cell.DisplayFormulaObject() != null && cell.DisplayFormulaObject().GetBytes() != null)
+                if (cell.DisplayFormulaObject() != null && cell.DisplayFormulaObject().Data() != null)
                 {
-                    data = cell.DisplayFormulaObject().GetBytes();
+                    data = cell.DisplayFormulaObject().Data();
                     BinaryFieldCodec.WriteSortedList(data, -1, -1, list, _context.GetCodecState());
                 }
 
-                if (cell.ArrayFormulaObject() != null && cell.ArrayFormulaObject().GetBytes() != null)
+                if (cell.ArrayFormulaObject() != null && cell.ArrayFormulaObject().Data() != null)
                 {
-                    data = cell.ArrayFormulaObject().GetBytes();
+                    data = cell.ArrayFormulaObject().Data();
                     BinaryFieldCodec.WriteSortedList(data, -1, -1, list, _context.GetCodecState());
                 }
             }
@@ -324,21 +324,21 @@ internal class SegmentCollection2 : CollectionBase
                     BinaryFieldCodec.WriteBooleans(data, -1, -1, flags, _context.GetCodecState());
                 }
 
-                if (cell.FormulaObject() != null && cell.FormulaObject().GetBytes() != null)
+                if (cell.FormulaObject() != null && cell.FormulaObject().Data() != null)
                 {
-                    data = cell.FormulaObject().GetBytes();
+                    data = cell.FormulaObject().Data();
                     BinaryFieldCodec.WriteBooleans(data, -1, -1, flags, _context.GetCodecState());
                 }
 
-                if (cell.DisplayFormulaObject() != null && cell.DisplayFormulaObject().GetBytes() != null)
+                if (cell.DisplayFormulaObject() != null && cell.DisplayFormulaObject().Data() != null)
                 {
-                    data = cell.DisplayFormulaObject().GetBytes();
+                    data = cell.DisplayFormulaObject().Data();
                     BinaryFieldCodec.WriteBooleans(data, -1, -1, flags, _context.GetCodecState());
                 }
 
-                if (cell.ArrayFormulaObject() != null && cell.ArrayFormulaObject().GetBytes() != null)
+                if (cell.ArrayFormulaObject() != null && cell.ArrayFormulaObject().Data() != null)
                 {
-                    data = cell.ArrayFormulaObject().GetBytes();
+                    data = cell.ArrayFormulaObject().Data();
                     BinaryFieldCodec.WriteBooleans(data, -1, -1, flags, _context.GetCodecState());
                 }
             }

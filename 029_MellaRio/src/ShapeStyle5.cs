@@ -71,11 +71,11 @@ internal partial class ShapeStyle5 : IObjectReference
         set { isVisible = value; }
     }
 
-    internal Workbook2 Fill
-    {
-        get { return fill; }
-        set { fill = value; }
-    }
+    internal Workbook2 Fill()
+    { return fill; }
+
+    internal void Fill(Workbook2 value)
+    { fill = value; }
 
     internal Worksheet2 Outline
     {
@@ -99,10 +99,8 @@ internal partial class ShapeStyle5 : IObjectReference
     /// Written only by the layout pass for presets 33 to 40. For every other kind and style it
     /// stays at its initial empty rectangle.
     /// </summary>
-    internal System.Drawing.RectangleF Bounds
-    {
-        get { return bounds; }
-    }
+    internal System.Drawing.RectangleF Bounds()
+    { return bounds; }
 
     internal System.Drawing.Drawing2D.GraphicsPath Path
     {
@@ -119,10 +117,10 @@ internal partial class ShapeStyle5 : IObjectReference
     {
         // The starting box is this shape's own frame, so the result is never smaller than the
         // group itself, even with an empty list.
-        float left = X;
-        float top = Y;
-        float right = x + Width;
-        float bottom = Y + Height;
+        float left = X();
+        float top = Y();
+        float right = x + Width();
+        float bottom = Y() + Height();
         for (int index = 0; index < shapes.Count; index++)
         {
             ShapeStyle5 shape = (ShapeStyle5)shapes[index];
@@ -205,29 +203,29 @@ internal partial class ShapeStyle5 : IObjectReference
         set { style = value; }
     }
 
-    public float Width
-    {
-        get { return width; }
-        set { width = value; }
-    }
+    public float Width()
+    { return width; }
 
-    public float Height
-    {
-        get { return height; }
-        set { height = value; }
-    }
+    public void Width(float value)
+    { width = value; }
 
-    public float X
-    {
-        get { return x; }
-        set { x = value; }
-    }
+    public float Height()
+    { return height; }
 
-    public float Y
-    {
-        get { return y; }
-        set { y = value; }
-    }
+    public void Height(float value)
+    { height = value; }
+
+    public float X()
+    { return x; }
+
+    public void X(float value)
+    { x = value; }
+
+    public float Y()
+    { return y; }
+
+    public void Y(float value)
+    { y = value; }
 
     public int Rotation
     {
@@ -275,17 +273,17 @@ internal partial class ShapeStyle5 : IObjectReference
         set { padding = value; }
     }
 
-    public System.Drawing.Font Font
-    {
-        get { return font; }
-        set { font = value; }
-    }
+    public System.Drawing.Font Font()
+    { return font; }
 
-    public System.Drawing.Color TextColor
-    {
-        get { return textColor; }
-        set { textColor = value; }
-    }
+    public void Font(System.Drawing.Font value)
+    { font = value; }
+
+    public System.Drawing.Color TextColor()
+    { return textColor; }
+
+    public void TextColor(System.Drawing.Color value)
+    { textColor = value; }
 
     public ShapeStyleKind HorizontalAlign
     {
@@ -341,11 +339,11 @@ internal partial class ShapeStyle5 : IObjectReference
         set { opacity = value; }
     }
 
-    public string Text
-    {
-        get { return text; }
-        set { text = value; }
-    }
+    public string Text()
+    { return text; }
+
+    public void Text(string value)
+    { text = value; }
 
     public System.Collections.ArrayList Children
     {
@@ -1137,9 +1135,9 @@ internal partial class ShapeStyle5 : IObjectReference
                 // The text height is counted only when there is text. Half of it is added above
                 // the box. Example: Font.Height 16 moves Y up by 8 and adds 8 to the height.
                 float textHeight = 0f;
-                if (!string.IsNullOrEmpty(Text))
+                if (!string.IsNullOrEmpty(Text()))
                 {
-                    textHeight = Font.Height;
+                    textHeight = Font().Height;
                 }
                 layoutBounds.Inflate(0.5f, 0.5f);
                 layoutBounds.Y -= textHeight / 2f;
@@ -1169,11 +1167,11 @@ internal partial class ShapeStyle5 : IObjectReference
                 {
                     // A zero width or height is raised to 1. The bump changes the shape itself,
                     // but layoutBounds was copied from the frame above and keeps the old size.
-                    if (Width == 0f)
+                    if (Width() == 0f)
                     {
                         width++;
                     }
-                    if (Height == 0f)
+                    if (Height() == 0f)
                     {
                         height++;
                     }
@@ -1210,11 +1208,11 @@ internal partial class ShapeStyle5 : IObjectReference
                         case CellErrorValue.Preset36:
                             // Sizes of 1 or less are grown by 2 in place, so the change persists
                             // on the shape. Example: a width of 0.5 becomes 2.5.
-                            if (Width <= 1f)
+                            if (Width() <= 1f)
                             {
                                 width += 2f;
                             }
-                            if (Height <= 1f)
+                            if (Height() <= 1f)
                             {
                                 height += 2f;
                             }
@@ -1232,11 +1230,11 @@ internal partial class ShapeStyle5 : IObjectReference
                             bounds = rect;
                             break;
                         case CellErrorValue.Preset34:
-                            if (Width <= 1f)
+                            if (Width() <= 1f)
                             {
                                 width += 2f;
                             }
-                            if (Height <= 1f)
+                            if (Height() <= 1f)
                             {
                                 height += 2f;
                             }
@@ -1256,11 +1254,11 @@ internal partial class ShapeStyle5 : IObjectReference
                             }
                             break;
                         case CellErrorValue.Preset35:
-                            if (Width <= 1f)
+                            if (Width() <= 1f)
                             {
                                 width += 2f;
                             }
-                            if (Height <= 1f)
+                            if (Height() <= 1f)
                             {
                                 height += 2f;
                             }
@@ -1278,11 +1276,11 @@ internal partial class ShapeStyle5 : IObjectReference
                         case CellErrorValue.Preset38:
                         case CellErrorValue.Preset39:
                         case CellErrorValue.Preset40:
-                            if (Width <= 1f)
+                            if (Width() <= 1f)
                             {
                                 width += 2f;
                             }
-                            if (Height <= 1f)
+                            if (Height() <= 1f)
                             {
                                 height += 2f;
                             }
@@ -1347,10 +1345,10 @@ internal partial class ShapeStyle5 : IObjectReference
     {
         // Reading ComputeLayoutBounds computes the bounds if they are not cached yet, so the
         // offset is always taken from a filled box.
-        float offsetX = X - ComputeLayoutBounds.X;
-        float offsetY = Y - ComputeLayoutBounds.Y;
-        X = X + offsetX;
-        Y = Y + offsetY;
+        float offsetX = X() - ComputeLayoutBounds.X;
+        float offsetY = Y() - ComputeLayoutBounds.Y;
+        X(X() + offsetX);
+        Y(Y() + offsetY);
         layoutBounds.X += offsetX;
         layoutBounds.Y += offsetY;
     }
@@ -1418,8 +1416,8 @@ internal partial class ShapeStyle5 : IObjectReference
         {
             layoutBounds.Width += 1f;
             layoutBounds.Height += 1f;
-            Width = Width + 1f;
-            Height = Height + 1f;
+            Width(Width() + 1f);
+            Height(Height() + 1f);
         }
         // A zero or negative width or height fails.
         if (ComputeLayoutBounds.Width <= 0f)
@@ -1476,9 +1474,9 @@ internal partial class ShapeStyle5 : IObjectReference
                 break;
             case ShadowKind.FoldedTab:
                 float textHeight = 0f;
-                if (!string.IsNullOrEmpty(Text))
+                if (!string.IsNullOrEmpty(Text()))
                 {
-                    textHeight = Font.Height;
+                    textHeight = Font().Height;
                 }
                 // As in the layout pass, half the text height is added above the box after a
                 // half-pixel inflate.
@@ -1508,11 +1506,11 @@ internal partial class ShapeStyle5 : IObjectReference
                 {
                     // This bump changes the shape itself, but contentBounds was copied from the
                     // frame above and keeps the old size.
-                    if (Width == 0f)
+                    if (Width() == 0f)
                     {
                         width++;
                     }
-                    if (Height == 0f)
+                    if (Height() == 0f)
                     {
                         height++;
                     }
@@ -1551,11 +1549,11 @@ internal partial class ShapeStyle5 : IObjectReference
                         case CellErrorValue.Preset40:
                             // Sizes of 1 or less grow by 2 in place, as in the layout pass. The
                             // rotated helper is used at every angle, including 0.
-                            if (Width <= 1f)
+                            if (Width() <= 1f)
                             {
                                 width += 2f;
                             }
-                            if (Height <= 1f)
+                            if (Height() <= 1f)
                             {
                                 height += 2f;
                             }

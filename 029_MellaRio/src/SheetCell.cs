@@ -413,23 +413,23 @@ internal class SheetCell {
                 IRecordProperties source;
                 IRecordProperties target;
                 source = CellFactory.amnr(other.Workbook(), other.Sheet());
-                source.__n5feceb66ffc86f38d952786c((byte[]) other.rawValue);
+                source.SetTokenBytes((byte[]) other.rawValue);
                 target = CellFactory.amnr(Workbook(), Sheet());
-                target.__n5feceb66ffc86f38d952786c(source, other.Sheet().jtv(), options);
+                target.CopyWithRemap(source, other.Sheet().jtv(), options);
                 rawValue = target.Data();
             }
         }
         if (other.formula != null) {
             formula = CellFactory.amnr(Workbook(), Sheet());
-            formula.__n5feceb66ffc86f38d952786c(other.formula, Sheet().jtv(), options);
+            formula.CopyWithRemap(other.formula, Sheet().jtv(), options);
         }
         if (other.displayFormula != null) {
             displayFormula = CellFactory.amnr(Workbook(), Sheet());
-            displayFormula.__n5feceb66ffc86f38d952786c(other.displayFormula, Sheet().jtv(), options);
+            displayFormula.CopyWithRemap(other.displayFormula, Sheet().jtv(), options);
         }
         if (other.arrayFormula != null) {
             arrayFormula = CellFactory.amnr(Workbook(), Sheet());
-            arrayFormula.__n5feceb66ffc86f38d952786c(other.arrayFormula, Sheet().jtv(), options);
+            arrayFormula.CopyWithRemap(other.arrayFormula, Sheet().jtv(), options);
         }
         if (other.comments == null) {
             comments = null;

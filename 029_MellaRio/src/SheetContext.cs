@@ -550,13 +550,13 @@ builder[builder.Length - 1] == separator)
         {
             case FunctionId.Id65:
                 cellStyleCondition = new ChartOptions(Groups, FunctionId.Id37, false);
-                cellStyleCondition.IsEditable = true;
+                cellStyleCondition.IsEditable(true);
                 Groups.Add(cellStyleCondition);
                 return;
             case FunctionId.Id66:
                 cellStyleCondition = new ChartOptions(Groups, FunctionId.Id37, false);
-                cellStyleCondition.IsEditable = true;
-                cellStyleCondition.Hidden = true;
+                cellStyleCondition.IsEditable(true);
+                cellStyleCondition.Hidden(true);
                 Groups.Add(cellStyleCondition);
                 return;
             case FunctionId.Id67:
@@ -564,7 +564,7 @@ builder[builder.Length - 1] == separator)
                 cellStyleCondition = new ChartOptions(Groups, FunctionId.Id14, false);
                 Groups.Add(cellStyleCondition);
                 cellStyleCondition = new ChartOptions(Groups, FunctionId.Id37, true);
-                cellStyleCondition.IsEditable = true;
+                cellStyleCondition.IsEditable(true);
                 Groups.Add(cellStyleCondition);
                 return;
             case FunctionId.Id68:
@@ -572,9 +572,9 @@ builder[builder.Length - 1] == separator)
                 cellStyleCondition = new ChartOptions(Groups, FunctionId.Id14, false);
                 Groups.Add(cellStyleCondition);
                 cellStyleCondition = new ChartOptions(Groups, FunctionId.Id37, true);
-                cellStyleCondition.IsEditable = true;
-                cellStyleCondition.ZoomPercent = 100;
-                cellStyleCondition.Hidden = true;
+                cellStyleCondition.IsEditable(true);
+                cellStyleCondition.ZoomPercent(100);
+                cellStyleCondition.Hidden(true);
                 Groups.Add(cellStyleCondition);
                 return;
         }
@@ -945,7 +945,7 @@ builder[builder.Length - 1] == separator)
 RecordTableEnumerator.GetString("", 0)
                     );
             ChartOptions style = Groups.GetAt(0);
-            style.Rotation = value;
+            style.Rotation(value);
         }
     }
     public int DefaultZoomPercent
@@ -961,7 +961,7 @@ RecordTableEnumerator.GetString("", 0)
 RecordTableEnumerator.GetString("", 18)
                     );
             ChartOptions style = Groups.GetAt(0);
-            style.ZoomPercent = value;
+            style.ZoomPercent(value);
         }
     }
     public int GapWidth

@@ -21,7 +21,7 @@ internal partial class SheetPartWriter
 		DefinedNameRecord definedNameRecord = new DefinedNameRecord();
 		definedNameRecord.WriteDefinedName(hyperlink);
 		definedNameRecord.WriteTo(stream);
-		if (hyperlink.SubAddresses != null)
+		if (hyperlink.SubAddresses() != null)
 		{
 			BlobListPayload blobListPayload = new BlobListPayload(hyperlink);
 			blobListPayload.WriteTo(stream);
@@ -33,7 +33,7 @@ internal partial class SheetPartWriter
 	}
 	private void WriteEntries()
 	{
-		System.Collections.ArrayList arrayList = hyperlink.Entries;
+		System.Collections.ArrayList arrayList = hyperlink.Entries();
 		int count = arrayList.Count;
 		if (count != 0)
 		{
@@ -58,7 +58,7 @@ internal partial class SheetPartWriter
 	}
 	private void WriteDetails()
 	{
-		string[] array = hyperlink.SubAddresses;
+		string[] array = hyperlink.SubAddresses();
 		if (array == null || array.Length == 0)
 		{
 			return;

@@ -124,45 +124,41 @@ internal class SheetPreview : ElementBase
 		_printSetup = new LocaleFormatter();
 	}
 
-	public int Width
+	public int Width()
 	{
-		get
-		{
 			if (_sheetView.Width == 0)
 			{
 				return 1;
 			}
 			return _sheetView.Width;
 		}
-		set
-		{
+
+	public void Width(int value)
+	{
 			if (value < 1)
 			{
 				throw new Exception(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 12));
 			}
 			_sheetView.Width = value;
 		}
-	}
 
-	public int Height
+	public int Height()
 	{
-		get
-		{
 			if (_sheetView.Height == 0)
 			{
 				return 1;
 			}
 			return _sheetView.Height;
 		}
-		set
-		{
+
+	public void Height(int value)
+	{
 			if (value < 1)
 			{
 				throw new Exception(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 16));
 			}
 			_sheetView.Height = value;
 		}
-	}
 
 	public int MarginLeft
 	{
@@ -181,20 +177,16 @@ internal class SheetPreview : ElementBase
 		return _rowHeaderBar;
 	}
 
-	public IScrollBar RowHeaderBar
-	{
-		get { return _rowHeaderBar; }
-	}
+	public IScrollBar RowHeaderBar()
+	{ return _rowHeaderBar; }
 
 	internal AxisRange GetColumnHeaderBar()
 	{
 		return _columnHeaderBar;
 	}
 
-	public IScrollBar ColumnHeaderBar
-	{
-		get { return _columnHeaderBar; }
-	}
+	public IScrollBar ColumnHeaderBar()
+	{ return _columnHeaderBar; }
 
 	internal LayoutState GetSheetView()
 	{
@@ -211,42 +203,38 @@ internal class SheetPreview : ElementBase
 		return _selection;
 	}
 
-	public ISelection Selection
-	{
-		get { return _selection; }
-	}
+	public ISelection Selection()
+	{ return _selection; }
 
-	public int ContentWidth
+	public int ContentWidth()
+	{ return _contentWidth; }
+
+	public void ContentWidth(int value)
 	{
-		get { return _contentWidth; }
-		set
-		{
 			if (value < 20 || value > 2000)
 			{
 				return;
 			}
 			_contentWidth = value;
 		}
-	}
 
-	public int HeaderWidth
+	public int HeaderWidth()
+	{ return _headerWidth; }
+
+	public void HeaderWidth(int value)
 	{
-		get { return _headerWidth; }
-		set
-		{
 			if (value < 0 || value > 500)
 			{
 				return;
 			}
 			_headerWidth = value;
 		}
-	}
 
-	public int FrozenRow
+	public int FrozenRow()
+	{ return _frozenRow; }
+
+	public void FrozenRow(int value)
 	{
-		get { return _frozenRow; }
-		set
-		{
 			if (value < 0 || value > 500)
 			{
 				return;
@@ -257,25 +245,24 @@ internal class SheetPreview : ElementBase
 				point.FrozenRow = value;
 			}
 		}
-	}
 
-	public int GridSpacing
-	{
-		get { return _gridSpacing; }
-		set { _gridSpacing = value; }
-	}
+	public int GridSpacing()
+	{ return _gridSpacing; }
 
-	public int RowSpacing
-	{
-		get { return _rowSpacing; }
-		set { _rowSpacing = value; }
-	}
+	public void GridSpacing(int value)
+	{ _gridSpacing = value; }
 
-	public bool AutoFit
-	{
-		get { return _autoFit; }
-		set { _autoFit = value; }
-	}
+	public int RowSpacing()
+	{ return _rowSpacing; }
+
+	public void RowSpacing(int value)
+	{ _rowSpacing = value; }
+
+	public bool AutoFit()
+	{ return _autoFit; }
+
+	public void AutoFit(bool value)
+	{ _autoFit = value; }
 
 	public bool IsEnabled
 	{
@@ -293,17 +280,17 @@ internal class SheetPreview : ElementBase
 		get { return _scrollView; }
 	}
 
-	public bool IsReady
-	{
-		get { return _isReady; }
-		set { _isReady = value; }
-	}
+	public bool IsReady()
+	{ return _isReady; }
 
-	public bool AllowEdit
-	{
-		get { return _allowEdit; }
-		set { _allowEdit = value; }
-	}
+	public void IsReady(bool value)
+	{ _isReady = value; }
+
+	public bool AllowEdit()
+	{ return _allowEdit; }
+
+	public void AllowEdit(bool value)
+	{ _allowEdit = value; }
 
 	public bool ShowGrid
 	{
@@ -326,32 +313,28 @@ internal class SheetPreview : ElementBase
 		return _rows;
 	}
 
-	public IRowList RowCollection
-	{
-		get { return _rows; }
-	}
+	public IRowList RowCollection()
+	{ return _rows; }
 
 	internal LayoutState GetOverlayView()
 	{
 		return _overlayView;
 	}
 
-	public IRenderHost OverlayView
-	{
-		get { return _overlayView; }
-	}
+	public IRenderHost OverlayView()
+	{ return _overlayView; }
 
-	public bool ReadOnly
-	{
-		get { return _readOnly; }
-		set { _readOnly = value; }
-	}
+	public bool ReadOnly()
+	{ return _readOnly; }
 
-	public int ScrollStep
-	{
-		get { return _scrollStep; }
-		set { _scrollStep = value; }
-	}
+	public void ReadOnly(bool value)
+	{ _readOnly = value; }
+
+	public int ScrollStep()
+	{ return _scrollStep; }
+
+	public void ScrollStep(int value)
+	{ _scrollStep = value; }
 
 	internal AxisRange GetHorizontalScroll()
 	{
@@ -393,11 +376,11 @@ internal class SheetPreview : ElementBase
 		get { return _cellFormats; }
 	}
 
-	public TokenKind ViewMode
-	{
-		get { return _viewMode; }
-		set { _viewMode = value; }
-	}
+	public TokenKind ViewMode()
+	{ return _viewMode; }
+
+	public void ViewMode(TokenKind value)
+	{ _viewMode = value; }
 
 	internal BoundsInfo GetHeaderStyles()
 	{
@@ -429,11 +412,11 @@ internal class SheetPreview : ElementBase
 		get { return _pageStyles; }
 	}
 
-	public bool ShowHeaders
-	{
-		get { return _showHeaders; }
-		set { _showHeaders = value; }
-	}
+	public bool ShowHeaders()
+	{ return _showHeaders; }
+
+	public void ShowHeaders(bool value)
+	{ _showHeaders = value; }
 
 	public string Caption
 	{
@@ -452,11 +435,11 @@ internal class SheetPreview : ElementBase
 		get { return _pages; }
 	}
 
-	public int PageIndex
-	{
-		get { return _pageIndex; }
-		set { _pageIndex = value; }
-	}
+	public int PageIndex()
+	{ return _pageIndex; }
+
+	public void PageIndex(int value)
+	{ _pageIndex = value; }
 
 	internal SheetSettings GetSheetSettings()
 	{
@@ -537,29 +520,29 @@ internal class SheetPreview : ElementBase
 		get { return _sheetView.GetForeColor(); }
 	}
 
-	internal int OffsetX
-	{
-		get { return _offsetX; }
-		set { _offsetX = value; }
-	}
+	internal int OffsetX()
+	{ return _offsetX; }
 
-	internal int OffsetY
-	{
-		get { return _offsetY; }
-		set { _offsetY = value; }
-	}
+	internal void OffsetX(int value)
+	{ _offsetX = value; }
 
-	internal int ScaleFactor
-	{
-		get { return _scaleFactor; }
-		set { _scaleFactor = value; }
-	}
+	internal int OffsetY()
+	{ return _offsetY; }
 
-	internal RectangleF VisibleBounds
-	{
-		get { return _visibleBounds; }
-		set { _visibleBounds = value; }
-	}
+	internal void OffsetY(int value)
+	{ _offsetY = value; }
+
+	internal int ScaleFactor()
+	{ return _scaleFactor; }
+
+	internal void ScaleFactor(int value)
+	{ _scaleFactor = value; }
+
+	internal RectangleF VisibleBounds()
+	{ return _visibleBounds; }
+
+	internal void VisibleBounds(RectangleF value)
+	{ _visibleBounds = value; }
 
 	internal float DpiScale
 	{
@@ -572,10 +555,10 @@ internal class SheetPreview : ElementBase
 		get
 		{
 			return new Rectangle(
-				(int)(this.boundsLeft * 4000f / Width + 0.5),
-				(int)(this.boundsTop * 4000f / Height + 0.5),
-				(int)(this.boundsWidth * 4000f / Width + 0.5),
-				(int)(this.boundsHeight * 4000f / Height + 0.5));
+				(int)(this.boundsLeft * 4000f / Width() + 0.5),
+				(int)(this.boundsTop * 4000f / Height() + 0.5),
+				(int)(this.boundsWidth * 4000f / Width() + 0.5),
+				(int)(this.boundsHeight * 4000f / Height() + 0.5));
 		}
 	}
 
@@ -595,22 +578,19 @@ internal class SheetPreview : ElementBase
 			int border = GetSheetView().GetFrame().BorderWidth;
 			if (border <= 1)
 			{
-				return new Size(Width, Height);
+				return new Size(Width(), Height());
 			}
-			return new Size(Width + border, Height + border);
+			return new Size(Width() + border, Height() + border);
 		}
 	}
 
-	internal Rectangle ContentRectangle
+	internal Rectangle ContentRectangle()
 	{
-		get
-		{
 			GetSheetView().GetFrame().Update();
 			int border = GetSheetView().GetFrame().BorderWidth;
 			int offset = border / 2;
-			return new Rectangle(offset, offset, Width, Height);
+			return new Rectangle(offset, offset, Width(), Height());
 		}
-	}
 
 	internal void ClampToSheet(ref RectangleF bounds)
 	{
@@ -622,21 +602,21 @@ internal class SheetPreview : ElementBase
 		{
 			bounds.Y = 0f;
 		}
-		if (bounds.Right > Width)
+		if (bounds.Right > Width())
 		{
-			bounds.X = Width - bounds.Width;
+			bounds.X = Width() - bounds.Width;
 		}
-		if (bounds.Bottom > Height)
+		if (bounds.Bottom > Height())
 		{
-			bounds.Y = Height - bounds.Height;
+			bounds.Y = Height() - bounds.Height;
 		}
 	}
 
-	public LocaleFormatter PrintSetup
-	{
-		get { return _printSetup; }
-		set { _printSetup = value; }
-	}
+	public LocaleFormatter PrintSetup()
+	{ return _printSetup; }
+
+	public void PrintSetup(LocaleFormatter value)
+	{ _printSetup = value; }
 
 	public void Repaint()
 	{
@@ -659,11 +639,11 @@ internal class SheetPreview : ElementBase
 		get { return _busy; }
 	}
 
-	public Canvas Renderer
-	{
-		get { return _renderer; }
-		set { _renderer = value; }
-	}
+	public Canvas Renderer()
+	{ return _renderer; }
+
+	public void Renderer(Canvas value)
+	{ _renderer = value; }
 
 	public void Redraw()
 	{
@@ -690,11 +670,11 @@ internal class SheetPreview : ElementBase
 		RectangleF frame;
 		if (border > 1)
 		{
-			frame = new RectangleF(border / 2f, border / 2f, Width, Height);
+			frame = new RectangleF(border / 2f, border / 2f, Width(), Height());
 		}
 		else
 		{
-			frame = new RectangleF(0f, 0f, Width - 1, Height - 1);
+			frame = new RectangleF(0f, 0f, Width() - 1, Height() - 1);
 		}
 
 		if (!ShowGrid)
@@ -741,7 +721,7 @@ internal class SheetPreview : ElementBase
 				Image image = Image.FromStream(stream);
 				try
 				{
-					Renderer.DrawImage(image, page.MarginLeft, page.MarginTop, page.Width, page.Height);
+					Renderer().DrawImage(image, page.MarginLeft, page.MarginTop, page.Width, page.Height);
 				}
 				finally
 				{

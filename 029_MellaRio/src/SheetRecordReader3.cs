@@ -338,28 +338,28 @@ internal class SheetRecordReader3
         {
             if (_data[2] == 1 && _data[3] == 4)
             {
-                link.Kind = RecordKind2.Internal;
+                link.Kind(RecordKind2.Internal);
                 _context.rge(_context.rgg().Count);
             }
             else if (_data[0] == 1 && _data[2] == 1 && _data[3] == 58)
             {
-                link.Kind = RecordKind2.AddIn;
+                link.Kind(RecordKind2.AddIn);
             }
         }
         else
         {
             int sheetCount = BitConverter.ToUInt16(_data, 0);
-            link.Kind = sheetCount == 0 ? RecordKind2.Dde : RecordKind2.External;
+            link.Kind(sheetCount == 0 ? RecordKind2.Dde : RecordKind2.External);
             int pos = 2;
             int length = BitConverter.ToUInt16(_data, pos);
             if (_data[pos + 2] != 1)
             {
-                link.Address = Encoding.ASCII.GetString(_data, pos + 3, length);
+                link.Address(Encoding.ASCII.GetString(_data, pos + 3, length));
                 pos += 3 + length;
             }
             else
             {
-                link.Address = Encoding.Unicode.GetString(_data, pos + 3, length * 2);
+                link.Address(Encoding.Unicode.GetString(_data, pos + 3, length * 2));
                 pos += 3 + length * 2;
             }
             if (sheetCount != 0)
@@ -390,7 +390,7 @@ internal class SheetRecordReader3
                         pos = 0;
                     }
                 }
-                link.SubAddresses = sheetNames;
+                link.SubAddresses(sheetNames);
             }
         }
 
@@ -418,11 +418,11 @@ internal class SheetRecordReader3
                 Array.Copy(_data, offset, payload, 0, payload.Length);
                 name.SetPayload(payload);
             }
-            if (link.Kind == RecordKind2.Dde && link.Entries.Count == 0 && _data.Length == 9)
+            if (link.Kind() == RecordKind2.Dde && link.Entries().Count == 0 && _data.Length == 9)
             {
-                link.Kind = RecordKind2.Ole;
+                link.Kind(RecordKind2.Ole);
             }
-            link.Entries.Add(name);
+            link.Entries().Add(name);
             _recordId = reader.ReadUInt16(_buffer);
         }
         reader.SkipBytes(-2);
@@ -1444,7 +1444,7 @@ internal class SheetRecordReader3
             for (int i = 0; i < _context.rgg().Count; i++)
             {
                 Hyperlink3 link = _context.rgg().ahio(i);
-                if (link.IsFileLink)
+                if (link.IsFileLink())
                 {
                     linkIndex = i;
                     break;

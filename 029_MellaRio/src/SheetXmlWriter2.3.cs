@@ -15,7 +15,7 @@ if(record.Owner() == ValueKind4.Scatter)
 cache =MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4);
 else
 cache =MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4);
-if(record.Owner() == ValueKind4.Bubble && !detectType && this.CanParseAll(record.__n4e07408562bedb8b60ce05c1()))
+if(record.Owner() == ValueKind4.Bubble && !detectType && this.CanParseAll(record.GetValues()))
 cache =MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4);
 this.WriteNamedItems(writer,record,cache);
 return;
@@ -73,7 +73,7 @@ record) {
 if(record.Owner() == ValueKind4.Scatter)
 return true;
 int depth=0;
-System.Collections.ArrayList rows =record.__n5feceb66ffc86f38d952786c( record.IsReadOnly(),false ,ref depth);
+System.Collections.ArrayList rows =record.ExpandValues( record.IsReadOnly(),false ,ref depth);
 if(rows == null || rows.Count == 0)
 return false;
 if(depth == 1)
@@ -158,9 +158,9 @@ result.Add(row);
 private 
 void WriteRows ( System.Xml.XmlTextWriter
 writer,IRecordProperties record) {string suffix =MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17);
-if(record.__n4e07408562bedb8b60ce05c1() == null || record.__n4e07408562bedb8b60ce05c1().Count<=0)
+if(record.GetValues() == null || record.GetValues().Count<=0)
 {
-if(record.__n4e07408562bedb8b60ce05c1() != null && workbook.Name() != null)
+if(record.GetValues() != null && workbook.Name() != null)
 {
 writer.WriteStartElement(string.Concat(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17),suffix),null);
 writer.WriteEndElement();
@@ -173,7 +173,7 @@ writer.WriteEndElement();
 }
 return;
 }
-System.Collections.ArrayList values=record.__n4e07408562bedb8b60ce05c1();
+System.Collections.ArrayList values=record.GetValues();
 int count=values.Count;
 if(count<=0)
 return;
@@ -203,9 +203,9 @@ writer.WriteEndElement();
 private 
 void WriteNamedItems ( System.Xml.XmlTextWriter
 writer,IRecordProperties record,System.String suffix ) {
-if(record.__n4e07408562bedb8b60ce05c1() == null || record.__n4e07408562bedb8b60ce05c1().Count<=0)
+if(record.GetValues() == null || record.GetValues().Count<=0)
 {
-if(record.__n4e07408562bedb8b60ce05c1() != null && workbook.Name() != null)
+if(record.GetValues() != null && workbook.Name() != null)
 {
 writer.WriteStartElement(string.Concat(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19),suffix),null);
 writer.WriteEndElement();
@@ -218,7 +218,7 @@ writer.WriteEndElement();
 }
 return;
 }
-System.Collections.ArrayList values=record.__n4e07408562bedb8b60ce05c1();
+System.Collections.ArrayList values=record.GetValues();
 int count=values.Count;
 if(count<=0)
 return;

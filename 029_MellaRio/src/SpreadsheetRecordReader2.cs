@@ -115,7 +115,7 @@ internal class SpreadsheetRecordReader2
                     node.Name(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15));
                     node.Payload(new byte[1]);
                     node.Payload()[0] = token;
-                    node.Kind = OperandKind2.Operator;
+                    node.Kind(OperandKind2.Operator);
                     operand = (DocumentNode)stack[stack.Count - 1];
                     operand.Parent(node);
                     node.Children(new System.Collections.ArrayList());
@@ -131,7 +131,7 @@ internal class SpreadsheetRecordReader2
                     node = new DocumentNode(context);
                     node.Payload(new byte[1]);
                     node.Payload()[0] = 22;
-                    node.Kind = OperandKind2.Operand;
+                    node.Kind(OperandKind2.Operand);
                     offset++;
                     if (offset >= data.Length)
                     {
@@ -431,7 +431,7 @@ internal class SpreadsheetRecordReader2
                         children.Add(operand);
                         node.Children(children);
                         stack.RemoveAt(stack.Count - 1);
-                        node.Kind = OperandKind2.Function;
+                        node.Kind(OperandKind2.Function);
                         node.Name(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 11));
                         int count = System.BitConverter.ToUInt16(data, offset + 2);
                         int[] jumps = new int[count + 1];
@@ -471,7 +471,7 @@ internal class SpreadsheetRecordReader2
             children.Add(operand);
             node.Children(children);
             stack.RemoveAt(stack.Count - 1);
-            node.Kind = OperandKind2.Function;
+            node.Kind(OperandKind2.Function);
             node.Name(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 11));
             offset += 4;
             return node;
@@ -490,7 +490,7 @@ internal class SpreadsheetRecordReader2
     private DocumentNode CreateExternalFunctionNode(string name, int argCount, System.Collections.ArrayList stack, Cell cell)
     {
         DocumentNode node = new DocumentNode(context);
-        node.Kind = OperandKind2.Function;
+        node.Kind(OperandKind2.Function);
         node.Name(name);
         System.Collections.ArrayList children = new System.Collections.ArrayList();
         for (int index = argCount - 1; index > 0; index--)
@@ -511,7 +511,7 @@ internal class SpreadsheetRecordReader2
     private DocumentNode CreateFunctionNode(string name, int argCount, System.Collections.ArrayList stack, Cell cell)
     {
         DocumentNode node = new DocumentNode(context);
-        node.Kind = OperandKind2.Function;
+        node.Kind(OperandKind2.Function);
         node.Name(name);
         System.Collections.ArrayList children = new System.Collections.ArrayList();
         for (int index = argCount; index > 0; index--)
@@ -741,7 +741,7 @@ internal class SpreadsheetRecordReader2
                         return null;
                     }
                     Hyperlink3 book = books.GetEntry(bookIndex);
-                    CellRecord3 entry = (CellRecord3)book.Entries[entryIndex - 1];
+                    CellRecord3 entry = (CellRecord3)book.Entries()[entryIndex - 1];
                     return CreateExternalFunctionNode(entry.Text.ToUpper(), (int)argCount, stack, cell);
                 }
         }
@@ -755,7 +755,7 @@ internal class SpreadsheetRecordReader2
 
     private void CombineAsFunction(DocumentNode node, System.Collections.ArrayList stack)
     {
-        node.Kind = OperandKind2.Function;
+        node.Kind(OperandKind2.Function);
         DocumentNode operand = (DocumentNode)stack[stack.Count - 2];
         operand.Parent(node);
         operand = (DocumentNode)stack[stack.Count - 1];
@@ -770,7 +770,7 @@ internal class SpreadsheetRecordReader2
 
     private void CombineAsOperator(DocumentNode node, System.Collections.ArrayList stack)
     {
-        node.Kind = OperandKind2.Operator;
+        node.Kind(OperandKind2.Operator);
         DocumentNode operand = null;
         System.Collections.ArrayList children = new System.Collections.ArrayList();
         operand = (DocumentNode)stack[stack.Count - 2];

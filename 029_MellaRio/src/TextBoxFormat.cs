@@ -137,7 +137,7 @@ internal class TextBoxFormat : LayerState
         {
             Worksheet2 sheet = this.GetContext();
             IRecordProperties properties = CellFactory.Create(sheet.Workbook(), sheet.Document());
-            properties.Load(this.data);
+            properties.SetTokenBytes(this.data);
             this.label = properties.GetDisplayText();
         }
         return this.label;
@@ -378,9 +378,9 @@ internal class TextBoxFormat : LayerState
             SheetContext sourceContext = source.GetContext().Document();
             SheetContext targetContext = this.GetContext().Document();
             IRecordProperties sourceProperties = CellFactory.Create(sourceContext.Workbook(), sourceContext);
-            sourceProperties.Load(source.data);
+            sourceProperties.SetTokenBytes(source.data);
             IRecordProperties targetProperties = CellFactory.Create(targetContext.Workbook(), targetContext);
-            targetProperties.Copy(sourceProperties, sourceContext.GetIndex(), options);
+            targetProperties.CopyWithRemap(sourceProperties, sourceContext.GetIndex(), options);
             this.data = targetProperties.Data();
         }
         this.nameLocked = source.nameLocked;
@@ -407,8 +407,8 @@ internal class TextBoxFormat : LayerState
         {
             Worksheet2 sheet = this.GetContext();
             IRecordProperties properties = CellFactory.Create(sheet.Workbook(), sheet.Document());
-            properties.Load(this.data);
-            properties.SetValueKind(ValueKind4.Text);
+            properties.SetTokenBytes(this.data);
+            properties.SetValueType(ValueKind4.Text);
             return properties.Title();
         }
         return null;

@@ -85,7 +85,7 @@ internal class TextHelpers
     internal static int[] GetCellFontMetrics(Workbook2 workbook)
     {
         FontFormat font = (FontFormat)workbook.rfc()[0];
-        if (font.FontSizePoints == 0)
+        if (font.FontSizePoints() == 0)
         {
             throw new RecordException(ErrorCode.InvalidArgument, RecordTableEnumerator.b("", 17));
         }
@@ -231,7 +231,7 @@ internal class TextHelpers
         }
         else
         {
-            padding = rangeWidth + (font.FontSizePoints > 30 ? 2 : 1);
+            padding = rangeWidth + (font.FontSizePoints() > 30 ? 2 : 1);
         }
         int scaledWidth = (int)(padding * 1d / charWidth * 256d);
         return new int[] { dpiX, dpiY, charWidth, scaledWidth, padding };
@@ -426,7 +426,7 @@ internal class TextHelpers
             {
                 style |= FontStyle.Italic;
             }
-            if (format.HasNoOutline)
+            if (format.HasNoOutline())
             {
                 style |= FontStyle.Strikeout;
             }
@@ -434,7 +434,7 @@ internal class TextHelpers
             {
                 style |= FontStyle.Underline;
             }
-            fontName = format.FontName;
+            fontName = format.FontName();
             size = (float)format.FontSize;
         }
         TextMetrics metrics = FontRegistry.aoci(fontName, style, false);
@@ -461,7 +461,7 @@ internal class TextHelpers
             {
                 style |= FontStyle.Italic;
             }
-            if (format.HasNoOutline)
+            if (format.HasNoOutline())
             {
                 style |= FontStyle.Strikeout;
             }
@@ -469,8 +469,8 @@ internal class TextHelpers
             {
                 style |= FontStyle.Underline;
             }
-            fontName = format.FontName;
-            size = format.FontSizePoints;
+            fontName = format.FontName();
+            size = format.FontSizePoints();
         }
         Font font;
         try
@@ -524,7 +524,7 @@ internal class TextHelpers
             {
                 style |= FontStyle.Italic;
             }
-            if (format.HasNoOutline)
+            if (format.HasNoOutline())
             {
                 style |= FontStyle.Strikeout;
             }
@@ -532,8 +532,8 @@ internal class TextHelpers
             {
                 style |= FontStyle.Underline;
             }
-            fontName = format.FontName;
-            size = format.FontSizePoints;
+            fontName = format.FontName();
+            size = format.FontSizePoints();
         }
         Font font;
         try

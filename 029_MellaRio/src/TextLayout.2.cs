@@ -17,7 +17,7 @@ internal partial class TextLayout
 
     private TextElement2 CreateTextElement(SplitSegment segment, double[] scale)
     {
-        float size = Math.Max(1f, segment.Owner.FontSizePoints * (float)scale[1]);
+        float size = Math.Max(1f, segment.Owner().FontSizePoints * (float)scale[1]);
         if (segment.Owner.IsSubscript || segment.Owner.IsSuperscript)
         {
             size *= 0.8f;
@@ -61,9 +61,9 @@ internal partial class TextLayout
                     segment.Owner = defaultFormat;
                 }
                 metrics = FontRegistry.GetMetrics(segment.Owner.FontName, segment.Owner.Style, false);
-                if (!metrics.FamilyName.Contains(segment.Owner.FontName))
+                if (!metrics.FamilyName.Contains(segment.Owner().FontName))
                 {
-                    segment.Owner.FontName = metrics.FamilyName;
+                    segment.Owner.FontName(metrics.FamilyName);
                 }
                 float size = ScaleValue((float)segment.Owner.FontSizePoints, scale);
                 UpdateOffset(metrics, size);
@@ -213,8 +213,8 @@ internal partial class TextLayout
             {
                 first.Owner = defaultFormat;
             }
-            leftMargin = MeasureWidth(first.Owner.FontName, first.Owner.FontSizePoints, first.Owner.Style);
-            rightMargin = MeasureWidth(first.Owner.FontName, first.Owner.FontSizePoints, first.Owner.Style) + 1;
+            leftMargin = MeasureWidth(first.Owner().FontName, first.Owner().FontSizePoints, first.Owner().Style);
+            rightMargin = MeasureWidth(first.Owner().FontName, first.Owner().FontSizePoints, first.Owner().Style) + 1;
         }
 
         for (int index = 0; index < segments.Count; index++)
@@ -231,7 +231,7 @@ internal partial class TextLayout
             {
                 ascent = cellSize;
             }
-            System.Drawing.Size textSize = TextMetrics.MeasureTextSize(segment.Owner.FontName, segment.Owner.FontSizePoints, HiddenText, segment.Owner.Style);
+            System.Drawing.Size textSize = TextMetrics.MeasureTextSize(segment.Owner().FontName, segment.Owner().FontSizePoints, HiddenText, segment.Owner().Style);
             float textHeight = textSize.Height;
             if (height < textHeight)
             {

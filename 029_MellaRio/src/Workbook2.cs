@@ -1010,7 +1010,7 @@ internal partial class Workbook2
         for (int i = 0; i < Sheets().GetHyperlinks().Count; i++)
         {
             Hyperlink3 link = Sheets().GetHyperlinks().GetItem(i);
-            RecordKind2 kind = link.Kind;
+            RecordKind2 kind = link.Kind();
             if (kind == RecordKind2.External)
                 return true;
         }
@@ -1025,7 +1025,7 @@ internal partial class Workbook2
         for (int i = 0; i < Sheets().GetHyperlinks().Count; i++)
         {
             Hyperlink3 link = Sheets().GetHyperlinks().GetItem(i);
-            RecordKind2 kind = link.Kind;
+            RecordKind2 kind = link.Kind();
             if (kind != RecordKind2.External)
                 continue;
             string path = link.FormatAddress(this);
@@ -1054,14 +1054,14 @@ internal partial class Workbook2
             ArrayList details = link.Details;
             if (details != null)
                 details.Clear();
-            if (link.SubAddresses == null)
+            if (link.SubAddresses() == null)
             {
-                link.SubAddresses = new string[source.Sheets().Count];
+                link.SubAddresses(new string[source.Sheets().Count]);
                 for (int j = 0; j < source.Sheets().Count; j++)
-                    link.SubAddresses[j] = source.Sheets().GetSheet(j).SheetName;
-                for (int j = 0; j < link.Entries.Count; j++)
+                    link.SubAddresses()[j] = source.Sheets().GetSheet(j).SheetName;
+                for (int j = 0; j < link.Entries().Count; j++)
                 {
-                    CellRecord3 entry = (CellRecord3)link.Entries[j];
+                    CellRecord3 entry = (CellRecord3)link.Entries()[j];
                     string name = entry.Text;
                     if (entry.ShortIndex != 0)
                         name = source.Sheets().GetSheet(entry.ShortIndex - 1).SheetName + RecordTableEnumerator.b("", 15) + name;
@@ -1073,10 +1073,10 @@ internal partial class Workbook2
                 }
                 continue;
             }
-            string[] oldNames = link.SubAddresses;
-            link.SubAddresses = new string[source.Sheets().Count];
+            string[] oldNames = link.SubAddresses();
+            link.SubAddresses(new string[source.Sheets().Count]);
             for (int j = 0; j < source.Sheets().Count; j++)
-                link.SubAddresses[j] = source.Sheets().GetSheet(j).SheetName;
+                link.SubAddresses()[j] = source.Sheets().GetSheet(j).SheetName;
             Hashtable sheetMap = new Hashtable();
             for (int j = 0; j < oldNames.Length; j++)
             {
@@ -1091,9 +1091,9 @@ internal partial class Workbook2
                 }
             }
             Sheets().GetExternalReferences().RemapSheets(i, sheetMap);
-            for (int j = 0; j < link.Entries.Count; j++)
+            for (int j = 0; j < link.Entries().Count; j++)
             {
-                CellRecord3 entry = (CellRecord3)link.Entries[j];
+                CellRecord3 entry = (CellRecord3)link.Entries()[j];
                 string name = entry.Text;
                 if (entry.ShortIndex != 0)
                     name = source.Sheets().GetSheet(entry.ShortIndex - 1).SheetName + RecordTableEnumerator.b("", 15) + name;
@@ -1271,11 +1271,11 @@ internal partial class Workbook2
         }
         foreach (Hyperlink3 link in sheets.GetHyperlinks())
         {
-            if (link.Entries != null && link.Entries.Count > 0)
+            if (link.Entries() != null && link.Entries().Count > 0)
             {
-                for (int j = 0; j < link.Entries.Count; j++)
+                for (int j = 0; j < link.Entries().Count; j++)
                 {
-                    CellRecord3 entry = (CellRecord3)link.Entries[j];
+                    CellRecord3 entry = (CellRecord3)link.Entries()[j];
                     RecordSerializer2.InsertPadding(entry);
                 }
             }
@@ -1350,11 +1350,11 @@ internal partial class Workbook2
         }
         foreach (Hyperlink3 link in sheets.GetHyperlinks())
         {
-            if (link.Entries != null && link.Entries.Count > 0)
+            if (link.Entries() != null && link.Entries().Count > 0)
             {
-                for (int j = 0; j < link.Entries.Count; j++)
+                for (int j = 0; j < link.Entries().Count; j++)
                 {
-                    CellRecord3 entry = (CellRecord3)link.Entries[j];
+                    CellRecord3 entry = (CellRecord3)link.Entries()[j];
                     StreamEncoder.StripSubHeader(entry);
                 }
             }

@@ -41,12 +41,12 @@ internal class ItemKey
 
     internal ItemKey(FontFormat entry)
     {
-        fileName = entry.FontName;
+        fileName = entry.FontName();
     }
 
     internal bool Matches(FontFormat other)
     {
-        if (other.FontName.Equals(fileName))
+        if (other.FontName().Equals(fileName))
         {
             return true;
         }

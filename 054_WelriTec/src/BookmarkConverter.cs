@@ -31,36 +31,36 @@ internal class BookmarkConverter
     {
         DocFieldReader reader = context.__nb17ef6d19c7a5b1ee83b907c();
         FieldEntry2 entry = new FieldEntry2(reader);
-        if (!entry.HasId())
+        if (!entry.HasId)
         {
             return;
         }
-        string tag = entry.Tag();
+        string tag = entry.Tag;
         if (tag == null)
         {
             return;
         }
         if (tag == BookmarkStart.b("൙蒰簴蹶许跺血齾", 4))
         {
-            context.nvm()[entry.Id()] = entry.Label();
-            BookmarkStart start = new BookmarkStart(context.__n5feceb66ffc86f38d952786c(), entry.Label());
-            if (entry.Offset() >= 0 && entry.Length() >= 0)
+            context.nvm()[entry.Id] = entry.Label;
+            BookmarkStart start = new BookmarkStart(context.__n5feceb66ffc86f38d952786c(), entry.Label);
+            if (entry.Offset >= 0 && entry.Length >= 0)
             {
-                start.ColumnFirst = entry.Offset();
-                start.ColumnLast = entry.Length();
+                start.ColumnFirst = entry.Offset;
+                start.ColumnLast = entry.Length;
             }
             context.nvk(start);
         }
         else if (tag == BookmarkStart.b("൙蒰簴蹶许跺血齾", 4))
         {
-            string name = (string)context.nvm()[entry.Id()];
+            string name = (string)context.nvm()[entry.Id];
             if (name == null)
             {
                 return;
             }
             BookmarkEnd end = new BookmarkEnd(context.__n5feceb66ffc86f38d952786c(), name);
             context.nvk(end);
-            context.nvm().Remove(entry.Id());
+            context.nvm().Remove(entry.Id);
         }
         else if (tag == BookmarkStart.b("൙蒰簴蹶许跺血齾", 4))
         {
@@ -101,23 +101,23 @@ internal class BookmarkConverter
     {
         DocFieldReader reader = context.__nb17ef6d19c7a5b1ee83b907c();
         FieldEntry2 entry = new FieldEntry2(reader);
-        if (!entry.HasId())
+        if (!entry.HasId)
         {
             return;
         }
-        string tag = entry.Tag();
+        string tag = entry.Tag;
         if (tag == null)
         {
             return;
         }
         if (tag == BookmarkStart.b("൙蒰簴蹶许跺血齾", 5))
         {
-            context.nvm()[entry.Id()] = entry.Label();
-            BookmarkStart start = new BookmarkStart(context.__n5feceb66ffc86f38d952786c(), entry.Label());
-            if (entry.Offset() >= 0 && entry.Length() >= 0)
+            context.nvm()[entry.Id] = entry.Label;
+            BookmarkStart start = new BookmarkStart(context.__n5feceb66ffc86f38d952786c(), entry.Label);
+            if (entry.Offset >= 0 && entry.Length >= 0)
             {
-                start.ColumnFirst = entry.Offset();
-                start.ColumnLast = entry.Length();
+                start.ColumnFirst = entry.Offset;
+                start.ColumnLast = entry.Length;
                 pendingColumnStarts.Add(start);
             }
             if (paragraph == null && starts != null)
@@ -131,7 +131,7 @@ internal class BookmarkConverter
         }
         else if (tag == BookmarkStart.b("൙蒰簴蹶许跺血齾", 5))
         {
-            string name = (string)context.nvm()[entry.Id()];
+            string name = (string)context.nvm()[entry.Id];
             if (name == null)
             {
                 return;
@@ -154,7 +154,7 @@ internal class BookmarkConverter
             {
                 paragraph.Items.Add(end);
             }
-            context.nvm().Remove(entry.Id());
+            context.nvm().Remove(entry.Id);
         }
         else if (tag == BookmarkStart.b("൙蒰簴蹶许跺血齾", 5))
         {
@@ -189,24 +189,24 @@ internal class BookmarkConverter
     private static void AddCommentStart(DocumentContext3 context, FieldEntry2 entry)
     {
         WelriTec.Fields.Comment comment;
-        if (context.nvq().Count > 0 && context.nvq().ContainsKey(entry.Id()))
+        if (context.nvq().Count > 0 && context.nvq().ContainsKey(entry.Id))
         {
-            comment = context.nvq()[entry.Id()];
+            comment = context.nvq()[entry.Id];
         }
         else
         {
             comment = new WelriTec.Fields.Comment(context.__n5feceb66ffc86f38d952786c());
-            context.nvq().Add(entry.Id(), comment);
+            context.nvq().Add(entry.Id, comment);
         }
         CommentMark mark;
         if (comment.CommentMarkStart == null)
         {
-            mark = new CommentMark(context.__n5feceb66ffc86f38d952786c(), entry.Id(), CommentMarkType.CommentStart);
+            mark = new CommentMark(context.__n5feceb66ffc86f38d952786c(), entry.Id, CommentMarkType.CommentStart);
             comment.CommentMarkStart = mark;
         }
         else
         {
-            mark = context.nvq()[entry.Id()].CommentMarkStart;
+            mark = context.nvq()[entry.Id].CommentMarkStart;
         }
         context.nvk(mark);
     }
@@ -217,26 +217,26 @@ internal class BookmarkConverter
         {
             return;
         }
-        if (!context.nvq().ContainsKey(entry.Id()))
+        if (!context.nvq().ContainsKey(entry.Id))
         {
             return;
         }
-        CommentMark mark = context.nvq()[entry.Id()].CommentMarkEnd;
+        CommentMark mark = context.nvq()[entry.Id].CommentMarkEnd;
         if (mark != null)
         {
             return;
         }
-        mark = new CommentMark(context.__n5feceb66ffc86f38d952786c(), entry.Id(), CommentMarkType.CommentEnd);
-        context.nvq()[entry.Id()].CommentMarkEnd = mark;
+        mark = new CommentMark(context.__n5feceb66ffc86f38d952786c(), entry.Id, CommentMarkType.CommentEnd);
+        context.nvq()[entry.Id].CommentMarkEnd = mark;
         context.nvk(mark);
     }
 
     public static void ApplyParagraphFormatRevision(WelriTec.Formatting.ParagraphFormat format, DocFieldReader reader)
     {
         FieldEntry2 entry = new FieldEntry2(reader);
-        if (entry.HasId())
+        if (entry.HasId)
         {
-            entry.Tag();
+            entry.Tag;
         }
     }
 
@@ -269,11 +269,11 @@ internal class BookmarkConverter
     {
         DocFieldReader reader = context.__nb17ef6d19c7a5b1ee83b907c();
         FieldEntry2 entry = new FieldEntry2(reader);
-        if (!entry.HasId())
+        if (!entry.HasId)
         {
             return;
         }
-        string tag = entry.Tag();
+        string tag = entry.Tag;
         if (tag == null || tag != BookmarkStart.b("൙蒰簴蹶许跺血齾", 11))
         {
             return;
@@ -308,11 +308,11 @@ internal class BookmarkConverter
     {
         DocFieldReader reader = context.__nb17ef6d19c7a5b1ee83b907c();
         FieldEntry2 entry = new FieldEntry2(reader);
-        if (!entry.HasId())
+        if (!entry.HasId)
         {
             return;
         }
-        string tag = entry.Tag();
+        string tag = entry.Tag;
         if (tag == null || tag != BookmarkStart.b("൙蒰簴蹶许跺血齾", 6))
         {
             return;
@@ -328,7 +328,7 @@ internal class BookmarkConverter
                         WelriTec.Section section = context.__n785f3ec7eb32f30b90cd0fcf().apb(DocumentObjectType.Section) as WelriTec.Section;
                         SectionProperties revision = new SectionProperties(section);
                         properties.IsChangedFormat = true;
-                        properties.FormatRevision = new FormatRevision2(revision, entry.Prefix(), entry.Timestamp());
+                        properties.FormatRevision = new FormatRevision2(revision, entry.Prefix, entry.Timestamp);
                         context.nve = true;
                         ParagraphAttributeBinder.absp(context, section);
                         context.nve = false;
@@ -350,11 +350,11 @@ internal class BookmarkConverter
     {
         DocFieldReader reader = context.__nb17ef6d19c7a5b1ee83b907c();
         FieldEntry2 entry = new FieldEntry2(reader);
-        if (!entry.HasId())
+        if (!entry.HasId)
         {
             return;
         }
-        string tag = entry.Tag();
+        string tag = entry.Tag;
         if (tag == null || tag != BookmarkStart.b("൙蒰簴蹶许跺血齾", 13))
         {
             return;
@@ -366,7 +366,7 @@ internal class BookmarkConverter
                 WelriTec.Formatting.CellFormat format = new WelriTec.Formatting.CellFormat();
                 format.aok(cellFormat.OwnerBase);
                 cellFormat.IsChangedFormat = true;
-                cellFormat.FormatRevision = new FormatRevision2(format, entry.Prefix(), entry.Timestamp());
+                cellFormat.FormatRevision = new FormatRevision2(format, entry.Prefix, entry.Timestamp);
                 CellFormatHelper.ApplyCellProperties(context, format);
             }
             else
@@ -390,11 +390,11 @@ internal class BookmarkConverter
     {
         DocFieldReader reader = context.__nb17ef6d19c7a5b1ee83b907c();
         FieldEntry2 entry = new FieldEntry2(reader);
-        if (!entry.HasId())
+        if (!entry.HasId)
         {
             return;
         }
-        string tag = entry.Tag();
+        string tag = entry.Tag;
         if (tag == null)
         {
             return;
@@ -416,12 +416,12 @@ internal class BookmarkConverter
         else if (tag == BookmarkStart.b("൙蒰簴蹶许跺血齾", 17))
         {
             rowFormat.IsInsertRevision = true;
-            rowFormat.InsertRevision = new CloneableWrapper(RevisionKind.Insertion, entry.Prefix(), entry.Timestamp());
+            rowFormat.InsertRevision = new CloneableWrapper(RevisionKind.Insertion, entry.Prefix, entry.Timestamp);
         }
         else if (tag == BookmarkStart.b("൙蒰簴蹶许跺血齾", 17))
         {
             rowFormat.IsDeleteRevision = true;
-            rowFormat.DeleteRevision = new CloneableWrapper(RevisionKind.Deletion, entry.Prefix(), entry.Timestamp());
+            rowFormat.DeleteRevision = new CloneableWrapper(RevisionKind.Deletion, entry.Prefix, entry.Timestamp);
         }
     }
 
@@ -431,7 +431,7 @@ internal class BookmarkConverter
     private static void ApplyRowFormatRevision(DocumentContext3 context, WelriTec.Formatting.RowFormat rowFormat, FieldEntry2 entry, bool recursive)
     {
         WelriTec.Formatting.RowFormat format = new WelriTec.Formatting.RowFormat(context.__n5feceb66ffc86f38d952786c());
-        FormatRevision2 revision = new FormatRevision2(format, entry.Prefix(), entry.Timestamp());
+        FormatRevision2 revision = new FormatRevision2(format, entry.Prefix, entry.Timestamp);
         revision.Attributes().aok(rowFormat.OwnerBase);
         rowFormat.IsChangedFormat = true;
         rowFormat.FormatRevision = revision;
@@ -451,11 +451,11 @@ internal class BookmarkConverter
     {
         DocFieldReader reader = context.__nb17ef6d19c7a5b1ee83b907c();
         FieldEntry2 entry = new FieldEntry2(reader);
-        if (!entry.HasId())
+        if (!entry.HasId)
         {
             return;
         }
-        string tag = entry.Tag();
+        string tag = entry.Tag;
         if (tag == null)
         {
             return;
@@ -500,8 +500,8 @@ internal class BookmarkConverter
     private static CloneableWrapper CreateRevision(FieldEntry2 entry, RevisionKind kind)
     {
         CloneableWrapper revision = new CloneableWrapper(kind);
-        revision.nto(entry.Prefix());
-        revision.ntq(entry.Timestamp());
+        revision.nto(entry.Prefix);
+        revision.ntq(entry.Timestamp);
         return revision;
     }
 
@@ -540,24 +540,24 @@ internal class BookmarkConverter
     {
         DocFieldReader reader = context.__nb17ef6d19c7a5b1ee83b907c();
         FieldEntry2 entry = new FieldEntry2(reader);
-        if (!entry.MatchesTag())
+        if (!entry.MatchesTag)
         {
             return null;
         }
         WelriTec.Fields.Comment comment;
-        if (context.nvq().Count > 0 && context.nvq().ContainsKey(entry.Id()))
+        if (context.nvq().Count > 0 && context.nvq().ContainsKey(entry.Id))
         {
-            comment = context.nvq()[entry.Id()];
+            comment = context.nvq()[entry.Id];
         }
         else
         {
             comment = new WelriTec.Fields.Comment(context.__n5feceb66ffc86f38d952786c());
-            context.nvq().Add(entry.Id(), comment);
+            context.nvq().Add(entry.Id, comment);
         }
-        comment.Format.CommentId = entry.Id();
-        comment.Format.Author = entry.Prefix();
-        comment.Format.Initial = entry.Suffix();
-        comment.Format.DateTime = entry.Timestamp();
+        comment.Format.CommentId = entry.Id;
+        comment.Format.Author = entry.Prefix;
+        comment.Format.Initial = entry.Suffix;
+        comment.Format.DateTime = entry.Timestamp;
         while (reader.jgl(BookmarkStart.b("൙蒰簴蹶许跺血齾", 10)))
         {
             if (reader.jgd() == BookmarkStart.b("൙蒰簴蹶许跺血齾", 10))

@@ -583,29 +583,29 @@ internal class DocumentBuilder : IDocumentWriter
         {
             case WelriTec.Documents.FormFieldType.TextInput:
                 WelriTec.Fields.TextFormField textField = fieldStack.Peek() as WelriTec.Fields.TextFormField;
-                textField.Name = attributes.Name();
+                textField.Name = attributes.Name;
                 textField.ApplyCharacterFormat(format);
                 textField.DefaultText = attributes.DefaultValue();
                 textField.MaximumLength = attributes.Position();
-                textField.StringFormat = attributes.Format();
-                textField.TextFieldType = attributes.TextType();
+                textField.StringFormat = attributes.Format;
+                textField.TextFieldType = attributes.TextType;
                 break;
             case WelriTec.Documents.FormFieldType.CheckBox:
                 WelriTec.Fields.CheckBoxFormField checkBox = fieldStack.Peek() as WelriTec.Fields.CheckBoxFormField;
-                checkBox.Name = attributes.Name();
+                checkBox.Name = attributes.Name;
                 checkBox.ApplyCharacterFormat(format);
-                checkBox.CalculateOnExit = attributes.Locked();
-                checkBox.CheckBoxSize = (int)(attributes.MaxLength() / 2f);
-                checkBox.SizeType = !attributes.Visible() ? WelriTec.Documents.CheckBoxSizeType.Exactly : WelriTec.Documents.CheckBoxSizeType.Auto;
-                checkBox.Checked = attributes.Enabled();
-                checkBox.DefaultCheckBoxValue = attributes.Checked();
+                checkBox.CalculateOnExit = attributes.Locked;
+                checkBox.CheckBoxSize = (int)(attributes.MaxLength / 2f);
+                checkBox.SizeType = !attributes.Visible ? WelriTec.Documents.CheckBoxSizeType.Exactly : WelriTec.Documents.CheckBoxSizeType.Auto;
+                checkBox.Checked = attributes.Enabled;
+                checkBox.DefaultCheckBoxValue = attributes.Checked;
                 break;
             case WelriTec.Documents.FormFieldType.DropDown:
                 WelriTec.Fields.DropDownFormField dropDown = fieldStack.Peek() as WelriTec.Fields.DropDownFormField;
-                dropDown.Name = attributes.Name();
+                dropDown.Name = attributes.Name;
                 dropDown.ApplyCharacterFormat(format);
                 dropDown.DefaultDropDownValue = attributes.Size();
-                attributes.DropDownItems().CopyTo(dropDown.DropDownItems);
+                attributes.DropDownItems.CopyTo(dropDown.DropDownItems);
                 dropDown.DropDownSelectedIndex = attributes.Index();
                 break;
         }

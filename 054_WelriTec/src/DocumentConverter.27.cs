@@ -103,11 +103,11 @@ internal partial class DocumentConverter
     {
         IndexRange content = this.m_document.HeaderFooters().GetRange(this.m_sectionIndex, a_hfType);
 
-        if (content != null && content.Length() > 0)
+        if (content != null && content.Length > 0)
         {
             DocumentConverter tempReader = new DocumentConverter(this.m_document, ContentLevel.HeaderFooter);
             this.m_document.Context2().StartHeaderFooter(a_hfType);
-            tempReader.ReadText(content.Start(), content.Length());
+            tempReader.ReadText(content.Start, content.Length);
             this.m_document.Context2().EndHeaderFooter();
         }
     }
@@ -120,11 +120,11 @@ internal partial class DocumentConverter
     {
         IndexRange content = this.m_document.HeaderFooters().GetRange(a_noteId);
 
-        if (content != null && content.Length() > 0)
+        if (content != null && content.Length > 0)
         {
             DocumentConverter tempReader = new DocumentConverter(this.m_document, ContentLevel.HeaderFooter);
             this.m_document.Context2().StartNoteSeparator(a_noteId);
-            tempReader.ReadText(content.Start(), content.Length());
+            tempReader.ReadText(content.Start, content.Length);
             this.m_document.Context2().EndNoteSeparator();
         }
     }
@@ -1009,7 +1009,7 @@ internal partial class DocumentConverter
 
         ShapeBaseSet shapes = m_document.ShapeSet(m_contentLevel);
         OwnedRange content = shapes.FindTextRange(a_shape.Id);
-        if (content == null || content.Length() <= 0)
+        if (content == null || content.Length <= 0)
         {
             return;
         }
@@ -1026,7 +1026,7 @@ internal partial class DocumentConverter
 
         m_document.Context2().StartTextBox(shape);
         DocumentConverter tempReader = new DocumentConverter(m_document, StringCodec.ToTextBoxLevel(m_contentLevel));
-        tempReader.ReadText(content.Start(), content.Length());
+        tempReader.ReadText(content.Start, content.Length);
         m_document.Context2().EndTextBox(shape);
     }
 
@@ -1077,7 +1077,7 @@ internal partial class DocumentConverter
 
         m_document.Context2().StartFootnote(a_noteType, a_note.IsAnchored, mark, a_format);
         DocumentConverter tempReader = new DocumentConverter(m_document, NoteCollection.GetContentLevel(a_noteType));
-        tempReader.ReadText(a_note.Start(), a_note.Length());
+        tempReader.ReadText(a_note.Start, a_note.Length);
         m_document.Context2().EndFootnote();
         return true;
     }

@@ -227,27 +227,27 @@ internal partial class DocumentFieldWriter : IDisposable
 	{
 		writer.StartFullElement("a", "a", namespaceMap["a"]);
 		writer.WriteEncodedAttribute("a", namespaceMap["a"], GetPropertyName(region));
-		if (!format.ParagraphFormatAccessor().IsDefault)
+		if (!format.ParagraphFormatAccessor.IsDefault)
 		{
 			writer.StartElementInNamespace("a", namespaceMap["a"]);
-			WriteParagraphFormat(format.ParagraphFormatAccessor(), (Paragraph)null);
+			WriteParagraphFormat(format.ParagraphFormatAccessor, (Paragraph)null);
 			writer.EndElement();
 		}
 		if (!format.CharacterFormat.IsDefault)
 		{
 			WriteCharacterProperties(format.CharacterFormat);
 		}
-		if (!format.ShadingFormatAccessor().IsDefault)
+		if (!format.ShadingFormatAccessor.IsDefault)
 		{
-			WriteCellFormat(format.ShadingFormatAccessor());
+			WriteCellFormat(format.ShadingFormatAccessor);
 		}
-		if (!format.BorderFormatAccessor().IsDefault)
+		if (!format.BorderFormatAccessor.IsDefault)
 		{
-			WriteBorderFormat(format.BorderFormatAccessor());
+			WriteBorderFormat(format.BorderFormatAccessor);
 		}
-		if (!format.CharacterFormatAccessor().IsDefault)
+		if (!format.CharacterFormatAccessor.IsDefault)
 		{
-			WriteCharacterFormat(format.CharacterFormatAccessor());
+			WriteCharacterFormat(format.CharacterFormatAccessor);
 		}
 		writer.EndElement();
 	}

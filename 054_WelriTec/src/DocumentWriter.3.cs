@@ -536,34 +536,34 @@ internal class DocumentWriter : IDocumentBuilder
   /// </summary>
   void IDocumentBuilder.ᜀ(FormFieldAttributes attributes, CharacterFormat characterFormat)
   {
-    switch (attributes.Kind())
+    switch (attributes.Kind)
     {
       case FormFieldType.TextInput:
         TextFormField textFormField = this.fieldStack.Peek() as TextFormField;
-        textFormField.Name = attributes.HelpText();
+        textFormField.Name = attributes.HelpText;
         textFormField.ApplyCharacterFormat(characterFormat);
-        textFormField.DefaultText = attributes.DefaultText();
-        textFormField.MaximumLength = attributes.MaxLength();
-        textFormField.StringFormat = attributes.Format();
-        textFormField.TextFieldType = attributes.TextType();
+        textFormField.DefaultText = attributes.DefaultText;
+        textFormField.MaximumLength = attributes.MaxLength;
+        textFormField.StringFormat = attributes.Format;
+        textFormField.TextFieldType = attributes.TextType;
         break;
       case FormFieldType.CheckBox:
         CheckBoxFormField checkBoxFormField = this.fieldStack.Peek() as CheckBoxFormField;
-        checkBoxFormField.Name = attributes.HelpText();
+        checkBoxFormField.Name = attributes.HelpText;
         checkBoxFormField.ApplyCharacterFormat(characterFormat);
-        checkBoxFormField.CalculateOnExit = attributes.Locked();
-        checkBoxFormField.CheckBoxSize = (int) (attributes.Width() / 2f);
-        checkBoxFormField.SizeType = attributes.AutoSize() ? CheckBoxSizeType.Auto : CheckBoxSizeType.Exactly;
-        checkBoxFormField.Checked = attributes.Visible();
-        checkBoxFormField.DefaultCheckBoxValue = attributes.Required();
+        checkBoxFormField.CalculateOnExit = attributes.Locked;
+        checkBoxFormField.CheckBoxSize = (int) (attributes.Width / 2f);
+        checkBoxFormField.SizeType = attributes.AutoSize ? CheckBoxSizeType.Auto : CheckBoxSizeType.Exactly;
+        checkBoxFormField.Checked = attributes.Visible;
+        checkBoxFormField.DefaultCheckBoxValue = attributes.Required;
         break;
       case FormFieldType.DropDown:
         DropDownFormField dropDownFormField = this.fieldStack.Peek() as DropDownFormField;
-        dropDownFormField.Name = attributes.HelpText();
+        dropDownFormField.Name = attributes.HelpText;
         dropDownFormField.ApplyCharacterFormat(characterFormat);
-        dropDownFormField.DefaultDropDownValue = attributes.ResultIndex();
-        attributes.DropDownItems().ᜀ(dropDownFormField.DropDownItems);
-        dropDownFormField.DropDownSelectedIndex = attributes.Spacing();
+        dropDownFormField.DefaultDropDownValue = attributes.ResultIndex;
+        attributes.DropDownItems.ᜀ(dropDownFormField.DropDownItems);
+        dropDownFormField.DropDownSelectedIndex = attributes.Spacing;
         break;
     }
   }

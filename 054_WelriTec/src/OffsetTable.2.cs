@@ -20,7 +20,7 @@ internal class OffsetTable : RecordBase2
                 {
                     cell.jte++;
                 }
-                if (range.Start() > offset)
+                if (range.Start > offset)
                 {
                     break;
                 }

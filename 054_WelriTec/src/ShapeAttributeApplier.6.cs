@@ -310,32 +310,32 @@ internal partial class ShapeAttributeApplier
         case 2:
           bounds.IsPolarSet = true;
           point = ParseValuePair(value);
-          bounds.CenterX = point.X();
-          bounds.CenterY = point.Y();
+          bounds.CenterX = point.X;
+          bounds.CenterY = point.Y;
           break;
         case 3:
           bounds.IsMapSet = true;
           point = ParseValuePair(value);
-          bounds.CenterX = point.X();
-          bounds.CenterY = point.Y();
+          bounds.CenterX = point.X;
+          bounds.CenterY = point.Y;
           break;
         case 4:
           bounds.IsXRangeSet = true;
           point = ParseValuePair(value);
-          bounds.XMinimum = point.X();
-          bounds.XMaximum = point.Y();
+          bounds.XMinimum = point.X;
+          bounds.XMaximum = point.Y;
           break;
         case 5:
           bounds.IsRangeSet = true;
           point = ParseValuePair(value);
-          bounds.XMinimum = point.X();
-          bounds.XMaximum = point.Y();
+          bounds.XMinimum = point.X;
+          bounds.XMaximum = point.Y;
           break;
         case 6:
           bounds.IsRangeSet = true;
           point = ParseValuePair(value);
-          bounds.YMinimum = point.X();
-          bounds.YMaximum = point.Y();
+          bounds.YMinimum = point.X;
+          bounds.YMaximum = point.Y;
           break;
       }
     }

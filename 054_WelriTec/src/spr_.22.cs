@@ -174,20 +174,20 @@ internal partial class sprἭ : System.IDisposable
 						string type = reader.GetAttribute(WelriTec.BookmarkStart.b("", 7), attributeNames[WelriTec.BookmarkStart.b("", 7)]);
 						if (type == WelriTec.BookmarkStart.b("", 7))
 						{
-							width.WidthType(WelriTec.FtsWidth.Auto);
-							width.Width(0f);
+							width.WidthType = WelriTec.FtsWidth.Auto;
+							width.Width = 0f;
 						}
 						else if (type == WelriTec.BookmarkStart.b("", 7))
 						{
 							float value = float.Parse(reader.GetAttribute(WelriTec.BookmarkStart.b("", 7), attributeNames[WelriTec.BookmarkStart.b("", 7)]), CultureInfo.InvariantCulture);
-							width.WidthType(WelriTec.FtsWidth.Percentage);
-							width.Width(value / 50);
+							width.WidthType = WelriTec.FtsWidth.Percentage;
+							width.Width = value / 50;
 						}
 						else if (type == WelriTec.BookmarkStart.b("", 7))
 						{
 							int leftValue = System.Convert.ToInt32(System.Convert.ToDecimal(ParseTwips2(reader.GetAttribute(WelriTec.BookmarkStart.b("", 7), attributeNames[WelriTec.BookmarkStart.b("", 7)]))));
-							width.Width(leftValue);
-							width.WidthType(WelriTec.FtsWidth.Point);
+							width.Width = leftValue;
+							width.WidthType = WelriTec.FtsWidth.Point;
 						}
 						break;
 					}

@@ -179,17 +179,17 @@ internal class ShapeElement : ShapeObject3, FieldSource
         base.WriteXmlAttributes(writer);
         ColXMLNS ns = ColXMLNS.JM5b8b61d0fd74ac4fe114e9b53e;
         writer.WriteValue(XMLNSNAME.ᜀ(XMLNSNAME.DocumentObjectType, ns), ParagraphItemType.ShapeObject);
-        writer.WriteValue(XMLNSNAME.ᜀ(XMLNSNAME.PositionAbsoluteH, ns), shapeFormat.ShapeId());
-        writer.WriteValue(XMLNSNAME.ᜀ(XMLNSNAME.PositionAbsoluteV, ns), shapeFormat.IsInTable());
-        writer.WriteValue(XMLNSNAME.ᜀ(XMLNSNAME.pageAbsoluteHPosition, ns), shapeFormat.HorizontalOrigin());
-        writer.WriteValue(XMLNSNAME.ᜀ(XMLNSNAME.pageAbsoluteVPosition, ns), shapeFormat.VerticalOrigin());
-        writer.WriteValue(XMLNSNAME.ᜀ(XMLNSNAME.ShapeTextWrappingStyle, ns), shapeFormat.WrappingStyle());
-        writer.WriteValue(XMLNSNAME.ᜀ(XMLNSNAME.ShapeTextWrappingType, ns), shapeFormat.WrappingType());
-        writer.WriteValue(XMLNSNAME.ᜀ(XMLNSNAME.ShapeHorizontalAlignment, ns), shapeFormat.Top());
-        writer.WriteValue(XMLNSNAME.ᜀ(XMLNSNAME.OrderIndex, ns), shapeFormat.Left());
-        writer.WriteValue(XMLNSNAME.ᜀ(XMLNSNAME.ShapeVerticalAlignment, ns), shapeFormat.Distance());
-        writer.WriteValue(XMLNSNAME.ᜀ(XMLNSNAME.HorizontalOrigin, ns), shapeFormat.Width());
-        writer.WriteValue(XMLNSNAME.ᜀ(XMLNSNAME.VerticalOrigin, ns), shapeFormat.Height());
+        writer.WriteValue(XMLNSNAME.ᜀ(XMLNSNAME.PositionAbsoluteH, ns), shapeFormat.ShapeId);
+        writer.WriteValue(XMLNSNAME.ᜀ(XMLNSNAME.PositionAbsoluteV, ns), shapeFormat.IsInTable);
+        writer.WriteValue(XMLNSNAME.ᜀ(XMLNSNAME.pageAbsoluteHPosition, ns), shapeFormat.HorizontalOrigin);
+        writer.WriteValue(XMLNSNAME.ᜀ(XMLNSNAME.pageAbsoluteVPosition, ns), shapeFormat.VerticalOrigin);
+        writer.WriteValue(XMLNSNAME.ᜀ(XMLNSNAME.ShapeTextWrappingStyle, ns), shapeFormat.WrappingStyle);
+        writer.WriteValue(XMLNSNAME.ᜀ(XMLNSNAME.ShapeTextWrappingType, ns), shapeFormat.WrappingType);
+        writer.WriteValue(XMLNSNAME.ᜀ(XMLNSNAME.ShapeHorizontalAlignment, ns), shapeFormat.Top);
+        writer.WriteValue(XMLNSNAME.ᜀ(XMLNSNAME.OrderIndex, ns), shapeFormat.Left);
+        writer.WriteValue(XMLNSNAME.ᜀ(XMLNSNAME.ShapeVerticalAlignment, ns), shapeFormat.Distance);
+        writer.WriteValue(XMLNSNAME.ᜀ(XMLNSNAME.HorizontalOrigin, ns), shapeFormat.Width);
+        writer.WriteValue(XMLNSNAME.ᜀ(XMLNSNAME.VerticalOrigin, ns), shapeFormat.Height);
         writer.WriteValue(XMLNSNAME.ᜀ(XMLNSNAME.IsInShape, ns), isLocked);
     }
 
@@ -199,47 +199,47 @@ internal class ShapeElement : ShapeObject3, FieldSource
         ColXMLNS ns = ColXMLNS.JM5b8b61d0fd74ac4fe114e9b53e;
         if (reader.HasAttribute(XMLNSNAME.ᜀ(XMLNSNAME.PositionAbsoluteH, ns)))
         {
-            shapeFormat.ShapeId(reader.ReadInt(XMLNSNAME.ᜀ(XMLNSNAME.PositionAbsoluteH, ns)));
+            shapeFormat.ShapeId = reader.ReadInt(XMLNSNAME.ᜀ(XMLNSNAME.PositionAbsoluteH, ns));
         }
         if (reader.HasAttribute(XMLNSNAME.ᜀ(XMLNSNAME.PositionAbsoluteV, ns)))
         {
-            shapeFormat.IsInTable(reader.ReadBoolean(XMLNSNAME.ᜀ(XMLNSNAME.PositionAbsoluteV, ns)));
+            shapeFormat.IsInTable = reader.ReadBoolean(XMLNSNAME.ᜀ(XMLNSNAME.PositionAbsoluteV, ns));
         }
         if (reader.HasAttribute(XMLNSNAME.ᜀ(XMLNSNAME.pageAbsoluteHPosition, ns)))
         {
-            shapeFormat.HorizontalOrigin((HorizontalOrigin)reader.ReadEnum(XMLNSNAME.ᜀ(XMLNSNAME.pageAbsoluteHPosition, ns), typeof(HorizontalOrigin)));
+            shapeFormat.HorizontalOrigin = (HorizontalOrigin)reader.ReadEnum(XMLNSNAME.ᜀ(XMLNSNAME.pageAbsoluteHPosition, ns), typeof(HorizontalOrigin));
         }
         if (reader.HasAttribute(XMLNSNAME.ᜀ(XMLNSNAME.pageAbsoluteVPosition, ns)))
         {
-            shapeFormat.VerticalOrigin((VerticalOrigin)reader.ReadEnum(XMLNSNAME.ᜀ(XMLNSNAME.pageAbsoluteVPosition, ns), typeof(VerticalOrigin)));
+            shapeFormat.VerticalOrigin = (VerticalOrigin)reader.ReadEnum(XMLNSNAME.ᜀ(XMLNSNAME.pageAbsoluteVPosition, ns), typeof(VerticalOrigin));
         }
         if (reader.HasAttribute(XMLNSNAME.ᜀ(XMLNSNAME.ShapeTextWrappingStyle, ns)))
         {
-            shapeFormat.WrappingStyle((TextWrappingStyle)reader.ReadEnum(XMLNSNAME.ᜀ(XMLNSNAME.ShapeTextWrappingStyle, ns), typeof(TextWrappingStyle)));
+            shapeFormat.WrappingStyle = (TextWrappingStyle)reader.ReadEnum(XMLNSNAME.ᜀ(XMLNSNAME.ShapeTextWrappingStyle, ns), typeof(TextWrappingStyle));
         }
         if (reader.HasAttribute(XMLNSNAME.ᜀ(XMLNSNAME.ShapeTextWrappingType, ns)))
         {
-            shapeFormat.WrappingType((TextWrappingType)reader.ReadEnum(XMLNSNAME.ᜀ(XMLNSNAME.ShapeTextWrappingType, ns), typeof(TextWrappingType)));
+            shapeFormat.WrappingType = (TextWrappingType)reader.ReadEnum(XMLNSNAME.ᜀ(XMLNSNAME.ShapeTextWrappingType, ns), typeof(TextWrappingType));
         }
         if (reader.HasAttribute(XMLNSNAME.ᜀ(XMLNSNAME.ShapeHorizontalAlignment, ns)))
         {
-            shapeFormat.Top(reader.ReadInt(XMLNSNAME.ᜀ(XMLNSNAME.ShapeHorizontalAlignment, ns)));
+            shapeFormat.Top = reader.ReadInt(XMLNSNAME.ᜀ(XMLNSNAME.ShapeHorizontalAlignment, ns));
         }
         if (reader.HasAttribute(XMLNSNAME.ᜀ(XMLNSNAME.OrderIndex, ns)))
         {
-            shapeFormat.Left(reader.ReadInt(XMLNSNAME.ᜀ(XMLNSNAME.OrderIndex, ns)));
+            shapeFormat.Left = reader.ReadInt(XMLNSNAME.ᜀ(XMLNSNAME.OrderIndex, ns));
         }
         if (reader.HasAttribute(XMLNSNAME.ᜀ(XMLNSNAME.ShapeVerticalAlignment, ns)))
         {
-            shapeFormat.Distance(reader.ReadInt(XMLNSNAME.ᜀ(XMLNSNAME.ShapeVerticalAlignment, ns)));
+            shapeFormat.Distance = reader.ReadInt(XMLNSNAME.ᜀ(XMLNSNAME.ShapeVerticalAlignment, ns));
         }
         if (reader.HasAttribute(XMLNSNAME.ᜀ(XMLNSNAME.HorizontalOrigin, ns)))
         {
-            shapeFormat.Width(reader.ReadInt(XMLNSNAME.ᜀ(XMLNSNAME.HorizontalOrigin, ns)));
+            shapeFormat.Width = reader.ReadInt(XMLNSNAME.ᜀ(XMLNSNAME.HorizontalOrigin, ns));
         }
         if (reader.HasAttribute(XMLNSNAME.ᜀ(XMLNSNAME.VerticalOrigin, ns)))
         {
-            shapeFormat.Height(reader.ReadInt(XMLNSNAME.ᜀ(XMLNSNAME.VerticalOrigin, ns)));
+            shapeFormat.Height = reader.ReadInt(XMLNSNAME.ᜀ(XMLNSNAME.VerticalOrigin, ns));
         }
         if (reader.HasAttribute(XMLNSNAME.ᜀ(XMLNSNAME.IsInShape, ns)))
         {

@@ -132,9 +132,11 @@ internal interface AnnotationList
 }
 
 // Renamed from IFontResolver: 015 protected.cs holds the compiled IFontResolver (ResolveFont(XmlElementReader)); this is the font-path sense.
+// The font-kind resolver of 062 ServiceRegistry (its sprᜲ slot, IServiceRegistry.Parser()/Resolver(value)): ObjectFactory2 asks it for the
+// loader of a font source's kind (Resolver().ᜀ(source.Target)); the decompiled member read FontInfo Resolve(FontPath), FontPath held nowhere.
 internal interface FontPathResolver
 {
-	FontInfo Resolve(FontPath path);
+	IFontLoader ᜀ(FontLocator kind);
 }
 
 internal interface NotifierBase

@@ -17,7 +17,7 @@ internal class ObjectFactory2 : sprᴫ
         catch (System.Exception ex)
         {
             reporter.ReportError(string.Format("Fail to run program {0}",
-                    sprᩳ.ᜀ(charProcs)), ex);
+                    ActionFormatter.BuildDescription(charProcs)), ex);
             throw;
         }
     }
@@ -31,7 +31,7 @@ internal class ObjectFactory2 : sprᴫ
         }
         catch (System.Exception ex)
         {
-            reporter.ReportError(string.Format("Fail to run program {0}", sprᩳ.ᜀ(charProcs)), ex);
+            reporter.ReportError(string.Format("Fail to run program {0}", ActionFormatter.BuildDescription(charProcs)), ex);
             throw;
         }
     }
@@ -71,7 +71,7 @@ internal class ObjectFactory2 : sprᴫ
                 return cIDFontCharStringToken;
             }
             sourceToken = (sprᩨ)token;
-            cIDFontCharStringToken.ᜀ(sourceToken.Tables().ᜁ().Source());
+            cIDFontCharStringToken.ᜀ(sourceToken.Tables().ᜁ().Font);
             if (sourceToken.Tables().Width != null)
             {
                 cIDFontCharStringToken.Tables().Width = new ImageStreamWriter(cIDFontCharStringToken.Tables());

@@ -16,6 +16,13 @@ internal partial class ShapeFill2
 		set { SetForeColor(value); }
 	}
 
+	// fillBackColor (387), the second colour of a gradient.
+	internal Color Color2
+	{
+		get { return GetBackColor(); }
+		set { SetBackColor(value); }
+	}
+
 	internal Color ColorInternal
 	{
 		get { return GetForeColorValue(); }

@@ -46,4 +46,42 @@ internal partial class ShapeObject
 		get { return (int)GetShapeAttr(340); }
 		set { SetShapeAttr(340, value); }
 	}
+
+	// Whether the shape's picture (ImageData) holds an image.
+	internal bool HasImage
+	{
+		get { return ImageData.HasImage; }
+	}
+
+	// Whether the shape's picture holds encoded image bytes (not only a link).
+	internal bool HasImageBytes
+	{
+		get { return ImageData.ImageBytes != null && ImageData.ImageBytes.Length > 0; }
+	}
+
+	// posh / posv, keys 911 and 913 ([MS-ODRAW] 0x038F, 0x0391).
+	internal WelriTec.ShapeHorizontalAlignment HorizontalAlignment
+	{
+		get { return (WelriTec.ShapeHorizontalAlignment)GetShapeAttr(911); }
+		set { SetShapeAttr(911, value); }
+	}
+
+	internal WelriTec.ShapeVerticalAlignment VerticalAlignment
+	{
+		get { return (WelriTec.ShapeVerticalAlignment)GetShapeAttr(913); }
+		set { SetShapeAttr(913, value); }
+	}
+
+	// lTxid, key 128 ([MS-ODRAW] 0x0080): the id of the shape's text box story.
+	internal int Txid
+	{
+		get { return (int)GetShapeAttr(128); }
+		set { SetShapeAttr(128, value); }
+	}
+
+	internal WelriTec.Documents.TextWrappingStyle WrapType
+	{
+		get { return TextWrappingStyle; }
+		set { TextWrappingStyle = value; }
+	}
 }

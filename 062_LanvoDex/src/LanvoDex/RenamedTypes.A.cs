@@ -252,3 +252,7 @@ global using StandardNameProvider = global::NamedEntry;
 // 015's NamePair2 (a font's names, kind and file entries; its kind FontLocator = NamedItem and files ResourceFile = FileEntry already
 // joined above); one copy built (062 FontSource.cs out, A.props).
 global using FontSource = global::NamePair2;
+// 062 ServiceRegistry's sprᜲ (Resolver(): the registry's IServiceRegistry.Parser() slot, asked by ObjectFactory2 for the loader of a font
+// kind) is the interface FontPathResolver (InternalInterfaces.cs); 015's copy of the slot is ServiceLocator2.Font() (IResolver, made as
+// ProviderFactory: Type1 kind -> Type1FontLoader, TrueType kind -> TrueTypeParser, rendered kind -> TextRenderer; none of them built yet).
+global using sprᜲ = global::FontPathResolver;

@@ -13,4 +13,8 @@ internal partial class OpenTypeFace
     public void ᜄ(string value) { SetFamilyName(value); }
 
     internal void ᜀ(bool value) { embedded = value; }
+
+    // ᜀ(node): the source node a face derived from another takes (062 spr_.3.cs ᜀ(sprᧃ) = ᜍ().ᜊ().ᜥ().ᜀ(value), 062 PdfFontHelper
+    // SetSource; 062 ObjectFactory2.CreateDerived, 024 TextOperandParser.3): SetReadTable here.
+    internal void ᜀ(LinkedNode value) { SetReadTable(value); }
 }

@@ -46,18 +46,18 @@ namespace MellaRio.Core.Spreadsheet
         {
             if (format == null)
                 throw new ArgumentNullException("format");
-            m_fontName = format.FontName;
-            m_size = format.FontSize;
+            m_fontName = format.FontName();
+            m_size = format.FontSize();
             m_bold = format.IsBold;
             m_italic = format.IsItalic;
-            m_strikethrough = format.HasNoOutline;
+            m_strikethrough = format.HasNoOutline();
             if (format.IsSuperscript)
                 m_verticalAlignment = FontVertialAlignmentType.Superscript;
             else if (format.IsSubscript)
                 m_verticalAlignment = FontVertialAlignmentType.Subscript;
             m_charSet = format.Charset;
-            m_family = format.PitchFamily;
-            int colorIndex = format.EffectiveColorIndex;
+            m_family = format.PitchFamily();
+            int colorIndex = format.EffectiveColorIndex();
             m_color = new OColor(ColorType.Known, colorIndex);
             m_color.IsAuto = colorIndex == 32767;
         }

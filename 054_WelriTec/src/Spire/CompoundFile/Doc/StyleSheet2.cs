@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace Spire.CompoundFile.Doc
 {
     [CLSCompliant(false)]
-    internal class StyleSheet2
+    internal partial class StyleSheet2
     {
         internal const string DefaultFontName = "Times New Roman";
         private const string NORMAL_TEMPLATE_STYLE_NAME = "Normal";
@@ -339,16 +339,16 @@ namespace Spire.CompoundFile.Doc
 
         internal void AddProperty(ShortStringRecord fonts)
         {
-            if (fonts.SecondaryText() == null || fonts.SecondaryText() == string.Empty)
+            if (fonts.SecondaryText == null || fonts.SecondaryText == string.Empty)
             {
                 return;
             }
-            if (GetProperties().ContainsKey(fonts.Text()) == true)
+            if (GetProperties().ContainsKey(fonts.Text) == true)
             {
-                GetProperties()[fonts.Text()] = fonts.SecondaryText();
+                GetProperties()[fonts.Text] = fonts.SecondaryText;
                 return;
             }
-            properties.Add(fonts.Text(), fonts.SecondaryText());
+            properties.Add(fonts.Text, fonts.SecondaryText);
         }
 
         internal void AddName(string name)
