@@ -23,7 +23,7 @@ internal class ElementGroup3 : ContentNode2
 	internal override void Render(SizedShape A_0)
 	{
 		base.Render(A_0);
-		ColorPalette2.FillRectangle(A_0, this.Bounds(), ColorPalette2.BlueColor);
+		ColorPalette2.FillRectangle(A_0, this.Bounds(), ColorPalette2.BlueFill);
 	}
 
 	internal override bool Add(LayoutElement A_0)
@@ -31,7 +31,7 @@ internal class ElementGroup3 : ContentNode2
 		bool result = true;
 		if (A_0 is ScriptGroup || A_0 is PageElementBox)
 		{
-			if (FloatComparer.GetOverlapRatio(A_0, this) >= ElementGroup3.OverlapThreshold || FloatComparer.GetOverlapRatio(this, A_0) >= ElementGroup3.OverlapThreshold)
+			if (LayoutGeometry.GetVerticalOverlapRatio(A_0, this) >= ElementGroup3.OverlapThreshold || LayoutGeometry.GetVerticalOverlapRatio(this, A_0) >= ElementGroup3.OverlapThreshold)
 			{
 				bool merged = false;
 				IEnumerator enumerator = this.GetEnumerator();
@@ -41,12 +41,12 @@ internal class ElementGroup3 : ContentNode2
 					{
 						ItemLocation cursor = (ItemLocation)enumerator.Current;
 						PointF location = cursor.Item.IsEnabled();
-						if (!FloatComparer.AreEqual(location.Y, A_0.IsEnabled().Y))
+						if (!LayoutGeometry.IsNearlyEqual(location.Y, A_0.IsEnabled().Y))
 						{
 							continue;
 						}
 						RectangleF bounds = cursor.Item.Bounds();
-						if (!FloatComparer.AreEqual(bounds.Y, A_0.Bounds().Y, 1.5))
+						if (!LayoutGeometry.IsNearlyEqualWithin(bounds.Y, A_0.Bounds().Y, 1.5))
 						{
 							continue;
 						}
@@ -144,7 +144,7 @@ internal class ElementGroup3 : ContentNode2
 		double num;
 		if (this.Count() > 2)
 		{
-			num = LayoutMetrics.GetAverage(this.GetSpacings());
+			num = LayoutMetrics.Mean(this.GetSpacings());
 			num /= this.Scale();
 		}
 		else
@@ -217,7 +217,7 @@ internal class ElementGroup3 : ContentNode2
 		if (this.Count() > 1)
 		{
 			ArrayList spacings = this.GetSpacings();
-			num = LayoutMetrics.GetAverage(spacings);
+			num = LayoutMetrics.Mean(spacings);
 			num *= 2.0;
 			num = Math.Round(num);
 			num /= 2.0;

@@ -14,7 +14,7 @@ internal class FontFinder : ContentProvider
         ContentPart[] result;
         try
         {
-            IDictionary files = TableFactory.CreateCaseInsensitiveTable();
+            IDictionary files = HashtableFactory.CreateCaseInsensitiveTable();
             string[] directories = GetFontDirectories();
             for (int i = 0; i < directories.Length; i++)
             {
@@ -35,7 +35,7 @@ internal class FontFinder : ContentProvider
 
             if (EnvironmentHelper.GetPlatform() == LanvoDex.General.Paper.Base.Platform.Windows)
             {
-                EnvironmentHelper.FillRegistryEntries(files);
+                EnvironmentHelper.LoadFontRegistry(files);
             }
 
             ArrayList sources = new ArrayList();
@@ -57,9 +57,9 @@ internal class FontFinder : ContentProvider
         switch (EnvironmentHelper.GetPlatform())
         {
             case LanvoDex.General.Paper.Base.Platform.Windows:
-                return new string[] { EnvironmentHelper.GetUserProfilePath() };
+                return new string[] { EnvironmentHelper.GetWindowsFontsPath() };
             case LanvoDex.General.Paper.Base.Platform.Unix:
-                return EnvironmentHelper.GetSearchPaths();
+                return EnvironmentHelper.GetFontSearchPaths();
             case LanvoDex.General.Paper.Base.Platform.MacOS:
                 return new string[] { LanvoDex.Actions.PdfNamedAction.b("", 15) };
             default:

@@ -90,8 +90,8 @@ internal partial class TextFlow
 			}
 			bool compatible = FloatComparer.AreCompatible(element, GetCursor().Current);
 			PointF location = element.IsEnabled();
-			bool sameRow = FloatComparer.AreClose(location.Y, GetCursor().Current.IsEnabled().Y, s_tolerance)
-				|| FloatComparer.AreClose(element.Bounds().Y, GetCursor().Current.Bounds().Y, 1.5);
+			bool sameRow = LayoutGeometry.IsNearlyEqualWithin(location.Y, GetCursor().Current.IsEnabled().Y, s_tolerance)
+				|| LayoutGeometry.IsNearlyEqualWithin(element.Bounds().Y, GetCursor().Current.Bounds().Y, 1.5);
 			if (sameRow && compatible)
 			{
 				bool isBox = element is PageElementBox || GetCursor().Current is PageElementBox;
@@ -318,7 +318,7 @@ internal partial class TextFlow
 				inserted = true;
 				break;
 			}
-			if (FloatComparer.AreClose(element.IsEnabled().X, GetCursor().Current.IsEnabled().X))
+			if (LayoutGeometry.IsNearlyEqual(element.IsEnabled().X, GetCursor().Current.IsEnabled().X))
 			{
 				if (!isBox)
 				{
@@ -329,7 +329,7 @@ internal partial class TextFlow
 				{
 					PointF shifted = element.IsEnabled();
 					shifted.X += s_tolerance / 2f;
-					element.MoveTo(shifted);
+					element.SetPosition(shifted);
 				}
 				break;
 			}
@@ -427,11 +427,11 @@ internal partial class TextFlow
 		do
 		{
 			PointF location = element.IsEnabled();
-			if (!FloatComparer.AreClose(location.X, GetCursor().Current.IsEnabled().X))
+			if (!LayoutGeometry.IsNearlyEqual(location.X, GetCursor().Current.IsEnabled().X))
 			{
 				break;
 			}
-			element.MoveTo(new PointF(element.IsEnabled().X + 0.025f, element.IsEnabled().Y));
+			element.SetPosition(new PointF(element.IsEnabled().X + 0.025f, element.IsEnabled().Y));
 		}
 		while (MoveToNextItem());
 		((ArrayList)lines[lineIndex]).Insert(itemIndex, element);
@@ -525,7 +525,7 @@ internal partial class TextFlow
 		double deviation = 0d;
 		if (spacings.Count != 0)
 		{
-			LayoutMetrics.ComputeMeanAndDeviation(spacings, out mean, out deviation);
+			LayoutMetrics.MeanAndStdDev(spacings, out mean, out deviation);
 		}
 		return mean + 1.8f * deviation;
 	}

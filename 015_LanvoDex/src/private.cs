@@ -7,6 +7,7 @@ using LanvoDex.General.Paper.Drawing.Rendering.BasicLayout;
 using LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement;
 using LanvoDex.Xmp;
 
+#if LANVODEX_015_UNNAMED_COPIES // DefaultNode, WordSpanKindProvider: named by no compiled file, on bases held nowhere (S17 LXB)
 internal class DefaultNode : sprᴌ
 {
     public override sprᡬ Create()
@@ -22,6 +23,7 @@ internal class WordSpanKindProvider : cd
         return BasicLayoutSpanType.Word;
     }
 }
+#endif
 
 internal class BasicXmpSchema : XmpSchema
 {
@@ -359,6 +361,7 @@ internal partial class PageTextElement : sprḩ, IEnumerable, IEnumerator
 }
 #endif
 
+#if LANVODEX_015_UNNAMED_COPIES // AlternateNode: named by no compiled file, on a base held nowhere (S17 LXB)
 internal class AlternateNode : sprᴌ
 {
     public override sprᡬ Create()
@@ -366,6 +369,7 @@ internal class AlternateNode : sprᴌ
         return new AlternateNode();
     }
 }
+#endif
 
 #if LANVODEX_015_UNNAMED_COPIES // StringPairSetting: named by no compiled file, its fields held nowhere (S17 LXB)
 internal partial class StringPairSetting : hs

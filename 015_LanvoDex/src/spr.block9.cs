@@ -27,7 +27,7 @@ internal class ListCursor
         while (Current is ElementGroup2)
         {
             ElementGroup2 group = (ElementGroup2)Current;
-            if (group.TotalCount() != 0)
+            if (group.ItemCount() != 0)
             {
                 break;
             }

@@ -315,7 +315,7 @@ internal partial class TextOperandParser
     private byte[] SerializeFont(byte[] A_0)
     {
         PdfFontCache fontCache = this.GetDocumentFontCache();
-        SerializerBase serializer = fontCache.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 3), System.Drawing.FontStyle.Regular, string.Empty).ᜡ();
+        StreamSource serializer = fontCache.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 3), System.Drawing.FontStyle.Regular, string.Empty).Parent;
         byte[] array = new byte[serializer.OpenStream().Length];
         serializer.OpenStream().Read(array, 0, array.Length);
         sprᜳ font = (sprᜳ)XpselneTraHost.ᜀ().ᜃ().ᜀ(SharedRegistry.Context(), new XpsByteSource(array));
@@ -323,8 +323,8 @@ internal partial class TextOperandParser
         MemoryStream memoryStream = new MemoryStream();
         try
         {
-            FontSubsetWriter writer = FontSubsetWriter.ᜀ(font, memoryStream);
-            writer.ᜀ();
+            StreamProcessor writer = StreamProcessor.Create(font, memoryStream);
+            writer.Process();
             A_0 = memoryStream.ToArray();
         }
         finally

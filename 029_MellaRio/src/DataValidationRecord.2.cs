@@ -189,14 +189,14 @@ internal class DataValidationRecord : RawDataRecord, ICloneable
     #region Impliment BiffRecordRaw
     public override void AfterDataLoaded()
     {
-        m_header = dse(0); 				//0
+        m_header = ReadUInt32(0); 				//0
 
         //////////////////////////////////////////////////
-        m_bIgnoreBlanks = __n6b86b273ff34fce19d6b804e(0, 7);
-        m_bInCellDropdown = __n6b86b273ff34fce19d6b804e(1, 0);
-        m_bShowInputMessage = __n6b86b273ff34fce19d6b804e(1, 1);
-        m_bShowErrorMessage = __n6b86b273ff34fce19d6b804e(2, 2);
-        m_bAllowMultiSelect = __n6b86b273ff34fce19d6b804e(2, 3);
+        m_bIgnoreBlanks = ReadBit(0, 7);
+        m_bInCellDropdown = ReadBit(1, 0);
+        m_bShowInputMessage = ReadBit(1, 1);
+        m_bShowErrorMessage = ReadBit(2, 2);
+        m_bAllowMultiSelect = ReadBit(2, 3);
         ////////////////////////////////////////////////////
 
         int iOffset = 4;
@@ -207,29 +207,29 @@ internal class DataValidationRecord : RawDataRecord, ICloneable
         ErrorText = this.ParseString(this.__n5feceb66ffc86f38d952786c(ref iOffset, out m_iCchErrorText));
 
         //Formulas
-        ushort uiLength1 = __n6b51d431df5d7f141cbececc(iOffset);
+        ushort uiLength1 = ReadUInt16(iOffset);
         iOffset += 4;
-        byte[] arrFormula1Data = dsa(iOffset, uiLength1);
+        byte[] arrFormula1Data = ReadBytes(iOffset, uiLength1);
         iOffset += uiLength1;
 
-        ushort uiLength2 = __n6b51d431df5d7f141cbececc(iOffset);
+        ushort uiLength2 = ReadUInt16(iOffset);
         iOffset += 4;
-        byte[] arrFormula2Data = dsa(iOffset, uiLength2);
+        byte[] arrFormula2Data = ReadBytes(iOffset, uiLength2);
         iOffset += uiLength2;
 
-        ByteDataProvider provider = new ByteDataProvider(arrFormula1Data);
+        ByteArrayDataProvider provider = new ByteArrayDataProvider(arrFormula1Data);
         m_arrFormula1 = FormulaUtil.baxs(provider, uiLength1, ExcelVersion.Version97to2003);
         provider.__n5feceb66ffc86f38d952786c(arrFormula2Data);
         m_arrFormula2 = FormulaUtil.baxs(provider, uiLength2, ExcelVersion.Version97to2003);
 
         //Addresses
-        m_wAddressCount = __n6b51d431df5d7f141cbececc(iOffset);
+        m_wAddressCount = ReadUInt16(iOffset);
         iOffset += 2;
 
         m_arrAddresses.Clear();
         for (int i = 0; i < m_wAddressCount; i++)
         {
-            m_arrAddresses.Add(dsl(iOffset));
+            m_arrAddresses.Add(ReadAddress(iOffset));
             iOffset += 8;
         }
 
@@ -242,14 +242,14 @@ internal class DataValidationRecord : RawDataRecord, ICloneable
     public override void InfillInternalData(ExcelVersion version)
     {
         m_iLength = GetStoreSize(version);
-        drx = new byte[m_iLength];
+        Data = new byte[m_iLength];
 
-        this.__n5feceb66ffc86f38d952786c(0, m_header);
-        this.__n5feceb66ffc86f38d952786c(0, m_bIgnoreBlanks, 7);
-        this.__n5feceb66ffc86f38d952786c(1, m_bInCellDropdown, 0);
-        this.__n5feceb66ffc86f38d952786c(1, m_bShowInputMessage, 1);
-        this.__n5feceb66ffc86f38d952786c(2, m_bShowErrorMessage, 2);
-        this.__n5feceb66ffc86f38d952786c(2, m_bAllowMultiSelect, 3);
+        WriteUInt32(0, m_header);
+        WriteBit(0, m_bIgnoreBlanks, 7);
+        WriteBit(1, m_bInCellDropdown, 0);
+        WriteBit(1, m_bShowInputMessage, 1);
+        WriteBit(2, m_bShowErrorMessage, 2);
+        WriteBit(2, m_bAllowMultiSelect, 3);
 
         int iPosition = 4;
         __n6b86b273ff34fce19d6b804e(ref iPosition, GetString(m_strPromptTitle), m_iCchPromptTitle);
@@ -260,37 +260,37 @@ internal class DataValidationRecord : RawDataRecord, ICloneable
         byte[] arrTotal1FormulaData = FormulaUtil.baxs(m_arrFormula1, version);
         ushort uiTotal1Size = (ushort)(arrTotal1FormulaData != null ? arrTotal1FormulaData.Length : 0);
 
-        this.__n5feceb66ffc86f38d952786c(iPosition, uiTotal1Size);
+        WriteUInt16(iPosition, uiTotal1Size);
         iPosition += 2;
-        this.__n5feceb66ffc86f38d952786c(iPosition, (ushort)0);
+        WriteUInt16(iPosition, (ushort)0);
         iPosition += 2;
 
         if (uiTotal1Size > 0)
         {
-            this.__n5feceb66ffc86f38d952786c(iPosition, arrTotal1FormulaData, 0, uiTotal1Size);
+            WriteBytes(iPosition, arrTotal1FormulaData, 0, uiTotal1Size);
             iPosition += uiTotal1Size;
         }
 
         byte[] arrTotal2FormulaData = FormulaUtil.baxs(m_arrFormula2, version);
         ushort uiTotal2Size = (ushort)(arrTotal2FormulaData != null ? arrTotal2FormulaData.Length : 0);
 
-        this.__n5feceb66ffc86f38d952786c(iPosition, uiTotal2Size);
+        WriteUInt16(iPosition, uiTotal2Size);
         iPosition += 2;
-        this.__n5feceb66ffc86f38d952786c(iPosition, (ushort)0);
+        WriteUInt16(iPosition, (ushort)0);
         iPosition += 2;
 
         if (uiTotal2Size > 0)
         {
-            this.__n5feceb66ffc86f38d952786c(iPosition, arrTotal2FormulaData, 0, uiTotal2Size);
+            WriteBytes(iPosition, arrTotal2FormulaData, 0, uiTotal2Size);
             iPosition += uiTotal2Size;
         }
 
-        this.__n5feceb66ffc86f38d952786c(iPosition, m_wAddressCount);
+        WriteUInt16(iPosition, m_wAddressCount);
         iPosition += 2;
 
         for (int i = 0; i < m_wAddressCount; i++)
         {
-            this.__n5feceb66ffc86f38d952786c(iPosition, m_arrAddresses[i]);
+            WriteAddress(iPosition, m_arrAddresses[i]);
             iPosition += 8;
         }
     }

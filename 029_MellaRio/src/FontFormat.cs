@@ -567,7 +567,7 @@ internal class FontFormat
         }
         if (A_0.IsChangeFlagSet(NodeFlag.Size))
         {
-            this.FontSizePoints(A_0.FontSizePoints);
+            this.FontSizePoints(A_0.FontSizePoints());
         }
         if (A_0.IsChangeFlagSet(NodeFlag.Color))
         {
@@ -580,7 +580,7 @@ internal class FontFormat
         }
         if (A_0.IsChangeFlagSet(NodeFlag.Strikethrough))
         {
-            this.Outlined(A_0.HasNoOutline);
+            this.Outlined(A_0.HasNoOutline());
         }
         if (this.IsChangeFlagSet(NodeFlag.ScriptOffset))
         {
@@ -588,11 +588,11 @@ internal class FontFormat
         }
         if (A_0.IsChangeFlagSet(NodeFlag.Underline))
         {
-            this.FontFamily(A_0.FontFamily);
+            this.FontFamily(A_0.FontFamily());
         }
         if (A_0.IsChangeFlagSet(NodeFlag.Bold))
         {
-            this.FontWeight(A_0.FontWeight);
+            this.FontWeight(A_0.FontWeight());
         }
     }
 

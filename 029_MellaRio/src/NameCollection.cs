@@ -61,7 +61,7 @@ internal class NameCollection : CollectionBase {
     internal int IndexOfEntry(Hyperlink3 entry) {
         for (int i = 0; (i < base.Count); i = (i + 1)) {
             Hyperlink3 name2 = this[i];
-            if ((((name2.Kind() != entry.Kind)
+            if ((((name2.Kind() != entry.Kind())
                         || ((name2.Address() == null)
                             && (entry.Address() != null)))
                         || ((entry.Address() == null)
@@ -85,8 +85,8 @@ internal class NameCollection : CollectionBase {
         if (name.IsFileLink()
                     == false) {
             Hyperlink3 name2 = new Hyperlink3();
-            name2.Address(name.Address);
-            name2.Kind(name.Kind);
+            name2.Address(name.Address());
+            name2.Kind(name.Kind());
             index = base.InnerList.Count;
             base.InnerList.Add(name2);
             if ((name.SubAddresses() != null)) {

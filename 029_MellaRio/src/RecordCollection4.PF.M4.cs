@@ -55,6 +55,33 @@ internal class CellFormatRecords : CollectionBase
 		return this[index];
 	}
 
+	// The names the record parsers, cells and the sheet serializer give the append, the entry at an index, the
+	// find-or-add of a cell's format (index returned) and the default fonts made when the file has none.
+	internal int Add(CellFormat7 item)
+	{
+		return Append(item);
+	}
+
+	internal CellFormat7 GetItem(int index)
+	{
+		return this[index];
+	}
+
+	internal CellFormat7 ItemAt(int index)
+	{
+		return this[index];
+	}
+
+	internal int Register(CellFormat7 value)
+	{
+		return UpsertRecord(value);
+	}
+
+	internal void AddDefaults()
+	{
+		InitializeHeaders();
+	}
+
 	internal void SetRecordAt(int index, CellFormat7 value)
 	{
 		this[index] = value;

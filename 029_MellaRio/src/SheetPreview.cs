@@ -721,7 +721,7 @@ internal class SheetPreview : ElementBase
 				Image image = Image.FromStream(stream);
 				try
 				{
-					Renderer().DrawImage(image, page.MarginLeft, page.MarginTop, page.Width, page.Height);
+					Renderer().DrawImage(image, page.MarginLeft, page.MarginTop, page.Width(), page.Height());
 				}
 				finally
 				{

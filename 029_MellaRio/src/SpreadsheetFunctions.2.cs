@@ -5,11 +5,9 @@ using System.Globalization;
 using MellaRio.Core.Spreadsheet.Collections;
 internal partial class SpreadsheetFunctions : IDisposable
 {
-    public Hashtable SymbolTable
+    public Hashtable SymbolTable()
     {
-        get
-        {
-            if (IsStateValid)
+            if (IsStateValid())
             {
                 CalculationContext context = GetCacheForEngine(afps);
                 if (context.agca == null)
@@ -24,7 +22,6 @@ internal partial class SpreadsheetFunctions : IDisposable
             }
             return cellCache;
         }
-    }
     public static char QuoteCharacter
     {
         set { equalsChar = value; }
@@ -34,10 +31,8 @@ internal partial class SpreadsheetFunctions : IDisposable
         get { return afpr; }
         set { afpr = value; }
     }
-    internal bool IsStateValid
+    internal bool IsStateValid()
     {
-        get
-        {
             CalculationContext context = GetCacheForEngine(afps);
             if (context != null)
             {
@@ -45,7 +40,6 @@ internal partial class SpreadsheetFunctions : IDisposable
             }
             return false;
         }
-    }
     public int Depth
     {
         get { return pendingCount; }
@@ -63,25 +57,18 @@ internal partial class SpreadsheetFunctions : IDisposable
         get { return convergenceTolerance; }
         set { convergenceTolerance = value; }
     }
-    private Hashtable FunctionTable
+    private Hashtable FunctionTable()
     {
-        get
-        {
             if (functionTable == null)
             {
                 functionTable = new Hashtable();
             }
             return functionTable;
         }
-    }
-    public Exception LastError
-    {
-        get { return lastError; }
-    }
-    public Hashtable NameTable
-    {
-        get { return functionTable2; }
-    }
+    public Exception LastError()
+    { return lastError; }
+    public Hashtable NameTable()
+    { return functionTable2; }
     public bool IsDirty
     {
         get { return isDirty; }
@@ -92,27 +79,19 @@ internal partial class SpreadsheetFunctions : IDisposable
         get { return cacheSize; }
         set { cacheSize = value; }
     }
-    public static int DefaultPrecision
+    public static int DefaultPrecision()
     {
-        get
-        {
             if (defaultPrecision == 0)
             {
                 defaultPrecision=50;
             }
             return defaultPrecision;
         }
-        set { defaultPrecision = value; }
-    }
-    public Hashtable DependencyMap
+
+    public static void DefaultPrecision(int value)
+    { defaultPrecision = value; }
+    public Hashtable DependencyMap()
     {
-        set
-        {
-            dependencyMap = value;
-            ProcessPendingKeys();
-        }
-        get
-        {
             if (dependencyMap == null)
             {
                 dependencyMap = new Hashtable();
@@ -120,7 +99,12 @@ internal partial class SpreadsheetFunctions : IDisposable
             }
             return dependencyMap;
         }
-    }
+
+    public void DependencyMap(Hashtable value)
+    {
+            dependencyMap = value;
+            ProcessPendingKeys();
+        }
     private void ProcessPendingKeys()
     {
         if (cacheTable == null)
@@ -128,7 +112,7 @@ internal partial class SpreadsheetFunctions : IDisposable
             cacheTable = new Hashtable();
         }
         cacheTable.Clear();
-        foreach (string key in DependencyMap.Keys)
+        foreach (string key in DependencyMap().Keys)
         {
             RegisterPendingKey(key);
         }
@@ -141,38 +125,34 @@ internal partial class SpreadsheetFunctions : IDisposable
             string localKey = key.Substring(index + 1);
             if (!cacheTable.ContainsKey(localKey))
             {
-                cacheTable.Add(localKey, DependencyMap[key]);
+                cacheTable.Add(localKey, DependencyMap()[key]);
             }
         }
     }
-    public static char ArgumentSeparator
+    public static char ArgumentSeparator()
     {
-        get
-        {
             if (argumentSeparator == 0)
             {
                 argumentSeparator = ',';
             }
             return argumentSeparator;
         }
-        set { argumentSeparator = value; }
-    }
-    public static char DecimalSeparator
+
+    public static void ArgumentSeparator(char value)
+    { argumentSeparator = value; }
+    public static char DecimalSeparator()
     {
-        get
-        {
             if (decimalPointChar == 0)
             {
                 decimalPointChar = '.';
             }
             return decimalPointChar;
         }
-        set { decimalPointChar = value; }
-    }
-    public string[] FormatTokens
+
+    public static void DecimalSeparator(char value)
+    { decimalPointChar = value; }
+    public string[] FormatTokens()
     {
-        get
-        {
             if (afrn == null)
             {
                 afrn = new string[] {
@@ -187,27 +167,26 @@ internal partial class SpreadsheetFunctions : IDisposable
             }
             return afrn;
         }
-        set { afrn = value; }
-    }
+
+    public void FormatTokens(string[] value)
+    { afrn = value; }
     public bool IsProtected
     {
         get { return afro; }
         set { afro = value; }
     }
-    public bool AllowBlanks
-    {
-        get { return rethrowErrors; }
-        set { rethrowErrors = value; }
-    }
+    public bool AllowBlanks()
+    { return rethrowErrors; }
+
+    public void AllowBlanks(bool value)
+    { rethrowErrors = value; }
     public int RecursionLevel
     {
         get { return afrt; }
         set { afrt = value; }
     }
-    private ArrayList SortedKeys
+    private ArrayList SortedKeys()
     {
-        get
-        {
             if (PendingChanges == null)
             {
                 CalculationContext context = GetCacheForEngine(afps);
@@ -224,12 +203,11 @@ internal partial class SpreadsheetFunctions : IDisposable
             }
             return PendingChanges;
         }
-    }
-    public bool IsCalculated
-    {
-        get { return isCalculated; }
-        set { isCalculated = value; }
-    }
+    public bool IsCalculated()
+    { return isCalculated; }
+
+    public void IsCalculated(bool value)
+    { isCalculated = value; }
     public bool HasFormula
     {
         get { return UseExtendedParsing; }
@@ -258,11 +236,11 @@ internal partial class SpreadsheetFunctions : IDisposable
             ((Hashtable)GetRowNames()[nameString]).Add(name, name);
         }
     }
-    public bool IsSuspended2
-    {
-        get { return afse; }
-        set { afse = value; }
-    }
+    public bool IsSuspended2()
+    { return afse; }
+
+    public void IsSuspended2(bool value)
+    { afse = value; }
     public bool IsBusy2
     {
         get { return cachingEnabled; }
@@ -290,36 +268,35 @@ internal partial class SpreadsheetFunctions : IDisposable
         get { return afsp; }
         set { afsp = value; }
     }
-    public bool IsHidden
+    public bool IsHidden()
+    { return isHidden; }
+
+    public void IsHidden(bool value)
+    { isHidden = value; }
+    public bool IsLocked()
+    { return isLocked; }
+
+    public void IsLocked(bool value)
+    { isLocked = value; }
+    public string CachedSignature()
     {
-        get { return isHidden; }
-        set { isHidden = value; }
-    }
-    public bool IsLocked
-    {
-        get { return isLocked; }
-        set { isLocked = value; }
-    }
-    public string CachedSignature
-    {
-        get
-        {
-            afst = RecordTableEnumerator.b("", 18) + ArgumentSeparator;
+            afst = RecordTableEnumerator.b("", 18) + ArgumentSeparator();
             return afst;
         }
-        set { afst = value; }
-    }
-    public bool IsExported
-    {
-        get { return afsy; }
-        set { afsy = value; }
-    }
+
+    public void CachedSignature(string value)
+    { afst = value; }
+    public bool IsExported()
+    { return afsy; }
+
+    public void IsExported(bool value)
+    { afsy = value; }
     public bool RegisterFunction(string name, StringTransform nce)
     {
         name = name.ToUpper(CultureInfo.InvariantCulture);
-        if (NameTable[name] == null)
+        if (NameTable()[name] == null)
         {
-            NameTable.Add(name, nce);
+            NameTable().Add(name, nce);
             return true;
         }
         return false;
@@ -327,9 +304,9 @@ internal partial class SpreadsheetFunctions : IDisposable
     public bool RegisterName(string name, string refer)
     {
         name = name.ToUpper(CultureInfo.InvariantCulture);
-        if (DependencyMap[name] == null)
+        if (DependencyMap()[name] == null)
         {
-            DependencyMap.Add(name, refer);
+            DependencyMap().Add(name, refer);
             RegisterPendingKey(name);
             return true;
         }

@@ -87,11 +87,11 @@ internal partial class SpreadsheetFunctions : IDisposable
             sheetName = context.sheetNames[engine] as string;
             key = sheetName + key;
         }
-        if (!SymbolTable.ContainsKey(key))
+        if (!SymbolTable().ContainsKey(key))
         {
             return "";
         }
-        label = SymbolTable[key] as TextLabels;
+        label = SymbolTable()[key] as TextLabels;
         string result = label.Title;
         FireStringEvent(ref result);
         return result;
@@ -219,7 +219,7 @@ internal partial class SpreadsheetFunctions : IDisposable
             {
                 inQuotes = !inQuotes;
             }
-            else if (!inQuotes && current == ArgumentSeparator)
+            else if (!inQuotes && current == ArgumentSeparator())
             {
                 parts.Add(text.Substring(start, index - start));
                 start = index + 1;
@@ -238,7 +238,7 @@ internal partial class SpreadsheetFunctions : IDisposable
         double number;
         TextLabels label;
         object value;
-        label = SymbolTable[currentCellKey] as TextLabels;
+        label = SymbolTable()[currentCellKey] as TextLabels;
         value = engine.GetCaculateValue(row, column);
         text = value != null ? value.ToString() : "";
         if (text.Length > 0 && text[0] == FormulaEngine.FormulaCharacter && label == null)
@@ -274,7 +274,7 @@ internal partial class SpreadsheetFunctions : IDisposable
             if (label != null)
             {
                 label.lowestSentinel = calculationLevel;
-                SymbolTable.Add(currentCellKey, label);
+                SymbolTable().Add(currentCellKey, label);
             }
         }
         if (label != null)
@@ -346,7 +346,7 @@ internal partial class SpreadsheetFunctions : IDisposable
             token = RecordTableEnumerator.b("", 18) + token.Substring(2);
         }
         token = token.Replace('u', '-');
-        if (!char.IsUpper(token[0]) && (char.IsDigit(token[0]) || token[0] == DecimalSeparator || token[0] == '-' || token[0] == 'n'))
+        if (!char.IsUpper(token[0]) && (char.IsDigit(token[0]) || token[0] == DecimalSeparator() || token[0] == '-' || token[0] == 'n'))
         {
             if (token[0] == 'n')
             {

@@ -769,7 +769,7 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 			{
 				continue;
 			}
-			SectionInfo target = this.Owner.nhb(index, style.GetStyleName());
+			ListOverrideHandle target = this.Owner.nhb(index, style.GetStyleName());
 			target.ec((int)style.GetStyleIndex());
 			target.ef((int)style.GetBaseStyleIndex());
 			target.ei((int)style.GetUserIndex());
@@ -794,7 +794,7 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 				this.Owner.nhf();
 				continue;
 			}
-			SectionInfo target = this.Owner.nhb(style.GetStyleName(), false);
+			ListOverrideHandle target = this.Owner.nhb(style.GetStyleName(), false);
 			target.ec((int)style.GetStyleIndex());
 			target.ef((int)style.GetBaseStyleIndex());
 			target.ei((int)style.GetUserIndex());
@@ -815,7 +815,7 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 		document.StyleSheet = null;
 	}
 
-	private void ApplyStyleProperties(SectionInfo target, WordStyleRecord style)
+	private void ApplyStyleProperties(ListOverrideHandle target, WordStyleRecord style)
 	{
 		BookmarkRef characterProperties = new BookmarkRef(style.GetCharacterFormat(), this.Owner);
 		target.ei(characterProperties);

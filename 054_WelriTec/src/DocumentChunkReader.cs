@@ -201,7 +201,7 @@ internal abstract partial class DocumentChunkReader : IWordChunk
         get { return Context.Styles.GetEncodingAt(FileStream.due().Position); }
     }
 
-    protected SectionInfo CurrentSection
+    protected ListOverrideHandle CurrentSection
     {
         get { return Owner.nhd(CurrentStyleIndex); }
     }
@@ -655,7 +655,7 @@ internal abstract partial class DocumentChunkReader : IWordChunk
             record = run;
 
         CharacterOffset = run.StyleId;
-        SectionInfo section = CurrentSection;
+        ListOverrideHandle section = CurrentSection;
         m_paragraphProperties = new ParagraphProperties2(record);
         m_sectionParagraphProperties = new ParagraphProperties2(record, section.ek());
     }

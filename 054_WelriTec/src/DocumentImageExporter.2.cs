@@ -3,6 +3,7 @@ using WelriTec.Documents;
 using WelriTec;
 using System.Drawing;
 using System.IO;
+using ImageFormat = System.Drawing.Imaging.ImageFormat;
 
 internal class DocumentImageExporter
 {
@@ -73,10 +74,10 @@ internal class DocumentImageExporter
     /// <param name="toPdfParameterList"></param>
     internal void RenderWithParameters(Document document, ImageType type, ToPdfParameterList toPdfParameterList)
     {
-        DocumentLayouter layouter = new DocumentLayouter();
+        DocumentPaginator layouter = new DocumentPaginator();
         layouter.SetPdfParameters(toPdfParameterList);
-        layouter.LayoutInternal(document);
-        layouter.RenderPages(type);
+        layouter.Initialize(document);
+        layouter.RenderPagesToImages(type);
     }
 
 
@@ -103,14 +104,14 @@ internal class DocumentImageExporter
     /// <returns></returns>
     public Image[] GetPageImagesToStream(Document document, ImageType type, MemoryStream emfStream)
     {
-        using (DocumentLayouter layouter = new DocumentLayouter())
+        using (DocumentPaginator layouter = new DocumentPaginator())
         {
             // Uses the shared ToPdfParameters, so options set on this exporter apply to the
             // render.
             layouter.SetPdfParameters(ToPdfParameters);
             layouter.SetImageType(type);
-            layouter.Layout(document);
-            return layouter.RenderImages(0, -1, type, emfStream, true);
+            layouter.Initialize(document);
+            return layouter.RenderPages(0, -1, type, emfStream, true);
         }
 
     }
@@ -120,19 +121,19 @@ internal class DocumentImageExporter
         Stream stream = null;
         Image[] images = null;
         MemoryStream memoryStream = new MemoryStream();
-        using (DocumentLayouter layouter = new DocumentLayouter())
+        using (DocumentPaginator layouter = new DocumentPaginator())
         {
             layouter.SetPdfParameters(ToPdfParameters);
-            layouter.Layout(document);
+            layouter.Initialize(document);
             // For Emf, the layouter's page stream is returned as is and memoryStream stays unused.
             // Other formats render to a metafile Image first and are then re-encoded into the
             // requested format.
             if (format == System.Drawing.Imaging.ImageFormat.Emf)
             {
-                stream = layouter.RenderPageStream(i, 1, ImageType.Metafile, null);
+                stream = layouter.RenderPagesToStream(i, 1, ImageType.Metafile, null);
                 return stream;
             }
-            images = layouter.RenderImages(i, 1, ImageType.Metafile, null, true);
+            images = layouter.RenderPages(i, 1, ImageType.Metafile, null, true);
             // Returns null instead of throwing when no image exists at index i.
             if (images == null || i >= images.Length || images[i] == null)
             {
@@ -160,10 +161,10 @@ internal class DocumentImageExporter
     /// <returns></returns>
     public Image[] GetPageImageRange(int startPage, int endPage, Document document, ImageType type)
     {
-        DocumentLayouter layouter = new DocumentLayouter();
+        DocumentPaginator layouter = new DocumentPaginator();
         layouter.SetPdfParameters(ToPdfParameters);
         layouter.SetImageType(type);
-        layouter.Layout(document);
-        return layouter.RenderImages(startPage, endPage, type, null, true);
+        layouter.Initialize(document);
+        return layouter.RenderPages(startPage, endPage, type, null, true);
     }
 }

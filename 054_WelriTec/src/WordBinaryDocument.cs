@@ -708,10 +708,10 @@ internal class WordBinaryDocument
 
         for (int i = 0; i < count; i++)
         {
-            SectionInfo info = text.GetStyle(i);
+            ListOverrideHandle info = text.GetStyle(i);
             WordStyleRecord style = null;
 
-            if (!ReferenceEquals(info, SectionInfo.Empty))
+            if (!ReferenceEquals(info, ListOverrideHandle.Empty))
             {
                 ushort stylebase = (ushort)((info.BaseStyleIndex() > -1) ? info.BaseStyleIndex() : defaultBase);
                 style = new WordStyleRecord(info.StyleId(), stylebase, StyleSheet);

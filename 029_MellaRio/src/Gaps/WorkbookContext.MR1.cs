@@ -46,6 +46,12 @@ internal partial class WorkbookContext
         return rhv();
     }
 
+    // The same list under the name the record parsers and the sheet serializer call it (Formats().Add/GetItem/Register).
+    internal CellFormatRecords Formats()
+    {
+        return rhv();
+    }
+
     // The workbook's fonts (FontInfo2, in FONT record order; the readers add them, the cell formats index them).
     private System.Collections.ArrayList fonts = new System.Collections.ArrayList();
 

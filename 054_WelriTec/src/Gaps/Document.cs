@@ -10,7 +10,7 @@ namespace WelriTec
 	/// <summary>
 	/// A Word document: the root of the document tree. Its children are its sections.
 	/// </summary>
-	public class Document : DocumentContainer, IDocument, IDisposable
+	public partial class Document : DocumentContainer, IDocument, IDisposable
 	{
 		private WelriTec.Collections.SectionCollection m_sections;
 

@@ -8,6 +8,18 @@ internal static class FontTableSetNames
         return tables.Next;
     }
 
+    // ᜂ(): the 'name' table (Previous), next in the set's declaration order after head; 024 TextOperandParser.SerializeFont names the
+    // rebuilt face with ᜂ().ᜀ(name) before subsetting it (062 PdfFontHelper: SetFontName).
+    internal static NameTable3 ᜂ(this ActionCollection2 tables)
+    {
+        return tables.Previous;
+    }
+
+    internal static void ᜀ(this NameTable3 names, string name)
+    {
+        names.SetFontName(name);
+    }
+
     // ᜤ(): the table's source node (Font; 062 FontTable3.Source, a ChainLink); 024's face copy (spr_.6.cs) reads its glyph source as
     // ᜎ().ᜊ().ᜤ().ᜂ() where 015 OpenTypeFace.ReadTable() reads Tables().Sibling.Font.Next.
     internal static LinkedNode ᜤ(this FontTable table)
