@@ -35,7 +35,7 @@ internal abstract class Brush2
     #region Static Factory Functions
     public static Brush2 CreateDefault()
     {
-        return new ColorBrush(ColorValue.Default);
+        return new ColorBrush(ArgbColor.Default);
     }
     #endregion
 }

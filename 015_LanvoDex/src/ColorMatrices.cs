@@ -48,8 +48,8 @@ internal class ColorMatrices
 
     internal static ColorMatrix2 CreateDifferenceMatrix(IChainable chain, ParentContext2 context, IItemCollection2 fromColors, IItemCollection2 toColors)
     {
-        ColorValue start = fromColors.AddItem(context, chain);
-        ColorValue end = toColors.AddItem(context, chain);
+        ArgbColor start = fromColors.AddItem(context, chain);
+        ArgbColor end = toColors.AddItem(context, chain);
 
         float[][] matrix = new float[5][];
         matrix[0] = new float[5];

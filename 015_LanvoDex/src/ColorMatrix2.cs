@@ -140,12 +140,12 @@ internal class ColorMatrix2
 	/// <param name="color">The color components.</param>
 	/// <param name="matrix">The matrix.</param>
 	/// <returns>Converted color components</returns>
-	public static ColorValue TransformColor(ColorValue color, ColorMatrix2 matrix)
+	public static ArgbColor TransformColor(ArgbColor color, ColorMatrix2 matrix)
 	{
 		int red = MathHelper.afrz((double)(color.xyx() * matrix[0, 0] + color.xyy() * matrix[1, 0] + color.xyz() * matrix[2, 0] + color.xyw() * matrix[3, 0] + 255f * matrix[4, 0]));
 		int green = MathHelper.afrz((double)(color.xyx() * matrix[0, 1] + color.xyy() * matrix[1, 1] + color.xyz() * matrix[2, 1] + color.xyw() * matrix[3, 1] + 255f * matrix[4, 1]));
 		int blue = MathHelper.afrz((double)(color.xyx() * matrix[0, 2] + color.xyy() * matrix[1, 2] + color.xyz() * matrix[2, 2] + color.xyw() * matrix[3, 2] + 255f * matrix[4, 2]));
 		int alpha = MathHelper.afrz((double)(color.xyx() * matrix[0, 3] + color.xyy() * matrix[1, 3] + color.xyz() * matrix[2, 3] + color.xyw() * matrix[3, 3] + 255f * matrix[4, 3]));
-		return new ColorValue(alpha, red, green, blue);
+		return new ArgbColor(alpha, red, green, blue);
 	}
 }

@@ -7,12 +7,12 @@ internal class ColorTransform : ColorEffect
         this.hzj(measurement);
     }
 
-    public override ColorValue __n4e07408562bedb8b60ce05c1(ColorValue value)
+    public override ArgbColor __n4e07408562bedb8b60ce05c1(ArgbColor value)
     {
         int R = this.AdjustChannel(value.xyx());
         int G = this.AdjustChannel(value.xyy());
         int B = this.AdjustChannel(value.xyz());
-        return new ColorValue(value.xyw(), R, G, B);
+        return new ArgbColor(value.xyw(), R, G, B);
     }
 
     private int AdjustChannel(int channel)

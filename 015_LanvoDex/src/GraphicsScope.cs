@@ -87,7 +87,7 @@ internal class GraphicsScope : IDisposable
         graphics.ScaleTransform(amount, amount);
     }
 
-    public void FillRectangle(ColorValue zColor, float x, float y, float width, float height)
+    public void FillRectangle(ArgbColor zColor, float x, float y, float width, float height)
     {
         System.Drawing.Brush zBrush = new System.Drawing.SolidBrush(zColor.ToColor());
 

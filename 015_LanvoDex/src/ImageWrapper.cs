@@ -126,7 +126,7 @@ internal class ImageWrapper : IDisposable
         int stride,
         PixelFormat format,
         byte[] scan,
-        ColorValue[] palette)
+        ArgbColor[] palette)
     {
         Bitmap bitmap = new Bitmap(
             width,
@@ -385,11 +385,11 @@ internal class ImageWrapper : IDisposable
     /// </summary>
     /// <param name="x">X coordinate.</param>
     /// <param name="y">Y coordinate.</param>
-    /// <param name="color">New <see cref="ColorValue"/>.</param>
+    /// <param name="color">New <see cref="ArgbColor"/>.</param>
     public void SetPixel(
         int x,
         int y,
-        ColorValue color)
+        ArgbColor color)
     {
         m_bitmap.SetPixel(x, y, color.xzc());
     }
@@ -589,13 +589,13 @@ internal class ImageWrapper : IDisposable
     /// <summary>
     /// Returns the palette of the image.
     /// </summary>
-    public ColorValue[] GetPalette()
+    public ArgbColor[] GetPalette()
     {
         Color[] entries = m_bitmap.Palette.Entries;
-        ColorValue[] result = new ColorValue[entries.Length];
+        ArgbColor[] result = new ArgbColor[entries.Length];
         for (int i = 0; i < entries.Length; i++)
         {
-            result[i] = ColorValue.xzb(entries[i]);
+            result[i] = ArgbColor.xzb(entries[i]);
         }
 
         return result;
@@ -697,7 +697,7 @@ internal class ImageWrapper : IDisposable
         {
             for (int y = 0; y < m_bitmap.Height; y++)
             {
-                ColorValue color = ColorValue.xzb(m_bitmap.GetPixel(x, y));
+                ArgbColor color = ArgbColor.xzb(m_bitmap.GetPixel(x, y));
                 mask.m_bitmap.SetPixel(x, y, colorKey.nle(color) ? transparent : opaque);
             }
         }
@@ -966,9 +966,9 @@ internal class ImageWrapper : IDisposable
             {
                 float factor = 1f - (alpha[i] ^ 255) / 255f;
                 int index = i * 3;
-                rgb[index] = (byte)ColorValue.xzb(255, rgb[index], factor);
-                rgb[index + 1] = (byte)ColorValue.xzb(255, rgb[index + 1], factor);
-                rgb[index + 2] = (byte)ColorValue.xzb(255, rgb[index + 2], factor);
+                rgb[index] = (byte)ArgbColor.xzb(255, rgb[index], factor);
+                rgb[index + 1] = (byte)ArgbColor.xzb(255, rgb[index + 1], factor);
+                rgb[index + 2] = (byte)ArgbColor.xzb(255, rgb[index + 2], factor);
             }
 
             alpha = ArrayHelper.aftc;
@@ -1023,7 +1023,7 @@ internal class ImageWrapper : IDisposable
             {
                 for (int x = 0; x < data.Width; x++)
                 {
-                    ColorValue color = GetPaletteColor(indices, bitsPerPixel, palette, rowOffset, x);
+                    ArgbColor color = GetPaletteColor(indices, bitsPerPixel, palette, rowOffset, x);
                     byte pixelAlpha = (byte)color.xyw();
                     if (colorKey != null)
                     {
@@ -1069,14 +1069,14 @@ internal class ImageWrapper : IDisposable
     // <summary>
     // Returns the palette color of a pixel in a row of packed palette indices.
     // </summary>
-    private static ColorValue GetPaletteColor(byte[] indices, int bitsPerPixel, ColorPalette palette, int rowOffset, int x)
+    private static ArgbColor GetPaletteColor(byte[] indices, int bitsPerPixel, ColorPalette palette, int rowOffset, int x)
     {
         int byteIndex = (int)Math.Floor((double)((float)x * (float)bitsPerPixel / 8f));
         byte value = indices[rowOffset + byteIndex];
         int shift = x * bitsPerPixel % 8;
         int mask = (1 << bitsPerPixel) - 1;
         int index = (value & mask << shift) >> shift;
-        return ColorValue.xzb(palette.Entries[index]);
+        return ArgbColor.xzb(palette.Entries[index]);
     }
 
     //******************************************************************************************

@@ -59,18 +59,18 @@ internal class ItemRegistry {
             this.Register(null);
         }
     }
-    void RegisterBrush(ColorValue color) {
+    void RegisterBrush(ArgbColor color) {
         MetafileBrush brush = new MetafileBrush();
-        if (ColorValue.AreEqual(color, ColorValue.Null)) {
+        if (ArgbColor.AreEqual(color, ArgbColor.Null)) {
             brush.BrushStyle = GdiBrushStyle.Null;
         } else {
             brush.ForegroundColor = color;
         }
         this.Register(brush);
     }
-    void RegisterPen(ColorValue color) {
+    void RegisterPen(ArgbColor color) {
         PenObject penAdp = new PenObject();
-        if (ColorValue.AreEqual(color, ColorValue.Null)) {
+        if (ArgbColor.AreEqual(color, ArgbColor.Null)) {
             penAdp.Style = GdiPenStyle.Null;
         } else {
             penAdp.Color = color;
@@ -88,16 +88,16 @@ internal class ItemRegistry {
     }
 
     public void PopulateSamples() {
-        RegisterBrush(ColorValue.Black);
-        RegisterBrush(ColorValue.White);
-        RegisterBrush(ColorValue.Red);
-        RegisterBrush(new ColorValue(64, 64, 64));
-        RegisterBrush(ColorValue.White);
-        RegisterBrush(ColorValue.Null);
-        RegisterPen(ColorValue.Black);
-        RegisterPen(ColorValue.White);
-        RegisterPen(ColorValue.Null);
-        RegisterPen(ColorValue.Null);
+        RegisterBrush(ArgbColor.Black);
+        RegisterBrush(ArgbColor.White);
+        RegisterBrush(ArgbColor.Red);
+        RegisterBrush(new ArgbColor(64, 64, 64));
+        RegisterBrush(ArgbColor.White);
+        RegisterBrush(ArgbColor.Null);
+        RegisterPen(ArgbColor.Black);
+        RegisterPen(ArgbColor.White);
+        RegisterPen(ArgbColor.Null);
+        RegisterPen(ArgbColor.Null);
         RegisterFont("");
         RegisterFont("");
         RegisterFont("");

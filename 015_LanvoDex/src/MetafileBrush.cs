@@ -7,11 +7,11 @@ using LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player.MfObjects;
 
 internal class MetafileBrush : IGdiObject
 {
-    private ColorValue backgroundColor;
+    private ArgbColor backgroundColor;
 
     private Brush2 brush;
 
-    private ColorValue foregroundColor;
+    private ArgbColor foregroundColor;
 
     private int brushIndex;
 
@@ -26,8 +26,8 @@ internal class MetafileBrush : IGdiObject
     internal MetafileBrush()
     {
         brushStyle = GdiBrushStyle.Solid;
-        foregroundColor = ColorValue.xyp;
-        backgroundColor = ColorValue.xyu;
+        foregroundColor = ArgbColor.xyp;
+        backgroundColor = ArgbColor.xyu;
         hatchStyle = GdiHatchStyle.Horizontal;
     }
 
@@ -43,7 +43,7 @@ internal class MetafileBrush : IGdiObject
         }
     }
 
-    internal ColorValue ForegroundColor
+    internal ArgbColor ForegroundColor
     {
         get
         {
@@ -55,7 +55,7 @@ internal class MetafileBrush : IGdiObject
         }
     }
 
-    internal ColorValue BackgroundColor
+    internal ArgbColor BackgroundColor
     {
         get
         {
@@ -145,7 +145,7 @@ internal class MetafileBrush : IGdiObject
         bitmapData = ImageLoader.icq(reader, bitmapSize, bitmapHeaderSize);
     }
 
-    internal void ReadPatternWithColors(BinaryRecordReader reader, ColorValue firstColor, ColorValue secondColor)
+    internal void ReadPatternWithColors(BinaryRecordReader reader, ArgbColor firstColor, ArgbColor secondColor)
     {
         long position = reader.BaseStream.Position - 8;
         brushIndex = reader.ReadInt32();
@@ -165,7 +165,7 @@ internal class MetafileBrush : IGdiObject
         {
             return;
         }
-        ColorValue[] palette = new[]
+        ArgbColor[] palette = new[]
         {
             firstColor,
             secondColor

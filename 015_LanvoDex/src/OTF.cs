@@ -350,6 +350,7 @@ public override string ToString () {
 }
 }
 #endif
+#if LANVODEX_CSS_WORD_GROUP // ColumnNameFormatter: the alphabetic CSS counter formatter of 015 CounterFormatter.cs (AlphabetSource naming), out with the counter-style model and the CSS engine group (S17 LXC5)
 internal class ColumnNameFormatter : CounterFormatter  {
 public ColumnNameFormatter (AlphabetSource isr) : base(isr){   }
 public override string FormatNumber (int u)  
@@ -372,6 +373,7 @@ u--;
 return iStr.ToString(); 
 }
 }
+#endif
 #if LANVODEX_015_OTF_TABLELAYOUTPROPERTY_COPY
 internal class TableLayoutProperty : EnumPropertyBase<LanvoDex.General.Paper.Css.Model.TableLayout> {
 

@@ -21,7 +21,7 @@ internal class TextElement2
     private FontMetrics2 font;
     private FontStyle style;
     private RectangleF frame;
-    private ColorValue format;
+    private ArgbColor format;
     private int index;
 
     internal TextElement2(Figure figure, bool useMetrics, SuperscriptStateEnum superscript)
@@ -83,7 +83,7 @@ internal class TextElement2
         {
             return false;
         }
-        return ColorValue.xyw(this.format, other.format);
+        return ArgbColor.xyw(this.format, other.format);
     }
 
     internal static IComparer GetComparer()
@@ -187,7 +187,7 @@ internal class TextElement2
         }
     }
 
-    internal ColorValue Format
+    internal ArgbColor Format
     {
         get
         {

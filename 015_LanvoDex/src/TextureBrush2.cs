@@ -5,7 +5,7 @@ internal partial class TextureBrush2 : TransformedBrush
 {
     #region Fields
     private byte[] imageData;
-    private ColorValue[] colorStops;
+    private ArgbColor[] colorStops;
     private RectangleF bounds = RectangleF.Empty;
     private float minValue = float.MinValue;
     #endregion
@@ -36,7 +36,7 @@ internal partial class TextureBrush2 : TransformedBrush
         set { minValue = value; }
     }
 
-    public ColorValue[] ColorStops
+    public ArgbColor[] ColorStops
     {
         get { return colorStops; }
         set { colorStops = value; }

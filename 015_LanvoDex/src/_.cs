@@ -44,7 +44,7 @@ internal interface IElementHandle
 }
 internal interface IColorFilter
 {
-    ColorValue Apply(ColorValue color);
+    ArgbColor Apply(ArgbColor color);
     IColorFilter Clone();
 }
 internal struct NativeBufferInfo
@@ -101,7 +101,7 @@ internal struct BlitParameters
 internal interface IColorNode : INode
 {
     System.Collections.ArrayList Children { get; set; }
-    ColorValue Apply(PixelContext context, IColorFilter filter);
+    ArgbColor Apply(PixelContext context, IColorFilter filter);
     IColorNode Clone();
 }
 internal struct GlyphTable2
@@ -305,11 +305,11 @@ internal class FilePathSpecification : LanvoDex.General.PdfFileSpecificationBase
 }
 internal class SaturationFilter : AdjustmentFilterBase
 {
-    public override ColorValue Apply(ColorValue color)
+    public override ArgbColor Apply(ArgbColor color)
     {
         var hslc = new HslColor(color);
         hslc.Saturation = hslc.Saturation * Amount.Value;
-        var modifiedPixel = new ColorValue(color.Alpha, hslc.Color);
+        var modifiedPixel = new ArgbColor(color.Alpha, hslc.Color);
         return modifiedPixel;
     }
     protected override AdjustmentFilterBase Clone()
@@ -320,11 +320,11 @@ internal class SaturationFilter : AdjustmentFilterBase
 internal class HueRotateFilter : ColorFilterBase
 {
     public AngleValue Angle { get; set; }
-    public override ColorValue Apply(ColorValue color)
+    public override ArgbColor Apply(ArgbColor color)
     {
         var hslc = new HslColor(color);
         hslc.Hue = Angle.Degrees / 360d;
-        var modifiedPixel = new ColorValue(color.Alpha, hslc.Color);
+        var modifiedPixel = new ArgbColor(color.Alpha, hslc.Color);
         return modifiedPixel;
     }
     public override IColorFilter Clone()
@@ -334,10 +334,10 @@ internal class HueRotateFilter : ColorFilterBase
 }
 internal class GrayscaleFilter : ColorFilterBase
 {
-    public override ColorValue Apply(ColorValue color)
+    public override ArgbColor Apply(ArgbColor color)
     {
         var avg = 0.299 * color.Red + 0.587 * color.Green + 0.114 * color.Blue;
-        var result = new ColorValue(color.Alpha, (int)avg, (int)avg, (int)avg);
+        var result = new ArgbColor(color.Alpha, (int)avg, (int)avg, (int)avg);
         return result;
     }
     public override IColorFilter Clone()
@@ -347,10 +347,10 @@ internal class GrayscaleFilter : ColorFilterBase
 }
 internal class OpacityFilter2 : AdjustmentFilterBase
 {
-    public override ColorValue Apply(ColorValue color)
+    public override ArgbColor Apply(ArgbColor color)
     {
         var colorVal = AngleMath.Round(255d * Amount.Value);
-        return new ColorValue(color.Alpha + colorVal, color);
+        return new ArgbColor(color.Alpha + colorVal, color);
     }
     protected override AdjustmentFilterBase Clone()
     {

@@ -112,10 +112,12 @@ internal struct PositionRecord
 	public int Y;
 	public spr1189 Extent;
 }
+#if LANVODEX_015_UNNAMED_COPIES // IPageSource (GetPage): a third interface under the name of the page tree's 024 IPageSource.cs (built); nothing compiled implements or calls this one (S17 LXC5)
 internal interface IPageSource
 {
 	spr3732 GetPage();
 }
+#endif
 internal delegate int IntCallback(GlyphRenderState state);
 internal struct ResourceTable
 {

@@ -158,11 +158,11 @@ internal class BoundsMeasurer : ExportState
 
     private void PushTransform(IPageSource source)
     {
-        TransformMatrix2 matrix = source.Page;
+        TransformMatrix matrix = source.Page();
         // A missing transform is replaced by a new matrix, so every level has an entry.
-        if (TransformMatrix2.alhg(matrix, null))
+        if (TransformMatrix.AreEqual(matrix, null))
         {
-            matrix = new TransformMatrix2();
+            matrix = new TransformMatrix();
         }
         transforms.Add(matrix);
     }
@@ -170,11 +170,11 @@ internal class BoundsMeasurer : ExportState
     private void PushClip(IPageSource source)
     {
         global::System.Drawing.RectangleF rectangleF;
-        if (source.__n4e07408562bedb8b60ce05c1() != null)
+        if (source.Line() != null)
         {
             // The clipping path is measured by a separate instance so its own bounds do not mix
             // with the running bounds.
-            rectangleF = new BoundsMeasurer().MeasureBounds((TreeNode)source.__n4e07408562bedb8b60ce05c1());
+            rectangleF = new BoundsMeasurer().MeasureBounds((TreeNode)source.Line());
         }
         else
         {
@@ -239,7 +239,7 @@ internal class BoundsMeasurer : ExportState
         {
             rect = global::System.Drawing.RectangleF.Intersect(rect, clip);
         }
-        TransformMatrix2 matrix = (TransformMatrix2)transforms[index];
+        TransformMatrix matrix = (TransformMatrix)transforms[index];
         rect = matrix.alhe(rect);
         return rect;
     }

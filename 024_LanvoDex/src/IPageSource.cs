@@ -6,7 +6,7 @@ using System.Web.SessionState;
 /// </summary>
 internal interface IPageSource
 {
-	TransformMatrix2 Page();
+	TransformMatrix Page();
 
 	LineShape Line();
 }

@@ -80,7 +80,9 @@ internal struct IndexedPointer { public int Count; public IntPtr Pointer; }
 [System.CLSCompliant(false)] internal struct SizePair { public uint First; public uint Second; }
 internal interface INamedItem : IDocumentPart {
 [System.Runtime.CompilerServices.SpecialName] string Name(); }
+#if LANVODEX_024_UNNAMED_INTERFACES // IPageSource (Source): another interface under the name of the page tree's 024 IPageSource.cs (built); nothing compiled implements or calls this one (S17 LXC5)
 internal interface IPageSource { [System.Runtime.CompilerServices.SpecialName] FontHandle Source(); }
+#endif
 internal interface IRenderContext
 {
 [System.Runtime.CompilerServices.SpecialName] IPathBuilder Surface();

@@ -160,7 +160,7 @@ internal partial class TextOperandParser
             if (flag4)
             {
                 sprᜳ font = (CurrentFont as sprᜳ);
-                CurrentFontReader.ᜀ(font.Tables().ᜁ().ᜤ());
+                CurrentFontReader.ᜀ(font.Tables().Next.Font);
                 bool flag5 = font.Tables().Width != null;
                 if (flag5)
                 {
@@ -229,7 +229,7 @@ internal partial class TextOperandParser
             if (flag3)
             {
                 sprᜳ font = (CurrentFont as sprᜳ);
-                CurrentFontReader.ᜀ(font.Tables().ᜁ().ᜤ());
+                CurrentFontReader.ᜀ(font.Tables().Next.Font);
                 bool flag4 = font.Tables().Width != null;
                 if (flag4)
                 {
@@ -319,7 +319,7 @@ internal partial class TextOperandParser
         byte[] array = new byte[serializer.OpenStream().Length];
         serializer.OpenStream().Read(array, 0, array.Length);
         sprᜳ font = (sprᜳ)XpselneTraHost.ᜀ().ᜃ().ᜀ(SharedRegistry.Context(), new XpsByteSource(array));
-        font.Tables().ᜂ().ᜀ(GetCurrentPair().Value);
+        font.Tables().Previous.SetFontName(GetCurrentPair().Value);
         MemoryStream memoryStream = new MemoryStream();
         try
         {

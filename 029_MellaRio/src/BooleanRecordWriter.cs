@@ -42,7 +42,7 @@ internal class BooleanRecordWriter : PacketBase
 		num += 6;
 		data[num] = 4;
 		num += 2;
-		WriteIntField(format.ColumnIndex, 81, data, num);
+		WriteIntField(format.ColumnIndex(), 81, data, num);
 	}
 
 	internal static int WriteIntField(int value, byte fieldTag, byte[] buffer, int offset)

@@ -36,7 +36,7 @@ internal partial struct CapRenderer
 		Color color = BlendWithWhite(style.ForeColor);
 		if (style.Layout == 0)
 		{
-			pen = new Pen(color, style.Scale);
+			pen = new Pen(color, style.Scale());
 			switch (style.Mode)
 			{
 			case PenStyleKind.Dash:
@@ -80,7 +80,7 @@ internal partial struct CapRenderer
 		}
 		else
 		{
-			pen = new Pen(color, style.Scale);
+			pen = new Pen(color, style.Scale());
 		}
 
 		switch (style.Outline)
@@ -140,11 +140,11 @@ internal partial struct CapRenderer
 		{
 			// The start arrow takes its width and length from Border and Style, and the end arrow
 			// takes them from Frame and Shadow.
-			ApplyCap(pen, style.Fill, style.Border, style.Style, true, style);
+			ApplyCap(pen, style.Fill(), style.Border(), style.Style(), true, style);
 		}
 		if (style.Highlight != StateKind.None)
 		{
-			ApplyCap(pen, style.Highlight, style.Frame, style.Shadow, false, style);
+			ApplyCap(pen, style.Highlight(), style.Frame(), style.Shadow(), false, style);
 		}
 	}
 
@@ -154,7 +154,7 @@ internal partial struct CapRenderer
 		float height;
 		// Arrow sizes are in multiples of the pen width. Thin pens therefore get larger
 		// multipliers so their heads stay visible, while thicker pens use 3 or 5.
-		if (style.Scale <= 1f)
+		if (style.Scale() <= 1f)
 		{
 			width = kind == StateKind.Open ? 8f : 4f;
 			if (lengthMode == ArrowStyle2.Short)

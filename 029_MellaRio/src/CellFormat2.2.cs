@@ -9,20 +9,20 @@ internal partial class ShapeBorderEdge
 	{
 		this.record = record;
 		this.ColorValue = new ColorSpec(false);
-		this.ColorValue.IsRelative = true;
+		this.ColorValue.IsRelative(true);
 	}
 
 	internal ShapeBorderEdge(ShapeBorders record, BorderEdge kind)
 	{
 		this.record = record;
 		this.ColorValue = new ColorSpec(false);
-		this.ColorValue.IsRelative = true;
+		this.ColorValue.IsRelative(true);
 		this.kind = kind;
 	}
 
 	public System.Drawing.Color Color()
 	{
-			if (this.ColorValue.IsRelative)
+			if (this.ColorValue.IsRelative())
 			{
 				return System.Drawing.Color.Black;
 			}
@@ -33,7 +33,7 @@ internal partial class ShapeBorderEdge
 	{
 			if (ColorHelper.IsEmpty(value) || value == System.Drawing.Color.Black)
 			{
-				this.ColorValue.IsRelative = true;
+				this.ColorValue.IsRelative(true);
 			}
 			else
 			{
@@ -136,7 +136,7 @@ internal partial class ShapeBorderEdge
 
 	internal void CopyFrom(ShapeBorderEdge other)
 	{
-		if (other.ColorValue.Mode == (ColorMode)3 && other.record.Shape.Drawing() != this.record.Shape.Drawing())
+		if (other.ColorValue().Mode == (ColorMode)3 && other.record.Shape.Drawing() != this.record.Shape.Drawing())
 		{
 			this.ColorValue.SetMode((ColorMode)2, other.ColorValue.ToRgb(other.record.Shape.Drawing()));
 		}

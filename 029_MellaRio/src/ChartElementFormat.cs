@@ -64,61 +64,54 @@ internal class ChartElementFormat
         if (kind == RowHeightMode.Category)
             this.scale = 1d;
 
-        IsFilled = isFilled;
+        IsFilled(isFilled);
     }
 
     #endregion
 
     #region Properties
 
-    internal SheetContext Workbook
-    {
-        get { return workbook; }
-    }
+    internal SheetContext Workbook()
+    { return workbook; }
 
-    internal RowHeightMode Kind
-    {
-        get { return kind; }
-        set { kind = value; }
-    }
+    internal RowHeightMode Kind()
+    { return kind; }
 
-    internal ImageFormat3 Mode
-    {
-        get { return mode; }
-        set { mode = value; }
-    }
+    internal void Kind(RowHeightMode value)
+    { kind = value; }
 
-    public ColorFormat Fill
+    internal ImageFormat3 Mode()
+    { return mode; }
+
+    internal void Mode(ImageFormat3 value)
+    { mode = value; }
+
+    public ColorFormat Fill()
     {
-        get
-        {
             if (fill == null)
                 fill = new ColorFormat(workbook, this);
             return fill;
         }
-    }
 
     internal ColorFormat FillOrNull()
     {
         return fill;
     }
 
-    internal bool IsAutomaticInternal
-    {
-        get { return isAutomatic; }
-    }
+    internal bool IsAutomaticInternal()
+    { return isAutomatic; }
 
-    public bool IsAutomatic
-    {
-        get { return isAutomatic; }
-        set { isAutomatic = value; }
-    }
+    public bool IsAutomatic()
+    { return isAutomatic; }
 
-    public object NumericValue
+    public void IsAutomatic(bool value)
+    { isAutomatic = value; }
+
+    public object NumericValue()
+    { return numericValue; }
+
+    public void NumericValue(object value)
     {
-        get { return numericValue; }
-        set
-        {
             if (value == null)
             {
                 isAutomatic = true;
@@ -166,7 +159,6 @@ internal class ChartElementFormat
             }
             isAutomatic = false;
         }
-    }
 
     internal void NumericValueRaw(object value)
     {
@@ -178,22 +170,20 @@ internal class ChartElementFormat
         alternateValue = value;
     }
 
-    public bool HasAlternate
-    {
-        get { return hasAlternate; }
-        set { hasAlternate = value; }
-    }
+    public bool HasAlternate()
+    { return hasAlternate; }
 
-    internal bool HasAlternate2
-    {
-        get { return hasAlternate; }
-    }
+    public void HasAlternate(bool value)
+    { hasAlternate = value; }
 
-    public object AlternateValue
+    internal bool HasAlternate2()
+    { return hasAlternate; }
+
+    public object AlternateValue()
+    { return alternateValue; }
+
+    public void AlternateValue(object value)
     {
-        get { return alternateValue; }
-        set
-        {
             if (value == null)
             {
                 hasAlternate = true;
@@ -241,116 +231,103 @@ internal class ChartElementFormat
             }
             hasAlternate = false;
         }
-    }
 
-    public bool IsDefault
-    {
-        get { return isDefault; }
-        set { isDefault = value; }
-    }
+    public bool IsDefault()
+    { return isDefault; }
 
-    internal bool IsDefaultInternal
-    {
-        get { return isDefault; }
-    }
+    public void IsDefault(bool value)
+    { isDefault = value; }
 
-    public double Width
+    internal bool IsDefaultInternal()
+    { return isDefault; }
+
+    public double Width()
+    { return width; }
+
+    public void Width(double value)
     {
-        get { return width; }
-        set
-        {
             if (value <= 0)
                 throw new ArgumentException("Value must be greater than 0.");
 
             width = value;
             isDefault = false;
         }
-    }
 
     internal void WidthRaw(double value)
     {
         width = value;
     }
 
-    public bool IsAutoSize
-    {
-        get { return isAutoSize; }
-        set { isAutoSize = value; }
-    }
+    public bool IsAutoSize()
+    { return isAutoSize; }
 
-    internal bool IsAutoSizeInternal
-    {
-        get { return isAutoSize; }
-    }
+    public void IsAutoSize(bool value)
+    { isAutoSize = value; }
 
-    public double MinimumSize
+    internal bool IsAutoSizeInternal()
+    { return isAutoSize; }
+
+    public double MinimumSize()
+    { return minimumSize; }
+
+    public void MinimumSize(double value)
     {
-        get { return minimumSize; }
-        set
-        {
             if (value <= 0)
                 throw new ArgumentException("Value must be greater than 0.");
 
             minimumSize = value;
             isAutoSize = false;
         }
-    }
 
     internal void MinimumSizeRaw(double value)
     {
         minimumSize = value;
     }
 
-    public ElementRecord Border
+    public ElementRecord Border()
     {
-        get
-        {
             if (border == null)
                 border = new ElementRecord(workbook, this);
             return border;
         }
-    }
 
     internal ElementRecord BorderOrNull()
     {
         return border;
     }
 
-    public RowLayout2 FillType
+    public RowLayout2 FillType()
+    { return fillType; }
+
+    public void FillType(RowLayout2 value)
     {
-        get { return fillType; }
-        set
-        {
             fillType = value;
             isChanged = true;
         }
-    }
 
-    public RowLayout2 LineType
+    public RowLayout2 LineType()
+    { return lineType; }
+
+    public void LineType(RowLayout2 value)
     {
-        get { return lineType; }
-        set
-        {
             lineType = value;
             isChanged = true;
         }
-    }
 
-    public SaveMode Unit
+    public SaveMode Unit()
+    { return unit; }
+
+    public void Unit(SaveMode value)
     {
-        get { return unit; }
-        set
-        {
             unit = value;
             isChanged = true;
         }
-    }
 
-    public double Scale
+    public double Scale()
+    { return scale; }
+
+    public void Scale(double value)
     {
-        get { return scale; }
-        set
-        {
             IsCustom = false;
             switch (kind)
             {
@@ -377,7 +354,6 @@ internal class ChartElementFormat
                     return;
             }
         }
-    }
 
     internal void ScaleRaw(double value)
     {
@@ -386,56 +362,51 @@ internal class ChartElementFormat
         IsCustom = false;
     }
 
-    public ValueKind5 ValueMode
+    public ValueKind5 ValueMode()
+    { return valueMode; }
+
+    public void ValueMode(ValueKind5 value)
     {
-        get { return valueMode; }
-        set
-        {
             valueMode = value;
             if (value != ValueKind5.Automatic)
                 IsCustom = false;
         }
-    }
 
-    public ValueKind5 ValueMode2
-    {
-        get { return valueMode; }
-        set { valueMode = value; }
-    }
+    public ValueKind5 ValueMode2()
+    { return valueMode; }
 
-    internal bool IsChanged
-    {
-        get { return isChanged; }
-    }
+    public void ValueMode2(ValueKind5 value)
+    { valueMode = value; }
 
-    public double BlurRadius
-    {
-        get { return blurRadius; }
-        set { blurRadius = value; }
-    }
+    internal bool IsChanged()
+    { return isChanged; }
 
-    public bool IsHidden
-    {
-        get { return isHidden; }
-        set { isHidden = value; }
-    }
+    public double BlurRadius()
+    { return blurRadius; }
 
-    public bool IsLocked
-    {
-        get { return isLocked; }
-        set { isLocked = value; }
-    }
+    public void BlurRadius(double value)
+    { blurRadius = value; }
 
-    public bool IsVisible
-    {
-        get { return isVisible; }
-        set { isVisible = value; }
-    }
+    public bool IsHidden()
+    { return isHidden; }
 
-    public CellEditor Glow
+    public void IsHidden(bool value)
+    { isHidden = value; }
+
+    public bool IsLocked()
+    { return isLocked; }
+
+    public void IsLocked(bool value)
+    { isLocked = value; }
+
+    public bool IsVisible()
+    { return isVisible; }
+
+    public void IsVisible(bool value)
+    { isVisible = value; }
+
+    public CellEditor Glow()
     {
-        get
-        {
             if (glow == null)
             {
                 glow = new CellEditor(this);
@@ -443,54 +414,51 @@ internal class ChartElementFormat
             }
             return glow;
         }
-    }
 
     internal CellEditor GlowOrNull()
     {
         return glow;
     }
 
-    public int ColumnCount
+    public int ColumnCount()
+    { return columnCount; }
+
+    public void ColumnCount(int value)
     {
-        get { return columnCount; }
-        set
-        {
             if (value < 1 || value > 31999)
                 throw new ArgumentException("Value must be between 1 and 31999.");
 
             columnCount = value;
             hasHeader = false;
         }
-    }
 
     internal void ColumnCountRaw(int value)
     {
         columnCount = value;
     }
 
-    internal bool HasHeader
-    {
-        get { return hasHeader; }
-        set { hasHeader = value; }
-    }
+    internal bool HasHeader()
+    { return hasHeader; }
 
-    public int ColumnIndex
+    internal void HasHeader(bool value)
+    { hasHeader = value; }
+
+    public int ColumnIndex()
+    { return columnIndex; }
+
+    public void ColumnIndex(int value)
     {
-        get { return columnIndex; }
-        set
-        {
             if (value < 1 || value > 31999)
                 return;
 
             columnIndex = value;
         }
-    }
 
-    public LegendPosition LinkedSeries
+    public LegendPosition LinkedSeries()
+    { return linkedSeries; }
+
+    public void LinkedSeries(LegendPosition value)
     {
-        get { return linkedSeries; }
-        set
-        {
             if (linkedSeries == value)
                 return;
 
@@ -506,34 +474,29 @@ internal class ChartElementFormat
 
             linkedSeries = value;
         }
-    }
 
-    public ChartLabel DataLabels
+    public ChartLabel DataLabels()
     {
-        get
-        {
             if (dataLabels == null)
                 dataLabels = new ChartLabel(this);
             return dataLabels;
         }
-    }
 
     internal ChartLabel DataLabelsRaw()
     {
         return dataLabels;
     }
 
-    public bool IsEnabled
+    public bool IsEnabled()
+    { return isEnabled; }
+
+    public void IsEnabled(bool value)
     {
-        get { return isEnabled; }
-        set
-        {
             if (value && dataLabels == null)
                 dataLabels = new ChartLabel(this);
 
             isEnabled = value;
         }
-    }
 
     internal void IsEnabledRaw(bool value)
     {
@@ -545,10 +508,8 @@ internal class ChartElementFormat
         return textFormat;
     }
 
-    public TextBlock2 TextFormat
+    public TextBlock2 TextFormat()
     {
-        get
-        {
             if (textFormat != null)
                 return textFormat;
 
@@ -560,74 +521,70 @@ internal class ChartElementFormat
             textFormat.GetLayer().ColorType = Alignment4.Automatic;
             return textFormat;
         }
-    }
 
-    public Precision2 Marker
-    {
-        get { return marker; }
-        set { marker = value; }
-    }
+    public Precision2 Marker()
+    { return marker; }
 
-    public AlignmentMode3 Frame
+    public void Marker(Precision2 value)
+    { marker = value; }
+
+    public AlignmentMode3 Frame()
+    { return frame; }
+
+    public void Frame(AlignmentMode3 value)
     {
-        get { return frame; }
-        set
-        {
             frame = value;
             frameVisible = false;
         }
-    }
 
     internal void FrameRaw(AlignmentMode3 value)
     {
         frame = value;
     }
 
-    internal bool FrameVisible
-    {
-        get { return frameVisible; }
-        set { frameVisible = value; }
-    }
+    internal bool FrameVisible()
+    { return frameVisible; }
 
-    public AlignmentMode3 SecondFrame
+    internal void FrameVisible(bool value)
+    { frameVisible = value; }
+
+    public AlignmentMode3 SecondFrame()
+    { return secondFrame; }
+
+    public void SecondFrame(AlignmentMode3 value)
     {
-        get { return secondFrame; }
-        set
-        {
             secondFrame = value;
             isDefault = false;
             if (width == 0d)
                 width = 1d;
         }
-    }
 
     internal void SecondFrameRaw(AlignmentMode3 value)
     {
         secondFrame = value;
     }
 
-    public AlignmentMode3 ThirdFrame
+    public AlignmentMode3 ThirdFrame()
+    { return thirdFrame; }
+
+    public void ThirdFrame(AlignmentMode3 value)
     {
-        get { return thirdFrame; }
-        set
-        {
             thirdFrame = value;
             isAutoSize = false;
             if (width == 0d)
                 width = 1d;
         }
-    }
 
     internal void ThirdFrameRaw(AlignmentMode3 value)
     {
         thirdFrame = value;
     }
 
-    public bool IsFilled
-    {
-        get { return isFilled; }
-        set { isFilled = value; }
-    }
+    public bool IsFilled()
+    { return isFilled; }
+
+    public void IsFilled(bool value)
+    { isFilled = value; }
 
     #endregion
 
@@ -640,7 +597,7 @@ internal class ChartElementFormat
         if (source.border == null)
             border = null;
         else
-            Border.CopyFrom(source.border);
+            Border().CopyFrom(source.border);
 
         isInitialized = source.isInitialized;
         isFilled = source.isFilled;
@@ -680,7 +637,7 @@ internal class ChartElementFormat
         if (source.dataLabels == null)
             dataLabels = null;
         else
-            DataLabels.CopyFrom(source.dataLabels);
+            DataLabels().CopyFrom(source.dataLabels);
 
         if (source.textFormat == null)
         {
@@ -742,10 +699,8 @@ internal class ChartElementFormat
         line = value;
     }
 
-    public ElementRecord LineOrCreate
+    public ElementRecord LineOrCreate()
     {
-        get
-        {
             if (line == null)
             {
                 line = new ElementRecord(workbook, this);
@@ -753,7 +708,6 @@ internal class ChartElementFormat
             }
             return line;
         }
-    }
 
     internal ElementRecord SecondLineOrNull()
     {
@@ -774,10 +728,8 @@ internal class ChartElementFormat
         internal set { secondLine = value; }
     }
 
-    internal bool IsRootOwner
+    internal bool IsRootOwner()
     {
-        get
-        {
             switch (kind)
             {
                 case RowHeightMode.Category:
@@ -788,43 +740,33 @@ internal class ChartElementFormat
                     return true;
             }
         }
-    }
 
-    public bool IsInitialized
-    {
-        get { return isInitialized; }
-        set { isInitialized = value; }
-    }
+    public bool IsInitialized()
+    { return isInitialized; }
 
-    internal ChartItem EffectShadow
+    public void IsInitialized(bool value)
+    { isInitialized = value; }
+
+    internal ChartItem EffectShadow()
     {
-        get
-        {
             if (effectShadow == null)
                 effectShadow = new ChartItem(workbook, this, ChartElementType.Shadow);
             return effectShadow;
         }
-    }
 
-    internal ChartItem EffectReflection
+    internal ChartItem EffectReflection()
     {
-        get
-        {
             if (effectReflection == null)
                 effectReflection = new ChartItem(workbook, this, ChartElementType.Reflection);
             return effectReflection;
         }
-    }
 
-    internal ChartItem EffectSoftEdge
+    internal ChartItem EffectSoftEdge()
     {
-        get
-        {
             if (effectSoftEdge == null)
                 effectSoftEdge = new ChartItem(workbook, this, ChartElementType.SoftEdge);
             return effectSoftEdge;
         }
-    }
 
     #endregion
 }

@@ -29,13 +29,10 @@ internal class ChartItem
 		this.targetKind=targetKind;
 	}
 
-	internal Workbook2 ParentSheet
+	internal Workbook2 ParentSheet()
 	{
-		get
-		{
 			return this.workbook;
 		}
-	}
 
 	/// <summary>
 	/// Returns the shadow without creating it, so callers can test for null; the Shadow property
@@ -46,17 +43,14 @@ internal class ChartItem
 		return this.shadow;
 	}
 
-	internal StyleContext Shadow
+	internal StyleContext Shadow()
 	{
-		get
-		{
 			if(this.shadow==null)
 			{
 				this.shadow=new StyleContext(this);
 			}
 			return this.shadow;
 		}
-	}
 
 	internal void SetShadow(StyleContext value)
 	{
@@ -73,17 +67,14 @@ internal class ChartItem
 		return this.border;
 	}
 
-	internal BorderFormat3 BorderFormat
+	internal BorderFormat3 BorderFormat()
 	{
-		get
-		{
 			if(this.border==null)
 			{
 				this.border=new BorderFormat3(this);
 			}
 			return this.border;
 		}
-	}
 
 	internal void SetBorderFormat(BorderFormat3 value)
 	{
@@ -95,17 +86,14 @@ internal class ChartItem
 		return this.fillFormat;
 	}
 
-	internal CellFormat FillFormat
+	internal CellFormat FillFormat()
 	{
-		get
-		{
 			if(this.fillFormat==null)
 			{
 				this.fillFormat=new CellFormat(this);
 			}
 			return this.fillFormat;
 		}
-	}
 
 	/// <summary>
 	/// Only parts present on the source are replaced, each by a fresh object owned by this item;
@@ -154,7 +142,7 @@ internal class ChartItem
 		// A cell that holds a drawing resolves to null on both sides, so its color is skipped.
 		if(source.ResolveValue()!=null)
 		{
-			ColorFormat color=this.ResolveSource;
+			ColorFormat color=this.ResolveSource();
 			if(color!=null)
 			{
 				color.CopyFrom(source.ResolveValue());
@@ -162,7 +150,7 @@ internal class ChartItem
 		}
 		if(source.GetFormatValue()!=null)
 		{
-			ElementRecord record=this.FormatValue;
+			ElementRecord record=this.FormatValue();
 			if(record!=null)
 			{
 				record.CopyFrom(source.GetFormatValue());
@@ -212,7 +200,7 @@ internal class ChartItem
 		else if(this.targetKind==ChartElementType.Tab)
 		{
 			found=true;
-			value=((TabState)this.target).IsEnabled;
+			value=((TabState)this.target).IsEnabled();
 		}
 		if(found&&this.HasFill!=value)
 		{
@@ -241,12 +229,12 @@ internal class ChartItem
 	/// </summary>
 	internal void ApplyDefaultFill(bool value)
 	{
-		this.FillFormat.ClearDefaults();
+		this.FillFormat().ClearDefaults();
 		if(!value)
 		{
 			return;
 		}
-		CellFormat10 protection=this.FillFormat.Protection;
+		CellFormat10 protection=this.FillFormat().Protection;
 		CellsColor color=new CellsColor(this.workbook);
 		color.ColorInfo.SetColor(FormulaErrorKind.Rgb,Color.Black.ToArgb());
 		protection.SetFillColor(color);
@@ -258,7 +246,7 @@ internal class ChartItem
 
 	internal void ResetShadow()
 	{
-		this.Shadow.Alignment=FormulaToken4.Default;
+		this.Shadow().Alignment=FormulaToken4.Default;
 	}
 
 	/// <summary>
@@ -310,14 +298,12 @@ internal class ChartItem
 		return isControl||kind==FunctionId.Chart||kind==FunctionId.Picture;
 	}
 
-	internal ColorFormat ResolveSource
+	internal ColorFormat ResolveSource()
 	{
-		get
-		{
 			switch(this.targetKind)
 			{
 				case ChartElementType.Format:
-					return ((ChartElementFormat)this.target).Fill;
+					return ((ChartElementFormat)this.target).Fill();
 				case ChartElementType.Shape:
 					return ((ShapeStyle7)this.target).Line;
 				case ChartElementType.Tab:
@@ -338,7 +324,6 @@ internal class ChartItem
 					return null;
 			}
 		}
-	}
 
 	/// <summary>
 	/// Non-creating lookup for each target kind; FormatValue is the creating counterpart and must
@@ -390,14 +375,12 @@ internal class ChartItem
 	/// <summary>
 	/// Unlike GetFormatValue, these accessors may create the record on the target.
 	/// </summary>
-	internal ElementRecord FormatValue
+	internal ElementRecord FormatValue()
 	{
-		get
-		{
 			switch(this.targetKind)
 			{
 				case ChartElementType.Format:
-					return ((ChartElementFormat)this.target).Border;
+					return ((ChartElementFormat)this.target).Border();
 				case ChartElementType.Line:
 					return ((ChartElementFormat)this.target).LineOrCreate();
 				case ChartElementType.SecondLine:
@@ -407,7 +390,7 @@ internal class ChartItem
 				case ChartElementType.Shape:
 					return ((ShapeStyle7)this.target).Fill;
 				case ChartElementType.Tab:
-					return ((TabState)this.target).Bounds;
+					return ((TabState)this.target).Bounds();
 				case ChartElementType.ElementRecord:
 					return (ElementRecord)this.target;
 				case ChartElementType.NestedRecord:
@@ -434,7 +417,6 @@ internal class ChartItem
 					return null;
 			}
 		}
-	}
 
 	/// <summary>
 	/// Reading this creates the fill part if it is absent.
@@ -443,7 +425,7 @@ internal class ChartItem
 	{
 		get
 		{
-			return this.FillFormat.Fonts;
+			return this.FillFormat().Fonts;
 		}
 	}
 
@@ -508,13 +490,13 @@ internal class ChartItem
 			{
 				return 0d;
 			}
-			return this.FillFormat.SizeInches;
+			return this.FillFormat().SizeInches;
 		}
 	}
 
 	public void SetTransparency(double value)
 	{
-		this.FillFormat.SizeInches=value;
+		this.FillFormat().SizeInches=value;
 	}
 
 	public FrameFormat2 FrameFormat

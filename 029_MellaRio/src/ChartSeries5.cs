@@ -85,23 +85,21 @@ internal class ChartSeries5
         }
     }
 
-    public string Name
+    public string Name()
     {
-        get
-        {
             return m_name;
         }
-        set
-        {
+
+    public void Name(string value)
+    {
             m_name = value;
-            SheetRegion region = m_collection.ParentSheet;
+            SheetRegion region = m_collection.ParentSheet();
             if (region.IsUnitScale)
             {
                 Allocator allocator = region.Book.Document.Allocator;
-                allocator.GetCellFlagged(region.FirstRow, Position, false).ParseAndSetText(value);
+                allocator.GetCellFlagged(region.FirstRow, Position(), false).ParseAndSetText(value);
             }
         }
-    }
 
     internal void AssignName(string value)
     {
@@ -113,48 +111,41 @@ internal class ChartSeries5
         m_tag = value;
     }
 
-    internal int Offset
+    internal int Offset()
     {
-        get
-        {
             return m_offset;
         }
-        set
-        {
+
+    internal void Offset(int value)
+    {
             m_offset = value;
         }
-    }
 
-    internal int Position
+    internal int Position()
     {
-        get
-        {
             return m_collection.ParentSheet.FirstColumn + Offset;
         }
-    }
 
-    public BorderStyle4 Kind
+    public BorderStyle4 Kind()
     {
-        get
-        {
             return m_kind;
         }
-        set
-        {
+
+    public void Kind(BorderStyle4 value)
+    {
             if (m_kind == value)
                 return;
-            SheetRegion region = m_collection.ParentSheet;
+            SheetRegion region = m_collection.ParentSheet();
             m_kind = value;
             if (!region.IsCollapsed)
                 return;
             Allocator allocator = region.Book.Document.Allocator;
-            Cell cell = allocator.GetCellFlagged(region.LastRow, Position, false);
+            Cell cell = allocator.GetCellFlagged(region.LastRow, Position(), false);
             if (value != BorderStyle4.None)
-                cell.Text = BuildFormula(value);
+                cell.Text(BuildFormula(value));
             else
                 cell.SetObject(null);
         }
-    }
 
     internal void AssignKind(BorderStyle4 value)
     {
@@ -172,10 +163,10 @@ internal class ChartSeries5
         builder.Append(number);
         builder.Append("");
         CellRange6 range = m_collection.ParentSheet.CreateRangeInfo();
-        string address = FormatDetector.FormatCellAddress(range.FirstColumn, Position);
+        string address = FormatDetector.FormatCellAddress(range.FirstColumn, Position());
         builder.Append(address);
         builder.Append("");
-        address = FormatDetector.FormatCellAddress(range.FirstColumn + range.Width - 1, Position);
+        address = FormatDetector.FormatCellAddress(range.FirstColumn + range.Width - 1, Position());
         builder.Append(address);
         builder.Append("");
         return builder.ToString();
@@ -227,13 +218,10 @@ internal class ChartSeries5
         }
     }
 
-    internal string Label
+    internal string Label()
     {
-        get
-        {
             return m_label;
         }
-    }
 
     internal void SetCaption(string caption, bool showCaption)
     {
@@ -241,45 +229,35 @@ internal class ChartSeries5
         m_caption = caption;
     }
 
-    internal bool ShowCaption
+    internal bool ShowCaption()
     {
-        get
-        {
             return m_showCaption;
         }
-    }
 
-    internal string Caption
+    internal string Caption()
     {
-        get
-        {
             return m_caption;
         }
-    }
 
-    internal string Subtitle
+    internal string Subtitle()
     {
-        get
-        {
             return m_subtitle;
         }
-        set
-        {
+
+    internal void Subtitle(string value)
+    {
             m_subtitle = value;
         }
-    }
 
-    internal string Footer
+    internal string Footer()
     {
-        get
-        {
             return m_footer;
         }
-        set
-        {
+
+    internal void Footer(string value)
+    {
             m_footer = value;
         }
-    }
 
     internal EntryCollection5 BuildList(CellFormat7 format)
     {
@@ -318,15 +296,13 @@ internal class ChartSeries5
         }
     }
 
-    internal int Group
+    internal int Group()
     {
-        get
-        {
             return m_group;
         }
-        set
-        {
+
+    internal void Group(int value)
+    {
             m_group = value;
         }
-    }
 }

@@ -16,19 +16,19 @@ internal class ColorSpec
     internal ColorSpec(bool usesAlpha)
     {
 
-        this.UsesAlpha = usesAlpha;
+        this.UsesAlpha(usesAlpha);
     }
 
     internal int ReadValue(Workbook2 workbook, int defaultValue, out bool found)
     {
         found = true;
-        switch (this.Mode)
+        switch (this.Mode())
         {
             case ColorMode.None:
                 return defaultValue;
             case ColorMode.System:
             case ColorMode.Indexed:
-                return this.Rgb;
+                return this.Rgb();
         }
 
         // Palette entries are compared in BGR order, so the resolved color is converted with ToBgr
@@ -61,13 +61,13 @@ internal class ColorSpec
     internal int ReadSubValue(Workbook2 workbook, int defaultValue, out bool found)
     {
         found = true;
-        switch (this.Mode)
+        switch (this.Mode())
         {
             case ColorMode.None:
                 return defaultValue;
             case ColorMode.System:
             case ColorMode.Indexed:
-                return this.Rgb;
+                return this.Rgb();
         }
 
         int bgr = this.ToBgr(workbook.rdq());
@@ -96,15 +96,14 @@ internal class ColorSpec
     /// <summary>
     /// None and System count as relative, meaning they carry no concrete color of their own.
     /// </summary>
-    internal bool IsRelative
+    internal bool IsRelative()
     {
-        get
-        {
-            ColorMode mode = this.Mode;
+            ColorMode mode = this.Mode();
             return mode == ColorMode.None || mode == ColorMode.System;
         }
-        set
-        {
+
+    internal void IsRelative(bool value)
+    {
             // Setting either value clears the mode bits. true leaves the mode as None, and false
             // forces Rgb with whatever payload colorValue already holds. UsesAlpha in bit 0x10 is
             // kept.
@@ -114,12 +113,9 @@ internal class ColorSpec
                 this.flags |= 1;
             }
         }
-    }
 
-    internal ColorMode Mode
+    internal ColorMode Mode()
     {
-        get
-        {
             // Mode codes 5 to 15 are not assigned and read back as None.
             switch (this.flags & 15)
             {
@@ -137,31 +133,25 @@ internal class ColorSpec
                     return ColorMode.None;
             }
         }
-    }
 
-    internal bool UsesAlpha
+    internal bool UsesAlpha()
     {
-        get
-        {
             return (this.flags & 16) != 0;
         }
-        set
-        {
+
+    internal void UsesAlpha(bool value)
+    {
             this.flags &= 239;
             if (value)
             {
                 this.flags |= 16;
             }
         }
-    }
 
-    internal int Rgb
+    internal int Rgb()
     {
-        get
-        {
             return (int)this.colorValue & 16777215;
         }
-    }
 
     internal int ToBgr(Workbook3 workbook)
     {
@@ -183,7 +173,7 @@ internal class ColorSpec
 
     internal Color ToColor(Workbook3 workbook)
     {
-        ColorMode mode = this.Mode;
+        ColorMode mode = this.Mode();
         if (mode == ColorMode.None || mode == ColorMode.System)
         {
             return Color.Empty;
@@ -294,11 +284,11 @@ internal class ColorSpec
     /// </summary>
     internal bool IsSameAs(ColorSpec other)
     {
-        if (this.IsRelative)
+        if (this.IsRelative())
         {
-            return other.IsRelative;
+            return other.IsRelative();
         }
-        if (other.IsRelative)
+        if (other.IsRelative())
         {
             return false;
         }
@@ -320,8 +310,8 @@ internal class ColorSpec
     /// </summary>
     internal bool IsSameAppearance(ColorSpec other, Workbook3 workbook, Workbook3 otherWorkbook)
     {
-        ColorMode mode = this.Mode;
-        ColorMode otherMode = other.Mode;
+        ColorMode mode = this.Mode();
+        ColorMode otherMode = other.Mode();
         switch (mode)
         {
             case ColorMode.None:
@@ -406,7 +396,7 @@ internal class ColorSpec
     /// </summary>
     internal bool ColorsEqual(Color color, Color other, Workbook3 workbook)
     {
-        if (this.IsRelative)
+        if (this.IsRelative())
         {
             if (color.IsEmpty)
             {
@@ -428,11 +418,11 @@ internal class ColorSpec
     /// </summary>
     internal bool IsDifferentFrom(ColorSpec other)
     {
-        if (this.IsRelative)
+        if (this.IsRelative())
         {
-            return !other.IsRelative;
+            return !other.IsRelative();
         }
-        if (other.IsRelative)
+        if (other.IsRelative())
         {
             return true;
         }
@@ -452,8 +442,8 @@ internal class ColorSpec
     /// </summary>
     internal bool IsDifferentAppearance(ColorSpec other, Workbook3 workbook, Workbook3 otherWorkbook)
     {
-        ColorMode mode = this.Mode;
-        ColorMode otherMode = other.Mode;
+        ColorMode mode = this.Mode();
+        ColorMode otherMode = other.Mode();
         switch (mode)
         {
             case ColorMode.None:
@@ -502,25 +492,24 @@ internal class ColorSpec
         }
     }
 
-    internal double Level
+    internal double Level()
     {
-        get
-        {
             // This test reads the field rather than Stops, so reading Level never creates a list.
             if (this.stops == null)
             {
                 return 0.0;
             }
-            if (!this.UsesAlpha)
+            if (!this.UsesAlpha())
             {
                 // Without alpha, the level is stored as a Tint entry scaled by 100000.
                 return this.Stops.abeh(BrightnessKey.Tint) / 100000f;
             }
             return this.InterpolatedLevel();
         }
-        set
-        {
-            if (this.UsesAlpha)
+
+    internal void Level(double value)
+    {
+            if (this.UsesAlpha())
             {
                 this.ApplyLevel(value);
                 return;
@@ -529,7 +518,6 @@ internal class ColorSpec
             // becomes 12346.
             this.Stops.abeh(BrightnessKey.Tint, (int)(value * 100000.0 + 0.5));
         }
-    }
 
     /// <summary>
     /// This recognises only the patterns ApplyLevel writes: a single LumMod entry, or a LumMod and
@@ -586,7 +574,7 @@ internal class ColorSpec
     /// </summary>
     internal void ApplyLevel(double level)
     {
-        this.UsesAlpha = true;
+        this.UsesAlpha(true);
         StopList stopList = this.Stops;
         for (int i = 0; i < stopList.Count; i++)
         {

@@ -1,6 +1,8 @@
 using System.Collections;
 
-internal class CellReference2
+// A hyperlink of a sheet's hyperlink list (RangeCollection.3.cs; position as CellRange5): another rendering of Hyperlink.cs,
+// declared here under the name CellReference2, which its other callers give the table-style element (CellReference2.cs).
+internal class Hyperlink4
 {
     private RangeCollection ranges;
     private bool isVisible = false;
@@ -10,7 +12,7 @@ internal class CellReference2
     private CellRange5 position;
     private string qualifier = null;
     private byte[] rawBytes = null;
-    internal CellReference2(RangeCollection owner, CellRange5 range)
+    internal Hyperlink4(RangeCollection owner, CellRange5 range)
     {
         ranges = owner;
         position = range;
@@ -109,7 +111,7 @@ internal class CellReference2
     {
         position = value;
     }
-    internal CellReference2()
+    internal Hyperlink4()
     {
     }
     public string Qualifier()
@@ -120,14 +122,14 @@ internal class CellReference2
     {
         qualifier = value;
     }
-    internal void CopyFrom(CellReference2 other)
+    internal void CopyFrom(Hyperlink4 other)
     {
         sheetName = other.sheetName;
         position = CellRange5.Copy(other.position);
         qualifier = other.qualifier;
         address = other.address;
     }
-    internal void CopyTextFrom(CellReference2 other)
+    internal void CopyTextFrom(Hyperlink4 other)
     {
         sheetName = other.sheetName;
         qualifier = other.qualifier;

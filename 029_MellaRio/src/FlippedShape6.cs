@@ -187,7 +187,7 @@ internal class FlippedShape6 : ShapeRenderer7
         // by half the line width on each side.
         if (!Shape.GetLine().IsVisible)
         {
-            rectangleF.Inflate(-(Shape.GetLine().Scale / 2f), -(Shape.GetLine().Scale / 2f));
+            rectangleF.Inflate(-(Shape.GetLine().Scale() / 2f), -(Shape.GetLine().Scale() / 2f));
         }
 
         float padding = CapRenderer.MeasureFontPadding(Shape.GetFont());

@@ -67,7 +67,7 @@ internal class FontFormat
 
     internal int EffectiveColorIndex()
     {
-            if (this.ColorData.IsRelative)
+            if (this.ColorData.IsRelative())
                 return 32767;
             bool found;
             return this.ColorData.ReadValue(this.Owner, 32767, out found);
@@ -80,7 +80,7 @@ internal class FontFormat
         this.Owner = _worksheets;
         this.tag = _font;
         this.ColorData = new ColorSpec(false);
-        this.ColorData.IsRelative = true;
+        this.ColorData.IsRelative(true);
         this.pitchFamily = 2;
     }
 
@@ -109,7 +109,7 @@ internal class FontFormat
         }
         this.tag = _font;
         this.ColorData = new ColorSpec(_ignoreTheme);
-        this.ColorData.IsRelative = true;
+        this.ColorData.IsRelative(true);
         this.pitchFamily = 2;
     }
 
@@ -409,7 +409,7 @@ internal class FontFormat
     {
         get
         {
-            if (this.ColorData.Mode == ColorMode.Theme)
+            if (this.ColorData.Mode() == ColorMode.Theme)
             {
                 CellAddress address = ErrorConverter.IndexToAddress(this.ColorData.Rgb);
                 return new ColorOption(address, this.ColorData.Level);
@@ -419,14 +419,14 @@ internal class FontFormat
         set
         {
             this.ColorData.SetMode(ColorMode.Theme, ErrorConverter.AddressToIndex(value.Address));
-            this.ColorData.Level = value.Level;
+            this.ColorData.Level(value.Level);
             this.MarkChanged(NodeFlag.Color);
         }
     }
 
     public Color Color()
     {
-            if (this.ColorData.IsRelative)
+            if (this.ColorData.IsRelative())
             {
                 return Color().Black;
             }
@@ -437,7 +437,7 @@ internal class FontFormat
     {
             if (value.IsEmpty)
             {
-                this.ColorData.IsRelative = true;
+                this.ColorData.IsRelative(true);
             }
             else
             {
@@ -470,7 +470,7 @@ internal class FontFormat
     internal void CopyFrom(FontFormat A_0)
     {
         this.charset = A_0.charset;
-        if (this.Owner != A_0.Owner && A_0.ColorData.Mode == ColorMode.Indexed)
+        if (this.Owner != A_0.Owner && A_0.ColorData.Mode() == ColorMode.Indexed)
             this.ColorData.SetMode(ColorMode.Rgb, A_0.ColorData.ToRgb(A_0.Owner.Book));
         else
             this.ColorData.CopyFrom(A_0.ColorData);
@@ -620,7 +620,7 @@ internal class FontFormat
 
         int colorIndex = BitConverter.ToUInt16(A_0, 4);
         if (colorIndex >= 64)
-            this.ColorData.IsRelative = true;
+            this.ColorData.IsRelative(true);
         else
             this.ColorData.SetMode(ColorMode.Indexed, colorIndex);
 

@@ -275,7 +275,7 @@ internal partial class SheetReader2
             }
             else if (reader.LocalName == RecordTableEnumerator.b("", key))
             {
-                series.Footer = reader.Value;
+                series.Footer(reader.Value);
             }
             else if (reader.LocalName == RecordTableEnumerator.b("", key))
             {

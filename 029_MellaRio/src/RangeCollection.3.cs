@@ -16,7 +16,7 @@ internal class RangeCollection : System.Collections.CollectionBase {
 		NameValidator.adjs(firstColumn, firstRow, firstColumn + columnCount - 1, firstRow + rowCount - 1);
 		string lower = address.ToLower();
 		CellRange5 range = default(CellRange5); range.firstColumn = firstColumn; range.firstRow = firstRow; range.lastColumn = firstColumn + columnCount - 1; range.lastRow = firstRow + rowCount - 1;
-		CellReference2 reference = new CellReference2(this, range); reference.LoadAddress(address);
+		Hyperlink4 reference = new Hyperlink4(this, range); reference.LoadAddress(address);
 		if (!lower.StartsWith(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 13))
 			&& !lower.StartsWith(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 13))
 			&& !lower.StartsWith(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 13))
@@ -38,7 +38,7 @@ internal class RangeCollection : System.Collections.CollectionBase {
 	private int CreateExternalArea(int firstColumn, int firstRow, int columnCount, int rowCount, string address) {
 		NameValidator.adjs(firstColumn, firstRow, firstColumn + columnCount - 1, firstRow + rowCount - 1);
 		CellRange5 range = default(CellRange5); range.firstColumn = firstColumn; range.firstRow = firstRow; range.lastColumn = firstColumn + columnCount - 1; range.lastRow = firstRow + rowCount - 1;
-		CellReference2 reference = new CellReference2(this, range); reference.SheetName(address); reference.StoreAddress(address);
+		Hyperlink4 reference = new Hyperlink4(this, range); reference.SheetName(address); reference.StoreAddress(address);
 		reference.IsExternal(true);
 		if (address.Length > 2 && address[1] == ':') {
 			reference.IsVisible(true);
@@ -57,7 +57,7 @@ internal class RangeCollection : System.Collections.CollectionBase {
 			return CreateExternalArea(firstColumn, firstRow, columnCount, rowCount, address);
 		}
 		CellRange5 range = default(CellRange5); range.firstColumn = firstColumn; range.firstRow = firstRow; range.lastColumn = firstColumn + columnCount - 1; range.lastRow = firstRow + rowCount - 1;
-		CellReference2 reference = new CellReference2(this, range); reference.SheetName(address); reference.StoreAddress(address);
+		Hyperlink4 reference = new Hyperlink4(this, range); reference.SheetName(address); reference.StoreAddress(address);
 		InnerList.Add(reference);
 		return InnerList.Count - 1;
 	}
@@ -70,22 +70,22 @@ internal class RangeCollection : System.Collections.CollectionBase {
 		int num; int num2; DateConverter.anfe(startCell, out num, out num2);
 		int num3; int num4; DateConverter.anfe(endCell, out num3, out num4);
 		int index = AddArea(num, num2, num3 - num + 1, num4 - num2 + 1, address);
-		CellReference2 reference = this[index];
+		Hyperlink4 reference = this[index];
 		if (text != null && text != "") { reference.Address(text); }
 		if (qualifier != null && qualifier != "") { reference.Qualifier(qualifier); }
 		return index;
 	}
 
-	internal int Add(CellReference2 reference) { InnerList.Add(reference); return InnerList.Count - 1; }
+	internal int Add(Hyperlink4 reference) { InnerList.Add(reference); return InnerList.Count - 1; }
 
-	public CellReference2 this[int index] {
-		get { return (CellReference2)InnerList[index]; }
+	public Hyperlink4 this[int index] {
+		get { return (Hyperlink4)InnerList[index]; }
 	}
 
 	internal void RemoveRangeAt(int index) { InnerList.RemoveAt(index); }
 
 	public void DeleteRange(int index) {
-		CellReference2 reference = (CellReference2)InnerList[index]; InnerList.RemoveAt(index);
+		Hyperlink4 reference = (Hyperlink4)InnerList[index]; InnerList.RemoveAt(index);
 		WorkbookContext sheet = GetSheet();
 		if (sheet != null) {
 			CellRange5 range = reference.Position();
@@ -107,7 +107,7 @@ internal class RangeCollection : System.Collections.CollectionBase {
 	public void RemoveAllRanges() {
 		int index = 0;
 		while (index < Count) {
-			CellReference2 reference = (CellReference2)InnerList[index];
+			Hyperlink4 reference = (Hyperlink4)InnerList[index];
 			WorkbookContext sheet = GetSheet();
 			if (sheet == null) {
 				break;
@@ -132,14 +132,14 @@ internal class RangeCollection : System.Collections.CollectionBase {
 
 	internal void CopyFrom(RangeCollection source) {
 		for (int i = 0; i < source.InnerList.Count; i++) {
-			CellReference2 original = (CellReference2)source.InnerList[i];
-			CellReference2 copy = new CellReference2(); copy.CopyFrom(original); InnerList.Add(copy);
+			Hyperlink4 original = (Hyperlink4)source.InnerList[i];
+			Hyperlink4 copy = new Hyperlink4(); copy.CopyFrom(original); InnerList.Add(copy);
 		}
 	}
 
 	internal void ShiftRangesHorizontally(int index, int count) {
 		for (int i = 0; i < InnerList.Count; i++) {
-			CellReference2 reference = this[i];
+			Hyperlink4 reference = this[i];
 			CellRange5 range = reference.Position();
 			bool removed = false;
 			range = RangeMerger.lsl(range, index, count, ref removed);
@@ -153,7 +153,7 @@ internal class RangeCollection : System.Collections.CollectionBase {
 
 	internal void ShiftRangesVertically(int index, int count) {
 		for (int i = 0; i < InnerList.Count; i++) {
-			CellReference2 reference = this[i];
+			Hyperlink4 reference = this[i];
 			CellRange5 range = reference.Position();
 			bool removed = false;
 			range = RangeMerger.lsk(range, index, count, ref removed);
@@ -174,7 +174,7 @@ internal class RangeCollection : System.Collections.CollectionBase {
 
 	private void ShiftForColumnChange(CellRange5 area, int count) {
 		for (int i = 0; i < InnerList.Count; i++) {
-			CellReference2 reference = this[i];
+			Hyperlink4 reference = this[i];
 			CellRange5 range = reference.Position();
 			if (area.firstRow > range.firstRow || area.lastRow < range.lastRow) {
 				continue;
@@ -193,7 +193,7 @@ internal class RangeCollection : System.Collections.CollectionBase {
 
 	private void ShiftForRowChange(CellRange5 area, int count) {
 		for (int i = 0; i < InnerList.Count; i++) {
-			CellReference2 reference = this[i];
+			Hyperlink4 reference = this[i];
 			CellRange5 range = reference.Position();
 			if (area.firstColumn > range.firstColumn || area.lastColumn < range.lastColumn) {
 				continue;
@@ -215,7 +215,7 @@ internal class RangeCollection : System.Collections.CollectionBase {
 		int num = source.Count;
 		int j = 0;
 		while (j < num) {
-			CellReference2 original = source[j];
+			Hyperlink4 original = source[j];
 			object obj = RangeMerger.lsk(original.Position(), sourceArea);
 			if (obj != null) {
 				CellRange5 range = (CellRange5)obj;
@@ -238,14 +238,14 @@ internal class RangeCollection : System.Collections.CollectionBase {
 	internal void CopyRangesInArea(RangeCollection source, int sourceStart, int targetStart, int count) {
 		int sourceEnd = sourceStart + count - 1; int num = source.Count;
 		for (int i = 0; i < num; i++) {
-			CellReference2 original = source[i];
+			Hyperlink4 original = source[i];
 			CellRange5 range = original.Position();
 			int start = (sourceStart > range.firstRow) ? sourceStart : range.firstRow;
 			int end = (sourceEnd < range.lastRow) ? sourceEnd : range.lastRow;
 			if (start <= end) {
 				int offset = start - sourceStart;
 				CellRange5 target = default(CellRange5); target.firstColumn = range.firstColumn; target.lastColumn = range.lastColumn; target.firstRow = targetStart + offset; target.lastRow = target.firstRow + end - start;
-				CellReference2 copy = new CellReference2(this, target); copy.CopyTextFrom(original);
+				Hyperlink4 copy = new Hyperlink4(this, target); copy.CopyTextFrom(original);
 				Add(copy);
 			}
 		}

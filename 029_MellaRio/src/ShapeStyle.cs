@@ -35,10 +35,8 @@ internal partial class ShapeStyle : ISessionHost
     /// <summary>
     /// Fill and Border both expose the same LineFormat instance.
     /// </summary>
-    public LineFormat Fill
-    {
-        get { return this.line; }
-    }
+    public LineFormat Fill()
+    { return this.line; }
 
     public BorderWriter Border
     {
@@ -48,50 +46,46 @@ internal partial class ShapeStyle : ISessionHost
     /// <summary>
     /// Stroke and Context both expose the same BrushFactory instance.
     /// </summary>
-    internal BrushFactory Stroke
-    {
-        get { return this.brush; }
-    }
+    internal BrushFactory Stroke()
+    { return this.brush; }
 
     public BrushHost Context
     {
         get { return this.brush; }
     }
 
-    internal float Left
-    {
-        get { return this.left; }
-        set { this.left = value; }
-    }
+    internal float Left()
+    { return this.left; }
 
-    internal float Top
-    {
-        get { return this.top; }
-        set { this.top = value; }
-    }
+    internal void Left(float value)
+    { this.left = value; }
 
-    internal float Width
-    {
-        get { return this.width; }
-        set { this.width = value; }
-    }
+    internal float Top()
+    { return this.top; }
 
-    internal float Height
-    {
-        get { return this.height; }
-        set { this.height = value; }
-    }
+    internal void Top(float value)
+    { this.top = value; }
 
-    internal float Inset
-    {
-        get { return this.inset; }
-        set { this.inset = value; }
-    }
+    internal float Width()
+    { return this.width; }
 
-    internal float CenterX
-    {
-        get { return this.Left + this.Width / 2f; }
-    }
+    internal void Width(float value)
+    { this.width = value; }
+
+    internal float Height()
+    { return this.height; }
+
+    internal void Height(float value)
+    { this.height = value; }
+
+    internal float Inset()
+    { return this.inset; }
+
+    internal void Inset(float value)
+    { this.inset = value; }
+
+    internal float CenterX()
+    { return this.Left + this.Width() / 2f; }
 
     /// <summary>
     /// A_0 selects Inset instead of Width as the base, which is split A_1 ways and divided by A_2
@@ -107,11 +101,11 @@ internal partial class ShapeStyle : ISessionHost
         float amount = 0f;
         if (!A_0)
         {
-            amount = this.Width / A_1;
+            amount = this.Width() / A_1;
         }
         else
         {
-            amount = this.Inset / A_1;
+            amount = this.Inset() / A_1;
         }
         return amount / (A_2 + adjustmentRatio);
     }
@@ -122,7 +116,7 @@ internal partial class ShapeStyle : ISessionHost
     internal float ScaledHeight()
     {
         float num = this.host.ZoomHeight() / 100f;
-        return this.Height / (1f + num);
+        return this.Height() / (1f + num);
     }
 
     ~ShapeStyle()

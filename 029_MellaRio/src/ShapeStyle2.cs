@@ -122,87 +122,73 @@ internal partial class ShapeStyle2
     /// <summary>
     /// Read as the line width: the callout label shrinks its box by half of it on each side.
     /// </summary>
-    public float Scale
+    public float Scale()
     {
-        get
-        {
             return scale;
         }
-        set
-        {
+
+    public void Scale(float value)
+    {
             scale = value;
         }
-    }
 
-    public StateKind Fill
+    public StateKind Fill()
     {
-        get
-        {
             return fill;
         }
-        set
-        {
+
+    public void Fill(StateKind value)
+    {
             fill = value;
         }
-    }
 
-    public AlignmentMode Border
+    public AlignmentMode Border()
     {
-        get
-        {
             return border;
         }
-        set
-        {
+
+    public void Border(AlignmentMode value)
+    {
             border = value;
         }
-    }
 
-    public ArrowStyle2 Style
+    public ArrowStyle2 Style()
     {
-        get
-        {
             return style;
         }
-        set
-        {
+
+    public void Style(ArrowStyle2 value)
+    {
             style = value;
         }
-    }
 
-    public StateKind Highlight
+    public StateKind Highlight()
     {
-        get
-        {
             return highlight;
         }
-        set
-        {
+
+    public void Highlight(StateKind value)
+    {
             highlight = value;
         }
-    }
 
-    public AlignmentMode Frame
+    public AlignmentMode Frame()
     {
-        get
-        {
             return frame;
         }
-        set
-        {
+
+    public void Frame(AlignmentMode value)
+    {
             frame = value;
         }
-    }
 
-    public ArrowStyle2 Shadow
+    public ArrowStyle2 Shadow()
     {
-        get
-        {
             return shadow;
         }
-        set
-        {
+
+    public void Shadow(ArrowStyle2 value)
+    {
             shadow = value;
         }
-    }
 }

@@ -1099,8 +1099,8 @@ internal partial class ShapeStyle5 : IObjectReference
             case ShadowKind.Group:
                 // The padding is added to the size, then half of it on every side. Example: frame
                 // 0,0,100,50 with scale 2 becomes 0,0,102,52, then -1,-1,104,54.
-                layoutBounds = new System.Drawing.RectangleF(Frame.X, Frame.Y, Frame.Width + padding.Scale, Frame.Height + padding.Scale);
-                layoutBounds.Inflate(padding.Scale / 2f, padding.Scale / 2f);
+                layoutBounds = new System.Drawing.RectangleF(Frame.X, Frame.Y, Frame().Width + padding.Scale, Frame().Height + padding.Scale);
+                layoutBounds.Inflate(padding.Scale() / 2f, padding.Scale() / 2f);
                 break;
             case ShadowKind.Connector:
                 layoutBounds = CapRenderer.GetBounds(this);
@@ -1114,7 +1114,7 @@ internal partial class ShapeStyle5 : IObjectReference
                 {
                     // Shapes whose padding is not visible still reserve half the padding scale on
                     // each side. Visible padding leaves the frame as is.
-                    layoutBounds.Inflate(padding.Scale / 2f, padding.Scale / 2f);
+                    layoutBounds.Inflate(padding.Scale() / 2f, padding.Scale() / 2f);
                 }
                 break;
             case ShadowKind.RaisedFrame:
@@ -1128,7 +1128,7 @@ internal partial class ShapeStyle5 : IObjectReference
                 if (!Padding.IsVisible)
                 {
                     // Pictures inflate by the full padding scale on each side, not half.
-                    layoutBounds.Inflate(padding.Scale, padding.Scale);
+                    layoutBounds.Inflate(padding.Scale(), padding.Scale());
                 }
                 break;
             case ShadowKind.FoldedTab:
@@ -1159,7 +1159,7 @@ internal partial class ShapeStyle5 : IObjectReference
                     }
                     else
                     {
-                        layoutBounds.Inflate(padding.Scale / 2f, padding.Scale / 2f);
+                        layoutBounds.Inflate(padding.Scale() / 2f, padding.Scale() / 2f);
                         rect = layoutBounds;
                     }
                 }
@@ -1175,7 +1175,7 @@ internal partial class ShapeStyle5 : IObjectReference
                     {
                         height++;
                     }
-                    layoutBounds.Inflate(padding.Scale / 2f, padding.Scale / 2f);
+                    layoutBounds.Inflate(padding.Scale() / 2f, padding.Scale() / 2f);
                     rect = layoutBounds;
                 }
                 else
@@ -1186,7 +1186,7 @@ internal partial class ShapeStyle5 : IObjectReference
                         case CellErrorValue.Preset32:
                             // A padding scale of 1 or less selects the element-bounds helper. A
                             // larger scale selects the general bounds helper.
-                            if (Padding.Scale <= 1f)
+                            if (Padding().Scale <= 1f)
                             {
                                 rect = CapRenderer.ComputeElementBounds(this);
                             }
@@ -1322,7 +1322,7 @@ internal partial class ShapeStyle5 : IObjectReference
                             rect = CapRenderer.GetInnerBounds(this);
                             break;
                         default:
-                            layoutBounds.Inflate(padding.Scale / 2f, padding.Scale / 2f);
+                            layoutBounds.Inflate(padding.Scale() / 2f, padding.Scale() / 2f);
                             rect = layoutBounds;
                             break;
                     }
@@ -1444,8 +1444,8 @@ internal partial class ShapeStyle5 : IObjectReference
         {
             case ShadowKind.Group:
                 // As in the layout pass, frame 0,0,100,50 with scale 2 gives -1,-1,104,54.
-                contentBounds = new System.Drawing.RectangleF(Frame.X, Frame.Y, Frame.Width + padding.Scale, Frame.Height + padding.Scale);
-                contentBounds.Inflate(padding.Scale / 2f, padding.Scale / 2f);
+                contentBounds = new System.Drawing.RectangleF(Frame.X, Frame.Y, Frame().Width + padding.Scale, Frame().Height + padding.Scale);
+                contentBounds.Inflate(padding.Scale() / 2f, padding.Scale() / 2f);
                 break;
             case ShadowKind.Connector:
                 contentBounds = CapRenderer.GetBounds(this);
@@ -1457,7 +1457,7 @@ internal partial class ShapeStyle5 : IObjectReference
             case ShadowKind.RadioButton:
                 if (!Padding.IsVisible)
                 {
-                    contentBounds.Inflate(padding.Scale / 2f, padding.Scale / 2f);
+                    contentBounds.Inflate(padding.Scale() / 2f, padding.Scale() / 2f);
                 }
                 break;
             case ShadowKind.RaisedFrame:
@@ -1469,7 +1469,7 @@ internal partial class ShapeStyle5 : IObjectReference
             case ShadowKind.StreamImage:
                 if (!Padding.IsVisible)
                 {
-                    contentBounds.Inflate(padding.Scale, padding.Scale);
+                    contentBounds.Inflate(padding.Scale(), padding.Scale());
                 }
                 break;
             case ShadowKind.FoldedTab:
@@ -1498,7 +1498,7 @@ internal partial class ShapeStyle5 : IObjectReference
                     }
                     else
                     {
-                        contentBounds.Inflate(padding.Scale / 2f, padding.Scale / 2f);
+                        contentBounds.Inflate(padding.Scale() / 2f, padding.Scale() / 2f);
                         rect = contentBounds;
                     }
                 }
@@ -1514,7 +1514,7 @@ internal partial class ShapeStyle5 : IObjectReference
                     {
                         height++;
                     }
-                    contentBounds.Inflate(padding.Scale / 2f, padding.Scale / 2f);
+                    contentBounds.Inflate(padding.Scale() / 2f, padding.Scale() / 2f);
                     rect = contentBounds;
                 }
                 else
@@ -1523,7 +1523,7 @@ internal partial class ShapeStyle5 : IObjectReference
                     {
                         case CellErrorValue.Preset20:
                         case CellErrorValue.Preset32:
-                            if (Padding.Scale <= 1f)
+                            if (Padding().Scale <= 1f)
                             {
                                 rect = CapRenderer.ComputeElementBounds(this);
                             }
@@ -1585,7 +1585,7 @@ internal partial class ShapeStyle5 : IObjectReference
                             rect = CapRenderer.GetInnerBounds(this);
                             break;
                         default:
-                            contentBounds.Inflate(padding.Scale / 2f, padding.Scale / 2f);
+                            contentBounds.Inflate(padding.Scale() / 2f, padding.Scale() / 2f);
                             rect = contentBounds;
                             break;
                     }
@@ -1597,7 +1597,7 @@ internal partial class ShapeStyle5 : IObjectReference
                 {
                     if (height <= 1f)
                     {
-                        if (padding.Scale <= 1f)
+                        if (padding.Scale() <= 1f)
                         {
                             contentBounds = new System.Drawing.RectangleF(rect.X, rect.Y - rect.Height / 2f, rect.Width, rect.Height);
                         }
@@ -1610,7 +1610,7 @@ internal partial class ShapeStyle5 : IObjectReference
                     // sizes are 1 or less, only the horizontal shift remains.
                     if (width <= 1f)
                     {
-                        if (padding.Scale <= 1f)
+                        if (padding.Scale() <= 1f)
                         {
                             contentBounds = new System.Drawing.RectangleF(rect.X - rect.Width / 2f, rect.Y, rect.Width, rect.Height);
                         }

@@ -465,12 +465,12 @@ builder[builder.Length - 1] == separator)
         margins.ApplyDefaults();
         defaultFormat = new ChartElementFormat(RowHeightMode.Skip, true, this);
         numberFormat = new ChartElementFormat(RowHeightMode.Number, true, this);
-        numberFormat.LineOrCreate.SetVisible(true);
+        numberFormat.LineOrCreate().SetVisible(true);
         secondaryNumberFormat = new ChartElementFormat(RowHeightMode.Number, false, this);
         secondaryDefaultFormat = new ChartElementFormat(RowHeightMode.Skip, false, this);
 
-        secondaryNumberFormat.ValueMode2 = ValueKind5.General;
-        secondaryDefaultFormat.ValueMode2 = ValueKind5.General;
+        secondaryNumberFormat.ValueMode2(ValueKind5.General);
+        secondaryDefaultFormat.ValueMode2(ValueKind5.General);
 
         kind = chartKind;
         this.InitializeDefaults();
@@ -560,7 +560,7 @@ builder[builder.Length - 1] == separator)
                 Groups.Add(cellStyleCondition);
                 return;
             case FunctionId.Id67:
-                SecondaryNumberFormat.IsFilled = true;
+                SecondaryNumberFormat.IsFilled(true);
                 cellStyleCondition = new ChartOptions(Groups, FunctionId.Id14, false);
                 Groups.Add(cellStyleCondition);
                 cellStyleCondition = new ChartOptions(Groups, FunctionId.Id37, true);
@@ -568,7 +568,7 @@ builder[builder.Length - 1] == separator)
                 Groups.Add(cellStyleCondition);
                 return;
             case FunctionId.Id68:
-                SecondaryNumberFormat.IsFilled = true;
+                SecondaryNumberFormat.IsFilled(true);
                 cellStyleCondition = new ChartOptions(Groups, FunctionId.Id14, false);
                 Groups.Add(cellStyleCondition);
                 cellStyleCondition = new ChartOptions(Groups, FunctionId.Id37, true);
@@ -836,14 +836,14 @@ builder[builder.Length - 1] == separator)
     {
         if (secondary)
         {
-            switch (format.Kind)
+            switch (format.Kind())
             {
                 case RowHeightMode.Skip: secondaryDefaultFormat = format; break;
                 case RowHeightMode.Number: secondaryNumberFormat = format; break;
             }
             return;
         }
-        switch (format.Kind)
+        switch (format.Kind())
         {
             case RowHeightMode.Skip: defaultFormat = format; break;
             case RowHeightMode.Number: numberFormat = format; break;
@@ -1744,38 +1744,38 @@ CollectEntries(System.Collections.ArrayList output)
     {
         if (format == null)
             return;
-        if (format.GlowOrNull != null && format.Glow.GetSelected() != null)
+        if (format.GlowOrNull != null && format.Glow().GetSelected() != null)
         {
-            AddToRowOrder(format.Glow.BuildRecords(), output);
-            format.Glow.SetIndex(format.Glow.BuildRecords().Index);
+            AddToRowOrder(format.Glow().BuildRecords(), output);
+            format.Glow().SetIndex(format.Glow().BuildRecords().Index);
         }
         if (format.DataLabelsRaw != null && format.DataLabelsRaw.ResolveDisplay() != null)
         {
-            AddToRowOrder(format.DataLabels.BuildDisplay(), output);
-            format.DataLabels.SetIndex(format.DataLabels.BuildDisplay().Index);
+            AddToRowOrder(format.DataLabels().BuildDisplay(), output);
+            format.DataLabels().SetIndex(format.DataLabels().BuildDisplay().Index);
         }
         AddToRowOrder(format.TextFormatOrNull, output);
     }
     internal void AddToRowOrder(ChartElementFormat first, ChartElementFormat second, System.Collections.ArrayList output)
     {
         FontInfo2 display = null;
-        bool linked = first.Kind == RowHeightMode.Number && first.LinkedSeries != 0 && first.IsEnabled;
+        bool linked = first.Kind == RowHeightMode.Number && first.LinkedSeries() != 0 && first.IsEnabled;
         if (linked)
         {
-            display = first.DataLabels.BuildDisplay();
+            display = first.DataLabels().BuildDisplay();
             AddToRowOrder(display, output);
-            if (first.DataLabels.GetIsEnabled())
+            if (first.DataLabels().GetIsEnabled())
                 ((LayoutCursor)display.Tag).Position = display.Index;
-            first.DataLabels.SetIndex(display.Index);
+            first.DataLabels().SetIndex(display.Index);
         }
-        linked = second.Kind == RowHeightMode.Number && second.LinkedSeries != 0 && second.IsEnabled;
+        linked = second.Kind == RowHeightMode.Number && second.LinkedSeries() != 0 && second.IsEnabled;
         if (linked)
         {
-            display = second.DataLabels.BuildDisplay();
+            display = second.DataLabels().BuildDisplay();
             AddToRowOrder(display, output);
-            if (second.DataLabels.GetIsEnabled())
+            if (second.DataLabels().GetIsEnabled())
                 ((LayoutCursor)display.Tag).Position = display.Index;
-            second.DataLabels.SetIndex(display.Index);
+            second.DataLabels().SetIndex(display.Index);
         }
     }
     internal void ResolveSources()

@@ -522,11 +522,11 @@ internal class SheetXmlReader4
 		if (settings.anbn != null || settings.anbo != null || settings.anbp != null || settings.Underline != null)
 		{
 			StyleProperties2 textFrame = shape.TextFrame;
-			textFrame.SpacingRaw = SpreadsheetHelpers.ConvertToPixels(context.DefaultRowHeight, settings.anbn);
-			textFrame.PaddingRaw = SpreadsheetHelpers.ConvertToPixels(context.DefaultRowHeight, settings.anbo);
-			textFrame.WidthRaw = SpreadsheetHelpers.ConvertToPixels(context.DefaultRowHeight, settings.anbp);
-			textFrame.HeightRaw = SpreadsheetHelpers.ConvertToPixels(context.DefaultRowHeight, settings.Underline);
-			textFrame.FlagThree = false;
+			textFrame.SpacingRaw(SpreadsheetHelpers.ConvertToPixels(context.DefaultRowHeight, settings.anbn));
+			textFrame.PaddingRaw(SpreadsheetHelpers.ConvertToPixels(context.DefaultRowHeight, settings.anbo));
+			textFrame.WidthRaw(SpreadsheetHelpers.ConvertToPixels(context.DefaultRowHeight, settings.anbp));
+			textFrame.HeightRaw(SpreadsheetHelpers.ConvertToPixels(context.DefaultRowHeight, settings.Underline));
+			textFrame.FlagThree(false);
 		}
 		if (settings.anbr != null && settings.anbs != null)
 		{

@@ -12,124 +12,104 @@ internal class StyleProperties2
 		return owner.Context.aubf();
 	}
 
-	public bool FlagOne
+	public bool FlagOne()
 	{
-		get
-		{
 			return GetFormat().GetBool(191, 1, false);
 		}
-		set
-		{
+
+	public void FlagOne(bool value)
+	{
 			owner.Bind(FeatureFlags.TextMargins);
 			GetFormat().SetBool(191, 1, value);
 		}
-	}
 
-	public bool FlagThree
+	public bool FlagThree()
 	{
-		get
-		{
 			return GetFormat().GetBool(191, 3, false);
 		}
-		set
-		{
+
+	public void FlagThree(bool value)
+	{
 			GetFormat().SetBool(191, 3, value);
 		}
-	}
 
-	internal int WidthRaw
+	internal int WidthRaw()
 	{
-		get
-		{
 			return GetFormat().GetInt(129, (int)(7.2 * ExcelConstants.EmusPerPoint + 0.5));
 		}
-		set
-		{
+
+	internal void WidthRaw(int value)
+	{
 			GetFormat().Set(129, PropertyKind.Integer, (object)value);
 		}
-	}
 
-	public double Width
+	public double Width()
 	{
-		get
-		{
-			return WidthRaw / ExcelConstants.EmusPerPoint;
+			return WidthRaw() / ExcelConstants.EmusPerPoint;
 		}
-		set
-		{
-			WidthRaw = (int)(value * ExcelConstants.EmusPerPoint + 0.5);
-		}
-	}
 
-	internal int HeightRaw
+	public void Width(double value)
 	{
-		get
-		{
+			WidthRaw((int)(value * ExcelConstants.EmusPerPoint + 0.5));
+		}
+
+	internal int HeightRaw()
+	{
 			return GetFormat().GetInt(131, (int)(7.2 * ExcelConstants.EmusPerPoint + 0.5));
 		}
-		set
-		{
+
+	internal void HeightRaw(int value)
+	{
 			GetFormat().Set(131, PropertyKind.Integer, (object)value);
 		}
-	}
 
-	public double Height
+	public double Height()
 	{
-		get
-		{
-			return HeightRaw / ExcelConstants.EmusPerPoint;
+			return HeightRaw() / ExcelConstants.EmusPerPoint;
 		}
-		set
-		{
-			HeightRaw = (int)(value * ExcelConstants.EmusPerPoint + 0.5);
-		}
-	}
 
-	internal int SpacingRaw
+	public void Height(double value)
 	{
-		get
-		{
+			HeightRaw((int)(value * ExcelConstants.EmusPerPoint + 0.5));
+		}
+
+	internal int SpacingRaw()
+	{
 			return GetFormat().GetInt(130, (int)(3.6 * ExcelConstants.EmusPerPoint + 0.5));
 		}
-		set
-		{
+
+	internal void SpacingRaw(int value)
+	{
 			GetFormat().Set(130, PropertyKind.Integer, (object)value);
 		}
-	}
 
-	public double Spacing
+	public double Spacing()
 	{
-		get
-		{
-			return SpacingRaw / ExcelConstants.EmusPerPoint;
+			return SpacingRaw() / ExcelConstants.EmusPerPoint;
 		}
-		set
-		{
-			SpacingRaw = (int)(value * ExcelConstants.EmusPerPoint + 0.5);
-		}
-	}
 
-	internal int PaddingRaw
+	public void Spacing(double value)
 	{
-		get
-		{
+			SpacingRaw((int)(value * ExcelConstants.EmusPerPoint + 0.5));
+		}
+
+	internal int PaddingRaw()
+	{
 			return GetFormat().GetInt(132, (int)(3.6 * ExcelConstants.EmusPerPoint + 0.5));
 		}
-		set
-		{
+
+	internal void PaddingRaw(int value)
+	{
 			GetFormat().Set(132, PropertyKind.Integer, (object)value);
 		}
-	}
 
-	public double Padding
+	public double Padding()
 	{
-		get
-		{
-			return PaddingRaw / ExcelConstants.EmusPerPoint;
+			return PaddingRaw() / ExcelConstants.EmusPerPoint;
 		}
-		set
-		{
-			PaddingRaw = (int)(value * ExcelConstants.EmusPerPoint + 0.5);
+
+	public void Padding(double value)
+	{
+			PaddingRaw((int)(value * ExcelConstants.EmusPerPoint + 0.5));
 		}
-	}
 }

@@ -311,7 +311,7 @@ internal partial class StyleSheetReader4
         }
 
         int index = workbook.arff().ahnm(cells.afra, cells.afrc, cells.lastColumn - cells.afra + 1, cells.afrd - cells.afrc + 1, text);
-        CellReference2 reference = workbook.arff().ahnm(index);
+        Hyperlink4 reference = workbook.arff().ahnm(index);
         if (address != null)
         {
             reference.StoreAddress(address);

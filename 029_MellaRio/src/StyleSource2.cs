@@ -667,7 +667,7 @@ internal class StyleSource2
 
     internal void CopyFrom(StyleSource2 source)
     {
-        if (source.Colors.Mode == ColorMode.Rgb && source.m_Sheet.Workbook != m_Sheet.Workbook)
+        if (source.Colors.Mode() == ColorMode.Rgb && source.m_Sheet.Workbook != m_Sheet.Workbook)
         {
             Colors.SetMode(ColorMode.Rgb, source.Colors.ToRgb(source.m_Sheet.Workbook.rdq()));
         }

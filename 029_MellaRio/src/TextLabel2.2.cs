@@ -17,41 +17,35 @@ internal class TextLabel2 : ReportElement
 
 	private bool disposed;
 
-	public DisplayMode Mode
+	public DisplayMode Mode()
 	{
-		get
-		{
 			return this.StyleMode;
 		}
-		set
-		{
+
+	public void Mode(DisplayMode value)
+	{
 			this.StyleMode = value;
 		}
-	}
 
-	public string Text
+	public string Text()
 	{
-		get
-		{
 			return this.text;
 		}
-		set
-		{
+
+	public void Text(string value)
+	{
 			this.text = value;
 		}
-	}
 
-	public Font LabelFont
+	public Font LabelFont()
 	{
-		get
-		{
 			return this.font;
 		}
-		set
-		{
+
+	public void LabelFont(Font value)
+	{
 			this.font = value;
 		}
-	}
 
 	public Color TextColor
 	{
@@ -75,7 +69,7 @@ internal class TextLabel2 : ReportElement
 		// text.
 		if (mode == DisplayMode.Custom && (text == null || text == ""))
 		{
-			this.Mode = DisplayMode.Auto;
+			this.Mode(DisplayMode.Auto);
 		}
 	}
 

@@ -61,9 +61,9 @@ internal partial class TextLayout
                     segment.Owner = defaultFormat;
                 }
                 metrics = FontRegistry.GetMetrics(segment.Owner.FontName, segment.Owner.Style, false);
-                if (!metrics.FamilyName.Contains(segment.Owner().FontName))
+                if (!metrics.FamilyName().Contains(segment.Owner().FontName))
                 {
-                    segment.Owner.FontName(metrics.FamilyName);
+                    segment.Owner.FontName(metrics.FamilyName());
                 }
                 float size = ScaleValue((float)segment.Owner.FontSizePoints, scale);
                 UpdateOffset(metrics, size);

@@ -47,47 +47,47 @@ internal class TextMetrics
 
 	internal ArrayList contourList = new ArrayList();
 
-	public string FontName
-	{
-		get { return fontName; }
-		set { fontName = value; }
-	}
+	public string FontName()
+	{ return fontName; }
 
-	public string StyleName
-	{
-		get { return styleName; }
-		set { styleName = value; }
-	}
+	public void FontName(string value)
+	{ fontName = value; }
 
-	public string FamilyName
-	{
-		get { return familyName; }
-		set { familyName = value; }
-	}
+	public string StyleName()
+	{ return styleName; }
 
-	public string FullName
-	{
-		get { return fullName; }
-		set { fullName = value; }
-	}
+	public void StyleName(string value)
+	{ styleName = value; }
 
-	public string FilePath
-	{
-		get { return filePath; }
-		set { filePath = value; }
-	}
+	public string FamilyName()
+	{ return familyName; }
 
-	public IndexedCellTable GlyphMapper
-	{
-		get { return glyphMapper; }
-		set { glyphMapper = value; }
-	}
+	public void FamilyName(string value)
+	{ familyName = value; }
 
-	public FontStyle Style
-	{
-		get { return style; }
-		set { style = value; }
-	}
+	public string FullName()
+	{ return fullName; }
+
+	public void FullName(string value)
+	{ fullName = value; }
+
+	public string FilePath()
+	{ return filePath; }
+
+	public void FilePath(string value)
+	{ filePath = value; }
+
+	public IndexedCellTable GlyphMapper()
+	{ return glyphMapper; }
+
+	public void GlyphMapper(IndexedCellTable value)
+	{ glyphMapper = value; }
+
+	public FontStyle Style()
+	{ return style; }
+
+	public void Style(FontStyle value)
+	{ style = value; }
 
 	public int EmSize
 	{
@@ -95,116 +95,116 @@ internal class TextMetrics
 		set { emSize = value; }
 	}
 
-	public int Ascent
-	{
-		get { return ascent; }
-		set { ascent = value; }
-	}
+	public int Ascent()
+	{ return ascent; }
 
-	public int Descent
-	{
-		get { return descent; }
-		set { descent = value; }
-	}
+	public void Ascent(int value)
+	{ ascent = value; }
+
+	public int Descent()
+	{ return descent; }
+
+	public void Descent(int value)
+	{ descent = value; }
 
 	public int LineHeight
 	{
 		get { return ascent + descent; }
 	}
 
-	public int CellSize
-	{
-		get { return cellSize; }
-		set { cellSize = value; }
-	}
+	public int CellSize()
+	{ return cellSize; }
+
+	public void CellSize(int value)
+	{ cellSize = value; }
 
 	public float ScaleCellSize(float size)
 	{
 		return ConvertUnits((float)CellSize, size);
 	}
 
-	public int OriginX
-	{
-		get { return originX; }
-		set { originX = value; }
-	}
+	public int OriginX()
+	{ return originX; }
+
+	public void OriginX(int value)
+	{ originX = value; }
 
 	public float ScaleDescent(float size)
 	{
 		return ConvertUnits((float)Descent, size);
 	}
 
-	public int ClipLeft
-	{
-		get { return clipLeft; }
-		set { clipLeft = value; }
-	}
+	public int ClipLeft()
+	{ return clipLeft; }
 
-	public int ClipTop
-	{
-		get { return clipTop; }
-		set { clipTop = value; }
-	}
+	public void ClipLeft(int value)
+	{ clipLeft = value; }
 
-	public int ClipRight
-	{
-		get { return clipRight; }
-		set { clipRight = value; }
-	}
+	public int ClipTop()
+	{ return clipTop; }
 
-	public int ClipBottom
-	{
-		get { return clipBottom; }
-		set { clipBottom = value; }
-	}
+	public void ClipTop(int value)
+	{ clipTop = value; }
 
-	public int OriginY
-	{
-		get { return originY; }
-		set { originY = value; }
-	}
+	public int ClipRight()
+	{ return clipRight; }
 
-	public int PaddingLeft
-	{
-		get { return paddingLeft; }
-		set { paddingLeft = value; }
-	}
+	public void ClipRight(int value)
+	{ clipRight = value; }
 
-	internal RecordTable4 HeaderTable
-	{
-		get { return headerTable; }
-		set { headerTable = value; }
-	}
+	public int ClipBottom()
+	{ return clipBottom; }
 
-	public int PaddingTop
-	{
-		get { return paddingTop; }
-		set { paddingTop = value; }
-	}
+	public void ClipBottom(int value)
+	{ clipBottom = value; }
 
-	public int PaddingRight
-	{
-		get { return paddingRight; }
-		set { paddingRight = value; }
-	}
+	public int OriginY()
+	{ return originY; }
 
-	public int PaddingBottom
-	{
-		get { return paddingBottom; }
-		set { paddingBottom = value; }
-	}
+	public void OriginY(int value)
+	{ originY = value; }
 
-	public int Weight
-	{
-		get { return weight; }
-		set { weight = value; }
-	}
+	public int PaddingLeft()
+	{ return paddingLeft; }
 
-	public float ScaleFactor
-	{
-		get { return scaleFactor; }
-		set { scaleFactor = value; }
-	}
+	public void PaddingLeft(int value)
+	{ paddingLeft = value; }
+
+	internal RecordTable4 HeaderTable()
+	{ return headerTable; }
+
+	internal void HeaderTable(RecordTable4 value)
+	{ headerTable = value; }
+
+	public int PaddingTop()
+	{ return paddingTop; }
+
+	public void PaddingTop(int value)
+	{ paddingTop = value; }
+
+	public int PaddingRight()
+	{ return paddingRight; }
+
+	public void PaddingRight(int value)
+	{ paddingRight = value; }
+
+	public int PaddingBottom()
+	{ return paddingBottom; }
+
+	public void PaddingBottom(int value)
+	{ paddingBottom = value; }
+
+	public int Weight()
+	{ return weight; }
+
+	public void Weight(int value)
+	{ weight = value; }
+
+	public float ScaleFactor()
+	{ return scaleFactor; }
+
+	public void ScaleFactor(float value)
+	{ scaleFactor = value; }
 
 	public int GetGlyphIndex(char ch)
 	{
@@ -277,59 +277,59 @@ internal class TextMetrics
 		return value / unitsPerPoint;
 	}
 
-	public FontFile FontSource
-	{
-		get { return fontSource; }
-		set { fontSource = value; }
-	}
+	public FontFile FontSource()
+	{ return fontSource; }
 
-	public int CacheVersion
-	{
-		get { return cacheVersion; }
-		set { cacheVersion = value; }
-	}
+	public void FontSource(FontFile value)
+	{ fontSource = value; }
 
-	public ushort GlyphCount
-	{
-		get { return glyphCount; }
-		set { glyphCount = value; }
-	}
+	public int CacheVersion()
+	{ return cacheVersion; }
 
-	internal EntryTable GlyphOutlines
-	{
-		get { return glyphOutlines; }
-		set { glyphOutlines = value; }
-	}
+	public void CacheVersion(int value)
+	{ cacheVersion = value; }
 
-	internal LookupIndex LookupIndex
-	{
-		get { return lookupIndex; }
-		set { lookupIndex = value; }
-	}
+	public ushort GlyphCount()
+	{ return glyphCount; }
 
-	internal bool IsVertical
-	{
-		get { return isVertical; }
-		set { isVertical = value; }
-	}
+	public void GlyphCount(ushort value)
+	{ glyphCount = value; }
 
-	internal FileHeader2 CmapTable
-	{
-		get { return cmapTable; }
-		set { cmapTable = value; }
-	}
+	internal EntryTable GlyphOutlines()
+	{ return glyphOutlines; }
 
-	internal FileHeader2 KernTable
-	{
-		get { return kernTable; }
-		set { kernTable = value; }
-	}
+	internal void GlyphOutlines(EntryTable value)
+	{ glyphOutlines = value; }
 
-	internal bool IsLoaded
-	{
-		get { return isLoaded; }
-		set { isLoaded = value; }
-	}
+	internal LookupIndex LookupIndex()
+	{ return lookupIndex; }
+
+	internal void LookupIndex(LookupIndex value)
+	{ lookupIndex = value; }
+
+	internal bool IsVertical()
+	{ return isVertical; }
+
+	internal void IsVertical(bool value)
+	{ isVertical = value; }
+
+	internal FileHeader2 CmapTable()
+	{ return cmapTable; }
+
+	internal void CmapTable(FileHeader2 value)
+	{ cmapTable = value; }
+
+	internal FileHeader2 KernTable()
+	{ return kernTable; }
+
+	internal void KernTable(FileHeader2 value)
+	{ kernTable = value; }
+
+	internal bool IsLoaded()
+	{ return isLoaded; }
+
+	internal void IsLoaded(bool value)
+	{ isLoaded = value; }
 
 	internal void ApplyGlyphVisitor(GlyphVisitor visitor)
 	{
@@ -356,11 +356,11 @@ internal class TextMetrics
 		result.audb = (ushort)(xSize + 32 >> 6);
 		result.audc = (ushort)(ySize + 32 >> 6);
 		result.audf = FixedPointMath.CeilTo64(FixedPointMath.FixedMultiply(Ascent, result.aude));
-		result.audg = FixedPointMath.AlignDown64(FixedPointMath.FixedMultiply(-Descent, result.aude));
+		result.audg = FixedPointMath.AlignDown64(FixedPointMath.FixedMultiply(-Descent(), result.aude));
 		result.audh = FixedPointMath.RoundTo64(FixedPointMath.FixedMultiply(LineHeight, result.aude));
 		result.audi = FixedPointMath.RoundTo64(FixedPointMath.FixedMultiply(CacheVersion, result.audd));
 		int glyphIndex = GetGlyphIndex(ch);
-		int advance = FindLookupValue(glyphIndex, pixelSize, LookupIndex);
+		int advance = FindLookupValue(glyphIndex, pixelSize, LookupIndex());
 		if (advance > 0)
 		{
 			int width = advance << 6;
@@ -369,12 +369,12 @@ internal class TextMetrics
 		}
 		else
 		{
-			PageMargins margins = GlyphMapper.Find((int)ch);
+			PageMargins margins = GlyphMapper().Find((int)ch);
 			int width = margins.Right;
 			width = FixedPointMath.FixedMultiply(width, result.audd);
 			width = FixedPointMath.RoundTo64(width);
 			result.audj = width + 63 >> 6;
-			byte[] adjustments = GetFontBytes(FontName, pointSize, Style);
+			byte[] adjustments = GetFontBytes(FontName(), pointSize, Style());
 			if (adjustments != null && adjustments.Length > 0 && ch <= '\u007f' && ch >= ' ')
 			{
 				int adjustment = adjustments[(pointSize - 2) * 96 + ch - 32];
@@ -571,14 +571,14 @@ internal class TextMetrics
 	private GlyphOutline LoadGlyphOutline(char ch, int xScale, int yScale)
 	{
 		GlyphOutline outline = default(GlyphOutline);
-		Stream stream = File.OpenRead(FilePath);
+		Stream stream = File.OpenRead(FilePath());
 		try
 		{
 			BinaryStreamReader2 reader = new BinaryStreamReader2(stream);
-			reader.Source().Position = (long)CmapTable.Length;
+			reader.Source().Position = (long)CmapTable().Length;
 			if (!isVertical)
 			{
-				int count = CmapTable.Checksum / 2;
+				int count = CmapTable().Checksum / 2;
 				glyphOffsets = new int[count];
 				for (int i = 0; i < count; i++)
 				{
@@ -587,7 +587,7 @@ internal class TextMetrics
 			}
 			else
 			{
-				int count = CmapTable.Checksum / 4;
+				int count = CmapTable().Checksum / 4;
 				glyphOffsets = new int[count];
 				for (int i = 0; i < count; i++)
 				{
@@ -595,7 +595,7 @@ internal class TextMetrics
 				}
 			}
 			int glyphIndex = GetGlyphIndex(ch);
-			reader.Source().Position = (long)(KernTable.Length + glyphOffsets[glyphIndex]);
+			reader.Source().Position = (long)(KernTable().Length + glyphOffsets[glyphIndex]);
 			int remaining = glyphOffsets[glyphIndex + 1] - glyphOffsets[glyphIndex];
 			short contourCount = reader.ReadShort();
 			if (remaining <= 0)
@@ -765,23 +765,23 @@ internal class TextMetrics
 		return result;
 	}
 
-	internal bool HasHinting
-	{
-		get { return hasHinting; }
-		set { hasHinting = value; }
-	}
+	internal bool HasHinting()
+	{ return hasHinting; }
 
-	internal bool UsesSubpixel
-	{
-		get { return usesSubpixel; }
-		set { usesSubpixel = value; }
-	}
+	internal void HasHinting(bool value)
+	{ hasHinting = value; }
 
-	public int EmSize2
-	{
-		get { return emSize; }
-		set { emSize = value; }
-	}
+	internal bool UsesSubpixel()
+	{ return usesSubpixel; }
+
+	internal void UsesSubpixel(bool value)
+	{ usesSubpixel = value; }
+
+	public int EmSize2()
+	{ return emSize; }
+
+	public void EmSize2(int value)
+	{ emSize = value; }
 
 	static TextMetrics()
 	{

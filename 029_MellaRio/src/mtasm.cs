@@ -145,18 +145,18 @@ internal class ChartLabel : ViewNode
 	private ItemKind legendPosition = ItemKind.Automatic;
 
 	internal ChartLabel(ChartElementFormat element)
-		: base(element.Workbook)
+		: base(element.Workbook())
 	{
 		this.element = element;
 		GetSurface().aolv(false);
 		GetLayer().mxf(Alignment4.Center);
-		if (!ShapeCollection2.IsArrowType(element.Workbook.puf()))
+		if (!ShapeCollection2.IsArrowType(element.Workbook().puf()))
 		{
 			Rotation2 = 90;
 		}
-		if (element.Workbook.pum() != null)
+		if (element.Workbook().pum() != null)
 		{
-			IsEnabled = element.Workbook.pum().GetIsEnabled();
+			IsEnabled = element.Workbook().pum().GetIsEnabled();
 		}
 		BuildDisplay().IsBold = true;
 		SetStyleSheet(ErrorCode3.Text);
@@ -226,7 +226,7 @@ internal class ChartLabel : ViewNode
 	{
 		get
 		{
-			if (!element.IsEnabled)
+			if (!element.IsEnabled())
 			{
 				return "";
 			}
@@ -234,7 +234,7 @@ internal class ChartLabel : ViewNode
 			{
 				return text;
 			}
-			switch (element.LinkedSeries)
+			switch (element.LinkedSeries())
 			{
 			case LegendPosition.None:
 				return "";
@@ -286,9 +286,9 @@ internal class ChartLabel : ViewNode
 		if (Display == null)
 		{
 			Display = new FontInfo2(GetEnvironment().pua(), null, true);
-			if (element.Workbook.pum() != null)
+			if (element.Workbook().pum() != null)
 			{
-				Display.CopyFrom(element.Workbook.pum().BuildDisplay());
+				Display.CopyFrom(element.Workbook().pum().BuildDisplay());
 				Display.ResetExtraFlags();
 			}
 			if (GetIsEnabled())

@@ -203,7 +203,7 @@ internal partial class ColumnBalancer : LayoutBase
         if (target is DocumentLayoutHelper)
             (target as DocumentLayoutHelper).SetTarget(this);
 
-        htm = layout.eix(bounds);
+        htm = layout.Layout(bounds);
     }
 
     protected void RelayoutParagraphFrames(LayoutBase layout)
@@ -271,6 +271,6 @@ internal partial class ColumnBalancer : LayoutBase
 
         collided.Clear();
         DocumentLayout.skt(true);
-        eix(area);
+        ejc(area);
     }
 }

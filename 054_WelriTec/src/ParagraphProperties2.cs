@@ -100,6 +100,9 @@ internal class ParagraphProperties2
 		  }
 	  }
 
+	  // The record under the name WordBinaryDocument.WriteStyles uses.
+	  internal ParagraphRecord ToRecord() { return _record; }
+
 	  internal ParagraphJustify Alignment
 	  {
 		  get

@@ -15,7 +15,7 @@ internal abstract class SubdocumentReader : DocumentChunkReader, FootnotePart
         this.document = document;
         this.TextStore = ((DocumentChunkReader) document).Owner;
         this.CharacterOffset = document.CurrentStyleIndex;
-        this.document.ResetPosition();
+        this.document.SavePosition();
         this.Setup();
     }
 
@@ -122,7 +122,7 @@ internal abstract class SubdocumentReader : DocumentChunkReader, FootnotePart
 
     public override void Release()
     {
-        this.document.ResetPosition();
+        this.document.SavePosition();
         base.Release();
     }
 }

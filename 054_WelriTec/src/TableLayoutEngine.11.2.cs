@@ -125,7 +125,7 @@ internal partial class TableLayoutEngine : LayoutBase
         {
             cellLayout = this.qbs().__n5feceb66ffc86f38d952786c(this.qbt(), this.qat);
         }
-        return LayoutBase.eix((IIndexable)cellLayout, this.eij, (float)this.eii.hus());
+        return LayoutBase.ejl((IIndexable)cellLayout, this.eij, (float)this.eii.hus());
     }
 
     private LayoutBase GetCurrentElement()
@@ -134,7 +134,7 @@ internal partial class TableLayoutEngine : LayoutBase
         if (this.qat > -1 && this.qat < this.qbe.Rows[this.qbt()].Cells.Count)
         {
             CellLayout2 cellLayout = this.qbs().__n5feceb66ffc86f38d952786c(this.qbt(), this.qat);
-            return LayoutBase.eix((IIndexable)cellLayout, this.eij, (float)this.eii.hus());
+            return LayoutBase.ejl((IIndexable)cellLayout, this.eij, (float)this.eii.hus());
         }
         return null;
     }

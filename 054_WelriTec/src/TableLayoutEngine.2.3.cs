@@ -192,7 +192,7 @@ internal partial class TableLayoutEngine : LayoutBase
         }
 
         this.ComputeDifferences();
-        this.eix(area.Location);
+        this.SetLocation(area.Location);
         this.qay = new double[this.qbe.Rows[this.qbs().__n4b227777d4dd1fc61c6f884f()].Cells.Count];
         this.qaz = new int[this.qbe.Rows[this.qbs().__n4b227777d4dd1fc61c6f884f()].Cells.Count];
         this.qbk = area;

@@ -158,7 +158,7 @@ internal partial class CommonHelper
 
     public static Stream GetResourceStream()
     {
-        return SystemHelper.GetEmbeddedResource(LanvoDex.Actions.PdfNamedAction.DecryptString("", 7));
+        return EnvironmentHelper.OpenEmbeddedResource(LanvoDex.Actions.PdfNamedAction.DecryptString("", 7));
     }
 
     public static byte[] GetResourceBytes()

@@ -434,7 +434,7 @@ internal partial class InvariantConvert
 
     public static string NormalizeDecimalSeparator(string value)
     {
-        string cultureName = SystemHelper.GetCultureName();
+        string cultureName = EnvironmentHelper.GetCurrentCultureName();
         if (LanvoDex.Actions.PdfNamedAction.DecryptString("", 5).Equals(cultureName)
             && value.IndexOf(LanvoDex.Actions.PdfNamedAction.DecryptString("", 5)) >= 0)
         {

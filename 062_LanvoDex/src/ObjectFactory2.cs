@@ -71,7 +71,7 @@ internal class ObjectFactory2 : sprᴫ
                 return cIDFontCharStringToken;
             }
             sourceToken = (sprᩨ)token;
-            cIDFontCharStringToken.ᜀ(sourceToken.Tables().ᜁ().Font);
+            cIDFontCharStringToken.ᜀ(sourceToken.Tables().Next.Font);
             if (sourceToken.Tables().Width != null)
             {
                 cIDFontCharStringToken.Tables().Width = new ImageStreamWriter(cIDFontCharStringToken.Tables());

@@ -35,7 +35,7 @@ internal class ResourceStringTable : IStringTransformer
     private static System.Collections.Hashtable Load()
     {
         int cipherKey = 3;
-        System.IO.Stream stream = SystemHelper.GetEmbeddedResource(LanvoDex.Actions.PdfNamedAction.DecryptString(@"«­³¶´¹", cipherKey));
+        System.IO.Stream stream = EnvironmentHelper.OpenEmbeddedResource(LanvoDex.Actions.PdfNamedAction.DecryptString(@"«­³¶´¹", cipherKey));
         try
         {
             string text = string.Empty;

@@ -27,91 +27,91 @@ internal partial class ShapeStyle2
 
     internal float GetWeight()
     {
-        return Scale;
+        return Scale();
     }
 
     internal float aihs()
     {
-        return Scale;
+        return Scale();
     }
 
     internal float GetWidth()
     {
-        return Scale;
+        return Scale();
     }
 
     internal float Width()
     {
-        return Scale;
+        return Scale();
     }
 
     internal float Weight()
     {
-        return Scale;
+        return Scale();
     }
 
     internal StateKind GetHeadKind()
     {
-        return Fill;
+        return Fill();
     }
 
     internal StateKind BeginArrow()
     {
-        return Fill;
+        return Fill();
     }
 
     internal StateKind aiht()
     {
-        return Fill;
+        return Fill();
     }
 
     internal void SetHeadKind(StateKind value)
     {
-        Fill = value;
+        Fill(value);
     }
 
     internal void aihm(StateKind value)
     {
-        Fill = value;
+        Fill(value);
     }
 
     internal AlignmentMode aihu()
     {
-        return Border;
+        return Border();
     }
 
     internal ArrowStyle2 aihv()
     {
-        return Style;
+        return Style();
     }
 
     internal StateKind GetTailKind()
     {
-        return Highlight;
+        return Highlight();
     }
 
     internal StateKind EndArrow()
     {
-        return Highlight;
+        return Highlight();
     }
 
     internal StateKind aihw()
     {
-        return Highlight;
+        return Highlight();
     }
 
     internal void SetTailKind(StateKind value)
     {
-        Highlight = value;
+        Highlight(value);
     }
 
     internal void aihp(StateKind value)
     {
-        Highlight = value;
+        Highlight(value);
     }
 
     internal AlignmentMode aihx()
     {
-        return Frame;
+        return Frame();
     }
 }

@@ -26,6 +26,14 @@ internal abstract partial class LayoutBase
 	}
 
 	/// <summary>
+	/// The layout area, as the column balancer reads it (eiw).
+	/// </summary>
+	protected ClientLayoutArea eiw
+	{
+		get { return m_layoutArea; }
+	}
+
+	/// <summary>
 	/// Makes the layout area for the given bounds (DocumentLayoutHelper/TableLayoutEngine: ejc; PictureLayouter: ejq;
 	/// FloatingLayoutChecker: CreateLayoutArea).
 	/// </summary>
@@ -85,6 +93,15 @@ internal abstract partial class LayoutBase
 	}
 
 	protected object eij
+	{
+		get { return m_context; }
+	}
+
+	/// <summary>
+	/// The context the layouter was made with, as the picture layouter and the column balancer read it (eix; they cast it
+	/// to SectionLayouter, the listener the section layouter hands its layouters).
+	/// </summary>
+	protected object eix
 	{
 		get { return m_context; }
 	}

@@ -130,7 +130,6 @@ global using PlayerState = global::RenderState;
 global using PositionFactory = global::NumberFormatter2;
 global using RandomSource = global::StreamHelper;
 global using SavePdfPrimitiveEventArgs = global::ItemEventArgs;
-global using ScriptPiece = global::TextSegment;
 global using SpaceElement = global::EmbeddedImage;
 global using SprmHeader = global::SprmRecord;
 global using SprmValue = global::SprmRecord;
@@ -138,7 +137,6 @@ global using StreamUtil = global::BinaryHelper;
 global using StreamUtility = global::StreamHelper;
 global using StyleRule = global::StyleContext;
 global using TableBase = global::FontTable;
-global using TextFragment = global::TextSegment;
 // TrueTypeRenderFont (PDFFontViewer.GetRenderTTFont: the face made from the embedded font program, 062 TTFFont:
 // Factory().CreateFont(context, MemoryFontSource(bytes)); 015 TTFFont: FontLoader().LoadFont(format, source)) is the font
 // face IFontFace 062 TTFFont/Type0Font return, not the PostScript brush Brush2 (024's renamed copies wrote Brush2 there).

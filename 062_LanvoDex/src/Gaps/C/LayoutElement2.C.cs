@@ -7,4 +7,10 @@ internal partial class LayoutElement2
     {
         return clipRegion;
     }
+
+    // IPageSource's clip path (BoundsMeasurer.PushClip): the group's clip shape, held as its element style (SvgExporter.2 writes it as the group's clip-path).
+    public LineShape Line()
+    {
+        return GetElementStyle();
+    }
 }

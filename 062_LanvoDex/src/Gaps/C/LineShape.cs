@@ -2,7 +2,7 @@
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal class LineShape : ContainerNode2
+internal class LineShape : ContainerNode2, IPageSource
 {
     private PenSettings pen;
 
@@ -113,6 +113,12 @@ internal class LineShape : ContainerNode2
     }
 
     public LineShape Clip()
+    {
+        return clipShape;
+    }
+
+    // IPageSource's clip path (BoundsMeasurer.PushClip).
+    public LineShape Line()
     {
         return clipShape;
     }

@@ -1,7 +1,7 @@
 // The page tree's text node (a run of text at a point in one font, with fill and stroke colours, a size, a transform and the clip region of its group), written from its callers: 024 PdfPageRenderer (ContentRenderer.Visit), SvgExporter.2 (BuildText, FlipVisitor), BoundsMeasurer and ExportState; its origin as 024 TextElement2.cs (the same node in another naming) computes it.
 using System.Drawing;
 
-internal class PageTextNode : TreeNode
+internal class PageTextNode : TreeNode, IPageSource
 {
     private ScaledFont font;
 
@@ -145,6 +145,12 @@ internal class PageTextNode : TreeNode
     public void SetClip(RectangleCell value)
     {
         clip = value;
+    }
+
+    // IPageSource's clip path (BoundsMeasurer.PushClip): a text node holds no clip shape of its own (its group's clip applies at the group's level).
+    public LineShape Line()
+    {
+        return null;
     }
 
     public string Kind()

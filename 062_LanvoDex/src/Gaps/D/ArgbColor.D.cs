@@ -41,4 +41,18 @@ internal partial class ArgbColor
 	public int ᜄ() { return Blue; }
 	public static ArgbColor ᜀ(int alpha, int red, int green, int blue) { return FromArgb(alpha, red, green, blue); }
 	public static ArgbColor ᜀ(int red, int green, int blue) { return FromRgb(red, green, blue); }
+	// The scrambled member names of 015's graphics code, which names this class ColorValue (ColorMatrix2/ColorMatrices/
+	// ColorTransform: c.xyw()..xyz() = A, R, G, B; ImageWrapper: ColorValue.xzb(Color), xzb(255, value, factor), palette[i].xzc();
+	// TextElement2.3: ColorValue.xyw(a, b) equality; ItemRegistry.2: ColorValue.Null, White): the overloads share one name,
+	// each forwards to its member above (Null = the empty colour, White = 0xFFFFFFFF of the table).
+	public int xyw() { return Alpha; }
+	public int xyx() { return Red; }
+	public int xyy() { return Green; }
+	public int xyz() { return Blue; }
+	public static bool xyw(ArgbColor a, ArgbColor b) { return AreEqual(a, b); }
+	public static ArgbColor xzb(System.Drawing.Color color) { return FromColor(color); }
+	public static int xzb(int colorA, int colorB, float ratio) { return Interpolate(colorA, colorB, ratio); }
+	public System.Drawing.Color xzc() { return ToColor(); }
+	public static ArgbColor Null { get { return PredefinedColor142; } }
+	public static ArgbColor White { get { return PredefinedColor137; } }
 }
