@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-internal class Base64LineEncoder
+internal partial class Base64LineEncoder
 {
     private const int LineLength = 76;
 

@@ -83,7 +83,7 @@ internal class TextElement4 : FontLayout, IDrawable
 		{
 			if (cache == null)
 			{
-				metrics = FontResolver.GetInstance().GetFont(fontName, fontSize, style);
+				metrics = PdfFontCache.GetInstance().GetFont(fontName, fontSize, style);
 			}
 			else
 			{

@@ -1159,7 +1159,7 @@ internal partial class CellRange6
         CellFormat7 merged = null;
         if (index != -1 && index != DefaultFormatIndex)
         {
-            format = context.Formats.ItemAt(index);
+            format = context.Formats().ItemAt(index);
         }
 
         // Take over the bottom border of the cell above the range as top border
@@ -1182,7 +1182,7 @@ internal partial class CellRange6
 
         if (merged != null)
         {
-            index = context.Formats.IndexOf(merged);
+            index = context.Formats().IndexOf(merged);
         }
         return index;
     }

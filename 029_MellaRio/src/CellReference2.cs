@@ -22,7 +22,7 @@ internal class CellReference2
         {
             if (Workbook != other.Workbook)
             {
-                valueIndex = Workbook.Formats.AddFormat(other.ResolveValue());
+                valueIndex = Workbook.Formats().AddFormat(other.ResolveValue());
                 return;
             }
         }
@@ -67,7 +67,7 @@ internal class CellReference2
         }
         if (valueIndex != -1)
         {
-            CellFormat7 stored = Workbook.Formats.GetFormat(valueIndex);
+            CellFormat7 stored = Workbook.Formats().GetFormat(valueIndex);
             result.CopyFrom(stored);
             return result;
         }
@@ -76,7 +76,7 @@ internal class CellReference2
 
     public void StoreValue(CellFormat7 value)
     {
-        valueIndex = Workbook.Formats.AddFormat(value);
+        valueIndex = Workbook.Formats().AddFormat(value);
     }
 
     internal CellFormat7 GetValue()
@@ -85,9 +85,9 @@ internal class CellReference2
             return m_cachedValue;
         if (valueIndex == -1)
             return null;
-        if (valueIndex >= Workbook.Formats.Count)
+        if (valueIndex >= Workbook.Formats().Count)
             return null;
-        return Workbook.Formats.GetFormat(valueIndex);
+        return Workbook.Formats().GetFormat(valueIndex);
     }
 
     internal void CacheValue(CellFormat7 value)

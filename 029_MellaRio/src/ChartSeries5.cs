@@ -72,7 +72,7 @@ internal class ChartSeries5
             ItemIndices[i] = other.ItemIndices[i];
             if (other.ItemIndices[i] != -1 && workbook != other.Workbook)
             {
-                ItemIndices[i] = workbook.Formats.AddFormat(other.Workbook.Formats.GetFormat(other.ItemIndices[i]));
+                ItemIndices[i] = workbook.Formats().AddFormat(other.Workbook.Formats().GetFormat(other.ItemIndices[i]));
             }
         }
     }

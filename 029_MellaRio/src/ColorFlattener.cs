@@ -18,9 +18,9 @@ internal class ColorFlattener
             CellFormat7 style = book.Sheets().Styles.GetStyle(i);
             CollectStyles(style, colors);
         }
-        for (int i = 0; i < book.Sheets().Formats.Count; i++)
+        for (int i = 0; i < book.Sheets().Formats().Count; i++)
         {
-            CellFormat7 format = book.Sheets().Formats.GetFormat(i);
+            CellFormat7 format = book.Sheets().Formats().GetFormat(i);
             AddColors(format, colors);
         }
         for (int i = 0; i < book.Sheets().Count; i++)

@@ -19,7 +19,7 @@ internal partial class FontRegistry
     internal BinaryStreamReader2 reader;
     public SortedList RecordIndex;
     private DocumentSummary summary;
-    private HeaderRecord header;
+    private FontHeadTable header;
     private MaxProfileTable format;
     private Hashtable names;
     private FontFile fontFile;
@@ -835,7 +835,7 @@ internal partial class FontRegistry
     internal void ReadHeaderRecord()
     {
         this.SeekTable(RecordTableEnumerator.b("", 17));
-        header = new HeaderRecord(reader);
+        header = new FontHeadTable(reader);
     }
 
     internal void ReadFormatRecord()

@@ -1,4 +1,5 @@
-internal partial class HeaderRecord
+// TrueType 'head' (font header) table of FontRegistry; stands apart from the selection record HeaderRecord (HeaderRecord.cs).
+internal class FontHeadTable
 {
 	internal uint signature;
 
@@ -34,7 +35,7 @@ internal partial class HeaderRecord
 
 	internal ushort flags;
 
-	internal HeaderRecord(BinaryStreamReader2 reader)
+	internal FontHeadTable(BinaryStreamReader2 reader)
 	{
 		int messageId = 1;
 		signature = reader.ReadUInt();

@@ -1,6 +1,6 @@
 using System;
 
-internal partial class HeaderRecord : BiffRecord
+internal class HeaderRecord : BiffRecord
 {
 	internal HeaderRecord()
 	{

@@ -35,52 +35,46 @@ internal class HsvColor2
         internal HsvColor2(Color color)
             {
             HsvColor2 hsl = ColorAdjuster.ToHsl(color);
-            hue = hsl.Hue;
-            saturation = hsl.Saturation;
-            brightness = hsl.Brightness;
+            hue = hsl.Hue();
+            saturation = hsl.Saturation();
+            brightness = hsl.Brightness();
             }
 
-        internal double Hue
-            {
-            get
-                {
+        internal double Hue()
+        {
                 return hue;
                 }
-            set
-                {
+
+        internal void Hue(double value)
+        {
                 hue = (value > 360.0) ? 360.0 : ((value < 0.0) ? 0.0 : value);
                 }
-            }
 
-        internal double Saturation
-            {
-            get
-                {
+        internal double Saturation()
+        {
                 return saturation;
                 }
-            set
-                {
+
+        internal void Saturation(double value)
+        {
                 saturation = (value > 1.0) ? 1.0 : ((value < 0.0) ? 0.0 : value);
                 }
-            }
 
-        internal double Brightness
-            {
-            get
-                {
+        internal double Brightness()
+        {
                 return brightness;
                 }
-            set
-                {
+
+        internal void Brightness(double value)
+        {
                 brightness = (value > 1.0) ? 1.0 : ((value < 0.0) ? 0.0 : value);
                 }
-            }
 
         public override int GetHashCode()
             {
             // XOR of the three channel hashes, so equal channels give equal hashes; Equals is not
             // overridden, so equality stays by reference.
-            return (Hue).GetHashCode() ^ (Saturation).GetHashCode() ^ (Brightness).GetHashCode();
+            return (Hue()).GetHashCode() ^ (Saturation()).GetHashCode() ^ (Brightness()).GetHashCode();
             }
 
         internal Color Color
@@ -89,15 +83,15 @@ internal class HsvColor2
                 {
                 // A fresh instance is built so FromHsl gets clamped values and this object is
                 // never handed out.
-                HsvColor2 hsl = new HsvColor2(Hue, Saturation, Brightness);
+                HsvColor2 hsl = new HsvColor2(Hue(), Saturation(), Brightness());
                 return ColorAdjuster.FromHsl(hsl);
                 }
             set
                 {
                 HsvColor2 hsl = ColorAdjuster.ToHsl(value);
-                hue = hsl.Hue;
-                saturation = hsl.Saturation;
-                brightness = hsl.Brightness;
+                hue = hsl.Hue();
+                saturation = hsl.Saturation();
+                brightness = hsl.Brightness();
                 }
             }
 

@@ -60,7 +60,7 @@ internal class ImageRecord
 		status = 0;
 		typeMark = 254;
 		declaredSize = size;
-		switch (this.picture.Flags)
+		switch (this.picture.Flags())
 		{
 		case 6:
 			formatCode = 61470;
@@ -197,7 +197,7 @@ internal class ImageRecord
 	{
 		get
 		{
-			switch (picture.Flags)
+			switch (picture.Flags())
 			{
 			case 2:
 			case 3:

@@ -28,11 +28,11 @@ internal class MetafilePicture
     {
         get
         {
-            if (this.Body == null || this.Body.Body == null)
+            if (this.Body == null || this.Body().Body == null)
                 return ImageFormat.Bmp;
-            byte type = this.Flags;
+            byte type = this.Flags();
             if (type == 0x00 || type == 0x01 || type == 0x20 || type == 0xff)
-                return DetectFormat(this.Body.Body);
+                return DetectFormat(this.Body().Body);
             if (type == 0x02)
                 return ImageFormat.Emf;
             if (type == 0x03)
@@ -51,22 +51,22 @@ internal class MetafilePicture
 
     internal byte[] GetPayload()
     {
-        if (this.Body.Body == null)
+        if (this.Body().Body == null)
             return null;
-        byte type = this.Flags;
+        byte type = this.Flags();
         if (type == 0x02)
             return MetafileCodec.Decompress(false, false, this.Width, this.Height,
-                this.Dpi, this.Body.Body, this.Body.declaredSize);
+                this.Dpi, this.Body().Body, this.Body().declaredSize);
         if (type == 0x03)
             return MetafileCodec.Decompress(true, false, this.Width, this.Height,
-                this.Dpi, this.Body.Body, this.Body.declaredSize);
+                this.Dpi, this.Body().Body, this.Body().declaredSize);
         if (type == 0x04)
             return MetafileCodec.Decompress(false, true, this.Width, this.Height,
-                this.Dpi, this.Body.Body, this.Body.declaredSize);
+                this.Dpi, this.Body().Body, this.Body().declaredSize);
         if (type == 0x07)
-            return WrapAsBitmap(this.Body.Body);
+            return WrapAsBitmap(this.Body().Body);
         if (type <= 0x06 || type == 0x20 || type >= 0xfc)
-            return this.Body.Body;
+            return this.Body().Body;
         return null;
     }
 
@@ -293,7 +293,7 @@ internal class MetafilePicture
     {
         get
         {
-            if (this.Body.Body == null)
+            if (this.Body().Body == null)
                 return 36;
             return this.record.ComputeLength() + 8 + 36;
         }
@@ -306,7 +306,7 @@ internal class MetafilePicture
         Array.Copy(BitConverter.GetBytes(header), 0, buffer, 0, 2);
         buffer[2] = (byte)0x07;
         buffer[3] = (byte)0xf0;
-        uint recordSize = this.Body.TotalSize;
+        uint recordSize = this.Body().TotalSize;
         if (recordSize != 0x00)
             Array.Copy(BitConverter.GetBytes(recordSize + 8 + 36), 0, buffer, 0x04, 4);
         else
@@ -325,12 +325,12 @@ internal class MetafilePicture
         buffer[offset + 15] = 0;
         offset += 18;
 
-        if (this.Body.Body == null)
+        if (this.Body().Body == null)
             return;
 
-        header = (ushort)(this.Body.FixedSize << 4);
+        header = (ushort)(this.Body().FixedSize << 4);
         Array.Copy(BitConverter.GetBytes(header), 0, buffer, offset, 2);
-        header = this.Body.FormatCode;
+        header = this.Body().FormatCode;
         Array.Copy(BitConverter.GetBytes(header), 0, buffer, offset + 2, 2);
         Array.Copy(BitConverter.GetBytes(recordSize), 0, buffer, offset + 4, 4);
         offset += 8;
@@ -343,46 +343,46 @@ internal class MetafilePicture
 
         Array.Copy(this.style.uid, 0, buffer, offset, 16);
         offset += 16;
-        if (!this.Body.IsCompressed)
+        if (!this.Body().IsCompressed)
         {
-            buffer[offset] = this.Body.fillMark;
+            buffer[offset] = this.Body().fillMark;
             return;
         }
 
-        Array.Copy(BitConverter.GetBytes(this.Body.declaredSize), 0, buffer, offset, 4);
+        Array.Copy(BitConverter.GetBytes(this.Body().declaredSize), 0, buffer, offset, 4);
         offset += 0x04;
         Array.Copy(BitConverter.GetBytes(0x00), 0, buffer, offset, 4);
         Array.Copy(BitConverter.GetBytes(0x00), 0, buffer, offset + 4, 4);
-        int value = this.Width;
-        if (this.Flags == 0x03 && this.dpi != 96)
+        int value = this.Width();
+        if (this.Flags() == 0x03 && this.dpi != 96)
             value = (int)(value * this.dpi / 96f + 0.5);
         Array.Copy(BitConverter.GetBytes(value), 0, buffer, offset + 8, 4);
-        value = this.Height;
-        if (this.Flags == 0x03 && this.dpi != 96)
+        value = this.Height();
+        if (this.Flags() == 0x03 && this.dpi != 96)
             value = (int)(value * this.dpi / 96f + 0.5);
         Array.Copy(BitConverter.GetBytes(value), 0, buffer, offset + 12, 4);
         offset += 16;
-        value = (int)(this.Width / 96f * 914400f + 0.5);
+        value = (int)(this.Width() / 96f * 914400f + 0.5);
         Array.Copy(BitConverter.GetBytes(value), 0, buffer, offset, 4);
-        value = (int)(this.Height / 96f * 914400f + 0.5);
+        value = (int)(this.Height() / 96f * 914400f + 0.5);
         Array.Copy(BitConverter.GetBytes(value), 0, buffer, offset + 4, 4);
         offset += 8;
-        value = this.Body.Body.Length;
+        value = this.Body().Body.Length;
         Array.Copy(BitConverter.GetBytes(value), 0, buffer, offset, 4);
         offset += 0x04;
-        buffer[offset] = this.Body.status;
-        buffer[offset + 1] = this.Body.filter;
+        buffer[offset] = this.Body().status;
+        buffer[offset + 1] = this.Body().filter;
     }
 
     internal byte[] BuildRecordBytes()
     {
-        uint recordSize = this.Body.TotalSize;
+        uint recordSize = this.Body().TotalSize;
         byte[] buffer = new byte[(int)recordSize + 8];
         int offset = 0;
 
-        ushort header = (ushort)(this.Body.FixedSize << 4);
+        ushort header = (ushort)(this.Body().FixedSize << 4);
         Array.Copy(BitConverter.GetBytes(header), 0, buffer, offset, 2);
-        header = this.Body.FormatCode;
+        header = this.Body().FormatCode;
         Array.Copy(BitConverter.GetBytes(header), 0, buffer, offset + 2, 2);
         Array.Copy(BitConverter.GetBytes(recordSize), 0, buffer, offset + 4, 4);
         offset += 0x08;
@@ -395,41 +395,41 @@ internal class MetafilePicture
 
         Array.Copy(this.style.uid, 0, buffer, offset, 16);
         offset += 16;
-        if (!this.Body.IsCompressed)
+        if (!this.Body().IsCompressed)
         {
-            buffer[offset] = this.Body.fillMark;
+            buffer[offset] = this.Body().fillMark;
             offset++;
         }
         else
         {
-            Array.Copy(BitConverter.GetBytes(this.Body.declaredSize), 0, buffer, offset, 4);
+            Array.Copy(BitConverter.GetBytes(this.Body().declaredSize), 0, buffer, offset, 4);
             offset += 0x04;
             Array.Copy(BitConverter.GetBytes(0x00), 0, buffer, offset, 4);
             Array.Copy(BitConverter.GetBytes(0x00), 0, buffer, offset + 4, 4);
-            int value = this.Width;
-            if (this.Flags == 0x03 && this.dpi != 96)
+            int value = this.Width();
+            if (this.Flags() == 0x03 && this.dpi != 96)
                 value = (int)(value * this.dpi / 96f + 0.5);
             Array.Copy(BitConverter.GetBytes(value), 0, buffer, offset + 8, 4);
-            value = this.Height;
-            if (this.Flags == 0x03 && this.dpi != 96)
+            value = this.Height();
+            if (this.Flags() == 0x03 && this.dpi != 96)
                 value = (int)(value * this.dpi / 96f + 0.5);
             Array.Copy(BitConverter.GetBytes(value), 0, buffer, offset + 12, 4);
             offset += 16;
-            value = (int)(this.Width / 96f * 914400f + 0.5);
+            value = (int)(this.Width() / 96f * 914400f + 0.5);
             Array.Copy(BitConverter.GetBytes(value), 0, buffer, offset, 4);
-            value = (int)(this.Height / 96f * 914400f + 0.5);
+            value = (int)(this.Height() / 96f * 914400f + 0.5);
             Array.Copy(BitConverter.GetBytes(value), 0, buffer, offset + 4, 4);
             offset += 8;
-            value = this.Body.Body.Length;
+            value = this.Body().Body.Length;
             Array.Copy(BitConverter.GetBytes(value), 0, buffer, offset, 4);
             offset += 0x04;
-            buffer[offset] = this.Body.status;
-            buffer[offset + 1] = this.Body.filter;
+            buffer[offset] = this.Body().status;
+            buffer[offset + 1] = this.Body().filter;
             offset += 0x02;
         }
 
-        if (this.Body.Body != null)
-            Array.Copy(this.Body.Body, 0, buffer, offset, this.Body.Body.Length);
+        if (this.Body().Body != null)
+            Array.Copy(this.Body().Body, 0, buffer, offset, this.Body().Body.Length);
 
         return buffer;
     }
@@ -450,23 +450,23 @@ internal class MetafilePicture
         if (instance == 0x542 || instance == 0x543 || instance == 0x6e0 || instance == 0x6e1
             || instance == 0x7a8 || instance == 0x7a9)
         {
-            this.Flags = 6;
+            this.Flags(6);
         }
         else if (instance == 0x216 || instance == 0x217)
         {
-            this.Flags = 3;
+            this.Flags(3);
         }
         else if (instance == 0x3d4 || instance == 0x3d5)
         {
-            this.Flags = 2;
+            this.Flags(2);
         }
         else if (instance == 0x46a || instance == 0x46b)
         {
-            this.Flags = 5;
+            this.Flags(5);
         }
 
         offset += 8;
-        byte type = this.Flags;
+        byte type = this.Flags();
         if (type == 0x04)
             hasSecondUid = (temp.FixedSize ^ 0x542) == 1;
         else if (type == 0x06)
@@ -498,10 +498,10 @@ internal class MetafilePicture
             offset += 4;
             boundsWidth = BitConverter.ToInt32(data, offset + 8) - BitConverter.ToInt32(data, offset);
             offset += 16;
-            this.Width = (int)(BitConverter.ToInt32(data, offset) * dpi / 914400 + 0.5);
-            this.Height = (int)(BitConverter.ToInt32(data, offset + 4) * dpi / 914400 + 0.5);
-            if (this.Flags == 0x03 && this.Width != 0)
-                this.Dpi = boundsWidth * 96 / this.Width;
+            this.Width((int)(BitConverter.ToInt32(data, offset) * dpi / 914400 + 0.5));
+            this.Height((int)(BitConverter.ToInt32(data, offset + 4) * dpi / 914400 + 0.5));
+            if (this.Flags() == 0x03 && this.Width() != 0)
+                this.Dpi(boundsWidth * 96 / this.Width());
             offset += 8;
             offset += 4;
             temp.status = data[offset];
@@ -513,23 +513,23 @@ internal class MetafilePicture
         temp.Body = new byte[remaining];
         Array.Copy(data, offset, temp.Body, 0x00, remaining);
         byte[] newData = DataPacker.Transform(temp.Body);
-        this.Info.uid = newData;
+        this.Info().uid = newData;
 
-        if (this.Body.IsCompressed)
+        if (this.Body().IsCompressed)
             return;
 
-        if (this.Flags == 0x07)
+        if (this.Flags() == 0x07)
         {
-            this.Width = BitConverter.ToInt32(temp.Body, 4);
-            this.Height = BitConverter.ToInt32(temp.Body, 8);
+            this.Width(BitConverter.ToInt32(temp.Body, 4));
+            this.Height(BitConverter.ToInt32(temp.Body, 8));
         }
         else
         {
             try
             {
-                int[] size = ImageUtil.GetImageDimensions(this.Flags == 0xfe, temp.Body, dpi);
-                this.Width = size[0];
-                this.Height = size[1];
+                int[] size = ImageUtil.GetImageDimensions(this.Flags() == 0xfe, temp.Body, dpi);
+                this.Width(size[0]);
+                this.Height(size[1]);
             }
             catch
             {
@@ -537,52 +537,46 @@ internal class MetafilePicture
         }
     }
 
-    internal ImageRecord Body
-    {
-        get { return record; }
-    }
+    internal ImageRecord Body()
+    { return record; }
 
-    internal ObjectStyle Info
-    {
-        get { return style; }
-    }
+    internal ObjectStyle Info()
+    { return style; }
 
-    internal byte[] Checksum
-    {
-        get { return style.uid; }
-    }
+    internal byte[] Checksum()
+    { return style.uid; }
 
     internal void BumpCounter()
     {
-        this.Info.refCount++;
+        this.Info().refCount++;
     }
 
     internal void AdvanceCounter()
     {
-        this.Info.refCount++;
+        this.Info().refCount++;
     }
 
-    internal int Width
-    {
-        get { return this.width; }
-        set { this.width = value; }
-    }
+    internal int Width()
+    { return this.width; }
 
-    internal int Height
-    {
-        get { return this.height; }
-        set { this.height = value; }
-    }
+    internal void Width(int value)
+    { this.width = value; }
 
-    internal int Dpi
-    {
-        get { return this.dpi; }
-        set { this.dpi = value; }
-    }
+    internal int Height()
+    { return this.height; }
 
-    internal byte Flags
-    {
-        get { return this.flags; }
-        set { this.flags = value; }
-    }
+    internal void Height(int value)
+    { this.height = value; }
+
+    internal int Dpi()
+    { return this.dpi; }
+
+    internal void Dpi(int value)
+    { this.dpi = value; }
+
+    internal byte Flags()
+    { return this.flags; }
+
+    internal void Flags(byte value)
+    { this.flags = value; }
 }

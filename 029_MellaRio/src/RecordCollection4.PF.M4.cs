@@ -82,6 +82,23 @@ internal class CellFormatRecords : CollectionBase
 		InitializeHeaders();
 	}
 
+	// The names the style elements, charts and sheet writers give the entry at an index, the find-or-add of a format
+	// (index returned) and the index of an entry.
+	internal CellFormat7 GetFormat(int index)
+	{
+		return this[index];
+	}
+
+	internal int AddFormat(CellFormat7 value)
+	{
+		return UpsertRecord(value);
+	}
+
+	internal int IndexOf(CellFormat7 value)
+	{
+		return InnerList.IndexOf(value);
+	}
+
 	internal void SetRecordAt(int index, CellFormat7 value)
 	{
 		this[index] = value;

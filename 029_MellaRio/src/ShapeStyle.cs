@@ -85,7 +85,7 @@ internal partial class ShapeStyle : ISessionHost
     { this.inset = value; }
 
     internal float CenterX()
-    { return this.Left + this.Width() / 2f; }
+    { return this.Left() + this.Width() / 2f; }
 
     /// <summary>
     /// A_0 selects Inset instead of Width as the base, which is split A_1 ways and divided by A_2

@@ -225,7 +225,7 @@ internal class SheetCellState {
         obj.BackgroundFill = color.Color;
         if (!color.Color.IsEmpty)
             obj.SetChangeFlag(NodeFlag.BackgroundFill);
-        val3.SetBrush(val2.Workbook.Formats.Register(obj));
+        val3.SetBrush(val2.Workbook.Formats().Register(obj));
     }
 
     /// <summary>
@@ -247,7 +247,7 @@ internal class SheetCellState {
                 obj.BackgroundFill = primary.Color;
                 obj.SetChangeFlag(NodeFlag.BackgroundFill);
                 obj.ForegroundFill.SetColor(ColorMode.Rgb, 0);
-                val.SetBrush(val3.Workbook.Formats.Register(obj));
+                val.SetBrush(val3.Workbook.Formats().Register(obj));
             }
             else {
                 // Other patterns use primary as background and secondary as foreground, and flag
@@ -257,7 +257,7 @@ internal class SheetCellState {
                 obj.SetChangeFlag(NodeFlag.BackgroundFill);
                 obj.ForegroundFill = secondary.Color;
                 obj.SetChangeFlag(NodeFlag.ForegroundFill);
-                val.SetBrush(val3.Workbook.Formats.Register(obj));
+                val.SetBrush(val3.Workbook.Formats().Register(obj));
             }
         }
         else {
@@ -265,7 +265,7 @@ internal class SheetCellState {
             obj.Placement = pattern;
             obj.BackgroundFill.SetColor(ColorMode.Indexed, 100);
             obj.ForegroundFill.SetColor(ColorMode.Indexed, 101);
-            val.SetBrush(val3.Workbook.Formats.Register(obj));
+            val.SetBrush(val3.Workbook.Formats().Register(obj));
         }
     }
 

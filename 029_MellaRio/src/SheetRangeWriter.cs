@@ -351,10 +351,10 @@ internal partial class SheetRangeWriter
 		{
 			WorkbookContext context = cell.Context.Context;
 			CellFormat7 style;
-			if (styleIndex >= 0 && styleIndex <= context.Formats.Count)
-				style = context.Formats.GetFormat(styleIndex);
+			if (styleIndex >= 0 && styleIndex <= context.Formats().Count)
+				style = context.Formats().GetFormat(styleIndex);
 			else
-				style = context.Formats.GetFormat(15);
+				style = context.Formats().GetFormat(15);
 
 			if (style.OutlineLevel != 0)
 				hasNumberFormat = true;

@@ -98,12 +98,12 @@ internal abstract partial class LayoutBase
 	}
 
 	/// <summary>
-	/// The context the layouter was made with, as the picture layouter and the column balancer read it (eix; they cast it
-	/// to SectionLayouter, the listener the section layouter hands its layouters).
+	/// The context the layouter was made with as the listener it reports laid-out blocks to, as the picture layouter and
+	/// the column balancer read it (eix; they cast it to SectionLayouter, which implements the listener).
 	/// </summary>
-	protected object eix
+	protected ILayoutListener2 eix
 	{
-		get { return m_context; }
+		get { return m_context as ILayoutListener2; }
 	}
 
 	/// <summary>

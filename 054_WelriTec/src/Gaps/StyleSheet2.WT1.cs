@@ -31,6 +31,34 @@ namespace Spire.CompoundFile.Doc
 			return CreateStyle(name, uda);
 		}
 
+		// CompoundDocumentFile.LoadStyles: clear the default names, add the file's string table names, and keep an empty slot
+		// for a style with no name so the indexes stay those of the file.
+		internal void nhg()
+		{
+			ClearNames();
+		}
+
+		// A font string record's alternate name (Suffix), kept as AddProperty keeps a short record's; WordBinaryDocument.BuildStringTable
+		// writes it back from AlternateFontNames.
+		internal void nhb(StringRecord record)
+		{
+			if (string.IsNullOrEmpty(record.Suffix))
+			{
+				return;
+			}
+			GetProperties()[record.Text] = record.Suffix;
+		}
+
+		internal void nhb(string[] names)
+		{
+			AddNames(names);
+		}
+
+		internal int nhf()
+		{
+			return AppendDefaultStyle();
+		}
+
 		internal int StyleCount()
 		{
 			return GetStyleCount();

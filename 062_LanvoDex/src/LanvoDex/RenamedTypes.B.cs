@@ -171,6 +171,9 @@ global using FontCache3 = global::PdfFontCache;
 // The resource dictionary 015 PdfLayer.CreateGraphics asks the canvas for: 015 ResourceRegistry.cs (not built) is 062 PdfResources
 // method for method (ResolveName = GetResourceName, RegisterName, RegisterFont = AddFont, RegisterReference = AddReference, ...).
 global using ResourceRegistry = global::PdfResources;
+// The case-insensitive table helper: 015 CaseInsensitiveTables.2.cs (out) is 024 HashtableFactory (a private ctor and
+// CreateCaseInsensitiveTable over CollectionsUtil.CreateCaseInsensitiveHashtable); 015 XmlContentWriter names it so.
+global using CaseInsensitiveTables = global::HashtableFactory;
 // The scaled font: 015 FontMetrics2 is 062 ScaledFont (same ctor (size, style, face), Scale, Bold/Italic and synthetic flags, ascent/
 // descent/line gap and their rounded forms, glyph/text widths, kerning); the 015 names are forwarded in Gaps/B/ScaledFont.B.cs.
 global using FontMetrics2 = global::ScaledFont;
