@@ -231,7 +231,7 @@ internal partial class CellRecordWriter : IDisposable
             }
         }
 
-        records = properties.GetRecords(readOnly, _includeHidden, ref layout);
+        records = properties.ExpandValues(readOnly, _includeHidden, ref layout);
 
         if (records == null)
         {

@@ -55,14 +55,14 @@ internal class MetafilePicture
             return null;
         byte type = this.Flags();
         if (type == 0x02)
-            return MetafileCodec.Decompress(false, false, this.Width, this.Height,
-                this.Dpi, this.Body().Body, this.Body().declaredSize);
+            return MetafileCodec.Decompress(false, false, this.Width(), this.Height(),
+                this.Dpi(), this.Body().Body, this.Body().declaredSize);
         if (type == 0x03)
-            return MetafileCodec.Decompress(true, false, this.Width, this.Height,
-                this.Dpi, this.Body().Body, this.Body().declaredSize);
+            return MetafileCodec.Decompress(true, false, this.Width(), this.Height(),
+                this.Dpi(), this.Body().Body, this.Body().declaredSize);
         if (type == 0x04)
-            return MetafileCodec.Decompress(false, true, this.Width, this.Height,
-                this.Dpi, this.Body().Body, this.Body().declaredSize);
+            return MetafileCodec.Decompress(false, true, this.Width(), this.Height(),
+                this.Dpi(), this.Body().Body, this.Body().declaredSize);
         if (type == 0x07)
             return WrapAsBitmap(this.Body().Body);
         if (type <= 0x06 || type == 0x20 || type >= 0xfc)
