@@ -11,7 +11,7 @@ internal partial class BoxList : DrawableElement
 
     private int m_maxOrder;
 
-    private SelectionOverlay m_overlay;
+    private IList m_overlay;
 
     private bool m_hasOverlay;
 
@@ -22,7 +22,7 @@ internal partial class BoxList : DrawableElement
         m_boxes = new ArrayList();
     }
 
-    internal BoxList(SelectionOverlay A_0)
+    internal BoxList(IList A_0)
     {
         m_maxOrder = Int16.MinValue;
         m_minOrder = Int16.MaxValue;

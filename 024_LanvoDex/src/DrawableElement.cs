@@ -8,12 +8,12 @@ internal abstract class DrawableElement
 
 	internal abstract void Draw(Graphics graphics, PointF location);
 
-	internal int GetLayer()
+	internal int GetOrder()
 	{
 		return this.layer;
 	}
 
-	internal void SetLayer(int value)
+	internal void SetOrder(int value)
 	{
 		this.layer = value;
 	}

@@ -21,7 +21,7 @@ internal class GraphicsHelper
     /// <returns>Коллекцию объектов трансформации <see cref="PageObject"/>,
     /// реализующих размытие элемента.
     /// </returns>
-    internal static PageObject BuildStrokeGroup(TextElement element, double radius, ColorValue color)
+    internal static PageObject BuildStrokeGroup(TextElement element, double radius, ArgbColor color)
     {
         PageObject group = new PageObject();
 
@@ -44,7 +44,7 @@ internal class GraphicsHelper
             {
                 TextElement stroke = element.ihx(true);
                 stroke.ihx((BrushRecord)null);
-                stroke.ihx(new DrawingPen(new ColorValue(alpha, color), width));
+                stroke.ihx(new DrawingPen(new ArgbColor(alpha, color), width));
                 stroke.ihx().yhk(System.Drawing.Drawing2D.LineJoin.Round);
 
                 group.iho(stroke);
@@ -69,7 +69,7 @@ internal class GraphicsHelper
     /// <param name="soft">true, если размытие является мягким.</param>
     /// <returns>Коллекцию объектов трансформации <see cref="PageObject"/>,
     /// реализующих размытие элемента.</returns>
-    internal static PageObject BuildScaledGroup(TextElement element, double radius, ColorValue color, PsUnits units,
+    internal static PageObject BuildScaledGroup(TextElement element, double radius, ArgbColor color, PsUnits units,
         bool soft)
     {
         if (!MathHelper2.aiza(radius))
@@ -77,7 +77,7 @@ internal class GraphicsHelper
             ScaleElement(element, radius, soft);
 
             int alpha = color.aapk();
-            color = new ColorValue(255, color);
+            color = new ArgbColor(255, color);
             PageObject group = BuildStrokeGroup(element, radius, color);
 
             TextElement fill = element.ihx(true);

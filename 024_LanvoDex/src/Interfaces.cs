@@ -285,7 +285,7 @@ internal interface ITextLayout
 
 internal interface INodeCollection
 {
-    ColorValue Convert(ColorValue value);
+    ArgbColor Convert(ArgbColor value);
     INodeCollection Clone();
 }
 
@@ -315,8 +315,8 @@ internal interface IExtendedSurface : DocumentContext4
 
 internal interface IFactoryPair
 {
-    ColorValue CreateFirst(ChartDataSource source);
-    ColorValue CreateSecond(ChartDataSource source);
+    ArgbColor CreateFirst(ChartDataSource source);
+    ArgbColor CreateSecond(ChartDataSource source);
 }
 
 #if LANVODEX_024_UNNAMED_INTERFACES // IDocumentContext: named by no compiled file, on types held nowhere (S17 LXB)

@@ -19,7 +19,7 @@ class RenderSettings
     /// </summary>
     float resolution;
 
-    ColorValue colorSpace = ColorValue.aapi;
+    ArgbColor colorSpace = ArgbColor.aapi;
 
     #endregion
 
@@ -34,7 +34,7 @@ class RenderSettings
     /// <summary>
     /// Sets the colour space directly but routes resolution through the property.
     /// </summary>
-    public RenderSettings(ColorValue colorSpace, float resolution)
+    public RenderSettings(ArgbColor colorSpace, float resolution)
     {
         this.colorSpace = colorSpace;
         Resolution = resolution;
@@ -45,7 +45,7 @@ class RenderSettings
 
     #region Properties  --------------------------------------------------
 
-    public ColorValue ColorSpace
+    public ArgbColor ColorSpace
     {
         get => colorSpace;
         set => colorSpace = value;

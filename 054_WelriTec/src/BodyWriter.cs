@@ -246,7 +246,7 @@ internal class BodyWriter
 		{
 			return true;
 		}
-		return layout is FormattedTextRun && ((FormattedTextRun)(object)layout).IsSealed();
+		return layout is FormattedTextRun && ((FormattedTextRun)(object)layout).IsSealed;
 	}
 
 	private static bool IsBlockLevelElement(DocumentContext8 context)

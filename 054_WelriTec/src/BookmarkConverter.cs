@@ -432,7 +432,7 @@ internal class BookmarkConverter
     {
         WelriTec.Formatting.RowFormat format = new WelriTec.Formatting.RowFormat(context.__n5feceb66ffc86f38d952786c());
         FormatRevision2 revision = new FormatRevision2(format, entry.Prefix, entry.Timestamp);
-        revision.Attributes().aok(rowFormat.OwnerBase);
+        revision.Attributes.aok(rowFormat.OwnerBase);
         rowFormat.IsChangedFormat = true;
         rowFormat.FormatRevision = revision;
         if (recursive)

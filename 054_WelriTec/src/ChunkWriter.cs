@@ -793,7 +793,7 @@ internal abstract class ChunkWriter : IDocumentEditor
         MemoryStream stream = Streams.due();
         ParagraphRecord container = Format.Container;
         ParagraphSprmRecord record = new ParagraphSprmRecord(Format.CloneSprmStore());
-        if (container.Sprms()[17920] != null)
+        if (container.Sprms[17920] != null)
             record.SetListOverrideId((ushort)Length());
 
         record.__n5feceb66ffc86f38d952786c((ushort)Length());

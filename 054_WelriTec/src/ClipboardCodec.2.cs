@@ -139,8 +139,8 @@ internal partial class ClipboardCodec
         bool flag = true;
         for (int index = 0; index < pairs.Length; index++)
         {
-            string str = pairs[index].FirstPart();
-            string str2 = pairs[index].SecondPart();
+            string str = pairs[index].FirstPart;
+            string str2 = pairs[index].SecondPart;
             if ((str == Spire.CompoundFile.Doc.ClipboardData.b("", 8)) && (str2 == Spire.CompoundFile.Doc.ClipboardData.b("", 8)))
             {
                 flag = false;

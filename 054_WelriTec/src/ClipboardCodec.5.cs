@@ -87,13 +87,13 @@ internal partial class ClipboardCodec
 		NamePair[] array = SplitSegments(value);
 		for (int i = 0; i < array.Length; i++)
 		{
-			string text = array[i].FirstPart();
+			string text = array[i].FirstPart;
 			if (text == null)
 			{
 				continue;
 			}
 			NamePair pair = array[i];
-			string text2 = pair.SecondPart();
+			string text2 = pair.SecondPart;
 			int index = 0;
 			int num = 18;
 			if (LookupTables.wcp == null)

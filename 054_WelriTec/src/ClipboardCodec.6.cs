@@ -43,9 +43,9 @@ internal partial class ClipboardCodec
         string modifierValue = null;
         for (int i = 0; i < segments.Length; i++)
         {
-            string value = segments[i].SecondPart();
+            string value = segments[i].SecondPart;
             string name;
-            if ((name = segments[i].FirstPart()) == null)
+            if ((name = segments[i].FirstPart) == null)
             {
                 continue;
             }

@@ -39,7 +39,7 @@ internal class CompoundSectorTable
         if (miniFatStream == null)
             throw new ArgumentNullException(ClipboardData.b("緦籶穐穊笼聮緰網穴秶秸眶窸", 16));
         stream = cdfReader.BaseStream();
-        List<int> directoryEntryIds = directoryEntries.Entries();
+        List<int> directoryEntryIds = directoryEntries.Entries;
         int miniFATSize = fileHeader.trm();
         sectorBits = fileHeader.trp();
         byte[] byteMiniFAT = new byte[miniFATSize];
@@ -225,7 +225,7 @@ internal class CompoundSectorTable
         pFileHeader.PrepareBlocks((int)lMFatSecNo, this);      // Assign the number of sectors to use to in the header
         AllocateTableSectors((int)lMFatSecNo, pFileHeader);                  // Save new sector chain to it
 
-        List<int> lSectIds = pFileHeader.Entries();              // To be used to access sector ids
+        List<int> lSectIds = pFileHeader.Entries;              // To be used to access sector ids
 
         int lCInd = 0, lNInd = 0;
 
@@ -252,7 +252,7 @@ internal class CompoundSectorTable
     {
         if (pFileHeader == null)
             throw new ArgumentNullException(ClipboardData.b("", 15));
-        List<int> lSectIds = pFileHeader.Entries();
+        List<int> lSectIds = pFileHeader.Entries;
         for (int lInd = lSectIds.Count; lInd < pSectorCount; lInd++)
         {
             int lFirstSecId = AllocateSector(-3);   // MFAT sector

@@ -67,7 +67,7 @@ internal class ContentWriter
 		}
 		if (rowFormat.Count > 0)
 		{
-			host.RowFormat(rowFormat);
+			host.RowFormat = rowFormat;
 		}
 	}
 
@@ -125,7 +125,7 @@ internal class ContentWriter
 		ApplyCellBorders(cellFormat, host);
 		if (cellFormat.Count > 0)
 		{
-			host.CellFormat(cellFormat);
+			host.CellFormat = cellFormat;
 		}
 	}
 

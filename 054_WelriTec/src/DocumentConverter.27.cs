@@ -230,7 +230,7 @@ internal partial class DocumentConverter
                     continue;
                 }
                 this.WriteParagraph(a_source, index, format);
-                if (m_tableTracker.CurrentState() != 0)
+                if (m_tableTracker.CurrentState != 0)
                 {
                     continue;
                 }
@@ -932,7 +932,7 @@ internal partial class DocumentConverter
         {
             return;
         }
-        if (!a_record.HasExtent())
+        if (!a_record.HasExtent)
         {
             return;
         }

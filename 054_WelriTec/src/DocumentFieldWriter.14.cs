@@ -149,7 +149,7 @@ internal partial class DocumentFieldWriter : IDisposable
 		{
 			int count = table.DocxTableFormat.NodeArray.Count;
 			for (int i = 0; i < count; i++)
-				table.DocxTableFormat.NodeArray[i].WriteTo(writer.Writer());
+				table.DocxTableFormat.NodeArray[i].WriteTo(writer.Writer);
 		}
 
 		if (table != null && table.DocxTableFormat.NodeArray2010.Count > 0)

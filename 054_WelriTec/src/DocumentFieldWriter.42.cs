@@ -208,7 +208,7 @@ if (document.HasDocxProps)
 for (int i = 0; i < document.DocxProps.Count; ++i)
 {
 if (!document.DocxProps[i].Name.Contains("customXML/item") || !proofStateWritten)
-document.DocxProps[i].WriteTo(writer.Writer());
+document.DocxProps[i].WriteTo(writer.Writer);
 }
 }
 

@@ -223,7 +223,7 @@ internal partial class DocumentFieldWriter : IDisposable
     {
         if (document.LatentStyles != null)
         {
-            document.LatentStyles.WriteTo(writer.Writer());
+            document.LatentStyles.WriteTo(writer.Writer);
         }
         else if (document.LatentStyles2010 != null)
         {

@@ -141,7 +141,7 @@ internal partial class DocumentFieldWriter : IDisposable
             XmlNode node = format.XmlProps[i];
             if (node.NodeType == XmlNodeType.Element)
             {
-                node.WriteTo(writer.Writer());
+                node.WriteTo(writer.Writer);
             }
         }
     }

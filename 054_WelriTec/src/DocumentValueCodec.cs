@@ -306,12 +306,12 @@ internal class DocumentValueCodec
 
 		bw.Write((UInt32)data.Length);
 		PageBounds bounds = BlipDataHelper.GetBounds(data);
-		bw.Write(bounds.X());
-		bw.Write(bounds.Y());
-		bw.Write(bounds.Right());
-		bw.Write(bounds.Bottom());
-		bw.Write(bounds.RoundedWidthInPoints());
-		bw.Write(bounds.RoundedHeightInPoints());
+		bw.Write(bounds.X);
+		bw.Write(bounds.Y);
+		bw.Write(bounds.Right);
+		bw.Write(bounds.Bottom);
+		bw.Write(bounds.RoundedWidthInPoints);
+		bw.Write(bounds.RoundedHeightInPoints);
 		bw.Write((UInt32)0);
 		bw.Write((ushort)0xfe00);
 		for (int j = 0; j < 467; j++)

@@ -23,7 +23,7 @@ internal partial class DocumentXmlWriter
 				string bookmarkName = null;
 				if (text == null)
 				{
-					bookmarkName = BookmarkStart.b("", key) + UniqueIdAllocator.ThreadRandom().Next().ToString();
+					bookmarkName = BookmarkStart.b("", key) + UniqueIdAllocator.ThreadRandom.Next().ToString();
 				}
 				else
 				{
@@ -33,7 +33,7 @@ internal partial class DocumentXmlWriter
 				string parentName = commentBookmarks.ContainsKey(comment) ? commentBookmarks[comment] : string.Empty;
 				if (parentName == bookmarkName)
 				{
-					bookmarkName = BookmarkStart.b("", key) + UniqueIdAllocator.ThreadRandom().Next().ToString();
+					bookmarkName = BookmarkStart.b("", key) + UniqueIdAllocator.ThreadRandom.Next().ToString();
 				}
 				if (document.HTMLSentenceIdentifier && !IsStandaloneNumber(commentMark.CommentId) && HasNumberBookmark(commentMark.CommentId))
 				{
@@ -196,7 +196,7 @@ internal partial class DocumentXmlWriter
 		}
 		else
 		{
-			bookmarkName = BookmarkStart.b("", key) + UniqueIdAllocator.ThreadRandom().Next().ToString();
+			bookmarkName = BookmarkStart.b("", key) + UniqueIdAllocator.ThreadRandom.Next().ToString();
 		}
 		if (hasBookmark)
 		{

@@ -105,12 +105,12 @@ internal partial class DocumentXmlWriter : IDisposable
 
         foreach (FontInfo r in this.msg.FontInfoList)
         {
-            if (hashStrings.Contains(r.FontName()))
+            if (hashStrings.Contains(r.FontName))
             {
                 continue;
             }
 
-            if (r.FontName() != string.Empty)
+            if (r.FontName != string.Empty)
             {
                 WriteFontTable(r);
             }

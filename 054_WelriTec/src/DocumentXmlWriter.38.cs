@@ -237,16 +237,16 @@ internal partial class DocumentXmlWriter : IDisposable
 		else
 			return;
 
-		WriteCharacterFormat3(htmlElement.CharFormat());
+		WriteCharacterFormat3(htmlElement.CharFormat);
 
-		if (htmlElement.Links().Count != 0 || htmlElement.Relations().Count != 0)
+		if (htmlElement.Links.Count != 0 || htmlElement.Relations.Count != 0)
 		{
 			bodyContent = CreateContentStream(htmlElement);
 		}
 		else
 		{
 			List<string> imgUrlPath = new List<string>();
-			bodyContent = FilterXmlStream(htmlElement.ImageStream(), ref imgUrlPath);
+			bodyContent = FilterXmlStream(htmlElement.ImageStream, ref imgUrlPath);
 		}
 
 		XmlReader reader = CreateXmlReader(bodyContent);
@@ -263,19 +263,19 @@ internal partial class DocumentXmlWriter : IDisposable
 	{
 		List<string> imgUrlPath = new List<string>();
 
-		List<string> imageInsertQuery = ReadStyleNames(htmlElement.ImageStream());
-		Stream bodyContent = FilterXmlStream(htmlElement.ImageStream(), ref imgUrlPath);
+		List<string> imageInsertQuery = ReadStyleNames(htmlElement.ImageStream);
+		Stream bodyContent = FilterXmlStream(htmlElement.ImageStream, ref imgUrlPath);
 		for (int j = 0, totalCount = imageInsertQuery.Count; j < totalCount; j++)
 		{
 			string imagesU1 = imageInsertQuery[j];
 			string imagesUrl = imgUrlPath[j];
-			if (htmlElement.Relations().ContainsKey(imagesU1))
+			if (htmlElement.Relations.ContainsKey(imagesU1))
 			{
 				RegisterPart(htmlElement, imagesU1, imagesUrl);
 				continue;
 			}
 
-			DictionaryEntry link = htmlElement.Links()[imagesU1];
+			DictionaryEntry link = htmlElement.Links[imagesU1];
 			string linkKey = link.Key.ToString();
 			RegisterParagraphPart(htmlElement, imagesUrl, link);
 
@@ -286,7 +286,7 @@ internal partial class DocumentXmlWriter : IDisposable
 			else if (linkKey == ClipboardData.b("", 19) || linkKey == ClipboardData.b("", 19))
 			{
 				embedsOle = true;
-				ReadXmlStreamContent(htmlElement.ImageStream());
+				ReadXmlStreamContent(htmlElement.ImageStream);
 			}
 			else
 			{
@@ -307,10 +307,10 @@ internal partial class DocumentXmlWriter : IDisposable
 	{
 		ImageData2 htmlEleValue = null;
 
-		if (!htmlElement.Relations().ContainsKey(refPath))
+		if (!htmlElement.Relations.ContainsKey(refPath))
 			return;
 
-		htmlEleValue = htmlElement.Relations()[refPath];
+		htmlEleValue = htmlElement.Relations[refPath];
 		DocumentObject owner = FindContainerObject(htmlElement);
 
 		if (owner is HeaderFooter)

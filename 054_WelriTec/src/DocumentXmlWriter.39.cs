@@ -220,7 +220,7 @@ internal partial class DocumentXmlWriter : IDisposable
     {
         if (item.Document.DocxPackage == null)
             return null;
-        System.Collections.DictionaryEntry link = item.Links()[linkId];
+        System.Collections.DictionaryEntry link = item.Links[linkId];
         string fileName = link.Value.ToString();
         fileName = fileName.Replace("r" + ":" + "embed", null);
         DirectoryNode directory = item.Document.DocxPackage.FindDirectory("r" + ":" + "embed");

@@ -11,11 +11,11 @@ internal partial class DocumentXmlWriter : IDisposable
 	private void WriteFontTable(FontInfo A_0)
 	{
 		xmlWriter.WriteStartElement(ClipboardData.b(""), ClipboardData.b(""));
-		xmlWriter.WriteAttributeString(ClipboardData.b(""), ClipboardData.b(""), A_0.FontName());
+		xmlWriter.WriteAttributeString(ClipboardData.b(""), ClipboardData.b(""), A_0.FontName);
 		if (A_0.HasKey(1))
 		{
 			xmlWriter.WriteStartElement(ClipboardData.b(""), ClipboardData.b(""));
-			string text = A_0.AltName();
+			string text = A_0.AltName;
 			if (text.IndexOf(ClipboardData.b("")) >= 0)
 			{
 				text = text.Substring(0, text.IndexOf(ClipboardData.b("")));
@@ -27,7 +27,7 @@ internal partial class DocumentXmlWriter : IDisposable
 		if (A_0.HasKey(2))
 		{
 			xmlWriter.WriteStartElement(ClipboardData.b(""), ClipboardData.b(""));
-			xmlWriter.WriteAttributeString(ClipboardData.b(""), ClipboardData.b(""), ToHexString(A_0.Panose()));
+			xmlWriter.WriteAttributeString(ClipboardData.b(""), ClipboardData.b(""), ToHexString(A_0.Panose));
 			xmlWriter.WriteEndElement();
 		}
 		if (!A_0.TrueType())
@@ -38,30 +38,30 @@ internal partial class DocumentXmlWriter : IDisposable
 		if (A_0.HasKey(3))
 		{
 			xmlWriter.WriteStartElement(ClipboardData.b(""), ClipboardData.b(""));
-			xmlWriter.WriteAttributeString(ClipboardData.b(""), ClipboardData.b(""), ToHexString(A_0.Charset()));
+			xmlWriter.WriteAttributeString(ClipboardData.b(""), ClipboardData.b(""), ToHexString(A_0.Charset));
 			xmlWriter.WriteEndElement();
 		}
 		if (A_0.HasKey(4))
 		{
 			xmlWriter.WriteStartElement(ClipboardData.b(""), ClipboardData.b(""));
-			xmlWriter.WriteAttributeString(ClipboardData.b(""), ClipboardData.b(""), FontFamilyName(A_0.Family()));
+			xmlWriter.WriteAttributeString(ClipboardData.b(""), ClipboardData.b(""), FontFamilyName(A_0.Family));
 			xmlWriter.WriteEndElement();
 		}
 		if (A_0.HasKey(5))
 		{
 			xmlWriter.WriteStartElement(ClipboardData.b(""), ClipboardData.b(""));
-			xmlWriter.WriteAttributeString(ClipboardData.b(""), ClipboardData.b(""), FontPitchName(A_0.Pitch()));
+			xmlWriter.WriteAttributeString(ClipboardData.b(""), ClipboardData.b(""), FontPitchName(A_0.Pitch));
 			xmlWriter.WriteEndElement();
 		}
 		if (A_0.HasKey(6))
 		{
 			xmlWriter.WriteStartElement(ClipboardData.b(""), ClipboardData.b(""));
-			xmlWriter.WriteAttributeString(ClipboardData.b(""), ClipboardData.b(""), ToHexStringRange(A_0.Signature(), 0, 4, A_3: true));
-			xmlWriter.WriteAttributeString(ClipboardData.b(""), ClipboardData.b(""), ToHexStringRange(A_0.Signature(), 4, 4, A_3: true));
-			xmlWriter.WriteAttributeString(ClipboardData.b(""), ClipboardData.b(""), ToHexStringRange(A_0.Signature(), 8, 4, A_3: true));
-			xmlWriter.WriteAttributeString(ClipboardData.b(""), ClipboardData.b(""), ToHexStringRange(A_0.Signature(), 12, 4, A_3: true));
-			xmlWriter.WriteAttributeString(ClipboardData.b(""), ClipboardData.b(""), ToHexStringRange(A_0.Signature(), 16, 4, A_3: true));
-			xmlWriter.WriteAttributeString(ClipboardData.b(""), ClipboardData.b(""), ToHexStringRange(A_0.Signature(), 20, 4, A_3: true));
+			xmlWriter.WriteAttributeString(ClipboardData.b(""), ClipboardData.b(""), ToHexStringRange(A_0.Signature, 0, 4, A_3: true));
+			xmlWriter.WriteAttributeString(ClipboardData.b(""), ClipboardData.b(""), ToHexStringRange(A_0.Signature, 4, 4, A_3: true));
+			xmlWriter.WriteAttributeString(ClipboardData.b(""), ClipboardData.b(""), ToHexStringRange(A_0.Signature, 8, 4, A_3: true));
+			xmlWriter.WriteAttributeString(ClipboardData.b(""), ClipboardData.b(""), ToHexStringRange(A_0.Signature, 12, 4, A_3: true));
+			xmlWriter.WriteAttributeString(ClipboardData.b(""), ClipboardData.b(""), ToHexStringRange(A_0.Signature, 16, 4, A_3: true));
+			xmlWriter.WriteAttributeString(ClipboardData.b(""), ClipboardData.b(""), ToHexStringRange(A_0.Signature, 20, 4, A_3: true));
 			xmlWriter.WriteEndElement();
 		}
 		EmbeddedFont[] embeddedFont = A_0.GetEmbeddedFonts(EmbeddedFontFormat.OpenType);

@@ -183,7 +183,7 @@ internal partial class DocumentXmlWriter
 
                 this.WriteImageFile(image, imageName, width, height, false, imgFormat);
 
-                string path = HasStyleSheet() ? basePath : string.Empty;
+                string path = HasStyleSheet ? basePath : string.Empty;
                 xmlWriter.WriteAttributeString(BookmarkStart.b("", i), path + imageName);
             }
             else

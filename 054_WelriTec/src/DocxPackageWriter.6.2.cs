@@ -247,7 +247,7 @@ internal partial class DocxPackageWriter : IDisposable
 
         WriteNodeEntries(folder, BookmarkStart.Decrypt("૾檰牲螴쏶ᦸ瞺讼", key));
 
-        if (folder.Links().Count > 0)
+        if (folder.Links.Count > 0)
         {
             WriteContentParts(node, folder);
         }
@@ -258,9 +258,9 @@ internal partial class DocxPackageWriter : IDisposable
         LabeledStream labeledStream;
         XmlReader reader;
         Dictionary<string, DictionaryEntry> entries;
-        foreach (string name in folder.Links().Keys)
+        foreach (string name in folder.Links.Keys)
         {
-            labeledStream = folder.Links()[name];
+            labeledStream = folder.Links[name];
 
             if (labeledStream.BaseStream() != null)
             {

@@ -230,7 +230,7 @@ internal class DrawingManager
     {
         const int messageKey = 14;
 
-        var context = new ShapeContext(document, drawingGroup.BlipStore(), container.Properties());
+        var context = new ShapeContext(document, drawingGroup.BlipStore(), container.Properties);
         var converter = new ShapeConverter(context);
 
         var shapes = this.GetShapes(container.DrawingType());

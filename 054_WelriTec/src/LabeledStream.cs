@@ -3,9 +3,9 @@ using System.IO;
 internal partial class LabeledStream : StreamHolder
 {
 	public LabeledStream(ZipEntry entry)
-		: base(entry.DataStream())
+		: base(entry.DataStream)
 	{
-		BackingLabel = entry.FileName();
+		BackingLabel = entry.FileName;
 	}
 
 	internal LabeledStream(Stream stream, string label)

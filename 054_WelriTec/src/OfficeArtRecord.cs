@@ -33,8 +33,8 @@ internal abstract class OfficeArtRecord : BinaryIoHelper
 	internal OfficeArtRecord(MSOFBT type, int version, Document doc)
 		: this(doc)
 	{
-		header.Type(type);
-		header.Version(version);
+		header.Type = type;
+		header.Version = version;
 	}
 
 	internal bool TryReadBody(EscherRecord2 value, Stream stream)
@@ -43,7 +43,7 @@ internal abstract class OfficeArtRecord : BinaryIoHelper
 		int start = (int)stream.Position;
 		ReadBody(stream);
 		int read = (int)stream.Position - start;
-		return read == header.Length();
+		return read == header.Length;
 	}
 
 	internal void WriteRecord(Stream stream)
@@ -58,7 +58,7 @@ internal abstract class OfficeArtRecord : BinaryIoHelper
 		int bodyStart = Convert.ToInt32(stream.Position);
 		WriteBody(stream);
 		int end = Convert.ToInt32(stream.Position);
-		GetHeader().Length(end - bodyStart);
+		GetHeader().Length = end - bodyStart;
 		stream.Position = (long)start;
 		GetHeader().WriteHeader(stream);
 		stream.Position = (long)end;

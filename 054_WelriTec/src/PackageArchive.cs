@@ -55,8 +55,8 @@ internal class PackageArchive : ArchiveFolder {
 
     public override void Save(System.IO.Stream A_0) {
         ArchiveStreamWriter writer = new ArchiveStreamWriter(A_0, true);
-        writer.Writer().aeyt(true);
-        writer.Writer().aeyr(WelriTec.BookmarkStart.b("", 3), WelriTec.BookmarkStart.b("", 3));
+        writer.Writer.aeyt(true);
+        writer.Writer.aeyr(WelriTec.BookmarkStart.b("", 3), WelriTec.BookmarkStart.b("", 3));
         writer.WriteText(WelriTec.BookmarkStart.b("", 3));
         writer.WriteAttribute(WelriTec.BookmarkStart.b("", 3), WelriTec.BookmarkStart.b("", 3));
         foreach (ResourceFile resource in jkl()) {

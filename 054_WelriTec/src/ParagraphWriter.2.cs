@@ -30,7 +30,7 @@ internal class ParagraphWriter {
         return WriteAttributes(format, true, element, false);
     }
     private static bool WriteAttributes(WelriTec.Formatting.WordAttrCollection attributes, bool writeStart, IDocumentElement element, bool isRevision) {
-        bool enabled = element.IsEnabled();
+        bool enabled = element.IsEnabled;
         AttributeSink sink = element.GetSink();
         int count = 0;
         string styleId = null;
@@ -430,7 +430,7 @@ internal class ParagraphWriter {
         sink.WriteStartElement(WelriTec.BookmarkStart.b("", 17));
         for (int i = 0; i < tabs.Count; i++) {
             WelriTec.Tab tab = tabs[i];
-            string leader = EnumStringConverter.FormatTabLeader(tab.TabLeader, element.IsEnabled());
+            string leader = EnumStringConverter.FormatTabLeader(tab.TabLeader, element.IsEnabled);
             int position = System.Math.Max(System.Convert.ToInt32(tab.Position * 20f), MinTabPosition);
             int deletePosition = System.Math.Max(System.Convert.ToInt32(tab.DeletePosition), MinTabPosition);
             if (tab.Position == 0f && tab.DeletePosition != 0f)
@@ -439,7 +439,7 @@ internal class ParagraphWriter {
             }
             else
             {
-                sink.WriteElement(WelriTec.BookmarkStart.b("", 17), new object[] { WelriTec.BookmarkStart.b("", 17), EnumStringConverter.FormatTabJustification(tab.Justification, element.IsEnabled()), WelriTec.BookmarkStart.b("", 17), leader != WelriTec.BookmarkStart.b("", 17) ? leader : null, WelriTec.BookmarkStart.b("", 17), position });
+                sink.WriteElement(WelriTec.BookmarkStart.b("", 17), new object[] { WelriTec.BookmarkStart.b("", 17), EnumStringConverter.FormatTabJustification(tab.Justification, element.IsEnabled), WelriTec.BookmarkStart.b("", 17), leader != WelriTec.BookmarkStart.b("", 17) ? leader : null, WelriTec.BookmarkStart.b("", 17), position });
             }
         }
         sink.WriteEndElement();

@@ -637,7 +637,7 @@ internal class PathClipper
         bool increasing;
         // Direction along a sloped or vertical control line is judged by y, along a horizontal one
         // by x.
-        if (line.Slope() != 0f || line.IsVertical())
+        if (line.Slope != 0f || line.IsVertical)
         {
             if (fromStart)
             {

@@ -143,7 +143,7 @@ internal class PathDataParser
             // The segment just ended gets its point count now that all its values are seen:
             // m_refCount values form m_refCount / 2 points, split by the points each repetition of
             // the command takes, so 6 values of a 3-point command give 1 repetition.
-            pieces[ pieces.Count - 1 ] = new PathSegment(piece.PathType(), CalculateRefCount(piece, m_refCount / 2));
+            pieces[ pieces.Count - 1 ] = new PathSegment(piece.PathType, CalculateRefCount(piece, m_refCount / 2));
         }
 
         string vmlPieceSegment = m_builder.ToString().ToLower();
@@ -161,7 +161,7 @@ internal class PathDataParser
 
     private static int CalculateRefCount(PathSegment piece, int allPointsCount)
     {
-        switch ( piece.PathType() )
+        switch ( piece.PathType )
         {
             // Close has no points yet always counts as one repetition.
             case Shape.PathType.Close:

@@ -490,8 +490,8 @@ internal abstract class PictureWriterBase : ChunkSink
         isLocked = false;
         if (formField != null)
         {
-            isLocked = (formField.FormType() == WelriTec.Documents.FormFieldType.TextInput);
-            if (formField.Flags() == 1)
+            isLocked = (formField.FormType == WelriTec.Documents.FormFieldType.TextInput);
+            if (formField.Flags == 1)
             {
                 isLocked = true;
             }

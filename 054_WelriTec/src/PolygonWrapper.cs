@@ -261,7 +261,7 @@ internal class PolygonWrapper
     private static bool FindTraceStart(PolygonPath first, PolygonPath second, int[] startIndex)
     {
         bool IsFirst;
-        int i0Index = first.IndexOfMinX(), i1Index = second.IndexOfMinX();
+        int i0Index = first.IndexOfMinX, i1Index = second.IndexOfMinX;
         // The walk starts on the outline that has no crossings, or on the one whose leftmost
         // vertex is further left, with ties broken by the smaller Y.
         if (first.HasVertexType(VertexType.Intersection))

@@ -219,7 +219,7 @@ internal abstract class RangeCursorBase
     {
         if (NextPageBreak <= offset)
         {
-            List<uint> positions = GetLayout().TextPositions();
+            List<uint> positions = GetLayout().TextPositions;
             int last = positions.Count - 1;
             for (int i = 0; i < last; i++)
             {

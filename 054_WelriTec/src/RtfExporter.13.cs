@@ -229,7 +229,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
             result.Append(BookmarkStart.b("", 11));
         }
         // delete the last separator
-        result.Remove(result.Length() - 1, 1);
+        result.Remove(result.Length - 1, 1);
         return result;
 
     }
@@ -253,7 +253,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
             result.Append(BookmarkStart.b("", 19));
         }
         // delete the last separator
-        result.Remove(result.Length() - 1, 1);
+        result.Remove(result.Length - 1, 1);
         return result;
     }
 

@@ -101,7 +101,7 @@ internal class RubyAnnotation : WelriTec.Fields.TextRange, WelriTec.Interface.ID
 	{
 		if (IsDeleteRevision)
 		{
-			return visitor.IsEnabled();
+			return visitor.IsEnabled;
 		}
 		return true;
 	}

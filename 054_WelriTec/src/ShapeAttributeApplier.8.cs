@@ -189,8 +189,8 @@ internal partial class ShapeAttributeApplier
             return;
         }
         PathDataParser parser = new PathDataParser(value);
-        shape.SetAttr(326, parser.Segments());
-        shape.SetAttr(325, parser.Curves());
+        shape.SetAttr(326, parser.Segments);
+        shape.SetAttr(325, parser.Curves);
     }
 
     private static void BuildPath(WelriTec.Fields.Shape.ShapeBase shape, string value)

@@ -214,8 +214,8 @@ internal partial class ShapeImporter
         if (Utilities.IsNonEmptyString(text))
         {
             SpecFormatter formatter = new SpecFormatter(text);
-            shape.__n5feceb66ffc86f38d952786c(0x146, (formatter.Tokens()));
-            shape.__n5feceb66ffc86f38d952786c(0x145, (formatter.Spans()));
+            shape.__n5feceb66ffc86f38d952786c(0x146, (formatter.Tokens));
+            shape.__n5feceb66ffc86f38d952786c(0x145, (formatter.Spans));
         }
     }
 

@@ -92,9 +92,9 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal ShapeProperties3 GetShapeProperties()
+	internal EscherOptRecord GetShapeProperties()
 	{
-		return this.FindChildRecord(typeof(ShapeProperties3)) as ShapeProperties3;
+		return this.FindChildRecord(typeof(EscherOptRecord)) as EscherOptRecord;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]

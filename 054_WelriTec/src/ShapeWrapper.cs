@@ -18,13 +18,13 @@ internal static ClipResult CombineShapes(PolygonPath first, PolygonPath second) 
     if (second == null) {
         return new ClipResult(first);
     }
-    if (second.Count() == 0) {
+    if (second.Count == 0) {
         return new ClipResult(first);
     }
     if (first == null) {
         return new ClipResult(second);
     }
-    if (first.Count() == 0) {
+    if (first.Count == 0) {
         return new ClipResult(second);
     }
     return UnionPolygons(first, second);
@@ -56,50 +56,50 @@ private static ClipResult UnionPolygons(PolygonPath first, PolygonPath second) {
 
 private static bool FindIntersections(PolygonPath first, PolygonPath second) {
     // Fewer than 3 vertices encloses no area, so no crossings are looked for.
-    if (first.Count() < 3) {
+    if (first.Count < 3) {
         return false;
     }
-    if (second.Count() < 3) {
+    if (second.Count < 3) {
         return false;
     }
     ElementLinkMap intersections = new ElementLinkMap(first, second);
-    for (int i = 0; i < first.Count(); i++) {
-        intersections.StartPoint(first.nnu(i).vkv());
-        LineSegment firstEdge = EdgeFrom(first, i, intersections.StartPoint());
-        for (int j = 0; j < second.Count(); j++) {
+    for (int i = 0; i < first.Count; i++) {
+        intersections.StartPoint = first.nnu(i).vkv();
+        LineSegment firstEdge = EdgeFrom(first, i, intersections.StartPoint);
+        for (int j = 0; j < second.Count; j++) {
             ProcessEdge(intersections, firstEdge, i, j);
         }
     }
-    if (intersections.IsSwapped()) {
+    if (intersections.IsSwapped) {
         InsertIntersections(intersections, true);
         InsertIntersections(intersections, false);
     }
-    return intersections.IsSwapped();
+    return intersections.IsSwapped;
 }
 
 private static void ProcessEdge(ElementLinkMap map, LineSegment firstEdge, int firstIndex, int secondIndex) {
     PointF[] intersec = new PointF[1];
-    map.EndPoint(map.RightGraph().nnu(secondIndex).vkv());
-    LineSegment secondEdge = EdgeFrom(map.RightGraph(), secondIndex, map.EndPoint());
+    map.EndPoint = map.RightGraph.nnu(secondIndex).vkv();
+    LineSegment secondEdge = EdgeFrom(map.RightGraph, secondIndex, map.EndPoint);
     if (TryAddEndpointIntersections(firstEdge, secondEdge, map, firstIndex, secondIndex)) {
         return;
     }
     bool intersects = LineSegment.Intersects(firstEdge, secondEdge, intersec, true);
-    map.AnchorPoint(intersec[0]);
+    map.AnchorPoint = intersec[0];
     if (!intersects) {
         return;
     }
     // A crossing at either edge's end is skipped here, because the next edge's start handles it as
     // an endpoint case.
-    if (map.AnchorPoint().Equals(secondEdge.End())) {
+    if (map.AnchorPoint.Equals(secondEdge.End())) {
         return;
     }
-    if (map.AnchorPoint().Equals(firstEdge.End())) {
+    if (map.AnchorPoint.Equals(firstEdge.End())) {
         return;
     }
-    InsertSorted(map.GetLeftChildren(firstIndex), map.GetLeftParents(firstIndex), map.StartPoint(), intersec[0]);
-    InsertSorted(map.GetRightChildren(secondIndex), map.GetRightParents(secondIndex), map.EndPoint(), intersec[0]);
-    map.IsSwapped(true);
+    InsertSorted(map.GetLeftChildren(firstIndex), map.GetLeftParents(firstIndex), map.StartPoint, intersec[0]);
+    InsertSorted(map.GetRightChildren(secondIndex), map.GetRightParents(secondIndex), map.EndPoint, intersec[0]);
+    map.IsSwapped = true;
 }
 
 private static bool TryAddEndpointIntersections(LineSegment firstEdge, LineSegment secondEdge, ElementLinkMap map, int firstIndex, int secondIndex) {
@@ -113,20 +113,20 @@ private static bool TryAddEndpointIntersections(LineSegment firstEdge, LineSegme
 }
 
 private static bool TryAddEndpointIntersection(LineSegment edge, ElementLinkMap map, bool left, int index) {
-    if (!edge.Contains(left ? map.EndPoint() : map.StartPoint())) {
+    if (!edge.Contains(left ? map.EndPoint : map.StartPoint)) {
         return false;
     }
-    PathVertex next = left ? map.LeftGraph().nnu(index) : map.RightGraph().nnu(index);
+    PathVertex next = left ? map.LeftGraph.nnu(index) : map.RightGraph.nnu(index);
     next.vku(VertexType.Intersection);
     ArrayList nextList = left ? map.GetLeftChildren(index) : map.GetRightChildren(index);
-    InsertSorted(nextList, left ? map.GetLeftParents(index) : map.GetRightParents(index), left ? map.StartPoint() : map.EndPoint(), left ? map.EndPoint() : map.StartPoint());
-    map.IsSwapped(true);
+    InsertSorted(nextList, left ? map.GetLeftParents(index) : map.GetRightParents(index), left ? map.StartPoint : map.EndPoint, left ? map.EndPoint : map.StartPoint);
+    map.IsSwapped = true;
     return true;
 }
 
 private static LineSegment EdgeFrom(PolygonPath polygon, int index, PointF start) {
     // The last vertex's edge wraps back to vertex 0.
-    int indexOfNext = (index >= polygon.Count() - 1) ? 0 : index + 1;
+    int indexOfNext = (index >= polygon.Count - 1) ? 0 : index + 1;
     return new LineSegment(start, polygon.nnu(indexOfNext).vkv());
 }
 
@@ -164,8 +164,8 @@ private static void InsertSorted(ArrayList vertices, ArrayList distances, PointF
 /// and vertex 1's points then start at index 4.
 /// </summary>
 private static void InsertIntersections(ElementLinkMap map, bool left) {
-    PolygonPath polygon = left ? map.LeftGraph() : map.RightGraph();
-    int count = polygon.Count();
+    PolygonPath polygon = left ? map.LeftGraph : map.RightGraph;
+    int count = polygon.Count;
     int offset = 1;
     for (int i = 0; i < count; i++) {
         ArrayList list = left ? map.GetLeftChildren(i) : map.GetRightChildren(i);
@@ -181,8 +181,8 @@ private static void InsertIntersections(ElementLinkMap map, bool left) {
 /// </summary>
 private static bool FindLeftmostStart(PolygonPath first, PolygonPath second, int[] startIndex) {
     bool left = false;
-    int iStart = first.IndexOfMinX();
-    int jStart = second.IndexOfMinX();
+    int iStart = first.IndexOfMinX;
+    int jStart = second.IndexOfMinX;
     PointF a0 = first.nnu(iStart).vkv();
     PointF a1 = second.nnu(jStart).vkv();
     if (a0.X < a1.X) {
@@ -216,16 +216,16 @@ private static ClipResult TraceUnion(PolygonPath first, PolygonPath second, bool
     int index = startIndex;
     // Caps the walk at the total vertex count so a walk that never returns to its start still
     // ends.
-    int limit = first.Count() + second.Count();
+    int limit = first.Count + second.Count;
     PolygonPath current = startPolygon;
     while (true) {
         PathVertex vertex = current.nnu(index);
         union.AddVertex(vertex);
-        index = (index == current.Count() - 1) ? 0 : index + 1;
+        index = (index == current.Count - 1) ? 0 : index + 1;
         if (index == startIndex && current == startPolygon) {
             break;
         }
-        if (union.Count() > limit) {
+        if (union.Count > limit) {
             break;
         }
         if (vertex.vku() == VertexType.Simple) {
@@ -238,7 +238,7 @@ private static ClipResult TraceUnion(PolygonPath first, PolygonPath second, bool
         if (index == -1) {
             break;
         }
-        index = (index == current.Count() - 1) ? 0 : index + 1;
+        index = (index == current.Count - 1) ? 0 : index + 1;
         if (index == startIndex && current == startPolygon) {
             break;
         }
@@ -254,14 +254,14 @@ private static ClipResult TraceUnion(PolygonPath first, PolygonPath second, bool
 /// </summary>
 private static ClipResult ResolveNonIntersecting(PolygonPath first, PolygonPath second) {
     int num = CountContainedPoints(first, second);
-    if (num == second.Count()) {
+    if (num == second.Count) {
         return new ClipResult(first);
     }
     if (num != 0) {
         return new ClipResult(first);
     }
     int num2 = CountContainedPoints(second, first);
-    if (num2 == first.Count()) {
+    if (num2 == first.Count) {
         return new ClipResult(second);
     }
     if (num2 != 0) {
@@ -272,7 +272,7 @@ private static ClipResult ResolveNonIntersecting(PolygonPath first, PolygonPath 
 
 private static int CountContainedPoints(PolygonPath container, PolygonPath polygon) {
     int num = 0;
-    for (int i = 0; i < polygon.Count(); i++) {
+    for (int i = 0; i < polygon.Count; i++) {
         if (container.ContainsPoint(polygon.nnu(i).vkv())) {
             num++;
         }
@@ -368,11 +368,11 @@ private static EdgePair FindClosestPair(System.Collections.ArrayList polygons, i
 private static int AdjacentIndex(PolygonPath polygon, int index, bool next) {
     if (!next) {
         if (index == 0) {
-            return polygon.Count() - 1;
+            return polygon.Count - 1;
         }
         return index - 1;
     }
-    if (index == polygon.Count() - 1) {
+    if (index == polygon.Count - 1) {
         return 0;
     }
     return index + 1;

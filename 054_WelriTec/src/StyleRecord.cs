@@ -465,7 +465,7 @@ internal partial class StyleRecord : BinaryHelper
         }
         if (this.characterProperties != null)
         {
-            size += this.characterProperties.Sprms().__n7902699be42c8a8e46fbbb45();
+            size += this.characterProperties.Sprms.__n7902699be42c8a8e46fbbb45();
         }
         if (size % 2 != 0)
         {
@@ -568,10 +568,10 @@ internal partial class StyleRecord : BinaryHelper
                     stream.WriteByte(0);
                 }
             }
-            ushort characterSize = (ushort)this.characterProperties.Sprms().__n7902699be42c8a8e46fbbb45();
+            ushort characterSize = (ushort)this.characterProperties.Sprms.__n7902699be42c8a8e46fbbb45();
             byte[] characterSizeBytes = BitConverter.GetBytes(characterSize);
             stream.Write(characterSizeBytes, 0, characterSizeBytes.Length);
-            int characterWritten = this.characterProperties.Sprms().__n4b227777d4dd1fc61c6f884f(stream);
+            int characterWritten = this.characterProperties.Sprms.__n4b227777d4dd1fc61c6f884f(stream);
             if (characterWritten != (int)characterSize)
             {
                 throw new StyleException("Document Map");

@@ -998,19 +998,19 @@ internal abstract class WordChunkReader : ChunkReaderBase
 
     private void ApplyShapeInfo(ContentRange shapeInfo, ElementHolderBase holder, PictureShape3 shape)
     {
-        holder.Element().ckv(shapeInfo.cky());
-        holder.Element().ckm(shapeInfo.ckl());
-        holder.Element().ckm(shapeInfo.ckn());
-        holder.Element().ckb(shapeInfo.cka());
-        holder.Element().ckm(shapeInfo.cko());
-        holder.Element().ckm(shapeInfo.ckp());
-        holder.Element().ckt(shapeInfo.ckz());
-        holder.Element().ckd(shapeInfo.ckc());
-        holder.Element().ckh(shapeInfo.ckg());
-        holder.Element().ckj(shapeInfo.cki());
-        holder.Element().ckf(shapeInfo.cke());
-        holder.Element().ckb(shapeInfo.cka());
-        ElementBase element = holder.Element();
+        holder.Element.ckv(shapeInfo.cky());
+        holder.Element.ckm(shapeInfo.ckl());
+        holder.Element.ckm(shapeInfo.ckn());
+        holder.Element.ckb(shapeInfo.cka());
+        holder.Element.ckm(shapeInfo.cko());
+        holder.Element.ckm(shapeInfo.ckp());
+        holder.Element.ckt(shapeInfo.ckz());
+        holder.Element.ckd(shapeInfo.ckc());
+        holder.Element.ckh(shapeInfo.ckg());
+        holder.Element.ckj(shapeInfo.cki());
+        holder.Element.ckf(shapeInfo.cke());
+        holder.Element.ckb(shapeInfo.cka());
+        ElementBase element = holder.Element;
         element.ckb(this is HeaderFooterPart);
         if (shape.get_ShapePosition() != null)
         {
@@ -1018,43 +1018,43 @@ internal abstract class WordChunkReader : ChunkReaderBase
             switch (horizontal)
             {
                 case 1u:
-                    holder.Element().cle(ShapeHorizontalAlignment.Left);
+                    holder.Element.cle(ShapeHorizontalAlignment.Left);
                     break;
                 case 2u:
-                    holder.Element().cle(ShapeHorizontalAlignment.Center);
+                    holder.Element.cle(ShapeHorizontalAlignment.Center);
                     break;
                 case 3u:
-                    holder.Element().cle(ShapeHorizontalAlignment.Right);
+                    holder.Element.cle(ShapeHorizontalAlignment.Right);
                     break;
             }
             uint vertical = shape.get_ShapePosition().eyz();
             switch (vertical)
             {
                 case 1u:
-                    holder.Element().cle(ShapeVerticalAlignment.Top);
+                    holder.Element.cle(ShapeVerticalAlignment.Top);
                     break;
                 case 2u:
-                    holder.Element().cle(ShapeVerticalAlignment.Center);
+                    holder.Element.cle(ShapeVerticalAlignment.Center);
                     break;
                 case 3u:
-                    holder.Element().cle(ShapeVerticalAlignment.Bottom);
+                    holder.Element.cle(ShapeVerticalAlignment.Bottom);
                     break;
                 case 4u:
-                    holder.Element().cle(ShapeVerticalAlignment.Inside);
+                    holder.Element.cle(ShapeVerticalAlignment.Inside);
                     break;
                 case 5u:
-                    holder.Element().cle(ShapeVerticalAlignment.Outside);
+                    holder.Element.cle(ShapeVerticalAlignment.Outside);
                     break;
             }
         }
         uint num2 = shape.GetPropertyValue(959);
         if (num2 != uint.MaxValue)
         {
-            holder.Element().ckt((num2 & 0x20) == 32);
+            holder.Element.ckt((num2 & 0x20) == 32);
         }
         else
         {
-            holder.Element().ckt(false);
+            holder.Element.ckt(false);
         }
     }
 
@@ -1063,83 +1063,83 @@ internal abstract class WordChunkReader : ChunkReaderBase
         uint value = shape.GetPropertyValue(459);
         if (value != uint.MaxValue)
         {
-            textBox.Style().wqb((float)value / 12700f);
+            textBox.Style.wqb((float)value / 12700f);
         }
         value = shape.GetPropertyValue(461);
         if (value != uint.MaxValue)
         {
-            textBox.Style().wqb((TextBoxLineStyle)value);
+            textBox.Style.wqb((TextBoxLineStyle)value);
         }
         value = shape.GetPropertyValue(462);
         if (value != uint.MaxValue)
         {
-            textBox.Style().wqb((LineDashing)value);
+            textBox.Style.wqb((LineDashing)value);
         }
         value = shape.GetPropertyValue(133);
         if (value != uint.MaxValue)
         {
-            textBox.Style().wqb((WrapMode)value);
+            textBox.Style.wqb((WrapMode)value);
         }
         value = shape.GetPropertyValue(385);
         if (value != uint.MaxValue)
         {
-            textBox.Style().wqf(ColorConverter.ewm(value));
+            textBox.Style.wqf(ColorConverter.ewm(value));
         }
         value = shape.GetPropertyValue(448);
         if (value != uint.MaxValue)
         {
-            textBox.Style().wqb(ColorConverter.ewm(value));
+            textBox.Style.wqb(ColorConverter.ewm(value));
         }
         value = shape.GetPropertyValue(447);
         bool isFilled = (value & 0x10) == 16;
         if (!isFilled)
         {
-            textBox.Style().wqf(System.Drawing.Color.Empty);
+            textBox.Style.wqf(System.Drawing.Color.Empty);
         }
         value = shape.GetPropertyValue(511);
         if (value != uint.MaxValue)
         {
-            textBox.Style().wqb((value & 8) == 0);
+            textBox.Style.wqb((value & 8) == 0);
         }
-        textBox.Style().wqf((float)shape.GetPropertyValue(128));
+        textBox.Style.wqf((float)shape.GetPropertyValue(128));
         if (shape.get_ShapePosition() != null)
         {
             if (shape.get_ShapePosition().eyv() != uint.MaxValue)
             {
-                textBox.Style().cle((ShapeHorizontalAlignment)shape.get_ShapePosition().eyv());
+                textBox.Style.cle((ShapeHorizontalAlignment)shape.get_ShapePosition().eyv());
             }
             if (shape.get_ShapePosition().eyz() != uint.MaxValue)
             {
-                textBox.Style().cle((ShapeVerticalAlignment)shape.get_ShapePosition().eyz());
+                textBox.Style.cle((ShapeVerticalAlignment)shape.get_ShapePosition().eyz());
             }
             if (shape.get_ShapePosition().eyx() != uint.MaxValue)
             {
-                textBox.Style().ckm((HorizontalOrigin)shape.get_ShapePosition().eyx());
+                textBox.Style.ckm((HorizontalOrigin)shape.get_ShapePosition().eyx());
             }
             if (shape.get_ShapePosition().ezb() != uint.MaxValue)
             {
-                textBox.Style().ckm((VerticalOrigin)shape.get_ShapePosition().ezb());
+                textBox.Style.ckm((VerticalOrigin)shape.get_ShapePosition().ezb());
             }
         }
         value = shape.GetPropertyValue(129);
         if (value != uint.MaxValue)
         {
-            textBox.Style().wqb(value);
+            textBox.Style.wqb(value);
         }
         value = shape.GetPropertyValue(131);
         if (value != uint.MaxValue)
         {
-            textBox.Style().wqg(value);
+            textBox.Style.wqg(value);
         }
         value = shape.GetPropertyValue(130);
         if (value != uint.MaxValue)
         {
-            textBox.Style().wqf(value);
+            textBox.Style.wqf(value);
         }
         value = shape.GetPropertyValue(132);
         if (value != uint.MaxValue)
         {
-            textBox.Style().wqh(value);
+            textBox.Style.wqh(value);
         }
     }
 

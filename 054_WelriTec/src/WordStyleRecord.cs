@@ -473,7 +473,7 @@ internal class WordStyleRecord : BinaryIoHelper
         }
 
         if (m_characterFormat != null)
-            size += m_characterFormat.Buffer().ComputeSize();
+            size += m_characterFormat.Buffer.ComputeSize();
 
         if (size % 2 != 0)
             size++;
@@ -558,10 +558,10 @@ internal class WordStyleRecord : BinaryIoHelper
                     stream.WriteByte((byte)0);
             }
 
-            ushort characterSize = (ushort)m_characterFormat.Buffer().ComputeSize();
+            ushort characterSize = (ushort)m_characterFormat.Buffer.ComputeSize();
             byte[] characterSizeBytes = BitConverter.GetBytes(characterSize);
             stream.Write(characterSizeBytes, 0, characterSizeBytes.Length);
-            int characterWritten = m_characterFormat.Buffer().WriteTo(stream);
+            int characterWritten = m_characterFormat.Buffer.WriteTo(stream);
             if (characterSize != characterWritten)
                 throw new StyleException(ClipboardData.b("", 19));
             if (characterSize % 2 != 0)

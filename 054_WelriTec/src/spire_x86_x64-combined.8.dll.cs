@@ -490,7 +490,7 @@ internal class SectionFormatter
         float columnWidth = (pageWidth - leftMargin - rightMargin - props.agxm() * (props.agxk() - 1) - gutter) / props.agxk();
         for (int i = 0; i < props.agxk(); i++)
         {
-            Column column = new Column(reader.Document());
+            Column column = new Column(reader.Document);
             column.Space = props.agxm() / 20f;
             column.Width = columnWidth / 20f;
             section.Columns.Add(column);
@@ -500,7 +500,7 @@ internal class SectionFormatter
     private static Column ReadColumn(DocumentReader reader)
     {
         int stringKey = 14;
-        Column column = new Column(reader.Document());
+        Column column = new Column(reader.Document);
         while (reader.jhw())
         {
             string attributeName = reader.jhl();

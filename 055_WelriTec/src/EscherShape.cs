@@ -163,12 +163,12 @@ internal class EscherShape : EscherRecord
     {
         // The shape type is not stored in this record's body but in the header's instance field,
         // so changing the type rewrites the header.
-        return (WelriTec.Core.DataStreamParser.Escher.EscherShapeType)Header().Instance();
+        return (WelriTec.Core.DataStreamParser.Escher.EscherShapeType)Header.Instance();
     }
 
     internal void ShapeType(WelriTec.Core.DataStreamParser.Escher.EscherShapeType value)
     {
-        Header().Instance((int)value);
+        Header.Instance((int)value);
     }
 
     internal EscherShape(WelriTec.Document document)

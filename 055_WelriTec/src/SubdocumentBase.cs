@@ -14,7 +14,7 @@ internal abstract class SubdocumentBase : WordWriterBase, IChunkSink
     {
         Document = writer.Document;
 
-        Root = writer.Styles();
+        Root = writer.Styles;
 
         Initialize();
     }

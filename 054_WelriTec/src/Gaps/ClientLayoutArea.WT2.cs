@@ -97,6 +97,23 @@ internal class ClientLayoutArea
 		return m_currentBounds.Width;
 	}
 
+	// The width of the active area, the width still free (hvi: ColumnBalancer.4.3 passes it as the child layouter's width
+	// where ColumnBalancer.4.2 reads GetRemainingWidth; huu: the same member in the hu naming, as hus/hvg, hur/hvf, hva/hvo pair).
+	internal double hvi()
+	{
+		return m_bounds.Width;
+	}
+
+	internal double huu()
+	{
+		return m_bounds.Width;
+	}
+
+	internal double GetRemainingWidth()
+	{
+		return m_bounds.Width;
+	}
+
 	internal double hut()
 	{
 		return m_currentBounds.Height;

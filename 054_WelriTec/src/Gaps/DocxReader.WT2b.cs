@@ -1209,16 +1209,16 @@ internal partial class DocxReader
                 DictionaryEntry de = new DictionaryEntry(tag, content);
                 tags.Add(id, de);
 
-                if (tag.Equals(BookmarkStart.DecodeString("", 19)) && !this.NameList().Contains(content))
+                if (tag.Equals(BookmarkStart.DecodeString("", 19)) && !this.NameList.Contains(content))
                 {
-                    this.NameList().Add(content);
+                    this.NameList.Add(content);
                 }
 
                 val = reader.GetAttribute(BookmarkStart.DecodeString("", 19));
                 isFlagged = val == BookmarkStart.DecodeString("", 19);
-                if (isFlagged && !this.FieldFlags().ContainsKey(id))
+                if (isFlagged && !this.FieldFlags.ContainsKey(id))
                 {
-                    this.FieldFlags().Add(id, isFlagged);
+                    this.FieldFlags.Add(id, isFlagged);
                 }
             }
         }
@@ -1401,7 +1401,7 @@ internal partial class DocxReader
 		if (shapeBase == null)
 			return null;
 
-		shapeBase.SetShapeAttr(189, parser == null || !parser.IsHidden());
+		shapeBase.SetShapeAttr(189, parser == null || !parser.IsHidden);
 		if (parser != null)
 		{
 			ShapeObject shapeObject = shapeBase as ShapeObject;

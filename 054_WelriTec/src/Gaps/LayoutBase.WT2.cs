@@ -58,6 +58,15 @@ internal abstract partial class LayoutBase
 	protected LayoutElement eie;
 
 	/// <summary>
+	/// Starts the element this layouter builds at the given point with zero size; layout sets its size later
+	/// (TableLayoutEngine.2.3 calls it once the layout area is made, then returns eie).
+	/// </summary>
+	protected void SetLocation(System.Drawing.PointF location)
+	{
+		eie = new LayoutElement(GetOwner() as IRenderSurface, location);
+	}
+
+	/// <summary>
 	/// The element being built, under the name the table layouter and the column balancer read it by.
 	/// </summary>
 	protected LayoutElement DocumentLayout

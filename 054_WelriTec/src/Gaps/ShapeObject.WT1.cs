@@ -84,4 +84,67 @@ internal partial class ShapeObject
 		get { return TextWrappingStyle; }
 		set { TextWrappingStyle = value; }
 	}
+
+	private WelriTec.Fields.TextBox internerTextbox;
+
+	private WelriTec.Fields.DocOleObject oleFormat;
+
+	private FloatingShapeLayout fspa;
+
+	// The text box story of a text-box shape, made on first use; readers fill its body.
+	internal WelriTec.Fields.TextBox InternerTextbox
+	{
+		get
+		{
+			if (internerTextbox == null)
+			{
+				internerTextbox = new WelriTec.Fields.TextBox(Document);
+			}
+			return internerTextbox;
+		}
+	}
+
+	internal bool HasInternalTextbox
+	{
+		get { return internerTextbox != null; }
+	}
+
+	// The OLE object an OLE shape shows, made on first use.
+	internal WelriTec.Fields.DocOleObject OleFormat
+	{
+		get
+		{
+			if (oleFormat == null)
+			{
+				oleFormat = new WelriTec.Fields.DocOleObject(Document);
+			}
+			return oleFormat;
+		}
+	}
+
+	// The shape's anchor record in the .doc (FSPA, the 26-byte [MS-DOC] Spa), built from the shape when none was read.
+	internal FloatingShapeLayout FSPA
+	{
+		get
+		{
+			if (fspa == null)
+			{
+				fspa = new FloatingShapeLayout(this);
+			}
+			return fspa;
+		}
+		set { fspa = value; }
+	}
+
+	// The shape's hyperlink (ShapeBase.HRef).
+	internal string HyperlinkAddress
+	{
+		get { return HRef; }
+		set { HRef = value; }
+	}
+
+	internal bool HasHyperlink
+	{
+		get { return !string.IsNullOrEmpty(HRef); }
+	}
 }

@@ -118,7 +118,7 @@ namespace WelriTec
                             {
                                 context.wwy().Settings.zgw = enabled;
                             }
-                            text.ParaFormat().SetAttr(1410, !enabled);
+                            text.ParaFormat.SetAttr(1410, !enabled);
                             break;
                         }
                     case 1:

@@ -75,7 +75,6 @@ global using FontNameUtility = global::PathHelper;
 global using FontReader = global::FontFileReader;
 global using GdiObject = global::RegionObject;
 global using GdiPoint = global::NativePoint;
-global using GetContext = global::LanvoDex.HtmlConverter.Css.CounterStyle;
 // GlyphIdMap (062 GlyphLoader: Count/GetKey(i)/GetValue(i)/GetValueByKey/Add: the subset glyph-id map, old id -> new id) is
 // the int-keyed sorted list 015 IntKeyedSortedList (015 StyledFont/TrueTypeFontReader; 024 AttributeList), not the cmap
 // subtable GlyphIndexMap (015 system6.cs).

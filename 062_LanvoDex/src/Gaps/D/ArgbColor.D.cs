@@ -55,4 +55,13 @@ internal partial class ArgbColor
 	public System.Drawing.Color xzc() { return ToColor(); }
 	public static ArgbColor Null { get { return PredefinedColor142; } }
 	public static ArgbColor White { get { return PredefinedColor137; } }
+	// The scrambled member names of 024's drawing code, which names this class ColorValue (GraphicsHelper: c.aapk() alpha;
+	// ColorMatrices/HsvColor copy: aapl/aapm/aapn = R, G, B; FormatHelper/RenderSettings.2: ColorValue.aapi default; AnnotationWriter:
+	// aake): the names run in declaration order, aake..aapi being the 142 colours of the table (aake = 008 black, aapi = 142 empty).
+	public static ArgbColor aake { get { return PredefinedColor008; } }
+	public static ArgbColor aapi { get { return PredefinedColor142; } }
+	public int aapk() { return Alpha; }
+	public int aapl() { return Red; }
+	public int aapm() { return Green; }
+	public int aapn() { return Blue; }
 }

@@ -165,7 +165,7 @@ namespace Spire.CompoundFile.Doc
 			_sectorTable = new CompoundSectorTable(this, _stream, _blockChain, _header);
 			byte[] data = _sectorTable.ReadStreamData(_stream, _header.DirectoryStart(), this);
 			_entries = new CompoundEntryList(data);
-			var entry = _entries.Entries()[0];
+			var entry = _entries.Entries[0];
 			_rootStorage = new EntryFactory(this, entry);
 			int index = entry.StartSector();
 			if (index >= 0)
@@ -455,7 +455,7 @@ namespace Spire.CompoundFile.Doc
 		/// <returns>A new created entry</returns>
 		internal CompoundEntry CreateEntry(string name, CompoundEntry.EntryType type)
 		{
-			CompoundEntry de = new CompoundEntry(name, type, _entries.Entries().Count);
+			CompoundEntry de = new CompoundEntry(name, type, _entries.Entries.Count);
 			
 			_entries.SetEntry(de);
 			DateTime now = DateTime.Now;
@@ -629,7 +629,7 @@ namespace Spire.CompoundFile.Doc
 				return;
 
 			int sectNumberNew = (int)System.Math.Ceiling((double)_miniStream.Length / _header.SectorSize());
-			CompoundEntry root = _entries.Entries()[0];
+			CompoundEntry root = _entries.Entries[0];
 			int sect = root.StartSector();
 			int sectNumberCur = (int)System.Math.Ceiling((double)root.Size() / _sectorTable.SectorSize());
 			sect = ReallocateChain(sect, sectNumberCur, sectNumberNew, _sectorTable);

@@ -34,7 +34,7 @@ namespace Spire.CompoundFile.Doc
             objSty.ec(0);
             this.defaultStyleIndex = AppendStyle(objSty);
             AddNames(this.defaultNames);
-            objSty.ej().FontIndex(0);
+            objSty.ej().FontIndex = 0;
             for (int i = 0; i < 14; ++i)
             {
                 AppendDefaultStyle();
