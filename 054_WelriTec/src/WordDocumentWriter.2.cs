@@ -302,11 +302,11 @@ internal class WordDocumentWriter : WordDocumentWriter2, IDocumentPropertiesHold
             WriteText(footnote.CustomMarker);
             return;
         }
-        CharacterFormat.SetFontName(footnote.SymbolFontName);
+        CharacterFormat().SetFontName(footnote.SymbolFontName);
         SymbolRecord symbol = new SymbolRecord();
         symbol.SetCharacterCode(footnote.SymbolCode);
-        symbol.SetFontIndex((short)FontTable.IndexOf(footnote.SymbolFontName));
-        CharacterFormat.SetSymbol(symbol);
+        symbol.SetFontIndex((short)FontTable().IndexOf(footnote.SymbolFontName));
+        CharacterFormat().SetSymbol(symbol);
         WriteChunk(WordChunkType.Symbol);
     }
 
@@ -348,7 +348,7 @@ internal class WordDocumentWriter : WordDocumentWriter2, IDocumentPropertiesHold
 
     private void WriteTables()
     {
-        Host.Tables().SetFontTable(FontTable);
+        Host.Tables().SetFontTable(FontTable());
         Host.Tables().Write(Output.TableStream(), currentPart != null);
     }
 
