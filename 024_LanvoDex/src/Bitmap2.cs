@@ -145,7 +145,7 @@ internal class Bitmap2 : IDisposable
     /// specifying the resulting bitmap data.
     /// </param>
     /// <param name="palette">
-    /// An array of <see cref="ColorValue2"/>
+    /// An array of <see cref="ArgbColor"/>
     /// structures specifying the bitmap pixel
     /// palette.
     /// </param>
@@ -155,7 +155,7 @@ internal class Bitmap2 : IDisposable
         int bytesPerScanline,
         PixelFormat format,
         byte[] scan0,
-        ColorValue2[] palette)
+        ArgbColor[] palette)
     {
         Bitmap bitmap = new Bitmap(width, height, format);
         try
@@ -335,7 +335,7 @@ internal class Bitmap2 : IDisposable
     /// <summary>
     /// Sets the color of the specified pixel.
     /// </summary>
-    public void SetPixel(int x, int y, ColorValue2 color)
+    public void SetPixel(int x, int y, ArgbColor color)
     {
         nativeBitmap.SetPixel(x, y, color.ToColor());
     }
@@ -620,12 +620,12 @@ internal class Bitmap2 : IDisposable
         }
     }
 
-    public ColorValue2[] GetPalette()
+    public ArgbColor[] GetPalette()
     {
         Color[] entries = nativeBitmap.Palette.Entries;
-        ColorValue2[] entriesNew = new ColorValue2[entries.Length];
+        ArgbColor[] entriesNew = new ArgbColor[entries.Length];
         for (int i = 0; i < entries.Length; i++)
-            entriesNew[i] = ColorValue2.FromColor(entries[i]);
+            entriesNew[i] = ArgbColor.FromColor(entries[i]);
         return entriesNew;
     }
 
@@ -782,9 +782,9 @@ internal class Bitmap2 : IDisposable
             {
                 float opacity = 1f - (alphaData[i] ^ 255) / 255f;
                 int offset = i * 3;
-                rgbData[offset] = (byte)ColorValue2.Interpolate(255, rgbData[offset], opacity);
-                rgbData[offset + 1] = (byte)ColorValue2.Interpolate(255, rgbData[offset + 1], opacity);
-                rgbData[offset + 2] = (byte)ColorValue2.Interpolate(255, rgbData[offset + 2], opacity);
+                rgbData[offset] = (byte)ArgbColor.Interpolate(255, rgbData[offset], opacity);
+                rgbData[offset + 1] = (byte)ArgbColor.Interpolate(255, rgbData[offset + 1], opacity);
+                rgbData[offset + 2] = (byte)ArgbColor.Interpolate(255, rgbData[offset + 2], opacity);
             }
             alphaData = ArraySearchHelper.EmptyBytes;
             hasTransparency = false;
@@ -827,7 +827,7 @@ internal class Bitmap2 : IDisposable
             {
                 for (int x = 0; x < bmd.Width; x++)
                 {
-                    ColorValue2 argb = GetPaletteColor(retBytes, colorDepth, palette, rowOffset, x);
+                    ArgbColor argb = GetPaletteColor(retBytes, colorDepth, palette, rowOffset, x);
                     byte alpha = (byte)argb.Alpha;
                     if (rAlphaMask != null && rAlphaMask.ᜀ(argb))
                         alpha = 0;
@@ -854,14 +854,14 @@ internal class Bitmap2 : IDisposable
         return false;
     }
 
-    private static ColorValue2 GetPaletteColor(byte[] retBytes, int colorDepth, ColorPalette palette, int rowOffset, int x)
+    private static ArgbColor GetPaletteColor(byte[] retBytes, int colorDepth, ColorPalette palette, int rowOffset, int x)
     {
         int realIndex = (int)Math.Floor((float)x * colorDepth / 8);
         byte retByte = retBytes[rowOffset + realIndex];
         int shift = 8 - colorDepth - x * colorDepth % 8;
         int mask = (1 << colorDepth) - 1;
         int pixelValue = (retByte & (mask << shift)) >> shift;
-        return ColorValue2.FromColor(palette.Entries[pixelValue]);
+        return ArgbColor.FromColor(palette.Entries[pixelValue]);
     }
 
     /* Static Methods */
@@ -1050,7 +1050,7 @@ internal class Bitmap2 : IDisposable
         {
             for (int y = 0; y < nativeBitmap.Height; y++)
             {
-                ColorValue2 tp = ColorValue2.FromColor(nativeBitmap.GetPixel(x, y));
+                ArgbColor tp = ArgbColor.FromColor(nativeBitmap.GetPixel(x, y));
                 Color color = alphaMask.ᜀ(tp) ? transparent : black;
                 target.nativeBitmap.SetPixel(x, y, color);
             }

@@ -50,4 +50,7 @@ internal interface IRecordProperties
   void CopyWithRemap(IRecordProperties source, int sheetIndex, CopyOptions options);
 
   ArrayList ExpandValues(bool byColumns, bool numeric, ref int count);
+
+  // SegmentCollection2.RenderItems: resolve the tokens to values (FormulaExpression.Refresh).
+  void Dispose();
 }

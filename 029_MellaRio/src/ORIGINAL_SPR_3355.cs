@@ -197,7 +197,7 @@ internal class OutlineBuilder
 /// Holds a copy target, several tables and on/off flags. Only LocalTable is created in a
 /// constructor, and only when the bag is not detached. Every other table starts null.
 /// </summary>
-internal class PropertyBag
+internal partial class PropertyBag
 {
 	internal bool IsDetached;
 

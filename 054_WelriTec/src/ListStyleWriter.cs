@@ -12,8 +12,8 @@ internal class ListStyleWriter
 {
 	public static void ApplyListFormat(ListFormat listFormat, DocumentChunkReader reader)
 	{
-		int ilvl = reader.PreviousChunk.FrameHeight();
-		int num = reader.PreviousChunk.TableCellSpacing();
+		int ilvl = reader.PreviousChunk.FrameHeight;
+		int num = reader.PreviousChunk.TableCellSpacing;
 		ListStyleWriter.ApplyListLevels(ilvl, num, listFormat, reader);
 	}
 
@@ -38,7 +38,7 @@ internal class ListStyleWriter
 				listFormat.LFOStyleName = ListStyleWriter.GetOverrideStyleName(listIndex, reader, overrideInfo, listFormat);
 			}
 			ListStyleWriter.ApplyListStyle(listFormat, reader, listId, context, levelNumber);
-			if (reader.PreviousChunk.CellNoWrap())
+			if (reader.PreviousChunk.CellNoWrap)
 			{
 				ListStyleWriter.ApplyNewListFormat(listFormat, reader);
 			}
@@ -76,7 +76,7 @@ internal class ListStyleWriter
 
 	private static void ApplyNewListFormat(ListFormat listFormat, DocumentChunkReader reader)
 	{
-		int num = reader.PreviousChunk.ResolvedFrameHeight();
+		int num = reader.PreviousChunk.ResolvedFrameHeight;
 		if (num != 32767 && num > 0)
 		{
 			ListIdProvider provider = reader.ListProvider();
@@ -89,7 +89,7 @@ internal class ListStyleWriter
 			}
 			listFormat.NewStyleName = ListStyleWriter.GetListStyleName(listFormat, reader, listId, context);
 		}
-		int num2 = reader.PreviousChunk.TableCellSpacingOrDefault();
+		int num2 = reader.PreviousChunk.TableCellSpacingOrDefault;
 		if (num2 != 255)
 		{
 			listFormat.NewListLevelNumber = num2;

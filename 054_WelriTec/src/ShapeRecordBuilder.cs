@@ -155,7 +155,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 
 	public uint GetPropertyValue(int propertyId)
 	{
-		ShapeProperties3 properties = this.GetShapeProperties();
+		EscherOptRecord properties = this.GetShapeProperties();
 
 		if (properties != null)
 		{
@@ -167,7 +167,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 
 	public byte[] GetComplexProperty(int propertyId)
 	{
-		ShapeProperties3 properties = this.GetShapeProperties();
+		EscherOptRecord properties = this.GetShapeProperties();
 
 		if (properties != null)
 		{
@@ -373,9 +373,9 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 		shape.SetIsBackground(true);
 		shape.SetShapeId(1025);
 
-		ShapeProperties3 properties;
+		EscherOptRecord properties;
 		properties =
-			new ShapeProperties3(this.OwnerDocument);
+			new EscherOptRecord(this.OwnerDocument);
 		properties.GetProperties().AddEntry(
 			new BlipReference(447, false, 0x100000));
 		properties.GetProperties().AddEntry(
@@ -529,8 +529,8 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 		shape.SetHasAnchor(true);
 		shape.SetHasShapeType(true);
 
-		ShapeProperties3 properties =
-			new ShapeProperties3(this.OwnerDocument);
+		EscherOptRecord properties =
+			new EscherOptRecord(this.OwnerDocument);
 
 		if (watermark.Layout == WelriTec.Documents.WatermarkLayout.Diagonal)
 		{
@@ -620,8 +620,8 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 		shape.SetHasAnchor(true);
 		shape.SetHasShapeType(true);
 
-		ShapeProperties3 properties =
-			new ShapeProperties3(this.OwnerDocument);
+		EscherOptRecord properties =
+			new EscherOptRecord(this.OwnerDocument);
 		properties.GetProperties().AddEntry(
 			new BlipReference(260, true, 0x00000001));
 		properties.GetProperties().AddEntry(
@@ -723,11 +723,11 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 
 		this.GetChildRecords().Add(shape);
 
-		ShapeProperties3 properties = new ShapeProperties3(this.OwnerDocument);
+		EscherOptRecord properties = new EscherOptRecord(this.OwnerDocument);
 
 		if (docPicture.PictureShape.GetEscherShape() != null && docPicture.PictureShape.GetEscherShape().GetShapeProperties() != null)
 		{
-			properties = docPicture.PictureShape.GetEscherShape().GetShapeProperties().Duplicate() as ShapeProperties3;
+			properties = docPicture.PictureShape.GetEscherShape().GetShapeProperties().Duplicate() as EscherOptRecord;
 		}
 
 		this.GetChildRecords().Add(properties);
@@ -780,7 +780,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 		shape.SetHasAnchor(true);
 		shape.SetHasShapeType(true);
 
-		ShapeProperties3 properties = new ShapeProperties3(this.OwnerDocument);
+		EscherOptRecord properties = new EscherOptRecord(this.OwnerDocument);
 		properties.GetProperties().AddEntry(
 			new BlipReference(260, true, 1u));
 		properties.GetProperties().AddEntry(
@@ -860,9 +860,9 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 
 		this.GetChildRecords().Add(shape);
 
-		ShapeProperties3 properties;
+		EscherOptRecord properties;
 		properties =
-			new ShapeProperties3(this.OwnerDocument);
+			new EscherOptRecord(this.OwnerDocument);
 
 		this.GetChildRecords().Add(properties);
 
@@ -950,7 +950,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 		shape.SetHasAnchor(true);
 		shape.SetHasShapeType(true);
 
-		ShapeProperties3 properties = new ShapeProperties3(this.OwnerDocument);
+		EscherOptRecord properties = new EscherOptRecord(this.OwnerDocument);
 		properties.GetProperties().AddEntry(new BlipReference(127, false, 0x01400140));
 		properties.GetHeader().SetInstance(properties.GetProperties().Count);
 
@@ -976,7 +976,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 			return;
 		}
 
-		ShapeProperties3 properties = new ShapeProperties3(this.OwnerDocument);
+		EscherOptRecord properties = new EscherOptRecord(this.OwnerDocument);
 
 		properties.GetProperties().AddEntry(
 			new BlipReference(260, true, 1));

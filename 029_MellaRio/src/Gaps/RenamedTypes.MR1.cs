@@ -38,3 +38,6 @@ global using OptionalPart = global::ContentIndex;
 global using BitHelper = global::CellRefCodec;
 // The cell format (XF) class under the name of its CellFormat11.cs rendering (StyleCollection.2, ForwardingContext).
 global using CellFormat11 = global::XlsExtendedFormat;
+// CopyOptions: the copy options the cell, formula and sheet copies take, under the name of its built rendering PropertyBag
+// (src/ORIGINAL_SPR_3355.cs: same (detached, target) constructors, same field order; forwarders in Gaps/PropertyBag.MR1.cs).
+global using CopyOptions = global::PropertyBag;

@@ -98,6 +98,20 @@ namespace WelriTec.Fields
 		}
 
 		/// <summary>
+		/// Embedded or linked, as IsLinked says.
+		/// </summary>
+		internal OleLinkType LinkType
+		{
+			get { return m_isLinked ? OleLinkType.Link : OleLinkType.Embed; }
+			set { m_isLinked = value == OleLinkType.Link; }
+		}
+
+		internal void SetLinkType(OleLinkType linkType)
+		{
+			LinkType = linkType;
+		}
+
+		/// <summary>
 		/// The linked file, for a linked object.
 		/// </summary>
 		public string LinkPath

@@ -492,6 +492,20 @@ namespace WelriTec
 
 		internal string StandardBidiFont { get; set; }
 
+		private DefaultFontNameTable m_defaultFontNameTable;
+
+		internal DefaultFontNameTable DefaultFontNameTable
+		{
+			get
+			{
+				if (m_defaultFontNameTable == null)
+				{
+					m_defaultFontNameTable = new DefaultFontNameTable(this);
+				}
+				return m_defaultFontNameTable;
+			}
+		}
+
 		/// <summary>
 		/// The Word version the package being saved is written for (the compatibility mode the writers compare with
 		/// the settings' one): 15 for the 2013 kinds, 14 for the 2010 kinds, else 12. At 15 the writers declare the

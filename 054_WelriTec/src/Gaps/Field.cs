@@ -83,5 +83,10 @@ namespace WelriTec.Fields
 			get { return m_end; }
 			set { m_end = value; }
 		}
+
+		/// <summary>
+		/// Set by the readers while the items of the field (code and result) are being gathered, until its end mark.
+		/// </summary>
+		internal bool IsFieldRange { get; set; }
 	}
 }

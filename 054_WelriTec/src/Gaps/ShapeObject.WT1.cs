@@ -147,4 +147,10 @@ internal partial class ShapeObject
 	{
 		get { return !string.IsNullOrEmpty(HRef); }
 	}
+
+	// Adjust value n (1..10, keys 327..336), as ResolveResourceId reads it; ShapeGeometry calls it under this name.
+	internal int ᜅ(int index)
+	{
+		return ResolveResourceId(index);
+	}
 }

@@ -20,6 +20,10 @@ namespace WelriTec
 
 		private WatermarkLayout m_layout = WatermarkLayout.Diagonal;
 
+		private int m_shapeWidthInPixels = -1;
+
+		private int m_shapeHeightInPixels = -1;
+
 		public TextWatermark()
 			: this((Document)null)
 		{
@@ -73,6 +77,24 @@ namespace WelriTec
 		{
 			get { return m_layout; }
 			set { m_layout = value; }
+		}
+
+		/// <summary>
+		/// Width of the watermark shape as read from the file; -1 when not given (writers then size it from the text).
+		/// </summary>
+		internal int ShapeWidthInPixels
+		{
+			get { return m_shapeWidthInPixels; }
+			set { m_shapeWidthInPixels = value; }
+		}
+
+		/// <summary>
+		/// Height of the watermark shape as read from the file; -1 when not given.
+		/// </summary>
+		internal int ShapeHeightInPixels
+		{
+			get { return m_shapeHeightInPixels; }
+			set { m_shapeHeightInPixels = value; }
 		}
 	}
 }
