@@ -272,5 +272,39 @@ namespace WelriTec.Formatting
 		internal virtual void ApplyProperty()
 		{
 		}
+
+		private List<System.Xml.XmlNode> m_xmlProps;
+
+		/// <summary>
+		/// Xml property elements of the format kept as read, which the package writers write back after the known ones.
+		/// </summary>
+		internal List<System.Xml.XmlNode> XmlProps
+		{
+			get
+			{
+				if (m_xmlProps == null)
+				{
+					m_xmlProps = new List<System.Xml.XmlNode>();
+				}
+				return m_xmlProps;
+			}
+		}
+
+		private List<System.IO.Stream> m_xmlProps2010;
+
+		/// <summary>
+		/// The format's Word 2010 property elements (w14 and later), each kept as read (its xml in a stream) for writing back.
+		/// </summary>
+		internal List<System.IO.Stream> XmlProps2010
+		{
+			get
+			{
+				if (m_xmlProps2010 == null)
+				{
+					m_xmlProps2010 = new List<System.IO.Stream>();
+				}
+				return m_xmlProps2010;
+			}
+		}
 	}
 }

@@ -89,5 +89,16 @@ namespace WelriTec
 			get { return m_isWashout; }
 			set { m_isWashout = value; }
 		}
+
+		private int m_originalPib = -1;
+
+		/// <summary>
+		/// The picture's blip index in the drawing group of the .doc it was read from; -1 when none (writers then add the picture).
+		/// </summary>
+		internal int OriginalPib
+		{
+			get { return m_originalPib; }
+			set { m_originalPib = value; }
+		}
 	}
 }
