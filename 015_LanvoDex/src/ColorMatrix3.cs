@@ -80,6 +80,9 @@ internal class ColorMatrix3
         }
     }
 
+    // SetValue(row, column, value): the method form 062 SolidColorFill calls (= the indexer setter).
+    public void SetValue(int row, int column, float value) { this[row, column] = value; }
+
     public static ColorMatrix3 Multiply(ColorMatrix3 left, ColorMatrix3 right)
     {
         if (left == null)

@@ -271,6 +271,8 @@ internal class ShapeGroup : PageElementBase, System.Collections.IEnumerator, ISt
         throw new System.InvalidOperationException("");
     }
 }
+// D: this InnerShadowEffect (inner shadow over RenderContext2/ShadowBuilder) is named by nothing built but its own family; out with them (LanvoDex.D.props).
+#if LANVODEX_024_INNERSHADOW_COPY
 internal class InnerShadowEffect : ShapeEffectBase
 {
     protected internal CellRow style;
@@ -410,3 +412,4 @@ internal class InnerShadowEffect : ShapeEffectBase
         angle = value;
     }
 }
+#endif

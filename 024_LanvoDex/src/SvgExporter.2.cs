@@ -784,31 +784,31 @@ internal class SvgExporter
         style = writer.Style();
         style.AppendElement(text.Color());
 
-        if (text.Font().Definition().IsEmbedded())
+        if (text.Font().FontProgram.IsEmbedded)
         {
-            if (!fontIds.ContainsKey(text.Font().ResourceKey()))
+            if (!fontIds.ContainsKey(text.Font().FamilyName))
             {
-                fontIds.Add(text.Font().ResourceKey(), String.Format("t{0}{1}", fontPrefix, fontCounter++));
-                fonts.Add(fontIds[text.Font().ResourceKey()], text.Font());
+                fontIds.Add(text.Font().FamilyName, String.Format("t{0}{1}", fontPrefix, fontCounter++));
+                fonts.Add(fontIds[text.Font().FamilyName], text.Font());
             }
-            style.AppendValue(fontIds[text.Font().ResourceKey()]);
+            style.AppendValue(fontIds[text.Font().FamilyName]);
         }
         else
         {
-            style.AppendValue(text.Font().ResourceKey());
+            style.AppendValue(text.Font().FamilyName);
         }
 
-        if (text.Font().Definition().IsMask())
+        if (text.Font().FontProgram.IsItalic)
         {
             style.AppendRaw("userSpaceOnUse");
         }
 
-        if (text.Font().Definition().IsClipPath())
+        if (text.Font().FontProgram.IsBold)
         {
             style.AppendQuoted("userSpaceOnUse");
         }
 
-        style.Finish().WriteAttribute("id", text.Font().Name());
+        style.Finish().WriteAttribute("id", text.Font().Size);
 
         if (TransformMatrix.AreNotEqual(text.Page(), null))
         {
@@ -873,15 +873,15 @@ internal class SvgExporter
             builder.Append("\n" + Tabs(indent) + "<image id=\"");
             builder.Append(entry.Key);
             builder.Append("\" xlink:href=\"data:image/png;base64,");
-            builder.Append(System.Convert.ToBase64String(ByteConverter.ToBytes(entry.Value.Definition().Image().Data())));
+            builder.Append(System.Convert.ToBase64String(ByteConverter.ToBytes(entry.Value.FontProgram.Data)));
             builder.Append("\"");
 
-            if (entry.Value.Definition().IsClipPath())
+            if (entry.Value.FontProgram.IsBold)
             {
                 builder.Append(" data-clip=\"true\"");
             }
 
-            if (entry.Value.Definition().IsMask())
+            if (entry.Value.FontProgram.IsItalic)
             {
                 builder.Append(" data-mask=\"true\"");
             }

@@ -1119,7 +1119,7 @@ internal class CellRange2
 
    public void SyncFrom(CellRange2 source)
    {
-      CopyOptions options = new CopyOptions(false, RangeFlags.Format);
+      CopyOptions options = new CopyOptions(false, CopyFlag.Range);
 
       CellRange7 from = source.range;
       CellRange7 to = this.range;
@@ -1540,7 +1540,7 @@ internal class CellRange2
       if (this.worksheet == source.worksheet && source.FirstRow == this.FirstRow && source.FirstColumn == this.FirstColumn && source.RowCount <= this.RowCount && source.ColumnCount <= this.ColumnCount)
          return;
 
-      CopyOptions options = new CopyOptions(false, RangeFlags.Format);
+      CopyOptions options = new CopyOptions(false, CopyFlag.Range);
 
       CellRange7 from = source.range;
       CellRange7 to = this.range;

@@ -714,10 +714,8 @@ internal class ChartElementFormat
         return secondLine;
     }
 
-    public ElementRecord SecondLine
+    public ElementRecord SecondLine()
     {
-        get
-        {
             if (secondLine == null)
             {
                 secondLine = new ElementRecord(workbook, this);
@@ -725,8 +723,9 @@ internal class ChartElementFormat
             }
             return secondLine;
         }
-        internal set { secondLine = value; }
-    }
+
+    internal void SecondLine(ElementRecord value)
+    { secondLine = value; }
 
     internal bool IsRootOwner()
     {

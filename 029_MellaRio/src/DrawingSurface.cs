@@ -92,19 +92,17 @@ internal class DrawingSurface : CellSink
 			this.mode = value;
 		}
 
-	public IList Items
+	public IList Items()
 	{
-		get
-		{
 			return this.items;
 		}
-		// The setter replaces the list, so later AddItems calls append to the new list, not the
-		// old one.
-		set
-		{
+
+	// The setter replaces the list, so later AddItems calls append to the new list, not the
+	// old one.
+	public void Items(IList value)
+	{
 			this.items = value;
 		}
-	}
 
 	public IList Layers
 	{

@@ -921,7 +921,7 @@ internal partial class FormulaExpression : IRecordProperties
 			return;
 		}
 		bool sameWorkbook = other.workbook == workbook;
-		if (options.zpf == RangeFlags.Sheet && sameWorkbook)
+		if (options.zpf == CopyFlag.Move && sameWorkbook)
 		{
 			return;
 		}

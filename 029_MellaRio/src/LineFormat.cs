@@ -47,31 +47,24 @@ internal class LineFormat : ICloneable, BorderWriter
         set { _color = value; }
     }
 
-    public LayoutSettings Ends
-    {
-        get { return _ends; }
-        set { _ends = value; }
-    }
+    public LayoutSettings Ends()
+    { return _ends; }
 
-    public IPageLayout LineEndsView
-    {
-        get { return _ends; }
-    }
+    public void Ends(LayoutSettings value)
+    { _ends = value; }
 
-    public bool HasKind
+    public IPageLayout LineEndsView()
+    { return _ends; }
+
+    public bool HasKind()
     {
-        get
-        {
             if (this._kind == TextAlign.None)
                 return false;
             return true;
         }
-    }
 
-    internal int ComputeWidth
+    internal int ComputeWidth()
     {
-        get
-        {
             int weight = 0;
             if (this.Kind == TextAlign.None)
                 return 0;
@@ -80,18 +73,16 @@ internal class LineFormat : ICloneable, BorderWriter
                 weight = 1;
             return weight;
         }
-    }
 
-    public TextAlign Kind
+    public TextAlign Kind()
+    { return _kind; }
+
+    public void Kind(TextAlign value)
     {
-        get { return _kind; }
-        set
-        {
             if (value != TextAlign.Gradient)
                 _fill = null;
             this._kind = value;
         }
-    }
 
     internal GradientBrushBuilder2 Fill
     {

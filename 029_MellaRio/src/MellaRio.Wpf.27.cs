@@ -442,41 +442,79 @@ internal class ShapeStyle6
 
 	private bool isLocked;
 
-	internal LineStyle4 Style { get { return style; } set { style = value; } }
+	internal LineStyle4 Style() { return style; }
 
-	internal Color FillColor { get { return fillColor; } set { fillColor = value; } }
+	internal void Style(LineStyle4 value) { style = value; }
 
-	internal Color BorderColor { get { return borderColor; } set { borderColor = value; } }
+	internal Color FillColor() { return fillColor; }
 
-	internal double Opacity { get { return opacity; } set { opacity = value; } }
+	internal void FillColor(Color value) { fillColor = value; }
 
-	internal double Angle { get { return angle; } set { angle = value; } }
+	internal Color BorderColor() { return borderColor; }
 
-	internal double Radius { get { return radius; } set { radius = value; } }
+	internal void BorderColor(Color value) { borderColor = value; }
 
-	internal double Scale { get { return scale; } set { scale = value; } }
+	internal double Opacity() { return opacity; }
 
-	internal double Threshold { get { return threshold; } set { threshold = value; } }
+	internal void Opacity(double value) { opacity = value; }
 
-	internal double Tension { get { return tension; } set { tension = value; } }
+	internal double Angle() { return angle; }
 
-	internal double Spacing { get { return spacing; } set { spacing = value; } }
+	internal void Angle(double value) { angle = value; }
 
-	internal double Offset { get { return offset; } set { offset = value; } }
+	internal double Radius() { return radius; }
 
-	internal double Thickness { get { return thickness; } set { thickness = value; } }
+	internal void Radius(double value) { radius = value; }
 
-	internal double Rotation { get { return rotation; } set { rotation = value; } }
+	internal double Scale() { return scale; }
 
-	internal double Weight { get { return weight; } set { weight = value; } }
+	internal void Scale(double value) { scale = value; }
 
-	internal double Gap { get { return gap; } set { gap = value; } }
+	internal double Threshold() { return threshold; }
 
-	internal double Margin { get { return margin; } set { margin = value; } }
+	internal void Threshold(double value) { threshold = value; }
 
-	internal double Ratio { get { return ratio; } set { ratio = value; } }
+	internal double Tension() { return tension; }
 
-	internal bool IsVisible { get { return isVisible; } set { isVisible = value; } }
+	internal void Tension(double value) { tension = value; }
 
-	internal bool IsLocked { get { return isLocked; } set { isLocked = value; } }
+	internal double Spacing() { return spacing; }
+
+	internal void Spacing(double value) { spacing = value; }
+
+	internal double Offset() { return offset; }
+
+	internal void Offset(double value) { offset = value; }
+
+	internal double Thickness() { return thickness; }
+
+	internal void Thickness(double value) { thickness = value; }
+
+	internal double Rotation() { return rotation; }
+
+	internal void Rotation(double value) { rotation = value; }
+
+	internal double Weight() { return weight; }
+
+	internal void Weight(double value) { weight = value; }
+
+	internal double Gap() { return gap; }
+
+	internal void Gap(double value) { gap = value; }
+
+	internal double Margin() { return margin; }
+
+	internal void Margin(double value) { margin = value; }
+
+	internal double Ratio() { return ratio; }
+
+	internal void Ratio(double value) { ratio = value; }
+
+	internal bool IsVisible() { return isVisible; }
+
+	internal void IsVisible(bool value) { isVisible = value; }
+
+	internal bool IsLocked() { return isLocked; }
+
+	internal void IsLocked(bool value) { isLocked = value; }
 }

@@ -458,15 +458,19 @@ internal enum FlushMode : int
     Flush = 0x08
 }
 
+// Operand kind of a formula object (FormulaBuilder, FormulaExpression, ParsedFormula): None is 0, the unset
+// field's value; 2 is a reference kind (ShapeFormat2.2 and TextBlock2 set (ValueKind4)2 before reading the text).
 internal enum ValueKind4 : int
 {
-    Kind0 = 0x00,
-    Kind1 = 0x01,
-    Kind2 = 0x02,
-    Kind3 = 0x03,
-    Kind4 = 0x04,
-    Kind5 = 0x05,
-    Kind6 = 0x06
+    None = 0x00,
+    Cell = 0x01,
+    Area = 0x02,
+    Range = Area,
+    Name = 0x03,
+    Union = 0x04,
+    Array = 0x05,
+    TextArray = 0x06,
+    Other = TextArray
 }
 
 internal enum EventKind : int

@@ -294,25 +294,23 @@ internal class PageSetup2
         }
     }
 
-    public string PrintTitleColumns
+    public string PrintTitleColumns()
+    { return printTitleColumns; }
+
+    public void PrintTitleColumns(string value)
     {
-        get { return printTitleColumns; }
-        set
-        {
             printTitleColumns = value;
             printTitlesChanged = true;
         }
-    }
 
-    public string PrintTitleRows
+    public string PrintTitleRows()
+    { return printTitleRows; }
+
+    public void PrintTitleRows(string value)
     {
-        get { return printTitleRows; }
-        set
-        {
             printTitleRows = value;
             printTitlesChanged = true;
         }
-    }
 
     internal bool IsPrintTitlesChanged
     {
@@ -320,29 +318,29 @@ internal class PageSetup2
         set { printTitlesChanged = value; }
     }
 
-    public bool BlackAndWhite
-    {
-        get { return isBlackAndWhite; }
-        set { isBlackAndWhite = value; }
-    }
+    public bool BlackAndWhite()
+    { return isBlackAndWhite; }
 
-    public bool CenterHorizontally
-    {
-        get { return centerHorizontally; }
-        set { centerHorizontally = value; }
-    }
+    public void BlackAndWhite(bool value)
+    { isBlackAndWhite = value; }
 
-    public bool CenterVertically
-    {
-        get { return centerVertically; }
-        set { centerVertically = value; }
-    }
+    public bool CenterHorizontally()
+    { return centerHorizontally; }
 
-    public bool Draft
-    {
-        get { return isDraft; }
-        set { isDraft = value; }
-    }
+    public void CenterHorizontally(bool value)
+    { centerHorizontally = value; }
+
+    public bool CenterVertically()
+    { return centerVertically; }
+
+    public void CenterVertically(bool value)
+    { centerVertically = value; }
+
+    public bool Draft()
+    { return isDraft; }
+
+    public void Draft(bool value)
+    { isDraft = value; }
 
     public bool DraftQuality
     {
@@ -356,11 +354,11 @@ internal class PageSetup2
         set { footerMargin = value / 2.54; }
     }
 
-    public double FooterMargin
-    {
-        get { return footerMargin; }
-        set { footerMargin = value; }
-    }
+    public double FooterMargin()
+    { return footerMargin; }
+
+    public void FooterMargin(double value)
+    { footerMargin = value; }
 
     public double HeaderMarginCm
     {
@@ -368,11 +366,11 @@ internal class PageSetup2
         set { headerMargin = value / 2.54; }
     }
 
-    public double HeaderMargin
-    {
-        get { return headerMargin; }
-        set { headerMargin = value; }
-    }
+    public double HeaderMargin()
+    { return headerMargin; }
+
+    public void HeaderMargin(double value)
+    { headerMargin = value; }
 
     internal byte[] PrinterData
     {
@@ -386,11 +384,11 @@ internal class PageSetup2
         set { leftMargin = value / 2.54; }
     }
 
-    public double LeftMargin
-    {
-        get { return leftMargin; }
-        set { leftMargin = value; }
-    }
+    public double LeftMargin()
+    { return leftMargin; }
+
+    public void LeftMargin(double value)
+    { leftMargin = value; }
 
     public double RightMarginCm
     {
@@ -398,11 +396,11 @@ internal class PageSetup2
         set { rightMargin = value / 2.54; }
     }
 
-    public double RightMargin
-    {
-        get { return rightMargin; }
-        set { rightMargin = value; }
-    }
+    public double RightMargin()
+    { return rightMargin; }
+
+    public void RightMargin(double value)
+    { rightMargin = value; }
 
     public double TopMarginCm
     {
@@ -410,11 +408,11 @@ internal class PageSetup2
         set { topMargin = value / 2.54; }
     }
 
-    public double TopMargin
-    {
-        get { return topMargin; }
-        set { topMargin = value; }
-    }
+    public double TopMargin()
+    { return topMargin; }
+
+    public void TopMargin(double value)
+    { topMargin = value; }
 
     public double BottomMarginCm
     {
@@ -422,21 +420,20 @@ internal class PageSetup2
         set { bottomMargin = value / 2.54; }
     }
 
-    public double BottomMargin
-    {
-        get { return bottomMargin; }
-        set { bottomMargin = value; }
-    }
+    public double BottomMargin()
+    { return bottomMargin; }
 
-    public int FirstPageNumber
+    public void BottomMargin(double value)
+    { bottomMargin = value; }
+
+    public int FirstPageNumber()
+    { return firstPageNumber; }
+
+    public void FirstPageNumber(int value)
     {
-        get { return firstPageNumber; }
-        set
-        {
             firstPageNumber = value;
             autoFirstPageNumber = false;
         }
-    }
 
     public int FitToPagesTall
     {
@@ -490,16 +487,15 @@ internal class PageSetup2
         set { printOrder = value; }
     }
 
-    public PaperSize3 PaperSize
+    public PaperSize3 PaperSize()
+    { return paperSize; }
+
+    public void PaperSize(PaperSize3 value)
     {
-        get { return paperSize; }
-        set
-        {
             HasPrinterSettings = true;
             paperSize = value;
             rawPaperSize = -1;
         }
-    }
 
     internal void ResetOrientation()
     {
@@ -534,16 +530,15 @@ internal class PageSetup2
         set { isNoOrientation = value; }
     }
 
-    public FlagKind Orientation
+    public FlagKind Orientation()
+    { return orientation; }
+
+    public void Orientation(FlagKind value)
     {
-        get { return orientation; }
-        set
-        {
             HasPrinterSettings = true;
             orientation = value;
             isNoOrientation = false;
         }
-    }
 
     public Alignment5 PrintComments
     {
@@ -569,11 +564,11 @@ internal class PageSetup2
         set { printHeadings = value; }
     }
 
-    public int Zoom
+    public int Zoom()
+    { return zoom; }
+
+    public void Zoom(int value)
     {
-        get { return zoom; }
-        set
-        {
             if (value < 10 || value > 400)
             {
                 throw new ArgumentException(RecordTableEnumerator.b("", 8));
@@ -582,7 +577,6 @@ internal class PageSetup2
             zoom = value;
             isPercentScale = true;
         }
-    }
 
     internal void SetZoom(int value)
     {
@@ -1379,11 +1373,11 @@ internal class PageSetup2
         return firstPageHeaderSections[section];
     }
 
-    public bool DifferentOddEven
+    public bool DifferentOddEven()
+    { return (headerFooterFlags & 1) != 0; }
+
+    public void DifferentOddEven(bool value)
     {
-        get { return (headerFooterFlags & 1) != 0; }
-        set
-        {
             if (value)
             {
                 headerFooterFlags |= 1;
@@ -1391,13 +1385,12 @@ internal class PageSetup2
             }
             headerFooterFlags &= 254;
         }
-    }
 
-    public bool DifferentFirst
+    public bool DifferentFirst()
+    { return (headerFooterFlags & 2) != 0; }
+
+    public void DifferentFirst(bool value)
     {
-        get { return (headerFooterFlags & 2) != 0; }
-        set
-        {
             if (value)
             {
                 headerFooterFlags |= 2;
@@ -1405,13 +1398,12 @@ internal class PageSetup2
             }
             headerFooterFlags &= 253;
         }
-    }
 
-    public bool ScaleWithDocument
+    public bool ScaleWithDocument()
+    { return (headerFooterFlags & 4) != 0; }
+
+    public void ScaleWithDocument(bool value)
     {
-        get { return (headerFooterFlags & 4) != 0; }
-        set
-        {
             if (value)
             {
                 headerFooterFlags |= 4;
@@ -1419,13 +1411,12 @@ internal class PageSetup2
             }
             headerFooterFlags &= 251;
         }
-    }
 
-    public bool AlignWithMargins
+    public bool AlignWithMargins()
+    { return (headerFooterFlags & 8) != 0; }
+
+    public void AlignWithMargins(bool value)
     {
-        get { return (headerFooterFlags & 8) != 0; }
-        set
-        {
             if (value)
             {
                 headerFooterFlags |= 8;
@@ -1433,7 +1424,6 @@ internal class PageSetup2
             }
             headerFooterFlags &= 247;
         }
-    }
 
     internal static void SplitSections(string text, string[] sections)
     {

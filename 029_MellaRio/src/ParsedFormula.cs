@@ -358,8 +358,8 @@ internal partial class ParsedFormula : FormulaBase
         {
             switch (m_nameType)
             {
-                case ValueKind4.Constants:
-                case ValueKind4.Text:
+                case ValueKind4.Array:
+                case ValueKind4.TextArray:
                     return FormulaHelpers2.JoinValues(m_values);
                 case ValueKind4.Cell:
                 case ValueKind4.Area:
@@ -399,8 +399,8 @@ internal partial class ParsedFormula : FormulaBase
             {
                 case ValueKind4.None:
                     return 0;
-                case ValueKind4.Constants:
-                case ValueKind4.Text:
+                case ValueKind4.Array:
+                case ValueKind4.TextArray:
                     if (m_values == null)
                         return 0;
                     return m_values.Count;
@@ -869,7 +869,7 @@ internal partial class ParsedFormula : FormulaBase
             FormulaHelpers2.FillCellValues(m_values, values, asNumbers);
             return values;
         }
-        if (m_nameType == ValueKind4.Constants || m_nameType == ValueKind4.Text)
+        if (m_nameType == ValueKind4.Array || m_nameType == ValueKind4.TextArray)
         {
             if (m_values != null)
             {
@@ -1347,7 +1347,7 @@ internal partial class ParsedFormula : FormulaBase
 
             ArrayList values = new ArrayList();
             string[] items = text.Split(new char[] { ',' });
-            m_nameType = ValueKind4.Constants;
+            m_nameType = ValueKind4.Array;
             for (int i = 0; i < items.Length; i++)
             {
                 items[i] = items[i].Trim();
@@ -1372,7 +1372,7 @@ internal partial class ParsedFormula : FormulaBase
                     }
                     else
                     {
-                        m_nameType = ValueKind4.Text;
+                        m_nameType = ValueKind4.TextArray;
                         break;
                     }
                 }
@@ -1382,7 +1382,7 @@ internal partial class ParsedFormula : FormulaBase
                 }
             }
 
-            if (m_nameType == ValueKind4.Text)
+            if (m_nameType == ValueKind4.TextArray)
             {
                 values.Clear();
                 for (int i = 0; i < items.Length; i++)
@@ -1756,7 +1756,7 @@ internal partial class ParsedFormula : FormulaBase
         {
             m_values = new ArrayList();
             m_values.Add(0d);
-            m_nameType = ValueKind4.Constants;
+            m_nameType = ValueKind4.Array;
             return;
         }
 
@@ -1773,11 +1773,11 @@ internal partial class ParsedFormula : FormulaBase
                         continue;
                     if (value is string || value is bool)
                     {
-                        m_nameType = ValueKind4.Text;
+                        m_nameType = ValueKind4.TextArray;
                         return;
                     }
                 }
-                m_nameType = ValueKind4.Constants;
+                m_nameType = ValueKind4.Array;
                 return;
         }
     }

@@ -227,12 +227,12 @@ internal partial class ShapeStyle5 : IObjectReference
     public void Y(float value)
     { y = value; }
 
-    public int Rotation
-    {
-        get { return rotation; }
-        // Keeps rotation within 0..360 inclusive. 360 itself is stored as 360. Examples: 725
-        // becomes 5, -90 becomes 270, and -360 becomes 360.
-        set
+    public int Rotation()
+    { return rotation; }
+
+    // Keeps rotation within 0..360 inclusive. 360 itself is stored as 360. Examples: 725
+    // becomes 5, -90 becomes 270, and -360 becomes 360.
+    public void Rotation(int value)
         {
             if (value >= 0)
             {
@@ -250,7 +250,6 @@ internal partial class ShapeStyle5 : IObjectReference
                 rotation = 360 + value % 360;
             }
         }
-    }
 
     /// <summary>
     /// RectangleF is a struct, so this returns a copy. Editing the copy never moves or resizes the

@@ -834,14 +834,16 @@ internal enum Anchor
     End
 }
 
+// Copy target of a PropertyBag (CopyOptions), held in memory only: None unless a caller names one.
 internal enum CopyFlag
 {
-    Flag0,
-    Flag1,
-    Flag2,
-    Flag3,
+    None,
+    Shapes,
+    Range,
+    Move,
     Flag4,
-    Flag5
+    Flag5,
+    KeepReferences = Move
 }
 
 internal enum DataValidationType

@@ -162,11 +162,11 @@ internal class ChartLabel : ViewNode
 		SetStyleSheet(ErrorCode3.Text);
 	}
 
-	public ItemKind LabelPosition
+	public ItemKind LabelPosition()
+	{ return labelPosition; }
+
+	public void LabelPosition(ItemKind value)
 	{
-		get { return labelPosition; }
-		set
-		{
 			switch (value)
 			{
 			case ItemKind.Automatic:
@@ -178,13 +178,12 @@ internal class ChartLabel : ViewNode
 				break;
 			}
 		}
-	}
 
-	public ItemKind LegendPosition
+	public ItemKind LegendPosition()
+	{ return legendPosition; }
+
+	public void LegendPosition(ItemKind value)
 	{
-		get { return legendPosition; }
-		set
-		{
 			switch (value)
 			{
 			case ItemKind.None:
@@ -196,36 +195,32 @@ internal class ChartLabel : ViewNode
 				break;
 			}
 		}
-	}
 
-	public int Rotation
-	{
-		get { return rotation; }
-		set { Rotation2 = value; }
-	}
+	public int Rotation()
+	{ return rotation; }
 
-	public int Rotation2
+	public void Rotation(int value)
+	{ Rotation2 = value; }
+
+	public int Rotation2()
+	{ return rotation; }
+
+	public void Rotation2(int value)
 	{
-		get { return rotation; }
-		set
-		{
 			if ((value < -90 || value > 90) && value != 255)
 			{
 				throw new ArgumentException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19));
 			}
 			rotation = value;
 		}
-	}
 
 	internal string RawText()
 	{
 		return text;
 	}
 
-	public string Text
+	public string Text()
 	{
-		get
-		{
 			if (!element.IsEnabled())
 			{
 				return "";
@@ -248,13 +243,12 @@ internal class ChartLabel : ViewNode
 				return text;
 			}
 		}
-		set { text = value; }
-	}
 
-	public string Serialized
+	public void Text(string value)
+	{ text = value; }
+
+	public string Serialized()
 	{
-		get
-		{
 			if (tokens == null)
 			{
 				return null;
@@ -265,14 +259,14 @@ internal class ChartLabel : ViewNode
 			formula.Load(ValueKind4.Formula);
 			return formula.GetFormulaText();
 		}
-		set
-		{
+
+	public void Serialized(string value)
+	{
 			SheetContext context = GetEnvironment();
 			FormulaBase formula = WriterFactory.Create(context.pua(), context.ptj(), value);
 			tokens = formula.ReadTokens();
 			text = formula.ToDisplayString();
 		}
-	}
 
 	internal void Refresh(string formulaText)
 	{
@@ -321,11 +315,11 @@ internal class ChartLabel : ViewNode
 		}
 	}
 
-	public LockMode Format
-	{
-		get { return lockMode; }
-		set { lockMode = value; }
-	}
+	public LockMode Format()
+	{ return lockMode; }
+
+	public void Format(LockMode value)
+	{ lockMode = value; }
 
 	internal void CopyFrom(ChartLabel source)
 	{
@@ -337,17 +331,14 @@ internal class ChartLabel : ViewNode
 		text = source.text;
 	}
 
-	internal bool IsVisible
+	internal bool IsVisible()
 	{
-		get
-		{
 			if (GetSurface().aolu())
 			{
 				return true;
 			}
 			return GetLayer().mxg() != Alignment4.Center;
 		}
-	}
 }
 
 internal class WriterFactory

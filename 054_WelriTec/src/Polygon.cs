@@ -194,6 +194,16 @@ internal class Polygon
         }
     }
 
+    internal int GetVertexCount()
+    {
+        return Count;
+    }
+
+    internal we GetVertex(int index)
+    {
+        return this[index];
+    }
+
     internal we this[int index]
     {
         get

@@ -328,6 +328,11 @@ internal class PolygonPath
         }
     }
 
+    internal PathVertex GetVertex(int index)
+    {
+        return this[index];
+    }
+
     /// <summary>
     /// Get direction.
     /// </summary>

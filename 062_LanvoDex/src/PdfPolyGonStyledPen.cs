@@ -16,7 +16,7 @@ internal abstract class ChildElement
 internal class SolidColorFill : ChildElement
 {
     private readonly ArgbColor color;
-    private ColorTransform colorTransform;
+    private ColorMatrix3 colorTransform;
 
     public SolidColorFill(ArgbColor brush)
     {
@@ -41,12 +41,12 @@ internal class SolidColorFill : ChildElement
         {
             BuildColorTransform();
         }
-        style.Image.ApplyColorTransform(colorTransform);
+        style.Image.AppendTransform(colorTransform);
     }
 
     private void BuildColorTransform()
     {
-        colorTransform = new ColorTransform();
+        colorTransform = new ColorMatrix3();
         colorTransform.SetValue(0, 0, 0f);
         colorTransform.SetValue(4, 0, color.Red);
         colorTransform.SetValue(1, 1, 0.0f);

@@ -6,7 +6,7 @@ internal class ShapeStyle2
 
 	private BlendLayer[] items;
 
-	private sprᩩ transform;
+	private ColorMatrix3 transform;
 
 	private ColorRange brush;
 
@@ -50,13 +50,13 @@ internal class ShapeStyle2
 		}
 	}
 
-	public sprᩩ Transform
+	public ColorMatrix3 Transform
 	{
 		get
 		{
 			if (transform == null)
 			{
-				transform = new sprᩩ();
+				transform = new ColorMatrix3();
 			}
 			return transform;
 		}
@@ -99,14 +99,14 @@ internal class ShapeStyle2
 		Items = array;
 	}
 
-	public void AppendTransform(sprᩩ other)
+	public void AppendTransform(ColorMatrix3 other)
 	{
 		int a = 16;
 		if (other == null)
 		{
 			throw new ArgumentNullException(LanvoDex.Actions.PdfNamedAction.DecryptString("\u202a‪\u202a", a));
 		}
-		Transform = sprᩩ.ᜀ(Transform, other);
+		Transform = ColorMatrix3.Multiply(Transform, other);
 	}
 
 	public void ResetOpacity()

@@ -395,5 +395,10 @@ namespace WelriTec.Fields
 		/// The shape the picture was read from, or null.
 		/// </summary>
 		internal WelriTec.Fields.Shape.ShapeBase ShapeInfo { get; set; }
+
+		/// <summary>
+		/// True when the wrap polygon's points were edited by hand (the wrapPolygon "edited" attribute).
+		/// </summary>
+		internal bool IsEditWrapPolygonPoint { get; set; }
 	}
 }

@@ -119,6 +119,14 @@ namespace WelriTec
 		}
 
 		/// <summary>
+		/// Appends a child (the builders add read items to the current container this way).
+		/// </summary>
+		internal void AddChild(IDocumentObject item)
+		{
+			ChildObjects.Add(item);
+		}
+
+		/// <summary>
 		/// A copy of this node (and its children) that belongs to no owner.
 		/// </summary>
 		public DocumentObject Clone()

@@ -84,5 +84,10 @@ namespace WelriTec.Fields
 			}
 			return clone;
 		}
+
+		/// <summary>
+		/// Set on the marks and picture of a field the package writers write in another form, so they skip them as items.
+		/// </summary>
+		internal bool SkipDocxItem { get; set; }
 	}
 }

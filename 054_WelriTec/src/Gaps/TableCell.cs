@@ -103,5 +103,10 @@ namespace WelriTec
 			}
 			return clone;
 		}
+
+		/// <summary>
+		/// The cell's width as a percentage of its grid width (the RTF readers set it); 100 when not scaled.
+		/// </summary>
+		internal float Scaling { get; set; } = 100f;
 	}
 }

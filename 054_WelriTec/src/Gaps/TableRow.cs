@@ -112,5 +112,10 @@ namespace WelriTec
 			}
 			return clone;
 		}
+
+		/// <summary>
+		/// True when the row has its own table property exceptions (tblPrEx): its row format's borders then apply to its cells.
+		/// </summary>
+		internal bool HasTblPrEx { get; set; }
 	}
 }

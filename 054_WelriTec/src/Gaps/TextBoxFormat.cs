@@ -248,5 +248,10 @@ namespace WelriTec.Formatting
 			clone.m_internalMargin = new MarginsF(m_internalMargin.Left, m_internalMargin.Top, m_internalMargin.Right, m_internalMargin.Bottom);
 			return clone;
 		}
+
+		/// <summary>
+		/// True when the wrap polygon's points were edited by hand (the wrapPolygon "edited" attribute).
+		/// </summary>
+		internal bool IsEditWrapPolygonPoint { get; set; }
 	}
 }

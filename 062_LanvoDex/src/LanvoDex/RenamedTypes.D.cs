@@ -120,7 +120,7 @@ global using LayoutRectangle = global::RectRegion;
 global using BoundsVisitor = global::BoundsCalculator3;
 // ExtentCalculator: 062 RecordScaler's name (new ExtentCalculator(), MeasureNode(group), MaxAbsVertical) of the element-tree extent visitor 015 XpsBoundsVisitor; 062 ExtentCalculator.cs is out (LanvoDex.D.props), its member names forwarded in Gaps/D/XpsBoundsVisitor.D.cs.
 global using ExtentCalculator = global::XpsBoundsVisitor;
-// ImageElement: the 062/024 name (new ImageElement(location, size, data) in BitmapImageData/BitmapRecord/ShadowBuilder/BitmapLayer; PageRenderer4/5, RecordScaler, HtmlWriter.2; Dispatcher Visit(EmbeddedImage) = ElementVisitor Enter(ImageElement)) of the 015 image element EmbeddedImage; 062 ImageElement.cs is out (LanvoDex.D.props), the 062 property names forwarded in Gaps/D/EmbeddedImage.D.cs.
+// ImageElement: the 062/024 name (new ImageElement(location, size, data) in BitmapImageData/BitmapRecord/BitmapLayer; PageRenderer4/5, RecordScaler, HtmlWriter.2; Dispatcher Visit(EmbeddedImage) = ElementVisitor Enter(ImageElement)) of the 015 image element EmbeddedImage; 062 ImageElement.cs is out (LanvoDex.D.props), the 062 property names forwarded in Gaps/D/EmbeddedImage.D.cs.
 global using ImageElement = global::EmbeddedImage;
 // RectangleInsets: 015's name (EmbeddedImage owner; MetadorraRener, PdfPagePainter, HtmlFragmentBuilder: ComputeHash, IsNullOrEmpty, ApplyToRectF, IsEmpty) of the image crop margins 062 CropMargins (062 ImageElement.Parent); the 015 names forwarded in Gaps/D/CropMargins.D.cs.
 global using RectangleInsets = global::CropMargins;

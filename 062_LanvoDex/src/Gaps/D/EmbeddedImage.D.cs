@@ -3,7 +3,7 @@ using System.Drawing;
 
 internal partial class EmbeddedImage
 {
-    // PageRenderer4/5, RecordScaler, HtmlWriter.2, BitmapLayer, ShadowBuilder: the image's place and size on the page.
+    // PageRenderer4/5, RecordScaler, HtmlWriter.2, BitmapLayer: the image's place and size on the page.
     public PointF Location
     {
         get { return GetLocation(); }
