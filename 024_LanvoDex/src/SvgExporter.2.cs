@@ -455,16 +455,16 @@ internal class SvgExporter
         return (this.BuildShape(page, shape, withStyle, indent));
     }
 
-    private String BuildPattern(TextureBrush2 brush, String patternId)
+    private String BuildPattern(PsTextureBrush brush, String patternId)
     {
-        ImageFrame frame = ImageFormatHelper.LoadImageBytesDetected(brush.ImageData);
+        ImageFrame frame = ImageFormatHelper.LoadImageBytesDetected(brush.GetImageData());
         RectangleF area = new RectangleF(0, 0, frame.Width(), frame.Height());
         StringBuilder pattern = new StringBuilder();
         pattern.Append(Tabs(1)).Append("<pattern");
 
-        if (TransformMatrix.AreNotEqual(brush.Transform, null))
+        if (TransformMatrix.AreNotEqual(brush.Transform(), null))
         {
-            pattern.AppendFormat(" patternTransform=\"matrix({0} {1} {2} {3} {4} {5})\"", MatrixElements(brush.Transform));
+            pattern.AppendFormat(" patternTransform=\"matrix({0} {1} {2} {3} {4} {5})\"", MatrixElements(brush.Transform()));
         }
 
         pattern.AppendFormat(" id=\"pattern{0}\" patternUnits=\"userSpaceOnUse\" width=\"{1}\" height=\"{2}\">\n", patternId,
@@ -473,7 +473,7 @@ internal class SvgExporter
         pattern.Append(" x=\"0\" y=\"0\"");
         pattern.Append(String.Format(" width=\"{0}\" height=\"{1}\"", area.Width.ToString(numberCulture), area.Height.ToString(numberCulture)));
 
-        AppendImageSource(pattern, brush.ImageData);
+        AppendImageSource(pattern, brush.GetImageData());
 
         pattern.Append("/>\n");
         pattern.AppendFormat("{0}</pattern>", Tabs(1)).Append("\n");
@@ -546,10 +546,10 @@ internal class SvgExporter
                     definitions = definitions + gradient + "\n";
                     builder.Append(String.Format(" stroke=\"url(#grad{0})\"", gradientId));
                 }
-                else if (shape.Pen().Brush is TextureBrush2)
+                else if (shape.Pen().Brush is PsTextureBrush)
                 {
                     String patternId = (definitions.Length + 1).ToString();
-                    definitions += BuildPattern(shape.Pen().Brush as TextureBrush2, patternId);
+                    definitions += BuildPattern(shape.Pen().Brush as PsTextureBrush, patternId);
                     builder.AppendFormat(" stroke=\"url(#pattern{0})\"", patternId);
                 }
             }
@@ -645,10 +645,10 @@ internal class SvgExporter
                 definitions = definitions + gradient + "\n";
                 builder.Append(String.Format(" fill=\"url(#grad{0})\"", gradientId));
             }
-            else if (shape.Brush() is TextureBrush2)
+            else if (shape.Brush() is PsTextureBrush)
             {
                 String patternId = (definitions.Length + 1).ToString();
-                definitions += BuildPattern(shape.Brush() as TextureBrush2, patternId);
+                definitions += BuildPattern(shape.Brush() as PsTextureBrush, patternId);
                 builder.AppendFormat(" fill=\"url(#pattern{0})\"", patternId);
             }
 

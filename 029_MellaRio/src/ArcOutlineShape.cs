@@ -54,7 +54,7 @@ internal class ArcOutlineShape : ShapeRenderer7
             // rectangle.
             if (height1 != 0)
             {
-                rotation = this.Shape.Rotation;
+                rotation = this.Shape.Rotation();
                 // Rotations other than 1 to 4 match no case and leave the body unfilled.
                 switch (rotation)
                 {
@@ -129,7 +129,7 @@ internal class ArcOutlineShape : ShapeRenderer7
             }
             else
             {
-                rotation = this.Shape.Rotation;
+                rotation = this.Shape.Rotation();
                 if (rotation == 1 || rotation == 4)
                 {
                     RectangleF bottomRect = new RectangleF(rect.Location, new SizeF(rect.Width, height1));

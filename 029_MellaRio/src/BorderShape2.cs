@@ -126,7 +126,7 @@ internal class BorderShape2 : ShapeRenderer3
             // Only orientations 1 and 4 keep the top-to-bottom order for a vertical line; every
             // other value reverses it. The order sets which end the path starts at, so it decides
             // where the begin and end arrows sit.
-            int verticalOrientation = Shape.Orientation;
+            int verticalOrientation = Shape.Orientation();
             if (verticalOrientation == 1 || verticalOrientation == 4)
                 path.AddLine(start, end);
             else
@@ -237,7 +237,7 @@ internal class BorderShape2 : ShapeRenderer3
                     break;
             }
 
-            int horizontalOrientation = Shape.Orientation;
+            int horizontalOrientation = Shape.Orientation();
             // For horizontal lines, orientations 1 and 2 keep left-to-right order; any other value
             // reverses it. This pairing differs from the vertical case.
             if (horizontalOrientation == 1 || horizontalOrientation == 2)
@@ -248,7 +248,7 @@ internal class BorderShape2 : ShapeRenderer3
         }
 
         // Diagonal line
-        int orientation = Shape.Orientation;
+        int orientation = Shape.Orientation();
         // Tells the thin-stroke offsets whether to trim along y (wide) or along x (tall). Equal
         // sizes count as tall.
         bool wide = Shape.ContentWidth() > Shape.ContentHeight();

@@ -59,7 +59,7 @@ internal class BorderedPanelRenderer : ShapeRenderer3
 		outlines[0] = new PathGeometry(kinds, new long[] { -27273042329608L, -27273042329609L, -27273042329612L, -27273042329609L, -27273042329612L, -27273042329614L, -27273042329610L, -27273042329614L, -27273042329610L, -27273042329611L }, 0L, 0L, FillMode2.Normal, true, true);
 
 		PresetGeometry shape = new PresetGeometry(values, formulas, null, handles, outlines, new SegmentBounds(-27273042329608L, -27273042329609L), new SegmentBounds(-27273042329610L, -27273042329611L));
-		shape.Kind = RenderFlags.None;
+		shape.Kind(RenderFlags.None);
 
 		if (Shape.isAnchored || Shape.isEdited)
 		{

@@ -12,7 +12,7 @@ internal class BrushPenHolder : IWorkbookPart
         this.outerPen = new BrushFactory(preview, this, AreaKind.Fill);
         this.outerPen.Marker(TextAlign.Parent);
         this.outerPen.SetColor(Color.Empty);
-        this.innerBrush.Kind = TextAlign.Parent;
+        this.innerBrush.Kind(TextAlign.Parent);
         this.innerBrush.Marker(Color.Empty);
     }
 

@@ -12,7 +12,7 @@ internal partial class Cell
 		}
 		if (other.IsDirty)
 		{
-			this.Text = other.Text;
+			this.Text(other.Text());
 		}
 		if (other.columnIndex == this.columnIndex)
 		{
@@ -32,7 +32,7 @@ internal partial class Cell
 		}
 		if (other.IsDirty)
 		{
-			this.Text = other.Text;
+			this.Text(other.Text());
 		}
 		if (other.rowIndex == this.rowIndex)
 		{

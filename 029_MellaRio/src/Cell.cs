@@ -248,7 +248,7 @@ internal partial class Cell
 			}
 			source.Mode = 0;
 			formula.PopFrame();
-			SlotKind kind = rows.Kind;
+			SlotKind kind = rows.Kind();
 			if (kind != SlotKind.Reference && kind != SlotKind.Area && kind != SlotKind.Area3D)
 			{
 				rebuild = true;

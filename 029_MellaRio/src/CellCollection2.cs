@@ -275,11 +275,11 @@ internal class CellCollection2
     {
         FormulaCell cell = new FormulaCell(this);
         cell.Category = category;
-        cell.Kind = kind;
+        cell.Kind(kind);
         cell.FormulaText = formula;
         cell.SharedFormulaText = sharedFormula;
         cells.Add(cell);
-        cell.Offset = Context.CellOffset;
+        cell.Offset(Context.CellOffset);
         Context.CellOffset++;
         return cells.Count - 1;
     }
@@ -287,7 +287,7 @@ internal class CellCollection2
     {
         FormulaCell cell = new FormulaCell(this);
         cell.Category = category;
-        cell.Offset = Context.CellOffset;
+        cell.Offset(Context.CellOffset);
         Context.CellOffset++;
         return cells.Add(cell);
     }

@@ -830,7 +830,7 @@ internal partial class CellRange6
                 {
                     continue;
                 }
-                if (cell.IsLocked)
+                if (cell.IsLocked())
                 {
                     cell.RefreshSharedFormulas();
                 }

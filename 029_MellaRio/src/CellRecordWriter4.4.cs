@@ -17,11 +17,11 @@ internal partial class CellRecordWriter4 : ExportPage
 				cell.Index = 1;
 			}
 			cell.IsSelected = source.ValueKind == CellKind6.Error || source.ValueKind == CellKind6.Boolean;
-			cell.Margin = source.ValueType;
+			cell.Margin(source.ValueType);
 		}
-		cell.IsVisible = ayou.GetDisplayZeros();
+		cell.IsVisible(ayou.GetDisplayZeros());
 		cell.Content = source;
-		cell.Offset = cell.Column;
+		cell.Offset(cell.Column());
 
 		if (RecordsByCell != null && RecordsByCell.ContainsValue(source))
 		{
@@ -73,9 +73,9 @@ internal partial class CellRecordWriter4 : ExportPage
 						{
 							cell.ColumnCount = cell.ColumnCount + 1;
 						}
-						else if (metrics.Cells[n].IsHidden() && cell.Offset == n)
+						else if (metrics.Cells[n].IsHidden() && cell.Offset() == n)
 						{
-							cell.Offset = cell.Offset + 1;
+							cell.Offset(cell.Offset() + 1);
 						}
 					}
 
@@ -155,7 +155,7 @@ internal partial class CellRecordWriter4 : ExportPage
 					break;
 				case Alignment7.Fill:
 					cell.StartLine = Alignment7.Left;
-					cell.IsLocked = true;
+					cell.IsLocked(true);
 					break;
 				case Alignment7.Distributed:
 					break;
@@ -202,7 +202,7 @@ internal partial class CellRecordWriter4 : ExportPage
 					if (cell.Parent.Transparency != 0)
 					{
 						cell.Name = RecordTableEnumerator.Decode("", TextKey);
-						cell.Scale = 72f * (float)LayoutHelper.MeasureIndent(cell.Parent.Transparency, ayph.ChildShapes, zoomFactors[1]) / 96f;
+						cell.Scale(72f * (float)LayoutHelper.MeasureIndent(cell.Parent.Transparency, ayph.ChildShapes, zoomFactors[1]) / 96f);
 						cell.Level = cell.Level + (int)LayoutHelper.MeasureIndent(cell.Parent.Transparency, ayph.ChildShapes, 1d);
 					}
 					cell.StartLine = Alignment7.Center;
@@ -211,7 +211,7 @@ internal partial class CellRecordWriter4 : ExportPage
 					if (cell.Parent.Transparency != 0)
 					{
 						cell.Name = RecordTableEnumerator.Decode("", TextKey);
-						cell.Scale = 72f * (float)LayoutHelper.MeasureIndent(cell.Parent.Transparency, ayph.ChildShapes, zoomFactors[1]) / 96f;
+						cell.Scale(72f * (float)LayoutHelper.MeasureIndent(cell.Parent.Transparency, ayph.ChildShapes, zoomFactors[1]) / 96f);
 						cell.Level = cell.Level + (int)LayoutHelper.MeasureIndent(cell.Parent.Transparency, ayph.ChildShapes, 1d);
 					}
 					else if (valueType == CellType2.Number)
@@ -262,7 +262,7 @@ internal partial class CellRecordWriter4 : ExportPage
 			return cell;
 		}
 
-		if (cell.Style != null && cell.Parent != null
+		if (cell.Style() != null && cell.Parent != null
 			&& (cell.Parent.Category == Alignment7.General
 				|| (cell.Parent.Category == Alignment7.Right && !cell.Parent.HasShadow)))
 		{

@@ -726,7 +726,7 @@ internal class CellRunList : CollectionBase
 			for (int j = 0; j < block.Count; j++)
 			{
 				Cell cell = block.GetEvent(j);
-				if (cell.IsLocked)
+				if (cell.IsLocked())
 				{
 					cell.RefreshSharedFormulas();
 				}
@@ -793,7 +793,7 @@ internal class CellRunList : CollectionBase
 			for (int j = 0; j < block.Count; j++)
 			{
 				Cell cell = block.GetEvent(j);
-				if (options.IsLocked && cell.IsLocked)
+				if (options.IsLocked && cell.IsLocked())
 					cell.RefreshSharedFormulas();
 				if (cell.ValueKind2 == FillMode3.Blank)
 					continue;
@@ -933,7 +933,7 @@ internal class CellRunList : CollectionBase
 			for (int j = 0; j < block.Count; j++)
 			{
 				Cell cell = block.GetEvent(j);
-				if (cell.IsLocked)
+				if (cell.IsLocked())
 					cell.RefreshSharedFormulas();
 			}
 		}

@@ -123,7 +123,7 @@ internal class ChartElement2 : ShapeRenderer3
 			}, 0L, 0L, FillMode2.Normal, true, true)
 		};
 		PresetGeometry model = new PresetGeometry(adjustValues, formulas, entries, records, pathRecords, new SegmentBounds(-27273042329626L, -27273042329628L), new SegmentBounds(-27273042329627L, -27273042329629L));
-		model.Kind = RenderFlags.None;
+		model.Kind(RenderFlags.None);
 		float x = StartX;
 		float y = StartY;
 		float width = Shape.OffsetBounds().Width;

@@ -668,7 +668,7 @@ internal class ChartElementFormat
         if (source.secondLine == null)
             secondLine = null;
         else
-            SecondLine.CopyFrom(source.secondLine);
+            SecondLine().CopyFrom(source.secondLine);
 
         if (source.effectShadow != null)
         {

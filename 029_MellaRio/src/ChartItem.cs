@@ -384,7 +384,7 @@ internal class ChartItem
 				case ChartElementType.Line:
 					return ((ChartElementFormat)this.target).LineOrCreate();
 				case ChartElementType.SecondLine:
-					return ((ChartElementFormat)this.target).SecondLine;
+					return ((ChartElementFormat)this.target).SecondLine();
 				case ChartElementType.Node:
 					return ((NodeState)this.target).GetSorter();
 				case ChartElementType.Shape:

@@ -94,17 +94,18 @@ internal class ColorFormat
 	/// puts kind 1 (Rgb) in the low nibble and leaves colorValue unchanged. Setting true clears the
 	/// kind to None.
 	/// </summary>
-	internal bool IsSpecified()
+	internal bool IsSpecified
 	{
+		get
+		{
 			if (ColorType != ColorKind.None)
 			{
 				return ColorType == ColorKind.Automatic;
 			}
 			return true;
 		}
-
-	internal void IsSpecified(bool value)
-	{
+		set
+		{
 			// Mask 240 keeps the high nibble, which holds the alpha flag (16), and clears the
 			// 4-bit kind code.
 			flags &= 240;
@@ -113,9 +114,12 @@ internal class ColorFormat
 				flags |= 1;
 			}
 		}
+	}
 
-	internal ColorKind ColorType()
+	internal ColorKind ColorType
 	{
+		get
+		{
 			// The low nibble encodes the kind: 0 None, 1 Rgb, 2 Theme, 3 Indexed, 4 Automatic. Any
 			// other code reads as None.
 			switch (flags & 15)
@@ -134,6 +138,7 @@ internal class ColorFormat
 				return ColorKind.None;
 			}
 		}
+	}
 
 	internal bool IsAlphaEnabled
 	{
@@ -152,12 +157,15 @@ internal class ColorFormat
 		}
 	}
 
-	internal int RgbValue()
+	internal int RgbValue
 	{
+		get
+		{
 			// Only the low 24 bits hold the colour, index or theme value. The top byte is kept
 			// separately, and SetColor never changes it.
 			return (int)colorValue & 0xFFFFFF;
 		}
+	}
 
 	/// <summary>
 	/// Swaps the red and blue bytes, for example 0x123456 becomes 0x563412. None and Automatic
@@ -507,8 +515,10 @@ internal class ColorFormat
 		}
 	}
 
-	internal double Tint()
+	internal double Tint
 	{
+		get
+		{
 			if (stopList == null)
 			{
 				return 0.0;
@@ -521,9 +531,8 @@ internal class ColorFormat
 			}
 			return GetTintFromStops();
 		}
-
-	internal void Tint(double value)
-	{
+		set
+		{
 			if (IsAlphaEnabled)
 			{
 				ApplyTintToStops(value);
@@ -531,6 +540,7 @@ internal class ColorFormat
 			}
 			Stops.wvr(StopProperty.Tint, (int)(value * 100000.0 + 0.5));
 		}
+	}
 
 	internal double GetTintFromStops()
 	{

@@ -53,7 +53,7 @@ internal class CylinderShape2 : ShapeRenderer3
             // filled instead.
             if (capHeight != 0f)
             {
-                int fillOrientation = Shape.Orientation;
+                int fillOrientation = Shape.Orientation();
                 switch (fillOrientation)
                 {
                     case 1:
@@ -129,7 +129,7 @@ internal class CylinderShape2 : ShapeRenderer3
         {
             if (capHeight != 0f)
             {
-                int lineOrientation = Shape.Orientation;
+                int lineOrientation = Shape.Orientation();
                 switch (lineOrientation)
                 {
                     case 1:

@@ -69,7 +69,7 @@ internal partial class FillFormat3
 		}
 		set
 		{
-			Opacity = 1.0 - value;
+			Opacity(1.0 - value);
 		}
 	}
 

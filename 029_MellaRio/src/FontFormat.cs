@@ -124,9 +124,13 @@ internal class FontFormat
         get { return this.tag != null && this.tag is ColumnBounds; }
     }
 
-    public bool IsItalic { get { return (this.flags & 4) != 0; } set { if (value) this.flags |= 4; else this.flags &= ~4; this.MarkChanged(NodeFlag.Italic); } }
+    public bool IsItalic() { return (this.flags & 4) != 0; }
 
-    public bool IsBold { get { return this.fontWeight >= 700; } set { if (value) this.fontWeight = 700; else this.fontWeight = 400; this.MarkChanged(NodeFlag.Bold); } }
+    public void IsItalic(bool value) { if (value) this.flags |= 4; else this.flags &= ~4; this.MarkChanged(NodeFlag.Italic); }
+
+    public bool IsBold() { return this.fontWeight >= 700; }
+
+    public void IsBold(bool value) { if (value) this.fontWeight = 700; else this.fontWeight = 400; this.MarkChanged(NodeFlag.Bold); }
 
     internal void ApplyBold(bool A_0)
     {
@@ -403,7 +407,9 @@ internal class FontFormat
         this.sizeTwips = (ushort)(A_0 * 20);
     }
 
-    internal int SizeTwips { get { return this.sizeTwips; } set { this.sizeTwips = (ushort)value; this.MarkChanged(NodeFlag.Size); } }
+    internal int SizeTwips() { return this.sizeTwips; }
+
+    internal void SizeTwips(int value) { this.sizeTwips = (ushort)value; this.MarkChanged(NodeFlag.Size); }
 
     public ColorOption ColorOption
     {
@@ -576,7 +582,7 @@ internal class FontFormat
         }
         if (A_0.IsChangeFlagSet(NodeFlag.Italic))
         {
-            this.IsItalic = A_0.IsItalic;
+            this.IsItalic(A_0.IsItalic());
         }
         if (A_0.IsChangeFlagSet(NodeFlag.Strikethrough))
         {
@@ -615,7 +621,7 @@ internal class FontFormat
             this.fontWeight = 700;
         else
             this.fontWeight = 400;
-        this.IsItalic = (A_0[2] & 2) != 0;
+        this.IsItalic((A_0[2] & 2) != 0);
         this.Outlined((A_0[2] & 8) != 0);
 
         int colorIndex = BitConverter.ToUInt16(A_0, 4);
@@ -676,7 +682,7 @@ internal class FontFormat
         }
         if (name == RecordTableEnumerator.GetString("", 15) || name == RecordTableEnumerator.GetString("", 15))
         {
-            this.IsItalic = true;
+            this.IsItalic(true);
         }
     }
 
@@ -782,7 +788,7 @@ internal class FontFormat
         {
             if (!graphProps.IsLocked)
             {
-                graphProps.IsLocked = true;
+                graphProps.IsLocked(true);
             }
             return;
         }
@@ -807,8 +813,8 @@ internal class FontFormat
             FontStyle fs;
 
             int i = 0;
-            if (this.IsBold) { i |= (int)System.Drawing.FontStyle.Bold; };
-            if (this.IsItalic) { i |= (int)System.Drawing.FontStyle.Italic; };
+            if (this.IsBold()) { i |= (int)System.Drawing.FontStyle.Bold; };
+            if (this.IsItalic()) { i |= (int)System.Drawing.FontStyle.Italic; };
             if (this.HasNoOutline()) { i |= (int)System.Drawing.FontStyle.Strikeout; };
             if (this.FontFamily() != UnderlineStyle.None) { i |= (int)System.Drawing.FontStyle.Underline; };
 
@@ -823,11 +829,11 @@ internal class FontFormat
         builder.Append(RecordTableEnumerator.GetString("", 0));
         builder.Append(this.fontName);
         builder.Append(RecordTableEnumerator.GetString("", 0) + this.FontSize());
-        if (!this.IsBold && !this.IsItalic)
+        if (!this.IsBold() && !this.IsItalic())
             builder.Append(RecordTableEnumerator.GetString("", 0));
-        if (this.IsBold)
+        if (this.IsBold())
             builder.Append(RecordTableEnumerator.GetString("", 0));
-        if (this.IsItalic)
+        if (this.IsItalic())
             builder.Append(RecordTableEnumerator.GetString("", 0));
         UnderlineStyle underline = this.FontFamily();
         switch (underline)

@@ -217,7 +217,7 @@ internal class FormatTable : XlsObject
 		}
 		index++;
 		FormatRecord obj = (FormatRecord)RecordFactory.GetRecord(TBIFFRecord.Format);
-		obj.Text = formatString;
+		obj.Text(formatString);
 		obj.Code = index;
 		AddRecord(obj);
 		return index;
@@ -250,7 +250,7 @@ internal class FormatTable : XlsObject
 		while (num2 < num3)
 		{
 			record.Code = num;
-			record.Text = defaultFormats[num2];
+			record.Text(defaultFormats[num2]);
 			if (!formatsByIndex.Contains(record.Code))
 			{
 				AddRecord((FormatRecord)record.Clone());
@@ -381,7 +381,7 @@ internal class FormatTable : XlsObject
 		{
 			throw new System.ArgumentNullException(CellsColor.b("", 12));
 		}
-		string text = record.Text;
+		string text = record.Text();
 		return GetOrAddIndex(text);
 	}
 

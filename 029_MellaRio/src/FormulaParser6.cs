@@ -427,13 +427,13 @@ internal class FormulaParser6
 				continue;
 			}
 
-			HandlerBinding binding = parent.Items;
+			HandlerBinding binding = parent.Items();
 			if (binding == null)
 			{
 				binding = new HandlerBinding();
-				parent.Items = binding;
+				parent.Items(binding);
 			}
-			node.Items = binding;
+			node.Items(binding);
 			return;
 		}
 	}

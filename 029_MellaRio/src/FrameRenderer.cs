@@ -21,7 +21,7 @@ internal class FrameRenderer : ShapeRenderer3
         PathPointType[] E_4 = new PathPointType[] { PathPointType.MoveTo, PathPointType.LineTo };
         E_3[0] = new PathGeometry(E_4, new long[] { -27273042329608L, -27273042329609L, -27273042329610L, -27273042329611L }, 0L, 0L, FillMode2.Normal, true, true);
         PresetGeometry interface1 = new PresetGeometry(E_0, E_1, E_2, null, E_3, null, null);
-        interface1.Kind = RenderFlags.None;
+        interface1.Kind(RenderFlags.None);
         float single1;
         float single2;
         if (this.Shape.HasStartPoint)

@@ -9,59 +9,31 @@ internal interface IDisplayItem : IDisposable
 	/// <summary>
 	/// Font, Depth and IsVisible can be set but not read back through this interface.
 	/// </summary>
-	Font Font
-	{
-		set;
-	}
+	void Font(Font value);
 
-	Color ForeColor
-	{
-		get;
-		set;
-	}
+	Color ForeColor();
 
-	string Caption
-	{
-		get;
-		set;
-	}
+	void ForeColor(Color value);
+
+	string Caption();
+
+	void Caption(string value);
 
 	/// <summary>
 	/// Selection, enablement and focus are read-only here, so they must be changed through the
 	/// implementing type.
 	/// </summary>
-	bool IsSelected
-	{
-		get;
-	}
+	bool IsSelected();
 
-	int Width
-	{
-		get;
-	}
+	int Width();
 
-	int Height
-	{
-		get;
-	}
+	int Height();
 
-	int Depth
-	{
-		set;
-	}
+	void Depth(int value);
 
-	bool IsEnabled
-	{
-		get;
-	}
+	bool IsEnabled();
 
-	bool IsFocused
-	{
-		get;
-	}
+	bool IsFocused();
 
-	bool IsVisible
-	{
-		set;
-	}
+	void IsVisible(bool value);
 }

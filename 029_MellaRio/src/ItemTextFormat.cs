@@ -32,25 +32,22 @@ internal class ItemTextFormat : IDisplayItem
         return context;
     }
 
-    public Font Font
+    public Font Font()
     {
-        get
-        {
             if (font == null)
             {
                 font = RenderHelpers.CloneFont(GetContext().Owner2.FontValue);
-                IsEnabled = context.Owner2.Settings.Enabled;
+                IsEnabled(context.Owner2.Settings.Enabled);
             }
 
             return font;
         }
-        set { font = value; }
-    }
 
-    public Color ForeColor
+    public void Font(Font value)
+    { font = value; }
+
+    public Color ForeColor()
     {
-        get
-        {
             int key = 9;
             if (!isAutoColor)
             {
@@ -62,18 +59,18 @@ internal class ItemTextFormat : IDisplayItem
             }
             return context.Owner2.StyleSetHost.Palette.GetColor(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
         }
-        set
-        {
+
+    public void ForeColor(Color value)
+    {
             isAutoColor = false;
             color = value;
         }
-    }
 
-    public string Caption
-    {
-        get { return caption; }
-        set { caption = value; }
-    }
+    public string Caption()
+    { return caption; }
+
+    public void Caption(string value)
+    { caption = value; }
 
     public bool IsAutoText
     {
@@ -81,20 +78,16 @@ internal class ItemTextFormat : IDisplayItem
         set { autoText = value; }
     }
 
-    public int Width
-    {
-        get { return width; }
-    }
+    public int Width()
+    { return width; }
 
     public int ZoomPercent
     {
         set { width = value; }
     }
 
-    public int Depth
+    public int Depth()
     {
-        get
-        {
             if (isAutoDepth)
             {
                 return 0;
@@ -102,35 +95,30 @@ internal class ItemTextFormat : IDisplayItem
 
             return depth;
         }
-        set
-        {
+
+    public void Depth(int value)
+    {
             depth = value;
             isAutoDepth = false;
         }
-    }
 
-    public bool IsEnabled
-    {
-        get { return isEnabled; }
-        set { isEnabled = value; }
-    }
+    public bool IsEnabled()
+    { return isEnabled; }
 
-    public bool IsFocused
-    {
-        get { return isAutoDepth; }
-    }
+    public void IsEnabled(bool value)
+    { isEnabled = value; }
 
-    public bool IsVisible
+    public bool IsFocused()
+    { return isAutoDepth; }
+
+    public void IsVisible(bool value)
     {
-        set
-        {
             isAutoDepth = value;
             if (value)
             {
                 depth = 0;
             }
         }
-    }
 
     internal int Index
     {
@@ -141,7 +129,7 @@ internal class ItemTextFormat : IDisplayItem
     internal float GetPointSize()
     {
         return RenderHelpers.CeilingToInt(
-            context.Owner2.Canvas.TextMeasurer.MeasureHeight(Font));
+            context.Owner2.Canvas.TextMeasurer.MeasureHeight(Font()));
     }
 
     ~ItemTextFormat()

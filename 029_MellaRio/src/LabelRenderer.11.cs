@@ -154,7 +154,7 @@ internal partial struct LabelRenderer
         {
             ModelNode node = (ModelNode)nodes[index];
             string text = CellTextRenderer.FormatValue(preview.RendererHost(), node.__n5feceb66ffc86f38d952786c(), node.GetName(), node.HasValue());
-            System.Drawing.Size size = RotatedTextHelper.MeasureRotatedTextArea(canvas, text, angle, format.Font, area, (PatternKind)1, (PatternKind)1);
+            System.Drawing.Size size = RotatedTextHelper.MeasureRotatedTextArea(canvas, text, angle, format.Font(), area, (PatternKind)1, (PatternKind)1);
             if (size.Width > maxWidth)
             {
                 maxWidth = size.Width;

@@ -248,7 +248,7 @@ internal partial struct LabelRenderer
                 {
                     System.Drawing.Size size = RotatedTextHelper.MeasureRotatedTextArea(canvas, text, format.__nef2d127de37b942baad06145(),
                         format.Font, rc.Size, (PatternKind)1, (PatternKind)1);
-                    RotatedTextHelper.MeasureEllipsizedText(canvas, text, format.Font, new System.Drawing.SizeF(rc.Height, rc.Width));
+                    RotatedTextHelper.MeasureEllipsizedText(canvas, text, format.Font(), new System.Drawing.SizeF(rc.Height, rc.Width));
                     // The measured rotated height replaces the slot height before drawing. This
                     // lets tall rotated text extend past the nominal margin.
                     rc.Height = size.Height;

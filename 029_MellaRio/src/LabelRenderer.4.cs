@@ -202,7 +202,7 @@ internal partial struct LabelRenderer
 					if (format.Rotation() == 90 || format.Rotation() == -90)
 					{
 						Size rotatedSize = RotatedTextHelper.MeasureRotatedTextArea(canvas, labelText, format.Rotation(), format.Font, labelBounds.Size, horizontal, vertical);
-						SizeF textSize = RotatedTextHelper.MeasureEllipsizedText(canvas, labelText, format.Font, new SizeF(labelBounds.Height, labelBounds.Width));
+						SizeF textSize = RotatedTextHelper.MeasureEllipsizedText(canvas, labelText, format.Font(), new SizeF(labelBounds.Height, labelBounds.Width));
 						RectangleF textBounds = new RectangleF((float)(labelLeft + step / 2d - rotatedSize.Width / 2), top, (float)rotatedSize.Width, (float)rotatedSize.Height);
 						// Centres the vertical text on its own length rather than on the rotated
 						// measuring box.

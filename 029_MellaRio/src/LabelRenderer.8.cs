@@ -68,7 +68,7 @@ internal partial struct LabelRenderer
                 fillCol = CellTextRenderer.PickHighlightColor(axis.values[i], format.Caption(), fillCol);
             }
 
-            System.Drawing.Font font = format.Font;
+            System.Drawing.Font font = format.Font();
             int rotation = format.TextRotation();
             System.Drawing.Size size = RotatedTextHelper.MeasureRotatedTextArea(axis.Owner2().GetCanvas(), text, rotation, font, area, PatternKind.Center, PatternKind.Center);
             // Anchor point just outside the plot edge, with y positive upwards.

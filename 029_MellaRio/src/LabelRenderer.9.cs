@@ -72,7 +72,7 @@ internal partial struct LabelRenderer {
                     color = CellTextRenderer.PickHighlightColor(labelValue, firstPoint.GetSubtitleText(), color);
                 }
 
-                Font font = axis.Painter().Font;
+                Font font = axis.Painter().Font();
                 int rotation = axis.Painter().TextRotation();
                 Size textSize = RotatedTextHelper.MeasureRotatedText(axis.Owner2().GetCanvas(), text, rotation, font, bounds.Size, PatternKind.Center, PatternKind.Center);
                 labelX = labelX - textSize.Width - axis.Owner2().GetChartWidth() * 0.011;

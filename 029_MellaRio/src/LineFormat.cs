@@ -97,7 +97,7 @@ internal class LineFormat : ICloneable, BorderWriter
             if (_fill == null)
             {
                 _fill = new GradientBrushBuilder2();
-                this.Kind = TextAlign.Gradient;
+                this.Kind(TextAlign.Gradient);
             }
             return _fill;
         }
@@ -111,7 +111,7 @@ internal class LineFormat : ICloneable, BorderWriter
             return true;
         if (!otherlines.HasKind)
             return true;
-        if (this.Kind != otherlines.Kind)
+        if (this.Kind() != otherlines.Kind())
             return false;
         if (this.Kind == TextAlign.Gradient)
             return this.Fill.IsSameAs(otherlines.Fill);
@@ -285,8 +285,8 @@ internal class LineFormat : ICloneable, BorderWriter
 
         lines.Color = this.Color;
         lines.Enabled = this.Enabled;
-        lines.Ends = (LayoutSettings)this.Ends.Clone();
-        lines.Kind = this.Kind;
+        lines.Ends((LayoutSettings)this.Ends().Clone());
+        lines.Kind(this.Kind());
         lines.Fill = this._fill;
         return lines;
     }
@@ -347,13 +347,13 @@ internal class LineFormat : ICloneable, BorderWriter
         if (!HasVisibleLine())
             return new Pen(Color.Empty);
         pen = this.CreateSolidPen();
-        TextAlign kind = this.Kind;
+        TextAlign kind = this.Kind();
         if (kind != TextAlign.Gradient)
             return pen;
         if (this.BrushBuilder == null)
             return pen;
         Brush fillBrush = this.Fill.CreateBrush(path, pen, false, 1f);
-        Pen brushPen = new Pen(fillBrush, this.ComputeWidth);
+        Pen brushPen = new Pen(fillBrush, this.ComputeWidth());
         ApplyDashStyle(brushPen);
         return brushPen;
     }
@@ -364,14 +364,14 @@ internal class LineFormat : ICloneable, BorderWriter
             return new Pen(Color.Empty);
 
         Color lc = CapRenderer.BlendWithWhite(this.Color);
-        Pen pen = new Pen(lc, this.ComputeWidth);
+        Pen pen = new Pen(lc, this.ComputeWidth());
         ApplyDashStyle(pen);
         return pen;
     }
 
     private void ApplyDashStyle(Pen pen)
     {
-        LayoutSettings ends = this.Ends;
+        LayoutSettings ends = this.Ends();
         pen.DashCap = DashCap.Round;
         switch (ends.Theme)
         {
@@ -440,7 +440,7 @@ internal class LineFormat : ICloneable, BorderWriter
 
         if (ends.Flow != ArrowHead.None)
         {
-            this.SetArrowHead(pen, ends.Flow, ends.Anchor, ends.Scale, false);
+            this.SetArrowHead(pen, ends.Flow, ends.Anchor, ends.Scale(), false);
         }
     }
 
@@ -532,7 +532,7 @@ internal class LineFormat : ICloneable, BorderWriter
     {
         if (!HasKind)
             return false;
-        if (ComputeWidth > 0)
+        if (ComputeWidth() > 0)
         {
             Color lineColor = Color;
             if (lineColor.IsEmpty)

@@ -43,7 +43,7 @@ internal partial struct LabelRenderer
                 }
                 float labelTop = downward ? y : y - labelSize.Height;
                 RectangleF labelBounds = new RectangleF(labelLeft, labelTop, (float)labelSize.Width, (float)labelSize.Height);
-                DrawRotatedTrimmedText(canvas, Rectangle.Round(labelBounds), text, rotation, format.Font, format.ForeColor(), PatternKind.Center, verticalAlignment);
+                DrawRotatedTrimmedText(canvas, Rectangle.Round(labelBounds), text, rotation, format.Font(), format.ForeColor(), PatternKind.Center, verticalAlignment);
                 axis.MajorAxis().DrawLine(x, lineTop, x, y);
                 if (axis.IsAutoScaled() != PaneKind.Compact)
                 {

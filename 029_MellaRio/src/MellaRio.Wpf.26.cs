@@ -332,7 +332,7 @@ internal class ConditionCollection : CollectionBase
 				continue;
 			}
 			DateSpec spec = (DateSpec)item;
-			if (spec.Kind != kind)
+			if (spec.Kind() != kind)
 			{
 				continue;
 			}

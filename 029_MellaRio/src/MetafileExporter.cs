@@ -38,7 +38,7 @@ internal class MetafileExporter : ImageExporterBase
             ptrDc = imageGraphics.GetHdc();
 
             var item = mXlsRender as LayoutItem;
-            if (item != null && item.Rotation != 0)
+            if (item != null && item.Rotation() != 0)
                 GeometryHelper.RectangleTransformation(item.Rotation, mWidth, mHeight, out mWidth, out mHeight);
 
             if (!mDisableBuffer && mSetting.ResampleAtDpi)

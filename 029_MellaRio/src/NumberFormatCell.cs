@@ -72,7 +72,7 @@ internal class NumberFormatCell: XlsObject, INumberFormat, ICloneParent
 		m_formatRecord = (FormatRecord)RecordFactory.GetRecord(TBIFFRecord.Format);
 
 		m_formatRecord.Code = index;
-		m_formatRecord.Text = formatString;
+		m_formatRecord.Text(formatString);
 	}
 	#endregion 
 	#region Properties
@@ -102,7 +102,7 @@ internal class NumberFormatCell: XlsObject, INumberFormat, ICloneParent
 	{
 		get
 		{
-			return m_formatRecord.Text;
+			return m_formatRecord.Text();
 		}
 	}
 

@@ -112,7 +112,7 @@ internal class OrientedMatrixLayer : ShapeRenderer3
         };
         pathList[0] = new PathGeometry(array3, avPiecewiseFunc, 0L, 0L, FillMode2.Normal, true, true);
         PresetGeometry chartModel = new PresetGeometry(avlist, handles, varadjustHandles, shapeGuides, pathList, new SegmentBounds(-27273042329636L, -27273042329638L), new SegmentBounds(-27273042329637L, -27273042329639L));
-        chartModel.Kind = RenderFlags.None;
+        chartModel.Kind(RenderFlags.None);
         float num8 = StartX;
         float num9 = StartY;
         RectangleF rectangleF2 = Shape.OffsetBounds();

@@ -85,12 +85,12 @@ internal class PagePreview : IRecordReader
 
 		horizontalBar = new LogarithmicAxis(this, ElementKind.HorizontalBar);
 		verticalBar = new LogarithmicAxis(this, ElementKind.VerticalBar);
-		verticalBar.IsVisible = false;
+		verticalBar.IsVisible(false);
 		rulerTop = new LogarithmicAxis(this, ElementKind.RulerTop);
 		rulerLeft = new LogarithmicAxis(this, ElementKind.RulerLeft);
-		rulerLeft.IsVisible = false;
+		rulerLeft.IsVisible(false);
 		cornerBar = new LogarithmicAxis(this, ElementKind.CornerBar);
-		cornerBar.IsVisible = false;
+		cornerBar.IsVisible(false);
 		renderer = new CellStyle11(this);
 		isPrinting = false;
 		isGridVisible = true;

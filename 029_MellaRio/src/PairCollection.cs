@@ -24,7 +24,7 @@ class PairCollection : System.Collections.CollectionBase
         //Создание нового item-а
         item = new LabeledValue();
         item.Label = name;
-        item.Text = value;
+        item.Text(value);
         this.InnerList.Add(item);
         return this.InnerList.Count - 1;
     }

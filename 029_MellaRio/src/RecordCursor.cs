@@ -17,18 +17,18 @@ internal class RecordCursor
     {
         CellFormat7 parent = null;
         bool markAll = false;
-        if (format.Text == null)
+        if (format.Text() == null)
         {
             this.text = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("\0", (ushort)7) + SpreadsheetHelpers.FormatInt(index);
             if (format.SheetIndex >= 0 && format.SheetIndex < format.Workbook.GetFormats().Count)
             {
                 parent = format.Workbook.GetFormats().GetAt(format.SheetIndex);
-                this.Label = parent.Text;
+                this.Label = parent.Text();
             }
         }
         else
         {
-            this.text = format.Text;
+            this.text = format.Text();
             if (this.text != null && this.text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("\0", (ushort)7))
             {
                 this.text = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("\0", (ushort)7);
@@ -77,7 +77,7 @@ internal class RecordCursor
                 || format.Alignment != source.Alignment
                 || format.IsShrunk != source.IsShrunk
                 || format.IsUnderlined != source.IsUnderlined
-                || format.Rotation != source.Rotation
+                || format.Rotation() != source.Rotation()
                 || format.IsWrapped != source.IsWrapped)
             {
                 this.AlignmentChanged = true;
@@ -94,7 +94,7 @@ internal class RecordCursor
         if (!this.PatternChanged && parent != null)
         {
             CellFormat7 source = parent.HasPattern ? parent : defaultFormat;
-            if (format.IsItalic != source.IsItalic || format.IsLocked != source.IsLocked)
+            if (format.IsItalic != source.IsItalic || format.IsLocked() != source.IsLocked())
             {
                 this.PatternChanged = true;
             }

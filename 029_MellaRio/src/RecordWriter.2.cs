@@ -35,7 +35,7 @@ internal class RecordWriter: BiffRecord{
         records.Add(BuildRecord(3,line));
         if(line.Positions!=null){
           int count=line.Positions.Length;
-          for(int i=0;i<count;i++)records.Add(BuildRecord(4,line.Positions[i],line.Ends[i],workbook));
+          for(int i=0;i<count;i++)records.Add(BuildRecord(4,line.Positions[i],line.Ends()[i],workbook));
         }
       }else{
         placement=ByteCodec.ToCode(shape.Placement());

@@ -400,7 +400,7 @@ internal class RecordWriter5 : PacketBase
 
             if (format.IsSpecified(RecordKind4.Hidden))
             {
-                if (format.IsLocked)
+                if (format.IsLocked())
                     data[offset] |= 2;
             }
             else

@@ -69,7 +69,7 @@ internal class RectangleShape : ShapeRenderer3
         };
         pathList[0] = new PathGeometry(commands, points, 0L, 0L, FillMode2.Normal, true, true);
         PresetGeometry templateGeometry = new PresetGeometry(adjustableArray, gdsArray, null, connectionSites, pathList, new SegmentBounds(-27273042329608L, -27273042329609L), new SegmentBounds(-27273042329610L, -27273042329611L));
-        templateGeometry.Kind = RenderFlags.None;
+        templateGeometry.Kind(RenderFlags.None);
         float locX = StartX;
         float locY = StartY;
         RectangleF taskPaneRectangle = Shape.OffsetBounds();

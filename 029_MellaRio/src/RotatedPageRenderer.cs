@@ -165,7 +165,7 @@ internal class RotatedPageRenderer : ShapeRenderer3
             4127, 15789, 6753, 9190, 9459261, 711490
         }, 43200L, 43200L, FillMode2.None, true, false);
         PresetGeometry model = new PresetGeometry(values, wires, rts, cnRules, bones, new SegmentBounds(-27273042329646, -27273042329647), new SegmentBounds(-27273042329648, -27273042329649));
-        model.Kind = RenderFlags.None;
+        model.Kind(RenderFlags.None);
         float x = this.StartX;
         float y = this.StartY;
         float width = Shape.OffsetBounds().Width;

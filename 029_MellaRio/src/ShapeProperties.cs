@@ -152,8 +152,8 @@ internal partial class ShapeProperties
             // The flags are copied one to one in this fixed pairing: bold, italic, no outline,
             // subscript and superscript fill the locked, selected, dashed, filled and gradient
             // fields in that order.
-            this.isLocked = font.IsBold;
-            this.isSelected = font.IsItalic;
+            this.isLocked = font.IsBold();
+            this.isSelected = font.IsItalic();
             this.isDashed = font.HasNoOutline();
             this.isFilled = font.IsSubscript;
             this.isGradient = font.IsSuperscript;

@@ -23,7 +23,7 @@ internal partial class ShapeStyle : ISessionHost
         this.brush = new BrushFactory(A_0, this, AreaKind.Shape);
         this.brush.Kind = TextAlign.Center;
         this.brush.Color = Color.Empty;
-        this.line.Kind = TextAlign.Center;
+        this.line.Kind(TextAlign.Center);
         this.line.BackColor = Color.Empty;
     }
 

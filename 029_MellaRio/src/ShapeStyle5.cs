@@ -1195,7 +1195,7 @@ internal partial class ShapeStyle5 : IObjectReference
                             }
                             // At a quarter or three-quarter turn the box's width and height are
                             // exchanged, but only when swapOnRotation is set. X and Y are kept.
-                            if (swapOnRotation && (Rotation == 90 || Rotation == 270))
+                            if (swapOnRotation && (Rotation() == 90 || Rotation() == 270))
                             {
                                 float swappedWidth = rect.Height;
                                 float swappedHeight = rect.Width;
@@ -1217,7 +1217,7 @@ internal partial class ShapeStyle5 : IObjectReference
                             }
                             // The setter and the flip step keep rotation within 0..360, so this
                             // matches only 0.
-                            if (Rotation <= 0)
+                            if (Rotation() <= 0)
                             {
                                 rect = CapRenderer.BuildShapeBounds(this);
                             }
@@ -1240,7 +1240,7 @@ internal partial class ShapeStyle5 : IObjectReference
                             // At 0 or 180 degrees, bounds keeps the full shape box. The layout box
                             // is rebased to the origin and made 5 taller. Example: a 30x20 box
                             // gives 0,0,30,25.
-                            if (Rotation <= 0 || Rotation == 180)
+                            if (Rotation() <= 0 || Rotation() == 180)
                             {
                                 rect = CapRenderer.BuildShapeBounds(this);
                                 bounds = rect;
@@ -1261,7 +1261,7 @@ internal partial class ShapeStyle5 : IObjectReference
                             {
                                 height += 2f;
                             }
-                            if (Rotation <= 0)
+                            if (Rotation() <= 0)
                             {
                                 rect = CapRenderer.GetShapeBounds(this);
                             }
@@ -1285,7 +1285,7 @@ internal partial class ShapeStyle5 : IObjectReference
                             }
                             // Unrotated or half-turned shapes of these presets use the plain shape
                             // box. Any other angle uses the rotated box with margin.
-                            if (Rotation <= 0 || Rotation == 180)
+                            if (Rotation() <= 0 || Rotation() == 180)
                             {
                                 rect = CapRenderer.GetShapeBounds2(this);
                             }
@@ -1530,7 +1530,7 @@ internal partial class ShapeStyle5 : IObjectReference
                             {
                                 rect = CapRenderer.GetBounds(this);
                             }
-                            if (swapOnRotation && (Rotation == 90 || Rotation == 270))
+                            if (swapOnRotation && (Rotation() == 90 || Rotation() == 270))
                             {
                                 float swappedWidth = rect.Height;
                                 float swappedHeight = rect.Width;

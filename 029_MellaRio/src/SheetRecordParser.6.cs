@@ -25,7 +25,7 @@ internal partial class SheetRecordParser
                 offset += 2;
                 if (length > 0)
                 {
-                    shape.Text = ReadString(data, ref offset);
+                    shape.Text(ReadString(data, ref offset));
                 }
             }
             else
@@ -40,7 +40,7 @@ internal partial class SheetRecordParser
                     }
                     if (record.Text != null && record.Text != "")
                     {
-                        shape.Text = record.Text;
+                        shape.Text(record.Text);
                     }
                     break;
                 }
@@ -132,7 +132,7 @@ internal partial class SheetRecordParser
             }
             if ((flags & 0x08) == 0)
             {
-                shape.Rotation = (int)data[offset + 1];
+                shape.Rotation((int)data[offset + 1]);
             }
             if ((flags & 0x20) == 0)
             {

@@ -69,7 +69,7 @@ internal partial class SheetXmlWriter
     private void WriteCellFormula(XmlTextWriter writer, CellFormat3 format)
     {
         int key = 18;
-        if (format.Text == null && format.EncodedPayload == null)
+        if (format.Text() == null && format.EncodedPayload == null)
         {
             return;
         }
@@ -77,7 +77,7 @@ internal partial class SheetXmlWriter
         writer.WriteStartElement(RecordTableEnumerator.b("", key), null);
         if (format.EncodedPayload != null)
         {
-            string text = format.Text;
+            string text = format.Text();
             string[] values = text == null ? null : new string[] { text };
             this.WriteStringArray(writer, format.EncodedPayload, values);
         }
@@ -119,7 +119,7 @@ internal partial class SheetXmlWriter
                 string alignmentText = EnumTextConverter2.akpr(format.Alignment);
                 writer.WriteAttributeString(RecordTableEnumerator.b("", key), alignmentText);
             }
-            if (format.Style == LockMode.Locked)
+            if (format.Style() == LockMode.Locked)
             {
                 writer.WriteAttributeString(RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key));
             }

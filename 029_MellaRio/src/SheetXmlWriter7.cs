@@ -179,7 +179,7 @@ internal partial class SheetXmlWriter7
 			writer.WriteAttributeString(RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), (string)null, format.FontName);
 			writer.WriteAttributeString(RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), (string)null, format.FontName);
 		}
-		if (format.IsLocked)
+		if (format.IsLocked())
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), (string)null, RecordTableEnumerator.b("", 12));
 			writer.WriteAttributeString(RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), (string)null, RecordTableEnumerator.b("", 12));
@@ -199,10 +199,10 @@ internal partial class SheetXmlWriter7
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), (string)null, SpreadsheetHelpers.FormatDouble(format.FontSize) + RecordTableEnumerator.b("", 12));
 		}
-		Color fillColor = format.FillColor;
+		Color fillColor = format.FillColor();
 		if (!fillColor.IsEmpty)
 		{
-			string colorText = SpreadsheetHelpers.ColorToRgbHex(format.FillColor);
+			string colorText = SpreadsheetHelpers.ColorToRgbHex(format.FillColor());
 			writer.WriteAttributeString(RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), (string)null, colorText);
 		}
 		if (border == LineStyle5.Medium || border == LineStyle5.Dotted)

@@ -24,7 +24,7 @@ internal class StopCollection : CollectionBase
     {
         ColorScale2 stop = new ColorScale2();
         stop.Tint = color;
-        stop.Scale = position;
+        stop.Scale(position);
         InnerList.Add(stop);
     }
 

@@ -188,7 +188,7 @@ internal class StyleFormat {
     /// Goes through Fill, so this creates a fill part if none exists.
     /// </summary>
     internal void ResetFillMode() {
-        Fill.Kind = CellKind5.None;
+        Fill.Kind(CellKind5.None);
     }
     /// <summary>
     /// Read-side lookup: used on the source to test for a value, while ResolveFallbackValue is used

@@ -48,12 +48,12 @@ internal class StyleTableBuilder
     internal void AddDefaultCellStyles()
     {
         CellStyle3 first = new CellStyle3();
-        first.Format = new StyleFormat();
+        first.Format(new StyleFormat());
         first.Format.Pattern = MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 7);
         first.Index = this.CellStyles.Add(first);
 
         CellStyle3 second = new CellStyle3();
-        second.Format = new StyleFormat();
+        second.Format(new StyleFormat());
         second.Format.Pattern = MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 7);
         second.Index = this.CellStyles.Add(second);
     }

@@ -266,16 +266,16 @@ internal class StyledCell2 : TextBlock2
     internal void WriteParagraph(ChartElementFormat format, ChartLabel label, System.Collections.ArrayList runs)
     {
         CopyCommonProperties(label, false, false);
-        label.Text = GetText();
+        label.Text(GetText());
         // Bit 64 disables the chart element format as well as the label.
         if ((flags & 64) != 0)
         {
             format.IsEnabledRaw = false;
         }
         label.ampk = Payload;
-        label.Format = GetAppearance();
-        label.LabelPosition = GetLeadingStyle();
-        label.LegendPosition = GetTrailingStyle();
+        label.Format(GetAppearance());
+        label.LabelPosition(GetLeadingStyle());
+        label.LegendPosition(GetTrailingStyle());
         if (!linked)
         {
             label.Rotation2 = GetRotation();
@@ -384,7 +384,7 @@ internal class StyledCell2 : TextBlock2
         format.Visible = !((flags & 16) == 0);
         format.Locked = !((flags & 64) == 0);
         format.Children = GetCharacterRuns();
-        format.Style = GetAppearance();
+        format.Style(GetAppearance());
         format.Alignment = GetLeadingStyle();
         format.VerticalAlignment = GetTrailingStyle();
         if (!linked)
@@ -512,7 +512,7 @@ internal class StyledCell2 : TextBlock2
         CopyCommonProperties(format, false, false);
         format.Text2 = GetText();
         format.Visible = !((flags & 16) == 0);
-        format.Style = GetAppearance();
+        format.Style(GetAppearance());
         format.Alignment = GetLeadingStyle();
         format.VerticalAlignment = GetTrailingStyle();
         if (!linked)
@@ -677,7 +677,7 @@ internal class StyledCell2 : TextBlock2
         destination.SetIndexChecked(source.Index2);
         destination.Alignment = source.Alignment;
         destination.VerticalAlignment = source.VerticalAlignment;
-        destination.Style = source.Style;
+        destination.Style(source.Style());
         if (source.abmy)
         {
             if (source.EnabledEffective)

@@ -317,7 +317,7 @@ partial class StylesheetWriter
             {
                 writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 13));
                 writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 13), CellTokenMapper.ToInvariantString(gradient.amvi[index]));
-                WriteColorElement(writer, gradient.Ends[index], MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 13));
+                WriteColorElement(writer, gradient.Ends()[index], MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 13));
                 writer.WriteEndElement();
                 index++;
             }

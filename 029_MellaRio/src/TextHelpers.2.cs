@@ -101,11 +101,11 @@ internal class TextHelpers
                 dpiX = (int)graphics.DpiX;
                 dpiY = (int)graphics.DpiY;
                 FontStyle style = FontStyle.Regular;
-                if (font.IsBold)
+                if (font.IsBold())
                 {
                     style |= FontStyle.Bold;
                 }
-                if (font.IsItalic)
+                if (font.IsItalic())
                 {
                     style |= FontStyle.Italic;
                 }
@@ -418,11 +418,11 @@ internal class TextHelpers
         string fontName = RecordTableEnumerator.b("", 10);
         if (format != null)
         {
-            if (format.IsBold)
+            if (format.IsBold())
             {
                 style |= FontStyle.Bold;
             }
-            if (format.IsItalic)
+            if (format.IsItalic())
             {
                 style |= FontStyle.Italic;
             }
@@ -453,11 +453,11 @@ internal class TextHelpers
         string fontName = RecordTableEnumerator.b("", 8);
         if (format != null)
         {
-            if (format.IsBold)
+            if (format.IsBold())
             {
                 style |= FontStyle.Bold;
             }
-            if (format.IsItalic)
+            if (format.IsItalic())
             {
                 style |= FontStyle.Italic;
             }
@@ -516,11 +516,11 @@ internal class TextHelpers
         string fontName = RecordTableEnumerator.b("", 8);
         if (format != null)
         {
-            if (format.IsBold)
+            if (format.IsBold())
             {
                 style |= FontStyle.Bold;
             }
-            if (format.IsItalic)
+            if (format.IsItalic())
             {
                 style |= FontStyle.Italic;
             }

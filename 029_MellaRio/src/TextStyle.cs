@@ -85,6 +85,11 @@ internal partial class TextStyle : IDisplayItem
 		caption = value;
 	}
 
+	// IDisplayItem setters in method form, the same as SetForeColor / SetCaption.
+	public void ForeColor(System.Drawing.Color value) => SetForeColor(value);
+
+	public void Caption(string value) => SetCaption(value);
+
 	[System.Runtime.CompilerServices.SpecialName]
 	public bool IsActive()
 	{

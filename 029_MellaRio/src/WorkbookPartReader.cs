@@ -691,7 +691,7 @@ internal class WorkbookPartReader
             format.CopyFrom(this.context.Owner.adbc().rhx());
             if (this.namedStylesOnly)
             {
-                format.Text = this.styleName;
+                format.Text(this.styleName);
                 format.Flags = 0;
                 format.SetMerged(false);
             }
@@ -764,7 +764,7 @@ internal class WorkbookPartReader
         {
             index = this.workbook.rhv().yqz(format, parentIndex);
         }
-        else if (format.Text == null)
+        else if (format.Text() == null)
         {
             this.workbook.rhv().yra(format);
             index = this.workbook.rhv().Count - 1;
@@ -855,15 +855,15 @@ internal class WorkbookPartReader
                         }
                         if (value == "")
                         {
-                            settings.Style = CellFormat9.Normal;
+                            settings.Style(CellFormat9.Normal);
                         }
                         else if (value == "")
                         {
-                            settings.Style = CellFormat9.Compact;
+                            settings.Style(CellFormat9.Compact);
                         }
                         else if (value == "")
                         {
-                            settings.Style = CellFormat9.Expanded;
+                            settings.Style(CellFormat9.Expanded);
                         }
                     }
                 }
@@ -1359,23 +1359,23 @@ internal class WorkbookPartReader
                         }
                         if (value == "" || value == "")
                         {
-                            format.IsLocked = true;
+                            format.IsLocked(true);
                             format.IsItalic = true;
                         }
                         else if (value == "")
                         {
                             format.IsItalic = false;
-                            format.IsLocked = false;
+                            format.IsLocked(false);
                         }
                         else if (value == "")
                         {
                             format.IsItalic = false;
-                            format.IsLocked = true;
+                            format.IsLocked(true);
                         }
                         else if (value == "")
                         {
                             format.IsItalic = true;
-                            format.IsLocked = false;
+                            format.IsLocked(false);
                         }
                         break;
                     }
@@ -1383,11 +1383,11 @@ internal class WorkbookPartReader
         }
         if (isStacked)
         {
-            format.Rotation = 255;
+            format.Rotation(255);
         }
         else if (hasRotation)
         {
-            format.Rotation = (int)rotation;
+            format.Rotation((int)rotation);
         }
         this.reader.Skip();
     }

@@ -85,7 +85,7 @@ internal partial struct ArrayConstantReader
     private static void ApplyPartLayout(LogarithmicAxis A_0)
     {
         ItemTextFormat r0 = A_0.Painter();
-        A_0.ColumnCount((((int) r0.Font.Size) - 1) / 3 + 1);
+        A_0.ColumnCount((((int) r0.Font().Size) - 1) / 3 + 1);
         A_0.RowCount((int) ((A_0.ColumnCount() * 0.7f) + 0.5f));
         if (A_0.RowCount() == A_0.ColumnCount())
         {

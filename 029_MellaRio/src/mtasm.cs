@@ -202,17 +202,18 @@ internal class ChartLabel : ViewNode
 	public void Rotation(int value)
 	{ Rotation2 = value; }
 
-	public int Rotation2()
-	{ return rotation; }
-
-	public void Rotation2(int value)
+	public int Rotation2
 	{
+		get { return rotation; }
+		set
+		{
 			if ((value < -90 || value > 90) && value != 255)
 			{
 				throw new ArgumentException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19));
 			}
 			rotation = value;
 		}
+	}
 
 	internal string RawText()
 	{

@@ -409,7 +409,7 @@ internal class BorderLayout
 
     private int[] SelectPattern(BorderNode node, int[] firstSide, int[] secondSide, int[] bothSides)
     {
-        switch (node.CountConnectedSides())
+        switch (node.CountConnectedSides)
         {
             case 2:
                 switch (LineType)

@@ -106,7 +106,7 @@ internal partial class ColumnBalancer : LayoutBase
                     // Item index and document column index are rewound by the number of removed
                     // blocks; the rewound item index is then used to pick the column width, e.g. 2
                     // removed from index 3 selects Columns[1].
-                    sectionLayouter.ItemIndex(sectionLayouter.ItemIndex() - pushedCount);
+                    sectionLayouter.ItemIndex = sectionLayouter.ItemIndex - pushedCount;
                     DocumentLayouter documentLayouter = eje().rra().__n5feceb66ffc86f38d952786c();
                     documentLayouter.SetColumnIndex(documentLayouter.GetColumnIndex() - pushedCount);
                     int columnIndex = eix.Self().ItemIndex();

@@ -355,7 +355,7 @@ internal partial class DocumentPaginator : LayoutBase, System.IDisposable {
             System.Drawing.RectangleF rect = pictureBounds[picture];
             // Only completed cells owned by a clamped picture take the widened bounds, and their
             // clip region is cleared so the moved picture is not cut off.
-            cell.Bounds(new System.Drawing.RectangleF(rect.Location, rect.Size));
+            cell.Bounds = new System.Drawing.RectangleF(rect.Location, rect.Size);
             cell.ClipRegion(null);
         }
     }

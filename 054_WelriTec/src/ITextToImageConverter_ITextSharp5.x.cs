@@ -52,7 +52,7 @@ internal partial class ParagraphLayouter : RendererBase, System.IDisposable
 		while (num4 < count3)
 		{
 			LayoutElement2 element = A_0.Children().ItemAt(num4).Owner();
-			if (element is WelriTec.Fields.TextRange || element is WelriTec.Fields.Symbol || (element is DrawingShape && (element as DrawingShape).ParentObject() is WelriTec.Fields.TextRange) || (element is WelriTec.Fields.DocPicture && (element as WelriTec.Fields.DocPicture).TextWrappingStyle == TextWrappingStyle.Inline))
+			if (element is WelriTec.Fields.TextRange || element is WelriTec.Fields.Symbol || (element is DrawingShape && (element as DrawingShape).ParentObject is WelriTec.Fields.TextRange) || (element is WelriTec.Fields.DocPicture && (element as WelriTec.Fields.DocPicture).TextWrappingStyle == TextWrappingStyle.Inline))
 			{
 				num = Math.Min(num, A_0.Children().ItemAt(num4).Bounds().Top);
 			}
@@ -255,18 +255,18 @@ internal partial class ParagraphLayouter : RendererBase, System.IDisposable
 		if (tableCell != null)
 		{
 			CellLayout cellLayout = ((LayoutElement2)tableCell).GetLayoutInfo() as CellLayout;
-			if (cellLayout.IsBordersResolved())
+			if (cellLayout.IsBordersResolved)
 			{
-				float num = FloatComparer.Round(cellLayout.PaddingBottom() * 0.65f);
+				float num = FloatComparer.Round(cellLayout.PaddingBottom * 0.65f);
 				rectangleF = new RectangleF(new PointF(FloatComparer.Round(rectangleF.X + num), rectangleF.Y), new SizeF(FloatComparer.Round(rectangleF.Width - num), rectangleF.Height));
 			}
 		}
 		if (upperCell != null)
 		{
 			CellLayout cellLayout2 = ((LayoutElement2)upperCell).GetLayoutInfo() as CellLayout;
-			if (cellLayout2.IsHorizontalMergeContinue())
+			if (cellLayout2.IsHorizontalMergeContinue)
 			{
-				float num2 = FloatComparer.Round(cellLayout2.PaddingRight() * 0.65f);
+				float num2 = FloatComparer.Round(cellLayout2.PaddingRight * 0.65f);
 				rectangleF = new RectangleF(new PointF(rectangleF.X, FloatComparer.Round(rectangleF.Y + num2)), new SizeF(rectangleF.Width, FloatComparer.Round(rectangleF.Height - num2)));
 			}
 		}

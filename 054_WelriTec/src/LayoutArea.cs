@@ -225,7 +225,7 @@ internal class LayoutArea : ILayoutArea
 		List<LayoutBlock> pendingBlocks = new List<LayoutBlock>();
 		this.layouter = layouter;
 		this.layouter.IsHeaderFooter = this.isHeaderFooter;
-		this.layouter.Renderer = renderer;
+		this.layouter.SetRenderer(renderer);
 		this.pageIndex = 0;
 		RectangleF pageBounds;
 		RectangleF clientBounds;

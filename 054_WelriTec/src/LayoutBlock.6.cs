@@ -56,7 +56,7 @@ internal partial class LayoutBlock : IDisposable
         }
         // Content more than 1.2 times the font height, such as a large inline object, sets the
         // line height instead of the font metrics.
-        if (contentHeight / Spacing.FontHeight() > 1.2f)
+        if (contentHeight / Spacing.GetFontHeight() > 1.2f)
         {
             metrics.LineHeight(contentHeight);
         }

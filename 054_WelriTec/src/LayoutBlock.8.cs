@@ -59,7 +59,7 @@ internal partial class LayoutBlock : IDisposable
 		}
 		else if (owner is Symbol)
 		{
-			metrics.Height = layouter.GetSymbolWidth(owner as Symbol);
+			metrics.Height(layouter.GetSymbolWidth(owner as Symbol));
 		}
 		TextAlignment alignment = paragraph.Format.TextAlignment;
 		TextDirection direction = paragraph.GetOwnerSection().TextDirection;

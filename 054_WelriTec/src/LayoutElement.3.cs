@@ -90,7 +90,7 @@ internal partial class LayoutElement : IDisposable
                     matrix.Translate(tableBounds.X + tableBounds.Width / 2f, tableBounds.Y + tableBounds.Height / 2f);
                     matrix.Rotate(angle);
                     matrix.Translate(-(tableBounds.X + tableBounds.Width / 2f), -(tableBounds.Y + tableBounds.Height / 2f));
-                    ((CanvasTarget)context.Canvas().Target()).Surface().Writer().ConcatTransform(matrix.M11(), matrix.M12(), matrix.M21(), matrix.M22(), matrix.OffsetX(), matrix.OffsetY());
+                    ((CanvasTarget)context.Canvas().Target()).Surface().Writer().ConcatTransform(matrix.M11, matrix.M12, matrix.M21, matrix.M22, matrix.OffsetX, matrix.OffsetY);
                 }
 
                 child.Render(context);

@@ -58,11 +58,11 @@ internal partial class LayoutElement
         if (paragraph != null)
         {
             ParagraphLayoutInfo layoutInfo = Owner().LayoutInfo() as ParagraphLayoutInfo;
-            rule = layoutInfo.LineSpacingRule();
+            rule = layoutInfo.LineSpacingRule;
             // The spacing value is used as a magnitude, so a negative setting still gives a
             // positive minimum height.
-            minHeight = Math.Abs(layoutInfo.LineSpacing());
-            if (layoutInfo.SnapToGrid())
+            minHeight = Math.Abs(layoutInfo.LineSpacing);
+            if (layoutInfo.SnapToGrid)
             {
                 Section section = paragraph.GetSection();
                 if (section != null
@@ -97,7 +97,7 @@ internal partial class LayoutElement
                 ParagraphBase item = child.Owner() is ParagraphBase
                     ? child.Owner() as ParagraphBase
                     : (child.Owner() as FieldLayout).FieldItem() as ParagraphBase;
-                CharacterStyle2 characterStyle = ((IValueSource)item.CharacterFormat).Value() as CharacterStyle2;
+                CharacterStyle2 characterStyle = ((IValueSource)item.CharacterFormat).Value as CharacterStyle2;
                 position = characterStyle.Position();
                 // Zero means unshifted, positive means raised and negative means lowered; lowered
                 // inline objects are tracked apart from lowered text.

@@ -303,7 +303,7 @@ internal partial class LayoutEngine : IDisposable
 
         if (Borders().Count > 2)
         {
-            renderer.DrawWatermark(CurrentHeaderFooter().Watermark, this);
+            renderer.DrawWatermark(CurrentHeaderFooter.Watermark, this);
         }
 
         if (!SectionPageSetup().IsFrontPageBorder)

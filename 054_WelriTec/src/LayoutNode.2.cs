@@ -68,7 +68,7 @@ internal partial class LayoutNode : IDisposable {
                     matrix.Translate(centerX, centerY);
                     matrix.Rotate(rotate);
                     matrix.Translate(-centerX, -centerY);
-                    ((GraphicsContext)paintContext.GetPsRenderer().GetContext()).GetCurrentState().GetTransform().Multiply(matrix.GetM11(), matrix.GetM12(), matrix.GetM21(), matrix.GetM22(), matrix.GetOffsetX(), matrix.GetOffsetY());
+                    ((GraphicsContext)paintContext.GetPsRenderer().GetContext()).GetCurrentState().GetTransform().Multiply(matrix.M11, matrix.M12, matrix.M21, matrix.M22, matrix.OffsetX, matrix.OffsetY);
                 } else {
                     state = paintContext.GetGraphics().Save();
                     paintContext.GetGraphics().TranslateTransform(centerX, centerY);

@@ -49,7 +49,7 @@ internal partial class PageLayoutCalculator : IDisposable
 		while (true)
 		{
 			bool arrange = false;
-			RectangleF layoutBounds = layout.Bounds();
+			RectangleF layoutBounds = layout.Bounds;
 			if (!layoutBounds.IsEmpty)
 			{
 				TextWrappingStyle wrapping = layout.Style().GetTextWrappingStyle();
@@ -87,7 +87,7 @@ internal partial class PageLayoutCalculator : IDisposable
 			}
 			RectangleF nextBounds = new RectangleF(new PointF(offset, limit.Y), size);
 			layout = GetLayoutForElement(nextBounds, (IHasIdentity)range);
-			RectangleF nextLayoutBounds = layout.Bounds();
+			RectangleF nextLayoutBounds = layout.Bounds;
 			if (nextLayoutBounds.IsEmpty)
 			{
 				return offset;
@@ -105,10 +105,10 @@ internal partial class PageLayoutCalculator : IDisposable
 			offset = 0f;
 			return default(RectangleF);
 		}
-		RectangleF bounds = layout.Bounds();
+		RectangleF bounds = layout.Bounds;
 		if (location.X >= bounds.X && location.X < bounds.Right && bounds.Right < right)
 		{
-			offset = layout.Bounds().Right;
+			offset = layout.Bounds.Right;
 			return new RectangleF(new PointF(offset, location.Y), size);
 		}
 		if (offset >= right)

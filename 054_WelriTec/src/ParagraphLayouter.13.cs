@@ -169,11 +169,11 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 		if (shape.OwnerHyperlinkField != null)
 		{
 			Hyperlink hyperlink = new Hyperlink(shape.OwnerHyperlinkField);
-			AddHyperlinkEntry(hyperlink, block.Bounds);
+			AddHyperlinkEntry(hyperlink, block.Bounds());
 		}
 		else if (shape.HasHyperlink && !string.IsNullOrEmpty(shape.HyperlinkAddress))
 		{
-			AddBoundsGroup(shape.HyperlinkAddress, block.Bounds);
+			AddBoundsGroup(shape.HyperlinkAddress, block.Bounds());
 		}
 	}
 }

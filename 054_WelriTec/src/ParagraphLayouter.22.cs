@@ -31,8 +31,8 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
                 ? table.TableFormat.CellSpacingEx * 2f
                 : 0f;
             var layout = (previous as LayoutElement2).GetLayoutInfo() as CellLayout;
-            var resolved = layout.IsBordersResolved();
-            var padding = layout.PaddingBottom();
+            var resolved = layout.IsBordersResolved;
+            var padding = layout.PaddingBottom;
             var right = previous.Bounds.Right + padding + spacing;
             if (resolved && FloatComparer.ᜀ(right, bounds.Left, 0.001f) != 0)
             {

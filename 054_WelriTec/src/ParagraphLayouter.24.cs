@@ -31,8 +31,8 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 		{
 			MeasureMarginSpace(section, block);
 			float clipLeft = LeftBound == float.MinValue ? -1f : LeftBound;
-			float clipRight = TopBound == float.MinValue ? PageSize().Width + 1f : TopBound;
-			RectangleF clipRect = new RectangleF(clipLeft, -1f, clipRight - clipLeft, PageSize().Height);
+			float clipRight = TopBound == float.MinValue ? PageSize.Width + 1f : TopBound;
+			RectangleF clipRect = new RectangleF(clipLeft, -1f, clipRight - clipLeft, PageSize.Height);
 			if (HasClipStack())
 			{
 				ClipStack().Push();
@@ -113,10 +113,10 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 		bool isFirstFragment = ((object)outerBlock.Owner().GetLayoutInfo() as CellBorderState).IsFirstFragment();
 		bool isLastFragment = ((object)outerBlock.Owner().GetLayoutInfo() as CellBorderState).IsLastFragment();
 
-		bool skipTop = cellLayout.IsMergedWithPrevious() && (!isFirstFragment || !isSplitRow);
-		bool skipBottom = cellLayout.IsSpanStart() && (!isLastFragment || isFirstFragment || !isSplitRow);
-		bool skipLeft = cellLayout.IsHorizontalMergeStart();
-		bool skipRight = cellLayout.IsVerticalMergeStart();
+		bool skipTop = cellLayout.IsMergedWithPrevious && (!isFirstFragment || !isSplitRow);
+		bool skipBottom = cellLayout.IsSpanStart && (!isLastFragment || isFirstFragment || !isSplitRow);
+		bool skipLeft = cellLayout.IsHorizontalMergeStart;
+		bool skipRight = cellLayout.IsVerticalMergeStart;
 		skipRight &= !(nextLeft.BorderType == BorderStyle.Cleared);
 		if (nextColumn == column)
 			skipRight = false;

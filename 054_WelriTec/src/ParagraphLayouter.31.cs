@@ -37,17 +37,17 @@ internal partial class ParagraphLayouter : RendererBase, System.IDisposable {
         CachedFont cached = new CachedFont(font.Name, font.Size, font.Style);
         if (!ᜇ().ContainsKey(font.FontFamily)) {
             FamilyMetrics family = default(FamilyMetrics);
-            family.ᜁ(cached.IsFixedPitch());
-            family.ᜀ(cached.Measurer().ᜄ().ᜀ());
+            family.ᜁ(cached.IsFixedPitch);
+            family.ᜀ(cached.Measurer.ᜄ().ᜀ());
             ᜇ().Add(font.FontFamily, family);
         }
         if (!ᜆ().ContainsKey(font)) {
-            metrics.ᜆ((double)cached.WideSpacing());
-            metrics.ᜁ((double)cached.NarrowSpacing());
-            metrics.ᜄ((double)cached.LineHeight());
+            metrics.ᜆ((double)cached.WideSpacing);
+            metrics.ᜁ((double)cached.NarrowSpacing);
+            metrics.ᜄ((double)cached.LineHeight);
             metrics.ᜀ((double)font.Size);
-            metrics.ᜀ(cached.IsFixedPitch());
-            metrics.ᜇ((double)cached.Leading());
+            metrics.ᜀ(cached.IsFixedPitch);
+            metrics.ᜇ((double)cached.Leading);
             ᜆ().Add(font, metrics);
         }
         return metrics;
@@ -68,17 +68,17 @@ internal partial class ParagraphLayouter : RendererBase, System.IDisposable {
             return family;
         }
         CachedFont cached = new CachedFont(font.Name, font.Size, font.Style);
-        family.ᜁ(cached.Measurer().ᜄ().ᜃ());
-        family.ᜀ(cached.Measurer().ᜄ().ᜀ());
+        family.ᜁ(cached.Measurer.ᜄ().ᜃ());
+        family.ᜀ(cached.Measurer.ᜄ().ᜀ());
         ᜇ().Add(font.FontFamily, family);
         if (!ᜆ().ContainsKey(font)) {
             FontMetrics metrics = default(FontMetrics);
-            metrics.ᜆ((double)cached.WideSpacing());
-            metrics.ᜁ((double)cached.NarrowSpacing());
-            metrics.ᜄ((double)cached.LineHeight());
+            metrics.ᜆ((double)cached.WideSpacing);
+            metrics.ᜁ((double)cached.NarrowSpacing);
+            metrics.ᜄ((double)cached.LineHeight);
             metrics.ᜀ((double)font.Size);
-            metrics.ᜀ(cached.IsFixedPitch());
-            metrics.ᜇ((double)cached.Leading());
+            metrics.ᜀ(cached.IsFixedPitch);
+            metrics.ᜇ((double)cached.Leading);
             ᜆ().Add(font, metrics);
         }
         return family;

@@ -284,7 +284,7 @@ internal partial class PictureLayouter : LayoutBase
 
             if (container is WelriTec.Section)
             {
-                System.Drawing.RectangleF bounds = (eix as SectionLayouter).LastBounds();
+                System.Drawing.RectangleF bounds = (eix as SectionLayouter).LastBounds;
                 containerWidth = bounds.Width;
             }
 

@@ -53,8 +53,8 @@ internal partial class PictureLayouter : LayoutBase
             paragraph = owner as WelriTec.Documents.Paragraph;
         }
         ParagraphLayoutInfo layoutInfo = ((LayoutItem)paragraph).LayoutInfo() as ParagraphLayoutInfo;
-        layoutInfo.Margins().Top();
-        layoutInfo.Paddings().Top();
+        _ = layoutInfo.Margins.Top;
+        _ = layoutInfo.Paddings.Top;
 
         if( container is WelriTec.Section ) {
             WelriTec.Section section = container as WelriTec.Section;
@@ -67,7 +67,7 @@ internal partial class PictureLayouter : LayoutBase
             // 20+20 margins and 10+10 indents leaves 440.
             if( layoutInfo.HasIndents() ) {
                 areaWidth = (ParentLayouter as SectionLayouter).LastBounds().Width -
-                    (float)(layoutInfo.Margins().Left() + layoutInfo.Margins().Right() + layoutInfo.LeftIndent() + layoutInfo.RightIndent());
+                    (float)(layoutInfo.Margins.Left + layoutInfo.Margins.Right + layoutInfo.LeftIndent() + layoutInfo.RightIndent());
             } else if( section.Columns.Count != 1 ) {
                 areaWidth = Context().GetColumnWidth(section);
             } else {
@@ -230,8 +230,8 @@ internal partial class PictureLayouter : LayoutBase
         WelriTec.Fields.TextRange textRange = null;
         if( Host() is WelriTec.Fields.TextRange ) {
             textRange = Host() as WelriTec.Fields.TextRange;
-        } else if( Host() is TextSegment && (Host() as TextSegment).Source() is WelriTec.Fields.TextRange ) {
-            textRange = (Host() as TextSegment).Source() as WelriTec.Fields.TextRange;
+        } else if( Host() is TextSegment && (Host() as TextSegment).Source is WelriTec.Fields.TextRange ) {
+            textRange = (Host() as TextSegment).Source as WelriTec.Fields.TextRange;
         }
 
         WelriTec.Documents.Paragraph paragraph = textRange.OwnerParagraph != null
@@ -266,9 +266,9 @@ internal partial class PictureLayouter : LayoutBase
         if( Host() is WelriTec.Fields.TextRange ) {
             textRange = Host() as WelriTec.Fields.TextRange;
             text = textRange.Text;
-        } else if( Host() is TextSegment && (Host() as TextSegment).Source() is WelriTec.Fields.TextRange ) {
-            textRange = (Host() as TextSegment).Source() as WelriTec.Fields.TextRange;
-            text = (Host() as TextSegment).Text();
+        } else if( Host() is TextSegment && (Host() as TextSegment).Source is WelriTec.Fields.TextRange ) {
+            textRange = (Host() as TextSegment).Source as WelriTec.Fields.TextRange;
+            text = (Host() as TextSegment).Text;
         }
         if( textRange == null || text == null ) {
             return fits;

@@ -19,7 +19,7 @@ internal partial class PictureLayouter : LayoutBase
 		}
 		else
 		{
-			double rightLimit = (eix as SectionLayouter).Options().ekk();
+			double rightLimit = (eix as SectionLayouter).Options.ekk();
 			RectangleF bounds = LayoutGeometry.hvp();
 			if (SizeComparer.peb(rightLimit, Math.Abs(bounds.Right)) > 0)
 			{
@@ -132,17 +132,17 @@ internal partial class PictureLayouter : LayoutBase
 			return;
 		}
 		ElementLayout[] result;
-		float availableWidth = (eix as SectionLayouter).LastBounds().Width;
+		float availableWidth = (eix as SectionLayouter).LastBounds.Width;
 		if ((Host() as TextRange).OwnerParagraph != null)
 		{
 			ParagraphLayoutInfo paragraphInfo = ((LayoutItem)(Host() as TextRange).OwnerParagraph).__n6b86b273ff34fce19d6b804e() as ParagraphLayoutInfo;
 			if (!paragraphInfo.cef())
 			{
-				availableWidth = (eix as SectionLayouter).LastBounds().Width - (float)(paragraphInfo.__n4fc82b26aecb47d2868c4efb().ude() + paragraphInfo.__n4fc82b26aecb47d2868c4efb().udf() + paragraphInfo.cdh());
+				availableWidth = (eix as SectionLayouter).LastBounds.Width - (float)(paragraphInfo.__n4fc82b26aecb47d2868c4efb().ude() + paragraphInfo.__n4fc82b26aecb47d2868c4efb().udf() + paragraphInfo.cdh());
 			}
 			else
 			{
-				availableWidth = (eix as SectionLayouter).LastBounds().Width - (float)(paragraphInfo.__n4fc82b26aecb47d2868c4efb().ude() + paragraphInfo.__n4fc82b26aecb47d2868c4efb().udf() + paragraphInfo.ccz() + paragraphInfo.cdh());
+				availableWidth = (eix as SectionLayouter).LastBounds.Width - (float)(paragraphInfo.__n4fc82b26aecb47d2868c4efb().ude() + paragraphInfo.__n4fc82b26aecb47d2868c4efb().udf() + paragraphInfo.ccz() + paragraphInfo.cdh());
 			}
 			if ((Host() as TextRange).OwnerParagraph.IsInCell)
 			{

@@ -49,7 +49,7 @@ internal partial class PictureLayouter : LayoutBase
 			}
 		}
 
-		if (ColumnBalancer.huc.Count <= 0 || (eix as SectionLayouter).IsHeaderFooter())
+		if (ColumnBalancer.huc.Count <= 0 || (eix as SectionLayouter).IsHeaderFooter)
 		{
 			return;
 		}
@@ -59,7 +59,7 @@ internal partial class PictureLayouter : LayoutBase
 			return;
 		}
 
-		RectangleF lastBounds = (eix as SectionLayouter).LastBounds();
+		RectangleF lastBounds = (eix as SectionLayouter).LastBounds;
 		for (int i = 0; i < ColumnBalancer.huc.Count; i++)
 		{
 			RectangleF obstacle = ColumnBalancer.huc[i];

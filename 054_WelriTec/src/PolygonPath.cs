@@ -333,6 +333,11 @@ internal class PolygonPath
         return this[index];
     }
 
+    internal PathVertex nnu(int index)
+    {
+        return this[index];
+    }
+
     /// <summary>
     /// Get direction.
     /// </summary>

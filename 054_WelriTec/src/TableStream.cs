@@ -29,7 +29,7 @@ internal class TableStream
 	PlcTable _bookmarkInfo;
 	DocumentProperties _sttbBookmarkNames;
 	Int32Buffer _fontTable;
-	StyleRecord[] _listFormatOverride;
+	WordStyleRecord[] _listFormatOverride;
 	DocumentWriter2 _dggData;
 	PageCache _officeArtContent;
 	RecordSerializer _textBoxBreakDesc;
@@ -111,11 +111,11 @@ internal class TableStream
 	{
 		_bookmarkNames = value;
 	}
-	internal StyleRecord[] GetStyleDefinitions()
+	internal WordStyleRecord[] GetStyleDefinitions()
 	{
 		return _listFormatOverride;
 	}
-	internal void SetStyleDefinitions(StyleRecord[] value)
+	internal void SetStyleDefinitions(WordStyleRecord[] value)
 	{
 		_listFormatOverride = value;
 	}
@@ -437,52 +437,52 @@ internal class TableStream
 	{
 		int count = styleSheet.GetStyleCount();
 		GetFonts().siw((ushort)count);
-		StyleRecord[] records = new StyleRecord[count];
+		WordStyleRecord[] records = new WordStyleRecord[count];
 		ushort defaultIndex = 4094;
 		for (int i = 0; i < count; i++)
 		{
 			ListOverrideHandle style = styleSheet.GetStyle(i);
-			StyleRecord record = null;
+			WordStyleRecord record = null;
 			if (!ReferenceEquals(style, ListOverrideHandle.dr))
 			{
 				ushort index = (ushort)(style.ef() > -1 ? style.ef() : defaultIndex);
-				record = new StyleRecord(style.ei(), index, GetFonts());
+				record = new WordStyleRecord(style.ei(), index, GetFonts());
 				if (index > 0 && index < 10)
 				{
-					record.pgs(true);
-					record.__n7902699be42c8a8e46fbbb45(true);
+					record.SetExtendedFlag(true);
+					record.SetKeyFlag(true);
 				}
 				else if (style.eo())
 				{
-					record.pgs(true);
+					record.SetExtendedFlag(true);
 				}
-				record.pgs((ushort)style.ee());
-				record.pgz((ushort)style.ec());
-				record.pgv(style.el());
-				record.pgr(style.em());
-				record.__n7902699be42c8a8e46fbbb45(style.ep());
-				record.pgp(style.ed());
+				record.SetBaseStyleIndex((ushort)style.ee());
+				record.SetUserIndex((ushort)style.ec());
+				record.SetTertiaryFlag(style.el());
+				record.SetEmphasisFlag(style.em());
+				record.SetKeyFlag(style.ep());
+				record.SetStyleName(style.ed());
 				if (style.en() >= 0 && style.en() < count)
 				{
-					record.phd((ushort)style.en());
+					record.SetFlagsWord((ushort)style.en());
 				}
 				if (style.eg())
 				{
-					record.pgp(WordStyleType.CharacterStyle);
-					record.pgp(style.ej().efa());
-					record.pgp((FormatSource)null);
+					record.SetStyleType(WordStyleType.CharacterStyle);
+					record.SetCharacterFormat(style.ej().efa());
+					record.SetParagraphFormat((ParagraphRecord)null);
 				}
-				else if (record.pgx() == WordStyleType.TableStyle && style.eb() != null)
+				else if (record.GetStyleType() == WordStyleType.TableStyle && style.eb() != null)
 				{
-					record.pgv((ushort)3);
-					record.pgp(new byte[style.eb().Length]);
-					Buffer.BlockCopy(style.eb(), 0, record.pgo(), 0, style.eb().Length);
+					record.SetLinkedIndex((ushort)3);
+					record.SetExtraData(new byte[style.eb().Length]);
+					Buffer.BlockCopy(style.eb(), 0, record.GetExtraData(), 0, style.eb().Length);
 				}
 				else
 				{
-					record.pgp(WordStyleType.ParagraphStyle);
-					record.pgp(style.ek().mgk());
-					record.pgp(style.ej().efa());
+					record.SetStyleType(WordStyleType.ParagraphStyle);
+					record.SetParagraphFormat(style.ek().ToRecord());
+					record.SetCharacterFormat(style.ej().efa());
 				}
 			}
 			records[i] = record;
@@ -667,19 +667,19 @@ internal class TableStream
 		_bookmarkNames.__n4b227777d4dd1fc61c6f884f(iStream);
 		for (int i = 0; i < _listFormatOverride.Length; i++)
 		{
-			StyleRecord current = _listFormatOverride[i];
-			if (current == null || current.phd() == null)
+			WordStyleRecord current = _listFormatOverride[i];
+			if (current == null || current.GetStyleName() == null)
 			{
 				byte[] empty = new byte[2];
 				iStream.Write(empty, 0, 2);
 				continue;
 			}
-			if (current.pgq() == 0 || current.pgq() == 65)
+			if (current.GetStyleIndex() == 0 || current.GetStyleIndex() == 65)
 			{
-				current.pgs((ushort)4095);
+				current.SetBaseStyleIndex((ushort)4095);
 			}
-			WriteBytes(iStream, (ushort)current.__n7902699be42c8a8e46fbbb45());
-			current.__n4b227777d4dd1fc61c6f884f(iStream);
+			WriteBytes(iStream, (ushort)current.ComputeSize());
+			current.WriteTo(iStream);
 		}
 	}
 	/// <summary>
@@ -745,11 +745,11 @@ internal class TableStream
 	private void ReadStyleDefinitions(Stream iStream, long end)
 	{
 		int count = _bookmarkNames.siw();
-		StyleRecord[] records = new StyleRecord[count];
+		WordStyleRecord[] records = new WordStyleRecord[count];
 		for (int i = 0; i < count; i++)
 		{
 			ushort size = BinaryHelper.dvy(iStream);
-			StyleRecord record = new StyleRecord(iStream, (int)size, _bookmarkNames);
+			WordStyleRecord record = new WordStyleRecord(iStream, (int)size, _bookmarkNames);
 			records[i] = record;
 		}
 		_listFormatOverride = records;

@@ -2,7 +2,7 @@ using System.Drawing;
 using WelriTec;
 using WelriTec.Fields.Shape.Ps.Wrapping;
 
-internal class WrapVertex
+internal partial class WrapVertex
 {
     private VertexType vertexKind;
     private PointF position;

@@ -41,7 +41,7 @@ internal class LayoutLine : List<LayoutElement>
                 if (this.Owner.skh() is WelriTec.Documents.Paragraph)
                 {
                     LayoutElement ownerElement = this.Owner;
-                    ownerElement.skh(Math.Max(this.Owner.skg(), element.sli.Height));
+                    ownerElement.skh(Math.Max(this.Owner.skg(), element.sli().Height));
                     return;
                 }
                 else if (this.Owner.skh() is LayoutSlice)
@@ -49,7 +49,7 @@ internal class LayoutLine : List<LayoutElement>
                     if ((this.Owner.skh() as LayoutSlice).GetRoot() is WelriTec.Documents.Paragraph)
                     {
                         LayoutElement ownerElement = this.Owner;
-                        ownerElement.skh(Math.Max(this.Owner.skg(), element.sli.Height));
+                        ownerElement.skh(Math.Max(this.Owner.skg(), element.sli().Height));
                         return;
                     }
                 }
@@ -61,7 +61,7 @@ internal class LayoutLine : List<LayoutElement>
                     if (this.Owner.skh() is WelriTec.Documents.Paragraph)
                     {
                         LayoutElement ownerElement = this.Owner;
-                        ownerElement.skh(Math.Max(this.Owner.skg(), element.sli.Height));
+                        ownerElement.skh(Math.Max(this.Owner.skg(), element.sli().Height));
                         return;
                     }
                     else if (this.Owner.skh() is LayoutSlice)
@@ -69,7 +69,7 @@ internal class LayoutLine : List<LayoutElement>
                         if ((this.Owner.skh() as LayoutSlice).GetRoot() is WelriTec.Documents.Paragraph)
                         {
                             LayoutElement ownerElement = this.Owner;
-                            ownerElement.skh(Math.Max(this.Owner.skg(), element.sli.Height));
+                            ownerElement.skh(Math.Max(this.Owner.skg(), element.sli().Height));
                             return;
                         }
                     }
@@ -87,12 +87,12 @@ internal class LayoutLine : List<LayoutElement>
         if (this.Count != 0)
         {
             this.bounds = new RectangleF(this.origin,
-                new SizeF(Math.Max(this.bounds.Width, element.sli.Width), element.sli.Bottom - this.origin.Y));
+                new SizeF(Math.Max(this.bounds.Width, element.sli().Width), element.sli().Bottom - this.origin.Y));
         }
         else
         {
-            this.bounds = element.sli;
-            this.origin = element.sli.Location;
+            this.bounds = element.sli();
+            this.origin = element.sli().Location;
         }
         this.AddElement(element);
     }

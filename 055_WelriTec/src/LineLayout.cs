@@ -36,7 +36,7 @@ internal class LineLayout
 	/// </summary>
 	internal static void Render(Polygon A_0)
 	{
-		if (A_0 == null || A_0.Count() < 4)
+		if (A_0 == null || A_0.Count < 4)
 		{
 			return;
 		}
@@ -59,7 +59,7 @@ internal class LineLayout
 		this.polygon.EnsureOrientation(true);
 		this.bottomIndex = this.polygon.BottommostIndex();
 		this.topIndex = this.polygon.TopmostIndex();
-		this.count = this.polygon.Count();
+		this.count = this.polygon.Count;
 		// Two chains split at the lowest and highest vertex; each holds CountBetween + 1 edges,
 		// e.g. bottom 0, top 3 gives edges 0-1, 1-2, 2-3.
 		this.upSegments = this.BuildSegments(this.bottomIndex, this.topIndex);

@@ -30,7 +30,7 @@ internal class ParagraphLayoutElement : FormatSettings
 
         if (Placer.Children().Count == 0)
         {
-            if (hasLeftIndent && !(item.Element() is ParagraphFragment) && metrics.ListIndex() < 0)
+            if (hasLeftIndent && !(item.Element is ParagraphFragment) && metrics.ListIndex() < 0)
             {
                 area.X += metrics.LeftIndent();
                 area.Width -= metrics.LeftIndent();
@@ -44,7 +44,7 @@ internal class ParagraphLayoutElement : FormatSettings
 
             if (metrics.ListIndex() != -1)
             {
-                if (hasLeftIndent && !(item.Element() is ParagraphFragment))
+                if (hasLeftIndent && !(item.Element is ParagraphFragment))
                 {
                     area.X += metrics.LeftIndent() + metrics.FirstLineIndent();
                     area.Width -= metrics.LeftIndent() + metrics.FirstLineIndent();
@@ -57,7 +57,7 @@ internal class ParagraphLayoutElement : FormatSettings
             }
 
             //The first paragraph of a cell starts below the cell's top padding.
-            Paragraph ownerParagraph = item.Element() as Paragraph;
+            Paragraph ownerParagraph = item.Element as Paragraph;
             if (ownerParagraph != null && ownerParagraph.IsInCell && ownerParagraph.Owner is TableCell)
             {
                 TableCell cell = ownerParagraph.Owner as TableCell;
@@ -72,7 +72,7 @@ internal class ParagraphLayoutElement : FormatSettings
             }
 
             //A part that follows a page or column break gets the full indent.
-            ParagraphFragment fragment = item.Element() as ParagraphFragment;
+            ParagraphFragment fragment = item.Element as ParagraphFragment;
             if (fragment != null && fragment.Owner() is Paragraph)
             {
                 Paragraph paragraph = fragment.Owner() as Paragraph;
@@ -105,7 +105,7 @@ internal class ParagraphLayoutElement : FormatSettings
 
     protected override void OnNotFitted(LayoutItem2 item)
     {
-        Finished = item.IsFinished();
+        Finished = item.IsFinished;
 
         if (!Continued)
         {
@@ -122,7 +122,7 @@ internal class ParagraphLayoutElement : FormatSettings
             return;
         }
 
-        OriginalElement = item.Source();
+        OriginalElement = item.Source;
         CurrentState = global::LayoutState.Splitted;
     }
 
@@ -131,7 +131,7 @@ internal class ParagraphLayoutElement : FormatSettings
         CommitLayout(item);
         CurrentState = global::LayoutState.Fitted;
 
-        FontMetricsProvider metrics = item.ElementLayout() as FontMetricsProvider;
+        FontMetricsProvider metrics = item.ElementLayout as FontMetricsProvider;
         bool pageBreakAfter = metrics != null ? metrics.PageBreakAfter() : false;
 
         if (pageBreakAfter)
@@ -144,7 +144,7 @@ internal class ParagraphLayoutElement : FormatSettings
     protected override void OnSplitted(LayoutItem2 item)
     {
         CommitLayout(item);
-        CurrentElement = item.Source();
+        CurrentElement = item.Source;
         Continued = true;
     }
 
@@ -168,7 +168,7 @@ internal class ParagraphLayoutElement : FormatSettings
                 LayoutNode child = CurrentLayout.Children()[i];
                 DocPicture picture = child.Widget() as DocPicture;
                 if (picture != null && picture.TextWrappingStyle == TextWrappingStyle.Inline)
-                    pictureBounds.Add(child.Bounds());
+                    pictureBounds.Add(child.GetBounds());
             }
 
             if (pictureBounds.Count <= 0)
@@ -277,11 +277,11 @@ internal class ParagraphLayoutElement : FormatSettings
                     {
                         LayoutNode line = CurrentLayout.Children()[i];
                         line.SetAlignment(alignment);
-                        line.SetBounds(line.Bounds());
+                        line.SetBounds(line.GetBounds());
                         if (i < CurrentLayout.Children().Count - 1)
                         {
                             LayoutNode nextLine = CurrentLayout.Children()[i + 1];
-                            nextLine.SetBounds(nextLine.Bounds());
+                            nextLine.SetBounds(nextLine.GetBounds());
                         }
                     }
                     break;

@@ -41,13 +41,13 @@ internal class MarkerRenderer
 		MarkerStyle style;
 		// A symbol left at the enum default falls back to the style resolver's choice for this
 		// index, so series get distinct symbols by position.
-		if (marker.Symbol() == default(MarkerStyle))
+		if (marker.Symbol == default(MarkerStyle))
 		{
 			style = context.StyleResolver().ᜏ().ᜂ(index);
 		}
 		else
 		{
-			style = marker.Symbol();
+			style = marker.Symbol;
 		}
 		if (style == MarkerStyle.None)
 		{
@@ -87,8 +87,8 @@ internal class MarkerRenderer
 				AddX(bounds, shape);
 				break;
 		}
-		PsBrush brush = sprᾫ.CreateElement(marker.Properties(), (ThemedShapeBase)context.StyleResolver().ᜏ(), index, (sprᯩ)shape);
-		sprỞ pen = sprᾫ.GetOrCreateElement(marker.Properties(), (ThemedShapeBase)context.StyleResolver().ᜏ(), index);
+		PsBrush brush = sprᾫ.CreateElement(marker.Properties, (ThemedShapeBase)context.StyleResolver().ᜏ(), index, (sprᯩ)shape);
+		sprỞ pen = sprᾫ.GetOrCreateElement(marker.Properties, (ThemedShapeBase)context.StyleResolver().ᜏ(), index);
 		shape.Options(pen);
 		// Plus, X and Star are built only from open line paths, so they get a pen but no fill
 		// brush. The brush is still created above for every style.
@@ -104,7 +104,7 @@ internal class MarkerRenderer
 	{
 		// Size is in points and converted to EMUs; the box is square and centred on the point,
 		// e.g. size 7 gives a box offset by 3.5 points each way.
-		int size = (fixedSize ? 7 : marker.Size());
+		int size = (fixedSize ? 7 : marker.Size);
 		float num = (float)Units.PointsToEmus((double)size);
 		System.Drawing.RectangleF result = new System.Drawing.RectangleF(point.X - num / 2f, point.Y - num / 2f, num, num);
 		return result;

@@ -38,7 +38,7 @@ internal class ShapeFactory
         }
         if (drawMarker)
         {
-            PathShape marker = MarkerRenderer.CreateFilledMarker(markerPoint, options.Layout, index, context);
+            PathShape marker = MarkerRenderer.CreateFilledMarker(markerPoint, options.Layout(), index, context);
             if (marker != null)
             {
                 node.Add3((ShapeElement)marker);
@@ -50,7 +50,7 @@ internal class ShapeFactory
     internal static DocumentNode CreatePointShape(int index, DataLabelOptions options, PointF point, ChartContext2 context)
     {
         DocumentNode node = new DocumentNode();
-        PathShape marker = MarkerRenderer.CreateFilledMarker(point, options.Layout, index, context);
+        PathShape marker = MarkerRenderer.CreateFilledMarker(point, options.Layout(), index, context);
         if (marker != null)
         {
             node.Add3((ShapeElement)marker);

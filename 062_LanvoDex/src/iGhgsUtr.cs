@@ -363,7 +363,7 @@ internal class GrayscaleEffect : EffectRendererBase, IDmlEffect {
 	}
 
 	protected override SolidBrush2 ApplyEffect(SolidBrush2 brush, DrawingContext context) {
-		return new SolidBrush2(ColorTransformMatrix.Transform(brush.CreateDefault, GetMatrix()));
+		return new SolidBrush2(ColorTransformMatrix.TransformColor(brush.CreateDefault, GetMatrix()));
 	}
 
 	private ColorTransformMatrix GetMatrix() {

@@ -10,6 +10,17 @@ internal partial class LayoutElement
 	{
 		Bounds(value);
 	}
+
+	// LayoutEngine and PageLayoutCalculator.2 read and lower the element height through a get/set pair.
+	internal float GetHeight()
+	{
+		return Height;
+	}
+
+	internal void SetHeight(float value)
+	{
+		Height = value;
+	}
 }
 
 internal partial class ElementList

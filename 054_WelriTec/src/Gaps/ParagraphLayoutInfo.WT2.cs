@@ -110,4 +110,20 @@ internal partial class ParagraphLayoutInfo
 	{
 		return PictureBullet;
 	}
+
+	// Method-style names the column balancer, paginator and ParagraphLayouter.8 read these flags under.
+	internal bool IsKeepWithNext()
+	{
+		return KeepWithNext;
+	}
+
+	internal bool HasPageBreakAfter()
+	{
+		return PageBreakAfter;
+	}
+
+	internal LineSpacingRule GetLineSpacingRule()
+	{
+		return LineSpacingRule;
+	}
 }

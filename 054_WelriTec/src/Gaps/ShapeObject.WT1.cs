@@ -1,6 +1,12 @@
 // ShapeObject members its callers use and src/ShapeObject.cs lacks: the key read it calls, and the line/fill flags as properties.
 internal partial class ShapeObject
 {
+	// The text boxes of the auto shape (its ShapeObject2 text boxes), as the .doc readers and writers name them.
+	internal WelriTec.Collections.TextBoxItemCollection AutoShapeTextCollection
+	{
+		get { return TextBoxes(); }
+	}
+
 	// The drawing property of a key (set on the shape, else the key's default), as src/ShapeObject.cs reads them.
 	internal object __n4fc82b26aecb47d2868c4efb(int key)
 	{

@@ -98,6 +98,10 @@ global using sprẸ = global::Dispatcher;
 // ImageFileHelper, TileMetrics: 015's second names (BitmapWrapper, EmbeddedImage, ImageThumbnail, MetafileImage, PenObject, StretchDibExtractor, TextMeasurer, MetafilePlayer2; IVisitorFactory) of the image file format helper 062 ImageFormatHelper and its result 062 ImageBounds; 015 ImageFileHelper.cs and TileMetrics.cs, the same classes under other member names, are out (LanvoDex.D.props; the called names are forwarded in Gaps/D/ImageFormatHelper.D.cs).
 global using ImageFileHelper = global::ImageFormatHelper;
 global using TileMetrics = global::ImageBounds;
+// ImageFrame: 024's name (SvgExporter.2 BuildPattern Width()/Height(), PaperImage.Decoder; both take ImageFormatHelper.LoadImageBytesDetected) of the image bounds-and-resolution result 062 ImageBounds; 024 ImageFrame.cs is out (LanvoDex.D.props) (S17 LXD7).
+global using ImageFrame = global::ImageBounds;
+// ColorTransformMatrix: 062's name (iGhgsUtr GrayscaleEffect.GetMatrix, LuminanceEffectRenderer.CreateMatrix: the result of 062 ColorMatrixFactory.GetGrayscaleMatrix/CreateToneMatrix, ColorMatrixData) of the 5x5 colour matrix 015 ColorMatrix2 (S17 LXD7).
+global using ColorTransformMatrix = global::ColorMatrix2;
 // spr᷹: the 062 view layer's scrambled name (PsPathLayer's IArcBuilder.ArcTo(spr᷹, x, y) where 062 Interfaces.cs IArcBuilder takes IPathGeometry; PathBuffer's pending paths; CanvasRenderer's stroke/fill/clip overrides, the scrambled rendering of RenderLayer's PathGeometry ones; GraphicsStateLayer) of the view-layer path interface 062 IPathGeometry.
 global using spr᷹ = global::IPathGeometry;
 // ArcElement / QuadElement: the 062 element visitor's names (ElementVisitor Enter(ArcElement)/Enter(QuadElement), between Enter(ElementList4) and Enter(ImageElement)) of the 015 arc and bezier path elements ArcPathBuilder and QuadrilateralShape (015 Dispatcher visits the same list in the same order: PointListElement, ObjectList, ArcPathBuilder, QuadrilateralShape, EmbeddedImage).

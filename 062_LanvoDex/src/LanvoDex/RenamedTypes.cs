@@ -161,7 +161,8 @@ global using sprᯆ = global::XmlHelper;
 global using sprᵬ = global::UniscribeInterop;
 global using sprṀ = global::ChildNode;
 global using sprṫ = global::ColorFilter;
-global using sprṯ = global::RgbColor;
+// sprṯ: every built user (062 DataLabelOptions.Layout, 062 MarkerRenderer: marker.Symbol/Size/Properties) means the data point's chart marker 062 DmlChartMarkerParser, not the colour (the RgbColor sense is only the unbuilt 024 colour filters and PsRenderLayer.2) (S17 LXD7).
+global using sprṯ = global::DmlChartMarkerParser;
 global using sprẶ = global::CssParsingHelper;
 global using sprể = global::CssLength;
 global using sprệ = global::PdfArray;

@@ -82,4 +82,10 @@ internal partial class ImageFormatHelper
    {
       return CreateGraphics(image);
    }
+
+   // 024's name (SvgExporter.2 pattern images, PaperImage.Decoder, BitmapImage.2) for loading an image's bounds with its format detected.
+   public static ImageBounds LoadImageBytesDetected(byte[] data)
+   {
+      return LoadFromBytes(data);
+   }
 }

@@ -48,8 +48,8 @@ namespace MellaRio.Core.Spreadsheet
                 throw new ArgumentNullException("format");
             m_fontName = format.FontName();
             m_size = format.FontSize();
-            m_bold = format.IsBold;
-            m_italic = format.IsItalic;
+            m_bold = format.IsBold();
+            m_italic = format.IsItalic();
             m_strikethrough = format.HasNoOutline();
             if (format.IsSuperscript)
                 m_verticalAlignment = FontVertialAlignmentType.Superscript;
