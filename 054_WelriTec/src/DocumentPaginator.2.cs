@@ -24,7 +24,7 @@ internal partial class DocumentPaginator : LayoutBase, IDisposable
 					{
 						FontResource resource = default(FontResource);
 						resource.SetPath(privateFontPath.FontPath);
-						resource.SetFontCollection(privateFontCollection);
+						resource.FontCollection = privateFontCollection;
 						AddFontResource(privateFontPath.FontName.ToLower() + FontStyleSuffix(privateFontPath.FontStyle), resource);
 						WriteText(privateFontPath.FontPath);
 					}
@@ -60,7 +60,7 @@ internal partial class DocumentPaginator : LayoutBase, IDisposable
 					string suffix = ((int)spec.GetOptions() == 0) ? string.Empty : (BookmarkStart.b("", 13) + FontNameHelper.GetStyleName(spec.GetOptions()).ToLower());
 					string fontKey = baseName + suffix;
 					FontResource value = default(FontResource);
-					value.SetFontCollection(privateFontCollection2);
+					value.FontCollection = privateFontCollection2;
 					value.SetStream((Stream)new MemoryStream(spec.GetFontBytes()));
 					AddFontResource(fontKey, value);
 					WriteBytes(spec.GetFontBytes());

@@ -461,7 +461,7 @@ internal class TableStream
 				record.SetTertiaryFlag(style.el());
 				record.SetEmphasisFlag(style.em());
 				record.SetKeyFlag(style.ep());
-				record.SetStyleName(style.ed());
+				record.SetStyleType(style.ed());
 				if (style.en() >= 0 && style.en() < count)
 				{
 					record.SetFlagsWord((ushort)style.en());
