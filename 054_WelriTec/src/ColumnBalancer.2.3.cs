@@ -56,7 +56,7 @@ internal partial class ColumnBalancer : LayoutBase
                 section = null;
             }
 
-            ShapeRegion region = eje().GetLayoutContext().vkg(eis.Bounds(), (LayoutItem)section);
+            Spire.CompoundFile.Doc.ShapeRegion region = eje().GetLayoutContext().vkg(eis.Bounds(), (LayoutItem)section);
             RectangleF regionBounds = region.GetBounds();
             // Pull-back happens only when the laid-out area is narrower than the wrap region
             // around it.

@@ -105,7 +105,7 @@ internal partial class ColumnBalancer : LayoutBase
 				A_1 = new RectangleF(A_1.Location, new SizeF(LFrame.Width, A_1.Height));
 			}
 		}
-		ShapeRegion LRegion = new ShapeRegion();
+		Spire.CompoundFile.Doc.ShapeRegion LRegion = new Spire.CompoundFile.Doc.ShapeRegion();
 		RectangleF LWrapped = A_1;
 		float LLeftDistance;
 		if (LFormat.FrameHorizontalDistanceFromText != 0)

@@ -70,7 +70,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable {
         return FontCache;
     }
 
-    private Dictionary<string, Font> GetNamedFontCache() {
+    private Dictionary<string, Font> FormatedFontCollection() {
         if (NamedFontCache == null) {
             NamedFontCache = new Dictionary<string, Font>();
         }

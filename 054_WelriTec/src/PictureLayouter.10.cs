@@ -461,7 +461,7 @@ internal partial class PictureLayouter : LayoutBase
 		float wrapBottom = picture.WrapDistanceBottom;
 		float wrapLeft = picture.WrapDistanceLeft;
 		float wrapRight = picture.WrapDistanceRight;
-		ShapeRegion region = new ShapeRegion();
+		Spire.CompoundFile.Doc.ShapeRegion region = new Spire.CompoundFile.Doc.ShapeRegion();
 		// The wrap region is the picture bounds enlarged by its wrap distances on each side.
 		float regionX = this.PageBounds.Bounds().X - wrapLeft;
 		float regionY = this.PageBounds.Bounds().Y - wrapTop;

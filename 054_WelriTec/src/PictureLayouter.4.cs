@@ -115,7 +115,7 @@ internal partial class PictureLayouter : LayoutBase {
 		}
 
 		RectangleF textArea = new RectangleF(area.Location, new SizeF(size.Width + nextSize.Width, size.Height));
-		ShapeRegion region = Measurer().FloatingRegions().FindOverlap(textArea, range);
+		Spire.CompoundFile.Doc.ShapeRegion region = Measurer().FloatingRegions().FindOverlap(textArea, range);
 		RectangleF regionBounds;
 		float tolerance;
 		if (nextSize.Width > 0.5) {

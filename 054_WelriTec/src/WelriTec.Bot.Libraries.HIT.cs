@@ -380,6 +380,14 @@ internal class WrapSettings
 		set { wrapType = value; }
 	}
 
+	// Names the wrap-region callers (ShapeRegion.GetStyle()) use for the two settings.
+	internal TextWrappingStyle icn() { return wrapStyle; }
+	internal TextWrappingStyle GetTextWrapping() { return wrapStyle; }
+	internal void ico(TextWrappingStyle value) { wrapStyle = value; }
+	internal void ico(TextWrappingType value) { wrapType = value; }
+	internal void SetWrapping(TextWrappingStyle value) { wrapStyle = value; }
+	internal void SetWrapping(TextWrappingType value) { wrapType = value; }
+
 	public override bool Equals(object obj)
 	{
 		if (obj == null)

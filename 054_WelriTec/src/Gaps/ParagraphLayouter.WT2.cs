@@ -26,6 +26,32 @@ internal partial class ParagraphLayouter
 		return byo;
 	}
 
+	// Font choice follows the drawing target: engine fonts (ResolveFormat, MeasureString7) for the canvas, GDI+ fonts otherwise.
+	internal bool UseFontEngine()
+	{
+		return byo;
+	}
+
+	internal bool IsPdfOutput()
+	{
+		return byo;
+	}
+
+	// Set by LayoutArea.LayoutBody: the range being laid out is a header or footer.
+	private bool isHeaderFooter;
+
+	internal bool IsHeaderFooter
+	{
+		get
+		{
+			return isHeaderFooter;
+		}
+		set
+		{
+			isHeaderFooter = value;
+		}
+	}
+
 	internal bool UsePdfCanvas
 	{
 		get
