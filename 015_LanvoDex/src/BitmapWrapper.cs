@@ -882,8 +882,8 @@ internal class BitmapWrapper : IDisposable
 		for (int i = 0; i < pairs.Length; i++)
 		{
 			ColorMap colorMap = new ColorMap();
-			colorMap.OldColor = pairs[i].Left().ToColor();
-			colorMap.NewColor = pairs[i].Right().ToColor();
+			colorMap.OldColor = pairs[i].Second.ToColor();
+			colorMap.NewColor = pairs[i].First.ToColor();
 			array[i] = colorMap;
 		}
 		return array;
@@ -901,7 +901,7 @@ internal class BitmapWrapper : IDisposable
 		{
 			for (int column = 0; column < 5; column++)
 			{
-				colorMatrix[row, column] = matrix.kqn(row, column);
+				colorMatrix[row, column] = matrix[row, column];
 			}
 		}
 		return colorMatrix;
@@ -985,7 +985,7 @@ internal class BitmapWrapper : IDisposable
 		{
 			imageAttributes.SetRemapTable(BitmapWrapper.ToColorMaps(layer.Elements));
 		}
-		if (!layer.Target.IsIdentity)
+		if (!layer.Target.IsIdentity())
 		{
 			imageAttributes.SetColorMatrix(BitmapWrapper.ToColorMatrix(layer.Target));
 		}

@@ -97,6 +97,9 @@ internal class ColorMatrix2
 		}
 	}
 
+	// SetValue(row, column, value): the method form 062 PdfPolyGonStyledPen calls (= the indexer setter).
+	public void SetValue(int row, int column, float value) { this[row, column] = value; }
+
 	#endregion
 
 	#region " Matrices operations "
@@ -142,10 +145,10 @@ internal class ColorMatrix2
 	/// <returns>Converted color components</returns>
 	public static ArgbColor TransformColor(ArgbColor color, ColorMatrix2 matrix)
 	{
-		int red = MathHelper.afrz((double)(color.xyx() * matrix[0, 0] + color.xyy() * matrix[1, 0] + color.xyz() * matrix[2, 0] + color.xyw() * matrix[3, 0] + 255f * matrix[4, 0]));
-		int green = MathHelper.afrz((double)(color.xyx() * matrix[0, 1] + color.xyy() * matrix[1, 1] + color.xyz() * matrix[2, 1] + color.xyw() * matrix[3, 1] + 255f * matrix[4, 1]));
-		int blue = MathHelper.afrz((double)(color.xyx() * matrix[0, 2] + color.xyy() * matrix[1, 2] + color.xyz() * matrix[2, 2] + color.xyw() * matrix[3, 2] + 255f * matrix[4, 2]));
-		int alpha = MathHelper.afrz((double)(color.xyx() * matrix[0, 3] + color.xyy() * matrix[1, 3] + color.xyz() * matrix[2, 3] + color.xyw() * matrix[3, 3] + 255f * matrix[4, 3]));
+		int red = MathHelper.TruncateToInt((double)(color.xyx() * matrix[0, 0] + color.xyy() * matrix[1, 0] + color.xyz() * matrix[2, 0] + color.xyw() * matrix[3, 0] + 255f * matrix[4, 0]));
+		int green = MathHelper.TruncateToInt((double)(color.xyx() * matrix[0, 1] + color.xyy() * matrix[1, 1] + color.xyz() * matrix[2, 1] + color.xyw() * matrix[3, 1] + 255f * matrix[4, 1]));
+		int blue = MathHelper.TruncateToInt((double)(color.xyx() * matrix[0, 2] + color.xyy() * matrix[1, 2] + color.xyz() * matrix[2, 2] + color.xyw() * matrix[3, 2] + 255f * matrix[4, 2]));
+		int alpha = MathHelper.TruncateToInt((double)(color.xyx() * matrix[0, 3] + color.xyy() * matrix[1, 3] + color.xyz() * matrix[2, 3] + color.xyw() * matrix[3, 3] + 255f * matrix[4, 3]));
 		return new ArgbColor(alpha, red, green, blue);
 	}
 }

@@ -1,3 +1,5 @@
+#if LANVODEX_015_ASN1_EMBEDDEDFONT_COPY
+// Out: no user. Every compiled EmbeddedFont caller (015 GdiToZalviTraer resource cache) means the font stream entry of 015 EmbeddedFont.cs.
 internal class EmbeddedFont : Asn1Object
 {
     private string _type;
@@ -15,6 +17,7 @@ internal class EmbeddedFont : Asn1Object
         return _imageAlpha;
     }
 }
+#endif
 
 internal class NamedObject : Asn1Object
 {

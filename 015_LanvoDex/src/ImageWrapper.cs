@@ -196,7 +196,7 @@ internal class ImageWrapper : IDisposable
             if (ImageLoader.idl(buffer))
             {
                 BinaryReader reader = new BinaryReader(new MemoryStream(buffer));
-                buffer = ImageLoader.icq(reader, buffer.Length);
+                buffer = ImageFormatHelper.ReadEmfRecord(reader, buffer.Length);
                 this.Init(new Bitmap(new MemoryStream(buffer)));
             }
             else
@@ -711,7 +711,7 @@ internal class ImageWrapper : IDisposable
     /// Applies the given effect to the image.
     /// </summary>
     /// <param name="effect">Effect to be applied.</param>
-    public void ApplyTransform(ImageEffect effect)
+    public void ApplyTransform(Layer2 effect)
     {
         m_bitmap = ApplyEffect(m_bitmap, effect);
     }
@@ -742,7 +742,7 @@ internal class ImageWrapper : IDisposable
     /// <param name="settings">Color settings.</param>
     public void ApplyColorMode(ImageColorSettings settings)
     {
-        if (ImageLoader.icq(m_bitmap.Width, m_bitmap.Height))
+        if (ImageFormatHelper.IsOversized(m_bitmap.Width, m_bitmap.Height))
         {
             return;
         }
@@ -1144,8 +1144,8 @@ internal class ImageWrapper : IDisposable
         for (int i = 0, count = maps.Length; i < count; i++)
         {
             ColorMap map = new ColorMap();
-            map.OldColor = maps[i].aiuc().xzc();
-            map.NewColor = maps[i].aiud().xzc();
+            map.OldColor = maps[i].Second.xzc();
+            map.NewColor = maps[i].First.xzc();
             result[i] = map;
         }
 
@@ -1157,11 +1157,11 @@ internal class ImageWrapper : IDisposable
     // <summary>
     // Sets the color key of the image attributes.
     // </summary>
-    private static void SetColorKey(ImageAttributes imageAttributes, CacheKey colorKey)
+    private static void SetColorKey(ImageAttributes imageAttributes, ColorRange colorKey)
     {
         imageAttributes.SetColorKey(
-            colorKey.nlc().xzc(),
-            colorKey.nld().xzc());
+            colorKey.Lower.xzc(),
+            colorKey.Upper.xzc());
     }
 
     //******************************************************************************************
@@ -1192,19 +1192,19 @@ internal class ImageWrapper : IDisposable
     // <param name="bitmap">Original bitmap.</param>
     private static Bitmap ConvertColorMode(Bitmap bitmap, ImageColorModeCore colorMode)
     {
-        ImageEffect effect;
+        Layer2 effect;
         switch (colorMode)
         {
             case ImageColorModeCore.None:
                 return bitmap;
             case ImageColorModeCore.BlackAndWhite:
-                effect = new ImageEffect();
-                effect.almi(ColorMatrices.GetLuminanceMatrix());
-                effect.almi(0.5f);
+                effect = new Layer2();
+                effect.MergeTarget(ColorMatrices.GetLuminanceMatrix());
+                effect.Opacity = 0.5f;
                 return ApplyEffect(bitmap, effect);
             case ImageColorModeCore.Grayscale:
-                effect = new ImageEffect();
-                effect.almi(ColorMatrices.GetLuminanceMatrix());
+                effect = new Layer2();
+                effect.MergeTarget(ColorMatrices.GetLuminanceMatrix());
                 return ApplyEffect(bitmap, effect);
             default:
                 throw new InvalidOperationException(PdfNamedAction.b("", 15));
@@ -1224,8 +1224,8 @@ internal class ImageWrapper : IDisposable
             return bitmap;
         }
 
-        ImageEffect effect = new ImageEffect();
-        effect.almi(ColorMatrices.CreateEffectMatrix(contrast, brightness));
+        Layer2 effect = new Layer2();
+        effect.MergeTarget(ColorMatrices.CreateEffectMatrix(contrast, brightness));
         return ApplyEffect(bitmap, effect);
     }
 
@@ -1236,13 +1236,13 @@ internal class ImageWrapper : IDisposable
     // </summary>
     // <param name="bitmap">Bitmap to be transormed; it is disposed.</param>
     // <param name="effect">The effect to be applied.</param>
-    private static Bitmap ApplyEffect(Bitmap bitmap, ImageEffect effect)
+    private static Bitmap ApplyEffect(Bitmap bitmap, Layer2 effect)
     {
         ImageAttributes attributes = GetImageAttributes(effect);
         Bitmap result = new Bitmap(bitmap.Width, bitmap.Height);
         result.SetResolution(bitmap.HorizontalResolution, bitmap.VerticalResolution);
 
-        using (Graphics g = GraphicsFactory.aitz(result))
+        using (Graphics g = ImageFormatHelper.CreateGraphics(result))
         {
             g.DrawImage(
                 bitmap,
@@ -1265,32 +1265,32 @@ internal class ImageWrapper : IDisposable
     // <summary>
     // Creates a new <see cref="ImageAttributes"/> from the given <see cref="ImageEffect"/>.
     // </summary>
-    private static ImageAttributes GetImageAttributes(ImageEffect effect)
+    private static ImageAttributes GetImageAttributes(Layer2 effect)
     {
         ImageAttributes attributes = new ImageAttributes();
 
         // Threshold.
-        if (effect.almi())
+        if (effect.IsOpacityValid)
         {
-            attributes.SetThreshold(effect.almj());
+            attributes.SetThreshold(effect.Opacity);
         }
 
         // Color maps.
-        if (effect.almk().Length > 0)
+        if (effect.Elements.Length > 0)
         {
-            attributes.SetRemapTable(GetColorMaps(effect.almk()));
+            attributes.SetRemapTable(GetColorMaps(effect.Elements));
         }
 
         // Color matrix.
-        if (!effect.alml().IsIdentity())
+        if (!effect.Target.IsIdentity())
         {
-            attributes.SetColorMatrix(GetColorMatrix(effect.alml()));
+            attributes.SetColorMatrix(GetColorMatrix(effect.Target));
         }
 
         // Color key.
-        if (effect.almm() != null)
+        if (effect.Handler != null)
         {
-            SetColorKey(attributes, effect.almm());
+            SetColorKey(attributes, effect.Handler);
         }
 
         return attributes;
@@ -1470,7 +1470,7 @@ internal class ImageWrapper : IDisposable
         {
             using (Image img = (Image)temp.Clone())
             {
-                using (Graphics graphics = GraphicsFactory.aitz(img))
+                using (Graphics graphics = ImageFormatHelper.CreateGraphics(img))
                 {
                     temp.RotateFlip(RotateFlipType.Rotate180FlipX);
                     if (dataOffset == 54)
@@ -1558,7 +1558,7 @@ internal class ImageWrapper : IDisposable
                 image.HorizontalResolution,
                 image.VerticalResolution);
 
-            using (Graphics g1 = GraphicsFactory.aitz(bitmap.GetBitmap()))
+            using (Graphics g1 = ImageFormatHelper.CreateGraphics(bitmap.GetBitmap()))
             {
                 IntPtr deviceContext = g1.GetHdc();
 
@@ -1569,7 +1569,7 @@ internal class ImageWrapper : IDisposable
                         deviceContext,
                         EmfType.EmfPlusDual))
                     {
-                        using (Graphics g2 = GraphicsFactory.aitz(result))
+                        using (Graphics g2 = ImageFormatHelper.CreateGraphics(result))
                         {
                             Rectangle frameRectangle = 
                                 image.GetMetafileHeader().Bounds;

@@ -99,7 +99,7 @@ internal class Layer {
 		{
 			throw new System.ArgumentNullException(null);
 		}
-		Header = LayerHeader.Combine(Header, other);
+		Header = LayerHeader.Multiply(Header, other);
 	}
 
 	public void Reset()

@@ -115,7 +115,7 @@ internal class MetafileBrush : IGdiObject
         brushStyle = GdiBrushStyle.Textured;
         wrapMode = WrapMode.Tile;
         int bitmapsize = (int)(reader.BaseStream.Length - reader.BaseStream.Position);
-        bitmapData = ImageLoader.icq(reader, bitmapsize);
+        bitmapData = ImageFormatHelper.ReadEmfRecord(reader, bitmapsize);
     }
 
     internal void ReadBrushFromRecord(BinaryRecordReader reader)
@@ -173,7 +173,7 @@ internal class MetafileBrush : IGdiObject
         brushStyle = GdiBrushStyle.Textured;
         wrapMode = WrapMode.Tile;
         reader.BaseStream.Position = position + bitmapOffset;
-        bitmapData = ImageLoader.icq(bitmapInfo, palette, reader, bitmapSize);
+        bitmapData = ImageFormatHelper.AssembleFile(bitmapInfo, palette, reader, bitmapSize);
     }
 
     internal Brush2 GetBrush(TransformMatrix transform)

@@ -108,7 +108,7 @@ internal class MonochromeConverter
                 bitmapCopy = new System.Drawing.Bitmap(bitmap.Width, bitmap.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
                 bitmapCopy.SetResolution(bitmap.HorizontalResolution, bitmap.VerticalResolution);
 
-                using (System.Drawing.Graphics zGraphics = GraphicsFactory.FromImage(bitmapCopy))
+                using (System.Drawing.Graphics zGraphics = ImageFormatHelper.CreateGraphics(bitmapCopy))
                 {
                     zGraphics.DrawImageUnscaled(bitmap, 0, 0);
                 }

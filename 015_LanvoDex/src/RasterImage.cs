@@ -811,7 +811,7 @@ internal class RasterImage : IDisposable
 		{
 			for (int col = 0; col < 5; ++col)
 			{
-				retVal[row, col] = matrix.GetValue(row, col);
+				retVal[row, col] = matrix[row, col];
 			}
 		}
 		return retVal;
@@ -843,11 +843,11 @@ internal class RasterImage : IDisposable
 				return bitmap;
 			case ImageColorModeCore.Grayscale:
 				Layer grayscale = new Layer();
-				grayscale.CombineHeaders(ColorMatrixFactory.CreateGrayscale());
+				grayscale.CombineHeaders(ColorMatrixFactory.GetGrayscaleMatrix());
 				return ApplyLayer(bitmap, grayscale);
 			case ImageColorModeCore.BlackAndWhite:
 				Layer blackAndWhite = new Layer();
-				blackAndWhite.CombineHeaders(ColorMatrixFactory.CreateGrayscale());
+				blackAndWhite.CombineHeaders(ColorMatrixFactory.GetGrayscaleMatrix());
 				blackAndWhite.Opacity = 0.5f;
 				return ApplyLayer(bitmap, blackAndWhite);
 		}
@@ -861,7 +861,7 @@ internal class RasterImage : IDisposable
 			return bitmap;
 		}
 		Layer layer = new Layer();
-		layer.CombineHeaders(ColorMatrixFactory.CreateBrightnessContrast(brightness, contrast));
+		layer.CombineHeaders(ColorMatrixFactory.CreateToneMatrix(brightness, contrast));
 		return ApplyLayer(bitmap, layer);
 	}
 

@@ -33,7 +33,7 @@ internal class XmlHelper
 
 	public static XmlTextReader CreateXmlReaderWithNamespaces(string xml, Hashtable namespaces)
 	{
-		NameTable nameTable = new NameTable();
+		System.Xml.NameTable nameTable = new System.Xml.NameTable();
 		XmlNamespaceManager namespaceManager = new XmlNamespaceManager(nameTable);
 
 		if (namespaces != null)
@@ -101,7 +101,7 @@ internal class XmlHelper
 		{
 			// Create the namespace manager.
 			XmlNamespaceManager namespaceManager = new
-				 XmlNamespaceManager(new NameTable());
+				 XmlNamespaceManager(new System.Xml.NameTable());
 			foreach (DictionaryEntry entry in namespaces)
 			{
 				namespaceManager.AddNamespace(
@@ -130,7 +130,7 @@ internal class XmlHelper
 		if (namespaces != null)
 		{
 			// Create the namespace manager.
-			XmlNamespaceManager namespaceManager = new XmlNamespaceManager (new NameTable());
+			XmlNamespaceManager namespaceManager = new XmlNamespaceManager (new System.Xml.NameTable());
 			foreach (DictionaryEntry entry in namespaces)
 			{
 				namespaceManager.AddNamespace((string)entry.Key, (string)entry.Value);

@@ -26,7 +26,7 @@ internal class XmlUtilities
 
 	public static XmlTextReader CreateReaderWithNamespaces(string xml, Hashtable namespaces)
 	{
-		NameTable nameTable = new NameTable();
+		System.Xml.NameTable nameTable = new System.Xml.NameTable();
 		XmlNamespaceManager xmlNamespaceManager = new XmlNamespaceManager(nameTable);
 		if (namespaces != null)
 		{
@@ -86,7 +86,7 @@ internal class XmlUtilities
 		}
 		else
 		{
-			XmlNamespaceManager xmlNamespaceManager = new XmlNamespaceManager(new NameTable());
+			XmlNamespaceManager xmlNamespaceManager = new XmlNamespaceManager(new System.Xml.NameTable());
 			foreach (DictionaryEntry dictionaryEntry in namespaces)
 			{
 				xmlNamespaceManager.AddNamespace((string)dictionaryEntry.Key, (string)dictionaryEntry.Value);
@@ -109,7 +109,7 @@ internal class XmlUtilities
 		}
 		else
 		{
-			XmlNamespaceManager xmlNamespaceManager = new XmlNamespaceManager(new NameTable());
+			XmlNamespaceManager xmlNamespaceManager = new XmlNamespaceManager(new System.Xml.NameTable());
 			foreach (DictionaryEntry dictionaryEntry in namespaces)
 			{
 				xmlNamespaceManager.AddNamespace((string)dictionaryEntry.Key, (string)dictionaryEntry.Value);

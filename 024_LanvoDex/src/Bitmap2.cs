@@ -1088,8 +1088,8 @@ internal class Bitmap2 : IDisposable
         for (int i = 0; i < map.Length; i++)
         {
             ColorMap newColor = new ColorMap();
-            newColor.OldColor = map[i].ᜀ().ToColor();
-            newColor.NewColor = map[i].ᜁ().ToColor();
+            newColor.OldColor = map[i].Second.ToColor();
+            newColor.NewColor = map[i].First.ToColor();
             newMap[i] = newColor;
         }
         return newMap;
@@ -1108,7 +1108,7 @@ internal class Bitmap2 : IDisposable
         {
             for (int y = 0; y < 5; y++)
             {
-                cm[x, y] = colorMatrix.ᜀ(x, y);
+                cm[x, y] = colorMatrix[x, y];
             }
         }
         return cm;
@@ -1167,7 +1167,7 @@ internal class Bitmap2 : IDisposable
         if (ResizeOptions.ᜀ(contrast) && ResizeOptions.ᜁ(brightness))
             return image;
         EffectSettings colorMatrix = new EffectSettings();
-        colorMatrix.ᜀ(ColorMatrixFactory.CreateBrightnessMatrix(brightness, contrast));
+        colorMatrix.ᜀ(ColorMatrixFactory.CreateToneMatrix(brightness, contrast));
         return DrawWithEffect(image, colorMatrix);
     }
 

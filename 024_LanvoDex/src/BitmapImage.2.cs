@@ -272,7 +272,7 @@ internal class BitmapImage : IDisposable
     public void SaveAsPng(Stream stream)
     {
         this.NormalizeResolution();
-        if ((int)EmbeddedResourceLoader.aqnz() == 0)
+        if ((int)EnvironmentHelper.GetPlatform() == 0)
         {
             BitmapImage.SavePng(this.bitmap, stream);
             return;
@@ -301,7 +301,7 @@ internal class BitmapImage : IDisposable
 
     private static void SaveJpeg(Image image, Stream stream, int quality)
     {
-        ImageCodecInfo jpegCodec = CodecLocator.aqpg(ImageFormat.Jpeg);
+        ImageCodecInfo jpegCodec = CodecRegistry.FindEncoder(ImageFormat.Jpeg);
         EncoderParameters encoderParameters = new EncoderParameters();
         encoderParameters.Param[0] = new EncoderParameter(Encoder.Quality, (long)quality);
         try
@@ -320,12 +320,12 @@ internal class BitmapImage : IDisposable
 
     private static void SavePng(Image image, Stream stream)
     {
-        image.Save(stream, CodecLocator.aqpg(ImageFormat.Png), null);
+        image.Save(stream, CodecRegistry.FindEncoder(ImageFormat.Png), null);
     }
 
     private static void SaveBmp(Image image, Stream stream)
     {
-        image.Save(stream, CodecLocator.aqpg(ImageFormat.Bmp), null);
+        image.Save(stream, CodecRegistry.FindEncoder(ImageFormat.Bmp), null);
     }
 
     private void NormalizeResolution()
@@ -342,7 +342,7 @@ internal class BitmapImage : IDisposable
 
     public static byte[] NormalizeOrientation(byte[] data)
     {
-        if ((int)EmbeddedResourceLoader.aqnz() == 0)
+        if ((int)EnvironmentHelper.GetPlatform() == 0)
         {
             return data;
         }
@@ -553,7 +553,7 @@ internal class BitmapImage : IDisposable
                 }
                 if (collectAlpha)
                 {
-                    if (mask != null && mask.ozi((int)red, (int)green, (int)blue))
+                    if (mask != null && mask.Contains((int)red, (int)green, (int)blue))
                     {
                         alphaValue = 0;
                     }
@@ -625,7 +625,7 @@ internal class BitmapImage : IDisposable
                 {
                     ArgbColor color = BitmapImage.GetIndexedPixel(indices, bitsPerPixel, palette, rowOffset, x);
                     byte alphaValue = (byte)color.abhd();
-                    if (mask != null && mask.ozi(color))
+                    if (mask != null && mask.Contains(color))
                     {
                         alphaValue = 0;
                     }
@@ -798,7 +798,7 @@ internal class BitmapImage : IDisposable
             for (int y = 0; y < this.bitmap.Height; y++)
             {
                 ArgbColor color = ArgbColor.abhg(this.bitmap.GetPixel(x, y));
-                result.bitmap.SetPixel(x, y, mask.ozi(color) ? transparent : black);
+                result.bitmap.SetPixel(x, y, mask.Contains(color) ? transparent : black);
             }
         }
         this.bitmap.Dispose();
@@ -831,8 +831,8 @@ internal class BitmapImage : IDisposable
         for (int i = 0; i < entries.Length; i++)
         {
             ColorMap colorMap = new ColorMap();
-            colorMap.OldColor = entries[i].anjc().abhj();
-            colorMap.NewColor = entries[i].anjd().abhj();
+            colorMap.OldColor = entries[i].Second.abhj();
+            colorMap.NewColor = entries[i].First.abhj();
             result[i] = colorMap;
         }
         return result;
@@ -840,7 +840,7 @@ internal class BitmapImage : IDisposable
 
     private static void SetColorKey(ImageAttributes attributes, ColorKeyMask mask)
     {
-        attributes.SetColorKey(mask.ozi().abhj(), mask.ozj().abhj());
+        attributes.SetColorKey(mask.Lower.abhj(), mask.Upper.abhj());
     }
 
     private static ColorMatrix CreateColorMatrix(ColorMatrix2 matrix)
@@ -850,7 +850,7 @@ internal class BitmapImage : IDisposable
         {
             for (int column = 0; column < 5; column++)
             {
-                result[row, column] = matrix.mch(row, column);
+                result[row, column] = matrix[row, column];
             }
         }
         return result;
@@ -882,14 +882,14 @@ internal class BitmapImage : IDisposable
         case ImageColorModeCore.Grayscale:
         {
             ImageAdjustment grayscale = new ImageAdjustment();
-            grayscale.aqpe(AdjustmentFactory.rws());
+            grayscale.MergeTarget(ColorMatrixFactory.GetGrayscaleMatrix());
             return BitmapImage.AdjustBitmap(source, grayscale);
         }
         case ImageColorModeCore.BlackAndWhite:
         {
             ImageAdjustment blackAndWhite = new ImageAdjustment();
-            blackAndWhite.aqpe(AdjustmentFactory.rws());
-            blackAndWhite.aqpb(0.5f);
+            blackAndWhite.MergeTarget(ColorMatrixFactory.GetGrayscaleMatrix());
+            blackAndWhite.Opacity = 0.5f;
             return BitmapImage.AdjustBitmap(source, blackAndWhite);
         }
         default:
@@ -904,7 +904,7 @@ internal class BitmapImage : IDisposable
             return source;
         }
         ImageAdjustment adjustment = new ImageAdjustment();
-        adjustment.aqpe(AdjustmentFactory.rws(contrast, lightness));
+        adjustment.MergeTarget(ColorMatrixFactory.CreateToneMatrix(contrast, lightness));
         return BitmapImage.AdjustBitmap(source, adjustment);
     }
 
@@ -924,21 +924,21 @@ internal class BitmapImage : IDisposable
     private static ImageAttributes CreateImageAttributes(ImageAdjustment adjustment)
     {
         ImageAttributes result = new ImageAttributes();
-        if (adjustment.aqoz())
+        if (adjustment.IsOpacityValid)
         {
-            result.SetThreshold(adjustment.aqpa());
+            result.SetThreshold(adjustment.Opacity);
         }
-        if (adjustment.aqpc().Length > 0)
+        if (adjustment.Elements.Length > 0)
         {
-            result.SetRemapTable(BitmapImage.CreateColorMaps(adjustment.aqpc()));
+            result.SetRemapTable(BitmapImage.CreateColorMaps(adjustment.Elements));
         }
-        if (!adjustment.aqpd().IsIdentity())
+        if (!adjustment.Target.IsIdentity())
         {
-            result.SetColorMatrix(BitmapImage.CreateColorMatrix(adjustment.aqpd()));
+            result.SetColorMatrix(BitmapImage.CreateColorMatrix(adjustment.Target));
         }
-        if (adjustment.aqpe() != null)
+        if (adjustment.Handler != null)
         {
-            BitmapImage.SetColorKey(result, adjustment.aqpe());
+            BitmapImage.SetColorKey(result, adjustment.Handler);
         }
         return result;
     }

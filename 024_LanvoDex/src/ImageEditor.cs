@@ -194,7 +194,7 @@ internal class ImageEditor : IDisposable
 		{
 			this.image.DrawRegionInto(source, layer, source);
 			ImageAdjustment adjustment = new ImageAdjustment();
-			adjustment.aqpe(AdjustmentFactory.rwt(alpha));
+			adjustment.MergeTarget(ColorMatrixFactory.CreateOpacityMatrix(alpha));
 			layer.ApplyAdjustment(adjustment);
 			layer.DrawRegionInto(region, target, region);
 		}

@@ -10,7 +10,7 @@ internal class ReferenceRewriter : ElementVisitor
     }
     internal override void __n5feceb66ffc86f38d952786c(ImageEditor editor)
     {
-        editor.RenderState.aqpb(this.mask);
+        editor.RenderState.Handler = this.mask;
     }
     internal override void __n5feceb66ffc86f38d952786c(LineShape shape)
     {
@@ -35,7 +35,7 @@ internal class ReferenceRewriter : ElementVisitor
         if (brush.rvy() == BrushType.Solid)
         {
             ChildInfo array = (ChildInfo)brush;
-            if (this.mask.ozi(array.abaz()))
+            if (this.mask.Contains(array.abaz()))
             {
                 return new ChildInfo(ArgbColor.abha);
             }

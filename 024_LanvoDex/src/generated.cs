@@ -18,7 +18,7 @@ internal class ResourceIndex : IDisposable
     public static int[] LookupCodes(string name)
     {
         if (entriesByName.ContainsKey(name))
-            return ((IndexEntry)entriesByName[name]).trs();
+            return ((EncodedEntry)entriesByName[name]).Codes;
         return new int[1];
     }
 
@@ -49,13 +49,13 @@ internal class ResourceIndex : IDisposable
         obj1 = entriesByCode[code];
 
         if (!(obj1 is IList))
-            return new string[1]{ ((IndexEntry)obj1).trt() };
+            return new string[1]{ ((EncodedEntry)obj1).Name };
         IList list = (IList)obj1;
         string[] strArray = new string[list.Count];
         int index = 0;
         while (index < list.Count)
         {
-            strArray[index] = ((IndexEntry)list[index]).trt();
+            strArray[index] = ((EncodedEntry)list[index]).Name;
             ++index;
         }
         return strArray;
@@ -72,13 +72,13 @@ internal class ResourceIndex : IDisposable
         obj1 = entriesByKey[key];
 
         if (!(obj1 is IList))
-            return new string[1]{ ((IndexEntry)obj1).trt() };
+            return new string[1]{ ((EncodedEntry)obj1).Name };
         IList list = (IList)obj1;
         string[] strArray = new string[list.Count];
         int index = 0;
         while (index < list.Count)
         {
-            strArray[index] = ((IndexEntry)list[index]).trt();
+            strArray[index] = ((EncodedEntry)list[index]).Name;
             ++index;
         }
         return strArray;
@@ -99,36 +99,36 @@ internal class ResourceIndex : IDisposable
                 if (streamReader.EndOfStream)
                     break;
                 string str = streamReader.ReadLine();
-                IndexEntry entry = new IndexEntry(str);
-                entriesByName.Add(entry.trt(), entry);
-                if (!entriesByCode.ContainsKey(entry.trw()))
+                EncodedEntry entry = new EncodedEntry(str);
+                entriesByName.Add(entry.Name, entry);
+                if (!entriesByCode.ContainsKey(entry.FirstCode))
                 {
-                    entriesByCode.Add(entry.trw(), entry);
+                    entriesByCode.Add(entry.FirstCode, entry);
                 }
-                else if (entriesByCode[entry.trw()] is IndexEntry)
+                else if (entriesByCode[entry.FirstCode] is EncodedEntry)
                 {
-                    entriesByCode[entry.trw()] = new ArrayList
+                    entriesByCode[entry.FirstCode] = new ArrayList
                     {
-                        entriesByCode[entry.trw()]
+                        entriesByCode[entry.FirstCode]
                     };
-                    ((IList)entriesByCode[entry.trw()]).Add(entry);
+                    ((IList)entriesByCode[entry.FirstCode]).Add(entry);
                 }
                 else
-                    ((IList)entriesByCode[entry.trw()]).Add(entry);
-                if (!entriesByKey.ContainsKey(entry.trv()))
+                    ((IList)entriesByCode[entry.FirstCode]).Add(entry);
+                if (!entriesByKey.ContainsKey(entry.Value))
                 {
-                    entriesByKey.Add(entry.trv(), entry);
+                    entriesByKey.Add(entry.Value, entry);
                 }
-                else if (entriesByKey[entry.trv()] is IndexEntry)
+                else if (entriesByKey[entry.Value] is EncodedEntry)
                 {
-                    entriesByKey[entry.trv()] = new ArrayList
+                    entriesByKey[entry.Value] = new ArrayList
                     {
-                        entriesByKey[entry.trv()]
+                        entriesByKey[entry.Value]
                     };
-                    ((IList)entriesByKey[entry.trv()]).Add(entry);
+                    ((IList)entriesByKey[entry.Value]).Add(entry);
                 }
                 else
-                    ((IList)entriesByKey[entry.trv()]).Add(entry);
+                    ((IList)entriesByKey[entry.Value]).Add(entry);
             }
 
         }

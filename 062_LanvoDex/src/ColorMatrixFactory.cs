@@ -56,6 +56,20 @@ internal class ColorMatrixFactory {
         return new ColorMatrixData(array);
     }
 
+    // CreateOpacityMatrix(alpha): the alpha-scaling matrix of the fuller (out) 024 ColorMatrixFactory copy; called by 024 ImageEditor (S17 X_LXD).
+    internal static ColorMatrixData CreateOpacityMatrix(int alpha)
+    {
+        float[][] array = new float[][]
+        {
+            new float[] { 1, 0, 0, 0, 0 },
+            new float[] { 0, 1, 0, 0, 0 },
+            new float[] { 0, 0, 1, 0, 0 },
+            new float[] { 0, 0, 0, ToUnit(alpha), 0 },
+            new float[] { 0, 0, 0, 0, 1 }
+        };
+        return new ColorMatrixData(array);
+    }
+
     private static float ToUnit(int value)
     {
         return (float)value / 255f;

@@ -355,7 +355,7 @@ internal class GrayscaleEffect : EffectRendererBase, IDmlEffect {
 	}
 
 	public override void Apply(ImageExporter exporter, LanvoDex.General.Paper.Base.FileFormat format, DrawingContext context) {
-		exporter.Image.ApplyColorMatrix(GetMatrix());
+		exporter.Image.AppendTransform(GetMatrix());
 	}
 
 	LanvoDex.General.Paper.Drawing.Rendering.Dml.Effects.DmlEffectOrder IDmlEffect.Order {

@@ -211,3 +211,9 @@ global using PathFigure2 = global::PathBuilder4;
 // new Bounds3(stream), played by the metafile renderer) is the metafile image; 024 Bounds3.cs is a copy of the compiled 015
 // MetafileImage (same members under other names), not built. The float interval 015 Bounds3.cs is renamed FloatInterval.
 global using Bounds3 = global::MetafileImage;
+// NativeGdi: 015 DeviceContext's name for the gdi32 device-context calls (MoveToEx, Get/SetArcDirection, text align/colour,
+// background colour, fill mode) that Gaps/D GdiNative stands in for (same members).
+global using NativeGdi = global::GdiNative;
+// DataReader: 015's name for the big-endian font-data reader (015 OffsetReader, CmapTable2), the same reader as 062 BigEndianReader2
+// (015 ImageWrapper already reads through it); its short names are in Gaps/B/DataReaderNames.B.cs.
+global using DataReader = global::BigEndianReader2;

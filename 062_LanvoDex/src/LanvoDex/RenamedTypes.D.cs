@@ -102,6 +102,16 @@ global using TileMetrics = global::ImageBounds;
 global using ImageFrame = global::ImageBounds;
 // ColorTransformMatrix: 062's name (iGhgsUtr GrayscaleEffect.GetMatrix, LuminanceEffectRenderer.CreateMatrix: the result of 062 ColorMatrixFactory.GetGrayscaleMatrix/CreateToneMatrix, ColorMatrixData) of the 5x5 colour matrix 015 ColorMatrix2 (S17 LXD7).
 global using ColorTransformMatrix = global::ColorMatrix2;
+// ColorMatrix3: the second name (062 ShapeStyle2.Transform/AppendTransform, PdfPolyGonStyledPen; 015 Layer2.Target, BitmapWrapper, ToneCurveFactory) of the 5x5 colour matrix 015 ColorMatrix2; 015 ColorMatrix3.cs, the same class, is out (LanvoDex.D.props) (S17 X_LXD).
+global using ColorMatrix3 = global::ColorMatrix2;
+// ImageAdjustment: 024's name (BitmapImage.2 ApplyAdjustment/CreateImageAttributes, ImageEditor.RenderState, ReferenceRewriter) of the image attribute layer 015 Layer2 (threshold Opacity, colour maps Elements, colour matrix Target/MergeTarget, colour key Handler), the class 015 BitmapWrapper uses at the same steps; its scrambled member calls renamed to Layer2's (S17 X_LXD).
+global using ImageAdjustment = global::Layer2;
+// ColorKeyMask: 024's name (BitmapImage.2 colour key, PaperImage.FormatInfo, ReferenceRewriter) of the colour key range 062 ColorRange (Lower/Upper bounds, Contains), which Layer2.Handler holds (S17 X_LXD).
+global using ColorKeyMask = global::ColorRange;
+// sprᵦ: 062 ItemCollection2's scrambled name (Add/FindStart/FindEnd/Merge over vertical ranges: new sprᵦ(position, 1f), Top, Intersects, Union) of the vertical range 062 VerticalSpan (ctor (top, height), Top, Height, Intersects, static Union) (S17 X_LXD).
+global using sprᵦ = global::VerticalSpan;
+// LayerHeader: 015 Layer's name (Header, CombineHeaders; RasterImage passes ColorMatrixFactory matrices, IsIdentity, the 5x5 indexer) of the 5x5 colour matrix 015 ColorMatrix2; its Combine is ColorMatrix2.Multiply (call renamed) (S17 X_LXD).
+global using LayerHeader = global::ColorMatrix2;
 // spr᷹: the 062 view layer's scrambled name (PsPathLayer's IArcBuilder.ArcTo(spr᷹, x, y) where 062 Interfaces.cs IArcBuilder takes IPathGeometry; PathBuffer's pending paths; CanvasRenderer's stroke/fill/clip overrides, the scrambled rendering of RenderLayer's PathGeometry ones; GraphicsStateLayer) of the view-layer path interface 062 IPathGeometry.
 global using spr᷹ = global::IPathGeometry;
 // ArcElement / QuadElement: the 062 element visitor's names (ElementVisitor Enter(ArcElement)/Enter(QuadElement), between Enter(ElementList4) and Enter(ImageElement)) of the 015 arc and bezier path elements ArcPathBuilder and QuadrilateralShape (015 Dispatcher visits the same list in the same order: PointListElement, ObjectList, ArcPathBuilder, QuadrilateralShape, EmbeddedImage).
