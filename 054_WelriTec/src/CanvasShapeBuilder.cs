@@ -279,7 +279,7 @@ internal class CanvasShapeBuilder : ShapeLayoutBase {
         }
 
         var d = new SceneBuilder(this.renderer);
-        this.renderer.SetContext(d.AttachNode(this.renderer.GetContext(), shape.IsAnchorLocked()));
+        this.renderer.SetContext(d.AttachNode(this.renderer.GetContext(), shape.AnchorLocked));
     }
 
     private void TouchShapeState(ShapeObject shape) {

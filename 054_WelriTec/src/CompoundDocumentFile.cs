@@ -736,7 +736,7 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 	private void LoadStyles()
 	{
 		WordBinaryDocument document = this.Context.Styles;
-		DocumentContext styleSheet = document.StyleSheet;
+		StyleSheetInfo styleSheet = document.StyleSheet;
 		StringRecord[] records = document.StringTable.pau();
 		string[] names = new string[records.Length];
 		for (int i = 0; i < names.Length; i++)

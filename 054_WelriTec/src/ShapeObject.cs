@@ -452,9 +452,9 @@ internal partial class ShapeObject : ShapeObject2, IDocumentObject
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal float Rotation()
+	internal new float Rotation
 	{
-		return (float)SizeCalculator.frw((int)__n4fc82b26aecb47d2868c4efb(459));
+		get { return (float)SizeCalculator.frw((int)__n4fc82b26aecb47d2868c4efb(459)); }
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -566,9 +566,9 @@ internal partial class ShapeObject : ShapeObject2, IDocumentObject
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal bool IsAnchorLocked()
+	internal bool AnchorLocked
 	{
-		return (bool)__n4fc82b26aecb47d2868c4efb(765);
+		get { return (bool)__n4fc82b26aecb47d2868c4efb(765); }
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]

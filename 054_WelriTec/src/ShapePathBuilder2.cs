@@ -475,7 +475,7 @@ internal class ShapePathBuilder2
 			result = shape.IsFlippedHorizontal() ? 1 : 0;
 			break;
 		case 1271:
-			result = (int)SizeCalculator.Convert((int)shape.Rotation());
+			result = (int)SizeCalculator.Convert((int)shape.Rotation);
 			break;
 		case 1272:
 			result = (int)AngleConverter.Convert(shape.GetPrimaryLength());

@@ -558,7 +558,7 @@ internal class ShapePathConverter
                 return sh.IsFlippedHorizontal() ? 1 : 0;
 
             case 1271:
-                return (int)SizeCalculator.ToInt((int)sh.Rotation());
+                return (int)SizeCalculator.ToInt((int)sh.Rotation);
 
             case 1272:
                 return (int)AngleConverter.Convert(sh.GetExtentX());

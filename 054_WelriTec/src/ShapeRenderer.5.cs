@@ -366,7 +366,7 @@ internal partial class ShapeRenderer
 	{
 		if (this.weight == null)
 		{
-			this.weight = this.shape.Rotation();
+			this.weight = this.shape.Rotation;
 		}
 		return (float)this.weight;
 	}

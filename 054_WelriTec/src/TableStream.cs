@@ -45,7 +45,7 @@ internal class TableStream
 	string _subject;
 	string _keywords;
 	DocumentContent _sttbfBkmkFactoid;
-	BufferContext _bookmarkNames = new BufferContext((ushort)18);
+	StyleSheetInfo _bookmarkNames = new StyleSheetInfo((ushort)18);
 	System.Collections.Generic.List<uint> _textFileCP = new System.Collections.Generic.List<uint>();
 	System.Collections.Generic.List<Encoding> _encodings = new System.Collections.Generic.List<Encoding>();
 	DocumentSettings _revisionInfo = new DocumentSettings();
@@ -103,11 +103,11 @@ internal class TableStream
 	{
 		_papx = value;
 	}
-	internal BufferContext GetFonts()
+	internal StyleSheetInfo GetFonts()
 	{
 		return _bookmarkNames;
 	}
-	internal void SetFonts(BufferContext value)
+	internal void SetFonts(StyleSheetInfo value)
 	{
 		_bookmarkNames = value;
 	}
@@ -739,7 +739,7 @@ internal class TableStream
 			throw new Exception(WordDocument.Str1);
 		iStream.Position = (long)position;
 		ushort size = BinaryHelper.dvy(iStream);
-		_bookmarkNames = new BufferContext(iStream, (int)size);
+		_bookmarkNames = new StyleSheetInfo(iStream, (int)size);
 		return position + length;
 	}
 	private void ReadStyleDefinitions(Stream iStream, long end)

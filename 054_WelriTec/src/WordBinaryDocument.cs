@@ -69,7 +69,7 @@ internal class WordBinaryDocument
     /// <summary>
     /// Style sheet header.
     /// </summary>
-    private DocumentContext styleSheet = new DocumentContext((ushort)18);
+    private StyleSheetInfo styleSheet = new StyleSheetInfo((ushort)18);
 
     /// <summary>
     /// Style records of the document.
@@ -216,7 +216,7 @@ internal class WordBinaryDocument
         }
     }
 
-    internal DocumentContext StyleSheet
+    internal StyleSheetInfo StyleSheet
     {
         get
         {
@@ -1059,7 +1059,7 @@ internal class WordBinaryDocument
         stream.Position = styleSheetOffset;
 
         ushort headerSize = BinaryIoHelper.ReadUInt16(stream);
-        styleSheet = new DocumentContext(stream, headerSize);
+        styleSheet = new StyleSheetInfo(stream, headerSize);
         return styleSheetOffset + cbStshf;
     }
 

@@ -43,7 +43,7 @@ internal class WordStyleRecord : BinaryIoHelper
     byte[] m_reservedBytes;
     byte[] m_padding;
     byte[] reserveds;
-    DocumentContext m_context;
+    StyleSheetInfo m_context;
     #endregion
 
     #region accessors
@@ -320,7 +320,7 @@ internal class WordStyleRecord : BinaryIoHelper
     #endregion
 
     #region read / write
-    internal void ReadStyle(Stream stream, int size, DocumentContext context)
+    internal void ReadStyle(Stream stream, int size, StyleSheetInfo context)
     {
         ResetState();
         if (size == 0) return;
@@ -425,7 +425,7 @@ internal class WordStyleRecord : BinaryIoHelper
     #endregion
 
     #region Constructors
-    internal WordStyleRecord(string name, ushort styleIndex, DocumentContext context)
+    internal WordStyleRecord(string name, ushort styleIndex, StyleSheetInfo context)
     {
         pfo = new RecordBuffer();
         m_Name = name;
@@ -440,14 +440,14 @@ internal class WordStyleRecord : BinaryIoHelper
         m_context = context;
     }
 
-    internal WordStyleRecord(byte[] bytes, int offset, int lenght, DocumentContext context)
+    internal WordStyleRecord(byte[] bytes, int offset, int lenght, StyleSheetInfo context)
         : base(bytes, offset, lenght)
     {
         pfo = new RecordBuffer();
         m_context = context;
     }
 
-    internal WordStyleRecord(Stream stream, int size, DocumentContext context)
+    internal WordStyleRecord(Stream stream, int size, StyleSheetInfo context)
     {
         pfo = new RecordBuffer();
         m_context = context;

@@ -170,6 +170,12 @@ namespace WelriTec.Documents
 			return (Section)owner;
 		}
 
+		// The same section, as the layout code (LayoutBlock, LayoutElement) calls it.
+		internal Section GetSection()
+		{
+			return GetOwnerSection();
+		}
+
 		/// <summary>
 		/// True when the paragraph is the last item of its section's body (it carries the section break).
 		/// </summary>
