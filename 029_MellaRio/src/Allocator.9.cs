@@ -7,7 +7,7 @@ internal partial class Allocator : IEnumerable
 {
 	public void WriteValues(double[] values, int firstRow, int firstColumn, bool isVertical)
 	{
-		Context.rgl().aday();
+		Context().rgl().aday();
 		if (firstRow < 0 || firstRow > 1048575)
 		{
 			throw new ArgumentException(RecordTableEnumerator.b("", 7));
@@ -41,7 +41,7 @@ internal partial class Allocator : IEnumerable
 
 	private void WriteColumnCaptions(DataTable table, int row, int firstColumn, int columnCount)
 	{
-		Context.rgl().aday();
+		Context().rgl().aday();
 		if (table.Columns.Count < columnCount)
 		{
 			columnCount = table.Columns.Count;
@@ -98,7 +98,7 @@ internal partial class Allocator : IEnumerable
 
 	public void SetRowHeightPixels(int row, int pixels)
 	{
-		double points = pixels * 72f / Context.rii();
+		double points = pixels * 72f / Context().rii();
 		SetRowHeight(row, points);
 	}
 
@@ -155,15 +155,15 @@ internal partial class Allocator : IEnumerable
 	{
 		if (row < 0 || row > 1048575)
 		{
-			return (int)(RowHeight2 * Context.rgm() / 72.0 + 0.5);
+			return (int)(RowHeight2 * Context().rgm() / 72.0 + 0.5);
 		}
 		int index = aeca.FindBlockIndex(row);
 		if (index == -1)
 		{
-			return (int)(RowHeight2 * Context.rgm() / 72.0 + 0.5);
+			return (int)(RowHeight2 * Context().rgm() / 72.0 + 0.5);
 		}
 		Track track = aeca.BlockAt(index);
-		return (int)(track.Length / 20.0 * Context.rgm() / 72.0 + 0.5);
+		return (int)(track.Length / 20.0 * Context().rgm() / 72.0 + 0.5);
 	}
 
 	internal void HideColumn(int column)
@@ -174,7 +174,7 @@ internal partial class Allocator : IEnumerable
 	public int GetWidthInPixels(int row)
 	{
 		double height = GetRowHeight(row);
-		return (int)(height * Context.rii() / 72.0);
+		return (int)(height * Context().rii() / 72.0);
 	}
 
 	public double GetWidthInInches(int row)
@@ -185,9 +185,9 @@ internal partial class Allocator : IEnumerable
 
 	public void SetColumnWidthPixels(int column, int pixels)
 	{
-		int charWidth = Context.rif();
-		int paddingFactor = Context.rie();
-		int margin = Context.rig();
+		int charWidth = Context().rif();
+		int paddingFactor = Context().rie();
+		int margin = Context().rig();
 		if (pixels < charWidth + margin)
 		{
 			double ratio = 1.0 * pixels / (charWidth + margin);
@@ -200,9 +200,9 @@ internal partial class Allocator : IEnumerable
 
 	internal void SetColumnWidthFromPixels(int column, int pixels)
 	{
-		int charWidth = Context.rif();
-		int paddingFactor = Context.rie();
-		int margin = Context.rig();
+		int charWidth = Context().rif();
+		int paddingFactor = Context().rie();
+		int margin = Context().rig();
 		if (pixels >= charWidth + margin)
 		{
 			double width = (int)((pixels - (int)(charWidth * paddingFactor / 256.0 + 0.5)) * 100.0 / charWidth + 0.5) / 100.0;
@@ -219,9 +219,9 @@ internal partial class Allocator : IEnumerable
 
 	internal void SetColumnWidthClamped(int column, int pixels)
 	{
-		int charWidth = Context.rif();
-		int paddingFactor = Context.rie();
-		int margin = Context.rig();
+		int charWidth = Context().rif();
+		int paddingFactor = Context().rie();
+		int margin = Context().rig();
 		if (pixels >= charWidth + margin)
 		{
 			double width = (int)((pixels - (int)(charWidth * paddingFactor / 256.0 + 0.5)) * 100.0 / charWidth + 0.5) / 100.0;
@@ -242,7 +242,7 @@ internal partial class Allocator : IEnumerable
 
 	public void SetColumnWidthInches(int column, double inches)
 	{
-		SetColumnWidthPixels(column, (int)(Context.rii() * inches + 0.5));
+		SetColumnWidthPixels(column, (int)(Context().rii() * inches + 0.5));
 	}
 
 	public void SetColumnWidth(int column, double width)
@@ -255,8 +255,8 @@ internal partial class Allocator : IEnumerable
 		{
 			throw new CriteriaException(StatusCode.InvalidArgument, RecordTableEnumerator.b("", 18));
 		}
-		int charWidth = Context.rif();
-		int padding = (int)(Context.rie() / 256.0 * charWidth + 0.5);
+		int charWidth = Context().rif();
+		int padding = (int)(Context().rie() / 256.0 * charWidth + 0.5);
 		int pixels;
 		if (width >= 1.0)
 		{
@@ -284,11 +284,11 @@ internal partial class Allocator : IEnumerable
 		}
 		if (width > 1.0)
 		{
-			int pixels = (int)(width * Context.rif() + 0.5);
-			int padding = (int)(Context.rif() * Context.rie() / 256.0 + 0.5);
+			int pixels = (int)(width * Context().rif() + 0.5);
+			int padding = (int)(Context().rif() * Context().rie() / 256.0 + 0.5);
 			return pixels + padding;
 		}
-		return (int)(width * (Context.rif() + (int)(Context.rif() * Context.rie() / 256.0 + 0.5)) + 0.5);
+		return (int)(width * (Context().rif() + (int)(Context().rif() * Context().rie() / 256.0 + 0.5)) + 0.5);
 	}
 
 	public int GetColumnWidthRounded(int column)
@@ -299,11 +299,11 @@ internal partial class Allocator : IEnumerable
 		double factor = scaled ? 1.05 : 1.0;
 		if (width > 1.0)
 		{
-			int pixels = (int)(width * Context.rif() + 0.5);
-			int padding = (int)(Context.rif() * Context.rie() / 256.0 + 0.5);
+			int pixels = (int)(width * Context().rif() + 0.5);
+			int padding = (int)(Context().rif() * Context().rie() / 256.0 + 0.5);
 			return (int)((pixels + padding) * factor + 0.5);
 		}
-		int total = (int)(width * (Context.rif() + (int)(Context.rif() * Context.rie() / 256.0 + 0.5)) + 0.5);
+		int total = (int)(width * (Context().rif() + (int)(Context().rif() * Context().rie() / 256.0 + 0.5)) + 0.5);
 		return (int)(total * factor + 0.5);
 	}
 
@@ -314,17 +314,17 @@ internal partial class Allocator : IEnumerable
 		int pixels;
 		if (width > 1.0)
 		{
-			pixels = (int)(width * Context.rif() + 0.5);
-			int padding = (int)(Context.rif() * Context.rie() / 256.0 + 0.5);
+			pixels = (int)(width * Context().rif() + 0.5);
+			int padding = (int)(Context().rif() * Context().rie() / 256.0 + 0.5);
 			return pixels + padding;
 		}
-		pixels = (int)(width * (Context.rif() + (int)(Context.rif() * Context.rie() / 256.0 + 0.5)) + 0.5);
+		pixels = (int)(width * (Context().rif() + (int)(Context().rif() * Context().rie() / 256.0 + 0.5)) + 0.5);
 		return pixels;
 	}
 
 	public double GetColumnWidthInches(int column)
 	{
-		return (double)GetColumnWidth2(column) / (double)Context.rii();
+		return (double)GetColumnWidth2(column) / (double)Context().rii();
 	}
 
 	public double GetColumnWidthChars(int column)
@@ -343,20 +343,14 @@ internal partial class Allocator : IEnumerable
 		return 0.0;
 	}
 
-	internal CellRangeCollection Notifier
+	internal CellRangeCollection Notifier()
 	{
-		get
-		{
 			return FormulaTable;
-		}
 	}
 
-	internal WorkbookContext Context
+	internal WorkbookContext Context()
 	{
-		get
-		{
 			return owner.Records;
-		}
 	}
 
 	public int NonEmptyCount

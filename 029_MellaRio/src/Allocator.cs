@@ -90,19 +90,19 @@ internal partial class Allocator : IEnumerable
 
     private void Initialize()
     {
-        Context.rgl().adaz();
+        Context().rgl().adaz();
         ranges = new TokenCollection();
         SharedFormatTable = new EntryList8();
         NameTable = new RangeCollection2();
         FormulaTable = new CellRangeCollection();
 
-        int charCount = Context.rif() * 8 + Context.rig();
+        int charCount = Context().rif() * 8 + Context().rig();
         int correctCharCount = (charCount / 8 + 1) * 8;
-        double standardWidth = 8.0 + (correctCharCount - charCount) * 1.0 / Context.rif();
+        double standardWidth = 8.0 + (correctCharCount - charCount) * 1.0 / Context().rif();
         RowHeight = 255.0;
         isDirty = false;
 
-        if (Context.rii() != 96)
+        if (Context().rii() != 96)
         {
             RowHeight = 264.0;
         }
@@ -146,7 +146,7 @@ internal partial class Allocator : IEnumerable
                 if (RangeUtilities.IntersectRanges(current, other) == null)
                     continue;
 
-                if (Context.rgl().adcb() || RangeUtilities.SameBounds(current, other))
+                if (Context().rgl().adcb() || RangeUtilities.SameBounds(current, other))
                 {
                     FormulaTable.RemoveAt(j);
                 }
@@ -166,7 +166,7 @@ internal partial class Allocator : IEnumerable
     /// </summary>
     internal void RefreshLayout()
     {
-        Context.rgl().aday();
+        Context().rgl().aday();
 
         for (int i = columnEntries.Count - 1; i >= 0; i--)
         {
@@ -258,7 +258,7 @@ internal partial class Allocator : IEnumerable
                 for (int column = region.FirstColumn; column <= region.LastColumn; column++)
                 {
                     Cell cell = track.FindEventAtOrAfter(column);
-                    if (cell != null && cell.IsRecord)
+                    if (cell != null && cell.IsRecord())
                     {
                         byte[] data = cell.RawData;
                         data = SerializerDispatch.ReadBlock(data, -1, -1, owner);
@@ -440,12 +440,12 @@ internal partial class Allocator : IEnumerable
 
     public double ScaleRatio
     {
-        get { return ScaleIndex * 1f / Context.rii(); }
+        get { return ScaleIndex * 1f / Context().rii(); }
     }
 
     public void SetScaleRatio(double value)
     {
-        SetScaleIndex((int)(value * Context.rii() + 0.5));
+        SetScaleIndex((int)(value * Context().rii() + 0.5));
     }
 
     private double ComputeScaleFactor()
@@ -463,13 +463,13 @@ internal partial class Allocator : IEnumerable
         get
         {
             double scale = FormatTable.Scale;
-            return SpreadsheetUtilities.ComputeColumnWidthPixels(scale, Context);
+            return SpreadsheetUtilities.ComputeColumnWidthPixels(scale, Context());
         }
     }
 
     public void SetScaleIndex(int value)
     {
-        MarkZoomChanged(SpreadsheetUtilities.ComputeColumnOffset(value, Context));
+        MarkZoomChanged(SpreadsheetUtilities.ComputeColumnOffset(value, Context()));
     }
 
     public double ScaleValue
@@ -483,8 +483,8 @@ internal partial class Allocator : IEnumerable
             return;
 
         double res = value;
-        int defheight = Context.rif();
-        int defmore = (int)(Context.rie() / 256.0 * defheight + 0.5);
+        int defheight = Context().rif();
+        int defmore = (int)(Context().rie() / 256.0 * defheight + 0.5);
 
         if (res >= 1.0)
         {
@@ -517,7 +517,7 @@ internal partial class Allocator : IEnumerable
         {
             if ((flags & 1) != 0)
                 return RowHeight / 20.0;
-            return Math.Ceiling(RowHeight / 20.0 * Context.rii() / 72.0) * 72.0 / Context.rii();
+            return Math.Ceiling(RowHeight / 20.0 * Context().rii() / 72.0) * 72.0 / Context().rii();
         }
     }
 

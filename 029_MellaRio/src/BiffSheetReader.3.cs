@@ -54,10 +54,10 @@ internal partial class BiffSheetReader
 		{
 			foreach (CellStyle9 picture in workbookContext.Pictures)
 			{
-				if (picture.Mode != (Alignment5)2)
+				if (picture.Mode() != (Alignment5)2)
 				{
 					picture.GetView().atzc().eez((Alignment5)2);
-					picture.Mode = (Alignment5)1;
+					picture.SetMode((Alignment5)1);
 				}
 			}
 		}

@@ -47,7 +47,7 @@ internal partial class Cell
 	/// </summary>
 	internal void ApplyValue(object value, byte mode)
 	{
-		Mode = mode;
+		SetMode(mode);
 		Entry2 entry = (Entry2)Value;
 		if (value == null)
 		{
@@ -81,7 +81,7 @@ internal partial class Cell
 			return;
 		}
 
-		WorkbookOptions2 options = context.Context.Settings.Options;
+		WorkbookOptions2 options = context.Context().Settings.Options;
 		if (options.IsRecalcPending && value is double)
 			value = ApplyScaling((double)value);
 		entry.CachedValue = value;
@@ -90,10 +90,8 @@ internal partial class Cell
 	/// <summary>
 	/// Gets the cell value; numbers of a date-formatted cell are returned as dates
 	/// </summary>
-	public object ComputedValue
+	public object ComputedValue()
 	{
-		get
-		{
 			if (Value == null)
 				return null;
 			if (Value is RecordKey)
@@ -111,17 +109,16 @@ internal partial class Cell
 			if (typeCode == TypeCode.Int32)
 			{
 				if (GetRecord2().IsAutoWrap)
-					return FormatDetector.ToDateTimeValue((double)(int)value, context.Context.Settings.Options.IsReadOnly);
+					return FormatDetector.ToDateTimeValue((double)(int)value, context.Context().Settings.Options.IsReadOnly);
 				return value;
 			}
 			if (typeCode == TypeCode.Double && GetRecord2().IsAutoWrap)
 			{
 				double number = (double)value;
 				if (number >= 0d)
-					return FormatDetector.ToDateTimeValue((double)value, context.Context.Settings.Options.IsReadOnly);
+					return FormatDetector.ToDateTimeValue((double)value, context.Context().Settings.Options.IsReadOnly);
 			}
 			return value;
-		}
 	}
 
 	public void SetComputedValue(object value)
@@ -207,7 +204,7 @@ internal partial class Cell
 				return reference;
 		}
 
-		reference = new CellReference(row, column, context.Context, false);
+		reference = new CellReference(row, column, context.Context(), false);
 		reference.Target.CopyFrom(GetRecord2().Rules);
 		reference.Target.ResetExtraFlags();
 		entries.Add(reference);
@@ -244,7 +241,7 @@ internal partial class Cell
 			return null;
 
 		PayloadResource resource = (PayloadResource)Value;
-		ArrayList entries = resource.BuildEntries(context.Context, this);
+		ArrayList entries = resource.BuildEntries(context.Context(), this);
 		CellReference[] tokens = new CellReference[entries.Count];
 		for (int i = 0; i < tokens.Length; i++)
 			tokens[i] = (CellReference)entries[i];
@@ -268,7 +265,7 @@ internal partial class Cell
 		}
 
 		PayloadResource resource = (PayloadResource)Value;
-		ArrayList entries = resource.BuildEntries(context.Context, this);
+		ArrayList entries = resource.BuildEntries(context.Context(), this);
 		for (int i = 0; i < entries.Count; i++)
 		{
 			CellReference reference = (CellReference)entries[i];
@@ -294,7 +291,7 @@ internal partial class Cell
 			FontInfo2 font = format.ExistingRules;
 			if (font != null)
 			{
-				segment.Token = new FontInfo2(context.Context, null, false);
+				segment.Token = new FontInfo2(context.Context(), null, false);
 				segment.Token.CopyFrom(font);
 			}
 			segments.Add(segment);
@@ -302,7 +299,7 @@ internal partial class Cell
 		}
 
 		PayloadResource resource = (PayloadResource)Value;
-		ArrayList entries = resource.BuildEntries(context.Context, this);
+		ArrayList entries = resource.BuildEntries(context.Context(), this);
 		FontInfo2 defaultFont = format.ExistingRules;
 		for (int i = 0; i < entries.Count; i++)
 		{
@@ -314,7 +311,7 @@ internal partial class Cell
 				font = defaultFont;
 			if (font != null)
 			{
-				segment.Token = new FontInfo2(context.Context, null, false);
+				segment.Token = new FontInfo2(context.Context(), null, false);
 				segment.Token.CopyFrom(font);
 			}
 			segments.Add(segment);
@@ -325,22 +322,22 @@ internal partial class Cell
 	internal void ApplyAttributes(Hashtable attributes)
 	{
 		Entry2 entry = (Entry2)Value;
-		SerializerDispatch.WriteItems(entry.Content, -1, -1, attributes, context.Context);
+		SerializerDispatch.WriteItems(entry.Content, -1, -1, attributes, context.Context());
 		if (entry.Handle != null)
-			SerializerDispatch.WriteItems(entry.Handle.Data, -1, -1, attributes, context.Context);
+			SerializerDispatch.WriteItems(entry.Handle.Data, -1, -1, attributes, context.Context());
 	}
 
 	internal bool IsProtected
 	{
 		get
 		{
-			return context.Notifier.IsProtected(rowIndex, (int)columnIndex);
+			return context.Notifier().IsProtected(rowIndex, (int)columnIndex);
 		}
 	}
 
 	internal CellRange6 GetCellStyle()
 	{
-		return context.Notifier.GetCellStyle(context, rowIndex, (int)columnIndex);
+		return context.Notifier().GetCellStyle(context, rowIndex, (int)columnIndex);
 	}
 
 	internal CellEntry2 Cell2
@@ -393,22 +390,22 @@ internal partial class Cell
 			for (int y = firstY; y <= lastY; y++)
 			{
 				Cell cell = context.GetCellOrCreate(x, y);
-				if (cell == null || !cell.IsRecord)
+				if (cell == null || !cell.IsRecord())
 					continue;
 
 				entry = (Entry2)cell.Value;
-				if (!context.Context.FormulaCodec.CheckRecordMarker(1, entry.Content))
+				if (!context.Context().FormulaCodec.CheckRecordMarker(1, entry.Content))
 					continue;
 
 				int row = 0;
 				int column = 0;
-				context.Context.FormulaCodec.ReadRowAndColumn(entry.Content, out row, out column);
+				context.Context().FormulaCodec.ReadRowAndColumn(entry.Content, out row, out column);
 				if (row != rowIndex || column != columnIndex)
 					continue;
 
 				byte[] content = new byte[data.Length];
 				Array.Copy(data, content, data.Length);
-				SerializerDispatch.WriteSpan(content, -1, -1, cell.rowIndex, (int)cell.columnIndex, context.Context);
+				SerializerDispatch.WriteSpan(content, -1, -1, cell.rowIndex, (int)cell.columnIndex, context.Context());
 				entry.Content = content;
 			}
 		}
@@ -424,9 +421,9 @@ internal partial class Cell
 
 		DetachFromSheet();
 		string text = formula.Trim();
-		context.Context.FormulaCodec.WriteArrayFormula(this, text, rows, columns);
-		if (context.Context.Settings.IsChainEnabled)
-			context.Context.Settings.CalcChain.Register(this);
+		context.Context().FormulaCodec.WriteArrayFormula(this, text, rows, columns);
+		if (context.Context().Settings.IsChainEnabled)
+			context.Context().Settings.CalcChain.Register(this);
 
 		byte[] data = RawData;
 		for (int row = rowIndex; row < rowIndex + rows; row++)
@@ -441,8 +438,8 @@ internal partial class Cell
 				byte[] content = new byte[data.Length];
 				Array.Copy(data, content, data.Length);
 				cell.Value = new Entry2(null, content, null);
-				if (cell.context.Context.Settings.IsChainEnabled)
-					cell.context.Context.Settings.CalcChain.Register(cell);
+				if (cell.context.Context().Settings.IsChainEnabled)
+					cell.context.Context().Settings.CalcChain.Register(cell);
 			}
 		}
 	}
@@ -458,7 +455,7 @@ internal partial class Cell
 			throw new ArgumentOutOfRangeException();
 
 		DetachFromSheet();
-		context.Context.FormulaCodec.WriteArrayFormula(this, formula.Trim(), width, height);
+		context.Context().FormulaCodec.WriteArrayFormula(this, formula.Trim(), width, height);
 		Entry2 entry = (Entry2)Value;
 		entry.Handle.Range = bounds;
 		return entry.Content;

@@ -6,7 +6,7 @@ internal partial class Cell
 	internal void ApplyColumnDelta(Cell other)
 	{
 		this.Merge(other);
-		if (!other.IsRecord)
+		if (!other.IsRecord())
 		{
 			return;
 		}
@@ -20,13 +20,13 @@ internal partial class Cell
 		}
 		Entry2 entry = (Entry2)this.Value;
 		entry.Name = null;
-		SerializerDispatch.WriteFrame(this.context.Context, 0, 0, 0, (int)this.columnIndex, this.columnIndex - other.columnIndex, (int)other.columnIndex, entry.Content, -1, -1);
+		SerializerDispatch.WriteFrame(this.context.Context(), 0, 0, 0, (int)this.columnIndex, this.columnIndex - other.columnIndex, (int)other.columnIndex, entry.Content, -1, -1);
 	}
 
 	internal void ApplyRowDelta(Cell other)
 	{
 		this.Merge(other);
-		if (!other.IsRecord)
+		if (!other.IsRecord())
 		{
 			return;
 		}
@@ -40,7 +40,7 @@ internal partial class Cell
 		}
 		Entry2 entry = (Entry2)this.Value;
 		entry.Name = null;
-		SerializerDispatch.WriteFrame(this.context.Context, this.rowIndex, this.rowIndex - other.rowIndex, other.rowIndex, 0, 0, 0, entry.Content, -1, -1);
+		SerializerDispatch.WriteFrame(this.context.Context(), this.rowIndex, this.rowIndex - other.rowIndex, other.rowIndex, 0, 0, 0, entry.Content, -1, -1);
 	}
 
 	internal void ShiftColumns(int start, int count, Worksheet2 sheet, bool moveSelf)
@@ -51,7 +51,7 @@ internal partial class Cell
 			this.columnIndex = (short)((int)this.columnIndex + count);
 		}
 		int newColumn = (int)this.columnIndex;
-		if (!this.IsRecord)
+		if (!this.IsRecord())
 		{
 			return;
 		}
@@ -72,7 +72,7 @@ internal partial class Cell
 			this.rowIndex += count;
 		}
 		int newRow = this.rowIndex;
-		if (!this.IsRecord)
+		if (!this.IsRecord())
 		{
 			return;
 		}
@@ -146,7 +146,7 @@ internal partial class Cell
 		switch (kind)
 		{
 		case ChangeKind.InsertRows:
-			if (!this.IsRecord)
+			if (!this.IsRecord())
 			{
 				return;
 			}
@@ -159,7 +159,7 @@ internal partial class Cell
 			}
 			return;
 		case ChangeKind.DeleteColumns:
-			if (!this.IsRecord)
+			if (!this.IsRecord())
 			{
 				return;
 			}
@@ -168,7 +168,7 @@ internal partial class Cell
 			entry.Name = null;
 			return;
 		case ChangeKind.InsertColumns:
-			if (!this.IsRecord)
+			if (!this.IsRecord())
 			{
 				return;
 			}
@@ -181,7 +181,7 @@ internal partial class Cell
 			}
 			return;
 		case ChangeKind.DeleteRows:
-			if (!this.IsRecord)
+			if (!this.IsRecord())
 			{
 				return;
 			}
@@ -196,12 +196,9 @@ internal partial class Cell
 		}
 	}
 
-	public bool IsRecord
+	public bool IsRecord()
 	{
-		get
-		{
 			return this.Value is Entry2;
-		}
 	}
 
 	internal bool MatchesValue(Cell other)
@@ -227,13 +224,11 @@ internal partial class Cell
 		{
 			return false;
 		}
-		return SerializerDispatch.ContainsMarker(this.context.Context, entry.Content, -1);
+		return SerializerDispatch.ContainsMarker(this.context.Context(), entry.Content, -1);
 	}
 
-	internal Entry2 GetRecord
+	internal Entry2 GetRecord()
 	{
-		get
-		{
 			if (this.Value == null)
 			{
 				return null;
@@ -243,7 +238,6 @@ internal partial class Cell
 				return null;
 			}
 			return (Entry2)this.Value;
-		}
 	}
 
 	internal ValueKind8 ClassifyValue()
@@ -285,10 +279,8 @@ internal partial class Cell
 		return ValueKind8.Text;
 	}
 
-	public ValueKind8 ValueKind
+	public ValueKind8 ValueKind()
 	{
-		get
-		{
 			if (this.Value == null)
 			{
 				return ValueKind8.Empty;
@@ -328,7 +320,6 @@ internal partial class Cell
 				return ValueKind8.Other;
 			}
 			return ValueKind8.Text;
-		}
 	}
 
 	internal CellType3 ReadNumber(out double number)
@@ -364,7 +355,7 @@ internal partial class Cell
 			}
 			return CellType3.RkNumber;
 		case TypeCode.DateTime:
-			number = FormatDetector.ToSerialDate((DateTime)this.Value, this.context.Context.GetWorkbook().GetSettings().UsesDate1904());
+			number = FormatDetector.ToSerialDate((DateTime)this.Value, this.context.Context().GetWorkbook().GetSettings().UsesDate1904());
 			if (!NumericCodec.CanEncode(number))
 			{
 				return CellType3.Number;

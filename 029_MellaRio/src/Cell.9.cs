@@ -148,7 +148,7 @@ partial class Cell {
     if (entry.Handle != null) {
       // Array shapes are placed again at the new position; the bool tells whether source and
       // target share the same sheet context.
-      entry.Handle.Place(context.Document(), context == source.context, source.Handle.Range, rowIndex, columnIndex);
+      entry.Handle.Place(context.Document(), context == source.context, source.Handle().Range, rowIndex, columnIndex);
     }
   }
 
@@ -178,22 +178,22 @@ partial class Cell {
     Entry2 entry = (Entry2)Value;
     SerializerDispatch.WriteFrame(context.Context(), rowIndex, rowIndex - source.rowIndex, source.rowIndex, columnIndex, columnIndex - source.columnIndex, source.columnIndex, entry.Content, -1, -1);
     if (entry.Handle != null) {
-      entry.Handle.Place(context.Document(), context == source.context, source.Handle.Range, rowIndex, columnIndex);
+      entry.Handle.Place(context.Document(), context == source.context, source.Handle().Range, rowIndex, columnIndex);
     }
   }
 
-  internal ShapeRecord Handle {
-    get {
+  internal ShapeRecord Handle()
+  {
       if (IsRecord()) {
         return ((Entry2)Value).Handle;
       }
       return null;
-    }
-    set {
+  }
+  internal void SetHandle(ShapeRecord value)
+  {
       if (IsRecord()) {
         ((Entry2)Value).Handle = value;
       }
-    }
   }
 
   internal HyperlinkRecord2 Link {
@@ -387,15 +387,15 @@ partial class Cell {
     return value;
   }
 
-  internal byte Mode {
-    get {
+  internal byte Mode()
+  {
       return GetRecord().Kind;
-    }
-    set {
+  }
+  internal void SetMode(byte value)
+  {
       if (IsRecord()) {
         GetRecord().Kind = value;
       }
-    }
   }
 
   internal bool Locked {

@@ -28,7 +28,7 @@ internal partial class Cell
 		{
 			return;
 		}
-		if (!context.Context.rgl().adat().xix())
+		if (!context.Context().rgl().adat().xix())
 		{
 			return;
 		}
@@ -66,7 +66,7 @@ internal partial class Cell
 	{
 		get
 		{
-			return context.Context.rgl().adac.vgp(context.Document, rowIndex, columnIndex);
+			return context.Context().rgl().adac.vgp(context.Document, rowIndex, columnIndex);
 		}
 	}
 
@@ -76,7 +76,7 @@ internal partial class Cell
 		formula.IsEnabled = isEnabled;
 		formula.Options = options;
 		formula.IsDirty = isDirty;
-		Mode = 0;
+		SetMode(0);
 		WriteRecord(formula);
 	}
 
@@ -101,7 +101,7 @@ internal partial class Cell
 		cursor.__n5feceb66ffc86f38d952786c(data, 0, -1);
 		if (!cursor.HasMoreData)
 		{
-			Mode = 2;
+			SetMode(2);
 			return;
 		}
 		byte token = data[cursor.GetPosition()];
@@ -113,7 +113,7 @@ internal partial class Cell
 					.Append(']')
 					.ToString());
 			}
-			Mode = 2;
+			SetMode(2);
 			return;
 		}
 		CellRange3 range = cursor.__n5feceb66ffc86f38d952786c(formula);
@@ -123,7 +123,7 @@ internal partial class Cell
 			{
 				ErrorLog.LogMessage(AppendPath(null, this).Append(RecordTableEnumerator.b("", num)).ToString());
 			}
-			Mode = 2;
+			SetMode(2);
 			return;
 		}
 		object key = formula.PackKey(formula.Index, range.FirstRow, range.FirstColumn);
@@ -138,23 +138,23 @@ internal partial class Cell
 			return;
 		}
 		Cell source = context.GetCellOrCreate(range.FirstRow, range.FirstColumn);
-		if (source == null || (source != this && !source.IsRecord))
+		if (source == null || (source != this && !source.IsRecord()))
 		{
 			if (ErrorLog.IsLoggingEnabled)
 			{
 				ErrorLog.LogMessage(AppendPath(null, this).Append(RecordTableEnumerator.b("", num)).ToString());
 			}
-			Mode = 2;
+			SetMode(2);
 			return;
 		}
-		ShapeRecord handle = source.Handle;
+		ShapeRecord handle = source.Handle();
 		if (handle == null)
 		{
 			if (ErrorLog.IsLoggingEnabled)
 			{
 				ErrorLog.LogMessage(AppendPath(null, this).Append(RecordTableEnumerator.b("", num)).ToString());
 			}
-			Mode = 2;
+			SetMode(2);
 			return;
 		}
 		value = parser.ParseToken(handle.Data, 0, -1, true);
@@ -176,14 +176,14 @@ internal partial class Cell
 		cursor.__n5feceb66ffc86f38d952786c(data, 0, -1);
 		CellRange3 range = cursor.__n5feceb66ffc86f38d952786c(formula);
 		Cell source = context.GetCellOrCreate(range.FirstRow, range.FirstColumn);
-		if (source == null || !source.IsRecord)
+		if (source == null || !source.IsRecord())
 		{
-			Mode = 2;
+			SetMode(2);
 			return null;
 		}
 		formula.Row = range.FirstRow;
 		formula.Column = (short)range.FirstColumn;
-		ShapeRecord handle = source.Handle;
+		ShapeRecord handle = source.Handle();
 		RangeBounds bounds = handle.Range;
 		int firstX = bounds.FirstX;
 		int firstY = bounds.FirstY;
@@ -195,13 +195,13 @@ internal partial class Cell
 		if (region == null)
 		{
 			IRangeFormatter value = parser.ParseToken(handle.Data, 0, -1, true);
-			int mode = source.Mode;
+			int mode = source.Mode();
 			switch (mode)
 			{
 			case 1:
 				if (!formula.IsDirty)
 				{
-					string suffix = (source == this) ? "" : string.Concat(RecordTableEnumerator.b("", num), Address);
+					string suffix = (source == this) ? "" : string.Concat(RecordTableEnumerator.b("", num), Address());
 					throw new CriteriaException(StatusCode.FormulaError, string.Concat(BuildPath(source), suffix));
 				}
 				ErrorLog.LogMessage(BuildPath(source));
@@ -211,7 +211,7 @@ internal partial class Cell
 			{
 				string prefix = RecordTableEnumerator.b("", num);
 				string path = BuildPath(source);
-				string suffix = (source == this) ? "" : string.Concat(RecordTableEnumerator.b("", num), Address);
+				string suffix = (source == this) ? "" : string.Concat(RecordTableEnumerator.b("", num), Address());
 				ErrorLog.LogMessage(string.Concat(prefix, path, suffix));
 				break;
 			}
@@ -229,7 +229,7 @@ internal partial class Cell
 				return null;
 			}
 			formula.PushFrame(source);
-			source.Mode = 1;
+			source.SetMode(1);
 			rows = value.__n5feceb66ffc86f38d952786c(formula, OperandKind.Array);
 			while (rows.IsComplete && value.__n5feceb66ffc86f38d952786c(formula) != OperandKind.Value)
 			{
@@ -246,7 +246,7 @@ internal partial class Cell
 				}
 				rows = value.__n5feceb66ffc86f38d952786c(formula, OperandKind.Value);
 			}
-			source.Mode = 0;
+			source.SetMode(0);
 			formula.PopFrame();
 			SlotKind kind = rows.Kind();
 			if (kind != SlotKind.Reference && kind != SlotKind.Area && kind != SlotKind.Area3D)
@@ -269,7 +269,7 @@ internal partial class Cell
 			for (int column = 0; column < formula.SpanIndex; column++)
 			{
 				Cell target = track.ahnj(firstY + column);
-				if (target.Mode == 0)
+				if (target.Mode() == 0)
 				{
 					target.WriteValue(ResolveRef(rows, formula, row, column), formula, false);
 				}
@@ -295,7 +295,7 @@ internal partial class Cell
 		{
 			builder = new StringBuilder();
 		}
-		builder.Append(cell.context.Document.SheetName).Append(RecordTableEnumerator.b("", num)).Append(cell.Address);
+		builder.Append(cell.context.Document.SheetName).Append(RecordTableEnumerator.b("", num)).Append(cell.Address());
 		return builder;
 	}
 
@@ -322,13 +322,13 @@ internal partial class Cell
 	internal void WriteWithErrors(bool ignoreErrors, FormatOptions options)
 	{
 		int num = 5;
-		if (!IsRecord)
+		if (!IsRecord())
 		{
 			return;
 		}
 		try
 		{
-			StorageProxy2 storage = new StorageProxy2(context.Context.rgl());
+			StorageProxy2 storage = new StorageProxy2(context.Context().rgl());
 			storage.StoreItem(ignoreErrors, options);
 			storage.Backend = PrintOrientation.Portrait;
 			object item = storage.LoadItem(this);
@@ -341,7 +341,7 @@ internal partial class Cell
 				string[] array = new string[5];
 				array[0] = ErrorLog.GetMessage(ex);
 				array[1] = RecordTableEnumerator.b("", num);
-				array[2] = Address;
+				array[2] = Address();
 				array[3] = RecordTableEnumerator.b("", num);
 				array[4] = context.Document.SheetName;
 				throw new CriteriaException(StatusCode.FormulaError, string.Concat(array));
@@ -349,19 +349,13 @@ internal partial class Cell
 		}
 	}
 
-	internal Allocator Context
+	internal Allocator Context()
 	{
-		get
-		{
 			return context;
-		}
 	}
 
-	public Worksheet2 Worksheet
+	public Worksheet2 Worksheet()
 	{
-		get
-		{
 			return context.Document;
-		}
 	}
 }

@@ -12,7 +12,7 @@ internal partial class Cell3 {
         }
         int end = this.Row;
 
-        if (!this.HasFormula)
+        if (!this.HasFormula())
             return;
 
         ResourceEntry entry = (ResourceEntry)this.Value;
@@ -75,7 +75,7 @@ internal partial class Cell3 {
         ResourceEntry entry;
         switch (direction) {
             case Anchor4.Down:
-                if (!this.HasFormula) break;
+                if (!this.HasFormula()) break;
                 entry = (ResourceEntry)this.Value;
                 BinaryFieldCodec.WriteSegment(range, step, context, insert, entry.Payload, -1, -1);
                 entry.Name = null;
@@ -84,13 +84,13 @@ internal partial class Cell3 {
                 }
                 break;
             case Anchor4.Left:
-                if (!this.HasFormula) break;
+                if (!this.HasFormula()) break;
                 entry = (ResourceEntry)this.Value;
                 BinaryFieldCodec.WriteSegmentBasic(range, step, context, insert, entry.Payload, -1, -1);
                 entry.Name = null;
                 break;
             case Anchor4.Right:
-                if (!this.HasFormula) break;
+                if (!this.HasFormula()) break;
                 entry = (ResourceEntry)this.Value;
                 BinaryFieldCodec.WriteSegmentFull(range, step, context, insert, entry.Payload, -1, -1, 0, 0, 0, 0);
                 entry.Name = null;
@@ -99,7 +99,7 @@ internal partial class Cell3 {
                 }
                 break;
             case Anchor4.Up:
-                if (!this.HasFormula) break;
+                if (!this.HasFormula()) break;
                 entry = (ResourceEntry)this.Value;
                 BinaryFieldCodec.WriteSegmentAlt(range, step, context, insert, entry.Payload, -1, -1);
                 entry.Name = null;
@@ -110,12 +110,10 @@ internal partial class Cell3 {
         }
     }
 
-    public bool HasFormula {
-        get {
+    public bool HasFormula() {
             if (this.Value == null)
                 return false;
             return this.Value is ResourceEntry;
-        }
     }
 
     internal bool MatchesCell(Cell3 other) {
@@ -175,8 +173,8 @@ internal partial class Cell3 {
         return CellType2.String;
     }
 
-    public CellType2 ValueType {
-        get {
+    public CellType2 ValueType()
+    {
             if (this.Value == null)
                 return CellType2.Blank;
 
@@ -208,7 +206,6 @@ internal partial class Cell3 {
             if (!(value is AnchorTag))
                 return CellType2.Unknown;
             return CellType2.String;
-        }
     }
 
     internal CellType ParseNumber(out double number) {
@@ -302,8 +299,8 @@ internal partial class Cell3 {
         return CellType.Blank;
     }
 
-    internal CellKind6 ValueKind {
-        get {
+    internal CellKind6 ValueKind()
+    {
             if (this.Value == null)
                 return CellKind6.Blank;
 
@@ -333,7 +330,6 @@ internal partial class Cell3 {
             if (this.Value is ResourceEntry)
                 return CellKind6.Formula;
             return CellKind6.Blank;
-        }
     }
 
     internal int Index {
@@ -344,15 +340,13 @@ internal partial class Cell3 {
         }
     }
 
-    public string Address {
-        get {
+    public string Address() {
             return DateConverter.asia(this.Row, (int)this.Column);
-        }
     }
 
     public bool IsTextValue {
         get {
-            if (!this.HasFormula)
+            if (!this.HasFormula())
                 return false;
 
             ResourceEntry entry = (ResourceEntry)this.Value;

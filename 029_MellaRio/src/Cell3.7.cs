@@ -282,7 +282,7 @@ internal partial class Cell3
                     {
                         DiagnosticHelper.Trace(string.Concat(new object[]
                         {
-                            "", ex.GetSource(), "", ex.Message, "", Sheet.GetName(), "", Address, ""
+                            "", ex.GetSource(), "", ex.Message, "", Sheet().GetName(), "", Address, ""
                         }));
                     }
                     Weight = 2;
@@ -293,7 +293,7 @@ internal partial class Cell3
                 {
                     DiagnosticHelper.Trace(string.Concat(new string[]
                     {
-                        "", Sheet.GetName(), "", Address, "", DiagnosticHelper.GetMessage(ex)
+                        "", Sheet().GetName(), "", Address(), "", DiagnosticHelper.GetMessage(ex)
                     }));
                     Weight = 2;
                     context.Leave();

@@ -69,7 +69,7 @@ internal partial class Cell3
                 break;
             case PasteType.Formulas:
                 LinkFrom(source);
-                relocate = source.HasFormula;
+                relocate = source.HasFormula();
                 break;
             case PasteType.FormulasAndNumberFormats:
                 LinkFrom(source);
@@ -79,7 +79,7 @@ internal partial class Cell3
                 shape = BuildNode();
                 TextHelper.CopyFormat(source.BuildNode(), shape, flags);
                 ResolveIndex(shape);
-                relocate = source.HasFormula;
+                relocate = source.HasFormula();
                 break;
             case PasteType.Values:
                 SetObject(source.Value2);
@@ -94,7 +94,7 @@ internal partial class Cell3
         }
         // References are moved only for formula paste modes, only when the target still holds a
         // formula, and only when the cell actually moved.
-        if (!relocate || !HasFormula)
+        if (!relocate || !HasFormula())
         {
             return;
         }
@@ -110,7 +110,7 @@ internal partial class Cell3
         {
             return;
         }
-        entry.Content.UpdateReferences(Workbook.GetOptions(), Workbook == source.Workbook, source.Data.GetReferences(), Row, Column);
+        entry.Content.UpdateReferences(Workbook.GetOptions(), Workbook == source.Workbook, source.Data().GetReferences(), Row, Column);
     }
 
     public void Allocate(Cell3 source)
@@ -130,7 +130,7 @@ internal partial class Cell3
             source.Refresh();
         }
         MergeFrom(source);
-        if (!HasFormula)
+        if (!HasFormula())
         {
             return;
         }
@@ -150,33 +150,30 @@ internal partial class Cell3
         {
             return;
         }
-        entry.Content.UpdateReferences(Workbook.GetOptions(), Workbook == source.Workbook, source.Data.GetReferences(), Row, Column);
+        entry.Content.UpdateReferences(Workbook.GetOptions(), Workbook == source.Workbook, source.Data().GetReferences(), Row, Column);
     }
 
-    internal PictureData Data
+    internal PictureData Data()
     {
-        get
-        {
-            if (!HasFormula)
+            if (!HasFormula())
             {
                 return null;
             }
             return ((ResourceEntry)Value).Content;
-        }
-        set
-        {
-            if (HasFormula)
+    }
+    internal void SetData(PictureData value)
+    {
+            if (HasFormula())
             {
                 ((ResourceEntry)Value).Content = value;
             }
-        }
     }
 
     internal CellFormatRecord2 Info
     {
         get
         {
-            if (HasFormula)
+            if (HasFormula())
             {
                 return ((ResourceEntry)Value).Owner;
             }
@@ -184,7 +181,7 @@ internal partial class Cell3
         }
         set
         {
-            if (HasFormula)
+            if (HasFormula())
             {
                 ((ResourceEntry)Value).Owner = value;
             }
@@ -206,7 +203,7 @@ internal partial class Cell3
             SetContent(source.GetDisplayText());
             return;
         }
-        if (!source.HasFormula)
+        if (!source.HasFormula())
         {
             Value = source.Value;
             return;
@@ -233,7 +230,7 @@ internal partial class Cell3
                 Share(source, null);
             }
         }
-        else if (!source.HasFormula)
+        else if (!source.HasFormula())
         {
             Value = source.Value;
         }
@@ -304,7 +301,7 @@ internal partial class Cell3
                 Share(source, options);
             }
         }
-        else if (!source.HasFormula)
+        else if (!source.HasFormula())
         {
             Value = source.Value;
         }
@@ -368,7 +365,7 @@ internal partial class Cell3
 
     internal object GetValue2()
     {
-        if (HasFormula)
+        if (HasFormula())
         {
             return ((ResourceEntry)Value).Origin;
         }
@@ -445,7 +442,7 @@ internal partial class Cell3
         }
         set
         {
-            if (HasFormula)
+            if (HasFormula())
             {
                 Formula.Code = value;
             }
@@ -472,7 +469,7 @@ internal partial class Cell3
         }
         set
         {
-            if (HasFormula)
+            if (HasFormula())
             {
                 Formula.Flags = value;
             }

@@ -105,7 +105,7 @@ internal partial class Cell3 {
             return;
         }
         Cell3 owner = Workbook.GetCellAt(area.abdc(), area.abdf());
-        if (owner == null || (owner != this && !owner.HasFormula)) {
+        if (owner == null || (owner != this && !owner.HasFormula())) {
             if (DiagnosticHelper.IsTraceEnabled()) {
                 DiagnosticHelper.Trace(AppendPath(null, this).Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", textId)).ToString());
             }
@@ -137,7 +137,7 @@ internal partial class Cell3 {
         reader.__n5feceb66ffc86f38d952786c(payload, 0, -1);
         AreaRange area = reader.__n5feceb66ffc86f38d952786c(context);
         Cell3 cell = Workbook.GetCellAt(area.abdc(), area.abdf());
-        if (cell == null || !cell.HasFormula) {
+        if (cell == null || !cell.HasFormula()) {
             Weight = 2;
             return null;
         }
@@ -179,8 +179,8 @@ internal partial class Cell3 {
             }
             context.fmo(cell);
             cell.Weight = 1;
-            values = expression.__n5feceb66ffc86f38d952786c(context, ValueKind.Reference);
-            while (values.__n2c624232cdd221771294dfbb() && expression.__n5feceb66ffc86f38d952786c(context) != ValueKind.Array) {
+            values = expression.__n5feceb66ffc86f38d952786c(context, ValueKind().Reference);
+            while (values.__n2c624232cdd221771294dfbb() && expression.__n5feceb66ffc86f38d952786c(context) != ValueKind().Array) {
                 Expression first = values.__nb7a56873cd771f2c446d369b(0, 0);
                 if (first == null || object.ReferenceEquals(first, expression)) {
                     break;
@@ -190,7 +190,7 @@ internal partial class Cell3 {
                     values = new ConstantExpression((Expression)null);
                     break;
                 }
-                values = expression.__n5feceb66ffc86f38d952786c(context, ValueKind.Array);
+                values = expression.__n5feceb66ffc86f38d952786c(context, ValueKind().Array);
             }
             cell.Weight = 0;
             context.fmr();
@@ -237,24 +237,24 @@ internal partial class Cell3 {
     }
 
     private Expression LocateCell(ArrayRange values, ParseContext context, int row, int column) {
-        Expression value = FormulaEvaluator5.SliceValue(values, context, ValueKind.Array, row, column);
-        while (value != null && value.__n5feceb66ffc86f38d952786c(context) != ValueKind.Array) {
+        Expression value = FormulaEvaluator5.SliceValue(values, context, ValueKind().Array, row, column);
+        while (value != null && value.__n5feceb66ffc86f38d952786c(context) != ValueKind().Array) {
             value = value.__nd4735e3a265e16eee03f5971(context);
             if (value == null) {
                 return null;
             }
-            values = value.__n5feceb66ffc86f38d952786c(context, ValueKind.Array);
+            values = value.__n5feceb66ffc86f38d952786c(context, ValueKind().Array);
             if (values.__n2c624232cdd221771294dfbb() && object.ReferenceEquals(values.__nb7a56873cd771f2c446d369b(0, 0), value)) {
                 return value;
             }
-            value = FormulaEvaluator5.SliceValue(values, context, ValueKind.Array, row, column);
+            value = FormulaEvaluator5.SliceValue(values, context, ValueKind().Array, row, column);
         }
         return value;
     }
 
     internal void EvaluateSafely(bool ignoreErrors, CalcState state) {
         int textId = 19;
-        if (!HasFormula) {
+        if (!HasFormula()) {
             return;
         }
         try {
@@ -268,7 +268,7 @@ internal partial class Cell3 {
                 string[] parts = new string[5];
                 parts[0] = DiagnosticHelper.GetMessage(ex);
                 parts[1] = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", textId);
-                parts[2] = Address;
+                parts[2] = Address();
                 parts[3] = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", textId);
                 parts[4] = Workbook.GetOptions().jsx();
                 throw new RecordException(ErrorCode.FormulaError, string.Concat(parts));
@@ -277,17 +277,14 @@ internal partial class Cell3 {
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal SheetDataWriter Workbook2 {
-        get {
+    internal SheetDataWriter Workbook2() {
             return Workbook;
-        }
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public SheetContext Sheet {
-        get {
+    public SheetContext Sheet()
+    {
             return Workbook.GetOptions();
-        }
     }
 
     internal void ParseRecord(byte[] record, RecordContext context) {
@@ -331,7 +328,7 @@ internal partial class Cell3 {
         int column = 0;
         Workbook.Workbook.rew().khs(block, out row, out column);
         Cell3 owner = Workbook.GetCellAt(row, column);
-        if (owner == null || !owner.HasFormula || owner.Data == null || !owner.Data.aboi()) {
+        if (owner == null || !owner.HasFormula() || owner.Data == null || !owner.Data().aboi()) {
             return;
         }
         ((ResourceEntry)Value).IsLocked = true;

@@ -142,7 +142,7 @@ internal partial class CellBlockWriter
             }
 
             NameRecordCollection names = output.GetNames();
-            int sheetIndex = owner == null ? -1 : owner.Workbook2.GetActiveSheet().GetIndex();
+            int sheetIndex = owner == null ? -1 : owner.Workbook2().GetActiveSheet().GetIndex();
             int[] location = names.LookupName(sheetIndex, name, node.Kind() == NodeKind.NameReference, true);
             int externIndex = location[0];
             int nameIndex = location[1];
@@ -200,7 +200,7 @@ internal partial class CellBlockWriter
         try
         {
             NameRecordCollection names = output.GetNames();
-            int sheetIndex = owner == null ? -1 : owner.Workbook2.GetActiveSheet().GetIndex();
+            int sheetIndex = owner == null ? -1 : owner.Workbook2().GetActiveSheet().GetIndex();
             int[] location = names.LookupName(sheetIndex, name, true, true);
             int externIndex = location[0];
             int nameIndex = location[1];

@@ -84,14 +84,11 @@ internal class CellEntry
 		}
 	}
 
-	public ItemList4 TextRun
+	public ItemList4 TextRun()
 	{
-		get
-		{
 			if(textRun == null)
 				textRun = new ItemList4(this);
 			return textRun;
-		}
 	}
 	internal ItemList4 PeekTextRun()
 	{
@@ -101,12 +98,9 @@ internal class CellEntry
 		textRun = null;
 	}
 
-	public ColorFormat FormatData
+	public ColorFormat FormatData()
 	{
-		get
-		{
 			return EnsureFormat.GetCanvas();
-		}
 	}
 	internal ColorFormat PeekFormatData()
 	{
@@ -169,12 +163,9 @@ internal class CellEntry
 		textHolder = new TextHolder2();
 	}
 
-	internal RecordList5 SheetRows
+	internal RecordList5 SheetRows()
 	{
-		get
-		{
 			return owner;
-		}
 	}
 
 	internal WorkbookContext OwnerWorkbook
@@ -315,16 +306,13 @@ internal class CellEntry
 		return value;
 	}
 
-	internal FormulaBase Formula
+	internal FormulaBase Formula()
 	{
-		get
-		{
 			return cellFormula;
-		}
-		set
-		{
+	}
+	internal void SetFormula(FormulaBase value)
+	{
 			cellFormula = value;
-		}
 	}
 
 	public string LowerBoundText
@@ -349,16 +337,13 @@ internal class CellEntry
 		}
 	}
 
-	internal FormulaBase LowerBoundFormula
+	internal FormulaBase LowerBoundFormula()
 	{
-		get
-		{
 			return lowerBoundFormula;
-		}
-		set
-		{
+	}
+	internal void SetLowerBoundFormula(FormulaBase value)
+	{
 			lowerBoundFormula = value;
-		}
 	}
 
 	public string UpperBoundText
@@ -383,28 +368,22 @@ internal class CellEntry
 		}
 	}
 
-	internal FormulaBase UpperBoundFormula
+	internal FormulaBase UpperBoundFormula()
 	{
-		get
-		{
 			return upperBoundFormula;
-		}
-		set
-		{
+	}
+	internal void SetUpperBoundFormula(FormulaBase value)
+	{
 			upperBoundFormula = value;
-		}
 	}
 
-	public CellEntryList StyleList
+	public CellEntryList StyleList()
 	{
-		get
-		{
 			if(styleList == null)
 			{
 				styleList = new CellEntryList(this);
 			}
 			return styleList;
-		}
 	}
 	internal CellEntryList PeekStyleList(){
 		return styleList;
@@ -453,7 +432,7 @@ internal class CellEntry
 	{
 		get
 		{
-			if(!ShapeCollection2.IsAutoShapeType(ValueKind))
+			if(!ShapeCollection2.IsAutoShapeType(ValueKind()))
 				return false;
 
 			if(formatInfo != null)
@@ -473,7 +452,7 @@ internal class CellEntry
 
 	public void SetMergeTarget(bool value)
 	{
-		if(!ShapeCollection2.IsAutoShapeType(ValueKind))
+		if(!ShapeCollection2.IsAutoShapeType(ValueKind()))
 			return;
 
 		EnsureFormat.SetVisible(value);
@@ -483,7 +462,7 @@ internal class CellEntry
 	{
 		get
 		{
-			if(!ShapeCollection2.IsFormType(ValueKind))
+			if(!ShapeCollection2.IsFormType(ValueKind()))
 				return default(TypeKind);
 
 			if(formatInfo != null)
@@ -512,7 +491,7 @@ internal class CellEntry
 		}
 		set
 		{
-			if(!ShapeCollection2.IsFormType(ValueKind))
+			if(!ShapeCollection2.IsFormType(ValueKind()))
 				return;
 
 			EnsureFormat.SetTarget(value);
@@ -529,7 +508,7 @@ internal class CellEntry
 
 	internal void CopyFrom(CellEntry source, PropertyBag properties)
 	{
-		CurrentRecord = owner.Host.Records.Get(source.CurrentRecord.IndexInOwner());
+		SetCurrentRecord(owner.Host.Records.Get(source.CurrentRecord().IndexInOwner()));
 
 		if(source.cellValue != null)
 		{
@@ -574,13 +553,13 @@ internal class CellEntry
 		isDirty = source.isDirty;
 
 		if(source.styleList != null && source.styleList.Count != 0)
-			StyleList.CopyFrom(source.StyleList);
+			StyleList().CopyFrom(source.StyleList());
 
 		retainFlag = source.retainFlag;
 		if(source.mergeRegion != null)
 		{
 			if(mergeRegion == null)
-				mergeRegion = new CellFormat3(this, SheetRows.Host);
+				mergeRegion = new CellFormat3(this, SheetRows().Host);
 			mergeRegion.CopyFrom(source.mergeRegion);
 		}
 		else
@@ -588,7 +567,7 @@ internal class CellEntry
 		parentNote = source.parentNote;
 
 		if(source.textRun != null && source.textRun.Count != 0)
-			TextRun.CopyItemsFrom(source.textRun);
+			TextRun().CopyItemsFrom(source.textRun);
 
 		if(source.primaryFormulaSettings != null)
 			PrimaryFormulaSettings.CopyFrom(source.PrimaryFormulaSettings);
@@ -605,14 +584,11 @@ internal class CellEntry
 		linkIndex = source.linkIndex;
 	}
 
-	public CellFormat3 MergeRegion
+	public CellFormat3 MergeRegion()
 	{
-		get
-		{
 			if(mergeRegion == null)
-				mergeRegion = new CellFormat3(this, SheetRows.Host);
+				mergeRegion = new CellFormat3(this, SheetRows().Host);
 			return mergeRegion;
-		}
 	}
 	internal CellFormat3 PeekMergeRegion(){
 		return mergeRegion;
@@ -626,12 +602,9 @@ internal class CellEntry
 		}
 	}
 
-	public FunctionId ValueKind
+	public FunctionId ValueKind()
 	{
-		get
-		{
 			return currentRecord.Kind();
-		}
 	}
 
 	public void AssignValue(FunctionId value)
@@ -744,7 +717,7 @@ internal class CellEntry
 				case FunctionId.OleEmbedded:
 					if(current == FunctionId.OleLinked)
 					{
-						FormatData.ColorType = Alignment4.Custom;
+						FormatData().ColorType = Alignment4.Custom;
 						HorizontalAlign = FontWeight.Heavy;
 						return;
 					}
@@ -757,7 +730,7 @@ internal class CellEntry
 				case FunctionId.OleLinked:
 					if(current == FunctionId.OleLinked)
 					{
-						FormatData.ColorType = Alignment4.Custom;
+						FormatData().ColorType = Alignment4.Custom;
 						HorizontalAlign = FontWeight.Regular;
 						return;
 					}
@@ -787,7 +760,7 @@ internal class CellEntry
 				if(single)
 				{
 					currentRecord.Kind(value);
-					CurrentRecord.Enabled(true);
+					CurrentRecord().Enabled(true);
 				}
 				else
 				{
@@ -831,16 +804,13 @@ internal class CellEntry
 	{
 		return currentRecord.Kind();
 	}
-	internal ChartOptions CurrentRecord
+	internal ChartOptions CurrentRecord()
 	{
-		get
-		{
 			return currentRecord;
-		}
-		set
-		{
+	}
+	internal void SetCurrentRecord(ChartOptions value)
+	{
 			currentRecord = value;
-		}
 	}
 	internal bool IsDirty
 	{
@@ -1408,7 +1378,7 @@ internal class CellEntry
 	{
 		get
 		{
-			for(int i = 0; i < SheetRows.Count; i++)
+			for(int i = 0; i < SheetRows().Count; i++)
 			{
 				if(owner.RecordAt(i) == this)
 					return i;
@@ -1421,15 +1391,15 @@ internal class CellEntry
 	{
 		get
 		{
-			PageCollection pages = SheetRows.Host.GetValueStore().GetPages();
+			PageCollection pages = SheetRows().Host.GetValueStore().GetPages();
 			return pages.GetOrAdd(IndexOfSelf);
 		}
 	}
 	internal CellRef PeekValueAt()
 	{
-		if(SheetRows.Host.GetValueStore().PeekPages() == null)
+		if(SheetRows().Host.GetValueStore().PeekPages() == null)
 			return null;
-		return SheetRows.Host.GetValueStore().GetPages().Find(IndexOfSelf);
+		return SheetRows().Host.GetValueStore().GetPages().Find(IndexOfSelf);
 	}
 
 	internal bool IsReadOnly

@@ -34,7 +34,7 @@ internal class CellEntryList : CollectionBase
 	internal int AddCounted(DataType2 obj)
 	{
 		SpreadsheetShape _minValue = new SpreadsheetShape(_parent, obj);
-		_minValue.SetIndex(_parent.SheetRows.Context.ShapeCounter++);
+		_minValue.SetIndex(_parent.SheetRows().Context.ShapeCounter++);
 		InnerList.Add(_minValue);
 
 		return Count - 1;
@@ -49,7 +49,7 @@ internal class CellEntryList : CollectionBase
 		if (caption.Length > 255)
 			throw new ArgumentException(RecordTableEnumerator.b("仁焹訐ꔺㆼ☾㪀঄敆皈殊䬌揎屐灒硔斖ⲘꞚ䲜焞䊲ꖤ給割൨᭪㙬﹮", 14));
 		SpreadsheetShape _minValue = new SpreadsheetShape(_parent, obj, caption);
-		_minValue.SetIndex(_parent.SheetRows.Context.ShapeCounter++);
+		_minValue.SetIndex(_parent.SheetRows().Context.ShapeCounter++);
 		InnerList.Add(_minValue);
 
 		return Count - 1;

@@ -352,8 +352,8 @@ internal class CellFormulaCodec
 
 	internal static void FillRangeValues(object A_0, Cell A_1)
 	{
-		RangeBounds range = A_1.Handle.Range;
-		Allocator cells = A_1.Context;
+		RangeBounds range = A_1.Handle().Range;
+		Allocator cells = A_1.Context();
 		Cell cell = null;
 		if (A_0 == null)
 		{

@@ -137,7 +137,7 @@ internal partial class CellFormulaEncoder
             }
 
             NamedRangeCollection names = this.Context.GetNamedRanges();
-            int sheetIndex = this.Token == null ? -1 : this.Token.Context.GetWorksheet().GetIndex();
+            int sheetIndex = this.Token == null ? -1 : this.Token.Context().GetWorksheet().GetIndex();
             int[] position = names.Resolve(sheetIndex, name, node.Kind == OperandKind2.NameReference, true);
             int sheet = position[0];
             int index = position[1];
@@ -197,7 +197,7 @@ internal partial class CellFormulaEncoder
         try
         {
             NamedRangeCollection names = this.Context.GetNamedRanges();
-            int sheetIndex = this.Token == null ? -1 : this.Token.Context.GetWorksheet().GetIndex();
+            int sheetIndex = this.Token == null ? -1 : this.Token.Context().GetWorksheet().GetIndex();
             int[] position = names.Resolve(sheetIndex, name, true, true);
             int sheet = position[0];
             int index = position[1];

@@ -198,14 +198,14 @@ internal class CellFormulaSettings : ElementRecord
 		{
 			if (_inputMessager == null)
 			{
-				_inputMessager = new ChartItem(_workbook.CurrentRecord.Range.Index, this, ChartElementType.Auto);
+				_inputMessager = new ChartItem(_workbook.CurrentRecord().Range.Index, this, ChartElementType.Auto);
 			}
 			return _inputMessager;
 		}
 	}
 
 	internal CellFormulaSettings(CellEntry sheet, bool r)
-		: base(sheet.SheetRows.CellsFactory, sheet)
+		: base(sheet.SheetRows().CellsFactory, sheet)
 	{
 		_workbook = sheet;
 		_requiredPart = r;
@@ -223,7 +223,7 @@ internal class CellFormulaSettings : ElementRecord
 		_requiredPart = rec._requiredPart;
 		if (rec._inputMessager != null)
 		{
-			_inputMessager = new ChartItem(_workbook.CurrentRecord.Range.Index, this, ChartElementType.Auto);
+			_inputMessager = new ChartItem(_workbook.CurrentRecord().Range.Index, this, ChartElementType.Auto);
 			_inputMessager.CopyFrom(rec._inputMessager);
 		}
 	}

@@ -406,7 +406,7 @@ internal partial struct CellPainter {
          return;
       }
 
-      CellStyle7 crop = picture.Handle;
+      CellStyle7 crop = picture.Handle();
       double cropLeft = crop.Bottom;
       double cropRight = crop.Hanging;
       double cropTop = crop.Leading;

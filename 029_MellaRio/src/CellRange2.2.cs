@@ -955,7 +955,7 @@ internal class CellRange2
 
       target.MergeFrom(cell);
 
-      if (!target.HasFormula)
+      if (!target.HasFormula())
          return;
 
       byte[] data = target.GetData();
@@ -1565,7 +1565,7 @@ internal class CellRange2
          for (int column = from.EndRow; column <= from.EndColumn; column++)
          {
             Cell3 cell = track.FindAt(column);
-            if (cell != null && cell.HasFormula && cell.IsLinked)
+            if (cell != null && cell.HasFormula() && cell.IsLinked)
                cell.Refresh();
          }
       }

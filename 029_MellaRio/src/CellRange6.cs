@@ -70,8 +70,8 @@ internal partial class CellRange6
                 name = name.Substring(0, 255);
             }
             m_name = name;
-            int index = m_sheet.Context.NamedRanges.IndexOf(m_name);
-            CellRecord record = m_sheet.Context.NamedRanges.GetItem(index);
+            int index = m_sheet.Context().NamedRanges.IndexOf(m_name);
+            CellRecord record = m_sheet.Context().NamedRanges.GetItem(index);
             record.LoadFormula(m_sheet.Document.RowCount, range);
         }
     }
@@ -491,7 +491,7 @@ internal partial class CellRange6
         int index = -1;
         if (format != null)
         {
-            index = m_sheet.Context.RegisterFormat(format);
+            index = m_sheet.Context().RegisterFormat(format);
         }
         ApplyStyleIndex(index);
     }
@@ -734,7 +734,7 @@ internal partial class CellRange6
         m_sheet.Cells.MoveCursorBy(source.Row, source.Column);
         Cell target = m_sheet.GetCellFlagged(targetX + offsetX, (short)(targetY + offsetY), false);
         target.Merge(source);
-        if (target.IsRecord)
+        if (target.IsRecord())
         {
             byte[] data = target.RawData;
             SerializerDispatch.WriteTail(range, targetX, targetY, m_sheet.Document, true, data, -1, -1);
@@ -749,7 +749,7 @@ internal partial class CellRange6
             return;
         }
 
-        m_sheet.Context.Calculator.Reset();
+        m_sheet.Context().Calculator.Reset();
         CellRange6 target = new CellRange6(firstX, firstY, this.Width, this.Height, m_sheet);
         int rows = this.Width;
         int columns = this.Height;
@@ -821,7 +821,7 @@ internal partial class CellRange6
             for (int j = 0; j < track.Count; j++)
             {
                 Cell cell = track.GetEvent(j);
-                if (!cell.IsRecord)
+                if (!cell.IsRecord())
                 {
                     continue;
                 }
@@ -879,7 +879,7 @@ internal partial class CellRange6
             entry.Body.Column = entry.Width + offsetY;
         }
 
-        m_sheet.Notifier.Move(range, rows, columns, firstX, firstY);
+        m_sheet.Notifier().Move(range, rows, columns, firstX, firstY);
         range = default(RangeBounds);
         range.FirstX = firstX;
         range.FirstY = firstY;
@@ -1139,7 +1139,7 @@ internal partial class CellRange6
                 }
                 else
                 {
-                    cell.CompareKey(source.m_sheet.Context.GetFormat(sourceIndex));
+                    cell.CompareKey(source.m_sheet.Context().GetFormat(sourceIndex));
                 }
             }
         }
@@ -1153,7 +1153,7 @@ internal partial class CellRange6
 
     private int GetMergedFormatIndex(int x, int y)
     {
-        WorkbookContext context = m_sheet.Context;
+        WorkbookContext context = m_sheet.Context();
         int index = m_sheet.GetNodeHeight(x, y);
         CellFormat7 format = context.DefaultFormat;
         CellFormat7 merged = null;
@@ -1193,21 +1193,21 @@ internal partial class CellRange6
         RangeBounds origin = source.Bounds;
 
         // Remove merged areas lying inside the target
-        for (int i = 0; i < m_sheet.Notifier.Count; i++)
+        for (int i = 0; i < m_sheet.Notifier().Count; i++)
         {
-            RangeBounds merged = m_sheet.Notifier.ItemAt(i);
+            RangeBounds merged = m_sheet.Notifier().ItemAt(i);
             if (merged.FirstX >= target.FirstX && merged.LastX <= target.LastX &&
                 merged.FirstY >= target.FirstY && merged.LastY <= target.LastY)
             {
-                m_sheet.Notifier.RemoveAt(i);
+                m_sheet.Notifier().RemoveAt(i);
                 i--;
             }
         }
 
-        int count = source.m_sheet.Notifier.Count;
+        int count = source.m_sheet.Notifier().Count;
         for (int i = 0; i < count; i++)
         {
-            RangeBounds merged = source.m_sheet.Notifier.ItemAt(i);
+            RangeBounds merged = source.m_sheet.Notifier().ItemAt(i);
             if (merged.FirstX < origin.FirstX || merged.LastX > origin.LastX ||
                 merged.FirstY < origin.FirstY || merged.LastY > origin.LastY)
             {
@@ -1232,7 +1232,7 @@ internal partial class CellRange6
                 copy.FirstY = target.FirstY + offsetX;
                 copy.LastY = copy.FirstY + width - 1;
             }
-            m_sheet.Notifier.Add(copy);
+            m_sheet.Notifier().Add(copy);
         }
     }
 
@@ -1558,7 +1558,7 @@ internal partial class CellRange6
             for (int y = from.FirstY; y <= from.LastY; y++)
             {
                 Cell cell = track.FindEventAtOrAfter(y);
-                if (cell != null && cell.IsRecord && cell.IsDirty)
+                if (cell != null && cell.IsRecord() && cell.IsDirty)
                 {
                     cell.Unmerge();
                 }

@@ -293,7 +293,7 @@ internal class CellRangeState
 	public void RebuildCells()
 	{
 		myFormatCollection.Clear();
-		Allocator context = mySheet.Context;
+		Allocator context = mySheet.Context();
 		for (int i = 0; i < context.Cells.Count; i++)
 		{
 			Track track = context.Cells.GetAt(i);
@@ -336,7 +336,7 @@ internal class CellRangeState
 		{
 			return;
 		}
-		Allocator context = mySheet.Context;
+		Allocator context = mySheet.Context();
 		int row = myCellRange.FirstX + 1;
 		int column = 0;
 		int firstColumn = myCellRange.FirstY;

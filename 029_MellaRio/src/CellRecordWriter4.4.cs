@@ -17,7 +17,7 @@ internal partial class CellRecordWriter4 : ExportPage
 				cell.Index = 1;
 			}
 			cell.IsSelected = source.ValueKind == CellKind6.Error || source.ValueKind == CellKind6.Boolean;
-			cell.Margin(source.ValueType);
+			cell.Margin(source.ValueType());
 		}
 		cell.IsVisible(ayou.GetDisplayZeros());
 		cell.Content = source;
@@ -146,7 +146,7 @@ internal partial class CellRecordWriter4 : ExportPage
 
 		if (cell.IsContentTruncated)
 		{
-			CellType2 valueType = source.ValueType;
+			CellType2 valueType = source.ValueType();
 			switch (cell.Parent.Category)
 			{
 				case Alignment7.Left:

@@ -38,7 +38,7 @@ internal class CellRef
         // Builds the font once and caches it; later calls return the same instance until CopyFrom
         // replaces it.
         this.font = new FontInfo2(this.part.GetEnvironment().pua(), null, true);
-        this.font.IntegerSize = 10;
+        this.font.SetIntegerSize(10);
         if (this.position != -1)
         {
             ArrayList fonts = this.part.GetEnvironment().pua().rht();
@@ -67,7 +67,7 @@ internal class CellRef
 
         if (this.Enabled)
         {
-            this.font.Tag = new LayoutCursor(this.part.GetEnvironment(), this.font.IntegerSize, true);
+            this.font.Tag = new LayoutCursor(this.part.GetEnvironment(), this.font.IntegerSize(), true);
         }
 
         return this.font;
@@ -143,7 +143,7 @@ internal class CellRef
             }
             else if (this.font != null)
             {
-                this.font.Tag = new LayoutCursor(this.part.GetEnvironment(), this.font.IntegerSize, true);
+                this.font.Tag = new LayoutCursor(this.part.GetEnvironment(), this.font.IntegerSize(), true);
             }
 
             this.enabled = value;

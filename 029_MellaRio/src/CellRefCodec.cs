@@ -409,7 +409,7 @@ class DrawingObjectCollection
         CellFormat7 chart = new CellFormat7(_book);
         chart.GetFont().SetFontName(_book.GetDefaultFont().GetFontName(), _book.GetDefaultFont().GetFontFamily());
         chart.GetFont().SetFontHeight(_book.GetDefaultFont().GetFontHeight());
-        chart.GetFont().Color.CopyFrom(_book.GetDefaultFont().Color);
+        chart.GetFont().Color().CopyFrom(_book.GetDefaultFont().Color);
         chart.MarkChanged(FontChange.Name);
         chart.SetFillPattern(FillPattern4.Solid);
         chart.MarkChanged(FontChange.Height);

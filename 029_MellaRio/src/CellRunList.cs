@@ -313,7 +313,7 @@ internal class CellRunList : CollectionBase
 
 	public void ResetAll()
 	{
-		Owner.Context.Formulas.Reset();
+		Owner.Context().Formulas.Reset();
 		InnerList.Clear();
 		CellTotal = 0;
 		CursorRow = CursorBlock = CursorCell = -1;
@@ -734,12 +734,12 @@ internal class CellRunList : CollectionBase
 				{
 					int arrayRow;
 					int arrayColumn;
-					Owner.Context.FormulaReader.ReadCellReference(cell.RawData, out arrayRow, out arrayColumn);
+					Owner.Context().FormulaReader.ReadCellReference(cell.RawData, out arrayRow, out arrayColumn);
 					long key = (long)arrayColumn << 32 | arrayRow;
 					if (checkedArrays[key] == null)
 					{
 						Cell host = Owner.CellAt(arrayRow, arrayColumn);
-						RangeBounds bounds = host.Handle.Range;
+						RangeBounds bounds = host.Handle().Range;
 						if (row > bounds.FirstX && row <= bounds.LastX)
 							throw new CriteriaException(StatusCode.OutOfRange, RecordTableEnumerator.Decode("", 19));
 						checkedArrays.Add(key, true);
@@ -1096,7 +1096,7 @@ internal class CellRunList : CollectionBase
 			for (int j = 0; j < block.Count; j++)
 			{
 				Cell cell = block.GetEvent(j);
-				if (cell.IsRecord)
+				if (cell.IsRecord())
 					cell.RefreshSharedFormulas();
 				if (cell.Column + count <= 16383)
 					continue;
@@ -1240,12 +1240,12 @@ internal class CellRunList : CollectionBase
 				Cell cell = block.GetEvent(j);
 				if (!cell.HasData)
 					continue;
-				RangeBounds bounds = cell.Handle.Range;
+				RangeBounds bounds = cell.Handle().Range;
 				if (range.FirstX > bounds.FirstX || range.LastX < bounds.LastX || range.FirstY > bounds.FirstY)
 					continue;
 				bounds.FirstY = bounds.FirstY + count;
 				bounds.LastY = bounds.LastY + count;
-				cell.Handle.Range = bounds;
+				cell.Handle().Range = bounds;
 			}
 		}
 
@@ -1449,14 +1449,14 @@ internal class CellRunList : CollectionBase
 
 	internal void LoadRuns(ArrayList runs)
 	{
-		WorkbookContext context = Owner.Context;
+		WorkbookContext context = Owner.Context();
 		for (int i = 0; i < Count; i++)
 		{
 			Track block = BlockAt(i);
 			for (int j = 0; j < block.Count; j++)
 			{
 				Cell cell = block.GetEvent(j);
-				if (!cell.IsRecord)
+				if (!cell.IsRecord())
 					continue;
 
 				if (cell.Handle == null)
@@ -1467,7 +1467,7 @@ internal class CellRunList : CollectionBase
 					continue;
 				}
 
-				ShapeRecord shape = cell.Handle;
+				ShapeRecord shape = cell.Handle();
 				byte[] shapeData = shape.Data;
 				if (!SerializerDispatch.IsValid(shapeData, -1, -1, context))
 					continue;
@@ -1497,7 +1497,7 @@ internal class CellRunList : CollectionBase
 					for (int column = bounds.FirstY; column <= bounds.LastY; column++)
 					{
 						Cell target = rowBlock.FindEventAtOrAfter(column);
-						if (target == null || !target.IsRecord)
+						if (target == null || !target.IsRecord())
 							continue;
 						byte[] formula = target.RawData;
 						if (!context.FormulaReader.HasToken(1, formula))

@@ -280,19 +280,19 @@ internal class CellStyle8
             }
             if (this.changeTracker.HasFlag(ChangeFlag.Italic) && !font.ShouldNotify(RecordKind4.FontWeight))
             {
-                font.IsBold = this.Italic;
+                font.SetIsBold(this.Italic);
             }
             if (this.changeTracker.HasFlag(ChangeFlag.Bold) && !font.ShouldNotify(RecordKind4.FontItalic))
             {
-                font.IsItalic = this.Bold;
+                font.SetIsItalic(this.Bold);
             }
             if (this.changeTracker.HasFlag(ChangeFlag.Font) && !font.ShouldNotify(RecordKind4.FontUnderline))
             {
-                font.UnderlineKind = this.Font;
+                font.SetUnderlineKind(this.Font);
             }
             if (this.changeTracker.HasFlag(ChangeFlag.Wrapped) && !font.ShouldNotify(RecordKind4.FontStrikeout))
             {
-                font.IsStrikeout = this.Wrapped;
+                font.SetIsStrikeout(this.Wrapped);
             }
             if (this.changeTracker.HasFlag(ChangeFlag.Shrink) && !font.ShouldNotify(RecordKind4.FontScript))
             {
@@ -310,11 +310,11 @@ internal class CellStyle8
                 {
                     if (text == "" || text == "")
                     {
-                        font.IsBold = true;
+                        font.SetIsBold(true);
                     }
                     else if (text == "" || text == "")
                     {
-                        font.IsItalic = true;
+                        font.SetIsItalic(true);
                     }
                 }
             }
@@ -352,19 +352,19 @@ internal class CellStyle8
             }
             if (this.changeTracker.HasFlag(ChangeFlag.Italic) || !this.Italic)
             {
-                font.IsBold = this.Italic;
+                font.SetIsBold(this.Italic);
             }
             if (this.changeTracker.HasFlag(ChangeFlag.Bold))
             {
-                font.IsItalic = this.Bold;
+                font.SetIsItalic(this.Bold);
             }
             if (this.changeTracker.HasFlag(ChangeFlag.Font))
             {
-                font.UnderlineKind = this.Font;
+                font.SetUnderlineKind(this.Font);
             }
             if (this.changeTracker.HasFlag(ChangeFlag.Wrapped))
             {
-                font.IsStrikeout = this.Wrapped;
+                font.SetIsStrikeout(this.Wrapped);
             }
             if (this.changeTracker.HasFlag(ChangeFlag.Shrink))
             {
@@ -382,11 +382,11 @@ internal class CellStyle8
                 {
                     if (text == "" || text == "")
                     {
-                        font.IsBold = true;
+                        font.SetIsBold(true);
                     }
                     else if (text == "" || text == "")
                     {
-                        font.IsItalic = true;
+                        font.SetIsItalic(true);
                     }
                 }
             }

@@ -49,14 +49,12 @@ internal partial class CellStyle9
 	/// TwoCell mode or the extent in the other modes. Calls on a detached shape, a shape with a
 	/// parent view, or an unchanged mode are ignored.
 	/// </summary>
-	public Alignment5 Mode
+	public Alignment5 Mode()
 	{
-		get
-		{
 			return GetView().GetAnchor().GetMode();
-		}
-		set
-		{
+	}
+	public void SetMode(Alignment5 value)
+	{
 			if (IsDetached())
 			{
 				return;
@@ -200,7 +198,6 @@ internal partial class CellStyle9
 				}
 				GetView().GetAnchor().SetMode(value);
 			}
-		}
 	}
 
 	public int StartX
@@ -254,13 +251,13 @@ internal partial class CellStyle9
 			{
 				return;
 			}
-			Alignment5 mode = Mode;
+			Alignment5 mode = Mode();
 			// The shape is switched to OneCell temporarily so that moving the start cell keeps its
 			// size. The original mode is then restored, which converts the anchor back without
 			// changing the new position.
-			Mode = Alignment5.OneCell;
+			SetMode(Alignment5.OneCell);
 			GetView().GetAnchor().SetColumn1(value);
-			Mode = mode;
+			SetMode(mode);
 		}
 	}
 
@@ -324,10 +321,10 @@ internal partial class CellStyle9
 			{
 				return;
 			}
-			Alignment5 mode = Mode;
-			Mode = Alignment5.OneCell;
+			Alignment5 mode = Mode();
+			SetMode(Alignment5.OneCell);
 			GetView().GetAnchor().SetColumnOffset1(value);
-			Mode = mode;
+			SetMode(mode);
 		}
 	}
 
@@ -379,10 +376,10 @@ internal partial class CellStyle9
 			{
 				return;
 			}
-			Alignment5 mode = Mode;
-			Mode = Alignment5.OneCell;
+			Alignment5 mode = Mode();
+			SetMode(Alignment5.OneCell);
 			GetView().GetAnchor().SetRow1(value);
-			Mode = mode;
+			SetMode(mode);
 		}
 	}
 
@@ -444,10 +441,10 @@ internal partial class CellStyle9
 			{
 				return;
 			}
-			Alignment5 mode = Mode;
-			Mode = Alignment5.OneCell;
+			Alignment5 mode = Mode();
+			SetMode(Alignment5.OneCell);
 			GetView().GetAnchor().SetRowOffset1(value);
-			Mode = mode;
+			SetMode(mode);
 		}
 	}
 
@@ -556,13 +553,13 @@ internal partial class CellStyle9
 			// end at the column given by value while keeping that end offset. FindPosition then
 			// works back from that end by the width to get the new start.
 			int offset = ComputeBaseline;
-			Alignment5 mode = Mode;
-			Mode = Alignment5.OneCell;
+			Alignment5 mode = Mode();
+			SetMode(Alignment5.OneCell);
 			int width = GetView().GetAnchor().GetColumnOffset2();
 			int[] cell = FindPosition(value, offset, width);
 			GetView().GetAnchor().SetColumn1(cell[0]);
 			GetView().GetAnchor().SetColumnOffset1(cell[1]);
-			Mode = mode;
+			SetMode(mode);
 		}
 	}
 
@@ -633,13 +630,13 @@ internal partial class CellStyle9
 			// This keeps the current end column and puts the end at the given offset inside it.
 			// The start is found by working back by the width.
 			int column = ComputeTotalExtent;
-			Alignment5 mode = Mode;
-			Mode = Alignment5.OneCell;
+			Alignment5 mode = Mode();
+			SetMode(Alignment5.OneCell);
 			int width = GetView().GetAnchor().GetColumnOffset2();
 			int[] cell = FindPosition(column, value, width);
 			GetView().GetAnchor().SetColumn1(cell[0]);
 			GetView().GetAnchor().SetColumnOffset1(cell[1]);
-			Mode = mode;
+			SetMode(mode);
 		}
 	}
 }

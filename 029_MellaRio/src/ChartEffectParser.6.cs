@@ -138,9 +138,9 @@ internal partial class ChartEffectParser
             ExcelFont managedFont = new ExcelFont(workBook.CreateFont());
             font.Font.TextSettings = setting;
             if (setting.Bold != null)
-                managedFont.IsBold = setting.Bold.Value;
+                managedFont.SetIsBold(setting.Bold.Value);
             if (setting.Italic != null)
-                managedFont.IsItalic = setting.Italic.Value;
+                managedFont.SetIsItalic(setting.Italic.Value);
             if (setting.FontSize != null)
                 managedFont.Size = (float)setting.FontSize.Value;
             if (setting.FontName != null)

@@ -288,7 +288,7 @@ internal class ChartItem
 	/// </summary>
 	private bool IsDrawingCell(CellEntry cell)
 	{
-		FunctionId kind=cell.CurrentRecord.Kind();
+		FunctionId kind=cell.CurrentRecord().Kind();
 		bool isText=ShapeCollection2.IsLegacyDrawing(kind)||ShapeCollection2.IsTextBox(kind);
 		bool isControl=ShapeCollection2.IsFormControl(kind);
 		if(isText&&kind!=FunctionId.Note)
@@ -313,7 +313,7 @@ internal class ChartItem
 					{
 						return null;
 					}
-					return ((CellEntry)this.target).FormatData;
+					return ((CellEntry)this.target).FormatData();
 				case ChartElementType.WorkbookPart:
 					return ((WorkbookPartHost)this.target).FontPart;
 				case ChartElementType.Control:

@@ -94,11 +94,11 @@ internal class ColorFlattener
 
     internal static void AddColors(FontInfo2 font, System.Collections.ArrayList colors)
     {
-        System.Drawing.Color color = font.Color;
+        System.Drawing.Color color = font.Color();
         // An empty Color carries no palette value, so it is skipped.
         if (!color.IsEmpty)
         {
-            AddUniqueColor(colors, font.Color);
+            AddUniqueColor(colors, font.Color());
         }
     }
 

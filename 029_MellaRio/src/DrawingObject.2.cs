@@ -11,7 +11,7 @@ internal partial class DrawingObject
 		get
 		{
 			bool defaultLocked = false;
-			ShapeKind kind = Mode;
+			ShapeKind kind = Mode();
 			if (kind == ShapeKind.text_frame || kind == ShapeKind.etext)
 			{
 				defaultLocked = true;
@@ -538,7 +538,7 @@ internal partial class DrawingObject
 
 	internal bool IsGroupShape()
 	{
-		ShapeKind ai = Mode;
+		ShapeKind ai = Mode();
 		return ai == ShapeKind.etext;
 	}
 

@@ -1,7 +1,7 @@
 using System;
 internal partial class DrawingObject
 {
-    internal object Owner;
+    // Owner is declared in DrawingObject.cs.
 
     internal PropertyAccessor Handle2()
     {

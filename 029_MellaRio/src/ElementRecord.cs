@@ -1,7 +1,7 @@
 using System;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class ElementRecord
+internal partial class ElementRecord
 {
     protected object owner;
 

@@ -146,7 +146,7 @@ class Entry2
 		{
 			return false;
 		}
-		if (!allocator.Context.FormulaCodec.CheckRecordMarker((byte)2, content))
+		if (!allocator.Context().FormulaCodec.CheckRecordMarker((byte)2, content))
 		{
 			return false;
 		}
@@ -174,7 +174,7 @@ class Entry2
 		{
 			return false;
 		}
-		if (!allocator.Context.FormulaCodec.CheckRecordMarker((byte)1, content))
+		if (!allocator.Context().FormulaCodec.CheckRecordMarker((byte)1, content))
 		{
 			return false;
 		}
@@ -209,7 +209,7 @@ class Entry2
 			cell = allocator.GetCellOrCreate(row, column);
 			if (cell != null)
 			{
-				ShapeRecord shape = cell.Handle;
+				ShapeRecord shape = cell.Handle();
 				byte[] data = shape.Data;
 				return SerializerDispatch.ReadMap(data, -1, -1, context, first, second);
 			}
@@ -250,18 +250,18 @@ class Entry2
 	{
 		// Compares the workbook contexts one level below the cell contexts, not the cell contexts
 		// compared below.
-		bool sameWorkbook = (object)source.Context.Context == (object)target.Context.Context;
+		bool sameWorkbook = (object)source.Context().Context == (object)target.Context().Context;
 		Value = source.ComputedValue;
 		IsLoaded = template.IsLoaded;
 		// A hidden template Handle means the raw source bytes are copied as they are, without
 		// re-encoding.
 		if (template.Handle != null && template.Handle.IsHidden)
 		{
-			Content = CellFormulaCodec.ConvertBytesBetweenVersions(source.Context.Context, target.Context.Context, source.RawData, -1, 0, 0);
+			Content = CellFormulaCodec.ConvertBytesBetweenVersions(source.Context().Context(), target.Context().Context(), source.RawData, -1, 0, 0);
 			if (source.Handle != null)
 			{
 				Handle = new ShapeRecord();
-				Handle.CopyFrom(source.Handle, source.Context.Context, target.Context.Context);
+				Handle.CopyFrom(source.Handle(), source.Context().Context(), target.Context().Context());
 			}
 			return true;
 		}
@@ -272,7 +272,7 @@ class Entry2
 			{
 				// Across contexts the formula is re-encoded from the trimmed source text, so it is
 				// built for the target cell.
-				Content = target.Context.Context.FormulaCodec.EncodeFormulaForCell(target, source.Text.Trim(), (byte)0);
+				Content = target.Context().Context().FormulaCodec.EncodeFormulaForCell(target, source.Text.Trim(), (byte)0);
 				Value = source.ComputedValue;
 			}
 			else
@@ -290,11 +290,11 @@ class Entry2
 			{
 				return false;
 			}
-			Content = CellFormulaCodec.ConvertBytesBetweenVersions(source.Context.Context, target.Context.Context, source.RawData, -1, 0, 0);
+			Content = CellFormulaCodec.ConvertBytesBetweenVersions(source.Context().Context(), target.Context().Context(), source.RawData, -1, 0, 0);
 			if (source.Handle != null)
 			{
 				Handle = new ShapeRecord();
-				Handle.CopyFrom(source.Handle, source.Context.Context, target.Context.Context);
+				Handle.CopyFrom(source.Handle(), source.Context().Context(), target.Context().Context());
 			}
 		}
 		return true;

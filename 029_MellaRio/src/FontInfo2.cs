@@ -180,7 +180,7 @@ internal partial class FontInfo2
 			if (context.rht().Count != 0)
 			{
 				FontInfo2 first = (FontInfo2)context.rht()[0];
-				fontName = first.FontName;
+				fontName = first.FontName();
 				heightTwips = first.heightTwips;
 			}
 			else
@@ -225,14 +225,12 @@ internal partial class FontInfo2
 	///<summary>
 	///Indicates whether the font is italic
 	///</summary>
-	public bool IsItalic
+	public bool IsItalic()
 	{
-		get
-		{
 			return (styleFlags & 4) != 0;
-		}
-		set
-		{
+	}
+	public void SetIsItalic(bool value)
+	{
 			if (value)
 			{
 				styleFlags |= 4;
@@ -242,23 +240,19 @@ internal partial class FontInfo2
 				styleFlags &= -5;
 			}
 			RaiseChange(RecordKind4.Italic);
-		}
 	}
 
 	///<summary>
 	///Indicates whether the font is bold
 	///</summary>
-	public bool IsBold
+	public bool IsBold()
 	{
-		get
-		{
 			return weight >= 700;
-		}
-		set
-		{
+	}
+	public void SetIsBold(bool value)
+	{
 			weight = value ? (short)700 : (short)400;
 			RaiseChange(RecordKind4.FontWeight);
-		}
 	}
 
 	///<summary>
@@ -346,14 +340,12 @@ internal partial class FontInfo2
 	///<summary>
 	///Indicates whether the font is struck out
 	///</summary>
-	public bool IsStrikeout
+	public bool IsStrikeout()
 	{
-		get
-		{
 			return StrikeoutStyle == StrikeMode.Single;
-		}
-		set
-		{
+	}
+	public void SetIsStrikeout(bool value)
+	{
 			if (value)
 			{
 				StrikeoutStyle = StrikeMode.Single;
@@ -365,7 +357,6 @@ internal partial class FontInfo2
 				return;
 			}
 			RaiseChange(RecordKind4.Strikeout);
-		}
 	}
 
 	///<summary>
@@ -501,19 +492,16 @@ internal partial class FontInfo2
 	///<summary>
 	///Underline style
 	///</summary>
-	public MellaRio.FontUnderlineType UnderlineKind
+	public MellaRio.FontUnderlineType UnderlineKind()
 	{
-		get
-		{
 			return (MellaRio.FontUnderlineType)((styleFlags & 126976) >> 12);
-		}
-		set
-		{
+	}
+	public void SetUnderlineKind(MellaRio.FontUnderlineType value)
+	{
 			byte style = (byte)value;
 			styleFlags &= -126977;
 			styleFlags |= style << 12;
 			RaiseChange(RecordKind4.Underline);
-		}
 	}
 
 	///<summary>
@@ -535,14 +523,12 @@ internal partial class FontInfo2
 	///<summary>
 	///Font name
 	///</summary>
-	public string FontName
+	public string FontName()
 	{
-		get
-		{
 			return fontName;
-		}
-		set
-		{
+	}
+	public void SetFontName(string value)
+	{
 			int key = 3;
 			fontName = value;
 			RaiseChange(RecordKind4.FontName);
@@ -559,7 +545,6 @@ internal partial class FontInfo2
 				charSet = 0;
 			}
 			LineMode = ConnectorKind2.None;
-		}
 	}
 
 	///<summary>
@@ -655,14 +640,12 @@ internal partial class FontInfo2
 	///<summary>
 	///Font size in whole points
 	///</summary>
-	public int IntegerSize
+	public int IntegerSize()
 	{
-		get
-		{
 			return heightTwips / 20;
-		}
-		set
-		{
+	}
+	public void SetIntegerSize(int value)
+	{
 			int key = 12;
 			if (value < 1 || value > 409)
 			{
@@ -670,7 +653,6 @@ internal partial class FontInfo2
 			}
 			heightTwips = (ushort)(value * 20);
 			RaiseChange(RecordKind4.FontSize);
-		}
 	}
 
 	///<summary>
@@ -722,18 +704,16 @@ internal partial class FontInfo2
 	///<summary>
 	///Font color
 	///</summary>
-	public System.Drawing.Color Color
+	public System.Drawing.Color Color()
 	{
-		get
-		{
 			if (formatData.IsSystem)
 			{
 				return System.Drawing.Color.Black;
 			}
 			return formatData.ResolveColor(sheet.rgl());
-		}
-		set
-		{
+	}
+	public void SetColor(System.Drawing.Color value)
+	{
 			if (value.IsEmpty)
 			{
 				formatData.IsSystem = true;
@@ -744,7 +724,6 @@ internal partial class FontInfo2
 			}
 			formatData.ClearEffects();
 			RaiseChange(RecordKind4.FontColor);
-		}
 	}
 
 	///<summary>
@@ -986,7 +965,7 @@ internal partial class FontInfo2
 		}
 		if (other.ShouldNotify(RecordKind4.FontSize))
 		{
-			IntegerSize = other.IntegerSize;
+			SetIntegerSize(other.IntegerSize());
 		}
 		if (other.ShouldNotify(RecordKind4.FontColor))
 		{
@@ -995,11 +974,11 @@ internal partial class FontInfo2
 		}
 		if (other.ShouldNotify(RecordKind4.Italic))
 		{
-			IsItalic = other.IsItalic;
+			SetIsItalic(other.IsItalic());
 		}
 		if (other.ShouldNotify(RecordKind4.Strikeout))
 		{
-			IsStrikeout = other.IsStrikeout;
+			SetIsStrikeout(other.IsStrikeout());
 		}
 		if (other.ShouldNotify(RecordKind4.ScriptOffset))
 		{
@@ -1007,7 +986,7 @@ internal partial class FontInfo2
 		}
 		if (other.ShouldNotify(RecordKind4.Underline))
 		{
-			UnderlineKind = other.UnderlineKind;
+			SetUnderlineKind(other.UnderlineKind());
 		}
 		if (other.ShouldNotify(RecordKind4.FontWeight))
 		{
@@ -1022,7 +1001,7 @@ internal partial class FontInfo2
 	internal void AppendTo(StringBuilder builder)
 	{
 		builder.Append(charSet.ToString());
-		builder.Append(Color.ToString());
+		builder.Append(Color().ToString());
 		builder.Append(fontFamily.ToString());
 		builder.Append(heightTwips.ToString());
 		builder.Append(styleFlags.ToString());
@@ -1049,9 +1028,9 @@ internal partial class FontInfo2
 			weight = 700;
 		}
 		flag = data[2] & 2;
-		IsItalic = flag != 0;
+		SetIsItalic(flag != 0);
 		flag = data[2] & 8;
-		IsStrikeout = flag != 0;
+		SetIsStrikeout(flag != 0);
 		int colorIndex = BitConverter.ToUInt16(data, 4);
 		if (colorIndex >= 64)
 		{
@@ -1076,19 +1055,19 @@ internal partial class FontInfo2
 		switch (underline)
 		{
 			case 1:
-				UnderlineKind = MellaRio.FontUnderlineType.Single;
+				SetUnderlineKind(MellaRio.FontUnderlineType.Single);
 				break;
 			case 2:
-				UnderlineKind = MellaRio.FontUnderlineType.Double;
+				SetUnderlineKind(MellaRio.FontUnderlineType.Double);
 				break;
 			case 33:
-				UnderlineKind = MellaRio.FontUnderlineType.SingleAccounting;
+				SetUnderlineKind(MellaRio.FontUnderlineType.SingleAccounting);
 				break;
 			case 34:
-				UnderlineKind = MellaRio.FontUnderlineType.DoubleAccounting;
+				SetUnderlineKind(MellaRio.FontUnderlineType.DoubleAccounting);
 				break;
 			default:
-				UnderlineKind = MellaRio.FontUnderlineType.None;
+				SetUnderlineKind(MellaRio.FontUnderlineType.None);
 				break;
 		}
 		fontFamily = data[11];
@@ -1119,7 +1098,7 @@ internal partial class FontInfo2
 		if (name == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key)
 			|| name == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key))
 		{
-			IsItalic = true;
+			SetIsItalic(true);
 		}
 	}
 
@@ -1249,7 +1228,7 @@ internal partial class FontInfo2
 			case RecordKind4.FontFamily:
 			case RecordKind4.FontWeight:
 			case RecordKind4.Italic:
-				cursor.Measure(IntegerSize);
+				cursor.Measure(IntegerSize());
 				break;
 		}
 	}
@@ -1259,11 +1238,11 @@ internal partial class FontInfo2
 	///</summary>
 	internal System.Drawing.FontStyle ToFontStyle()
 	{
-		int bold = IsBold ? 1 : 0;
+		int bold = IsBold() ? 1 : 0;
 		return (System.Drawing.FontStyle)(bold
-			| (IsItalic ? 2 : 0)
-			| (IsStrikeout ? 8 : 0)
-			| (UnderlineKind != MellaRio.FontUnderlineType.None ? 4 : 0));
+			| (IsItalic() ? 2 : 0)
+			| (IsStrikeout() ? 8 : 0)
+			| (UnderlineKind() != MellaRio.FontUnderlineType.None ? 4 : 0));
 	}
 
 	public string ToString4()
@@ -1273,15 +1252,15 @@ internal partial class FontInfo2
 		builder.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
 		builder.Append(fontName);
 		builder.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key) + Size);
-		if (!IsBold && !IsItalic)
+		if (!IsBold() && !IsItalic())
 		{
 			builder.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
 		}
-		if (IsBold)
+		if (IsBold())
 		{
 			builder.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
 		}
-		if (IsItalic)
+		if (IsItalic())
 		{
 			builder.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
 		}

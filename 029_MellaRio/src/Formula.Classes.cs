@@ -544,7 +544,7 @@ internal class AxisScale : DimensionCalculatorBase
 	internal AxisScale(Workbook2 workbook, bool useAbsoluteWidths)
 	{
 		FontInfo2 defaultFont = workbook.PageLayout.amjm();
-		FontCacheKey defaultKey = new FontCacheKey(defaultFont.FontName, defaultFont.IntegerSize, defaultFont.ToFontStyle(), true, (FontCacheKey)null);
+		FontCacheKey defaultKey = new FontCacheKey(defaultFont.FontName(), defaultFont.IntegerSize(), defaultFont.ToFontStyle(), true, (FontCacheKey)null);
 		double defaultWidth = __n5feceb66ffc86f38d952786c(defaultKey);
 		CellFormatRecords records = workbook.Sheets().rhv();
 		fontKeys = new FontCacheKey[records.Count];
@@ -567,9 +567,9 @@ internal class AxisScale : DimensionCalculatorBase
 		for (int i = 1; i < widthRatios.Length; i++)
 		{
 			FontInfo2 font = records.yqz(i).amjl();
-			if (font != null && !defaultKey.MatchesFont(font.FontName, font.IntegerSize, font.ToFontStyle()))
+			if (font != null && !defaultKey.MatchesFont(font.FontName(), font.IntegerSize(), font.ToFontStyle()))
 			{
-				fontKeys[i] = new FontCacheKey(font.FontName, font.IntegerSize, font.ToFontStyle(), false, defaultKey);
+				fontKeys[i] = new FontCacheKey(font.FontName(), font.IntegerSize(), font.ToFontStyle(), false, defaultKey);
 				if (useAbsoluteWidths)
 					widthRatios[i] = __n5feceb66ffc86f38d952786c(fontKeys[i]);
 				else

@@ -173,7 +173,7 @@ internal class FormulaBuilder : FormulaBase
                         {
                             return true;
                         }
-                        Allocator cells = range.SheetData.Context;
+                        Allocator cells = range.SheetData.Context();
                         RangeBounds bounds = range.Bounds;
                         int firstRow = bounds.FirstX;
                         int firstColumn = bounds.FirstY;
@@ -233,7 +233,7 @@ internal class FormulaBuilder : FormulaBase
                     {
                         int row = BitConverter.ToInt32(this.tokens, pos + 3);
                         int column = ReferenceCodec.ReadUInt14(this.tokens, pos + 7);
-                        Allocator cells = this.workbook.rgm(targetSheet).Context;
+                        Allocator cells = this.workbook.rgm(targetSheet).Context();
                         if (cells.GetRowHeight(row) != 0.0 && cells.GetColumnWidthChars(column) != 0.0)
                         {
                             return true;
@@ -271,7 +271,7 @@ internal class FormulaBuilder : FormulaBase
                             firstColumn = lastColumn;
                             lastColumn = swap;
                         }
-                        Allocator cells = this.workbook.rgm(targetSheet).Context;
+                        Allocator cells = this.workbook.rgm(targetSheet).Context();
                         if (firstRow == lastRow)
                         {
                             if (cells.GetRowHeight(firstRow) != 0.0)
@@ -553,7 +553,7 @@ internal class FormulaBuilder : FormulaBase
                     }
                     if (firstColumn != lastColumn && firstRow != lastRow)
                     {
-                        Allocator cells = this.workbook.rgm(sheetIndex).Context;
+                        Allocator cells = this.workbook.rgm(sheetIndex).Context();
                         int lastUsedRow = cells.GetOffset(0);
                         if (lastRow > lastUsedRow)
                         {
@@ -776,7 +776,7 @@ internal class FormulaBuilder : FormulaBase
                         }
                         if (range != null)
                         {
-                            Allocator cells = range.SheetData.Context;
+                            Allocator cells = range.SheetData.Context();
                             RangeBounds bounds = range.Bounds;
                             int firstRow = bounds.FirstX;
                             int firstColumn = bounds.FirstY;
@@ -846,7 +846,7 @@ internal class FormulaBuilder : FormulaBase
                     }
                     else
                     {
-                        Allocator cells = this.workbook.rgm(sheetIndex).Context;
+                        Allocator cells = this.workbook.rgm(sheetIndex).Context();
                         this.ReadCell(result, cells, row, column, numeric);
                     }
                     pos += 9;
@@ -886,7 +886,7 @@ internal class FormulaBuilder : FormulaBase
                     }
                     else
                     {
-                        Allocator cells = this.workbook.rgm(sheetIndex).Context;
+                        Allocator cells = this.workbook.rgm(sheetIndex).Context();
                         if (firstRow != lastRow)
                         {
                             int lastUsedRow = cells.GetOffset(0);
@@ -990,7 +990,7 @@ internal class FormulaBuilder : FormulaBase
         }
         else
         {
-            ValueKind8 cellKind = cell.ValueKind;
+            ValueKind8 cellKind = cell.ValueKind();
             value.IsNull = false;
             value.ValueKind = cellKind;
             if (cellKind == ValueKind8.Blank)

@@ -7,7 +7,7 @@ internal partial class FormulaEvaluator5
         if (node.Children() == null || (node.Children().Count != 4 && node.Children().Count != 3))
         {
             throw new CriteriaException(StatusCode.InvalidArgumentCount,
-                MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0) + cell.Context.aect().SheetName
+                MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0) + cell.Context().aect().SheetName
                 + MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0) + cell.Address);
         }
 

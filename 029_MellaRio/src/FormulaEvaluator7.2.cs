@@ -49,7 +49,7 @@ internal partial class FormulaEvaluator7
                 firstColumn = swap;
             }
 
-            return BuildValueGridWithFlag(node, cell.Context.Worksheet, cell, firstRow, lastRow, firstColumn, lastColumn, arrayMode);
+            return BuildValueGridWithFlag(node, cell.Context().Worksheet, cell, firstRow, lastRow, firstColumn, lastColumn, arrayMode);
         }
 
         if (!(left is CellAnchor) || !(right is CellAnchor))
@@ -181,7 +181,7 @@ internal partial class FormulaEvaluator7
             return result;
         }
 
-        if (cell != null && cell.Context.Worksheet.IsBlankAsZero())
+        if (cell != null && cell.Context().Worksheet.IsBlankAsZero())
         {
             if (left != null && left is string && ((string)left).Trim() == "")
             {

@@ -7,26 +7,26 @@ internal partial class FormulaEvaluator7
       Cell source,
       Cell target)
     {
-      RangeBounds bounds = source.Handle.abqw();
+      RangeBounds bounds = source.Handle().abqw();
       for (int x = bounds.FirstX; x <= bounds.LastX; ++x)
       {
-        Track track = source.Context.aecs().tvt(x);
+        Track track = source.Context().aecs().tvt(x);
         if (track == null)
           continue;
         for (int y = bounds.FirstY; y <= bounds.LastY; ++y)
         {
           Cell cell = track.FindEventAtOrAfter(y);
-          if (cell == null || !cell.IsRecord || !JaggedArrayMath.BytesEqual(cell.RawData, source.RawData))
+          if (cell == null || !cell.IsRecord() || !JaggedArrayMath.BytesEqual(cell.RawData, source.RawData))
             continue;
-          if (cell.Mode != 0)
+          if (cell.Mode() != 0)
             break;
-          cell.Mode = 1;
+          cell.SetMode(1);
           DocumentNode formula = this.Context.Sheets().rhn().ParseCellFormula(cell);
           if (this.KeepCache && this.Context.Sheets().rhn().IsStoreReady)
             formula = null;
           if (formula == null)
           {
-            cell.Mode = 2;
+            cell.SetMode(2);
           }
           else
           {
@@ -34,7 +34,7 @@ internal partial class FormulaEvaluator7
             if (cell.Locked & !this.IsRecalculating)
             {
               cell.Locked = false;
-              cell.Mode = 2;
+              cell.SetMode(2);
             }
             else
               cell.ApplyValue(value, 2);
@@ -76,9 +76,9 @@ internal partial class FormulaEvaluator7
 
     internal object GetCellValue(Cell cell)
     {
-      if (!cell.IsRecord)
+      if (!cell.IsRecord())
         return cell.ConvertValue();
-      byte mode = cell.Mode;
+      byte mode = cell.Mode();
       switch (mode)
       {
         case 0:
@@ -86,25 +86,25 @@ internal partial class FormulaEvaluator7
           if (cell.RawData != null && this.Context.Sheets().rhn().CheckRecordMarker(1, cell.RawData))
           {
             Cell source = cell.ResolveCell();
-            if (source != null && source.Mode == 0 && source.Handle != null && !source.Handle.abqx())
+            if (source != null && source.Mode() == 0 && source.Handle != null && !source.Handle().abqx())
               this.CopyCell(source, cell);
           }
-          if (cell.Mode != 0)
+          if (cell.Mode() != 0)
             return cell.ConvertValue();
-          cell.Mode = 1;
+          cell.SetMode(1);
           DocumentNode formula = this.Context.Sheets().rhn().ParseCellFormula(cell);
           if (this.KeepCache && this.Context.Sheets().rhn().IsStoreReady)
             formula = null;
           if (formula == null)
           {
-            cell.Mode = 2;
+            cell.SetMode(2);
             return cell.ComputedValue;
           }
           object value = this.ResolveValue(formula, cell);
           if (cell.Locked & !this.IsRecalculating)
           {
             cell.Locked = false;
-            cell.Mode = 2;
+            cell.SetMode(2);
             return cell.ConvertValue();
           }
           if (cell.HasData)
@@ -119,13 +119,13 @@ internal partial class FormulaEvaluator7
         {
           if (!this.Context.Document().xjc())
           {
-            cell.Mode = 2;
+            cell.SetMode(2);
             if (!this.KeepCache)
               return ErrorValue2.DivideByZero;
             cell.Locked = true;
             return cell.ComputedValue;
           }
-          string key = cell.Context.aect().jvp() + "!" + cell.Address;
+          string key = cell.Context().aect().jvp() + "!" + cell.Address;
           if (this.EntryMap[(object) key] == null)
           {
             CacheEntry created = new CacheEntry();
@@ -176,10 +176,10 @@ internal partial class FormulaEvaluator7
           for (int index = 0; index < this.pendingStack.Count; ++index)
           {
             Cell pending = (Cell) this.pendingStack[index];
-            if (pending.Mode == 2)
+            if (pending.Mode() == 2)
               this.pendingStack.RemoveAt(index--);
             else
-              pending.Mode = 0;
+              pending.SetMode(0);
           }
           resetNeeded = false;
           if (this.pendingStack.Count == 0)

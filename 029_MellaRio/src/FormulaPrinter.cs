@@ -82,7 +82,7 @@ internal partial class FormulaPrinter
 		{
 			int sourceRow = BitConverter.ToInt32(data, index + 1);
 			int sourceColumn = ReferenceCodec.ReadUInt14(data, index + 5);
-			Cell source = cell.Context.aecn(sourceRow, sourceColumn);
+			Cell source = cell.Context().aecn(sourceRow, sourceColumn);
 			if (source == null)
 			{
 				return null;
@@ -91,13 +91,13 @@ internal partial class FormulaPrinter
 			{
 				return null;
 			}
-			return FormatFormula(-1, -1, source.Handle.abqy(), cell.Row, cell.Column, !source.Handle.abqx());
+			return FormatFormula(-1, -1, source.Handle().abqy(), cell.Row, cell.Column, !source.Handle().abqx());
 		}
 		if (data[index] == 2 && data[0] == 7)
 		{
 			int targetRow = BitConverter.ToInt32(data, index + 1);
 			int targetColumn = ReferenceCodec.ReadUInt14(data, index + 5);
-			Cell target = cell.Context.aecn(targetRow, targetColumn, false);
+			Cell target = cell.Context().aecn(targetRow, targetColumn, false);
 			if (target.Link == null)
 			{
 				return null;

@@ -32,10 +32,10 @@ internal partial class FormulaTokenDecoder
 
 		Int32 hostRow = BitConverter.ToInt32(data, offset + 1);
 		Int32 hostColumn = ReferenceCodec.ReadUInt14(data, offset + 5);
-		Cell host = cell.Context.FindCell(hostRow, hostColumn, false);
+		Cell host = cell.Context().FindCell(hostRow, hostColumn, false);
 		if (host.Handle == null)
 			return null;
-		return Format(-1, -1, host.Handle.GetTokenData(), cell.Row, cell.Column, !host.Handle.IsFixed());
+		return Format(-1, -1, host.Handle().GetTokenData(), cell.Row, cell.Column, !host.Handle().IsFixed());
 	}
 
 	internal String Format(Int32 start, byte[] formula, Int32 row, Int32 column, bool shiftReferences)

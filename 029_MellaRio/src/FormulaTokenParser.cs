@@ -54,7 +54,7 @@ internal class FormulaTokenParser
                         byte column = data[offset + 3];
                         Cell source = cell;
                         if (cell.Row != row || cell.Column != column)
-                            source = cell.Context.GetCell(row, column, false);
+                            source = cell.Context().GetCell(row, column, false);
                         if (source.Handle == null)
                             return null;
                         if (resolvingReferencedTokens)
@@ -62,7 +62,7 @@ internal class FormulaTokenParser
                         resolvingReferencedTokens = true;
                         try
                         {
-                            return ParseTokens(cell, source.Handle.GetTokens(), -1);
+                            return ParseTokens(cell, source.Handle().GetTokens(), -1);
                         }
                         finally
                         {

@@ -27,18 +27,18 @@ internal partial class ImageRenderer : CanvasTarget
             }
             bool fits = true;
             System.Drawing.FontStyle style = output.Token.ToFontStyle();
-            if (hasWideChars && !XlsWorkbookLoader.IsMatchingFont(output.Token.FontName, style, output.Text))
+            if (hasWideChars && !XlsWorkbookLoader.IsMatchingFont(output.Token.FontName(), style, output.Text))
             {
                 FontInfo2 font = ayrd.PageLayout.amjl();
                 FontInfo2 item = new FontInfo2(ayrd.Sheets, null);
                 item.CopyFrom(output.Token);
-                if (XlsWorkbookLoader.IsMatchingFont(font.FontName, style, output.Text))
+                if (XlsWorkbookLoader.IsMatchingFont(font.FontName(), style, output.Text))
                 {
-                    item.FontName = font.FontName;
+                    item.SetFontName(font.FontName());
                 }
                 else if (XlsWorkbookLoader.IsMatchingFont(this.aysu.FontName, style, output.Text))
                 {
-                    item.FontName = this.aysu.FontName;
+                    item.SetFontName(this.aysu.FontName);
                 }
                 else
                 {
@@ -58,7 +58,7 @@ internal partial class ImageRenderer : CanvasTarget
             var fonts = new System.Collections.ArrayList();
             string[] candidates = new string[]
             {
-                output.Token.FontName,
+                output.Token.FontName(),
                 ayrd.PageLayout.amjl().FontName,
                 this.aysu.FontName,
                 MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4),
@@ -117,7 +117,7 @@ internal partial class ImageRenderer : CanvasTarget
                     TextMeasurer previous = fonts[currentFont] as TextMeasurer;
                     FontInfo2 segmentFont = new FontInfo2(ayrd.Sheets, null);
                     segmentFont.CopyFrom(output.Token);
-                    segmentFont.FontName = previous.FamilyName;
+                    segmentFont.SetFontName(previous.FamilyName);
                     int endIndex = charCount == 2 ? i - 1 : i;
                     Segment2.AddSegment(spans, output.Text, startIndex, endIndex, segmentFont, ayrd);
                     startIndex = endIndex;
@@ -132,7 +132,7 @@ internal partial class ImageRenderer : CanvasTarget
                     TextMeasurer last = fonts[currentFont] as TextMeasurer;
                     FontInfo2 contiguousFont = new FontInfo2(ayrd.Sheets, null);
                     contiguousFont.CopyFrom(output.Token);
-                    contiguousFont.FontName = last.FamilyName;
+                    contiguousFont.SetFontName(last.FamilyName);
                     Segment2.AddSegment(spans, output.Text, startIndex, i + 1, contiguousFont, ayrd);
                 }
             }

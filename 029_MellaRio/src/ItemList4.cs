@@ -53,9 +53,9 @@ internal class ItemList4
         if (this.owner.Formula == null)
             return total;
         bool found = false;
-        ArrayList values = this.owner.Formula.__n5feceb66ffc86f38d952786c(true, this.owner.SheetRows.aics().ptl(), ref found);
+        ArrayList values = this.owner.Formula().__n5feceb66ffc86f38d952786c(true, this.owner.SheetRows().aics().ptl(), ref found);
         total += values.Count;
-        if (this.owner.SheetRows.aics().ptt())
+        if (this.owner.SheetRows().aics().ptt())
         {
             for (int index = 0; index < values.Count; ++index)
             {
@@ -64,7 +64,7 @@ internal class ItemList4
                     --total;
             }
         }
-        if (this.owner.ValueKind == FunctionId.Total || this.owner.ValueKind == FunctionId.Subtotal)
+        if (this.owner.ValueKind() == FunctionId.Total || this.owner.ValueKind() == FunctionId.Subtotal)
             ++total;
         return total;
       }

@@ -351,7 +351,7 @@ internal class LineLayout
 				// columns keep the height unchanged.
 				if (column < 8)
 				{
-					Allocator allocator = worksheet.Context;
+					Allocator allocator = worksheet.Context();
 					for (int i = 0; i < column; i++)
 					{
 						height += allocator.GetColumnWidth2(i);
@@ -372,7 +372,7 @@ internal class LineLayout
 			}
 			else
 			{
-				Allocator allocator = worksheet.Context;
+				Allocator allocator = worksheet.Context();
 				for (int i = 0; i < row; i++)
 				{
 					// Row heights are converted to twips and rounded.
@@ -390,7 +390,7 @@ internal class LineLayout
 			}
 			else
 			{
-				Allocator allocator = worksheet.Context;
+				Allocator allocator = worksheet.Context();
 				for (int i = 0; i < row; i++)
 				{
 					width += (int)(allocator.GetRowHeight(i) * 20.0 + 0.5);
@@ -402,7 +402,7 @@ internal class LineLayout
 			}
 			else
 			{
-				Allocator allocator = worksheet.Context;
+				Allocator allocator = worksheet.Context();
 				for (int i = 0; i < column; i++)
 				{
 					height += allocator.GetColumnWidth2(i);
@@ -562,7 +562,7 @@ internal class LineLayout
 				firstRow = 0;
 			}
 		}
-		Allocator allocator = worksheet.Context;
+		Allocator allocator = worksheet.Context();
 		// Steps the first visible row back once for each flagged row between it and the split;
 		// columns do the same using the format table.
 		if (firstRow != 0)

@@ -66,7 +66,7 @@ internal partial struct LineStyleRenderer
 		// Weight is compared exactly against 1, 2 and 3 below. Other weights, for example 1.5,
 		// keep DashStyle.Custom but skip the pattern assignment here.
 		float num = (float)style.LineFormat.Weight;
-		Pen pen = new Pen(style.Color, num);
+		Pen pen = new Pen(style.Color(), num);
 		switch (style.LineFormat.Pattern)
 		{
 		case Alignment8.Solid:

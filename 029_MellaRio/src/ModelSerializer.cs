@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Collections;           // for array list
 
-internal class ModelSerializer {
+internal partial class ModelSerializer {
     private DrawingObject host;
     private ChartWriter settings;
     private BorderFormat2 buffer;

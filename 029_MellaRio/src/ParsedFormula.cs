@@ -165,7 +165,7 @@ internal partial class ParsedFormula : FormulaBase
                                 CellRange6 range = record.GetRange();
                                 if (range == null)
                                     return true;
-                                sheet = range.SheetData.Context;
+                                sheet = range.SheetData.Context();
                                 RangeBounds bounds = range.Bounds;
                                 int firstX = bounds.FirstX;
                                 int firstY = bounds.FirstY;
@@ -218,7 +218,7 @@ internal partial class ParsedFormula : FormulaBase
                         {
                             int row = BitConverter.ToUInt16(m_data, index + 3);
                             byte column = m_data[index + 5];
-                            sheet = m_book.rgm(sheetIndex).Context;
+                            sheet = m_book.rgm(sheetIndex).Context();
                             if (sheet.GetRowHeight(row) != 0d && sheet.GetColumnWidthChars((int)column) != 0d)
                                 return true;
                             index += 7;
@@ -256,7 +256,7 @@ internal partial class ParsedFormula : FormulaBase
                                 firstColumn = lastColumn;
                                 lastColumn = temp;
                             }
-                            sheet = m_book.rgm(sheetIndex).Context;
+                            sheet = m_book.rgm(sheetIndex).Context();
                             if (firstRow != lastRow)
                             {
                                 if (sheet.GetColumnWidthChars((int)firstColumn) != 0d)
@@ -705,7 +705,7 @@ internal partial class ParsedFormula : FormulaBase
                 if (firstColumn != lastColumn && firstRow != lastRow)
                 {
                     ArrayList groups = new ArrayList();
-                    Allocator sheet = m_book.rgm(sheetIndex).Context;
+                    Allocator sheet = m_book.rgm(sheetIndex).Context();
                     if (lastRow > sheet.GetOffset(0))
                         lastRow = sheet.GetOffset(0);
 
@@ -957,7 +957,7 @@ internal partial class ParsedFormula : FormulaBase
                             break;
                         }
 
-                        sheet = range.SheetData.Context;
+                        sheet = range.SheetData.Context();
                         RangeBounds bounds = range.Bounds;
                         int firstX = bounds.FirstX;
                         int firstY = bounds.FirstY;
@@ -1001,7 +1001,7 @@ internal partial class ParsedFormula : FormulaBase
                         {
                             if (sheetIndex >= 0 && sheetIndex < m_book.Count)
                             {
-                                sheet = m_book.rgm(sheetIndex).Context;
+                                sheet = m_book.rgm(sheetIndex).Context();
                                 ReadCell(values, sheet, row, (int)column, asNumbers);
                             }
                             else
@@ -1044,7 +1044,7 @@ internal partial class ParsedFormula : FormulaBase
                         {
                             if (sheetIndex >= 0 && sheetIndex < m_book.Count)
                             {
-                                sheet = m_book.rgm(sheetIndex).Context;
+                                sheet = m_book.rgm(sheetIndex).Context();
                                 if (firstRow != lastRow)
                                 {
                                     int lastUsedRow = sheet.GetOffset(0);
@@ -1137,7 +1137,7 @@ internal partial class ParsedFormula : FormulaBase
         {
             value.IsNull = false;
             value.ValueKind = cell.ValueKind;
-            ValueKind8 kind = cell.ValueKind;
+            ValueKind8 kind = cell.ValueKind();
             if (kind != ValueKind8.Blank)
             {
                 value.Value = GetCellValue(cell);

@@ -385,7 +385,7 @@ internal class PivotCache2
             if (sheet == token.Name && row == bounds.LastX)
             {
                 string name = token.Area.Name;
-                token.Area = new CellRange6(bounds.FirstX, bounds.FirstY, bounds.LastX + count - bounds.FirstX + 1, bounds.LastY - bounds.FirstY + 1, sheet.Context);
+                token.Area = new CellRange6(bounds.FirstX, bounds.FirstY, bounds.LastX + count - bounds.FirstX + 1, bounds.LastY - bounds.FirstY + 1, sheet.Context());
                 token.Area.SetRawName(name);
             }
         }
@@ -419,7 +419,7 @@ internal class PivotCache2
             {
                 bool changed = false;
                 RangeBounds adjusted = RangeUtilities.AdjustRowSpan(bounds, index, count, ref changed);
-                token.Area = new CellRange6(adjusted.FirstX, adjusted.FirstY, adjusted.LastX - adjusted.FirstX + 1, adjusted.LastY - adjusted.FirstY + 1, sheet.Context);
+                token.Area = new CellRange6(adjusted.FirstX, adjusted.FirstY, adjusted.LastX - adjusted.FirstX + 1, adjusted.LastY - adjusted.FirstY + 1, sheet.Context());
             }
         }
     }
@@ -448,7 +448,7 @@ internal class PivotCache2
             {
                 bool changed = false;
                 RangeBounds adjusted = RangeUtilities.AdjustColumnSpan(bounds, index, count, ref changed);
-                token.Area = new CellRange6(adjusted.FirstX, adjusted.FirstY, adjusted.LastX - adjusted.FirstX + 1, adjusted.LastY - adjusted.FirstY + 1, sheet.Context);
+                token.Area = new CellRange6(adjusted.FirstX, adjusted.FirstY, adjusted.LastX - adjusted.FirstX + 1, adjusted.LastY - adjusted.FirstY + 1, sheet.Context());
             }
         }
     }
@@ -564,7 +564,7 @@ internal class PivotCache2
             CollectFields(keptFields);
         }
         CellRange6 area = token.Area;
-        Allocator cells = token.Name.Context;
+        Allocator cells = token.Name.Context();
         int firstColumn = area.FirstColumn;
         int firstRow = area.FirstRow;
         RecordCount = area.Height + keptFields.Count;
@@ -710,7 +710,7 @@ internal class PivotCache2
         CellRange6 area = token.Area;
         int firstColumn = area.FirstColumn;
         int firstRow = area.FirstRow;
-        Allocator cells = token.Name.Context;
+        Allocator cells = token.Name.Context();
         bool isText = false;
         ArrayList[] columnValues = new ArrayList[MaxItemIndex];
 
@@ -1027,7 +1027,7 @@ internal class PivotCache2
 
         for (int areaIndex = 0; areaIndex < Areas.Length; areaIndex++)
         {
-            Allocator cells = Areas[areaIndex].Name.Context;
+            Allocator cells = Areas[areaIndex].Name.Context();
             CellRange6 area = Areas[areaIndex].Area;
             int firstColumn = area.FirstColumn;
             int lastRowOffset = area.Width - 1;

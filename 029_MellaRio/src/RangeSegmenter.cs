@@ -132,10 +132,10 @@ internal class RangeSegmenter
                     if (this.owner.Mode == ShapeKind.Comment || this.owner.Mode == ShapeKind.CheckBox)
                     {
                         this.range.SetNameMode(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), default(ConnectorKind2));
-                        this.range.IntegerSize = 8;
+                        this.range.SetIntegerSize(8);
                         if (this.owner.Mode == ShapeKind.Comment)
                         {
-                            this.range.IsBold = true;
+                            this.range.SetIsBold(true);
                         }
                     }
                 }

@@ -94,7 +94,7 @@ internal class RecordCursor
         if (!this.PatternChanged && parent != null)
         {
             CellFormat7 source = parent.HasPattern ? parent : defaultFormat;
-            if (format.IsItalic != source.IsItalic || format.IsLocked() != source.IsLocked())
+            if (format.IsItalic() != source.IsItalic || format.IsLocked() != source.IsLocked())
             {
                 this.PatternChanged = true;
             }

@@ -170,7 +170,7 @@ internal partial class RecordEncoder
             }
 
             NamedRangeCollection names = context.GetNames();
-            int sheetIndex = Context != null ? Context.Context.GetWorksheet().GetIndex() : -1;
+            int sheetIndex = Context != null ? Context.Context().GetWorksheet().GetIndex() : -1;
             int[] location = names.Locate(sheetIndex, upperName, node.Kind == OperandKind2.Name, true);
             int sheetReference = location[0];
             int nameIndex = location[1];
@@ -238,7 +238,7 @@ internal partial class RecordEncoder
         {
             byte[] buffer = null;
             NamedRangeCollection names = context.GetNames();
-            int sheetIndex = Context != null ? Context.Context.GetWorksheet().GetIndex() : -1;
+            int sheetIndex = Context != null ? Context.Context().GetWorksheet().GetIndex() : -1;
             int[] location = names.Locate(sheetIndex, name, true, true);
             int sheetReference = location[0];
             int nameIndex = location[1];

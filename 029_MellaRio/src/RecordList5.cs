@@ -121,17 +121,17 @@ internal class RecordList5 : CollectionBase
                 entry.HorizontalAlign = FontWeight.None;
                 if (InnerList.Count == 0)
                 {
-                    entry.CurrentRecord = context.prp.krn(0);
+                    entry.SetCurrentRecord(context.prp.krn(0));
                     entry.RowIndex = 3;
                 }
                 else if (InnerList.Count < 3)
                 {
-                    entry.CurrentRecord = context.prp.krn(1);
+                    entry.SetCurrentRecord(context.prp.krn(1));
                     entry.RowIndex = InnerList.Count - 1;
                 }
                 else if (InnerList.Count == 3)
                 {
-                    entry.CurrentRecord = context.prp.krn(1);
+                    entry.SetCurrentRecord(context.prp.krn(1));
                     entry.HorizontalAlign = FontWeight.Bold;
                     entry.BackColor = Color.Black;
                     entry.ForeColor = Color.Black;
@@ -141,14 +141,14 @@ internal class RecordList5 : CollectionBase
             case FunctionId.StockVolumeOpenHighLowClose:
                 if (InnerList.Count == 0)
                 {
-                    entry.CurrentRecord = context.prp.krn(0);
+                    entry.SetCurrentRecord(context.prp.krn(0));
                     entry.RowIndex = 4;
                 }
                 else if (InnerList.Count < 5)
                 {
                     entry.MinBound.aolv(false);
                     entry.HorizontalAlign = FontWeight.None;
-                    entry.CurrentRecord = context.prp.krn(1);
+                    entry.SetCurrentRecord(context.prp.krn(1));
                     entry.FontIndex = 100;
                     entry.RowIndex = InnerList.Count - 1;
                 }
@@ -159,7 +159,7 @@ internal class RecordList5 : CollectionBase
     private void PrepareEntry(CellEntry entry)
     {
         ApplyChartTypeDefaults(entry);
-        if (entry.ValueKind == FunctionId.Line)
+        if (entry.ValueKind() == FunctionId.Line)
         {
             entry.SetMergeTarget(true);
         }
@@ -358,7 +358,7 @@ internal class RecordList5 : CollectionBase
                     if (extent == 1)
                     {
                         entry = new CellEntry(Factory, this, Count);
-                        entry.Formula = formula;
+                        entry.SetFormula(formula);
                         entry.ResetRecord(context.puf());
                         AddEntry(entry);
                         return start;
@@ -469,7 +469,7 @@ internal class RecordList5 : CollectionBase
         int count = 0;
         foreach (CellEntry entry in this)
         {
-            if (entry.CurrentRecord.Enabled() == enabled)
+            if (entry.CurrentRecord().Enabled() == enabled)
             {
                 count++;
             }
@@ -487,7 +487,7 @@ internal class RecordList5 : CollectionBase
             }
             if (entry.PeekMergeRegion() == null)
             {
-                entry.MergeRegion.CopyFrom(format);
+                entry.MergeRegion().CopyFrom(format);
             }
         }
     }

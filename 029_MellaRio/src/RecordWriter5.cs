@@ -392,7 +392,7 @@ internal class RecordWriter5 : PacketBase
         {
             if (format.IsSpecified(RecordKind4.Locked))
             {
-                if (format.IsItalic)
+                if (format.IsItalic())
                     data[offset] |= 1;
             }
             else

@@ -156,13 +156,13 @@ internal class RichTextRun
 					list.Add(new RichTextRun(OutlineLevel.SheetName, formatting, null));
 					break;
 				case 'B':
-					formatting.IsBold = true;
+					formatting.SetIsBold(true);
 					break;
 				case 'D':
 					list.Add(new RichTextRun(OutlineLevel.Date, formatting, null));
 					break;
 				case 'E':
-					formatting.UnderlineKind = MellaRio.FontUnderlineType.Double;
+					formatting.SetUnderlineKind(MellaRio.FontUnderlineType.Double);
 					break;
 				case 'F':
 					list.Add(new RichTextRun(OutlineLevel.FileName, formatting, null));
@@ -171,7 +171,7 @@ internal class RichTextRun
 					list.Add(new RichTextRun(OutlineLevel.Picture, formatting, null));
 					break;
 				case 'I':
-					formatting.IsItalic = true;
+					formatting.SetIsItalic(true);
 					break;
 				case 'K':
 					if (i + 6 >= text.Length)
@@ -183,7 +183,7 @@ internal class RichTextRun
 						int red = int.Parse(text.Substring(i + 1, 2), System.Globalization.NumberStyles.HexNumber);
 						int green = int.Parse(text.Substring(i + 3, 2), System.Globalization.NumberStyles.HexNumber);
 						int blue = int.Parse(text.Substring(i + 5, 2), System.Globalization.NumberStyles.HexNumber);
-						formatting.Color = Color.FromArgb(red, green, blue);
+						formatting.SetColor(Color.FromArgb(red, green, blue));
 					}
 					catch
 					{
@@ -197,13 +197,13 @@ internal class RichTextRun
 					list.Add(new RichTextRun(OutlineLevel.PageNumber, formatting, null));
 					break;
 				case 'S':
-					formatting.IsStrikeout = true;
+					formatting.SetIsStrikeout(true);
 					break;
 				case 'T':
 					list.Add(new RichTextRun(OutlineLevel.Time, formatting, null));
 					break;
 				case 'U':
-					formatting.UnderlineKind = MellaRio.FontUnderlineType.Single;
+					formatting.SetUnderlineKind(MellaRio.FontUnderlineType.Single);
 					break;
 				case 'X':
 					formatting.IsSuperscript = true;
@@ -221,7 +221,7 @@ internal class RichTextRun
 					{
 						i++;
 					}
-					formatting.IntegerSize = int.Parse(text.Substring(startIndex, i - startIndex));
+					formatting.SetIntegerSize(int.Parse(text.Substring(startIndex, i - startIndex)));
 					i--;
 					break;
 				}
@@ -264,16 +264,16 @@ internal class RichTextRun
 			}
 			if (part == RecordTableEnumerator.b("", keyIndex) || part == RecordTableEnumerator.b("", keyIndex))
 			{
-				font.IsBold = true;
+				font.SetIsBold(true);
 			}
 			else if (part == RecordTableEnumerator.b("", keyIndex) || part == RecordTableEnumerator.b("", keyIndex))
 			{
-				font.IsItalic = true;
+				font.SetIsItalic(true);
 			}
 			else if (part == RecordTableEnumerator.b("", keyIndex) || part == RecordTableEnumerator.b("", keyIndex))
 			{
-				font.IsItalic = false;
-				font.IsBold = false;
+				font.SetIsItalic(false);
+				font.SetIsBold(false);
 			}
 		}
 	}

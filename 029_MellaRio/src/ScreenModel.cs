@@ -227,7 +227,7 @@ internal class ScreenModel
     {
         if (source is CellRangeState)
             region = ((CellRangeState)source).BuildRange();
-        sheet.Context.rgl().WriteCells();
+        sheet.Context().rgl().WriteCells();
         for (int k = 0; k < entries.Count; k++)
         {
             if (((FormulaCell2)entries[k]).Position < 0)
@@ -426,7 +426,7 @@ internal class ScreenModel
     private void CopyRowCell(Cell from, Cell to)
     {
         to.SetState(from.GetState());
-        if (!from.IsRecord)
+        if (!from.IsRecord())
         {
             to.SetObject(from.ComputedValue);
             return;
@@ -684,7 +684,7 @@ internal class ScreenModel
     private void CopyColumnCell(Cell from, Cell to)
     {
         to.SetState(from.GetState());
-        if (!from.IsRecord)
+        if (!from.IsRecord())
         {
             to.SetObject(from.ComputedValue);
             return;

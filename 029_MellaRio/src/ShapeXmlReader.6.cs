@@ -174,11 +174,11 @@ internal partial class ShapeXmlReader
 
             if (settings.Bold.HasValue)
             {
-                excelFont.IsBold = settings.Bold.Value;
+                excelFont.SetIsBold(settings.Bold.Value);
             }
             if (settings.Italic.HasValue)
             {
-                excelFont.IsItalic = settings.Italic.Value;
+                excelFont.SetIsItalic(settings.Italic.Value);
             }
             if (settings.FontSize.HasValue)
             {

@@ -127,7 +127,7 @@ internal class SharedStringWriter : PacketBase
             {
                 this.WriteString("", null, writer);
             }
-            else if (entry.IsRecord)
+            else if (entry.IsRecord())
             {
                 this.WriteString(entry.Name, ((PayloadResource)(object)entry).GetPayload(), writer);
             }

@@ -186,16 +186,16 @@ internal partial class SheetContext
         {
             CellEntry range = Records.GetAt(i);
             if (range.LowerBoundFormula != null
-                && range.LowerBoundFormula.Tokens() != null
-                && range.LowerBoundFormula.Tokens().Length > 0)
+                && range.LowerBoundFormula().Tokens() != null
+                && range.LowerBoundFormula().Tokens().Length > 0)
             {
-                RebuildRangeRows(flag, range.LowerBoundFormula);
+                RebuildRangeRows(flag, range.LowerBoundFormula());
             }
             if (range.Formula != null
-                && range.Formula.Tokens() != null
-                && range.Formula.Tokens().Length > 0)
+                && range.Formula().Tokens() != null
+                && range.Formula().Tokens().Length > 0)
             {
-                RebuildRanges(range.Formula);
+                RebuildRanges(range.Formula());
             }
         }
     }
@@ -322,7 +322,7 @@ builder[builder.Length - 1] == separator)
     {
         for (int i = 0; i < Records.Count; i++)
         {
-            FormulaBase worksheet = Records.GetAt(i).Formula;
+            FormulaBase worksheet = Records.GetAt(i).Formula();
             if (worksheet != null && worksheet.IsRangeToken())
             {
                 return true;
@@ -679,7 +679,7 @@ builder[builder.Length - 1] == separator)
                     for (int i = 0; i < 3; i++)
                     {
                         records.GetAt(i).MinBound.SetVisible(false);
-                        records.GetAt(i).CurrentRecord = Groups.GetAt(0);
+                        records.GetAt(i).SetCurrentRecord(Groups.GetAt(0));
                     }
                     records.GetAt(2).HorizontalAlign = FontWeight.Bold;
                     records.GetAt(2).BackColor = Color.Black;
@@ -691,17 +691,17 @@ builder[builder.Length - 1] == separator)
                     for (int i = 0; i < 4; i++)
                     {
                         records.GetAt(i).MinBound.SetVisible(false);
-                        records.GetAt(i).CurrentRecord = Groups.GetAt(0);
+                        records.GetAt(i).SetCurrentRecord(Groups.GetAt(0));
                     }
                     return;
                 case FunctionId.Id67:
                     if (records.Count != 4)
                         throw new CriteriaException(StatusCode.WrongArgument, RecordTableEnumerator.GetString("", 9));
-                    records.GetAt(0).CurrentRecord = Groups.GetAt(0);
+                    records.GetAt(0).SetCurrentRecord(Groups.GetAt(0));
                     for (int i = 1; i < 4; i++)
                     {
                         records.GetAt(i).MinBound.SetVisible(false);
-                        records.GetAt(i).CurrentRecord = Groups.GetAt(1);
+                        records.GetAt(i).SetCurrentRecord(Groups.GetAt(1));
                     }
                     records.GetAt(3).HorizontalAlign = FontWeight.Bold;
                     records.GetAt(3).BackColor = Color.Black;
@@ -710,17 +710,17 @@ builder[builder.Length - 1] == separator)
                 case FunctionId.Id68:
                     if (records.Count != 5)
                         throw new CriteriaException(StatusCode.WrongArgument, RecordTableEnumerator.GetString("", 9));
-                    records.GetAt(0).CurrentRecord = Groups.GetAt(0);
+                    records.GetAt(0).SetCurrentRecord(Groups.GetAt(0));
                     for (int i = 1; i < 5; i++)
                     {
                         records.GetAt(i).MinBound.SetVisible(false);
-                        records.GetAt(i).CurrentRecord = Groups.GetAt(1);
+                        records.GetAt(i).SetCurrentRecord(Groups.GetAt(1));
                     }
                     return;
                 default:
                     foreach (CellEntry entry in records)
                     {
-                        entry.CurrentRecord = Groups.GetAt(0);
+                        entry.SetCurrentRecord(Groups.GetAt(0));
                         entry.PeekMergeRegion();
                         entry.ResetTextRun();
                     }
@@ -1699,15 +1699,15 @@ CollectEntries(System.Collections.ArrayList output)
             AddToRowOrder((ViewNode)entry.PeekMergeRegion(), output);
             if (entry.PeekTextRun() != null)
             {
-                ItemList4 runs = entry.TextRun;
+                ItemList4 runs = entry.TextRun();
                 for (int j = 0; j < runs.Count; j++)
                     AddToRowOrder((ViewNode)runs.GetAt(j).CurrentAdapter, output);
             }
-            if (entry.PeekStyleList() != null && entry.StyleList.Count != 0)
+            if (entry.PeekStyleList() != null && entry.StyleList().Count != 0)
             {
-                for (int j = 0; j < entry.StyleList.Count; j++)
+                for (int j = 0; j < entry.StyleList().Count; j++)
                 {
-                    SpreadsheetShape shape = entry.StyleList.GetAt(j);
+                    SpreadsheetShape shape = entry.StyleList().GetAt(j);
                     AddToRowOrder((ViewNode)shape.CurrentShapeData, output);
                 }
             }
@@ -1827,11 +1827,11 @@ CollectEntries(System.Collections.ArrayList output)
             if (value != null && value is byte[])
                 entry.CellValue = RecordSerializer2.EncodeBlock((byte[])value, -1, 0, 0, false);
             if (entry.LowerBoundFormula != null)
-                entry.LowerBoundFormula = (FormulaBase)((ParsedFormula)(object)entry.LowerBoundFormula).Clone();
+                entry.SetLowerBoundFormula((FormulaBase)((ParsedFormula)(object)entry.LowerBoundFormula()).Clone());
             if (entry.Formula != null)
-                entry.Formula = (FormulaBase)((ParsedFormula)(object)entry.Formula).Clone();
+                entry.SetFormula((FormulaBase)((ParsedFormula)(object)entry.Formula).Clone());
             if (entry.UpperBoundFormula != null)
-                entry.UpperBoundFormula = (FormulaBase)((ParsedFormula)(object)entry.UpperBoundFormula).Clone();
+                entry.SetUpperBoundFormula((FormulaBase)((ParsedFormula)(object)entry.UpperBoundFormula()).Clone());
             CellFormulaSettings settings = entry.GetPrimarySettings();
             if (settings != null)
             {
@@ -1883,11 +1883,11 @@ CollectEntries(System.Collections.ArrayList output)
             if (value != null && value is byte[])
                 entry.CellValue = StreamEncoder.EncodeRecords((byte[])value, -1);
             if (entry.LowerBoundFormula != null)
-                entry.LowerBoundFormula = (FormulaBase)((FormulaBuilder)(object)entry.LowerBoundFormula).CreateCopy();
+                entry.SetLowerBoundFormula((FormulaBase)((FormulaBuilder)(object)entry.LowerBoundFormula()).CreateCopy());
             if (entry.Formula != null)
-                entry.Formula = (FormulaBase)((FormulaBuilder)(object)entry.Formula).CreateCopy();
+                entry.SetFormula((FormulaBase)((FormulaBuilder)(object)entry.Formula).CreateCopy());
             if (entry.UpperBoundFormula != null)
-                entry.UpperBoundFormula = (FormulaBase)((FormulaBuilder)(object)entry.UpperBoundFormula).CreateCopy();
+                entry.SetUpperBoundFormula((FormulaBase)((FormulaBuilder)(object)entry.UpperBoundFormula()).CreateCopy());
             CellFormulaSettings settings = entry.GetPrimarySettings();
             if (settings != null)
             {
@@ -1990,7 +1990,7 @@ CollectEntries(System.Collections.ArrayList output)
         for (int i = 0; i < Records.Count; i++)
         {
             CellEntry entry = Records.GetAt(i);
-            if (entry.FormatData != null && entry.FormatData.Brightness != 0d)
+            if (entry.FormatData() != null && entry.FormatData().Brightness != 0d)
                 return true;
         }
         if (FormPanel != null && FormPanel.Brightness != 0d)

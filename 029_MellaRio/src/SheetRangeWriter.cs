@@ -41,7 +41,7 @@ internal partial class SheetRangeWriter
 	internal static int WriteCellRange(INamedCollection source, Allocator sheet, int row, int column, ParameterSet parameters)
 	{
 		sheet.Cells.ResetCursor();
-		sheet.Context.GetCalculator().Invalidate();
+		sheet.Context().GetCalculator().Invalidate();
 		SpreadsheetUtilities.ValidateCellCoordinates(row, column);
 		if (parameters == null)
 			parameters = new ParameterSet();
@@ -349,7 +349,7 @@ internal partial class SheetRangeWriter
 		bool hasNumberFormat;
 		if (formatCache[styleIndex] == null)
 		{
-			WorkbookContext context = cell.Context.Context;
+			WorkbookContext context = cell.Context().Context();
 			CellFormat7 style;
 			if (styleIndex >= 0 && styleIndex <= context.Formats().Count)
 				style = context.Formats().GetFormat(styleIndex);

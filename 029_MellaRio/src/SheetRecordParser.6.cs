@@ -157,13 +157,13 @@ internal partial class SheetRecordParser
                 switch (mode)
                 {
                     case 0:
-                        shape.Mode = BorderStyle6.None;
+                        shape.SetMode(BorderStyle6.None);
                         break;
                     case 1:
-                        shape.Mode = BorderStyle6.Thin;
+                        shape.SetMode(BorderStyle6.Thin);
                         break;
                     case 2:
-                        shape.Mode = BorderStyle6.Medium;
+                        shape.SetMode(BorderStyle6.Medium);
                         break;
                 }
             }

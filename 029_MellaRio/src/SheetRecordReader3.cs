@@ -199,7 +199,7 @@ internal class SheetRecordReader3
                     double scale = (double)(width - _context.rig()) / (double)_context.rif();
                     for (int i = 0; i < _context.Count; i++)
                     {
-                        Allocator cells = _context.rgm(i).Context;
+                        Allocator cells = _context.rgm(i).Context();
                         cells.MarkZoomChanged(scale);
                     }
                     return;
@@ -1397,7 +1397,7 @@ internal class SheetRecordReader3
                 continue;
             }
             _sheet = _context.rgm(index);
-            _cells = _sheet.Context;
+            _cells = _sheet.Context();
             if (_sheet.PrintMode != ErrorKind.Chart)
             {
                 ReadCellRecords(reader);

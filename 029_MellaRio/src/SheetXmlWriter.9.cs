@@ -170,19 +170,19 @@ internal partial class SheetXmlWriter
 
             if (font.ShouldNotify(RecordKind4.Bold))
             {
-                string boldText = font.IsBold ? RecordTableEnumerator.b("", key) : RecordTableEnumerator.b("", key);
+                string boldText = font.IsBold() ? RecordTableEnumerator.b("", key) : RecordTableEnumerator.b("", key);
                 writer.WriteAttributeString(RecordTableEnumerator.b("", key), boldText);
             }
 
             if (font.ShouldNotify(RecordKind4.Italic))
             {
-                string italicText = font.IsItalic ? RecordTableEnumerator.b("", key) : RecordTableEnumerator.b("", key);
+                string italicText = font.IsItalic() ? RecordTableEnumerator.b("", key) : RecordTableEnumerator.b("", key);
                 writer.WriteAttributeString(RecordTableEnumerator.b("", key), italicText);
             }
 
-            writer.WriteAttributeString(RecordTableEnumerator.b("", key), EnumTextConverter2.ErrorCategoryToString(font.UnderlineKind));
+            writer.WriteAttributeString(RecordTableEnumerator.b("", key), EnumTextConverter2.ErrorCategoryToString(font.UnderlineKind()));
 
-            if (font.IsStrikeout)
+            if (font.IsStrikeout())
             {
                 writer.WriteAttributeString(RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key));
             }
@@ -198,9 +198,9 @@ internal partial class SheetXmlWriter
 
             if (font.ShouldNotify(RecordKind4.Name))
             {
-                WriteAttributedElement(writer, RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key), font.FontName);
-                WriteAttributedElement(writer, RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key), font.FontName);
-                WriteAttributedElement(writer, RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key), font.FontName);
+                WriteAttributedElement(writer, RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key), font.FontName());
+                WriteAttributedElement(writer, RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key), font.FontName());
+                WriteAttributedElement(writer, RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key), font.FontName());
             }
         }
 

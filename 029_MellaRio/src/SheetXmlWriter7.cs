@@ -174,10 +174,10 @@ internal partial class SheetXmlWriter7
 	{
 		LineStyle5 border = format.Border;
 		writer.WriteStartElement(RecordTableEnumerator.b("", 12));
-		if (!SpreadsheetHelpers.IsEmpty(format.FontName))
+		if (!SpreadsheetHelpers.IsEmpty(format.FontName()))
 		{
-			writer.WriteAttributeString(RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), (string)null, format.FontName);
-			writer.WriteAttributeString(RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), (string)null, format.FontName);
+			writer.WriteAttributeString(RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), (string)null, format.FontName());
+			writer.WriteAttributeString(RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), (string)null, format.FontName());
 		}
 		if (format.IsLocked())
 		{
@@ -191,7 +191,7 @@ internal partial class SheetXmlWriter7
 			writer.WriteAttributeString(RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), (string)null, RecordTableEnumerator.b("", 12));
 			writer.WriteAttributeString(RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), (string)null, RecordTableEnumerator.b("", 12));
 		}
-		if (format.IsItalic)
+		if (format.IsItalic())
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), (string)null, RecordTableEnumerator.b("", 12));
 		}
@@ -215,7 +215,7 @@ internal partial class SheetXmlWriter7
 			writer.WriteAttributeString(RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), (string)null, RecordTableEnumerator.b("", 12));
 			writer.WriteAttributeString(RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), (string)null, RecordTableEnumerator.b("", 12));
 		}
-		if (format.IsBold)
+		if (format.IsBold())
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), (string)null, RecordTableEnumerator.b("", 12));
 		}

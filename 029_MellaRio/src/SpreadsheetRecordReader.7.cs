@@ -360,10 +360,10 @@ internal partial class SpreadsheetRecordReader
 			switch (direction)
 			{
 				case ValueKind9.Minus:
-					settings.ArrayFormula = source.Formula;
+					settings.ArrayFormula = source.Formula();
 					return;
 				case ValueKind9.Plus:
-					settings.Formula = source.Formula;
+					settings.Formula = source.Formula();
 					return;
 			}
 			return;
@@ -397,10 +397,10 @@ internal partial class SpreadsheetRecordReader
 		switch (direction)
 		{
 			case ValueKind9.Minus:
-				settings.ArrayFormula = source.Formula;
+				settings.ArrayFormula = source.Formula();
 				break;
 			case ValueKind9.Plus:
-				settings.Formula = source.Formula;
+				settings.Formula = source.Formula();
 				break;
 		}
 	}

@@ -50,13 +50,13 @@ internal class SpreadsheetRecordReader2
                         Cell source = cell;
                         if (cell.Row != row || cell.Column != column)
                         {
-                            source = cell.Context.GetCell(row, column, false);
+                            source = cell.Context().GetCell(row, column, false);
                         }
                         if (source.Handle == null)
                         {
                             return null;
                         }
-                        return ReadRecord(cell, source.Handle.GetFormulaBytes(), -1);
+                        return ReadRecord(cell, source.Handle().GetFormulaBytes(), -1);
                     }
                 case 3:
                 case 4:

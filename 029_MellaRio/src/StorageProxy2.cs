@@ -106,10 +106,10 @@ internal class StorageProxy2
     {
         // Walks every column in the cell's range and, within it, each row, skipping columns with
         // no track.
-        RangeBounds bounds = cell.Handle.GetBounds();
+        RangeBounds bounds = cell.Handle().GetBounds();
         for (int i = bounds.FirstX; i <= bounds.LastX; i++)
         {
-            Track track = cell.Context.GetTracks().GetTrack(i);
+            Track track = cell.Context().GetTracks().GetTrack(i);
             if (track == null)
             {
                 continue;
@@ -119,7 +119,7 @@ internal class StorageProxy2
                 Cell current = track.FindEventAtOrAfter(j);
                 // Only records with Mode 0 are evaluated, so a second pass over the same range
                 // skips cells already handled.
-                if (current == null || !current.IsRecord || current.Mode != 0)
+                if (current == null || !current.IsRecord() || current.Mode() != 0)
                 {
                     continue;
                 }
@@ -128,10 +128,10 @@ internal class StorageProxy2
                 {
                     // Mode 2 marks a record with no formula tree; Mode 1 is set before evaluating,
                     // so a formula reaching this cell again sees it as in progress.
-                    current.Mode = 2;
+                    current.SetMode(2);
                     continue;
                 }
-                current.Mode = 1;
+                current.SetMode(1);
                 object obj = null;
                 if (workbook.IsPendingState())
                 {

@@ -22,7 +22,7 @@ internal class StreamRecordWriter : PacketBase
 
 	internal void WriteUnicodeText(FontInfo2 font)
 	{
-		byte[] bytes = Encoding.Unicode.GetBytes(font.FontName);
+		byte[] bytes = Encoding.Unicode.GetBytes(font.FontName());
 		Size((short)(24 + bytes.Length));
 		data = new byte[Size()];
 		data[0] = 81;
@@ -36,7 +36,7 @@ internal class StreamRecordWriter : PacketBase
 		data[14] = 188;
 		data[15] = 2;
 		data[19] = 2;
-		data[22] = (byte)font.FontName.Length;
+		data[22] = (byte)font.FontName().Length;
 		data[23] = 1;
 		Array.Copy(bytes, 0, data, 24, bytes.Length);
 	}

@@ -132,7 +132,7 @@ internal class StyledCell2 : TextBlock2
             cellRef.ApplyEnabled(!(target == null));
             if (!HasMatchingColor())
             {
-                cellRef.BuildBuffer().Color = backColor;
+                cellRef.BuildBuffer().SetColor(backColor);
             }
         }
         cellRef.Filter = GetHandler();
@@ -147,7 +147,7 @@ internal class StyledCell2 : TextBlock2
             node.SetDisplayItem(!(target == null), target);
             if (!HasMatchingColor())
             {
-                node.BuildDisplay().Color = backColor;
+                node.BuildDisplay().SetColor(backColor);
             }
         }
         // For an absolutely positioned node, bounds are copied only when both left and top are
@@ -326,7 +326,7 @@ internal class StyledCell2 : TextBlock2
             {
                 Cursor.Row = (ushort) rowIndex;
                 Cursor.Column = 65535;
-                WriteSpan(entry.MergeRegion, -1, (System.Collections.ArrayList) null);
+                WriteSpan(entry.MergeRegion(), -1, (System.Collections.ArrayList) null);
             }
         }
     }
@@ -350,19 +350,19 @@ internal class StyledCell2 : TextBlock2
             if (state.Flags == 0)
             {
                 CellEntry entry = (CellEntry) state.Payload;
-                functionId = entry.ValueKind;
+                functionId = entry.ValueKind();
                 isCell = true;
                 // A specific column targets that tab's adapter. Column 65535 targets the whole
                 // row's merge region and records the row, so runs are collected at the end.
                 if (Cursor.Column != 65535)
                 {
-                    TabState tab = entry.TextRun.ios((int) Cursor.Column);
+                    TabState tab = entry.TextRun().ios((int) Cursor.Column);
                     format = tab.Adapter;
                 }
                 else
                 {
                     row = Cursor.Row;
-                    format = entry.MergeRegion;
+                    format = entry.MergeRegion();
                 }
             }
             else if (state.Flags == 1)
@@ -605,9 +605,9 @@ internal class StyledCell2 : TextBlock2
         }
         if (excludedColumns.Count != 0)
         {
-            for (int tabIndex = 0; tabIndex < entry.TextRun.ios(); tabIndex++)
+            for (int tabIndex = 0; tabIndex < entry.TextRun().ios(); tabIndex++)
             {
-                TabState tab = entry.TextRun.ioo(tabIndex);
+                TabState tab = entry.TextRun().ioo(tabIndex);
                 CellFormat3 adapter = tab.CurrentAdapter;
                 if (adapter == null)
                 {
@@ -631,9 +631,9 @@ internal class StyledCell2 : TextBlock2
         }
         else
         {
-            for (int tabIndex = 0; tabIndex < entry.TextRun.ios(); tabIndex++)
+            for (int tabIndex = 0; tabIndex < entry.TextRun().ios(); tabIndex++)
             {
-                CellFormat3 adapter = entry.TextRun.ioo(tabIndex).CurrentAdapter;
+                CellFormat3 adapter = entry.TextRun().ioo(tabIndex).CurrentAdapter;
                 if (adapter != null)
                 {
                     CopyInto(format, adapter);

@@ -15,12 +15,12 @@ internal class TextLayout2
 
 	private TextElement2 CreateTextElement(Segment2 segment, double[] scales)
 	{
-		float size = Math.Max(1f, segment.Token.IntegerSize * (float)scales[1]);
+		float size = Math.Max(1f, segment.Token.IntegerSize() * (float)scales[1]);
 		if (segment.Token.IsSubscript || segment.Token.IsSuperscript)
 		{
 			size *= 0.8f;
 		}
-		FontCache font = FontCache.GetCached(segment.Token.FontName, size, segment.Token.ToFontStyle());
+		FontCache font = FontCache.GetCached(segment.Token.FontName(), size, segment.Token.ToFontStyle());
 		return new TextElement2(font.ToDescriptor(), Color.Black, new PointF(0f, 0f), segment.Text, segment.Token.IsSuperscript, segment.Token.IsSubscript);
 	}
 
@@ -63,7 +63,7 @@ internal class TextLayout2
 				}
 				if (segment.Text != null && segment.Text.Length > 0)
 				{
-					measurer = XlsWorkbookLoader.LoadSheetByName(segment.Token.FontName, segment.Token.ToFontStyle(), false);
+					measurer = XlsWorkbookLoader.LoadSheetByName(segment.Token.FontName(), segment.Token.ToFontStyle(), false);
 					float size = ScaleValue((float)segment.Token.IntegerSize, scales);
 					float ascent = measurer.GetAscent(size);
 					if (Ascent < ascent)
@@ -92,7 +92,7 @@ internal class TextLayout2
 			}
 			else if (breakChar == int.MaxValue)
 			{
-				measurer = XlsWorkbookLoader.LoadSheetByName(last.Token.FontName, last.Token.ToFontStyle(), false);
+				measurer = XlsWorkbookLoader.LoadSheetByName(last.Token.FontName(), last.Token.ToFontStyle(), false);
 				float size = ScaleValue((float)last.Token.IntegerSize, scales);
 				float ascent = measurer.GetAscent(size);
 				if (Ascent < ascent)
@@ -127,7 +127,7 @@ internal class TextLayout2
 				}
 				if (head.Text.Length != 0)
 				{
-					measurer = XlsWorkbookLoader.LoadSheetByName(head.Token.FontName, head.Token.ToFontStyle(), false);
+					measurer = XlsWorkbookLoader.LoadSheetByName(head.Token.FontName(), head.Token.ToFontStyle(), false);
 					float size = ScaleValue((float)last.Token.IntegerSize, scales);
 					float ascent = measurer.GetAscent(size);
 					if (Ascent < ascent)
@@ -158,10 +158,10 @@ internal class TextLayout2
 				{
 					segment.Token = defaultFont;
 				}
-				measurer = XlsWorkbookLoader.LoadSheetByName(segment.Token.FontName, segment.Token.ToFontStyle(), false);
-				if (!measurer.FontFileName.Contains(segment.Token.FontName))
+				measurer = XlsWorkbookLoader.LoadSheetByName(segment.Token.FontName(), segment.Token.ToFontStyle(), false);
+				if (!measurer.FontFileName.Contains(segment.Token.FontName()))
 				{
-					segment.Token.FontName = measurer.FontFileName;
+					segment.Token.SetFontName(measurer.FontFileName);
 				}
 				float size = ScaleValue((float)segment.Token.IntegerSize, scales);
 				float ascent = measurer.GetAscent(size);
@@ -232,8 +232,8 @@ internal class TextLayout2
 			{
 				first.Token = defaultFont;
 			}
-			leftMargin = MeasureStringWidth(first.Token.FontName, first.Token.IntegerSize, first.Token.ToFontStyle());
-			rightMargin = MeasureStringWidth(first.Token.FontName, first.Token.IntegerSize, first.Token.ToFontStyle()) + 1;
+			leftMargin = MeasureStringWidth(first.Token.FontName(), first.Token.IntegerSize, first.Token.ToFontStyle());
+			rightMargin = MeasureStringWidth(first.Token.FontName(), first.Token.IntegerSize, first.Token.ToFontStyle()) + 1;
 		}
 		for (int index = 0; index < segments.Count; index++)
 		{
@@ -243,13 +243,13 @@ internal class TextLayout2
 			{
 				current.Token = defaultFont;
 			}
-			TextMeasurer measurer = XlsWorkbookLoader.LoadSheetByName(current.Token.FontName, current.Token.ToFontStyle(), false);
+			TextMeasurer measurer = XlsWorkbookLoader.LoadSheetByName(current.Token.FontName(), current.Token.ToFontStyle(), false);
 			float descent = measurer.GetDescent((float)current.Token.IntegerSize);
 			if (maxDescent < descent)
 			{
 				maxDescent = descent;
 			}
-			Size textSize = TextMeasurer.MeasureString(current.Token.FontName, current.Token.IntegerSize, "'Word_Table_Tag'", current.Token.ToFontStyle());
+			Size textSize = TextMeasurer.MeasureString(current.Token.FontName(), current.Token.IntegerSize, "'Word_Table_Tag'", current.Token.ToFontStyle());
 			float textHeight = textSize.Height;
 			if (height < textHeight)
 			{
@@ -268,7 +268,7 @@ internal class TextLayout2
 			{
 				charCount++;
 				char ch = current.Text[position];
-				float fontSize = current.Token.IntegerSize;
+				float fontSize = current.Token.IntegerSize();
 				float advance = measurer.GlyphAdvance(ch, fontSize);
 				if (current.Token.IsSubscript || current.Token.IsSuperscript)
 				{

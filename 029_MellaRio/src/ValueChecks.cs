@@ -62,7 +62,7 @@ internal class ValueChecks
 
     internal static bool AppendCellValue(System.Collections.ArrayList values, Cell cell, ref int count)
     {
-        ValueKind8 kind = cell.ValueKind;
+        ValueKind8 kind = cell.ValueKind();
         switch (kind)
         {
             case ValueKind8.Boolean:

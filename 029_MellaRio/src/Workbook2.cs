@@ -164,7 +164,7 @@ internal partial class Workbook2
             return;
         for (int i = 0; i < Sheets().Count; i++)
         {
-            Allocator allocator = Sheets().GetSheet(i).Context;
+            Allocator allocator = Sheets().GetSheet(i).Context();
             IEnumerator rows = allocator.GetRowEnumerator();
             while (rows.MoveNext())
             {
@@ -173,7 +173,7 @@ internal partial class Workbook2
                 while (cells.MoveNext())
                 {
                     Cell cell = (Cell)cells.Current;
-                    if (cell.IsRecord && cell.GetRecord().Content == null)
+                    if (cell.IsRecord() && cell.GetRecord().Content == null)
                         Sheets().GetFormulaCodec().WriteFormulaToCell(cell, cell.GetRecord().Name, (byte)0, false);
                 }
             }
@@ -708,7 +708,7 @@ internal partial class Workbook2
             while (writeQueue.Remaining > 0)
             {
                 Cell cell = writeQueue.Dequeue();
-                if (cell.ValueKind2 != FillMode3.Formula || cell.Mode == 2)
+                if (cell.ValueKind2 != FillMode3.Formula || cell.Mode() == 2)
                     continue;
                 try
                 {
@@ -731,9 +731,9 @@ internal partial class Workbook2
                         string[] parts = new string[5];
                         parts[0] = ErrorLog.GetMessage(ex);
                         parts[1] = RecordTableEnumerator.b("", 1);
-                        parts[2] = cell.Address;
+                        parts[2] = cell.Address();
                         parts[3] = RecordTableEnumerator.b("", 1);
-                        parts[4] = cell.Context.Document.SheetName;
+                        parts[4] = cell.Context().Document.SheetName;
                         throw new CriteriaException(StatusCode.CalculationError, string.Concat(parts));
                     }
                 }
@@ -752,8 +752,8 @@ internal partial class Workbook2
                 for (int k = 0; k < track.Count; k++)
                 {
                     Cell cell = track.GetEvent(k);
-                    if (cell.IsRecord)
-                        cell.Mode = (byte)0;
+                    if (cell.IsRecord())
+                        cell.SetMode((byte)0);
                 }
             }
         }
@@ -768,7 +768,7 @@ internal partial class Workbook2
                 for (int k = 0; k < track.Count; k++)
                 {
                     Cell cell = track.GetEvent(k);
-                    if (cell.ValueKind2 != FillMode3.Formula || cell.Mode == 2)
+                    if (cell.ValueKind2 != FillMode3.Formula || cell.Mode() == 2)
                         continue;
                     try
                     {
@@ -785,7 +785,7 @@ internal partial class Workbook2
                             string[] parts = new string[5];
                             parts[0] = ErrorLog.GetMessage(ex);
                             parts[1] = RecordTableEnumerator.b("", 1);
-                            parts[2] = cell.Address;
+                            parts[2] = cell.Address();
                             parts[3] = RecordTableEnumerator.b("", 1);
                             parts[4] = sheets.GetSheet(i).SheetName;
                             throw new CriteriaException(StatusCode.CalculationError, string.Concat(parts));
@@ -815,7 +815,7 @@ internal partial class Workbook2
                 for (int k = 0; k < track.Count; k++)
                 {
                     Cell cell = track.GetEvent(k);
-                    if (!cell.IsRecord)
+                    if (!cell.IsRecord())
                         continue;
                     if (!cell.Commit(formulaCell))
                         continue;
@@ -1105,14 +1105,14 @@ internal partial class Workbook2
             }
             for (int j = 0; j < sheets.Count; j++)
             {
-                Allocator allocator = sheets.GetSheet(j).Context;
+                Allocator allocator = sheets.GetSheet(j).Context();
                 for (int k = 0; k < allocator.Cells.Count; k++)
                 {
                     Track track = allocator.Cells.GetBlock(k);
                     for (int m = 0; m < track.Count; m++)
                     {
                         Cell cell = track.GetEvent(m);
-                        if (!cell.IsRecord)
+                        if (!cell.IsRecord())
                             continue;
                         Entry2 record = cell.GetRecord();
                         SerializerDispatch.WriteValue(record.Content, -1, -1, sheets, source.Sheets(), i, link, false, this);
@@ -1291,12 +1291,12 @@ internal partial class Workbook2
             }
             if (sheet.CurrentSorting != null && sheet.CurrentSorting.Count > 0)
                 sheet.Sorting.Upgrade();
-            Allocator allocator = sheet.Context;
+            Allocator allocator = sheet.Context();
             foreach (Track track in allocator.Cells)
             {
                 foreach (Cell cell in track.Events)
                 {
-                    if (!cell.IsRecord)
+                    if (!cell.IsRecord())
                         continue;
                     byte[] data = cell.RawData;
                     if (data == null)
@@ -1370,12 +1370,12 @@ internal partial class Workbook2
             }
             if (sheet.CurrentSorting != null && sheet.CurrentSorting.Count > 0)
                 sheet.CurrentSorting.Downgrade();
-            Allocator allocator = sheet.Context;
+            Allocator allocator = sheet.Context();
             foreach (Track track in allocator.Cells)
             {
                 foreach (Cell cell in track.Events)
                 {
-                    if (!cell.IsRecord)
+                    if (!cell.IsRecord())
                         continue;
                     byte[] data = cell.RawData;
                     if (data == null)

@@ -1144,7 +1144,7 @@ internal class WorkbookPartReader
                     switch (index)
                     {
                         case 0:
-                            font.Color = Color.Empty;
+                            font.SetColor(Color.Empty);
                             break;
                         case 1:
                             if (this.context.avwr[this.reader.Value] == null)
@@ -1157,19 +1157,19 @@ internal class WorkbookPartReader
                             }
                             break;
                         case 2:
-                            font.IsBold = this.reader.Value.ToLower() == "";
+                            font.SetIsBold(this.reader.Value.ToLower() == "");
                             break;
                         case 3:
-                            font.IsItalic = this.reader.Value.ToLower() == "";
+                            font.SetIsItalic(this.reader.Value.ToLower() == "");
                             break;
                         case 4:
-                            font.IsStrikeout = this.reader.Value.ToLower() == "";
+                            font.SetIsStrikeout(this.reader.Value.ToLower() == "");
                             break;
                         case 5:
                             font.Size = SpreadsheetHelpers.ParseLength(this.context.DefaultRowHeight, this.reader.Value);
                             break;
                         case 6:
-                            font.Color = SpreadsheetHelpers.ParseHexColor(this.reader.Value);
+                            font.SetColor(SpreadsheetHelpers.ParseHexColor(this.reader.Value));
                             break;
                         case 7:
                             underlineStyle = this.reader.Value;
@@ -1199,10 +1199,10 @@ internal class WorkbookPartReader
             }
             if (underlineStyle != null && underlineStyle == "")
             {
-                font.UnderlineKind = MellaRio.FontUnderlineType.Single;
+                font.SetUnderlineKind(MellaRio.FontUnderlineType.Single);
                 if (underlineType == "")
                 {
-                    font.UnderlineKind = MellaRio.FontUnderlineType.Double;
+                    font.SetUnderlineKind(MellaRio.FontUnderlineType.Double);
                 }
             }
         }
@@ -1360,21 +1360,21 @@ internal class WorkbookPartReader
                         if (value == "" || value == "")
                         {
                             format.IsLocked(true);
-                            format.IsItalic = true;
+                            format.SetIsItalic(true);
                         }
                         else if (value == "")
                         {
-                            format.IsItalic = false;
+                            format.SetIsItalic(false);
                             format.IsLocked(false);
                         }
                         else if (value == "")
                         {
-                            format.IsItalic = false;
+                            format.SetIsItalic(false);
                             format.IsLocked(true);
                         }
                         else if (value == "")
                         {
-                            format.IsItalic = true;
+                            format.SetIsItalic(true);
                             format.IsLocked(false);
                         }
                         break;

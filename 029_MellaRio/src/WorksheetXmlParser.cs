@@ -408,14 +408,14 @@ internal class WorksheetXmlParser
                     {
                         if (target.pug().krn(j).Kind == kind && target.pug().krn(j).Enabled == enabled)
                         {
-                            cell.CurrentRecord = target.pug().krn(j);
+                            cell.SetCurrentRecord(target.pug().krn(j));
                         }
                     }
                     if (cell.CurrentRecord == null)
                     {
                         ChartOptions options = new ChartOptions(target.pug(), kind, enabled);
                         target.pug().kro(options);
-                        cell.CurrentRecord = options;
+                        cell.SetCurrentRecord(options);
                     }
                     cell.AssignValue(kind);
                     if (style.Summary != null && !"".Equals(style.Summary))
@@ -449,7 +449,7 @@ internal class WorksheetXmlParser
                         Color borderColor = cellStyle.BorderColor;
                         if (!borderColor.IsEmpty)
                         {
-                            cell.FormatData.mxf(cellStyle.BorderColor);
+                            cell.FormatData().mxf(cellStyle.BorderColor);
                         }
                         Color fillColor = cellStyle.FillColor;
                         if (!fillColor.IsEmpty)
@@ -466,29 +466,29 @@ internal class WorksheetXmlParser
                         }
                         if (cellStyle.DisplayMode != (RecordKind3)8)
                         {
-                            cell.MergeRegion.abni(cellStyle.DisplayMode);
+                            cell.MergeRegion().abni(cellStyle.DisplayMode);
                         }
-                        cell.MergeRegion.abnj(cellStyle.Appearance);
+                        cell.MergeRegion().abnj(cellStyle.Appearance);
                         if (cellStyle.IsReadOnly)
                         {
-                            cell.MergeRegion.abom(true);
+                            cell.MergeRegion().abom(true);
                         }
                         if (cellStyle.IsArchived)
                         {
-                            cell.MergeRegion.abnj((ShadowType)5, true);
+                            cell.MergeRegion().abnj((ShadowType)5, true);
                         }
                         if (cellStyle.Prefix == "")
                         {
-                            cell.MergeRegion.abnj((ShadowType)1, true);
-                            cell.MergeRegion.abnj((ShadowType)2, true);
+                            cell.MergeRegion().abnj((ShadowType)1, true);
+                            cell.MergeRegion().abnj((ShadowType)2, true);
                         }
                         else if (cellStyle.Prefix == "")
                         {
-                            cell.MergeRegion.abnj((ShadowType)1, true);
+                            cell.MergeRegion().abnj((ShadowType)1, true);
                         }
                         else if (cellStyle.Prefix == "")
                         {
-                            cell.MergeRegion.abnj((ShadowType)2, true);
+                            cell.MergeRegion().abnj((ShadowType)2, true);
                         }
                     }
                     this.ReadCellFormat(element.ChildNodes, target, cell, cellStyle);
@@ -677,7 +677,7 @@ internal class WorksheetXmlParser
             string countText = EnumTextConverter2.GetAttributeValue(element, "");
             if (style.Subtitle == "")
             {
-                cell.TextRun.ion(runIndex).yvu().aolv(false);
+                cell.TextRun().ion(runIndex).yvu().aolv(false);
             }
             if (this.IsNullOrEmpty(countText) && this.IsNullOrEmpty(styleId))
             {
@@ -690,7 +690,7 @@ internal class WorksheetXmlParser
                     Color border = style.BorderColor;
                     if (!border.IsEmpty)
                     {
-                        cell.TextRun.ion(runIndex).yvw().mxf(style.BorderColor);
+                        cell.TextRun().ion(runIndex).yvw().mxf(style.BorderColor);
                     }
                 }
                 runIndex++;
@@ -710,17 +710,17 @@ internal class WorksheetXmlParser
                         Color runBorder = runStyle.BorderColor;
                         if (!runBorder.IsEmpty)
                         {
-                            cell.TextRun.ion(runIndex).yvw().mxf(runStyle.BorderColor);
+                            cell.TextRun().ion(runIndex).yvw().mxf(runStyle.BorderColor);
                         }
                         else
                         {
-                            cell.TextRun.ion(runIndex).yvw().mxf(style.BorderColor);
+                            cell.TextRun().ion(runIndex).yvw().mxf(style.BorderColor);
                         }
                     }
                 }
                 if (!this.IsNullOrEmpty(runStyle.Alias))
                 {
-                    cell.TextRun.ion(runIndex).yvr(int.Parse(runStyle.Alias));
+                    cell.TextRun().ion(runIndex).yvr(int.Parse(runStyle.Alias));
                 }
                 runIndex++;
             }
@@ -743,7 +743,7 @@ internal class WorksheetXmlParser
                             Color border = style.BorderColor;
                             if (!border.IsEmpty)
                             {
-                                cell.TextRun.ion(runIndex).yvw().mxf(style.BorderColor);
+                                cell.TextRun().ion(runIndex).yvw().mxf(style.BorderColor);
                             }
                         }
                         runIndex++;
@@ -768,14 +768,14 @@ internal class WorksheetXmlParser
                         Color border = style.BorderColor;
                         if (!border.IsEmpty)
                         {
-                            cell.TextRun.ion(runIndex).yvw().mxf(runStyle.BorderColor);
+                            cell.TextRun().ion(runIndex).yvw().mxf(runStyle.BorderColor);
                         }
                         runIndex++;
                     }
                 }
                 if (!this.IsNullOrEmpty(runStyle.Alias))
                 {
-                    cell.TextRun.ion(runIndex).yvr(int.Parse(runStyle.Alias));
+                    cell.TextRun().ion(runIndex).yvr(int.Parse(runStyle.Alias));
                 }
             }
         }

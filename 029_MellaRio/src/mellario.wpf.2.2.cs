@@ -346,8 +346,8 @@ internal partial class FormulaCodec
 
 	internal static void FillArrayRange(object value, Cell3 cell)
 	{
-		CellRange7 range = cell.Data.aboh();
-		SheetDataWriter writer = cell.Workbook2;
+		CellRange7 range = cell.Data().aboh();
+		SheetDataWriter writer = cell.Workbook2();
 		Cell3 target = null;
 		if (value == null)
 		{

@@ -158,7 +158,7 @@ internal class ChartLabel : ViewNode
 		{
 			IsEnabled = element.Workbook().pum().GetIsEnabled();
 		}
-		BuildDisplay().IsBold = true;
+		BuildDisplay().SetIsBold(true);
 		SetStyleSheet(ErrorCode3.Text);
 	}
 

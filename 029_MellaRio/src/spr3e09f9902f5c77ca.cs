@@ -44,14 +44,14 @@ internal class SessionInfo
 	/// </summary>
 	internal SessionInfo(FontInfo2 font)
 	{
-		token = font.FontName;
+		token = font.FontName();
 	}
 
 	internal bool IsSameSession(FontInfo2 font)
 	{
 		// Equals is called on the font's name, so a font with a null name throws here, while a
 		// null token simply gives false.
-		if (font.FontName.Equals(token))
+		if (font.FontName().Equals(token))
 		{
 			return true;
 		}

@@ -30,26 +30,26 @@ internal class SheetRecordWriter2
     // Font bytes hashed for the chart part's CRC (same layout as BuildFontRecord of the other rendering, SheetRecordWriter.27.cs).
     internal static byte[] EncodeFontRecord(FontInfo2 font, int extra, int kind, int start, int count, int options)
     {
-        int nSize = font.FontName.Length;
+        int nSize = font.FontName().Length;
         int recData = 32 + nSize * 2;
         byte[] buffer = new byte[recData];
-        Array.Copy(Encoding.Unicode.GetBytes(font.FontName), 0, buffer, 0, nSize * 2);
+        Array.Copy(Encoding.Unicode.GetBytes(font.FontName()), 0, buffer, 0, nSize * 2);
         int nOffset = nSize;
         Array.Copy(BitConverter.GetBytes(font.HeightTwips), 0, buffer, nOffset, 4);
         nOffset += 4;
-        if (font.IsBold)
+        if (font.IsBold())
         {
             buffer[nOffset] |= 1;
         }
-        if (font.IsItalic)
+        if (font.IsItalic())
         {
             buffer[nOffset] |= 2;
         }
-        if (font.UnderlineKind != MellaRio.FontUnderlineType.None)
+        if (font.UnderlineKind() != MellaRio.FontUnderlineType.None)
         {
             buffer[nOffset] |= 4;
         }
-        if (font.IsStrikeout)
+        if (font.IsStrikeout())
         {
             buffer[nOffset] |= 128;
         }
@@ -82,7 +82,7 @@ internal class SheetRecordWriter2
         buffer[nOffset++] = font.FontFamily;
         buffer[nOffset++] = font.CharSet;
         nOffset++;
-        Color color = font.Color;
+        Color color = font.Color();
         buffer[nOffset++] = color.R;
         buffer[nOffset++] = color.G;
         buffer[nOffset++] = color.B;
