@@ -784,7 +784,7 @@ internal class SvgExporter
         style = writer.Style();
         style.AppendElement(text.Color());
 
-        if (text.Font().FontProgram.IsEmbedded())
+        if (text.Font().FontProgram.IsEmbedded)
         {
             if (!fontIds.ContainsKey(text.Font().FamilyName))
             {
