@@ -418,9 +418,9 @@ internal partial class Allocator : IEnumerable
 
 	public int FindRowIndex(int column)
 	{
-		for (int i = Cells.Count - 1; i >= 0; i--)
+		for (int i = Cells().Count - 1; i >= 0; i--)
 		{
-			Track track = Cells.BlockAt(i);
+			Track track = Cells().BlockAt(i);
 			Cell cell = track.FindEventAtOrAfter(column);
 			if (cell == null || cell.ValueKind2 == FillMode3.Blank)
 			{
@@ -567,6 +567,6 @@ internal partial class Allocator : IEnumerable
 	public void SetRowFormat(int row, CellFormat7 format, FlagSet2 options)
 	{
 		SpreadsheetUtilities.ValidateRowIndex(row);
-		Cells.FindOrInsertBlock(row, false, true).Apply(format, options);
+		Cells().FindOrInsertBlock(row, false, true).Apply(format, options);
 	}
 }

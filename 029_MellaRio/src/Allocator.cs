@@ -67,9 +67,9 @@ internal partial class Allocator : IEnumerable
         get { return sheetHost; }
     }
 
-    public CellRunList Cells
+    public CellRunList Cells()
     {
-        get { return cellRuns; }
+        return cellRuns;
     }
 
     #region constructors
@@ -276,7 +276,7 @@ internal partial class Allocator : IEnumerable
 
     public Track GetRow(int row)
     {
-        return Cells.FindOrInsertBlock(row, true, false);
+        return Cells().FindOrInsertBlock(row, true, false);
     }
 
     public Cell GetCellOrCreate(int row, int column)
@@ -286,7 +286,7 @@ internal partial class Allocator : IEnumerable
 
     public Track GetRowHandle(int row)
     {
-        return Cells.FindOrInsertBlock(row, true, false);
+        return Cells().FindOrInsertBlock(row, true, false);
     }
 
     public AttributeValue GetFormat(int index)
@@ -296,7 +296,7 @@ internal partial class Allocator : IEnumerable
 
     public bool HasValue(int row)
     {
-        Track track = Cells.FindOrInsertBlock(row, true, false);
+        Track track = Cells().FindOrInsertBlock(row, true, false);
         if (track == null)
             return false;
         return track.IsSelected;

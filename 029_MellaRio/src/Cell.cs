@@ -220,7 +220,7 @@ internal partial class Cell
 			{
 				for (int row = 0; row < formula.Depth; row++)
 				{
-					Track track = context.Cells.tvs(firstX + row);
+					Track track = context.Cells().tvs(firstX + row);
 					for (int column = 0; column < formula.SpanIndex; column++)
 					{
 						track.ahnj(firstY + column).Mode = 2;
@@ -265,7 +265,7 @@ internal partial class Cell
 		}
 		for (int row = 0; row < formula.Depth; row++)
 		{
-			Track track = context.Cells.tvs(firstX + row);
+			Track track = context.Cells().tvs(firstX + row);
 			for (int column = 0; column < formula.SpanIndex; column++)
 			{
 				Cell target = track.ahnj(firstY + column);

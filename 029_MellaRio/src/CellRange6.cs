@@ -441,7 +441,7 @@ internal partial class CellRange6
             format.Workbook = m_sheet.Context;
         }
         RangeBounds bounds = range;
-        CellRunList cells = m_sheet.Cells;
+        CellRunList cells = m_sheet.Cells();
         cells.ResetCursor();
 
         if (flags.AppliesAll())
@@ -706,19 +706,19 @@ internal partial class CellRange6
 
     private void MoveRowBlock(int from, int to)
     {
-        int index = m_sheet.Cells.FindBlockIndex(from);
+        int index = m_sheet.Cells().FindBlockIndex(from);
         if (index != -1)
         {
-            Track source = m_sheet.Cells.BlockAt(index);
-            m_sheet.Cells.RemoveBlockAt(index);
-            Track target = m_sheet.Cells.FindOrInsertBlock(to, false, true);
+            Track source = m_sheet.Cells().BlockAt(index);
+            m_sheet.Cells().RemoveBlockAt(index);
+            Track target = m_sheet.Cells().FindOrInsertBlock(to, false, true);
             target.CopyFrom(source);
             return;
         }
-        index = m_sheet.Cells.FindBlockIndex(to);
+        index = m_sheet.Cells().FindBlockIndex(to);
         if (index != -1)
         {
-            m_sheet.Cells.RemoveBlockAt(index);
+            m_sheet.Cells().RemoveBlockAt(index);
         }
     }
 
@@ -727,11 +727,11 @@ internal partial class CellRange6
         Cell source = m_sheet.GetCellOrCreate(range.FirstX + offsetX, range.FirstY + offsetY);
         if (source == null)
         {
-            m_sheet.Cells.MoveCursorBy(targetX + offsetX, targetY + offsetY);
+            m_sheet.Cells().MoveCursorBy(targetX + offsetX, targetY + offsetY);
             return;
         }
         source.Unmerge();
-        m_sheet.Cells.MoveCursorBy(source.Row, source.Column);
+        m_sheet.Cells().MoveCursorBy(source.Row, source.Column);
         Cell target = m_sheet.GetCellFlagged(targetX + offsetX, (short)(targetY + offsetY), false);
         target.Merge(source);
         if (target.IsRecord())
@@ -815,9 +815,9 @@ internal partial class CellRange6
         }
 
         // Update references in the cells outside the new position
-        for (int i = 0; i < m_sheet.Cells.Count; i++)
+        for (int i = 0; i < m_sheet.Cells().Count; i++)
         {
-            Track track = m_sheet.Cells.BlockAt(i);
+            Track track = m_sheet.Cells().BlockAt(i);
             for (int j = 0; j < track.Count; j++)
             {
                 Cell cell = track.GetEvent(j);
@@ -1071,19 +1071,19 @@ internal partial class CellRange6
     {
         for (int row = to.FirstX; row < to.FirstX + rows; row++)
         {
-            int index = m_sheet.Cells.FindBlockIndex(row);
+            int index = m_sheet.Cells().FindBlockIndex(row);
             if (index != -1)
             {
-                m_sheet.Cells.RemoveBlockAt(index);
+                m_sheet.Cells().RemoveBlockAt(index);
             }
         }
         for (int row = from.FirstX; row <= from.LastX; row++)
         {
-            int index = source.m_sheet.Cells.FindBlockIndex(row);
+            int index = source.m_sheet.Cells().FindBlockIndex(row);
             if (index != -1)
             {
-                Track block = source.m_sheet.Cells.BlockAt(index);
-                Track copy = m_sheet.Cells.FindOrInsertBlock(block.channel + to.FirstX - from.FirstX, false, true);
+                Track block = source.m_sheet.Cells().BlockAt(index);
+                Track copy = m_sheet.Cells().FindOrInsertBlock(block.channel + to.FirstX - from.FirstX, false, true);
                 copy.CopyFrom(block);
             }
         }
@@ -1606,7 +1606,7 @@ internal partial class CellRange6
                 Track sourceTrack = source.m_sheet.GetRowHandle(from.FirstX + x);
                 if (sourceTrack != null)
                 {
-                    Track targetTrack = m_sheet.Cells.FindOrInsertBlock(to.FirstX + x, false, true);
+                    Track targetTrack = m_sheet.Cells().FindOrInsertBlock(to.FirstX + x, false, true);
                     for (int y = 0; y < columns; y++)
                     {
                         Cell cell = sourceTrack.FindEventAtOrAfter(from.FirstY + y);

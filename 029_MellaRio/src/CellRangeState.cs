@@ -294,9 +294,9 @@ internal class CellRangeState
 	{
 		myFormatCollection.Clear();
 		Allocator context = mySheet.Context();
-		for (int i = 0; i < context.Cells.Count; i++)
+		for (int i = 0; i < context.Cells().Count; i++)
 		{
-			Track track = context.Cells.GetAt(i);
+			Track track = context.Cells().GetAt(i);
 			if (track.IsSelected)
 			{
 				track.SetSelected(false);
@@ -347,9 +347,9 @@ internal class CellRangeState
 		}
 		int blockEnd = myCellRange.LastX;
 		bool multiRow = myCellRange.LastX != myCellRange.FirstX;
-		for (int i = 0; i < context.Cells.Count; i++)
+		for (int i = 0; i < context.Cells().Count; i++)
 		{
-			Track track = context.Cells.GetAt(i);
+			Track track = context.Cells().GetAt(i);
 			if (track.Id < row)
 			{
 				continue;
@@ -470,10 +470,10 @@ internal class CellRangeState
 		}
 		for (row = myCellRange.FirstX + 1; row <= lastRow; row++)
 		{
-			int trackIndex = context.Cells.FindIndex(row);
+			int trackIndex = context.Cells().FindIndex(row);
 			if (trackIndex != -1)
 			{
-				Track track = context.Cells.GetAt(trackIndex);
+				Track track = context.Cells().GetAt(trackIndex);
 				if (track.IsSelected || track.Beats == 0d)
 				{
 					continue;

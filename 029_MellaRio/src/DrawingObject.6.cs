@@ -29,10 +29,10 @@ internal partial class DrawingObject
 		first++;
 		index = 0;
 		counted = 0;
-		allocator.Cells.FindIndex(first, out index);
-		while (index < allocator.Cells.Count)
+		allocator.Cells().FindIndex(first, out index);
+		while (index < allocator.Cells().Count)
 		{
-			Track track = allocator.Cells.GetAt(index);
+			Track track = allocator.Cells().GetAt(index);
 			if (track.channel >= first)
 			{
 				if (track.channel >= last)

@@ -79,12 +79,12 @@ internal class FormulaHelpers2
 
 	internal static CellFormat7 FindCell(Allocator sheet, int iRow, int jCol)
 	{
-		int num = sheet.Cells.IndexOf(iRow);
+		int num = sheet.Cells().IndexOf(iRow);
 		if (num == -1)
 		{
 			return null;
 		}
-		Track track = sheet.Cells.GetTrack(num);
+		Track track = sheet.Cells().GetTrack(num);
 		if (!track.HasSelection)
 		{
 			return null;

@@ -569,8 +569,8 @@ internal class LineLayout
 		{
 			for (int i = firstRow; i < row; i++)
 			{
-				int index = allocator.Cells.FindIndex(i);
-				if (index != -1 && allocator.Cells.GetTrack(index).IsSelected)
+				int index = allocator.Cells().FindIndex(i);
+				if (index != -1 && allocator.Cells().GetTrack(index).IsSelected)
 				{
 					firstRow--;
 				}

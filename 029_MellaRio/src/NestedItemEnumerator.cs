@@ -10,7 +10,7 @@ internal partial class NestedItemEnumerator : IEnumerator {
 
     internal NestedItemEnumerator(Allocator allocator, RangeBounds range) {
         this.range = range;
-        runs = allocator.Cells;
+        runs = allocator.Cells();
     }
 
     public bool MoveNext() {

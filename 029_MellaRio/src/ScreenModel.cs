@@ -252,7 +252,7 @@ internal class ScreenModel
         int row = start;
         while (row <= region.LastX)
         {
-            Track track = sheet.Cells.FindOrInsertBlock(row, true, false);
+            Track track = sheet.Cells().FindOrInsertBlock(row, true, false);
             // A run of rows with a nonzero Pitch that begins at the first or second sorted row is
             // held together as a fixed block. It is not sorted with the other rows and is put back
             // as a whole.
@@ -262,7 +262,7 @@ internal class ScreenModel
                 row++;
                 while (row <= region.LastX)
                 {
-                    track = sheet.Cells.FindOrInsertBlock(row, true, false);
+                    track = sheet.Cells().FindOrInsertBlock(row, true, false);
                     if (track == null || track.Pitch == 0)
                     {
                         // The first row after the fixed run whose Pitch is zero. When the sorted
@@ -293,7 +293,7 @@ internal class ScreenModel
 
         Collect(0, FirstCode, FirstData, rows);
         int targetRow = start;
-        sheet.Cells.ResetCursor();
+        sheet.Cells().ResetCursor();
         // Hyperlink positions are copied first, then updated in this array, then written back at
         // the end. Because the live positions are never read part-way through, a link cannot be
         // moved twice when its new row is also another link's old row.
@@ -308,7 +308,7 @@ internal class ScreenModel
         CellRunList sorted = new CellRunList(sheet, sheet.Zoom, region.LastX - region.FirstX + 1);
         for (int blockRow = start; blockRow <= region.LastX; blockRow++)
         {
-            Track original = sheet.Cells.FindOrInsertBlock(blockRow, true, false);
+            Track original = sheet.Cells().FindOrInsertBlock(blockRow, true, false);
             if (original == null)
                 continue;
             Track copy = sorted.AppendNewBlock(blockRow, region.LastY - region.FirstY + 1);
@@ -378,7 +378,7 @@ internal class ScreenModel
         Track target = null;
         if (keepPitch)
         {
-            target = sheet.Cells.FindOrInsertBlock(targetRow, false, true);
+            target = sheet.Cells().FindOrInsertBlock(targetRow, false, true);
             target.SetPitch(block.Pitch);
         }
         // A block with no cells and no selection leaves the target row empty, apart from the Pitch
@@ -386,7 +386,7 @@ internal class ScreenModel
         if (!block.HasSelection && block.Count == 0)
             return;
         if (target == null)
-            target = sheet.Cells.FindOrInsertBlock(targetRow, false, true);
+            target = sheet.Cells().FindOrInsertBlock(targetRow, false, true);
 
         if (block.HasSelection)
         {
@@ -621,7 +621,7 @@ internal class ScreenModel
 
     private void RenderColumns()
     {
-        sheet.Cells.ResetCursor();
+        sheet.Cells().ResetCursor();
         ArrayList columns = new ArrayList();
         int start = suspended ? region.FirstY + 1 : region.FirstY;
         for (int column = start; column <= region.LastY; column++)
@@ -647,7 +647,7 @@ internal class ScreenModel
                 if (cell != null)
                 {
                     moved.Add(cell);
-                    sheet.Cells.MoveCursorBy(row, sourceColumn);
+                    sheet.Cells().MoveCursorBy(row, sourceColumn);
                 }
             }
             // This follows one cycle of the sorted order. Each step writes the carried cells into
@@ -673,7 +673,7 @@ internal class ScreenModel
             if (cell != null)
             {
                 replaced.Add(cell);
-                sheet.Cells.MoveCursorBy(row, column);
+                sheet.Cells().MoveCursorBy(row, column);
             }
         }
         foreach (Cell cell in cells)

@@ -40,7 +40,7 @@ internal partial class SheetRangeWriter
 
 	internal static int WriteCellRange(INamedCollection source, Allocator sheet, int row, int column, ParameterSet parameters)
 	{
-		sheet.Cells.ResetCursor();
+		sheet.Cells().ResetCursor();
 		sheet.Context().GetCalculator().Invalidate();
 		SpreadsheetUtilities.ValidateCellCoordinates(row, column);
 		if (parameters == null)
@@ -79,7 +79,7 @@ internal partial class SheetRangeWriter
 
 		if (keepExisting)
 		{
-			track = sheet.Cells.FindOrInsertBlock(row, true, false);
+			track = sheet.Cells().FindOrInsertBlock(row, true, false);
 			int[][] leading = null;
 			int[][] trailing = null;
 			int extra = 0;
@@ -207,7 +207,7 @@ internal partial class SheetRangeWriter
 				change.UpdateFormulas = false;
 				change.UpdateNames = false;
 				sheet.PublishRowChange(row, runs.Count, change);
-				sheet.Cells.ReplaceRunsFrom(-1, -1, 0, runs);
+				sheet.Cells().ReplaceRunsFrom(-1, -1, 0, runs);
 			}
 			return written;
 		}
@@ -217,7 +217,7 @@ internal partial class SheetRangeWriter
 			if (parameters.IsLocked)
 			{
 				string[] names = source.GetNames();
-				track = sheet.Cells.FindOrInsertBlock(row, false, false);
+				track = sheet.Cells().FindOrInsertBlock(row, false, false);
 				for (int i = 0; i < codes.Length; i++)
 				{
 					cell = track.InsertEvent(column + i, false, true);
@@ -229,7 +229,7 @@ internal partial class SheetRangeWriter
 
 			int currentRow = row;
 			int blockIndex;
-			sheet.Cells.TryFindBlock(currentRow, out blockIndex);
+			sheet.Cells().TryFindBlock(currentRow, out blockIndex);
 			int firstBlock = blockIndex;
 			while (source.Read())
 			{
@@ -245,14 +245,14 @@ internal partial class SheetRangeWriter
 
 				written++;
 				bool isNew = false;
-				if (blockIndex == -1 || blockIndex >= sheet.Cells.Count)
+				if (blockIndex == -1 || blockIndex >= sheet.Cells().Count)
 				{
 					track = runs.AppendNewBlock(currentRow, columnCount);
 					isNew = true;
 				}
 				else
 				{
-					track = sheet.Cells.BlockAt(blockIndex);
+					track = sheet.Cells().BlockAt(blockIndex);
 					if (track.channel != currentRow)
 					{
 						track = runs.AppendNewBlock(currentRow, columnCount);
@@ -295,7 +295,7 @@ internal partial class SheetRangeWriter
 			}
 
 			if (runs.Count > 0)
-				sheet.Cells.ReplaceRunsFrom(firstBlock, blockIndex - 1, replacedCount, runs);
+				sheet.Cells().ReplaceRunsFrom(firstBlock, blockIndex - 1, replacedCount, runs);
 			return written;
 		}
 	}

@@ -1106,9 +1106,9 @@ internal partial class Workbook2
             for (int j = 0; j < sheets.Count; j++)
             {
                 Allocator allocator = sheets.GetSheet(j).Context();
-                for (int k = 0; k < allocator.Cells.Count; k++)
+                for (int k = 0; k < allocator.Cells().Count; k++)
                 {
-                    Track track = allocator.Cells.GetBlock(k);
+                    Track track = allocator.Cells().GetBlock(k);
                     for (int m = 0; m < track.Count; m++)
                     {
                         Cell cell = track.GetEvent(m);
@@ -1292,7 +1292,7 @@ internal partial class Workbook2
             if (sheet.CurrentSorting != null && sheet.CurrentSorting.Count > 0)
                 sheet.Sorting.Upgrade();
             Allocator allocator = sheet.Context();
-            foreach (Track track in allocator.Cells)
+            foreach (Track track in allocator.Cells())
             {
                 foreach (Cell cell in track.Events)
                 {
@@ -1371,7 +1371,7 @@ internal partial class Workbook2
             if (sheet.CurrentSorting != null && sheet.CurrentSorting.Count > 0)
                 sheet.CurrentSorting.Downgrade();
             Allocator allocator = sheet.Context();
-            foreach (Track track in allocator.Cells)
+            foreach (Track track in allocator.Cells())
             {
                 foreach (Cell cell in track.Events)
                 {
