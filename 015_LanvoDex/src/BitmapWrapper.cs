@@ -935,13 +935,13 @@ internal class BitmapWrapper : IDisposable
 		case ImageColorModeCore.Grayscale:
 		{
 			Layer2 grayscaleLayer = new Layer2();
-			grayscaleLayer.MergeTarget(ToneCurveFactory.CreateLuminanceMatrix());
+			grayscaleLayer.MergeTarget(ColorMatrixFactory.GetGrayscaleMatrix());
 			return BitmapWrapper.ApplyAttributes(source, grayscaleLayer);
 		}
 		case ImageColorModeCore.BlackAndWhite:
 		{
 			Layer2 blackAndWhiteLayer = new Layer2();
-			blackAndWhiteLayer.MergeTarget(ToneCurveFactory.CreateLuminanceMatrix());
+			blackAndWhiteLayer.MergeTarget(ColorMatrixFactory.GetGrayscaleMatrix());
 			blackAndWhiteLayer.Opacity = 0.5f;
 			return BitmapWrapper.ApplyAttributes(source, blackAndWhiteLayer);
 		}
@@ -957,7 +957,7 @@ internal class BitmapWrapper : IDisposable
 			return source;
 		}
 		Layer2 layer = new Layer2();
-		layer.MergeTarget(ToneCurveFactory.CreateToneCurve(softness, strength));
+		layer.MergeTarget(ColorMatrixFactory.CreateToneMatrix(softness, strength));
 		return BitmapWrapper.ApplyAttributes(source, layer);
 	}
 

@@ -84,7 +84,7 @@ internal abstract class CMapSubtable : ContentSerializer
         RangeEntry record = FindRecord(records, 3, 10, 12);
         if (record != null)
         {
-            TableRecord2 tableRecord = TableRecord2.Read(reader, record);
+            SegmentedCoverageTable tableRecord = SegmentedCoverageTable.Read(reader, record);
             return new SeriesLayout(tableRecord.Body(), tableRecord.Version());
         }
         record = FindRecord(records, 3, 0, 4);
@@ -132,7 +132,7 @@ internal abstract class CMapSubtable : ContentSerializer
         return null;
     }
 
-    public HandlerRegistry BuildCharMap(OffsetTable2 glyphs, bool symbolic, System.Collections.Generic.Dictionary<char, int> charMap)
+    public HandlerRegistry BuildCharMap(AdvanceWidthTable glyphs, bool symbolic, System.Collections.Generic.Dictionary<char, int> charMap)
     {
         HandlerRegistry result = new HandlerRegistry(symbolic);
         if (charMap != null && charMap.Count != 0)
@@ -140,7 +140,7 @@ internal abstract class CMapSubtable : ContentSerializer
             foreach (char key in charMap.Keys)
             {
                 int glyphId = charMap[key];
-                Point16 point = glyphs.GetEntry(glyphId);
+                ShortPoint point = glyphs.GetEntry(glyphId);
                 Spacing2 entry = new Spacing2(key, glyphId, point.X, point.Y);
                 result.Register(entry);
                 if (entry.Top == 0)
@@ -154,7 +154,7 @@ internal abstract class CMapSubtable : ContentSerializer
         {
             int code = table.GetKeyAt(i);
             int glyphId = (int)table.GetValueAt(i);
-            Point16 point = glyphs.GetEntry(glyphId);
+            ShortPoint point = glyphs.GetEntry(glyphId);
             Spacing2 entry = new Spacing2(code, glyphId, point.X, point.Y);
             result.Register(entry);
             if (entry.Top == 0)
@@ -170,7 +170,7 @@ internal abstract class CMapSubtable : ContentSerializer
         table = entries;
     }
 
-    internal override void Write(BigEndianWriter2 writer)
+    internal override void WriteContent(BigEndianWriter2 writer)
     {
         Envelope2[] array = this.GetRecords();
         System.Collections.ArrayList arrayList = new System.Collections.ArrayList();

@@ -1,3 +1,4 @@
+#if LANVODEX_015_UNNAMED_COPIES // JpegSource: named by no compiled file, on types or members held nowhere (S18 LXB)
 internal abstract class JpegSource {
 private byte[] buffer;
 private int bytesInBuffer;
@@ -100,6 +101,7 @@ return FillBuffer();
 protected JpegSource() {
 }
 }
+#endif
 internal class ArrayStatistics {
 internal static double MaxWithIndex(System.Collections.ArrayList values, out int index) {
 ValidateList(values);
@@ -324,6 +326,7 @@ return GetContent();
 protected ContentElement() {
 }
 }
+#if LANVODEX_015_UNNAMED_COPIES // Bar3DChartGroup: named by no compiled file, on types or members held nowhere (S18 LXB)
 internal class Bar3DChartGroup : DmlChartBase, IChartModel {
 internal override LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType GetChartType() {
 return LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.Bar3DChart;
@@ -346,6 +349,7 @@ return GetAxes().GetAxis((int)GetAttributes().GetValue(LanvoDex.General.Paper.Dr
 public Bar3DChartGroup() {
 }
 }
+#endif
 #if LANVODEX_CSS_WORD_GROUP
 internal class QuotedNameList : CssValue {
 private System.Collections.Generic.IList<string> names;

@@ -7,6 +7,7 @@ using System.Runtime.InteropServices;
 using LanvoDex.General.Paper.Drawing.Rendering.BasicLayout;
 using MediaMatrix = System.Windows.Media.Matrix;
 
+#if LANVODEX_015_UNNAMED_COPIES // ISeekableSource: named by no compiled file, on types held nowhere (S18 LXB)
 /// <summary>
 /// Check CanSeek before calling Seek. The encryptor is passed in, so positioning can take account
 /// of encrypted content.
@@ -27,6 +28,7 @@ internal interface ISeekableSource
 
     #endregion
 }
+#endif
 
 /// <summary>
 /// Collects bitmap header values in a fixed form. The masks are kept as single bytes, not as the
@@ -151,11 +153,14 @@ internal interface IErrorLogger
     #endregion
 }
 
+#if LANVODEX_015_UNNAMED_COPIES // BolCallback: named by no compiled file, on types held nowhere (S18 LXB)
 /// <summary>
 /// Called with a Flag value; the handler returns nothing, so results must go through shared state.
 /// </summary>
 internal delegate void BolCallback(Flag flag);
+#endif
 
+#if LANVODEX_015_UNNAMED_COPIES // IPackageParts: named by no compiled file, on types held nowhere (S18 LXB)
 internal interface IPackageParts
 {
     #region 属性
@@ -169,7 +174,9 @@ internal interface IPackageParts
     sprᲯ Metadata { get; }
     #endregion
 }
+#endif
 
+#if LANVODEX_015_UNNAMED_COPIES // ICharacterFallback: named by no compiled file, on types held nowhere (S18 LXB)
 internal interface ICharacterFallback
 {
     #region 属性
@@ -216,7 +223,9 @@ internal interface ICharacterFallback
 
     #endregion
 }
+#endif
 
+#if LANVODEX_015_UNNAMED_COPIES // IRenderStep: named by no compiled file, on types held nowhere (S18 LXB)
 internal interface IRenderStep
 {
     #region 方法
@@ -225,6 +234,7 @@ internal interface IRenderStep
 
     #endregion
 }
+#endif
 
 // A header + MWT_DATA pair (015's copy of 062 Records.cs MwtEntry / 015 MwtRecord); renamed from GlyphEntry, a name held by 062 Records.cs's glyph entry.
 internal struct MwtHeaderEntry
@@ -282,7 +292,9 @@ internal struct FixedBuffers
     #endregion
 }
 
+#if LANVODEX_015_UNNAMED_COPIES // ProgressHandler: named by no compiled file, on types held nowhere (S18 LXB)
 internal delegate void ProgressHandler(CounterDelta delta, sprᶀ state);
+#endif
 
 /// <summary>
 /// Start and End are 64-bit positions; this struct does not say whether End is inclusive.
@@ -321,6 +333,7 @@ internal interface IOleClientSite
     #endregion
 }
 
+#if LANVODEX_015_UNNAMED_COPIES // BitmapInfo2: named by no compiled file, on types held nowhere (S18 LXB)
 internal struct BitmapInfo2
 {
     #region Fields
@@ -371,6 +384,7 @@ internal struct BitmapInfo2
 
     #endregion
 }
+#endif
 
 internal struct Rgba8
 {
@@ -436,6 +450,7 @@ internal struct PointRecord
     #endregion
 }
 
+#if LANVODEX_015_UNNAMED_COPIES // IFactory: named by no compiled file, on types held nowhere (S18 LXB)
 internal interface IFactory
 {
     #region 方法
@@ -444,7 +459,9 @@ internal interface IFactory
 
     #endregion
 }
+#endif
 
+#if LANVODEX_015_UNNAMED_COPIES // IBufferSink: named by no compiled file, on types held nowhere (S18 LXB)
 internal interface IBufferSink
 {
     #region 方法
@@ -455,7 +472,9 @@ internal interface IBufferSink
 
     #endregion
 }
+#endif
 
+#if LANVODEX_015_UNNAMED_COPIES // IRecordFormatter: named by no compiled file, on types held nowhere (S18 LXB)
 internal interface IRecordFormatter
 {
     #region 方法
@@ -473,7 +492,9 @@ internal interface IRecordFormatter
     aab Format(spr᫊ command);
     #endregion
 }
+#endif
 
+#if LANVODEX_015_UNNAMED_COPIES // OutputRecord: named by no compiled file, on types held nowhere (S18 LXB)
 internal struct OutputRecord
 {
     #region 字段
@@ -490,6 +511,7 @@ internal struct OutputRecord
 
     #endregion
 }
+#endif
 
 /// <summary>
 /// Fields follow the order of an OpenType OS/2 table. Reading must follow the same order and
@@ -693,8 +715,11 @@ internal struct NativeRecord
     #endregion
 }
 
+#if LANVODEX_015_UNNAMED_COPIES // ImageLoadedHandler: named by no compiled file, on types held nowhere (S18 LXB)
 internal delegate void ImageLoadedHandler(object sender, FontChangeArgs e);
+#endif
 
+#if LANVODEX_015_UNNAMED_COPIES // BrushStyleRecord: named by no compiled file, on types held nowhere (S18 LXB)
 /// <summary>
 /// Style, color and hatch fields in the order of a GDI LOGBRUSH. Hatch matters only for hatched
 /// styles.
@@ -711,9 +736,11 @@ internal struct BrushStyleRecord
 
     #endregion
 }
+#endif
 
 internal delegate void PairHandler(aaf sender, Flag flag);
 
+#if LANVODEX_015_UNNAMED_COPIES // IStepper: named by no compiled file, on types held nowhere (S18 LXB)
 /// <summary>
 /// Call Reset before the first Advance. Current has meaning only while Advance returns true.
 /// </summary>
@@ -733,6 +760,7 @@ internal interface IStepper
 
     #endregion
 }
+#endif
 
 internal struct ByteQuad
 {
@@ -788,6 +816,7 @@ internal interface INameSetter
     #endregion
 }
 
+#if LANVODEX_015_UNNAMED_COPIES // IPathSet: named by no compiled file, on types held nowhere (S18 LXB)
 internal interface IPathSet
 {
     #region 成员
@@ -828,6 +857,7 @@ internal interface IPathSet
 
     #endregion
 }
+#endif
 
 internal interface IMatcher<T>
 {
@@ -840,6 +870,7 @@ internal interface IMatcher<T>
     #endregion
 }
 
+#if LANVODEX_015_LAYOUTSPAN_COPY // S18 LXC: built users (ParagraphLayout2, LineLayoutBuilder, LayoutSpanContainer) mean 015 ILayoutSpan.cs
 internal interface ILayoutSpan
 {
     #region 属性
@@ -854,6 +885,7 @@ internal interface ILayoutSpan
 
     #endregion
 }
+#endif
 
 internal struct UShortOctet
 {
@@ -970,6 +1002,7 @@ internal interface IComRequester
     #endregion
 }
 
+#if LANVODEX_015_UNNAMED_COPIES // IRowWriter: named by no compiled file, on types held nowhere (S18 LXB)
 internal interface IRowWriter
 {
     #region 方法
@@ -990,6 +1023,7 @@ internal interface IRowWriter
     void End();
     #endregion
 }
+#endif
 
 internal interface IMatrixTransform : spr᪺
 {
@@ -1059,11 +1093,14 @@ internal struct MetricsRecord
     #endregion
 }
 
+#if LANVODEX_015_UNNAMED_COPIES // IResourceResolver: named by no compiled file, on types held nowhere (S18 LXB)
 internal interface IResourceResolver
 {
     sprᲯ Resolve(sprᣖ key);
 }
+#endif
 
+#if LANVODEX_015_UNNAMED_COPIES // IHandleProvider: named by no compiled file, on types held nowhere (S18 LXB)
 internal interface IHandleProvider
 {
     #region 方法
@@ -1071,6 +1108,7 @@ internal interface IHandleProvider
     VisitorBase GetVisitor();
     #endregion
 }
+#endif
 
 internal interface IRunVisitor
 {
@@ -1095,6 +1133,7 @@ internal struct Box4
     #endregion
 }
 
+#if LANVODEX_015_UNNAMED_COPIES // IFontFamilyInfo: named by no compiled file, on types held nowhere (S18 LXB)
 internal interface IFontFamilyInfo
 {
     #region 属性
@@ -1109,6 +1148,7 @@ internal interface IFontFamilyInfo
 
     #endregion
 }
+#endif
 
 internal struct UIntBuffer
 {
@@ -1135,6 +1175,7 @@ internal interface IRange
 /// </summary>
 internal delegate LanvoDex.General.Render.Font.Type3FontGraphics GlyphRenderer2(sprỶ glyph, PdfDictionary2 resources, MediaMatrix matrix, LanvoDex.General.Render.Font.Type3FontGraphics graphics, ref float width);
 
+#if LANVODEX_015_UNNAMED_COPIES // TypeThreeFontRecord: named by no compiled file, on types held nowhere (S18 LXB)
 internal struct TypeThreeFontRecord
 {
     #region 字段
@@ -1165,3 +1206,4 @@ internal struct TypeThreeFontRecord
 
     #endregion
 }
+#endif

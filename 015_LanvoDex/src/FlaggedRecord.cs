@@ -55,7 +55,7 @@ internal class FlaggedRecord : Record
             this.ComponentData = memoryStream.ToArray();
         }
     }
-    public override void Write2(BigEndianWriter2 writer)
+    public override void Write(BigEndianWriter2 writer)
     {
         base.Write(writer);
         writer.WriteBytes(this.ComponentData, 0, this.ComponentData.Length);

@@ -40,7 +40,7 @@ internal class GlyphData : Record
             endPoints.Add((int)reader.ReadBigEndianUInt16());
         }
         endPoints.Sort();
-        int pointCount = 1 + endPoints.GetAt((int)(glyph.tag - 1));
+        int pointCount = 1 + endPoints[(int)(glyph.tag - 1)];
         int instructionLength = reader.ReadBigEndianUInt16();
         glyph.Instructions = reader.ReadBytes(instructionLength);
         byte[] flags = new byte[pointCount];
@@ -116,7 +116,7 @@ internal class GlyphData : Record
         }
     }
 
-    public override void Serialize(BigEndianWriter2 writer)
+    public override void Write(BigEndianWriter2 writer)
     {
         if (IsTagZero())
         {

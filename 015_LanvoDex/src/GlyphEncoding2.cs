@@ -70,7 +70,7 @@ internal class GlyphEncoding2 : CharMapBase, IGlyphMap
     {
         if (value is NameValue)
         {
-            return (char)Source.GetCode(((NameValue)value).Name);
+            return (char)Source.GetCode(((NameValue)value).Name());
         }
 
         return '\0';

@@ -14,7 +14,7 @@ internal class GraphicsScope : IDisposable
     readonly Matrix originalTransform;
     System.Drawing.Graphics graphics;
 
-    public GraphicsScope(ImageWrapper zSurface)
+    public GraphicsScope(BitmapImage zSurface)
         : this(zSurface.GetBitmap())
     {
     }

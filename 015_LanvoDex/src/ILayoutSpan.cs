@@ -14,8 +14,7 @@ internal interface ILayoutSpan
     [System.Runtime.CompilerServices.SpecialName]
     double Length();
 
-    [System.Runtime.CompilerServices.SpecialName]
-    BasicLayoutSpanType SpanType();
+    BasicLayoutSpanType SpanType { get; }
 
     [System.Runtime.CompilerServices.SpecialName]
     Dimension2 Owner();
@@ -28,4 +27,9 @@ internal interface ILayoutSpan
     /// </summary>
     [System.Runtime.CompilerServices.SpecialName]
     void Total(double value);
+
+    /// <summary>
+    /// The span's drawn elements, shifted along x by Extent (null for a line break).
+    /// </summary>
+    ChartSeriesElement CreatePath();
 }

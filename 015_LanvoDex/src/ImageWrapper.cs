@@ -1199,12 +1199,12 @@ internal class ImageWrapper : IDisposable
                 return bitmap;
             case ImageColorModeCore.BlackAndWhite:
                 effect = new Layer2();
-                effect.MergeTarget(ColorMatrices.GetLuminanceMatrix());
+                effect.MergeTarget(ColorMatrixFactory.GetGrayscaleMatrix());
                 effect.Opacity = 0.5f;
                 return ApplyEffect(bitmap, effect);
             case ImageColorModeCore.Grayscale:
                 effect = new Layer2();
-                effect.MergeTarget(ColorMatrices.GetLuminanceMatrix());
+                effect.MergeTarget(ColorMatrixFactory.GetGrayscaleMatrix());
                 return ApplyEffect(bitmap, effect);
             default:
                 throw new InvalidOperationException(PdfNamedAction.b("", 15));
@@ -1225,7 +1225,7 @@ internal class ImageWrapper : IDisposable
         }
 
         Layer2 effect = new Layer2();
-        effect.MergeTarget(ColorMatrices.CreateEffectMatrix(contrast, brightness));
+        effect.MergeTarget(ColorMatrixFactory.CreateToneMatrix(contrast, brightness));
         return ApplyEffect(bitmap, effect);
     }
 

@@ -2,7 +2,7 @@ class LayoutSpan : ILayoutSpan
 {
 	private double extent;
 
-	public ChartSeriesElement GetTag()
+	public ChartSeriesElement CreatePath()
 	{
 		return null;
 	}
@@ -22,9 +22,9 @@ class LayoutSpan : ILayoutSpan
 		return 0.0;
 	}
 
-	public LanvoDex.General.Paper.Drawing.Rendering.BasicLayout.BasicLayoutSpanType SpanType()
+	public LanvoDex.General.Paper.Drawing.Rendering.BasicLayout.BasicLayoutSpanType SpanType
 	{
-		return LanvoDex.General.Paper.Drawing.Rendering.BasicLayout.BasicLayoutSpanType.BreakLine;
+		get { return LanvoDex.General.Paper.Drawing.Rendering.BasicLayout.BasicLayoutSpanType.BreakLine; }
 	}
 
 	public Dimension2 Owner()

@@ -9,7 +9,7 @@ internal abstract class LayoutSpanContainer : ILayoutSpan
     private double position;
 
     public abstract LanvoDex.General.Paper.Drawing.Rendering.BasicLayout.BasicLayoutSpanType
-        SpanType();
+        SpanType { get; }
 
     public ArrayList GetSpans()
     {
@@ -17,9 +17,9 @@ internal abstract class LayoutSpanContainer : ILayoutSpan
     }
 
     /// <summary>
-    /// Spans with no element are skipped; the group is shifted only along x, by Position.
+    /// Spans with no element are skipped; the group is shifted only along x, by Extent.
     /// </summary>
-    public ChartSeriesElement Flatten()
+    public ChartSeriesElement CreatePath()
     {
         ChartSeriesElement element = new ChartSeriesElement();
         foreach (IScalable span in this.spans)
@@ -32,16 +32,16 @@ internal abstract class LayoutSpanContainer : ILayoutSpan
         }
 
         element.Data = new TransformMatrix();
-        element.Effect.Translate((float)this.Position(), 0f);
+        element.Effect.Translate((float)this.Extent(), 0f);
         return element;
     }
 
-    public double Position()
+    public double Extent()
     {
         return this.position;
     }
 
-    public void Position(double value)
+    public void Extent(double value)
     {
         this.position = value;
     }

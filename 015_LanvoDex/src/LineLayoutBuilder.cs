@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using LanvoDex.General.Paper.Drawing.Rendering.BasicLayout;
 
-class LineLayoutBuilder:IListTransformer 
+class LineLayoutBuilder:IListTransformer, IListTransform 
 {
     /// <summary>
     /// width of the current line
@@ -29,7 +29,7 @@ class LineLayoutBuilder:IListTransformer
     /// </summary>
     protected int lineStartIndex;
 
-    public ArrayList buildMergedLines(ArrayList curLine, WidthProvider parameters)
+    public ArrayList Transform(ArrayList curLine, WidthProvider parameters)
     { 
 
 		Init(curLine);

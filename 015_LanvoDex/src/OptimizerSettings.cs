@@ -1,6 +1,6 @@
 using System.Drawing;
 
-internal class OptimizerSettings
+internal partial class OptimizerSettings
 {
 	public static AffineMatrix DefaultSolver = new AffineMatrix(new double[6]
 	{

@@ -41,7 +41,7 @@ internal class ParagraphLayout : IGradientSource
 	{
 		LayoutTokenizer tokenizer = new LayoutTokenizer();
 		lines = tokenizer.BuildSpans(Context());
-		IListTransformer transformer = resources.GetTransformer();
+		IListTransformer transformer = resources.CreateTransformer();
 		WidthProvider provider = new AxisEdgeLayout(Context().Style(), width);
 		words = transformer.Transform(lines, provider);
 	}

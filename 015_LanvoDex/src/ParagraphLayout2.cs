@@ -31,6 +31,22 @@ internal class ParagraphLayout2 : ITextSpacing
         return _sourceSpans;
     }
 
+    // ITextSpacing (015 ParagraphLayout): the line's top is its y; a line is empty when no span is left after trimming.
+    public double Top()
+    {
+        return Spacing();
+    }
+
+    public void Top(double value)
+    {
+        LineY(value);
+    }
+
+    public bool IsEmpty()
+    {
+        return !LineSpans().HasItems;
+    }
+
     public void Alignment(TextAlignment alignment)
     {
         var num = _spaceWidth + _wordWidth;
@@ -141,7 +157,7 @@ internal class ParagraphLayout2 : ITextSpacing
             span.Total(span.SpanType != BasicLayoutSpanType.Space
                 ? span.Length()
                 : span.Length() * num1);
-            span.SetPosition(num2);
+            span.Extent(num2);
             num2 += span.Offset();
         }
     }
@@ -151,7 +167,7 @@ internal class ParagraphLayout2 : ITextSpacing
         for (var index = 0; index < _lineSpans.Count; index++)
         {
             var span = (ILayoutSpan)_lineSpans.ItemAt(index);
-            span.SetPosition(x);
+            span.Extent(x);
             span.Total(span.Length());
             x = x + span.Offset();
         }

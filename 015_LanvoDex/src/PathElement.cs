@@ -20,7 +20,7 @@ internal class PathElement
 
 	protected System.Drawing.Color lineColor;
 
-	protected Graphics2 path = LayerFactory.CreateBrushLayer(LayerType.GDIPlus);
+	protected Graphics2 path = RenderObjectFactory.CreatePath(LayerType.GDIPlus);
 
 	public PointF[] Points = new PointF[2];
 

@@ -39,16 +39,16 @@ internal partial class PdfContentWriter : PdfWriter2
     #endregion
 
     #region Methods
-    public void WriteStatement(ContentItem item)
+    public void WriteStatement(ContentOperation item)
     {
-        string[] operands = item.vho();
+        string[] operands = item.Operands;
         for (int i = 0; i < operands.Length; i++)
         {
             string operand = operands[i];
             stream.AppendString(operand);
             stream.AppendString("\x0020");
         }
-        WriteOperatorText(item.vhq());
+        WriteOperatorText(item.OperatorName);
     }
 
     public void WriteToken(PatternResource token)

@@ -277,6 +277,7 @@ internal abstract class ResourceResolverBase
 }
 #endif
 
+#if LANVODEX_015_UNNAMED_COPIES // ResourceCache: named by no compiled file; GetParentFolder and PageResourceValue are held nowhere (S18 LXB)
 internal sealed partial class ResourceCache
 {
     private static ResourceCache instance;
@@ -327,3 +328,4 @@ internal sealed partial class ResourceCache
         syncRoot = new object();
     }
 }
+#endif

@@ -238,7 +238,7 @@ internal class PdfPagePainter : Dispatcher
 				using (Font hd = FontRegistry2.GetFont(text.Page(), fontLoader))
 					path.AddString(text.Text(), hd.FontFamily, (int) hd.Style, text.Page().FontSize(), origin, typographicFormat);
 				PenSettings outline = new PenSettings(text.BorderColor());
-				using (Pen pen = PenConverter.ToPen(outline))
+				using (Pen pen = PenSettings.ToPen(outline))
 					graphics.DrawPath(pen, path);
 			}
 		}
@@ -294,7 +294,7 @@ internal class PdfPagePainter : Dispatcher
 			}
 			if (path.Matrix() != null)
 			{
-				using (Pen strokePen = PenConverter.ToPen(path.Matrix()))
+				using (Pen strokePen = PenSettings.ToPen(path.Matrix()))
 				{
 					graphics.DrawPath(strokePen, graphicsPath);
 				}

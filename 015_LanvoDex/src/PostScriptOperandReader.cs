@@ -42,7 +42,7 @@ internal class PostScriptOperandReader : ByteReader
 		byte num = this.Source.GetByte(this.Position);
 		if (num == 28)
 		{
-			if (this.Position + 2 >= this.Source.CurrentLength())
+			if (this.Position + 2 >= this.Source.CurrentLength)
 			{
 				return 0;
 			}
@@ -58,7 +58,7 @@ internal class PostScriptOperandReader : ByteReader
 		}
 		if (num <= 250)
 		{
-			if (this.Position + 1 >= this.Source.CurrentLength())
+			if (this.Position + 1 >= this.Source.CurrentLength)
 			{
 				return 0;
 			}
@@ -68,7 +68,7 @@ internal class PostScriptOperandReader : ByteReader
 		}
 		if (num <= 254)
 		{
-			if (this.Position + 1 >= this.Source.CurrentLength())
+			if (this.Position + 1 >= this.Source.CurrentLength)
 			{
 				return 0;
 			}
@@ -76,7 +76,7 @@ internal class PostScriptOperandReader : ByteReader
 			int num4 = this.Source.GetByte(this.Position);
 			return -((num - 251) * 256) - num4 - 108;
 		}
-		if (this.Position + 4 >= this.Source.CurrentLength())
+		if (this.Position + 4 >= this.Source.CurrentLength)
 		{
 			return 0;
 		}
@@ -98,7 +98,7 @@ internal class PostScriptOperandReader : ByteReader
 		{
 			return 0.0;
 		}
-		if (this.Position + 4 >= this.Source.CurrentLength())
+		if (this.Position + 4 >= this.Source.CurrentLength)
 		{
 			return 0.0;
 		}
@@ -144,7 +144,7 @@ internal class PostScriptOperandReader : ByteReader
 		case 11:
 			return PdfNamedAction.DecryptString("", key);
 		case 12:
-			if (this.Position + 1 >= this.Source.CurrentLength())
+			if (this.Position + 1 >= this.Source.CurrentLength)
 			{
 				return PdfNamedAction.DecryptString("", key);
 			}

@@ -326,7 +326,7 @@ internal class RasterImage : IDisposable
 
 		using (Image original = Image.FromStream(new MemoryStream(b)))
 		using (Image corrected = (Image)original.Clone())
-		using (Graphics g = GraphicsHelper.CreateGraphics(corrected))
+		using (Graphics g = ImageFormatHelper.CreateGraphics(corrected))
 		{
 			original.RotateFlip(RotateFlipType.Rotate180FlipX);
 			if (pixelOffset == 54u)
@@ -659,14 +659,14 @@ internal class RasterImage : IDisposable
 		using (RasterImage helper = new RasterImage(1, 1))
 		{
 			helper.GetBitmap().SetResolution(image.HorizontalResolution, image.VerticalResolution);
-			using (Graphics g = GraphicsHelper.CreateGraphics(helper.GetBitmap()))
+			using (Graphics g = ImageFormatHelper.CreateGraphics(helper.GetBitmap()))
 			{
 				IntPtr hdc = g.GetHdc();
 				try
 				{
 					using (Metafile mf = new Metafile(outStream, hdc, EmfType.EmfPlusDual))
 					{
-						using (Graphics gfx = GraphicsHelper.CreateGraphics(mf))
+						using (Graphics gfx = ImageFormatHelper.CreateGraphics(mf))
 						{
 							Rectangle destRect = image.GetMetafileHeader().Bounds;
 							gfx.DrawImageUnscaled(image, destRect);
@@ -870,7 +870,7 @@ internal class RasterImage : IDisposable
 		ImageAttributes attributes = CreateImageAttributes(layer);
 		Bitmap bitmap = new Bitmap(outBitmap.Width, outBitmap.Height);
 		bitmap.SetResolution(outBitmap.HorizontalResolution, outBitmap.VerticalResolution);
-		using (Graphics g = GraphicsHelper.CreateGraphics(bitmap))
+		using (Graphics g = ImageFormatHelper.CreateGraphics(bitmap))
 		{
 			g.DrawImage(outBitmap,
 				new Rectangle(0, 0, outBitmap.Width, outBitmap.Height),

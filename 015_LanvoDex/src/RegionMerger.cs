@@ -36,7 +36,7 @@ class RegionMerger
             }
             else
             {
-                openItems.__n5feceb66ffc86f38d952786c(trackedItems);
+                openItems.AppendAll(trackedItems);
                 trackedItems.ClearLayout();
                 more = false;
             }
@@ -174,12 +174,12 @@ class RegionMerger
         {
             return;
         }
-        trackedItems.__n5feceb66ffc86f38d952786c(changed);
+        trackedItems.AppendAll(changed);
     }
 
     private void TrackBoxes()
     {
-        trackedItems.__n5feceb66ffc86f38d952786c(newBoxes);
+        trackedItems.AppendAll(newBoxes);
         newBoxes.ClearLayout();
     }
 
@@ -286,8 +286,8 @@ class RegionMerger
             items.Add(location.Item);
             location.Reset();
         }
-        newBoxes.__n5feceb66ffc86f38d952786c(boxes);
-        openItems.__n5feceb66ffc86f38d952786c(items);
+        newBoxes.AppendAll(boxes);
+        openItems.AppendAll(items);
     }
 
     private static bool ExtendsBeyond(RectangleF area, LayoutElement element)

@@ -1,4 +1,7 @@
 internal partial class SegmentRun : CMapSubtable {
+	private readonly int kindCode;
+	private readonly int flagValue;
+
 	public SegmentRun(IntKeyedSortedList entries, int offset, int kind, int flag) : base(entries, offset) {
 		kindCode = kind;
 		flagValue = flag;

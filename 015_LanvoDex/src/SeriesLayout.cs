@@ -13,7 +13,7 @@ internal class SeriesLayout : CMapSubtable
     protected override Envelope2[] GetRecords()
     {
         Envelope2[] records = new Envelope2[2];
-        records[0] = new TableRecord2(3, 10, table, format);
+        records[0] = new SegmentedCoverageTable(3, 10, table, format);
         records[1] = new EncodedTable(3, 1, table, format);
         return records;
     }

@@ -21,7 +21,7 @@ internal class ShapeFactory2
     internal static ChartSeriesElement CreateSizedRectangle(int index, ParseState2 state, RectangleF bounds, ChartRenderContext context)
     {
         ChartSeriesElement local1 = new ChartSeriesElement();
-        PathGeometry2 icon = SurfaceSeriesRenderer.__n5feceb66ffc86f38d952786c(index, state, bounds, context);
+        PathGeometry2 icon = SurfaceSeriesRenderer.CreateBubbleShape(index, state, bounds, context);
         local1.hvi(icon);
         return local1;
     }

@@ -30,7 +30,7 @@ internal partial class StateCache
 
 	internal void AddEntry(ParseState2 state)
 	{
-		entries[state.Index] = state;
+		entries[state.Index()] = state;
 	}
 
 	internal void Synchronize()
@@ -42,35 +42,35 @@ internal partial class StateCache
 			{
 				DictionaryEntry dictionaryEntry = (DictionaryEntry)enumerator.Current;
 				ParseState2 state = (ParseState2)dictionaryEntry.Value;
-				if (!state.HasStyle && owner.GetOptions().HasStyle)
+				if (!state.HasStyle() && owner.GetOptions().HasStyle())
 				{
-					state.Style = owner.GetOptions().GetOrCreateStyle();
+					state.Style(owner.GetOptions().GetOrCreateStyle());
 				}
-				if (state.HasStyle && owner.GetOptions().HasStyle)
+				if (state.HasStyle() && owner.GetOptions().HasStyle())
 				{
-					if (state.GetOrCreateStyle().Kind == 0)
+					if (state.GetOrCreateStyle().Symbol == 0)
 					{
-						state.GetOrCreateStyle().Kind = owner.GetOptions().GetOrCreateStyle().Kind;
+						state.GetOrCreateStyle().Symbol = owner.GetOptions().GetOrCreateStyle().Symbol;
 					}
-					if (state.GetOrCreateStyle().IsAutomatic && !owner.GetOptions().GetOrCreateStyle().IsAutomatic)
+					if (state.GetOrCreateStyle().IsSizeAuto && !owner.GetOptions().GetOrCreateStyle().IsSizeAuto)
 					{
-						state.GetOrCreateStyle().Color = owner.GetOptions().GetOrCreateStyle().Color;
-					}
-				}
-				if (state.GetOrCreateElementConfig().Border == null && state.GetOrCreateElementConfig().Fill == null)
-				{
-					if (owner.GetOptions().GetOrCreateElementConfig().Fill != null)
-					{
-						state.GetOrCreateElementConfig().Fill = owner.GetOptions().GetOrCreateElementConfig().Fill;
-					}
-					if (owner.GetOptions().GetOrCreateElementConfig().Border != null)
-					{
-						state.GetOrCreateElementConfig().Border = owner.GetOptions().GetOrCreateElementConfig().Border;
+						state.GetOrCreateStyle().Size = owner.GetOptions().GetOrCreateStyle().Size;
 					}
 				}
-				if (state.Offset < 0 && owner.GetOptions().Offset >= 0)
+				if (state.GetOrCreateElementConfig().Context() == null && state.GetOrCreateElementConfig().Settings() == null)
 				{
-					state.Offset = owner.GetOptions().Offset;
+					if (owner.GetOptions().GetOrCreateElementConfig().Settings() != null)
+					{
+						state.GetOrCreateElementConfig().Settings(owner.GetOptions().GetOrCreateElementConfig().Settings());
+					}
+					if (owner.GetOptions().GetOrCreateElementConfig().Context() != null)
+					{
+						state.GetOrCreateElementConfig().Context(owner.GetOptions().GetOrCreateElementConfig().Context());
+					}
+				}
+				if (state.Offset() < 0 && owner.GetOptions().Offset() >= 0)
+				{
+					state.Offset(owner.GetOptions().Offset());
 				}
 			}
 		}

@@ -1,8 +1,10 @@
 using System;
 
-internal partial class TableRecord2 : Envelope2
+internal partial class SegmentedCoverageTable : Envelope2
 {
-	public TableRecord2(int start, int end, IntKeyedSortedList mappings, int version)
+	private readonly int TableVersion;
+
+	public SegmentedCoverageTable(int start, int end, IntKeyedSortedList mappings, int version)
 		: base(start, end, mappings)
 	{
 		TableVersion = version;
@@ -13,9 +15,9 @@ internal partial class TableRecord2 : Envelope2
 		return TableVersion;
 	}
 
-	public static TableRecord2 Read(BigEndianReader3 reader, RangeEntry entry)
+	public static SegmentedCoverageTable Read(BigEndianReader3 reader, RangeEntry entry)
 	{
-		reader.BaseStream().Position = entry.Offset();
+		reader.BaseStream.Position = entry.Offset();
 		reader.ReadBigEndianUInt16();
 		reader.ReadBigEndianUInt16();
 		reader.ReadBigEndianInt32();
@@ -37,17 +39,17 @@ internal partial class TableRecord2 : Envelope2
 			}
 		}
 		mappings.Add(65535, 0);
-		return new TableRecord2(entry.Start(), entry.End(), mappings, version);
+		return new SegmentedCoverageTable(entry.Start(), entry.End(), mappings, version);
 	}
 
 	public override void Write(BigEndianWriter2 writer)
 	{
 		writer.WriteBigEndianUInt16(12);
 		writer.WriteBigEndianUInt16(0);
-		writer.WriteBigEndianInt32(16 + 12 * Body().Count());
+		writer.WriteBigEndianInt32(16 + 12 * Body().Count);
 		writer.WriteBigEndianInt32(TableVersion);
-		writer.WriteBigEndianInt32(Body().Count());
-		for (int i = 0; i < Body().Count(); i++)
+		writer.WriteBigEndianInt32(Body().Count);
+		for (int i = 0; i < Body().Count; i++)
 		{
 			int code = Body().GetKeyAt(i);
 			int glyphId = (int)Body().GetValueAt(i);

@@ -72,14 +72,14 @@ internal class TextElement3 : IContainerInfo, ITextAnchor, ElementCollectionBase
 		}
 	}
 
-	IDataSource[] ElementCollectionBase.Items()
+	IDataSource[] ElementCollectionBase.ContentBlocks()
 	{
 		IDataSource[] items = new IDataSource[1];
 		items[0] = this;
 		return items;
 	}
 
-	ITextLayout ElementCollectionBase.Layout()
+	ITextLayout ElementCollectionBase.Style()
 	{
 		return this;
 	}

@@ -272,6 +272,13 @@ class TextFlowLayout : ContentNode2
         }
     }
 
+    // ItemProcessor and PageLayoutBuilder name the same step ReplaceItems (the old locations are
+    // reset by then, so only the given items remain after the next Rebuild).
+    internal void ReplaceItems(TextFlowLayout other)
+    {
+        AppendAll(other);
+    }
+
     private bool HasWidth(TextElement5 text)
     {
         return !(text.Size().Width == 0f);

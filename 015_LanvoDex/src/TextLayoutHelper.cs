@@ -184,15 +184,15 @@ internal class TextLayoutHelper
 		{
 			return bounds;
 		}
-		float x = (float)((double)context.PlotSize().Width * layout.Width());
-		float y = (float)((double)context.PlotSize().Height * layout.Height());
-		float width = (float)((double)context.PlotSize().Width * layout.Y());
-		float height = (float)((double)context.PlotSize().Height * layout.X());
-		if (layout.WidthMode() == LayoutMode.Edge)
+		float x = (float)((double)context.PlotSize().Width * layout.X);
+		float y = (float)((double)context.PlotSize().Height * layout.Y);
+		float width = (float)((double)context.PlotSize().Width * layout.Width);
+		float height = (float)((double)context.PlotSize().Height * layout.Height);
+		if (layout.WidthMode == LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.LayoutMode.Edge)
 		{
 			width -= x;
 		}
-		if (layout.XMode() == LayoutMode.Edge)
+		if (layout.HeightMode == LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.LayoutMode.Edge)
 		{
 			height -= y;
 		}

@@ -19,19 +19,19 @@ internal class UniscribeInterop
 
     public const UInt16 LowestBit = 1;
 
-    internal struct GlyphAttributes
+    internal struct ScriptVisAttr
     {
         public UInt16 Attributes;
     }
 
-    internal struct ItemizeOptions
+    internal struct ScriptControl
     {
         public Int32 Flags;
     }
 
     internal struct ScriptAnalysis
     {
-        public UInt16 StateFlags;
+        public UInt16 ScriptBits;
         public ScriptState State;
     }
 
@@ -43,13 +43,13 @@ internal class UniscribeInterop
 
     internal struct ScriptItem
     {
-        public Int32 Offset; //* character offset of item in run 
+        public Int32 ItemCharPosition; //* character offset of item in run 
         public ScriptAnalysis Analysis; //* analysis of the item
     }
 
     internal struct ScriptState
     {
-        public UInt16 Level;
+        public UInt16 StateValue;
     }
 
     [DllImport("Usp10.dll", ExactSpelling=true, CharSet=CharSet.Unicode)]
@@ -57,7 +57,7 @@ internal class UniscribeInterop
         String text,
         Int32 length,
         Int32 maxItems,
-        ref ItemizeOptions control,
+        ref ScriptControl control,
         ref ScriptState state,
         ref ScriptItem items,
         ref Int32 itemCount);
@@ -67,7 +67,7 @@ internal class UniscribeInterop
         String text,
         Int32 length,
         Int32 maxItems,
-        ref ItemizeOptions control,
+        ref ScriptControl control,
         ref ScriptState state,
         ScriptItem items,
         ref Int32 itemCount);
@@ -82,7 +82,7 @@ internal class UniscribeInterop
         ref ScriptAnalysis analysis,
         ref UInt16 glyphs,
         ref UInt16 logClusters,
-        ref GlyphAttributes visualAttributes,
+        ref ScriptVisAttr visualAttributes,
         ref Int32 glyphCount);
 
     [DllImport("Usp10.dll")]
@@ -98,7 +98,7 @@ internal class UniscribeInterop
         ref IntPtr psc,
         ref UInt16 pwGlyphs,
         int cGlyphs,
-        ref GlyphAttributes psva,
+        ref ScriptVisAttr psva,
         ref ScriptAnalysis psa,
         ref int piAdvance,
         ref GlyphOffset pGoffset,
@@ -108,7 +108,7 @@ internal class UniscribeInterop
     {
     }
 
-    public static int ExtractBits(int value, int start, int count)
+    public static int ExtractBitRange(int value, int start, int count)
     {
         int result;
         int bit, end;

@@ -5,6 +5,7 @@ using System.Xml;
 using LanvoDex.Actions;
 using ThemeColor = LanvoDex.General.Paper.Drawing.Rendering.Dml.Themes.ThemeColor;
 
+#if LANVODEX_015_UNNAMED_COPIES // LuminanceMultiplier: named by no compiled file; its base class as built lacks the members it overrides and uses (S18 LXB)
 internal class LuminanceMultiplier : ColorFilter
 {
     public override ArgbColor Apply(ArgbColor color)
@@ -19,7 +20,9 @@ internal class LuminanceMultiplier : ColorFilter
         return new LuminanceMultiplier();
     }
 }
+#endif
 
+#if LANVODEX_015_UNNAMED_COPIES // BrightnessShift: named by no compiled file; its base class as built lacks the members it overrides and uses (S18 LXB)
 internal class BrightnessShift : ColorFilter
 {
     public override ArgbColor Apply(ArgbColor color)
@@ -32,6 +35,7 @@ internal class BrightnessShift : ColorFilter
         return new BrightnessShift();
     }
 }
+#endif
 
 // A rendering of the DrawingML scheme/named colour on FillBase/FillDefinition (held nowhere); the compiled copy is 015 ThemeColorFill.cs on ItemGroup (LanvoDex.D.props).
 #if LANVODEX_015_FILL_COPY
@@ -63,6 +67,7 @@ internal partial class ThemeColorFill : FillBase
 }
 #endif
 
+#if LANVODEX_015_UNNAMED_COPIES // HueOffset: named by no compiled file; its base class as built lacks the members it overrides and uses (S18 LXB)
 internal class HueOffset : ColorFilter
 {
     public override ArgbColor Apply(ArgbColor color)
@@ -77,7 +82,9 @@ internal class HueOffset : ColorFilter
         return new HueOffset();
     }
 }
+#endif
 
+#if LANVODEX_015_UNNAMED_COPIES // SpaceLayoutSpan: named by no compiled file; the space span over 062 LayoutSpan, a copy of the built SpaceSpan over LayoutSpanContainer (S18 LXC2)
 internal class SpaceLayoutSpan : LayoutSpan
 {
     public override LanvoDex.General.Paper.Drawing.Rendering.BasicLayout.BasicLayoutSpanType SpanType()
@@ -85,6 +92,7 @@ internal class SpaceLayoutSpan : LayoutSpan
         return LanvoDex.General.Paper.Drawing.Rendering.BasicLayout.BasicLayoutSpanType.Space;
     }
 }
+#endif
 
 internal class PagedTextXmpSchema : LanvoDex.Xmp.XmpSchema
 {
@@ -144,6 +152,7 @@ internal class PagedTextXmpSchema : LanvoDex.Xmp.XmpSchema
     }
 }
 
+#if LANVODEX_015_UNNAMED_COPIES // LayoutLine: named by no compiled file; its base class as built lacks the members it overrides and uses (S18 LXB)
 internal partial class LayoutLine : LayoutContainer
 {
     internal LayoutLine()
@@ -289,7 +298,9 @@ internal partial class LayoutLine : LayoutContainer
         unsetY = -1f;
     }
 }
+#endif
 
+#if LANVODEX_015_UNNAMED_COPIES // ChannelScaler: named by no compiled file; its base class as built lacks the members it overrides and uses (S18 LXB)
 internal class ChannelScaler : ColorFilter
 {
     public ChannelScaler()
@@ -321,7 +332,9 @@ internal class ChannelScaler : ColorFilter
         return new ChannelScaler();
     }
 }
+#endif
 
+#if LANVODEX_015_UNNAMED_COPIES // HueFilter: named by no compiled file; its base class as built lacks the members it overrides and uses (S18 LXB)
 internal class HueFilter : ColorFilter
 {
     public override ArgbColor Apply(ArgbColor color)
@@ -336,7 +349,9 @@ internal class HueFilter : ColorFilter
         return new HueFilter();
     }
 }
+#endif
 
+#if LANVODEX_015_UNNAMED_COPIES // SaturationMultiplier: named by no compiled file; its base class as built lacks the members it overrides and uses (S18 LXB)
 internal class SaturationMultiplier : ColorFilter
 {
     public override ArgbColor Apply(ArgbColor color)
@@ -351,6 +366,7 @@ internal class SaturationMultiplier : ColorFilter
         return new SaturationMultiplier();
     }
 }
+#endif
 
 // A rendering of the DrawingML scheme/named colour on FillBase/FillDefinition (held nowhere); the compiled copy is 015 ThemeColorFill.cs on ItemGroup (LanvoDex.D.props).
 #if LANVODEX_015_FILL_COPY

@@ -17,8 +17,12 @@ internal struct TableRecord
     public long Offset;
 }
 #endif
+#if LANVODEX_015_UNNAMED_COPIES // ItemCallback: named by no compiled file, on types or members held nowhere (S18 LXB)
 internal delegate void ItemCallback(IEvent evt);
+#endif
+#if LANVODEX_015_UNNAMED_COPIES // PairCallback: named by no compiled file, on types or members held nowhere (S18 LXB)
 internal delegate void PairCallback(IEventSource source, IEvent evt);
+#endif
 #if LANVODEX_015_DUPLICATE_COPIES
 // Out: ComparisonHandler's one user (PageRecord in protected.cs) holds protected.cs's copy.
 internal delegate int ComparisonHandler(int first, int second, object state);
@@ -31,6 +35,7 @@ internal struct UShortPair
     public ushort Second;
 }
 #endif
+#if LANVODEX_015_UNNAMED_COPIES // IElementHandle: named by no compiled file, on types or members held nowhere (S18 LXB)
 internal interface IElementHandle
 {
     bool IsActive { get; }
@@ -42,6 +47,7 @@ internal interface IElementHandle
     void Apply(string type, bool bubbles, bool cancelable);
     void Reset();
 }
+#endif
 internal interface IColorFilter
 {
     ArgbColor Apply(ArgbColor color);
@@ -54,17 +60,21 @@ internal struct NativeBufferInfo
     public int Stride;
     public System.IntPtr Bits;
 }
+#if LANVODEX_015_UNNAMED_COPIES // PageLocation: named by no compiled file, on types or members held nowhere (S18 LXB)
 internal struct PageLocation
 {
     public int PageIndex;
     public int Offset;
     public RectangleValue Bounds;
 }
+#endif
+#if LANVODEX_015_UNNAMED_COPIES // IEntryResolver: named by no compiled file, on types or members held nowhere (S18 LXB)
 internal interface IEntryResolver
 {
     EntryInfo ResolveEntry(string name, string value);
     System.Collections.ArrayList ResolveEntries();
 }
+#endif
 internal interface IGdiObject
 {
     LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player.MfObjects.MfGdiObjectType ObjectType { get; }
@@ -78,6 +88,7 @@ internal struct ShortPair
     public short High;
 }
 #endif
+#if LANVODEX_015_UNNAMED_COPIES // BlitParameters: named by no compiled file, on types or members held nowhere (S18 LXB)
 internal struct BlitParameters
 {
     public BitmapSurface Target;
@@ -98,12 +109,15 @@ internal struct BlitParameters
     public int Flags;
     public int Mode;
 }
+#endif
+#if LANVODEX_015_UNNAMED_COPIES // IColorNode: named by no compiled file, on types or members held nowhere (S18 LXB)
 internal interface IColorNode : INode
 {
     System.Collections.ArrayList Children { get; set; }
     ArgbColor Apply(PixelContext context, IColorFilter filter);
     IColorNode Clone();
 }
+#endif
 internal struct GlyphTable2
 {
     public ushort Version;
@@ -117,10 +131,12 @@ internal interface IByteSource : IAttributedValue
     IByteSource Copy();
 }
 internal delegate void StringCallback(string text);
+#if LANVODEX_015_UNNAMED_COPIES // IEntryLoader: named by no compiled file, on types or members held nowhere (S18 LXB)
 internal interface IEntryLoader
 {
     FileEntry Load(IXpsObjectSource source);
 }
+#endif
 internal delegate int CharWriter(ulong handle, char[] buffer);
 internal struct IntPair
 {
@@ -140,8 +156,12 @@ internal interface IByteWriter
     void Write(byte[] data);
     void Flush();
 }
+#if LANVODEX_015_UNNAMED_COPIES // ImageOperationSelector: named by no compiled file, on types or members held nowhere (S18 LXB)
 internal delegate int ImageOperationSelector(ImageOperation operation);
+#endif
+#if LANVODEX_015_UNNAMED_COPIES // ImageOperationHandler: named by no compiled file, on types or members held nowhere (S18 LXB)
 internal delegate void ImageOperationHandler(ImageOperation operation);
+#endif
 internal interface ITextStyle
 {
     string Name { get; }
@@ -303,6 +323,7 @@ internal class FilePathSpecification : LanvoDex.General.PdfFileSpecificationBase
         Dictionary.SetProperty(LanvoDex.Actions.PdfNamedAction.DecodeString("", key), new PdfString(str));
     }
 }
+#if LANVODEX_015_UNNAMED_COPIES // SaturationFilter: named by no compiled file, on types or members held nowhere (S18 LXB)
 internal class SaturationFilter : AdjustmentFilterBase
 {
     public override ArgbColor Apply(ArgbColor color)
@@ -317,6 +338,8 @@ internal class SaturationFilter : AdjustmentFilterBase
         return new SaturationFilter();
     }
 }
+#endif
+#if LANVODEX_015_UNNAMED_COPIES // HueRotateFilter: named by no compiled file, on types or members held nowhere (S18 LXB)
 internal class HueRotateFilter : ColorFilterBase
 {
     public AngleValue Angle { get; set; }
@@ -332,6 +355,8 @@ internal class HueRotateFilter : ColorFilterBase
         return new HueRotateFilter { Angle = Angle };
     }
 }
+#endif
+#if LANVODEX_015_UNNAMED_COPIES // GrayscaleFilter: named by no compiled file, on types or members held nowhere (S18 LXB)
 internal class GrayscaleFilter : ColorFilterBase
 {
     public override ArgbColor Apply(ArgbColor color)
@@ -345,6 +370,8 @@ internal class GrayscaleFilter : ColorFilterBase
         return new GrayscaleFilter();
     }
 }
+#endif
+#if LANVODEX_015_UNNAMED_COPIES // OpacityFilter2: named by no compiled file, on types or members held nowhere (S18 LXB)
 internal class OpacityFilter2 : AdjustmentFilterBase
 {
     public override ArgbColor Apply(ArgbColor color)
@@ -357,6 +384,7 @@ internal class OpacityFilter2 : AdjustmentFilterBase
         return new OpacityFilter2();
     }
 }
+#endif
 #if LANVODEX_CSS_WORD_GROUP
 internal class SpeakPunctuationSerializer : PropertySerializerBase<LanvoDex.General.Paper.Css.Model.SpeakPunctuation>
 {

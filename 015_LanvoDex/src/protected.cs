@@ -1,7 +1,9 @@
+#if LANVODEX_015_UNNAMED_COPIES // IBufferModeHandler: named by no compiled file, on types held nowhere (S18 LXB)
 internal interface IBufferModeHandler
 {
 	void SetBufferMode(LanvoDex.General.Render.Decode.Jpeg.Classic.Internal.J_BUF_MODE mode);
 }
+#endif
 internal struct LogFontRecord
 {
 	public int Height;
@@ -60,10 +62,12 @@ internal struct PageRecord
 	public int Index;
 	public long Offset;
 }
+#if LANVODEX_015_UNNAMED_COPIES // IEntryCollector: named by no compiled file, on types held nowhere (S18 LXB)
 internal interface IEntryCollector
 {
 	void Collect(TextureBrush2 brush, DocumentTree tree, System.Collections.ArrayList entries);
 }
+#endif
 internal struct FieldPair
 {
 	public BoundsHelper Key;
@@ -81,10 +85,12 @@ internal struct SingleRefHolder
 {
 	public BoundsHelper Value;
 }
+#if LANVODEX_015_UNNAMED_COPIES // IStateVisitor: named by no compiled file, on types held nowhere (S18 LXB)
 internal interface IStateVisitor
 {
 	void Visit(spr2130 state);
 }
+#endif
 internal struct SizedPoint
 {
 	public PointConverter Origin;
@@ -106,12 +112,14 @@ internal interface IProviderAccessor
 {
 	ISegmentStyle Provider { get; }
 }
+#if LANVODEX_015_UNNAMED_COPIES // PositionRecord: named by no compiled file, on types held nowhere (S18 LXB)
 internal struct PositionRecord
 {
 	public int X;
 	public int Y;
 	public spr1189 Extent;
 }
+#endif
 #if LANVODEX_015_UNNAMED_COPIES // IPageSource (GetPage): a third interface under the name of the page tree's 024 IPageSource.cs (built); nothing compiled implements or calls this one (S17 LXC5)
 internal interface IPageSource
 {
@@ -119,6 +127,7 @@ internal interface IPageSource
 }
 #endif
 internal delegate int IntCallback(GlyphRenderState state);
+#if LANVODEX_015_UNNAMED_COPIES // ResourceTable: named by no compiled file, on types held nowhere (S18 LXB)
 internal struct ResourceTable
 {
 	public BoundsHelper Owner;
@@ -129,14 +138,17 @@ internal struct ResourceTable
 	[System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.LPArray, ArraySubType = System.Runtime.InteropServices.UnmanagedType.Struct, SizeParamIndex = 1)]
 	public NativePointF[] Points;
 }
+#endif
 internal interface IInterpolator
 {
 	double Interpolate(double value, double start, double end);
 }
+#if LANVODEX_015_UNNAMED_COPIES // IGlyphMapper: named by no compiled file, on types held nowhere (S18 LXB)
 internal interface IGlyphMapper
 {
 	spr2692 Map(XmlElementReader reader);
 }
+#endif
 internal interface ILinkResolver
 {
 	FunctionBase Resolve(string name);
@@ -154,10 +166,12 @@ internal interface IErrorMapper
 {
 	object Map(int code, System.Exception exception);
 }
+#if LANVODEX_015_UNNAMED_COPIES // IRecordConverter: named by no compiled file, on types held nowhere (S18 LXB)
 internal interface IRecordConverter
 {
 	ComposedResult Convert(StreamSource source);
 }
+#endif
 [System.CLSCompliant(false)]
 #if LANVODEX_015_DUPLICATE_COPIES
 // Out: the same eight-ushort struct stands compiled in 015 FenteRa.8.cs (readable field names); no compiled user.
@@ -262,20 +276,24 @@ internal struct GradientStop2
 	public PointConverter StartColor;
 	public PointConverter EndColor;
 }
+#if LANVODEX_015_UNNAMED_COPIES // IContentSource: named by no compiled file, on types held nowhere (S18 LXB)
 internal interface IContentSource
 {
 	Painter GetPainter();
 }
+#endif
 internal delegate int ResultCallback(GlyphRenderState state, spr1780 result);
 internal interface IDualProperty
 {
 	int FirstValue { get; set; }
 	int SecondValue { get; set; }
 }
+#if LANVODEX_015_UNNAMED_COPIES // IParameterResolver: named by no compiled file, on types held nowhere (S18 LXB)
 internal interface IParameterResolver
 {
 	spr702 Resolve(XmlElementReader reader);
 }
+#endif
 [System.Runtime.InteropServices.ComImport]
 [System.Runtime.InteropServices.Guid("79EAC9EE-BAF9-11CE-8C82-00AA004BA90B")]
 [System.Runtime.InteropServices.InterfaceType(System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIUnknown)]
@@ -307,10 +325,12 @@ internal interface IComStreamLocator
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I4)]
     int GetZoneMappings([System.Runtime.InteropServices.In] uint zone, out System.Runtime.InteropServices.ComTypes.IEnumString mappings, [System.Runtime.InteropServices.In] uint flags);
 }
+#if LANVODEX_015_UNNAMED_COPIES // IElementResolver: named by no compiled file, on types held nowhere (S18 LXB)
 internal interface IElementResolver
 {
 	Painter Resolve(XmlElementReader reader);
 }
+#endif
 internal struct SingleValueHolder
 {
 	public BoundsHelper Value;
@@ -321,12 +341,14 @@ internal interface IHostProvider2
 	spr1347 GetHost();
 	IValueProvider GetProvider();
 }
+#if LANVODEX_015_UNNAMED_COPIES // IResettable: named by no compiled file, on types held nowhere (S18 LXB)
 internal interface IResettable
 {
 	void Reset(spr1979 state);
 	void Clear();
 	void Release();
 }
+#endif
 [System.CLSCompliant(false)]
 internal struct BoolFlagRecord
 {
@@ -409,11 +431,13 @@ internal struct TextPositionInfo
 	public float Y;
 	public EmfTextRecord Text;
 }
+#if LANVODEX_015_UNNAMED_COPIES // IResourceHost: named by no compiled file, on types held nowhere (S18 LXB)
 internal interface IResourceHost
 {
 	IProviderAccessor[] Provider { get; }
 	TextStyleInfo TextStyle { get; }
 }
+#endif
 internal struct BitmapHeader
 {
 	public int Size;
@@ -428,11 +452,13 @@ internal struct BitmapHeader
 	public int ColorsUsed;
 	public int ColorsImportant;
 }
+#if LANVODEX_015_UNNAMED_COPIES // IFileHandler: named by no compiled file, on types held nowhere (S18 LXB)
 internal interface IFileHandler
 {
 	spr2004 Open(FontEncodingMap map);
 	void SplitPath(string path, out string directory, out string fileName);
 }
+#endif
 internal interface IDocumentVisitor
 {
 	void Visit(ResourceNode node);
@@ -450,10 +476,12 @@ internal struct IndexedEntry
 	public int Index;
 	public spr911 Entry;
 }
+#if LANVODEX_015_UNNAMED_COPIES // IBoxProvider: named by no compiled file, on types held nowhere (S18 LXB)
 internal interface IBoxProvider
 {
 	spr3101 Box { get; }
 }
+#endif
 internal struct TileInfo
 {
 	public int Column;
@@ -597,6 +625,7 @@ internal partial class AbsoluteFileSpecification : LanvoDex.General.PdfFileSpeci
 	}
 }
 #endif
+#if LANVODEX_015_UNNAMED_COPIES // ObjectListRecord: a second copy on spr2862 (held nowhere) whose users (015 ObjectTable.3, FenteRa.16) are not built; the built copy is 062 src/ObjectListRecord.cs on ArrayRecord (S18 LXB)
 internal partial class ObjectListRecord : spr2862
 {
 	internal ObjectListRecord(long size) : base(size)
@@ -639,6 +668,7 @@ internal partial class ObjectListRecord : spr2862
 		sector.__n353767b239099863e13ca954(writer);
 	}
 }
+#endif
 #if LANVODEX_015_UNNAMED_COPIES // SimpleRecord: record named by no compiled file, on hashed members held nowhere (S17 LXB)
 internal class SimpleRecord : RecordContainer
 {
@@ -719,6 +749,7 @@ internal partial class HeaderedRecord : RecordBase2
 	}
 }
 #endif
+#if LANVODEX_015_UNNAMED_COPIES // PaddedShortRecord: named by no compiled file, on types held nowhere (S18 LXB)
 internal partial class PaddedShortRecord : RecordBase2
 {
 	internal short Value
@@ -747,6 +778,7 @@ internal partial class PaddedShortRecord : RecordBase2
 	{
 	}
 }
+#endif
 #if LANVODEX_015_UNNAMED_COPIES // CountedListRecord: named by no compiled file, on types held nowhere (S17 LXB)
 internal partial class CountedListRecord : RecordBase2
 {

@@ -14,7 +14,7 @@ internal class BitmapRecord : ImageObject2
 
 	private SizeF GetSize()
 	{
-		using (Bitmap2 bitmap = new Bitmap2(GetData()))
+		using (BitmapImage bitmap = new BitmapImage(GetData()))
 		{
 			return new SizeF(bitmap.GetWidth(), bitmap.GetHeight());
 		}

@@ -51,7 +51,7 @@ internal class TiffImageWriter : IDisposable
 		ownsImage = (image != bitmap);
 	}
 
-	public void AppendFrame(Bitmap2 frame)
+	public void AppendFrame(BitmapImage frame)
 	{
 		Bitmap page = PrepareBitmap(frame.GetBitmap(), compression);
 		// AppendFrame and Commit overwrite Param[0]. That slot holds the SaveFlag only when Save

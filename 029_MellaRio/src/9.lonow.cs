@@ -5,7 +5,7 @@ using System.Text;
 
 internal partial class CellRecordEncoder
 {
-    private void WriteValue(FormulaNode2 node, ValueKind kind)
+    private void WriteValue(FormulaNode2 node, OperandKind kind)
     {
         string text = node.GetText();
 
@@ -69,13 +69,13 @@ internal partial class CellRecordEncoder
             node.SetBytes(new byte[7]);
             switch (kind)
             {
-                case ValueKind.Reference:
+                case OperandKind.Reference:
                     node.GetBytes()[0] = 57;
                     break;
-                case ValueKind.Value:
+                case OperandKind.Value:
                     node.GetBytes()[0] = 89;
                     break;
-                case ValueKind.Array:
+                case OperandKind.Array:
                     node.GetBytes()[0] = 121;
                     break;
             }
@@ -113,7 +113,7 @@ internal partial class CellRecordEncoder
         }
     }
 
-    internal byte[] EncodeReference2(FormulaNode2 node, string reference, ValueKind kind)
+    internal byte[] EncodeReference2(FormulaNode2 node, string reference, OperandKind kind)
     {
         byte[] array;
         int row = 0;
@@ -158,13 +158,13 @@ internal partial class CellRecordEncoder
                 {
                     switch (kind)
                     {
-                        case ValueKind.Reference:
+                        case OperandKind.Reference:
                             array[0] = 44;
                             break;
-                        case ValueKind.Value:
+                        case OperandKind.Value:
                             array[0] = 76;
                             break;
-                        case ValueKind.Array:
+                        case OperandKind.Array:
                             array[0] = 108;
                             break;
                     }
@@ -173,13 +173,13 @@ internal partial class CellRecordEncoder
                 {
                     switch (kind)
                     {
-                        case ValueKind.Reference:
+                        case OperandKind.Reference:
                             array[0] = 36;
                             break;
-                        case ValueKind.Value:
+                        case OperandKind.Value:
                             array[0] = 68;
                             break;
-                        case ValueKind.Array:
+                        case OperandKind.Array:
                             array[0] = 100;
                             break;
                     }
@@ -211,13 +211,13 @@ internal partial class CellRecordEncoder
                     array = new byte[9];
                     switch (kind)
                     {
-                        case ValueKind.Reference:
+                        case OperandKind.Reference:
                             array[0] = 60;
                             break;
-                        case ValueKind.Value:
+                        case OperandKind.Value:
                             array[0] = 92;
                             break;
-                        case ValueKind.Array:
+                        case OperandKind.Array:
                             array[0] = 124;
                             break;
                     }
@@ -244,13 +244,13 @@ internal partial class CellRecordEncoder
 
             switch (kind)
             {
-                case ValueKind.Reference:
+                case OperandKind.Reference:
                     array[0] = 58;
                     break;
-                case ValueKind.Value:
+                case OperandKind.Value:
                     array[0] = 90;
                     break;
-                case ValueKind.Array:
+                case OperandKind.Array:
                     array[0] = 122;
                     break;
             }
@@ -264,7 +264,7 @@ internal partial class CellRecordEncoder
         }
     }
 
-    private byte[] EncodeReferenceList(FormulaNode2 node, ValueKind kind)
+    private byte[] EncodeReferenceList(FormulaNode2 node, OperandKind kind)
     {
         int first = node.GetText().IndexOf(':');
         if (first == -1)
@@ -339,7 +339,7 @@ internal partial class CellRecordEncoder
         return result;
     }
 
-    internal byte[] EncodeExternalRange(FormulaNode2 node, string start, string end, ValueKind kind)
+    internal byte[] EncodeExternalRange(FormulaNode2 node, string start, string end, OperandKind kind)
     {
         byte[] array = new byte[13];
         bool startRowAbsolute = false;
@@ -362,9 +362,9 @@ internal partial class CellRecordEncoder
 
             if (!startParsed || !endParsed || startWholeRow != endWholeRow || startWholeColumn != endWholeColumn)
             {
-                if (kind != ValueKind.Array)
+                if (kind != OperandKind.Array)
                 {
-                    kind = ValueKind.Reference;
+                    kind = OperandKind.Reference;
                 }
 
                 node.SetText(start);
@@ -446,13 +446,13 @@ internal partial class CellRecordEncoder
         {
             switch (kind)
             {
-                case ValueKind.Reference:
+                case OperandKind.Reference:
                     array[0] = 45;
                     break;
-                case ValueKind.Value:
+                case OperandKind.Value:
                     array[0] = 77;
                     break;
-                case ValueKind.Array:
+                case OperandKind.Array:
                     array[0] = 109;
                     break;
             }
@@ -461,13 +461,13 @@ internal partial class CellRecordEncoder
         {
             switch (kind)
             {
-                case ValueKind.Reference:
+                case OperandKind.Reference:
                     array[0] = 37;
                     break;
-                case ValueKind.Value:
+                case OperandKind.Value:
                     array[0] = 69;
                     break;
-                case ValueKind.Array:
+                case OperandKind.Array:
                     array[0] = 101;
                     break;
             }

@@ -275,7 +275,7 @@ internal partial class Allocator : IEnumerable
 	internal int GetColumnWidthPixels(int column)
 	{
 		SpreadsheetUtilities.ValidateColumnIndex(column);
-		double width = FormatTable.ValueAt(column, true);
+		double width = FormatTable().ValueAt(column, true);
 		int index = aech.BinarySearchIndex(column);
 		if (index != -1)
 		{
@@ -333,7 +333,7 @@ internal partial class Allocator : IEnumerable
 		int index = aech.BinarySearchIndex(column);
 		if (index == -1)
 		{
-			return FormatTable.ValueAt(column, false);
+			return FormatTable().ValueAt(column, false);
 		}
 		AttributeValue entry = aech.ReadEntry(index);
 		if (!entry.IsEnabled)
@@ -527,41 +527,34 @@ internal partial class Allocator : IEnumerable
 		}
 	}
 
-	public EntryList3 FormatTable
+	public EntryList3 FormatTable()
 	{
-		get
-		{
-			return aech;
-		}
+		return aech;
 	}
 
-	internal byte LevelFlags
+	internal byte LevelFlags()
 	{
-		get
-		{
-			return ScrollRowIndex;
-		}
-		set
-		{
-			ScrollRowIndex = value;
-		}
+		return ScrollRowIndex;
 	}
 
-	internal byte OtherFlags
+	internal void LevelFlags(byte value)
 	{
-		get
-		{
-			return ScrollColumnIndex;
-		}
-		set
-		{
-			ScrollColumnIndex = value;
-		}
+		ScrollRowIndex = value;
+	}
+
+	internal byte OtherFlags()
+	{
+		return ScrollColumnIndex;
+	}
+
+	internal void OtherFlags(byte value)
+	{
+		ScrollColumnIndex = value;
 	}
 
 	public void SetColumnFormat(int column, CellFormat7 format, FlagSet2 options)
 	{
-		FormatTable.GetOrAddEntry(column).Apply(format, options);
+		FormatTable().GetOrAddEntry(column).Apply(format, options);
 	}
 
 	public void SetRowFormat(int row, CellFormat7 format, FlagSet2 options)

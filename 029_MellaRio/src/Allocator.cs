@@ -11,13 +11,13 @@ internal partial class Allocator : IEnumerable
     private RangeCollection2 NameTable;
     private CellRangeCollection FormulaTable;
     private EntryTable2 sheetHost;
-    private CellRunList cellRuns;
+    private CellRunList aeca;
     private Worksheet2 owner;
     private PageSetup2 ChartStore;
     private RangeCollection MergeRanges;
     private bool deferred;
     private byte flags;
-    private EntryList3 columnEntries;
+    private EntryList3 aech;
     private byte ScrollRowIndex;
     private byte ScrollColumnIndex;
     private TokenCollection ranges;
@@ -29,17 +29,17 @@ internal partial class Allocator : IEnumerable
     /// </summary>
     public int CellCount
     {
-        get { return cellRuns.CellTotal; }
+        get { return aeca.CellTotal; }
     }
 
     public IEnumerator GetEnumerator()
     {
-        return new NestedGroupEnumerator(cellRuns);
+        return new NestedGroupEnumerator(aeca);
     }
 
     public IEnumerator GetRowEnumerator()
     {
-        return new IndexedEnumerator(cellRuns);
+        return new IndexedEnumerator(aeca);
     }
 
     internal double Zoom
@@ -52,9 +52,9 @@ internal partial class Allocator : IEnumerable
         get { return (ushort)RowHeight; }
     }
 
-    internal EntryList8 Rows
+    internal EntryList8 Rows()
     {
-        get { return SharedFormatTable; }
+        return SharedFormatTable;
     }
 
     internal RangeCollection2 Items
@@ -69,7 +69,7 @@ internal partial class Allocator : IEnumerable
 
     public CellRunList Cells()
     {
-        return cellRuns;
+        return aeca;
     }
 
     #region constructors
@@ -83,9 +83,9 @@ internal partial class Allocator : IEnumerable
 
     #endregion
 
-    internal Worksheet2 Document
+    internal Worksheet2 Document()
     {
-        get { return owner; }
+        return owner;
     }
 
     private void Initialize()
@@ -107,15 +107,15 @@ internal partial class Allocator : IEnumerable
             RowHeight = 264.0;
         }
 
-        cellRuns = new CellRunList(this, RowHeight, 16);
+        aeca = new CellRunList(this, RowHeight, 16);
         MergeRanges = new RangeCollection(owner);
         ChartStore = new PageSetup2(owner);
-        columnEntries = new EntryList3(owner, standardWidth);
+        aech = new EntryList3(owner, standardWidth);
     }
 
-    internal PageSetup2 Comments
+    internal PageSetup2 Comments()
     {
-        get { return ChartStore; }
+        return ChartStore;
     }
 
     internal RangeCollection Styles
@@ -168,15 +168,15 @@ internal partial class Allocator : IEnumerable
     {
         Context().rgl().aday();
 
-        for (int i = columnEntries.Count - 1; i >= 0; i--)
+        for (int i = aech.Count - 1; i >= 0; i--)
         {
-            AttributeValue entry = columnEntries.ReadEntry(i);
+            AttributeValue entry = aech.ReadEntry(i);
             if (entry.GetCode() <= 255)
                 break;
-            columnEntries.RemoveAt(i);
+            aech.RemoveAt(i);
         }
 
-        cellRuns.TrimTail();
+        aeca.TrimTail();
 
         if (cursorIndex >= 256)
             cursorIndex = 255;
@@ -249,13 +249,13 @@ internal partial class Allocator : IEnumerable
                 continue;
             }
 
-            for (int row = region.FirstRow; row <= region.LastRow; row++)
+            for (int row = region.FirstRow(); row <= region.LastRow; row++)
             {
                 Track track = GetRowHandle(row);
                 if (track == null)
                     continue;
 
-                for (int column = region.FirstColumn; column <= region.LastColumn; column++)
+                for (int column = region.FirstColumn(); column <= region.LastColumn; column++)
                 {
                     Cell cell = track.FindEventAtOrAfter(column);
                     if (cell != null && cell.IsRecord())
@@ -271,7 +271,7 @@ internal partial class Allocator : IEnumerable
 
     public Cell GetCell(int row, int column)
     {
-        return cellRuns.GetOrCreateCell(row, column, true, false, false);
+        return aeca.GetOrCreateCell(row, column, true, false, false);
     }
 
     public Track GetRow(int row)
@@ -281,7 +281,7 @@ internal partial class Allocator : IEnumerable
 
     public Cell GetCellOrCreate(int row, int column)
     {
-        return cellRuns.GetOrCreateCell(row, column, true, false, false);
+        return aeca.GetOrCreateCell(row, column, true, false, false);
     }
 
     public Track GetRowHandle(int row)
@@ -291,7 +291,7 @@ internal partial class Allocator : IEnumerable
 
     public AttributeValue GetFormat(int index)
     {
-        return FormatTable.FindEntry(index);
+        return FormatTable().FindEntry(index);
     }
 
     public bool HasValue(int row)
@@ -304,9 +304,9 @@ internal partial class Allocator : IEnumerable
 
     public bool HasFormat(int index)
     {
-        AttributeValue value = FormatTable.FindEntry(index);
+        AttributeValue value = FormatTable().FindEntry(index);
         if (value == null)
-            return FormatTable.HasEntryAt(index);
+            return FormatTable().HasEntryAt(index);
         return value.IsEnabled;
     }
 
@@ -391,13 +391,13 @@ internal partial class Allocator : IEnumerable
 
     public Cell ColumnCell(int index)
     {
-        return cellRuns.SeekCellBackward(index);
+        return aeca.SeekCellBackward(index);
     }
 
     public Cell CellAt(int row, int column)
     {
         SpreadsheetUtilities.ValidateCellCoordinates(row, column);
-        return cellRuns.GetOrCreateCell(row, column, false, true, true);
+        return aeca.GetOrCreateCell(row, column, false, true, true);
     }
 
     public Cell CellByAddress(string address)
@@ -405,12 +405,12 @@ internal partial class Allocator : IEnumerable
         int row = 0;
         int column = 0;
         FormatDetector.ParseCellAddress(address, out row, out column);
-        return cellRuns.GetOrCreateCell(row, column, false, true, true);
+        return aeca.GetOrCreateCell(row, column, false, true, true);
     }
 
     internal Cell ColumnAt(int index)
     {
-        return cellRuns.SeekCellBackward(index);
+        return aeca.SeekCellBackward(index);
     }
 
     internal Cell ResolveCell(string address)
@@ -418,22 +418,22 @@ internal partial class Allocator : IEnumerable
         int row = 0;
         int column = 0;
         FormatDetector.ParseCellAddress(address, out row, out column);
-        return cellRuns.GetOrCreateCell(row, column, false, true, true);
+        return aeca.GetOrCreateCell(row, column, false, true, true);
     }
 
     internal Cell GetCellInternal(int row, int column, bool create, bool second, bool third)
     {
-        return cellRuns.GetOrCreateCell(row, column, create, second, third);
+        return aeca.GetOrCreateCell(row, column, create, second, third);
     }
 
     internal Cell GetCellFlagged(int row, int column, bool create)
     {
-        return cellRuns.GetOrCreateCell(row, column, create, true, true);
+        return aeca.GetOrCreateCell(row, column, create, true, true);
     }
 
     public void ClearCells()
     {
-        cellRuns.ResetAll();
+        aeca.ResetAll();
     }
 
     #region Scale
@@ -462,7 +462,7 @@ internal partial class Allocator : IEnumerable
     {
         get
         {
-            double scale = FormatTable.Scale;
+            double scale = FormatTable().Scale;
             return SpreadsheetUtilities.ComputeColumnWidthPixels(scale, Context());
         }
     }
@@ -474,7 +474,7 @@ internal partial class Allocator : IEnumerable
 
     public double ScaleValue
     {
-        get { return FormatTable.Scale; }
+        get { return FormatTable().Scale; }
     }
 
     public void SetScaleValue(double value)
@@ -503,7 +503,7 @@ internal partial class Allocator : IEnumerable
     internal void MarkZoomChanged(double value)
     {
         deferred = true;
-        columnEntries.Scale = value;
+        aech.Scale = value;
     }
 
     internal bool IsDeferred

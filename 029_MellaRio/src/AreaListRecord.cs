@@ -11,7 +11,7 @@ internal class AreaListRecord : PacketBase
 	/// </summary>
 	internal void WriteEntries(RecordList2 list)
 	{
-		Size((short)(6 * list.Count));
+		Size((short)(6 * list.Count()));
 		data = new byte[Size()];
 		int num = 0;
 		int num2 = list.anyo;

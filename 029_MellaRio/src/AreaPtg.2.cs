@@ -452,9 +452,9 @@ internal class AreaPtg : Ptg, FormulaHolder, ArrayValuePtg
 
         AreaPtg area = ptg;
         area.FirstRow = row1;
-        ptg.FirstRow = firstColumnIndex;
+        ptg.FirstRow(firstColumnIndex);
         area.LastRow = row2;
-        ptg.LastRow = lastColumnIndex;
+        ptg.LastRow(lastColumnIndex);
         ptg.FirstFlags = FirstFlags;
         ptg.LastFlags = LastFlags;
         return ptg;

@@ -10,7 +10,7 @@ internal class BinaryCodec
   {
     bool flag = ((int) A_3[A_4] & 1) != 0;
     int start = A_4 + 1;
-    A_2.Text = BinaryCodec.ReadString(A_3, ref start);
+    A_2.Text(BinaryCodec.ReadString(A_3, ref start));
     if (!flag)
       return;
     int count = System.BitConverter.ToInt32(A_3, start);

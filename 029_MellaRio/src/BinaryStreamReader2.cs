@@ -5,12 +5,9 @@ internal class BinaryStreamReader2
     private BinaryStreamReader2()
     {
     }
-    public Stream Source
+    public Stream Source()
     {
-        get
-        {
-            return reader.BaseStream;
-        }
+        return reader.BaseStream;
     }
     public BinaryStreamReader2(Stream stream)
     {

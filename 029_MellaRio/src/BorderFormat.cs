@@ -13,14 +13,14 @@ internal partial class BorderFormat
     {
         this.owner = owner;
         line = new ColorValue2(false);
-        line.IsSystem = true;
+        line.IsSystem(true);
     }
 
     internal BorderFormat(CellBorders owner, BorderEdge edge)
     {
         this.owner = owner;
         line = new ColorValue2(false);
-        line.IsSystem = true;
+        line.IsSystem(true);
         this.edge = edge;
     }
 
@@ -28,7 +28,7 @@ internal partial class BorderFormat
     {
         get
         {
-            if (line.IsSystem)
+            if (line.IsSystem())
             {
                 return Color.Black;
             }
@@ -38,7 +38,7 @@ internal partial class BorderFormat
         {
             if (ColorHelper.IsEmptyColor(value) || value == Color.Black)
             {
-                line.IsSystem = true;
+                line.IsSystem(true);
             }
             else
             {
@@ -59,18 +59,19 @@ internal partial class BorderFormat
         set { edge = value; }
     }
 
-    public ImageLayer Style
+    public ImageLayer Style()
     {
-        get { return style; }
-        set
+        return style;
+    }
+
+    public void Style(ImageLayer value)
+    {
+        style = value;
+        if (owner.Owner != null)
         {
-            style = value;
-            if (owner.Owner != null)
-            {
-                owner.Owner.HasRightBorder = true;
-            }
-            MarkEdge();
+            owner.Owner.HasRightBorder(true);
         }
+        MarkEdge();
     }
 
     private void MarkEdge()
@@ -111,8 +112,8 @@ internal partial class BorderFormat
 
     internal void CopyFrom(BorderFormat source)
     {
-        if (source.line.Kind == FormulaErrorKind.Theme
-            && !object.ReferenceEquals(source.owner.Owner.Workbook, owner.Owner.Workbook))
+        if (source.line.Kind() == FormulaErrorKind.Theme
+            && !object.ReferenceEquals(source.owner.Owner.Workbook(), owner.Owner.Workbook()))
         {
             line.SetColor(FormulaErrorKind.Rgb, source.line.ResolveArgb(source.owner.Owner.Workbook.GetBook()));
         }

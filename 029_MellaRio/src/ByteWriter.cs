@@ -62,11 +62,8 @@ internal class ByteWriter
     }
 
     /** returns the number of bytes written */
-    internal int Length
+    internal int Length()
     {
-        get
-        {
-            return this.position;
-        }
+        return this.position;
     }
 }

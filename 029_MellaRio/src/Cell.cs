@@ -72,7 +72,7 @@ internal partial class Cell
 
 	internal void SaveAndRender(bool isDirty, FormatOptions options, bool isEnabled)
 	{
-		FormulaCell formula = new FormulaCell(context.Document);
+		FormulaCell formula = new FormulaCell(context.Document());
 		formula.IsEnabled = isEnabled;
 		formula.Options = options;
 		formula.IsDirty = isDirty;
@@ -137,7 +137,7 @@ internal partial class Cell
 			WriteValue(value, formula, false);
 			return;
 		}
-		Cell source = context.GetCellOrCreate(range.FirstRow, range.FirstColumn);
+		Cell source = context.GetCellOrCreate(range.FirstRow(), range.FirstColumn());
 		if (source == null || (source != this && !source.IsRecord()))
 		{
 			if (ErrorLog.IsLoggingEnabled)
@@ -175,7 +175,7 @@ internal partial class Cell
 		byte[] data = ((Entry2)Value).Content;
 		cursor.__n5feceb66ffc86f38d952786c(data, 0, -1);
 		CellRange3 range = cursor.__n5feceb66ffc86f38d952786c(formula);
-		Cell source = context.GetCellOrCreate(range.FirstRow, range.FirstColumn);
+		Cell source = context.GetCellOrCreate(range.FirstRow(), range.FirstColumn());
 		if (source == null || !source.IsRecord())
 		{
 			SetMode(2);
@@ -356,6 +356,6 @@ internal partial class Cell
 
 	public Worksheet2 Worksheet()
 	{
-			return context.Document;
+			return context.Document();
 	}
 }

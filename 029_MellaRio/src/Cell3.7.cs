@@ -255,7 +255,7 @@ internal partial class Cell3
             if (!context.SuppressErrors)
             {
                 context.Enter(this);
-                Weight = 1;
+                Weight(1);
                 expression = expression.Evaluate(context);
                 context.Leave();
             }
@@ -264,7 +264,7 @@ internal partial class Cell3
                 try
                 {
                     context.Enter(this);
-                    Weight = 1;
+                    Weight(1);
                     expression = expression.Evaluate(context);
                     context.Leave();
                 }
@@ -285,7 +285,7 @@ internal partial class Cell3
                             "", ex.GetSource(), "", ex.Message, "", Sheet().GetName(), "", Address, ""
                         }));
                     }
-                    Weight = 2;
+                    Weight(2);
                     context.Leave();
                     return;
                 }
@@ -295,7 +295,7 @@ internal partial class Cell3
                     {
                         "", Sheet().GetName(), "", Address(), "", DiagnosticHelper.GetMessage(ex)
                     }));
-                    Weight = 2;
+                    Weight(2);
                     context.Leave();
                     return;
                 }
@@ -306,7 +306,7 @@ internal partial class Cell3
 
     private void ApplyValue(Expression expression)
     {
-        Weight = 2;
+        Weight(2);
         ResourceEntry entry = (ResourceEntry)Value;
         if (expression == null)
         {
@@ -341,7 +341,7 @@ internal partial class Cell3
 
     internal bool CanSave(ParseContext context)
     {
-        byte weight = Weight;
+        byte weight = Weight();
         switch (weight)
         {
             case 0:
@@ -353,7 +353,7 @@ internal partial class Cell3
 
     internal bool IsSaveValid(ParseContext context)
     {
-        byte weight = Weight;
+        byte weight = Weight();
         switch (weight)
         {
             case 0:
@@ -362,7 +362,7 @@ internal partial class Cell3
                 if (context.SuppressErrors)
                 {
                     DiagnosticHelper.Trace(DescribePath(this));
-                    Weight = 2;
+                    Weight(2);
                     return false;
                 }
                 throw new RecordException(ErrorCode.CircularReference, DescribePath(this));

@@ -434,18 +434,16 @@ internal partial class Cell3
         return value;
     }
 
-    internal byte Weight
+    internal byte Weight()
     {
-        get
+        return Formula.Code;
+    }
+
+    internal void Weight(byte value)
+    {
+        if (HasFormula())
         {
-            return Formula.Code;
-        }
-        set
-        {
-            if (HasFormula())
-            {
-                Formula.Code = value;
-            }
+            Formula.Code = value;
         }
     }
 
@@ -537,7 +535,7 @@ internal partial class Cell3
             // An array written to a formula cell is spread over its range by the codec, and the
             // call always reports a change. Otherwise only the top-left element of the jagged
             // array is kept, so an empty outer or inner array throws.
-            if (IsFormula)
+            if (IsFormula())
             {
                 FormulaCodec.FillArrayRange(value, this);
                 return false;

@@ -54,7 +54,7 @@ internal partial class Cell3 {
         context.flz = recalcAll;
         context.fmb(state);
         context.fly = ignoreErrors;
-        Weight = 0;
+        Weight(0);
         WriteCell(context);
     }
 
@@ -75,7 +75,7 @@ internal partial class Cell3 {
         RecordReader2 reader = decoder.Parser;
         reader.__n5feceb66ffc86f38d952786c(payload, 0, -1);
         if (!reader.HasRemaining()) {
-            Weight = 2;
+            Weight(2);
             return;
         }
         byte token = payload[reader.GetPosition()];
@@ -83,7 +83,7 @@ internal partial class Cell3 {
             if (DiagnosticHelper.IsTraceEnabled()) {
                 DiagnosticHelper.Trace(AppendPath(null, this).Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", textId)).Append(token).Append(']').ToString());
             }
-            Weight = 2;
+            Weight(2);
             return;
         }
         AreaRange area = reader.__n5feceb66ffc86f38d952786c(context);
@@ -91,7 +91,7 @@ internal partial class Cell3 {
             if (DiagnosticHelper.IsTraceEnabled()) {
                 DiagnosticHelper.Trace(AppendPath(null, this).Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", textId)).ToString());
             }
-            Weight = 2;
+            Weight(2);
             return;
         }
         object key = context.fmb(context.flw, area.abdc(), area.abdf());
@@ -109,7 +109,7 @@ internal partial class Cell3 {
             if (DiagnosticHelper.IsTraceEnabled()) {
                 DiagnosticHelper.Trace(AppendPath(null, this).Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", textId)).ToString());
             }
-            Weight = 2;
+            Weight(2);
             return;
         }
         PictureData data = owner.Data;
@@ -117,7 +117,7 @@ internal partial class Cell3 {
             if (DiagnosticHelper.IsTraceEnabled()) {
                 DiagnosticHelper.Trace(AppendPath(null, this).Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", textId)).ToString());
             }
-            Weight = 2;
+            Weight(2);
             return;
         }
         expression = decoder.ParseTokens(data.aboj(), 0, -1, true);
@@ -138,7 +138,7 @@ internal partial class Cell3 {
         AreaRange area = reader.__n5feceb66ffc86f38d952786c(context);
         Cell3 cell = Workbook.GetCellAt(area.abdc(), area.abdf());
         if (cell == null || !cell.HasFormula()) {
-            Weight = 2;
+            Weight(2);
             return null;
         }
         SheetDataWriter sheet = Workbook;
@@ -155,7 +155,7 @@ internal partial class Cell3 {
         ArrayRange values = null;
         if (cursor == null) {
             Expression expression = decoder.ParseTokens(data.aboj(), 0, -1, true);
-            int weight = cell.Weight;
+            int weight = cell.Weight();
             switch (weight) {
             case 1:
                 if (!context.fly) {
@@ -178,7 +178,7 @@ internal partial class Cell3 {
                 return null;
             }
             context.fmo(cell);
-            cell.Weight = 1;
+            cell.Weight(1);
             values = expression.__n5feceb66ffc86f38d952786c(context, ValueKind().Reference);
             while (values.__n2c624232cdd221771294dfbb() && expression.__n5feceb66ffc86f38d952786c(context) != ValueKind().Array) {
                 Expression first = values.__nb7a56873cd771f2c446d369b(0, 0);
@@ -192,7 +192,7 @@ internal partial class Cell3 {
                 }
                 values = expression.__n5feceb66ffc86f38d952786c(context, ValueKind().Array);
             }
-            cell.Weight = 0;
+            cell.Weight(0);
             context.fmr();
             ValueKind9 kind = values.__n5f9c4ab08cac7457e9111a30();
             if (kind == ValueKind9.CellReference || kind == ValueKind9.CellReference3D || kind == ValueKind9.NameReference) {
@@ -211,7 +211,7 @@ internal partial class Cell3 {
             Track track = sheet.GetCellStore()[rowStart + row];
             for (int column = 0; column < context.flv; column++) {
                 Cell3 target = track[columnStart + column];
-                if (target.Weight == 0) {
+                if (target.Weight() == 0) {
                     target.WriteRecord(LocateCell(values, context, row, column), context, false);
                 }
             }

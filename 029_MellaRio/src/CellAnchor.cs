@@ -10,4 +10,7 @@ internal struct CellAnchor
     public int Column;
     public Worksheet2 Sheet;
     public RangeBounds Range;
+    // Index of the sheet the reference points at, and of the workbook (external book) it lies in.
+    public int SheetIndex;
+    public int BookIndex;
 }

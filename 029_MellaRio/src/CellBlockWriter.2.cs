@@ -42,7 +42,7 @@ internal partial class CellBlockWriter
         }
     }
 
-    private byte[] ParseFormula(FormulaNode2 node, ValueKind kind)
+    private byte[] ParseFormula(FormulaNode2 node, OperandKind kind)
     {
         int firstColon = node.GetText().IndexOf(':');
         if (firstColon == -1)
@@ -115,7 +115,7 @@ internal partial class CellBlockWriter
         return result;
     }
 
-    internal byte[] EncodeReference(FormulaNode2 node, string first, string second, ValueKind kind)
+    internal byte[] EncodeReference(FormulaNode2 node, string first, string second, OperandKind kind)
     {
         byte[] result = new byte[9];
         bool firstRowAbsolute = false;
@@ -137,9 +137,9 @@ internal partial class CellBlockWriter
 
             if (!firstParsed || !secondParsed || firstWholeRow != secondWholeRow || firstWholeColumn != secondWholeColumn)
             {
-                if (kind != ValueKind.Array)
+                if (kind != OperandKind.Array)
                 {
-                    kind = ValueKind.Reference;
+                    kind = OperandKind.Reference;
                 }
                 node.SetText(first);
                 node.SetData(null);
@@ -322,13 +322,13 @@ internal partial class CellBlockWriter
 
         switch (kind)
         {
-            case ValueKind.Reference:
+            case OperandKind.Reference:
                 result[0] = 37;
                 break;
-            case ValueKind.Value:
+            case OperandKind.Value:
                 result[0] = 69;
                 break;
-            case ValueKind.Array:
+            case OperandKind.Array:
                 result[0] = 101;
                 break;
         }

@@ -6,7 +6,7 @@ internal partial class CellBlockWriter
 {
     #region Function Tokens
 
-    private ValueKind[] BuildCellValueRecords(FormulaNode2 node, ValueKind kind, ParseOptions options)
+    private OperandKind[] BuildCellValueRecords(FormulaNode2 node, OperandKind kind, ParseOptions options)
     {
         string functionName = node.Text;
         if (functionName.StartsWith(RecordTableEnumerator.GetString("", 1)))
@@ -39,7 +39,7 @@ internal partial class CellBlockWriter
         if (function.MinArguments == function.MaxArguments)
         {
             node.Data = new byte[3];
-            if (IsPrimary)
+            if (IsPrimary())
             {
                 node.Data[0] = 33;
             }
@@ -47,11 +47,11 @@ internal partial class CellBlockWriter
             {
                 switch (kind)
                 {
-                    case ValueKind.Reference:
+                    case OperandKind.Reference:
                         node.Data[0] = 33;
                         break;
-                    case ValueKind.Value:
-                        if (function.ReturnKind != ValueKind.Array || node.Parent() == null)
+                    case OperandKind.Value:
+                        if (function.ReturnKind != OperandKind.Array || node.Parent() == null)
                         {
                             node.Data[0] = 65;
                         }
@@ -60,7 +60,7 @@ internal partial class CellBlockWriter
                             node.Data[0] = 97;
                         }
                         break;
-                    case ValueKind.Array:
+                    case OperandKind.Array:
                         node.Data[0] = 97;
                         break;
                 }
@@ -73,13 +73,13 @@ internal partial class CellBlockWriter
         node.Data = new byte[4];
         switch (kind)
         {
-            case ValueKind.Reference:
+            case OperandKind.Reference:
                 node.Data[0] = 34;
                 break;
-            case ValueKind.Value:
+            case OperandKind.Value:
                 node.Data[0] = 66;
                 break;
-            case ValueKind.Array:
+            case OperandKind.Array:
                 node.Data[0] = 98;
                 break;
         }
@@ -95,7 +95,7 @@ internal partial class CellBlockWriter
 
     #region Name Tokens
 
-    private byte[] BuildStringRecord(FormulaNode2 node, string name, ValueKind kind)
+    private byte[] BuildStringRecord(FormulaNode2 node, string name, OperandKind kind)
     {
         byte[] data;
         byte[] result;
@@ -153,13 +153,13 @@ internal partial class CellBlockWriter
                 Array.Copy(BitConverter.GetBytes((ushort)(nameIndex + 1)), 0, data, 1, 2);
                 switch (kind)
                 {
-                    case ValueKind.Reference:
+                    case OperandKind.Reference:
                         data[0] = 35;
                         break;
-                    case ValueKind.Value:
+                    case OperandKind.Value:
                         data[0] = 67;
                         break;
-                    case ValueKind.Array:
+                    case OperandKind.Array:
                         data[0] = 99;
                         break;
                 }
@@ -171,13 +171,13 @@ internal partial class CellBlockWriter
                 Array.Copy(BitConverter.GetBytes((ushort)(nameIndex + 1)), 0, data, 3, 2);
                 switch (kind)
                 {
-                    case ValueKind.Reference:
+                    case OperandKind.Reference:
                         data[0] = 57;
                         break;
-                    case ValueKind.Value:
+                    case OperandKind.Value:
                         data[0] = 89;
                         break;
-                    case ValueKind.Array:
+                    case OperandKind.Array:
                         data[0] = 121;
                         break;
                 }
@@ -191,7 +191,7 @@ internal partial class CellBlockWriter
         return result;
     }
 
-    private byte[] BuildReferenceRecord(FormulaNode2 node, string name, ValueKind kind)
+    private byte[] BuildReferenceRecord(FormulaNode2 node, string name, OperandKind kind)
     {
         byte[] data;
         byte[] result;
@@ -211,10 +211,10 @@ internal partial class CellBlockWriter
                 Array.Copy(BitConverter.GetBytes((ushort)(nameIndex + 1)), 0, data, 1, 2);
                 switch (kind)
                 {
-                    case ValueKind.Reference:
+                    case OperandKind.Reference:
                         data[0] = 35;
                         break;
-                    case ValueKind.Value:
+                    case OperandKind.Value:
                         if (node.Kind() != NodeKind.NameReference)
                         {
                             data[0] = 67;
@@ -224,7 +224,7 @@ internal partial class CellBlockWriter
                             data[0] = 35;
                         }
                         break;
-                    case ValueKind.Array:
+                    case OperandKind.Array:
                         data[0] = 99;
                         break;
                 }
@@ -236,13 +236,13 @@ internal partial class CellBlockWriter
                 Array.Copy(BitConverter.GetBytes((ushort)(nameIndex + 1)), 0, data, 3, 2);
                 switch (kind)
                 {
-                    case ValueKind.Reference:
+                    case OperandKind.Reference:
                         data[0] = 57;
                         break;
-                    case ValueKind.Value:
+                    case OperandKind.Value:
                         data[0] = 89;
                         break;
-                    case ValueKind.Array:
+                    case OperandKind.Array:
                         data[0] = 121;
                         break;
                 }
@@ -317,7 +317,7 @@ internal partial class CellBlockWriter
 
     #region External References
 
-    internal static byte[] BuildCellReferenceRecord(Workbook2 workbook, int referenceIndex, int externSheetIndex, int sheetIndex, string name, NodeKind nodeKind, ValueKind kind)
+    internal static byte[] BuildCellReferenceRecord(Workbook2 workbook, int referenceIndex, int externSheetIndex, int sheetIndex, string name, NodeKind nodeKind, OperandKind kind)
     {
         int localIndex = workbook.EnsureLocalReference();
         byte[] data = null;
@@ -354,13 +354,13 @@ internal partial class CellBlockWriter
         data = new byte[7];
         switch (kind)
         {
-            case ValueKind.Reference:
+            case OperandKind.Reference:
                 data[0] = 57;
                 break;
-            case ValueKind.Value:
+            case OperandKind.Value:
                 data[0] = 89;
                 break;
-            case ValueKind.Array:
+            case OperandKind.Array:
                 data[0] = 121;
                 break;
         }
@@ -414,24 +414,24 @@ internal partial class CellBlockWriter
             {
                 workbook.SetExternalReferences(new RangeList());
                 reference = new ExternalReference2();
-                reference.Kind = CellValueKind3.Internal;
+                reference.Kind(CellValueKind3.Internal);
                 workbook.GetExternalReferences().Add(reference);
             }
 
             reference = new ExternalReference2();
-            reference.Kind = CellValueKind3.External;
+            reference.Kind(CellValueKind3.External);
             reference.Address = address;
             referenceIndex = workbook.GetExternalReferences().Count;
             workbook.GetExternalReferences().Add(reference);
 
             if (sheetName == null || sheetName == "")
             {
-                reference.SheetNames = new string[] { RecordTableEnumerator.GetString("", 9) };
+                reference.SheetNames(new string[] { RecordTableEnumerator.GetString("", 9) });
                 sheetRangeIndex = workbook.GetReferenceTable().Add((ushort)(workbook.GetExternalReferences().Count - 1), (ushort)65534, (ushort)65534);
             }
             else
             {
-                reference.SheetNames = new string[] { sheetName };
+                reference.SheetNames(new string[] { sheetName });
                 sheetRangeIndex = workbook.GetReferenceTable().Add((ushort)(workbook.GetExternalReferences().Count - 1), (ushort)0, (ushort)0);
             }
         }
@@ -462,7 +462,7 @@ internal partial class CellBlockWriter
         sheetName = sheetName.ToUpper();
         for (int i = 0; i < reference.SheetNames.Length; i++)
         {
-            if (reference.SheetNames[i].ToUpper() == sheetName)
+            if (reference.SheetNames()[i].ToUpper() == sheetName)
             {
                 sheetIndex = i;
                 found = true;

@@ -74,21 +74,19 @@ internal partial class CellBlockWriter
 		chunks = new ArrayList();
 	}
 
-	internal bool IsPrimary
+	internal bool IsPrimary()
 	{
-		get
+		return (flags & 1) != 0;
+	}
+
+	internal void IsPrimary(bool value)
+	{
+		if (value)
 		{
-			return (flags & 1) != 0;
+			flags |= 1;
+			return;
 		}
-		set
-		{
-			if (value)
-			{
-				flags |= 1;
-				return;
-			}
-			flags &= 254;
-		}
+		flags &= 254;
 	}
 
 	internal bool HasCachedResult
@@ -115,7 +113,7 @@ internal partial class CellBlockWriter
 		chunks = new ArrayList();
 	}
 
-	internal byte[] BuildRecordBytes(FormulaNode2 node, ValueKind kind, ParseOptions options, bool withLength)
+	internal byte[] BuildRecordBytes(FormulaNode2 node, OperandKind kind, ParseOptions options, bool withLength)
 	{
 		int length = MeasureNode(node, kind, options, false);
 		if (needsHeader)
@@ -156,11 +154,11 @@ internal partial class CellBlockWriter
 		return result;
 	}
 
-	private int MeasureNode(FormulaNode2 node, ValueKind kind, ParseOptions options, bool convertToArray)
+	private int MeasureNode(FormulaNode2 node, OperandKind kind, ParseOptions options, bool convertToArray)
 	{
 		int childrenLength = 0;
-		ValueKind[] operandKinds = GetOperandKinds(node, kind, options);
-		if (kind != ValueKind.Array && convertToArray)
+		OperandKind[] operandKinds = GetOperandKinds(node, kind, options);
+		if (kind != OperandKind.Array && convertToArray)
 		{
 			byte token = node.pdh()[0];
 			if ((token >= 65 && token <= 73) || (token >= 90 && token <= 93))
@@ -173,10 +171,10 @@ internal partial class CellBlockWriter
 			for (int i = 0; i < node.pdj().Count; i++)
 			{
 				FormulaNode2 child = (FormulaNode2)node.pdj()[i];
-				ValueKind childKind;
+				OperandKind childKind;
 				if (operandKinds == null || operandKinds.Length == 0)
 				{
-					childKind = ValueKind.Value;
+					childKind = OperandKind.Value;
 				}
 				else if (i < operandKinds.Length)
 				{
@@ -192,11 +190,11 @@ internal partial class CellBlockWriter
 					switch (options)
 					{
 					case ParseOptions.Cell:
-						childConvert = childKind == ValueKind.Array;
+						childConvert = childKind == OperandKind.Array;
 						break;
 					case ParseOptions.ArrayFormula:
 					case ParseOptions.DefinedName:
-						childConvert = childKind == ValueKind.Array || childKind == ValueKind.Value;
+						childConvert = childKind == OperandKind.Array || childKind == OperandKind.Value;
 						break;
 					}
 				}

@@ -100,17 +100,17 @@ internal partial class CellBorders
         {
             for (int i = 0; i < 6; i++)
             {
-                if (edges[i].Style != ImageLayer.None)
+                if (edges[i].Style() != ImageLayer.None)
                     return true;
             }
 
-            if (edges[6] != null && edges[6].Style != ImageLayer.None)
+            if (edges[6] != null && edges[6].Style() != ImageLayer.None)
                 return true;
 
             if (edges[7] == null)
                 return false;
 
-            return edges[7].Style != ImageLayer.None;
+            return edges[7].Style() != ImageLayer.None;
         }
     }
 
@@ -124,10 +124,10 @@ internal partial class CellBorders
             BorderFormat mine = edges[i];
             BorderFormat theirs = other.edges[i];
 
-            if (mine.Style != theirs.Style)
+            if (mine.Style() != theirs.Style())
                 return false;
 
-            if (mine.Style == ImageLayer.None)
+            if (mine.Style() == ImageLayer.None)
                 continue;
 
             if (mine.line.DiffersFrom(theirs.line, sourceBook, targetBook))
@@ -145,7 +145,7 @@ internal partial class CellBorders
                 continue;
 
             BorderFormat border = edges[i];
-            border.Style = style;
+            border.Style(style);
             border.Color = color;
         }
     }
@@ -164,7 +164,7 @@ internal partial class CellBorders
         for (int i = 0; i < 6; i++)
         {
             BorderFormat border = edges[i];
-            border.Style = style;
+            border.Style(style);
         }
     }
 
@@ -172,7 +172,7 @@ internal partial class CellBorders
     {
         get
         {
-            if (edges[2].Style == ImageLayer.None)
+            if (edges[2].Style() == ImageLayer.None)
                 return edges[1].Color;
 
             return edges[2].Color;
@@ -182,7 +182,7 @@ internal partial class CellBorders
             ColorValue2 color = new ColorValue2(false);
 
             if (ColorHelper.IsEmptyColor(value) || value == Color.Black)
-                color.IsSystem = true;
+                color.IsSystem(true);
             else
                 color.SetColor(FormulaErrorKind.Rgb, value.ToArgb());
 
@@ -195,7 +195,7 @@ internal partial class CellBorders
     {
         get
         {
-            if (edges[2].Style == ImageLayer.None)
+            if (edges[2].Style() == ImageLayer.None)
                 return edges[1].line;
 
             return edges[2].line;
@@ -206,15 +206,15 @@ internal partial class CellBorders
     {
         get
         {
-            if (edges[2].Style == ImageLayer.None)
-                return edges[1].Style;
+            if (edges[2].Style() == ImageLayer.None)
+                return edges[1].Style();
 
-            return edges[2].Style;
+            return edges[2].Style();
         }
         set
         {
-            edges[1].Style = value;
-            edges[2].Style = value;
+            edges[1].Style(value);
+            edges[2].Style(value);
         }
     }
 
@@ -225,15 +225,15 @@ internal partial class CellBorders
             BorderFormat down = this[BorderEdge.DiagonalDown];
             BorderFormat up = this[BorderEdge.DiagonalUp];
 
-            if (down.Style == ImageLayer.None)
+            if (down.Style() == ImageLayer.None)
             {
-                if (up.Style == ImageLayer.None)
+                if (up.Style() == ImageLayer.None)
                     return 0;
 
                 return 2;
             }
 
-            if (up.Style == ImageLayer.None)
+            if (up.Style() == ImageLayer.None)
                 return 1;
 
             return 3;

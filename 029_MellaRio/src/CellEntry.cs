@@ -98,11 +98,11 @@ internal class CellEntry
 		textRun = null;
 	}
 
-	public ColorFormat FormatData()
+	public ShapeColorFormat FormatData()
 	{
 			return EnsureFormat.GetCanvas();
 	}
-	internal ColorFormat PeekFormatData()
+	internal ShapeColorFormat PeekFormatData()
 	{
 		if(formatInfo == null)
 			return null;
@@ -717,7 +717,7 @@ internal class CellEntry
 				case FunctionId.OleEmbedded:
 					if(current == FunctionId.OleLinked)
 					{
-						FormatData().ColorType = Alignment4.Custom;
+						FormatData().ColorType(ColorKind.Custom);
 						HorizontalAlign = FontWeight.Heavy;
 						return;
 					}
@@ -730,7 +730,7 @@ internal class CellEntry
 				case FunctionId.OleLinked:
 					if(current == FunctionId.OleLinked)
 					{
-						FormatData().ColorType = Alignment4.Custom;
+						FormatData().ColorType(ColorKind.Custom);
 						HorizontalAlign = FontWeight.Regular;
 						return;
 					}
@@ -838,12 +838,9 @@ internal class CellEntry
 		}
 	}
 
-	public ShapeStyle7 FormatProperties
+	public ShapeStyle7 FormatProperties()
 	{
-		get
-		{
-			return EnsureFormat.GetLayout();
-		}
+		return EnsureFormat.GetLayout();
 	}
 	internal ShapeStyle7 PeekFormatProperties()
 	{
@@ -868,11 +865,11 @@ internal class CellEntry
 	{
 		get
 		{
-			return FormatProperties.Kind;
+			return FormatProperties().Kind;
 		}
 		set
 		{
-			FormatProperties.Kind = value;
+			FormatProperties().Kind = value;
 		}
 	}
 
@@ -880,13 +877,13 @@ internal class CellEntry
 	{
 		get
 		{
-			return FormatProperties.FontSize;
+			return FormatProperties().FontSize;
 		}
 		set
 		{
 			if(value < 2 || value > 72)
 				return;
-			FormatProperties.FontSize = value;
+			FormatProperties().FontSize = value;
 		}
 	}
 
@@ -894,23 +891,23 @@ internal class CellEntry
 	{
 		get
 		{
-			return FormatProperties.FillColor;
+			return FormatProperties().FillColor;
 		}
 		set
 		{
-			FormatProperties.FillColor = value;
+			FormatProperties().FillColor = value;
 		}
 	}
 
-	public Alignment4 BorderStyle
+	public ColorKind BorderStyle
 	{
 		get
 		{
-			return FormatProperties.FillKind;
+			return FormatProperties().FillKind;
 		}
 		set
 		{
-			FormatProperties.FillKind = value;
+			FormatProperties().FillKind = value;
 		}
 	}
 
@@ -918,23 +915,23 @@ internal class CellEntry
 	{
 		get
 		{
-			return FormatProperties.LineColor;
+			return FormatProperties().LineColor;
 		}
 		set
 		{
-			FormatProperties.LineColor = value;
+			FormatProperties().LineColor = value;
 		}
 	}
 
-	public Alignment4 PatternStyle
+	public ColorKind PatternStyle
 	{
 		get
 		{
-			return FormatProperties.LineKind;
+			return FormatProperties().LineKind;
 		}
 		set
 		{
-			FormatProperties.LineKind = value;
+			FormatProperties().LineKind = value;
 		}
 	}
 

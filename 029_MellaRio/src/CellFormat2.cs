@@ -69,9 +69,9 @@ internal class CellFormat2
         }
     }
 
-    internal ColorFormat GetTarget()
+    internal ShapeColorFormat GetTarget()
     {
-        return this.source as ColorFormat;
+        return this.source as ShapeColorFormat;
     }
 
     internal object GetSource()
@@ -202,9 +202,9 @@ internal class CellFormat2
 
     internal void ReleaseTarget()
     {
-        if (this.source is ColorFormat)
+        if (this.source is ShapeColorFormat)
         {
-            ((ColorFormat)this.source).Reset();
+            ((ShapeColorFormat)this.source).Reset();
         }
     }
 

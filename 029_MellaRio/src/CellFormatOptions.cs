@@ -14,7 +14,7 @@ internal partial class CellFormatOptions : DrawingObject
 
 	public Alignment9 Flags()
 	{
-		return (Alignment9)Context.aubf().axqh((ushort)464, (PropertyKind)0);
+		return (Alignment9)Context.aubf().axqh((ushort)464, 0);
 	}
 
 	public void Flags(Alignment9 value)
@@ -24,7 +24,7 @@ internal partial class CellFormatOptions : DrawingObject
 
 	public ZoomLevel2 Alignment()
 	{
-		return (ZoomLevel2)Context.aubf().axqh((ushort)466, (PropertyKind)1);
+		return (ZoomLevel2)Context.aubf().axqh((ushort)466, 1);
 	}
 
 	public void Alignment(ZoomLevel2 value)
@@ -34,7 +34,7 @@ internal partial class CellFormatOptions : DrawingObject
 
 	public SummaryType Weight()
 	{
-		return (SummaryType)Context.aubf().axqh((ushort)467, (PropertyKind)1);
+		return (SummaryType)Context.aubf().axqh((ushort)467, 1);
 	}
 
 	public void Weight(SummaryType value)
@@ -44,7 +44,7 @@ internal partial class CellFormatOptions : DrawingObject
 
 	public Alignment9 Mode9()
 	{
-		return (Alignment9)Context.aubf().axqh((ushort)465, (PropertyKind)0);
+		return (Alignment9)Context.aubf().axqh((ushort)465, 0);
 	}
 
 	public void Mode(Alignment9 value)
@@ -54,7 +54,7 @@ internal partial class CellFormatOptions : DrawingObject
 
 	public ZoomLevel2 Style26()
 	{
-		return (ZoomLevel2)Context.aubf().axqh((ushort)468, (PropertyKind)1);
+		return (ZoomLevel2)Context.aubf().axqh((ushort)468, 1);
 	}
 
 	public void Style(ZoomLevel2 value)
@@ -64,7 +64,7 @@ internal partial class CellFormatOptions : DrawingObject
 
 	public SummaryType Level()
 	{
-		return (SummaryType)Context.aubf().axqh((ushort)469, (PropertyKind)1);
+		return (SummaryType)Context.aubf().axqh((ushort)469, 1);
 	}
 
 	public void Level(SummaryType value)

@@ -279,9 +279,9 @@ internal class CellFormulaCodec
 
 	internal DocumentNode ParseFormulaFromReference(CellRecord A_0, Cell A_1)
 	{
-		if (A_0.Data != null)
+		if (A_0.Data() != null)
 		{
-			return ParseStoredFormula(A_1, A_0.Data, -1);
+			return ParseStoredFormula(A_1, A_0.Data(), -1);
 		}
 		DocumentNode ptg = ParseFormula(A_0.Formula);
 		encoder.EncodeMessage(ptg, workbook, null, 0, 0, 0, OperandKind.forOneCell, GridlineMode.forBlanksBool, true);

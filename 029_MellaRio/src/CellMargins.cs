@@ -30,7 +30,7 @@ internal class CellMargins : ViewNode
 		}
 		this.GetSurface().aoko(Color.FromArgb(128, 128, 128));
 		this.GetSurface().aoko(SortOrder3.Ascending);
-		this.GetLayer().DisplayColor = Color.FromArgb(192, 192, 192);
+		this.GetLayer().DisplayColor(Color.FromArgb(192, 192, 192));
 	}
 	internal CellMargins(SheetContext context) : base(context)
 	{

@@ -80,79 +80,69 @@ internal class CellRange3
 		}
 	}
 
-	public int FirstRow
+	public int FirstRow()
 	{
-		get
+		return firstRow;
+	}
+
+	public void FirstRow(int value)
+	{
+		firstRow = value;
+	}
+
+	public bool IsVisible()
+	{
+		// A clear bit reads as true; setting the property to false sets the bit.
+		return (flags & 0x80) == 0;
+	}
+
+	public void IsVisible(bool value)
+	{
+		if (value)
 		{
-			return firstRow;
+			flags &= 127;
 		}
-		set
+		else
 		{
-			firstRow = value;
+			flags |= 128;
 		}
 	}
 
-	public bool IsVisible
+	public int FirstColumn()
 	{
-		get
+		return firstColumn;
+	}
+
+	public void FirstColumn(int value)
+	{
+		firstColumn = (short)value;
+	}
+
+	public bool Enabled()
+	{
+		return (flags & 0x40) == 0;
+	}
+
+	public void Enabled(bool value)
+	{
+		if (value)
 		{
-			// A clear bit reads as true; setting the property to false sets the bit.
-			return (flags & 0x80) == 0;
+			flags &= 191;
 		}
-		set
+		else
 		{
-			if (value)
-			{
-				flags &= 127;
-			}
-			else
-			{
-				flags |= 128;
-			}
+			flags |= 64;
 		}
 	}
 
-	public int FirstColumn
+	public int LastRow()
 	{
-		get
-		{
-			return firstColumn;
-		}
-		set
-		{
-			firstColumn = (short)value;
-		}
+		return lastRow;
 	}
 
-	public bool Enabled
+	public void LastRow(int value)
 	{
-		get
-		{
-			return (flags & 0x40) == 0;
-		}
-		set
-		{
-			if (value)
-			{
-				flags &= 191;
-			}
-			else
-			{
-				flags |= 64;
-			}
-		}
-	}
-
-	public int LastRow
-	{
-		get
-		{
-			return lastRow;
-		}
-		set
-		{
-			lastRow = value;
-		}
+		lastRow = value;
 	}
 
 	public bool Selected
@@ -174,16 +164,14 @@ internal class CellRange3
 		}
 	}
 
-	public int LastColumn
+	public int LastColumn()
 	{
-		get
-		{
-			return lastColumn;
-		}
-		set
-		{
-			lastColumn = (short)value;
-		}
+		return lastColumn;
+	}
+
+	public void LastColumn(int value)
+	{
+		lastColumn = (short)value;
 	}
 
 	public bool Locked
@@ -233,7 +221,7 @@ internal class CellRange3
 		{
 			// Inclusive count: columns 2 to 4 give 4 - 2 + 1 = 3; a reversed range gives zero or
 			// less until Normalize runs.
-			return LastColumn - FirstColumn + 1;
+			return LastColumn() - FirstColumn() + 1;
 		}
 	}
 
@@ -241,7 +229,7 @@ internal class CellRange3
 	{
 		get
 		{
-			return LastRow - FirstRow + 1;
+			return LastRow() - FirstRow() + 1;
 		}
 	}
 
@@ -276,12 +264,12 @@ internal class CellRange3
 			int row = firstRow;
 			firstRow = lastRow;
 			lastRow = row;
-			bool visible = IsVisible;
+			bool visible = IsVisible();
 			// Visible and Selected act as the flags of the first and last row; swapping is only
 			// needed when they differ.
 			if (visible != Selected)
 			{
-				IsVisible = !visible;
+				IsVisible(!visible);
 				Selected = visible;
 			}
 		}
@@ -290,11 +278,11 @@ internal class CellRange3
 			short column = firstColumn;
 			firstColumn = lastColumn;
 			lastColumn = column;
-			bool enabled = Enabled;
+			bool enabled = Enabled();
 			// Enabled and Locked are the matching pair for the first and last column.
 			if (enabled != Locked)
 			{
-				Enabled = !enabled;
+				Enabled(!enabled);
 				Locked = enabled;
 			}
 		}
@@ -308,8 +296,8 @@ internal class CellRange3
 	{
 		lastRow = firstRow;
 		lastColumn = firstColumn;
-		Selected = IsVisible;
-		Locked = Enabled;
+		Selected = IsVisible();
+		Locked = Enabled();
 	}
 
 	/// <summary>
@@ -447,9 +435,9 @@ internal class CellRange3
 			stringBuilder.Append(key.SheetIndex);
 		}
 		stringBuilder.Append(']');
-		stringBuilder.Append(FormatDetector.FormatCellAddress(FirstRow, FirstColumn));
+		stringBuilder.Append(FormatDetector.FormatCellAddress(FirstRow(), FirstColumn()));
 		stringBuilder.Append(':');
-		stringBuilder.Append(FormatDetector.FormatCellAddress(LastRow, LastColumn));
+		stringBuilder.Append(FormatDetector.FormatCellAddress(LastRow(), LastColumn()));
 		return stringBuilder.ToString();
 	}
 }

@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-internal struct CellRange5 : IComparable
+internal partial struct CellRange5 : IComparable
 {
     public int firstColumn;
 

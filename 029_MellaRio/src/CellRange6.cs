@@ -34,14 +34,14 @@ internal partial class CellRange6
         get { return range; }
     }
 
-    public int Width
+    public int Width()
     {
-        get { return range.LastX - range.FirstX + 1; }
+        return range.LastX - range.FirstX + 1;
     }
 
-    public int Height
+    public int Height()
     {
-        get { return range.LastY - range.FirstY + 1; }
+        return range.LastY - range.FirstY + 1;
     }
 
     public int FirstColumn
@@ -56,7 +56,7 @@ internal partial class CellRange6
 
     public Worksheet2 SheetData
     {
-        get { return m_sheet.Document; }
+        get { return m_sheet.Document(); }
     }
 
     public string Name
@@ -125,7 +125,7 @@ internal partial class CellRange6
         get { return m_sheet.GetColumnWidthChars(this.FirstRow); }
         set
         {
-            if (this.Height >= 16384)
+            if (this.Height() >= 16384)
             {
                 m_sheet.MarkZoomChanged(value);
                 return;
@@ -147,7 +147,7 @@ internal partial class CellRange6
             {
                 throw new ArgumentOutOfRangeException();
             }
-            if (this.Width >= 1048576)
+            if (this.Width() >= 1048576)
             {
                 m_sheet.SetWidthPoints(value);
                 return;
@@ -164,7 +164,7 @@ internal partial class CellRange6
     {
         get
         {
-            if (x < 0 || x >= this.Width || y < 0 || y >= this.Height)
+            if (x < 0 || x >= this.Width() || y < 0 || y >= this.Height())
             {
                 throw new CriteriaException(StatusCode.InvalidRange, "");
             }
@@ -180,7 +180,7 @@ internal partial class CellRange6
 
     public Cell CellAt(int x, int y)
     {
-        if (x < 0 || x >= this.Width || y < 0 || y >= this.Height)
+        if (x < 0 || x >= this.Width() || y < 0 || y >= this.Height())
         {
             throw new CriteriaException(StatusCode.InvalidRange, "");
         }
@@ -426,12 +426,12 @@ internal partial class CellRange6
 
     public void Select()
     {
-        m_sheet.NotifyRange(this.FirstColumn, this.FirstRow, this.Width, this.Height);
+        m_sheet.NotifyRange(this.FirstColumn, this.FirstRow, this.Width(), this.Height());
     }
 
     public void Deselect()
     {
-        m_sheet.NotifyRangeSimple(this.FirstColumn, this.FirstRow, this.Width, this.Height);
+        m_sheet.NotifyRangeSimple(this.FirstColumn, this.FirstRow, this.Width(), this.Height());
     }
 
     public void ApplyBorder(CellFormat7 format, FlagSet2 flags)
@@ -675,7 +675,7 @@ internal partial class CellRange6
         {
             CellFormat7 format = cell.CreateCellRange();
             BorderFormat border = format.Annotation2.GetBorder(edge);
-            border.Style = style;
+            border.Style(style);
             border.Color = color;
             cell.CompareKey(format);
             cache.Add(key, cell.GetState());
@@ -737,7 +737,7 @@ internal partial class CellRange6
         if (target.IsRecord())
         {
             byte[] data = target.RawData;
-            SerializerDispatch.WriteTail(range, targetX, targetY, m_sheet.Document, true, data, -1, -1);
+            SerializerDispatch.WriteTail(range, targetX, targetY, m_sheet.Document(), true, data, -1, -1);
             target.RawData = data;
         }
     }
@@ -750,11 +750,11 @@ internal partial class CellRange6
         }
 
         m_sheet.Context().Calculator.Reset();
-        CellRange6 target = new CellRange6(firstX, firstY, this.Width, this.Height, m_sheet);
-        int rows = this.Width;
-        int columns = this.Height;
+        CellRange6 target = new CellRange6(firstX, firstY, this.Width(), this.Height(), m_sheet);
+        int rows = this.Width();
+        int columns = this.Height();
 
-        if (this.Width == 65536)
+        if (this.Width() == 65536)
         {
             if (range.FirstY >= firstY)
             {
@@ -772,7 +772,7 @@ internal partial class CellRange6
             }
         }
 
-        if (this.Height == 256)
+        if (this.Height() == 256)
         {
             if (range.FirstX >= firstX)
             {
@@ -839,22 +839,22 @@ internal partial class CellRange6
                     continue;
                 }
                 byte[] data = cell.RawData;
-                SerializerDispatch.WriteTail(range, firstX, firstY, m_sheet.Document, true, data, -1, -1);
+                SerializerDispatch.WriteTail(range, firstX, firstY, m_sheet.Document(), true, data, -1, -1);
                 cell.RawData = data;
             }
         }
 
         // Update named ranges
-        Worksheet2 document = m_sheet.Document;
+        Worksheet2 document = m_sheet.Document();
         NamedRangeCollection names = document.Records.NamedRanges;
         for (int i = 0; i < names.Count; i++)
         {
             CellRecord record = names.GetItem(i);
-            byte[] data = record.Data;
+            byte[] data = record.Data();
             if (data != null)
             {
-                SerializerDispatch.WriteTail(range, firstX, firstY, m_sheet.Document, true, data, -1, -1);
-                record.Data = data;
+                SerializerDispatch.WriteTail(range, firstX, firstY, m_sheet.Document(), true, data, -1, -1);
+                record.Data(data);
             }
         }
 
@@ -1174,7 +1174,7 @@ internal partial class CellRange6
                     merged = new CellFormat7(context);
                     merged.CopyFrom(format);
                     BorderFormat top = merged.Annotation2.GetBorder(BorderEdge.Top);
-                    top.Style = aboveFormat.Annotation2.GetBorder(BorderEdge.Bottom).Style;
+                    top.Style(aboveFormat.Annotation2.GetBorder(BorderEdge.Bottom).Style());
                     top.line.CopyFrom(aboveFormat.Annotation2.GetBorder(BorderEdge.Bottom).line);
                 }
             }
@@ -1238,13 +1238,13 @@ internal partial class CellRange6
 
     public void Paste(CellRange6 source, LabelState state)
     {
-        if (this.Height == 1 || source.Height != 1)
+        if (this.Height() == 1 || source.Height() != 1)
         {
             PasteCore(source, state);
             return;
         }
         int first = this.FirstRow;
-        int count = this.Height;
+        int count = this.Height();
         for (int i = 0; i < count; i++)
         {
             range.LastY = i + first;
@@ -1527,7 +1527,7 @@ internal partial class CellRange6
         this.SheetData.Document.Reset();
         if (ReferenceEquals(m_sheet, source.m_sheet) &&
             source.FirstColumn == this.FirstColumn && source.FirstRow == this.FirstRow &&
-            source.Width <= this.Width && source.Height <= this.Height)
+            source.Width() <= this.Width() && source.Height() <= this.Height())
         {
             return;
         }

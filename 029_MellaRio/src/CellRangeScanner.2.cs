@@ -97,30 +97,31 @@ internal partial class CellRangeScanner {
         Items = new WorkbookItems(this);
         Document = new ItemCollection(this);
     }
-    internal NamedStyle Value {
-        get {
-            if (Result == null) {
-                return Book.Package.Styles.TableStyles.GetBuiltIn(CellKind3.None);
-            }
-            if (Result is string) {
-                return Book.Package.Styles.TableStyles.GetByName((string)Result);
-            }
-            if (Result is CellKind3) {
-                return Book.Package.Styles.TableStyles.GetBuiltIn((CellKind3)Result);
-            }
-            if (Result is NamedStyle) {
-                return (NamedStyle)Result;
-            }
-            return Book.Package.Styles.TableStyles.GetBuiltIn(CellKind3.Default);
+    internal NamedStyle Value()
+    {
+        if (Result == null) {
+            return Book.Package.Styles.TableStyles.GetBuiltIn(CellKind3.None);
         }
-        set {
-            Result = value;
+        if (Result is string) {
+            return Book.Package.Styles.TableStyles.GetByName((string)Result);
         }
+        if (Result is CellKind3) {
+            return Book.Package.Styles.TableStyles.GetBuiltIn((CellKind3)Result);
+        }
+        if (Result is NamedStyle) {
+            return (NamedStyle)Result;
+        }
+        return Book.Package.Styles.TableStyles.GetBuiltIn(CellKind3.Default);
+    }
+
+    internal void Value(NamedStyle value)
+    {
+        Result = value;
     }
     public string Text {
         get {
             if (Result is NamedStyle) {
-                return ((NamedStyle)Result).Name;
+                return ((NamedStyle)Result).Name();
             }
             if (Result is string) {
                 return (string)Result;
@@ -205,7 +206,7 @@ internal partial class CellRangeScanner {
             return;
         }
         if (source.HasOption(RecordKind4.FillPattern)) {
-            target.PatternKind = source.PatternKind;
+            target.PatternKind(source.PatternKind());
         }
         if (source.HasOption(RecordKind4.FillForeground)) {
             target.FillProps = source.FillProps;
@@ -213,7 +214,7 @@ internal partial class CellRangeScanner {
         }
         if (source.HasOption(RecordKind4.FillBackground)) {
             if (target.PatternKind == FillPattern3.None || target.PatternKind == FillPattern3.Solid) {
-                target.PatternKind = FillPattern3.Solid;
+                target.PatternKind(FillPattern3.Solid);
                 target.FillProps = source.BackgroundProps;
                 target.SetOption(RecordKind4.FillForeground);
                 return;
@@ -223,7 +224,7 @@ internal partial class CellRangeScanner {
         }
     }
     private void ApplyStyleElement(CellFormat7 format, CommentKind element) {
-        var entry = Value.Entries.Find(element);
+        var entry = Value().Entries.Find(element);
         if (entry == null || format == null) {
             return;
         }

@@ -55,7 +55,7 @@ internal class CellRangeState
 			{
 				SheetRegion region = (SheetRegion)optionalObject;
 				result.FirstX = region.FirstRow + 1;
-				result.LastX = region.LastRow;
+				result.LastX = region.LastRow();
 				return result;
 			}
 			if (optionalObject is CellRangeScanner)
@@ -140,7 +140,7 @@ internal class CellRangeState
 					{
 						myFormatCollection = new StyleCollection(this);
 					}
-					StyleEntry2 entry = CellStore.FindOrAdd(j - myCellRange.FirstY);
+					StyleEntry2 entry = CellStore().FindOrAdd(j - myCellRange.FirstY);
 					entry.Hidden = true;
 					entry.SetEnabled(false);
 				}
@@ -510,9 +510,9 @@ internal class CellRangeState
 		}
 	}
 
-	internal StyleCollection CellStore
+	internal StyleCollection CellStore()
 	{
-		get { return myFormatCollection; }
+		return myFormatCollection;
 	}
 
 	internal bool HasCells

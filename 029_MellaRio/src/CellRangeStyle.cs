@@ -129,7 +129,7 @@ internal class CellRangeStyle
 					{
 						m_formats = new EntryCollection2(this);
 					}
-					SheetCellState state = FormatList[col - m_range.EndRow];
+					SheetCellState state = FormatList()[col - m_range.EndRow];
 					state.Suppressed = true;
 					state.Visible = false;
 				}
@@ -465,9 +465,9 @@ internal class CellRangeStyle
 		}
 	}
 
-	internal EntryCollection2 FormatList
+	internal EntryCollection2 FormatList()
 	{
-		get { return m_formats; }
+	    return m_formats;
 	}
 
 	internal bool HasFormats

@@ -26,10 +26,14 @@ internal class CellRecord
         set { this.flags = value; }
     }
 
-    internal byte[] Data
+    internal byte[] Data()
     {
-        get { return this.data; }
-        set { this.data = value; }
+        return this.data;
+    }
+
+    internal void Data(byte[] value)
+    {
+        this.data = value;
     }
 
     internal string Title
@@ -141,21 +145,22 @@ internal class CellRecord
         }
     }
 
-    public string Text
+    public string Text()
     {
-        get { return this.text; }
-        set
-        {
-            this.book.rft().ouo(this, value);
-            this.text = value;
-        }
+        return this.text;
+    }
+
+    public void Text(string value)
+    {
+        this.book.rft().ouo(this, value);
+        this.text = value;
     }
 
     public string BuildDisplayText
     {
         get
         {
-            if (this.Index == 0)
+            if (this.Index() == 0)
             {
                 return this.text;
             }
@@ -245,7 +250,7 @@ internal class CellRecord
     {
         get
         {
-            int nameIndex = this.book.rft().ouq(this.text, this.Index - 1);
+            int nameIndex = this.book.rft().ouq(this.text, this.Index() - 1);
             if (nameIndex == -1)
             {
                 return false;
@@ -408,10 +413,14 @@ internal class CellRecord
         }
     }
 
-    public int Index
+    public int Index()
     {
-        get { return this.index; }
-        set { this.index = value; }
+        return this.index;
+    }
+
+    public void Index(int value)
+    {
+        this.index = value;
     }
 
     internal int ResolveCellIndex
@@ -779,7 +788,7 @@ internal class CellRecord
 
     public override string ToString()
     {
-        return string.Format(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 8), (object)this.Text, (object)this.Formula);
+        return string.Format(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 8), (object)this.Text(), (object)this.Formula);
     }
 
     internal int[] GetBounds(int A_0, int A_1, bool A_2)
@@ -823,11 +832,11 @@ internal class CellRecord
 
         CellAnchor anchor = (CellAnchor)entry;
         result = new int[5];
-        result[0] = this.book.rgr().kly(anchor.ayhv, anchor.ayhw);
-        result[1] = anchor.ayhy.FirstX;
-        result[2] = anchor.ayhy.FirstY;
-        result[3] = anchor.ayhy.LastX;
-        result[4] = anchor.ayhy.LastY;
+        result[0] = this.book.rgr().kly(anchor.BookIndex, anchor.SheetIndex);
+        result[1] = anchor.Range.FirstX;
+        result[2] = anchor.Range.FirstY;
+        result[3] = anchor.Range.LastX;
+        result[4] = anchor.Range.LastY;
         return result;
     }
 
@@ -948,19 +957,19 @@ internal class CellRecord
             }
 
             CellAnchor anchor = (CellAnchor)entry;
-            if (anchor.ayhw < 0)
+            if (anchor.SheetIndex < 0)
             {
                 return null;
             }
 
-            if (anchor.ayhw > this.book.Count)
+            if (anchor.SheetIndex > this.book.Count)
             {
                 return null;
             }
 
-            return new CellRange6(anchor.ayhy.FirstX, anchor.ayhy.FirstY,
-                anchor.ayhy.LastX - anchor.ayhy.FirstX + 1,
-                anchor.ayhy.LastY - anchor.ayhy.FirstY + 1, this.book.rgm(anchor.ayhw).Context());
+            return new CellRange6(anchor.Range.FirstX, anchor.Range.FirstY,
+                anchor.Range.LastX - anchor.Range.FirstX + 1,
+                anchor.Range.LastY - anchor.Range.FirstY + 1, this.book.rgm(anchor.SheetIndex).Context());
         }
     }
 

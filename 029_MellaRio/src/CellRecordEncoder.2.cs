@@ -1,7 +1,7 @@
 using System;
 
 internal partial class CellRecordEncoder {
-    private byte[] EncodeSheetArea(FormulaNode2 node, string sheetName, string firstCell, string lastCell, ValueKind kind) {
+    private byte[] EncodeSheetArea(FormulaNode2 node, string sheetName, string firstCell, string lastCell, OperandKind kind) {
         try {
             sheetName = UnquoteSheetName(sheetName);
             int[] sheetIndices = CellValueHelpers.GetSheetIndices(book, sheetName);
@@ -22,8 +22,8 @@ internal partial class CellRecordEncoder {
             bool firstParsed = TryParseCellAddress(firstCell, out firstRow, out firstColumn, true, ref firstRowAbsolute, ref firstColumnAbsolute, ref firstFullRow, ref firstFullColumn);
             bool lastParsed = TryParseCellAddress(lastCell, out lastRow, out lastColumn, true, ref lastRowAbsolute, ref lastColumnAbsolute, ref lastFullRow, ref lastFullColumn);
             if (!firstParsed || !lastParsed || firstFullRow != lastFullRow || firstFullColumn != lastFullColumn) {
-                if (kind != ValueKind.Array) {
-                    kind = ValueKind.Reference;
+                if (kind != OperandKind.Array) {
+                    kind = OperandKind.Reference;
                 }
                 node.Text = firstCell;
                 node.Bytes = null;
@@ -76,13 +76,13 @@ internal partial class CellRecordEncoder {
                 }
             }
             switch (kind) {
-            case ValueKind.Reference:
+            case OperandKind.Reference:
                 result[0] = 59;
                 break;
-            case ValueKind.Value:
+            case OperandKind.Value:
                 result[0] = 91;
                 break;
-            case ValueKind.Array:
+            case OperandKind.Array:
                 result[0] = 123;
                 break;
             }
@@ -91,10 +91,10 @@ internal partial class CellRecordEncoder {
             throw new RecordException(ErrorCode.InvalidFormula, errorMessage);
         }
     }
-    private byte[] EncodeQualifiedRange(FormulaNode2 node, string firstCell, string lastCell, int separatorIndex, ValueKind kind) {
+    private byte[] EncodeQualifiedRange(FormulaNode2 node, string firstCell, string lastCell, int separatorIndex, OperandKind kind) {
         if (lastCell.IndexOf(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 8)) != -1) {
-            byte[] firstBytes = EncodeReference2(node, firstCell, ValueKind.Reference);
-            byte[] lastBytes = EncodeReference2(node, lastCell, ValueKind.Reference);
+            byte[] firstBytes = EncodeReference2(node, firstCell, OperandKind.Reference);
+            byte[] lastBytes = EncodeReference2(node, lastCell, OperandKind.Reference);
             byte[] combined = new byte[firstBytes.Length + lastBytes.Length + 1];
             Array.Copy(firstBytes, combined, firstBytes.Length);
             Array.Copy(lastBytes, 0, combined, firstBytes.Length, lastBytes.Length);
@@ -137,8 +137,8 @@ internal partial class CellRecordEncoder {
             bool firstParsed = TryParseCellAddress(firstCell, out firstRow, out firstColumn, true, ref firstRowAbsolute, ref firstColumnAbsolute, ref firstFullRow, ref firstFullColumn);
             bool lastParsed = TryParseCellAddress(lastCell, out lastRow, out lastColumn, true, ref lastRowAbsolute, ref lastColumnAbsolute, ref lastFullRow, ref lastFullColumn);
             if (!firstParsed || !lastParsed || firstFullRow != lastFullRow || firstFullColumn != lastFullColumn) {
-                if (kind != ValueKind.Array) {
-                    kind = ValueKind.Reference;
+                if (kind != OperandKind.Array) {
+                    kind = OperandKind.Reference;
                 }
                 node.Text = firstCell;
                 node.Bytes = null;
@@ -191,13 +191,13 @@ internal partial class CellRecordEncoder {
                 }
             }
             switch (kind) {
-            case ValueKind.Reference:
+            case OperandKind.Reference:
                 result[0] = 59;
                 break;
-            case ValueKind.Value:
+            case OperandKind.Value:
                 result[0] = 91;
                 break;
-            case ValueKind.Array:
+            case OperandKind.Array:
                 result[0] = 123;
                 break;
             }
@@ -206,7 +206,7 @@ internal partial class CellRecordEncoder {
             throw new RecordException(ErrorCode.InvalidFormula, errorMessage);
         }
     }
-    private ValueKind[] EncodeSumFunction(FormulaNode2 node, ValueKind kind) {
+    private OperandKind[] EncodeSumFunction(FormulaNode2 node, OperandKind kind) {
         if (node.Arguments == null || node.Arguments().Count == 0) {
             node.Bytes = new byte[4];
             node.Bytes[0] = 25;
@@ -216,7 +216,7 @@ internal partial class CellRecordEncoder {
                 throw new RecordException(ErrorCode.InvalidFormula, errorMessage);
             }
             node.Bytes = new byte[4];
-            if (kind != ValueKind.Array) {
+            if (kind != OperandKind.Array) {
                 node.Bytes[0] = 66;
             } else {
                 node.Bytes[0] = 98;
@@ -226,16 +226,16 @@ internal partial class CellRecordEncoder {
         }
         return BinaryConstants.SumArgumentKinds;
     }
-    private ValueKind[] EncodeVariableFunction(FormulaNode2 node, ushort functionId, ValueKind kind, ParseOptions options) {
+    private OperandKind[] EncodeVariableFunction(FormulaNode2 node, ushort functionId, OperandKind kind, ParseOptions options) {
         node.Bytes = new byte[4];
         switch (kind) {
-        case ValueKind.Reference:
+        case OperandKind.Reference:
             node.Bytes[0] = 34;
             break;
-        case ValueKind.Value:
+        case OperandKind.Value:
             node.Bytes[0] = 66;
             break;
-        case ValueKind.Array:
+        case OperandKind.Array:
             node.Bytes[0] = 98;
             break;
         }
@@ -245,23 +245,23 @@ internal partial class CellRecordEncoder {
         Array.Copy(BitConverter.GetBytes(functionId), 0, node.Bytes, 2, 2);
         return CellValueHelpers.GetErrorValues((int)functionId, options);
     }
-    private ValueKind[] EncodeFixedFunction(FormulaNode2 node, ushort functionId, ValueKind kind, ParseOptions options) {
+    private OperandKind[] EncodeFixedFunction(FormulaNode2 node, ushort functionId, OperandKind kind, ParseOptions options) {
         node.Bytes = new byte[3];
         if (IsArray) {
             node.Bytes[0] = 33;
         } else {
             switch (kind) {
-            case ValueKind.Reference:
+            case OperandKind.Reference:
                 node.Bytes[0] = 33;
                 break;
-            case ValueKind.Value:
-                if (CellValueHelpers.ToErrorCode((int)functionId, options) == ValueKind.Array && node.Parent() != null) {
+            case OperandKind.Value:
+                if (CellValueHelpers.ToErrorCode((int)functionId, options) == OperandKind.Array && node.Parent() != null) {
                     node.Bytes[0] = 97;
                 } else {
                     node.Bytes[0] = 65;
                 }
                 break;
-            case ValueKind.Array:
+            case OperandKind.Array:
                 node.Bytes[0] = 97;
                 break;
             }
@@ -269,7 +269,7 @@ internal partial class CellRecordEncoder {
         Array.Copy(BitConverter.GetBytes(functionId), 0, node.Bytes, 1, 2);
         return CellValueHelpers.GetErrorValues((int)functionId, options);
     }
-    private void EncodeAddInName(FormulaNode2 node, string name, ValueKind kind) {
+    private void EncodeAddInName(FormulaNode2 node, string name, OperandKind kind) {
         int referenceIndex = -1;
         int sheetIndex = -1;
         int nameIndex = -1;
@@ -304,7 +304,7 @@ internal partial class CellRecordEncoder {
             }
         } else {
             reference = new ExternalReference2();
-            reference.Kind = CellValueKind3.AddIn;
+            reference.Kind(CellValueKind3.AddIn);
             CellRecord4 value2 = new CellRecord4(reference);
             value2.SetName(name, true);
             reference.Parts.Add(value2);
@@ -316,13 +316,13 @@ internal partial class CellRecordEncoder {
         Array.Copy(BitConverter.GetBytes((ushort)sheetIndex), 0, array, 1, 2);
         Array.Copy(BitConverter.GetBytes((ushort)nameIndex), 0, array, 3, 2);
         switch (kind) {
-        case ValueKind.Reference:
+        case OperandKind.Reference:
             array[0] = 57;
             break;
-        case ValueKind.Value:
+        case OperandKind.Value:
             array[0] = 89;
             break;
-        case ValueKind.Array:
+        case OperandKind.Array:
             array[0] = 121;
             break;
         }

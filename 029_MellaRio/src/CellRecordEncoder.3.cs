@@ -2,7 +2,7 @@ using System;
 
 internal partial class CellRecordEncoder
 {
-    private ValueKind[] TokenizeFormula(FormulaNode2 node, ValueKind kind, ParseOptions options)
+    private OperandKind[] TokenizeFormula(FormulaNode2 node, OperandKind kind, ParseOptions options)
     {
         string text = node.pdg();
         bool isAddInFunction = false;
@@ -47,19 +47,19 @@ internal partial class CellRecordEncoder
             }
             if (name == "")
             {
-                ValueKind[] alternating = new ValueKind[node.pdj().Count];
+                OperandKind[] alternating = new OperandKind[node.pdj().Count];
                 for (int index = 0; index < alternating.Length; index++)
                 {
-                    alternating[index] = (index % 2 != 0) ? ValueKind.Value : ValueKind.Reference;
+                    alternating[index] = (index % 2 != 0) ? OperandKind.Value : OperandKind.Reference;
                 }
                 return alternating;
             }
             if (name == "")
             {
-                ValueKind[] values = new ValueKind[node.pdj().Count];
+                OperandKind[] values = new OperandKind[node.pdj().Count];
                 for (int index = 0; index < values.Length; index++)
                 {
-                    values[index] = ValueKind.Value;
+                    values[index] = OperandKind.Value;
                 }
                 return values;
             }
@@ -84,11 +84,11 @@ internal partial class CellRecordEncoder
             {
                 switch (kind)
                 {
-                    case ValueKind.Reference:
+                    case OperandKind.Reference:
                         node.pdh()[0] = 33;
                         break;
-                    case ValueKind.Value:
-                        if (function.ahwa == ValueKind.Array && node.pdi() != null)
+                    case OperandKind.Value:
+                        if (function.ahwa == OperandKind.Array && node.pdi() != null)
                         {
                             node.pdh()[0] = 97;
                         }
@@ -97,7 +97,7 @@ internal partial class CellRecordEncoder
                             node.pdh()[0] = 65;
                         }
                         break;
-                    case ValueKind.Array:
+                    case OperandKind.Array:
                         node.pdh()[0] = 97;
                         break;
                 }
@@ -109,13 +109,13 @@ internal partial class CellRecordEncoder
             node.pdg(new byte[4]);
             switch (kind)
             {
-                case ValueKind.Reference:
+                case OperandKind.Reference:
                     node.pdh()[0] = 34;
                     break;
-                case ValueKind.Value:
+                case OperandKind.Value:
                     node.pdh()[0] = 66;
                     break;
-                case ValueKind.Array:
+                case OperandKind.Array:
                     node.pdh()[0] = 98;
                     break;
             }
@@ -128,7 +128,7 @@ internal partial class CellRecordEncoder
         return function.ahvz;
     }
 
-    private byte[] EncodeReference(FormulaNode2 node, string name, ValueKind kind)
+    private byte[] EncodeReference(FormulaNode2 node, string name, OperandKind kind)
     {
         node.pdg(NodeKind.Name);
         book.red();
@@ -151,10 +151,10 @@ internal partial class CellRecordEncoder
                 Array.Copy(BitConverter.GetBytes((ushort)(nameIndex + 1)), 0, data, 1, 2);
                 switch (kind)
                 {
-                    case ValueKind.Reference:
+                    case OperandKind.Reference:
                         data[0] = 35;
                         break;
-                    case ValueKind.Value:
+                    case OperandKind.Value:
                         if (node.pdk() != NodeKind.Name)
                         {
                             data[0] = 67;
@@ -164,7 +164,7 @@ internal partial class CellRecordEncoder
                             data[0] = 35;
                         }
                         break;
-                    case ValueKind.Array:
+                    case OperandKind.Array:
                         data[0] = 99;
                         break;
                 }
@@ -176,13 +176,13 @@ internal partial class CellRecordEncoder
                 Array.Copy(BitConverter.GetBytes((ushort)(nameIndex + 1)), 0, data, 3, 2);
                 switch (kind)
                 {
-                    case ValueKind.Reference:
+                    case OperandKind.Reference:
                         data[0] = 57;
                         break;
-                    case ValueKind.Value:
+                    case OperandKind.Value:
                         data[0] = 89;
                         break;
-                    case ValueKind.Array:
+                    case OperandKind.Array:
                         data[0] = 121;
                         break;
                 }
@@ -246,7 +246,7 @@ internal partial class CellRecordEncoder
         return true;
     }
 
-    internal static byte[] EncodeNameReference(Workbook2 workbook, int referenceIndex, int sheetReferenceIndex, int sheetIndex, string name, NodeKind nodeKind, ValueKind kind)
+    internal static byte[] EncodeNameReference(Workbook2 workbook, int referenceIndex, int sheetReferenceIndex, int sheetIndex, string name, NodeKind nodeKind, OperandKind kind)
     {
         int localIndex = workbook.red();
         byte[] array = null;
@@ -285,13 +285,13 @@ internal partial class CellRecordEncoder
         array = new byte[7];
         switch (kind)
         {
-            case ValueKind.Reference:
+            case OperandKind.Reference:
                 array[0] = 57;
                 break;
-            case ValueKind.Value:
+            case OperandKind.Value:
                 array[0] = 89;
                 break;
-            case ValueKind.Array:
+            case OperandKind.Array:
                 array[0] = 121;
                 break;
         }

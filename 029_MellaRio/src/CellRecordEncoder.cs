@@ -97,7 +97,7 @@ internal partial class CellRecordEncoder
 		this.tokenParts = new ArrayList();
 	}
 
-	internal byte[] Serialize(FormulaNode2 A_0, ValueKind A_1, ParseOptions A_2, bool A_3)
+	internal byte[] Serialize(FormulaNode2 A_0, OperandKind A_1, ParseOptions A_2, bool A_3)
 	{
 		int num = this.ComputeSize(A_0, A_1, A_2, false);
 		if (this.needsHeader)
@@ -138,12 +138,12 @@ internal partial class CellRecordEncoder
 		return array;
 	}
 
-	private int ComputeSize(FormulaNode2 A_0, ValueKind A_1, ParseOptions A_2, bool A_3)
+	private int ComputeSize(FormulaNode2 A_0, OperandKind A_1, ParseOptions A_2, bool A_3)
 	{
 		int num = 0;
 		if (A_0.pdh() != null)
 		{
-			ValueKind spr2 = A_3 ? ValueKind.Array : ValueKind.Value;
+			OperandKind spr2 = A_3 ? OperandKind.Array : OperandKind.Value;
 			for (int i = 0; i < A_0.pdj().Count; i++)
 			{
 				FormulaNode2 a_ = (FormulaNode2)A_0.pdj()[i];
@@ -152,16 +152,16 @@ internal partial class CellRecordEncoder
 		}
 		else
 		{
-			ValueKind[] array = this.EncodeFormula(A_0, A_1, A_2);
+			OperandKind[] array = this.EncodeFormula(A_0, A_1, A_2);
 			if (A_0.pdk() != NodeKind.Operand && A_0.pdj() != null && A_0.pdj().Count > 0)
 			{
 				for (int num2 = 0; num2 < A_0.pdj().Count; num2++)
 				{
 					FormulaNode2 a_2 = (FormulaNode2)A_0.pdj()[num2];
-					ValueKind spr3;
+					OperandKind spr3;
 					if (array == null || array.Length == 0)
 					{
-						spr3 = ValueKind.Reference;
+						spr3 = OperandKind.Reference;
 					}
 					else if (num2 < array.Length)
 					{
@@ -174,19 +174,19 @@ internal partial class CellRecordEncoder
 					bool flag;
 					if (A_3)
 					{
-						if (spr3 == ValueKind.Value)
+						if (spr3 == OperandKind.Value)
 						{
-							spr3 = ValueKind.Array;
+							spr3 = OperandKind.Array;
 						}
 						flag = true;
 					}
 					else if (A_2 == ParseOptions.Cell)
 					{
-						flag = (spr3 == ValueKind.Array);
+						flag = (spr3 == OperandKind.Array);
 					}
 					else if (A_2 == ParseOptions.Name || A_2 == ParseOptions.DataValidation)
 					{
-						flag = (spr3 == ValueKind.Array || spr3 == ValueKind.Reference);
+						flag = (spr3 == OperandKind.Array || spr3 == OperandKind.Reference);
 					}
 					else
 					{

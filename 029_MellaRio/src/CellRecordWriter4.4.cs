@@ -14,13 +14,13 @@ internal partial class CellRecordWriter4 : ExportPage
 		{
 			if (source.IsFormula2)
 			{
-				cell.Index = 1;
+				cell.Index(1);
 			}
 			cell.IsSelected = source.ValueKind == CellKind6.Error || source.ValueKind == CellKind6.Boolean;
 			cell.Margin(source.ValueType());
 		}
 		cell.IsVisible(ayou.GetDisplayZeros());
-		cell.Content = source;
+		cell.Content(source);
 		cell.Offset(cell.Column());
 
 		if (RecordsByCell != null && RecordsByCell.ContainsValue(source))

@@ -315,7 +315,7 @@ internal partial class CellReferenceParser2
     private ValueKind2[] WriteColumnReference(SpreadsheetNode node, ushort index, ValueKind2 valueKind, ParseFlags flags)
     {
         node.Payload(new byte[3]);
-        if (IsLocked)
+        if (IsLocked())
         {
             node.Payload()[0] = 33;
         }
@@ -373,7 +373,7 @@ internal partial class CellReferenceParser2
             externIndex = NameLookup.ffa().wuu(linkIndex, 65534, 65534);
             for (int position = 0; position < link.ExternalNames.Count; position++)
             {
-                FormulaRecord existing = (FormulaRecord)link.ExternalNames[position];
+                FormulaRecord existing = (FormulaRecord)link.ExternalNames()[position];
                 if (existing.SourceText.ToUpper() == name.ToUpper())
                 {
                     nameIndex = position + 1;

@@ -49,21 +49,19 @@ internal partial class CellReferenceParser2
 		chunks = new ArrayList();
 	}
 
-	internal bool IsLocked
+	internal bool IsLocked()
 	{
-		get
+	    return (flags & 1) != 0;
+	}
+
+	internal void IsLocked(bool value)
+	{
+		if (value)
 		{
-			return (flags & 1) != 0;
+			flags |= 1;
+			return;
 		}
-		set
-		{
-			if (value)
-			{
-				flags |= 1;
-				return;
-			}
-			flags &= 254;
-		}
+		flags &= 254;
 	}
 
 	internal bool IsMerged

@@ -229,7 +229,7 @@ internal class CellRunList : CollectionBase
 			while (CursorBlock >= 0)
 			{
 				Track last = (Track)InnerList[CursorBlock];
-				int lastCount = last.Count;
+				int lastCount = last.Count();
 				if (lastCount != 0)
 				{
 					CursorCell = lastCount - 1;
@@ -242,7 +242,7 @@ internal class CellRunList : CollectionBase
 		for (int i = 0; i < InnerList.Count; i++)
 		{
 			Track block = (Track)InnerList[i];
-			int count = block.Count;
+			int count = block.Count();
 			if (count == 0)
 				continue;
 			if (index < count)
@@ -327,7 +327,7 @@ internal class CellRunList : CollectionBase
 			return;
 		}
 
-		EntryList3 formats = Owner.FormatTable;
+		EntryList3 formats = Owner.FormatTable();
 		int column = cell.Column;
 		int index = formats.BinarySearchIndex(column);
 		if (index == -1)
@@ -763,7 +763,7 @@ internal class CellRunList : CollectionBase
 			for (int j = 0; j < block.Count; j++)
 			{
 				Cell cell = block.GetEvent(j);
-				cell.ShiftRows(row, count, Owner.Document, true);
+				cell.ShiftRows(row, count, Owner.Document(), true);
 			}
 		}
 
@@ -812,7 +812,7 @@ internal class CellRunList : CollectionBase
 			for (int j = 0; j < block.Count; j++)
 			{
 				Cell cell = block.GetEvent(j);
-				cell.ShiftRows(row, count, Owner.Document, true);
+				cell.ShiftRows(row, count, Owner.Document(), true);
 			}
 		}
 
@@ -878,7 +878,7 @@ internal class CellRunList : CollectionBase
 				if (cell.Column >= column && cell.Column <= endColumn)
 					block.RemoveEventAt(j--);
 				else
-					cell.ShiftColumns(column, -count, Owner.Document, true);
+					cell.ShiftColumns(column, -count, Owner.Document(), true);
 			}
 		}
 	}
@@ -915,7 +915,7 @@ internal class CellRunList : CollectionBase
 			for (int j = 0; j < block.Count; j++)
 			{
 				Cell cell = block.GetEvent(j);
-				cell.ShiftRows(row, -count, Owner.Document, true);
+				cell.ShiftRows(row, -count, Owner.Document(), true);
 			}
 		}
 
@@ -1112,7 +1112,7 @@ internal class CellRunList : CollectionBase
 			for (int j = 0; j < block.Count; j++)
 			{
 				Cell cell = block.GetEvent(j);
-				cell.ShiftColumns(column, count, Owner.Document, true);
+				cell.ShiftColumns(column, count, Owner.Document(), true);
 			}
 		}
 	}
@@ -1121,7 +1121,7 @@ internal class CellRunList : CollectionBase
 	{
 		CompactBlocks();
 		ResetCursor();
-		EntryList3 formats = Owner.FormatTable;
+		EntryList3 formats = Owner.FormatTable();
 
 		if (kind == ChangeKind.ShiftDown)
 		{
@@ -1286,7 +1286,7 @@ internal class CellRunList : CollectionBase
 			case ChangeKind.ShiftLeft:
 			{
 				shift = lastColumn - firstColumn + 1;
-				EntryList3 formats = Owner.FormatTable;
+				EntryList3 formats = Owner.FormatTable();
 				if (formats.Count > 0)
 				{
 					for (int index = formats.Count - 1; index >= 0; index--)
@@ -1323,7 +1323,7 @@ internal class CellRunList : CollectionBase
 					for (int j = 0; j < block.Count; j++)
 					{
 						Cell cell = block.GetEvent(j);
-						if (!cell.DeleteColumns(range, shift, Owner.Document, true))
+						if (!cell.DeleteColumns(range, shift, Owner.Document(), true))
 							continue;
 						if (first == -1)
 							first = j;
@@ -1374,7 +1374,7 @@ internal class CellRunList : CollectionBase
 					for (int j = 0; j < block.Count; j++)
 					{
 						Cell cell = block.GetEvent(j);
-						int result = cell.DeleteRows(range, shift, Owner.Document, true);
+						int result = cell.DeleteRows(range, shift, Owner.Document(), true);
 						if (result == 1)
 						{
 							if (first == -1)

@@ -49,9 +49,9 @@ internal class CellShading
 		set
 		{
 			this.ForegroundColor.SetColor(FormulaErrorKind.Rgb, value.ToArgb());
-			if (this.owner is ColorFormat)
+			if (this.owner is ShapeColorFormat)
 			{
-				((ColorFormat)this.owner).ClearColor();
+				((ShapeColorFormat)this.owner).ClearColor();
 			}
 		}
 	}
@@ -64,9 +64,9 @@ internal class CellShading
 		set
 		{
 			this.ForegroundColor = value.bagm;
-			if (this.owner is ColorFormat)
+			if (this.owner is ShapeColorFormat)
 			{
-				((ColorFormat)this.owner).ClearColor();
+				((ShapeColorFormat)this.owner).ClearColor();
 			}
 		}
 	}
@@ -79,9 +79,9 @@ internal class CellShading
 		set
 		{
 			this.BackgroundColor.SetColor(FormulaErrorKind.Rgb, value.ToArgb());
-			if (this.owner is ColorFormat)
+			if (this.owner is ShapeColorFormat)
 			{
-				((ColorFormat)this.owner).ClearColor();
+				((ShapeColorFormat)this.owner).ClearColor();
 			}
 		}
 	}
@@ -94,9 +94,9 @@ internal class CellShading
 		set
 		{
 			this.BackgroundColor = value.bagm;
-			if (this.owner is ColorFormat)
+			if (this.owner is ShapeColorFormat)
 			{
-				((ColorFormat)this.owner).ClearColor();
+				((ShapeColorFormat)this.owner).ClearColor();
 			}
 		}
 	}
@@ -167,7 +167,7 @@ internal class CellShading
 		this.tint = source.tint;
 		this.shade = source.shade;
 		this.pattern = source.pattern;
-		if (source.ForegroundColor.Kind != FormulaErrorKind.Theme || source.workbook == this.workbook)
+		if (source.ForegroundColor.Kind() != FormulaErrorKind.Theme || source.workbook == this.workbook)
 		{
 			this.ForegroundColor.CopyFrom(source.ForegroundColor);
 		}
@@ -175,7 +175,7 @@ internal class CellShading
 		{
 			this.ForegroundColor.SetColor(FormulaErrorKind.Rgb, source.ForegroundColor.ResolveArgb(source.workbook));
 		}
-		if (source.BackgroundColor.Kind != FormulaErrorKind.Theme || source.workbook == this.workbook)
+		if (source.BackgroundColor.Kind() != FormulaErrorKind.Theme || source.workbook == this.workbook)
 		{
 			this.BackgroundColor.CopyFrom(source.BackgroundColor);
 			return;

@@ -296,11 +296,11 @@ internal class CellStyle8
             }
             if (this.changeTracker.HasFlag(ChangeFlag.Shrink) && !font.ShouldNotify(RecordKind4.FontScript))
             {
-                font.IsSubscript = this.Shrink;
+                font.IsSubscript(this.Shrink);
             }
             if (this.changeTracker.HasFlag(ChangeFlag.Merged) && !font.ShouldNotify(RecordKind4.FontScript))
             {
-                font.IsSuperscript = this.Merged;
+                font.IsSuperscript(this.Merged);
             }
             if (this.Value != null && this.changeTracker.HasFlag(ChangeFlag.Value) && !font.ShouldNotify(RecordKind4.FontName))
             {
@@ -324,7 +324,7 @@ internal class CellStyle8
             }
             if (this.Width != -1.0 && this.changeTracker.HasFlag(ChangeFlag.Width) && !font.ShouldNotify(RecordKind4.FontSize))
             {
-                font.Size = this.Width;
+                font.Size(this.Width);
             }
             if (this.Name != null)
             {
@@ -368,11 +368,11 @@ internal class CellStyle8
             }
             if (this.changeTracker.HasFlag(ChangeFlag.Shrink))
             {
-                font.IsSubscript = this.Shrink;
+                font.IsSubscript(this.Shrink);
             }
             if (this.changeTracker.HasFlag(ChangeFlag.Merged))
             {
-                font.IsSuperscript = this.Merged;
+                font.IsSuperscript(this.Merged);
             }
             if (this.Value != null && this.changeTracker.HasFlag(ChangeFlag.Value))
             {
@@ -396,7 +396,7 @@ internal class CellStyle8
             }
             if (this.Width != -1.0 && this.changeTracker.HasFlag(ChangeFlag.Width))
             {
-                font.Size = this.Width;
+                font.Size(this.Width);
             }
             if (this.Name != null)
             {

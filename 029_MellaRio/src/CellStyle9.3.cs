@@ -10,20 +10,18 @@ internal partial class CellStyle9
 		}
 	}
 
-	public RecordKind Source
+	public RecordKind Source()
 	{
-		get
+		if (GetAnnotation() == null)
 		{
-			if (GetAnnotation() == null)
-			{
-				return RecordKind.Unknown;
-			}
-			return GetAnnotation().GetKind();
+			return RecordKind.Unknown;
 		}
-		internal set
-		{
-			GetAnnotation().SetKind(value);
-		}
+		return GetAnnotation().GetKind();
+	}
+
+	internal void Source(RecordKind value)
+	{
+		GetAnnotation().SetKind(value);
 	}
 
 	public ShapeKind5 Style2
@@ -475,11 +473,11 @@ internal partial class CellStyle9
 			for (int index = rows.Count - 1; index >= 0; index--)
 			{
 				Track track = rows.GetTrack(index);
-				if (track.IsSelected)
+				if (track.IsSelected())
 				{
 					continue;
 				}
-				if (column > track.Channel)
+				if (column > track.Channel())
 				{
 					column = track.Channel;
 				}

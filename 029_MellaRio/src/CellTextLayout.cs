@@ -71,7 +71,7 @@ internal class CellTextLayout
             canvas.SetClip(clip);
         }
 
-        foreach (TextLabel label in labels)
+        foreach (TextPiece label in labels)
         {
             if (label.Mode != LabelMode.Text)
             {
@@ -104,7 +104,7 @@ internal class CellTextLayout
         Regex lineBreak = new Regex(RecordTableEnumerator.b("", 1));
         for (int index = 0; index < list.Count; index++)
         {
-            TextLabel label = (TextLabel)list[index];
+            TextPiece label = (TextPiece)list[index];
             string[] parts = lineBreak.Split(label.GetText());
             if (parts.Length <= 1)
             {
@@ -114,12 +114,12 @@ internal class CellTextLayout
             {
                 if (parts[part] != "")
                 {
-                    list.Insert(index, new TextLabel(parts[part], label.GetFont(), label.GetColor(), LabelMode.Text));
+                    list.Insert(index, new TextPiece(parts[part], label.GetFont(), label.GetColor(), LabelMode.Text));
                     index++;
                 }
                 if (part != parts.Length - 1)
                 {
-                    list.Insert(index, new TextLabel("", label.GetFont(), label.GetColor(), LabelMode.LineBreak));
+                    list.Insert(index, new TextPiece("", label.GetFont(), label.GetColor(), LabelMode.LineBreak));
                     index++;
                 }
             }
@@ -130,7 +130,7 @@ internal class CellTextLayout
         Regex separator = new Regex(RecordTableEnumerator.b("", 1));
         for (int index = 0; index < list.Count; index++)
         {
-            TextLabel label = (TextLabel)list[index];
+            TextPiece label = (TextPiece)list[index];
             MatchCollection matches = separator.Matches(label.GetText());
             if (matches.Count <= 0)
             {
@@ -142,10 +142,10 @@ internal class CellTextLayout
                 if (matches[m].Index > start)
                 {
                     string before = label.GetText().Substring(start, matches[m].Index - start);
-                    list.Insert(index, new TextLabel(before, label.GetFont(), label.GetColor(), LabelMode.Text));
+                    list.Insert(index, new TextPiece(before, label.GetFont(), label.GetColor(), LabelMode.Text));
                     index++;
                 }
-                TextLabel match = new TextLabel(matches[m].Value, label.GetFont(), label.GetColor(), LabelMode.Whitespace);
+                TextPiece match = new TextPiece(matches[m].Value, label.GetFont(), label.GetColor(), LabelMode.Whitespace);
                 if (!match.GetText().Contains(RecordTableEnumerator.b("", 1)))
                 {
                     list.Insert(index, match);
@@ -155,7 +155,7 @@ internal class CellTextLayout
                 {
                     for (int c = 0; c < match.GetText().Length; c++)
                     {
-                        list.Insert(index, new TextLabel(Convert.ToString(match.GetText()[c]), label.GetFont(), label.GetColor(), LabelMode.Whitespace));
+                        list.Insert(index, new TextPiece(Convert.ToString(match.GetText()[c]), label.GetFont(), label.GetColor(), LabelMode.Whitespace));
                         index++;
                     }
                 }
@@ -163,7 +163,7 @@ internal class CellTextLayout
                 if (m == matches.Count - 1 && !(start > label.GetText().Length - 1))
                 {
                     string rest = label.GetText().Substring(start, label.GetText().Length - start);
-                    list.Insert(index, new TextLabel(rest, label.GetFont(), label.GetColor(), LabelMode.Text));
+                    list.Insert(index, new TextPiece(rest, label.GetFont(), label.GetColor(), LabelMode.Text));
                     index++;
                 }
             }
@@ -173,7 +173,7 @@ internal class CellTextLayout
 
         for (int index = 0; index < list.Count; index++)
         {
-            TextLabel label = (TextLabel)list[index];
+            TextPiece label = (TextPiece)list[index];
             if (label.Mode == LabelMode.LineBreak || (label.Mode == LabelMode.Whitespace && label.GetText() != RecordTableEnumerator.b("", 1)))
             {
                 SizeF spaceSize = Measure(RecordTableEnumerator.b("", 1), label.GetFont());
@@ -191,7 +191,7 @@ internal class CellTextLayout
                 string preceding = "";
                 for (int k = index - 1; k >= 0; k--)
                 {
-                    TextLabel previous = (TextLabel)list[k];
+                    TextPiece previous = (TextPiece)list[k];
                     if (previous.GetText() == RecordTableEnumerator.b("", 1) || previous.Mode == LabelMode.LineBreak)
                     {
                         break;
@@ -249,7 +249,7 @@ internal class CellTextLayout
         float rowHeight = float.MinValue;
         for (int index = 0; index < list.Count; index++)
         {
-            TextLabel label = (TextLabel)list[index];
+            TextPiece label = (TextPiece)list[index];
             float available = bounds.Right - position.X;
 
             if (label.Mode == LabelMode.LineBreak)
@@ -283,15 +283,15 @@ internal class CellTextLayout
             }
             else if (label.Mode == LabelMode.Text)
             {
-                TextLabel previous = null;
-                TextLabel next = null;
+                TextPiece previous = null;
+                TextPiece next = null;
                 if (index > 0)
                 {
-                    previous = (TextLabel)list[index - 1];
+                    previous = (TextPiece)list[index - 1];
                 }
                 if (index + 1 < list.Count)
                 {
-                    next = (TextLabel)list[index + 1];
+                    next = (TextPiece)list[index + 1];
                 }
 
                 if (previous == null || previous.Mode != LabelMode.Whitespace)
@@ -337,7 +337,7 @@ internal class CellTextLayout
                     else
                     {
                         string[] parts = SplitToFit(label.GetText(), available, label.GetFont());
-                        TextLabel head = new TextLabel(parts[0], label.GetFont(), label.GetColor(), LabelMode.Text);
+                        TextPiece head = new TextPiece(parts[0], label.GetFont(), label.GetColor(), LabelMode.Text);
                         head.Bounds = new RectangleF(position, new SizeF(available, label.MeasuredSize.Height));
                         head.MeasuredSize = head.Bounds.Size;
                         list.Insert(index, head);
@@ -358,7 +358,7 @@ internal class CellTextLayout
                     int runEnd = index + 1;
                     while (runEnd < list.Count)
                     {
-                        TextLabel following = (TextLabel)list[runEnd];
+                        TextPiece following = (TextPiece)list[runEnd];
                         if (following.Mode != LabelMode.Text || IsChineseCharacter(following.GetText()))
                         {
                             break;
@@ -375,7 +375,7 @@ internal class CellTextLayout
                     {
                         for (; index < runEnd; index++)
                         {
-                            TextLabel word = (TextLabel)list[index];
+                            TextPiece word = (TextPiece)list[index];
                             word.Bounds.Location = position;
                             word.Bounds.Size = word.MeasuredSize;
                             if (rowHeight < word.MeasuredSize.Height)
@@ -388,10 +388,10 @@ internal class CellTextLayout
                     }
                     else if (runWidth == available)
                     {
-                        TextLabel lastWord = null;
+                        TextPiece lastWord = null;
                         for (; index < runEnd; index++)
                         {
-                            lastWord = (TextLabel)list[index];
+                            lastWord = (TextPiece)list[index];
                             lastWord.Bounds.Location = position;
                             lastWord.Bounds.Size = lastWord.MeasuredSize;
                             if (rowHeight < lastWord.MeasuredSize.Height)
@@ -415,7 +415,7 @@ internal class CellTextLayout
                     {
                         while (index < runEnd)
                         {
-                            TextLabel part = (TextLabel)list[index];
+                            TextPiece part = (TextPiece)list[index];
                             available -= part.MeasuredSize.Width;
                             if (available < 0f)
                             {
@@ -427,7 +427,7 @@ internal class CellTextLayout
                                     break;
                                 }
                                 string[] pieces = SplitToFit(part.GetText(), bounds.Width, part.GetFont());
-                                TextLabel piece = new TextLabel(pieces[0], part.GetFont(), part.GetColor(), LabelMode.Text);
+                                TextPiece piece = new TextPiece(pieces[0], part.GetFont(), part.GetColor(), LabelMode.Text);
                                 piece.Bounds = new RectangleF(position, new SizeF(available, part.MeasuredSize.Height));
                                 piece.MeasuredSize = piece.Bounds.Size;
                                 list.Insert(index, piece);
@@ -484,7 +484,7 @@ internal class CellTextLayout
         float lineWidth = 0f;
         for (int index = 0; index < list.Count; index++)
         {
-            TextLabel label = (TextLabel)list[index];
+            TextPiece label = (TextPiece)list[index];
             if (label.Mode == LabelMode.LineBreak)
             {
                 continue;
@@ -493,7 +493,7 @@ internal class CellTextLayout
             {
                 for (int k = index - 1; k > lineStart; k--)
                 {
-                    TextLabel trailing = (TextLabel)list[k];
+                    TextPiece trailing = (TextPiece)list[k];
                     if (trailing.Mode == LabelMode.Text)
                     {
                         break;
@@ -506,7 +506,7 @@ internal class CellTextLayout
                 float offset = center ? (bounds.Width - lineWidth) / 2f : bounds.Width - lineWidth;
                 for (int k = lineStart; k < index; k++)
                 {
-                    TextLabel item = (TextLabel)list[k];
+                    TextPiece item = (TextPiece)list[k];
                     if (item.Mode == LabelMode.Text)
                     {
                         item.Bounds.X += offset;
@@ -521,7 +521,7 @@ internal class CellTextLayout
 
         for (int k = list.Count - 1; k > lineStart; k--)
         {
-            TextLabel trailing = (TextLabel)list[k];
+            TextPiece trailing = (TextPiece)list[k];
             if (trailing.Mode == LabelMode.Text)
             {
                 break;
@@ -534,7 +534,7 @@ internal class CellTextLayout
         float lastOffset = center ? (bounds.Width - lineWidth) / 2f : bounds.Width - lineWidth;
         for (int k = lineStart; k < list.Count; k++)
         {
-            TextLabel item = (TextLabel)list[k];
+            TextPiece item = (TextPiece)list[k];
             if (item.Mode == LabelMode.Text)
             {
                 item.Bounds.X += lastOffset;
@@ -548,10 +548,10 @@ internal class CellTextLayout
         float minHeight = float.MaxValue;
         float maxHeight = float.MinValue;
         float lineY = float.MaxValue;
-        TextLabel tallest = null;
+        TextPiece tallest = null;
         for (int index = 0; index < list.Count; index++)
         {
-            TextLabel label = (TextLabel)list[index];
+            TextPiece label = (TextPiece)list[index];
             if (label.Mode != LabelMode.Text)
             {
                 continue;
@@ -568,7 +568,7 @@ internal class CellTextLayout
                     float gap = lineSpacing - ascent - descent;
                     for (int k = lineStart; k < index; k++)
                     {
-                        TextLabel item = (TextLabel)list[k];
+                        TextPiece item = (TextPiece)list[k];
                         if (item.Mode != LabelMode.Text || (object)item == (object)tallest)
                         {
                             continue;
@@ -608,7 +608,7 @@ internal class CellTextLayout
         float lastGap = lastLineSpacing - lastAscent - lastDescent;
         for (int k = lineStart; k < list.Count; k++)
         {
-            TextLabel item = (TextLabel)list[k];
+            TextPiece item = (TextPiece)list[k];
             if (item.Mode != LabelMode.Text || (object)item == (object)tallest)
             {
                 continue;
@@ -627,12 +627,12 @@ internal class CellTextLayout
         float total = 0f;
         for (int index = list.Count - 1; index >= 0; index--)
         {
-            TextLabel label = (TextLabel)list[index];
+            TextPiece label = (TextPiece)list[index];
             if (label.Mode == LabelMode.LineBreak)
             {
                 if (index < list.Count - 1)
                 {
-                    if (((TextLabel)list[index + 1]).Mode != LabelMode.Text)
+                    if (((TextPiece)list[index + 1]).Mode != LabelMode.Text)
                     {
                         total += lineHeight;
                     }
@@ -666,7 +666,7 @@ internal class CellTextLayout
         float offset = center ? (bounds.Height - total) / 2f : bounds.Height - total;
         for (int index = list.Count - 1; index >= 0; index--)
         {
-            TextLabel label = (TextLabel)list[index];
+            TextPiece label = (TextPiece)list[index];
             if (label.Mode == LabelMode.Text)
             {
                 label.Bounds.Y += offset;

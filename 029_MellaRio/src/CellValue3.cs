@@ -223,16 +223,17 @@ internal class CellValue3
         }
     }
 
-    public ValueKind3 Kind
+    public ValueKind3 Kind()
     {
-        get { return kind; }
-        set
+        return kind;
+    }
+
+    public void Kind(ValueKind3 value)
+    {
+        kind = value;
+        if (value == ValueKind3.LowestValue || value == ValueKind3.HighestValue)
         {
-            kind = value;
-            if (value == ValueKind3.LowestValue || value == ValueKind3.HighestValue)
-            {
-                cachedValue = null;
-            }
+            cachedValue = null;
         }
     }
 

@@ -368,16 +368,16 @@ internal class CellValueHelpers
 				return false;
 		}
 
-		ValueKind[] d = GetErrorValues(c, ParseOptions.None);
+		OperandKind[] d = GetErrorValues(c, ParseOptions.None);
 		if (d == null)
 		{
 			return false;
 		}
 		if (b < d.Length)
 		{
-			return d[b] == ValueKind.Reference;
+			return d[b] == OperandKind.Reference;
 		}
-		return d[d.Length - 1] == ValueKind.Reference;
+		return d[d.Length - 1] == OperandKind.Reference;
 	}
 
 	internal static object[][] CopyJaggedToObjects(double[][] A_0)
@@ -1234,22 +1234,22 @@ internal class CellValueHelpers
 		return A_0 < 96;
 	}
 
-	internal static ValueKind ToErrorCode(int A_0, ParseOptions A_1)
+	internal static OperandKind ToErrorCode(int A_0, ParseOptions A_1)
 	{
 		if (A_0 == 1)
 		{
-			return ValueKind.Value;
+			return OperandKind.Value;
 		}
 		if (A_0 == 252)
 		{
-			return ValueKind.Array;
+			return OperandKind.Array;
 		}
-		return ValueKind.Reference;
+		return OperandKind.Reference;
 	}
 
-	internal static ValueKind[] GetErrorValues(int A_0, ParseOptions A_1)
+	internal static OperandKind[] GetErrorValues(int A_0, ParseOptions A_1)
 	{
-		ValueKind[] result;
+		OperandKind[] result;
 		switch (A_0)
 		{
 			case 1:
@@ -1257,57 +1257,57 @@ internal class CellValueHelpers
 				{
 					return BinaryConstants.ahwh;
 				}
-				result = new ValueKind[2];
-				result[0] = ValueKind.Array;
+				result = new OperandKind[2];
+				result[0] = OperandKind.Array;
 				return result;
 			case 28:
 				if (A_1 != ParseOptions.ArrayFormula)
 				{
 					return BinaryConstants.ahwh;
 				}
-				return new ValueKind[]
+				return new OperandKind[]
 				{
-					ValueKind.Reference,
-					ValueKind.Array
+					OperandKind.Reference,
+					OperandKind.Array
 				};
 			case 49:
 			case 51:
-				result = new ValueKind[3];
-				result[2] = ValueKind.Reference;
+				result = new OperandKind[3];
+				result[2] = OperandKind.Reference;
 				return result;
 			case 50:
 			case 52:
-				result = new ValueKind[4];
-				result[3] = ValueKind.Reference;
+				result = new OperandKind[4];
+				result[3] = OperandKind.Reference;
 				return result;
 			case 101:
 			case 102:
-				result = new ValueKind[4];
-				result[0] = ValueKind.Reference;
-				result[3] = ValueKind.Reference;
+				result = new OperandKind[4];
+				result[0] = OperandKind.Reference;
+				result[3] = OperandKind.Reference;
 				return result;
 			case 216:
-				result = new ValueKind[3];
-				result[0] = ValueKind.Reference;
-				result[2] = ValueKind.Reference;
+				result = new OperandKind[3];
+				result[0] = OperandKind.Reference;
+				result[2] = OperandKind.Reference;
 				return result;
 			case 309:
-				return new ValueKind[]
+				return new OperandKind[]
 				{
-					ValueKind.Reference,
-					ValueKind.Array
+					OperandKind.Reference,
+					OperandKind.Array
 				};
 			case 316:
 			case 317:
-				return new ValueKind[]
+				return new OperandKind[]
 				{
-					ValueKind.Array,
-					ValueKind.Array,
-					ValueKind.Reference
+					OperandKind.Array,
+					OperandKind.Array,
+					OperandKind.Reference
 				};
 			case 345:
-				result = new ValueKind[3];
-				result[1] = ValueKind.Reference;
+				result = new OperandKind[3];
+				result[1] = OperandKind.Reference;
 				return result;
 			case 11: case 64: case 100: case 125: case 344:
 				return BinaryConstants.ahwh;

@@ -58,7 +58,7 @@ internal class CellValueReader
                 return ValueText;
             }
 
-            StyleCollection styles = sheet.CellStore;
+            StyleCollection styles = sheet.CellStore();
             StyleEntry2 entry = styles.FindOrAdd(0);
             ChartType2 kind = entry.Kind;
             if (kind == ChartType2.CellValue)
@@ -81,7 +81,7 @@ internal class CellValueReader
             CellRangeState sheet = Sheet;
             if (sheet != null)
             {
-                StyleCollection styles = sheet.CellStore;
+                StyleCollection styles = sheet.CellStore();
                 StyleEntry2 entry = styles.FindOrAdd(0);
                 ChartType2 kind = entry.Kind;
                 if (kind == ChartType2.CellValue)
@@ -111,7 +111,7 @@ internal class CellValueReader
                 return LabelText;
             }
 
-            StyleCollection styles = sheet.CellStore;
+            StyleCollection styles = sheet.CellStore();
             StyleEntry2 entry = styles.FindOrAdd(0);
             ChartType2 kind = entry.Kind;
             if (kind != ChartType2.CellValue)
@@ -133,7 +133,7 @@ internal class CellValueReader
             CellRangeState sheet = Sheet;
             if (sheet != null)
             {
-                StyleCollection styles = sheet.CellStore;
+                StyleCollection styles = sheet.CellStore();
                 StyleEntry2 entry = styles.FindOrAdd(0);
                 ChartType2 kind = entry.Kind;
                 if (kind == ChartType2.CellValue)

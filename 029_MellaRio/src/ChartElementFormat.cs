@@ -8,7 +8,7 @@ internal class ChartElementFormat
     internal ArrayList Items;
     private SheetContext workbook;
     private RowHeightMode kind;
-    private ColorFormat fill;
+    private ShapeColorFormat fill;
     private object numericValue;
     private object alternateValue;
     private double width;
@@ -86,14 +86,14 @@ internal class ChartElementFormat
     internal void Mode(ImageFormat3 value)
     { mode = value; }
 
-    public ColorFormat Fill()
+    public ShapeColorFormat Fill()
     {
             if (fill == null)
-                fill = new ColorFormat(workbook, this);
+                fill = new ShapeColorFormat(workbook, this);
             return fill;
         }
 
-    internal ColorFormat FillOrNull()
+    internal ShapeColorFormat FillOrNull()
     {
         return fill;
     }
@@ -518,7 +518,7 @@ internal class ChartElementFormat
                 textFormat.SetRotation(90);
 
             textFormat.GetSurface().SetAutoFormat(false);
-            textFormat.GetLayer().ColorType = Alignment4.Automatic;
+            textFormat.GetLayer().ColorType(ColorKind.Automatic);
             return textFormat;
         }
 

@@ -142,7 +142,7 @@ internal class ChartItem
 		// A cell that holds a drawing resolves to null on both sides, so its color is skipped.
 		if(source.ResolveValue()!=null)
 		{
-			ColorFormat color=this.ResolveSource();
+			ShapeColorFormat color=this.ResolveSource();
 			if(color!=null)
 			{
 				color.CopyFrom(source.ResolveValue());
@@ -253,7 +253,7 @@ internal class ChartItem
 	/// Read-only counterpart of ResolveSource: calls the non-creating accessors, so it can return
 	/// null where ResolveSource would return a value.
 	/// </summary>
-	internal ColorFormat ResolveValue()
+	internal ShapeColorFormat ResolveValue()
 	{
 		switch(this.targetKind)
 		{
@@ -274,7 +274,7 @@ internal class ChartItem
 			case ChartElementType.WorkbookPart:
 				return ((WorkbookPartHost)this.target).ExistingFontPart;
 			case ChartElementType.Control:
-				return (ColorFormat)this.target;
+				return (ShapeColorFormat)this.target;
 			case ChartElementType.View:
 				return ((ViewNode)this.target).GetLayerCached();
 			default:
@@ -298,7 +298,7 @@ internal class ChartItem
 		return isControl||kind==FunctionId.Chart||kind==FunctionId.Picture;
 	}
 
-	internal ColorFormat ResolveSource()
+	internal ShapeColorFormat ResolveSource()
 	{
 			switch(this.targetKind)
 			{
@@ -317,7 +317,7 @@ internal class ChartItem
 				case ChartElementType.WorkbookPart:
 					return ((WorkbookPartHost)this.target).FontPart;
 				case ChartElementType.Control:
-					return (ColorFormat)this.target;
+					return (ShapeColorFormat)this.target;
 				case ChartElementType.View:
 					return ((ViewNode)this.target).GetLayer();
 				default:

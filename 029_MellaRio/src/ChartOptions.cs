@@ -259,7 +259,7 @@ internal class ChartOptions
         return this.details.GetPresenterDirect();
     }
 
-    internal ColorFormat GetPlotSpan()
+    internal ShapeColorFormat GetPlotSpan()
     {
         if (this.details == null)
         {

@@ -166,7 +166,7 @@ internal class ChartSeries5
         string address = FormatDetector.FormatCellAddress(range.FirstColumn, Position());
         builder.Append(address);
         builder.Append("");
-        address = FormatDetector.FormatCellAddress(range.FirstColumn + range.Width - 1, Position());
+        address = FormatDetector.FormatCellAddress(range.FirstColumn + range.Width() - 1, Position());
         builder.Append(address);
         builder.Append("");
         return builder.ToString();

@@ -45,7 +45,7 @@ internal class ColorFlattener
     {
         AddColors(format.Rules, colors);
         // A superscript format adds both colours and returns before the fill pattern is looked at.
-        if (format.IsSuperscript)
+        if (format.IsSuperscript())
         {
             AddUniqueColor(colors, format.BackColor);
             AddUniqueColor(colors, format.FontColor);
@@ -85,7 +85,7 @@ internal class ColorFlattener
         {
             AddUniqueColor(colors, format.FontColor);
         }
-        if (format.IsSuperscript)
+        if (format.IsSuperscript())
         {
             AddUniqueColor(colors, format.BackColor);
             AddUniqueColor(colors, format.FontColor);
@@ -157,7 +157,7 @@ internal class ColorFlattener
 
     internal static void AddColors(ControlHost host, System.Collections.ArrayList colors)
     {
-        AddColors((ColorFormat)host, colors);
+        AddColors((ShapeColorFormat)host, colors);
         if (host.SurfaceManager != null)
         {
             AddColors(host.SurfaceManager, colors);
@@ -253,14 +253,14 @@ internal class ColorFlattener
         AddUniqueColor(colors, record.Color);
     }
 
-    internal static void AddColors(ColorFormat format, System.Collections.ArrayList colors)
+    internal static void AddColors(ShapeColorFormat format, System.Collections.ArrayList colors)
     {
         // Only Custom colour types contribute. Every other ColorType adds nothing.
-        if (format.ColorType != Alignment4.Custom)
+        if (format.ColorType() != ColorKind.Custom)
         {
             return;
         }
-        AddUniqueColor(colors, format.DisplayColor);
+        AddUniqueColor(colors, format.DisplayColor());
     }
 
     internal static void AddUniqueColor(System.Collections.ArrayList colors, System.Drawing.Color color)

@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-internal class ColorFormat
+internal class ShapeColorFormat
 {
    private SheetContext context;
    internal object target;
@@ -13,7 +13,7 @@ internal class ColorFormat
       return this.context;
    }
 
-   internal ColorFormat(SheetContext context, object target)
+   internal ShapeColorFormat(SheetContext context, object target)
    {
       this.context = context;
       this.target = target;
@@ -78,7 +78,7 @@ internal class ColorFormat
 
    public void Color(Color value)
    {
-      this.ColorType(Alignment4.Custom);
+      this.ColorType(ColorKind.Custom);
       if (this.ColorInfo().GetMode() == FillKind.Solid)
       {
          this.ColorInfo().GetFontHandler().armb(value);
@@ -108,7 +108,7 @@ internal class ColorFormat
 
    public void DisplayColor(Color value)
    {
-      this.ColorType(Alignment4.Custom);
+      this.ColorType(ColorKind.Custom);
       if (this.ColorInfo().GetMode() == FillKind.Solid)
       {
          this.ColorInfo().GetFontHandler().arma(value);
@@ -123,34 +123,34 @@ internal class ColorFormat
       this.ClearColor();
    }
 
-   public Alignment4 ColorType()
+   public ColorKind ColorType()
    {
       if (this.ColorInfo().GetMode() == FillKind.None)
       {
-         return Alignment4.None;
+         return ColorKind.None;
       }
       if (this.ColorInfo().GetMode() == FillKind.Automatic)
       {
-         return Alignment4.Automatic;
+         return ColorKind.Automatic;
       }
-      return Alignment4.Custom;
+      return ColorKind.Custom;
    }
 
-   public void ColorType(Alignment4 colorType)
+   public void ColorType(ColorKind colorType)
    {
-      if (colorType == Alignment4.None)
+      if (colorType == ColorKind.None)
       {
          this.ColorInfo().SetMode(FillKind.None);
       }
       else
       {
-         if (colorType == Alignment4.Automatic)
+         if (colorType == ColorKind.Automatic)
          {
             this.ColorInfo().SetMode(FillKind.Automatic);
          }
          else
          {
-            if (colorType == Alignment4.Custom)
+            if (colorType == ColorKind.Custom)
             {
                if (this.ColorInfo().GetMode() == FillKind.None || this.ColorInfo().GetMode() == FillKind.Automatic)
                {
@@ -265,7 +265,7 @@ internal class ColorFormat
       return this.colorInfo;
    }
 
-   internal void CopyFrom(ColorFormat source)
+   internal void CopyFrom(ShapeColorFormat source)
    {
       this.isDirty = source.isDirty;
       if (source.colorInfo != null)

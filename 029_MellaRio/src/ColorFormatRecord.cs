@@ -4,7 +4,7 @@ internal class ColorFormatRecord : PacketBase
 
 	private bool changed;
 
-	private ColorFormat source;
+	private ShapeColorFormat source;
 
 	internal ColorFormatRecord(Session session, ColorPalette2 colorPalette)
 	{
@@ -58,7 +58,7 @@ internal class ColorFormatRecord : PacketBase
 		}
 	}
 
-	internal ColorFormat Source
+	internal ShapeColorFormat Source
 	{
 		get
 		{
@@ -81,9 +81,9 @@ internal class ColorFormatRecord : PacketBase
 
 	private void UpdateFromSource()
 	{
-		bool flag = source.ColorType == Alignment4.None;
-		System.Drawing.Color displayColor = source.DisplayColor;
-		System.Drawing.Color color = source.Color;
+		bool flag = source.ColorType() == ColorKind.None;
+		System.Drawing.Color displayColor = source.DisplayColor();
+		System.Drawing.Color color = source.Color();
 		if (ColorHelper.IsEmptyColor(displayColor) && !ColorHelper.IsEmptyColor(color))
 		{
 			displayColor = System.Drawing.Color.White;
@@ -158,7 +158,7 @@ internal class ColorFormatRecord : PacketBase
 				data[10] &= 254;
 			}
 		}
-		switch (source.ColorType)
+		switch (source.ColorType())
 		{
 		case Alignment4.Empty:
 			data[10] = 1;
@@ -172,11 +172,11 @@ internal class ColorFormatRecord : PacketBase
 			data[10] = 0;
 			break;
 		}
-		if (source.CurrentColorInfo != null && source.ColorInfo.GetFillKind() == FillKind4.Gradient)
+		if (source.CurrentColorInfo() != null && source.ColorInfo().GetFillKind() == FillKind4.Gradient)
 		{
 			WriteCellKind();
 		}
-		if (source.IsDirty)
+		if (source.IsDirty())
 		{
 			data[10] |= 2;
 		}
@@ -184,15 +184,15 @@ internal class ColorFormatRecord : PacketBase
 
 	internal void WriteCellKind()
 	{
-		if (source.CurrentColorInfo == null)
+		if (source.CurrentColorInfo() == null)
 		{
 			return;
 		}
-		if (source.ColorInfo.GetFillKind() != FillKind4.Gradient)
+		if (source.ColorInfo().GetFillKind() != FillKind4.Gradient)
 		{
 			return;
 		}
-		switch (source.ColorInfo.GetPattern())
+		switch (source.ColorInfo().GetPattern())
 		{
 		case ColorPalette6.Percent5:
 		case ColorPalette6.Percent10:

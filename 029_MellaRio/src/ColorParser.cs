@@ -40,7 +40,7 @@ internal partial class ColorParser
 
     internal void Read(XmlTextReader reader, object owner)
     {
-        ColorFormat format = new ColorFormat(sheetContext, owner);
+        ShapeColorFormat format = new ShapeColorFormat(sheetContext, owner);
         ElementRecord record = chartItem.GetFormatValue();
         if (record != null)
         {
@@ -58,7 +58,7 @@ internal partial class ColorParser
             string localName = reader.LocalName;
             if (localName == "font")
             {
-                format.ColorType(Alignment4.None);
+                format.ColorType(ColorKind.None);
                 reader.Skip();
             }
             else if (localName == "ulsz" && !reader.IsEmptyElement)
@@ -112,9 +112,9 @@ internal partial class ColorParser
             }
         }
         reader.ReadEndElement();
-        if (format.ColorType() != Alignment4.Automatic)
+        if (format.ColorType() != ColorKind.Automatic)
         {
-            ColorFormat source = chartItem.ResolveSource();
+            ShapeColorFormat source = chartItem.ResolveSource();
             if (source != null)
             {
                 source.CopyFrom(format);

@@ -25,13 +25,13 @@ internal class ColorRecord : PacketBase
     this.data[10] &= (byte) 254;
     switch (style.FillKind)
     {
-      case Alignment4.Automatic:
+      case ColorKind.Automatic:
         this.data[12] = (byte) ((32 + colorOffset) % 56);
         break;
-      case Alignment4.None:
+      case ColorKind.None:
         this.data[10] |= (byte) 32;
         break;
-      case Alignment4.Custom:
+      case ColorKind.Custom:
         if (!ColorHelper.IsEmptyColor(style.FillColor))
         {
           int fillIndex = this.palette.GetColorIndex(style.FillColor);
@@ -41,13 +41,13 @@ internal class ColorRecord : PacketBase
     }
     switch (style.LineKind)
     {
-      case Alignment4.Automatic:
+      case ColorKind.Automatic:
         this.data[14] = (byte) ((32 + colorOffset) % 56);
         break;
-      case Alignment4.None:
+      case ColorKind.None:
         this.data[10] |= (byte) 16;
         break;
-      case Alignment4.Custom:
+      case ColorKind.Custom:
         if (!ColorHelper.IsEmptyColor(style.LineColor))
         {
           int lineIndex = this.palette.GetColorIndex(style.LineColor);

@@ -26,15 +26,15 @@ internal partial class ColorValue2
 	internal int ResolveComponent(WorkbookContext context, int defaultIndex, out bool found)
 	{
 		found = true;
-		FormulaErrorKind kind = Kind;
+		FormulaErrorKind kind = Kind();
 		switch (kind)
 		{
 		case FormulaErrorKind.Auto:
 			return defaultIndex;
 		case FormulaErrorKind.SystemColor:
-			return Rgb;
+			return Rgb();
 		case FormulaErrorKind.Indexed:
-			return Rgb;
+			return Rgb();
 		default:
 		{
 			int bgr = ToBgr(context.GetWorkbook());
@@ -70,15 +70,15 @@ internal partial class ColorValue2
 	internal int ResolveSetting(WorkbookContext context, int defaultIndex, out bool found)
 	{
 		found = true;
-		FormulaErrorKind kind = Kind;
+		FormulaErrorKind kind = Kind();
 		switch (kind)
 		{
 		case FormulaErrorKind.Auto:
 			return defaultIndex;
 		case FormulaErrorKind.SystemColor:
-			return Rgb;
+			return Rgb();
 		case FormulaErrorKind.Indexed:
-			return Rgb;
+			return Rgb();
 		default:
 		{
 			int bgr = ToBgr(context.GetWorkbook());
@@ -105,51 +105,46 @@ internal partial class ColorValue2
 		}
 	}
 
-	internal bool IsSystem
+	internal bool IsSystem()
 	{
-		get
+		// Automatic colours count as system colours here, so both compare as equal in IsSameAs
+		// and IsDifferentFrom.
+		if (Kind() != FormulaErrorKind.Auto)
 		{
-			// Automatic colours count as system colours here, so both compare as equal in IsSameAs
-			// and IsDifferentFrom.
-			if (Kind != FormulaErrorKind.Auto)
-			{
-				return Kind == FormulaErrorKind.SystemColor;
-			}
-			return true;
+			return Kind() == FormulaErrorKind.SystemColor;
 		}
-		set
-		{
-			// This clears the kind nibble and keeps the theme-based bit.
-			flags &= 240;
-			if (value)
-			{
-				return;
-			}
-			flags |= 1;
-		}
+		return true;
 	}
 
-	internal FormulaErrorKind Kind
+	internal void IsSystem(bool value)
 	{
-		get
+		// This clears the kind nibble and keeps the theme-based bit.
+		flags &= 240;
+		if (value)
 		{
-			// Any kind code not listed here reads as Auto.
-			byte b = (byte)(flags & 0xF);
-			switch (b)
-			{
-			case 0:
-				return FormulaErrorKind.Auto;
-			case 1:
-				return FormulaErrorKind.Rgb;
-			case 2:
-				return FormulaErrorKind.Theme;
-			case 3:
-				return FormulaErrorKind.Indexed;
-			case 4:
-				return FormulaErrorKind.SystemColor;
-			default:
-				return FormulaErrorKind.Auto;
-			}
+			return;
+		}
+		flags |= 1;
+	}
+
+	internal FormulaErrorKind Kind()
+	{
+		// Any kind code not listed here reads as Auto.
+		byte b = (byte)(flags & 0xF);
+		switch (b)
+		{
+		case 0:
+			return FormulaErrorKind.Auto;
+		case 1:
+			return FormulaErrorKind.Rgb;
+		case 2:
+			return FormulaErrorKind.Theme;
+		case 3:
+			return FormulaErrorKind.Indexed;
+		case 4:
+			return FormulaErrorKind.SystemColor;
+		default:
+			return FormulaErrorKind.Auto;
 		}
 	}
 
@@ -170,12 +165,9 @@ internal partial class ColorValue2
 		}
 	}
 
-	internal int Rgb
+	internal int Rgb()
 	{
-		get
-		{
-			return (int)colorData & 0xFFFFFF;
-		}
+		return (int)colorData & 0xFFFFFF;
 	}
 
 	/// <summary>
@@ -205,7 +197,7 @@ internal partial class ColorValue2
 		Color result = Color.Empty;
 		int rgb = (int)colorData & 0xFFFFFF;
 		int kindFlags = flags & 0xF;
-		switch (Kind)
+		switch (Kind())
 		{
 		case FormulaErrorKind.Auto:
 		case FormulaErrorKind.SystemColor:
@@ -300,15 +292,15 @@ internal partial class ColorValue2
 
 	internal bool IsSameAs(ColorValue2 other)
 	{
-		if (IsSystem)
+		if (IsSystem())
 		{
-			return other.IsSystem;
+			return other.IsSystem();
 		}
-		if (other.IsSystem)
+		if (other.IsSystem())
 		{
 			return false;
 		}
-		if (Kind != other.Kind)
+		if (Kind() != other.Kind())
 		{
 			return false;
 		}
@@ -325,8 +317,8 @@ internal partial class ColorValue2
 	/// </summary>
 	internal bool IsEqualTo(ColorValue2 other, Workbook2 workbook, Workbook2 otherWorkbook)
 	{
-		FormulaErrorKind kind = Kind;
-		FormulaErrorKind otherKind = other.Kind;
+		FormulaErrorKind kind = Kind();
+		FormulaErrorKind otherKind = other.Kind();
 		switch (kind)
 		{
 		case FormulaErrorKind.Auto:
@@ -406,7 +398,7 @@ internal partial class ColorValue2
 	/// </summary>
 	internal bool ColorsMatch(Color color, Color fallback, Workbook2 workbook)
 	{
-		if (!IsSystem)
+		if (!IsSystem())
 		{
 			Color resolved = ResolveColor(workbook);
 			if (color.IsEmpty)
@@ -424,15 +416,15 @@ internal partial class ColorValue2
 
 	internal bool IsDifferentFrom(ColorValue2 other)
 	{
-		if (IsSystem)
+		if (IsSystem())
 		{
-			return !other.IsSystem;
+			return !other.IsSystem();
 		}
-		if (other.IsSystem)
+		if (other.IsSystem())
 		{
 			return true;
 		}
-		if (Kind != other.Kind)
+		if (Kind() != other.Kind())
 		{
 			return true;
 		}
@@ -449,8 +441,8 @@ internal partial class ColorValue2
 	/// </summary>
 	internal bool DiffersFrom(ColorValue2 other, Workbook2 workbook, Workbook2 otherWorkbook)
 	{
-		FormulaErrorKind kind = Kind;
-		FormulaErrorKind otherKind = other.Kind;
+		FormulaErrorKind kind = Kind();
+		FormulaErrorKind otherKind = other.Kind();
 		switch (kind)
 		{
 		case FormulaErrorKind.Auto:
@@ -506,27 +498,25 @@ internal partial class ColorValue2
 		}
 	}
 
-	internal double Tint
+	internal double Tint()
 	{
-		get
+		if (effects == null)
 		{
-			if (effects == null)
-			{
-				return 0.0;
-			}
-			// A non-theme tint is stored in 1/100000 units, so 0.25 is stored as 25000. Rounding
-			// adds 0.5 before truncating.
-			return IsThemeBased ? ComputeTint() : (Effects.GetValue(OptionKind2.Tint) / 100000f);
+			return 0.0;
 		}
-		set
+		// A non-theme tint is stored in 1/100000 units, so 0.25 is stored as 25000. Rounding
+		// adds 0.5 before truncating.
+		return IsThemeBased ? ComputeTint() : (Effects.GetValue(OptionKind2.Tint) / 100000f);
+	}
+
+	internal void Tint(double value)
+	{
+		if (IsThemeBased)
 		{
-			if (IsThemeBased)
-			{
-				SetTint(value);
-				return;
-			}
-			Effects.SetValue(OptionKind2.Tint, (int)(value * 100000.0 + 0.5));
+			SetTint(value);
+			return;
 		}
+		Effects.SetValue(OptionKind2.Tint, (int)(value * 100000.0 + 0.5));
 	}
 
 	/// <summary>

@@ -1,4 +1,4 @@
-internal class ControlHost : ColorFormat
+internal class ControlHost : ShapeColorFormat
 {
 	internal ElementRecord SurfaceManager;
 	protected ChartItem OverlayPart;
@@ -22,7 +22,7 @@ internal class ControlHost : ColorFormat
 	/// </summary>
 	internal void CopyFrom(ThemedPanel source)
 	{
-		CopyFrom((ColorFormat)source);
+		CopyFrom((ShapeColorFormat)source);
 		SurfaceManager.CopyFrom(source.SurfaceManager);
 		if (source.OverlayPart != null)
 		{

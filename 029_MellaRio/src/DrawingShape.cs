@@ -186,7 +186,7 @@ internal class DrawingShape
 
         if (this.reference.formulaTokens != null)
         {
-            SerializerDispatch.WriteHeader(allocator.Document, moveShape, index, count, oldTop, newTop, -1, -1,
+            SerializerDispatch.WriteHeader(allocator.Document(), moveShape, index, count, oldTop, newTop, -1, -1,
                                            this.reference.formulaTokens);
         }
 
@@ -227,7 +227,7 @@ internal class DrawingShape
 
         if (reference.formulaTokens != null)
         {
-            SerializerDispatch.WriteBody(allocator.Document, moveShape, index, count, oldLeft, newLeft, -1, -1,
+            SerializerDispatch.WriteBody(allocator.Document(), moveShape, index, count, oldLeft, newLeft, -1, -1,
                                          reference.formulaTokens);
         }
 

@@ -14,7 +14,7 @@ internal partial class EntryIndexer : IDisposable
 
         // The text run follows the same order as the border: the entry's format data first, then
         // the record's plot span.
-        ColorFormat textRun = entry.PeekFormatData() != null ? entry.PeekFormatData() : entry.CurrentRecord().GetPlotSpan();
+        ShapeColorFormat textRun = entry.PeekFormatData() != null ? entry.PeekFormatData() : entry.CurrentRecord().GetPlotSpan();
         if (textRun != null)
         {
             WriteTextRun(textRun, target.GetTextTarget());
@@ -71,7 +71,7 @@ internal partial class EntryIndexer : IDisposable
                 WriteBorder(border, target.GetController());
             }
 
-            ColorFormat textRun = state.ResolveAnchor() != null ? state.ResolveAnchor() : entry.PeekFormatData();
+            ShapeColorFormat textRun = state.ResolveAnchor() != null ? state.ResolveAnchor() : entry.PeekFormatData();
             if (textRun == null)
             {
                 textRun = entry.CurrentRecord().GetPlotSpan();
@@ -116,7 +116,7 @@ internal partial class EntryIndexer : IDisposable
                 WriteBorder(border, target.GetController());
             }
 
-            ColorFormat textRun = entry.PeekFormatData();
+            ShapeColorFormat textRun = entry.PeekFormatData();
             if (textRun == null)
             {
                 textRun = entry.CurrentRecord().GetPlotSpan();

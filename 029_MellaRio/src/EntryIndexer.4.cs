@@ -180,7 +180,7 @@ internal partial class EntryIndexer : IDisposable
         {
             WriteBorder(fill, reader.Layout());
         }
-        ColorFormat line = style.GetLine();
+        ShapeColorFormat line = style.GetLine();
         if (line != null)
         {
             WriteTextRun(line, reader.__n5feceb66ffc86f38d952786c());

@@ -247,7 +247,7 @@ internal partial class EntryIndexer : IDisposable
         }
     }
 
-    private void WriteTextRun(ColorFormat format, BrushHost brush)
+    private void WriteTextRun(ShapeColorFormat format, BrushHost brush)
     {
         if (format == null)
         {

@@ -309,13 +309,13 @@ internal partial class EntryIndexer : IDisposable
 
     private void WriteContainerStyle(ControlHost host, IWorkbookPart part)
     {
-        WriteTextRun((ColorFormat)host, part.GetSecondaryPenView());
+        WriteTextRun((ShapeColorFormat)host, part.GetSecondaryPenView());
         WriteBorder(host.GetSurface(), part.GetPrimaryPenView());
     }
 
     private void WriteGroupStyle(ThemedPanel panel, ISessionHost session)
     {
-        WriteTextRun((ColorFormat)panel, session.Context());
+        WriteTextRun((ShapeColorFormat)panel, session.Context());
         WriteBorder(panel.GetSurface(), session.Border());
     }
 

@@ -15,7 +15,7 @@ internal class EntryList5
 	internal int Append(CellRecord4 record)
 	{
 		Items.Add(record);
-		return Count - 1;
+		return Count() - 1;
 	}
 
 	public CellRecord4 this[int index]
@@ -31,7 +31,7 @@ internal class EntryList5
 		get
 		{
 			// Returns the first match; a null name matches the first record with a null value.
-			for (int i = 0; i < Count; i++)
+			for (int i = 0; i < Count(); i++)
 			{
 				object value = this[i].GetValue();
 				if (value != null)
@@ -50,12 +50,9 @@ internal class EntryList5
 		}
 	}
 
-	public int Count
+	public int Count()
 	{
-		get
-		{
-			return Items.Count;
-		}
+		return Items.Count;
 	}
 
 	internal void RemoveAt(int index)

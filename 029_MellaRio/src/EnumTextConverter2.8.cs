@@ -139,16 +139,16 @@ internal partial class EnumTextConverter2
             FontInfo2 existing = (FontInfo2)arrayList[num];
             if (existing.IsLayoutEqual(font))
             {
-                return existing.Index;
+                return existing.Index();
             }
         }
         if (arrayList.Count <= 3)
         {
-            font.Index = arrayList.Count;
+            font.Index(arrayList.Count);
         }
         else
         {
-            font.Index = arrayList.Count + 1;
+            font.Index(arrayList.Count + 1);
         }
         arrayList.Add(font);
         return arrayList.Count;

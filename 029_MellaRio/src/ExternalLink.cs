@@ -28,24 +28,22 @@ internal class ExternalLink
             this.kind = value;
         }
     }
-    internal ArrayList ExternalNames
+    internal ArrayList ExternalNames()
     {
-        get
-        {
-            return this.externalNames;
-        }
-        set
-        {
-            this.externalNames = value;
-        }
+        return this.externalNames;
+    }
+
+    internal void ExternalNames(ArrayList value)
+    {
+        this.externalNames = value;
     }
     internal int FindOrAddName(Workbook2 workbook, string name)
     {
         int result = -1;
         bool flag = false;
-        for (int i = 0; i < this.ExternalNames.Count; i++)
+        for (int i = 0; i < this.ExternalNames().Count; i++)
         {
-            FormulaRecord record = (FormulaRecord)this.ExternalNames[i];
+            FormulaRecord record = (FormulaRecord)this.ExternalNames()[i];
             if (record.SourceText.ToUpper() == name.ToUpper())
             {
                 result = i + 1;
@@ -56,8 +54,8 @@ internal class ExternalLink
         if (!flag)
         {
             FormulaRecord added = new FormulaRecord(this);
-            this.ExternalNames.Add(added);
-            result = this.ExternalNames.Count;
+            this.ExternalNames().Add(added);
+            result = this.ExternalNames().Count;
         }
         return result;
     }

@@ -21,16 +21,14 @@ internal class ExternalReference2
 		this.kind = kind;
 		parts = new ArrayList();
 	}
-	internal CellValueKind3 Kind
+	internal CellValueKind3 Kind()
 	{
-		get
-		{
-			return kind;
-		}
-		set
-		{
-			kind = value;
-		}
+		return kind;
+	}
+
+	internal void Kind(CellValueKind3 value)
+	{
+		kind = value;
 	}
 	internal ArrayList Parts
 	{
@@ -86,16 +84,14 @@ internal class ExternalReference2
         array[array.Length - 1] = name;
         this.sheetNames = array;
     }
-	internal string[] SheetNames
+	internal string[] SheetNames()
 	{
-		get
-		{
-			return sheetNames;
-		}
-		set
-		{
-			sheetNames = value;
-		}
+		return sheetNames;
+	}
+
+	internal void SheetNames(string[] value)
+	{
+		sheetNames = value;
 	}
 	internal int IndexOfSheetName(string name)
 	{

@@ -24,9 +24,9 @@ internal class FillColorSettings
     public void SetForegroundColor(Color value)
     {
         foregroundColors.SetColor(FormulaErrorKind.Rgb, value.ToArgb());
-        if (owner is ColorFormat)
+        if (owner is ShapeColorFormat)
         {
-            ColorFormat obj = (ColorFormat)owner;
+            ShapeColorFormat obj = (ShapeColorFormat)owner;
             obj.ClearColor();
         }
     }
@@ -39,9 +39,9 @@ internal class FillColorSettings
     public void SetCellColors(CellsColor value)
     {
         foregroundColors = value.bagm;
-        if (owner is ColorFormat)
+        if (owner is ShapeColorFormat)
         {
-            ColorFormat obj = (ColorFormat)owner;
+            ShapeColorFormat obj = (ShapeColorFormat)owner;
             obj.ClearColor();
         }
     }
@@ -54,9 +54,9 @@ internal class FillColorSettings
     internal void SetBackgroundColor(Color value)
     {
         backgroundColors.SetColor(FormulaErrorKind.Rgb, value.ToArgb());
-        if (owner is ColorFormat)
+        if (owner is ShapeColorFormat)
         {
-            ColorFormat obj = (ColorFormat)owner;
+            ShapeColorFormat obj = (ShapeColorFormat)owner;
             obj.ClearColor();
         }
     }

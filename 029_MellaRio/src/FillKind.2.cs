@@ -1,14 +1,19 @@
 internal enum FillKind : int
 {
-    Phase0 = 0,
+    // Names from the callers (Phase0..Phase5 had none); values from the numeric casts of
+    // RecordXmlWriter.WriteChartFormat (1 no fill, 2 solid, 3 gradient, 4 picture, 5 pattern).
+    Automatic = 0,
 
-    Phase1 = 1,
+    None = 1,
 
-    Phase2 = 2,
+    Solid = 2,
 
-    Phase3 = 3,
+    Gradient = 3,
 
-    Phase4 = 4,
+    Texture = 4,
 
-    Phase5 = 5
+    Pattern = 5,
+
+    // The texture (picture) fill under the name the drawing files use.
+    Picture = Texture
 }

@@ -135,7 +135,7 @@ internal partial class FontInfo2
 	{
 		get
 		{
-			if (formatData.IsSystem)
+			if (formatData.IsSystem())
 			{
 				return 32767;
 			}
@@ -157,7 +157,7 @@ internal partial class FontInfo2
 		sheet = context;
 		tag = ownerTag;
 		formatData = new ColorValue2(false);
-		formatData.IsSystem = true;
+		formatData.IsSystem(true);
 		fontFamily = 2;
 	}
 
@@ -192,7 +192,7 @@ internal partial class FontInfo2
 		}
 		tag = ownerTag;
 		formatData = new ColorValue2(themed);
-		formatData.IsSystem = true;
+		formatData.IsSystem(true);
 		fontFamily = 2;
 	}
 
@@ -413,53 +413,49 @@ internal partial class FontInfo2
 	///<summary>
 	///Indicates whether the font is superscript
 	///</summary>
-	public bool IsSuperscript
+	public bool IsSuperscript()
 	{
-		get
+		return scriptOffset > 0;
+	}
+
+	public void IsSuperscript(bool value)
+	{
+		if (value)
 		{
-			return scriptOffset > 0;
+			if (scriptOffset <= 0)
+			{
+				scriptOffset = 30 * ExcelConstants.CentiUnitsPerUnit / 100;
+			}
 		}
-		set
+		else if (scriptOffset > 0)
 		{
-			if (value)
-			{
-				if (scriptOffset <= 0)
-				{
-					scriptOffset = 30 * ExcelConstants.CentiUnitsPerUnit / 100;
-				}
-			}
-			else if (scriptOffset > 0)
-			{
-				scriptOffset = 0;
-			}
-			RaiseChange(RecordKind4.ScriptOffset);
+			scriptOffset = 0;
 		}
+		RaiseChange(RecordKind4.ScriptOffset);
 	}
 
 	///<summary>
 	///Indicates whether the font is subscript
 	///</summary>
-	public bool IsSubscript
+	public bool IsSubscript()
 	{
-		get
+		return scriptOffset < 0;
+	}
+
+	public void IsSubscript(bool value)
+	{
+		if (value)
 		{
-			return scriptOffset < 0;
+			if (scriptOffset >= 0)
+			{
+				scriptOffset = -25 * ExcelConstants.CentiUnitsPerUnit / 100;
+			}
 		}
-		set
+		else if (scriptOffset < 0)
 		{
-			if (value)
-			{
-				if (scriptOffset >= 0)
-				{
-					scriptOffset = -25 * ExcelConstants.CentiUnitsPerUnit / 100;
-				}
-			}
-			else if (scriptOffset < 0)
-			{
-				scriptOffset = 0;
-			}
-			RaiseChange(RecordKind4.ScriptOffset);
+			scriptOffset = 0;
 		}
+		RaiseChange(RecordKind4.ScriptOffset);
 	}
 
 	///<summary>
@@ -619,22 +615,20 @@ internal partial class FontInfo2
 	///<summary>
 	///Font size in points
 	///</summary>
-	public double Size
+	public double Size()
 	{
-		get
+		return heightTwips / 20d;
+	}
+
+	public void Size(double value)
+	{
+		int key = 13;
+		if (!(value >= 1d) || !(value <= 409d))
 		{
-			return heightTwips / 20d;
+			throw new CriteriaException(StatusCode.InvalidArgument, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
 		}
-		set
-		{
-			int key = 13;
-			if (!(value >= 1d) || !(value <= 409d))
-			{
-				throw new CriteriaException(StatusCode.InvalidArgument, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
-			}
-			heightTwips = (ushort)(value * 20d);
-			RaiseChange(RecordKind4.FontSize);
-		}
+		heightTwips = (ushort)(value * 20d);
+		RaiseChange(RecordKind4.FontSize);
 	}
 
 	///<summary>
@@ -686,17 +680,17 @@ internal partial class FontInfo2
 	{
 		get
 		{
-			if (formatData.Kind == FormulaErrorKind.Theme)
+			if (formatData.Kind() == FormulaErrorKind.Theme)
 			{
-				ResultKind binding = CodeConverter.IntToHandle(formatData.Rgb);
-				return new WeightedBinding(binding, formatData.Tint);
+				ResultKind binding = CodeConverter.IntToHandle(formatData.Rgb());
+				return new WeightedBinding(binding, formatData.Tint());
 			}
 			return null;
 		}
 		set
 		{
 			formatData.SetColor(FormulaErrorKind.Theme, CodeConverter.HandleToInt(value.Binding));
-			formatData.Tint = value.Weight;
+			formatData.Tint(value.Weight);
 			RaiseChange(RecordKind4.FontColor);
 		}
 	}
@@ -706,7 +700,7 @@ internal partial class FontInfo2
 	///</summary>
 	public System.Drawing.Color Color()
 	{
-			if (formatData.IsSystem)
+			if (formatData.IsSystem())
 			{
 				return System.Drawing.Color.Black;
 			}
@@ -716,7 +710,7 @@ internal partial class FontInfo2
 	{
 			if (value.IsEmpty)
 			{
-				formatData.IsSystem = true;
+				formatData.IsSystem(true);
 			}
 			else
 			{
@@ -776,7 +770,7 @@ internal partial class FontInfo2
 	internal void CopyFrom(FontInfo2 other)
 	{
 		charSet = other.charSet;
-		if (object.ReferenceEquals(sheet, other.sheet) || other.formatData.Kind != FormulaErrorKind.Indexed)
+		if (object.ReferenceEquals(sheet, other.sheet) || other.formatData.Kind() != FormulaErrorKind.Indexed)
 		{
 			formatData.CopyFrom(other.formatData);
 		}
@@ -797,16 +791,14 @@ internal partial class FontInfo2
 	///<summary>
 	///RecordTable index
 	///</summary>
-	internal int Index
+	internal int Index()
 	{
-		get
-		{
-			return index;
-		}
-		set
-		{
-			index = value;
-		}
+		return index;
+	}
+
+	internal void Index(int value)
+	{
+		index = value;
 	}
 
 	public bool HasCustomFlag
@@ -1034,7 +1026,7 @@ internal partial class FontInfo2
 		int colorIndex = BitConverter.ToUInt16(data, 4);
 		if (colorIndex >= 64)
 		{
-			formatData.IsSystem = true;
+			formatData.IsSystem(true);
 		}
 		else
 		{
@@ -1045,10 +1037,10 @@ internal partial class FontInfo2
 		switch (script)
 		{
 			case 1:
-				IsSuperscript = true;
+				IsSuperscript(true);
 				break;
 			case 2:
-				IsSubscript = true;
+				IsSubscript(true);
 				break;
 		}
 		byte underline = data[10];
@@ -1132,9 +1124,9 @@ internal partial class FontInfo2
 			case RecordKind4.Strikeout:
 				return (changedFields & 4096) != 0;
 			case RecordKind4.Subscript:
-				return (changedFields & 1) != 0 && IsSubscript;
+				return (changedFields & 1) != 0 && IsSubscript();
 			case RecordKind4.Superscript:
-				return (changedFields & 1) != 0 && IsSuperscript;
+				return (changedFields & 1) != 0 && IsSuperscript();
 			case RecordKind4.ScriptOffset:
 				return (changedFields & 1) != 0;
 			case RecordKind4.Baseline:
@@ -1211,9 +1203,9 @@ internal partial class FontInfo2
 		CellFormat7 format = tag as CellFormat7;
 		if (format != null)
 		{
-			if (!format.HasBottomBorder)
+			if (!format.HasBottomBorder())
 			{
-				format.HasBottomBorder = true;
+				format.HasBottomBorder(true);
 			}
 			return;
 		}
@@ -1251,7 +1243,7 @@ internal partial class FontInfo2
 		StringBuilder builder = new StringBuilder();
 		builder.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
 		builder.Append(fontName);
-		builder.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key) + Size);
+		builder.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key) + Size());
 		if (!IsBold() && !IsItalic())
 		{
 			builder.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));

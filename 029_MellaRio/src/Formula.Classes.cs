@@ -76,27 +76,25 @@ internal class FormulaRecord : ChartCoordinateRecordBase, BiffRecord3, System.IC
 			bit3Flag = value;
 		}
 	}
-	public MellaRio.Core.Parser.Biff_Records.Formula.Ptg[] Tokens
+	public MellaRio.Core.Parser.Biff_Records.Formula.Ptg[] Tokens()
 	{
-		get
+		return tokens;
+	}
+
+	public void Tokens(MellaRio.Core.Parser.Biff_Records.Formula.Ptg[] value)
+	{
+		tokens = value;
+		// Bytes are always rebuilt in the 2007 layout here. WriteRecordData rebuilds them for
+		// the target version before writing, so they are not written as-is.
+		if (value != null)
 		{
-			return tokens;
+			int length;
+			tokenBytes = MellaRio.Core.Spreadsheet.FormulaUtil.ToBytesWithLength(value, out length, MellaRio.ExcelVersion.Version2007);
+			tokensLength = (ushort)length;
+			return;
 		}
-		set
-		{
-			tokens = value;
-			// Bytes are always rebuilt in the 2007 layout here. WriteRecordData rebuilds them for
-			// the target version before writing, so they are not written as-is.
-			if (value != null)
-			{
-				int length;
-				tokenBytes = MellaRio.Core.Spreadsheet.FormulaUtil.ToBytesWithLength(value, out length, MellaRio.ExcelVersion.Version2007);
-				tokensLength = (ushort)length;
-				return;
-			}
-			tokenBytes = null;
-			tokensLength = 0;
-		}
+		tokenBytes = null;
+		tokensLength = 0;
 	}
 	public int ExtraData
 	{
@@ -133,11 +131,11 @@ internal class FormulaRecord : ChartCoordinateRecordBase, BiffRecord3, System.IC
 	{
 		get
 		{
-			return Tokens;
+			return Tokens();
 		}
 		set
 		{
-			Tokens = value;
+			Tokens(value);
 		}
 	}
 	#endregion
@@ -334,7 +332,7 @@ internal class FormulaRecord : ChartCoordinateRecordBase, BiffRecord3, System.IC
 		{
 			// Assigning through the Tokens property re-serializes the parsed tokens, which
 			// replaces tokenBytes and tokensLength.
-			Tokens = MellaRio.Core.Spreadsheet.FormulaUtil.ReadTokensWithOffset(provider, offset, (int)tokensLength, out tokensEnd, version);
+			Tokens(MellaRio.Core.Spreadsheet.FormulaUtil.ReadTokensWithOffset(provider, offset, (int)tokensLength, out tokensEnd, version));
 		}
 		catch (System.Exception)
 		{
@@ -345,7 +343,7 @@ internal class FormulaRecord : ChartCoordinateRecordBase, BiffRecord3, System.IC
 		if (tokens != null && tokens.Length > 0)
 		{
 			int length;
-			tokenBytes = MellaRio.Core.Spreadsheet.FormulaUtil.ToBytesWithLength(Tokens, out length, version);
+			tokenBytes = MellaRio.Core.Spreadsheet.FormulaUtil.ToBytesWithLength(Tokens(), out length, version);
 			tokensLength = (ushort)length;
 		}
 		else

@@ -18,7 +18,7 @@ internal class FormulaBuilder : FormulaBase
     {
         get
         {
-            return this.sheet.Count;
+            return this.sheet.Count();
         }
     }
 
@@ -767,10 +767,10 @@ internal class FormulaBuilder : FormulaBase
                             if (entry is CellAnchor)
                             {
                                 CellAnchor anchor = (CellAnchor)entry;
-                                sheetIndex = anchor.ayhw;
+                                sheetIndex = anchor.SheetIndex;
                                 if (sheetIndex >= 0 && sheetIndex < this.workbook.Count)
                                 {
-                                    range = new CellRange6(anchor.ayhy.FirstX, anchor.ayhy.FirstY, anchor.ayhy.LastX - anchor.ayhy.FirstX + 1, anchor.ayhy.LastY - anchor.ayhy.FirstY + 1, this.workbook.rgm(anchor.ayhw).Context);
+                                    range = new CellRange6(anchor.Range.FirstX, anchor.Range.FirstY, anchor.Range.LastX - anchor.Range.FirstX + 1, anchor.Range.LastY - anchor.Range.FirstY + 1, this.workbook.rgm(anchor.SheetIndex).Context());
                                 }
                             }
                         }
@@ -1227,11 +1227,11 @@ internal class FormulaBuilder : FormulaBase
                 {
                     return 0;
                 }
-                if (range.Width == 1)
+                if (range.Width() == 1)
                 {
-                    return range.Height;
+                    return range.Height();
                 }
-                return range.Width;
+                return range.Width();
             }
             case ValueKind4.Union:
             {
@@ -1565,7 +1565,7 @@ internal class FormulaBuilder : FormulaBase
             CellRecord record = this.workbook.rft().ouq(nameIndex);
             if (!hasSheet && !isGlobal)
             {
-                byte[] data = record.Data;
+                byte[] data = record.Data();
                 if (data == null)
                 {
                     return null;
@@ -1892,7 +1892,7 @@ internal class FormulaBuilder : FormulaBase
         }
         if (this.tokens != null)
         {
-            copy.Tokens = StreamEncoder.EncodeRecords(this.tokens, -1);
+            copy.Tokens(StreamEncoder.EncodeRecords(this.tokens, -1));
         }
         copy.ValueKind = this.kind;
         return copy;

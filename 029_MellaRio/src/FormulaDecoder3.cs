@@ -357,9 +357,9 @@ internal partial class FormulaDecoder3
                     if (link == null)
                     {
                         CellRecord record = workbook.rft().ouq(entryIndex - 1);
-                        if (record.Index != 0)
+                        if (record.Index() != 0)
                         {
-                            string sheetName = workbook.rgm(record.Index - 1).jvp();
+                            string sheetName = workbook.rgm(record.Index() - 1).jvp();
                             if (sheetName.IndexOf(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key)) != -1
                                 || sheetName.IndexOf(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key)) != -1
                                 || sheetName.IndexOf(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key)) != -1
@@ -368,7 +368,7 @@ internal partial class FormulaDecoder3
                             {
                                 sheetName = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key) + sheetName + MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
                             }
-                            formulaText.Append(sheetName + MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key) + record.Text);
+                            formulaText.Append(sheetName + MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key) + record.Text());
                         }
                         else
                         {

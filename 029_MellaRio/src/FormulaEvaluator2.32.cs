@@ -33,14 +33,14 @@ internal partial class FormulaEvaluator2
 		{
 			return table;
 		}
-		RangeReference range = default(RangeReference);
+		CellAnchor range = default(CellAnchor);
 		bool isRange = false;
-		if (table is RangeReference)
+		if (table is CellAnchor)
 		{
-			range = (RangeReference)table;
-			table = evaluator.BuildResultGrid(node, evaluator.Context2.ahgx().few(range.apmb), context, range.apmd.afra, range.apmd.afra, range.apmd.afrc, range.apmd.afrd);
+			range = (CellAnchor)table;
+			table = evaluator.BuildResultGrid(node, evaluator.Context2.ahgx().few(range.SheetIndex), context, range.Range.afra, range.Range.afra, range.Range.afrc, range.Range.afrd);
 			isRange = true;
-			if (rowIndex > range.apmd.afrb - range.apmd.afra)
+			if (rowIndex > range.Range.afrb - range.Range.afra)
 			{
 				return ErrorValue3.Reference;
 			}
@@ -91,7 +91,7 @@ internal partial class FormulaEvaluator2
 		int columnIndex = (int)NumberConverter.aown(match);
 		if (isRange)
 		{
-			EvaluationContext2 cell = evaluator.Context2.ahgx().few(range.apmb).ardu().xkk(range.apmd.afra + rowIndex, range.apmd.afrc + columnIndex);
+			EvaluationContext2 cell = evaluator.Context2.ahgx().few(range.SheetIndex).ardu().xkk(range.Range.afra + rowIndex, range.Range.afrc + columnIndex);
 			if (cell == null)
 			{
 				return null;

@@ -124,11 +124,11 @@ internal partial class FormulaEvaluator3
 						return value;
 					}
 					CellAnchor anchor = (CellAnchor)value;
-					int anchorSheet = anchor.ayhw;
-					int top = anchor.ayhy.abqk;
-					int left = anchor.ayhy.abqm;
-					int bottom = anchor.ayhy.abql;
-					int right = anchor.ayhy.abqn;
+					int anchorSheet = anchor.SheetIndex;
+					int top = anchor.Range.abqk;
+					int left = anchor.Range.abqm;
+					int bottom = anchor.Range.abql;
+					int right = anchor.Range.abqn;
 					if (top == bottom && left == right)
 					{
 						return EvaluateCellValue(node, Context.Sheets().rgm(anchorSheet), cell, top, left);
@@ -210,11 +210,11 @@ internal partial class FormulaEvaluator3
 					if (parentName == "" || parentName == "")
 					{
 						CellAnchor anchor = default(CellAnchor);
-						anchor.ayhy.abqk = row;
-						anchor.ayhy.abql = row;
-						anchor.ayhy.abqm = column;
-						anchor.ayhy.abqn = column;
-						anchor.ayhw = cell.Context().aect().jwn();
+						anchor.Range.abqk = row;
+						anchor.Range.abql = row;
+						anchor.Range.abqm = column;
+						anchor.Range.abqn = column;
+						anchor.SheetIndex = cell.Context().aect().jwn();
 						return anchor;
 					}
 					if (parentName == "" || parentName == "")

@@ -3,7 +3,7 @@ internal partial class FormulaEvaluator3
     private object EvaluateReference(SpreadsheetNode node, EvaluationContext2 context)
     {
         object referenceValue, rowsValue, columnsValue;
-        RangeReference reference;
+        CellAnchor reference;
         CellRange5 range;
         int rowOffset = 0, columnOffset = 0;
         string rowsText, columnsText;
@@ -34,13 +34,13 @@ internal partial class FormulaEvaluator3
         }
         columnsNode = (SpreadsheetNode) node.Children()[2];
         columnsValue = ahxo(columnsNode, context);
-        if (!(referenceValue is RangeReference))
+        if (!(referenceValue is CellAnchor))
         {
             node.Label(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 2));
             return null;
         }
-        reference = (RangeReference) referenceValue;
-        range = reference.apmd;
+        reference = (CellAnchor) referenceValue;
+        range = reference.Range;
         if (rowsValue != null)
         {
             switch (System.Type.GetTypeCode(rowsValue.GetType()))
@@ -187,7 +187,7 @@ internal partial class FormulaEvaluator3
         {
             if (context == null)
             {
-                reference.apmd = range;
+                reference.Range = range;
                 return reference;
             }
         }
@@ -200,28 +200,28 @@ internal partial class FormulaEvaluator3
                     || parentName == MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 2)
                     || parentName == MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 2)))
             {
-                reference.apmd = range;
+                reference.Range = range;
                 return reference;
             }
         }
         else if (parent.Payload() != null && parent.Payload()[0] == 17)
         {
-            reference.apmd = range;
+            reference.Range = range;
             return reference;
         }
         if (range.afra != range.lastColumn || range.afrc != range.afrd)
         {
-            result = BuildResultGrid(node, Context2.ahgx().few(reference.apmb), context, range.afra, range.lastColumn, range.afrc, range.afrd);
+            result = BuildResultGrid(node, Context2.ahgx().few(reference.SheetIndex), context, range.afra, range.lastColumn, range.afrc, range.afrd);
             node.Label(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 2));
             return result;
         }
         if (node.Parent() != null && node.Parent().Payload() != null && node.Payload().Length > 0 && node.Parent().Payload()[0] == 17)
         {
             node.Label(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 2));
-            reference.apmd = range;
+            reference.Range = range;
             return reference;
         }
-        result = EvaluateReference(node, Context2.ahgx().few(reference.apmb), context, (int)(ushort) range.afra, range.afrc);
+        result = EvaluateReference(node, Context2.ahgx().few(reference.SheetIndex), context, (int)(ushort) range.afra, range.afrc);
         node.Label(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 2));
         return result;
     }

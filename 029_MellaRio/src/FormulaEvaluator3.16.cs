@@ -27,7 +27,7 @@ internal partial class FormulaEvaluator3
             return null;
         }
         CellAnchor anchor = (CellAnchor) reference;
-        RangeBounds bounds = anchor.ayhy;
+        RangeBounds bounds = anchor.Range;
         int rownum = 0;
         int colnum = 0;
         if (rowOffset != null)
@@ -181,7 +181,7 @@ internal partial class FormulaEvaluator3
         {
             if (srcElement == null)
             {
-                anchor.ayhy = bounds;
+                anchor.Range = bounds;
                 return anchor;
             }
         }
@@ -194,29 +194,29 @@ internal partial class FormulaEvaluator3
                     || (functionName == RecordTableEnumerator.b("", 15))
                     || (functionName == RecordTableEnumerator.b("", 15))))
             {
-                anchor.ayhy = bounds;
+                anchor.Range = bounds;
                 return anchor;
             }
         }
         else if ((node.Parent().Payload() != null) && (node.Parent().Payload()[0] == 17))
         {
-            anchor.ayhy = bounds;
+            anchor.Range = bounds;
             return anchor;
         }
         object result;
         if ((bounds.FirstX != bounds.LastX) || (bounds.FirstY != bounds.LastY))
         {
-            result = ReadRangeValues(node, this.Context.Sheets().rgm(anchor.ayhw), srcElement, bounds.FirstX, bounds.LastX, bounds.FirstY, bounds.LastY);
+            result = ReadRangeValues(node, this.Context.Sheets().rgm(anchor.SheetIndex), srcElement, bounds.FirstX, bounds.LastX, bounds.FirstY, bounds.LastY);
             node.Name(RecordTableEnumerator.b("", 15));
             return result;
         }
         if ((node.Parent() != null) && (node.Parent().Payload() != null) && (node.Parent().Payload().Length > 0) && (node.Parent().Payload()[0] == 17))
         {
             node.Name(RecordTableEnumerator.b("", 15));
-            anchor.ayhy = bounds;
+            anchor.Range = bounds;
             return anchor;
         }
-        result = EvaluateCellValue(node, this.Context.Sheets().rgm(anchor.ayhw), srcElement, bounds.FirstX, bounds.FirstY);
+        result = EvaluateCellValue(node, this.Context.Sheets().rgm(anchor.SheetIndex), srcElement, bounds.FirstX, bounds.FirstY);
         node.Name(RecordTableEnumerator.b("", 15));
         return result;
     }

@@ -266,10 +266,10 @@ internal partial class FormulaEvaluator3
         {
             return ErrorValue3.NotAvailable;
         }
-        if (value3 is RangeReference)
+        if (value3 is CellAnchor)
         {
-            RangeReference reference = (RangeReference)value3;
-            if (reference.Area.FirstRow != reference.Area.LastRow && reference.Area.FirstColumn != reference.Area.LastColumn)
+            CellAnchor reference = (CellAnchor)value3;
+            if (reference.Range.FirstRow != reference.Range.LastRow && reference.Range.FirstColumn != reference.Range.LastColumn)
             {
                 return ErrorValue3.NotAvailable;
             }
@@ -355,11 +355,11 @@ internal partial class FormulaEvaluator3
                 }
                 return value2;
             }
-            if (A_0 is RangeReference)
+            if (A_0 is CellAnchor)
             {
-                RangeReference value1 = (RangeReference)A_0;
-                int row = value1.Area.FirstRow + A_1;
-                int column = value1.Area.FirstColumn + A_2;
+                CellAnchor value1 = (CellAnchor)A_0;
+                int row = value1.Range.FirstRow + A_1;
+                int column = value1.Range.FirstColumn + A_2;
                 EvaluationContext2 value2 = Context2.GetWorkbook().GetWorksheet(value1.SheetName).GetCells().GetCell(row, column, false);
                 return ResolveValue(value2);
             }

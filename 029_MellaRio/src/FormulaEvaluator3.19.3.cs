@@ -200,7 +200,7 @@ internal partial class FormulaEvaluator3
             return column;
         }
 
-        if (!(source is RangeReference))
+        if (!(source is CellAnchor))
         {
             if ((int)NumberConverter.aown(rowArgument) != 1)
             {
@@ -213,9 +213,9 @@ internal partial class FormulaEvaluator3
             return source;
         }
 
-        RangeReference reference = (RangeReference)source;
-        Worksheet2 sheet = Context2.ahgx().few(reference.apmb).ardu();
-        CellRange5 range = reference.apmd;
+        CellAnchor reference = (CellAnchor)source;
+        Worksheet2 sheet = Context2.ahgx().few(reference.SheetIndex).ardu();
+        CellRange5 range = reference.Range;
         int rowOffset = (int)NumberConverter.aown(rowArgument);
         int columnOffset = (int)NumberConverter.aown(columnArgument);
         string parentLabel;
@@ -255,7 +255,7 @@ internal partial class FormulaEvaluator3
             {
                 range.afrc = firstColumn;
                 range.afrd = lastColumnIndex;
-                reference.apmd = range;
+                reference.Range = range;
                 return reference;
             }
             return Evaluate(node, sheet.xkq(), context, range.afra, range.lastColumn, firstColumn, lastColumnIndex, false, true);
@@ -283,7 +283,7 @@ internal partial class FormulaEvaluator3
             {
                 range.afra = targetRow;
                 range.lastColumn = targetRow;
-                reference.apmd = range;
+                reference.Range = range;
                 return reference;
             }
             return BuildGridWithFlag(node, sheet.xkq(), context, targetRow, targetRow, range.afrc, range.afrd, false);
@@ -321,7 +321,7 @@ internal partial class FormulaEvaluator3
             range.afra = targetRow;
             range.afrd = targetColumn;
             range.afrc = targetColumn;
-            reference.apmd = range;
+            reference.Range = range;
             return reference;
         }
         cell = sheet.xkk(targetRow, targetColumn);

@@ -341,7 +341,7 @@ internal partial class FormulaEvaluator3
         if (resultVector is CellAnchor)
         {
             cellPositionMap = (CellAnchor)resultVector;
-            if (cellPositionMap.ayhy.abqk != cellPositionMap.ayhy.abql && cellPositionMap.ayhy.abqm != cellPositionMap.ayhy.abqn)
+            if (cellPositionMap.Range.abqk != cellPositionMap.Range.abql && cellPositionMap.Range.abqm != cellPositionMap.Range.abqn)
             {
                 return ErrorValue2.abey;
             }
@@ -453,9 +453,9 @@ internal partial class FormulaEvaluator3
         if (source is CellAnchor)
         {
             cellAnchor = (CellAnchor)source;
-            rowIndex = cellAnchor.ayhy.abqk + row;
-            columnIndex = cellAnchor.ayhy.abqm + column;
-            target = Context.Sheets().rgm(cellAnchor.ayhw).jvi().aecn(rowIndex, columnIndex, false);
+            rowIndex = cellAnchor.Range.abqk + row;
+            columnIndex = cellAnchor.Range.abqm + column;
+            target = Context.Sheets().rgm(cellAnchor.SheetIndex).jvi().aecn(rowIndex, columnIndex, false);
             return WriteRecord(target);
         }
 

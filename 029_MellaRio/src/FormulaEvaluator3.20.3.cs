@@ -86,12 +86,12 @@ internal partial class FormulaEvaluator3 {
                         || sng == MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.Decode("", 14)
                         || sng == MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.Decode("", 14)
                         || sng == MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.Decode("", 14)) {
-                        RangeReference @is = default(RangeReference);
-                        @is.Area = default(CellRange5);
-                        @is.Area.firstColumn = x;
-                        @is.Area.lastColumn = id;
-                        @is.Area.firstRow = y;
-                        @is.Area.lastRow = @if;
+                        CellAnchor @is = default(CellAnchor);
+                        @is.Range = default(CellRange5);
+                        @is.Range.FirstColumn = x;
+                        @is.Range.LastColumn = id;
+                        @is.Range.FirstRow = y;
+                        @is.Range.LastRow = @if;
                         @is.SheetIndex = l.SheetIndex();
                         return (object)@is;
                     }
@@ -118,12 +118,12 @@ internal partial class FormulaEvaluator3 {
                 int @for = Context2.Book().References().SheetOf(arg);
                 if (A_0.Parent() != null && (sng = A_0.Parent().Label()) != null) {
                     if (sng == MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.Decode("", 14)) {
-                        RangeReference gap = default(RangeReference);
-                        gap.Area = default(CellRange5);
-                        gap.Area.firstColumn = avg;
-                        gap.Area.lastColumn = col;
-                        gap.Area.firstRow = ctr;
-                        gap.Area.lastRow = dbl;
+                        CellAnchor gap = default(CellAnchor);
+                        gap.Range = default(CellRange5);
+                        gap.Range.FirstColumn = avg;
+                        gap.Range.LastColumn = col;
+                        gap.Range.FirstRow = ctr;
+                        gap.Range.LastRow = dbl;
                         gap.SheetIndex = @for;
                         return (object)gap;
                     }
@@ -156,12 +156,12 @@ internal partial class FormulaEvaluator3 {
             if (A_0.Parent() != null && (sng = A_0.Parent().Label()) != null) {
                 if (sng == MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.Decode("", 14)
                     || sng == MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.Decode("", 14)) {
-                    RangeReference tr = default(RangeReference);
-                    tr.Area = default(CellRange5);
-                    tr.Area.firstColumn = on;
-                    tr.Area.lastColumn = on;
-                    tr.Area.firstRow = @or;
-                    tr.Area.lastRow = @or;
+                    CellAnchor tr = default(CellAnchor);
+                    tr.Range = default(CellRange5);
+                    tr.Range.FirstColumn = on;
+                    tr.Range.LastColumn = on;
+                    tr.Range.FirstRow = @or;
+                    tr.Range.LastRow = @or;
                     tr.SheetIndex = l.SheetIndex();
                     return (object)tr;
                 }
@@ -185,12 +185,12 @@ internal partial class FormulaEvaluator3 {
             DateConverter.ParseCellAddress(d.Replace(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.Decode("", 14), ""), out @get, out hdc);
             if (A_0.Parent() != null && (sng = A_0.Parent().Label()) != null) {
                 if (sng == MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.Decode("", 14)) {
-                    RangeReference @int = default(RangeReference);
-                    @int.Area = default(CellRange5);
-                    @int.Area.firstColumn = @get;
-                    @int.Area.lastColumn = @get;
-                    @int.Area.firstRow = hdc;
-                    @int.Area.lastRow = hdc;
+                    CellAnchor @int = default(CellAnchor);
+                    @int.Range = default(CellRange5);
+                    @int.Range.FirstColumn = @get;
+                    @int.Range.LastColumn = @get;
+                    @int.Range.FirstRow = hdc;
+                    @int.Range.LastRow = hdc;
                     @int.SheetIndex = A_1.Owner().Sheet().SheetIndex();
                     return (object)@int;
                 }
@@ -229,12 +229,12 @@ internal partial class FormulaEvaluator3 {
                     || sng == MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.Decode("", 14)
                     || sng == MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.Decode("", 14)
                     || sng == MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.Decode("", 14)) {
-                    RangeReference pts = default(RangeReference);
-                    pts.Area = default(CellRange5);
-                    pts.Area.firstColumn = mso;
-                    pts.Area.lastColumn = @out;
-                    pts.Area.firstRow = @new;
-                    pts.Area.lastRow = pcf;
+                    CellAnchor pts = default(CellAnchor);
+                    pts.Range = default(CellRange5);
+                    pts.Range.FirstColumn = mso;
+                    pts.Range.LastColumn = @out;
+                    pts.Range.FirstRow = @new;
+                    pts.Range.LastRow = pcf;
                     pts.SheetIndex = A_1.Owner().Sheet().SheetIndex();
                     return (object)pts;
                 }
@@ -316,13 +316,13 @@ internal partial class FormulaEvaluator3 {
                         break;
                     case 4:
                     case 5:
-                        return (object)new RangeReference() { Area = raw.Range(), SheetIndex = raw.Sheet().SheetIndex() };
+                        return (object)new CellAnchor() { Range = raw.Range(), SheetIndex = raw.Sheet().SheetIndex() };
                     case 6:
                         if (A_0.Parent().Children()[0] != (object)A_0) {
                             @ref = true;
                             break;
                         }
-                        return (object)new RangeReference() { Area = raw.Range(), SheetIndex = raw.Sheet().SheetIndex() };
+                        return (object)new CellAnchor() { Range = raw.Range(), SheetIndex = raw.Sheet().SheetIndex() };
                     case 7:
                         return (object)(double)(raw.FirstColumn() + 1);
                     case 8:

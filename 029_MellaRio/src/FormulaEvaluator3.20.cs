@@ -116,8 +116,8 @@ internal partial class FormulaEvaluator3
         if (functionWithRangeResult is CellAnchor)
         {
             CellAnchor PtgRefVariable = (CellAnchor)functionWithRangeResult;
-            Allocator af = this.Context.Sheets().rgm(PtgRefVariable.ayhw).jvi();
-            RangeBounds aggregatetRef = PtgRefVariable.ayhy;
+            Allocator af = this.Context.Sheets().rgm(PtgRefVariable.SheetIndex).jvi();
+            RangeBounds aggregatetRef = PtgRefVariable.Range;
             offsetRows = (int)ValueConverter.ToDouble(objValue);
             offsetColumns = (int)ValueConverter.ToDouble(objArray3);
             int newRowFirst_6;
@@ -152,7 +152,7 @@ internal partial class FormulaEvaluator3
                 {
                     aggregatetRef.FirstY = newColumnFirst_7;
                     aggregatetRef.LastY = newColumnLast_9;
-                    PtgRefVariable.ayhy = aggregatetRef;
+                    PtgRefVariable.Range = aggregatetRef;
                     return PtgRefVariable;
                 }
                 return this.EvaluateNode(functionWithRange, af.Document(), ta, aggregatetRef.FirstX, aggregatetRef.LastX, newColumnFirst_7, newColumnLast_9, false, true);
@@ -178,7 +178,7 @@ internal partial class FormulaEvaluator3
                 {
                     aggregatetRef.FirstX = newRowFirst_6;
                     aggregatetRef.LastX = newRowFirst_6;
-                    PtgRefVariable.ayhy = aggregatetRef;
+                    PtgRefVariable.Range = aggregatetRef;
                     return PtgRefVariable;
                 }
                 return this.ReadRowValues(functionWithRange, af.Document(), ta, newRowFirst_6, newRowFirst_6, aggregatetRef.FirstY, aggregatetRef.LastY, false);
@@ -207,7 +207,7 @@ internal partial class FormulaEvaluator3
                 {
                     aggregatetRef.LastX = aggregatetRef.FirstX = newRowFirst_6;
                     aggregatetRef.LastY = aggregatetRef.FirstY = newColumnFirst_7;
-                    PtgRefVariable.ayhy = aggregatetRef;
+                    PtgRefVariable.Range = aggregatetRef;
                     return PtgRefVariable;
                 }
             }

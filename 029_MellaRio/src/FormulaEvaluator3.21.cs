@@ -92,11 +92,11 @@ internal partial class FormulaEvaluator3
                         || functionName == RecordTableEnumerator.b("", stringKey)))
                 {
                     CellAnchor anchor = new CellAnchor();
-                    anchor.ayhy.FirstX = firstRow;
-                    anchor.ayhy.LastX = lastRow;
-                    anchor.ayhy.FirstY = firstColumn;
-                    anchor.ayhy.LastY = lastColumn;
-                    anchor.ayhw = sheet.RowCount();
+                    anchor.Range.FirstX = firstRow;
+                    anchor.Range.LastX = lastRow;
+                    anchor.Range.FirstY = firstColumn;
+                    anchor.Range.LastY = lastColumn;
+                    anchor.SheetIndex = sheet.RowCount();
                     return anchor;
                 }
                 return this.ReadRowValues(node, sheet, cell, (int)(ushort)firstRow, (int)(ushort)lastRow, (int)(byte)firstColumn, (int)(byte)lastColumn, true);
@@ -110,11 +110,11 @@ internal partial class FormulaEvaluator3
                     if (functionName == RecordTableEnumerator.b("", stringKey) || functionName == RecordTableEnumerator.b("", stringKey))
                     {
                         CellAnchor anchor = new CellAnchor();
-                        anchor.ayhy.FirstX = row;
-                        anchor.ayhy.LastX = row;
-                        anchor.ayhy.FirstY = column;
-                        anchor.ayhy.LastY = column;
-                        anchor.ayhw = sheet.RowCount();
+                        anchor.Range.FirstX = row;
+                        anchor.Range.LastX = row;
+                        anchor.Range.FirstY = column;
+                        anchor.Range.LastY = column;
+                        anchor.SheetIndex = sheet.RowCount();
                         return anchor;
                     }
                     if (functionName == RecordTableEnumerator.b("", stringKey))
@@ -158,11 +158,11 @@ internal partial class FormulaEvaluator3
                     if (functionName == RecordTableEnumerator.b("", stringKey))
                     {
                         CellAnchor anchor = new CellAnchor();
-                        anchor.ayhy.FirstX = firstRow;
-                        anchor.ayhy.LastX = lastRow;
-                        anchor.ayhy.FirstY = firstColumn;
-                        anchor.ayhy.LastY = lastColumn;
-                        anchor.ayhw = targetSheet;
+                        anchor.Range.FirstX = firstRow;
+                        anchor.Range.LastX = lastRow;
+                        anchor.Range.FirstY = firstColumn;
+                        anchor.Range.LastY = lastColumn;
+                        anchor.SheetIndex = targetSheet;
                         return anchor;
                     }
                     if (functionName == RecordTableEnumerator.b("", stringKey))
@@ -207,11 +207,11 @@ internal partial class FormulaEvaluator3
                 if (functionName == RecordTableEnumerator.b("", stringKey))
                 {
                     CellAnchor anchor = new CellAnchor();
-                    anchor.ayhy.FirstX = row;
-                    anchor.ayhy.LastX = row;
-                    anchor.ayhy.FirstY = column;
-                    anchor.ayhy.LastY = column;
-                    anchor.ayhw = cell.Context().aect().RowCount();
+                    anchor.Range.FirstX = row;
+                    anchor.Range.LastX = row;
+                    anchor.Range.FirstY = column;
+                    anchor.Range.LastY = column;
+                    anchor.SheetIndex = cell.Context().aect().RowCount();
                     return anchor;
                 }
                 if (functionName == RecordTableEnumerator.b("", stringKey))
@@ -268,11 +268,11 @@ internal partial class FormulaEvaluator3
                     || functionName == RecordTableEnumerator.b("", stringKey))
                 {
                     CellAnchor anchor = new CellAnchor();
-                    anchor.ayhy.FirstX = firstRow;
-                    anchor.ayhy.LastX = lastRow;
-                    anchor.ayhy.FirstY = firstColumn;
-                    anchor.ayhy.LastY = lastColumn;
-                    anchor.ayhw = cell.Context().aect().RowCount();
+                    anchor.Range.FirstX = firstRow;
+                    anchor.Range.LastX = lastRow;
+                    anchor.Range.FirstY = firstColumn;
+                    anchor.Range.LastY = lastColumn;
+                    anchor.SheetIndex = cell.Context().aect().RowCount();
                     return anchor;
                 }
                 if (functionName == RecordTableEnumerator.b("", stringKey) || functionName == RecordTableEnumerator.b("", stringKey))
@@ -331,14 +331,14 @@ internal partial class FormulaEvaluator3
                             break;
                         case 4:
                         case 5:
-                            return new CellAnchor { ayhy = range.Bounds(), ayhw = range.SheetData().RowCount() };
+                            return new CellAnchor { Range = range.Bounds(), SheetIndex = range.SheetData().RowCount() };
                         case 6:
                             if (node.Parent().Children()[0] != (object)node)
                             {
                                 useFirstCell = true;
                                 break;
                             }
-                            return new CellAnchor { ayhy = range.Bounds(), ayhw = range.SheetData().RowCount() };
+                            return new CellAnchor { Range = range.Bounds(), SheetIndex = range.SheetData().RowCount() };
                         case 7:
                             return (double)(range.FirstColumn() + 1);
                         case 8:

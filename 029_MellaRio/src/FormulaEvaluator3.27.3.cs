@@ -129,9 +129,9 @@ internal partial class FormulaEvaluator3
                 else
                 {
                     object target = ahxo((SpreadsheetNode)pm.Children()[1], range);
-                    if (target is RangeReference)
+                    if (target is CellAnchor)
                     {
-                        localization.Append(Context2.ahgx().few(((RangeReference)target).apmb).arec());
+                        localization.Append(Context2.ahgx().few(((CellAnchor)target).SheetIndex).arec());
                     }
                     else
                     {

@@ -82,7 +82,7 @@ internal partial class FormulaEvaluator3
         double[] numbers;
         double[][] grid;
         int rowFirst, rowLast, columnFirst, columnLast, rowIndex, columnIndex, width;
-        RangeReference range;
+        CellAnchor range;
         WorkbookContext book;
         Worksheet2 sheet;
         Row2 row;
@@ -117,14 +117,14 @@ internal partial class FormulaEvaluator3
             if (arg == null)
                 continue;
 
-            if (arg is RangeReference)
+            if (arg is CellAnchor)
             {
-                range = (RangeReference)arg;
+                range = (CellAnchor)arg;
                 book = Context2.GetSheets().Find(range.SheetName);
-                rowFirst = range.Area.FirstRow;
-                columnFirst = range.Area.FirstColumn;
-                rowLast = range.Area.LastRow;
-                columnLast = range.Area.LastColumn;
+                rowFirst = range.Range.FirstRow;
+                columnFirst = range.Range.FirstColumn;
+                rowLast = range.Range.LastRow;
+                columnLast = range.Range.LastColumn;
             }
 
             if (book != null)

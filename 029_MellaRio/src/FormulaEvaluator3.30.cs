@@ -94,7 +94,7 @@ internal partial class FormulaEvaluator3
                         object reference = EvaluateToken((DocumentNode)node.Children()[1], cell);
                         if (reference is CellAnchor)
                         {
-                            builder.Append(Context.Sheets().rgm(((CellAnchor)reference).ayhw).jvp());
+                            builder.Append(Context.Sheets().rgm(((CellAnchor)reference).SheetIndex).jvp());
                         }
                         else
                         {

@@ -123,11 +123,11 @@ partial class FormulaEvaluator3
 					if (node.Parent().Children()[1] == node)
 					{
 						anchor = default(CellAnchor);
-						anchor.Bounds.FirstX = row;
-						anchor.Bounds.LastX = row;
-						anchor.Bounds.FirstY = column;
-						anchor.Bounds.LastY = column;
-						anchor.RowCount = sheet.RowCount();
+						anchor.Range.FirstX = row;
+						anchor.Range.LastX = row;
+						anchor.Range.FirstY = column;
+						anchor.Range.LastY = column;
+						anchor.SheetIndex = sheet.RowCount();
 						return anchor;
 					}
 					cell = sheet.Context().GetCell(row, column, false);
@@ -228,23 +228,23 @@ partial class FormulaEvaluator3
 				case 11:
 				case 12:
 					anchor = default(CellAnchor);
-					anchor.Bounds.FirstX = row;
-					anchor.Bounds.LastX = row;
-					anchor.Bounds.FirstY = column;
-					anchor.Bounds.LastY = column;
+					anchor.Range.FirstX = row;
+					anchor.Range.LastX = row;
+					anchor.Range.FirstY = column;
+					anchor.Range.LastY = column;
 					anchor.Owner = this.Context.Sheets().Owner();
-					anchor.RowCount = sheet.RowCount();
+					anchor.SheetIndex = sheet.RowCount();
 					anchor.Sheet = sheet;
 					return anchor;
 				case 13:
 					if (node.Parent().Children()[1] == node)
 					{
 						anchor = default(CellAnchor);
-						anchor.Bounds.FirstX = row;
-						anchor.Bounds.LastX = row;
-						anchor.Bounds.FirstY = column;
-						anchor.Bounds.LastY = column;
-						anchor.RowCount = sheet.RowCount();
+						anchor.Range.FirstX = row;
+						anchor.Range.LastX = row;
+						anchor.Range.FirstY = column;
+						anchor.Range.LastY = column;
+						anchor.SheetIndex = sheet.RowCount();
 						anchor.Owner = this.Context.Sheets().Owner();
 						anchor.Sheet = sheet;
 						return anchor;

@@ -83,7 +83,7 @@ internal partial class FormulaEvaluator3
         }
 
         object target = ahxo((SpreadsheetNode)node.Children()[1], context);
-        if (!(target is RangeReference)) {
+        if (!(target is CellAnchor)) {
             return ErrorValue3.Value;
         }
 
@@ -99,8 +99,8 @@ internal partial class FormulaEvaluator3
             arguments[i - 2] = argument;
         }
 
-        RangeReference range = (RangeReference)target;
-        return range.apmc.ardw().nda(range.apmd.afra, range.apmd.afrc, name.ToString(), arguments);
+        CellAnchor range = (CellAnchor)target;
+        return range.Sheet.ardw().nda(range.Range.afra, range.Range.afrc, name.ToString(), arguments);
     }
 
     private object BuildGridWithFlag(SpreadsheetNode node, WorkbookContext workbook, EvaluationContext2 context, int firstRow, int lastRow, int firstColumn, int lastColumn, bool flag) {

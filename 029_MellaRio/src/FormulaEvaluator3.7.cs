@@ -144,7 +144,7 @@ internal partial class FormulaEvaluator3 {
             num2++;
         }
         CellAnchor anchor = (CellAnchor)obj2;
-        return anchor.ayhx.Colors2().roc(anchor.ayhy.abqk, anchor.ayhy.abqm, obj.ToString(), exp_);
+        return anchor.Sheet.Colors2().roc(anchor.Range.abqk, anchor.Range.abqm, obj.ToString(), exp_);
     }
 
     private object ReadRowValues(DocumentNode A_0, Worksheet2 A_1, Cell A_2, int A_3, int A_4, int A_5, int A_6, bool A_7)

@@ -340,11 +340,11 @@ internal partial class FormulaEvaluator3
 			if (node.Parent().Children()[0] != node)
 				return ReadRangeValues(node, sheet, cell, firstRow, lastRow, firstColumn, lastColumn);
 			CellAnchor anchor = default(CellAnchor);
-			anchor.ayhy.abqk = firstRow;
-			anchor.ayhy.abql = lastRow;
-			anchor.ayhy.abqm = firstColumn;
-			anchor.ayhy.abqn = lastColumn;
-			anchor.ayhw = sheet.RowCount();
+			anchor.Range.abqk = firstRow;
+			anchor.Range.abql = lastRow;
+			anchor.Range.abqm = firstColumn;
+			anchor.Range.abqn = lastColumn;
+			anchor.SheetIndex = sheet.RowCount();
 			return anchor;
 		}
 		case 16:
@@ -354,11 +354,11 @@ internal partial class FormulaEvaluator3
 			if (node.Parent().Children()[1] != node)
 				return ReadRangeValues(node, sheet, cell, firstRow, lastRow, firstColumn, lastColumn);
 			CellAnchor anchor = default(CellAnchor);
-			anchor.ayhy.abqk = firstRow;
-			anchor.ayhy.abql = lastRow;
-			anchor.ayhy.abqm = firstColumn;
-			anchor.ayhy.abqn = lastColumn;
-			anchor.ayhw = sheet.RowCount();
+			anchor.Range.abqk = firstRow;
+			anchor.Range.abql = lastRow;
+			anchor.Range.abqm = firstColumn;
+			anchor.Range.abqn = lastColumn;
+			anchor.SheetIndex = sheet.RowCount();
 			return anchor;
 		}
 		case 19:
@@ -366,22 +366,22 @@ internal partial class FormulaEvaluator3
 			if (node.Parent().Children().Count <= 2 || node.Parent().Children()[2] != node)
 				return ReadRangeValues(node, sheet, cell, firstRow, lastRow, firstColumn, lastColumn);
 			CellAnchor anchor = default(CellAnchor);
-			anchor.ayhy.abqk = firstRow;
-			anchor.ayhy.abql = originalLastRow;
-			anchor.ayhy.abqm = firstColumn;
-			anchor.ayhy.abqn = originalLastColumn;
-			anchor.ayhw = sheet.RowCount();
+			anchor.Range.abqk = firstRow;
+			anchor.Range.abql = originalLastRow;
+			anchor.Range.abqm = firstColumn;
+			anchor.Range.abqn = originalLastColumn;
+			anchor.SheetIndex = sheet.RowCount();
 			return anchor;
 		}
 		case 20:
 		{
 			CellAnchor anchor = default(CellAnchor);
-			anchor.ayhy.abqk = firstRow;
-			anchor.ayhy.abql = lastRow;
-			anchor.ayhy.abqm = firstColumn;
-			anchor.ayhy.abqn = lastColumn;
-			anchor.ayhw = sheet.RowCount();
-			anchor.ayhv = Context.adbc().rgu();
+			anchor.Range.abqk = firstRow;
+			anchor.Range.abql = lastRow;
+			anchor.Range.abqm = firstColumn;
+			anchor.Range.abqn = lastColumn;
+			anchor.SheetIndex = sheet.RowCount();
+			anchor.BookIndex = Context.adbc().rgu();
 			return anchor;
 		}
 		case 21:
@@ -393,11 +393,11 @@ internal partial class FormulaEvaluator3
 			if (sheet.Context().aedf(0) < lastRow)
 				lastRow = sheet.Context().aedf(0);
 			CellAnchor anchor = default(CellAnchor);
-			anchor.ayhy.abqk = firstRow;
-			anchor.ayhy.abql = lastRow;
-			anchor.ayhy.abqm = firstColumn;
-			anchor.ayhy.abqn = lastColumn;
-			anchor.ayhw = sheet.RowCount();
+			anchor.Range.abqk = firstRow;
+			anchor.Range.abql = lastRow;
+			anchor.Range.abqm = firstColumn;
+			anchor.Range.abqn = lastColumn;
+			anchor.SheetIndex = sheet.RowCount();
 			return anchor;
 		}
 		case 24:
@@ -408,11 +408,11 @@ internal partial class FormulaEvaluator3
 			if (sheet.Context().aedf(0) < lastRow)
 				lastRow = sheet.Context().aedf(0);
 			CellAnchor anchor = default(CellAnchor);
-			anchor.ayhy.abqk = firstRow;
-			anchor.ayhy.abql = lastRow;
-			anchor.ayhy.abqm = firstColumn;
-			anchor.ayhy.abqn = lastColumn;
-			anchor.ayhw = sheet.RowCount();
+			anchor.Range.abqk = firstRow;
+			anchor.Range.abql = lastRow;
+			anchor.Range.abqm = firstColumn;
+			anchor.Range.abqn = lastColumn;
+			anchor.SheetIndex = sheet.RowCount();
 			return anchor;
 		}
 		case 28:
@@ -433,11 +433,11 @@ internal partial class FormulaEvaluator3
 			if (node.Parent().Children()[0] == node)
 				return ReadRangeValues(node, sheet, cell, firstRow, lastRow, firstColumn, lastColumn);
 			CellAnchor anchor = default(CellAnchor);
-			anchor.ayhy.abqk = firstRow;
-			anchor.ayhy.abqm = firstColumn;
-			anchor.ayhy.abql = lastRow;
-			anchor.ayhy.abqn = lastColumn;
-			anchor.ayhw = sheet.RowCount();
+			anchor.Range.abqk = firstRow;
+			anchor.Range.abqm = firstColumn;
+			anchor.Range.abql = lastRow;
+			anchor.Range.abqn = lastColumn;
+			anchor.SheetIndex = sheet.RowCount();
 			return anchor;
 		}
 		case 31:
@@ -460,11 +460,11 @@ internal partial class FormulaEvaluator3
 		case 42:
 		{
 			CellAnchor anchor = default(CellAnchor);
-			anchor.ayhy.abqk = firstRow;
-			anchor.ayhy.abql = lastRow;
-			anchor.ayhy.abqm = firstColumn;
-			anchor.ayhy.abqn = lastColumn;
-			anchor.ayhw = sheet.RowCount();
+			anchor.Range.abqk = firstRow;
+			anchor.Range.abql = lastRow;
+			anchor.Range.abqm = firstColumn;
+			anchor.Range.abqn = lastColumn;
+			anchor.SheetIndex = sheet.RowCount();
 			return anchor;
 		}
 		case 43:
@@ -472,12 +472,12 @@ internal partial class FormulaEvaluator3
 			if (node.Parent().Children()[1] != node)
 				return ReadRangeValues(node, sheet, cell, firstRow, lastRow, firstColumn, lastColumn);
 			CellAnchor anchor = default(CellAnchor);
-			anchor.ayhy.abqk = firstRow;
-			anchor.ayhy.abql = lastRow;
-			anchor.ayhy.abqm = firstColumn;
-			anchor.ayhy.abqn = lastColumn;
-			anchor.ayhw = sheet.RowCount();
-			anchor.ayhx = sheet;
+			anchor.Range.abqk = firstRow;
+			anchor.Range.abql = lastRow;
+			anchor.Range.abqm = firstColumn;
+			anchor.Range.abqn = lastColumn;
+			anchor.SheetIndex = sheet.RowCount();
+			anchor.Sheet = sheet;
 			return anchor;
 		}
 		default:

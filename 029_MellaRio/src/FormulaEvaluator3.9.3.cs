@@ -123,16 +123,16 @@ internal partial class FormulaEvaluator3
                     try
                     {
                         object value = ahxo(Context2.ahgx().ffy().aoxm(name, A_1), null);
-                        if (!(value is RangeReference))
+                        if (!(value is CellAnchor))
                         {
                             return value;
                         }
-                        RangeReference reference = (RangeReference)value;
-                        int refSheet = reference.apmb;
-                        int refFirstRow = reference.apmd.afra;
-                        int refFirstColumn = reference.apmd.afrc;
-                        int refLastRow = reference.apmd.afrb;
-                        int refLastColumn = reference.apmd.afrd;
+                        CellAnchor reference = (CellAnchor)value;
+                        int refSheet = reference.SheetIndex;
+                        int refFirstRow = reference.Range.afra;
+                        int refFirstColumn = reference.Range.afrc;
+                        int refLastRow = reference.Range.afrb;
+                        int refLastColumn = reference.Range.afrd;
                         if (refFirstRow == refLastRow && refFirstColumn == refLastColumn)
                         {
                             return EvaluateReference(A_0, Context2.ahgx().few(refSheet), A_1, refFirstRow, refFirstColumn);
@@ -216,12 +216,12 @@ internal partial class FormulaEvaluator3
                     {
                         if (label == CellsColor.b(string.Empty, 4) || label == CellsColor.b(string.Empty, 4))
                         {
-                            RangeReference reference = default(RangeReference);
-                            reference.apmd.afra = row;
-                            reference.apmd.afrb = row;
-                            reference.apmd.afrc = column;
-                            reference.apmd.afrd = column;
-                            reference.apmb = A_1.GetCell().GetWorksheet().arez();
+                            CellAnchor reference = default(CellAnchor);
+                            reference.Range.afra = row;
+                            reference.Range.afrb = row;
+                            reference.Range.afrc = column;
+                            reference.Range.afrd = column;
+                            reference.SheetIndex = A_1.GetCell().GetWorksheet().arez();
                             return reference;
                         }
                         if (label == CellsColor.b(string.Empty, 4) || label == CellsColor.b(string.Empty, 4))

@@ -61,10 +61,10 @@ internal partial class FormulaEvaluator3
 	internal CellRange2 LoadBlock( CellAnchor anchor , bool create , bool fill , bool useLimits )
 	{
 		int sheet = anchor.SheetIndex;
-		int firstRow = anchor.Bounds.FirstX;
-		int firstColumn = anchor.Bounds.FirstY;
-		int lastRow = anchor.Bounds.LastX;
-		int lastColumn = anchor.Bounds.LastY;
+		int firstRow = anchor.Range.FirstX;
+		int firstColumn = anchor.Range.FirstY;
+		int lastRow = anchor.Range.LastX;
+		int lastColumn = anchor.Range.LastY;
 		if ( firstRow > lastRow )
 		{
 			int swap = firstRow;
@@ -341,10 +341,10 @@ internal partial class FormulaEvaluator3
 		CellAnchor second = (CellAnchor)rightValue;
 		if ( first.SheetIndex != second.SheetIndex )
 			return ErrorValue2.Value;
-		int startRow = first.Bounds.FirstX >= second.Bounds.FirstX ? second.Bounds.FirstX : first.Bounds.FirstX;
-		int startColumn = first.Bounds.FirstY >= second.Bounds.FirstY ? second.Bounds.FirstY : first.Bounds.FirstY;
-		int endRow = first.Bounds.LastX >= second.Bounds.LastX ? first.Bounds.LastX : second.Bounds.LastX;
-		int endColumn = first.Bounds.LastY >= second.Bounds.LastY ? first.Bounds.LastY : second.Bounds.LastY;
+		int startRow = first.Range.FirstX >= second.Range.FirstX ? second.Range.FirstX : first.Range.FirstX;
+		int startColumn = first.Range.FirstY >= second.Range.FirstY ? second.Range.FirstY : first.Range.FirstY;
+		int endRow = first.Range.LastX >= second.Range.LastX ? first.Range.LastX : second.Range.LastX;
+		int endColumn = first.Range.LastY >= second.Range.LastY ? first.Range.LastY : second.Range.LastY;
 		if ( node.Parent() != null && node.Name() == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.Decode( "" , 16 ) )
 		{
 			if ( endColumn < startColumn || endRow < startRow )
@@ -355,10 +355,10 @@ internal partial class FormulaEvaluator3
 			return ReadRowValues( node , Context.Sheets().GetSheet( first.SheetIndex ) , cell , startRow , endRow , startColumn , endColumn , asArray );
 		CellAnchor range = default( CellAnchor );
 		range.SheetIndex = first.SheetIndex;
-		range.Bounds.FirstX = startRow;
-		range.Bounds.FirstY = startColumn;
-		range.Bounds.LastX = endRow;
-		range.Bounds.LastY = endColumn;
+		range.Range.FirstX = startRow;
+		range.Range.FirstY = startColumn;
+		range.Range.LastX = endRow;
+		range.Range.LastY = endColumn;
 		return range;
 	}
 
@@ -380,7 +380,7 @@ internal partial class FormulaEvaluator3
 		CellAnchor second = (CellAnchor)rightValue;
 		if ( first.SheetIndex != second.SheetIndex )
 			return ErrorValue2.Value;
-		object intersection = RangeUtilities.IntersectRanges( first.Bounds , second.Bounds );
+		object intersection = RangeUtilities.IntersectRanges( first.Range , second.Range );
 		if ( intersection == null )
 			return ErrorValue2.Null;
 		if ( node.Parent() != null && node.Name() == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.Decode( "" , 7 ) )

@@ -40,9 +40,9 @@ internal partial class FormulaEvaluator4
 		if (table is CellAnchor)
 		{
 			anchor = (CellAnchor)table;
-			table = evaluator.ResolveRangeValue(node, evaluator.Context.adbc().rgm(anchor.ayhw), cell, anchor.ayhy.abqk, anchor.ayhy.abqk, anchor.ayhy.abqm, anchor.ayhy.abqn);
+			table = evaluator.ResolveRangeValue(node, evaluator.Context.adbc().rgm(anchor.SheetIndex), cell, anchor.Range.abqk, anchor.Range.abqk, anchor.Range.abqm, anchor.Range.abqn);
 			isRange = true;
-			if (rowIndex > anchor.ayhy.abql - anchor.ayhy.abqk)
+			if (rowIndex > anchor.Range.abql - anchor.Range.abqk)
 			{
 				return ErrorValue2.Reference;
 			}
@@ -88,7 +88,7 @@ internal partial class FormulaEvaluator4
 		int columnIndex = (int)ValueConverter.ToDouble(match);
 		if (isRange)
 		{
-			Cell target = evaluator.Context.adbc().rgm(anchor.ayhw).jvi().aecn(anchor.ayhy.abqk + rowIndex, anchor.ayhy.abqm + columnIndex);
+			Cell target = evaluator.Context.adbc().rgm(anchor.SheetIndex).jvi().aecn(anchor.Range.abqk + rowIndex, anchor.Range.abqm + columnIndex);
 			if (target != null)
 			{
 				return evaluator.GetCellValue(target);

@@ -7,7 +7,7 @@ internal partial class FormulaEvaluator5
         if (node.Children() == null || (node.Children().Count != 4 && node.Children().Count != 3))
         {
             throw new CriteriaException(StatusCode.InvalidArgumentCount,
-                MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0) + cell.Context().aect().SheetName
+                MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0) + cell.Context().aect().SheetName()
                 + MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0) + cell.Address);
         }
 
@@ -108,11 +108,11 @@ internal partial class FormulaEvaluator5
         }
 
         CellAnchor anchor = (CellAnchor)table;
-        Worksheet2 sheet = evaluator.Context.adbc().rgm(anchor.ayhw);
-        int firstRow = anchor.ayhy.abqk;
-        int column = anchor.ayhy.abqm;
-        int lastRow = anchor.ayhy.abql;
-        int usedRows = evaluator.GetCachedSpan(anchor.ayhw);
+        Worksheet2 sheet = evaluator.Context.adbc().rgm(anchor.SheetIndex);
+        int firstRow = anchor.Range.abqk;
+        int column = anchor.Range.abqm;
+        int lastRow = anchor.Range.abql;
+        int usedRows = evaluator.GetCachedSpan(anchor.SheetIndex);
         if (usedRows == -1)
         {
             firstRow = lastRow;

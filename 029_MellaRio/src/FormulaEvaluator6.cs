@@ -15,8 +15,8 @@ internal class FormulaEvaluator6
         if (source is CellAnchor)
         {
             anchor = (CellAnchor)source;
-            row = anchor.Bounds.FirstRow + rowOffset;
-            column = anchor.Bounds.FirstColumn + columnOffset;
+            row = anchor.Range.FirstRow + rowOffset;
+            column = anchor.Range.FirstColumn + columnOffset;
             cells = context.GetWorksheet(anchor.SheetIndex).GetCells();
             target = cells.GetCellOrCreate(row, column);
             if (target != null)
@@ -87,8 +87,8 @@ internal class FormulaEvaluator6
         if (range is CellAnchor)
         {
             anchor = (CellAnchor)range;
-            size[0] = anchor.Bounds.LastRow - anchor.Bounds.FirstRow + 1;
-            size[1] = anchor.Bounds.LastColumn - anchor.Bounds.FirstColumn + 1;
+            size[0] = anchor.Range.LastRow - anchor.Range.FirstRow + 1;
+            size[1] = anchor.Range.LastColumn - anchor.Range.FirstColumn + 1;
         }
         else if (range is object[][])
         {
@@ -173,7 +173,7 @@ internal class FormulaEvaluator6
             // Mutates the passed anchor in place and grows only the last row, by the smallest
             // criteria row count minus one; e.g. a single-cell value range with a 5x3 smallest
             // criteria size gets LastRow + 4.
-            anchor.Bounds.LastRow = anchor.Bounds.LastRow + size[0] - 1;
+            anchor.Range.LastRow = anchor.Range.LastRow + size[0] - 1;
         }
         return anchor;
     }

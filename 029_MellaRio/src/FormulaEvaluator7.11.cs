@@ -168,10 +168,10 @@ internal partial class FormulaEvaluator7
 				}
 				CellAnchor anchor = (CellAnchor)value;
 				sheetIndex = anchor.SheetIndex;
-				firstRow = anchor.Area.FirstRow;
-				firstColumn = anchor.Area.FirstColumn;
-				lastRow = anchor.Area.LastRow;
-				lastColumn = anchor.Area.LastColumn;
+				firstRow = anchor.Range.FirstRow;
+				firstColumn = anchor.Range.FirstColumn;
+				lastRow = anchor.Range.LastRow;
+				lastColumn = anchor.Range.LastColumn;
 				if (firstRow == lastRow && firstColumn == lastColumn)
 				{
 					return ResolveCellReference(node, workbook.GetSheet(sheetIndex), cell, firstRow, firstColumn);
@@ -222,10 +222,10 @@ internal partial class FormulaEvaluator7
 				if (asAnchor)
 				{
 					CellAnchor anchor = default(CellAnchor);
-					anchor.Area.FirstRow = row;
-					anchor.Area.LastRow = row;
-					anchor.Area.FirstColumn = column;
-					anchor.Area.LastColumn = column;
+					anchor.Range.FirstRow = row;
+					anchor.Range.LastRow = row;
+					anchor.Range.FirstColumn = column;
+					anchor.Range.LastColumn = column;
 					anchor.SheetIndex = cell.Context().GetWorksheet().GetIndex();
 					return anchor;
 				}

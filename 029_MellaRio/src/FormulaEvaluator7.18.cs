@@ -28,7 +28,7 @@ internal partial class FormulaEvaluator7
             return null;
         }
         CellAnchor anchor = (CellAnchor)reference;
-        RangeBounds refPtg = anchor.ayhy;
+        RangeBounds refPtg = anchor.Range;
 
         int rowOffset = 0;
         if (rows != null)
@@ -195,7 +195,7 @@ internal partial class FormulaEvaluator7
         {
             if (cell == null)
             {
-                anchor.ayhy = refPtg;
+                anchor.Range = refPtg;
                 return anchor;
             }
         }
@@ -210,21 +210,21 @@ internal partial class FormulaEvaluator7
                     || parentName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 11)
                     || parentName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 11))
                 {
-                    anchor.ayhy = refPtg;
+                    anchor.Range = refPtg;
                     return anchor;
                 }
                 if (parentName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 11)
                     && node.Parent().Children().Count == 3
                     && node.Parent().Children()[2] == (object)node)
                 {
-                    anchor.ayhy = refPtg;
+                    anchor.Range = refPtg;
                     return anchor;
                 }
             }
         }
         else if (node.Parent().Payload() != null && node.Parent().Payload()[0] == 17)
         {
-            anchor.ayhy = refPtg;
+            anchor.Range = refPtg;
             return anchor;
         }
 
@@ -233,14 +233,14 @@ internal partial class FormulaEvaluator7
             if (node.Parent() != null && node.Parent().Payload() != null && node.Payload().Length > 0 && node.Parent().Payload()[0] == 17)
             {
                 node.Name(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 11));
-                anchor.ayhy = refPtg;
+                anchor.Range = refPtg;
                 return anchor;
             }
-            object cellValue = ResolveCellReference(node, Context.Sheets().rgm(anchor.ayhw), cell, refPtg.FirstX, refPtg.FirstY);
+            object cellValue = ResolveCellReference(node, Context.Sheets().rgm(anchor.SheetIndex), cell, refPtg.FirstX, refPtg.FirstY);
             node.Name(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 11));
             return cellValue;
         }
-        object rangeValue = ResolveRangeValue(node, Context.Sheets().rgm(anchor.ayhw), cell, refPtg.FirstX, refPtg.LastX, refPtg.FirstY, refPtg.LastY);
+        object rangeValue = ResolveRangeValue(node, Context.Sheets().rgm(anchor.SheetIndex), cell, refPtg.FirstX, refPtg.LastX, refPtg.FirstY, refPtg.LastY);
         node.Name(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 11));
         return rangeValue;
     }

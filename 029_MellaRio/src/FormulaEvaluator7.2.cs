@@ -49,7 +49,7 @@ internal partial class FormulaEvaluator7
                 firstColumn = swap;
             }
 
-            return BuildValueGridWithFlag(node, cell.Context().Worksheet, cell, firstRow, lastRow, firstColumn, lastColumn, arrayMode);
+            return BuildValueGridWithFlag(node, cell.Context().Worksheet(), cell, firstRow, lastRow, firstColumn, lastColumn, arrayMode);
         }
 
         if (!(left is CellAnchor) || !(right is CellAnchor))
@@ -64,10 +64,10 @@ internal partial class FormulaEvaluator7
             return ErrorValue2.Reference;
         }
 
-        int top = Math.Min(start.Area.FirstRow, end.Area.FirstRow);
-        int leftColumn = Math.Min(start.Area.FirstColumn, end.Area.FirstColumn);
-        int bottom = Math.Max(start.Area.LastRow, end.Area.LastRow);
-        int rightColumn = Math.Max(start.Area.LastColumn, end.Area.LastColumn);
+        int top = Math.Min(start.Range.FirstRow, end.Range.FirstRow);
+        int leftColumn = Math.Min(start.Range.FirstColumn, end.Range.FirstColumn);
+        int bottom = Math.Max(start.Range.LastRow, end.Range.LastRow);
+        int rightColumn = Math.Max(start.Range.LastColumn, end.Range.LastColumn);
 
         if (node.Parent() != null && node.Name() == "")
         {
@@ -89,10 +89,10 @@ internal partial class FormulaEvaluator7
 
         CellAnchor range = default(CellAnchor);
         range.SheetIndex = start.SheetIndex;
-        range.Area.FirstRow = top;
-        range.Area.FirstColumn = leftColumn;
-        range.Area.LastRow = bottom;
-        range.Area.LastColumn = rightColumn;
+        range.Range.FirstRow = top;
+        range.Range.FirstColumn = leftColumn;
+        range.Range.LastRow = bottom;
+        range.Range.LastColumn = rightColumn;
         return range;
     }
 

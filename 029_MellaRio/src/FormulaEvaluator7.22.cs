@@ -198,8 +198,8 @@ internal partial class FormulaEvaluator7
 			return source;
 		}
 		CellAnchor anchor = (CellAnchor)source;
-		Allocator sheet = Context.Sheets().rgm(anchor.ayhw).jvi();
-		RangeBounds bounds = anchor.ayhy;
+		Allocator sheet = Context.Sheets().rgm(anchor.SheetIndex).jvi();
+		RangeBounds bounds = anchor.Range;
 		int rowOffset = (int)ValueConverter.ToDouble(rowArgument);
 		int columnOffset = (int)ValueConverter.ToDouble(columnArgument);
 		if (rowOffset == 0)
@@ -230,7 +230,7 @@ internal partial class FormulaEvaluator7
 			{
 				bounds.FirstY = firstY;
 				bounds.LastY = lastY;
-				anchor.ayhy = bounds;
+				anchor.Range = bounds;
 				return anchor;
 			}
 			return EvaluateExpression(node, sheet.Document(), cell, bounds.FirstX, bounds.LastX, firstY, lastY, false, true);
@@ -257,7 +257,7 @@ internal partial class FormulaEvaluator7
 			{
 				bounds.FirstX = rowIndex;
 				bounds.LastX = rowIndex;
-				anchor.ayhy = bounds;
+				anchor.Range = bounds;
 				return anchor;
 			}
 			return BuildValueGridWithFlag(node, sheet.Document(), cell, rowIndex, rowIndex, bounds.FirstY, bounds.LastY, false);
@@ -286,7 +286,7 @@ internal partial class FormulaEvaluator7
 			{
 				bounds.LastX = bounds.FirstX = targetRow;
 				bounds.LastY = bounds.FirstY = targetColumn;
-				anchor.ayhy = bounds;
+				anchor.Range = bounds;
 				return anchor;
 			}
 		}

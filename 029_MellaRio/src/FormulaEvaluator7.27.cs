@@ -92,7 +92,7 @@ internal partial class FormulaEvaluator7
     }
     private object EvaluateReference(DocumentNode A_0, CellAnchor A_1, Cell A_2)
     {
-        return ResolveRangeValue(A_0, Context.Sheets().GetSheet(A_1.SheetIndex), A_2, A_1.Area.FirstRow, A_1.Area.FirstColumn, A_1.Area.LastRow, A_1.Area.LastColumn);
+        return ResolveRangeValue(A_0, Context.Sheets().GetSheet(A_1.SheetIndex), A_2, A_1.Range.FirstRow, A_1.Range.FirstColumn, A_1.Range.LastRow, A_1.Range.LastColumn);
     }
     private object EvaluateAggregate2(DocumentNode A_0, Cell A_1)
     {

@@ -152,11 +152,11 @@ internal partial class FormulaEvaluator7
             if (argument is CellAnchor)
             {
                 CellAnchor anchor = (CellAnchor)argument;
-                sheet = this.Context.Sheets().rgm(anchor.ayhw);
-                firstRow = anchor.ayhy.abqk;
-                firstColumn = anchor.ayhy.abqm;
-                lastRow = anchor.ayhy.abql;
-                lastColumn = anchor.ayhy.abqn;
+                sheet = this.Context.Sheets().rgm(anchor.SheetIndex);
+                firstRow = anchor.Range.abqk;
+                firstColumn = anchor.Range.abqm;
+                lastRow = anchor.Range.abql;
+                lastColumn = anchor.Range.abqn;
             }
             if (sheet != null)
             {

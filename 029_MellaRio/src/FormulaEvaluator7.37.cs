@@ -125,7 +125,7 @@ internal partial class FormulaEvaluator7
             cell.Locked = true;
             return cell.ComputedValue;
           }
-          string key = cell.Context().aect().jvp() + "!" + cell.Address;
+          string key = cell.Context().aect().jvp() + "!" + cell.Address();
           if (this.EntryMap[(object) key] == null)
           {
             CacheEntry created = new CacheEntry();

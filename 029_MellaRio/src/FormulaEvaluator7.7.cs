@@ -235,11 +235,11 @@ internal partial class FormulaEvaluator7
 						if (node.Parent().Children()[1] == (object)node)
 						{
 							CellAnchor anchor = default(CellAnchor);
-							anchor.Bounds.FirstX = row;
-							anchor.Bounds.LastX = row;
-							anchor.Bounds.FirstY = column;
-							anchor.Bounds.LastY = column;
-							anchor.SheetKey = sheet.RowCount();
+							anchor.Range.FirstX = row;
+							anchor.Range.LastX = row;
+							anchor.Range.FirstY = column;
+							anchor.Range.LastY = column;
+							anchor.SheetIndex = sheet.RowCount();
 							return anchor;
 						}
 						target = sheet.Context().GetCell(row, column, false);
@@ -284,11 +284,11 @@ internal partial class FormulaEvaluator7
 						if (node.Parent().Parent() != null && node.Parent().Children()[0] != (object)node && node.Parent().Parent().Name() == RecordTableEnumerator.b("獥ᑕ湒", 18))
 						{
 							CellAnchor anchor = default(CellAnchor);
-							anchor.Bounds.FirstX = row;
-							anchor.Bounds.LastX = row;
-							anchor.Bounds.FirstY = column;
-							anchor.Bounds.LastY = column;
-							anchor.SheetKey = sheet.RowCount();
+							anchor.Range.FirstX = row;
+							anchor.Range.LastX = row;
+							anchor.Range.FirstY = column;
+							anchor.Range.LastY = column;
+							anchor.SheetIndex = sheet.RowCount();
 							anchor.Book = Context.Sheets().Book();
 							anchor.Sheet = sheet;
 							return anchor;
@@ -315,11 +315,11 @@ internal partial class FormulaEvaluator7
 					case 11:
 					{
 						CellAnchor anchor = default(CellAnchor);
-						anchor.Bounds.FirstX = row;
-						anchor.Bounds.LastX = row;
-						anchor.Bounds.FirstY = column;
-						anchor.Bounds.LastY = column;
-						anchor.SheetKey = sheet.RowCount();
+						anchor.Range.FirstX = row;
+						anchor.Range.LastX = row;
+						anchor.Range.FirstY = column;
+						anchor.Range.LastY = column;
+						anchor.SheetIndex = sheet.RowCount();
 						anchor.Book = Context.Sheets().Book();
 						anchor.Sheet = sheet;
 						return anchor;
@@ -329,11 +329,11 @@ internal partial class FormulaEvaluator7
 						if (node.Parent().Children()[1] == (object)node)
 						{
 							CellAnchor anchor = default(CellAnchor);
-							anchor.Bounds.FirstX = row;
-							anchor.Bounds.LastX = row;
-							anchor.Bounds.FirstY = column;
-							anchor.Bounds.LastY = column;
-							anchor.SheetKey = sheet.RowCount();
+							anchor.Range.FirstX = row;
+							anchor.Range.LastX = row;
+							anchor.Range.FirstY = column;
+							anchor.Range.LastY = column;
+							anchor.SheetIndex = sheet.RowCount();
 							anchor.Book = Context.Sheets().Book();
 							anchor.Sheet = sheet;
 							return anchor;

@@ -132,11 +132,11 @@ internal partial class FormulaEvaluator7 {
             }
             lastRow = sheet.Context().GetMaxRow(0) < lastRow ? sheet.Context().GetMaxRow(0) : lastRow;
             CellAnchor anchor = default(CellAnchor);
-            anchor.Bounds.FirstRow = firstRow;
-            anchor.Bounds.LastRow = lastRow;
-            anchor.Bounds.FirstColumn = firstColumn;
-            anchor.Bounds.LastColumn = lastColumn;
-            anchor.SheetId = sheet.RowCount();
+            anchor.Range.FirstRow = firstRow;
+            anchor.Range.LastRow = lastRow;
+            anchor.Range.FirstColumn = firstColumn;
+            anchor.Range.LastColumn = lastColumn;
+            anchor.SheetIndex = sheet.RowCount();
             return anchor;
         }
         case 5:
@@ -200,11 +200,11 @@ internal partial class FormulaEvaluator7 {
                 return ResolveRangeValue(node, sheet, cell, firstRow, lastRow, firstColumn, lastColumn);
             }
             CellAnchor anchor = default(CellAnchor);
-            anchor.Bounds.FirstRow = firstRow;
-            anchor.Bounds.LastRow = lastRow;
-            anchor.Bounds.FirstColumn = firstColumn;
-            anchor.Bounds.LastColumn = lastColumn;
-            anchor.SheetId = sheet.RowCount();
+            anchor.Range.FirstRow = firstRow;
+            anchor.Range.LastRow = lastRow;
+            anchor.Range.FirstColumn = firstColumn;
+            anchor.Range.LastColumn = lastColumn;
+            anchor.SheetIndex = sheet.RowCount();
             return anchor;
         }
         case 8:
@@ -214,11 +214,11 @@ internal partial class FormulaEvaluator7 {
                 return ResolveRangeValue(node, sheet, cell, firstRow, lastRow, firstColumn, lastColumn);
             }
             CellAnchor anchor = default(CellAnchor);
-            anchor.Bounds.FirstRow = firstRow;
-            anchor.Bounds.LastRow = lastRow;
-            anchor.Bounds.FirstColumn = firstColumn;
-            anchor.Bounds.LastColumn = lastColumn;
-            anchor.SheetId = sheet.RowCount();
+            anchor.Range.FirstRow = firstRow;
+            anchor.Range.LastRow = lastRow;
+            anchor.Range.FirstColumn = firstColumn;
+            anchor.Range.LastColumn = lastColumn;
+            anchor.SheetIndex = sheet.RowCount();
             return anchor;
         }
         case 11: {
@@ -226,20 +226,20 @@ internal partial class FormulaEvaluator7 {
                 return ResolveRangeValue(node, sheet, cell, firstRow, lastRow, firstColumn, lastColumn);
             }
             CellAnchor anchor = default(CellAnchor);
-            anchor.Bounds.FirstRow = firstRow;
-            anchor.Bounds.LastRow = originalLastRow;
-            anchor.Bounds.FirstColumn = firstColumn;
-            anchor.Bounds.LastColumn = originalLastColumn;
-            anchor.SheetId = sheet.RowCount();
+            anchor.Range.FirstRow = firstRow;
+            anchor.Range.LastRow = originalLastRow;
+            anchor.Range.FirstColumn = firstColumn;
+            anchor.Range.LastColumn = originalLastColumn;
+            anchor.SheetIndex = sheet.RowCount();
             return anchor;
         }
         case 12: {
             CellAnchor anchor = default(CellAnchor);
-            anchor.Bounds.FirstRow = firstRow;
-            anchor.Bounds.LastRow = lastRow;
-            anchor.Bounds.FirstColumn = firstColumn;
-            anchor.Bounds.LastColumn = lastColumn;
-            anchor.SheetId = sheet.RowCount();
+            anchor.Range.FirstRow = firstRow;
+            anchor.Range.LastRow = lastRow;
+            anchor.Range.FirstColumn = firstColumn;
+            anchor.Range.LastColumn = lastColumn;
+            anchor.SheetIndex = sheet.RowCount();
             anchor.SheetCount = Context.Sheets().GetCount();
             return anchor;
         }
@@ -251,11 +251,11 @@ internal partial class FormulaEvaluator7 {
             }
             lastRow = sheet.Context().GetMaxRow(0) < lastRow ? sheet.Context().GetMaxRow(0) : lastRow;
             CellAnchor anchor = default(CellAnchor);
-            anchor.Bounds.FirstRow = firstRow;
-            anchor.Bounds.LastRow = lastRow;
-            anchor.Bounds.FirstColumn = firstColumn;
-            anchor.Bounds.LastColumn = lastColumn;
-            anchor.SheetId = sheet.RowCount();
+            anchor.Range.FirstRow = firstRow;
+            anchor.Range.LastRow = lastRow;
+            anchor.Range.FirstColumn = firstColumn;
+            anchor.Range.LastColumn = lastColumn;
+            anchor.SheetIndex = sheet.RowCount();
             return anchor;
         }
         case 16:
@@ -265,11 +265,11 @@ internal partial class FormulaEvaluator7 {
         case 20:
         case 21: {
             CellAnchor anchor = default(CellAnchor);
-            anchor.Bounds.FirstRow = firstRow;
-            anchor.Bounds.LastRow = sheet.Context().GetMaxRow(0) < lastRow ? sheet.Context().GetMaxRow(0) : lastRow;
-            anchor.Bounds.FirstColumn = firstColumn;
-            anchor.Bounds.LastColumn = lastColumn;
-            anchor.SheetId = sheet.RowCount();
+            anchor.Range.FirstRow = firstRow;
+            anchor.Range.LastRow = sheet.Context().GetMaxRow(0) < lastRow ? sheet.Context().GetMaxRow(0) : lastRow;
+            anchor.Range.FirstColumn = firstColumn;
+            anchor.Range.LastColumn = lastColumn;
+            anchor.SheetIndex = sheet.RowCount();
             return anchor;
         }
         case 22: {
@@ -289,11 +289,11 @@ internal partial class FormulaEvaluator7 {
                 return ResolveRangeValue(node, sheet, cell, firstRow, lastRow, firstColumn, lastColumn);
             }
             CellAnchor anchor = default(CellAnchor);
-            anchor.Bounds.FirstRow = firstRow;
-            anchor.Bounds.FirstColumn = firstColumn;
-            anchor.Bounds.LastRow = lastRow;
-            anchor.Bounds.LastColumn = lastColumn;
-            anchor.SheetId = sheet.RowCount();
+            anchor.Range.FirstRow = firstRow;
+            anchor.Range.FirstColumn = firstColumn;
+            anchor.Range.LastRow = lastRow;
+            anchor.Range.LastColumn = lastColumn;
+            anchor.SheetIndex = sheet.RowCount();
             return anchor;
         }
         case 25:
@@ -335,11 +335,11 @@ internal partial class FormulaEvaluator7 {
         case 44:
         case 45: {
             CellAnchor anchor = default(CellAnchor);
-            anchor.Bounds.FirstRow = firstRow;
-            anchor.Bounds.LastRow = lastRow;
-            anchor.Bounds.FirstColumn = firstColumn;
-            anchor.Bounds.LastColumn = lastColumn;
-            anchor.SheetId = sheet.RowCount();
+            anchor.Range.FirstRow = firstRow;
+            anchor.Range.LastRow = lastRow;
+            anchor.Range.FirstColumn = firstColumn;
+            anchor.Range.LastColumn = lastColumn;
+            anchor.SheetIndex = sheet.RowCount();
             anchor.Sheet = sheet;
             return anchor;
         }
@@ -348,11 +348,11 @@ internal partial class FormulaEvaluator7 {
                 return ResolveRangeValue(node, sheet, cell, firstRow, lastRow, firstColumn, lastColumn);
             }
             CellAnchor anchor = default(CellAnchor);
-            anchor.Bounds.FirstRow = firstRow;
-            anchor.Bounds.LastRow = lastRow;
-            anchor.Bounds.FirstColumn = firstColumn;
-            anchor.Bounds.LastColumn = lastColumn;
-            anchor.SheetId = sheet.RowCount();
+            anchor.Range.FirstRow = firstRow;
+            anchor.Range.LastRow = lastRow;
+            anchor.Range.FirstColumn = firstColumn;
+            anchor.Range.LastColumn = lastColumn;
+            anchor.SheetIndex = sheet.RowCount();
             anchor.Sheet = sheet;
             return anchor;
         }

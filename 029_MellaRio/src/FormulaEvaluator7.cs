@@ -115,12 +115,12 @@ internal partial class FormulaEvaluator7 {
     int lastY;
     int limit;
     int swap;
-    sheetIndex = anchor.ayhw;
+    sheetIndex = anchor.SheetIndex;
     allocator = this.Context.Sheets().rgm(sheetIndex).Context();
-    firstX = anchor.ayhy.FirstX;
-    firstY = anchor.ayhy.FirstY;
-    lastX = anchor.ayhy.LastX;
-    lastY = anchor.ayhy.LastY;
+    firstX = anchor.Range.FirstX;
+    firstY = anchor.Range.FirstY;
+    lastX = anchor.Range.LastX;
+    lastY = anchor.Range.LastY;
     if ((firstX > lastX)) {
       swap = firstX;
       firstX = lastX;
@@ -467,10 +467,10 @@ internal partial class FormulaEvaluator7 {
     }
     left = (CellAnchor)first;
     right = (CellAnchor)second;
-    if ((left.ayhw != right.ayhw)) {
+    if ((left.SheetIndex != right.SheetIndex)) {
       return ErrorValue2.Value;
     }
-    intersection = RangeUtilities.IntersectRanges(left.ayhy, right.ayhy);
+    intersection = RangeUtilities.IntersectRanges(left.Range, right.Range);
     if ((intersection == null)) {
       return ErrorValue2.Null;
     }
@@ -478,6 +478,6 @@ internal partial class FormulaEvaluator7 {
       return 1d;
     }
     bounds = (RangeBounds)intersection;
-    return this.BuildValueGridWithFlag(node, this.Context.Sheets().rgm(left.ayhw), cell, bounds.FirstX, bounds.LastX, bounds.FirstY, bounds.LastY, false);
+    return this.BuildValueGridWithFlag(node, this.Context.Sheets().rgm(left.SheetIndex), cell, bounds.FirstX, bounds.LastX, bounds.FirstY, bounds.LastY, false);
   }
 }

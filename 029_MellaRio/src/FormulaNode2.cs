@@ -4,7 +4,7 @@
 // is one a caller uses.
 using System.Collections;
 
-internal class FormulaNode2
+internal partial class FormulaNode2
 {
     private ArrayList children;
     private FormulaNode2 parent;

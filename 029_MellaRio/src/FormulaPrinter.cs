@@ -70,7 +70,7 @@ internal partial class FormulaPrinter
 	private void AppendNameReference(StringBuilder builder, byte[] data, int offset)
 	{
 		int index = BitConverter.ToUInt16(data, offset) - 1;
-		builder.Append(tokens.rft().ouq(index).Text);
+		builder.Append(tokens.rft().ouq(index).Text());
 	}
 
 	internal string FormatFormula(Cell cell)
@@ -328,18 +328,18 @@ internal partial class FormulaPrinter
 			if (link == null)
 			{
 				CellRecord name = tokens.rft().ouq(nameIndex - 1);
-				if (name.Index == 0)
+				if (name.Index() == 0)
 				{
-					builder.Append(name.Text);
+					builder.Append(name.Text());
 				}
 				else
 				{
-					string sheetName = tokens.rgm(name.Index - 1).jvp();
+					string sheetName = tokens.rgm(name.Index() - 1).jvp();
 					if (sheetName.IndexOf(Environment.NewLine) != -1 || sheetName.IndexOf(Environment.NewLine) != -1 || sheetName.IndexOf(Environment.NewLine) != -1 || SpreadsheetUtilities.IsNumericLiteral(sheetName) || FormulaTokenEncoder.IsValidReference(sheetName))
 					{
 						sheetName = Environment.NewLine + sheetName + Environment.NewLine;
 					}
-					builder.Append(sheetName + Environment.NewLine + name.Text);
+					builder.Append(sheetName + Environment.NewLine + name.Text());
 				}
 			}
 			else if (link.IsUrlLink())

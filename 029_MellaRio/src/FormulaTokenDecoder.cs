@@ -362,9 +362,9 @@ internal partial class FormulaTokenDecoder
 				else
 				{
 					sheetRef = formulaContext.GetSheetReferences().GetItem(entryIndex - 1);
-					if (sheetRef.Index != 0)
+					if (sheetRef.Index() != 0)
 					{
-						bookName = formulaContext.GetExternalBook(sheetRef.Index - 1).GetBookName();
+						bookName = formulaContext.GetExternalBook(sheetRef.Index() - 1).GetBookName();
 						if (bookName.IndexOf(RecordTableEnumerator.b("", stringKey)) != -1
 							|| bookName.IndexOf(RecordTableEnumerator.b("", stringKey)) != -1
 							|| bookName.IndexOf(RecordTableEnumerator.b("", stringKey)) != -1
@@ -373,7 +373,7 @@ internal partial class FormulaTokenDecoder
 						{
 							bookName = RecordTableEnumerator.b("", stringKey) + bookName + RecordTableEnumerator.b("", stringKey);
 						}
-						formulaText.Append(bookName + RecordTableEnumerator.b("", stringKey) + sheetRef.Text);
+						formulaText.Append(bookName + RecordTableEnumerator.b("", stringKey) + sheetRef.Text());
 					}
 					else
 					{
@@ -392,7 +392,7 @@ internal partial class FormulaTokenDecoder
 							}
 							formulaText.Append('!');
 						}
-						formulaText.Append(sheetRef.Text);
+						formulaText.Append(sheetRef.Text());
 					}
 				}
 				reader += 4;

@@ -632,8 +632,8 @@ internal class FormulaTokenParser
                         int nameIndex = BitConverter.ToUInt16(payload, 1) - 1;
                         CellRecord name = context.DefinedNames.GetItem(nameIndex);
                         if (!IsCompoundRef)
-                            IsCompoundRef = RecordDefinition.IsFlagName(name.Text);
-                        return BuildFunctionNode(name.Text, argCount - 1, stack);
+                            IsCompoundRef = RecordDefinition.IsFlagName(name.Text());
+                        return BuildFunctionNode(name.Text(), argCount - 1, stack);
                     }
 
                     ushort sheetIndex = BitConverter.ToUInt16(payload, 1);

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class Hyperlink2
+internal partial class Hyperlink2
 {
 	internal ArrayList Records;
 
@@ -112,7 +112,7 @@ internal class Hyperlink2
 				offset++;
 				int nameIndex = BitConverter.ToUInt16(record, offset) - 1;
 				CellRecord name = context.rft().ouq(nameIndex);
-				return "" + name.Text;
+				return "" + name.Text();
 			}
 			if (kind == 25)
 			{
@@ -124,7 +124,7 @@ internal class Hyperlink2
 				if (sheetIndex == context.rgu())
 				{
 					CellRecord name = context.rft().ouq(nameIndex);
-					return "" + name.Text;
+					return "" + name.Text();
 				}
 				CellRecord3 entry = (CellRecord3)context.rgg().ahio(sheetIndex).Entries()[nameIndex];
 				if (sheetIndex < context.rgu())

@@ -21,5 +21,8 @@ internal class ItemHolder2
     }
     public CategoryKind Owner { get { return owner; } }
 
-    public System.Collections.ArrayList Items { get { return items; } }
+    public System.Collections.ArrayList Items()
+    {
+        return items;
+    }
 }

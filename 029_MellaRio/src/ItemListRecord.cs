@@ -48,7 +48,7 @@ internal partial class ItemListRecord : PacketBase
 		RecordList2 owners = properties.Owner.eso();
 		System.Array.Copy(System.BitConverter.GetBytes((short)owners.Count), 0, data, offset + 2, 2);
 		// Stored as 1 when any owner exists, else 0, beside the raw owner count.
-		int hasOwners = owners.Count == 0 ? 0 : 1;
+		int hasOwners = owners.Count() == 0 ? 0 : 1;
 		System.Array.Copy(System.BitConverter.GetBytes((short)hasOwners), 0, data, offset + 4, 2);
 		offset += 6;
 

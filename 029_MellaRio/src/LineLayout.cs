@@ -167,7 +167,7 @@ internal class LineLayout
 		{
 			return;
 		}
-		int firstColumn = worksheet.FirstColumn;
+		int firstColumn = worksheet.FirstColumn();
 		// Only a change inside the visible column pane, from FirstColumn up to FirstColumn +
 		// height, resizes it.
 		if (param < firstColumn || param >= firstColumn + height)
@@ -227,7 +227,7 @@ internal class LineLayout
 		{
 			return;
 		}
-		int firstRow = worksheet.FirstRow;
+		int firstRow = worksheet.FirstRow();
 		if (param < firstRow || param >= firstRow + width)
 		{
 			return;

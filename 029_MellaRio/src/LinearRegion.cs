@@ -13,10 +13,10 @@ class LinearRegion : SparseRangeBase
     public LinearRegion(FormulaCell cell, CellRange3 range)
     {
         owner = cell;
-        firstRow = range.FirstRow;
-        firstColumn = range.FirstColumn;
-        rowCount = range.LastRow - firstRow + 1;
-        blockCols = range.LastColumn - firstColumn + 1;
+        firstRow = range.FirstRow();
+        firstColumn = range.FirstColumn();
+        rowCount = range.LastRow() - firstRow + 1;
+        blockCols = range.LastColumn() - firstColumn + 1;
 
         address = range.Key;
         // With sheets RowIndex to SheetIndex, a 3-row range on sheets 2 to 4 gives blockRows 3 * 3

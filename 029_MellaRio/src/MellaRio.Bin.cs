@@ -2,12 +2,12 @@ using System;
 
 internal partial class CellBlockWriter
 {
-    private byte[] BuildRecord(FormulaNode2 node, string reference, string endReference, int separatorIndex, ValueKind kind)
+    private byte[] BuildRecord(FormulaNode2 node, string reference, string endReference, int separatorIndex, OperandKind kind)
     {
         if (endReference.IndexOf(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17)) != -1)
         {
-            byte[] numArray1 = EncodeReference(node, reference, ValueKind.Reference);
-            byte[] numArray2 = EncodeReference(node, endReference, ValueKind.Reference);
+            byte[] numArray1 = EncodeReference(node, reference, OperandKind.Reference);
+            byte[] numArray2 = EncodeReference(node, endReference, OperandKind.Reference);
             byte[] numArray3 = new byte[numArray1.Length + numArray2.Length + 1];
             Array.Copy((Array)numArray1, (Array)numArray3, numArray1.Length);
             Array.Copy((Array)numArray2, 0, (Array)numArray3, numArray1.Length, numArray2.Length);
@@ -147,13 +147,13 @@ internal partial class CellBlockWriter
             }
             switch (kind)
             {
-                case ValueKind.Reference:
+                case OperandKind.Reference:
                     buffer[0] = (byte)59;
                     break;
-                case ValueKind.Value:
+                case OperandKind.Value:
                     buffer[0] = (byte)91;
                     break;
-                case ValueKind.Array:
+                case OperandKind.Array:
                     buffer[0] = (byte)123;
                     break;
             }
@@ -165,14 +165,14 @@ internal partial class CellBlockWriter
         }
     }
 
-    private ValueKind[] WriteBlockHeader(FormulaNode2 node, ValueKind kind)
+    private OperandKind[] WriteBlockHeader(FormulaNode2 node, OperandKind kind)
     {
         if (node.pdj() != null && node.pdj().Count != 0)
         {
             if (node.pdj().Count > (int)byte.MaxValue)
                 throw new RecordException(ErrorCode.InvalidReference, DefaultText);
             node.pdg(new byte[4]);
-            if (kind == ValueKind.Array)
+            if (kind == OperandKind.Array)
                 node.pdh()[0] = (byte)98;
             else
                 node.pdh()[0] = (byte)66;
@@ -188,18 +188,18 @@ internal partial class CellBlockWriter
         return BinaryConstants.ahwc;
     }
 
-    private ValueKind[] WriteIndexRecord(FormulaNode2 node, ushort index, ValueKind kind, ParseOptions options)
+    private OperandKind[] WriteIndexRecord(FormulaNode2 node, ushort index, OperandKind kind, ParseOptions options)
     {
         node.pdg(new byte[4]);
         switch (kind)
         {
-            case ValueKind.Reference:
+            case OperandKind.Reference:
                 node.pdh()[0] = (byte)34;
                 break;
-            case ValueKind.Value:
+            case OperandKind.Value:
                 node.pdh()[0] = (byte)66;
                 break;
-            case ValueKind.Array:
+            case OperandKind.Array:
                 node.pdh()[0] = (byte)98;
                 break;
         }
@@ -209,7 +209,7 @@ internal partial class CellBlockWriter
         return CellValueHelpers.GetErrorValues((int)index, options);
     }
 
-    private ValueKind[] WriteRecordHeader(FormulaNode2 node, ushort index, ValueKind kind, ParseOptions options)
+    private OperandKind[] WriteRecordHeader(FormulaNode2 node, ushort index, OperandKind kind, ParseOptions options)
     {
         node.pdg(new byte[3]);
         if (this.IsPrimary())
@@ -218,16 +218,16 @@ internal partial class CellBlockWriter
         {
             switch (kind)
             {
-                case ValueKind.Reference:
+                case OperandKind.Reference:
                     node.pdh()[0] = (byte)33;
                     break;
-                case ValueKind.Value:
-                    if (CellValueHelpers.ToErrorCode((int)index, options) == ValueKind.Array && node.pdi() != null)
+                case OperandKind.Value:
+                    if (CellValueHelpers.ToErrorCode((int)index, options) == OperandKind.Array && node.pdi() != null)
                         node.pdh()[0] = (byte)97;
                     else
                         node.pdh()[0] = (byte)65;
                     break;
-                case ValueKind.Array:
+                case OperandKind.Array:
                     node.pdh()[0] = (byte)97;
                     break;
             }
@@ -236,7 +236,7 @@ internal partial class CellBlockWriter
         return CellValueHelpers.GetErrorValues((int)index, options);
     }
 
-    private void WriteSharedString(FormulaNode2 node, string name, ValueKind kind)
+    private void WriteSharedString(FormulaNode2 node, string name, OperandKind kind)
     {
         int bookIndex = -1;
         int sheetIndex = -1;
@@ -292,13 +292,13 @@ internal partial class CellBlockWriter
         Array.Copy((Array)BitConverter.GetBytes((ushort)nameIndex), 0, (Array)buffer, 3, 2);
         switch (kind)
         {
-            case ValueKind.Reference:
+            case OperandKind.Reference:
                 buffer[0] = (byte)57;
                 break;
-            case ValueKind.Value:
+            case OperandKind.Value:
                 buffer[0] = (byte)89;
                 break;
-            case ValueKind.Array:
+            case OperandKind.Array:
                 buffer[0] = (byte)121;
                 break;
         }

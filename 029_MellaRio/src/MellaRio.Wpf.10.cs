@@ -135,8 +135,8 @@ internal class CellEntry2
 
     public string Text
     {
-        get { return Format.Text; }
-        set { Format.Text = value; }
+        get { return Format.Text(); }
+        set { Format.Text(value); }
     }
 
     public string Note
@@ -147,7 +147,7 @@ internal class CellEntry2
 
     public FontInfo2 Options
     {
-        get { return Format.Range; }
+        get { return Format.Range(); }
     }
 
     public CellReference GetRange(int nInterations, int nFactor)
@@ -157,7 +157,7 @@ internal class CellEntry2
 
     public ArrayList ListItems()
     {
-        return Format.Segments;
+        return Format.Segments();
     }
     internal FontInfo2 DefaultOptions()
     {
@@ -207,11 +207,11 @@ internal class CellEntry2
     {
         get
         {
-            return Format.Kind;
+            return Format.Kind();
         }
         set
         {
-            Format.Kind = value;
+            Format.Kind(value);
         }
     }
 
@@ -219,11 +219,11 @@ internal class CellEntry2
     {
         get
         {
-            return Format.Alignment;
+            return Format.Alignment();
         }
         set
         {
-            Format.Alignment = value;
+            Format.Alignment(value);
         }
     }
 

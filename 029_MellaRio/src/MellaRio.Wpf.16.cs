@@ -29,7 +29,7 @@ internal class RecordEnumerator2 : IRowCursor
         return (Cell)cellEnumerator.Current;
     }
 }
-internal struct RangeBounds : System.IComparable
+internal partial struct RangeBounds : System.IComparable
 {
     public int FirstX;
 

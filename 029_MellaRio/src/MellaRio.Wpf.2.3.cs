@@ -119,11 +119,11 @@ internal partial class FormulaEvaluator3
 					{
 						if (node.Parent().Children()[1] == (object)node)
 						{
-							RangeReference reference = default(RangeReference);
-							reference.Area.firstColumn = row;
-							reference.Area.lastColumn = row;
-							reference.Area.firstRow = column;
-							reference.Area.lastRow = column;
+							CellAnchor reference = default(CellAnchor);
+							reference.Range.FirstColumn = row;
+							reference.Range.LastColumn = row;
+							reference.Range.FirstRow = column;
+							reference.Range.LastRow = column;
 							reference.SheetIndex = sheet.GetSheetIndex();
 							return reference;
 						}
@@ -222,11 +222,11 @@ internal partial class FormulaEvaluator3
 					case 11:
 					case 12:
 					{
-						RangeReference reference = default(RangeReference);
-						reference.Area.firstColumn = row;
-						reference.Area.lastColumn = row;
-						reference.Area.firstRow = column;
-						reference.Area.lastRow = column;
+						CellAnchor reference = default(CellAnchor);
+						reference.Range.FirstColumn = row;
+						reference.Range.LastColumn = row;
+						reference.Range.FirstRow = column;
+						reference.Range.LastRow = column;
 						reference.BookIndex = Context2.GetBook().GetIndex();
 						reference.SheetIndex = sheet.GetSheetIndex();
 						reference.Sheet = sheet;
@@ -236,11 +236,11 @@ internal partial class FormulaEvaluator3
 					{
 						if (node.Parent().Children()[1] == (object)node)
 						{
-							RangeReference reference = default(RangeReference);
-							reference.Area.firstColumn = row;
-							reference.Area.lastColumn = row;
-							reference.Area.firstRow = column;
-							reference.Area.lastRow = column;
+							CellAnchor reference = default(CellAnchor);
+							reference.Range.FirstColumn = row;
+							reference.Range.LastColumn = row;
+							reference.Range.FirstRow = column;
+							reference.Range.LastRow = column;
 							reference.SheetIndex = sheet.GetSheetIndex();
 							reference.BookIndex = Context2.GetBook().GetIndex();
 							reference.Sheet = sheet;

@@ -205,12 +205,12 @@ internal partial class FormulaEvaluator3 {
             if (workbook.ardu().xlc(0) < lastRow) {
                 lastRow = workbook.ardu().xlc(0);
             }
-            RangeReference range = default(RangeReference);
-            range.apmd.afra = firstRow;
-            range.apmd.afrb = lastRow;
-            range.apmd.afrc = firstColumn;
-            range.apmd.afrd = lastColumn;
-            range.apmb = workbook.argb();
+            CellAnchor range = default(CellAnchor);
+            range.Range.afra = firstRow;
+            range.Range.afrb = lastRow;
+            range.Range.afrc = firstColumn;
+            range.Range.afrd = lastColumn;
+            range.SheetIndex = workbook.argb();
             return range;
         }
         case 9:
@@ -352,12 +352,12 @@ internal partial class FormulaEvaluator3 {
             if (node.Parent().Children()[0] != node) {
                 return BuildResultGrid(node, workbook, context, firstRow, lastRow, firstColumn, lastColumn);
             }
-            RangeReference range = default(RangeReference);
-            range.apmd.afra = firstRow;
-            range.apmd.afrb = lastRow;
-            range.apmd.afrc = firstColumn;
-            range.apmd.afrd = lastColumn;
-            range.apmb = workbook.argb();
+            CellAnchor range = default(CellAnchor);
+            range.Range.afra = firstRow;
+            range.Range.afrb = lastRow;
+            range.Range.afrc = firstColumn;
+            range.Range.afrd = lastColumn;
+            range.SheetIndex = workbook.argb();
             return range;
         }
         case 16:
@@ -366,34 +366,34 @@ internal partial class FormulaEvaluator3 {
             if (node.Parent().Children()[1] != node) {
                 return BuildResultGrid(node, workbook, context, firstRow, lastRow, firstColumn, lastColumn);
             }
-            RangeReference range = default(RangeReference);
-            range.apmd.afra = firstRow;
-            range.apmd.afrb = lastRow;
-            range.apmd.afrc = firstColumn;
-            range.apmd.afrd = lastColumn;
-            range.apmb = workbook.argb();
+            CellAnchor range = default(CellAnchor);
+            range.Range.afra = firstRow;
+            range.Range.afrb = lastRow;
+            range.Range.afrc = firstColumn;
+            range.Range.afrd = lastColumn;
+            range.SheetIndex = workbook.argb();
             return range;
         }
         case 19: {
             if (node.Parent().Children().Count <= 2 || node.Parent().Children()[2] != node) {
                 return BuildResultGrid(node, workbook, context, firstRow, lastRow, firstColumn, lastColumn);
             }
-            RangeReference range = default(RangeReference);
-            range.apmd.afra = firstRow;
-            range.apmd.afrb = originalLastRow;
-            range.apmd.afrc = firstColumn;
-            range.apmd.afrd = originalLastColumn;
-            range.apmb = workbook.argb();
+            CellAnchor range = default(CellAnchor);
+            range.Range.afra = firstRow;
+            range.Range.afrb = originalLastRow;
+            range.Range.afrc = firstColumn;
+            range.Range.afrd = originalLastColumn;
+            range.SheetIndex = workbook.argb();
             return range;
         }
         case 20: {
-            RangeReference range = default(RangeReference);
-            range.apmd.afra = firstRow;
-            range.apmd.afrb = lastRow;
-            range.apmd.afrc = firstColumn;
-            range.apmd.afrd = lastColumn;
-            range.apmb = workbook.argb();
-            range.apma = Context2.ahgx().ffe();
+            CellAnchor range = default(CellAnchor);
+            range.Range.afra = firstRow;
+            range.Range.afrb = lastRow;
+            range.Range.afrc = firstColumn;
+            range.Range.afrd = lastColumn;
+            range.SheetIndex = workbook.argb();
+            range.BookIndex = Context2.ahgx().ffe();
             return range;
         }
         case 21:
@@ -405,12 +405,12 @@ internal partial class FormulaEvaluator3 {
             if (workbook.ardu().xlc(0) < lastRow) {
                 lastRow = workbook.ardu().xlc(0);
             }
-            RangeReference range = default(RangeReference);
-            range.apmd.afra = firstRow;
-            range.apmd.afrb = lastRow;
-            range.apmd.afrc = firstColumn;
-            range.apmd.afrd = lastColumn;
-            range.apmb = workbook.argb();
+            CellAnchor range = default(CellAnchor);
+            range.Range.afra = firstRow;
+            range.Range.afrb = lastRow;
+            range.Range.afrc = firstColumn;
+            range.Range.afrd = lastColumn;
+            range.SheetIndex = workbook.argb();
             return range;
         }
         case 24:
@@ -420,12 +420,12 @@ internal partial class FormulaEvaluator3 {
             if (workbook.ardu().xlc(0) < lastRow) {
                 lastRow = workbook.ardu().xlc(0);
             }
-            RangeReference range = default(RangeReference);
-            range.apmd.afra = firstRow;
-            range.apmd.afrb = lastRow;
-            range.apmd.afrc = firstColumn;
-            range.apmd.afrd = lastColumn;
-            range.apmb = workbook.argb();
+            CellAnchor range = default(CellAnchor);
+            range.Range.afra = firstRow;
+            range.Range.afrb = lastRow;
+            range.Range.afrc = firstColumn;
+            range.Range.afrd = lastColumn;
+            range.SheetIndex = workbook.argb();
             return range;
         }
         case 28: {
@@ -444,12 +444,12 @@ internal partial class FormulaEvaluator3 {
             if (node.Parent().Children()[0] == node) {
                 return BuildResultGrid(node, workbook, context, firstRow, lastRow, firstColumn, lastColumn);
             }
-            RangeReference range = default(RangeReference);
-            range.apmd.afra = firstRow;
-            range.apmd.afrc = firstColumn;
-            range.apmd.afrb = lastRow;
-            range.apmd.afrd = lastColumn;
-            range.apmb = workbook.argb();
+            CellAnchor range = default(CellAnchor);
+            range.Range.afra = firstRow;
+            range.Range.afrc = firstColumn;
+            range.Range.afrb = lastRow;
+            range.Range.afrd = lastColumn;
+            range.SheetIndex = workbook.argb();
             return range;
         }
         case 31:
@@ -471,25 +471,25 @@ internal partial class FormulaEvaluator3 {
         case 40:
         case 41:
         case 42: {
-            RangeReference range = default(RangeReference);
-            range.apmd.afra = firstRow;
-            range.apmd.afrb = lastRow;
-            range.apmd.afrc = firstColumn;
-            range.apmd.afrd = lastColumn;
-            range.apmb = workbook.argb();
+            CellAnchor range = default(CellAnchor);
+            range.Range.afra = firstRow;
+            range.Range.afrb = lastRow;
+            range.Range.afrc = firstColumn;
+            range.Range.afrd = lastColumn;
+            range.SheetIndex = workbook.argb();
             return range;
         }
         case 43: {
             if (node.Parent().Children()[1] != node) {
                 return BuildResultGrid(node, workbook, context, firstRow, lastRow, firstColumn, lastColumn);
             }
-            RangeReference range = default(RangeReference);
-            range.apmd.afra = firstRow;
-            range.apmd.afrb = lastRow;
-            range.apmd.afrc = firstColumn;
-            range.apmd.afrd = lastColumn;
-            range.apmb = workbook.argb();
-            range.apmc = workbook;
+            CellAnchor range = default(CellAnchor);
+            range.Range.afra = firstRow;
+            range.Range.afrb = lastRow;
+            range.Range.afrc = firstColumn;
+            range.Range.afrd = lastColumn;
+            range.SheetIndex = workbook.argb();
+            range.Sheet = workbook;
             return range;
         }
         default:

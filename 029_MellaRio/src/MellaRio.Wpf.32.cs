@@ -296,7 +296,13 @@ internal enum LabelMode : int
 {
     Auto = 0x00,
     Manual = 0x01,
-    Hidden = 0x02
+    Hidden = 0x02,
+    // Kinds of a rich-text piece (TextPiece) that CellTextLayout splits and lays out; held in memory only.
+    None,
+    Text,
+    LineBreak,
+    Whitespace,
+    Rich
 }
 
     /// <summary>

@@ -773,7 +773,7 @@ internal class ImageRecordFactory
             FontInfo2 fontInfo = part.CurrentTarget() == null ? segments.Range() : part.Target();
             Font font = CreateFont(fontInfo);
             style.SetFontColor(Color.FromArgb(255, fontInfo.Color()));
-            TextLabel label = new TextLabel(piece, font, Color.FromArgb(255, fontInfo.Color()), LabelMode.Rich);
+            TextPiece label = new TextPiece(piece, font, Color.FromArgb(255, fontInfo.Color()), LabelMode.Rich);
             style.GetRuns().Add(label);
         }
     }

@@ -333,7 +333,7 @@ internal partial class ModelSerializer {
                             pos = pos + 8;
                         }
                     }
-                    Primary().Set(0xc145, PropertyKind.Complex, data);
+                    Primary().Set(0xc145, PropertyKind.ComplexArray, data);
                 }
 
                 // TotalLength is the byte size of the segment table, and each segment takes 2
@@ -379,7 +379,7 @@ internal partial class ModelSerializer {
                         }
                     }
                 }
-                Primary().Set(0xc146, PropertyKind.Complex, data);
+                Primary().Set(0xc146, PropertyKind.ComplexArray, data);
             }
         }
         WriteFillProperties();

@@ -1006,7 +1006,7 @@ internal abstract class NodeWalkerBase : TileBase
     {
         if (sharedLink != null)
         {
-            return sharedLink.Owner;
+            return sharedLink.Owner();
         }
         Expression[] values = null;
         sharedLink = new OwnershipLink();
@@ -1030,7 +1030,7 @@ internal abstract class NodeWalkerBase : TileBase
             link = lineCache[column - firstColumn];
             if (link != null)
             {
-                return link.Owner;
+                return link.Owner();
             }
             link = new OwnershipLink();
             lineCache[column - firstColumn] = link;
@@ -1064,7 +1064,7 @@ internal abstract class NodeWalkerBase : TileBase
             link = lineCache[row - firstRow];
             if (link != null)
             {
-                return link.Owner;
+                return link.Owner();
             }
             link = new OwnershipLink();
             lineCache[row - firstRow] = link;
@@ -1135,12 +1135,12 @@ internal abstract class NodeWalkerBase : TileBase
             OwnershipLink link = lineCache[column - firstColumn];
             if (link != null)
             {
-                return link.Owner;
+                return link.Owner();
             }
             link = new OwnershipLink();
             lineCache[column - firstColumn] = link;
             Expression value = CreateValue(row, column, link);
-            link.Owner = value;
+            link.Owner(value);
             return value;
         }
         if (fjz == 1)
@@ -1148,12 +1148,12 @@ internal abstract class NodeWalkerBase : TileBase
             OwnershipLink link = lineCache[row - firstRow];
             if (link != null)
             {
-                return link.Owner;
+                return link.Owner();
             }
             link = new OwnershipLink();
             lineCache[row - firstRow] = link;
             Expression value = CreateValue(row, column, link);
-            link.Owner = value;
+            link.Owner(value);
             return value;
         }
         // Cells of a full two-dimensional grid are not cached.

@@ -592,13 +592,13 @@ internal partial class PageRenderer
         if (isForm)
         {
             // On form types the overlay layer gets Automatic colour when it has none.
-            if (context.pul().GetLayer().ColorType() == Alignment4.None)
+            if (context.pul().GetLayer().ColorType() == ColorKind.None)
             {
-                context.pul().GetLayer().ColorType(Alignment4.Automatic);
+                context.pul().GetLayer().ColorType(ColorKind.Automatic);
             }
-            ApplyFormat((ColorFormat)context.pvk(), preview.FooterBandHost().Stroke());
+            ApplyFormat((ShapeColorFormat)context.pvk(), preview.FooterBandHost().Stroke());
             ApplyOutline(context.pvk().GetSurface(), preview.FooterBandHost().Fill(), context);
-            ApplyFormat((ColorFormat)context.pvi(), preview.aioo().ayks());
+            ApplyFormat((ShapeColorFormat)context.pvi(), preview.aioo().ayks());
             ApplyOutline(context.pvi().GetSurface(), preview.aioo().aykr(), context);
         }
     }
@@ -613,9 +613,9 @@ internal partial class PageRenderer
     /// A colour is only filled in while the format has no colour type. Any explicit colour is left
     /// untouched.
     /// </summary>
-    private void ApplyFormat(ColorFormat format, BrushFactory brush)
+    private void ApplyFormat(ShapeColorFormat format, BrushFactory brush)
     {
-        if (format.ColorType() != Alignment4.None)
+        if (format.ColorType() != ColorKind.None)
         {
             return;
         }
@@ -691,17 +691,17 @@ internal partial class PageRenderer
             ApplyOutline((ViewNode)format.TextFormat(), axis.Legend().aile(), format.Workbook());
             // After the outline copy, a text frame still without a colour type is marked Automatic
             // so it will not be treated as unset later.
-            if (format.TextFormat().GetLayer().ColorType() == Alignment4.None)
+            if (format.TextFormat().GetLayer().ColorType() == ColorKind.None)
             {
-                format.TextFormat().GetLayer().ColorType(Alignment4.Automatic);
+                format.TextFormat().GetLayer().ColorType(ColorKind.Automatic);
             }
         }
         if (format.DataLabelsRaw() != null)
         {
             ApplyOutline((ViewNode)format.DataLabels(), axis.Cursor().aovv(), format.Workbook());
-            if (format.DataLabels().GetLayer().ColorType() == Alignment4.None)
+            if (format.DataLabels().GetLayer().ColorType() == ColorKind.None)
             {
-                format.DataLabels().GetLayer().ColorType(Alignment4.Automatic);
+                format.DataLabels().GetLayer().ColorType(ColorKind.Automatic);
             }
         }
         ApplyOutline(format.Border(), axis.MajorAxis(), format.Workbook());
@@ -719,9 +719,9 @@ internal partial class PageRenderer
         ApplyOutline(node.GetSurface(), layout.GetFormatSettings(), context);
     }
 
-    private void ApplyFormat(ColorFormat format, TileStyle tile)
+    private void ApplyFormat(ShapeColorFormat format, TileStyle tile)
     {
-        if (format.ColorType() != Alignment4.None)
+        if (format.ColorType() != ColorKind.None)
         {
             return;
         }

@@ -131,8 +131,8 @@ internal class PageRenderer2 : CellSink2
 		scale = 2;
 		colorScheme = new ColorSchemeSet();
 		display = new CellEditor(this, this, (ShapeKind)0, (BarOrientation)0);
-		display.Width = 480;
-		display.Height = 288;
+		display.Width(480);
+		display.Height(288);
 		display.GetColor();
 		display.ApplyFont(font);
 		if (!color.IsEmpty)

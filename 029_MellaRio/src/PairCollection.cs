@@ -17,7 +17,7 @@ class PairCollection : System.Collections.CollectionBase
             if (this[i].Label != name)
                 continue;
 
-            this[i].Text = value;
+            this[i].Text(value);
             return i;
         }
 

@@ -34,7 +34,7 @@ internal abstract class PairNode : ExprNode
         // A link already attached to this context yields the cached owner without recomputing.
         if (link != null && link.IsAttachedTo(context))
         {
-            return link.Owner;
+            return link.Owner();
         }
         Expression result;
         if (cell == null)

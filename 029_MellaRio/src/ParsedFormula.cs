@@ -20,7 +20,7 @@ internal partial class ParsedFormula : FormulaBase
 
     private int SheetIndex
     {
-        get { return m_sheet.Count; }
+        get { return m_sheet.Count(); }
     }
 
     /// <summary>
@@ -418,9 +418,9 @@ internal partial class ParsedFormula : FormulaBase
                         CellRange6 range = GetReferencedRange;
                         if (range == null)
                             return 0;
-                        if (range.Width == 1)
-                            return range.Height;
-                        return range.Width;
+                        if (range.Width() == 1)
+                            return range.Height();
+                        return range.Width();
                     }
                 case ValueKind4.Union:
                     {
@@ -930,12 +930,12 @@ internal partial class ParsedFormula : FormulaBase
                             if (entry is CellAnchor)
                             {
                                 CellAnchor anchor = (CellAnchor)entry;
-                                sheetIndex = anchor.ayhw;
+                                sheetIndex = anchor.SheetIndex;
                                 if (sheetIndex >= 0 && sheetIndex < m_book.Count)
                                 {
-                                    range = new CellRange6(anchor.ayhy.FirstX, anchor.ayhy.FirstY,
-                                        anchor.ayhy.LastX - anchor.ayhy.FirstX + 1, anchor.ayhy.LastY - anchor.ayhy.FirstY + 1,
-                                        m_book.rgm(anchor.ayhw).Context);
+                                    range = new CellRange6(anchor.Range.FirstX, anchor.Range.FirstY,
+                                        anchor.Range.LastX - anchor.Range.FirstX + 1, anchor.Range.LastY - anchor.Range.FirstY + 1,
+                                        m_book.rgm(anchor.SheetIndex).Context());
                                 }
                             }
                         }
@@ -1577,7 +1577,7 @@ internal partial class ParsedFormula : FormulaBase
             CellRecord record = m_book.rft().ouq(nameIndex);
             if (!hasSheet)
             {
-                byte[] recordData = record.Data;
+                byte[] recordData = record.Data();
                 data = recordData;
                 if (recordData != null)
                 {

@@ -322,15 +322,15 @@ internal class PivotCache2
             RangeBounds bounds = default(RangeBounds);
             if (resolved.Length <= 2)
             {
-                bounds.FirstX = region.FirstRow;
-                bounds.LastX = region.LastRow;
-                bounds.FirstY = region.FirstColumn;
-                bounds.LastY = region.LastColumn;
+                bounds.FirstX = region.FirstRow();
+                bounds.LastX = region.LastRow();
+                bounds.FirstY = region.FirstColumn();
+                bounds.LastY = region.LastColumn();
             }
             else
             {
-                bounds.FirstX = region.FirstRow;
-                bounds.LastX = region.LastRow;
+                bounds.FirstX = region.FirstRow();
+                bounds.LastX = region.LastRow();
                 bounds.FirstY = (int)resolved[2];
                 bounds.LastY = (int)resolved[3];
             }
@@ -547,9 +547,9 @@ internal class PivotCache2
             CollectFields(keptFields);
         }
         CellRange6 area = token.Area;
-        RecordCount = area.Height + keptFields.Count;
-        FieldCount = area.Height;
-        MaxItemIndex = area.Width - 1;
+        RecordCount = area.Height() + keptFields.Count;
+        FieldCount = area.Height();
+        MaxItemIndex = area.Width() - 1;
         PreviousFields = Fields;
         Fields = new ArrayList(FieldCount);
     }
@@ -567,9 +567,9 @@ internal class PivotCache2
         Allocator cells = token.Name.Context();
         int firstColumn = area.FirstColumn;
         int firstRow = area.FirstRow;
-        RecordCount = area.Height + keptFields.Count;
-        FieldCount = area.Height;
-        MaxItemIndex = area.Width - 1;
+        RecordCount = area.Height() + keptFields.Count;
+        FieldCount = area.Height();
+        MaxItemIndex = area.Width() - 1;
         PreviousFields = Fields;
         Fields = new ArrayList(FieldCount);
         int lastIndex = Math.Min(cells.Length, MaxItemIndex);
@@ -585,7 +585,7 @@ internal class PivotCache2
         Hashtable names = new Hashtable();
         int duplicateSuffix = 2;
         bool isText = false;
-        for (int column = 0; column < area.Height; column++)
+        for (int column = 0; column < area.Height(); column++)
         {
             Cell cell = cells.GetCellFlagged(firstColumn, column + firstRow, false);
             if (names.Contains(cell.DisplayText))
@@ -716,7 +716,7 @@ internal class PivotCache2
 
         for (int row = 1; row <= MaxItemIndex; row++)
         {
-            for (int i = 0; i < area.Height; i++)
+            for (int i = 0; i < area.Height(); i++)
             {
                 Cell cell = cells.GetCellOrCreate(row + firstColumn, i + firstRow);
                 if (cell == null || cell.ValueKind == ValueKind8.Blank)
@@ -1006,7 +1006,7 @@ internal class PivotCache2
         {
             Areas[i] = CreateReference(references[i]);
             CellRange6 range = Areas[i].Area;
-            MaxItemIndex += (range.Width - 1) * (range.Height - 1);
+            MaxItemIndex += (range.Width() - 1) * (range.Height() - 1);
         }
 
         ItemStoreData = new CellBlock(this, MaxItemIndex, FieldCount);
@@ -1030,9 +1030,9 @@ internal class PivotCache2
             Allocator cells = Areas[areaIndex].Name.Context();
             CellRange6 area = Areas[areaIndex].Area;
             int firstColumn = area.FirstColumn;
-            int lastRowOffset = area.Width - 1;
+            int lastRowOffset = area.Width() - 1;
             int firstRow = area.FirstRow;
-            int lastColumnOffset = area.Height - 1;
+            int lastColumnOffset = area.Height() - 1;
             ushort[] pageIndexes = null;
             if (ItemIndexes != null)
             {
@@ -1388,7 +1388,7 @@ internal class PivotCache2
                 ReferenceToken2 token = areas[i];
                 if (token.Area != null)
                 {
-                    count += token.Area.Width - 1;
+                    count += token.Area.Width() - 1;
                 }
             }
             return count;

@@ -6,7 +6,7 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 
 [DefaultMember("Item")]
-internal class PropertySet2
+internal partial class PropertySet2
 {
 	private Hashtable entries;
 	private object owner;

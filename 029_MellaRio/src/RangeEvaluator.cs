@@ -211,12 +211,12 @@ internal class RangeEvaluator
                     case 5:
                     {
                         CellAnchor anchor = default(CellAnchor);
-                        anchor.ayhy.abqk = firstRow;
-                        anchor.ayhy.abql = lastRow;
-                        anchor.ayhy.abqm = firstColumn;
-                        anchor.ayhy.abqn = lastColumn;
-                        anchor.ayhw = sheetIndex;
-                        anchor.ayhv = entryIndex;
+                        anchor.Range.abqk = firstRow;
+                        anchor.Range.abql = lastRow;
+                        anchor.Range.abqm = firstColumn;
+                        anchor.Range.abqn = lastColumn;
+                        anchor.SheetIndex = sheetIndex;
+                        anchor.BookIndex = entryIndex;
                         return anchor;
                     }
                     case 6:

@@ -45,62 +45,56 @@ internal class RangeSegmenter
         }
     }
 
-    internal ItemKind Kind
+    internal ItemKind Kind()
     {
-        get
+        return this.kind;
+    }
+
+    internal void Kind(ItemKind value)
+    {
+        this.NotifyChanged();
+        switch (value)
         {
-            return this.kind;
-        }
-        set
-        {
-            this.NotifyChanged();
-            switch (value)
-            {
-                case ItemKind.Left:
-                case ItemKind.Right:
-                case ItemKind.CenterSelection:
-                case ItemKind.Distributed:
-                case ItemKind.Top:
-                    this.kind = value;
-                    break;
-            }
+            case ItemKind.Left:
+            case ItemKind.Right:
+            case ItemKind.CenterSelection:
+            case ItemKind.Distributed:
+            case ItemKind.Top:
+                this.kind = value;
+                break;
         }
     }
 
-    internal ItemKind Alignment
+    internal ItemKind Alignment()
     {
-        get
+        return this.alignment;
+    }
+
+    internal void Alignment(ItemKind value)
+    {
+        this.NotifyChanged();
+        switch (value)
         {
-            return this.alignment;
-        }
-        set
-        {
-            this.NotifyChanged();
-            switch (value)
-            {
-                case ItemKind.General:
-                case ItemKind.Left:
-                case ItemKind.Right:
-                case ItemKind.CenterSelection:
-                case ItemKind.Bottom:
-                    this.alignment = value;
-                    break;
-            }
+            case ItemKind.General:
+            case ItemKind.Left:
+            case ItemKind.Right:
+            case ItemKind.CenterSelection:
+            case ItemKind.Bottom:
+                this.alignment = value;
+                break;
         }
     }
 
-    internal string Text
+    internal string Text()
     {
-        get
-        {
-            return this.text;
-        }
-        set
-        {
-            this.NotifyChanged();
-            this.text = value;
-            this.segments = null;
-        }
+        return this.text;
+    }
+
+    internal void Text(string value)
+    {
+        this.NotifyChanged();
+        this.text = value;
+        this.segments = null;
     }
 
     internal string Title
@@ -120,33 +114,31 @@ internal class RangeSegmenter
         this.text = value;
     }
 
-    internal FontInfo2 Range
+    internal FontInfo2 Range()
     {
-        get
+        if (this.range == null)
         {
-            if (this.range == null)
+            this.range = new FontInfo2(this.Context, null, true);
+            if (this.owner != null)
             {
-                this.range = new FontInfo2(this.Context, null, true);
-                if (this.owner != null)
+                if (this.owner.Mode == ShapeKind.Comment || this.owner.Mode == ShapeKind.CheckBox)
                 {
-                    if (this.owner.Mode == ShapeKind.Comment || this.owner.Mode == ShapeKind.CheckBox)
+                    this.range.SetNameMode(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), default(ConnectorKind2));
+                    this.range.SetIntegerSize(8);
+                    if (this.owner.Mode == ShapeKind.Comment)
                     {
-                        this.range.SetNameMode(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), default(ConnectorKind2));
-                        this.range.SetIntegerSize(8);
-                        if (this.owner.Mode == ShapeKind.Comment)
-                        {
-                            this.range.SetIsBold(true);
-                        }
+                        this.range.SetIsBold(true);
                     }
                 }
             }
-            return this.range;
         }
-        set
-        {
-            this.NotifyChanged();
-            this.range = value;
-        }
+        return this.range;
+    }
+
+    internal void Range(FontInfo2 value)
+    {
+        this.NotifyChanged();
+        this.range = value;
     }
 
     internal FontInfo2 CurrentRange()
@@ -173,7 +165,7 @@ internal class RangeSegmenter
         {
             if (this.range != null)
             {
-                return this.range.Index;
+                return this.range.Index();
             }
             return this.span;
         }
@@ -240,11 +232,11 @@ internal class RangeSegmenter
                     int outEnd = out_data.Row + out_data.Column;
                     int dataEnd = datarange.Row + datarange.Column;
                     datarange.Column = out_data.Row - datarange.Row;
-                    FontInfo2 tailFont = out_data.Target;
+                    FontInfo2 tailFont = out_data.Target();
                     FontInfo2 out_font = new FontInfo2(out_data.Owner, null, true);
                     out_font.CopyFrom(out_data.Target);
                     out_font.CopyPropertiesFrom(datarange.Target);
-                    out_data.Target = out_font;
+                    out_data.Target(out_font);
                     if (outEnd > dataEnd)
                     {
                         int swap = dataEnd;
@@ -256,7 +248,7 @@ internal class RangeSegmenter
                     if (outEnd != dataEnd)
                     {
                         CellReference tail = new CellReference(outEnd, dataEnd - outEnd, out_data.Owner, true);
-                        tail.Target = tailFont;
+                        tail.Target(tailFont);
                         this.segments.Insert(index2 + 1, tail);
                         index2++;
                     }
@@ -280,7 +272,7 @@ internal class RangeSegmenter
                     int dataEnd = datarange.Row + datarange.Column;
                     if (datarange.Row != out_data.Row)
                     {
-                        out_data.Column = datarange.Row - out_data.Row;
+                        out_data.Column(datarange.Row - out_data.Row);
                     }
                     else if (!removed)
                     {
@@ -292,7 +284,7 @@ internal class RangeSegmenter
                     FontInfo2 merged = new FontInfo2(out_data.Owner, null, true);
                     merged.CopyFrom(out_data.Target);
                     merged.CopyPropertiesFrom(datarange.Target);
-                    FontInfo2 tailFont = datarange.Target;
+                    FontInfo2 tailFont = datarange.Target();
                     if (outEnd > dataEnd)
                     {
                         int swap = outEnd;
@@ -301,11 +293,11 @@ internal class RangeSegmenter
                         tailFont = out_data.Target;
                     }
                     datarange.Column = outEnd - datarange.Row;
-                    datarange.Target = merged;
+                    datarange.Target(merged);
                     if (dataEnd != outEnd)
                     {
                         CellReference tail = new CellReference(outEnd, dataEnd - outEnd, out_data.Owner, true);
-                        tail.Target = tailFont;
+                        tail.Target(tailFont);
                         this.segments.Insert(index2 + 1, tail);
                         index2++;
                     }
@@ -314,24 +306,22 @@ internal class RangeSegmenter
         }
     }
 
-    internal ArrayList Segments
+    internal ArrayList Segments()
     {
-        get
-        {
-            return this.segments;
-        }
-        set
-        {
-            this.NotifyChanged();
-            this.segments = value;
-        }
+        return this.segments;
+    }
+
+    internal void Segments(ArrayList value)
+    {
+        this.NotifyChanged();
+        this.segments = value;
     }
 
     internal bool HasSegments
     {
         get
         {
-            if (this.Segments == null || this.Segments.Count <= 0)
+            if (this.Segments() == null || this.Segments().Count <= 0)
             {
                 return false;
             }
@@ -368,7 +358,7 @@ internal class RangeSegmenter
 
         ArrayList conformats = new ArrayList();
         int colx = 0;
-        FontInfo2 stream = this.Range;
+        FontInfo2 stream = this.Range();
         for (int x = 0; x < this.segments.Count; x++)
         {
             CellReference range = (CellReference)this.segments[x];
@@ -382,7 +372,7 @@ internal class RangeSegmenter
             colx = range.Row + range.Column;
         }
 
-        string formula = this.Text;
+        string formula = this.Text();
         if (colx < formula.Length)
         {
             CellReference newRange2 = new CellReference(colx, formula.Length - colx, this.Context, true);

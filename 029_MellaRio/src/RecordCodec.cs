@@ -49,17 +49,17 @@ internal class RecordCodec
 		ConvertTokens(data, offset, extraOffset, end, writer, extraWriter, rowOffset, columnOffset, relative);
 		if (!sized)
 		{
-			byte[] result = new byte[writer.Length];
+			byte[] result = new byte[writer.Length()];
 			writer.CopyTo(result, 0);
 			return result;
 		}
-		byte[] block = new byte[4 + writer.Length + 4 + ((extraWriter != null) ? extraWriter.Length : 0)];
-		Array.Copy(BitConverter.GetBytes(writer.Length), 0, block, 0, 4);
+		byte[] block = new byte[4 + writer.Length() + 4 + ((extraWriter != null) ? extraWriter.Length() : 0)];
+		Array.Copy(BitConverter.GetBytes(writer.Length()), 0, block, 0, 4);
 		writer.CopyTo(block, 4);
-		int extraStart = 4 + writer.Length;
+		int extraStart = 4 + writer.Length();
 		if (extraWriter != null)
 		{
-			Array.Copy(BitConverter.GetBytes(extraWriter.Length), 0, block, extraStart, 4);
+			Array.Copy(BitConverter.GetBytes(extraWriter.Length()), 0, block, extraStart, 4);
 			extraWriter.CopyTo(block, extraStart + 4);
 		}
 		return block;
@@ -206,26 +206,26 @@ internal class RecordCodec
 			{
 				writer.WriteBytes(data, offset, 5);
 				int length = BitConverter.ToUInt16(data, offset + 5);
-				int start = writer.Length;
+				int start = writer.Length();
 				writer.Advance(2);
 				offset += 7;
 				int[] result = ConvertTokens(data, offset, extraOffset, offset + length, writer, extraWriter, rowOffset, columnOffset, relative);
 				offset = result[0];
 				extraOffset = result[1];
-				writer.WriteBytesAt(start, BitConverter.GetBytes((ushort)(writer.Length - start - 2)), 0, 2);
+				writer.WriteBytesAt(start, BitConverter.GetBytes((ushort)(writer.Length() - start - 2)), 0, 2);
 				break;
 			}
 			case 41:
 			{
 				writer.WriteByte(data[offset]);
 				int length = BitConverter.ToUInt16(data, offset + 1);
-				int start = writer.Length;
+				int start = writer.Length();
 				writer.Advance(2);
 				offset += 3;
 				int[] result = ConvertTokens(data, offset, extraOffset, offset + length, writer, extraWriter, rowOffset, columnOffset, relative);
 				offset = result[0];
 				extraOffset = result[1];
-				writer.WriteBytesAt(start, BitConverter.GetBytes((ushort)(writer.Length - start - 2)), 0, 2);
+				writer.WriteBytesAt(start, BitConverter.GetBytes((ushort)(writer.Length() - start - 2)), 0, 2);
 				break;
 			}
 			case 43:

@@ -391,7 +391,7 @@ internal class CellFormatRecords : CollectionBase
 		for (int i = 0; i < 5; i++)
 		{
 			FontInfo2 font = new FontInfo2(workbook, null, false);
-			font.Index = i;
+			font.Index(i);
 			workbook.GetFonts().Add(font);
 		}
 	}
@@ -401,14 +401,14 @@ internal class CellFormatRecords : CollectionBase
 		for (int i = 0; i < 5; i++)
 		{
 			FontInfo2 font = new FontInfo2(workbook, null, false);
-			font.Index = i;
+			font.Index(i);
 			workbook.GetFonts().Add(font);
 		}
 
 		CellFormat7 format = new CellFormat7(workbook);
 		format.SetMerged(false);
 		format.SetText("");
-		format.Rules().Index = 0;
+		format.Rules().Index(0);
 		format.OutlineLevel(0);
 		format.Flags(252);
 		InnerList.Add(format);
@@ -417,7 +417,7 @@ internal class CellFormatRecords : CollectionBase
 		{
 			format = new CellFormat7(workbook);
 			format.SetMerged(false);
-			format.Rules().Index = 1;
+			format.Rules().Index(1);
 			format.OutlineLevel(0);
 			format.Flags(8);
 			InnerList.Add(format);
@@ -427,7 +427,7 @@ internal class CellFormatRecords : CollectionBase
 		{
 			format = new CellFormat7(workbook);
 			format.SetMerged(false);
-			format.Rules().Index = 2;
+			format.Rules().Index(2);
 			format.OutlineLevel(0);
 			format.Flags(8);
 			InnerList.Add(format);
@@ -436,7 +436,7 @@ internal class CellFormatRecords : CollectionBase
 		for (int i = 0; i < 16; i++)
 		{
 			format = new CellFormat7(workbook);
-			format.Rules().Index = 0;
+			format.Rules().Index(0);
 			format.SetMerged(i == 10);
 			switch (i)
 			{

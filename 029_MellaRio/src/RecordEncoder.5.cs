@@ -214,7 +214,7 @@ internal partial class RecordEncoder
             if (!isDeferred)
             {
                 CellRecord record = context.GetNames().GetItem(nameIndex);
-                byte[] data = record.Data;
+                byte[] data = record.Data();
                 if (data != null && data.Length > 8 && data[4] == 25 && data[5] == 1)
                 {
                     isDeferred = true;

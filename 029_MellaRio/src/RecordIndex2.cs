@@ -34,9 +34,9 @@ internal class RecordIndex2
                     }
 
                     abiv = true;
-                    if (!abjb.Lookup.Contains(abiw.Index))
+                    if (!abjb.Lookup.Contains(abiw.Index()))
                     {
-                        abjb.Lookup.Add(abiw.Index, abiu);
+                        abjb.Lookup.Add(abiw.Index(), abiu);
                     }
 
                     break;
@@ -48,9 +48,9 @@ internal class RecordIndex2
                 }
 
                 int int_0 = abjb.Items.Add(abiw);
-                if (!abjb.Lookup.Contains(abiw.Index))
+                if (!abjb.Lookup.Contains(abiw.Index()))
                 {
-                    abjb.Lookup.Add(abiw.Index, int_0);
+                    abjb.Lookup.Add(abiw.Index(), int_0);
                 }
             }
         }

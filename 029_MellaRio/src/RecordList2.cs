@@ -55,7 +55,7 @@ internal partial class RecordList2
 		field.flagSet.aqgx = 0;
 		field.optionSet.twb = 13328;
 		field.sxCache = record;
-		field.SetIndex(Count);
+		field.SetIndex(Count());
 		items.Add(field);
 	}
 
@@ -67,12 +67,9 @@ internal partial class RecordList2
 		}
 	}
 
-	public int Count
+	public int Count()
 	{
-		get
-		{
-			return items.Count;
-		}
+		return items.Count;
 	}
 
 	public PivotField2 this[int index]
@@ -223,7 +220,7 @@ internal partial class RecordList2
 			}
 			field.kind = kind;
 			items.Add(field);
-			return Count - 1;
+			return Count() - 1;
 		}
 		case LineStyle3.Page:
 		{
@@ -244,26 +241,26 @@ internal partial class RecordList2
 			{
 				field.ExpandItems();
 			}
-			if (Count + 1 > owner.BaseIndex)
+			if (Count() + 1 > owner.BaseIndex)
 			{
 				owner.BaseIndex += 2;
 			}
-			else if (Count + 1 == owner.BaseIndex)
+			else if (Count() + 1 == owner.BaseIndex)
 			{
 				owner.BaseIndex++;
 			}
 			field.extension = new SheetSpan(field);
 			field.kind = kind;
 			items.Add(field);
-			return Count - 1;
+			return Count() - 1;
 		}
 		case LineStyle3.Data:
 		{
 			field.SetSelected(true);
 			PivotField2 dataField = new PivotField2(this, field);
 			dataField.SetIndex(items.Add(dataField));
-			UpdateDataAnchor(true, Count - 1);
-			return Count - 1;
+			UpdateDataAnchor(true, Count() - 1);
+			return Count() - 1;
 		}
 		default:
 			return -1;
@@ -328,7 +325,7 @@ internal partial class RecordList2
 			}
 			field.kind = kind;
 			items.Insert(index, field);
-			return Count - 1;
+			return Count() - 1;
 		}
 		case LineStyle3.Page:
 		{
@@ -349,18 +346,18 @@ internal partial class RecordList2
 			{
 				field.ExpandItems();
 			}
-			if (Count + 1 > owner.BaseIndex)
+			if (Count() + 1 > owner.BaseIndex)
 			{
 				owner.BaseIndex += 2;
 			}
-			else if (Count + 1 == owner.BaseIndex)
+			else if (Count() + 1 == owner.BaseIndex)
 			{
 				owner.BaseIndex++;
 			}
 			field.extension = new SheetSpan(field);
 			field.kind = kind;
 			items.Insert(index, field);
-			return Count - 1;
+			return Count() - 1;
 		}
 		case LineStyle3.Data:
 		{
@@ -371,8 +368,8 @@ internal partial class RecordList2
 			field.SetSelected(true);
 			PivotField2 dataField = new PivotField2(this, field);
 			dataField.SetIndex(items.Add(dataField));
-			UpdateDataAnchor(true, Count - 1);
-			return Count - 1;
+			UpdateDataAnchor(true, Count() - 1);
+			return Count() - 1;
 		}
 		default:
 			return -1;
@@ -381,7 +378,7 @@ internal partial class RecordList2
 
 	private void UpdateNeighbors(int index)
 	{
-		if (Count <= 1)
+		if (Count() <= 1)
 		{
 			return;
 		}
@@ -413,7 +410,7 @@ internal partial class RecordList2
 		case NumberFormatId.Format7:
 		case NumberFormatId.Format8:
 		case NumberFormatId.Format11:
-			if (index == Count - 1)
+			if (index == Count() - 1)
 			{
 				this[index].SetOption64(false);
 				this[index - 1].SetOption64(true);
@@ -456,7 +453,7 @@ internal partial class RecordList2
 			return;
 		}
 		owner.IsLocked = false;
-		int valueCount = owner.Values().Count;
+		int valueCount = owner.Values().Count();
 		items.Remove(field);
 		owner.Prepare();
 		if (kind == LineStyle3.Data)
@@ -479,7 +476,7 @@ internal partial class RecordList2
 		{
 			owner.CacheFields.ExtraRecords.items.Clear();
 			owner.Anchor = null;
-			for (int i = 0; i < owner.Cells().Count; i++)
+			for (int i = 0; i < owner.Cells().Count(); i++)
 			{
 				PivotField2 cell = owner.Cells()[i];
 				if (cell.IsSelectedInParent())
@@ -507,7 +504,7 @@ internal partial class RecordList2
 				axis = owner.Rows();
 			}
 		}
-		if (values.Count > 1)
+		if (values.Count() > 1)
 		{
 			if (anchor == null)
 			{

@@ -354,7 +354,7 @@ internal class RecordList5 : CollectionBase
                 CellRange6 range = formula.__n4a44dc15364204a80fe80e90();
                 if (range != null)
                 {
-                    int extent = byColumns ? range.Height : range.Width;
+                    int extent = byColumns ? range.Height() : range.Width();
                     if (extent == 1)
                     {
                         entry = new CellEntry(Factory, this, Count);

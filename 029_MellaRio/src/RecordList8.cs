@@ -40,12 +40,9 @@ internal class RecordList8 : CollectionBase
         }
     }
 
-    internal Worksheet2 Owner
+    internal Worksheet2 Owner()
     {
-        get
-        {
-            return fParentSheet;
-        }
+        return fParentSheet;
     }
     #endregion
 
@@ -82,9 +79,9 @@ internal class RecordList8 : CollectionBase
         for (int i = 0; i < Count; i++)
         {
             SheetRegion region = (SheetRegion)InnerList[i];
-            if (rowIndex < region.FirstRow || rowIndex > region.LastRow)
+            if (rowIndex < region.FirstRow() || rowIndex > region.LastRow)
                 continue;
-            if (columnIndex < region.FirstColumn || columnIndex > region.LastColumn)
+            if (columnIndex < region.FirstColumn() || columnIndex > region.LastColumn)
                 continue;
             return region;
         }

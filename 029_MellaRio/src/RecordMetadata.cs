@@ -262,12 +262,9 @@ internal partial class EndianReader
         reader = new BinaryReader(stream);
     }
 
-    public Stream BaseStream
+    public Stream BaseStream()
     {
-        get
-        {
-            return reader.BaseStream;
-        }
+        return reader.BaseStream;
     }
 
     public int ReadInt()

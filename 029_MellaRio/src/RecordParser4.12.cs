@@ -412,7 +412,7 @@ internal partial class RecordParser4
                         CheckLength(value, recordLength - complexPos);
                         byte[] bytes = new byte[value];
                         Array.Copy(recordData, complexPos, bytes, 0, value);
-                        shape.Context.aubf().axqi(id, PropertyKind.Complex, bytes);
+                        shape.Context.aubf().axqi(id, PropertyKind.ByteArray, bytes);
                         complexPos += value;
                     }
                     pos += 6;

@@ -27,7 +27,10 @@ internal partial class RecordTable
 
     internal ArrayList Records { get{return records;} }
 
-    public int RecordCount { get{return records.Count;} }
+    public int RecordCount()
+    {
+        return records.Count;
+    }
 
     public int RangeCount { get{return Ranges.Count;} }
 
@@ -35,7 +38,7 @@ internal partial class RecordTable
     {
         get
         {
-            if (index < 0 || index >= RecordCount)
+            if (index < 0 || index >= RecordCount())
             {
                 throw new ArgumentException(string.Concat(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.Decode("\x62\x92\xb", 15), index));
             }
@@ -72,9 +75,9 @@ internal partial class RecordTable
     internal void CopyFrom(RecordTable a){
         OptionFlag = a.OptionFlag;
         Ranges = new ArrayList(a.Ranges.Count);
-        records = new ArrayList(a.RecordCount);
+        records = new ArrayList(a.RecordCount());
         IsFiltered = a.IsFiltered;
-        for (int i = 0; i < a.RecordCount; i++)
+        for (int i = 0; i < a.RecordCount(); i++)
         {
             FormulaCell3 o;
             o = new FormulaCell3(this);
@@ -86,10 +89,10 @@ internal partial class RecordTable
     internal void CopyFromWithRange(RecordTable a, RangeBounds range){
         OptionFlag = a.OptionFlag;
         Ranges = new ArrayList(a.Ranges.Count);
-        records = new ArrayList(a.RecordCount);
+        records = new ArrayList(a.RecordCount());
         IsFiltered = a.IsFiltered;
         Ranges.Add(range);
-        for (int i = 0; i < a.RecordCount; i++)
+        for (int i = 0; i < a.RecordCount(); i++)
         {
             FormulaCell3 o;
             o = new FormulaCell3(this);
@@ -101,10 +104,10 @@ internal partial class RecordTable
     internal void CopyFromRanges(RecordTable a, ArrayList ranges){
         OptionFlag = a.OptionFlag;
         Ranges = new ArrayList(a.Ranges.Count);
-        records = new ArrayList(a.RecordCount);
+        records = new ArrayList(a.RecordCount());
         IsFiltered = a.IsFiltered;
         Ranges = ranges;
-        for (int i = 0; i < a.RecordCount; i++)
+        for (int i = 0; i < a.RecordCount(); i++)
         {
             FormulaCell3 o;
             o = new FormulaCell3(this);
@@ -114,14 +117,14 @@ internal partial class RecordTable
     }
 
     internal void SetRecordAt(FormulaCell3 l, int index){
-        if (RecordCount > 0)
+        if (RecordCount() > 0)
         {
             Records[index] = l;
         }
     }
 
     internal void SplitRecords(){
-        if (RecordCount == 1)
+        if (RecordCount() == 1)
         {
             return;
         }
@@ -135,7 +138,7 @@ internal partial class RecordTable
         {
             RecordTable split = new RecordTable(Book);
             split.Ranges = Ranges;
-            for (int i = 0; i < RecordCount; i++)
+            for (int i = 0; i < RecordCount(); i++)
             {
                 FormulaCell3 o = new FormulaCell3(split);
                 if (this[i].RequiresRecalc())
@@ -164,7 +167,7 @@ internal partial class RecordTable
     }
 
     internal bool HasFlaggedRecords(){
-        if (RecordCount > 0)
+        if (RecordCount() > 0)
         {
             foreach (FormulaCell3 l in records)
             {
@@ -179,7 +182,7 @@ internal partial class RecordTable
     }
 
     internal bool HasEmptyRecords(){
-        if (RecordCount <= 0)
+        if (RecordCount() <= 0)
         {
             return false;
         }
@@ -196,7 +199,7 @@ internal partial class RecordTable
     }
 
     internal bool HasRemovableRecords(){
-        if (RecordCount <= 0)
+        if (RecordCount() <= 0)
         {
             return false;
         }
@@ -213,7 +216,7 @@ internal partial class RecordTable
     }
 
     internal bool ContainsMatchingRecord(bool value){
-        if (RecordCount > 0)
+        if (RecordCount() > 0)
         {
             foreach (FormulaCell3 l in records)
             {
@@ -255,7 +258,7 @@ internal partial class RecordTable
     internal void CopyWithStyle(RecordTable a, PropertyBag options){
         OptionFlag = a.OptionFlag;
         Ranges = new ArrayList(a.Ranges.Count);
-        records = new ArrayList(a.RecordCount);
+        records = new ArrayList(a.RecordCount());
         IsFiltered = a.IsFiltered;
         foreach (RangeBounds range in a.Ranges)
         {
@@ -267,7 +270,7 @@ internal partial class RecordTable
             Ranges.Add(copy);
         }
 
-        for (int i = 0; i < a.RecordCount; i++)
+        for (int i = 0; i < a.RecordCount(); i++)
         {
             FormulaCell3 o;
             o = new FormulaCell3(this);

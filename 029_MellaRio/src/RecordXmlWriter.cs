@@ -36,7 +36,7 @@ internal class RecordXmlWriter
 
     private bool WriteShapeProperties(XmlTextWriter writer)
     {
-        ColorFormat colorFormat = this.item.ResolveValue();
+        ShapeColorFormat colorFormat = this.item.ResolveValue();
         ElementRecord line = this.item.GetFormatValue();
         if (line == null && this.item.targetKind == (ChartElementType)8)
         {
@@ -67,7 +67,7 @@ internal class RecordXmlWriter
                 CellEntry entry = state.Context();
                 if (entry != null)
                 {
-                    ColorFormat inherited = entry.DependencyHandler().ResolveValue();
+                    ShapeColorFormat inherited = entry.DependencyHandler().ResolveValue();
                     if (inherited != null && this.IsFillDefined(inherited))
                     {
                         this.WriteChartFormat(writer, inherited.ColorInfo());
@@ -556,7 +556,7 @@ internal class RecordXmlWriter
         writer.WriteEndElement();
     }
 
-    private bool IsFillDefined(ColorFormat colorFormat)
+    private bool IsFillDefined(ShapeColorFormat colorFormat)
     {
         if (colorFormat == null || colorFormat.ColorType() == 0)
         {

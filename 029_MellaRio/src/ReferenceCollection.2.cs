@@ -100,7 +100,7 @@ internal partial class ReferenceCollection : CollectionBase
 				Array.Copy(sourceLink.SheetNames, sheetNames, sheetNames.Length);
 				copy.SheetNames = sheetNames;
 			}
-			copy.ExternalNames = sourceLink.ExternalNames;
+			copy.ExternalNames(sourceLink.ExternalNames());
 		}
 		else
 		{
@@ -198,7 +198,7 @@ internal partial class ReferenceCollection : CollectionBase
 				num2 = workbook.ffa().wuu(num, 65534, 65534);
 			}
 		}
-		ArrayList arrayList = link.ExternalNames;
+		ArrayList arrayList = link.ExternalNames();
 		int num3 = -1;
 		for (int j = 0; j < arrayList.Count; j++)
 		{

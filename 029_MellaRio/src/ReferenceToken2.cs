@@ -102,11 +102,11 @@ internal class ReferenceToken2
 		if (Area != null)
 		{
 			byte[] bytes = BitConverter.GetBytes((ushort)Area.FirstColumn);
-			byte[] bytes2 = BitConverter.GetBytes((ushort)(Area.FirstColumn + Area.Width - 1));
+			byte[] bytes2 = BitConverter.GetBytes((ushort)(Area.FirstColumn + Area.Width() - 1));
 			Array.Copy(bytes, 0, buffer, offset, 2);
 			Array.Copy(bytes2, 0, buffer, offset + 2, 2);
 			buffer[offset + 4] = (byte)Area.FirstRow;
-			buffer[offset + 5] = (byte)(Area.FirstRow + Area.Height - 1);
+			buffer[offset + 5] = (byte)(Area.FirstRow + Area.Height() - 1);
 		}
 		offset += 6;
 		if (Name != null)

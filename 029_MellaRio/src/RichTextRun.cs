@@ -206,10 +206,10 @@ internal class RichTextRun
 					formatting.SetUnderlineKind(MellaRio.FontUnderlineType.Single);
 					break;
 				case 'X':
-					formatting.IsSuperscript = true;
+					formatting.IsSuperscript(true);
 					break;
 				case 'Y':
-					formatting.IsSubscript = true;
+					formatting.IsSubscript(true);
 					break;
 				case 'Z':
 					list.Add(new RichTextRun(OutlineLevel.FilePath, formatting, null));

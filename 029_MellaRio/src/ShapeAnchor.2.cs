@@ -70,7 +70,7 @@ internal partial class ShapeAnchor
 		{
 			return kind;
 		}
-		return target.Source;
+		return target.Source();
 	}
 
 	internal void SetKind(RecordKind value)
@@ -140,7 +140,7 @@ internal partial class ShapeAnchor
 		}
 		if (Label != null && Label.Length != 0)
 		{
-			target.Source = CellTokenMapper.akod(Label);
+			target.Source(CellTokenMapper.akod(Label));
 		}
 	}
 }

@@ -22,7 +22,7 @@ internal partial class ShapeFormat3
 			bool defaultValue = true;
 			if (cellStyle != null)
 			{
-				RecordKind kind = cellStyle.Source;
+				RecordKind kind = cellStyle.Source();
 				if (kind == (RecordKind)8 || kind == (RecordKind)24)
 				{
 					defaultValue = false;

@@ -5,7 +5,7 @@ internal class ShapeStyle7
 {
 	private ElementRecord fill;
 
-	private ColorFormat line;
+	private ShapeColorFormat line;
 
 	private FontWeight kind = FontWeight.Automatic;
 
@@ -36,13 +36,13 @@ internal class ShapeStyle7
 		}
 	}
 
-	public ColorFormat Line
+	public ShapeColorFormat Line
 	{
 		get
 		{
 			if (line == null)
 			{
-				line = new ColorFormat(viewState.GetHost(), this);
+				line = new ShapeColorFormat(viewState.GetHost(), this);
 			}
 			return line;
 		}
@@ -62,11 +62,11 @@ internal class ShapeStyle7
 			{
 			case FontWeight.Automatic:
 				Fill.aoko(FillPatternMode.Automatic);
-				Line.ColorType = Alignment4.Automatic;
+				Line.ColorType(ColorKind.Automatic);
 				break;
 			case FontWeight.Preset5:
 				Fill.aoko(FillPatternMode.None);
-				Line.ColorType = Alignment4.None;
+				Line.ColorType(ColorKind.None);
 				break;
 			}
 		}
@@ -96,7 +96,7 @@ internal class ShapeStyle7
 		}
 	}
 
-	internal ColorFormat GetLine()
+	internal ShapeColorFormat GetLine()
 	{
 		return line;
 	}
@@ -148,7 +148,7 @@ internal class ShapeStyle7
 		}
 		if (A_0.line != null)
 		{
-			line = new ColorFormat(viewState.GetHost(), this);
+			line = new ShapeColorFormat(viewState.GetHost(), this);
 			line.CopyFrom(A_0.line);
 		}
 		if (A_0.shadow != null)
@@ -173,7 +173,7 @@ internal class ShapeStyle7
 		}
 	}
 
-	internal Alignment4 FillKind
+	internal ColorKind FillKind
 	{
 		get
 		{
@@ -182,28 +182,28 @@ internal class ShapeStyle7
 				switch (fill.aoll())
 				{
 				case FillPatternMode.Automatic:
-					return Alignment4.Automatic;
+					return ColorKind.Automatic;
 				case FillPatternMode.Solid:
 					if (fill.aokj.fqf())
 					{
-						return Alignment4.Automatic;
+						return ColorKind.Automatic;
 					}
-					return Alignment4.Custom;
+					return ColorKind.Custom;
 				case FillPatternMode.None:
-					return Alignment4.None;
+					return ColorKind.None;
 				}
 			}
-			return Alignment4.Automatic;
+			return ColorKind.Automatic;
 		}
 		set
 		{
 			switch (value)
 			{
-			case Alignment4.Automatic:
+			case ColorKind.Automatic:
 				Fill.aoko(FillPatternMode.Automatic);
 				Fill.aokj.fqf(true);
 				break;
-			case Alignment4.None:
+			case ColorKind.None:
 				Fill.aoko(FillPatternMode.None);
 				break;
 			default:
@@ -219,39 +219,39 @@ internal class ShapeStyle7
 	{
 		get
 		{
-			return Line.DisplayColor;
+			return Line.DisplayColor();
 		}
 		set
 		{
-			Line.DisplayColor = value;
-			Line.ColorType = Alignment4.Custom;
+			Line.DisplayColor(value);
+			Line.ColorType(ColorKind.Custom);
 			Reset();
 			UpdateAutoKind();
 		}
 	}
 
-	internal Alignment4 LineKind
+	internal ColorKind LineKind
 	{
 		get
 		{
-			return Line.ColorType;
+			return Line.ColorType();
 		}
 		set
 		{
-			Line.ColorType = value;
+			Line.ColorType(value);
 			Reset();
 			UpdateAutoKind();
 		}
 	}
 
-	internal void ApplyFillKind(Alignment4 A_0)
+	internal void ApplyFillKind(ColorKind A_0)
 	{
 		switch (A_0)
 		{
-		case Alignment4.Automatic:
+		case ColorKind.Automatic:
 			Fill.aokj.fqf(true);
 			break;
-		case Alignment4.None:
+		case ColorKind.None:
 			Fill.aoko(FillPatternMode.None);
 			break;
 		default:
@@ -260,9 +260,9 @@ internal class ShapeStyle7
 		}
 	}
 
-	internal void ApplyLineKind(Alignment4 A_0)
+	internal void ApplyLineKind(ColorKind A_0)
 	{
-		Line.ColorType = A_0;
+		Line.ColorType(A_0);
 	}
 
 	internal SheetContext GetShapeHost()

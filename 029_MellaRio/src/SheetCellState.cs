@@ -56,13 +56,14 @@ internal class SheetCellState {
         }
     }
 
-    public object Content {
-        get {
-            return this.content;
-        }
-        set {
-            this.content = value;
-        }
+    public object Content()
+    {
+        return this.content;
+    }
+
+    public void Content(object value)
+    {
+        this.content = value;
     }
 
     public CellChangeKind Kind {
@@ -165,7 +166,7 @@ internal class SheetCellState {
 
         ElementCollection3 obj = (ElementCollection3)this.content;
         if (name == null)
-            obj.IsActive = true;
+            obj.IsActive(true);
         else
             obj.RemoveByName(name);
     }
@@ -221,7 +222,7 @@ internal class SheetCellState {
         this.kind = CellChangeKind.Color;
         val3.SetUseDefault(false);
         SheetShape obj = new SheetShape(val2.Workbook);
-        obj.Placement = AlignmentCode.Solid;
+        obj.Placement(AlignmentCode.Solid);
         obj.BackgroundFill = color.Color;
         if (!color.Color.IsEmpty)
             obj.SetChangeFlag(NodeFlag.BackgroundFill);
@@ -243,7 +244,7 @@ internal class SheetCellState {
             // Solid uses only the primary color. The foreground is set to RGB 0 without its change
             // flag.
             if (AlignmentCode.Solid == pattern) {
-                obj.Placement = AlignmentCode.Solid;
+                obj.Placement(AlignmentCode.Solid);
                 obj.BackgroundFill = primary.Color;
                 obj.SetChangeFlag(NodeFlag.BackgroundFill);
                 obj.ForegroundFill.SetColor(ColorMode.Rgb, 0);
@@ -252,7 +253,7 @@ internal class SheetCellState {
             else {
                 // Other patterns use primary as background and secondary as foreground, and flag
                 // both as changed.
-                obj.Placement = pattern;
+                obj.Placement(pattern);
                 obj.BackgroundFill = primary.Color;
                 obj.SetChangeFlag(NodeFlag.BackgroundFill);
                 obj.ForegroundFill = secondary.Color;
@@ -262,7 +263,7 @@ internal class SheetCellState {
         }
         else {
             // With no pattern, fixed indexed colors are used and no change flags are set.
-            obj.Placement = pattern;
+            obj.Placement(pattern);
             obj.BackgroundFill.SetColor(ColorMode.Indexed, 100);
             obj.ForegroundFill.SetColor(ColorMode.Indexed, 101);
             val.SetBrush(val3.Workbook.Formats().Register(obj));
@@ -281,7 +282,7 @@ internal class SheetCellState {
 
         ElementCollection3 obj = (ElementCollection3)this.content;
         if (name == null)
-            obj.IsActive = true;
+            obj.IsActive(true);
         else
             obj.AddName(name);
     }
@@ -312,7 +313,7 @@ internal class SheetCellState {
         }
 
         ElementCollection3 obj = (ElementCollection3)this.content;
-        obj.IsActive = true;
+        obj.IsActive(true);
     }
 
     /// <summary>

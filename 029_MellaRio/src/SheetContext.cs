@@ -1121,7 +1121,7 @@ style);
         else
         {
             controlHost = new ControlHost(this);
-            controlHost.CopyFrom((ColorFormat)source.controlHost);
+            controlHost.CopyFrom((ShapeColorFormat)source.controlHost);
         }
         flags = source.flags;
         if (source.shapes != null && source.shapes.Count != 0)
@@ -1544,13 +1544,13 @@ FontInfo2 entry,
         {
             if (st.IsSameAs(sht, entry))
             {
-                entry.Index = st.Position;
+                entry.Index(st.Position);
                 sht.Position = entry.Index;
                 return;
             }
         }
         output.Add(entry);
-        entry.Index = output.Count;
+        entry.Index(output.Count);
         LayoutCursor newItem = (LayoutCursor)entry.Tag;
         rowOrder.Add(newItem);
         newItem.Position = entry.Index;
@@ -1569,13 +1569,13 @@ FontInfo2 entry,
             bool sameRoot = entry.HasRichData && item.HasRichData && entry.Tag == item.Tag;
             if (!sameRoot && entry.IsFormatEqual(item))
             {
-                entry.Index = item.Index;
+                entry.Index(item.Index());
                 return j;
             }
             j++;
         }
         output.Add(entry);
-        entry.Index = output.Count;
+        entry.Index(output.Count);
         appended = true;
         return j;
     }
@@ -1588,7 +1588,7 @@ AddReferencedEntry(
         {
             if (item.IsFormatEqual(entry))
             {
-                entry.Index = item.Index;
+                entry.Index(item.Index());
                 return;
             }
         }
@@ -1662,7 +1662,7 @@ System.Collections.ArrayList output)
         {
             AddToRowOrder(boundedValue.BuildDisplay(), output);
         }
-        boundedValue.SetIndex(boundedValue.BuildDisplay().Index);
+        boundedValue.SetIndex(boundedValue.BuildDisplay().Index());
         boundedValue.Priority = -1;
     }
     internal void
@@ -1720,7 +1720,7 @@ CollectEntries(System.Collections.ArrayList output)
         if (block.ResolveDisplay() != null)
         {
             AddToRowOrder(block.BuildDisplay(), output);
-            block.SetIndex(block.BuildDisplay().Index);
+            block.SetIndex(block.BuildDisplay().Index());
         }
         if (block.GetCharacterRuns() == null)
             return;
@@ -1737,7 +1737,7 @@ CollectEntries(System.Collections.ArrayList output)
         if (node != null && node.ResolveDisplay() != null)
         {
             AddToRowOrder(node.BuildDisplay(), output);
-            node.SetIndex(node.BuildDisplay().Index);
+            node.SetIndex(node.BuildDisplay().Index());
         }
     }
     internal void AddToRowOrder(ChartElementFormat format, System.Collections.ArrayList output)
@@ -1752,7 +1752,7 @@ CollectEntries(System.Collections.ArrayList output)
         if (format.DataLabelsRaw != null && format.DataLabelsRaw.ResolveDisplay() != null)
         {
             AddToRowOrder(format.DataLabels().BuildDisplay(), output);
-            format.DataLabels().SetIndex(format.DataLabels().BuildDisplay().Index);
+            format.DataLabels().SetIndex(format.DataLabels().BuildDisplay().Index());
         }
         AddToRowOrder(format.TextFormatOrNull, output);
     }
@@ -1766,7 +1766,7 @@ CollectEntries(System.Collections.ArrayList output)
             AddToRowOrder(display, output);
             if (first.DataLabels().GetIsEnabled())
                 ((LayoutCursor)display.Tag).Position = display.Index;
-            first.DataLabels().SetIndex(display.Index);
+            first.DataLabels().SetIndex(display.Index());
         }
         linked = second.Kind == RowHeightMode.Number && second.LinkedSeries() != 0 && second.IsEnabled;
         if (linked)
@@ -1775,7 +1775,7 @@ CollectEntries(System.Collections.ArrayList output)
             AddToRowOrder(display, output);
             if (second.DataLabels().GetIsEnabled())
                 ((LayoutCursor)display.Tag).Position = display.Index;
-            second.DataLabels().SetIndex(display.Index);
+            second.DataLabels().SetIndex(display.Index());
         }
     }
     internal void ResolveSources()
@@ -1985,21 +1985,21 @@ CollectEntries(System.Collections.ArrayList output)
     }
     private bool HasBrightness()
     {
-        if (Margins != null && Margins.GetLayer() != null && Margins.GetLayer().Brightness != 0d)
+        if (Margins != null && Margins.GetLayer() != null && Margins.GetLayer().Brightness() != 0d)
             return true;
         for (int i = 0; i < Records.Count; i++)
         {
             CellEntry entry = Records.GetAt(i);
-            if (entry.FormatData() != null && entry.FormatData().Brightness != 0d)
+            if (entry.FormatData() != null && entry.FormatData().Brightness() != 0d)
                 return true;
         }
-        if (FormPanel != null && FormPanel.Brightness != 0d)
+        if (FormPanel != null && FormPanel.Brightness() != 0d)
             return true;
-        if (ControlHost != null && ControlHost.Brightness != 0d)
+        if (ControlHost != null && ControlHost.Brightness() != 0d)
             return true;
-        if (BinaryPart != null && BinaryPart.GetLayer() != null && BinaryPart.GetLayer().Brightness != 0d)
+        if (BinaryPart != null && BinaryPart.GetLayer() != null && BinaryPart.GetLayer().Brightness() != 0d)
             return true;
-        if (TextBlock != null && TextBlock.GetLayer() != null && TextBlock.GetLayer().Brightness != 0d)
+        if (TextBlock != null && TextBlock.GetLayer() != null && TextBlock.GetLayer().Brightness() != 0d)
             return true;
         return false;
     }

@@ -225,7 +225,7 @@ internal class SheetDataReader
             int nameIndex = book.rft().ouq(index, name);
             cell = book.rft().ouq(nameIndex);
             if (isBuiltIn)
-                cell.Text = upperName;
+                cell.Text(upperName);
             cell.Formula2 = "" + reference;
             cell.IsHidden = hasReference;
             reader.Read();

@@ -51,7 +51,7 @@ internal partial class SheetRangeWriter
 		int[] codes = parameters.Codes;
 		int rowCount = parameters.FirstIndex;
 		if (rowCount < 0)
-			rowCount = source.Count;
+			rowCount = source.Count();
 		bool keepExisting = parameters.IsVisible;
 		CellRunList runs;
 		if (rowCount <= -1)

@@ -76,7 +76,7 @@ internal partial class SheetReader3
             {
                 case 0:
                     {
-                        state = new SheetCellState(style.FormatList, columnIndex, hiddenButton, showButton);
+                        state = new SheetCellState(style.FormatList(), columnIndex, hiddenButton, showButton);
                         state.Kind = CellChangeKind.SpanInfo;
                         string topText = reader.GetAttribute(RecordTableEnumerator.b("", key));
                         string percentText = reader.GetAttribute(RecordTableEnumerator.b("", key));
@@ -90,7 +90,7 @@ internal partial class SheetReader3
                             count = CellTokenMapper.ParseInt32(countText);
                         }
                         CellSpanInfo span = new CellSpanInfo(top, percent, count);
-                        state.Content = span;
+                        state.Content(span);
                         try
                         {
                             span.frw((object)CellTokenMapper.ParseDouble(valueText));
@@ -103,19 +103,19 @@ internal partial class SheetReader3
                     }
                 case 1:
                     {
-                        state = new SheetCellState(style.FormatList, columnIndex, hiddenButton, showButton);
+                        state = new SheetCellState(style.FormatList(), columnIndex, hiddenButton, showButton);
                         state.Kind = CellChangeKind.FilterList;
                         FilterCollection2 filters = new FilterCollection2();
-                        state.Content = filters;
+                        state.Content(filters);
                         ReadElement(reader, filters);
                         break;
                     }
                 case 2:
                     {
-                        state = new SheetCellState(style.FormatList, columnIndex, hiddenButton, showButton);
+                        state = new SheetCellState(style.FormatList(), columnIndex, hiddenButton, showButton);
                         state.Kind = CellChangeKind.ElementList;
                         ElementCollection3 elements = new ElementCollection3();
-                        state.Content = elements;
+                        state.Content(elements);
                         ReadElement(reader, elements);
                         break;
                     }
@@ -124,10 +124,10 @@ internal partial class SheetReader3
                         string typeText = reader.GetAttribute(RecordTableEnumerator.b("", key));
                         string startText = reader.GetAttribute(RecordTableEnumerator.b("", key));
                         string endText = reader.GetAttribute(RecordTableEnumerator.b("", key));
-                        state = new SheetCellState(style.FormatList, columnIndex, hiddenButton, showButton);
+                        state = new SheetCellState(style.FormatList(), columnIndex, hiddenButton, showButton);
                         state.Kind = CellChangeKind.DateRange;
                         DateRangeFilter range = new DateRangeFilter();
-                        state.Content = range;
+                        state.Content(range);
                         range.Kind = CellTokenMapper.akqo(typeText);
                         if (startText != null && TextHelper.ayjs(startText))
                         {
@@ -144,10 +144,10 @@ internal partial class SheetReader3
                     {
                         string useDefaultText = reader.GetAttribute(RecordTableEnumerator.b("", key));
                         string rowIndexText = reader.GetAttribute(RecordTableEnumerator.b("", key));
-                        state = new SheetCellState(style.FormatList, columnIndex, hiddenButton, showButton);
+                        state = new SheetCellState(style.FormatList(), columnIndex, hiddenButton, showButton);
                         state.Kind = CellChangeKind.BorderMatch;
                         CellBorderMatcher matcher = new CellBorderMatcher(state);
-                        state.Content = matcher;
+                        state.Content(matcher);
                         bool useDefault = true;
                         if (useDefaultText != null)
                         {
@@ -162,10 +162,10 @@ internal partial class SheetReader3
                     {
                         string indexText = reader.GetAttribute(RecordTableEnumerator.b("", key));
                         string setText = reader.GetAttribute(RecordTableEnumerator.b("", key));
-                        state = new SheetCellState(style.FormatList, columnIndex, hiddenButton, showButton);
+                        state = new SheetCellState(style.FormatList(), columnIndex, hiddenButton, showButton);
                         state.Kind = CellChangeKind.ChartInfo;
                         ChartInfo chartInfo = new ChartInfo(state);
-                        state.Content = chartInfo;
+                        state.Content(chartInfo);
                         if (setText != null)
                         {
                             chartInfo.yuh(CellTokenMapper.akps(setText));

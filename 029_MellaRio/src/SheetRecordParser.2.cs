@@ -16,16 +16,16 @@ if(aeny.rds() == null)aeny.rcx(new RangeList());
 reference = new ExternalReference2();
 if(payload.Length == 4) {
 if(payload[2] == 1 && payload[3] == 4) {
-reference.Kind = CellValueKind3.Internal;
+reference.Kind(CellValueKind3.Internal);
 aeny.rec(aeny.rds().Count);
 }
 else if(payload[0] == 1 && payload[2] == 1 && payload[3] == 58) {
-reference.Kind = CellValueKind3.AddIn;
+reference.Kind(CellValueKind3.AddIn);
 }
 }
 else {
 sheetCount = System.BitConverter.ToUInt16(payload, 0);
-reference.Kind = sheetCount == 0 ? CellValueKind3.Dde : CellValueKind3.External;
+reference.Kind(sheetCount == 0 ? CellValueKind3.Dde : CellValueKind3.External);
 offset = 2;
 length = System.BitConverter.ToUInt16(payload, offset);
 if(payload[offset + 2] == 1) {
@@ -62,7 +62,7 @@ ReadPayload(A_0);
 offset = 0;
 }
 }
-reference.SheetNames = sheetNames;
+reference.SheetNames(sheetNames);
 }
 }
 recordId = A_0.ReadUInt16(headerBuffer);
@@ -137,7 +137,7 @@ System.Array.Copy(payload, position, data, 0, data.Length);
 name.auvs(data);
 }
 if(reference.Kind == CellValueKind3.Dde && reference.Parts.Count == 0 && payload.Length == 9) {
-reference.Kind = CellValueKind3.Ole;
+reference.Kind(CellValueKind3.Ole);
 }
 reference.Parts.Add(name);
 recordId = A_0.ReadUInt16(headerBuffer);

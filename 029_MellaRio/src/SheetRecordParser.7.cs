@@ -295,7 +295,7 @@ internal partial class SheetRecordParser
 			}
 			items.AddElement(element);
 		}
-		state.Content = items;
+		state.Content(items);
 		state.Kind = CellChangeKind.ValueList;
 		range.FormatList.Add(state);
 	}
@@ -381,8 +381,8 @@ internal partial class SheetRecordParser
 		ReadPayload(reader);
 		SelectionRegions regions = new SelectionRegions(payload[0]);
 		regions.DataFlags = payload[0];
-		regions.FirstRow = BitConverter.ToUInt16(payload, 1);
-		regions.FirstColumn = BitConverter.ToInt16(payload, 3);
+		regions.FirstRow(BitConverter.ToUInt16(payload, 1));
+		regions.FirstColumn(BitConverter.ToInt16(payload, 3));
 		regions.CurrentIndex = BitConverter.ToUInt16(payload, 5);
 		int num2 = 9;
 		while (num2 + 6 <= payload.Length)

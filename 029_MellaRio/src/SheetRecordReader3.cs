@@ -689,11 +689,11 @@ internal class SheetRecordReader3
         font.LoadFromBytes(data);
         if (_context.rht().Count <= 3)
         {
-            font.Index = _context.rht().Count;
+            font.Index(_context.rht().Count);
         }
         else
         {
-            font.Index = _context.rht().Count + 1;
+            font.Index(_context.rht().Count + 1);
         }
         _context.rht().Add(font);
     }
@@ -726,7 +726,7 @@ internal class SheetRecordReader3
         CellRecord name = new CellRecord(_context);
         name.Parse(_data);
         _context.rft().ouo(name, false);
-        string text = name.Text;
+        string text = name.Text();
         if (text == null)
         {
             return;
@@ -735,25 +735,25 @@ internal class SheetRecordReader3
         string second;
         if (text == "")
         {
-            if (name.Index <= 0 || name.IsHidden)
+            if (name.Index() <= 0 || name.IsHidden)
             {
                 return;
             }
             FormulaReaderDispatcher.DispatchNames(name, true, out first, out second);
-            _context.rgm(name.Index - 1).ActiveCell.uac(first);
-            _context.rgm(name.Index - 1).ActiveCell.tzk(false);
+            _context.rgm(name.Index() - 1).ActiveCell.uac(first);
+            _context.rgm(name.Index() - 1).ActiveCell.tzk(false);
             return;
         }
         if (text == "")
         {
-            if (name.Index <= 0 || name.IsHidden)
+            if (name.Index() <= 0 || name.IsHidden)
             {
                 return;
             }
             FormulaReaderDispatcher.DispatchNames(name, false, out first, out second);
-            _context.rgm(name.Index - 1).ActiveCell.tzq(first);
-            _context.rgm(name.Index - 1).ActiveCell.tzo(second);
-            _context.rgm(name.Index - 1).ActiveCell.tzs(false);
+            _context.rgm(name.Index() - 1).ActiveCell.tzq(first);
+            _context.rgm(name.Index() - 1).ActiveCell.tzo(second);
+            _context.rgm(name.Index() - 1).ActiveCell.tzs(false);
         }
     }
 
@@ -1265,7 +1265,7 @@ internal class SheetRecordReader3
         track.SetChannel((int)flags);
         if (track.Pitch > _cells.OtherFlags)
         {
-            _cells.OtherFlags = track.Pitch;
+            _cells.OtherFlags(track.Pitch);
         }
     }
 
@@ -1323,9 +1323,9 @@ internal class SheetRecordReader3
             }
             AttributeValue info = _cells.FormatTable.aoiu(column);
             info.LoadFromBytes(_data);
-            if (info.GetFlagNibble() > _cells.LevelFlags)
+            if (info.GetFlagNibble() > _cells.LevelFlags())
             {
-                _cells.LevelFlags = info.GetFlagNibble();
+                _cells.LevelFlags(info.GetFlagNibble());
             }
         }
     }

@@ -357,7 +357,7 @@ internal class SheetXmlReader4
 		}
 		if (attributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 18)] != null)
 		{
-			shape.Index = int.Parse((string)attributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 18)]);
+			shape.Index(int.Parse((string)attributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 18)]));
 		}
 		ArrayList runs = new ArrayList();
 		while (reader.NodeType != XmlNodeType.EndElement)
@@ -513,7 +513,7 @@ internal class SheetXmlReader4
 		StyleSettings settings = style.Header;
 		if (settings.anbm != null)
 		{
-			shape.Enabled = SpreadsheetHelpers.IsNotPlaceholder(settings.anbm);
+			shape.Enabled(SpreadsheetHelpers.IsNotPlaceholder(settings.anbm));
 		}
 		if (settings.PatternName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 2))
 		{
@@ -531,8 +531,8 @@ internal class SheetXmlReader4
 		if (settings.anbr != null && settings.anbs != null)
 		{
 			RangeSegmenter segmenter = shape.GetProps();
-			segmenter.Alignment = SpreadsheetHelpers.ParseErrorValue(settings.anbr);
-			segmenter.Kind = SpreadsheetHelpers.ParseErrorName(settings.anbs);
+			segmenter.Alignment(SpreadsheetHelpers.ParseErrorValue(settings.anbr));
+			segmenter.Kind(SpreadsheetHelpers.ParseErrorName(settings.anbs));
 		}
 		if (context.NameTable != null && context.NameTable.Count > 0)
 		{
@@ -697,8 +697,8 @@ internal class SheetXmlReader4
 		if (runs.Count == 1)
 		{
 			EntryHolder run = (EntryHolder)runs[0];
-			segmenter.Text = run.Label;
-			segmenter.Range = run.Details != null ? run.Details : font;
+			segmenter.Text(run.Label);
+			segmenter.Range(run.Details != null ? run.Details : font);
 			return;
 		}
 		StringBuilder stringBuilder = new StringBuilder();
@@ -718,8 +718,8 @@ internal class SheetXmlReader4
 			}
 			arrayList.Add(item);
 		}
-		segmenter.Text = stringBuilder.ToString();
-		segmenter.Range = font;
-		segmenter.Segments = arrayList;
+		segmenter.Text(stringBuilder.ToString());
+		segmenter.Range(font);
+		segmenter.Segments(arrayList);
 	}
 }

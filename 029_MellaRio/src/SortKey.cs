@@ -18,16 +18,14 @@ internal class SortKey : IComparable
 		}
 	}
 
-	internal int Rank
+	internal int Rank()
 	{
-		get
-		{
-			return this.rank;
-		}
-		set
-		{
-			this.rank = value;
-		}
+	    return this.rank;
+	}
+
+	internal void Rank(int value)
+	{
+	    this.rank = value;
 	}
 
 	internal int Weight
@@ -53,9 +51,9 @@ internal class SortKey : IComparable
 		// A non-SortKey argument throws InvalidCastException and a null one throws
 		// NullReferenceException.
 		SortKey other = (SortKey)obj;
-		if (other.Rank != this.Rank)
+		if (other.Rank() != this.Rank())
 		{
-			if (other.Rank > this.Rank)
+			if (other.Rank() > this.Rank())
 			{
 				return 1;
 			}

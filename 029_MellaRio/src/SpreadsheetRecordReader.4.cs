@@ -102,7 +102,7 @@ internal partial class SpreadsheetRecordReader {
         }
     }
 
-    private void ReadArrayRecord(ColorFormat format) {
+    private void ReadArrayRecord(ShapeColorFormat format) {
         System.Collections.ArrayList parts;
 
         parts = new System.Collections.ArrayList();
@@ -117,7 +117,7 @@ internal partial class SpreadsheetRecordReader {
         format.ColorInfo().aygx(format.ColorInfo().aygx(parts), false);
     }
 
-    private void ReadValue(ColorFormat format) {
+    private void ReadValue(ShapeColorFormat format) {
         CellFormat4 entry;
         WorkbookEncryption target;
         byte kind;
@@ -147,7 +147,7 @@ internal partial class SpreadsheetRecordReader {
         target.SetStandardInfo(entry);
     }
 
-    private void ReadTextRecords(ColorFormat format) {
+    private void ReadTextRecords(ShapeColorFormat format) {
         System.Collections.ArrayList parts;
 
         parts = new System.Collections.ArrayList();

@@ -43,7 +43,7 @@ internal partial class SpreadsheetRecordReader
         {
             throw new System.IO.IOException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 8));
         }
-        ColorFormat colorFormat;
+        ShapeColorFormat colorFormat;
         if (format.Kind() == RowHeightMode.Secondary)
         {
             colorFormat = Workbook.pvj();
@@ -229,7 +229,7 @@ internal partial class SpreadsheetRecordReader
         if (recordId != 4146)
         {
             Workbook.pum().GetSurface().aolv(false);
-            Workbook.pum().GetLayer().ColorType(Alignment4.Automatic);
+            Workbook.pum().GetLayer().ColorType(ColorKind.Automatic);
             reader.SkipBytes(-2);
         }
         else

@@ -728,9 +728,9 @@ internal class SpreadsheetRecordReader2
                         CellRecord nameRecord = context.GetNameTable().GetRecord(nameIndex);
                         if (!hasSharedFormula)
                         {
-                            hasSharedFormula = RecordDefinition.IsFlagName(nameRecord.Text);
+                            hasSharedFormula = RecordDefinition.IsFlagName(nameRecord.Text());
                         }
-                        return CreateFunctionNode(nameRecord.Text, argCount - 1, stack, cell);
+                        return CreateFunctionNode(nameRecord.Text(), argCount - 1, stack, cell);
                     }
                     int sheetIndex = System.BitConverter.ToUInt16(payload, 1);
                     int entryIndex = System.BitConverter.ToUInt16(payload, 3);

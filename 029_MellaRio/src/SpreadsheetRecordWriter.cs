@@ -27,7 +27,7 @@ internal class SpreadsheetRecordWriter
       this.WriteSecondaryBlock();
   }
 
-  private void WriteColorFormat(ColorFormat color)
+  private void WriteColorFormat(ShapeColorFormat color)
   {
     if (color == null)
       return;
@@ -37,7 +37,7 @@ internal class SpreadsheetRecordWriter
     this.WriteColorDetails(color, colorRecord.HasChanged());
   }
 
-  private void WriteColorDetails(ColorFormat color, bool changed)
+  private void WriteColorDetails(ShapeColorFormat color, bool changed)
   {
     if (color == null)
       return;

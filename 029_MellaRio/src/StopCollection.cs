@@ -23,7 +23,7 @@ internal class StopCollection : CollectionBase
     public void AddStop(Color color, float position)
     {
         ColorScale2 stop = new ColorScale2();
-        stop.Tint = color;
+        stop.Tint(color);
         stop.Scale(position);
         InnerList.Add(stop);
     }

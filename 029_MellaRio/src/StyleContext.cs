@@ -37,8 +37,8 @@ internal class StyleContext
         {
             if (owner is DrawingObject)
                 return ((DrawingObject)owner).GetSheetLayout;
-            if (owner is ColorFormat)
-                return ((ColorFormat)owner).Owner.pub.ajwp;
+            if (owner is ShapeColorFormat)
+                return ((ShapeColorFormat)owner).Owner.pub.ajwp;
             return null;
         }
     }

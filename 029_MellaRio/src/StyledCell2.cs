@@ -385,7 +385,7 @@ internal class StyledCell2 : TextBlock2
         format.Locked = !((flags & 64) == 0);
         format.Children = GetCharacterRuns();
         format.Style(GetAppearance());
-        format.Alignment = GetLeadingStyle();
+        format.Alignment(GetLeadingStyle());
         format.VerticalAlignment = GetTrailingStyle();
         if (!linked)
         {
@@ -513,7 +513,7 @@ internal class StyledCell2 : TextBlock2
         format.Text2 = GetText();
         format.Visible = !((flags & 16) == 0);
         format.Style(GetAppearance());
-        format.Alignment = GetLeadingStyle();
+        format.Alignment(GetLeadingStyle());
         format.VerticalAlignment = GetTrailingStyle();
         if (!linked)
         {
@@ -675,7 +675,7 @@ internal class StyledCell2 : TextBlock2
             }
         }
         destination.SetIndexChecked(source.Index2);
-        destination.Alignment = source.Alignment;
+        destination.Alignment(source.Alignment());
         destination.VerticalAlignment = source.VerticalAlignment;
         destination.Style(source.Style());
         if (source.abmy)

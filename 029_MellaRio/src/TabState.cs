@@ -163,12 +163,12 @@ internal class TabState
 		return EnsureSnapshot().GetPresenterDirect();
 	}
 
-	public ColorFormat Anchor()
+	public ShapeColorFormat Anchor()
 	{
 		return EnsureSnapshot().GetCanvas();
 	}
 
-	internal ColorFormat ResolveAnchor()
+	internal ShapeColorFormat ResolveAnchor()
 	{
 		if (snapshot == null)
 		{
@@ -243,12 +243,12 @@ internal class TabState
 		Appearance().FillColor = value;
 	}
 
-	public Alignment4 Justify()
+	public ColorKind Justify()
 	{
 		return Appearance().FillKind;
 	}
 
-	public void Justify(Alignment4 value)
+	public void Justify(ColorKind value)
 	{
 		Appearance().FillKind = value;
 	}
@@ -263,12 +263,12 @@ internal class TabState
 		Appearance().LineColor = value;
 	}
 
-	public Alignment4 Overflow()
+	public ColorKind Overflow()
 	{
 		return Appearance().LineKind;
 	}
 
-	public void Overflow(Alignment4 value)
+	public void Overflow(ColorKind value)
 	{
 		Appearance().LineKind = value;
 	}

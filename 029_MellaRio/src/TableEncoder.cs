@@ -84,7 +84,7 @@ internal class TableEncoder
 			ms.WriteBytesAt(d[2], BitConverter.GetBytes(d[1] - d[0] - d[3]), 0, 2);
 		}
 
-		int nNewLen = ms.Length;
+		int nNewLen = ms.Length();
 		// The old format stores the token length in 2 bytes, so an oversized result is replaced by
 		// this fixed 4-byte token sequence.
 		if (nNewLen > 65535)
@@ -98,12 +98,12 @@ internal class TableEncoder
 
 		// The output size is the 2-byte prefix, the converted tokens, and then the converted
 		// constants, if any.
-		int end2 = nNewLen + (lenNew != 0 ? ms1.Length : 0);
+		int end2 = nNewLen + (lenNew != 0 ? ms1.Length() : 0);
 		byte[] buff = new byte[end2 + 2];
 		Array.Copy(BitConverter.GetBytes((ushort)ms.Length), 0, buff, 0, 2);
 		ms.CopyTo(buff, 2);
 		if (lenNew != 0)
-			ms1.CopyTo(buff, ms.Length + 2);
+			ms1.CopyTo(buff, ms.Length() + 2);
 		return buff;
 	}
 
@@ -282,7 +282,7 @@ internal class TableEncoder
                             pos[1] = offset + l;  //end position 
                             // The 2-byte jump distance is the last thing written, so its output
                             // position is 2 bytes before the current end.
-                            pos[2] = ms.Length - 2;
+                            pos[2] = ms.Length() - 2;
                             list.Add(pos);
                         }
                         else if (option == 4)
@@ -304,7 +304,7 @@ internal class TableEncoder
                                 // before the end of the copied block. For example, with count 3,
                                 // entry 0 is at 6 bytes from the end and entry 2 at 2 bytes from
                                 // the end.
-                                pos[2] = ms.Length - (count - r) * 2;
+                                pos[2] = ms.Length() - (count - r) * 2;
                                 list.Add(pos);
                                 r++;
                             }
@@ -455,13 +455,13 @@ internal class TableEncoder
                     case 104:
                         ms.WriteBytes(data, offset, 5);
                         l = BitConverter.ToUInt16(data, offset + 5);
-                        w = ms.Length;
+                        w = ms.Length();
                         ms.Advance(2);
                         offset += 7;
                         // The nested tokens can shrink, so the 2-byte length is reserved and
                         // written back after the recursive call returns.
                         offset = ConvertTokens(data, offset, offset + l, ms, list);
-                        ms.WriteBytesAt(w, (BitConverter.GetBytes((ushort)(ms.Length - w - 2))), 0, 2);
+                        ms.WriteBytesAt(w, (BitConverter.GetBytes((ushort)(ms.Length() - w - 2))), 0, 2);
                         break;
 
                     case 41:
@@ -469,11 +469,11 @@ internal class TableEncoder
                     case 105:
                         ms.WriteByte(data[offset]);
                         l = BitConverter.ToUInt16(data, offset + 1);
-                        w = ms.Length;
+                        w = ms.Length();
                         ms.Advance(2);
                         offset += 3;
                         offset = ConvertTokens(data, offset, offset + l, ms, list);
-                        ms.WriteBytesAt(w, (BitConverter.GetBytes((ushort)(ms.Length - w - 2))), 0, 2);
+                        ms.WriteBytesAt(w, (BitConverter.GetBytes((ushort)(ms.Length() - w - 2))), 0, 2);
                         break;
 
                     case 42:

@@ -1,10 +1,10 @@
 using System.Drawing;
 
 	/// <summary>
-	/// Holds a shape label's text, font, colour and mode; Bounds and TextSize start empty and are
+	/// Holds a shape label's text, font, colour and mode; Bounds and MeasuredSize start empty and are
 	/// set by callers.
 	/// </summary>
-	internal class TextLabel
+	internal class TextPiece
 	{
 		internal RectangleF Bounds = new RectangleF(0f, 0f, 0f, 0f);
 
@@ -16,9 +16,9 @@ using System.Drawing;
 
 		private Color labelColor;
 
-		internal SizeF TextSize;
+		internal SizeF MeasuredSize;
 
-		internal TextLabel(string text, Font font, Color color, LabelMode mode)
+		internal TextPiece(string text, Font font, Color color, LabelMode mode)
 		{
 			labelText = text;
 			labelFont = font;

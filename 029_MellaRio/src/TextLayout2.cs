@@ -16,7 +16,7 @@ internal class TextLayout2
 	private TextElement2 CreateTextElement(Segment2 segment, double[] scales)
 	{
 		float size = Math.Max(1f, segment.Token.IntegerSize() * (float)scales[1]);
-		if (segment.Token.IsSubscript || segment.Token.IsSuperscript)
+		if (segment.Token.IsSubscript() || segment.Token.IsSuperscript())
 		{
 			size *= 0.8f;
 		}
@@ -70,7 +70,7 @@ internal class TextLayout2
 					{
 						Ascent = ascent;
 					}
-					if (segment.Token.IsSuperscript || segment.Token.IsSubscript)
+					if (segment.Token.IsSuperscript() || segment.Token.IsSubscript())
 					{
 						textWidth = measurer.MeasureTextWidth(segment.Text, size) * 0.6f;
 						textUnits = measurer.TextWidthUnits(segment.Text, size) * 0.6f;
@@ -100,7 +100,7 @@ internal class TextLayout2
 					Ascent = ascent;
 				}
 				last.Text = last.Text.TrimEnd(new char[0]);
-				if (last.Token.IsSuperscript || last.Token.IsSubscript)
+				if (last.Token.IsSuperscript() || last.Token.IsSubscript())
 				{
 					textWidth = measurer.MeasureTextWidth(last.Text, size) * 0.6f;
 					textUnits = measurer.TextWidthUnits(last.Text, size) * 0.6f;
@@ -134,7 +134,7 @@ internal class TextLayout2
 					{
 						Ascent = ascent;
 					}
-					if (head.Token.IsSuperscript || head.Token.IsSubscript)
+					if (head.Token.IsSuperscript() || head.Token.IsSubscript())
 					{
 						textWidth = measurer.MeasureTextWidth(head.Text, size) * 0.6f;
 						textUnits = measurer.TextWidthUnits(head.Text, size) * 0.6f;
@@ -169,7 +169,7 @@ internal class TextLayout2
 				{
 					Ascent = ascent;
 				}
-				if (segment.Token.IsSuperscript || segment.Token.IsSubscript)
+				if (segment.Token.IsSuperscript() || segment.Token.IsSubscript())
 				{
 					textWidth = measurer.MeasureTextWidth(segment.Text, size) * 0.6f;
 					textUnits = measurer.TextWidthUnits(segment.Text, size) * 0.6f;
@@ -270,7 +270,7 @@ internal class TextLayout2
 				char ch = current.Text[position];
 				float fontSize = current.Token.IntegerSize();
 				float advance = measurer.GlyphAdvance(ch, fontSize);
-				if (current.Token.IsSubscript || current.Token.IsSuperscript)
+				if (current.Token.IsSubscript() || current.Token.IsSuperscript())
 				{
 					advance *= 0.6f;
 				}

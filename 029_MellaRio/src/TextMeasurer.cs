@@ -192,7 +192,7 @@ internal partial class TextMeasurer
 	/// <returns>The index of the glyph with the given codepoint.</returns>
 	public int GlyphIndex(char ch)
 	{			
-		return glyphMap.FindItem(ch).FirstColumn;
+		return glyphMap.FindItem(ch).FirstColumn();
 	}
 	/// <summary>
 	/// Returns the complete width of the string <i>s</i> in design units.
@@ -367,7 +367,7 @@ internal partial class TextMeasurer
 		else
 		{
 			Region2 metric = GlyphMap.FindItem(uniChar);
-			int n = metric.LastRow;
+			int n = metric.LastRow();
 			n = FixedPointMath.Multiply(n, info.aufl);
 			n = FixedPointMath.RoundToNearest64(n);
 			info.aufr=(n+63)>>6;

@@ -86,7 +86,7 @@ internal class ThemedPanel : ControlHost
 		}
 		else
 		{
-			ColorType(Alignment4.None);
+			ColorType(ColorKind.None);
 		}
 	}
 }

@@ -95,7 +95,7 @@ internal class ViewNode
 
 	private ElementRecord surface;
 
-	private ColorFormat layer;
+	private ShapeColorFormat layer;
 	protected FontInfo2 Display;
 	protected internal bool IsHorizontalAuto = true;
 	protected internal bool IsVerticalAuto = true;
@@ -276,29 +276,29 @@ internal class ViewNode
 		needsRefresh = false;
 	}
 
-	public ColorFormat GetLayer()
+	public ShapeColorFormat GetLayer()
 	{
 		if (layer == null)
 		{
 			// Same save and restore as in GetSurface, so creating the color record on first read
 			// never changes the refresh state.
 			bool pending = needsRefresh;
-			layer = new ColorFormat(context, this);
+			layer = new ShapeColorFormat(context, this);
 			if (this is CellFormat3)
 			{
-				layer.ColorType = Alignment4.Rgb;
+				layer.ColorType(ColorKind.Rgb);
 			}
 			needsRefresh = pending;
 		}
 		return layer;
 	}
 
-	internal ColorFormat GetLayerCached()
+	internal ShapeColorFormat GetLayerCached()
 	{
 		return layer;
 	}
 
-    internal void SetLayer(ColorFormat A_0)
+    internal void SetLayer(ShapeColorFormat A_0)
     {
         layer = A_0;
         if (A_0 != null)

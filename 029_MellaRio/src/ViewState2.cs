@@ -7,7 +7,7 @@ using System;
 internal class ViewState2
 {
 	internal byte[] Data;
-	private ColorFormat canvas;
+	private ShapeColorFormat canvas;
 	private bool visible;
 	private bool locked;
 	internal ushort Flags;
@@ -188,7 +188,7 @@ internal class ViewState2
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal ColorFormat GetCanvas()
+	internal ShapeColorFormat GetCanvas()
 	{
 		EnsureCanvas();
 		return canvas;
@@ -206,7 +206,7 @@ internal class ViewState2
 		return presenter;
 	}
 
-	internal ColorFormat GetCanvasDirect()
+	internal ShapeColorFormat GetCanvasDirect()
 	{
 		return canvas;
 	}
@@ -352,7 +352,7 @@ internal class ViewState2
 		{
 			return;
 		}
-		canvas = new ColorFormat(GetHost(), this);
+		canvas = new ShapeColorFormat(GetHost(), this);
 		if (owner != null)
 		{
 			if (owner is CellEntry)
@@ -365,7 +365,7 @@ internal class ViewState2
 				{
 					if (options.Details() != null)
 					{
-						ColorFormat source;
+						ShapeColorFormat source;
 						source = options.Details().GetCanvasDirect();
 						if (source != null)
 						{

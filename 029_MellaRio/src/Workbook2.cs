@@ -1141,8 +1141,8 @@ internal partial class Workbook2
             for (int j = 0; j < sheets.GetNamedRanges().Count; j++)
             {
                 CellRecord name = sheets.GetNamedRanges().GetItem(j);
-                if (name.Data != null)
-                    SerializerDispatch.WriteValue(name.Data, -1, -1, sheets, source.Sheets(), i, link, false, this);
+                if (name.Data() != null)
+                    SerializerDispatch.WriteValue(name.Data(), -1, -1, sheets, source.Sheets(), i, link, false, this);
             }
         }
     }
@@ -1265,9 +1265,9 @@ internal partial class Workbook2
         for (int i = 0; i < names.Count; i++)
         {
             CellRecord name = names.GetItem(i);
-            byte[] data = name.Data;
+            byte[] data = name.Data();
             if (data != null && data.Length > 2)
-                name.Data = RecordSerializer2.EncodeBlock(data, -1, 0, 0, true);
+                name.Data(RecordSerializer2.EncodeBlock(data, -1, 0, 0, true));
         }
         foreach (Hyperlink3 link in sheets.GetHyperlinks())
         {
@@ -1344,9 +1344,9 @@ internal partial class Workbook2
         for (int i = 0; i < names.Count; i++)
         {
             CellRecord name = names.GetItem(i);
-            byte[] data = name.Data;
+            byte[] data = name.Data();
             if (data != null && data.Length > 2)
-                name.Data = StreamEncoder.EncodeRecords(data, -1);
+                name.Data(StreamEncoder.EncodeRecords(data, -1));
         }
         foreach (Hyperlink3 link in sheets.GetHyperlinks())
         {

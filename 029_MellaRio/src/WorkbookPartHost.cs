@@ -12,7 +12,7 @@ using MellaRio.Core.Spreadsheet.Styles;
 
 internal class WorkbookPartHost
 {
-	private ColorFormat fontPart;
+	private ShapeColorFormat fontPart;
 	private ElementRecord fillPart;
 	private SheetContext context;
 	private ChartItem borderPart;
@@ -35,17 +35,17 @@ internal class WorkbookPartHost
 	{
 		return this.fillPart;
 	}
-	internal ColorFormat ExistingFontPart()
+	internal ShapeColorFormat ExistingFontPart()
 	{
 		return this.fontPart;
 	}
-	public ColorFormat FontPart
+	public ShapeColorFormat FontPart
 	{
 		get
 		{
 			if (this.fontPart == null)
 			{
-				this.fontPart = new ColorFormat(this.context, this);
+				this.fontPart = new ShapeColorFormat(this.context, this);
 			}
 			return this.fontPart;
 		}

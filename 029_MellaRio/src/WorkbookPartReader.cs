@@ -840,7 +840,7 @@ internal class WorkbookPartReader
                     }
                     if (attribute == "")
                     {
-                        settings.Width = SpreadsheetHelpers.ParseLength(this.context.DefaultRowHeight, this.reader.Value);
+                        settings.Width(SpreadsheetHelpers.ParseLength(this.context.DefaultRowHeight, this.reader.Value));
                     }
                     else if (attribute == "")
                     {
@@ -1166,7 +1166,7 @@ internal class WorkbookPartReader
                             font.SetIsStrikeout(this.reader.Value.ToLower() == "");
                             break;
                         case 5:
-                            font.Size = SpreadsheetHelpers.ParseLength(this.context.DefaultRowHeight, this.reader.Value);
+                            font.Size(SpreadsheetHelpers.ParseLength(this.context.DefaultRowHeight, this.reader.Value));
                             break;
                         case 6:
                             font.SetColor(SpreadsheetHelpers.ParseHexColor(this.reader.Value));
@@ -1185,11 +1185,11 @@ internal class WorkbookPartReader
                                 {
                                     if (parts[0][0] == '-')
                                     {
-                                        font.IsSubscript = true;
+                                        font.IsSubscript(true);
                                     }
                                     else
                                     {
-                                        font.IsSuperscript = true;
+                                        font.IsSuperscript(true);
                                     }
                                 }
                             }
@@ -1320,15 +1320,15 @@ internal class WorkbookPartReader
                         }
                         if (value == "")
                         {
-                            format.Alignment = ItemKind.Justify;
+                            format.Alignment(ItemKind.Justify);
                         }
                         else if (value == "" || value == "")
                         {
-                            format.Alignment = ItemKind.General;
+                            format.Alignment(ItemKind.General);
                         }
                         else if (value == "" || value == "" || value == "")
                         {
-                            format.Alignment = ItemKind.Left;
+                            format.Alignment(ItemKind.Left);
                         }
                         break;
                     }
@@ -1424,59 +1424,59 @@ internal class WorkbookPartReader
         {
             if (lineStyle == "r")
             {
-                border.Style = ImageLayer.None;
+                border.Style(ImageLayer.None);
                 return;
             }
             if (lineStyle == "")
             {
-                border.Style = ImageLayer.Double;
+                border.Style(ImageLayer.Double);
                 return;
             }
         }
-        border.Style = ImageLayer.Thin;
+        border.Style(ImageLayer.Thin);
         if (value == null || value == "")
         {
             return;
         }
         if (value == "")
         {
-            border.Style = ImageLayer.Thin;
+            border.Style(ImageLayer.Thin);
             return;
         }
         if (value == "vf")
         {
-            border.Style = ImageLayer.Thick;
+            border.Style(ImageLayer.Thick);
             return;
         }
         if (value == "df")
         {
-            border.Style = ImageLayer.Medium;
+            border.Style(ImageLayer.Medium);
             return;
         }
         if (value == "ep")
         {
-            border.Style = ImageLayer.Hair;
+            border.Style(ImageLayer.Hair);
             return;
         }
         double width = SpreadsheetHelpers.ParseLength(this.context.DefaultRowHeight, value);
         if (width <= 0.05)
         {
-            border.Style = ImageLayer.Hair;
+            border.Style(ImageLayer.Hair);
             return;
         }
         if (width <= 1.0)
         {
-            border.Style = ImageLayer.Thin;
+            border.Style(ImageLayer.Thin);
             return;
         }
         if (width <= 2.5)
         {
-            border.Style = ImageLayer.Medium;
+            border.Style(ImageLayer.Medium);
             return;
         }
         if (width <= 4.0)
         {
-            border.Style = ImageLayer.Thick;
+            border.Style(ImageLayer.Thick);
         }
     }
 }

@@ -443,14 +443,24 @@ internal enum Placement
     Right
 }
 
+// Kind of value a shape property entry holds (PropertySet2/PropertyRecord3). 0, 2, 4 and 5 are given by the code
+// ((PropertyKind)0 plain ints, const_0/const_2 the decompiled 0 and 2, the record reader's 4/5 byte data and arrays);
+// Rgb and Struct (a hyperlink) take 1 and 3. The kind never reaches a file (PropertySet2.Serialize writes by kind).
 internal enum PropertyKind
 {
-    Kind0,
-    Kind1,
-    Kind2,
-    Kind3,
-    Kind4,
-    Kind5
+    Int,
+    Rgb,
+    String,
+    Struct,
+    ByteArray,
+    ComplexArray,
+    Integer = Int,
+    Simple = Int,
+    const_0 = Int,
+    const_2 = String,
+    Color = Rgb,
+    ole_obj = Struct,
+    Binary = ByteArray
 }
 
 internal enum AnchorType

@@ -210,7 +210,7 @@ internal partial class WorksheetXmlReader2
             else if (reader.LocalName == RecordTableEnumerator.Decrypt("", key))
             {
                 string value = this.ReadStringValue(reader);
-                ColorFormat color = level.Anchor();
+                ShapeColorFormat color = level.Anchor();
                 color.IsDirty(value != RecordTableEnumerator.Decrypt("", key));
             }
             else if (reader.LocalName == RecordTableEnumerator.Decrypt("", key) && !reader.IsEmptyElement)

@@ -241,7 +241,7 @@ internal class WorksheetXmlReader4
 						names[i] = (string)sheetNames[i];
 						registry.Host.GetWorkbook().GetSheetReferences().Add((ushort)referenceIndex, (ushort)i, (ushort)i);
 					}
-					reference.SheetNames = names;
+					reference.SheetNames(names);
 				}
 				else if (reader.LocalName == RecordTableEnumerator.b("", 2) && !reader.IsEmptyElement) {
 					ReadDefinedNames(reader, reference);

@@ -138,14 +138,13 @@ internal partial class CellStyle9 {
     }
   }
 
-  internal SheetRow EnsureStore {
-    get {
+  internal SheetRow EnsureStore()
+  {
       if (this.Shadow == null) {
         this.Shadow = new SheetRow(this);
       }
 
       return this.Shadow;
-    }
   }
 
   internal SheetRow CurrentStore() {
@@ -154,10 +153,10 @@ internal partial class CellStyle9 {
 
   public FontFormat Info {
     get {
-      return this.EnsureStore.BuildTable();
+      return this.EnsureStore().BuildTable();
     }
     set {
-      this.EnsureStore.Table = value;
+      this.EnsureStore().Table = value;
     }
   }
 
@@ -189,20 +188,20 @@ internal partial class CellStyle9 {
       return null;
     }
 
-    return this.EnsureStore.ReadTable();
+    return this.EnsureStore().ReadTable();
   }
 
   public string Title {
     get {
       // Reading the title never creates the store; writing it does.
       if (this.Shadow != null) {
-        return this.EnsureStore.Name;
+        return this.EnsureStore().Name;
       }
 
       return null;
     }
     set {
-      this.EnsureStore.Name = value;
+      this.EnsureStore().Name = value;
     }
   }
 
@@ -212,12 +211,12 @@ internal partial class CellStyle9 {
         return null;
       }
 
-      return this.EnsureStore.Placeholder;
+      return this.EnsureStore().Placeholder;
     }
   }
 
   public void Rename(string value) {
-    this.EnsureStore.Placeholder = value;
+    this.EnsureStore().Placeholder = value;
   }
 
   public void ApplyFont(int start, int length, FontFormat font) {
@@ -225,77 +224,77 @@ internal partial class CellStyle9 {
     // it would otherwise override. A null title throws here.
     if (start == 0 && length == this.Title.Length) {
       this.Info = font;
-      if (this.EnsureStore.Runs != null) {
+      if (this.EnsureStore().Runs != null) {
         this.Shadow.Runs.Clear();
       }
 
       return;
     }
 
-    Segment segment = this.EnsureStore.GetOrAddSegment(start, length);
+    Segment segment = this.EnsureStore().GetOrAddSegment(start, length);
     segment.SetFont(font);
   }
 
   public Segment GetSegment(int start, int length) {
-    return this.EnsureStore.GetOrAddSegment(start, length);
+    return this.EnsureStore().GetOrAddSegment(start, length);
   }
 
   public ArrayList ListCells() {
-    return this.EnsureStore.Runs;
+    return this.EnsureStore().Runs;
   }
 
   public Brush2 Anchor {
     get {
-      return this.EnsureStore.Fill;
+      return this.EnsureStore().Fill;
     }
     set {
-      this.EnsureStore.Fill = value;
+      this.EnsureStore().Fill = value;
     }
   }
 
   public Brush2 Padding {
     get {
-      return this.EnsureStore.Stroke;
+      return this.EnsureStore().Stroke;
     }
     set {
-      this.EnsureStore.Stroke = value;
+      this.EnsureStore().Stroke = value;
     }
   }
 
   public bool IsVisible2 {
     get {
-      return this.EnsureStore.Visible;
+      return this.EnsureStore().Visible;
     }
   }
 
   public void IsVisible(bool value) {
-    this.EnsureStore.Visible = value;
+    this.EnsureStore().Visible = value;
   }
 
   public BorderStyle9 Fill {
     get {
-      return this.EnsureStore.Style;
+      return this.EnsureStore().Style;
     }
     set {
-      this.EnsureStore.Style = value;
+      this.EnsureStore().Style = value;
     }
   }
 
   public Alignment7 Border {
     get {
-      return this.EnsureStore.StartKind;
+      return this.EnsureStore().StartKind;
     }
     set {
-      this.EnsureStore.StartKind = value;
+      this.EnsureStore().StartKind = value;
     }
   }
 
   public Alignment7 Shadow2 {
     get {
-      return this.EnsureStore.EndKind;
+      return this.EnsureStore().EndKind;
     }
     set {
-      this.EnsureStore.EndKind = value;
+      this.EnsureStore().EndKind = value;
     }
   }
 
@@ -398,6 +397,6 @@ internal class ExportableGroup : CellStyle9 {
       return;
     }
 
-    this.EnsureStore.CopyFrom(source.Shadow);
+    this.EnsureStore().CopyFrom(source.Shadow);
   }
 }

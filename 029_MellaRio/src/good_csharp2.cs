@@ -106,7 +106,7 @@ internal class ClientSession : PacketBase {
         packet.WritePixels(element, false);
         AddRecord(packet);
     }
-    internal void SendSubscribe(ColorFormat format, Session session, ColorPalette2 palette) {
+    internal void SendSubscribe(ShapeColorFormat format, Session session, ColorPalette2 palette) {
         ColorFormatRecord record = new ColorFormatRecord(session, palette);
         record.WriteFormat(format);
         AddRecord(record);
@@ -115,7 +115,7 @@ internal class ClientSession : PacketBase {
     /// Silently skips a null or unresolved format, and a colour whose kind is 0. Only in the
     /// remaining case is the record both wrapped and written to the writer.
     /// </summary>
-    internal void SendNotify(ColorFormat format, ColorPalette2 palette, BinaryStreamWriter writer) {
+    internal void SendNotify(ShapeColorFormat format, ColorPalette2 palette, BinaryStreamWriter writer) {
         if (format == null) {
             return;
         }

@@ -317,11 +317,11 @@ internal class CellRangeCollection2 : System.Collections.CollectionBase
             RowFormat format = cell.Body.Context.RowFormat;
             if (count >= 0)
             {
-                format.Index = format.Index + length;
+                format.Index(format.Index() + length);
             }
             else
             {
-                format.Index = format.Index - length;
+                format.Index(format.Index() - length);
             }
         }
     }
@@ -417,7 +417,7 @@ internal class CellRangeCollection2 : System.Collections.CollectionBase
             }
             int length = cell.Body.SumSpanHeight(bounds.FirstY, 0, bounds.FirstY + count, 0);
             RowFormat format = cell.Body.Context.RowFormat;
-            format.Index = format.Index + length;
+            format.Index(format.Index() + length);
         }
     }
 

@@ -856,26 +856,26 @@ internal class EnumTextMappings
 
 	internal static string FormatColorName(Color color, bool alternate)
 	{
-		OfficeColor officeColor = ColorConverter.ewj(color);
+		WelriTec.Fields.Shape.Word97Color officeColor = ColorConverter.ewj(color);
 		switch (officeColor)
 		{
-		case OfficeColor.Auto:
+		case WelriTec.Fields.Shape.Word97Color.Auto:
 		{
 			return ColumnCollection.b(spr1889.u253, 29350);
 		}
-		case OfficeColor.Black:
+		case WelriTec.Fields.Shape.Word97Color.Black:
 		{
 			return ColumnCollection.b(spr1889.u253, 9371);
 		}
-		case OfficeColor.Blue:
+		case WelriTec.Fields.Shape.Word97Color.Blue:
 		{
 			return ColumnCollection.b(spr1889.u253, 9320);
 		}
-		case OfficeColor.Cyan:
+		case WelriTec.Fields.Shape.Word97Color.Cyan:
 		{
 			return ColumnCollection.b(spr1889.u253, 9355);
 		}
-		case OfficeColor.DarkBlue:
+		case WelriTec.Fields.Shape.Word97Color.DarkBlue:
 		{
 			if (alternate)
 			{
@@ -883,7 +883,7 @@ internal class EnumTextMappings
 			}
 			return ColumnCollection.b(spr1889.u253, 9344);
 		}
-		case OfficeColor.DarkCyan:
+		case WelriTec.Fields.Shape.Word97Color.DarkCyan:
 		{
 			if (alternate)
 			{
@@ -891,7 +891,7 @@ internal class EnumTextMappings
 			}
 			return ColumnCollection.b(spr1889.u253, 9336);
 		}
-		case OfficeColor.DarkGreen:
+		case WelriTec.Fields.Shape.Word97Color.DarkGreen:
 		{
 			if (alternate)
 			{
@@ -899,7 +899,7 @@ internal class EnumTextMappings
 			}
 			return ColumnCollection.b(spr1889.u253, 9326);
 		}
-		case OfficeColor.DarkMagenta:
+		case WelriTec.Fields.Shape.Word97Color.DarkMagenta:
 		{
 			if (alternate)
 			{
@@ -907,7 +907,7 @@ internal class EnumTextMappings
 			}
 			return ColumnCollection.b(spr1889.u253, 9317);
 		}
-		case OfficeColor.DarkRed:
+		case WelriTec.Fields.Shape.Word97Color.DarkRed:
 		{
 			if (alternate)
 			{
@@ -915,7 +915,7 @@ internal class EnumTextMappings
 			}
 			return ColumnCollection.b(spr1889.u253, 9331);
 		}
-		case OfficeColor.DarkYellow:
+		case WelriTec.Fields.Shape.Word97Color.DarkYellow:
 		{
 			if (alternate)
 			{
@@ -923,7 +923,7 @@ internal class EnumTextMappings
 			}
 			return ColumnCollection.b(spr1889.u253, 9313);
 		}
-		case OfficeColor.DarkGray:
+		case WelriTec.Fields.Shape.Word97Color.DarkGray:
 		{
 			if (alternate)
 			{
@@ -931,11 +931,11 @@ internal class EnumTextMappings
 			}
 			return ColumnCollection.b(spr1889.u253, 357);
 		}
-		case OfficeColor.Green:
+		case WelriTec.Fields.Shape.Word97Color.Green:
 		{
 			return ColumnCollection.b(spr1889.u253, 9365);
 		}
-		case OfficeColor.LightGray:
+		case WelriTec.Fields.Shape.Word97Color.LightGray:
 		{
 			if (alternate)
 			{
@@ -943,19 +943,19 @@ internal class EnumTextMappings
 			}
 			return ColumnCollection.b(spr1889.u253, 9310);
 		}
-		case OfficeColor.Magenta:
+		case WelriTec.Fields.Shape.Word97Color.Magenta:
 		{
 			return ColumnCollection.b(spr1889.u253, 9370);
 		}
-		case OfficeColor.Red:
+		case WelriTec.Fields.Shape.Word97Color.Red:
 		{
 			return ColumnCollection.b(spr1889.u253, 9312);
 		}
-		case OfficeColor.White:
+		case WelriTec.Fields.Shape.Word97Color.White:
 		{
 			return ColumnCollection.b(spr1889.u253, 9362);
 		}
-		case OfficeColor.Yellow:
+		case WelriTec.Fields.Shape.Word97Color.Yellow:
 		{
 			return ColumnCollection.b(spr1889.u253, 9299);
 		}

@@ -4,7 +4,7 @@ using WelriTec.Formatting;
 using WelriTec.Interface;
 using System.Drawing;
 
-internal class ExtendedCellFormat : CellFormat
+internal partial class ExtendedCellFormat : CellFormat
 {
     /// <summary>
     /// Gets or sets back ground color

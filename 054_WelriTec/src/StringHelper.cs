@@ -1,4 +1,4 @@
-internal class StringHelper
+internal partial class StringHelper
 {
 	private StringHelper()
 	{

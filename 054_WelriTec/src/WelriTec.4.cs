@@ -660,7 +660,8 @@ using System.Runtime.CompilerServices;
         Visible = 1,
         Default = 0
     }
-    enum Emphasis
+    // Was "Emphasis": nothing names its members; the name hid WelriTec.Documents.Emphasis (Dot, CommaAbove, ...) from global-namespace callers.
+    enum EmphasisLevel
     {
         None = 0,
         Light = 1,

@@ -300,7 +300,7 @@ internal class FontTable : OwnerHolder, IDisposable
     }
 }
 
-internal class BitHelper
+internal partial class BitHelper
 {
     private BitHelper()
     {

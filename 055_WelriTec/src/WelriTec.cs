@@ -163,7 +163,7 @@ internal class TableBuilder {
 
 	}
 }
-internal class DictionaryHelper {
+internal partial class DictionaryHelper {
 	private DictionaryHelper()
 	{
 	}

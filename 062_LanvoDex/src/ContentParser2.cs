@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using System.Collections.Generic;
 using LanvoDex.Exporting;
+using TokenType = LanvoDex.Exporting.TokenType;
 
 class ContentParser2
 {

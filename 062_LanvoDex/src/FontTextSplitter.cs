@@ -428,10 +428,10 @@ internal class FontTextSplitter
         char[] chars = new char[glyphs.Length];
         for (int i = 0; i < glyphs.Length; i++)
         {
-            spr᷋ glyph = trueTypeFont.GetGlyphByCode(glyphs[i]);
-            if (!glyph.ᜀ())
+            OrderedIndex glyph = trueTypeFont.GetGlyphByCode(glyphs[i]);
+            if (!glyph.IsEmpty)
             {
-                chars[i] = (char)glyph.ᜂ;
+                chars[i] = (char)glyph.CharCode;
             }
         }
 
@@ -449,7 +449,7 @@ internal class FontTextSplitter
         bool inRightToLeft = true;
         bool followedByRightToLeft = true;
         ushort[] types = new ushort[text.Length];
-        spr᷍.GetStringTypeExW(LocaleSystemDefault, LanvoDex.Native.StringInfoType.CT_TYPE2, text, text.Length, types);
+        KernelNativeMethods.GetStringTypeExW(LocaleSystemDefault, LanvoDex.Native.StringInfoType.CT_TYPE2, text, text.Length, types);
         int position = types.Length - 1;
         int pending = 0;
         if (!HasRightToLeft(types))
@@ -538,7 +538,7 @@ internal class FontTextSplitter
         bool inLeftToRight = true;
         bool followedByLeftToRight = true;
         ushort[] types = new ushort[text.Length];
-        spr᷍.GetStringTypeExW(LocaleSystemDefault, LanvoDex.Native.StringInfoType.CT_TYPE2, text, text.Length, types);
+        KernelNativeMethods.GetStringTypeExW(LocaleSystemDefault, LanvoDex.Native.StringInfoType.CT_TYPE2, text, text.Length, types);
         int position = 0;
         int pending = 0;
         if (!HasRightToLeft(types))

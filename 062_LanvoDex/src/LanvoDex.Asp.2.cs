@@ -291,6 +291,7 @@ internal class XmlStreamReader : XmlElementReader
     }
 }
 
+#if LANVODEX_062_ERRORBAR_RENDERER // out (LanvoDex.D.props): a chart error-bar renderer nothing compiled constructs or names
 internal class ErrorBarRenderer
 {
     private readonly sprᷯ chart;
@@ -421,3 +422,4 @@ internal class ErrorBarRenderer
         canvas.ᜄ().ᜁ((sprᯩ)line);
     }
 }
+#endif

@@ -80,6 +80,7 @@ internal struct RectBounds
     }
 }
 
+#if LANVODEX_062_METAFILE_RECORDER // out (LanvoDex.D.props): the metafile recorder over 062 PdfGraphicsAdapter; nothing compiled names either
 internal abstract class MetafileRecorder
 {
 	#region Fields
@@ -265,3 +266,4 @@ internal abstract class MetafileRecorder
 	}
 	#endregion
 }
+#endif

@@ -22,6 +22,7 @@ internal abstract class ParentedNode
     }
 }
 
+#if LANVODEX_062_FILLEDNODE // out (LanvoDex.D.props): a filled node base nothing compiled names or derives from (its subclass 062 ContainerNode is outside the build)
 internal abstract class FilledNode : ParentedNode, IFillSource
 {
     private FillProvider fill;
@@ -61,3 +62,4 @@ internal abstract class FilledNode : ParentedNode, IFillSource
         return Fill();
     }
 }
+#endif

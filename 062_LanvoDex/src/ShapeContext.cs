@@ -18,7 +18,7 @@ internal class ShapeContext : IRenderContext, IListProvider
 
     public IListTransform CreateSpan()
     {
-        return new LineBreaker();
+        return new LineLayoutBuilder();
     }
 
     IListTransform IListProvider.List()

@@ -426,6 +426,8 @@ partial class TableBuilder
 {
 	private SubStreamReader reader;
 
+	private PdfFont2 font;
+
 	public TableBuilder(PdfFont2 font, SubStreamReader reader)
 	{
 		this.reader = reader;

@@ -125,6 +125,7 @@ internal class MetafileStringReader : RecordReader2 {
 	{
 	}
 }
+#if LANVODEX_062_TRANSFORMPAIR // out (LanvoDex.D.props): a transform pair nothing compiled names (its user 024 TransformStack is outside the build)
 internal class TransformPair {
 	public Matrix2D Local {
 		get { return local; }
@@ -151,6 +152,7 @@ internal class TransformPair {
 		this.world = world;
 	}
 }
+#endif
 internal class PageMargins {
 	private int bottom = 45720;
 

@@ -86,7 +86,7 @@ internal class OffsetOperation : ColorOperation
         return new OffsetOperation();
     }
 }
-internal class SpaceSpan : LayoutSpan
+internal class SpaceSpan : LayoutSpanContainer
 {
 
     public override BasicLayoutSpanType SpanType

@@ -6,10 +6,10 @@ internal partial class BorderFormat
 
     internal void akqb(BorderFormat source) => this.CopyFrom(source);
 
-    // Line style of the edge (setting it marks the edge as set, as the Style property does).
-    internal ImageLayer LineStyle() => this.Style;
+    // Line style of the edge (setting it marks the edge as set, as Style(value) does).
+    internal ImageLayer LineStyle() => this.Style();
 
-    internal void SetLineStyle(ImageLayer value) => this.Style = value;
+    internal void SetLineStyle(ImageLayer value) => this.Style(value);
 
     // Colour of the line.
     internal ColorValue2 LineColor

@@ -7,7 +7,7 @@ internal partial class EndianReader
 {
 	internal Stream afjp()
 	{
-		return BaseStream;
+		return BaseStream();
 	}
 
 	internal byte[] afjp(int count)
@@ -47,7 +47,7 @@ internal partial class EndianReader
 
 	internal Stream GetStream()
 	{
-		return BaseStream;
+		return BaseStream();
 	}
 
 	internal ushort ReadUInt16()

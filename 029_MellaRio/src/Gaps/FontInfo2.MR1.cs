@@ -47,9 +47,9 @@ internal partial class FontInfo2
 
   internal void SetName(string name, ConnectorKind2 mode) => this.SetNameMode(name, mode);
 
-  internal double vjp() => this.Size;
+  internal double vjp() => this.Size();
 
-  internal double nty() => this.Size;
+  internal double nty() => this.Size();
 
   internal void ntl(double size) => this.SetSize(size);
 
@@ -98,9 +98,9 @@ internal partial class FontInfo2
 
   internal void SetStrikeout(bool value) => this.SetIsStrikeout(value);
 
-  internal void SetSuperscript(bool value) => this.IsSuperscript = value;
+  internal void SetSuperscript(bool value) => this.IsSuperscript(value);
 
-  internal void SetSubscript(bool value) => this.IsSubscript = value;
+  internal void SetSubscript(bool value) => this.IsSubscript(value);
 
   internal void SetUnderline(MellaRio.FontUnderlineType value) => this.SetUnderlineKind(value);
 

@@ -1,10 +1,10 @@
 // Other names under which the pivot-table writers, readers and the pivot model call members of the pivot field list
-// RecordList2: each forwards to the member of RecordList2.cs (Count, the field at an index, the list of fields).
+// RecordList2: each forwards to the member of RecordList2.cs (Count(), the field at an index, the list of fields).
 internal partial class RecordList2
 {
-  internal int anyp() => this.Count;
+  internal int anyp() => this.Count();
 
-  internal int GetCount() => this.Count;
+  internal int GetCount() => this.Count();
 
   internal PivotField2 anyq(int index) => this[index];
 

@@ -54,7 +54,7 @@ internal class SheetRecordWriter2
             buffer[nOffset] |= 128;
         }
         buffer[nOffset + 1] = 1;
-        if (font.Size * 96d / 72d < 6d)
+        if (font.Size() * 96d / 72d < 6d)
         {
             buffer[nOffset + 1] |= 2;
         }

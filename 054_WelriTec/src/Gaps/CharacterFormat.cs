@@ -264,6 +264,12 @@ namespace WelriTec.Formatting
 			TextColor = color;
 		}
 
+		// SetTextColor under the built-in table style loaders' name (navy for a last column, Color.Empty for none).
+		internal void method_70(Color color)
+		{
+			TextColor = color;
+		}
+
 		public Color HighlightColor
 		{
 			get { return (Color)this[HighlightColorKey]; }

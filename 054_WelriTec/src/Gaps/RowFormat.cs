@@ -281,6 +281,13 @@ namespace WelriTec.Formatting
 
 		internal void method_96(float value) { CellSpacing = value; }
 
+		// The band sizes under the same loaders' names: where BuiltinStyleLoader.cs sets SetRowBandSize and then
+		// SetColumnBandSize, the Style*.cs loaders call method_102 and then method_100 (and method_102 alone where the
+		// others set only the row band).
+		internal void method_102(long value) { SetRowBandSize(value); }
+
+		internal void method_100(long value) { SetColumnBandSize(value); }
+
 		/// <summary>
 		/// The row this format belongs to, or null for a table's format.
 		/// </summary>

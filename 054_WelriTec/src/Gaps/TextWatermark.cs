@@ -96,5 +96,23 @@ namespace WelriTec
 			get { return m_shapeHeightInPixels; }
 			set { m_shapeHeightInPixels = value; }
 		}
+
+		/// <summary>
+		/// Size of the watermark text in its font, in points: the size the writers and the layout give the watermark shape
+		/// when the file gave none (ShapeWidthInPixels / ShapeHeightInPixels -1), and the size a stored width is checked against.
+		/// </summary>
+		internal SizeF ShapeSize
+		{
+			get
+			{
+				using (Bitmap bitmap = new Bitmap(1, 1))
+				using (Graphics graphics = Graphics.FromImage(bitmap))
+				using (Font font = new Font(m_fontName, m_fontSize))
+				{
+					graphics.PageUnit = GraphicsUnit.Point;
+					return graphics.MeasureString(m_text, font);
+				}
+			}
+		}
 	}
 }

@@ -256,3 +256,10 @@ global using FontSource = global::NamePair2;
 // kind) is the interface FontPathResolver (InternalInterfaces.cs); 015's copy of the slot is ServiceLocator2.Font() (IResolver, made as
 // ProviderFactory: Type1 kind -> Type1FontLoader, TrueType kind -> TrueTypeParser, rendered kind -> TextRenderer; none of them built yet).
 global using sprᜲ = global::FontPathResolver;
+// LayerContext: 015's name (spr.PdfTransformations LayerStyle's context; 015 LayerFactory.CreatePostScriptLayer's result, out; base
+// of 015 BrushLayer, whose PostScriptLayer is 062 PageRenderer4) of the view layer's page canvas base, compiled as 062 RenderLayer.
+global using LayerContext = global::RenderLayer;
+// TextRenderingMode: the PDF text rendering mode (Tr 0..7) LanvoDex.Graphics.TextRenderingMode (015 PdfLayoutType.cs), named without
+// its namespace by the global-namespace text-state and writer files (024 LanvoDex.2.3 ITextState, LayerPropertyProxy; 062 CanvasLayer,
+// InternalInterfaces, PageContentWriter), as 024 PageRenderer.9.2 names it through a file alias.
+global using TextRenderingMode = global::LanvoDex.Graphics.TextRenderingMode;

@@ -173,3 +173,13 @@ global using HtmlOptions = global::Html5ListStyleNames;
 // The text flow's empty cell (the placeholder element 015 spr.block9.cs ListCursor.Initialize puts in a cell, that 015 TextFlow
 // skips with `is EmptyCell`): 015 EmptyElement.cs, "a layout element that occupies no space and has no content", named by no other file (S17 LXC4).
 global using EmptyCell = global::EmptyElement;
+// MarkerProperties: the marker of a chart point's options (015 ParseState2.GetOrCreateStyle; symbol, size 2..72 with
+// auto = 7) is the data point's chart marker 062 DmlChartMarkerParser; the 015 MarkerProperties copies stay out (S18 LXC).
+global using MarkerProperties = global::DmlChartMarkerParser;
+// The width source of one line-breaking pass under the names the two line-breaker interfaces give it (062 IListTransform,
+// 024 IListTransformer): WidthProvider (Gaps/C), the one 015 LineLayoutBuilder and AxisEdgeLayout use (S18 LXC2).
+global using ListContext = global::WidthProvider;
+global using ListRange = global::WidthProvider;
+// The DrawingML text body properties (anchor, insets, rotation, wrap, vertical type, overflow) that 015 ChartDocument2.SetStyle,
+// ElementContainer.GetFactory, ChartPartReader and DmlTextReader.ApplyTextProperties (bodyPr) call CellStyle: 062 TextBodyProperties (S18 LXC2).
+global using CellStyle = global::TextBodyProperties;

@@ -31,6 +31,19 @@ internal class BigEndianWriter3 : IDisposable
 		}
 	}
 
+	// the stream position (015 CmapTable rewrites the subtable length at 2; FontTable.WriteTable pads to 4 from it)
+	public long Position
+	{
+		get
+		{
+			return writer.BaseStream.Position;
+		}
+		set
+		{
+			writer.BaseStream.Position = value;
+		}
+	}
+
 	public void WriteInt32(int A_0)
 	{
 		writer.Write(BitZalnenor.SwapBytes(A_0));
@@ -69,6 +82,12 @@ internal class BigEndianWriter3 : IDisposable
 	public void WriteByte(byte A_0)
 	{
 		writer.Write(A_0);
+	}
+
+	// 015 GlyfTable's name (a point's flag byte) of WriteByte
+	public void Write(byte A_0)
+	{
+		WriteByte(A_0);
 	}
 
 	public void WriteBytes(byte[] A_0, int A_1, int A_2)

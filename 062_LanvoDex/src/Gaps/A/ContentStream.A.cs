@@ -14,4 +14,12 @@ internal partial class ContentStream
     internal void AppendBytes(byte[] data) { WriteBytes(data); }
     internal void ResetContent() { Reset(); }
     internal void SetEncryptedContent(BrilaLioWriter writer) { LoadFrom(writer); }
+
+    // 024's names (the image streams spr_.19/.21/.2.5: Stream.ᜁ(bytes), Stream.ᜃ().Length) and 015 CMap's (OwnerStream.SetData(bytes)).
+    internal void ᜁ(byte[] value) { SetBytes(value); }
+    internal MemoryStream ᜃ() { return GetBuffer(); }
+    internal void SetData(byte[] value) { SetBytes(value); }
+    // 024 ByteTextParser.5.2 (a font's /ToUnicode stream): WriteValue() decodes it through its filters, get_Content() its bytes.
+    internal void WriteValue() { WriteObjectTree(); }
+    internal byte[] get_Content() { return ToBytes(); }
 }

@@ -48,4 +48,15 @@ internal partial class FontInfo
 	{
 		return ScaleToUnits(width, size);
 	}
+
+	// 015 FontRegistry2's and FontCache.2's names (IsInstalled: the installed families are keyed by FontFamily.Name) of the family name
+	internal string uin()
+	{
+		return FamilyName;
+	}
+
+	internal string udu()
+	{
+		return FamilyName;
+	}
 }

@@ -35,6 +35,12 @@ internal static class IntKeyedSortedListNames
         list[key] = value;
     }
 
+    // 015 EncodedTable.Parse (cmap format 4): the code's glyph set or replaced, as altt.
+    internal static void SetValue(this IntKeyedSortedList list, int key, object value)
+    {
+        list[key] = value;
+    }
+
     // 062 PostTable.cs (PostScriptTable).RemapGlyphNames (= 024 StringTable.Remap: alto(i)/altx(i)): the i-th old glyph id and its new id.
     internal static int GetSourceGlyph(this IntKeyedSortedList list, int index)
     {

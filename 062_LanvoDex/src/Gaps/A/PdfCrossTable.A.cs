@@ -141,4 +141,10 @@ internal partial class PdfCrossTable
     {
         return ResolveReference(obj);
     }
+
+    // 024 ByteTextParser.4's name (crossTable.ᜄ(reference) as PdfDictionary: a font resource) of ResolveReference.
+    internal IStatusHolder ᜄ(IStatusHolder obj)
+    {
+        return ResolveReference(obj);
+    }
 }

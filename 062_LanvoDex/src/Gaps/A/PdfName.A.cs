@@ -5,4 +5,10 @@ internal partial class PdfName
     {
         return first != second;
     }
+
+    // 024's name (ByteTextParser.6.2: a font's /Encoding name compared with the Identity encodings) of the name's value.
+    internal string aeee()
+    {
+        return GetValue();
+    }
 }

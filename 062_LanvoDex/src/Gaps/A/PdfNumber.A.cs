@@ -9,4 +9,7 @@ internal partial class PdfNumber
     // 024 callers' names (PageObjectRenderer, FormFieldAppearanceBuilder, image decoders): float and int value
     internal float admg() { return GetIndex(); }
     internal int admf() { return GetStatus(); }
+
+    // 024 MatrixTransform's name (the matrix written number by number, as 015 PdfPrintControlHelper does with FormatFloat).
+    internal static string lxn(float value) { return FormatFloat(value); }
 }

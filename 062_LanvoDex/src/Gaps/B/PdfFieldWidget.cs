@@ -209,6 +209,31 @@ namespace LanvoDex.Widget
         }
 
         /// <summary>
+        /// Before the field is copied to another page (PdfFieldCollection.ConvertField): each entry of /Kids in the
+        /// field dictionary becomes a reference holder, the form the page's /Annots entries are matched against.
+        /// </summary>
+        internal void ConvertKidsToKidItems(PdfDictionary dictionary, PdfCrossTable crossTable)
+        {
+            PdfArray kids = crossTable.ResolveObject(dictionary["Kids"]) as PdfArray;
+            if (kids == null)
+            {
+                return;
+            }
+            for (int i = 0; i < kids.Count; i++)
+            {
+                PdfObject kid = kids[i];
+                if (kid == null || kid is PdfReferenceHolder)
+                {
+                    continue;
+                }
+                IndirectReference reference = kid as IndirectReference;
+                PdfReferenceHolder holder = reference != null ? new PdfReferenceHolder(reference, crossTable) : new PdfReferenceHolder(kid);
+                kids.RemoveAt(i);
+                kids.Insert(i, holder);
+            }
+        }
+
+        /// <summary>
         /// A field entry; inheritable entries (/FT, /Ff, /V, /DV, /DA, /Q, ...) are looked up through /Parent.
         /// </summary>
         internal static PdfObject GetValue(PdfDictionary dictionary, PdfCrossTable crossTable, string key, bool inheritable)

@@ -86,4 +86,31 @@ internal static class GeometryComparer
     {
         return LayoutGeometry.IsSameLine(first, second);
     }
+
+    // The tests 015 RegionMerger and ShapeOverlapChecker call; their 062 copies (LayoutClusterer,
+    // OverlapRule) call the LayoutGeometry members at the same places.
+    internal static bool ajmy(LayoutElement first, LayoutElement second)
+    {
+        return LayoutGeometry.HasMutualVerticalContainment(first, second);
+    }
+
+    internal static bool ajms(LayoutElement first, LayoutElement second)
+    {
+        return LayoutGeometry.IsMostlyWithinHorizontally(first, second);
+    }
+
+    internal static bool ajmt(LayoutElement element)
+    {
+        return LayoutGeometry.IsTall(element);
+    }
+
+    internal static bool ajme(RectangleF first, RectangleF second)
+    {
+        return LayoutGeometry.IsSeparatedHorizontallyRects(first, second);
+    }
+
+    internal static bool IsCompatible(LayoutElement first, LayoutElement second)
+    {
+        return LayoutGeometry.HasSimilarUnitSize(first, second);
+    }
 }

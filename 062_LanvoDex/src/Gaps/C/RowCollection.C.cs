@@ -49,4 +49,21 @@ internal partial class RowCollection
     {
         return Bounds4();
     }
+
+    // The names 015 TextFlowLayout.AppendAll and RegionMerger (through RunSequence) use: the count of
+    // the row's elements, the element at a flat index and its location (S18 LXC).
+    internal int vrf()
+    {
+        return FlatCount();
+    }
+
+    internal LayoutElement __n5feceb66ffc86f38d952786c(int index)
+    {
+        return this[index];
+    }
+
+    internal ItemLocation vrc(int index)
+    {
+        return GetLine(index);
+    }
 }

@@ -121,7 +121,7 @@ namespace MellaRio.Core.Spreadsheet
                 return;
 
             FormulaRecord rec = (FormulaRecord)Record;
-            Ptg[] ptgs = rec.Tokens;
+            Ptg[] ptgs = rec.Tokens();
             int index = 0;
             int count = ptgs.Length;
 
@@ -153,7 +153,7 @@ namespace MellaRio.Core.Spreadsheet
                 return;
 
             FormulaRecord rec = (FormulaRecord)Record;
-            Ptg[] ptgs = rec.Tokens;
+            Ptg[] ptgs = rec.Tokens();
             int index = 0;
             int count = ptgs.Length;
 

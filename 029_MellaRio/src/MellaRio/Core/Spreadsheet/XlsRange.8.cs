@@ -437,7 +437,7 @@ namespace MellaRio.Core.Spreadsheet
             Ptg[] ptgs = formulaUtil.ParseFormula(value, (IWorksheet)worksheet, hashWorksheetNames, iRow, iColumn, bR1C1);
 
             FormulaRecord formula = (FormulaRecord)this.AddRecord(TBIFFRecord.Formula);
-            formula.Tokens = ptgs;
+            formula.Tokens(ptgs);
             formula.Bit0Flag = true;
             formula.Bit1Flag = true;
 

@@ -139,7 +139,7 @@ namespace MellaRio.Core.Spreadsheet
                 {
                     record.Bit0Flag = true;
                     record.Bit1Flag = true;
-                    str = formulaUtil.ToFormulaString(record.Tokens, Row - 1, Column - 1, isR1C1, false);
+                    str = formulaUtil.ToFormulaString(record.Tokens(), Row - 1, Column - 1, isR1C1, false);
                 }
                 else
                 {
@@ -328,10 +328,10 @@ namespace MellaRio.Core.Spreadsheet
             {
                 throw new ArgumentNullException("newIndexs");
             }
-            Ptg[] tokens = record.Tokens;
+            Ptg[] tokens = record.Tokens();
             if (m_book.FormulaUtil.ApplyTokens(tokens, newIndexs))
             {
-                record.Tokens = tokens;
+                record.Tokens(tokens);
             }
         }
 

@@ -35,7 +35,7 @@ namespace MellaRio.Core.Spreadsheet
         {
             Ptg[] tokens = ParentWorkbook.FormulaUtil.ParseFormula(value, (IWorksheet)this, null, row - 1, column - 1, isR1C1);
             FormulaRecord record = (FormulaRecord)CreateCellRecord(TBIFFRecord.Formula, row, column);
-            record.Tokens = tokens;
+            record.Tokens(tokens);
             record.Bit0Flag = true;
             record.Bit1Flag = true;
             CellRecords.SetCellRecord(row, column, record);

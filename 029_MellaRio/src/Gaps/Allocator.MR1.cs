@@ -1,0 +1,28 @@
+// Other names under which the callers (formula evaluators, record writers, the other parts of Allocator) reach the sheet that owns these cells.
+internal partial class Allocator
+{
+    internal Worksheet2 Worksheet()
+    {
+        return owner;
+    }
+
+    internal Worksheet2 GetWorksheet()
+    {
+        return owner;
+    }
+
+    internal Worksheet2 Sheet()
+    {
+        return owner;
+    }
+
+    internal Worksheet2 aect()
+    {
+        return owner;
+    }
+
+    internal Worksheet2 aecb
+    {
+        get { return owner; }
+    }
+}

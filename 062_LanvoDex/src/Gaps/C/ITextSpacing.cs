@@ -1,0 +1,15 @@
+// A laid-out line of a basic-layout paragraph as 015 ParagraphLayout arranges it (015 ParagraphLayout2 implements it): its top, whether it holds no spans, its drawn element and its alignment.
+using LanvoDex.General.Paper.Drawing.Rendering.BasicLayout;
+
+internal interface ITextSpacing
+{
+    double Top();
+
+    void Top(double value);
+
+    bool IsEmpty();
+
+    PathElement2 Style();
+
+    void Alignment(TextAlignment alignment);
+}
