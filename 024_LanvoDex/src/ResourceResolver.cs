@@ -62,7 +62,7 @@ internal sealed partial class ResourceResolver
                 {
                     subResource = (kvir.Value as PdfReference).Object as PdfDictionary;
                 }
-                else if (kvir.Value is PdfStreamObject)
+                else if (kvir.Value is PdfStream)
                 {
                     subResource = new PdfDictionary();
                 }

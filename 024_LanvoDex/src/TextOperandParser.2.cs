@@ -50,11 +50,11 @@ internal partial class TextOperandParser
         }
         else if (Label() == "" && A_0 == 1f)
         {
-            dictFonts.Add(A_0, new Font(GetBaseFontName(fontName), (float)(A_0 * 0.9), Style));
+            dictFonts.Add(A_0, new Font(ResolveFontName(fontName), (float)(A_0 * 0.9), Style));
         }
         else
         {
-            dictFonts.Add(A_0, new Font(GetBaseFontName(fontName), A_0, Style));
+            dictFonts.Add(A_0, new Font(ResolveFontName(fontName), A_0, Style));
         }
 
         return dictFonts;
@@ -84,7 +84,7 @@ internal partial class TextOperandParser
             if (extension.ToLower() == "")
                 empty = CreateRenderFont(text);
             CurrentFont = empty;
-            CurrentFontReader = empty as FontReader;
+            CurrentFontReader = empty as sprᜳ;
         }
         return empty;
     }
@@ -106,7 +106,7 @@ internal partial class TextOperandParser
         }
         else
         {
-            string baseName = GetBaseFontName(A_0);
+            string baseName = ResolveFontName(A_0);
             string text2 = string.Empty;
             foreach (object key in GetFileGroups().Keys)
             {
@@ -132,7 +132,7 @@ internal partial class TextOperandParser
 
         if (arrayList == null)
         {
-            string text3 = GetBaseFontName(A_0).Replace("_", "");
+            string text3 = ResolveFontName(A_0).Replace("_", "");
             arrayList = GetFileGroups()[text3] as ArrayList;
         }
 

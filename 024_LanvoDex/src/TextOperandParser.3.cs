@@ -193,9 +193,9 @@ internal partial class TextOperandParser
                     CurrentFontReader.Tables().Parent.MaxTwilightPoints = font.Tables().Parent.MaxTwilightPoints;
                 }
             }
-            CurrentFontReader.ᜍ().ᜀ(CurrentFont.Metrics().ᜃ());
-            CurrentFontReader.ᜍ().ᜁ(CurrentFont.Metrics().ᜆ());
-            CurrentFontReader.ᜍ().ᜀ(CurrentFont.Metrics().ᜄ());
+            CurrentFontReader.Metrics().ᜀ(CurrentFont.Metrics().ᜃ());
+            CurrentFontReader.Metrics().ᜁ(CurrentFont.Metrics().ᜆ());
+            CurrentFontReader.Metrics().ᜀ(CurrentFont.Metrics().ᜄ());
             CurrentFontReader.ᜄ(GetCurrentPair().Value);
             array = this.SerializeFont(array);
         }
@@ -263,9 +263,9 @@ internal partial class TextOperandParser
                 }
             }
         }
-        CurrentFontReader.ᜍ().ᜀ(CurrentFont.Metrics().ᜃ());
-        CurrentFontReader.ᜍ().ᜁ(CurrentFont.Metrics().ᜆ());
-        CurrentFontReader.ᜍ().ᜀ(CurrentFont.Metrics().ᜄ());
+        CurrentFontReader.Metrics().ᜀ(CurrentFont.Metrics().ᜃ());
+        CurrentFontReader.Metrics().ᜁ(CurrentFont.Metrics().ᜆ());
+        CurrentFontReader.Metrics().ᜀ(CurrentFont.Metrics().ᜄ());
         CurrentFontReader.ᜄ(GetCurrentPair().Value);
         CurrentFontReader.ᜀ(true);
         bool flag8 = A_0 != null;

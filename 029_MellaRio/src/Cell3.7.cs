@@ -199,12 +199,9 @@ internal partial class Cell3
         return Position;
     }
 
-    internal int StyleIndex
+    internal int StyleIndex()
     {
-        get
-        {
-            return Position;
-        }
+        return Position;
     }
 
     internal void SetXfIndex(int index)
@@ -221,7 +218,7 @@ internal partial class Cell3
         {
             return false;
         }
-        int styleIndex = StyleIndex;
+        int styleIndex = StyleIndex();
         if (styleIndex == -1)
         {
             return true;

@@ -68,16 +68,14 @@ internal class CellRange3
 		flags = other.flags;
 	}
 
-	public CellAddress Key
+	public CellAddress Key()
 	{
-		get
-		{
-			return key;
-		}
-		set
-		{
-			key = value;
-		}
+		return key;
+	}
+
+	public void Key(CellAddress value)
+	{
+		key = value;
 	}
 
 	public int FirstRow()
@@ -145,22 +143,20 @@ internal class CellRange3
 		lastRow = value;
 	}
 
-	public bool Selected
+	public bool Selected()
 	{
-		get
+		return (flags & 0x20) == 0;
+	}
+
+	public void Selected(bool value)
+	{
+		if (value)
 		{
-			return (flags & 0x20) == 0;
+			flags &= 223;
 		}
-		set
+		else
 		{
-			if (value)
-			{
-				flags &= 223;
-			}
-			else
-			{
-				flags |= 32;
-			}
+			flags |= 32;
 		}
 	}
 
@@ -174,22 +170,20 @@ internal class CellRange3
 		lastColumn = (short)value;
 	}
 
-	public bool Locked
+	public bool Locked()
 	{
-		get
+		return (flags & 0x10) == 0;
+	}
+
+	public void Locked(bool value)
+	{
+		if (value)
 		{
-			return (flags & 0x10) == 0;
+			flags &= 239;
 		}
-		set
+		else
 		{
-			if (value)
-			{
-				flags &= 239;
-			}
-			else
-			{
-				flags |= 16;
-			}
+			flags |= 16;
 		}
 	}
 
@@ -267,10 +261,10 @@ internal class CellRange3
 			bool visible = IsVisible();
 			// Visible and Selected act as the flags of the first and last row; swapping is only
 			// needed when they differ.
-			if (visible != Selected)
+			if (visible != Selected())
 			{
 				IsVisible(!visible);
-				Selected = visible;
+				Selected(visible);
 			}
 		}
 		if (firstColumn > lastColumn)
@@ -280,10 +274,10 @@ internal class CellRange3
 			lastColumn = column;
 			bool enabled = Enabled();
 			// Enabled and Locked are the matching pair for the first and last column.
-			if (enabled != Locked)
+			if (enabled != Locked())
 			{
 				Enabled(!enabled);
-				Locked = enabled;
+				Locked(enabled);
 			}
 		}
 	}
@@ -296,8 +290,8 @@ internal class CellRange3
 	{
 		lastRow = firstRow;
 		lastColumn = firstColumn;
-		Selected = IsVisible();
-		Locked = Enabled();
+		Selected(IsVisible());
+		Locked(Enabled());
 	}
 
 	/// <summary>

@@ -54,9 +54,9 @@ internal partial class CellRange6
         get { return range.FirstY; }
     }
 
-    public Worksheet2 SheetData
+    public Worksheet2 SheetData()
     {
-        get { return m_sheet.Document(); }
+        return m_sheet.Document();
     }
 
     public string Name
@@ -449,7 +449,7 @@ internal partial class CellRange6
             int index = -1;
             if (format != null)
             {
-                index = this.SheetData.Records.RegisterFormat(format);
+                index = this.SheetData().Records.RegisterFormat(format);
             }
             for (int row = bounds.FirstX; row <= bounds.LastX; row++)
             {
@@ -893,7 +893,7 @@ internal partial class CellRange6
 
     public void CopyCells(CellRange6 source)
     {
-        this.SheetData.Document.Reset();
+        this.SheetData().Document.Reset();
         if (source.m_sheet.Document.Workbook.Count != 0)
         {
             m_sheet.Document.Workbook.CopyRange(source.m_sheet.Document.Workbook, source.Bounds, this.Bounds);
@@ -1027,7 +1027,7 @@ internal partial class CellRange6
 
     internal void RemoveMergedOverlapping(RangeBounds bounds)
     {
-        foreach (SheetRegion region in this.SheetData.Regions)
+        foreach (SheetRegion region in this.SheetData().Regions)
         {
             if (!region.IsUnitScale)
             {
@@ -1524,7 +1524,7 @@ internal partial class CellRange6
 
     public void CopyAll(CellRange6 source)
     {
-        this.SheetData.Document.Reset();
+        this.SheetData().Document.Reset();
         if (ReferenceEquals(m_sheet, source.m_sheet) &&
             source.FirstColumn == this.FirstColumn && source.FirstRow == this.FirstRow &&
             source.Width() <= this.Width() && source.Height() <= this.Height())

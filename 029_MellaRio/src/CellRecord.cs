@@ -60,10 +60,14 @@ internal class CellRecord
         set { this.hint = value; }
     }
 
-    public string Note
+    public string Note()
     {
-        get { return this.note; }
-        set { this.note = value; }
+        return this.note;
+    }
+
+    public void Note(string value)
+    {
+        this.note = value;
     }
 
     internal byte Mode
@@ -185,22 +189,20 @@ internal class CellRecord
         this.text = A_0;
     }
 
-    public string Formula
+    public string Formula()
     {
-        get
+        if (this.formula == null && this.data != null)
         {
-            if (this.formula == null && this.data != null)
-            {
-                this.formula = this.book.rfp().amfs(-1, -1, this.data, 0, 0, true);
-            }
+            this.formula = this.book.rfp().amfs(-1, -1, this.data, 0, 0, true);
+        }
 
-            return this.formula;
-        }
-        set
-        {
-            string a = StringSplitter.avrt(value, 0, 0);
-            this.Formula2 = a;
-        }
+        return this.formula;
+    }
+
+    public void Formula(string value)
+    {
+        string a = StringSplitter.avrt(value, 0, 0);
+        this.Formula2 = a;
     }
 
     public string Formula2
@@ -788,7 +790,7 @@ internal class CellRecord
 
     public override string ToString()
     {
-        return string.Format(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 8), (object)this.Text(), (object)this.Formula);
+        return string.Format(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 8), (object)this.Text(), (object)this.Formula());
     }
 
     internal int[] GetBounds(int A_0, int A_1, bool A_2)
@@ -937,7 +939,7 @@ internal class CellRecord
                 return range;
             }
 
-            string formulaText = this.Formula;
+            string formulaText = this.Formula();
             if (formulaText == null)
             {
                 return range;

@@ -154,7 +154,7 @@ internal class CellValue3
             }
             int row = position[0];
             int column = position[1];
-            Data = cell.GetContext().rhn().EncodeFormulaText(formula, row, column, GridlineMode.Default, OperandKind.Value, true, true);
+            Data(cell.GetContext().rhn().EncodeFormulaText(formula, row, column, GridlineMode.Default, OperandKind.Value, true, true));
         }
     }
 
@@ -198,21 +198,19 @@ internal class CellValue3
         }
     }
 
-    internal byte[] Data
+    internal byte[] Data()
     {
-        get
+        if (rawData == null)
         {
-            if (rawData == null)
-            {
-                EncodeValue();
-            }
-            return rawData;
+            EncodeValue();
         }
-        set
-        {
-            rawData = value;
-            cachedValue = SerializerDispatch.Deserialize(cell.GetContext(), value, -1);
-        }
+        return rawData;
+    }
+
+    internal void Data(byte[] value)
+    {
+        rawData = value;
+        cachedValue = SerializerDispatch.Deserialize(cell.GetContext(), value, -1);
     }
 
     internal void ApplyStyle(bool flag, int first, int second)

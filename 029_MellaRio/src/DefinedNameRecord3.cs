@@ -87,31 +87,28 @@ internal class DefinedNameRecord3 : PacketBase
 	#endregion
 
 	#region Properties
-	internal string Name
+	internal string Name()
 	{
-		get
+		if (this.name != null && this.name != "")
 		{
-			if (this.name != null && this.name != "")
-			{
-				return this.name.Replace("åü", "ā");
-			}
-			if (this.data == null || this.data.Length <= 0)
-			{
-				return "";
-			}
-			if (this.data[4] != 0)
-			{
-				this.name = Encoding.Unicode.GetString(this.data, 5, this.data.Length - 5);
-				return this.name;
-			}
-			byte[] chars = new byte[2 * this.data.Length - 10];
-			for (int i = 0; i < this.data.Length - 5; i++)
-			{
-				chars[2 * i] = this.data[i + 5];
-			}
-			this.name = Encoding.Unicode.GetString(chars);
+			return this.name.Replace("åü", "ā");
+		}
+		if (this.data == null || this.data.Length <= 0)
+		{
+			return "";
+		}
+		if (this.data[4] != 0)
+		{
+			this.name = Encoding.Unicode.GetString(this.data, 5, this.data.Length - 5);
 			return this.name;
 		}
+		byte[] chars = new byte[2 * this.data.Length - 10];
+		for (int i = 0; i < this.data.Length - 5; i++)
+		{
+			chars[2 * i] = this.data[i + 5];
+		}
+		this.name = Encoding.Unicode.GetString(chars);
+		return this.name;
 	}
 
 	internal int Index

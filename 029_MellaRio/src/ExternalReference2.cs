@@ -30,25 +30,23 @@ internal class ExternalReference2
 	{
 		kind = value;
 	}
-	internal ArrayList Parts
+	internal ArrayList Parts()
 	{
-		get
-		{
-			return parts;
-		}
-		set
-		{
-			parts = value;
-		}
+		return parts;
+	}
+
+	internal void Parts(ArrayList value)
+	{
+		parts = value;
 	}
 	internal int FindOrAddPart(Workbook2 workbook, string name)
 	{
         int result = -1;
         bool flag = false;
         int i = 0;
-        while (i < this.Parts.Count)
+        while (i < this.Parts().Count)
         {
-            CellRecord4 part = (CellRecord4)this.Parts[i];
+            CellRecord4 part = (CellRecord4)this.Parts()[i];
             bool flag2 = part.auvw().ToUpper() == name.ToUpper();
             if (flag2)
             {
@@ -62,8 +60,8 @@ internal class ExternalReference2
         if (flag3)
         {
             CellRecord4 item = new CellRecord4(this);
-            this.Parts.Add(item);
-            result = this.Parts.Count;
+            this.Parts().Add(item);
+            result = this.Parts().Count;
         }
         return result;
     }

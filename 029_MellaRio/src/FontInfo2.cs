@@ -131,17 +131,14 @@ internal partial class FontInfo2
 		}
 	}
 
-	internal int MeasuredWidth
+	internal int MeasuredWidth()
 	{
-		get
+		if (formatData.IsSystem())
 		{
-			if (formatData.IsSystem())
-			{
-				return 32767;
-			}
-			bool resolved;
-			return formatData.ResolveComponent(sheet, 32767, out resolved);
+			return 32767;
 		}
+		bool resolved;
+		return formatData.ResolveComponent(sheet, 32767, out resolved);
 	}
 
 	///<summary>
@@ -199,16 +196,14 @@ internal partial class FontInfo2
 	///<summary>
 	///Gets or sets the object notified when the font changes
 	///</summary>
-	internal object Tag
+	internal object Tag()
 	{
-		get
-		{
-			return tag;
-		}
-		set
-		{
-			tag = value;
-		}
+		return tag;
+	}
+
+	internal void Tag(object value)
+	{
+		tag = value;
 	}
 
 	///<summary>

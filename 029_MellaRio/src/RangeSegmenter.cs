@@ -32,17 +32,15 @@ internal class RangeSegmenter
         }
     }
 
-    internal BlendMode Mode
+    internal BlendMode Mode()
     {
-        get
-        {
-            return this.mode;
-        }
-        set
-        {
-            this.NotifyChanged();
-            this.mode = value;
-        }
+        return this.mode;
+    }
+
+    internal void Mode(BlendMode value)
+    {
+        this.NotifyChanged();
+        this.mode = value;
     }
 
     internal ItemKind Kind()
@@ -159,21 +157,19 @@ internal class RangeSegmenter
         }
     }
 
-    internal int Span
+    internal int Span()
     {
-        get
+        if (this.range != null)
         {
-            if (this.range != null)
-            {
-                return this.range.Index();
-            }
-            return this.span;
+            return this.range.Index();
         }
-        set
-        {
-            this.NotifyChanged();
-            this.span = value;
-        }
+        return this.span;
+    }
+
+    internal void Span(int value)
+    {
+        this.NotifyChanged();
+        this.span = value;
     }
 
     internal void SetSpanSilently(int value)

@@ -72,21 +72,19 @@ internal partial class RecordEncoder
 		parts = new ArrayList();
 	}
 
-	internal bool IsFlagged
+	internal bool IsFlagged()
 	{
-		get
+		return (flags & 0x1) != 0;
+	}
+
+	internal void IsFlagged(bool value)
+	{
+		if (value)
 		{
-			return (flags & 0x1) != 0;
+			flags |= 1;
+			return;
 		}
-		set
-		{
-			if (value)
-			{
-				flags |= 1;
-				return;
-			}
-			flags &= 254;
-		}
+		flags &= 254;
 	}
 
 	internal bool IsExtended

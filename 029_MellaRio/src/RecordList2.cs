@@ -59,12 +59,9 @@ internal partial class RecordList2
 		items.Add(field);
 	}
 
-	public LineStyle3 Kind
+	public LineStyle3 Kind()
 	{
-		get
-		{
-			return kind;
-		}
+		return kind;
 	}
 
 	public int Count()

@@ -219,28 +219,28 @@ internal partial class SheetXmlWriter9
 		string tabName = null;
 		if (this.afem.HasBinaryData())
 		{
-			if (this.afen.TabDisplay() != null)
+			if (this.worksheet.TabDisplay() != null)
 			{
-				tabName = this.afen.TabName();
+				tabName = this.worksheet.TabName();
 			}
 		}
-		bool writeOutline = !(this.afen.ColorPalette().ouj && this.afen.ColorPalette().oui);
+		bool writeOutline = !(this.worksheet.ColorPalette().ouj && this.worksheet.ColorPalette().oui);
 		string pictureName = null;
-		if (this.afen.Pictures != null)
+		if (this.worksheet.Pictures != null)
 		{
-			pictureName = this.afen.Pictures.avsb;
+			pictureName = this.worksheet.Pictures.avsb;
 		}
 		string dirtyValue = null;
-		if (this.afen.IsDirty())
+		if (this.worksheet.IsDirty())
 		{
 			dirtyValue = "spHierAttrTable";
 		}
 		string anchoredValue = null;
-		if (this.afen.IsAnchored())
+		if (this.worksheet.IsAnchored())
 		{
 			anchoredValue = "true";
 		}
-		if (this.afen.ActiveCell().tzy() && tabName == null && this.afen.objectFlags.fqf() && !writeOutline
+		if (this.worksheet.ActiveCell().tzy() && tabName == null && this.worksheet.objectFlags.fqf() && !writeOutline
 			&& pictureName == null && dirtyValue == null && anchoredValue == null)
 		{
 			return;
@@ -262,24 +262,24 @@ internal partial class SheetXmlWriter9
 		{
 			writer.WriteAttributeString("spAnchored", anchoredValue);
 		}
-		if (!this.afen.objectFlags.fqf())
+		if (!this.worksheet.objectFlags.fqf())
 		{
-			WorksheetXmlWriter2.WriteColorAttribute(writer, this.afen.objectFlags, "spReference");
+			WorksheetXmlWriter2.WriteColorAttribute(writer, this.worksheet.objectFlags, "spReference");
 		}
 		if (writeOutline)
 		{
 			writer.WriteStartElement("spNumRef");
-			if (!this.afen.ColorPalette().oui)
+			if (!this.worksheet.ColorPalette().oui)
 			{
 				writer.WriteAttributeString("spBelow", "false");
 			}
-			if (!this.afen.ColorPalette().ouj)
+			if (!this.worksheet.ColorPalette().ouj)
 			{
 				writer.WriteAttributeString("spRight", "false");
 			}
 			writer.WriteEndElement();
 		}
-		if (!this.afen.ActiveCell().tzy())
+		if (!this.worksheet.ActiveCell().tzy())
 		{
 			writer.WriteStartElement("spFit");
 			writer.WriteAttributeString("spFitToPage", "true");

@@ -9,15 +9,15 @@ internal partial class SheetXmlWriter9 : object
 	{
 		int textId = 10;
 		writer.WriteStartElement(RecordTableEnumerator.b("", textId));
-		if (this.afen.Context().aedi(0) >= 0 && this.afen.Context().aedf(0) >= 0)
+		if (this.worksheet.Context().aedi(0) >= 0 && this.worksheet.Context().aedf(0) >= 0)
 		{
 			object[] parts = new object[]
 			{
-				FormatDetector.ColumnNumberToLetters(this.afen.Context().aedg()),
-				this.afen.Context().aedz() + 1,
+				FormatDetector.ColumnNumberToLetters(this.worksheet.Context().aedg()),
+				this.worksheet.Context().aedz() + 1,
 				RecordTableEnumerator.b("", textId),
-				FormatDetector.ColumnNumberToLetters(this.afen.Context().aedi(0)),
-				this.afen.Context().aedf(0) + 1
+				FormatDetector.ColumnNumberToLetters(this.worksheet.Context().aedi(0)),
+				this.worksheet.Context().aedf(0) + 1
 			};
 			string text = string.Concat(parts);
 			writer.WriteAttributeString(RecordTableEnumerator.b("", textId), text);
@@ -38,72 +38,72 @@ internal partial class SheetXmlWriter9 : object
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.b("", textId), RecordTableEnumerator.b("", textId));
 		}
-		if (this.afen.IsHidden())
+		if (this.worksheet.IsHidden())
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.b("", textId), RecordTableEnumerator.b("", textId));
 		}
-		if (!this.afen.IsLocked())
+		if (!this.worksheet.IsLocked())
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.b("", textId), RecordTableEnumerator.b("", textId));
 		}
-		if (!this.afen.IsProtected())
+		if (!this.worksheet.IsProtected())
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.b("", textId), RecordTableEnumerator.b("", textId));
 		}
-		if (!this.afen.IsSelected())
+		if (!this.worksheet.IsSelected())
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.b("", textId), RecordTableEnumerator.b("", textId));
 		}
-		if (this.afen.IsGridShown())
+		if (this.worksheet.IsGridShown())
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.b("", textId), RecordTableEnumerator.b("", textId));
 		}
-		if (this.afen.IsMerged())
+		if (this.worksheet.IsMerged())
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.b("", textId), RecordTableEnumerator.b("", textId));
 		}
-		if (!this.afen.IsFrozen())
+		if (!this.worksheet.IsFrozen())
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.b("", textId), RecordTableEnumerator.b("", textId));
 		}
-		int colorIndex = this.afen.TabColorIndex();
+		int colorIndex = this.worksheet.TabColorIndex();
 		if (colorIndex < 64)
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.b("", textId), RecordTableEnumerator.b("", textId));
 		}
-		string direction = EnumTextConverter2.ToDisplayText(this.afen.TextDirection());
+		string direction = EnumTextConverter2.ToDisplayText(this.worksheet.TextDirection());
 		if (direction != null)
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.b("", textId), direction);
 		}
-		if (this.afen.TextDirection() == SheetState.VeryHidden && !this.afen.IsRowSelectable())
+		if (this.worksheet.TextDirection() == SheetState.VeryHidden && !this.worksheet.IsRowSelectable())
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.b("", textId), RecordTableEnumerator.b("", textId));
 		}
-		if (this.afen.Direction() != 100)
+		if (this.worksheet.Direction() != 100)
 		{
-			writer.WriteAttributeString(RecordTableEnumerator.b("", textId), EnumTextConverter2.ToInvariantString(this.afen.Direction()));
+			writer.WriteAttributeString(RecordTableEnumerator.b("", textId), EnumTextConverter2.ToInvariantString(this.worksheet.Direction()));
 		}
-		if (this.afen.Margins2()[0] != 100)
+		if (this.worksheet.Margins2()[0] != 100)
 		{
-			writer.WriteAttributeString(RecordTableEnumerator.b("", textId), EnumTextConverter2.ToInvariantString(this.afen.Margins2()[0]));
+			writer.WriteAttributeString(RecordTableEnumerator.b("", textId), EnumTextConverter2.ToInvariantString(this.worksheet.Margins2()[0]));
 		}
-		if (this.afen.Margins2()[1] != 60)
+		if (this.worksheet.Margins2()[1] != 60)
 		{
-			writer.WriteAttributeString(RecordTableEnumerator.b("", textId), EnumTextConverter2.ToInvariantString(this.afen.Margins2()[1]));
+			writer.WriteAttributeString(RecordTableEnumerator.b("", textId), EnumTextConverter2.ToInvariantString(this.worksheet.Margins2()[1]));
 		}
-		if (this.afen.Margins2()[2] != 100)
+		if (this.worksheet.Margins2()[2] != 100)
 		{
-			writer.WriteAttributeString(RecordTableEnumerator.b("", textId), EnumTextConverter2.ToInvariantString(this.afen.Margins2()[2]));
+			writer.WriteAttributeString(RecordTableEnumerator.b("", textId), EnumTextConverter2.ToInvariantString(this.worksheet.Margins2()[2]));
 		}
 		if (colorIndex < 64)
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.b("", textId), EnumTextConverter2.ToInvariantString(colorIndex));
 		}
 		writer.WriteAttributeString(RecordTableEnumerator.b("", textId), RecordTableEnumerator.b("", textId));
-		string topLeftCell = FormatDetector.ColumnNumberToLetters(this.afen.FirstColumn()) + EnumTextConverter2.ToInvariantString(this.afen.FirstRow() + 1);
+		string topLeftCell = FormatDetector.ColumnNumberToLetters(this.worksheet.FirstColumn()) + EnumTextConverter2.ToInvariantString(this.worksheet.FirstRow() + 1);
 		writer.WriteAttributeString(RecordTableEnumerator.b("", textId), topLeftCell);
-		SeriesRecord record = SeriesRecord.Load(this.afen);
+		SeriesRecord record = SeriesRecord.Load(this.worksheet);
 		if (record.Info != null)
 		{
 			NumericEntry entry = record.Info;
@@ -157,12 +157,12 @@ internal partial class SheetXmlWriter9 : object
 	private void WriteMergedRanges(System.Xml.XmlTextWriter writer)
 	{
 		int textId = 2;
-		if (this.afen.Context().aedw().Count == 0)
+		if (this.worksheet.Context().aedw().Count == 0)
 		{
 			return;
 		}
 		writer.WriteStartElement(RecordTableEnumerator.b("", textId));
-		CellRangeCollection list = this.afen.Context().aedw();
+		CellRangeCollection list = this.worksheet.Context().aedw();
 		writer.WriteAttributeString(RecordTableEnumerator.b("", textId), EnumTextConverter2.ToInvariantString(list.Count));
 		for (int index = 0; index < list.Count; index++)
 		{

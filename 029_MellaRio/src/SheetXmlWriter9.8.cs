@@ -6,7 +6,7 @@ internal partial class SheetXmlWriter9
 
     private void WriteSheetData(XmlTextWriter writer)
     {
-        EntryList3 entries = this.afen.Context().aeed();
+        EntryList3 entries = this.worksheet.Context().aeed();
         if (entries.Count == 0 && (entries.HeadEntry == null || !entries.HeadEntry.NeedsRefresh()))
             return;
         writer.WriteStartElement("Cells");
@@ -16,7 +16,7 @@ internal partial class SheetXmlWriter9
         {
             if (fillValue.NeedsRefresh())
             {
-                AttributeValue created = new AttributeValue(fillValue.GetCode(), this.afen, entries.Scale(), fillValue);
+                AttributeValue created = new AttributeValue(fillValue.GetCode(), this.worksheet, entries.Scale(), fillValue);
                 fillValue = created;
                 fillStart = created.GetCode();
             }
@@ -133,17 +133,17 @@ internal partial class SheetXmlWriter9
     private int CountOutlineRows()
     {
         int num1 = 1;
-        for (int index = 0; index < this.afen.Subtotals2().Count; ++index)
+        for (int index = 0; index < this.worksheet.Subtotals2().Count; ++index)
         {
-            RecordTable table = this.afen.Subtotals2().amnw(index);
+            RecordTable table = this.worksheet.Subtotals2().amnw(index);
             for (int record = 0; record < table.RecordCount(); ++record)
                 ++num1;
         }
-        if (this.afen.Colors != null)
+        if (this.worksheet.Colors != null)
         {
-            for (int index = 0; index < this.afen.Colors.Count; ++index)
+            for (int index = 0; index < this.worksheet.Colors.Count; ++index)
             {
-                CellRangeScanner scanner = this.afen.Colors.roc(index);
+                CellRangeScanner scanner = this.worksheet.Colors.roc(index);
                 if (scanner.Options != null)
                 {
                     for (int option = 0; option < scanner.Options.Count; ++option)
@@ -156,7 +156,7 @@ internal partial class SheetXmlWriter9
 
     private void WriteRowGroups(XmlTextWriter writer)
     {
-        Workbook3 colors = this.afen.Colors;
+        Workbook3 colors = this.worksheet.Colors;
         if (colors == null || colors.Count <= 0)
             return;
         for (int index1 = 0; index1 < colors.Count; ++index1)
@@ -177,12 +177,12 @@ internal partial class SheetXmlWriter9
 
     private void WriteColumns(XmlTextWriter writer)
     {
-        if (this.afen.Subtotals2().Count == 0)
+        if (this.worksheet.Subtotals2().Count == 0)
             return;
         this.afew = this.CountOutlineRows();
-        for (int index = 0; index < this.afen.Subtotals2().Count; ++index)
+        for (int index = 0; index < this.worksheet.Subtotals2().Count; ++index)
         {
-            RecordTable table = this.afen.Subtotals2().amnw(index);
+            RecordTable table = this.worksheet.Subtotals2().amnw(index);
             table.SplitRecords();
             if (table.RecordCount() != 0 && !table.ContainsMatchingRecord(false))
                 this.WriteRecordAttributes(writer, table, false);
@@ -224,11 +224,11 @@ internal partial class SheetXmlWriter9
 
     internal void WriteSheetXml(XmlTextWriter writer)
     {
-        if (this.afen.Colors2().Count == 0)
+        if (this.worksheet.Colors2().Count == 0)
             return;
-        for (int index1 = 0; index1 < this.afen.Colors2().Count; ++index1)
+        for (int index1 = 0; index1 < this.worksheet.Colors2().Count; ++index1)
         {
-            CellRangeScanner scanner = this.afen.Colors2().roc(index1);
+            CellRangeScanner scanner = this.worksheet.Colors2().roc(index1);
             EntryCollection8 options = scanner.Options;
             if (options == null || options.Count == 0)
                 continue;

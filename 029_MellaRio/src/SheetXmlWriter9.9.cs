@@ -8,16 +8,16 @@ internal partial class SheetXmlWriter9 {
   {
     RecordTable record;
     int key = 8;
-    if (this.afen.Subtotals2().Count == 0)
+    if (this.worksheet.Subtotals2().Count == 0)
       return;
     writer.WriteStartElement(RecordTableEnumerator.b("謤譖譌譌譖謁譑謖譇譂", key));
     writer.WriteAttributeString(RecordTableEnumerator.b("謷謖謳諮", key), RecordTableEnumerator.b("謻諙", key));
     writer.WriteAttributeString(RecordTableEnumerator.b("講謳謖謸", key), RecordTableEnumerator.b("識譴譵", key));
     writer.WriteStartElement(RecordTableEnumerator.b("議譸講譳", key));
     this.afew = this.CountOutlineRows();
-    for (int index = 0; index < this.afen.Subtotals2().Count; ++index)
+    for (int index = 0; index < this.worksheet.Subtotals2().Count; ++index)
     {
-      record = this.afen.Subtotals2().amnw(index);
+      record = this.worksheet.Subtotals2().amnw(index);
       if (record.ContainsMatchingRecord(true))
         this.WriteRecordAttributes(writer, record, true);
     }

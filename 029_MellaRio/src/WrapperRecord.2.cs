@@ -4,12 +4,9 @@ internal partial class WrapperRecord
 
 	internal SheetShape Source;
 
-	internal FontFormat Snapshot
+	internal FontFormat Snapshot()
 	{
-		get
-		{
-			return Source.ChildShapes;
-		}
+		return Source.ChildShapes;
 	}
 
 	internal WrapperRecord(Workbook2 book)

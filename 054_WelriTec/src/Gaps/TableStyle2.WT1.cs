@@ -25,4 +25,21 @@ internal partial class TableStyle2
 	{
 		return this.GetCellFormat();
 	}
+
+	// The conditional part's paragraph format under the loaders' other name (BeforeSpacing, AfterSpacing, LineSpacing).
+	internal WelriTec.Formatting.ParagraphFormat method_52()
+	{
+		return this.GetParagraphFormat();
+	}
+
+	// The band sizes as Style.4 sets them (the row format's SetRowBandSize / SetColumnBandSize).
+	internal long RowStripe
+	{
+		set { this.GetRowFormat().SetRowBandSize(value); }
+	}
+
+	internal long ColumnStripe
+	{
+		set { this.GetRowFormat().SetColumnBandSize(value); }
+	}
 }

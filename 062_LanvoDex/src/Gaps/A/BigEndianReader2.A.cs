@@ -1,4 +1,4 @@
-// The method form of BigEndianReader2's stream (the callers' FontDataReader2.GetStream(): 024 PdfStreamObject), next to BaseStream.
+// The method form of BigEndianReader2's stream (the callers' BinaryInput.GetStream(): 024 FontFileReader), next to BaseStream.
 using System.IO;
 
 internal partial class BigEndianReader2
