@@ -7,7 +7,7 @@ internal interface IPageResources
     IMeasurable Index();
 
     [System.Runtime.CompilerServices.SpecialName]
-    ArgbColor ForegroundColor();
+    ArgbColor TextColor();
 
     [System.Runtime.CompilerServices.SpecialName]
     ArgbColor BackgroundColor();

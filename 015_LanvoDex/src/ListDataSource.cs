@@ -9,7 +9,7 @@ internal class ListDataSource : TransformBase2
 		depth = value;
 	}
 
-	public double Measure(ElementCollectionBase element)
+	public override double Measure(ElementCollectionBase element)
 	{
 		return depth;
 	}

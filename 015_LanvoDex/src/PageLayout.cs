@@ -1,6 +1,6 @@
 using System.Drawing;
 
-internal class PageLayout : IDimensions
+internal class PageLayout : IParagraphArea
 {
     private RectangleF bounds;
     private FlowBox[] slots;

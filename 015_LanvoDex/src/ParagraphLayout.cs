@@ -46,20 +46,20 @@ internal class ParagraphLayout : IGradientSource
 		words = transformer.Transform(lines, provider);
 	}
 
-	public void Arrange(IDimensions dimensions)
+	public void Arrange(IParagraphArea dimensions)
 	{
-		double spaceBefore = Context().Style().SpaceBefore().Measure(Context());
+		double spaceBefore = Context().Style().Background().Measure(Context());
 		dimensions.Advance(spaceBefore);
 		for (int i = 0; i < words.Count; i++)
 		{
 			ITextSpacing line = (ITextSpacing)words[i];
-			dimensions.Place(line, Context().Style().Margin());
-			line.Top(line.Top() + Context().Style().LineSpacing());
+			dimensions.Place(line, Context().Style().Outline());
+			line.Top(line.Top() + Context().Style().Height());
 		}
 		// Runs after the loop so the offset lands on top of the line spacing already added to the
 		// first line.
 		ApplyFirstLineOffset();
-		double spaceAfter = Context().Style().SpaceAfter().Measure(Context());
+		double spaceAfter = Context().Style().Underline().Measure(Context());
 		dimensions.SetCurrentHeight(spaceAfter);
 	}
 
@@ -100,11 +100,11 @@ internal class ParagraphLayout : IGradientSource
 		ITextSpacing first = (ITextSpacing)words[0];
 		// A negative offset is not applied itself; it only cancels the line spacing Arrange added
 		// to the first line.
-		if (Context().Style().FirstLineOffset() < 0.0)
+		if (Context().Style().Width() < 0.0)
 		{
-			first.Top(first.Top() - Context().Style().LineSpacing());
+			first.Top(first.Top() - Context().Style().Height());
 			return;
 		}
-		first.Top(first.Top() + Context().Style().FirstLineOffset());
+		first.Top(first.Top() + Context().Style().Width());
 	}
 }

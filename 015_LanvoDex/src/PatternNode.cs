@@ -13,7 +13,7 @@ internal abstract class PatternNode : IByteWriter
     private bool m_finished;
     private bool m_resolved;
     private IByteWriter m_owner;
-    private IListener m_listener;
+    private IByteWriter m_listener;
 
     public PatternNode(PatternNode parent, byte[] data)
     {
@@ -103,12 +103,12 @@ internal abstract class PatternNode : IByteWriter
         m_owner = value;
     }
 
-    public IListener GetListener()
+    public IByteWriter GetListener()
     {
         return m_listener;
     }
 
-    public void SetListener(IListener value)
+    public void SetListener(IByteWriter value)
     {
         m_listener = value;
     }

@@ -9,10 +9,10 @@ internal class ScalingTransform : TransformBase2
 		this.scale = scale;
 	}
 
-	public double Transform(ElementCollectionBase elements)
+	public override double Measure(ElementCollectionBase elements)
 	{
 		double num = 0.0;
-		foreach (IDataSource current in elements.GetItems())
+		foreach (IDataSource current in elements.ContentBlocks())
 		{
 			if (num < current.Data().Footprint().Width())
 			{
@@ -25,9 +25,9 @@ internal class ScalingTransform : TransformBase2
 	public Dimension2 Transform(Dimension2 size)
 	{
 		Extent3D extent = new Extent3D();
-		extent.Width(size.Width() * scale);
-		extent.Height(size.Height() * scale);
-		extent.Depth(size.Depth() * scale);
+		extent.Width = size.Width * scale;
+		extent.Height = size.Height * scale;
+		extent.Depth = size.Depth * scale;
 		return extent;
 	}
 }

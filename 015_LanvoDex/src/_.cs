@@ -150,11 +150,12 @@ internal interface ISourceProvider
     SourceImage Source();
 }
 #endif
+// The owner of a Type 1 font program parse node (PatternNode.NotifyOwner: GetOwner().OnNotify(this); every implementer
+// takes PatternNode.OnNotify(object)); no implementer held the byte-writer members this declared (Write(ByteChunk), a type
+// held nowhere / Write(byte[]) / Flush) and no caller calls them.
 internal interface IByteWriter
 {
-    void Write(ByteChunk chunk);
-    void Write(byte[] data);
-    void Flush();
+    void OnNotify(object content);
 }
 #if LANVODEX_015_UNNAMED_COPIES // ImageOperationSelector: named by no compiled file, on types or members held nowhere (S18 LXB)
 internal delegate int ImageOperationSelector(ImageOperation operation);

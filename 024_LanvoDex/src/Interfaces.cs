@@ -272,6 +272,7 @@ internal interface IFontContext
 }
 #endif
 
+#if LANVODEX_024_PARAGRAPH_FORMAT_COPY // ITextLayout (LineSpacing/Indent/Padding/margins): no compiled file implements it or calls these members; the built ITextLayout is the 015 paragraph format in Gaps/C (S18 LXC3)
 internal interface ITextLayout
 {
     TextAlignment Alignment();
@@ -282,6 +283,7 @@ internal interface ITextLayout
     RendererBase RightMargin();
     RendererBase TopMargin();
 }
+#endif
 
 internal interface INodeCollection
 {

@@ -124,7 +124,7 @@ internal partial class TextOperandParser
 
             if (IsUnresolvedCode(code))
             {
-                code = CurrentFont.Glyph().FindCodeByGlyph(sourceChar);
+                code = CurrentFont.Glyph().FindGlyph(sourceChar);
             }
 
             if (IsUnresolvedCode(code) || (code is NameValue && (code as NameValue).Name() == null))
@@ -137,7 +137,7 @@ internal partial class TextOperandParser
             GlyphPage glyph = CurrentFont.GetGlyphPage(code);
             if (glyph == null)
             {
-                code = CurrentFont.Glyph().FindCodeByGlyph(sourceChar);
+                code = CurrentFont.Glyph().FindGlyph(sourceChar);
                 if (code is NameValue && (code as NameValue).Name() != null)
                 {
                     glyph = CurrentFont.GetGlyphPage(code);

@@ -324,7 +324,7 @@ internal partial class Cell3
         }
         if (kind == ValueKind9.Double)
         {
-            double number = ((DoubleConstant)expression).Value5;
+            double number = ((DoubleConstant)expression).Value5();
             if (double.IsInfinity(number) || double.IsNaN(number))
             {
                 entry.Origin = "";
@@ -370,7 +370,7 @@ internal partial class Cell3
     internal Expression LoadCell(ParseContext context)
     {
         Expression expression = null;
-        if (IsFormula)
+        if (IsFormula())
         {
             StyledRangeCursor cursor = ReadRange(context, false);
             if (cursor != null)
@@ -417,7 +417,7 @@ internal partial class Cell3
         context.Mode = BindingMode.Default;
         context.Row = Row;
         context.Column = Column;
-        if (IsFormula)
+        if (IsFormula())
         {
             context.RowSpan = 1;
             context.ColumnSpan = 1;

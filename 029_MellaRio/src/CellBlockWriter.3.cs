@@ -337,7 +337,7 @@ internal partial class CellBlockWriter
             ExternalReference2 reference = workbook.GetExternalReferences()[referenceIndex];
             for (int i = 0; i < reference.Parts.Count; i++)
             {
-                CellRecord4 part = (CellRecord4)reference.Parts[i];
+                CellRecord4 part = (CellRecord4)reference.Parts()[i];
                 if (part.Name.ToUpper() == name)
                 {
                     nameIndex = i;

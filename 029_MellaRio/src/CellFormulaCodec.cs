@@ -283,7 +283,7 @@ internal class CellFormulaCodec
 		{
 			return ParseStoredFormula(A_1, A_0.Data(), -1);
 		}
-		DocumentNode ptg = ParseFormula(A_0.Formula);
+		DocumentNode ptg = ParseFormula(A_0.Formula());
 		encoder.EncodeMessage(ptg, workbook, null, 0, 0, 0, OperandKind.forOneCell, GridlineMode.forBlanksBool, true);
 		return ptg;
 	}

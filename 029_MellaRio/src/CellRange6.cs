@@ -887,7 +887,7 @@ internal partial class CellRange6
         range.LastY = firstY + columns - 1;
         if (m_name != null)
         {
-            this.Name = m_name;
+            this.Name(m_name);
         }
     }
 

@@ -289,7 +289,7 @@ internal partial class CellRecordEncoder {
         if (found) {
             sheetIndex = book.ReferenceTable.FindOrAddReference(referenceIndex, 65534, 65534);
             for (int j = 0; j < reference.Parts.Count; j++) {
-                CellRecord4 part = (CellRecord4)reference.Parts[j];
+                CellRecord4 part = (CellRecord4)reference.Parts()[j];
                 if (part.Name.ToUpper() == name.ToUpper()) {
                     nameIndex = j + 1;
                     nameFound = true;

@@ -176,7 +176,7 @@ internal partial class CellRecordWriter4 : ExportPage
 							else
 							{
 								bool overflow = false;
-								cell.Key = LayoutHelper.FormatNumber(source.ConvertToDouble(), metrics.GetColumnWidthPixels(source.GetColumn()), cell.Parent, cell.Parent.ChildShapes, out overflow);
+								cell.Key(LayoutHelper.FormatNumber(source.ConvertToDouble(), metrics.GetColumnWidthPixels(source.GetColumn()), cell.Parent, cell.Parent.ChildShapes, out overflow));
 								cell.StartLine = overflow ? Alignment7.Center : Alignment7.Right;
 							}
 							break;
@@ -201,7 +201,7 @@ internal partial class CellRecordWriter4 : ExportPage
 				case Alignment7.Center:
 					if (cell.Parent.Transparency != 0)
 					{
-						cell.Name = RecordTableEnumerator.Decode("", TextKey);
+						cell.Name(RecordTableEnumerator.Decode("", TextKey));
 						cell.Scale(72f * (float)LayoutHelper.MeasureIndent(cell.Parent.Transparency, ayph.ChildShapes, zoomFactors[1]) / 96f);
 						cell.Level = cell.Level + (int)LayoutHelper.MeasureIndent(cell.Parent.Transparency, ayph.ChildShapes, 1d);
 					}
@@ -210,19 +210,19 @@ internal partial class CellRecordWriter4 : ExportPage
 				case Alignment7.Right:
 					if (cell.Parent.Transparency != 0)
 					{
-						cell.Name = RecordTableEnumerator.Decode("", TextKey);
+						cell.Name(RecordTableEnumerator.Decode("", TextKey));
 						cell.Scale(72f * (float)LayoutHelper.MeasureIndent(cell.Parent.Transparency, ayph.ChildShapes, zoomFactors[1]) / 96f);
 						cell.Level = cell.Level + (int)LayoutHelper.MeasureIndent(cell.Parent.Transparency, ayph.ChildShapes, 1d);
 					}
 					else if (valueType == CellType2.Number)
 					{
 						bool overflow;
-						cell.Key = LayoutHelper.FormatNumber(source.ConvertToDouble(), metrics.GetColumnWidthPixels(source.GetColumn()), cell.Parent, cell.Parent.ChildShapes, out overflow);
+						cell.Key(LayoutHelper.FormatNumber(source.ConvertToDouble(), metrics.GetColumnWidthPixels(source.GetColumn()), cell.Parent, cell.Parent.ChildShapes, out overflow));
 					}
 					else if (valueType == CellType2.Boolean)
 					{
 						bool overflow;
-						cell.Key = LayoutHelper.FormatToWidth(metrics.GetColumnWidthPixels(source.GetColumn()), cell.Parent, cell.Parent.ChildShapes, out overflow);
+						cell.Key(LayoutHelper.FormatToWidth(metrics.GetColumnWidthPixels(source.GetColumn()), cell.Parent, cell.Parent.ChildShapes, out overflow));
 					}
 					cell.StartLine = Alignment7.Right;
 					break;

@@ -53,7 +53,7 @@ internal class CellRef
                 // the environment's cursor unchanged.
                 LayoutCursor copy = new LayoutCursor(cursor.Host, 0, false);
                 copy.CopyFrom(cursor);
-                this.font.Tag = copy;
+                this.font.Tag(copy);
             }
             return this.font;
         }
@@ -67,7 +67,7 @@ internal class CellRef
 
         if (this.Enabled)
         {
-            this.font.Tag = new LayoutCursor(this.part.GetEnvironment(), this.font.IntegerSize(), true);
+            this.font.Tag(new LayoutCursor(this.part.GetEnvironment(), this.font.IntegerSize(), true));
         }
 
         return this.font;
@@ -139,11 +139,11 @@ internal class CellRef
             {
                 // Disabling forces the font into existence so its cursor can be cleared; enabling
                 // only replaces the cursor when a font already exists.
-                this.BuildBuffer().Tag = null;
+                this.BuildBuffer().Tag(null);
             }
             else if (this.font != null)
             {
-                this.font.Tag = new LayoutCursor(this.part.GetEnvironment(), this.font.IntegerSize(), true);
+                this.font.Tag(new LayoutCursor(this.part.GetEnvironment(), this.font.IntegerSize(), true));
             }
 
             this.enabled = value;
@@ -199,12 +199,12 @@ internal class CellRef
             this.font.CopyFrom(source.BuildBuffer());
             // A cursor is only copied while the source is enabled, so a disabled source yields a
             // font without a cursor.
-            if (source.BuildBuffer().Tag != null && source.enabled)
+            if (source.BuildBuffer().Tag() != null && source.enabled)
             {
                 LayoutCursor cursor = (LayoutCursor)source.BuildBuffer().Tag;
                 LayoutCursor copy = new LayoutCursor(this.part.GetEnvironment(), 0, false);
                 copy.CopyFrom(cursor);
-                this.font.Tag = copy;
+                this.font.Tag(copy);
             }
         }
     }

@@ -74,7 +74,7 @@ internal class ExternName : XlsObject, INamedEntry, ICloneParent
     {
         get
         {
-            return this.record.Name;
+            return this.record.Name();
         }
     }
 

@@ -18,7 +18,7 @@ class LinearRegion : SparseRangeBase
         rowCount = range.LastRow() - firstRow + 1;
         blockCols = range.LastColumn() - firstColumn + 1;
 
-        address = range.Key;
+        address = range.Key();
         // With sheets RowIndex to SheetIndex, a 3-row range on sheets 2 to 4 gives blockRows 3 * 3
         // = 9.
         if (address.RowIndex < address.SheetIndex)

@@ -168,11 +168,11 @@ internal class CellEntry2
     {
         get
         {
-            return Format.Span;
+            return Format.Span();
         }
         set 
         { 
-            Format.Span = value; 
+            Format.Span(value); 
         }
     }
 
@@ -195,11 +195,11 @@ internal class CellEntry2
     {
         get
         {            
-            return Format.Mode;
+            return Format.Mode();
         }
         set
         {
-            Format.Mode = value;
+            Format.Mode(value);
         }
     }
 

@@ -138,7 +138,7 @@ internal partial class CellStyle4
 		{
 			return false;
 		}
-		if (HeaderStyleValue.Data != null)
+		if (HeaderStyleValue.Data() != null)
 		{
 			return true;
 		}

@@ -313,7 +313,7 @@ internal class PivotCache2
             {
                 throw new ArgumentException(RecordTableEnumerator.b("", 8));
             }
-            sheet = token.Area.SheetData;
+            sheet = token.Area.SheetData();
             token.Area.SetRawName(((CellRecord)target).Caption);
         }
         else if (target is SheetRegion)
@@ -339,7 +339,7 @@ internal class PivotCache2
             {
                 throw new ArgumentException(RecordTableEnumerator.b("", 8));
             }
-            sheet = token.Area.SheetData;
+            sheet = token.Area.SheetData();
             if (resolved.Length > 2)
             {
                 token.Area.SetRawName(reference);
@@ -384,7 +384,7 @@ internal class PivotCache2
             }
             if (sheet == token.Name && row == bounds.LastX)
             {
-                string name = token.Area.Name;
+                string name = token.Area.Name();
                 token.Area = new CellRange6(bounds.FirstX, bounds.FirstY, bounds.LastX + count - bounds.FirstX + 1, bounds.LastY - bounds.FirstY + 1, sheet.Context());
                 token.Area.SetRawName(name);
             }

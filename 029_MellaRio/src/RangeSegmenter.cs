@@ -227,7 +227,7 @@ internal class RangeSegmenter
                     }
                     int outEnd = out_data.Row + out_data.Column;
                     int dataEnd = datarange.Row + datarange.Column;
-                    datarange.Column = out_data.Row - datarange.Row;
+                    datarange.Column(out_data.Row - datarange.Row);
                     FontInfo2 tailFont = out_data.Target();
                     FontInfo2 out_font = new FontInfo2(out_data.Owner, null, true);
                     out_font.CopyFrom(out_data.Target);
@@ -238,9 +238,9 @@ internal class RangeSegmenter
                         int swap = dataEnd;
                         dataEnd = outEnd;
                         outEnd = swap;
-                        tailFont = datarange.Target;
+                        tailFont = datarange.Target();
                     }
-                    out_data.Column = outEnd - out_data.Row;
+                    out_data.Column(outEnd - out_data.Row);
                     if (outEnd != dataEnd)
                     {
                         CellReference tail = new CellReference(outEnd, dataEnd - outEnd, out_data.Owner, true);
@@ -259,7 +259,7 @@ internal class RangeSegmenter
                     {
                         if (out_data.Row + out_data.Column < datarange.Row + datarange.Column)
                         {
-                            out_data.Column = datarange.Row + datarange.Column - out_data.Row;
+                            out_data.Column(datarange.Row + datarange.Column() - out_data.Row);
                         }
                         this.segments.RemoveAt(index2--);
                         continue;
@@ -286,9 +286,9 @@ internal class RangeSegmenter
                         int swap = outEnd;
                         outEnd = dataEnd;
                         dataEnd = swap;
-                        tailFont = out_data.Target;
+                        tailFont = out_data.Target();
                     }
-                    datarange.Column = outEnd - datarange.Row;
+                    datarange.Column(outEnd - datarange.Row);
                     datarange.Target(merged);
                     if (dataEnd != outEnd)
                     {

@@ -315,7 +315,7 @@ internal partial class RecordEncoder
 	private OperandKind[] EncodeRefOneByteOperand(DocumentNode node, ushort index, OperandKind kind, GridlineMode mode)
 	{
 		node.Payload(new byte[3]);
-		if (IsFlagged)
+		if (IsFlagged())
 		{
 			node.Payload()[0] = 33;
 		}

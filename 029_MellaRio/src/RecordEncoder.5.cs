@@ -71,7 +71,7 @@ internal partial class RecordEncoder
         if (definition.MinArgs == definition.MaxArgs)
         {
             node.Payload(new byte[3]);
-            if (IsFlagged)
+            if (IsFlagged())
             {
                 node.Payload()[0] = 33;
             }

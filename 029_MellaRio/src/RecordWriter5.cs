@@ -35,7 +35,7 @@ internal class RecordWriter5 : PacketBase
 
         if (format.IsSpecified(RecordKind4.NumberFormat))
         {
-            string name = format.Name;
+            string name = format.Name();
             if (name != null && name.Length > 0)
             {
                 options |= 1;
@@ -99,7 +99,7 @@ internal class RecordWriter5 : PacketBase
         // Number format
         if (format.IsSpecified(RecordKind4.NumberFormat))
         {
-            string name = format.Name;
+            string name = format.Name();
             if (name != null && name.Length > 0)
             {
                 offset += 2;

@@ -23,7 +23,7 @@ internal class SheetBuilder
         pel.SetActive(false);
         CellFormat6 pda = new CellFormat6();
         pel.Formats.Add(pda);
-        pda.Span = 65534;
+        pda.Span(65534);
         pda.IsCustom = false;
         pda.Items = new ArrayList();
         pda.Items.Add(0);

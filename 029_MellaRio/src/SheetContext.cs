@@ -416,11 +416,11 @@ builder[builder.Length - 1] == separator)
     {
         get
         {
-            return StyledCell.Key;
+            return StyledCell.Key();
         }
         set
         {
-            StyledCell.Key = value;
+            StyledCell.Key(value);
         }
     }
     public bool IsRefreshEnabled
@@ -1566,7 +1566,7 @@ FontInfo2 entry,
         while (j < output.Count)
         {
             FontInfo2 item = (FontInfo2)output[j];
-            bool sameRoot = entry.HasRichData && item.HasRichData && entry.Tag == item.Tag;
+            bool sameRoot = entry.HasRichData && item.HasRichData && entry.Tag() == item.Tag();
             if (!sameRoot && entry.IsFormatEqual(item))
             {
                 entry.Index(item.Index());
@@ -1646,17 +1646,17 @@ System.Collections.ArrayList output)
         {
             FontInfo2 display = boundedValue.BuildDisplay();
             AddRootEntry(display, output);
-            RowOrder.Remove(display.Tag);
-            RowOrder.Insert(0, display.Tag);
+            RowOrder.Remove(display.Tag());
+            RowOrder.Insert(0, display.Tag());
             LayoutCursor cursor = new LayoutCursor(this, 0, false);
             cursor.CopyFrom((LayoutCursor)display.Tag);
             cursor.Step = 0;
             FontInfo2 compoundEntry = new FontInfo2(Workbook, (object)cursor, true);
             compoundEntry.CopyFrom(display);
-            compoundEntry.Tag = cursor;
+            compoundEntry.Tag(cursor);
             AddRootEntry(compoundEntry, output);
-            RowOrder.Remove(compoundEntry.Tag);
-            RowOrder.Insert(0, compoundEntry.Tag);
+            RowOrder.Remove(compoundEntry.Tag());
+            RowOrder.Insert(0, compoundEntry.Tag());
         }
         else
         {

@@ -188,7 +188,7 @@ internal partial class SheetDataWriter : IEnumerable
 				{
 					SheetShape node = item.NewNode();
 					TextHelper.ayjn(shape, node, options);
-					oldIndex = item.StyleIndex;
+					oldIndex = item.StyleIndex();
 					item.SetXfIndex(Workbook.rde(node));
 					remap.Add(oldIndex, item.StyleIndex);
 				}

@@ -353,7 +353,7 @@ internal class SheetXmlReader4
 		}
 		if (attributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 18)] != null)
 		{
-			shape.Key = (string)attributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 18)];
+			shape.Key((string)attributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 18)]);
 		}
 		if (attributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 18)] != null)
 		{

@@ -382,7 +382,7 @@ internal class StyledCell2 : TextBlock2
         // Bit 16 controls visibility and bit 64 controls locking, the same bits CopyTo uses for
         // auto sizing and text suppression.
         format.Visible = !((flags & 16) == 0);
-        format.Locked = !((flags & 64) == 0);
+        format.Locked(!((flags & 64) == 0));
         format.Children = GetCharacterRuns();
         format.Style(GetAppearance());
         format.Alignment(GetLeadingStyle());

@@ -36,7 +36,7 @@ internal class ViewNode
 			if (GetIsEnabled())
 			{
 				// An unindexed element that is enabled gets a fresh cursor of size 10 as its tag.
-				Display.Tag = new LayoutCursor(GetEnvironment(), 10, true);
+				Display.Tag(new LayoutCursor(GetEnvironment(), 10, true));
 			}
 		}
 		else 
@@ -51,7 +51,7 @@ internal class ViewNode
 			{
 				LayoutCursor commonClr = new LayoutCursor(selectedScheme.Host, 0, false);
 				commonClr.CopyFrom(selectedScheme);
-				Display.Tag = commonClr;
+				Display.Tag(commonClr);
 			}
 		}
 		return Display;
@@ -350,14 +350,14 @@ internal class ViewNode
 				// The new tag is sized from the current display size, for example 10 after a
 				// default build.
 				commonClr = new LayoutCursor(context, Display.IntegerSize(), true);
-				Display.Tag = commonClr;
+				Display.Tag(commonClr);
 			}
 		}
 		else
 		{
 			// Disabling forces the display to be built so that its tag can be cleared. Enabling
 			// with no display yet builds nothing.
-			BuildDisplay().Tag = null;
+			BuildDisplay().Tag(null);
 		}
 		IsEnabled = A_0;
 	}
@@ -375,11 +375,11 @@ internal class ViewNode
 		}
 		if (A_0)
 		{
-			Display.Tag = A_1;
+			Display.Tag(A_1);
 		}
 		else
 		{
-			Display.Tag = null;
+			Display.Tag(null);
 		}
 	}
 
@@ -646,12 +646,12 @@ internal class ViewNode
 			Display.CopyFrom(A_0.BuildDisplay());
 			// The source tag is copied only while the source is enabled, which matches the rule
 			// that a disabled element carries no tag.
-			if (A_0.BuildDisplay().Tag != null && A_0.IsEnabled)
+			if (A_0.BuildDisplay().Tag() != null && A_0.IsEnabled)
 			{
 				LayoutCursor selectedSchemeClr = (LayoutCursor)A_0.BuildDisplay().Tag;
 				LayoutCursor commonClr = new LayoutCursor(context, 0, false);
 	            commonClr.CopyFrom(selectedSchemeClr);
-				Display.Tag = commonClr;
+				Display.Tag(commonClr);
 			}
 		}
         right = A_0.right;

@@ -1066,7 +1066,7 @@ internal partial class Workbook2
                     if (entry.ShortIndex != 0)
                         name = source.Sheets().GetSheet(entry.ShortIndex - 1).SheetName + RecordTableEnumerator.b("", 15) + name;
                     CellRecord match = source.Sheets().GetNamedRanges().FindByName(name);
-                    if (match != null && match.Formula != null)
+                    if (match != null && match.Formula() != null)
                         entry.SetFormula(Sheets(), match.Formula);
                     if (entry.Data != null)
                         SerializerDispatch.WriteValue(entry.Data, -1, -1, source.Sheets(), source.Sheets(), 0, link, true, this);
@@ -1098,7 +1098,7 @@ internal partial class Workbook2
                 if (entry.ShortIndex != 0)
                     name = source.Sheets().GetSheet(entry.ShortIndex - 1).SheetName + RecordTableEnumerator.b("", 15) + name;
                 CellRecord match = source.Sheets().GetNamedRanges().FindByName(name);
-                if (match != null && match.Formula != null)
+                if (match != null && match.Formula() != null)
                     entry.SetFormula(Sheets(), match.Formula);
                 if (entry.Data != null)
                     SerializerDispatch.WriteValue(entry.Data, -1, -1, source.Sheets(), source.Sheets(), 0, link, true, this);

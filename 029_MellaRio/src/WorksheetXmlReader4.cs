@@ -91,7 +91,7 @@ internal class WorksheetXmlReader4
 
 	ArrayList ReadOleItems(XmlTextReader reader, ExternalReference2 reference)
 	{
-		ArrayList items = reference.Parts;
+		ArrayList items = reference.Parts();
 		reader.Read();
 		while (reader.NodeType != XmlNodeType.EndElement) {
 			reader.MoveToContent();
@@ -162,7 +162,7 @@ internal class WorksheetXmlReader4
 
 	void ReadDdeItems(XmlTextReader reader, ExternalReference2 reference)
 	{
-		ArrayList items = reference.Parts;
+		ArrayList items = reference.Parts();
 		reader.Read();
 		while (reader.NodeType != XmlNodeType.EndElement) {
 			reader.MoveToContent();

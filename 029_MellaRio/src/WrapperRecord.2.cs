@@ -6,7 +6,7 @@ internal partial class WrapperRecord
 
 	internal FontFormat Snapshot()
 	{
-		return Source.ChildShapes;
+		return Source.ChildShapes();
 	}
 
 	internal WrapperRecord(Workbook2 book)

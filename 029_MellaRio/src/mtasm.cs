@@ -288,7 +288,7 @@ internal class ChartLabel : ViewNode
 			}
 			if (GetIsEnabled())
 			{
-				Display.Tag = new LayoutCursor(GetEnvironment(), 10, true);
+				Display.Tag(new LayoutCursor(GetEnvironment(), 10, true));
 			}
 		}
 		return Display;
@@ -305,12 +305,12 @@ internal class ChartLabel : ViewNode
 			}
 			if (!value)
 			{
-				BuildDisplay().Tag = null;
+				BuildDisplay().Tag(null);
 			}
 			else if (Display != null)
 			{
 				LayoutCursor cursor = new LayoutCursor(GetEnvironment(), Display.IntegerSize, true);
-				Display.Tag = cursor;
+				Display.Tag(cursor);
 			}
 			IsEnabled = value;
 		}
@@ -443,13 +443,13 @@ internal class BoundedValue : ViewNode
 				{
 					LayoutCursor copy = new LayoutCursor(cursor.Host, 0, false);
 					copy.CopyFrom(cursor);
-					Display.Tag = copy;
+					Display.Tag(copy);
 					return Display;
 				}
 			}
 			if (IsEnabled)
 			{
-				Display.Tag = new LayoutCursor(GetEnvironment(), 10, true);
+				Display.Tag(new LayoutCursor(GetEnvironment(), 10, true));
 			}
 		}
 		return Display;

@@ -68,7 +68,7 @@ internal class GlyphRun : TextRun, IRenderable
 
 									StreamSource fcf = new ByteArraySource(buffer.ToArray());
 									DeflateWriter fontReader = new DeflateWriter();
-									FontMetrics metrics = fontReader.ᜀ(fcf, Height().Name());
+									FontMetrics metrics = fontReader.Load(fcf, Height().Name());
 									fnt = new ScaledFont(r, type, metrics);
 									_storedImages[key] = fnt;
 								}

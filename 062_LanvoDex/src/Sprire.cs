@@ -318,6 +318,8 @@ class TrueTypeFontInfo : IFontInfo
 }
 #endif
 
+// FontSettingsHolder: a holder of font settings (FontSettings, held by no file); nothing compiled names it.
+#if LANVODEX_062_FONT_SETTINGS_HOLDER
 class FontSettingsHolder
 {
 	private FontSettings settings;
@@ -337,6 +339,7 @@ class FontSettingsHolder
 		settings = value;
 	}
 }
+#endif
 
 class ByteBuffer3
 {
@@ -422,6 +425,9 @@ class FinderFactory : FinderFactoryBase
 	}
 }
 
+// TableBuilder: the CFF charset reader of 015 PdfFont2 (glyph <-> SID maps), made only by 062 DocumentWriter.cs (not built) and
+// over PdfFont2 members no file holds (Target, GetHeadTable) and StandardCharsets (held nowhere); nothing compiled names it.
+#if LANVODEX_062_CFF_CHARSET_COPY
 partial class TableBuilder
 {
 	private SubStreamReader reader;
@@ -514,6 +520,7 @@ partial class TableBuilder
 		}
 	}
 }
+#endif
 
 class OffsetTable2
 {

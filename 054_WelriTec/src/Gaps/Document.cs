@@ -548,6 +548,12 @@ namespace WelriTec
 		/// </summary>
 		internal System.IO.MemoryStream LatentStyles2010 { get; set; }
 
+		/// <summary>
+		/// The document's Office drawing (Escher) data as the .doc reader builds it (054 DocumentDrawing: drawing group,
+		/// shape containers by id); null until a loaded .doc had drawings or a writer made one.
+		/// </summary>
+		internal DocumentDrawing Escher { get; set; }
+
 		private System.Collections.Generic.List<System.IO.Stream> m_footnoteNodes2010;
 
 		private System.Collections.Generic.List<System.IO.Stream> m_endnoteNodes2010;
