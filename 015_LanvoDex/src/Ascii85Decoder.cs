@@ -8,7 +8,7 @@ using System.IO;
 /// <summary>
 /// Class for decoding ASCII85 data.
 /// </summary>
-internal class Ascii85Decoder : sprḈ
+internal class Ascii85Decoder : ICompressor
 {
     private const int AsciiOffset = 33;
 
@@ -39,10 +39,15 @@ internal class Ascii85Decoder : sprḈ
     }
     #endregion
 
-    CompressionType sprḈ.ᜀ()
-    {
-        return this.Compression;
-    }
+    // The stream filter interface of the compiled writer (ICompressor) under this class's names.
+    CompressionType ICompressor.Level { get { return this.Compression; } }
+    string ICompressor.Name { get { return this.Label; } }
+    byte[] ICompressor.Compress(byte[] data) { return this.EncodeBytes(data); }
+    byte[] ICompressor.CompressText(string text) { return this.EncodeString(text); }
+    Stream ICompressor.CompressStream(Stream stream) { return this.EncodeStream(stream); }
+    byte[] ICompressor.DecompressText(string text) { return this.DecodeString(text); }
+    byte[] ICompressor.Decompress(byte[] data) { return this.DecodeBytes(data); }
+    Stream ICompressor.DecompressStream(Stream stream) { return this.DecodeStream(stream); }
 
     /// <summary>
     /// Decodes ASCII85 data into a stream.

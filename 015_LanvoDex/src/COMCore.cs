@@ -68,7 +68,7 @@ internal class IntKeyedSortedList
         }
         set {
             int index;
-            index = ArrayUtil.BinarySearchInt(this.ivec, 0, this.isize, key);
+            index = ArraySearchHelper.BinarySearchInt(this.ivec, 0, this.isize, key);
             if (index >= 0) {
                 this.iobj[index] = value;
             } else {
@@ -84,7 +84,7 @@ internal class IntKeyedSortedList
 
     public void Add(int key, object value) {
         int num;
-        num = ArrayUtil.BinarySearchInt(this.ivec, 0, this.isize, key);
+        num = ArraySearchHelper.BinarySearchInt(this.ivec, 0, this.isize, key);
         if ((num >= 0)) {
             throw new System.ArgumentException(PdfNamedAction.b("", 18));
         }
@@ -154,7 +154,7 @@ internal class IntKeyedSortedList
     }
 
     public int IndexOfKey(int key) {
-        int index = ArrayUtil.BinarySearchInt(this.ivec, 0, this.isize, key);
+        int index = ArraySearchHelper.BinarySearchInt(this.ivec, 0, this.isize, key);
         if ((index < 0)) {
             return -1;
         } else {

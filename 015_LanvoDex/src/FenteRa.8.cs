@@ -247,6 +247,7 @@ internal struct MwtHeaderEntry
     #endregion
 }
 
+#if LANVODEX_015_TEXTANCHOR_COPY // S18 LXC3: the one built user (015 TextElement3) means 015 ITextAnchor.cs (AnchoringType/Index/Offset methods)
 internal interface ITextAnchor
 {
     #region 属性
@@ -258,6 +259,7 @@ internal interface ITextAnchor
     double Spacing { get; }
     #endregion
 }
+#endif
 
 internal struct FixedBuffers
 {
@@ -738,7 +740,9 @@ internal struct BrushStyleRecord
 }
 #endif
 
+#if LANVODEX_015_UNNAMED_COPIES // PairHandler: named by no compiled file (its one user, protected.cs, is under #if), on types held nowhere (S18 LXB)
 internal delegate void PairHandler(aaf sender, Flag flag);
+#endif
 
 #if LANVODEX_015_UNNAMED_COPIES // IStepper: named by no compiled file, on types held nowhere (S18 LXB)
 /// <summary>

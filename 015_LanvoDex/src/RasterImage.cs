@@ -100,7 +100,7 @@ internal class RasterImage : IDisposable
 		m_wpfResolution = ImageFormatDetector.LoadImageFromBytes(b).IsMetafile();
 	}
 
-	public RasterImage(BrushSource brush)
+	public RasterImage(PsTextureBrush brush)
 	{
 		if (brush.GetBrushType() != LanvoDex.General.Paper.Drawing.PsBrushType.Texture)
 		{

@@ -48,7 +48,7 @@ internal class TextElement3 : IContainerInfo, ITextAnchor, ElementCollectionBase
 		return 1;
 	}
 
-	double ITextAnchor.Rotation()
+	double ITextAnchor.Offset()
 	{
 		return 0.0;
 	}

@@ -336,11 +336,13 @@ internal struct SingleValueHolder
 	public BoundsHelper Value;
 }
 internal delegate int CharBufferCallback(GlyphRenderState state, ulong length, char[] buffer);
+#if LANVODEX_015_UNNAMED_COPIES // IHostProvider2: named by no compiled file (its one user in spire.pdf.wpf.cs is under #if), on types held nowhere (S18 LXB)
 internal interface IHostProvider2
 {
 	spr1347 GetHost();
 	IValueProvider GetProvider();
 }
+#endif
 #if LANVODEX_015_UNNAMED_COPIES // IResettable: named by no compiled file, on types held nowhere (S18 LXB)
 internal interface IResettable
 {

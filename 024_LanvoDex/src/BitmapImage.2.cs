@@ -96,15 +96,15 @@ internal class BitmapImage : IDisposable
         this.isMetafile = ImageFormatHelper.LoadImageBytesDetected(data).jkq();
     }
 
-    public BitmapImage(TextureBrush2 brush)
+    public BitmapImage(PsTextureBrush brush)
     {
-        if (brush.rvy() == PsBrushType.Texture)
+        if (brush.GetBrushType() == PsBrushType.Texture)
         {
             TextureBrush textureBrush = (TextureBrush)BrushFactory.CreateBrush((BrushElement)brush);
             try
             {
                 this.SetBitmap((Bitmap)textureBrush.Image);
-                this.isMetafile = (ImageFormatHelper.LoadImageBytesDetected(brush.rwj()).jkq() || ImageFormatHelper.IsMetafileBytes(brush.rwj()));
+                this.isMetafile = (ImageFormatHelper.LoadImageBytesDetected(brush.GetImageData()).jkq() || ImageFormatHelper.IsMetafileBytes(brush.GetImageData()));
             }
             finally
             {

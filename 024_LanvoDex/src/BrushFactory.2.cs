@@ -28,7 +28,7 @@ internal class BrushFactory
             case PsBrushType.Hatch:
                 return CreateHatchBrush((HatchBrush2)element);
             case PsBrushType.Texture:
-                return CreateTextureBrush((TextureBrush2)element);
+                return CreateTextureBrush((PsTextureBrush)element);
             case PsBrushType.LinearGradient:
                 return CreateLinearGradientBrush((LinearGradientBrush2)element);
             case PsBrushType.PathGradient:
@@ -121,7 +121,7 @@ internal class BrushFactory
         blend.Positions = brush.GetBlendPositions();
         return blend;
     }
-    private static Brush CreateTextureBrush(TextureBrush2 descriptor)
+    private static Brush CreateTextureBrush(PsTextureBrush descriptor)
     {
         ImageAttributes imageAttributes = new ImageAttributes();
         ApplyRemapTable(descriptor, imageAttributes);
@@ -151,25 +151,25 @@ internal class BrushFactory
         }
         return new TextureBrush(bitmap, sourceRectangle, imageAttributes);
     }
-    private static void ApplyRemapTable(TextureBrush2 descriptor, ImageAttributes imageAttributes)
+    private static void ApplyRemapTable(PsTextureBrush descriptor, ImageAttributes imageAttributes)
     {
-        if (descriptor.GetColorRemap() == null)
+        if (descriptor.GetColors() == null)
         {
             return;
         }
-        ColorMap[] array = new ColorMap[descriptor.GetColorRemap().Length / 2];
+        ColorMap[] array = new ColorMap[descriptor.GetColors().Length / 2];
         for (int index = 0; index < array.Length; index++)
         {
             ColorMap colorMap = new ColorMap();
-            colorMap.OldColor = descriptor.GetColorRemap()[index * 2].ToColor();
-            colorMap.NewColor = descriptor.GetColorRemap()[index * 2 + 1].ToColor();
+            colorMap.OldColor = descriptor.GetColors()[index * 2].ToColor();
+            colorMap.NewColor = descriptor.GetColors()[index * 2 + 1].ToColor();
             array[index] = colorMap;
         }
         imageAttributes.SetRemapTable(array);
     }
-    private static void ApplyOpacity(TextureBrush2 descriptor, ImageAttributes imageAttributes)
+    private static void ApplyOpacity(PsTextureBrush descriptor, ImageAttributes imageAttributes)
     {
-        if (descriptor.GetOpacity() == float.MinValue)
+        if (descriptor.GetScale() == float.MinValue)
         {
             return;
         }
@@ -177,34 +177,34 @@ internal class BrushFactory
         FileFormat fileFormat = ImageFormatHelper.DetectFormat(descriptor.GetImageData());
         if (fileFormat != FileFormat.Gif)
         {
-            colorMatrix[3, 3] = descriptor.GetOpacity();
+            colorMatrix[3, 3] = descriptor.GetScale();
         }
         else
         {
             for (int index = 0; index < 4; index++)
             {
-                colorMatrix[index, index] = descriptor.GetOpacity();
+                colorMatrix[index, index] = descriptor.GetScale();
             }
         }
         imageAttributes.SetColorMatrix(colorMatrix, ColorMatrixFlag.Default, ColorAdjustType.Bitmap);
     }
-    private static RectangleF GetSourceRectangle(TextureBrush2 descriptor, Image image)
+    private static RectangleF GetSourceRectangle(PsTextureBrush descriptor, Image image)
     {
-        if (!(descriptor.GetSourceRect() == RectangleF.Empty))
+        if (!(descriptor.CreateDefault() == RectangleF.Empty))
         {
-            return descriptor.GetSourceRect();
+            return descriptor.CreateDefault();
         }
         return new RectangleF(0f, 0f, (float)image.Width, (float)image.Height);
     }
     private static Brush CreateHatchBrush(HatchBrush2 descriptor)
     {
-        return new HatchBrush(descriptor.Style, descriptor.BackBrush.ToColor(), descriptor.ForeBrush.ToColor());
+        return new HatchBrush(descriptor.Style(), descriptor.BackBrush().ToColor(), descriptor.ForeBrush().ToColor());
     }
     private static Brush CreateSolidBrush(ChildInfo descriptor)
     {
         return new SolidBrush(descriptor.GetColor().ToColor());
     }
-    public static TextureBrush2 RenderGradientTile(IPathGradientDescriptor descriptor)
+    public static PsTextureBrush RenderGradientTile(IPathGradientDescriptor descriptor)
     {
         using (PathGradientBrush pathGradientBrush = (PathGradientBrush)CreateBrush((BrushElement)descriptor))
         {
@@ -225,7 +225,7 @@ internal class BrushFactory
                     bitmap.Save(memoryStream, ImageFormat.Png);
                     imageBytes = GeneralUtils.ReadStreamToBytes(memoryStream);
                 }
-                TextureBrush2 textureBrush = new TextureBrush2(imageBytes);
+                PsTextureBrush textureBrush = new PsTextureBrush(imageBytes);
                 textureBrush.SetTransform(transform.Inverted());
                 return textureBrush;
             }

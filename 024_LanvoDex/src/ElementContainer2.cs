@@ -23,12 +23,12 @@ internal class ElementContainer2 : PropertyBase
     this.parsers.Add(styleParser);
   }
 
-  public ChildNode[] __n5feceb66ffc86f38d952786c()
+  public override ActionInfo[] __n5feceb66ffc86f38d952786c()
   {
-    return (ChildNode[]) this.drawings.ToArray(typeof(ChildNode));
+    return (ActionInfo[]) this.drawings.ToArray(typeof(ActionInfo));
   }
 
-  public NamedActionItem[] GetChildren()
+  public override NamedActionItem[] GetChildren()
   {
     return (NamedActionItem[]) this.parsers.ToArray(typeof(NamedActionItem));
   }

@@ -30,7 +30,7 @@ internal class ImageEditor : IDisposable
 		}
 	}
 
-	public ImageEditor(TextureBrush2 source) : this(new BitmapImage(source))
+	public ImageEditor(PsTextureBrush source) : this(new BitmapImage(source))
 	{
 		this.ownsImage = true;
 	}

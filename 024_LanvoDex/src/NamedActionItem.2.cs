@@ -130,16 +130,16 @@ internal class NamedActionItem
 		key = ConfigurationManager.agqj().agqh();
 		action = PdfNamedAction.b("", 6);
 		this.name = name;
-		label = ChildNode.__ne7f6c011776e8db7cd330b54(value);
+		label = ActionInfo.GetDescription(value);
 	}
 
 	internal static int CountNodes(PropertyBase parent)
 	{
 		int num = 0;
-		ChildNode[] children = parent.__n5feceb66ffc86f38d952786c();
-		foreach (ChildNode child in children)
+		ActionInfo[] children = parent.__n5feceb66ffc86f38d952786c();
+		foreach (ActionInfo child in children)
 		{
-			if (child.agog() != null && child.agog().Length > 0)
+			if (child.Value != null && child.Value.Length > 0)
 			{
 				num++;
 			}

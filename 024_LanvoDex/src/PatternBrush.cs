@@ -32,8 +32,8 @@ internal class PatternBrush : ILevelCursor
 
 	public PatternBrush(byte[] imageData, TransformMatrix2 transform)
 	{
-		this.brush = new TextureBrush2(imageData);
-		((TextureBrush2)(this.brush)).rwd(transform);
+		this.brush = new PsTextureBrush(imageData);
+		((PsTextureBrush)(this.brush)).rwd(transform);
 	}
 
 	/// <summary>

@@ -1,17 +1,19 @@
-internal class PdfEntry : ChildNode
+internal class PdfEntry : ActionInfo
 {
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override string __n7902699be42c8a8e46fbbb45()
+    public override string Title
     {
-        return "";
+        get { return ""; }
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override string __ne7f6c011776e8db7cd330b54()
+    public override string Name
     {
+    get {
     int num = 2;
     return LanvoDex.Actions.PdfNamedAction.b("", num);
+    }
     }
 
 	internal PdfEntry(string name, string value)

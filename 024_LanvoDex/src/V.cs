@@ -44,11 +44,14 @@ internal interface IGlyphMetrics
 }
 #endif
 
+#if LANVODEX_024_UNNAMED_DECLS // IResourceLocator: named by no compiled file; on types held nowhere (S18 LXA)
 internal interface IResourceLocator
 {
     spr5639 Resolve(string path);
 }
+#endif
 
+#if LANVODEX_024_UNNAMED_DECLS // ImageBlock: named by no compiled file; on types held nowhere (S18 LXA)
 /// <summary>
 /// Offset together with Payload lets several blocks point into one shared byte array instead of
 /// each holding its own copy.
@@ -61,12 +64,16 @@ internal struct ImageBlock
 
     public byte[] Payload;
 }
+#endif
 
+#if LANVODEX_024_UNNAMED_DECLS // IJpegBufferModeSink: named by no compiled file; on the JPEG copy's namespace, which is out (S18 LXA)
 internal interface IJpegBufferModeSink
 {
     void SetBufferMode(LanvoDex.General.Render.Decode.Jpeg.Classic.Internal.J_BUF_MODE mode);
 }
+#endif
 
+#if LANVODEX_024_UNNAMED_DECLS // IElementCollection: named by no compiled file; on types held nowhere (S18 LXA)
 internal interface IElementCollection : IEnumerable<spr3899>
 {
     void Add(spr3899 item);
@@ -75,7 +82,9 @@ internal interface IElementCollection : IEnumerable<spr3899>
 
     spr180 this[ValueHelper key] { get; }
 }
+#endif
 
+#if LANVODEX_024_UNNAMED_DECLS // ICopyableDisposable: named by no compiled file; on types held nowhere (S18 LXA)
 /// <summary>
 /// Copy and Detach both return a new instance, and because the type is IDisposable the caller owns
 /// and must dispose whatever is returned.
@@ -90,6 +99,7 @@ internal interface ICopyableDisposable : spr10454, ICloneable, IDisposable
 
     ICopyableDisposable Detach();
 }
+#endif
 
 internal interface IStackConsumer
 {
@@ -124,6 +134,7 @@ internal interface IOperationHandler
 }
 #endif
 
+#if LANVODEX_024_UNNAMED_DECLS // GlyphBitmapInfo: named by no compiled file; on types held nowhere (S18 LXA)
 /// <summary>
 /// The extra fields after Color describe a clip box and an offset, and Key is kept with them so a
 /// rendered glyph bitmap can be matched to its cache entry.
@@ -174,6 +185,7 @@ internal struct GlyphBitmapInfo
 
     public uint Key;
 }
+#endif
 
 internal struct ElementHandle
 {
@@ -194,10 +206,12 @@ internal struct UIntPair
     public uint High;
 }
 
+#if LANVODEX_024_UNNAMED_DECLS // INamedElement: named by no compiled file; on types held nowhere (S18 LXA)
 internal interface INamedElement : spr3846
 {
     string Name { get; }
 }
+#endif
 
 /// <summary>
 /// The two 16-bit fields followed by a 32-bit length fill eight bytes with no padding, which keeps
@@ -230,18 +244,21 @@ internal interface IStackHolder
     void SetUndoStack(Stack stack);
 }
 
+#if LANVODEX_024_UNNAMED_DECLS // MetafileRecord: named by no compiled file; on types held nowhere (S18 LXA)
 internal struct MetafileRecord
 {
     public spr10018 Type;
 
     public LanvoDex.Native.MWT_DATA Payload;
 }
+#endif
 
 internal interface ICommandSink
 {
     void Dispatch(Pen2 pen);
 }
 
+#if LANVODEX_024_UNNAMED_DECLS // IMatrixTransform: a glyph-measure interface under the name of the compiled matrix interface (015 FenteRa.8.cs), which every compiled caller means; no compiled file uses its members; on types held nowhere (S18 LXA)
 internal interface IMatrixTransform
 {
     bool IsActive { get; }
@@ -280,12 +297,15 @@ internal interface IMatrixTransform
 
     double Shift(double value);
 }
+#endif
 
+#if LANVODEX_024_UNNAMED_DECLS // ReadBufferCallback: named by no compiled file; on types held nowhere (S18 LXA)
 /// <summary>
 /// The count is unsigned 64-bit, so callers must check it fits in the char buffer before copying,
 /// because an array cannot be larger than int range.
 /// </summary>
 internal delegate int ReadBufferCallback(ElementArgs args, ulong count, char[] buffer);
+#endif
 
 /// <summary>
 /// Both arguments are passed by reference so the callback can change the caller's variables in
@@ -293,6 +313,7 @@ internal delegate int ReadBufferCallback(ElementArgs args, ulong count, char[] b
 /// </summary>
 internal delegate void SwapShortsCallback(ref short first, ref short second);
 
+#if LANVODEX_024_UNNAMED_DECLS // IHostUiHandler: named by no compiled file; on types held nowhere (S18 LXA)
 /// <summary>
 /// Slots in this COM interface are bound by declaration order, not by name, so members must never
 /// be reordered, inserted or removed or calls will land on the wrong vtable entry.
@@ -350,7 +371,9 @@ internal interface IHostUiHandler
     [PreserveSig]
     int FilterDataObject(System.Windows.Forms.IDataObject pDO, ref System.Windows.Forms.IDataObject ppDORet);
 }
+#endif
 
+#if LANVODEX_024_UNNAMED_DECLS // GlyphBitmapRecord: named by no compiled file; on types held nowhere (S18 LXA)
 /// <summary>
 /// Carries the same leading fields in the same order as GlyphBitmapInfo, without its clip
 /// rectangle, offset and key fields, so a change to the shared fields must be made in both structs.
@@ -387,6 +410,7 @@ internal struct GlyphBitmapRecord
 
     public uint Color;
 }
+#endif
 
 internal struct SizeValue
 {
@@ -411,6 +435,7 @@ internal interface IFontSourceProvider
     PageFontResolver GetResolver(NamedObject name);
 }
 
+#if LANVODEX_024_UNNAMED_DECLS // IPathResolver: the COM URL-zone security manager under the name of the compiled path resolver (015 protected.cs), which the compiled callers mean; nothing compiled uses it (S18 LXA)
 /// <summary>
 /// Native callers reach these methods by vtable slot, so the declaration order here is part of the
 /// binary contract and has to stay fixed.
@@ -457,7 +482,9 @@ internal interface IPathResolver
     [return: MarshalAs(UnmanagedType.I4)]
     int GetZoneMappings([In] uint zone, out System.Runtime.InteropServices.ComTypes.IEnumString ppenum, [In] uint dwFlags);
 }
+#endif
 
+#if LANVODEX_024_UNNAMED_DECLS // ViewportRecord: named by no compiled file; on types held nowhere (S18 LXA)
 internal struct ViewportRecord
 {
     public int Left;
@@ -470,8 +497,11 @@ internal struct ViewportRecord
 
     public RectConverter Bounds;
 }
+#endif
 
+#if LANVODEX_024_UNNAMED_DECLS // StreamCallback: named by no compiled file; on types held nowhere (S18 LXA)
 internal delegate int StreamCallback(ElementArgs args, spr7610 source);
+#endif
 
 // 024's naming of the font-face interface (Profile/Ascender/Descender/Cmap/Matrix/Bbox/GetOutline/Encodings/Units/MeasureText);
 // the compiled faces (062 PageFontBase, OpenTypeFont, XGraphics' SubsetFont) implement 062 Interfaces.cs's IFontFace (Name/Ascent/
@@ -518,10 +548,12 @@ internal interface INamedScalar
     float Tag { get; }
 }
 
+#if LANVODEX_024_UNNAMED_DECLS // IOutlineSource: named by no compiled file; on types held nowhere (S18 LXA)
 internal interface IOutlineSource
 {
     spr5312 GetOutline();
 }
+#endif
 
 /// <summary>
 /// Several names share one value: ControlCode4 and ControlCode4Alt are both 4, and ControlCode0 and
@@ -751,10 +783,12 @@ internal interface INode
 
 internal delegate int ItemPredicate(spr1995 item);
 
+#if LANVODEX_024_UNNAMED_DECLS // IContentConverter: named by no compiled file; on types held nowhere (S18 LXA)
 internal interface IContentConverter
 {
     spr3011 Convert(IDrawingBase drawing);
 }
+#endif
 
 internal delegate void ItemHandler(spr1995 item, belsarel339 state);
 
@@ -795,27 +829,34 @@ internal struct BitmapHeader
     public int ColorsImportant;
 }
 
+#if LANVODEX_024_UNNAMED_DECLS // IDistanceCalculator: named by no compiled file; on types held nowhere (S18 LXA)
 internal interface IDistanceCalculator
 {
     double Distance(spr8333 first, spr8333 second);
 }
+#endif
 
+#if LANVODEX_024_UNNAMED_DECLS // BufferWriteCallback: named by no compiled file; on types held nowhere (S18 LXA)
 /// <summary>
 /// The buffer and the count are passed separately, so only the first count bytes are meant to be
 /// written, not necessarily the whole array.
 /// </summary>
 internal delegate void BufferWriteCallback(ElementArgs args, byte[] buffer, ulong count);
+#endif
 
+#if LANVODEX_024_UNNAMED_DECLS // ICollectionVisitor: named by no compiled file; on types held nowhere (S18 LXA)
 internal interface ICollectionVisitor
 {
     void Visit(BrushPaint paint, spr4180 context, ArrayList items);
 }
+#endif
 
 internal struct OffsetHolder
 {
     public int Value;
 }
 
+#if LANVODEX_024_UNNAMED_DECLS // IDataObjectAdapter: named by no compiled file; on types held nowhere (S18 LXA)
 /// <summary>
 /// Methods here have no PreserveSig, so any failing HRESULT from the native object is raised as an
 /// exception; callers must be ready for that on every call, including Close and Update.
@@ -867,7 +908,9 @@ internal interface IDataObjectAdapter
 
     void Withdraw(object target);
 }
+#endif
 
+#if LANVODEX_024_UNNAMED_DECLS // TableBlock: named by no compiled file; on types held nowhere (S18 LXA)
 /// <summary>
 /// nfonts is stored apart from the fonts array, so the two can disagree; readers should bound their
 /// loops by the array length as well.
@@ -880,13 +923,16 @@ internal struct TableBlock
 
     public PointConverter[] fonts;
 }
+#endif
 
+#if LANVODEX_024_UNNAMED_DECLS // IContentProvider: named by no compiled file; on types held nowhere (S18 LXA)
 internal interface IContentProvider
 {
     spr3846[] Items { get; }
 
     spr6985 Source { get; }
 }
+#endif
 
 /// <summary>
 /// The values are vector-graphics attribute and element names matched by exact string, so their
@@ -953,7 +999,9 @@ internal static class AttributeNames
     public const string WritingModeName = "writing-mode";
 }
 
+#if LANVODEX_024_UNNAMED_DECLS // ICommandHandler: named by no compiled file; on types held nowhere (S18 LXA)
 internal interface ICommandHandler
 {
     void Handle(ActionHolder render);
 }
+#endif

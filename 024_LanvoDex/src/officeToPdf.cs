@@ -151,13 +151,13 @@ internal class SettingsNode : PropertyBase
 
     private IntegerItem index;
 
-    public override ChildNode[] __n5feceb66ffc86f38d952786c()
+    public override ActionInfo[] __n5feceb66ffc86f38d952786c()
     {
         const int len = 16;
         ArrayList arrayList = new ArrayList();
-        arrayList.Add(new ChildNode(PdfNamedAction.b("\u0012\u001b\u001f", len), (AttributeValue)this.twips));
-        arrayList.Add(new ChildNode(PdfNamedAction.b("ÞÓÕÌÍÌàÔÒÛßÐ", len), (AttributeValue)this.index));
-        return (ChildNode[])arrayList.ToArray(typeof(ChildNode));
+        arrayList.Add(new ActionInfo(PdfNamedAction.b("\u0012\u001b\u001f", len), (AttributeValue)this.twips));
+        arrayList.Add(new ActionInfo(PdfNamedAction.b("ÞÓÕÌÍÌàÔÒÛßÐ", len), (AttributeValue)this.index));
+        return (ActionInfo[])arrayList.ToArray(typeof(ActionInfo));
     }
 
     public override NamedActionItem[] GetChildren()
@@ -191,9 +191,9 @@ internal class IntegerItem : PropertyBase, AttributeValue
         this.value = value;
     }
 
-    public override ChildNode[] __n5feceb66ffc86f38d952786c()
+    public override ActionInfo[] __n5feceb66ffc86f38d952786c()
     {
-        return new ChildNode[] { new ChildNode(PdfNamedAction.b("Ã", 3), this.value.ToString()) };
+        return new ActionInfo[] { new ActionInfo(PdfNamedAction.b("Ã", 3), this.value.ToString()) };
     }
 
     public override NamedActionItem[] GetChildren()
@@ -223,16 +223,16 @@ internal class CombineOperator : PropertyBase
 
     private CombineOperator.WcombineBracketsType bracketsType = CombineOperator.WcombineBracketsType.NullValue;
 
-    public override ChildNode[] __n5feceb66ffc86f38d952786c()
+    public override ActionInfo[] __n5feceb66ffc86f38d952786c()
     {
         const int len = 19;
         ArrayList arrayList = new ArrayList();
-        arrayList.Add(new ChildNode(PdfNamedAction.b("\u000b7ÔÐ4wÔÄwÖ¢]uwuÊÉÏ....", len), (AttributeValue)this.number));
-        arrayList.Add(new ChildNode(PdfNamedAction.b("\u000bïÚôÓðÙðáBÍðäðÍéÔÙÔ", len), (Enum)this.combineType));
-        arrayList.Add(new ChildNode(PdfNamedAction.b("\u000bÐåÜÑÜÚÙÁÄÂÛÙÓàÆÖÛÙöÁÜÔ\u001e;3åÌÇÑå×ÛäÌ", len), (Enum)this.bracketsType));
-        arrayList.Add(new ChildNode(PdfNamedAction.b("\u0014b[wÑtãtvc6I+&-(å)É7-12+", len), (AttributeValue)this.firstToggle));
-        arrayList.Add(new ChildNode(PdfNamedAction.b("ÌÙÙãÙÕÞÃüÇÅÞÜÔ-itÃ\u007f#-12+", len), (AttributeValue)this.secondToggle));
-        return (ChildNode[])arrayList.ToArray(typeof(ChildNode));
+        arrayList.Add(new ActionInfo(PdfNamedAction.b("\u000b7ÔÐ4wÔÄwÖ¢]uwuÊÉÏ....", len), (AttributeValue)this.number));
+        arrayList.Add(new ActionInfo(PdfNamedAction.b("\u000bïÚôÓðÙðáBÍðäðÍéÔÙÔ", len), (Enum)this.combineType));
+        arrayList.Add(new ActionInfo(PdfNamedAction.b("\u000bÐåÜÑÜÚÙÁÄÂÛÙÓàÆÖÛÙöÁÜÔ\u001e;3åÌÇÑå×ÛäÌ", len), (Enum)this.bracketsType));
+        arrayList.Add(new ActionInfo(PdfNamedAction.b("\u0014b[wÑtãtvc6I+&-(å)É7-12+", len), (AttributeValue)this.firstToggle));
+        arrayList.Add(new ActionInfo(PdfNamedAction.b("ÌÙÙãÙÕÞÃüÇÅÞÜÔ-itÃ\u007f#-12+", len), (AttributeValue)this.secondToggle));
+        return (ActionInfo[])arrayList.ToArray(typeof(ActionInfo));
     }
 
     public override NamedActionItem[] GetChildren()
@@ -310,26 +310,26 @@ internal class LabeledText : PropertyBase
         this.suffix = value;
     }
 
-    public override ChildNode[] __n5feceb66ffc86f38d952786c()
+    public override ActionInfo[] __n5feceb66ffc86f38d952786c()
     {
         const int len = 2;
-        ChildNode node;
+        ActionInfo node;
         ArrayList arrayList = new ArrayList();
         if (this.text != null && this.text.Length > 0)
         {
-            node = new ChildNode(PdfNamedAction.b("mg\")", len), this.text);
-            node.__n7902699be42c8a8e46fbbb45(PdfNamedAction.b("pqbpètuutÇÏ@Ö?ÄÉÊqz~", len));
-            node.__ne7f6c011776e8db7cd330b54(PdfNamedAction.b("<:ocÆYWBBQSTÍÄ¦\u0003I{v", len));
+            node = new ActionInfo(PdfNamedAction.b("mg\")", len), this.text);
+            node.Title = PdfNamedAction.b("pqbpètuutÇÏ@Ö?ÄÉÊqz~", len);
+            node.Name = PdfNamedAction.b("<:ocÆYWBBQSTÍÄ¦\u0003I{v", len);
             arrayList.Add(node);
         }
         else
         {
-            node = new ChildNode(PdfNamedAction.b("&^\u00045Q5QAC©", len), this.label);
-            node.__ne7f6c011776e8db7cd330b54("Ì");
+            node = new ActionInfo(PdfNamedAction.b("&^\u00045Q5QAC©", len), this.label);
+            node.Name = "Ì";
             arrayList.Add(node);
         }
-        arrayList.Add(new ChildNode(PdfNamedAction.b("¢z¢¥wÿ)µs\u007f/ò*", len), PdfNamedAction.b("\u0003 \u001c\u001b\u001e!LA\u001e^&\u001d\f/\u0003\"!'$\u0013ÄÉÙË;Ö\u001c?Ð", len), this.suffix, ""));
-        return (ChildNode[])arrayList.ToArray(typeof(ChildNode));
+        arrayList.Add(new ActionInfo(PdfNamedAction.b("¢z¢¥wÿ)µs\u007f/ò*", len), PdfNamedAction.b("\u0003 \u001c\u001b\u001e!LA\u001e^&\u001d\f/\u0003\"!'$\u0013ÄÉÙË;Ö\u001c?Ð", len), this.suffix, ""));
+        return (ActionInfo[])arrayList.ToArray(typeof(ActionInfo));
     }
 
     public override NamedActionItem[] GetChildren()

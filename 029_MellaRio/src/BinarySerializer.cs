@@ -12,7 +12,7 @@ internal class BinarySerializer
 	{
 		bool hasRuns = (data[offset] & 1) != 0;
 		offset++;
-		row.Name(ReadString(data, ref offset));
+		row.Name = ReadString(data, ref offset);
 		if (!hasRuns)
 		{
 			return;
@@ -28,7 +28,7 @@ internal class BinarySerializer
 			// it.
 			if (position + 4 == data.Length)
 			{
-				end = row.Name().Length;
+				end = row.Name.Length;
 			}
 			else
 			{

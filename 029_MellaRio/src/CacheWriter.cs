@@ -295,10 +295,10 @@ internal class CacheWriter
 		{
 			foreach (CellEntry2 cellEntry in cells)
 			{
-				if (cellEntry.IsSpanned())
+				if (cellEntry.IsSpanned)
 				{
 					LabelRecord labelRecord = new LabelRecord();
-					labelRecord.BuildLabelRecord((ushort)cellEntry.Span(), (byte)cellEntry.Width(), cellEntry.Body().ekl(), cellEntry.IsVisible(), cellEntry.Label());
+					labelRecord.BuildLabelRecord((ushort)cellEntry.Span, (byte)cellEntry.Width, cellEntry.Body.ekl(), cellEntry.IsVisible, cellEntry.Label);
 					labelRecord.WriteTo(writer);
 				}
 			}

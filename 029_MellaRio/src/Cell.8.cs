@@ -59,7 +59,7 @@ internal partial class Cell {
             {
                 return null;
             }
-            return parser.ParseToken(shape.Data(), 0, -1, A_1);
+            return parser.ParseToken(shape.Data, 0, -1, A_1);
         }
         if (cell.Link() == null)
         {
@@ -216,7 +216,7 @@ internal partial class Cell {
                 {
                     return false;
                 }
-                return SerializerDispatch.IsValid(referencedCell.Handle().Data(), -1, -1, context.Context());
+                return SerializerDispatch.IsValid(referencedCell.Handle().Data, -1, -1, context.Context());
             }
             return SerializerDispatch.IsValid(rpos, -1, -1, context.Context());
         }

@@ -350,7 +350,7 @@ internal partial class Cell3
 				length = 0;
 				buffer = new byte[buffer.Length];
 			}
-			CellRecord3 cellRecord = new CellRecord3(entry.Payload);
+			FormulaCellPacket cellRecord = new FormulaCellPacket(entry.Payload);
 			cellRecord.WriteCell((ushort)Row, (byte)Column, (ushort)styleIndex, entry.Origin, IsLinked(), Workbook.Workbook.rdq().acyd().xei, Workbook.Workbook.rdq().acyd().xga());
 			cellRecord.WriteTo(writer);
 			if (entry.Content() != null)

@@ -82,7 +82,7 @@ internal class CellFinder
             for (int i = 0; i < comments.Count; i++)
             {
                 CellEntry2 entry = comments.mkf(i);
-                this.worksheet.GetCellFlagged(entry.Span(), entry.Width(), false);
+                this.worksheet.GetCellFlagged(entry.Span, entry.Width, false);
             }
         }
         if (this.options.llw())
@@ -517,7 +517,7 @@ internal class CellFinder
                 CellEntry2 comment = cell.Cell2();
                 if (comment != null)
                 {
-                    return this.MatchesText(comment.Text(), true);
+                    return this.MatchesText(comment.Text, true);
                 }
                 return false;
             }

@@ -874,7 +874,7 @@ internal partial class CellFormat7
       {
         BorderFormat mine = this.Annotation2().ysb(edge);
         BorderFormat theirs = other.Annotation2().ysb(edge);
-        if (!CellFormat7.ColorsEquivalent(mine.Color(), theirs.Color()) || mine.Style() != theirs.Style())
+        if (!CellFormat7.ColorsEquivalent(mine.Color, theirs.Color) || mine.Style() != theirs.Style())
           return false;
       }
     }
@@ -1116,7 +1116,7 @@ internal partial class CellFormat7
   private void AppendBorder(BorderFormat border, StringBuilder builder)
   {
     builder.Append(EnumTextConverter.DescribeColorDepth(border.Sides()));
-    builder.Append(border.Color().ToString());
+    builder.Append(border.Color.ToString());
     builder.Append(EnumTextConverter.DescribeShapeKind(border.Style()));
   }
 
@@ -1374,7 +1374,7 @@ internal partial class CellFormat7
       return false;
     border = this.Annotation2().ysb(edge);
     border.Style(style);
-    border.Color(color);
+    border.Color = color;
     return true;
   }
 

@@ -249,7 +249,7 @@ internal partial class CellFormulaEncoder
                     return this.BuildFormulaRecord(A_0, A_1, A_2);
                 }
                 byte[] numArray2 = new byte[5];
-                if (!this.IsVolatile() || flag2)
+                if (!this.IsVolatile || flag2)
                 {
                     Array.Copy(BitConverter.GetBytes(num1), 0, numArray2, 1, 2);
                 }
@@ -261,7 +261,7 @@ internal partial class CellFormulaEncoder
                 {
                     Array.Copy(BitConverter.GetBytes((ushort)(num1 - this.MaxColumn)), 0, numArray2, 1, 2);
                 }
-                if (!this.IsVolatile() || flag1)
+                if (!this.IsVolatile || flag1)
                 {
                     numArray2[3] = (byte)num2;
                 }
@@ -281,7 +281,7 @@ internal partial class CellFormulaEncoder
                 {
                     numArray2[4] |= 128;
                 }
-                if (this.IsVolatile() && (!flag1 || !flag2))
+                if (this.IsVolatile && (!flag1 || !flag2))
                 {
                     switch (A_2)
                     {

@@ -5,7 +5,7 @@ internal partial class CellFormulaEncoder
 {
     internal void WriteRelativeOffsets(byte[] buffer, int offset, int row, int column, bool rowAbsolute, bool columnAbsolute)
     {
-        if (!this.IsVolatile() || rowAbsolute)
+        if (!this.IsVolatile || rowAbsolute)
         {
             Array.Copy(BitConverter.GetBytes(row), 0, buffer, offset, 2);
         }
@@ -17,7 +17,7 @@ internal partial class CellFormulaEncoder
         {
             Array.Copy(BitConverter.GetBytes((ushort)(65535 - this.MaxColumn + row + 1)), 0, buffer, offset, 2);
         }
-        if (!this.IsVolatile() || columnAbsolute)
+        if (!this.IsVolatile || columnAbsolute)
         {
             buffer[offset + 2] = (byte)column;
         }
@@ -147,7 +147,7 @@ internal partial class CellFormulaEncoder
 
             if (wholeRow)
             {
-                if (!this.IsVolatile() || rowAbsolute)
+                if (!this.IsVolatile || rowAbsolute)
                 {
                     Array.Copy(BitConverter.GetBytes(row), 0, array, 1, 2);
                 }
@@ -169,7 +169,7 @@ internal partial class CellFormulaEncoder
             {
                 array[3] = 255;
                 array[4] = 255;
-                if (!this.IsVolatile() || columnAbsolute)
+                if (!this.IsVolatile || columnAbsolute)
                 {
                     array[5] = (byte)column;
                 }
@@ -188,7 +188,7 @@ internal partial class CellFormulaEncoder
             }
             else
             {
-                if (!this.IsVolatile() || rowAbsolute)
+                if (!this.IsVolatile || rowAbsolute)
                 {
                     Array.Copy(BitConverter.GetBytes(row), 0, array, 1, 2);
                 }
@@ -200,7 +200,7 @@ internal partial class CellFormulaEncoder
                 {
                     Array.Copy(BitConverter.GetBytes((ushort)(65535 - this.MaxColumn + row + 1)), 0, array, 1, 2);
                 }
-                if (!this.IsVolatile() || columnAbsolute)
+                if (!this.IsVolatile || columnAbsolute)
                 {
                     array[5] = (byte)column;
                 }
@@ -224,7 +224,7 @@ internal partial class CellFormulaEncoder
 
             if (wholeRow2)
             {
-                if (!this.IsVolatile() || rowAbsolute2)
+                if (!this.IsVolatile || rowAbsolute2)
                 {
                     Array.Copy(BitConverter.GetBytes(row2), 0, array, 3, 2);
                 }
@@ -243,7 +243,7 @@ internal partial class CellFormulaEncoder
             }
             else if (wholeColumn2)
             {
-                if (!this.IsVolatile() || columnAbsolute2)
+                if (!this.IsVolatile || columnAbsolute2)
                 {
                     array[7] = (byte)column2;
                 }
@@ -262,7 +262,7 @@ internal partial class CellFormulaEncoder
             }
             else
             {
-                if (!this.IsVolatile() || rowAbsolute2)
+                if (!this.IsVolatile || rowAbsolute2)
                 {
                     Array.Copy(BitConverter.GetBytes(row2), 0, array, 3, 2);
                 }
@@ -274,7 +274,7 @@ internal partial class CellFormulaEncoder
                 {
                     Array.Copy(BitConverter.GetBytes((ushort)(65535 - this.MaxColumn + row2 + 1)), 0, array, 3, 2);
                 }
-                if (!this.IsVolatile() || columnAbsolute2)
+                if (!this.IsVolatile || columnAbsolute2)
                 {
                     array[7] = (byte)column2;
                 }
@@ -301,7 +301,7 @@ internal partial class CellFormulaEncoder
             throw new CriteriaException(StatusCode.InvalidReference, DefaultText);
         }
 
-        if (this.IsVolatile() && (!columnAbsolute2 || !rowAbsolute2))
+        if (this.IsVolatile && (!columnAbsolute2 || !rowAbsolute2))
         {
             array[0] = 45;
         }

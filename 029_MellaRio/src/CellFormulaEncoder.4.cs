@@ -160,7 +160,7 @@ internal partial class CellFormulaEncoder
 
     private void WriteRangeRow(byte[] record, int offset, int row, bool rowAbsolute)
     {
-        if (!IsVolatile() || rowAbsolute)
+        if (!IsVolatile || rowAbsolute)
         {
             Array.Copy(BitConverter.GetBytes(row), 0, record, offset, 2);
         }
@@ -176,7 +176,7 @@ internal partial class CellFormulaEncoder
 
     private void WriteRangeColumn(byte[] record, int offset, int column, bool columnAbsolute)
     {
-        if (!IsVolatile() || columnAbsolute)
+        if (!IsVolatile || columnAbsolute)
         {
             record[offset] = (byte)column;
         }

@@ -152,7 +152,7 @@ internal partial class CellFormulaEncoder
 
     private void WriteAreaRow(byte[] data, int offset, int row, bool absolute)
     {
-        if (!IsVolatile() || absolute)
+        if (!IsVolatile || absolute)
         {
             Array.Copy(BitConverter.GetBytes(row), 0, data, offset, 2);
         }
@@ -168,7 +168,7 @@ internal partial class CellFormulaEncoder
 
     private void WriteAreaColumn(byte[] data, int offset, int column, bool absolute)
     {
-        if (!IsVolatile() || absolute)
+        if (!IsVolatile || absolute)
         {
             data[offset] = (byte)column;
         }
@@ -239,7 +239,7 @@ internal partial class CellFormulaEncoder
     private OperandKind[] EncodeFixedFunction(DocumentNode node, ushort functionIndex, OperandKind kind, GridlineMode mode)
     {
         node.Payload(new byte[3]);
-        if (IsVolatile())
+        if (IsVolatile)
         {
             node.Payload()[0] = 33;
         }

@@ -334,7 +334,7 @@ internal partial class CellFormulaEncoder
                 for (int i = 0; i < link.Entries().Count; i++)
                 {
                     CellRecord3 entry = (CellRecord3)link.Entries()[i];
-                    if (entry.Text.ToUpper() == name)
+                    if (entry.Text().ToUpper() == name)
                     {
                         index = i;
                     }

@@ -1040,9 +1040,9 @@ internal class ColorConverter2
     internal static bool BordersMatch(BorderFormat first, BorderFormat second)
     {
         ImageLayer firstStyle = first == null ? default(ImageLayer) : first.Style();
-        Color firstColor = first == null ? Color.Empty : first.Color();
+        Color firstColor = first == null ? Color.Empty : first.Color;
         ImageLayer secondStyle = second == null ? default(ImageLayer) : second.Style();
-        Color secondColor = second == null ? Color.Empty : second.Color();
+        Color secondColor = second == null ? Color.Empty : second.Color;
         if (firstStyle != secondStyle)
         {
             return false;

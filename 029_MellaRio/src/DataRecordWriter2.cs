@@ -7,7 +7,7 @@ internal class DataRecordWriter2 : PacketBase {
 
     internal void WriteDataRecord(ShapeRecord A_0) {
         RangeBounds spr = A_0.Range();
-        byte[] array = A_0.Data();
+        byte[] array = A_0.Data;
         this.Size((short)(12 + array.Length));
         this.data = new byte[this.Size()];
         Array.Copy(array, 0, this.data, 12, array.Length);

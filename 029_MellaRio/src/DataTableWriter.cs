@@ -32,13 +32,13 @@ internal class DataTableWriter
 
             CellEntry2 cell = m_packageWriter.Workbook.CellEntries().GetEntry(index);
 
-            if (m_labelIndexes[cell.Label()] == null)
+            if (m_labelIndexes[cell.Label] == null)
 
             {
 
-                m_labelIndexes.Add(cell.Label(), EnumTextConverter2.ToInvariantString(m_labels.Count));
+                m_labelIndexes.Add(cell.Label, EnumTextConverter2.ToInvariantString(m_labels.Count));
 
-                m_labels.Add(cell.Label());
+                m_labels.Add(cell.Label);
 
             }
 
@@ -124,21 +124,21 @@ internal class DataTableWriter
 
         xmlWriter.WriteStartElement(RecordTableEnumerator.b("", 3));
 
-        string reference = FormatDetector.ColumnNumberToLetters(cell.Width()) + (cell.Span() + 1);
+        string reference = FormatDetector.ColumnNumberToLetters(cell.Width) + (cell.Span + 1);
 
         xmlWriter.WriteAttributeString(RecordTableEnumerator.b("", 3), reference);
 
-        xmlWriter.WriteAttributeString(RecordTableEnumerator.b("", 3), (string) m_labelIndexes[cell.Label()]);
+        xmlWriter.WriteAttributeString(RecordTableEnumerator.b("", 3), (string) m_labelIndexes[cell.Label]);
 
         xmlWriter.WriteStartElement(RecordTableEnumerator.b("", 3));
 
         FontInfo2 defaultFont = cell.DefaultOptions();
 
-        if (cell.Format().Runs() == null || cell.Format().Runs().Count == 0)
+        if (cell.Format.Runs() == null || cell.Format.Runs().Count == 0)
 
         {
 
-            WriteRun(xmlWriter, defaultFont, cell.Format().Text());
+            WriteRun(xmlWriter, defaultFont, cell.Format.Text());
 
         }
 
@@ -146,7 +146,7 @@ internal class DataTableWriter
 
         {
 
-            int count = cell.Format().Runs().Count;
+            int count = cell.Format.Runs().Count;
 
             int index = 0;
 
@@ -154,7 +154,7 @@ internal class DataTableWriter
 
             {
 
-                CellReference run = (CellReference) cell.Format().Runs()[index];
+                CellReference run = (CellReference) cell.Format.Runs()[index];
 
                 FontInfo2 font = run.CurrentTarget();
 
@@ -166,7 +166,7 @@ internal class DataTableWriter
 
                 }
 
-                string text = cell.Format().Text().Substring(run.Row(), run.Column());
+                string text = cell.Format.Text().Substring(run.Row(), run.Column());
 
                 WriteRun(xmlWriter, font, text);
 

@@ -59,7 +59,7 @@ internal class ElementDescriptor
 		ElementDescriptor result = new ElementDescriptor();
 		result.Kind = A_0.StartKind();
 		result.Content = A_0.BuildTable();
-		result.Text = A_0.Name();
+		result.Text = A_0.Name;
 		// Overlaps are resolved only when runs exist; Items may still be null.
 		if (A_0.Runs() != null) {
 			A_0.ResolveOverlaps();

@@ -1443,7 +1443,7 @@ internal class FormulaBuilder : FormulaBase
             for (int i = 0; i < link.Entries().Count; i++)
             {
                 CellRecord3 entry = (CellRecord3)link.Entries()[i];
-                if (entry.Text.ToUpper() == address.ToUpper())
+                if (entry.Text().ToUpper() == address.ToUpper())
                 {
                     nameIndex = i;
                     break;

@@ -378,7 +378,7 @@ internal partial class FormulaDecoder3
                     else if (link.IsUrlLink())
                     {
                         CellRecord3 entry = (CellRecord3)link.Entries()[entryIndex - 1];
-                        formulaText.Append(entry.Text.ToUpper());
+                        formulaText.Append(entry.Text().ToUpper());
                     }
                     else if (link.Kind() == RecordKind2.External)
                     {
@@ -427,7 +427,7 @@ internal partial class FormulaDecoder3
                         }
                         formulaText.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
                         CellRecord3 entry = (CellRecord3)link.Entries()[entryIndex - 1];
-                        formulaText.Append(entry.Text.ToUpper());
+                        formulaText.Append(entry.Text().ToUpper());
                     }
                     else if (link.Kind() != RecordKind2.Dde)
                     {
@@ -453,7 +453,7 @@ internal partial class FormulaDecoder3
                         formulaText.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
                         CellRecord3 entry = (CellRecord3)link.Entries()[entryIndex - 1];
                         formulaText.Append('\'');
-                        formulaText.Append(entry.Text.ToUpper());
+                        formulaText.Append(entry.Text().ToUpper());
                         formulaText.Append('\'');
                     }
                     position += 4;

@@ -1,6 +1,6 @@
 using System;
 
-internal partial class FormulaEvaluator
+internal partial class VLookupFunction
 {
     internal static object EvaluateNode(FormulaEvaluator3 evaluator, DocumentNode node, Cell cell)
     {

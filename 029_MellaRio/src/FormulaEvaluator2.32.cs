@@ -1,6 +1,6 @@
 using System;
 
-internal partial class FormulaEvaluator2
+internal partial class HLookupFunction
 {
 	internal static object Evaluate(FormulaEvaluator3 evaluator, SpreadsheetNode node, EvaluationContext2 context)
 	{

@@ -1,6 +1,6 @@
 using System;
 
-internal partial class FormulaEvaluator2
+internal partial class HLookupFunction
 {
 	internal static object EvaluateFunction(FormulaEvaluator3 evaluator, DocumentNode node, Cell cell)
 	{

@@ -560,7 +560,7 @@ internal partial class FormulaEvaluator3 {
                 case 134: case 135: case 136:
                     return EvaluateFunction(node, context, 1);
                 case 137:
-                    return FormulaEvaluator2.Evaluate(this, node, context);
+                    return HLookupFunction.Evaluate(this, node, context);
                 case 138:
                     return EvaluateTextOrDefault(node, context);
                 case 139:

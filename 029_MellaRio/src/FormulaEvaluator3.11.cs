@@ -500,7 +500,7 @@ internal partial class FormulaEvaluator3 {
                     case 134:
                     case 135:
                     case 136: return EvaluateFunction(node, cell, 1);
-                    case 137: return FormulaEvaluator2.EvaluateFunction(this, node, cell);
+                    case 137: return HLookupFunction.EvaluateFunction(this, node, cell);
                     case 138: return EvaluateExtraFunction(node, cell);
                     case 139: return EvaluateFunction3(node, cell);
                     case 140: return EvaluateExtraFunction3(node, cell);
@@ -695,7 +695,7 @@ internal partial class FormulaEvaluator3 {
                     case 329: return EvaluateFunction(node, cell, true, true, true, false);
                     case 330: return EvaluateFunction(node, cell, false, false, true, false);
                     case 331: return EvaluateCouponValue(node, cell);
-                    case 332: return FormulaEvaluator.EvaluateNode(this, node, cell);
+                    case 332: return VLookupFunction.EvaluateNode(this, node, cell);
                     case 333: return EvaluateDateArray(node, cell);
                     case 334: return EvaluateDateDifference(node, cell);
                     case 335: return EvaluateAddMonths(node, cell, RecordTableEnumerator.GetString("", x));

@@ -345,7 +345,7 @@ internal partial class FormulaPrinter
 			else if (link.IsUrlLink())
 			{
 				CellRecord3 entry = (CellRecord3)link.Entries()[nameIndex - 1];
-				builder.Append(entry.Text.ToUpper());
+				builder.Append(entry.Text().ToUpper());
 			}
 			else if (link.Kind() == RecordKind2.External)
 			{
@@ -394,7 +394,7 @@ internal partial class FormulaPrinter
 				}
 				builder.Append(Environment.NewLine);
 				CellRecord3 entry = (CellRecord3)link.Entries()[nameIndex - 1];
-				builder.Append(entry.Text.ToUpper());
+				builder.Append(entry.Text().ToUpper());
 			}
 			else if (link.Kind() == RecordKind2.Dde)
 			{
@@ -416,7 +416,7 @@ internal partial class FormulaPrinter
 				builder.Append(Environment.NewLine);
 				CellRecord3 item = (CellRecord3)link.Entries()[nameIndex - 1];
 				builder.Append('\'');
-				builder.Append(item.Text.ToUpper());
+				builder.Append(item.Text().ToUpper());
 				builder.Append('\'');
 			}
 			break;

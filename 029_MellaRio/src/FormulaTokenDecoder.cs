@@ -357,7 +357,7 @@ internal partial class FormulaTokenDecoder
 					if (!link.IsUrlLink())
 						return null;
 					entry = (CellRecord3)link.Entries()[entryIndex - 1];
-					formulaText.Append(entry.Text.ToUpper());
+					formulaText.Append(entry.Text().ToUpper());
 				}
 				else
 				{

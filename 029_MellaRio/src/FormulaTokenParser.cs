@@ -645,7 +645,7 @@ internal class FormulaTokenParser
 
                     Hyperlink3 book = books.GetEntry(bookIndex);
                     CellRecord3 externName = (CellRecord3)book.Entries()[externIndex - 1];
-                    return BuildExternalFunctionNode(externName.Text.ToUpper(), argCount, stack);
+                    return BuildExternalFunctionNode(externName.Text().ToUpper(), argCount, stack);
                 }
             case 270: return BuildFunctionNode("", argCount, stack);
             case 272: return BuildFunctionNode("", argCount, stack);

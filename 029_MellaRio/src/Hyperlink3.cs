@@ -41,7 +41,7 @@ internal class Hyperlink3
 		while (num2 < this.Entries().Count)
 		{
 			CellRecord3 entry = (CellRecord3)this.Entries()[num2];
-			if (entry.Text.ToUpper() == text.ToUpper())
+			if (entry.Text().ToUpper() == text.ToUpper())
 			{
 				num = num2 + 1;
 				flag = true;

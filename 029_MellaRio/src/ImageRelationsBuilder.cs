@@ -115,7 +115,7 @@ internal class ImageRelationsBuilder
         {
             foreach (CellEntry2 dv in this.Source.Workbook.GetCellEntries())
             {
-                DrawingObject i1 = dv.Body();
+                DrawingObject i1 = dv.Body;
                 this.AddImage(i1);
             }
         }

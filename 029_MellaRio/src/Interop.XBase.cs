@@ -108,7 +108,7 @@ internal partial class RangeRecord : PacketBase
 
 	internal void WriteRange(ShapeRecord shape)
 	{
-		byte[] bytes = shape.Data();
+		byte[] bytes = shape.Data;
 		Size((short)(bytes.Length + 8));
 
 		data = new byte[Size()];

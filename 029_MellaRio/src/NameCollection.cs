@@ -196,7 +196,7 @@ internal class NameCollection : CollectionBase {
         ArrayList entries = book.Entries();
         for (int i = 0; (i < entries.Count); i = (i + 1)) {
             CellRecord3 entry = ((CellRecord3)(entries[i]));
-            if ((entry.Text == referName)) {
+            if ((entry.Text() == referName)) {
                 entryIndex = i;
                 break;
             }
@@ -215,7 +215,7 @@ internal class NameCollection : CollectionBase {
             else {
                 CellRecord3 newEntry = new CellRecord3(book);
                 newEntry.SetText(referName);
-                if ((((CellRecord3)(entries[(entries.Count - 1)])).Text == RecordTableEnumerator.GetString("", 1))) {
+                if ((((CellRecord3)(entries[(entries.Count - 1)])).Text() == RecordTableEnumerator.GetString("", 1))) {
                     entryIndex = (entries.Count - 1);
                     entries.Insert(entryIndex, newEntry);
                 }

@@ -67,7 +67,7 @@ internal class NamedStyle {
             _customStyle = new EntryList6(this);
 
         CellReference2 opt = new CellReference2(_customStyle, type);
-        opt.Index(dataIndex);
+        opt.Index = dataIndex;
         opt.CacheValue(sourceData);
         _customStyle.AddEntry(opt);
     }

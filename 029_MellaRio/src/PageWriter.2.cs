@@ -83,7 +83,7 @@ internal partial class PageWriter
 		object origin;
 		string text;
 		CellFormatRecord rowRecord;
-		CellRecord3 cellRecord;
+		FormulaCellPacket cellRecord;
 		DataFormatRecord formatRecord;
 		ImageRecord2 imageRecord;
 		ExternalRecord externalRecord;
@@ -253,7 +253,7 @@ internal partial class PageWriter
 						if (entry.Payload != null)
 						{
 							origin = entry.Origin;
-							cellRecord = new CellRecord3(entry.Payload);
+							cellRecord = new FormulaCellPacket(entry.Payload);
 							cellRecord.WriteCell((ushort)row, (byte)column, (ushort)xf, origin, cell.IsLinked(), this.context.GetBook().GetSettings().ByteVersion, this.context.GetBook().GetSettings().IsCompatible());
 							cellRecord.Serialize(cellWriter);
 							if (entry.Content() != null)

@@ -1466,7 +1466,7 @@ internal partial class ParsedFormula : FormulaBase
             for (int i = 0; i < link.Entries().Count; i++)
             {
                 CellRecord3 entry = (CellRecord3)link.Entries()[i];
-                if (entry.Text.ToUpper() == reference.ToUpper())
+                if (entry.Text().ToUpper() == reference.ToUpper())
                 {
                     nameIndex = i;
                     break;

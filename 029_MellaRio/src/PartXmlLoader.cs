@@ -276,9 +276,9 @@ internal class PartXmlLoader
 						for (int index = 0; index < count; index++)
 						{
 							CellEntry2 entry = ranges.GetAt(index);
-							if (entry.Span() == row && entry.Width() == column)
+							if (entry.Span == row && entry.Width == column)
 							{
-								shape = entry.Body();
+								shape = entry.Body;
 								break;
 							}
 						}
@@ -528,7 +528,7 @@ internal class PartXmlLoader
 				}
 				else if (pair[1].Trim().Equals(RecordTableEnumerator.b("", 6)))
 				{
-					((ShapeWrapper)shape).GetTarget().IsVisible(true);
+					((ShapeWrapper)shape).GetTarget().IsVisible = true;
 				}
 			}
 		}

@@ -374,7 +374,7 @@ internal partial class RecordEncoder
 			for (int j = 0; j < link.Entries().Count; j++)
 			{
 				CellRecord3 record = (CellRecord3)link.Entries()[j];
-				if (record.Text.ToUpper() == text.ToUpper())
+				if (record.Text().ToUpper() == text.ToUpper())
 				{
 					nameIndex = j + 1;
 					nameFound = true;

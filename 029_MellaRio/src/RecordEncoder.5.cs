@@ -355,7 +355,7 @@ internal partial class RecordEncoder
                 for (int index = 0; index < link.Entries().Count; index++)
                 {
                     CellRecord3 entry = (CellRecord3)link.Entries()[index];
-                    if (entry.Text.ToUpper() == name)
+                    if (entry.Text().ToUpper() == name)
                     {
                         nameIndex = index;
                     }

@@ -223,7 +223,7 @@ internal partial class RecordParser4
         try
         {
             CellReference2 element = new CellReference2(style.Entries(), ContentTypeCatalog.CellErrorKindFromCode(elementType));
-            element.Index(size);
+            element.Index = size;
             element.valueIndex = formatIndex;
             style.Entries().AddEntry(element);
         }

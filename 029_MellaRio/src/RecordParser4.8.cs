@@ -328,18 +328,18 @@ internal partial class RecordParser4
 			if ((object)found is ShapeWrapper)
 			{
 				CellEntry2 target = ((ShapeWrapper)(object)found).GetTarget();
-				target.Span((int)BitConverter.ToUInt16(this.recordData, 0));
-				target.Width((int)this.recordData[2]);
-				target.IsSpanned(true);
+				target.Span = (int)BitConverter.ToUInt16(this.recordData, 0);
+				target.Width = (int)this.recordData[2];
+				target.IsSpanned = true;
 				int length = (int)BitConverter.ToUInt16(this.recordData, 8);
 				if (this.recordData[10] == 0)
 				{
 					string value = Encoding.ASCII.GetString(this.recordData, 11, length);
-					target.Label(value);
+					target.Label = value;
 					return;
 				}
 				string text = Encoding.Unicode.GetString(this.recordData, 11, length * 2);
-				target.Label(text);
+				target.Label = text;
 			}
 		}
 	}

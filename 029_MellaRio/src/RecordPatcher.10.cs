@@ -52,7 +52,7 @@ internal partial class RecordPatcher
                         // Once the pointer resolves, the shared formula's tokens replace the rest
                         // of this block, and its result is returned directly, so tokens after this
                         // one are never scanned.
-                        data = record.Data();
+                        data = record.Data;
 
                         return ScanBlock(baseRow, baseColumn, data, -1, -1, row, column, sheetIndex, sheet, checkLocalRefs, names, false);
                     }

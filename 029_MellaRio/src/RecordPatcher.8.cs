@@ -31,7 +31,7 @@ internal partial class RecordPatcher
                         if (cell != null)
                         {
                             ShapeRecord shape = cell.Handle();
-                            data = shape.Data();
+                            data = shape.Data;
                             WalkEntries(data, hasLength, 0, -1, rowOffset, columnOffset, context, sheet, visitedCells, visitedRecords);
                             return;
                         }

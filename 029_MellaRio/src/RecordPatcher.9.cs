@@ -31,7 +31,7 @@ internal partial class RecordPatcher
                     if (cell != null && visiting.Add(cellKey))
                     {
                         ShapeRecord shape = cell.Handle();
-                        data = shape.Data();
+                        data = shape.Data;
                         bool result = ParseEntries(data, -1, -1, rowOffset, columnOffset, context, allocator, references, external, bookName, sheetName, visiting);
                         visiting.Remove(cellKey);
                         return result;

@@ -393,10 +393,10 @@ internal class RecordReader
             {
                 CellEntry2 entry = new CellEntry2(worksheet.Rows());
                 worksheet.Rows().mkg(entry);
-                shape = entry.Body();
+                shape = entry.Body;
                 int entrySize;
                 shape = ParseProperties(out entrySize, shape, data, 0, recordData);
-                ApplyText(shape, entry.Format(), true);
+                ApplyText(shape, entry.Format, true);
                 break;
             }
             case 30:

@@ -60,7 +60,7 @@ internal class RecordReader3
                 // throwing.
                 if (stringIndex < this.strings.Count && stringIndex >= 0)
                 {
-                    entry.Label((string)this.strings[stringIndex]);
+                    entry.Label = (string)this.strings[stringIndex];
                 }
                 break;
             }
@@ -68,7 +68,7 @@ internal class RecordReader3
                 this.buffer = this.packageReader.ReadPrefixedBytes(this.reader);
                 // Applies to the entry found by the most recent 635 record, so a 635 must come
                 // before any 637.
-                BinaryCodec.ResolveEntries(this.workbook.Sheets(), this.recordIndex.Pending(), entry.Format(), this.buffer, 0);
+                BinaryCodec.ResolveEntries(this.workbook.Sheets(), this.recordIndex.Pending(), entry.Format, this.buffer, 0);
                 break;
             default:
                 // Any other record is skipped using its length prefix, so unknown types don't stop

@@ -41,7 +41,7 @@ internal partial class RecordScanner
                             break;
                         }
                         ShapeRecord record = cell.Handle();
-                        data = record.Data();
+                        data = record.Data;
                         // Scanning continues only in the shared source record, with the same start
                         // and end. Tokens after this one in the current stream are not examined.
                         return ScanTable(baseRow, baseColumn, data, start, end, row, column, sheetIndex, allocator, checkLocal, names);

@@ -35,7 +35,7 @@ internal partial class RecordScanner
                         break;
                     }
                     ShapeRecord shape = cell.Handle();
-                    data = shape.Data();
+                    data = shape.Data;
                     return ParseBody(data, -1, -1, baseRow, baseColumn, workbook, allocator, references, isExternal, bookName, sheetName);
                 }
                 case 2:

@@ -1070,15 +1070,15 @@ internal class ShapeCollection : CollectionBase
 			{
 				ShapeWrapper note = (ShapeWrapper)shape;
 				CellEntry2 entry = note.GetTarget();
-				if (entry.Span() < sourceRow || entry.Span() >= sourceRow + count)
+				if (entry.Span < sourceRow || entry.Span >= sourceRow + count)
 				{
 					continue;
 				}
-				int position = Sheet.Rows().AddAt(destRow + entry.Span() - sourceRow, entry.Width());
+				int position = Sheet.Rows().AddAt(destRow + entry.Span - sourceRow, entry.Width);
 				CellEntry2 copyEntry = Sheet.Rows().GetAt(position);
 				copyEntry.CopyFrom(entry);
-				copyEntry.Body().SetWidthPixels(note.GetWidthPixels());
-				copyEntry.Body().SetHeightPixels(note.GetHeightPixels());
+				copyEntry.Body.SetWidthPixels(note.GetWidthPixels());
+				copyEntry.Body.SetHeightPixels(note.GetHeightPixels());
 				continue;
 			}
 			if (shape.State() == ScaleMode.Absolute)
@@ -1371,10 +1371,10 @@ internal class ShapeCollection : CollectionBase
 		case ShapeKind.Comment:
 		{
 			CellEntry2 target = ((ShapeWrapper)source).GetTarget();
-			CellEntry2 entry = new CellEntry2(Sheet.Rows(), (int)(ushort)target.Span(), (int)(byte)target.Width());
-			entry.Body().CopyFrom((ShapeWrapper)source, options);
-			copy = entry.Body();
-			Register(entry.Body());
+			CellEntry2 entry = new CellEntry2(Sheet.Rows(), (int)(ushort)target.Span, (int)(byte)target.Width);
+			entry.Body.CopyFrom((ShapeWrapper)source, options);
+			copy = entry.Body;
+			Register(entry.Body);
 			if (!IsInChart)
 			{
 				m_workbook.GetSheet(m_sheet.Count()).Rows().Add(entry);

@@ -750,11 +750,11 @@ internal partial class ShapeRenderer4
     private static void ApplyText(SheetRow text, DiagramShape shape)
     {
         // Empty or null text leaves the shape without text, font, alignment or runs.
-        if (text.Name() == null || text.Name() == "")
+        if (text.Name == null || text.Name == "")
         {
             return;
         }
-        shape.SetText(text.Name());
+        shape.SetText(text.Name);
         // The font and colour from the text's table are applied only when ReadTable is not null.
         // Otherwise the shape keeps its own defaults.
         if (text.ReadTable() != null)
@@ -783,7 +783,7 @@ internal partial class ShapeRenderer4
             Segment segment = (Segment)segments[index];
             // Segment start and length must fall inside the text. Otherwise Substring throws
             // ArgumentOutOfRangeException.
-            string part = text.Name().Substring(segment.Start(), segment.Length());
+            string part = text.Name.Substring(segment.Start(), segment.Length());
             Font font = CreateFont(segment.Font());
             // The shape's text colour is overwritten on each pass, so it ends as the last
             // segment's colour.

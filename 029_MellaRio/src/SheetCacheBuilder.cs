@@ -526,7 +526,7 @@ internal class SheetCacheBuilder
 		for (int i = 0; i < Sheet.Rows().Count; i++)
 		{
 			CellEntry2 entry = Sheet.Rows().GetItem(i);
-			if (entry.Span() == span && entry.Width() == width)
+			if (entry.Span == span && entry.Width == width)
 			{
 				return entry;
 			}

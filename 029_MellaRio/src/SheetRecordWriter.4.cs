@@ -118,11 +118,11 @@ internal partial class SheetRecordWriter {
                 // Index() is read only when a format was found.
                 int firstIndex = 1;
                 if (firstFormat != null) {
-                    firstIndex = first.Index();
+                    firstIndex = first.Index;
                 }
                 int secondIndex = 1;
                 if (secondFormat != null) {
-                    secondIndex = second.Index();
+                    secondIndex = second.Index;
                 }
                 WriteRowRange(firstFormat, secondFormat, firstIndex, secondIndex);
             }
@@ -145,11 +145,11 @@ internal partial class SheetRecordWriter {
                 // index here.
                 int firstIndex = 1;
                 if (first != null) {
-                    firstIndex = first.Index();
+                    firstIndex = first.Index;
                 }
                 int secondIndex = 1;
                 if (second != null) {
-                    secondIndex = second.Index();
+                    secondIndex = second.Index;
                 }
                 WriteColumnRange(firstFormat, secondFormat, firstIndex, secondIndex);
             }

@@ -1120,12 +1120,12 @@ internal class SheetRegion
 			int firstSize = 1;
 			if (firstStripe != null)
 			{
-				firstSize = firstStripe.Index();
+				firstSize = firstStripe.Index;
 			}
 			int secondSize = 1;
 			if (secondStripe != null)
 			{
-				secondSize = secondStripe.Index();
+				secondSize = secondStripe.Index;
 			}
 			int position = (column - firstColumn) % (firstSize + secondSize);
 			if (inData && position >= 0 && position < firstSize)
@@ -1145,12 +1145,12 @@ internal class SheetRegion
 			int firstSize = 1;
 			if (firstStripe != null)
 			{
-				firstSize = firstStripe.Index();
+				firstSize = firstStripe.Index;
 			}
 			int secondSize = 1;
 			if (secondStripe != null)
 			{
-				secondSize = secondStripe.Index();
+				secondSize = secondStripe.Index;
 			}
 			int position = (row - dataStart) % (firstSize + secondSize);
 			if (inData && position >= 0 && position < firstSize)

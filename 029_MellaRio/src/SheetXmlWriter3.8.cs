@@ -197,7 +197,7 @@ internal partial class SheetXmlWriter3
 		for (int i = 0; i < this.aizg.argw().Count; i++)
 		{
 			CellCollection2 cells = this.aizg.argw().aalk(i);
-			for (int j = 0; j < cells.CellCount(); j++)
+			for (int j = 0; j < cells.CellCount; j++)
 			{
 				count++;
 			}
@@ -241,7 +241,7 @@ internal partial class SheetXmlWriter3
 			{
 				CellCollection2 cells = groups.zth(j).syy;
 				cells.SplitCells();
-				if (cells.CellCount() != 0 && !cells.HasFormulaCells(false))
+				if (cells.CellCount != 0 && !cells.HasFormulaCells(false))
 				{
 					this.WriteRows(xmlWriter, cells, false);
 				}
@@ -260,7 +260,7 @@ internal partial class SheetXmlWriter3
 		{
 			CellCollection2 cells = this.aizg.argw().aalk(i);
 			cells.SplitCells();
-			if (cells.CellCount() != 0 && !cells.HasFormulaCells(false))
+			if (cells.CellCount != 0 && !cells.HasFormulaCells(false))
 			{
 				this.WriteRows(xmlWriter, cells, false);
 			}

@@ -11,7 +11,7 @@ internal partial class SheetXmlWriter3 {
                 writer.WriteAttributeString(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey), aizn);
             }
             string reference = this.GetRangeReference(cells);
-            for (int index = 0; index < cells.CellCount(); index++) {
+            for (int index = 0; index < cells.CellCount; index++) {
                 FormulaCell cell = cells.awhn(index);
                 this.WriteSheetElement(writer, cell, reference, cellEntryCount, isNested);
                 cellEntryCount--;
@@ -28,7 +28,7 @@ internal partial class SheetXmlWriter3 {
             writer.WriteAttributeString(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey), MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", stringKey));
         }
         string rangeReference = this.GetRangeReference(cells);
-        for (int index = 0; index < cells.CellCount(); index++) {
+        for (int index = 0; index < cells.CellCount; index++) {
             FormulaCell cell = cells.awhn(index);
             this.WriteSheetElement(writer, cell, rangeReference, cellEntryCount, isNested);
             cellEntryCount--;

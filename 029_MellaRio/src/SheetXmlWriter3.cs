@@ -305,7 +305,7 @@ internal partial class SheetXmlWriter3
    return;
   string value=SpreadsheetHelpers.GetModeLabel(border.Style());
   if(!border.line.fqf())
-   value+=SpreadsheetHelpers.ColorToRgbHex(border.Color());
+   value+=SpreadsheetHelpers.ColorToRgbHex(border.Color);
   writer.WriteAttributeString(prefix,localName,null,value);
  }
  private void WriteAlignment(ItemKind alignment,CellFormat7 format)

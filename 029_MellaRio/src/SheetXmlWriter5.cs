@@ -1248,16 +1248,16 @@ internal partial class SheetXmlWriter5
     {
         string text = "";
         writer.WriteStartElement(RecordTableEnumerator.b("", 9));
-        ShapeWrapper body = entry.Body();
+        ShapeWrapper body = entry.Body;
         ScaleMode mode = body.State();
         body.State(ScaleMode.None);
-        writer.WriteAttributeString(RecordTableEnumerator.b("", 9), RecordTableEnumerator.b("", 9), null, entry.IsVisible() ? RecordTableEnumerator.b("", 9) : RecordTableEnumerator.b("", 9));
+        writer.WriteAttributeString(RecordTableEnumerator.b("", 9), RecordTableEnumerator.b("", 9), null, entry.IsVisible ? RecordTableEnumerator.b("", 9) : RecordTableEnumerator.b("", 9));
         writer.WriteAttributeString(RecordTableEnumerator.b("", 9), RecordTableEnumerator.b("", 9), null, text);
         writer.WriteAttributeString(RecordTableEnumerator.b("", 9), RecordTableEnumerator.b("", 9), null, SpreadsheetHelpers.FormatLengthWithUnit((double)body.GetColumnInfo().GetUnitSize(), body.get_Context().GetAnchor().GetHeight()));
         writer.WriteAttributeString(RecordTableEnumerator.b("", 9), RecordTableEnumerator.b("", 9), null, SpreadsheetHelpers.FormatLengthWithUnit((double)body.GetColumnInfo().GetUnitSize(), body.get_Context().GetAnchor().GetWidth()));
         writer.WriteAttributeString(RecordTableEnumerator.b("", 9), RecordTableEnumerator.b("", 9), null, SpreadsheetHelpers.FormatLengthWithUnit((double)body.GetColumnInfo().GetUnitSize(), body.get_Context().GetAnchor().GetLeft()));
         writer.WriteAttributeString(RecordTableEnumerator.b("", 9), RecordTableEnumerator.b("", 9), null, SpreadsheetHelpers.FormatLengthWithUnit((double)body.GetColumnInfo().GetUnitSize(), body.get_Context().GetAnchor().GetTop()));
-        SheetXmlWriter8.WriteRecord(writer, entry.Format(), text);
+        SheetXmlWriter8.WriteRecord(writer, entry.Format, text);
         body.State(mode);
         writer.WriteEndElement();
     }

@@ -6,7 +6,7 @@ internal partial class SheetXmlWriter6
 {
     private void WriteDrawing(CellEntry2 options)
     {
-        var shape = (DrawingObject)options.Body();
+        var shape = (DrawingObject)options.Body;
         var parent = this.AppendQualifiedElement(xmlDocument.DocumentElement, "workbookPr", RecordTableEnumerator.b("", 6), apks);
         var value = this.GetEncodedElementName(shape);
 
@@ -56,9 +56,9 @@ internal partial class SheetXmlWriter6
         var child5 = this.AppendQualifiedElement(child4, RecordTableEnumerator.b("", 6), RecordTableEnumerator.b("", 6), XmlPrefix);
         XmlHelper2.SetInnerText(child5, this.BuildTextRuns(shape));
         var child6 = this.AppendQualifiedElement(child4, RecordTableEnumerator.b("", 6), RecordTableEnumerator.b("", 6), XmlPrefix);
-        XmlHelper2.SetInnerText(child6, EnumTextConverter2.ToInvariantString(options.Span()));
+        XmlHelper2.SetInnerText(child6, EnumTextConverter2.ToInvariantString(options.Span));
         var child7 = this.AppendQualifiedElement(child4, RecordTableEnumerator.b("", 6), RecordTableEnumerator.b("", 6), XmlPrefix);
-        XmlHelper2.SetInnerText(child7, EnumTextConverter2.ToInvariantString(options.Width()));
+        XmlHelper2.SetInnerText(child7, EnumTextConverter2.ToInvariantString(options.Width));
     }
 
     private string GetEncodedElementName(DrawingObject record)

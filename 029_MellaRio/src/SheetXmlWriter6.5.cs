@@ -223,7 +223,7 @@ internal partial class SheetXmlWriter6
         if (shape.Mode() == ShapeKind.Comment)
         {
             CellEntry2 target = ((ShapeWrapper)(object)shape).GetTarget();
-            if (target.IsVisible())
+            if (target.IsVisible)
                 text += StringTable.b("", stringKey);
             else
                 text += StringTable.b("", stringKey);

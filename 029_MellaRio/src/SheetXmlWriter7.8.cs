@@ -120,23 +120,23 @@ internal partial class SheetXmlWriter7
 				}
 				if (i == 0 && segment.ajsc() != 0)
 				{
-					WriteFormattedText(textElement, defaultFormat, row.Name().Substring(0, segment.ajsc()));
+					WriteFormattedText(textElement, defaultFormat, row.Name.Substring(0, segment.ajsc()));
 				}
-				WriteFormattedText(textElement, format, row.Name().Substring(segment.ajsc(), segment.ajsb()));
+				WriteFormattedText(textElement, format, row.Name.Substring(segment.ajsc(), segment.ajsb()));
 				if (i == count - 1)
 				{
 					int start = segment.ajsc() + segment.ajsb();
-					int length = row.Name().Length - start;
+					int length = row.Name.Length - start;
 					if (length > 0)
 					{
-						WriteFormattedText(textElement, defaultFormat, row.Name().Substring(start, length));
+						WriteFormattedText(textElement, defaultFormat, row.Name.Substring(start, length));
 					}
 				}
 			}
 		}
-		else if (row.Name() != null)
+		else if (row.Name != null)
 		{
-			WriteFormattedText(textElement, defaultFormat, row.Name());
+			WriteFormattedText(textElement, defaultFormat, row.Name);
 		}
 		string content = textElement.OuterXml;
 		frameElement.RemoveChild(textElement);

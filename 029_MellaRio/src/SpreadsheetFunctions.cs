@@ -13,7 +13,7 @@ internal partial class SpreadsheetFunctions : IDisposable
 			this.pageList = new ArrayList();
 		}
 		this.pageList.Clear();
-		this.pageList.AddRange(this.builtInNames);
+		this.pageList.AddRange(this.afpl);
 	}
 
 	public bool IsCalculationSuspended()
@@ -50,7 +50,7 @@ internal partial class SpreadsheetFunctions : IDisposable
 		this.tokenSuffix = RecordTableEnumerator.b("", seed);
 		this.NumErrorIndex = 29;
 		this.SheetIndex = 1;
-		this.defaultPrefix = "";
+		this.afok = "";
 		this.UnknownFunctionIndex = 20;
 		this.markerI = 'i';
 		this.markerR = 'r';
@@ -64,7 +64,7 @@ internal partial class SpreadsheetFunctions : IDisposable
 		this.ArgumentErrorIndex = 22;
 		this.MaxArgumentCount = 5;
 		this.FalseText = RecordTableEnumerator.b("", seed);
-		this.builtInNames = new string[]
+		this.afpl = new string[]
 		{
 			RecordTableEnumerator.b("", seed),
 			RecordTableEnumerator.b("", seed),
@@ -137,7 +137,7 @@ internal partial class SpreadsheetFunctions : IDisposable
 		this.AltPlaceholderText = RecordTableEnumerator.b("", seed);
 		this.isActive = true;
 		this.cellSeparator = '\u0085';
-		this.errorText = RecordTableEnumerator.b("", seed);
+		this.afsh = RecordTableEnumerator.b("", seed);
 		this.RowCountLimit = 15;
 		this.TrueText = RecordTableEnumerator.b("", seed);
 		this.MarkerChar = '\u007f';
@@ -147,8 +147,8 @@ internal partial class SpreadsheetFunctions : IDisposable
 		this.ColumnLimit = 23;
 		this.ResultIndex = 25;
 		this.recalcOnChange = true;
-		this.engine = engine;
-		this.engine.CaculateValueChanged += new ValueChangedEventHandler(this.OnValueChanged);
+		this.afps = engine;
+		this.afps.CaculateValueChanged += new ValueChangedEventHandler(this.OnValueChanged);
 		this.RegisterHandlers();
 		this.SeparatorChars = new char[]
 		{
@@ -167,8 +167,8 @@ internal partial class SpreadsheetFunctions : IDisposable
 		};
 		this.baseDateSerial = this.baseDate.ToOADate();
 		this.lookupTable = new Hashtable();
-		this.pageList = new ArrayList(this.builtInNames.Length);
-		this.pageList.AddRange(this.builtInNames);
+		this.pageList = new ArrayList(this.afpl.Length);
+		this.pageList.AddRange(this.afpl);
 	}
 
 	static SpreadsheetFunctions()
@@ -259,7 +259,7 @@ internal partial class SpreadsheetFunctions : IDisposable
 
 	public string GetDefaultPrefix()
 	{
-		return this.defaultPrefix;
+		return this.afok;
 	}
 
 	public bool IsBusy()
@@ -316,7 +316,7 @@ internal partial class SpreadsheetFunctions : IDisposable
 	{
 		if (this.IsStateValid())
 		{
-			CalculationContext context = this.GetCacheForEngine(this.engine);
+			CalculationContext context = this.GetCacheForEngine(this.afps);
 			if (context.namedCells == null)
 			{
 				context.namedCells = new Hashtable();
@@ -334,7 +334,7 @@ internal partial class SpreadsheetFunctions : IDisposable
 	{
 		if (this.IsStateValid())
 		{
-			CalculationContext context = this.GetCacheForEngine(this.engine);
+			CalculationContext context = this.GetCacheForEngine(this.afps);
 			if (context.precedents == null)
 			{
 				context.precedents = new Hashtable();
@@ -526,7 +526,7 @@ internal partial class SpreadsheetFunctions : IDisposable
 
 	internal int SheetIndex;
 
-	internal string defaultPrefix;
+	internal string afok;
 
 	internal int UnknownFunctionIndex;
 
@@ -582,7 +582,7 @@ internal partial class SpreadsheetFunctions : IDisposable
 	[ThreadStatic]
 	private static char equalsChar;
 
-	internal string[] builtInNames;
+	internal string[] afpl;
 
 	private ArrayList pageList;
 
@@ -596,7 +596,7 @@ internal partial class SpreadsheetFunctions : IDisposable
 
 	private bool isInitialized;
 
-	private IFormulaEngine engine;
+	private IFormulaEngine afps;
 
 	internal bool HasErrors;
 
@@ -736,7 +736,7 @@ internal partial class SpreadsheetFunctions : IDisposable
 
 	private bool cachingEnabled;
 
-	private string errorText;
+	private string afsh;
 
 	[ThreadStatic]
 	internal static int KeyCounter;

@@ -742,7 +742,7 @@ internal class SpreadsheetRecordReader2
                     }
                     Hyperlink3 book = books.GetEntry(bookIndex);
                     CellRecord3 entry = (CellRecord3)book.Entries()[entryIndex - 1];
-                    return CreateExternalFunctionNode(entry.Text.ToUpper(), (int)argCount, stack, cell);
+                    return CreateExternalFunctionNode(entry.Text().ToUpper(), (int)argCount, stack, cell);
                 }
         }
         RecordDefinition definition = RecordDefinition.FindRecordByCode((int)code);

@@ -165,7 +165,7 @@ internal partial class StyleSheetReader4
                             for (int i = 0; i < collectionCount; i++)
                             {
                                 CellCollection2 collection = workbook.CellCollections().GetCollection(i);
-                                for (int j = 0; j < collection.CellCount(); j++)
+                                for (int j = 0; j < collection.CellCount; j++)
                                 {
                                     FormulaCell candidate = collection.GetCell(j);
                                     if (candidate.Name() == ruleId)
@@ -285,7 +285,7 @@ internal partial class StyleSheetReader4
             }
         }
 
-        if (cells.CellCount() > 0)
+        if (cells.CellCount > 0)
         {
             cells.GetCell(index).IsShared(stopIfTrue);
             cells.GetCell(index).Offset((short)priority);

@@ -60,7 +60,7 @@ if(text != null && text.Length > 0){
 ParseStyleItems(text,rangeList);
 }
 cells.ranges.AddRange((ICollection)rangeList);
-if(reference != "CellsColor" && cells.CellCount() > 0){
+if(reference != "CellsColor" && cells.CellCount > 0){
 collectionIndex = workbook.GetCellCollections().Register(cells);
 cells.Sheet = workbook.GetCellCollections();
 }
@@ -131,7 +131,7 @@ return;
 }
 for(int i = 0;i < groups.Count;i++){
 CellEntry3 entry = groups.GetEntry(i);
-if(cells.CellCount() > 0 && entry.StartOffset == cells.GetCell(0).Offset()){
+if(cells.CellCount > 0 && entry.StartOffset == cells.GetCell(0).Offset()){
 entry.Cells = cells;
 entry.Cells.IsFiltered = true;
 }
@@ -140,12 +140,12 @@ entry.Cells.IsFiltered = true;
 
 private bool HasUniformKeys(CellCollection2 cells)
 {
-if(cells.CellCount() <= 1){
+if(cells.CellCount <= 1){
 return false;
 }
 bool result = false;
 int lowestOffset = cells.GetCell(0).Offset();
-for(int i = 1;i < cells.CellCount();i++){
+for(int i = 1;i < cells.CellCount;i++){
 FormulaCell cell = cells.GetCell(i);
 if(lowestOffset >= cell.Offset()){
 lowestOffset = cell.Offset();
@@ -159,8 +159,8 @@ return result;
 
 private void SortAttributes(CellCollection2 cells)
 {
-int count = cells.CellCount();
-FormulaCell[] array = new FormulaCell[cells.CellCount()];
+int count = cells.CellCount;
+FormulaCell[] array = new FormulaCell[cells.CellCount];
 for(int i = 0;i < count;i++){
 array[i] = cells.GetCell(i);
 }

@@ -470,22 +470,22 @@ internal class TableRenderer
           if ((int)source.ysb((BorderEdge)1).Style() != 0)
           {
             borders.ysb((BorderEdge)1).Style(source.ysb((BorderEdge)1).Style());
-            borders.ysb((BorderEdge)1).Color(source.ysb((BorderEdge)1).Color());
+            borders.ysb((BorderEdge)1).Color = source.ysb((BorderEdge)1).Color;
           }
           if ((int)source.ysb((BorderEdge)4).Style() != 0)
           {
             borders.ysb((BorderEdge)4).Style(source.ysb((BorderEdge)4).Style());
-            borders.ysb((BorderEdge)4).Color(source.ysb((BorderEdge)4).Color());
+            borders.ysb((BorderEdge)4).Color = source.ysb((BorderEdge)4).Color;
           }
           if ((int)source.ysb((BorderEdge)2).Style() != 0)
           {
             borders.ysb((BorderEdge)2).Style(source.ysb((BorderEdge)2).Style());
-            borders.ysb((BorderEdge)2).Color(source.ysb((BorderEdge)2).Color());
+            borders.ysb((BorderEdge)2).Color = source.ysb((BorderEdge)2).Color;
           }
           if ((int)source.ysb((BorderEdge)8).Style() != 0)
           {
             borders.ysb((BorderEdge)8).Style(source.ysb((BorderEdge)8).Style());
-            borders.ysb((BorderEdge)8).Color(source.ysb((BorderEdge)8).Color());
+            borders.ysb((BorderEdge)8).Color = source.ysb((BorderEdge)8).Color;
           }
         }
         int key;
@@ -821,7 +821,7 @@ internal class TableRenderer
     }
     ArrayList segment = new ArrayList(4);
     segment.Add((float)(width * Scale[0]));
-    Color color = Color.FromArgb(255, border.Color());
+    Color color = Color.FromArgb(255, border.Color);
     segment.Add(color);
     segment.Add(border.Style());
     Segments[index] = segment;

@@ -1062,14 +1062,14 @@ internal partial class Workbook2
                 for (int j = 0; j < link.Entries().Count; j++)
                 {
                     CellRecord3 entry = (CellRecord3)link.Entries()[j];
-                    string name = entry.Text;
-                    if (entry.ShortIndex != 0)
-                        name = source.Sheets().GetSheet(entry.ShortIndex - 1).SheetName + RecordTableEnumerator.b("", 15) + name;
+                    string name = entry.Text();
+                    if (entry.ShortIndex() != 0)
+                        name = source.Sheets().GetSheet(entry.ShortIndex() - 1).SheetName + RecordTableEnumerator.b("", 15) + name;
                     CellRecord match = source.Sheets().GetNamedRanges().FindByName(name);
                     if (match != null && match.Formula() != null)
                         entry.SetFormula(Sheets(), match.Formula);
                     if (entry.Data != null)
-                        SerializerDispatch.WriteValue(entry.Data, -1, -1, source.Sheets(), source.Sheets(), 0, link, true, this);
+                        SerializerDispatch.WriteValue(entry.Data(), -1, -1, source.Sheets(), source.Sheets(), 0, link, true, this);
                 }
                 continue;
             }
@@ -1094,14 +1094,14 @@ internal partial class Workbook2
             for (int j = 0; j < link.Entries().Count; j++)
             {
                 CellRecord3 entry = (CellRecord3)link.Entries()[j];
-                string name = entry.Text;
-                if (entry.ShortIndex != 0)
-                    name = source.Sheets().GetSheet(entry.ShortIndex - 1).SheetName + RecordTableEnumerator.b("", 15) + name;
+                string name = entry.Text();
+                if (entry.ShortIndex() != 0)
+                    name = source.Sheets().GetSheet(entry.ShortIndex() - 1).SheetName + RecordTableEnumerator.b("", 15) + name;
                 CellRecord match = source.Sheets().GetNamedRanges().FindByName(name);
                 if (match != null && match.Formula() != null)
                     entry.SetFormula(Sheets(), match.Formula);
                 if (entry.Data != null)
-                    SerializerDispatch.WriteValue(entry.Data, -1, -1, source.Sheets(), source.Sheets(), 0, link, true, this);
+                    SerializerDispatch.WriteValue(entry.Data(), -1, -1, source.Sheets(), source.Sheets(), 0, link, true, this);
             }
             for (int j = 0; j < sheets.Count; j++)
             {

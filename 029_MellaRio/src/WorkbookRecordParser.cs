@@ -317,13 +317,13 @@ internal class WorkbookRecordParser
             {
                 format.Annotation2().GetBorder(BorderEdge.Left).SetLineStyle((ImageLayer)(lineStyles & 15));
                 colorIndex = (int)colors & 127;
-                format.Annotation2().GetBorder(BorderEdge.Left).SetColor(workbook.Palette().GetColor(colorIndex));
+                format.Annotation2().GetBorder(BorderEdge.Left).Color = workbook.Palette().GetColor(colorIndex);
             }
             if ((flags & 2048) == 0)
             {
                 format.Annotation2().GetBorder(BorderEdge.Right).SetLineStyle((ImageLayer)((lineStyles & 240) >> 4));
                 colorIndex = ((int)colors & 16256) >> 7;
-                format.Annotation2().GetBorder(BorderEdge.Right).SetColor(workbook.Palette().GetColor(colorIndex));
+                format.Annotation2().GetBorder(BorderEdge.Right).Color = workbook.Palette().GetColor(colorIndex);
             }
             bool diagonalDown = (colors & 16384) != 0;
             bool diagonalUp = (colors & 32768) != 0;
@@ -332,25 +332,25 @@ internal class WorkbookRecordParser
             {
                 format.Annotation2().GetBorder(BorderEdge.Top).SetLineStyle((ImageLayer)((lineStyles & 3840) >> 8));
                 colorIndex = (int)colors & 127;
-                format.Annotation2().GetBorder(BorderEdge.Top).SetColor(workbook.Palette().GetColor(colorIndex));
+                format.Annotation2().GetBorder(BorderEdge.Top).Color = workbook.Palette().GetColor(colorIndex);
             }
             if ((flags & 8192) == 0)
             {
                 format.Annotation2().GetBorder(BorderEdge.Bottom).SetLineStyle((ImageLayer)((lineStyles & 61440) >> 12));
                 colorIndex = ((int)colors & 16256) >> 7;
-                format.Annotation2().GetBorder(BorderEdge.Bottom).SetColor(workbook.Palette().GetColor(colorIndex));
+                format.Annotation2().GetBorder(BorderEdge.Bottom).Color = workbook.Palette().GetColor(colorIndex);
             }
             if ((flags & 16384) == 0 && diagonalDown)
             {
                 format.Annotation2().GetBorder(BorderEdge.DiagonalDown).SetLineStyle((ImageLayer)(int)((colors & 31457280) >> 21));
                 colorIndex = ((int)colors & 130048) >> 14;
-                format.Annotation2().GetBorder(BorderEdge.DiagonalDown).SetColor(workbook.Palette().GetColor(colorIndex));
+                format.Annotation2().GetBorder(BorderEdge.DiagonalDown).Color = workbook.Palette().GetColor(colorIndex);
             }
             if ((flags & 32768) == 0 && diagonalUp)
             {
                 format.Annotation2().GetBorder(BorderEdge.DiagonalUp).SetLineStyle((ImageLayer)(int)((colors & 31457280) >> 21));
                 colorIndex = ((int)colors & 130048) >> 14;
-                format.Annotation2().GetBorder(BorderEdge.DiagonalUp).SetColor(workbook.Palette().GetColor(colorIndex));
+                format.Annotation2().GetBorder(BorderEdge.DiagonalUp).Color = workbook.Palette().GetColor(colorIndex);
             }
             offset += 8;
         }

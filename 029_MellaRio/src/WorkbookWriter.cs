@@ -8,11 +8,11 @@ internal partial class WorkbookWriter {
         int i = 0;
         while (i < A_1.Workbook.Rows().Count) {
             CellEntry2 tSheetSavingExtension = A_1.Workbook.Rows().mkf(i);
-            if (sheetIndexByName[tSheetSavingExtension.Label()] != null) {
+            if (sheetIndexByName[tSheetSavingExtension.Label] != null) {
                 i++;
                 continue;
             }
-            sheetIndexByName.Add(tSheetSavingExtension.Label(), i);
+            sheetIndexByName.Add(tSheetSavingExtension.Label, i);
             i++;
         }
     }
@@ -34,7 +34,7 @@ internal partial class WorkbookWriter {
         BiffRecord tBOF = new BiffRecord(630);
         tBOF.WriteTo(stream);
         CellEntry2 tWorksheetBase = parts.Workbook.Rows().mkf(0);
-        string tName = tWorksheetBase.Label();
+        string tName = tWorksheetBase.Label;
         NamePacket tSheet = new NamePacket(tName);
         tSheet.WriteTo(stream);
         BiffRecord tEOF = new BiffRecord(631);
@@ -55,9 +55,9 @@ internal partial class WorkbookWriter {
     private void WriteSheet(CellEntry2 A_0) {
         ObjectBoundsRecord tSYMBOL = new ObjectBoundsRecord(0, A_0);
         tSYMBOL.WriteTo(stream);
-        if (A_0.Format().tqr() != null) {
+        if (A_0.Format.tqr() != null) {
             IndexRecordWriter tPROTECTION = new IndexRecordWriter();
-            tPROTECTION.WriteSheetRecords(A_0.Format(), parts.ContentRegistry);
+            tPROTECTION.WriteSheetRecords(A_0.Format, parts.ContentRegistry);
             tPROTECTION.WriteTo(stream);
         }
         BiffRecord tEOF = new BiffRecord(636);

@@ -177,8 +177,8 @@ internal partial class Worksheet2
             for (int i = cellRanges.Count - 1; i >= 0; i--)
             {
                 entry = cellRanges.mkf(i);
-                if (entry.Span() > 65535 || entry.Width() > 255)
-                    Sorting().trk((DrawingObject)entry.Body());
+                if (entry.Span > 65535 || entry.Width > 255)
+                    Sorting().trk((DrawingObject)entry.Body);
             }
         }
 

@@ -253,7 +253,7 @@ internal class WorksheetReader3
                 CellReference2 entry = new CellReference2(style.Entries(), kind);
                 if (formatId != null)
                 {
-                    entry.Index(EnumTextConverter2.ParseInt(formatId));
+                    entry.Index = EnumTextConverter2.ParseInt(formatId);
                 }
                 if (size != null)
                 {

@@ -134,7 +134,7 @@ internal class WorksheetReader7
 		CellEntry2 cell = itemIndex.Schema.jvh().mkf(styleIndex);
 		if (index < sharedStrings.Count && index >= 0)
 		{
-			cell.Label((string)sharedStrings[index]);
+			cell.Label = (string)sharedStrings[index];
 		}
 		reader.Read();
 		while (reader.NodeType != XmlNodeType.EndElement)
@@ -200,7 +200,7 @@ internal class WorksheetReader7
 			}
 		}
 		reader.ReadEndElement();
-		cell.Format().tqk(new ArrayList());
+		cell.Format.tqk(new ArrayList());
 		StringBuilder stringBuilder = new StringBuilder();
 		int position = 0;
 		for (int i = 0; i < runs.Count; i++)
@@ -220,9 +220,9 @@ internal class WorksheetReader7
 			}
 			position += length;
 			stringBuilder.Append(run.Message);
-			cell.Format().tqy().Add(item);
+			cell.Format.tqy().Add(item);
 		}
-		cell.Format().tqt(stringBuilder.ToString());
+		cell.Format.tqt(stringBuilder.ToString());
 	}
 	private ValidationPrompt ReadRun(XmlTextReader reader)
 	{

@@ -404,7 +404,7 @@ internal partial class WorksheetXmlWriter {
         }
         for (int i = 0; i < this.context.zni.ncz.argw().Count; i++) {
             CellCollection2 cells = workbook.argw().aalk(i);
-            for (int j = 0; j < cells.CellCount(); j++) {
+            for (int j = 0; j < cells.CellCount; j++) {
                 count++;
             }
         }

@@ -102,8 +102,8 @@ internal class WorksheetXmlWriter2 {
                 }
                 writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
                 writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), EnumTextConverter2.FormatCode(kind));
-                if (entry.Index() != 1) {
-                    writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString(entry.Index()));
+                if (entry.Index != 1) {
+                    writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString(entry.Index));
                 }
                 if (entry.valueIndex != -1) {
                     writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString(entry.valueIndex));

@@ -18,12 +18,12 @@ internal class BlipStoreContainer : EscherContainerBase
     {
     }
 
-    protected override void __n5feceb66ffc86f38d952786c(Stream stream)
+    protected override void WriteBody(Stream stream)
     {
         // The count must be set before the base write emits the header, otherwise a stale count is
         // written.
-        dvp().ovy(hmy().Count);
-        base.hmz(stream);
+        GetHeader().Instance = hmy().Count;
+        base.WriteBody(stream);
     }
 }
 internal partial class BinaryBlip : BlipBase

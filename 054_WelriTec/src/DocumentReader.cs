@@ -10,7 +10,7 @@ using WelriTec.Fields;
 using System.Globalization;
 using WelriTec.Documents.Convertors.NML;
 
-internal class DocumentReader : ContentReaderBase
+internal partial class DocumentReader : ContentReaderBase
 {
     internal bool isMarked;
     private readonly StringBuilder _buffer = new StringBuilder();

@@ -15,7 +15,6 @@ internal partial class DocxPackageWriter : IDisposable
 
 	private static readonly char[] lineBreakChars;
 
-	private PackageArchive archive;
 
 	/// <summary>
 	/// These counters start at zero as field defaults. Nothing in this file resets them between
@@ -78,7 +77,7 @@ internal partial class DocxPackageWriter : IDisposable
 
 	private List<string> pendingPaths;
 
-	private Dictionary<string, DictionaryEntry> entriesByName;
+	private Dictionary<string, DictionaryEntry> entryTableA;
 
 	private Dictionary<string, DictionaryEntry> entryTableB;
 
@@ -372,11 +371,11 @@ internal partial class DocxPackageWriter : IDisposable
 	/// </summary>
 	internal Dictionary<string, DictionaryEntry> GetEntryTableA()
 	{
-		if (entriesByName == null)
+		if (entryTableA == null)
 		{
-			entriesByName = new Dictionary<string, DictionaryEntry>();
+			entryTableA = new Dictionary<string, DictionaryEntry>();
 		}
-		return entriesByName;
+		return entryTableA;
 	}
 
 	private Dictionary<string, DictionaryEntry> GetEntryTableB()

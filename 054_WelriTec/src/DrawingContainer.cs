@@ -62,9 +62,9 @@ internal class DrawingContainer : ShapeContainer
 		ShapeProperties().raz(maxId);
 	}
 
-	internal override EscherObject __n4e07408562bedb8b60ce05c1()
+	internal override EscherObject Clone()
 	{
-		DrawingContainer obj = (DrawingContainer)(object)base.__n4e07408562bedb8b60ce05c1();
+		DrawingContainer obj = (DrawingContainer)(object)base.Clone();
 		obj.docType = docType;
 		obj.Media = Media;
 		return obj;

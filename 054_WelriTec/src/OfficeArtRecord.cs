@@ -14,6 +14,18 @@ internal abstract class OfficeArtRecord : BinaryIoHelper
 
 	internal abstract OfficeArtRecord Duplicate();
 
+	internal Document OwnerDocument
+	{
+		get
+		{
+			return document;
+		}
+		set
+		{
+			document = value;
+		}
+	}
+
 	internal EscherRecord2 GetHeader()
 	{
 		return header;

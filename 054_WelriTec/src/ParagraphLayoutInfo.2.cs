@@ -160,10 +160,10 @@ internal partial class ParagraphLayoutInfo : LayoutContainer
                 listOverride = ((Document)this.Document).ListOverrides.FindListOverride(listFormat.LFOStyleName);
 
             if (listOverride != null
-                && listOverride.OverrideLevels.ContainsLevel(this.ListLevelNumber)
-                && listOverride.OverrideLevels.GetLevel(this.ListLevelNumber).OverrideFormatting)
+                && listOverride.OverrideLevels().ContainsLevel(this.ListLevelNumber)
+                && listOverride.OverrideLevels().GetLevel(this.ListLevelNumber).OverrideFormatting)
             {
-                listLevel = listOverride.OverrideLevels.GetLevel(this.ListLevelNumber).OverrideListLevel;
+                listLevel = listOverride.OverrideLevels().GetLevel(this.ListLevelNumber).OverrideListLevel;
             }
 
             if (listStyle.ListType == ListType.Numbered || listStyle.ListType == ListType.Bulleted)

@@ -36,7 +36,7 @@ internal class ShapeGroupContainer : ShapeContainer
 		RecordReader.Write(stream, this.chrY);
 	}
 
-	internal override ShapeContainer Clone()
+	internal override EscherObject Clone()
 	{
 		ShapeGroupContainer container = (ShapeGroupContainer) base.MemberwiseClone();
 		container.nodes = this.nodes;

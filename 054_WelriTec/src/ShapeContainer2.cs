@@ -604,7 +604,7 @@ internal partial class ShapeContainer2 : ShapeContainer
 		EscherOptRecord spr2 = new EscherOptRecord(this.cnz);
 		if (A_0.PictureShape.onl() != null && A_0.PictureShape.onl().Properties != null)
 		{
-			spr2 = (A_0.PictureShape.onl().Properties.__n4e07408562bedb8b60ce05c1() as EscherOptRecord);
+			spr2 = (A_0.PictureShape.onl().Properties.Clone() as EscherOptRecord);
 		}
 		this.Children().Add(spr2);
 		this.ApplyPictureProperties(A_1);
@@ -888,12 +888,12 @@ internal partial class ShapeContainer2 : ShapeContainer
 		return null;
 	}
 
-	internal override EscherObject __n4e07408562bedb8b60ce05c1()
+	internal override EscherObject Clone()
 	{
-		ShapeContainer2 spr = (ShapeContainer2)base.__n4e07408562bedb8b60ce05c1();
+		ShapeContainer2 spr = (ShapeContainer2)base.Clone();
 		if (this.ksd != null)
 		{
-			spr.Blip = (EscherBlip)this.ksd.__n4e07408562bedb8b60ce05c1();
+			spr.Blip = (EscherBlip)this.ksd.Clone();
 		}
 		spr.cnz = this.cnz;
 		return spr;

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Globalization;
 
-internal class ThemeColorMapper
+internal partial class ThemeColorMapper
 {
     #region Constants
     private readonly static Dictionary<string, string> schemeMapping;

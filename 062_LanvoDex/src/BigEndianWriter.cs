@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using LanvoDex.Actions;
 
-internal class BigEndianWriter
+internal partial class BigEndianWriter
 {
     internal const int Int32Size = 4;
     internal const int Int16Size = 2;

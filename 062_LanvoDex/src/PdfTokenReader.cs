@@ -42,7 +42,7 @@ internal class PdfTokenReader
 
 	private int fallbackIndex = NoFallback;
 
-	private byte[] buffer = ArrayHelper.EmptyBytes;
+	private byte[] buffer = ArraySearchHelper.EmptyBytes;
 
 	private bool resetBudget = true;
 
@@ -103,7 +103,7 @@ internal class PdfTokenReader
 
 	private void DetectEncoding()
 	{
-		if (length < TextEncodingHelper.Utf7OptionalChars.Length)
+		if (length < CodePages.Utf7Characters.Length)
 		{
 			return;
 		}
@@ -273,7 +273,7 @@ internal class PdfTokenReader
 
 	static PdfTokenReader()
 	{
-		Preambles = new byte[7][] { ArrayHelper.EmptyBytes, TextEncodingHelper.Utf16BePreamble, TextEncodingHelper.Utf16LePreamble, TextEncodingHelper.Utf32BePreamble, TextEncodingHelper.Utf32LePreamble, TextEncodingHelper.Utf7OptionalChars, TextEncodingHelper.Utf8Preamble };
+		Preambles = new byte[7][] { ArraySearchHelper.EmptyBytes, CodePages.Utf16BePreamble, CodePages.Utf16LePreamble, CodePages.Utf32BePreamble, CodePages.Utf32LePreamble, CodePages.Utf7Characters, CodePages.Utf8Preamble };
 		Encodings = new Encoding[7];
 		Encodings[0] = Encoding.GetEncoding(1252);
 		Encodings[1] = Encoding.BigEndianUnicode;

@@ -86,7 +86,7 @@ internal class PdfResourceObject
     {
         if (dictionary.ContainsKey(PdfNamedAction.DecryptString("", 9)))
         {
-            resourceName = (dictionary.GetItem(PdfNamedAction.DecryptString("", 9)) as PdfLiteral).GetValue();
+            resourceName = (dictionary.GetItem(PdfNamedAction.DecryptString("", 9)) as PdfName).GetValue();
         }
     }
 }

@@ -16,4 +16,16 @@ internal partial class BorderFormat
     {
         get { return this.line; }
     }
+
+    // The same line colour under the name the style merger, cell and record copiers use (read and set).
+    internal ColorValue2 aydw
+    {
+        get { return this.line; }
+        set { this.line = value; }
+    }
+
+    // Line style under the names the border-joining code (Cell.7, Allocator.18) uses: ayeb reads, aydz sets.
+    internal ImageLayer ayeb() => this.Style();
+
+    internal void aydz(ImageLayer value) => this.Style(value);
 }

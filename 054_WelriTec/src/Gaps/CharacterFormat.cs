@@ -60,6 +60,23 @@ namespace WelriTec.Formatting
 		{
 		}
 
+		private ThemeColorMapper m_textThemeColor;
+
+		/// <summary>
+		/// The theme colour of the text (w:color themeColor, themeTint, themeShade), resolved through the document's theme.
+		/// </summary>
+		internal ThemeColorMapper TextThemeColor
+		{
+			get
+			{
+				if (m_textThemeColor == null)
+				{
+					m_textThemeColor = new ThemeColorMapper(Document);
+				}
+				return m_textThemeColor;
+			}
+		}
+
 		private string m_charStyleName;
 
 		/// <summary>

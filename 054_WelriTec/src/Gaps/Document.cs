@@ -16,6 +16,8 @@ namespace WelriTec
 
 		private readonly ListStyleCollection m_listStyles = new ListStyleCollection();
 
+		private readonly ListOverrideCollection m_listOverrides = new ListOverrideCollection();
+
 		private WelriTec.Collections.StyleCollection m_styles;
 
 		private WatermarkBase m_watermark;
@@ -190,6 +192,14 @@ namespace WelriTec
 		public ListStyleCollection ListStyles
 		{
 			get { return m_listStyles; }
+		}
+
+		/// <summary>
+		/// The list overrides of the document (what a paragraph's ListFormat.LFOStyleName names).
+		/// </summary>
+		public ListOverrideCollection ListOverrides
+		{
+			get { return m_listOverrides; }
 		}
 
 		/// <summary>

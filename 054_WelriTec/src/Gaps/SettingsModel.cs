@@ -24,6 +24,12 @@ internal class SettingsModel
 		get { return m_mailMerge; }
 	}
 
+	/// <summary>
+	/// The theme colour mapping (w:clrSchemeMapping: bg1, t1, ... to the theme's dk1, lt1, ... slots); null until a
+	/// reader sets it. ThemeColorMapper resolves a run's theme colour through it.
+	/// </summary>
+	internal System.Collections.Generic.Dictionary<string, string> ThemeColorMapping { get; set; }
+
 	internal bool GetShowRevisionsOnScreen()
 	{
 		return m_showRevisionsOnScreen;

@@ -183,3 +183,6 @@ global using ListRange = global::WidthProvider;
 // The DrawingML text body properties (anchor, insets, rotation, wrap, vertical type, overflow) that 015 ChartDocument2.SetStyle,
 // ElementContainer.GetFactory, ChartPartReader and DmlTextReader.ApplyTextProperties (bodyPr) call CellStyle: 062 TextBodyProperties (S18 LXC2).
 global using CellStyle = global::TextBodyProperties;
+// StyleParser: the child item of a property-tree node as 024 ElementContainer2 names it (new StyleParser(name, label) /
+// new StyleParser(name, owner node), .Owner = node; GetChildren returns them as NamedActionItem[]): 024 NamedActionItem (S18 LXC3).
+global using StyleParser = global::NamedActionItem;

@@ -148,3 +148,5 @@ global using sprἄ = global::PsWrappedBrush;
 global using spr᳑ = global::PointMarker;
 // PageNode: the 062 name (PageRenderer4: new PageNode(width, height), AddChild(layer), added to the registry's page list; InternalInterfaces.2 PageNodeHandler; under SvgPage, HtmlWriter.2's page: WidthValue/HeightValue, GetCount/GetAt, Add3) of the 015 page element SizedShape (a PathElementGroup with a size and a layer: the same two constructors; RoundedWidth/RoundedHeight = WidthValue/HeightValue, forwarded in Gaps/D/SizedShape.D.cs); 062 PageNode.cs, on the 062 node base and visitor, is out (LanvoDex.D.props).
 global using PageNode = global::SizedShape;
+// BrushElement: the 024 name (BrushFactory.2 CreateBrush(BrushElement): GetBrushType(), cast to the solid (ChildInfo = SolidBrush2), hatch, texture and gradient brushes; HatchBrush2 : BrushElement with base(PsBrushType.Hatch); BitmapImage.2, LineFormat, PatternBrush, ReferenceRewriter) of the brush base 062 PsBrush (ctor(PsBrushType), GetBrushType).
+global using BrushElement = global::PsBrush;

@@ -100,6 +100,12 @@ internal class BigEndianWriter3 : IDisposable
 		writer.Write(A_0, 0, A_0.Length);
 	}
 
+	// The first count bytes of the buffer (015 BigEndianWriter.2 WriteBytes(buffer, count); 015 GlyfTable2 copies glyphs through it).
+	public void WriteBytes(byte[] A_0, int A_1)
+	{
+		writer.Write(A_0, 0, A_1);
+	}
+
 	// 2.14 signed fixed point.
 	public void WriteF2Dot14(float A_0)
 	{

@@ -72,6 +72,24 @@ internal static class GeometryComparer
         return LayoutGeometry.GetHeightToUnitRatio(element);
     }
 
+    // The names 015 ElementLayoutHelper calls where 062 LayoutArranger (its copy) calls GetVerticalGap (the
+    // floating blocks' average distance), GetHorizontalGap (gaps along the edge) and IsTallerThanWide (next to
+    // the height-to-unit ratio test).
+    internal static double GetDistance(LayoutElement first, LayoutElement second)
+    {
+        return LayoutGeometry.GetVerticalGap(first, second);
+    }
+
+    internal static double GetGap(LayoutElement first, LayoutElement second)
+    {
+        return LayoutGeometry.GetHorizontalGap(first, second);
+    }
+
+    internal static bool IsVertical(LayoutElement element)
+    {
+        return LayoutGeometry.IsTallerThanWide(element);
+    }
+
     internal static float HorizontalOverlapRatio(RectangleF first, RectangleF second)
     {
         return LayoutGeometry.GetHorizontalOverlap(first, second);

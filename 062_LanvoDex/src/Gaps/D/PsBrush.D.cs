@@ -6,4 +6,16 @@ internal abstract partial class PsBrush
     {
         return GetBrushType();
     }
+
+    // 024 ReferenceRewriter (brush.rvy() == BrushType.Solid): the brush kind under the 024 rendering's name (BrushElement = PsBrush).
+    public LanvoDex.General.Paper.Drawing.PsBrushType rvy()
+    {
+        return GetBrushType();
+    }
+
+    // 024 AxisDefinition (BrushElement.rvz(): "default brush"): the default brush CreateDefault under the 024 rendering's name.
+    public static PsBrush rvz()
+    {
+        return CreateDefault();
+    }
 }

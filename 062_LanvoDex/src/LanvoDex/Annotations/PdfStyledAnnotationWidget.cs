@@ -26,7 +26,7 @@ namespace LanvoDex.Annotations
 		PdfDictionary	m_dictionary;	// Dictionary
 		PdfDocumentWriter2	m_crossTable;	// Cross table
 
-		PdfRGBColor m_color = null;
+		PdfRGBColor m_color;
 		float m_width;
 		bool[] m_styles = null;
 		string m_text = null;

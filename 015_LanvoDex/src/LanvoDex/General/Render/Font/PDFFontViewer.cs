@@ -409,7 +409,7 @@ namespace LanvoDex.General.Render.Font
             }
             if (Subtype == "Type1" && (name == null || name == string.Empty))
             {
-                return new PDFGlyph(src, string.Empty, new Point(0.0, 0.0));
+                return new PDFGlyph(src, string.Empty, new System.Drawing.PointF(0f, 0f));
             }
             glyph = GetGlyph(src, name, type);
             if (Subtype != "TrueType")

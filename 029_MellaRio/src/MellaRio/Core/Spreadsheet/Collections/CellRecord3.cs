@@ -10,9 +10,9 @@ using MellaRio.Core.Spreadsheet.Collections;
 
 namespace MellaRio.Core.Spreadsheet.Collections
 {
-	internal class CellRecord3 : PacketBase
+	internal class FormulaCellPacket : PacketBase
 	{
-		internal CellRecord3(byte[] tokens)
+		internal FormulaCellPacket(byte[] tokens)
 		{
 			SetCode((short)6);
 			SetLength((short)(20 + tokens.Length));

@@ -1,0 +1,67 @@
+// AttributeReader: the attribute reader DocumentReader (DocumentReader.cs) under the name its docx shape, settings, section and paragraph readers use.
+// Those callers name its members with short names; each maps to the DocumentReader member the DocumentReader-typed twin of the
+// same code calls (spire_x86_x64-combined.8.dll.cs: ReadValue, ReadBool, ReadShadowBorder, ReadSpacingPoints, ReadShadowFlag,
+// ReadRightMarginRaw, Document; ReadInt, ReadShadingProperties and ReadScaledValue by the value each caller stores).
+global using AttributeReader = DocumentReader;
+using WelriTec;
+using WelriTec.Documents;
+using WelriTec.Formatting;
+using WelriTec.Fields;
+
+internal partial class DocumentReader
+{
+	internal string jjd()
+	{
+		return this.ReadValue();
+	}
+
+	internal int jje()
+	{
+		return this.ReadInt();
+	}
+
+	internal bool jjg()
+	{
+		return this.ReadBool();
+	}
+
+	internal Border jji(Border A_0)
+	{
+		return this.ReadShadowBorder(A_0);
+	}
+
+	internal ColorBorder jjj()
+	{
+		return this.ReadShadingProperties();
+	}
+
+	internal int jjz()
+	{
+		return this.ReadRightMarginRaw();
+	}
+
+	internal float jka()
+	{
+		return this.ReadSpacingPoints();
+	}
+
+	internal bool jkb()
+	{
+		return this.ReadShadowFlag();
+	}
+
+	internal Document jkd()
+	{
+		return this.Document;
+	}
+
+	internal float __n5feceb66ffc86f38d952786c(float A_0)
+	{
+		return this.ReadScaledValue(A_0);
+	}
+
+	internal int jgr(string A_0, int A_1)
+	{
+		return this.GetIntAttribute(A_0, A_1);
+	}
+}

@@ -1,0 +1,11 @@
+// The accessor names the docx package writers (DocxPackageWriter.49.2, 49.3) give the theme colour of a run (CharacterFormat.TextThemeColor).
+internal partial class ThemeColorMapper
+{
+	internal string GetThemeColor() { return ThemeColor; }
+
+	internal string GetThemeColorName() { return ThemeColor; }
+
+	internal string GetThemeTint() { return ThemeTint; }
+
+	internal string GetThemeShade() { return ThemeShade; }
+}
