@@ -9,7 +9,7 @@ internal class EexecFontWriter : StreamProcessor
     CacheWrapper cache = this.Owner as CacheWrapper;
     if (cache == null)
       return;
-    if (!cache.GetSubscribers().admc(NameValue.Empty))
+    if (!cache.GetSubscribers().Contains(NameValue.Empty))
       cache.GetSubscribers().Add(NameValue.Empty);
     Stream file = this.Owner.Encoding().txn()[0].abju().__nd4735e3a265e16eee03f5971();
     byte[] buffer;

@@ -49,6 +49,7 @@ internal class ResourceKeys
 	{
 	}
 }
+#if LANVODEX_015_UNNAMED_COPIES // GammaCurve: named by no compiled file, on types held nowhere (S18 LXB2)
 internal class GammaCurve : FunctionBase
 {
 	public float Gamma;
@@ -84,6 +85,7 @@ internal class GammaCurve : FunctionBase
 		Offset = offset;
 	}
 }
+#endif
 internal class PathBuilder2
 {
 	private bool isOpen;

@@ -237,6 +237,7 @@ internal interface IRenderStep
 #endif
 
 // A header + MWT_DATA pair (015's copy of 062 Records.cs MwtEntry / 015 MwtRecord); renamed from GlyphEntry, a name held by 062 Records.cs's glyph entry.
+#if LANVODEX_015_UNNAMED_COPIES // MwtHeaderEntry: named by no compiled file, on types held nowhere (S18 LXB2)
 internal struct MwtHeaderEntry
 {
     #region 字段
@@ -246,6 +247,7 @@ internal struct MwtHeaderEntry
     public LanvoDex.Native.MWT_DATA Data;
     #endregion
 }
+#endif
 
 #if LANVODEX_015_TEXTANCHOR_COPY // S18 LXC3: the one built user (015 TextElement3) means 015 ITextAnchor.cs (AnchoringType/Index/Offset methods)
 internal interface ITextAnchor
@@ -1174,10 +1176,12 @@ internal interface IRange
     #endregion
 }
 
+#if LANVODEX_015_UNNAMED_COPIES // GlyphRenderer2: named by no compiled file, on types held nowhere (S18 LXB2)
 /// <summary>
 /// The width is passed by ref, so a renderer can report the advance it used back to the caller.
 /// </summary>
 internal delegate LanvoDex.General.Render.Font.Type3FontGraphics GlyphRenderer2(sprỶ glyph, PdfDictionary2 resources, MediaMatrix matrix, LanvoDex.General.Render.Font.Type3FontGraphics graphics, ref float width);
+#endif
 
 #if LANVODEX_015_UNNAMED_COPIES // TypeThreeFontRecord: named by no compiled file, on types held nowhere (S18 LXB)
 internal struct TypeThreeFontRecord

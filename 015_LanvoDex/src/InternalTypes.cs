@@ -149,10 +149,12 @@ internal interface IBar3DChart : IChartAxisPair
     ChartAxis GetAxisIdZ { get; }
 }
 
+#if LANVODEX_015_UNNAMED_COPIES // ContextBase: named by no compiled file, on types held nowhere (S18 LXB2)
 internal interface ContextBase
 {
     IFlagSource GetFlagSource();
 }
+#endif
 
 internal interface Canvas2
 {
@@ -391,6 +393,7 @@ internal interface ElementTemplate
     void Store(object key, object value);
 }
 
+#if LANVODEX_015_UNNAMED_COPIES // WindowDescriptor: named by no compiled file, on types held nowhere (S18 LXB2)
 internal struct WindowDescriptor
 {
     public int Size;
@@ -406,6 +409,7 @@ internal struct WindowDescriptor
     public int Flags;
     public HandleState State;
 }
+#endif
 
 internal struct ParagraphItem
 {

@@ -133,6 +133,7 @@ internal class Strings
 	}
 }
 
+#if LANVODEX_015_UNNAMED_COPIES // ElementNode3: named by no compiled file, on types held nowhere (S18 LXB2)
 internal class ElementNode3 : ElementNodeBase
 {
 	public override void Accept(ActionHandler handler)
@@ -142,3 +143,4 @@ internal class ElementNode3 : ElementNodeBase
 		handler.Apply(this);
 	}
 }
+#endif

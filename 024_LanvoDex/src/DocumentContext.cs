@@ -609,16 +609,16 @@ internal partial class DocumentContext : IDisposable
 		graphics.Dispose();
 		if (page != null)
 		{
-			sprᶓ resources = page.Canvas.dvk.Invoke();
-			Dictionary<IStatusHolder, PdfName> entries = resources.ᜂ();
+			PdfResources resources = page.Canvas.GetResources();
+			Dictionary<IStatusHolder, PdfName> entries = resources.CollectEntries();
 			Image extracted = null;
 			foreach (IStatusHolder entry in entries.Keys)
 			{
 				if (entry is ContentStream)
 				{
-					sprᾔ decoder = new sprᾔ((DocumentContext3)renderer, entry);
-					decoder.via = includeInline;
-					extracted = decoder.ᜏ();
+					ImageDecoder decoder = new ImageDecoder((DocumentContext3)renderer, entry);
+					decoder.IsEnabled = includeInline;
+					extracted = decoder.RenderImage();
 					images.Add(extracted);
 					imageBounds.Add(default(RectangleF));
 				}

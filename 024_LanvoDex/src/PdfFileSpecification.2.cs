@@ -61,6 +61,6 @@ internal class PdfFileSpecification : PdfFileSpecificationBase
 		// The name that is saved is the resolved one.
 		string file = FormatFileName(FileName, isRelative);
 
-		Dictionary.SetItem("UF", new FileNameParameter(file));
+		Dictionary.SetItem("UF", new PdfString(file));
 	}	
 }

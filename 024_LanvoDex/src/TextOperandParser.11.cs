@@ -240,7 +240,7 @@ internal partial class TextOperandParser
                     {
                         string name = string.Empty;
                         name = (differences.GetElement(index) as PdfName).GetValue();
-                        entries.Add(code.ToString(), ByteTextParser.DecodeName(name));
+                        entries.Add(code.ToString(), ByteTextParser.ResolveActionName(name));
                         code++;
                     }
                 }

@@ -83,7 +83,7 @@ internal partial class TextOperandParser
 					if (currentEncoding != null && currentEncoding is CustomEncoding)
 					{
 						string glyphName = currentEncoding.GetName((int)chr);
-						int unicode = DefaultFactory.GetInstance().GetCharCode(glyphName);
+						int unicode = DingbatGlyphMap.GetInstance().GetCode(glyphName);
 						if (unicode > 0)
 						{
 							str = string.Concat((object)str, (object)(char)unicode);

@@ -6,7 +6,7 @@ using LanvoDex.General.Render.Font;
 
 internal partial class TextOperandParser
 {
-    public void LayoutText(TextLayoutContext context, string text, double fontSize, out double width, out double height, out GlyphMetric[] metrics, out bool fontFlag)
+    public void LayoutText(TextLayoutContext context, string text, double fontSize, out double width, out double height, out Vector4[] metrics, out bool fontFlag)
     {
         Font font = null;
         var index = 0;
@@ -24,12 +24,12 @@ internal partial class TextOperandParser
 
         if (FontViewer == null && encoding == PdfNamedAction.DecodeString("", 16) && text.Length % 2 == 0)
         {
-            metrics = new GlyphMetric[text.Length / 2];
+            metrics = new Vector4[text.Length / 2];
             isTwoByte = true;
         }
         else
         {
-            metrics = new GlyphMetric[text.Length];
+            metrics = new Vector4[text.Length];
         }
 
         height = fontSize;
@@ -55,7 +55,7 @@ internal partial class TextOperandParser
                             advance = 0.6f;
                         }
                         advance *= (float)fontSize;
-                        metrics[glyphIndex++] = new GlyphMetric(advance, fontSize, glyph.Advance.X, glyph.Advance.Y);
+                        metrics[glyphIndex++] = new Vector4(advance, fontSize, glyph.Advance.X, glyph.Advance.Y);
                         totalWidth += advance;
                     }
                 }
@@ -95,11 +95,11 @@ internal partial class TextOperandParser
             {
                 if (isTwoByte)
                 {
-                    metrics[index / 2] = new GlyphMetric(charWidth * fontSize * scaling, fontSize);
+                    metrics[index / 2] = new Vector4(charWidth * fontSize * scaling, fontSize);
                 }
                 else
                 {
-                    metrics[index] = new GlyphMetric(charWidth * fontSize * scaling, fontSize);
+                    metrics[index] = new Vector4(charWidth * fontSize * scaling, fontSize);
                 }
             }
             else
@@ -115,11 +115,11 @@ internal partial class TextOperandParser
                 }
                 if (isTwoByte)
                 {
-                    metrics[index / 2] = new GlyphMetric((double)(charWidth * scaling), fontSize);
+                    metrics[index / 2] = new Vector4((double)(charWidth * scaling), fontSize);
                 }
                 else
                 {
-                    metrics[index] = new GlyphMetric((double)(charWidth * scaling), fontSize);
+                    metrics[index] = new Vector4((double)(charWidth * scaling), fontSize);
                 }
             }
 

@@ -21,7 +21,7 @@ internal partial class TextOperandParser
         IDictionary<string, string> charMap = null;
         if (FontViewer is Type0Font)
         {
-            charMap = (FontViewer as Type0Font).ᜁ;
+            charMap = (FontViewer as Type0Font).ToUnicode;
         }
 
         try

@@ -53,7 +53,7 @@ internal partial class TextOperandParser
 
 	private PdfPageBase page;
 
-	private sprᶓ resources;
+	private PdfResources resources;
 
 	internal PDFFontViewer FontViewer;
 
@@ -219,7 +219,7 @@ internal partial class TextOperandParser
 		}
 		try
 		{
-			FontViewer = PDFFontViewer.ᜀ((IStatusHolder)fontDictionary, resources);
+			FontViewer = PDFFontViewer.CreateFont((IStatusHolder)fontDictionary, resources);
 		}
 		catch (Exception)
 		{

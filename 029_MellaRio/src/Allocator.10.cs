@@ -11,7 +11,7 @@ internal partial class Allocator : IEnumerable
 		AttributeValue headRecord = null;
 		if (aech.HeadEntry == null)
 		{
-			headRecord = new AttributeValue(0, owner, aech.Scale());
+			headRecord = new AttributeValue(0, owner, aech.Scale);
 			aech.HeadEntry = headRecord;
 		}
 		else
@@ -267,7 +267,7 @@ internal partial class Allocator : IEnumerable
 			for (int k = 0; k < source.aeck.Count; k++)
 			{
 				CellRange6 sourceRange = source.aeck.ansv(k);
-				CellRange6 range = new CellRange6(sourceRange.FirstColumn(), sourceRange.FirstRow(), sourceRange.Width(), sourceRange.Height(), this);
+				CellRange6 range = new CellRange6(sourceRange.FirstColumn, sourceRange.FirstRow, sourceRange.Width(), sourceRange.Height(), this);
 				range.CopyFrom(sourceRange);
 			}
 		}

@@ -448,13 +448,13 @@ internal partial class Allocator : System.Collections.IEnumerable
 			{
 				continue;
 			}
-			range = record.ResolveRange();
+			range = record.ResolveRange;
 			if ((range != null)
 				&& (range.SheetData().RowCount() == owner.RowCount())
-				&& (range.FirstColumn() <= column)
-				&& (range.FirstColumn() + range.Width() - 1 >= column)
-				&& (range.FirstRow() <= row)
-				&& (range.FirstRow() + range.Height() - 1 >= row))
+				&& (range.FirstColumn <= column)
+				&& (range.FirstColumn + range.Width() - 1 >= column)
+				&& (range.FirstRow <= row)
+				&& (range.FirstRow + range.Height() - 1 >= row))
 			{
 				matched[index] = true;
 				continue;

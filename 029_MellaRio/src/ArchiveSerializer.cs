@@ -164,7 +164,7 @@ internal class ArchiveSerializer
         {
             DefinedNameRecord3 font = (DefinedNameRecord3)fonts[i];
             TextMessagePacket record = new TextMessagePacket();
-            record.WriteCodedString(font.Index(), font.Name());
+            record.WriteCodedString(font.Index, font.Name());
             record.WriteTo(this.stream);
         }
 

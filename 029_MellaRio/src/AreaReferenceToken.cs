@@ -4,6 +4,7 @@ using System.Text;
 
 internal class AreaReferenceToken : NodeBase
 {
+    private CellRange3 khx;
     public AreaReferenceToken(CellRange3 range)
     {
         khx = range;

@@ -321,8 +321,8 @@ internal partial class BiffRecordBuffer : IDisposable, IRecordStorage, IBiffReco
 		}
 		CellRowRecord record = (CellRowRecord)RecordFactory.CreateRecord(TBIFFRecord.MulRK);
 		record.Row(ReadCellReference(offset));
-		record.FirstColumn(ReadRecordField(offset));
-		record.LastColumn(record.FirstColumn() + count - 1);
+		record.FirstColumn = ReadRecordField(offset);
+		record.LastColumn = record.FirstColumn + count - 1;
 		List<CellRowRecord.CellEntry> cells = new List<CellRowRecord.CellEntry>(count);
 		for (int i = 0; i < count; i++)
 		{

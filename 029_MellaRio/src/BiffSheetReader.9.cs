@@ -220,9 +220,9 @@ internal partial class BiffSheetReader
 	{
 		foreach (StringRecord6 item in formatContext.rfd())
 		{
-			if (item.Index() == key)
+			if (item.Index == key)
 			{
-				return item.Text();
+				return item.Text;
 			}
 		}
 		return "";

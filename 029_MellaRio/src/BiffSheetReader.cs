@@ -77,32 +77,32 @@ internal partial class BiffSheetReader
 				case 20:
 					ReadNextRecord();
 					if (recordData != null && recordData.Length != 0)
-						sheet.PrintSetup().SetHeader(recordData);
+						sheet.PrintSetup.SetHeader(recordData);
 					break;
 				case 21:
 					ReadNextRecord();
 					if (recordData != null && recordData.Length != 0)
-						sheet.PrintSetup().SetFooter(recordData);
+						sheet.PrintSetup.SetFooter(recordData);
 					break;
 				case 38:
 					ReadNextRecord();
 					if (recordData != null && recordData.Length != 0)
-						sheet.PrintSetup().SetLeftMargin(BitConverter.ToDouble(recordData, 0));
+						sheet.PrintSetup.SetLeftMargin(BitConverter.ToDouble(recordData, 0));
 					break;
 				case 39:
 					ReadNextRecord();
 					if (recordData != null && recordData.Length != 0)
-						sheet.PrintSetup().SetRightMargin(BitConverter.ToDouble(recordData, 0));
+						sheet.PrintSetup.SetRightMargin(BitConverter.ToDouble(recordData, 0));
 					break;
 				case 40:
 					ReadNextRecord();
 					if (recordData != null && recordData.Length != 0)
-						sheet.PrintSetup().SetTopMargin(BitConverter.ToDouble(recordData, 0));
+						sheet.PrintSetup.SetTopMargin(BitConverter.ToDouble(recordData, 0));
 					break;
 				case 41:
 					ReadNextRecord();
 					if (recordData != null && recordData.Length != 0)
-						sheet.PrintSetup().SetBottomMargin(BitConverter.ToDouble(recordData, 0));
+						sheet.PrintSetup.SetBottomMargin(BitConverter.ToDouble(recordData, 0));
 					break;
 				case 51:
 					ReadNextRecord();
@@ -132,10 +132,10 @@ internal partial class BiffSheetReader
 					break;
 				case 161:
 					ReadNextRecord();
-					if (recordData != null && recordData.Length != 0 && !sheet.PrintSetup().HasSetupData())
+					if (recordData != null && recordData.Length != 0 && !sheet.PrintSetup.HasSetupData())
 					{
-						sheet.PrintSetup().SetSetupData(recordData);
-						sheet.PrintSetup().SetSetupLoaded(true);
+						sheet.PrintSetup.SetSetupData(recordData);
+						sheet.PrintSetup.SetSetupLoaded(true);
 					}
 					break;
 				case 233:
@@ -187,7 +187,7 @@ internal partial class BiffSheetReader
 					ReadSheetOffset();
 					break;
 				case 2150:
-					recordStore.ParseSheetRecords(recordStream, sheet.PrintSetup());
+					recordStore.ParseSheetRecords(recordStream, sheet.PrintSetup);
 					break;
 				case 2154:
 				{

@@ -502,7 +502,7 @@ internal class CacheWriter
 		writer.SetPosition((long)(offset + 16u));
 		writer.Write((uint)position);
 		writer.SetPosition(position);
-		WordPacket wordPacket = new WordPacket((ushort)allocator.FormatTable().Scale());
+		WordPacket wordPacket = new WordPacket((ushort)allocator.FormatTable().Scale);
 		wordPacket.WriteTo(writer);
 	}
 
@@ -587,7 +587,7 @@ internal class CacheWriter
 		rowBitmapRecord.WriteTo(writer);
 		if (allocator.IsDeferred())
 		{
-			ColumnWidthRecord columnWidthRecord = new ColumnWidthRecord(allocator.FormatTable().Scale(), workbookContext.rie());
+			ColumnWidthRecord columnWidthRecord = new ColumnWidthRecord(allocator.FormatTable().Scale, workbookContext.rie());
 			columnWidthRecord.WriteTo(writer);
 		}
 	}
@@ -647,7 +647,7 @@ internal class CacheWriter
 		for (int rowIndex = 0; rowIndex < count; rowIndex++)
 		{
 			RecordTable table = rows.amnw(rowIndex);
-			int rangeCount = table.RangeCount();
+			int rangeCount = table.RangeCount;
 			if (rangeCount <= maxRanges)
 			{
 				continue;

@@ -8,9 +8,9 @@ internal partial struct CapRenderer
     {
         StringFormatSettings vFormatSettings = new StringFormatSettings();
         vFormatSettings.Options(A_1.GetFormatOptions());
-        vFormatSettings.HorizontalAlignment(ToAlignment(A_1.GetHorizontalAlignment()));
-        vFormatSettings.Trimming(A_1.GetTextDirection());
-        vFormatSettings.VerticalAlignment(ToAlignment(A_1.GetVerticalAlignment()));
+        vFormatSettings.HorizontalAlignment = ToAlignment(A_1.GetHorizontalAlignment());
+        vFormatSettings.Trimming = A_1.GetTextDirection();
+        vFormatSettings.VerticalAlignment = ToAlignment(A_1.GetVerticalAlignment());
 
         if (A_1.GetTextDirection() == ValueKind7.Vertical270)
         {

@@ -151,11 +151,11 @@ internal partial class Cell
 					child.Mode(0);
 				}
 			}
-			if (Cells().Count <= 0)
+			if (Cells.Count <= 0)
 			{
 				return;
 			}
-			foreach (Cell cell in Cells())
+			foreach (Cell cell in Cells)
 			{
 				context.Context().rgl().adab.yqd(cell);
 				cell.Mode(0);

@@ -232,7 +232,7 @@ internal partial class Cell
 
             if (format.HasFlag(RecordKind4.FontWeight))
             {
-                combined.Rules().Weight(format.Rules().Weight());
+                combined.Rules().Weight = format.Rules().Weight;
             }
 
             if (format.HasFlag(RecordKind4.FontFamily))

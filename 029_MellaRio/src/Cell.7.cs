@@ -257,7 +257,7 @@ internal partial class Cell
         }
         if (kind == SlotKind.Number)
         {
-            double number = ((NumberValue2)(value)).Value47();
+            double number = ((NumberValue2)(value)).Value47;
             if (double.IsInfinity(number) || double.IsNaN(number))
             {
                 entry.adnn = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10);

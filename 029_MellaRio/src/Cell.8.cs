@@ -61,11 +61,11 @@ internal partial class Cell {
             }
             return parser.ParseToken(shape.Data, 0, -1, A_1);
         }
-        if (cell.Link() == null)
+        if (cell.Link == null)
         {
             return null;
         }
-        link = cell.Link();
+        link = cell.Link;
         parsedFormula = new ArrayConstant(FunctionDefinition.Create(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 13)));
         operators = new IRangeFormatter[2];
         if (link.HasAddress())

@@ -59,7 +59,7 @@ internal class Cell2
 		}
 		EntryCollection2 formats = style.FormatList();
 		SheetCellState state = formats[0];
-		CellChangeKind changeKind = state.Kind();
+		CellChangeKind changeKind = state.Kind;
 		if (changeKind == CellChangeKind.Items)
 		{
 			FilterCollection2 items = (FilterCollection2)state.Content();
@@ -82,7 +82,7 @@ internal class Cell2
 		{
 			EntryCollection2 formats = style.FormatList();
 			SheetCellState state = formats[0];
-			CellChangeKind changeKind = state.Kind();
+			CellChangeKind changeKind = state.Kind;
 			if (changeKind == CellChangeKind.Items)
 			{
 				FilterCollection2 items = (FilterCollection2)state.Content();
@@ -108,7 +108,7 @@ internal class Cell2
 		}
 		EntryCollection2 formats = style.FormatList();
 		SheetCellState state = formats[0];
-		CellChangeKind changeKind = state.Kind();
+		CellChangeKind changeKind = state.Kind;
 		if (changeKind != CellChangeKind.Items)
 		{
 			return labelValue;
@@ -130,7 +130,7 @@ internal class Cell2
 		{
 			EntryCollection2 formats = style.FormatList();
 			SheetCellState state = formats[0];
-			CellChangeKind changeKind = state.Kind();
+			CellChangeKind changeKind = state.Kind;
 			if (changeKind == CellChangeKind.Items)
 			{
 				FilterCollection2 items = (FilterCollection2)state.Content();

@@ -104,7 +104,7 @@ internal partial class Cell3
 
     public bool IsReference()
     {
-        return IsValid();
+        return IsValid;
     }
 
     internal void SetFormulaTokens(string text, ArrayList segments)
@@ -301,11 +301,11 @@ internal partial class Cell3
     {
         ResourceEntry entry = (ResourceEntry)Value;
         BinaryFieldCodec.WriteHashtable(entry.Payload, -1, -1, table, Workbook.Workbook);
-        if (entry.Content() == null)
+        if (entry.Content == null)
         {
             return;
         }
-        BinaryFieldCodec.WriteHashtable(entry.Content().aboj(), -1, -1, table, Workbook.Workbook);
+        BinaryFieldCodec.WriteHashtable(entry.Content.aboj(), -1, -1, table, Workbook.Workbook);
     }
 
     internal bool IsMerged()
@@ -334,14 +334,14 @@ internal partial class Cell3
             return;
         }
         ResourceEntry entry = (ResourceEntry)Value;
-        byte[] array = new byte[entry.Content().aboj().Length];
-        Array.Copy(entry.Content().aboj(), array, array.Length);
-        CellRange7 range = entry.Content().aboh();
+        byte[] array = new byte[entry.Content.aboj().Length];
+        Array.Copy(entry.Content.aboj(), array, array.Length);
+        CellRange7 range = entry.Content.aboh();
         int startRow = range.StartRow;
         int startColumn = range.StartColumn;
         int endRow = range.EndRow;
         int endColumn = range.EndColumn;
-        entry.Content((PictureData)null);
+        entry.Content = (PictureData)null;
         for (int i = startRow; i <= startColumn; i++)
         {
             for (int j = endRow; j <= endColumn; j++)
@@ -425,7 +425,7 @@ internal partial class Cell3
         ResolveValue();
         Workbook.Workbook.rew().SetSharedFormula(this, formula.Trim(), rowCount, columnCount);
         ResourceEntry entry = (ResourceEntry)Value;
-        entry.Content().abog(range);
+        entry.Content.abog(range);
         return entry.Payload;
     }
 

@@ -109,9 +109,9 @@ internal partial class Cell3
 					current.Weight((byte)0);
 				}
 			}
-			if (Dependents().Count > 0)
+			if (Dependents.Count > 0)
 			{
-				foreach (Cell3 dependent in Dependents())
+				foreach (Cell3 dependent in Dependents)
 				{
 					Workbook.Workbook.rdq().acxl.yno(dependent);
 					dependent.Weight((byte)0);
@@ -353,24 +353,24 @@ internal partial class Cell3
 			FormulaCellPacket cellRecord = new FormulaCellPacket(entry.Payload);
 			cellRecord.WriteCell((ushort)Row, (byte)Column, (ushort)styleIndex, entry.Origin, IsLinked(), Workbook.Workbook.rdq().acyd().xei, Workbook.Workbook.rdq().acyd().xga());
 			cellRecord.WriteTo(writer);
-			if (entry.Content() != null)
+			if (entry.Content != null)
 			{
-				if (entry.Content().aboi())
+				if (entry.Content.aboi())
 				{
 					DataFormatRecord formatRecord = new DataFormatRecord();
-					formatRecord.akil(entry.Content());
+					formatRecord.akil(entry.Content);
 					formatRecord.WriteTo(writer);
 				}
 				else
 				{
 					ImageRecord2 imageRecord = new ImageRecord2();
-					imageRecord.WriteImage(entry.Content());
+					imageRecord.WriteImage(entry.Content);
 					imageRecord.WriteTo(writer);
 				}
 			}
-			else if (entry.Owner() != null)
+			else if (entry.Owner != null)
 			{
-				ExternalRecord externalRecord = new ExternalRecord(entry.Owner());
+				ExternalRecord externalRecord = new ExternalRecord(entry.Owner);
 				externalRecord.WriteTo(writer);
 			}
 			object origin = entry.Origin;
@@ -482,9 +482,9 @@ internal partial class Cell3
 		}
 		ResourceEntry entry = (ResourceEntry)Value;
 		entry.Name = null;
-		if (entry.Content() != null)
+		if (entry.Content != null)
 		{
-			entry.Content().abog(context, shift, oldColumn, newColumn, count, start);
+			entry.Content.abog(context, shift, oldColumn, newColumn, count, start);
 		}
 		else
 		{

@@ -256,7 +256,7 @@ internal partial class Cell3
 
       private static void PushEdge(Cell3 neighbour, BorderEdge edge, ShapeBorderEdge source)
       {
-        if (neighbour == null || !neighbour.IsValid())
+        if (neighbour == null || !neighbour.IsValid)
           return;
         SheetShape target = neighbour.NewNode();
         target.TextBody()[edge].Pattern(source.Pattern());

@@ -106,7 +106,7 @@ internal partial class Cell3
 				if (Row > 0 && propagate)
 				{
 					above = Workbook.GetCellAt(Row - 1, (int)Column);
-					if (above != null && above.IsValid())
+					if (above != null && above.IsValid)
 					{
 						aboveShape = above.NewNode();
 						topFormat = A_0.TextBody()[BorderEdge.Top];
@@ -130,7 +130,7 @@ internal partial class Cell3
 				if (Row < 1048575 && propagate)
 				{
 					below = Workbook.GetCellAt(Row + 1, (int)Column);
-					if (below != null && below.IsValid())
+					if (below != null && below.IsValid)
 					{
 						belowShape = below.NewNode();
 						bottomFormat = A_0.TextBody()[BorderEdge.Bottom];
@@ -148,7 +148,7 @@ internal partial class Cell3
 				if (Column > 0 && propagate)
 				{
 					left = Workbook.GetCellAt(Row, Column - 1);
-					if (left != null && left.IsValid())
+					if (left != null && left.IsValid)
 					{
 						leftShape = left.NewNode();
 						leftFormat = A_0.TextBody()[BorderEdge.Left];
@@ -168,7 +168,7 @@ internal partial class Cell3
 				if (Column < 16383 && propagate)
 				{
 					right = Workbook.GetCellAt(Row, Column + 1);
-					if (right != null && right.IsValid())
+					if (right != null && right.IsValid)
 					{
 						rightShape = right.NewNode();
 						rightFormat = A_0.TextBody()[BorderEdge.Right];

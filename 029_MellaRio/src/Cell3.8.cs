@@ -217,7 +217,7 @@ internal partial class Cell3 {
     }
     internal bool HasSharedFormula() {
         if (HasFormula()) {
-            return ((ResourceEntry)Value).HasData();
+            return ((ResourceEntry)Value).HasData;
         }
         return false;
     }
@@ -239,7 +239,7 @@ internal partial class Cell3 {
     }
     internal bool HasOwnValue() {
         if (HasFormula()) {
-            return ((ResourceEntry)Value).HasPendingContent();
+            return ((ResourceEntry)Value).HasPendingContent;
         }
         return false;
     }

@@ -41,17 +41,17 @@ internal partial class Cell3
                 // Every flag except borders is set, so all format parts are copied except borders.
                 flags = new FeatureFlags();
                 flags.IsCompressed(true);
-                flags.IsDirty(true);
-                flags.IsMarked(true);
-                flags.IsStarred(true);
-                flags.IsFavorite(true);
-                flags.IsTemporary(true);
-                flags.IsRequired(true);
-                flags.IsLoaded(true);
+                flags.IsDirty = true;
+                flags.IsMarked = true;
+                flags.IsStarred = true;
+                flags.IsFavorite = true;
+                flags.IsTemporary = true;
+                flags.IsRequired = true;
+                flags.IsLoaded = true;
                 flags.IsValid(true);
-                flags.IsEditable(true);
-                flags.IsHighlighted(true);
-                flags.IsOpen(true);
+                flags.IsEditable = true;
+                flags.IsHighlighted = true;
+                flags.IsOpen = true;
                 TextHelper.CopyFormat(source.BuildNode(), shape, flags);
                 ResolveIndex(shape);
                 break;

@@ -514,7 +514,7 @@ internal class CellFinder
                 return this.MatchesValue(cell);
             case ChartSeriesKind.Comments:
             {
-                CellEntry2 comment = cell.Cell2();
+                CellEntry2 comment = cell.Cell2;
                 if (comment != null)
                 {
                     return this.MatchesText(comment.Text, true);

@@ -350,7 +350,7 @@ internal class CellFormat2
             return ColorPalette6.None;
         }
 
-        return this.GetAlignmentHandler().Pattern();
+        return this.GetAlignmentHandler().Pattern;
     }
 
     public void SetUnderline(ColorPalette6 value)
@@ -361,7 +361,7 @@ internal class CellFormat2
         }
 
         this.SetMode(FillKind.Pattern);
-        this.GetAlignmentHandler().Pattern(value);
+        this.GetAlignmentHandler().Pattern = value;
         this.ReleaseTarget();
     }
 
@@ -404,7 +404,7 @@ internal class CellFormat2
             return default(AlignmentMode2);
         }
 
-        return this.GetBorderHandler().GetStandardInfo().Fill();
+        return this.GetBorderHandler().GetStandardInfo().Fill;
     }
 
     public void SetWidth(AlignmentMode2 value)
@@ -419,7 +419,7 @@ internal class CellFormat2
             this.GetBorderHandler().SetStandardInfo(new CellFormat4());
         }
 
-        this.GetBorderHandler().GetStandardInfo().Fill(value);
+        this.GetBorderHandler().GetStandardInfo().Fill = value;
     }
 
     public double GetZoom()
@@ -434,7 +434,7 @@ internal class CellFormat2
             return 100d;
         }
 
-        return this.GetBorderHandler().GetStandardInfo().Scale();
+        return this.GetBorderHandler().GetStandardInfo().Scale;
     }
 
     public void SetZoom(double value)
@@ -449,7 +449,7 @@ internal class CellFormat2
             this.GetBorderHandler().SetStandardInfo(new CellFormat4());
         }
 
-        this.GetBorderHandler().GetStandardInfo().Scale(value);
+        this.GetBorderHandler().GetStandardInfo().Scale = value;
     }
 
     public byte[] GetRawData()
@@ -501,8 +501,8 @@ internal class CellFormat2
 
             case PrintScaleKind.Pattern:
                 this.SetUnderline(codes.hmx());
-                this.GetAlignmentHandler().BackgroundRgb(codes.hlx());
-                this.GetAlignmentHandler().ForegroundRgb(codes.hmc());
+                this.GetAlignmentHandler().BackgroundRgb = codes.hlx();
+                this.GetAlignmentHandler().ForegroundRgb = codes.hmc();
                 return;
 
             case PrintScaleKind.Texture:

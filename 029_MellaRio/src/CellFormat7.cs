@@ -246,7 +246,7 @@ internal partial class CellFormat7
     this.parentIndex = source.parentIndex;
   }
 
-  internal bool HasAnnotation() => this.borders != null && this.borders.HasBorders();
+  internal bool HasAnnotation() => this.borders != null && this.borders.HasBorders;
 
   internal bool IsMerged() => ((int) this.options & 16 /*0x10*/) != 0;
 
@@ -479,7 +479,7 @@ internal partial class CellFormat7
     for (int index = 0; index < this.workbook.rhu().Count; ++index)
     {
       DefinedNameRecord3 record = (DefinedNameRecord3) this.workbook.rhu()[index];
-      if (record.Index() != formatId)
+      if (record.Index != formatId)
         continue;
       if (record.Name() == null || record.Name() == "")
       {
@@ -1712,15 +1712,15 @@ internal partial class CellFormat7
         this.Annotation2().ysb(BorderEdge.Top).Style(EnumTextConverter2.ParseValueType(value));
         break;
       case 6:
-        this.Annotation2().Style(EnumTextConverter2.ParseValueType(value));
+        this.Annotation2().Style = EnumTextConverter2.ParseValueType(value);
         break;
       case 7:
-        this.Annotation2().Outline(new BorderFormat(this.Annotation2(), BorderEdge.Outline));
-        this.Annotation2().Outline().Style(EnumTextConverter2.ParseValueType(value));
+        this.Annotation2().Outline = new BorderFormat(this.Annotation2(), BorderEdge.Outline);
+        this.Annotation2().Outline.Style(EnumTextConverter2.ParseValueType(value));
         break;
       case 8:
-        this.Annotation2().Diagonal(new BorderFormat(this.Annotation2(), BorderEdge.Diagonal));
-        this.Annotation2().Diagonal().Style(EnumTextConverter2.ParseValueType(value));
+        this.Annotation2().Diagonal = new BorderFormat(this.Annotation2(), BorderEdge.Diagonal);
+        this.Annotation2().Diagonal.Style(EnumTextConverter2.ParseValueType(value));
         break;
     }
   }
@@ -1774,7 +1774,7 @@ internal partial class CellFormat7
       case 6:
       {
         if (value != null)
-          this.Annotation2().Style(EnumTextConverter2.ParseValueType(value));
+          this.Annotation2().Style = EnumTextConverter2.ParseValueType(value);
         ColorValue2 color = new ColorValue2(false);
         color.SetColor(colorKind, colorValue);
         color.Tint(tint);
@@ -1784,19 +1784,19 @@ internal partial class CellFormat7
         break;
       }
       case 7:
-        this.Annotation2().Outline(new BorderFormat(this.Annotation2(), BorderEdge.Outline));
+        this.Annotation2().Outline = new BorderFormat(this.Annotation2(), BorderEdge.Outline);
         if (value != null)
-          this.Annotation2().Outline().Style(EnumTextConverter2.ParseValueType(value));
-        this.Annotation2().Outline().line.SetColor(colorKind, colorValue);
-        this.Annotation2().Outline().line.Tint(tint);
+          this.Annotation2().Outline.Style(EnumTextConverter2.ParseValueType(value));
+        this.Annotation2().Outline.line.SetColor(colorKind, colorValue);
+        this.Annotation2().Outline.line.Tint(tint);
         this.MarkChanged(RecordKind4.OutlineBorder);
         break;
       case 8:
-        this.Annotation2().Diagonal(new BorderFormat(this.Annotation2(), BorderEdge.Diagonal));
+        this.Annotation2().Diagonal = new BorderFormat(this.Annotation2(), BorderEdge.Diagonal);
         if (value != null)
-          this.Annotation2().Diagonal().Style(EnumTextConverter2.ParseValueType(value));
-        this.Annotation2().Diagonal().line.SetColor(colorKind, colorValue);
-        this.Annotation2().Diagonal().line.Tint(tint);
+          this.Annotation2().Diagonal.Style(EnumTextConverter2.ParseValueType(value));
+        this.Annotation2().Diagonal.line.SetColor(colorKind, colorValue);
+        this.Annotation2().Diagonal.line.Tint(tint);
         this.MarkChanged(RecordKind4.DiagonalBorder);
         break;
     }

@@ -206,7 +206,7 @@ internal partial class CellFormulaEncoder
             A_0.Payload(FormulaCodec.EncodeFormula(this.Context, length1, this.MaxColumn, this.Length, A_0.Name(), A_1, out flag3));
             if (flag3)
             {
-                this.IsArray(true);
+                this.IsArray = true;
             }
             return;
         }

@@ -50,7 +50,7 @@ internal partial class CellRangeScanner
 		}
 		CellStyles = new CellFormat5(this);
 		CellStyles.CopyFrom(source.CellStyles);
-		SetFlag128(source.Text());
+		SetFlag128(source.Text);
 		Level2 = source.Level2;
 		IsDirty = source.IsDirty;
 		IsEnabled = source.IsEnabled;

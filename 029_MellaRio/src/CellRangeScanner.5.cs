@@ -70,7 +70,7 @@ internal partial class CellRangeScanner
 			result.LastY = BitConverter.ToUInt16(array, 12);
 			return result;
 		}
-		if (IsSelected4() && Data.ItemStoreData != null)
+		if (IsSelected4 && Data.ItemStoreData != null)
 		{
 			new SheetRecordWriter(this).RefreshCaches();
 		}

@@ -326,16 +326,16 @@ internal partial class CellRangeScanner
 			}
 			if (second != null)
 			{
-				RangeBounds bounds = Data.Areas[index].Area.Bounds();
-				if (!bounds.Equals(second.Bounds()))
+				RangeBounds bounds = Data.Areas[index].Area.Bounds;
+				if (!bounds.Equals(second.Bounds))
 				{
-					ReconcileRecords(Data.Areas[index].Area.Bounds());
+					ReconcileRecords(Data.Areas[index].Area.Bounds);
 					continue;
 				}
 			}
 			if (Cells().anyp() != Data.FieldCount + fields.Count)
 			{
-				ReconcileRecords(Data.Areas[index].Area.Bounds());
+				ReconcileRecords(Data.Areas[index].Area.Bounds);
 			}
 		}
 		RefreshCells();

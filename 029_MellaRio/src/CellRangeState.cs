@@ -152,7 +152,7 @@ internal class CellRangeState
 
 	internal void LoadFrom(CellRecord record)
 	{
-		CellRange6 resolved = record.ResolveRange();
+		CellRange6 resolved = record.ResolveRange;
 		if (resolved == null)
 		{
 			return;

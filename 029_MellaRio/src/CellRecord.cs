@@ -233,7 +233,7 @@ internal class CellRecord
         }
 
         this.data = this.book.rhn().EncodeFormulaText(this.formula, 0, 0, GridlineMode.Name, OperandKind.Reference, false, true);
-        if (!this.book.rhn().IsFormulaReady())
+        if (!this.book.rhn().IsFormulaReady)
         {
             this.formula = null;
         }

@@ -188,10 +188,10 @@ internal class CellRecord7
 		builder.Append(code);
 		builder.Append(RecordTableEnumerator.b("", 4));
 		CellRange2 range = m_rows.aqwe().oun();
-		string text = DateConverter.asia(range.FirstRow(), GetAbsoluteIndex());
+		string text = DateConverter.asia(range.FirstRow, GetAbsoluteIndex());
 		builder.Append(text);
 		builder.Append(RecordTableEnumerator.b("", 4));
-		text = DateConverter.asia(range.FirstRow() + range.RowCount() - 1, GetAbsoluteIndex());
+		text = DateConverter.asia(range.FirstRow + range.RowCount - 1, GetAbsoluteIndex());
 		builder.Append(text);
 		builder.Append(RecordTableEnumerator.b("", 4));
 		return builder.ToString();

@@ -57,18 +57,18 @@ internal partial class CellRecordWriter : IDisposable
 		if (source.LinkTarget() != null && source.IsMergedCell())
 		{
 			CellRange2 range = source.LinkTarget();
-			if (range.RowCount() == 1 || range.ColumnCount() == 1)
+			if (range.RowCount == 1 || range.ColumnCount == 1)
 			{
 				int count;
-				if (range.RowCount() == 1)
+				if (range.RowCount == 1)
 				{
-					if (range.ColumnCount() >= source.Validation().MaxCount())
+					if (range.ColumnCount >= source.Validation().MaxCount())
 					{
 						count = source.Validation().MaxCount();
 					}
 					else
 					{
-						count = range.ColumnCount();
+						count = range.ColumnCount;
 					}
 
 					target.SetLabels(new List<string>());
@@ -84,13 +84,13 @@ internal partial class CellRecordWriter : IDisposable
 				}
 				else
 				{
-					if (range.RowCount() >= source.Validation().MaxCount())
+					if (range.RowCount >= source.Validation().MaxCount())
 					{
 						count = source.Validation().MaxCount();
 					}
 					else
 					{
-						count = range.RowCount();
+						count = range.RowCount;
 					}
 
 					target.SetLabels(new List<string>());

@@ -91,7 +91,7 @@ internal partial class CellRecordWriter : IDisposable
             return;
         }
 
-        foreach (CellStyle9 style in sheet.Pictures())
+        foreach (CellStyle9 style in sheet.Pictures)
         {
             if (style.get_Wrapped())
             {
@@ -128,7 +128,7 @@ internal partial class CellRecordWriter : IDisposable
 
         margin = ListHelper.Padding;
 
-        foreach (CellStyle9 style in sheet.Pictures())
+        foreach (CellStyle9 style in sheet.Pictures)
         {
             if (style.get_Wrapped())
             {

@@ -267,11 +267,11 @@ internal partial class CellRecordWriter : IDisposable
 			while (enumerator.MoveNext())
 			{
 				CellRecord record = (CellRecord)enumerator.Current;
-				MarkerKind2 kind = UnitConverter2.ToMarkerKind(record.Kind());
+				MarkerKind2 kind = UnitConverter2.ToMarkerKind(record.Kind);
 				int index = formulaCell.Entries().IndexOf(kind);
 				CellRecord6 entry = formulaCell.Entries()[index];
-				entry.SetVisible(record.IsVisible());
-				if (!record.IsVisible())
+				entry.SetVisible(record.IsVisible);
+				if (!record.IsVisible)
 				{
 					entry.SetHiddenValue(record.HiddenValue());
 				}

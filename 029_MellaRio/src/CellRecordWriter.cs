@@ -424,7 +424,7 @@ internal partial class CellRecordWriter : IDisposable
 
     private void ApplyElements()
     {
-        foreach (CellStyle9 picture in _workbook.Pictures())
+        foreach (CellStyle9 picture in _workbook.Pictures)
         {
             if (picture.Source() == RecordKind.Chart)
             {

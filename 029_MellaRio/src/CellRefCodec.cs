@@ -38,12 +38,12 @@ class CellRefCodec
 
         sheetRec = new StringBuilder();
         info = book.GetExternalLinks().GetItem(first);
-        if (info.Kind() == RecordKind.AddIn)
+        if (info.Kind == RecordKind.AddIn)
             return "";
-        if (info.SheetNames() == null || second < 0 || second >= info.SheetNames().Length)
+        if (info.SheetNames == null || second < 0 || second >= info.SheetNames.Length)
             return Convert.ToChar(34).ToString();
 
-        linkAddr = info.SheetNames()[second]; //get refed table name
+        linkAddr = info.SheetNames[second]; //get refed table name
         sheetRec.Append('\'');
         if (extSheetNumber == 1)
         {
@@ -82,7 +82,7 @@ class CellRefCodec
         if (second != last)
         {
             sheetRec.Append(':');
-            linkAddr = info.SheetNames()[last];
+            linkAddr = info.SheetNames[last];
             if (linkAddr.IndexOf('\'') != -1)
                 linkAddr = linkAddr.Replace(Convert.ToChar(39), Convert.ToChar(34));
             sheetRec.Append(linkAddr);
@@ -261,7 +261,7 @@ class DefinedName
     /// <param name="address"></param>
     public void SetAddress(string address)
     {
-        _target.SetPathAndSheets(address, _target.SheetNames(), CalcMode.Manual);
+        _target.SetPathAndSheets(address, _target.SheetNames, CalcMode.Manual);
     }
 
     public void RegisterSheetName(string name, string formula)

@@ -217,7 +217,7 @@ internal partial class CellReferenceParser2
             node.Payload(FormulaEvaluator4.CompileName(NameLookup, sheetIndex, firstColumn, firstRow, text, kind, out resolved));
             if (resolved)
             {
-                IsMerged(true);
+                IsMerged = true;
             }
             return;
         }

@@ -11,7 +11,7 @@ internal partial class CellReferenceParser2
             for (int index = 0; index < NameLookup.fem().Count; index++)
             {
                 ExternalLink link = NameLookup.fem().pfr(index);
-                if (link.IsSelf())
+                if (link.IsSelf)
                 {
                     linkIndex = index;
                     break;

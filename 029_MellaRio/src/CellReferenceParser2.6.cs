@@ -326,7 +326,7 @@ internal partial class CellReferenceParser2
             {
                 linkIndex = int.Parse(path);
                 link = links.GetItem(linkIndex);
-                int[] sheet = FindIndexInSheet(workbook, link, link.Target(), sheetName, linkIndex);
+                int[] sheet = FindIndexInSheet(workbook, link, link.Target, sheetName, linkIndex);
                 int sheetIndex = sheet != null ? sheet[0] : 0;
                 entryIndex = workbook.ReferenceTable().IndexOfReference(linkIndex, sheetIndex);
                 return new int[] { linkIndex, entryIndex };
@@ -335,7 +335,7 @@ internal partial class CellReferenceParser2
             for (int i = 0; i < links.Count; i++)
             {
                 link = links.GetItem(i);
-                if (!link.IsNone())
+                if (!link.IsNone)
                 {
                     continue;
                 }
@@ -359,24 +359,24 @@ internal partial class CellReferenceParser2
         {
             workbook.SetExternalLinks(new ReferenceCollection());
             ExternalLink self = new ExternalLink();
-            self.Kind(RecordKind.Self);
+            self.Kind = RecordKind.Self;
             workbook.ExternalLinks().Add(self);
         }
 
         link = new ExternalLink();
-        link.Kind(RecordKind.None);
-        link.Target(path);
+        link.Kind = RecordKind.None;
+        link.Target = path;
         linkIndex = workbook.ExternalLinks().Count;
         workbook.ExternalLinks().Add(link);
 
         if (sheetName == null || sheetName == "")
         {
-            link.SheetNames(new string[] { "fcv" });
+            link.SheetNames = new string[] { "fcv" };
             entryIndex = workbook.ReferenceTable().AddReference((ushort)(workbook.ExternalLinks().Count - 1), (ushort)65534, (ushort)65534);
         }
         else
         {
-            link.SheetNames(new string[] { sheetName });
+            link.SheetNames = new string[] { sheetName };
             entryIndex = workbook.ReferenceTable().AddReference((ushort)(workbook.ExternalLinks().Count - 1), (ushort)0, (ushort)0);
         }
         return new int[] { linkIndex, entryIndex };
@@ -385,7 +385,7 @@ internal partial class CellReferenceParser2
     private static int[] FindIndexInSheet(Workbook2 workbook, ExternalLink link, string path, string sheetName, int linkIndex)
     {
         int index = -1;
-        if (string.Compare(link.Target(), path, true) != 0)
+        if (string.Compare(link.Target, path, true) != 0)
         {
             return null;
         }
@@ -403,9 +403,9 @@ internal partial class CellReferenceParser2
         }
 
         sheetName = sheetName.ToUpper();
-        for (int i = 0; i < link.SheetNames().Length; i++)
+        for (int i = 0; i < link.SheetNames.Length; i++)
         {
-            if (link.SheetNames()[i].ToUpper() == sheetName.ToUpper())
+            if (link.SheetNames[i].ToUpper() == sheetName.ToUpper())
             {
                 index = i;
                 found = true;
@@ -416,7 +416,7 @@ internal partial class CellReferenceParser2
         if (!found)
         {
             link.AddSheetName(sheetName);
-            index = link.SheetNames().Length - 1;
+            index = link.SheetNames.Length - 1;
             workbook.ReferenceTable().AddReference((ushort)linkIndex, (ushort)index, (ushort)index);
         }
         return new int[] { index };

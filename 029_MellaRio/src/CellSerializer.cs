@@ -39,35 +39,35 @@ internal class CellSerializer : BiffRecord
 		{
 			num += 4;
 		}
-		if (A_0.IsProtected() && !A_0.IsLocked())
+		if (A_0.IsProtected && !A_0.IsLocked)
 		{
-			if (A_0.Title() != null)
+			if (A_0.Title != null)
 			{
-				num += A_0.Title().Length * 2 + 4;
+				num += A_0.Title.Length * 2 + 4;
 			}
 			else
 			{
 				num += 4;
 			}
-			if (A_0.Comment() != null)
+			if (A_0.Comment != null)
 			{
-				num += A_0.Comment().Length * 2 + 4;
+				num += A_0.Comment.Length * 2 + 4;
 			}
 			else
 			{
 				num += 4;
 			}
-			if (A_0.Description() != null)
+			if (A_0.Description != null)
 			{
-				num += A_0.Description().Length * 2 + 4;
+				num += A_0.Description.Length * 2 + 4;
 			}
 			else
 			{
 				num += 4;
 			}
-			if (A_0.Hint() != null)
+			if (A_0.Hint != null)
 			{
-				num += A_0.Hint().Length * 2 + 4;
+				num += A_0.Hint.Length * 2 + 4;
 			}
 			else
 			{
@@ -75,8 +75,8 @@ internal class CellSerializer : BiffRecord
 			}
 		}
 		data = new byte[num];
-		Array.Copy(BitConverter.GetBytes((int)A_0.Flags()), 0, data, 0, 4);
-		data[4] = A_0.Mode();
+		Array.Copy(BitConverter.GetBytes((int)A_0.Flags), 0, data, 0, 4);
+		data[4] = A_0.Mode;
 		Array.Copy(BitConverter.GetBytes(A_0.Index() - 1), 0, data, 5, 4);
 		int num3 = 9;
 		byte[] array = new byte[4]
@@ -113,38 +113,38 @@ internal class CellSerializer : BiffRecord
 			Array.Copy(array, 0, data, num3, 4);
 			num3 += 4;
 		}
-		if (A_0.IsProtected() && !A_0.IsLocked())
+		if (A_0.IsProtected && !A_0.IsLocked)
 		{
-			if (A_0.Title() != null)
+			if (A_0.Title != null)
 			{
-				BinaryCodec.WriteString(data, ref num3, A_0.Title());
+				BinaryCodec.WriteString(data, ref num3, A_0.Title);
 			}
 			else
 			{
 				Array.Copy(array, 0, data, num3, 4);
 				num3 += 4;
 			}
-			if (A_0.Comment() != null)
+			if (A_0.Comment != null)
 			{
-				BinaryCodec.WriteString(data, ref num3, A_0.Comment());
+				BinaryCodec.WriteString(data, ref num3, A_0.Comment);
 			}
 			else
 			{
 				Array.Copy(array, 0, data, num3, 4);
 				num3 += 4;
 			}
-			if (A_0.Description() != null)
+			if (A_0.Description != null)
 			{
-				BinaryCodec.WriteString(data, ref num3, A_0.Description());
+				BinaryCodec.WriteString(data, ref num3, A_0.Description);
 			}
 			else
 			{
 				Array.Copy(array, 0, data, num3, 4);
 				num3 += 4;
 			}
-			if (A_0.Hint() != null)
+			if (A_0.Hint != null)
 			{
-				BinaryCodec.WriteString(data, ref num3, A_0.Hint());
+				BinaryCodec.WriteString(data, ref num3, A_0.Hint);
 			}
 			else
 			{

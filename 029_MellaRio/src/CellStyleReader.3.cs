@@ -150,7 +150,7 @@ internal partial class CellStyleReader
 			}
 			else if (xmlAttribute.LocalName == RecordTableEnumerator.b("", 12))
 			{
-				formatting.Position(EnumTextConverter2.ParseInt(xmlAttribute.Value));
+				formatting.Position = EnumTextConverter2.ParseInt(xmlAttribute.Value);
 			}
 		}
 		XmlElement xmlElement = EnumTextConverter2.FindChildElement(element, RecordTableEnumerator.b("", 12));

@@ -51,8 +51,8 @@ internal class CellTextLayout
 
         SplitLabels(labels);
 
-        StringAlignment horizontal = settings.HorizontalAlignment();
-        StringAlignment vertical = settings.VerticalAlignment();
+        StringAlignment horizontal = settings.HorizontalAlignment;
+        StringAlignment vertical = settings.VerticalAlignment;
 
         LayoutLines(labels);
         if (horizontal != StringAlignment.Near)

@@ -150,7 +150,7 @@ internal class CellValueHelpers
 			{
 				a = int.Parse(A_1);
 				e = c[a];
-				int[] l = FindSheetRange(A_0, e, e.Address(), A_2, a);
+				int[] l = FindSheetRange(A_0, e, e.Address, A_2, a);
 				if (l != null)
 				{
 					d = true;
@@ -162,7 +162,7 @@ internal class CellValueHelpers
 				for (int n = 0; n < c.Count; n++)
 				{
 					e = c[n];
-					if (!e.IsUnset())
+					if (!e.IsUnset)
 					{
 						continue;
 					}
@@ -218,7 +218,7 @@ internal class CellValueHelpers
 		int a = 0;
 		int b = 0;
 
-		if (string.Compare(A_1.Address(), A_2, true) != 0)
+		if (string.Compare(A_1.Address, A_2, true) != 0)
 		{
 			return null;
 		}

@@ -81,12 +81,12 @@ internal class ChartAnchorRecord
 			}
 			if ((RightRef == null || RightRef == RecordTableEnumerator.GetString("", num)) && OffsetXText != null)
 			{
-				margins.Right((int)(4000.0 * EnumTextConverter2.ParseDouble(OffsetXText) + 0.5));
+				margins.Right = (int)(4000.0 * EnumTextConverter2.ParseDouble(OffsetXText) + 0.5);
 				margins.SetIsSelectable(false);
 			}
 			if ((BottomRef == null || BottomRef == RecordTableEnumerator.GetString("", num)) && OffsetYText != null)
 			{
-				margins.Bottom((int)(4000.0 * EnumTextConverter2.ParseDouble(OffsetYText) + 0.5));
+				margins.Bottom = (int)(4000.0 * EnumTextConverter2.ParseDouble(OffsetYText) + 0.5);
 				margins.SetIsReadOnly(false);
 			}
 		}

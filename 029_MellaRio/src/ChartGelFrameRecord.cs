@@ -66,9 +66,9 @@ internal partial class ChartGelFrameRecord : RecordTable3
         {
             OptionTable.OptionEntry entry = new OptionTable.OptionEntry(this.Data, ref offset);
             this.aqak.Add(entry);
-            if (entry.IsComplex())
+            if (entry.IsComplex)
             {
-                uint complexSize = entry.Value();
+                uint complexSize = entry.Value;
                 end = complexSize < end ? end - complexSize : 0U;
             }
         }
@@ -95,10 +95,10 @@ internal partial class ChartGelFrameRecord : RecordTable3
         while (index < count)
         {
             OptionTable.OptionEntry entry = this.aqak[index];
-            this.m_iLength += entry.Serialized().Length;
-            dataOffset += entry.Serialized().Length;
-            if (entry.Data() != null && entry.Data().Length > 0)
-                this.m_iLength += entry.Data().Length;
+            this.m_iLength += entry.Serialized.Length;
+            dataOffset += entry.Serialized.Length;
+            if (entry.Data != null && entry.Data.Length > 0)
+                this.m_iLength += entry.Data.Length;
             ++index;
         }
         this.m_iLength += this.aqaj.Length + 8;
@@ -112,12 +112,12 @@ internal partial class ChartGelFrameRecord : RecordTable3
         while (index < count)
         {
             OptionTable.OptionEntry entry = this.aqak[index];
-            entry.Serialized().CopyTo(this.Data, headerOffset);
-            headerOffset += entry.Serialized().Length;
-            if (entry.Data() != null && entry.Data().Length > 0)
+            entry.Serialized.CopyTo(this.Data, headerOffset);
+            headerOffset += entry.Serialized.Length;
+            if (entry.Data != null && entry.Data.Length > 0)
             {
-                entry.Data().CopyTo(this.Data, dataOffset);
-                dataOffset += entry.Data().Length;
+                entry.Data.CopyTo(this.Data, dataOffset);
+                dataOffset += entry.Data.Length;
             }
             ++index;
         }
@@ -186,17 +186,17 @@ internal partial class ChartGelFrameRecord : RecordTable3
             if (this.FindEntry(option, out index))
                 continue;
             OptionTable.OptionEntry entry = new OptionTable.OptionEntry();
-            entry.Id(option);
-            if (entry.Id() == MsoOptions.Transparency || entry.Id() == MsoOptions.GradientTransparency)
+            entry.Id = option;
+            if (entry.Id == MsoOptions.Transparency || entry.Id == MsoOptions.GradientTransparency)
                 entry.Value(65535U);
-            if (entry.Id() == MsoOptions.GradientColorType)
+            if (entry.Id == MsoOptions.GradientColorType)
                 entry.Value(1U);
             this.aqak.Insert(index, entry);
         }
         if (!this.FindEntry(MsoOptions.NoFillHitTest, out index))
         {
             OptionTable.OptionEntry fillHitTest = new OptionTable.OptionEntry();
-            fillHitTest.Id(MsoOptions.NoFillHitTest);
+            fillHitTest.Id = MsoOptions.NoFillHitTest;
             this.aqak.Insert(index, fillHitTest);
         }
     }

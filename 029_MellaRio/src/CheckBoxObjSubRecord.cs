@@ -52,7 +52,7 @@ internal class CheckBoxObjSubRecord : ObjSubRecord
 
     public override void WriteBody(DataProvider provider, int offset)
     {
-        provider.WriteInt16(offset, (short)SubRecordType());
+        provider.WriteInt16(offset, (short)SubRecordType);
         offset += 2;
         short length = (short)(GetStoreSize(ExcelVersion.Version97to2003) - 4);
         provider.WriteInt16(offset, length);

@@ -55,7 +55,7 @@ internal class ChildrenRecord : PacketBase
 		// The first count excludes date conditions but includes the extra header entry when the
 		// collection is dirty.
 		count -= dateCount;
-		if (conditions.IsDirty())
+		if (conditions.IsDirty)
 		{
 			count++;
 		}
@@ -80,7 +80,7 @@ internal class ChildrenRecord : PacketBase
 				children[index++] = filter;
 			}
 		}
-		if (conditions.IsDirty())
+		if (conditions.IsDirty)
 		{
 			FilterPacket header = new FilterPacket();
 			header.WriteHeader(entry);

@@ -48,7 +48,7 @@ internal class ChunkWriter
 
 		CellFormatWriter writer = new CellFormatWriter(parser, currentText.ToString());
 		currentText.Length = 0;
-		currentLength += writer.TotalLength();
+		currentLength += writer.TotalLength;
 
 		if (writer.GetColumnIndexes() != null)
 		{

@@ -1593,7 +1593,7 @@ internal class ColorConverter2
 
     internal static void GetCellAlignment(Cell cell, ref CellFormat7 format, ref string alignment, ref string extraAlignment)
     {
-        if (cell.NeedsRecalculation())
+        if (cell.NeedsRecalculation)
         {
             format = cell.GetRecord2();
         }

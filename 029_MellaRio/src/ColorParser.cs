@@ -322,7 +322,7 @@ internal partial class ColorParser
             }
             reader.MoveToElement();
         }
-        ExcelStyle.CellsColor value = ReadElement(reader, format.Properties());
+        ExcelStyle.CellsColor value = ReadElement(reader, format.Properties);
         format.SetFillColor(value);
     }
 
@@ -880,19 +880,19 @@ internal partial class ColorParser
                 reader.Skip();
                 if (width != null)
                 {
-                    info.Width(EnumTextConverter2.ParseInt(width));
+                    info.Width = EnumTextConverter2.ParseInt(width);
                 }
                 if (height != null)
                 {
-                    info.Height(EnumTextConverter2.ParseInt(height));
+                    info.Height = EnumTextConverter2.ParseInt(height);
                 }
                 if (margin != null)
                 {
-                    info.Margin(EnumTextConverter2.ParseInt(margin));
+                    info.Margin = EnumTextConverter2.ParseInt(margin);
                 }
                 if (depth != null)
                 {
-                    info.Depth(EnumTextConverter2.ParseInt(depth));
+                    info.Depth = EnumTextConverter2.ParseInt(depth);
                 }
             }
             else
@@ -1067,7 +1067,7 @@ internal partial class ColorParser
         CellShading shading = format.GetAlignmentHandler();
         if (attribute != null)
         {
-            shading.Pattern(EnumTextConverter2.ParseErrorKind(attribute));
+            shading.Pattern = EnumTextConverter2.ParseErrorKind(attribute);
         }
         if (reader.IsEmptyElement)
         {
@@ -1091,7 +1091,7 @@ internal partial class ColorParser
                 object tint = bindings.pnd(PropertyKey.Alpha);
                 if (tint != null)
                 {
-                    shading.TintLevel((int)tint / 1000);
+                    shading.TintLevel = (int)tint / 1000;
                 }
             }
             else if (localName == "Shadow" && !reader.IsEmptyElement)
@@ -1101,7 +1101,7 @@ internal partial class ColorParser
                 object shade = bindings.pnd(PropertyKey.Alpha);
                 if (shade != null)
                 {
-                    shading.ShadeLevel((int)shade / 1000);
+                    shading.ShadeLevel = (int)shade / 1000;
                 }
             }
             else
@@ -1354,7 +1354,7 @@ internal partial class ColorParser
         }
         if (bindings != null && value.GetEffects() != null)
         {
-            foreach (CacheSlot slot in value.Effects())
+            foreach (CacheSlot slot in value.Effects)
             {
                 if (slot.Source == OptionKind2.Alpha)
                 {
@@ -1372,8 +1372,8 @@ internal partial class ColorParser
             reader.Skip();
             return;
         }
-        EntryList4 effects = color.Effects();
-        color.IsThemeBased(true);
+        EntryList4 effects = color.Effects;
+        color.IsThemeBased = true;
         reader.Read();
         while (XmlElementSerializer.ValidateXmlReader(reader))
         {

@@ -20,8 +20,8 @@ internal class ColorScaleRenderer : CellContent
 
 	private ShapeGroup RenderTwoColor(RectangleF rect, double[] values, ItemKind kind)
 	{
-		double maximum = ResolveValue(cell, style.TotalStyle(), bounds, storage);
-		double minimum = ResolveValue(cell, style.NormalStyle(), bounds, storage);
+		double maximum = ResolveValue(cell, style.TotalStyle, bounds, storage);
+		double minimum = ResolveValue(cell, style.NormalStyle, bounds, storage);
 		double ratio = 0.0;
 		try
 		{
@@ -37,8 +37,8 @@ internal class ColorScaleRenderer : CellContent
 				// min 0, max 10, value 15 gives 1.5 and channel values can go past 255.
 				ratio = (float)((cell.ToDouble() - minimum) / (maximum - minimum));
 			}
-			Color high = style.BorderColor();
-			Color low = style.ForeColor();
+			Color high = style.BorderColor;
+			Color low = style.ForeColor;
 			int red = (int)((high.R - low.R) * ratio + low.R);
 			int green = (int)((high.G - low.G) * ratio + low.G);
 			int blue = (int)((high.B - low.B) * ratio + low.B);
@@ -57,25 +57,25 @@ internal class ColorScaleRenderer : CellContent
 
 	private ShapeGroup RenderThreeColor(RectangleF rect, double[] values, ItemKind kind)
 	{
-		double maximum = ResolveValue(cell, style.TotalStyle(), bounds, storage);
-		double minimum = ResolveValue(cell, style.NormalStyle(), bounds, storage);
-		double midpoint = ResolveValue(cell, style.HeaderStyle(), bounds, storage);
+		double maximum = ResolveValue(cell, style.TotalStyle, bounds, storage);
+		double minimum = ResolveValue(cell, style.NormalStyle, bounds, storage);
+		double midpoint = ResolveValue(cell, style.HeaderStyle, bounds, storage);
 		double ratio = 0.0;
 		try
 		{
-			Color high = style.BorderColor();
-			Color low = style.ForeColor();
+			Color high = style.BorderColor;
+			Color low = style.ForeColor;
 			// The midpoint splits the scale into two halves; each half interpolates between the
 			// mid color and one end color.
 			if (cell.ToDouble() >= midpoint)
 			{
 				minimum = midpoint;
-				low = style.BackColor();
+				low = style.BackColor;
 			}
 			else
 			{
 				maximum = midpoint;
-				high = style.BackColor();
+				high = style.BackColor;
 			}
 			if (maximum != minimum)
 			{

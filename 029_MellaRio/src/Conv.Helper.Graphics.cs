@@ -83,7 +83,7 @@ internal partial class WorksheetXmlReader2
 		for (int index = 0; index < records.Count; index++)
 		{
 			CellEntry entry = records.aicp(index);
-			if (entry.CurrentRecord() == options && !entry.IsMergeTarget())
+			if (entry.CurrentRecord() == options && !entry.IsMergeTarget)
 			{
 				unused = false;
 				break;
@@ -173,7 +173,7 @@ internal partial class WorksheetXmlReader2
 		for (int index = 0; index < records.Count; index++)
 		{
 			CellEntry entry = records.aicp(index);
-			if (entry.IndentLevel() > 0)
+			if (entry.IndentLevel > 0)
 			{
 				indented = true;
 				break;

@@ -22,12 +22,12 @@ internal class CultureSymbolMatcher : IFormatSource
     {
         // Each call reads the separator from formatParser, so these matchers follow whatever that
         // parser reports.
-        return chars[index] == formatParser.DecimalSeparator() ? 1 : 0;
+        return chars[index] == formatParser.DecimalSeparator ? 1 : 0;
     }
 
     public virtual int MatchGroupSeparator(char[] chars, int index)
     {
-        return chars[index] == formatParser.GroupSeparator() ? 1 : 0;
+        return chars[index] == formatParser.GroupSeparator ? 1 : 0;
     }
 
     public virtual int MatchPercentSymbol(char[] chars, int index, bool backward)
@@ -112,7 +112,7 @@ internal class CultureSymbolMatcher : IFormatSource
 
         char current = chars[position];
         // '-' and '/' are always accepted, in addition to the culture's date separator.
-        if (current != '-' && current != '/' && current != formatParser.DateSeparator())
+        if (current != '-' && current != '/' && current != formatParser.DateSeparator)
         {
             return 0;
         }
@@ -140,7 +140,7 @@ internal class CultureSymbolMatcher : IFormatSource
             }
         }
 
-        if (chars[position] != formatParser.TimeSeparator())
+        if (chars[position] != formatParser.TimeSeparator)
         {
             return 0;
         }

@@ -6,7 +6,7 @@ internal class DataRecordWriter2 : PacketBase {
     }
 
     internal void WriteDataRecord(ShapeRecord A_0) {
-        RangeBounds spr = A_0.Range();
+        RangeBounds spr = A_0.Range;
         byte[] array = A_0.Data;
         this.Size((short)(12 + array.Length));
         this.data = new byte[this.Size()];

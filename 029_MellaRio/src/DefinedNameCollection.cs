@@ -291,14 +291,14 @@ internal class DefinedNameCollection : XlsObject
         List<FormatRecord2> list = new List<FormatRecord2>();
         if (version == ExcelVersion.Version97to2003)
         {
-            list.Add(this[5].Record());
-            list.Add(this[6].Record());
-            list.Add(this[7].Record());
-            list.Add(this[8].Record());
-            list.Add(this[42].Record());
-            list.Add(this[41].Record());
-            list.Add(this[44].Record());
-            list.Add(this[43].Record());
+            list.Add(this[5].Record);
+            list.Add(this[6].Record);
+            list.Add(this[7].Record);
+            list.Add(this[8].Record);
+            list.Add(this[42].Record);
+            list.Add(this[41].Record);
+            list.Add(this[44].Record);
+            list.Add(this[43].Record);
         }
         else
         {
@@ -307,7 +307,7 @@ internal class DefinedNameCollection : XlsObject
             {
                 if (this[candidate].FormatString() != this.builtInFormats[candidate])
                 {
-                    list.Add(this[candidate].Record());
+                    list.Add(this[candidate].Record);
                 }
             }
         }
@@ -320,7 +320,7 @@ internal class DefinedNameCollection : XlsObject
                 CellNumberFormat format = this.formatsByIndex.GetByIndex(i);
                 if (format.FormatIndex() >= 0x52)
                 {
-                    list.Add(format.Record());
+                    list.Add(format.Record);
                 }
             }
         }
@@ -382,7 +382,7 @@ internal class DefinedNameCollection : XlsObject
         {
             throw new ArgumentNullException("value");
         }
-        int index = this.ImportRecord(format.Record());
+        int index = this.ImportRecord(format.Record);
         return index;
     }
 

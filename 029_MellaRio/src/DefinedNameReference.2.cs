@@ -510,7 +510,7 @@ internal partial class DefinedNameReference : NodeBase
 			int sheet = nameRecord.Index() - 1;
 			if (cell == null)
 			{
-				builder.Append(nameRecord.Book().SheetAt(sheet).Name());
+				builder.Append(nameRecord.Book.SheetAt(sheet).Name());
 				builder.Append('!');
 			}
 			else if (this.nameIndex < 0 || cell.Index != sheet)

@@ -26,7 +26,7 @@ partial class DrawingObject
 		{
 			return null;
 		}
-		return GetProps().Title();
+		return GetProps().Title;
 	}
 
 	public void Description2(string value)
@@ -66,22 +66,22 @@ partial class DrawingObject
 
 	public CommentVisibility Primary()
 	{
-		return GetProps().Start();
+		return GetProps().Start;
 	}
 
 	public void Primary(CommentVisibility value)
 	{
-		GetProps().Start(value);
+		GetProps().Start = value;
 	}
 
 	public CommentVisibility Secondary()
 	{
-		return GetProps().End();
+		return GetProps().End;
 	}
 
 	public void Secondary(CommentVisibility value)
 	{
-		GetProps().End(value);
+		GetProps().End = value;
 	}
 
 	public bool Enabled2()

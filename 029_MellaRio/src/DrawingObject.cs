@@ -259,15 +259,15 @@ internal partial class DrawingObject {
                 }
                 get_Context().Primary().axqi((ushort)448, PropertyKind.const_0, (object)134217792);
                 get_Context().Primary().axqi((ushort)511, PropertyKind.const_0, (object)524288);
-                get_Link().Hidden(false);
-                get_Link().Printable(false);
+                get_Link().Hidden = false;
+                get_Link().Printable = false;
                 break;
             }
             case ShapeKind.const_12:
             {
                 get_Context().Buffer().altd(201);
-                get_Link().Hidden(false);
-                get_Link().Printable(false);
+                get_Link().Hidden = false;
+                get_Link().Printable = false;
                 get_Context().Primary().axqi((ushort)127, PropertyKind.const_0, (object)16777472);
                 get_Context().Primary().axqi((ushort)128, PropertyKind.const_0, (object)30019260);
                 get_Context().Primary().axqi((ushort)133, PropertyKind.const_0, (object)1);
@@ -306,8 +306,8 @@ internal partial class DrawingObject {
                     get_Context().Primary().axqi((ushort)447, PropertyKind.const_0, (object)1114129);
                 }
                 get_Context().Primary().axqi((ushort)448, PropertyKind.const_0, (object)134217792);
-                get_Link().Hidden(false);
-                get_Link().Printable(false);
+                get_Link().Hidden = false;
+                get_Link().Printable = false;
                 break;
             }
             case ShapeKind.const_16:
@@ -323,7 +323,7 @@ internal partial class DrawingObject {
             case ShapeKind.const_20:
             {
                 get_Context().Buffer().altd(201);
-                get_Link().Printable(false);
+                get_Link().Printable = false;
                 get_Context().Primary().axqi((ushort)127, PropertyKind.const_0, (object)17039620);
                 get_Context().Primary().axqi((ushort)191, PropertyKind.const_0, (object)524296);
                 get_Context().Primary().axqi((ushort)448, PropertyKind.const_0, (object)134217792);
@@ -348,7 +348,7 @@ internal partial class DrawingObject {
                 }
                 get_Context().Primary().axqi((ushort)448, PropertyKind.const_0, (object)134217792);
                 get_Context().Primary().axqi((ushort)511, PropertyKind.const_0, (object)524416);
-                get_Link().Hidden(false);
+                get_Link().Hidden = false;
                 break;
             }
             case ShapeKind.const_24:

@@ -57,14 +57,14 @@ internal class ElementDescriptor
 	internal static ElementDescriptor Create(SheetRow A_0, Workbook3 A_1)
 	{
 		ElementDescriptor result = new ElementDescriptor();
-		result.Kind = A_0.StartKind();
+		result.Kind = A_0.StartKind;
 		result.Content = A_0.BuildTable();
 		result.Text = A_0.Name;
 		// Overlaps are resolved only when runs exist; Items may still be null.
-		if (A_0.Runs() != null) {
+		if (A_0.Runs != null) {
 			A_0.ResolveOverlaps();
 		}
-		result.Items = A_0.Runs();
+		result.Items = A_0.Runs;
 		result.Owner = A_1;
 		result.Origin = A_0.Layout;
 		return result;

@@ -285,11 +285,11 @@ internal class EmbeddedChartLoader
 			string reference;
 			if (!SpreadsheetUtilities.IsValidNamedRange(this.sheet.SheetName()))
 			{
-				reference = this.sheet.SheetName() + RecordTableEnumerator.b("", key) + range.Reference();
+				reference = this.sheet.SheetName() + RecordTableEnumerator.b("", key) + range.Reference;
 			}
 			else
 			{
-				reference = RecordTableEnumerator.b("", key) + this.sheet.SheetName() + RecordTableEnumerator.b("", key) + range.Reference();
+				reference = RecordTableEnumerator.b("", key) + this.sheet.SheetName() + RecordTableEnumerator.b("", key) + range.Reference;
 			}
 			ReferenceToken2 token = new ReferenceToken2(this.cache, this.sheet, reference);
 			token.Area = range;
@@ -329,7 +329,7 @@ internal class EmbeddedChartLoader
 		}
 		if (resolvedGlobally)
 		{
-			this.sheet = record.ResolveRange().SheetData();
+			this.sheet = record.ResolveRange.SheetData();
 		}
 		CellRange6 namedRange = record.GetRange();
 		if (namedRange == null)
@@ -447,9 +447,9 @@ internal class EmbeddedChartLoader
 				this.cache.Alias = rangeName;
 				return;
 			}
-			if (resolvedGlobally && record.ResolveRange() != null)
+			if (resolvedGlobally && record.ResolveRange != null)
 			{
-				this.sheet = record.ResolveRange().SheetData();
+				this.sheet = record.ResolveRange.SheetData();
 			}
 			CellRange6 range = record.GetRange();
 			if (range == null)
@@ -462,11 +462,11 @@ internal class EmbeddedChartLoader
 			{
 				if (!SpreadsheetUtilities.IsValidNamedRange(this.sheet.SheetName()))
 				{
-					reference = this.sheet.SheetName() + RecordTableEnumerator.b("", key) + range.Reference();
+					reference = this.sheet.SheetName() + RecordTableEnumerator.b("", key) + range.Reference;
 				}
 				else
 				{
-					reference = RecordTableEnumerator.b("", key) + this.sheet.SheetName() + RecordTableEnumerator.b("", key) + range.Reference();
+					reference = RecordTableEnumerator.b("", key) + this.sheet.SheetName() + RecordTableEnumerator.b("", key) + range.Reference;
 				}
 			}
 			ReferenceToken2 token = new ReferenceToken2(this.cache, this.sheet, reference);
@@ -493,11 +493,11 @@ internal class EmbeddedChartLoader
 			string reference;
 			if (!SpreadsheetUtilities.IsValidNamedRange(source.SheetName()))
 			{
-				reference = source.SheetName() + RecordTableEnumerator.b("", key) + range.Reference();
+				reference = source.SheetName() + RecordTableEnumerator.b("", key) + range.Reference;
 			}
 			else
 			{
-				reference = RecordTableEnumerator.b("", key) + source.SheetName() + RecordTableEnumerator.b("", key) + range.Reference();
+				reference = RecordTableEnumerator.b("", key) + source.SheetName() + RecordTableEnumerator.b("", key) + range.Reference;
 			}
 			ReferenceToken2 token = new ReferenceToken2(this.cache, source, reference);
 			token.Area = range;
@@ -994,7 +994,7 @@ internal class EmbeddedChartLoader
 	internal void ExportExternalLink()
 	{
 		int key = 19;
-		Hashtable aliases = this.recordIndex.Aliases();
+		Hashtable aliases = this.recordIndex.Aliases;
 		if (aliases == null || this.externalLinkId == null)
 		{
 			return;

@@ -36,7 +36,7 @@ internal partial class EntryIndexer : IDisposable
 
         // The locked flag is written last and unconditionally, even when none of the parts above
         // were present.
-        target.SetLocked(entry.IsLocked());
+        target.SetLocked(entry.IsLocked);
     }
 
     /// <summary>
@@ -103,7 +103,7 @@ internal partial class EntryIndexer : IDisposable
         }
         else
         {
-            target.SetLocked(entry.IsLocked());
+            target.SetLocked(entry.IsLocked);
 
             ElementRecord border = entry.PeekRange();
             if (border == null)

@@ -33,7 +33,7 @@ internal partial class EntryIndexer : System.IDisposable
                         // The reference comparison keeps only entries whose current record is this
                         // exact chart object, so each entry is taken at most once per chart it
                         // points to.
-                        if (!entry.HasFormulaValue() || (object)entry.CurrentRecord() != (object)chart)
+                        if (!entry.HasFormulaValue || (object)entry.CurrentRecord() != (object)chart)
                         {
                             continue;
                         }

@@ -4,19 +4,19 @@ using System.Collections.Generic;
 
 internal partial class EntryIndexer : IDisposable {
     private void WriteRecord(CellEntry entry, CellItem item) {
-        item.SetAlignment(Formatter.ToTileKind(entry.Alignment()));
+        item.SetAlignment(Formatter.ToTileKind(entry.Alignment));
         string text = null;
         bool hidden = false;
         if (entry.CellValue() != null) {
             if (entry.CellValue() is string) {
-                item.SetName(entry.CellTextValue());
+                item.SetName(entry.CellTextValue);
             }
             else if (HasContent && entry.RawFormula != null) {
                 item.SetFormulaData(entry.RawFormula);
             }
             else {
                 bool isArray = false;
-                FormulaBase formula = WriterFactory.Create(entry.OwnerWorkbook(), entry.OwnerContext());
+                FormulaBase formula = WriterFactory.Create(entry.OwnerWorkbook, entry.OwnerContext);
                 formula.Load((byte[])entry.CellValue());
                 ArrayList items = formula.Evaluate(false, HasContent, ref isArray);
                 if (isArray) {
@@ -37,8 +37,8 @@ internal partial class EntryIndexer : IDisposable {
             }
         }
 
-        if (entry.EventBinding() != null && entry.IsCollapsed()) {
-            CellRange6 range = entry.EventBinding();
+        if (entry.EventBinding != null && entry.IsCollapsed) {
+            CellRange6 range = entry.EventBinding;
             if (range.Width() == 1 || range.Height() == 1) {
                 int count;
                 if (range.Width() == 1) {
@@ -76,8 +76,8 @@ internal partial class EntryIndexer : IDisposable {
             }
         }
 
-        if (entry.IsOverflowing()) {
-            item.HasErrorBars(entry.IsOverflowing());
+        if (entry.IsOverflowing) {
+            item.HasErrorBars(entry.IsOverflowing);
         }
         bool hasArray = false;
         ArrayList values = entry.Formula().Evaluate(true, HasContent, ref hasArray);
@@ -201,9 +201,9 @@ internal partial class EntryIndexer : IDisposable {
         }
 
         if (ShapeCollection2.IsAutoShapeType(entry.ValueKind()) && entry.UpperBoundFormula() != null) {
-            item.SetPrecision(entry.Precision());
-            item.ShowDropLines(entry.HasRichValue());
-            item.SetFlagKind(Formatter.ToFlagKind(entry.RichValue()));
+            item.SetPrecision(entry.Precision);
+            item.ShowDropLines(entry.HasRichValue);
+            item.SetFlagKind(Formatter.ToFlagKind(entry.RichValue));
             values = entry.UpperBoundFormula().Evaluate(true, HasContent, ref hasArray);
             int position = 0;
             IEnumerator enumerator = values.GetEnumerator();
@@ -245,7 +245,7 @@ internal partial class EntryIndexer : IDisposable {
             WriteNodeChildren(entry.CurrentRecord().ErrorBarDefaults(), item.ErrorBarsRef());
         }
         if (entry.PeekRange() != null) {
-            WriteElement(entry.MaxBound(), item.MarkerFormatRef());
+            WriteElement(entry.MaxBound, item.MarkerFormatRef());
         }
         else if (entry.CurrentRecord().MarkerDefaults() != null) {
             WriteElement(entry.CurrentRecord().MarkerDefaults(), item.MarkerFormatRef());
@@ -261,7 +261,7 @@ internal partial class EntryIndexer : IDisposable {
                 WriteNodeAtLevel(entry, item.DefaultPointRef(), item.PointsRef().Count);
             }
         }
-        else if ((entry.PeekRange() != null && !entry.MaxBound().IsAutomatic())
+        else if ((entry.PeekRange() != null && !entry.MaxBound.IsAutomatic())
             || (entry.PeekFormatData() != null && entry.FormatData().Mode() != 0)
             || (entry.PeekFormatProperties() != null && entry.FormatProperties().Kind() != 0)
             || (entry.PeekFormatProperties() != null && entry.FormatProperties().Line().Style() != 0)
@@ -287,8 +287,8 @@ internal partial class EntryIndexer : IDisposable {
             }
         }
 
-        item.SetIsWrapped(entry.IsWrapped());
-        item.SetIsHidden(entry.IsHidden());
+        item.SetIsWrapped(entry.IsWrapped);
+        item.SetIsHidden(entry.IsHidden);
         if (entry.PeekMergeRegion() != null) {
             WriteDrawingObject(entry.MergeRegion(), item.DrawingRef(), entry.ValueKind());
             if (!hasCustomPoints) {
@@ -303,48 +303,48 @@ internal partial class EntryIndexer : IDisposable {
         if (entry.PeekFillFormat() != null) {
             WriteFill(entry.FillFormat(), item.FillFormatRef());
         }
-        item.SetIsFilled(entry.IsFilled());
-        item.SetIsVerticalText(entry.IsVerticalText());
-        if (entry.IsVerticalText()) {
-            WriteRunProperties(entry.ProtectionValue(), item.ProtectionRef());
+        item.SetIsFilled(entry.IsFilled);
+        item.SetIsVerticalText(entry.IsVerticalText);
+        if (entry.IsVerticalText) {
+            WriteRunProperties(entry.ProtectionValue, item.ProtectionRef());
         }
-        item.IsExploded(entry.IsShrinkToFit());
-        if (entry.IsShrinkToFit()) {
-            WriteGroupStyle(entry.IndentValue(), item.IndentRef());
+        item.IsExploded(entry.IsShrinkToFit);
+        if (entry.IsShrinkToFit) {
+            WriteGroupStyle(entry.IndentValue, item.IndentRef());
         }
-        item.SetHasSpill(entry.HasSpill());
-        if (entry.HasSpill()) {
-            WriteContainerStyle(entry.SourceValue(), item.AreaFormatRef());
+        item.SetHasSpill(entry.HasSpill);
+        if (entry.HasSpill) {
+            WriteContainerStyle(entry.SourceValue, item.AreaFormatRef());
         }
-        item.SetIsProtected(entry.IsProtected());
-        if (entry.IsProtected()) {
-            WriteBorder(entry.Border(), item.CategoryLabelsRef());
-            WriteBorder(entry.BottomBorder(), item.ValueLabelsRef());
+        item.SetIsProtected(entry.IsProtected);
+        if (entry.IsProtected) {
+            WriteBorder(entry.Border, item.CategoryLabelsRef());
+            WriteBorder(entry.BottomBorder, item.ValueLabelsRef());
         }
-        item.SetFontIndex((int)entry.FontIndex());
-        item.SetXfIndex((int)entry.XfIndex());
-        item.SetNumberFormatIndex((int)entry.NumberFormatIndex());
-        item.SetAutoSizeWidth(entry.AutoSizeWidth());
-        item.SetPrefixIndex((int)entry.PrefixIndex());
-        if (!entry.HasMergedRange()) {
-            item.SetIndentLevel((float)entry.IndentLevel());
+        item.SetFontIndex((int)entry.FontIndex);
+        item.SetXfIndex((int)entry.XfIndex);
+        item.SetNumberFormatIndex((int)entry.NumberFormatIndex);
+        item.SetAutoSizeWidth(entry.AutoSizeWidth);
+        item.SetPrefixIndex((int)entry.PrefixIndex);
+        if (!entry.HasMergedRange) {
+            item.SetIndentLevel((float)entry.IndentLevel);
         }
-        if (entry.IsNumeric()) {
+        if (entry.IsNumeric) {
             item.SetErrorCode(ErrorCode7.None);
         }
         else {
-            item.SetFormatKind(Formatter.ToFormatKind(entry.DataValue()));
-            item.SetNumericValue(entry.NumericValue());
+            item.SetFormatKind(Formatter.ToFormatKind(entry.DataValue));
+            item.SetNumericValue(entry.NumericValue);
         }
-        item.SetIsRotated(entry.IsRotated());
-        if (entry.IsRotated()) {
-            WriteCellContent(entry.RotationValue(), item.SurfaceFormatRef());
+        item.SetIsRotated(entry.IsRotated);
+        if (entry.IsRotated) {
+            WriteCellContent(entry.RotationValue, item.SurfaceFormatRef());
         }
-        item.SetRowIndex(entry.RowIndex());
-        item.SetSelfIndex(entry.IndexOfSelf());
+        item.SetRowIndex(entry.RowIndex);
+        item.SetSelfIndex(entry.IndexOfSelf);
         if (!CanRender) {
-            item.IsSelected(entry.IsReadOnly());
+            item.IsSelected(entry.IsReadOnly);
         }
-        item.IsReversed(entry.IsLocked());
+        item.IsReversed(entry.IsLocked);
     }
 }

@@ -191,11 +191,11 @@ internal partial class EntryIndexer : IDisposable
     {
         if (host.ExistingFontPart() != null)
         {
-            WriteRunProperties(host.FontPart(), layout.__n5feceb66ffc86f38d952786c());
+            WriteRunProperties(host.FontPart, layout.__n5feceb66ffc86f38d952786c());
         }
         if (host.ExistingFillPart() != null)
         {
-            WriteBorder(host.FillPart(), layout.__n6b86b273ff34fce19d6b804e());
+            WriteBorder(host.FillPart, layout.__n6b86b273ff34fce19d6b804e());
         }
     }
 
@@ -226,16 +226,16 @@ internal partial class EntryIndexer : IDisposable
 
     private void WriteCellFormat(CellFormulaSettings settings, SeriesBase series)
     {
-        series.__n5feceb66ffc86f38d952786c(Formatter.ToFormatKind(settings.Kind()));
-        series.__n5feceb66ffc86f38d952786c(settings.Width());
-        series.__n5feceb66ffc86f38d952786c(Formatter.ToAlignKind(settings.Alignment()));
+        series.__n5feceb66ffc86f38d952786c(Formatter.ToFormatKind(settings.Kind));
+        series.__n5feceb66ffc86f38d952786c(settings.Width);
+        series.__n5feceb66ffc86f38d952786c(Formatter.ToAlignKind(settings.Alignment));
         // Argument lists are written only when Kind is 0 and the alignment is 0 or 1. In that case
         // the array formula is written before the main formula.
-        if ((int)settings.Kind() == 0)
+        if ((int)settings.Kind == 0)
         {
-            if (settings.Alignment() == (ValueKind9)0 || settings.Alignment() == (ValueKind9)1)
+            if (settings.Alignment == (ValueKind9)0 || settings.Alignment == (ValueKind9)1)
             {
-                FormulaBase arrayFormula = settings.ArrayFormula();
+                FormulaBase arrayFormula = settings.ArrayFormula;
                 // This check writes step kind 1 instead of the argument values.
                 if (arrayFormula.__nef2d127de37b942baad06145())
                 {
@@ -243,23 +243,23 @@ internal partial class EntryIndexer : IDisposable
                 }
                 else
                 {
-                    ArrayList arrayList = CollectArgumentValues(settings.Sheet(), arrayFormula);
+                    ArrayList arrayList = CollectArgumentValues(settings.Sheet, arrayFormula);
                     if (arrayList != null)
                     {
                         series.__n5feceb66ffc86f38d952786c(arrayList.ToArray());
                     }
                 }
             }
-            if (settings.Alignment() == (ValueKind9)0 || settings.Alignment() == (ValueKind9)1)
+            if (settings.Alignment == (ValueKind9)0 || settings.Alignment == (ValueKind9)1)
             {
-                FormulaBase formula = settings.Formula();
+                FormulaBase formula = settings.Formula;
                 if (formula.__nef2d127de37b942baad06145())
                 {
                     series.__n5feceb66ffc86f38d952786c((StepKind2)1);
                 }
                 else
                 {
-                    ArrayList arrayList2 = CollectArgumentValues(settings.Sheet(), formula);
+                    ArrayList arrayList2 = CollectArgumentValues(settings.Sheet, formula);
                     if (arrayList2 != null)
                     {
                         series.SetValues(arrayList2.ToArray());
@@ -267,7 +267,7 @@ internal partial class EntryIndexer : IDisposable
                 }
             }
         }
-        series.__n5feceb66ffc86f38d952786c(settings.Enabled());
+        series.__n5feceb66ffc86f38d952786c(settings.Enabled);
         WriteBorder((ElementRecord)settings, series.__n5feceb66ffc86f38d952786c());
     }
 

@@ -319,7 +319,7 @@ internal partial class EntryIndexer : IDisposable
         for (int i = 0; i < fill.Stops().Count; i++)
         {
             ColorTint stop = fill.Stops().GetItem(i);
-            Color baseColor = stop.CellColor().Color;
+            Color baseColor = stop.CellColor.Color;
             Color stopColor = Color.FromArgb(stop.GetPercent() * 255 / 100, baseColor.R, baseColor.G, baseColor.B);
             builder.GetColorStops().Add(stopColor, (float)stop.GetSeconds());
         }

@@ -268,7 +268,7 @@ internal partial class EntryIndexer : IDisposable
         this.RenderSettings = sheet.Parent().Workbook();
         if (!this.IsEnabled)
         {
-            this.CanRender = this.RenderSettings.IsPending();
+            this.CanRender = this.RenderSettings.IsPending;
         }
         else if (sheet.Mode() != ContentMode.Visible)
         {

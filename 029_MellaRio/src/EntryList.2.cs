@@ -48,7 +48,7 @@ internal class EntryList
 		for (int index = 0; index < Count; index++)
 		{
 			ExternalReference2 existing = this[index].GetReference();
-			if (string.Compare(existing.WorkbookName(), workbookName, true) == 0)
+			if (string.Compare(existing.WorkbookName, workbookName, true) == 0)
 			{
 				this.entries[index] = entry;
 				return index;
@@ -85,7 +85,7 @@ internal class EntryList
 		for (int index = 0; index < Count; index++)
 		{
 			ExternalReference2 existing = this[index].GetReference();
-			if (string.Compare(existing.WorkbookName(), workbookName, true) == 0)
+			if (string.Compare(existing.WorkbookName, workbookName, true) == 0)
 			{
 				this.entries[index] = entry;
 				return index;
@@ -125,11 +125,11 @@ internal class EntryList
 		for (int index = 0; index < source.Count; index++)
 		{
 			ExternalReference2 reference = source[index];
-			if (reference.IsLocal())
+			if (reference.IsLocal)
 			{
 				this.localIndex = index;
 			}
-			else if (reference.IsUnset())
+			else if (reference.IsUnset)
 			{
 				CacheEntry entry = new CacheEntry(this);
 				entry.SetReference(reference);

@@ -33,8 +33,8 @@ internal class EntryXmlWriter
     private void WriteEntry(System.Xml.XmlTextWriter writer, RecordCursor2 entry)
     {
         string name, value;
-        name = entry.Title();
-        value = entry.Value();
+        name = entry.Title;
+        value = entry.Value;
         writer.WriteStartElement(name);
         writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15), null, entry.Key);
         writer.WriteRaw(EnumTextConverter2.akps(value));

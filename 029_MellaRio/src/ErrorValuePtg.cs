@@ -53,8 +53,8 @@ internal class ErrorValuePtg : Ptg
         for (iErrorIndex = 0; iErrorIndex < iCount; iErrorIndex++)
         {
             RecordCodeAttribute2 errorInfo = arrErrors[iErrorIndex];
-            dicErrorCode.Add(errorInfo.Name(), errorInfo.Code());
-            dicErrorString.Add(errorInfo.Code(), errorInfo.Name());
+            dicErrorCode.Add(errorInfo.Name, errorInfo.Code);
+            dicErrorString.Add(errorInfo.Code, errorInfo.Name);
         }
     }
 

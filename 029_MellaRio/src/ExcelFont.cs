@@ -106,7 +106,7 @@ internal class ExcelFont
 
     internal int GetColorIndex()
     {
-        if (ColorInfo.IsSpecified())
+        if (ColorInfo.IsSpecified)
             return 32767;
 
         bool found = false;
@@ -444,10 +444,10 @@ internal class ExcelFont
 
     public WeightedItem GetThemeColor()
     {
-        if (ColorInfo.ColorType() == ColorKind.Theme)
+        if (ColorInfo.ColorType == ColorKind.Theme)
         {
-            Container item = AddressEncoder.aiut(ColorInfo.RgbValue());
-            return new WeightedItem(item, ColorInfo.Tint());
+            Container item = AddressEncoder.aiut(ColorInfo.RgbValue);
+            return new WeightedItem(item, ColorInfo.Tint);
         }
         return null;
     }
@@ -455,13 +455,13 @@ internal class ExcelFont
     public void SetThemeColor(WeightedItem value)
     {
         ColorInfo.SetColor(ColorKind.Theme, AddressEncoder.aiuu(value.Item()));
-        ColorInfo.Tint(value.Weight());
+        ColorInfo.Tint = value.Weight();
         MarkChanged(FontChange.Color);
     }
 
     public Color GetColor()
     {
-        if (ColorInfo.IsSpecified())
+        if (ColorInfo.IsSpecified)
             return Color.Black;
 
         return ColorInfo.ResolveColor(Workbook.fev());
@@ -522,7 +522,7 @@ internal class ExcelFont
     {
         charset = other.charset;
 
-        if ((object)Workbook == (object)other.Workbook || other.ColorInfo.ColorType() != ColorKind.Indexed)
+        if ((object)Workbook == (object)other.Workbook || other.ColorInfo.ColorType != ColorKind.Indexed)
             ColorInfo.CopyFrom(other.ColorInfo);
         else
             ColorInfo.SetColor(ColorKind.Rgb, other.ColorInfo.ToRgb(other.Workbook.fev()));

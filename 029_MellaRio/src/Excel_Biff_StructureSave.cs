@@ -112,7 +112,7 @@ internal class ChartWriter
 
             if (objSPContainer is CellRangeState objTBox)
             {
-                size += objTBox.Extent() * 90;
+                size += objTBox.Extent * 90;
             }
             else if (objSPContainer is CellRangeScanner hlink)
             {

@@ -7,7 +7,7 @@ internal class ExtendedDataRecord : BiffRecord
 		this.recordId = 427;
 		int num = shape.Data.Length;
 		this.data = new byte[16 + num];
-		BinaryCodec.WriteRegion(shape.Range(), this.data, 0);
+		BinaryCodec.WriteRegion(shape.Range, this.data, 0);
 		Array.Copy(shape.Data, 0, this.data, 16, num);
 	}
 }

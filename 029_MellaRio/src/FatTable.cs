@@ -52,7 +52,7 @@ internal class FatTable
     if (source == null)
       throw new ArgumentNullException(RecordTableEnumerator.b("", 4));
     this.stream = file.BaseStream();
-    List<int> startBlocks = chain.FatEntries();
+    List<int> startBlocks = chain.FatEntries;
     sectorSize = header.SectorSize;
     this.sectorShift = header.SectorShift;
     bytesPerExtent = sectorSize;
@@ -220,7 +220,7 @@ internal class FatTable
     byte[] buffer = new byte[length];
     chain.LoadChain(fatSectorCount, this);
     this.EnsureFatSectors(fatSectorCount, chain);
-    List<int> fatSectors = chain.FatEntries();
+    List<int> fatSectors = chain.FatEntries;
     int index = 0;
     int entryIndex = 0;
     while (index < fatSectorCount)
@@ -238,7 +238,7 @@ internal class FatTable
   {
     if (chain == null)
       throw new ArgumentNullException(RecordTableEnumerator.b("", 6));
-    List<int> fatSectors = chain.FatEntries();
+    List<int> fatSectors = chain.FatEntries;
     int count = fatSectors.Count;
     if (count >= required)
       return;

@@ -11,23 +11,23 @@ internal class FlagWriter : BiffRecord
 	{
 		this.data = new byte[17];
 		byte flags = 0;
-		if (state.IsReadOnly())
+		if (state.IsReadOnly)
 		{
 			flags |= 1;
 		}
-		if (state.IsEnabled())
+		if (state.IsEnabled)
 		{
 			flags |= 2;
 		}
-		if (state.Tag() != null)
+		if (state.Tag != null)
 		{
 			flags |= 4;
 		}
 		this.data[0] = flags;
-		Array.Copy(BitConverter.GetBytes((double)state.Priority()), 0, this.data, 1, 8);
-		if (state.Tag() != null)
+		Array.Copy(BitConverter.GetBytes((double)state.Priority), 0, this.data, 1, 8);
+		if (state.Tag != null)
 		{
-			Array.Copy(BitConverter.GetBytes((double)state.Tag()), 0, this.data, 9, 8);
+			Array.Copy(BitConverter.GetBytes((double)state.Tag), 0, this.data, 9, 8);
 		}
 	}
 }

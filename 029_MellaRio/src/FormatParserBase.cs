@@ -17,7 +17,7 @@ internal abstract class FormatParserBase : ExpressionEvaluator
         Context = A_0;
         if (A_1 == null)
         {
-            A_1 = A_0.Label();
+            A_1 = A_0.Label;
         }
         char[] array = A_1.ToCharArray();
         this.Parse(array, 0, array.Length);
@@ -36,9 +36,9 @@ internal abstract class FormatParserBase : ExpressionEvaluator
             Output.SetKindAndText(ValueKind6.Text, A_2.ToString());
             return Output;
         }
-        if (!ColorHelper.adjm(Context.Tint()))
+        if (!ColorHelper.adjm(Context.Tint))
         {
-            Output.SetTint(Context.Tint());
+            Output.SetTint(Context.Tint);
         }
         return Output;
     }
@@ -79,12 +79,12 @@ internal abstract class FormatParserBase : ExpressionEvaluator
 
     protected DateTime ConvertToDate(double A_0)
     {
-        return ExcelDateConverter.ToDateTime(A_0, Context.Palette().mlk());
+        return ExcelDateConverter.ToDateTime(A_0, Context.Palette.mlk());
     }
 
     protected double ConvertToSerial(DateTime A_0)
     {
-        return ExcelDateConverter.ToSerialDays(A_0, Context.Palette().mlk());
+        return ExcelDateConverter.ToSerialDays(A_0, Context.Palette.mlk());
     }
 
     protected int AppendBuffer(MarkedTextBuffer A_0, MarkedTextBuffer A_1, System.Text.StringBuilder A_2, int A_3)

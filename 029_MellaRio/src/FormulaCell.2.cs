@@ -416,7 +416,7 @@ internal class FormulaCell
       throw new FormulaException3((ErrorCode) 3, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("\x0008\x0008\0碄硆愈嵊䊌", 5));
     if (value[0] == '=')
     {
-      if (this.Context.RangeCount() < 1)
+      if (this.Context.RangeCount < 1)
         throw new FormulaException3((ErrorCode) 3, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("\x0008\x0008\0碄硆愈嵊䊌", 5));
       int[] origin = this.Context.GetBoundingOrigin();
       int row = origin[0];
@@ -487,39 +487,39 @@ internal class FormulaCell
         if (options == null || this.Context.ranges.Count != 1)
           break;
         string rangeList = this.BuildRangeList(this.Context.ranges);
-        if (options.IsVisible())
+        if (options.IsVisible)
         {
           stringBuilder.Append(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("\x0002\x0002\0僠", 2));
           stringBuilder.Append(rangeList);
           stringBuilder.Append(')');
           stringBuilder.Append('*');
-          stringBuilder.Append(options.Thickness());
+          stringBuilder.Append(options.Thickness);
           stringBuilder.Append(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("\x0002\x0002\0僠", 2));
-          stringBuilder.Append(options.IsEnabled() ? MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("\x0007\x0007\0アᅂ∄⍆", 2) : MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("\x0006\x0006\0ェᄁℂ", 2));
+          stringBuilder.Append(options.IsEnabled ? MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("\x0007\x0007\0アᅂ∄⍆", 2) : MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("\x0006\x0006\0ェᄁℂ", 2));
           stringBuilder.Append(rangeList);
           stringBuilder.Append(',');
           stringBuilder.Append(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("\x0002\x0002\0僠", 2));
           stringBuilder.Append(rangeList);
           stringBuilder.Append(')');
           stringBuilder.Append('*');
-          stringBuilder.Append(options.Thickness());
+          stringBuilder.Append(options.Thickness);
           stringBuilder.Append(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("\x0002\x0002\0僠", 2));
-          stringBuilder.Append(options.IsEnabled() ? MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("\x0007\x0007\0アᅂ∄⍆", 2) : MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("\x0006\x0006\0ェᄁℂ", 2));
+          stringBuilder.Append(options.IsEnabled ? MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("\x0007\x0007\0アᅂ∄⍆", 2) : MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("\x0006\x0006\0ェᄁℂ", 2));
           stringBuilder.Append(rangeList);
           stringBuilder.Append(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("\x0002\x0002\0僠", 2));
-          stringBuilder.Append(options.IsEnabled() ? MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("\x0007\x0007\0アᅂ∄⍆", 2) : MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("\x0006\x0006\0ェᄁℂ", 2));
+          stringBuilder.Append(options.IsEnabled ? MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("\x0007\x0007\0アᅂ∄⍆", 2) : MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("\x0006\x0006\0ェᄁℂ", 2));
           stringBuilder.Append(str1);
           break;
         }
         stringBuilder.Append(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("\x0002\x0002\0僠", 2));
-        stringBuilder.Append(options.IsEnabled() ? MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("\x0007\x0007\0アᅂ∄⍆", 2) : MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("\x0006\x0006\0ェᄁℂ", 2));
+        stringBuilder.Append(options.IsEnabled ? MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("\x0007\x0007\0アᅂ∄⍆", 2) : MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("\x0006\x0006\0ェᄁℂ", 2));
         stringBuilder.Append(rangeList);
         stringBuilder.Append(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("\x0002\x0002\0僠", 2));
-        stringBuilder.Append(options.Thickness());
+        stringBuilder.Append(options.Thickness);
         stringBuilder.Append(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("\x0002\x0002\0僠", 2));
         stringBuilder.Append(rangeList);
         stringBuilder.Append(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("\x0002\x0002\0僠", 2));
-        stringBuilder.Append(options.IsEnabled() ? MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("\x0007\x0007\0アᅂ∄⍆", 2) : MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("\x0006\x0006\0ェᄁℂ", 2));
+        stringBuilder.Append(options.IsEnabled ? MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("\x0007\x0007\0アᅂ∄⍆", 2) : MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("\x0006\x0006\0ェᄁℂ", 2));
         stringBuilder.Append(str1);
         break;
       case (ValueKind3) 6:

@@ -532,7 +532,7 @@ internal class FormulaCell3
             }
             return result;
         }
-        if (this.Host.RangeCount() < 1)
+        if (this.Host.RangeCount < 1)
         {
             throw new CriteriaException((StatusCode)3, RecordTableEnumerator.b("", 17));
         }

@@ -36,13 +36,13 @@ internal partial class FormulaDecoder3
 		for (int i = 0; i < workbook.GetExternalReferences().Count; i++)
 		{
 			ExternalReference2 reference = workbook.GetExternalReferences()[i];
-			if (reference.IsLocal())
+			if (reference.IsLocal)
 			{
 				skipped++;
 				continue;
 			}
 			if (reference.Kind() == ExternalReferenceKind.Workbook
-				&& (reference.WorkbookName() == null || reference.WorkbookName().Trim() == ""))
+				&& (reference.WorkbookName == null || reference.WorkbookName.Trim() == ""))
 			{
 				skipped++;
 				continue;
@@ -89,12 +89,12 @@ internal partial class FormulaDecoder3
 			ushort row = BitConverter.ToUInt16(data, index + 1);
 			byte column = data[index + 3];
 			Cell3 source = cell.Workbook2().GetCell(row, column, false);
-			if (source.Info() == null)
+			if (source.Info == null)
 			{
 				return null;
 			}
 			StringBuilder text = new StringBuilder();
-			CellFormatRecord2 info = source.Info();
+			CellFormatRecord2 info = source.Info;
 			text.Append(RecordTableEnumerator.Decode("", 0));
 			if (info.IsEmphasized)
 			{

@@ -752,7 +752,7 @@ internal partial class FormulaEvaluator3 {
         }
         if (result is CellRange6) {
             CellRange6 range = (CellRange6)result;
-            RangeBounds bounds = range.Bounds();
+            RangeBounds bounds = range.Bounds;
             bool isArray = cell != null && cell.IsArray();
             return EvaluateNode(node, range.SheetData(), cell, bounds.FirstX, bounds.LastX, bounds.FirstY, bounds.LastY, isArray, true);
         }

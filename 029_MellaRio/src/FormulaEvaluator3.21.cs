@@ -331,18 +331,18 @@ internal partial class FormulaEvaluator3
                             break;
                         case 4:
                         case 5:
-                            return new CellAnchor { Range = range.Bounds(), SheetIndex = range.SheetData().RowCount() };
+                            return new CellAnchor { Range = range.Bounds, SheetIndex = range.SheetData().RowCount() };
                         case 6:
                             if (node.Parent().Children()[0] != (object)node)
                             {
                                 useFirstCell = true;
                                 break;
                             }
-                            return new CellAnchor { Range = range.Bounds(), SheetIndex = range.SheetData().RowCount() };
+                            return new CellAnchor { Range = range.Bounds, SheetIndex = range.SheetData().RowCount() };
                         case 7:
-                            return (double)(range.FirstColumn() + 1);
+                            return (double)(range.FirstColumn + 1);
                         case 8:
-                            return (double)(range.FirstRow() + 1);
+                            return (double)(range.FirstRow + 1);
                         case 9:
                             return (double)range.Width();
                         case 10:
@@ -356,7 +356,7 @@ internal partial class FormulaEvaluator3
         }
         if (!useFirstCell)
         {
-            return this.ReadRangeValues(node, range.SheetData(), cell, range.FirstColumn(), range.FirstColumn() + range.Width() - 1, range.FirstRow(), range.FirstRow() + range.Height() - 1);
+            return this.ReadRangeValues(node, range.SheetData(), cell, range.FirstColumn, range.FirstColumn + range.Width() - 1, range.FirstRow, range.FirstRow + range.Height() - 1);
         }
         Cell firstCell = range.kcn(0, 0);
         return this.EvaluateCellValue(null, firstCell.Context().aect(), cell, firstCell.Row(), firstCell.Column());

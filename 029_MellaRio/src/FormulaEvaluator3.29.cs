@@ -128,13 +128,13 @@ internal partial class FormulaEvaluator3
       case 67:
       case 99:
         CellRecord record = this.Context.Sheets().Names().GetItem(BitConverter.ToUInt16(node.Payload(), 1) - 1);
-        CellRange6 range = record.ResolveRange();
+        CellRange6 range = record.ResolveRange;
         if (range == null)
           return null;
         result = new int[4]
         {
-          range.FirstColumn(),
-          range.FirstRow(),
+          range.FirstColumn,
+          range.FirstRow,
           firstSheet,
           range.SheetData().Index()
         };

@@ -158,9 +158,9 @@ internal partial class FormulaEvaluator3
 				return cell.ComputedValue();
 			}
 			object value = EvaluateToken(node, cell);
-			if (cell.Locked())
+			if (cell.Locked)
 			{
-				cell.Locked(false);
+				cell.Locked = false;
 				cell.Mode((byte)2);
 				return cell.ConvertValue();
 			}

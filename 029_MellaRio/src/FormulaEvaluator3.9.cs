@@ -16,7 +16,7 @@ internal partial class FormulaEvaluator3
     private object ParseSegment(CellRecord record, DocumentNode node, Cell cell, int pivot)
     {
         int srcRow, c;
-        if (!Context.IsPending())
+        if (!Context.IsPending)
         {
             return ErrorValue2.Ref;
         }

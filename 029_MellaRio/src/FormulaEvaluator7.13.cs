@@ -557,7 +557,7 @@ internal partial class FormulaEvaluator7
         }
 
         CellRange6 range = (CellRange6)result;
-        RangeBounds bounds = range.Bounds();
+        RangeBounds bounds = range.Bounds;
         Worksheet2 sheet = range.SheetData();
         bool isArray = cell != null && cell.IsArray();
         return EvaluateExpression(node, sheet, cell, bounds.FirstX, bounds.LastX, bounds.FirstY, bounds.LastY, isArray, true);

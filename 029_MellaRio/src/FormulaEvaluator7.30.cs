@@ -30,14 +30,14 @@ internal partial class FormulaEvaluator7
             case 99:
                 int nameIndex = BitConverter.ToUInt16(node.Payload(), 1) - 1;
                 CellRecord record = Context.Sheets().Names().GetRecord(nameIndex);
-                CellRange6 range = record.ResolveRange();
+                CellRange6 range = record.ResolveRange;
                 if (range == null)
                 {
                     return null;
                 }
                 result = new int[4];
-                result[0] = range.FirstColumn();
-                result[1] = range.FirstRow();
+                result[0] = range.FirstColumn;
+                result[1] = range.FirstRow;
                 result[2] = bookIndex;
                 result[3] = range.SheetData().Index();
                 break;

@@ -357,7 +357,7 @@ internal partial class FormulaEvaluator7
 			return null;
 		}
 		object value = GetCellValue(target);
-		if (IsRecalculating && target.IsRecord() && target.Locked() && cell != null && !cell.Locked())
+		if (IsRecalculating && target.IsRecord() && target.Locked && cell != null && !cell.Locked)
 		{
 			string key = string.Concat(cell.Context().Worksheet().SheetName(), RecordTableEnumerator.b("照珗七\u0006䨎ኁ䏖", 18), cell.Address());
 			CacheEntry entry = new CacheEntry();
@@ -367,7 +367,7 @@ internal partial class FormulaEvaluator7
 			entry.dirty = false;
 			entry.version = entryMap.Count;
 			entry.cell = cell;
-			cell.Locked(true);
+			cell.Locked = true;
 			EntryMap()[key] = entry;
 			EntryList.Add(entry);
 		}

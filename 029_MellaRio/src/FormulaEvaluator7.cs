@@ -244,7 +244,7 @@ internal partial class FormulaEvaluator7 {
           }
           if ((resolveCells == true)) {
             values[rowOffset][columnOffset] = this.GetCellValue(cell);
-            if (cell.IsRecord() && cell.Locked()) {
+            if (cell.IsRecord() && cell.Locked) {
               range.IsHidden = true;
             }
           }

@@ -327,7 +327,7 @@ internal partial class FormulaExpression : IRecordProperties
 					record.frg = "";
 				}
 			}
-			if (cell.IsValid())
+			if (cell.IsValid)
 			{
 				shape = cell.GetRoot();
 			}
@@ -550,11 +550,11 @@ internal partial class FormulaExpression : IRecordProperties
 			{
 				return 0;
 			}
-			if (range.RowCount() == 1)
+			if (range.RowCount == 1)
 			{
-				return range.ColumnCount();
+				return range.ColumnCount;
 			}
-			return range.RowCount();
+			return range.RowCount;
 		}
 		case ValueKind4.Union:
 		{

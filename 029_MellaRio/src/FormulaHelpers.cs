@@ -311,7 +311,7 @@ internal abstract class FormulaHelpers
 				ErrorLog.LogMessage("What else? " + left.DataType());
 				return -1;
 			case SlotKind.Number:
-				return CompareWithNumber(left, ((NumberValue2)right).Value47());
+				return CompareWithNumber(left, ((NumberValue2)right).Value47);
 		}
 		ErrorLog.LogMessage("What else? " + right.DataType());
 		return -1;
@@ -326,7 +326,7 @@ internal abstract class FormulaHelpers
 			case SlotKind.Text:
 				return 1;
 			case SlotKind.Number:
-				double current = ((NumberValue2)value).Value47();
+				double current = ((NumberValue2)value).Value47;
 				if (ApproximateMath.AreApproximatelyEqual(current, number))
 				{
 					return 0;
@@ -386,7 +386,7 @@ internal abstract class FormulaHelpers
 				}
 				return 1;
 			case SlotKind.Number:
-				double num = ((NumberValue2)value).Value47();
+				double num = ((NumberValue2)value).Value47;
 				if (num < 0d)
 				{
 					return -1;
@@ -481,7 +481,7 @@ internal abstract class FormulaHelpers
 						{
 							return false;
 						}
-						return ApproximateMath.AreApproximatelyEqual(number.Value47(), ((NumberValue2)operand).Value47());
+						return ApproximateMath.AreApproximatelyEqual(number.Value47, ((NumberValue2)operand).Value47);
 					default:
 						return criteria.TokenCode() == 14;
 				}
@@ -571,7 +571,7 @@ internal abstract class FormulaHelpers
 			{
 				return ErrorToken.ValueError;
 			}
-			values[i] = number.Value47();
+			values[i] = number.Value47;
 		}
 		return null;
 	}
@@ -659,11 +659,11 @@ internal abstract class FormulaHelpers
 			{
 				return ErrorToken.ValueError;
 			}
-			if (!context.IsWithinRange(number.Value47()))
+			if (!context.IsWithinRange(number.Value47))
 			{
 				return ErrorToken.NumberError;
 			}
-			values[i] = context.FromSerialNumber(number.Value47());
+			values[i] = context.FromSerialNumber(number.Value47);
 		}
 		return null;
 	}
@@ -705,7 +705,7 @@ internal abstract class FormulaHelpers
 					}
 					break;
 				case SlotKind.Number:
-					values[i] = new ComplexNumber(((NumberValue2)arg).Value47(), 0d);
+					values[i] = new ComplexNumber(((NumberValue2)arg).Value47, 0d);
 					break;
 				default:
 					return ErrorToken.NumberError;
@@ -778,7 +778,7 @@ internal abstract class FormulaHelpers
 			}
 			if (errorCode == 0)
 			{
-				int count = (int)((NumberValue2)result).Value47();
+				int count = (int)((NumberValue2)result).Value47;
 				if (count < values.Length)
 				{
 					double[] trimmed = new double[count];
@@ -887,7 +887,7 @@ internal abstract class FormulaHelpers
 				}
 				continue;
 			}
-			values[count++] = number.Value47();
+			values[count++] = number.Value47;
 		}
 		if (count < values.Length)
 		{
@@ -1001,7 +1001,7 @@ internal abstract class FormulaHelpers
 			}
 			else
 			{
-				matrix[currentRow][currentColumn] = number.Value47();
+				matrix[currentRow][currentColumn] = number.Value47;
 			}
 			column = currentColumn + 1;
 			if (column == matrix[0].Length)

@@ -549,7 +549,7 @@ internal class FormulaParser5
 					};
 					break;
 				case 3:
-					if (sections[2].Parser() == ProtectionLevel.Text && !((CellFormatWriter)sections[2]).IsSingleSection())
+					if (sections[2].Parser() == ProtectionLevel.Text && !((CellFormatWriter)sections[2]).IsSingleSection)
 					{
 						result = sections[2];
 						sections = new IPtgFactory[] { sections[0], sections[1] };

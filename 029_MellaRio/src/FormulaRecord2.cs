@@ -553,40 +553,40 @@ internal partial class FormulaRecord2
                 if (settings != null && Sheet.aydp.Count == 1)
                 {
                     string range = this.BuildRangeList(Sheet.aydp);
-                    if (settings.IsEnabled())
+                    if (settings.IsEnabled)
                     {
                         sb.Append("");
                         sb.Append(range);
                         sb.Append(')');
                         sb.Append('*');
-                        sb.Append(settings.Limit());
+                        sb.Append(settings.Limit);
                         sb.Append("");
-                        sb.Append(settings.IsVisible() ? "" : "");
+                        sb.Append(settings.IsVisible ? "" : "");
                         sb.Append(range);
                         sb.Append(',');
                         sb.Append("");
                         sb.Append(range);
                         sb.Append(')');
                         sb.Append('*');
-                        sb.Append(settings.Limit());
+                        sb.Append(settings.Limit);
                         sb.Append("");
-                        sb.Append(settings.IsVisible() ? "" : "");
+                        sb.Append(settings.IsVisible ? "" : "");
                         sb.Append(range);
                         sb.Append("");
-                        sb.Append(settings.IsVisible() ? "" : "");
+                        sb.Append(settings.IsVisible ? "" : "");
                         sb.Append(cell);
                     }
                     else
                     {
                         sb.Append("");
-                        sb.Append(settings.IsVisible() ? "" : "");
+                        sb.Append(settings.IsVisible ? "" : "");
                         sb.Append(range);
                         sb.Append("");
-                        sb.Append(settings.Limit());
+                        sb.Append(settings.Limit);
                         sb.Append("");
                         sb.Append(range);
                         sb.Append("");
-                        sb.Append(settings.IsVisible() ? "" : "");
+                        sb.Append(settings.IsVisible ? "" : "");
                         sb.Append(cell);
                     }
                 }

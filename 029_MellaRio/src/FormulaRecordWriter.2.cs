@@ -230,16 +230,16 @@ internal class FormulaRecordWriter : PacketBase
 			{
 				ViewSettings settings = record.Options();
 				byte flags = 0;
-				if (!settings.IsVisible())
+				if (!settings.IsVisible)
 				{
 					flags |= 1;
 				}
-				if (settings.IsEnabled())
+				if (settings.IsEnabled)
 				{
 					flags |= 2;
 				}
 				buffer[offset] = flags;
-				Array.Copy(BitConverter.GetBytes((short)settings.Limit()), 0, buffer, offset + 1, 2);
+				Array.Copy(BitConverter.GetBytes((short)settings.Limit), 0, buffer, offset + 1, 2);
 				break;
 			}
 			case TokenKind.ContainsText:
@@ -426,16 +426,16 @@ internal class FormulaRecordWriter : PacketBase
 	{
 		buffer[offset] = 4;
 		offset += 3;
-		if (!settings.IsVisible())
+		if (!settings.IsVisible)
 		{
 			buffer[offset] |= 1;
 		}
-		if (settings.IsEnabled())
+		if (settings.IsEnabled)
 		{
 			buffer[offset] |= 2;
 		}
 		offset++;
-		Array.Copy(BitConverter.GetBytes((short)settings.Limit()), 0, buffer, offset, 2);
+		Array.Copy(BitConverter.GetBytes((short)settings.Limit), 0, buffer, offset, 2);
 		offset += 2;
 		return offset;
 	}

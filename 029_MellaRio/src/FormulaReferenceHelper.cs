@@ -799,9 +799,9 @@ return cell.Data().GetRange();
 
 public static CellRange7 ResolveRecordEntry(CellRangeStyle A_0, out bool A_1, out bool A_2)
 {
-A_1= !(A_0.Address() == null);
-A_2=A_0.HasFormats();
-return A_0.Bounds();
+A_1= !(A_0.Address == null);
+A_2=A_0.HasFormats;
+return A_0.Bounds;
 }
 
 public static void ReadRecordFlags(CellRangeStyle A_0, int A_1, out bool A_2, out bool A_3, out int A_4)
@@ -810,12 +810,12 @@ SheetCellState state=null;
 for (int index=0; index < A_0.FormatList().Count; index++)
 {
 state=A_0.FormatList().GetItem(index);
-if (state.Depth() == A_1)
+if (state.Depth == A_1)
 {
 break;
 }
 }
-if (state == null || state.Kind() != CellChangeKind.Span)
+if (state == null || state.Kind != CellChangeKind.Span)
 {
 A_3=A_2=false;
 A_4=0;
@@ -837,7 +837,7 @@ SheetCellState state=null;
 for (int index=0; index < A_0.FormatList().Count; index++)
 {
 state=A_0.FormatList().GetItem(index);
-if (state.Depth() == A_1)
+if (state.Depth == A_1)
 {
 break;
 }

@@ -567,12 +567,12 @@ internal partial class FormulaWriter
 							}
 						}
 					}
-					else if (token.Rule.Value == null && A_0.Range().StyleName() != null)
+					else if (token.Rule.Value == null && A_0.Range().StyleName != null)
 					{
 						if ((int)workbook.Document().LanguageId() == 0)
 						{
 							bool flag = true;
-							if (A_0.Range().StyleName().ToLower() == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17))
+							if (A_0.Range().StyleName.ToLower() == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17))
 							{
 								flag = false;
 							}
@@ -585,7 +585,7 @@ internal partial class FormulaWriter
 						else
 						{
 							bool flag2 = true;
-							if (A_0.Range().StyleName().ToLower() == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17))
+							if (A_0.Range().StyleName.ToLower() == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17))
 							{
 								flag2 = false;
 							}

@@ -43,7 +43,7 @@ internal class FractionSlashToken : EscapedLiteral
 		if(cond==null)
 		return Text;
 
-		if(cond.FormatType()==CellFormatType.DateTime)
+		if(cond.FormatType==CellFormatType.DateTime)
 		{
 			return System.Globalization.DateTimeFormatInfo.CurrentInfo.DateSeparator;
 		}

@@ -203,11 +203,11 @@ internal class FrameFormat2
         protection.length = length;
         protection.offset = offset;
         protection.width = width;
-        protection.Capacity(capacity);
-        protection.Threshold(threshold);
+        protection.Capacity = capacity;
+        protection.Threshold = threshold;
         protection.Index(index);
-        protection.Order(order);
-        protection.Border(border);
+        protection.Order = order;
+        protection.Border = border;
         protection.visible = false;
         CellsColor color = new CellsColor(item.ParentSheet());
         color.Color = System.Drawing.Color.Black;
@@ -224,11 +224,11 @@ internal class FrameFormat2
         {
             return false;
         }
-        if (protection.Capacity() != capacity || protection.Threshold() != threshold || protection.Index() != index || protection.Order() != order || protection.Border() != border)
+        if (protection.Capacity != capacity || protection.Threshold != threshold || protection.Index != index || protection.Order != order || protection.Border != border)
         {
             return false;
         }
-        if (protection.Visible() || protection.RawSpacing() != rawSpacing)
+        if (protection.Visible || protection.RawSpacing != rawSpacing)
         {
             return false;
         }
@@ -351,11 +351,11 @@ internal class FrameFormat2
         {
             return 0d;
         }
-        if (protection.Capacity() != protection.Threshold())
+        if (protection.Capacity != protection.Threshold)
         {
             return 1d;
         }
-        return protection.Capacity() / 100000d;
+        return protection.Capacity / 100000d;
     }
 
     public void SetBorderWeight(double value)
@@ -368,8 +368,8 @@ internal class FrameFormat2
         CellFormat10 protection = item.FillFormat().GetProtection();
         if (protection != null)
         {
-            protection.Capacity((int)(value * 100000d));
-            protection.Threshold((int)(value * 100000d));
+            protection.Capacity = (int)(value * 100000d);
+            protection.Threshold = (int)(value * 100000d);
         }
     }
 
@@ -378,7 +378,7 @@ internal class FrameFormat2
         CellFormat10 protection = item.FillFormat().GetProtection();
         if (protection != null)
         {
-            return protection.Length();
+            return protection.Length;
         }
         CellStyle5 patterns = item.FillFormat().GetPatterns();
         if (patterns != null)
@@ -398,7 +398,7 @@ internal class FrameFormat2
         CellFormat10 protection = item.FillFormat().GetProtection();
         if (protection != null)
         {
-            protection.Length(value);
+            protection.Length = value;
         }
         CellStyle5 patterns = item.FillFormat().GetPatterns();
         if (patterns != null)
@@ -412,7 +412,7 @@ internal class FrameFormat2
         CellFormat10 protection = item.FillFormat().GetProtection();
         if (protection != null)
         {
-            return protection.Width();
+            return protection.Width;
         }
         CellStyle5 patterns = item.FillFormat().GetPatterns();
         if (patterns != null)
@@ -432,7 +432,7 @@ internal class FrameFormat2
         CellFormat10 protection = item.FillFormat().GetProtection();
         if (protection != null)
         {
-            protection.Width(value);
+            protection.Width = value;
         }
         CellStyle5 patterns = item.FillFormat().GetPatterns();
         if (patterns != null)
@@ -446,7 +446,7 @@ internal class FrameFormat2
         CellFormat10 protection = item.FillFormat().GetProtection();
         if (protection != null)
         {
-            return protection.Offset();
+            return protection.Offset;
         }
         CellStyle5 patterns = item.FillFormat().GetPatterns();
         if (patterns != null)
@@ -466,7 +466,7 @@ internal class FrameFormat2
         CellFormat10 protection = item.FillFormat().GetProtection();
         if (protection != null)
         {
-            protection.Offset(value);
+            protection.Offset = value;
         }
         CellStyle5 patterns = item.FillFormat().GetPatterns();
         if (patterns != null)

@@ -31,7 +31,7 @@ internal   partial class  GridSorter
         if(source  is CellRangeStyle)
         {
     {
-    return ((CellRangeStyle)source).ResolvedBounds();
+    return ((CellRangeStyle)source).ResolvedBounds;
     }
         }
     {
@@ -62,8 +62,8 @@ internal   partial class  GridSorter
         if(value  is  CellRangeStyle)
         {
     CellRangeStyle         style = (CellRangeStyle)value;
-            sheet    =   style.Sheet().jsq();
-            Workbook    =   style.Sheet().jso();
+            sheet    =   style.Sheet.jsq();
+            Workbook    =   style.Sheet.jso();
             return;
         }
         if(value  is  Workbook3)
@@ -383,7 +383,7 @@ internal   partial class  GridSorter
         if(source  is  CellRangeStyle)
         {
     CellRangeStyle         style = (CellRangeStyle)source;
-            range    =   style.ResolvedBounds();
+            range    =   style.ResolvedBounds;
         }
 
         sheet.Workbook.rdq().acyk();

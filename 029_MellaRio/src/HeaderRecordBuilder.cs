@@ -7,7 +7,7 @@ internal class HeaderRecordBuilder : BiffRecord
     this.recordId = (short) 426;
     int length = shape.Data.Length;
     this.data = new byte[17 + length];
-    BinaryCodec.WriteRegion(shape.Range(), this.data, 0);
+    BinaryCodec.WriteRegion(shape.Range, this.data, 0);
     Array.Copy((Array) shape.Data, 0, (Array) this.data, 17, length);
   }
 }

@@ -283,13 +283,13 @@ internal class Hyperlink
         {
             return null;
         }
-        CellRange6[] ranges = namedRange.GetRanges();
+        CellRange6[] ranges = namedRange.GetRanges;
         if (ranges == null || ranges.Length == 0)
         {
             return null;
         }
         CellRange6 range = ranges[0];
         int index = range.SheetData().RowCount();
-        return sheet.Records().GetSheet(index).Context().GetCellFlagged(range.FirstColumn(), range.FirstRow(), false);
+        return sheet.Records().GetSheet(index).Context().GetCellFlagged(range.FirstColumn, range.FirstRow, false);
     }
 }

@@ -314,7 +314,7 @@ internal partial class ImageRenderer : CanvasTarget
 				{
 					continue;
 				}
-				FontInfo2 defaultFont = workbook.PageLayout().amjl();
+				FontInfo2 defaultFont = workbook.PageLayout.amjl();
 				FontInfo2 font = new FontInfo2(workbook.Sheets(), null);
 				font.CopyFrom(segment.Token);
 				if (XlsWorkbookLoader.IsMatchingFont(defaultFont.FontName(), segment.Token.ToFontStyle(), segment.Text))

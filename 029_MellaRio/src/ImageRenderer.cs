@@ -237,7 +237,7 @@ internal partial class ImageRenderer : CanvasTarget
             frame.__nad57366865126e55649ecb23(new DashedPen(Color.Black, 1f));
             ((PaintTarget)result).__n16dc368a89b428b248548431((DrawingElement)frame);
             float textWidth = ColorConverter2.zro(label, Workbook.Sheets().rid(), pageScale[1], 0);
-            TextElement2 text = new TextElement2(font.ToDescriptor(), Color.Black, new PointF(x + (width - textWidth) / 2f, (float)(height - font.Descent2() * pageScale[1])), label);
+            TextElement2 text = new TextElement2(font.ToDescriptor(), Color.Black, new PointF(x + (width - textWidth) / 2f, (float)(height - font.Descent2 * pageScale[1])), label);
             ((PaintTarget)result).__n16dc368a89b428b248548431((DrawingElement)text);
             x += width;
         }
@@ -260,7 +260,7 @@ internal partial class ImageRenderer : CanvasTarget
             frame.__nad57366865126e55649ecb23(new DashedPen(Color.Black, 1f));
             ((PaintTarget)result).__n16dc368a89b428b248548431((DrawingElement)frame);
             float textWidth = ColorConverter2.zro(label, Workbook.Sheets().rid(), pageScale[1], 0);
-            TextElement2 text = new TextElement2(font.ToDescriptor(), Color.Black, new PointF((width - textWidth) / 2f, (float)(y + rowHeight - font.Descent2() * pageScale[1])), label);
+            TextElement2 text = new TextElement2(font.ToDescriptor(), Color.Black, new PointF((width - textWidth) / 2f, (float)(y + rowHeight - font.Descent2 * pageScale[1])), label);
             ((PaintTarget)result).__n16dc368a89b428b248548431((DrawingElement)text);
             y += rowHeight;
         }

@@ -411,7 +411,7 @@ internal partial class IndexedReference : ExprNode
 			{
 				return 0;
 			}
-			Expression[][] rows = ((CellGrid)expression).Rows();
+			Expression[][] rows = ((CellGrid)expression).Rows;
 			// A grid counts as an array only when it has more than one row or more than one
 			// column; this assumes at least one row.
 			if (rows.Length > 1 || rows[0].Length > 1)

@@ -113,7 +113,7 @@ internal partial class RangeRecord : PacketBase
 
 		data = new byte[Size()];
 
-		RangeBounds bounds = shape.Range();
+		RangeBounds bounds = shape.Range;
 		Array.Copy(BitConverter.GetBytes((UInt16)bounds.FirstX), 0, this.data, 0, 2);
 		Array.Copy(BitConverter.GetBytes((UInt16)bounds.LastX), 0, this.data, 2, 2);
 		data[4] = (byte)bounds.FirstY;
@@ -150,18 +150,18 @@ internal class SheetRecord4 : PacketBase
 
 	internal void WriteCells(CellSelection selection)
 	{
-		ArrayList al = selection.Ranges2();
+		ArrayList al = selection.Ranges2;
 
 		// Nine fixed bytes, then six bytes per range: two 16-bit X bounds and two one-byte Y
 		// bounds.
 		Size((short)(9 + 6 * al.Count));
 		data = new byte[Size()];
 
-		data[0] = selection.Kind2();
+		data[0] = selection.Kind2;
 
-		Array.Copy(BitConverter.GetBytes((UInt16)selection.Row2()), 0, this.data, 1, 2);
-		Array.Copy(BitConverter.GetBytes((UInt16)selection.Column2()), 0, this.data, 3, 2);
-		Array.Copy(BitConverter.GetBytes((UInt16)selection.Index2()), 0, this.data, 5, 2);
+		Array.Copy(BitConverter.GetBytes((UInt16)selection.Row2), 0, this.data, 1, 2);
+		Array.Copy(BitConverter.GetBytes((UInt16)selection.Column2), 0, this.data, 3, 2);
+		Array.Copy(BitConverter.GetBytes((UInt16)selection.Index2), 0, this.data, 5, 2);
 		Array.Copy(BitConverter.GetBytes((UInt16)al.Count), 0, this.data, 7, 2);
 
 		int pos = 9;

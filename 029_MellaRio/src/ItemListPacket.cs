@@ -41,7 +41,7 @@ internal class ItemListPacket : PacketBase
         }
         // The cached index is written even when nothing is counted, so bytes 10-13 are replaced on
         // every call.
-        Array.Copy(BitConverter.GetBytes(collection.CachedIndex()), 0, data, 10, 4);
+        Array.Copy(BitConverter.GetBytes(collection.CachedIndex), 0, data, 10, 4);
         if (num != 0)
         {
             Array.Copy(BitConverter.GetBytes(num), 0, data, 14, 4);

@@ -241,7 +241,7 @@ internal partial struct LabelRenderer {
                     // Only values that are not auto-scaled are multiplied by ten to the power of
                     // the cursor status, so a status of 3 shows 2 as 2000.
                     if (!axis.IsAutoScaled()) {
-                        displayValue = displayValue * Math.Pow(10d, (int)axis.Cursor().Status());
+                        displayValue = displayValue * Math.Pow(10d, (int)axis.Cursor().Status);
                     }
                     if (useSeriesFormat) {
                         text = CellTextRenderer.FormatValue(preview.RendererHost(), (object)displayValue, numberFormat, linked);
@@ -278,7 +278,7 @@ internal partial struct LabelRenderer {
                     string text = "";
                     Color color = format.ForeColor();
                     if (!axis.IsAutoScaled()) {
-                        displayValue = displayValue * Math.Pow(10d, (int)axis.Cursor().Status());
+                        displayValue = displayValue * Math.Pow(10d, (int)axis.Cursor().Status);
                     }
                     if (useSeriesFormat) {
                         text = CellTextRenderer.FormatValue(preview.RendererHost(), (object)displayValue, numberFormat, linked);

@@ -369,8 +369,8 @@ internal class LegacyFrameHeader : PacketBase
 			data[15] |= (byte)index;
 		}
 
-		color = style.Annotation2().Fill();
-		lineStyle = style.Annotation2().Style();
+		color = style.Annotation2().Fill;
+		lineStyle = style.Annotation2().Style;
 		if ( lineStyle != ImageLayer.None )
 		{
 			index = ResolveWithResolver( style, color, out isExcelColor );
@@ -420,7 +420,7 @@ internal class LegacyFrameHeader : PacketBase
 			data[11] |= (byte)((byte)lineStyle << 4);
 		}
 
-		lineStyle = style.Annotation2().Style();
+		lineStyle = style.Annotation2().Style;
 		if ( lineStyle != ImageLayer.None )
 		{
 			// The diagonal style spans bits 5-7 of byte 16 and bit 0 of byte 0x11; shifting by 5
@@ -436,7 +436,7 @@ internal class LegacyFrameHeader : PacketBase
 			{
 				data[0x11] &= 0xfe;
 			}
-			data[13] |= (byte)(style.Annotation2().EdgeState() << 6);
+			data[13] |= (byte)(style.Annotation2().EdgeState << 6);
 		}
 	}
 #endregion

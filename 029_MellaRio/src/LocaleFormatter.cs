@@ -293,23 +293,23 @@ internal class LocaleFormatter
 			formatStrings[12] = MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 19);
 			formatStrings[13] = MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 19);
 			builder.Length = 0;
-			formatStrings[14] = AppendFormatParts(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 19), formatParser.MonthPart(), formatParser.DayPart(), builder).ToString();
+			formatStrings[14] = AppendFormatParts(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 19), formatParser.MonthPart, formatParser.DayPart, builder).ToString();
 			if (!LocaleCodes.AreLanguagesEqual(7, localeId))
 			{
 				builder.Length = 0;
-				formatStrings[15] = builder.Append(formatParser.DayPart()).Append(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 19))
+				formatStrings[15] = builder.Append(formatParser.DayPart).Append(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 19))
 					.ToString();
 				builder.Length = 0;
-				formatStrings[16] = builder.Append(formatParser.DayPart()).Append(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 19))
+				formatStrings[16] = builder.Append(formatParser.DayPart).Append(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 19))
 					.ToString();
 			}
 			else
 			{
 				builder.Length = 0;
-				formatStrings[15] = builder.Append(formatParser.DayPart()).Append(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 19))
+				formatStrings[15] = builder.Append(formatParser.DayPart).Append(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 19))
 					.ToString();
 				builder.Length = 0;
-				formatStrings[16] = builder.Append(formatParser.DayPart()).Append(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 19))
+				formatStrings[16] = builder.Append(formatParser.DayPart).Append(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 19))
 					.ToString();
 			}
 			formatStrings[17] = MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 19);
@@ -317,9 +317,9 @@ internal class LocaleFormatter
 			formatStrings[19] = MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 19);
 			formatStrings[20] = MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 19);
 			builder.Length = 0;
-			formatStrings[21] = builder.Append(formatParser.HourPart()).Append(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 19)).Append(formatParser.MinutePart())
+			formatStrings[21] = builder.Append(formatParser.HourPart).Append(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 19)).Append(formatParser.MinutePart)
 				.Append(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 19))
-				.Append(formatParser.SecondPart())
+				.Append(formatParser.SecondPart)
 				.ToString();
 			builder.Length = 0;
 			formatStrings[22] = builder.Append(formatStrings[14]).Append(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 19)).ToString();
@@ -329,29 +329,29 @@ internal class LocaleFormatter
 			formatStrings[26] = formatStrings[25];
 			builder.Length = 0;
 			formatStrings[27] = builder.Append(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 19)).Append('年').Append('"')
-				.Append(formatParser.MonthPart())
+				.Append(formatParser.MonthPart)
 				.Append('"')
 				.Append('月')
 				.Append('"')
 				.ToString();
 			builder.Length = 0;
-			formatStrings[28] = builder.Append(formatParser.MonthPart()).Append('"').Append('月')
+			formatStrings[28] = builder.Append(formatParser.MonthPart).Append('"').Append('月')
 				.Append('"')
-				.Append(formatParser.DayPart())
+				.Append(formatParser.DayPart)
 				.Append('"')
 				.Append('日')
 				.Append('"')
 				.ToString();
 			formatStrings[29] = formatStrings[28];
 			builder.Length = 0;
-			formatStrings[30] = builder.Append(formatParser.MonthPart()).Append(formatParser.DateSeparator()).Append(formatParser.DayPart())
-				.Append(formatParser.DateSeparator())
+			formatStrings[30] = builder.Append(formatParser.MonthPart).Append(formatParser.DateSeparator).Append(formatParser.DayPart)
+				.Append(formatParser.DateSeparator)
 				.Append(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 19))
 				.ToString();
 			builder.Length = 0;
-			formatStrings[31] = AppendFormatPartsWide(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 19), MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 19) + '年' + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 19), formatParser.MonthPart(), MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 19) + '月' + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 19), formatParser.DayPart(), MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 19) + '日' + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 19), builder).ToString();
+			formatStrings[31] = AppendFormatPartsWide(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 19), MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 19) + '年' + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 19), formatParser.MonthPart, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 19) + '月' + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 19), formatParser.DayPart, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 19) + '日' + MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 19), builder).ToString();
 			builder.Length = 0;
-			formatStrings[32] = builder.Append(formatParser.HourPart()).Append('"').Append('时')
+			formatStrings[32] = builder.Append(formatParser.HourPart).Append('"').Append('时')
 				.Append(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", 19))
 				.Append('分')
 				.Append('"')
@@ -514,7 +514,7 @@ internal class LocaleFormatter
 
 	internal StringBuilder AppendLocaleFormat(StringBuilder builder)
 	{
-		return AppendFormatParts(formatParser.YearPart(), formatParser.MonthPart(), formatParser.DayPart(), builder);
+		return AppendFormatParts(formatParser.YearPart, formatParser.MonthPart, formatParser.DayPart, builder);
 	}
 
 	internal StringBuilder AppendFormatParts(string year, string month, string day, StringBuilder builder)
@@ -523,48 +523,48 @@ internal class LocaleFormatter
 		{
 			builder = new StringBuilder();
 		}
-		switch (formatParser.DateKind())
+		switch (formatParser.DateKind)
 		{
 		case DateFormatKind.YearMonthDay:
 			builder.Append(year);
-			builder.Append(formatParser.DateSeparator());
+			builder.Append(formatParser.DateSeparator);
 			builder.Append(month);
-			builder.Append(formatParser.DateSeparator());
+			builder.Append(formatParser.DateSeparator);
 			builder.Append(day);
 			break;
 		case DateFormatKind.DayMonthYear:
 			builder.Append(day);
-			builder.Append(formatParser.DateSeparator());
+			builder.Append(formatParser.DateSeparator);
 			builder.Append(month);
-			builder.Append(formatParser.DateSeparator());
+			builder.Append(formatParser.DateSeparator);
 			builder.Append(year);
 			break;
 		case DateFormatKind.MonthDayYear:
 			builder.Append(month);
-			builder.Append(formatParser.DateSeparator());
+			builder.Append(formatParser.DateSeparator);
 			builder.Append(day);
-			builder.Append(formatParser.DateSeparator());
+			builder.Append(formatParser.DateSeparator);
 			builder.Append(year);
 			break;
 		case DateFormatKind.YearDayMonth:
 			builder.Append(year);
-			builder.Append(formatParser.DateSeparator());
+			builder.Append(formatParser.DateSeparator);
 			builder.Append(day);
-			builder.Append(formatParser.DateSeparator());
+			builder.Append(formatParser.DateSeparator);
 			builder.Append(month);
 			break;
 		case DateFormatKind.MonthYearDay:
 			builder.Append(month);
-			builder.Append(formatParser.DateSeparator());
+			builder.Append(formatParser.DateSeparator);
 			builder.Append(year);
-			builder.Append(formatParser.DateSeparator());
+			builder.Append(formatParser.DateSeparator);
 			builder.Append(day);
 			break;
 		case DateFormatKind.DayYearMonth:
 			builder.Append(day);
-			builder.Append(formatParser.DateSeparator());
+			builder.Append(formatParser.DateSeparator);
 			builder.Append(year);
-			builder.Append(formatParser.DateSeparator());
+			builder.Append(formatParser.DateSeparator);
 			builder.Append(month);
 			break;
 		}
@@ -577,7 +577,7 @@ internal class LocaleFormatter
 		{
 			builder = new StringBuilder();
 		}
-		switch (formatParser.DateKind())
+		switch (formatParser.DateKind)
 		{
 		case DateFormatKind.YearMonthDay:
 			builder.Append(year);

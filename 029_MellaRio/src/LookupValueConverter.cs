@@ -128,7 +128,7 @@ internal class LookupValueConverter : FormatParserBase
 
 		for (int i = 0; i < m_items.Length; i++)
 		{
-			if (m_filters[i].etj(typeCode, value, Context.Palette().mlk()))
+			if (m_filters[i].etj(typeCode, value, Context.Palette.mlk()))
 				return m_items[i];
 		}
 		return m_default;

@@ -310,7 +310,7 @@ internal class CellBorderMatcher
 
     internal bool MatchesCell(Cell3 cell, int row, int column)
     {
-        SheetContext context = m_state.Context().aolm().aecd();
+        SheetContext context = m_state.Context.aolm().aecd();
         Workbook2 workbook = context.jsn();
 
         // A negative row index matches every cell.

@@ -20,7 +20,7 @@ internal partial class CellBlockWriter
             for (int index = 0; index < output.rds().Count; ++index)
             {
                 ExternalReference2 external = output.rds()[index];
-                if (external.IsLocal())
+                if (external.IsLocal)
                 {
                     localIndex = index;
                     break;
@@ -248,7 +248,7 @@ internal partial class CellBlockWriter
         for (int index = 0; index < references.Count; ++index)
         {
             reference = references[index];
-            if (reference.IsRemote())
+            if (reference.IsRemote)
             {
                 bookIndex = index;
                 found = true;

@@ -16,7 +16,7 @@ internal partial class SheetXmlWriter9
         {
             writer.WriteStartElement("");
         }
-        if (!value.IsEnabled())
+        if (!value.IsEnabled)
         {
             writer.WriteAttributeString("", "");
         }
@@ -34,7 +34,7 @@ internal partial class SheetXmlWriter9
             }
         }
         writer.WriteAttributeString("", name);
-        text = value.Text();
+        text = value.Text;
         if (skipBoundValue)
         {
             if (value.Kind() == ValueKind3.AutomaticMinimum
@@ -160,12 +160,12 @@ internal partial class SheetXmlWriter9
             this.WriteCursorElement(writer, style.HeaderStyleValue, false, false);
         }
         this.WriteCursorElement(writer, style.TotalStyleValue, false, false);
-        WorksheetXmlWriter2.WriteColorAttribute(writer, style.ForeColorRecords(), "");
+        WorksheetXmlWriter2.WriteColorAttribute(writer, style.ForeColorRecords, "");
         if (style.HeaderStyleValue != null)
         {
-            WorksheetXmlWriter2.WriteColorAttribute(writer, style.BackColorRecords(), "");
+            WorksheetXmlWriter2.WriteColorAttribute(writer, style.BackColorRecords, "");
         }
-        WorksheetXmlWriter2.WriteColorAttribute(writer, style.BorderColorRecords(), "");
+        WorksheetXmlWriter2.WriteColorAttribute(writer, style.BorderColorRecords, "");
         writer.WriteEndElement();
     }
 

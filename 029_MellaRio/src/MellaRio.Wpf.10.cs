@@ -26,12 +26,12 @@ internal class CellEntry2
     internal CellEntry2(CellRangeCollection2 book)
     {
         parent = book;
-        Worksheet2 drawing = parent.Worksheet();
+        Worksheet2 drawing = parent.Worksheet;
         body = new ShapeWrapper(drawing.Sorting(), this);
         isSpanned = false;
         // The label comes from the worksheet's records, so each constructed entry draws the next
         // key from the same source.
-        label = parent.Worksheet().Records().NextKey();
+        label = parent.Worksheet.Records().NextKey();
     }
 
     /// <summary>
@@ -45,9 +45,9 @@ internal class CellEntry2
         // The width is narrowed to short, so values outside -32768..32767 wrap.
         width = (short)analysisType;
         parent = book;
-        Worksheet2 drawing = parent.Worksheet();
+        Worksheet2 drawing = parent.Worksheet;
         body = new ShapeWrapper(drawing.Sorting(), this);
-        label = parent.Worksheet().Records().NextKey();
+        label = parent.Worksheet.Records().NextKey();
     }
     #endregion
     #region  Properties

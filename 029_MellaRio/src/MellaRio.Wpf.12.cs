@@ -86,7 +86,7 @@ internal partial struct LabelRenderer
                     }
                     string text;
                     Color color = textFormat.ForeColor();
-                    value *= Math.Pow(10d, (int)axis.Cursor().Status());
+                    value *= Math.Pow(10d, (int)axis.Cursor().Status);
                     if (useSourceFormat)
                     {
                         text = CellTextRenderer.FormatValue(preview.RendererHost(), value, numberFormat, isEnabled);
@@ -138,7 +138,7 @@ internal partial struct LabelRenderer
                     }
                     string text;
                     Color color = textFormat.ForeColor();
-                    value *= Math.Pow(10d, (int)axis.Cursor().Status());
+                    value *= Math.Pow(10d, (int)axis.Cursor().Status);
                     if (useSourceFormat)
                     {
                         text = CellTextRenderer.FormatValue(preview.RendererHost(), value, numberFormat, isEnabled);

@@ -26,13 +26,13 @@ internal partial struct LayoutEngine {
             }
             for (i = 0; i < categories.Count; i++) {
                 CellValue2 item = ((CellValue2)(categories[i]));
-                if (item.Value() != null && item.Value().ToString().Equals("#N/A")) {
+                if (item.Value != null && item.Value.ToString().Equals("#N/A")) {
                     categories.RemoveAt(i);
                     i--;
                     continue;
                 }
                 int serial;
-                serial = ConvertToInt(item.Value(), axis.GetPreview().ShowHeaders());
+                serial = ConvertToInt(item.Value, axis.GetPreview().ShowHeaders());
                 if (serial >= 0) {
                     serials.Add(serial);
                 }

@@ -655,7 +655,7 @@ internal class ImageRecordFactory
         for (int i = 0; i < fill.Stops().Count; i++)
         {
             ColorTint stop = fill.Stops().GetItem(i);
-            Color stopColor = stop.CellColor().Color;
+            Color stopColor = stop.CellColor.Color;
             Color color = Color.FromArgb(stop.GetPercent() * 255 / 100, stopColor.R, stopColor.G, stopColor.B);
             brush.Stops().Add(color, (float)stop.GetSeconds());
         }
@@ -750,8 +750,8 @@ internal class ImageRecordFactory
         style.SetKind(Map(segments.Kind()));
         style.SetAlignment(Map(segments.Alignment()));
         style.SetMode(Map(segments.Mode()));
-        style.SetPosition(segments.Position());
-        if (!segments.HasSegments())
+        style.SetPosition(segments.Position);
+        if (!segments.HasSegments)
             return;
 
         ArrayList parts = segments.SplitByText();

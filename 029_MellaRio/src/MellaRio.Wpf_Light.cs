@@ -201,21 +201,21 @@ internal partial class SortKeyComparer : IComparer, IComparer<FieldLayoutAttribu
 		FieldLayoutAttribute second;
 		first = (FieldLayoutAttribute)x;
 		second = (FieldLayoutAttribute)y;
-		offset = first.Offset();
-		int num = offset.CompareTo(second.Offset());
+		offset = first.Offset;
+		int num = offset.CompareTo(second.Offset);
 		if (num != 0)
 		{
 			return num;
 		}
-		if (first.IsBit())
+		if (first.IsBit)
 		{
-			if (second.IsBit())
+			if (second.IsBit)
 			{
-				return first.Length().CompareTo(second.Length());
+				return first.Length.CompareTo(second.Length);
 			}
 			return 1;
 		}
-		if (second.IsBit())
+		if (second.IsBit)
 		{
 			return -1;
 		}
@@ -224,21 +224,21 @@ internal partial class SortKeyComparer : IComparer, IComparer<FieldLayoutAttribu
 
 	int IComparer<FieldLayoutAttribute>.Compare(FieldLayoutAttribute x, FieldLayoutAttribute y)
 	{
-		int offset = x.Offset();
-		int num = offset.CompareTo(y.Offset());
+		int offset = x.Offset;
+		int num = offset.CompareTo(y.Offset);
 		if (num != 0)
 		{
 			return num;
 		}
-		if (x.IsBit())
+		if (x.IsBit)
 		{
-			if (y.IsBit())
+			if (y.IsBit)
 			{
-				return x.Length().CompareTo(y.Length());
+				return x.Length.CompareTo(y.Length);
 			}
 			return 1;
 		}
-		if (y.IsBit())
+		if (y.IsBit)
 		{
 			return -1;
 		}

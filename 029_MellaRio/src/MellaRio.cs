@@ -473,9 +473,9 @@ internal class EntryList7 : ArrayList
         for (int i = 0; i < Count; i++)
         {
             CellSelection selection = (CellSelection)this[i];
-            if (selection.Kind2() == kind)
+            if (selection.Kind2 == kind)
             {
-                return selection.Ranges2();
+                return selection.Ranges2;
             }
         }
         return null;
@@ -487,7 +487,7 @@ internal class EntryList7 : ArrayList
         for (int i = 0; i < Count; i++)
         {
             CellSelection selection = (CellSelection)this[i];
-            if (selection.Kind2() == kind)
+            if (selection.Kind2 == kind)
             {
                 selection.AddRange(firstRow, firstColumn, lastRow, lastColumn, flag);
             }
@@ -500,9 +500,9 @@ internal class EntryList7 : ArrayList
         for (int i = 0; i < Count; i++)
         {
             CellSelection selection = (CellSelection)this[i];
-            if (selection.Kind2() == kind)
+            if (selection.Kind2 == kind)
             {
-                return FormatDetector.FormatCellAddress(selection.Row2(), selection.Column2());
+                return FormatDetector.FormatCellAddress(selection.Row2, selection.Column2);
             }
         }
         return RecordTableEnumerator.b("", 2);
@@ -525,7 +525,7 @@ internal class EntryList7 : ArrayList
         for (int i = 0; i < Count; i++)
         {
             selection = (CellSelection)this[i];
-            if (selection.Kind2() == kind)
+            if (selection.Kind2 == kind)
             {
                 selection = new CellSelection(kind);
                 selection.SelectCell(row, column);

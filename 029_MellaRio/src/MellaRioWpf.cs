@@ -16,9 +16,9 @@ internal class ConnectRequestPacket : PacketBase
     // "ab": 42 + 4 + 1 = 47.
     int num1 = 42;
     byte[] bytes = (byte[]) null;
-    if (value.ValueKind() == AuthMode.Text)
+    if (value.ValueKind == AuthMode.Text)
     {
-      str = value.Text();
+      str = value.Text;
       if (str != null && str != "")
       {
         bytes = Encoding.Unicode.GetBytes(str);
@@ -29,9 +29,9 @@ internal class ConnectRequestPacket : PacketBase
     this.Data = new byte[num1];
     this.Data[0] = (byte) 127;
     this.Data[1] = (byte) 8;
-    if (value.Sheet() == FlagKind.Enabled)
+    if (value.Sheet == FlagKind.Enabled)
       this.Data[12] |= (byte) 1;
-    AuthMode kind = value.ValueKind();
+    AuthMode kind = value.ValueKind;
     if (kind == AuthMode.Text)
     {
       if (bytes != null)
@@ -46,8 +46,8 @@ internal class ConnectRequestPacket : PacketBase
     {
       // Bits 2 and 4 join bit 1 of the sheet flag, so a reference source sets bits 1–3 together.
       this.Data[12] |= (byte) 6;
-      Array.Copy((Array) BitConverter.GetBytes(AddressEncoder.Encode(value.Range())), 0, (Array) this.Data, 30, 4);
-      Array.Copy((Array) BitConverter.GetBytes(value.Index()), 0, (Array) this.Data, 34, 4);
+      Array.Copy((Array) BitConverter.GetBytes(AddressEncoder.Encode(value.Range)), 0, (Array) this.Data, 30, 4);
+      Array.Copy((Array) BitConverter.GetBytes(value.Index), 0, (Array) this.Data, 34, 4);
     }
     Array.Copy((Array) BitConverter.GetBytes(range.firstColumn), 0, (Array) this.Data, 14, 4);
     Array.Copy((Array) BitConverter.GetBytes(range.lastColumn), 0, (Array) this.Data, 18, 4);

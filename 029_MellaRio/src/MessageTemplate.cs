@@ -179,7 +179,7 @@ internal partial class MessageTemplate : FormatParserBase
 		{
 			// When A_3 is set the number is blanked; otherwise the palette's formatter supplies
 			// the text.
-			SetPlainText(A_2, A_3 ? "" : ((FormatParserBase)Context.Palette().mls()).__n5feceb66ffc86f38d952786c(A_0, System.TypeCode.Double, A_1).Text());
+			SetPlainText(A_2, A_3 ? "" : ((FormatParserBase)Context.Palette.mls()).__n5feceb66ffc86f38d952786c(A_0, System.TypeCode.Double, A_1).Text());
 		}
 	}
 

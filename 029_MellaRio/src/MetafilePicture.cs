@@ -295,7 +295,7 @@ internal class MetafilePicture
         {
             if (this.Body().Body == null)
                 return 36;
-            return this.record.ComputeLength() + 8 + 36;
+            return this.record.ComputeLength + 8 + 36;
         }
     }
 

@@ -24,7 +24,7 @@ internal class NamedRangeCollection : System.Collections.CollectionBase
 		for (int i = 0; i < InnerList.Count; i++)
 		{
 			record = (CellRecord)InnerList[i];
-			if (record.Alignment() != 0)
+			if (record.Alignment != 0)
 			{
 				CellRange6 range = record.GetRange();
 				if (range != null)
@@ -114,7 +114,7 @@ internal class NamedRangeCollection : System.Collections.CollectionBase
 				CellRecord record = GetItem(i);
 				if (record.Data() == null)
 				{
-					record.Formula2(record.Formula());
+					record.Formula2 = record.Formula();
 				}
 			}
 			return;
@@ -305,7 +305,7 @@ internal class NamedRangeCollection : System.Collections.CollectionBase
 	public void RemoveAt(int index)
 	{
 		CellRecord record = GetItem(index);
-		if (record.ContainsText())
+		if (record.ContainsText)
 		{
 			record.Reset();
 			return;
@@ -654,9 +654,9 @@ internal class NamedRangeCollection : System.Collections.CollectionBase
 		for (int i = 0; i < InnerList.Count; i++)
 		{
 			CellRecord record = (CellRecord)InnerList[i];
-			if (record.Index() == sheetIndex + 1 && record.Alignment() == 0 && record.Kind() == kind)
+			if (record.Index() == sheetIndex + 1 && record.Alignment == 0 && record.Kind == kind)
 			{
-				record.IsHidden(true);
+				record.IsHidden = true;
 				record.Reset();
 				break;
 			}
@@ -775,7 +775,7 @@ internal class NamedRangeCollection : System.Collections.CollectionBase
 				{
 					int num = AddUnique(i, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 6));
 					CellRecord record = GetItem(num);
-					record.IsHidden(true);
+					record.IsHidden = true;
 					record.Index(i + 1);
 					record.Text(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 6));
 					record.LoadFormula(i, sheet.Filters().GetBounds());

@@ -328,7 +328,7 @@ internal class NodeReader
 				entry.SetValue(itemState);
 				try
 				{
-					itemState.Tag(filterValue);
+					itemState.Tag = filterValue;
 				}
 				catch
 				{
@@ -410,7 +410,7 @@ internal class NodeReader
 		this.buffer = this.packageReader.ReadPrefixedBytes(this.reader);
 		if (this.buffer[0] == 1)
 		{
-			conditions.IsDirty(true);
+			conditions.IsDirty = true;
 		}
 		int lookupCode = BitConverter.ToInt32(this.buffer, 4);
 		conditions.LookupName = ContentTypeCatalog.GetLookupName(lookupCode);

@@ -93,7 +93,7 @@ internal class NodeState
                 FontInfo2 child = (FontInfo2)arrayList[index];
                 this.currentItem.CopyFrom(child);
                 // Marked theme-based because its content comes from the indexed entry.
-                this.currentItem.formatData.IsThemeBased(true);
+                this.currentItem.formatData.IsThemeBased = true;
                 LayoutCursor cursor = this.context.pto(this.selectedIndex);
                 if (cursor != null)
                 {

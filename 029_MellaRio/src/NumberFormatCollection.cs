@@ -54,13 +54,13 @@ internal class NumberFormatCollection
         if (format == null)
             throw new FormatException("format");
 
-        return format.FormatType();
+        return format.FormatType;
     }
 
     public CellFormatType GetStringFormatType(string value)
     {
         if (!HasDateTimeSection())
-            return GetSection(TextSection).FormatType();
+            return GetSection(TextSection).FormatType;
 
         return CellFormatType.DateTime;
     }
@@ -90,7 +90,7 @@ internal class NumberFormatCollection
 
         InnerList.Add(new NumberFormat2((ExcelObjectFactory)ReservedHandle, this, lstSect));
 
-        if (this[0].HasCondition())
+        if (this[0].HasCondition)
         {
             if (Count > MaxConditionalSections)
                 throw new FormatException(TooManySectionsMessage);
@@ -146,7 +146,7 @@ internal class NumberFormatCollection
             {
                 NumberFormat2 format = this[i];
 
-                if (!format.HasCondition() || format.MatchesCondition(value))
+                if (!format.HasCondition || format.MatchesCondition(value))
                     return format;
             }
             return null;
@@ -174,7 +174,7 @@ internal class NumberFormatCollection
 
         NumberFormat2 format = this[ZeroSection];
 
-        if (lastIndex == ZeroSection && format.FormatType() == CellFormatType.Text)
+        if (lastIndex == ZeroSection && format.FormatType == CellFormatType.Text)
             format = this[0];
 
         return format;
@@ -192,7 +192,7 @@ internal class NumberFormatCollection
 
         NumberFormat2 format = this[lastIndex];
 
-        if (format.FormatType() != CellFormatType.Text)
+        if (format.FormatType != CellFormatType.Text)
             format = this[0];
 
         return format;
@@ -203,13 +203,13 @@ internal class NumberFormatCollection
         if (value < 0)
             return false;
 
-        return SelectSection(value).HasDateTokens();
+        return SelectSection(value).HasDateTokens;
     }
 
     private bool HasDateTimeSection()
     {
         foreach (NumberFormat2 format in this)
-            if (format.FormatType() == CellFormatType.DateTime)
+            if (format.FormatType == CellFormatType.DateTime)
                 return true;
 
         return false;

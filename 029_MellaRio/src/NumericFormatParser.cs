@@ -18,7 +18,7 @@ internal class NumericFormatParser : NumberSectionFormatter
     {
         for (int iIndex = 0; iIndex < pattern.Length; iIndex++)
         {
-            if (pattern[iIndex] == LiteralChar())
+            if (pattern[iIndex] == LiteralChar)
             {
                 iNumbers[1] = iIndex;
                 iDecimals[1] = 1;

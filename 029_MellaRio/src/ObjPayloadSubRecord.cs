@@ -29,7 +29,7 @@ internal class ObjPayloadSubRecord : ObjSubRecord, ICloneable
     }
     public override void WriteBody(DataProvider arrData, int iOffset)
     {
-        arrData.WriteInt16(iOffset, (short)SubRecordType());
+        arrData.WriteInt16(iOffset, (short)SubRecordType);
         iOffset += 2;
         // The length is always written as 22, whatever the real length of _data.
         arrData.WriteInt16(iOffset, 22);

@@ -57,7 +57,7 @@ internal class ObjectFormat
 			ItemState state = new ItemState(readOnly, enabled, priority);
 			result.SetKind((ChartType2)5);
 			result.SetValue(state);
-			state.Tag(Text);
+			state.Tag = Text;
 			return result;
 		}
 		if (Text == null)
@@ -127,7 +127,7 @@ internal class ObjectFormat
 		case (ChartType2)3:
 		{
 			ConditionCollection conditions = (ConditionCollection)entry.Value();
-			if (conditions.IsDirty())
+			if (conditions.IsDirty)
 			{
 				PrimaryType = (AnchorType)2;
 				return;
@@ -177,7 +177,7 @@ internal class ObjectFormat
 		{
 			ItemState state = (ItemState)entry.Value();
 			Flags = 16;
-			if (state.IsReadOnly())
+			if (state.IsReadOnly)
 			{
 				Flags |= 32;
 				PrimaryType = (AnchorType)5;
@@ -186,12 +186,12 @@ internal class ObjectFormat
 			{
 				PrimaryType = (AnchorType)0;
 			}
-			if (state.IsEnabled())
+			if (state.IsEnabled)
 			{
 				Flags |= 64;
 			}
-			Flags |= (ushort)(state.Priority() << 7);
-			Text = state.Tag();
+			Flags |= (ushort)(state.Priority << 7);
+			Text = state.Tag;
 			break;
 		}
 		}

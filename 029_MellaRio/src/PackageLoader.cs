@@ -491,7 +491,7 @@ internal class PackageLoader
 
         XmlTextReader reader = OpenXmlReader(_archive, path);
         reader.MoveToContent();
-        _workbook.Subject(reader.ReadOuterXml());
+        _workbook.Subject = reader.ReadOuterXml();
         reader.Close();
     }
 
@@ -1010,11 +1010,11 @@ internal class PackageLoader
         {
             XmlTextReader reader = OpenXmlReader(_archive, path);
             Hashtable table = XmlEntryReader.ReadTable(reader);
-            _recordIndex.Aliases(table);
+            _recordIndex.Aliases = table;
             reader.Close();
         }
 
-        return _recordIndex.Aliases();
+        return _recordIndex.Aliases;
     }
 
     private void ReadSheetXml(ItemIndex item)

@@ -263,7 +263,7 @@ internal partial class PackageWriter
         for (int index = 0; index < references.Count; index++)
         {
             ExternalReference2 reference = references[index];
-            string workbookName = reference.WorkbookName();
+            string workbookName = reference.WorkbookName;
             if (workbookName == null || workbookName.Trim().Length == 0)
                 continue;
             if (reference.Kind() != CellValueKind3.Dde && reference.Kind() != CellValueKind3.External && reference.Kind() != CellValueKind3.Ole)
@@ -279,7 +279,7 @@ internal partial class PackageWriter
                 string type = RecordTableEnumerator.b("", 2);
                 if (reference.Kind() != CellValueKind3.Ole)
                 {
-                    target = reference.SheetName();
+                    target = reference.SheetName;
                 }
                 else
                 {

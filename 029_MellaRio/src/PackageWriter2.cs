@@ -25,7 +25,7 @@ internal class PackageWriter2
         {
             m_isLaterVersion = true;
         }
-        m_workbook.LoadStage(Session.Excel2007);
+        m_workbook.LoadStage = Session.Excel2007;
         m_settings = settings;
     }
 
@@ -70,13 +70,13 @@ internal class PackageWriter2
 
     private void WriteSubjectPart()
     {
-        if (m_package.Workbook.Subject() == null || m_package.Workbook.Subject().Length <= 0)
+        if (m_package.Workbook.Subject == null || m_package.Workbook.Subject.Length <= 0)
         {
             return;
         }
         string path = RecordTableEnumerator.b("", 5);
         XmlTextWriter writer = XmlHelper.CreatePackageXmlWriter(path, m_archive);
-        writer.WriteRaw(m_package.Workbook.Subject());
+        writer.WriteRaw(m_package.Workbook.Subject);
         writer.Flush();
     }
 
@@ -1048,7 +1048,7 @@ internal class PackageWriter2
             CopyParts(RecordTableEnumerator.b("", 13));
         }
         CopyParts(RecordTableEnumerator.b("", 13));
-        if (m_workbook.HasExternalLinks())
+        if (m_workbook.HasExternalLinks)
         {
             CopyParts(RecordTableEnumerator.b("", 13));
         }

@@ -120,7 +120,7 @@ internal class PacketSectionBuilder : PacketBase
         }
 
         // Byte 1 keeps the value 2 set in the constructor only while the segmenter reports dirty.
-        if (!A_1.IsDirty())
+        if (!A_1.IsDirty)
         {
             data[1] = 0;
         }

@@ -232,7 +232,7 @@
  				WriteEndRecord(writer);
  				break;
  			case 30:
- 				WriteTextRecord(writer, scanner.Text());
+ 				WriteTextRecord(writer, scanner.Text);
  				break;
  			case 255:
  				WriteDefaultRecord(writer);

@@ -225,7 +225,7 @@ internal class PageSectionStack
 			return;
 		}
 
-		FontInfo2 defaultFont = converter.PageLayout().amjl();
+		FontInfo2 defaultFont = converter.PageLayout.amjl();
 		FontInfo2 font = new FontInfo2(converter.Sheets(), null);
 		font.CopyFrom(segment.Token);
 

@@ -888,7 +888,7 @@ internal class PageSetup2
         for (int i = 0; i < parsed.Count; i++)
         {
             runs[i] = (RichTextRun)parsed[i];
-            if (runs[i].Style() == null && runs[i].Kind() != OutlineLevel.Picture)
+            if (runs[i].Style == null && runs[i].Kind != OutlineLevel.Picture)
             {
                 runs[i].Formatting = defaultFont;
             }

@@ -256,24 +256,24 @@ internal partial class PageWriter
 							cellRecord = new FormulaCellPacket(entry.Payload);
 							cellRecord.WriteCell((ushort)row, (byte)column, (ushort)xf, origin, cell.IsLinked(), this.context.GetBook().GetSettings().ByteVersion, this.context.GetBook().GetSettings().IsCompatible());
 							cellRecord.Serialize(cellWriter);
-							if (entry.Content() != null)
+							if (entry.Content != null)
 							{
-								if (entry.Content().IsFormat())
+								if (entry.Content.IsFormat())
 								{
 									formatRecord = new DataFormatRecord();
-									formatRecord.SetContent(entry.Content());
+									formatRecord.SetContent(entry.Content);
 									formatRecord.Serialize(cellWriter);
 								}
 								else
 								{
 									imageRecord = new ImageRecord2();
-									imageRecord.WriteImage(entry.Content());
+									imageRecord.WriteImage(entry.Content);
 									imageRecord.Serialize(cellWriter);
 								}
 							}
-							else if (entry.Owner() != null)
+							else if (entry.Owner != null)
 							{
-								externalRecord = new ExternalRecord(entry.Owner());
+								externalRecord = new ExternalRecord(entry.Owner);
 								externalRecord.Serialize(cellWriter);
 							}
 							// A string record follows the label only when its origin is non-error

@@ -111,14 +111,14 @@ partial class PageWriter
         string[] value;
         int i;
         _writer.WriteStartElement("t");
-        _writer.WriteAttributeString("t", "t", null, record.Style() == null ? "t" : "t" + record.Style().GetId());
-        switch (record.Kind())
+        _writer.WriteAttributeString("t", "t", null, record.Style == null ? "t" : "t" + record.Style.GetId());
+        switch (record.Kind)
         {
             case OutlineLevel.Text:
-                value = record.Text().Split('\n');
+                value = record.Text.Split('\n');
                 if (value.Length == 1)
                 {
-                    _writer.WriteString(record.Text());
+                    _writer.WriteString(record.Text);
                 }
                 else
                 {
@@ -129,7 +129,7 @@ partial class PageWriter
                     {
                         _writer.WriteStartElement("t");
                         _writer.WriteStartElement("t");
-                        _writer.WriteAttributeString("t", "t", null, record.Style() == null ? "t" : "t" + record.Style().GetId());
+                        _writer.WriteAttributeString("t", "t", null, record.Style == null ? "t" : "t" + record.Style.GetId());
                         _writer.WriteString(value[i]);
                         if (i < value.Length - 1)
                         {
@@ -197,10 +197,10 @@ partial class PageWriter
         for (i = 0; i < array.Count; i++)
         {
             node2 = (RichTextRun)array[i];
-            if (i != 0 && node2.Kind() == OutlineLevel.FileName)
+            if (i != 0 && node2.Kind == OutlineLevel.FileName)
             {
                 node1 = (RichTextRun)array[i - 1];
-                if (node1.Kind() == OutlineLevel.FilePath)
+                if (node1.Kind == OutlineLevel.FilePath)
                 {
                     continue;
                 }

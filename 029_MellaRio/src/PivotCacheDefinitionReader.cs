@@ -103,7 +103,7 @@ internal class PivotCacheDefinitionReader
 	internal void LoadRecords()
 	{
 		int key = 9;
-		Hashtable aliases = recordIndex.Aliases();
+		Hashtable aliases = recordIndex.Aliases;
 		if (aliases == null || recordsId == null)
 		{
 			return;
@@ -1168,7 +1168,7 @@ internal class PivotCacheDefinitionReader
 		}
 		if (global)
 		{
-			sourceSheet = named.ResolveRange().SheetData();
+			sourceSheet = named.ResolveRange.SheetData();
 		}
 		CellRange6 range = named.GetRange();
 		if (range == null)
@@ -1236,7 +1236,7 @@ internal class PivotCacheDefinitionReader
 			sourceSheet = workbook.Sheets().FindByName(sheetName);
 			if (relationId != null && relationId.Length > 0)
 			{
-				Hashtable aliases = recordIndex.Aliases();
+				Hashtable aliases = recordIndex.Aliases;
 				if (aliases == null)
 				{
 					return;
@@ -1334,7 +1334,7 @@ internal class PivotCacheDefinitionReader
 			{
 				if (global)
 				{
-					sourceSheet = named.ResolveRange().SheetData();
+					sourceSheet = named.ResolveRange.SheetData();
 				}
 				range = named.GetRange();
 				if (range == null)

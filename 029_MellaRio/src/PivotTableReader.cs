@@ -238,7 +238,7 @@ internal class PivotTableReader
                 prf.FieldIndex = pf.FieldIndex;
                 foreach (KeyValuePair<int, PivotItemState> item in pf.ItemOptions)
                 {
-                    if (item.Key > -1 && (item.Value == null || !item.Value.IsHidden()))
+                    if (item.Key > -1 && (item.Value == null || !item.Value.IsHidden))
                     {
                         if (pivotTable.Cache.CacheFields.GetField(pf.FieldIndex).Items[item.Key] == null)
                             prf.FilterItemStrings.Add("");
@@ -521,47 +521,47 @@ internal class PivotTableReader
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 5)))
         {
             hasOptions = true;
-            itemState.IsSelected(XmlConvert.ToBoolean(reader.Value));
+            itemState.IsSelected = XmlConvert.ToBoolean(reader.Value);
         }
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 5)))
         {
             hasOptions = true;
-            itemState.IsExpanded(XmlConvert.ToBoolean(reader.Value));
+            itemState.IsExpanded = XmlConvert.ToBoolean(reader.Value);
         }
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 5)))
         {
             hasOptions = true;
-            itemState.IsCalculated(XmlConvert.ToBoolean(reader.Value));
+            itemState.IsCalculated = XmlConvert.ToBoolean(reader.Value);
         }
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 5)))
         {
             hasOptions = true;
-            itemState.IsHidden(XmlConvert.ToBoolean(reader.Value));
+            itemState.IsHidden = XmlConvert.ToBoolean(reader.Value);
         }
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 5)))
         {
             hasOptions = true;
-            itemState.IsDefault(XmlConvert.ToBoolean(reader.Value));
+            itemState.IsDefault = XmlConvert.ToBoolean(reader.Value);
         }
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 5)))
         {
             hasOptions = true;
-            itemState.Caption(reader.Value);
+            itemState.Caption = reader.Value;
         }
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 5)))
         {
             hasOptions = true;
-            itemState.IsDirty(XmlConvert.ToBoolean(reader.Value));
+            itemState.IsDirty = XmlConvert.ToBoolean(reader.Value);
         }
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 5)))
         {
             hasOptions = true;
-            itemState.IsEnabled(XmlConvert.ToBoolean(reader.Value));
+            itemState.IsEnabled = XmlConvert.ToBoolean(reader.Value);
         }
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 5)))
         {
             hasOptions = true;
-            itemState.IsDefault(XmlConvert.ToBoolean(reader.Value));
+            itemState.IsDefault = XmlConvert.ToBoolean(reader.Value);
         }
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 5)))
         {
@@ -570,7 +570,7 @@ internal class PivotTableReader
             string value = reader.Value;
             if (value == RecordTableEnumerator.b("", 5))
                 value += RecordTableEnumerator.b("", 5);
-            itemState.ItemType((PivotItemType)Enum.Parse(typeof(XLSXPivotItemType), value, false));
+            itemState.ItemType = (PivotItemType)Enum.Parse(typeof(XLSXPivotItemType), value, false);
         }
         if (field.ItemOptions.ContainsKey(itemIndex))
             return;

@@ -779,7 +779,7 @@ internal class PivotTableWriter
 				field.ItemOptions.Add(sortedItems.Keys[i].Index, null);
 			}
 			PivotItemState defaultItem = new PivotItemState();
-			defaultItem.ItemType(PivotItemType.Default);
+			defaultItem.ItemType = PivotItemType.Default;
 			field.ItemOptions.Add(-1, defaultItem);
 		}
 		if (itemOptions.Count <= 0 && sortedItems.Count <= 0 && field.PreservedAutoSort == null && field.Subtotals == SubtotalTypes.None)
@@ -843,42 +843,42 @@ internal class PivotTableWriter
 		int key = 8;
 		if (index == -1)
 		{
-			WriteItemType(writer, state.ItemType());
+			WriteItemType(writer, state.ItemType);
 			return;
 		}
-		if (state.IsVisible())
+		if (state.IsVisible)
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.GetString("", key), RecordTableEnumerator.GetString("", key));
 		}
-		if (state.IsSelected())
+		if (state.IsSelected)
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.GetString("", key), RecordTableEnumerator.GetString("", key));
 		}
-		if (state.IsExpanded())
+		if (state.IsExpanded)
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.GetString("", key), RecordTableEnumerator.GetString("", key));
 		}
-		if (state.IsCalculated())
+		if (state.IsCalculated)
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.GetString("", key), RecordTableEnumerator.GetString("", key));
 		}
-		if (state.IsHidden())
+		if (state.IsHidden)
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.GetString("", key), RecordTableEnumerator.GetString("", key));
 		}
-		if (state.IsDefault())
+		if (state.IsDefault)
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.GetString("", key), RecordTableEnumerator.GetString("", key));
 		}
-		if (state.Caption() != null)
+		if (state.Caption != null)
 		{
-			writer.WriteAttributeString(RecordTableEnumerator.GetString("", key), state.Caption());
+			writer.WriteAttributeString(RecordTableEnumerator.GetString("", key), state.Caption);
 		}
-		if (state.IsDirty())
+		if (state.IsDirty)
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.GetString("", key), RecordTableEnumerator.GetString("", key));
 		}
-		if (!state.IsEnabled())
+		if (!state.IsEnabled)
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.GetString("", key), RecordTableEnumerator.GetString("", key));
 		}

@@ -194,7 +194,7 @@ internal class ProjectWriter
     /// </summary>
     internal static void WriteNode(CellRangeState state, MemoryStream output)
     {
-        QuadPayload rangePayload = new QuadPayload(state.CurrentRange());
+        QuadPayload rangePayload = new QuadPayload(state.CurrentRange);
         rangePayload.WriteTo(output);
         for (int index = 0; index < state.CellStore().Count; index++)
         {
@@ -470,14 +470,14 @@ internal class ProjectWriter
             this.WriteCfValue(ranges.HeaderStyleValue);
         }
         this.WriteCfValue(ranges.TotalStyleValue);
-        AddressRecord colorRecord = new AddressRecord(ranges.ForeColorRecords(), workbook);
+        AddressRecord colorRecord = new AddressRecord(ranges.ForeColorRecords, workbook);
         colorRecord.WriteTo(buffer);
         if (ranges.HeaderStyleValue != null)
         {
-            colorRecord = new AddressRecord(ranges.BackColorRecords(), workbook);
+            colorRecord = new AddressRecord(ranges.BackColorRecords, workbook);
             colorRecord.WriteTo(buffer);
         }
-        colorRecord = new AddressRecord(ranges.BorderColorRecords(), workbook);
+        colorRecord = new AddressRecord(ranges.BorderColorRecords, workbook);
         colorRecord.WriteTo(buffer);
     }
 
@@ -519,7 +519,7 @@ internal class ProjectWriter
         {
             if (defaultValue.NeedsRefresh())
             {
-                AttributeValue refreshed = new AttributeValue(defaultValue.GetCode(), part.Workbook, entries.Scale(), defaultValue);
+                AttributeValue refreshed = new AttributeValue(defaultValue.GetCode(), part.Workbook, entries.Scale, defaultValue);
                 defaultValue = refreshed;
                 limit = refreshed.GetCode();
             }

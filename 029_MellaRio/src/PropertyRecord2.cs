@@ -14,7 +14,7 @@ internal class PropertyRecord2 : PacketBase
 		Size(14);
 		data = new byte[Size()];
 		// Any fill mode not listed leaves byte 0 at zero; byte 1 is never written.
-		switch (format.Fill())
+		switch (format.Fill)
 		{
 		case AlignmentMode2.Mode1:
 			data[0] = 2;
@@ -28,7 +28,7 @@ internal class PropertyRecord2 : PacketBase
 		}
 		// Only the low two bytes of the index are copied, so larger indexes are cut off.
 		System.Array.Copy(System.BitConverter.GetBytes(format.Index), 0, data, 2, 2);
-		System.Array.Copy(System.BitConverter.GetBytes(format.Flags()), 0, data, 4, 2);
-		System.Array.Copy(System.BitConverter.GetBytes(format.Scale()), 0, data, 6, 8);
+		System.Array.Copy(System.BitConverter.GetBytes(format.Flags), 0, data, 4, 2);
+		System.Array.Copy(System.BitConverter.GetBytes(format.Scale), 0, data, 6, 8);
 	}
 }

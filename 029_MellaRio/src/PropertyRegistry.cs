@@ -22,7 +22,7 @@ internal class PropertyRegistry : EntryCollection7 {
             {
                 CellDefinition definition = FindDefinition(name);
                 if (definition != null)
-                    entry = Add(definition.Worksheet, definition.Index, definition.Name, definition.DefaultValue(), false);
+                    entry = Add(definition.Worksheet, definition.Index, definition.Name, definition.DefaultValue, false);
             }
             return entry;
         }

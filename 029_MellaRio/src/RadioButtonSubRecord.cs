@@ -63,7 +63,7 @@ internal class RadioButtonSubRecord : ObjSubRecord
 
     public override void WriteBody(DataProvider provider, int iOffset)
     {
-        provider.WriteInt16(iOffset, (short)SubRecordType());
+        provider.WriteInt16(iOffset, (short)SubRecordType);
         iOffset += 2;
         Int16 length = (Int16)(GetStoreSize(ExcelVersion.Version97to2003) - 4);
         provider.WriteInt16(iOffset, length);

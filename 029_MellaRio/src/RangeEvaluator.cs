@@ -106,7 +106,7 @@ internal class RangeEvaluator
         }
 
         SortedRecordList2 records = link.GetDetail(sheetIndex);
-        bool hasRecords = records != null && records.HasRecords();
+        bool hasRecords = records != null && records.HasRecords;
 
         string name;
         int functionId;
@@ -147,9 +147,9 @@ internal class RangeEvaluator
                         {
                             return sum;
                         }
-                        if (lastRow > records.LastKey())
+                        if (lastRow > records.LastKey)
                         {
-                            lastRow = records.LastKey();
+                            lastRow = records.LastKey;
                         }
                         for (int row = firstRow; row <= lastRow; row++)
                         {
@@ -238,7 +238,7 @@ internal class RangeEvaluator
             }
         }
 
-        if (records == null || !records.HasRecords())
+        if (records == null || !records.HasRecords)
         {
             return null;
         }
@@ -253,13 +253,13 @@ internal class RangeEvaluator
             }
         }
 
-        if (firstRow < records.FirstKey())
+        if (firstRow < records.FirstKey)
         {
-            firstRow = records.FirstKey();
+            firstRow = records.FirstKey;
         }
-        if (lastRow > records.LastKey())
+        if (lastRow > records.LastKey)
         {
-            lastRow = records.LastKey();
+            lastRow = records.LastKey;
         }
 
         object[][] rows = new object[lastRow - firstRow + 1][];
@@ -311,7 +311,7 @@ internal class RangeEvaluator
     internal static object BuildNumericGrid(SortedRecordList2 records, int firstRow, int firstColumn, int lastRow, int lastColumn)
     {
         double[][] grid = new double[lastRow - firstRow + 1][];
-        if (records != null && records.HasRecords())
+        if (records != null && records.HasRecords)
         {
             for (int row = firstRow; row <= lastRow; row++)
             {
@@ -336,7 +336,7 @@ internal class RangeEvaluator
     internal static object[][] BuildObjectGrid(SortedRecordList2 records, int firstRow, int firstColumn, int lastRow, int lastColumn)
     {
         object[][] grid = new object[lastRow - firstRow + 1][];
-        if (records != null && records.HasRecords())
+        if (records != null && records.HasRecords)
         {
             for (int row = firstRow; row <= lastRow; row++)
             {

@@ -6,7 +6,7 @@ internal partial class RangeRecordWriter : PacketBase {
     }
 
     internal void WriteRecord(RecordTable A_0, int A_1, int A_2) {
-        int count = A_0.RangeCount();
+        int count = A_0.RangeCount;
         this.Size((short)(26 + count * 8));
         this.data = new byte[this.Size()];
         this.data[0] = 121;

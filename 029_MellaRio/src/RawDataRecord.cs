@@ -1117,63 +1117,63 @@ internal abstract class RawDataRecord : BiffRecordRaw, IDisposable, IRecordStora
         /// <returns>Value read from the array</returns>
         protected object GetStorageComponentValue(FieldLayoutAttribute value)
 	{
-		int index = value.Offset();
+		int index = value.Offset;
 
-		if (value.IsBit())
-			return ReadBit(value.Offset(), value.Length());
+		if (value.IsBit)
+			return ReadBit(value.Offset, value.Length);
 
-		if (value.IsString())
+		if (value.IsString)
 		{
-			byte length = Data[value.Offset()];
-			return ReadCharacters(value.Offset() + 1, length);
+			byte length = Data[value.Offset];
+			return ReadCharacters(value.Offset + 1, length);
 		}
 
-		if (value.IsString16Bit())
+		if (value.IsString16Bit)
 		{
-			ushort len = ReadUInt16(value.Offset());
+			ushort len = ReadUInt16(value.Offset);
 			if (len > 0)
-				return ReadCharacters(value.Offset() + 2, len);
+				return ReadCharacters(value.Offset + 2, len);
 			return string.Empty;
 		}
 
-		if (value.IsOemString())
+		if (value.IsOemString)
 		{
-			byte len2 = Data[value.Offset()];
-			if (value.Offset() + len2 > Data.Length)
+			byte len2 = Data[value.Offset];
+			if (value.Offset + len2 > Data.Length)
 				throw new TableLoadException(RecordTableEnumerator.b("", 19));
 			if (len2 == 0)
 				return "";
-			return LatinEncoding.GetString(ReadBytes(value.Offset() + 1, len2), 0, len2);
+			return LatinEncoding.GetString(ReadBytes(value.Offset + 1, len2), 0, len2);
 		}
 
-		if (value.IsOemString16Bit())
+		if (value.IsOemString16Bit)
 		{
-			ushort len3 = ReadUInt16(value.Offset());
-			if (value.Offset() + len3 + 2 > Data.Length)
+			ushort len3 = ReadUInt16(value.Offset);
+			if (value.Offset + len3 + 2 > Data.Length)
 				throw new TableLoadException(RecordTableEnumerator.b("", 19));
 			if (len3 == 0)
 				return "";
-			return LatinEncoding.GetString(ReadBytes(value.Offset() + 2, len3), 0, len3);
+			return LatinEncoding.GetString(ReadBytes(value.Offset + 2, len3), 0, len3);
 		}
 
-		switch (value.Length())
+		switch (value.Length)
 		{
 			case 1:
 				return ReadByte(index);
 			case 2:
-				if (value.IsSigned())
+				if (value.IsSigned)
 					return ReadInt16(index);
 				return ReadUInt16(index);
 			case 4:
-				if (value.IsFloat())
+				if (value.IsFloat)
 					return ReadSingle(index);
-				if (value.IsSigned())
+				if (value.IsSigned)
 					return ReadInt32(index);
 				return ReadUInt32(index);
 			case 8:
-				if (value.IsFloat())
+				if (value.IsFloat)
 					return ReadDouble(index);
-				if (value.IsSigned())
+				if (value.IsSigned)
 					return ReadInt64(index);
 				return ReadUInt64(index);
 		}
@@ -1200,7 +1200,7 @@ internal abstract class RawDataRecord : BiffRecordRaw, IDisposable, IRecordStora
 			FieldInfo field = fields[i];
 			object value = field.GetValue(this);
 			index = SetStorageComponent(relation, value);
-			position = Math.Max(position, relation.Offset() + index);
+			position = Math.Max(position, relation.Offset + index);
 		}
 
 		AutoGrowData = tmp;
@@ -1216,9 +1216,9 @@ internal abstract class RawDataRecord : BiffRecordRaw, IDisposable, IRecordStora
         /// <returns>Length of stored data</returns>
         protected int SetStorageComponent(FieldLayoutAttribute information, object thatObj)
 	{
-		int position = information.Offset();
+		int position = information.Offset;
 
-		if (information.IsOemString())
+		if (information.IsOemString)
 		{
 			byte[] ansiByteCharacters = LatinEncoding.GetBytes((string)thatObj);
 			WriteByte(position, (byte)ansiByteCharacters.Length);
@@ -1226,7 +1226,7 @@ internal abstract class RawDataRecord : BiffRecordRaw, IDisposable, IRecordStora
 			return 1 + ansiByteCharacters.Length;
 		}
 
-		if (information.IsOemString16Bit())
+		if (information.IsOemString16Bit)
 		{
 			byte[] ansiWordCharacters = LatinEncoding.GetBytes((string)thatObj);
 			WriteUInt16(position, (ushort)ansiWordCharacters.Length);
@@ -1234,7 +1234,7 @@ internal abstract class RawDataRecord : BiffRecordRaw, IDisposable, IRecordStora
 			return 2 + ansiWordCharacters.Length;
 		}
 
-		if (information.IsString())
+		if (information.IsString)
 		{
 			string byteString = (string)thatObj;
 			byte[] unicodeByteCharacters = Encoding.Unicode.GetBytes(byteString);
@@ -1245,7 +1245,7 @@ internal abstract class RawDataRecord : BiffRecordRaw, IDisposable, IRecordStora
 			return 2 + unicodeByteCharacters.Length;
 		}
 
-		if (information.IsString16Bit())
+		if (information.IsString16Bit)
 		{
 			string wordString = (string)thatObj;
 			int charCount = wordString != null ? wordString.Length : 0;
@@ -1262,41 +1262,41 @@ internal abstract class RawDataRecord : BiffRecordRaw, IDisposable, IRecordStora
 			return length;
 		}
 
-		if (information.IsBit())
+		if (information.IsBit)
 		{
-			WriteBit(position, (bool)thatObj, information.Length());
+			WriteBit(position, (bool)thatObj, information.Length);
 			return 0;
 		}
 
-		switch (information.Length())
+		switch (information.Length)
 		{
 			case 1:
 				WriteByte(position, (byte)thatObj);
 				break;
 			case 2:
-				if (information.IsSigned())
+				if (information.IsSigned)
 					WriteInt16(position, (short)thatObj);
 				else
 					WriteUInt16(position, (ushort)thatObj);
 				break;
 			case 4:
-				if (information.IsFloat())
+				if (information.IsFloat)
 					WriteSingle(position, (float)thatObj);
-				else if (information.IsSigned())
+				else if (information.IsSigned)
 					WriteInt32(position, (int)thatObj);
 				else
 					WriteUInt32(position, (uint)thatObj);
 				break;
 			case 8:
-				if (information.IsFloat())
+				if (information.IsFloat)
 					WriteDouble(position, (double)thatObj);
-				else if (information.IsSigned())
+				else if (information.IsSigned)
 					WriteInt64(position, (long)thatObj);
 				else
 					WriteUInt64(position, (ulong)thatObj);
 				break;
 		}
-		return information.Length();
+		return information.Length;
 	}
 	#endregion
 

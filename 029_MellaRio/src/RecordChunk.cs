@@ -36,15 +36,15 @@ internal class RecordChunk
         {
             throw new InvalidDataException();
         }
-        payload = stream.Reader().ReadBytes(length);
+        payload = stream.Reader.ReadBytes(length);
     }
 
     private long RemainingBytes()
     {
-        var reader = stream.Reader();
-        if (reader.BaseStream.CanSeek)
+        var reader = stream.Reader;
+        if (reader.BaseStream().CanSeek)
         {
-            return reader.BaseStream.Length - reader.BaseStream.Position;
+            return reader.BaseStream().Length - reader.BaseStream().Position;
         }
         return long.MaxValue;
     }

@@ -863,7 +863,7 @@ internal partial class RecordCopier
                 {
                     continue;
                 }
-                arrayList.AddRange((ICollection)table.Records());
+                arrayList.AddRange((ICollection)table.Records);
                 break;
             }
         }

@@ -110,7 +110,7 @@ internal partial class RecordEncoder
                         node.Payload(FormulaCodec.EncodeFormula(context, nLookup, ExtraFlagsA, ExtraFlagsB, node.Name(), kind, out b));
                         if (b)
                         {
-                                IsExtended(true);
+                                IsExtended = true;
                         }
                         return;
                 }

@@ -14,7 +14,7 @@ internal class RecordKeyFinder
 		CompoundFile3 compoundFile = workbook.GetStorage().GetCompoundFile();
 		if (compoundFile != null)
 		{
-			return compoundFile.Root().ContainsKey("Fac[0");
+			return compoundFile.Root.ContainsKey("Fac[0");
 		}
 		if (!workbook.BookModel().IsBinary())
 		{

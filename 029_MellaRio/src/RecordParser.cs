@@ -370,7 +370,7 @@ internal class RecordParser
                     entry.SetValue(state);
                     try
                     {
-                        state.Tag((object)threshold);
+                        state.Tag = (object)threshold;
                     }
                     catch
                     {
@@ -457,7 +457,7 @@ internal class RecordParser
         bool includeBlank = data[0] == 1;
         if (includeBlank)
         {
-            conditions.IsDirty(true);
+            conditions.IsDirty = true;
         }
         int calendar = BitConverter.ToInt32(data, 4);
         conditions.CalendarType = ContentTypeCatalog.GetLookupName(calendar);
@@ -618,7 +618,7 @@ internal class RecordParser
         value.SetNumber(number);
         if (data[12] == 1)
         {
-            value.IsEnabled(data[16] == 1);
+            value.IsEnabled = data[16] == 1;
         }
         int formulaLength = BitConverter.ToInt32(data, 20);
         if (formulaLength > 0)
@@ -691,16 +691,16 @@ internal class RecordParser
                         colorScale.NormalStyleValue = values.EntryAt(0);
                         colorScale.TotalStyleValue = values.EntryAt(1);
                         colorScale.ForeColorStore = (ColorValue2)colors[0];
-                        colorScale.BorderColorRecords((ColorValue2)colors[1]);
+                        colorScale.BorderColorRecords = (ColorValue2)colors[1];
                     }
                     else if (values.Count == 3)
                     {
                         colorScale.NormalStyleValue = values.EntryAt(0);
                         colorScale.HeaderStyleValue = values.EntryAt(1);
                         colorScale.TotalStyleValue = values.EntryAt(2);
-                        colorScale.ForeColorRecords((ColorValue2)colors[0]);
-                        colorScale.BackColorRecords((ColorValue2)colors[1]);
-                        colorScale.BorderColorRecords((ColorValue2)colors[2]);
+                        colorScale.ForeColorRecords = (ColorValue2)colors[0];
+                        colorScale.BackColorRecords = (ColorValue2)colors[1];
+                        colorScale.BorderColorRecords = (ColorValue2)colors[2];
                     }
                     rule.Ranges = colorScale;
                     return;
@@ -1423,7 +1423,7 @@ internal class RecordParser
             }
             else
             {
-                info = columns.Head();
+                info = columns.Head;
                 info.SetCode(column);
             }
             info.SetHandle(style);
@@ -1512,10 +1512,10 @@ internal class RecordParser
                 {
                     data = packageReader.ReadPrefixedBytes(reader);
                     CellSelection selection = new CellSelection(BitConverter.ToInt32(data, 0));
-                    selection.Row2(BitConverter.ToInt32(data, 4));
-                    selection.Column2(BitConverter.ToInt32(data, 8));
-                    selection.Index2(BitConverter.ToInt32(data, 12));
-                    selection.Ranges2(BinaryCodec.ReadRegions(data, 16));
+                    selection.Row2 = BitConverter.ToInt32(data, 4);
+                    selection.Column2 = BitConverter.ToInt32(data, 8);
+                    selection.Index2 = BitConverter.ToInt32(data, 12);
+                    selection.Ranges2 = BinaryCodec.ReadRegions(data, 16);
                     selections.Add(selection);
                     break;
                 }
@@ -1546,7 +1546,7 @@ internal class RecordParser
         }
         int padded = ((workbook.Sheets().GetMaxDigitWidth() * 8 + workbook.Sheets().GetPadding()) / 8 + 1) * 8;
         double scale = ((double)padded - (double)workbook.Sheets().GetPadding()) / workbook.Sheets().GetMaxDigitWidth();
-        worksheet.Context().FormatTable().Scale(scale);
+        worksheet.Context().FormatTable().Scale = scale;
         int height = BitConverter.ToUInt16(data, 6);
         if ((data[8] & 2) != 0)
         {

@@ -73,7 +73,7 @@ internal partial class RecordParser2
                     ReadTableStyle();
                     break;
                 case 558:
-                    ReadConditionalFormat(scanner.GetReader());
+                    ReadConditionalFormat(scanner.GetReader);
                     break;
                 case 601:
                     ReadFilterDefinition();
@@ -135,8 +135,8 @@ internal partial class RecordParser2
         bool hasHyperlink = ((extraFlags & 3840) >> 8 & 8) != 0;
         scanner.SetSelected(((extraFlags & 3840) >> 8 & 2) == 0);
         scanner.SetRotated(((extraFlags & 4096) >> 12 & 1) != 0);
-        scanner.Locked((extraFlags & 16384) >> 12 == 0);
-        scanner.Level3((int)data[13]);
+        scanner.Locked = (extraFlags & 16384) >> 12 == 0;
+        scanner.Level3 = (int)data[13];
         scanner.IsHidden = true;
         scanner.IsMerged = true;
         scanner.MinIndex = data[14];
@@ -176,7 +176,7 @@ internal partial class RecordParser2
         }
         if (hasStatus)
         {
-            scanner.Status(BinaryCodec.ReadString(data, ref offset));
+            scanner.Status = BinaryCodec.ReadString(data, ref offset);
         }
         if (hasHyperlink)
         {
@@ -184,7 +184,7 @@ internal partial class RecordParser2
         }
         if (hasPendingName)
         {
-            scanner.PendingName(BinaryCodec.ReadString(data, ref offset));
+            scanner.PendingName = BinaryCodec.ReadString(data, ref offset);
         }
         return true;
     }
@@ -861,7 +861,7 @@ internal partial class RecordParser2
                         entry.SetValue((object)state);
                         try
                         {
-                            state.Tag((object)filterValue);
+                            state.Tag = (object)filterValue;
                         }
                         catch
                         {
@@ -944,7 +944,7 @@ internal partial class RecordParser2
         data = packageReader.ReadPrefixedBytes(reader);
         if (data[0] == 1)
         {
-            conditions.IsDirty(true);
+            conditions.IsDirty = true;
         }
         int calendar = BitConverter.ToInt32(data, 4);
         conditions.avef = ContentTypeCatalog.GetLookupName(calendar);

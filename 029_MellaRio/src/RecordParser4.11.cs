@@ -68,12 +68,12 @@ internal partial class RecordParser4
                     {
                         continue;
                     }
-                    CellRange6 range = record.ResolveRange();
+                    CellRange6 range = record.ResolveRange;
                     if (range == null)
                     {
                         continue;
                     }
-                    ReferenceToken2 token = new ReferenceToken2(data.Data, range.SheetData(), range.Address());
+                    ReferenceToken2 token = new ReferenceToken2(data.Data, range.SheetData(), range.Address);
                     token.Area = range;
                     token.SecondArea = range;
                     if (data.Data.ajmv == null)
@@ -128,15 +128,15 @@ internal partial class RecordParser4
                     else if (storage.FindContainer(RecordTableEnumerator.b("", 10)) != null)
                     {
                         embedded.SetStateDirect(EmbedState.Storage);
-                        Guid storageId = storage.ContainerId();
+                        Guid storageId = storage.ContainerId;
                         storage = storage.FindContainer(RecordTableEnumerator.b("", 10));
-                        storage.ContainerId(storageId);
+                        storage.ContainerId = storageId;
                     }
                     else if (storage.FindStream(RecordTableEnumerator.b("", 10)) != null)
                     {
-                        Guid packageId = storage.ContainerId();
+                        Guid packageId = storage.ContainerId;
                         objectStream = storage.FindStream(RecordTableEnumerator.b("", 10));
-                        storage.ContainerId(packageId);
+                        storage.ContainerId = packageId;
                         isPackage = true;
                         string sourceName = storageName;
                         Session format = FormatDetector.LoadWorkbook(objectStream);
@@ -186,7 +186,7 @@ internal partial class RecordParser4
                     continue;
                 }
                 stream.Root().Remove((object)storageName);
-                embedded.SetClassId(storage.ContainerId());
+                embedded.SetClassId(storage.ContainerId);
                 embedded.SetModified(false);
                 if (embedded.IsLinked())
                 {

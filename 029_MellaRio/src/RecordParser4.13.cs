@@ -71,7 +71,7 @@ internal partial class RecordParser4
 					for (int stop = 0; stop < stopCount; stop++)
 					{
 						ColorTint tint = new ColorTint(gradient.Stops());
-						tint.Styles.IsThemeBased(false);
+						tint.Styles.IsThemeBased = false;
 						gradient.Stops().Add(tint);
 						switch (data[position])
 						{

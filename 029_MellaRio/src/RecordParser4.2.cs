@@ -127,7 +127,7 @@ internal partial class RecordParser4
 							}
 							DecryptStream((Stream)reader.BaseStream, aere, cipher);
 							context.Workbook().ExportFormat(PictureStretch.CryptoApi);
-							context.Workbook().BlockSize((int)keySize);
+							context.Workbook().BlockSize = (int)keySize;
 						}
 						catch
 						{

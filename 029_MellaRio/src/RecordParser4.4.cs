@@ -348,7 +348,7 @@ internal partial class RecordParser4
         string second;
         if (text == RecordTableEnumerator.b("", stringKey))
         {
-            if (name.Index() > 0 && !name.IsHidden()
+            if (name.Index() > 0 && !name.IsHidden
                 && context.Sheet(name.Index() - 1).ActiveCell().PrintArea() == null)
             {
                 FormulaReaderDispatcher.DispatchNames(name, true, out first, out second);
@@ -358,7 +358,7 @@ internal partial class RecordParser4
         }
         else if (text == RecordTableEnumerator.b("", stringKey))
         {
-            if (name.Index() > 0 && !name.IsHidden()
+            if (name.Index() > 0 && !name.IsHidden
                 && context.Sheet(name.Index() - 1).ActiveCell().PrintTitleRows() == null
                 && context.Sheet(name.Index() - 1).ActiveCell().PrintTitleColumns() == null)
             {

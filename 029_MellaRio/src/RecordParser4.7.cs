@@ -34,7 +34,7 @@ internal partial class RecordParser4
                 for (int k = 0; k < workbook.DefinedNames().Count; k++)
                 {
                     DefinedNameRecord3 definedName = (DefinedNameRecord3)workbook.DefinedNames()[k];
-                    if (definedName.Index() != nameIndex)
+                    if (definedName.Index != nameIndex)
                     {
                         continue;
                     }

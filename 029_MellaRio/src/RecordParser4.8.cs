@@ -213,7 +213,7 @@ internal partial class RecordParser4
 	{
 		this.ReadRecordPayload(reader);
 		ushort key = BitConverter.ToUInt16(this.recordData, 12);
-		StyleEntry2 entry = new StyleEntry2(state.Cells(), (int)key);
+		StyleEntry2 entry = new StyleEntry2(state.Cells, (int)key);
 		entry.set_Hidden(BitConverter.ToInt32(this.recordData, 14) == 1);
 		int first = BitConverter.ToInt32(this.recordData, 18);
 		int second = BitConverter.ToInt32(this.recordData, 22);
@@ -250,7 +250,7 @@ internal partial class RecordParser4
 			}
 			else if (kind == 12)
 			{
-				conditions.IsDirty(true);
+				conditions.IsDirty = true;
 			}
 		}
 		for (int j = 0; j < dateCount; j++)
@@ -392,10 +392,10 @@ internal partial class RecordParser4
 		}
 		this.ReadRecordPayload(reader);
 		CellSelection selection = new CellSelection(this.recordData[0]);
-		selection.Kind2(this.recordData[0]);
-		selection.Row2((int)BitConverter.ToUInt16(this.recordData, 1));
-		selection.Column2((int)BitConverter.ToInt16(this.recordData, 3));
-		selection.Index2((int)BitConverter.ToUInt16(this.recordData, 5));
+		selection.Kind2 = this.recordData[0];
+		selection.Row2 = (int)BitConverter.ToUInt16(this.recordData, 1);
+		selection.Column2 = (int)BitConverter.ToInt16(this.recordData, 3);
+		selection.Index2 = (int)BitConverter.ToUInt16(this.recordData, 5);
 		int offset = 9;
 		while (offset + 6 <= this.recordData.Length)
 		{
@@ -404,7 +404,7 @@ internal partial class RecordParser4
 			item.LastX = BitConverter.ToUInt16(this.recordData, offset + 2);
 			item.FirstY = this.recordData[offset + 4];
 			item.LastY = this.recordData[offset + 5];
-			selection.Ranges2().Add(item);
+			selection.Ranges2.Add(item);
 			offset += 6;
 		}
 		this.CurrentSheet.AutoFilter().Add(selection);

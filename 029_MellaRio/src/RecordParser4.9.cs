@@ -529,7 +529,7 @@ internal partial class RecordParser4
 					CellValue3 value = new CellValue3(cell);
 					cell.Rules.CfValues().Add(value);
 					offset = WriteTag(offset, value);
-					value.IsEnabled(recordData[offset] == 1);
+					value.IsEnabled = recordData[offset] == 1;
 					offset += 5;
 				}
 				return;

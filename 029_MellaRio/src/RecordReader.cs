@@ -51,7 +51,7 @@ internal class RecordReader
             CellRecord cell = workbook.rft().ouo(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 6), worksheet.RowCount());
             if (cell != null)
             {
-                range = cell.ResolveRange();
+                range = cell.ResolveRange;
                 if (range != null)
                 {
                     hasRange = true;
@@ -377,11 +377,11 @@ internal class RecordReader
                 if (range != null && hasRange && groupStack.Count == 0)
                 {
                     RowFormat format = shape.get_Context().aubk();
-                    if (format.Height() == range.Bounds().abqk
-                        && format.Width() == range.Bounds().abqk + 1
+                    if (format.Height() == range.Bounds.abqk
+                        && format.Width() == range.Bounds.abqk + 1
                         && format.Padding() - format.Margin() >= 1
-                        && format.Padding() <= range.Bounds().abqn + 1
-                        && format.Margin() >= range.Bounds().abqm)
+                        && format.Padding() <= range.Bounds.abqn + 1
+                        && format.Margin() >= range.Bounds.abqm)
                     {
                         return null;
                     }
@@ -1582,7 +1582,7 @@ internal class RecordReader
                 text.Alignment((ItemKind)3);
                 break;
         }
-        text.IsDirty((recordData[1] & 2) != 0);
+        text.IsDirty = (recordData[1] & 2) != 0;
         switch (recordData[2])
         {
             case 0:
@@ -1752,6 +1752,6 @@ internal class RecordReader
     {
         parser.ReadRecordPayload(reader);
         recordData = parser.RecordData();
-        recordLength = parser.Flags();
+        recordLength = parser.Flags;
     }
 }

@@ -93,7 +93,7 @@ internal partial class RecordReader2
         recordData = recordSource.ReadRecordData(stream);
         bool isDefault = false;
         ColorFormat tabColor = StyleRecordParser.ReadTypedValue(recordData, 2, out isDefault);
-        if (!isDefault && !tabColor.IsSpecified())
+        if (!isDefault && !tabColor.IsSpecified)
         {
             sheetContext.SetTabColor(tabColor.ResolveColor(evaluationContext));
         }

@@ -68,7 +68,7 @@ internal class RecordReader3
                 this.buffer = this.packageReader.ReadPrefixedBytes(this.reader);
                 // Applies to the entry found by the most recent 635 record, so a 635 must come
                 // before any 637.
-                BinaryCodec.ResolveEntries(this.workbook.Sheets(), this.recordIndex.Pending(), entry.Format, this.buffer, 0);
+                BinaryCodec.ResolveEntries(this.workbook.Sheets(), this.recordIndex.Pending, entry.Format, this.buffer, 0);
                 break;
             default:
                 // Any other record is skipped using its length prefix, so unknown types don't stop

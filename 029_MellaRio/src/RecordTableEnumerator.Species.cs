@@ -236,7 +236,7 @@ internal class EmbeddedObject : DrawingObject
         MemoryStream stream = new MemoryStream(value);
         CompoundDocument2 storage = new CompoundDocument2(stream);
         StreamStore root = storage.Root();
-        m_iGuidStream = root.ContainerId();
+        m_iGuidStream = root.ContainerId;
         m_bOleLink = false;
 
         if (SpreadsheetUtilities.HasProperty(root))

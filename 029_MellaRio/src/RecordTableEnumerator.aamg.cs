@@ -71,10 +71,10 @@ internal partial class BorderReader : XlsObject
 		{
 			RecordTableWriter row = WorksheetHelper.FindCell((IInternalWorksheet)worksheet, i - 1, true);
 			height = Math.Min(height, 409.5);
-			row.RowHeight((ushort)(height * 20));
-			row.HasBadFontHeight(true);
+			row.RowHeight = (ushort)(height * 20);
+			row.HasBadFontHeight = true;
 			row.SetFormatIndex((ushort)xfIndex);
-			row.HasZeroHeight(hidden);
+			row.HasZeroHeight = hidden;
 
 			if (worksheet.FirstRow < 0 || worksheet.FirstRow > i)
 				worksheet.FirstRow = i;

@@ -24,7 +24,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
         if (formatIndexes != null && formatIndexes.ContainsKey(rowFormatIndex))
         {
             ushort formatIndex;
-            if (IsFormatted())
+            if (IsFormatted)
             {
                 formatIndex = (ushort)formatIndexes[rowFormatIndex];
             }

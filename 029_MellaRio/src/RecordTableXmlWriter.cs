@@ -31,7 +31,7 @@ internal class RecordTableXmlWriter
                 records.Add(record);
             }
         }
-        if (package.Workbook.Subject() != null && package.Workbook.Subject().Length > 0)
+        if (package.Workbook.Subject != null && package.Workbook.Subject.Length > 0)
         {
             record = new FilePathInfo(RecordTableEnumerator.b("", num), RecordTableEnumerator.b("", num), RecordTableEnumerator.b("", num), null);
             records.Add(record);

@@ -352,15 +352,15 @@ internal class RecordWriter4 : PacketBase
 		offset += 2;
 		buffer[offset] = 3;
 		offset++;
-		offset = WriteCellValue(style.NormalStyle(), buffer, offset);
+		offset = WriteCellValue(style.NormalStyle, buffer, offset);
 		offset += 8;
 		if (hasMiddle)
 		{
-			offset = WriteCellValue(style.HeaderStyle(), buffer, offset);
+			offset = WriteCellValue(style.HeaderStyle, buffer, offset);
 			System.Array.Copy(BitConverter.GetBytes(0.5), 0, buffer, offset, 8);
 			offset += 8;
 		}
-		offset = WriteCellValue(style.TotalStyle(), buffer, offset);
+		offset = WriteCellValue(style.TotalStyle, buffer, offset);
 		System.Array.Copy(BitConverter.GetBytes(1.0), 0, buffer, offset, 8);
 		offset += 8;
 		offset += 8;
@@ -415,7 +415,7 @@ internal class RecordWriter4 : PacketBase
 		{
 			CellValue3 value = format.CfValues().ItemAt(i);
 			offset = WriteCellValue(value, buffer, offset);
-			if (value.IsEnabled())
+			if (value.IsEnabled)
 			{
 				buffer[offset] = 1;
 			}
@@ -453,7 +453,7 @@ internal class RecordWriter4 : PacketBase
 			case ValueKind3.Number:
 			case ValueKind3.Percent:
 			case ValueKind3.Percentile:
-				if (!value.IsSpecial())
+				if (!value.IsSpecial)
 				{
 					return 11;
 				}
@@ -508,13 +508,13 @@ internal class RecordWriter4 : PacketBase
 
 	private static int WriteValueData(CellValue3 value, byte[] buffer, int offset)
 	{
-		if (value.IsSpecial() && value.Data() != null && value.Data().Length > 2)
+		if (value.IsSpecial && value.Data() != null && value.Data().Length > 2)
 		{
 			System.Array.Copy(value.Data(), 0, buffer, offset, value.Data().Length);
 			return offset + value.Data().Length;
 		}
 		offset += 2;
-		System.Array.Copy(BitConverter.GetBytes(value.Number()), 0, buffer, offset, 8);
+		System.Array.Copy(BitConverter.GetBytes(value.Number), 0, buffer, offset, 8);
 		offset += 8;
 		return offset;
 	}

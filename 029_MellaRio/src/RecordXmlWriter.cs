@@ -67,7 +67,7 @@ internal class RecordXmlWriter
                 CellEntry entry = state.Context();
                 if (entry != null)
                 {
-                    ShapeColorFormat inherited = entry.DependencyHandler().ResolveValue();
+                    ShapeColorFormat inherited = entry.DependencyHandler.ResolveValue();
                     if (inherited != null && this.IsFillDefined(inherited))
                     {
                         this.WriteChartFormat(writer, inherited.ColorInfo());
@@ -87,7 +87,7 @@ internal class RecordXmlWriter
                 CellEntry entry = state.Context();
                 if (entry != null)
                 {
-                    ElementRecord inheritedLine = entry.DependencyHandler().GetFormatValue();
+                    ElementRecord inheritedLine = entry.DependencyHandler.GetFormatValue();
                     if (inheritedLine != null && !inheritedLine.aolw())
                     {
                         this.WriteLine(writer, inheritedLine);
@@ -118,7 +118,7 @@ internal class RecordXmlWriter
                 CellEntry entry = state.Context();
                 if (entry != null)
                 {
-                    StyleContext inherited = entry.DependencyHandler().GetShadowFormat();
+                    StyleContext inherited = entry.DependencyHandler.GetShadowFormat();
                     if (inherited != null)
                     {
                         this.item.Shadow().CopyFrom(inherited);
@@ -204,7 +204,7 @@ internal class RecordXmlWriter
                 CellEntry entry = state.Context();
                 if (entry != null)
                 {
-                    BorderFormat3 inherited = entry.DependencyHandler().GetBorderFormat();
+                    BorderFormat3 inherited = entry.DependencyHandler.GetBorderFormat();
                     if (inherited != null)
                     {
                         this.item.BorderFormat().hlm(inherited);
@@ -296,7 +296,7 @@ internal class RecordXmlWriter
                 CellEntry entry = state.Context();
                 if (entry != null)
                 {
-                    CellFormat inherited = entry.DependencyHandler().GetFillFormat();
+                    CellFormat inherited = entry.DependencyHandler.GetFillFormat();
                     if (inherited != null && !inherited.IsDefault())
                     {
                         this.item.FillFormat().CopyFrom(inherited);
@@ -469,7 +469,7 @@ internal class RecordXmlWriter
         }
         if (shadow.GetFillColor() != null)
         {
-            int alpha = this.GetAlpha(shadow.Properties());
+            int alpha = this.GetAlpha(shadow.Properties);
             bool usePreset = this.IsPlainBlack(shadow.GetFillColor());
             WriteCellValueOrNode(writer, shadow.GetFillColor().bagm, alpha, this.workbook, usePreset);
         }
@@ -666,21 +666,21 @@ internal class RecordXmlWriter
         CellFormat4 stretch = picture.GetStandardInfo();
         writer.WriteStartElement("", null);
         writer.WriteStartElement("", null);
-        if (stretch.Width() != 0d)
+        if (stretch.Width != 0d)
         {
-            writer.WriteAttributeString("", EnumTextConverter2.ToInvariantString((int)stretch.Width()));
+            writer.WriteAttributeString("", EnumTextConverter2.ToInvariantString((int)stretch.Width));
         }
-        if (stretch.Height() != 0d)
+        if (stretch.Height != 0d)
         {
-            writer.WriteAttributeString("", EnumTextConverter2.ToInvariantString((int)stretch.Height()));
+            writer.WriteAttributeString("", EnumTextConverter2.ToInvariantString((int)stretch.Height));
         }
-        if (stretch.Margin() != 0d)
+        if (stretch.Margin != 0d)
         {
-            writer.WriteAttributeString("", EnumTextConverter2.ToInvariantString((int)stretch.Margin()));
+            writer.WriteAttributeString("", EnumTextConverter2.ToInvariantString((int)stretch.Margin));
         }
-        if (stretch.Depth() != 0d)
+        if (stretch.Depth != 0d)
         {
-            writer.WriteAttributeString("", EnumTextConverter2.ToInvariantString((int)stretch.Depth()));
+            writer.WriteAttributeString("", EnumTextConverter2.ToInvariantString((int)stretch.Depth));
         }
         writer.WriteEndElement();
         writer.WriteEndElement();
@@ -766,14 +766,14 @@ internal class RecordXmlWriter
     private void WritePatternFill(XmlTextWriter writer, CellFormat2 format)
     {
         CellShading shading = format.GetAlignmentHandler();
-        string pattern = EnumTextConverter2.GetTokenText(shading.Pattern());
+        string pattern = EnumTextConverter2.GetTokenText(shading.Pattern);
         writer.WriteStartElement("", null);
         writer.WriteAttributeString("", pattern);
         writer.WriteStartElement("", null);
         int backgroundAlpha;
-        if (shading.TintLevel() != 100)
+        if (shading.TintLevel != 100)
         {
-            backgroundAlpha = shading.TintLevel() * 1000;
+            backgroundAlpha = shading.TintLevel * 1000;
         }
         else
         {
@@ -783,9 +783,9 @@ internal class RecordXmlWriter
         writer.WriteEndElement();
         writer.WriteStartElement("", null);
         int foregroundAlpha;
-        if (shading.ShadeLevel() != 100)
+        if (shading.ShadeLevel != 100)
         {
-            foregroundAlpha = shading.ShadeLevel() * 1000;
+            foregroundAlpha = shading.ShadeLevel * 1000;
         }
         else
         {
@@ -994,7 +994,7 @@ internal class RecordXmlWriter
         }
         if (color.GetEffects() != null)
         {
-            foreach (CacheSlot effect in color.Effects())
+            foreach (CacheSlot effect in color.Effects)
             {
                 string name = GetEffectName(effect.Source);
                 if (name == null)
@@ -1020,10 +1020,10 @@ internal class RecordXmlWriter
         {
             return;
         }
-        CacheSlot slot = color.Effects().abgx((OptionKind2)2);
+        CacheSlot slot = color.Effects.abgx((OptionKind2)2);
         if (slot == null)
         {
-            color.Effects().abgx((OptionKind2)2, alpha);
+            color.Effects.abgx((OptionKind2)2, alpha);
             return;
         }
         slot.Index = alpha;

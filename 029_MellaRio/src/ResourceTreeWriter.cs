@@ -158,13 +158,13 @@ internal class ResourceTreeWriter {
         cell = (SharedString) item;
         if (cell.Source() is CellRangeState) {
             range = (CellRangeState) cell.Source();
-            column = range.FirstColumn();
-            row = range.CurrentRange().FirstY;
+            column = range.FirstColumn;
+            row = range.CurrentRange.FirstY;
             packet = new PacketWriter();
             zOrder = item.ZOrder;
             // One anchor and one payload record are written per row span, each with the next
             // z-order, so one object yields several consecutive z-orders.
-            while (row <= range.CurrentRange().LastY) {
+            while (row <= range.CurrentRange.LastY) {
                 nextRow = row + 1;
                 mergedRanges = worksheet.Context().GetMergedRanges();
                 for (index = 0; index < mergedRanges.Count; index++) {
@@ -173,11 +173,11 @@ internal class ResourceTreeWriter {
                     // clipped to the range's last row; e.g. merged rows 4 to 6 in range 2 to 5
                     // gives next row 6.
                     if (column >= bounds.FirstX && column <= bounds.LastX && row >= bounds.FirstY && row <= bounds.LastY) {
-                        if (bounds.LastY <= range.CurrentRange().LastY) {
+                        if (bounds.LastY <= range.CurrentRange.LastY) {
                             nextRow = bounds.LastY + 1;
                         }
                         else {
-                            nextRow = range.CurrentRange().LastY + 1;
+                            nextRow = range.CurrentRange.LastY + 1;
                         }
                         break;
                     }

@@ -67,13 +67,13 @@ internal partial class SpreadsheetRecordReader
       shape.SetIsVisible(this.recordData[11] == 1);
       shape.SetSpacing(System.BitConverter.ToDouble(this.recordData, 12));
       shape.ApplyRatio(System.BitConverter.ToDouble(this.recordData, 20));
-      if (label.CellTextValue() != null && label.CellTextValue() != "")
+      if (label.CellTextValue != null && label.CellTextValue != "")
       {
          shape.SetIsActive(false);
-         shape.SetCaption(label.CellTextValue());
+         shape.SetCaption(label.CellTextValue);
       }
 
-      shape.aoko(label.MinBound());
+      shape.aoko(label.MinBound);
    }
 
    private void ReadRowOffset(CellEntry entry)
@@ -109,8 +109,8 @@ internal partial class SpreadsheetRecordReader
 
          if (pointIndex == 65535)
          {
-            entry.FormatInfo(state);
-            entry.RowIndex((int)BitConverter.ToUInt16(this.recordData, 4));
+            entry.FormatInfo = state;
+            entry.RowIndex = (int)BitConverter.ToUInt16(this.recordData, 4);
          }
          else
          {

@@ -129,7 +129,7 @@ internal class RowCollection : System.Collections.CollectionBase
 
         // Ranges are tried from last to first. A single-column range can grow by one row and a
         // single-row range by one column, but only when the new cell touches its end.
-        for (int j = table.RangeCount() - 1; j >= 0; j --)
+        for (int j = table.RangeCount - 1; j >= 0; j --)
         {
           RangeBounds range = (RangeBounds)table.Ranges[j];
           if (newX >= range.FirstX && newX <= range.LastX)
@@ -549,7 +549,7 @@ internal class RowCollection : System.Collections.CollectionBase
 
       // Tables with a marked record, or ones that are not valid, only have their ranges cut back;
       // their records are not rewritten.
-      if (table.HasMarkedRecord() || !table.IsValid())
+      if (table.HasMarkedRecord || !table.IsValid())
       {
         for (int j = 0; j < rangeCount; j ++)
         {
@@ -621,7 +621,7 @@ internal class RowCollection : System.Collections.CollectionBase
 
       RangeBounds first = (RangeBounds)table.Ranges[0];
       int firstX = first.FirstX;
-      for (int j = table.RangeCount() - 1; j >= 0; j --)
+      for (int j = table.RangeCount - 1; j >= 0; j --)
       {
         RangeBounds range = (RangeBounds)table.Ranges[j];
         bool remove = false;
@@ -640,7 +640,7 @@ internal class RowCollection : System.Collections.CollectionBase
 
       // A table left with no range is taken out, and i steps back so the next table is not
       // skipped.
-      if (table.RangeCount() == 0)
+      if (table.RangeCount == 0)
       {
         RemoveAt(i);
         i --;
@@ -649,7 +649,7 @@ internal class RowCollection : System.Collections.CollectionBase
 
       int[] topLeft = table.GetTopLeft();
       int left = topLeft[0];
-      foreach (FormulaCell3 record in table.Records())
+      foreach (FormulaCell3 record in table.Records)
       {
         byte[] data = record.FormulaBytes;
         if (data == null)
@@ -684,7 +684,7 @@ internal class RowCollection : System.Collections.CollectionBase
 
       RangeBounds first = (RangeBounds)table.Ranges[0];
       int firstY = first.FirstY;
-      for (int j = table.RangeCount() - 1; j >= 0; j --)
+      for (int j = table.RangeCount - 1; j >= 0; j --)
       {
         RangeBounds range = (RangeBounds)table.Ranges[j];
         bool remove = false;
@@ -699,7 +699,7 @@ internal class RowCollection : System.Collections.CollectionBase
           table.Ranges[j] = range;
       }
 
-      if (table.RangeCount() == 0)
+      if (table.RangeCount == 0)
       {
         RemoveAt(i);
         i --;
@@ -708,7 +708,7 @@ internal class RowCollection : System.Collections.CollectionBase
 
       int[] topLeft = table.GetTopLeft();
       int top = topLeft[1];
-      foreach (FormulaCell3 record in table.Records())
+      foreach (FormulaCell3 record in table.Records)
       {
         byte[] data = record.FormulaBytes;
         // Unlike ExtendColumns, value bytes are rewritten here even when there are no formula
@@ -737,7 +737,7 @@ internal class RowCollection : System.Collections.CollectionBase
       RecordTable table = this[i];
       // A table with no ranges is dropped; i steps back so the table that slides into its place is
       // still checked.
-      if (table.RangeCount() == 0)
+      if (table.RangeCount == 0)
       {
         RemoveAt(i --);
         continue;

@@ -8,7 +8,7 @@ internal class ScalarChunk : BiffRecord
         byte[] aPerm = null;
         // Only special values carry extra data. It goes after the 24-byte head, with its length at
         // offset 20.
-        if (value.IsSpecial())
+        if (value.IsSpecial)
         {
             aPerm = value.Data();
         }
@@ -23,9 +23,9 @@ internal class ScalarChunk : BiffRecord
             this.data = new byte[24 + aPerm.Length];
         }
         Array.Copy(BitConverter.GetBytes(ContentTypeCatalog.ScaleTypeToCode(value.Kind())), 0, this.data, 0, 4);
-        double number = value.Number();
+        double number = value.Number;
         Array.Copy(BitConverter.GetBytes(number), 0, this.data, 4, 8);
-        if (value.IsEnabled())
+        if (value.IsEnabled)
         {
             this.data[12] = 1;
             this.data[16] = 1;

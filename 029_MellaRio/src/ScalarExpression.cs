@@ -36,7 +36,7 @@ internal abstract class ScalarExpression : Node
 		{
 			return ErrorToken.Value;
 		}
-		return new NumberValue2(Compute(number.Value47()));
+		return new NumberValue2(Compute(number.Value47));
 	}
 
 	public virtual IRangeFormatter Items()

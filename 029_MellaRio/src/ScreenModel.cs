@@ -29,7 +29,7 @@ internal class ScreenModel
         get
         {
             if (source is CellRangeState)
-                return ((CellRangeState)source).BuildRange();
+                return ((CellRangeState)source).BuildRange;
             return region;
         }
         set
@@ -226,7 +226,7 @@ internal class ScreenModel
     public void Render()
     {
         if (source is CellRangeState)
-            region = ((CellRangeState)source).BuildRange();
+            region = ((CellRangeState)source).BuildRange;
         sheet.Context().rgl().WriteCells();
         for (int k = 0; k < entries.Count; k++)
         {

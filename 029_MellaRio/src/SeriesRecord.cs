@@ -77,10 +77,10 @@ internal partial class SeriesRecord
             string label = item.Label;
             if (label == null || label.Length <= 0)
             {
-                selection.Row2(0);
-                selection.Column2(0);
-                selection.Index2(0);
-                selection.Ranges2().Add(default(RangeBounds));
+                selection.Row2 = 0;
+                selection.Column2 = 0;
+                selection.Index2 = 0;
+                selection.Ranges2.Add(default(RangeBounds));
                 continue;
             }
 
@@ -89,9 +89,9 @@ internal partial class SeriesRecord
             if (item.Title != null)
                 FormatDetector.ParseCellAddress(item.Title, out row, out column);
 
-            selection.Row2(row);
-            selection.Column2(column);
-            selection.Index2(item.Flags);
+            selection.Row2 = row;
+            selection.Column2 = column;
+            selection.Index2 = item.Flags;
             string[] parts = label.Split(' ');
             for (int j = 0; j < parts.Length; j++)
             {
@@ -100,7 +100,7 @@ internal partial class SeriesRecord
                     continue;
 
                 RangeBounds range = EnumTextConverter2.ParseRange(text);
-                selection.Ranges2().Add(range);
+                selection.Ranges2.Add(range);
             }
         }
     }
@@ -134,10 +134,10 @@ internal partial class SeriesRecord
             CellSelection selection = (CellSelection)sheet.AutoFilter()[i];
             TextRecord4 item = new TextRecord4();
             record.Entries.Add(item);
-            item.Title = FormatDetector.FormatCellAddress(selection.Row2(), selection.Column2());
-            item.Flags = selection.Index2();
-            item.Label = EnumTextConverter2.JoinRangeWithSeparator(selection.Ranges2(), 0, selection.Ranges2().Count);
-            item.Name = SeriesRecord.FormatKind(selection.Kind2());
+            item.Title = FormatDetector.FormatCellAddress(selection.Row2, selection.Column2);
+            item.Flags = selection.Index2;
+            item.Label = EnumTextConverter2.JoinRangeWithSeparator(selection.Ranges2, 0, selection.Ranges2.Count);
+            item.Name = SeriesRecord.FormatKind(selection.Kind2);
         }
 
         return record;

@@ -283,7 +283,7 @@ internal class ShapeCollection : CollectionBase
 		shape.SetCropped(row, rowOffset, column, columnOffset, height, width);
 		shape.GetProps().Range().SetType(8);
 		shape.GetProps().Range().SetName(RecordTableEnumerator.GetString("", 0));
-		shape.GetProps().IsDirty(true);
+		shape.GetProps().IsDirty = true;
 		Register(shape);
 		return shape;
 	}

@@ -518,7 +518,7 @@ internal class ShapeConverter {
             texture.SetSkewX(_slBlipFillImageData.GetStandardInfo().SkewX());
             texture.SetSkewY(_slBlipFillImageData.GetStandardInfo().SkewY());
             texture.SetShear(_slBlipFillImageData.GetStandardInfo().Shear());
-            texture.SetScale(_slBlipFillImageData.GetStandardInfo().Scale());
+            texture.SetScale(_slBlipFillImageData.GetStandardInfo().Scale);
         }
     }
 
@@ -668,7 +668,7 @@ internal class ShapeConverter {
         target.setEndCap(MapArrowKind(text.Alignment()));
         target.setTextStyle(Map(text.Mode()));
 
-        if (!text.HasSegments())
+        if (!text.HasSegments)
             return;
 
         // A single run only sets the font. With several runs, each run's text is cut with

@@ -762,10 +762,10 @@ internal partial class ShapeRenderer4
             shape.SetFont(CreateFont(text.BuildTable()));
             shape.SetTextColor(Color.FromArgb(255, text.BuildTable().Color()));
         }
-        shape.SetHorizontalAlignment(ToTextRenderingHint(text.StartKind()));
-        shape.SetTextOrientation(ToStringAlignment(text.EndKind()));
-        shape.SetVerticalAlignment(ToCompositingMode(text.Style()));
-        if (!text.HasRuns())
+        shape.SetHorizontalAlignment(ToTextRenderingHint(text.StartKind));
+        shape.SetTextOrientation(ToStringAlignment(text.EndKind));
+        shape.SetVerticalAlignment(ToCompositingMode(text.Style));
+        if (!text.HasRuns)
         {
             return;
         }

@@ -295,7 +295,7 @@ internal class ShapeStyle7
 		int num = 0;
 		if (owner is CellEntry)
 		{
-			num = ((CellEntry)owner).IndexOfSelf();
+			num = ((CellEntry)owner).IndexOfSelf;
 		}
 		num %= 9;
 		num += 2;

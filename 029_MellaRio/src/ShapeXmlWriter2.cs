@@ -864,7 +864,7 @@ internal partial class ShapeXmlWriter2
         string locksText = GetRawXml(FeatureFlags.LocksText);
         if (locksText != null)
             writer.WriteAttributeString(RecordTableEnumerator.b("", key), locksText);
-        else if (m_shape.Mode() == ShapeKind.TextBox && !((SheetRecord3)m_shape).GetProps().IsDirty())
+        else if (m_shape.Mode() == ShapeKind.TextBox && !((SheetRecord3)m_shape).GetProps().IsDirty)
             writer.WriteAttributeString(RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key));
 
         string textLink = GetRawXml(FeatureFlags.TextLink);

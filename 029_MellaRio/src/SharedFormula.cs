@@ -157,7 +157,7 @@ internal class SharedFormula {
 		object obj;
 		scellFormular = TextBytes;
 		if (scellFormular != null) {
-			obj = DecodeValue(owner.Owner().Records(), scellFormular, 0, ValueKind);
+			obj = DecodeValue(owner.Owner.Records(), scellFormular, 0, ValueKind);
 			if (obj != null) {
 				return obj;
 			}
@@ -178,7 +178,7 @@ internal class SharedFormula {
 		object obj;
 		scellFormular = FormulaBytes;
 		if (scellFormular != null) {
-			obj = DecodeValue(owner.Owner().Records(), scellFormular, 0, ValueKind);
+			obj = DecodeValue(owner.Owner.Records(), scellFormular, 0, ValueKind);
 			if (obj != null) {
 				return obj;
 			}
@@ -195,7 +195,7 @@ internal class SharedFormula {
 		}
 	}
 	internal byte[] EncodeValue(object value) {
-		value = DoubleConverter.ToDouble(value, owner.Owner().Records().rgl().adat().xip());
+		value = DoubleConverter.ToDouble(value, owner.Owner.Records().rgl().adat().xip());
 		if (value == null) {
 			return null;
 		}
@@ -533,8 +533,8 @@ internal class SharedFormula {
 		valueKind = source.valueKind;
 		Ranges.Clear();
 		Ranges.Add(range);
-		WorkbookContext sPR = source.owner.Owner().Records();
-		WorkbookContext sPR2 = owner.Owner().Records();
+		WorkbookContext sPR = source.owner.Owner.Records();
+		WorkbookContext sPR2 = owner.Owner.Records();
 		if ((object)sPR == sPR2) {
 			if (source.TextBytes != null) {
 				TextBytes = CellFormulaCodec.ConvertBytesBetweenVersions(sPR, sPR2, source.TextBytes, 0, range.FirstX, range.FirstY);
@@ -555,7 +555,7 @@ internal class SharedFormula {
 		}
 	}
 	internal bool IsValid() {
-		WorkbookContext sPR = owner.Owner().Records();
+		WorkbookContext sPR = owner.Owner.Records();
 		if (TextBytes != null && SerializerDispatch.ContainsMarkerAt(sPR, TextBytes, 0, TextBytes.Length - 1)) {
 			return true;
 		}
@@ -761,7 +761,7 @@ internal class SharedFormula {
 		}
 	}
 	internal void GetRangeBounds(out int maxRow, out int maxColumn) {
-		Worksheet2 sPR = owner.Owner();
+		Worksheet2 sPR = owner.Owner;
 		if (sPR.Records().rgl().adcb()) {
 			CellRecordWriter spr = new CellRecordWriter(sPR);
 			spr.WriteCellRecord(this);
@@ -776,7 +776,7 @@ internal class SharedFormula {
 		}
 	}
 	internal void SetTextAndFormula(string textValue, string formulaValue) {
-		Worksheet2 sPR = owner.Owner();
+		Worksheet2 sPR = owner.Owner;
 		text = textValue;
 		formula = formulaValue;
 		int maxRow;
@@ -806,7 +806,7 @@ internal class SharedFormula {
 		}
 	}
 	internal bool HasFormulaText() {
-		WorkbookContext sPR = owner.Owner().Records();
+		WorkbookContext sPR = owner.Owner.Records();
 		if (TextBytes != null && SerializerDispatch.ReadBool(TextBytes, 0, TextBytes.Length - 1, sPR)) {
 			return true;
 		}

@@ -401,7 +401,7 @@ internal class SheetCacheBuilder
 			for (int num = 0; num < arrayList.Count; num++)
 			{
 				RichTextRun run = (RichTextRun)arrayList[num];
-				if (run.Style() == null)
+				if (run.Style == null)
 				{
 					continue;
 				}
@@ -409,17 +409,17 @@ internal class SheetCacheBuilder
 				for (int j = 0; j < fonts.Count; j++)
 				{
 					FontInfo2 font = (FontInfo2)fonts[j];
-					if (font.IsEquivalentTo(run.Style()))
+					if (font.IsEquivalentTo(run.Style))
 					{
-						run.Style().Index(j + 1);
+						run.Style.Index(j + 1);
 						flag = true;
 						break;
 					}
 				}
 				if (!flag)
 				{
-					fonts.Add(run.Style());
-					run.Style().Index(fonts.Count);
+					fonts.Add(run.Style);
+					run.Style.Index(fonts.Count);
 				}
 			}
 		}

@@ -164,9 +164,9 @@ internal partial class SheetDataWriter : IEnumerable
     public int WriteDataViewColumn(System.Data.DataView A_0, bool A_1, int A_2/*firstrow*/, int A_3/*firstColumn*/, int A_4, bool A_5)
     {
         ParsedRecord a = new ParsedRecord();
-        a.CanWrite(A_1);
-        a.Offsets(new int[] { A_4 });
-        a.CanRead(A_5);
+        a.CanWrite = A_1;
+        a.Offsets = new int[] { A_4 };
+        a.CanRead = A_5;
         return WriteDataView(A_0, A_2, A_3, a); 
     }
     public int WriteTableColumnByName(System.Data.DataTable A_0 /*table*/, bool A_1, int A_2/*firstRow*/, int A_3/*firstColumn*/, string A_4 /*columnName*/, bool A_5)
@@ -178,28 +178,28 @@ internal partial class SheetDataWriter : IEnumerable
             throw new RecordException(ErrorCode.InvalidArgument, (A_4 + "")); 
         }
         ParsedRecord b = new ParsedRecord();
-        b.CanWrite(A_1);
-        b.Offsets(new int[] { a });
-        b.CanRead(A_5);
+        b.CanWrite = A_1;
+        b.Offsets = new int[] { a };
+        b.CanRead = A_5;
         return FillFromTable(A_0, A_2, A_3, b); 
     }
     public int WriteTableColumnByIndex(System.Data.DataTable A_0 /*table*/, bool A_1, int A_2/*firstRow*/, int A_3/*firstColumn*/, int A_4/*columnIndex*/, bool A_5)
     {
         ParsedRecord a = new ParsedRecord();
-        a.CanWrite(A_1);
-        a.Offsets(new int[] { A_4 });
-        a.CanRead(A_5);
+        a.CanWrite = A_1;
+        a.Offsets = new int[] { A_4 };
+        a.CanRead = A_5;
         return FillFromTable(A_0, A_2, A_3, a); 
     }
     public int WriteTableColumnValue(System.Data.DataTable A_0 /*table*/, bool A_1, int A_2/*firstRow*/, int A_3/*firstColumn*/, int A_4/*columnIndex*/, bool A_5, object A_6)
     {
         ParsedRecord a = new ParsedRecord();
-        a.CanWrite(A_1);
-        a.Offsets(new int[] { A_4 });
-        a.CanRead(A_5);
+        a.CanWrite = A_1;
+        a.Offsets = new int[] { A_4 };
+        a.CanRead = A_5;
         if (A_6 != null)
         {
-            a.Values(new object[] { A_6 }); 
+            a.Values = new object[] { A_6 }; 
         }
         return FillFromTable(A_0, A_2, A_3, a); 
     }

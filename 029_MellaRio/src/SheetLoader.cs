@@ -101,10 +101,10 @@ internal class SheetLoader
         this.buffer = this.packageReader.ReadPrefixedBytes(this.stream);
         CellRecord record = new CellRecord(this.context);
         record.Flags((ushort)BitConverter.ToInt32(this.buffer, 0));
-        record.Mode(this.buffer[4]);
+        record.Mode = this.buffer[4];
         record.Index(BitConverter.ToInt32(this.buffer, 5) + 1);
         int num = 9;
-        if ((int)record.Alignment() != 0)
+        if ((int)record.Alignment != 0)
         {
             record.Caption(BinaryCodec.ReadString(this.buffer, ref num));
         }
@@ -126,15 +126,15 @@ internal class SheetLoader
         Array.Copy(this.buffer, num, record.Data(), 0, num2 + 8 + num3);
         num += num2 + 8 + num3;
         record.Note(BinaryCodec.ReadString(this.buffer, ref num));
-        if (record.IsProtected() && !record.IsLocked())
+        if (record.IsProtected && !record.IsLocked)
         {
             record.Title(BinaryCodec.ReadString(this.buffer, ref num));
-            record.Comment(BinaryCodec.ReadString(this.buffer, ref num));
-            record.Description(BinaryCodec.ReadString(this.buffer, ref num));
-            record.Hint(BinaryCodec.ReadString(this.buffer, ref num));
+            record.Comment = BinaryCodec.ReadString(this.buffer, ref num);
+            record.Description = BinaryCodec.ReadString(this.buffer, ref num);
+            record.Hint = BinaryCodec.ReadString(this.buffer, ref num);
         }
         this.context.rft().ouo(record, false);
-        if ((int)record.Alignment() != 0)
+        if ((int)record.Alignment != 0)
         {
             return;
         }
@@ -145,7 +145,7 @@ internal class SheetLoader
         }
         if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 6))
         {
-            if (record.Index() <= 0 || record.IsHidden())
+            if (record.Index() <= 0 || record.IsHidden)
             {
                 return;
             }
@@ -158,7 +158,7 @@ internal class SheetLoader
         }
         else if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 6))
         {
-            if (record.Index() <= 0 || record.IsHidden())
+            if (record.Index() <= 0 || record.IsHidden)
             {
                 return;
             }
@@ -196,7 +196,7 @@ internal class SheetLoader
                     {
                         this.buffer = this.packageReader.ReadPrefixedBytes(this.stream);
                         string name = BinaryCodec.ReadSizedString(this.buffer, 0);
-                        FilePathInfo info = (FilePathInfo)this.packageReader.Model.LookupTable()[name];
+                        FilePathInfo info = (FilePathInfo)this.packageReader.Model.LookupTable[name];
                         Hashtable hashtable = null;
                         string s = Path.GetFileName(info.Path);
                         string text = "_" + s + "_" + '￥';
@@ -363,7 +363,7 @@ internal class SheetLoader
             item.Revision = index;
             item.Name = sheetId.ToString();
             item.Label = relationId;
-            this.packageReader.Model.Entries().Add(index, item);
+            this.packageReader.Model.Entries.Add(index, item);
             index++;
         }
     }

@@ -70,7 +70,7 @@ internal class SheetObjectRenderer : CellContent
                 {
                     return -1;
                 }
-                if (criterion.IsEnabled())
+                if (criterion.IsEnabled)
                 {
                     if (cell.ToDouble() >= threshold)
                     {

@@ -93,7 +93,7 @@ internal partial class SheetPartWriter
 				}
 				SwitchRecord switchRecord = new SwitchRecord(i, flag2);
 				switchRecord.WriteTo(stream);
-				if (detail.HasRecords())
+				if (detail.HasRecords)
 				{
 					System.Collections.ArrayList records = detail.Records;
 					int count = records.Count;

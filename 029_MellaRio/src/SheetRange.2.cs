@@ -14,7 +14,7 @@ internal partial class SheetRange : CellStyle9
 
 	public ArrayList GetTokens()
 	{
-		return EnsureStore().Runs();
+		return EnsureStore().Runs;
 	}
 
 	internal void CopyFrom(SheetRange A_0, CopyOptions A_1)

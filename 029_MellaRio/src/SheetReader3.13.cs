@@ -303,11 +303,11 @@ internal partial class SheetReader3
 		if (model.asju != null)
 		{
 			colIndexLevel = model.asju;
-			if (colIndexLevel.Index() > 0)
+			if (colIndexLevel.Index > 0)
 			{
-				shape.Level(colIndexLevel.Index());
+				shape.Level(colIndexLevel.Index);
 			}
-			if (colIndexLevel.Text() != null && colIndexLevel.Text().Length > 0)
+			if (colIndexLevel.Text != null && colIndexLevel.Text.Length > 0)
 			{
 				shape.Text(colIndexLevel.Text());
 			}

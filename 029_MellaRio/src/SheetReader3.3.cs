@@ -288,7 +288,7 @@ internal partial class SheetReader3
 				}
 				else if (A_0.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4))
 				{
-					ReadSection(A_0, A_1.Helper());
+					ReadSection(A_0, A_1.Helper);
 				}
 				else
 				{

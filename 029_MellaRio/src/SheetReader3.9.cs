@@ -188,7 +188,7 @@ internal partial class SheetReader3
             string firstInput = reader.GetAttribute(RecordTableEnumerator.b("", num5));
             string secondInput = reader.GetAttribute(RecordTableEnumerator.b("", num5));
             cell.ApplyStyle(range.StartColumn - range.StartRow + 1, range.EndColumn - range.EndRow + 1, thirdOption, fourthOption, firstInput, secondInput, firstOption, secondOption);
-            cell.Info().mqq(fifthOption);
+            cell.Info.mqq(fifthOption);
             reader.Skip();
         }
         else

@@ -132,13 +132,13 @@ internal partial class SheetReader3
         this.table = new SegmentTable(this.context, this.sheet);
         this.context.SheetList.Add(this.table);
         DefinedNameInfo info = (DefinedNameInfo) this.context.avwn[styleName];
-        if (!info.IsEnabled())
+        if (!info.IsEnabled)
         {
             this.sheet.jvd(false, false);
         }
-        if (info.Description() != null)
+        if (info.Description != null)
         {
-            RecordWriter2 writer = (RecordWriter2) this.context.RelationTable[info.Description()];
+            RecordWriter2 writer = (RecordWriter2) this.context.RelationTable[info.Description];
             if (writer != null)
             {
                 writer.WriteContents(this.sheet.ActiveCell(), this.context);

@@ -202,8 +202,8 @@ internal partial class SheetRecordParser
 
                     readHeader = true;
                     image = picture.Body();
-                    image.FixedSize((short)(System.BitConverter.ToUInt16(buffer, offset) >> 4));
-                    image.FormatCode(System.BitConverter.ToUInt16(buffer, offset + 2));
+                    image.FixedSize = (short)(System.BitConverter.ToUInt16(buffer, offset) >> 4);
+                    image.FormatCode = System.BitConverter.ToUInt16(buffer, offset + 2);
                     length = System.BitConverter.ToInt32(buffer, offset + 4);
                     offset += 8;
                     if (buffer.Length == 8)
@@ -223,23 +223,23 @@ internal partial class SheetRecordParser
                     switch (format)
                     {
                         case 4:
-                            hasSecondId = (image.FixedSize() ^ 1346) == 1;
+                            hasSecondId = (image.FixedSize ^ 1346) == 1;
                             break;
                         case 6:
-                            hasSecondId = (image.FixedSize() ^ 1760) == 1;
+                            hasSecondId = (image.FixedSize ^ 1760) == 1;
                             break;
                         case 7:
-                            hasSecondId = (image.FixedSize() ^ 1960) == 1;
+                            hasSecondId = (image.FixedSize ^ 1960) == 1;
                             break;
                     }
 
-                    if (image.IsCompressed())
+                    if (image.IsCompressed)
                     {
                         offset += 16;
                         if (hasSecondId)
                         {
-                            image.Payload(new byte[16]);
-                            System.Array.Copy(buffer, offset, image.Payload(), 0, 16);
+                            image.Payload = new byte[16];
+                            System.Array.Copy(buffer, offset, image.Payload, 0, 16);
                             offset += 16;
                         }
 
@@ -262,8 +262,8 @@ internal partial class SheetRecordParser
                     {
                         if (hasSecondId)
                         {
-                            image.Payload(new byte[16]);
-                            System.Array.Copy(buffer, offset, image.Payload(), 0, 16);
+                            image.Payload = new byte[16];
+                            System.Array.Copy(buffer, offset, image.Payload, 0, 16);
                             offset += 16;
                         }
 
@@ -272,26 +272,26 @@ internal partial class SheetRecordParser
                     }
 
                     available = buffer.Length - offset;
-                    image.Body(new byte[available + remaining]);
-                    System.Array.Copy(buffer, offset, image.Body(), 0, available);
+                    image.Body = new byte[available + remaining];
+                    System.Array.Copy(buffer, offset, image.Body, 0, available);
                     if (remaining != 0)
-                        pos = ReadBytesAcrossBlocks(reader, blockStart, pos, image.Body(), available, remaining);
+                        pos = ReadBytesAcrossBlocks(reader, blockStart, pos, image.Body, available, remaining);
 
-                    identifier = DataPacker.Transform(image.Body());
+                    identifier = DataPacker.Transform(image.Body);
                     picture.Info().aasn = identifier;
-                    if (!picture.Body().IsCompressed())
+                    if (!picture.Body().IsCompressed)
                     {
                         blipFormat = picture.Flags();
                         if (blipFormat == 7)
                         {
-                            picture.Width(System.BitConverter.ToInt32(image.Body(), 4));
-                            picture.Height(System.BitConverter.ToInt32(image.Body(), 8));
+                            picture.Width(System.BitConverter.ToInt32(image.Body, 4));
+                            picture.Height(System.BitConverter.ToInt32(image.Body, 8));
                         }
                         else
                         {
                             try
                             {
-                                size = ImageUtil.GetImageDimensions(picture.Flags() == 254, image.Body(), aeny.rfs());
+                                size = ImageUtil.GetImageDimensions(picture.Flags() == 254, image.Body, aeny.rfs());
                                 picture.Width(size[0]);
                                 picture.Height(size[1]);
                             }

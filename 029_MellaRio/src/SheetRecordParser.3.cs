@@ -98,10 +98,10 @@ internal partial class SheetRecordParser
 		int position = BitConverter.ToInt32(payload, 20);
 		try
 		{
-			ItemCursor cursor = new ItemCursor(format.Conditions(), ByteCodec.Decode(code));
+			ItemCursor cursor = new ItemCursor(format.Conditions, ByteCodec.Decode(code));
 			cursor.Index(index);
 			cursor.Position = position;
-			format.Conditions().Add(cursor);
+			format.Conditions.Add(cursor);
 		}
 		catch
 		{
@@ -323,7 +323,7 @@ internal partial class SheetRecordParser
 		byte[] data = new byte[recordLength - 12];
 		Array.Copy(payload, 12, data, 0, data.Length);
 		cell.Data(new PictureData(range, true, data));
-		cell.Formula().SetIsArray(true);
+		cell.Formula.SetIsArray(true);
 	}
 
 	private void ReadFormatBlock(Cell3 cell, BinaryStreamReader reader)

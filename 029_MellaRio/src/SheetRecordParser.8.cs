@@ -243,9 +243,9 @@ internal partial class SheetRecordParser
                     record.Token = TokenKind.TopBottom;
                     ViewSettings settings = new ViewSettings();
                     record.Options(settings);
-                    settings.IsVisible((this.payload[offset] & 1) == 0);
-                    settings.IsEnabled((this.payload[offset] & 2) != 0);
-                    settings.Limit(BitConverter.ToUInt16(this.payload, offset + 1));
+                    settings.IsVisible = (this.payload[offset] & 1) == 0;
+                    settings.IsEnabled = (this.payload[offset] & 2) != 0;
+                    settings.Limit = BitConverter.ToUInt16(this.payload, offset + 1);
                     break;
                 }
 
@@ -534,10 +534,10 @@ internal partial class SheetRecordParser
                     record.Options(settings);
                 }
                 offset += 3;
-                record.Options().IsVisible((this.payload[offset] & 1) == 0);
-                record.Options().IsEnabled((this.payload[offset] & 2) != 0);
+                record.Options().IsVisible = (this.payload[offset] & 1) == 0;
+                record.Options().IsEnabled = (this.payload[offset] & 2) != 0;
                 offset++;
-                record.Options().Limit(BitConverter.ToUInt16(this.payload, offset));
+                record.Options().Limit = BitConverter.ToUInt16(this.payload, offset);
                 break;
 
             case 6:

@@ -222,7 +222,7 @@ internal partial class SheetRecordParser
         long pos = stream.Position;
         serializer.ahyf(stream, protector);
         stream.Position = pos;
-        StreamCollection items = file.Root().FindCollection(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0));
+        StreamCollection items = file.Root.FindCollection(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0));
         if (items == null)
         {
             return;
@@ -242,7 +242,7 @@ internal partial class SheetRecordParser
         long pos = stream.Position;
         serializer.ahye(stream, fonts);
         stream.Position = pos;
-        StreamCollection items = file.Root().FindCollection(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 3));
+        StreamCollection items = file.Root.FindCollection(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 3));
         if (items == null)
         {
             return;
@@ -262,7 +262,7 @@ internal partial class SheetRecordParser
         long pos = stream.Position;
         serializer.ahye(stream, formats);
         stream.Position = pos;
-        StreamCollection items = file.Root().FindCollection(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 7));
+        StreamCollection items = file.Root.FindCollection(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 7));
         if (items == null)
         {
             return;
@@ -307,7 +307,7 @@ internal partial class SheetRecordParser
         {
             aeny.rcx(new RangeList());
             ExternalReference2 reference = new ExternalReference2();
-            reference.IsLocal(true);
+            reference.IsLocal = true;
             aeny.rds().ahgc(reference);
             sheetIndex = 0;
         }
@@ -316,7 +316,7 @@ internal partial class SheetRecordParser
             for (int i = 0; i < aeny.rds().Count; i++)
             {
                 ExternalReference2 item = aeny.rds()[i];
-                if (item.IsLocal())
+                if (item.IsLocal)
                 {
                     sheetIndex = i;
                     break;

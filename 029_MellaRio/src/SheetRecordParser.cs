@@ -271,7 +271,7 @@ internal partial class SheetRecordParser
 		while (index < references.Count)
 		{
 			ExternalReference2 reference = references[index];
-			if (!reference.IsLocal())
+			if (!reference.IsLocal)
 			{
 				index++;
 				continue;

@@ -286,7 +286,7 @@ internal partial class SheetRecordReader
 			case 165:
 			{
 				state = new SheetCellState(style.FormatList(), column, isFirstFlag, isSecondFlag);
-				state.Kind(CellChangeKind.Values);
+				state.Kind = CellChangeKind.Values;
 				ElementCollection3 values = new ElementCollection3();
 				state.Content(values);
 				ReadFilterValues(values);
@@ -296,7 +296,7 @@ internal partial class SheetRecordReader
 			{
 				data = packageWriter.ReadPrefixedBytes(stream);
 				state = new SheetCellState(style.FormatList(), column, isFirstFlag, isSecondFlag);
-				state.Kind(CellChangeKind.Top10);
+				state.Kind = CellChangeKind.Top10;
 				CellBorderMatcher matcher = new CellBorderMatcher(state);
 				state.Content(matcher);
 				matcher.SetUseDefault(data[4] == 1);
@@ -309,7 +309,7 @@ internal partial class SheetRecordReader
 				int colorKind = BitConverter.ToInt32(data, 0);
 				int colorIndex = BitConverter.ToInt32(data, 4);
 				state = new SheetCellState(style.FormatList(), column, isFirstFlag, isSecondFlag);
-				state.Kind(CellChangeKind.Color);
+				state.Kind = CellChangeKind.Color;
 				ChartInfo info = new ChartInfo(state);
 				state.Content(info);
 				info.yuh(ByteCodec.aylu(colorKind));
@@ -320,7 +320,7 @@ internal partial class SheetRecordReader
 			{
 				data = packageWriter.ReadPrefixedBytes(stream);
 				state = new SheetCellState(style.FormatList(), column, isFirstFlag, isSecondFlag);
-				state.Kind(CellChangeKind.Icon);
+				state.Kind = CellChangeKind.Icon;
 				bool first = (data[0] & 1) != 0;
 				bool second = (data[0] & 2) != 0;
 				bool useCount = (data[0] & 4) != 0;
@@ -346,25 +346,25 @@ internal partial class SheetRecordReader
 			{
 				data = packageWriter.ReadPrefixedBytes(stream);
 				state = new SheetCellState(style.FormatList(), column, isFirstFlag, isSecondFlag);
-				state.Kind(CellChangeKind.Dynamic);
+				state.Kind = CellChangeKind.Dynamic;
 				DateRangeFilter filter = new DateRangeFilter();
 				state.Content(filter);
 				int filterKind = BitConverter.ToInt32(data, 0);
-				filter.Kind(ByteCodec.aylw(filterKind));
+				filter.Kind = ByteCodec.aylw(filterKind);
 				bool hasEnd = data[4] == 1;
 				double start = BitConverter.ToDouble(data, 5);
 				double end = BitConverter.ToDouble(data, 13);
 				if (hasEnd)
 				{
-					filter.End(end);
+					filter.End = end;
 				}
-				filter.Start(start);
+				filter.Start = start;
 				break;
 			}
 			case 172:
 			{
 				state = new SheetCellState(style.FormatList(), column, isFirstFlag, isSecondFlag);
-				state.Kind(CellChangeKind.Custom);
+				state.Kind = CellChangeKind.Custom;
 				FilterCollection2 filters = new FilterCollection2();
 				state.Content(filters);
 				ReadCustomFilters(filters);
@@ -1389,7 +1389,7 @@ internal partial class SheetRecordReader
 				bytes = new byte[data.Length - 17];
 				Array.Copy(data, 17, bytes, 0, bytes.Length);
 				cell.Data(new PictureData(bounds, true, bytes));
-				cell.Formula().adld(true);
+				cell.Formula.adld(true);
 				break;
 			case 427:
 				data = packageWriter.ReadPrefixedBytes(stream);

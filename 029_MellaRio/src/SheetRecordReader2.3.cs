@@ -327,13 +327,13 @@ internal class SheetRecordReader2
 		CellEntry5 item = new CellEntry5(entry.akem());
 		entry.akem().ahnf(item);
 		short flags = BitConverter.ToInt16(data, 1);
-		item.IsLocked((flags & 1) != 0);
-		item.IsHidden((flags & 2) != 0);
-		item.IsWrapped((flags & 4) != 0);
-		item.IsShrunk((flags & 8) != 0);
+		item.IsLocked = (flags & 1) != 0;
+		item.IsHidden = (flags & 2) != 0;
+		item.IsWrapped = (flags & 4) != 0;
+		item.IsShrunk = (flags & 8) != 0;
 		item.isMergedCell = (flags & 0x20) != 0;
 		item.arni = (flags & 0x40) != 0;
-		item.ItemIndex(BitConverter.ToInt32(data, 3));
+		item.ItemIndex = BitConverter.ToInt32(data, 3);
 		int offset = 7;
 		item.arnf = BinaryCodec.ReadString(data, ref offset);
 	}
@@ -482,7 +482,7 @@ internal class SheetRecordReader2
 		{
 			CellEntry5 item = new CellEntry5(chunk.zno.akdu);
 			chunk.zno.akdu.ahnf(item);
-			item.ItemIndex(chunk.zql().akdl() - 1);
+			item.ItemIndex = chunk.zql().akdl() - 1;
 			item.arng = field;
 		}
 	}

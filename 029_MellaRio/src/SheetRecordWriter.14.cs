@@ -253,7 +253,7 @@ internal partial class SheetRecordWriter
 			{
 				aquk.GetCellFlagged(captionRow, column + i, false).ParseAndSetText(caption);
 			}
-			else if (context.Enabled())
+			else if (context.Enabled)
 			{
 				if (context.Rows().GetCount() == 1 && context.Rows().GetItem(0).index == -2 && context.AllowCopy)
 				{

@@ -103,7 +103,7 @@ internal partial class SheetRecordWriter
                         sheet.GetEntries().Add(valueReference, true);
                         valueEntry = sheet.GetEntries().GetAt(0);
                     }
-                    valueEntry.LowerBoundText(this.FormatRangeReference(true, sheetName, valueBounds.FirstX - 1, valueBounds.FirstY, valueBounds.FirstX - 1, valueBounds.LastY));
+                    valueEntry.LowerBoundText = this.FormatRangeReference(true, sheetName, valueBounds.FirstX - 1, valueBounds.FirstY, valueBounds.FirstX - 1, valueBounds.LastY);
                     valueEntry.ParseCellInput(this.FormatRangeReference(false, sheetName, valueBounds.FirstX - 1, valueBounds.FirstY, valueBounds.FirstX - 1, valueBounds.LastY));
                     return;
                 }
@@ -126,7 +126,7 @@ internal partial class SheetRecordWriter
                     sheet.GetEntries().Add(columnReference, true);
                     columnEntry = sheet.GetEntries().GetAt(0);
                 }
-                columnEntry.LowerBoundText(this.FormatRangeReference(true, sheetName, columnBounds.FirstX, labelBounds.FirstY, columnBounds.LastX, labelBounds.LastY));
+                columnEntry.LowerBoundText = this.FormatRangeReference(true, sheetName, columnBounds.FirstX, labelBounds.FirstY, columnBounds.LastX, labelBounds.LastY);
                 columnEntry.ParseCellInput(this.FormatRangeReference(false, sheetName, columnBounds.FirstX - 1, columnBounds.FirstY, columnBounds.FirstX - 1, columnBounds.LastY));
                 ArrayList parts = new ArrayList();
                 ArrayList labels = new ArrayList();
@@ -210,11 +210,11 @@ internal partial class SheetRecordWriter
             }
             if (context.Columns().GetCount() == 0 || (context.Rows().GetCount() == 1 && context.Rows().GetItem(0).index == -2))
             {
-                entry.LowerBoundText(this.FormatRangeReference(true, sheetName, trimmedBounds.FirstX, trimmedBounds.FirstY, trimmedBounds.LastX, trimmedBounds.LastY));
+                entry.LowerBoundText = this.FormatRangeReference(true, sheetName, trimmedBounds.FirstX, trimmedBounds.FirstY, trimmedBounds.LastX, trimmedBounds.LastY);
             }
             else
             {
-                entry.LowerBoundText(this.FormatRangeReference(true, sheetName, trimmedBounds.FirstX + 1, trimmedBounds.FirstY, trimmedBounds.LastX, trimmedBounds.LastY));
+                entry.LowerBoundText = this.FormatRangeReference(true, sheetName, trimmedBounds.FirstX + 1, trimmedBounds.FirstY, trimmedBounds.LastX, trimmedBounds.LastY);
             }
             entry.ParseCellInput(this.FormatRangeReference(true, sheetName, baseBounds.FirstX, baseBounds.FirstY + fieldIndex, baseBounds.LastX, baseBounds.FirstY + fieldIndex));
             StringBuilder caption = new StringBuilder();

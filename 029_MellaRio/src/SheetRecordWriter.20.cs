@@ -17,7 +17,7 @@ internal partial class SheetRecordWriter
 		}
 
 		int c = a + 1;
-		if (ResolveKindCode() == 0 || !context.Enabled())
+		if (ResolveKindCode() == 0 || !context.Enabled)
 		{
 			c = a;
 		}
@@ -85,7 +85,7 @@ internal partial class SheetRecordWriter
 				context.ColumnSpan = context.AnchorBottom + context.Rows().Count() - 1;
 			}
 
-			if (!context.Enabled())
+			if (!context.Enabled)
 			{
 				context.AnchorRight = a + context.Rows().Count();
 			}

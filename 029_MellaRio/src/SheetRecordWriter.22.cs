@@ -430,7 +430,7 @@ internal partial class SheetRecordWriter
 
 				int cellIndex = reader.RankIndex;
 
-				CellRangeState state = reader.Sheet();
+				CellRangeState state = reader.Sheet;
 
 				PivotField2 field = context.Cells().anyq(cellIndex);
 

@@ -106,13 +106,13 @@ internal partial class SheetRecordWriter
 			{
 				CellValueReader reader = context.GetDocument().GetReader(readerIndex);
 				int rankIndex = reader.RankIndex;
-				int depth = reader.Depth();
+				int depth = reader.Depth;
 				if (context.Values().Count() == 0)
 				{
 					continue;
 				}
 				PivotField2 target = context.Values().GetField(depth);
-				CellRangeState state = reader.Sheet();
+				CellRangeState state = reader.Sheet;
 				if (rankIndex != field.GetIndex())
 				{
 					continue;
@@ -128,9 +128,9 @@ internal partial class SheetRecordWriter
 							continue;
 						}
 						ItemState filter = (ItemState)entry.Value();
-						bool top = filter.IsReadOnly();
-						bool percent = filter.IsEnabled();
-						int limit = filter.Priority();
+						bool top = filter.IsReadOnly;
+						bool percent = filter.IsEnabled;
+						int limit = filter.Priority;
 						if (percent)
 						{
 							limit = limit * aqun.Count / 100;

@@ -22,21 +22,21 @@ internal class SheetRecordWriter4 : BiffRecord
       if (format.amim((RecordKind4) 13) && font.FontName() != null)
         this.properties.Add((object) this.CreateProperty(24, font.FontName()));
       if (format.amim((RecordKind4) 17))
-        this.properties.Add((object) this.CreateProperty(25, (ushort) font.Weight()));
+        this.properties.Add((object) this.CreateProperty(25, (ushort) font.Weight));
       if (format.amim((RecordKind4) 19))
         this.properties.Add((object) this.CreateProperty(26, (ushort) ContentTypeCatalog.LineStyleToCode(font.UnderlineKind())));
       if (format.amim((RecordKind4) 23))
-        this.properties.Add((object) this.CreateProperty(27, (ushort) font.ScriptDirection()));
-      if (format.Rules().StyleName() != null)
-        this.properties.Add((object) this.CreateProperty(37, ContentTypeCatalog.ParseCompressionCode(format.Rules().StyleName())));
+        this.properties.Add((object) this.CreateProperty(27, (ushort) font.ScriptDirection));
+      if (format.Rules().StyleName != null)
+        this.properties.Add((object) this.CreateProperty(37, ContentTypeCatalog.ParseCompressionCode(format.Rules().StyleName)));
       if (format.amim((RecordKind4) 18))
         this.properties.Add((object) this.CreateProperty(28, font.IsItalic()));
       if (format.amim((RecordKind4) 20))
         this.properties.Add((object) this.CreateProperty(29, font.IsStrikeout()));
       if (format.amim((RecordKind4) 14))
-        this.properties.Add((object) this.CreateProperty(35, font.FontFamily()));
+        this.properties.Add((object) this.CreateProperty(35, font.FontFamily));
       if (format.amim((RecordKind4) 12))
-        this.properties.Add((object) this.CreateProperty(36, font.HeightTwips()));
+        this.properties.Add((object) this.CreateProperty(36, font.HeightTwips));
     }
     if (format.amim((RecordKind4) 24))
     {

@@ -1549,7 +1549,7 @@ internal class SheetRegion
 	{
 		if (formulas != null)
 		{
-			return formulas.Address() != null;
+			return formulas.Address != null;
 		}
 		return false;
 	}

@@ -43,7 +43,7 @@ internal class SheetSerializer
             }
             else
             {
-                PasswordCipher cipher = PasswordCipher.Create(workbook.Document().ActiveSheetName(), workbook.ExportFormat(), workbook.BlockSize());
+                PasswordCipher cipher = PasswordCipher.Create(workbook.Document().ActiveSheetName(), workbook.ExportFormat(), workbook.BlockSize);
                 LoginPacket login = new LoginPacket();
                 login.WriteBody(cipher);
                 login.WriteTo(writer);
@@ -319,7 +319,7 @@ internal class SheetSerializer
                     for (int mso = 0; mso < details.Count; mso++)
                     {
                         SortedRecordList2 pages = (SortedRecordList2)details[mso];
-                        if (pages != null && pages.HasRecords())
+                        if (pages != null && pages.HasRecords)
                             WritePageRecords(writer, pages, mso);
                     }
                 }

@@ -534,16 +534,16 @@ internal class SheetShape
         for (int i = 0; i < this.drawing.rfd().Count; i++)
         {
             StringRecord6 formatUI = (StringRecord6)this.drawing.rfd()[i];
-            if (formatUI.Index() != formatIndex)
+            if (formatUI.Index != formatIndex)
                 continue;
-            if (formatUI.Text() == null || formatUI.Text() == "")
+            if (formatUI.Text == null || formatUI.Text == "")
             {
                 this.text = "";
                 this.options &= (ushort)65407;
             }
             else
             {
-                this.text = formatUI.Text();
+                this.text = formatUI.Text;
                 string unquoted = NumberFormatter.UnquoteLiteral(this.text);
                 if (Regex.IsMatch(unquoted, NumberFormatter.abno, RegexOptions.IgnoreCase))
                     this.options |= (ushort)128;

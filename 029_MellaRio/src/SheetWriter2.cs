@@ -94,7 +94,7 @@ internal class SheetWriter2
 					writer.WriteAttributeString("" + 14, (string)refreshError);
 				}
 			}
-			if (detail.HasRecords())
+			if (detail.HasRecords)
 			{
 				ArrayList rows = detail.Records;
 				int rowCount = rows.Count;

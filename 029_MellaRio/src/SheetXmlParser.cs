@@ -258,7 +258,7 @@ internal class SheetXmlParser
     if (formula != null && formula != "")
     {
       CellRecord cellRecord = new CellRecord(workbook.Sheets(), name);
-      cellRecord.Formula2(WorksheetReader8.ExpandSheetReference(formula, (string) null));
+      cellRecord.Formula2 = WorksheetReader8.ExpandSheetReference(formula, (string) null);
       workbook.Sheets().rft().ouo(cellRecord, false);
       return;
     }
@@ -266,7 +266,7 @@ internal class SheetXmlParser
     {
       CellRecord cellRecord = new CellRecord(workbook.Sheets(), name);
       string normalized = SpreadsheetHelpers.NormalizeCellReference(reference);
-      cellRecord.Formula2('=' + normalized);
+      cellRecord.Formula2 = '=' + normalized;
       workbook.Sheets().rft().ouo(cellRecord, false);
     }
   }

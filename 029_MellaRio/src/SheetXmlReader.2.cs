@@ -217,7 +217,7 @@ internal partial class SheetXmlReader
                         Context.Level2 = EnumTextConverter2.ParseInt(reader.Value);
                         break;
                     case 27:
-                        Context.PendingName(reader.Value);
+                        Context.PendingName = reader.Value;
                         break;
                     case 28:
                         Context.SetHyperlink(reader.Value);
@@ -232,7 +232,7 @@ internal partial class SheetXmlReader
                         Context.ApplyKind(EnumTextConverter2.ToBorderLineStyle(EnumTextConverter2.ParseInt(reader.Value)));
                         break;
                     case 31:
-                        Context.Level3(EnumTextConverter2.ParseInt(reader.Value));
+                        Context.Level3 = EnumTextConverter2.ParseInt(reader.Value);
                         break;
                     case 32:
                         Context.SetBordered(reader.Value != MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", seed));
@@ -244,7 +244,7 @@ internal partial class SheetXmlReader
                         Context.SetFlag4(reader.Value == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", seed));
                         break;
                     case 35:
-                        Context.Status(reader.Value);
+                        Context.Status = reader.Value;
                         break;
                     case 36:
                         Context.SetSelected(EnumTextConverter2.IsBooleanText(reader.Value));

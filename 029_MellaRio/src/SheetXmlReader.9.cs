@@ -190,7 +190,7 @@ internal partial class SheetXmlReader
             reader.Skip();
             return;
         }
-        entries = Context.GetReader();
+        entries = Context.GetReader;
         reader.Read();
         while (reader.NodeType != XmlNodeType.EndElement)
         {

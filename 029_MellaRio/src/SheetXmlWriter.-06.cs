@@ -109,11 +109,11 @@ internal partial class SheetXmlWriter {
 				}
 				writer.WriteStartElement(RecordTableEnumerator.b("", key), null);
 				WorkbookPartHost border = options.LeftBorder();
-				WriteElementContent(writer, border.BorderPart());
+				WriteElementContent(writer, border.BorderPart);
 				writer.WriteEndElement();
 				writer.WriteStartElement(RecordTableEnumerator.b("", key), null);
 				border = options.RightBorder();
-				WriteElementContent(writer, border.BorderPart());
+				WriteElementContent(writer, border.BorderPart);
 				writer.WriteEndElement();
 				writer.WriteEndElement();
 			}

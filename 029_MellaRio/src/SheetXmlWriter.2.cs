@@ -137,11 +137,11 @@ internal partial class SheetXmlWriter
 			}
 			xmlWriter.WriteStartElement(RecordTableEnumerator.b("", 11), null);
 			WorkbookPartHost border = options.LeftBorder();
-			WriteSheetProperties(xmlWriter, border.BorderPart());
+			WriteSheetProperties(xmlWriter, border.BorderPart);
 			xmlWriter.WriteEndElement();
 			xmlWriter.WriteStartElement(RecordTableEnumerator.b("", 11), null);
 			border = options.RightBorder();
-			WriteSheetProperties(xmlWriter, border.BorderPart());
+			WriteSheetProperties(xmlWriter, border.BorderPart);
 			xmlWriter.WriteEndElement();
 			xmlWriter.WriteEndElement();
 		}

@@ -16,17 +16,17 @@ internal partial class SheetXmlWriter
         bool isForm = ShapeCollection2.IsFormType(functionId);
         ShapeCollection2.IsGroupType(functionId);
         writer.WriteStartElement("pivotCacheDefinition", null);
-        this.WriteValueElement(writer, "saveData", EnumTextConverter2.ToInvariantString(entry.RowIndex()));
+        this.WriteValueElement(writer, "saveData", EnumTextConverter2.ToInvariantString(entry.RowIndex));
         this.WriteValueElement(writer, "refreshOnLoad", EnumTextConverter2.ToInvariantString(refreshFlag));
         this.WriteCell(writer, entry);
         if (functionId == FunctionId.ExternalSource || functionId == FunctionId.ExternalConnection)
         {
-            entry.DependencyHandler().Refresh();
+            entry.DependencyHandler.Refresh();
         }
-        this.WriteExtensionLink(writer, entry.DependencyHandler());
+        this.WriteExtensionLink(writer, entry.DependencyHandler);
         if (isText)
         {
-            this.WriteValueElement(writer, "level", EnumTextConverter2.ToInvariantString(entry.IndentLevel()));
+            this.WriteValueElement(writer, "level", EnumTextConverter2.ToInvariantString(entry.IndentLevel));
         }
         if (isConnector || isAutoShape)
         {
@@ -42,7 +42,7 @@ internal partial class SheetXmlWriter
         }
         if ((isLegacy || isFormControl || isBasic) && entry.ResolveFormatProperties() != null)
         {
-            this.WriteShapeElement(writer, entry.FormatProperties(), entry.IsLocked(), entry);
+            this.WriteShapeElement(writer, entry.FormatProperties(), entry.IsLocked, entry);
         }
         if (entry.PeekTextRun() != null)
         {
@@ -56,7 +56,7 @@ internal partial class SheetXmlWriter
                 }
                 writer.WriteStartElement("cacheField", null);
                 this.WriteValueElement(writer, "name", EnumTextConverter2.ToInvariantString(item.Version));
-                if (isText && item.ItemCount() != entry.IndentLevel())
+                if (isText && item.ItemCount() != entry.IndentLevel)
                 {
                     this.WriteValueElement(writer, "autoGrouped", EnumTextConverter2.ToInvariantString(item.ItemCount()));
                 }
@@ -113,14 +113,14 @@ internal partial class SheetXmlWriter
                 this.WriteRecordElement(writer, entry.UpperBoundFormula(), false, false);
                 writer.WriteEndElement();
             }
-            if (entry.IsMergeTarget())
+            if (entry.IsMergeTarget)
             {
                 this.WriteValueElement(writer, "upgradeOnRefresh", "1");
             }
         }
         if (isLegacy || isFormControl)
         {
-            if (entry.IsFilled())
+            if (entry.IsFilled)
             {
                 this.WriteValueElement(writer, "count", "0");
             }
@@ -131,7 +131,7 @@ internal partial class SheetXmlWriter
         }
         if (isConnector && isForm)
         {
-            string text = EnumTextConverter2.ToText(entry.Alignment());
+            string text = EnumTextConverter2.ToText(entry.Alignment);
             if (text != null)
             {
                 this.WriteValueElement(writer, "type", text);
@@ -160,23 +160,23 @@ internal partial class SheetXmlWriter
         }
         CellFormat4 current = encryption.GetStandardInfo();
         writer.WriteStartElement("cacheHierarchy", null);
-        if (!current.IsItalic())
+        if (!current.IsItalic)
         {
             this.WriteWrappedValueElement(writer, "set", "val", "0");
         }
-        if (!current.IsLocked())
+        if (!current.IsLocked)
         {
             this.WriteWrappedValueElement(writer, "measure", "val", "0");
         }
-        if (!current.IsWrapped())
+        if (!current.IsWrapped)
         {
             this.WriteWrappedValueElement(writer, "parentSet", "val", "0");
         }
-        string fill = EnumTextConverter2.ToText(current.Fill());
+        string fill = EnumTextConverter2.ToText(current.Fill);
         this.WriteWrappedValueElement(writer, "uniqueName", "val", fill);
-        if (current.Fill() == AlignmentMode2.Custom)
+        if (current.Fill == AlignmentMode2.Custom)
         {
-            this.WriteWrappedValueElement(writer, "caption", "val", EnumTextConverter2.ToInvariantString(current.Scale()));
+            this.WriteWrappedValueElement(writer, "caption", "val", EnumTextConverter2.ToInvariantString(current.Scale));
         }
         writer.WriteEndElement();
     }
@@ -185,7 +185,7 @@ internal partial class SheetXmlWriter
         FormulaBase formula = null;
         foreach (CellEntry current in this.chartModel.GetEntries())
         {
-            if (current.IsWrapped())
+            if (current.IsWrapped)
             {
                 continue;
             }

@@ -226,7 +226,7 @@ internal partial class SheetXmlWriter
         {
             if (item.OwnedByRow())
             {
-                string spill = ((CellEntry) item.Owner3()).HasSpill() ? RecordTableEnumerator.b("{386.$&",11) : RecordTableEnumerator.b("{386.$&",11);
+                string spill = ((CellEntry) item.Owner3()).HasSpill ? RecordTableEnumerator.b("{386.$&",11) : RecordTableEnumerator.b("{386.$&",11);
                 WriteValueElement(writer, RecordTableEnumerator.b("{386.$&",11), spill);
             }
 

@@ -219,7 +219,7 @@ internal partial class SheetXmlWriter
     {
         string value;
         writer.WriteStartElement("cellStyleXfs", null);
-        if (settings.Enabled())
+        if (settings.Enabled)
         {
             value = "1";
         }
@@ -228,37 +228,37 @@ internal partial class SheetXmlWriter
             value = "0";
         }
         WriteWrappedValueElement(writer, "xf", "applyFill", value);
-        value = EnumTextConverter2.DescribeUnit(settings.Alignment());
+        value = EnumTextConverter2.DescribeUnit(settings.Alignment);
         WriteWrappedValueElement(writer, "xf", "applyAlignment", value);
-        value = EnumTextConverter2.DescribeFormat(settings.Kind());
+        value = EnumTextConverter2.DescribeFormat(settings.Kind);
         WriteWrappedValueElement(writer, "xf", "numFmtId", value);
-        if (settings.Kind() != EdgeCode.None)
+        if (settings.Kind != EdgeCode.None)
         {
-            if (settings.Kind() != EdgeCode.Fixed)
+            if (settings.Kind != EdgeCode.Fixed)
             {
-                WriteWrappedValueElement(writer, "cellXfs", "count", EnumTextConverter2.ToInvariantString(settings.Width()));
+                WriteWrappedValueElement(writer, "cellXfs", "count", EnumTextConverter2.ToInvariantString(settings.Width));
             }
         }
         else
         {
-            if (settings.Formula() != null)
+            if (settings.Formula != null)
             {
                 writer.WriteStartElement("xf", null);
-                WriteRecordElement(writer, settings.Formula(), false, false);
+                WriteRecordElement(writer, settings.Formula, false, false);
                 writer.WriteEndElement();
             }
-            if (settings.ArrayFormula() != null)
+            if (settings.ArrayFormula != null)
             {
                 writer.WriteStartElement("cellXfs", null);
-                WriteRecordElement(writer, settings.ArrayFormula(), false, false);
+                WriteRecordElement(writer, settings.ArrayFormula, false, false);
                 writer.WriteEndElement();
             }
         }
-        if (!settings.Locked())
+        if (!settings.Locked)
         {
             WriteWrappedValueElement(writer, "cellStyles", "count", "1");
         }
-        WriteRecordGroups(writer, settings.Elements());
+        WriteRecordGroups(writer, settings.Elements);
         writer.WriteEndElement();
     }
 }

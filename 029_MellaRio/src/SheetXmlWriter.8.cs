@@ -138,7 +138,7 @@ internal partial class SheetXmlWriter
 
     private void WriteCell(XmlTextWriter writer, CellEntry cell)
     {
-        string text = cell.CellTextValue();
+        string text = cell.CellTextValue;
         if (text == null || text.Length == 0)
         {
             return;

@@ -39,7 +39,7 @@ internal partial class SheetXmlWriter
                 if (entry.CurrentRecord() != group || entry.ValueKind() != group.Kind())
                     continue;
                 index.Add(entryIndex, position);
-                entry.ResolvedIndex(position);
+                entry.ResolvedIndex = position;
                 ++position;
                 if (entry.PeekStyleList() != null && entry.PeekStyleList().Count > 0)
                 {

@@ -131,20 +131,20 @@ internal partial class SheetXmlWriter10
                 writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.HeaderFooter"), spr3158.spr1854("BIFF8.Border.HeaderFooter"), null, DefaultTexts.anct + ++idCounter);
                 writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.HeaderFooter"), spr3158.spr1854("BIFF8.Border.HeaderFooter"), null, spr3158.spr1854("BIFF8.Border.HeaderFooter"));
                 writer.WriteStartElement(spr3158.spr1854("BIFF8.Border.HeaderFooter"));
-                if (rtf.NumberFormatIndex() != 0)
+                if (rtf.NumberFormatIndex != 0)
                 {
-                    writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.HeaderFooter"), spr3158.spr1854("BIFF8.Border.HeaderFooter"), null, rtf.NumberFormatIndex().ToString());
+                    writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.HeaderFooter"), spr3158.spr1854("BIFF8.Border.HeaderFooter"), null, rtf.NumberFormatIndex.ToString());
                 }
-                if (rtf.IndentLevel() != 0)
+                if (rtf.IndentLevel != 0)
                 {
-                    writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.HeaderFooter"), spr3158.spr1854("BIFF8.Border.HeaderFooter"), null, rtf.IndentLevel().ToString());
+                    writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.HeaderFooter"), spr3158.spr1854("BIFF8.Border.HeaderFooter"), null, rtf.IndentLevel.ToString());
                 }
-                dataType = this.ToDataTypeText(rtf.Alignment());
+                dataType = this.ToDataTypeText(rtf.Alignment);
                 if (dataType != null)
                 {
                     writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.HeaderFooter"), spr3158.spr1854("BIFF8.Border.HeaderFooter"), null, dataType);
                 }
-                functionLabel = SpreadsheetHelpers.GetFunctionLabel(rtf.FormatProperties().advj(), rtf.IndexOfSelf());
+                functionLabel = SpreadsheetHelpers.GetFunctionLabel(rtf.FormatProperties().advj(), rtf.IndexOfSelf);
                 if (functionLabel != spr3158.spr1854("BIFF8.Border.HeaderFooter"))
                 {
                     writer.WriteAttributeString(spr3158.spr1854("BIFF8.Border.HeaderFooter"), spr3158.spr1854("BIFF8.Border.HeaderFooter"), null, functionLabel);
@@ -193,17 +193,17 @@ internal partial class SheetXmlWriter10
                 }
                 writer.WriteEndElement();
                 CellItem cellItem = null;
-                if (rtf.HasFormulaValue())
+                if (rtf.HasFormulaValue)
                 {
                     cellItem = entries.PageListView().__n5feceb66ffc86f38d952786c(index);
                 }
                 if (cellItem != null)
                 {
-                    this.szc(cellItem.ErrorBarsRef().__n4e07408562bedb8b60ce05c1(), rtf.MaxBound(), rtf.FormatData().mxi());
+                    this.szc(cellItem.ErrorBarsRef().__n4e07408562bedb8b60ce05c1(), rtf.MaxBound, rtf.FormatData().mxi());
                 }
                 else
                 {
-                    this.szc(rtf.FormatData().mxe(), rtf.MaxBound(), rtf.FormatData().mxi());
+                    this.szc(rtf.FormatData().mxe(), rtf.MaxBound, rtf.FormatData().mxi());
                 }
                 writer.WriteEndElement();
                 attributeValues.Add(ItemPrefix + index, DefaultTexts.anct + idCounter);

@@ -52,12 +52,12 @@ internal partial class SheetXmlWriter10
             }
         }
 
-        if (cell.CellTextValue() != null && cell.CellTextValue() != "")
+        if (cell.CellTextValue != null && cell.CellTextValue != "")
         {
-            this.writer.WriteAttributeString(RecordTableEnumerator.b("", 13), RecordTableEnumerator.b("", 13), null, this.EncodeText(cell.CellTextValue()));
+            this.writer.WriteAttributeString(RecordTableEnumerator.b("", 13), RecordTableEnumerator.b("", 13), null, this.EncodeText(cell.CellTextValue));
         }
 
-        if (cell.IsWrapped() && this.sheet.GetSettings() != null && this.sheet.GetSettings().IsEnabled())
+        if (cell.IsWrapped && this.sheet.GetSettings() != null && this.sheet.GetSettings().IsEnabled())
         {
             this.writer.WriteAttributeString(RecordTableEnumerator.b("", 13), RecordTableEnumerator.b("", 13), null, RecordTableEnumerator.b("", 13));
         }
@@ -183,7 +183,7 @@ internal partial class SheetXmlWriter10
                 if (i + 1 <= count)
                 {
                     this.writer.WriteStartElement(RecordTableEnumerator.b("", 0));
-                    this.writer.WriteAttributeString(RecordTableEnumerator.b("", 0), RecordTableEnumerator.b("", 0), null, (string)this.attributeValues[this.CellPrefix + cell.IndexOfSelf() + i]);
+                    this.writer.WriteAttributeString(RecordTableEnumerator.b("", 0), RecordTableEnumerator.b("", 0), null, (string)this.attributeValues[this.CellPrefix + cell.IndexOfSelf + i]);
                 }
             }
             else

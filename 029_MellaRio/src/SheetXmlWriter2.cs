@@ -67,7 +67,7 @@ internal partial class SheetXmlWriter2
 		{
 			writer.WriteStartElement(RecordTableEnumerator.b("戀倀缀一一怭恑快惊恄愬恿快恬怆", 14), null);
 			RecordCursor2 item = properties.GetItem(index);
-			writer.WriteAttributeString(RecordTableEnumerator.b("戀昀", 14), RecordTableEnumerator.b("", 14) + (item.FindIndex() + 1) + RecordTableEnumerator.b("恿昀", 14) + item.Title());
+			writer.WriteAttributeString(RecordTableEnumerator.b("戀昀", 14), RecordTableEnumerator.b("", 14) + (item.FindIndex + 1) + RecordTableEnumerator.b("恿昀", 14) + item.Title);
 			writer.WriteAttributeString(RecordTableEnumerator.b("怀昀", 14), RecordTableEnumerator.b("", 14));
 			writer.WriteEndElement();
 		}
@@ -96,17 +96,17 @@ internal partial class SheetXmlWriter2
 			for (int index = 0; index < properties.Count; index++)
 			{
 				RecordCursor2 item = properties.GetItem(index);
-				if (item.FindIndex() != group)
+				if (item.FindIndex != group)
 				{
 					continue;
 				}
 				writer.WriteStartElement(RecordTableEnumerator.b("慓昀缀愀忀忀恃恇", 14), null);
-				writer.WriteAttributeString(RecordTableEnumerator.b("戀昀", 14), item.Title());
+				writer.WriteAttributeString(RecordTableEnumerator.b("戀昀", 14), item.Title);
 				writer.WriteAttributeString(RecordTableEnumerator.b("怳倀缀洀氀", 14), index.ToString());
 				writer.WriteAttributeString(RecordTableEnumerator.b("", 14), RecordTableEnumerator.b("", 14));
-				writer.WriteAttributeString(RecordTableEnumerator.b("", 14), item.Title());
-				writer.WriteAttributeString(RecordTableEnumerator.b("", 14), item.Value());
-				writer.WriteAttributeString(RecordTableEnumerator.b("", 14), item.Title());
+				writer.WriteAttributeString(RecordTableEnumerator.b("", 14), item.Title);
+				writer.WriteAttributeString(RecordTableEnumerator.b("", 14), item.Value);
+				writer.WriteAttributeString(RecordTableEnumerator.b("", 14), item.Title);
 				if (item.RawXml != null)
 				{
 					writer.WriteStartElement(RecordTableEnumerator.b("", 14), null);

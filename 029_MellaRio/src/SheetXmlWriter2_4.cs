@@ -24,7 +24,7 @@ internal partial class SheetXmlWriter2
         WriteAnchor(writer, (LayerState)workbook.prv(), RecordTableEnumerator.b("", stringKey), false, queued, workbook.prv().IsFrozen());
 
         CellFormatApplier applier = new CellFormatApplier();
-        ContentList formats = workbook.Styles();
+        ContentList formats = workbook.Styles;
         for (int index = 0; index < formats.Count; index++)
         {
             ChartFormat format = formats[index];

@@ -46,15 +46,15 @@ internal partial class SheetXmlWriter3
 		case ValueKind3.Top10:
 		{
 			DisplayOptions styles = cell.Styles();
-			if (styles.Thickness() != 0)
+			if (styles.Thickness != 0)
 			{
-				writer.WriteAttributeString(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", num), ValueConverter4.adtj(styles.Thickness()));
+				writer.WriteAttributeString(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", num), ValueConverter4.adtj(styles.Thickness));
 			}
-			if (styles.IsEnabled())
+			if (styles.IsEnabled)
 			{
 				writer.WriteAttributeString(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", num), MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", num));
 			}
-			if (styles.IsVisible())
+			if (styles.IsVisible)
 			{
 				writer.WriteAttributeString(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", num), MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", num));
 			}

@@ -59,8 +59,8 @@ internal partial class SheetXmlWriter3
 			CellRange5 range = default(CellRange5);
 			if (selection.IsLocked())
 			{
-				range.afra = entry.Row();
-				range.lastColumn = entry.Row();
+				range.afra = entry.Row;
+				range.lastColumn = entry.Row;
 				range.afrc = bounds.afrc;
 				range.afrd = bounds.afrd;
 			}
@@ -68,8 +68,8 @@ internal partial class SheetXmlWriter3
 			{
 				range.afra = bounds.afra;
 				range.lastColumn = bounds.lastColumn;
-				range.afrc = entry.Row();
-				range.afrd = entry.Row();
+				range.afrc = entry.Row;
+				range.afrd = entry.Row;
 			}
 			WriteNodeAttributes(writer, entry, range);
 		}

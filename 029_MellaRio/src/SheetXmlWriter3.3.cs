@@ -7,16 +7,16 @@ internal partial class SheetXmlWriter3
 	private static void WriteNodeAttributes(XmlTextWriter writer, CellValue5 value, CellRange5 range)
 	{
 		writer.WriteStartElement(CellsColor.Decode("of\u00fdq\u0010\u0007A^OKY\u00006\u000f\u0014\u0012\u0007", 18));
-		if (value.Sheet() == FlagKind.External)
+		if (value.Sheet == FlagKind.External)
 		{
 			writer.WriteAttributeString(CellsColor.Decode("Ww|n\u0010", 18), CellsColor.Decode("of\u00fdq\u0010\u0007h}", 18));
 		}
-		switch (value.ValueKind())
+		switch (value.ValueKind)
 		{
 		case AuthMode.Literal:
-			if (value.Text() != null && value.Text() != "")
+			if (value.Text != null && value.Text != "")
 			{
-				writer.WriteAttributeString(CellsColor.Decode("Ww|n\u0010", 18), value.Text());
+				writer.WriteAttributeString(CellsColor.Decode("Ww|n\u0010", 18), value.Text);
 			}
 			else
 			{
@@ -25,18 +25,18 @@ internal partial class SheetXmlWriter3
 			break;
 		case AuthMode.Column:
 			writer.WriteAttributeString(CellsColor.Decode("Ww|n\u0010", 18), CellsColor.Decode("of\u00fdq\u0010\u0007h}", 18));
-			writer.WriteAttributeString(CellsColor.Decode("T`jk\u0002\u0018zC", 18), ValueConverter4.FormatNumber(value.Column()));
+			writer.WriteAttributeString(CellsColor.Decode("T`jk\u0002\u0018zC", 18), ValueConverter4.FormatNumber(value.Column));
 			break;
 		case AuthMode.Relative:
 			writer.WriteAttributeString(CellsColor.Decode("Ww|n\u0010", 18), CellsColor.Decode("of\u00fdq\u0010\u0007A^OKY", 18));
-			writer.WriteAttributeString(CellsColor.Decode("T`jk\u0002\u0018zC", 18), ValueConverter4.FormatNumber(value.Column()));
+			writer.WriteAttributeString(CellsColor.Decode("T`jk\u0002\u0018zC", 18), ValueConverter4.FormatNumber(value.Column));
 			break;
 		case AuthMode.Range:
 			writer.WriteAttributeString(CellsColor.Decode("Ww|n\u0010", 18), CellsColor.Decode("_E]Sh\u0016", 18));
-			writer.WriteAttributeString(CellsColor.Decode("T`jk\u0002\u0018zC", 18), ValueConverter4.FormatValue(value.Range()));
-			if (value.Index() != -1)
+			writer.WriteAttributeString(CellsColor.Decode("T`jk\u0002\u0018zC", 18), ValueConverter4.FormatValue(value.Range));
+			if (value.Index != -1)
 			{
-				writer.WriteAttributeString(CellsColor.Decode("Ww|n\u0010", 18), ValueConverter4.FormatNumber(value.Index()));
+				writer.WriteAttributeString(CellsColor.Decode("Ww|n\u0010", 18), ValueConverter4.FormatNumber(value.Index));
 			}
 			break;
 		}

@@ -66,8 +66,8 @@ internal partial class SheetXmlWriter3
  {
   int key=7;
   writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key));
-  writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key),MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key),null,group.Token());
-  writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key),MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key),null,group.Token());
+  writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key),MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key),null,group.Token);
+  writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key),MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("",key),null,group.Token);
   writer.WriteEndElement();
  }
  private void WriteRowGroup(CellRecord2 record)

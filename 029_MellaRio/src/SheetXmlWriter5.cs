@@ -623,8 +623,8 @@ internal partial class SheetXmlWriter5
                 {
                     writer.WriteAttributeString(RecordTableEnumerator.b("", 5), RecordTableEnumerator.b("", 5), null, RecordTableEnumerator.b("", 5) + builder.CellFormats.GetFormulaText(cell));
                     ShapeRecord shape = cell.Handle();
-                    int columnSpan = shape.Range().LastY - shape.Range().FirstY + 1;
-                    int rowSpan = shape.Range().LastX - shape.Range().FirstX + 1;
+                    int columnSpan = shape.Range.LastY - shape.Range.FirstY + 1;
+                    int rowSpan = shape.Range.LastX - shape.Range.FirstX + 1;
                     writer.WriteAttributeString(RecordTableEnumerator.b("", 5), RecordTableEnumerator.b("", 5), null, SpreadsheetHelpers.FormatInt(columnSpan));
                     writer.WriteAttributeString(RecordTableEnumerator.b("", 5), RecordTableEnumerator.b("", 5), null, SpreadsheetHelpers.FormatInt(rowSpan));
                 }

@@ -441,7 +441,7 @@ internal partial class SheetXmlWriter6
         for (int i = 0; i < references.Count; i++)
         {
             ExternalReference2 reference = references[i];
-            string workbookName = reference.WorkbookName();
+            string workbookName = reference.WorkbookName;
             if (workbookName == null || workbookName.Trim().Length == 0)
                 continue;
             if (reference.Kind() == CellValueKind3.External
@@ -491,7 +491,7 @@ internal partial class SheetXmlWriter6
                 }
             }
 
-            string nameText = name.Name();
+            string nameText = name.Name;
             if (string.Compare(nameText, RecordTableEnumerator.b("", n), true) == 0)
             {
                 nameText = RecordTableEnumerator.b("", n);
@@ -507,11 +507,11 @@ internal partial class SheetXmlWriter6
 
             if (name.Extra != null)
             {
-                WriteDefinedName(writer, nameText, localSheetId, formula, name.IsHidden(), name.Extra.MenuText, name.Extra.HelpText, name.Comment());
+                WriteDefinedName(writer, nameText, localSheetId, formula, name.IsHidden(), name.Extra.MenuText, name.Extra.HelpText, name.Comment);
             }
             else
             {
-                WriteDefinedName(writer, nameText, localSheetId, formula, name.IsHidden(), null, null, name.Comment());
+                WriteDefinedName(writer, nameText, localSheetId, formula, name.IsHidden(), null, null, name.Comment);
             }
         }
         WriteLabelNames(writer);

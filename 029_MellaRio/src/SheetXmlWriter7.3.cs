@@ -129,9 +129,9 @@ internal partial class SheetXmlWriter7
 			return;
 		}
 		string endText = null;
-		if (row.EndKind() != Alignment7.None)
+		if (row.EndKind != Alignment7.None)
 		{
-			endText = CellTokenMapper.PatternTypeToString(row.EndKind());
+			endText = CellTokenMapper.PatternTypeToString(row.EndKind);
 		}
 		if (endText != null)
 		{
@@ -139,9 +139,9 @@ internal partial class SheetXmlWriter7
 			XmlHelper2.SetInnerText(valueElement, endText);
 		}
 		string startText = null;
-		if (row.StartKind() != Alignment7.None)
+		if (row.StartKind != Alignment7.None)
 		{
-			startText = CellTokenMapper.PatternTypeToString(row.StartKind());
+			startText = CellTokenMapper.PatternTypeToString(row.StartKind);
 		}
 		if (startText != null)
 		{

@@ -107,12 +107,12 @@ internal partial class SheetXmlWriter7
 		AddAttribute(textElement, spr3179.atj(36u, 6), spr3179.atj(38u, 6));
 		AddQualifiedAttribute(textElement, spr3179.atj(40u, 6), spr3179.atj(42u, 6), attributeNamespace, spr3179.atj(16u, 6));
 		FontFormat defaultFormat = row.BuildTable();
-		if (row.Runs() != null && row.Runs().Count > 0)
+		if (row.Runs != null && row.Runs.Count > 0)
 		{
-			int count = row.Runs().Count;
+			int count = row.Runs.Count;
 			for (int i = 0; i < count; i++)
 			{
-				Segment segment = (Segment)row.Runs()[i];
+				Segment segment = (Segment)row.Runs[i];
 				FontFormat format = segment.ajse();
 				if (format == null)
 				{

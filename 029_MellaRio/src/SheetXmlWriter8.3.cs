@@ -5,7 +5,7 @@ internal partial class SheetXmlWriter8
 	internal static void WriteContainer(XmlTextWriter writer, CellRangeStyle style)
 	{
 		writer.WriteStartElement("Container");
-		writer.WriteAttributeString("Type", style.Address());
+		writer.WriteAttributeString("Type", style.Address);
 		style.RefreshCells();
 		EntryCollection2 items = style.FormatList();
 		if (items != null && items.Count > 0)
@@ -26,21 +26,21 @@ internal partial class SheetXmlWriter8
 	private static void WriteEntry(XmlTextWriter writer, SheetCellState state)
 	{
 		writer.WriteStartElement("Entry");
-		writer.WriteAttributeString("Type", CellTokenMapper.ToInvariantString(state.Depth()));
-		if (state.Suppressed())
+		writer.WriteAttributeString("Type", CellTokenMapper.ToInvariantString(state.Depth));
+		if (state.Suppressed)
 		{
 			writer.WriteAttributeString("Suppressed", "true");
 		}
-		if (!state.Visible())
+		if (!state.Visible)
 		{
 			writer.WriteAttributeString("Visible", "false");
 		}
-		if (state.Kind() == CellChangeKind.None)
+		if (state.Kind == CellChangeKind.None)
 		{
 			writer.WriteEndElement();
 			return;
 		}
-		CellChangeKind kind = state.Kind();
+		CellChangeKind kind = state.Kind;
 		switch (kind)
 		{
 		case CellChangeKind.ColorFilter:
@@ -78,14 +78,14 @@ internal partial class SheetXmlWriter8
 		{
 			DateRangeFilter range = (DateRangeFilter)state.Content();
 			writer.WriteStartElement("ExternWordData");
-			writer.WriteAttributeString("WordData", CellTokenMapper.ToDisplayName(range.Kind()));
-			if (range.Start() != null)
+			writer.WriteAttributeString("WordData", CellTokenMapper.ToDisplayName(range.Kind));
+			if (range.Start != null)
 			{
-				writer.WriteAttributeString("Start", CellRangeStyle.FormatValue(range.Start()));
+				writer.WriteAttributeString("Start", CellRangeStyle.FormatValue(range.Start));
 			}
-			if (range.End() != null)
+			if (range.End != null)
 			{
-				writer.WriteAttributeString("End", CellRangeStyle.FormatValue(range.End()));
+				writer.WriteAttributeString("End", CellRangeStyle.FormatValue(range.End));
 			}
 			writer.WriteEndElement();
 			break;

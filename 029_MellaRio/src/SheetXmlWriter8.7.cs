@@ -157,7 +157,7 @@ internal partial class SheetXmlWriter8
                     }
                     else if (cell.IsDirty())
                     {
-                        CellFormatRecord2 table = cell.Info();
+                        CellFormatRecord2 table = cell.Info;
                         if (table != null)
                         {
                             writer.WriteStartElement(RecordTableEnumerator.b("", key));

@@ -150,15 +150,15 @@ internal partial class SheetXmlWriter8 {
 		{
 			case TokenKind.TopTen:
 				ViewSettings options = rule.Options();
-				if (options.Limit() != 0)
+				if (options.Limit != 0)
 				{
-					writer.WriteAttributeString("", CellTokenMapper.ToInvariantString(options.Limit()));
+					writer.WriteAttributeString("", CellTokenMapper.ToInvariantString(options.Limit));
 				}
-				if (options.IsVisible())
+				if (options.IsVisible)
 				{
 					writer.WriteAttributeString("", "");
 				}
-				if (options.IsEnabled())
+				if (options.IsEnabled)
 				{
 					writer.WriteAttributeString("", "");
 				}

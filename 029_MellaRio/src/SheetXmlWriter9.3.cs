@@ -5,7 +5,7 @@ internal partial class SheetXmlWriter9
 	static internal void WriteTreeNode(XmlTextWriter writer, CellRangeState node)
 	{
 		writer.WriteStartElement("spTable");
-		writer.WriteAttributeString("spName", node.Address());
+		writer.WriteAttributeString("spName", node.Address);
 		node.Rebuild();
 		StyleCollection entries = node.CellStore();
 		if (entries != null)
@@ -93,7 +93,7 @@ internal partial class SheetXmlWriter9
 			{
 				var conditions = entry.Value() as ConditionCollection;
 				writer.WriteStartElement("spArrayVal");
-				if (conditions.IsDirty())
+				if (conditions.IsDirty)
 				{
 					writer.WriteAttributeString("spBlank", "true");
 				}
@@ -189,18 +189,18 @@ internal partial class SheetXmlWriter9
 			{
 				var state = entry.Value() as ItemState;
 				writer.WriteStartElement("spColor");
-				if (!state.IsReadOnly())
+				if (!state.IsReadOnly)
 				{
 					writer.WriteAttributeString("spExternalConstant", "true");
 				}
-				if (state.IsEnabled())
+				if (state.IsEnabled)
 				{
 					writer.WriteAttributeString("spPercent", "true");
 				}
-				writer.WriteAttributeString("spEvent", EnumTextConverter2.ToInvariantString(state.Priority()));
-				if (state.Tag() != null)
+				writer.WriteAttributeString("spEvent", EnumTextConverter2.ToInvariantString(state.Priority));
+				if (state.Tag != null)
 				{
-					writer.WriteAttributeString("spExternal", CellRangeState.FormatValue(state.Tag()));
+					writer.WriteAttributeString("spExternal", CellRangeState.FormatValue(state.Tag));
 				}
 				writer.WriteEndElement();
 				break;

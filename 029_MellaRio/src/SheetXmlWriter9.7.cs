@@ -180,7 +180,7 @@ internal partial class SheetXmlWriter9
                     }
                     else if (currentRecord.IsValid())
                     {
-                        HyperlinkRecord2 hyperLink = currentRecord.Link();
+                        HyperlinkRecord2 hyperLink = currentRecord.Link;
 
                         if (hyperLink != null)
                         {

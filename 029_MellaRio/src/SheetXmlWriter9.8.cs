@@ -16,7 +16,7 @@ internal partial class SheetXmlWriter9
         {
             if (fillValue.NeedsRefresh())
             {
-                AttributeValue created = new AttributeValue(fillValue.GetCode(), this.worksheet, entries.Scale(), fillValue);
+                AttributeValue created = new AttributeValue(fillValue.GetCode(), this.worksheet, entries.Scale, fillValue);
                 fillValue = created;
                 fillStart = created.GetCode();
             }

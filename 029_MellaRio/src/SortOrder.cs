@@ -39,7 +39,7 @@ internal struct SortOrder : IComparable
     [System.Runtime.CompilerServices.SpecialName]
     internal int GetSortIndex()
     {
-        return this.sourceItem.RowIndex();
+        return this.sourceItem.RowIndex;
     }
 
     public int CompareTo(object obj)

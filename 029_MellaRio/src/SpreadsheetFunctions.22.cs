@@ -116,7 +116,7 @@ internal partial class SpreadsheetFunctions : IDisposable
             year += 1900;
         }
         int offset = 1;
-        TimeSpan span = new DateTime(year, month, day, 0, 0, 0) - baseDate;
+        TimeSpan span = new DateTime(year, month, day, 0, 0, 0) - afox;
         serial = offset + span.Days;
         if (IsDate1904 && serial > 59)
         {

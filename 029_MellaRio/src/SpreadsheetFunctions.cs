@@ -36,7 +36,7 @@ internal partial class SpreadsheetFunctions : IDisposable
 		this.DefaultRowLimit = 28;
 		this.autoRecalculate = true;
 		this.DefaultColumnCount = 21;
-		this.BadFormulaIndex = 14;
+		this.afoa = 14;
 		this.MissingOperandIndex = 2;
 		char c = '\u0092';
 		string str = c.ToString();
@@ -46,21 +46,21 @@ internal partial class SpreadsheetFunctions : IDisposable
 		{
 			','
 		};
-		this.tokenPrefix = RecordTableEnumerator.b("", seed);
-		this.tokenSuffix = RecordTableEnumerator.b("", seed);
+		this.afoe = RecordTableEnumerator.b("", seed);
+		this.afof = RecordTableEnumerator.b("", seed);
 		this.NumErrorIndex = 29;
 		this.SheetIndex = 1;
 		this.afok = "";
 		this.UnknownFunctionIndex = 20;
-		this.markerI = 'i';
-		this.markerR = 'r';
-		this.markerX = 'x';
-		this.markerW = 'w';
+		this.afom = 'i';
+		this.afon = 'r';
+		this.afoo = 'x';
+		this.afop = 'w';
 		this.QuoteChar = RecordTableEnumerator.b("", seed)[0];
-		this.pendingItems = new ArrayList();
-		this.BadRangeIndex = 16;
-		this.currentTokenIndex = -1;
-		this.baseDate = new DateTime(1900, 1, 1, 0, 0, 0);
+		this.afos = new ArrayList();
+		this.afot = 16;
+		this.afou = -1;
+		this.afox = new DateTime(1900, 1, 1, 0, 0, 0);
 		this.ArgumentErrorIndex = 22;
 		this.MaxArgumentCount = 5;
 		this.FalseText = RecordTableEnumerator.b("", seed);
@@ -115,27 +115,27 @@ internal partial class SpreadsheetFunctions : IDisposable
 		this.LineCount = 17;
 		this.MaxIterations = 30;
 		this.Precision = 4;
-		this.queuedItems = new ArrayList();
-		this.MismatchedParenIndex = 13;
-		this.BadCellIndex = 11;
+		this.afra = new ArrayList();
+		this.afrd = 13;
+		this.afre = 11;
 		this.NameErrorIndex = 10;
-		this.NumberTokenIndex = 1;
+		this.afrg = 1;
 		this.EndTokenIndex = 5;
-		this.OperatorTokenIndex = 3;
+		this.afri = 3;
 		this.StringLiteralIndex = 6;
-		this.FunctionTokenIndex = 4;
-		this.ReferenceTokenIndex = 2;
-		this.isEnabled = true;
+		this.afrl = 4;
+		this.afrm = 2;
+		this.afro = true;
 		this.CloseBracketReplacement = '\u0083';
-		this.OpenBracketReplacement = '\u0082';
-		this.bracketPrefix = RecordTableEnumerator.b("", seed) + '\u0082';
-		this.lastTokenIndex = -1;
+		this.afrr = '\u0082';
+		this.afrs = RecordTableEnumerator.b("", seed) + '\u0082';
+		this.afrt = -1;
 		this.PlaceholderText = RecordTableEnumerator.b("", seed);
-		this.alternateText = RecordTableEnumerator.b("", seed);
+		this.afry = RecordTableEnumerator.b("", seed);
 		this.RangeToken = RecordTableEnumerator.b("", seed);
 		this.ArrayToken = RecordTableEnumerator.b("", seed);
 		this.AltPlaceholderText = RecordTableEnumerator.b("", seed);
-		this.isActive = true;
+		this.afse = true;
 		this.cellSeparator = '\u0085';
 		this.afsh = RecordTableEnumerator.b("", seed);
 		this.RowCountLimit = 15;
@@ -143,10 +143,10 @@ internal partial class SpreadsheetFunctions : IDisposable
 		this.MarkerChar = '\u007f';
 		this.ErrorLevel = 9;
 		this.isLocked = true;
-		this.unknownText = RecordTableEnumerator.b("", seed);
+		this.afss = RecordTableEnumerator.b("", seed);
 		this.ColumnLimit = 23;
 		this.ResultIndex = 25;
-		this.recalcOnChange = true;
+		this.aftd = true;
 		this.afps = engine;
 		this.afps.CaculateValueChanged += new ValueChangedEventHandler(this.OnValueChanged);
 		this.RegisterHandlers();
@@ -165,8 +165,8 @@ internal partial class SpreadsheetFunctions : IDisposable
 			'c',
 			'~'
 		};
-		this.baseDateSerial = this.baseDate.ToOADate();
-		this.lookupTable = new Hashtable();
+		this.baseDateSerial = this.afox.ToOADate();
+		this.afrc = new Hashtable();
 		this.pageList = new ArrayList(this.afpl.Length);
 		this.pageList.AddRange(this.afpl);
 	}
@@ -304,12 +304,12 @@ internal partial class SpreadsheetFunctions : IDisposable
 
 	public int CurrentTokenIndex()
 	{
-		return this.currentTokenIndex;
+		return this.afou;
 	}
 
 	public void SetCurrentTokenIndex(int value)
 	{
-		this.currentTokenIndex = value;
+		this.afou = value;
 	}
 
 	public Hashtable GetCellNames()
@@ -506,7 +506,7 @@ internal partial class SpreadsheetFunctions : IDisposable
 
 	internal int DefaultColumnCount;
 
-	internal int BadFormulaIndex;
+	internal int afoa;
 
 	internal int MissingOperandIndex;
 
@@ -514,11 +514,11 @@ internal partial class SpreadsheetFunctions : IDisposable
 
 	private char[] listSeparators;
 
-	private string tokenPrefix;
+	private string afoe;
 
-	private string tokenSuffix;
+	private string afof;
 
-	private int currentPosition;
+	private int afog;
 
 	internal int NumErrorIndex;
 
@@ -530,29 +530,29 @@ internal partial class SpreadsheetFunctions : IDisposable
 
 	internal int UnknownFunctionIndex;
 
-	private char markerI;
+	private char afom;
 
-	private char markerR;
+	private char afon;
 
-	private char markerX;
+	private char afoo;
 
-	private char markerW;
+	private char afop;
 
 	private char QuoteChar;
 
 	private bool evaluationFlag;
 
-	private ArrayList pendingItems;
+	private ArrayList afos;
 
-	internal int BadRangeIndex;
+	internal int afot;
 
-	private int currentTokenIndex;
+	private int afou;
 
-	private int rowOffset;
+	private int afov;
 
-	private int columnOffset;
+	private int afow;
 
-	private DateTime baseDate;
+	private DateTime afox;
 
 	private double baseDateSerial;
 
@@ -594,7 +594,7 @@ internal partial class SpreadsheetFunctions : IDisposable
 
 	private static double[] CumulativeTable;
 
-	private bool isInitialized;
+	private bool afpr;
 
 	private IFormulaEngine afps;
 
@@ -668,45 +668,45 @@ internal partial class SpreadsheetFunctions : IDisposable
 	[ThreadStatic]
 	private static char decimalPointChar;
 
-	private ArrayList queuedItems;
+	private ArrayList afra;
 
 	private Random random;
 
-	private Hashtable lookupTable;
+	private Hashtable afrc;
 
-	internal int MismatchedParenIndex;
+	internal int afrd;
 
-	internal int BadCellIndex;
+	internal int afre;
 
 	internal int NameErrorIndex;
 
-	internal int NumberTokenIndex;
+	internal int afrg;
 
 	internal int EndTokenIndex;
 
-	internal int OperatorTokenIndex;
+	internal int afri;
 
 	internal int StringLiteralIndex;
 
-	internal int CellTokenIndex;
+	internal int afrk;
 
-	internal int FunctionTokenIndex;
+	internal int afrl;
 
-	internal int ReferenceTokenIndex;
+	internal int afrm;
 
-	private string[] tokenNames;
+	private string[] afrn;
 
-	private bool isEnabled;
+	private bool afro;
 
 	private bool rethrowErrors;
 
 	private char CloseBracketReplacement;
 
-	private char OpenBracketReplacement;
+	private char afrr;
 
-	private string bracketPrefix;
+	private string afrs;
 
-	private int lastTokenIndex;
+	private int afrt;
 
 	[ThreadStatic]
 	private static Hashtable ThreadEngineValues;
@@ -718,7 +718,7 @@ internal partial class SpreadsheetFunctions : IDisposable
 
 	private string PlaceholderText;
 
-	private string alternateText;
+	private string afry;
 
 	private string RangeToken;
 
@@ -730,7 +730,7 @@ internal partial class SpreadsheetFunctions : IDisposable
 
 	private bool UseExtendedParsing;
 
-	private bool isActive;
+	private bool afse;
 
 	private char cellSeparator;
 
@@ -753,15 +753,15 @@ internal partial class SpreadsheetFunctions : IDisposable
 
 	internal int ErrorLevel;
 
-	private bool isLoading;
+	private bool afsp;
 
 	private bool isHidden;
 
 	private bool isLocked;
 
-	private string unknownText;
+	private string afss;
 
-	private string lastFormula;
+	private string afst;
 
 	private Hashtable NameToKey;
 
@@ -771,7 +771,7 @@ internal partial class SpreadsheetFunctions : IDisposable
 
 	internal int ResultIndex;
 
-	private bool isRecursing;
+	private bool afsy;
 
 	private bool SkipEmptyCells;
 
@@ -781,5 +781,5 @@ internal partial class SpreadsheetFunctions : IDisposable
 
 	private Hashtable cacheTable;
 
-	private bool recalcOnChange;
+	private bool aftd;
 }

@@ -840,7 +840,7 @@ internal class SpreadsheetHelpers
                 {
                     A_1 = characters.IsHidden();
                     A_2 = !characters.IsHidden();
-                    rs = shape.Handle().Range();
+                    rs = shape.Handle().Range;
                 }
             }
         }
@@ -850,9 +850,9 @@ internal class SpreadsheetHelpers
 
     public static RangeBounds GetValueAndFlags(CellRangeState A_0, out bool A_1, out bool A_2)
     {
-        A_1 = A_0.Address() != null;
-        A_2 = A_0.HasCells();
-        return A_0.CurrentRange();
+        A_1 = A_0.Address != null;
+        A_2 = A_0.HasCells;
+        return A_0.CurrentRange;
     }
 
     public static void GetNestedItemInfo(CellRangeState A_0, int A_1, out bool A_2, out bool A_3, out int A_4)
@@ -868,9 +868,9 @@ internal class SpreadsheetHelpers
         if (point != null && point.Kind() == ChartType2.Type5)
         {
             ItemState ench = (ItemState)point.Value();
-            A_2 = ench.IsReadOnly();
-            A_3 = ench.IsEnabled();
-            A_4 = ench.Priority();
+            A_2 = ench.IsReadOnly;
+            A_3 = ench.IsEnabled;
+            A_4 = ench.Priority;
         }
         else
         {

@@ -192,7 +192,7 @@ internal partial class SpreadsheetPackageWriter
 
       CopyEntries(RecordTableEnumerator.b("",17));
 
-      if (workbook.HasExternalLinks())
+      if (workbook.HasExternalLinks)
          CopyEntries(RecordTableEnumerator.b("",17));
 
       CopyEntries(RecordTableEnumerator.b("",17));

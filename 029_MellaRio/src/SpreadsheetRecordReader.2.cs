@@ -93,22 +93,22 @@ internal partial class SpreadsheetRecordReader
                 CellFormulaSettings settings = (CellFormulaSettings) state.Payload;
                 if (state.IsComplete)
                 {
-                    if (settings.Formula() != null)
+                    if (settings.Formula != null)
                     {
-                        settings.Formula().Load(values);
+                        settings.Formula.Load(values);
                     }
                     else
                     {
-                        settings.Formula(formula);
+                        settings.Formula = formula;
                     }
                 }
-                else if (settings.ArrayFormula() != null)
+                else if (settings.ArrayFormula != null)
                 {
-                    settings.ArrayFormula().Load(values);
+                    settings.ArrayFormula.Load(values);
                 }
                 else
                 {
-                    settings.ArrayFormula(formula);
+                    settings.ArrayFormula = formula;
                 }
             }
         }

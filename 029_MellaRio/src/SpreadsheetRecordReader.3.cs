@@ -79,7 +79,7 @@ internal partial class SpreadsheetRecordReader
 				if (elementsByKey[0] != null)
 				{
 					if (style != null)
-						style.Cursor().Scope |= ((StyledCell2)elementsByKey[0]).Cursor().Scope;
+						style.Cursor.Scope |= ((StyledCell2)elementsByKey[0]).Cursor.Scope;
 					else
 						style = (StyledCell2)elementsByKey[0];
 				}
@@ -87,7 +87,7 @@ internal partial class SpreadsheetRecordReader
 				if (elementsByKey[1] != null)
 				{
 					if (style != null)
-						style.Cursor().Scope |= ((StyledCell2)elementsByKey[1]).Cursor().Scope;
+						style.Cursor.Scope |= ((StyledCell2)elementsByKey[1]).Cursor.Scope;
 					else
 						style = (StyledCell2)elementsByKey[1];
 				}
@@ -216,7 +216,7 @@ internal partial class SpreadsheetRecordReader
 
 				case 2135:
 					style = ReadRecord(element, false);
-					if (style.Cursor() != null)
+					if (style.Cursor != null)
 						style.WriteParagraph(element, element.DataLabels(), pendingCells);
 					break;
 

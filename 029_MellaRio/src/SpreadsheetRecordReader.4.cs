@@ -15,7 +15,7 @@ internal partial class SpreadsheetRecordReader {
 
         blockLength = 0;
         cell = new StyledCell2(Styles, Workbook);
-        cell.IsExpanded(expanded);
+        cell.IsExpanded = expanded;
         depth = 0;
 
         while (true) {
@@ -66,11 +66,11 @@ internal partial class SpreadsheetRecordReader {
                         reader.SkipBytes(blockLength - 8 - adzy);
                     break;
                 case 4135:
-                    ReadHeaderFields(cell.Cursor());
-                    if (cell.Cursor().ftm == 4 && !cell.IsExpanded()) {
+                    ReadHeaderFields(cell.Cursor);
+                    if (cell.Cursor.ftm == 4 && !cell.IsExpanded) {
                         if (aeag == null)
                             aeag = new System.Collections.ArrayList();
-                        aeag.Add(cell.Cursor());
+                        aeag.Add(cell.Cursor);
                     }
                     break;
                 case 4146:
@@ -131,19 +131,19 @@ internal partial class SpreadsheetRecordReader {
         kind = recordData[0];
         switch (kind) {
             case 2:
-                entry.Fill(AlignmentMode2.Rgb);
+                entry.Fill = AlignmentMode2.Rgb;
                 break;
             case 3:
-                entry.Fill(AlignmentMode2.Theme);
+                entry.Fill = AlignmentMode2.Theme;
                 break;
             default:
-                entry.Fill(AlignmentMode2.Indexed);
+                entry.Fill = AlignmentMode2.Indexed;
                 break;
         }
         entry.Index = System.BitConverter.ToUInt16(recordData, 2);
         entry.Flags(System.BitConverter.ToUInt16(recordData, 4));
-        if (entry.Fill() == AlignmentMode2.Theme)
-            entry.Scale(System.BitConverter.ToDouble(recordData, 6));
+        if (entry.Fill == AlignmentMode2.Theme)
+            entry.Scale = System.BitConverter.ToDouble(recordData, 6);
         target.SetStandardInfo(entry);
     }
 
@@ -401,10 +401,10 @@ internal partial class SpreadsheetRecordReader {
                 case 574:
                     throw new System.IO.IOException("");
                 case 4103:
-                    ReadFillPattern(parts.FillPart());
+                    ReadFillPattern(parts.FillPart);
                     break;
                 case 4106:
-                    WriteFormatRecords(parts.FontPart());
+                    WriteFormatRecords(parts.FontPart);
                     break;
                 case 4147:
                     depth++;
@@ -423,7 +423,7 @@ internal partial class SpreadsheetRecordReader {
                     }
                     break;
                 case 4198:
-                    ReadTextRecords(parts.FontPart());
+                    ReadTextRecords(parts.FontPart);
                     break;
                 default:
                     adzy = reader.ReadUInt16(buffer);

@@ -287,13 +287,13 @@ internal partial class SpreadsheetRecordReader
         byte kind = recordData[0];
         recordId = reader.ReadUInt16(buffer);
         StyledCell2 cell = new StyledCell2(Styles, Workbook);
-        cell.IsExpanded(true);
+        cell.IsExpanded = true;
         ReadRecordValue(cell, false);
         switch (kind)
         {
             case 0:
             case 1:
-                if (cell.Cursor() == null || !cell.Cursor().ftp)
+                if (cell.Cursor == null || !cell.Cursor.ftp)
                 {
                     return;
                 }
@@ -349,14 +349,14 @@ internal partial class SpreadsheetRecordReader
                     cell.target = FindBorderByIndex(cell.GetIndex());
                     break;
                 case 4135:
-                    ReadHeaderFields(cell.Cursor());
-                    if (cell.Cursor().Kind == 4 && !cell.IsExpanded())
+                    ReadHeaderFields(cell.Cursor);
+                    if (cell.Cursor.Kind == 4 && !cell.IsExpanded)
                     {
                         if (aeag == null)
                         {
                             aeag = new System.Collections.ArrayList();
                         }
-                        aeag.Add(cell.Cursor());
+                        aeag.Add(cell.Cursor);
                     }
                     break;
                 case 4146:
@@ -457,9 +457,9 @@ internal partial class SpreadsheetRecordReader
             string name = FindNameByIndex(index);
             if (name != null && name != "")
             {
-                cell.Text4(name);
+                cell.Text4 = name;
             }
-            cell.Index8(index);
+            cell.Index8 = index;
         }
         int length = System.BitConverter.ToUInt16(recordData, 6);
         if (length != 0)

@@ -234,7 +234,7 @@ internal partial class SpreadsheetRecordReader {
 					ReadRecordValue(cell, true);
 					if (cell.GetCursor() != null)
 					{
-						byte kind = cell.Cursor().ftm;
+						byte kind = cell.Cursor.ftm;
 						if (kind == 1)
 						{
 							cell.ablc(Workbook.pui());
@@ -286,21 +286,21 @@ internal partial class SpreadsheetRecordReader {
 	{
 		recordBuffer.ReadRecordPayload(reader);
 		recordData = recordBuffer.RecordData();
-		recordLength = recordBuffer.Flags();
+		recordLength = recordBuffer.Flags;
 	}
 
 	private void ReadPayloadAt(int length)
 	{
 		recordBuffer.PrependRecordHeader(reader, length);
 		recordData = recordBuffer.RecordData();
-		recordLength = recordBuffer.Flags();
+		recordLength = recordBuffer.Flags;
 	}
 
 	private void ReadLargePayload()
 	{
 		recordBuffer.ReadContinuation(reader);
 		recordData = recordBuffer.RecordData();
-		recordLength = recordBuffer.Flags();
+		recordLength = recordBuffer.Flags;
 	}
 
 	private void ReadRowCount()

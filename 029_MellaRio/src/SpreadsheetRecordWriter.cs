@@ -34,7 +34,7 @@ internal class SpreadsheetRecordWriter
     ColorFormatRecord colorRecord = new ColorFormatRecord(this.session, this.workbook.GetColorTable());
     colorRecord.SetFormat(color);
     colorRecord.WriteTo(this.writer);
-    this.WriteColorDetails(color, colorRecord.HasChanged());
+    this.WriteColorDetails(color, colorRecord.HasChanged);
   }
 
   private void WriteColorDetails(ShapeColorFormat color, bool changed)
@@ -894,14 +894,14 @@ internal class SpreadsheetRecordWriter
     WorkbookPartHost border = options.GetLeftBorder();
     PixelColorPacket pixelPacket = new PixelColorPacket(Session.Kind5, this.workbook.GetColorTable());
     if (border != null && border.ExistingFillPart() != null)
-      pixelPacket.WritePixels(border.FillPart(), false);
+      pixelPacket.WritePixels(border.FillPart, false);
     pixelPacket.WriteTo(this.writer);
     ColorFormatRecord colorRecord = new ColorFormatRecord(Session.Kind5, this.workbook.GetColorTable());
     if (border != null)
-      colorRecord.SetFormat(border.FontPart());
+      colorRecord.SetFormat(border.FontPart);
     colorRecord.WriteTo(this.writer);
     if (border != null)
-      this.WriteColorDetails(border.FontPart(), colorRecord.HasChanged());
+      this.WriteColorDetails(border.FontPart, colorRecord.HasChanged);
     this.writer.Write(4148);
     valuePacket = new ValuePacket(options.ZoomPercent());
     valuePacket.WriteTo(this.writer);
@@ -909,14 +909,14 @@ internal class SpreadsheetRecordWriter
     border = options.GetRightBorder();
     pixelPacket = new PixelColorPacket(Session.Kind5, this.workbook.GetColorTable());
     if (border != null)
-      pixelPacket.WritePixels(border.FillPart(), false);
+      pixelPacket.WritePixels(border.FillPart, false);
     pixelPacket.WriteTo(this.writer);
     colorRecord = new ColorFormatRecord(Session.Kind5, this.workbook.GetColorTable());
     if (border != null)
-      colorRecord.SetFormat(border.FontPart());
+      colorRecord.SetFormat(border.FontPart);
     colorRecord.WriteTo(this.writer);
     if (border != null)
-      this.WriteColorDetails(border.FontPart(), colorRecord.HasChanged());
+      this.WriteColorDetails(border.FontPart, colorRecord.HasChanged);
     this.writer.Write(4148);
   }
 

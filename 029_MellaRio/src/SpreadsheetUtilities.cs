@@ -788,7 +788,7 @@ internal class SpreadsheetUtilities
 		{
 			return (EmbedState)5;
 		}
-		Guid containerId = document.Root().ContainerId();
+		Guid containerId = document.Root().ContainerId;
 		if (containerId.CompareTo(new Guid(RecordTableEnumerator.b("", 8))) == 0)
 		{
 			return (EmbedState)5;
@@ -1247,11 +1247,11 @@ internal class SpreadsheetUtilities
 			}
 			if (flags.adqn())
 			{
-				target.Rules().SetNameMode(source.Rules().FontName(), source.Rules().LineMode());
+				target.Rules().SetNameMode(source.Rules().FontName(), source.Rules().LineMode);
 			}
 			if (flags.adqd())
 			{
-				target.Rules().RawScriptOffset(source.Rules().RawScriptOffset());
+				target.Rules().RawScriptOffset = source.Rules().RawScriptOffset;
 			}
 			if (flags.adpz())
 			{
@@ -1352,7 +1352,7 @@ internal class SpreadsheetUtilities
 		}
 		if (flags.adqd())
 		{
-			target.RawScriptOffset(source.Rules().RawScriptOffset());
+			target.RawScriptOffset = source.Rules().RawScriptOffset;
 		}
 		if (flags.adpz())
 		{

@@ -123,7 +123,7 @@ internal class SpreadsheetWriter
       CellRecord name = names.GetItem(index);
       this.writer.WriteStartElement(RecordTableEnumerator.b("Q$+(+`+#++~./\u007F\u0015", num));
       string nameText = name.Text();
-      byte kind = name.Kind();
+      byte kind = name.Kind;
       switch (kind)
       {
         case 6:
@@ -140,7 +140,7 @@ internal class SpreadsheetWriter
       int sheetIndex = name.Index() - 1;
       if (sheetIndex < 0)
       {
-        sheetIndex = name.ResolveCellIndex();
+        sheetIndex = name.ResolveCellIndex;
         if (sheetIndex < 0 || sheetIndex >= this.workbook.Sheets().Count)
           sheetIndex = 0;
       }

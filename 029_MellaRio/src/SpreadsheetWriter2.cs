@@ -181,13 +181,13 @@ internal class SpreadsheetWriter2
           MemoryStream payload = new MemoryStream(embedded.Payload());
           CompoundDocument2 document = new CompoundDocument2((Stream) payload);
           StreamStore store = document.Root();
-          if (store.ContainerId() == Guid.Empty)
+          if (store.ContainerId == Guid.Empty)
           {
             if (embedded.GetState() == EmbedState.Unknown)
               embedded.SetState(SpreadsheetUtilities.ResolvePropertyKind(document));
             if (embedded.GetState() != EmbedState.Unknown && embedded.GetClassId() == Guid.Empty)
               embedded.SetClassId(SpreadsheetUtilities.GetGuidForKind(embedded.GetState()));
-            store.ContainerId(embedded.GetClassId());
+            store.ContainerId = embedded.GetClassId();
           }
           if (embedded.GetState() == EmbedState.Package && store.FindContainer(RecordTableEnumerator.b("", 5)) == null)
           {

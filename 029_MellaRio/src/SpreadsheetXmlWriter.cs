@@ -124,15 +124,15 @@ internal partial class SpreadsheetXmlWriter
 	private void WriteColumnGroup(SessionInfo group)
 	{
 		writer.WriteStartElement("");
-		writer.WriteAttributeString("", "", null, group.Token());
-		writer.WriteAttributeString("", "", null, group.Token());
-		if (!SpreadsheetHelpers.IsEmpty(group.Path()))
+		writer.WriteAttributeString("", "", null, group.Token);
+		writer.WriteAttributeString("", "", null, group.Token);
+		if (!SpreadsheetHelpers.IsEmpty(group.Path))
 		{
-			writer.WriteAttributeString("", "", null, group.Path());
+			writer.WriteAttributeString("", "", null, group.Path);
 		}
-		if (!SpreadsheetHelpers.IsEmpty(group.Owner()))
+		if (!SpreadsheetHelpers.IsEmpty(group.Owner))
 		{
-			writer.WriteAttributeString("", "", null, group.Owner());
+			writer.WriteAttributeString("", "", null, group.Owner);
 		}
 		writer.WriteEndElement();
 	}

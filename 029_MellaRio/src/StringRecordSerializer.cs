@@ -29,7 +29,7 @@ internal EntryCollection5 BuildRecord(FontInfo2 font, Session session)
 	this.data[14] = (Byte)nameLength;
 	this.data[15] = 1;
 	Array.Copy(nameBytes, 0, this.data, 16, 2 * nameLength);
-	Array.Copy(BitConverter.GetBytes((Int16)font.HeightTwips()), 0, this.data, 0, 2);
+	Array.Copy(BitConverter.GetBytes((Int16)font.HeightTwips), 0, this.data, 0, 2);
 
 	UInt16 options = 0;
 	if (font.IsBold())
@@ -67,8 +67,8 @@ internal EntryCollection5 BuildRecord(FontInfo2 font, Session session)
 		entries.AddKeyed(ChartType3.FontColor, font.formatData);
 	}
 
-	Array.Copy(BitConverter.GetBytes((Int16)font.Weight()), 0, this.data, 6, 2);
-	Array.Copy(BitConverter.GetBytes((Int16)font.ScriptDirection()), 0, this.data, 8, 2);
+	Array.Copy(BitConverter.GetBytes((Int16)font.Weight), 0, this.data, 6, 2);
+	Array.Copy(BitConverter.GetBytes((Int16)font.ScriptDirection), 0, this.data, 8, 2);
 
 	switch (font.UnderlineKind())
 	{
@@ -86,8 +86,8 @@ internal EntryCollection5 BuildRecord(FontInfo2 font, Session session)
 			break;
 	}
 
-	this.data[11] = font.FontFamily();
-	this.data[12] = font.CharSet();
+	this.data[11] = font.FontFamily;
+	this.data[12] = font.CharSet;
 	this.data[13] = 0;
 	return entries;
 }

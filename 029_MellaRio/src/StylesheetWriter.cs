@@ -70,16 +70,16 @@ partial class StylesheetWriter
     private void WriteConditionalFormat(ConditionalFormat format, XmlTextWriter writer)
     {
         writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 9));
-        writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 9), format.Title());
-        if(!format.IsEnabled())
+        writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 9), format.Title);
+        if(!format.IsEnabled)
         {
             writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 9), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 9));
         }
-        if(!format.IsActive())
+        if(!format.IsActive)
         {
             writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 9), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 9));
         }
-        CellList2 conditions = format.Conditions();
+        CellList2 conditions = format.Conditions;
         if(conditions != null && conditions.Count != 0)
         {
             int count = conditions.Count;
@@ -89,7 +89,7 @@ partial class StylesheetWriter
             {
                 ItemCursor item = conditions[index];
                 CellKey key = item.Owner();
-                if(format.IsEnabled() || !format.IsActive())
+                if(format.IsEnabled || !format.IsActive)
                 {
                     if(key == CellKey.ExtendedStart)
                     {
@@ -152,8 +152,8 @@ partial class StylesheetWriter
             foreach(StringRecord6 numberFormat in formats)
             {
                 writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 13));
-                writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 13), CellTokenMapper.ToInvariantString(numberFormat.Index()));
-                writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 13), numberFormat.Text());
+                writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 13), CellTokenMapper.ToInvariantString(numberFormat.Index));
+                writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 13), numberFormat.Text);
                 writer.WriteEndElement();
             }
             writer.WriteEndElement();
@@ -181,14 +181,14 @@ partial class StylesheetWriter
         {
             writer.WriteElementString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4), null);
         }
-        if(font.IsSubscript() || font.IsSuperscript())
+        if(font.IsSubscript || font.IsSuperscript)
         {
             verticalAlign = null;
-            if(font.IsSubscript())
+            if(font.IsSubscript)
             {
                 verticalAlign = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4);
             }
-            if(font.IsSuperscript())
+            if(font.IsSuperscript)
             {
                 verticalAlign = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4);
             }
@@ -679,14 +679,14 @@ partial class StylesheetWriter
                 WriteValueElement(writer, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 8), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 8));
             }
         }
-        if(shape.HasChange(NodeFlag.FontVerticalAlign) && (font.IsSubscript() || font.IsSuperscript()))
+        if(shape.HasChange(NodeFlag.FontVerticalAlign) && (font.IsSubscript || font.IsSuperscript))
         {
             verticalAlign = null;
-            if(font.IsSubscript())
+            if(font.IsSubscript)
             {
                 verticalAlign = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 8);
             }
-            if(font.IsSuperscript())
+            if(font.IsSuperscript)
             {
                 verticalAlign = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 8);
             }

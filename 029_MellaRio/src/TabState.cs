@@ -61,7 +61,7 @@ internal class TabState
 			snapshot = new ViewState2(context);
 			if (context.PeekFormat() != null)
 			{
-				snapshot.CopyFrom(context.EnsureFormat());
+				snapshot.CopyFrom(context.EnsureFormat);
 			}
 			else if (context.CurrentRecord().aiek() != null)
 			{
@@ -88,7 +88,7 @@ internal class TabState
 		{
 			return 0;
 		}
-		return context.IndentLevel();
+		return context.IndentLevel;
 	}
 
 	public void SelectItem(int level)
@@ -111,7 +111,7 @@ internal class TabState
 		{
 			return true;
 		}
-		return context.HasMergedRange();
+		return context.HasMergedRange;
 	}
 
 	/// <summary>
@@ -128,7 +128,7 @@ internal class TabState
 		{
 			return false;
 		}
-		return context.EnsureFormat().GetSuspended();
+		return context.EnsureFormat.GetSuspended();
 	}
 
 	public void SetEnabled(bool value)

@@ -196,7 +196,7 @@ internal class TableLoader
     private void ReadItemRow()
     {
         this.buffer = this.packageReader.ReadPrefixedBytes(this.reader);
-        this.pivotCache.ItemStoreData.FlaggedCount();
+        _ = this.pivotCache.ItemStoreData.FlaggedCount;
         int fieldCount = this.pivotCache.FieldCount;
         bool[] flagged = this.pivotCache.ItemStoreData.flagged;
         int offset = 0;

@@ -1242,7 +1242,7 @@ internal class TableRenderer
     if ((int)text.Token.UnderlineKind() != 0)
       style |= FontStyle.Underline;
     FontCache font = FontCache.GetCached(text.Token.FontName(), size, style);
-    TextElement2 element = new TextElement2(font.ToDescriptor(), color, new PointF(X, Y + Height - font.Descent2()), text.Text, text.Token.IsSuperscript(), text.Token.IsSubscript());
+    TextElement2 element = new TextElement2(font.ToDescriptor(), color, new PointF(X, Y + Height - font.Descent2), text.Text, text.Token.IsSuperscript(), text.Token.IsSubscript());
     TransformGroup = new ShapeGroup();
     ((PaintTarget)TransformGroup).__n16dc368a89b428b248548431(element);
     ShapeGroup group = new ShapeGroup();

@@ -35,7 +35,7 @@ internal class TextBlockElement : PositionedElement
 	private SizeF MeasureText(SplitSegment source)
 	{
 		FontDescriptor font = CreateFont(source);
-		TextElement2 element = new TextElement2(font.ToFont(), Color.Black, new PointF(0f, 0f), source.Text, source.Owner.IsSuperscript(), source.Owner.IsSubscript());
+		TextElement2 element = new TextElement2(font.ToFont(), Color.Black, new PointF(0f, 0f), source.Text, source.Owner.IsSuperscript, source.Owner.IsSubscript);
 		SizeF sizeF = element.Measure();
 		float width = sizeF.Width;
 		Size size = TextMetrics.MeasureTextSize(font.Name(), (int)font.Size(), RecordTableEnumerator.GetString("", 17), font.Style());
@@ -51,7 +51,7 @@ internal class TextBlockElement : PositionedElement
 		}
 		Color color = Color.FromArgb(255, source.Owner.Color().R, source.Owner.Color().G, source.Owner.Color().B);
 		source.Text = source.Text.Replace('\r', ' ');
-		TextElement2 element = new TextElement2(font.ToFont(), color, new PointF(location.X, location.Y - font.Ascent()), source.Text, source.Owner.IsSuperscript(), source.Owner.IsSubscript());
+		TextElement2 element = new TextElement2(font.ToFont(), color, new PointF(location.X, location.Y - font.Ascent()), source.Text, source.Owner.IsSuperscript, source.Owner.IsSubscript);
 		element.FamilyIndex = (int)source.Owner.FontFamily();
 		((ShapeContainer)context).Add(element);
 	}

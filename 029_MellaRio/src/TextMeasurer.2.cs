@@ -36,8 +36,8 @@ internal partial class TextMeasurer : CalculationBase
                 CellRange2 range = cell.GetMergeArea();
                 if (range != null)
                 {
-                    int column = range.FirstColumn();
-                    int end = column + range.ColumnCount();
+                    int column = range.FirstColumn;
+                    int end = column + range.ColumnCount;
                     SheetDataWriter writer = cell.Workbook2();
                     // For a merged cell the width is the sum of every column the merge covers.
                     for (width = 0.0; column < end; column++)
@@ -80,7 +80,7 @@ internal partial class TextMeasurer : CalculationBase
             {
                 return true;
             }
-            SheetShape normalFormat = cell.Workbook2().Workbook.Styles().NormalFormat();
+            SheetShape normalFormat = cell.Workbook2().Workbook.Styles.NormalFormat();
             FontFormat defaultFont = normalFormat.ChildShapes();
             SheetShape format = cell.Workbook2().Workbook.Formats()[index];
             FontFormat font = format.ExistingChildShapes();
@@ -125,7 +125,7 @@ internal partial class TextMeasurer : CalculationBase
 
     protected override void PrepareOperands()
     {
-        FontFormat font = cell.Workbook2().Workbook.Styles().NormalFormat().ChildShapes();
+        FontFormat font = cell.Workbook2().Workbook.Styles.NormalFormat().ChildShapes();
         // Reuses the secondary key when it already matches the default font, or borrows its native
         // font when only the size differs.
         if (secondaryOperand != null && secondaryOperand.Style == font.Style() && secondaryOperand.FamilyName == font.FontName())
@@ -154,7 +154,7 @@ internal partial class TextMeasurer : CalculationBase
         // operands set.
         if (index != 15 && index >= 0 && index < cell.Workbook2().Workbook.Formats().Count)
         {
-            SheetShape normalFormat = cell.Workbook2().Workbook.Styles().NormalFormat();
+            SheetShape normalFormat = cell.Workbook2().Workbook.Styles.NormalFormat();
             FontFormat defaultFont = normalFormat.ChildShapes();
             SheetShape format = cell.Workbook2().Workbook.Formats()[index];
             FontFormat font = format.ExistingChildShapes();

@@ -13,7 +13,7 @@ internal partial class TextRecord3 : BiffRecord
 	internal void WriteFields(NameRecord name)
 	{
 		int size = 9;
-		string text = name.Name();
+		string text = name.Name;
 		size += GetStringSize(text);
 
 		byte[] formula = name.FormulaData();
@@ -29,7 +29,7 @@ internal partial class TextRecord3 : BiffRecord
 			size += 8;
 		}
 
-		size += GetStringSize(name.Comment());
+		size += GetStringSize(name.Comment);
 
 		bool hasExtraStrings = name.IsProcedure() && !name.IsShortForm();
 		if (hasExtraStrings)
@@ -60,7 +60,7 @@ internal partial class TextRecord3 : BiffRecord
 			offset += 8;
 		}
 
-		WriteNullableString(name.Comment(), ref offset, nullMarker);
+		WriteNullableString(name.Comment, ref offset, nullMarker);
 
 		if (!hasExtraStrings)
 			return;

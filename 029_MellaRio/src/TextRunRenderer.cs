@@ -37,7 +37,7 @@ internal class TextRunRenderer : DrawableElement
     TextElement2 element = new TextElement2(font.ToDescriptor(), System.Drawing.Color.Black, new PointF(0, 0), run.Text, run.Token.IsSuperscript(), run.Token.IsSubscript());
     System.Drawing.SizeF measured = element.MeasureSize();
 
-    System.Drawing.SizeF size = new System.Drawing.SizeF(measured.Width, TextMeasurer.MeasureString(font.Name(), (int)font.Size(), " ", font.Style()).Height);
+    System.Drawing.SizeF size = new System.Drawing.SizeF(measured.Width, TextMeasurer.MeasureString(font.Name, (int)font.Size, " ", font.Style).Height);
 
     return size;
   }
@@ -51,7 +51,7 @@ internal class TextRunRenderer : DrawableElement
 
       System.Drawing.Color color = System.Drawing.Color.FromArgb(255, run.Token.TextColor().R, run.Token.TextColor().G, run.Token.TextColor().B);
       run.Text = run.Text.Replace('\r', ' ');
-      TextElement2 element = new TextElement2(font.ToDescriptor(), color, new System.Drawing.PointF(location.X, location.Y - font.Descent2()), run.Text, run.Token.IsSuperscript(), run.Token.IsSubscript());
+      TextElement2 element = new TextElement2(font.ToDescriptor(), color, new System.Drawing.PointF(location.X, location.Y - font.Descent2), run.Text, run.Token.IsSuperscript(), run.Token.IsSubscript());
       element.UnderlineStyle = (int)run.Token.UnderlineType();
       ((PaintTarget)group).Add((DrawingElement)element);
     }

@@ -23,7 +23,7 @@ internal class TextWidthMeasurer : AutoFitBase
 			CellRange6 range = this.cell.GetCellStyle();
 			if (range != null)
 			{
-				int num = range.FirstRow();
+				int num = range.FirstRow;
 				int num2 = num + range.Height();
 				Allocator allocator = this.cell.Context();
 				this.availableWidth = 0.0;

@@ -975,9 +975,9 @@ internal partial class ValueConverter2
                 rule.RuleType(ValueKind3.Top10);
                 DisplayOptions options = new DisplayOptions();
                 rule.Top10(options);
-                options.IsEnabled((data[28] & 8) != 0);
-                options.IsVisible((data[28] & 16) != 0);
-                options.Thickness(BitConverter.ToInt32(data, 16));
+                options.IsEnabled = (data[28] & 8) != 0;
+                options.IsVisible = (data[28] & 16) != 0;
+                options.Thickness = BitConverter.ToInt32(data, 16);
                 return;
             case 6:
                 rule.RuleType(ValueKind3.IconSet);

@@ -910,7 +910,7 @@ internal partial class Workbook2
         get
         {
             RecordEnumerator enumerator = new RecordEnumerator(this);
-            return enumerator.HasMoreRecords();
+            return enumerator.HasMoreRecords;
         }
     }
 

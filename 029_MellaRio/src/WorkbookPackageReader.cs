@@ -86,7 +86,7 @@ internal class WorkbookPackageReader
 
             string relationsPath = RecordTableEnumerator.b("", 2);
             reader = OpenPartReader(Archive, relationsPath);
-            Model.LookupTable(XmlEntryReader.ReadTable(reader));
+            Model.LookupTable = XmlEntryReader.ReadTable(reader);
             reader.Close();
             Model.WriteItems(Workbook.adae.glu.nlz);
             SheetLoader sheetLoader = new SheetLoader(this);
@@ -242,11 +242,11 @@ internal class WorkbookPackageReader
         {
             System.Xml.XmlTextReader reader = PackageLoader.OpenXmlReader(Archive, path);
             Hashtable relations = XmlEntryReader.ReadTable(reader);
-            Model.Aliases(relations);
+            Model.Aliases = relations;
             reader.Close();
         }
 
-        return Model.Aliases();
+        return Model.Aliases;
     }
 
     private void LoadRelatedDocument(RecordTable6 archive)
@@ -326,12 +326,12 @@ internal class WorkbookPackageReader
 
     internal void LoadWorksheetParts(RecordTable6 archive)
     {
-        IEnumerator entries = Model.Entries().Values.GetEnumerator();
+        IEnumerator entries = Model.Entries.Values.GetEnumerator();
         while (entries.MoveNext())
         {
             ItemIndex item = (ItemIndex)entries.Current;
             item.Document = Model;
-            FilePathInfo info = (FilePathInfo)Model.LookupTable()[item.Label];
+            FilePathInfo info = (FilePathInfo)Model.LookupTable[item.Label];
             string fileName = System.IO.Path.GetFileName(info.Path);
             if (info.Path.StartsWith(RecordTableEnumerator.b("", 8)))
             {
@@ -657,9 +657,9 @@ internal class WorkbookPackageReader
             {
                 System.Array.Copy(data, offset, refs, refIndex * 4, 4);
                 int pendingKey = System.BitConverter.ToUInt16(data, offset + 2);
-                if (pendingKey < Model.Pending().Count)
+                if (pendingKey < Model.Pending.Count)
                 {
-                    int mapped = (int)Model.Pending()[pendingKey];
+                    int mapped = (int)Model.Pending[pendingKey];
                     System.Array.Copy(System.BitConverter.GetBytes((ushort)mapped), 0, refs, refIndex * 4 + 2, 2);
                 }
 

@@ -408,7 +408,7 @@ internal class WorkbookPartWriter
         {
             writer.WriteAttributeString("xmlns:x14", thirdText);
         }
-        if ((attributeValue != null) && !this.workbook.ColorsModified2())
+        if ((attributeValue != null) && !this.workbook.ColorsModified2)
         {
             writer.WriteAttributeString("guid", attributeValue);
         }
@@ -466,7 +466,7 @@ internal class WorkbookPartWriter
         writer.WriteStartElement("hyperlinks");
         foreach (CellRecord item in this.workbook.Sheets().Cells())
         {
-            if (item.Alignment() == TextDirection.LeftToRight)
+            if (item.Alignment == TextDirection.LeftToRight)
             {
                 continue;
             }
@@ -480,7 +480,7 @@ internal class WorkbookPartWriter
             {
                 str3 = "";
             }
-            if ((item.Alignment() == TextDirection.Context) && str3.StartsWith("#"))
+            if ((item.Alignment == TextDirection.Context) && str3.StartsWith("#"))
             {
                 continue;
             }
@@ -512,11 +512,11 @@ internal class WorkbookPartWriter
             }
             if (item.Owner != null)
             {
-                this.WriteNameEntry(writer, name, sheetIndex, str3, item.IsHidden(), item.Owner.Comment, item.Owner.Description, item.Note());
+                this.WriteNameEntry(writer, name, sheetIndex, str3, item.IsHidden, item.Owner.Comment, item.Owner.Description, item.Note());
             }
             else
             {
-                this.WriteNameEntry(writer, name, sheetIndex, str3, item.IsHidden(), null, null, item.Note());
+                this.WriteNameEntry(writer, name, sheetIndex, str3, item.IsHidden, null, null, item.Note());
             }
         }
         this.WriteResolvedLinks(writer);

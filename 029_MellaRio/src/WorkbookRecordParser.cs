@@ -196,7 +196,7 @@ internal class WorkbookRecordParser
                 for (int i = 0; i < workbook.DefinedNames().Count; i++)
                 {
                     DefinedNameRecord3 name = (DefinedNameRecord3)workbook.DefinedNames()[i];
-                    if (name.Index() != formatIndex)
+                    if (name.Index != formatIndex)
                         continue;
                     if (name.Name() != null && name.Name() != "")
                         format.Name2(name.Name());
@@ -918,7 +918,7 @@ internal class WorkbookRecordParser
     {
         recordParser.ReadRecordPayload(reader);
         data = recordParser.RecordData();
-        recordFlags = recordParser.Flags();
+        recordFlags = recordParser.Flags;
     }
 
     private void ReadRawRecord()

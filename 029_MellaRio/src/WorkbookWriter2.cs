@@ -725,9 +725,9 @@ internal class WorkbookWriter2
     private void WriteStyleInfo(System.Xml.XmlTextWriter writer)
     {
         writer.WriteStartElement("patternFill");
-        if (this.scanner.Text() != null && this.scanner.Text().Length != 0)
+        if (this.scanner.Text != null && this.scanner.Text.Length != 0)
         {
-            writer.WriteAttributeString("name", this.scanner.Text());
+            writer.WriteAttributeString("name", this.scanner.Text);
         }
         if (this.scanner.Visible())
         {
@@ -1322,11 +1322,11 @@ internal class WorkbookWriter2
         {
             writer.WriteAttributeString("upgradeOnRefresh", "upgradeOnRefresh");
         }
-        if (this.scanner.Level3() > 0)
+        if (this.scanner.Level3 > 0)
         {
-            writer.WriteAttributeString("blanksSubtotalCount", EnumTextConverter2.ToInvariantString(this.scanner.Level3()));
+            writer.WriteAttributeString("blanksSubtotalCount", EnumTextConverter2.ToInvariantString(this.scanner.Level3));
         }
-        if (this.scanner.Flag() == VisibilityState2.Value1)
+        if (this.scanner.Flag == VisibilityState2.Value1)
         {
             writer.WriteAttributeString("tupleCache", "tupleCache");
         }
@@ -1398,9 +1398,9 @@ internal class WorkbookWriter2
         {
             writer.WriteAttributeString("hyperlink", this.scanner.GetHyperlink());
         }
-        if (this.scanner.Status() != null)
+        if (this.scanner.Status != null)
         {
-            writer.WriteAttributeString("status", this.scanner.Status());
+            writer.WriteAttributeString("status", this.scanner.Status);
         }
         if (!this.scanner.IsSelected3())
         {

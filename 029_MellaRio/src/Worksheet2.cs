@@ -195,12 +195,12 @@ internal partial class Worksheet2
             for (int d = 0; d < autoFilter.Count; d++)
             {
                 CellSelection selection = (CellSelection)autoFilter[d];
-                for (int g = selection.Ranges2().Count - 1; g >= 0; g--)
+                for (int g = selection.Ranges2.Count - 1; g >= 0; g--)
                 {
-                    RangeBounds bounds = (RangeBounds)selection.Ranges2()[g];
+                    RangeBounds bounds = (RangeBounds)selection.Ranges2[g];
                     if (bounds.FirstX > 65535 || bounds.FirstY > 255)
                     {
-                        if (selection.Index2() == g)
+                        if (selection.Index2 == g)
                         {
                             if (lineLayout == null)
                             {
@@ -208,7 +208,7 @@ internal partial class Worksheet2
                             }
                             else
                             {
-                                switch (selection.Kind2())
+                                switch (selection.Kind2)
                                 {
                                     case 0:
                                         selection.SelectCell(lineLayout.GetLeftEdge(), lineLayout.GetTopEdge());
@@ -225,21 +225,21 @@ internal partial class Worksheet2
                                 }
                             }
                         }
-                        if (selection.Index2() > g)
-                            selection.Index2(selection.Index2() - 1);
-                        selection.Ranges2().RemoveAt(g);
+                        if (selection.Index2 > g)
+                            selection.Index2 = selection.Index2 - 1;
+                        selection.Ranges2.RemoveAt(g);
                         continue;
                     }
                     if (bounds.LastX > 65535)
                         bounds.LastX = 65535;
                     if (bounds.LastY > 255)
                         bounds.LastY = 255;
-                    selection.Ranges2()[g] = bounds;
+                    selection.Ranges2[g] = bounds;
                 }
-                if (selection.Row2() > 65535)
-                    selection.Row2(65535);
-                if (selection.Column2() > 255)
-                    selection.Column2(255);
+                if (selection.Row2 > 65535)
+                    selection.Row2 = 65535;
+                if (selection.Column2 > 255)
+                    selection.Column2 = 255;
             }
         }
 
@@ -578,7 +578,7 @@ internal partial class Worksheet2
         for (int i = autoFilter.Count - 1; i >= 0; i--)
         {
             CellSelection selection = (CellSelection)autoFilter[i];
-            if (selection.Kind2() != 3)
+            if (selection.Kind2 != 3)
                 autoFilter.RemoveAt(i);
         }
     }
@@ -596,7 +596,7 @@ internal partial class Worksheet2
             for (int i = autoFilter.Count - 1; i >= 0; i--)
             {
                 CellSelection selection = (CellSelection)autoFilter[i];
-                if (selection.Kind2() != 3)
+                if (selection.Kind2 != 3)
                     autoFilter.RemoveAt(i);
             }
         }
@@ -867,7 +867,7 @@ internal partial class Worksheet2
     {
         if (filters == null)
             return 0;
-        return filters.Extent();
+        return filters.Extent;
     }
 
     public void ClearFormulas()
@@ -1313,9 +1313,9 @@ internal partial class Worksheet2
         for (int b = 0; b < autoFilter.Count; b++)
         {
             CellSelection selection = (CellSelection)autoFilter[b];
-            for (int d = 0; d < selection.Ranges2().Count; d++)
+            for (int d = 0; d < selection.Ranges2.Count; d++)
             {
-                RangeBounds bounds = (RangeBounds)selection.Ranges2()[d];
+                RangeBounds bounds = (RangeBounds)selection.Ranges2[d];
                 CellRange6 range = context.CreateRange(bounds.FirstX, bounds.FirstY,
                     bounds.LastX - bounds.FirstX + 1, bounds.LastY - bounds.FirstY + 1);
                 result.Add(range);
@@ -1534,9 +1534,9 @@ internal partial class Worksheet2
                         continue;
                     cell.Mode((byte)1);
                     object value = proxy.ReadEntry(node, cell);
-                    if (cell.Locked())
+                    if (cell.Locked)
                     {
-                        cell.Locked(false);
+                        cell.Locked = false;
                         cell.Mode((byte)2);
                     }
                     else if (cell.HasData())

@@ -846,7 +846,7 @@ internal class WorksheetPartWriter : IDisposable
 				foreach (KeyValuePair<int, PivotItemState> itemOption in item.PivotFields[pageFilter.FieldIndex].ItemOptions)
 				{
 					if (itemOption.Value != null)
-						itemOption.Value.IsHidden(false);
+						itemOption.Value.IsHidden = false;
 				}
 			}
 		}

@@ -314,7 +314,7 @@ internal partial class WorksheetReader
             {
                 ReportHeader header = new ReportHeader();
                 string relationId = reader.GetAttribute(Excel.Collections.RecordTableEnumerator.Get(633), m_relNamespace);
-                Hashtable table = this.recordIndex.LookupTable();
+                Hashtable table = this.recordIndex.LookupTable;
                 if(!table.ContainsKey(relationId))
                     throw new CriteriaException(StatusCode.InvalidFormat, Excel.Collections.RecordTableEnumerator.Get(634) + relationId + Excel.Collections.RecordTableEnumerator.Get(635));
                 FilePathInfo pathInfo = (FilePathInfo)table[relationId];
@@ -723,7 +723,7 @@ internal partial class WorksheetReader
                 upperName = name.ToUpper();
             }
 
-            if(upperName.Equals(Excel.Collections.RecordTableEnumerator.Get(691).ToUpper()) && this.recordIndex.Entries().ContainsKey(sheetIndex))
+            if(upperName.Equals(Excel.Collections.RecordTableEnumerator.Get(691).ToUpper()) && this.recordIndex.Entries.ContainsKey(sheetIndex))
             {
                 if(formula.ToUpper().IndexOf(Excel.Collections.RecordTableEnumerator.Get(692)) == -1)
                 {
@@ -745,7 +745,7 @@ internal partial class WorksheetReader
                     }
                 }
             }
-            else if(upperName.Equals(Excel.Collections.RecordTableEnumerator.Get(695).ToUpper()) && this.recordIndex.Entries().ContainsKey(sheetIndex))
+            else if(upperName.Equals(Excel.Collections.RecordTableEnumerator.Get(695).ToUpper()) && this.recordIndex.Entries.ContainsKey(sheetIndex))
             {
                 if(formula.ToUpper().IndexOf(Excel.Collections.RecordTableEnumerator.Get(696)) == -1)
                 {
@@ -786,7 +786,7 @@ internal partial class WorksheetReader
                 if(isBuiltIn)
                     record.SetText(upperName);
                 record.formula = Excel.Collections.RecordTableEnumerator.Get(697) + formula;
-                record.IsHidden(hidden);
+                record.IsHidden = hidden;
                 if(description != null || alias != null)
                 {
                     record.Owner = new AliasEntry();

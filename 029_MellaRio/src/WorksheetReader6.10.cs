@@ -177,7 +177,7 @@ internal partial class WorksheetReader6
 		{
 			return;
 		}
-		EntryCollection8 entries = scanner.GetReader();
+		EntryCollection8 entries = scanner.GetReader;
 		if (entries == null)
 		{
 			return;
@@ -226,10 +226,10 @@ internal partial class WorksheetReader6
 		}
 		System.Collections.IComparer comparer = new ValueComparer();
 		Array.Sort((Array)items, comparer);
-		table.Records().Clear();
+		table.Records.Clear();
 		for (int i = 0; i < count; i++)
 		{
-			table.Records().Add(items[i]);
+			table.Records.Add(items[i]);
 		}
 	}
 

@@ -310,7 +310,7 @@ internal partial class WorksheetReader6
         string thresholdText = reader.GetAttribute("");
         if (thresholdText == "")
         {
-            value.IsEnabled(false);
+            value.IsEnabled = false;
         }
         string typeText = reader.GetAttribute("");
         value.Kind(EnumTextConverter2.ParseComparisonOperator(typeText));

@@ -242,7 +242,7 @@ internal partial class WorksheetReader6
                 if (xmlReader.LocalName == RecordTableEnumerator.b("", 7))
                     ReadCellRange(xmlReader, section);
                 else if (xmlReader.LocalName == RecordTableEnumerator.b("", 7))
-                    ReadRecord(xmlReader, section.Drawings());
+                    ReadRecord(xmlReader, section.Drawings);
                 else
                     xmlReader.Skip();
             }

@@ -84,7 +84,7 @@ internal partial class WorksheetReader6
 				entry.SetValue(itemState);
 				try
 				{
-					itemState.Tag(EnumTextConverter2.ParseDouble(filterValue));
+					itemState.Tag = EnumTextConverter2.ParseDouble(filterValue);
 				}
 				catch
 				{
@@ -186,7 +186,7 @@ internal partial class WorksheetReader6
 		string blankText = reader.GetAttribute(RecordTableEnumerator.b("", key), "");
 		if (blankText == RecordTableEnumerator.b("", key))
 		{
-			conditions.IsDirty(true);
+			conditions.IsDirty = true;
 		}
 		conditions.avef = reader.GetAttribute(RecordTableEnumerator.b("", key));
 		if (reader.IsEmptyElement)

@@ -118,7 +118,7 @@ internal partial class WorksheetReader6
 		EntryList3 entries = Context.Context().aeed();
 		if (entries.HeadEntry == null)
 		{
-			entries.Head().voh((int)(scaled + 0.5));
+			entries.Head.voh((int)(scaled + 0.5));
 		}
 	}
 

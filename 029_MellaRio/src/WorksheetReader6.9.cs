@@ -78,7 +78,7 @@ internal partial class WorksheetReader6
         reader.Skip();
 
         EntryList3 entries = Context.Context().aeed();
-        double defaultWidth = entries.Scale();
+        double defaultWidth = entries.Scale;
         double rectWidth = widthDefined ? ComputePixelWidth(width) : defaultWidth;
         int styleIndex = 15;
         if (xfIndex != -1)
@@ -100,7 +100,7 @@ internal partial class WorksheetReader6
             }
             else
             {
-                tblRecord = entries.Head();
+                tblRecord = entries.Head;
                 tblRecord.SetCode(colMin);
             }
             if (widthDefined)

@@ -206,7 +206,7 @@ internal partial class WorksheetXmlReader
         for (int index = 1; index < count; index++)
           range.AddCombinedRange((CellRange) worksheet.Range[addresses[index]]);
         NamedRange editRange = new NamedRange(name, range, password);
-        worksheet.AllowEditRanges.Add(editRange.Name(), editRange);
+        worksheet.AllowEditRanges.Add(editRange.Name, editRange);
       }
       reader.Read();
     }

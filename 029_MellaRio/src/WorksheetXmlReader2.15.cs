@@ -800,14 +800,14 @@ internal partial class WorksheetXmlReader2
             if (horizontalElement != null)
             {
                 string v = CellTokenMapper.UnescapeName(XmlHelper2.GetInnerText(horizontalElement));
-                textRow.Stroke(CellTokenMapper.ParseTokenKind3(v));
+                textRow.Stroke = CellTokenMapper.ParseTokenKind3(v);
             }
 
             System.Xml.XmlElement verticalElement = CellTokenMapper.FindChild(clientData, "\x18");
             if (verticalElement != null)
             {
                 string v = CellTokenMapper.UnescapeName(XmlHelper2.GetInnerText(verticalElement));
-                textRow.Fill(CellTokenMapper.ParseTokenKind3(v));
+                textRow.Fill = CellTokenMapper.ParseTokenKind3(v);
             }
         }
 

@@ -268,7 +268,7 @@ internal partial class WorksheetXmlReader2
 		{
 			CellEntry series = seriesList.GetItem(index);
 
-			if (series.IndentLevel() > 0)
+			if (series.IndentLevel > 0)
 			{
 				exploded = true;
 				break;
@@ -316,7 +316,7 @@ internal partial class WorksheetXmlReader2
 
 		if (first != null)
 		{
-			first.HasSpill(first.IsFrozen());
+			first.HasSpill = first.IsFrozen;
 		}
 	}
 

@@ -168,7 +168,7 @@ internal partial class WorksheetXmlReader2
             CellEntry entry = records.aicp(index);
             if (ReferenceEquals(entry.CurrentRecord(), options)
                 && entry.ResolveFormatProperties() != null
-                && entry.HorizontalAlign() == FontWeight.Bold)
+                && entry.HorizontalAlign == FontWeight.Bold)
             {
                 resolved = false;
                 break;

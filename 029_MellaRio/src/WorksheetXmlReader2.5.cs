@@ -31,7 +31,7 @@ internal partial class WorksheetXmlReader2
 				reader.ReadEndElement();
 				if (text != null)
 				{
-					result.RowIndex(EnumTextConverter2.ParseInt(text));
+					result.RowIndex = EnumTextConverter2.ParseInt(text);
 				}
 				break;
 			}
@@ -55,7 +55,7 @@ internal partial class WorksheetXmlReader2
 					string text2 = ReadStringValue(reader);
 					if (text2 != null)
 					{
-						result.IndentLevel(EnumTextConverter2.ParseInt(text2));
+						result.IndentLevel = EnumTextConverter2.ParseInt(text2);
 						if (!isDirty && flag)
 						{
 							IEnumerator enumerator2 = result.TextRun().ion();
@@ -64,7 +64,7 @@ internal partial class WorksheetXmlReader2
 								while (enumerator2.MoveNext())
 								{
 									TabState obj = (TabState)enumerator2.Current;
-									obj.SelectItem(result.IndentLevel());
+									obj.SelectItem(result.IndentLevel);
 								}
 							}
 							finally
@@ -80,11 +80,11 @@ internal partial class WorksheetXmlReader2
 				}
 				else if (reader.LocalName == RecordTableEnumerator.b("",10) && !reader.IsEmptyElement)
 				{
-					ReadAttributes(reader, result.DependencyHandler());
+					ReadAttributes(reader, result.DependencyHandler);
 				}
 				else if (reader.LocalName == RecordTableEnumerator.b("",10))
 				{
-					if (result.FormatData().mxh() || result.IsCollapsed())
+					if (result.FormatData().mxh() || result.IsCollapsed)
 					{
 						result.armi.ixc = reader.ReadOuterXml();
 						XmlTextReader xmlTextReader = XmlHelper.CreateXmlReaderFromStringReader(new StringReader(result.armi.ixc));
@@ -111,7 +111,7 @@ internal partial class WorksheetXmlReader2
 				}
 				else if (reader.LocalName == RecordTableEnumerator.b("",10) && !reader.IsEmptyElement)
 				{
-					result.IsLocked(ReadRecordValue(reader, result.FormatProperties()));
+					result.IsLocked = ReadRecordValue(reader, result.FormatProperties());
 				}
 				else if (reader.LocalName == RecordTableEnumerator.b("",10) && !reader.IsEmptyElement)
 				{

@@ -29,7 +29,7 @@ internal partial class WorksheetXmlReader2
             {
                 if (reader.MoveToAttribute("xr:revisionPtr") && reader.Value == "1")
                 {
-                    entry.IsOverflowing(true);
+                    entry.IsOverflowing = true;
                 }
                 reader.Skip();
             }
@@ -37,7 +37,7 @@ internal partial class WorksheetXmlReader2
             {
                 if (reader.MoveToAttribute("definedNames") && reader.Value == "1")
                 {
-                    entry.IsCollapsed(true);
+                    entry.IsCollapsed = true;
                 }
                 reader.Skip();
             }
@@ -76,7 +76,7 @@ internal partial class WorksheetXmlReader2
             {
                 string text = reader.ReadElementString();
                 CellRange6 range = relationships.ptj().jvi().aede(text);
-                entry.EventBinding(range);
+                entry.EventBinding = range;
             }
             else
             {
@@ -183,7 +183,7 @@ internal partial class WorksheetXmlReader2
                 string value = ReadStringValue(reader);
                 if (value != null)
                 {
-                    info.Fill(EnumTextConverter2.ParseAlignmentMode2(value));
+                    info.Fill = EnumTextConverter2.ParseAlignmentMode2(value);
                 }
             }
             else if (reader.LocalName == "xr:uid")
@@ -191,23 +191,23 @@ internal partial class WorksheetXmlReader2
                 string value = ReadStringValue(reader);
                 if (value != null)
                 {
-                    info.Scale(EnumTextConverter2.ParseDouble(value));
+                    info.Scale = EnumTextConverter2.ParseDouble(value);
                 }
             }
             else if (reader.LocalName == "publicationGuid")
             {
                 string value = ReadStringValue(reader);
-                info.IsItalic(value != "");
+                info.IsItalic = value != "";
             }
             else if (reader.LocalName == "userView")
             {
                 string value = ReadStringValue(reader);
-                info.IsLocked(value != "");
+                info.IsLocked = value != "";
             }
             else if (reader.LocalName == "userDoesNotHave")
             {
                 string value = ReadStringValue(reader);
-                info.IsWrapped(value != "");
+                info.IsWrapped = value != "";
             }
             else
             {
@@ -265,7 +265,7 @@ internal partial class WorksheetXmlReader2
                 string value = ReadStringValue(reader);
                 if (value != null)
                 {
-                    settings.Kind(EnumTextConverter2.ParseFormat(value));
+                    settings.Kind = EnumTextConverter2.ParseFormat(value);
                 }
             }
             else if (reader.LocalName == "mnemonicStr" && !reader.IsEmptyElement)
@@ -321,7 +321,7 @@ internal partial class WorksheetXmlReader2
                 string value = ReadStringValue(reader);
                 if (value != null)
                 {
-                    settings.Width(EnumTextConverter2.ParseDouble(value));
+                    settings.Width = EnumTextConverter2.ParseDouble(value);
                 }
             }
             else if (reader.LocalName == "tips")
@@ -329,12 +329,12 @@ internal partial class WorksheetXmlReader2
                 string value = ReadStringValue(reader);
                 if (value != null)
                 {
-                    settings.Locked(value != "1");
+                    settings.Locked = value != "1";
                 }
             }
             else if (reader.LocalName == "definedName" && !reader.IsEmptyElement)
             {
-                ReadSectionBody(reader, settings.Elements());
+                ReadSectionBody(reader, settings.Elements);
             }
             else
             {

@@ -154,7 +154,7 @@ internal partial class WorksheetXmlReader2
       else if (reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10) && entry != null)
       {
         if (ReadStringValue(reader) == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10))
-          entry.IsFrozen(true);
+          entry.IsFrozen = true;
       }
       else if (reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10))
       {

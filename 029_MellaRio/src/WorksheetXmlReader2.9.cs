@@ -238,7 +238,7 @@ internal partial class WorksheetXmlReader2
         int number = EnumTextConverter2.ParseInt(version);
         if (!this.isDirty)
         {
-            level.SelectItem(entry.IndentLevel());
+            level.SelectItem(entry.IndentLevel);
         }
         level.Version = number;
         entry.TextRun().AddLevel(level);
@@ -307,7 +307,7 @@ internal partial class WorksheetXmlReader2
             }
             if (reader.LocalName == RecordTableEnumerator.Decrypt("", key))
             {
-                entry.VerticalAlign(EnumTextConverter2.ParseEnumValue(reader.ReadElementString()));
+                entry.VerticalAlign = EnumTextConverter2.ParseEnumValue(reader.ReadElementString());
             }
             else if (reader.LocalName == RecordTableEnumerator.Decrypt("", key))
             {

@@ -840,7 +840,7 @@ private void WriteTextBody(CellStyle9 style)
 {
 writer.WriteStartElement("");
 SheetRow store=style.EnsureStore();
-SerializerHelper.gmz(writer,store,"r"+FormulaReferenceHelper.IntToString(store.Extent()));
+SerializerHelper.gmz(writer,store,"r"+FormulaReferenceHelper.IntToString(store.Extent));
 writer.WriteEndElement();
 }
 private void WriteOleObject(CellStyle9 style)
@@ -893,7 +893,7 @@ writer.WriteAttributeString("","",null,"r"+source.ahii());
 writer.WriteAttributeString("","",null,"");
 writer.WriteAttributeString("","",null,"");
 SheetRow store=style.EnsureStore();
-SerializerHelper.gmz(writer,store,"r"+FormulaReferenceHelper.IntToString(store.Extent()));
+SerializerHelper.gmz(writer,store,"r"+FormulaReferenceHelper.IntToString(store.Extent));
 writer.WriteEndElement();
 }
 #endregion

@@ -773,23 +773,23 @@ internal partial class WorksheetXmlWriter {
         limit = Math.Min(limit, sheet.ahng());
         for (int i = 0; i < limit; i++) {
             CellEntry5 cell = sheet.ahnf(i);
-            if (cell.ItemIndex() == -1) {
+            if (cell.ItemIndex == -1) {
                 continue;
             }
             writer.WriteStartElement(CellsColor.b("", key));
             if (cell.arnf != null && cell.arnf.Length > 0) {
                 writer.WriteAttributeString(CellsColor.b("", key), cell.arnf);
             }
-            if (cell.IsLocked()) {
+            if (cell.IsLocked) {
                 writer.WriteAttributeString(CellsColor.b("", key), CellsColor.b("", key));
             }
-            if (cell.IsHidden()) {
+            if (cell.IsHidden) {
                 writer.WriteAttributeString(CellsColor.b("", key), CellsColor.b("", key));
             }
-            if (cell.IsWrapped()) {
+            if (cell.IsWrapped) {
                 writer.WriteAttributeString(CellsColor.b("", key), CellsColor.b("", key));
             }
-            if (cell.IsShrunk()) {
+            if (cell.IsShrunk) {
                 writer.WriteAttributeString(CellsColor.b("", key), CellsColor.b("", key));
             }
             if (cell.arnk) {
@@ -798,7 +798,7 @@ internal partial class WorksheetXmlWriter {
             if (cell.arni) {
                 writer.WriteAttributeString(CellsColor.b("", key), CellsColor.b("", key));
             }
-            writer.WriteAttributeString(CellsColor.b("", key), ValueConverter4.adtj(cell.ItemIndex()));
+            writer.WriteAttributeString(CellsColor.b("", key), ValueConverter4.adtj(cell.ItemIndex));
             if (cell.isMergedCell) {
                 writer.WriteAttributeString(CellsColor.b("", key), CellsColor.b("", key));
             }

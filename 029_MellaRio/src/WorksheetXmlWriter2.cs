@@ -92,7 +92,7 @@ internal class WorksheetXmlWriter2 {
             writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString(count));
             for (int i = 0; i < count; i++) {
                 CellReference2 entry = entries.GetAt(i);
-                CommentKind kind = entry.Owner();
+                CommentKind kind = entry.Owner;
                 if (style.IsEnabled() || !style.IsLocked()) {
                     if (kind == CommentKind.LegacyText) {
                         kind = CommentKind.Text;
@@ -143,7 +143,7 @@ internal class WorksheetXmlWriter2 {
         writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString(count));
         foreach (DefinedNameRecord3 name in names) {
             writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
-            writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString(name.Index()));
+            writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString(name.Index));
             writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), name.Name());
             writer.WriteEndElement();
         }
@@ -189,11 +189,11 @@ internal class WorksheetXmlWriter2 {
             writer.WriteEndElement();
         }
         writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
-        writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString(font.FontFamily()));
+        writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString(font.FontFamily));
         writer.WriteEndElement();
-        if (font.StyleName() != null) {
+        if (font.StyleName != null) {
             writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
-            writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), font.StyleName());
+            writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), font.StyleName);
             writer.WriteEndElement();
         }
     }
@@ -587,7 +587,7 @@ internal class WorksheetXmlWriter2 {
             WriteElement(writer, fontElement, EnumTextConverter2.FormatFontName(font.FontName()));
         }
         if (format.HasProperty(RecordKind4.FontFamily)) {
-            WriteElement(writer, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString(font.FontFamily()));
+            WriteElement(writer, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString(font.FontFamily));
         }
         if (format.HasProperty(RecordKind4.FontColor)) {
             WriteColorElement(writer, font.formatData, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), true);

@@ -210,14 +210,14 @@ internal partial class WorksheetXmlWriter5 {
 					a = g.Current;
 					b = a.Value;
 					A_0.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("r9AjNBxT", 14));
-					if (b.Comment() != null) {
-						if (b.Comment().Length > 0) {
-							A_0.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("6XE6Gh3iSeE", 14), b.Comment());
+					if (b.Comment != null) {
+						if (b.Comment.Length > 0) {
+							A_0.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("6XE6Gh3iSeE", 14), b.Comment);
 						}
 					}
 
-					if (b.Range() != null) {
-						c = b.Range();
+					if (b.Range != null) {
+						c = b.Range;
 						d = c.RangeAddressLocal;
 						if (c.CombinedRanges != null) {
 							if (c.CombinedRanges.Count > 0) {
@@ -230,9 +230,9 @@ internal partial class WorksheetXmlWriter5 {
 						A_0.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("hM75Fg3dLaDf", 14), d);
 					}
 
-					if (b.Name() != null) {
-						if (b.Name().Length > 0) {
-							A_0.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("kH1qgvPJo", 14), b.Name());
+					if (b.Name != null) {
+						if (b.Name.Length > 0) {
+							A_0.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("kH1qgvPJo", 14), b.Name);
 						}
 					}
 

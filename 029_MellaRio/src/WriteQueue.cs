@@ -109,7 +109,7 @@ internal class WriteQueue
 					Enqueue((Cell)children.Current);
 				}
 			}
-			ArrayList cells = cell.Cells();
+			ArrayList cells = cell.Cells;
 			if (cells.Count > 0)
 			{
 				foreach (Cell child in cells)

@@ -30,15 +30,15 @@ internal partial struct ArrayConstantReader
         int num5 = r5.Rank();
         foreach (SortKey r3 in list)
         {
-            r3.Weight(num5 - r3.Rank());
+            r3.Weight = num5 - r3.Rank();
         }
         int num6 = 0x2a;
         int num7 = (r5.Rank() + r6.Rank()) + r7.Rank();
-        int num8 = (r5.Weight() + r6.Weight()) + r7.Weight();
+        int num8 = (r5.Weight + r6.Weight) + r7.Weight;
         int num9 = RenderHelpers.RoundToInt(((float) num7) / ((float) num6));
         if (num7 > 30)
         {
-            if (r7.Weight() == 0)
+            if (r7.Weight == 0)
             {
                 int num2 = RenderHelpers.CeilingToInt(num9 / 3);
                 r5.Rank(r5.Rank() - num2);
@@ -49,14 +49,14 @@ internal partial struct ArrayConstantReader
             {
                 r5.Rank(r5.Rank() - 1);
                 num9--;
-                if (r6.Weight() == 0)
+                if (r6.Weight == 0)
                 {
                     r6.Rank(r6.Rank() - 1);
                     num9--;
                 }
                 else
                 {
-                    int num3 = RenderHelpers.CeilingToInt((((float) r6.Weight()) / ((float) num8)) * num9);
+                    int num3 = RenderHelpers.CeilingToInt((((float) r6.Weight) / ((float) num8)) * num9);
                     r6.Rank(r6.Rank() - num3);
                     num9 -= num3;
                 }

@@ -184,7 +184,7 @@ internal partial class SharedFormulaRecord : BiffRecord
 	{
 		int num = 25 + font.FontName().Length * 2;
 		data = new byte[num];
-		Array.Copy(BitConverter.GetBytes((ushort)font.HeightTwips()), 0, data, 0, 2);
+		Array.Copy(BitConverter.GetBytes((ushort)font.HeightTwips), 0, data, 0, 2);
 		int num2 = 0;
 		if (font.IsItalic())
 		{
@@ -195,13 +195,13 @@ internal partial class SharedFormulaRecord : BiffRecord
 			num2 |= 8;
 		}
 		Array.Copy(BitConverter.GetBytes((ushort)num2), 0, data, 2, 2);
-		Array.Copy(BitConverter.GetBytes((ushort)font.Weight()), 0, data, 4, 2);
-		data[6] = font.ScriptDirection();
+		Array.Copy(BitConverter.GetBytes((ushort)font.Weight), 0, data, 4, 2);
+		data[6] = font.ScriptDirection;
 		data[8] = (byte)ContentTypeCatalog.LineStyleToCode(font.UnderlineKind());
-		data[9] = font.FontFamily();
-		data[10] = font.CharSet();
+		data[9] = font.FontFamily;
+		data[10] = font.CharSet;
 		WriteCellValue(data, 12, font.formatData, 64, workbook);
-		data[20] = ContentTypeCatalog.ParseCompressionCode(font.StyleName());
+		data[20] = ContentTypeCatalog.ParseCompressionCode(font.StyleName);
 		int offset = 21;
 		BinaryCodec.WriteString(data, ref offset, font.FontName());
 	}

@@ -998,7 +998,7 @@ internal class XlsWorkbookLoader
         fontInfo.Offset = (int)mWin1.Bottom;
         fontInfo.Spacing = (int)mWin1.Indent;
         fontInfo.Kerning = (int)mWin1.RightMargin;
-        fontInfo.Style = mWin1.ComputeStyle();
+        fontInfo.Style = mWin1.ComputeStyle;
         fontInfo.Index = (int)mWin1.Descender;
         fontInfo.Layout = FindStreamEntry(LAYOUT_ENTRY);
         fontInfo.Preview = FindStreamEntry(PREVIEW_ENTRY);

@@ -18,7 +18,7 @@ internal class BinaryBlob : OfficeArtRecord
 
     protected override void ReadBody(System.IO.Stream stream)
     {
-        int length = GetHeader().owa();
+        int length = GetHeader().Length;
         // A negative length, or one longer than what remains in a seekable stream, is rejected
         // before allocating so a corrupt header cannot force a huge array.
         if (length < 0 || (stream.CanSeek && length > stream.Length - stream.Position))
@@ -29,19 +29,19 @@ internal class BinaryBlob : OfficeArtRecord
         stream.Read(this.data, 0, length);
     }
 
-    protected override void WriteTo2(System.IO.Stream stream)
+    protected override void WriteBody(System.IO.Stream stream)
     {
         stream.Write(this.data, 0, this.data.Length);
     }
 
     internal override OfficeArtRecord Duplicate()
     {
-        BinaryBlob record = new BinaryBlob(this.dvo);
+        BinaryBlob record = new BinaryBlob(this.document);
         // Copies the bytes so the duplicate never shares its buffer with this record.
         record.data = new byte[this.data.Length];
         this.data.CopyTo(record.data, 0);
-        record.SetHeader(this.GetHeader().owd());
-        record.dvo = this.dvo;
+        record.SetHeader(this.GetHeader().Clone());
+        record.document = this.document;
         return record;
     }
 

@@ -26,8 +26,11 @@ internal class BlipStoreContainer : EscherContainerBase
         base.WriteBody(stream);
     }
 }
-internal partial class BinaryBlip : BlipBase
+internal partial class BinaryBlip : EscherPropertyBase
 {
+    private int pet;
+    private byte[] peu;
+
     internal byte[] Data
     {
         get
@@ -54,12 +57,12 @@ internal partial class BinaryBlip : BlipBase
         stream.Read(peu, 0, pet);
     }
 
-    internal override void WriteRecord(Stream stream)
+    internal override void Write(Stream stream)
     {
 
-        int num = gep();
+        int num = Id();
         // 16384 sets bit 14 when the flag is true; 32768 (bit 15) is always set.
-        int num2 = num | (ger() ? 16384 : 0);
+        int num2 = num | (IsBlipId() ? 16384 : 0);
         num2 |= 32768;
         BinaryIoHelper.WriteInt16(stream, (short)num2);
         BinaryIoHelper.WriteInt32(stream, peu.Length);
@@ -71,10 +74,10 @@ internal partial class BinaryBlip : BlipBase
         stream.Write(peu, 0, peu.Length);
     }
 
-    internal override BlipBase Clone()
+    internal override EscherPropertyBase Clone()
     {
 
-        BinaryBlip clone = new BinaryBlip(gep(), ger(), pet);
+        BinaryBlip clone = new BinaryBlip(Id(), IsBlipId(), pet);
         // Sized from pet, not peu.Length, so a replaced Data of another length makes CopyTo throw.
         clone.peu = new byte[pet];
         peu.CopyTo(clone.peu, 0);

@@ -508,10 +508,10 @@ internal class DocumentDrawing
             shape.SetShapeIdValue(m_drawingGroup.hnd().hmy().Count);
             return;
         }
-        BlipReference property = shape.GetShapeProperties().ttu()[390] as BlipReference;
+        FlaggedRecord property = shape.GetShapeProperties().ttu()[390] as FlaggedRecord;
         if (property != null)
         {
-            property.gev((uint)m_drawingGroup.hnd().hmy().Count);
+            property.FlagValue((uint)m_drawingGroup.hnd().hmy().Count);
         }
     }
     internal static ShapeDocType ToShapeDocType(WelriTec.Core.WordSubdocument srcSubDocument)

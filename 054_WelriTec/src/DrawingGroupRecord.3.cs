@@ -1,11 +1,13 @@
 internal partial class DrawingGroupRecord : OfficeArtRecord {
+    private int owe;
+    private int owf;
     [System.Runtime.CompilerServices.SpecialName]
     internal int GetDrawingId() {
-        return this.GetHeader().ovx();
+        return this.GetHeader().Instance;
     }
     [System.Runtime.CompilerServices.SpecialName]
     internal void SetDrawingId(int value) {
-        this.GetHeader().ovy(value);
+        this.GetHeader().Instance = value;
     }
     [System.Runtime.CompilerServices.SpecialName]
     internal int GetShapeCount() {
@@ -30,24 +32,24 @@ internal partial class DrawingGroupRecord : OfficeArtRecord {
         owe = 1;
     }
     /// <summary>
-    /// The body is two 32-bit integers, shape count and then last shape id. WriteData must use the
+    /// The body is two 32-bit integers, shape count and then last shape id. WriteBody must use the
     /// same order.
     /// </summary>
-    protected override void ReadData(System.IO.Stream stream) {
+    protected override void ReadBody(System.IO.Stream stream) {
         owe = BinaryIoHelper.ReadInt32(stream);
         owf = BinaryIoHelper.ReadInt32(stream);
     }
-    protected override void WriteData(System.IO.Stream stream) {
+    protected override void WriteBody(System.IO.Stream stream) {
         BinaryIoHelper.WriteInt32(stream, owe);
         BinaryIoHelper.WriteInt32(stream, owf);
     }
     /// <summary>
-    /// MemberwiseClone makes a shallow copy, and dvo is then assigned again to the same reference,
+    /// MemberwiseClone makes a shallow copy, and the document is then assigned again to the same reference,
     /// so the copy and the original share it.
     /// </summary>
     internal override OfficeArtRecord Duplicate() {
         DrawingGroupRecord copy = (DrawingGroupRecord)this.MemberwiseClone();
-        copy.dvo = dvo;
+        copy.document = document;
         return copy;
     }
 }

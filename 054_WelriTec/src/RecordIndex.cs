@@ -6,7 +6,7 @@ using System.IO;
 /// Sorted map of picture entries by record key; iteration is always in ascending key order, which
 /// both the read and write paths depend on.
 /// </summary>
-internal class RecordIndex : SortedList<int, BlipBase>
+internal class RecordIndex : SortedList<int, EscherPropertyBase>
 {
   public const int Value128 = 128;
   public const uint EmusPerPoint = 12700;
@@ -35,32 +35,32 @@ internal class RecordIndex : SortedList<int, BlipBase>
   public RecordIndex()
   {
   }
-  internal void AddEntry(BlipBase entry)
+  internal void AddEntry(EscherPropertyBase entry)
   {
     // The key comes from the entry itself, and SortedList.Add throws on a duplicate key.
-    Add(entry.gep(), entry);
+    Add(entry.Id(), entry);
   }
   internal int ReadEntries(Stream stream)
   {
     int start = (int) stream.Position;
     // Entries keyed above 10000 belong to the shifted second run; a copy gets its original key
     // back before writing, so the stored entry keeps its shifted key.
-    foreach (BlipBase entry in Values)
+    foreach (EscherPropertyBase entry in Values)
     {
-      if (entry.gep() <= 10000)
+      if (entry.Id() <= 10000)
       {
-        entry.geq(stream);
+        entry.Write(stream);
       }
       else
       {
-        BlipBase copy = entry.geq();
-        copy.geq(copy.gep() - 10000);
-        copy.geq(stream);
+        EscherPropertyBase copy = entry.Clone();
+        copy.Id(copy.Id() - 10000);
+        copy.Write(stream);
       }
     }
     // All headers are written first, then the binary data in key order, mirroring the layout that
     // LoadRecords expects.
-    foreach (BlipBase entry in Values)
+    foreach (EscherPropertyBase entry in Values)
     {
       BinaryBlip blip = entry as BinaryBlip;
       if (blip != null)
@@ -96,7 +96,7 @@ internal class RecordIndex : SortedList<int, BlipBase>
         // would overrun the record area.
         if ((long) size > num - stream.Position)
           throw new InvalidDataException();
-        Add(key, (BlipBase) new BinaryBlip(key, flag1, (int) size));
+        Add(key, (EscherPropertyBase) new BinaryBlip(key, flag1, (int) size));
         // The embedded data sits after all headers, so the header loop must stop that many bytes
         // earlier; for example a 100-byte section holding one 6-byte header with size 40 ends the
         // header loop at offset 60.
@@ -117,26 +117,26 @@ internal class RecordIndex : SortedList<int, BlipBase>
         {
           this.lastKey = key;
         }
-        Add(key, (BlipBase) new BlipReference(key, flag1, size));
+        Add(key, (EscherPropertyBase) new FlaggedRecord(key, flag1, size));
       }
     }
     // Data blocks are read only after every header, in ascending key order, so their order on disk
     // must match key order.
-    foreach (BlipBase entry in Values)
+    foreach (EscherPropertyBase entry in Values)
     {
       BinaryBlip blip = entry as BinaryBlip;
       if (blip != null)
         blip.ReadData(stream);
     }
   }
-  internal List<BlipBase> CollectMatching()
+  internal List<EscherPropertyBase> CollectMatching()
   {
-    List<BlipBase> list = new List<BlipBase>();
-    foreach (BlipBase entry in Values)
+    List<EscherPropertyBase> list = new List<EscherPropertyBase>();
+    foreach (EscherPropertyBase entry in Values)
     {
       // Keeps entries whose key is below 118 except key 4, matching the lowest two codes in
       // MessageCodes.
-      if (entry.gep() < 118 && entry.gep() != 4)
+      if (entry.Id() < 118 && entry.Id() != 4)
         list.Add(entry);
     }
     return list;

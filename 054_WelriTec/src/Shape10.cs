@@ -36,7 +36,7 @@ internal class ShapeGroupContainer : ShapeContainer
 		RecordReader.Write(stream, this.chrY);
 	}
 
-	internal override EscherObject Clone()
+	internal override ShapeContainer Clone()
 	{
 		ShapeGroupContainer container = (ShapeGroupContainer) base.MemberwiseClone();
 		container.nodes = this.nodes;

@@ -29,7 +29,7 @@ internal class ShapeFlags
 			return false;
 		}
 
-		return ((((container[location] as BlipReference).Get_BlipTag() & 0x02000000) >> 25) != 0);
+		return ((((container[location] as FlaggedRecord).FlagValue() & 0x02000000) >> 25) != 0);
 	}
 
 	internal void SetBit25(bool value)
@@ -39,7 +39,7 @@ internal class ShapeFlags
 			return;
 		}
 
-		(container[location] as BlipReference).Set_BlipTag((uint)(((container[location] as BlipReference).Get_BlipTag() & 0xFDFFFFFF) | ((value == false ? 0 : 1) << 25)));
+		(container[location] as FlaggedRecord).FlagValue((uint)(((container[location] as FlaggedRecord).FlagValue() & 0xFDFFFFFF) | ((value == false ? 0 : 1) << 25)));
 	}
 
 	internal bool IsBit22Set()
@@ -49,7 +49,7 @@ internal class ShapeFlags
 			return false;
 		}
 
-		return ((((container[location] as BlipReference).Get_BlipTag() & 0x00400000) >> 22) != 0);
+		return ((((container[location] as FlaggedRecord).FlagValue() & 0x00400000) >> 22) != 0);
 	}
 
 	internal void SetBit22(bool value)
@@ -59,7 +59,7 @@ internal class ShapeFlags
 			return;
 		}
 
-		(container[location] as BlipReference).Set_BlipTag((uint)(((container[location] as BlipReference).Get_BlipTag() & 0xFFBFFFFF) | ((value == false ? 0 : 1) << 22)));
+		(container[location] as FlaggedRecord).FlagValue((uint)(((container[location] as FlaggedRecord).FlagValue() & 0xFFBFFFFF) | ((value == false ? 0 : 1) << 22)));
 	}
 
 	internal bool IsBit21Set()
@@ -69,7 +69,7 @@ internal class ShapeFlags
 			return (false);
 		}
 
-		return ((((container[location] as BlipReference).Get_BlipTag() & 0x00200000) >> 21) != 0);
+		return ((((container[location] as FlaggedRecord).FlagValue() & 0x00200000) >> 21) != 0);
 	}
 
 	internal void SetBit21(bool value)
@@ -79,7 +79,7 @@ internal class ShapeFlags
 			return;
 		}
 
-		(container[location] as BlipReference).Set_BlipTag((uint)(((container[location] as BlipReference).Get_BlipTag() & 0xFFDFFFFF) | ((value == false ? 0 : 1) << 21)));
+		(container[location] as FlaggedRecord).FlagValue((uint)(((container[location] as FlaggedRecord).FlagValue() & 0xFFDFFFFF) | ((value == false ? 0 : 1) << 21)));
 	}
 
 	internal bool IsBit20Set()
@@ -89,7 +89,7 @@ internal class ShapeFlags
 			return false;
 		}
 
-		return ((((container[location] as BlipReference).Get_BlipTag() & 0x00100000) >> 20) != 0);
+		return ((((container[location] as FlaggedRecord).FlagValue() & 0x00100000) >> 20) != 0);
 	}
 
 	internal void SetBit20(bool value)
@@ -99,7 +99,7 @@ internal class ShapeFlags
 			return;
 		}
 
-		(container[location] as BlipReference).Set_BlipTag((uint)(((container[location] as BlipReference).Get_BlipTag() & 0xFFEFFFFF) | ((value == false ? 0 : 1) << 20)));
+		(container[location] as FlaggedRecord).FlagValue((uint)(((container[location] as FlaggedRecord).FlagValue() & 0xFFEFFFFF) | ((value == false ? 0 : 1) << 20)));
 	}
 
 	internal bool IsBit19Set()
@@ -109,7 +109,7 @@ internal class ShapeFlags
 			return (false);
 		}
 
-		return ((((container[location] as BlipReference).Get_BlipTag() & 0x00080000) >> 19) != 0);
+		return ((((container[location] as FlaggedRecord).FlagValue() & 0x00080000) >> 19) != 0);
 	}
 
 	internal void SetBit19(bool value)
@@ -119,7 +119,7 @@ internal class ShapeFlags
 			return;
 		}
 
-		(container[location] as BlipReference).Set_BlipTag((uint)(((container[location] as BlipReference).Get_BlipTag() & 0xFFF7FFFF) | ((value == false ? 0 : 1) << 19)));
+		(container[location] as FlaggedRecord).FlagValue((uint)(((container[location] as FlaggedRecord).FlagValue() & 0xFFF7FFFF) | ((value == false ? 0 : 1) << 19)));
 	}
 
 	internal bool IsBit18Set()
@@ -129,7 +129,7 @@ internal class ShapeFlags
 			return (false);
 		}
 
-		return ((((container[location] as BlipReference).Get_BlipTag() & 0x00040000) >> 18) != 0);
+		return ((((container[location] as FlaggedRecord).FlagValue() & 0x00040000) >> 18) != 0);
 	}
 
 	internal void SetBit18(bool value)
@@ -139,7 +139,7 @@ internal class ShapeFlags
 			return;
 		}
 
-		(container[location] as BlipReference).Set_BlipTag((uint)(((container[location] as BlipReference).Get_BlipTag() & 0xFFFBFFFF) | ((value == false ? 0 : 1) << 18)));
+		(container[location] as FlaggedRecord).FlagValue((uint)(((container[location] as FlaggedRecord).FlagValue() & 0xFFFBFFFF) | ((value == false ? 0 : 1) << 18)));
 	}
 
 	internal bool IsBit17Set()
@@ -149,7 +149,7 @@ internal class ShapeFlags
 			return (false);
 		}
 
-		return ((((container[location] as BlipReference).Get_BlipTag() & 0x00020000) >> 17) != 0);
+		return ((((container[location] as FlaggedRecord).FlagValue() & 0x00020000) >> 17) != 0);
 	}
 
 	internal void SetBit17(bool value)
@@ -159,7 +159,7 @@ internal class ShapeFlags
 			return;
 		}
 
-		(container[location] as BlipReference).Set_BlipTag((uint)(((container[location] as BlipReference).Get_BlipTag() & 0xFFFDFFFF) | ((value == false ? 0 : 1) << 17)));
+		(container[location] as FlaggedRecord).FlagValue((uint)(((container[location] as FlaggedRecord).FlagValue() & 0xFFFDFFFF) | ((value == false ? 0 : 1) << 17)));
 	}
 
 	internal bool IsBit16Set()
@@ -169,7 +169,7 @@ internal class ShapeFlags
 			return (false);
 		}
 
-		return ((((container[location] as BlipReference).Get_BlipTag() & 0x00010000) >> 16) != 0);
+		return ((((container[location] as FlaggedRecord).FlagValue() & 0x00010000) >> 16) != 0);
 	}
 
 	internal void SetBit16(bool value)
@@ -179,7 +179,7 @@ internal class ShapeFlags
 			return;
 		}
 
-		(container[location] as BlipReference).Set_BlipTag((uint)(((container[location] as BlipReference).Get_BlipTag() & 0xFFFEFFFF) | ((value == false ? 0 : 1) << 16)));
+		(container[location] as FlaggedRecord).FlagValue((uint)(((container[location] as FlaggedRecord).FlagValue() & 0xFFFEFFFF) | ((value == false ? 0 : 1) << 16)));
 	}
 
 	internal bool IsBit9Set()
@@ -189,7 +189,7 @@ internal class ShapeFlags
 			return (false);
 		}
 
-		return ((((container[location] as BlipReference).Get_BlipTag() & 0x00000200) >> 9) != 0);
+		return ((((container[location] as FlaggedRecord).FlagValue() & 0x00000200) >> 9) != 0);
 	}
 
 	internal void SetBit9(bool value)
@@ -199,7 +199,7 @@ internal class ShapeFlags
 			return;
 		}
 
-		(container[location] as BlipReference).Set_BlipTag((uint)(((container[location] as BlipReference).Get_BlipTag() & 0xFFFFFDFF) | ((value == false ? 0 : 1) << 9)));
+		(container[location] as FlaggedRecord).FlagValue((uint)(((container[location] as FlaggedRecord).FlagValue() & 0xFFFFFDFF) | ((value == false ? 0 : 1) << 9)));
 	}
 
 	internal bool IsBit6Set()
@@ -209,7 +209,7 @@ internal class ShapeFlags
 			return (false);
 		}
 
-		return ((((container[location] as BlipReference).Get_BlipTag() & 0x00000040) >> 6) != 0);
+		return ((((container[location] as FlaggedRecord).FlagValue() & 0x00000040) >> 6) != 0);
 	}
 
 	internal void SetBit6(bool value)
@@ -219,7 +219,7 @@ internal class ShapeFlags
 			return;
 		}
 
-		(container[location] as BlipReference).Set_BlipTag((uint)(((container[location] as BlipReference).Get_BlipTag() & 0xFFFFFFBF) | ((value == false ? 0 : 1) << 6)));
+		(container[location] as FlaggedRecord).FlagValue((uint)(((container[location] as FlaggedRecord).FlagValue() & 0xFFFFFFBF) | ((value == false ? 0 : 1) << 6)));
 	}
 
 	internal bool IsBit5Set()
@@ -229,7 +229,7 @@ internal class ShapeFlags
 			return false;
 		}
 
-		return ((((container[location] as BlipReference).Get_BlipTag() & 0x00000020) >> 5) != 0);
+		return ((((container[location] as FlaggedRecord).FlagValue() & 0x00000020) >> 5) != 0);
 	}
 
 	internal void SetBit5(bool value)
@@ -239,7 +239,7 @@ internal class ShapeFlags
 			return;
 		}
 
-		(container[location] as BlipReference).Set_BlipTag((uint)(((container[location] as BlipReference).Get_BlipTag() & 0xFFFFFFDF) | ((value == false ? 0 : 1) << 5)));
+		(container[location] as FlaggedRecord).FlagValue((uint)(((container[location] as FlaggedRecord).FlagValue() & 0xFFFFFFDF) | ((value == false ? 0 : 1) << 5)));
 	}
 
 	internal bool IsBit4Set()
@@ -249,7 +249,7 @@ internal class ShapeFlags
 			return (false);
 		}
 
-		return ((((container[location] as BlipReference).Get_BlipTag() & 0x00000010) >> 4) != 0);
+		return ((((container[location] as FlaggedRecord).FlagValue() & 0x00000010) >> 4) != 0);
 	}
 
 	internal void SetBit4(bool value)
@@ -259,7 +259,7 @@ internal class ShapeFlags
 			return;
 		}
 
-		(container[location] as BlipReference).Set_BlipTag((uint)(((container[location] as BlipReference).Get_BlipTag() & 0xFFFFFFEF) | ((value == false ? 0 : 1) << 4)));
+		(container[location] as FlaggedRecord).FlagValue((uint)(((container[location] as FlaggedRecord).FlagValue() & 0xFFFFFFEF) | ((value == false ? 0 : 1) << 4)));
 	}
 
 	internal bool IsBit3Set()
@@ -269,7 +269,7 @@ internal class ShapeFlags
 			return false;
 		}
 
-		return ((((container[location] as BlipReference).Get_BlipTag() & 0x00000008) >> 3) != 0);
+		return ((((container[location] as FlaggedRecord).FlagValue() & 0x00000008) >> 3) != 0);
 	}
 
 	internal void SetBit3(bool value)
@@ -279,7 +279,7 @@ internal class ShapeFlags
 			return;
 		}
 
-		(container[location] as BlipReference).Set_BlipTag((uint)(((container[location] as BlipReference).Get_BlipTag() & 0xFFFFFFF7) | ((value == false ? 0 : 1) << 3)));
+		(container[location] as FlaggedRecord).FlagValue((uint)(((container[location] as FlaggedRecord).FlagValue() & 0xFFFFFFF7) | ((value == false ? 0 : 1) << 3)));
 	}
 
 	internal bool IsBit2Set()
@@ -289,7 +289,7 @@ internal class ShapeFlags
 			return (false);
 		}
 
-		return ((((container[location] as BlipReference).Get_BlipTag() & 0x00000004) >> 2) != 0);
+		return ((((container[location] as FlaggedRecord).FlagValue() & 0x00000004) >> 2) != 0);
 	}
 
 	internal void SetBit2(bool value)
@@ -299,7 +299,7 @@ internal class ShapeFlags
 			return;
 		}
 
-		(container[location] as BlipReference).Set_BlipTag((uint)(((container[location] as BlipReference).Get_BlipTag() & 0xFFFFFFFB) | ((value == false ? 0 : 1) << 2)));
+		(container[location] as FlaggedRecord).FlagValue((uint)(((container[location] as FlaggedRecord).FlagValue() & 0xFFFFFFFB) | ((value == false ? 0 : 1) << 2)));
 	}
 
 	internal bool IsBit1Set()
@@ -309,7 +309,7 @@ internal class ShapeFlags
 			return false;
 		}
 
-		return ((((container[location] as BlipReference).Get_BlipTag() & 0x00000002) >> 1) != 0);
+		return ((((container[location] as FlaggedRecord).FlagValue() & 0x00000002) >> 1) != 0);
 	}
 
 	internal void SetBit1(bool value)
@@ -319,7 +319,7 @@ internal class ShapeFlags
 			return;
 		}
 
-		(container[location] as BlipReference).Set_BlipTag((uint)(((container[location] as BlipReference).Get_BlipTag() & 0xFFFFFFFD) | ((value == false ? 0 : 1) << 1)));
+		(container[location] as FlaggedRecord).FlagValue((uint)(((container[location] as FlaggedRecord).FlagValue() & 0xFFFFFFFD) | ((value == false ? 0 : 1) << 1)));
 	}
 
 	internal bool IsBit0Set()
@@ -329,7 +329,7 @@ internal class ShapeFlags
 			return (false);
 		}
 
-		return ((((container[location] as BlipReference).Get_BlipTag() & 0x00000001) >> 0) != 0);
+		return ((((container[location] as FlaggedRecord).FlagValue() & 0x00000001) >> 0) != 0);
 	}
 
 	internal void SetBit0(bool value)
@@ -339,7 +339,7 @@ internal class ShapeFlags
 			return;
 		}
 
-		(container[location] as BlipReference).Set_BlipTag((uint)(((container[location] as BlipReference).Get_BlipTag() & 0xFFFFFFFE) | ((value == false ? 0 : 1) << 0)));
+		(container[location] as FlaggedRecord).FlagValue((uint)(((container[location] as FlaggedRecord).FlagValue() & 0xFFFFFFFE) | ((value == false ? 0 : 1) << 0)));
 	}
 
 	internal ShapeFlags(RecordIndex container, int location)

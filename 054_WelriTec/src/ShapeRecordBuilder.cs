@@ -118,14 +118,14 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 			throw new ArgumentNullException(Spire.CompoundFile.Doc.ClipboardData.DecodeString("ᱛᱝᱞ᱑᱗᱙᱖᱔᱘ᱚ᱒ᱜᱞᱛᱢ᱔ᱠ᱐᱌", 13));
 		}
 
-		BlipReference optionEntry = this.GetShapeProperties().GetProperties()[128] as BlipReference;
+		FlaggedRecord optionEntry = this.GetShapeProperties().GetProperties()[128] as FlaggedRecord;
 
 		if (optionEntry == null)
 		{
 			throw new ArgumentException(Spire.CompoundFile.Doc.ClipboardData.DecodeString("ᱛᱝᱞ᱑᱗᱙᱖᱔᱘ᱚ᱒ᱜᱞᱛᱢ᱔ᱠ᱐᱌", 13));
 		}
 
-		optionEntry.SetValue((uint)value);
+		optionEntry.FlagValue((uint)value);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -377,15 +377,15 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 		properties =
 			new EscherOptRecord(this.OwnerDocument);
 		properties.GetProperties().AddEntry(
-			new BlipReference(447, false, 0x100000));
+			new FlaggedRecord(447, false, 0x100000));
 		properties.GetProperties().AddEntry(
-			new BlipReference(459, false, 0));
+			new FlaggedRecord(459, false, 0));
 		properties.GetProperties().AddEntry(
-			new BlipReference(511, false, 0x00080000));
+			new FlaggedRecord(511, false, 0x00080000));
 		properties.GetProperties().AddEntry(
-			new BlipReference(772, false, 9));
+			new FlaggedRecord(772, false, 9));
 		properties.GetProperties().AddEntry(
-			new BlipReference(831, false, 65537u));
+			new FlaggedRecord(831, false, 65537u));
 		properties.GetHeader().SetInstance(
 			properties.GetProperties().Count);
 
@@ -535,7 +535,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 		if (watermark.Layout == WelriTec.Documents.WatermarkLayout.Diagonal)
 		{
 			properties.GetProperties().AddEntry(
-				new BlipReference(4, false, 0x013B0000));
+				new FlaggedRecord(4, false, 0x013B0000));
 		}
 
 		watermark.Text = string.IsNullOrEmpty(watermark.Text) ?
@@ -553,7 +553,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 		uint fontSize =
 			(uint)(((int)watermark.FontSize) << 16);
 		properties.GetProperties().AddEntry(
-			new BlipReference(195, false, fontSize));
+			new FlaggedRecord(195, false, fontSize));
 
 		byte[] fontNameBytes =
 			System.Text.Encoding.Unicode.GetBytes(
@@ -566,20 +566,20 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 		uint fillColor =
 			ColorConverter.ToColorRef(watermark.Color);
 		properties.GetProperties().AddEntry(
-			new BlipReference(385, false, fillColor));
+			new FlaggedRecord(385, false, fillColor));
 
 		if (watermark.Semitransparent)
 		{
 			properties.GetProperties().AddEntry(
-				new BlipReference(386, false, 32768u));
+				new FlaggedRecord(386, false, 32768u));
 		}
 
 		properties.GetProperties().AddEntry(
-			new BlipReference(447, false, 1048529u));
+			new FlaggedRecord(447, false, 1048529u));
 		properties.GetProperties().AddEntry(
-			new BlipReference(511, false, 524288u));
+			new FlaggedRecord(511, false, 524288u));
 		properties.GetProperties().AddEntry(
-			new BlipReference(959, false, 2097184u));
+			new FlaggedRecord(959, false, 2097184u));
 
 		string shapeName = string.Concat("", index.ToString(), "");
 		byte[] shapeNameBytes = System.Text.Encoding.Unicode.GetBytes(shapeName);
@@ -623,22 +623,22 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 		EscherOptRecord properties =
 			new EscherOptRecord(this.OwnerDocument);
 		properties.GetProperties().AddEntry(
-			new BlipReference(260, true, 0x00000001));
+			new FlaggedRecord(260, true, 0x00000001));
 		properties.GetProperties().AddEntry(
-			new BlipReference(262, false, 0x00000002));
+			new FlaggedRecord(262, false, 0x00000002));
 
 		if (watermark.IsWashout)
 		{
 			properties.GetProperties().AddEntry(
-				new BlipReference(264, false, 0x4CCD));
+				new FlaggedRecord(264, false, 0x4CCD));
 			properties.GetProperties().AddEntry(
-				new BlipReference(265, false, 0x599A));
+				new FlaggedRecord(265, false, 0x599A));
 		}
 
 		properties.GetProperties().AddEntry(
-			new BlipReference(511, false, 524288u));
+			new FlaggedRecord(511, false, 524288u));
 		properties.GetProperties().AddEntry(
-			new BlipReference(959, false, 2097184u));
+			new FlaggedRecord(959, false, 2097184u));
 
 		string shapeName = string.Concat("", index.ToString(), "");
 
@@ -782,9 +782,9 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 
 		EscherOptRecord properties = new EscherOptRecord(this.OwnerDocument);
 		properties.GetProperties().AddEntry(
-			new BlipReference(260, true, 1u));
+			new FlaggedRecord(260, true, 1u));
 		properties.GetProperties().AddEntry(
-			new BlipReference(262, false, 2u));
+			new FlaggedRecord(262, false, 2u));
 
 		if (!string.IsNullOrEmpty(docPicture.AlternativeText))
 		{
@@ -951,7 +951,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 		shape.SetHasShapeType(true);
 
 		EscherOptRecord properties = new EscherOptRecord(this.OwnerDocument);
-		properties.GetProperties().AddEntry(new BlipReference(127, false, 0x01400140));
+		properties.GetProperties().AddEntry(new FlaggedRecord(127, false, 0x01400140));
 		properties.GetHeader().SetInstance(properties.GetProperties().Count);
 
 		ClientAnchorRecord anchor = new ClientAnchorRecord(this.OwnerDocument);
@@ -979,9 +979,9 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 		EscherOptRecord properties = new EscherOptRecord(this.OwnerDocument);
 
 		properties.GetProperties().AddEntry(
-			new BlipReference(260, true, 1));
+			new FlaggedRecord(260, true, 1));
 		properties.GetProperties().AddEntry(
-			new BlipReference(262, false, 2));
+			new FlaggedRecord(262, false, 2));
 
 		properties.GetHeader().SetInstance(properties.GetProperties().Count);
 
@@ -1108,12 +1108,12 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 			GetShapeProperties().GetProperties().Remove(267);
 		}
 
-		BlipReference groupEntry = (BlipReference)GetShapeProperties().GetProperties()[319];
+		FlaggedRecord groupEntry = (FlaggedRecord)GetShapeProperties().GetProperties()[319];
 
 		if (groupEntry != null)
 		{
-			groupEntry.SetValue(
-				(uint)BinaryIoHelper.InsertIntBits((int)groupEntry.GetValue(), 1, 1, 0));
+			groupEntry.FlagValue(
+				(uint)BinaryIoHelper.InsertIntBits((int)groupEntry.FlagValue(), 1, 1, 0));
 		}
 	}
 
@@ -1137,12 +1137,12 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 			properties.Remove(128);
 		}
 
-		properties.AddEntry(new BlipReference(128, false, (uint)textBoxFormat.TextBoxIdentificator));
+		properties.AddEntry(new FlaggedRecord(128, false, (uint)textBoxFormat.TextBoxIdentificator));
 
 		if (properties.ContainsKey(138))
 		{
 			properties.Remove(138);
-			properties.AddEntry(new BlipReference(138, false, (uint)textBoxFormat.TextBoxShapeID));
+			properties.AddEntry(new FlaggedRecord(138, false, (uint)textBoxFormat.TextBoxShapeID));
 		}
 
 		float lineWidth = textBoxFormat.LineWidth * 12700;
@@ -1402,38 +1402,38 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 		if (!properties.ContainsKey(propertyId))
 		{
 			properties.AddEntry(
-				new BlipReference(propertyId, isBlip, value));
+				new FlaggedRecord(propertyId, isBlip, value));
 			return;
 		}
 
-		BlipReference entry = (BlipReference)properties[propertyId];
+		FlaggedRecord entry = (FlaggedRecord)properties[propertyId];
 
-		if (entry.GetValue() == value)
+		if (entry.FlagValue() == value)
 		{
 			return;
 		}
 
-		entry.SetValue(value);
+		entry.FlagValue(value);
 	}
 
 	private void SetPropertyBits(RecordIndex properties, int propertyId, int bitMask, int bitShift, int bitValue, uint defaultValue)
 	{
 		if (!properties.ContainsKey(propertyId))
 		{
-			properties.AddEntry(new BlipReference(propertyId, false, defaultValue));
+			properties.AddEntry(new FlaggedRecord(propertyId, false, defaultValue));
 			return;
 		}
 
-		BlipReference entry = (BlipReference)properties[propertyId];
+		FlaggedRecord entry = (FlaggedRecord)properties[propertyId];
 
-		int currentBits = (int)BinaryIoHelper.ExtractUIntBits(entry.GetValue(), bitMask, bitShift);
+		int currentBits = (int)BinaryIoHelper.ExtractUIntBits(entry.FlagValue(), bitMask, bitShift);
 
 		if (currentBits == bitValue)
 		{
 			return;
 		}
 
-		entry.SetValue((uint)BinaryIoHelper.InsertIntBits((int)entry.GetValue(), bitMask, bitShift, bitValue));
+		entry.FlagValue((uint)BinaryIoHelper.InsertIntBits((int)entry.FlagValue(), bitMask, bitShift, bitValue));
 	}
 
 	private uint ConvertAlphaToOpacity(byte alpha)

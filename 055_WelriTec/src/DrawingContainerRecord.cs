@@ -4,7 +4,7 @@ using WelriTec;
 using WelriTec.Core.Escher;
 using WelriTec.Core.DataStreamParser.Escher;
 
-internal class DrawingContainerRecord : u
+internal partial class DrawingContainerRecord : EscherContainerBase
 {
     /// <summary>
     /// Document type for this drawing container.
@@ -89,7 +89,7 @@ internal class DrawingContainerRecord : u
         DrawingRecord.ᜁ(height);
     }
 
-    internal override spr᪺ Clone()
+    internal override OfficeArtRecord Clone()
     {
         DrawingContainerRecord record = (DrawingContainerRecord)base.Clone();
         record.docType = this.docType;

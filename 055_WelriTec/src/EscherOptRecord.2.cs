@@ -7,7 +7,7 @@ using WelriTec.Core.Escher;
 /// </summary>
 internal partial class EscherOptRecord : EscherRecord
 {
-    private PropertyTable properties;
+    private RecordIndex properties;
 
     private PropertyFlagsRecord flagsRecord;
 
@@ -48,7 +48,7 @@ internal partial class EscherOptRecord : EscherRecord
     /// <summary>
     /// Gets the properties.
     /// </summary>
-    internal PropertyTable GetProperties()
+    internal RecordIndex GetProperties()
     {
         return this.properties;
     }
@@ -56,7 +56,7 @@ internal partial class EscherOptRecord : EscherRecord
     /// <summary>
     /// Sets the properties.
     /// </summary>
-    internal void SetProperties(PropertyTable table)
+    internal void SetProperties(RecordIndex table)
     {
         this.properties = table;
     }
@@ -68,7 +68,7 @@ internal partial class EscherOptRecord : EscherRecord
     internal EscherOptRecord(Document document)
         : base(MSOFBT.msofbtOPT, 3, document)
     {
-        this.properties = new PropertyTable();
+        this.properties = new RecordIndex();
     }
 
     /// <summary>
@@ -78,7 +78,7 @@ internal partial class EscherOptRecord : EscherRecord
     protected override void ReadData(Stream stream)
     {
         this.properties.Clear();
-        this.properties.Read(stream, this.GetHeader().GetInstance(), this.GetHeader().GetLength());
+        this.properties.LoadRecords(stream, this.GetHeader().GetInstance(), this.GetHeader().GetLength());
     }
 
     /// <summary>
@@ -88,7 +88,7 @@ internal partial class EscherOptRecord : EscherRecord
     protected override void WriteData(Stream stream)
     {
         this.GetHeader().SetInstance(this.GetPropertyCount());
-        this.properties.Write(stream);
+        this.properties.ReadEntries(stream);
     }
 
     /// <summary>
@@ -100,7 +100,7 @@ internal partial class EscherOptRecord : EscherRecord
         EscherOptRecord clone = new EscherOptRecord(this.document);
         foreach (EscherPropertyBase property in this.properties.Values)
         {
-            clone.properties.AddProperty(property);
+            clone.properties.AddEntry(property);
         }
         clone.document = this.document;
         return clone;
@@ -131,7 +131,7 @@ internal partial class EscherOptRecord : EscherRecord
             FlaggedRecord record = this.GetProperties()[propertyId] as FlaggedRecord;
             if (record != null)
             {
-                return record.FlagValue;
+                return record.FlagValue();
             }
         }
         return uint.MaxValue;
@@ -146,7 +146,7 @@ internal partial class EscherOptRecord : EscherRecord
     {
         if (this.properties.ContainsKey(propertyId))
         {
-            (this.properties[propertyId] as FlaggedRecord).FlagValue = value;
+            (this.properties[propertyId] as FlaggedRecord).FlagValue(value);
             return;
         }
         this.properties.Add(propertyId, new FlaggedRecord(propertyId, false, value));
@@ -161,8 +161,8 @@ internal partial class EscherOptRecord : EscherRecord
     {
         if (this.GetProperties().ContainsKey(propertyId))
         {
-            BinaryPropertyData data = (BinaryPropertyData)this.GetProperties()[propertyId];
-            return data.GetData();
+            BinaryBlip data = (BinaryBlip)this.GetProperties()[propertyId];
+            return data.Data;
         }
         return null;
     }
@@ -176,7 +176,7 @@ internal partial class EscherOptRecord : EscherRecord
         int num = 0;
         foreach (EscherPropertyBase property in this.properties.Values)
         {
-            if (property.GetId() < 10000)
+            if (property.Id() < 10000)
             {
                 num++;
             }

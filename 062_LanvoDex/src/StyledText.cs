@@ -151,7 +151,7 @@ internal partial class StyledText
 		}
 		if (flag)
 		{
-			PointF point = new PointF(renderer.GetCurrentPoint().X, renderer.GetCurrentPoint().Y - renderer.GetFontSize());
+			PointF point = new PointF(renderer.GetTextPosition().X, renderer.GetTextPosition().Y - renderer.GetFontSize());
 			Font.DrawText(renderer, this, graphics, point);
 		}
 		else
@@ -180,7 +180,7 @@ internal partial class StyledText
 				num = num * Font.Descriptor.FontBBox.Height / 1000f;
 			}
 		}
-		PointF point = new PointF(renderer.GetCurrentPoint().X, renderer.GetCurrentPoint().Y - num);
+		PointF point = new PointF(renderer.GetTextPosition().X, renderer.GetTextPosition().Y - num);
 		GraphicsState gstate = graphics.Save();
 		float elements = graphics.Transform.Elements[0];
 		float elements2 = graphics.Transform.Elements[1];

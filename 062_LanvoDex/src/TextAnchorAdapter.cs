@@ -1,7 +1,7 @@
 using LanvoDex.General.Paper.Drawing.Rendering.BasicLayout;
 using LanvoDex.General.Paper.Drawing.Rendering.Dml.Text;
 
-internal class TextAnchorAdapter : ITextAnchorSource
+internal class TextAnchorAdapter : ITextAnchor
 {
 	#region "Fields and constructors"
 
@@ -16,19 +16,19 @@ internal class TextAnchorAdapter : ITextAnchorSource
 
 	#region "Members"
 
-	TextAnchoringType ITextAnchorSource.GetItems()
+	TextAnchoringType ITextAnchor.AnchoringType()
 	{
-		return ConvertToTextAnchoringType(_properties.Anchoring);
+		return ConvertToTextAnchoringType(_properties.Anchoring());
 	}
 
-	int ITextAnchorSource.GetOwner()
+	int ITextAnchor.Index()
 	{
-		return _properties.Rotation;
+		return _properties.Rotation();
 	}
 
-	double ITextAnchorSource.Background()
+	double ITextAnchor.Offset()
 	{
-		return _properties.ColumnCount;
+		return _properties.ColumnCount();
 	}
 
 	#endregion

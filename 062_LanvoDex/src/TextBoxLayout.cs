@@ -37,9 +37,9 @@ internal class TextBoxLayout
 	{
 		get
 		{
-			return _registry.Handles().TextDirection == DmlTextVerticalType.Vertical
-				|| _registry.Handles().TextDirection == DmlTextVerticalType.EastAsianVertical
-				|| _registry.Handles().TextDirection == DmlTextVerticalType.MongolianVertical;
+			return _registry.Handles().TextDirection() == DmlTextVerticalType.Vertical
+				|| _registry.Handles().TextDirection() == DmlTextVerticalType.EastAsianVertical
+				|| _registry.Handles().TextDirection() == DmlTextVerticalType.MongolianVertical;
 		}
 	}
 
@@ -47,7 +47,7 @@ internal class TextBoxLayout
 	{
 		get
 		{
-			return _registry.Handles().TextDirection == DmlTextVerticalType.Vertical270;
+			return _registry.Handles().TextDirection() == DmlTextVerticalType.Vertical270;
 		}
 	}
 

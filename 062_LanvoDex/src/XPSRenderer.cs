@@ -281,7 +281,7 @@ internal class XPSRenderer : IDisposable
         }
         if (data.Contains(PdfNamedAction.DecryptString("", 2)))
         {
-            PathGeometry pathGeometry = this.FindResource(data) as PathGeometry;
+            LanvoDex.Exporting.XPS.Schema.PathGeometry pathGeometry = this.FindResource(data) as LanvoDex.Exporting.XPS.Schema.PathGeometry;
             if (pathGeometry.Figures == null)
             {
                 return this.BuildGeometryPath(pathGeometry);
@@ -645,7 +645,7 @@ internal class XPSRenderer : IDisposable
             string renderTransform = path.RenderTransform;
             if (renderTransform.Contains(PdfNamedAction.DecryptString("", 10)))
             {
-                MatrixTransform matrixTransform = this.FindResource(renderTransform) as MatrixTransform;
+                LanvoDex.Exporting.XPS.Schema.MatrixTransform matrixTransform = this.FindResource(renderTransform) as LanvoDex.Exporting.XPS.Schema.MatrixTransform;
                 renderTransform = matrixTransform.Matrix;
             }
             this.ApplyRenderTransform(renderTransform);
@@ -1137,7 +1137,7 @@ internal class XPSRenderer : IDisposable
         return PrgBrush;
     }
 
-    private bool AreFiguresFilled(PathGeometry Geometry)
+    private bool AreFiguresFilled(LanvoDex.Exporting.XPS.Schema.PathGeometry Geometry)
     {
         if (Geometry == null || Geometry.PathFigure == null)
             return true;
@@ -1153,7 +1153,7 @@ internal class XPSRenderer : IDisposable
         return true;
     }
 
-    private PdfPath BuildGeometryPath(PathGeometry Geometry)
+    private PdfPath BuildGeometryPath(LanvoDex.Exporting.XPS.Schema.PathGeometry Geometry)
     {
         PdfPath resultPath = null;
         if (Geometry == null)
@@ -1193,9 +1193,9 @@ internal class XPSRenderer : IDisposable
                         curPoint = temp;
                     }
                 }
-                else if (item is ArcSegment)
+                else if (item is LanvoDex.Exporting.XPS.Schema.ArcSegment)
                 {
-                    ArcSegment arc = item as ArcSegment;
+                    LanvoDex.Exporting.XPS.Schema.ArcSegment arc = item as LanvoDex.Exporting.XPS.Schema.ArcSegment;
                     PointF endPoint = this.ParsePoint(arc.Point);
                     PointF size = this.ParsePoint(arc.Size);
                     bool sweepDirection = arc.SweepDirection == SweepDirection.Counterclockwise;
@@ -1548,7 +1548,7 @@ internal class XPSRenderer : IDisposable
     {
         object resource1 = null;
         Brush resource2 = new Brush();
-        new PathGeometry();
+        new LanvoDex.Exporting.XPS.Schema.PathGeometry();
 
         if (AllResources == null || AllResources.Length <= 0)
             return resource1;
@@ -1575,13 +1575,13 @@ internal class XPSRenderer : IDisposable
                 resource2.Item = resource1;
                 return resource2;
             }
-            else if (resource1 is PathGeometry && (resource1 as PathGeometry).Key == resource)
+            else if (resource1 is LanvoDex.Exporting.XPS.Schema.PathGeometry && (resource1 as LanvoDex.Exporting.XPS.Schema.PathGeometry).Key == resource)
             {
-                return resource1 as PathGeometry;
+                return resource1 as LanvoDex.Exporting.XPS.Schema.PathGeometry;
             }
-            else if (resource1 is MatrixTransform && (resource1 as MatrixTransform).Key == resource)
+            else if (resource1 is LanvoDex.Exporting.XPS.Schema.MatrixTransform && (resource1 as LanvoDex.Exporting.XPS.Schema.MatrixTransform).Key == resource)
             {
-                return resource1 as MatrixTransform;
+                return resource1 as LanvoDex.Exporting.XPS.Schema.MatrixTransform;
             }
         }
         return null;
@@ -1687,7 +1687,7 @@ internal class XPSRenderer : IDisposable
 
         if (origin.Contains(PdfNamedAction.DecryptString("筍䕲敖敲摥閻", 17)))
         {
-            canvasMatrix = this.ParseMatrix((this.FindResource(origin) as MatrixTransform).Matrix);
+            canvasMatrix = this.ParseMatrix((this.FindResource(origin) as LanvoDex.Exporting.XPS.Schema.MatrixTransform).Matrix);
         }
         else
         {

@@ -188,22 +188,22 @@ internal class XpsConverter
     {
         Dictionary<int, PdfBookmark> _dict = null;
         PdfBookmark _bookmark = null;
-        if (loader.DocumentStructure() == null)
+        if (loader.DocumentStructure == null)
         {
             return;
         }
-        if (loader.DocumentStructure().DocumentStructureOutline == null)
+        if (loader.DocumentStructure.DocumentStructureOutline == null)
         {
             return;
         }
-        if (loader.DocumentStructure().DocumentStructureOutline.DocumentOutline == null)
+        if (loader.DocumentStructure.DocumentStructureOutline.DocumentOutline == null)
         {
             return;
         }
 
         _dict = new Dictionary<int, PdfBookmark>();
         _bookmark = null;
-        OutlineEntry[] entries = loader.DocumentStructure().DocumentStructureOutline.DocumentOutline.OutlineEntry;
+        OutlineEntry[] entries = loader.DocumentStructure.DocumentStructureOutline.DocumentOutline.OutlineEntry;
 
         for (int i = 0; i < entries.Length; i++)
         {
@@ -242,10 +242,10 @@ internal class XpsConverter
         {
             loader.Load();
             _readBookmark(loader, document);
-            ReadDocumentProperties(loader.DocumentStream(), document);
+            ReadDocumentProperties(loader.DocumentStream, document);
 
             //Get the start part from the _storage
-            foreach (LinkResolver contentItem in loader.PageEntries())
+            foreach (LinkResolver contentItem in loader.PageEntries)
             {
                 ++pageNum;
                 //Get the data from the _storage
@@ -273,9 +273,9 @@ internal class XpsConverter
 
                     if (pageNum == 0)
                     {
-                        DrawWarning(document, context.Canvas());
+                        DrawWarning(document, context.Canvas);
                     }
-                    context.Canvas().StreamWriter.Flush();
+                    context.Canvas.StreamWriter.Flush();
                 }
                 fixedpage = null;
             }
@@ -313,10 +313,10 @@ internal class XpsConverter
         {
             loader.Load();
             _readBookmark(loader, document.PDFStandard);
-            ReadDocumentProperties(loader.DocumentStream(), document.PDFStandard);
+            ReadDocumentProperties(loader.DocumentStream, document.PDFStandard);
 
             //Get the start part from the _storage
-            foreach (LinkResolver contentItem in loader.PageEntries())
+            foreach (LinkResolver contentItem in loader.PageEntries)
             {
                 //Get the data from the _storage
                 FixedPage fixedpage = (FixedPage)loader.DeserializePart(contentItem.ResolveUrl(), contentItem.OwnerType);
@@ -361,10 +361,10 @@ internal class XpsConverter
             {
                 loader.Load();
                 _readBookmark(loader, document.PDFStandard);
-                ReadDocumentProperties(loader.DocumentStream(), document.PDFStandard);
+                ReadDocumentProperties(loader.DocumentStream, document.PDFStandard);
 
                 //Get the start part from the _storage
-                foreach (LinkResolver contentItem in loader.PageEntries())
+                foreach (LinkResolver contentItem in loader.PageEntries)
                 {
                     //Get the data from the _storage
                     FixedPage fixedpage = (FixedPage)loader.DeserializePart(contentItem.ResolveUrl(), contentItem.OwnerType);

@@ -653,11 +653,11 @@ internal class XpsPackageReader : IDisposable
         xmlAttributeOverrides.Add(typeof(ResourceDictionary), xmlAttributes);
         xmlAttributeOverrides.Add(typeof(Canvas), xmlAttributes);
         xmlAttributeOverrides.Add(typeof(Transform), xmlAttributes);
-        xmlAttributeOverrides.Add(typeof(MatrixTransform), xmlAttributes);
-        xmlAttributeOverrides.Add(typeof(Geometry), xmlAttributes);
-        xmlAttributeOverrides.Add(typeof(PathGeometry), xmlAttributes);
+        xmlAttributeOverrides.Add(typeof(LanvoDex.Exporting.XPS.Schema.MatrixTransform), xmlAttributes);
+        xmlAttributeOverrides.Add(typeof(LanvoDex.Exporting.XPS.Schema.Geometry), xmlAttributes);
+        xmlAttributeOverrides.Add(typeof(LanvoDex.Exporting.XPS.Schema.PathGeometry), xmlAttributes);
         xmlAttributeOverrides.Add(typeof(PathFigure), xmlAttributes);
-        xmlAttributeOverrides.Add(typeof(ArcSegment), xmlAttributes);
+        xmlAttributeOverrides.Add(typeof(LanvoDex.Exporting.XPS.Schema.ArcSegment), xmlAttributes);
         xmlAttributeOverrides.Add(typeof(PolyBezierSegment), xmlAttributes);
         xmlAttributeOverrides.Add(typeof(PolyLineSegment), xmlAttributes);
         xmlAttributeOverrides.Add(typeof(PolyQuadraticBezierSegment), xmlAttributes);

@@ -43,9 +43,9 @@ internal class XpsPageRenderer : IDisposable
     /// </summary>
     private void DrawCanvas(Canvas canvas)
     {
-        PdfGraphicsState state = this.RenderContext().Canvas().Save();
+        PdfGraphicsState state = this.RenderContext().Canvas.Save();
         this.RenderContext().DrawCanvas(canvas);
-        this.RenderContext().Canvas().Restore(state);
+        this.RenderContext().Canvas.Restore(state);
     }
 
     private void DrawGlyphs(Glyphs glyphs)

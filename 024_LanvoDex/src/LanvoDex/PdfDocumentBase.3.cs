@@ -7,7 +7,6 @@ using Spire.License;
 using LanvoDex.Actions;
 using LanvoDex.Fields;
 using LanvoDex.Graphics;
-using LanvoDex.Conversion;
 using LanvoDex.Widget;
 
 

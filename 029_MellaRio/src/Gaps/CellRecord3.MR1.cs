@@ -25,6 +25,12 @@ internal class CellRecord3
 		this.link = link;
 	}
 
+	// The link the name belongs to (its Kind() tells an internal, external, DDE/OLE or add-in name).
+	internal Hyperlink3 StringTable()
+	{
+		return this.link;
+	}
+
 	internal ushort Flags()
 	{
 		return this.flags;

@@ -31,6 +31,11 @@ internal class EscherContainerBase : OfficeArtRecord
 		return children;
 	}
 
+	internal ArrayList GetChildren()
+	{
+		return children;
+	}
+
 	internal OfficeArtRecord FindChildRecord(Type type)
 	{
 		for (int i = 0; i < children.Count; i++)

@@ -208,6 +208,33 @@ internal class SectionFormat : WordAttrCollection
 		this[OrientationKey] = value;
 	}
 
+	// The docx/WordML section readers (TextBoxParser.55/.56, ParagraphRunHelper) set each value through one overloaded
+	// name, chosen by the value's type.
+	internal void aguz(PageOrientation value)
+	{
+		SetOrientation(value);
+	}
+
+	internal void aguz(SectionBreakType value)
+	{
+		SetBreakCode(value);
+	}
+
+	internal void aguz(PageNumberStyle value)
+	{
+		PageNumberStyle = value;
+	}
+
+	internal void aguz(TextDirection value)
+	{
+		TextDirection = value;
+	}
+
+	internal void aguz(LineNumberingRestartMode value)
+	{
+		this[LineNumberingRestartKey] = value;
+	}
+
 	internal PageNumberStyle PageNumberStyle
 	{
 		get { return (PageNumberStyle)this[PageNumberStyleKey]; }

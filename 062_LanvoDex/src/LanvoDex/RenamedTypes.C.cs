@@ -186,3 +186,6 @@ global using CellStyle = global::TextBodyProperties;
 // StyleParser: the child item of a property-tree node as 024 ElementContainer2 names it (new StyleParser(name, label) /
 // new StyleParser(name, owner node), .Owner = node; GetChildren returns them as NamedActionItem[]): 024 NamedActionItem (S18 LXC3).
 global using StyleParser = global::NamedActionItem;
+// FormatOwner: the paragraph format a 062 ColorSource paragraph returns from GetOwner (alignment, indents, line spacing, space
+// before/after, as 062 StdTextLayouter reads it) = the basic layout's paragraph format ITextLayout (Gaps/C) (S18 LXC3).
+global using FormatOwner = global::ITextLayout;

@@ -150,3 +150,9 @@ global using spr᳑ = global::PointMarker;
 global using PageNode = global::SizedShape;
 // BrushElement: the 024 name (BrushFactory.2 CreateBrush(BrushElement): GetBrushType(), cast to the solid (ChildInfo = SolidBrush2), hatch, texture and gradient brushes; HatchBrush2 : BrushElement with base(PsBrushType.Hatch); BitmapImage.2, LineFormat, PatternBrush, ReferenceRewriter) of the brush base 062 PsBrush (ctor(PsBrushType), GetBrushType).
 global using BrushElement = global::PsBrush;
+// XPSLoader, sprḡ: the names XpsConverter and XPSRenderer give the XPS package reader 062 names XpsPackageReader (new XPSLoader(path|stream), Load(), DeserializePart(part, type), ResourceDictionaries, Images, TrueTypeFonts, StreamsByName, OpenPart, OpenFontStream, OpenStreamForName).
+global using XPSLoader = global::XpsPackageReader;
+global using sprḡ = global::XpsPackageReader;
+// XPSToPdfContext, XpsDrawingContext: XpsConverter's and XpsPageRenderer's names for the fixed-page drawer 062 names XPSRenderer (new XPSToPdfContext(page, loader, fixedPage), Canvas, DrawCanvas, DrawGlyphs, DrawPath3, Dispose).
+global using XPSToPdfContext = global::XPSRenderer;
+global using XpsDrawingContext = global::XPSRenderer;

@@ -59,4 +59,32 @@ internal partial class FontInfo
 	{
 		return FamilyName;
 	}
+
+	// 062 FontCatalog.IsInstalled's name for it (same test: installedFamilies is keyed by FontFamily.Name).
+	internal string Name()
+	{
+		return FamilyName;
+	}
+
+	// The font file's source (Parent) under 015 PrivateFontLoader.2's name: LoadFamily adds it to the private collection
+	// (AddFont(ContentPart): a file source by path, else its bytes), as TrueTypeFontParser opens Parent to read the font.
+	internal StreamSource GetContent()
+	{
+		return Parent;
+	}
+
+	// Whether the face maps every character of the text to a glyph (015 MetafileRecordBuilder.BuildDrawStringRecord tries
+	// fallback faces until one does; 024's copy MetafileRecordConverter calls it ContainsGlyphs): the glyph-map lookup
+	// IsSingleByteEncodable and EncodeHex make, for every code point.
+	internal bool HasGlyphs(string text)
+	{
+		foreach (int unicode in new CodePointEnumerator(text))
+		{
+			if (GlyphMap.wvo(unicode) == null)
+			{
+				return false;
+			}
+		}
+		return true;
+	}
 }

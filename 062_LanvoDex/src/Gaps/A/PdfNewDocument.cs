@@ -96,6 +96,14 @@ namespace LanvoDex
                 }
                 return null;
             }
+
+            // Empties the cache (024 GraphicsRenderer.4, after a form's Type 3 ExtGState: "clear the image cache";
+            // 024's other copies of that step call it Clear() / aftu()).
+            internal void FlushImageCache()
+            {
+                fontOffsets.Clear();
+                holders.Clear();
+            }
         }
 
         public PdfNewDocument()

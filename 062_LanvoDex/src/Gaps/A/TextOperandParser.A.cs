@@ -73,4 +73,15 @@ internal partial class TextOperandParser
     private string DefaultFontName = string.Empty;
 
     private string DefaultFontStyle = string.Empty;
+
+    // The font's last character code as TextOperandParser.10 IsEncodable reads it (position < 32 && position != -1): TextOperandParser.cs
+    // keeps the LastChar entry in lastChar (-1 until read); 024's copy FontCatalog.10 reads it as lastCode at the same spot.
+    private int position
+    {
+        get { return lastChar; }
+    }
+
+    // Set by TextOperandParser.12 when the font name maps to the Wingdings fallback for a symbol font (024's copy FontCatalog.12 sets
+    // isResolved2 there); no field of TextOperandParser.cs holds it.
+    private bool fontResolved;
 }

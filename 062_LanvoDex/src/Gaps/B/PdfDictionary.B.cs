@@ -83,6 +83,8 @@ internal partial class PdfDictionary
     internal void SetInt(string key, int value) { SetNumber(key, value); }
     internal void acyw(string key, int value) { SetNumber(key, value); }
     internal void SetProperty(string key, int value) { SetNumber(key, value); }
+    internal void SetProperty(string key, float value) { SetNumber(key, value); }
+    internal void SetProperty(string key, string value) { SetName(key, value); }
     internal void SetFloat(string key, float value) { SetNumber(key, value); }
     internal void SetReal(string key, float value) { SetNumber(key, value); }
     internal void izq(string key, float value) { SetNumber(key, value); }

@@ -90,6 +90,13 @@ internal static class GeometryComparer
         return LayoutGeometry.IsTallerThanWide(element);
     }
 
+    // 015 LayoutAligner's same-line test of two y positions, where 062 ElementList2.Add (the element list's copy of the
+    // same step) calls IsNearlyEqual.
+    internal static bool IsSameLine(float first, float second)
+    {
+        return LayoutGeometry.IsNearlyEqual(first, second);
+    }
+
     internal static float HorizontalOverlapRatio(RectangleF first, RectangleF second)
     {
         return LayoutGeometry.GetHorizontalOverlap(first, second);

@@ -235,6 +235,19 @@ internal partial class GraphicsRenderer
     // The text state a form XObject's renderer takes over from its parent (ContentHelper.PaintContent).
     internal RendererTextState GetTextState() { return new RendererTextState(this); }
 
+    // The text position, the font size and the character spacing under the names TextOperandParser.5/.6 ask them by
+    // (062's copy of the same methods, PdfRenderFont.ApplyTextState/DrawText, asks CurrentPoint(), FontSize() and
+    // TextRise()). The text position is textPosition (moved by the runs and the TJ offsets, reset by the text
+    // matrix). The character spacing: 062's TextRise() is the value of its operator 15 (SetStrokeWidth), which it
+    // hands the text run as CharacterSpacing; the same case is operator 16 here (this table has one case more,
+    // 11, from there on: 062's TL at 13, TD setting it, = textLeading at 14 here), SetDashScale -> dashPhase, which
+    // RenderText hands the run as SetDashPhase = CharacterSpacing; DrawGlyphs adds it after every glyph (Tc).
+    internal PointF GetTextPosition() { return textPosition; }
+    internal PointF __n7e6de8310002e8a3b1672ab1() { return textPosition; }
+    internal float __n6235e2d6b703075f237d6e78() { return GetFontSize(); }
+    internal float GetCharacterSpacing() { return dashPhase; }
+    internal float ncd() { return dashPhase; }
+
     internal float GetTextLeading() { return textLeading; }
     internal void SetTextLeading(float value) { textLeading = value; }
     // The Tf size as well (062's copy reads the same accessor, FontSize(), at the three places 024 reads GetFontSize()

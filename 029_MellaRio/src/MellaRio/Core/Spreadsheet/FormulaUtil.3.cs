@@ -27,9 +27,9 @@ namespace MellaRio.Core.Spreadsheet
             foreach (RecordCodeAttribute2 attr in attrs)
             {
                 ConstructorInfo ci = feType.GetConstructor(new Type[] { typeof(string) });
-                ErrorNameToConstructor.Add(attr.Name(), ci);
-                ErrorCodeToText.Add(attr.Code(), attr.Name());
-                bayk.Add(attr.Name(), attr.Code());
+                ErrorNameToConstructor.Add(attr.Name, ci);
+                ErrorCodeToText.Add(attr.Code, attr.Name);
+                bayk.Add(attr.Name, attr.Code);
             }
         }
 

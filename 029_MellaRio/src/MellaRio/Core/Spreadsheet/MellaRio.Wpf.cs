@@ -85,7 +85,7 @@ namespace MellaRio.Core.Spreadsheet
             this.sectorTable = new SectorTable(this.baseStream, this.header);
             this.sectorTable.ReadSectors();
             this.ValidateSectorTable();
-            this.miniFat = new UIntList(this.ReadStream(this.header.MiniFatStartSector, this.header.MiniFatByteLength(), this.header.MiniFatByteLength(), true));
+            this.miniFat = new UIntList(this.ReadStream(this.header.MiniFatStartSector, this.header.MiniFatByteLength, this.header.MiniFatByteLength, true));
             this.ReadDirectory();
         }
 
@@ -151,12 +151,12 @@ namespace MellaRio.Core.Spreadsheet
         {
             if (parentEntry == null)
             {
-                parentEntry = new DirectoryEntry2("RootEntry", true, container.ContainerId());
+                parentEntry = new DirectoryEntry2("RootEntry", true, container.ContainerId);
                 this.directory.Add(parentEntry);
             }
             if (container.Count > 0)
             {
-                parentEntry.Child = (uint)this.directory.Count();
+                parentEntry.Child = (uint)this.directory.Count;
             }
             DirectoryEntry2 entry = null;
             for (int index = 0; index < container.Count; index++)
@@ -166,7 +166,7 @@ namespace MellaRio.Core.Spreadsheet
                 if (value is StreamStore)
                 {
                     StreamStore childContainer = value as StreamStore;
-                    entry = new DirectoryEntry2(name, false, childContainer.ContainerId());
+                    entry = new DirectoryEntry2(name, false, childContainer.ContainerId);
                     this.directory.Add(entry);
                     this.WriteContainer(childContainer, entry);
                 }
@@ -183,7 +183,7 @@ namespace MellaRio.Core.Spreadsheet
                 }
                 if (index < container.Count - 1)
                 {
-                    entry.RightSibling = (uint)this.directory.Count();
+                    entry.RightSibling = (uint)this.directory.Count;
                 }
             }
         }
@@ -252,7 +252,7 @@ namespace MellaRio.Core.Spreadsheet
                 {
                     this.miniStream = this.ReadStream(rootEntry.StartSector, (int)rootEntry.Size, (int)rootEntry.Size, true);
                 }
-                if (this.header.MiniFatByteLength() == 0 || this.miniStream == null)
+                if (this.header.MiniFatByteLength == 0 || this.miniStream == null)
                 {
                     return new System.IO.MemoryStream();
                 }

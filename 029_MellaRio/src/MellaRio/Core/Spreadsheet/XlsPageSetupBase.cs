@@ -304,11 +304,11 @@ namespace MellaRio.Core.Spreadsheet
         /// </summary>
         public int FitToPagesTall
         {
-            get { return (int)m_setup.FitToHeight(); }
+            get { return (int)m_setup.FitToHeight; }
             set
             {
                 ushort num = (ushort)value;
-                if (num != this.m_setup.FitToHeight())
+                if (num != this.m_setup.FitToHeight)
                 {
                     this.m_setup.oby(num);
                     this.SetChanged();
@@ -325,12 +325,12 @@ namespace MellaRio.Core.Spreadsheet
         {
             get
             {
-                return (int)this.m_setup.FitToWidth();
+                return (int)this.m_setup.FitToWidth;
             }
             set
             {
                 ushort num2 = (ushort)value;
-                if (num2 != this.m_setup.FitToWidth())
+                if (num2 != this.m_setup.FitToWidth)
                 {
                     this.m_setup.obw(num2);
                     this.SetChanged();
@@ -348,7 +348,7 @@ namespace MellaRio.Core.Spreadsheet
         {
             get
             {
-                return this.m_setup.IsUnchanged();
+                return this.m_setup.IsUnchanged;
             }
             internal set
             {
@@ -363,7 +363,7 @@ namespace MellaRio.Core.Spreadsheet
         {
             get
             {
-                return !this.m_setup.UsePage();
+                return !this.m_setup.UsePage;
             }
             set
             {
@@ -378,11 +378,11 @@ namespace MellaRio.Core.Spreadsheet
         {
             get
             {
-                return this.m_setup.IsNoPls();
+                return this.m_setup.IsNoPls;
             }
             set
             {
-                if (this.m_setup.IsNoPls() == value)
+                if (this.m_setup.IsNoPls == value)
                     return;
                 this.m_setup.oca(value);
                 this.SetChanged();
@@ -528,7 +528,7 @@ namespace MellaRio.Core.Spreadsheet
         {
             get
             {
-                return m_setup.Copies();
+                return m_setup.Copies;
             }
             set
             {
@@ -540,7 +540,7 @@ namespace MellaRio.Core.Spreadsheet
                     value = 1;
                 }
 
-                if (m_setup.Copies() != (ushort)value)
+                if (m_setup.Copies != (ushort)value)
                 {
                     m_setup.ocd((ushort)value);
                     m_setup.obt(false);
@@ -556,11 +556,11 @@ namespace MellaRio.Core.Spreadsheet
         {
             get
             {
-                return m_setup.IsNoColor();
+                return m_setup.IsNoColor;
             }
             set
             {
-                if (m_setup.IsNoColor() != value)
+                if (m_setup.IsNoColor != value)
                 {
                     m_setup.ocb(value);
                     SetChanged();
@@ -576,11 +576,11 @@ namespace MellaRio.Core.Spreadsheet
         {
             get
             {
-                return m_setup.PageStart();
+                return m_setup.PageStart;
             }
             set
             {
-                if (m_setup.PageStart() != (short)value)
+                if (m_setup.PageStart != (short)value)
                 {
                     m_setup.obs((short)value);
                     AutoFirstPageNumber = false;
@@ -596,11 +596,11 @@ namespace MellaRio.Core.Spreadsheet
         {
             get
             {
-                return m_setup.FooterMargin();
+                return m_setup.FooterMargin;
             }
             set
             {
-                if (m_setup.FooterMargin() != value)
+                if (m_setup.FooterMargin != value)
                 {
                     m_setup.oca(value);
                     SetChanged();
@@ -615,11 +615,11 @@ namespace MellaRio.Core.Spreadsheet
         {
             get
             {
-                return m_setup.HeaderMargin();
+                return m_setup.HeaderMargin;
             }
             set
             {
-                if (m_setup.HeaderMargin() != value)
+                if (m_setup.HeaderMargin != value)
                 {
                     m_setup.obs(value);
                     SetChanged();
@@ -729,13 +729,13 @@ namespace MellaRio.Core.Spreadsheet
         {
             get
             {
-                return ((!m_setup.IsLeftToRight()) ? OrderType.DownThenOver : OrderType.OverThenDown);
+                return ((!m_setup.IsLeftToRight) ? OrderType.DownThenOver : OrderType.OverThenDown);
             }
             set
             {
                 bool bValue = (value == OrderType.OverThenDown);
 
-                if (m_setup.IsLeftToRight() != bValue)
+                if (m_setup.IsLeftToRight != bValue)
                 {
                     m_setup.obw(bValue);
                     SetChanged();
@@ -750,7 +750,7 @@ namespace MellaRio.Core.Spreadsheet
         {
             get
             {
-                return ((!m_setup.IsPortrait()) ? PageOrientationType.Landscape : PageOrientationType.Portrait);
+                return ((!m_setup.IsPortrait) ? PageOrientationType.Landscape : PageOrientationType.Portrait);
             }
             set
             {
@@ -768,7 +768,7 @@ namespace MellaRio.Core.Spreadsheet
         {
             get
             {
-                return (PaperSizeType)m_setup.PaperSize();
+                return (PaperSizeType)m_setup.PaperSize;
             }
             set
             {
@@ -785,9 +785,9 @@ namespace MellaRio.Core.Spreadsheet
         {
             get
             {
-                if (m_setup.IsDraft())
+                if (m_setup.IsDraft)
                 {
-                    return (!m_setup.IsNoCollate()) ? PrintCommentType.SheetEnd : PrintCommentType.InPlace;
+                    return (!m_setup.IsNoCollate) ? PrintCommentType.SheetEnd : PrintCommentType.InPlace;
                 }
                 return PrintCommentType.NoComments;
             }
@@ -820,11 +820,11 @@ namespace MellaRio.Core.Spreadsheet
         {
             get
             {
-                return m_setup.PrintErrors();
+                return m_setup.PrintErrors;
             }
             set
             {
-                if (m_setup.PrintErrors() != value)
+                if (m_setup.PrintErrors != value)
                 {
                     m_setup.obs(value);
                     SetChanged();
@@ -839,11 +839,11 @@ namespace MellaRio.Core.Spreadsheet
         {
             get
             {
-                return m_setup.IsDraft();
+                return m_setup.IsDraft;
             }
             set
             {
-                if (m_setup.IsDraft() != value)
+                if (m_setup.IsDraft != value)
                 {
                     m_setup.ocd(value);
                     SetChanged();
@@ -858,7 +858,7 @@ namespace MellaRio.Core.Spreadsheet
         {
             get
             {
-                return m_setup.HorizontalResolution();
+                return m_setup.HorizontalResolution;
             }
             set
             {
@@ -990,7 +990,7 @@ namespace MellaRio.Core.Spreadsheet
         {
             get
             {
-                return m_setup.Scale();
+                return m_setup.Scale;
             }
             set
             {
@@ -1078,7 +1078,7 @@ namespace MellaRio.Core.Spreadsheet
         {
             get
             {
-                return m_setup.HorizontalResolution();
+                return m_setup.HorizontalResolution;
             }
             set
             {
@@ -1093,7 +1093,7 @@ namespace MellaRio.Core.Spreadsheet
         {
             get
             {
-                return m_setup.VerticalResolution();
+                return m_setup.VerticalResolution;
             }
             set
             {
@@ -1494,13 +1494,13 @@ namespace MellaRio.Core.Spreadsheet
             HeaderFooterRecord footer = (HeaderFooterRecord)RecordFactory.CreateRecord(TBIFFRecord.HeaderFooter);
 
             if (DifferentOddEven == 1)
-                footer.qze((Byte)(footer.Options() | 0x01));
+                footer.qze((Byte)(footer.Options | 0x01));
             if (DifferentFirst == 1)
-                footer.qze((Byte)(footer.Options() | 0x02));
+                footer.qze((Byte)(footer.Options | 0x02));
             if (ScaleWithDoc == 1)
-                footer.qze((Byte)(footer.Options() | 0x04));
+                footer.qze((Byte)(footer.Options | 0x04));
             if (AlignWithMargins == 1)
-                footer.qze((Byte)(footer.Options() | 0x08));
+                footer.qze((Byte)(footer.Options | 0x08));
 
             footer.qzg(CreateHeaderFooterString(m_arrEvenHeaders));
             footer.qzd(CreateHeaderFooterString(m_arrEvenFooters));
@@ -1607,22 +1607,22 @@ namespace MellaRio.Core.Spreadsheet
 
                 case TBIFFRecord.LeftMargin:
                     flMargin = (DoubleRecord)record;
-                    m_dLeftMargin = flMargin.Value();
+                    m_dLeftMargin = flMargin.Value;
                     break;
 
                 case TBIFFRecord.RightMargin:
                     flMargin = (DoubleRecord)record;
-                    m_dRightMargin = flMargin.Value();
+                    m_dRightMargin = flMargin.Value;
                     break;
 
                 case TBIFFRecord.TopMargin:
                     flMargin = (DoubleRecord)record;
-                    m_dTopMargin = flMargin.Value();
+                    m_dTopMargin = flMargin.Value;
                     break;
 
                 case TBIFFRecord.BottomMargin:
                     flMargin = (DoubleRecord)record;
-                    m_dBottomMargin = flMargin.Value();
+                    m_dBottomMargin = flMargin.Value;
                     break;
 
                 case TBIFFRecord.PrinterSettings:
@@ -1635,13 +1635,13 @@ namespace MellaRio.Core.Spreadsheet
 
                 case TBIFFRecord.HeaderFooter:
                     hf = (HeaderFooterRecord)record;
-                    if ((hf.Options() & 0x01) != 0)
+                    if ((hf.Options & 0x01) != 0)
                         DifferentOddEven = 1;
-                    if ((hf.Options() & 0x02) != 0)
+                    if ((hf.Options & 0x02) != 0)
                         DifferentFirst = 1;
-                    if ((hf.Options() & 0x04) == 0)
+                    if ((hf.Options & 0x04) == 0)
                         ScaleWithDoc = 0;
-                    if ((hf.Options() & 0x08) == 0)
+                    if ((hf.Options & 0x08) == 0)
                         AlignWithMargins = 0;
                     m_arrEvenHeaders = ParseHeaderFooterString(hf.LeftHeader());
                     m_arrEvenFooters = ParseHeaderFooterString(hf.LeftFooter());

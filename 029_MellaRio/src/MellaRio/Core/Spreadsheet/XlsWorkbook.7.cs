@@ -29,7 +29,7 @@ namespace MellaRio.Core.Spreadsheet
             bool sstParsed = false;
             Dictionary<int, int> dictionary = convertStyles ? new Dictionary<int, int>() : null;
             List<BiffRecordRaw> cacheRecords = new List<BiffRecordRaw>();
-            while (!stream.IsAtEnd() && firstPass)
+            while (!stream.IsAtEnd && firstPass)
             {
                 previousPosition = stream.BaseStream.Position;
                 BiffRecordRaw record = stream.ReadDecryptedRecord(result);

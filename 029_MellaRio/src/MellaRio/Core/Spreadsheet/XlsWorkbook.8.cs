@@ -164,7 +164,7 @@ namespace MellaRio.Core.Spreadsheet
 
         private void ParseSheetRecords(BiffRecordReader2 reader, ExcelParseOptions options, int firstSheet, int lastSheet, Dictionary<int, int> formatIndexes, MellaRio.Core.Spreadsheet.Security.IDecryptor decryptor)
         {
-            long streamLength = reader.BaseStream().Length;
+            long streamLength = reader.BaseStream.Length;
             int sheetIndex = -1;
             if (lastSheet == -1)
             {
@@ -176,7 +176,7 @@ namespace MellaRio.Core.Spreadsheet
             mWorksheets.EnsureCapacity(sheetCount);
             do
             {
-                if (!reader.IsAtEnd())
+                if (!reader.IsAtEnd)
                 {
                     MellaRio.Core.Parser.Biff_Records.BiffRecordRaw record = reader.PeekRecord();
                     if (record.TypeCode != MellaRio.Core.Parser.Biff_Records.TBIFFRecord.BOF)
@@ -217,9 +217,9 @@ namespace MellaRio.Core.Spreadsheet
                 }
                 sheet.Name = boundSheet.Name;
                 sheet.Visibility = boundSheet.Visibility;
-                AppImplementation.tex(reader.BaseStream().Position, streamLength);
+                AppImplementation.tex(reader.BaseStream.Position, streamLength);
             }
-            while (!reader.IsAtEnd() && sheetIndex < mRecords.Count - 1);
+            while (!reader.IsAtEnd && sheetIndex < mRecords.Count - 1);
         }
 
         private void ApplyCalcSettings()

@@ -217,7 +217,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
                         obj = ((LabelRecord2)record).GetText();
                         break;
                     case TBIFFRecord.Number:
-                        obj = ((NumberRecord)record).Value();
+                        obj = ((NumberRecord)record).Value;
                         break;
                 }
 
