@@ -11,6 +11,7 @@ using LanvoDex.Shell;
 using LanvoDex.Graphics;
 using LanvoDex.Exporting.XPS;
 using LanvoDex.Exporting.XPS.Schema;
+using Brush = System.Drawing.Brush;
 using Microsoft.Win32;
 using LanvoDex.Actions;
 
@@ -129,19 +130,19 @@ internal partial class GdiToZalviTraer : IDisposable
         this.GetCanvas().RotateTransform(A_0);
     }
 
-    public GraphicsState SaveState()
+    public System.Drawing.Drawing2D.GraphicsState SaveState()
     {
         int num = 11;
         this.GetCanvas().WriteComment(PdfNamedAction.b("", num));
         this.Reset();
         this.MarkDisposed();
         PdfGraphicsState graphics = this.GetCanvas().Save();
-        GraphicsState graphicsState = this.GetGraphics().Save();
+        System.Drawing.Drawing2D.GraphicsState graphicsState = this.GetGraphics().Save();
         this.savedStates[graphicsState] = graphics;
         return graphicsState;
     }
 
-    public void RestoreState(GraphicsState A_0)
+    public void RestoreState(System.Drawing.Drawing2D.GraphicsState A_0)
     {
         int num = 2;
         this.GetCanvas().WriteComment(PdfNamedAction.b("", num));

@@ -1,3 +1,4 @@
+#if LANVODEX_015_UNNAMED_COPIES
 internal class TextTokenNode : MeasuredItem {
 public TextTokenNode (LayoutParent owner, string pre, 
 LanvoDex.General.Paper.Drawing.Rendering.BasicLayout.TextTokenType type) 
@@ -13,6 +14,7 @@ protected override void Prepare ()
 uao = uat ().__n4b227777d4dd1fc61c6f884f ().__n5feceb66ffc86f38d952786c(this);
 }
 }
+#endif
 internal class RectangleBox : IDrawable {
 internal System.Drawing.RectangleF bounds;
 internal int state;

@@ -10,7 +10,7 @@ internal class ScaledMeasurer : IMeasurable
 	public double MeasureWidth(TextTokenBase token)
 	{
 		string str = token.ToString();
-		ScaledFont fontMetrics = token.get_Owner().Data().Alignment();
+		ScaledFont fontMetrics = token.Owner.Data().Alignment();
 		double width = fontMetrics.MeasureWidth(str);
 		return width * scale;
 	}
@@ -22,7 +22,7 @@ internal class ScaledMeasurer : IMeasurable
 		{
 			return 0.0;
 		}
-		ScaledFont fontMetrics = token.get_Owner().Data().Alignment();
+		ScaledFont fontMetrics = token.Owner.Data().Alignment();
 		double width = fontMetrics.MeasureWidth(text);
 		int count = TextCodeEnumerator.CountCodes(text);
 		return width * (scale - 1.0) / (double)count;

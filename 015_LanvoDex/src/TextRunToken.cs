@@ -12,8 +12,8 @@ internal class TextRunToken : TextTokenBase
         return text;
     }
 
-    protected override void Build()
+    protected override void Layout()
     {
-        this.ascent = this.GetOwnerStyle().__n4b227777d4dd1fc61c6f884f().__n5feceb66ffc86f38d952786c(this);
+        this.ascent = this.GetOwnerStyle().Index().MeasureWidth(this);
     }
 }

@@ -6,7 +6,7 @@ abstract class TextTokenBase : IScalable
 {
     private readonly LanvoDex.General.Paper.Drawing.Rendering.BasicLayout.TextTokenType tokenType;
 
-    protected FontMetrics font;
+    protected ScaledFont font;
 
     private ILabeledItem owner;
 
@@ -28,7 +28,7 @@ abstract class TextTokenBase : IScalable
         }
     }
 
-    public FontMetrics Font
+    public ScaledFont Font
     {
         get
         {
@@ -38,7 +38,7 @@ abstract class TextTokenBase : IScalable
 
     protected IPageResources GetOwnerStyle()
     {
-        return this.owner.GetStyle();
+        return this.owner.Data();
     }
 
     protected TextTokenBase(ILabeledItem owner, string text, LanvoDex.General.Paper.Drawing.Rendering.BasicLayout.TextTokenType type)
@@ -67,14 +67,14 @@ abstract class TextTokenBase : IScalable
     public TextElement5 CreateToken()
     {
         SizeF size = new SizeF((float)this.Offset(), (float)this.Width());
-        double baseline = this.GetOwnerStyle().Index().Measure(this);
+        double baseline = this.GetOwnerStyle().Index().MeasureHeight(this);
         PointF location = new PointF((float)this.Limit(), 0f);
         ArgbColor color = this.GetOwnerStyle().TextColor();
         ArgbColor background = this.GetOwnerStyle().BackgroundColor();
         TextElement5 result = new TextElement5(this.font, color, background, location, this.GetText(), size, (float)baseline);
-        if (this.font.Style().HasFlag(FontStyle.Underline))
+        if (this.font.Style.HasFlag(FontStyle.Underline))
         {
-            result.UnderlineStyle = 1;
+            result.decorationType = 1;
         }
         return result;
     }
@@ -104,23 +104,41 @@ abstract class TextTokenBase : IScalable
 
     public double CapHeight()
     {
-        return this.font.CapHeight();
+        return this.font.LineGap;
     }
 
     public double Width()
     {
-        return this.font.Ascent();
+        return this.font.Ascent;
     }
 
     public double Height()
     {
-        return this.font.Descent();
+        return this.font.Descent;
     }
 
     public double Footprint()
     {
         return this.Width() + this.Height();
     }
+
+    LanvoDex.General.Paper.Drawing.Rendering.BasicLayout.TextTokenType IScalable.TokenType()
+    {
+        return this.tokenType;
+    }
+
+    PathElement2 IScalable.GetElement()
+    {
+        return this.CreateToken();
+    }
+
+    double Dimension2.Width { get { return this.Width(); } }
+
+    double Dimension2.Depth { get { return this.CapHeight(); } }
+
+    double Dimension2.Height { get { return this.Height(); } }
+
+    double Dimension2.Footprint { get { return this.Footprint(); } }
 
     public override string ToString()
     {

@@ -2,7 +2,7 @@ using System.Linq;
 using System.Text;
 using LanvoDex.General.Paper.Drawing.Rendering.BasicLayout;
 
-internal class TextTokenReader : TextSourceBase
+internal class TextTokenReader
 {
 	private EnumeratorWrapper enumerator;
 
@@ -62,7 +62,7 @@ internal class TextTokenReader : TextSourceBase
 		hasMore = enumerator.Advance();
 	}
 
-	public override string GetText()
+	public string GetText()
 	{
 		return Text();
 	}

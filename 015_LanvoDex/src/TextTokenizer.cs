@@ -41,10 +41,10 @@ internal class TextTokenizer
 		{
 		case LanvoDex.General.Paper.Drawing.Rendering.BasicLayout.TextTokenType.Word:
 		case LanvoDex.General.Paper.Drawing.Rendering.BasicLayout.TextTokenType.Space:
-			result = new TextRunToken(item, tokenReader.__nef2d127de37b942baad06145(), tokenReader.TokenType());
+			result = new TextRunToken(item, tokenReader.Text(), tokenReader.TokenType());
 			break;
 		case LanvoDex.General.Paper.Drawing.Rendering.BasicLayout.TextTokenType.SpecialSymbols:
-			result = new WordToken(item, tokenReader.__nef2d127de37b942baad06145(), tokenReader.TokenType());
+			result = new WordToken(item, tokenReader.Text(), tokenReader.TokenType());
 			break;
 		default:
 			throw new ArgumentOutOfRangeException();

@@ -11,8 +11,8 @@ internal class WordToken : TextTokenBase
 		return num.ToString();
 	}
 
-	protected override void ApplyToken()
+	protected override void Layout()
 	{
-		ascent = font.whq(GetText());
+		ascent = font.MeasureWidth(GetText());
 	}
 }

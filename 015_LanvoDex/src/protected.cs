@@ -395,12 +395,14 @@ internal struct HuffmanTables
 	public ushort[] Table1;
 	public ushort[] Table2;
 }
+#if LANVODEX_015_UNNAMED_COPIES
 internal interface IScalable : INumericMeasure
 {
 	double MinValue { get; }
 	double MaxValue { get; }
 	double Scale { set; }
 }
+#endif
 internal struct ByteDecade
 {
 	public byte B1;

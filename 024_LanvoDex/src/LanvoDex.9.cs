@@ -71,7 +71,9 @@ string Sign(byte[] data, Stream output, string reason);
 [System.Runtime.CompilerServices.SpecialName] X509Certificate Certificate();
 [System.Runtime.CompilerServices.SpecialName] byte[] Signature();
 }
+#if LANVODEX_024_UNNAMED_INTERFACES
 internal interface IScalable : IBaseRange { bool Contains(double value); double Clamp(double value); }
+#endif
 internal struct MetricsBlock
 {
 public long Component1; public long Component2; public long Component3; public long Component4; public long Component5; public long Component6; public long Component7; public long Component8;

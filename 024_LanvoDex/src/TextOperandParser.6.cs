@@ -190,7 +190,7 @@ internal partial class TextOperandParser
             {
                 bool isLineBreak = glyph.Char == '\r'
                     && (glyph.Shape.PointCount == 0 || (glyph.Shape.PointCount == 21 && !WidthTable().ContainsKey(13d)));
-                if (isLineBreak && ᜊ() == 0f)
+                if (isLineBreak && Scale == 0f)
                 {
                     graphics.TranslateTransform(glyph.Advance.X, 0f);
                     continue;
@@ -204,11 +204,11 @@ internal partial class TextOperandParser
                     {
                         if (textState.ᜈ().leq())
                         {
-                            renderFont = textState.ᜈ().ᜆ(renderer.__n6235e2d6b703075f237d6e78());
+                            renderFont = textState.ᜈ().FindFont(renderer.__n6235e2d6b703075f237d6e78());
                         }
                         else
                         {
-                            renderFont = textState.ᜈ().ᜀ(renderer.__n6235e2d6b703075f237d6e78(), GetIsLoaded());
+                            renderFont = textState.ᜈ().LoadFont(renderer.__n6235e2d6b703075f237d6e78(), GetIsLoaded());
                         }
                     }
 
@@ -255,11 +255,11 @@ internal partial class TextOperandParser
                 Font fallbackFont;
                 if (textState.ᜈ().leq())
                 {
-                    fallbackFont = textState.ᜈ().ᜆ(renderer.__n6235e2d6b703075f237d6e78());
+                    fallbackFont = textState.ᜈ().FindFont(renderer.__n6235e2d6b703075f237d6e78());
                 }
                 else
                 {
-                    fallbackFont = textState.ᜈ().ᜀ(renderer.__n6235e2d6b703075f237d6e78(), GetIsLoaded());
+                    fallbackFont = textState.ᜈ().LoadFont(renderer.__n6235e2d6b703075f237d6e78(), GetIsLoaded());
                 }
 
                 string text = glyph.Char.ToString();

@@ -87,9 +87,9 @@ internal partial class TextOperandParser
         _font = null;
         Brush _brush = new System.Drawing.Pen(textState.GetColor()).Brush;
 
-        _font = textState.GetFontParser().IsEmbedded()
-            ? textState.GetFontParser().CreateEmbeddedFontAtSize(renderer.GetCurrentFontSize())
-            : textState.GetFontParser().CreateFontAtSize(renderer.GetCurrentFontSize(), this.GetIsLoaded());
+        _font = textState.GetFontParser().IsReady
+            ? textState.GetFontParser().FindFont(renderer.GetCurrentFontSize())
+            : textState.GetFontParser().LoadFont(renderer.GetCurrentFontSize(), this.GetIsLoaded());
         _charWidth = textState.MeasureText(_font, _chars);
 
         if (FontViewer != null && FontViewer.BaseFont != null && FontViewer.BaseFont.EndsWith("MT"))

@@ -111,7 +111,7 @@ internal partial class TextOperandParser
             }
             if (currentEncoding is CustomEncoding && !ExcludedNames.Contains(GetFontName()))
             {
-                int num = DefaultFactory.ᜀ().ᜁ(text2);
+                int num = DingbatGlyphMap.GetInstance().GetCode(text2);
                 if (num > 0)
                 {
                     text += (char)num;
@@ -127,7 +127,7 @@ internal partial class TextOperandParser
                 text += A_0[i];
                 continue;
             }
-            int[] array = CharCodeConverter.ᜁ(text2);
+            int[] array = GlyphNameTable.GetCodePointsByName(text2);
             if (array == null || array.Length <= 0 || array[0] == 0)
             {
                 text += A_0[i];
@@ -154,7 +154,7 @@ internal partial class TextOperandParser
     private string ReplaceEscapedChars(char A_0, string A_1)
     {
         string text = string.Empty;
-        int[] array = CharCodeConverter.ᜁ(A_1);
+        int[] array = GlyphNameTable.GetCodePointsByName(A_1);
         if (array == null || array.Length <= 0 || array[0] == 0)
         {
             text += A_0.ToString();

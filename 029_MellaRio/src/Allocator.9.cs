@@ -144,9 +144,9 @@ internal partial class Allocator : IEnumerable
 			return 0.0;
 		}
 		Track track = aeca.BlockAt(index);
-		if (!track.IsSelected)
+		if (!track.IsSelected())
 		{
-			return track.Length / 20.0;
+			return track.Length() / 20.0;
 		}
 		return 0.0;
 	}
@@ -163,7 +163,7 @@ internal partial class Allocator : IEnumerable
 			return (int)(RowHeight2 * Context().rgm() / 72.0 + 0.5);
 		}
 		Track track = aeca.BlockAt(index);
-		return (int)(track.Length / 20.0 * Context().rgm() / 72.0 + 0.5);
+		return (int)(track.Length() / 20.0 * Context().rgm() / 72.0 + 0.5);
 	}
 
 	internal void HideColumn(int column)
@@ -295,7 +295,7 @@ internal partial class Allocator : IEnumerable
 	{
 		SpreadsheetUtilities.ValidateColumnIndex(column);
 		double width = GetColumnWidthChars(column);
-		bool scaled = owner.TextDirection == SheetState.VeryHidden;
+		bool scaled = owner.TextDirection() == SheetState.VeryHidden;
 		double factor = scaled ? 1.05 : 1.0;
 		if (width > 1.0)
 		{
@@ -336,7 +336,7 @@ internal partial class Allocator : IEnumerable
 			return FormatTable().ValueAt(column, false);
 		}
 		AttributeValue entry = aech.ReadEntry(index);
-		if (!entry.IsEnabled)
+		if (!entry.IsEnabled())
 		{
 			return entry.GetAmount();
 		}
@@ -350,7 +350,7 @@ internal partial class Allocator : IEnumerable
 
 	internal WorkbookContext Context()
 	{
-			return owner.Records;
+			return owner.Records();
 	}
 
 	public int NonEmptyCount
@@ -360,7 +360,7 @@ internal partial class Allocator : IEnumerable
 			for (int i = 0; i < aeca.Count; i++)
 			{
 				Track track = aeca.BlockAt(i);
-				if (track.HasEvents)
+				if (track.HasEvents())
 				{
 					return track.channel;
 				}
@@ -393,14 +393,14 @@ internal partial class Allocator : IEnumerable
 			for (int i = 0; i < aeca.Count; i++)
 			{
 				Track track = aeca.BlockAt(i);
-				if (!track.HasEvents)
+				if (!track.HasEvents())
 				{
 					continue;
 				}
 				Cell first = track.GetEvent(0);
-				if (first.Column < column || column < 0)
+				if (first.Column() < column || column < 0)
 				{
-					column = first.Column;
+					column = first.Column();
 				}
 			}
 			if (column < 0)

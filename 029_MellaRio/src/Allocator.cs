@@ -242,27 +242,27 @@ internal partial class Allocator : IEnumerable
         for (int o = 0; o < regions.Count; o++)
         {
             SheetRegion region = regions.rpb(o);
-            if (region.FirstRow > 65535 || region.FirstColumn > 255
-                || region.LastRow > 65535 || region.LastColumn > 255)
+            if (region.FirstRow() > 65535 || region.FirstColumn() > 255
+                || region.LastRow() > 65535 || region.LastColumn() > 255)
             {
                 regions.RemoveAt(o--);
                 continue;
             }
 
-            for (int row = region.FirstRow(); row <= region.LastRow; row++)
+            for (int row = region.FirstRow(); row <= region.LastRow(); row++)
             {
                 Track track = GetRowHandle(row);
                 if (track == null)
                     continue;
 
-                for (int column = region.FirstColumn(); column <= region.LastColumn; column++)
+                for (int column = region.FirstColumn(); column <= region.LastColumn(); column++)
                 {
                     Cell cell = track.FindEventAtOrAfter(column);
                     if (cell != null && cell.IsRecord())
                     {
-                        byte[] data = cell.RawData;
+                        byte[] data = cell.RawData();
                         data = SerializerDispatch.ReadBlock(data, -1, -1, owner);
-                        cell.RawData = data;
+                        cell.RawData(data);
                     }
                 }
             }
@@ -299,7 +299,7 @@ internal partial class Allocator : IEnumerable
         Track track = Cells().FindOrInsertBlock(row, true, false);
         if (track == null)
             return false;
-        return track.IsSelected;
+        return track.IsSelected();
     }
 
     public bool HasFormat(int index)
@@ -307,7 +307,7 @@ internal partial class Allocator : IEnumerable
         AttributeValue value = FormatTable().FindEntry(index);
         if (value == null)
             return FormatTable().HasEntryAt(index);
-        return value.IsEnabled;
+        return value.IsEnabled();
     }
 
     internal void AddRange(CellRange6 range)

@@ -169,7 +169,7 @@ internal class AreaReferenceToken2 : FormulaToken2
             return;
         }
 
-        bool sameSheet = cell.Index == sheetIndex;
+        bool sameSheet = cell.Index() == sheetIndex;
         if (!sameSheet
             || cell.Row < table.FirstRow()
             || cell.Row > table.LastRow()

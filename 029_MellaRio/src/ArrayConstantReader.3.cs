@@ -83,7 +83,7 @@ internal partial struct ArrayConstantReader
             secondaryBarX = InterpolatePosition(preview.VerticalBar(), plotArea.X, plotArea.Width, secondaryFramed, secondary);
             // When both rulers share a position other than 3, the secondary bar is shifted left by
             // the width of the primary labels so the two label sets do not overlap.
-            if (preview.RulerLeftHost().Position != 3 && preview.RulerLeftHost().Position == preview.RulerTopHost().Position)
+            if (preview.RulerLeftHost().Position() != 3 && preview.RulerLeftHost().Position() == preview.RulerTopHost().Position())
             {
                 Size labelSize = LabelRenderer.MeasureRadialLabels(canvas, preview.RulerTopHost(), primaryFirst, primaryFramed);
                 secondaryBarX -= labelSize.Width;

@@ -59,11 +59,11 @@ internal partial class BiffRecordBuffer
 
 			if( recCode==TBIFFRecord.LabelSST )
 			{
-				int sstIndex	= StoredValueRecord.ReadValueAt( dataProvider, curPos, Version );
+				int sstIndex	= StoredValueRecord.ReadValueAt( dataProvider, curPos, Version() );
 				int newIndex;
 				if( sstIndexMap.TryGetValue( sstIndex, out newIndex ) )
 				{
-					StoredValueRecord.WriteValueAt( dataProvider, curPos, newIndex, Version );
+					StoredValueRecord.WriteValueAt( dataProvider, curPos, newIndex, Version() );
 					callback( newIndex );
 				}
 			}
@@ -87,7 +87,7 @@ internal partial class BiffRecordBuffer
 		dataLength	+= 2;
 		dataProvider.WriteInt16( dataLength, length );
 		dataLength	+= 2;
-		record.InfillInternalData( dataProvider, dataLength, Version );
+		record.InfillInternalData( dataProvider, dataLength, Version() );
 		dataLength	+= length;
 	}
 
@@ -152,7 +152,7 @@ internal partial class BiffRecordBuffer
 		for( int i = 0; i<count; i++ )
 		{
 			BiffRecordRaw record	= records[ i ];
-			size	+= 4 + record.GetStoreSize( Version );
+			size	+= 4 + record.GetStoreSize( Version() );
 		}
 
 		EnsureBufferCapacity( dataLength + size, blockSize );
@@ -160,7 +160,7 @@ internal partial class BiffRecordBuffer
 		for( int i = 0; i<count; i++ )
 		{
 			BiffRecordRaw record	= records[ i ];
-			WriteRecord( (short)record.RecordCode, (short)record.GetStoreSize( Version ), record, blockSize );
+			WriteRecord( (short)record.RecordCode, (short)record.GetStoreSize( Version() ), record, blockSize );
 		}
 	}
 
@@ -169,7 +169,7 @@ internal partial class BiffRecordBuffer
 	/// </summary>
 	public void FlushBlock( bool flag, int blockSize )
 	{
-		if( !HasMultiRkBlank )
+		if( !HasMultiRkBlank() )
 			return;
 
 		MulBlankRecord mulBlank	= (MulBlankRecord)RecordFactory.GetRecord( TBIFFRecord.MulBlank );
@@ -182,8 +182,8 @@ internal partial class BiffRecordBuffer
 
 		EnsureBufferCapacity( dataLength + extraSize, blockSize );
 		ShiftRecords( offsets, extraSize, mulBlank, mulRk, flag );
-		HasMultiRkBlank	= false;
-		HasRkBlank	= true;
+		HasMultiRkBlank(false);
+		HasRkBlank(true);
 		cachedIndex	= -1;
 		cachedOffset	= -1;
 	}
@@ -196,7 +196,7 @@ internal partial class BiffRecordBuffer
 		if( dataLength<=0 )
 			return;
 
-		if( !HasRkBlank )
+		if( !HasRkBlank() )
 			return;
 
 		OffsetRange range	= new OffsetRange();
@@ -208,7 +208,7 @@ internal partial class BiffRecordBuffer
 
 		InvokeRecordCallbacks( copySequence, writeSequence, copyRecord, (object)range );
 		dataLength	= range.Position;
-		HasRkBlank	= false;
+		HasRkBlank(false);
 	}
 
 	#endregion
@@ -357,7 +357,7 @@ internal partial class BiffRecordBuffer
 
 	public void ApplyVersionSettings( int pointerSize, int blockSize, ExcelVersion version )
 	{
-		if( PointerSize==pointerSize )
+		if( PointerSize()==pointerSize )
 			return;
 
 		switch( pointerSize )
@@ -401,7 +401,7 @@ internal partial class BiffRecordBuffer
 
 			if( recCode==TBIFFRecord.LabelSST )
 			{
-				int sstIndex	= StoredValueRecord.ReadValueAt( dataProvider, curPos, Version );
+				int sstIndex	= StoredValueRecord.ReadValueAt( dataProvider, curPos, Version() );
 				sst.AddIncrease( sstIndex );
 			}
 
@@ -411,7 +411,7 @@ internal partial class BiffRecordBuffer
 
 	public void SetVersion( ExcelVersion version, int blockSize )
 	{
-		if( Version==version )
+		if( Version()==version )
 			return;
 
 		switch( version )

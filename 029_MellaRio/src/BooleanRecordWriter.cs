@@ -28,7 +28,7 @@ internal class BooleanRecordWriter : PacketBase
 		num += 6;
 		data[num] = 4;
 		num += 2;
-		WriteBoolField(!format.IsInitialized, 82, data, num);
+		WriteBoolField(!format.IsInitialized(), 82, data, num);
 	}
 
 	internal void WriteCountRecord(ChartElementFormat format)

@@ -45,9 +45,9 @@ internal partial class BorderFormat
                 line.SetColor(FormulaErrorKind.Rgb, value.ToArgb());
             }
             line.ClearEffects();
-            if (!owner.Owner.HasRightBorder)
+            if (!owner.Owner.HasRightBorder())
             {
-                owner.Owner.HasRightBorder = true;
+                owner.Owner.HasRightBorder(true);
             }
             MarkEdge();
         }

@@ -27,7 +27,7 @@ internal partial class Cell
 			value = CodeConverter.FormatToken((ErrorValue2)value);
 		else if (value is Array)
 		{
-			if (IsArray)
+			if (IsArray())
 			{
 				CellFormulaCodec.FillRangeValues(value, this);
 				return false;
@@ -61,7 +61,7 @@ internal partial class Cell
 		}
 		if (value is Array)
 		{
-			if (IsArray)
+			if (IsArray())
 			{
 				CellFormulaCodec.FillRangeValues(value, this);
 				return;
@@ -82,7 +82,7 @@ internal partial class Cell
 		}
 
 		WorkbookOptions2 options = context.Context().Settings.Options;
-		if (options.IsRecalcPending && value is double)
+		if (options.IsRecalcPending() && value is double)
 			value = ApplyScaling((double)value);
 		entry.CachedValue = value;
 	}
@@ -108,11 +108,11 @@ internal partial class Cell
 			TypeCode typeCode = Type.GetTypeCode(value.GetType());
 			if (typeCode == TypeCode.Int32)
 			{
-				if (GetRecord2().IsAutoWrap)
+				if (GetRecord2().IsAutoWrap())
 					return FormatDetector.ToDateTimeValue((double)(int)value, context.Context().Settings.Options.IsReadOnly);
 				return value;
 			}
-			if (typeCode == TypeCode.Double && GetRecord2().IsAutoWrap)
+			if (typeCode == TypeCode.Double && GetRecord2().IsAutoWrap())
 			{
 				double number = (double)value;
 				if (number >= 0d)
@@ -129,7 +129,7 @@ internal partial class Cell
 	{
 		get
 		{
-			return IsValidState;
+			return IsValidState();
 		}
 	}
 
@@ -169,7 +169,7 @@ internal partial class Cell
 		if (Value is PayloadResource)
 		{
 			resource = (PayloadResource)Value;
-			if (resource.HasPayload)
+			if (resource.HasPayload())
 			{
 				if (resource.RefCount > 1)
 				{
@@ -200,7 +200,7 @@ internal partial class Cell
 		for (int i = 0; i < entries.Count; i++)
 		{
 			reference = (CellReference)entries[i];
-			if (reference.Column == column && reference.Row == row)
+			if (reference.Column() == column && reference.Row() == row)
 				return reference;
 		}
 
@@ -219,7 +219,7 @@ internal partial class Cell
 		if (Value != null && Value is PayloadResource)
 		{
 			PayloadResource resource = (PayloadResource)Value;
-			if (!resource.HasPayload)
+			if (!resource.HasPayload())
 			{
 				EntryTable2 table = context.Host;
 				int index = table.DetachEntry(resource, GetRecord2().Rules.Index, context.Context);
@@ -258,8 +258,8 @@ internal partial class Cell
 		if (!IsFormula())
 		{
 			Segment2 segment = new Segment2();
-			segment.Text = DisplayText;
-			segment.Token = format.ExistingRules;
+			segment.Text = DisplayText();
+			segment.Token = format.ExistingRules();
 			segments.Add(segment);
 			return segments;
 		}
@@ -270,8 +270,8 @@ internal partial class Cell
 		{
 			CellReference reference = (CellReference)entries[i];
 			Segment2 segment = new Segment2();
-			segment.Text = resource.Name.Substring(reference.Row, reference.Column);
-			segment.Token = reference.CurrentTarget != null ? reference.Target : format.Rules;
+			segment.Text = resource.Name.Substring(reference.Row(), reference.Column());
+			segment.Token = reference.CurrentTarget != null ? reference.Target() : format.Rules();
 			segments.Add(segment);
 		}
 		return segments;
@@ -288,7 +288,7 @@ internal partial class Cell
 		{
 			Segment2 segment = new Segment2();
 			segment.Text = FormatWithPadding();
-			FontInfo2 font = format.ExistingRules;
+			FontInfo2 font = format.ExistingRules();
 			if (font != null)
 			{
 				segment.Token = new FontInfo2(context.Context(), null, false);
@@ -300,13 +300,13 @@ internal partial class Cell
 
 		PayloadResource resource = (PayloadResource)Value;
 		ArrayList entries = resource.BuildEntries(context.Context(), this);
-		FontInfo2 defaultFont = format.ExistingRules;
+		FontInfo2 defaultFont = format.ExistingRules();
 		for (int i = 0; i < entries.Count; i++)
 		{
 			CellReference reference = (CellReference)entries[i];
 			Segment2 segment = new Segment2();
-			segment.Text = resource.Name.Substring(reference.Row, reference.Column);
-			FontInfo2 font = reference.CurrentTarget;
+			segment.Text = resource.Name.Substring(reference.Row(), reference.Column());
+			FontInfo2 font = reference.CurrentTarget();
 			if (font == null)
 				font = defaultFont;
 			if (font != null)
@@ -372,7 +372,7 @@ internal partial class Cell
 	/// </summary>
 	internal void RefreshSharedFormulas()
 	{
-		if (!IsLocked)
+		if (!IsLocked())
 			return;
 
 		Entry2 entry = (Entry2)Value;
@@ -425,7 +425,7 @@ internal partial class Cell
 		if (context.Context().Settings.IsChainEnabled)
 			context.Context().Settings.CalcChain.Register(this);
 
-		byte[] data = RawData;
+		byte[] data = RawData();
 		for (int row = rowIndex; row < rowIndex + rows; row++)
 		{
 			for (int column = columnIndex; column < columnIndex + columns; column++)

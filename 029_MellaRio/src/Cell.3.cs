@@ -10,7 +10,7 @@ internal partial class Cell
 		{
 			return;
 		}
-		if (other.IsDirty)
+		if (other.IsDirty())
 		{
 			this.Text(other.Text());
 		}
@@ -30,7 +30,7 @@ internal partial class Cell
 		{
 			return;
 		}
-		if (other.IsDirty)
+		if (other.IsDirty())
 		{
 			this.Text(other.Text());
 		}

@@ -83,7 +83,7 @@ internal partial class Cell
 	internal void WriteRecord(FormulaCell formula)
 	{
 		int num = 16;
-		if (IsArray)
+		if (IsArray())
 		{
 			ReadRecord(formula, true);
 			return;
@@ -99,7 +99,7 @@ internal partial class Cell
 		}
 		FormulaParserBase cursor = parser.Cursor;
 		cursor.__n5feceb66ffc86f38d952786c(data, 0, -1);
-		if (!cursor.HasMoreData)
+		if (!cursor.HasMoreData())
 		{
 			SetMode(2);
 			return;
@@ -107,7 +107,7 @@ internal partial class Cell
 		byte token = data[cursor.GetPosition()];
 		if (token != 1)
 		{
-			if (ErrorLog.IsLoggingEnabled)
+			if (ErrorLog.IsLoggingEnabled())
 			{
 				ErrorLog.LogMessage(AppendPath(null, this).Append(RecordTableEnumerator.b("", num)).Append(token)
 					.Append(']')
@@ -117,9 +117,9 @@ internal partial class Cell
 			return;
 		}
 		CellRange3 range = cursor.__n5feceb66ffc86f38d952786c(formula);
-		if (cursor.HasMoreData)
+		if (cursor.HasMoreData())
 		{
-			if (ErrorLog.IsLoggingEnabled)
+			if (ErrorLog.IsLoggingEnabled())
 			{
 				ErrorLog.LogMessage(AppendPath(null, this).Append(RecordTableEnumerator.b("", num)).ToString());
 			}
@@ -140,7 +140,7 @@ internal partial class Cell
 		Cell source = context.GetCellOrCreate(range.FirstRow(), range.FirstColumn());
 		if (source == null || (source != this && !source.IsRecord()))
 		{
-			if (ErrorLog.IsLoggingEnabled)
+			if (ErrorLog.IsLoggingEnabled())
 			{
 				ErrorLog.LogMessage(AppendPath(null, this).Append(RecordTableEnumerator.b("", num)).ToString());
 			}
@@ -150,7 +150,7 @@ internal partial class Cell
 		ShapeRecord handle = source.Handle();
 		if (handle == null)
 		{
-			if (ErrorLog.IsLoggingEnabled)
+			if (ErrorLog.IsLoggingEnabled())
 			{
 				ErrorLog.LogMessage(AppendPath(null, this).Append(RecordTableEnumerator.b("", num)).ToString());
 			}
@@ -310,7 +310,7 @@ internal partial class Cell
 				return null;
 			}
 			rows = value.__n5feceb66ffc86f38d952786c(formula, OperandKind.Value);
-			if (rows.IsComplete && rows.Locate(0, 0) == value)
+			if (rows.IsComplete() && rows.Locate(0, 0) == value)
 			{
 				return value;
 			}

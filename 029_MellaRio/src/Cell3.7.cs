@@ -4,47 +4,47 @@ internal partial class Cell3
 {
     private SheetShape LocateRecord(SheetShape shape, bool shared)
     {
-        if (Row != 0 && (shape.ExistingTextFrame == null || (int)shape.TextBody[BorderEdge.Top].LineStyle == 0))
+        if (Row != 0 && (shape.ExistingTextFrame == null || (int)shape.TextBody[BorderEdge.Top].LineStyle() == 0))
         {
             Track above = Workbook.GetCellStore().GetRow(Row - 1, true, false);
-            if (above != null && !above.IsSelected)
+            if (above != null && !above.IsSelected())
             {
                 Cell3 aboveCell = above.FindAt(Column);
                 if (aboveCell != null)
                 {
                     SheetShape aboveShape = aboveCell.GetRoot();
-                    if (aboveShape.ExistingTextFrame != null && (int)aboveShape.TextBody[BorderEdge.Bottom].LineStyle != 0)
+                    if (aboveShape.ExistingTextFrame != null && (int)aboveShape.TextBody[BorderEdge.Bottom].LineStyle() != 0)
                     {
                         if (shared)
                         {
-                            shape = new SheetShape(shape.Drawing);
+                            shape = new SheetShape(shape.Drawing());
                             shared = false;
                         }
-                        shape.TextBody[BorderEdge.Top].LineStyle = aboveShape.TextBody[BorderEdge.Bottom].LineStyle;
-                        shape.TextBody[BorderEdge.Top].Color.CopyFrom(aboveShape.TextBody[BorderEdge.Bottom].Color);
+                        shape.TextBody[BorderEdge.Top].LineStyle = aboveShape.TextBody[BorderEdge.Bottom].LineStyle();
+                        shape.TextBody[BorderEdge.Top].Color.CopyFrom(aboveShape.TextBody[BorderEdge.Bottom].Color());
                     }
                 }
             }
         }
 
-        if (Row != 1048575 && (shape.ExistingTextFrame == null || (int)shape.TextBody[BorderEdge.Bottom].LineStyle == 0))
+        if (Row != 1048575 && (shape.ExistingTextFrame == null || (int)shape.TextBody[BorderEdge.Bottom].LineStyle() == 0))
         {
             Track below = Workbook.GetCellStore().GetRow(Row + 1, true, false);
-            if (below != null && !below.IsSelected)
+            if (below != null && !below.IsSelected())
             {
                 Cell3 belowCell = below.FindAt(Column);
                 if (belowCell != null)
                 {
                     SheetShape belowShape = belowCell.GetRoot();
-                    if (belowShape.ExistingTextFrame != null && (int)belowShape.TextBody[BorderEdge.Top].LineStyle != 0)
+                    if (belowShape.ExistingTextFrame != null && (int)belowShape.TextBody[BorderEdge.Top].LineStyle() != 0)
                     {
                         if (shared)
                         {
-                            shape = new SheetShape(shape.Drawing);
+                            shape = new SheetShape(shape.Drawing());
                             shared = false;
                         }
-                        shape.TextBody[BorderEdge.Bottom].LineStyle = belowShape.TextBody[BorderEdge.Top].LineStyle;
-                        shape.TextBody[BorderEdge.Bottom].Color.CopyFrom(belowShape.TextBody[BorderEdge.Top].Color);
+                        shape.TextBody[BorderEdge.Bottom].LineStyle = belowShape.TextBody[BorderEdge.Top].LineStyle();
+                        shape.TextBody[BorderEdge.Bottom].Color.CopyFrom(belowShape.TextBody[BorderEdge.Top].Color());
                     }
                 }
             }
@@ -52,7 +52,7 @@ internal partial class Cell3
 
         Track row = null;
         int index = -1;
-        if (Column != 0 && (shape.ExistingTextFrame == null || (int)shape.TextBody[BorderEdge.Left].LineStyle == 0))
+        if (Column != 0 && (shape.ExistingTextFrame == null || (int)shape.TextBody[BorderEdge.Left].LineStyle() == 0))
         {
             row = Workbook.GetCellStore().GetRow(Row, true, false);
             if (row == null)
@@ -61,22 +61,22 @@ internal partial class Cell3
             }
             else
             {
-                index = row.BinarySearchIndex(Column, 0, row.Count - 1);
+                index = row.BinarySearchIndex(Column, 0, row.Count() - 1);
                 if (index > 0)
                 {
                     Cell3 leftCell = row.GetItem(index - 1);
                     if (leftCell.Column == Column - 1)
                     {
                         SheetShape leftShape = leftCell.GetRoot();
-                        if (leftShape.ExistingTextFrame != null && (int)leftShape.TextBody[BorderEdge.Right].LineStyle != 0)
+                        if (leftShape.ExistingTextFrame != null && (int)leftShape.TextBody[BorderEdge.Right].LineStyle() != 0)
                         {
                             if (shared)
                             {
-                                shape = new SheetShape(shape.Drawing);
+                                shape = new SheetShape(shape.Drawing());
                                 shared = false;
                             }
-                            shape.TextBody[BorderEdge.Left].LineStyle = leftShape.TextBody[BorderEdge.Right].LineStyle;
-                            shape.TextBody[BorderEdge.Left].Color.CopyFrom(leftShape.TextBody[BorderEdge.Right].Color);
+                            shape.TextBody[BorderEdge.Left].LineStyle = leftShape.TextBody[BorderEdge.Right].LineStyle();
+                            shape.TextBody[BorderEdge.Left].Color.CopyFrom(leftShape.TextBody[BorderEdge.Right].Color());
                         }
                     }
                 }
@@ -87,7 +87,7 @@ internal partial class Cell3
         {
             return shape;
         }
-        if (shape.ExistingTextFrame != null && (int)shape.TextBody[BorderEdge.Right].LineStyle != 0)
+        if (shape.ExistingTextFrame != null && (int)shape.TextBody[BorderEdge.Right].LineStyle() != 0)
         {
             return shape;
         }
@@ -98,7 +98,7 @@ internal partial class Cell3
             if (index >= 0)
             {
                 index++;
-                if (index < row.Count)
+                if (index < row.Count())
                 {
                     rightCell = row.GetItem(index);
                     if (rightCell.Column != Column + 1)
@@ -109,7 +109,7 @@ internal partial class Cell3
             }
             else
             {
-                index = row.BinarySearchIndex(Column + 1, 0, row.Count - 1);
+                index = row.BinarySearchIndex(Column + 1, 0, row.Count() - 1);
                 if (index >= 0)
                 {
                     rightCell = row.GetItem(index);
@@ -121,7 +121,7 @@ internal partial class Cell3
             row = Workbook.GetCellStore().GetRow(Row, true, false);
             if (row != null)
             {
-                index = row.BinarySearchIndex(Column + 1, 0, row.Count - 1);
+                index = row.BinarySearchIndex(Column + 1, 0, row.Count() - 1);
                 if (index >= 0)
                 {
                     rightCell = row.GetItem(index);
@@ -132,15 +132,15 @@ internal partial class Cell3
         if (rightCell != null)
         {
             SheetShape rightShape = rightCell.GetRoot();
-            if (rightShape.ExistingTextFrame != null && (int)rightShape.TextBody[BorderEdge.Left].LineStyle != 0)
+            if (rightShape.ExistingTextFrame != null && (int)rightShape.TextBody[BorderEdge.Left].LineStyle() != 0)
             {
                 if (shared)
                 {
-                    shape = new SheetShape(shape.Drawing);
+                    shape = new SheetShape(shape.Drawing());
                     shared = false;
                 }
-                shape.TextBody[BorderEdge.Right].LineStyle = rightShape.TextBody[BorderEdge.Left].LineStyle;
-                shape.TextBody[BorderEdge.Right].Color.CopyFrom(rightShape.TextBody[BorderEdge.Left].Color);
+                shape.TextBody[BorderEdge.Right].LineStyle = rightShape.TextBody[BorderEdge.Left].LineStyle();
+                shape.TextBody[BorderEdge.Right].Color.CopyFrom(rightShape.TextBody[BorderEdge.Left].Color());
             }
         }
         return shape;

@@ -394,7 +394,7 @@ internal partial class Cell3 {
                     entry.IsLocked = false;
                     entry.Payload = content.GetBytes();
                 } else {
-                    cell.SetObject(cell.Value2);
+                    cell.SetObject(cell.Value2());
                 }
             }
         }

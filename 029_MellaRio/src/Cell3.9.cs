@@ -82,7 +82,7 @@ internal partial class Cell3
                 relocate = source.HasFormula();
                 break;
             case PasteType.Values:
-                SetObject(source.Value2);
+                SetObject(source.Value2());
                 break;
             case PasteType.NumberFormats:
                 flags = new FeatureFlags();
@@ -125,7 +125,7 @@ internal partial class Cell3
         Workbook.Workbook.GetSettings().Invalidate();
         ResolveValue();
         // A linked source is refreshed first so that its current value is the one copied.
-        if (source.IsLinked)
+        if (source.IsLinked())
         {
             source.Refresh();
         }
@@ -221,7 +221,7 @@ internal partial class Cell3
         ResolveValue();
         if (source.ValueKind == CellKind6.SharedString)
         {
-            if (!source.IsFormula2)
+            if (!source.IsFormula2())
             {
                 SetContent(source.GetDisplayText());
             }
@@ -292,7 +292,7 @@ internal partial class Cell3
         ResolveValue();
         if (source.ValueKind == CellKind6.SharedString)
         {
-            if (!source.IsFormula2)
+            if (!source.IsFormula2())
             {
                 SetContent(source.GetDisplayText());
             }
@@ -317,7 +317,7 @@ internal partial class Cell3
             }
             else if (options.KeepExternalValues() && ((ResourceEntry)source.Value).MatchesEntry(source.Workbook, source.Workbook.Workbook, options.NameMap, options.SheetMap))
             {
-                SetObject(source.Value2);
+                SetObject(source.Value2());
             }
             else if (!((ResourceEntry)Value).ResolveFrom(source, (ResourceEntry)source.Value, this, options))
             {
@@ -342,7 +342,7 @@ internal partial class Cell3
         {
             Position = -1;
         }
-        else if (root.ShapeIndex == -1 || root.ShapeIndex == 0)
+        else if (root.ShapeIndex() == -1 || root.ShapeIndex() == 0)
         {
             Position = Workbook.Workbook.AddShape(root);
         }
@@ -350,12 +350,12 @@ internal partial class Cell3
         {
             // The source shape is registered in the target table only the first time its index is
             // seen. Later cells reuse the mapped index.
-            if (options.FormatMap[root.ShapeIndex] == null)
+            if (options.FormatMap[root.ShapeIndex()] == null)
             {
                 shape = source.Workbook.Workbook.GetShape(root.ShapeIndex);
                 options.FormatMap.Add(root.ShapeIndex, Workbook.Workbook.GetShapeTable().Register(shape));
             }
-            mapped = (int)options.FormatMap[root.ShapeIndex];
+            mapped = (int)options.FormatMap[root.ShapeIndex()];
             Position = Workbook.Workbook.GetShapeTable().Locate(root, mapped);
         }
         // This records the source position even when it resolves to -1, so later cells with no

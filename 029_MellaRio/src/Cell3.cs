@@ -72,7 +72,7 @@ internal partial class Cell3 {
             WriteRecord(expression, context, false);
             return;
         }
-        RecordReader2 reader = decoder.Parser;
+        RecordReader2 reader = decoder.Parser();
         reader.__n5feceb66ffc86f38d952786c(payload, 0, -1);
         if (!reader.HasRemaining()) {
             Weight(2);
@@ -132,7 +132,7 @@ internal partial class Cell3 {
         int textId = 15;
         AttachTo(context);
         FormulaDecoder2 decoder = new FormulaDecoder2(context);
-        RecordReader2 reader = decoder.Parser;
+        RecordReader2 reader = decoder.Parser();
         byte[] payload = ((ResourceEntry)Value).Payload;
         reader.__n5feceb66ffc86f38d952786c(payload, 0, -1);
         AreaRange area = reader.__n5feceb66ffc86f38d952786c(context);

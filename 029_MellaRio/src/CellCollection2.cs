@@ -129,7 +129,7 @@ internal class CellCollection2
         for (int i = 0; i < CellCount; i++)
         {
             FormulaCell cell = new FormulaCell(split);
-            if (this[i].HasSpecialCategory)
+            if (this[i].HasSpecialCategory())
             {
                 cell = this[i];
                 split.cells.Add(cell);
@@ -143,7 +143,7 @@ internal class CellCollection2
     {
         foreach (FormulaCell cell in this.cells)
         {
-            if (!cell.HasSpecialCategory)
+            if (!cell.HasSpecialCategory())
             {
                 return false;
             }
@@ -170,7 +170,7 @@ internal class CellCollection2
         {
             foreach (FormulaCell cell in this.cells)
             {
-                if (cell.HasSpecialCategory)
+                if (cell.HasSpecialCategory())
                 {
                     return true;
                 }
@@ -184,7 +184,7 @@ internal class CellCollection2
         {
             foreach (FormulaCell cell in this.cells)
             {
-                if (cell.IsSpecialMode)
+                if (cell.IsSpecialMode())
                 {
                     return true;
                 }
@@ -200,7 +200,7 @@ internal class CellCollection2
         }
         foreach (FormulaCell cell in cells)
         {
-            switch (cell.Category)
+            switch (cell.Category())
             {
                 case ValueKind3.Expression:
                     return includeExpressions;
@@ -214,7 +214,7 @@ internal class CellCollection2
                 case ValueKind3.NotContainsText:
                 case ValueKind3.BeginsWith:
                 case ValueKind3.EndsWith:
-                    string text = cell.UnwrappedText;
+                    string text = cell.UnwrappedText();
                     if (text != null && text.Length > 1 && text[0] == '=')
                     {
                         return true;
@@ -274,7 +274,7 @@ internal class CellCollection2
     public int AddCell(ValueKind3 category, ValueKind8 kind, string formula, string sharedFormula)
     {
         FormulaCell cell = new FormulaCell(this);
-        cell.Category = category;
+        cell.Category(category);
         cell.Kind(kind);
         cell.FormulaText = formula;
         cell.SharedFormulaText = sharedFormula;
@@ -286,7 +286,7 @@ internal class CellCollection2
     public int AddCellValue(ValueKind3 category)
     {
         FormulaCell cell = new FormulaCell(this);
-        cell.Category = category;
+        cell.Category(category);
         cell.Offset(Context.CellOffset);
         Context.CellOffset++;
         return cells.Add(cell);
@@ -421,7 +421,7 @@ internal class CellCollection2
         {
             foreach (FormulaCell cell in cells)
             {
-                switch (cell.Category)
+                switch (cell.Category())
                 {
                     case ValueKind3.ContainsText:
                     case ValueKind3.NotContainsText:
@@ -437,14 +437,14 @@ internal class CellCollection2
     {
         foreach (FormulaCell cell in cells)
         {
-            byte[] tokens = cell.TokenBytes;
+            byte[] tokens = cell.TokenBytes();
             if (tokens != null && ArrayUtil.ContainsSequence(Sheet.Context.SheetNameTokens, tokens, -1, tokens.Length - 1))
             {
                 return true;
             }
             if (cell.Kind == ValueKind8.None || cell.Kind == ValueKind8.Custom)
             {
-                tokens = cell.SharedTokenBytes;
+                tokens = cell.SharedTokenBytes();
                 if (tokens != null && ArrayUtil.ContainsSequence(Sheet.Context.SheetNameTokens, tokens, -1, tokens.Length - 1))
                 {
                     return true;

@@ -83,7 +83,7 @@ internal class CellEntryList : CollectionBase
 	{
 		for (int i = 0; i < _iarr.Count; i++)
 		{
-			SpreadsheetShape _iCFVal = new SpreadsheetShape(_parent, _iarr[i].Style, _iarr[i].Caption);
+			SpreadsheetShape _iCFVal = new SpreadsheetShape(_parent, _iarr[i].Style(), _iarr[i].Caption());
 			InnerList.Add(_iCFVal);
 			_iCFVal.CopyFrom(_iarr[i]);
 		}

@@ -407,16 +407,16 @@ internal partial struct CellPainter {
       }
 
       CellStyle7 crop = picture.Handle();
-      double cropLeft = crop.Bottom;
-      double cropRight = crop.Hanging;
-      double cropTop = crop.Leading;
-      double cropBottom = crop.Trailing;
+      double cropLeft = crop.Bottom();
+      double cropRight = crop.Hanging();
+      double cropTop = crop.Leading();
+      double cropBottom = crop.Trailing();
       float sourceX = (float)(image.Size.Width * cropLeft);
       float sourceY = (float)(image.Size.Height * cropTop);
       float sourceWidth = (float)(image.Size.Width * (1d - cropLeft - cropRight));
       float sourceHeight = (float)(image.Size.Height * (1d - cropTop - cropBottom));
       if (cropLeft + cropRight + cropTop + cropBottom == 0d) {
-         if (crop.Hidden || crop.Locked) {
+         if (crop.Hidden() || crop.Locked()) {
             image = ToGrayscale(image, shape);
          }
 
@@ -501,11 +501,11 @@ internal partial struct CellPainter {
          return System.Drawing.Image.FromStream(stream);
       }
 
-      if (!picture.IsHidden4) {
+      if (!picture.IsHidden4()) {
          return null;
       }
 
-      string source = picture.AlternativeText2;
+      string source = picture.AlternativeText2();
       if (source.IndexOf(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5)) >= 0) {
          try {
             System.IO.Stream stream = ResourceLoader.DownloadStream(source);

@@ -319,7 +319,7 @@ internal class CellRange2
 
    public void ApplyStyle(SheetShape style, FeatureFlags flags)
    {
-      if (style.Drawing == null)
+      if (style.Drawing() == null)
          style.Drawing = this.worksheet.Workbook;
 
       CellRange7 bounds = this.range;
@@ -1232,7 +1232,7 @@ internal class CellRange2
 
                ShapeBorderEdge border = result.TextBody[BorderEdge.Top];
                border.Pattern(aboveStyle.TextBody[BorderEdge.Bottom].Pattern());
-               border.aybo.fnq(aboveStyle.TextBody[BorderEdge.Bottom].aybo);
+               border.aybo.fnq(aboveStyle.TextBody[BorderEdge.Bottom].aybo());
             }
          }
       }

@@ -436,9 +436,9 @@ internal partial class CellRange6
 
     public void ApplyBorder(CellFormat7 format, FlagSet2 flags)
     {
-        if (format != null && format.Workbook == null)
+        if (format != null && format.Workbook() == null)
         {
-            format.Workbook = m_sheet.Context;
+            format.Workbook(m_sheet.Context());
         }
         RangeBounds bounds = range;
         CellRunList cells = m_sheet.Cells();
@@ -731,14 +731,14 @@ internal partial class CellRange6
             return;
         }
         source.Unmerge();
-        m_sheet.Cells().MoveCursorBy(source.Row, source.Column);
+        m_sheet.Cells().MoveCursorBy(source.Row(), source.Column());
         Cell target = m_sheet.GetCellFlagged(targetX + offsetX, (short)(targetY + offsetY), false);
         target.Merge(source);
         if (target.IsRecord())
         {
-            byte[] data = target.RawData;
+            byte[] data = target.RawData();
             SerializerDispatch.WriteTail(range, targetX, targetY, m_sheet.Document(), true, data, -1, -1);
-            target.RawData = data;
+            target.RawData(data);
         }
     }
 
@@ -818,15 +818,15 @@ internal partial class CellRange6
         for (int i = 0; i < m_sheet.Cells().Count; i++)
         {
             Track track = m_sheet.Cells().BlockAt(i);
-            for (int j = 0; j < track.Count; j++)
+            for (int j = 0; j < track.Count(); j++)
             {
                 Cell cell = track.GetEvent(j);
                 if (!cell.IsRecord())
                 {
                     continue;
                 }
-                if (cell.Row >= firstX && cell.Row <= target.range.LastX &&
-                    cell.Column >= firstY && cell.Column <= target.range.LastY)
+                if (cell.Row() >= firstX && cell.Row() <= target.range.LastX &&
+                    cell.Column() >= firstY && cell.Column() <= target.range.LastY)
                 {
                     continue;
                 }
@@ -834,13 +834,13 @@ internal partial class CellRange6
                 {
                     cell.RefreshSharedFormulas();
                 }
-                if (cell.IsArray)
+                if (cell.IsArray())
                 {
                     continue;
                 }
-                byte[] data = cell.RawData;
+                byte[] data = cell.RawData();
                 SerializerDispatch.WriteTail(range, firstX, firstY, m_sheet.Document(), true, data, -1, -1);
-                cell.RawData = data;
+                cell.RawData(data);
             }
         }
 
@@ -1014,7 +1014,7 @@ internal partial class CellRange6
             }
             else
             {
-                m_sheet.GetCellFlagged(targetX, targetY, false).ParseAndSetText(cell.DisplayText);
+                m_sheet.GetCellFlagged(targetX, targetY, false).ParseAndSetText(cell.DisplayText());
             }
             return;
         }
@@ -1029,15 +1029,15 @@ internal partial class CellRange6
     {
         foreach (SheetRegion region in this.SheetData().Regions)
         {
-            if (!region.IsUnitScale)
+            if (!region.IsUnitScale())
             {
                 continue;
             }
-            if (region.FirstRow < bounds.FirstX || region.FirstRow > bounds.LastX)
+            if (region.FirstRow() < bounds.FirstX || region.FirstRow() > bounds.LastX)
             {
                 continue;
             }
-            if (region.FirstColumn > bounds.LastY || region.LastColumn < bounds.FirstY)
+            if (region.FirstColumn() > bounds.LastY || region.LastColumn() < bounds.FirstY)
             {
                 continue;
             }
@@ -1166,7 +1166,7 @@ internal partial class CellRange6
         if (x == range.FirstX && x != 0 && format.Annotation2.GetBorder(BorderEdge.Top).Style == ImageLayer.None)
         {
             Cell above = m_sheet.GetCellOrCreate(x - 1, y);
-            if (above != null && above.IsValidState)
+            if (above != null && above.IsValidState())
             {
                 CellFormat7 aboveFormat = above.CreateCellRange();
                 if (aboveFormat.Annotation2.GetBorder(BorderEdge.Bottom).Style != ImageLayer.None)
@@ -1419,14 +1419,14 @@ internal partial class CellRange6
                     {
                         continue;
                     }
-                    if (cell.Row < shared.FirstX || cell.Row > shared.LastX ||
-                        cell.Column < shared.FirstY || cell.Column > shared.LastY)
+                    if (cell.Row() < shared.FirstX || cell.Row() > shared.LastX ||
+                        cell.Column() < shared.FirstY || cell.Column() > shared.LastY)
                     {
                         snapshot[row][column] = cell;
                     }
                     else
                     {
-                        Cell copy = new Cell(cell.Row, (short)cell.Column, source.m_sheet);
+                        Cell copy = new Cell(cell.Row(), (short)cell.Column, source.m_sheet);
                         copy.Merge(cell);
                         snapshot[row][column] = copy;
                     }

@@ -103,6 +103,6 @@ internal class CellRangeReference
 
     internal void ApplyFormula()
     {
-        FormulaReaderDispatcher.DispatchSource(workbook.Records, this, formulaTokens, -1);
+        FormulaReaderDispatcher.DispatchSource(workbook.Records(), this, formulaTokens, -1);
     }
 }

@@ -49,10 +49,10 @@ internal partial class CellRangeScanner {
     internal int FindBlockIndex(int level) {
         for (int index = 0; index < Lines.Count; index++) {
             BiffRecord2 record = new BiffRecord2((int[])Lines[index]);
-            if (!record.IsLocked) {
+            if (!record.IsLocked()) {
                 continue;
             }
-            if (record.GroupLevel == level) {
+            if (record.GroupLevel() == level) {
                 return index;
             }
         }
@@ -64,7 +64,7 @@ internal partial class CellRangeScanner {
         int key = source[column + 4];
         for (int index = 0; index < Lines.Count; index++) {
             record = new BiffRecord2((int[])Lines[index]);
-            if (!record.IsActive) {
+            if (!record.IsActive()) {
                 continue;
             }
             if (record.Payload[column] == key) {
@@ -213,7 +213,7 @@ internal partial class CellRangeScanner {
             target.SetOption(RecordKind4.FillForeground);
         }
         if (source.HasOption(RecordKind4.FillBackground)) {
-            if (target.PatternKind == FillPattern3.None || target.PatternKind == FillPattern3.Solid) {
+            if (target.PatternKind() == FillPattern3.None || target.PatternKind() == FillPattern3.Solid) {
                 target.PatternKind(FillPattern3.Solid);
                 target.FillProps = source.BackgroundProps;
                 target.SetOption(RecordKind4.FillForeground);

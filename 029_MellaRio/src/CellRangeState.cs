@@ -54,7 +54,7 @@ internal class CellRangeState
 			if (optionalObject is SheetRegion)
 			{
 				SheetRegion region = (SheetRegion)optionalObject;
-				result.FirstX = region.FirstRow + 1;
+				result.FirstX = region.FirstRow() + 1;
 				result.LastX = region.LastRow();
 				return result;
 			}
@@ -297,7 +297,7 @@ internal class CellRangeState
 		for (int i = 0; i < context.Cells().Count; i++)
 		{
 			Track track = context.Cells().GetAt(i);
-			if (track.IsSelected)
+			if (track.IsSelected())
 			{
 				track.SetSelected(false);
 			}
@@ -350,25 +350,25 @@ internal class CellRangeState
 		for (int i = 0; i < context.Cells().Count; i++)
 		{
 			Track track = context.Cells().GetAt(i);
-			if (track.Id < row)
+			if (track.Id() < row)
 			{
 				continue;
 			}
-			if (track.Id > lastRow)
+			if (track.Id() > lastRow)
 			{
 				break;
 			}
-			if (track.Beats == 0d || track.IsSelected)
+			if (track.Beats() == 0d || track.IsSelected())
 			{
 				context.SetRowHeightPoints(track.channel, context.RowHeight2);
 			}
-			if (!multiRow || track.Id <= blockEnd || track.IsValid)
+			if (!multiRow || track.Id() <= blockEnd || track.IsValid)
 			{
 				continue;
 			}
-			if (blockEnd + 1 == track.Id)
+			if (blockEnd + 1 == track.Id())
 			{
-				blockEnd = track.Id;
+				blockEnd = track.Id();
 				continue;
 			}
 			lastRow = blockEnd;
@@ -474,7 +474,7 @@ internal class CellRangeState
 			if (trackIndex != -1)
 			{
 				Track track = context.Cells().GetAt(trackIndex);
-				if (track.IsSelected || track.Beats == 0d)
+				if (track.IsSelected() || track.Beats() == 0d)
 				{
 					continue;
 				}

@@ -268,9 +268,9 @@ internal class CellRangeStyle
 		for (int i = 0; i < writer.GetCellStore().Count; i++)
 		{
 			Track track = writer.GetCellStore().GetTrack(i);
-			if (track.IsSelected)
+			if (track.IsSelected())
 			{
-				track.IsSelected = false;
+				track.IsSelected(false);
 			}
 		}
 	}
@@ -317,19 +317,19 @@ internal class CellRangeStyle
 		for (int i = 0; i < writer.GetCellStore().Count; i++)
 		{
 			Track track = writer.GetCellStore().GetTrack(i);
-			if (track.Channel < row)
+			if (track.Channel() < row)
 				continue;
-			if (track.Channel > lastRow)
+			if (track.Channel() > lastRow)
 				break;
-			if (track.Beats == 0d || track.IsSelected)
+			if (track.Beats() == 0d || track.IsSelected())
 			{
 				writer.SetRowHeight(track.ChannelNumber, writer.GetHeightInPoints());
 			}
-			if (!hasRows || track.Channel <= lastVisibleRow || track.HasSelectedItem)
+			if (!hasRows || track.Channel() <= lastVisibleRow || track.HasSelectedItem)
 				continue;
-			if (lastVisibleRow + 1 == track.Channel)
+			if (lastVisibleRow + 1 == track.Channel())
 			{
-				lastVisibleRow = track.Channel;
+				lastVisibleRow = track.Channel();
 				continue;
 			}
 			lastRow = lastVisibleRow;
@@ -433,7 +433,7 @@ internal class CellRangeStyle
 			if (trackIndex != -1)
 			{
 				Track track = writer.GetCellStore().GetTrack(trackIndex);
-				if (track.IsSelected || track.Beats == 0d)
+				if (track.IsSelected() || track.Beats() == 0d)
 					continue;
 			}
 			for (int i = 0; i < m_formats.Count; i++)

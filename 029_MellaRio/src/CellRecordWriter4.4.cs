@@ -16,7 +16,7 @@ internal partial class CellRecordWriter4 : ExportPage
 			{
 				cell.Index(1);
 			}
-			cell.IsSelected = source.ValueKind == CellKind6.Error || source.ValueKind == CellKind6.Boolean;
+			cell.IsSelected(source.ValueKind == CellKind6.Error || source.ValueKind == CellKind6.Boolean);
 			cell.Margin(source.ValueType());
 		}
 		cell.IsVisible(ayou.GetDisplayZeros());
@@ -28,7 +28,7 @@ internal partial class CellRecordWriter4 : ExportPage
 			cell.Key = RecordTableEnumerator.Decode("", TextKey) + ayou.GetName()
 				+ RecordTableEnumerator.Decode("", TextKey) + row
 				+ RecordTableEnumerator.Decode("", TextKey) + column;
-			if (cell.Key != null && cell.Key.Length > 0)
+			if (cell.Key() != null && cell.Key.Length > 0)
 			{
 				int index = FindLayoutIndex(rowIndexes, cell);
 				float left = (float)(ayow.Left / 2.5399999618530273 * 72d);
@@ -51,8 +51,8 @@ internal partial class CellRecordWriter4 : ExportPage
 				{
 					continue;
 				}
-				cell.Cache = page;
-				cell.IsHidden = true;
+				cell.Cache(page);
+				cell.IsHidden(true);
 				if ((row == page.FirstRow || row == firstRow) && (column == page.FirstColumn || column == firstColumn))
 				{
 					if (page.FirstRow > lastRow || page.FirstRow < firstRow || page.LastRow > lastRow || page.LastRow < firstRow)
@@ -66,12 +66,12 @@ internal partial class CellRecordWriter4 : ExportPage
 						cell.Area = LayoutHelper.MeasureArea(metrics, firstRow, firstColumn, lastRow, lastColumn, page);
 					}
 
-					cell.ColumnCount = 0;
+					cell.ColumnCount(0);
 					for (int n = column; n <= page.LastColumn; n++)
 					{
 						if (metrics.GetColumnWidthPixels(n) != 0)
 						{
-							cell.ColumnCount = cell.ColumnCount + 1;
+							cell.ColumnCount(cell.ColumnCount() + 1);
 						}
 						else if (metrics.Cells[n].IsHidden() && cell.Offset() == n)
 						{
@@ -79,17 +79,17 @@ internal partial class CellRecordWriter4 : ExportPage
 						}
 					}
 
-					cell.RowCount = 0;
+					cell.RowCount(0);
 					for (int o = row; o <= page.LastRow; o++)
 					{
 						if (metrics.GetRowHeightTwips(o) != 0)
 						{
-							cell.RowCount = cell.RowCount + 1;
+							cell.RowCount(cell.RowCount() + 1);
 						}
 					}
 					break;
 				}
-				cell.IsDirty = true;
+				cell.IsDirty(true);
 				return cell;
 			}
 		}
@@ -105,9 +105,9 @@ internal partial class CellRecordWriter4 : ExportPage
 			break;
 		}
 
-		if (cell.Parent == null)
+		if (cell.Parent() == null)
 		{
-			cell.Parent = LayoutHelper.ResolveShape(metrics, source, row, column, ayph, bounds);
+			cell.Parent(LayoutHelper.ResolveShape(metrics, source, row, column, ayph, bounds));
 		}
 
 		if (ayou.GetCellShapes() != null && ayou.GetCellShapes().Count > 0)
@@ -118,8 +118,8 @@ internal partial class CellRecordWriter4 : ExportPage
 				if (shape != null)
 				{
 					SheetShape copy = new SheetShape(ayov.GetStyleTable());
-					copy.CopyFrom(cell.Parent);
-					cell.Parent = copy;
+					copy.CopyFrom(cell.Parent());
+					cell.Parent(copy);
 					RecordCopier.CopyRecordWithParent(cell.Parent, shape, ayov.GetStyleTable().GetDefaultStyle());
 				}
 			}
@@ -140,21 +140,21 @@ internal partial class CellRecordWriter4 : ExportPage
 		if (source != null && ayou.ConditionalFormats != null && ayou.ConditionalFormats.Count > 0)
 		{
 			CopyResult result = RecordCopier.ResolveChain(ayou, source, cell.Parent, true);
-			cell.Parent = result.Shape;
+			cell.Parent(result.Shape);
 			cell.ConditionalFormat = result.Format;
 		}
 
-		if (cell.IsContentTruncated)
+		if (cell.IsContentTruncated())
 		{
 			CellType2 valueType = source.ValueType();
 			switch (cell.Parent.Category)
 			{
 				case Alignment7.Left:
 				case Alignment7.Justify:
-					cell.StartLine = Alignment7.Left;
+					cell.StartLine(Alignment7.Left);
 					break;
 				case Alignment7.Fill:
-					cell.StartLine = Alignment7.Left;
+					cell.StartLine(Alignment7.Left);
 					cell.IsLocked(true);
 					break;
 				case Alignment7.Distributed:
@@ -163,56 +163,56 @@ internal partial class CellRecordWriter4 : ExportPage
 					switch (valueType)
 					{
 						case CellType2.String:
-							cell.StartLine = Alignment7.Left;
+							cell.StartLine(Alignment7.Left);
 							break;
 						case CellType2.DateTime:
-							cell.StartLine = Alignment7.Right;
+							cell.StartLine(Alignment7.Right);
 							break;
 						case CellType2.Number:
 							if (cell.Parent.LevelByte == 49)
 							{
-								cell.StartLine = Alignment7.Center;
+								cell.StartLine(Alignment7.Center);
 							}
 							else
 							{
 								bool overflow = false;
 								cell.Key(LayoutHelper.FormatNumber(source.ConvertToDouble(), metrics.GetColumnWidthPixels(source.GetColumn()), cell.Parent, cell.Parent.ChildShapes, out overflow));
-								cell.StartLine = overflow ? Alignment7.Center : Alignment7.Right;
+								cell.StartLine(overflow ? Alignment7.Center : Alignment7.Right);
 							}
 							break;
 						case CellType2.Boolean:
 							if (source != null && FormatChecker.IsNumericText(source.GetDisplayText()))
 							{
-								cell.StartLine = Alignment7.Right;
+								cell.StartLine(Alignment7.Right);
 							}
 							else
 							{
-								cell.StartLine = Alignment7.Center;
+								cell.StartLine(Alignment7.Center);
 							}
 							break;
 						default:
-							cell.StartLine = Alignment7.Left;
+							cell.StartLine(Alignment7.Left);
 							break;
 					}
 					break;
 				case Alignment7.CenterAcrossSelection:
-					cell.StartLine = Alignment7.CenterAcrossSelection;
+					cell.StartLine(Alignment7.CenterAcrossSelection);
 					break;
 				case Alignment7.Center:
 					if (cell.Parent.Transparency != 0)
 					{
 						cell.Name(RecordTableEnumerator.Decode("", TextKey));
 						cell.Scale(72f * (float)LayoutHelper.MeasureIndent(cell.Parent.Transparency, ayph.ChildShapes, zoomFactors[1]) / 96f);
-						cell.Level = cell.Level + (int)LayoutHelper.MeasureIndent(cell.Parent.Transparency, ayph.ChildShapes, 1d);
+						cell.Level(cell.Level() + (int)LayoutHelper.MeasureIndent(cell.Parent.Transparency, ayph.ChildShapes, 1d));
 					}
-					cell.StartLine = Alignment7.Center;
+					cell.StartLine(Alignment7.Center);
 					break;
 				case Alignment7.Right:
 					if (cell.Parent.Transparency != 0)
 					{
 						cell.Name(RecordTableEnumerator.Decode("", TextKey));
 						cell.Scale(72f * (float)LayoutHelper.MeasureIndent(cell.Parent.Transparency, ayph.ChildShapes, zoomFactors[1]) / 96f);
-						cell.Level = cell.Level + (int)LayoutHelper.MeasureIndent(cell.Parent.Transparency, ayph.ChildShapes, 1d);
+						cell.Level(cell.Level() + (int)LayoutHelper.MeasureIndent(cell.Parent.Transparency, ayph.ChildShapes, 1d));
 					}
 					else if (valueType == CellType2.Number)
 					{
@@ -224,7 +224,7 @@ internal partial class CellRecordWriter4 : ExportPage
 						bool overflow;
 						cell.Key(LayoutHelper.FormatToWidth(metrics.GetColumnWidthPixels(source.GetColumn()), cell.Parent, cell.Parent.ChildShapes, out overflow));
 					}
-					cell.StartLine = Alignment7.Right;
+					cell.StartLine(Alignment7.Right);
 					break;
 			}
 		}
@@ -236,20 +236,20 @@ internal partial class CellRecordWriter4 : ExportPage
 			cell.Parent.IsLinked = false;
 		}
 
-		if (cell.Content != null)
+		if (cell.Content() != null)
 		{
 			if (cell.Content.ValueType == CellType2.DateTime && cell.Content.ConvertToDouble() < 0d)
 			{
-				cell.Children = new ArrayList();
+				cell.Children(new ArrayList());
 				SplitSegment segment = new SplitSegment();
 				segment.Owner = cell.Parent.ChildShapes;
-				segment.Text = LayoutHelper.FillWithChar(metrics.GetColumnWidthPixels(cell.Column), '#', cell.Parent.ChildShapes);
+				segment.Text = LayoutHelper.FillWithChar(metrics.GetColumnWidthPixels(cell.Column()), '#', cell.Parent.ChildShapes);
 				cell.Children.Add(segment);
 				cell.DisplayText = segment.Text;
 			}
 			else if (cell.Content.GetDisplayText().Length != 0)
 			{
-				cell.Children = cell.Content.BuildFormulaParts();
+				cell.Children(cell.Content.BuildFormulaParts());
 				if (cell.Children.Count > 0)
 				{
 					SplitIntoRuns(cell);
@@ -257,16 +257,16 @@ internal partial class CellRecordWriter4 : ExportPage
 			}
 		}
 
-		if (cell.Children == null)
+		if (cell.Children() == null)
 		{
 			return cell;
 		}
 
-		if (cell.Style() != null && cell.Parent != null
+		if (cell.Style() != null && cell.Parent() != null
 			&& (cell.Parent.Category == Alignment7.General
 				|| (cell.Parent.Category == Alignment7.Right && !cell.Parent.HasShadow)))
 		{
-			if (cell.StartLine == Alignment7.Center)
+			if (cell.StartLine() == Alignment7.Center)
 			{
 				cell.Children.Insert(0, cell.Style);
 			}
@@ -276,7 +276,7 @@ internal partial class CellRecordWriter4 : ExportPage
 			}
 		}
 
-		if (cell.Index == -1 && cell.Children.Count == 1)
+		if (cell.Index() == -1 && cell.Children.Count == 1)
 		{
 			SplitSegment only = (SplitSegment)cell.Children[0];
 			string fontName = only.Owner.GetName();
@@ -287,11 +287,11 @@ internal partial class CellRecordWriter4 : ExportPage
 
 		foreach (SplitSegment segment in cell.Children)
 		{
-			if (cell.Content != null && cell.Content.ValueType == CellType2.Number)
+			if (cell.Content() != null && cell.Content.ValueType == CellType2.Number)
 			{
 				segment.Owner.SetColor(cell.Parent.ChildShapes.GetColor());
 			}
-			if (cell.Parent != null)
+			if (cell.Parent() != null)
 			{
 				segment.Position = LayoutHelper.MeasureText(segment.Text, segment.Owner, 1d, cell.Parent.Angle);
 			}
@@ -299,7 +299,7 @@ internal partial class CellRecordWriter4 : ExportPage
 			{
 				segment.Position = LayoutHelper.MeasureText(segment.Text, segment.Owner, 1d);
 			}
-			cell.Level = cell.Level + segment.Position;
+			cell.Level(cell.Level() + segment.Position);
 		}
 		return cell;
 	}

@@ -63,7 +63,7 @@ internal class CellRichText : RichTextString
 	{
 		get
 		{
-			return range.WorksheetCount;
+			return range.WorksheetCount();
 		}
 	}
 	#endregion

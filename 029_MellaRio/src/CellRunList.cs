@@ -281,12 +281,12 @@ internal class CellRunList : CollectionBase
 
 			int start = -1;
 			int end = -1;
-			for (int j = 0; j < block.Count; j++)
+			for (int j = 0; j < block.Count(); j++)
 			{
 				Cell cell = block.GetEvent(j);
-				if (cell.Column > lastColumn)
+				if (cell.Column() > lastColumn)
 					break;
-				if (cell.Column < firstColumn)
+				if (cell.Column() < firstColumn)
 					continue;
 				if (start == -1)
 					start = j;
@@ -303,8 +303,8 @@ internal class CellRunList : CollectionBase
 		while (k < regions.Count)
 		{
 			SheetRegion region = regions.RegionAt(k);
-			if (region.FirstRow >= firstRow && region.LastRow <= lastRow
-				&& region.FirstColumn >= firstColumn && region.LastColumn <= lastColumn)
+			if (region.FirstRow() >= firstRow && region.LastRow() <= lastRow
+				&& region.FirstColumn() >= firstColumn && region.LastColumn() <= lastColumn)
 				regions.RemoveAt(k);
 			else
 				k++;
@@ -321,23 +321,23 @@ internal class CellRunList : CollectionBase
 
 	internal void WriteCellToBlock(Cell cell, Track block)
 	{
-		if (block.HasSelection)
+		if (block.HasSelection())
 		{
-			cell.SetState(block.Velocity);
+			cell.SetState(block.Velocity());
 			return;
 		}
 
 		EntryList3 formats = Owner.FormatTable();
-		int column = cell.Column;
+		int column = cell.Column();
 		int index = formats.BinarySearchIndex(column);
 		if (index == -1)
 		{
-			cell.CompareResult = formats.FindEntryIndex(cell.Column);
+			cell.CompareResult = formats.FindEntryIndex(cell.Column());
 			return;
 		}
 
 		AttributeValue entry = formats.ReadEntry(index);
-		if (entry.IsHandleValid)
+		if (entry.IsHandleValid())
 			cell.SetState(entry.GetHandle());
 	}
 
@@ -411,9 +411,9 @@ internal class CellRunList : CollectionBase
 			CursorRow--;
 			return;
 		}
-		if (CursorCell != position || block.Count != position)
+		if (CursorCell != position || block.Count() != position)
 			return;
-		if (block.Count != 0)
+		if (block.Count() != 0)
 		{
 			CursorCell--;
 			CursorRow--;
@@ -423,7 +423,7 @@ internal class CellRunList : CollectionBase
 		for (index++; index < Count; index++)
 		{
 			block = BlockAt(index);
-			if (block.Count != 0)
+			if (block.Count() != 0)
 			{
 				CursorCell = 0;
 				return;
@@ -446,7 +446,7 @@ internal class CellRunList : CollectionBase
 			CursorCell = CursorBlock = CursorRow = -1;
 			return;
 		}
-		if (CursorCell < block.Count)
+		if (CursorCell < block.Count())
 			return;
 
 		if (CursorRow == CellTotal)
@@ -467,7 +467,7 @@ internal class CellRunList : CollectionBase
 		for (CursorBlock++; CursorBlock < Count; CursorBlock++)
 		{
 			block = (Track)InnerList[CursorBlock];
-			if (block.Count != 0)
+			if (block.Count() != 0)
 			{
 				CursorCell = 0;
 				return;
@@ -480,7 +480,7 @@ internal class CellRunList : CollectionBase
 		Track block = (Track)InnerList[index];
 		InnerList.RemoveAt(index);
 		ResetCursor();
-		CellTotal -= block.Count;
+		CellTotal -= block.Count();
 	}
 
 	internal bool MoveToCell(int index)
@@ -501,7 +501,7 @@ internal class CellRunList : CollectionBase
 		{
 			CursorRow = index;
 			Track current = (Track)InnerList[CursorBlock];
-			int remaining = current.Count - CursorCell - 1;
+			int remaining = current.Count() - CursorCell - 1;
 			if (remaining >= offset)
 			{
 				CursorCell += offset;
@@ -511,11 +511,11 @@ internal class CellRunList : CollectionBase
 			for (CursorBlock++; CursorBlock < InnerList.Count; CursorBlock++)
 			{
 				current = (Track)InnerList[CursorBlock];
-				if (current.Count == 0)
+				if (current.Count() == 0)
 					continue;
-				if (offset > current.Count)
+				if (offset > current.Count())
 				{
-					offset -= current.Count;
+					offset -= current.Count();
 					continue;
 				}
 				CursorCell = offset - 1;
@@ -535,7 +535,7 @@ internal class CellRunList : CollectionBase
 		for (CursorBlock--; CursorBlock >= 0; CursorBlock--)
 		{
 			block = (Track)InnerList[CursorBlock];
-			offset += block.Count;
+			offset += block.Count();
 			if (offset > 0)
 			{
 				CursorCell = offset - 1;
@@ -560,7 +560,7 @@ internal class CellRunList : CollectionBase
 		{
 			CursorRow = index;
 			Track current = (Track)InnerList[CursorBlock];
-			int remaining = current.Count - CursorCell - 1;
+			int remaining = current.Count() - CursorCell - 1;
 			if (remaining >= offset)
 			{
 				CursorCell += offset;
@@ -570,11 +570,11 @@ internal class CellRunList : CollectionBase
 			for (CursorBlock++; CursorBlock < InnerList.Count; CursorBlock++)
 			{
 				current = (Track)InnerList[CursorBlock];
-				if (current.Count == 0)
+				if (current.Count() == 0)
 					continue;
-				if (offset > current.Count)
+				if (offset > current.Count())
 				{
-					offset -= current.Count;
+					offset -= current.Count();
 					continue;
 				}
 				CursorCell = offset - 1;
@@ -594,7 +594,7 @@ internal class CellRunList : CollectionBase
 		for (CursorBlock--; CursorBlock >= 0; CursorBlock--)
 		{
 			block = (Track)InnerList[CursorBlock];
-			offset += block.Count;
+			offset += block.Count();
 			if (offset > 0)
 			{
 				CursorCell = offset - 1;
@@ -712,7 +712,7 @@ internal class CellRunList : CollectionBase
 
 		CellTotal -= removedCells;
 		for (int i = 0; i < source.Count; i++)
-			CellTotal += source.BlockAt(i).Count;
+			CellTotal += source.BlockAt(i).Count();
 	}
 
 	internal void WriteRowRecords(int row, int count, ChangeContext context)
@@ -723,14 +723,14 @@ internal class CellRunList : CollectionBase
 		for (int i = 0; i < Count; i++)
 		{
 			Track block = BlockAt(i);
-			for (int j = 0; j < block.Count; j++)
+			for (int j = 0; j < block.Count(); j++)
 			{
 				Cell cell = block.GetEvent(j);
 				if (cell.IsLocked())
 				{
 					cell.RefreshSharedFormulas();
 				}
-				else if (cell.IsArray)
+				else if (cell.IsArray())
 				{
 					int arrayRow;
 					int arrayColumn;
@@ -760,7 +760,7 @@ internal class CellRunList : CollectionBase
 			Track block = BlockAt(i);
 			if (block.channel >= row)
 				block.SetId(block.channel + count);
-			for (int j = 0; j < block.Count; j++)
+			for (int j = 0; j < block.Count(); j++)
 			{
 				Cell cell = block.GetEvent(j);
 				cell.ShiftRows(row, count, Owner.Document(), true);
@@ -790,7 +790,7 @@ internal class CellRunList : CollectionBase
 		for (int i = 0; i < Count; i++)
 		{
 			Track block = BlockAt(i);
-			for (int j = 0; j < block.Count; j++)
+			for (int j = 0; j < block.Count(); j++)
 			{
 				Cell cell = block.GetEvent(j);
 				if (options.IsLocked && cell.IsLocked())
@@ -809,7 +809,7 @@ internal class CellRunList : CollectionBase
 			Track block = BlockAt(i);
 			if (block.channel >= row)
 				block.SetId(block.channel + count);
-			for (int j = 0; j < block.Count; j++)
+			for (int j = 0; j < block.Count(); j++)
 			{
 				Cell cell = block.GetEvent(j);
 				cell.ShiftRows(row, count, Owner.Document(), true);
@@ -827,7 +827,7 @@ internal class CellRunList : CollectionBase
 					for (int k = 0; k < count; k++)
 					{
 						Track inserted = FindOrInsertBlock(row + k, false, false);
-						inserted.SetDuration(previous.Duration);
+						inserted.SetDuration(previous.Duration());
 					}
 				}
 			}
@@ -846,7 +846,7 @@ internal class CellRunList : CollectionBase
 		Track block = FindOrInsertBlock(row - 1, true, false);
 		if (block != null)
 		{
-			for (int i = 0; i < block.Count; i++)
+			for (int i = 0; i < block.Count(); i++)
 			{
 				Cell cell = block.GetEvent(i);
 				formats.Add(cell.Column, cell.ComputeIndex());
@@ -872,10 +872,10 @@ internal class CellRunList : CollectionBase
 		for (int i = 0; i < Count; i++)
 		{
 			Track block = BlockAt(i);
-			for (int j = 0; j < block.Count; j++)
+			for (int j = 0; j < block.Count(); j++)
 			{
 				Cell cell = block.GetEvent(j);
-				if (cell.Column >= column && cell.Column <= endColumn)
+				if (cell.Column() >= column && cell.Column() <= endColumn)
 					block.RemoveEventAt(j--);
 				else
 					cell.ShiftColumns(column, -count, Owner.Document(), true);
@@ -888,7 +888,7 @@ internal class CellRunList : CollectionBase
 		for (int i = 0; i < Count; i++)
 		{
 			Track block = BlockAt(i);
-			for (int j = 0; j < block.Count; j++)
+			for (int j = 0; j < block.Count(); j++)
 			{
 				Cell cell = block.GetEvent(j);
 				if (cell.ValueKind2 == FillMode3.Formula)
@@ -907,12 +907,12 @@ internal class CellRunList : CollectionBase
 				if (first == -1)
 					first = i;
 				last = i;
-				removed += BlockAt(i).Count;
+				removed += BlockAt(i).Count();
 				continue;
 			}
 			if (block.channel >= row + count)
 				block.SetId(block.channel - count);
-			for (int j = 0; j < block.Count; j++)
+			for (int j = 0; j < block.Count(); j++)
 			{
 				Cell cell = block.GetEvent(j);
 				cell.ShiftRows(row, -count, Owner.Document(), true);
@@ -930,7 +930,7 @@ internal class CellRunList : CollectionBase
 		for (int i = 0; i < Count; i++)
 		{
 			Track block = BlockAt(i);
-			for (int j = 0; j < block.Count; j++)
+			for (int j = 0; j < block.Count(); j++)
 			{
 				Cell cell = block.GetEvent(j);
 				if (cell.IsLocked())
@@ -946,10 +946,10 @@ internal class CellRunList : CollectionBase
 			Track from = source.BlockAt(i);
 			Track to = AppendNewBlock(from.channel, from.Events.Count);
 			to.CopyFrom(from, properties);
-			for (int j = 0; j < from.Count; j++)
+			for (int j = 0; j < from.Count(); j++)
 			{
 				Cell cell = from.GetEvent(j);
-				Cell copy = to.AddNewEvent(cell.Column);
+				Cell copy = to.AddNewEvent(cell.Column());
 				copy.Reconcile(cell, properties);
 			}
 		}
@@ -965,7 +965,7 @@ internal class CellRunList : CollectionBase
 			for (int i = 0; i < sourceOwner.FormatTable.Count; i++)
 			{
 				AttributeValue entry = sourceOwner.FormatTable.ReadEntry(i);
-				if (!entry.IsHandleValid)
+				if (!entry.IsHandleValid())
 					continue;
 				AttributeValue current = Owner.FormatTable.FindEntry(entry.GetCode());
 				if (entry.MatchesValue(current))
@@ -995,10 +995,10 @@ internal class CellRunList : CollectionBase
 				Track from = source.BlockAt(index);
 				Track to = FindOrInsertBlock(i + targetRow, false, true);
 				to.CopyFormatFrom(from);
-				for (int j = 0; j < from.Count; j++)
+				for (int j = 0; j < from.Count(); j++)
 				{
 					Cell cell = from.GetEvent(j);
-					Cell copy = to.InsertEvent(cell.Column, false, true);
+					Cell copy = to.InsertEvent(cell.Column(), false, true);
 					copy.ApplyRowDelta(cell);
 				}
 			}
@@ -1022,10 +1022,10 @@ internal class CellRunList : CollectionBase
 			Track from = source.BlockAt(index);
 			Track to = FindOrInsertBlock(i + targetRow, false, true);
 			to.CopyFormatFrom(from);
-			for (int j = 0; j < from.Count; j++)
+			for (int j = 0; j < from.Count(); j++)
 			{
 				Cell cell = from.GetEvent(j);
-				Cell copy = to.InsertEvent(cell.Column, false, true);
+				Cell copy = to.InsertEvent(cell.Column(), false, true);
 				copy.ApplyRowDelta(cell);
 			}
 		}
@@ -1038,12 +1038,12 @@ internal class CellRunList : CollectionBase
 		for (int i = 0; i < Count; i++)
 		{
 			block = BlockAt(i);
-			for (int j = 0; j < block.Count; j++)
+			for (int j = 0; j < block.Count(); j++)
 			{
 				Cell cell = (Cell)block.Events[j];
-				if (cell.Column < targetColumn)
+				if (cell.Column() < targetColumn)
 					continue;
-				if (cell.Column >= targetColumn + count)
+				if (cell.Column() >= targetColumn + count)
 					break;
 				block.RemoveEventAt(j--);
 			}
@@ -1052,36 +1052,36 @@ internal class CellRunList : CollectionBase
 		for (int i = 0; i < source.Count; i++)
 		{
 			block = source.BlockAt(i);
-			if (block.HasSelection)
+			if (block.HasSelection())
 			{
 				for (int k = 0; k < count; k++)
 				{
 					Cell found = block.FindEventAtOrAfter(sourceColumn + k);
 					if (found != null)
 					{
-						Cell copy = GetOrCreateCell(found.Row, targetColumn + k, false, false, true);
+						Cell copy = GetOrCreateCell(found.Row(), targetColumn + k, false, false, true);
 						copy.ApplyColumnDelta(found);
 					}
-					else if (block.HasSelection)
+					else if (block.HasSelection())
 					{
 						Cell filler = GetOrCreateCell(block.channel, targetColumn + k, false, false, true);
 						if (Owner.Context != source.Owner.Context)
 							filler.SetState(block.CopySelection());
 						else
-							filler.SetState(block.Velocity);
+							filler.SetState(block.Velocity());
 					}
 				}
 				continue;
 			}
 
-			for (int j = 0; j < block.Count; j++)
+			for (int j = 0; j < block.Count(); j++)
 			{
 				Cell cell = (Cell)block.Events[j];
-				if (cell.Column < sourceColumn)
+				if (cell.Column() < sourceColumn)
 					continue;
-				if (cell.Column >= sourceColumn + count)
+				if (cell.Column() >= sourceColumn + count)
 					break;
-				Cell copy = GetOrCreateCell(cell.Row, targetColumn + cell.Column - sourceColumn, false, false, true);
+				Cell copy = GetOrCreateCell(cell.Row(), targetColumn + cell.Column() - sourceColumn, false, false, true);
 				copy.ApplyColumnDelta(cell);
 			}
 		}
@@ -1093,12 +1093,12 @@ internal class CellRunList : CollectionBase
 		for (int i = 0; i < Count; i++)
 		{
 			Track block = BlockAt(i);
-			for (int j = 0; j < block.Count; j++)
+			for (int j = 0; j < block.Count(); j++)
 			{
 				Cell cell = block.GetEvent(j);
 				if (cell.IsRecord())
 					cell.RefreshSharedFormulas();
-				if (cell.Column + count <= 16383)
+				if (cell.Column() + count <= 16383)
 					continue;
 				if (cell.ValueKind2 != FillMode3.Blank)
 					throw new CriteriaException(StatusCode.OutOfRange, RecordTableEnumerator.Decode("", 15));
@@ -1109,7 +1109,7 @@ internal class CellRunList : CollectionBase
 		for (int i = 0; i < Count; i++)
 		{
 			Track block = BlockAt(i);
-			for (int j = 0; j < block.Count; j++)
+			for (int j = 0; j < block.Count(); j++)
 			{
 				Cell cell = block.GetEvent(j);
 				cell.ShiftColumns(column, count, Owner.Document(), true);
@@ -1132,7 +1132,7 @@ internal class CellRunList : CollectionBase
 				{
 					if (block != null)
 					{
-						for (int i = 0; i < block.Count; i++)
+						for (int i = 0; i < block.Count(); i++)
 						{
 							Cell cell = block.GetEvent(i);
 							cell.InsertRows(range, count, sheet, true);
@@ -1144,7 +1144,7 @@ internal class CellRunList : CollectionBase
 				Track target = FindOrInsertBlock(row + count, false, true);
 				if (block == null)
 				{
-					if (target != null && target.HasSelection)
+					if (target != null && target.HasSelection())
 					{
 						for (int column = range.FirstY; column < range.LastY; column++)
 						{
@@ -1160,10 +1160,10 @@ internal class CellRunList : CollectionBase
 				{
 					int first = -1;
 					int last = -1;
-					for (int i = 0; i < block.Count; i++)
+					for (int i = 0; i < block.Count(); i++)
 					{
 						Cell cell = block.GetEvent(i);
-						if (cell.Column < range.FirstY || cell.Column > range.LastY)
+						if (cell.Column() < range.FirstY || cell.Column() > range.LastY)
 						{
 							cell.InsertRows(range, count, sheet, true);
 							continue;
@@ -1172,7 +1172,7 @@ internal class CellRunList : CollectionBase
 							first = i;
 						last = i;
 						cell.InsertRows(range, count, sheet, true);
-						Cell moved = target.FindEvent(cell.Column);
+						Cell moved = target.FindEvent(cell.Column());
 						moved.Merge(cell);
 					}
 					if (first != -1)
@@ -1191,11 +1191,11 @@ internal class CellRunList : CollectionBase
 					}
 					else
 					{
-						moved.SetState(block.HasSelection ? block.Velocity : 15);
+						moved.SetState(block.HasSelection() ? block.Velocity : 15);
 					}
 				}
 				block.RemoveRange(range.FirstY, range.LastY);
-				for (int i = 0; i < block.Count; i++)
+				for (int i = 0; i < block.Count(); i++)
 				{
 					Cell cell = block.GetEvent(i);
 					cell.InsertRows(range, count, sheet, true);
@@ -1213,7 +1213,7 @@ internal class CellRunList : CollectionBase
 			if (entry.GetCode() < range.FirstY)
 				continue;
 
-			if (entry.IsHandleValid && range.FirstY + count <= entry.GetCode())
+			if (entry.IsHandleValid() && range.FirstY + count <= entry.GetCode())
 			{
 				int sourceColumn = entry.GetCode() - count;
 				int found = formats.FindIndexInRange(sourceColumn, index - count < 0 ? 0 : index - count, index - 1);
@@ -1235,10 +1235,10 @@ internal class CellRunList : CollectionBase
 		for (int i = 0; i < Count; i++)
 		{
 			Track block = BlockAt(i);
-			for (int j = 0; j < block.Count; j++)
+			for (int j = 0; j < block.Count(); j++)
 			{
 				Cell cell = block.GetEvent(j);
-				if (!cell.HasData)
+				if (!cell.HasData())
 					continue;
 				RangeBounds bounds = cell.Handle().Range;
 				if (range.FirstX > bounds.FirstX || range.LastX < bounds.LastX || range.FirstY > bounds.FirstY)
@@ -1252,7 +1252,7 @@ internal class CellRunList : CollectionBase
 		for (int i = 0; i < Count; i++)
 		{
 			Track block = BlockAt(i);
-			for (int j = 0; j < block.Count; j++)
+			for (int j = 0; j < block.Count(); j++)
 			{
 				Cell cell = block.GetEvent(j);
 				cell.InsertColumns(range, count, sheet, true);
@@ -1266,7 +1266,7 @@ internal class CellRunList : CollectionBase
 		for (int i = 0; i < Count; i++)
 		{
 			Track block = BlockAt(i);
-			for (int j = 0; j < block.Count; j++)
+			for (int j = 0; j < block.Count(); j++)
 			{
 				Cell cell = block.GetEvent(j);
 				if (cell.ValueKind2 == FillMode3.Formula)
@@ -1294,7 +1294,7 @@ internal class CellRunList : CollectionBase
 						AttributeValue entry = formats.ReadEntry(index);
 						if (entry.GetCode() < firstColumn)
 							break;
-						if (!entry.IsHandleValid)
+						if (!entry.IsHandleValid())
 							continue;
 
 						if (entry.GetCode() > lastColumn)
@@ -1310,7 +1310,7 @@ internal class CellRunList : CollectionBase
 						if (moved > 16383)
 							continue;
 						int movedIndex = formats.FindIndexInRange(moved, index, upper);
-						if (movedIndex == -1 || !formats.ReadEntry(movedIndex).IsHandleValid)
+						if (movedIndex == -1 || !formats.ReadEntry(movedIndex).IsHandleValid())
 							ApplyColumnFormat(range, null, moved);
 					}
 				}
@@ -1320,7 +1320,7 @@ internal class CellRunList : CollectionBase
 					Track block = BlockAt(i);
 					int first = -1;
 					int last = -1;
-					for (int j = 0; j < block.Count; j++)
+					for (int j = 0; j < block.Count(); j++)
 					{
 						Cell cell = block.GetEvent(j);
 						if (!cell.DeleteColumns(range, shift, Owner.Document(), true))
@@ -1347,7 +1347,7 @@ internal class CellRunList : CollectionBase
 					Track block = BlockAt(index);
 					if (block.channel <= firstRow)
 						break;
-					if (!block.HasSelection)
+					if (!block.HasSelection())
 						continue;
 
 					if (block.channel > lastRow)
@@ -1360,7 +1360,7 @@ internal class CellRunList : CollectionBase
 					int upper = index + shift < Count ? index + shift : Count - 1;
 					int moved = block.channel + shift;
 					int movedIndex = SearchBlockIndex(moved, index, upper);
-					if (movedIndex == -1 || !BlockAt(movedIndex).HasSelection)
+					if (movedIndex == -1 || !BlockAt(movedIndex).HasSelection())
 						ApplyRowFormat(range, null, moved);
 				}
 
@@ -1371,7 +1371,7 @@ internal class CellRunList : CollectionBase
 					Track target = null;
 					int first = -1;
 					int last = -1;
-					for (int j = 0; j < block.Count; j++)
+					for (int j = 0; j < block.Count(); j++)
 					{
 						Cell cell = block.GetEvent(j);
 						int result = cell.DeleteRows(range, shift, Owner.Document(), true);
@@ -1386,7 +1386,7 @@ internal class CellRunList : CollectionBase
 								if (blockCount != Count)
 									i++;
 							}
-							Cell copy = target.InsertEvent(cell.Column, false, true);
+							Cell copy = target.InsertEvent(cell.Column(), false, true);
 							copy.SetState(cell.GetState());
 							copy.Value = cell.Value;
 						}
@@ -1418,8 +1418,8 @@ internal class CellRunList : CollectionBase
 				continue;
 			if (format != null)
 			{
-				if (format.HasSelection)
-					cell.SetState(format.Velocity);
+				if (format.HasSelection())
+					cell.SetState(format.Velocity());
 			}
 			else
 			{
@@ -1437,7 +1437,7 @@ internal class CellRunList : CollectionBase
 				continue;
 			if (format != null)
 			{
-				if (format.IsHandleValid)
+				if (format.IsHandleValid())
 					cell.SetState(format.GetHandle());
 			}
 			else
@@ -1453,7 +1453,7 @@ internal class CellRunList : CollectionBase
 		for (int i = 0; i < Count; i++)
 		{
 			Track block = BlockAt(i);
-			for (int j = 0; j < block.Count; j++)
+			for (int j = 0; j < block.Count(); j++)
 			{
 				Cell cell = block.GetEvent(j);
 				if (!cell.IsRecord())
@@ -1461,7 +1461,7 @@ internal class CellRunList : CollectionBase
 
 				if (cell.Handle == null)
 				{
-					byte[] data = cell.RawData;
+					byte[] data = cell.RawData();
 					if (SerializerDispatch.IsValid(data, -1, -1, context))
 						cell.SetObject(cell.ComputedValue);
 					continue;
@@ -1487,8 +1487,8 @@ internal class CellRunList : CollectionBase
 					continue;
 				}
 
-				int hostRow = cell.Row;
-				int hostColumn = cell.Column;
+				int hostRow = cell.Row();
+				int hostColumn = cell.Column();
 				for (int row = bounds.FirstX; row <= bounds.LastX; row++)
 				{
 					Track rowBlock = FindOrInsertBlock(row, true, false);
@@ -1499,7 +1499,7 @@ internal class CellRunList : CollectionBase
 						Cell target = rowBlock.FindEventAtOrAfter(column);
 						if (target == null || !target.IsRecord())
 							continue;
-						byte[] formula = target.RawData;
+						byte[] formula = target.RawData();
 						if (!context.FormulaReader.HasToken(1, formula))
 							continue;
 						int referenceRow;
@@ -1528,7 +1528,7 @@ internal class CellRunList : CollectionBase
 			block = BlockAt(index);
 			if (block.channel > 65535)
 			{
-				removed += block.Count;
+				removed += block.Count();
 				block.Clear();
 				continue;
 			}
@@ -1544,23 +1544,23 @@ internal class CellRunList : CollectionBase
 			}
 
 			kept = false;
-			for (int i = block.Count - 1; i >= 0; i--)
+			for (int i = block.Count() - 1; i >= 0; i--)
 			{
 				cell = block.GetEvent(i);
-				if (cell.Column > 255)
+				if (cell.Column() > 255)
 					continue;
 				kept = true;
-				if (i != block.Count - 1)
+				if (i != block.Count() - 1)
 				{
-					removed += block.Count - i - 1;
-					block.RemoveSpan(i + 1, block.Count - i - 1);
+					removed += block.Count() - i - 1;
+					block.RemoveSpan(i + 1, block.Count() - i - 1);
 				}
 				break;
 			}
 
 			if (!kept)
 			{
-				removed += block.Count;
+				removed += block.Count();
 				block.Clear();
 			}
 		}
@@ -1576,7 +1576,7 @@ internal class CellRunList : CollectionBase
 			for (int i = Count - 1; i >= 0; i--)
 			{
 				Track block = BlockAt(i);
-				ArrayList cells = block.Events;
+				ArrayList cells = block.Events();
 				for (int j = cells.Count - 1; j >= 0; j--)
 				{
 					Cell cell = (Cell)cells[j];
@@ -1595,7 +1595,7 @@ internal class CellRunList : CollectionBase
 			for (int i = 0; i < Count; i++)
 			{
 				Track block = BlockAt(i);
-				ArrayList cells = block.Events;
+				ArrayList cells = block.Events();
 				for (int j = cells.Count - 1; j >= 0; j--)
 				{
 					Cell cell = (Cell)cells[j];
@@ -1612,7 +1612,7 @@ internal class CellRunList : CollectionBase
 		for (int i = Count - 1; i >= 0; i--)
 		{
 			Track block = BlockAt(i);
-			if (block.HasEvents)
+			if (block.HasEvents())
 				return block.channel;
 		}
 		return fallback;
@@ -1626,15 +1626,15 @@ internal class CellRunList : CollectionBase
 			for (int i = 0; i < Count; i++)
 			{
 				Track block = BlockAt(i);
-				ArrayList cells = block.Events;
+				ArrayList cells = block.Events();
 				for (int j = cells.Count - 1; j >= 0; j--)
 				{
 					Cell cell = (Cell)cells[j];
-					if (cell.Column < last)
+					if (cell.Column() < last)
 						break;
 					if (cell.ValueKind2 == FillMode3.Blank)
 						continue;
-					last = cell.Column;
+					last = cell.Column();
 					break;
 				}
 			}
@@ -1650,18 +1650,18 @@ internal class CellRunList : CollectionBase
 			for (int i = 0; i < Count; i++)
 			{
 				Track block = BlockAt(i);
-				ArrayList cells = block.Events;
+				ArrayList cells = block.Events();
 				for (int j = 0; j < cells.Count; j++)
 				{
 					Cell cell = (Cell)cells[j];
 					if (cell.ValueKind2 == FillMode3.Blank)
 					{
-						if (cell.Column > first)
+						if (cell.Column() > first)
 							break;
 						continue;
 					}
-					if (cell.Column < first)
-						first = cell.Column;
+					if (cell.Column() < first)
+						first = cell.Column();
 					break;
 				}
 			}

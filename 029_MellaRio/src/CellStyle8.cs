@@ -258,7 +258,7 @@ internal class CellStyle8
 
     internal void ApplyFrom(CellFormat7 format)
     {
-        FontInfo2 font = format.Rules;
+        FontInfo2 font = format.Rules();
         if (font != null)
         {
             this.ExportTo(font);

@@ -479,7 +479,7 @@ internal partial class CellStyle9
 				}
 				if (column > track.Channel())
 				{
-					column = track.Channel;
+					column = track.Channel();
 				}
 				return column;
 			}

@@ -152,7 +152,7 @@ internal class CellViewport : ITextLayout
     {
         get
         {
-            if ((this.kind == AreaKind.PlotArea || this.kind == AreaKind.Legend) && !this.IsEnabled && this.width + this.Left > 4000)
+            if ((this.kind == AreaKind.PlotArea || this.kind == AreaKind.Legend) && !this.IsEnabled() && this.width + this.Left > 4000)
             {
                 return 4000 - this.Left;
             }
@@ -171,7 +171,7 @@ internal class CellViewport : ITextLayout
     {
         get
         {
-            if ((this.kind == AreaKind.PlotArea || this.kind == AreaKind.Legend) && !this.IsEnabled && this.height + this.GetLineCount() > 4000)
+            if ((this.kind == AreaKind.PlotArea || this.kind == AreaKind.Legend) && !this.IsEnabled() && this.height + this.GetLineCount() > 4000)
             {
                 return 4000 - this.GetLineCount();
             }
@@ -322,7 +322,7 @@ internal class CellViewport : ITextLayout
         {
             if (this.source is ChartSeries2)
             {
-                token = ((ChartSeries2)this.source).LastToken;
+                token = ((ChartSeries2)this.source).LastToken();
             }
             else
             {
@@ -482,7 +482,7 @@ internal class CellViewport : ITextLayout
         {
             if (this.source is ChartSeries2)
             {
-                token = ((ChartSeries2)this.source).LastToken;
+                token = ((ChartSeries2)this.source).LastToken();
             }
             else
             {

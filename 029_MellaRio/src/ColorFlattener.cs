@@ -43,26 +43,26 @@ internal class ColorFlattener
 
     internal static void CollectStyles(CellFormat7 format, System.Collections.ArrayList colors)
     {
-        AddColors(format.Rules, colors);
+        AddColors(format.Rules(), colors);
         // A superscript format adds both colours and returns before the fill pattern is looked at.
         if (format.IsSuperscript())
         {
-            AddUniqueColor(colors, format.BackColor);
-            AddUniqueColor(colors, format.FontColor);
+            AddUniqueColor(colors, format.BackColor());
+            AddUniqueColor(colors, format.FontColor());
             return;
         }
-        switch (format.PatternKind)
+        switch (format.PatternKind())
         {
             // With no fill pattern, no colour is added beyond those from the rules.
             case FillPattern3.None:
                 return;
             // A solid fill shows only its back colour, so the font colour is not collected here.
             case FillPattern3.Solid:
-                AddUniqueColor(colors, format.BackColor);
+                AddUniqueColor(colors, format.BackColor());
                 return;
             default:
-                AddUniqueColor(colors, format.BackColor);
-                AddUniqueColor(colors, format.FontColor);
+                AddUniqueColor(colors, format.BackColor());
+                AddUniqueColor(colors, format.FontColor());
                 return;
         }
     }
@@ -75,20 +75,20 @@ internal class ColorFlattener
     {
         if (format.IsPropertySet(RecordKind4.Font))
         {
-            AddColors(format.Rules, colors);
+            AddColors(format.Rules(), colors);
         }
         if (format.IsPropertySet(RecordKind4.BackColor))
         {
-            AddUniqueColor(colors, format.BackColor);
+            AddUniqueColor(colors, format.BackColor());
         }
         if (format.IsPropertySet(RecordKind4.FontColor))
         {
-            AddUniqueColor(colors, format.FontColor);
+            AddUniqueColor(colors, format.FontColor());
         }
         if (format.IsSuperscript())
         {
-            AddUniqueColor(colors, format.BackColor);
-            AddUniqueColor(colors, format.FontColor);
+            AddUniqueColor(colors, format.BackColor());
+            AddUniqueColor(colors, format.FontColor());
         }
     }
 
@@ -246,7 +246,7 @@ internal class ColorFlattener
             return;
         }
         // Automatic colours are skipped, as are records that have no colour.
-        if (record.IsAutomatic)
+        if (record.IsAutomatic())
         {
             return;
         }

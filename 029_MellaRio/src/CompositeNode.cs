@@ -35,7 +35,7 @@ internal class CompositeNode : IRowCollection
             {
                 continue;
             }
-            int blockFirst = current.FirstIndex;
+            int blockFirst = current.FirstIndex();
             if (blockFirst <= -1)
             {
                 blocks[i] = null;
@@ -44,15 +44,15 @@ internal class CompositeNode : IRowCollection
             first = i * blockSize + blockFirst;
             if (previous < 0)
             {
-                previous = i * blockSize + current.PreviousIndex;
+                previous = i * blockSize + current.PreviousIndex();
             }
             if (next > 0)
             {
-                next = Math.Min(current.NextIndex, next);
+                next = Math.Min(current.NextIndex(), next);
             }
             if (last < maxColumn)
             {
-                last = Math.Max(current.LastIndex, last);
+                last = Math.Max(current.LastIndex(), last);
             }
         }
         if (first >= 0)
@@ -183,17 +183,17 @@ internal class CompositeNode : IRowCollection
 
     public IRangeFormatter Current
     {
-        get { return this.current.Current; }
+        get { return this.current.Current(); }
     }
 
     public int Start
     {
-        get { return this.blockSize * this.currentBlock + this.current.Start; }
+        get { return this.blockSize * this.currentBlock + this.current.Start(); }
     }
 
     public int End
     {
-        get { return this.current.End; }
+        get { return this.current.End(); }
     }
 
     public IRowCollection Slice(int index)

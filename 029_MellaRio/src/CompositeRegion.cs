@@ -18,8 +18,8 @@ internal class CompositeRegion : IRowCollection
 		// -1 means no enumeration is active until Reset is called.
 		current = -1;
 		ArrayList arrayList = new ArrayList();
-		Collect(token.LeftChild, cell, kind, arrayList);
-		Collect(token.RightChild, cell, kind, arrayList);
+		Collect(token.LeftChild(), cell, kind, arrayList);
+		Collect(token.RightChild(), cell, kind, arrayList);
 		if (arrayList.Count > 0)
 		{
 			int num = 0;
@@ -28,7 +28,7 @@ internal class CompositeRegion : IRowCollection
 			for (int i = 0; i < regions.Length; i++)
 			{
 				regions[i] = (IRowCollection)arrayList[i];
-				num += regions[i].Rank;
+				num += regions[i].Rank();
 				// For regions of ranks 3 and 2, offsets become {3, 5}, so Count is 5.
 				offsets[i] = num;
 			}
@@ -172,7 +172,7 @@ internal class CompositeRegion : IRowCollection
 			{
 				return null;
 			}
-			return regions[current].Current;
+			return regions[current].Current();
 		}
 	}
 
@@ -221,7 +221,7 @@ internal class CompositeRegion : IRowCollection
 			{
 				for (int num = regions.Length - 1; num > -1; num--)
 				{
-					int i = regions[num].FirstIndex;
+					int i = regions[num].FirstIndex();
 					if (i > -1)
 					{
 						// Scans regions from last to first, so the highest index in the latest
@@ -250,10 +250,10 @@ internal class CompositeRegion : IRowCollection
 			{
 				for (int num = 0; num < regions.Length; num++)
 				{
-					int i = regions[num].FirstIndex;
+					int i = regions[num].FirstIndex();
 					if (i > -1)
 					{
-						i = (regions[num].PreviousIndex + 1) * (regions[num].NextIndex + 1) - 1;
+						i = (regions[num].PreviousIndex() + 1) * (regions[num].NextIndex() + 1) - 1;
 						if (i > 0)
 						{
 							if (num > 0)
@@ -294,13 +294,13 @@ internal class CompositeRegion : IRowCollection
 			ReferenceToken reference = ((token.TokenCode != 16) ? null : ((ReferenceToken)token));
 			if (reference != null)
 			{
-				Collect(reference.LeftChild, cell, kind, list);
-				Collect(reference.RightChild, cell, kind, list);
+				Collect(reference.LeftChild(), cell, kind, list);
+				Collect(reference.RightChild(), cell, kind, list);
 				return;
 			}
 			IRowCollection rows = token.GetRows(cell, kind);
 			// Empty ranges are dropped so they never take part in offsets.
-			if (rows.Rank > 0)
+			if (rows.Rank() > 0)
 			{
 				list.Add(rows);
 			}

@@ -375,7 +375,7 @@ internal class CompoundFile2 : IStreamContainer
 		if (_miniFat == null)
 			_miniFat = new FatTable(_miniStream, _header.MiniSectorShift, 0);
 
-		int sectorSize = _miniFat.SectorSize;
+		int sectorSize = _miniFat.SectorSize();
 
 		// Get count for write.
 		long entryLength = entry.StreamSize;
@@ -404,7 +404,7 @@ internal class CompoundFile2 : IStreamContainer
 		}
 
 		long position = table.GetSectorOffset(sector);
-		int size = table.SectorSize;
+		int size = table.SectorSize();
 		byte[] buffer = new byte[size];
 		long sourcePosition = sourceStream.Position;
 
@@ -609,7 +609,7 @@ internal class CompoundFile2 : IStreamContainer
 		}
 
 		int sector = entry.StartSector;
-		int chainSectorSize = _sectors.SectorSize;
+		int chainSectorSize = _sectors.SectorSize();
 		int chainOffset = chainSectorSize;
 
 		SeekSector(entry, position, ref chainOffset, ref sector);
@@ -640,7 +640,7 @@ internal class CompoundFile2 : IStreamContainer
 	/// </summary>
 	private void SeekSector(DirectoryEntry entry, long position, ref int chainOffset, ref int sector)
 	{
-		int sectorSize = _sectors.SectorSize;
+		int sectorSize = _sectors.SectorSize();
 
 		if (entry.CachedSector >= 0)
 		{

@@ -83,7 +83,7 @@ internal partial class ConditionalFormat
         }
         ItemCursor cursor = new ItemCursor( this.conditions, key );
         cursor.Index = index;
-        cursor.PendingItem = shape;
+        cursor.PendingItem(shape);
         conditions.AddEntry( cursor );
     }
 }

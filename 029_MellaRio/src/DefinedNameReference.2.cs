@@ -513,7 +513,7 @@ internal partial class DefinedNameReference : NodeBase
 				builder.Append(nameRecord.Book.SheetAt(sheet).Name());
 				builder.Append('!');
 			}
-			else if (this.nameIndex < 0 || cell.Index != sheet)
+			else if (this.nameIndex < 0 || cell.Index() != sheet)
 			{
 				builder.Append(cell.QuoteString(cell.Table().SheetAt(sheet).Name()));
 				builder.Append('!');

@@ -257,7 +257,7 @@ class Entry2
 		// re-encoding.
 		if (template.Handle != null && template.Handle.IsHidden)
 		{
-			Content = CellFormulaCodec.ConvertBytesBetweenVersions(source.Context().Context(), target.Context().Context(), source.RawData, -1, 0, 0);
+			Content = CellFormulaCodec.ConvertBytesBetweenVersions(source.Context().Context(), target.Context().Context(), source.RawData(), -1, 0, 0);
 			if (source.Handle != null)
 			{
 				Handle = new ShapeRecord();
@@ -290,7 +290,7 @@ class Entry2
 			{
 				return false;
 			}
-			Content = CellFormulaCodec.ConvertBytesBetweenVersions(source.Context().Context(), target.Context().Context(), source.RawData, -1, 0, 0);
+			Content = CellFormulaCodec.ConvertBytesBetweenVersions(source.Context().Context(), target.Context().Context(), source.RawData(), -1, 0, 0);
 			if (source.Handle != null)
 			{
 				Handle = new ShapeRecord();

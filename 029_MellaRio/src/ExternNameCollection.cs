@@ -71,7 +71,7 @@ internal class ExternNameCollection : CollectionExtended<ExternName>, IClonePare
             throw new ArgumentNullException(RecordTableEnumerator.b("", 12));
         }
         XlsWorkbook workbook = this.externWorkbook.Workbook;
-        if (!record.NeedDataArray && this.ContainsName(record.Name))
+        if (!record.NeedDataArray && this.ContainsName(record.Name()))
         {
             if (!workbook.Loading)
             {

@@ -65,7 +65,7 @@ internal partial class FillFormat3
 	{
 		get
 		{
-			return Math.Round(1.0 - Opacity, 2);
+			return Math.Round(1.0 - Opacity(), 2);
 		}
 		set
 		{

@@ -225,7 +225,7 @@ internal class FlagRecordWriter : PacketBase
 		if (m_format.IsSet(RecordKind4.FontColor))
 		{
 			// 32767 is the fallback index passed when the color does not resolve.
-			color = m_format.ResolveColor(m_format.Rules().Color, 32767);
+			color = m_format.ResolveColor(m_format.Rules().Color(), 32767);
 		}
 		Array.Copy(BitConverter.GetBytes(color), 0, data, m_offset + 80, 4);
 		for (int i = 0; i < 4; i++)

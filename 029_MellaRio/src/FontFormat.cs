@@ -786,7 +786,7 @@ internal class FontFormat
         SheetShape graphProps = this.tag as SheetShape;
         if (graphProps != null)
         {
-            if (!graphProps.IsLocked)
+            if (!graphProps.IsLocked())
             {
                 graphProps.IsLocked(true);
             }

@@ -1251,7 +1251,7 @@ internal partial class FontInfo2
 		{
 			builder.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));
 		}
-		switch (UnderlineKind)
+		switch (UnderlineKind())
 		{
 			case MellaRio.FontUnderlineType.Single:
 				builder.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key));

@@ -218,7 +218,7 @@ internal class FormatTable : XlsObject
 		index++;
 		FormatRecord obj = (FormatRecord)RecordFactory.GetRecord(TBIFFRecord.Format);
 		obj.Text(formatString);
-		obj.Code = index;
+		obj.Code(index);
 		AddRecord(obj);
 		return index;
 	}
@@ -249,7 +249,7 @@ internal class FormatTable : XlsObject
 		int num3 = defaultFormats.Length;
 		while (num2 < num3)
 		{
-			record.Code = num;
+			record.Code(num);
 			record.Text(defaultFormats[num2]);
 			if (!formatsByIndex.Contains(record.Code))
 			{

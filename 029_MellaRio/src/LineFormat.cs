@@ -107,9 +107,9 @@ internal class LineFormat : ICloneable, BorderWriter
     {
         if (this.HasKind != otherlines.HasKind)
             return false;
-        if (!this.HasKind)
+        if (!this.HasKind())
             return true;
-        if (!otherlines.HasKind)
+        if (!otherlines.HasKind())
             return true;
         if (this.Kind() != otherlines.Kind())
             return false;
@@ -373,7 +373,7 @@ internal class LineFormat : ICloneable, BorderWriter
     {
         LayoutSettings ends = this.Ends();
         pen.DashCap = DashCap.Round;
-        switch (ends.Theme)
+        switch (ends.Theme())
         {
             case ItemStyle.Dash:
                 pen.DashStyle = DashStyle.Custom;
@@ -410,7 +410,7 @@ internal class LineFormat : ICloneable, BorderWriter
                 break;
         }
 
-        switch (ends.Palette)
+        switch (ends.Palette())
         {
             case Alignment7.Triple:
                 pen.CompoundArray = new float[] { 0, 0.16666667f, 0.33333334f, 0.6666667f, 0.8333333f, 1 };
@@ -438,9 +438,9 @@ internal class LineFormat : ICloneable, BorderWriter
             this.SetArrowHead(pen, ends.StartFlow, ends.Alignment, ends.Unit, true);
         }
 
-        if (ends.Flow != ArrowHead.None)
+        if (ends.Flow() != ArrowHead.None)
         {
-            this.SetArrowHead(pen, ends.Flow, ends.Anchor, ends.Scale(), false);
+            this.SetArrowHead(pen, ends.Flow(), ends.Anchor(), ends.Scale(), false);
         }
     }
 
@@ -530,7 +530,7 @@ internal class LineFormat : ICloneable, BorderWriter
 
     internal bool HasVisibleLine()
     {
-        if (!HasKind)
+        if (!HasKind())
             return false;
         if (ComputeWidth() > 0)
         {

@@ -17,7 +17,7 @@ internal class MappedValuePayload : BiffRecord {
         if (withColumn) {
             recordId = 1;
             data = new byte[8];
-            Array.Copy(BitConverter.GetBytes(cell.Column), 0, data, 0, 4);
+            Array.Copy(BitConverter.GetBytes(cell.Column()), 0, data, 0, 4);
             offset = 4;
         }
         else {

@@ -161,7 +161,7 @@ internal class CellEntry2
     }
     internal FontInfo2 DefaultOptions()
     {
-        return Format.CurrentRange;
+        return Format.CurrentRange();
     }
 
     internal int Flags
@@ -183,11 +183,11 @@ internal class CellEntry2
     {
         get
         {
-            return !body.IsHidden;
+            return !body.IsHidden();
         }
         set
         {
-            body.IsHidden = !value;
+            body.IsHidden(!value);
         }
     }
 

@@ -341,22 +341,22 @@ internal class ConditionCollection : CollectionBase
 			switch (kind)
 			{
 				case TableStyleKind.Day:
-					matches = spec.Year == year && spec.Month == month && spec.Day == day;
+					matches = spec.Year() == year && spec.Month() == month && spec.Day() == day;
 					break;
 				case TableStyleKind.Hour:
-					matches = spec.Year == year && spec.Month == month && spec.Day == day && spec.Hour == hour;
+					matches = spec.Year() == year && spec.Month() == month && spec.Day() == day && spec.Hour() == hour;
 					break;
 				case TableStyleKind.Minute:
-					matches = spec.Year == year && spec.Month == month && spec.Day == day && spec.Hour == hour && spec.Minute == minute;
+					matches = spec.Year() == year && spec.Month() == month && spec.Day() == day && spec.Hour() == hour && spec.Minute() == minute;
 					break;
 				case TableStyleKind.Month:
-					matches = spec.Year == year && spec.Month == month;
+					matches = spec.Year() == year && spec.Month() == month;
 					break;
 				case TableStyleKind.Second:
-					matches = spec.Year == year && spec.Month == month && spec.Day == day && spec.Hour == hour && spec.Minute == minute && spec.Second == second;
+					matches = spec.Year() == year && spec.Month() == month && spec.Day() == day && spec.Hour() == hour && spec.Minute() == minute && spec.Second() == second;
 					break;
 				case TableStyleKind.Year:
-					matches = spec.Year == year;
+					matches = spec.Year() == year;
 					break;
 				default:
 					matches = false;

@@ -551,8 +551,8 @@ internal class BatteryShape : ShapeRenderer3
 	{
 		float num = StartX;
 		float num2 = StartY;
-		float num3 = Shape.ContentWidth;
-		float num4 = Shape.ContentHeight;
+		float num3 = Shape.ContentWidth();
+		float num4 = Shape.ContentHeight();
 		float num6 = 0f;
 		float num7 = 0f;
 		float num5 = Math.Min(num3, num4);

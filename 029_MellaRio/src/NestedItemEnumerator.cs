@@ -28,15 +28,15 @@ internal partial class NestedItemEnumerator : IEnumerator {
         trackIndex++;
         while (trackIndex < runs.Count) {
             Track track = runs.BlockAt(trackIndex);
-            if (track.Id >= range.FirstX) {
-                if (track.Id > range.LastX)
+            if (track.Id() >= range.FirstX) {
+                if (track.Id() > range.LastX)
                     break;
-                cells = track.Events;
+                cells = track.Events();
                 if (cells != null && cells.Count > 0) {
                     for (cellIndex = 0; cellIndex < cells.Count; cellIndex++) {
                         Cell cell = (Cell)cells[cellIndex];
-                        if (cell.Column >= range.FirstY) {
-                            if (cell.Column <= range.LastY)
+                        if (cell.Column() >= range.FirstY) {
+                            if (cell.Column() <= range.LastY)
                                 return true;
                             break;
                         }

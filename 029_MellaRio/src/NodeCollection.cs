@@ -219,7 +219,7 @@ internal class NodeCollection : CollectionBase {
       int row;
       int column;
       node.GetAnchor(out row, out column);
-      bool hasData = node.HasValidData;
+      bool hasData = node.HasValidData();
       ArrayList moved = new ArrayList();
       ArrayList remaining = new ArrayList();
       switch (anchor) {
@@ -379,7 +379,7 @@ internal class NodeCollection : CollectionBase {
     int column;
     for (int i = 0;i < Count;i ++) {
       this[i].GetAnchor(out row, out column);
-      if (this[i].IsValidBytes) {
+      if (this[i].IsValidBytes()) {
         return true;
       }
     }

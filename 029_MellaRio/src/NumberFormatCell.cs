@@ -71,7 +71,7 @@ internal class NumberFormatCell: XlsObject, INumberFormat, ICloneParent
 
 		m_formatRecord = (FormatRecord)RecordFactory.GetRecord(TBIFFRecord.Format);
 
-		m_formatRecord.Code = index;
+		m_formatRecord.Code(index);
 		m_formatRecord.Text(formatString);
 	}
 	#endregion 
@@ -84,7 +84,7 @@ internal class NumberFormatCell: XlsObject, INumberFormat, ICloneParent
 		if (table == null)
 			throw new ArgumentNullException("parent");
 
-		m_formatCollection = table.Collection;
+		m_formatCollection = table.Collection();
 	}
 	#endregion
 	#region INumberFormat Members
@@ -94,7 +94,7 @@ internal class NumberFormatCell: XlsObject, INumberFormat, ICloneParent
 	{
 		get
 		{
-			return m_formatRecord.Code;
+			return m_formatRecord.Code();
 		}
 	}
 

@@ -14,7 +14,7 @@ class PairCollection : System.Collections.CollectionBase
         //Управление поиска в коллекции
         for (int i = 0; i < Count; i++)
         {
-            if (this[i].Label != name)
+            if (this[i].Label() != name)
                 continue;
 
             this[i].Text(value);
@@ -23,7 +23,7 @@ class PairCollection : System.Collections.CollectionBase
 
         //Создание нового item-а
         item = new LabeledValue();
-        item.Label = name;
+        item.Label(name);
         item.Text(value);
         this.InnerList.Add(item);
         return this.InnerList.Count - 1;
@@ -47,7 +47,7 @@ class PairCollection : System.Collections.CollectionBase
         {
             if (num >= Count)
                 return null;
-            if (this[num].Label == name)
+            if (this[num].Label() == name)
                 break;
             num++;
         }

@@ -51,7 +51,7 @@ internal class PayloadResource : RecordKey {
         if (entries != null) {
             for (int i = 0; i < entries.Count; i++) {
                 CellReference cr = (CellReference)entries[i];
-                SpreadsheetUtilities.CopyStyleFlagsToTarget(nextShrObj, cr.Target, nextShrId);
+                SpreadsheetUtilities.CopyStyleFlagsToTarget(nextShrObj, cr.Target(), nextShrId);
             }
         }
         // Parsed entries and the raw payload are relocated independently; either, both or neither
@@ -137,7 +137,7 @@ internal class PayloadResource : RecordKey {
         var crsTmps = others.BuildEntries(wbFrom.Context().aedy(), wbFrom);
         for (int i = 0; i < crsTmps.Count; ++i) {
             var crTmp = (CellReference)crsTmps[i];
-            var cr = new CellReference(crTmp.Row, crTmp.Column, wbTo.Context().aedy(), false);
+            var cr = new CellReference(crTmp.Row(), crTmp.Column(), wbTo.Context().aedy(), false);
             cr.Target.CopyFrom(crTmp.CurrentTarget);
             this.entries.Add(cr);
         }
@@ -153,8 +153,8 @@ internal class PayloadResource : RecordKey {
             var crsLast = (CellReference)entries[0];
             // Entries are expected to cover the whole text, so a gap before the first entry gets a
             // default-styled filler at position 0.
-            if (crsLast.Row > 0) {
-                var crNew = new CellReference(0, crsLast.Row, sst, false);
+            if (crsLast.Row() > 0) {
+                var crNew = new CellReference(0, crsLast.Row(), sst, false);
                 crNew.Target.CopyFrom(wb.CloneRange().Rules);
                 entries.Insert(0, crNew);
             }

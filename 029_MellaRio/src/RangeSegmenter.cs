@@ -27,7 +27,7 @@ internal class RangeSegmenter
         }
         foreach (CellReference datarange in cell.segments)
         {
-            CellReference uc = this.FindOrAddSegment(datarange.Row, datarange.Column);
+            CellReference uc = this.FindOrAddSegment(datarange.Row(), datarange.Column());
             uc.CopyFrom(datarange);
         }
     }
@@ -185,11 +185,11 @@ internal class RangeSegmenter
             for (int index = 0; index < this.segments.Count; ++index)
             {
                 uc = (CellReference)this.segments[index];
-                if (uc.Column != last_col)
+                if (uc.Column() != last_col)
                 {
                     continue;
                 }
-                if (uc.Row != colx)
+                if (uc.Row() != colx)
                 {
                     continue;
                 }
@@ -219,19 +219,19 @@ internal class RangeSegmenter
             for (int index2 = index + 1; index2 < this.segments.Count; index2++)
             {
                 CellReference datarange = (CellReference)this.segments[index2];
-                if (out_data.Row > datarange.Row)
+                if (out_data.Row() > datarange.Row())
                 {
-                    if (datarange.Row + datarange.Column <= out_data.Row)
+                    if (datarange.Row() + datarange.Column() <= out_data.Row())
                     {
                         continue;
                     }
-                    int outEnd = out_data.Row + out_data.Column;
-                    int dataEnd = datarange.Row + datarange.Column;
-                    datarange.Column(out_data.Row - datarange.Row);
+                    int outEnd = out_data.Row() + out_data.Column();
+                    int dataEnd = datarange.Row() + datarange.Column();
+                    datarange.Column(out_data.Row() - datarange.Row());
                     FontInfo2 tailFont = out_data.Target();
                     FontInfo2 out_font = new FontInfo2(out_data.Owner, null, true);
-                    out_font.CopyFrom(out_data.Target);
-                    out_font.CopyPropertiesFrom(datarange.Target);
+                    out_font.CopyFrom(out_data.Target());
+                    out_font.CopyPropertiesFrom(datarange.Target());
                     out_data.Target(out_font);
                     if (outEnd > dataEnd)
                     {
@@ -240,7 +240,7 @@ internal class RangeSegmenter
                         outEnd = swap;
                         tailFont = datarange.Target();
                     }
-                    out_data.Column(outEnd - out_data.Row);
+                    out_data.Column(outEnd - out_data.Row());
                     if (outEnd != dataEnd)
                     {
                         CellReference tail = new CellReference(outEnd, dataEnd - outEnd, out_data.Owner, true);
@@ -251,24 +251,24 @@ internal class RangeSegmenter
                 }
                 else
                 {
-                    if (out_data.Row + out_data.Column <= datarange.Row)
+                    if (out_data.Row() + out_data.Column() <= datarange.Row())
                     {
                         continue;
                     }
                     if (out_data.Target.IsEquivalentTo(datarange.Target))
                     {
-                        if (out_data.Row + out_data.Column < datarange.Row + datarange.Column)
+                        if (out_data.Row() + out_data.Column() < datarange.Row() + datarange.Column())
                         {
-                            out_data.Column(datarange.Row + datarange.Column() - out_data.Row);
+                            out_data.Column(datarange.Row() + datarange.Column() - out_data.Row());
                         }
                         this.segments.RemoveAt(index2--);
                         continue;
                     }
-                    int outEnd = out_data.Row + out_data.Column;
-                    int dataEnd = datarange.Row + datarange.Column;
-                    if (datarange.Row != out_data.Row)
+                    int outEnd = out_data.Row() + out_data.Column();
+                    int dataEnd = datarange.Row() + datarange.Column();
+                    if (datarange.Row() != out_data.Row())
                     {
-                        out_data.Column(datarange.Row - out_data.Row);
+                        out_data.Column(datarange.Row() - out_data.Row());
                     }
                     else if (!removed)
                     {
@@ -278,8 +278,8 @@ internal class RangeSegmenter
                         removed = true;
                     }
                     FontInfo2 merged = new FontInfo2(out_data.Owner, null, true);
-                    merged.CopyFrom(out_data.Target);
-                    merged.CopyPropertiesFrom(datarange.Target);
+                    merged.CopyFrom(out_data.Target());
+                    merged.CopyPropertiesFrom(datarange.Target());
                     FontInfo2 tailFont = datarange.Target();
                     if (outEnd > dataEnd)
                     {
@@ -288,7 +288,7 @@ internal class RangeSegmenter
                         dataEnd = swap;
                         tailFont = out_data.Target();
                     }
-                    datarange.Column(outEnd - datarange.Row);
+                    datarange.Column(outEnd - datarange.Row());
                     datarange.Target(merged);
                     if (dataEnd != outEnd)
                     {
@@ -339,7 +339,7 @@ internal class RangeSegmenter
             {
                 CellReference second_range = (CellReference)this.segments[index + 1];
                 CellReference out_range = (CellReference)this.segments[index];
-                if (second_range.Row < out_range.Row)
+                if (second_range.Row() < out_range.Row())
                 {
                     this.segments[index + 1] = out_range;
                     this.segments[index] = second_range;
@@ -358,14 +358,14 @@ internal class RangeSegmenter
         for (int x = 0; x < this.segments.Count; x++)
         {
             CellReference range = (CellReference)this.segments[x];
-            if (range.Row != colx)
+            if (range.Row() != colx)
             {
-                CellReference newRange = new CellReference(colx, range.Row - colx, this.Context, true);
+                CellReference newRange = new CellReference(colx, range.Row() - colx, this.Context, true);
                 newRange.Target.CopyFrom(stream);
                 conformats.Add(newRange);
             }
             conformats.Add(range);
-            colx = range.Row + range.Column;
+            colx = range.Row() + range.Column();
         }
 
         string formula = this.Text();

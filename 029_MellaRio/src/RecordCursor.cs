@@ -20,7 +20,7 @@ internal class RecordCursor
         if (format.Text() == null)
         {
             this.text = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("\0", (ushort)7) + SpreadsheetHelpers.FormatInt(index);
-            if (format.SheetIndex >= 0 && format.SheetIndex < format.Workbook.GetFormats().Count)
+            if (format.SheetIndex() >= 0 && format.SheetIndex < format.Workbook.GetFormats().Count)
             {
                 parent = format.Workbook.GetFormats().GetAt(format.SheetIndex);
                 this.Label = parent.Text();
@@ -37,16 +37,16 @@ internal class RecordCursor
         }
 
         CellFormat7 defaultFormat = format.Workbook.GetDefaultFormat();
-        if (format.HasBottomBorder)
+        if (format.HasBottomBorder())
         {
-            this.Tracker = new CellFormatSnapshot2(format.Rules);
+            this.Tracker = new CellFormatSnapshot2(format.Rules());
         }
         else if (parent != null && format.ExistingRules != null)
         {
-            FontInfo2 baseFont = parent.HasBottomBorder ? parent.Rules : format.Workbook.GetDefaultFont();
+            FontInfo2 baseFont = parent.HasBottomBorder() ? parent.Rules : format.Workbook.GetDefaultFont();
             if (format.Rules.Index != 0 && !format.Rules.IsEqualWith(baseFont, format.Workbook.GetPalette(), format.Workbook.GetPalette()))
             {
-                this.Tracker = new CellFormatSnapshot2(format.Rules);
+                this.Tracker = new CellFormatSnapshot2(format.Rules());
             }
         }
 
@@ -54,7 +54,7 @@ internal class RecordCursor
         int row;
         string formula;
         format.Decompose(out row, out formula);
-        if (format.HasTopBorder || (parent != null && row != parent.OutlineLevel))
+        if (format.HasTopBorder() || (parent != null && row != parent.OutlineLevel()))
         {
             this.Reference = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("\0", (ushort)7) + row;
         }
@@ -68,15 +68,15 @@ internal class RecordCursor
             return;
         }
 
-        this.AlignmentChanged = this.Format.HasLeftBorder;
+        this.AlignmentChanged = this.Format.HasLeftBorder();
         if (!this.AlignmentChanged && parent != null)
         {
-            CellFormat7 source = parent.HasLeftBorder ? parent : defaultFormat;
-            if (format.VerticalAlignment != source.VerticalAlignment
-                || format.Indent != source.Indent
-                || format.Alignment != source.Alignment
-                || format.IsShrunk != source.IsShrunk
-                || format.IsUnderlined != source.IsUnderlined
+            CellFormat7 source = parent.HasLeftBorder() ? parent : defaultFormat;
+            if (format.VerticalAlignment() != source.VerticalAlignment()
+                || format.Indent() != source.Indent()
+                || format.Alignment() != source.Alignment()
+                || format.IsShrunk() != source.IsShrunk()
+                || format.IsUnderlined() != source.IsUnderlined()
                 || format.Rotation() != source.Rotation()
                 || format.IsWrapped != source.IsWrapped)
             {
@@ -84,27 +84,27 @@ internal class RecordCursor
             }
         }
 
-        this.BorderChanged = this.Format.HasRightBorder;
-        if (!this.BorderChanged && parent != null && !parent.HasRightBorder && format.HasAnnotation)
+        this.BorderChanged = this.Format.HasRightBorder();
+        if (!this.BorderChanged && parent() != null && !parent.HasRightBorder() && format.HasAnnotation)
         {
             this.BorderChanged = true;
         }
 
-        this.PatternChanged = this.Format.HasPattern;
+        this.PatternChanged = this.Format.HasPattern();
         if (!this.PatternChanged && parent != null)
         {
-            CellFormat7 source = parent.HasPattern ? parent : defaultFormat;
-            if (format.IsItalic() != source.IsItalic || format.IsLocked() != source.IsLocked())
+            CellFormat7 source = parent.HasPattern() ? parent : defaultFormat;
+            if (format.IsItalic() != source.IsItalic() || format.IsLocked() != source.IsLocked())
             {
                 this.PatternChanged = true;
             }
         }
 
-        this.DiagonalChanged = this.Format.HasDiagonal;
+        this.DiagonalChanged = this.Format.HasDiagonal();
         if (!this.DiagonalChanged && parent != null)
         {
-            CellFormat7 source = parent.HasDiagonal ? parent : defaultFormat;
-            if (format.PatternKind != source.PatternKind)
+            CellFormat7 source = parent.HasDiagonal() ? parent : defaultFormat;
+            if (format.PatternKind() != source.PatternKind())
             {
                 this.DiagonalChanged = true;
             }

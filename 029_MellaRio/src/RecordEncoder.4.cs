@@ -46,8 +46,8 @@ internal partial class RecordEncoder
 
 			if (firstWholeRow)
 			{
-				ReferenceCodec.WriteInt32Offset(data, 3, firstRow, ExtraFlagsA, firstRowAbsolute, IsFlagged);
-				ReferenceCodec.WriteInt32Offset(data, 7, lastRow, ExtraFlagsA, lastRowAbsolute, IsFlagged);
+				ReferenceCodec.WriteInt32Offset(data, 3, firstRow, ExtraFlagsA, firstRowAbsolute, IsFlagged());
+				ReferenceCodec.WriteInt32Offset(data, 7, lastRow, ExtraFlagsA, lastRowAbsolute, IsFlagged());
 				Array.Copy(BitConverter.GetBytes(16383), 0, data, 13, 2);
 				if (!firstRowAbsolute)
 				{
@@ -61,8 +61,8 @@ internal partial class RecordEncoder
 			else if (firstWholeColumn)
 			{
 				Array.Copy(BitConverter.GetBytes(1048575), 0, data, 7, 4);
-				ReferenceCodec.WriteShortOffsetAlt(data, 11, firstColumn, ExtraFlagsB, firstColumnAbsolute, IsFlagged);
-				ReferenceCodec.WriteShortOffsetAlt(data, 13, lastColumn, ExtraFlagsB, lastColumnAbsolute, IsFlagged);
+				ReferenceCodec.WriteShortOffsetAlt(data, 11, firstColumn, ExtraFlagsB, firstColumnAbsolute, IsFlagged());
+				ReferenceCodec.WriteShortOffsetAlt(data, 13, lastColumn, ExtraFlagsB, lastColumnAbsolute, IsFlagged());
 				if (!firstColumnAbsolute)
 				{
 					data[12] |= 64;
@@ -74,10 +74,10 @@ internal partial class RecordEncoder
 			}
 			else
 			{
-				ReferenceCodec.WriteInt32Offset(data, 3, firstRow, ExtraFlagsA, firstRowAbsolute, IsFlagged);
-				ReferenceCodec.WriteInt32Offset(data, 7, lastRow, ExtraFlagsA, lastRowAbsolute, IsFlagged);
-				ReferenceCodec.WriteShortOffsetAlt(data, 11, firstColumn, ExtraFlagsB, firstColumnAbsolute, IsFlagged);
-				ReferenceCodec.WriteShortOffsetAlt(data, 13, lastColumn, ExtraFlagsB, lastColumnAbsolute, IsFlagged);
+				ReferenceCodec.WriteInt32Offset(data, 3, firstRow, ExtraFlagsA, firstRowAbsolute, IsFlagged());
+				ReferenceCodec.WriteInt32Offset(data, 7, lastRow, ExtraFlagsA, lastRowAbsolute, IsFlagged());
+				ReferenceCodec.WriteShortOffsetAlt(data, 11, firstColumn, ExtraFlagsB, firstColumnAbsolute, IsFlagged());
+				ReferenceCodec.WriteShortOffsetAlt(data, 13, lastColumn, ExtraFlagsB, lastColumnAbsolute, IsFlagged());
 				if (!firstRowAbsolute)
 				{
 					data[12] |= 128;
@@ -192,8 +192,8 @@ internal partial class RecordEncoder
 
 			if (firstWholeRow)
 			{
-				ReferenceCodec.WriteInt32Offset(data, 3, firstRow, ExtraFlagsA, firstRowAbsolute, IsFlagged);
-				ReferenceCodec.WriteInt32Offset(data, 7, lastRow, ExtraFlagsA, lastRowAbsolute, IsFlagged);
+				ReferenceCodec.WriteInt32Offset(data, 3, firstRow, ExtraFlagsA, firstRowAbsolute, IsFlagged());
+				ReferenceCodec.WriteInt32Offset(data, 7, lastRow, ExtraFlagsA, lastRowAbsolute, IsFlagged());
 				Array.Copy(BitConverter.GetBytes(16383), 0, data, 13, 2);
 				if (!firstRowAbsolute)
 				{
@@ -207,8 +207,8 @@ internal partial class RecordEncoder
 			else if (firstWholeColumn)
 			{
 				Array.Copy(BitConverter.GetBytes(1048575), 0, data, 7, 4);
-				ReferenceCodec.WriteShortOffsetAlt(data, 11, firstColumn, ExtraFlagsB, firstColumnAbsolute, IsFlagged);
-				ReferenceCodec.WriteShortOffsetAlt(data, 13, lastColumn, ExtraFlagsB, lastColumnAbsolute, IsFlagged);
+				ReferenceCodec.WriteShortOffsetAlt(data, 11, firstColumn, ExtraFlagsB, firstColumnAbsolute, IsFlagged());
+				ReferenceCodec.WriteShortOffsetAlt(data, 13, lastColumn, ExtraFlagsB, lastColumnAbsolute, IsFlagged());
 				if (!firstColumnAbsolute)
 				{
 					data[12] |= 64;
@@ -220,10 +220,10 @@ internal partial class RecordEncoder
 			}
 			else
 			{
-				ReferenceCodec.WriteInt32Offset(data, 3, firstRow, ExtraFlagsA, firstRowAbsolute, IsFlagged);
-				ReferenceCodec.WriteInt32Offset(data, 7, lastRow, ExtraFlagsA, lastRowAbsolute, IsFlagged);
-				ReferenceCodec.WriteShortOffsetAlt(data, 11, firstColumn, ExtraFlagsB, firstColumnAbsolute, IsFlagged);
-				ReferenceCodec.WriteShortOffsetAlt(data, 13, lastColumn, ExtraFlagsB, lastColumnAbsolute, IsFlagged);
+				ReferenceCodec.WriteInt32Offset(data, 3, firstRow, ExtraFlagsA, firstRowAbsolute, IsFlagged());
+				ReferenceCodec.WriteInt32Offset(data, 7, lastRow, ExtraFlagsA, lastRowAbsolute, IsFlagged());
+				ReferenceCodec.WriteShortOffsetAlt(data, 11, firstColumn, ExtraFlagsB, firstColumnAbsolute, IsFlagged());
+				ReferenceCodec.WriteShortOffsetAlt(data, 13, lastColumn, ExtraFlagsB, lastColumnAbsolute, IsFlagged());
 				if (!firstRowAbsolute)
 				{
 					data[12] |= 128;

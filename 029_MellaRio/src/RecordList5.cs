@@ -233,7 +233,7 @@ internal class RecordList5 : CollectionBase
                 break;
             }
             case ValueKind4.Constant:
-                this[index].CellValue = formula.__n4b227777d4dd1fc61c6f884f();
+                this[index].CellValue(formula.__n4b227777d4dd1fc61c6f884f());
                 break;
             case ValueKind4.Reference:
             {
@@ -338,11 +338,11 @@ internal class RecordList5 : CollectionBase
                 int unused = 0;
                 int sheetIndex = 0;
                 formula.__n5feceb66ffc86f38d952786c(out unused, out sheetIndex);
-                if (sheetIndex != Context.Count)
+                if (sheetIndex != Context.Count())
                 {
-                    sheetName = Factory.rgm(sheetIndex).SheetName;
+                    sheetName = Factory.rgm(sheetIndex).SheetName();
                 }
-                else if (Factory.rgm(Context.Count).PrintMode == ErrorKind.Invalid)
+                else if (Factory.rgm(Context.Count()).PrintMode == ErrorKind.Invalid)
                 {
                     throw new CriteriaException(StatusCode.InvalidArgument, RecordTableEnumerator.b("", 17));
                 }

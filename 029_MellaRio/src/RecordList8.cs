@@ -79,9 +79,9 @@ internal class RecordList8 : CollectionBase
         for (int i = 0; i < Count; i++)
         {
             SheetRegion region = (SheetRegion)InnerList[i];
-            if (rowIndex < region.FirstRow() || rowIndex > region.LastRow)
+            if (rowIndex < region.FirstRow() || rowIndex > region.LastRow())
                 continue;
-            if (columnIndex < region.FirstColumn() || columnIndex > region.LastColumn)
+            if (columnIndex < region.FirstColumn() || columnIndex > region.LastColumn())
                 continue;
             return region;
         }
@@ -106,7 +106,7 @@ internal class RecordList8 : CollectionBase
     {
         for (int i = 0; i < Count; i++)
         {
-            if (this[i].BaseIndex == id)
+            if (this[i].BaseIndex() == id)
                 return this[i];
         }
         return null;
@@ -117,7 +117,7 @@ internal class RecordList8 : CollectionBase
         for (int i = 0; i < Count; i++)
         {
             SheetRegion region = this[i];
-            if (!region.HasFormulaValue)
+            if (!region.HasFormulaValue())
                 continue;
             if (rowIndex != region.EnsureFormulas().aefh().FirstX)
                 continue;

@@ -61,7 +61,7 @@ internal partial class RecordReader2
 				{
 					int length = buffer.Length;
 					cell.SetPayload(new byte[length]);
-					System.Array.Copy(buffer, 0, cell.Payload, 0, length);
+					System.Array.Copy(buffer, 0, cell.Payload(), 0, length);
 				}
 				break;
 			case 586:

@@ -207,18 +207,18 @@ internal class RecordWriter5 : PacketBase
         if (format.IsSpecified(RecordKind4.Alignment))
         {
             if (format.IsSpecified(RecordKind4.HorizontalAlignment))
-                data[offset] |= (byte)CodeConverter.SpecialToInt(format.VerticalAlignment, false);
+                data[offset] |= (byte)CodeConverter.SpecialToInt(format.VerticalAlignment(), false);
             else
                 flags |= 1u;
 
             if (format.IsSpecified(RecordKind4.VerticalAlignment))
-                data[offset] |= (byte)(CodeConverter.SpecialToInt(format.Alignment, true) << 4);
+                data[offset] |= (byte)(CodeConverter.SpecialToInt(format.Alignment(), true) << 4);
             else
                 flags |= 2u;
 
             if (format.IsSpecified(RecordKind4.WrapText))
             {
-                if (format.IsShrunk)
+                if (format.IsShrunk())
                     data[offset] |= 8;
             }
             else
@@ -236,7 +236,7 @@ internal class RecordWriter5 : PacketBase
             {
                 // An indent above 15 does not fit in the low 4 bits, so the value goes whole into
                 // byte 4; smaller values go into byte 2, and byte 4 gets 255.
-                if (format.Indent > 15)
+                if (format.Indent() > 15)
                 {
                     data[offset + 4] = (byte)format.Indent;
                 }
@@ -251,7 +251,7 @@ internal class RecordWriter5 : PacketBase
 
             if (format.IsSpecified(RecordKind4.ShrinkToFit))
             {
-                if (format.IsUnderlined)
+                if (format.IsUnderlined())
                     data[offset + 2] |= 16;
             }
             else
@@ -263,7 +263,7 @@ internal class RecordWriter5 : PacketBase
             if (format.IsSpecified(RecordKind4.ReadingOrder))
             {
                 byte order = 0;
-                switch (format.ReadingOrder)
+                switch (format.ReadingOrder())
                 {
                     case LockMode.LeftToRight:
                         order = 1;
@@ -388,7 +388,7 @@ internal class RecordWriter5 : PacketBase
         }
 
         // Protection
-        if (format.HasPattern)
+        if (format.HasPattern())
         {
             if (format.IsSpecified(RecordKind4.Locked))
             {

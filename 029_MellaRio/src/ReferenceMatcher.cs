@@ -138,8 +138,8 @@ internal class ReferenceMatcher
         int[] position = new int[2];
         if (cell != null)
         {
-            position[0] = cell.Row;
-            position[1] = cell.Column;
+            position[0] = cell.Row();
+            position[1] = cell.Column();
         }
 
         if (position[0] >= nFirstRow && position[0] <= nLastRow &&

@@ -19,7 +19,7 @@ internal class ReferenceRecord2 : BiffRecord
 		{
 			recordId = 4;
 			data = new byte[9];
-			Array.Copy(BitConverter.GetBytes(cell.Column), 0, data, 0, 4);
+			Array.Copy(BitConverter.GetBytes(cell.Column()), 0, data, 0, 4);
 			offset = 4;
 		}
 		int value = (int)indexes[cell.ComputeIndex()];

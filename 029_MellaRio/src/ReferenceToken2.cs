@@ -30,9 +30,9 @@ internal class ReferenceToken2
 
 	internal string FormatRange()
 	{
-		if (Area != null && Area.Name == null && Name != null)
+		if (Area != null && Area.Name() == null && Name != null)
 		{
-			return SpreadsheetCodec.BuildRangeReference(Area.Bounds, Name.SheetName);
+			return SpreadsheetCodec.BuildRangeReference(Area.Bounds, Name.SheetName());
 		}
 		return Literal;
 	}
@@ -52,18 +52,18 @@ internal class ReferenceToken2
 		}
 		if (Name != null && Area != null)
 		{
-			text = Name.SheetName;
+			text = Name.SheetName();
 			text = Hyperlink3.EncodeAddress(text, ValidationType.AnyValue);
 			bool flag2 = SpreadsheetUtilities.IsLatin1Compatible(text);
 			num += 4 + (flag2 ? text.Length + 1 : (text.Length * 2 + 2));
 		}
-		else if (Literal == null || (Area != null && Area.Name != null))
+		else if (Literal == null || (Area != null && Area.Name() != null))
 		{
 			num += 2;
 		}
-		if (Area != null && Area.Name != null)
+		if (Area != null && Area.Name() != null)
 		{
-			return num + 6 + SpreadsheetUtilities.GetUnicodeStringSize(Area.Name);
+			return num + 6 + SpreadsheetUtilities.GetUnicodeStringSize(Area.Name());
 		}
 		return num + 10;
 	}
@@ -73,7 +73,7 @@ internal class ReferenceToken2
 		int num = offset;
 		if (Area != null)
 		{
-			if (Area.Name != null)
+			if (Area.Name() != null)
 			{
 				offset += WriteArea(buffer, offset);
 			}
@@ -111,7 +111,7 @@ internal class ReferenceToken2
 		offset += 6;
 		if (Name != null)
 		{
-			offset += StringCodec.WriteRecord(buffer, offset, Name.SheetName, 2, 2);
+			offset += StringCodec.WriteRecord(buffer, offset, Name.SheetName(), 2, 2);
 		}
 		else
 		{
@@ -132,7 +132,7 @@ internal class ReferenceToken2
 		offset += 4;
 		buffer[offset++] = (byte)Area.Name.Length;
 		offset++;
-		byte[] array = SpreadsheetUtilities.EncodeAsSingleByteChars(Area.Name);
+		byte[] array = SpreadsheetUtilities.EncodeAsSingleByteChars(Area.Name());
 		if (array == null)
 		{
 			buffer[offset++] = 0;
@@ -154,7 +154,7 @@ internal class ReferenceToken2
 		}
 		if (Name != null)
 		{
-			offset += StringCodec.WriteRecord(buffer, offset, Name.SheetName, 2, 2);
+			offset += StringCodec.WriteRecord(buffer, offset, Name.SheetName(), 2, 2);
 		}
 		else
 		{

@@ -12,10 +12,10 @@ internal class RegionHeaderMessage : PacketBase
     // The Y bounds keep only their low byte, so values above 255 wrap.
     this.data[4] = (byte) range.FirstY;
     this.data[5] = (byte) range.LastY;
-    this.data[6] = A_0.Flags;
+    this.data[6] = A_0.Flags();
     // With a target frame both corners are written; otherwise only one corner fills bytes 8 to 11,
     // picked by HasAddress.
-    if (A_0.HasTargetFrame)
+    if (A_0.HasTargetFrame())
     {
       System.Array.Copy((System.Array) System.BitConverter.GetBytes((ushort) A_0.FirstRow), 0, (System.Array) this.data, 8, 2);
       System.Array.Copy((System.Array) System.BitConverter.GetBytes((ushort) A_0.FirstColumn), 0, (System.Array) this.data, 10, 2);
@@ -24,7 +24,7 @@ internal class RegionHeaderMessage : PacketBase
     }
     else
     {
-      if (A_0.HasAddress)
+      if (A_0.HasAddress())
       {
         System.Array.Copy((System.Array) System.BitConverter.GetBytes((ushort) A_0.FirstRow), 0, (System.Array) this.data, 8, 2);
         System.Array.Copy((System.Array) System.BitConverter.GetBytes((ushort) A_0.FirstColumn), 0, (System.Array) this.data, 10, 2);

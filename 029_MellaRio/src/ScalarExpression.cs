@@ -34,7 +34,7 @@ internal abstract class ScalarExpression : Node
 		NumberValue2 number = operand.ConvertTo(cell, MarkerKind.Number);
 		if (number == null)
 		{
-			return ErrorToken.Value;
+			return ErrorToken.Value();
 		}
 		return new NumberValue2(Compute(number.Value47));
 	}

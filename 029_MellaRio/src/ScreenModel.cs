@@ -256,14 +256,14 @@ internal class ScreenModel
             // A run of rows with a nonzero Pitch that begins at the first or second sorted row is
             // held together as a fixed block. It is not sorted with the other rows and is put back
             // as a whole.
-            if (track != null && track.Pitch != 0 && (track.channel == start || track.channel == start + 1))
+            if (track != null && track.Pitch() != 0 && (track.channel == start || track.channel == start + 1))
             {
                 fixedFirst = fixedLast = track.channel;
                 row++;
                 while (row <= region.LastX)
                 {
                     track = sheet.Cells().FindOrInsertBlock(row, true, false);
-                    if (track == null || track.Pitch == 0)
+                    if (track == null || track.Pitch() == 0)
                     {
                         // The first row after the fixed run whose Pitch is zero. When the sorted
                         // order reaches this row, the fixed block is written just before it.
@@ -319,12 +319,12 @@ internal class ScreenModel
                 original.SetPitch(0);
             int first = -1;
             int last = -1;
-            for (int k = 0; k < original.Count; k++)
+            for (int k = 0; k < original.Count(); k++)
             {
                 Cell cell = original.GetEvent(k);
-                if (cell.Column < region.FirstY)
+                if (cell.Column() < region.FirstY)
                     continue;
-                if (cell.Column > region.LastY)
+                if (cell.Column() > region.LastY)
                     break;
                 if (first == -1)
                     first = k;
@@ -369,7 +369,7 @@ internal class ScreenModel
             // Only single-row links that lie wholly inside the sorted columns of this block follow
             // it to the new row. Links that span several rows, or reach outside the columns, keep
             // their place.
-            if (bounds.LastX != bounds.FirstX || bounds.FirstX != block.Id || bounds.FirstY < firstColumn || bounds.LastY > lastColumn)
+            if (bounds.LastX != bounds.FirstX || bounds.FirstX != block.Id() || bounds.FirstY < firstColumn || bounds.LastY > lastColumn)
                 continue;
             bounds.FirstX = bounds.LastX = targetRow;
             linkBounds[k] = bounds;
@@ -379,16 +379,16 @@ internal class ScreenModel
         if (keepPitch)
         {
             target = sheet.Cells().FindOrInsertBlock(targetRow, false, true);
-            target.SetPitch(block.Pitch);
+            target.SetPitch(block.Pitch());
         }
         // A block with no cells and no selection leaves the target row empty, apart from the Pitch
         // set above.
-        if (!block.HasSelection && block.Count == 0)
+        if (!block.HasSelection() && block.Count() == 0)
             return;
         if (target == null)
             target = sheet.Cells().FindOrInsertBlock(targetRow, false, true);
 
-        if (block.HasSelection)
+        if (block.HasSelection())
         {
             for (int column = firstColumn; column <= lastColumn; column++)
             {
@@ -399,7 +399,7 @@ internal class ScreenModel
                 if (sourceCell != null)
                     CopyRowCell(sourceCell, targetCell);
                 else
-                    targetCell.SetState(block.Velocity);
+                    targetCell.SetState(block.Velocity());
             }
         }
         else
@@ -435,10 +435,10 @@ internal class ScreenModel
         // For example, moving a row from 5 to 2 shifts them by -3, so relative references still
         // point to the same neighbouring rows.
         to.ParseAndSetText(null);
-        to.RawData = from.RawData;
+        to.RawData(from.RawData());
         if (from.Row == to.Row)
             return;
-        SerializerDispatch.WriteRef(sheet.Document, true, 0, to.Row - from.Row, 0, 0, -1, -1, to.RawData);
+        SerializerDispatch.WriteRef(sheet.Document(), true, 0, to.Row() - from.Row(), 0, 0, -1, -1, to.RawData());
     }
 
     private int LastIndex
@@ -469,7 +469,7 @@ internal class ScreenModel
             blanks.Add(index);
             return;
         }
-        switch (cell.ValueKind)
+        switch (cell.ValueKind())
         {
             case ValueKind8.Boolean:
                 // Only true and false values are split into separate lists. They are never
@@ -489,7 +489,7 @@ internal class ScreenModel
                 break;
             case ValueKind8.Text:
             default:
-                string text = cell.DisplayText;
+                string text = cell.DisplayText();
                 // When IsEnabled is set, text is compared in upper case, so "abc" and "ABC" fall
                 // into the same group and are then ordered by the next key.
                 if (IsEnabled)
@@ -677,7 +677,7 @@ internal class ScreenModel
             }
         }
         foreach (Cell cell in cells)
-            CopyColumnCell(cell, sheet.GetCellFlagged(cell.Row, column, false));
+            CopyColumnCell(cell, sheet.GetCellFlagged(cell.Row(), column, false));
         return replaced;
     }
 
@@ -690,10 +690,10 @@ internal class ScreenModel
             return;
         }
         to.ParseAndSetText(null);
-        to.RawData = from.RawData;
+        to.RawData(from.RawData());
         if (from.Column == to.Column)
             return;
         // References in a moved formula shift by the column distance, as in CopyRowCell.
-        SerializerDispatch.WriteBody(sheet.Document, true, 0, to.Column - from.Column, 0, 0, -1, -1, to.RawData);
+        SerializerDispatch.WriteBody(sheet.Document(), true, 0, to.Column() - from.Column(), 0, 0, -1, -1, to.RawData());
     }
 }

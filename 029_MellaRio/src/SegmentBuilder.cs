@@ -40,8 +40,8 @@ internal class SegmentBuilder {
 		}
 		MessageTemplate template = new MessageTemplate(parser, input.ToString());
 		input.Length = 0;
-		segmentLength += template.TotalLength;
-		int[] templatePositions = template.Positions;
+		segmentLength += template.TotalLength();
+		int[] templatePositions = template.Positions();
 		if (templatePositions != null) {
 			for (int i = 0; i < templatePositions.Length; i++) {
 				codes.Add(templatePositions[i]);

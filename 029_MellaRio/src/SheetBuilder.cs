@@ -24,7 +24,7 @@ internal class SheetBuilder
         CellFormat6 pda = new CellFormat6();
         pel.Formats.Add(pda);
         pda.Span(65534);
-        pda.IsCustom = false;
+        pda.IsCustom(false);
         pda.Items = new ArrayList();
         pda.Items.Add(0);
         Entries.Add(pel);

@@ -346,7 +346,7 @@ builder[builder.Length - 1] == separator)
         }
         index = reference.LastIndexOf('!');
         Worksheet2 sheet = worksheet;
-        string sheetName = sheet.SheetName;
+        string sheetName = sheet.SheetName();
         if (index != -1)
         {
             sheetName = reference.Substring(0, index);
@@ -454,11 +454,11 @@ builder[builder.Length - 1] == separator)
         Worksheet2 sheet,
         FunctionId chartKind)
     {
-        workbook = sheet.Records;
+        workbook = sheet.Records();
         worksheet = sheet;
         storeCurrentRowsCols = !sheet.Records.GetSettings().IsObfuscated();
 
-        styledCell = new StyledCell(sheet.Sorting, this);
+        styledCell = new StyledCell(sheet.Sorting(), this);
         records = new RecordList5(this);
         boundedValue = new BoundedValue(this);
         margins = new CellMargins(this);
@@ -478,11 +478,11 @@ builder[builder.Length - 1] == separator)
     internal SheetContext(
         Worksheet2 sheet)
     {
-        workbook = sheet.Records;
+        workbook = sheet.Records();
         worksheet = sheet;
         storeCurrentRowsCols = !sheet.Records.GetSettings().IsObfuscated();
 
-        styledCell = new StyledCell(sheet.Sorting, this);
+        styledCell = new StyledCell(sheet.Sorting(), this);
         records = new RecordList5(this);
         boundedValue = new BoundedValue(this);
         margins = new CellMargins(this);
@@ -496,7 +496,7 @@ builder[builder.Length - 1] == separator)
         Worksheet2 sheet,
         ShapeCollection sheetShapes)
     {
-        workbook = sheet.Records;
+        workbook = sheet.Records();
         worksheet = sheet;
         storeCurrentRowsCols = !sheet.Records.GetSettings().IsObfuscated();
 
@@ -517,7 +517,7 @@ builder[builder.Length - 1] == separator)
         if (ShapeCollection2.IsTextBased(kind))
         {
             margins.GetSurface().SetVisible(false);
-            margins.GetLayer().ColorType = Alignment4.Hidden;
+            margins.GetLayer().ColorType(Alignment4.Hidden);
         }
         else if (ShapeCollection2.IsFormType(kind) && !ShapeCollection2.IsGroupType(kind))
         {
@@ -601,7 +601,7 @@ builder[builder.Length - 1] == separator)
     {
         get
         {
-            return worksheet.Children;
+            return worksheet.Children();
         }
     }
     public ShapeCollection Shapes
@@ -759,7 +759,7 @@ builder[builder.Length - 1] == separator)
             {
                 textBlock = new TextBlock2(this);
                 textBlock.GetSurface().SetVisible(false);
-                textBlock.GetLayer().ColorType = Alignment4.Hidden;
+                textBlock.GetLayer().ColorType(Alignment4.Hidden);
             }
             return textBlock;
         }
@@ -1020,7 +1020,7 @@ Workbook.GetBookIndex(), Worksheet.RowCount);
                 Workbook.GetReferences().AddIndex((ushort)Workbook.GetBookIndex(), (ushort)65535, (ushort)65535);
             bag.Lookup = protectedSheetRangeDict;
             bag.Cache = new Hashtable();
-            if (workbook != clonedWorkbook.Records && bag.GetIsActive())
+            if (workbook != clonedWorkbook.Records() && bag.GetIsActive())
             {
                 for (int i = 0; i < clonedWorkbook.Records.Count; i++)
                 {
@@ -1371,11 +1371,11 @@ RecordTableEnumerator.GetString("", 7)
     {
         get
         {
-            return StyledCell.State;
+            return StyledCell.State();
         }
         set
         {
-            StyledCell.State = value;
+            StyledCell.State(value);
         }
     }
     public PageSetup2 PageSetup
@@ -1729,7 +1729,7 @@ CollectEntries(System.Collections.ArrayList output)
         foreach (CellReference run in block.GetCharacterRuns())
         {
             if (run.CurrentTarget != null)
-                AddToRowOrder(run.CurrentTarget, output);
+                AddToRowOrder(run.CurrentTarget(), output);
         }
     }
     internal void AddToRowOrder(ViewNode node, System.Collections.ArrayList output)
@@ -1754,7 +1754,7 @@ CollectEntries(System.Collections.ArrayList output)
             AddToRowOrder(format.DataLabels().BuildDisplay(), output);
             format.DataLabels().SetIndex(format.DataLabels().BuildDisplay().Index());
         }
-        AddToRowOrder(format.TextFormatOrNull, output);
+        AddToRowOrder(format.TextFormatOrNull(), output);
     }
     internal void AddToRowOrder(ChartElementFormat first, ChartElementFormat second, System.Collections.ArrayList output)
     {
@@ -1784,7 +1784,7 @@ CollectEntries(System.Collections.ArrayList output)
         {
             if (format == null)
                 continue;
-            CellEditor editor = format.GlowOrNull;
+            CellEditor editor = format.GlowOrNull();
             if (editor != null && editor.GetSource() != null && !editor.IsResolved())
                 editor.SetSource(workbook.ResolveSource(editor.GetSource()));
         }
@@ -1797,13 +1797,13 @@ CollectEntries(System.Collections.ArrayList output)
                 {
                     if (tab.CurrentAdapter == null || !tab.CurrentAdapter.HasAnyStateOrFormat)
                         continue;
-                    format = tab.CurrentAdapter;
-                    if (!format.AutoSize && format.GetSource() != null)
+                    format = tab.CurrentAdapter();
+                    if (!format.AutoSize() && format.GetSource() != null)
                         format.SetSource(workbook.ResolveSource(format.GetSource()));
                 }
             }
             format = entry.PeekMergeRegion();
-            if (format != null && format.HasAnyStateOrFormat && !format.AutoSize && format.GetSource() != null)
+            if (format != null && format.HasAnyStateOrFormat() && !format.AutoSize() && format.GetSource() != null)
                 format.SetSource(workbook.ResolveSource(format.GetSource()));
         }
     }
@@ -1814,10 +1814,10 @@ CollectEntries(System.Collections.ArrayList output)
         TextBlock2 block = PeekTextBlock();
         if (block != null && block.Payload != null)
             block.Payload = RecordSerializer2.EncodeBlock(block.Payload, -1, 0, 0, false);
-        block = defaultFormat.TextFormatOrNull;
+        block = defaultFormat.TextFormatOrNull();
         if (block != null && block.Payload != null)
             block.Payload = RecordSerializer2.EncodeBlock(block.Payload, -1, 0, 0, false);
-        block = numberFormat.TextFormatOrNull;
+        block = numberFormat.TextFormatOrNull();
         if (block != null && block.Payload != null)
             block.Payload = RecordSerializer2.EncodeBlock(block.Payload, -1, 0, 0, false);
         for (int i = 0; i < records.Count; i++)
@@ -1825,7 +1825,7 @@ CollectEntries(System.Collections.ArrayList output)
             CellEntry entry = records.GetAt(i);
             object value = entry.CellValue;
             if (value != null && value is byte[])
-                entry.CellValue = RecordSerializer2.EncodeBlock((byte[])value, -1, 0, 0, false);
+                entry.CellValue(RecordSerializer2.EncodeBlock((byte[])value, -1, 0, 0, false));
             if (entry.LowerBoundFormula != null)
                 entry.SetLowerBoundFormula((FormulaBase)((ParsedFormula)(object)entry.LowerBoundFormula()).Clone());
             if (entry.Formula != null)
@@ -1856,7 +1856,7 @@ CollectEntries(System.Collections.ArrayList output)
                     TabState tab = (TabState)tabs[j];
                     if (tab.CurrentAdapter == null)
                         continue;
-                    CellFormat3 format = tab.CurrentAdapter;
+                    CellFormat3 format = tab.CurrentAdapter();
                     if (format.Data != null)
                         format.Data = RecordSerializer2.EncodeBlock(format.Data, -1, 0, 0, false);
                 }
@@ -1870,10 +1870,10 @@ CollectEntries(System.Collections.ArrayList output)
         TextBlock2 block = PeekTextBlock();
         if (block != null && block.Payload != null)
             block.Payload = StreamEncoder.EncodeRecords(block.Payload, -1);
-        block = defaultFormat.TextFormatOrNull;
+        block = defaultFormat.TextFormatOrNull();
         if (block != null && block.Payload != null)
             block.Payload = StreamEncoder.EncodeRecords(block.Payload, -1);
-        block = numberFormat.TextFormatOrNull;
+        block = numberFormat.TextFormatOrNull();
         if (block != null && block.Payload != null)
             block.Payload = StreamEncoder.EncodeRecords(block.Payload, -1);
         for (int i = 0; i < records.Count; i++)
@@ -1881,7 +1881,7 @@ CollectEntries(System.Collections.ArrayList output)
             CellEntry entry = records.GetAt(i);
             object value = entry.CellValue;
             if (value != null && value is byte[])
-                entry.CellValue = StreamEncoder.EncodeRecords((byte[])value, -1);
+                entry.CellValue(StreamEncoder.EncodeRecords((byte[])value, -1));
             if (entry.LowerBoundFormula != null)
                 entry.SetLowerBoundFormula((FormulaBase)((FormulaBuilder)(object)entry.LowerBoundFormula()).CreateCopy());
             if (entry.Formula != null)
@@ -1912,7 +1912,7 @@ CollectEntries(System.Collections.ArrayList output)
                     TabState tab = (TabState)tabs[j];
                     if (tab.CurrentAdapter == null)
                         continue;
-                    CellFormat3 format = tab.CurrentAdapter;
+                    CellFormat3 format = tab.CurrentAdapter();
                     if (format.Data != null)
                         format.Data = StreamEncoder.EncodeRecords(format.Data, -1);
                 }

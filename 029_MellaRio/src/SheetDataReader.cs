@@ -220,7 +220,7 @@ internal class SheetDataReader
                 upperName = name.ToUpper();
             }
             if (index != -1)
-                index = recordIndex.GetEntry(index).RowCount;
+                index = recordIndex.GetEntry(index).RowCount();
 
             int nameIndex = book.rft().ouq(index, name);
             cell = book.rft().ouq(nameIndex);

@@ -177,7 +177,7 @@ internal partial class SheetDataWriter : IEnumerable
 				track.ItemIndex = (int)remap[track.ItemIndex];
 			}
 
-			for (int itemIndex = 0; itemIndex < track.Count; itemIndex++)
+			for (int itemIndex = 0; itemIndex < track.Count(); itemIndex++)
 			{
 				Cell3 item = track.GetItem(itemIndex);
 				if (item.IsFormula2)
@@ -407,7 +407,7 @@ internal partial class SheetDataWriter : IEnumerable
 				{
 					break;
 				}
-				track.IsSelected = false;
+				track.IsSelected(false);
 			}
 			for (int previous = position - 1; previous >= 0; previous--)
 			{
@@ -416,7 +416,7 @@ internal partial class SheetDataWriter : IEnumerable
 				{
 					return;
 				}
-				track.IsSelected = false;
+				track.IsSelected(false);
 			}
 			return;
 		}

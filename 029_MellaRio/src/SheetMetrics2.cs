@@ -11,14 +11,14 @@ internal class SheetMetrics2
     internal SheetMetrics2(DrawingObject drawing)
     {
         Source = drawing;
-        ScaleMode mode = drawing.State;
-        drawing.State = ScaleMode.Move;
-        FirstRow = drawing.Left;
-        FirstColumn = drawing.Top;
+        ScaleMode mode = drawing.State();
+        drawing.State(ScaleMode.Move);
+        FirstRow = drawing.Left();
+        FirstColumn = drawing.Top();
         Height = drawing.GetColumnOffset();
         Width = drawing.GetRowOffset();
         Left = drawing.GetWidthPixels();
         Top = drawing.GetHeightPixels();
-        drawing.State = mode;
+        drawing.State(mode);
     }
 }

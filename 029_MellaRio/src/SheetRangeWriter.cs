@@ -89,15 +89,15 @@ internal partial class SheetRangeWriter
 			{
 				ArrayList before = new ArrayList();
 				ArrayList after = new ArrayList();
-				for (int i = 0; i < track.Count; i++)
+				for (int i = 0; i < track.Count(); i++)
 				{
 					Cell existing = track.GetEvent(i);
-					if (existing.Column < column)
-						before.Add(new int[] { existing.Column, existing.CompareResult });
-					else if (existing.Column <= lastColumn)
+					if (existing.Column() < column)
+						before.Add(new int[] { existing.Column(), existing.CompareResult });
+					else if (existing.Column() <= lastColumn)
 						styles[existing.Column] = existing.CompareResult;
 					else
-						after.Add(new int[] { existing.Column, existing.CompareResult });
+						after.Add(new int[] { existing.Column(), existing.CompareResult });
 				}
 				if (before.Count > 0)
 				{
@@ -260,7 +260,7 @@ internal partial class SheetRangeWriter
 					}
 					else
 					{
-						replacedCount += track.Count;
+						replacedCount += track.Count();
 						blockIndex++;
 						track = runs.AppendBlock(track);
 					}
@@ -329,7 +329,7 @@ internal partial class SheetRangeWriter
 		if (parameters.Labels != null && index < parameters.Labels.Length && parameters.Labels[index] != null && parameters.Labels[index] != "")
 		{
 			CellFormat7 columnFormat = cell.CreateCellRange();
-			columnFormat.Name2 = parameters.Labels[index];
+			columnFormat.Name2(parameters.Labels[index]);
 			cell.CompareKey(columnFormat);
 			return;
 		}
@@ -340,7 +340,7 @@ internal partial class SheetRangeWriter
 		if (parameters.Label != null && parameters.Label != "")
 		{
 			CellFormat7 labelFormat = cell.CreateCellRange();
-			labelFormat.Name2 = parameters.Label;
+			labelFormat.Name2(parameters.Label);
 			cell.CompareKey(labelFormat);
 			return;
 		}
@@ -356,12 +356,12 @@ internal partial class SheetRangeWriter
 			else
 				style = context.Formats().GetFormat(15);
 
-			if (style.OutlineLevel != 0)
+			if (style.OutlineLevel() != 0)
 				hasNumberFormat = true;
-			else if (style.Name == null)
+			else if (style.Name() == null)
 				hasNumberFormat = false;
 			else
-				hasNumberFormat = style.Name != "";
+				hasNumberFormat = style.Name() != "";
 			formatCache[styleIndex] = hasNumberFormat;
 		}
 		else
@@ -372,7 +372,7 @@ internal partial class SheetRangeWriter
 		if (!hasNumberFormat)
 		{
 			CellFormat7 dateFormat = cell.CreateCellRange();
-			dateFormat.OutlineLevel = 14;
+			dateFormat.OutlineLevel(14);
 			cell.CompareKey(dateFormat);
 		}
 	}

@@ -196,7 +196,7 @@ internal partial class SheetReader3
         string flagText = reader.GetAttribute(RecordTableEnumerator.b("", key), "");
         if (flagText == RecordTableEnumerator.b("", key))
         {
-            collection.IsActive = true;
+            collection.IsActive(true);
         }
         collection.label = reader.GetAttribute(RecordTableEnumerator.b("", key));
 

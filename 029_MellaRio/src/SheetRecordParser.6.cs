@@ -44,7 +44,7 @@ internal partial class SheetRecordParser
                     }
                     break;
                 }
-                shape.Level2 = index;
+                shape.Level2(index);
                 offset += 2;
             }
         }
@@ -120,15 +120,15 @@ internal partial class SheetRecordParser
         {
             if ((flags & 0x01) == 0)
             {
-                shape.Location = ErrorConverter.vyi(data[offset] & 7, false);
+                shape.Location(ErrorConverter.vyi(data[offset] & 7, false));
             }
             if ((flags & 0x02) == 0)
             {
-                shape.Location = ErrorConverter.vyi((data[offset] & 0x70) >> 4, true);
+                shape.Location(ErrorConverter.vyi((data[offset] & 0x70) >> 4, true));
             }
             if ((flags & 0x04) == 0)
             {
-                shape.HasShadow = (data[offset] & 0x80) != 0;
+                shape.HasShadow((data[offset] & 0x80) != 0);
             }
             if ((flags & 0x08) == 0)
             {
@@ -140,16 +140,16 @@ internal partial class SheetRecordParser
                 int level = data[offset + 4];
                 if (level == 255)
                 {
-                    shape.Transparency = indent;
+                    shape.Transparency(indent);
                 }
                 else
                 {
-                    shape.Transparency = level;
+                    shape.Transparency(level);
                 }
             }
             if ((flags & 0x40) == 0)
             {
-                shape.IsLinked = (data[offset + 2] & 0x10) != 0;
+                shape.IsLinked((data[offset + 2] & 0x10) != 0);
             }
             if ((flags & 0x80000000) != 0)
             {
@@ -225,18 +225,18 @@ internal partial class SheetRecordParser
         {
             if ((flags & 0x10000) == 0)
             {
-                shape.Placement = (AlignmentCode)(data[offset + 1] >> 2);
+                shape.Placement((AlignmentCode)(data[offset + 1] >> 2));
             }
             int colorIndex;
             if ((flags & 0x20000) == 0)
             {
                 colorIndex = data[offset + 2] & 0x7F;
-                shape.BackgroundColor = workbook.rdp().peq(colorIndex);
+                shape.BackgroundColor(workbook.rdp().peq(colorIndex));
             }
             if ((flags & 0x40000) == 0)
             {
                 colorIndex = (BitConverter.ToUInt16(data, offset + 2) & 0x3F80) >> 7;
-                shape.ForegroundColor = workbook.rdp().peq(colorIndex);
+                shape.ForegroundColor(workbook.rdp().peq(colorIndex));
             }
             offset += 4;
         }
@@ -245,11 +245,11 @@ internal partial class SheetRecordParser
         {
             if ((flags & 0x100) == 0)
             {
-                shape.IsEditable = (data[offset] & 1) != 0;
+                shape.IsEditable((data[offset] & 1) != 0);
             }
             if ((flags & 0x200) == 0)
             {
-                shape.IsEnabled = (data[offset] & 2) != 0;
+                shape.IsEnabled((data[offset] & 2) != 0);
             }
             offset += 2;
         }

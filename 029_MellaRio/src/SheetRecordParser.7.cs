@@ -252,7 +252,7 @@ internal partial class SheetRecordParser
 			}
 			else if (type == 12)
 			{
-				items.IsActive = true;
+				items.IsActive(true);
 			}
 		}
 		for (int j = 0; j < groupingCount; j++)
@@ -380,10 +380,10 @@ internal partial class SheetRecordParser
 		}
 		ReadPayload(reader);
 		SelectionRegions regions = new SelectionRegions(payload[0]);
-		regions.DataFlags = payload[0];
+		regions.DataFlags(payload[0]);
 		regions.FirstRow(BitConverter.ToUInt16(payload, 1));
 		regions.FirstColumn(BitConverter.ToInt16(payload, 3));
-		regions.CurrentIndex = BitConverter.ToUInt16(payload, 5);
+		regions.CurrentIndex(BitConverter.ToUInt16(payload, 5));
 		int num2 = 9;
 		while (num2 + 6 <= payload.Length)
 		{

@@ -1263,9 +1263,9 @@ internal class SheetRecordReader3
             flags |= 32u;
         }
         track.SetChannel((int)flags);
-        if (track.Pitch > _cells.OtherFlags)
+        if (track.Pitch() > _cells.OtherFlags())
         {
-            _cells.OtherFlags(track.Pitch);
+            _cells.OtherFlags(track.Pitch());
         }
     }
 

@@ -229,7 +229,7 @@ internal class SheetXmlReader4
 					picture = sheet.Sorting.trk(row, column, stream, 100, 100);
 					if (picture != null)
 					{
-						picture.State = ScaleMode.MoveAndSize;
+						picture.State(ScaleMode.MoveAndSize);
 						picture.SetCropped(row, (int)attributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5)], column, (int)attributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5)], (int)attributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5)], (int)attributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5)]);
 					}
 				}
@@ -521,7 +521,7 @@ internal class SheetXmlReader4
 		}
 		if (settings.anbn != null || settings.anbo != null || settings.anbp != null || settings.Underline != null)
 		{
-			StyleProperties2 textFrame = shape.TextFrame;
+			StyleProperties2 textFrame = shape.TextFrame();
 			textFrame.SpacingRaw(SpreadsheetHelpers.ConvertToPixels(context.DefaultRowHeight, settings.anbn));
 			textFrame.PaddingRaw(SpreadsheetHelpers.ConvertToPixels(context.DefaultRowHeight, settings.anbo));
 			textFrame.WidthRaw(SpreadsheetHelpers.ConvertToPixels(context.DefaultRowHeight, settings.anbp));
@@ -682,8 +682,8 @@ internal class SheetXmlReader4
 		{
 			TextPair pair = (TextPair)entries[i];
 			writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 6));
-			writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 6), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 6), null, pair.FirstText);
-			writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 6), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 6), null, pair.SecondText);
+			writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 6), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 6), null, pair.FirstText());
+			writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 6), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 6), null, pair.SecondText());
 			writer.WriteEndElement();
 		}
 		writer.WriteEndElement();

@@ -22,23 +22,23 @@ internal partial class SheetXmlWriter
             for (int i = 0; i < count; i++)
             {
                 CellReference run = (CellReference)entry.Items[i];
-                if (i == 0 && run.Row != 0)
+                if (i == 0 && run.Row() != 0)
                 {
-                    WriteStringItem(writer, baseFont, entry.Label.Substring(0, run.Row), entry.Workbook, entry.UseUniqueId);
+                    WriteStringItem(writer, baseFont, entry.Label.Substring(0, run.Row()), entry.Workbook, entry.UseUniqueId);
                 }
 
-                FontInfo2 runFont = run.CurrentTarget;
+                FontInfo2 runFont = run.CurrentTarget();
                 if (runFont == null)
                 {
                     runFont = baseFont;
                 }
 
-                string part = entry.Label.Substring(run.Row, run.Column);
+                string part = entry.Label.Substring(run.Row(), run.Column());
                 WriteStringItem(writer, runFont, part, entry.Workbook, entry.UseUniqueId);
 
-                if (i == count - 1 && run.Row + run.Column < entry.Label.Length)
+                if (i == count - 1 && run.Row() + run.Column() < entry.Label.Length)
                 {
-                    WriteStringItem(writer, baseFont, entry.Label.Substring(run.Row + run.Column), entry.Workbook, entry.UseUniqueId);
+                    WriteStringItem(writer, baseFont, entry.Label.Substring(run.Row() + run.Column()), entry.Workbook, entry.UseUniqueId);
                 }
             }
         }
@@ -79,12 +79,12 @@ internal partial class SheetXmlWriter
         {
             string text = format.Text();
             string[] values = text == null ? null : new string[] { text };
-            this.WriteStringArray(writer, format.EncodedPayload, values);
+            this.WriteStringArray(writer, format.EncodedPayload(), values);
         }
         else
         {
             writer.WriteStartElement(RecordTableEnumerator.b("", key), null);
-            this.WriteOrientation(writer, format.VerticalAlignment, false, format.Index2);
+            this.WriteOrientation(writer, format.VerticalAlignment(), false, format.Index2());
             writer.WriteElementString(RecordTableEnumerator.b("", key), null);
             SourceEntry entry = SourceEntry.FromBuffer(format, styleSheet);
             WriteRichText(writer, entry);
@@ -105,7 +105,7 @@ internal partial class SheetXmlWriter
         ItemKind alignment = ItemKind.Auto;
         if (format != null)
         {
-            alignment = format.VerticalAlignment;
+            alignment = format.VerticalAlignment();
         }
         this.WriteOrientation(writer, alignment, isVertical, index);
         writer.WriteElementString(RecordTableEnumerator.b("", key), null);

@@ -33,11 +33,11 @@ internal partial class SheetXmlWriter2
     private string GetCellValueText(Coordinate2 coordinate)
     {
         int num = 17;
-        if (coordinate.Seconds == 0 && coordinate.Label == null)
+        if (coordinate.Seconds() == 0 && coordinate.Label() == null)
             return RecordTableEnumerator.b(97801564, num);
-        if (coordinate.Label != null)
-            return coordinate.Label;
-        return CellTokenMapper.ToRecordLabel(coordinate.Seconds);
+        if (coordinate.Label() != null)
+            return coordinate.Label();
+        return CellTokenMapper.ToRecordLabel(coordinate.Seconds());
     }
     private string GetStringValue(AttributeSet attributes)
     {

@@ -37,9 +37,9 @@ internal partial class SheetXmlWriter7
 
 	private void WriteWorksheet(Worksheet2 sheet)
 	{
-		PageSetup2 pageSetup = sheet.ActiveCell;
+		PageSetup2 pageSetup = sheet.ActiveCell();
 		writer.WriteStartElement(RecordTableEnumerator.b("", 13));
-		writer.WriteAttributeString(RecordTableEnumerator.b("", 13), RecordTableEnumerator.b("", 13), (string)null, RecordTableEnumerator.b("", 13) + (sheet.RowCount + 1));
+		writer.WriteAttributeString(RecordTableEnumerator.b("", 13), RecordTableEnumerator.b("", 13), (string)null, RecordTableEnumerator.b("", 13) + (sheet.RowCount() + 1));
 		WritePageSetup(pageSetup);
 		WriteHeaderMargins(pageSetup);
 		WriteFooterMargins(pageSetup);
@@ -172,7 +172,7 @@ internal partial class SheetXmlWriter7
 
 	private void WriteFormat(CellFormatSnapshot2 format)
 	{
-		LineStyle5 border = format.Border;
+		LineStyle5 border = format.Border();
 		writer.WriteStartElement(RecordTableEnumerator.b("", 12));
 		if (!SpreadsheetHelpers.IsEmpty(format.FontName()))
 		{
@@ -185,7 +185,7 @@ internal partial class SheetXmlWriter7
 			writer.WriteAttributeString(RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), (string)null, RecordTableEnumerator.b("", 12));
 			writer.WriteAttributeString(RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), (string)null, RecordTableEnumerator.b("", 12));
 		}
-		if (format.IsWrapped)
+		if (format.IsWrapped())
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), (string)null, RecordTableEnumerator.b("", 12));
 			writer.WriteAttributeString(RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), (string)null, RecordTableEnumerator.b("", 12));
@@ -195,9 +195,9 @@ internal partial class SheetXmlWriter7
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), (string)null, RecordTableEnumerator.b("", 12));
 		}
-		if (format.FontSize != 0d)
+		if (format.FontSize() != 0d)
 		{
-			writer.WriteAttributeString(RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), (string)null, SpreadsheetHelpers.FormatDouble(format.FontSize) + RecordTableEnumerator.b("", 12));
+			writer.WriteAttributeString(RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), (string)null, SpreadsheetHelpers.FormatDouble(format.FontSize()) + RecordTableEnumerator.b("", 12));
 		}
 		Color fillColor = format.FillColor();
 		if (!fillColor.IsEmpty)
@@ -219,7 +219,7 @@ internal partial class SheetXmlWriter7
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), (string)null, RecordTableEnumerator.b("", 12));
 		}
-		if (format.IsUnderlined)
+		if (format.IsUnderlined())
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.b("", 12), RecordTableEnumerator.b("", 12), (string)null, RecordTableEnumerator.b("", 12));
 		}

@@ -14,11 +14,11 @@ internal class SortedIndexBuilder
 				continue;
 			}
 			context.RegisterFont(run.CurrentTarget);
-			int end = run.Row + run.Column;
+			int end = run.Row() + run.Column();
 			if (end < text.Length)
 			{
-				table[run.Row] = run.Target.Index;
-				int position = table.IndexOfKey(run.Row);
+				table[run.Row()] = run.Target.Index;
+				int position = table.IndexOfKey(run.Row());
 				if (position == table.Count - 1)
 				{
 					table[end] = defaultIndex;
@@ -48,8 +48,8 @@ internal class SortedIndexBuilder
 			}
 			else
 			{
-				table[run.Row] = run.Target.Index;
-				int position = table.IndexOfKey(run.Row);
+				table[run.Row()] = run.Target.Index;
+				int position = table.IndexOfKey(run.Row());
 				while (table.Count - 1 > position)
 				{
 					table.RemoveAt(table.Count - 1);
@@ -82,13 +82,13 @@ internal class SortedIndexBuilder
 		for (int i = 0; i < ranges.Count; i++)
 		{
 			CellReference range = (CellReference)ranges[i];
-			if (!bounds.Contains(range.Row))
+			if (!bounds.Contains(range.Row()))
 			{
-				bounds.Add(range.Row);
+				bounds.Add(range.Row());
 			}
-			if (!bounds.Contains(range.Row + range.Column))
+			if (!bounds.Contains(range.Row() + range.Column()))
 			{
-				bounds.Add(range.Row + range.Column);
+				bounds.Add(range.Row() + range.Column());
 			}
 		}
 
@@ -107,13 +107,13 @@ internal class SortedIndexBuilder
 			for (int j = 0; j < ranges.Count; j++)
 			{
 				CellReference range = (CellReference)ranges[j];
-				if (start < range.Row || end > range.Row + range.Column)
+				if (start < range.Row() || end > range.Row() + range.Column())
 				{
 					continue;
 				}
 				if (!created.Contains(start))
 				{
-					CellReference piece = new CellReference(start, end - start, range.Owner, range.IsHidden);
+					CellReference piece = new CellReference(start, end - start, range.Owner, range.IsHidden());
 					piece.Target.CopyFrom(range.Target);
 					result.Add(piece);
 					created[start] = piece;
@@ -127,7 +127,7 @@ internal class SortedIndexBuilder
 			if (!covered)
 			{
 				CellReference piece = new CellReference(start, end - start, font.sheet, hidden);
-				piece.Target = font;
+				piece.Target(font);
 				result.Add(piece);
 			}
 		}

@@ -48,7 +48,7 @@ internal partial class SpreadsheetFunctions : IDisposable
             pendingCount = value;
             if (pendingCount > 0)
             {
-                this.IsBusy = true;
+                this.IsBusy(true);
             }
         }
     }

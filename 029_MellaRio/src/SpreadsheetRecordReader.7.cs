@@ -175,10 +175,10 @@ internal partial class SpreadsheetRecordReader
 				case 4109:
 				{
 					string text = ReadString();
-					if (entry.CellValue != null)
+					if (entry.CellValue() != null)
 						entry.TextValue = text;
 					else
-						entry.CellValue = text;
+						entry.CellValue(text);
 					break;
 				}
 				case 4147:

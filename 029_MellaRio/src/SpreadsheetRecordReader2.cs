@@ -19,7 +19,7 @@ internal class SpreadsheetRecordReader2
         hasSharedFormula = false;
         if (data == null)
         {
-            data = cell.RawData;
+            data = cell.RawData();
             int length = System.BitConverter.ToInt32(data, 0);
             offset = 4;
             end = offset + length;
@@ -48,7 +48,7 @@ internal class SpreadsheetRecordReader2
                         int row = System.BitConverter.ToInt32(data, offset + 1);
                         int column = ReferenceCodec.ReadUInt14(data, offset + 5);
                         Cell source = cell;
-                        if (cell.Row != row || cell.Column != column)
+                        if (cell.Row() != row || cell.Column() != column)
                         {
                             source = cell.Context().GetCell(row, column, false);
                         }

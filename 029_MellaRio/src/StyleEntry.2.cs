@@ -12,7 +12,7 @@ internal partial class StyleEntry
 	internal static StyleEntry FromCell(SheetShape xf)
 	{
 		StyleEntry cfExt = new StyleEntry();
-		if(!xf.IsMirrored)
+		if(!xf.IsMirrored())
 		{
 			cfExt.Payload = RecordPayload.acjm(xf);
 		}

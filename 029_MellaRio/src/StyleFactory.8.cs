@@ -96,8 +96,8 @@ internal partial class StyleFactory
 		style = new CellFormat7(workbook);
 		style.Rules.Bold = true;
 		style.Rules.Color = Color.White;
-		style.PatternKind = FillPattern3.Solid;
-		style.BackColor = Color.Black;
+		style.PatternKind(FillPattern3.Solid);
+		style.BackColor(Color.Black);
 		return style;
 	}
 	internal static CellFormat7 BuildWhiteFilledStyleWithBorder(WorkbookContext workbook)
@@ -106,9 +106,9 @@ internal partial class StyleFactory
 		style = new CellFormat7(workbook);
 		style.Rules.Bold = true;
 		style.Rules.Color = Color.White;
-		style.PatternKind = FillPattern3.Solid;
-		style.BackColor = Color.Black;
-		style.VerticalAlignment = ItemKind.MediumDashed;
+		style.PatternKind(FillPattern3.Solid);
+		style.BackColor(Color.Black);
+		style.VerticalAlignment(ItemKind.MediumDashed);
 		return style;
 	}
 	internal static CellFormat7 BuildBoldBorderedStyle(WorkbookContext workbook)
@@ -117,7 +117,7 @@ internal partial class StyleFactory
 		style = new CellFormat7(workbook);
 		style.Rules.Bold = true;
 		style.Rules.Size = 11;
-		style.VerticalAlignment = ItemKind.Hair;
+		style.VerticalAlignment(ItemKind.Hair);
 		style.SetCustomValue(FirstColumn, "86", FormulaErrorKind.Value, Color.Black.ToArgb(), 0.0);
 		return style;
 	}
@@ -128,14 +128,14 @@ internal partial class StyleFactory
 	internal static CellFormat7 BuildBorderStyleFive(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.VerticalAlignment = ItemKind.Thick;
+		style.VerticalAlignment(ItemKind.Thick);
 		return style;
 	}
 	internal static CellFormat7 BuildBoldStyleSeven(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
 		style.Rules.Size = 11;
-		style.VerticalAlignment = ItemKind.Hair;
+		style.VerticalAlignment(ItemKind.Hair);
 		return style;
 	}
 	internal static CellFormat7 BuildBoldStyle(WorkbookContext workbook)
@@ -148,26 +148,26 @@ internal partial class StyleFactory
 	{
 		CellFormat7 style = new CellFormat7(workbook);
 		style.Rules.Italic = true;
-		style.VerticalAlignment = ItemKind.Hair;
-		style.PatternKind = FillPattern3.Solid;
-		style.BackColor = Color.FromArgb(192, 192, 192);
+		style.VerticalAlignment(ItemKind.Hair);
+		style.PatternKind(FillPattern3.Solid);
+		style.BackColor(Color.FromArgb(192, 192, 192));
 		return style;
 	}
 	internal static CellFormat7 BuildGreyFilledStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.VerticalAlignment = ItemKind.Hair;
-		style.PatternKind = FillPattern3.Solid;
-		style.BackColor = Color.FromArgb(192, 192, 192);
+		style.VerticalAlignment(ItemKind.Hair);
+		style.PatternKind(FillPattern3.Solid);
+		style.BackColor(Color.FromArgb(192, 192, 192));
 		return style;
 	}
 	internal static CellFormat7 BuildBoldGreyFilledStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
 		style.Rules.Bold = true;
-		style.VerticalAlignment = ItemKind.Thick;
-		style.PatternKind = FillPattern3.Solid;
-		style.BackColor = Color.FromArgb(192, 192, 192);
+		style.VerticalAlignment(ItemKind.Thick);
+		style.PatternKind(FillPattern3.Solid);
+		style.BackColor(Color.FromArgb(192, 192, 192));
 		return style;
 	}
 	internal static CellFormat7 BuildWhiteFilledBlackTextStyle(WorkbookContext workbook)
@@ -175,8 +175,8 @@ internal partial class StyleFactory
 		CellFormat7 style = new CellFormat7(workbook);
 		style.Rules.Bold = true;
 		style.Rules.Color = Color.White;
-		style.PatternKind = FillPattern3.Solid;
-		style.BackColor = Color.Black;
+		style.PatternKind(FillPattern3.Solid);
+		style.BackColor(Color.Black);
 		return style;
 	}
 	internal static CellFormat7 BuildBoldCellStyle(WorkbookContext workbook)
@@ -192,8 +192,8 @@ internal partial class StyleFactory
 	{
 		CellFormat7 style = new CellFormat7(workbook);
 		style.Rules.Color = Color.White;
-		style.PatternKind = FillPattern3.Solid;
-		style.BackColor = Color.Black;
+		style.PatternKind(FillPattern3.Solid);
+		style.BackColor(Color.Black);
 		return style;
 	}
 	internal static CellFormat7 BuildFooterStyleDelegate(WorkbookContext workbook)
@@ -206,8 +206,8 @@ internal partial class StyleFactory
 		style.Rules.Bold = true;
 		style.Rules.Size = 11;
 		style.Rules.Color = Color.White;
-		style.PatternKind = FillPattern3.Solid;
-		style.BackColor = Color.Black;
+		style.PatternKind(FillPattern3.Solid);
+		style.BackColor(Color.Black);
 		return style;
 	}
 	internal static CellFormat7 BuildBoldWhiteBorderedStyle(WorkbookContext workbook)
@@ -216,9 +216,9 @@ internal partial class StyleFactory
 		style.Rules.Bold = true;
 		style.Rules.Size = 11;
 		style.Rules.Color = Color.White;
-		style.PatternKind = FillPattern3.Solid;
-		style.BackColor = Color.Black;
-		style.VerticalAlignment = ItemKind.MediumDashed;
+		style.PatternKind(FillPattern3.Solid);
+		style.BackColor(Color.Black);
+		style.VerticalAlignment(ItemKind.MediumDashed);
 		return style;
 	}
 	internal static CellFormat7 BuildYellowBoldStyle(WorkbookContext workbook)
@@ -227,16 +227,16 @@ internal partial class StyleFactory
 		style = new CellFormat7(workbook);
 		style.Rules.Bold = true;
 		style.Rules.Size = 11;
-		style.VerticalAlignment = ItemKind.Hair;
-		style.PatternKind = FillPattern3.Solid;
-		style.BackColor = Color.FromArgb(255, 255, 204);
+		style.VerticalAlignment(ItemKind.Hair);
+		style.PatternKind(FillPattern3.Solid);
+		style.BackColor(Color.FromArgb(255, 255, 204));
 		return style;
 	}
 	internal static CellFormat7 BuildBoldBorderStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
 		style.Rules.Bold = true;
-		style.VerticalAlignment = ItemKind.Hair;
+		style.VerticalAlignment(ItemKind.Hair);
 		return style;
 	}
 	internal static CellFormat7 BuildBoldOnlyStyle(WorkbookContext workbook)
@@ -250,7 +250,7 @@ internal partial class StyleFactory
 		CellFormat7 style = new CellFormat7(workbook);
 		style.Rules.Bold = true;
 		style.Rules.Color = Color.FromArgb(51, 51, 51);
-		style.VerticalAlignment = ItemKind.Hair;
+		style.VerticalAlignment(ItemKind.Hair);
 		return style;
 	}
 	internal static CellFormat7 BuildDarkGreyFillStyle(WorkbookContext workbook)
@@ -264,7 +264,7 @@ internal partial class StyleFactory
 	{
 		CellFormat7 style = new CellFormat7(workbook);
 		style.Rules.Color = Color.FromArgb(51, 51, 51);
-		style.VerticalAlignment = ItemKind.Hair;
+		style.VerticalAlignment(ItemKind.Hair);
 		return style;
 	}
 	internal static CellFormat7 BuildDarkGreyTextStyle(WorkbookContext workbook)
@@ -295,8 +295,8 @@ internal partial class StyleFactory
 		CellFormat7 style = new CellFormat7(workbook);
 		style.Rules.Bold = true;
 		style.Rules.Size = 11;
-		style.PatternKind = FillPattern3.Solid;
-		style.BackColor = Color.FromArgb(255, 255, 204);
+		style.PatternKind(FillPattern3.Solid);
+		style.BackColor(Color.FromArgb(255, 255, 204));
 		return style;
 	}
 	internal static CellFormat7 BuildBoldOnlyStyleB(WorkbookContext workbook)
@@ -325,8 +325,8 @@ internal partial class StyleFactory
 		style.Rules.Bold = true;
 		style.Rules.Size = 11;
 		style.Rules.Color = Color.White;
-		style.PatternKind = FillPattern3.Solid;
-		style.BackColor = Color.Black;
+		style.PatternKind(FillPattern3.Solid);
+		style.BackColor(Color.Black);
 		style.SetCustomValue(FirstColumn, "40", FormulaErrorKind.Value, Color.Black.ToArgb(), 0.0);
 		return style;
 	}
@@ -337,9 +337,9 @@ internal partial class StyleFactory
 		style.Rules.Bold = true;
 		style.Rules.Size = 11;
 		style.Rules.Color = Color.White;
-		style.PatternKind = FillPattern3.Solid;
-		style.BackColor = Color.Black;
-		style.VerticalAlignment = ItemKind.MediumDashed;
+		style.PatternKind(FillPattern3.Solid);
+		style.BackColor(Color.Black);
+		style.VerticalAlignment(ItemKind.MediumDashed);
 		style.SetCustomValue(FirstColumn, "60", FormulaErrorKind.Value, Color.Black.ToArgb(), 0.0);
 		return style;
 	}
@@ -349,8 +349,8 @@ internal partial class StyleFactory
 		style = new CellFormat7(workbook);
 		style.Rules.Bold = true;
 		style.Rules.Color = Color.White;
-		style.PatternKind = FillPattern3.Solid;
-		style.BackColor = Color.FromArgb(51, 51, 51);
+		style.PatternKind(FillPattern3.Solid);
+		style.BackColor(Color.FromArgb(51, 51, 51));
 		style.SetCustomValue(FirstColumn, "30", FormulaErrorKind.Value, Color.Black.ToArgb(), 0.0);
 		return style;
 	}
@@ -372,8 +372,8 @@ internal partial class StyleFactory
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
 		style.Rules.Bold = true;
-		style.PatternKind = FillPattern3.Solid;
-		style.BackColor = Color.FromArgb(192, 192, 192);
+		style.PatternKind(FillPattern3.Solid);
+		style.BackColor(Color.FromArgb(192, 192, 192));
 		style.SetCustomValue(FirstColumn, "190", FormulaErrorKind.Value, Color.Black.ToArgb(), 0.0);
 		return style;
 	}
@@ -399,8 +399,8 @@ internal partial class StyleFactory
 		style.Rules.Bold = true;
 		style.Rules.Size = 11;
 		style.Rules.Color = Color.White;
-		style.PatternKind = FillPattern3.Solid;
-		style.BackColor = Color.FromArgb(51, 51, 51);
+		style.PatternKind(FillPattern3.Solid);
+		style.BackColor(Color.FromArgb(51, 51, 51));
 		return style;
 	}
 	internal static CellFormat7 BuildFooterStyleDelegateC(WorkbookContext workbook)
@@ -413,8 +413,8 @@ internal partial class StyleFactory
 		style.Rules.Bold = true;
 		style.Rules.Size = 11;
 		style.Rules.Color = Color.White;
-		style.PatternKind = FillPattern3.Solid;
-		style.BackColor = Color.FromArgb(102, 102, 153);
+		style.PatternKind(FillPattern3.Solid);
+		style.BackColor(Color.FromArgb(102, 102, 153));
 		return style;
 	}
 	internal static CellFormat7 BuildPurpleBorderedStyle(WorkbookContext workbook)
@@ -423,9 +423,9 @@ internal partial class StyleFactory
 		style.Rules.Bold = true;
 		style.Rules.Size = 11;
 		style.Rules.Color = Color.White;
-		style.PatternKind = FillPattern3.Solid;
-		style.BackColor = Color.FromArgb(102, 102, 153);
-		style.VerticalAlignment = ItemKind.MediumDashed;
+		style.PatternKind(FillPattern3.Solid);
+		style.BackColor(Color.FromArgb(102, 102, 153));
+		style.VerticalAlignment(ItemKind.MediumDashed);
 		return style;
 	}
 	internal static CellFormat7 BuildLavenderFillStyle(WorkbookContext workbook)
@@ -433,8 +433,8 @@ internal partial class StyleFactory
 		CellFormat7 style = new CellFormat7(workbook);
 		style.Rules.Bold = true;
 		style.Rules.Size = 11;
-		style.PatternKind = FillPattern3.Solid;
-		style.BackColor = Color.FromArgb(204, 204, 255);
+		style.PatternKind(FillPattern3.Solid);
+		style.BackColor(Color.FromArgb(204, 204, 255));
 		return style;
 	}
 	internal static CellFormat7 BuildBlueCellStyle(WorkbookContext workbook)

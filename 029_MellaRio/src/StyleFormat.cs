@@ -270,9 +270,9 @@ internal class StyleFormat {
         case ConnectorKind.Cell:
             return ((CellProperties)Target).rzm();
         case ConnectorKind.CellLine:
-            return ((CellProperties)Target).LineBorderValue;
+            return ((CellProperties)Target).LineBorderValue();
         case ConnectorKind.CellOutline:
-            return ((CellProperties)Target).OutlineBorderValue;
+            return ((CellProperties)Target).OutlineBorderValue();
         case ConnectorKind.Cursor:
             return ((Cursor2)Target).GetShapeList();
         case ConnectorKind.Shape:
@@ -286,7 +286,7 @@ internal class StyleFormat {
         case ConnectorKind.StyleCopy:
             return (StyleSource2)Target;
         case ConnectorKind.SheetCell:
-            return ((SheetCell)Target).FontOrNull;
+            return ((SheetCell)Target).FontOrNull();
         case ConnectorKind.Book:
             return ((BookRecord)Target).yse();
         case ConnectorKind.Annotation:
@@ -302,7 +302,7 @@ internal class StyleFormat {
         case ConnectorKind.ChartFill:
             return ((ChartFormat)Target).GetFillRaw();
         case ConnectorKind.CellFont:
-            return ((SheetCell)Target).CachedFont;
+            return ((SheetCell)Target).CachedFont();
         default:
             return null;
         }
@@ -311,11 +311,11 @@ internal class StyleFormat {
         get {
             switch (TargetKind) {
             case ConnectorKind.Cell:
-                return ((CellProperties)Target).Border;
+                return ((CellProperties)Target).Border();
             case ConnectorKind.CellLine:
-                return ((CellProperties)Target).LineBorder;
+                return ((CellProperties)Target).LineBorder();
             case ConnectorKind.CellOutline:
-                return ((CellProperties)Target).OutlineBorder;
+                return ((CellProperties)Target).OutlineBorder();
             case ConnectorKind.Cursor:
                 return ((Cursor2)Target).GetShapes();
             case ConnectorKind.Shape:
@@ -327,7 +327,7 @@ internal class StyleFormat {
             case ConnectorKind.StyleCopy:
                 return (StyleSource2)Target;
             case ConnectorKind.SheetCell:
-                return ((SheetCell)Target).FontBase;
+                return ((SheetCell)Target).FontBase();
             case ConnectorKind.Book:
                 return ((BookRecord)Target).ysd();
             case ConnectorKind.Annotation:
@@ -343,7 +343,7 @@ internal class StyleFormat {
             case ConnectorKind.ChartFill:
                 return ((ChartFormat)Target).GetFill();
             case ConnectorKind.CellFont:
-                return ((SheetCell)Target).FontCopy;
+                return ((SheetCell)Target).FontCopy();
             default:
                 return null;
             }

@@ -125,7 +125,7 @@ internal class StyleRecordParser
 	internal void WriteStyleRecords()
 	{
 		int textKey = 15;
-		_registry.Lookup = new Hashtable();
+		_registry.Lookup(new Hashtable());
 		for (int fontIndex = 0; fontIndex < _fonts.Count; fontIndex++)
 		{
 			ExcelFont font = (ExcelFont)_fonts[fontIndex];

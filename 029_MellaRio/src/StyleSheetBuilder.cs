@@ -21,11 +21,11 @@ internal class StyleSheetBuilder
 
 		CellRecordCollection xfs = win.zik.acym().rff();
 		SheetShape xf = xfs[0];
-        xf.IsAutoSized = false;
+        xf.IsAutoSized(false);
 		info.WriteCell(xf, 0);
 
         xf = xfs[15];
-        xf.IsAutoSized = true;
+        xf.IsAutoSized(true);
         info.WriteCell(xf, 15);
 
 		for(int index = 1; index < xfs.Count; index++)
@@ -69,9 +69,9 @@ internal class StyleSheetBuilder
 		FormatSettings xfInfo = new FormatSettings();
 
 		xfInfo.alignment = xf;
-		xfInfo.isLocked = xf.IsAutoSized;
+		xfInfo.isLocked = xf.IsAutoSized();
 
-		if(xf.Level != -1 && xf.Level != 0)
+		if(xf.Level() != -1 && xf.Level() != 0)
 		{
 			xfInfo.isShrink = true;
 		}
@@ -83,7 +83,7 @@ internal class StyleSheetBuilder
 			xfInfo.isHidden = true;
 		}
 
-		if(xf.Placement != 0 || xf.IsMirrored)
+		if(xf.Placement() != 0 || xf.IsMirrored)
 		{
             xfInfo.fillId = GetFontIndex(xf);
 			xfInfo.isLinked = true;
@@ -109,11 +109,11 @@ internal class StyleSheetBuilder
 
         xfInfo.parentIndex = (short)index;
 
-		if(xf.IsAutoSized)
+		if(xf.IsAutoSized())
 		{
-			if(xf.ShapeIndex != 0 && this.RecordIndexes.ContainsKey(xf.ShapeIndex))
+			if(xf.ShapeIndex() != 0 && this.RecordIndexes.ContainsKey(xf.ShapeIndex()))
 			{
-                xfInfo.xfIndex = ValueConverter2.ToShort((int)this.RecordIndexes[xf.ShapeIndex]);
+                xfInfo.xfIndex = ValueConverter2.ToShort((int)this.RecordIndexes[xf.ShapeIndex()]);
 			}
 
 			int cellIndex = this.Cells.Add(xfInfo);
@@ -140,9 +140,9 @@ internal class StyleSheetBuilder
 			return;
 		}
 
-		if(xf.Name != null)
+		if(xf.Name() != null)
 		{
-			this.AddStringEntry(xf, xf.Name, xfInfo.sortIndex);
+			this.AddStringEntry(xf, xf.Name(), xfInfo.sortIndex);
 		}
 	}
 
@@ -162,7 +162,7 @@ internal class StyleSheetBuilder
 	{
 		StyleEntry cfExt = default(StyleEntry);
 
-		if(xf.Placement == 0 && !xf.IsMirrored)
+		if(xf.Placement() == 0 && !xf.IsMirrored())
 			return 0;
 
 		cfExt = StyleEntry.FromCell(xf);
@@ -185,7 +185,7 @@ internal class StyleSheetBuilder
 	{
 		BorderFormat patternInfo = default(BorderFormat);
 
-		if(!xf.HasTextBody)
+		if(!xf.HasTextBody())
 			return 0;
 
 		patternInfo = BorderFormat.FromContext(xf);

@@ -30,7 +30,7 @@ internal class StyledBrushBuilder
 		}
 		ColorBlend colorBlend = CreateColorBlend(worksheet, brightness);
 		PathGradientBrush pathGradientBrush;
-		switch (gradientFill.Placement)
+		switch (gradientFill.Placement())
 		{
 		case SizeMode.Linear:
 			return new LinearGradientBrush(rectangleF, Color.Red, Color.Green, (float)gradientFill.Angle)

@@ -201,7 +201,7 @@ internal class StyledCell2 : TextBlock2
     {
         if (GetIndex() != -1)
         {
-            node.SelectedIndex = GetIndex();
+            node.SelectedIndex(GetIndex());
             node.SetExpanded(!(target == null));
             if (!HasMatchingColor())
             {
@@ -270,7 +270,7 @@ internal class StyledCell2 : TextBlock2
         // Bit 64 disables the chart element format as well as the label.
         if ((flags & 64) != 0)
         {
-            format.IsEnabledRaw = false;
+            format.IsEnabledRaw(false);
         }
         label.ampk = Payload;
         label.Format(GetAppearance());
@@ -357,7 +357,7 @@ internal class StyledCell2 : TextBlock2
                 if (Cursor.Column != 65535)
                 {
                     TabState tab = entry.TextRun().ios((int) Cursor.Column);
-                    format = tab.Adapter;
+                    format = tab.Adapter();
                 }
                 else
                 {
@@ -377,16 +377,16 @@ internal class StyledCell2 : TextBlock2
         }
         format.abme = leadingBytes;
         CopyCommonProperties(format, false, false);
-        format.Text2 = Text;
+        format.Text2(Text);
         format.abmm = Payload;
         // Bit 16 controls visibility and bit 64 controls locking, the same bits CopyTo uses for
         // auto sizing and text suppression.
-        format.Visible = !((flags & 16) == 0);
+        format.Visible(!((flags & 16) == 0));
         format.Locked(!((flags & 64) == 0));
-        format.Children = GetCharacterRuns();
+        format.Children(GetCharacterRuns());
         format.Style(GetAppearance());
         format.Alignment(GetLeadingStyle());
-        format.VerticalAlignment = GetTrailingStyle();
+        format.VerticalAlignment(GetTrailingStyle());
         if (!linked)
         {
             format.SetIndexChecked(GetRotation());
@@ -416,18 +416,18 @@ internal class StyledCell2 : TextBlock2
                 format.SetKindInternal(alignment);
             }
         }
-        format.AutoSize = autoSize;
+        format.AutoSize(autoSize);
         // Without auto sizing, a non-empty label takes priority. Only when text is null or empty
         // is the numeric index used as the position.
         if (!autoSize)
         {
             if (!string.IsNullOrEmpty(text))
             {
-                format.Label = text;
+                format.Label(text);
             }
             else
             {
-                format.Position = index;
+                format.Position(index);
             }
         }
         format.abom(flagged);
@@ -460,19 +460,19 @@ internal class StyledCell2 : TextBlock2
                 switch (Cursor.Name[0])
                 {
                     case ' ':
-                        format.Border = HorizontalAlignment2.Space;
+                        format.Border(HorizontalAlignment2.Space);
                         break;
                     case ',':
-                        format.Border = HorizontalAlignment2.Comma;
+                        format.Border(HorizontalAlignment2.Comma);
                         break;
                     case '.':
-                        format.Border = HorizontalAlignment2.Period;
+                        format.Border(HorizontalAlignment2.Period);
                         break;
                     case ';':
-                        format.Border = HorizontalAlignment2.Semicolon;
+                        format.Border(HorizontalAlignment2.Semicolon);
                         break;
                     case '\n':
-                        format.Border = HorizontalAlignment2.NewLine;
+                        format.Border(HorizontalAlignment2.NewLine);
                         break;
                 }
             }
@@ -510,11 +510,11 @@ internal class StyledCell2 : TextBlock2
     internal void WriteSpan(CellFormat3 format, int row, System.Collections.ArrayList ranges)
     {
         CopyCommonProperties(format, false, false);
-        format.Text2 = GetText();
-        format.Visible = !((flags & 16) == 0);
+        format.Text2(GetText());
+        format.Visible(!((flags & 16) == 0));
         format.Style(GetAppearance());
         format.Alignment(GetLeadingStyle());
-        format.VerticalAlignment = GetTrailingStyle();
+        format.VerticalAlignment(GetTrailingStyle());
         if (!linked)
         {
             format.SetIndexChecked(GetRotation());
@@ -523,16 +523,16 @@ internal class StyledCell2 : TextBlock2
         {
             format.SetKindInternal(alignment);
         }
-        format.AutoSize = autoSize;
+        format.AutoSize(autoSize);
         if (!autoSize)
         {
             if (!string.IsNullOrEmpty(text))
             {
-                format.Label2 = text;
+                format.Label2(text);
             }
             else
             {
-                format.Position = index;
+                format.Position(index);
             }
         }
         format.abnj(flagged);
@@ -542,38 +542,38 @@ internal class StyledCell2 : TextBlock2
         {
             byte scope = Cursor.Scope;
             format.aboc(!((scope & 1) == 0));
-            format.Editable = !((scope & 2) == 0);
-            format.Enabled2 = !((scope & 4) == 0);
-            format.ReadOnly2 = !((scope & 8) == 0);
+            format.Editable(!((scope & 2) == 0));
+            format.Enabled2(!((scope & 4) == 0));
+            format.ReadOnly2(!((scope & 8) == 0));
             format.SetRequired(!((scope & 16) == 0));
             if (Cursor.Name != null)
             {
                 switch (Cursor.Name[0])
                 {
                     case ' ':
-                        format.Border = HorizontalAlignment2.Space;
+                        format.Border(HorizontalAlignment2.Space);
                         break;
                     case ',':
-                        format.Border = HorizontalAlignment2.Comma;
+                        format.Border(HorizontalAlignment2.Comma);
                         break;
                     case '.':
-                        format.Border = HorizontalAlignment2.Period;
+                        format.Border(HorizontalAlignment2.Period);
                         break;
                     case ';':
-                        format.Border = HorizontalAlignment2.Semicolon;
+                        format.Border(HorizontalAlignment2.Semicolon);
                         break;
                     case '\n':
-                        format.Border = HorizontalAlignment2.NewLine;
+                        format.Border(HorizontalAlignment2.NewLine);
                         break;
                 }
             }
         }
         else if (format.abmy)
         {
-            format.Enabled2 = !((flags & 4) == 0);
-            format.ReadOnly2 = !((flags & 4096) == 0);
+            format.Enabled2(!((flags & 4) == 0));
+            format.ReadOnly2(!((flags & 4096) == 0));
             format.SetRequired(!((flags & 8192) == 0));
-            format.Editable = !((flags & 16384) == 0);
+            format.Editable(!((flags & 16384) == 0));
         }
         if (row != -1)
         {
@@ -608,7 +608,7 @@ internal class StyledCell2 : TextBlock2
             for (int tabIndex = 0; tabIndex < entry.TextRun().ios(); tabIndex++)
             {
                 TabState tab = entry.TextRun().ioo(tabIndex);
-                CellFormat3 adapter = tab.CurrentAdapter;
+                CellFormat3 adapter = tab.CurrentAdapter();
                 if (adapter == null)
                 {
                     continue;
@@ -649,7 +649,7 @@ internal class StyledCell2 : TextBlock2
     internal void CopyInto(CellFormat3 source, CellFormat3 destination)
     {
         destination.SetDisplayItem(source.GetIsEnabled(), null);
-        destination.SetHandlerRaw(source.Host2);
+        destination.SetHandlerRaw(source.Host2());
         destination.SetNeedsRefresh(source.GetNeedsRefresh());
         destination.GetSurface().aoko(source.GetSurface());
         destination.GetLayer().mxf(source.GetLayer());
@@ -658,39 +658,39 @@ internal class StyledCell2 : TextBlock2
         // from.
         if (source.RootNode != null)
         {
-            destination.BuildDisplay().CopyFrom(source.RootNode);
+            destination.BuildDisplay().CopyFrom(source.RootNode());
         }
-        destination.AutoSize2 = source.AutoSize;
-        if (!source.AutoSize)
+        destination.AutoSize2(source.AutoSize());
+        if (!source.AutoSize())
         {
             // The source label wins over its position when non-empty, matching the rule
             // WriteSection uses.
             if (!string.IsNullOrEmpty(source.abon()))
             {
-                destination.Label = source.abon();
+                destination.Label(source.abon());
             }
             else
             {
-                destination.Position = source.Position;
+                destination.Position(source.Position());
             }
         }
-        destination.SetIndexChecked(source.Index2);
+        destination.SetIndexChecked(source.Index2());
         destination.Alignment(source.Alignment());
-        destination.VerticalAlignment = source.VerticalAlignment;
+        destination.VerticalAlignment(source.VerticalAlignment());
         destination.Style(source.Style());
         if (source.abmy)
         {
-            if (source.EnabledEffective)
+            if (source.EnabledEffective())
             {
-                destination.Enabled2 = true;
+                destination.Enabled2(true);
             }
-            if (source.ReadOnlyEffective)
+            if (source.ReadOnlyEffective())
             {
-                destination.ReadOnly2 = true;
+                destination.ReadOnly2(true);
             }
             if (source.abng())
             {
-                destination.Editable = true;
+                destination.Editable(true);
             }
         }
     }

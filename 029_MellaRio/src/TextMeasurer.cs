@@ -205,7 +205,7 @@ internal partial class TextMeasurer
 		for(int i=0; i<s.Length; i++)
 		{
 			Region2 metric = glyphMap.FindItem(s[i]);
-			w += metric.LastRow;
+			w += metric.LastRow();
 		}
 		return w;
 	}
@@ -215,7 +215,7 @@ internal partial class TextMeasurer
 	public float GlyphWidth(char ch, float pointSize)
 	{			
 		Region2 metric = glyphMap.FindItem(ch);
-		return metric.LastRow * pointSize / EmSize * 1.3334f;
+		return metric.LastRow() * pointSize / EmSize * 1.3334f;
 	}
 	/// <summary>
 	/// Calculates the width of the given character when drawn with a given size.

@@ -7,6 +7,7 @@ internal class TextMeasurer2 : IGraphicsContext
 {
 	private Graphics graphics;
 	private Bitmap bitmap;
+	private EmfPageConverter aayp;
 
 	internal TextMeasurer2(EmfPageConverter converter)
 	{

@@ -716,7 +716,7 @@ internal partial class Workbook2
                     if (node != null)
                     {
                         object value = proxy.ReadEntry(node, cell);
-                        if (cell.HasData)
+                        if (cell.HasData())
                             CellFormulaCodec.FillRangeValues(value, cell);
                         else
                             cell.ApplyValue(value, (byte)2);
@@ -749,7 +749,7 @@ internal partial class Workbook2
             for (int j = 0; j < blocks.Count; j++)
             {
                 Track track = blocks.GetBlock(j);
-                for (int k = 0; k < track.Count; k++)
+                for (int k = 0; k < track.Count(); k++)
                 {
                     Cell cell = track.GetEvent(k);
                     if (cell.IsRecord())
@@ -765,7 +765,7 @@ internal partial class Workbook2
             for (int j = 0; j < blocks.Count; j++)
             {
                 Track track = blocks.GetBlock(j);
-                for (int k = 0; k < track.Count; k++)
+                for (int k = 0; k < track.Count(); k++)
                 {
                     Cell cell = track.GetEvent(k);
                     if (cell.ValueKind2 != FillMode3.Formula || cell.Mode() == 2)
@@ -787,14 +787,14 @@ internal partial class Workbook2
                             parts[1] = RecordTableEnumerator.b("", 1);
                             parts[2] = cell.Address();
                             parts[3] = RecordTableEnumerator.b("", 1);
-                            parts[4] = sheets.GetSheet(i).SheetName;
+                            parts[4] = sheets.GetSheet(i).SheetName();
                             throw new CriteriaException(StatusCode.CalculationError, string.Concat(parts));
                         }
                     }
                 }
             }
         }
-        if (options.IsBusy)
+        if (options.IsBusy())
         {
             calculated = true;
             return;
@@ -812,7 +812,7 @@ internal partial class Workbook2
             for (int j = 0; j < blocks.Count; j++)
             {
                 Track track = blocks.GetBlock(j);
-                for (int k = 0; k < track.Count; k++)
+                for (int k = 0; k < track.Count(); k++)
                 {
                     Cell cell = track.GetEvent(k);
                     if (!cell.IsRecord())
@@ -1051,14 +1051,14 @@ internal partial class Workbook2
                 loadOptions.ReaderSettings.SetEnabled(false);
                 source = new Workbook2(path, loadOptions);
             }
-            ArrayList details = link.Details;
+            ArrayList details = link.Details();
             if (details != null)
                 details.Clear();
             if (link.SubAddresses() == null)
             {
                 link.SubAddresses(new string[source.Sheets().Count]);
                 for (int j = 0; j < source.Sheets().Count; j++)
-                    link.SubAddresses()[j] = source.Sheets().GetSheet(j).SheetName;
+                    link.SubAddresses()[j] = source.Sheets().GetSheet(j).SheetName();
                 for (int j = 0; j < link.Entries().Count; j++)
                 {
                     CellRecord3 entry = (CellRecord3)link.Entries()[j];
@@ -1076,7 +1076,7 @@ internal partial class Workbook2
             string[] oldNames = link.SubAddresses();
             link.SubAddresses(new string[source.Sheets().Count]);
             for (int j = 0; j < source.Sheets().Count; j++)
-                link.SubAddresses()[j] = source.Sheets().GetSheet(j).SheetName;
+                link.SubAddresses()[j] = source.Sheets().GetSheet(j).SheetName();
             Hashtable sheetMap = new Hashtable();
             for (int j = 0; j < oldNames.Length; j++)
             {
@@ -1109,7 +1109,7 @@ internal partial class Workbook2
                 for (int k = 0; k < allocator.Cells().Count; k++)
                 {
                     Track track = allocator.Cells().GetBlock(k);
-                    for (int m = 0; m < track.Count; m++)
+                    for (int m = 0; m < track.Count(); m++)
                     {
                         Cell cell = track.GetEvent(m);
                         if (!cell.IsRecord())
@@ -1120,7 +1120,7 @@ internal partial class Workbook2
                             SerializerDispatch.WriteValue(record.Handle.GetData(), -1, -1, sheets, source.Sheets(), i, link, false, this);
                     }
                 }
-                ShapeCollection2 shapes = sheets.GetSheet(j).Children;
+                ShapeCollection2 shapes = sheets.GetSheet(j).Children();
                 for (int k = 0; k < shapes.Count; k++)
                 {
                     SheetContext shape = shapes.GetShape(k);
@@ -1298,18 +1298,18 @@ internal partial class Workbook2
                 {
                     if (!cell.IsRecord())
                         continue;
-                    byte[] data = cell.RawData;
+                    byte[] data = cell.RawData();
                     if (data == null)
                         continue;
-                    cell.RawData = RecordSerializer2.EncodeBlock(data, -1, cell.Row, cell.Column, false);
+                    cell.RawData(RecordSerializer2.EncodeBlock(data, -1, cell.Row(), cell.Column(), false));
                     if (cell.GetRecord().Handle != null)
                     {
                         data = cell.GetRecord().Handle.GetData();
-                        cell.GetRecord().Handle.SetData(RecordSerializer2.EncodeBlock(data, -1, cell.Row, cell.Column, false));
+                        cell.GetRecord().Handle.SetData(RecordSerializer2.EncodeBlock(data, -1, cell.Row(), cell.Column(), false));
                     }
                 }
             }
-            CellRangeCollection3 ranges = sheet.Rows2;
+            CellRangeCollection3 ranges = sheet.Rows2();
             for (int j = 0; j < ranges.Count; j++)
             {
                 SharedFormula formula = ranges.GetItem(j);
@@ -1330,7 +1330,7 @@ internal partial class Workbook2
                     table.UpdateRecords(true);
                 }
             }
-            ElementCollection conditions = sheet.Conditions;
+            ElementCollection conditions = sheet.Conditions();
             if (conditions.Count > 0)
                 conditions.Normalize();
         }
@@ -1377,10 +1377,10 @@ internal partial class Workbook2
                 {
                     if (!cell.IsRecord())
                         continue;
-                    byte[] data = cell.RawData;
+                    byte[] data = cell.RawData();
                     if (data == null)
                         continue;
-                    cell.RawData = StreamEncoder.EncodeRecords(data, -1);
+                    cell.RawData(StreamEncoder.EncodeRecords(data, -1));
                     if (cell.GetRecord().Handle != null)
                     {
                         data = cell.GetRecord().Handle.GetData();
@@ -1388,7 +1388,7 @@ internal partial class Workbook2
                     }
                 }
             }
-            CellRangeCollection3 ranges = sheet.Rows2;
+            CellRangeCollection3 ranges = sheet.Rows2();
             for (int j = 0; j < ranges.Count; j++)
             {
                 SharedFormula formula = ranges.GetItem(j);
@@ -1409,7 +1409,7 @@ internal partial class Workbook2
                     table.UpdateRecords(false);
                 }
             }
-            ElementCollection conditions = sheet.Conditions;
+            ElementCollection conditions = sheet.Conditions();
             if (conditions.Count > 0)
                 conditions.NormalizeAll();
         }

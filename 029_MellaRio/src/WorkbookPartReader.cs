@@ -692,7 +692,7 @@ internal class WorkbookPartReader
             if (this.namedStylesOnly)
             {
                 format.Text(this.styleName);
-                format.Flags = 0;
+                format.Flags(0);
                 format.SetMerged(false);
             }
         }
@@ -703,18 +703,18 @@ internal class WorkbookPartReader
             {
                 CellFormat7 parent = this.workbook.rhv().yqz(parentIndex);
                 format.CopyFrom(parent);
-                format.Flags = 0;
+                format.Flags(0);
                 if (!this.namedStylesOnly)
                 {
                     format.SetMerged(true);
-                    format.SheetIndex = parentIndex;
+                    format.SheetIndex(parentIndex);
                 }
             }
         }
         if (this.linkedName != null && this.linkedName != "")
         {
             string entry = this.context.GetEntry(this.linkedName);
-            format.Name2 = entry;
+            format.Name2(entry);
         }
         if (this.reader.IsEmptyElement)
         {
@@ -736,17 +736,17 @@ internal class WorkbookPartReader
                 }
                 else if (name == "")
                 {
-                    this.ReadConditionMap(format.Rules);
+                    this.ReadConditionMap(format.Rules());
                 }
                 else if (name == "")
                 {
                     ReaderSettings settings = new ReaderSettings();
                     settings.Mode = ItemKind.Bottom;
                     this.ReadReaderSettings(settings);
-                    format.VerticalAlignment = settings.Mode;
-                    if (format.VerticalAlignment == ItemKind.Distributed || format.Alignment == ItemKind.Right)
+                    format.VerticalAlignment(settings.Mode);
+                    if (format.VerticalAlignment() == ItemKind.Distributed || format.Alignment() == ItemKind.Right)
                     {
-                        format.Indent = settings.Width;
+                        format.Indent(settings.Width);
                     }
                 }
                 else
@@ -844,7 +844,7 @@ internal class WorkbookPartReader
                     }
                     else if (attribute == "")
                     {
-                        settings.IsHidden = this.reader.Value == "";
+                        settings.IsHidden(this.reader.Value == "");
                     }
                     else if (attribute == "")
                     {
@@ -1257,7 +1257,7 @@ internal class WorkbookPartReader
                 case 0:
                     if (this.reader.Value == "")
                     {
-                        if (format.HasAnnotation)
+                        if (format.HasAnnotation())
                         {
                             format.Annotation2.ysb(BorderEdge.Left).Style = ImageLayer.None;
                             format.Annotation2.ysb(BorderEdge.Top).Style = ImageLayer.None;
@@ -1306,10 +1306,10 @@ internal class WorkbookPartReader
                     }
                     break;
                 case 9:
-                    format.IsUnderlined = this.reader.Value == "";
+                    format.IsUnderlined(this.reader.Value == "");
                     break;
                 case 10:
-                    format.IsShrunk = this.reader.Value == "";
+                    format.IsShrunk(this.reader.Value == "");
                     break;
                 case 11:
                     {
@@ -1341,13 +1341,13 @@ internal class WorkbookPartReader
                         string value = this.reader.Value;
                         if (value != null && value == "")
                         {
-                            format.PatternKind = FillPattern3.None;
+                            format.PatternKind(FillPattern3.None);
                         }
                     }
                     else
                     {
-                        format.BackColor = SpreadsheetHelpers.ParseHexColor(this.reader.Value);
-                        format.PatternKind = FillPattern3.Solid;
+                        format.BackColor(SpreadsheetHelpers.ParseHexColor(this.reader.Value));
+                        format.PatternKind(FillPattern3.Solid);
                     }
                     break;
                 case 14:
@@ -1398,7 +1398,7 @@ internal class WorkbookPartReader
         {
             this.ParseBorder(format.Annotation2.ysb(edge), this.reader.Value);
         }
-        else if (format.HasAnnotation)
+        else if (format.HasAnnotation())
         {
             format.Annotation2.ysb(edge).Style = ImageLayer.None;
         }

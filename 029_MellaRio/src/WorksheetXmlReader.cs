@@ -81,7 +81,7 @@ internal partial class WorksheetXmlReader
 
 	public System.Drawing.Color GetNamedColor(string name)
 	{
-		return ResolveColor(name, namedColors);
+		return ResolveColor(name, aprx);
 	}
 
 	internal const byte MaxColorComponent = byte.MaxValue;
@@ -108,11 +108,11 @@ internal partial class WorksheetXmlReader
 
 	private System.Collections.Generic.List<System.Drawing.Color> colors;
 
-	private System.Collections.Generic.Dictionary<string, System.Drawing.Color> namedColors;
+	private System.Collections.Generic.Dictionary<string, System.Drawing.Color> aprx;
 
 	private System.Collections.Generic.Dictionary<string, MellaRio.Core.Spreadsheet.XlsFont> fontsByName;
 
-	private System.Collections.Generic.Dictionary<string, MellaRio.Core.Spreadsheet.XlsFont> fontsByKey;
+	private System.Collections.Generic.Dictionary<string, MellaRio.Core.Spreadsheet.XlsFont> apsa;
 
 	private bool alternateContentEnabled;
 

@@ -445,9 +445,9 @@ internal class XlsWorkbookLoader
             if (faceIndex != exportFontInfo.abek())
                 throw new InvalidOperationException(COUNT_MISMATCH_MESSAGE);
 
-            mSST = writer.BodyStream;
+            mSST = writer.BodyStream();
             mSupBook = writer.ShapeStream;
-            mExternName = writer.ExtraStream;
+            mExternName = writer.ExtraStream();
 
             mFormat.Length = faceIndex;
             mFont.Value16 = faceIndex;
@@ -571,9 +571,9 @@ internal class XlsWorkbookLoader
             RecordStreamWriter2 writer = new RecordStreamWriter2(mPackage, shortFormat, mXf);
             ushort faceIndex = (ushort)writer.WriteRecord(FindStreamEntry(INDEX_STREAM), FindStreamEntry(DATA_STREAM), exportFontInfo);
 
-            mSST = writer.BodyStream;
+            mSST = writer.BodyStream();
             mSupBook = writer.ShapeStream;
-            mExternName = writer.ExtraStream;
+            mExternName = writer.ExtraStream();
 
             mFormat.Length = faceIndex;
             mFont.Value16 = faceIndex;
@@ -646,9 +646,9 @@ internal class XlsWorkbookLoader
             RecordStreamWriter2 writer = new RecordStreamWriter2(mPackage, shortFormat, mXf);
             ushort faceIndex = (ushort)writer.WriteRecord(FindStreamEntry(INDEX_STREAM), FindStreamEntry(DATA_STREAM), exportFontInfo);
 
-            mSST = writer.BodyStream;
+            mSST = writer.BodyStream();
             mSupBook = writer.ShapeStream;
-            mExternName = writer.ExtraStream;
+            mExternName = writer.ExtraStream();
 
             mFormat.Length = faceIndex;
             mFont.Value16 = faceIndex;
@@ -1015,7 +1015,7 @@ internal class XlsWorkbookLoader
             fontInfo.IsVisible = true;
             mPackage.BaseStream.Position = entry.Revision;
             RecordTableLoader loader = new RecordTableLoader(mPackage);
-            fontInfo.IsEnabled = loader.HasCurrent;
+            fontInfo.IsEnabled = loader.HasCurrent();
         }
 
         fontInfo.IsDirty = ((mWin1.Underline & 4) != 0) && ((mWin1.Underline & 8) == 0);

@@ -586,7 +586,7 @@ internal abstract class ReducibleNode : Node
                     return ErrorToken.ReferenceError;
                 }
 
-                if (address.RowIndex != cell.Index)
+                if (address.RowIndex != cell.Index())
                 {
                     return ErrorToken.ReferenceError;
                 }
@@ -603,7 +603,7 @@ internal abstract class ReducibleNode : Node
                 return ErrorToken.ReferenceError;
             }
 
-            if (address.RowIndex != cell.Index)
+            if (address.RowIndex != cell.Index())
             {
                 return ErrorToken.ReferenceError;
             }

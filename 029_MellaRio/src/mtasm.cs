@@ -309,7 +309,7 @@ internal class ChartLabel : ViewNode
 			}
 			else if (Display != null)
 			{
-				LayoutCursor cursor = new LayoutCursor(GetEnvironment(), Display.IntegerSize, true);
+				LayoutCursor cursor = new LayoutCursor(GetEnvironment(), Display.IntegerSize(), true);
 				Display.Tag(cursor);
 			}
 			IsEnabled = value;

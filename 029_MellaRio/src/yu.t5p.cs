@@ -163,7 +163,7 @@ internal class CellRangeCollection2 : System.Collections.CollectionBase
     public void RemoveAllCells()
     {
         this.InnerList.Clear();
-        ShapeCollection shapes = this.worksheet.Sorting;
+        ShapeCollection shapes = this.worksheet.Sorting();
         for (int i = shapes.Count - 1; i >= 0; i--)
         {
             if (shapes[i].Mode == ShapeKind.Comment)
@@ -274,11 +274,11 @@ internal class CellRangeCollection2 : System.Collections.CollectionBase
             RowFormat format = cell.Body.Context.RowFormat;
             if (count >= 0)
             {
-                format.Level = format.Level + length;
+                format.Level(format.Level() + length);
             }
             else
             {
-                format.Level = format.Level - length;
+                format.Level(format.Level() - length);
             }
         }
     }
@@ -361,12 +361,12 @@ internal class CellRangeCollection2 : System.Collections.CollectionBase
             if (column > bounds.LastY)
             {
                 cell.Width = cell.Width - count;
-                int top = cell.Body.Top - count;
+                int top = cell.Body.Top() - count;
                 if (top < 0)
                 {
                     top = 0;
                 }
-                cell.Body.Top = top;
+                cell.Body.Top(top);
                 continue;
             }
             this.worksheet.Sorting.Remove(cell.Body);
@@ -388,12 +388,12 @@ internal class CellRangeCollection2 : System.Collections.CollectionBase
             if (row > bounds.LastX)
             {
                 cell.Span = row - count;
-                int left = cell.Body.Left - count;
+                int left = cell.Body.Left() - count;
                 if (left < 0)
                 {
                     left = 0;
                 }
-                cell.Body.Left = left;
+                cell.Body.Left(left);
                 continue;
             }
             this.worksheet.Sorting.Remove(cell.Body);
@@ -437,7 +437,7 @@ internal class CellRangeCollection2 : System.Collections.CollectionBase
             }
             int length = cell.Body.ComputeSpanLength(bounds.FirstX, 0, bounds.FirstX + count, 0);
             RowFormat format = cell.Body.Context.RowFormat;
-            format.Level = format.Level + length;
+            format.Level(format.Level() + length);
         }
     }
 }

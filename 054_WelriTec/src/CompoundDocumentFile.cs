@@ -234,7 +234,7 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 		this.ReadDocumentProperties();
 		if (this.Context.Model.otd() != 0)
 		{
-			this.jsi(new DocumentDrawing((System.IO.Stream)this.FileStream.duf(), (System.IO.Stream)this.FileStream.due(), this.Context.Model.ory(), this.Context.Model.otd(), document));
+			this.Drawings = (new DocumentDrawing((System.IO.Stream)this.FileStream.duf(), (System.IO.Stream)this.FileStream.due(), this.Context.Model.ory(), this.Context.Model.otd(), document));
 		}
 		this.PieceDescriptors.Initialize();
 		this.FileStream.due().Position = (long)this.PieceDescriptors.GetRangeStart();

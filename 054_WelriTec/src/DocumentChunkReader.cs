@@ -272,8 +272,8 @@ internal abstract partial class DocumentChunkReader : IWordChunk
             return null;
 
         ShapeRecordBuilder shape = null;
-        if (Drawings.ShapeIndex.ContainsKey(properties.hnv()))
-            shape = Drawings.ShapeIndex[properties.hnv()] as ShapeRecordBuilder;
+        if (Drawings.ShapeIndex().ContainsKey(properties.hnv()))
+            shape = Drawings.ShapeIndex()[properties.hnv()] as ShapeRecordBuilder;
 
         ComponentBase component = null;
         if (shape == null)
@@ -314,8 +314,8 @@ internal abstract partial class DocumentChunkReader : IWordChunk
                 return false;
 
             ShapeRecordBuilder shape = null;
-            if (Drawings.ShapeIndex.ContainsKey(properties.hnv()))
-                shape = Drawings.ShapeIndex[properties.hnv()] as ShapeRecordBuilder;
+            if (Drawings.ShapeIndex().ContainsKey(properties.hnv()))
+                shape = Drawings.ShapeIndex()[properties.hnv()] as ShapeRecordBuilder;
 
             if (shape != null && IsWatermarkShape(shape))
             {

@@ -11,7 +11,7 @@ internal class DocumentDrawing
     private const int HeaderFooterShapeIdBase = 2048;
     private const int MaxShapeIdOneDrawing = 2050;
     private const int MaxShapeIdTwoDrawings = 3074;
-    internal EscherContainer TopRecords;
+    internal System.Collections.ArrayList TopRecords;
     private Dictionary<int, EscherContainerBase> m_shapeIndex;
     private ShapeRecordBuilder m_mainShape;
     private WelriTec.Document m_doc;
@@ -43,7 +43,7 @@ internal class DocumentDrawing
     internal DocumentDrawing(WelriTec.Document doc)
     {
         m_doc = doc;
-        TopRecords = new EscherContainer(m_doc);
+        TopRecords = new System.Collections.ArrayList();
         CreateDrawingGroup();
     }
     internal DocumentDrawing(Stream stream, Stream blipStream, int offset, int length,
@@ -373,7 +373,7 @@ internal class DocumentDrawing
         for (int i = 0; i < TopRecords.Count; i++)
         {
             DrawingContainerRecord container = TopRecords[i] as DrawingContainerRecord;
-            container.pva();
+            container.UpdateGroupSize();
             if (container.puz() == ShapeDocType.HeaderFooter && container.pux().GetShapeCount() <= 1)
             {
                 RemoveShape(HeaderFooterShapeIdBase, true);
@@ -462,7 +462,7 @@ internal class DocumentDrawing
             ShapeIndex().Add(background.GetShapeRecord().uky(), (EscherContainerBase)gMolder);
         }
 
-        container.hmy().Add(new SolverContainerWriter(m_doc));
+        container.hmy().Add(new WelriTec.Core.SolverContainerWriter(m_doc));
     }
     private static ShapeRecordBuilder FindShapeInContainer(EscherContainerBase element, int shapeId)
     {
@@ -508,7 +508,7 @@ internal class DocumentDrawing
             shape.SetShapeIdValue(m_drawingGroup.hnd().hmy().Count);
             return;
         }
-        FlaggedRecord property = shape.GetShapeProperties().ttu()[390] as FlaggedRecord;
+        FlaggedRecord property = shape.GetShapeProperties().GetProperties()[390] as FlaggedRecord;
         if (property != null)
         {
             property.FlagValue((uint)m_drawingGroup.hnd().hmy().Count);

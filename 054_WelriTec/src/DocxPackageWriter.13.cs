@@ -23,7 +23,7 @@ internal partial class DocxPackageWriter : System.IDisposable
 		{
 			return;
 		}
-		if ((style as TableStyle3).GetConditionalFormats().Count <= 0)
+		if ((style as TableStyle2).GetConditionalStyles().Count <= 0)
 		{
 			return;
 		}
@@ -41,33 +41,33 @@ internal partial class DocxPackageWriter : System.IDisposable
 		string firstRowLastColumn = WelriTec.BookmarkStart.DecryptString("", 11);
 		string lastRowFirstColumn = WelriTec.BookmarkStart.DecryptString("", 11);
 		string lastRowLastColumn = WelriTec.BookmarkStart.DecryptString("", 11);
-		System.Collections.Generic.Dictionary<FormatKind, FormatBundle2>.KeyCollection.Enumerator kinds = (style as TableStyle3).GetConditionalFormats().Keys.GetEnumerator();
+		System.Collections.Generic.Dictionary<WelriTec.Documents.ConditionalFormattingCode, TableStyle2>.KeyCollection.Enumerator kinds = (style as TableStyle2).GetConditionalStyles().Keys.GetEnumerator();
 		try
 		{
 			while (kinds.MoveNext())
 			{
-				FormatKind kind = kinds.Current;
+				WelriTec.Documents.ConditionalFormattingCode kind = kinds.Current;
 				switch (kind)
 				{
-				case FormatKind.OddRowBanding:
+				case WelriTec.Documents.ConditionalFormattingCode.OddRowBanding:
 					if (rowIndex != table.Rows.Count - 1 && rowIndex % 2 == 1 && table.ApplyStyleForBandedRows)
 					{
 						oddRowBand = WelriTec.BookmarkStart.DecryptString("", 11);
 					}
 					break;
-				case FormatKind.EvenRowBanding:
+				case WelriTec.Documents.ConditionalFormattingCode.EvenRowBanding:
 					if (rowIndex != 0 && rowIndex != table.Rows.Count - 1 && rowIndex % 2 == 0 && table.ApplyStyleForBandedRows)
 					{
 						evenRowBand = WelriTec.BookmarkStart.DecryptString("", 11);
 					}
 					break;
-				case FormatKind.FirstRow:
+				case WelriTec.Documents.ConditionalFormattingCode.FirstRow:
 					if (rowIndex == 0 && table.ApplyStyleForHeaderRow)
 					{
 						firstRow = WelriTec.BookmarkStart.DecryptString("", 11);
 					}
 					break;
-				case FormatKind.LastRow:
+				case WelriTec.Documents.ConditionalFormattingCode.LastRow:
 					if (rowIndex != 0 && rowIndex == table.Rows.Count - 1 && table.ApplyStyleForLastRow)
 					{
 						lastRow = WelriTec.BookmarkStart.DecryptString("", 11);
@@ -113,7 +113,7 @@ internal partial class DocxPackageWriter : System.IDisposable
 		{
 			return;
 		}
-		if ((style as TableStyle3).GetConditionalFormats().Count <= 0)
+		if ((style as TableStyle2).GetConditionalStyles().Count <= 0)
 		{
 			return;
 		}
@@ -132,59 +132,59 @@ internal partial class DocxPackageWriter : System.IDisposable
 		string firstRowLastColumn = WelriTec.BookmarkStart.DecryptString("", 8);
 		string lastRowFirstColumn = WelriTec.BookmarkStart.DecryptString("", 8);
 		string lastRowLastColumn = WelriTec.BookmarkStart.DecryptString("", 8);
-		System.Collections.Generic.Dictionary<FormatKind, FormatBundle2>.KeyCollection.Enumerator kinds = (style as TableStyle3).GetConditionalFormats().Keys.GetEnumerator();
+		System.Collections.Generic.Dictionary<WelriTec.Documents.ConditionalFormattingCode, TableStyle2>.KeyCollection.Enumerator kinds = (style as TableStyle2).GetConditionalStyles().Keys.GetEnumerator();
 		try
 		{
 			while (kinds.MoveNext())
 			{
-				FormatKind kind = kinds.Current;
+				WelriTec.Documents.ConditionalFormattingCode kind = kinds.Current;
 				int lastCellIndex = cell.OwnerRow.Cells.Count - 1;
 				int lastRowIndex = table.Rows.Count - 1;
 				switch (kind)
 				{
-				case FormatKind.OddColumnBanding:
+				case WelriTec.Documents.ConditionalFormattingCode.OddColumnBanding:
 					if (cellIndex != lastCellIndex && cellIndex % 2 == 1 && table.ApplyStyleForBandedColumns)
 					{
 						oddColumnBand = WelriTec.BookmarkStart.DecryptString("", 8);
 					}
 					break;
-				case FormatKind.EvenColumnBanding:
+				case WelriTec.Documents.ConditionalFormattingCode.EvenColumnBanding:
 					if (cellIndex != 0 && cellIndex != lastCellIndex && cellIndex % 2 == 0 && table.ApplyStyleForBandedColumns)
 					{
 						evenColumnBand = WelriTec.BookmarkStart.DecryptString("", 8);
 					}
 					break;
-				case FormatKind.FirstColumn:
+				case WelriTec.Documents.ConditionalFormattingCode.FirstColumn:
 					if (cellIndex == 0 && table.ApplyStyleForFirstColumn)
 					{
 						firstColumn = WelriTec.BookmarkStart.DecryptString("", 8);
 					}
 					break;
-				case FormatKind.LastColumn:
+				case WelriTec.Documents.ConditionalFormattingCode.LastColumn:
 					if (cellIndex != 0 && cellIndex == lastCellIndex && table.ApplyStyleForLastColumn)
 					{
 						lastColumn = WelriTec.BookmarkStart.DecryptString("", 8);
 					}
 					break;
-				case FormatKind.FirstRowLastCell:
+				case WelriTec.Documents.ConditionalFormattingCode.FirstRowLastCell:
 					if (rowIndex == 0 && cellIndex != 0 && cellIndex == lastCellIndex && table.ApplyStyleForHeaderRow && table.ApplyStyleForLastColumn)
 					{
 						firstRowLastColumn = WelriTec.BookmarkStart.DecryptString("", 8);
 					}
 					break;
-				case FormatKind.FirstRowFirstCell:
+				case WelriTec.Documents.ConditionalFormattingCode.FirstRowFirstCell:
 					if (rowIndex == 0 && cellIndex == 0 && table.ApplyStyleForHeaderRow && table.ApplyStyleForFirstColumn)
 					{
 						firstRowFirstColumn = WelriTec.BookmarkStart.DecryptString("", 8);
 					}
 					break;
-				case FormatKind.LastRowLastCell:
+				case WelriTec.Documents.ConditionalFormattingCode.LastRowLastCell:
 					if (rowIndex != 0 && rowIndex == lastRowIndex && cellIndex != 0 && cellIndex == lastCellIndex && table.ApplyStyleForLastRow && table.ApplyStyleForLastColumn)
 					{
 						lastRowLastColumn = WelriTec.BookmarkStart.DecryptString("", 8);
 					}
 					break;
-				case FormatKind.LastRowFirstCell:
+				case WelriTec.Documents.ConditionalFormattingCode.LastRowFirstCell:
 					if (rowIndex != 0 && rowIndex == lastRowIndex && cellIndex == 0 && table.ApplyStyleForLastRow && table.ApplyStyleForFirstColumn)
 					{
 						lastRowFirstColumn = WelriTec.BookmarkStart.DecryptString("", 8);

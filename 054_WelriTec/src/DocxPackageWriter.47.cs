@@ -7,7 +7,7 @@ internal partial class DocxPackageWriter : IDisposable
 {
 		#region Methods
 
-  private void WriteStyleFormats (TableStyle3 style)
+  private void WriteStyleFormats (TableStyle2 style)
   {
    int listId = 0 ;
    int levelNumber = default(int);
@@ -48,12 +48,12 @@ internal partial class DocxPackageWriter : IDisposable
    {
     WriteMerges(style.GetCellFormat());
    }
-   System.Collections.Generic.Dictionary < FormatKind,FormatBundle2 >.Enumerator formats = style.GetConditionalFormats ().GetEnumerator();
+   System.Collections.Generic.Dictionary < WelriTec.Documents.ConditionalFormattingCode,TableStyle2 >.Enumerator formats = style.GetConditionalStyles ().GetEnumerator();
    try
    {
     while (formats.MoveNext())
     {
-     System.Collections.Generic.KeyValuePair < FormatKind,FormatBundle2 > entry =
+     System.Collections.Generic.KeyValuePair < WelriTec.Documents.ConditionalFormattingCode,TableStyle2 > entry =
 						 formats.Current;
       WriteFormatProperty (entry.Key,entry.Value);
     }
@@ -63,7 +63,7 @@ internal partial class DocxPackageWriter : IDisposable
     formats.Dispose();
    }
   }
-  private void WriteFormatProperty (FormatKind kind,FormatBundle2 format)
+  private void WriteFormatProperty (WelriTec.Documents.ConditionalFormattingCode kind,TableStyle2 format)
   {
    writer.WriteStartElement (WelriTec.BookmarkStart.b("",18),WelriTec.BookmarkStart.b("",18),tagNames [WelriTec.BookmarkStart.b("",18)]);
    writer.WriteAttributeString (WelriTec.BookmarkStart.b("",18),tagNames [WelriTec.BookmarkStart.b("",18)],GetFormatName (kind));
@@ -92,23 +92,23 @@ internal partial class DocxPackageWriter : IDisposable
    writer.WriteEndElement ();
   } 
 
-  private string GetFormatName (FormatKind kind)
+  private string GetFormatName (WelriTec.Documents.ConditionalFormattingCode kind)
   {
    string formatName = "";
    switch(kind)
    {
-    case FormatKind.FirstRow: formatName =WelriTec.BookmarkStart.b("",14);break;
-    case FormatKind.LastRow: formatName=WelriTec.BookmarkStart.b("",14);break;
-    case FormatKind.FirstColumn: formatName=WelriTec.BookmarkStart.b("",14);break;
-    case FormatKind.LastColumn   : formatName=WelriTec.BookmarkStart.b("",14);break ;
-    case FormatKind.OddColumnBanding  : formatName=WelriTec.BookmarkStart.b("",14);break ;
-    case FormatKind.EvenColumnBanding   : formatName=WelriTec.BookmarkStart.b("",14);break ;
-    case FormatKind.OddRowBanding : formatName=WelriTec.BookmarkStart.b("",14);break ;
-    case FormatKind.EvenRowBanding : formatName=WelriTec.BookmarkStart.b("",14);break  ;
-    case FormatKind.TopRightCell : formatName=WelriTec.BookmarkStart.b("",14);break  ;
-    case FormatKind.TopLeftCell : formatName=WelriTec.BookmarkStart.b("",14);break  ;
-    case FormatKind.BottomRightCell  : formatName=WelriTec.BookmarkStart.b("",14);break  ;
-    case FormatKind.BottomLeftCell  : formatName=WelriTec.BookmarkStart.b("",14);break ;
+    case WelriTec.Documents.ConditionalFormattingCode.FirstRow: formatName =WelriTec.BookmarkStart.b("",14);break;
+    case WelriTec.Documents.ConditionalFormattingCode.LastRow: formatName=WelriTec.BookmarkStart.b("",14);break;
+    case WelriTec.Documents.ConditionalFormattingCode.FirstColumn: formatName=WelriTec.BookmarkStart.b("",14);break;
+    case WelriTec.Documents.ConditionalFormattingCode.LastColumn   : formatName=WelriTec.BookmarkStart.b("",14);break ;
+    case WelriTec.Documents.ConditionalFormattingCode.OddColumnBanding  : formatName=WelriTec.BookmarkStart.b("",14);break ;
+    case WelriTec.Documents.ConditionalFormattingCode.EvenColumnBanding   : formatName=WelriTec.BookmarkStart.b("",14);break ;
+    case WelriTec.Documents.ConditionalFormattingCode.OddRowBanding : formatName=WelriTec.BookmarkStart.b("",14);break ;
+    case WelriTec.Documents.ConditionalFormattingCode.EvenRowBanding : formatName=WelriTec.BookmarkStart.b("",14);break  ;
+    case WelriTec.Documents.ConditionalFormattingCode.FirstRowLastCell : formatName=WelriTec.BookmarkStart.b("",14);break  ;
+    case WelriTec.Documents.ConditionalFormattingCode.FirstRowFirstCell : formatName=WelriTec.BookmarkStart.b("",14);break  ;
+    case WelriTec.Documents.ConditionalFormattingCode.LastRowLastCell  : formatName=WelriTec.BookmarkStart.b("",14);break  ;
+    case WelriTec.Documents.ConditionalFormattingCode.LastRowFirstCell  : formatName=WelriTec.BookmarkStart.b("",14);break ;
     default : break ;
    }
    return formatName;

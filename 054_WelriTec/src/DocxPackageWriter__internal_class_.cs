@@ -26,11 +26,11 @@ internal partial class DocxPackageWriter : IDisposable
         string firstRowLastColumn;
         string lastRowFirstColumn;
         string lastRowLastColumn;
-        Dictionary<FormatKind, FormatBundle2>.KeyCollection.Enumerator enumerator;
+        Dictionary<WelriTec.Documents.ConditionalFormattingCode, TableStyle2>.KeyCollection.Enumerator enumerator;
         string conditionalStyle;
         TableCell ownerTextBody = paragraph.OwnerTextBody as TableCell;
         IStyle style = document.Styles.FindByName(ownerTextBody.OwnerRow.OwnerTable.TableStyleName, StyleType.TableStyle);
-        if ((style != null) && ((style as TableStyle3).pgn().Count > 0))
+        if ((style != null) && ((style as TableStyle2).GetConditionalStyles().Count > 0))
         {
             ownerTextBody.GetCellIndex();
             rowIndex = ownerTextBody.OwnerRow.GetRowIndex();
@@ -49,14 +49,14 @@ internal partial class DocxPackageWriter : IDisposable
                 firstRowLastColumn = BookmarkStart.b("", key);
                 lastRowFirstColumn = BookmarkStart.b("", key);
                 lastRowLastColumn = BookmarkStart.b("", key);
-                enumerator = (style as TableStyle3).pgn().Keys.GetEnumerator();
+                enumerator = (style as TableStyle2).GetConditionalStyles().Keys.GetEnumerator();
                 try
                 {
                     while (enumerator.MoveNext())
                     {
                         switch (enumerator.Current)
                         {
-                            case FormatKind.OddRowBanding:
+                            case WelriTec.Documents.ConditionalFormattingCode.OddRowBanding:
                             {
                                 if ((rowIndex != (table.Rows.Count - 1)) && ((rowIndex % 2) == 1) && table.ApplyStyleForBandedRows)
                                 {
@@ -64,7 +64,7 @@ internal partial class DocxPackageWriter : IDisposable
                                 }
                                 break;
                             }
-                            case FormatKind.EvenRowBanding:
+                            case WelriTec.Documents.ConditionalFormattingCode.EvenRowBanding:
                             {
                                 if ((rowIndex != 0) && (rowIndex != (table.Rows.Count - 1)) && ((rowIndex % 2) == 0) && table.ApplyStyleForBandedRows)
                                 {
@@ -72,7 +72,7 @@ internal partial class DocxPackageWriter : IDisposable
                                 }
                                 break;
                             }
-                            case FormatKind.FirstRow:
+                            case WelriTec.Documents.ConditionalFormattingCode.FirstRow:
                             {
                                 if ((rowIndex == 0) && table.ApplyStyleForHeaderRow)
                                 {
@@ -80,7 +80,7 @@ internal partial class DocxPackageWriter : IDisposable
                                 }
                                 break;
                             }
-                            case FormatKind.LastRow:
+                            case WelriTec.Documents.ConditionalFormattingCode.LastRow:
                             {
                                 if ((rowIndex != 0) && (rowIndex == (table.Rows.Count - 1)) && table.ApplyStyleForLastRow)
                                 {
@@ -117,27 +117,27 @@ internal partial class DocxPackageWriter : IDisposable
 
     bool IsStyleConditionApplied(IStyle style, int rowIndex, Table table)
     {
-        if ((style as TableStyle3).pgn().ContainsKey(FormatKind.FirstColumn) && table.ApplyStyleForFirstColumn)
+        if ((style as TableStyle2).GetConditionalStyles().ContainsKey(WelriTec.Documents.ConditionalFormattingCode.FirstColumn) && table.ApplyStyleForFirstColumn)
         {
             return true;
         }
-        if ((style as TableStyle3).pgn().ContainsKey(FormatKind.LastColumn) && table.ApplyStyleForLastColumn)
+        if ((style as TableStyle2).GetConditionalStyles().ContainsKey(WelriTec.Documents.ConditionalFormattingCode.LastColumn) && table.ApplyStyleForLastColumn)
         {
             return true;
         }
-        if ((style as TableStyle3).pgn().ContainsKey(FormatKind.OddColumnBanding) && table.ApplyStyleForBandedColumns)
+        if ((style as TableStyle2).GetConditionalStyles().ContainsKey(WelriTec.Documents.ConditionalFormattingCode.OddColumnBanding) && table.ApplyStyleForBandedColumns)
         {
             return true;
         }
-        if ((style as TableStyle3).pgn().ContainsKey(FormatKind.EvenColumnBanding) && table.ApplyStyleForBandedColumns)
+        if ((style as TableStyle2).GetConditionalStyles().ContainsKey(WelriTec.Documents.ConditionalFormattingCode.EvenColumnBanding) && table.ApplyStyleForBandedColumns)
         {
             return true;
         }
-        if ((rowIndex == 0) && (style as TableStyle3).pgn().ContainsKey(FormatKind.TopLeftCell) && table.ApplyStyleForHeaderRow && table.ApplyStyleForFirstColumn)
+        if ((rowIndex == 0) && (style as TableStyle2).GetConditionalStyles().ContainsKey(WelriTec.Documents.ConditionalFormattingCode.FirstRowFirstCell) && table.ApplyStyleForHeaderRow && table.ApplyStyleForFirstColumn)
         {
             return true;
         }
-        return (rowIndex != 0) && (rowIndex == (table.Rows.Count - 1)) && (style as TableStyle3).pgn().ContainsKey(FormatKind.BottomLeftCell) && table.ApplyStyleForLastRow && table.ApplyStyleForFirstColumn;
+        return (rowIndex != 0) && (rowIndex == (table.Rows.Count - 1)) && (style as TableStyle2).GetConditionalStyles().ContainsKey(WelriTec.Documents.ConditionalFormattingCode.LastRowFirstCell) && table.ApplyStyleForLastRow && table.ApplyStyleForFirstColumn;
     }
 
     void WriteRowFormat(RowFormat rowFormat, Table table)

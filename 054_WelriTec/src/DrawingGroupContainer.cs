@@ -64,7 +64,7 @@ internal class DrawingGroupContainer : OfficeArtRecord
 		this.shapesSaved = 1;
 	}
 
-	protected override void ReadBody2(Stream A_0)
+	protected override void ReadBody(Stream A_0)
 	{
 		this.maxShapeId = BinaryIoHelper.ReadInt32(A_0);
 		int num = BinaryIoHelper.ReadInt32(A_0) - 1;
@@ -86,7 +86,7 @@ internal class DrawingGroupContainer : OfficeArtRecord
 		}
 	}
 
-	protected override void WriteBody2(Stream A_0)
+	protected override void WriteBody(Stream A_0)
 	{
 		BinaryIoHelper.WriteInt32(A_0, this.maxShapeId);
 		BinaryIoHelper.WriteInt32(A_0, this.blips.Count + 1);

@@ -132,7 +132,7 @@ internal class EscherRecord2 : BinaryIoHelper
 				return new ShapeRecordBuilder(Document);
 
 			case MSOFBT.msofbtSolverContainer:
-				return new SolverContainerWriter(Document);
+				return new WelriTec.Core.SolverContainerWriter(Document);
 
 			case MSOFBT.msofbtDgg:
 				return new DrawingGroupContainer(Document);
@@ -150,7 +150,7 @@ internal class EscherRecord2 : BinaryIoHelper
 				return new ShapeRecord(Document);
 
 			case MSOFBT.msofbtOPT:
-				return new ShapeProperties3(Document);
+				return new EscherOptRecord(Document);
 
 			case MSOFBT.msofbtClientTextbox:
 				return new ClientTextboxRecord(Document);

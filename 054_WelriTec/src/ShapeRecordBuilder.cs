@@ -100,9 +100,9 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 	[System.Runtime.CompilerServices.SpecialName]
 	internal int GetShapeOptionValue()
 	{
-		if (this.GetShapeProperties().GetShapeOptionEntry() != null)
+		if (this.GetShapeProperties().GetPropertyOrNull() != null)
 		{
-			return (int)this.GetShapeProperties().GetShapeOptionEntry().GetValue();
+			return (int)this.GetShapeProperties().GetPropertyOrNull().FlagValue();
 		}
 		else
 		{

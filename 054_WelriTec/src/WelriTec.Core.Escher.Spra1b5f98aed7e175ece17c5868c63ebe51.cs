@@ -526,7 +526,7 @@ internal class GroupShape2 : EscherRecordBase2
     }
 
 }
-internal class DrawingGroupContainer : GroupShape2
+internal class DrawingGroupContainer2 : GroupShape2
 {
 
     internal DefaultBlipRecord DrawingGroup() { return this.FindByType(typeof(DefaultBlipRecord)) as DefaultBlipRecord; }
@@ -534,7 +534,7 @@ internal class DrawingGroupContainer : GroupShape2
     internal BlipStoreRecord BlipStore() { return this.FindByType(typeof(BlipStoreRecord)) as BlipStoreRecord; }
 
     #region CONSTRUCTORS
-    internal DrawingGroupContainer(WelriTec.Document document)
+    internal DrawingGroupContainer2(WelriTec.Document document)
         : base(MSOFBT.msofbtDggContainer, document) { }
 
     #endregion

@@ -14,22 +14,22 @@ internal partial class DrawingContainerRecord : EscherContainerBase
     /// <summary>
     /// Returns the drawing record of this instance.
     /// </summary>
-    internal sprᭊ DrawingRecord
+    internal DrawingGroupRecord DrawingRecord
     {
         get
         {
-            return (ᜀ(typeof(sprᭊ)) as sprᭊ);
+            return (FindChildRecord(typeof(DrawingGroupRecord)) as DrawingGroupRecord);
         }
     }
 
     /// <summary>
     /// Returns the shape group container of this instance.
     /// </summary>
-    internal sprᮙ GroupContainer
+    internal ShapeGroupContainer GroupContainer
     {
         get
         {
-            return (ᜀ(typeof(sprᮙ)) as sprᮙ);
+            return (FindChildRecord(typeof(ShapeGroupContainer)) as ShapeGroupContainer);
         }
     }
 
@@ -58,20 +58,20 @@ internal partial class DrawingContainerRecord : EscherContainerBase
     /// Counts the shapes of the group in width and keeps the largest shape value in height
     /// </summary>
     /// <param name="parent"></param>
-    private static void CountShapes(u parent, ref int width, ref int height)
+    private static void CountShapes(EscherContainerBase parent, ref int width, ref int height)
     {
-        for (int i = 0; i < parent.bdk().Count; i++)
+        for (int i = 0; i < parent.hmy().Count; i++)
         {
-            spr᪺ child = parent.bdk()[i] as spr᪺;
-            if (child is sprḙ)
+            object child = parent.hmy()[i];
+            if (child is ShapeRecord)
             {
-                sprḙ shape = child as sprḙ;
-                height = Math.Max(height, shape.ᜀ());
+                ShapeRecord shape = child as ShapeRecord;
+                height = Math.Max(height, shape.uky());
                 width++;
             }
-            if (child is u)
+            if (child is EscherContainerBase)
             {
-                u groupChild = child as u;
+                EscherContainerBase groupChild = child as EscherContainerBase;
                 CountShapes(groupChild, ref width, ref height);
             }
         }
@@ -85,8 +85,8 @@ internal partial class DrawingContainerRecord : EscherContainerBase
         int height = 0;
         int width = 0;
         CountShapes(GroupContainer, ref width, ref height);
-        DrawingRecord.ᜂ(width);
-        DrawingRecord.ᜁ(height);
+        DrawingRecord.SetShapeCount(width);
+        DrawingRecord.SetLastShapeId(height);
     }
 
     internal override OfficeArtRecord Clone()

@@ -5,20 +5,23 @@ using WelriTec.Core.Escher;
 /// <summary>
 /// Option escher record: this contains the property table for a single shape.
 /// </summary>
-internal partial class EscherOptRecord : EscherRecord
+internal partial class EscherOptRecord : OfficeArtRecord
 {
     private RecordIndex properties;
 
-    private PropertyFlagsRecord flagsRecord;
+    private ShapeFlags flagsRecord;
+
+    // The text id property (lTxid, 128): the entry ShapeRecordBuilder reads as its shape option and SetShapeOptionValue writes.
+    private int selectedPropertyId = 128;
 
     /// <summary>
     /// Gets the flags record of the property table.
     /// </summary>
-    internal PropertyFlagsRecord GetFlagsRecord()
+    internal ShapeFlags GetFlagsRecord()
     {
         if (this.flagsRecord == null)
         {
-            this.flagsRecord = new PropertyFlagsRecord(this.properties, 511);
+            this.flagsRecord = new ShapeFlags(this.properties, 511);
         }
         return this.flagsRecord;
     }
@@ -75,19 +78,19 @@ internal partial class EscherOptRecord : EscherRecord
     /// Called when [load].
     /// </summary>
     /// <param name="stream">The stream.</param>
-    protected override void ReadData(Stream stream)
+    protected override void ReadBody(Stream stream)
     {
         this.properties.Clear();
-        this.properties.LoadRecords(stream, this.GetHeader().GetInstance(), this.GetHeader().GetLength());
+        this.properties.LoadRecords(stream, this.GetHeader().Instance, this.GetHeader().Length);
     }
 
     /// <summary>
     /// Called when [save].
     /// </summary>
     /// <param name="stream">The stream.</param>
-    protected override void WriteData(Stream stream)
+    protected override void WriteBody(Stream stream)
     {
-        this.GetHeader().SetInstance(this.GetPropertyCount());
+        this.GetHeader().Instance = this.GetPropertyCount();
         this.properties.ReadEntries(stream);
     }
 
@@ -95,7 +98,7 @@ internal partial class EscherOptRecord : EscherRecord
     /// Clones this instance.
     /// </summary>
     /// <returns></returns>
-    internal override EscherRecord Clone()
+    internal override OfficeArtRecord Duplicate()
     {
         EscherOptRecord clone = new EscherOptRecord(this.document);
         foreach (EscherPropertyBase property in this.properties.Values)
@@ -109,9 +112,9 @@ internal partial class EscherOptRecord : EscherRecord
     /// <summary>
     /// Disposes this instance.
     /// </summary>
-    internal override void ReleaseResources()
+    internal override void Reset2()
     {
-        base.ReleaseResources();
+        base.Reset2();
         if (this.properties != null)
         {
             this.properties.Clear();

@@ -1,4 +1,4 @@
-internal class OffsetValueCalculator : sprỚ
+internal class OffsetValueCalculator : IMeasurable
 {
 	public OffsetValueCalculator(double spacing)
 	{
@@ -8,18 +8,18 @@ internal class OffsetValueCalculator : sprỚ
 	public double Compute(TextTokenBase token)
 	{
 		string s = token.ToString();
-		ScaledFont font = token.Context.ᜀ().ᜃ();
+		ScaledFont font = token.Owner.Data().Alignment();
 		double num = (double)font.TextWidth(s);
 		num += this.spacing * (double)CodePointEnumerator.CountCodePoints(s);
 		return num;
 	}
 
-	double sprỚ.ᜀ(TextTokenBase token)
+	double IMeasurable.MeasureWidth(TextTokenBase token)
 	{
 		return this.Compute(token);
 	}
 
-	public double GetOffset(TextTokenBase token)
+	public double MeasureHeight(TextTokenBase token)
 	{
 		return this.spacing;
 	}

@@ -181,7 +181,7 @@ internal partial class StyledText
 			}
 		}
 		PointF point = new PointF(renderer.GetTextPosition().X, renderer.GetTextPosition().Y - num);
-		GraphicsState gstate = graphics.Save();
+		System.Drawing.Drawing2D.GraphicsState gstate = graphics.Save();
 		float elements = graphics.Transform.Elements[0];
 		float elements2 = graphics.Transform.Elements[1];
 		float elements3 = graphics.Transform.Elements[2];
@@ -249,7 +249,7 @@ internal partial class StyledText
 						char c = text[j];
 						if (Font.NeedsRefresh)
 						{
-							GraphicsState gstate2 = graphics.Save();
+							System.Drawing.Drawing2D.GraphicsState gstate2 = graphics.Save();
 							float width = graphics.MeasureString(text2[num3].ToString(), font, PointF.Empty, stringFormat).Width;
 							sizeF = MeasureGlyphs(graphics, renderer, font, text2[num3].ToString(), (int)FontSize, stringFormat);
 							if (Font.IsReady)
@@ -387,7 +387,7 @@ internal partial class StyledText
 		}
 		else if (Font.NeedsRefresh)
 		{
-			GraphicsState gstate3 = graphics.Save();
+			System.Drawing.Drawing2D.GraphicsState gstate3 = graphics.Save();
 			float num12 = graphics.MeasureString(s, font, PointF.Empty, new StringFormat()).Width;
 			if (Font.IsReady)
 			{

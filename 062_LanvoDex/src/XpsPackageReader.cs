@@ -292,7 +292,7 @@ internal class XpsPackageReader : IDisposable
         }
         using (ZipEntry entry = this.archive.GetEntries()[num])
         {
-            if (System.IO.Path.GetExtension(entry.Name) == ".rels")
+            if (System.IO.Path.GetExtension(entry.Name()) == ".rels")
             {
                 string text = string.Empty;
                 while (num != -1)
@@ -418,7 +418,7 @@ internal class XpsPackageReader : IDisposable
                 partName = this.TrimLeadingSlash(partName);
                 for (int i = startIndex; i < this.archive.GetEntries().Length; i++)
                 {
-                    if (this.archive.GetEntries()[i].Name != null && this.archive.GetEntries()[i].Name.IndexOf(partName, StringComparison.OrdinalIgnoreCase) >= 0)
+                    if (this.archive.GetEntries()[i].Name() != null && this.archive.GetEntries()[i].Name().IndexOf(partName, StringComparison.OrdinalIgnoreCase) >= 0)
                     {
                         num = i;
                         break;
@@ -438,7 +438,7 @@ internal class XpsPackageReader : IDisposable
         }
         for (int i = startIndex; i < this.archive.GetEntries().Length; i++)
         {
-            if (pattern.IsMatch(this.archive.GetEntries()[i].Name))
+            if (pattern.IsMatch(this.archive.GetEntries()[i].Name()))
             {
                 return i;
             }
@@ -496,15 +496,15 @@ internal class XpsPackageReader : IDisposable
             using (BinaryReader binaryReader = new BinaryReader(memoryStream))
             {
                 TrueTypeFont2 font = new TrueTypeFont2(binaryReader);
-                if (font.Descriptor.IsCondensed && font.Descriptor.IsWide)
+                if (font.Descriptor.IsCondensed() && font.Descriptor.IsWide())
                 {
                     result = (System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic);
                 }
-                else if (font.Descriptor.IsCondensed)
+                else if (font.Descriptor.IsCondensed())
                 {
                     result = System.Drawing.FontStyle.Bold;
                 }
-                else if (font.Descriptor.IsWide)
+                else if (font.Descriptor.IsWide())
                 {
                     result = System.Drawing.FontStyle.Italic;
                 }
@@ -546,7 +546,7 @@ internal class XpsPackageReader : IDisposable
         else
         {
             string text;
-            if (this.archive.GetEntries()[num].Name.IndexOf("_rels/") >= 0)
+            if (this.archive.GetEntries()[num].Name().IndexOf("_rels/") >= 0)
             {
                 text = string.Empty;
                 while (num != -1)

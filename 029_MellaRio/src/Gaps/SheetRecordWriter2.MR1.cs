@@ -63,7 +63,7 @@ internal class SheetRecordWriter2
         nOffset += 2;
         buffer[nOffset] = font.ScriptDirection;
         nOffset += 2;
-        switch (font.UnderlineKind)
+        switch (font.UnderlineKind())
         {
             case MellaRio.FontUnderlineType.Single:
                 buffer[nOffset] = 1;

@@ -155,7 +155,6 @@ global using spr៏ = global::BigEndianReader2;
 global using sprᢡ = global::PdfReference;
 global using sprᤳ = global::PdfArray;
 global using sprᦲ = global::ShapeFactory;
-global using sprᨶ = global::PdfStringObject;
 global using spr᪑ = global::PdfWriter;
 global using sprᬸ = global::ElementNode;
 global using sprᯆ = global::XmlHelper;

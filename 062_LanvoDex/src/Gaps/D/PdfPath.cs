@@ -115,6 +115,19 @@ namespace LanvoDex.Graphics
             }
         }
 
+        /// <summary>Marks the last point of every figure as closing it (XPSRenderer.BuildPath, as GraphicsPath.CloseAllFigures).</summary>
+        public void CloseAllFigures()
+        {
+            for (int i = 0; i < types.Count; i++)
+            {
+                bool lastOfFigure = i == types.Count - 1 || (types[i + 1] & (byte)PathPointType.PathTypeMask) == (byte)PathPointType.Start;
+                if (lastOfFigure)
+                {
+                    types[i] = (byte)(types[i] | (byte)PathPointType.CloseSubpath);
+                }
+            }
+        }
+
         /// <summary>The smallest rectangle holding every point (control points included).</summary>
         public RectangleF GetBounds()
         {

@@ -88,9 +88,9 @@ namespace MellaRio.Core.Spreadsheet
             if (dictToAttad.ContainsKey(key))
                 return;
 
-            if ((oldIndex == -1 && token.NameIndex == newIndex) || isAllIndexes)
+            if ((oldIndex == -1 && token.NameIndex() == newIndex) || isAllIndexes)
             {
-                XlsName name = (XlsName)book.Names[token.NameIndex - 1];
+                XlsName name = (XlsName)book.Names[token.NameIndex() - 1];
                 if (isCollapsed)
                     name.NameIndexChanged += handler;
                 else
@@ -140,7 +140,7 @@ namespace MellaRio.Core.Spreadsheet
                 {
                     NameToken traceToken = ptg as NameToken;
                     rec.IsVolatile = true;
-                    if (e.OldIndex == traceToken.NameIndex - 1)
+                    if (e.OldIndex == traceToken.NameIndex() - 1)
                         traceToken.SetNameIndex((ushort)(e.NewIndex + 1));
                 }
 

@@ -48,19 +48,19 @@ namespace MellaRio.Core.Spreadsheet
             Dictionary<int, int> hashtable = new Dictionary<int, int>();
             
             int i = 0;            
-            int len = record.EntryCount;
+            int len = record.EntryCount();
             ExternSheetRecord.ExternSheetEntry column;  
             int index;
 
             for (; i < len; i++)
             {
                 column = record.EntryArray[i];
-                index = column.SupBookIndex;
+                index = column.SupBookIndex();
 
                 if (principalIndexes.ContainsKey(index))
                     index = principalIndexes[index];
 
-                int i1 = csheet.FindOrAddEntry(index, column.FirstTab, column.LastTab);
+                int i1 = csheet.FindOrAddEntry(index, column.FirstTab(), column.LastTab());
 
                 hashtable.Add(i, i1);
             }

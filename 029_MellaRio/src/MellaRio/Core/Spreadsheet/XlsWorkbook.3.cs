@@ -226,24 +226,24 @@ namespace MellaRio.Core.Spreadsheet {
             for (int i = 0; i < referencesCount; i++)
             {
                 ExternSheetRecord.ExternSheetEntry reference = references[i];
-                if (reference.SupBookIndex != firstInternalIndex)
+                if (reference.SupBookIndex() != firstInternalIndex)
                     continue;
 
-                int refFirstSheetIndex = reference.FirstTab;
+                int refFirstSheetIndex = reference.FirstTab();
                 if (refFirstSheetIndex > index &&
                     refFirstSheetIndex != 0xFFFF &&
                     refFirstSheetIndex != 0xFFFE)
-                    reference.LastTab = (ushort)(reference.FirstTab - 1);
+                    reference.LastTab((ushort)(reference.FirstTab() - 1));
                 else if (refFirstSheetIndex == index)
-                    reference.LastTab = 0xFFFF;
+                    reference.LastTab(0xFFFF);
 
-                int refLastSheetIndex = reference.LastTab;
+                int refLastSheetIndex = reference.LastTab();
                 if (refLastSheetIndex > index &&
                     refLastSheetIndex != 0xFFFF &&
                     refLastSheetIndex != 0xFFFE)
-                    reference.SupBookIndex = (ushort)(reference.LastTab - 1);
+                    reference.SupBookIndex((ushort)(reference.LastTab() - 1));
                 else if (refLastSheetIndex == index)
-                    reference.SupBookIndex = 0xFFFF;
+                    reference.SupBookIndex(0xFFFF);
             }
         }
 
@@ -260,11 +260,11 @@ namespace MellaRio.Core.Spreadsheet {
             {
                 ExternSheetRecord.ExternSheetEntry reference = references[i];
 
-                if (reference.FirstTab >= index)
-                    reference.LastTab = (ushort)(reference.FirstTab + 1);
+                if (reference.FirstTab() >= index)
+                    reference.LastTab((ushort)(reference.FirstTab() + 1));
 
-                if (reference.LastTab >= index)
-                    reference.SupBookIndex = (ushort)(reference.LastTab + 1);
+                if (reference.LastTab() >= index)
+                    reference.SupBookIndex((ushort)(reference.LastTab() + 1));
 
                 ++i;
             }
@@ -288,11 +288,11 @@ namespace MellaRio.Core.Spreadsheet {
                 if (this.IsLocalReference(refBookIndex))
                 {
                     ExternSheetRecord.ExternSheetEntry reference = references[index];
-                    reference.LastTab = (ushort)
-						AdjustIndexForMove(reference.FirstTab, iOldIndex, iNewIndex);
+                    reference.LastTab((ushort)
+						AdjustIndexForMove(reference.FirstTab(), iOldIndex, iNewIndex));
 
-                    reference.SupBookIndex = (ushort)
-						AdjustIndexForMove(reference.LastTab, iOldIndex, iNewIndex);
+                    reference.SupBookIndex((ushort)
+						AdjustIndexForMove(reference.LastTab(), iOldIndex, iNewIndex));
                 }
 
                 ++index;
@@ -369,7 +369,7 @@ namespace MellaRio.Core.Spreadsheet {
             }
 
             ExternSheetRecord.ExternSheetEntry refrence = ExternSheetTable.EntryArray[reference];
-            int book = refrence.SupBookIndex;
+            int book = refrence.SupBookIndex();
             if (book > mExtBooks.Count)
                 throw new FormulaArgumentException();
 
@@ -386,7 +386,7 @@ namespace MellaRio.Core.Spreadsheet {
             XlsExternWorkbook externBook, ExternSheetRecord.ExternSheetEntry entry, 
             int bookIndex)
         {
-            int firstSheetIndex = entry.FirstTab;
+            int firstSheetIndex = entry.FirstTab();
             string path = GetParentDirectory(externBook.URL);
             string rv = null;
             string extName = Path.GetFileName(externBook.URL);

@@ -1,0 +1,15 @@
+// Rest of FormulaPrinter2: the names under which its token helpers (FormulaPrinter2.2.cs) use the text being built,
+// the workbook and the read position in the token bytes.
+using System.Text;
+
+internal partial class FormulaPrinter2
+{
+	// The formula text being built (FormulaPrinter2.cs formulaBuilder).
+	private StringBuilder kiu { get { return formulaBuilder; } set { formulaBuilder = value; } }
+
+	// The workbook the references are printed against (FormulaPrinter2.cs formulaContext).
+	private WorkbookContext kiv { get { return formulaContext; } set { formulaContext = value; } }
+
+	// Offset of the next token byte the helpers read (they advance it past each token).
+	private int kiy;
+}
