@@ -5,7 +5,7 @@ using System.Collections;
 /// Stacks text items one after another, adding each item's measured size to a running position. Its
 /// bounds are left, top, width and height.
 /// </summary>
-internal class FlowBox : IBoundsProvider
+internal class FlowBox
 {
     // Fields
     private double position;
@@ -34,35 +34,35 @@ internal class FlowBox : IBoundsProvider
     // add item
     public void Add(ITextSpacing item, TransformBase2 transform)
     {
-        Dimension2 size = transform.__n5feceb66ffc86f38d952786c(item.__ne7f6c011776e8db7cd330b54());
+        Dimension2 size = transform.Transform(item.WidthCache());
 
         if (isEnabled)
         {
-            item.__n4b227777d4dd1fc61c6f884f(0d);
+            item.Top(0d);
         }
         else
         {
-            item.__n4b227777d4dd1fc61c6f884f(top + position + size.Width());
+            item.Top(top + position + size.Width);
         }
 
-        item.__nef2d127de37b942baad06145(MaxX());
+        item.LineX(MaxX());
 
         // The first item is never flagged, whatever its size, so an empty box always takes one
         // item.
         if (items.Count == 0)
         {
-            item.__n4b227777d4dd1fc61c6f884f(false);
+            item.IsLayoutDone(false);
         }
         else
         {
             // Later items are flagged when their footprint plus the current position exceeds the
             // height. For example, position 90, footprint 20 and height 100 gives true.
-            item.__n4b227777d4dd1fc61c6f884f(size.Footprint() + position > height);
+            item.IsLayoutDone(size.Footprint + position > height);
         }
 
         // Position grows only after the checks, so each item is tested against the space used
         // before it.
-        position += size.__nef2d127de37b942baad06145();
+        position += size.Depth;
         items.Add(item);
     }
 

@@ -58,7 +58,7 @@ internal class GlyfTable2 : GlyfTable
                     uint end = this.Source.Child.__n434c9b5ae514646bbd91b500().zzv(index + 1);
                     reader.Seek((long) (this.Source.Sibling.Offset + start));
                     int size = (int) Math.Abs((long) (end - start));
-                    this.glyphSet.__nbbb965ab0c80d6538cf2184b().Child().__n434c9b5ae514646bbd91b500().zzv(index);
+                    this.glyphSet.Tables().Child.__n434c9b5ae514646bbd91b500().zzv(index);
                     if (buffer.Length < size)
                     {
                         buffer = new byte[size];

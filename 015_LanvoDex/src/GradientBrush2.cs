@@ -8,7 +8,7 @@ internal class GradientBrush2 : BrushBase
 	/// <summary>
 	/// The colours and points are stored as given.
 	/// </summary>
-	public GradientBrush2(PointF startPoint, PointF endPoint, Color startColor, Color endColor, float factor)
+	public GradientBrush2(PointF startPoint, PointF endPoint, Color startColor, Color endColor, float factor) : base(LanvoDex.General.Paper.Drawing.PsBrushType.LinearGradient)
 	{
 		this.startPoint = startPoint;
 		this.endPoint = endPoint;

@@ -117,7 +117,7 @@ internal class LineSegment2 : PathGroup {
     /// Returns null when y touches an endpoint or misses the segment's Y span, which also covers
     /// horizontal segments and so avoids dividing by zero below.
     /// </summary>
-    public override PathGroup.PathPair SplitAtY(float y) {
+    public override PathGroup.PathPair Split(float y) {
         if (y == Start.Y || y == End.Y) {
             return null;
         }

@@ -18,17 +18,17 @@ internal class ListDataSource : TransformBase2
 	/// A zero size length leaves scale at 0, so width and height come back as 0 instead of dividing
 	/// by zero.
 	/// </summary>
-	public Dimension2 Measure(Dimension2 size)
+	public override Dimension2 Transform(Dimension2 size)
 	{
 		Extent3D extent = new Extent3D();
-		extent.Depth(depth);
+		extent.Depth = depth;
 		double scale = 0.0;
-		if (size.Length() != 0.0)
+		if (size.Depth != 0.0)
 		{
-			scale = extent.Length() / size.Length();
+			scale = extent.Depth / size.Depth;
 		}
-		extent.Length(size.Width * scale);
-		extent.Height(size.Height * scale);
+		extent.Width = size.Width * scale;
+		extent.Height = size.Height * scale;
 		return extent;
 	}
 }

@@ -108,7 +108,7 @@ internal class MetafileRecordBuilder
 		{
 			rectangleF = new RectangleF(rectangleF.Location, new SizeF(rectangleF.Height, rectangleF.Width));
 		}
-		TextLayouter layouter = new TextLayouter();
+		TextLayoutRenderer layouter = new TextLayoutRenderer();
 		layouter.Layout(textDetails, rectangleF, new DefaultResourceSource(), context.IsComplete());
 		ChartSeriesElement result = layouter.BuildTextRuns();
 		if (format.IsVertical())

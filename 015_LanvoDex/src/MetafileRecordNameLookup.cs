@@ -558,7 +558,7 @@ internal class MetafileRecordNameLookup
 				return LanvoDex.Actions.PdfNamedAction.b("", key);
 			case GdiTernaryRasterOperation.SrcAnd:
 				return LanvoDex.Actions.PdfNamedAction.b("", key);
-			case GdiTernaryRasterOperation.D:
+			case GdiTernaryRasterOperation.NoOperation:
 				return LanvoDex.Actions.PdfNamedAction.b("", key);
 			case GdiTernaryRasterOperation.MergePaint:
 				return LanvoDex.Actions.PdfNamedAction.b("", key);

@@ -48,16 +48,16 @@ internal class PageLayout : IParagraphArea
         }
 
         CurrentSlot.isEnabled = IsEnabled;
-        CurrentSlot.Fill(spacing, transform);
+        CurrentSlot.Add(spacing, transform);
 
-        if (!spacing.HasRemaining())
+        if (!spacing.IsLayoutDone())
         {
             return;
         }
 
         if (currentIndex < slots.Length - 1)
         {
-            CurrentSlot.Fill(spacing);
+            CurrentSlot.Remove(spacing);
             currentIndex++;
             Place(spacing, transform);
         }
@@ -113,7 +113,7 @@ internal class PageLayout : IParagraphArea
     {
         get
         {
-            return slots[0].GetHeight();
+            return slots[0].Height();
         }
     }
 
@@ -126,7 +126,7 @@ internal class PageLayout : IParagraphArea
             count = 1;
         }
 
-        double gap = anchor.ColumnGap();
+        double gap = anchor.Offset();
         double width = (bounds.Width - gap * (double)(count - 1)) / (double)count;
         slots = new FlowBox[count];
         for (int j = 0; j < count; j++)

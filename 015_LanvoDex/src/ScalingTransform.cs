@@ -14,15 +14,15 @@ internal class ScalingTransform : TransformBase2
 		double num = 0.0;
 		foreach (IDataSource current in elements.ContentBlocks())
 		{
-			if (num < current.Data().Footprint().Width())
+			if (num < current.Data().Alignment().LineGap)
 			{
-				num = current.Data().Footprint().Width();
+				num = current.Data().Alignment().LineGap;
 			}
 		}
 		return num * scale;
 	}
 
-	public Dimension2 Transform(Dimension2 size)
+	public override Dimension2 Transform(Dimension2 size)
 	{
 		Extent3D extent = new Extent3D();
 		extent.Width = size.Width * scale;

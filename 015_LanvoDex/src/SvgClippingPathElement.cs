@@ -212,7 +212,7 @@ internal class SvgClipNode : SvgNode
     {
         if (node != null && node.ClipPath != null)
         {
-            target.FillMode = node.ClipRule == SvgClipRule.NonZero ? FillMode.Winding : FillMode.Alternate;
+            target.FillMode = node.ClipRule == SvgClipRule.None ? FillMode.Winding : FillMode.Alternate;
             GraphicsPath nodePath = node.ClipPath;
 
             if (node.Transforms != null)

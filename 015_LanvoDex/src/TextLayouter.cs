@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Windows;
 using System.Windows.Media;
 
-internal class TextLayouter
+internal class TextLayoutRenderer
 {
     private PageLayout metrics;
     private ParagraphLayout[] layoutBoxes;
@@ -16,7 +16,7 @@ internal class TextLayouter
         this.textRenderData = renderData;
         this.metrics = new PageLayout();
         this.metrics.IsEnabled = isBox;
-        this.metrics.Layout(this.textElement.__n4e07408562bedb8b60ce05c1(), layoutArea);
+        this.metrics.Layout(this.textElement.Anchor(), layoutArea);
         InitializeLayoutBoxs(this.textElement, this.metrics);
         LayoutLayoutBoxs(this.metrics);
     }
@@ -33,7 +33,7 @@ internal class TextLayouter
             result.hvi(layoutBox.Transform());
             i++;
         }
-        result.Data(CalculateOffset());
+        result.Data = CalculateOffset();
         return result;
     }
 
@@ -41,9 +41,9 @@ internal class TextLayouter
     {
         TransformMatrix matrix = new TransformMatrix();
         double height = this.metrics.FirstSlotHeight;
-        double contentHeight = this.metrics.__nef2d127de37b942baad06145();
+        double contentHeight = this.metrics.MaxScale;
         double space = height - contentHeight;
-        TextAnchoringType textAnchoring = this.textElement.__n4e07408562bedb8b60ce05c1().__n4e07408562bedb8b60ce05c1();
+        TextAnchoringType textAnchoring = this.textElement.Anchor().AnchoringType();
         if (space < 0)
         {
             textAnchoring = TextAnchoringType.Top;
@@ -67,7 +67,7 @@ internal class TextLayouter
         ParagraphLayout[] layoutBoxs = this.layoutBoxes;
         for (int i = 0; i < layoutBoxs.Length; i++)
         {
-            layoutBoxs[i].__n4e07408562bedb8b60ce05c1((IDimensions)metrics);
+            layoutBoxs[i].Arrange(metrics);
         }
     }
 
@@ -79,7 +79,7 @@ internal class TextLayouter
         while (i < elementArray.Length)
         {
             ParagraphLayout box = new ParagraphLayout(elementArray[i], this.textRenderData);
-            box.Layout(metrics.__n4e07408562bedb8b60ce05c1());
+            box.Layout(metrics.MinY);
             box.Justify();
             this.layoutBoxes[i] = box;
             i++;

@@ -331,7 +331,7 @@ internal partial class BiffRecordBuffer : IDisposable, IRecordStorage, IBiffReco
 			cells.Add(new CellRowRecord.CellEntry(xfIndex, value));
 			offset += 14;
 		}
-		record.Cells(cells);
+		record.Cells = cells;
 		return record;
 	}
 

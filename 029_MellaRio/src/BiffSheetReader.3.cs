@@ -12,16 +12,16 @@ internal partial class BiffSheetReader
 			workbookContext.prv().GetAnimator().muq((LockState)1);
 			workbookContext.prv().GetBindingTracker().aojl(false);
 		}
-		TokenKind3 kind = workbookContext.Styles.kov(false).aicc();
-		int styleCount = workbookContext.Styles.Count;
-		if (workbookContext.Cells.Count == 3 && styleCount == 1 && kind == (TokenKind3)37)
+		TokenKind3 kind = workbookContext.Styles().kov(false).aicc();
+		int styleCount = workbookContext.Styles().Count;
+		if (workbookContext.Cells().Count == 3 && styleCount == 1 && kind == (TokenKind3)37)
 		{
 			if (workbookContext.poz[0].aici())
 			{
 				kind = (TokenKind3)65;
 			}
 		}
-		else if (workbookContext.Cells.Count == 4)
+		else if (workbookContext.Cells().Count == 4)
 		{
 			if (styleCount == 1)
 			{
@@ -35,7 +35,7 @@ internal partial class BiffSheetReader
 				kind = (TokenKind3)67;
 			}
 		}
-		else if (workbookContext.Cells.Count == 5)
+		else if (workbookContext.Cells().Count == 5)
 		{
 			if (styleCount == 2 && !workbookContext.Styles[0].aicg() && workbookContext.Styles[1].aicg() && kind == (TokenKind3)14 && workbookContext.Styles[1].aicc() == (TokenKind3)37 && workbookContext.Styles[1].aicq())
 			{
@@ -173,7 +173,7 @@ internal partial class BiffSheetReader
 			}
 			position++;
 		}
-		int cellCount = workbookContext.Cells.Count;
+		int cellCount = workbookContext.Cells().Count;
 		for (int index = 0; index < cellEntries.Count; index++)
 		{
 			CellEntry entry = (CellEntry)cellEntries[index];

@@ -32,7 +32,7 @@ internal partial class BorderFormat
             {
                 return Color.Black;
             }
-            return line.ResolveColor(owner.Owner.Workbook.GetBook());
+            return line.ResolveColor(owner.Owner.Workbook().GetBook());
         }
         set
         {
@@ -115,7 +115,7 @@ internal partial class BorderFormat
         if (source.line.Kind() == FormulaErrorKind.Theme
             && !object.ReferenceEquals(source.owner.Owner.Workbook(), owner.Owner.Workbook()))
         {
-            line.SetColor(FormulaErrorKind.Rgb, source.line.ResolveArgb(source.owner.Owner.Workbook.GetBook()));
+            line.SetColor(FormulaErrorKind.Rgb, source.line.ResolveArgb(source.owner.Owner.Workbook().GetBook()));
         }
         else
         {

@@ -28,7 +28,7 @@ internal class Cell2
 		position = -1;
 		index = -1;
 		cursor = new CellRangeStyle(context, this);
-		cursor.Address(RecordTableEnumerator.b("", textId));
+		cursor.Address = RecordTableEnumerator.b("", textId);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]

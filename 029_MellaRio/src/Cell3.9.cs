@@ -40,7 +40,7 @@ internal partial class Cell3
                 shape = BuildNode();
                 // Every flag except borders is set, so all format parts are copied except borders.
                 flags = new FeatureFlags();
-                flags.IsCompressed(true);
+                flags.IsCompressed = true;
                 flags.IsDirty = true;
                 flags.IsMarked = true;
                 flags.IsStarred = true;
@@ -48,7 +48,7 @@ internal partial class Cell3
                 flags.IsTemporary = true;
                 flags.IsRequired = true;
                 flags.IsLoaded = true;
-                flags.IsValid(true);
+                flags.IsValid = true;
                 flags.IsEditable = true;
                 flags.IsHighlighted = true;
                 flags.IsOpen = true;
@@ -75,7 +75,7 @@ internal partial class Cell3
                 LinkFrom(source);
                 // Only the number format part of the style is copied here.
                 flags = new FeatureFlags();
-                flags.IsCompressed(true);
+                flags.IsCompressed = true;
                 shape = BuildNode();
                 TextHelper.CopyFormat(source.BuildNode(), shape, flags);
                 ResolveIndex(shape);
@@ -86,7 +86,7 @@ internal partial class Cell3
                 break;
             case PasteType.NumberFormats:
                 flags = new FeatureFlags();
-                flags.IsCompressed(true);
+                flags.IsCompressed = true;
                 shape = BuildNode();
                 TextHelper.CopyFormat(source.BuildNode(), shape, flags);
                 ResolveIndex(shape);

@@ -335,7 +335,7 @@ internal partial class CellBlockWriter
             }
             name = name.ToUpper();
             ExternalReference2 reference = workbook.GetExternalReferences()[referenceIndex];
-            for (int i = 0; i < reference.Parts.Count; i++)
+            for (int i = 0; i < reference.Parts().Count; i++)
             {
                 CellRecord4 part = (CellRecord4)reference.Parts()[i];
                 if (part.Name.ToUpper() == name)
@@ -347,7 +347,7 @@ internal partial class CellBlockWriter
             {
                 CellRecord4 newPart = new CellRecord4(reference);
                 newPart.Name = name;
-                nameIndex = reference.Parts.Add(newPart);
+                nameIndex = reference.Parts().Add(newPart);
             }
         }
 
@@ -460,7 +460,7 @@ internal partial class CellBlockWriter
         }
 
         sheetName = sheetName.ToUpper();
-        for (int i = 0; i < reference.SheetNames.Length; i++)
+        for (int i = 0; i < reference.SheetNames().Length; i++)
         {
             if (reference.SheetNames()[i].ToUpper() == sheetName)
             {
@@ -473,7 +473,7 @@ internal partial class CellBlockWriter
         if (!found)
         {
             reference.AddSheetName(sheetName);
-            sheetIndex = reference.SheetNames.Length - 1;
+            sheetIndex = reference.SheetNames().Length - 1;
             workbook.GetReferenceTable().Add((ushort)referenceIndex, (ushort)sheetIndex, (ushort)sheetIndex);
         }
         return new int[] { sheetIndex };

@@ -72,7 +72,7 @@ internal partial class CellRange6
             m_name = name;
             int index = m_sheet.Context().NamedRanges.IndexOf(m_name);
             CellRecord record = m_sheet.Context().NamedRanges.GetItem(index);
-            record.LoadFormula(m_sheet.Document.RowCount, range);
+            record.LoadFormula(m_sheet.Document().RowCount, range);
         }
     }
 
@@ -85,7 +85,7 @@ internal partial class CellRange6
         {
             StringBuilder finalAddr = new StringBuilder();
             finalAddr.Append("");
-            string sheetName = m_sheet.Document.SheetName;
+            string sheetName = m_sheet.Document().SheetName;
             if (SpreadsheetUtilities.IsValidNamedRange(sheetName))
             {
                 sheetName = "" + sheetName + "";
@@ -449,7 +449,7 @@ internal partial class CellRange6
             int index = -1;
             if (format != null)
             {
-                index = this.SheetData().Records.RegisterFormat(format);
+                index = this.SheetData().Records().RegisterFormat(format);
             }
             for (int row = bounds.FirstX; row <= bounds.LastX; row++)
             {
@@ -674,7 +674,7 @@ internal partial class CellRange6
         if (cache[key] == null)
         {
             CellFormat7 format = cell.CreateCellRange();
-            BorderFormat border = format.Annotation2.GetBorder(edge);
+            BorderFormat border = format.Annotation2().GetBorder(edge);
             border.Style(style);
             border.Color = color;
             cell.CompareKey(format);
@@ -688,19 +688,19 @@ internal partial class CellRange6
 
     private void MoveColumnFormat(int from, int to)
     {
-        int index = m_sheet.FormatTable.IndexOf(from);
+        int index = m_sheet.FormatTable().IndexOf(from);
         if (index != -1)
         {
-            AttributeValue source = m_sheet.FormatTable.ItemAt(index);
-            m_sheet.FormatTable.RemoveAt(index);
-            AttributeValue target = m_sheet.FormatTable.GetOrAdd(to);
+            AttributeValue source = m_sheet.FormatTable().ItemAt(index);
+            m_sheet.FormatTable().RemoveAt(index);
+            AttributeValue target = m_sheet.FormatTable().GetOrAdd(to);
             target.CopyFrom(source);
             return;
         }
-        index = m_sheet.FormatTable.IndexOf(to);
+        index = m_sheet.FormatTable().IndexOf(to);
         if (index != -1)
         {
-            m_sheet.FormatTable.RemoveAt(index);
+            m_sheet.FormatTable().RemoveAt(index);
         }
     }
 
@@ -846,7 +846,7 @@ internal partial class CellRange6
 
         // Update named ranges
         Worksheet2 document = m_sheet.Document();
-        NamedRangeCollection names = document.Records.NamedRanges;
+        NamedRangeCollection names = document.Records().NamedRanges;
         for (int i = 0; i < names.Count; i++)
         {
             CellRecord record = names.GetItem(i);
@@ -859,9 +859,9 @@ internal partial class CellRange6
         }
 
         // Move entries anchored inside the range
-        for (int i = 0; i < document.Rows.Count; i++)
+        for (int i = 0; i < document.Rows().Count; i++)
         {
-            CellEntry2 entry = document.Rows.ItemAt(i);
+            CellEntry2 entry = document.Rows().ItemAt(i);
             if (entry.Span < range.FirstX || entry.Span > range.LastX ||
                 entry.Width < range.FirstY || entry.Width > range.LastY)
             {
@@ -893,10 +893,10 @@ internal partial class CellRange6
 
     public void CopyCells(CellRange6 source)
     {
-        this.SheetData().Document.Reset();
-        if (source.m_sheet.Document.Workbook.Count != 0)
+        this.SheetData().Document().Reset();
+        if (source.m_sheet.Document().Workbook.Count != 0)
         {
-            m_sheet.Document.Workbook.CopyRange(source.m_sheet.Document.Workbook, source.Bounds, this.Bounds);
+            m_sheet.Document().Workbook.CopyRange(source.m_sheet.Document().Workbook, source.Bounds, this.Bounds);
         }
 
         RangeBounds from = source.range;
@@ -1049,19 +1049,19 @@ internal partial class CellRange6
     {
         for (int column = to.FirstY; column < to.FirstY + columns; column++)
         {
-            int index = m_sheet.FormatTable.IndexOf(column);
+            int index = m_sheet.FormatTable().IndexOf(column);
             if (index != -1)
             {
-                m_sheet.FormatTable.RemoveAt(index);
+                m_sheet.FormatTable().RemoveAt(index);
             }
         }
         for (int column = from.FirstY; column <= from.LastY; column++)
         {
-            int index = source.m_sheet.FormatTable.IndexOf(column);
+            int index = source.m_sheet.FormatTable().IndexOf(column);
             if (index != -1)
             {
-                AttributeValue value = source.m_sheet.FormatTable.ItemAt(index);
-                AttributeValue copy = m_sheet.FormatTable.GetOrAdd(value.GetCode() + to.FirstY - from.FirstY);
+                AttributeValue value = source.m_sheet.FormatTable().ItemAt(index);
+                AttributeValue copy = m_sheet.FormatTable().GetOrAdd(value.GetCode() + to.FirstY - from.FirstY);
                 copy.CopyFrom(value);
             }
         }
@@ -1145,9 +1145,9 @@ internal partial class CellRange6
         }
 
         CopyMergedCells(source, false);
-        if (source.m_sheet.Document.Subtotals2.Count != 0)
+        if (source.m_sheet.Document().Subtotals2.Count != 0)
         {
-            m_sheet.Document.Subtotals2.CopyRange(source.m_sheet.Document.Subtotals2, source.range, range, options, false);
+            m_sheet.Document().Subtotals2.CopyRange(source.m_sheet.Document().Subtotals2, source.range, range, options, false);
         }
     }
 
@@ -1163,19 +1163,19 @@ internal partial class CellRange6
         }
 
         // Take over the bottom border of the cell above the range as top border
-        if (x == range.FirstX && x != 0 && format.Annotation2.GetBorder(BorderEdge.Top).Style == ImageLayer.None)
+        if (x == range.FirstX && x != 0 && format.Annotation2().GetBorder(BorderEdge.Top).Style == ImageLayer.None)
         {
             Cell above = m_sheet.GetCellOrCreate(x - 1, y);
             if (above != null && above.IsValidState())
             {
                 CellFormat7 aboveFormat = above.CreateCellRange();
-                if (aboveFormat.Annotation2.GetBorder(BorderEdge.Bottom).Style != ImageLayer.None)
+                if (aboveFormat.Annotation2().GetBorder(BorderEdge.Bottom).Style != ImageLayer.None)
                 {
                     merged = new CellFormat7(context);
                     merged.CopyFrom(format);
-                    BorderFormat top = merged.Annotation2.GetBorder(BorderEdge.Top);
-                    top.Style(aboveFormat.Annotation2.GetBorder(BorderEdge.Bottom).Style());
-                    top.line.CopyFrom(aboveFormat.Annotation2.GetBorder(BorderEdge.Bottom).line);
+                    BorderFormat top = merged.Annotation2().GetBorder(BorderEdge.Top);
+                    top.Style(aboveFormat.Annotation2().GetBorder(BorderEdge.Bottom).Style());
+                    top.line.CopyFrom(aboveFormat.Annotation2().GetBorder(BorderEdge.Bottom).line);
                 }
             }
         }
@@ -1310,7 +1310,7 @@ internal partial class CellRange6
             case MergeState.AllExceptBorders:
             case MergeState.Formats:
                 CopyMergedCells(source, state.Visible);
-                m_sheet.Document.Subtotals2.CopyRange(source.m_sheet.Document.Subtotals2, source.Bounds, this.Bounds, options, state.Visible);
+                m_sheet.Document().Subtotals2.CopyRange(source.m_sheet.Document().Subtotals2, source.Bounds, this.Bounds, options, state.Visible);
                 break;
         }
 
@@ -1319,7 +1319,7 @@ internal partial class CellRange6
             case MergeState.All:
             case MergeState.AllExceptBorders:
             case MergeState.Comments:
-                m_sheet.Document.Rows.CopyRange(source, this, state.Visible);
+                m_sheet.Document().Rows.CopyRange(source, this, state.Visible);
                 break;
         }
 
@@ -1328,7 +1328,7 @@ internal partial class CellRange6
             case MergeState.All:
             case MergeState.AllExceptBorders:
             case MergeState.Validation:
-                m_sheet.Document.Rows2.CopyRange(source.m_sheet.Document.Rows2, source.Bounds, this.Bounds, options, state.Visible);
+                m_sheet.Document().Rows2.CopyRange(source.m_sheet.Document().Rows2, source.Bounds, this.Bounds, options, state.Visible);
                 break;
         }
 
@@ -1336,9 +1336,9 @@ internal partial class CellRange6
         {
             case MergeState.All:
             case MergeState.AllExceptBorders:
-                if (source.m_sheet.Document.Sorting.Count != 0 && !state.Visible)
+                if (source.m_sheet.Document().Sorting.Count != 0 && !state.Visible)
                 {
-                    m_sheet.Document.Sorting.CopyRange(source.m_sheet.Document.Sorting, source.range, range, options);
+                    m_sheet.Document().Sorting.CopyRange(source.m_sheet.Document().Sorting, source.range, range, options);
                 }
                 break;
         }
@@ -1524,7 +1524,7 @@ internal partial class CellRange6
 
     public void CopyAll(CellRange6 source)
     {
-        this.SheetData().Document.Reset();
+        this.SheetData().Document().Reset();
         if (ReferenceEquals(m_sheet, source.m_sheet) &&
             source.FirstColumn == this.FirstColumn && source.FirstRow == this.FirstRow &&
             source.Width() <= this.Width() && source.Height() <= this.Height())
@@ -1645,30 +1645,30 @@ internal partial class CellRange6
             RemoveMergedOverlapping(to);
         }
 
-        m_sheet.Document.Rows.CopyRange(source, this, false);
+        m_sheet.Document().Rows.CopyRange(source, this, false);
         m_name = source.m_name;
         CopyMergedCells(source, false);
-        if (source.m_sheet.Document.Workbook.Count != 0)
+        if (source.m_sheet.Document().Workbook.Count != 0)
         {
-            m_sheet.Document.Workbook.CopyRange(source.m_sheet.Document.Workbook, source.Bounds, this.Bounds);
+            m_sheet.Document().Workbook.CopyRange(source.m_sheet.Document().Workbook, source.Bounds, this.Bounds);
         }
-        if (source.m_sheet.Document.Sorting.Count != 0)
+        if (source.m_sheet.Document().Sorting.Count != 0)
         {
-            m_sheet.Document.Sorting.CopyRange(source.m_sheet.Document.Sorting, source.range, range, options);
+            m_sheet.Document().Sorting.CopyRange(source.m_sheet.Document().Sorting, source.range, range, options);
         }
-        if (source.m_sheet.Document.Rows2.Count != 0)
+        if (source.m_sheet.Document().Rows2.Count != 0)
         {
-            m_sheet.Document.Rows2.CopyRange(source.m_sheet.Document.Rows2, source.range, range, options, false);
+            m_sheet.Document().Rows2.CopyRange(source.m_sheet.Document().Rows2, source.range, range, options, false);
         }
-        if (source.m_sheet.Document.Subtotals2.Count != 0)
+        if (source.m_sheet.Document().Subtotals2.Count != 0)
         {
-            m_sheet.Document.Subtotals2.CopyRange(source.m_sheet.Document.Subtotals2, source.range, range, options, false);
+            m_sheet.Document().Subtotals2.CopyRange(source.m_sheet.Document().Subtotals2, source.range, range, options, false);
         }
     }
 
     public override string ToString()
     {
-        string location = string.Concat(m_sheet.Document.SheetName, "", this.Reference);
+        string location = string.Concat(m_sheet.Document().SheetName, "", this.Reference);
         if (m_name != null)
         {
             return string.Format("", m_name, location);

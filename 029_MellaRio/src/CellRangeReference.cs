@@ -37,7 +37,7 @@ internal class CellRangeReference
         workbook = worksheet;
     }
 
-    internal String FormulaText { get { return workbook.Records.rfp.amfs(-1, -1, formulaTokens, 0, 0, false); } }
+    internal String FormulaText { get { return workbook.Records().rfp.amfs(-1, -1, formulaTokens, 0, 0, false); } }
 
     internal void ParseReference( String reference )
     {
@@ -47,14 +47,14 @@ internal class CellRangeReference
             value = value.Substring(1);
         if (value.IndexOf(':') != -1 && value.IndexOf('!') == -1)
             value = "'" + workbook.SheetName + "'" + "!" + value;
-        formulaTokens = workbook.Records.rhn.kkk("=" + value, 0, 0, GridlineMode.Default, OperandKind.Default, false, true);
+        formulaTokens = workbook.Records().rhn.kkk("=" + value, 0, 0, GridlineMode.Default, OperandKind.Default, false, true);
     }
 
     internal CellDescriptor[] GetCells()
     {
         ApplyFormula();
 
-        Allocator allocator = workbook.Records.rgg(sheetName).Context;
+        Allocator allocator = workbook.Records().rgg(sheetName).Context;
         CellDescriptor[] arrayCellRanges;
 
         if ( firstRow != lastRow)

@@ -159,46 +159,46 @@ internal partial class CellRangeScanner {
     private void MergeFormat(CellFormat7 target, CellFormat7 source) {
         if (source.HasOption(RecordKind4.Font)) {
             if (source.HasOption(RecordKind4.FontThemeColor)) {
-                target.Rules.SetThemeColor(source.Rules.ThemeColor, source.Rules.Tint);
+                target.Rules().SetThemeColor(source.Rules().ThemeColor, source.Rules().Tint);
             }
             if (source.HasOption(RecordKind4.FontWeight)) {
-                target.Rules.Weight = source.Rules.Weight;
+                target.Rules().Weight = source.Rules().Weight;
             }
             if (source.HasOption(RecordKind4.FontStyle)) {
-                target.Rules.StyleFlags = source.Rules.StyleFlags;
+                target.Rules().StyleFlags = source.Rules().StyleFlags;
                 target.SetOption(RecordKind4.FontStyle);
             }
             if (source.HasOption(RecordKind4.FontColorIndex)) {
-                target.Rules.ColorIndex = source.Rules.ColorIndex;
+                target.Rules().ColorIndex = source.Rules().ColorIndex;
             }
             if (source.HasOption(RecordKind4.FontSize)) {
-                target.Rules.Size = source.Rules.Size;
+                target.Rules().Size = source.Rules().Size;
             }
             if (source.HasOption(RecordKind4.FontColor)) {
-                target.Rules.Color = source.Rules.Color;
+                target.Rules().Color = source.Rules().Color;
             }
             if (source.HasOption(RecordKind4.FontScript)) {
-                target.Rules.Script = source.Rules.Script;
+                target.Rules().Script = source.Rules().Script;
             }
             if (source.HasOption(RecordKind4.FontHeight)) {
-                target.Rules.Height = source.Rules.Height;
+                target.Rules().Height = source.Rules().Height;
             }
         }
         if (source.HasOption(RecordKind4.Border)) {
             if (source.HasOption(RecordKind4.BorderLeft)) {
-                target.Annotation2.GetEdge(BorderEdge.Left).CopyFrom(source.Annotation2.GetEdge(BorderEdge.Left));
+                target.Annotation2().GetEdge(BorderEdge.Left).CopyFrom(source.Annotation2().GetEdge(BorderEdge.Left));
                 target.SetOption(RecordKind4.BorderLeft);
             }
             if (source.HasOption(RecordKind4.BorderRight)) {
-                target.Annotation2.GetEdge(BorderEdge.Right).CopyFrom(source.Annotation2.GetEdge(BorderEdge.Right));
+                target.Annotation2().GetEdge(BorderEdge.Right).CopyFrom(source.Annotation2().GetEdge(BorderEdge.Right));
                 target.SetOption(RecordKind4.BorderRight);
             }
             if (source.HasOption(RecordKind4.BorderTop)) {
-                target.Annotation2.GetEdge(BorderEdge.Top).CopyFrom(source.Annotation2.GetEdge(BorderEdge.Top));
+                target.Annotation2().GetEdge(BorderEdge.Top).CopyFrom(source.Annotation2().GetEdge(BorderEdge.Top));
                 target.SetOption(RecordKind4.BorderTop);
             }
             if (source.HasOption(RecordKind4.BorderBottom)) {
-                target.Annotation2.GetEdge(BorderEdge.Bottom).CopyFrom(source.Annotation2.GetEdge(BorderEdge.Bottom));
+                target.Annotation2().GetEdge(BorderEdge.Bottom).CopyFrom(source.Annotation2().GetEdge(BorderEdge.Bottom));
                 target.SetOption(RecordKind4.BorderBottom);
             }
         }

@@ -44,7 +44,7 @@ internal class CellRangeState
 		{
 			RangeBounds result = default(RangeBounds);
 			result.FirstX = myCellRange.FirstX + 1;
-			result.LastX = mySheet.Context.Length;
+			result.LastX = mySheet.Context().Length;
 			result.FirstY = myCellRange.FirstY;
 			result.LastY = myCellRange.LastY;
 			if (optionalObject == null)
@@ -122,7 +122,7 @@ internal class CellRangeState
 			return;
 		}
 		int row = myCellRange.FirstX;
-		CellRangeCollection merged = mySheet.Context.Notifier;
+		CellRangeCollection merged = mySheet.Context().Notifier;
 		for (int column = myCellRange.FirstY; column <= myCellRange.LastY; column++)
 		{
 			for (int i = 0; i < merged.Count; i++)
@@ -537,7 +537,7 @@ internal class CellRangeState
 			}
 			int result = myCellRange.LastY - myCellRange.FirstY + 1;
 			int row = myCellRange.FirstX;
-			CellRangeCollection merged = mySheet.Context.Notifier;
+			CellRangeCollection merged = mySheet.Context().Notifier;
 			for (int column = myCellRange.FirstY; column <= myCellRange.LastY; column++)
 			{
 				for (int i = 0; i < merged.Count; i++)

@@ -288,7 +288,7 @@ internal partial class CellRecordEncoder {
         }
         if (found) {
             sheetIndex = book.ReferenceTable.FindOrAddReference(referenceIndex, 65534, 65534);
-            for (int j = 0; j < reference.Parts.Count; j++) {
+            for (int j = 0; j < reference.Parts().Count; j++) {
                 CellRecord4 part = (CellRecord4)reference.Parts()[j];
                 if (part.Name.ToUpper() == name.ToUpper()) {
                     nameIndex = j + 1;
@@ -299,15 +299,15 @@ internal partial class CellRecordEncoder {
             if (!nameFound) {
                 CellRecord4 value = new CellRecord4(reference);
                 value.SetName(name, true);
-                reference.Parts.Add(value);
-                nameIndex = reference.Parts.Count;
+                reference.Parts().Add(value);
+                nameIndex = reference.Parts().Count;
             }
         } else {
             reference = new ExternalReference2();
             reference.Kind(CellValueKind3.AddIn);
             CellRecord4 value2 = new CellRecord4(reference);
             value2.SetName(name, true);
-            reference.Parts.Add(value2);
+            reference.Parts().Add(value2);
             nameIndex = 1;
             book.ExternalReferences.Add(reference);
             sheetIndex = book.ReferenceTable.AddReference((ushort)(book.ExternalReferences.Count - 1), (ushort)65534, (ushort)65534);

@@ -28,7 +28,7 @@ internal partial class CellRecordWriter4 : ExportPage
 			cell.Key = RecordTableEnumerator.Decode("", TextKey) + ayou.GetName()
 				+ RecordTableEnumerator.Decode("", TextKey) + row
 				+ RecordTableEnumerator.Decode("", TextKey) + column;
-			if (cell.Key() != null && cell.Key.Length > 0)
+			if (cell.Key() != null && cell.Key().Length > 0)
 			{
 				int index = FindLayoutIndex(rowIndexes, cell);
 				float left = (float)(ayow.Left / 2.5399999618530273 * 72d);
@@ -133,7 +133,7 @@ internal partial class CellRecordWriter4 : ExportPage
 			MarkedTextBuffer marked = source.GetMarkedText(formatContext);
 			if (!ColorHelper.IsEmpty(marked.Tint))
 			{
-				cell.Parent.ChildShapes.SetColor(marked.Tint);
+				cell.Parent().ChildShapes.SetColor(marked.Tint);
 			}
 		}
 
@@ -147,7 +147,7 @@ internal partial class CellRecordWriter4 : ExportPage
 		if (cell.IsContentTruncated())
 		{
 			CellType2 valueType = source.ValueType();
-			switch (cell.Parent.Category)
+			switch (cell.Parent().Category)
 			{
 				case Alignment7.Left:
 				case Alignment7.Justify:
@@ -169,14 +169,14 @@ internal partial class CellRecordWriter4 : ExportPage
 							cell.StartLine(Alignment7.Right);
 							break;
 						case CellType2.Number:
-							if (cell.Parent.LevelByte == 49)
+							if (cell.Parent().LevelByte == 49)
 							{
 								cell.StartLine(Alignment7.Center);
 							}
 							else
 							{
 								bool overflow = false;
-								cell.Key(LayoutHelper.FormatNumber(source.ConvertToDouble(), metrics.GetColumnWidthPixels(source.GetColumn()), cell.Parent, cell.Parent.ChildShapes, out overflow));
+								cell.Key(LayoutHelper.FormatNumber(source.ConvertToDouble(), metrics.GetColumnWidthPixels(source.GetColumn()), cell.Parent(), cell.Parent().ChildShapes, out overflow));
 								cell.StartLine(overflow ? Alignment7.Center : Alignment7.Right);
 							}
 							break;
@@ -199,58 +199,58 @@ internal partial class CellRecordWriter4 : ExportPage
 					cell.StartLine(Alignment7.CenterAcrossSelection);
 					break;
 				case Alignment7.Center:
-					if (cell.Parent.Transparency != 0)
+					if (cell.Parent().Transparency != 0)
 					{
 						cell.Name(RecordTableEnumerator.Decode("", TextKey));
-						cell.Scale(72f * (float)LayoutHelper.MeasureIndent(cell.Parent.Transparency, ayph.ChildShapes, zoomFactors[1]) / 96f);
-						cell.Level(cell.Level() + (int)LayoutHelper.MeasureIndent(cell.Parent.Transparency, ayph.ChildShapes, 1d));
+						cell.Scale(72f * (float)LayoutHelper.MeasureIndent(cell.Parent().Transparency, ayph.ChildShapes, zoomFactors[1]) / 96f);
+						cell.Level(cell.Level() + (int)LayoutHelper.MeasureIndent(cell.Parent().Transparency, ayph.ChildShapes, 1d));
 					}
 					cell.StartLine(Alignment7.Center);
 					break;
 				case Alignment7.Right:
-					if (cell.Parent.Transparency != 0)
+					if (cell.Parent().Transparency != 0)
 					{
 						cell.Name(RecordTableEnumerator.Decode("", TextKey));
-						cell.Scale(72f * (float)LayoutHelper.MeasureIndent(cell.Parent.Transparency, ayph.ChildShapes, zoomFactors[1]) / 96f);
-						cell.Level(cell.Level() + (int)LayoutHelper.MeasureIndent(cell.Parent.Transparency, ayph.ChildShapes, 1d));
+						cell.Scale(72f * (float)LayoutHelper.MeasureIndent(cell.Parent().Transparency, ayph.ChildShapes, zoomFactors[1]) / 96f);
+						cell.Level(cell.Level() + (int)LayoutHelper.MeasureIndent(cell.Parent().Transparency, ayph.ChildShapes, 1d));
 					}
 					else if (valueType == CellType2.Number)
 					{
 						bool overflow;
-						cell.Key(LayoutHelper.FormatNumber(source.ConvertToDouble(), metrics.GetColumnWidthPixels(source.GetColumn()), cell.Parent, cell.Parent.ChildShapes, out overflow));
+						cell.Key(LayoutHelper.FormatNumber(source.ConvertToDouble(), metrics.GetColumnWidthPixels(source.GetColumn()), cell.Parent(), cell.Parent().ChildShapes, out overflow));
 					}
 					else if (valueType == CellType2.Boolean)
 					{
 						bool overflow;
-						cell.Key(LayoutHelper.FormatToWidth(metrics.GetColumnWidthPixels(source.GetColumn()), cell.Parent, cell.Parent.ChildShapes, out overflow));
+						cell.Key(LayoutHelper.FormatToWidth(metrics.GetColumnWidthPixels(source.GetColumn()), cell.Parent(), cell.Parent().ChildShapes, out overflow));
 					}
 					cell.StartLine(Alignment7.Right);
 					break;
 			}
 		}
 
-		cell.DiagonalUp = cell.Parent.ExistingTextFrame == null ? null : cell.Parent.TextBody[BorderEdge.DiagonalUp];
-		cell.DiagonalDown = cell.Parent.ExistingTextFrame == null ? null : cell.Parent.TextBody[BorderEdge.DiagonalDown];
-		if (cell.Parent.HasShadow && cell.IsContentTruncated)
+		cell.DiagonalUp = cell.Parent().ExistingTextFrame == null ? null : cell.Parent().TextBody[BorderEdge.DiagonalUp];
+		cell.DiagonalDown = cell.Parent().ExistingTextFrame == null ? null : cell.Parent().TextBody[BorderEdge.DiagonalDown];
+		if (cell.Parent().HasShadow && cell.IsContentTruncated)
 		{
-			cell.Parent.IsLinked = false;
+			cell.Parent().IsLinked = false;
 		}
 
 		if (cell.Content() != null)
 		{
-			if (cell.Content.ValueType == CellType2.DateTime && cell.Content.ConvertToDouble() < 0d)
+			if (cell.Content().ValueType == CellType2.DateTime && cell.Content().ConvertToDouble() < 0d)
 			{
 				cell.Children(new ArrayList());
 				SplitSegment segment = new SplitSegment();
-				segment.Owner = cell.Parent.ChildShapes;
-				segment.Text = LayoutHelper.FillWithChar(metrics.GetColumnWidthPixels(cell.Column()), '#', cell.Parent.ChildShapes);
-				cell.Children.Add(segment);
+				segment.Owner = cell.Parent().ChildShapes;
+				segment.Text = LayoutHelper.FillWithChar(metrics.GetColumnWidthPixels(cell.Column()), '#', cell.Parent().ChildShapes);
+				cell.Children().Add(segment);
 				cell.DisplayText = segment.Text;
 			}
-			else if (cell.Content.GetDisplayText().Length != 0)
+			else if (cell.Content().GetDisplayText().Length != 0)
 			{
-				cell.Children(cell.Content.BuildFormulaParts());
-				if (cell.Children.Count > 0)
+				cell.Children(cell.Content().BuildFormulaParts());
+				if (cell.Children().Count > 0)
 				{
 					SplitIntoRuns(cell);
 				}
@@ -263,37 +263,37 @@ internal partial class CellRecordWriter4 : ExportPage
 		}
 
 		if (cell.Style() != null && cell.Parent() != null
-			&& (cell.Parent.Category == Alignment7.General
-				|| (cell.Parent.Category == Alignment7.Right && !cell.Parent.HasShadow)))
+			&& (cell.Parent().Category == Alignment7.General
+				|| (cell.Parent().Category == Alignment7.Right && !cell.Parent().HasShadow)))
 		{
 			if (cell.StartLine() == Alignment7.Center)
 			{
-				cell.Children.Insert(0, cell.Style);
+				cell.Children().Insert(0, cell.Style);
 			}
 			else
 			{
-				cell.Children.Add(cell.Style);
+				cell.Children().Add(cell.Style);
 			}
 		}
 
-		if (cell.Index() == -1 && cell.Children.Count == 1)
+		if (cell.Index() == -1 && cell.Children().Count == 1)
 		{
 			SplitSegment only = (SplitSegment)cell.Children[0];
 			string fontName = only.Owner.GetName();
-			only.Owner.CopyFrom(cell.Parent.ChildShapes);
-			only.Owner.SetColor(LayoutHelper.ResolveFontColor(cell.Parent, cell.Parent.ChildShapes, source));
+			only.Owner.CopyFrom(cell.Parent().ChildShapes);
+			only.Owner.SetColor(LayoutHelper.ResolveFontColor(cell.Parent(), cell.Parent().ChildShapes, source));
 			only.Owner.SetName(fontName);
 		}
 
 		foreach (SplitSegment segment in cell.Children)
 		{
-			if (cell.Content() != null && cell.Content.ValueType == CellType2.Number)
+			if (cell.Content() != null && cell.Content().ValueType == CellType2.Number)
 			{
-				segment.Owner.SetColor(cell.Parent.ChildShapes.GetColor());
+				segment.Owner.SetColor(cell.Parent().ChildShapes.GetColor());
 			}
 			if (cell.Parent() != null)
 			{
-				segment.Position = LayoutHelper.MeasureText(segment.Text, segment.Owner, 1d, cell.Parent.Angle);
+				segment.Position = LayoutHelper.MeasureText(segment.Text, segment.Owner, 1d, cell.Parent().Angle);
 			}
 			else
 			{

@@ -268,7 +268,7 @@ internal class CellRunList : CollectionBase
 
 	internal void ShiftRunsInRange(int firstRow, int firstColumn, int lastRow, int lastColumn)
 	{
-		Owner.Document.Document.Reset();
+		Owner.Document().Document().Reset();
 		for (int i = 0; i < InnerList.Count; i++)
 		{
 			Track block = (Track)InnerList[i];
@@ -296,7 +296,7 @@ internal class CellRunList : CollectionBase
 				block.RemoveSpan(start, end - start + 1);
 		}
 
-		RecordList8 regions = Owner.Document.MergedRegions;
+		RecordList8 regions = Owner.Document().MergedRegions;
 		if (regions.Count == 0)
 			return;
 		int k = 0;
@@ -818,8 +818,8 @@ internal class CellRunList : CollectionBase
 
 		if (Count != 0)
 		{
-			double height = options.Ratio * 72d / Owner.Document.Records.ScreenDpi;
-			if (row > 0 && options.IsSealed && height != Owner.Document.Context.ZoomRounded)
+			double height = options.Ratio * 72d / Owner.Document().Records.ScreenDpi;
+			if (row > 0 && options.IsSealed && height != Owner.Document().Context.ZoomRounded)
 			{
 				Track previous = FindOrInsertBlock(row - 1, true, false);
 				if (previous != null)
@@ -962,12 +962,12 @@ internal class CellRunList : CollectionBase
 		Allocator sourceOwner = source.Owner;
 		if (source != this)
 		{
-			for (int i = 0; i < sourceOwner.FormatTable.Count; i++)
+			for (int i = 0; i < sourceOwner.FormatTable().Count; i++)
 			{
-				AttributeValue entry = sourceOwner.FormatTable.ReadEntry(i);
+				AttributeValue entry = sourceOwner.FormatTable().ReadEntry(i);
 				if (!entry.IsHandleValid())
 					continue;
-				AttributeValue current = Owner.FormatTable.FindEntry(entry.GetCode());
+				AttributeValue current = Owner.FormatTable().FindEntry(entry.GetCode());
 				if (entry.MatchesValue(current))
 					continue;
 				for (int j = 0; j < count; j++)

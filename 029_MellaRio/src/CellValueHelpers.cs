@@ -195,7 +195,7 @@ internal class CellValueHelpers
 
 		e = new ExternalReference2();
 		e.Kind(CellValueKind3.External);
-		e.Address(A_1);
+		e.Address = A_1;
 		a = A_0.rds().Count;
 		A_0.rds().ahgc(e);
 

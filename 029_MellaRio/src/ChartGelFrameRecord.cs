@@ -188,9 +188,9 @@ internal partial class ChartGelFrameRecord : RecordTable3
             OptionTable.OptionEntry entry = new OptionTable.OptionEntry();
             entry.Id = option;
             if (entry.Id == MsoOptions.Transparency || entry.Id == MsoOptions.GradientTransparency)
-                entry.Value(65535U);
+                entry.Value = 65535U;
             if (entry.Id == MsoOptions.GradientColorType)
-                entry.Value(1U);
+                entry.Value = 1U;
             this.aqak.Insert(index, entry);
         }
         if (!this.FindEntry(MsoOptions.NoFillHitTest, out index))

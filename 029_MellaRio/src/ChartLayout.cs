@@ -5,6 +5,7 @@ using System.Drawing;
 internal class ChartLayout : CellWriter2
 {
     private ChartView chartView;
+    internal ArrayList tickValues = new ArrayList();
     private ElementKind kind;
     private bool visible;
     private ElementStyle primaryAxis;

@@ -178,7 +178,7 @@ internal partial class DrawingObject
 		}
 		else
 		{
-			int rowHeight = this.GetSheetLayout().Context.aedt(row);
+			int rowHeight = this.GetSheetLayout().Context().aedt(row);
 			rowOffset = (int)(rowOffset * RowFormat.DefaultHeight / rowHeight + 0.5);
 			get_Context().Table.Height = row;
 			get_Context().Table.Level = rowOffset;
@@ -186,7 +186,7 @@ internal partial class DrawingObject
 
 		if (columnOffset != 0)
 		{
-			int columnwidth = this.GetSheetLayout().Context.aedp(column);
+			int columnwidth = this.GetSheetLayout().Context().aedp(column);
 			columnOffset = (int)(columnOffset * RowFormat.DefaultWidth / columnwidth + 0.5);
 			get_Context().Table.Margin = column;
 			get_Context().Table.Index = columnOffset;
@@ -277,9 +277,9 @@ internal partial class DrawingObject
 
 		if (!IsGrouped2())
 		{
-			int size = this.GetSheetLayout().Context.aedt(row);
+			int size = this.GetSheetLayout().Context().aedt(row);
 			rowOffset = (int)(rowOffset * RowFormat.DefaultHeight / size + 0.5);
-			size = this.GetSheetLayout().Context.aedp(column);
+			size = this.GetSheetLayout().Context().aedp(column);
 			columnOffset = (int)(columnOffset * RowFormat.DefaultWidth / size + 0.5);
 			this.get_Context().Table.Span = width;
 			this.get_Context().Table.Count = height;
@@ -365,14 +365,14 @@ internal partial class DrawingObject
 
 		int column = get_Context().Table.Margin;
 		int row = get_Context().Table.Height;
-		int rowOffset = (int)(get_Context().Table.Level * GetSheetLayout().Context.aedi(row) / RowFormat.DefaultHeight + 0.5);
-		int columnOffset = (int)(get_Context().Table.Index * GetSheetLayout().Context.aedh(column) / RowFormat.DefaultWidth + 0.5);
+		int rowOffset = (int)(get_Context().Table.Level * GetSheetLayout().Context().aedi(row) / RowFormat.DefaultHeight + 0.5);
+		int columnOffset = (int)(get_Context().Table.Index * GetSheetLayout().Context().aedh(column) / RowFormat.DefaultWidth + 0.5);
 
 		int lastColumn = get_Context().Table.Padding;
 		int lastRow = get_Context().Table.Width;
 
-		int lastRowOffset = (int)(get_Context().Table.Count * GetSheetLayout().Context.aedi(lastRow) / RowFormat.DefaultHeight + 0.5);
-		int lastColumnOffset = (int)(get_Context().Table.Span * GetSheetLayout().Context.aedh(lastColumn) / RowFormat.DefaultWidth + 0.5);
+		int lastRowOffset = (int)(get_Context().Table.Count * GetSheetLayout().Context().aedi(lastRow) / RowFormat.DefaultHeight + 0.5);
+		int lastColumnOffset = (int)(get_Context().Table.Span * GetSheetLayout().Context().aedh(lastColumn) / RowFormat.DefaultWidth + 0.5);
 		State = pre;
 
 		return column + RecordTableEnumerator.b("\x00", 17) + columnOffset + RecordTableEnumerator.b("\x00", 17) + row + RecordTableEnumerator.b("\x00", 17) + rowOffset + RecordTableEnumerator.b("\x00", 17) + lastColumn + RecordTableEnumerator.b("\x00", 17) + lastColumnOffset + RecordTableEnumerator.b("\x00", 17) + lastRow + RecordTableEnumerator.b("\x00", 17) + lastRowOffset;
@@ -382,13 +382,13 @@ internal partial class DrawingObject
 	{
 		ScaleMode t = State;
 
-		int size = this.GetSheetLayout().Context.aedi(row);
+		int size = this.GetSheetLayout().Context().aedi(row);
 		if (size > rowOffset)
 			rowOffset = (int)(rowOffset * RowFormat.DefaultHeight / size + 0.5);
 		else
 			rowOffset = (int)RowFormat.DefaultHeight;
 
-		size = this.GetSheetLayout().Context.aedh(column);
+		size = this.GetSheetLayout().Context().aedh(column);
 		if (size > columnOffset)
 			columnOffset = (int)(columnOffset * RowFormat.DefaultWidth / size + 0.5);
 		else
@@ -399,7 +399,7 @@ internal partial class DrawingObject
 		this.get_Context().Table.Height = row;
 		this.get_Context().Table.Level = rowOffset;
 
-		size = this.GetSheetLayout().Context.aedi(lastRow);
+		size = this.GetSheetLayout().Context().aedi(lastRow);
 		if (size > lastRowOffset)
 			lastRowOffset = (int)(lastRowOffset * RowFormat.DefaultHeight / size + 0.5);
 		else
@@ -412,7 +412,7 @@ internal partial class DrawingObject
 		}
 		else
 		{
-			size = this.GetSheetLayout().Context.aedh(lastColumn);
+			size = this.GetSheetLayout().Context().aedh(lastColumn);
 			if (size > lastColumnOffset)
 				lastColumnOffset = (int)(lastColumnOffset * RowFormat.DefaultWidth / size + 0.5);
 			else

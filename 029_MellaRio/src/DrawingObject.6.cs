@@ -78,10 +78,10 @@ internal partial class DrawingObject
 		lastFull = first;
 		first++;
 		counted = 0;
-		allocator.FormatTable.FindIndex(first, out index);
-		while (index < allocator.FormatTable.Count)
+		allocator.FormatTable().FindIndex(first, out index);
+		while (index < allocator.FormatTable().Count)
 		{
-			AttributeValue value = allocator.FormatTable.GetAt(index);
+			AttributeValue value = allocator.FormatTable().GetAt(index);
 			if (value.GetCode() >= first)
 			{
 				if (value.GetCode() >= last)
@@ -96,7 +96,7 @@ internal partial class DrawingObject
 			}
 			index++;
 		}
-		total += allocator.FormatTable.SumWidths(lastFull + counted + 1, last - 1, true, true);
+		total += allocator.FormatTable().SumWidths(lastFull + counted + 1, last - 1, true, true);
 		size = allocator.GetColumnWidthPixels(last);
 		total += (int)(lastOffset * size / RowFormat.DefaultWidth + 0.5);
 		return total;
@@ -125,10 +125,10 @@ internal partial class DrawingObject
 		lastFull = first;
 		first++;
 		counted = 0;
-		allocator.FormatTable.FindIndex(first, out index);
-		while (index < allocator.FormatTable.Count)
+		allocator.FormatTable().FindIndex(first, out index);
+		while (index < allocator.FormatTable().Count)
 		{
-			AttributeValue value = allocator.FormatTable.GetAt(index);
+			AttributeValue value = allocator.FormatTable().GetAt(index);
 			if (value.GetCode() >= first)
 			{
 				if (value.GetCode() >= last)
@@ -143,7 +143,7 @@ internal partial class DrawingObject
 			}
 			index++;
 		}
-		total += allocator.FormatTable.SumWidths(lastFull + counted + 1, last - 1, false, true);
+		total += allocator.FormatTable().SumWidths(lastFull + counted + 1, last - 1, false, true);
 		size = allocator.GetColumnWidthRounded(last);
 		total += (int)(lastOffset * size / RowFormat.DefaultWidth + 0.5);
 		return total;
@@ -174,20 +174,20 @@ internal partial class DrawingObject
 			distance -= rest;
 		}
 		int index = 0;
-		allocator.FormatTable.FindIndex(column, out index);
+		allocator.FormatTable().FindIndex(column, out index);
 		while (true)
 		{
 			double width = 0d;
-			if (index >= allocator.FormatTable.Count)
+			if (index >= allocator.FormatTable().Count)
 			{
-				width = allocator.FormatTable.GetWidth(column, false);
+				width = allocator.FormatTable().GetWidth(column, false);
 			}
 			else
 			{
-				AttributeValue value = allocator.FormatTable.GetAt(index);
+				AttributeValue value = allocator.FormatTable().GetAt(index);
 				if (value.GetCode() != column)
 				{
-					width = allocator.FormatTable.GetWidth(column, false);
+					width = allocator.FormatTable().GetWidth(column, false);
 				}
 				else
 				{

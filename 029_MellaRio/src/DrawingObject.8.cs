@@ -31,7 +31,7 @@ partial class DrawingObject
 
 	public void Description2(string value)
 	{
-		GetProps().Title(value);
+		GetProps().Title = value;
 	}
 
 	/// <summary>

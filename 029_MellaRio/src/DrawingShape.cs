@@ -106,8 +106,8 @@ internal class DrawingShape
         }
 
         sheet = owner.Owner.Workbook.rjb();
-        columnPixels = sheet.Context.GetColumnWidth2((int)left);
-        rowPixels = sheet.Context.GetWidthInPixels(top);
+        columnPixels = sheet.Context().GetColumnWidth2((int)left);
+        rowPixels = sheet.Context().GetWidthInPixels(top);
         return ImageExporter2.CreateBitmap(settings, this.owner.Owner, this, columnPixels, rowPixels);
     }
 
@@ -123,8 +123,8 @@ internal class DrawingShape
         }
 
         sheet = owner.Owner.Workbook.rjb();
-        columnPixels = sheet.Context.GetColumnWidth2((int)left);
-        rowPixels = sheet.Context.GetWidthInPixels(top);
+        columnPixels = sheet.Context().GetColumnWidth2((int)left);
+        rowPixels = sheet.Context().GetWidthInPixels(top);
 
         ImageExporter2.SaveImageFile(fileName, settings, owner.Owner, this, columnPixels, rowPixels);
     }
@@ -141,8 +141,8 @@ internal class DrawingShape
         }
 
         sheet = owner.Owner.Workbook.rjb();
-        columnPixels = sheet.Context.GetColumnWidth2((int)left);
-        rowPixels = sheet.Context.GetWidthInPixels(top);
+        columnPixels = sheet.Context().GetColumnWidth2((int)left);
+        rowPixels = sheet.Context().GetWidthInPixels(top);
 
         ImageExporter2.SaveImageToStream(stream, settings, owner.Owner, this, columnPixels, rowPixels);
     }
@@ -171,7 +171,7 @@ internal class DrawingShape
 
         newTop = this.top;
 
-        if (!this.reference.sheetName.Equals(allocator.Document.SheetName))
+        if (!this.reference.sheetName.Equals(allocator.Document().SheetName))
         {
             return false;
         }
@@ -212,7 +212,7 @@ internal class DrawingShape
 
         newLeft = left;
 
-        if (!reference.sheetName.Equals(allocator.Document.SheetName))
+        if (!reference.sheetName.Equals(allocator.Document().SheetName))
         {
             return false;
         }

@@ -173,7 +173,7 @@ internal class FormulaBuilder : FormulaBase
                         {
                             return true;
                         }
-                        Allocator cells = range.SheetData.Context();
+                        Allocator cells = range.SheetData().Context();
                         RangeBounds bounds = range.Bounds;
                         int firstRow = bounds.FirstX;
                         int firstColumn = bounds.FirstY;
@@ -776,7 +776,7 @@ internal class FormulaBuilder : FormulaBase
                         }
                         if (range != null)
                         {
-                            Allocator cells = range.SheetData.Context();
+                            Allocator cells = range.SheetData().Context();
                             RangeBounds bounds = range.Bounds;
                             int firstRow = bounds.FirstX;
                             int firstColumn = bounds.FirstY;
@@ -1170,7 +1170,7 @@ internal class FormulaBuilder : FormulaBase
     {
         for (int i = 0; i < this.workbook.Count; i++)
         {
-            if (name.ToUpper() == this.workbook.rgm(i).SheetName.ToUpper())
+            if (name.ToUpper() == this.workbook.rgm(i).SheetName().ToUpper())
             {
                 return i;
             }

@@ -205,7 +205,7 @@ internal class FrameFormat2
         protection.width = width;
         protection.Capacity = capacity;
         protection.Threshold = threshold;
-        protection.Index(index);
+        protection.Index = index;
         protection.Order = order;
         protection.Border = border;
         protection.visible = false;

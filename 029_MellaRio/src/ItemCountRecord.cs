@@ -6,7 +6,7 @@ internal class ItemCountRecord : BiffRecord
 	{
 		recordId = 394;
 		data = new byte[8];
-		Array.Copy(BitConverter.GetBytes(worksheet.Styles2.Count), 0, data, 0, 4);
-		Array.Copy(BitConverter.GetBytes(worksheet.Styles2.Count), 0, data, 4, 4);
+		Array.Copy(BitConverter.GetBytes(worksheet.Styles2().Count), 0, data, 0, 4);
+		Array.Copy(BitConverter.GetBytes(worksheet.Styles2().Count), 0, data, 4, 4);
 	}
 }

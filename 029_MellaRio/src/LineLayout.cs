@@ -356,7 +356,7 @@ internal class LineLayout
 					{
 						height += allocator.GetColumnWidth2(i);
 					}
-					height = (int)(height * 72f * 20f / worksheet.Records.GetDpi() + 0.5);
+					height = (int)(height * 72f * 20f / worksheet.Records().GetDpi() + 0.5);
 				}
 				topPosition = (short)column;
 				leftPosition = 0;
@@ -407,7 +407,7 @@ internal class LineLayout
 				{
 					height += allocator.GetColumnWidth2(i);
 				}
-				height = (int)(height * 72f * 20f / worksheet.Records.GetDpi() + 0.5);
+				height = (int)(height * 72f * 20f / worksheet.Records().GetDpi() + 0.5);
 			}
 			leftPosition = row;
 			topPosition = (short)column;
@@ -580,8 +580,8 @@ internal class LineLayout
 		{
 			for (int i = firstColumn; i < column; i++)
 			{
-				int index = allocator.FormatTable.FindIndex(i);
-				if (index != -1 && allocator.FormatTable.GetAttribute(index).IsEnabled)
+				int index = allocator.FormatTable().FindIndex(i);
+				if (index != -1 && allocator.FormatTable().GetAttribute(index).IsEnabled)
 				{
 					firstColumn--;
 				}

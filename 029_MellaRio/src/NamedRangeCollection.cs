@@ -639,7 +639,7 @@ internal class NamedRangeCollection : System.Collections.CollectionBase
 			index = AddItem(record, true);
 			if (setFlags)
 			{
-				record.Flags(14);
+				record.Flags = 14;
 			}
 		}
 		return new int[2]

@@ -202,7 +202,7 @@ internal class PageExporter
             return;
         }
         Worksheet2 sheet = ((ImageRenderer)exporter.PageSegments[currentPage]).Book;
-        if (sheet.ActiveCell.Orientation == 0)
+        if (sheet.ActiveCell().Orientation == 0)
         {
             document.DefaultPageSettings.Landscape = true;
         }
@@ -210,7 +210,7 @@ internal class PageExporter
         {
             document.DefaultPageSettings.Landscape = false;
         }
-        int paperKind = (int)sheet.ActiveCell.PaperSize;
+        int paperKind = (int)sheet.ActiveCell().PaperSize;
         foreach (PaperSize paperSize in document.DefaultPageSettings.PrinterSettings.PaperSizes)
         {
             if ((int)paperSize.Kind == paperKind)

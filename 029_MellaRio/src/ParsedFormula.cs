@@ -165,7 +165,7 @@ internal partial class ParsedFormula : FormulaBase
                                 CellRange6 range = record.GetRange();
                                 if (range == null)
                                     return true;
-                                sheet = range.SheetData.Context();
+                                sheet = range.SheetData().Context();
                                 RangeBounds bounds = range.Bounds;
                                 int firstX = bounds.FirstX;
                                 int firstY = bounds.FirstY;
@@ -957,7 +957,7 @@ internal partial class ParsedFormula : FormulaBase
                             break;
                         }
 
-                        sheet = range.SheetData.Context();
+                        sheet = range.SheetData().Context();
                         RangeBounds bounds = range.Bounds;
                         int firstX = bounds.FirstX;
                         int firstY = bounds.FirstY;
@@ -1317,7 +1317,7 @@ internal partial class ParsedFormula : FormulaBase
         int result = -1;
         for (int i = 0; i < m_book.Count; i++)
         {
-            if (sheetName.ToUpper() == m_book.rgm(i).SheetName.ToUpper())
+            if (sheetName.ToUpper() == m_book.rgm(i).SheetName().ToUpper())
             {
                 result = i;
                 break;
@@ -1723,14 +1723,14 @@ internal partial class ParsedFormula : FormulaBase
                 case 60:
                 case 92:
                 case 124:
-                    refIndex = Sheet.Records.rgr().klz((ushort)Sheet.Records.rgu(), (ushort)65534, (ushort)65534);
+                    refIndex = Sheet.Records().rgr().klz((ushort)Sheet.Records().rgu(), (ushort)65534, (ushort)65534);
                     Array.Copy(BitConverter.GetBytes((ushort)refIndex), 0, tokens, position + 1, 2);
                     position += 7;
                     break;
                 case 61:
                 case 93:
                 case 125:
-                    refIndex = Sheet.Records.rgr().klz((ushort)Sheet.Records.rgu(), (ushort)65534, (ushort)65534);
+                    refIndex = Sheet.Records().rgr().klz((ushort)Sheet.Records().rgu(), (ushort)65534, (ushort)65534);
                     Array.Copy(BitConverter.GetBytes((ushort)refIndex), 0, tokens, position + 1, 2);
                     position += 11;
                     break;

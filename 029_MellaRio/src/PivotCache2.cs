@@ -334,7 +334,7 @@ internal class PivotCache2
                 bounds.FirstY = (int)resolved[2];
                 bounds.LastY = (int)resolved[3];
             }
-            token.Area = sheet.Context.CreateRange(bounds.FirstX, bounds.FirstY, bounds.LastX - bounds.FirstX + 1, bounds.LastY - bounds.FirstY + 1);
+            token.Area = sheet.Context().CreateRange(bounds.FirstX, bounds.FirstY, bounds.LastX - bounds.FirstX + 1, bounds.LastY - bounds.FirstY + 1);
             if (token.Area == null)
             {
                 throw new ArgumentException(RecordTableEnumerator.b("", 8));
@@ -356,7 +356,7 @@ internal class PivotCache2
                 throw new ArgumentException(RecordTableEnumerator.b("", 8));
             }
             RangeBounds bounds = (RangeBounds)target;
-            token.Area = sheet.Context.CreateRange(bounds.FirstX, bounds.FirstY, bounds.LastX - bounds.FirstX + 1, bounds.LastY - bounds.FirstY + 1);
+            token.Area = sheet.Context().CreateRange(bounds.FirstX, bounds.FirstY, bounds.LastX - bounds.FirstX + 1, bounds.LastY - bounds.FirstY + 1);
         }
         token.Name = sheet;
         return token;
@@ -373,9 +373,9 @@ internal class PivotCache2
             ReferenceToken2 token = Areas[i];
             CellRange6 area = token.Area;
             RangeBounds bounds = area.Bounds;
-            for (int j = 0; j < sheet.Records.rft().Count; j++)
+            for (int j = 0; j < sheet.Records().rft().Count; j++)
             {
-                CellRecord record = sheet.Records.rft().ouq(j);
+                CellRecord record = sheet.Records().rft().ouq(j);
                 if (area.Name == record.Text)
                 {
                     token.Area = record.GetRange();
@@ -406,9 +406,9 @@ internal class PivotCache2
             {
                 return;
             }
-            for (int j = 0; j < sheet.Records.rft().Count; j++)
+            for (int j = 0; j < sheet.Records().rft().Count; j++)
             {
-                CellRecord record = sheet.Records.rft().ouq(j);
+                CellRecord record = sheet.Records().rft().ouq(j);
                 if (area.Name == record.Text)
                 {
                     token.Area = record.GetRange();
@@ -435,9 +435,9 @@ internal class PivotCache2
             ReferenceToken2 token = Areas[i];
             CellRange6 area = token.Area;
             RangeBounds bounds = area.Bounds;
-            for (int j = 0; j < sheet.Records.rft().Count; j++)
+            for (int j = 0; j < sheet.Records().rft().Count; j++)
             {
-                CellRecord record = sheet.Records.rft().ouq(j);
+                CellRecord record = sheet.Records().rft().ouq(j);
                 if (area.Name == record.Text)
                 {
                     token.Area = record.GetRange();

@@ -203,8 +203,8 @@ internal class RangeSegmenter
         uc = new CellReference(colx, last_col, this.Context, true);
         if (this.range != null)
         {
-            uc.Target.CopyFrom(this.range);
-            uc.Target.ResetExtraFlags();
+            uc.Target().CopyFrom(this.range);
+            uc.Target().ResetExtraFlags();
         }
         this.segments.Add(uc);
         return uc;
@@ -255,7 +255,7 @@ internal class RangeSegmenter
                     {
                         continue;
                     }
-                    if (out_data.Target.IsEquivalentTo(datarange.Target))
+                    if (out_data.Target().IsEquivalentTo(datarange.Target()))
                     {
                         if (out_data.Row() + out_data.Column() < datarange.Row() + datarange.Column())
                         {
@@ -361,7 +361,7 @@ internal class RangeSegmenter
             if (range.Row() != colx)
             {
                 CellReference newRange = new CellReference(colx, range.Row() - colx, this.Context, true);
-                newRange.Target.CopyFrom(stream);
+                newRange.Target().CopyFrom(stream);
                 conformats.Add(newRange);
             }
             conformats.Add(range);
@@ -372,7 +372,7 @@ internal class RangeSegmenter
         if (colx < formula.Length)
         {
             CellReference newRange2 = new CellReference(colx, formula.Length - colx, this.Context, true);
-            newRange2.Target.CopyFrom(stream);
+            newRange2.Target().CopyFrom(stream);
             conformats.Add(newRange2);
         }
         return conformats;

@@ -20,9 +20,9 @@ internal class RecordCursor
         if (format.Text() == null)
         {
             this.text = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("\0", (ushort)7) + SpreadsheetHelpers.FormatInt(index);
-            if (format.SheetIndex() >= 0 && format.SheetIndex < format.Workbook.GetFormats().Count)
+            if (format.SheetIndex() >= 0 && format.SheetIndex < format.Workbook().GetFormats().Count)
             {
-                parent = format.Workbook.GetFormats().GetAt(format.SheetIndex);
+                parent = format.Workbook().GetFormats().GetAt(format.SheetIndex);
                 this.Label = parent.Text();
             }
         }
@@ -36,15 +36,15 @@ internal class RecordCursor
             }
         }
 
-        CellFormat7 defaultFormat = format.Workbook.GetDefaultFormat();
+        CellFormat7 defaultFormat = format.Workbook().GetDefaultFormat();
         if (format.HasBottomBorder())
         {
             this.Tracker = new CellFormatSnapshot2(format.Rules());
         }
         else if (parent != null && format.ExistingRules != null)
         {
-            FontInfo2 baseFont = parent.HasBottomBorder() ? parent.Rules : format.Workbook.GetDefaultFont();
-            if (format.Rules.Index != 0 && !format.Rules.IsEqualWith(baseFont, format.Workbook.GetPalette(), format.Workbook.GetPalette()))
+            FontInfo2 baseFont = parent.HasBottomBorder() ? parent.Rules : format.Workbook().GetDefaultFont();
+            if (format.Rules().Index != 0 && !format.Rules().IsEqualWith(baseFont, format.Workbook().GetPalette(), format.Workbook().GetPalette()))
             {
                 this.Tracker = new CellFormatSnapshot2(format.Rules());
             }
@@ -85,7 +85,7 @@ internal class RecordCursor
         }
 
         this.BorderChanged = this.Format.HasRightBorder();
-        if (!this.BorderChanged && parent() != null && !parent.HasRightBorder() && format.HasAnnotation)
+        if (!this.BorderChanged && parent != null && !parent.HasRightBorder() && format.HasAnnotation())
         {
             this.BorderChanged = true;
         }

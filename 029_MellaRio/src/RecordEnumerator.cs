@@ -87,7 +87,7 @@ internal class RecordEnumerator
 		for (int i = 0; i < this.table.Sheets().Count; i++)
 		{
 			Worksheet2 sheet = this.table.Sheets().GetWorksheet(i);
-			sheet.Merges.Clear();
+			sheet.Merges().Clear();
 		}
 	}
 }

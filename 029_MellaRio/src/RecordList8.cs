@@ -61,8 +61,8 @@ internal class RecordList8 : CollectionBase
         for (int i = 0; i < source.Count; i++)
         {
             SheetRegion sourceRegion = source[i];
-            fParentSheet.Records.rfg++;
-            SheetRegion region = new SheetRegion(this, string.Concat(RecordTableEnumerator.b("", 8), fParentSheet.Records.rfg), fParentSheet.Records.rfg);
+            fParentSheet.Records().rfg++;
+            SheetRegion region = new SheetRegion(this, string.Concat(RecordTableEnumerator.b("", 8), fParentSheet.Records().rfg), fParentSheet.Records().rfg);
             region.CopyFrom(sourceRegion);
             InnerList.Add(region);
         }
@@ -160,8 +160,8 @@ internal class RecordList8 : CollectionBase
     #region ** add methods
     public int AddRecord(int firstRow, int firstColumn, int lastRow, int lastColumn, bool flag)
     {
-        fParentSheet.Records.rfg++;
-        SheetRegion region = new SheetRegion(this, string.Concat(RecordTableEnumerator.b("", 5), fParentSheet.Records.rfg), fParentSheet.Records.rfg);
+        fParentSheet.Records().rfg++;
+        SheetRegion region = new SheetRegion(this, string.Concat(RecordTableEnumerator.b("", 5), fParentSheet.Records().rfg), fParentSheet.Records().rfg);
         region.FillCells(firstRow, firstColumn, lastRow, lastColumn, flag);
         base.InnerList.Add(region);
         return this.Count - 1;
@@ -172,8 +172,8 @@ internal class RecordList8 : CollectionBase
         int firstRow, lastRow, firstColumn, lastColumn;
         FormatDetector.ParseCellAddress(firstCell, out firstRow, out firstColumn);
         FormatDetector.ParseCellAddress(lastCell, out lastRow, out lastColumn);
-        fParentSheet.Records.rfg++;
-        SheetRegion region = new SheetRegion(this, string.Concat(RecordTableEnumerator.b("", 6), fParentSheet.Records.rfg), fParentSheet.Records.rfg);
+        fParentSheet.Records().rfg++;
+        SheetRegion region = new SheetRegion(this, string.Concat(RecordTableEnumerator.b("", 6), fParentSheet.Records().rfg), fParentSheet.Records().rfg);
         region.FillCells(firstRow, firstColumn, lastRow, lastColumn, flag);
         base.InnerList.Add(region);
         return this.Count - 1;

@@ -103,7 +103,7 @@ internal partial class RecordParser2
         scanner.AllowResize = ((viewFlags & 15728640) >> 20 & 4) != 0;
         scanner.SetEnabled(((viewFlags & 15728640) >> 20 & 8) == 0);
         scanner.Level2 = (viewFlags & 2130706432) >> 24;
-        scanner.Enabled(((viewFlags & 2147483648L) >> 31 & 1L) == 0L);
+        scanner.Enabled = ((viewFlags & 2147483648L) >> 31 & 1L) == 0L;
         scanner.SetVisible((optionFlags & 15 & 4) != 0);
         scanner.SetDirty((optionFlags & 15 & 8) != 0);
         scanner.SetFlag1(((optionFlags & 240) >> 4 & 1) != 0);

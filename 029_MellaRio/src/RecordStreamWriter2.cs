@@ -327,7 +327,7 @@ internal class RecordStreamWriter2
             {
                 continue;
             }
-            this.newOffsets.Add((int)shapeWriter.BaseStream().Position);
+            this.newOffsets.Add((int)shapeWriter.BaseStream.Position);
             this.reader.BaseStream().Position = (long)(header.Revision + this.offsets[index]);
             int length = this.offsets[index + 1] - this.offsets[index];
             int remaining = length;
@@ -393,8 +393,8 @@ internal class RecordStreamWriter2
         }
 
         shapeWriter.Flush();
-        this.newOffsets.Add((int)shapeWriter.BaseStream().Position + 3 & -4);
-        shapeWriter.WriteBytes(new byte[4], 0, ((int)shapeWriter.BaseStream().Position + 3 & -4) - (int)shapeWriter.BaseStream().Position);
+        this.newOffsets.Add((int)shapeWriter.BaseStream.Position + 3 & -4);
+        shapeWriter.WriteBytes(new byte[4], 0, ((int)shapeWriter.BaseStream.Position + 3 & -4) - (int)shapeWriter.BaseStream.Position);
         extraWriter.Flush();
     }
 

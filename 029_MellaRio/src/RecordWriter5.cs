@@ -128,31 +128,31 @@ internal class RecordWriter5 : PacketBase
 
             if (format.IsSpecified(RecordKind4.FontName))
             {
-                int length = StringCodec.WritePrefixedString(data, offset + 1, format.Rules.FontName);
+                int length = StringCodec.WritePrefixedString(data, offset + 1, format.Rules().FontName);
                 data[offset] = (byte)length;
             }
 
             if (format.IsSpecified(RecordKind4.FontSize))
-                Array.Copy(BitConverter.GetBytes(format.Rules.Size * 20), 0, data, offset + 64, 4);
+                Array.Copy(BitConverter.GetBytes(format.Rules().Size * 20), 0, data, offset + 64, 4);
             else
                 Array.Copy(BitConverter.GetBytes(-1), 0, data, offset + 64, 4);
 
             if (format.IsSpecified(RecordKind4.FontItalic))
             {
-                if (format.Rules.IsItalic)
+                if (format.Rules().IsItalic)
                     data[offset + 68] |= 2;
             }
             else
                 data[offset + 88] |= 2;
 
             if (format.IsSpecified(RecordKind4.FontWeight))
-                Array.Copy(BitConverter.GetBytes((ushort)format.Rules.Weight), 0, data, offset + 72, 2);
+                Array.Copy(BitConverter.GetBytes((ushort)format.Rules().Weight), 0, data, offset + 72, 2);
             else
                 Array.Copy(BitConverter.GetBytes(1), 0, data, offset + 100, 4);
 
             if (format.IsSpecified(RecordKind4.FontStrikeout))
             {
-                if (format.Rules.IsStrikeout)
+                if (format.Rules().IsStrikeout)
                     data[offset + 68] |= 128;
             }
             else
@@ -161,7 +161,7 @@ internal class RecordWriter5 : PacketBase
             if (format.IsSpecified(RecordKind4.FontScript))
             {
                 short script = 1;
-                if (format.Rules.IsSubscript)
+                if (format.Rules().IsSubscript)
                     script = 2;
                 Array.Copy(BitConverter.GetBytes(script), 0, data, offset + 74, 2);
             }
@@ -171,7 +171,7 @@ internal class RecordWriter5 : PacketBase
             if (format.IsSpecified(RecordKind4.FontUnderline))
             {
                 byte underline = 0;
-                switch (format.Rules.Underline)
+                switch (format.Rules().Underline)
                 {
                     case MellaRio.FontUnderlineType.Single:
                         underline = 1;
@@ -195,7 +195,7 @@ internal class RecordWriter5 : PacketBase
             // resolved with 32767 as the fallback.
             int color = -1;
             if (format.IsSpecified(RecordKind4.FontColor))
-                color = format.ResolveColor(format.Rules.Color, 32767);
+                color = format.ResolveColor(format.Rules().Color, 32767);
 
             Array.Copy(BitConverter.GetBytes(color), 0, data, offset + 80, 4);
             Array.Copy(BitConverter.GetBytes((short)1), 0, data, offset + 116, 2);
@@ -285,7 +285,7 @@ internal class RecordWriter5 : PacketBase
         // Borders
         if (format.IsSpecified(RecordKind4.Border))
         {
-            if (format.Annotation2.HasNewBorders)
+            if (format.Annotation2().HasNewBorders)
                 options |= 4;
 
             ushort lineStyles = 0;
@@ -297,8 +297,8 @@ internal class RecordWriter5 : PacketBase
 
             if (format.IsSpecified(RecordKind4.LeftBorder))
             {
-                lineStyles |= (ushort)(int)format.Annotation2.GetBorder(BorderEdge.Left).LineStyle;
-                color = format.ResolveColor(format.Annotation2.GetBorder(BorderEdge.Left).Color, 64);
+                lineStyles |= (ushort)(int)format.Annotation2().GetBorder(BorderEdge.Left).LineStyle;
+                color = format.ResolveColor(format.Annotation2().GetBorder(BorderEdge.Left).Color, 64);
                 colors |= (ushort)color;
             }
             else
@@ -306,8 +306,8 @@ internal class RecordWriter5 : PacketBase
 
             if (format.IsSpecified(RecordKind4.RightBorder))
             {
-                lineStyles |= (ushort)((int)format.Annotation2.GetBorder(BorderEdge.Right).LineStyle << 4);
-                color = format.ResolveColor(format.Annotation2.GetBorder(BorderEdge.Right).Color, 64);
+                lineStyles |= (ushort)((int)format.Annotation2().GetBorder(BorderEdge.Right).LineStyle << 4);
+                color = format.ResolveColor(format.Annotation2().GetBorder(BorderEdge.Right).Color, 64);
                 colors |= (ushort)(color << 7);
             }
             else
@@ -315,8 +315,8 @@ internal class RecordWriter5 : PacketBase
 
             if (format.IsSpecified(RecordKind4.TopBorder))
             {
-                lineStyles |= (ushort)((int)format.Annotation2.GetBorder(BorderEdge.Top).LineStyle << 8);
-                color = format.ResolveColor(format.Annotation2.GetBorder(BorderEdge.Top).Color, 64);
+                lineStyles |= (ushort)((int)format.Annotation2().GetBorder(BorderEdge.Top).LineStyle << 8);
+                color = format.ResolveColor(format.Annotation2().GetBorder(BorderEdge.Top).Color, 64);
                 extra |= (uint)color;
             }
             else
@@ -324,8 +324,8 @@ internal class RecordWriter5 : PacketBase
 
             if (format.IsSpecified(RecordKind4.BottomBorder))
             {
-                lineStyles |= (ushort)((int)format.Annotation2.GetBorder(BorderEdge.Bottom).LineStyle << 12);
-                color = format.ResolveColor(format.Annotation2.GetBorder(BorderEdge.Bottom).Color, 64);
+                lineStyles |= (ushort)((int)format.Annotation2().GetBorder(BorderEdge.Bottom).LineStyle << 12);
+                color = format.ResolveColor(format.Annotation2().GetBorder(BorderEdge.Bottom).Color, 64);
                 extra |= (uint)(color << 7);
             }
             else
@@ -337,8 +337,8 @@ internal class RecordWriter5 : PacketBase
                 // share the same line-style and colour bits in extra, so when both are set their
                 // values are OR-ed together.
                 colors |= 16384;
-                extra |= (uint)(int)format.Annotation2.GetBorder(BorderEdge.DiagonalDown).LineStyle << 21;
-                color = format.ResolveColor(format.Annotation2.GetBorder(BorderEdge.DiagonalDown).Color, 64);
+                extra |= (uint)(int)format.Annotation2().GetBorder(BorderEdge.DiagonalDown).LineStyle << 21;
+                color = format.ResolveColor(format.Annotation2().GetBorder(BorderEdge.DiagonalDown).Color, 64);
                 extra |= (uint)(color << 14);
             }
             else
@@ -347,8 +347,8 @@ internal class RecordWriter5 : PacketBase
             if (format.IsSpecified(RecordKind4.DiagonalUpBorder))
             {
                 colors |= 32768;
-                extra |= (uint)(int)format.Annotation2.GetBorder(BorderEdge.DiagonalUp).LineStyle << 21;
-                color = format.ResolveColor(format.Annotation2.GetBorder(BorderEdge.DiagonalUp).Color, 64);
+                extra |= (uint)(int)format.Annotation2().GetBorder(BorderEdge.DiagonalUp).LineStyle << 21;
+                color = format.ResolveColor(format.Annotation2().GetBorder(BorderEdge.DiagonalUp).Color, 64);
                 extra |= (uint)(color << 14);
             }
             else

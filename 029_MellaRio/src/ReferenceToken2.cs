@@ -130,7 +130,7 @@ internal class ReferenceToken2
 		buffer[offset] = 82;
 		buffer[offset + 1] = 0;
 		offset += 4;
-		buffer[offset++] = (byte)Area.Name.Length;
+		buffer[offset++] = (byte)Area.Name().Length;
 		offset++;
 		byte[] array = SpreadsheetUtilities.EncodeAsSingleByteChars(Area.Name());
 		if (array == null)
@@ -141,7 +141,7 @@ internal class ReferenceToken2
 		{
 			int index = offset;
 			offset = index + 1;
-			if (array.Length == Area.Name.Length)
+			if (array.Length == Area.Name().Length)
 			{
 				buffer[index] = 0;
 			}

@@ -456,7 +456,7 @@ builder[builder.Length - 1] == separator)
     {
         workbook = sheet.Records();
         worksheet = sheet;
-        storeCurrentRowsCols = !sheet.Records.GetSettings().IsObfuscated();
+        storeCurrentRowsCols = !sheet.Records().GetSettings().IsObfuscated();
 
         styledCell = new StyledCell(sheet.Sorting(), this);
         records = new RecordList5(this);
@@ -480,7 +480,7 @@ builder[builder.Length - 1] == separator)
     {
         workbook = sheet.Records();
         worksheet = sheet;
-        storeCurrentRowsCols = !sheet.Records.GetSettings().IsObfuscated();
+        storeCurrentRowsCols = !sheet.Records().GetSettings().IsObfuscated();
 
         styledCell = new StyledCell(sheet.Sorting(), this);
         records = new RecordList5(this);
@@ -498,7 +498,7 @@ builder[builder.Length - 1] == separator)
     {
         workbook = sheet.Records();
         worksheet = sheet;
-        storeCurrentRowsCols = !sheet.Records.GetSettings().IsObfuscated();
+        storeCurrentRowsCols = !sheet.Records().GetSettings().IsObfuscated();
 
         styledCell = new StyledCell(sheetShapes, this);
         records = new RecordList5(this);
@@ -1007,8 +1007,8 @@ CopyFrom(SheetContext source,
         {
             Hashtable protectedSheetRangeDict = new Hashtable();
             Worksheet2 clonedWorkbook = source.Worksheet;
-            int[] indexs = clonedWorkbook.Records.GetReferences().FindIndex(
-clonedWorkbook.Records.GetBookIndex(), clonedWorkbook.RowCount);
+            int[] indexs = clonedWorkbook.Records().GetReferences().FindIndex(
+clonedWorkbook.Records().GetBookIndex(), clonedWorkbook.RowCount);
             int newIndex = Workbook.GetReferences().AddIndex(
 Workbook.GetBookIndex(), Worksheet.RowCount);
             for (int i = 0; i < indexs.Length; i++)
@@ -1022,16 +1022,16 @@ Workbook.GetBookIndex(), Worksheet.RowCount);
             bag.Cache = new Hashtable();
             if (workbook != clonedWorkbook.Records() && bag.GetIsActive())
             {
-                for (int i = 0; i < clonedWorkbook.Records.Count; i++)
+                for (int i = 0; i < clonedWorkbook.Records().Count; i++)
                 {
-                    Worksheet2 sheet = clonedWorkbook.Records.GetWorksheet(i);
+                    Worksheet2 sheet = clonedWorkbook.Records().GetWorksheet(i);
                     if (sheet == clonedWorkbook)
                         continue;
                     Worksheet2 target = workbook.FindWorksheet(sheet.SheetName);
                     if (target == null)
                         continue;
-                    int[] sheetIndexes = clonedWorkbook.Records.GetReferences().FindIndex(
-clonedWorkbook.Records.GetBookIndex(), sheet.RowCount);
+                    int[] sheetIndexes = clonedWorkbook.Records().GetReferences().FindIndex(
+clonedWorkbook.Records().GetBookIndex(), sheet.RowCount);
                     int targetIndex = Workbook.GetReferences().AddIndex(Workbook.GetBookIndex(), target.RowCount);
                     for (int j = 0; j < sheetIndexes.Length; j++)
                     {

@@ -181,7 +181,7 @@ internal class SheetDataReader
                 Worksheet2 target = recordIndex.GetEntry(index);
                 int separatorIndex = reference.IndexOf('!');
                 reference = reference.Substring(separatorIndex + 1);
-                target.ActiveCell.uac(reference);
+                target.ActiveCell().uac(reference);
                 reader.Read();
                 continue;
             }
@@ -195,18 +195,18 @@ internal class SheetDataReader
                     int start = reference.IndexOf('!') + 1;
                     string area = reference.Substring(start);
                     if (IsRowReference(area))
-                        sheet.ActiveCell.tzq(area);
+                        sheet.ActiveCell().tzq(area);
                     else
-                        sheet.ActiveCell.tzo(area);
+                        sheet.ActiveCell().tzo(area);
                 }
                 else
                 {
                     string part = reference.Substring(0, commaIndex);
                     int start = part.IndexOf('!') + 1;
-                    sheet.ActiveCell.tzo(part.Substring(start));
+                    sheet.ActiveCell().tzo(part.Substring(start));
                     part = reference.Substring(commaIndex + 1);
                     start = part.IndexOf('!') + 1;
-                    sheet.ActiveCell.tzq(part.Substring(start));
+                    sheet.ActiveCell().tzq(part.Substring(start));
                 }
                 reader.Read();
                 continue;

@@ -100,7 +100,7 @@ internal class SheetLoader
     {
         this.buffer = this.packageReader.ReadPrefixedBytes(this.stream);
         CellRecord record = new CellRecord(this.context);
-        record.Flags((ushort)BitConverter.ToInt32(this.buffer, 0));
+        record.Flags = (ushort)BitConverter.ToInt32(this.buffer, 0);
         record.Mode = this.buffer[4];
         record.Index(BitConverter.ToInt32(this.buffer, 5) + 1);
         int num = 9;
@@ -128,7 +128,7 @@ internal class SheetLoader
         record.Note(BinaryCodec.ReadString(this.buffer, ref num));
         if (record.IsProtected && !record.IsLocked)
         {
-            record.Title(BinaryCodec.ReadString(this.buffer, ref num));
+            record.Title = BinaryCodec.ReadString(this.buffer, ref num);
             record.Comment = BinaryCodec.ReadString(this.buffer, ref num);
             record.Description = BinaryCodec.ReadString(this.buffer, ref num);
             record.Hint = BinaryCodec.ReadString(this.buffer, ref num);

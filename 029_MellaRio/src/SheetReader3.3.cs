@@ -265,7 +265,7 @@ internal partial class SheetReader3
 		string attribute = A_0.GetAttribute(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4), "");
 		if (attribute != null)
 		{
-			A_1.Address(attribute);
+			A_1.Address = attribute;
 			if (A_0.IsEmptyElement)
 			{
 				A_0.Skip();

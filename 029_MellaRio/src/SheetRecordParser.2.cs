@@ -136,10 +136,10 @@ data = new byte[payload.Length - position];
 System.Array.Copy(payload, position, data, 0, data.Length);
 name.auvs(data);
 }
-if(reference.Kind == CellValueKind3.Dde && reference.Parts.Count == 0 && payload.Length == 9) {
+if(reference.Kind == CellValueKind3.Dde && reference.Parts().Count == 0 && payload.Length == 9) {
 reference.Kind(CellValueKind3.Ole);
 }
-reference.Parts.Add(name);
+reference.Parts().Add(name);
 recordId = A_0.ReadUInt16(headerBuffer);
 }
 A_0.SeekRelative(-2);

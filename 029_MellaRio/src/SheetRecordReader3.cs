@@ -740,8 +740,8 @@ internal class SheetRecordReader3
                 return;
             }
             FormulaReaderDispatcher.DispatchNames(name, true, out first, out second);
-            _context.rgm(name.Index() - 1).ActiveCell.uac(first);
-            _context.rgm(name.Index() - 1).ActiveCell.tzk(false);
+            _context.rgm(name.Index() - 1).ActiveCell().uac(first);
+            _context.rgm(name.Index() - 1).ActiveCell().tzk(false);
             return;
         }
         if (text == "")
@@ -751,9 +751,9 @@ internal class SheetRecordReader3
                 return;
             }
             FormulaReaderDispatcher.DispatchNames(name, false, out first, out second);
-            _context.rgm(name.Index() - 1).ActiveCell.tzq(first);
-            _context.rgm(name.Index() - 1).ActiveCell.tzo(second);
-            _context.rgm(name.Index() - 1).ActiveCell.tzs(false);
+            _context.rgm(name.Index() - 1).ActiveCell().tzq(first);
+            _context.rgm(name.Index() - 1).ActiveCell().tzo(second);
+            _context.rgm(name.Index() - 1).ActiveCell().tzs(false);
         }
     }
 
@@ -1321,7 +1321,7 @@ internal class SheetRecordReader3
             {
                 return;
             }
-            AttributeValue info = _cells.FormatTable.aoiu(column);
+            AttributeValue info = _cells.FormatTable().aoiu(column);
             info.LoadFromBytes(_data);
             if (info.GetFlagNibble() > _cells.LevelFlags())
             {
@@ -1368,7 +1368,7 @@ internal class SheetRecordReader3
                 {
                     for (int i = 0; i < _options.Labels.Length; i++)
                     {
-                        if (_context.rgm(index).SheetName.ToUpper() == _options.Labels[i].ToUpper())
+                        if (_context.rgm(index).SheetName().ToUpper() == _options.Labels[i].ToUpper())
                         {
                             load = true;
                             break;

@@ -125,7 +125,7 @@ internal class SheetXmlReader4
 		}
 		if (elementName != null)
 		{
-			DrawingObject shape = sheet.Sorting.trk(LookupHelpers.ParseColorIndex(elementName), row, (int)elementAttributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17)], column, (int)elementAttributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17)], (int)elementAttributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17)], (int)elementAttributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17)]);
+			DrawingObject shape = sheet.Sorting().trk(LookupHelpers.ParseColorIndex(elementName), row, (int)elementAttributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17)], column, (int)elementAttributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17)], (int)elementAttributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17)], (int)elementAttributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17)]);
 			ReadShapeProperties(shape, elementAttributes, reader);
 			return;
 		}
@@ -140,7 +140,7 @@ internal class SheetXmlReader4
 			string name = reader.LocalName.ToLower();
 			if (name == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17))
 			{
-				SheetRecord3 record = sheet.Sorting.tro(row, (int)elementAttributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17)], column, (int)elementAttributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17)], (int)elementAttributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17)], (int)elementAttributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17)]);
+				SheetRecord3 record = sheet.Sorting().tro(row, (int)elementAttributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17)], column, (int)elementAttributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17)], (int)elementAttributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17)], (int)elementAttributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17)]);
 				ReadShapeProperties((DrawingObject)record, elementAttributes, reader);
 			}
 			else if (name == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17))
@@ -226,7 +226,7 @@ internal class SheetXmlReader4
 				try
 				{
 					Stream stream = OpenEntryStream(properties.Caption);
-					picture = sheet.Sorting.trk(row, column, stream, 100, 100);
+					picture = sheet.Sorting().trk(row, column, stream, 100, 100);
 					if (picture != null)
 					{
 						picture.State(ScaleMode.MoveAndSize);
@@ -288,7 +288,7 @@ internal class SheetXmlReader4
 				{
 					data = ResourceLoader.LoadDefaultBytes();
 				}
-				EmbeddedObject embedded = sheet.Sorting.trk(row, (int)attributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5)], column, (int)attributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5)], (int)attributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5)], (int)attributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5)], data);
+				EmbeddedObject embedded = sheet.Sorting().trk(row, (int)attributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5)], column, (int)attributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5)], (int)attributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5)], (int)attributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5)], data);
 				if (embedded != null)
 				{
 					if (objectInfo[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5)] != null)
@@ -710,11 +710,11 @@ internal class SheetXmlReader4
 			stringBuilder.Append(run.Label);
 			if (run.Details != null)
 			{
-				item.Target.CopyFrom(run.Details);
+				item.Target().CopyFrom(run.Details);
 			}
 			else
 			{
-				item.Target.CopyFrom(font);
+				item.Target().CopyFrom(font);
 			}
 			arrayList.Add(item);
 		}

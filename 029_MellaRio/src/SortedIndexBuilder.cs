@@ -17,7 +17,7 @@ internal class SortedIndexBuilder
 			int end = run.Row() + run.Column();
 			if (end < text.Length)
 			{
-				table[run.Row()] = run.Target.Index;
+				table[run.Row()] = run.Target().Index;
 				int position = table.IndexOfKey(run.Row());
 				if (position == table.Count - 1)
 				{
@@ -39,7 +39,7 @@ internal class SortedIndexBuilder
 					key = (int)table.GetKey(j + 1);
 					if (key > end)
 					{
-						table[end] = run.Target.Index;
+						table[end] = run.Target().Index;
 						break;
 					}
 					table.RemoveAt(j);
@@ -48,7 +48,7 @@ internal class SortedIndexBuilder
 			}
 			else
 			{
-				table[run.Row()] = run.Target.Index;
+				table[run.Row()] = run.Target().Index;
 				int position = table.IndexOfKey(run.Row());
 				while (table.Count - 1 > position)
 				{
@@ -114,13 +114,13 @@ internal class SortedIndexBuilder
 				if (!created.Contains(start))
 				{
 					CellReference piece = new CellReference(start, end - start, range.Owner, range.IsHidden());
-					piece.Target.CopyFrom(range.Target);
+					piece.Target().CopyFrom(range.Target());
 					result.Add(piece);
 					created[start] = piece;
 				}
 				else
 				{
-					((CellReference)created[start]).Target.CopyPropertiesFrom(range.Target);
+					((CellReference)created[start]).Target().CopyPropertiesFrom(range.Target());
 				}
 				covered = true;
 			}

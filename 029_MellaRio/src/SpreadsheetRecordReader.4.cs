@@ -141,7 +141,7 @@ internal partial class SpreadsheetRecordReader {
                 break;
         }
         entry.Index = System.BitConverter.ToUInt16(recordData, 2);
-        entry.Flags(System.BitConverter.ToUInt16(recordData, 4));
+        entry.Flags = System.BitConverter.ToUInt16(recordData, 4);
         if (entry.Fill == AlignmentMode2.Theme)
             entry.Scale = System.BitConverter.ToDouble(recordData, 6);
         target.SetStandardInfo(entry);

@@ -94,8 +94,8 @@ internal partial class StyleFactory
 	{
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
-		style.Rules.Bold = true;
-		style.Rules.Color = Color.White;
+		style.Rules().Bold = true;
+		style.Rules().Color = Color.White;
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.Black);
 		return style;
@@ -104,8 +104,8 @@ internal partial class StyleFactory
 	{
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
-		style.Rules.Bold = true;
-		style.Rules.Color = Color.White;
+		style.Rules().Bold = true;
+		style.Rules().Color = Color.White;
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.Black);
 		style.VerticalAlignment(ItemKind.MediumDashed);
@@ -115,8 +115,8 @@ internal partial class StyleFactory
 	{
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
-		style.Rules.Bold = true;
-		style.Rules.Size = 11;
+		style.Rules().Bold = true;
+		style.Rules().Size = 11;
 		style.VerticalAlignment(ItemKind.Hair);
 		style.SetCustomValue(FirstColumn, "86", FormulaErrorKind.Value, Color.Black.ToArgb(), 0.0);
 		return style;
@@ -134,20 +134,20 @@ internal partial class StyleFactory
 	internal static CellFormat7 BuildBoldStyleSeven(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules.Size = 11;
+		style.Rules().Size = 11;
 		style.VerticalAlignment(ItemKind.Hair);
 		return style;
 	}
 	internal static CellFormat7 BuildBoldStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules.Size = 11;
+		style.Rules().Size = 11;
 		return style;
 	}
 	internal static CellFormat7 BuildGreyFilledBorderedStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules.Italic = true;
+		style.Rules().Italic = true;
 		style.VerticalAlignment(ItemKind.Hair);
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.FromArgb(192, 192, 192));
@@ -164,7 +164,7 @@ internal partial class StyleFactory
 	internal static CellFormat7 BuildBoldGreyFilledStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules.Bold = true;
+		style.Rules().Bold = true;
 		style.VerticalAlignment(ItemKind.Thick);
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.FromArgb(192, 192, 192));
@@ -173,8 +173,8 @@ internal partial class StyleFactory
 	internal static CellFormat7 BuildWhiteFilledBlackTextStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules.Bold = true;
-		style.Rules.Color = Color.White;
+		style.Rules().Bold = true;
+		style.Rules().Color = Color.White;
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.Black);
 		return style;
@@ -183,15 +183,15 @@ internal partial class StyleFactory
 	{
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
-		style.Rules.Bold = true;
-		style.Rules.Size = 11;
+		style.Rules().Bold = true;
+		style.Rules().Size = 11;
 		style.SetCustomValue(FirstColumn, "71", FormulaErrorKind.Value, Color.Black.ToArgb(), 0.0);
 		return style;
 	}
 	internal static CellFormat7 BuildWhiteFilledCellStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules.Color = Color.White;
+		style.Rules().Color = Color.White;
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.Black);
 		return style;
@@ -203,9 +203,9 @@ internal partial class StyleFactory
 	internal static CellFormat7 BuildBoldWhiteStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules.Bold = true;
-		style.Rules.Size = 11;
-		style.Rules.Color = Color.White;
+		style.Rules().Bold = true;
+		style.Rules().Size = 11;
+		style.Rules().Color = Color.White;
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.Black);
 		return style;
@@ -213,9 +213,9 @@ internal partial class StyleFactory
 	internal static CellFormat7 BuildBoldWhiteBorderedStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules.Bold = true;
-		style.Rules.Size = 11;
-		style.Rules.Color = Color.White;
+		style.Rules().Bold = true;
+		style.Rules().Size = 11;
+		style.Rules().Color = Color.White;
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.Black);
 		style.VerticalAlignment(ItemKind.MediumDashed);
@@ -225,8 +225,8 @@ internal partial class StyleFactory
 	{
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
-		style.Rules.Bold = true;
-		style.Rules.Size = 11;
+		style.Rules().Bold = true;
+		style.Rules().Size = 11;
 		style.VerticalAlignment(ItemKind.Hair);
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.FromArgb(255, 255, 204));
@@ -235,50 +235,50 @@ internal partial class StyleFactory
 	internal static CellFormat7 BuildBoldBorderStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules.Bold = true;
+		style.Rules().Bold = true;
 		style.VerticalAlignment(ItemKind.Hair);
 		return style;
 	}
 	internal static CellFormat7 BuildBoldOnlyStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules.Bold = true;
+		style.Rules().Bold = true;
 		return style;
 	}
 	internal static CellFormat7 BuildDarkGreyStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules.Bold = true;
-		style.Rules.Color = Color.FromArgb(51, 51, 51);
+		style.Rules().Bold = true;
+		style.Rules().Color = Color.FromArgb(51, 51, 51);
 		style.VerticalAlignment(ItemKind.Hair);
 		return style;
 	}
 	internal static CellFormat7 BuildDarkGreyFillStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules.Bold = true;
-		style.Rules.Color = Color.FromArgb(51, 51, 51);
+		style.Rules().Bold = true;
+		style.Rules().Color = Color.FromArgb(51, 51, 51);
 		return style;
 	}
 	internal static CellFormat7 BuildDarkGreyBorderStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules.Color = Color.FromArgb(51, 51, 51);
+		style.Rules().Color = Color.FromArgb(51, 51, 51);
 		style.VerticalAlignment(ItemKind.Hair);
 		return style;
 	}
 	internal static CellFormat7 BuildDarkGreyTextStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules.Color = Color.FromArgb(51, 51, 51);
+		style.Rules().Color = Color.FromArgb(51, 51, 51);
 		return style;
 	}
 	internal static CellFormat7 BuildBoldTwoCellStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
-		style.Rules.Bold = true;
-		style.Rules.Size = 11;
+		style.Rules().Bold = true;
+		style.Rules().Size = 11;
 		style.SetCustomValue(FirstColumn, "70", FormulaErrorKind.Value, Color.Black.ToArgb(), 0.0);
 		return style;
 	}
@@ -293,8 +293,8 @@ internal partial class StyleFactory
 	internal static CellFormat7 BuildYellowFillStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules.Bold = true;
-		style.Rules.Size = 11;
+		style.Rules().Bold = true;
+		style.Rules().Size = 11;
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.FromArgb(255, 255, 204));
 		return style;
@@ -302,15 +302,15 @@ internal partial class StyleFactory
 	internal static CellFormat7 BuildBoldOnlyStyleB(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules.Bold = true;
+		style.Rules().Bold = true;
 		return style;
 	}
 	internal static CellFormat7 BuildDarkGreyCellStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
-		style.Rules.Bold = true;
-		style.Rules.Color = Color.FromArgb(51, 51, 51);
+		style.Rules().Bold = true;
+		style.Rules().Color = Color.FromArgb(51, 51, 51);
 		style.SetCustomValue(FirstColumn, "85", FormulaErrorKind.Value, Color.FromArgb(51, 51, 51).ToArgb(), 0.0);
 		return style;
 	}
@@ -322,9 +322,9 @@ internal partial class StyleFactory
 	{
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
-		style.Rules.Bold = true;
-		style.Rules.Size = 11;
-		style.Rules.Color = Color.White;
+		style.Rules().Bold = true;
+		style.Rules().Size = 11;
+		style.Rules().Color = Color.White;
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.Black);
 		style.SetCustomValue(FirstColumn, "40", FormulaErrorKind.Value, Color.Black.ToArgb(), 0.0);
@@ -334,9 +334,9 @@ internal partial class StyleFactory
 	{
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
-		style.Rules.Bold = true;
-		style.Rules.Size = 11;
-		style.Rules.Color = Color.White;
+		style.Rules().Bold = true;
+		style.Rules().Size = 11;
+		style.Rules().Color = Color.White;
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.Black);
 		style.VerticalAlignment(ItemKind.MediumDashed);
@@ -347,8 +347,8 @@ internal partial class StyleFactory
 	{
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
-		style.Rules.Bold = true;
-		style.Rules.Color = Color.White;
+		style.Rules().Bold = true;
+		style.Rules().Color = Color.White;
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.FromArgb(51, 51, 51));
 		style.SetCustomValue(FirstColumn, "30", FormulaErrorKind.Value, Color.Black.ToArgb(), 0.0);
@@ -364,14 +364,14 @@ internal partial class StyleFactory
 	internal static CellFormat7 BuildBoldOnlyStyleC(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules.Bold = true;
+		style.Rules().Bold = true;
 		return style;
 	}
 	internal static CellFormat7 BuildGreyBoldCellStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
-		style.Rules.Bold = true;
+		style.Rules().Bold = true;
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.FromArgb(192, 192, 192));
 		style.SetCustomValue(FirstColumn, "190", FormulaErrorKind.Value, Color.Black.ToArgb(), 0.0);
@@ -388,7 +388,7 @@ internal partial class StyleFactory
 	{
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
-		style.Rules.Bold = true;
+		style.Rules().Bold = true;
 		style.SetCustomValue(FirstColumn, "7", FormulaErrorKind.Value, Color.Black.ToArgb(), 0.0);
 		return style;
 	}
@@ -396,9 +396,9 @@ internal partial class StyleFactory
 	{
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
-		style.Rules.Bold = true;
-		style.Rules.Size = 11;
-		style.Rules.Color = Color.White;
+		style.Rules().Bold = true;
+		style.Rules().Size = 11;
+		style.Rules().Color = Color.White;
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.FromArgb(51, 51, 51));
 		return style;
@@ -410,9 +410,9 @@ internal partial class StyleFactory
 	internal static CellFormat7 BuildPurpleFillStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules.Bold = true;
-		style.Rules.Size = 11;
-		style.Rules.Color = Color.White;
+		style.Rules().Bold = true;
+		style.Rules().Size = 11;
+		style.Rules().Color = Color.White;
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.FromArgb(102, 102, 153));
 		return style;
@@ -420,9 +420,9 @@ internal partial class StyleFactory
 	internal static CellFormat7 BuildPurpleBorderedStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules.Bold = true;
-		style.Rules.Size = 11;
-		style.Rules.Color = Color.White;
+		style.Rules().Bold = true;
+		style.Rules().Size = 11;
+		style.Rules().Color = Color.White;
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.FromArgb(102, 102, 153));
 		style.VerticalAlignment(ItemKind.MediumDashed);
@@ -431,8 +431,8 @@ internal partial class StyleFactory
 	internal static CellFormat7 BuildLavenderFillStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules.Bold = true;
-		style.Rules.Size = 11;
+		style.Rules().Bold = true;
+		style.Rules().Size = 11;
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.FromArgb(204, 204, 255));
 		return style;
@@ -441,7 +441,7 @@ internal partial class StyleFactory
 	{
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
-		style.Rules.Bold = true;
+		style.Rules().Bold = true;
 		style.SetCustomValue(FirstColumn, "60", FormulaErrorKind.Value, Color.FromArgb(51, 51, 153).ToArgb(), 0.0);
 		return style;
 	}

@@ -19,7 +19,7 @@ internal class StyleFormat {
         TargetKind = targetKind;
     }
     internal StyleFormat(Worksheet2 sheet, object target, ConnectorKind targetKind) {
-        workbook = sheet.Workbook.rdq();
+        workbook = sheet.Workbook().rdq();
         Target = target;
         TargetKind = targetKind;
     }

@@ -238,7 +238,7 @@ internal class StyleSource2
     {
         get
         {
-            return Colors.ToColor(m_Sheet.Workbook.rdq());
+            return Colors.ToColor(m_Sheet.Workbook().rdq());
         }
         set
         {
@@ -659,7 +659,7 @@ internal class StyleSource2
             }
             if (m_Fill == null)
             {
-                m_Fill = new FillStyle(this, m_Sheet.Workbook.rdq());
+                m_Fill = new FillStyle(this, m_Sheet.Workbook().rdq());
             }
             return m_Fill;
         }
@@ -669,7 +669,7 @@ internal class StyleSource2
     {
         if (source.Colors.Mode() == ColorMode.Rgb && source.m_Sheet.Workbook != m_Sheet.Workbook)
         {
-            Colors.SetMode(ColorMode.Rgb, source.Colors.ToRgb(source.m_Sheet.Workbook.rdq()));
+            Colors.SetMode(ColorMode.Rgb, source.Colors.ToRgb(source.m_Sheet.Workbook().rdq()));
         }
         else
         {
@@ -682,7 +682,7 @@ internal class StyleSource2
         }
         if (source.m_Fill != null)
         {
-            m_Fill = new FillStyle(this, m_Sheet.Workbook.rdq());
+            m_Fill = new FillStyle(this, m_Sheet.Workbook().rdq());
             m_Fill.CopyFrom(source.m_Fill);
         }
         m_LineWidth = source.m_LineWidth;

@@ -31,27 +31,27 @@ internal class TextLayout2
 
 	internal TextLayout2(ArrayList segments, bool wrap, float availableWidth, ItemKind kind, CellRange4 range, double[] scales, float lineLimit)
 	{
-		FontInfo2 defaultFont = range.Parent.Font;
+		FontInfo2 defaultFont = range.Parent().Font;
 		Positions = new ArrayList();
 		int breakSegment = -1;
 		int breakChar = -1;
 		ContentSize = default(SizeF);
 		TextMeasurer measurer = null;
 		float descent = 0f;
-		bool broken = FindBreak(defaultFont, availableWidth, segments, wrap, range.Parent.Rotation == 255, out breakSegment, out breakChar, out ContentSize, out descent, lineLimit);
+		bool broken = FindBreak(defaultFont, availableWidth, segments, wrap, range.Parent().Rotation == 255, out breakSegment, out breakChar, out ContentSize, out descent, lineLimit);
 		float x = 0f;
 		float textWidth = 0f;
 		float textUnits = 0f;
-		if (broken && breakChar >= 0 && breakSegment >= 0 && (range.Parent.WrapText || range.Parent.HorizontalAlignment == ItemKind.Justify || range.Parent.VerticalAlignment == ItemKind.Justify || range.Parent.Rotation == 255))
+		if (broken && breakChar >= 0 && breakSegment >= 0 && (range.Parent().WrapText || range.Parent().HorizontalAlignment == ItemKind.Justify || range.Parent().VerticalAlignment == ItemKind.Justify || range.Parent().Rotation == 255))
 		{
 			for (int index = 0; index < breakSegment; index++)
 			{
 				Segment2 segment = (Segment2)segments[0];
-				if (range.Parent.WrapText)
+				if (range.Parent().WrapText)
 				{
 					if (index == 0 && !wrap)
 					{
-						if (range.Parent.VerticalAlignment != ItemKind.Distributed)
+						if (range.Parent().VerticalAlignment != ItemKind.Distributed)
 						{
 							segment.Text = segment.Text.TrimStart(new char[0]);
 						}

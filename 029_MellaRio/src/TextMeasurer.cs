@@ -587,7 +587,7 @@ internal partial class TextMeasurer
 		try	{
 			EndianReader reader = new EndianReader(zippedSubset);
 
-			reader.BaseStream.Position = 
+			reader.BaseStream().Position = 
 				(long)(Layout.Revision);
 
 			if(IsLoaded)
@@ -610,7 +610,7 @@ internal partial class TextMeasurer
 			int chInt = this.GlyphIndex(uniChar);
 			if(chInt<0 || chInt+1>=glyphOffsets.Length)
 				return new TextRunBounds();
-			reader.BaseStream.Position = (long)(Preview.Revision+glyphOffsets[chInt]);
+			reader.BaseStream().Position = (long)(Preview.Revision+glyphOffsets[chInt]);
 
 			// number of bytes in glyph
 			int wChar2 = glyphOffsets[chInt+1]-glyphOffsets[chInt];
@@ -622,7 +622,7 @@ internal partial class TextMeasurer
 
 			if(numberOfContours>0)
 			{
-				reader.BaseStream.Position -= 2L;
+				reader.BaseStream().Position -= 2L;
 				return this.ReadSimpleGlyph(reader, xScale, yScale);
 			}
 

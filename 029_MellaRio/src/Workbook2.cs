@@ -533,8 +533,8 @@ internal partial class Workbook2
             for (int i = 0; i < Sheets().Count; i++)
             {
                 Worksheet2 sheet = Sheets().GetSheet(i);
-                for (int j = 0; j < sheet.Children.Count; j++)
-                    sheet.Children.GetShape(j).UpdateLayout();
+                for (int j = 0; j < sheet.Children().Count; j++)
+                    sheet.Children().GetShape(j).UpdateLayout();
             }
         }
         for (int i = 0; i < sheets.Count; i++)
@@ -733,7 +733,7 @@ internal partial class Workbook2
                         parts[1] = RecordTableEnumerator.b("", 1);
                         parts[2] = cell.Address();
                         parts[3] = RecordTableEnumerator.b("", 1);
-                        parts[4] = cell.Context().Document.SheetName;
+                        parts[4] = cell.Context().Document().SheetName;
                         throw new CriteriaException(StatusCode.CalculationError, string.Concat(parts));
                     }
                 }
@@ -745,7 +745,7 @@ internal partial class Workbook2
         }
         for (int i = 0; i < sheets.Count; i++)
         {
-            CellRunList blocks = sheets.GetSheet(i).Context.Cells;
+            CellRunList blocks = sheets.GetSheet(i).Context().Cells;
             for (int j = 0; j < blocks.Count; j++)
             {
                 Track track = blocks.GetBlock(j);
@@ -761,7 +761,7 @@ internal partial class Workbook2
         storage.StoreItem(ignoreErrors, formatOptions);
         for (int i = 0; i < sheets.Count; i++)
         {
-            CellRunList blocks = sheets.GetSheet(i).Context.Cells;
+            CellRunList blocks = sheets.GetSheet(i).Context().Cells;
             for (int j = 0; j < blocks.Count; j++)
             {
                 Track track = blocks.GetBlock(j);
@@ -808,7 +808,7 @@ internal partial class Workbook2
         formulaCell.IsDirty = markDirty;
         for (int i = 0; i < sheets.Count; i++)
         {
-            CellRunList blocks = sheets.GetSheet(i).Context.Cells;
+            CellRunList blocks = sheets.GetSheet(i).Context().Cells;
             for (int j = 0; j < blocks.Count; j++)
             {
                 Track track = blocks.GetBlock(j);
@@ -1083,7 +1083,7 @@ internal partial class Workbook2
                 string oldName = oldNames[j].ToUpper();
                 for (int k = 0; k < source.Sheets().Count; k++)
                 {
-                    if (source.Sheets().GetSheet(k).SheetName.ToUpper() == oldName)
+                    if (source.Sheets().GetSheet(k).SheetName().ToUpper() == oldName)
                     {
                         sheetMap.Add((object)j, (object)k);
                         break;
@@ -1285,12 +1285,12 @@ internal partial class Workbook2
             Worksheet2 sheet = sheets.GetSheet(i);
             if (sheet.PrintMode == ErrorKind.Chart)
             {
-                SheetContext chart = sheet.Children.GetShape(0);
+                SheetContext chart = sheet.Children().GetShape(0);
                 chart.Upgrade();
                 continue;
             }
-            if (sheet.CurrentSorting != null && sheet.CurrentSorting.Count > 0)
-                sheet.Sorting.Upgrade();
+            if (sheet.CurrentSorting() != null && sheet.CurrentSorting().Count > 0)
+                sheet.Sorting().Upgrade();
             Allocator allocator = sheet.Context();
             foreach (Track track in allocator.Cells())
             {
@@ -1364,12 +1364,12 @@ internal partial class Workbook2
             Worksheet2 sheet = sheets.GetSheet(i);
             if (sheet.PrintMode == ErrorKind.Chart)
             {
-                SheetContext chart = sheet.Children.GetShape(0);
+                SheetContext chart = sheet.Children().GetShape(0);
                 chart.Downgrade();
                 continue;
             }
-            if (sheet.CurrentSorting != null && sheet.CurrentSorting.Count > 0)
-                sheet.CurrentSorting.Downgrade();
+            if (sheet.CurrentSorting() != null && sheet.CurrentSorting().Count > 0)
+                sheet.CurrentSorting().Downgrade();
             Allocator allocator = sheet.Context();
             foreach (Track track in allocator.Cells())
             {

@@ -1259,18 +1259,18 @@ internal class WorkbookPartReader
                     {
                         if (format.HasAnnotation())
                         {
-                            format.Annotation2.ysb(BorderEdge.Left).Style = ImageLayer.None;
-                            format.Annotation2.ysb(BorderEdge.Top).Style = ImageLayer.None;
-                            format.Annotation2.ysb(BorderEdge.Right).Style = ImageLayer.None;
-                            format.Annotation2.ysb(BorderEdge.Bottom).Style = ImageLayer.None;
+                            format.Annotation2().ysb(BorderEdge.Left).Style = ImageLayer.None;
+                            format.Annotation2().ysb(BorderEdge.Top).Style = ImageLayer.None;
+                            format.Annotation2().ysb(BorderEdge.Right).Style = ImageLayer.None;
+                            format.Annotation2().ysb(BorderEdge.Bottom).Style = ImageLayer.None;
                         }
                     }
                     else
                     {
-                        this.ParseBorder(format.Annotation2.ysb(BorderEdge.Left), this.reader.Value);
-                        format.Annotation2.ysb(BorderEdge.Top).CopyFrom(format.Annotation2.ysb(BorderEdge.Left));
-                        format.Annotation2.ysb(BorderEdge.Right).CopyFrom(format.Annotation2.ysb(BorderEdge.Left));
-                        format.Annotation2.ysb(BorderEdge.Bottom).CopyFrom(format.Annotation2.ysb(BorderEdge.Left));
+                        this.ParseBorder(format.Annotation2().ysb(BorderEdge.Left), this.reader.Value);
+                        format.Annotation2().ysb(BorderEdge.Top).CopyFrom(format.Annotation2().ysb(BorderEdge.Left));
+                        format.Annotation2().ysb(BorderEdge.Right).CopyFrom(format.Annotation2().ysb(BorderEdge.Left));
+                        format.Annotation2().ysb(BorderEdge.Bottom).CopyFrom(format.Annotation2().ysb(BorderEdge.Left));
                     }
                     break;
                 case 1:
@@ -1396,11 +1396,11 @@ internal class WorkbookPartReader
     {
         if (this.reader.Value != "")
         {
-            this.ParseBorder(format.Annotation2.ysb(edge), this.reader.Value);
+            this.ParseBorder(format.Annotation2().ysb(edge), this.reader.Value);
         }
         else if (format.HasAnnotation())
         {
-            format.Annotation2.ysb(edge).Style = ImageLayer.None;
+            format.Annotation2().ysb(edge).Style = ImageLayer.None;
         }
     }
 

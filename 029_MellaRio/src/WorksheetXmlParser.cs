@@ -72,14 +72,14 @@ internal class WorksheetXmlParser
         int index;
         if (category == null)
         {
-            index = sheet.Children.ajwq(item.Parent, left, top, width, height);
+            index = sheet.Children().ajwq(item.Parent, left, top, width, height);
         }
         else
         {
             FormatDetector.ParseCellAddress(category, out anchorRow, out anchorColumn);
-            index = sheet.Children.ajwr(item.Parent, row, column, anchorRow, anchorColumn);
+            index = sheet.Children().ajwr(item.Parent, row, column, anchorRow, anchorColumn);
         }
-        SheetContext result = sheet.Children.ajws(index);
+        SheetContext result = sheet.Children().ajws(index);
         result.ptf().eje(row, top, column, left, height, width);
         return result;
     }
@@ -791,24 +791,24 @@ internal class WorksheetXmlParser
         Color fillColor = style.FillColor;
         if (!fillColor.IsEmpty)
         {
-            cell.FormatProperties.advk(style.FillColor);
+            cell.FormatProperties().advk(style.FillColor);
         }
         Color borderColor = style.BorderColor;
         if (!borderColor.IsEmpty)
         {
-            cell.FormatProperties.advh(style.BorderColor);
+            cell.FormatProperties().advh(style.BorderColor);
         }
         if (style.Kind != (FontWeight)5)
         {
-            cell.FormatProperties.advk(style.Kind);
+            cell.FormatProperties().advk(style.Kind);
         }
         if (style.Width != 0d)
         {
-            cell.FormatProperties.advk((int)SpreadsheetHelpers.RoundCentimetersToPixels(this.workbook.Owner.adbc(), style.Width));
+            cell.FormatProperties().advk((int)SpreadsheetHelpers.RoundCentimetersToPixels(this.workbook.Owner.adbc(), style.Width));
         }
         if (style.Height != 0d)
         {
-            cell.FormatProperties.advi().mxf(1d - style.Height);
+            cell.FormatProperties().advi().mxf(1d - style.Height);
         }
     }
 
@@ -1478,7 +1478,7 @@ internal class WorksheetXmlParser
         bool found = false;
         for (int i = 0; i < this.workbook.Owner.adbc().Count; i++)
         {
-            if (this.workbook.Owner.adbc().rgm(i).SheetName.IndexOf("$") > -1)
+            if (this.workbook.Owner.adbc().rgm(i).SheetName().IndexOf("$") > -1)
             {
                 found = true;
                 break;

@@ -299,7 +299,7 @@ internal class WorksheetXmlReader4
 				if (formula != null && formula != "") {
 					definedName.SetFormula(registry.Host.GetWorkbook(), formula);
 				}
-				reference.Parts.Add(definedName);
+				reference.Parts().Add(definedName);
 			}
 			else {
 				reader.Skip();

@@ -817,7 +817,7 @@ internal class XlsWorkbookLoader
     internal Hashtable ReadPropertyTable()
     {
         SeekToStream(PROPERTY_STREAM);
-        int start = (int)mPackage.BaseStream.Position;
+        int start = (int)mPackage.BaseStream().Position;
 
         ushort format = mPackage.ReadUShort();
         if (format != 0)
@@ -854,14 +854,14 @@ internal class XlsWorkbookLoader
                 result[language] = names;
             }
 
-            int position = (int)mPackage.BaseStream.Position;
-            mPackage.BaseStream.Position = start + stringOffset + offset;
+            int position = (int)mPackage.BaseStream().Position;
+            mPackage.BaseStream().Position = start + stringOffset + offset;
             byte[] bytes = mPackage.ReadBytes(length);
 
             if (!names.Contains((int)nameId))
                 names[(int)nameId] = Encoding.BigEndianUnicode.GetString(bytes);
 
-            mPackage.BaseStream.Position = position;
+            mPackage.BaseStream().Position = position;
         }
 
         return result;
@@ -873,7 +873,7 @@ internal class XlsWorkbookLoader
     internal void ReadStringProperties()
     {
         SeekToStream(PROPERTY_STREAM);
-        int start = (int)mPackage.BaseStream.Position;
+        int start = (int)mPackage.BaseStream().Position;
 
         ushort format = mPackage.ReadUShort();
         if (format != 0)
@@ -901,14 +901,14 @@ internal class XlsWorkbookLoader
             if (language != en_us_code)
                 continue;
 
-            int position = (int)mPackage.BaseStream.Position;
-            mPackage.BaseStream.Position = start + stringOffset + offset;
+            int position = (int)mPackage.BaseStream().Position;
+            mPackage.BaseStream().Position = start + stringOffset + offset;
             byte[] bytes = mPackage.ReadBytes(length);
 
             if (!mName.Contains((int)nameId))
                 mName[(int)nameId] = Encoding.BigEndianUnicode.GetString(bytes);
 
-            mPackage.BaseStream.Position = position;
+            mPackage.BaseStream().Position = position;
         }
     }
 
@@ -939,7 +939,7 @@ internal class XlsWorkbookLoader
     internal int ReadStreamOffset()
     {
         SeekToStream(OFFSET_STREAM);
-        int start = (int)mPackage.BaseStream.Position;
+        int start = (int)mPackage.BaseStream().Position;
 
         ushort version = mPackage.ReadUShort();
         if (version != 0)
@@ -959,15 +959,15 @@ internal class XlsWorkbookLoader
             if ((encoding != 1) && (encoding != 0))
                 continue;
 
-            int position = (int)mPackage.BaseStream.Position;
+            int position = (int)mPackage.BaseStream().Position;
             int tableOffset = start + offset;
-            mPackage.BaseStream.Position = tableOffset;
+            mPackage.BaseStream().Position = tableOffset;
             ushort tableFormat = mPackage.ReadUShort();
 
             if (tableFormat == 4)
                 return tableOffset;
 
-            mPackage.BaseStream.Position = position;
+            mPackage.BaseStream().Position = position;
         }
 
         return -1;
@@ -1013,7 +1013,7 @@ internal class XlsWorkbookLoader
         if (entry != null)
         {
             fontInfo.IsVisible = true;
-            mPackage.BaseStream.Position = entry.Revision;
+            mPackage.BaseStream().Position = entry.Revision;
             RecordTableLoader loader = new RecordTableLoader(mPackage);
             fontInfo.IsEnabled = loader.HasCurrent();
         }
@@ -1025,7 +1025,7 @@ internal class XlsWorkbookLoader
     internal void SeekToStream(string name)
     {
         PackageHeader entry = FindStreamEntry(name);
-        mPackage.BaseStream.Position = entry.Revision;
+        mPackage.BaseStream().Position = entry.Revision;
     }
 
     internal PackageHeader FindStreamEntry(string name)
@@ -1040,7 +1040,7 @@ internal class XlsWorkbookLoader
     internal byte[] ReadStreamBytes(string name)
     {
         PackageHeader entry = FindStreamEntry(name);
-        mPackage.BaseStream.Position = entry.Revision;
+        mPackage.BaseStream().Position = entry.Revision;
         return mPackage.ReadBytes(entry.Length);
     }
 
@@ -1111,7 +1111,7 @@ internal class XlsWorkbookLoader
         try
         {
             PackageHeader entry = FindStreamEntry(name);
-            mPackage.BaseStream.Position = entry.Revision;
+            mPackage.BaseStream().Position = entry.Revision;
             byte[] bytes = mPackage.ReadBytes(entry.Length);
             entry.Revision = (int)mWorkbook.BaseStream.Position;
             mWorkbook.WriteBytes(bytes, 0, bytes.Length);

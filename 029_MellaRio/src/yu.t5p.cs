@@ -55,7 +55,7 @@ internal class CellRangeCollection2 : System.Collections.CollectionBase
         CellEntry2 created = new CellEntry2(this, row, column);
         created.Render();
         this.InnerList.Add(created);
-        this.worksheet.Sorting.Add(created.Body);
+        this.worksheet.Sorting().Add(created.Body);
         return this.InnerList.Count - 1;
     }
 
@@ -75,7 +75,7 @@ internal class CellRangeCollection2 : System.Collections.CollectionBase
         CellEntry2 cell = new CellEntry2(this, row, column);
         cell.Render();
         this.InnerList.Add(cell);
-        this.worksheet.Sorting.Add(cell.Body);
+        this.worksheet.Sorting().Add(cell.Body);
         return this.InnerList.Count - 1;
     }
 
@@ -143,7 +143,7 @@ internal class CellRangeCollection2 : System.Collections.CollectionBase
             CellEntry2 cell = this[i];
             if (cell.Span == row && cell.Width == column)
             {
-                this.worksheet.Sorting.Remove(cell.Body);
+                this.worksheet.Sorting().Remove(cell.Body);
             }
         }
     }
@@ -155,7 +155,7 @@ internal class CellRangeCollection2 : System.Collections.CollectionBase
             CellEntry2 cell = this[i];
             if (cell.Span == row && cell.Width == column)
             {
-                this.worksheet.Sorting.Remove(cell.Body);
+                this.worksheet.Sorting().Remove(cell.Body);
             }
         }
     }
@@ -183,13 +183,13 @@ internal class CellRangeCollection2 : System.Collections.CollectionBase
             {
                 continue;
             }
-            this.Worksheet.Sorting.Remove(existing.Body);
+            this.Worksheet.Sorting().Remove(existing.Body);
             i--;
         }
 
-        for (int i = 0; i < source.SheetData.Rows.Count; i++)
+        for (int i = 0; i < source.SheetData().Rows.Count; i++)
         {
-            CellEntry2 cell = source.SheetData.Rows[i];
+            CellEntry2 cell = source.SheetData().Rows[i];
             if (cell.Span < source.Bounds.FirstX || cell.Span > source.Bounds.LastX
                 || cell.Width < source.Bounds.FirstY || cell.Width > source.Bounds.LastY)
             {
@@ -220,7 +220,7 @@ internal class CellRangeCollection2 : System.Collections.CollectionBase
             {
                 continue;
             }
-            this.worksheet.Sorting.Remove(existing.Body);
+            this.worksheet.Sorting().Remove(existing.Body);
             i--;
         }
 
@@ -255,7 +255,7 @@ internal class CellRangeCollection2 : System.Collections.CollectionBase
             if (count < 0 && cell.Span < row - count)
             {
                 this.RemoveAt(i);
-                this.worksheet.Sorting.Remove(cell.Body);
+                this.worksheet.Sorting().Remove(cell.Body);
                 i--;
                 continue;
             }
@@ -299,7 +299,7 @@ internal class CellRangeCollection2 : System.Collections.CollectionBase
             if (count < 0 && cell.Width < column - count)
             {
                 this.RemoveAt(i);
-                this.worksheet.Sorting.Remove(cell.Body);
+                this.worksheet.Sorting().Remove(cell.Body);
                 i--;
             }
             if (cell.Width + count > 16383)
@@ -369,7 +369,7 @@ internal class CellRangeCollection2 : System.Collections.CollectionBase
                 cell.Body.Top(top);
                 continue;
             }
-            this.worksheet.Sorting.Remove(cell.Body);
+            this.worksheet.Sorting().Remove(cell.Body);
             i--;
         }
     }
@@ -396,7 +396,7 @@ internal class CellRangeCollection2 : System.Collections.CollectionBase
                 cell.Body.Left(left);
                 continue;
             }
-            this.worksheet.Sorting.Remove(cell.Body);
+            this.worksheet.Sorting().Remove(cell.Body);
             i--;
         }
     }

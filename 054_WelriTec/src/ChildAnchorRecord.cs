@@ -1,7 +1,7 @@
-using WelriTec.Documents.Converters.BinaryDoc.evnelin;
+using WelriTec.Core.Escher;
 using System.IO;
 
-internal class ChildAnchorRecord : EscherRecordBase
+internal class ChildAnchorRecord : OfficeArtRecord
 {
 	private int m_rcChild_Left;
 
@@ -11,26 +11,33 @@ internal class ChildAnchorRecord : EscherRecordBase
 
 	private int m_rcChild_Height;
 
-	internal ChildAnchorRecord() : base(EscherRecordType.ChildAnchor, 0)
+	internal ChildAnchorRecord(WelriTec.Document doc) : base(MSOFBT.msofbtChildAnchor, 0, doc)
 	{
 	}
 
-	protected override void __n5feceb66ffc86f38d952786c(BinaryReader reader)
+	protected override void ReadBody(Stream reader)
 	{
-		m_rcChild_Left = reader.ReadInt32();
-		m_rcChild_Top = reader.ReadInt32();
-		int right = reader.ReadInt32();
+		m_rcChild_Left = ReadInt32(reader);
+		m_rcChild_Top = ReadInt32(reader);
+		int right = ReadInt32(reader);
 		SetWidth(right - m_rcChild_Left);
-		int bottom = reader.ReadInt32();
+		int bottom = ReadInt32(reader);
 		SetHeight(bottom - m_rcChild_Top);
 	}
 
-	protected override void __n5feceb66ffc86f38d952786c(BinaryWriter writer)
+	protected override void WriteBody(Stream writer)
 	{
-		writer.Write(m_rcChild_Left);
-		writer.Write(m_rcChild_Top);
-		writer.Write(m_rcChild_Left + m_rcChild_Width);
-		writer.Write(m_rcChild_Top + m_rcChild_Height);
+		WriteInt32(writer, m_rcChild_Left);
+		WriteInt32(writer, m_rcChild_Top);
+		WriteInt32(writer, m_rcChild_Left + m_rcChild_Width);
+		WriteInt32(writer, m_rcChild_Top + m_rcChild_Height);
+	}
+
+	internal override OfficeArtRecord Duplicate()
+	{
+		ChildAnchorRecord copy = (ChildAnchorRecord)MemberwiseClone();
+		copy.SetHeader(GetHeader().Clone());
+		return copy;
 	}
 
 	internal int GetLeft()

@@ -1,10 +1,10 @@
 using System.IO;
-using WelriTec.Documents.Converters.BinaryDoc.evnelin;
+using WelriTec.Core.Escher;
 
 /// <summary>
 /// ClientTextbox record
 /// </summary>
-internal class ClientTextboxRecord : EscherRecordBase
+internal class ClientTextboxRecord : OfficeArtRecord
 {
     #region Variables
     private int textboxId;
@@ -14,8 +14,8 @@ internal class ClientTextboxRecord : EscherRecordBase
     /// <summary>
     /// Initializes a new instance of the <see cref="ClientTextboxRecord"/> class.
     /// </summary>
-    internal ClientTextboxRecord()
-        : base(EscherRecordType.ClientTextbox, 0)
+    internal ClientTextboxRecord(WelriTec.Document doc)
+        : base(MSOFBT.msofbtClientTextbox, 0, doc)
     {
 
     }
@@ -23,14 +23,21 @@ internal class ClientTextboxRecord : EscherRecordBase
 
     #region Methods
     #region Protected
-    protected override void ReadRecordData(BinaryReader A_0)
+    protected override void ReadBody(Stream A_0)
     {
-        textboxId = A_0.ReadInt32(); // FTXBXSID
+        textboxId = ReadInt32(A_0); // FTXBXSID
     }
 
-    protected override void WriteRecordData(BinaryWriter A_0)
+    protected override void WriteBody(Stream A_0)
     {
-        A_0.Write(textboxId);
+        WriteInt32(A_0, textboxId);
+    }
+
+    internal override OfficeArtRecord Duplicate()
+    {
+        ClientTextboxRecord copy = (ClientTextboxRecord)MemberwiseClone();
+        copy.SetHeader(GetHeader().Clone());
+        return copy;
     }
     #endregion
 

@@ -7,7 +7,7 @@ using WelriTec.Fields;
 using WelriTec.Documents;
 using WelriTec.Formatting;
 
-internal class DocFieldReader : ContentReaderBase
+internal partial class DocFieldReader : ContentReaderBase
 {
     internal bool IsMarked;
 

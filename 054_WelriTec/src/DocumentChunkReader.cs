@@ -790,7 +790,7 @@ internal abstract partial class DocumentChunkReader : IWordChunk
         if (shape.GetShapeIdValue() > 0)
         {
             int index = shape.GetShapeIdValue() - 1;
-            BlipStoreEntryRecord blip = Drawings.meb.hnd().hmy()[index] as BlipStoreEntryRecord;
+            BlipStoreEntryRecord blip = Drawings.DrawingGroup.hnd().hmy()[index] as BlipStoreEntryRecord;
             if (blip != null && blip.__n5feceb66ffc86f38d952786c() != null)
             {
                 watermark.WordPicture.cws(blip.__n5feceb66ffc86f38d952786c().__nd4735e3a265e16eee03f5971());

@@ -31,6 +31,10 @@ internal class DocumentDrawing
         }
         return m_shapeIndex;
     }
+    internal DrawingGroup2 DrawingGroup
+    {
+        get { return m_drawingGroup; }
+    }
     [System.Runtime.CompilerServices.SpecialName()]
     internal ShapeRecordBuilder MainShape()
     {
@@ -184,7 +188,7 @@ internal class DocumentDrawing
         ClientTextboxRecord clientData = dggContainer.hmz(WelriTec.Core.Escher.MSOFBT.msofbtClientTextbox) as ClientTextboxRecord;
         if (clientData != null)
         {
-            clientData.pvd(shapeId);
+            clientData.TextboxId(shapeId);
         }
     }
     internal EscherContainerBase FindShapeContainer(int cp)

@@ -466,7 +466,7 @@ internal enum ParagraphOptions : int {
 /// <summary>
 /// Declared out of numeric order; Enum.GetValues returns 26126 first.
 /// </summary>
-internal enum PictureFormat : int {
+internal enum PictureFormatCode : int {
     Format26625 = 26625,
     Format26126 = 26126,
     Format26127 = 26127,

@@ -49,6 +49,10 @@ using WelriTec.Interface;
 
 internal partial class ShapeRecordBuilder : EscherContainerBase
 {
+	private BlipStoreEntryRecord picture;
+
+	private bool isHidden;
+
 	#region Properties
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -197,14 +201,14 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 		return (fillFlags & 16u) == 16u;
 	}
 
-	internal WelriTec.Core.DataStreamParser.Escher.BackgroundFillType GetBackgroundFillType()
+	internal WelriTec.BackgroundFillType GetBackgroundFillType()
 	{
 		uint fillType = GetPropertyValue(384);
 
 		if (fillType != uint.MaxValue)
-			return (WelriTec.Core.DataStreamParser.Escher.BackgroundFillType)(int)fillType;
+			return (WelriTec.BackgroundFillType)(int)fillType;
 
-		return WelriTec.Core.DataStreamParser.Escher.BackgroundFillType.msofillSolid;
+		return WelriTec.BackgroundFillType.msofillSolid;
 	}
 
 	internal WelriTec.Documents.BackgroundType GetBackgroundType()
@@ -216,15 +220,15 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 			return WelriTec.Documents.BackgroundType.NoBackground;
 		}
 
-		WelriTec.Core.DataStreamParser.Escher.BackgroundFillType fillType = (WelriTec.Core.DataStreamParser.Escher.BackgroundFillType)(int)fillValue;
+		WelriTec.BackgroundFillType fillType = (WelriTec.BackgroundFillType)(int)fillValue;
 
 		switch (fillType)
 		{
-			case WelriTec.Core.DataStreamParser.Escher.BackgroundFillType.msofillPattern:
+			case WelriTec.BackgroundFillType.msofillPattern:
 				return WelriTec.Documents.BackgroundType.NoBackground;
-			case WelriTec.Core.DataStreamParser.Escher.BackgroundFillType.msofillTexture:
+			case WelriTec.BackgroundFillType.msofillTexture:
 				return WelriTec.Documents.BackgroundType.Texture;
-			case WelriTec.Core.DataStreamParser.Escher.BackgroundFillType.msofillPicture:
+			case WelriTec.BackgroundFillType.msofillPicture:
 				return WelriTec.Documents.BackgroundType.Picture;
 		}
 
@@ -308,14 +312,14 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 		return color;
 	}
 
-	internal WelriTec.Documents.GradientShadingStyle GetGradientShadingStyle(WelriTec.Core.DataStreamParser.Escher.BackgroundFillType fillType)
+	internal WelriTec.Documents.GradientShadingStyle GetGradientShadingStyle(WelriTec.BackgroundFillType fillType)
 	{
-		if (fillType == WelriTec.Core.DataStreamParser.Escher.BackgroundFillType.msofillShadeCenter)
+		if (fillType == WelriTec.BackgroundFillType.msofillShadeCenter)
 		{
 			return WelriTec.Documents.GradientShadingStyle.FromCorner;
 		}
 
-		if (fillType == WelriTec.Core.DataStreamParser.Escher.BackgroundFillType.msofillShadeShape)
+		if (fillType == WelriTec.BackgroundFillType.msofillShadeShape)
 		{
 			return WelriTec.Documents.GradientShadingStyle.FromCenter;
 		}
@@ -386,8 +390,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 			new FlaggedRecord(772, false, 9));
 		properties.GetProperties().AddEntry(
 			new FlaggedRecord(831, false, 65537u));
-		properties.GetHeader().SetInstance(
-			properties.GetProperties().Count);
+		properties.GetHeader().Instance = properties.GetProperties().Count;
 
 		ClientDataRecord clientData;
 		clientData =
@@ -456,14 +459,14 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 	{
 		if (gradient.Color1 != System.Drawing.Color.White)
 		{
-			uint color1 = ColorConverter.ToColorRef(gradient.Color1);
+			uint color1 = NamedColor.ToPacked(gradient.Color1);
 			this.SetProperty(this.GetShapeProperties().GetProperties(),
 				color1, 385, false);
 		}
 
 		if (gradient.Color2 != System.Drawing.Color.White)
 		{
-			uint color2 = ColorConverter.ToColorRef(gradient.Color2);
+			uint color2 = NamedColor.ToPacked(gradient.Color2);
 			this.SetProperty(this.GetShapeProperties().GetProperties(),
 				color2, 387, false);
 		}
@@ -487,7 +490,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 
 		if (background.PictureBackColor != System.Drawing.Color.White)
 		{
-			this.SetProperty(this.GetShapeProperties().GetProperties(), ColorConverter.ToColorRef(background.PictureBackColor), 387, false);
+			this.SetProperty(this.GetShapeProperties().GetProperties(), NamedColor.ToPacked(background.PictureBackColor), 387, false);
 		}
 
 		this.SetProperty(this.GetShapeProperties().GetProperties(), (uint)pictureIndex, 390, true);
@@ -496,7 +499,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 
 	internal void ApplyBackgroundColor(System.Drawing.Color color)
 	{
-		uint colorValue = ColorConverter.ToColorRef(color);
+		uint colorValue = NamedColor.ToPacked(color);
 
 		if (colorValue == 4278190080u)
 		{
@@ -504,7 +507,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 			return;
 		}
 
-		uint whiteValue = ColorConverter.ToColorRef(System.Drawing.Color.White, true);
+		uint whiteValue = NamedColor.PackColor(System.Drawing.Color.White, true);
 		this.SetPropertyBits(this.GetShapeProperties().GetProperties(), 447, 16, 4, 1, 1048592u);
 
 		if (colorValue != whiteValue)
@@ -564,7 +567,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 		properties.GetProperties().AddEntry(fontNameBlip);
 
 		uint fillColor =
-			ColorConverter.ToColorRef(watermark.Color);
+			NamedColor.ToPacked(watermark.Color);
 		properties.GetProperties().AddEntry(
 			new FlaggedRecord(385, false, fillColor));
 
@@ -587,7 +590,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 			new BinaryBlip(896, false, shapeNameBytes.Length);
 		shapeNameBlip.Data = shapeNameBytes;
 		properties.GetProperties().AddEntry(shapeNameBlip);
-		properties.GetHeader().SetInstance(properties.GetProperties().Count);
+		properties.GetHeader().Instance = properties.GetProperties().Count;
 
 		ShapeLayoutRecord layout = new ShapeLayoutRecord(this.OwnerDocument);
 		layout.SetHorizontalAlignment(2);
@@ -650,7 +653,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 
 		properties.GetProperties().AddEntry(shapeNameBlip);
 
-		properties.GetHeader().SetInstance(properties.GetProperties().Count);
+		properties.GetHeader().Instance = properties.GetProperties().Count;
 
 		if (watermark.OriginalPib == -1)
 		{
@@ -732,7 +735,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 
 		this.GetChildRecords().Add(properties);
 		this.ApplyPictureOptions(rtfFormat);
-		properties.GetHeader().SetInstance(properties.GetProperties().Count);
+		properties.GetHeader().Instance = properties.GetProperties().Count;
 
 		BlipStoreEntryRecord entry = new BlipStoreEntryRecord(this.OwnerDocument);
 
@@ -800,7 +803,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 			properties.GetProperties().AddEntry(altTextBlip);
 		}
 
-		properties.GetHeader().SetInstance(properties.GetProperties().Count);
+		properties.GetHeader().Instance = properties.GetProperties().Count;
 
 		if (docPicture.ImageRecord.IsStored())
 		{
@@ -868,7 +871,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 
 		this.ApplyTextBoxFormat(textBoxFormat);
 
-		properties.GetHeader().SetInstance(properties.GetProperties().Count);
+		properties.GetHeader().Instance = properties.GetProperties().Count;
 
 		ClientAnchorRecord anchor =
 			new ClientAnchorRecord(this.OwnerDocument);
@@ -880,7 +883,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 
 		ClientTextboxRecord clientTextbox =
 			new ClientTextboxRecord(this.OwnerDocument);
-		clientTextbox.SetTextId((int)textBoxFormat.TextBoxIdentificator);
+		clientTextbox.TextboxId((int)textBoxFormat.TextBoxIdentificator);
 
 		this.GetChildRecords().Add(anchor);
 		this.GetChildRecords().Add(clientData);
@@ -952,7 +955,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 
 		EscherOptRecord properties = new EscherOptRecord(this.OwnerDocument);
 		properties.GetProperties().AddEntry(new FlaggedRecord(127, false, 0x01400140));
-		properties.GetHeader().SetInstance(properties.GetProperties().Count);
+		properties.GetHeader().Instance = properties.GetProperties().Count;
 
 		ClientAnchorRecord anchor = new ClientAnchorRecord(this.OwnerDocument);
 
@@ -983,7 +986,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 		properties.GetProperties().AddEntry(
 			new FlaggedRecord(262, false, 2));
 
-		properties.GetHeader().SetInstance(properties.GetProperties().Count);
+		properties.GetHeader().Instance = properties.GetProperties().Count;
 
 		GetChildRecords().Add(properties);
 	}
@@ -1163,15 +1166,15 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 		}
 
 		uint lineColor =
-			ColorConverter.ToColorRef(textBoxFormat.LineColor);
+			NamedColor.ToPacked(textBoxFormat.LineColor);
 
 		uint blackColor =
-			ColorConverter.ToColorRef(System.Drawing.Color.Black);
+			NamedColor.ToPacked(System.Drawing.Color.Black);
 
 		if (lineColor != blackColor)
 		{
 			lineColor =
-				ColorConverter.ToColorRef(textBoxFormat.LineColor, true);
+				NamedColor.PackColor(textBoxFormat.LineColor, true);
 
 			this.SetProperty(properties, lineColor, 448, false);
 
@@ -1323,7 +1326,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 		if (!pictureFormat.GetOutlineColor().IsEmpty)
 		{
 			uint outlineColor
-								= ColorConverter.ToColorRef(pictureFormat.GetOutlineColor());
+								= NamedColor.ToPacked(pictureFormat.GetOutlineColor());
 
 			this.SetProperty(properties, outlineColor, 263, false);
 		}

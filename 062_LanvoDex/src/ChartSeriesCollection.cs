@@ -3,28 +3,28 @@ using System.Collections;
 /// <summary>
 /// Wraps the text and picture children of a shape container, kept in child order.
 /// </summary>
-internal class ChartSeriesCollection : ColorSource {
+internal class ChartSeriesCollection : ElementCollectionBase {
 
-    private readonly sprḪ[] items;
+    private readonly IDataSource[] items;
 
     private readonly TextFormatAdapter owner;
 
-    public ChartSeriesCollection(ShapeContainer2 container, sprᾳ factory) {
+    public ChartSeriesCollection(ShapeContainer2 container, ShapeContext factory) {
         this.owner = new TextFormatAdapter(container.TextFrame);
         this.items = CreateItems(container, factory);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public sprḪ[] GetItems() {
+    public IDataSource[] ContentBlocks() {
         return this.items;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public sprᾮ GetOwner() {
+    public ITextLayout Style() {
         return this.owner;
     }
 
-    private static sprḪ[] CreateItems(ShapeContainer2 container, sprᾳ factory) {
+    private static IDataSource[] CreateItems(ShapeContainer2 container, ShapeContext factory) {
         ArrayList list = new ArrayList();
         // Children of any other type are left out.
         foreach (ShapeContainer shape in container.Children) {
@@ -34,6 +34,6 @@ internal class ChartSeriesCollection : ColorSource {
                 list.Add(new TextBodyAdapter((NullMetafilePlayer)shape, factory));
             }
         }
-        return (sprḪ[])list.ToArray(typeof(sprḪ));
+        return (IDataSource[])list.ToArray(typeof(IDataSource));
     }
 }

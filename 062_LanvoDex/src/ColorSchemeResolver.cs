@@ -1,34 +1,34 @@
-internal class ColorSchemeResolver : IStyleHost
+internal class ColorSchemeResolver : IPageResources
 {
 	private readonly RunProperties runProperties;
 
-	private readonly LayoutBuilder layoutBuilder;
+	private readonly ShapeContext layoutBuilder;
 
-	private readonly IValueCalculator calculator;
+	private readonly IMeasurable calculator;
 
-	public ColorSchemeResolver(RunProperties runProperties, LayoutBuilder layoutBuilder)
+	public ColorSchemeResolver(RunProperties runProperties, ShapeContext layoutBuilder)
 	{
 		this.runProperties = runProperties;
 		this.layoutBuilder = layoutBuilder;
 		this.calculator = new OffsetValueCalculator(runProperties.Spacing.GetValue());
 	}
 
-	IValueCalculator IStyleHost.GetItems()
+	IMeasurable IPageResources.Index()
 	{
 		return this.calculator;
 	}
 
-	ArgbColor IStyleHost.GetOwner()
+	ArgbColor IPageResources.TextColor()
 	{
 		return this.layoutBuilder.CreateLine().GetColor(this.runProperties);
 	}
 
-	ArgbColor IStyleHost.Background()
+	ArgbColor IPageResources.BackgroundColor()
 	{
 		return this.layoutBuilder.CreateLine().GetBackground(this.runProperties);
 	}
 
-	ScaledFont IStyleHost.Palette()
+	ScaledFont IPageResources.Alignment()
 	{
 		return this.layoutBuilder.CreateSpan().GetFont(this.runProperties);
 	}

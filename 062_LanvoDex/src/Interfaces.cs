@@ -69,16 +69,20 @@ internal interface IResolver2
 	PathFill2 Resolve(ResourceKey key);
 }
 
+#if LANVODEX_062_UNNAMED_DECLS // IPenFactory: named by no compiled file; on types held nowhere (S18 LXD)
 internal interface IPenFactory
 {
 	PenInfo Create(RenderOptions options);
 	IPenFactory Clone();
 }
+#endif
 
+#if LANVODEX_062_UNNAMED_DECLS // IDistanceMetric: named by no compiled file; on types held nowhere (S18 LXD)
 internal interface IDistanceMetric
 {
 	double Distance(VectorPoint first, VectorPoint second);
 }
+#endif
 
 /// <summary>
 /// Count, Scale and Ascent pair read-only properties with explicit setters, so only those three can
@@ -117,10 +121,12 @@ internal interface IErrorFactory
 	object CreateError(int code, Exception innerException);
 }
 
+#if LANVODEX_062_UNNAMED_DECLS // IBlobLoader: named by no compiled file; on types held nowhere (S18 LXD)
 internal interface IBlobLoader
 {
 	LoadedBlob Load(ResourceKey key);
 }
+#endif
 
 internal interface IRawImage
 {
@@ -211,11 +217,13 @@ internal interface IObjectSink
 	void Accept(object item);
 }
 
+#if LANVODEX_062_UNNAMED_DECLS // IImagePaint: named by no compiled file; on types held nowhere (S18 LXD)
 internal interface IImagePaint : IPaintStyle
 {
 	IBitmapSource Palette { get; }
 	double[] Values { get; }
 }
+#endif
 
 internal interface IItemReporter
 {
@@ -331,15 +339,19 @@ internal interface IFontDataFinder
 	FontSource Find(FontLocator[] locators, FindCriteria criteria);
 }
 
+#if LANVODEX_062_UNNAMED_DECLS // IIndexedPaint: named by no compiled file; on types held nowhere (S18 LXD)
 internal interface IIndexedPaint : IPaintStyle
 {
 	int[] Indices { get; }
 }
+#endif
 
+#if LANVODEX_062_UNNAMED_DECLS // IColorModelSource: named by no compiled file; on types held nowhere (S18 LXD)
 internal interface IColorModelSource
 {
 	ColorModel Model { get; }
 }
+#endif
 
 /// <summary>
 /// Drawing calls use the current point, read through CurrentX and CurrentY.
@@ -383,10 +395,12 @@ internal interface IDmlEffect
 	void ApplyTo(PathShape shape, IColorMapper mapper);
 }
 
+#if LANVODEX_062_UNNAMED_DECLS // ILayoutSource: named by no compiled file; on types held nowhere (S18 LXD)
 internal interface ILayoutSource
 {
 	FormLayout GetLayout();
 }
+#endif
 
 /// <summary>
 /// Begin and End calls come in pairs: BeginPage and EndPage, Save and Restore, BeginText and
@@ -443,12 +457,15 @@ internal interface IErrorReporterSource
 	ErrorReporter Items();
 }
 
+#if LANVODEX_062_UNNAMED_DECLS // IFileLocator: named by no compiled file; on types held nowhere (S18 LXD)
 internal interface IFileLocator
 {
 	LocatedFile Locate(string name, string directory);
 	ArrayList Files();
 }
+#endif
 
+#if LANVODEX_062_UNNAMED_DECLS // IJpegDecoder: named by no compiled file; on types held nowhere (S18 LXD)
 /// <summary>
 /// The buffer mode is set before Decode runs; data is indexed in three levels.
 /// </summary>
@@ -457,6 +474,7 @@ internal interface IJpegDecoder
 	void SetBufferMode(LanvoDex.General.Render.Decode.Jpeg.Classic.Internal.J_BUF_MODE mode);
 	bool Decode(byte[][][] data);
 }
+#endif
 
 internal interface IAnchorSettings
 {

@@ -83,6 +83,7 @@ internal interface ITextToken
 	bool IsWhitespace();
 }
 
+#if LANVODEX_062_UNNAMED_DECLS // IJpegOutput: named by no compiled file; on types held nowhere (S18 LXD)
 internal interface IJpegOutput
 {
 	void WriteItem(JpegSegment segment);
@@ -91,6 +92,7 @@ internal interface IJpegOutput
 
 	void Flush();
 }
+#endif
 
 internal interface IObjectSink
 {
@@ -126,10 +128,12 @@ internal interface IChangeListener
 	void OnChanged(object sender, string name);
 }
 
+#if LANVODEX_062_UNNAMED_DECLS // AnnotationList: named by no compiled file; on types held nowhere (S18 LXD)
 internal interface AnnotationList
 {
 	ParsedAnnotation ParseAction(ActionNode node);
 }
+#endif
 
 // Renamed from IFontResolver: 015 protected.cs holds the compiled IFontResolver (ResolveFont(XmlElementReader)); this is the font-path sense.
 // The font-kind resolver of 062 ServiceRegistry (its sprᜲ slot, IServiceRegistry.Parser()/Resolver(value)): ObjectFactory2 asks it for the
@@ -243,10 +247,12 @@ internal interface ChartItem
 	void Reset();
 }
 
+#if LANVODEX_062_UNNAMED_DECLS // IActionHandler: named by no compiled file; on types held nowhere (S18 LXD)
 internal interface IActionHandler
 {
 	ResolvedAction ResolveAction(ActionNode node);
 }
+#endif
 
 internal interface ConversionOptions
 {
@@ -285,6 +291,7 @@ internal interface EffectStyle
 	void Dispatch(ImageFill fill, ChartElement element, ArrayList items);
 }
 
+#if LANVODEX_062_UNNAMED_DECLS // ElementWriter: named by no compiled file; on types held nowhere (S18 LXD)
 internal interface ElementWriter : DocumentContext2
 {
 	void Write(MovablePoint point);
@@ -295,6 +302,7 @@ internal interface ElementWriter : DocumentContext2
 
 	void Close();
 }
+#endif
 
 internal interface ICharIndecydaRel
 {

@@ -1,20 +1,20 @@
-internal class MetafileAdapter : IContentOwner
+internal class MetafileAdapter : ILabeledItem
 {
 	private readonly ColorSchemeResolver colorScheme;
 
 	private readonly TextContent content;
 
-	IStyleHost IItemProvider.GetItems()
+	IPageResources IDataSource.Data()
 	{
 		return colorScheme;
 	}
 
-	string IContentOwner.GetOwner()
+	string ILabeledItem.Label()
 	{
 		return content.Attributes();
 	}
 
-	public MetafileAdapter(TextContent content, LayoutFactory layoutFactory)
+	public MetafileAdapter(TextContent content, ShapeContext layoutFactory)
 	{
 		this.content = content;
 		colorScheme = new ColorSchemeResolver(content.GetStyles(), layoutFactory);

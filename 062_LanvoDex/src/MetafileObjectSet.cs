@@ -1,31 +1,31 @@
-internal class MetafileObjectSet : spr᳘
+internal class MetafileObjectSet : IContainerInfo
 {
-    private readonly ColorSource[] records;
+    private readonly ElementCollectionBase[] records;
     private readonly TextAnchorAdapter anchor;
 
-    public MetafileObjectSet(RecordRegistry registry, sprᾳ layout)
+    public MetafileObjectSet(RecordRegistry registry, ShapeContext layout)
     {
         anchor = new TextAnchorAdapter(registry.Handles());
         records = BuildRecords(registry, layout);
     }
 
-    public ColorSource[] Records()
+    public ElementCollectionBase[] Data()
     {
         return records;
     }
 
-    public sprṴ Lookup()
+    public ITextAnchor Anchor()
     {
         return anchor;
     }
 
-    private static ColorSource[] BuildRecords(RecordRegistry registry, sprᾳ layout)
+    private static ElementCollectionBase[] BuildRecords(RecordRegistry registry, ShapeContext layout)
     {
         System.Collections.ArrayList list = new System.Collections.ArrayList();
         foreach (ShapeContainer2 container in registry.Records())
         {
             list.Add(new ChartSeriesCollection(container, layout));
         }
-        return (ColorSource[])list.ToArray(typeof(ColorSource));
+        return (ElementCollectionBase[])list.ToArray(typeof(ElementCollectionBase));
     }
 }

@@ -1,4 +1,4 @@
-internal class ShapeContext : IRenderContext, IListProvider
+internal class ShapeContext : IRenderContext, IListProvider, IResourceSource2
 {
     private readonly ShapeScaler scaler;
 
@@ -17,6 +17,11 @@ internal class ShapeContext : IRenderContext, IListProvider
     }
 
     public IListTransform CreateSpan()
+    {
+        return new LineLayoutBuilder();
+    }
+
+    IListTransformer IResourceSource2.CreateTransformer()
     {
         return new LineLayoutBuilder();
     }

@@ -1,19 +1,16 @@
 /// <summary>
 /// Exposes a colour scheme, built from the player and a text body, as the style host.
 /// </summary>
-internal class TextBodyAdapter : sprᫌ
+internal class TextBodyAdapter : LineBreakToken
 {
 	private readonly ColorSchemeResolver colorScheme;
 
-	IStyleHost sprḪ.GetItems
+	IPageResources IDataSource.Data()
 	{
-		get
-		{
-			return this.colorScheme;
-		}
+		return this.colorScheme;
 	}
 
-	public TextBodyAdapter(NullMetafilePlayer player, sprᾳ text)
+	public TextBodyAdapter(NullMetafilePlayer player, ShapeContext text)
 	{
 		this.colorScheme = new ColorSchemeResolver(player.ᜅ(), text);
 	}

@@ -59,13 +59,13 @@ internal class TextBoxLayout
 	{
 		_registry = registry;
 		_layoutBounds = CalculateLayoutBounds(bounds);
-		ITextSource source = new MetafileObjectSet(registry, _shapeContext);
-		_renderer.LayoutText(source, _layoutBounds, _shapeContext, false);
+		IContainerInfo source = new MetafileObjectSet(registry, _shapeContext);
+		_renderer.Layout(source, _layoutBounds, _shapeContext, false);
 	}
 
-	public IContentElement BuildLayout()
+	public PathElement2 BuildLayout()
 	{
-		DocumentNode node = _renderer.BuildLines();
+		DocumentNode node = _renderer.BuildTextRuns();
 		ApplyTransform(node);
 		return node;
 	}

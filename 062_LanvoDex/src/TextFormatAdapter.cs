@@ -1,7 +1,7 @@
 using LanvoDex.General.Paper.Drawing.Rendering.BasicLayout;
 using LanvoDex.General.Paper.Drawing.Rendering.Dml.Text;
 
-internal class TextFormatAdapter : IParagraphFormat {
+internal class TextFormatAdapter : ITextLayout {
     
     private readonly DmlParagraphProperties properties;
     
@@ -9,31 +9,31 @@ internal class TextFormatAdapter : IParagraphFormat {
         this.properties = properties;
     }
     [System.Runtime.CompilerServices.SpecialName]
-    TextAlignment IParagraphFormat.GetItems() {
+    TextAlignment ITextLayout.Alignment() {
         return ConvertAlignment(properties.Alignment());
     }
     [System.Runtime.CompilerServices.SpecialName]
-    double IParagraphFormat.GetOwner() {
+    double ITextLayout.Width() {
         return properties.Indent();
     }
     [System.Runtime.CompilerServices.SpecialName]
-    double IParagraphFormat.Background() {
+    double ITextLayout.Height() {
         return properties.LeftMargin();
     }
     [System.Runtime.CompilerServices.SpecialName]
-    double IParagraphFormat.Palette() {
+    double ITextLayout.Baseline() {
         return properties.RightMargin();
     }
     [System.Runtime.CompilerServices.SpecialName]
-    IMeasureSource IParagraphFormat.LeftBorder() {
+    TransformBase2 ITextLayout.Outline() {
         return properties.LeftBorderLine().ToMeasureSource();
     }
     [System.Runtime.CompilerServices.SpecialName]
-    IMeasureSource IParagraphFormat.RightBorder() {
+    TransformBase2 ITextLayout.Underline() {
         return properties.RightBorderLine().ToMeasureSource();
     }
     [System.Runtime.CompilerServices.SpecialName]
-    IMeasureSource IParagraphFormat.TopBorder() {
+    TransformBase2 ITextLayout.Background() {
         return properties.TopBorderLine().ToMeasureSource();
     }
     private static TextAlignment ConvertAlignment(DmlTextAlignment alignment) {

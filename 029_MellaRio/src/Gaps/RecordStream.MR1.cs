@@ -33,5 +33,5 @@ internal partial class RecordStream
   internal byte[] sqs(int count) => reader.ReadBytes(count);
 
   // Skips count bytes.
-  internal void sqs(long count) => reader.BaseStream.Seek(count, System.IO.SeekOrigin.Current);
+  internal void sqs(long count) => reader.BaseStream().Seek(count, System.IO.SeekOrigin.Current);
 }

@@ -14,6 +14,11 @@ internal class DrawingGroup2 : EscherContainerBase
 		return FindChildRecord(typeof(BlipStoreContainer)) as BlipStoreContainer;
 	}
 
+	internal BlipStoreContainer GetBlipStore()
+	{
+		return hnd();
+	}
+
 	internal DrawingGroupContainer hne()
 	{
 		return FindChildRecord(typeof(DrawingGroupContainer)) as DrawingGroupContainer;

@@ -263,6 +263,69 @@ namespace LanvoDex
             return ExecuteCommandFindText(searchPatternText);
         }
 
+        public PdfTextFindCollection FindText(string searchPatternText, bool isSearchWholeWord)
+        {
+            if (isSearchWholeWord)
+            {
+                PdfTextFindCollection coll1 = new PdfTextFindCollection();
+
+                PdfTextFindCollection coll2 = this.FindText(searchPatternText);
+
+                Dictionary<float, List<string>> dic = new Dictionary<float, List<string>>();
+
+                for (int i = 0; i < coll2.Finds.Length; ++i)
+                {
+                    string text = coll2.Finds[i].OuterText;
+
+                    string[] textArray = text.Split(new char[] { '\u00A0', ' ' });
+
+                    List<string> lst = new List<string>();
+
+                    foreach (string str in textArray)
+                    {
+                        if (str == searchPatternText || str.Contains(searchPatternText))
+                        {
+                            lst.Add(str);
+                        }
+                    }
+
+                    try
+                    {
+                        dic.Add(coll2.Finds[i].Position.Y, lst);
+                    }
+                    catch
+                    {}
+                }
+
+                for (int i = 0; i < coll2.Finds.Length; ++i)
+                {
+                    PdfTextFind find = coll2.Finds[i];
+                    float y = find.Position.Y;
+
+                    List<string> lst = dic[y];
+                    if (lst.Count > 0)
+                    {
+                        if (lst[0] == searchPatternText)
+                        {
+                            coll1.Add(find);
+                        }
+                        lst.RemoveAt(0);
+                        dic[y] = lst;
+                    }
+                }
+
+                return coll1;
+            }
+
+            return FindText(searchPatternText);
+        }
+
+        // The matcher here (FindTextMatches) always ignores case, so ignoreCase changes nothing on this page copy.
+        public PdfTextFindCollection FindText(string searchPatternText, bool isSearchWholeWord, bool ignoreCase)
+        {
+            return this.FindText(searchPatternText, isSearchWholeWord);
+        }
+
         #endregion
     }
 }

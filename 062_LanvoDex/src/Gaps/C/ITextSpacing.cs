@@ -1,4 +1,4 @@
-// A laid-out line of a basic-layout paragraph as 015 ParagraphLayout arranges it (015 ParagraphLayout2 implements it): its top, whether it holds no spans, its drawn element and its alignment.
+// A laid-out line of a basic-layout paragraph as 015 ParagraphLayout arranges it (015 ParagraphLayout2 implements it): its top, whether it holds no spans, its drawn element and its alignment; as 015 FlowBox places it: its extent, its x, and whether it overflowed the column (IsLayoutDone).
 using LanvoDex.General.Paper.Drawing.Rendering.BasicLayout;
 
 internal interface ITextSpacing
@@ -12,4 +12,12 @@ internal interface ITextSpacing
     PathElement2 Style();
 
     void Alignment(TextAlignment alignment);
+
+    Dimension2 WidthCache();
+
+    void LineX(double value);
+
+    bool IsLayoutDone();
+
+    void IsLayoutDone(bool value);
 }

@@ -20,6 +20,8 @@ internal partial class ArgbColor
 	public static bool Equality(ArgbColor a, ArgbColor b) { return AreEqual(a, b); }
 	public static bool AreNotEqual(ArgbColor a, ArgbColor b) { return !AreEqual(a, b); }
 	public static ArgbColor Empty { get { return PredefinedColor142; } }
+	// 015 PsPenStyle (and the unbuilt ValueHolder.2, NamedColorValue, FixedPageWriter, NamedTextElement) name the empty colour Empty2.
+	public static ArgbColor Empty2 { get { return Empty; } }
 	public static ArgbColor Black { get { return PredefinedColor008; } }
 	public static ArgbColor Transparent { get { return PredefinedColor141; } }
 
@@ -38,6 +40,8 @@ internal partial class ArgbColor
 	public bool abhh() { return IsEmpty; }
 	public int ᜃ() { return Red; }
 	public int ᜇ() { return Green; }
+	// 015 PdfPbBasicMath's HslColor2(Color2) reads red, green, blue as c.ᜃ(), c.ᜆ(), c.ᜄ().
+	public int ᜆ() { return Green; }
 	public int ᜄ() { return Blue; }
 	public static ArgbColor ᜀ(int alpha, int red, int green, int blue) { return FromArgb(alpha, red, green, blue); }
 	public static ArgbColor ᜀ(int red, int green, int blue) { return FromRgb(red, green, blue); }

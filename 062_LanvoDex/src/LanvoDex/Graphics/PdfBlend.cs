@@ -1,5 +1,4 @@
 using System;
-using LanvoDex.Utilities;
 
 namespace LanvoDex.Graphics
 {
@@ -43,7 +42,7 @@ namespace LanvoDex.Graphics
             }
             set 
             {
-                if (value == null) throw new ArgumentNullException(PdfResources.GetString("IDS_GRAPHICS_VALUENULL"));
+                if (value == null) throw new ArgumentNullException(SR.GetString("IDS_GRAPHICS_VALUENULL"));
                 _factors = SetArray(value) as float[];
             }
         }

@@ -41,7 +41,7 @@ namespace LanvoDex.Graphics
             }
             set
             {
-                if (value == null) throw new ArgumentNullException(PdfResources.GetString("IDS_GRAPHICS_VALUENULL"));
+                if (value == null) throw new ArgumentNullException(SR.GetString("IDS_GRAPHICS_VALUENULL"));
                 _positions = SetArray(value) as float[];
             }
         }
@@ -65,8 +65,8 @@ namespace LanvoDex.Graphics
         protected static float Gcd(float[] values)
         {
             float gcd = 0;
-            if (values == null) throw new ArgumentNullException(PdfResources.GetString("IDS_GRAPHICS_VALUENULL"));
-            else if (values.Length < 1) throw new ArgumentException(PdfResources.GetString("IDS_GRAPHICS_LENGTH"), PdfResources.GetString("IDS_GRAPHICS_LENGTH"));
+            if (values == null) throw new ArgumentNullException(SR.GetString("IDS_GRAPHICS_VALUENULL"));
+            else if (values.Length < 1) throw new ArgumentException(SR.GetString("IDS_GRAPHICS_LENGTH"), SR.GetString("IDS_GRAPHICS_LENGTH"));
             else if (values.Length <= 1) return values[0];
             gcd = values[0];
             int start = 1, end = values.Length;
@@ -87,10 +87,10 @@ namespace LanvoDex.Graphics
         /// <returns>Returns a greatest commonn divisor value.</returns>
         protected static float Gcd(float u, float v)
         {
-            if (u < 0) throw new ArgumentOutOfRangeException(PdfResources.GetString("IDS_GRAPHICS_VALUE"));
-            if (u > 1) throw new ArgumentOutOfRangeException(PdfResources.GetString("IDS_GRAPHICS_VALUE"));
-            if (v < 0) throw new ArgumentOutOfRangeException(PdfResources.GetString("IDS_GRAPHICS_VALUE"));
-            if (v > 1) throw new ArgumentOutOfRangeException(PdfResources.GetString("IDS_GRAPHICS_VALUE"));
+            if (u < 0) throw new ArgumentOutOfRangeException(SR.GetString("IDS_GRAPHICS_VALUE"));
+            if (u > 1) throw new ArgumentOutOfRangeException(SR.GetString("IDS_GRAPHICS_VALUE"));
+            if (v < 0) throw new ArgumentOutOfRangeException(SR.GetString("IDS_GRAPHICS_VALUE"));
+            if (v > 1) throw new ArgumentOutOfRangeException(SR.GetString("IDS_GRAPHICS_VALUE"));
 
             int _u = (int)Math.Max(1, u * NormalizingConstant);
             int _v = (int)Math.Max(1, v * NormalizingConstant);
@@ -107,8 +107,8 @@ namespace LanvoDex.Graphics
         /// <returns>Returns a greatest commonn divisor value.</returns>
         protected static int Gcd(int u, int v)
         {
-            if (u <= 0) throw new ArgumentOutOfRangeException(PdfResources.GetString("IDS_GRAPHICS_VALUE"), PdfResources.GetString("IDS_GRAPHICS_VALUE"));
-            if (v <= 0) throw new ArgumentOutOfRangeException(PdfResources.GetString("IDS_GRAPHICS_VALUE"), PdfResources.GetString("IDS_GRAPHICS_VALUE"));
+            if (u <= 0) throw new ArgumentOutOfRangeException(SR.GetString("IDS_GRAPHICS_VALUE"), SR.GetString("IDS_GRAPHICS_VALUE"));
+            if (v <= 0) throw new ArgumentOutOfRangeException(SR.GetString("IDS_GRAPHICS_VALUE"), SR.GetString("IDS_GRAPHICS_VALUE"));
             if (u == 1 || v == 1) return 1;
 
             int a = 0, b = v, c = u;

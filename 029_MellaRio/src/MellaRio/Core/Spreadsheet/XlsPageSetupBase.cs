@@ -1708,7 +1708,7 @@ namespace MellaRio.Core.Spreadsheet
             if (margin != DEFAULT)
             {
                 DoubleRecord recMargin = (DoubleRecord)RecordFactory.CreateRecord(type);
-                recMargin.Value(margin);
+                recMargin.Value = margin;
                 records.AddRecord(recMargin);
             }
         }

@@ -284,7 +284,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
 
                     if (obj is IConvertible)
                     {
-                        number.Value(Convert.ToDouble(obj));
+                        number.Value = Convert.ToDouble(obj);
                         sr = number;
                     }
                     else

@@ -12,6 +12,8 @@ namespace LanvoDex.General.Render.Font
 
         internal Type1CFont type1Font;
         internal PdfObject fontFile;
+        // The face of a FontFile3 program no CFF reader takes that says it is TrueType (015 TTFFont's catch path).
+        internal TrueTypeRenderFont CffFont { get; private set; }
 
         private float unitsPerEm;
 
@@ -70,7 +72,18 @@ namespace LanvoDex.General.Render.Font
 
                 if (!parseFile)
                 {
-                    type1Font = new Type1CFont(name, fontDescriptor, fdInfo);
+                    try
+                    {
+                        type1Font = new Type1CFont(name, fontDescriptor, fdInfo);
+                    }
+                    catch (Exception)
+                    {
+                        if (dictionary.ContainsKey(LanvoDex.Actions.PdfNamedAction.DecryptString("", 18))
+                            && (dictionary.GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", 18)) as PdfName).Value == "TrueType")
+                        {
+                            CffFont = GetRenderTTFont();
+                        }
+                    }
                 }
             }
             else
