@@ -11,4 +11,10 @@ internal class Counter2
 	{
 		this.value = value;
 	}
+
+	// the subroutine bias TableBuildContext.Position() holds, under 015 ContentStreamProcessor's name
+	public int GetBias()
+	{
+		return this.value;
+	}
 }

@@ -115,7 +115,7 @@ internal class EmfPlusRecordReader2
 		{
 			return _renderer.Document().FontProvider().CreateFont(fontName, size, fontStyle, "");
 		}
-		return FontResolver.GetInstance().CreateFont(fontName, size, fontStyle, "");
+		return PdfFontCache.GetInstance().CreateFont(fontName, size, fontStyle, "");
 	}
 
 	public LazyMetafileSource ReadImage(long pos)

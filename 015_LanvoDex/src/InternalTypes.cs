@@ -79,6 +79,7 @@ internal interface ITableSource
 
 internal delegate void ChangeHandler(object sender, PayloadEventArgs e);
 
+#if LANVODEX_015_UNNAMED_COPIES
 internal interface PathElementBase
 {
     PointF GetLocation { get; }
@@ -97,6 +98,7 @@ internal interface PathElementBase
     int GetPointCount { get; }
     int GetPointValue(int index, int component);
 }
+#endif
 
 internal struct TextMetric
 {

@@ -61,21 +61,21 @@ internal class MetafileRecordBuilder
 		}
 		if (!font.Typeface.HasGlyphs(text))
 		{
-			ScaledFont fallback = FontResolver.GetInstance().ResolveFont("", font.Size, font.Style, "");
+			ScaledFont fallback = PdfFontCache.GetInstance().CreateFont("", font.Size, font.Style, "");
 			if (fallback != null && fallback.Typeface.HasGlyphs(text))
 			{
 				font = fallback;
 			}
 			else
 			{
-				fallback = FontResolver.GetInstance().ResolveFont("", font.Size, font.Style, "");
+				fallback = PdfFontCache.GetInstance().CreateFont("", font.Size, font.Style, "");
 				if (fallback != null && fallback.Typeface.HasGlyphs(text))
 				{
 					font = fallback;
 				}
 				else
 				{
-					fallback = FontResolver.GetInstance().ResolveFont("", font.Size, font.Style, "");
+					fallback = PdfFontCache.GetInstance().CreateFont("", font.Size, font.Style, "");
 					if (fallback != null && fallback.Typeface.HasGlyphs(text))
 					{
 						font = fallback;

@@ -1,5 +1,4 @@
 using LanvoDex.General.Paper.Drawing.Rendering.BasicLayout;
-using LanvoDex.General.Paper.Drawing.Rendering.Fonts;
 internal class ScaledMeasurer : IMeasurable
 {
 	private readonly double scale;

@@ -1,5 +1,4 @@
 using LanvoDex.General.Paper.Drawing.Rendering.BasicLayout;
-using LanvoDex.General.Paper.Drawing.Rendering.Fonts;
 using LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player;
 
 internal class TextElement3 : IContainerInfo, ITextAnchor, ElementCollectionBase, ITextLayout, ILabeledItem, IPageResources

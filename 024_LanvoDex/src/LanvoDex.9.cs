@@ -8,6 +8,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography.X509Certificates;
 
+#if LANVODEX_024_UNNAMED_INTERFACES // ILayoutMetrics (Ascent/Descent/LineGap): a second interface under the name of 062 InternalInterfaces.cs ILayoutMetrics; nothing compiled implements or calls either (S18 LXC4)
 internal interface ILayoutMetrics
 {
 [System.Runtime.CompilerServices.SpecialName] double Ascent();
@@ -21,6 +22,7 @@ void Measure(IPaintContext context, ScaleBase scale);
 void Scale(double factor);
 void Prepare(IPaintContext context);
 }
+#endif
 internal struct GlyphSpan
 {
 public ushort Row; public ushort Column; public uint Offset;

@@ -792,6 +792,7 @@ internal interface IContentConverter
 
 internal delegate void ItemHandler(spr1995 item, belsarel339 state);
 
+#if LANVODEX_024_DUPLICATE_COPIES // BitmapHeader: the bitmap info header a third time (no Planes, a Reserved in its place); 015 protected.cs holds the built copy in the BITMAPINFOHEADER field order (S18 LXD)
 /// <summary>
 /// The field order and widths follow a bitmap info header, so any block copied or marshalled into
 /// this struct depends on them staying in this sequence.
@@ -828,6 +829,7 @@ internal struct BitmapHeader
 
     public int ColorsImportant;
 }
+#endif
 
 #if LANVODEX_024_UNNAMED_DECLS // IDistanceCalculator: named by no compiled file; on types held nowhere (S18 LXA)
 internal interface IDistanceCalculator

@@ -245,7 +245,7 @@ sheet.Children().ShiftRows(position, -count, this.aecb, false);
 public void ResetSpans()
 {
 this.Context().Loader().EnsureLoaded();
-if (this.CellCount() == 0)
+if (this.CellCount == 0)
 {
 this.aeca.ResetAll();
 this.aech.Clear();
@@ -294,7 +294,7 @@ return true;
 public void RebuildSpans()
 {
 this.Context().Loader().EnsureLoaded();
-if (this.CellCount() == 0)
+if (this.CellCount == 0)
 {
 this.aeca.ResetAll();
 this.aech.Clear();

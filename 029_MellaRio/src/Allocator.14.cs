@@ -280,8 +280,8 @@ internal partial class Allocator : System.Collections.IEnumerable
       int right, bot;
       DrawingObject columnRange;
       int i;
-      right = Length();
-      bot = StoredWidth();
+      right = Length;
+      bot = StoredWidth;
 
       // The extent is widened by formula ranges and by the owner's column ranges, beyond the
       // stored cell extent.

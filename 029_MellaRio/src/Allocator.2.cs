@@ -29,7 +29,7 @@ internal partial class Allocator : IEnumerable
     /// <returns>The width in pixels.</returns>
     public int GetWidthPixels()
     {
-        return (int)(this.RowHeight2() * this.Context().rgm() / 72.0 + 0.5);
+        return (int)(this.RowHeight2 * this.Context().rgm() / 72.0 + 0.5);
     }
 
     /// <summary>

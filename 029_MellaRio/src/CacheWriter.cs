@@ -265,7 +265,7 @@ internal class CacheWriter
 			}
 		}
 		// A deferred allocator skips the back-patch, which leaves that header slot at zero.
-		if (!sheetAllocator.IsDeferred())
+		if (!sheetAllocator.IsDeferred)
 		{
 			PatchOffset(writer, (uint)start);
 		}
@@ -482,7 +482,7 @@ internal class CacheWriter
 
 	private void WriteEntryTable(BinaryStreamWriter writer)
 	{
-		RangeCollection2 entries = allocator.Items();
+		RangeCollection2 entries = allocator.Items;
 		if (entries.Count > 0)
 		{
 			EntryTableMessage entryTableMessage = new EntryTableMessage(Session.Biff8);
@@ -518,9 +518,9 @@ internal class CacheWriter
 	private void WriteFrameHeader(BinaryStreamWriter writer)
 	{
 		FrameHeader frameHeader = new FrameHeader();
-		if (allocator.Zoom() >= 0.0)
+		if (allocator.Zoom >= 0.0)
 		{
-			frameHeader.WriteField(allocator.Flags(), (ushort)allocator.Zoom());
+			frameHeader.WriteField(allocator.Flags, (ushort)allocator.Zoom);
 		}
 		frameHeader.WriteTo(writer);
 	}
@@ -585,7 +585,7 @@ internal class CacheWriter
 			rowBitmapRecord.gfr((byte)attributeValue.GetCode());
 		}
 		rowBitmapRecord.WriteTo(writer);
-		if (allocator.IsDeferred())
+		if (allocator.IsDeferred)
 		{
 			ColumnWidthRecord columnWidthRecord = new ColumnWidthRecord(allocator.FormatTable().Scale, workbookContext.rie());
 			columnWidthRecord.WriteTo(writer);
@@ -766,7 +766,7 @@ internal class CacheWriter
 
 	private void WriteHyperlinks(BinaryStreamWriter writer)
 	{
-		if (allocator.Styles().Count <= 0)
+		if (allocator.Styles.Count <= 0)
 		{
 			return;
 		}
@@ -774,9 +774,9 @@ internal class CacheWriter
 		// that would reach its end. A single record larger than the buffer still overflows it.
 		byte[] array = new byte[10000];
 		int num = 0;
-		for (int i = 0; i < allocator.Styles().Count; i++)
+		for (int i = 0; i < allocator.Styles.Count; i++)
 		{
-			Hyperlink hyperlink = allocator.Styles().aqyr(i);
+			Hyperlink hyperlink = allocator.Styles.aqyr(i);
 			// Hyperlinks with no address are skipped, and so is their screen tip.
 			if (hyperlink.Address() == null || hyperlink.Address() == "")
 			{

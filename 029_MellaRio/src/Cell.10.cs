@@ -152,7 +152,7 @@ internal partial class Cell
 		{
 			CellReference reference = (CellReference)runs[0];
 			CellFormat7 format = CloneRange();
-			format.Rules().CopyFrom(reference.Target);
+			format.Rules().CopyFrom(reference.Target());
 			CompareKey(format);
 		}
 	}
@@ -205,7 +205,7 @@ internal partial class Cell
 		}
 
 		reference = new CellReference(row, column, context.Context(), false);
-		reference.Target().CopyFrom(GetRecord2().Rules);
+		reference.Target().CopyFrom(GetRecord2().Rules());
 		reference.Target().ResetExtraFlags();
 		entries.Add(reference);
 		return reference;
@@ -222,7 +222,7 @@ internal partial class Cell
 			if (!resource.HasPayload())
 			{
 				EntryTable2 table = context.Host;
-				int index = table.DetachEntry(resource, GetRecord2().Rules().Index, context.Context);
+				int index = table.DetachEntry(resource, GetRecord2().Rules().Index(), context.Context());
 				Value = table.slots[index];
 			}
 		}

@@ -51,9 +51,9 @@ internal partial class Cell
 		rowIndex = row;
 		columnIndex = column;
 		context = allocator;
-		if (column > allocator.StoredWidth())
+		if (column > allocator.StoredWidth)
 		{
-			allocator.StoredWidth(column);
+			allocator.StoredWidth = column;
 		}
 	}
 

@@ -277,7 +277,7 @@ partial class Cell {
     }
     PayloadResource copy = new PayloadResource(resource.Name, (byte[])null);
     copy.CloneFrom(source, resource, this);
-    context.Host().AddResource(copy);
+    context.Host.AddResource(copy);
     Value = copy;
   }
 

@@ -343,7 +343,7 @@ internal partial class Cell
 				array[1] = RecordTableEnumerator.b("", num);
 				array[2] = Address();
 				array[3] = RecordTableEnumerator.b("", num);
-				array[4] = context.Document().SheetName;
+				array[4] = context.Document().SheetName();
 				throw new CriteriaException(StatusCode.FormulaError, string.Concat(array));
 			}
 		}

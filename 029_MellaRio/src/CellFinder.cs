@@ -96,9 +96,9 @@ internal class CellFinder
         // The used area is clipped to the requested range on each axis; if the overlap is empty on
         // either axis, null is returned at once without scanning.
         RangeBounds item = default(RangeBounds);
-        item.FirstY = this.worksheet.LastUsedIndex();
+        item.FirstY = this.worksheet.LastUsedIndex;
         item.LastY = this.worksheet.ResolveWidth((short)0);
-        item.FirstX = this.worksheet.NonEmptyCount();
+        item.FirstX = this.worksheet.NonEmptyCount;
         item.LastX = this.worksheet.GetOffset(0);
         if (!this.options.lmc())
         {

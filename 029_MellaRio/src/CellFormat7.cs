@@ -1115,7 +1115,7 @@ internal partial class CellFormat7
 
   private void AppendBorder(BorderFormat border, StringBuilder builder)
   {
-    builder.Append(EnumTextConverter.DescribeColorDepth(border.Sides()));
+    builder.Append(EnumTextConverter.DescribeColorDepth(border.Sides));
     builder.Append(border.Color.ToString());
     builder.Append(EnumTextConverter.DescribeShapeKind(border.Style()));
   }

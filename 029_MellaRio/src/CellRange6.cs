@@ -72,7 +72,7 @@ internal partial class CellRange6
             m_name = name;
             int index = m_sheet.Context().NamedRanges.IndexOf(m_name);
             CellRecord record = m_sheet.Context().NamedRanges.GetItem(index);
-            record.LoadFormula(m_sheet.Document().RowCount, range);
+            record.LoadFormula(m_sheet.Document().RowCount(), range);
         }
     }
 
@@ -85,7 +85,7 @@ internal partial class CellRange6
         {
             StringBuilder finalAddr = new StringBuilder();
             finalAddr.Append("");
-            string sheetName = m_sheet.Document().SheetName;
+            string sheetName = m_sheet.Document().SheetName();
             if (SpreadsheetUtilities.IsValidNamedRange(sheetName))
             {
                 sheetName = "" + sheetName + "";
@@ -894,9 +894,9 @@ internal partial class CellRange6
     public void CopyCells(CellRange6 source)
     {
         this.SheetData().Document().Reset();
-        if (source.m_sheet.Document().Workbook.Count != 0)
+        if (source.m_sheet.Document().Workbook().Count != 0)
         {
-            m_sheet.Document().Workbook.CopyRange(source.m_sheet.Document().Workbook, source.Bounds, this.Bounds);
+            m_sheet.Document().Workbook().CopyRange(source.m_sheet.Document().Workbook(), source.Bounds, this.Bounds);
         }
 
         RangeBounds from = source.range;
@@ -1145,9 +1145,9 @@ internal partial class CellRange6
         }
 
         CopyMergedCells(source, false);
-        if (source.m_sheet.Document().Subtotals2.Count != 0)
+        if (source.m_sheet.Document().Subtotals2().Count != 0)
         {
-            m_sheet.Document().Subtotals2.CopyRange(source.m_sheet.Document().Subtotals2, source.range, range, options, false);
+            m_sheet.Document().Subtotals2().CopyRange(source.m_sheet.Document().Subtotals2(), source.range, range, options, false);
         }
     }
 
@@ -1163,13 +1163,13 @@ internal partial class CellRange6
         }
 
         // Take over the bottom border of the cell above the range as top border
-        if (x == range.FirstX && x != 0 && format.Annotation2().GetBorder(BorderEdge.Top).Style == ImageLayer.None)
+        if (x == range.FirstX && x != 0 && format.Annotation2().GetBorder(BorderEdge.Top).Style() == ImageLayer.None)
         {
             Cell above = m_sheet.GetCellOrCreate(x - 1, y);
             if (above != null && above.IsValidState())
             {
                 CellFormat7 aboveFormat = above.CreateCellRange();
-                if (aboveFormat.Annotation2().GetBorder(BorderEdge.Bottom).Style != ImageLayer.None)
+                if (aboveFormat.Annotation2().GetBorder(BorderEdge.Bottom).Style() != ImageLayer.None)
                 {
                     merged = new CellFormat7(context);
                     merged.CopyFrom(format);
@@ -1310,7 +1310,7 @@ internal partial class CellRange6
             case MergeState.AllExceptBorders:
             case MergeState.Formats:
                 CopyMergedCells(source, state.Visible);
-                m_sheet.Document().Subtotals2.CopyRange(source.m_sheet.Document().Subtotals2, source.Bounds, this.Bounds, options, state.Visible);
+                m_sheet.Document().Subtotals2().CopyRange(source.m_sheet.Document().Subtotals2(), source.Bounds, this.Bounds, options, state.Visible);
                 break;
         }
 
@@ -1319,7 +1319,7 @@ internal partial class CellRange6
             case MergeState.All:
             case MergeState.AllExceptBorders:
             case MergeState.Comments:
-                m_sheet.Document().Rows.CopyRange(source, this, state.Visible);
+                m_sheet.Document().Rows().CopyRange(source, this, state.Visible);
                 break;
         }
 
@@ -1328,7 +1328,7 @@ internal partial class CellRange6
             case MergeState.All:
             case MergeState.AllExceptBorders:
             case MergeState.Validation:
-                m_sheet.Document().Rows2.CopyRange(source.m_sheet.Document().Rows2, source.Bounds, this.Bounds, options, state.Visible);
+                m_sheet.Document().Rows2().CopyRange(source.m_sheet.Document().Rows2(), source.Bounds, this.Bounds, options, state.Visible);
                 break;
         }
 
@@ -1336,9 +1336,9 @@ internal partial class CellRange6
         {
             case MergeState.All:
             case MergeState.AllExceptBorders:
-                if (source.m_sheet.Document().Sorting.Count != 0 && !state.Visible)
+                if (source.m_sheet.Document().Sorting().Count != 0 && !state.Visible)
                 {
-                    m_sheet.Document().Sorting.CopyRange(source.m_sheet.Document().Sorting, source.range, range, options);
+                    m_sheet.Document().Sorting().CopyRange(source.m_sheet.Document().Sorting(), source.range, range, options);
                 }
                 break;
         }
@@ -1645,24 +1645,24 @@ internal partial class CellRange6
             RemoveMergedOverlapping(to);
         }
 
-        m_sheet.Document().Rows.CopyRange(source, this, false);
+        m_sheet.Document().Rows().CopyRange(source, this, false);
         m_name = source.m_name;
         CopyMergedCells(source, false);
-        if (source.m_sheet.Document().Workbook.Count != 0)
+        if (source.m_sheet.Document().Workbook().Count != 0)
         {
-            m_sheet.Document().Workbook.CopyRange(source.m_sheet.Document().Workbook, source.Bounds, this.Bounds);
+            m_sheet.Document().Workbook().CopyRange(source.m_sheet.Document().Workbook(), source.Bounds, this.Bounds);
         }
-        if (source.m_sheet.Document().Sorting.Count != 0)
+        if (source.m_sheet.Document().Sorting().Count != 0)
         {
-            m_sheet.Document().Sorting.CopyRange(source.m_sheet.Document().Sorting, source.range, range, options);
+            m_sheet.Document().Sorting().CopyRange(source.m_sheet.Document().Sorting(), source.range, range, options);
         }
-        if (source.m_sheet.Document().Rows2.Count != 0)
+        if (source.m_sheet.Document().Rows2().Count != 0)
         {
-            m_sheet.Document().Rows2.CopyRange(source.m_sheet.Document().Rows2, source.range, range, options, false);
+            m_sheet.Document().Rows2().CopyRange(source.m_sheet.Document().Rows2(), source.range, range, options, false);
         }
-        if (source.m_sheet.Document().Subtotals2.Count != 0)
+        if (source.m_sheet.Document().Subtotals2().Count != 0)
         {
-            m_sheet.Document().Subtotals2.CopyRange(source.m_sheet.Document().Subtotals2, source.range, range, options, false);
+            m_sheet.Document().Subtotals2().CopyRange(source.m_sheet.Document().Subtotals2(), source.range, range, options, false);
         }
     }
 

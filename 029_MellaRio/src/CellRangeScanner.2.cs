@@ -172,10 +172,10 @@ internal partial class CellRangeScanner {
                 target.Rules().ColorIndex = source.Rules().ColorIndex;
             }
             if (source.HasOption(RecordKind4.FontSize)) {
-                target.Rules().Size = source.Rules().Size;
+                target.Rules().Size(source.Rules().Size());
             }
             if (source.HasOption(RecordKind4.FontColor)) {
-                target.Rules().Color = source.Rules().Color;
+                target.Rules().Color(source.Rules().Color());
             }
             if (source.HasOption(RecordKind4.FontScript)) {
                 target.Rules().Script = source.Rules().Script;

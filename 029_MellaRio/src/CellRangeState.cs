@@ -122,7 +122,7 @@ internal class CellRangeState
 			return;
 		}
 		int row = myCellRange.FirstX;
-		CellRangeCollection merged = mySheet.Context().Notifier;
+		CellRangeCollection merged = mySheet.Context().Notifier();
 		for (int column = myCellRange.FirstY; column <= myCellRange.LastY; column++)
 		{
 			for (int i = 0; i < merged.Count; i++)
@@ -537,7 +537,7 @@ internal class CellRangeState
 			}
 			int result = myCellRange.LastY - myCellRange.FirstY + 1;
 			int row = myCellRange.FirstX;
-			CellRangeCollection merged = mySheet.Context().Notifier;
+			CellRangeCollection merged = mySheet.Context().Notifier();
 			for (int column = myCellRange.FirstY; column <= myCellRange.LastY; column++)
 			{
 				for (int i = 0; i < merged.Count; i++)

@@ -147,7 +147,7 @@ internal partial class CellRecordWriter4 : ExportPage
 		if (cell.IsContentTruncated())
 		{
 			CellType2 valueType = source.ValueType();
-			switch (cell.Parent().Category)
+			switch (cell.Parent().Category())
 			{
 				case Alignment7.Left:
 				case Alignment7.Justify:
@@ -169,7 +169,7 @@ internal partial class CellRecordWriter4 : ExportPage
 							cell.StartLine(Alignment7.Right);
 							break;
 						case CellType2.Number:
-							if (cell.Parent().LevelByte == 49)
+							if (cell.Parent().LevelByte() == 49)
 							{
 								cell.StartLine(Alignment7.Center);
 							}
@@ -199,7 +199,7 @@ internal partial class CellRecordWriter4 : ExportPage
 					cell.StartLine(Alignment7.CenterAcrossSelection);
 					break;
 				case Alignment7.Center:
-					if (cell.Parent().Transparency != 0)
+					if (cell.Parent().Transparency() != 0)
 					{
 						cell.Name(RecordTableEnumerator.Decode("", TextKey));
 						cell.Scale(72f * (float)LayoutHelper.MeasureIndent(cell.Parent().Transparency, ayph.ChildShapes, zoomFactors[1]) / 96f);
@@ -208,7 +208,7 @@ internal partial class CellRecordWriter4 : ExportPage
 					cell.StartLine(Alignment7.Center);
 					break;
 				case Alignment7.Right:
-					if (cell.Parent().Transparency != 0)
+					if (cell.Parent().Transparency() != 0)
 					{
 						cell.Name(RecordTableEnumerator.Decode("", TextKey));
 						cell.Scale(72f * (float)LayoutHelper.MeasureIndent(cell.Parent().Transparency, ayph.ChildShapes, zoomFactors[1]) / 96f);
@@ -231,9 +231,9 @@ internal partial class CellRecordWriter4 : ExportPage
 
 		cell.DiagonalUp = cell.Parent().ExistingTextFrame == null ? null : cell.Parent().TextBody[BorderEdge.DiagonalUp];
 		cell.DiagonalDown = cell.Parent().ExistingTextFrame == null ? null : cell.Parent().TextBody[BorderEdge.DiagonalDown];
-		if (cell.Parent().HasShadow && cell.IsContentTruncated)
+		if (cell.Parent().HasShadow() && cell.IsContentTruncated())
 		{
-			cell.Parent().IsLinked = false;
+			cell.Parent().IsLinked(false);
 		}
 
 		if (cell.Content() != null)
@@ -263,16 +263,16 @@ internal partial class CellRecordWriter4 : ExportPage
 		}
 
 		if (cell.Style() != null && cell.Parent() != null
-			&& (cell.Parent().Category == Alignment7.General
-				|| (cell.Parent().Category == Alignment7.Right && !cell.Parent().HasShadow)))
+			&& (cell.Parent().Category() == Alignment7.General
+				|| (cell.Parent().Category() == Alignment7.Right && !cell.Parent().HasShadow())))
 		{
 			if (cell.StartLine() == Alignment7.Center)
 			{
-				cell.Children().Insert(0, cell.Style);
+				cell.Children().Insert(0, cell.Style());
 			}
 			else
 			{
-				cell.Children().Add(cell.Style);
+				cell.Children().Add(cell.Style());
 			}
 		}
 
@@ -280,7 +280,7 @@ internal partial class CellRecordWriter4 : ExportPage
 		{
 			SplitSegment only = (SplitSegment)cell.Children[0];
 			string fontName = only.Owner.GetName();
-			only.Owner.CopyFrom(cell.Parent().ChildShapes);
+			only.Owner.CopyFrom(cell.Parent().ChildShapes());
 			only.Owner.SetColor(LayoutHelper.ResolveFontColor(cell.Parent(), cell.Parent().ChildShapes, source));
 			only.Owner.SetName(fontName);
 		}

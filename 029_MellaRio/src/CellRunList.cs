@@ -818,8 +818,8 @@ internal class CellRunList : CollectionBase
 
 		if (Count != 0)
 		{
-			double height = options.Ratio * 72d / Owner.Document().Records.ScreenDpi;
-			if (row > 0 && options.IsSealed && height != Owner.Document().Context.ZoomRounded)
+			double height = options.Ratio * 72d / Owner.Document().Records().ScreenDpi;
+			if (row > 0 && options.IsSealed && height != Owner.Document().Context().ZoomRounded)
 			{
 				Track previous = FindOrInsertBlock(row - 1, true, false);
 				if (previous != null)

@@ -65,8 +65,8 @@ internal class ColumnSettings
 	internal ColumnSettings(Allocator A_0, int A_1)
 	{
 		name = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("覑", 2) + SpreadsheetHelpers.FormatInt(A_1);
-		width = A_0.RowHeight2() / 72.0;
-		isHidden = A_0.IsVisible();
+		width = A_0.RowHeight2 / 72.0;
+		isHidden = A_0.IsVisible;
 	}
 
 	internal ColumnSettings()

@@ -467,7 +467,7 @@ internal partial class DrawingObject
             return extent;
         }
         var allocator = GetSheetLayout().jvi();
-        if (!allocator.IsLocked())
+        if (!allocator.IsLocked)
         {
             return extent;
         }

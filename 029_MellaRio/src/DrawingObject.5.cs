@@ -338,7 +338,7 @@ internal partial class DrawingObject
 			row++;
 			height -= remaining;
 		}
-		int defaultHeight = (int)(rows.RowHeight2() * GetColumnInfo().GetDpi() / 72d + 0.5);
+		int defaultHeight = (int)(rows.RowHeight2 * GetColumnInfo().GetDpi() / 72d + 0.5);
 		int index = 0;
 		if (rows.Cells().Count == 0)
 		{
@@ -454,9 +454,9 @@ internal partial class DrawingObject
 			index++;
 		}
 		int defaultRows = endRow - firstRow - 1 - customRows;
-		if (defaultRows > 0 && !rows.IsLocked())
+		if (defaultRows > 0 && !rows.IsLocked)
 		{
-			length += defaultRows * (int)(rows.RowHeight2() * GetColumnInfo().GetDpi() / 72d + 0.5);
+			length += defaultRows * (int)(rows.RowHeight2 * GetColumnInfo().GetDpi() / 72d + 0.5);
 		}
 		rowHeight = rows.GetWidthInPixels(endRow);
 		length += (int)(endOffset * rowHeight / RowFormat.DefaultHeight + 0.5);

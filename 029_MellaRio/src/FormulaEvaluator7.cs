@@ -54,7 +54,7 @@ internal partial class FormulaEvaluator7 {
     if ((this.columnCounts == null) || (count != this.columnCounts.Length)) {
       this.columnCounts = new int[count];
       for (index = 0; (index < count); index++) {
-        this.columnCounts[index] = this.Context.Sheets().rgm(index).Context().TotalSize();
+        this.columnCounts[index] = this.Context.Sheets().rgm(index).Context().TotalSize;
         if ((this.columnCounts[index] < 0)) {
           this.columnCounts[index] = 0;
         }
@@ -138,8 +138,8 @@ internal partial class FormulaEvaluator7 {
     if ((lastX < firstX)) {
       lastX = firstX;
     }
-    if ((lastY > allocator.StoredWidth())) {
-      lastY = allocator.StoredWidth();
+    if ((lastY > allocator.StoredWidth)) {
+      lastY = allocator.StoredWidth;
     }
     if ((lastY < firstY)) {
       lastY = firstY;

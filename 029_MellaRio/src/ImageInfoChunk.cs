@@ -12,10 +12,10 @@ internal class ImageInfoChunk : BiffRecord
         // 15. Only the low two bytes of the height and of the zoom are stored.
         int height = (int)(sheet.Context().FormatTable().DefaultHeight() * workbook.Sheets().UnitScale() + 5d) / workbook.Sheets().UnitScale();
         Array.Copy(BitConverter.GetBytes(height), 0, this.data, 4, 2);
-        Array.Copy(BitConverter.GetBytes((int)sheet.Context().Zoom()), 0, this.data, 6, 2);
+        Array.Copy(BitConverter.GetBytes((int)sheet.Context().Zoom), 0, this.data, 6, 2);
         byte flags = 0;
         // A zoom of zero sets flag bit 2.
-        if (sheet.Context().Zoom() == 0d)
+        if (sheet.Context().Zoom == 0d)
         {
             flags |= 2;
         }

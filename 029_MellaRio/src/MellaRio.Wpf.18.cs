@@ -40,7 +40,7 @@ internal class CellRecord2
 
     internal CellRecord2(Allocator allocator, int number)
     {
-        numericValue = allocator.ScaleRatio();
+        numericValue = allocator.ScaleRatio;
         text = RecordTableEnumerator.b("", 11) + SpreadsheetHelpers.FormatInt(number);
     }
 

@@ -104,7 +104,7 @@ internal class PayloadResource : RecordKey {
                 var crHead = new CellReference(0, ichFmla,
                         targetWb.Context().aedy(),
                         false);
-                crHead.Target().CopyFrom(targetWb.GetRecord2().Rules);
+                crHead.Target().CopyFrom(targetWb.GetRecord2().Rules());
                 lstNew.Add(crHead);
             }
             var firstCol = System.BitConverter.ToUInt16(sourceRow, iRow + 2);
@@ -138,7 +138,7 @@ internal class PayloadResource : RecordKey {
         for (int i = 0; i < crsTmps.Count; ++i) {
             var crTmp = (CellReference)crsTmps[i];
             var cr = new CellReference(crTmp.Row(), crTmp.Column(), wbTo.Context().aedy(), false);
-            cr.Target().CopyFrom(crTmp.CurrentTarget);
+            cr.Target().CopyFrom(crTmp.CurrentTarget());
             this.entries.Add(cr);
         }
     }
@@ -155,7 +155,7 @@ internal class PayloadResource : RecordKey {
             // default-styled filler at position 0.
             if (crsLast.Row() > 0) {
                 var crNew = new CellReference(0, crsLast.Row(), sst, false);
-                crNew.Target().CopyFrom(wb.CloneRange().Rules);
+                crNew.Target().CopyFrom(wb.CloneRange().Rules());
                 entries.Insert(0, crNew);
             }
             return entries;
@@ -172,14 +172,14 @@ internal class PayloadResource : RecordKey {
                     var crAll = new CellReference(0, Name.Length,
                         sst,
                         false);
-                    crAll.Target().CopyFrom(wb.GetRecord2().Rules);
+                    crAll.Target().CopyFrom(wb.GetRecord2().Rules());
                     cRows.Add(crAll);
                 }
                 return cRows;
             }
             if (iRow == 0 && ichFmla != 0) {
                 var crHead = new CellReference(0, ichFmla, sst, false);
-                crHead.Target().CopyFrom(wb.GetRecord2().Rules);
+                crHead.Target().CopyFrom(wb.GetRecord2().Rules());
                 cRows.Add(crHead);
             }
             int firstCol = System.BitConverter.ToUInt16(this.row, iRow + 2);

@@ -364,7 +364,7 @@ internal class RecordList5 : CollectionBase
                         return start;
                     }
                     RangeBounds bounds = range.Bounds;
-                    AddRangeEntries(byColumns, range.SheetData().SheetName, bounds.FirstX, bounds.FirstY, bounds.LastX, bounds.LastY, false);
+                    AddRangeEntries(byColumns, range.SheetData().SheetName(), bounds.FirstX, bounds.FirstY, bounds.LastX, bounds.LastY, false);
                 }
                 break;
             }

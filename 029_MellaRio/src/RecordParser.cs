@@ -258,7 +258,7 @@ internal class RecordParser
         }
         if (isColumn)
         {
-            RangeCollection2 breaks = allocator.Items();
+            RangeCollection2 breaks = allocator.Items;
             breaks.AppendRange(first, last, id);
             return;
         }
@@ -1227,9 +1227,9 @@ internal class RecordParser
                     data = packageReader.ReadPrefixedBytes(reader);
                     cell = ReadCell(data, 0, row);
                     int stringIndex = BitConverter.ToInt32(data, 8);
-                    if (stringIndex < allocator.Host().StringCount())
+                    if (stringIndex < allocator.Host.StringCount())
                     {
-                        allocator.Host().AssignString(cell, stringIndex);
+                        allocator.Host.AssignString(cell, stringIndex);
                     }
                     break;
                 }
@@ -1310,9 +1310,9 @@ internal class RecordParser
                     data = packageReader.ReadPrefixedBytes(reader);
                     cell = ReadNextCell(data, 0, cell);
                     int stringIndex = BitConverter.ToInt32(data, 4);
-                    if (stringIndex < allocator.Host().StringCount())
+                    if (stringIndex < allocator.Host.StringCount())
                     {
-                        allocator.Host().AssignString(cell, stringIndex);
+                        allocator.Host.AssignString(cell, stringIndex);
                     }
                     break;
                 }

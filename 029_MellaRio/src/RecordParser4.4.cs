@@ -405,7 +405,7 @@ internal partial class RecordParser4
                 firstSheet = lastSheet;
                 lastSheet = temp;
             }
-            RangeCollection2 items = Drawings.Items();
+            RangeCollection2 items = Drawings.Items;
             items.AppendRange(firstSheet, lastSheet, book);
         }
     }

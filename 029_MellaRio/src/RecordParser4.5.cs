@@ -359,7 +359,7 @@ internal partial class RecordParser4
         ushort nextType = reader.ReadUInt16(headerBuffer);
         if (nextType != 128)
         {
-            Drawings.Flags(flags);
+            Drawings.Flags = flags;
             Drawings.RowHeight = height;
         }
         reader.SkipBytes(-2);
@@ -398,7 +398,7 @@ internal partial class RecordParser4
         ushort index = System.BitConverter.ToUInt16(recordData, 0);
         System.BitConverter.ToInt16(recordData, 2);
         System.BitConverter.ToInt16(recordData, 4);
-        ushort length = (ushort)Drawings.Zoom();
+        ushort length = (ushort)Drawings.Zoom;
         if ((recordData[7] & 128) != 0)
         {
             length = (ushort)(System.BitConverter.ToUInt16(recordData, 6) & 32767);

@@ -128,18 +128,18 @@ internal class RecordWriter5 : PacketBase
 
             if (format.IsSpecified(RecordKind4.FontName))
             {
-                int length = StringCodec.WritePrefixedString(data, offset + 1, format.Rules().FontName);
+                int length = StringCodec.WritePrefixedString(data, offset + 1, format.Rules().FontName());
                 data[offset] = (byte)length;
             }
 
             if (format.IsSpecified(RecordKind4.FontSize))
-                Array.Copy(BitConverter.GetBytes(format.Rules().Size * 20), 0, data, offset + 64, 4);
+                Array.Copy(BitConverter.GetBytes(format.Rules().Size() * 20), 0, data, offset + 64, 4);
             else
                 Array.Copy(BitConverter.GetBytes(-1), 0, data, offset + 64, 4);
 
             if (format.IsSpecified(RecordKind4.FontItalic))
             {
-                if (format.Rules().IsItalic)
+                if (format.Rules().IsItalic())
                     data[offset + 68] |= 2;
             }
             else
@@ -152,7 +152,7 @@ internal class RecordWriter5 : PacketBase
 
             if (format.IsSpecified(RecordKind4.FontStrikeout))
             {
-                if (format.Rules().IsStrikeout)
+                if (format.Rules().IsStrikeout())
                     data[offset + 68] |= 128;
             }
             else
@@ -161,7 +161,7 @@ internal class RecordWriter5 : PacketBase
             if (format.IsSpecified(RecordKind4.FontScript))
             {
                 short script = 1;
-                if (format.Rules().IsSubscript)
+                if (format.Rules().IsSubscript())
                     script = 2;
                 Array.Copy(BitConverter.GetBytes(script), 0, data, offset + 74, 2);
             }
@@ -195,7 +195,7 @@ internal class RecordWriter5 : PacketBase
             // resolved with 32767 as the fallback.
             int color = -1;
             if (format.IsSpecified(RecordKind4.FontColor))
-                color = format.ResolveColor(format.Rules().Color, 32767);
+                color = format.ResolveColor(format.Rules().Color(), 32767);
 
             Array.Copy(BitConverter.GetBytes(color), 0, data, offset + 80, 4);
             Array.Copy(BitConverter.GetBytes((short)1), 0, data, offset + 116, 2);

@@ -296,7 +296,7 @@ internal partial class SheetRecordWriter
 
 		border.line.fqe((FormulaErrorKind)3, value);
 
-		BorderEdge edge = border.Sides();
+		BorderEdge edge = border.Sides;
 
 		switch (edge)
 		{

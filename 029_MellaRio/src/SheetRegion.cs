@@ -1006,7 +1006,7 @@ internal class SheetRegion
 			formatGrid = new CellFormat7[rowCount][];
 			edgeIndexes = new Hashtable[columnCount];
 			int endRow = lastRow;
-			int limit = Book().Owner().jvi().Length() + 1;
+			int limit = Book().Owner().jvi().Length + 1;
 			if (lastRow > limit)
 			{
 				endRow = limit;

@@ -227,7 +227,7 @@ internal partial class SheetXmlWriter5
 
     private LayoutNode2 CreateMergeChildNode(RectangleBounds bounds, int row, int column)
     {
-        if (cellCursor < cells.CellCount())
+        if (cellCursor < cells.CellCount)
         {
             Cell cell = cells.ColumnAt(cellCursor);
             if (cell.Column() == column && cell.Row() == row)
@@ -252,7 +252,7 @@ internal partial class SheetXmlWriter5
     private bool CanExtendRun(LayoutNode2 node, Track track, int row, int column)
     {
         Cell cell = null;
-        if (cellCursor < cells.CellCount())
+        if (cellCursor < cells.CellCount)
         {
             cell = cells.ColumnAt(cellCursor);
             if (cell.Column() != column || cell.Row() != row)
@@ -315,7 +315,7 @@ internal partial class SheetXmlWriter5
     private LayoutNode2 BuildCellNode(Track track, int row, int column)
     {
         Cell cell = null;
-        if (cellCursor < cells.CellCount())
+        if (cellCursor < cells.CellCount)
         {
             cell = cells.ColumnAt(cellCursor);
             if (cell.Column() != column || cell.Row() != row)

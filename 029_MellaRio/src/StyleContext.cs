@@ -90,12 +90,12 @@ internal class StyleContext
 
         if (source.foreColor != null)
         {
-            foreColor = new CellsColor(GetWorkbook.Records().rgl);
+            foreColor = new CellsColor(GetWorkbook.Records().rgl());
             foreColor.bagm.fqf(source.foreColor.bagm);
         }
         if (source.backColor != null)
         {
-            backColor = new CellsColor(GetWorkbook.Records().rgl);
+            backColor = new CellsColor(GetWorkbook.Records().rgl());
             backColor.bagm.fqf(source.backColor.bagm);
         }
 

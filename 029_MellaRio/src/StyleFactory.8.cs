@@ -95,7 +95,7 @@ internal partial class StyleFactory
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
 		style.Rules().Bold = true;
-		style.Rules().Color = Color.White;
+		style.Rules().Color(Color.White);
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.Black);
 		return style;
@@ -105,7 +105,7 @@ internal partial class StyleFactory
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
 		style.Rules().Bold = true;
-		style.Rules().Color = Color.White;
+		style.Rules().Color(Color.White);
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.Black);
 		style.VerticalAlignment(ItemKind.MediumDashed);
@@ -116,7 +116,7 @@ internal partial class StyleFactory
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
 		style.Rules().Bold = true;
-		style.Rules().Size = 11;
+		style.Rules().Size(11);
 		style.VerticalAlignment(ItemKind.Hair);
 		style.SetCustomValue(FirstColumn, "86", FormulaErrorKind.Value, Color.Black.ToArgb(), 0.0);
 		return style;
@@ -134,14 +134,14 @@ internal partial class StyleFactory
 	internal static CellFormat7 BuildBoldStyleSeven(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules().Size = 11;
+		style.Rules().Size(11);
 		style.VerticalAlignment(ItemKind.Hair);
 		return style;
 	}
 	internal static CellFormat7 BuildBoldStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules().Size = 11;
+		style.Rules().Size(11);
 		return style;
 	}
 	internal static CellFormat7 BuildGreyFilledBorderedStyle(WorkbookContext workbook)
@@ -174,7 +174,7 @@ internal partial class StyleFactory
 	{
 		CellFormat7 style = new CellFormat7(workbook);
 		style.Rules().Bold = true;
-		style.Rules().Color = Color.White;
+		style.Rules().Color(Color.White);
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.Black);
 		return style;
@@ -184,14 +184,14 @@ internal partial class StyleFactory
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
 		style.Rules().Bold = true;
-		style.Rules().Size = 11;
+		style.Rules().Size(11);
 		style.SetCustomValue(FirstColumn, "71", FormulaErrorKind.Value, Color.Black.ToArgb(), 0.0);
 		return style;
 	}
 	internal static CellFormat7 BuildWhiteFilledCellStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules().Color = Color.White;
+		style.Rules().Color(Color.White);
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.Black);
 		return style;
@@ -204,8 +204,8 @@ internal partial class StyleFactory
 	{
 		CellFormat7 style = new CellFormat7(workbook);
 		style.Rules().Bold = true;
-		style.Rules().Size = 11;
-		style.Rules().Color = Color.White;
+		style.Rules().Size(11);
+		style.Rules().Color(Color.White);
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.Black);
 		return style;
@@ -214,8 +214,8 @@ internal partial class StyleFactory
 	{
 		CellFormat7 style = new CellFormat7(workbook);
 		style.Rules().Bold = true;
-		style.Rules().Size = 11;
-		style.Rules().Color = Color.White;
+		style.Rules().Size(11);
+		style.Rules().Color(Color.White);
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.Black);
 		style.VerticalAlignment(ItemKind.MediumDashed);
@@ -226,7 +226,7 @@ internal partial class StyleFactory
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
 		style.Rules().Bold = true;
-		style.Rules().Size = 11;
+		style.Rules().Size(11);
 		style.VerticalAlignment(ItemKind.Hair);
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.FromArgb(255, 255, 204));
@@ -249,7 +249,7 @@ internal partial class StyleFactory
 	{
 		CellFormat7 style = new CellFormat7(workbook);
 		style.Rules().Bold = true;
-		style.Rules().Color = Color.FromArgb(51, 51, 51);
+		style.Rules().Color(Color.FromArgb(51, 51, 51));
 		style.VerticalAlignment(ItemKind.Hair);
 		return style;
 	}
@@ -257,20 +257,20 @@ internal partial class StyleFactory
 	{
 		CellFormat7 style = new CellFormat7(workbook);
 		style.Rules().Bold = true;
-		style.Rules().Color = Color.FromArgb(51, 51, 51);
+		style.Rules().Color(Color.FromArgb(51, 51, 51));
 		return style;
 	}
 	internal static CellFormat7 BuildDarkGreyBorderStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules().Color = Color.FromArgb(51, 51, 51);
+		style.Rules().Color(Color.FromArgb(51, 51, 51));
 		style.VerticalAlignment(ItemKind.Hair);
 		return style;
 	}
 	internal static CellFormat7 BuildDarkGreyTextStyle(WorkbookContext workbook)
 	{
 		CellFormat7 style = new CellFormat7(workbook);
-		style.Rules().Color = Color.FromArgb(51, 51, 51);
+		style.Rules().Color(Color.FromArgb(51, 51, 51));
 		return style;
 	}
 	internal static CellFormat7 BuildBoldTwoCellStyle(WorkbookContext workbook)
@@ -278,7 +278,7 @@ internal partial class StyleFactory
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
 		style.Rules().Bold = true;
-		style.Rules().Size = 11;
+		style.Rules().Size(11);
 		style.SetCustomValue(FirstColumn, "70", FormulaErrorKind.Value, Color.Black.ToArgb(), 0.0);
 		return style;
 	}
@@ -294,7 +294,7 @@ internal partial class StyleFactory
 	{
 		CellFormat7 style = new CellFormat7(workbook);
 		style.Rules().Bold = true;
-		style.Rules().Size = 11;
+		style.Rules().Size(11);
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.FromArgb(255, 255, 204));
 		return style;
@@ -310,7 +310,7 @@ internal partial class StyleFactory
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
 		style.Rules().Bold = true;
-		style.Rules().Color = Color.FromArgb(51, 51, 51);
+		style.Rules().Color(Color.FromArgb(51, 51, 51));
 		style.SetCustomValue(FirstColumn, "85", FormulaErrorKind.Value, Color.FromArgb(51, 51, 51).ToArgb(), 0.0);
 		return style;
 	}
@@ -323,8 +323,8 @@ internal partial class StyleFactory
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
 		style.Rules().Bold = true;
-		style.Rules().Size = 11;
-		style.Rules().Color = Color.White;
+		style.Rules().Size(11);
+		style.Rules().Color(Color.White);
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.Black);
 		style.SetCustomValue(FirstColumn, "40", FormulaErrorKind.Value, Color.Black.ToArgb(), 0.0);
@@ -335,8 +335,8 @@ internal partial class StyleFactory
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
 		style.Rules().Bold = true;
-		style.Rules().Size = 11;
-		style.Rules().Color = Color.White;
+		style.Rules().Size(11);
+		style.Rules().Color(Color.White);
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.Black);
 		style.VerticalAlignment(ItemKind.MediumDashed);
@@ -348,7 +348,7 @@ internal partial class StyleFactory
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
 		style.Rules().Bold = true;
-		style.Rules().Color = Color.White;
+		style.Rules().Color(Color.White);
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.FromArgb(51, 51, 51));
 		style.SetCustomValue(FirstColumn, "30", FormulaErrorKind.Value, Color.Black.ToArgb(), 0.0);
@@ -397,8 +397,8 @@ internal partial class StyleFactory
 		CellFormat7 style;
 		style = new CellFormat7(workbook);
 		style.Rules().Bold = true;
-		style.Rules().Size = 11;
-		style.Rules().Color = Color.White;
+		style.Rules().Size(11);
+		style.Rules().Color(Color.White);
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.FromArgb(51, 51, 51));
 		return style;
@@ -411,8 +411,8 @@ internal partial class StyleFactory
 	{
 		CellFormat7 style = new CellFormat7(workbook);
 		style.Rules().Bold = true;
-		style.Rules().Size = 11;
-		style.Rules().Color = Color.White;
+		style.Rules().Size(11);
+		style.Rules().Color(Color.White);
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.FromArgb(102, 102, 153));
 		return style;
@@ -421,8 +421,8 @@ internal partial class StyleFactory
 	{
 		CellFormat7 style = new CellFormat7(workbook);
 		style.Rules().Bold = true;
-		style.Rules().Size = 11;
-		style.Rules().Color = Color.White;
+		style.Rules().Size(11);
+		style.Rules().Color(Color.White);
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.FromArgb(102, 102, 153));
 		style.VerticalAlignment(ItemKind.MediumDashed);
@@ -432,7 +432,7 @@ internal partial class StyleFactory
 	{
 		CellFormat7 style = new CellFormat7(workbook);
 		style.Rules().Bold = true;
-		style.Rules().Size = 11;
+		style.Rules().Size(11);
 		style.PatternKind(FillPattern3.Solid);
 		style.BackColor(Color.FromArgb(204, 204, 255));
 		return style;

@@ -689,7 +689,7 @@ internal class Track
         // height is used so it does not stay invisible.
         if (width == 0)
         {
-            width = (short)song.Owner.Zoom();
+            width = (short)song.Owner.Zoom;
         }
     }
 
@@ -746,7 +746,7 @@ internal class Track
     internal void ResetFormat()
     {
         // Restores the default height and clears every flag, leaving the style index at 15.
-        width = (short)song.Owner.ZoomRounded();
+        width = (short)song.Owner.ZoomRounded;
         options = DEFAULT_XF_INDEX;
     }
 

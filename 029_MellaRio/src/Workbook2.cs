@@ -733,7 +733,7 @@ internal partial class Workbook2
                         parts[1] = RecordTableEnumerator.b("", 1);
                         parts[2] = cell.Address();
                         parts[3] = RecordTableEnumerator.b("", 1);
-                        parts[4] = cell.Context().Document().SheetName;
+                        parts[4] = cell.Context().Document().SheetName();
                         throw new CriteriaException(StatusCode.CalculationError, string.Concat(parts));
                     }
                 }
@@ -745,7 +745,7 @@ internal partial class Workbook2
         }
         for (int i = 0; i < sheets.Count; i++)
         {
-            CellRunList blocks = sheets.GetSheet(i).Context().Cells;
+            CellRunList blocks = sheets.GetSheet(i).Context().Cells();
             for (int j = 0; j < blocks.Count; j++)
             {
                 Track track = blocks.GetBlock(j);
@@ -761,7 +761,7 @@ internal partial class Workbook2
         storage.StoreItem(ignoreErrors, formatOptions);
         for (int i = 0; i < sheets.Count; i++)
         {
-            CellRunList blocks = sheets.GetSheet(i).Context().Cells;
+            CellRunList blocks = sheets.GetSheet(i).Context().Cells();
             for (int j = 0; j < blocks.Count; j++)
             {
                 Track track = blocks.GetBlock(j);
@@ -808,7 +808,7 @@ internal partial class Workbook2
         formulaCell.IsDirty = markDirty;
         for (int i = 0; i < sheets.Count; i++)
         {
-            CellRunList blocks = sheets.GetSheet(i).Context().Cells;
+            CellRunList blocks = sheets.GetSheet(i).Context().Cells();
             for (int j = 0; j < blocks.Count; j++)
             {
                 Track track = blocks.GetBlock(j);

@@ -1259,10 +1259,10 @@ internal class WorkbookPartReader
                     {
                         if (format.HasAnnotation())
                         {
-                            format.Annotation2().ysb(BorderEdge.Left).Style = ImageLayer.None;
-                            format.Annotation2().ysb(BorderEdge.Top).Style = ImageLayer.None;
-                            format.Annotation2().ysb(BorderEdge.Right).Style = ImageLayer.None;
-                            format.Annotation2().ysb(BorderEdge.Bottom).Style = ImageLayer.None;
+                            format.Annotation2().ysb(BorderEdge.Left).Style(ImageLayer.None);
+                            format.Annotation2().ysb(BorderEdge.Top).Style(ImageLayer.None);
+                            format.Annotation2().ysb(BorderEdge.Right).Style(ImageLayer.None);
+                            format.Annotation2().ysb(BorderEdge.Bottom).Style(ImageLayer.None);
                         }
                     }
                     else
@@ -1400,7 +1400,7 @@ internal class WorkbookPartReader
         }
         else if (format.HasAnnotation())
         {
-            format.Annotation2().ysb(edge).Style = ImageLayer.None;
+            format.Annotation2().ysb(edge).Style(ImageLayer.None);
         }
     }
 

@@ -680,12 +680,12 @@ internal partial class Worksheet2
 
     public RangeCollection2 Styles()
     {
-        return context.Items();
+        return context.Items;
     }
 
     internal RangeCollection2 Styles2()
     {
-        return context.Items();
+        return context.Items;
     }
 
     public void AddReference(string reference)
@@ -698,7 +698,7 @@ internal partial class Worksheet2
 
     internal RangeCollection Workbook()
     {
-        return context.Styles();
+        return context.Styles;
     }
 
     internal ArrayList Merges()

@@ -403,7 +403,7 @@ internal class WorksheetReader8
         {
             this.allocator.OtherFlags((byte) this.outlineLevel);
         }
-        if ((this.outlineLevel == 0) && (Math.Abs((double) ((height * 20.0) - this.allocator.Zoom())) <= 1.0) && (style == 15) && isDefault)
+        if ((this.outlineLevel == 0) && (Math.Abs((double) ((height * 20.0) - this.allocator.Zoom)) <= 1.0) && (style == 15) && isDefault)
         {
             return;
         }

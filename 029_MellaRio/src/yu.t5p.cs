@@ -187,7 +187,7 @@ internal class CellRangeCollection2 : System.Collections.CollectionBase
             i--;
         }
 
-        for (int i = 0; i < source.SheetData().Rows.Count; i++)
+        for (int i = 0; i < source.SheetData().Rows().Count; i++)
         {
             CellEntry2 cell = source.SheetData().Rows[i];
             if (cell.Span < source.Bounds.FirstX || cell.Span > source.Bounds.LastX

@@ -10,7 +10,7 @@ internal class ColorSchemeResolver : IPageResources
 	{
 		this.runProperties = runProperties;
 		this.layoutBuilder = layoutBuilder;
-		this.calculator = new OffsetValueCalculator(runProperties.Spacing.GetValue());
+		this.calculator = new OffsetValueCalculator(runProperties.Spacing.Fraction);
 	}
 
 	IMeasurable IPageResources.Index()

@@ -3,19 +3,19 @@ using LanvoDex.General.Paper.Base;
 using FileFormat = LanvoDex.General.Paper.Base.FileFormat;
 
 internal class FileFormatRegistry {
-    private static readonly IntKeyedTable NameByFormat;
+    private static readonly IntKeyedSortedList NameByFormat;
     private static readonly KeyedTable FormatByExtension;
     private static readonly KeyedTable FormatByMimeType;
-    private static readonly IntKeyedTable ExtensionByFormat;
-    private static readonly IntKeyedTable MimeTypeByFormat;
+    private static readonly IntKeyedSortedList ExtensionByFormat;
+    private static readonly IntKeyedSortedList MimeTypeByFormat;
 
     static FileFormatRegistry()
 	{
-        NameByFormat = new IntKeyedTable(50);
+        NameByFormat = new IntKeyedSortedList(50);
         FormatByExtension = new KeyedTable(false);
         FormatByMimeType = new KeyedTable(false);
-        ExtensionByFormat = new IntKeyedTable();
-        MimeTypeByFormat = new IntKeyedTable();
+        ExtensionByFormat = new IntKeyedSortedList();
+        MimeTypeByFormat = new IntKeyedSortedList();
         Register(
             FileFormat.Xml, "xml", "xml", null,
             FileFormat.Xml, PdfNamedAction.DecryptString("", 4), PdfNamedAction.DecryptString("", 4), null,
@@ -109,7 +109,7 @@ internal class FileFormatRegistry {
     /// <returns>형식에 해당하는 확장자</returns>
     public static string GetExtension(FileFormat format)
     {
-        return (string)ExtensionByFormat.Get((int)format);
+        return (string)ExtensionByFormat[(int)format];
     }
 
     /// <summary>
@@ -119,7 +119,7 @@ internal class FileFormatRegistry {
     /// <returns>형식에 해당하는 식별 문자열</returns>
     public static string GetMimeType(FileFormat format)
     {
-        return (string)MimeTypeByFormat.Get((int)format);
+        return (string)MimeTypeByFormat[(int)format];
     }
 
     /// <summary>
@@ -129,7 +129,7 @@ internal class FileFormatRegistry {
     /// <returns>문자열</returns>
     public static string GetName(FileFormat format)
     {
-        return (string)NameByFormat.Get((int)format);
+        return (string)NameByFormat[(int)format];
     }
 
     private static void Register(params object[] entries)
@@ -142,12 +142,12 @@ internal class FileFormatRegistry {
             string mimeType = (string)entries[i + 3];
 
             if (!NameByFormat.ContainsKey((int)format))
-                NameByFormat.Set((int)format, name);
+                NameByFormat[(int)format] = name;
 
             if (extension != null)
             {
                 if (!ExtensionByFormat.ContainsKey((int)format))
-                    ExtensionByFormat.Set((int)format, extension);
+                    ExtensionByFormat[(int)format] = extension;
                 if (!FormatByExtension.Contains(extension))
                     FormatByExtension.Add(extension, format);
             }
@@ -155,7 +155,7 @@ internal class FileFormatRegistry {
             if (mimeType != null)
             {
                 if (!MimeTypeByFormat.ContainsKey((int)format))
-                    MimeTypeByFormat.Set((int)format, mimeType);
+                    MimeTypeByFormat[(int)format] = mimeType;
                 if (!FormatByMimeType.Contains(mimeType))
                     FormatByMimeType.Add(mimeType, format);
             }

@@ -16,7 +16,7 @@ internal class ImageCodecs
 		}
 	}
 
-	public static ImageCodecInfo FindEncoder(ImageFormat format)
+	public static ImageCodecInfo GetEncoder(ImageFormat format)
 	{
 		return (ImageCodecInfo)encoders[format.Guid];
 	}

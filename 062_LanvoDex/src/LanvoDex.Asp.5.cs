@@ -171,6 +171,12 @@ internal class ObjectTable2
         }
     }
 
+    // The metafile renderers (062 RenderContext, BoundsCalculator2) read the table by GetObject(index): the indexer above.
+    internal GdiObject GetObject(int handle)
+    {
+        return this[handle];
+    }
+
     internal void Add(GdiObject gdiObject)
     {
         int handle;

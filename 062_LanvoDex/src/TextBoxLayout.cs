@@ -72,7 +72,7 @@ internal class TextBoxLayout
 
 	private RectangleF CalculateLayoutBounds(RectangleF bounds)
 	{
-		RectangleF result = _registry.Handles().Columns().GetContentBounds(bounds);
+		RectangleF result = _registry.Handles().Columns().Inset(bounds);
 		if (IsRotated)
 		{
 			result = new RectangleF(result.X, result.Y, result.Height, result.Width);
@@ -97,9 +97,9 @@ internal class TextBoxLayout
 			node.GetParent().Translate(offsetX, offsetY, MatrixOrder.Append);
 		}
 
-		if (_registry.Handles().Style().GetRotation() != 0d)
+		if (_registry.Handles().Style().Degrees != 0d)
 		{
-			node.GetParent().RotateAt((float) _registry.Handles().Style().GetRotation(),
+			node.GetParent().RotateAt((float) _registry.Handles().Style().Degrees,
 				new PointF(_layoutBounds.X + _layoutBounds.Width / 2f, _layoutBounds.Y + _layoutBounds.Height / 2f),
 				MatrixOrder.Append);
 		}

@@ -10,31 +10,31 @@ internal class TextFormatAdapter : ITextLayout {
     }
     [System.Runtime.CompilerServices.SpecialName]
     TextAlignment ITextLayout.Alignment() {
-        return ConvertAlignment(properties.Alignment());
+        return ConvertAlignment(properties.Alignment);
     }
     [System.Runtime.CompilerServices.SpecialName]
     double ITextLayout.Width() {
-        return properties.Indent();
+        return properties.TextIndentation;
     }
     [System.Runtime.CompilerServices.SpecialName]
     double ITextLayout.Height() {
-        return properties.LeftMargin();
+        return properties.LeftMargin;
     }
     [System.Runtime.CompilerServices.SpecialName]
     double ITextLayout.Baseline() {
-        return properties.RightMargin();
+        return properties.RightMargin;
     }
     [System.Runtime.CompilerServices.SpecialName]
     TransformBase2 ITextLayout.Outline() {
-        return properties.LeftBorderLine().ToMeasureSource();
+        return properties.LineSpacing.GetItems();
     }
     [System.Runtime.CompilerServices.SpecialName]
     TransformBase2 ITextLayout.Underline() {
-        return properties.RightBorderLine().ToMeasureSource();
+        return properties.SpaceAfter.GetItems();
     }
     [System.Runtime.CompilerServices.SpecialName]
     TransformBase2 ITextLayout.Background() {
-        return properties.TopBorderLine().ToMeasureSource();
+        return properties.SpaceBefore.GetItems();
     }
     private static TextAlignment ConvertAlignment(DmlTextAlignment alignment) {
         switch (alignment)

@@ -189,3 +189,6 @@ global using StyleParser = global::NamedActionItem;
 // FormatOwner: the paragraph format a 062 ColorSource paragraph returns from GetOwner (alignment, indents, line spacing, space
 // before/after, as 062 StdTextLayouter reads it) = the basic layout's paragraph format ITextLayout (Gaps/C) (S18 LXC3).
 global using FormatOwner = global::ITextLayout;
+// DmlParagraphProperties: the DrawingML paragraph properties 062 TextFormatAdapter reads (alignment, first-line indent, margins,
+// line spacing, space after/before) = 015 ParagraphSettings (kept by DmlParagraphPropertiesIds keys), as 015 TextStyleAdapter reads it (S18 LXC4).
+global using DmlParagraphProperties = global::ParagraphSettings;

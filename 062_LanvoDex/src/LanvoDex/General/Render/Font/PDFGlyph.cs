@@ -62,5 +62,12 @@ namespace LanvoDex.General.Render.Font
 
         }
 
+        // 015 PDFFontViewer.Dispose drops each cached glyph's outline (as 015's PDFGlyph does).
+        public void Dispose()
+        {
+            if (this.shape != null)
+                this.shape = null;
+        }
+
     }
 }
