@@ -201,7 +201,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
         GetFontTableBuffer().AppendText(reference);
         if (style.StyleType == StyleType.TableStyle)
         {
-            TableStyle3 tableStyle = style as TableStyle3;
+            TableStyle2 tableStyle = style as TableStyle2;
             GetFontTableBuffer().AppendText(BuildBorderStyle(tableStyle.GetTableFormat(), null));
         }
         if (style.StyleType == StyleType.ParagraphStyle)

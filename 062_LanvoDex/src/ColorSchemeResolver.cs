@@ -20,12 +20,12 @@ internal class ColorSchemeResolver : IPageResources
 
 	ArgbColor IPageResources.TextColor()
 	{
-		return this.layoutBuilder.CreateLine().GetColor(this.runProperties);
+		return this.layoutBuilder.CreateLine().Resolve(this.runProperties);
 	}
 
 	ArgbColor IPageResources.BackgroundColor()
 	{
-		return this.layoutBuilder.CreateLine().GetBackground(this.runProperties);
+		return this.layoutBuilder.CreateLine().ResolveOutline(this.runProperties);
 	}
 
 	ScaledFont IPageResources.Alignment()

@@ -17,6 +17,6 @@ internal class MetafileAdapter : ILabeledItem
 	public MetafileAdapter(TextContent content, ShapeContext layoutFactory)
 	{
 		this.content = content;
-		colorScheme = new ColorSchemeResolver(content.GetStyles(), layoutFactory);
+		colorScheme = new ColorSchemeResolver(content.Store(), layoutFactory);
 	}
 }

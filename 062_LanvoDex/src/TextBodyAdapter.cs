@@ -12,6 +12,6 @@ internal class TextBodyAdapter : LineBreakToken
 
 	public TextBodyAdapter(NullMetafilePlayer player, ShapeContext text)
 	{
-		this.colorScheme = new ColorSchemeResolver(player.ᜅ(), text);
+		this.colorScheme = new ColorSchemeResolver(player.Store(), text);
 	}
 }

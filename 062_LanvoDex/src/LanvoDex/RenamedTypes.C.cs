@@ -192,3 +192,6 @@ global using FormatOwner = global::ITextLayout;
 // DmlParagraphProperties: the DrawingML paragraph properties 062 TextFormatAdapter reads (alignment, first-line indent, margins,
 // line spacing, space after/before) = 015 ParagraphSettings (kept by DmlParagraphPropertiesIds keys), as 015 TextStyleAdapter reads it (S18 LXC4).
 global using DmlParagraphProperties = global::ParagraphSettings;
+// IPenResolver: the type 062 ShapeContext gives its PenResolver field and CreateLine() (the run fill/outline colour resolver
+// 062 ColorSchemeResolver reads) = IColorResolver (Gaps/C), the interface PenResolver implements (S18 LXC4).
+global using IPenResolver = global::IColorResolver;
