@@ -38,11 +38,11 @@ internal class FlowBox
 
         if (isEnabled)
         {
-            item.Top(0d);
+            item.LineY(0d);
         }
         else
         {
-            item.Top(top + position + size.Width);
+            item.LineY(top + position + size.Width);
         }
 
         item.LineX(MaxX());

@@ -31,15 +31,16 @@ internal class ParagraphLayout2 : ITextSpacing
         return _sourceSpans;
     }
 
-    // ITextSpacing (015 ParagraphLayout): the line's top is its y; a line is empty when no span is left after trimming.
+    // ITextSpacing (015 ParagraphLayout): the line's Top is its x (ParagraphLayout adds the left margin and the first-line indent to it;
+    // 015 FlowBox sets y and x); a line is empty when no span is left after trimming.
     public double Top()
     {
-        return Spacing();
+        return LineX();
     }
 
     public void Top(double value)
     {
-        LineY(value);
+        LineX(value);
     }
 
     public bool IsEmpty()

@@ -43,6 +43,17 @@ internal class ColorRange
 		}
 	}
 
+	// 015 RasterImage.SetColorKey reads the bounds as GetLowColor()/GetHighColor().
+	public ArgbColor GetLowColor()
+	{
+		return this.Lower;
+	}
+
+	public ArgbColor GetHighColor()
+	{
+		return this.Upper;
+	}
+
 	public override int GetHashCode()
 	{
 		return this.lower.GetHashCode() * 397 ^ this.upper.GetHashCode();

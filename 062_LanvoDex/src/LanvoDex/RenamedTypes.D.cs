@@ -108,6 +108,8 @@ global using ColorMatrix3 = global::ColorMatrix2;
 global using ImageAdjustment = global::Layer2;
 // ColorKeyMask: 024's name (BitmapImage.2 colour key, PaperImage.FormatInfo, ReferenceRewriter) of the colour key range 062 ColorRange (Lower/Upper bounds, Contains), which Layer2.Handler holds (S17 X_LXD).
 global using ColorKeyMask = global::ColorRange;
+// ColorKeyRange: 015's name (RasterImage.ToImageData/ApplyMask/SetColorKey: Contains(r, g, b), Contains(color), GetLowColor/GetHighColor; Layer.Owner) of the same colour key range 062 ColorRange; GetLowColor/GetHighColor = Lower/Upper (ColorRange.cs) (S18 LXD4).
+global using ColorKeyRange = global::ColorRange;
 // sprᵦ: 062 ItemCollection2's scrambled name (Add/FindStart/FindEnd/Merge over vertical ranges: new sprᵦ(position, 1f), Top, Intersects, Union) of the vertical range 062 VerticalSpan (ctor (top, height), Top, Height, Intersects, static Union) (S17 X_LXD).
 global using sprᵦ = global::VerticalSpan;
 // LayerHeader: 015 Layer's name (Header, CombineHeaders; RasterImage passes ColorMatrixFactory matrices, IsIdentity, the 5x5 indexer) of the 5x5 colour matrix 015 ColorMatrix2; its Combine is ColorMatrix2.Multiply (call renamed) (S17 X_LXD).

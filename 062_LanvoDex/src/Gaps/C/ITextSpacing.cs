@@ -1,4 +1,4 @@
-// A laid-out line of a basic-layout paragraph as 015 ParagraphLayout arranges it (015 ParagraphLayout2 implements it): its top, whether it holds no spans, its drawn element and its alignment; as 015 FlowBox places it: its extent, its x, and whether it overflowed the column (IsLayoutDone).
+// A laid-out line of a basic-layout paragraph as 015 ParagraphLayout arranges it (015 ParagraphLayout2 implements it): its x (Top: ParagraphLayout adds the margins and first-line indent to it), whether it holds no spans, its drawn element and its alignment; as 015 FlowBox places it: its extent, its x and y (baseline), and whether it overflowed the column (IsLayoutDone).
 using LanvoDex.General.Paper.Drawing.Rendering.BasicLayout;
 
 internal interface ITextSpacing
@@ -16,6 +16,8 @@ internal interface ITextSpacing
     Dimension2 WidthCache();
 
     void LineX(double value);
+
+    void LineY(double value);
 
     bool IsLayoutDone();
 

@@ -100,5 +100,11 @@ namespace LanvoDex.Graphics
             }
             return result;
         }
+
+        // 015 PdfLinearGradientBrush's name of CloneBlend (015 PdfRadialGradientBrush calls CloneBlend).
+        internal PdfBlend Clone()
+        {
+            return CloneBlend();
+        }
     }
 }
