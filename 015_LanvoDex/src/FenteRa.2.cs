@@ -124,8 +124,8 @@ internal class PathBuilder2
 	}
 	public void Finish()
 	{
-		segments[0] = PathBuilder.CurveTo(model, firstX[0], firstY[0], firstX[1], firstY[1], firstX[2], firstY[2]);
-		segments[1] = PathBuilder.CurveTo(model, secondX[0], secondY[0], secondX[1], secondY[1], secondX[2], secondY[2]);
+		segments[0] = OutlinePathBuilder.CurveTo(model, firstX[0], firstY[0], firstX[1], firstY[1], firstX[2], firstY[2]);
+		segments[1] = OutlinePathBuilder.CurveTo(model, secondX[0], secondY[0], secondX[1], secondY[1], secondX[2], secondY[2]);
 		isOpen = false;
 	}
 	public PathBuilder2(IObjectModel objectModel)

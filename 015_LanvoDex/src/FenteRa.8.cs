@@ -127,6 +127,7 @@ internal struct BoundingBox64
     #endregion
 }
 
+#if LANVODEX_015_UNNAMED_COPIES // IDrawingSurface: named by no compiled file; on types or members held nowhere (S18 LXD4)
 internal interface IDrawingSurface : spr᪺, global::System.IDisposable
 {
     #region 属性
@@ -141,6 +142,7 @@ internal interface IDrawingSurface : spr᪺, global::System.IDisposable
 
     #endregion
 }
+#endif
 
 internal interface IErrorLogger
 {

@@ -447,7 +447,7 @@ internal partial class GlyphPage
 
         static ContentSource()
         {
-            GlyphPage.ContentSource.Empty = new GlyphPage.ContentSource(null, ZeroValue.abky, null);
+            GlyphPage.ContentSource.Empty = new GlyphPage.ContentSource(null, ZeroValue.Zero, null);
         }
     }
 }

@@ -124,6 +124,7 @@ internal struct TextMetric
     public byte CharSet;
 }
 
+#if LANVODEX_015_UNNAMED_COPIES // PathRegion: named by no compiled file; on types or members held nowhere (S18 LXD4)
 internal interface PathRegion : IDrawable
 {
     float Top { get; }
@@ -131,6 +132,7 @@ internal interface PathRegion : IDrawable
     float Right { get; }
     float Bottom { get; }
 }
+#endif
 
 internal struct RegionFillRecord
 {
@@ -439,12 +441,14 @@ internal interface INodeFactory
 }
 #endif
 
+#if LANVODEX_015_UNNAMED_COPIES // LayerBase: named by no compiled file; on types or members held nowhere (S18 LXD4)
 internal interface LayerBase
 {
     LanvoDex.General.Render.ViewLayer.LayerType LayerType { get; }
     void RegisterComponent(IPoint component);
     IPoint GetComponent(Type componentType);
 }
+#endif
 
 internal delegate void GlyphRenderCallback(GlyphRenderOptions options);
 

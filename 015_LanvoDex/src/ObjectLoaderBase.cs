@@ -53,7 +53,7 @@ internal abstract class ObjectLoaderBase : IObjectModel
 		glyphMap = new ResourceHolder2();
 		charStrings = new ReservedHolder();
 		dataSource = source;
-		logSink = LoggerFactory.kip().kiq().__n5feceb66ffc86f38d952786c();
+		logSink = LoggerFactory.kip().kiq().CreateSink();
 	}
 
 	public EmptyTable StringPool()

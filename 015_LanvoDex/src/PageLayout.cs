@@ -132,7 +132,7 @@ internal class PageLayout : IParagraphArea
         for (int j = 0; j < count; j++)
         {
             FlowBox slot = new FlowBox();
-            slot.Extend(bounds.Height);
+            slot.SetHeight(bounds.Height);
             slot.SetWidth(width);
             slot.SetLeft(bounds.X + (width + gap) * (double)j);
             slot.SetTop(bounds.Y);

@@ -97,7 +97,7 @@ internal class OutlinePathBuilder
             if (lpio.GetCache().Model().GetItem(i) is PointD)
             {
                 PointD start = (PointD)lpio.GetCache().Model().GetItem(i);
-                lpiu = new ClosePath(start.X, start.Y);
+                lpiu = new ClosePath(start.X(), start.Y());
                 lpio.GetCache().Model().AddItem(lpiu);
                 break;
             }

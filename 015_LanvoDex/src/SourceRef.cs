@@ -29,7 +29,7 @@ internal partial class SourceRef : IComparable<SourceRef> {
     }
 
     public static SourceRef Empty() {
-        return new SourceRef(CssSource.nqy(), 0, 0, 0);
+        return new SourceRef(CssSource.CreateEmpty(), 0, 0, 0);
     }
 
     public int CompareTo(SourceRef other) {
@@ -38,40 +38,40 @@ internal partial class SourceRef : IComparable<SourceRef> {
             num = this.Row2();
             return num.CompareTo(other.Row2());
         }
-        IndexedSource indexed = SourceRef.FindIndexed(this.source);
-        IndexedSource otherIndexed = SourceRef.FindIndexed(other.source);
-        int num2 = indexed.qxb();
-        int num3 = num2.CompareTo(otherIndexed.qxb());
+        IndexedStyleSource indexed = SourceRef.FindIndexed(this.source);
+        IndexedStyleSource otherIndexed = SourceRef.FindIndexed(other.source);
+        int num2 = indexed.Index();
+        int num3 = num2.CompareTo(otherIndexed.Index());
         if (num3 != 0) {
             return num3;
         }
-        if (this.source.__n9400f1b21cb527d7fa3d3eab() != CssSource.SourceType.Import) {
+        if (this.source.Kind() != CssSource.SourceType.Import) {
             return 1;
         }
-        if (other.source.__n9400f1b21cb527d7fa3d3eab() != CssSource.SourceType.Import) {
+        if (other.source.Kind() != CssSource.SourceType.Import) {
             return -1;
         }
-        num = (this.source as DerivedImageSource).nrd().Row2();
-        return num.CompareTo((other.source as DerivedImageSource).nrd().Row2());
+        num = (this.source as ImportSource).Media().Row2();
+        return num.CompareTo((other.source as ImportSource).Media().Row2());
     }
 
-    private static IndexedSource FindIndexed(CssSource source) {
-        if (source.__n9400f1b21cb527d7fa3d3eab() == CssSource.SourceType.Indexed) {
-            return source as IndexedSource;
+    private static IndexedStyleSource FindIndexed(CssSource source) {
+        if (source.Kind() == CssSource.SourceType.Indexed) {
+            return source as IndexedStyleSource;
         }
-        if (source.__n9400f1b21cb527d7fa3d3eab() != CssSource.SourceType.Import) {
+        if (source.Kind() != CssSource.SourceType.Import) {
             return null;
         }
-        DerivedImageSource derived = source as DerivedImageSource;
-        while (derived.nre().__n9400f1b21cb527d7fa3d3eab() != CssSource.SourceType.Indexed) {
-            derived = derived.nre() as DerivedImageSource;
+        ImportSource derived = source as ImportSource;
+        while (derived.Parent().Kind() != CssSource.SourceType.Indexed) {
+            derived = derived.Parent() as ImportSource;
         }
-        return derived.nre() as IndexedSource;
+        return derived.Parent() as IndexedStyleSource;
     }
 
     public override string ToString() {
         int math = 877;
-        if (string.IsNullOrEmpty(this.source.nqx())) {
+        if (string.IsNullOrEmpty(this.source.Location())) {
             return string.Format(spr3068.xzu("佰侮儲偫凮劲on1偵皮Recult匮催偯丱黮黱dk锯释锯躱钻餟蝡额蜣障甶溦碪釢覙祈礛钁笊崝惣㇫熏䔯ﰿ桅魊", math), this.row, this.column, this.page);
         }
         return string.Format(spr3068.xzu("佰侮儲偫凮劲on1偵皮Recult匮催偯丱黮黱dk锯释锯躱钻餟蝡额蜣障甶溦碪釢覙祈礛钁笊崝惣㇫熏ー橲魦不椯鉯茄圵両砮駑魲縲蟶纛", math), new object[] {

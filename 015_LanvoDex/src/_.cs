@@ -75,11 +75,13 @@ internal interface IEntryResolver
     System.Collections.ArrayList ResolveEntries();
 }
 #endif
+#if LANVODEX_015_DUPLICATE_COPIES // IGdiObject: a second declaration of 062 Interfaces.cs IGdiObject (ObjectType, Index as properties); no implementer has an Index and all declare ObjectType() as a method (S18 LXD4)
 internal interface IGdiObject
 {
     LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player.MfObjects.MfGdiObjectType ObjectType { get; }
     int Index { get; set; }
 }
+#endif
 #if LANVODEX_015_DUPLICATE_COPIES
 // Out: the same (ushort, short) pair stands compiled in 015 FenteRa.8.cs (Opcode/Displacement); no compiled user.
 internal struct ShortPair

@@ -225,6 +225,7 @@ internal interface IFontResolver
 	PaintBase ResolveFont(XmlElementReader reader);
 	PaintBase ResolveFallbackFont(XmlElementReader reader);
 }
+#if LANVODEX_015_UNNAMED_COPIES // RasterState: named by no compiled file, on types held nowhere (S18 LXD4)
 internal struct RasterState
 {
 	public BoundsHelper Brush;
@@ -250,6 +251,7 @@ internal struct RasterState
 	public int Offset;
 	public uint Options;
 }
+#endif
 internal struct UShortQuintet
 {
 	public ushort A;

@@ -171,6 +171,7 @@ internal abstract class TextStateBase : IChainNode
 }
 #endif
 
+#if LANVODEX_024_UNNAMED_DECLS // StrokeShapeBase: named by no compiled file; on types or members held nowhere (S18 LXD4)
 /// <summary>
 /// Builds a filled region on one side of a line through (verticalX, horizontalY) with coefficients
 /// slope and intercept. The path goes into canvas and, if asked, into a clip element's commands.
@@ -309,6 +310,7 @@ internal class StrokeShapeBase
         }
     }
 }
+#endif
 
 internal class ColorValue4 : ILevelState
 {

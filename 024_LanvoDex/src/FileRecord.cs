@@ -162,6 +162,7 @@ internal class NodeSet : WriteEntries {
 }
 #endif
 
+#if LANVODEX_024_UNNAMED_DECLS // LabeledShape: named by no compiled file; on types or members held nowhere (S18 LXD4)
 internal class LabeledShape : ElementBase {
     private ArgbColor alignment;
     private bool visible;
@@ -199,6 +200,7 @@ internal class LabeledShape : ElementBase {
         A_0.__n9400f1b21cb527d7fa3d3eab(this);
     }
 }
+#endif
 
 // Type 3 writer font over another writer rendering (ContextWrapper/XrefTableWriter), named by nothing (LanvoDex.A.props)
 #if LANVODEX_024_TYPE3_WRITER_FONT

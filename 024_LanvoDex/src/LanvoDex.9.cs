@@ -41,11 +41,14 @@ internal delegate int CharacterHandler(IRenderTarget target, uint code, CurvePoi
 #endif
 internal interface IUndoStack { void Restore(Stack<object> stack); }
 internal delegate void PositionChangedHandler(short kind, long oldPosition, long newPosition);
+#if LANVODEX_024_UNNAMED_INTERFACES // ViewportState: named by no compiled file; on types or members held nowhere (S18 LXD4)
 internal struct ViewportState {
 public BoundingBox3 Origin; public int Index; public ClipPath Owner; }
+#endif
 internal interface IFlaggable { [System.Runtime.CompilerServices.SpecialName] bool IsLocked(); void Lock(object owner); }
 internal struct Dimensions16 { public ushort Width; public ushort Height; }
 internal interface IChildProvider { ElementItem[] GetChildren(); }
+#if LANVODEX_024_UNNAMED_INTERFACES // IPositionedElement: named by no compiled file; on types or members held nowhere (S18 LXD4)
 internal interface IPositionedElement
 {
 [System.Runtime.CompilerServices.SpecialName] PointF Location();
@@ -57,12 +60,15 @@ PointF TransformPoint(IPointArgs args);
 void Offset(double dx, double dy);
 ColorBrush GetBounds();
 }
+#endif
 internal interface ILayoutProvider { IListTransformer GetTransformer(); ITextLayout GetStyle(); }
+#if LANVODEX_024_UNNAMED_INTERFACES // DeviceContextState: named by no compiled file; on types or members held nowhere (S18 LXD4)
 internal struct DeviceContextState {
 public uint Size; public ColorModel Model; public byte Flags; public ByteTable10 Colors; public uint Width; public uint Height; public int OriginX;
 public int OriginY; public int MapMode; public uint BackgroundColor; public int BackgroundMode; public int FillMode; public uint TextColor; public uint TextAlign; public uint StretchMode; public BoundingBox3 Brush; public int ViewportX; public int ViewportY; public uint ArcDirection;
 public uint RelativeMode; public EmfPointConverter MatrixA; public EmfPointConverter MatrixB; public EmfPointConverter MatrixC; public EmfPointConverter MatrixD; public uint RasterOperation; public int WindowX; public int WindowY;
 public int MiterLimit; public IntPtr Pen; public IntPtr Font; public IntPtr Palette; public IntPtr Region; }
+#endif
 internal interface ISignatureHandler
 {
 [System.Runtime.CompilerServices.SpecialName] string Name();
@@ -94,6 +100,7 @@ internal interface IRenderContext
 [System.Runtime.CompilerServices.SpecialName] ActionValue Clip();
 [System.Runtime.CompilerServices.SpecialName] EmfFont Transform();
 }
+#if LANVODEX_024_UNNAMED_INTERFACES // GlyphPlacement: named by no compiled file; on types or members held nowhere (S18 LXD4)
 internal struct GlyphPlacement
 {
 public EmfPointConverter Converter;
@@ -101,6 +108,7 @@ public int Index;
 public float X;
 public float Y;
 }
+#endif
 internal interface IElementSink { void Append(IList<Declaration2> declarations); }
 internal struct Triplet16 { public ushort Red; public ushort Green; public ushort Blue; }
 internal interface IImageDecoder { [System.Runtime.CompilerServices.SpecialName] int Height();
@@ -128,8 +136,10 @@ internal interface IDocumentPart {
 [System.Runtime.CompilerServices.SpecialName] IRenderContext Part(); }
 internal interface IPageTree { [System.Runtime.CompilerServices.SpecialName] AffineMatrix3 Root(); [System.Runtime.CompilerServices.SpecialName] GraphicsPath3 Path(); }
 internal delegate int ByteStreamCallback(ulong length, char[] buffer);
+#if LANVODEX_024_UNNAMED_INTERFACES // IChartSeries: named by no compiled file; on types or members held nowhere (S18 LXD4)
 internal interface IChartSeries : IChartBase { [System.Runtime.CompilerServices.SpecialName] IChartAxis Axis();
 [System.Runtime.CompilerServices.SpecialName] double[] Values(); }
+#endif
 internal delegate void EventNotifier(object sender, ChangeArgs args);
 internal interface IConverter { IConvertedResult Convert(ChartSpec spec); IReversedResult Reverse(ChartSpec spec); }
 internal interface IShapeGeometry
@@ -154,11 +164,13 @@ int Intersect(int first, int second);
 internal interface ITextLayout { void DrawText(IPaintContext context, ScaleBase scale, double x, double y, LanvoDex.General.Paper.Drawing.Rendering.BasicLayout.TextAlignment alignment); void DrawTextClipped(IPaintContext context, ScaleBase scale, double x, double y, LanvoDex.General.Paper.Drawing.Rendering.BasicLayout.TextAlignment alignment, bool clip); void SetLeading(double leading); void SetIndent(double indent); void SetAnchor(LanvoDex.General.Paper.Drawing.Rendering.BasicLayout.TextAnchoringType anchor); }
 #endif
 internal struct Flags32 { public uint Value; }
+#if LANVODEX_024_UNNAMED_INTERFACES // Point2i: named by no compiled file; on types or members held nowhere (S18 LXD4)
 internal struct Point2i
 {
 public int X;
 public int Y;
 }
+#endif
 [ComVisibleAttribute(true)] internal struct IntPair {
  [MarshalAs(UnmanagedType.I4)] public int First; [MarshalAs(UnmanagedType.I4)] public int Second; }
 internal interface IStreamHeader { [System.Runtime.CompilerServices.SpecialName] int Length();
@@ -183,6 +195,7 @@ internal interface IStringTransformer { string Transform(string text); }
 internal interface IIndexedPosition { [System.Runtime.CompilerServices.SpecialName] int Row();
 [System.Runtime.CompilerServices.SpecialName]void SetRow(int row); [System.Runtime.CompilerServices.SpecialName] int Column();
 [System.Runtime.CompilerServices.SpecialName]void SetColumn(int column); }
+#if LANVODEX_024_UNNAMED_INTERFACES // IGeometryContext: named by no compiled file; on types or members held nowhere (S18 LXD4)
 internal interface IGeometryContext
 {
 [System.Runtime.CompilerServices.SpecialName] bool IsReady();
@@ -204,6 +217,7 @@ double Round(double value);
 double Clip(double value);
 double Wrap(double value);
 }
+#endif
 internal struct ByteTable10 { public byte Byte1; public byte Byte2; public byte Byte3; public byte Byte4; public byte Byte5; public byte Byte6; public byte Byte7; public byte Byte8; public byte Byte9; public byte Byte10; }
 #if LANVODEX_SMALL_WRITER_FONT_CONTEXT
 // Out: a font-context interface over the small writer's PdfObject2 (two copies: 024 LanvoDex.9.cs, Interfaces.cs), named by no compiled file.
@@ -234,6 +248,7 @@ internal interface ITextLayoutOptions
 [System.Runtime.CompilerServices.SpecialName] ScaleBase Box();
 }
 internal delegate int ByteWriteCallback(IByteSource source, ulong length, char[] buffer);
+#if LANVODEX_024_UNNAMED_INTERFACES // IViewport: named by no compiled file; on types or members held nowhere (S18 LXD4)
 internal interface IViewport
 {
 [System.Runtime.CompilerServices.SpecialName] double Width();
@@ -243,9 +258,14 @@ void Layout(IPaintContext context, ScaleBase scale);
 void SetWidth(double width);
 void SetHeight(double height);
 }
+#endif
 internal struct Rectangle4 { public int Left; public int Top; public int Right; public int Bottom; }
+#if LANVODEX_024_UNNAMED_INTERFACES // IClipRegion: named by no compiled file; on types or members held nowhere (S18 LXD4)
 internal interface IClipRegion : IClipBase { void Add(int left, int top, int right, int bottom); void Add(int x, int y, int radius); }
+#endif
+#if LANVODEX_024_UNNAMED_INTERFACES // IShapeConverter: named by no compiled file; on types or members held nowhere (S18 LXD4)
 internal interface IShapeConverter { ActionValue Convert(ChartLayoutInfo info); ActionValue ConvertBack(ChartLayoutInfo info); }
+#endif
 // A second interface under the name of the compiled 015 _.cs IResourceProvider (Fonts/Images/Colors); nothing compiled calls its
 // other members or implements it, and its style types (ILayoutStyle, IBorderStyle, ... IShadowStyle) stand nowhere; IPageStyle is in the CSS/Word group.
 #if LANVODEX_024_RESOURCEPROVIDER_COPY
@@ -295,7 +315,9 @@ internal interface IResourceFactory { IStreamResult Create(DomNode node, int mod
 internal struct Margins3 {
 public int Left; public int Top; public int Right; public int Bottom; public BoundingBox3 Style; }
 internal interface IValidator { bool Validate(IValidationRule rule); }
+#if LANVODEX_024_UNNAMED_INTERFACES // ICloneablePoint: named by no compiled file; on types or members held nowhere (S18 LXD4)
 internal interface ICloneablePoint : System.ICloneable { [System.Runtime.CompilerServices.SpecialName] ContentPart2 Location(); ICloneablePoint Copy(); void Translate(double dx, double dy); }
+#endif
 internal struct SegmentEntry { public ISegmentSource Source; public IntPtr Handle; }
 internal interface IBrushProvider {
 [System.Runtime.CompilerServices.SpecialName] IBrushSource Brush();
@@ -308,6 +330,7 @@ internal struct LabelMetrics {
 internal string Text; internal string Format; internal double Angle; internal SizeF Size; internal System.Drawing.RectangleF Bounds;
 }
 internal delegate void ActionCallback();
+#if LANVODEX_024_UNNAMED_INTERFACES // IPlotOptions: named by no compiled file; on types or members held nowhere (S18 LXD4)
 internal interface IPlotOptions
 {
 [System.Runtime.CompilerServices.SpecialName] ActionTarget Axis();
@@ -317,3 +340,4 @@ internal interface IPlotOptions
 [System.Runtime.CompilerServices.SpecialName] bool IsReversed();
 void Reset();
 }
+#endif

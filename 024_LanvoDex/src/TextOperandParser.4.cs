@@ -106,7 +106,7 @@ internal partial class TextOperandParser
             {
                 if (font == null)
                 {
-                    font = GetFallbackFont(Math.Abs((float)fontSize));
+                    font = FindFont(Math.Abs((float)fontSize));
                 }
                 charWidth = MeasureTextWidth(font, ch.ToString());
                 if (charWidth == 0f)
@@ -217,7 +217,7 @@ internal partial class TextOperandParser
 
             if (!GetIsLoaded())
             {
-                var font = CreateMeasureFont(fontSize);
+                var font = GetOrCreateFont(fontSize);
                 var image = new Bitmap(1, 1);
                 try
                 {

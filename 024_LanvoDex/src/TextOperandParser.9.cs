@@ -225,7 +225,7 @@ internal partial class TextOperandParser
             return lengths;
         }
 
-        Font f = CreateFallbackFont(fontSize);
+        Font f = GetOrCreateFont(fontSize);
         using (Bitmap bm = new Bitmap(1, 1))
         {
             using (Graphics G = Graphics.FromImage(bm))

@@ -243,6 +243,7 @@ internal partial class ClipRegion : BoundedShape {
 	}
 }
 
+#if LANVODEX_024_UNNAMED_INTERFACES // RectScaleTransform: colour filter named by no compiled file; on types or members held nowhere (S18 LXD4)
 internal class RectScaleTransform : ColorFilter {
 	public RectScaleTransform()
 		: base() {
@@ -270,7 +271,9 @@ internal class RectScaleTransform : ColorFilter {
 		return new RectScaleTransform();
 	}
 }
+#endif
 
+#if LANVODEX_024_UNNAMED_INTERFACES // ShapeScaleTransform: colour filter named by no compiled file; on types or members held nowhere (S18 LXD4)
 internal class ShapeScaleTransform : ColorFilter {
 	public override AlignmentMode Apply(AlignmentMode color) {
 		PositionCursor cursor = new PositionCursor(color);
@@ -285,3 +288,4 @@ internal class ShapeScaleTransform : ColorFilter {
 	public ShapeScaleTransform() {
 	}
 }
+#endif

@@ -106,32 +106,32 @@ internal class ConversionContext : OwnerHolder, IEnumerable
 	internal int AddFont(FontInfo font)
 	{
 		int index = 0;
-		if (Contains(font.jat()))
+		if (Contains(font.FontName))
 		{
-			index = fontIndices[font.jat()];
-			fonts[index].jaw(font);
+			index = fontIndices[font.FontName];
+			fonts[index].CopyFrom(font);
 		}
-		else if (!string.IsNullOrEmpty(font.jat()))
+		else if (!string.IsNullOrEmpty(font.FontName))
 		{
-			FontInfo copy = font.jbg();
+			FontInfo copy = font.CloneFont();
 			fonts.Add(copy);
 			index = fonts.IndexOf(copy);
-			fontIndices[font.jat()] = index;
+			fontIndices[font.FontName] = index;
 		}
-		names.Add(font.jat());
-		foreach (string substitute in font.jbe())
+		names.Add(font.FontName);
+		foreach (string substitute in font.SplitNames())
 		{
 			if (!substituteIndices.ContainsKey(substitute))
 			{
 				substituteIndices[substitute] = index;
 			}
-			if (m_doc.FontSubstitutionTable.ContainsKey(font.jat()))
+			if (Document.FontSubstitutionTable.ContainsKey(font.FontName))
 			{
-				m_doc.FontSubstitutionTable[font.jat()] = substitute;
+				Document.FontSubstitutionTable[font.FontName] = substitute;
 			}
 			else
 			{
-				m_doc.FontSubstitutionTable.Add(font.jat(), substitute);
+				Document.FontSubstitutionTable.Add(font.FontName, substitute);
 			}
 		}
 		return index;

@@ -44,7 +44,7 @@ internal class CustomXmlSerializer
         {
             return;
         }
-        DocFieldReader reader = new DocFieldReader(stream);
+        DocumentReader reader = new DocumentReader(stream);
         while (reader.MoveToNextAttribute())
         {
             if (reader.GetName() == BookmarkStart.HasPropertyValue("\x006D", 16))
@@ -66,7 +66,7 @@ internal class CustomXmlSerializer
         }
     }
 
-    private static void ReadSchemaReferences(DocFieldReader reader, CustomXmlPart customXmlPart)
+    private static void ReadSchemaReferences(DocumentReader reader, CustomXmlPart customXmlPart)
     {
         while (reader.ReadNextChild(BookmarkStart.HasPropertyValue("\x006D", 17)))
         {
@@ -81,7 +81,7 @@ internal class CustomXmlSerializer
         }
     }
 
-    private static void ReadSchemaReference(DocFieldReader reader, CustomXmlPart customXmlPart)
+    private static void ReadSchemaReference(DocumentReader reader, CustomXmlPart customXmlPart)
     {
         while (reader.MoveToNextAttribute())
         {

@@ -24,7 +24,7 @@ internal class FieldEntry2
 
 	private readonly string tag;
 
-	internal FieldEntry2(DocFieldReader reader)
+	internal FieldEntry2(DocumentReader reader)
 	{
 		id = -1;
 		timestamp = DateTime.MinValue;

@@ -5,9 +5,11 @@ using System.Runtime.InteropServices.ComTypes;
 
 internal delegate void ChangedEventHandler(object sender, PageDescriptor e);
 
+#if WELRITEC_INTERFACES2_ATTRIBUTEWRITER_COPY // IAttributeWriter: the same declaration stands in ICharacterFormatOwner.cs, which is built (WT2 S18)
 internal interface IAttributeWriter {
     void WriteAttribute(WelriTec.Formatting.FormatBase attributes, int key, object value);
 }
+#endif
 
 internal interface IContentProvider {
     FormatBase2 Format { get; }

@@ -7,7 +7,7 @@ internal partial class ShapeAttributeMapper
 	private static void ApplyFillAttributes(WelriTec.Fields.Shape.ShapeBase A_0, DocumentContext A_1)
 	{
 		int key = 13;
-		DocFieldReader reader = A_1.GetReader();
+		DocumentReader reader = A_1.GetReader();
 		bool readChildren = false;
 		while (reader.MoveToNextAttribute())
 		{
@@ -150,7 +150,7 @@ internal partial class ShapeAttributeMapper
 	private static void ApplyStrokeAttributes(WelriTec.Fields.Shape.ShapeBase A_0, DocumentContext A_1)
 	{
 		int key = 3;
-		DocFieldReader reader = A_1.GetReader();
+		DocumentReader reader = A_1.GetReader();
 		while (reader.MoveToNextAttribute())
 		{
 			string value = reader.GetValue();
@@ -244,7 +244,7 @@ internal partial class ShapeAttributeMapper
 	private static void ApplyImageDataAttributes(global::ShapeObject A_0, DocumentContext A_1)
 	{
 		int key = 2;
-		DocFieldReader reader = A_1.GetReader();
+		DocumentReader reader = A_1.GetReader();
 		while (reader.MoveToNextAttribute())
 		{
 			string value = reader.GetValue();
@@ -356,7 +356,7 @@ internal partial class ShapeAttributeMapper
 		}
 	}
 
-	private static void ApplyShadowAttributes(WelriTec.Fields.Shape.ShapeBase A_0, DocFieldReader A_1)
+	private static void ApplyShadowAttributes(WelriTec.Fields.Shape.ShapeBase A_0, DocumentReader A_1)
 	{
 		int key = 14;
 		while (A_1.MoveToNextAttribute())

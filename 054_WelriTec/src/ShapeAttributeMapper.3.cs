@@ -8,7 +8,7 @@ using WelriTec.Fields.Shape;
 
 internal partial class ShapeAttributeMapper
 {
-    private static void WriteShapeOptions(ShapeBase shape, DocFieldReader reader)
+    private static void WriteShapeOptions(ShapeBase shape, DocumentReader reader)
     {
         string lVstr, lValue;
         int indx;
@@ -165,7 +165,7 @@ internal partial class ShapeAttributeMapper
         }
     }
 
-    private static void WriteOptionArray(ShapeBase shape, DocFieldReader reader)
+    private static void WriteOptionArray(ShapeBase shape, DocumentReader reader)
     {
         string lValue, lVstr;
         ArrayList lArr;
@@ -318,7 +318,7 @@ internal partial class ShapeAttributeMapper
         throw new InvalidOperationException(WelriTec.BookmarkStart.b("", 4));
     }
 
-    private static void WriteShapeProperties(ShapeBase shape, DocFieldReader reader)
+    private static void WriteShapeProperties(ShapeBase shape, DocumentReader reader)
     {
         string lDef, lKey;
         int[] lArVal;

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 internal partial class ShapeAttributeMapper
 {
-    private static void ApplyShapeAttributes2(WelriTec.Fields.Shape.ShapeBase shape, DocFieldReader reader)
+    private static void ApplyShapeAttributes2(WelriTec.Fields.Shape.ShapeBase shape, DocumentReader reader)
     {
         int key = 13;
         shape.__n5feceb66ffc86f38d952786c(241, true);
@@ -141,7 +141,7 @@ internal partial class ShapeAttributeMapper
         }
     }
 
-    private static void ApplyShapeChildren(WelriTec.Fields.Shape.ShapeBase shape, DocFieldReader reader)
+    private static void ApplyShapeChildren(WelriTec.Fields.Shape.ShapeBase shape, DocumentReader reader)
     {
         int key = 11;
         ArrayList items = new ArrayList();
@@ -157,7 +157,7 @@ internal partial class ShapeAttributeMapper
         shape.__n5feceb66ffc86f38d952786c(341, flags);
     }
 
-    private static EdgeFlags ReadPositioning(DocFieldReader reader)
+    private static EdgeFlags ReadPositioning(DocumentReader reader)
     {
         int key = 14;
         EdgeFlags flags = new EdgeFlags();
@@ -276,7 +276,7 @@ internal partial class ShapeAttributeMapper
         return new CellOptions(HandleType.Constant, ValueConverter2.ParseIntegerStrict(text));
     }
 
-    private static void ApplyShapeText(WelriTec.Fields.Shape.ShapeBase shape, DocFieldReader reader)
+    private static void ApplyShapeText(WelriTec.Fields.Shape.ShapeBase shape, DocumentReader reader)
     {
         int key = 8;
         while (reader.jgo())
@@ -301,7 +301,7 @@ internal partial class ShapeAttributeMapper
         int key = 4;
         if (shape.ShapeType == WelriTec.Documents.ShapeType.Rectangle)
             shape.SetShapeType(WelriTec.Documents.ShapeType.TextBox);
-        DocFieldReader reader = context.__nb17ef6d19c7a5b1ee83b907c();
+        DocumentReader reader = context.__nb17ef6d19c7a5b1ee83b907c();
         while (reader.jgo())
         {
             string name = reader.jgd();

@@ -45,7 +45,7 @@ internal partial class ShapeAttributeMapper
         shape.SetAttr(136, EnumFormatter.ParseLayoutFlow(layoutFlow));
     }
 
-    private static void ApplyShapeAttributes(ShapeBase shape, DocFieldReader reader)
+    private static void ApplyShapeAttributes(ShapeBase shape, DocumentReader reader)
     {
         while (reader.MoveToNextAttribute())
         {
@@ -88,7 +88,7 @@ internal partial class ShapeAttributeMapper
         }
     }
 
-    private static void ApplyItemArray(ShapeBase shape, DocFieldReader reader)
+    private static void ApplyItemArray(ShapeBase shape, DocumentReader reader)
     {
         ArrayList adjustablesList = new ArrayList();
         while (reader.ReadChild("Item16"))
@@ -102,7 +102,7 @@ internal partial class ShapeAttributeMapper
         shape.SetAttr(1284, handles);
     }
 
-    private static ArcParameters ReadItem(DocFieldReader reader)
+    private static ArcParameters ReadItem(DocumentReader reader)
     {
         ArcParameters adjustable = new ArcParameters();
         while (reader.MoveToNextAttribute())
@@ -129,7 +129,7 @@ internal partial class ShapeAttributeMapper
         return adjustable;
     }
 
-    private static void ApplyColorAttributes(ShapeBase shape, DocFieldReader reader)
+    private static void ApplyColorAttributes(ShapeBase shape, DocumentReader reader)
     {
         while (reader.MoveToNextAttribute())
         {
@@ -204,7 +204,7 @@ internal partial class ShapeAttributeMapper
         return result;
     }
 
-    private static void ApplyWrapping(ShapeBase shape, DocFieldReader reader)
+    private static void ApplyWrapping(ShapeBase shape, DocumentReader reader)
     {
         while (reader.MoveToNextAttribute())
         {
@@ -231,7 +231,7 @@ internal partial class ShapeAttributeMapper
         }
     }
 
-    private static void ApplyBorder(ShapeBase shape, int key, DocFieldReader reader)
+    private static void ApplyBorder(ShapeBase shape, int key, DocumentReader reader)
     {
         WelriTec.Formatting.Border border = (WelriTec.Formatting.Border)shape.ShapePr.GetByName(key);
         while (reader.MoveToNextAttribute())

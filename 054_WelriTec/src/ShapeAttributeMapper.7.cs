@@ -7,7 +7,7 @@ internal partial class ShapeAttributeMapper
     private static void ReadShape(DocumentContext context, WelriTec.Fields.Shape.ShapeBase shape, bool nested)
     {
         int key = 0;
-        DocFieldReader reader = context.__nb17ef6d19c7a5b1ee83b907c();
+        DocumentReader reader = context.__nb17ef6d19c7a5b1ee83b907c();
         string elementName = reader.jgd();
         string shapeName = null;
         string idValue = null;

@@ -9,7 +9,7 @@ using System.Web;
 
 internal partial class ShapeAttributeMapper
 {
-	private static void ApplyShapeProperties(WelriTec.Fields.Shape.ShapeBase shape, DocFieldReader reader)
+	private static void ApplyShapeProperties(WelriTec.Fields.Shape.ShapeBase shape, DocumentReader reader)
 	{
 		shape.SetShapeAttribute(1980, true);
 		while (reader.Read())
@@ -50,7 +50,7 @@ internal partial class ShapeAttributeMapper
 					shape.SetShapeAttribute(1927, reader.GetValue());
 					break;
 				case 1:
-					shape.SetShapeAttribute(1981, reader.ReadNextFlag());
+					shape.SetShapeAttribute(1981, reader.ReadShadowFlag());
 					break;
 				case 2:
 					break;
@@ -58,19 +58,19 @@ internal partial class ShapeAttributeMapper
 					shape.SetShapeAttribute(1921, reader.GetValue());
 					break;
 				case 4:
-					shape.SetShapeAttribute(1983, reader.ReadNextFlag());
+					shape.SetShapeAttribute(1983, reader.ReadShadowFlag());
 					break;
 				case 5:
 					shape.SetShapeAttribute(1922, reader.GetValue());
 					break;
 				case 6:
-					shape.SetShapeAttribute(1980, reader.ReadNextFlag());
+					shape.SetShapeAttribute(1980, reader.ReadShadowFlag());
 					break;
 				case 7:
 					shape.SetShapeAttribute(1926, reader.GetValue());
 					break;
 				case 8:
-					shape.SetShapeAttribute(1982, reader.ReadNextFlag());
+					shape.SetShapeAttribute(1982, reader.ReadShadowFlag());
 					break;
 				case 9:
 					shape.SetShapeAttribute(1928, reader.GetValue());
@@ -122,7 +122,7 @@ internal partial class ShapeAttributeMapper
 		shape.SetShapeAttribute(key, value);
 	}
 
-	private static void ApplyNestedProperties(WelriTec.Fields.Shape.ShapeBase shape, string text, DocumentContext context, DocFieldReader reader, bool applyPosition)
+	private static void ApplyNestedProperties(WelriTec.Fields.Shape.ShapeBase shape, string text, DocumentContext context, DocumentReader reader, bool applyPosition)
 	{
 		FilterItem[] items = ParseFilterList(text);
 		bool inline = true;
@@ -142,7 +142,7 @@ internal partial class ShapeAttributeMapper
 		}
 	}
 
-	private static void ApplyShapeValue(WelriTec.Fields.Shape.ShapeBase shape, string name, string value, DocumentContext context, DocFieldReader reader, bool applyPosition)
+	private static void ApplyShapeValue(WelriTec.Fields.Shape.ShapeBase shape, string name, string value, DocumentContext context, DocumentReader reader, bool applyPosition)
 	{
 		int index;
 		if (name == null)
@@ -288,7 +288,7 @@ internal partial class ShapeAttributeMapper
 
 	private static void ApplyBase64Property(WelriTec.Fields.Shape.ShapeBase shape, DocumentContext context)
 	{
-		DocFieldReader reader = context.CreateReader();
+		DocumentReader reader = context.CreateReader();
 		while (reader.Read())
 		{
 			string value = reader.GetValue();

@@ -5,7 +5,7 @@ using System.Drawing;
 /// Caches fonts by RunProperties. Equal properties share one ScaledFont, so the key must keep a
 /// stable hash and equality while it sits in the cache.
 /// </summary>
-internal class CachedFontResolver : IFontResolver
+internal class CachedFontResolver : ResourceCacheBase
 {
     private readonly ConversionOptions options;
     private readonly Hashtable fontCache = new Hashtable();
@@ -13,7 +13,7 @@ internal class CachedFontResolver : IFontResolver
     public CachedFontResolver(ConversionOptions options)
     { this.options = options; }
 
-    public ScaledFont Resolve(RunProperties properties)
+    public ScaledFont GetMetrics(RunProperties properties)
     {
         // A miss builds the font from the Latin typeface, the size and the style. Hashtable writes
         // are not synchronized, so concurrent use needs outside locking.
@@ -25,9 +25,9 @@ internal class CachedFontResolver : IFontResolver
             string name;
             FontStyle style;
 
-            latinFont = properties.LatinFont();
+            latinFont = properties.LatinFont;
             name = latinFont.Description();
-            size = properties.FontSize().Value();
+            size = properties.FontSize.Fraction;
             style = properties.BuildFontStyle();
 
             font = options.CreateFont(name, (float)size, style);

@@ -43,16 +43,14 @@ internal class ColorRange
 		}
 	}
 
-	// 015 RasterImage.SetColorKey reads the bounds as GetLowColor()/GetHighColor().
-	public ArgbColor GetLowColor()
-	{
-		return this.Lower;
-	}
-
-	public ArgbColor GetHighColor()
-	{
-		return this.Upper;
-	}
+	// The bounds under the names the 015 callers of the colour key give them: RasterImage.SetColorKey GetLowColor()/
+	// GetHighColor(), BitmapWrapper LowerBound()/UpperBound() (015 ColorRange.cs's names), PdfPagePainter Low()/High().
+	public ArgbColor GetLowColor() { return this.Lower; }
+	public ArgbColor GetHighColor() { return this.Upper; }
+	public ArgbColor LowerBound() { return this.Lower; }
+	public ArgbColor UpperBound() { return this.Upper; }
+	public ArgbColor Low() { return this.Lower; }
+	public ArgbColor High() { return this.Upper; }
 
 	public override int GetHashCode()
 	{

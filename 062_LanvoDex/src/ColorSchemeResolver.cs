@@ -30,6 +30,6 @@ internal class ColorSchemeResolver : IPageResources
 
 	ScaledFont IPageResources.Alignment()
 	{
-		return this.layoutBuilder.CreateSpan().GetFont(this.runProperties);
+		return this.layoutBuilder.List().GetMetrics(this.runProperties);
 	}
 }

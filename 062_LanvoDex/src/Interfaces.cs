@@ -314,10 +314,12 @@ internal interface IEffectFinder
 	IDmlEffect Find(ResourceKey key);
 }
 
+// The metafile GDI object (brush, pen, font, palette, region): its implementers (062 RegionObject, FontObject, PaletteObject,
+// GdiBrushObject; 015 MetafileBrush; 024 GdiPenObject) and 062 ObjectTable2/RenderContext use ObjectType() and Handle() as methods (S18 LXD4).
 internal interface IGdiObject
 {
-	LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player.MfObjects.MfGdiObjectType ObjectType { get; }
-	int Handle { get; }
+	LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player.MfObjects.MfGdiObjectType ObjectType();
+	int Handle();
 	void SetHandle(int handle);
 }
 

@@ -66,11 +66,13 @@ internal interface ISizedElement : IMeasurable
     void Resize(double value);
 }
 
+#if LANVODEX_062_UNNAMED_DECLS // IObjectWriter: named by no compiled file; on types or members held nowhere (S18 LXD4)
 internal interface IObjectWriter
 {
     void WriteObject(NodeContext context, ContainerNode node);
     void WriteObjectWithOptions(NodeContext context, ShapeNodeBase node);
 }
+#endif
 
 /// <summary>
 /// Position, Length and WriteInteger use long, so offsets past 2 GB fit without overflow.
@@ -114,6 +116,7 @@ internal interface IFontFinder
     void Split(string name, out string family, out string style);
 }
 
+#if LANVODEX_062_UNNAMED_DECLS // IPageContentWriter: named by no compiled file; on types or members held nowhere (S18 LXD4)
 /// <summary>
 /// Extends IDisposable; release it with Dispose or a using block once writing ends.
 /// </summary>
@@ -172,6 +175,7 @@ internal interface IPageContentWriter : IDisposableStream, IDisposable
     void SetColor(IBitmapSource color);
     void SetPattern(PatternBrush pattern);
 }
+#endif
 
 internal interface ICompositeFontFace : IFontFace
 {
@@ -271,11 +275,13 @@ internal interface ITextLayout
 }
 #endif
 
+#if LANVODEX_062_UNNAMED_DECLS // IImageCommand: named by no compiled file; on types or members held nowhere (S18 LXD4)
 internal interface IImageCommand
 {
     void Execute(ImageState state, ChartElement element, ImageBounds bounds);
     IImageCommand Clone();
 }
+#endif
 
 internal interface IStackSerializer
 {

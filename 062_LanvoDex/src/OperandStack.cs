@@ -55,7 +55,7 @@ internal partial class OperandStack {
       case PSObjectTypeEnum.Real:
         return this.PopReal();
       default:
-        throw new PostScriptParseException(LanvoDex.Actions.PdfNamedAction.DecryptString("", 6));
+        throw new ParseException(LanvoDex.Actions.PdfNamedAction.DecryptString("", 6));
     }
   }
 

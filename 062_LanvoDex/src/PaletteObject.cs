@@ -8,7 +8,7 @@ internal class PaletteObject : IGdiObject
 
 	internal PackedObjectHeader[] Handle => entries;
 
-	MfGdiObjectType IGdiObject.ObjectType => MfGdiObjectType.Palette;
+	MfGdiObjectType IGdiObject.ObjectType() => MfGdiObjectType.Palette;
 
 	int IGdiObject.Handle()
 	{

@@ -13,6 +13,7 @@ internal abstract class ChildElement
     }
 }
 
+#if LANVODEX_062_UNNAMED_DECLS // SolidColorFill: named by no compiled file; on types or members held nowhere (S18 LXD4)
 internal class SolidColorFill : ChildElement
 {
     private readonly ArgbColor color;
@@ -61,3 +62,4 @@ internal class SolidColorFill : ChildElement
         colorTransform.SetValue(4, 2, 0.01f);
     }
 }
+#endif

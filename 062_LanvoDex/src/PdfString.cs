@@ -755,7 +755,7 @@ internal partial class PdfString : PdfObject, IBoolLong
         }
         if (ForcedEncoding == ForceEncoding.ASCII)
         {
-            PdfEncodings.ForEncoding(PdfElement.EncodingType.WinAnsiEncoding).TranslateString(Text, IsParsed);
+            PdfEncodings.ForEncoding(LanvoDex.General.Render.PdfElement.EncodingType.WinAnsiEncoding).TranslateString(Text, IsParsed);
             return result;
         }
         return Text;

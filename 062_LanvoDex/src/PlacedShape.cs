@@ -50,7 +50,7 @@ internal class PlacedShape
         layout.Surface = text.Body;
         foreach (ShapeContainer2 paragraph in layout.Surface.Paragraphs)
         {
-            paragraph.TextFrame.DefaultRunProperties.CopyFrom(properties);
+            paragraph.TextFrame.Tabs.CopyFrom(properties);
         }
 
         ShapeScaler scaler = new ShapeScaler(0d, 0d, null, null, theme.Transform, new FieldContext());

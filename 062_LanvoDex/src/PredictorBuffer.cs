@@ -4,7 +4,7 @@ internal class PredictorBuffer
 {
     public const int EndOfStream = -1;
     public const int WordSize = 0x20;
-    private DecodeStream source;
+    private InflateStream source;
     private int predictor;
     private int columns;
     private int colors;
@@ -15,7 +15,7 @@ internal class PredictorBuffer
     private byte[] buffer;
     private int position;
 
-    public PredictorBuffer(DecodeStream source, int predictor, int columns, int colors, int bitsPerComponent)
+    public PredictorBuffer(InflateStream source, int predictor, int columns, int colors, int bitsPerComponent)
     {
         this.source = source;
         this.predictor = predictor;

@@ -179,12 +179,14 @@ internal struct FontDescriptorRecord
 	public uint Reserved;
 }
 
+#if LANVODEX_062_UNNAMED_DECLS // IndexedPair: named by no compiled file; on types or members held nowhere (S18 LXD4)
 internal struct IndexedPair
 {
 	public int First;
 	public int Second;
 	public PairPayload Payload;
 }
+#endif
 
 internal struct PositionedItem
 {

@@ -346,7 +346,7 @@ class RenderContext
         var obj = objectTable.GetObject(objectIndex);
         if (obj == null)
             return;
-        switch (obj.ObjectType)
+        switch (obj.ObjectType())
         {
             case MfGdiObjectType.Brush:
                 brushObject = (GdiBrushObject)obj;

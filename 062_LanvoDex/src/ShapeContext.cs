@@ -6,13 +6,13 @@ internal class ShapeContext : IRenderContext, IListProvider, IResourceSource2
 
     private readonly IPenResolver penResolver;
 
-    private readonly IColorResolver colorResolver;
+    private readonly ResourceCacheBase colorResolver;
 
     public ShapeContext(ReaderContext context, ShapeScaler scaler)
     {
         this.context = context;
         this.scaler = scaler;
-        colorResolver = new ColorResolver(context.get_Outline());
+        colorResolver = new CachedFontResolver(context.get_Outline());
         penResolver = new PenResolver(scaler.Shape());
     }
 
@@ -41,12 +41,12 @@ internal class ShapeContext : IRenderContext, IListProvider, IResourceSource2
         return GetSource();
     }
 
-    public IColorResolver List()
+    public ResourceCacheBase List()
     {
         return colorResolver;
     }
 
-    IColorResolver IRenderContext.CreateSpan()
+    ResourceCacheBase IRenderContext.CreateSpan()
     {
         return List();
     }

@@ -237,7 +237,7 @@ internal class PageMargins {
 internal class ShapeContainer2 {
 	private RunProperties pictureFrame;
 
-	private TextBodyProperties textFrame;
+	private ParagraphSettings textFrame;
 
 	private RecordRegistry placement;
 
@@ -245,10 +245,10 @@ internal class ShapeContainer2 {
 		get { return children; }
 	}
 
-	public TextBodyProperties TextFrame {
+	public ParagraphSettings TextFrame {
 		get {
 			if (textFrame == null) {
-				textFrame = new TextBodyProperties();
+				textFrame = new ParagraphSettings();
 			}
 			return textFrame;
 		}

@@ -662,6 +662,23 @@ namespace WelriTec
 		}
 
 		/// <summary>
+		/// The fonts the document uses (the font table the readers fill and the writers write), made on first use.
+		/// </summary>
+		internal ConversionContext FontInfoList
+		{
+			get
+			{
+				if (m_fontInfoList == null)
+				{
+					m_fontInfoList = new ConversionContext(this);
+				}
+				return m_fontInfoList;
+			}
+		}
+
+		private ConversionContext m_fontInfoList;
+
+		/// <summary>
 		/// The document variables.
 		/// </summary>
 		public WelriTec.Collections.VariableCollection Variables

@@ -1568,4 +1568,15 @@ internal partial class DocxReader
 		}
 	}
 
+	// The paragraph-items reader under the name DocxReader.7 and .10.2 call it by: DocxReader.4.3's ReadParagraphContent(reader,
+	// items) is the same member (the WordXmlReader rendering, 055 WordXmlReader.3, names it ReadParagraphItems).
+	private void ReadParagraphItems(XmlReader reader, ParagraphItemCollection items)
+	{
+		this.ReadParagraphContent(reader, items);
+	}
+	// The wrap-text side of a wp:wrapSquare/wrapTight/wrapThrough (DocxReader.14.2) under its name in DocxReader.8.
+	private WelriTec.Documents.TextWrappingType ReadWrapTextType(XmlReader reader)
+	{
+		return this.ParseTextWrappingType(reader);
+	}
 }

@@ -31,6 +31,30 @@ internal partial class RtfDocumentReader
 	private bool inTextRun;
 	private bool inStyleBlock;
 	private bool inListLevel;
+	// The cell format of the row being read: the row start (.16) sets a new one, \cellx (.17) stores it per column; under
+	// its other names cell borders (.20 wgy) go to it, and the row's own borders (.20 wgz) to the row format.
+	private WelriTec.Formatting.CellFormat cellFormat;
+	private WelriTec.Formatting.CellFormat GetCellFormat() { return cellFormat; }
+	private void SetCellFormat(WelriTec.Formatting.CellFormat format) { cellFormat = format; }
+	private WelriTec.Formatting.CellFormat CurrentCellFormat() { return GetCellFormat(); }
+	private WelriTec.Formatting.CellFormat wgy() { return GetCellFormat(); }
+	private WelriTec.Formatting.RowFormat wgz() { return GetRowFormat(); }
+	// \cellx (.17) stores the cell's format and starts the next one; the cell width check (.21) reads the row's layout.
+	private void PushCellFormat(WelriTec.Formatting.CellFormat format) { SetCellFormat(format); }
+	private WelriTec.Formatting.RowFormat GetCurrentTableFormat() { return GetRowFormat(); }
+	// The list override being read from the list override table (.3) and the map from each override's \ls number to its
+	// name (.3 fills it, .13 re-keys it as whc, .17 looks a paragraph's \ls up in it); the reader's other rendering
+	// (055 RtfDocumentReader.3/.13) names the map GetListOverrideNames.
+	private ListOverride currentListOverride;
+	private Dictionary<string, string> listOverrideNames;
+	private Dictionary<string, string> GetListOverrideNames()
+	{
+		if (listOverrideNames == null)
+			listOverrideNames = new Dictionary<string, string>();
+		return listOverrideNames;
+	}
+	private Dictionary<string, string> whc() { return GetListOverrideNames(); }
+	private Dictionary<string, string> GetListOverrideStyleNames() { return GetListOverrideNames(); }
 	// The form-field data of the {\*\formfield} group being read (RtfDocumentReader.3 creates it; .6 fills it; .7/.9 use it).
 	private ElementSink listFormat;
 

@@ -19,14 +19,10 @@ namespace WelriTec
 			this.SetFileFormat(A_0);
 		}
 
-		public override FileFormat Format()
+		public override FileFormat Format
 		{
-			return this.format;
-		}
-
-		public override void Format(FileFormat A_0)
-		{
-			this.SetFileFormat(A_0);
+			get { return this.format; }
+			set { this.SetFileFormat(value); }
 		}
 
 		private void SetFileFormat(FileFormat A_0)

@@ -110,6 +110,8 @@ global using ImageAdjustment = global::Layer2;
 global using ColorKeyMask = global::ColorRange;
 // ColorKeyRange: 015's name (RasterImage.ToImageData/ApplyMask/SetColorKey: Contains(r, g, b), Contains(color), GetLowColor/GetHighColor; Layer.Owner) of the same colour key range 062 ColorRange; GetLowColor/GetHighColor = Lower/Upper (ColorRange.cs) (S18 LXD4).
 global using ColorKeyRange = global::ColorRange;
+// IMetafileObject: 062 GdiBrushObject's name (ObjectType(), Handle()) of the metafile GDI object interface IGdiObject (062 Interfaces.cs) (S18 LXD4).
+global using IMetafileObject = global::IGdiObject;
 // sprᵦ: 062 ItemCollection2's scrambled name (Add/FindStart/FindEnd/Merge over vertical ranges: new sprᵦ(position, 1f), Top, Intersects, Union) of the vertical range 062 VerticalSpan (ctor (top, height), Top, Height, Intersects, static Union) (S17 X_LXD).
 global using sprᵦ = global::VerticalSpan;
 // LayerHeader: 015 Layer's name (Header, CombineHeaders; RasterImage passes ColorMatrixFactory matrices, IsIdentity, the 5x5 indexer) of the 5x5 colour matrix 015 ColorMatrix2; its Combine is ColorMatrix2.Multiply (call renamed) (S17 X_LXD).

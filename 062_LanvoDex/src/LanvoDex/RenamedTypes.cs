@@ -74,7 +74,8 @@ global using FontFaceInfo = global::FontKey;
 global using FontHandle = global::PdfName;
 global using FontNameUtility = global::PathHelper;
 global using FontReader = global::FontFileReader;
-global using GdiObject = global::RegionObject;
+// GdiObject: 062 ObjectTable2's name (Add/indexer/GetObject over every metafile object: RenderContext casts it to GdiBrushObject/GdiPenObject/FontObject) of the metafile GDI object interface IGdiObject, not the region object alone (S18 LXD4).
+global using GdiObject = global::IGdiObject;
 global using GdiPoint = global::NativePoint;
 // GlyphIdMap (062 GlyphLoader: Count/GetKey(i)/GetValue(i)/GetValueByKey/Add: the subset glyph-id map, old id -> new id) is
 // the int-keyed sorted list 015 IntKeyedSortedList (015 StyledFont/TrueTypeFontReader; 024 AttributeList), not the cmap

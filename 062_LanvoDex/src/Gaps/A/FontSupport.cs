@@ -3,6 +3,8 @@
 // text): an encoding is code -> index, 0 where the code is not encoded; the index names the glyph. The names are the 391
 // standard strings of the Compact Font Format specification (SIDs), then the WinAnsi name they lack (Euro); the encodings are
 // the PDF reference's WinAnsiEncoding and MacRomanEncoding (Annex D) and the CFF Expert charset.
+using System.Collections.Generic;
+
 namespace LanvoDex.General.Render.Font
 {
 	internal static class FontSupport
@@ -109,6 +111,25 @@ namespace LanvoDex.General.Render.Font
 			357, 358, 359, 360, 361, 362, 363, 364, 365, 366, 367, 368, 369, 370, 371, 372,
 			373, 374, 375, 376, 377, 378
 		};
+
+		/// <summary>The Identity encoding (code -> the same Unicode value, 0..FFFF) that 024 TextOperandParser/FontCatalog put in a
+		/// composite font's code map when it has no ToUnicode map.</summary>
+		internal static Dictionary<int, int> IndentityEncodings
+		{
+			get
+			{
+				if (identityEncodings == null)
+				{
+					Dictionary<int, int> map = new Dictionary<int, int>(0x10000);
+					for (int code = 0; code <= 0xFFFF; code++)
+						map.Add(code, code);
+					identityEncodings = map;
+				}
+				return identityEncodings;
+			}
+		}
+
+		private static Dictionary<int, int> identityEncodings;
 
 		/// <summary>Glyph name of an index of the tables above; null past their end.</summary>
 		internal static string GetName(int index)
