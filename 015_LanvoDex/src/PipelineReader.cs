@@ -72,14 +72,14 @@ internal class Strings
 			{
 				continue;
 			}
-			first = CharConverter.ToUpper((char)first);
-			second = CharConverter.ToUpper((char)second);
+			first = char.ToUpperInvariant((char)first);
+			second = char.ToUpperInvariant((char)second);
 			if (first == second)
 			{
 				continue;
 			}
-			first = CharConverter.ToLower((char)first);
-			second = CharConverter.ToLower((char)second);
+			first = char.ToLowerInvariant((char)first);
+			second = char.ToLowerInvariant((char)second);
 			if (first != second)
 			{
 				return false;

@@ -28,7 +28,7 @@ class TextFlowLayout : ContentNode2
         ArrayList regions = new ArrayList();
         bool allowEdit = ElementFlow.GetLayoutEnabled();
         ElementFlow.SetLayoutEnabled(true);
-        ChartElement root = shape;
+        PathElementGroup root = shape;
         for (int i = 0; i < root.hvh(); i++)
         {
             PathElement2 child = root.hvg(i);
@@ -85,11 +85,11 @@ class TextFlowLayout : ContentNode2
                     }
                 }
             }
-            LayoutUtil.InsertElement(sequence, true);
+            this.items.PlaceItem(sequence, true);
             // The run is taken out again if its name is empty after insertion.
             if (sequence.Label() == "")
             {
-                LayoutUtil.RemoveElement(sequence);
+                this.items.RemoveItem(sequence);
             }
         }
         ElementFlow.SetLayoutEnabled(allowEdit);
@@ -126,7 +126,7 @@ class TextFlowLayout : ContentNode2
     internal static TextFlowLayout.LayoutBuilder CreateBuilder(SizedShape shape)
     {
         TextFlowLayout.LayoutBuilder builder = new TextFlowLayout.LayoutBuilder();
-        shape.__nad57366865126e55649ecb23(builder);
+        shape.Accept(builder);
         return builder;
     }
 
@@ -135,12 +135,12 @@ class TextFlowLayout : ContentNode2
         TextFlowLayout layout = new TextFlowLayout();
         bool allowEdit = ElementFlow.GetLayoutEnabled();
         ElementFlow.SetLayoutEnabled(true);
-        ChartElement container = shape;
+        PathElementGroup container = shape;
         // When the first child is a series element, pictures are read from that series and not
         // from the shape itself.
         if (container.hvh() > 0 && container.hvg(0) is ChartSeriesElement)
         {
-            container = container.hvg(0) as ChartElement;
+            container = container.hvg(0) as PathElementGroup;
         }
         for (int i = 0; i < container.hvh(); i++)
         {

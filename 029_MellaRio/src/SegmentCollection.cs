@@ -5,7 +5,7 @@ using System.Collections;
 
 #endregion
 
-internal class SegmentCollection : CollectionBase, IRecordCollection
+internal partial class SegmentCollection : CollectionBase, IRecordCollection
 {
 	private PagePreview preview;
 

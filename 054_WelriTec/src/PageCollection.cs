@@ -8,12 +8,12 @@ using System.IO.Compression;
 /// <summary>
 /// 文档中嵌入图片的集合，相同内容只保存一份
 /// </summary>
-internal class PageCollection
+internal partial class ImageCollection
 {
     /// <summary>
     /// Images are keyed by their ImageIndex. Indexes start at 1 and may have gaps.
     /// </summary>
-    private Dictionary<int, EmbeddedImage> images = new Dictionary<int, EmbeddedImage>();
+    private Dictionary<int, ImageData> images = new Dictionary<int, ImageData>();
     /// <summary>
     /// Indexes freed by Remove, reused oldest first before any new index is issued.
     /// </summary>
@@ -22,12 +22,12 @@ internal class PageCollection
     private int lastIndex = 0;
     private WelriTec.Document document;
 
-    internal PageCollection(WelriTec.Document document)
+    internal ImageCollection(WelriTec.Document document)
     {
         this.document = document;
     }
 
-    internal EmbeddedImage this[int index]
+    internal ImageData this[int index]
     {
         get
         {
@@ -47,7 +47,7 @@ internal class PageCollection
         }
     }
 
-    internal void Add(EmbeddedImage image)
+    internal void Add(ImageData image)
     {
         // For example, adding three images gives 1, 2, 3. After Remove(2), the next Add gets 2 and
         // the one after gets 4.
@@ -68,7 +68,7 @@ internal class PageCollection
             this.lastIndex++;
         }
 
-        image.ImageIndex = index;
+        image.SetImageIndex(index);
         images.Add(index, image);
     }
 
@@ -87,7 +87,7 @@ internal class PageCollection
 
     internal void Clear()
     {
-        foreach (EmbeddedImage image in images.Values)
+        foreach (ImageData image in images.Values)
         {
             // Each image is reset before the table is dropped. Numbering then restarts from 1.
             image.Reset();
@@ -98,17 +98,17 @@ internal class PageCollection
         lastIndex = 0;
     }
 
-    internal EmbeddedImage GetOrCreateByHash(byte[] data)
+    internal ImageData GetOrCreateByHash(byte[] data)
     {
         HMACSHA1 hmac = new HMACSHA1();
-        hmac.Key = EmbeddedImage.HashKey;
+        hmac.Key = ImageData.HashKey;
         StreamCodec codec = new StreamCodec();
-        EmbeddedImage found = null;
-        foreach (EmbeddedImage image in images.Values)
+        ImageData found = null;
+        foreach (ImageData image in images.Values)
         {
             // Only non-metafile images are matched here. The length check runs first, so hashes
             // are computed only for candidates of equal size.
-            if (!image.IsMetafile
+            if (!image.IsStored()
                 && image.imageBytes != null
                 && image.imageBytes.Length == data.Length
                 && codec.ᜀ(image.ComputeHash(), hmac.ComputeHash(data)))
@@ -120,17 +120,17 @@ internal class PageCollection
 
         if (found == null)
         {
-            found = new EmbeddedImage(document, data);
+            found = new ImageData(document, data);
             Add(found);
         }
 
         // Offset grows by one for every request, including the first, so it counts how many places
         // share this image.
-        found.Offset = found.Offset + 1;
+        found.SetRevision(found.GetRevision() + 1);
         return found;
     }
 
-    internal EmbeddedImage GetOrCreate(byte[] data, bool compressed)
+    internal ImageData GetOrCreate(byte[] data, bool compressed)
     {
         int originalLength = data.Length;
 
@@ -143,12 +143,12 @@ internal class PageCollection
         }
 
         HMACSHA1 hmac = new HMACSHA1();
-        hmac.Key = EmbeddedImage.HashKey;
+        hmac.Key = ImageData.HashKey;
         StreamCodec codec = new StreamCodec();
-        EmbeddedImage found = null;
-        foreach (EmbeddedImage image in images.Values)
+        ImageData found = null;
+        foreach (ImageData image in images.Values)
         {
-            if (image.IsMetafile
+            if (image.IsStored()
                 && image.imageBytes.Length == data.Length
                 && codec.ᜀ(image.ComputeHash(), hmac.ComputeHash(data)))
             {
@@ -159,27 +159,27 @@ internal class PageCollection
 
         if (found == null)
         {
-            found = new EmbeddedImage(document, data);
+            found = new ImageData(document, data);
             Add(found);
             if (!compressed)
             {
                 // The uncompressed size is recorded only when this method did the compressing.
-                found.ByteLength = originalLength;
+                found.SetByteLength(originalLength);
             }
         }
 
-        found.Offset = found.Offset + 1;
+        found.SetRevision(found.GetRevision() + 1);
         // Set even on an existing match, so the entry stays out of GetOrCreateByHash lookups.
-        found.IsMetafile = true;
+        found.SetStored(true);
         return found;
     }
 
-    internal EmbeddedImage LoadImage(byte[] data)
+    internal ImageData LoadImage(byte[] data)
     {
         // The bytes are decoded only to choose between the metafile path (compressed,
         // metafile-only matching) and the raw-bytes path.
-        Image image = EmbeddedImage.FromBytes(data);
-        EmbeddedImage result = null;
+        Image image = ImageData.TryDecodeImage(data);
+        ImageData result = null;
 
         if (image is Metafile)
         {

@@ -20,6 +20,7 @@ internal class NamedEntry
     }
 }
 
+#if WELRITEC_RTF_READER_OTHER_RENDERING // BookmarkWalker: document-settings handler of the RTF reader rendering RtfDocumentReader.cs (out), the only file that names it; it calls members the built reader does not have (CurrentToken, TargetDocument) (WT2 S18)
 internal class BookmarkWalker
 {
     private BookmarkWalker()
@@ -155,6 +156,7 @@ internal class BookmarkWalker
         }
     }
 }
+#endif
 
 internal class CellFormatter
 {

@@ -53,10 +53,10 @@ internal class BoundsCalculator2 : DrawingSessionBase
     /// <returns>The bounding rectangle of the played content.</returns>
     public RectangleF MeasureBounds()
     {
-        renderer = new BoundsRenderer(Stream(), false);
+        renderer = new MetafileBoundsRenderer(Stream(), false);
         renderer.Dispose();
         PlayRecords();
-        return ((BoundsRenderer)renderer).Bounds();
+        return ((MetafileBoundsRenderer)renderer).Bounds;
     }
 
     protected override DocumentNode CreateDecoder()
@@ -417,7 +417,7 @@ internal class BoundsCalculator2 : DrawingSessionBase
 
     private void WarnUnsupportedRecord(GdiWmfRecordType A_0)
     {
-        var recordName = MetafileRecordNames.WmfRecordName(A_0);
+        var recordName = MetafileRecordNames.GetWmfRecordName(A_0);
         var num = 15;
         GetContext().AddWarning(WarningTypeCore.Layout, WarningSourceCore.Metafile, PdfNamedAction.DecryptString("", num), recordName);
     }
@@ -821,7 +821,7 @@ internal class BoundsCalculator2 : DrawingSessionBase
 
     private void WarnUnsupportedRasterOperation(GdiTernaryRasterOperation A_0)
     {
-        GetContext().AddWarning(WarningTypeCore.MainContent, WarningSourceCore.Metafile, PdfNamedAction.DecryptString("", 9), MetafileRecordNames.RasterOperationName(A_0));
+        GetContext().AddWarning(WarningTypeCore.MainContent, WarningSourceCore.Metafile, PdfNamedAction.DecryptString("", 9), MetafileRecordNames.GetTernaryRasterOperationName(A_0));
         Host().SetHasCompressedImage(true);
     }
 

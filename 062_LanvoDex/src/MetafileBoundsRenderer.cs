@@ -9,7 +9,7 @@ class MetafileBoundsRenderer : MetafileRenderer
     private float minX = float.MaxValue;
     private float maxX = float.MinValue;
     private float minY = float.MaxValue;
-    internal MetafileBoundsRenderer(MetafileReader A_0, bool A_1) : 
+    internal MetafileBoundsRenderer(MetafileImage A_0, bool A_1) : 
         base(A_0, A_1)
     {
     }
@@ -31,7 +31,7 @@ class MetafileBoundsRenderer : MetafileRenderer
     internal override void MoveTo(PointF A_0)
     {
         float pen = this.GetHalfPenWidth();
-        this.DrawPointsWithWidth(new PointF[] { this.Player.CurrentPosition, A_0 }, pen);
+        this.DrawPointsWithWidth(new PointF[] { this.Player().Position, A_0 }, pen);
     }
     internal override void DrawEllipse(RectangleF A_0)
     {
@@ -45,9 +45,9 @@ class MetafileBoundsRenderer : MetafileRenderer
     {
         this.AddRectangleBounds(A_0);
     }
-    internal override void DrawImage(RegionObject A_0, MetafilePen A_1, PsBrush A_2)
+    internal override void DrawImage(RegionObject A_0, PenOptions A_1, PsBrush A_2)
     {
-        this.AddRectangleBounds(A_0.Bounds);
+        this.AddRectangleBounds(A_0.Bounds());
     }
     internal override void FillPolygon(PointF[] A_0)
     {
@@ -142,8 +142,8 @@ class MetafileBoundsRenderer : MetafileRenderer
     }
     private void AddStringBounds(PointF A_0, string A_1, SizeF[] A_2, GdiGraphicsMode A_3, float A_4, float A_5)
     {
-        SizeF s = ((A_2 == null) ? this.Player.DeviceContext.MeasureString(A_1) : this.SumSizes(A_2));
-        TransformMatrix e = this.Player.DeviceContext.GetTextTransform(A_0, s, A_3, A_4, A_5);
+        SizeF s = ((A_2 == null) ? this.Player().CurrentState.MeasureText(A_1) : this.SumSizes(A_2));
+        TransformMatrix e = this.Player().CurrentState.BuildTransform(A_0, s, A_3, A_4, A_5);
         PointF[] points = new PointF[] { new PointF(0f, 0f), new PointF(s.Width, 0f), new PointF(0f, s.Height), new PointF(s.Width, s.Height) };
         e.TransformPoints(points);
         this.DrawPolygonWidth(points, 0f);
@@ -155,7 +155,7 @@ class MetafileBoundsRenderer : MetafileRenderer
         {
             s += A_0[i];
         }
-        return new SizeF(s.Width, s.Height + this.Player.DeviceContext.Font.Descent);
+        return new SizeF(s.Width, s.Height + this.Player().CurrentState.CurrentFont.Descent);
     }
     private void AddRectangleBounds(RectangleF A_0)
     {
@@ -313,7 +313,7 @@ class MetafileBoundsRenderer : MetafileRenderer
     }
     private float GetHalfPenWidth()
     {
-        MetafilePen s = this.Player.DeviceContext.Pen;
+        PenOptions s = this.Player().CurrentState.CurrentPen;
         if (s == null)
         {
             return 0f;
@@ -323,13 +323,13 @@ class MetafileBoundsRenderer : MetafileRenderer
     internal void DrawPoint(PointF A_0, float A_1)
     {
         PointF[] points = new PointF[] { A_0 };
-        this.Player.DeviceContext.WorldTransform.TransformPoints(points);
+        this.Player().CurrentState.Renderer.TransformPoints(points);
         A_0 = points[0];
         this.ExtendBounds(A_0, A_1);
     }
     internal void DrawPointsWithWidth(PointF[] A_0, float A_1)
     {
-        this.Player.DeviceContext.WorldTransform.TransformPoints(A_0);
+        this.Player().CurrentState.Renderer.TransformPoints(A_0);
         for (int index = 0; index < A_0.Length; index++)
         {
             this.ExtendBounds(A_0[index], A_1);

@@ -679,6 +679,24 @@ namespace WelriTec
 		private ConversionContext m_fontInfoList;
 
 		/// <summary>
+		/// The images the document holds, each content once (pictures, backgrounds and fills refer to them by
+		/// index), made on first use.
+		/// </summary>
+		internal ImageCollection Images
+		{
+			get
+			{
+				if (m_images == null)
+				{
+					m_images = new ImageCollection(this);
+				}
+				return m_images;
+			}
+		}
+
+		private ImageCollection m_images;
+
+		/// <summary>
 		/// The document variables.
 		/// </summary>
 		public WelriTec.Collections.VariableCollection Variables
@@ -731,6 +749,60 @@ namespace WelriTec
 			get { return Sections.Count > 0 ? Sections[Sections.Count - 1] : null; }
 		}
 
+		/// <summary>
+		/// The last paragraph of the last section's body, or null.
+		/// </summary>
+		internal Paragraph LastParagraph
+		{
+			get
+			{
+				Section section = LastSection;
+				return section != null ? section.Body.LastParagraph : null;
+			}
+		}
+
+		/// <summary>
+		/// The path of the file the document was loaded from (relative picture and include paths are taken from
+		/// its folder); null when it was not loaded from a file.
+		/// </summary>
+		internal string FileName { get; private set; }
+
+		/// <summary>
+		/// The footnotes of the document in the order the readers meet them.
+		/// </summary>
+		internal System.Collections.Generic.List<WelriTec.Fields.Footnote> Footnotes
+		{
+			get { return m_footnotes; }
+		}
+
+		/// <summary>
+		/// The endnotes of the document in the order the readers meet them.
+		/// </summary>
+		internal System.Collections.Generic.List<WelriTec.Fields.Footnote> Endnotes
+		{
+			get { return m_endnotes; }
+		}
+
+		private readonly System.Collections.Generic.List<WelriTec.Fields.Footnote> m_footnotes = new System.Collections.Generic.List<WelriTec.Fields.Footnote>();
+
+		private readonly System.Collections.Generic.List<WelriTec.Fields.Footnote> m_endnotes = new System.Collections.Generic.List<WelriTec.Fields.Footnote>();
+
+		/// <summary>
+		/// The paginator laying the document out at present (it sets itself while it works; fields and bookmarks
+		/// ask it for page numbers); null outside a layout.
+		/// </summary>
+		internal DocumentPaginator DocLayoter { get; set; }
+
+		/// <summary>
+		/// The paragraphs the layout met holding frames or shapes with text boxes, each once.
+		/// </summary>
+		internal System.Collections.Generic.List<Paragraph> DocObject
+		{
+			get { return m_docObject; }
+		}
+
+		private readonly System.Collections.Generic.List<Paragraph> m_docObject = new System.Collections.Generic.List<Paragraph>();
+
 		protected override DocumentObjectCollection CreateChildObjects()
 		{
 			m_sections = new WelriTec.Collections.SectionCollection(this);
@@ -758,6 +830,7 @@ namespace WelriTec
 		{
 			using (FileStream stream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read))
 			{
+				FileName = fileName;
 				LoadFromStream(stream, fileFormat == FileFormat.Auto ? FormatOf(stream, fileName) : fileFormat);
 			}
 		}

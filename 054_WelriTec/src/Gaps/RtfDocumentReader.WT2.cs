@@ -42,6 +42,16 @@ internal partial class RtfDocumentReader
 	// \cellx (.17) stores the cell's format and starts the next one; the cell width check (.21) reads the row's layout.
 	private void PushCellFormat(WelriTec.Formatting.CellFormat format) { SetCellFormat(format); }
 	private WelriTec.Formatting.RowFormat GetCurrentTableFormat() { return GetRowFormat(); }
+	// The destination state EnterState sets (Gaps/RtfDocumentReader.cs wgv): the control-word dispatch (.11) switches on the
+	// states EnterState sets, the group end (.3) tests the list states.
+	private ShapeKind GetState() { return wgv(); }
+	private ShapeKind GetDestinationKind() { return wgv(); }
+	// The font-table entry (currentEntry) and colour-table entry (currentField) under their short names: the list level's font
+	// (.13) is looked up by making the font entry current and reading it back; a border's colour (.20) likewise.
+	private StyleDefinition wgr() { return currentEntry; }
+	private void wgs(StyleDefinition entry) { currentEntry = entry; }
+	private BorderSpec wgt() { return currentField; }
+	private void wgs(BorderSpec entry) { currentField = entry; }
 	// The list override being read from the list override table (.3) and the map from each override's \ls number to its
 	// name (.3 fills it, .13 re-keys it as whc, .17 looks a paragraph's \ls up in it); the reader's other rendering
 	// (055 RtfDocumentReader.3/.13) names the map GetListOverrideNames.

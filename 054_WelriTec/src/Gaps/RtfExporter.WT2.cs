@@ -1,4 +1,4 @@
-// RTF writer (RtfExporter) members its pieces use and declare nowhere: two state fields, and the RtfBuffer call forms
+// RTF writer (RtfExporter) members its pieces use and declare nowhere: three state fields, and the RtfBuffer call forms
 // (a buffer, text or a writer through Append, AppendText and AppendAll alike), which forward to the declared members.
 internal partial class RtfExporter
 {
@@ -7,6 +7,8 @@ internal partial class RtfExporter
 
 	// Permission range ids: the document's id of each permission start, numbered as written (RtfExporter.15).
 	private System.Collections.Generic.Dictionary<string, int> aern = new System.Collections.Generic.Dictionary<string, int>();
+	// The last permission id given out (NextPermissionId counts up from it).
+	private int aerl;
 
 	private partial class RtfBuffer
 	{

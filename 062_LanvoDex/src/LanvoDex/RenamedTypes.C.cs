@@ -195,3 +195,9 @@ global using DmlParagraphProperties = global::ParagraphSettings;
 // IPenResolver: the type 062 ShapeContext gives its PenResolver field and CreateLine() (the run fill/outline colour resolver
 // 062 ColorSchemeResolver reads) = IColorResolver (Gaps/C), the interface PenResolver implements (S18 LXC4).
 global using IPenResolver = global::IColorResolver;
+// sprồ: the type of 062 RunProperties.EastAsianFont (a run's East Asian typeface, beside LatinFont = DefaultChartSettings, SymbolFont =
+// DefaultRenderer, ComplexScriptFont = DefaultFontDescriptor, all TextAttributeBase) = 062 EastAsianFontInfo.cs, in (S18 LXC4).
+global using sprồ = global::EastAsianFontInfo;
+// sprᷧ: the DrawingML fill as 062 RunProperties.Fill, SeriesStyle.Border, ShapeStyle.ResolveBrush, TextRunFactory.Build and
+// EmptyShapeFill name it (Paint(IHierarchy), Clone(), GetColor(ChartElement) as PenResolver reads a run's fill) = 062 FillProvider (S18 LXC4).
+global using sprᷧ = global::FillProvider;

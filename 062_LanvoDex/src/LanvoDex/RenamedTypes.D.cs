@@ -112,6 +112,10 @@ global using ColorKeyMask = global::ColorRange;
 global using ColorKeyRange = global::ColorRange;
 // IMetafileObject: 062 GdiBrushObject's name (ObjectType(), Handle()) of the metafile GDI object interface IGdiObject (062 Interfaces.cs) (S18 LXD4).
 global using IMetafileObject = global::IGdiObject;
+// MetafileRecordNames: the metafile record/raster-operation name table the players and EMF+ readers call (015 MetafileContext,
+// MetafileRecordBuilder, MetafilePlayer2: GetEmfPlusRecordName, GetWmfRecordName, GetTernaryRasterOperationName) is 015
+// MetafileRecordNameLookup; 015 MetafileRecordNames.cs is the same table with every method named GetName (out, D.props) (S18 LXD4).
+global using MetafileRecordNames = global::MetafileRecordNameLookup;
 // sprᵦ: 062 ItemCollection2's scrambled name (Add/FindStart/FindEnd/Merge over vertical ranges: new sprᵦ(position, 1f), Top, Intersects, Union) of the vertical range 062 VerticalSpan (ctor (top, height), Top, Height, Intersects, static Union) (S17 X_LXD).
 global using sprᵦ = global::VerticalSpan;
 // LayerHeader: 015 Layer's name (Header, CombineHeaders; RasterImage passes ColorMatrixFactory matrices, IsIdentity, the 5x5 indexer) of the 5x5 colour matrix 015 ColorMatrix2; its Combine is ColorMatrix2.Multiply (call renamed) (S17 X_LXD).

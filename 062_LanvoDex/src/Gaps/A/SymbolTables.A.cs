@@ -1,6 +1,7 @@
 // The string-switch tables the 024 text-extraction font code caches on SymbolTables (as KeywordTable), each filled by its own
 // caller on first use and read with TryGetValue: the escape letters after a backslash (TextOperandParser.14) and the encoding
-// names of a simple font's /Encoding (TextOperandParser_10). Only the two fields those callers name.
+// names of a simple font's /Encoding (TextOperandParser_10), the PDF named-action names (ByteTextParser.6 ResolveActionName).
+// Only the fields those callers name.
 using System.Collections.Generic;
 
 internal partial class SymbolTables
@@ -8,4 +9,6 @@ internal partial class SymbolTables
     internal static Dictionary<string, int> EscapeIndex;
 
     internal static Dictionary<string, int> ᢎ;
+
+    internal static Dictionary<string, int> ᬆ;
 }
