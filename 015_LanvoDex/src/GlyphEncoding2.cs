@@ -3,7 +3,7 @@ using System.Collections;
 
 internal class GlyphEncoding2 : CharMapBase, IGlyphMap
 {
-    public GlyphEncoding2(DocumentFont font)
+    public GlyphEncoding2(FontProgramBase font)
     {
         mapping = new NamedActionTable2();
         this.font = font;
@@ -117,7 +117,7 @@ internal class GlyphEncoding2 : CharMapBase, IGlyphMap
 
     private Hashtable nameTable;
 
-    private DocumentFont font;
+    private FontProgramBase font;
 
     private NamedActionTable2 mapping;
 

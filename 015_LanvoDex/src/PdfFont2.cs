@@ -202,7 +202,7 @@ internal class PdfFont2 : FontProgramBase, ITextRun
     {
         if (Glyph() is FontEncoding3 encodingTable)
         {
-            System.Collections.Hashtable codes = encodingTable.__n4e07408562bedb8b60ce05c1();
+            System.Collections.Hashtable codes = encodingTable.GetNameTable();
             if (codes.ContainsKey(glyphName))
             {
                 ZeroValue value = ((ZeroValue)Glyph(
@@ -268,7 +268,7 @@ internal class PdfFont2 : FontProgramBase, ITextRun
     public double MeasureText(string text, double fontSize)
     {
         double width = 0d;
-        System.Collections.Hashtable glyphCodes = ((FontEncoding3)Glyph()).__n5feceb66ffc86f38d952786c();
+        System.Collections.Hashtable glyphCodes = ((FontEncoding3)Glyph()).GetNameTable();
         for (int charIndex = 0; charIndex < text.Length; charIndex++)
         {
             string[] glyphNames = SharedInstanceHolder.GetInstance().GetNames(text[charIndex]);

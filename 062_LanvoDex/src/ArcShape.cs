@@ -43,7 +43,7 @@ internal class ArcShape : ITableWriter
 		this.radiusY = value;
 	}
 
-	public void WriteTable(ShapeContext context, PathFigure2 figure)
+	public void WriteTable(IShapeNode context, PathFigure2 figure)
 	{
 		// The arc is skipped when either measured point is below 1 in absolute value, leaving the
 		// location unchanged.

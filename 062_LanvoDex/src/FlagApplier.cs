@@ -3,7 +3,7 @@
 /// </summary>
 internal class FlagApplier : ITableWriter
 {
-    public void WriteTable(ShapeElement shape, PathFigure2 figure)
+    public void WriteTable(IShapeNode shape, PathFigure2 figure)
     {
         figure.IsClosed = true;
     }

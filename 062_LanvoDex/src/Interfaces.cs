@@ -288,14 +288,16 @@ internal interface ITableWriter
 	void WriteTable(IShapeNode node, PathFigure2 figure);
 }
 
+// The shape a preset-geometry path is built against (062 PathBuilder/PathFill2 and the path commands ArcShape, AnchoredPoint,
+// FlagApplier): its callers read the getters as methods (S18 LXD5).
 internal interface IShapeNode
 {
-	PointF Location { get; }
+	PointF Location();
 	void SetLocation(PointF location);
-	EvaluationContext Style { get; }
-	double Scale { get; }
-	double Rotation { get; }
-	bool IsVisible { get; }
+	EvaluationContext Style();
+	double Scale();
+	double Rotation();
+	bool IsVisible();
 	void SetVisible(bool visible);
 	PointF Hit(HitPoint point);
 	double Measure(NamedAction action, bool flag);

@@ -52,7 +52,7 @@ internal class PathFill2
 	/// <summary>
 	/// Mode None draws nothing, so no commands are run and the context location is left unchanged.
 	/// </summary>
-	internal void Render(ShapePath path, ShapeContext context)
+	internal void Render(ShapePath path, IShapeNode context)
 	{
 		if (this.FillMode() == DmlPathFillMode.None)
 		{
@@ -74,7 +74,7 @@ internal class PathFill2
 	/// Returns null when nothing would be drawn: hidden with mode None, neither brush set, or any
 	/// exception while building.
 	/// </summary>
-	internal ShapePath CreateFillNode(ShapeContext context)
+	internal ShapePath CreateFillNode(IShapeNode context)
 	{
 		if (!this.Visible() && this.FillMode() == DmlPathFillMode.None)
 		{
@@ -116,7 +116,7 @@ internal class PathFill2
 	/// figure closes after a FlagApplier, or after an AnchoredPoint once it has segments, so a
 	/// leading AnchoredPoint joins the figure that follows.
 	/// </summary>
-	protected virtual void ApplyFill(ShapeContext context, ShapePath path)
+	protected virtual void ApplyFill(IShapeNode context, ShapePath path)
 	{
 		context.Move(this.Offset(), this.Scale());
 		PathFigure2 figure = null;
@@ -165,7 +165,7 @@ internal class PathFill2
 		}
 	}
 
-	private PsBrush CreateShadedBrush(ShapeContext context, ShapePath path)
+	private PsBrush CreateShadedBrush(IShapeNode context, ShapePath path)
 	{
 		if (this.FillMode() == DmlPathFillMode.None)
 		{
