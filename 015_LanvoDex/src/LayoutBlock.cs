@@ -15,12 +15,12 @@ class LayoutBlock : LayoutElement, IEnumerable, IEnumerator
         Frame = RectangleF.Empty;
     }
 
-    internal override PointF IsActive()
+    internal override PointF IsEnabled()
     {
         return Frame.Location;
     }
 
-    internal override void SetLocation(PointF location)
+    internal override void SetPosition(PointF location)
     {
         Frame.Location = location;
     }
@@ -30,32 +30,32 @@ class LayoutBlock : LayoutElement, IEnumerable, IEnumerator
         return Frame;
     }
 
-    internal override string Name()
+    internal override string Caption()
     {
         return "";
     }
 
-    internal override RectangleF InnerBounds()
+    internal override RectangleF GetArea()
     {
         return (RectangleF)Rectangle.Empty;
     }
 
-    internal override void SetBounds(RectangleF bounds)
+    internal override void SetArea(RectangleF bounds)
     {
     }
 
-    internal override float Opacity()
+    internal override float Width()
     {
         return 0f;
     }
 
-    internal override PointF Origin()
+    internal override PointF Anchor()
     {
         RectangleF bounds = Bounds();
         return new PointF(bounds.Width / 2f + Bounds().X, Bounds().Height / 2f + Bounds().Y);
     }
 
-    internal override float Rotation()
+    internal override float Scale()
     {
         return 0f;
     }
@@ -70,12 +70,12 @@ class LayoutBlock : LayoutElement, IEnumerable, IEnumerator
         return "";
     }
 
-    internal override float Scale()
+    internal override float Opacity()
     {
         return 1f;
     }
 
-    public override IEnumerator GetEnumerator5()
+    public override IEnumerator GetEnumerator()
     {
         return GetAttributes().GetEnumerator();
     }
@@ -85,7 +85,7 @@ class LayoutBlock : LayoutElement, IEnumerable, IEnumerator
         throw new InvalidOperationException();
     }
 
-    public override void Reset3()
+    public override void Reset()
     {
         throw new InvalidOperationException();
     }
@@ -109,15 +109,14 @@ class LayoutBlock : LayoutElement, IEnumerable, IEnumerator
         Container = container;
     }
 
-    internal override bool IsEnabled()
+    internal override bool IsSelected()
     {
         return false;
     }
 
-    public override object Current()
-    {
+    public override object Current { get {
         throw new InvalidOperationException();
-    }
+    } }
 
     internal override float Weight()
     {

@@ -84,6 +84,11 @@ internal class MetafileBrush : IGdiObject
         return MfGdiObjectType.Brush;
     }
 
+    // The GDI object handle is the brush's object-table index (S18 LXD5).
+    int IGdiObject.Handle() => brushIndex;
+
+    void IGdiObject.SetHandle(int handle) => brushIndex = handle;
+
     public int BrushIndex
     {
         get

@@ -323,7 +323,7 @@ class TextFlowLayout : ContentNode2
         public override void Process(SizedShape shape)
         {
             // Only the top-level series pushed for the shape reaches the sink.
-            sink.__n5feceb66ffc86f38d952786c(stack.Pop() as ChartSeriesElement);
+            sink.SetContainer(stack.Pop() as ChartSeriesElement);
         }
 
         public override void Visit(ChartSeriesElement series)
@@ -353,7 +353,7 @@ class TextFlowLayout : ContentNode2
             {
                 ((ChartSeriesElement)stack.Peek()).hvi(path);
             }
-            Sink.__n5feceb66ffc86f38d952786c(path, ++counter);
+            Sink.Add(path, ++counter);
         }
     }
 }

@@ -27,9 +27,11 @@ internal class GdiPenObject : IGdiObject
         this.penStyle = style; this.UpdatePenType();
     }
     internal void SetBrush(ArgbColor value) { this.color = value; }
-    MfGdiObjectType IGdiObject.__nd4735e3a265e16eee03f5971() { return MfGdiObjectType.Pen; }
+    MfGdiObjectType IGdiObject.ObjectType() { return MfGdiObjectType.Pen; }
     public int __n4e07408562bedb8b60ce05c1() { return this.index; }
     public void SetIndex(int value) { this.index = value; }
+    int IGdiObject.Handle() => this.index;
+    void IGdiObject.SetHandle(int value) => this.index = value;
     internal void LoadPen16(WmfReader reader)
     {
         this.penStyle = (GdiPenStyle)reader.ReadInt16();

@@ -70,9 +70,8 @@ internal class StreamDocument
 			uint offset = dataReader.ReadUInt32();
 			SourceFile entry = new PrioritizedFileEntry(index, SharedRegistry.Context().Name, source, offset);
 			FontSource font = new FontSource(SharedRegistry.Context(), entry);
-			FontParser parser = new FontParser();
-			FontHeader header = (FontHeader)parser.Parse(font);
-			font = new FontSource(header.FamilyName(), header.StyleName(), SharedRegistry.Context(), entry);
+			OpenTypeFace header = (OpenTypeFace)XpselneTraHost.ᜀ().ᜃ().ᜀ(font);
+			font = new FontSource(header.Pen(), header.Outline(), SharedRegistry.Context(), entry);
 			fonts.Add(font);
 			index++;
 		}

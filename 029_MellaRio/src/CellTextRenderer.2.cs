@@ -8,6 +8,9 @@ internal struct CellTextRenderer
 {
     internal static int Padding = 2;
 
+    // The cell-text measuring and drawing of the second chart page renderer (AxisScale3/PageRenderer2 axes over its series list);
+    // that renderer is out of the build and no built file calls these three methods.
+#if MELLARIO_CELLTEXT_PAGERENDERER2
     internal static SizeF MeasureCellContent(Canvas context, AxisScale3 scale, SegmentCollection segments, int seriesIndex, int pointIndex, int maxWidth)
     {
         DataSeries2 series = segments.SeriesAt(seriesIndex);
@@ -449,6 +452,7 @@ internal struct CellTextRenderer
             renderer.Context().SetTextRenderingHint(savedHint);
         }
     }
+#endif
 
     internal static string FormatHorizontalAlignment(HorizontalAlignment2 alignment)
     {

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Text;
 
-internal class Hyperlink3
+internal partial class Hyperlink3
 {
 	private RecordKind2 kind;
 	private ArrayList entries;

@@ -15,11 +15,11 @@ using System.Collections;
 			}
 			// The first index in the range is the pivot. Each entry that should come before it is
 			// moved to the front, so the pivot ends up at start + moved.
-			PageRenderer2 pivot = series.Points().GetSample((int)indices[start]).GetLabel();
+			DataLabelRenderer pivot = series.Points().GetSample((int)indices[start]).GetFooterElement();
 			int moved = 0;
 			for (int index = start + 1; index <= end; index++)
 			{
-				PageRenderer2 current = series.Points().GetSample((int)indices[index]).GetLabel();
+				DataLabelRenderer current = series.Points().GetSample((int)indices[index]).GetFooterElement();
 				bool moveToFront = ascending ? current.Position < pivot.Position : current.Position > pivot.Position;
 				if (moveToFront)
 				{
@@ -95,7 +95,7 @@ using System.Collections;
 					{
 						continue;
 					}
-					if (!AreRectanglesWithinGap(points.GetSample(index).GetLabel().Bounds, points.GetSample(other).GetLabel().Bounds, gap))
+					if (!AreRectanglesWithinGap(points.GetSample(index).GetFooterElement().Bounds, points.GetSample(other).GetFooterElement().Bounds, gap))
 					{
 						continue;
 					}

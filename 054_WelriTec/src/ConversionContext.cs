@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using WelriTec;
 
-internal class ConversionContext : OwnerHolder, IEnumerable
+internal partial class ConversionContext : OwnerHolder, IEnumerable
 {
 	private List<FontInfo> fonts;
 

@@ -289,7 +289,7 @@ internal interface ITableWriter
 }
 
 // The shape a preset-geometry path is built against (062 PathBuilder/PathFill2 and the path commands ArcShape, AnchoredPoint,
-// FlagApplier): its callers read the getters as methods (S18 LXD5).
+// FlagApplier) that 062 ShapeScaler implements (as IScalableShape): its callers read the getters as methods (S18 LXD5).
 internal interface IShapeNode
 {
 	PointF Location();
@@ -299,11 +299,11 @@ internal interface IShapeNode
 	double Rotation();
 	bool IsVisible();
 	void SetVisible(bool visible);
-	PointF Hit(HitPoint point);
+	PointF Hit(GuidePoint point);
 	double Measure(NamedAction action, bool flag);
 	void Move(double x, double y);
-	PenInfo Brush();
-	PsBrush Draw(IColorMapper mapper, PathShape shape);
+	PsPen Brush();
+	PsBrush Draw(ShapeFill fill, PsPath shape);
 }
 
 internal interface ISourceProvider

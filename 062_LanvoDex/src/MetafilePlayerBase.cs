@@ -144,6 +144,11 @@ internal abstract  class MetafilePlayerBase
                 this.SetWindowExtent(scaler.Scale(this.WindowExtent));
             }
 
+            // The record players' names (062 BoundsCalculator2 WMF, EmfRecordProcessor EMF ScaleWindowExt/ScaleViewportExt) of the two extent scalings above (S18 LXD5).
+            public void ScaleWindowExtent(SizeScaler scaler) => this.SetWindowOriginFromRect(scaler);
+
+            public void ScaleViewportExtent(SizeScaler scaler) => this.SetViewportOriginFromRect(scaler);
+
             public void ModifyTransform(TransformMatrix matrix,GdiTransformMode mode)
             {
                 GdiTransformMode transformMode = mode ;

@@ -1,4 +1,4 @@
-internal class ShapeContext : IRenderContext, IListProvider, IResourceSource2
+internal class ShapeContext : IListProvider, IResourceSource2
 {
     private readonly ShapeScaler scaler;
 
@@ -36,19 +36,9 @@ internal class ShapeContext : IRenderContext, IListProvider, IResourceSource2
         return context.get_Outline();
     }
 
-    ConversionOptions IRenderContext.List()
-    {
-        return GetSource();
-    }
-
     public ResourceCacheBase List()
     {
         return colorResolver;
-    }
-
-    ResourceCacheBase IRenderContext.CreateSpan()
-    {
-        return List();
     }
 
     public IPenResolver CreateLine()

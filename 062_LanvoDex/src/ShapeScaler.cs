@@ -101,9 +101,9 @@ internal class ShapeScaler : IScalableShape
 		return this.Rotation();
 	}
 
-	public PsBrush Draw(FillFormat A_0, PsPath A_1)
+	public PsBrush Draw(ShapeFill A_0, PsPath A_1)
 	{
-		FillFormat previousFill = this.Shape().Fill;
+		ShapeFill previousFill = this.Shape().Fill;
 		PsPath previousLayout = this.Shape().Layout;
 		try
 		{

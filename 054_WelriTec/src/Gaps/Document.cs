@@ -803,6 +803,32 @@ namespace WelriTec
 
 		private readonly System.Collections.Generic.List<Paragraph> m_docObject = new System.Collections.Generic.List<Paragraph>();
 
+		/// <summary>
+		/// The proofing data of a .doc (spelling and grammar states and their tables, src/IndexTable.cs); null when
+		/// the document has none.
+		/// </summary>
+		internal IndexTable GrammarSpellingData { get; set; }
+
+		/// <summary>
+		/// Set by the package reader while it clones paragraphs whose formats are to be compared.
+		/// </summary>
+		internal bool IsCloneParagraphCheckFormat { get; set; }
+
+		/// <summary>
+		/// True while fields are being updated; the package reader turns it off while it reads field results.
+		/// </summary>
+		internal bool IsUpdatingFields { get; set; }
+
+		/// <summary>
+		/// Only the used characters of embedded fonts are saved (settings saveSubsetFonts).
+		/// </summary>
+		internal bool SaveSubsetFonts { get; set; }
+
+		/// <summary>
+		/// The document is to be opened read-only (the .doc file information's write reservation).
+		/// </summary>
+		internal bool WriteProtected { get; set; }
+
 		protected override DocumentObjectCollection CreateChildObjects()
 		{
 			m_sections = new WelriTec.Collections.SectionCollection(this);

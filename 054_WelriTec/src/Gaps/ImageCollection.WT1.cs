@@ -59,4 +59,25 @@ internal partial class ImageCollection
 	{
 		Remove(index);
 	}
+
+	// The other image renderings (_____X.cs EmbeddedImage, ccc.cs DocumentImage): the same two calls.
+	internal byte[] Resolve(byte[] data)
+	{
+		return Decompress(data);
+	}
+
+	internal byte[] ᜁ(byte[] data)
+	{
+		return Decompress(data);
+	}
+
+	internal void Release(int index)
+	{
+		Remove(index);
+	}
+
+	internal void ᜁ(int index)
+	{
+		Remove(index);
+	}
 }

@@ -164,5 +164,6 @@ global using sprḡ = global::XpsPackageReader;
 // XPSToPdfContext, XpsDrawingContext: XpsConverter's and XpsPageRenderer's names for the fixed-page drawer 062 names XPSRenderer (new XPSToPdfContext(page, loader, fixedPage), Canvas, DrawCanvas, DrawGlyphs, DrawPath3, Dispose).
 global using XPSToPdfContext = global::XPSRenderer;
 global using XpsDrawingContext = global::XPSRenderer;
-// IScaledShape: 062 PathBuilder's and AnchoredPoint's name (Scale(), Rotation(), IsVisible(), Hit, SetLocation) of the shape a preset-geometry path is built against, 062 IShapeNode (Interfaces.cs).
+// IScaledShape, IScalableShape: 062 PathBuilder's/AnchoredPoint's and ShapeScaler's (its implementer's) names (Scale(), Rotation(), IsVisible(), Hit, SetLocation, Draw) of the shape a preset-geometry path is built against, 062 IShapeNode (Interfaces.cs).
 global using IScaledShape = global::IShapeNode;
+global using IScalableShape = global::IShapeNode;

@@ -138,4 +138,17 @@ internal static class GeometryComparer
     {
         return LayoutGeometry.HasSimilarUnitSize(first, second);
     }
+
+    // 015 LayoutAligner's tests for merging lists and appending an element to a list; its 062 copy
+    // TextLayoutArranger calls OverlapsInBothAxes (element, list) and IsHorizontallyContained (list, element)
+    // at the same places.
+    internal static bool Touches(LayoutElement first, LayoutElement second)
+    {
+        return LayoutGeometry.OverlapsInBothAxes(first, second);
+    }
+
+    internal static bool CanAppend(LayoutElement list, LayoutElement element)
+    {
+        return LayoutGeometry.IsHorizontallyContained(list, element);
+    }
 }
