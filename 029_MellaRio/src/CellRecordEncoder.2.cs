@@ -289,15 +289,15 @@ internal partial class CellRecordEncoder {
         if (found) {
             sheetIndex = book.ReferenceTable.FindOrAddReference(referenceIndex, 65534, 65534);
             for (int j = 0; j < reference.Parts().Count; j++) {
-                CellRecord4 part = (CellRecord4)reference.Parts()[j];
-                if (part.Name.ToUpper() == name.ToUpper()) {
+                CellRecord3 part = (CellRecord3)reference.Parts()[j];
+                if (part.Text().ToUpper() == name.ToUpper()) {
                     nameIndex = j + 1;
                     nameFound = true;
                     break;
                 }
             }
             if (!nameFound) {
-                CellRecord4 value = new CellRecord4(reference);
+                CellRecord3 value = new CellRecord3(reference);
                 value.SetName(name, true);
                 reference.Parts().Add(value);
                 nameIndex = reference.Parts().Count;
@@ -305,7 +305,7 @@ internal partial class CellRecordEncoder {
         } else {
             reference = new ExternalReference2();
             reference.Kind(CellValueKind3.AddIn);
-            CellRecord4 value2 = new CellRecord4(reference);
+            CellRecord3 value2 = new CellRecord3(reference);
             value2.SetName(name, true);
             reference.Parts().Add(value2);
             nameIndex = 1;

@@ -267,8 +267,8 @@ internal partial class CellRecordEncoder
             {
                 for (int index = 0; index < reference.Parts().Count; index++)
                 {
-                    CellRecord4 record = (CellRecord4)reference.Parts()[index];
-                    if (record.auvw().ToUpper() == name)
+                    CellRecord3 record = (CellRecord3)reference.Parts()[index];
+                    if (record.Text().ToUpper() == name)
                     {
                         nameIndex = index;
                     }
@@ -276,8 +276,8 @@ internal partial class CellRecordEncoder
             }
             if (nameIndex == -1)
             {
-                CellRecord4 added = new CellRecord4(reference);
-                added.auvq(name);
+                CellRecord3 added = new CellRecord3(reference);
+                added.SetText(name);
                 nameIndex = reference.Parts().Add(added);
             }
         }

@@ -150,7 +150,7 @@ internal class CellValueHelpers
 			{
 				a = int.Parse(A_1);
 				e = c[a];
-				int[] l = FindSheetRange(A_0, e, e.Address, A_2, a);
+				int[] l = FindSheetRange(A_0, e, e.Address(), A_2, a);
 				if (l != null)
 				{
 					d = true;
@@ -195,7 +195,7 @@ internal class CellValueHelpers
 
 		e = new ExternalReference2();
 		e.Kind(CellValueKind3.External);
-		e.Address = A_1;
+		e.Address(A_1);
 		a = A_0.rds().Count;
 		A_0.rds().ahgc(e);
 
@@ -218,7 +218,7 @@ internal class CellValueHelpers
 		int a = 0;
 		int b = 0;
 
-		if (string.Compare(A_1.Address, A_2, true) != 0)
+		if (string.Compare(A_1.Address(), A_2, true) != 0)
 		{
 			return null;
 		}

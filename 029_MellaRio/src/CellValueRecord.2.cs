@@ -26,10 +26,10 @@ internal class CellValueRecord : PacketBase
 				return;
 			case CellValueKind3.Dde:
 			case CellValueKind3.Ole:
-				WriteString(reference.Address);
+				WriteString(reference.Address());
 				return;
 			case CellValueKind3.External:
-				WriteStringTable(reference.Address, reference.SheetNames());
+				WriteStringTable(reference.Address(), reference.SheetNames());
 				return;
 		}
 	}

@@ -754,8 +754,8 @@ internal partial class FormulaExpression : IRecordProperties
 				int num6 = -1;
 				for (int i = 0; i < reference.Parts().Count; i++)
 				{
-					CellRecord4 record = (CellRecord4)reference.Parts()[i];
-					if (record.auvw().ToUpper() == address.ToUpper())
+					CellRecord3 record = (CellRecord3)reference.Parts()[i];
+					if (record.Text().ToUpper() == address.ToUpper())
 					{
 						num6 = i;
 						break;

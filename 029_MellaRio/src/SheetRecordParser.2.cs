@@ -7,7 +7,7 @@ ExternalReference2 reference;
 int sheetCount, offset, length;
 string[] sheetNames;
 byte[] chars;
-CellRecord4 name;
+CellRecord3 name;
 int position, nameLength;
 byte[] data;
 int nameKey = 17;
@@ -29,13 +29,13 @@ reference.Kind(sheetCount == 0 ? CellValueKind3.Dde : CellValueKind3.External);
 offset = 2;
 length = System.BitConverter.ToUInt16(payload, offset);
 if(payload[offset + 2] == 1) {
-reference.Address = System.Text.Encoding.Unicode.GetString(payload, offset + 3, length * 2);
+reference.Address(System.Text.Encoding.Unicode.GetString(payload, offset + 3, length * 2));
 offset += 3 + length * 2;
 }
 else {
 chars = new byte[2 * length];
 for(int i = 0; i < length; i++) chars[2 * i] = payload[offset + 3 + i];
-reference.Address = System.Text.Encoding.Unicode.GetString(chars, 0, chars.Length);
+reference.Address(System.Text.Encoding.Unicode.GetString(chars, 0, chars.Length));
 offset += 3 + length;
 }
 if(sheetCount != 0) {
@@ -68,54 +68,54 @@ reference.SheetNames(sheetNames);
 recordId = A_0.ReadUInt16(headerBuffer);
 while(recordId == 35) {
 ReadPayload(A_0);
-name = new CellRecord4(reference);
-name.auvq(System.BitConverter.ToUInt16(payload, 0));
-name.auvs(System.BitConverter.ToInt32(payload, 2));
+name = new CellRecord3(reference);
+name.SetFlags(System.BitConverter.ToUInt16(payload, 0));
+name.SetIndex(System.BitConverter.ToInt32(payload, 2));
 position = 8;
-if(name.auvz()) {
-name.auvn = payload[position];
+if(name.IsFlagOne()) {
+name.sortOrder = payload[position];
 switch(payload[position]) {
 case 0:
-    name.auvq(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", nameKey));
+    name.SetText(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", nameKey));
     break;
 case 1:
-    name.auvq(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", nameKey));
+    name.SetText(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", nameKey));
     break;
 case 2:
-    name.auvq(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", nameKey));
+    name.SetText(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", nameKey));
     break;
 case 3:
-    name.auvq(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", nameKey));
+    name.SetText(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", nameKey));
     break;
 case 4:
-    name.auvq(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", nameKey));
+    name.SetText(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", nameKey));
     break;
 case 5:
-    name.auvq(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", nameKey));
+    name.SetText(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", nameKey));
     break;
 case 6:
-    name.auvq(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", nameKey));
+    name.SetText(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", nameKey));
     break;
 case 7:
-    name.auvq(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", nameKey));
+    name.SetText(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", nameKey));
     break;
 case 8:
-    name.auvq(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", nameKey));
+    name.SetText(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", nameKey));
     break;
 case 9:
-    name.auvq(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", nameKey));
+    name.SetText(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", nameKey));
     break;
 case 10:
-    name.auvq(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", nameKey));
+    name.SetText(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", nameKey));
     break;
 case 11:
-    name.auvq(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", nameKey));
+    name.SetText(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", nameKey));
     break;
 case 12:
-    name.auvq(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", nameKey));
+    name.SetText(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", nameKey));
     break;
 case 13:
-    name.auvq(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", nameKey));
+    name.SetText(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", nameKey));
     break;
 }
 position++;
@@ -124,19 +124,19 @@ else if(payload[7] == 0) {
 nameLength = payload[6];
 chars = new byte[2 * nameLength];
 for(int i = 0; i < nameLength; i++) chars[2 * i] = payload[8 + i];
-name.auvq(System.Text.Encoding.Unicode.GetString(chars, 0, chars.Length));
+name.SetText(System.Text.Encoding.Unicode.GetString(chars, 0, chars.Length));
 position += payload[6];
 }
 else {
-name.auvq(System.Text.Encoding.Unicode.GetString(payload, 8, payload[6] * 2));
+name.SetText(System.Text.Encoding.Unicode.GetString(payload, 8, payload[6] * 2));
 position += payload[6] * 2;
 }
 if(payload.Length - position > 0) {
 data = new byte[payload.Length - position];
 System.Array.Copy(payload, position, data, 0, data.Length);
-name.auvs(data);
+name.SetData(data);
 }
-if(reference.Kind == CellValueKind3.Dde && reference.Parts().Count == 0 && payload.Length == 9) {
+if(reference.Kind() == CellValueKind3.Dde && reference.Parts().Count == 0 && payload.Length == 9) {
 reference.Kind(CellValueKind3.Ole);
 }
 reference.Parts().Add(name);

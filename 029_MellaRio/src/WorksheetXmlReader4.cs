@@ -99,7 +99,7 @@ internal class WorksheetXmlReader4
 				reader.Skip();
 			}
 			else if (reader.LocalName == RecordTableEnumerator.b("", 8)) {
-				CellRecord4 item = ReadLinkItem(reader, reference);
+				CellRecord3 item = ReadLinkItem(reader, reference);
 				if (item != null) {
 					items.Add(item);
 				}
@@ -111,7 +111,7 @@ internal class WorksheetXmlReader4
 						reader.Read();
 						while (XmlHelper.CheckReader(reader)) {
 							if (reader.LocalName == RecordTableEnumerator.b("", 8)) {
-								CellRecord4 value = ReadLinkItem(reader, reference);
+								CellRecord3 value = ReadLinkItem(reader, reference);
 								if (value != null) {
 									items.Add(value);
 								}
@@ -170,7 +170,7 @@ internal class WorksheetXmlReader4
 				reader.Skip();
 			}
 			else if (reader.LocalName == RecordTableEnumerator.b("", 2)) {
-				CellRecord4 item = ReadLinkItem(reader, reference);
+				CellRecord3 item = ReadLinkItem(reader, reference);
 				if (item != null) {
 					items.Add(item);
 				}
@@ -182,18 +182,18 @@ internal class WorksheetXmlReader4
 		reader.ReadEndElement();
 	}
 
-	CellRecord4 ReadLinkItem(XmlTextReader reader, ExternalReference2 reference)
+	CellRecord3 ReadLinkItem(XmlTextReader reader, ExternalReference2 reference)
 	{
-		CellRecord4 item = null;
+		CellRecord3 item = null;
 		if (reader.HasAttributes) {
-			item = new CellRecord4(reference);
-			item.SetFlags((ushort)(item.GetFlags() | 16));
+			item = new CellRecord3(reference);
+			item.SetFlags((ushort)(item.Flags() | 16));
 			while (reader.MoveToNextAttribute()) {
 				if (reader.NamespaceURI != "") {
 					continue;
 				}
 				if (reader.LocalName == RecordTableEnumerator.b("", 12)) {
-					item.SetName(reader.Value);
+					item.SetText(reader.Value);
 				}
 				else if (reader.LocalName == RecordTableEnumerator.b("", 12)) {
 					item.SetAdvise(CellTokenMapper.MatchesKeyword(reader.Value));
@@ -254,7 +254,7 @@ internal class WorksheetXmlReader4
 				}
 			}
 		}
-		reference.Location = location;
+		reference.Location(location);
 	}
 
 	ArrayList ReadSheetNames(XmlTextReader reader)
@@ -288,13 +288,13 @@ internal class WorksheetXmlReader4
 				reader.Skip();
 			}
 			else if (reader.LocalName == RecordTableEnumerator.b("", 11)) {
-				CellRecord4 definedName = new CellRecord4(reference);
-				definedName.SetName(reader.GetAttribute(RecordTableEnumerator.b("", 11)));
+				CellRecord3 definedName = new CellRecord3(reference);
+				definedName.SetText(reader.GetAttribute(RecordTableEnumerator.b("", 11)));
 				string formula = reader.GetAttribute(RecordTableEnumerator.b("", 11));
 				string sheetId = reader.GetAttribute(RecordTableEnumerator.b("", 11));
 				reader.Skip();
 				if (sheetId != null) {
-					definedName.SetSheetIndex(CellTokenMapper.ParseInt32(sheetId) + 1);
+					definedName.SetIndex(CellTokenMapper.ParseInt32(sheetId) + 1);
 				}
 				if (formula != null && formula != "") {
 					definedName.SetFormula(registry.Host.GetWorkbook(), formula);

@@ -546,7 +546,7 @@ internal class BoundsCalculator2 : DrawingSessionBase
     {
         int count = reader.ReadUInt16();
         string str = reader.ReadEncodedString(count, GetRenderContext().CurrentFontObject.Encoding());
-        if (Utility.IsOdd(count))
+        if (CommonHelper.IsOdd(count))
         {
             reader.BaseStream.Position += 1L;
         }
@@ -583,7 +583,7 @@ internal class BoundsCalculator2 : DrawingSessionBase
             text = reader.ReadEncodedString(num, GetRenderContext().CurrentFontObject.Encoding());
         }
 
-        if (Utility.IsOdd(num))
+        if (CommonHelper.IsOdd(num))
         {
             reader.ReadByte();
         }

@@ -126,12 +126,12 @@ internal abstract  class MetafilePlayerBase
 
             public virtual void OffsetWindowOrigin(SizeF offset)
             {
-                this.SetWindowOrigin(Utility.AddSize(this.WindowOrigin, offset));
+                this.SetWindowOrigin(CommonHelper.AddSize(this.WindowOrigin, offset));
             }
 
             public virtual void OffsetViewportOrigin(SizeF offset)
             {
-                this.SetViewportOrigin(Utility.AddSize(this.ViewportOrigin, offset));
+                this.SetViewportOrigin(CommonHelper.AddSize(this.ViewportOrigin, offset));
             }
 
             public virtual void SetViewportOriginFromRect(SizeScaler scaler)

@@ -256,7 +256,7 @@ internal class RunProperties
 		{
 			get
 			{
-				int slot = container.TextFrame.ᜃ();
+				int slot = container.TextFrame.Indent;
 				sprᩴ segment = ring.GetSlot(slot);
 				return segment.ᜈ().properties;
 			}

@@ -263,3 +263,6 @@ global using LayerContext = global::RenderLayer;
 // its namespace by the global-namespace text-state and writer files (024 LanvoDex.2.3 ITextState, LayerPropertyProxy; 062 CanvasLayer,
 // InternalInterfaces, PageContentWriter), as 024 PageRenderer.9.2 names it through a file alias.
 global using TextRenderingMode = global::LanvoDex.Graphics.TextRenderingMode;
+// 062 EquatableKey's StringKey (the glyph-name key beside the glyph-id key IntBox) is 062 ArtifactName (EquatableKey over a name: Value,
+// Equals/GetHashCode by it; named by nothing else).
+global using StringKey = global::ArtifactName;
