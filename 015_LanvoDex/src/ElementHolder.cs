@@ -19,4 +19,6 @@ internal class ElementHolder : IProvider
         get { return this._template; }
         set { this._template = value; }
     }
+
+    ElementTemplate IProvider.Template() { return Template; }
 }

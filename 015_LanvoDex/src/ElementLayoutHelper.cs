@@ -572,7 +572,7 @@ class ElementLayoutHelper
 
         LayoutElement b = location_A.Item;
 
-        if (a.IsEnabled())
+        if (a.IsSelected())
         {
             ElementList3 aCollection = a as ElementList3;
             if (aCollection != null)

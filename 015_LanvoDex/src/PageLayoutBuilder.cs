@@ -104,7 +104,7 @@ internal class PageLayoutBuilder : ContentNode2
 					}
 
 					LayoutItem spacer = CreateItem(gapRect, IsFlipped);
-					spacer.SetSpacer(true);
+					spacer.SetMarked(true);
 					spacer.SetVisible(false);
 					ShapeWrapper2 spacerShape = new ShapeWrapper2(spacer);
 					rootItem.AddChild(spacer);
@@ -119,14 +119,14 @@ internal class PageLayoutBuilder : ContentNode2
 				ShapeWrapper2 shape = (ShapeWrapper2)location.Item;
 				// The root item is never marked as a spacer, so ordinary shapes get wrapped in an
 				// invisible item. Shapes marked as spacers are attached directly.
-				if (rootItem.IsSpacer() == shape.GetItem().IsSpacer())
+				if (rootItem.IsLeaf() == shape.Layout.IsLeaf())
 				{
 					rows.Add(this.WrapShape(shape, rootItem));
 				}
 				else
 				{
 					rows.Add(shape);
-					rootItem.AddChild(shape.GetItem());
+					rootItem.AddChild(shape.Layout);
 				}
 			}
 			else
@@ -143,7 +143,7 @@ internal class PageLayoutBuilder : ContentNode2
 	internal override void Render(SizedShape shape)
 	{
 		base.Render(shape);
-		ColorPalette2.FillRectangle(shape, Bounds(), ColorPalette2.HighlightColor);
+		ColorPalette2.FillRectangle(shape, Bounds(), ColorPalette2.RedFill);
 	}
 
 	/// <summary>
@@ -204,7 +204,7 @@ internal class PageLayoutBuilder : ContentNode2
 		ShapeWrapper2 wrapper = new ShapeWrapper2(item);
 		parentItem.AddChild(item);
 		wrapper.Add(shape);
-		item.AddChild(shape.GetItem());
+		item.AddChild(shape.Layout);
 		return wrapper;
 	}
 

@@ -137,5 +137,7 @@ internal class ParagraphSettings {
         public ElementTemplate Template {
             get { return (ElementTemplate)chain.GetNode(owner.Indent).resolver; }
         }
+
+        ElementTemplate IProvider.Template() { return Template; }
     }
 }

@@ -9,13 +9,13 @@ internal class ShapeWrapper2 : ContentNode2
     {
         layoutItem = item;
         layoutItem.SetRegion(this);
-        cachedBounds = layoutItem.Bounds;
+        cachedBounds = layoutItem.Bounds();
     }
 
     internal override void Render(SizedShape shape)
     {
         base.Render(shape);
-        PathGeometry2 path = PathGeometry2.FromRect2(Bounds);
+        PathGeometry2 path = PathGeometry2.FromRect2(Bounds());
         path.Matrix(new PenSettings(ArgbColor.ArgbMinus1146130));
         shape.AddPath(path);
     }
@@ -25,20 +25,23 @@ internal class ShapeWrapper2 : ContentNode2
         get { return layoutItem; }
     }
 
-    internal override RectangleF Bounds
+    internal override RectangleF Bounds()
     {
-        get { return layoutItem.Bounds; }
+        return layoutItem.Bounds();
     }
 
-    internal override PointF IsActive
+    internal override PointF IsEnabled()
     {
-        get { return layoutItem.Bounds.Location; }
-        set { }
+        return layoutItem.Bounds().Location;
     }
 
-    internal override bool IsVisible
+    internal override void SetPosition(PointF value)
     {
-        get { return false; }
+    }
+
+    internal override bool IsVisible()
+    {
+        return false;
     }
 
     internal RectangleF CachedBounds

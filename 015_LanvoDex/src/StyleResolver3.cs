@@ -7,7 +7,7 @@ internal class StyleResolver3 : IConjalleTroair
         this.layout = layout;
     }
 
-    public ArgbColor __n5feceb66ffc86f38d952786c(RunProperties properties)
+    public ArgbColor Convert(RunProperties properties)
     {
         return properties.Fill.__n8527a891e224136950ff32ca(layout);
     }

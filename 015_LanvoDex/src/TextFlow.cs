@@ -514,7 +514,7 @@ internal partial class TextFlow
 			{
 				LayoutElement previous = (LayoutElement)line[i - 1];
 				LayoutElement next = (LayoutElement)line[i];
-				double spacing = FloatComparer.GetSpacing(previous, next);
+				double spacing = LayoutGeometry.GetHorizontalGap(previous, next);
 				if (spacing < 1d)
 				{
 					spacings.Add(spacing);

@@ -122,7 +122,7 @@ internal partial class TextOperandParser
                 }
                 continue;
             }
-            if (text2 == PdfNamedAction.b("", 15) && !(currentEncoding is CidFont) && !(currentEncoding is NamedActionPairWriter))
+            if (text2 == PdfNamedAction.b("", 15) && !(currentEncoding is CharacterCodeTable) && !(currentEncoding is NamedActionPairWriter))
             {
                 text += A_0[i];
                 continue;

@@ -39,8 +39,8 @@ internal partial class DocumentConverter : IDisposable
 				docPicture.LoadImage(this.document.Background.ImageBytes);
 				this.document.Background.ImageRecord = this.document.Images.GetOrAddRecord(this.document.Background.ImageBytes);
 				this.document.Background.ImageRecord.SetSize(Size.Truncate(docPicture.Size));
-				this.document.Background.ImageRecord.SetFormat(docPicture.Image.RawFormat);
-				this.document.Background.ImageRecord.SetLength(this.document.Background.ImageBytes.Length);
+				this.document.Background.ImageRecord.SetImageFormat(docPicture.Image.RawFormat);
+				this.document.Background.ImageRecord.SetByteLength(this.document.Background.ImageBytes.Length);
 				return;
 			case EnumOptionValue.Picture:
 				docPicture = new DocPicture(this.document);

@@ -304,7 +304,7 @@ internal partial class DocxReader : IDisposable
             return;
         }
         background.ImageBytes = ReadImageBytes(text);
-        FieldIndexes().Add(text, background.ImageRecord.GetIndex());
+        FieldIndexes().Add(text, background.ImageRecord.GetImageIndex());
     }
 
     private IStructureDocument GetStructureBody(IDocumentObject documentObject)

@@ -239,15 +239,15 @@ internal partial class DocxReader : IDisposable
         if (NameIndexes().ContainsKey(key))
         {
             picture.SetImageRecord(document.Images.GetByIndex(NameIndexes()[key]));
-            EmbeddedImage image = picture.ImageRecord;
-            image.Offset = image.Offset + 1;
+            ImageData image = picture.ImageRecord;
+            image.SetRevision(image.GetRevision() + 1);
             return;
         }
         byte[] bytes = ReadImageData(key);
         if (bytes != null && bytes.Length > 0)
         {
             picture.LoadImage(bytes);
-            NameIndexes().Add(key, picture.ImageRecord.ImageIndex);
+            NameIndexes().Add(key, picture.ImageRecord.GetImageIndex());
         }
     }
 

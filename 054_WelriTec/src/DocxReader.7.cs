@@ -48,10 +48,10 @@ internal partial class DocxReader : IDisposable
             return;
         }
         byte[] imageBytes = this.ReadImageData(path);
-        EmbeddedImage record = new EmbeddedImage(imageBytes);
+        ImageData record = new ImageData(imageBytes);
         textBox.Format.FillEfects.ImageRecord = record;
         this.document.Images.ᜀ(record);
-        this.NameIndexes().Add(path, record.ImageIndex);
+        this.NameIndexes().Add(path, record.GetImageIndex());
     }
 
     private TextWrappingStyle ParseWrappingStyle(string value)

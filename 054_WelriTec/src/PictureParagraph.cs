@@ -16,7 +16,7 @@ internal class PictureParagraph : ParagraphBase, IPictureHolder, IDocumentObject
     #region private fields
 
     //image entries, keyed by relation id
-    Dictionary<string, DocumentImage> _entries = null;
+    Dictionary<string, ImageData> _entries = null;
 
     //xml attributes, keyed by relation id
     Dictionary<string, DictionaryEntry> _xmlAttributes = null;
@@ -111,12 +111,12 @@ internal class PictureParagraph : ParagraphBase, IPictureHolder, IDocumentObject
         set { _isHidden = value; }
     }
 
-    internal Dictionary<string, DocumentImage> Entries
+    internal Dictionary<string, ImageData> Entries
     {
         get
         {
             if (_entries == null)
-                _entries = new Dictionary<string, DocumentImage>();
+                _entries = new Dictionary<string, ImageData>();
             return _entries;
         }
     }
@@ -236,11 +236,11 @@ internal class PictureParagraph : ParagraphBase, IPictureHolder, IDocumentObject
             this.Entries.Keys.CopyTo(keys, 0);
             for (int i = 0; i < keys.Length; i++)
             {
-                DocumentImage image = this.Entries[keys[i]];
-                if (image.IsMetafile)
-                    image = doc.Images.Add(image.ImageData, true);
+                ImageData image = this.Entries[keys[i]];
+                if (image.IsStored())
+                    image = doc.Images.Add(image.imageBytes, true);
                 else
-                    image = doc.Images.Add(image.Data);
+                    image = doc.Images.Add(image.LoadBytes());
                 this.Entries[keys[i]] = image;
             }
         }

@@ -563,7 +563,7 @@ internal partial class PictureShape3 : GroupShape2
 	public PictureShape3 AddPictureWithOptions(DocPicture picture, PictureSettings settings)
 	{
 		EscherBlipRecord blip;
-		if (!picture.ImageRecord.hsa())
+		if (!picture.ImageRecord.IsStored())
 		{
 			bool isBitmap = this.IsBitmapFormat(picture.Image.RawFormat);
 			blip = new BitmapBlip(picture.ImageRecord, isBitmap, this.ownerDocument);
@@ -640,13 +640,13 @@ internal partial class PictureShape3 : GroupShape2
 			properties.hew().oxo(item);
 		}
 		properties.GetHeader().heb(properties.hew().Count);
-		if (picture.ImageRecord.hsa())
+		if (picture.ImageRecord.IsStored())
 		{
 			blip = new BlipShape(picture.ImageRecord, this.ownerDocument);
 		}
 		else
 		{
-			bool isBitmap = this.IsBitmapFormat(picture.ImageRecord.hsb());
+			bool isBitmap = this.IsBitmapFormat(picture.ImageRecord.GetImageFormat());
 			blip = new BitmapBlip(picture.ImageRecord, isBitmap, this.ownerDocument);
 		}
 		Guid guid = blip.GetPrimaryGuid();

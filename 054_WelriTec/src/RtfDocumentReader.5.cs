@@ -46,9 +46,9 @@ internal partial class RtfDocumentReader
 				WelriTec.Fields.DocPicture docPicture1 = new WelriTec.Fields.DocPicture(this.document);
 				docPicture1.LoadImage(this.document.Background.ImageBytes);
 				this.document.Background.ImageRecord = this.document.Images.frt(this.document.Background.ImageBytes);
-				this.document.Background.ImageRecord.lqk(System.Drawing.Size.Truncate(docPicture1.Size));
-				this.document.Background.ImageRecord.lqk(docPicture1.Image.RawFormat);
-				this.document.Background.ImageRecord.lqt(this.document.Background.ImageBytes.Length);
+				this.document.Background.ImageRecord.SetSize(System.Drawing.Size.Truncate(docPicture1.Size));
+				this.document.Background.ImageRecord.SetImageFormat(docPicture1.Image.RawFormat);
+				this.document.Background.ImageRecord.SetByteLength(this.document.Background.ImageBytes.Length);
 				return;
 			}
 			case LanguageId.ShadeCenter:

@@ -587,7 +587,7 @@ internal partial class ShapeContainer2 : ShapeContainer
 	public ShapeContainer2 AddPicture(DocPicture A_0, PictureProperties A_1)
 	{
 		BlipInfo x = null;
-		if (A_0.ImageRecord.gqd())
+		if (A_0.ImageRecord.IsStored())
 		{
 			x = new EmfPictureBlip(A_0.ImageRecord, this.cnz);
 		}
@@ -669,9 +669,9 @@ internal partial class ShapeContainer2 : ShapeContainer
 			spr2.gdh().lxr(record);
 		}
 		spr2.coa().gcp(spr2.gdh().Count);
-		if (!A_0.ImageRecord.gqd())
+		if (!A_0.ImageRecord.IsStored())
 		{
-			bool a_ = this.IsBitmapFormat(A_0.ImageRecord.gqe());
+			bool a_ = this.IsBitmapFormat(A_0.ImageRecord.GetImageFormat());
 			spr = new EscherPictureBlip(A_0.ImageRecord, a_, this.cnz);
 		}
 		else

@@ -44,7 +44,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
     private bool isOoxmlControl;
     private bool suppressOutput;
     private bool inWpgGroup;
-    private Dictionary<string, DocumentImage> pictures = new Dictionary<string, DocumentImage>();
+    private Dictionary<string, ImageData> pictures = new Dictionary<string, ImageData>();
     private Stack<bool> shapeRunStack = new Stack<bool>();
     private Dictionary<string, int> permissionIds = new Dictionary<string, int>();
     private List<int> cellGroupBookmarkIds = new List<int>();
@@ -1065,7 +1065,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
         }
     }
 
-    private string RegisterPicture(Dictionary<string, DocumentImage> images, DocumentImage image)
+    private string RegisterPicture(Dictionary<string, ImageData> images, ImageData image)
     {
         string id = string.Empty;
         if (!images.ContainsValue(image))

@@ -292,6 +292,8 @@ internal class DocumentRegistry
     }
 }
 
+// Another rendering of the image entry ImageData (ImageData.cs, the one built: its callers and the image store ImageCollection take that class); members map one to one (Identifier=image index, GetData=LoadBytes, Offset=revision, IsMetafile=stored).
+#if WELRITEC_EMBEDDEDIMAGE_COPY
 internal class EmbeddedImage
 {
     internal static readonly byte[] HmacKey;
@@ -520,3 +522,4 @@ internal class EmbeddedImage
         return image;
     }
 }
+#endif

@@ -4,6 +4,8 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Text;
 
+// Another rendering of the image entry ImageData (ImageData.cs, the one built: its callers and the image store ImageCollection take that class); members map one to one (ImageIndex, Data=LoadBytes, ImageData=imageBytes, PageIndex=revision, IsMetafile=stored).
+#if WELRITEC_DOCUMENTIMAGE_COPY
 internal class DocumentImage
 {
     internal static readonly byte[] HashKey;
@@ -233,6 +235,7 @@ internal class DocumentImage
         HashKey = Encoding.ASCII.GetBytes("IMAGE_HASH_KEY_PLACEHOLDER");
     }
 }
+#endif
 
 internal class MathBox : DocumentObjectFilter
 {

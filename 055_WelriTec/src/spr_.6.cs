@@ -270,7 +270,7 @@ internal partial class sprᵮ : IDisposable
 		if (array != null && array.Length > 0)
 		{
 			picture.LoadImage(array);
-			IndexCounts().Add(key, picture.ImageRecord.ImageIndex());
+			IndexCounts().Add(key, picture.ImageRecord.GetImageIndex());
 		}
 		array = null;
 	}

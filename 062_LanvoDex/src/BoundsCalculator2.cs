@@ -617,7 +617,7 @@ internal class BoundsCalculator2 : DrawingSessionBase
                 for (var i = 0; i < array.Length; i++)
                 {
                     var num = array[i];
-                    stringBuilder.Append(CodePointHelper.FromCodePoint(charMap.GetGlyph(num).GetCodePoint()));
+                    stringBuilder.Append(CodePoints.FromCodePoint(charMap.GetGlyph(num).GetCodePoint()));
                 }
 
                 return stringBuilder.ToString();

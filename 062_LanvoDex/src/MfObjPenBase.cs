@@ -4,7 +4,7 @@ using LanvoDex.Actions;
 using LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player;
 using LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player.MfObjects;
 
-internal class MfObjPenBase : MfObjBase
+internal class MfObjPenBase : IGdiObject
 {
 	private ArgbColor m_color;
 	private int m_handleNumber;
@@ -38,7 +38,7 @@ internal class MfObjPenBase : MfObjBase
 	}
 
 	//================================================================================
-	MfGdiObjectType MfObjBase.ObjectType()
+	MfGdiObjectType IGdiObject.ObjectType()
 	{
 		return MfGdiObjectType.Pen;
 	}
@@ -66,7 +66,7 @@ internal class MfObjPenBase : MfObjBase
 	}
 
 	//================================================================================
-	internal void ReadPen32(EmfReader reader)
+	internal void ReadPen32(MetafileBinaryReader reader)
 	{
 		m_handleNumber = reader.ReadInt32();
 		m_lineStyle = (GdiPenStyle) reader.ReadInt32();
@@ -77,7 +77,7 @@ internal class MfObjPenBase : MfObjBase
 	}
 
 	//================================================================================
-	internal void ReadExtendedPen(EmfReader reader)
+	internal void ReadExtendedPen(MetafileBinaryReader reader)
 	{
 		m_handleNumber = reader.ReadInt32();
 		reader.ReadInt32();
@@ -105,7 +105,7 @@ internal class MfObjPenBase : MfObjBase
 		{
 			m_penType = PenType.Brushed;
 			reader.ReadInt32();
-			m_patternBits = MfPlayerUtils.ReadEmfRecordWithPayload(reader, bitmapInfoSize, bitsSize);
+			m_patternBits = ImageFormatHelper.ReadEmfRecordWithPayload(reader, bitmapInfoSize, bitsSize);
 		}
 		UpdatePenType();
 	}

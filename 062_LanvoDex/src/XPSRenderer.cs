@@ -986,7 +986,7 @@ internal class XPSRenderer : IDisposable
         if (path.Name != null && path.Name != "" && figures.PointCount > 0)
         {
             PdfDestination destination = new PdfDestination(this.page, new PointF(figures.Points[0].X, figures.Points[0].Y));
-            PdfDictionary names = this.page.Document.Catalog.ᜉ();
+            PdfDictionary names = this.page.Document.Catalog.GetNamesDictionary();
             names.ᜀ(new sprិ(path.Name), (PdfObject)new spr᳸((sprᷦ)destination));
         }
 
@@ -1666,7 +1666,7 @@ internal class XPSRenderer : IDisposable
             if (visual.Name != null && visual.Name != "" && visualRange.PointCount > 0)
             {
                 PdfDestination destination = new PdfDestination(this.page, new PointF(visualRange.Points[0].X, visualRange.Points[0].Y));
-                PdfDictionary names = this.page.Document.Catalog.ᜉ();
+                PdfDictionary names = this.page.Document.Catalog.GetNamesDictionary();
                 names.ᜀ(new sprិ(visual.Name), (PdfObject)new spr᳸((sprᷦ)destination));
             }
         }
@@ -1793,7 +1793,7 @@ internal class XPSRenderer : IDisposable
                 Stream mStream = (MemoryStream)this.document.StreamsByName[glyphs.FontUri];
                 mStream.Position = 0;
                 mStream.Position = 0;
-                fontFamily = new PdfTrueTypeFont(mStream, fontSize, glyphs.FontUri);
+                fontFamily = new PdfTrueTypeFont(mStream, fontSize);
                 this.document.TrueTypeFonts.Add(glyphs.FontUri + fontSize, fontFamily);
                 return fontFamily;
             }
@@ -1801,7 +1801,7 @@ internal class XPSRenderer : IDisposable
             Stream fontStream = (MemoryStream)this.document.OpenFontStream(glyphs.FontUri);
             fontStream.Position = 0;
             fontStream.Position = 0;
-            fontFamily = new PdfTrueTypeFont(fontStream, fontSize, glyphs.FontUri);
+            fontFamily = new PdfTrueTypeFont(fontStream, fontSize);
             this.document.StreamsByName.Add(glyphs.FontUri, fontStream);
             this.document.TrueTypeFonts.Add(glyphs.FontUri + fontSize, fontFamily);
             return fontFamily;

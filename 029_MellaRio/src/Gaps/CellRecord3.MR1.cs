@@ -51,6 +51,27 @@ internal class CellRecord3
 		return (this.flags & 8) != 0;
 	}
 
+	// Bits of a DDE/OLE link item, as the .xlsx external-link reader sets them (advise 2, picture 4, OLE 8).
+	internal void SetAdvise(bool value)
+	{
+		this.SetFlag(2, value);
+	}
+
+	internal void SetPreferPicture(bool value)
+	{
+		this.SetFlag(4, value);
+	}
+
+	internal void SetOle(bool value)
+	{
+		this.SetFlag(8, value);
+	}
+
+	private void SetFlag(int bit, bool value)
+	{
+		this.flags = (ushort)(value ? (this.flags | bit) : (this.flags & ~bit));
+	}
+
 	internal int Index()
 	{
 		return this.index;

@@ -106,4 +106,15 @@ internal partial class Hyperlink3
 	{
 		this.ParsePathParts(out name, out path);
 	}
+
+	// The path with its directory steps encoded (those callers name the kind of path EncodingKind).
+	internal static string EscapeName(string name, ValidationType encoding)
+	{
+		return EncodeAddress(name, encoding);
+	}
+
+	internal void SetReference(string name, string[] sheetNames, ValidationType encoding)
+	{
+		this.SetAddressAndSubAddresses(name, sheetNames, encoding);
+	}
 }

@@ -129,6 +129,12 @@ namespace WelriTec.Fields
 			}
 		}
 
+		// Docx/WordML readers: a picture met again takes the stored entry (same as setting ImageRecord).
+		internal void SetImageRecord(ImageData value)
+		{
+			ImageRecord = value;
+		}
+
 		public void LoadImage(byte[] imageBytes)
 		{
 			using (MemoryStream stream = new MemoryStream(imageBytes))

@@ -60,24 +60,9 @@ internal partial class ImageCollection
 		Remove(index);
 	}
 
-	// The other image renderings (_____X.cs EmbeddedImage, ccc.cs DocumentImage): the same two calls.
-	internal byte[] Resolve(byte[] data)
+	// Picture clone (PictureParagraph): a metafile's stored bytes (compressed when the flag says so), matched among the metafiles.
+	internal ImageData Add(byte[] data, bool compressed)
 	{
-		return Decompress(data);
-	}
-
-	internal byte[] ᜁ(byte[] data)
-	{
-		return Decompress(data);
-	}
-
-	internal void Release(int index)
-	{
-		Remove(index);
-	}
-
-	internal void ᜁ(int index)
-	{
-		Remove(index);
+		return GetOrCreate(data, compressed);
 	}
 }

@@ -220,3 +220,6 @@ global using DataReader = global::BigEndianReader2;
 // 015 PdfFont2's glyph-name encoding (new FontEncoding3(this), the name -> code Hashtable of Glyph()) is the one its twin
 // DocumentFont builds the same way: 015 GlyphEncoding2 (GetNameTable).
 global using FontEncoding3 = global::GlyphEncoding2;
+// 062 XPSRenderer registers an XPS named element as a named destination: new spr᳸((sprᷦ)destination), i.e.
+// PdfReference(BrilaLioWrapper) over the PdfDestination, which implements the wrapper interface BrilaLioWrapper.
+global using sprᷦ = global::BrilaLioWrapper;

@@ -167,3 +167,5 @@ global using XpsDrawingContext = global::XPSRenderer;
 // IScaledShape, IScalableShape: 062 PathBuilder's/AnchoredPoint's and ShapeScaler's (its implementer's) names (Scale(), Rotation(), IsVisible(), Hit, SetLocation, Draw) of the shape a preset-geometry path is built against, 062 IShapeNode (Interfaces.cs).
 global using IScaledShape = global::IShapeNode;
 global using IScalableShape = global::IShapeNode;
+// GdiPenObject: the 062/024 players' name (BoundsCalculator2, RenderContext, ObjectRegistry2.2: new GdiPenObject(), ReadPen16, SetBrush, SetPenStyle, CreateNativePen) of the GDI pen object 062 MfObjPenBase; 024 GdiPenObject.cs is out (LanvoDex.D.props).
+global using GdiPenObject = global::MfObjPenBase;

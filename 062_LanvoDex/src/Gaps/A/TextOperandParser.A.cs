@@ -84,4 +84,12 @@ internal partial class TextOperandParser
     // Set by TextOperandParser.12 when the font name maps to the Wingdings fallback for a symbol font (024's copy FontCatalog.12 sets
     // isResolved2 there); no field of TextOperandParser.cs holds it.
     private bool fontResolved;
+
+    // The TJ array's number before a string (TextOperandParser.7 ProcessTextOperand sets it before the show callback and 0 after;
+    // 024's copy FontCatalog.7 calls it SetTextAdjustment): TextOperandParser.cs keeps it in scale (Scale), which
+    // TextOperandParser.6 DrawGlyphs reads (a line-break glyph is skipped while it is 0) and nothing else sets.
+    internal void SetKerning(float value)
+    {
+        Scale = value;
+    }
 }

@@ -151,4 +151,11 @@ internal static class GeometryComparer
     {
         return LayoutGeometry.IsHorizontallyContained(list, element);
     }
+
+    // 015 ElementLayoutHelper.Overlapp's test of a word against each floating element; its 062 copy
+    // LayoutArranger.AreAligned calls IsVerticallyAligned at the same place.
+    internal static bool Overlaps(LayoutElement first, LayoutElement second)
+    {
+        return LayoutGeometry.IsVerticallyAligned(first, second);
+    }
 }

@@ -25,6 +25,12 @@ internal partial class RowCollection
         return this[index];
     }
 
+    // 015 ElementLayoutHelper's name for the same step (the word next to a floating zone; LayoutArranger calls GetItemAt).
+    internal LayoutElement GetElement(int index)
+    {
+        return this[index];
+    }
+
     internal int PointCount()
     {
         return FlatCount();

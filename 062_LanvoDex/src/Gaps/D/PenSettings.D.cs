@@ -11,6 +11,11 @@ internal partial class PenSettings
 
     public void SetJoin(System.Drawing.Drawing2D.LineJoin value) { LineJoin = value; }
 
+    // 062 MfObjPenBase (the GDI pen object, EMF/WMF pen style bits) names the join and dash-style setters SetLineJoin/SetDashStyle.
+    public void SetLineJoin(System.Drawing.Drawing2D.LineJoin value) { LineJoin = value; }
+
+    public void SetDashStyle(System.Drawing.Drawing2D.DashStyle value) { DashStyle = value; }
+
     public void SetAlignment(System.Drawing.Drawing2D.PenAlignment value) { Alignment = value; }
 
     public void SetDashPattern(float[] value) { DashPattern = value; }

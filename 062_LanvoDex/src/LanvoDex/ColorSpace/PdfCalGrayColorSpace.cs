@@ -1,6 +1,5 @@
 using System;
 
-using LanvoDex.Primitives;
 using LanvoDex.Native;
 using LanvoDex.Actions;
 

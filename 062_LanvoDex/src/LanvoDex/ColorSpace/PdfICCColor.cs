@@ -1,7 +1,5 @@
 using System;
 using LanvoDex.Native;
-using LanvoDex.ComponentModel;
-using LanvoDex.Primitives;
 using LanvoDex.Actions;
 
 namespace LanvoDex.ColorSpace

@@ -1,4 +1,3 @@
-using LanvoDex.ComponentModel;
 namespace LanvoDex.ColorSpace
 {
     /// <summary>

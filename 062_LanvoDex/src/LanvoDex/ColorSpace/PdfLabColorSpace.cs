@@ -1,5 +1,4 @@
 using System;
-using LanvoDex.Primitives;
 using LanvoDex.Native;
 using LanvoDex.Actions;
 
