@@ -68,7 +68,7 @@ internal partial class ContentNode2 : LayoutElement, ILayerStateful, System.Coll
 		PointF end = new PointF(start.X + 2f, this.IsEnabled().Y);
 		PathGeometry2 path = PathGeometry2.FromLine(this.IsEnabled(), end);
 		path.Matrix(new PenSettings(ArgbColor.ArgbMinus29696));
-		shape.DrawPath(path);
+		shape.AddElement(path);
 		System.Collections.IEnumerator enumerator = this.GetEnumerator();
 		try
 		{

@@ -17,7 +17,7 @@ internal class ShapeWrapper2 : ContentNode2
         base.Render(shape);
         PathGeometry2 path = PathGeometry2.FromRect2(Bounds());
         path.Matrix(new PenSettings(ArgbColor.ArgbMinus1146130));
-        shape.AddPath(path);
+        shape.AddElement(path);
     }
 
     internal LayoutItem Layout

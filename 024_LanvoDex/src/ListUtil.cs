@@ -22,8 +22,8 @@ internal class ListUtil
             LayoutElement left = x as LayoutElement;
             LayoutElement right = y as LayoutElement;
 
-            float difference = left.__nd4735e3a265e16eee03f5971().Y -
-                  right.__nd4735e3a265e16eee03f5971().Y;
+            float difference = left.IsEnabled().Y -
+                  right.IsEnabled().Y;
 
             if (difference < 0)
             {
@@ -58,8 +58,8 @@ internal class ListUtil
             LayoutElement left = x as LayoutElement;
             LayoutElement right = y as LayoutElement;
 
-            float difference = left.__nd4735e3a265e16eee03f5971().X -
-                 right.__nd4735e3a265e16eee03f5971().X;
+            float difference = left.IsEnabled().X -
+                 right.IsEnabled().X;
 
             if (difference < 0)
             {
