@@ -117,8 +117,8 @@ internal class PageLayoutBuilder : ContentNode2
 			if (location.Item is ShapeWrapper2)
 			{
 				ShapeWrapper2 shape = (ShapeWrapper2)location.Item;
-				// The root item is never marked as a spacer, so ordinary shapes get wrapped in an
-				// invisible item. Shapes marked as spacers are attached directly.
+				// The root item takes the other orientation flag than the items made here: a shape whose
+				// item has the root's flag gets wrapped in an invisible item; others are attached directly.
 				if (rootItem.IsLeaf() == shape.Layout.IsLeaf())
 				{
 					rows.Add(this.WrapShape(shape, rootItem));

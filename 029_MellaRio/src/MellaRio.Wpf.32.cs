@@ -634,7 +634,20 @@ internal enum RecordKind2 : int
     External = 1001,
     AddIn = 1002,
     Dde = 1003,
-    Ole = 1004
+    Ole = 1004,
+    // The same kinds under the names other files give them: the .xlsx externalLink reader/writer (externalBook, ddeLink,
+    // oleLink children; WorksheetXmlReader4/SheetWriter2), and Hyperlink3's tests whose second rendering
+    // (ExternalReference2.cs) names them IsolatedRange/RelativeRange/SpecialWord/DdeLink/OleLink: the own book that the
+    // formula printer drops (IsFileLink), the add-in whose names it prints (IsUrlLink), the unset kind (IsEmpty), and
+    // the DDE/OLE links whose address is "application\u0003topic".
+    ExternalBook = External,
+    DdeLink = Dde,
+    OleLink = Ole,
+    SquareAreaBorder = Internal,
+    IntersectionAreaBorder = AddIn,
+    Border = HorizontalDpi,
+    ExternalNameBorder = Dde,
+    ExternalNameIntersectionBorder = Ole
 }
 
 /// <summary>

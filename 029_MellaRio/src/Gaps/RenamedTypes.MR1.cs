@@ -44,3 +44,5 @@ global using CopyOptions = global::PropertyBag;
 // The linked book (SUPBOOK: kind, address, sheet names, external names, cached cell blocks) that the .xlsx external-link
 // reader and the formula/name files name ExternalReference2: Hyperlink3, the one Workbook2 and WorkbookContext hold.
 global using ExternalReference2 = global::Hyperlink3;
+// The linked-book kind under the name the record/formula files give it (ExternalReference2's rendering): RecordKind2.
+global using CellValueKind3 = global::RecordKind2;
