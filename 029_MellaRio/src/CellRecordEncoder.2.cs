@@ -102,9 +102,9 @@ internal partial class CellRecordEncoder {
             return combined;
         }
         int localIndex = 0;
-        if (book.ExternalReferences != null && book.ExternalReferences.Count != 0) {
-            for (int i = 0; i < book.ExternalReferences.Count; i++) {
-                ExternalReference2 reference = book.ExternalReferences[i];
+        if (book.ExternalReferences() != null && book.ExternalReferences().Count != 0) {
+            for (int i = 0; i < book.ExternalReferences().Count; i++) {
+                ExternalReference2 reference = book.ExternalReferences()[i];
                 if (reference.IsLocal) {
                     localIndex = i;
                     break;
@@ -117,7 +117,7 @@ internal partial class CellRecordEncoder {
             int[] sheetIndices = CellValueHelpers.GetSheetIndices(book, sheetName);
             int sheetIndex = sheetIndices[0];
             if (sheetIndex == -1) {
-                sheetIndex = book.ReferenceTable.AddReference(localIndex, -1);
+                sheetIndex = book.ReferenceTable().AddReference(localIndex, -1);
             }
             byte[] result = new byte[15];
             Array.Copy(BitConverter.GetBytes((ushort)sheetIndex), 0, result, 1, 2);
@@ -273,7 +273,7 @@ internal partial class CellRecordEncoder {
         int referenceIndex = -1;
         int sheetIndex = -1;
         int nameIndex = -1;
-        RangeList references = book.ExternalReferences;
+        RangeList references = book.ExternalReferences();
         bool found = false;
         bool nameFound = false;
         ExternalReference2 reference = null;
@@ -287,7 +287,7 @@ internal partial class CellRecordEncoder {
             break;
         }
         if (found) {
-            sheetIndex = book.ReferenceTable.FindOrAddReference(referenceIndex, 65534, 65534);
+            sheetIndex = book.ReferenceTable().FindOrAddReference(referenceIndex, 65534, 65534);
             for (int j = 0; j < reference.Parts().Count; j++) {
                 CellRecord3 part = (CellRecord3)reference.Parts()[j];
                 if (part.Text().ToUpper() == name.ToUpper()) {
@@ -309,8 +309,8 @@ internal partial class CellRecordEncoder {
             value2.SetName(name, true);
             reference.Parts().Add(value2);
             nameIndex = 1;
-            book.ExternalReferences.Add(reference);
-            sheetIndex = book.ReferenceTable.AddReference((ushort)(book.ExternalReferences.Count - 1), (ushort)65534, (ushort)65534);
+            book.ExternalReferences().Add(reference);
+            sheetIndex = book.ReferenceTable().AddReference((ushort)(book.ExternalReferences().Count - 1), (ushort)65534, (ushort)65534);
         }
         byte[] array = new byte[7];
         Array.Copy(BitConverter.GetBytes((ushort)sheetIndex), 0, array, 1, 2);

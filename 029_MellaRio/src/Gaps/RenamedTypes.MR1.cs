@@ -46,3 +46,9 @@ global using CopyOptions = global::PropertyBag;
 global using ExternalReference2 = global::Hyperlink3;
 // The linked-book kind under the name the record/formula files give it (ExternalReference2's rendering): RecordKind2.
 global using CellValueKind3 = global::RecordKind2;
+// The path-step kinds of an encoded file path under the names the record, formula and link files give them: ValidationType.
+global using EncodingKind = global::ValidationType;
+global using LoadMode = global::ValidationType;
+// The list of linked books (Hyperlink3 items, Workbook2.rds()/WorkbookContext.GetExternalBooks()) under the name the
+// record, formula and package files give it: NameCollection.
+global using RangeList = global::NameCollection;

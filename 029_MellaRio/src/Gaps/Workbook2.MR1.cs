@@ -149,4 +149,21 @@ internal partial class Workbook2
     {
         return sheets.rgu();
     }
+
+    // The linked books (SUPBOOK list of Hyperlink3) that the sheet list holds, under the names the record, formula and
+    // link files give them.
+    internal NameCollection rds()
+    {
+        return sheets.GetExternalBooks();
+    }
+
+    internal NameCollection ExternalReferences()
+    {
+        return sheets.GetExternalBooks();
+    }
+
+    internal NameCollection GetExternalReferences()
+    {
+        return sheets.GetExternalBooks();
+    }
 }
