@@ -5,7 +5,7 @@ internal class ContentAdapter : LineBreakToken, IDataSource
 {
 	public ContentAdapter(MetafileHandlerDefaults defaults, IResourceProvider resourceProvider)
 	{
-		this.contentSource = new ContentSource(defaults.__n4e07408562bedb8b60ce05c1(), resourceProvider);
+		this.contentSource = new ContentSource(defaults.GetRunProperties(), resourceProvider);
 	}
 
 	IPageResources IDataSource.Data()

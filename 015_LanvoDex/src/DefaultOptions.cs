@@ -3,17 +3,17 @@ using LanvoDex.General.Paper.Base;
 
 internal class DefaultOptions : IWarningReporter
 {
-    public static readonly DefaultOptions Instance = new DefaultOptions();
+    public static readonly DefaultOptions WarningReporter = new DefaultOptions();
 
     private DefaultOptions()
     {
     }
 
-    public void Warning(WarningTypeCore warning, WarningSourceCore source, string message)
+    public void Warn(WarningTypeCore warning, WarningSourceCore source, string message)
     {
     }
 
-    public void Warning(WarningTypeCore warning, WarningSourceCore source, string message, object warningContext)
+    public void Warn(WarningTypeCore warning, WarningSourceCore source, string message, object warningContext)
     {
     }
 }

@@ -6,22 +6,22 @@ internal class ElementCollection2 : ElementCollectionBase
 {
     private readonly IDataSource[] sources;
 
-    private readonly TextStyleAdapter textStyle;
+    private readonly TextFormatAdapter textStyle;
 
     public ElementCollection2(ChartSection section, IResourceProvider resources)
     {
-        textStyle = new TextStyleAdapter(section.Properties());
+        textStyle = new TextFormatAdapter(section.Properties);
         sources = BuildSources(section, resources);
     }
 
     [SpecialName]
-    public IDataSource[] Elements()
+    public IDataSource[] ContentBlocks()
     {
         return sources;
     }
 
     [SpecialName]
-    public ITextLayout TextLayout()
+    public ITextLayout Style()
     {
         return textStyle;
     }
@@ -29,7 +29,7 @@ internal class ElementCollection2 : ElementCollectionBase
     private static IDataSource[] BuildSources(ChartSection section, IResourceProvider resources)
     {
         ArrayList arrayList = new ArrayList();
-        IEnumerator enumerator = section.Children().GetEnumerator();
+        IEnumerator enumerator = section.Children.GetEnumerator();
         try
         {
             while (enumerator.MoveNext())

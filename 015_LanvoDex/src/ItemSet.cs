@@ -4,7 +4,7 @@ internal class ItemSet: IContainerInfo
 {
     public ItemSet(ElementContainer A_0, IResourceProvider A_1)
     {
-        this.anchor = new ItemAdapter(A_0.GetFactory());
+        this.anchor = new TextAnchorAdapter(A_0.GetFactory());
         this.elements = CreateElements(A_0, A_1);
     }
 
@@ -13,7 +13,7 @@ internal class ItemSet: IContainerInfo
         return this.elements;
     }
 
-    public ITextAnchor GetAnchor()
+    public ITextAnchor Anchor()
     {
         return this.anchor;
     }
@@ -29,5 +29,5 @@ internal class ItemSet: IContainerInfo
     }
 
     private readonly ElementCollectionBase[] elements;
-    private readonly ItemAdapter anchor;
+    private readonly TextAnchorAdapter anchor;
 }

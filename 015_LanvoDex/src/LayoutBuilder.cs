@@ -7,14 +7,14 @@ using LanvoDex.General.Paper.Drawing.Rendering.Dml;
 
 internal class LayoutBuilder
 {
-    private readonly TextLayouter layouter;
+    private readonly TextLayoutRenderer layouter;
     private readonly SessionAdapter session;
     private System.Drawing.RectangleF bounds;
     private ElementContainer container;
     public LayoutBuilder(SessionAdapter session)
     {
         this.session = session;
-        layouter = new TextLayouter();
+        layouter = new TextLayoutRenderer();
     }
 
     private bool IsVertical()
@@ -28,14 +28,14 @@ internal class LayoutBuilder
 
 	private bool IsVerticalClockwise()
 	{
-        return container.GetFactory().VerticalType() == LanvoDex.General.Paper.Drawing.Rendering.Dml.Text.DmlTextVerticalType.EastAsianVertical ||
-               container.GetFactory().VerticalType() == LanvoDex.General.Paper.Drawing.Rendering.Dml.Text.DmlTextVerticalType.Vertical ||
-               container.GetFactory().VerticalType() == LanvoDex.General.Paper.Drawing.Rendering.Dml.Text.DmlTextVerticalType.MongolianVertical;
+        return container.GetFactory().TextDirection() == LanvoDex.General.Paper.Drawing.Rendering.Dml.Text.DmlTextVerticalType.EastAsianVertical ||
+               container.GetFactory().TextDirection() == LanvoDex.General.Paper.Drawing.Rendering.Dml.Text.DmlTextVerticalType.Vertical ||
+               container.GetFactory().TextDirection() == LanvoDex.General.Paper.Drawing.Rendering.Dml.Text.DmlTextVerticalType.MongolianVertical;
 	}
 
     private bool IsVertical270()
     {
-        return container.GetFactory().VerticalType() == LanvoDex.General.Paper.Drawing.Rendering.Dml.Text.DmlTextVerticalType.Vertical270;
+        return container.GetFactory().TextDirection() == LanvoDex.General.Paper.Drawing.Rendering.Dml.Text.DmlTextVerticalType.Vertical270;
 	}
 
 	public void Setup(ElementContainer container, System.Drawing.RectangleF area)
@@ -55,7 +55,7 @@ internal class LayoutBuilder
 
     private RectangleF GetTextBounds(RectangleF area)
 	{
-        RectangleF rect = container.GetFactory().BodyInsets().Apply(area);
+        RectangleF rect = container.GetFactory().Insets().Apply(area);
         if (IsVertical())
         {
             rect = new RectangleF(rect.X, rect.Y, rect.Height, rect.Width);
@@ -76,12 +76,12 @@ internal class LayoutBuilder
                 offsetX = bounds.Height;
                 offsetY = 0f;
             }
-            element.Effect().RotateAt(angle, new PointF(bounds.X, bounds.Y), MatrixOrder.Append);
-            element.Effect().Translate(offsetX, offsetY, MatrixOrder.Append);
+            element.Effect.RotateAt(angle, new PointF(bounds.X, bounds.Y), MatrixOrder.Append);
+            element.Effect.Translate(offsetX, offsetY, MatrixOrder.Append);
         }
-        if (container.GetFactory().Transform().Rotation() != 0)
+        if (container.GetFactory().Style().Degrees != 0)
         {
-            element.Effect().RotateAt((float)container.GetFactory().Transform().Rotation(), new PointF(bounds.X + bounds.Width / 2f, bounds.Y + bounds.Height / 2f), MatrixOrder.Append);
+            element.Effect.RotateAt((float)container.GetFactory().Style().Degrees, new PointF(bounds.X + bounds.Width / 2f, bounds.Y + bounds.Height / 2f), MatrixOrder.Append);
         }
     }
 }

@@ -269,10 +269,10 @@ internal class MetafilePlayer2 : CaptureBase {
     }
     private void ReportLayoutWarning(GdiWmfRecordType recordType) {
         var name = MetafileRecordNames.GetWmfRecordName(recordType);
-        GetSurface().__n5feceb66ffc86f38d952786c(WarningTypeCore.Layout, WarningSourceCore.Metafile, PdfNamedAction.b("", 9), name);
+        GetSurface().Warn(WarningTypeCore.Layout, WarningSourceCore.Metafile, PdfNamedAction.b("", 9), name);
     }
     private void ReportUnsupportedRecord(GdiWmfRecordType recordType) {
-        GetSurface().__n5feceb66ffc86f38d952786c(WarningTypeCore.MainContent, WarningSourceCore.Metafile, PdfNamedAction.b("", 1), (int)recordType);
+        GetSurface().Warn(WarningTypeCore.MainContent, WarningSourceCore.Metafile, PdfNamedAction.b("", 1), (int)recordType);
     }
     private void FillRegion() {
         var regionIndex = reader.ReadUInt16();
@@ -541,7 +541,7 @@ internal class MetafilePlayer2 : CaptureBase {
         }
     }
     private void ReportUnsupportedRasterOperation(GdiTernaryRasterOperation operation) {
-        GetSurface().__n5feceb66ffc86f38d952786c(WarningTypeCore.MainContent, WarningSourceCore.Metafile, PdfNamedAction.b("", 8), MetafileRecordNames.GetTernaryRasterOperationName(operation));
+        GetSurface().Warn(WarningTypeCore.MainContent, WarningSourceCore.Metafile, PdfNamedAction.b("", 8), MetafileRecordNames.GetTernaryRasterOperationName(operation));
         GetHost().IsHidden = true;
     }
     private void Escape() {

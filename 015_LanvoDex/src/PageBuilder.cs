@@ -8,14 +8,14 @@ internal class PageBuilder
     {
         foreach (PageCanvas brick in items)
         {
-            LayoutBuilder layout = ElementFactory2.CreateLayout(brick, context.GetSettings());
+            PageLayoutBuilder layout = ElementFactory2.CreateLayout(brick, context.GetSettings());
             DrawElement(layout, brick, 1);
         }
     }
 
     private void DrawElement(LayoutElement element, PageCanvas page, int index)
     {
-        LayoutBuilder root = element as LayoutBuilder;
+        PageLayoutBuilder root = element as PageLayoutBuilder;
         if (root == null)
         {
             return;

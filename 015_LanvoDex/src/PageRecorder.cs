@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 
-class PageRecorder : IVisitable, IDisposable
+partial class PageRecorder : IVisitable, IDisposable
 {
     public PageRecorder(): this(null)
     {

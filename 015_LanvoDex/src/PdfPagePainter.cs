@@ -509,7 +509,7 @@ internal class PdfPagePainter : Dispatcher
 	#region ILogger-like Methods
 	private void NotImplemented(WarningTypeCore warningType, string details, string issueDesc)
 	{
-		warningReporter.Log(warningType, WarningSourceCore.Image, details, issueDesc);
+		warningReporter.Warn(warningType, WarningSourceCore.Image, details, issueDesc);
 	}
 	#endregion
 }

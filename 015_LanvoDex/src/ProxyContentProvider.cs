@@ -4,25 +4,19 @@ internal class ProxyContentProvider : ILabeledItem
 
     private readonly TitledReportController controller;
 
-    IPageResources IDataSource.Data
+    IPageResources IDataSource.Data()
     {
-        get
-        {
-            return content;
-        }
+        return content;
     }
 
-    string ILabeledItem.Label
+    string ILabeledItem.Label()
     {
-        get
-        {
-            return controller.GetTitle();
-        }
+        return controller.GetTitle();
     }
 
     public ProxyContentProvider(TitledReportController controller, IResourceProvider resources)
     {
         this.controller = controller;
-        content = new ContentSource(controller.__n4e07408562bedb8b60ce05c1(), resources);
+        content = new ContentSource(controller.GetRunProperties(), resources);
     }
 }

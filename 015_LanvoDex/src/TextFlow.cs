@@ -343,15 +343,15 @@ internal partial class TextFlow
 		bool merged = false;
 		if (mergeFigures)
 		{
-			Figure last = currentLine[currentLine.Count - 1] as Figure;
-			Figure figure = element as Figure;
+			PageElementSequence last = currentLine[currentLine.Count - 1] as PageElementSequence;
+			PageElementSequence figure = element as PageElementSequence;
 			if (last != null && figure != null)
 			{
 				merged = TryMerge(last, figure);
 			}
 			if (merged)
 			{
-				figure.Release();
+				figure.Clear();
 			}
 		}
 		if (!merged)
@@ -389,19 +389,19 @@ internal partial class TextFlow
 		return area.Contains(inner);
 	}
 
-	private bool TryMerge(Figure first, Figure second)
+	private bool TryMerge(PageElementSequence first, PageElementSequence second)
 	{
-		if (!AreEquivalent(first.GetFontMetrics(), second.GetFontMetrics()))
+		if (!AreEquivalent(first.Font, second.Font))
 		{
 			return false;
 		}
 		RectangleF secondBounds = second.Bounds();
-		if (!(secondBounds.Left - first.Bounds().Right < FloatComparer.GetGapThreshold(first.GetFontMetrics())))
+		if (!(secondBounds.Left - first.Bounds().Right < FloatComparer.GetGapThreshold(first.Font)))
 		{
 			return false;
 		}
-		if (ContainsWithMargin(first.Bounds(), second.Bounds(), first.GetFontMetrics())
-			&& !ContainsWithMargin(second.Bounds(), first.Bounds(), first.GetFontMetrics()))
+		if (ContainsWithMargin(first.Bounds(), second.Bounds(), first.Font)
+			&& !ContainsWithMargin(second.Bounds(), first.Bounds(), first.Font))
 		{
 			return false;
 		}

@@ -207,11 +207,13 @@ internal interface IResourceExporter
     string ExportData(byte[] data, string name);
     string ExportName(byte[] data, string name);
 }
+// The session resources of the shape text layout as its one implementer 015 SessionAdapter and its readers (ItemSet, ContentSource) name them:
+// the font cache, the document loader (images) and the run colour converter (S18 LXC6; were Fonts/Images/Colors, called by nothing).
 internal interface IResourceProvider
 {
-    FontCollection Fonts();
-    ImageCollection Images();
-    ColorCollection Colors();
+    ResourceCacheBase GetLoader();
+    IDocumentLoader GetDocumentLoader();
+    IConjalleTroair GetCache();
 }
 [System.CLSCompliant(false)]
 internal struct NativeHandleInfo

@@ -27,12 +27,12 @@ internal class CellLayout
         sheet = drawing;
         this.index = index;
         this.name = name;
-        ScaleMode mode = drawing.State;
-        if (sheet.Mode == ShapeKind.Group)
+        ScaleMode mode = drawing.State();
+        if (sheet.Mode() == ShapeKind.Group)
         {
             Items = new ArrayList();
         }
-        if (sheet.IsNestedShape)
+        if (sheet.IsNestedShape())
         {
             return;
         }
@@ -41,31 +41,31 @@ internal class CellLayout
             case ScaleMode.MoveAndSize:
                 left = drawing.GetWidthPoints();
                 top = drawing.GetHeightPoints();
-                drawing.State = ScaleMode.FreeFloating;
-                firstRow = drawing.Left;
-                firstColumn = drawing.Top;
+                drawing.State(ScaleMode.FreeFloating);
+                firstRow = drawing.Left();
+                firstColumn = drawing.Top();
                 width = Math.Round((double)(drawing.GetRowOffset() * 72f / drawing.GetColumnInfo().Dpi), 2);
                 height = Math.Round((double)(drawing.GetColumnOffset() * 72f / drawing.GetColumnInfo().Dpi), 2);
-                columnOffset = drawing.Extent;
+                columnOffset = drawing.Extent();
                 rowOffset = drawing.GetLeftEdge();
-                drawing.State = mode;
+                drawing.State(mode);
                 break;
             case ScaleMode.Move:
-                firstRow = drawing.Left;
-                firstColumn = drawing.Top;
+                firstRow = drawing.Left();
+                firstColumn = drawing.Top();
                 width = Math.Round((double)(drawing.GetRowOffset() * 72f / drawing.GetColumnInfo().Dpi), 2);
                 height = Math.Round((double)(drawing.GetColumnOffset() * 72f / drawing.GetColumnInfo().Dpi), 2);
                 left = drawing.GetWidthPoints();
                 top = drawing.GetHeightPoints();
-                columnOffset = drawing.Extent;
+                columnOffset = drawing.Extent();
                 rowOffset = drawing.GetLeftEdge();
                 break;
             case ScaleMode.FreeFloating:
-                firstRow = drawing.Left;
-                firstColumn = drawing.Top;
+                firstRow = drawing.Left();
+                firstColumn = drawing.Top();
                 width = Math.Round((double)(drawing.GetRowOffset() * 72f / drawing.GetColumnInfo().Dpi), 2);
                 height = Math.Round((double)(drawing.GetColumnOffset() * 72f / drawing.GetColumnInfo().Dpi), 2);
-                columnOffset = drawing.Extent;
+                columnOffset = drawing.Extent();
                 rowOffset = drawing.GetLeftEdge();
                 left = drawing.GetWidthPoints();
                 top = drawing.GetHeightPoints();
@@ -81,60 +81,44 @@ internal class CellLayout
         }
     }
 
-    public double Width
+    public double Width()
     {
-        get
-        {
-            return width;
-        }
-        set
-        {
-            width = value;
-        }
+        return width;
     }
 
-    public double Height
+    public void Width(double value)
     {
-        get
-        {
-            return height;
-        }
-        set
-        {
-            height = value;
-        }
+        width = value;
     }
 
-    public int FirstRow
+    public double Height()
     {
-        get
-        {
-            return firstRow;
-        }
+        return height;
     }
 
-    public int ColumnOffset
+    public void Height(double value)
     {
-        get
-        {
-            return columnOffset;
-        }
+        height = value;
     }
 
-    public int FirstColumn
+    public int FirstRow()
     {
-        get
-        {
-            return firstColumn;
-        }
+        return firstRow;
     }
 
-    public int RowOffset
+    public int ColumnOffset()
     {
-        get
-        {
-            return rowOffset;
-        }
+        return columnOffset;
+    }
+
+    public int FirstColumn()
+    {
+        return firstColumn;
+    }
+
+    public int RowOffset()
+    {
+        return rowOffset;
     }
 
     public void SetBounds(int columnOffset, int firstRow, int firstColumn, int rowOffset)
@@ -145,28 +129,24 @@ internal class CellLayout
         this.rowOffset = rowOffset;
     }
 
-    public double Left
+    public double Left()
     {
-        get
-        {
-            return left;
-        }
-        set
-        {
-            left = value;
-        }
+        return left;
     }
 
-    public double Top
+    public void Left(double value)
     {
-        get
-        {
-            return top;
-        }
-        set
-        {
-            top = value;
-        }
+        left = value;
+    }
+
+    public double Top()
+    {
+        return top;
+    }
+
+    public void Top(double value)
+    {
+        top = value;
     }
 
     public int TopInPixels
@@ -187,7 +167,7 @@ internal class CellLayout
 
     internal string GetDisplayText()
     {
-        ShapeKind kind = sheet.Mode;
+        ShapeKind kind = sheet.Mode();
         if (kind == ShapeKind.TextBox)
         {
             if (!sheet.HasExtraData)
@@ -217,7 +197,7 @@ internal class CellLayout
     internal string GetQualifiedName()
     {
         string suffix = sheet.GetSheetLayout().RowCount + "" + index;
-        ShapeKind kind = sheet.Mode;
+        ShapeKind kind = sheet.Mode();
         if (kind == ShapeKind.TextBox || kind == ShapeKind.Comment)
         {
             return "" + suffix;
@@ -238,27 +218,27 @@ internal class CellLayout
 
     internal string GetRawValue()
     {
-        ShapeKind kind = sheet.Mode;
+        ShapeKind kind = sheet.Mode();
         if ((int)kind > (int)ShapeKind.Comment)
         {
             if (kind == ShapeKind.CheckBox)
             {
-                return ((VisibilityController)(object)sheet).Title;
+                return ((VisibilityController)(object)sheet).Title();
             }
             if (kind == ShapeKind.Button)
             {
-                return ((PageView2)(object)sheet).Title;
+                return ((PageView2)(object)sheet).Title();
             }
             return null;
         }
         if (kind == ShapeKind.TextBox)
         {
             RangeSegmenter segmenter = ((WorksheetAccessor)(object)sheet).GetProps();
-            return segmenter.Text;
+            return segmenter.Text();
         }
         if (kind == ShapeKind.Comment)
         {
-            string title = ((SheetRecord3)(object)sheet).Title;
+            string title = ((SheetRecord3)(object)sheet).Title();
             return title;
         }
         return null;
@@ -266,30 +246,24 @@ internal class CellLayout
 
     internal string GetCellText()
     {
-        ShapeKind kind = sheet.Mode;
+        ShapeKind kind = sheet.Mode();
         switch (kind)
         {
             case ShapeKind.CheckBox:
-                return ((VisibilityController)(object)sheet).Title;
+                return ((VisibilityController)(object)sheet).Title();
             case ShapeKind.ComboBox:
-                return ((DataItem)(object)sheet).Title;
+                return ((DataItem)(object)sheet).Title();
         }
         return "";
     }
 
-    internal ShapeKind Kind
+    internal ShapeKind Kind()
     {
-        get
-        {
-            return sheet.Mode;
-        }
+        return sheet.Mode();
     }
 
-    internal DrawingObject Sheet
+    internal DrawingObject Sheet()
     {
-        get
-        {
-            return sheet;
-        }
+        return sheet;
     }
 }

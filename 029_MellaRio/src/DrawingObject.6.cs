@@ -363,7 +363,7 @@ internal partial class DrawingObject
 		{
 			// This is true only for a chart that is the sheet's first drawing on a chart-type
 			// sheet.
-			if (Mode != ShapeKind.Chart)
+			if (Mode() != ShapeKind.Chart)
 			{
 				return false;
 			}

@@ -164,31 +164,34 @@ internal enum CellType3
 }
 
 /// <summary>
-/// Values are not contiguous (10, 13 and others are absent), so the enum cannot be used as a dense
+/// Values are not contiguous (10 and others are absent), so the enum cannot be used as a dense
 /// array index.
 /// </summary>
+// The drawing object type (the OBJ record's object type codes: 0 group, 1 line, ... 11 check box, 18 list box, 25 note);
+// members named as the callers name them (session 18, MR2e). EditBox = 13 from the file-format spec.
 internal enum ShapeKind
 {
-    Above = 0,
-    Left = 1,
-    Right = 2,
-    Below = 3,
-    Kind4 = 4,
-    Kind5 = 5,
-    Kind6 = 6,
-    Kind7 = 7,
-    BelowLeft = 8,
-    BelowRight = 9,
-    Kind11 = 11,
-    Kind12 = 12,
-    Kind14 = 14,
+    Group = 0,
+    Line = 1,
+    Rectangle = 2,
+    Oval = 3,
+    Arc = 4,
+    Chart = 5,
+    TextBox = 6,
+    Button = 7,
+    Picture = 8,
+    Polygon = 9,
+    CheckBox = 11,
+    OptionButton = 12,
+    EditBox = 13,
+    Label = 14,
     Kind15 = 15,
-    Kind16 = 16,
-    AboveLeft = 17,
-    AboveRight = 18,
-    Center = 19,
-    Kind20 = 20,
-    Kind25 = 25,
+    Spinner = 16,
+    ScrollBar = 17,
+    ListBox = 18,
+    GroupBox = 19,
+    DropDown = 20,
+    Comment = 25,
     Kind24 = 24,
     Kind30 = 30,
     Kind29 = 29

@@ -119,11 +119,11 @@ internal class RangeSegmenter
             this.range = new FontInfo2(this.Context, null, true);
             if (this.owner != null)
             {
-                if (this.owner.Mode == ShapeKind.Comment || this.owner.Mode == ShapeKind.CheckBox)
+                if (this.owner.Mode() == ShapeKind.Comment || this.owner.Mode() == ShapeKind.CheckBox)
                 {
                     this.range.SetNameMode(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), default(ConnectorKind2));
                     this.range.SetIntegerSize(8);
-                    if (this.owner.Mode == ShapeKind.Comment)
+                    if (this.owner.Mode() == ShapeKind.Comment)
                     {
                         this.range.SetIsBold(true);
                     }

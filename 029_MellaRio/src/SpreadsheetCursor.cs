@@ -2,6 +2,9 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
+// SpreadsheetCursor: a chart element cursor over the ChartData chart model (out of the build with it); no built file names it.
+// ColorStop and HatchFill below are built.
+#if MELLARIO_SPREADSHEETCURSOR_CHARTDATA
 internal class SpreadsheetCursor : CacheBase
 {
     private CellLayout layout;
@@ -149,6 +152,7 @@ internal class SpreadsheetCursor : CacheBase
         this.disposed = true;
     }
 }
+#endif
 
 internal class ColorStop : GradientStop2
 {

@@ -166,7 +166,7 @@ internal class CellRangeCollection2 : System.Collections.CollectionBase
         ShapeCollection shapes = this.worksheet.Sorting();
         for (int i = shapes.Count - 1; i >= 0; i--)
         {
-            if (shapes[i].Mode == ShapeKind.Comment)
+            if (shapes[i].Mode() == ShapeKind.Comment)
             {
                 shapes.RemoveAt(i);
             }

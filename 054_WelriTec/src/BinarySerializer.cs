@@ -68,7 +68,7 @@ internal class BinarySerializer : AttributeMap
             Record2 record = (Record2)this.qce(i);
             if (record.IsEnabled())
             {
-                ((SizedRecord)record).__n5feceb66ffc86f38d952786c(reader);
+                ((SizedRecord)record).Read(reader);
             }
         }
     }
@@ -180,7 +180,7 @@ internal class BinarySerializer : AttributeMap
             Record2 record = (Record2)this.qce(i);
             if (record.IsEnabled())
             {
-                ((SizedRecord)record).__n5feceb66ffc86f38d952786c(writer);
+                ((SizedRecord)record).Write(writer);
             }
         }
 

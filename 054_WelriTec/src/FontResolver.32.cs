@@ -163,7 +163,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 		if (!refSavedObj.GetTarget().StartsWith(BookmarkStart.bookmarkName))
 			return;
 		int level = pp.Format.OutlineLevelEx;
-		pp.Document.TOC.IncreaseBookmarkCount();
+		pp.Document.TOC.UpdateLevels();
 		refSavedObj.SetText(pp.Text);
 		if (pp.Document.TOC.TOCLevels.Contains(level))
 			refSavedObj.SetLevel(level);

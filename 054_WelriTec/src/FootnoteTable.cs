@@ -23,7 +23,7 @@ internal class FootnoteTable
 		bool num = type == FootnoteType.Footnote;
 		EntryCollection fileSpecialCharactersEnd = references;
 		BinaryReader reader = stream;
-		int refTableOffset;
+		IntPairRecord2 refTableOffset;
 		if (num)
 		{
 			refTableOffset = fib.rdk.ody;
@@ -35,7 +35,7 @@ internal class FootnoteTable
 		fileSpecialCharactersEnd.dnl(reader, refTableOffset);
 		DefaultRecord footnoteReferenceCharacterPositions = positions;
 		BinaryReader reader2 = stream;
-		int refTableOffset2 = (num ? fib.rdk.odz : fib.rdk.ofr);
+		IntPairRecord2 refTableOffset2 = (num ? fib.rdk.odz : fib.rdk.ofr);
 		footnoteReferenceCharacterPositions.dnl(reader2, refTableOffset2);
 	}
 
@@ -69,14 +69,14 @@ internal class FootnoteTable
 		{
 			return null;
 		}
-		return new NoteReference(positions.dnf(num), positions.dnf(num + 1), references.adrl(num).adrn);
+		return new NoteReference(positions.dnf(num), positions.dnf(num + 1), references[num].Value);
 	}
 
 	internal void SetAutoNumbered(int cp, bool automatic)
 	{
 		references.dmz(cp, new FlagRecord
 		{
-			adrn = automatic
+			Value = automatic
 		});
 	}
 

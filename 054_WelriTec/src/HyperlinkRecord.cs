@@ -6,7 +6,7 @@ using WelriTec.Fields.Shape;
 /// <summary>
 /// Hyperlink record.
 /// </summary>
-internal class HyperlinkRecord : RecordBase
+internal class HyperlinkRecord : SizedRecord
 {
     internal HyperlinkRecord(int index, int size) : base(index, size)
     {
@@ -17,14 +17,14 @@ internal class HyperlinkRecord : RecordBase
         this.address = address;
         this.location = location;
         this.frameName = frameName;
-        base.ghc(this.CalculateSize());
+        base.SetSize(this.CalculateSize());
     }
 
     private int CalculateSize()
     {
         MemoryStream output = new MemoryStream();
         BinaryWriter writer = new BinaryWriter(output);
-        this.__n5feceb66ffc86f38d952786c(writer);
+        this.Write(writer);
         return (int) output.Position;
     }
 
@@ -37,14 +37,14 @@ internal class HyperlinkRecord : RecordBase
         }
         finally
         {
-            int right = startPosition + base.ghb();
+            int right = startPosition + base.Size();
             reader.BaseStream.Position = right;
         }
     }
 
     private void ReadContent(BinaryReader reader)
     {
-        if (base.ghb() == 0)
+        if (base.Size() == 0)
         {
             return;
         }

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.IO;
 
-internal class IdListRecord : RecordBase
+internal class IdListRecord : ShapeRecordBase
 {
     private readonly ArrayList values = new ArrayList();
 
@@ -18,7 +18,7 @@ internal class IdListRecord : RecordBase
         values.Add(value);
     }
 
-    protected override void Read(string name, BinaryReader reader)
+    protected override void ReadText(string name, BinaryReader reader)
     {
         reader.ReadUInt16();
         int item = reader.ReadInt32();
@@ -26,21 +26,21 @@ internal class IdListRecord : RecordBase
         reader.ReadInt32();
     }
 
-    protected override int Count()
+    protected override int GetSize()
     {
         return values.Count;
     }
 
-    protected override int RecordTypeCode()
+    protected override int GetCount()
     {
         return 10;
     }
 
-    protected override void Write(BinaryWriter writer)
+    protected override void WriteBody(BinaryWriter writer)
     {
         foreach (int item in values)
         {
-            WriteHeader("", writer);
+            WriteText("", writer);
             writer.Write((short)256);
             writer.Write(item);
             writer.Write(-1);

@@ -222,7 +222,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 			return;
 		}
 		int outlineLevelEx = paragraph.Format.OutlineLevelEx;
-		paragraph.Document.TOC.ndm();
+		paragraph.Document.TOC.UpdateLevels();
 		entry.Language = paragraph.Text;
 		if (paragraph.Document.TOC.TOCLevels.Contains(outlineLevelEx))
 		{

@@ -1,7 +1,7 @@
 using System.IO;
 using WelriTec.Documents.Converters.BinaryDoc.Shapes;
 
-internal class RawBytesRecord : RecordBase
+internal class RawBytesRecord : SizedRecord
 {
     #region Constructors
     internal RawBytesRecord(int sprmId, int opType)
@@ -18,7 +18,7 @@ internal class RawBytesRecord : RecordBase
 
     internal override void Read(BinaryReader reader)
     {
-        data = reader.ReadBytes(ᜊ());
+        data = reader.ReadBytes(Size());
     }
 
     internal override void Write(BinaryWriter writer)

@@ -1,5 +1,5 @@
 using System.IO;
-internal class RawRecord : RecordBase
+internal class RawRecord : SizedRecord
 {
 	private byte[] data;
 
@@ -14,12 +14,12 @@ internal class RawRecord : RecordBase
 		this.data = data;
 	}
 
-	internal override void ReadFrom(BinaryReader reader)
+	internal override void Read(BinaryReader reader)
 	{
-		data = reader.ReadBytes(ᜊ());
+		data = reader.ReadBytes(Size());
 	}
 
-	internal override void WriteTo(BinaryWriter writer)
+	internal override void Write(BinaryWriter writer)
 	{
 		writer.Write(data);
 	}

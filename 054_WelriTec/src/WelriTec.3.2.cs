@@ -124,7 +124,7 @@ internal partial class spr᪺ : ck, System.IDisposable {
                 return;
             }
             int rawOutlineLevel = paragraph.Format.OutlineLevelEx;
-            paragraph.Document.TOC.ndr();
+            paragraph.Document.TOC.UpdateLevels();
             link.ᜂ(paragraph.Text);
             if (paragraph.Document.TOC.TOCLevels.Contains(rawOutlineLevel)) {
                 link.ᜂ(rawOutlineLevel);

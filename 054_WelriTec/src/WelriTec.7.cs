@@ -404,6 +404,7 @@ internal class DifatTable {
     }
 }
 
+#if WELRITEC_WELRITEC7_SIZEDRECORD_COPY // SizedRecord: another rendering of SizedRecord.cs (the Record2 complex-property record with Read/Write/Size that MarkerRecord, RawRecord, HyperlinkRecord override); its base RecordBase is the .doc index table, not this record (WT1 S18f)
 internal abstract class SizedRecord : RecordBase {
     private int due;
 
@@ -434,3 +435,4 @@ internal abstract class SizedRecord : RecordBase {
         }
     }
 }
+#endif

@@ -1,11 +1,13 @@
 using System;
 
+#if WELRITEC_ILSP_KEYEDMAP_UNUSED // KeyedMap<TKey,TValue>: sorted keyed map named by no built file (WT2 S18e)
 internal class KeyedMap<TKey, TValue> : SortedArrayDictionary<TKey, TValue> where TKey : System.IComparable
 {
  public KeyedMap()
  {
  }
 }
+#endif
 internal class EquationSdtProperties : WelriTec.Documents.SdtControlProperties
 {
  internal override WelriTec.Documents.SdtType GetSdtType()
@@ -13,6 +15,7 @@ internal class EquationSdtProperties : WelriTec.Documents.SdtControlProperties
   return WelriTec.Documents.SdtType.Equation;
  }
 }
+#if WELRITEC_ILSP_CELLFORMATLIST_UNUSED // CellFormatList: cell-format list host named by no built file (WT2 S18e)
 internal class CellFormatList : SynchronizedListHost, ICellFormatList
 {
  public WelriTec.Formatting.CellFormat this[int index]
@@ -57,6 +60,8 @@ internal class CellFormatList : SynchronizedListHost, ICellFormatList
   return clone;
  }
 }
+#endif
+#if WELRITEC_ILSP_FORMATITEMLIST_UNUSED // FormatItemList: format list host named by no built file (WT2 S18e)
 internal class FormatItemList : SynchronizedListHost
 {
  public CellProperties this[int index]
@@ -67,12 +72,16 @@ internal class FormatItemList : SynchronizedListHost
   }
  }
 }
+#endif
+#if WELRITEC_ILSP_DEFAULTKEYEDTABLE_UNUSED // DefaultKeyedTable: keyed table named by no built file (WT2 S18e)
 internal partial class DefaultKeyedTable : KeyedTableBase
 {
  public DefaultKeyedTable() : this(true)
  {
  }
 }
+#endif
+#if WELRITEC_ILSP_FOOTNOTECHUNKWRITER_UNUSED // FootnoteChunkWriter: .doc footnote subdocument writer named by no built file (the built footnote path does not construct it) (WT2 S18e)
 [System.CLSCompliantAttribute(false)]
 internal class FootnoteChunkWriter : SubdocumentWriter
 {
@@ -99,6 +108,7 @@ internal class FootnoteChunkWriter : SubdocumentWriter
   data.ImageCount = data.ImageCount + length;
  }
 }
+#endif
 [System.CLSCompliantAttribute(false)]
 internal partial class HeaderFooterWriter : SubdocumentWriter
 {
@@ -159,6 +169,7 @@ internal partial class HeaderFooterWriter : SubdocumentWriter
   this.m_headerIndex = 7;
  }
 }
+#if WELRITEC_ILSP_ANNOTATIONWRITER_UNUSED // AnnotationWriter: .doc comment subdocument writer named by no built file (WT2 S18e)
 [System.CLSCompliantAttribute(false)]
 internal class AnnotationWriter : SubdocumentWriter
 {
@@ -186,6 +197,7 @@ internal class AnnotationWriter : SubdocumentWriter
   data.ParagraphCount = data.ParagraphCount + length;
  }
 }
+#endif
 [System.CLSCompliantAttribute(false)]
 internal class EndnoteWriter : SubdocumentWriter
 {
@@ -416,6 +428,7 @@ internal partial class CustomXmlPart : WelriTec.DocumentObject, IMarkupHolder, W
   return GetDocumentMarkupLevel();
  }
 }
+#if WELRITEC_ILSP_STYLELINKLIST_UNUSED // StyleLinkList: style link list host named by no built file (WT2 S18e)
 internal class StyleLinkList : SynchronizedListHost
 {
  internal void ResolveLinks(StyleNameMap nameMap)
@@ -451,6 +464,7 @@ internal class StyleLinkList : SynchronizedListHost
   }
  }
 }
+#endif
 internal partial class TableStyle2 : WelriTec.Documents.Style, WelriTec.Interface.IStyle
 {
  internal override WelriTec.Formatting.ParagraphFormat GetParagraphFormat()
@@ -554,6 +568,7 @@ internal partial class TableStyle2 : WelriTec.Documents.Style, WelriTec.Interfac
   }
  }
 }
+#if WELRITEC_ILSP_SUBDOCUMENTPARAGRAPH_UNUSED // SubDocumentParagraph: paragraph-base subdocument item named by no built file (WT2 S18e)
 internal partial class SubDocumentParagraph : WelriTec.Fields.ParagraphBase, WelriTec.Interface.IDocumentObject
 {
  internal SubDocumentParagraph(WelriTec.Document document, string text) : base(document)
@@ -583,9 +598,12 @@ internal partial class SubDocumentParagraph : WelriTec.Fields.ParagraphBase, Wel
   return ((WelriTec.DocumentObject)this).IsVisitContinued(visitor.VisitSubDocument(this));
  }
 }
+#endif
+#if WELRITEC_ILSP_SHOWOPTIONS_UNUSED // ShowOptions: keyed option table named by no built file (WT2 S18e)
 internal partial class ShowOptions : KeyedTableBase
 {
  public ShowOptions() : this(true)
  {
  }
 }
+#endif

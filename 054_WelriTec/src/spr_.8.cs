@@ -159,7 +159,7 @@ internal partial class spr᪼ : cj, IDisposable
 			return;
 		}
 		int level = paragraph.Format.OutlineLevelEx;
-		paragraph.Document.TOC.ndk();
+		paragraph.Document.TOC.UpdateLevels();
 		entry.ᜂ(paragraph.Text);
 		if (paragraph.Document.TOC.TOCLevels.Contains(level))
 		{

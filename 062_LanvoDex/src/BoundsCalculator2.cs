@@ -419,14 +419,14 @@ internal class BoundsCalculator2 : DrawingSessionBase
     {
         var recordName = MetafileRecordNames.GetWmfRecordName(A_0);
         var num = 15;
-        GetContext().AddWarning(WarningTypeCore.Layout, WarningSourceCore.Metafile, PdfNamedAction.DecryptString("", num), recordName);
+        GetContext().Warn(WarningTypeCore.Layout, WarningSourceCore.Metafile, PdfNamedAction.DecryptString("", num), recordName);
     }
 
     private void WarnUnknownRecord(GdiWmfRecordType A_0)
     {
         var num = 12;
         int r = (int)A_0;
-        GetContext().AddWarning(WarningTypeCore.MainContent, WarningSourceCore.Metafile, PdfNamedAction.DecryptString("", num), r);
+        GetContext().Warn(WarningTypeCore.MainContent, WarningSourceCore.Metafile, PdfNamedAction.DecryptString("", num), r);
     }
 
     private void PlayFillRegion()
@@ -821,7 +821,7 @@ internal class BoundsCalculator2 : DrawingSessionBase
 
     private void WarnUnsupportedRasterOperation(GdiTernaryRasterOperation A_0)
     {
-        GetContext().AddWarning(WarningTypeCore.MainContent, WarningSourceCore.Metafile, PdfNamedAction.DecryptString("", 9), MetafileRecordNames.GetTernaryRasterOperationName(A_0));
+        GetContext().Warn(WarningTypeCore.MainContent, WarningSourceCore.Metafile, PdfNamedAction.DecryptString("", 9), MetafileRecordNames.GetTernaryRasterOperationName(A_0));
         Host().SetHasCompressedImage(true);
     }
 

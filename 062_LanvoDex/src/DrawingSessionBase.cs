@@ -48,9 +48,9 @@ internal abstract class DrawingSessionBase : IDisposable
         return this.stream;
     }
 
-    protected DrawingContext GetContext()
+    protected IWarningReporter GetContext()
     {
-        return this.Host().GetContext();
+        return this.Host().GetWarningReporter();
     }
 
     internal DocumentNode TryLoad(SizeF A_0, bool A_1)

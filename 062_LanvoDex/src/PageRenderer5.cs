@@ -19,11 +19,11 @@ internal class PageRenderer5 : MetafileRenderer
 
     private bool alternateGeometry;
 
-	internal PageRenderer5(MetafileImage reader, SizeF size, bool flag, sprᢅ options) : base(reader, flag)
+	internal PageRenderer5(MetafileImage reader, SizeF size, bool flag, DrawingHost options) : base(reader, flag)
 	{
 		metafile = reader;
 		targetSize = size;
-		alternateGeometry = options.ᜅ();
+		alternateGeometry = options.IsFrozen;
 		InitializeRoot();
 	}
 

@@ -1,13 +1,13 @@
 internal abstract class RecordReader2 : DrawingSessionBase, System.IDisposable {
-    protected sprἾ Input;
-    protected sprᲁ Records;
+    protected MetafileReader Input;
+    protected EmfRecordReader Records;
     protected abstract void BeginPlayback();
 
     protected abstract void EndPlayback();
 
     protected abstract DocumentNode BuildResult();
 
-    protected RecordReader2(MetafileImage A_0, sprᢅ A_1)
+    protected RecordReader2(MetafileImage A_0, DrawingHost A_1)
          : base(A_0, A_1) { }
 
     public override void ReleaseResources() {
@@ -22,14 +22,14 @@ internal abstract class RecordReader2 : DrawingSessionBase, System.IDisposable {
         at = Stream().GetStream();
         at.Position = (long)Stream().GetDataOffset();
 
-        Input = new sprἾ(at);
-        Records = new sprᲁ(Input);
+        Input = new MetafileReader(at);
+        Records = new EmfRecordReader(Input);
 
         BeginPlayback();
 
         while (at.Position < at.Length)
         {
-            if (Host().ᜀ() && IsReady()) break;
+            if (Host().CanStopEarly() && IsReady()) break;
 
             // Fewer than 8 bytes left cannot hold a record header, so the record is truncated.
             if (at.Position + 8 > at.Length) break;

@@ -280,6 +280,11 @@ namespace WelriTec
 		public string Password { get; set; }
 
 		/// <summary>
+		/// The table of contents the readers made for the document's TOC field; null when it has none.
+		/// </summary>
+		public WelriTec.Fields.TableOfContent TOC { get; set; }
+
+		/// <summary>
 		/// Sets the password the document is to be encrypted with when it is saved.
 		/// </summary>
 		public void Encrypt(string password)

@@ -194,6 +194,11 @@ namespace WelriTec.Documents
 		}
 
 		/// <summary>
+		/// True for the paragraph a TOC field starts in; the readers set it when they meet the field.
+		/// </summary>
+		internal bool IsTOCPara { get; set; }
+
+		/// <summary>
 		/// True when the paragraph holds no items.
 		/// </summary>
 		internal bool IsEmptyParagraph

@@ -110,11 +110,8 @@ global using TokenReader = global::Token;
 // The element box again: 024 ElementEnumerator.2 (a fourth copy of 015 ElementBox; 015
 // GraphicsElement derives from it).
 global using ElementEnumerator = global::ElementBox;
-// The page layout builder (015 PageLayoutBuilder kept, 015 LayoutBuilder.2; same members in the same
-// order). 015 PageBuilder casts layout elements to it by this name. (015 LayoutState's
-// new LayoutBuilder(session).Setup/Build and 062 ColorSchemeResolver's run-properties LayoutBuilder
-// mean other classes, held by no compiled file; TextFlowLayout.LayoutBuilder is a nested class.)
-global using LayoutBuilder = global::PageLayoutBuilder;
+// (S18 LXC6: the LayoutBuilder = PageLayoutBuilder alias dropped: 015 LayoutState's new LayoutBuilder(session).Setup/Build
+// is the 015 LayoutBuilder.cs shape-text builder, now built; 015 PageBuilder (out) names PageLayoutBuilder directly.)
 // The CSS token under a fourth name: the 024 property and shorthand copies (Pechkin, FontParser.3,
 // FontVariant, ObjectPositionValue, ... : XProperty(CssTerm token, IList<CssTerm> tokens)) name the
 // token CssTerm. (024 CssValueTerm, the property factory = 015 CssPropertyDefinition, used the name

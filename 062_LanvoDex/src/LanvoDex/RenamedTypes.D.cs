@@ -169,3 +169,10 @@ global using IScaledShape = global::IShapeNode;
 global using IScalableShape = global::IShapeNode;
 // GdiPenObject: the 062/024 players' name (BoundsCalculator2, RenderContext, ObjectRegistry2.2: new GdiPenObject(), ReadPen16, SetBrush, SetPenStyle, CreateNativePen) of the GDI pen object 062 MfObjPenBase; 024 GdiPenObject.cs is out (LanvoDex.D.props).
 global using GdiPenObject = global::MfObjPenBase;
+// DrawingHost, PlayerOptions: the 062 metafile sessions' names (DrawingSessionBase(MetafileImage, DrawingHost) host with Dispose, warning context, stop/fail flags; BoundsCalculator2(image, new PlayerOptions()); PageRenderer5/RecordReader2 options) for the playback host 015 PageRecorder: 062 DrawingSessionBase is 015 CaptureBase(MetafileImage, PageRecorder) field for field (host, image, size, ready flag, Dispose of both, TryLoad/TryCapture, warning reporter of the host); the 062 flag names are forwarded in Gaps/D/PageRecorder.D.cs.
+global using DrawingHost = global::PageRecorder;
+global using PlayerOptions = global::PageRecorder;
+// DefaultRecordSink: 062 MetafileStringReader's name (base(new MetafileImage(data), new DefaultRecordSink())) for the same default host; its 024 copy CommentStringReader passes new PlayerOptions().
+global using DefaultRecordSink = global::PageRecorder;
+// IWarningReporter: 015's name (CaptureBase.GetSurface, PageRecorder.GetWarningReporter, MetafileContext.WarningLog().Warn, PdfPagePainter, DefaultOptions) of the warning receiver 015 IWarningSink (FenteRa.8.cs: Warn(type, source, message[, data])); 015 ImageConverter.cs (IWarningReporter) and ImageConverter.2.cs (IWarningSink) are the same class.
+global using IWarningReporter = global::IWarningSink;
