@@ -88,7 +88,7 @@ internal partial class TextFlow
 				placed = TryFillEmptyLine(element);
 				continue;
 			}
-			bool compatible = FloatComparer.AreCompatible(element, GetCursor().Current);
+			bool compatible = LayoutGeometry.HasSimilarUnitSize(element, GetCursor().Current);
 			PointF location = element.IsEnabled();
 			bool sameRow = LayoutGeometry.IsNearlyEqualWithin(location.Y, GetCursor().Current.IsEnabled().Y, s_tolerance)
 				|| LayoutGeometry.IsNearlyEqualWithin(element.Bounds().Y, GetCursor().Current.Bounds().Y, 1.5);
@@ -396,7 +396,7 @@ internal partial class TextFlow
 			return false;
 		}
 		RectangleF secondBounds = second.Bounds();
-		if (!(secondBounds.Left - first.Bounds().Right < FloatComparer.GetGapThreshold(first.Font)))
+		if (!(secondBounds.Left - first.Bounds().Right < LayoutGeometry.MeasureLabelWidth(first.Font)))
 		{
 			return false;
 		}

@@ -6,6 +6,9 @@ using System.Drawing.Drawing2D;
 using System.Text;
 using LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement;
 
+// C: this ShapeGroup is a third copy of the element box (sorted item buffer, cached bounds/centre/style/measures), in another naming
+// (PageElementBase/IStateMachine/IPageElement.GetElement); the box is built once as 015 ElementBox (ShapeGroup = ElementBox in RenamedTypes.C.cs).
+#if LANVODEX_024_SHAPEGROUP_COPY
 internal class ShapeGroup : PageElementBase, System.Collections.IEnumerator, IStateMachine, System.Collections.IEnumerable
 {
     protected internal System.Drawing.PointF cachedLocation = new System.Drawing.PointF();
@@ -271,6 +274,7 @@ internal class ShapeGroup : PageElementBase, System.Collections.IEnumerator, ISt
         throw new System.InvalidOperationException("");
     }
 }
+#endif
 // D: this InnerShadowEffect (inner shadow over RenderContext2/ShadowBuilder) is named by nothing built but its own family; out with them (LanvoDex.D.props).
 #if LANVODEX_024_INNERSHADOW_COPY
 internal class InnerShadowEffect : ShapeEffectBase

@@ -86,6 +86,8 @@ global using PageElementList = global::ElementCollection3;
 // ContentNode2 in 024 ElementEnumerator.2/ItemSequence/ShapeGroup and for the image element in
 // 015 LineList; 024 ShapeGroup in LanvoDex.44.8.15.2041.cs is a third compiled copy of the box.)
 global using ElementGroup = global::ElementBox;
+// 024 ShapeGroup (LanvoDex.44.8.15.2041.cs, under #if LANVODEX_024_SHAPEGROUP_COPY there): the same box; 024 ShapeItem2.Subdivide names it (S18 LXC6).
+global using ShapeGroup = global::ElementBox;
 // The region merger of the element group (runs of a flow matched into boxes, conflicts split;
 // same members in the same order): 015 RegionMerger (kept) and 015 RegionLayout.
 global using RegionLayout = global::RegionMerger;
