@@ -433,7 +433,7 @@ internal partial class DrawingObject
 		// Anything other than MoveAndSize is written through the MoveAndSize path. The Format
 		// fields are saved first and put back afterwards because WritePointRecords runs with the
 		// state changed.
-		if (State == ScaleMode.MoveAndSize)
+		if (State() == ScaleMode.MoveAndSize)
 		{
 			offset = WritePointRecords(buffer, offset);
 		}
