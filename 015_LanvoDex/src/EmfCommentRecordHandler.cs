@@ -5,13 +5,13 @@ internal class EmfCommentRecordHandler : EmfRecordHandlerBase
     public EmfCommentRecordHandler(MetafileImage image, PageRecorder recorder) : base(image, recorder)
     {
     }
-    protected override void OnBegin() => metafileContext = new MetafileContext(GetResource(), GetSize(), GetHost());
-    protected override ChartSeriesElement CreateResult() => metafileContext.ResultCollector().GetResult();
-    protected override void OnEnd()
+    protected override void BeginPlayback() => metafileContext = new MetafileContext(Stream(), Size(), Host());
+    protected override ChartSeriesElement BuildResult() => metafileContext.ResultCollector().GetResult();
+    protected override void EndPlayback()
     {
-        if (RecordReader.RecordType() == GdiEmfRecordType.EmfGdiComment)
+        if (Records.RecordType() == GdiEmfRecordType.EmfGdiComment)
         {
-            metafileContext.Dispatcher().ProcessComment(StreamReader, IsFrozen());
+            metafileContext.Dispatcher().PlayRecords(Input, IsReady());
         }
     }
 }

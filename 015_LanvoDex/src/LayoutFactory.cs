@@ -2,6 +2,6 @@ internal class LayoutFactory : MetafileRenderer {
     public LayoutFactory(MetafileImage image, PageRecorder recorder) : base(image, recorder) { }
     protected override ChartSeriesElement CreateLayout(System.Drawing.SizeF size, RenderingOptions options) {
         CaptureBase capture = new EmfCommentRecordHandler(Source, resourceContext);
-        return capture.TryCapture(size, options.IsVectorWithFallback);
+        return capture.TryLoad(size, options.IsVectorWithFallback);
     }
 }

@@ -145,7 +145,7 @@ internal partial class MetafileImage: IDisposable
         {
             return 0;
         }
-        return this.wmfHeader.Count();
+        return this.wmfHeader.Count;
     }
 
     internal MfMetafileType GetMetafileType()
@@ -229,7 +229,7 @@ internal partial class MetafileImage: IDisposable
     private void ComputeBoundsFromRecords()
     {
         MetafilePlayer2 player = new MetafilePlayer2(this);
-        this.playedBounds = player.GetBounds();
+        this.playedBounds = player.MeasureBounds();
     }
 
     private RectangleF GetPlayedBounds()

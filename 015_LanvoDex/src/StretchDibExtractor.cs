@@ -9,9 +9,9 @@ internal class StretchDibExtractor : MetafilePlayer2
     {
     }
 
-    protected override bool ProcessRecord()
+    protected override bool PlayNextRecord()
     {
-        GdiWmfRecordType recordType = GetRecords().aewz();
+        GdiWmfRecordType recordType = GetRecordReader().RecordType();
         switch (recordType)
         {
             case GdiWmfRecordType.WmfSetWindowOrg:
@@ -23,14 +23,14 @@ internal class StretchDibExtractor : MetafilePlayer2
             return false;
         }
         GetReader().BaseStream.Position += 22L;
-        int size = GetRecords().aexb() - 22;
+        int size = GetRecordReader().DataSize() - 22;
         dibBytes = ImageFileHelper.ReadLengthPrefixedBlock(GetReader(), size);
         return false;
     }
 
     internal byte[] GetDibBytes()
     {
-        TryCapture(default(SizeF), false);
+        TryLoad(default(SizeF), false);
         return dibBytes;
     }
 }

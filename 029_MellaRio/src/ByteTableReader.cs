@@ -1,7 +1,7 @@
 using System;
 
 
-internal class ByteTableReader
+internal partial class ByteTableReader
 {
     private const int InitialSize = 16;
     public int[] keys;

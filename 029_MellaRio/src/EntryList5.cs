@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class EntryList5
+internal partial class EntryList5
 {
 	internal PivotField2 Owner;
 

@@ -6,7 +6,7 @@ using System.ComponentModel.Design;
 internal class Link2 : DrawingObject
 {
     internal Link2(ShapeCollection owner)
-        : base(owner, ShapeKind.Link, owner)
+        : base(owner, ShapeKind.Button, owner)
     {
         this.Body = new RangeSegmenter(this);
     }

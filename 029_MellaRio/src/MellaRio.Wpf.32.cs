@@ -194,7 +194,23 @@ internal enum ShapeKind
     Comment = 25,
     Kind24 = 24,
     Kind30 = 30,
-    Kind29 = 29
+    Kind29 = 29,
+    // Names callers use (session 18, MR2f): SharedString passes ComboBox and PacketWriter writes it as DropDown;
+    // DataItem passes INLINESHAPES and is the OptionButton class; ParagraphFormat passes AutoShape as (ShapeKind)30.
+    ComboBox = 20,
+    INLINESHAPES = 12,
+    AutoShape = 30,
+    // Constructors' names whose class the code reads and copies under one kind: SheetRecord3 (6, the TextBox case),
+    // CodedRecord (9, the Polygon case), StyledCell (5, the Chart case), ShapeWrapper (25, the Comment case).
+    Sheet = 6,
+    Code = 9,
+    series = 5,
+    Wrapped = 25,
+    // const_N: the value N its name carries.
+    const_0 = 0, const_1 = 1, const_2 = 2, const_3 = 3, const_4 = 4, const_5 = 5, const_6 = 6, const_7 = 7,
+    const_8 = 8, const_9 = 9, const_10 = 10, const_11 = 11, const_12 = 12, const_13 = 13, const_14 = 14,
+    const_15 = 15, const_16 = 16, const_17 = 17, const_18 = 18, const_19 = 19, const_20 = 20, const_21 = 21,
+    const_22 = 22, const_23 = 23, const_24 = 24, const_25 = 25, const_29 = 29, const_30 = 30
 }
 
 internal interface IColorPalette

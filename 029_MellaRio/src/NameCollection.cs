@@ -3,7 +3,7 @@ using System;
 
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class NameCollection : CollectionBase {
+internal partial class NameCollection : CollectionBase {
     [System.Runtime.CompilerServices.IndexerName("Item")]
     public Hyperlink3 this[int index] {
         get {

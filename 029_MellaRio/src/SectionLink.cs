@@ -3,7 +3,7 @@ internal class SectionLink : DrawingObject
     #region Constructors
 
     internal SectionLink(ShapeCollection book)
-        : base(book, ShapeKind.Link, book)
+        : base(book, ShapeKind.Oval, book)
     {
     }
 

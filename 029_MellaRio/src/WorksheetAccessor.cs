@@ -10,7 +10,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 internal class WorksheetAccessor : DrawingObject
 {
     internal WorksheetAccessor(ShapeCollection shapes)
-        : base(shapes, ShapeKind.Chart, shapes)
+        : base(shapes, ShapeKind.Rectangle, shapes)
     {
     }
 

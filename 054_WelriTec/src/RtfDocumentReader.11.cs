@@ -173,16 +173,16 @@ internal partial class RtfDocumentReader : IDisposable
         {
             fontNameStack.Push("");
             savedStyles.Push(currentStyles);
-            currentStyles = new Dictionary<string, StyleDefinition>();
+            currentStyles = new Dictionary<string, FontDefinition>();
             listOverrideScopes.Push(borderSpecs);
-            borderSpecs = new Dictionary<int, BorderSpec>();
+            borderSpecs = new Dictionary<int, RtfColor>();
             currentField = null;
             return;
         }
 
         if (keyword == "")
         {
-            currentEntry = new StyleDefinition();
+            currentEntry = new FontDefinition();
             EnterState(ShapeKind.StyleEntry);
             bookmarkStack.Push("");
             return;
@@ -212,7 +212,7 @@ internal partial class RtfDocumentReader : IDisposable
         if (keyword == "")
         {
             EnterState(ShapeKind.Border);
-            currentField = new BorderSpec();
+            currentField = new RtfColor();
             bookmarkStack.Push("");
             return;
         }

@@ -236,7 +236,7 @@ internal partial class RtfDocumentReader : System.IDisposable
                         wgq().TabSpaceAfter = ParseTwipsToPoints(parameter);
                         return;
                     case 20:
-                        foreach (System.Collections.Generic.KeyValuePair<string, StyleDefinition> item in currentStyles)
+                        foreach (System.Collections.Generic.KeyValuePair<string, FontDefinition> item in currentStyles)
                         {
                             string[] parts = SplitFontList(item.Key);
                             if (parts[1] == parameter)

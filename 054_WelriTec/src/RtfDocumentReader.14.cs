@@ -189,7 +189,7 @@ internal partial class RtfDocumentReader : IDisposable
 	{
 		if (keyword == BookmarkStart.b("", 14) || keyword == BookmarkStart.b("", 14))
 		{
-			currentEntry = new StyleDefinition();
+			currentEntry = new FontDefinition();
 			currentEntry.wnq(text);
 			currentEntry.wnr(Convert.ToInt32(parameter));
 			if (currentFontIndex == currentEntry.wnr())
@@ -209,7 +209,7 @@ internal partial class RtfDocumentReader : IDisposable
 		}
 		if (text.StartsWith(BookmarkStart.b("", 14)) && !fontTableOpen)
 		{
-			StyleDefinition entry = currentEntry;
+			FontDefinition entry = currentEntry;
 			entry.wnr(entry.wnq() + DecodeTextToken(text));
 			return;
 		}

@@ -1,7 +1,7 @@
 internal partial class RtfDocumentReader : System.IDisposable {
     private void RebuildParagraphs() {
         WelriTec.Interface.IParagraph host;
-        BorderSpec firstBorder, secondBorder, thirdBorder;
+        RtfColor firstBorder, secondBorder, thirdBorder;
         isDeferred = false;
         attributeNameStack.Clear();
         if (GetParagraph().ListFormat.CurrentListStyle != null && hasPendingList) {
@@ -33,19 +33,19 @@ internal partial class RtfDocumentReader : System.IDisposable {
             firstBorder = currentContext.FirstBorder;
         }
         else {
-            firstBorder = new BorderSpec();
+            firstBorder = new RtfColor();
         }
         if (currentContext != null && currentContext.HasSecondBorder) {
             secondBorder = currentContext.SecondBorder;
         }
         else {
-            secondBorder = new BorderSpec();
+            secondBorder = new RtfColor();
         }
         if (currentContext != null && currentContext.HasThirdBorder) {
             thirdBorder = currentContext.ThirdBorder;
         }
         else {
-            thirdBorder = new BorderSpec();
+            thirdBorder = new RtfColor();
         }
         CopyFormat(savedContext, currentContext);
         if (!firstBorder.IsEmpty()) {

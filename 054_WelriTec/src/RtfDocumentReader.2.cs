@@ -24,15 +24,15 @@ internal partial class RtfDocumentReader : IDisposable
 
 	private ShapeKind parseState = ShapeKind.None;
 
-	private Dictionary<string, StyleDefinition> currentStyles = new Dictionary<string, StyleDefinition>();
+	private Dictionary<string, FontDefinition> currentStyles = new Dictionary<string, FontDefinition>();
 
-	private Dictionary<int, BorderSpec> borderSpecs = new Dictionary<int, BorderSpec>();
+	private Dictionary<int, RtfColor> borderSpecs = new Dictionary<int, RtfColor>();
 
 	private Stack<string> fontNameStack = new Stack<string>();
 
-	private Stack<Dictionary<string, StyleDefinition>> savedStyles = new Stack<Dictionary<string, StyleDefinition>>();
+	private Stack<Dictionary<string, FontDefinition>> savedStyles = new Stack<Dictionary<string, FontDefinition>>();
 
-	private Stack<Dictionary<int, BorderSpec>> listOverrideScopes = new Stack<Dictionary<int, BorderSpec>>();
+	private Stack<Dictionary<int, RtfColor>> listOverrideScopes = new Stack<Dictionary<int, RtfColor>>();
 
 	private Dictionary<int, CellFormat> cellFormats = new Dictionary<int, CellFormat>();
 

@@ -190,7 +190,7 @@ internal partial class RtfDocumentReader : IDisposable
     {
         bool exists = false;
         fontTableOpen = false;
-        foreach (KeyValuePair<string, StyleDefinition> entry in currentStyles)
+        foreach (KeyValuePair<string, FontDefinition> entry in currentStyles)
         {
             if (entry.Key == currentEntry.GetId())
             {
@@ -209,7 +209,7 @@ internal partial class RtfDocumentReader : IDisposable
     {
         int index = borderSpecs.Count;
         borderSpecs.Add(index, currentField);
-        currentField = new BorderSpec();
+        currentField = new RtfColor();
     }
 
     private void ApplyStyleDefinition()

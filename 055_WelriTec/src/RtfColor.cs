@@ -1,6 +1,6 @@
 using System.Drawing;
 
-internal class RtfColor
+internal partial class RtfColor
 {
     int red;
 

@@ -630,7 +630,7 @@ internal class BoundsCalculator2 : DrawingSessionBase
     private SizeF[] ReadCharacterOffsets(int A_0, WmfExtTextOutOptions A_1)
     {
         SizeF[] array = null;
-        if (EncodingHelper.IsCodePageSupported(GetRenderContext().CurrentFontObject.Encoding()))
+        if (CodePages.IsKnownCodePage(GetRenderContext().CurrentFontObject.Encoding()))
         {
             var num2 = (((A_1 & WmfExtTextOutOptions.Pdy) != 0) ? (4 * A_0) : (2 * A_0));
             if (record.RemainingBytes() >= num2)

@@ -10,7 +10,7 @@ internal abstract class RecordReader2 : DrawingSessionBase, System.IDisposable {
     protected RecordReader2(MetafileImage A_0, DrawingHost A_1)
          : base(A_0, A_1) { }
 
-    public override void ReleaseResources() {
+    public override void Dispose() {
         base.Dispose();
         Input.ReleaseResources();
         Records.Dispose();

@@ -381,6 +381,7 @@ internal class LzwFilterFactory : StreamFilter
 #endif
 
 
+#if LANVODEX_062_EMF_HEADER_COPY // out (LanvoDex.D.props): the EMF header (bounds, frame, device and millimetre sizes) a second time, = the built 015 MetafileHeader2; its one user, 015 MetafileImage, means the WMF header 015 MetafileHeader3.cs
 internal class MetafileHeader3
 {
     private int millimeterHeight;
@@ -477,3 +478,4 @@ internal class MetafileHeader3
       return MathUtil.RoundToInt(value / 100 * scale);
     }
 }
+#endif

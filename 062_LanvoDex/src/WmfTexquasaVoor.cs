@@ -24,9 +24,9 @@ internal class WmfTexquasaVoor : BoundsCalculator2
 		return m_comments;
 	}
 
-	protected override bool ProcessRecords()
+	protected override bool PlayNextRecord()
 	{
-		switch (GetRecord().GetRecordType())
+		switch (GetRecordReader().RecordType())
 		{
 			case GdiWmfRecordType.WmfEscape:
 			{

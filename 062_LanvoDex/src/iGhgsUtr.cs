@@ -98,23 +98,23 @@ internal class MetafileStringReader : RecordReader2 {
 
 	private StringCollection Collect() {
 		strings = new StringCollection();
-		Play(default(SizeF), false);
+		TryLoad(default(SizeF), false);
 		return strings;
 	}
 
-	protected override void ReadRecord() {
-		if (CurrentRecord.GetRecordType() != LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player.GdiEmfRecordType.EmfGdiComment) {
+	protected override void EndPlayback() {
+		if (Records.RecordType() != LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player.GdiEmfRecordType.EmfGdiComment) {
 			return;
 		}
-		int length = DataReader.ReadInt32();
-		string text = Encoding.Unicode.GetString(DataReader.ReadBytes(length));
+		int length = Input.ReadInt32();
+		string text = Encoding.Unicode.GetString(Input.ReadBytes(length));
 		strings.Add(text.Substring(0, text.Length - 1));
 	}
 
-	protected override void Reset() {
+	protected override void BeginPlayback() {
 	}
 
-	protected override DocumentNode CreateResult() {
+	protected override DocumentNode BuildResult() {
 		return null;
 	}
 

@@ -71,6 +71,8 @@ internal class SheetReferenceTable
     internal int GetLastSheet(int index) { return entries[index].SheetIndex; }
     internal int AddReference(int book, int firstSheet, int lastSheet) { return kly(book, firstSheet, lastSheet); }
     internal int GetOrAddReference(int book, int firstSheet, int lastSheet) { return klz(book, firstSheet, lastSheet); }
+    internal int FindOrAddReference(int book, int firstSheet, int lastSheet) { return klz(book, firstSheet, lastSheet); }
+    internal int AddReference(int book, int sheet) { return kly(book, sheet); }
 
     // The same under the names of the callers that reach this table as Workbook2.rdz() (BIFF readers and codecs).
     internal int kji(int index) { return kma(index); }

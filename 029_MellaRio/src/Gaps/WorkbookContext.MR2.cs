@@ -262,6 +262,12 @@ internal partial class WorkbookContext
         return CellFontMetrics()[1];
     }
 
+    // The screen resolution CellLayout converts pixels and points with (the GetDpi() PartXmlLoader calls on the same context).
+    internal int Dpi
+    {
+        get { return GetDpi(); }
+    }
+
     internal int GetDpiY()
     {
         return CellFontMetrics()[1];

@@ -48,10 +48,10 @@ internal partial class RtfDocumentReader
 	private ShapeKind GetDestinationKind() { return wgv(); }
 	// The font-table entry (currentEntry) and colour-table entry (currentField) under their short names: the list level's font
 	// (.13) is looked up by making the font entry current and reading it back; a border's colour (.20) likewise.
-	private StyleDefinition wgr() { return currentEntry; }
-	private void wgs(StyleDefinition entry) { currentEntry = entry; }
-	private BorderSpec wgt() { return currentField; }
-	private void wgs(BorderSpec entry) { currentField = entry; }
+	private FontDefinition wgr() { return currentEntry; }
+	private void wgs(FontDefinition entry) { currentEntry = entry; }
+	private RtfColor wgt() { return currentField; }
+	private void wgs(RtfColor entry) { currentField = entry; }
 	// The list override being read from the list override table (.3) and the map from each override's \ls number to its
 	// name (.3 fills it, .13 re-keys it as whc, .17 looks a paragraph's \ls up in it); the reader's other rendering
 	// (055 RtfDocumentReader.3/.13) names the map GetListOverrideNames.

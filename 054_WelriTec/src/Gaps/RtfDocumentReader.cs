@@ -45,8 +45,8 @@ internal partial class RtfDocumentReader
 
 	// Style sheet, font and colour tables, lists.
 	private WelriTec.Documents.Style currentStyle;
-	private StyleDefinition currentEntry;
-	private StyleDefinition lastFont;
+	private FontDefinition currentEntry;
+	private FontDefinition lastFont;
 	private string currentStyleId;
 	private string styleKey;
 	private string pendingCaption;
@@ -56,7 +56,7 @@ internal partial class RtfDocumentReader
 	private int currentFontIndex;
 	private int pendingListId;
 	private int pendingListLevel;
-	private BorderSpec currentField;
+	private RtfColor currentField;
 
 	// Formats being built.
 	private WelriTec.Formatting.ParagraphFormat baseFormat;

@@ -176,3 +176,7 @@ global using PlayerOptions = global::PageRecorder;
 global using DefaultRecordSink = global::PageRecorder;
 // IWarningReporter: 015's name (CaptureBase.GetSurface, PageRecorder.GetWarningReporter, MetafileContext.WarningLog().Warn, PdfPagePainter, DefaultOptions) of the warning receiver 015 IWarningSink (FenteRa.8.cs: Warn(type, source, message[, data])); 015 ImageConverter.cs (IWarningReporter) and ImageConverter.2.cs (IWarningSink) are the same class.
 global using IWarningReporter = global::IWarningSink;
+// CaptureBase, MetafilePlayer2, EmfRecordHandlerBase: the 015 names (015 MetafileImage new MetafilePlayer2(this), StretchDibExtractor, EmfCommentRecordHandler) of the WMF/EMF playback sessions built as the 062 chain DrawingSessionBase, BoundsCalculator2 (WMF record player: bounds pass and scaled pass) and RecordReader2 (EMF record loop): the same fields and steps under other member names; the 015 copies are out (LanvoDex.D.props), the callers use the 062 member names.
+global using CaptureBase = global::DrawingSessionBase;
+global using MetafilePlayer2 = global::BoundsCalculator2;
+global using EmfRecordHandlerBase = global::RecordReader2;
