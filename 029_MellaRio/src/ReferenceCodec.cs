@@ -3,7 +3,7 @@ using System.Text;
 using System.Collections;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class ReferenceCodec
+internal partial class ReferenceCodec
 {
 	internal static string FormatReference(int referenceIndex, WorkbookContext context, int mode, Hashtable bookNames)
 	{
