@@ -76,7 +76,7 @@ internal class GlyphEncoding2 : CharMapBase, IGlyphMap
         return '\0';
     }
 
-    public ValueBase FindGlyph(char character)
+    public override ValueBase FindGlyph(char character)
     {
         string[] nameList = Source.GetNames((int)character);
 

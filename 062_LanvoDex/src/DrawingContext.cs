@@ -55,9 +55,9 @@ internal class DrawingContext
         glyph.Contours().Store.Add(point);
     }
 
-    public void AddCurve(ReadOnlyMatrix matrix)
+    public void AddCurve(AffineValues matrix)
     {
-        ICloneableSink point = new BezierSink(matrix.M11, matrix.M12, matrix.M21, matrix.M22, matrix.Dx, matrix.Dy);
+        ICloneableSink point = new BezierSink(matrix.A, matrix.B, matrix.C, matrix.D, matrix.E, matrix.F);
         point.Tag = tokenRules;
         glyph.Contours().Store.Add(point);
     }

@@ -23,7 +23,7 @@ internal class FontCatalog
     {
     }
 
-    public static Font ResolveFont(ScaledFont A_0, GraphicsState2 A_1)
+    public static Font ResolveFont(ScaledFont A_0, PrivateFontLoader A_1)
     {
         FontStyle style = A_0.Style;
         FontFamily family = null;
@@ -37,7 +37,7 @@ internal class FontCatalog
         {
             try
             {
-                family = A_1.GetFontFamily(A_0);
+                family = A_1.LoadFamily(A_0);
                 if (family != null)
                 {
                     return new Font(family, A_0.Size, GetAvailableStyle(family, style), GraphicsUnit.Point);

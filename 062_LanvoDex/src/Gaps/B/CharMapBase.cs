@@ -3,7 +3,7 @@
 // the two maps derive from it (GlyphEncoding2 for the simple fonts: a NameValue glyph name; CharMapper for TrueType: a
 // ZeroValue glyph id) and the one call made on the base is the glyph for a character code (ObservedPdfFont.GetGlyphName,
 // PdfFont2.FindGlyphIndex, CacheWrapper, OpenTypeFace.GetGlyphIndex), which both maps hold as GetGlyph(char).
-internal abstract class CharMapBase
+internal abstract partial class CharMapBase
 {
     public abstract ValueBase GetGlyph(char character);
 }
