@@ -284,16 +284,16 @@ internal class ShapeConverter {
                     target.members.Add(_slEmuRow);
                 }
                 break;
-            case ShapeKind.Picture:
+            case ShapeKind.Line:
                 ApplyFormat((CellFormatOptions)(object)shape, target);
                 ApplyEdgeFlags(shape, target);
                 break;
-            case ShapeKind.OleObject:
+            case ShapeKind.Rectangle:
                 WorksheetAccessor _slPictureShape = (WorksheetAccessor)(object)shape;
                 ApplyFormat(_slPictureShape.GetProps(), target);
                 ApplyHeight(shape, target);
                 break;
-            case ShapeKind.Comment:
+            case ShapeKind.Oval:
                 SectionLink _slPlaceHolderShape = (SectionLink)(object)shape;
                 ApplyFormat(_slPlaceHolderShape.GetProps(), target);
                 break;
@@ -308,7 +308,7 @@ internal class ShapeConverter {
                 SheetRecord3 _slGroupShape = (SheetRecord3)(object)shape;
                 ApplyFormat(_slGroupShape.GetProps(), target);
                 break;
-            case ShapeKind.Label:
+            case ShapeKind.Button:
                 Link2 _slMediaShape = (Link2)(object)shape;
                 ApplyFormat(_slMediaShape.GetProps(), target);
                 break;
@@ -318,7 +318,7 @@ internal class ShapeConverter {
                 break;
             // The order matters because several ApplyFormat overloads write the same outline
             // fields. The overload called later overwrites values set by an earlier one.
-            case ShapeKind.PresetShape:
+            case ShapeKind.Polygon:
                 target.source = shape;
                 ApplyEdgeFlags(shape, target);
                 ApplyFormat((CodedRecord)(object)shape, target);
@@ -328,12 +328,12 @@ internal class ShapeConverter {
                 ApplyShadow(shape, target);
                 ApplyEntries(shape, target);
                 break;
-            case ShapeKind.ComboBox:
+            case ShapeKind.CheckBox:
                 VisibilityController _slDataDiagramImageShape = (VisibilityController)(object)shape;
                 ApplyFormat(_slDataDiagramImageShape.GetProps(), target);
                 target.setTextStyle(Map(_slDataDiagramImageShape.ResolveState()));
                 break;
-            case ShapeKind.ListBox:
+            case ShapeKind.OptionButton:
                 DataItem _slDataDiagramShape = (DataItem)(object)shape;
                 ApplyFormat(_slDataDiagramShape.GetProps(), target);
                 if (_slDataDiagramShape.IsDirty())
@@ -341,11 +341,11 @@ internal class ShapeConverter {
                 else
                     target.setTextStyle(SheetState2.Normal);
                 break;
-            case ShapeKind.ScrollBar:
+            case ShapeKind.Label:
                 PageView2 _slCellableComment = (PageView2)(object)shape;
                 ApplyFormat(_slCellableComment.GetProps(), target);
                 break;
-            case ShapeKind.DropDown:
+            case ShapeKind.ListBox:
                 var _slCellableShape = (FormulaRecord2)(object)shape;
                 // A null or empty formula adds no items. Otherwise every cell from firstRow to
                 // lastRow inclusive, in the formula's column, adds its text as one item.
@@ -360,11 +360,11 @@ internal class ShapeConverter {
                         target.setLinks((IList)_slCellableShape.GetColumnIndexes());
                 }
                 break;
-            case ShapeKind.Rectangle:
+            case ShapeKind.GroupBox:
                 ChildCollector _slOleShape = (ChildCollector)(object)shape;
                 ApplyFormat(_slOleShape.GetProps(), target);
                 break;
-            case ShapeKind.EditBox:
+            case ShapeKind.DropDown:
                 var _slTextShape = (SharedString)(object)shape;
                 // The same rule applies to the edit box: cells from firstRow to lastRow inclusive
                 // are read. The text is set only when a formula is present.
@@ -379,11 +379,11 @@ internal class ShapeConverter {
                         target.setText(_slTextShape.Text());
                 }
                 break;
-            case ShapeKind.Connector:
+            case ShapeKind.Comment:
                 ShapeWrapper _slTextBoxShape = (ShapeWrapper)(object)shape;
                 ApplyFormat(_slTextBoxShape.GetTarget().GetProps(), target);
                 break;
-            case ShapeKind.SmartShape:
+            case ShapeKind.AutoShape:
                 target.source = shape;
                 ApplyEdgeFlags(shape, target);
                 ApplyFormat((ParagraphFormat)(object)shape, target);
@@ -834,13 +834,13 @@ internal class ShapeConverter {
             case ShapeKind.Group:
                 mappedType = ErrorCode6.Group;
                 break;
-            case ShapeKind.Picture:
+            case ShapeKind.Line:
                 mappedType = ErrorCode6.Picture;
                 break;
-            case ShapeKind.OleObject:
+            case ShapeKind.Rectangle:
                 mappedType = ErrorCode6.OleObject;
                 break;
-            case ShapeKind.Comment:
+            case ShapeKind.Oval:
                 mappedType = ErrorCode6.Comment;
                 break;
             case ShapeKind.AutoShape:
@@ -852,43 +852,43 @@ internal class ShapeConverter {
             case ShapeKind.TextBox:
                 mappedType = ErrorCode6.TextBox;
                 break;
-            case ShapeKind.Label:
+            case ShapeKind.Button:
                 mappedType = ErrorCode6.Label;
                 break;
             case ShapeKind.Button:
                 mappedType = ErrorCode6.Button;
                 break;
-            case ShapeKind.PresetShape:
+            case ShapeKind.Polygon:
                 mappedType = ErrorCode6.PresetShape;
                 break;
-            case ShapeKind.ComboBox:
+            case ShapeKind.CheckBox:
                 mappedType = ErrorCode6.ComboBox;
                 break;
-            case ShapeKind.ListBox:
+            case ShapeKind.OptionButton:
                 mappedType = ErrorCode6.ListBox;
                 break;
-            case ShapeKind.ScrollBar:
+            case ShapeKind.Label:
                 mappedType = ErrorCode6.ScrollBar;
                 break;
-            case ShapeKind.DropDown:
+            case ShapeKind.ListBox:
                 mappedType = ErrorCode6.DropDown;
                 break;
-            case ShapeKind.Rectangle:
+            case ShapeKind.GroupBox:
                 mappedType = ErrorCode6.Rectangle;
                 break;
-            case ShapeKind.EditBox:
+            case ShapeKind.DropDown:
                 mappedType = ErrorCode6.EditBox;
                 break;
             case ShapeKind.Camera:
                 mappedType = ErrorCode6.Camera;
                 break;
-            case ShapeKind.Connector:
+            case ShapeKind.Comment:
                 mappedType = ErrorCode6.Connector;
                 break;
             case ShapeKind.Equation:
                 mappedType = ErrorCode6.Equation;
                 break;
-            case ShapeKind.SmartShape:
+            case ShapeKind.AutoShape:
                 mappedType = ErrorCode6.SmartShape;
                 break;
             default:
