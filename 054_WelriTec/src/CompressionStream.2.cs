@@ -8,16 +8,17 @@ using System;
 using System.IO;
 internal class CompressionStream : Stream
 {
-    private DeflateCompressor compressor;
+    private System.IO.Compression.DeflateStream compressor;
 
     public CompressionStream(CompressionLevel level, Stream output)
     {
-        compressor = new DeflateCompressor(output, true, level, false);
+        compressor = new System.IO.Compression.DeflateStream(output, System.IO.Compression.CompressionLevel.Optimal, true);
     }
 
     public void WriteChunk(byte[] buffer, int count, bool flush)
     {
-        compressor.vtr(buffer, 0, count, flush);
+        compressor.Write(buffer, 0, count);
+        if (flush) compressor.Flush();
     }
 
     public override void Flush()
@@ -41,12 +42,12 @@ internal class CompressionStream : Stream
 
     public override void Write(byte[] buffer, int offset, int count)
     {
-        compressor.vtr(buffer, offset, count, false);
+        compressor.Write(buffer, offset, count);
     }
 
     public override void Close()
     {
-        compressor.vts();
+        compressor.Dispose();
         base.Close();
     }
 

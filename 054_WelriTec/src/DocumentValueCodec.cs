@@ -337,7 +337,7 @@ internal class DocumentValueCodec
 
 	internal static byte[] CompressWithGzipHeader(byte[] data)
 	{
-		data = Decompressor.Compress(data, CompressionMethod.Deflated);
+		data = ZipCompressionHelper.CompressBytes(data, CompressionMethod.Deflated);
 		var dataWithHeader = new byte[data.Length + GzipHeader.Length];
 		data.CopyTo(dataWithHeader, GzipHeader.Length);
 		for (int i = 0; i < GzipHeader.Length; i++)
@@ -351,7 +351,7 @@ internal class DocumentValueCodec
 		if (IsGzipped(data))
 		{
 			MemoryStream ms3 = new MemoryStream(data, 10, data.Length - 10);
-			byte[] serializedArray = Decompressor.Decompress(ms3, 0, CompressionMethod.Deflated);
+			byte[] serializedArray = ZipCompressionHelper.DecompressStreamLength(ms3, 0, CompressionMethod.Deflated);
 			return serializedArray;
 		}
 		else

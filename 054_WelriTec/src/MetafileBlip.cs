@@ -55,7 +55,7 @@ internal class MetafileBlip : BlipRecord
         {
             MemoryStream memoryStream = new MemoryStream(array);
             MemoryStream memoryStream2 = new MemoryStream();
-            ZipDeflater.viq((Stream) memoryStream, memoryStream2, CompressionMethod.Stored);
+            ZipCompressionHelper.CompressStreamInto((Stream) memoryStream, memoryStream2, CompressionMethod.Stored);
             bw.Write((int) memoryStream2.Length);
             bw.Write((byte) 0);
             bw.Write((byte) 254);
@@ -117,7 +117,7 @@ internal class MetafileBlip : BlipRecord
             {
                 try
                 {
-                    arr = ZipDeflater.viq(arr, metaFileSize, CompressionMethod.Stored);
+                    arr = ZipCompressionHelper.DecompressLength(arr, metaFileSize, CompressionMethod.Stored);
                 }
                 catch (Exception)
                 {

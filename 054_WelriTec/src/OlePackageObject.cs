@@ -59,7 +59,7 @@ internal partial class OlePackageObject : BinaryObjectBase
         {
             MemoryStream source = new MemoryStream(data);
             MemoryStream ms = new MemoryStream();
-            ZipEntryDecoder.Compress(source, ms, CompressionMethod.Stored);
+            ZipCompressionHelper.CompressStreamInto(source, ms, CompressionMethod.Stored);
             writer.Write((int)ms.Length);
             writer.Write((byte)0);
             writer.Write((byte)254);
@@ -136,7 +136,7 @@ internal partial class OlePackageObject : BinaryObjectBase
             {
                 try
                 {
-                    data = ZipEntryDecoder.Decompress(data, sourceLength, CompressionMethod.Stored);
+                    data = ZipCompressionHelper.DecompressLength(data, sourceLength, CompressionMethod.Stored);
                 }
                 catch (Exception)
                 {

@@ -431,7 +431,7 @@ class PropertyFormatter
 	/// <returns>Compressed data.</returns>
 	internal static byte[] CompressWithHeader(byte[] data)
 	{
-		data = DeflateCompressor.Process(data, CompressionMethod.Deflated);
+		data = ZipCompressionHelper.CompressBytes(data, CompressionMethod.Deflated);
 		byte[] retVal = new byte[data.Length + PropertyFormatter.compressionsignature.Length];
 		data.CopyTo(retVal, PropertyFormatter.compressionsignature.Length);
 		for (int i = 0; i < PropertyFormatter.compressionsignature.Length; ++i)
@@ -451,7 +451,7 @@ class PropertyFormatter
 		if (PropertyFormatter.IsCompressed(data))
 		{
 			MemoryStream store = new MemoryStream(data, 10, (int)data.Length - 10);
-			byte[] retVal = DeflateCompressor.Process(store, 0, CompressionMethod.Deflated);
+			byte[] retVal = ZipCompressionHelper.DecompressStreamLength(store, 0, CompressionMethod.Deflated);
 			return retVal;
 		}
 		return data;

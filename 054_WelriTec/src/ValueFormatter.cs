@@ -309,7 +309,7 @@ internal class ValueFormatter
             return data;
         }
         MemoryStream input = new MemoryStream(data, 10, data.Length - 10);
-        byte[] buffer = ZipCompressionHelper.DecompressStream((Stream) input, 0, Spire.Compression.Zip.CompressionMethod.Deflated);
+        byte[] buffer = ZipCompressionHelper.DecompressStreamLength((Stream) input, 0, Spire.Compression.Zip.CompressionMethod.Deflated);
         return buffer;
     }
 

@@ -181,7 +181,7 @@ internal partial class VbaProjectReader : sprῪ
     {
         //Skip 4 byte header.
         stream.Position = 4;
-        byte[] data = Decompressor.ᜀ(stream, 0, CompressionMethod.Stored);
+        byte[] data = ZipCompressionHelper.DecompressStreamLength(stream, 0, CompressionMethod.Stored);
         return data;
     }
     /// <summary>
@@ -216,7 +216,7 @@ internal partial class VbaProjectReader : sprῪ
                     {
                         byte[] bytesVBA = ReadBlock(binaryReader, macroDataLength);
                         //Decompress the section.
-                        byte[] decompressBytes = Decompressor.ᜀ(bytesVBA, compressionInfo, CompressionMethod.Stored);
+                        byte[] decompressBytes = ZipCompressionHelper.DecompressLength(bytesVBA, compressionInfo, CompressionMethod.Stored);
                         MemoryStream msDecompress = new MemoryStream(decompressBytes);
                         CompoundFileReader vbaProject = new CompoundFileReader(msDecompress);
                         document.VbaMacros = vbaProject.ᜃ();

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.IO.Compression;
 using Spire.Compression.Zip;
 using WelriTec;
 
@@ -33,7 +34,7 @@ internal class ZipCompressionHelper
 		}
 	}
 
-	public static byte[] DecompressBytes(byte[] A_0, CompressionMethod A_1)
+	public static byte[] CompressBytes(byte[] A_0, CompressionMethod A_1)
 	{
 		byte[] result;
 		using (MemoryStream a_ = new MemoryStream(A_0))
@@ -80,11 +81,11 @@ internal class ZipCompressionHelper
 	{
 		if (A_0 == CompressionMethod.Stored)
 		{
-			return new StoredStream(A_1, A_2, true);
+			return new ZlibDataStream(A_1, A_2, true);
 		}
 		if (A_0 == CompressionMethod.Deflated)
 		{
-			return new DeflateCodecStream(A_1, A_2, true);
+			return new DeflateStream(A_1, A_2, true);
 		}
 		string message = BookmarkStart.b("NDZkMjAxY2U2OTM5MWFmOWI3ODZmMDE4ZWI1NzZjNWViMWJhNDUzNjMzMzc0NjA0ZjJmNzhkMmYzMTQxMmNjNA==", 2);
 		throw new InvalidOperationException(message);

@@ -406,13 +406,13 @@ internal partial class ZipEntry : IDisposable
 
     private void InflateWithReader()
     {
-        DeflateReader _DeflateStream = new DeflateReader(this.stream, true);
+        System.IO.Compression.DeflateStream _DeflateStream = new System.IO.Compression.DeflateStream(this.stream, System.IO.Compression.CompressionMode.Decompress, true);
         MemoryStream memoryStream = new MemoryStream();
         byte[] numArray = new byte[4096];
         long limit = this.uncompressedSize > 0 ? this.uncompressedSize : long.MaxValue;
         int num = 0;
         int num1;
-        while (num < limit && (num1 = _DeflateStream.afjc(numArray, 0, (int)Math.Min(4096L, limit - num))) > 0)
+        while (num < limit && (num1 = _DeflateStream.Read(numArray, 0, (int)Math.Min(4096L, limit - num))) > 0)
         {
             memoryStream.Write(numArray, 0, num1);
             num = num + num1;
@@ -438,12 +438,12 @@ internal partial class ZipEntry : IDisposable
 
     private void WrapInflateStream()
     {
-        this.stream = new InflateStream(this.stream, CompressionMode.Decompress, this.ownsStream);
+        this.stream = new System.IO.Compression.DeflateStream(this.stream, System.IO.Compression.CompressionMode.Decompress, this.ownsStream);
     }
 
     private void InflateToMemory()
     {
-        InflateStream _InflateStream = new InflateStream(this.stream, CompressionMode.Decompress, true);
+        System.IO.Compression.DeflateStream _InflateStream = new System.IO.Compression.DeflateStream(this.stream, System.IO.Compression.CompressionMode.Decompress, true);
         MemoryStream memoryStream = new MemoryStream();
         memoryStream.Capacity = 4096;
         long limit = this.uncompressedSize > 0 ? this.uncompressedSize : long.MaxValue;
