@@ -34,7 +34,7 @@ internal abstract class ActionCollection : PrototypeBase
 		}
 	}
 
-	public override void Accept(Handler handler)
+	public virtual void Accept(Handler handler)
 	{
 		for (int i = 0; i < Count; i++)
 		{

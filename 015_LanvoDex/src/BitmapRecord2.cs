@@ -25,7 +25,7 @@ internal class BitmapRecord2 : LazyMetafileSource
     /// <returns>The image element.</returns>
     protected override PathElement2 CreateSource()
     {
-        return new EmbeddedImage(default(PointF), this.GetSize(), this.Data);
+        return new EmbeddedImage(default(PointF), this.GetSize(), this.Data());
     }
 
     /// <summary>
@@ -34,9 +34,9 @@ internal class BitmapRecord2 : LazyMetafileSource
     /// <returns>The bitmap's width and height.</returns>
     private SizeF GetSize()
     {
-        using (BitmapWrapper bitmap = new BitmapWrapper(this.Data))
+        using (BitmapWrapper bitmap = new BitmapWrapper(this.Data()))
         {
-            return new SizeF((float) bitmap.Width, (float) bitmap.Height);
+            return new SizeF((float) bitmap.Width(), (float) bitmap.Height());
         }
     }
 

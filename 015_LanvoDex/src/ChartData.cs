@@ -48,7 +48,7 @@ internal class ChartData
     /// </summary>
     public PsPen GetBounds(IThemeResolver resolver, ColorModifier modifier)
     {
-        return new PsPen(Format.Accumulate(resolver, modifier), (float)Size.Value);
+        return new PsPen(Format.Accumulate(resolver, modifier), (float)Size.Value());
     }
 
     public PsPen GetBounds(float width, IThemeResolver resolver, ColorModifier modifier)

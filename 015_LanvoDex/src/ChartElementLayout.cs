@@ -7,6 +7,8 @@ internal partial class ChartElementLayout {
 
     private ColorModifier cache;
 
+    private PathGeometry2 format;
+
     private System.Drawing.RectangleF bounds;
 
     private double offsetX;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using LanvoDex.General.Paper.Drawing;
-using LanvoDex.General.Paper.Drawing.Rendering.Shape.Format;
 
 internal class ChartItemTable
 {

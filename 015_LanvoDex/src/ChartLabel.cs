@@ -2,15 +2,15 @@ using System.Drawing;
 
 internal partial class ChartLabel {
     internal static ChartLabel Create(SeriesTextSource source, ChartDocument2 document, ElementConfig config, RunProperties runProperties, float width, ChartRenderContext context, ShapeStyleBase style, bool useConfigOutline) {
-        var textProperties = document != null ? document.Metadata : new RunProperties();
+        var textProperties = document != null ? document.Metadata() : new RunProperties();
         textProperties.CopyFrom(runProperties);
-        if (source.TextType == 0) return Create(TextLayoutHelper.CreateTextContainer(source.BuildText()), document, config, runProperties, width, context, style, useConfigOutline);
+        if (source.TextType() == 0) return Create(TextLayoutHelper.CreateTextContainer(source.BuildText()), document, config, runProperties, width, context, style, useConfigOutline);
         var layoutArea = new RectangleF(0, 0, width, context.PlotSize().Height);
         var state = new LayoutState();
-        state.Style = source.SourceRefValue;
+        state.Style = source.SourceRefValue();
         foreach (ChartSection section in state.Style.afaq()) { section.Properties.aguv().CopyFrom(textProperties); }
-        var scaler = new ElementScaler(0, 0, null, null, style.ItemStyle, new FunctionContext());
-        var renderContext = new RenderContext3(context.DataSet);
+        var scaler = new ElementScaler(0, 0, null, null, style.ItemStyle(), new FunctionContext());
+        var renderContext = new RenderContext3(context.DataSet());
         var layout = state.BuildLayout(renderContext, layoutArea, scaler);
         var calculator = new BoundsCalculator3();
         var bounds = calculator.Measure(layout);

@@ -44,9 +44,9 @@ internal class CodePointEnumerable : IEnumerable, IEnumerator
         {
             return false;
         }
-        else if (BitUtil.IsSurrogatePair(text, position))
+        else if (CodePoints.IsSurrogatePairAt(text, position))
         {
-            current = BitUtil.ToCodePoint(text, position);
+            current = CodePoints.CodePointAt(text, position);
             position += 2;
         }
         else

@@ -9,7 +9,7 @@ class ColorConverter
 
     internal static Color ToSystemColor(ArgbColor color)
     {
-        if (!color.IsEmpty())
+        if (!color.IsEmpty)
         {
             return Color.FromArgb(color.ToArgb());
         }

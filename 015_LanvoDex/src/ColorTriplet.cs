@@ -54,7 +54,7 @@ internal class ColorTriplet : PrototypeBase
 		z = value;
 	}
 
-	public override void Accept(Handler handler)
+	public override void Apply(Handler handler)
 	{
 		handler.Handle(this);
 	}

@@ -4,7 +4,7 @@ using LanvoDex.Actions;
 
 internal class CommandParser : IStringResolver
 {
-    public IMeasureProvider __n5feceb66ffc86f38d952786c(string text)
+    public IMeasureProvider Resolve(string text)
     {
         IMeasureProvider result;
         int index;

@@ -618,7 +618,7 @@ internal class CommonHelpers
 
 	public static char[] GetListSeparators()
 	{
-		switch (NumberFormatter.GetDecimalSeparator())
+		switch (InvariantConvert.GetDecimalSeparator())
 		{
 			case ',':
 				return SemicolonSeparators;
@@ -771,7 +771,7 @@ internal class CommonHelpers
 			{
 				break;
 			}
-			builder.Append(BitUtil.ConvertCodePoint(codePoint));
+			builder.Append(CodePoints.FromCodePoint(codePoint));
 		}
 
 		return builder.ToString();

@@ -2,7 +2,7 @@ using System;
 
 internal class CosineScaler : MathBase
 {
-    public double Compute(double value, double angle)
+    public double Apply(double value, double angle)
     {
         angle = UnitConverter.DegreesFromAngleUnits(angle);
         return value * Math.Cos(angle);

@@ -15,7 +15,7 @@ internal partial class LiteralOperand : ArgumentConverterBase, IStackVisitor
         numericValue = ParseDouble(text);
     }
 
-    public override void Evaluate(Stack<object> stack)
+    public override void ProcessStack(Stack<object> stack)
     {
         if (isBoolean)
         {
@@ -49,7 +49,7 @@ internal partial class LiteralOperand : ArgumentConverterBase, IStackVisitor
 
 internal class CosineOperator : ArgumentConverterBase, IStackVisitor
 {
-    public override void Evaluate(Stack<object> stack)
+    public override void ProcessStack(Stack<object> stack)
     {
         stack.Push(Math.Cos(ConvertNumeric(stack.Pop()) / 57.29577951308232));
     }
@@ -57,7 +57,7 @@ internal class CosineOperator : ArgumentConverterBase, IStackVisitor
 
 internal class TrueOperator : ArgumentConverterBase, IStackVisitor
 {
-    public override void Evaluate(Stack<object> stack)
+    public override void ProcessStack(Stack<object> stack)
     {
         stack.Push(true);
     }

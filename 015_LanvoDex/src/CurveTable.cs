@@ -15,8 +15,8 @@ internal class CurveTable : IBytesProvider {
         return Table;
     }
 
-    byte[] IBytesProvider.ᜀ() {
-        return this.GetTable();
+    byte[] IBytesProvider.Bytes {
+        get { return this.GetTable(); }
     }
 
     /// <summary>

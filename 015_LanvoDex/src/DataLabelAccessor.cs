@@ -138,7 +138,7 @@ internal class DataLabelAccessor
     {
         get
         {
-            return NumberFormat == null ? "" : NumberFormat.Name;
+            return NumberFormat == null ? "" : NumberFormat.Name();
         }
     }
     /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Drawing;
 using LanvoDex;
-using LanvoDex.Utilities;
 using System.Drawing.Drawing2D;
 using LanvoDex.Native;
 

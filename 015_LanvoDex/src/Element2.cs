@@ -145,7 +145,7 @@ internal class Element2
 		float scaleX = Visible ? -1f : 1f;
 		float scaleY = Enabled ? -1f : 1f;
 		matrix.Scale(scaleX, scaleY, MatrixOrder.Append);
-		matrix.Rotate((float)Fill.Sine(), MatrixOrder.Append);
+		matrix.Rotate((float)Fill.Gradians, MatrixOrder.Append);
 		matrix.Translate(center.X, center.Y, MatrixOrder.Append);
 		return matrix;
 	}

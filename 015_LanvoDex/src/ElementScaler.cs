@@ -41,7 +41,7 @@ internal class ElementScaler : Canvas2
         get { return mLayout; }
     }
 
-    public void Initialize(double A_0, double A_1)
+    public void ApplyLineSettings(double A_0, double A_1)
     {
         mEndValue = A_0 == -1d ? mWidth : A_0;
         mStartValue = A_1 == -1d ? mHeight : A_1;
@@ -59,7 +59,7 @@ internal class ElementScaler : Canvas2
         Origin = PointF.Empty;
     }
 
-    public PointF ScalePoint(PointValue A_0)
+    public PointF MapPoint(PointValue A_0)
     {
         return new PointF((float) ComputeScaled(A_0.X, true), (float) ComputeScaled(A_0.Y, false));
     }
@@ -80,7 +80,7 @@ internal class ElementScaler : Canvas2
         return pen;
     }
 
-    public PsBrush Render(ColorModifier A_0, PathGeometry2 A_1)
+    public PsBrush CreateBrush(ColorModifier A_0, PathGeometry2 A_1)
     {
         ColorModifier cache = Context.Cache;
         PathGeometry2 format = Context.Format;

@@ -204,7 +204,7 @@ internal class ElementTransform
 
 	public bool IsAngleInRange(Angle angle)
 	{
-		double value = angle.Sine();
+		double value = angle.Gradians;
 		// Ranges are half-open, so values of exactly 135 or 315 fall outside.
 		if (value >= 45.0 && value < 135.0)
 		{

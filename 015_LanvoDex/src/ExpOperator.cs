@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 internal class ExpOperator : ArgumentConverterBase, IStackVisitor
 {
-    public override void Execute(Stack<object> stack)
+    public override void ProcessStack(Stack<object> stack)
     {
         stack.Push(Math.Exp(ConvertNumeric(stack.Pop())));
     }

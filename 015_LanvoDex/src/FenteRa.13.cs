@@ -302,6 +302,7 @@ public abstract Operation Copy();
 protected Operation() {
 }
 }
+#if LANVODEX_015_UNNAMED_COPIES // ContentElement (content node resolved through its parents): named by no compiled file in this sense, on NodeBase/IResolvable held nowhere; the compiled ContentElement is 015 InternalTypes.cs's path-element interface (S19 LX1)
 internal abstract class ContentElement : NodeBase, IResolvable {
 private ContentNode2 content;
 public ContentNode2 GetContent() {
@@ -326,6 +327,7 @@ return GetContent();
 protected ContentElement() {
 }
 }
+#endif
 #if LANVODEX_015_UNNAMED_COPIES // Bar3DChartGroup: named by no compiled file, on types or members held nowhere (S18 LXB)
 internal class Bar3DChartGroup : DmlChartBase, IChartModel {
 internal override LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType GetChartType() {

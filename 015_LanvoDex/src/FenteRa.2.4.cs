@@ -411,7 +411,7 @@ internal class LayoutMetrics
 {
    internal static double Mean(ArrayList values)
    {
-      StatisticsHelper.ValidateList(values);
+      StatisticsHelper.ValidateNotEmpty(values);
       double sum=0d;
       foreach(double value in values)
       {
@@ -422,7 +422,7 @@ internal class LayoutMetrics
 
    internal static void MeanAndStdDev(ArrayList values,out double mean,out double stdDev)
    {
-      StatisticsHelper.ValidateList(values);
+      StatisticsHelper.ValidateNotEmpty(values);
       ArrayList squares=new ArrayList(values.Count);
       foreach(double value in values)
       {

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using LanvoDex.General.Render.Decode.Shading;
 using LanvoDex.Actions;
 
 internal class FillPathBatch

@@ -29,7 +29,7 @@ internal static class FontCache
         Font result;
         try
         {
-            FontFamily fontFamily = loader(metrics);
+            FontFamily fontFamily = loader.LoadFamily(metrics);
             result = fontFamily == null
                 ? CreateFont(metrics.FamilyName, metrics.Size, fontStyle)
                 : new Font(fontFamily, metrics.Size, GetAvailableStyle(fontFamily, fontStyle), GraphicsUnit.Point);

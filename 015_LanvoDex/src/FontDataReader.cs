@@ -119,12 +119,12 @@ internal class FontDataReader : BinaryReader
 		return result;
 	}
 
-	internal Int16Rect ReadInt16Rect()
+	internal IntRect ReadInt16Rect()
 	{
 		int a = ReadInt16();
 		int b = ReadInt16();
 		int c = ReadInt16();
 		int d = ReadInt16();
-		return new Int16Rect(a, b, c, d);
+		return new IntRect(a, b, c, d);
 	}
 }

@@ -27,7 +27,7 @@ using System.Drawing.Text;
             {
                 try
                 {
-                    FontFamily fontFamily = loader.__n5feceb66ffc86f38d952786c(metrics);
+                    FontFamily fontFamily = loader.LoadFamily(metrics);
 
                     if (fontFamily != null)
                     {

@@ -1,7 +1,5 @@
 using System;
 using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes;
-using LanvoDex.General.Paper.Drawing.Rendering.Format.Nonstandard;
-using LanvoDex.General.Paper.Drawing.Xml;
 
 internal class FormattedNumericValue : DataPoint2
 {

@@ -51,7 +51,7 @@ internal class FunctionContext : EvaluationContext
 
     #region Methods
 
-    public double GetVariable(string name)
+    public double GetValue(string name)
     {
         object value = this._variables[name];
         if (value == null)
@@ -63,13 +63,13 @@ internal class FunctionContext : EvaluationContext
 
     internal void AddBaseEntry(string name, string formula)
     {
-        NamedReference entry = this.Factory.CreateReference(formula, name);
+        NamedReference entry = this.Factory.GetReference(formula, name);
         this._baseEntries.Add(entry);
     }
 
     internal void AddDerivedEntry(string name, string formula)
     {
-        NamedReference entry = this.Factory.CreateReference(formula, name);
+        NamedReference entry = this.Factory.GetReference(formula, name);
         this._derivedEntries.Add(entry);
     }
 
@@ -78,7 +78,7 @@ internal class FunctionContext : EvaluationContext
         this._variables.Clear();
         this._variables[PdfNamedAction.b("", 13)] = first;
         this._variables[PdfNamedAction.b("", 13)] = second;
-        this._entries = this.Factory.CreateEntries();
+        this._entries = this.Factory.GetReferences();
         this.EvaluateEntries(this._entries);
         this.EvaluateEntries(this._baseEntries);
         this.EvaluateEntries(this._derivedEntries);
@@ -88,7 +88,7 @@ internal class FunctionContext : EvaluationContext
     {
         foreach (NamedReference entry in entries)
         {
-            this._variables[entry.Name] = entry.Target.Evaluate(this);
+            this._variables[entry.Name] = entry.Target.Measure(this);
         }
     }
 

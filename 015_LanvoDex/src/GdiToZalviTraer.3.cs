@@ -134,7 +134,7 @@ internal partial class GdiToZalviTraer : IDisposable
 			if (text.Split().Length > 1)
 			{
 				char[] chars = TextScanner.WhitespaceChars;
-				TextScanner.CountCharsIn(text, chars);
+				TextScanner.IndexOfAnyChar(text, chars);
 				float spacing = 0f;
 				SizeF measured = pdfFont.MeasureString(text, pdfFormat);
 				float measuredWidth = measured.Width;
@@ -223,7 +223,7 @@ internal partial class GdiToZalviTraer : IDisposable
 			if (text.Split().Length > 1)
 			{
 				char[] chars = TextScanner.WhitespaceChars;
-				TextScanner.CountCharsIn(text, chars);
+				TextScanner.IndexOfAnyChar(text, chars);
 				float spacing = 0f;
 				SizeF measured = pdfFont.MeasureString(text, pdfFormat);
 				float measuredWidth = measured.Width;

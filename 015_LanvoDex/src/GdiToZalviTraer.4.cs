@@ -7,7 +7,6 @@ using System.Runtime;
 using System.Windows.Forms;
 using LanvoDex;
 using LanvoDex.IO;
-using LanvoDex.Shell;
 using LanvoDex.Graphics;
 using LanvoDex.Exporting.XPS;
 using LanvoDex.Exporting.XPS.Schema;
@@ -98,7 +97,7 @@ internal partial class GdiToZalviTraer : IDisposable
         }
         this.GetGraphics().MultiplyTransform(A_0, A_1);
         this.GetCanvas().WriteComment(PdfNamedAction.b("", num));
-        Transform2 e = this.BuildFlippedMatrix(A_0);
+        Transform2 e = BuildFlippedMatrix(A_0);
         this.GetCanvas().ApplyTransform(e);
     }
 

@@ -103,7 +103,7 @@ internal partial class GdiToZalviTraer : IDisposable
 	{
 		Reset();
 		MarkDisposed();
-		GetCanvas().iSetLayer(_DefaultTextRenderingMode);
+		GetCanvas().WriteComment("");
 		PdfGraphicsState state = GetCanvas().Save();
 		GraphicsContainer container = GetGraphics().BeginContainer();
 		savedStates[container] = state;
@@ -137,7 +137,7 @@ internal partial class GdiToZalviTraer : IDisposable
 	{
 		Reset();
 		MarkDisposed();
-		GetCanvas().iSetLayer(_DefaultTextRenderingMode);
+		GetCanvas().WriteComment("");
 		PdfGraphicsState state = GetCanvas().Save();
 		GraphicsContainer container = GetGraphics().BeginContainer
 			(dstrect, srcrect, unit);
@@ -517,7 +517,7 @@ internal partial class GdiToZalviTraer : IDisposable
 		Reset();
 		GetGraphics().Transform = value;
 		Transform2 pdfMatrix = BuildScaledFlippedMatrix(value, GetPageScale());
-		GetCanvas().iSetLayer(_DefaultTextRenderingMode);
+		GetCanvas().WriteComment("");
 		SyncGraphicsState();
 		GetCanvas().Concatenate(pdfMatrix);
 	}
@@ -536,7 +536,7 @@ internal partial class GdiToZalviTraer : IDisposable
 	public void SetPageScale(float value)
 	{
 		GetGraphics().PageScale = value;
-		GetCanvas().iSetLayer(_DefaultTextRenderingMode);
+		GetCanvas().WriteComment("");
 		SyncGraphicsState();
 		GetCanvas().ScaleTransform(value, value);
 	}
@@ -562,7 +562,7 @@ internal partial class GdiToZalviTraer : IDisposable
 			scaleX = GetXConvertor().ConvertUnits(scaleX, ConvertGraphicsUnit(value), PdfGraphicsUnit.Pixel);
 			scaleY = GetYConvertor().ConvertUnits(scaleY, ConvertGraphicsUnit(value), PdfGraphicsUnit.Pixel);
 		}
-		GetCanvas().iSetLayer(_DefaultTextRenderingMode);
+		GetCanvas().WriteComment("");
 		GetCanvas().ScaleTransform(scaleX, scaleY);
 	}
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using LanvoDex.General.Paper.Drawing.Rendering.Graphs;
 using LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player;
 using LanvoDex.General.Paper.Drawing.Rendering.Ps;
 

@@ -865,7 +865,7 @@ internal class ImageUtils
         try
         {
             BitmapSource result = null;
-            BitmapImage bitmapImage = new BitmapImage();
+            System.Windows.Media.Imaging.BitmapImage bitmapImage = new System.Windows.Media.Imaging.BitmapImage();
             System.Drawing.Image image = System.Drawing.Image.FromStream(stream);
             if (monochrome)
             {

@@ -127,7 +127,7 @@ class IntList
 		{
 			throw new ArgumentException(PdfNamedAction.b("", 15));
 		}
-		return ArrayHelper.aftf(this.items, startIndex, length, value);
+		return ArrayHelper.BinarySearchInt(this.items, startIndex, length, value);
 	}
 	public int IndexOfValue(int value)
 	{

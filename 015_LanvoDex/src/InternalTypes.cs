@@ -168,8 +168,9 @@ internal interface Canvas2
     double InitialHeight { get; }
     bool IsReady { get; }
     PointF MapPoint(PointValue point);
-    void SetOrigin(double x, double y);
+    void ApplyLineSettings(double x, double y);
     PenSettings CreatePen();
+    PsBrush CreateBrush(ColorModifier modifier, PathGeometry2 path);
 }
 
 internal struct SystemTimeStruct
@@ -332,7 +333,7 @@ internal struct PointRecord
 
 internal interface ContentElement
 {
-    void SetTransform(TransformMatrix matrix);
+    void ApplyTransform(TransformMatrix matrix);
 }
 
 internal struct LocaTable2
@@ -346,10 +347,15 @@ internal interface ActionContext
     IThemeResolver ThemeResolver { get; }
 }
 
+#if LANVODEX_015_DUPLICATE_COPIES
+// Out: IStringResolver as its compiled users name it is 015 IStringResolver.cs (a formula text mapped to its
+// IMeasureProvider: 015 EntryTable's Resolver().Resolve(name), implemented by 015 CommandParser); this string-to-string
+// rendering's one implementer, 015 PrefixFilter, is not compiled (S19 LX1).
 internal interface IStringResolver
 {
     string Resolve(string value);
 }
+#endif
 
 internal interface SerializableRoot
 {
@@ -450,7 +456,9 @@ internal interface LayerBase
 }
 #endif
 
+#if LANVODEX_015_UNNAMED_COPIES // GlyphRenderCallback: named by no compiled file; its GlyphRenderOptions is out with the closed group FontTables2/GlyphRenderOptions/VisitNodeFunc (LanvoDex.D.props, S19 LX1)
 internal delegate void GlyphRenderCallback(GlyphRenderOptions options);
+#endif
 
 #if LANVODEX_CSS_WORD_GROUP
 internal interface BlockBase : IEnumerable<SelectorHolder>

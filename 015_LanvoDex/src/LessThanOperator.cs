@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 internal class LessThanOperator : ArgumentConverterBase, IStackVisitor
 {
-	public override void Execute(Stack<object> stack)
+	public override void ProcessStack(Stack<object> stack)
 	{
 		double a = ConvertNumeric(stack.Pop());
 		double a2 = ConvertNumeric(stack.Pop());

@@ -8,7 +8,7 @@ using Spire;
 using LanvoDex;
 #endregion
 
-internal class Logger : IStringSink
+internal class Logger : IStringSink, IErrorReporter
 {
       private IFlagSource logger 
         {

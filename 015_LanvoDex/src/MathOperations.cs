@@ -1,5 +1,5 @@
 internal class MathOperations : MathBase {
-    public double Max(double first, double second) {
+    public double Apply(double first, double second) {
         if (!(first > second)) {
             return second;
         }

@@ -1506,7 +1506,7 @@ internal partial class MatrixHelper
 		BitmapSource result;
 		try
 		{
-			BitmapImage bitmapImage = new BitmapImage();
+			System.Windows.Media.Imaging.BitmapImage bitmapImage = new System.Windows.Media.Imaging.BitmapImage();
 			System.Drawing.Image image = System.Drawing.Image.FromStream(stream);
 			if (blackAndWhite)
 			{

@@ -147,7 +147,7 @@ internal class MetafileBrush : IGdiObject
         brushStyle = GdiBrushStyle.Textured;
         wrapMode = WrapMode.Tile;
         reader.BaseStream.Position = position + bitmapOffset;
-        bitmapData = ImageLoader.icq(reader, bitmapSize, bitmapHeaderSize);
+        bitmapData = ImageLoader.ReadEmfRecordWithPayload(reader, bitmapSize, bitmapHeaderSize);
     }
 
     internal void ReadPatternWithColors(BinaryRecordReader reader, ArgbColor firstColor, ArgbColor secondColor)

@@ -1,6 +1,6 @@
 internal class MinimumCalculator : MathBase
 {
-    public double __n5feceb66ffc86f38d952786c(double first, double second)
+    public double Apply(double first, double second)
     {
         if (!(first < second))
         {

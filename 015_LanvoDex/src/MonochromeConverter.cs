@@ -15,7 +15,7 @@ internal class MonochromeConverter
     {
         BitmapPixels source = ReadPixels(zBitmap);
 
-        int pixelsPerLine = source.Width;
+        int pixelsPerLine = source.PixelWidth;
 
         // One bit per pixel, rounded up to whole bytes: width 10 gives 2 bytes per row.
         int stride = (pixelsPerLine / 8) + ((pixelsPerLine % 8 > 0) ? 1 : 0);
@@ -49,16 +49,16 @@ internal class MonochromeConverter
 
     byte[] PackPixels(BitmapPixels zSource, int stride)
     {
-        int requiredBufferSize = stride * zSource.Height;
+        int requiredBufferSize = stride * zSource.PixelHeight;
         byte[] buffer = new byte[requiredBufferSize];
 
-        ByteWriter2 bufferWriter = new ByteWriter2(buffer);
+        BitPacker bufferWriter = new BitPacker(buffer);
 
-        for (int y = 0; y < zSource.Height; y++)
+        for (int y = 0; y < zSource.PixelHeight; y++)
         {
-            int sourceIndex = y * zSource.Stride;
+            int sourceIndex = y * zSource.PixelStride;
             // Each row starts at a byte boundary; bits left over at the end of a row stay zero.
-            bufferWriter.Seek(y * stride);
+            bufferWriter.Position = y * stride;
 
             this.PackRow(zSource, bufferWriter, sourceIndex);
         }
@@ -68,12 +68,12 @@ internal class MonochromeConverter
         return buffer;
     }
 
-    void PackRow(BitmapPixels zSource, ByteWriter2 writer, int pixelIndex)
+    void PackRow(BitmapPixels zSource, BitPacker writer, int pixelIndex)
     {
-        for (int x = 0; x < zSource.Width; x++)
+        for (int x = 0; x < zSource.PixelWidth; x++)
         {
             // Reads bytes 0–2 of each 32-bit pixel and ignores alpha.
-            int intensity = zSource.Pixels[pixelIndex] + zSource.Pixels[pixelIndex + 1] + zSource.Pixels[pixelIndex + 2];
+            int intensity = zSource.PixelBuffer[pixelIndex] + zSource.PixelBuffer[pixelIndex + 1] + zSource.PixelBuffer[pixelIndex + 2];
             bool isLightColor;
 
             if (invertThreshold)
@@ -87,10 +87,10 @@ internal class MonochromeConverter
 
             if (isLightColor)
             {
-                writer.SetBit();
+                writer.Accumulate();
             }
 
-            writer.NextBit();
+            writer.ShiftBit();
 
             pixelIndex += 4;
         }

@@ -31,10 +31,13 @@ Attach              (SyncedPageWrapper A_0)
 }
 
 internal override
-LocaTable.OffsetList EnsureOffsets       ()
+LocaTable.OffsetList Offsets
 {
+	get
+	{
 	RecalculateOffsets();
 	return offsets;
+	}
 }
 
 private void

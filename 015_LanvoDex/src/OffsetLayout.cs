@@ -1,5 +1,5 @@
 internal class OffsetLayout : ThickPathBase {
-	public override ArgbColor Apply(ArgbColor color)
+	public override ArgbColor Modify(ArgbColor color)
 	{
 		HslColor hsl = new HslColor(color);
 		hsl.SetLightness(hsl.Lightness + GetThickness().Value());

@@ -227,7 +227,7 @@ internal class PdfPagePainter : Dispatcher
 		if (text.FillColor() != ArgbColor.ArgbZero)
 		{
 			SolidPaintBrush intermediaryBrush = new SolidPaintBrush(text.FillColor());
-			using (Brush brush = BrushConverter.ToBrush(intermediaryBrush))
+			using (Brush brush = BrushFactory.CreateBrush(intermediaryBrush))
 			using (Font gdiFont = FontRegistry2.GetFont(text.Page(), fontLoader))
 				graphics.DrawString(text.GetVisualText(), gdiFont, brush, origin, typographicFormat);
 		}
@@ -287,7 +287,7 @@ internal class PdfPagePainter : Dispatcher
 		{
 			if (path.Style() != null)
 			{
-				using (Brush fillBrush = BrushConverter.ToBrush(path.Style()))
+				using (Brush fillBrush = BrushFactory.CreateBrush(path.Style()))
 				{
 					graphics.FillPath(fillBrush, graphicsPath);
 				}

@@ -31,7 +31,7 @@ internal class BinaryFormula : IMeasureProvider
     {
         double left = Evaluator.Resolve(LeftOperand, context);
         double right = Evaluator.Resolve(RightOperand, context);
-        return operation.Calculate(left, right);
+        return operation.Apply(left, right);
     }
 }
 

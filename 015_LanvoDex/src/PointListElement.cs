@@ -64,7 +64,7 @@ internal partial class PointListElement : PathElement2, ContentElement, ITextSty
         return j;
     }
 
-    public void __n5feceb66ffc86f38d952786c(TransformMatrix A_0)
+    public void ApplyTransform(TransformMatrix A_0)
     {
         PointF[] j = new PointF[this.aafz.Count];
         int k = 0;

@@ -11,7 +11,7 @@ internal class PopOperation : ArgumentConverterBase, IStackVisitor
     /// Apply this to the specified state.
     /// </summary>
     /// <param name="state">The state.</param>
-    public override void Apply(Stack<Object> state)
+    public override void ProcessStack(Stack<Object> state)
     {
         state.Pop();
     }

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 internal class PushFalseOperator : ArgumentConverterBase, IStackVisitor
 {
-	public override void Execute(Stack<object> stack)
+	public override void ProcessStack(Stack<object> stack)
 	{
 		stack.Push(false);
 	}

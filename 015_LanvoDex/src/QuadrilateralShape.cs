@@ -98,7 +98,7 @@ internal class QuadrilateralShape : PathElement2, ContentElement, ITextStyleSour
     /// Transforms the points by the specified matrix.
     /// </summary>
     /// <param name="matrix">The matrix.</param>
-    public void Transform(TransformMatrix matrix)
+    public void ApplyTransform(TransformMatrix matrix)
     {
         PointF[] points = new PointF[4];
         points[0] = m_quad.Start;

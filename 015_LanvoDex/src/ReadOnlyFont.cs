@@ -29,19 +29,19 @@ internal class ReadOnlyFont : DocumentFont, ITextRun
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override System.String FontFileName()
+    public override System.String Family()
     {
         return ((Caption2)this.Metrics()).GetName();
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override System.String CharSet()
+    public override System.String Name()
     {
         return ((Caption2)this.Metrics()).GetCaption();
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override System.String __n8722616204217eddb39e7df9()
+    public override System.String Text()
     {
         return ((Caption2)this.Metrics()).GetDescription();
     }

@@ -26,7 +26,7 @@ internal class SafeElementCollector : GlyphPage
         return items;
     }
 
-    public override StateHolder Collect()
+    public override StateHolder GetElements()
     {
         if (!collected)
         {

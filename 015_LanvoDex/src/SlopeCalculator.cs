@@ -5,7 +5,7 @@ internal class SlopeCalculator : MathBase
 	/// <summary>
 	/// Returns run * tan(angle) after converting the angle's units.
 	/// </summary>
-	public double GetRise(double run, double angle)
+	public double Apply(double run, double angle)
 	{
 		angle = UnitConverter.DegreesFromAngleUnits(angle);
 		return run * Math.Tan(angle);

@@ -1,4 +1,4 @@
-    internal class SourceValues : ResourceBase, IFontTable {
+    internal partial class SourceValues : ResourceBase, IFontTable {
         private readonly IBitmapSource2 _Source;
         private readonly double[] _Values;
         public SourceValues(IBitmapSource2 source, double[] values) {

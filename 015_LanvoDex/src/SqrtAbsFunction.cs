@@ -1,7 +1,7 @@
 using System;
 
 internal class SqrtAbsFunction : IScaleConverter {
-    public double __n5feceb66ffc86f38d952786c(double value) {
+    public double Convert(double value) {
         return Math.Sqrt(Math.Abs(value));
     }
 }

@@ -15,9 +15,9 @@ internal class StringChartValue : DataPoint2
         return label;
     }
 
-    internal override float __n5feceb66ffc86f38d952786c()
+    internal override float Value
     {
-        return Rank + 1;
+        get { return Rank + 1; }
     }
 
     internal override bool IsEmpty()

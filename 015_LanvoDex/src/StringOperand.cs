@@ -18,7 +18,7 @@ internal partial class StringOperand : ArgumentConverterBase, IStackVisitor
         if (name == String.Empty)
             throw new ArgumentNullException("name");
 
-        this.pName = StringTable.ConvertToString(name);
+        this.pName = StringTable.Tokenize(name);
     }
     #endregion
 
@@ -29,7 +29,7 @@ internal partial class StringOperand : ArgumentConverterBase, IStackVisitor
     /// <param name="state">The state.</param>
     public override void ProcessStack(Stack<Object> state)
     {
-        StringTable.ConvertToString(pName, state);
+        StringTable.EvaluateTokens(pName, state);
     }
     #endregion
 }

@@ -176,7 +176,7 @@ internal class StringTable
                             break;
 
                         case 5:
-                            ins = new IntegerToken();
+                            ins = new IntegerDivideOperator();
                             list.Add(ins);
                             break;
 
@@ -191,12 +191,12 @@ internal class StringTable
                             break;
 
                         case 8:
-                            ins = new ColorToken();
+                            ins = new AbsOperator();
                             list.Add(ins);
                             break;
 
                         case 9:
-                            ins = new PercentToken();
+                            ins = new CeilingOperator();
                             list.Add(ins);
                             break;
 

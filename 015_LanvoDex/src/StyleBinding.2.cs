@@ -26,7 +26,7 @@ internal class StyleBinding : IElementSource
         {
             if (style == null)
             {
-                style = SharedDefaults.ygp;
+                style = SharedDefaults.Instance;
             }
             return style;
         }

@@ -4,8 +4,6 @@ using System.Text.RegularExpressions;
 using LanvoDex.General.Paper.Drawing;
 using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts;
 using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes;
-using LanvoDex.General.Paper.Drawing.Rendering.Format.Nonstandard;
-using LanvoDex.General.Paper.Drawing.Xml;
 
 internal class TextLayoutHelper
 {

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using LanvoDex.General.Paper.Base;
 using LanvoDex.General.Paper.Drawing;
-using LanvoDex.General.Paper.Utility;
 
 internal partial class XpsBoundsVisitor : Dispatcher
 {

@@ -24,7 +24,7 @@ internal class ZeroValue : ValueBase
         return value.ToString();
     }
 
-    public override bool Equals3(object obj)
+    public override bool Equals(object obj)
     {
         var other = obj as ZeroValue;
 

@@ -92,7 +92,7 @@ internal class ActivationHeader : RecordBase2
 		channel = value;
 	}
 
-	protected override void ReadContent(BinaryReader reader)
+	protected override void ReadCore(BinaryReader reader)
 	{
 		version = reader.ReadInt32();
 		level = reader.ReadByte();
@@ -117,7 +117,7 @@ internal class ActivationHeader : RecordBase2
 		trailingByte2 = reader.ReadByte();
 	}
 
-	protected override void WriteContent(BinaryWriter writer)
+	protected override void WriteCore(BinaryWriter writer)
 	{
 		writer.Write(version);
 		writer.Write(level);

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-internal partial class BinaryHelpers : IDisposable
+internal partial class BinaryHelpers
 {
     internal static short ReadInt16(byte[] data, int offset)
     {

@@ -2,8 +2,6 @@ using System;
 
 internal partial class ByteTextParser
 {
-    private static int bufferSize;
-
     internal static string DecodeText(byte[] data, bool flag)
     {
         if (data == null || data.Length == 0)

@@ -55,7 +55,7 @@ internal partial class ByteTextParser
 								}
 								else
 								{
-									text = DecodeName(array.GetElement(j).ToString().Trim('/'));
+									text = ResolveActionName(array.GetElement(j).ToString().Trim('/'));
 								}
 								list.Add(text);
 							}

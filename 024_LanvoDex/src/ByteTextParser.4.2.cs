@@ -5,7 +5,6 @@ using LanvoDex.Actions;
 
 internal partial class ByteTextParser
 {
-    private static int bufferSize;
     private static Dictionary<string, List<string>> GroupsByKey;
 
     public static string ReadFormFields(byte[] internalResource, PdfPageBase page, List<PdfName> fontNames, List<PdfObject> fonts)
@@ -64,7 +63,7 @@ internal partial class ByteTextParser
                     }
                     else
                     {
-                        char_link = GlyphNameToText(differences.GetItem(index).ToString().Trim(new char[] { '/' }));
+                        char_link = ResolveActionName(differences.GetItem(index).ToString().Trim(new char[] { '/' }));
                     }
                     charsList.Add(char_link);
                 }

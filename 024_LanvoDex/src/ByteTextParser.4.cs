@@ -4,7 +4,6 @@ using System.Text;
 
 internal partial class ByteTextParser
 {
-	private static int bufferSize;
 
 	internal static string ParseText(byte[] data, List<IStatusHolder> references, List<PdfName> names, PdfCrossTable crossTable)
 	{
@@ -56,9 +55,9 @@ internal partial class ByteTextParser
 					string operand = bufferText.Substring(slashPos + 1, endPos - 1 - slashPos);
 					int spacePos = operand.IndexOf(' ');
 					string fontName = operand.Substring(0, spacePos);
-					if (names.Contains(PdfName.ᜀ(fontName)))
+					if (names.Contains(PdfName.FromString(fontName)))
 					{
-						PdfReference reference = references[names.IndexOf(PdfName.ᜀ(fontName))] as PdfReference;
+						PdfReference reference = references[names.IndexOf(PdfName.FromString(fontName))] as PdfReference;
 						PdfDictionary font = crossTable.ᜄ((IStatusHolder)reference) as PdfDictionary;
 						font.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 0)).ToString();
 						if (font.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 0)).ToString() == LanvoDex.Actions.PdfNamedAction.b("", 0))

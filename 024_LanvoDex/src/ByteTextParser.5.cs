@@ -4,7 +4,6 @@ using LanvoDex.Actions;
 
 internal partial class ByteTextParser
 {
-    private static int bufferSize;
 
     internal static string ExtractText(byte[] data, List<IStatusHolder> fontReferences, List<PdfName> fontNames, PdfCrossTable crossTable)
     {

@@ -10,7 +10,6 @@ using System.Security.Cryptography;
 using System.Web;
 using System.IO.Compression;
 internal partial class ByteTextParser {
-    private static int bufferSize;
     internal static string ParseContents(byte[] data, System.Collections.Generic.List<PdfObject> fontReferences, System.Collections.Generic.List<PdfName> fontNames, PdfCrossTable resolver)
     {
         int stringKey = 14;

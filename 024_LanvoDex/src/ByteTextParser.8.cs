@@ -4,6 +4,5 @@ internal partial class ByteTextParser
     /// Static, so one buffer size is shared by every parser instance.
     /// </summary>
     private static int bufferSize;
-    private static System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> GroupsByKey;
     private static System.Collections.Generic.List<string> PendingNames;
 }

@@ -27,9 +27,9 @@ class CharSequence:IEnumerable,IEnumerator
             return false;
         }
 
-        if (CharCodec.ᜀ(value, index))
+        if (CodePoints.IsSurrogatePairAt(value, index))
         {
-            currentChar = CharCodec.ᜁ(value, index);
+            currentChar = CodePoints.CodePointAt(value, index);
             index += 2;
             return true;
         }

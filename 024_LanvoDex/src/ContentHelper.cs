@@ -481,6 +481,7 @@ internal class ContentHelper
             }
         }
 
+#if LANVODEX_024_UNNAMED_DECLS // ProcessOperators: entries of the PostScript view-layer content renderer ContentStreamRenderer (062 ContentStreamRenderer.cs, out: LanvoDex.D.props), called only from inside it; the compiled page renderer (024 GraphicsRenderer) calls the other members (S19 LX3)
         public void ProcessOperators(ResourceDictionary2 resources, ContentStreamRenderer renderer)
         {
             PdfDictionary formDictionary = this.dictionary;
@@ -497,7 +498,7 @@ internal class ContentHelper
                     group = formDictionary.GetItem(LanvoDex.Actions.PdfNamedAction.b("", 19)) as PdfDictionary;
                 }
                 ColorSpaceInfo groupInfo = new ColorSpaceInfo(group);
-                groupBrush = RenderFactory.CreateTextItem(renderer.GetCanvas().GetContext(), groupInfo.IsIsolated(), groupInfo.IsKnockout(), (IColorSpace)groupInfo.GetColorSpace());
+                groupBrush = RenderObjectFactory.LayoutGlyphs(renderer.GetCanvas().GetContext(), groupInfo.IsIsolated(), groupInfo.IsKnockout(), (IColorSpace)groupInfo.GetColorSpace());
                 if (group != null && group.ContainsKey(LanvoDex.Actions.PdfNamedAction.b("", 19)))
                 {
                     string groupType = group.GetItem(LanvoDex.Actions.PdfNamedAction.b("", 19)).ToString();
@@ -635,6 +636,7 @@ internal class ContentHelper
                 }
             }
         }
+#endif
 
         public static Type3FontGraphics BuildType3Font(GraphicsRenderer renderer, Graphics graphics, PdfDictionary glyphDictionary, Type3FontGraphics cached)
         {
@@ -683,6 +685,7 @@ internal class ContentHelper
             return type3FontGraphics;
         }
 
+#if LANVODEX_024_UNNAMED_DECLS // BuildType3Image, PaintImageObject: entries of the PostScript view-layer content renderer ContentStreamRenderer (062 ContentStreamRenderer.cs, out: LanvoDex.D.props), called only from inside it; the compiled page renderer (024 GraphicsRenderer) calls the other members (S19 LX3)
         public static Type3FontGraphics BuildType3Image(ContentStreamRenderer renderer, PdfDictionary glyphDictionary, Type3FontGraphics cached)
         {
             Image image = null;
@@ -723,6 +726,7 @@ internal class ContentHelper
                 renderer.GetCanvas().DrawImage(image, decoder.IsImageMask());
             }
         }
+#endif
 
         public static void DrawImageEffects(GraphicsRenderer renderer, Graphics graphics, PdfDictionary imageDictionary)
         {

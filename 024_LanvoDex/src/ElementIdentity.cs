@@ -26,7 +26,7 @@ internal class ElementIdentity : ComparableElement
 		return number.ToString();
 	}
 
-	public override bool aevd(object obj)
+	public override bool Equals(object obj)
 	{
 		ElementIdentity other = obj as ElementIdentity;
 		if (other != null)
@@ -54,7 +54,7 @@ internal class ElementIdentity : ComparableElement
 		return !left.Equals(right);
 	}
 
-	public override int aeve()
+	public override int GetHashCode()
 	{
 		return number.GetHashCode();
 	}

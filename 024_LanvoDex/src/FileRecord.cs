@@ -314,7 +314,7 @@ internal class ScaleTransform2 : ColorTransform {
         return new ArgbColor(A_0.ltn(), obj.gjb());
     }
 
-    protected override ColorTransform __n4e07408562bedb8b60ce05c1() {
+    protected override ColorEffect __n4e07408562bedb8b60ce05c1() {
         return new ScaleTransform2();
     }
 }

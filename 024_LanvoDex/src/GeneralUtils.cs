@@ -336,14 +336,14 @@ internal class GeneralUtils
 			}
 			if ((left | right) > 127)
 			{
-				left = CharUtil.ToUpperInvariant((char)left);
-				right = CharUtil.ToUpperInvariant((char)right);
+				left = CharUtil.ToUpperChar((char)left);
+				right = CharUtil.ToUpperChar((char)right);
 				if (left == right)
 				{
 					continue;
 				}
-				left = CharUtil.ToLowerInvariant((char)left);
-				right = CharUtil.ToLowerInvariant((char)right);
+				left = CharUtil.ToLowerChar((char)left);
+				right = CharUtil.ToLowerChar((char)right);
 				if (left == right)
 				{
 					continue;
@@ -617,7 +617,7 @@ internal class GeneralUtils
 
 	public static char[] GetListSeparators()
 	{
-		char decimalSeparator = NumberFormatter2.GetDecimalSeparator();
+		char decimalSeparator = InvariantConvert.GetDecimalSeparator();
 		if (decimalSeparator == ',')
 		{
 			return SemicolonSeparators;

@@ -140,7 +140,7 @@ internal class IntList2
 		{
 			throw new ArgumentException(PdfNamedAction.b("", num));
 		}
-		return ArrayHelper.ajso(items, index, count, value);
+		return ArrayHelper.BinarySearchInt(items, index, count, value);
 	}
 
 	public int IndexOf(int value)

@@ -4,7 +4,6 @@ using System.Drawing.Drawing2D;
 using LanvoDex.General.Paper.Dom.Events;
 using LanvoDex.General.Paper.Drawing.Rendering.BasicLayout;
 using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.Renderers;
-using LanvoDex.General.Paper.Drawing.Rendering.Dml.Common;
 using LanvoDex.Graphics;
 
 #if LANVODEX_024_UNNAMED_INTERFACES // ITransformer: named by no compiled file, on types held nowhere (S17 LXB)

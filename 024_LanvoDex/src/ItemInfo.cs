@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using LanvoDex.Fonts;
 
 internal class ItemInfo
 {

@@ -47,7 +47,7 @@ internal partial class ItemRecord:RecordBase2
 		}
 	}
 
-	protected override void ReadBody(BinaryReader reader)
+	protected override void ReadCore(BinaryReader reader)
 	{
 		Items.Clear();
 		Children.Clear();
@@ -68,7 +68,7 @@ internal partial class ItemRecord:RecordBase2
 		}
 	}
 
-	protected override void WriteBody(BinaryWriter writer)
+	protected override void WriteCore(BinaryWriter writer)
 	{
 		BinaryHelper.ddb(writer, RecordLength-1);
 		BinaryHelper.ddb(writer, Tag);

@@ -59,13 +59,16 @@ internal struct BitmapInfoHeader
 }
 #endif
 
+#if LANVODEX_024_UNNAMED_INTERFACES // PlacedValue: named by no compiled file; on a type held nowhere (ClipState) (S19 LX3)
 internal struct PlacedValue
 {
     public int X;
     public int Y;
     public ClipState Clip;
 }
+#endif
 
+#if LANVODEX_024_UNNAMED_INTERFACES // IMatrix: named by no compiled file; on a base held nowhere (IMatrixBase) (S19 LX3)
 internal interface IMatrix : IMatrixBase
 {
     float ScaleX();
@@ -109,6 +112,7 @@ internal interface IMatrix : IMatrixBase
     /// </summary>
     void InverseTransformPoint(float x, float y, out float resultX, out float resultY);
 }
+#endif
 
 internal interface ILayerItem
 {
@@ -157,6 +161,7 @@ internal struct TextureInfo
     public uint Checksum;
 }
 
+#if LANVODEX_024_UNNAMED_INTERFACES // ITextState: named by no compiled file; on a type held nowhere (FontProgram3) (S19 LX3)
 internal interface ITextState : IChainNode
 {
     double CharacterSpacing();
@@ -201,11 +206,14 @@ internal interface ITextState : IChainNode
 
     IMatrix Transform(IMatrix matrix);
 }
+#endif
 
+#if LANVODEX_024_DUPLICATE_COPIES // IConverter (AxisDefinition Convert(XmlStreamReader)): a second interface under the name of 015 InternalTypes.cs IConverter; nothing compiled implements it or calls this member (S19 LX3)
 internal interface IConverter
 {
     AxisDefinition Convert(XmlStreamReader reader);
 }
+#endif
 
 internal interface IMessageSink
 {

@@ -54,14 +54,14 @@ internal class StringHelper
                 {
                     continue;
                 }
-                charA = CharUtil.ToUpperInvariant((char)charA);
-                charB = CharUtil.ToUpperInvariant((char)charB);
+                charA = CharUtil.ToUpperChar((char)charA);
+                charB = CharUtil.ToUpperChar((char)charB);
                 if (charA == charB)
                 {
                     continue;
                 }
-                charA = CharUtil.ToLowerInvariant((char)charA);
-                charB = CharUtil.ToLowerInvariant((char)charB);
+                charA = CharUtil.ToLowerChar((char)charA);
+                charB = CharUtil.ToLowerChar((char)charB);
                 if (charA != charB)
                 {
                     return false;

@@ -29,9 +29,11 @@ public ushort Row; public ushort Column; public uint Offset;
 }
 [System.CLSCompliant(false)] internal struct PixelBlock {
 public ushort Value1; public ushort Value2; public ushort Value3; public ushort Value4; public ushort Value5; public ushort Value6; public ushort Value7; public ushort Value8; }
+#if LANVODEX_024_UNNAMED_INTERFACES // IShapeEffect: a DML shape effect; its one namer (024 PoweredGraphics.ShapeEffectsRenderingManager) is out, and its PdfAnnotation is held nowhere in this sense (S19 LX3)
 internal interface IShapeEffect { PdfAnnotation Apply(PdfAnnotation annotation);
 [System.Runtime.CompilerServices.SpecialName] bool IsEnabled();
 [System.Runtime.CompilerServices.SpecialName]LanvoDex.General.Paper.Drawing.Rendering.Dml.ShapeEffects.DmlShapeEffectType EffectType(); }
+#endif
 internal delegate int ValueComparer(int first, int second, object state);
 internal delegate int CharacterHandler(IRenderTarget target, uint code, CurvePoint point);
 #if LANVODEX_CSS_WORD_GROUP
@@ -124,9 +126,13 @@ public int Bottom;
 public int Extra;
 public uint Flags;
 }
+#if LANVODEX_024_DUPLICATE_COPIES // IPageVisitor (Visit(AffineMatrix3)): a second interface under the name of 024 Interfaces.cs IPageVisitor (VisitPage(ActionNode)), which the compiled DOM event code and LineStyle2 use; nothing compiled implements or calls this one (S19 LX3)
 internal interface IPageVisitor { void Visit(AffineMatrix3 matrix); }
+#endif
 internal delegate LanvoDex.General.Render.Font.Type3FontGraphics Type3GlyphFactory(PdfObject glyph, PdfDictionary resources, Matrix matrix, LanvoDex.General.Render.Font.Type3FontGraphics graphics, ref float width);
+#if LANVODEX_024_UNNAMED_INTERFACES // ILengthConverter: named by no compiled file; on a type held nowhere (IMeasure) (S19 LX3)
 internal interface ILengthConverter { IMeasure Convert(float value); }
+#endif
 internal interface IValueProvider { object GetValue(int code, Exception error); }
 [ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown), Guid("B196B288-BAB4-101A-B69C-00AA00341D07")] internal interface INativeObject { void GetInfo();
 void Unlock();
@@ -140,8 +146,12 @@ internal delegate int ByteStreamCallback(ulong length, char[] buffer);
 internal interface IChartSeries : IChartBase { [System.Runtime.CompilerServices.SpecialName] IChartAxis Axis();
 [System.Runtime.CompilerServices.SpecialName] double[] Values(); }
 #endif
+#if LANVODEX_024_UNNAMED_INTERFACES // EventNotifier: named by no compiled file; on a type held nowhere (ChangeArgs) (S19 LX3)
 internal delegate void EventNotifier(object sender, ChangeArgs args);
+#endif
+#if LANVODEX_024_DUPLICATE_COPIES // IConverter (Convert/Reverse(ChartSpec)): a second interface under the name of 015 InternalTypes.cs IConverter, on types held nowhere (IConvertedResult, ChartSpec, IReversedResult); nothing compiled implements it (S19 LX3)
 internal interface IConverter { IConvertedResult Convert(ChartSpec spec); IReversedResult Reverse(ChartSpec spec); }
+#endif
 internal interface IShapeGeometry
 {
 [System.Runtime.CompilerServices.SpecialName] float[] Dashes();
@@ -171,8 +181,10 @@ public int X;
 public int Y;
 }
 #endif
+#if LANVODEX_024_DUPLICATE_COPIES // IntPair: the pair First/Second a second time, as the compiled 015 _.cs IntPair (S19 LX3)
 [ComVisibleAttribute(true)] internal struct IntPair {
  [MarshalAs(UnmanagedType.I4)] public int First; [MarshalAs(UnmanagedType.I4)] public int Second; }
+#endif
 internal interface IStreamHeader { [System.Runtime.CompilerServices.SpecialName] int Length();
 [System.Runtime.CompilerServices.SpecialName]int Version();
 [System.Runtime.CompilerServices.SpecialName] byte[] Data(); }
@@ -184,14 +196,18 @@ internal interface IDocumentHandle
 [System.Runtime.CompilerServices.SpecialName] void SetDocument(LanvoDex.PdfDocumentBase document);
 void Seek(long position);
 }
+#if LANVODEX_024_UNNAMED_INTERFACES // RecordHandler: named by no compiled file (the compiled RecordHandler names are MetafileContext methods); on a type held nowhere (IRecord) (S19 LX3)
 internal delegate void RecordHandler(IRecord record, CurvePoint point);
+#endif
 internal interface IListTransformer { ArrayList Transform(ArrayList items, ListContext context); }
 internal interface IStringTransformer { string Transform(string text); }
+#if LANVODEX_024_UNNAMED_INTERFACES // FormatEntry: named by no compiled file; on a type held nowhere (StorageMedium) (S19 LX3)
 [System.CLSCompliant(false)] internal struct FormatEntry {
  [MarshalAs(UnmanagedType.U4)] public uint FormatId; [MarshalAs(UnmanagedType.LPWStr)] public string DeviceName; [MarshalAs(UnmanagedType.Struct)] public System.Runtime.InteropServices.ComTypes.STGMEDIUM Medium;
  [MarshalAs(UnmanagedType.U4)] public uint AspectFlags; [MarshalAs(UnmanagedType.U4)] public uint Lindex; [MarshalAs(UnmanagedType.LPWStr)] public string TargetName; [MarshalAs(UnmanagedType.U4)] public uint Advise;
  [MarshalAs(UnmanagedType.U4)] public uint Reserved; [MarshalAs(UnmanagedType.U4)] public uint Extra; [MarshalAs(UnmanagedType.U4)] public uint Tymed; [MarshalAs(UnmanagedType.Struct)] public StorageMedium Storage;
  public Guid ClassId; [MarshalAs(UnmanagedType.IUnknown)] public object Unknown; [MarshalAs(UnmanagedType.U4)] public uint Flags; }
+#endif
 internal interface IIndexedPosition { [System.Runtime.CompilerServices.SpecialName] int Row();
 [System.Runtime.CompilerServices.SpecialName]void SetRow(int row); [System.Runtime.CompilerServices.SpecialName] int Column();
 [System.Runtime.CompilerServices.SpecialName]void SetColumn(int column); }
@@ -314,7 +330,9 @@ internal interface IResourceFactory { IStreamResult Create(DomNode node, int mod
 #endif
 internal struct Margins3 {
 public int Left; public int Top; public int Right; public int Bottom; public BoundingBox3 Style; }
+#if LANVODEX_024_UNNAMED_INTERFACES // IValidator: named by no compiled file; on a type held nowhere (IValidationRule) (S19 LX3)
 internal interface IValidator { bool Validate(IValidationRule rule); }
+#endif
 #if LANVODEX_024_UNNAMED_INTERFACES // ICloneablePoint: named by no compiled file; on types or members held nowhere (S18 LXD4)
 internal interface ICloneablePoint : System.ICloneable { [System.Runtime.CompilerServices.SpecialName] ContentPart2 Location(); ICloneablePoint Copy(); void Translate(double dx, double dy); }
 #endif
@@ -324,8 +342,12 @@ internal interface IBrushProvider {
 [System.Runtime.CompilerServices.SpecialName] IFontSource Font();
 [System.Runtime.CompilerServices.SpecialName] ColorSpec Color();
 [System.Runtime.CompilerServices.SpecialName] IPatternSource Pattern(); }
+#if LANVODEX_024_UNNAMED_INTERFACES // ITextProvider: named by no compiled file; on a type held nowhere (IFontStyle) (S19 LX3)
 internal interface ITextProvider { IFontStyle GetStyle(); }
+#endif
+#if LANVODEX_024_UNNAMED_INTERFACES // IFontFamily: named by no compiled file; on a type held nowhere (DataSeriesValue) (S19 LX3)
 internal interface IFontFamily : IFontSource { DataSeriesValue GetValue(string name); }
+#endif
 internal struct LabelMetrics {
 internal string Text; internal string Format; internal double Angle; internal SizeF Size; internal System.Drawing.RectangleF Bounds;
 }

@@ -3,6 +3,7 @@ using System.IO;
 using LanvoDex.Actions;
 using LanvoDex.General.Paper.Drawing.Fonts.EmbeddedOpenType.LzComp;
 
+#if LANVODEX_024_UNNAMED_DECLS // LzCodec: the EOT LZCOMP decompressor a second time (as 015 ArrayUtil / 024 LzCompDecompressor), named by no compiled file; on types held nowhere (CodeTableBuilder, DataTransform) (S19 LX3)
 class LzCodec
 {
     public static byte[] Decompress(byte[] input)
@@ -183,6 +184,7 @@ class LzCodec
         return offset;
     }
 }
+#endif
 
 class ResourceKey : IEquatable<ResourceKey>
 {

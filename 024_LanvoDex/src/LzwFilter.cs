@@ -2,12 +2,12 @@ using System.IO;
 
 internal class LzwFilter : PdfStreamFilter
 {
-    protected override ForwardingStream __n5feceb66ffc86f38d952786c(Stream stream)
+    protected override ForwardingStream CreateEncoder(Stream stream)
     {
         return new RleEncodingStream(stream);
     }
 
-    protected override string __n5feceb66ffc86f38d952786c()
+    protected override string FilterName()
     {
         return LanvoDex.Actions.PdfNamedAction.b("", 9);
     }

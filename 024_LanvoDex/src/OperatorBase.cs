@@ -23,6 +23,12 @@ internal abstract class OperatorBase : IOperator
 
     public abstract void Execute(Stack<object> objects);
 
+    // The stack interface compiled here (024 V.cs IStackConsumer, named IOperator) names its one member Restore.
+    void IOperator.Restore(Stack<object> objects)
+    {
+        Execute(objects);
+    }
+
     protected void ValidateArgumentTypes(object[] values, int count, params Type[] types)
     {
 

@@ -5,6 +5,7 @@ using System.Runtime.CompilerServices;
 using System.Xml;
 using LanvoDex.Actions;
 
+#if LANVODEX_024_UNNAMED_INTERFACES // PairLoader: the key/value and size-defaults markup loader (LoadPairs, Parse into SizeDefaults over ConfigNode), named by no compiled file; the ConfigNode it builds is a private nested class elsewhere (S19 LX4)
 internal static class PairLoader
 {
     public static void LoadPairs(ref Hashtable values, string text)
@@ -115,6 +116,7 @@ internal static class PairLoader
         return result;
     }
 }
+#endif
 
 internal class ContentBuilder
 {
@@ -271,6 +273,7 @@ internal class HexRange
 	}
 }
 
+#if LANVODEX_024_UNNAMED_INTERFACES // RuleSet: a kerning-like rule list over RangeFilter, named by no compiled file (024 CssFactory, not built, names a CSS RuleSet of another sense) (S19 LX4)
 internal class RuleSet
 {
 	internal RangeFilter[] rules;
@@ -292,6 +295,7 @@ internal class RuleSet
 		return 0f;
 	}
 }
+#endif
 
 #if LANVODEX_CSS_WORD_GROUP
 internal class ScaledBitmapSource : ColorSpace2
@@ -541,7 +545,8 @@ internal class ObjectDescriptor : KeyedItem
 }
 #endif
 
-internal class SizedDataSource : DataSourceBase
+#if LANVODEX_024_UNNAMED_INTERFACES // SizedDataSource: the font-program length view (IEncoding, as 024 PageStreamAdapter), named by no compiled file; its DataProvider accessor __n349c41201b62db851192665c is held nowhere (S19 LX4)
+internal class SizedDataSource : IEncoding
 {
 	protected DataProvider provider;
 
@@ -551,8 +556,9 @@ internal class SizedDataSource : DataSourceBase
 	}
 
 	[SpecialName]
-	public virtual long GetDataLength()
+	public virtual long Length()
 	{
 		return provider.__n349c41201b62db851192665c().ahap().ufe.Length;
 	}
 }
+#endif

@@ -151,6 +151,7 @@ internal class DpiRect
 }
 #endif
 
+#if LANVODEX_024_UNNAMED_INTERFACES // ChunkCodec: the TrueType push-instruction reader/writer, named only by 024 PackedStreamWriter.cs, which is not built; its reader steps back through BigEndianReader.get_BaseStream(), a stream the built BigEndianReader does not hand out (S19 LX4)
 internal class ChunkCodec
 {
 	private const short NpushB = 64;
@@ -231,6 +232,7 @@ internal class ChunkCodec
 		writer.WriteByte( ( byte )count );
 	}
 }
+#endif
 
 #if LANVODEX_024_GLYF_RECORD_COPY // Record2: 024's copy of the glyf record base 062 GlyphRecord (spr.cs; Read picks the composite or simple glyph by the sign of the contour count: 062 CompositeGlyphRecord / GlyphTable); named only by its simple glyph 024 CompoundGlyph.cs (out, A.props)
 internal abstract class Record2

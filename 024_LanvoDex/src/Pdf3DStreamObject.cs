@@ -7,7 +7,7 @@ using LanvoDex.Actions;
 using LanvoDex.Annotations;
 using LanvoDex.Exceptions;
 
-internal class Pdf3DStreamObject : PdfDictionary, BrilaLioEncryptable
+internal class Pdf3DStreamObject : PdfDictionary, IBoolLong
 {
     private const string StreamStart = "stream";
 
@@ -277,7 +277,7 @@ internal class Pdf3DStreamObject : PdfDictionary, BrilaLioEncryptable
         MarkChanged();
     }
 
-    public override void WriteContent(BrilaLioStream writer)
+    public override void WriteTo(BrilaLioStream writer)
     {
         DocumentEventArgs beginArgs = new DocumentEventArgs(writer);
         OnBeginSave(beginArgs);
@@ -303,7 +303,7 @@ internal class Pdf3DStreamObject : PdfDictionary, BrilaLioEncryptable
             base.SetValue(PdfNamedAction.b(18358, 5), new PdfReference((IStatusHolder)new PdfString(name)));
         }
         base.SetValue(PdfNamedAction.b(18429, 17), new NumericPrimitive(array.Length));
-        base.WriteContent(writer, false);
+        base.WriteTo(writer, false);
         writer.WriteString(PdfNamedAction.b(18470, 6));
         writer.WriteString(PdfNamedAction.b(18453, 12));
         if (array.Length > 0)
@@ -326,17 +326,17 @@ internal class Pdf3DStreamObject : PdfDictionary, BrilaLioEncryptable
         throw new Exception(PdfNamedAction.b(17401, 9));
     }
 
-    bool BrilaLioEncryptable.ThrowUnsupported()
+    bool IBoolLong.GetStatus()
     {
         return ThrowUnsupported();
     }
 
-    bool BrilaLioEncryptable.IsWritten()
+    bool IBoolLong.IsModified()
     {
         return IsWritten;
     }
 
-    public void WriteEncrypted(BrilaLioEncryptor encryptor, long objectNumber)
+    public void Write(BrilaLioEncryptor encryptor, long objectNumber)
     {
         if (!isWritten && encryptor != null)
         {
@@ -359,11 +359,11 @@ internal class Pdf3DStreamObject : PdfDictionary, BrilaLioEncryptable
         {
             return content;
         }
-        PdfStreamFilter filter = GetFilter(filterName);
+        ICompressor filter = GetFilter(filterName);
         return ApplyPredictor(filter.Decompress(content), filterName);
     }
 
-    private PdfStreamFilter GetFilter(string filterName)
+    private ICompressor GetFilter(string filterName)
     {
         if (filterName == null)
         {
@@ -371,11 +371,11 @@ internal class Pdf3DStreamObject : PdfDictionary, BrilaLioEncryptable
         }
         if (filterName == PdfNamedAction.b(5633, 1))
         {
-            return new AsciiHexFilter2();
+            return new PdfIdentityEncryptor();
         }
         if (filterName == PdfNamedAction.b(8711, 1))
         {
-            return new FlateFilter();
+            return new PdfStreamCompressor();
         }
         throw new PdfDocumentException(PdfNamedAction.b("", 1) + filterName + PdfNamedAction.b("", 1));
     }
@@ -440,7 +440,7 @@ internal class Pdf3DStreamObject : PdfDictionary, BrilaLioEncryptable
         {
             return array;
         }
-        FlateFilter flateFilter = new FlateFilter(compressionLevel);
+        PdfStreamCompressor flateFilter = new PdfStreamCompressor(compressionLevel);
         array = flateFilter.Compress(array);
         AddFilter(PdfNamedAction.b(18622, 9));
         return array;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using LanvoDex.Collections;
 using LanvoDex.Security;
 using LanvoDex.IO;
 using LanvoDex.Annotations;

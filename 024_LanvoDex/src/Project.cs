@@ -103,6 +103,7 @@ internal class Vector2 : Geometry
 	private NodeCollection basis;
 }
 #endif
+#if LANVODEX_024_UNNAMED_INTERFACES // Interval: a lower/upper pair on Bounds4, held nowhere; named by no compiled file (024 Subsample.cs Interval, its other copy, is under #if too) (S19 LX4)
 internal class Interval : Bounds4
 {
 	public Interval(double lower, double upper)
@@ -127,6 +128,7 @@ internal class Interval : Bounds4
 	private double lower;
 	private double upper;
 }
+#endif
 #if LANVODEX_024_BIGENDIAN_COPY
 // Out: the same struct as 015 system6.cs BigEndianUInt16 (compiled; FromBigEndian forwards there, Gaps/B/BigEndianUInt16.B.cs).
 internal struct BigEndianUInt16
@@ -385,6 +387,7 @@ internal class RecordBlock
 	internal byte[] Payload;
 	internal byte[] Trailer;
 }
+#if LANVODEX_024_UNNAMED_INTERFACES // TableDirectory: an sfnt table directory reader (tag, counts, TableEntry3 entries), named by no compiled file (015 FontFileParser reads through its own nested TableDirectory); its entry type TableEntry3 is held nowhere (S19 LX4)
 internal class TableDirectory
 {
 	internal void ReadFile(System.IO.Stream stream)
@@ -434,6 +437,8 @@ internal class TableDirectory
 	private BigEndianUInt16 rangeShift;
 	internal TableEntry3[] Entries;
 }
+#endif
+#if LANVODEX_024_UNNAMED_INTERFACES // SegmentHeader: a head-table reader (version, revision, magic, units per em, dates, bounds) on FourCC, held nowhere; named by no compiled file (S19 LX4)
 internal class SegmentHeader
 {
 	internal void ReadBody(System.IO.Stream stream)
@@ -485,6 +490,8 @@ internal class SegmentHeader
 	private BigEndianUInt16 locationFormat;
 	private BigEndianUInt16 dataFormat;
 }
+#endif
+#if LANVODEX_024_UNNAMED_INTERFACES // NodeFactory: named by no compiled file, on types held nowhere (NodeFactoryBase, Node4) (S19 LX4)
 internal class NodeFactory : NodeFactoryBase
 {
 	public IMessageSink2 CreateNode()
@@ -492,3 +499,4 @@ internal class NodeFactory : NodeFactoryBase
 		return new Node4();
 	}
 }
+#endif

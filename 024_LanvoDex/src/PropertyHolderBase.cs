@@ -1,7 +1,7 @@
-internal interface PropertyHolderBase : DataSourceBase
+internal interface PropertyHolderBase : IEncoding
 {
 	/// <summary>
-	/// Adds a hidden flag on top of DataSourceBase.
+	/// Adds a hidden flag on top of IEncoding.
 	/// </summary>
 	[System.Runtime.CompilerServices.SpecialName]
 	bool IsHidden();

@@ -32,14 +32,14 @@ internal class ShadingRenderer
         return span < MaxRadialSteps ? (int)span : MaxRadialSteps;
     }
 
-    internal TransformMatrix Transform()
+    internal AffineMatrix2 Transform()
     {
         if (shading != null && shading.ᜆ(LanvoDex.Actions.PdfNamedAction.b("3e/7?/15", 3)))
         {
             PdfArray ce = PdfCrossTable.Dereference(shading.ᜈ(LanvoDex.Actions.PdfNamedAction.b("3e/7?/15", 3))) as PdfArray;
-            return RenderFactory.CreateMatrixFromValues(((NumericPrimitive)ce.ᜂ(0)).Priority(), ((NumericPrimitive)ce.ᜂ(1)).Priority(), ((NumericPrimitive)ce.ᜂ(2)).Priority(), ((NumericPrimitive)ce.ᜂ(3)).Priority(), ((NumericPrimitive)ce.ᜂ(4)).Priority(), ((NumericPrimitive)ce.ᜂ(5)).Priority(), LayerType.GDIPlus);
+            return RenderObjectFactory.LayoutGlyphs(((NumericPrimitive)ce.ᜂ(0)).Priority(), ((NumericPrimitive)ce.ᜂ(1)).Priority(), ((NumericPrimitive)ce.ᜂ(2)).Priority(), ((NumericPrimitive)ce.ᜂ(3)).Priority(), ((NumericPrimitive)ce.ᜂ(4)).Priority(), ((NumericPrimitive)ce.ᜂ(5)).Priority(), LayerType.GDIPlus);
         }
-        return RenderFactory.CreateMatrixFromValues(1.0f, 0.0f, 0.0f, 1.0f, 0.0f, 0.0f, LayerType.GDIPlus);
+        return RenderObjectFactory.LayoutGlyphs(1.0f, 0.0f, 0.0f, 1.0f, 0.0f, 0.0f, LayerType.GDIPlus);
     }
 
     internal Color FallbackColor()

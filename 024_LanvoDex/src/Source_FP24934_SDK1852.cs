@@ -1,3 +1,4 @@
+#if LANVODEX_024_UNNAMED_INTERFACES // FontTableSet: named by no compiled file, on types held nowhere (FontMaxpTable, FontOffsetTable) (S19 LX4)
 internal class FontTableSet
 {
 	public LanvoDex.General.Paper.Font.Rendering.Renderers.Version1.FD_Glyph_Format GlyphFormat;
@@ -20,6 +21,7 @@ internal class FontTableSet
 	{
 	}
 }
+#endif
 internal class FloatComparer
 {
 	public static bool AreEqualWithin(double value, double target, double tolerance)

@@ -161,12 +161,14 @@ internal interface IElementBuilder
 }
 #endif
 
+#if LANVODEX_024_UNNAMED_INTERFACES // IBinder: the DrawingML effect reader (into the effect set ShapeEffectCollection, or one IShapeEffect), named by no compiled file (S19 LX4)
 internal interface IBinder
 {
     void Read(ShapeEffectCollection effects, XmlStreamReader reader);
 
     IShapeEffect Read(XmlStreamReader reader);
 }
+#endif
 
 internal interface IAdapter
 {

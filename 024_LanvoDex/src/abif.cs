@@ -256,6 +256,7 @@ internal partial class PageContentWriter
 	}
 }
 #endif
+#if LANVODEX_024_UNNAMED_DECLS // SerializableStringList: named by no compiled file; writes through a type held nowhere (PdfNumberFormat) (S19 LX3)
 internal class SerializableStringList : StringCollection
 {
 	internal void WriteTo(PdfNumberFormat writer)
@@ -269,6 +270,7 @@ internal class SerializableStringList : StringCollection
 		writer.adlk(LanvoDex.Actions.PdfNamedAction.b("", 13));
 	}
 }
+#endif
 internal class NamedValue
 {
 	private string name;
@@ -399,21 +401,21 @@ internal class CcittCompressionFilter : PdfStreamFilter
 		this.compression = compression;
 	}
 
-	internal override MemoryStream __n5feceb66ffc86f38d952786c(MemoryStream data)
+	internal override MemoryStream Encode(MemoryStream data)
 	{
 		return data;
 	}
 
-	internal override void __n5feceb66ffc86f38d952786c(ContentWriter writer)
+	internal override void AddFilterEntry(ContentWriter writer)
 	{
-		base.__n5feceb66ffc86f38d952786c(writer);
+		base.AddFilterEntry(writer);
 		writer.adlo(LanvoDex.Actions.PdfNamedAction.b("", 19));
 		writer.adlm(LanvoDex.Actions.PdfNamedAction.b("", 19), GetEncodingK());
 		writer.adlm(LanvoDex.Actions.PdfNamedAction.b("", 19), 173);
 		writer.adlo(LanvoDex.Actions.PdfNamedAction.b("", 19));
 	}
 
-	protected override ForwardingStream __n5feceb66ffc86f38d952786c(Stream stream)
+	protected override ForwardingStream CreateEncoder(Stream stream)
 	{
 		return null;
 	}
@@ -431,7 +433,7 @@ internal class CcittCompressionFilter : PdfStreamFilter
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	protected override string __n5feceb66ffc86f38d952786c()
+	protected override string FilterName()
 	{
 		return LanvoDex.Actions.PdfNamedAction.b("", 14);
 	}

@@ -245,7 +245,7 @@ internal partial class Cell3
             // plain value, or to display text for rich text.
             if (!((ResourceEntry)Value).ResolveFrom(source, (ResourceEntry)source.Value, this, null))
             {
-                if (source.ValueType != CellType2.RichText)
+                if (source.ValueType() != CellType2.RichText)
                 {
                     Value = source.Value;
                 }

@@ -1058,7 +1058,7 @@ internal class CellRange2
 
                if (cell != null)
                {
-                  if (cell.ValueType != CellType2.Formula)
+                  if (cell.ValueType() != CellType2.Formula)
                      this.worksheet.GetCellAtWithFlag(to.StartRow + i, to.EndRow + j, false).SetObject(cell.GetValue2());
                   else
                      this.worksheet.GetCellAtWithFlag(to.StartRow + i, to.EndRow + j, false).SetStringValue(cell.GetDisplayText());
@@ -1082,7 +1082,7 @@ internal class CellRange2
 
                if (cell != null)
                {
-                  if (cell.ValueType != CellType2.Formula)
+                  if (cell.ValueType() != CellType2.Formula)
                      this.worksheet.GetCellAtWithFlag(to.StartRow + i, to.EndRow + j, false).SetObject(cell.GetValue2());
                   else
                      this.worksheet.GetCellAtWithFlag(to.StartRow + i, to.EndRow + j, false).SetStringValue(cell.GetDisplayText());

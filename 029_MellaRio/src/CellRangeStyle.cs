@@ -356,7 +356,7 @@ internal class CellRangeStyle
 					writer.HideRow(row);
 					continue;
 				}
-				if (cell.ValueType != CellType2.DateTime && cell.ValueType != CellType2.Number)
+				if (cell.ValueType() != CellType2.DateTime && cell.ValueType() != CellType2.Number)
 					continue;
 				numericCount++;
 				double key = cell.ConvertToDouble();

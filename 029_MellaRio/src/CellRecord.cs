@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 
-internal class CellRecord
+internal partial class CellRecord
 {
     internal AliasEntry Owner;
     private ushort flags;

@@ -238,7 +238,7 @@ internal partial class CellRecordWriter4 : ExportPage
 
 		if (cell.Content() != null)
 		{
-			if (cell.Content().ValueType == CellType2.DateTime && cell.Content().ConvertToDouble() < 0d)
+			if (cell.Content().ValueType() == CellType2.DateTime && cell.Content().ConvertToDouble() < 0d)
 			{
 				cell.Children(new ArrayList());
 				SplitSegment segment = new SplitSegment();
@@ -287,7 +287,7 @@ internal partial class CellRecordWriter4 : ExportPage
 
 		foreach (SplitSegment segment in cell.Children)
 		{
-			if (cell.Content() != null && cell.Content().ValueType == CellType2.Number)
+			if (cell.Content() != null && cell.Content().ValueType() == CellType2.Number)
 			{
 				segment.Owner.SetColor(cell.Parent().ChildShapes.GetColor());
 			}

@@ -4,7 +4,7 @@ using System.Data;
 /// <summary>
 /// Walks the rows of a data view.
 /// </summary>
-internal class DataRowCursor : INamedCollection
+internal partial class DataRowCursor : INamedCollection
 {
     internal string[] columnNames;
     internal DataView view;

@@ -2,7 +2,7 @@ using System.Data;
 using System.Reflection;
 
 [DefaultMember("Item")]
-internal class DataRowReader : INamedCollection
+internal partial class DataRowReader : INamedCollection
 {
 	internal string[] ColumnNameArray;
 

@@ -3,11 +3,12 @@
 internal interface INamedCollection
 {
     // Property getters and setters for various objects
+    // Member names as the callers (SheetRangeWriter) call them: GetNames, GetValue, Read (session 19, MR1).
     [System.Runtime.CompilerServices.SpecialName]
-    string[] Names();
+    string[] GetNames();
 
     /// <summary>
-    /// The Item overloads allow lookup by position and by name.
+    /// The GetValue overloads allow lookup by position and by name.
     /// </summary>
     [System.Runtime.CompilerServices.SpecialName]
     int Count();
@@ -18,13 +19,13 @@ internal interface INamedCollection
     void Reset();
 
     [System.Runtime.CompilerServices.SpecialName]
-    object Item(int index);
+    object GetValue(int index);
 
     [System.Runtime.CompilerServices.SpecialName]
-    object Item(string name);
+    object GetValue(string name);
 
     /// <summary>
-    /// IsReadOnly has no SpecialName, so it is an ordinary method.
+    /// Moves to the next record; false when there is none.
     /// </summary>
-    bool IsReadOnly();
+    bool Read();
 }

@@ -200,6 +200,9 @@ internal enum ShapeKind
     ComboBox = 20,
     INLINESHAPES = 12,
     AutoShape = 30,
+    // The embedded OLE object (EmbeddedObject): the table's 24, which every switch over the kinds (ShapeCollection,
+    // and ErrorCode6 in Shape.cs's paint switch) lists between ComboBox 20 and Comment 25 (session 19, MR1).
+    OleObject = 24,
     // Constructors' names whose class the code reads and copies under one kind: SheetRecord3 (6, the TextBox case),
     // CodedRecord (9, the Polygon case), StyledCell (5, the Chart case), ShapeWrapper (25, the Comment case).
     Sheet = 6,

@@ -402,7 +402,7 @@ internal class GrowableDoubleArray
 /// Walks any collection one item at a time and reads the named properties of the current item by
 /// reflection.
 /// </summary>
-internal class ReflectedPropertyEnumerator : INamedCollection
+internal partial class ReflectedPropertyEnumerator : INamedCollection
 {
     internal string[] propertyNames;
     internal ICollection source;

@@ -312,7 +312,6 @@ internal class ShapeConverter {
                 Link2 _slMediaShape = (Link2)(object)shape;
                 ApplyFormat(_slMediaShape.GetProps(), target);
                 break;
-            case ShapeKind.Button:
             case ShapeKind.Camera:
                 target.source = shape;
                 break;
@@ -825,8 +824,8 @@ internal class ShapeConverter {
     }
 
     /// <summary>
-    /// AutoShape and SmartShape both map to SmartShape. Kinds not listed map to None, which stops
-    /// formatting early.
+    /// Each kind maps to the ErrorCode6 member of the same value (both hold the OBJ object-type codes).
+    /// Kinds not listed map to None, which stops formatting early.
     /// </summary>
     internal static ErrorCode6 MapShapeKind(ShapeKind kind) {
         ErrorCode6 mappedType;
@@ -835,16 +834,16 @@ internal class ShapeConverter {
                 mappedType = ErrorCode6.Group;
                 break;
             case ShapeKind.Line:
-                mappedType = ErrorCode6.Picture;
+                mappedType = ErrorCode6.Line;
                 break;
             case ShapeKind.Rectangle:
-                mappedType = ErrorCode6.OleObject;
+                mappedType = ErrorCode6.Rectangle;
                 break;
             case ShapeKind.Oval:
-                mappedType = ErrorCode6.Comment;
+                mappedType = ErrorCode6.Oval;
                 break;
             case ShapeKind.AutoShape:
-                mappedType = ErrorCode6.SmartShape;
+                mappedType = ErrorCode6.AutoShape;
                 break;
             case ShapeKind.Chart:
                 mappedType = ErrorCode6.Chart;
@@ -853,43 +852,37 @@ internal class ShapeConverter {
                 mappedType = ErrorCode6.TextBox;
                 break;
             case ShapeKind.Button:
-                mappedType = ErrorCode6.Label;
-                break;
-            case ShapeKind.Button:
                 mappedType = ErrorCode6.Button;
                 break;
             case ShapeKind.Polygon:
-                mappedType = ErrorCode6.PresetShape;
+                mappedType = ErrorCode6.Polygon;
                 break;
             case ShapeKind.CheckBox:
-                mappedType = ErrorCode6.ComboBox;
+                mappedType = ErrorCode6.CheckBox;
                 break;
             case ShapeKind.OptionButton:
-                mappedType = ErrorCode6.ListBox;
+                mappedType = ErrorCode6.OptionButton;
                 break;
             case ShapeKind.Label:
-                mappedType = ErrorCode6.ScrollBar;
+                mappedType = ErrorCode6.Label;
                 break;
             case ShapeKind.ListBox:
-                mappedType = ErrorCode6.DropDown;
+                mappedType = ErrorCode6.ListBox;
                 break;
             case ShapeKind.GroupBox:
-                mappedType = ErrorCode6.Rectangle;
+                mappedType = ErrorCode6.GroupBox;
                 break;
             case ShapeKind.DropDown:
-                mappedType = ErrorCode6.EditBox;
+                mappedType = ErrorCode6.DropDown;
                 break;
             case ShapeKind.Camera:
                 mappedType = ErrorCode6.Camera;
                 break;
             case ShapeKind.Comment:
-                mappedType = ErrorCode6.Connector;
+                mappedType = ErrorCode6.Comment;
                 break;
             case ShapeKind.Equation:
                 mappedType = ErrorCode6.Equation;
-                break;
-            case ShapeKind.AutoShape:
-                mappedType = ErrorCode6.SmartShape;
                 break;
             default:
                 mappedType = ErrorCode6.None;

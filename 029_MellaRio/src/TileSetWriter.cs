@@ -7,7 +7,7 @@ using System.Drawing;
 /// optional overlay table and any raw chunks. ComputeSize and WriteBlocks must agree on which of
 /// these are present.
 /// </summary>
-internal class TileSetWriter
+internal partial class TileSetWriter
 {
     private CellStyle9 cell;
     private Options2 options;

@@ -553,7 +553,34 @@ internal enum ErrorCode6
     Error25 = 25,
     Error24 = 24,
     Error30 = 30,
-    Error29 = 29
+    Error29 = 29,
+    // The drawing-object kind Shape holds (the values of ShapeKind's table, the OBJ record's object-type codes); names
+    // as Shape.cs's paint switch lists them in ascending order (OleObject between ComboBox 20 and Comment 25 is 24),
+    // the rest as ShapeKind names the same values. EditBox = 13 from the file-format spec. (session 19, MR1)
+    None = -1,
+    Group = 0,
+    Line = 1,
+    Rectangle = 2,
+    Oval = 3,
+    Arc = 4,
+    Chart = 5,
+    TextBox = 6,
+    Button = 7,
+    Picture = 8,
+    Polygon = 9,
+    CheckBox = 11,
+    OptionButton = 12,
+    EditBox = 13,
+    Label = 14,
+    Spinner = 16,
+    ScrollBar = 17,
+    ListBox = 18,
+    GroupBox = 19,
+    ComboBox = 20,
+    DropDown = 20,
+    OleObject = 24,
+    Comment = 25,
+    AutoShape = 30
 }
 
 internal enum SizeMode

@@ -1,7 +1,7 @@
 using System.IO;
 using WelriTec.Collections;
 
-internal class DataSection
+internal partial class DataSection
 {
 	internal int first;
 	internal int second;

@@ -4,6 +4,7 @@ using WelriTec;
 using WelriTec.Collections;
 using WelriTec.Fields;
 using Spire.CompoundFile.Doc;
+using PropertyType = Spire.CompoundFile.Doc.PropertyType;
 using WelriTec.Formatting;
 using System.Globalization;
 using WelriTec.Fields.Shapes;

@@ -6,6 +6,7 @@ using WelriTec;
 using WelriTec.Documents;
 using WelriTec.Formatting;
 using Spire.CompoundFile.Doc;
+using PropertyType = Spire.CompoundFile.Doc.PropertyType;
 
 internal partial class DocxPackageWriter : IDisposable
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using Spire.CompoundFile.Doc;
+using PropertyType = Spire.CompoundFile.Doc.PropertyType;
 using WelriTec;
 using WelriTec.Fields;
 using WelriTec.Interface;

@@ -1,4 +1,4 @@
-class AreaChartGroup : ChartGroup, IAxisProvider
+partial class AreaChartGroup : ChartGroup, IChartAxisPair
 {
     internal override LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType GetChartType()
     {
@@ -7,31 +7,31 @@ class AreaChartGroup : ChartGroup, IAxisProvider
 
     internal SeriesStyle DropLines()
     {
-        return (SeriesStyle)Attributes().GetValue(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartAttrs.DropLines);
+        return (SeriesStyle)GetAttributes().GetValue(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartAttrs.DropLines);
     }
 
     internal bool DropLinesVisible()
     {
-        return (bool)Attributes().GetValue(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartAttrs.IsDropLinesVisible);
+        return (bool)GetAttributes().GetValue(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartAttrs.IsDropLinesVisible);
     }
 
     internal LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.Grouping GroupingMode()
     {
-        return (LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.Grouping)Attributes().GetValue(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartAttrs.Grouping);
+        return (LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.Grouping)GetAttributes().GetValue(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartAttrs.Grouping);
     }
 
     internal void GroupingMode(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.Grouping value)
     {
-        Attributes().SetValue(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartAttrs.Grouping, value);
+        GetAttributes().SetValue(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartAttrs.Grouping, value);
     }
 
     public ChartAxis XAxis()
     {
-        return Axes().FindAxis((int)Attributes().GetValue(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartAttrs.AxIdX));
+        return GetAxes().GetAxis((int)GetAttributes().GetValue(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartAttrs.AxIdX));
     }
 
     public ChartAxis YAxis()
     {
-        return Axes().FindAxis((int)Attributes().GetValue(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartAttrs.AxIdY));
+        return GetAxes().GetAxis((int)GetAttributes().GetValue(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartAttrs.AxIdY));
     }
 }

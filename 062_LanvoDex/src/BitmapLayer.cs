@@ -36,7 +36,7 @@ internal class BitmapLayer : ImageLayerBase, IBitmapLayer
         byte[] imageBytes;
         using (MemoryStream bmpStream = new MemoryStream())
         {
-            newImage.Save(bmpStream, ImageFormat.Bmp);
+            newImage.Save(bmpStream, System.Drawing.Imaging.ImageFormat.Bmp);
             imageBytes = bmpStream.ToArray();
         }
         ImageElement newDrawingImage = new ImageElement(new PointF(0, 0), 
@@ -58,7 +58,7 @@ internal class BitmapLayer : ImageLayerBase, IBitmapLayer
         byte[] imageBytes;
         using (MemoryStream ms =  new MemoryStream())
         {
-            image.Save(ms,ImageFormat.Png);
+            image.Save(ms,System.Drawing.Imaging.ImageFormat.Png);
             ms.Close();
             imageBytes = ms.ToArray();
         }

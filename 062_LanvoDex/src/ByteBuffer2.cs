@@ -184,7 +184,7 @@ internal class ByteBuffer2
         {
             throw new ArgumentException(PdfNamedAction.DecryptString("旻", 16));
         }
-        return ArrayHelper.BinarySearchBytes(items, A_0, A_1, A_2);
+        return ArrayHelper.BinarySearchByte(items, A_0, A_1, A_2);
     }
 
     public int FindIndex(byte item)

@@ -24,16 +24,13 @@ internal sealed partial class CanvasLayer : GraphicsStateBase, FilterSettings
     {
         get
         {
-            return this.InnerSettings.Flatness;
+            return this.InnerSettings.CharacterSpacing();
         }
     }
 
-    double FilterSettings.Flatness
+    double FilterSettings.CharacterSpacing()
     {
-        get
-        {
-            return this.IsClosed;
-        }
+        return this.IsClosed;
     }
 
     public void SetHorizontalScaling(double A_0)
@@ -107,7 +104,7 @@ internal sealed partial class CanvasLayer : GraphicsStateBase, FilterSettings
     {
         get
         {
-            return this.InnerSettings.Tag;
+            return this.InnerSettings.Tag();
         }
     }
 
@@ -149,7 +146,7 @@ internal sealed partial class CanvasLayer : GraphicsStateBase, FilterSettings
     {
         get
         {
-            return this.InnerSettings.Font2;
+            return this.InnerSettings.LineMatrix();
         }
     }
 
@@ -165,7 +162,7 @@ internal sealed partial class CanvasLayer : GraphicsStateBase, FilterSettings
     {
         get
         {
-            return this.InnerSettings.FontResource;
+            return this.InnerSettings.FontResource();
         }
     }
 

@@ -1,4 +1,5 @@
 using System;
+using LanvoDex.General.Paper.Drawing.Rendering.Dml.Themes;
 using Shape = LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.Shape;
 using ErrorBarDirection = LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.ErrorBarDirection;
 

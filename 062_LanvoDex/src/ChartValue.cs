@@ -42,7 +42,7 @@ internal abstract class ChartValue : IComparable
 
     internal PlacedShape CreateElement(float width, spr᳨ font, SeriesStyle style, ChartContext2 context)
     {
-        spr᷐ document = sprᾫ.CreateDocumentFromItems(GetLabelLines());
+        spr᷐ document = TextLayoutHelper.CreateFromLines(GetLabelLines());
         return PlacedShape.Create(document, font, style, context.StyleResolver().ᜑ().ᜀ(), width, context,
             (ThemedShapeBase)context.StyleResolver().ᜊ(), false);
     }

@@ -2,7 +2,7 @@ using System;
 
 
 
-internal class ColorPen : IOpacity
+internal partial class ColorPen : IOpacity
 {
 	private readonly IByteProperty brush;
 
@@ -60,7 +60,7 @@ internal class ColorPen : IOpacity
 		}
 	}
 
-	public void Render(RenderPath path, float x, float y)
+	public void Render(IPathGeometry path, float x, float y)
 	{
 		throw new NotSupportedException();
 	}

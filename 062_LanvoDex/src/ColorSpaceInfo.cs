@@ -18,12 +18,9 @@ internal partial class ColorSpaceInfo : IColorSpaceInfo
             return this.isIndexed;
         }
     }
-    bool IColorSpaceInfo.IsIndexed
+    bool IColorSpaceInfo.IsIndexed()
     {
-        get
-        {
-            return this.IsIndexed;
-        }
+        return this.IsIndexed;
     }
     public bool IsDevice
     {
@@ -32,12 +29,9 @@ internal partial class ColorSpaceInfo : IColorSpaceInfo
             return this.isDevice;
         }
     }
-    bool IColorSpaceInfo.IsDevice
+    bool IColorSpaceInfo.IsDevice()
     {
-        get
-        {
-            return this.IsDevice;
-        }
+        return this.IsDevice;
     }
     public LanvoDex.General.Render.ViewLayer.IndependentLayer.IColorSpace ColorSpace
     {
@@ -48,6 +42,6 @@ internal partial class ColorSpaceInfo : IColorSpaceInfo
     }
     LanvoDex.General.Render.ViewLayer.IndependentLayer.IColorSpace IColorSpaceInfo.Base()
     {
-        return this.Base();
+        return this.ColorSpace;
     }
 }

@@ -49,9 +49,9 @@ internal partial class ContentParser
                     string operand = line.Substring(nameStart + 1, operatorEnd - 1 - nameStart);
                     int space = operand.IndexOf(' ');
                     string fontName = operand.Substring(0, space);
-                    if (fontNames.Contains(sprិ.ᜀ(fontName)))
+                    if (fontNames.Contains((sprិ)fontName))
                     {
-                        spr᳸ fontReference = fontReferences[fontNames.IndexOf(sprិ.ᜀ(fontName))] as spr᳸;
+                        spr᳸ fontReference = fontReferences[fontNames.IndexOf((sprិ)fontName)] as spr᳸;
                         PdfDictionary fontDictionary = writer.ResolveObject(fontReference) as PdfDictionary;
                         fontDictionary.ᜈ(PdfNamedAction.DecryptString("", 8)).ToString();
                         if (fontDictionary.ᜈ(PdfNamedAction.DecryptString("", 8)).ToString() == PdfNamedAction.DecryptString("", 8))

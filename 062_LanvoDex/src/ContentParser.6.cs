@@ -54,9 +54,9 @@ internal partial class ContentParser
                     int spaceIndex = fontPart.IndexOf(' ');
                     string fontName = fontPart.Substring(0, spaceIndex);
 
-                    if (objectNames.Contains(sprិ.ᜀ(fontName)))
+                    if (objectNames.Contains((sprិ)fontName))
                     {
-                        spr᳸ reference = objects[objectNames.IndexOf(sprិ.ᜀ(fontName))] as spr᳸;
+                        spr᳸ reference = objects[objectNames.IndexOf((sprិ)fontName)] as spr᳸;
                         PdfDictionary fontDictionary = writer.ResolveObject(reference) as PdfDictionary;
                         fontDictionary.ᜈ(LanvoDex.Actions.PdfNamedAction.DecryptString("", key)).ToString();
 

@@ -144,7 +144,7 @@ internal class DataLabelLayout
 
         // Labels from Title take precedence over the group's labels.
         if (model.Title() != null) {
-            dataLabel = model.Title().GetLabel(index);
+            dataLabel = model.Title().GetOrCreate(index);
         } else if (group.GetDataLabels() != null) {
             dataLabel = group.GetDataLabels().GetLabel(index);
         } else {

@@ -103,7 +103,7 @@ internal class GlyphRun : TextRun, IRenderable
 		_img = new TextElement5(fnt, mo, ms, GetOrigin(renderer), text, m9, (float)settings.ᜀ());
 
 		renderer.Compression().__nb90eea43b1018d208bd0d121();
-		TransformMatrix me = Depth().ᜃ() as TransformMatrix;
+		TransformMatrix me = Depth().Data as TransformMatrix;
 		TransformMatrix mf = me.ᜎ();
 
 		if (f)			
@@ -143,7 +143,7 @@ internal class GlyphRun : TextRun, IRenderable
 
 	public override string Parent()
 	{
-		return string.Format(PdfNamedAction.DecryptString("", 2), StartPoint(), EndPoint(), OffsetY(), Depth().ᜇ(), Depth().ᜈ());
+		return string.Format(PdfNamedAction.DecryptString("", 2), StartPoint(), EndPoint(), OffsetY(), Depth().OffsetX(), Depth().OffsetY());
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]

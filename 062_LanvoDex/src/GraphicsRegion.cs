@@ -30,13 +30,13 @@ internal class GraphicsRegion : IPathBuilder
 		}
 	}
 
-	public void Append(RenderPath path)
+	public void Append(IPathGeometry path)
 	{
 		if (path == null)
 		{
 			return;
 		}
-		this.region.Intersect((System.Drawing.Drawing2D.GraphicsPath)path.NativePath);
+		this.region.Intersect((System.Drawing.Drawing2D.GraphicsPath)path.GetPath());
 	}
 
 	public void AppendPath(IPathBuilder path)

@@ -118,7 +118,7 @@ internal class GraphicsStateLayer : ViewLayer2, IGraphicsState
 	{
 		if (this.affineMatrix == null)
 		{
-			this.affineMatrix = sprḢ.ᜂ(base.GetKind());
+			this.affineMatrix = RenderObjectFactory.CreateMatrix(base.GetKind());
 		}
 		return this.affineMatrix;
 	}
@@ -288,7 +288,7 @@ internal class GraphicsStateLayer : ViewLayer2, IGraphicsState
 	{
 		if (this.transform == null)
 		{
-			this.transform = sprḢ.ᜀ(base.GetKind());
+			this.transform = RenderObjectFactory.LayoutGlyphs(base.GetKind());
 		}
 		return this.transform;
 	}
@@ -297,7 +297,7 @@ internal class GraphicsStateLayer : ViewLayer2, IGraphicsState
 	{
 		if (this.matrix == null)
 		{
-			this.matrix = sprḢ.ᜁ(base.GetKind());
+			this.matrix = RenderObjectFactory.CreatePath(base.GetKind());
 		}
 		return this.matrix;
 	}

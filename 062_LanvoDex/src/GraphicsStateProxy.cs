@@ -133,7 +133,7 @@ internal sealed class GraphicsStateProxy : GraphicsStateBase, IGraphicsState
 		return InnerState().Opacity();
 	}
 
-	public void StrokeAlpha(float value)
+	public void Opacity(float value)
 	{
 		InnerState().Opacity(value);
 		base.NotifyChanged(PdfNamedAction.DecryptString("\ue012\ue006\ue00c\ue010\ue006\ue016\ue010\ue00c\ue016\ue010\ue00e\ue016\ue010\ue006\ue016\ue004\ue006", 3));
@@ -155,12 +155,12 @@ internal sealed class GraphicsStateProxy : GraphicsStateBase, IGraphicsState
 		return InnerState().Transform();
 	}
 
-	public TransformMatrix Matrix()
+	public IPathGeometry Matrix()
 	{
 		return InnerState().Matrix();
 	}
 
-	public void Matrix(TransformMatrix value)
+	public void Matrix(IPathGeometry value)
 	{
 		InnerState().Matrix(value);
 		base.NotifyChanged(PdfNamedAction.DecryptString("\ue012\ue006\ue00c\ue010\ue006\ue016\ue010\ue00c\ue016\ue010\ue00e\ue016\u0016\ue006\ue016\ue004\ue006", 15));

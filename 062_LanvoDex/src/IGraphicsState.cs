@@ -68,11 +68,11 @@ internal interface IGraphicsState : IClonableSegment
 	[System.Runtime.CompilerServices.SpecialName]
 	void Stroking(bool value);
 
-	/// <summary>
-	/// Opacity has only a getter, while FillOpacity can be set.
-	/// </summary>
 	[System.Runtime.CompilerServices.SpecialName]
 	float Opacity();
+
+	[System.Runtime.CompilerServices.SpecialName]
+	void Opacity(float value);
 
 	[System.Runtime.CompilerServices.SpecialName]
 	float FillOpacity();
@@ -84,10 +84,10 @@ internal interface IGraphicsState : IClonableSegment
 	IPathBuilder Transform();
 
 	[System.Runtime.CompilerServices.SpecialName]
-	GraphicsMatrix Matrix();
+	IPathGeometry Matrix();
 
 	[System.Runtime.CompilerServices.SpecialName]
-	void Matrix(GraphicsMatrix value);
+	void Matrix(IPathGeometry value);
 
 	[System.Runtime.CompilerServices.SpecialName]
 	IByteProperty FillPaint();

@@ -5,7 +5,7 @@ using LanvoDex.General.Render.ViewLayer.IndependentLayer;
 /// <summary>
 /// Represents image.
 /// </summary>
-internal abstract class ImageLayerBase : IBitmapSource
+internal abstract partial class ImageLayerBase : IBitmapSource
 {
     private bool m_isMask;
     /// <summary>

@@ -134,7 +134,7 @@ internal class IntArrayList
 		{
 			throw new ArgumentException(PdfNamedAction.DecryptString("", 5));
 		}
-		return ArrayHelper.BinarySearchInts(items, index, count, value);
+		return ArrayHelper.BinarySearchInt(items, index, count, value);
 	}
 
 	public int BinarySearch(int value)

@@ -13,10 +13,12 @@ internal interface IPaintSink
 	void Paint(IHierarchy hierarchy);
 }
 
+#if LANVODEX_062_UNNAMED_DECLS // IGlyphProvider: named only by ServiceRegistry's options slot, itself out (no compiled caller); on types held nowhere (DocumentContext2) (S19 LX5)
 internal interface IGlyphProvider
 {
 	IDrawTarget GetGlyph(DocumentContext2 context);
 }
+#endif
 
 internal interface IBinaryOperation
 {
@@ -40,8 +42,10 @@ internal interface IContentItemSource
 /// </summary>
 internal interface IPathBuilder : IRenderable
 {
+	object NativeRegion { get; }
 	void Append(IPathGeometry geometry);
 	void AppendPath(IPathBuilder path);
+	bool IsVisible(PageContentWriter writer);
 	IPathBuilder Clone();
 }
 
@@ -56,6 +60,7 @@ internal interface IClonableSegment : IDisposableStream, ICloneable, IDisposable
 	IClonableSegment Previous();
 }
 
+#if LANVODEX_062_UNNAMED_DECLS // IStyleHost: named by no compiled file; on types held nowhere (StyleItems) (S19 LX5)
 internal interface IStyleHost
 {
 	StyleItems GetItems { get; }
@@ -63,6 +68,7 @@ internal interface IStyleHost
 	ArgbColor Background { get; }
 	ScaledFont Palette { get; }
 }
+#endif
 
 internal interface IResolver2
 {
@@ -212,10 +218,12 @@ internal interface IFontFace
 }
 #endif
 
+#if LANVODEX_062_UNNAMED_DECLS // IObjectSink: named by no compiled file (its one implementer, 062 Type1FontLoader, is not built); InternalInterfaces.cs held the name a second time (S19 LX5)
 internal interface IObjectSink
 {
 	void Accept(object item);
 }
+#endif
 
 #if LANVODEX_062_UNNAMED_DECLS // IImagePaint: named by no compiled file; on types held nowhere (S18 LXD)
 internal interface IImagePaint : IPaintStyle
@@ -306,10 +314,12 @@ internal interface IShapeNode
 	PsBrush Draw(ShapeFill fill, PsPath shape);
 }
 
+#if LANVODEX_062_UNNAMED_DECLS // ISourceProvider: named by no compiled file; on types held nowhere (SourceData) (S19 LX5)
 internal interface ISourceProvider
 {
 	SourceData Source();
 }
+#endif
 
 internal interface IEffectFinder
 {
@@ -332,10 +342,12 @@ internal interface IByteProperty : IRenderable
 	IByteProperty Clone();
 }
 
+#if LANVODEX_062_UNNAMED_DECLS // IElementSink: named by no compiled file (the compiled IElementSink is 024 LanvoDex.9.cs's); on types held nowhere (RenderElement) (S19 LX5)
 internal interface IElementSink
 {
 	void Accept(RenderElement element);
 }
+#endif
 
 internal interface IFontDataFinder
 {
@@ -451,10 +463,12 @@ internal interface IColorMapper
 	IColorMapper Clone();
 }
 
+#if LANVODEX_062_UNNAMED_DECLS // IStyleHostSource: named by no compiled file; its IStyleHost is under #if above (S19 LX5)
 internal interface IStyleHostSource
 {
 	IStyleHost GetItems { get; }
 }
+#endif
 
 internal interface IErrorReporterSource
 {

@@ -1,7 +1,9 @@
 using System.Drawing.Drawing2D;
 using LanvoDex.General.Render.Font;
 
+#if LANVODEX_062_UNNAMED_DECLS // SampleCallback: named by no compiled file; its FontRecord is out (LanvoDex.D.props, S19 LX5)
 internal delegate int SampleCallback(FontRecord record);
+#endif
 
 internal delegate Type3FontGraphics FontContext(PdfObject glyph, PdfDictionary resources, Matrix matrix, Type3FontGraphics graphics);
 

@@ -41,8 +41,8 @@ internal interface IRenderContext
 
 internal interface IErrorReporter
 {
-    void ReportError(string message, Exception exception);
-    void ReportException(Exception exception);
+    void LogError(string message, Exception exception);
+    void LogException(Exception exception);
 }
 
 internal delegate void PageNodeHandler(PageNode node);
@@ -317,12 +317,14 @@ internal interface IBlockFormat
     IMeasureSource TopBorder { get; }
 }
 
+#if LANVODEX_062_UNNAMED_DECLS // ILayoutFactory: named by no compiled file; on types held nowhere (LineBuilder) (S19 LX5)
 internal interface ILayoutFactory
 {
     ConversionOptions List();
     IFontResolver CreateSpan();
     LineBuilder CreateLine();
 }
+#endif
 
 /// <summary>
 /// Declared as a method, so implementers need a method named get_Start; a C# property Start does

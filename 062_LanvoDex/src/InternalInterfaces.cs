@@ -55,10 +55,12 @@ internal interface IPrimarySource
 	LayoutInfo GetLayout();
 }
 
+#if LANVODEX_062_UNNAMED_DECLS // ContentElement: the document model's visitor hook (ApplyVisitor(DocumentBuilder)), implemented only by 062 ContentBlock/Paragraph/TextStyle, which are out (LanvoDex.D.props); the compiled ContentElement is 015 InternalTypes.cs's path element (S19 LX5)
 internal interface ContentElement
 {
 	void ApplyVisitor(DocumentBuilder builder);
 }
+#endif
 
 internal interface IModifiable
 {
@@ -94,10 +96,12 @@ internal interface IJpegOutput
 }
 #endif
 
+#if LANVODEX_062_UNNAMED_DECLS // IObjectSink: named by no compiled file; Interfaces.cs held the name a second time (S19 LX5)
 internal interface IObjectSink
 {
 	void Process(object value);
 }
+#endif
 
 internal interface PdfObject
 {
@@ -174,6 +178,8 @@ internal interface FilterSettings : IClonableSegment
 {
 	double CharacterSpacing();
 
+	void SetHorizontalScaling(double value);
+
 	double WordSpacing();
 
 	void SetFontSize(double value);
@@ -199,6 +205,8 @@ internal interface FilterSettings : IClonableSegment
 	void SetRise(double value);
 
 	double Leading();
+
+	void SetCharacterSpacing(double value);
 
 	AffineMatrix2 LineMatrix();
 
@@ -350,15 +358,20 @@ internal interface ISegmentSource
 
 internal interface IOpacity : IRenderable
 {
+	object GetPen();
+
 	IByteProperty Color();
 
 	float GetOpacity();
 
 	void SetOpacity(float value);
 
-	void Render(RenderTarget target, float x, float y);
+	float Width { get; }
+
+	void Render(IPathGeometry path, float x, float y);
 }
 
+#if LANVODEX_062_UNNAMED_DECLS // DocumentBuilder: the document model's builder, implemented by no file; on types held nowhere (ListElement, TableElement, ShapeElement, PdfDocumentWriter) (S19 LX5)
 internal interface DocumentBuilder
 {
 	void Visit(TextStyle style);
@@ -375,6 +388,7 @@ internal interface DocumentBuilder
 
 	void Visit(ImageElement image);
 }
+#endif
 
 internal interface IBinarySerializable
 {
@@ -464,13 +478,25 @@ internal interface AffineMatrix2 : IRenderable
 
 	void Reset();
 
+	object Data { get; }
+
+	void Multiply(AffineMatrix2 matrix);
+
+	void Concatenate(AffineMatrix2 matrix);
+
 	void Multiply(AffineMatrix2 matrix, MatrixOrder order);
+
+	void CopyFrom(AffineMatrix2 matrix);
 
 	void Translate(float offsetX, float offsetY);
 
 	void SetElements(float m11, float m12, float m21, float m22, float offsetX, float offsetY);
 
+	void TransformVector(float x, float y, out float resultX, out float resultY);
+
 	void InverseTransformPoint(float x, float y, out float resultX, out float resultY);
+
+	void TransformPoint(float x, float y, out float resultX, out float resultY);
 }
 
 internal interface IBitmapLayer

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
-[System.Reflection.DefaultMember("Item")]
 internal class ItemCollection3 : IEnumerable
 {
 	private ArrayList items = new ArrayList();

@@ -114,6 +114,7 @@ internal class FileStreamSource : StreamSource
     }
 }
 
+#if LANVODEX_062_UNNAMED_DECLS // PostScriptDataWriter: the CFF/Type 1 charstring interpreter on CacheBase (out with it and ForwardingNode, LanvoDex.D.props); made by no compiled file (S19 LX5)
 internal class PostScriptDataWriter : CacheBase
 {
     protected override void ExecuteObject(CharStringReader reader)
@@ -165,6 +166,7 @@ internal class PostScriptDataWriter : CacheBase
     {
     }
 }
+#endif
 
 internal class CffMessages
 {

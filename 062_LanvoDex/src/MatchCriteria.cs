@@ -66,7 +66,7 @@ internal class MatchCriteria
         bool matched = this.shortCodes.Count == 0;
         foreach (short code in this.shortCodes)
         {
-            matched |= code == entry.Level;
+            matched |= code == entry.Level();
         }
         if (!matched)
         {
@@ -75,7 +75,7 @@ internal class MatchCriteria
         matched = this.longIds.Count == 0;
         foreach (long id in this.longIds)
         {
-            matched |= id == entry.Offset;
+            matched |= id == entry.Offset();
         }
         if (!matched)
         {
@@ -84,7 +84,7 @@ internal class MatchCriteria
         matched = this.intIds.Count == 0;
         foreach (int id in this.intIds)
         {
-            matched |= id == entry.Extent;
+            matched |= id == entry.Extent();
         }
         if (!matched)
         {
@@ -93,7 +93,7 @@ internal class MatchCriteria
         matched = this.shortFlags.Count == 0;
         foreach (short flag in this.shortFlags)
         {
-            matched |= flag == entry.Style;
+            matched |= flag == entry.Style();
         }
         return matched;
     }
@@ -107,19 +107,19 @@ internal class MatchCriteria
         RecordHeader entry = new RecordHeader();
         if (this.shortCodes.Count != 0)
         {
-            entry.Level = (short)this.shortCodes[0];
+            entry.Level((short)this.shortCodes[0]);
         }
         if (this.longIds.Count != 0)
         {
-            entry.Offset = (long)this.longIds[0];
+            entry.Offset((long)this.longIds[0]);
         }
         if (this.intIds.Count != 0)
         {
-            entry.Extent = (int)this.intIds[0];
+            entry.Extent((int)this.intIds[0]);
         }
         if (this.shortFlags.Count != 0)
         {
-            entry.Style = (short)this.shortFlags[0];
+            entry.Style((short)this.shortFlags[0]);
         }
         return entry;
     }

@@ -4,7 +4,7 @@ internal class ObjectFactory2 : sprᴫ
 
     public ObjectFactory2()
     {
-        reporter = ComponentFactory.ᜀ().ᜂ().ᜀ();
+        reporter = (IErrorReporter)LoggerFactory.kip().kiq().CreateSink();
     }
 
     public IFontFace CreateWithOptions(FontSource charProcs, BigEndianReader resDic)
@@ -16,7 +16,7 @@ internal class ObjectFactory2 : sprᴫ
         }
         catch (System.Exception ex)
         {
-            reporter.ReportError(string.Format("Fail to run program {0}",
+            reporter.LogError(string.Format("Fail to run program {0}",
                     ActionFormatter.BuildDescription(charProcs)), ex);
             throw;
         }
@@ -31,7 +31,7 @@ internal class ObjectFactory2 : sprᴫ
         }
         catch (System.Exception ex)
         {
-            reporter.ReportError(string.Format("Fail to run program {0}", ActionFormatter.BuildDescription(charProcs)), ex);
+            reporter.LogError(string.Format("Fail to run program {0}", ActionFormatter.BuildDescription(charProcs)), ex);
             throw;
         }
     }

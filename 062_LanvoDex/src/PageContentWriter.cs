@@ -74,13 +74,13 @@ internal class PageContentWriter
       double height;
       AffineMatrix2 pageMatrix;
       ComputeTransform(page, registry, new sprᷚ(72f, 72f), 0.0f, 0.0f, true, 0, out width, out height, out pageMatrix);
-      AffineMatrix2 matrix = sprḢ.ᜀ((float) pageMatrix.M11() * scale, pageMatrix.M12(), pageMatrix.M21(), (float) pageMatrix.M22() * scale, pageMatrix.OffsetX(), pageMatrix.OffsetY(), registry.LayerType());
+      AffineMatrix2 matrix = RenderObjectFactory.LayoutGlyphs((float) pageMatrix.M11() * scale, pageMatrix.M12(), pageMatrix.M21(), (float) pageMatrix.M22() * scale, pageMatrix.OffsetX(), pageMatrix.OffsetY(), registry.LayerType());
       registry.Register((spr᷵) new PageCoordinate((int) (width * scale), (int) (height * scale)));
       if (matrix == null)
-        matrix = sprḢ.ᜀ(1f, 0.0f, 0.0f, 1f, 0.0f, 0.0f, registry.LayerType());
-      SetLayer(sprḢ.ᜀ(registry, matrix));
+        matrix = RenderObjectFactory.LayoutGlyphs(1f, 0.0f, 0.0f, 1f, 0.0f, 0.0f, registry.LayerType());
+      SetLayer(RenderObjectFactory.LayoutGlyphs(registry, matrix));
       RectangleF clipRect = page.CropBox();
-      spr᷹ graphicsPath = sprḢ.ᜁ(registry.LayerType());
+      spr᷹ graphicsPath = RenderObjectFactory.CreatePath(registry.LayerType());
       graphicsPath.MoveTo((float) clipRect.Left, (float) clipRect.Top);
       graphicsPath.LineTo((float) clipRect.Left, (float) clipRect.Bottom);
       graphicsPath.LineTo((float) clipRect.Right, (float) clipRect.Bottom);
@@ -127,9 +127,9 @@ internal class PageContentWriter
     if (angle != 0.0)
       rotationMatrix = CreateRotationMatrix(angle, right, bottom, registry.LayerType());
     else
-      rotationMatrix = sprḢ.ᜀ(1f, 0.0f, 0.0f, 1f, 0.0f, 0.0f, registry.LayerType());
-    rotationMatrix.ᜂ(left, top, out left, out top);
-    rotationMatrix.ᜂ(right, bottom, out right, out bottom);
+      rotationMatrix = RenderObjectFactory.LayoutGlyphs(1f, 0.0f, 0.0f, 1f, 0.0f, 0.0f, registry.LayerType());
+    rotationMatrix.TransformPoint(left, top, out left, out top);
+    rotationMatrix.TransformPoint(right, bottom, out right, out bottom);
     float maxX = Math.Max(right, left);
     float maxY = Math.Max(bottom, top);
     float minX = Math.Min(left, right);
@@ -140,15 +140,15 @@ internal class PageContentWriter
     height = resolution.ᜁ * extentY / 72.0;
     float scaleX = (float) (width / extentX);
     float scaleY = (float) (height / extentY);
-    matrix = sprḢ.ᜀ(scaleX, 0.0f, 0.0f, scaleY, offsetX, offsetY, registry.LayerType());
+    matrix = RenderObjectFactory.LayoutGlyphs(scaleX, 0.0f, 0.0f, scaleY, offsetX, offsetY, registry.LayerType());
     matrix.Translate(-minX, -minY);
-    matrix.ᜀ(rotationMatrix);
+    matrix.Concatenate(rotationMatrix);
   }
 
   private AffineMatrix2 CreateRotationMatrix(double angle, float width, float height, LayerType layerType)
   {
     double[] numArray = PageContentWriter.GetRotationMatrix(angle, width, height);
-    return sprḢ.ᜀ((float) numArray[0], (float) numArray[1], (float) numArray[2], (float) numArray[3], (float) numArray[4], (float) numArray[5], layerType);
+    return RenderObjectFactory.LayoutGlyphs((float) numArray[0], (float) numArray[1], (float) numArray[2], (float) numArray[3], (float) numArray[4], (float) numArray[5], layerType);
   }
 
   internal static double[] GetRotationMatrix(double angle, float width, float height)
@@ -448,13 +448,13 @@ internal class PageContentWriter
 
   public void DrawBitmap(Bitmap bitmap, bool preserveAlpha)
   {
-    IBitmapSource source = sprḢ.ᜀ(Layer().Layer(), bitmap, preserveAlpha);
+    IBitmapSource source = RenderObjectFactory.LayoutGlyphs(Layer().Layer(), bitmap, preserveAlpha);
     Layer().SetColor(source);
   }
 
   public void DrawImage(Image image, bool preserveAlpha)
   {
-    IBitmapSource source = sprḢ.ᜀ(Layer().Layer(), image as Bitmap, preserveAlpha);
+    IBitmapSource source = RenderObjectFactory.LayoutGlyphs(Layer().Layer(), image as Bitmap, preserveAlpha);
     Layer().SetColor(source);
   }
 }

@@ -167,15 +167,15 @@ internal class PageRenderer4 : RenderLayer, System.IDisposable
 			lastPath.Options(A_0.GetPen() as PenSettings);
 			if (lastPath.Options() != null)
 			{
-				lastPath.Options().SetDashOffset((float)GetDistance((double)Compression().MiterLimit()));
+				lastPath.Options().SetWidth((float)GetDistance((double)Compression().MiterLimit()));
 			}
 			lastPath = null;
 			return;
 		}
-		A_0.SetWidth((float)GetDistance((double)Compression().MiterLimit()));
-		if (A_0.GetWidth() == 0f)
+		A_0.SetOpacity((float)GetDistance((double)Compression().MiterLimit()));
+		if (A_0.GetOpacity() == 0f)
 		{
-			A_0.SetWidth(1f);
+			A_0.SetOpacity(1f);
 		}
 		PenSettings pen = A_0.GetPen() as PenSettings;
 		System.Drawing.Drawing2D.LineCap lineCap = ToGdiLineCap(Compression().LineCapStyle());
@@ -184,12 +184,12 @@ internal class PageRenderer4 : RenderLayer, System.IDisposable
 			int count = Compression().DashPattern().Length;
 			if (count > 1 && System.Math.Abs(Compression().DashPattern()[1]) > 0.01f)
 			{
-				pen.SetDashUnit(1f);
+				pen.DashOffset = 1f;
 				float[] dashes = new float[count];
 				System.Array.Copy(Compression().DashPattern(), 0, dashes, 0, count);
 				for (int i = 0; i < dashes.Length; i++)
 				{
-					dashes[i] = (float)GetDistance((double)dashes[i]) / A_0.GetWidth();
+					dashes[i] = (float)GetDistance((double)dashes[i]) / A_0.GetOpacity();
 				}
 				if (lineCap != System.Drawing.Drawing2D.LineCap.Flat)
 				{

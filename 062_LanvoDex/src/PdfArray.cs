@@ -252,6 +252,7 @@ internal partial class PdfArray : PdfObject, IEnumerable, IModifiable
         MarkDirty();
     }
 
+#if LANVODEX_062_UNNAMED_DECLS // Reorder: called by no compiled file; reads page-collection reorder counters (app, ReorderMode, ReorderLimit, AlternateReorderLimit) that no compiled file holds or sets (S19 LX6)
     /// <summary>
     /// Reorders the items by the given order
     /// </summary>
@@ -309,6 +310,7 @@ internal partial class PdfArray : PdfObject, IEnumerable, IModifiable
 
         MarkDirty();
     }
+#endif
 
     /// <summary>
     ///  Removes the PDF object at the specified index

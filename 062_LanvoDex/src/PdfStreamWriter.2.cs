@@ -10,6 +10,8 @@ using LanvoDex.Actions;
 // PdfFileStreamWriter because the build gives PdfStreamWriter to the content-stream writer (RenamedTypes.A.cs).
 internal class PdfFileStreamWriter
 {
+	// The writer itself (made only by the small PDF writer's CrossReferenceWriter, out with PdfRc4SecurityHandler: LanvoDex.A.props); the Format helpers below are built.
+#if LANVODEX_062_SMALL_WRITER
 	private Stream stream;
 
 	private PdfRc4SecurityHandler securityHandler;
@@ -291,6 +293,7 @@ internal class PdfFileStreamWriter
 		}
 		WriteByte(value);
 	}
+#endif
 
 	public static string FormatDateString(string key, DateTime value)
 	{

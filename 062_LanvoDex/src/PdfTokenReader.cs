@@ -159,6 +159,7 @@ internal class PdfTokenReader
 		return new ZipEntryEnumerator(stream);
 	}
 
+#if LANVODEX_062_UNNAMED_DECLS // ReadNumber: the OLE compound-file sniff, called by no compiled file; its CompoundFile group is out (LanvoDex.D.props, S19 LX5)
 	public CompoundFile ReadNumber()
 	{
 		Reset();
@@ -168,6 +169,7 @@ internal class PdfTokenReader
 		}
 		return null;
 	}
+#endif
 
 	public bool HasMoreChars()
 	{

@@ -7,11 +7,11 @@ internal class PenFactory
     {
     }
 
-    internal static Pen CreatePen(PenSpec spec)
+    internal static Pen CreatePen(PenSettings spec)
     {
         // Disposing the brush after building the pen is done on the assumption that the pen holds
         // its own copy of the brush.
-        using (Brush brush = BrushFactory.Create(spec.Brush))
+        using (Brush brush = BrushFactory.CreateBrush(spec.Brush))
         {
             Pen pen = new Pen(brush);
             pen.Width = spec.Width;

@@ -53,7 +53,7 @@ internal class PlacedShape
             paragraph.TextFrame.Tabs.CopyFrom(properties);
         }
 
-        ShapeScaler scaler = new ShapeScaler(0d, 0d, null, null, theme.Transform, new FieldContext());
+        ShapeScaler scaler = new ShapeScaler(0d, 0d, null, null, theme.ItemStyle(), new FieldContext());
         MeasureContext measureContext = new MeasureContext(context.DataSet);
         RenderNode frame = layout.CreateFrame(measureContext, layoutRect, scaler);
         BoundsVisitor visitor = new BoundsVisitor();

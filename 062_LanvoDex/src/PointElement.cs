@@ -31,4 +31,14 @@ internal class PointElement : IDimensions
 	{
 		return point.Y;
 	}
+
+	float IDimensions.Width
+	{
+		get { return Width(); }
+	}
+
+	float IDimensions.Height
+	{
+		get { return Height(); }
+	}
 }

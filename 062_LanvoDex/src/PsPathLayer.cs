@@ -13,18 +13,18 @@ internal class PsPathLayer : IArcBuilder
         property = source;
         if (source is RgbColor)
         {
-            brush = new SolidBrush2(sprὊ.ToColor(source, opacity));
+            brush = new SolidBrush2(RenderConverter.ToColor(source, opacity));
             return;
         }
         throw new NotSupportedException();
     }
 
-    public PsPathLayer(IByteProperty source, double opacity, sprἙ writer)
+    public PsPathLayer(IByteProperty source, double opacity, RenderLayer writer)
     {
         property = source;
         if (source is RgbColor)
         {
-            brush = new SolidBrush2(sprὊ.ToColor(source, opacity));
+            brush = new SolidBrush2(RenderConverter.ToColor(source, opacity));
             return;
         }
         throw new NotSupportedException();
@@ -43,6 +43,11 @@ internal class PsPathLayer : IArcBuilder
     public IByteProperty Current()
     {
         return property;
+    }
+
+    IByteProperty IArcBuilder.Current
+    {
+        get { return Current(); }
     }
 
     void IArcBuilder.ArcTo(spr᷹ target, float x, float y)

@@ -1,7 +1,7 @@
 using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts;
 using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes;
 
-internal class RadarChartGroup : ChartGroup, IAxisProvider
+internal class RadarChartGroup : ChartGroup, IChartAxisPair
 {
     internal override DmlChartType GetChartType()
     {
@@ -19,7 +19,7 @@ internal class RadarChartGroup : ChartGroup, IAxisProvider
         get { return PlotArea().GetAxis((int)GetAttributes().GetValue(DmlChartAttrs.AxIdX)); }
     }
 
-    ChartAxis IAxisProvider.XAxis()
+    ChartAxis IChartAxisPair.Leading()
     {
         return AxisX;
     }
@@ -27,5 +27,10 @@ internal class RadarChartGroup : ChartGroup, IAxisProvider
     public ChartAxis AxisY
     {
         get { return PlotArea().GetAxis((int)GetAttributes().GetValue(DmlChartAttrs.AxIdY)); }
+    }
+
+    ChartAxis IChartAxisPair.Trailing()
+    {
+        return AxisY;
     }
 }

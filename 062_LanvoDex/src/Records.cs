@@ -14,6 +14,7 @@ internal struct BoundsRecord
 	public uint Flags;
 }
 
+#if LANVODEX_062_UNNAMED_DECLS // GlyphTable2: named by no compiled file (the built GlyphTable2 is 015 _.cs's); on NativeTable held nowhere (S19 LX6)
 internal struct GlyphTable2
 {
 	public int Version;
@@ -29,6 +30,7 @@ internal struct GlyphTable2
 	public int Count;
 	public HandleInfo Checksums;
 }
+#endif
 
 internal struct LayoutSlot2
 {
@@ -64,12 +66,15 @@ internal struct UShortRecord8
 	public ushort H;
 }
 
+// Out: a copy of 024 V.cs's UIntPair (the same two uints as Low/High); no compiled file reads its fields (S19 LX6).
+#if LANVODEX_062_DUPLICATE_COPIES
 [CLSCompliant(false)]
 internal struct UIntPair
 {
 	public uint First;
 	public uint Second;
 }
+#endif
 
 internal struct ShortRecord
 {
@@ -236,11 +241,13 @@ internal struct NativeTextMetric
 	public short Orientation;
 }
 
+#if LANVODEX_062_UNNAMED_DECLS // TableHandlePair: named only by the GlyphTable2 above; on NativeTable held nowhere (S19 LX6)
 internal struct TableHandlePair
 {
 	public NativeTable First;
 	public TypedHandle Second;
 }
+#endif
 
 internal struct StringRecord
 {
@@ -386,11 +393,14 @@ internal struct RectangleHolder
 	public IntRectangle Inner;
 }
 
+// Out: the pair First/Second a second time, as the compiled 015 _.cs IntPair (S19 LX6).
+#if LANVODEX_062_DUPLICATE_COPIES
 internal struct IntPair
 {
 	public int First;
 	public int Second;
 }
+#endif
 
 /// <summary>
 /// Count is kept apart from Items and is not checked against Items.Length; code reading Items must

@@ -17,7 +17,7 @@ class RenderContext
     private GdiBinaryRasterOperation binaryRasterOperation;
     private PsBrush currentBrush;
     private int textExtra;
-    private OperatingRegion currentRegion;
+    private ClipRegion2 currentRegion;
     private GdiCompositingMode compositingMode;
     private GdiCompositingQuality compositingQuality;
     private GdiFillMode fillMode;
@@ -326,7 +326,7 @@ class RenderContext
     {
         get
         {
-            return currentRegion.GetPath();
+            return currentRegion.GetClipRegion();
         }
     }
 
@@ -496,7 +496,7 @@ class RenderContext
         pixelOffsetMode = GdiPixelOffsetMode.GdiDefault;
         miterLimit = 4;
         saveId = 1;
-        currentRegion = new OperatingRegion(reader.GetBounds());
+        currentRegion = new ClipRegion2(reader.GetBounds());
         penObject = new GdiPenObject();
         brushObject = new GdiBrushObject();
         fontObject = new FontObject();
@@ -514,7 +514,7 @@ class RenderContext
         }
         else
         {
-            font = ((FontFactory)FontProvider.GetDefault()).CreateFont(PdfNamedAction.DecryptString("", 6), 12f, FontStyle.Regular);
+            font = ((FontFactory)PdfFontCache.GetInstance()).CreateFont(PdfNamedAction.DecryptString("", 6), 12f, FontStyle.Regular);
         }
 
         if (!preserveState)
@@ -562,7 +562,7 @@ class RenderContext
     {
         var region = new Region(rectangle);
         region.Transform(MatrixConverter.ToMatrix(Renderer.GetFullTransform()));
-        currentRegion.CombineRegion(
+        currentRegion.CombineClip(
             region,
             GdiRegionMode.And
             );
@@ -572,7 +572,7 @@ class RenderContext
     {
         var region = new Region(rectangle);
         region.Transform(MatrixConverter.ToMatrix(Renderer.GetFullTransform()));
-        currentRegion.CombineRegion(
+        currentRegion.CombineClip(
             region,
             GdiRegionMode.Diff
             );
@@ -587,7 +587,7 @@ class RenderContext
         {
             region.Transform(MatrixConverter.ToMatrix(mfRegion.Owner));
         }
-        currentRegion.CombineRegion(
+        currentRegion.CombineClip(
             region,
             regionMode
             );
@@ -595,7 +595,7 @@ class RenderContext
 
     internal void ApplyClipRegion(Region region, GdiRegionMode operation)
     {
-        currentRegion.CombineRegion(
+        currentRegion.CombineClip(
             region,
             operation
             );
@@ -616,6 +616,6 @@ class RenderContext
 
     internal void ClearClipRegion()
     {
-        currentRegion.ClearRegion();
+        currentRegion.ClearClip();
     }
 }

@@ -27,7 +27,7 @@ internal class RenderConverter
 		RgbColor rgbColor = brush as RgbColor;
 		if (rgbColor != null)
 		{
-			return new ArgbColor((int)(opacity * 255.0), (int)rgbColor.Red, (int)rgbColor.Green, (int)rgbColor.Blue);
+			return new ArgbColor((int)(opacity * 255.0), (int)rgbColor.Red(), (int)rgbColor.Green(), (int)rgbColor.Blue());
 		}
 		return new ArgbColor(0, 0, 0);
 	}

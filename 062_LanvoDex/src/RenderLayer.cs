@@ -5,7 +5,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 
-internal abstract class RenderLayer : IRenderTarget
+// The view-layer canvas interface these forwarders named (062 InternalInterfaces.2.cs IPageContentWriter, member for member
+// this class, under the name of 015's IRenderTarget, another interface) is out, named by no compiled file; the change-handler
+// pair it extends, IDisposableStream, is kept (S19 LX6).
+internal abstract class RenderLayer : IDisposableStream
 {
     private FilterSettings filter;
 
@@ -66,7 +69,7 @@ internal abstract class RenderLayer : IRenderTarget
         filter = RenderObjectFactory.CreateFilterSettings(layerType);
         count = rows;
         offset = columns;
-        Compression().Clip().Concat(matrix);
+        Compression().Clip().Concatenate(matrix);
     }
 
     public virtual bool IsOpen()
@@ -104,10 +107,12 @@ internal abstract class RenderLayer : IRenderTarget
         WriteTextEncoded(fileName, new DefaultEncodingOptions());
     }
 
+#if LANVODEX_062_UNNAMED_DECLS
     void IRenderTarget.WriteText(string fileName)
     {
         this.Save(fileName);
     }
+#endif
 
     public void WriteTextEncoded(string fileName, IEncodingOptions options)
     {
@@ -349,7 +354,7 @@ internal abstract class RenderLayer : IRenderTarget
     public virtual void SetMatrix(float m11, float m12, float m21, float m22, float dx, float dy)
     {
         AffineMatrix2 matrix = RenderObjectFactory.LayoutGlyphs(m11, m12, m21, m22, dx, dy, Layer());
-        Compression().Clip().Concat(matrix);
+        Compression().Clip().Concatenate(matrix);
     }
 
     public void ResetTransform()
@@ -376,10 +381,12 @@ internal abstract class RenderLayer : IRenderTarget
     {
     }
 
+#if LANVODEX_062_UNNAMED_DECLS
     void IRenderTarget.WriteForm(IColorSpaceInfo info)
     {
         this.Detach(info);
     }
+#endif
 
     public void MoveTextPosition(float x, float y)
     {
@@ -390,10 +397,12 @@ internal abstract class RenderLayer : IRenderTarget
         Filter().Rise().CopyFrom(matrix);
     }
 
+#if LANVODEX_062_UNNAMED_DECLS
     void IRenderTarget.Translate(float x, float y)
     {
         this.MoveTextPosition(x, y);
     }
+#endif
 
     public void ConcatMatrix(float m11, float m12, float m21, float m22, float dx, float dy)
     {
@@ -435,19 +444,23 @@ internal abstract class RenderLayer : IRenderTarget
     {
     }
 
+#if LANVODEX_062_UNNAMED_DECLS
     void IRenderTarget.WriteShading(IColorSpaceInfo info)
     {
         this.WriteForm(info);
     }
+#endif
 
     public virtual void WriteShading(IColorSpaceInfo info)
     {
     }
 
+#if LANVODEX_062_UNNAMED_DECLS
     void IRenderTarget.WriteFont(IColorSpaceInfo info)
     {
         this.WriteShading(info);
     }
+#endif
 
     public virtual void EndGroup()
     {

@@ -14,7 +14,7 @@ internal class RenderObjectFactory {
         return new CanvasLayer(layerType);
     }
 
-    public static IPageRenderer LayoutGlyphs(ILayerRegistry registry) {
+    public static RenderLayer LayoutGlyphs(ILayerRegistry registry) {
         LayerType lT = registry.LayerType();
         switch (lT) {
             case LayerType.PS :
@@ -24,7 +24,7 @@ internal class RenderObjectFactory {
         }
     }
 
-    public static IPageRenderer LayoutGlyphs(ILayerRegistry registry, AffineMatrix2 matrix) {
+    public static RenderLayer LayoutGlyphs(ILayerRegistry registry, AffineMatrix2 matrix) {
         LayerType lT = registry.LayerType();
         switch (lT) {
             case LayerType.PS :
@@ -70,7 +70,7 @@ internal class RenderObjectFactory {
         }
     }
 
-    public static IOpacity CreatePen(IByteProperty paint, double width, LayerType layerType, IPageRenderer renderer) {
+    public static IOpacity CreatePen(IByteProperty paint, double width, LayerType layerType, RenderLayer renderer) {
         LayerType lT = layerType;
         switch (lT) {
             case LayerType.PS :
@@ -118,7 +118,7 @@ internal class RenderObjectFactory {
         }
     }
 
-    public static IArcBuilder LayoutGlyphs(IByteProperty paint, double width, LayerType layerType, IPageRenderer renderer) {
+    public static IArcBuilder LayoutGlyphs(IByteProperty paint, double width, LayerType layerType, RenderLayer renderer) {
         LayerType lT = layerType;
         switch (lT) {
             case LayerType.PS :
@@ -138,8 +138,8 @@ internal class RenderObjectFactory {
         }
     }
 
-    public static IColorSpaceInfo LayoutGlyphs(IPageRenderer renderer, bool isIndexed, bool isDevice, IColorSpace colorSpace) {
-        LayerType lT = renderer.Layer;
+    public static IColorSpaceInfo LayoutGlyphs(RenderLayer renderer, bool isIndexed, bool isDevice, IColorSpace colorSpace) {
+        LayerType lT = renderer.Layer();
         switch (lT) {
             case LayerType.PS :
                 return new PageColorSpace(renderer, isIndexed, isDevice, colorSpace);
@@ -148,8 +148,8 @@ internal class RenderObjectFactory {
         }
     }
 
-    public static GlyphRun LayoutGlyphs(IPageRenderer renderer, IFontFace fontFace, string text, EquatableKey[] glyphs, byte[] codes, int bytesPerChar, double fontSize, Hashtable positions, FontFlags flags, double extraSpacing, double horizontalScale, bool primaryFlag, bool secondaryFlag, FontRegistry fontRegistry) {
-        LayerType lT = renderer.Layer;
+    public static GlyphRun LayoutGlyphs(RenderLayer renderer, IFontFace fontFace, string text, EquatableKey[] glyphs, byte[] codes, int bytesPerChar, double fontSize, Hashtable positions, FontFlags flags, double extraSpacing, double horizontalScale, bool primaryFlag, bool secondaryFlag, FontRegistry fontRegistry) {
+        LayerType lT = renderer.Layer();
         switch (lT) {
             case LayerType.PS :
                 return new GlyphRun(renderer, text, glyphs, codes, bytesPerChar, fontSize, positions, extraSpacing, flags, 0.0, horizontalScale, null, primaryFlag, secondaryFlag, fontFace, fontRegistry);
@@ -158,8 +158,8 @@ internal class RenderObjectFactory {
         }
     }
 
-    public static GlyphRun LayoutGlyphs(IPageRenderer renderer, string text, Vector4[] charPositions, IFontFace fontFace, double fontSize, double extraSpacing, double horizontalScale, bool primaryFlag, FontRegistry fontRegistry) {
-        LayerType lT = renderer.Layer;
+    public static GlyphRun LayoutGlyphs(RenderLayer renderer, string text, Vector4[] charPositions, IFontFace fontFace, double fontSize, double extraSpacing, double horizontalScale, bool primaryFlag, FontRegistry fontRegistry) {
+        LayerType lT = renderer.Layer();
         EquatableKey[] glyphs = new EquatableKey[text.Length];
         byte[] codes = new byte[text.Length * 2];
         Hashtable positions = new Hashtable(text.Length);

@@ -10,8 +10,9 @@ internal class ResourceWrapper : DisposableBase, IStreamSource
     /// <summary>
     /// Gets the wrapped bitmap source.
     /// </summary>
-    public IBitmapSource Stream
+    [System.Runtime.CompilerServices.SpecialName]
+    public IBitmapSource Stream()
     {
-        get { return m_tilingBrush; }
+        return m_tilingBrush;
     }
 }

@@ -59,6 +59,11 @@ internal class RgbColor : IByteProperty
         return this.color.A;
     }
 
+    byte IByteProperty.Value
+    {
+        get { return Value(); }
+    }
+
     [SpecialName]
     public void SetValue(byte value)
     {

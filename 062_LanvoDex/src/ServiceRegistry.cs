@@ -54,6 +54,7 @@ internal partial class ServiceRegistry : IServiceRegistry
         resolver = value;
     }
 
+#if LANVODEX_062_UNNAMED_DECLS // the registry's parser, glyph-options and storage slots: called by no compiled file; their types and default classes (sprἌ/sprᯢ, sprᡯ, sprដ/xf) are held nowhere (S19 LX5)
     public sprἌ Parser()
     {
         if (parser == null)
@@ -68,6 +69,7 @@ internal partial class ServiceRegistry : IServiceRegistry
         parser = value;
     }
 
+#endif
     public spr᷄ Catalog()
     {
         if (catalog == null)
@@ -87,6 +89,7 @@ internal partial class ServiceRegistry : IServiceRegistry
         catalog = value;
     }
 
+#if LANVODEX_062_UNNAMED_DECLS // the registry's parser, glyph-options and storage slots: called by no compiled file; their types and default classes (sprἌ/sprᯢ, sprᡯ, sprដ/xf) are held nowhere (S19 LX5)
     public IGlyphProvider Options()
     {
         if (options == null)
@@ -101,12 +104,14 @@ internal partial class ServiceRegistry : IServiceRegistry
         options = value;
     }
 
+#endif
     private sprᴫ factory;
 
     private spr᷄ catalog;
 
     private sprᜲ resolver;
 
+#if LANVODEX_062_UNNAMED_DECLS // the registry's parser, glyph-options and storage slots: called by no compiled file; their types and default classes (sprἌ/sprᯢ, sprᡯ, sprដ/xf) are held nowhere (S19 LX5)
     private sprἌ parser;
 
     private IGlyphProvider options;
@@ -126,4 +131,5 @@ internal partial class ServiceRegistry : IServiceRegistry
         }
         return storage;
     }
+#endif
 }

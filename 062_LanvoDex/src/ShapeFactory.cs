@@ -1,7 +1,4 @@
 using System.Drawing;
-using LanvoDex.General.Paper.Finance;
-using LanvoDex.General.Paper.Vector;
-using LanvoDex.General.Paper.Vector.Color;
 using LanvoDex.Security;
 
 internal class ShapeFactory

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-internal class ShapeInfoRecord : RecordBase
+internal class ShapeInfoRecord : BinaryRecord
 {
     private int header;
     private byte version;
@@ -30,7 +30,7 @@ internal class ShapeInfoRecord : RecordBase
 
     }
 
-    protected override void Read(BinaryReader reader)
+    protected override void ReadContent(BinaryReader reader)
     {
         uint flags;
         this.header = reader.ReadInt32();
@@ -46,7 +46,7 @@ internal class ShapeInfoRecord : RecordBase
         }
     }
 
-    protected override void Write(BinaryWriter writer)
+    protected override void WriteContent(BinaryWriter writer)
     {
         writer.Write(header);
         writer.Write((uint)(version | (flag ? 16 : 0) | (hasData ? 32 : 0)) | (uint)reserved << 6);

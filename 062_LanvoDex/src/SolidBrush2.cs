@@ -40,9 +40,9 @@ internal partial class SolidBrush2 : PsBrush
   /// <summary>
   /// 颜色是否为空。
   /// </summary>
-  public override bool IsComplex
+  public override bool IsComplex()
   {
-    get { return _color.IsEmpty; }
+    return _color.IsEmpty;
   }
   #endregion
 }

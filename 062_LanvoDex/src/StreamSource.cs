@@ -1,4 +1,3 @@
-using LanvoDex.Lists;
 using System.IO;
 using LanvoDex.Actions;
 using LanvoDex.General;

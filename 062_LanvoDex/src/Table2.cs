@@ -15,18 +15,18 @@ internal class Table2 : BinaryRecord {
 		count = reader.ReadUInt32();
 		for (uint num = (uint)0; num < count; num += (uint)0x1L) {
 			ElementHeader header = new ElementHeader();
-			header.Load(reader);
+			header.ReadFrom(reader);
 			items.Add(header);
 		}
 
 		trailer = reader.ReadUInt32();
 
 		for (uint num2 = (uint)0; num2 < count; num2 += (uint)0x1L) {
-			for (uint num3 = (uint)0; num3 < ((ElementHeader)items[(int)num2]).ElementCount; num3 += (uint)0x1L)
+			for (uint num3 = (uint)0; num3 < ((ElementHeader)items[(int)num2]).ElementCount(); num3 += (uint)0x1L)
 			{
 				ShapeInfoRecord element = new ShapeInfoRecord();
-				element.Load(reader);
-				((ElementHeader)items[(int)num2]).ElementList[(int)num3] = element;
+				element.ReadFrom(reader);
+				((ElementHeader)items[(int)num2]).ElementList()[(int)num3] = element;
 			}
 		}
 	}
@@ -34,14 +34,14 @@ internal class Table2 : BinaryRecord {
 	protected override void WriteContent(BinaryWriter writer) {
 		writer.Write(count);
 		foreach (ElementHeader header in items) {
-			header.Save(writer);
+			header.WriteTo(writer);
         }
 
 		writer.Write(trailer);
 
 		for (uint num = (uint)0; num < count; num += (uint)0x1L) {
-			for (uint num2 = (uint)0; num2 < ((ElementHeader)items[(int)num]).ElementCount; num2 += (uint)0x1L) {
-				((ElementHeader)items[(int)num]).ElementList[(int)num2].Save(writer);
+			for (uint num2 = (uint)0; num2 < ((ElementHeader)items[(int)num]).ElementCount(); num2 += (uint)0x1L) {
+				((ElementHeader)items[(int)num]).ElementList()[(int)num2].WriteTo(writer);
 			}
 		}
 	}

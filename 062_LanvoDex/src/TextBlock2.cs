@@ -7,7 +7,7 @@ internal class TextBlock2 : Annotation
 {
 	static TextBlock2()
 	{
-		TextBlock2.defaultFont = ((FontFactory)FontProvider.GetCurrent()).CreateFont(LanvoDex.Actions.PdfNamedAction.DecryptString("", 0), 12f, FontStyle.Regular);
+		TextBlock2.defaultFont = ((FontFactory)PdfFontCache.GetInstance()).CreateFont(LanvoDex.Actions.PdfNamedAction.DecryptString("", 0), 12f, FontStyle.Regular);
 	}
 
 	public TextBlock2(PointF location, string text, ArrayList items, int index) : base(new PointF(location.X - 1.75f, location.Y), text)

@@ -8,7 +8,6 @@ using Spire.License;
 using LanvoDex.Actions;
 using LanvoDex.General.Paper.Word.ToFlowDoucment;
 using LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement;
-using LanvoDex.General.Paper.Word.ToFlowDoucment.Vml;
 using FontStyle = LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle;
 
 class TextElement {
@@ -223,7 +222,7 @@ class TextElement {
 		if (font != null) {
 			scaledFont = font;
 		} else {
-			scaledFont = ((sprᵽ)FontProvider.ᜁ()).CreateFont(get_FontName(), Baseline, fontStyle);
+			scaledFont = ((FontFactory)PdfFontCache.GetInstance()).CreateFont(get_FontName(), Baseline, fontStyle);
 		}
 		SizeF sizeF = scaledFont.MeasureText(PdfNamedAction.DecryptString("", 14));
 		return sizeF.Width;

@@ -4,7 +4,7 @@ using LanvoDex.General.Render.ViewLayer.Entities;
 
 internal class TextRun : IGlyphNode
 {
-	private readonly RenderContext context;
+	private readonly RenderLayer context;
 	private readonly string text;
 	private readonly byte[] data;
 	private readonly Hashtable widths;
@@ -23,7 +23,7 @@ internal class TextRun : IGlyphNode
 	private IFontFace face;
 	private FontRegistry fontRegistry;
 
-public TextRun(RenderContext context, string text, EquatableKey[] keys, byte[] data, int bytesPerCode, double emSize,
+public TextRun(RenderLayer context, string text, EquatableKey[] keys, byte[] data, int bytesPerCode, double emSize,
 	Hashtable widths, double spacing, FontFlags flags, double rawHeight, AffineMatrix2 matrix, bool hidden,
 	bool applyTextState, IFontFace face, FontRegistry fontRegistry)
 {
@@ -38,7 +38,7 @@ public TextRun(RenderContext context, string text, EquatableKey[] keys, byte[] d
 	}
 	this.context = context;
 	textState = (FilterSettings)context.Filter().Clone();
-	contextMatrix = context.Compression().GetMatrix();
+	contextMatrix = context.Compression().Clip();
 	this.matrix = matrix;
 	this.emSize = emSize;
 	this.flags = flags;

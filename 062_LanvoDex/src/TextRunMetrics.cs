@@ -121,6 +121,8 @@ internal class TextRunMetrics : ICloneable
     internal float Size { get { return FontSize; } set { FontSize = value; } }
     internal string Name { get { return FontFamily; } set { FontFamily = value; } }
     internal string PostScriptName { get { return DisplayText; } set { DisplayText = value; } }
+    // The head table's macStyle: the third short, as the copies' StyleFlags (015 FontMetrics4) and Stretch (024 TextLayoutInfo).
+    internal short StyleFlags { get { return OffsetY; } set { OffsetY = value; } }
     internal float uzj { get { return Ascent; } }
     internal float uzs { get { return FontSize; } }
     internal float GetHeight(PdfStringFormat format) { return GetLineHeight(format); }

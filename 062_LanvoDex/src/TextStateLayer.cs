@@ -10,7 +10,7 @@ internal class TextStateLayer : ViewLayer2, FilterSettings
 
 	private double fontSize;
 
-	private LanvoDex.General.Render.ViewLayer.Entities.TextRenderingMode renderingMode;
+	private TextRenderingMode renderingMode;
 
 	private double rise;
 
@@ -165,17 +165,17 @@ internal class TextStateLayer : ViewLayer2, FilterSettings
 		this.SetFontSize(value);
 	}
 
-	public LanvoDex.General.Render.ViewLayer.Entities.TextRenderingMode RenderingMode()
+	public TextRenderingMode RenderingMode()
 	{
 		return renderingMode;
 	}
 
-	LanvoDex.General.Render.ViewLayer.Entities.TextRenderingMode FilterSettings.Tag()
+	TextRenderingMode FilterSettings.Tag()
 	{
 		return this.RenderingMode();
 	}
 
-	public void SetRenderingMode(LanvoDex.General.Render.ViewLayer.Entities.TextRenderingMode value)
+	public void SetRenderingMode(TextRenderingMode value)
 	{
 		renderingMode = value;
 	}
@@ -222,12 +222,12 @@ internal class TextStateLayer : ViewLayer2, FilterSettings
 	{
 		if (textMatrix == null)
 		{
-			textMatrix = RenderFactory.LayoutGlyphs(1f, 0f, 0f, 1f, 0f, 0f, GetKind());
+			textMatrix = RenderObjectFactory.LayoutGlyphs(1f, 0f, 0f, 1f, 0f, 0f, GetKind());
 		}
 		return textMatrix;
 	}
 
-	AffineMatrix2 FilterSettings.CurrentMatrix()
+	AffineMatrix2 FilterSettings.LineMatrix()
 	{
 		return this.TextMatrix();
 	}
@@ -239,7 +239,7 @@ internal class TextStateLayer : ViewLayer2, FilterSettings
 	{
 		if (lineMatrix == null)
 		{
-			lineMatrix = RenderFactory.LayoutGlyphs(1f, 0f, 0f, 1f, 0f, 0f, GetKind());
+			lineMatrix = RenderObjectFactory.LayoutGlyphs(1f, 0f, 0f, 1f, 0f, 0f, GetKind());
 		}
 		return lineMatrix;
 	}
@@ -268,7 +268,7 @@ internal class TextStateLayer : ViewLayer2, FilterSettings
 	{
 		// Leading supplies the scale: x is Leading times HorizontalScaling, y is Leading, and Rise
 		// shifts y; with Leading 2, scaling 100 and rise 3 the result starts as (200,0,0,2,0,3).
-		AffineMatrix2 obj = RenderFactory.LayoutGlyphs((float)(Leading() * HorizontalScaling()), 0f, 0f, (float)Leading(), 0f, (float)Rise(), GetKind());
+		AffineMatrix2 obj = RenderObjectFactory.LayoutGlyphs((float)(Leading() * HorizontalScaling()), 0f, 0f, (float)Leading(), 0f, (float)Rise(), GetKind());
 		// Order matters: this result is combined with the text matrix first and the given matrix
 		// after.
 		obj.Multiply(TextMatrix());

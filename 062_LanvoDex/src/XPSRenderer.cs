@@ -101,20 +101,20 @@ internal class XPSRenderer : IDisposable
                 CompositeFont fName = ((PdfTrueTypeFont)fontFamily).InternalFont as CompositeFont;
                 if (fName != null && fName.ggq() != null)
                 {
-                    fName.ggq().ᜀ(glyphs.UnicodeString, glyphs.Indices);
+                    fName.ggq().SetUsedGlyphs(glyphs.UnicodeString, glyphs.Indices);
                 }
             }
 
             PdfStringFormat metricsFormat = new PdfStringFormat();
-            float heightCorrection = fontFamily.Metrics.ᜀ(metricsFormat);
-            float totalHeight = fontFamily.Metrics.ᜂ(metricsFormat);
-            fontFamily.Metrics.ᜄ(metricsFormat);
-            float lineYInset = fontFamily.Metrics.ᜁ(metricsFormat);
+            float heightCorrection = fontFamily.Metrics.GetAscent(metricsFormat);
+            float totalHeight = fontFamily.Metrics.GetHeight(metricsFormat);
+            fontFamily.Metrics.GetDescent(metricsFormat);
+            float lineYInset = fontFamily.Metrics.GetLineGap(metricsFormat);
             float fontSize = fontFamily.Size;
 
             if (!glyphs.IsSideways)
             {
-                if (fontFamily.Metrics.ᜅ.IndexOf(PdfNamedAction.DecryptString("", 14)) < 0)
+                if (fontFamily.Metrics.Name.IndexOf(PdfNamedAction.DecryptString("", 14)) < 0)
                 {
                     startPoint.Y = startPoint.Y - heightCorrection - lineYInset;
                 }
@@ -126,7 +126,7 @@ internal class XPSRenderer : IDisposable
 
             PdfGraphicsState originalState = null;
             if ((glyphs.StyleSimulations == StyleSimulations.ItalicSimulation || glyphs.StyleSimulations == StyleSimulations.BoldItalicSimulation)
-                && !fontFamily.Metrics.ᜇ.Contains(PdfNamedAction.DecryptString("", 14)))
+                && !fontFamily.Metrics.PostScriptName.Contains(PdfNamedAction.DecryptString("", 14)))
             {
                 originalState = this.Canvas.Save();
                 this.Canvas.TranslateTransform(startPoint.X, startPoint.Y);
@@ -134,8 +134,8 @@ internal class XPSRenderer : IDisposable
                 startPoint = PointF.Empty;
             }
 
-            if ((fontFamily.Metrics.how == 1 && fontFamily.Metrics.ᜅ.IndexOf(PdfNamedAction.DecryptString("", 14)) >= 0)
-                || fontFamily.Metrics.ᜅ.IndexOf(PdfNamedAction.DecryptString("", 14)) >= 0)
+            if ((fontFamily.Metrics.StyleFlags == 1 && fontFamily.Metrics.Name.IndexOf(PdfNamedAction.DecryptString("", 14)) >= 0)
+                || fontFamily.Metrics.Name.IndexOf(PdfNamedAction.DecryptString("", 14)) >= 0)
             {
                 startPoint.Y = startPoint.Y - fontSize / 9f;
             }
@@ -160,7 +160,7 @@ internal class XPSRenderer : IDisposable
             }
 
             if ((glyphs.StyleSimulations == StyleSimulations.BoldSimulation || glyphs.StyleSimulations == StyleSimulations.BoldItalicSimulation)
-                && !fontFamily.Metrics.ᜇ.Contains(PdfNamedAction.DecryptString("", 14)))
+                && !fontFamily.Metrics.PostScriptName.Contains(PdfNamedAction.DecryptString("", 14)))
             {
                 bFilledPen = true;
                 mPen = new PdfPen(brush);

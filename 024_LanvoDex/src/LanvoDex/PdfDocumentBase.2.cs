@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.IO;
 using System.Drawing.Imaging;
 using LanvoDex.Fields;
-using LanvoDex.Core;
 using LanvoDex.Widget;
 using LanvoDex.Security;
 using LanvoDex.Actions;

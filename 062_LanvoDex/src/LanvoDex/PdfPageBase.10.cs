@@ -5,7 +5,6 @@ using LanvoDex.Attachments;
 using LanvoDex.Fields;
 using LanvoDex.Widget;
 using LanvoDex.Exporting;
-using LanvoDex.Grid;
 using System.Drawing;
 using LanvoDex.Actions;
 

@@ -21,7 +21,9 @@ namespace LanvoDex
         private PdfDictionaryObject pageDictionary;
 
         private PdfResources pageTree;
+#if LANVODEX_062_UNNAMED_DECLS // PdfPageNode: held nowhere; nothing reads this field (S19 LX5)
         private PdfPageNode pageNode;
+#endif
         private PdfPageLayerCollection layers;
         private PdfAnnotationWidgetCollection widgetCollection;
         private PdfAnnotationCollection annotationCollection;

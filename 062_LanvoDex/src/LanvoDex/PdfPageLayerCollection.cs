@@ -5,7 +5,6 @@ using System.Text;
 using System.IO;
 
 using LanvoDex.General;
-using LanvoDex.Collections;
 using LanvoDex.Exceptions;
 using LanvoDex.Actions;
 
@@ -228,7 +227,7 @@ namespace LanvoDex
             }
 
             doc.ocgIndex++;
-            PdfDocumentResources r = pg.GetResources();
+            PdfResources r = pg.GetResources();
             r.AddReference(layer.LayerId, holder);
             return doc.ocgArray;
         }

@@ -6,7 +6,9 @@ global using AdjusterBase = global::ColorEffect;
 global using AffineMatrix3 = global::TransformMatrix;
 global using AlignmentMode = global::ArgbColor;
 global using ArcGeometry2 = global::ArcGeometry;
-global using ArrayHelper = global::ArrayUtil;
+// ArrayHelper, FloatArrayHelper: the callers' names (015 IntList, 024 IntList2.2 binary search; 015 ArrayUtil empty result) of the array helper 024 ArrayHelpers (EmptyBytes, BinarySearchInt/Float/Byte); 015 ArrayUtil is the LZ decompressor, not this class (S19 LX3).
+global using ArrayHelper = global::ArrayHelpers;
+global using FloatArrayHelper = global::ArrayHelpers;
 global using AxisInfo = global::ChartAxis;
 global using AxisMath = global::TextLayoutHelper;
 global using AxisModel = global::ChartAxis;
@@ -17,14 +19,15 @@ global using BinaryFieldIO = global::BinaryHelpers;
 global using BinaryFontReader = global::BigEndianReader2;
 global using BinaryReaderSource = global::BigEndianReader2;
 global using BinaryStream = global::BigEndianReader;
-global using BitmapFactory = global::ImageLoader;
+// BitmapFactory (S19 LX3): its callers (024 BitmapAdapter: CreateBitmap(width, height)) mean the image file helper 062 ImageFormatHelper, as ImageLoader's do (Gaps/G/RenamedTypes.G.cs).
+global using BitmapFactory = global::ImageFormatHelper;
 global using Block2 = global::LayoutElement;
 global using BoxCommand = global::BoundsRecord;
 global using BrilaLioPrimitive = global::PdfObject;
 global using BrilaLioStream = global::BrilaLioWriter;
 global using BrushObject = global::MetafileBrush;
 global using BrushRecord = global::Brush2;
-global using BrushStyle = global::ShapeRenderContext;
+// BrushStyle = ShapeRenderContext dropped (S19 LX4b): no built file names BrushStyle as a type (its users 015 ElementFactory.3, TransformedShape, DmlTextPropertiesWriter, StyledElementWrapper are not built); 024 ShapeRenderContext.cs (a chart-area shape builder on types held nowhere) is out.
 // ByteImage = Glyph dropped (LXB, s16): its users (015 StreamHeader2/GenericRegionDecoder, the JBIG2 copy) are under #if; the 062 Glyph class is out (alias of GlyphPage, RenamedTypes.B.cs).
 global using ByteReader2 = global::BigEndianReader2;
 global using CMapMapping = global::CharacterMap;
@@ -67,7 +70,7 @@ global using DrawingPen = global::PenSettings;
 global using Element4 = global::ElementNode;
 global using ElementBase2 = global::LayoutElement;
 global using ElementItem = global::ContentItem;
-global using ElementPainter = global::LanvoDex.sprᯨ;
+// ElementPainter (S19 LX3): its callers (015 CompositeTextRun, ParagraphElement: DrawFrame/DrawBounds) are out, and its target 024 pdf_.cs LanvoDex.sprᯨ is a polar chart plane, not a painter (out, LanvoDex.D.props); the alias is dropped.
 global using ElementSorter = global::ListUtil;
 global using FlagStore2 = global::FlagSet;
 global using FontFaceInfo = global::FontKey;

@@ -29,7 +29,7 @@ return DateTime.MinValue;
 }
 set
 {
-Dictionary.SetValue("CreationDate", value);
+Dictionary.SetDateTime("CreationDate", value);
 }
 }
 public DateTime ModifiedDate
@@ -49,7 +49,7 @@ return DateTime.MinValue;
 }
 set
 {
-Dictionary.SetValue("ModDate", value);
+Dictionary.SetDateTime("ModDate", value);
 }
 }
 public PdfAnnotationIntent Intent

@@ -38,7 +38,7 @@ return DateTime.MinValue;
 }
 set
 {
-Dictionary.SetValue("CreationDate", value);
+Dictionary.SetDateTime("CreationDate", value);
 }
 }
 internal string State

@@ -8,7 +8,6 @@ using LanvoDex.Graphics;
 using LanvoDex.Security;
 using System.Drawing.Imaging;
 using System.Drawing.Text;
-using LanvoDex.Lists;
 namespace LanvoDex.Widget
 {
 	public class PdfAnnotationWidgetCollection : PdfAnnotationCollection

@@ -18,6 +18,11 @@ namespace LanvoDex.Graphics
         {
         }
 
+        /// <summary>A tile for a brush used on the given page; the tile keeps its own content stream and resources.</summary>
+        public PdfTilingBrush(RectangleF rectangle, PdfNewPage page) : this(rectangle)
+        {
+        }
+
         public PdfTilingBrush(RectangleF rectangle)
         {
             box = rectangle;

@@ -255,7 +255,7 @@ namespace LanvoDex.Annotations
 			PdfPageBase parent = PageWidget;
 			if (parent == null)
 			{
-				PdfDocument doc = CrossTable.Document as PdfDocument;
+				PdfDocumentBase doc = CrossTable.Document;
 				PdfDictionary dictionary = GetWidgetDictionary(Dictionary, CrossTable);
 				if (dictionary == null)
 					dictionary = Dictionary;

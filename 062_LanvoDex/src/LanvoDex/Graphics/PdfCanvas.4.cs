@@ -4,11 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using LanvoDex.Exporting.XPS.Schema;
 using LanvoDex.General;
-using LanvoDex.General.Paths.Brushes;
 using LanvoDex.Texts;
-using LanvoDex.Fonts;
-using LanvoDex.Barcode;
-using LanvoDex.Entities;
 using LanvoDex.Graphics;
 
 namespace LanvoDex.Graphics

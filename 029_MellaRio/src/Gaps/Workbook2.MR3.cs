@@ -1,0 +1,9 @@
+// Rest of Workbook2 (src/Workbook2.cs), written from its callers (Excel_Undo, SheetDataWriter.16): the workbook's defined
+// names under the name they call, the sheet list's NamedRangeCollection (Count, GetAt, Find).
+internal partial class Workbook2
+{
+    internal NamedRangeCollection GetNames()
+    {
+        return sheets.GetNamedRanges();
+    }
+}

@@ -1,0 +1,11 @@
+// Type-name joins of session 19 LX6 (global using aliases), each onto the compiled copy of the same class.
+// ScaleTransformer: 062's copy (ScaleTransformer.cs, on its own bases ScaledColorTransform/PathTransformBase, both out) of the
+// DrawingML tint step 015 GammaTransform (the same linear-light blend toward white, ctor(ScaledValue), CreateInstance); its
+// callers 062 SchemeColorTable (= 015 ThemeColorPalette.CreateLighterColor) and PathFill2 (= 015 RenderNode's lighten modes).
+global using ScaleTransformer = global::GammaTransform;
+// ThemedShapeBase: 062's copy (ThemedShapeBase.cs, out) of the chart style base 015 ShapeStyleBase, member for member
+// (ctor(context), Transform = ItemStyle, Effects = Theme, ApplyElement = ApplyColors, CreateOutline = GetPen, Render =
+// CreateShape, GetFillColor/GetFillStyle/GetLineColor/GetLineStyle = GetColor/GetShade/GetAltColor/GetAltShade, PickStyle =
+// PickShade); its compiled namers (062 ChartValue, ChartSeriesRenderer, MarkerRenderer, DataLabelLayout, ShapeFactory,
+// BubbleSeriesRenderer) only cast the style resolver's style to it.
+global using ThemedShapeBase = global::ShapeStyleBase;
