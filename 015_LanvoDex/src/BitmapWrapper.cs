@@ -605,7 +605,7 @@ internal class BitmapWrapper : IDisposable
 				rgb[index + 1] = (byte)ArgbColor.Interpolate(255, (int)rgb[index + 1], weight);
 				rgb[index + 2] = (byte)ArgbColor.Interpolate(255, (int)rgb[index + 2], weight);
 			}
-			mask = ArrayUtil.EmptyBytes;
+			mask = ArrayHelpers.EmptyBytes;
 			hasTransparency = false;
 		}
 		return new ImageData(rgb, mask, hasTransparency, hadTransparency, ColorModel.Rgb, 8);

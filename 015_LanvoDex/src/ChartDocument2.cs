@@ -32,7 +32,7 @@ internal class ChartDocument2
     [System.Runtime.CompilerServices.SpecialName]
     public RunProperties Metadata()
     {
-        return this.GetFirstSection().Properties.GetRunProperties();
+        return this.GetFirstSection().Properties.Tabs;
     }
 
     [System.Runtime.CompilerServices.SpecialName]

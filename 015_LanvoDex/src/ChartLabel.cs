@@ -8,7 +8,7 @@ internal partial class ChartLabel {
         var layoutArea = new RectangleF(0, 0, width, context.PlotSize().Height);
         var state = new LayoutState();
         state.Style = source.SourceRefValue();
-        foreach (ChartSection section in state.Style.afaq()) { section.Properties.aguv().CopyFrom(textProperties); }
+        foreach (ChartSection section in state.Style.GetElements()) { section.Properties.Tabs.CopyFrom(textProperties); }
         var scaler = new ElementScaler(0, 0, null, null, style.ItemStyle(), new FunctionContext());
         var renderContext = new RenderContext3(context.DataSet());
         var layout = state.BuildLayout(renderContext, layoutArea, scaler);

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Drawing;
 
+#if LANVODEX_024_UNNAMED_DECLS // AnnotationPainter (this part: the SVG path command enum, path segment, coordinate entry and a static constructor setting fields its other parts hold): no compiled file names AnnotationPainter, and its other parts are not built (S19 LX3)
 internal partial class AnnotationPainter
 {
     internal enum PathCommand
@@ -76,6 +77,7 @@ internal partial class AnnotationPainter
 
     #endregion
 }
+#endif
 
 internal class LineStyle
 {

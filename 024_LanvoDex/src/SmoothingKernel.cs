@@ -66,10 +66,10 @@ internal class SmoothingKernel {
         for (int y = 0; y < image.GetHeight(); y++) {
             for (int x = 0; x < image.GetWidth(); x++) {
                 ArgbColor color = new ArgbColor(image.GetPixelArgb(x, y));
-                blues[index] = color.B;
-                greens[index] = color.G;
-                reds[index] = color.R;
-                alphas[index] = color.A;
+                blues[index] = color.Blue;
+                greens[index] = color.Green;
+                reds[index] = color.Red;
+                alphas[index] = color.Alpha;
                 index++;
             }
         }

@@ -271,6 +271,7 @@ internal class SerializableStringList : StringCollection
 	}
 }
 #endif
+#if LANVODEX_024_UNNAMED_DECLS // NamedValue (font-style name/value pairs): its users 015 HatchBrushPattern and 024 BitmapRasterizer are out; the built NamedValue is 015 NamedValue.cs (PointValue, ElementScaler) (S19 LX2b)
 internal class NamedValue
 {
 	private string name;
@@ -348,6 +349,7 @@ internal class NamedValue
 		blankValue = new NamedValue(LanvoDex.Actions.PdfNamedAction.b("", 17), string.Empty);
 	}
 }
+#endif
 internal struct TableCell
 {
 	private int row;

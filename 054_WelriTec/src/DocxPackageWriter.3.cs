@@ -24,7 +24,7 @@ internal partial class DocxPackageWriter : IDisposable {
       byte[] b = parts[key];
       string text = "media/" + key.Replace("image", string.Empty) + "";
       WriteMediaEntry((Stream)memoryStream, key, "media", text.Replace("media", string.Empty));
-      if (packageWriter.IndexOf(text.Replace("media", "media")) == -1) {
+      if (packageWriter.IndexOfEntry(text.Replace("media", "media")) == -1) {
         packageWriter.AddEntry(text, (Stream)new MemoryStream(b), false, FileAttributes.Archive);
       }
     }

@@ -26,13 +26,13 @@ internal partial class DocxPackageWriter : IDisposable
             fontName = "" + fontPath.Replace("/", string.Empty) + "/";
 
             WriteRelationship(fontStream, fontPath, "/", fontName.Replace("/", string.Empty));
-            if (archive.IndexOf(fontName.Replace("/", "\\")) != -1)
+            if (archive.IndexOfEntry(fontName.Replace("/", "\\")) != -1)
                 continue;
-            archive.Write(fontName, new MemoryStream(fontObfuscatedData), false, FileAttributes.Archive);
+            archive.AddEntry(fontName, new MemoryStream(fontObfuscatedData), false, FileAttributes.Archive);
         }
         writer.WriteEndElement();
         writer.Flush();
-        archive.Write("", fontStream, false, FileAttributes.Archive);
+        archive.AddEntry("", fontStream, false, FileAttributes.Archive);
     }
 
     private void WriteFontRecord(EmbeddedFont font)
@@ -258,7 +258,7 @@ internal partial class DocxPackageWriter : IDisposable
         WriteDocumentSections();
         writer.WriteEndElement();
         writer.Flush();
-        archive.Write("", stream, false, FileAttributes.Archive);
+        archive.AddEntry("", stream, false, FileAttributes.Archive);
     }
 
     private void WriteRelationshipsPart()
@@ -270,7 +270,7 @@ internal partial class DocxPackageWriter : IDisposable
         WriteRelationship(stream, NextNumberedId(), "", "");
         writer.WriteEndElement();
         writer.Flush();
-        archive.Write("", stream, false, FileAttributes.Archive);
+        archive.AddEntry("", stream, false, FileAttributes.Archive);
     }
     #endregion
 }

@@ -6,7 +6,7 @@ using WelriTec.Documents;
 
 internal partial class DocxPackageWriter : IDisposable
 {
-    private ArchiveFile packageWriter;
+    private ZipArchive packageWriter;
     private bool hasBodyParts;
     private Dictionary<string, Dictionary<string, ImageData2>> imageRecords;
     private Dictionary<HeaderFooterType, Dictionary<string, HeaderFooter>> headerFooters;

@@ -60,13 +60,13 @@ internal partial class DocxPackageWriter : IDisposable
             if (file.GetName().StartsWith(WelriTec.BookmarkStart.b("", 0xF)) && !WrittenEntries().Contains(entryName))
                 WrittenEntries().Add(entryName);
             RecordNameMapping(entryName, file.GetName());
-            if (packageWriter.IndexOf(entryName) == -1 && file.GetData() != null)
+            if (packageWriter.IndexOfEntry(entryName) == -1 && file.GetData() != null)
                 packageWriter.AddEntry(entryName, file.GetData() as MemoryStream, false, FileAttributes.Archive);
         }
 
         foreach (EntryLink link in node.Links().Values)
         {
-            if (packageWriter.IndexOf(link.GetName()) == -1 && link.GetData() != null && IsNamed(link.GetName()))
+            if (packageWriter.IndexOfEntry(link.GetName()) == -1 && link.GetData() != null && IsNamed(link.GetName()))
                 packageWriter.AddEntry(link.GetName(), link.GetData() as MemoryStream, false, FileAttributes.Archive);
         }
 

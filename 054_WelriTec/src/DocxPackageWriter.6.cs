@@ -201,7 +201,7 @@ internal partial class DocxPackageWriter : IDisposable
                 target = prefix + name + extension;
                 documentVariables.Add(hash, target);
 
-                if (packageWriter.IndexOf(target.Replace(BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey))) == -1)
+                if (packageWriter.IndexOfEntry(target.Replace(BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey))) == -1)
                 {
                     packageWriter.AddEntry(target, new MemoryStream(image.GetImageBytes()), false, FileAttributes.Archive);
                 }

@@ -276,6 +276,8 @@ internal enum ProxyKind
 	Three,
 	Four
 }
+// renamed copy (members Zero..Five, which no file names) of Spire.Compression.CompressionLevel, built from 029_MellaRio; the global callers reach that one through the alias in Gaps/RenamedTypes.WT3.cs
+#if WELRITEC_COMPRESSIONLEVEL_COPY
 internal enum CompressionLevel
 {
 	Zero,
@@ -285,6 +287,7 @@ internal enum CompressionLevel
 	Four,
 	Five
 }
+#endif
 internal enum BufferMode
 {
 	Zero,

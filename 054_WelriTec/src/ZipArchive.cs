@@ -9,7 +9,7 @@ internal partial class ZipArchive : IDisposable, IEnumerable
 {
 	[ThreadStatic]
 	private static byte[] buffer;
-	private PathMapper mapper;
+	private IStringTransformer mapper;
 	private bool useCustomStream;
 
 	/// <summary>
@@ -72,7 +72,7 @@ internal partial class ZipArchive : IDisposable, IEnumerable
 	/// <summary>
 	/// Gets or sets the mapper applied to the names of files and directories added from disk.
 	/// </summary>
-	public PathMapper Mapper
+	public IStringTransformer Mapper
 	{
 		get
 		{
@@ -235,7 +235,7 @@ internal partial class ZipArchive : IDisposable, IEnumerable
 	{
 		if (useCustomStream)
 		{
-			return new CompressingStream(CompressionLevel.Best, stream);
+			return new CompressionStream(CompressionLevel.Best, stream);
 		}
 		return new System.IO.Compression.DeflateStream(stream, System.IO.Compression.CompressionMode.Compress, true);
 	}
@@ -256,7 +256,7 @@ internal partial class ZipArchive : IDisposable, IEnumerable
 		FileAttributes attributes = info.Attributes;
 		if (mapper != null)
 		{
-			name = mapper.MapPath(name);
+			name = mapper.Transform(name);
 		}
 		return AddEntry(name, null, false, attributes);
 	}
@@ -273,7 +273,7 @@ internal partial class ZipArchive : IDisposable, IEnumerable
 		FileAttributes attributes = info.Attributes;
 		if (mapper != null)
 		{
-			fileName = mapper.MapPath(fileName);
+			fileName = mapper.Transform(fileName);
 		}
 		return AddEntry(fileName, stream, true, attributes);
 	}

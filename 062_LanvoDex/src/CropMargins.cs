@@ -79,9 +79,9 @@ internal partial class CropMargins
     {
         using (var image = new sprḿ(data))
         {
-            var region = ApplyTo(new System.Drawing.Rectangle(0, 0, image.Width(), image.Height()));
+            var region = ApplyTo(new System.Drawing.Rectangle(0, 0, image.Width, image.Height));
 
-            return image.CropRegion(region);
+            return image.Crop(region);
         }
     }
 

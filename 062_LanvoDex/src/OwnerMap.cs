@@ -1,7 +1,7 @@
 using System.Collections;
 using LanvoDex.General.Paper.Base;
 
-internal class OwnerMap : AttributeBag
+internal partial class OwnerMap : AttributeBag
 {
     private readonly Hashtable values = new Hashtable();
 

@@ -405,7 +405,7 @@ internal class PageRenderer5 : MetafileRenderer
 		SizeF size = new SizeF(destination.Width, destination.Height);
 		ImageElement image = new ImageElement(location, size, data);
 		node.Add3(image);
-		node.SetParent(Player().CurrentState.Renderer.ᜉ().ᜎ());
+		node.SetParent(Player().CurrentState.Renderer.GetFullTransform().Clone());
 		this.AddElement(node);
 	}
 
@@ -416,7 +416,7 @@ internal class PageRenderer5 : MetafileRenderer
 		SizeF size = new SizeF(destination.Width, destination.Height);
 		ImageElement image = new ImageElement(location, size, data);
 		node.Add3(image);
-		node.SetParent(Player().CurrentState.Renderer.ᜉ().ᜎ());
+		node.SetParent(Player().CurrentState.Renderer.GetFullTransform().Clone());
 		node.GetParent().ᜀ(transform, MatrixOrder.Prepend);
 		this.AddElement(node);
 	}
@@ -488,7 +488,7 @@ internal class PageRenderer5 : MetafileRenderer
 		shape.Style(brush);
 		RenderContext context = Player().CurrentState;
 		shape.FillMode(sprᷴ.ᜀ(context.FillMode));
-		shape.Owner = context.Renderer.ᜉ().ᜎ();
+		shape.Owner = context.Renderer.GetFullTransform().Clone();
 		this.AddElement(shape);
 	}
 
@@ -540,7 +540,7 @@ internal class PageRenderer5 : MetafileRenderer
 		}
 		if (spr៦.ᜁ(this.currentPath.Owner, (TransformMatrix)null))
 		{
-			this.currentPath.Owner = Player().CurrentState.Renderer.ᜉ().ᜎ();
+			this.currentPath.Owner = Player().CurrentState.Renderer.GetFullTransform().Clone();
 		}
 	}
 

@@ -211,6 +211,39 @@ namespace LanvoDex
             return MemberwiseClone();
         }
 
+        private bool pageLabelsOnSave;
+
+        /// <summary>
+        /// Called when a section is given a page number (PdfSection.PageNumber): the catalog writes the
+        /// /PageLabels number tree when it is saved, one /Nums pair per section (its first page index and
+        /// its page number dictionary), as the loaded documents write theirs.
+        /// </summary>
+        internal void BeginSave()
+        {
+            if (!pageLabelsOnSave)
+            {
+                Catalog.BeginSave += new ChangeHandler(WritePageLabels);
+                pageLabelsOnSave = true;
+            }
+        }
+
+        private void WritePageLabels(object sender, ResourceEventArgs e)
+        {
+            PdfArray numbers = new PdfArray();
+            int pageIndex = 0;
+            for (int i = 0; i < Sections.Count; i++)
+            {
+                PdfSection section = Sections[i];
+                PdfPageNumber number = section.PageNumber ?? new PdfPageNumber();
+                numbers.Add(new PdfNumber(pageIndex));
+                numbers.Add(((BrilaLioWrapper)number).Element);
+                pageIndex += section.Count;
+            }
+            PdfDictionary pageLabels = new PdfDictionary();
+            pageLabels.SetProperty("Nums", numbers);
+            Catalog.SetProperty("PageLabels", pageLabels);
+        }
+
         /// <summary>
         /// Writes the document to the stream.
         /// </summary>

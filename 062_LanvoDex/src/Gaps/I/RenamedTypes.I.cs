@@ -14,3 +14,14 @@ global using spr᷵ = global::IPositionValue;
 // SeriesTextSource (made by TextLayoutHelper.CreateTextContainer) and ChartDocument2 (new ChartDocument2() when unset).
 global using spr᷐ = global::SeriesTextSource;
 global using spr᳨ = global::ChartDocument2;
+// AttributeOwner, StreamContainer, ContentOwner: the names OwnerMap (its Owner, whose Stream is the parent bag it falls back to),
+// AttributeBag (Instance()/Owner(owner)) and ContentItem (its base; it exposes Stream) give the holder of a parent attribute bag:
+// 062 Interfaces.cs IAttributeOwner (AttributeBag Stream { get; }).
+global using AttributeOwner = global::IAttributeOwner;
+global using StreamContainer = global::IAttributeOwner;
+global using ContentOwner = global::IAttributeOwner;
+// sprᴛ: the same holder in 062 RunProperties (DefaultSource; ResolvedPropertySource : sprᴛ exposes Stream and is set as properties.Owner).
+global using sprᴛ = global::IAttributeOwner;
+// sprḿ: 062's name (CropMargins.CropImage: new sprḿ(bytes), its size and a cropped copy; GraphicsContext(sprḿ image): image.GetBitmap();
+// ImageExporter passes a RasterImage) of the raster image 015 RasterImage (ctor(byte[]), Width/Height, Crop(Rectangle), GetBitmap()).
+global using sprḿ = global::RasterImage;
