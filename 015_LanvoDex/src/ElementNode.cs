@@ -1,6 +1,6 @@
 internal class ElementNode : LineEndStyle2 {
     public override void ApplyTo(PenSettings pen) {
-        pen.Transform.Append(ToPsLineStyle());
+        pen.Transform.SetStart(ToPsLineStyle());
     }
     public override LineEndStyle2 Clone() {
         ElementNode clone = new ElementNode();

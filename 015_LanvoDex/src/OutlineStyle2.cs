@@ -41,7 +41,7 @@ internal partial class OutlineStyle2 : ActionValue, IStyleable
 
         // Pairs each Dml cap with its Ps counterpart, read later in ApplyLineCaps. Adding a cap
         // type needs an entry here.
-        DictionaryHelper.PopulateDictionaries(  new object[]
+        DictionaryHelper.Populate(  new object[]
                            { DmlLineEndingCapType.FlatLineCap, 
                                 PsLineEndingCapType.FlatLineCap, 
                              DmlLineEndingCapType.RoundLineCap,
@@ -218,7 +218,7 @@ internal partial class OutlineStyle2 : ActionValue, IStyleable
 
         // The width is stored in EMU and is also set in points on the transform. For example,
         // 12700 EMU is 1 point.
-        gdiOutline.Transform.Set((float) UnitConverter.EmuToPointsExact(strokeWidth));
+        gdiOutline.Transform.SetWidth((float) UnitConverter.EmuToPointsExact(strokeWidth));
 
         // Arrow and dash settings are applied last and may override the cap and dash settings made
         // above.
@@ -381,7 +381,7 @@ internal partial class OutlineStyle2 : ActionValue, IStyleable
 
         // GetValue on a missing key is undefined here, so capTypeMap must cover every case handled
         // above.
-        compoundLine.Transform.Set((PsLineEndingCapType) DictionaryHelper.GetValue(capTypeMap, this.LineEndingCap));
+        compoundLine.Transform.SetCapType((PsLineEndingCapType) DictionaryHelper.GetValue(capTypeMap, this.LineEndingCap));
     }
 
     private void ApplyCompoundLine(PenSettings compoundLine)

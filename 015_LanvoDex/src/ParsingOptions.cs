@@ -3,7 +3,9 @@ internal class ParsingOptions
     #region Variables
 
     static ParsingOptions instance;
+#if LANVODEX_015_CSS_TOKENIZER // TokenReader2 (a CSS tokenizer) is held nowhere; no built file calls Tokenizer() (S19 LX2b)
     static TokenReader2 tokenizer;
+#endif
     internal enum ParsingStrictness
     {
         Strict,
@@ -18,7 +20,9 @@ internal class ParsingOptions
     static ParsingOptions()
     {
         instance = new ParsingOptions();
+#if LANVODEX_015_CSS_TOKENIZER // TokenReader2 (a CSS tokenizer) is held nowhere; no built file calls Tokenizer() (S19 LX2b)
         tokenizer = new TokenReader2();
+#endif
     }
 
     #endregion
@@ -45,10 +49,12 @@ internal class ParsingOptions
         strictness = value;
     }
 
+#if LANVODEX_015_CSS_TOKENIZER // TokenReader2 (a CSS tokenizer) is held nowhere; no built file calls Tokenizer() (S19 LX2b)
     public TokenReader2 Tokenizer()
     {
         return tokenizer;
     }
+#endif
 
     #endregion
 }

@@ -6,9 +6,9 @@ internal class PlainElement : LineEndStyle2
 	{
 	}
 
-	public override void __n4e07408562bedb8b60ce05c1(PenSettings pen)
+	public override void ApplyTo(PenSettings pen)
 	{
-		pen.Transform.akeq(this.ToPostScriptStyle());
+		pen.Transform.SetEnd(this.ToPsLineStyle());
 	}
 
 	public override LineEndStyle2 Clone()

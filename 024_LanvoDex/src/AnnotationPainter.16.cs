@@ -79,11 +79,13 @@ internal partial class AnnotationPainter
 }
 #endif
 
+#if LANVODEX_024_UNNAMED_DECLS // LineStyle (an annotation width/colour): its built namers (015 PenSettings.Transform, OutlineStyle2, the line ends) mean the pen line style of 015 LineStyle.cs (S19 LX2b)
 internal class LineStyle
 {
     internal float Width = 1f;
     internal Color Color = Color.Transparent;
 }
+#endif
 
 internal class MeasureHelper
 {

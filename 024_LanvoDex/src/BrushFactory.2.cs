@@ -38,9 +38,9 @@ internal class BrushFactory
     }
     private static Brush CreatePathGradientBrush(IPathGradientDescriptor descriptor)
     {
-        PathBuilder4 pathBuilder = new PathBuilder4();
+        PathBuilder3 pathBuilder = new PathBuilder3();
         descriptor.GetPath().Accept(pathBuilder);
-        using (GraphicsPath graphicsPath = pathBuilder.ToGraphicsPath())
+        using (GraphicsPath graphicsPath = pathBuilder.Path)
         {
             PathGradientBrush brush = new PathGradientBrush(graphicsPath);
             brush.CenterPoint = descriptor.GetCenterPoint();
@@ -48,7 +48,7 @@ internal class BrushFactory
             {
                 brush.CenterColor = descriptor.GetCenterColor().ToColor();
             }
-            brush.MultiplyTransform(GeometryHelper.ToMatrix(descriptor.GetTransform()));
+            brush.MultiplyTransform(TransformHelper.ToSystemMatrix(descriptor.GetTransform()));
             brush.WrapMode = descriptor.GetWrapMode();
             if (descriptor.GetColorStops() != null)
             {
@@ -83,7 +83,7 @@ internal class BrushFactory
         {
             linearGradientBrush = new LinearGradientBrush(descriptor.Bounds, descriptor.EndColor.ToColor(), descriptor.StartColor.ToColor(), 0.0f, descriptor.IsCentered);
         }
-        linearGradientBrush.MultiplyTransform(GeometryHelper.ToMatrix(descriptor.GetTransform()));
+        linearGradientBrush.MultiplyTransform(TransformHelper.ToSystemMatrix(descriptor.GetTransform()));
         linearGradientBrush.WrapMode = descriptor.GetWrapMode();
         if (descriptor.GetBlendFactors() != null)
         {
@@ -137,7 +137,7 @@ internal class BrushFactory
         {
             textureBrush = CreateTextureBrushFromCopy(image, rectangleF, imageAttributes);
         }
-        textureBrush.Transform = GeometryHelper.ToMatrix(descriptor.GetTransform());
+        textureBrush.Transform = TransformHelper.ToSystemMatrix(descriptor.GetTransform());
         textureBrush.WrapMode = descriptor.GetWrapMode();
         return textureBrush;
     }
@@ -212,11 +212,11 @@ internal class BrushFactory
             using (Bitmap bitmap = new Bitmap(100, 100))
             {
                 bitmap.SetResolution(96f, 96f);
-                TransformMatrix2 transform = TransformMatrix2.FromRectangles(rectangle, new RectangleF(0f, 0f, (float)bitmap.Width, (float)bitmap.Height));
+                TransformMatrix transform = TransformMatrix.CreateMapping(rectangle, new RectangleF(0f, 0f, (float)bitmap.Width, (float)bitmap.Height));
                 using (Graphics graphics = Graphics.FromImage(bitmap))
                 {
                     graphics.PageUnit = GraphicsUnit.Pixel;
-                    graphics.Transform = GeometryHelper.ToMatrix(transform);
+                    graphics.Transform = TransformHelper.ToSystemMatrix(transform);
                     graphics.FillRectangle(pathGradientBrush, rectangle);
                 }
                 byte[] imageBytes;
@@ -226,7 +226,7 @@ internal class BrushFactory
                     imageBytes = GeneralUtils.ReadStreamToBytes(memoryStream);
                 }
                 PsTextureBrush textureBrush = new PsTextureBrush(imageBytes);
-                textureBrush.SetTransform(transform.Inverted());
+                textureBrush.SetTransform(transform.Inverse());
                 return textureBrush;
             }
         }

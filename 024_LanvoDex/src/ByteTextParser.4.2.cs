@@ -46,7 +46,7 @@ internal partial class ByteTextParser
             {
                 continue;
             }
-            foreach (KeyValuePair<PdfName, PdfObject> entry in encodingDictionary.GetDictionary())
+            foreach (KeyValuePair<PdfName, PdfObject> entry in encodingDictionary.GetElements)
             {
                 if (!entry.Key.GetName().Equals(PdfNamedAction.b("", 9)))
                 {

@@ -381,8 +381,8 @@ internal partial class ByteTextParser
                                         }
                                     }
 
-                                    encoding = ((fontObjects[mapIndex] as IndirectReference).GetInnerObject() as PdfDictionary).kiu(PdfNamedAction.b("", StringKey)).ToString();
-                                    fontResource = (fontObjects[mapIndex] as IndirectReference).GetInnerObject() as PdfDictionary;
+                                    encoding = (resolver.ResolveReference(fontObjects[mapIndex] as IndirectReference) as PdfDictionary).kiu(PdfNamedAction.b("", StringKey)).ToString();
+                                    fontResource = resolver.ResolveReference(fontObjects[mapIndex] as IndirectReference) as PdfDictionary;
 
                                     if (fontResource.ContainsKey2(PdfNamedAction.b("", StringKey)) && codeLists.Count > mapIndex)
                                     {
@@ -466,7 +466,7 @@ internal partial class ByteTextParser
                                         }
                                     }
 
-                                    encoding = ((fontObjects[mapIndex] as IndirectReference).GetInnerObject() as PdfDictionary).kiu(PdfNamedAction.b("", StringKey)).ToString();
+                                    encoding = (resolver.ResolveReference(fontObjects[mapIndex] as IndirectReference) as PdfDictionary).kiu(PdfNamedAction.b("", StringKey)).ToString();
 
                                     if (codeLists.Count > mapIndex)
                                     {

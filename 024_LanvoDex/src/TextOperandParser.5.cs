@@ -75,7 +75,7 @@ internal partial class TextOperandParser
                     char decodedChar = decoded[i];
                     if (FontViewer.Encoding != null)
                     {
-                        decodedChar = FontViewer.Encoding.MapCharacter(decoded[i]);
+                        decodedChar = FontViewer.Encoding.MapCharToUnicode(decoded[i]);
                     }
                     int cid = cidFont.MapCharToGlyphId(decodedChar);
                     if (cid == -1)

@@ -117,7 +117,7 @@ internal partial class TextOperandParser
     internal void BindFontContext(PdfDictionary fontDictionary)
     {
         this.fontSource = fontDictionary;
-        SetCacheData();
+        LoadFontData();
     }
     /// <summary>
     /// Decodes the text with the font.

@@ -122,10 +122,12 @@ internal class UShortPair : LookupKey
 }
 
 // Renamed from IFontResolver: 015 protected.cs holds the compiled IFontResolver (ResolveFont(XmlElementReader)); this is the page-tree font sense.
+#if LANVODEX_024_UNNAMED_DECLS // PageFontResolver: named by no compiled file; on types held nowhere (PageTreeNode, BinaryStateReader) (S19 LX4b)
 internal interface PageFontResolver
 {
     IFontFace Resolve(PageTreeNode node, BinaryStateReader reader);
 }
+#endif
 
 #if LANVODEX_HTML_DOM_GROUP // IOperationHandler: out with the HTML DOM group (named by nothing the public front reaches; session 16)
 internal interface IOperationHandler
@@ -781,7 +783,9 @@ internal interface INode
     spr10593 Context { get; }
 }
 
+#if LANVODEX_024_UNNAMED_DECLS // ItemPredicate: named by no compiled file; on a type held nowhere (spr1995) (S19 LX4b)
 internal delegate int ItemPredicate(spr1995 item);
+#endif
 
 #if LANVODEX_024_UNNAMED_DECLS // IContentConverter: named by no compiled file; on types held nowhere (S18 LXA)
 internal interface IContentConverter
@@ -790,7 +794,9 @@ internal interface IContentConverter
 }
 #endif
 
+#if LANVODEX_024_UNNAMED_DECLS // ItemHandler: named by no compiled file (015 ListenerList/IItemListener, its namers, are not built); on types held nowhere (S19 LX4b)
 internal delegate void ItemHandler(spr1995 item, belsarel339 state);
+#endif
 
 #if LANVODEX_024_DUPLICATE_COPIES // BitmapHeader: the bitmap info header a third time (no Planes, a Reserved in its place); 015 protected.cs holds the built copy in the BITMAPINFOHEADER field order (S18 LXD)
 /// <summary>

@@ -3,7 +3,7 @@ using System.Drawing.Drawing2D;
 using LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player;
 using LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player.MfObjects;
 
-internal class GdiBrushObject : IMetafileObject
+internal partial class GdiBrushObject : IMetafileObject
 	{
 		private ArgbColor foregroundColor;
 		private PsBrush brush;

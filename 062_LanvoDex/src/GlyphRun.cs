@@ -90,8 +90,8 @@ internal class GlyphRun : TextRun, IRenderable
 		}
 		ArgbColor mo = null;
 		ArgbColor ms = null;
-		ms = sprὊ.ToColor(renderer.Compression().__n956e6de7a9f35b6174829277(), 1d);
-		mo = sprὊ.ToColor(renderer.Compression().__n7e6de8310002e8a3b1672ab1(), 1d);
+		ms = sprὊ.ToColor(renderer.Compression().StrokePaint(), 1d);
+		mo = sprὊ.ToColor(renderer.Compression().FillPaint(), 1d);
 		SizeF m9 = fnt.MeasureText(text);
 		#endregion					
 
@@ -110,7 +110,7 @@ internal class GlyphRun : TextRun, IRenderable
 		{
 			mf.ᜀ(new TransformMatrix(1f, 0f, 0f, -1f, 0f, 0f), System.Drawing.Drawing2D.MatrixOrder.Prepend);
 		}
-		mf.ᜀ(renderer.Compression().ᜏ().ᜃ() as TransformMatrix, System.Drawing.Drawing2D.MatrixOrder.Append);
+		mf.ᜀ(renderer.Compression().Clip().Data as TransformMatrix, System.Drawing.Drawing2D.MatrixOrder.Append);
 
 		if (mf.ᜐ() == 1 && mf.lvq() == 0 && mf.lvr() == 0 && mf.ᜌ() == 1)
 		{

@@ -470,10 +470,12 @@ internal interface IStyleHostSource
 }
 #endif
 
+#if LANVODEX_062_UNNAMED_DECLS // IErrorReporterSource: named by no compiled file; its ErrorReporter is out (LanvoDex.D.props, S19 LX5)
 internal interface IErrorReporterSource
 {
 	ErrorReporter Items();
 }
+#endif
 
 #if LANVODEX_062_UNNAMED_DECLS // IFileLocator: named by no compiled file; on types held nowhere (S18 LXD)
 internal interface IFileLocator

@@ -16,7 +16,7 @@ internal abstract class LineEndStyle2
 
 	private static readonly Hashtable lineEndSizes;
 
-	public abstract void ApplyTo(PenInfo pen);
+	public abstract void ApplyTo(PenSettings pen);
 
 	public abstract LineEndStyle2 Clone();
 

@@ -88,8 +88,8 @@ internal class PageContentWriter
       graphicsPath.LineTo((float) clipRect.Left, (float) clipRect.Top);
       graphicsPath.CloseFigure();
       Layer().Scale((float) clipRect.Left, (float) clipRect.Top);
-      Layer().Resources().ᜁ(graphicsPath);
-      Layer().__n7d47d6f177ecfcc035affa0d();
+      Layer().Resources().AddPath(graphicsPath);
+      Layer().FillSubpaths();
     }
   }
 
@@ -186,7 +186,7 @@ internal class PageContentWriter
 
   public void EndPath()
   {
-    Layer().__n7d47d6f177ecfcc035affa0d();
+    Layer().FillSubpaths();
   }
 
   public void ClosePath()
@@ -263,7 +263,7 @@ internal class PageContentWriter
 
   public void SetLineCap(int lineCap)
   {
-    Layer().Compression().LineCapStyle((LineCap) lineCap);
+    Layer().Compression().LineCapStyle((LanvoDex.General.Render.ViewLayer.Entities.LineCap) lineCap);
   }
 
   public void SetDashPattern(float[] pattern)
@@ -276,7 +276,7 @@ internal class PageContentWriter
 
   public void SetLineJoin(int lineJoin)
   {
-    Layer().Compression().LineJoinStyle((LineJoin) lineJoin);
+    Layer().Compression().LineJoinStyle((LanvoDex.General.Render.ViewLayer.Entities.LineJoin) lineJoin);
   }
 
   public void SetMiterLimit(float limit)
@@ -366,7 +366,7 @@ internal class PageContentWriter
 
   public void Translate(float[] values)
   {
-    Layer().Translate(values[0], values[1]);
+    Layer().MoveTextPosition(values[0], values[1]);
   }
 
   public void MoveTextPosition(float[] values)
@@ -374,13 +374,13 @@ internal class PageContentWriter
     float x = values[0];
     float y = values[1];
     Layer().Filter().SetLeading(-(double) y);
-    Layer().Translate(x, y);
+    Layer().MoveTextPosition(x, y);
   }
 
   public void MoveToOrigin()
   {
     float leading = (float) Layer().Filter().TextMatrix();
-    Layer().Translate(0.0f, -leading);
+    Layer().MoveTextPosition(0.0f, -leading);
   }
 
   public void ConcatMatrix(float[] values)
@@ -390,7 +390,7 @@ internal class PageContentWriter
 
   public void SetCharacterSpacing(double spacing)
   {
-    Layer().Filter().ᜀ(spacing);
+    Layer().Filter().SetCharacterSpacing(spacing);
   }
 
   public void SetFontSize(double size)
@@ -443,7 +443,7 @@ internal class PageContentWriter
 
   public void SetHorizontalScaling(float scaling)
   {
-    Layer().Filter().ᜅ((double) scaling);
+    Layer().Filter().SetHorizontalScaling((double) scaling);
   }
 
   public void DrawBitmap(Bitmap bitmap, bool preserveAlpha)

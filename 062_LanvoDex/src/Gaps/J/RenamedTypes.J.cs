@@ -9,3 +9,6 @@ global using ScaleTransformer = global::GammaTransform;
 // PickShade); its compiled namers (062 ChartValue, ChartSeriesRenderer, MarkerRenderer, DataLabelLayout, ShapeFactory,
 // BubbleSeriesRenderer) only cast the style resolver's style to it.
 global using ThemedShapeBase = global::ShapeStyleBase;
+// sprἙ: the page canvas 062 RenderLayer (Filter() text state, Compression() graphics state, Resources() clip path, Scale);
+// its namers 062 PageContentWriter (the layer RenderObjectFactory.LayoutGlyphs(registry, matrix) makes) and GlyphRun.
+global using sprἙ = global::RenderLayer;
