@@ -6,7 +6,7 @@ internal class EmfCommentRecordHandler : EmfRecordHandlerBase
     {
     }
     protected override void BeginPlayback() => metafileContext = new MetafileContext(Stream(), Size(), Host());
-    protected override ChartSeriesElement BuildResult() => metafileContext.ResultCollector().GetResult();
+    protected override ChartSeriesElement BuildResult() => metafileContext.ResultCollector().ComputeTransform();
     protected override void EndPlayback()
     {
         if (Records.RecordType() == GdiEmfRecordType.EmfGdiComment)

@@ -320,7 +320,9 @@ internal struct MiterLimitRecord
 
 internal interface IRenderable
 {
+#if LANVODEX_015_UNNAMED_COPIES // CreateAcceptor: no file implements or calls it; the 062 view-layer entities implement IRenderable as a marker (S19 LX5b)
     IAcceptor CreateAcceptor();
+#endif
 }
 
 #if LANVODEX_015_DUPLICATE_COPIES

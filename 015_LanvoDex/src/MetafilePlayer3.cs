@@ -80,7 +80,7 @@ internal class MetafilePlayer3 : IDisposable
 
 	private PageRenderer Renderer
 	{
-		get { return this.renderContext.ResultCollector; }
+		get { return this.renderContext.ResultCollector(); }
 	}
 
 	private MetafileRecordBuilder Builder
@@ -112,7 +112,7 @@ internal class MetafilePlayer3 : IDisposable
 		{
 			// The stop request only ends playback when the caller passes bStopOnRequest; otherwise
 			// every record is played even while a stop is pending.
-			if( this.renderContext.RenderState().IsStopRequested && bStopOnRequest )
+			if( this.renderContext.RenderState().IsHidden && bStopOnRequest )
 			{
 				return;
 			}
@@ -275,7 +275,7 @@ internal class MetafilePlayer3 : IDisposable
 
 			case GdiEmfPlusRecordType.EmfPlusSetWorldTransform: this.LocalPlaySetWorldTransformRecord(); break;
 			// A null matrix with Identity mode resets the world transform.
-			case GdiEmfPlusRecordType.EmfPlusResetWorldTransform: this.Renderer.CurrentState.ApplyTransform( null, GdiTransformMode.Identity ); break;
+			case GdiEmfPlusRecordType.EmfPlusResetWorldTransform: this.Renderer.CurrentState().ApplyTransform( null, GdiTransformMode.Identity ); break;
 			case GdiEmfPlusRecordType.EmfPlusMultiplyWorldTransform: this.LocalPlayMultiplyWorldTransformRecord(); break;
 			case GdiEmfPlusRecordType.EmfPlusTranslateWorldTransform: this.LocalPlayTranslateWorldTransformRecord(); break;
 			case GdiEmfPlusRecordType.EmfPlusScaleWorldTransform: this.LocalPlayScaleWorldTransformRecord(); break;
@@ -321,8 +321,8 @@ internal class MetafilePlayer3 : IDisposable
 		// Version and flags are read only to advance the stream past them to the DPI values.
 		this.DataReader.ReadInt32(); // Version
 		this.DataReader.ReadInt32(); // Flags
-		this.renderContext.UnitConverter().SetDpiX( (double) this.DataReader.ReadUInt32() );
-		this.renderContext.UnitConverter().SetDpiY( (double) this.DataReader.ReadUInt32() );
+		this.renderContext.UnitConverter().DpiX( (double) this.DataReader.ReadUInt32() );
+		this.renderContext.UnitConverter().DpiY( (double) this.DataReader.ReadUInt32() );
 	}
 
 	/// <summary>EmfPlusEndContainerRecord</summary>
@@ -484,21 +484,21 @@ internal class MetafilePlayer3 : IDisposable
 
 	private void ApplyHyperlink( ChartSeriesElement element, RectangleF layoutRect )
 	{
-		if( this.renderContext.RenderState().HyperlinkPositions == null )
+		if( this.renderContext.RenderState().PointLabels == null )
 		{
 			return;
 		}
 
 		// Hyperlinks apply only to text whose layout origin exactly matches a registered hyperlink
 		// position. Float equality is used, so any rounding difference means no link is applied.
-		if( !this.renderContext.RenderState().HyperlinkPositions.ContainsKey( new PointF( layoutRect.X, layoutRect.Y ) ) )
+		if( !this.renderContext.RenderState().PointLabels.ContainsKey( new PointF( layoutRect.X, layoutRect.Y ) ) )
 		{
 			return;
 		}
 
-		for( int i = 0; i < this.renderContext.RenderState().HyperlinkAreas.Count; i++ )
+		for( int i = 0; i < this.renderContext.RenderState().PageRects.Count; i++ )
 		{
-			foreach( KeyValuePair<string, RectangleF> link in this.renderContext.RenderState().HyperlinkAreas[i] )
+			foreach( KeyValuePair<string, RectangleF> link in this.renderContext.RenderState().PageRects[i] )
 			{
 				RectangleF rectangle = link.Value;
 				string key = link.Key;
@@ -566,7 +566,7 @@ internal class MetafilePlayer3 : IDisposable
 		StringBuilder builder = new StringBuilder();
 		foreach( int glyph in glyphs )
 		{
-			builder.Append( CodePoints.FromCodePoint( font.Typeface.GlyphMap.GetGlyph( glyph ).CodePoint ) );
+			builder.Append( CodePoints.FromCodePoint( font.Typeface.GlyphMap.FindById( glyph ).Left ) );
 		}
 		return builder.ToString();
 	}
@@ -820,7 +820,7 @@ internal class MetafilePlayer3 : IDisposable
 	{
 		EmfPlusUnitType unit = (EmfPlusUnitType) this.Header.Payload.UnitType;
 		float scaling = this.DataReader.ReadSingle();
-		this.Renderer.CurrentState.ApplyTransform( this.renderContext.UnitConverter().CreatePageScale( (double) scaling, unit ) );
+		this.Renderer.CurrentState().SetUniformScale( this.renderContext.UnitConverter().FromPixels( (double) scaling, unit ) );
 	}
 
 	/// <summary>RotateWorldTransformRecord</summary>
@@ -830,7 +830,7 @@ internal class MetafilePlayer3 : IDisposable
 		float angle = this.DataReader.ReadSingle();
 		var	matrix = new TransformMatrix();
 		matrix.Rotate( angle );
-		this.Renderer.CurrentState.ApplyTransform( matrix, transformMode );
+		this.Renderer.CurrentState().ApplyTransform( matrix, transformMode );
 	}
 
 	/// <summary>ScaleWorldTransformRecord</summary>
@@ -841,14 +841,14 @@ internal class MetafilePlayer3 : IDisposable
 		float scaleY = this.DataReader.ReadSingle();
 		var	matrix = new TransformMatrix();
 		matrix.Scale( scaleX, scaleY );
-		this.Renderer.CurrentState.ApplyTransform( matrix, mode );
+		this.Renderer.CurrentState().ApplyTransform( matrix, mode );
 	}
 
 	///<summary>SetWorldTransformRecord</summary>
 	private void LocalPlaySetWorldTransformRecord()
 	{
 		TransformMatrix matrix = this.GetMatrixData();
-		this.Renderer.CurrentState.ApplyTransform( matrix, GdiTransformMode.Set );
+		this.Renderer.CurrentState().ApplyTransform( matrix, GdiTransformMode.Set );
 	}
 
 	/// <summary>TranslateWorldTransformRecord</summary>
@@ -859,7 +859,7 @@ internal class MetafilePlayer3 : IDisposable
 		float offsetY = this.DataReader.ReadSingle();
 		var	matrix = new TransformMatrix();
 		matrix.Translate( offsetX, offsetY );
-		this.Renderer.CurrentState.ApplyTransform( matrix, mode );
+		this.Renderer.CurrentState().ApplyTransform( matrix, mode );
 	}
 
 	/// <summary>MultiplyWorldTransformRecord</summary>
@@ -869,7 +869,7 @@ internal class MetafilePlayer3 : IDisposable
 		// The matrix is read from the record data before the mode is taken from the header flags,
 		// though the mode does not depend on that read.
 		GdiTransformMode mode = this.GetTransformMode();
-		this.Renderer.CurrentState.ApplyTransform( matrix, mode );
+		this.Renderer.CurrentState().ApplyTransform( matrix, mode );
 	}
 
 	private GdiTransformMode GetTransformMode()

@@ -34,7 +34,7 @@ internal class MetafileRecordBuilder
 
 	public ChartSeriesElement BuildFillRectRecord(LazyMetafileSource source, int brushId, RectangleF rect, EmfPlusUnitType unit, RectangleF sourceRect)
 	{
-		rect = context.UnitConverter().ToPageUnits(rect, unit);
+		rect = context.UnitConverter().FromPixelsRectangle(rect, unit);
 		ChartSeriesElement group = new ChartSeriesElement();
 		group.Add(source.GetSource());
 		group.Data = TransformMatrix.CreateMapping(rect, sourceRect);
@@ -44,7 +44,7 @@ internal class MetafileRecordBuilder
 
 	public ChartSeriesElement BuildFillPolygonRecord(LazyMetafileSource source, int brushId, RectangleF rect, EmfPlusUnitType unit, PointF[] points)
 	{
-		rect = context.UnitConverter().ToPageUnits(rect, unit);
+		rect = context.UnitConverter().FromPixelsRectangle(rect, unit);
 		ChartSeriesElement group = new ChartSeriesElement();
 		group.Add(source.GetSource());
 		group.Data = TransformMatrix.CreateMapping(rect, points);

@@ -15,6 +15,7 @@ uao = uat ().__n4b227777d4dd1fc61c6f884f ().__n5feceb66ffc86f38d952786c(this);
 }
 }
 #endif
+#if LANVODEX_015_UNNAMED_COPIES // RectangleBox (a bounds box on IDrawable, held nowhere, whose Accept(ElementVisitor2) does nothing): named by no compiled file; it was the only compiled namer of 024 ElementVisitor2.cs, out (S19 LX3b)
 internal class RectangleBox : IDrawable {
 internal System.Drawing.RectangleF bounds;
 internal int state;
@@ -100,6 +101,7 @@ public override void Accept (ElementVisitor2 op)
 return ;
 }
 }
+#endif
 #if LANVODEX_CSS_WORD_GROUP
 internal class ObjectIndexTable : ObjectTableBase {
 private PropertyStore[] segmentHeaders;

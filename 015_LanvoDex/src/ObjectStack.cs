@@ -11,7 +11,7 @@ internal class ObjectStack {
         while (true) {
             if (items.Count > 0) {
                 var snapshot = (CanvasSnapshot) items.Pop();
-                if (snapshot.Index() == index) {
+                if (snapshot.Index == index) {
                     return snapshot;
                 }
             } else {

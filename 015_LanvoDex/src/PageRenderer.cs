@@ -40,9 +40,9 @@ internal partial class PageRenderer
         float scaleX = PageSize.Width / bounds.Width;
         SizeF size = PageSize;
         float scaleY = size.Height / bounds.Height;
-        wcl.Data(new TransformMatrix(scaleX, 0f, 0f, scaleY, 0f, 0f));
-        wcl.Effect().ahbe(0f - bounds.X, 0f - bounds.Y, MatrixOrder.Prepend);
-        wcl.Parent(PathGeometry2.FromRect2(bounds));
+        wcl.Data = new TransformMatrix(scaleX, 0f, 0f, scaleY, 0f, 0f);
+        wcl.Effect.Translate(0f - bounds.X, 0f - bounds.Y, MatrixOrder.Prepend);
+        wcl.Parent = PathGeometry2.FromRect2(bounds);
         return wcl;
     }
 
@@ -77,14 +77,14 @@ internal partial class PageRenderer
 
     public void ClipToElementPath(int index, CombineMode mode)
     {
-        PathGeometry2 geometry = (PathGeometry2)context.RecordHandler().anxe(index);
+        PathGeometry2 geometry = (PathGeometry2)context.RecordHandler().GetItem(index);
         if (geometry == null)
         {
             return;
         }
         PathBuilder3 builder = new PathBuilder3();
-        geometry.__nad57366865126e55649ecb23(builder);
-        GraphicsPath path = builder.Path();
+        geometry.Accept(builder);
+        GraphicsPath path = builder.Path;
         float m11 = worldTransform.PageMatrix().ahax();
         float m12 = worldTransform.PageMatrix().ahay();
         float m21 = worldTransform.PageMatrix().ahaz();
@@ -101,12 +101,12 @@ internal partial class PageRenderer
         }
 
         path.Transform(matrix);
-        ClipToRegion(new Region(builder.Path()), mode);
+        ClipToRegion(new Region(builder.Path), mode);
     }
 
     public void ClipToStoredRegion(int index, CombineMode mode)
     {
-        Region region = (Region)context.RecordHandler().anxe(index);
+        Region region = (Region)context.RecordHandler().GetItem(index);
         if (region == null)
         {
             return;
@@ -123,7 +123,7 @@ internal partial class PageRenderer
 
     public void ApplyScale(SizeF size)
     {
-        PointF pointF = CurrentState().CombinedMatrix().ahbe(new PointF(size.Width, size.Height));
+        PointF pointF = CurrentState().CombinedMatrix().TransformPoint(new PointF(size.Width, size.Height));
         wcj.Translate(new SizeF(pointF.X, pointF.Y));
     }
 
@@ -132,9 +132,9 @@ internal partial class PageRenderer
         if (element != null)
         {
             ChartSeriesElement clipGroup = new ChartSeriesElement();
-            clipGroup.Parent(wcj.GetClipRegion());
+            clipGroup.Parent = wcj.GetClipRegion();
             ChartSeriesElement transformGroup = new ChartSeriesElement();
-            transformGroup.Data(worldTransform.CombinedMatrix().ahbo());
+            transformGroup.Data = worldTransform.CombinedMatrix().Clone();
             transformGroup.hvi(element);
             clipGroup.hvi(transformGroup);
             wcl.hvi(clipGroup);
@@ -189,7 +189,7 @@ internal partial class PageRenderer
 
     private void RestoreSnapshot(CanvasSnapshot snapshot)
     {
-        wcj = snapshot.Parent();
-        worldTransform = snapshot.Owner();
+        wcj = snapshot.Parent;
+        worldTransform = snapshot.Owner;
     }
 }

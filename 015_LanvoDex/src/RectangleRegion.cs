@@ -2,14 +2,14 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal partial class RectangleRegion : spr512
+internal partial class RectangleRegion : ClipRegionBase
 {
     public RectangleRegion(RectangleF bounds) : base(bounds) { }
 
     public void Reset()
     {
         this.vxn = null;
-        this.sgw();
+        this.ResetCache();
     }
 
     public void Combine(Region region, CombineMode mode)
@@ -38,7 +38,7 @@ internal partial class RectangleRegion : spr512
         default:
             throw new ArgumentOutOfRangeException("combineMode");
         }
-        this.sgw();
+        this.ResetCache();
     }
 
     public void Translate(SizeF offset)
@@ -48,12 +48,12 @@ internal partial class RectangleRegion : spr512
             return;
         }
         this.vxn.Translate(offset.Width, offset.Height);
-        this.sgw();
+        this.ResetCache();
     }
 
     public RectangleRegion Clone()
     {
-        RectangleRegion copy = new RectangleRegion(this.sgt);
+        RectangleRegion copy = new RectangleRegion(this.ClipBounds);
         if (this.vxn != null)
         {
             copy.vxn = this.vxn.Clone();
@@ -69,7 +69,7 @@ internal partial class RectangleRegion : spr512
         }
     }
 
-    protected override Region GetRegion()
+    protected override Region CreateRegion()
     {
         return this.vxn;
     }

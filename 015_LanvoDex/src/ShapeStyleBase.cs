@@ -119,7 +119,7 @@ internal abstract class ShapeStyleBase : ChartModel
             return null;
         }
 
-        OutlineStyle2 outline = this.context.DataSet().Styles().GetLineStyle(this.Theme().AxisRef.Index());
+        OutlineStyle2 outline = this.context.DataSet().ThemeResolver.GetLineStyle(this.Theme().AxisRef.Index());
         // A positive theme line width overrides the stored style width; zero or less keeps the
         // style's own width.
         if (this.Theme().AxisRef.LineWidth() > 0d)
@@ -138,7 +138,7 @@ internal abstract class ShapeStyleBase : ChartModel
             return null;
         }
 
-        EffectBase fill = this.context.DataSet().Styles().GetFillStyle(this.Theme().SeriesRef.Index());
+        EffectBase fill = this.context.DataSet().ThemeResolver.GetFillStyle(this.Theme().SeriesRef.Index());
         fill.Apply(this.GetAltColor(index));
         // Bounds and shade are set on the shared ItemStyle before GetDefault reads them.
         this.ItemStyle().Bounds = this.Calculator().Measure(path);
@@ -158,7 +158,7 @@ internal abstract class ShapeStyleBase : ChartModel
         int position = index % this.Theme().AxisRef.Colors().Length;
         LanvoDex.General.Paper.Drawing.Rendering.Dml.Themes.ThemeColor color = this.Theme().AxisRef.Colors()[position];
 
-        return this.context.DataSet().Styles().GetColorScheme(color);
+        return this.context.DataSet().ThemeResolver.GetColorScheme(color);
     }
 
     internal virtual ColorModifier GetShade(int index)
@@ -177,7 +177,7 @@ internal abstract class ShapeStyleBase : ChartModel
         int position = index % this.Theme().SeriesRef.Colors().Length;
         LanvoDex.General.Paper.Drawing.Rendering.Dml.Themes.ThemeColor color = this.Theme().SeriesRef.Colors()[position];
 
-        return this.context.DataSet().Styles().GetColorScheme(color);
+        return this.context.DataSet().ThemeResolver.GetColorScheme(color);
     }
 
     internal virtual ColorModifier GetAltShade(int index)

@@ -1,32 +1,32 @@
 using System.Windows.Media.Effects;
 
 class StyleContext : ReaderContext {
-    Theme theme;
-    Outline outline;
-    Fill2 fill;
+    IWarningReporter theme;
+    IDocumentLoader outline;
+    IThemeResolver fill;
 
-    public Outline Outline
+    public IDocumentLoader Data
     {
         get { return outline; }
         set { outline = value; }
     }
 
-    public Fill2 Fill
+    public IThemeResolver ThemeResolver
     {
         get { return fill; }
         set { fill = value; }
     }
 
-    public Theme Theme
+    public IWarningReporter Theme
     {
         get
         {
 
-            // A null theme falls back to spr3481.qfr on first read, so assigning null resets it to
-            // that default.
+            // A null reporter falls back to the shared default reporter on first read, so assigning
+            // null resets it to that default.
             if (theme == null)
             {
-                theme = spr3481.qfr;
+                theme = DefaultOptions.WarningReporter;
             }
 
             return this.theme;

@@ -206,16 +206,16 @@ internal struct BezierSegment2
         return (point + 2f * control) / 3f;
     }
 
-    public CurveData[] ToCurves()
+    public QuadraticCurve[] ToCurves()
     {
         return BuildCurves(this);
     }
 
-    private static CurveData[] BuildCurves(BezierSegment2 segment)
+    private static QuadraticCurve[] BuildCurves(BezierSegment2 segment)
     {
         ArrayList arrayList = new ArrayList();
         Subdivide(segment, 4, arrayList);
-        CurveData[] result = new CurveData[arrayList.Count];
+        QuadraticCurve[] result = new QuadraticCurve[arrayList.Count];
         for (int i = 0; i < arrayList.Count; i++)
         {
             result[i] = ToCurve((BezierSegment2)arrayList[i]);
@@ -223,12 +223,12 @@ internal struct BezierSegment2
         return result;
     }
 
-    private static CurveData ToCurve(BezierSegment2 segment)
+    private static QuadraticCurve ToCurve(BezierSegment2 segment)
     {
-        CurveData result = default(CurveData);
-        result.uoa(segment.StartPoint());
-        result.uoc(Midpoint(segment.FirstControl(), segment.SecondControl()));
-        result.unz(segment.EndPoint());
+        QuadraticCurve result = default(QuadraticCurve);
+        result.StartPoint = segment.StartPoint();
+        result.ControlPoint = Midpoint(segment.FirstControl(), segment.SecondControl());
+        result.EndPoint = segment.EndPoint();
         return result;
     }
 

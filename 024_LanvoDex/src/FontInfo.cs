@@ -381,7 +381,7 @@ internal partial class FontInfo
 				code = glyph.Left;
 			else
 				code = character;
-			builder.Append(CharFormatter.afiz(code));
+			builder.Append(CodePointConverter.ConvertFromUtf32(code));
 		}
 		return builder.ToString();
 	}

@@ -181,7 +181,7 @@ internal class GeneralUtils
 
 	public static Stream OpenEmbeddedResource()
 	{
-		return EmbeddedResourceLoader.OpenResource(LanvoDex.Actions.PdfNamedAction.b("", 16));
+		return EnvironmentHelper.OpenEmbeddedResource(LanvoDex.Actions.PdfNamedAction.b("", 16));
 	}
 
 	public static byte[] ReadEmbeddedResourceBytes()
@@ -727,13 +727,13 @@ internal class GeneralUtils
 	public static string EncodeChars(string text)
 	{
 		StringBuilder builder = new StringBuilder();
-		foreach (int code in new CharEnumerable(text))
+		foreach (int code in new CodePointEnumerator(text))
 		{
 			if (code == 0)
 			{
 				break;
 			}
-			builder.Append(CharFormatter.FormatCharCode(code));
+			builder.Append(CodePointConverter.ConvertFromUtf32(code));
 		}
 		return builder.ToString();
 	}

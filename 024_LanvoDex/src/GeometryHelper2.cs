@@ -102,10 +102,10 @@ internal class GeometryHelper2 {
 		return value * value;
 	}
 
-	public static float SumMeasures(CurveData[] curves) {
+	public static float SumMeasures(QuadraticCurve[] curves) {
 		float total = 0.0f;
 		for (int index = 0; index < curves.Length; index++) {
-			total += curves[index].uoa();
+			total += curves[index].ArcLength();
 		}
 		return total;
 	}

@@ -15,5 +15,5 @@ internal interface IDocumentLoader
 
 	byte[] LoadData(string path);
 
-	FontHandle CreateFont(string name, float size, FontStyle style);
+	ScaledFont CreateFont(string name, float size, FontStyle style);
 }

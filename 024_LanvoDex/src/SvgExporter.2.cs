@@ -539,9 +539,9 @@ internal class SvgExporter
                     }
 
                     gradient += String.Format(" id=\"grad{0}\" gradientUnits=\"userSpaceOnUse\" x1=\"{1}\" y1=\"{2}\" x2=\"{1}\" y2=\"{3}\">\n", gradientId,
-                        strokeGradient.Bounds().Left.ToString(numberCulture), strokeGradient.Bounds().Bottom.ToString(numberCulture), strokeGradient.Bounds().Height.ToString(numberCulture));
-                    gradient += String.Format("{0}<stop offset=\"0\" stop-color=\"{1}\"/>\n", Tabs(2), ColorHex(strokeGradient.EndColor()));
-                    gradient += String.Format("{0}<stop offset=\"1\" stop-color=\"{1}\"/>\n", Tabs(2), ColorHex(strokeGradient.StartColor()));
+                        strokeGradient.Bounds.Left.ToString(numberCulture), strokeGradient.Bounds.Bottom.ToString(numberCulture), strokeGradient.Bounds.Height.ToString(numberCulture));
+                    gradient += String.Format("{0}<stop offset=\"0\" stop-color=\"{1}\"/>\n", Tabs(2), ColorHex(strokeGradient.EndColor));
+                    gradient += String.Format("{0}<stop offset=\"1\" stop-color=\"{1}\"/>\n", Tabs(2), ColorHex(strokeGradient.StartColor));
                     gradient += String.Format("{0}</linearGradient>", Tabs(1));
                     definitions = definitions + gradient + "\n";
                     builder.Append(String.Format(" stroke=\"url(#grad{0})\"", gradientId));
@@ -589,12 +589,12 @@ internal class SvgExporter
                     gradient += String.Format(" gradientTransform=\"matrix({0} {1} {2} {3} {4} {5})\"", MatrixElements(fillGradient.BrushTransform()));
                 }
 
-                if (fillGradient.Angle() == 0d)
+                if (fillGradient.Angle == 0d)
                 {
-                    fillGradient.Angle(360d);
+                    fillGradient.Angle = 360d;
                 }
 
-                double angle = fillGradient.Angle() - 180d;
+                double angle = fillGradient.Angle - 180d;
                 double radians = Math.PI / 180d;
                 double x1 = 0, y1 = 0, x2 = 0, y2 = 0;
 
@@ -636,9 +636,9 @@ internal class SvgExporter
                 else
                 {
                     gradient += String.Format("<stop offset=\"0\" style=\"stop-color:rgb({0})\"/>\n",
-                        String.Concat(fillGradient.EndColor().R, ",", fillGradient.EndColor().G, ",", fillGradient.EndColor().B));
+                        String.Concat(fillGradient.EndColor.Red, ",", fillGradient.EndColor.Green, ",", fillGradient.EndColor.Blue));
                     gradient += String.Format("<stop offset=\"1\" style=\"stop-color:rgb({0})\"/>\n",
-                        String.Concat(fillGradient.StartColor().R, ",", fillGradient.StartColor().G, ",", fillGradient.StartColor().B));
+                        String.Concat(fillGradient.StartColor.Red, ",", fillGradient.StartColor.Green, ",", fillGradient.StartColor.Blue));
                 }
 
                 gradient += String.Format("{0}</linearGradient>", Tabs(1));

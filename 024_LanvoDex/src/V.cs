@@ -122,12 +122,10 @@ internal class UShortPair : LookupKey
 }
 
 // Renamed from IFontResolver: 015 protected.cs holds the compiled IFontResolver (ResolveFont(XmlElementReader)); this is the page-tree font sense.
-#if LANVODEX_024_UNNAMED_DECLS // PageFontResolver: named by no compiled file; on types held nowhere (PageTreeNode, BinaryStateReader) (S19 LX4b)
 internal interface PageFontResolver
 {
     IFontFace Resolve(PageTreeNode node, BinaryStateReader reader);
 }
-#endif
 
 #if LANVODEX_HTML_DOM_GROUP // IOperationHandler: out with the HTML DOM group (named by nothing the public front reaches; session 16)
 internal interface IOperationHandler

@@ -394,6 +394,7 @@ internal struct TableCell
 		flags = value;
 	}
 }
+#if LANVODEX_024_UNNAMED_DECLS // CcittCompressionFilter: one of the PdfStreamFilter encoders (a closed group: only PdfStreamFilter.Create names them and nothing calls Create; the group is out, LanvoDex.D.props) (S19 LX3b)
 internal class CcittCompressionFilter : PdfStreamFilter
 {
 	private LanvoDex.General.Paper.Drawing.Rendering.Internal.Rendering.PdfImageCompressionCore compression;
@@ -440,3 +441,4 @@ internal class CcittCompressionFilter : PdfStreamFilter
 		return LanvoDex.Actions.PdfNamedAction.b("", 14);
 	}
 }
+#endif

@@ -449,7 +449,7 @@ internal abstract partial class DocumentChunkReader : IWordChunk
                 type = WordChunkType.Annotation;
                 break;
             case '\u0007':
-                if (PreviousChunk.BoldInherited || PreviousChunk.Vanish || PreviousChunk.Sprms.vgt(29706) != null)
+                if (PreviousChunk.BoldInherited || PreviousChunk.Vanish || PreviousChunk.Sprms.GetBytes(29706) != null)
                     type = WordChunkType.TableRow;
                 else if (PreviousChunk.Bold)
                     type = WordChunkType.TableCell;
@@ -537,7 +537,7 @@ internal abstract partial class DocumentChunkReader : IWordChunk
                 type = WordChunkType.Annotation;
                 break;
             case '\u0007':
-                if (PreviousChunk.BoldInherited || PreviousChunk.Sprms.vgt(29706) != null)
+                if (PreviousChunk.BoldInherited || PreviousChunk.Sprms.GetBytes(29706) != null)
                     type = WordChunkType.TableRow;
                 else if (PreviousChunk.Bold)
                     type = WordChunkType.TableCell;
@@ -641,9 +641,9 @@ internal abstract partial class DocumentChunkReader : IWordChunk
         run.Sprms.__n5feceb66ffc86f38d952786c();
         if (run.Sprms[26181] != null || run.Sprms[26182] != null)
         {
-            byte[] data = run.Sprms.vgt(26182);
+            byte[] data = run.Sprms.GetBytes(26182);
             if (data == null)
-                data = run.Sprms.vgt(26181);
+                data = run.Sprms.GetBytes(26181);
             int offset = BitConverter.ToInt32(data, 0);
             FileStream.dug().Position = offset;
             data = new byte[2];

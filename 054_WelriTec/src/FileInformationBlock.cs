@@ -144,9 +144,9 @@ internal class FileInformationBlock
     /// <summary>
     /// variable length DocumentProperties fields in the fib
     /// </summary>
-    internal ClxTable Clx = new ClxTable();
-    internal DocumentPropertiesTable DocumentProperties = new DocumentPropertiesTable();
-    internal StyleSheetTable StyleSheet = new StyleSheetTable();
+    internal FrameRecord Clx = new FrameRecord();
+    internal LayerRecord DocumentProperties = new LayerRecord();
+    internal ObjectRecord StyleSheet = new ObjectRecord();
     internal DocumentVariableTable FontTable = new DocumentVariableTable();
     internal ListTableStore ListTable = new ListTableStore();
 
@@ -281,11 +281,11 @@ internal class FileInformationBlock
         fcLcbCount = reader.ReadUInt16();
 
         fibRgFcLcbOffset = (int)reader.BaseStream.Position;
-        Clx.jbk(reader);
+        Clx.ReadFrame(reader);
         if (fcLcbCount >= 0x6c)
-            DocumentProperties.wkp(reader);
+            DocumentProperties.ReadLayer(reader);
         if (fcLcbCount >= 0x88)
-            StyleSheet.tgl(reader);
+            StyleSheet.ReadObject(reader);
         if (fcLcbCount >= 0xa4)
             FontTable.roq(reader);
         if (fcLcbCount >= 0xb7)
@@ -393,9 +393,9 @@ internal class FileInformationBlock
         writer.Write(fcLcbCount);
 
         //Create the DocumentProperties object
-        Clx.jbk(writer);
-        DocumentProperties.wkp(writer);
-        StyleSheet.tgl(writer);
+        Clx.WriteFrame(writer);
+        DocumentProperties.WriteLayer(writer);
+        StyleSheet.WriteObject(writer);
         FontTable.roq(writer, Clx.iys.mtt);
         writer.Write((ushort)0x02);
         writer.Write((ushort)FibVersion);

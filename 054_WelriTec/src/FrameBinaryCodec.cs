@@ -41,7 +41,7 @@ internal class FrameBinaryCodec
         int recordLength;
         long sectionEnd;
 
-        header = info.DocumentProperties.wkf;
+        header = info.DocumentProperties.Slot6;
 
         if (header.mtu == 0)
         {
@@ -174,7 +174,7 @@ internal class FrameBinaryCodec
             return;
         }
 
-        info.DocumentProperties.wkf.mtt = (int)(writer.BaseStream.Position);
+        info.DocumentProperties.Slot6.mtt = (int)(writer.BaseStream.Position);
 
         if (frameset != null && frameset.qlh())
         {
@@ -186,7 +186,7 @@ internal class FrameBinaryCodec
             WriteListStyleDescriptors(writer, listStyles);
         }
 
-        info.DocumentProperties.wkf.mtu = (int)(writer.BaseStream.Position - info.DocumentProperties.wkf.mtt);
+        info.DocumentProperties.Slot6.mtu = (int)(writer.BaseStream.Position - info.DocumentProperties.Slot6.mtt);
     }
 
     private static void WriteListStyleDescriptors(BinaryWriter writer, ListStyleCollection listStyles)

@@ -18,7 +18,7 @@ internal class HeaderFooterTable : SizedItemList
         : this()
     {
         this.sectionCount = sectionCount;
-        ReadFrom(reader, fileInfo.Clx.ixw);
+        ReadFrom(reader, fileInfo.Clx.Slot11);
     }
 
     internal override int Write(BinaryWriter writer)

@@ -17,10 +17,10 @@ internal partial class MailMergeDataReader
     {
         reader = binaryReader;
         fileInfo = fib; wkv = recipients; target = mergeTarget;
-        if (fileInfo.StyleSheet.tfw.mtu > 0)
-            ReadMailMergeData(fileInfo.StyleSheet.tfw);
-        else if (fileInfo.Clx.izd.mtu > 0)
-            ReadMailMergeData(fileInfo.Clx.izd);
+        if (fileInfo.StyleSheet.Slot18.mtu > 0)
+            ReadMailMergeData(fileInfo.StyleSheet.Slot18);
+        else if (fileInfo.Clx.Slot44.mtu > 0)
+            ReadMailMergeData(fileInfo.Clx.Slot44);
         ReadOdsoData();
     }
     void ReadMailMergeData(DataSection section)
@@ -86,9 +86,9 @@ internal partial class MailMergeDataReader
     }
     void ReadOdsoData()
     {
-        if (fileInfo.StyleSheet.tfx.mtu == 0) return;
-        reader.BaseStream.Position = fileInfo.StyleSheet.tfx.mtt;
-        int end = fileInfo.StyleSheet.tfx.mtt + fileInfo.StyleSheet.tfx.mtu;
+        if (fileInfo.StyleSheet.Slot19.mtu == 0) return;
+        reader.BaseStream.Position = fileInfo.StyleSheet.Slot19.mtt;
+        int end = fileInfo.StyleSheet.Slot19.mtt + fileInfo.StyleSheet.Slot19.mtu;
         while (reader.BaseStream.Position < end)
         {
             ReadOdsoProperty();

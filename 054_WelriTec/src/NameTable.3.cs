@@ -19,7 +19,7 @@ internal class NameTable
     internal NameTable(FileInformationBlock fileInfo, BinaryReader tableStream)
     {
         names = new StringCollection();
-        BinaryWriterHelper.aelf(tableStream, fileInfo.Clx.izk, names);
+        BinaryWriterHelper.aelf(tableStream, fileInfo.Clx.Slot36, names);
     }
 
     /// <summary>

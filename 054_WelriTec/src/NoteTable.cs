@@ -18,8 +18,8 @@ internal class NoteTable
     :this(type)
     {
         bool isFootnote = type == WelriTec.FootnoteType.Footnote;
-        positionTable.Read(reader, isFootnote ? fib.Clx.FootnoteRefs : fib.Clx.EndnoteRefs);
-        referenceTable.Read(reader, isFootnote ? fib.Clx.FootnoteTexts : fib.Clx.EndnoteTexts);
+        positionTable.Read(reader, isFootnote ? fib.Clx.Slot2 : fib.Clx.Slot46);
+        referenceTable.Read(reader, isFootnote ? fib.Clx.Slot3 : fib.Clx.Slot47);
     }
 
     internal void WriteNoteRanges(FileInformationBlock fib, System.IO.BinaryWriter writer)
@@ -33,12 +33,12 @@ internal class NoteTable
         switch (noteType)
         {
             case WelriTec.FootnoteType.Footnote:
-                fib.Clx.FootnoteRefs = refSection;
-                fib.Clx.FootnoteTexts = textSection;
+                fib.Clx.Slot2 = refSection;
+                fib.Clx.Slot3 = textSection;
                 return;
             case WelriTec.FootnoteType.Endnote:
-                fib.Clx.EndnoteRefs = refSection;
-                fib.Clx.EndnoteTexts = textSection;
+                fib.Clx.Slot46 = refSection;
+                fib.Clx.Slot47 = textSection;
                 return;
         }
 

@@ -27,8 +27,8 @@ internal partial class OdsoSettingsWriter
 		writer = output;
 		// The offset is recorded before the block is written so that the length returned below
 		// covers exactly this block.
-		fileInfo.StyleSheet.tfw.mtt = (int)writer.BaseStream.Position;
-		fileInfo.StyleSheet.tfw.mtu = this.WriteMailMergeData(true);
+		fileInfo.StyleSheet.Slot18.mtt = (int)writer.BaseStream.Position;
+		fileInfo.StyleSheet.Slot18.mtu = this.WriteMailMergeData(true);
 		WriteOdsoProperties();
 	}
 	private int WriteMailMergeData(bool includeExtra)
@@ -124,7 +124,7 @@ internal partial class OdsoSettingsWriter
 	{
 		// The start offset is kept so the total length can be worked out after recipients and
 		// mappings are written.
-		fileInfo.StyleSheet.tfx.mtt = (int)writer.BaseStream.Position;
+		fileInfo.StyleSheet.Slot19.mtt = (int)writer.BaseStream.Position;
 		MailMergeSettings settings = mailMerge.mbh();
 		this.WriteProperty(0, settings.kdd());
 		this.WriteProperty(1, settings.kdb());
@@ -134,7 +134,7 @@ internal partial class OdsoSettingsWriter
 		this.WriteProperty(18, settings.kcy() ? 1 : 0);
 		WriteRecipients();
 		WriteFieldMappings();
-		fileInfo.StyleSheet.tfx.mtu = (int)writer.BaseStream.Position - fileInfo.StyleSheet.tfx.mtt;
+		fileInfo.StyleSheet.Slot19.mtu = (int)writer.BaseStream.Position - fileInfo.StyleSheet.Slot19.mtt;
 	}
 	private void WriteRecipient(WelriTec.OdsoRecipientData recipient)
 	{

@@ -749,7 +749,7 @@ internal class BinarySectionFormat
         {
             return grpprl1;
         }
-        int sprmLength = grpprl1.Store().vgq();
+        int sprmLength = grpprl1.Store().Count;
         for (int i = 0; i < sprmLength; i++)
         {
             // Each record is cloned so that the returned set and the new set share no record

@@ -15,7 +15,7 @@ internal class ShapeDataList : SizedItemList
 		: this()
 	{
 		this.reader = dataReader;
-		this.ReadFrom(tableReader, fib.Clx.ShapeDataLocation);
+		this.ReadFrom(tableReader, fib.Clx.Slot6);
 	}
 
 	internal ShapeDataRecord this[int index]

@@ -169,15 +169,15 @@ internal partial class ZipEntry : IDisposable
         }
     }
 
-    public void LoadFromSource(IEntrySource A_0)
+    public void LoadFromSource(CompressingStream A_0)
     {
         if (A_0 == null) throw new ArgumentNullException(BookmarkStart.b("", 9));
         if (this.stream != null) { if (this.ownsStream) { this.stream.Close(); } }
-        this.stream = A_0.reg();
+        this.stream = A_0.Finish();
         this.compressedSize = this.stream.Length;
-        this.uncompressedSize = A_0.rei();
+        this.uncompressedSize = A_0.BytesWritten();
         this.hasData = true;
-        this.crc = A_0.reh();
+        this.crc = A_0.CurrentChecksum();
         this.ownsStream = false;
     }
 

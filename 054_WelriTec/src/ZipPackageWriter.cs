@@ -5,32 +5,32 @@ using Spire.Compression;
 internal class ZipPackageWriter
 {
     private readonly Stream stream;
-    private readonly PackageArchive archive;
+    private readonly ZipArchive archive;
 
     public ZipPackageWriter(Stream stream)
         : base()
     {
-        archive = new PackageArchive();
+        archive = new ZipArchive();
         this.stream = stream;
     }
 
     public void AddEntry(string name, Stream data)
     {
-        archive.afjq(name, data, false, FileAttributes.Archive);
+        archive.AddEntry(name, data, false, FileAttributes.Archive);
     }
 
     public void SetCompressionLevel(int level)
     {
-        archive.afjk((CompressionLevel)level);
+        archive.Level = (CompressionLevel)level;
     }
 
     public void AddBytes(string name, byte[] data)
     {
-        archive.afjq(name, data);
+        archive.AddBytes(name, data);
     }
 
     public void Finish()
     {
-        archive.afjk(stream, false);
+        archive.WriteStream(stream, false);
     }
 }

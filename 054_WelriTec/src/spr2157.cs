@@ -174,7 +174,7 @@ internal class ParagraphRecord : BinaryIoHelper
     {
         get
         {
-            return SprmList.vgq();
+            return SprmList.Count;
         }
     }
 

@@ -34,7 +34,7 @@ internal class ChartContext2 {
     [System.Runtime.CompilerServices.SpecialName]
     internal sprḈ Workbook() {
         if(workbook == null)
-            workbook = new sprḈ(readerContext.Outline);
+            workbook = new sprḈ(readerContext.Data);
 
         return workbook;
     }

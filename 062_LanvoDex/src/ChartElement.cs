@@ -31,7 +31,7 @@ internal class ChartElement
 	{
 		get
 		{
-			return readerContext.Outline;
+			return readerContext.Data;
 		}
 	}
 
@@ -43,11 +43,11 @@ internal class ChartElement
 		}
 	}
 
-	public ThemeData Theme
+	public ThemeResolver Theme
 	{
 		get
 		{
-			return readerContext.Fill;
+			return readerContext.ThemeResolver;
 		}
 	}
 

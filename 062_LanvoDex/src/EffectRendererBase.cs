@@ -34,9 +34,9 @@ internal abstract class EffectRendererBase : IEffectRenderer
     /// <summary>
     /// The base reports itself as unsupported; subclasses are expected to override the order.
     /// </summary>
-    LanvoDex.General.Paper.Drawing.Rendering.Dml.Effects.DmlEffectOrder IEffectRenderer.Order()
+    LanvoDex.General.Paper.Drawing.Rendering.Dml.Effects.DmlEffectOrder IEffectRenderer.Order
     {
-        return LanvoDex.General.Paper.Drawing.Rendering.Dml.Effects.DmlEffectOrder.UnsupportedEffect;
+        get { return LanvoDex.General.Paper.Drawing.Rendering.Dml.Effects.DmlEffectOrder.UnsupportedEffect; }
     }
 
     /// <summary>

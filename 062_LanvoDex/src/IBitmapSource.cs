@@ -20,4 +20,6 @@ internal interface IBitmapSource : IRenderable, System.IDisposable
 
 	[System.Runtime.CompilerServices.SpecialName]
 	IColorSpace ColorSpace();
+
+	object GetTag();
 }

@@ -150,6 +150,7 @@ internal interface IArcBuilder : IRenderable, IDisposable
 {
 	IByteProperty Current { get; }
 	void ArcTo(IPathGeometry geometry, float x, float y);
+	object GetState();
 }
 
 internal interface IEnumerableWrapper : IEnumerable

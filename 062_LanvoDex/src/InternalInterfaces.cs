@@ -165,6 +165,7 @@ internal interface AttributeBag
 	void SetValue(object key, object value);
 }
 
+#if LANVODEX_062_DUPLICATE_COPIES // ReaderContext: 015 InternalTypes.cs ActionContext (Data, ThemeResolver) under a second name; its compiled users reach only Outline (= Data) and Fill (= ThemeResolver); alias in Gaps/E/RenamedTypes.E.cs (S19 LX1b)
 internal interface ReaderContext
 {
 	ReaderStyle get_Style();
@@ -173,6 +174,7 @@ internal interface ReaderContext
 
 	ThemeResolver get_Fill();
 }
+#endif
 
 internal interface FilterSettings : IClonableSegment
 {
@@ -262,6 +264,7 @@ internal interface IActionHandler
 }
 #endif
 
+#if LANVODEX_062_DUPLICATE_COPIES // ConversionOptions: 024 IDocumentLoader.cs (the same seven members in the same order) under a second name; alias in Gaps/E/RenamedTypes.E.cs (S19 LX1b)
 internal interface ConversionOptions
 {
 	void SetBaseUri(string uri);
@@ -278,6 +281,7 @@ internal interface ConversionOptions
 
 	ScaledFont CreateFont(string name, float size, FontStyle style);
 }
+#endif
 
 internal interface IServiceRegistry
 {

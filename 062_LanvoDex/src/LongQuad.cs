@@ -5,6 +5,7 @@ public long Second ;
 public long Third ;
 public long Fourth ;
 }
+#if LANVODEX_062_UNNAMED_DECLS // PairComparer: named by no compiled file; its pair sprᰬ is held nowhere (S19 LX5b)
 /// <summary>
 /// Orders pairs by the second field, then by the first.
 /// </summary>
@@ -25,3 +26,4 @@ return result ;
 return result ;
 }
 }
+#endif

@@ -35,7 +35,7 @@ internal class PageRenderer4 : RenderLayer, System.IDisposable
 	}
 
 	public PageRenderer4(ILayerRegistry A_0)
-		: this(A_0, MatrixHelper.FromLayerType(LanvoDex.General.Render.ViewLayer.LayerType.GDIPlus))
+		: this(A_0, RenderObjectFactory.CreateMatrix(LanvoDex.General.Render.ViewLayer.LayerType.GDIPlus))
 	{
 		groupStack.Push(new DocumentNode());
 	}
@@ -273,7 +273,7 @@ internal class PageRenderer4 : RenderLayer, System.IDisposable
 		float opacity = Compression().FillOpacity();
 		ApplyFillOpacity(ref opacity);
 		PathGeometry2 path = A_1.GetPath() as PathGeometry2;
-		path.Style(A_0.GetBrush() as PsBrush);
+		path.Style(A_0.GetState() as PsBrush);
 		PsTextureBrush imageBrush = path.Style() as PsTextureBrush;
 		if (imageBrush != null)
 		{
@@ -297,7 +297,7 @@ internal class PageRenderer4 : RenderLayer, System.IDisposable
 
 	private void ApplyFillOpacity(ref float A_0)
 	{
-		ViewLayer2 layer = (ViewLayer2)((GraphicsStateProxy)Compression()).GetViewLayer();
+		ViewLayer2 layer = (ViewLayer2)((GraphicsStateProxy)Compression()).GetInnerNode();
 		while (layer.IsEmpty)
 		{
 			layer = (ViewLayer2)layer.GetPreviousLayer();
@@ -307,7 +307,7 @@ internal class PageRenderer4 : RenderLayer, System.IDisposable
 
 	private void ApplyStrokeOpacity(ref float A_0)
 	{
-		ViewLayer2 layer = (ViewLayer2)((GraphicsStateProxy)Compression()).GetViewLayer();
+		ViewLayer2 layer = (ViewLayer2)((GraphicsStateProxy)Compression()).GetInnerNode();
 		while (layer.IsEmpty)
 		{
 			layer = (ViewLayer2)layer.GetPreviousLayer();
@@ -329,9 +329,9 @@ internal class PageRenderer4 : RenderLayer, System.IDisposable
 
 	public override void SetColor(IBitmapSource A_0)
 	{
-		ImageElement image = new ImageElement(new System.Drawing.PointF(0f, 0f), new System.Drawing.SizeF(A_0.Height(), A_0.Width()), ((ImageElement)A_0.GetSource()).Data());
+		ImageElement image = new ImageElement(new System.Drawing.PointF(0f, 0f), new System.Drawing.SizeF(A_0.Height(), A_0.Width()), ((ImageElement)A_0.GetTag()).Data);
 		DocumentNode node = new DocumentNode();
-		node.SetParent((TransformMatrix)Compression().Clip().ToTransform());
+		node.SetParent((TransformMatrix)Compression().Clip().Clone().Data);
 		node.Add3(image);
 		CurrentLayer().Add3(node);
 	}
@@ -358,7 +358,7 @@ internal class PageRenderer4 : RenderLayer, System.IDisposable
 		clipGroups.Push(node);
 		A_0 = A_0.Copy();
 		A_0.Transform(Compression().Clip());
-		A_0.Transform(MatrixHelper.Create(1f, 0f, 0f, -1f, 0f, (float)Offset(), Layer()));
+		A_0.Transform(RenderObjectFactory.LayoutGlyphs(1f, 0f, 0f, -1f, 0f, (float)Offset(), Layer()));
 		PathGeometry2 path = A_0.GetPath() as PathGeometry2;
 		node.SetHandle(path.Duplicate());
 		switch (A_1)

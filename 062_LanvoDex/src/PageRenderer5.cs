@@ -101,7 +101,7 @@ internal class PageRenderer5 : MetafileRenderer
 		StringBuilder builder = new StringBuilder();
 		foreach (int codePoint in new CodePointEnumerator(text))
 		{
-			builder.Append(this.IsControlCharacter(codePoint) ? LanvoDex.Actions.PdfNamedAction.DecryptString("", replacementKey) : sprḽ.FromCodePoint(codePoint));
+			builder.Append(this.IsControlCharacter(codePoint) ? LanvoDex.Actions.PdfNamedAction.DecryptString("", replacementKey) : CodePoints.FromCodePoint(codePoint));
 		}
 		return builder.ToString();
 	}
@@ -124,7 +124,7 @@ internal class PageRenderer5 : MetafileRenderer
 		ArrayList advances = new ArrayList();
 		foreach (int codePoint in new CodePointEnumerator(text))
 		{
-			SizeF size = Player().CurrentState.MeasureText(sprḽ.FromCodePoint(codePoint));
+			SizeF size = Player().CurrentState.MeasureText(CodePoints.FromCodePoint(codePoint));
 			advances.Add(new SizeF(size.Width, 0f));
 		}
 		return (SizeF[])advances.ToArray(typeof(SizeF));
@@ -142,7 +142,7 @@ internal class PageRenderer5 : MetafileRenderer
 
 	private SizeF AddDescent(SizeF size)
 	{
-		return new SizeF(size.Width, size.Height + Player().CurrentState.CurrentFont.ᜇ());
+		return new SizeF(size.Width, size.Height + Player().CurrentState.CurrentFont.Descent);
 	}
 
 	private void DrawGlyphs(string text, SizeF[] advances, TransformMatrix transform, LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player.GdiGraphicsMode graphicsMode, float scaleX, float scaleY)
@@ -154,7 +154,7 @@ internal class PageRenderer5 : MetafileRenderer
 		int index = 0;
 		foreach (int codePoint in new CodePointEnumerator(text))
 		{
-			TextElement5 glyph = new TextElement5(context.CurrentFont, context.PenColor, ArgbColor.PredefinedColor142, new PointF(), sprḽ.FromCodePoint(codePoint), 0f);
+			TextElement5 glyph = new TextElement5(context.CurrentFont, context.PenColor, ArgbColor.PredefinedColor142, new PointF(), CodePoints.FromCodePoint(codePoint), 0f);
 			glyph.ᜀ(context.BuildScaleTransform(position, graphicsMode, scaleX, scaleY));
 			group.Add3(glyph);
 			position = sprᾘ.AddSize(position, advances[index++]);
@@ -176,7 +176,7 @@ internal class PageRenderer5 : MetafileRenderer
 
 	private sprḖ CreateTextBox(PointF origin, SizeF size)
 	{
-		return sprḖ.FromRectangleSegment(new RectangleF(new PointF(origin.X, origin.Y - Player().CurrentState.CurrentFont.ᜃ()), size));
+		return sprḖ.FromRectangleSegment(new RectangleF(new PointF(origin.X, origin.Y - Player().CurrentState.CurrentFont.Ascent), size));
 	}
 
 	internal override void DrawText(PointF point, ArgbColor color)
@@ -204,7 +204,7 @@ internal class PageRenderer5 : MetafileRenderer
 		}
 		else
 		{
-			PathFigure2.ᜁ(ref this.currentFigure, points);
+			PathFigure2.AppendPoints(ref this.currentFigure, points);
 		}
 	}
 
@@ -229,9 +229,9 @@ internal class PageRenderer5 : MetafileRenderer
 	internal override void DrawImage(RegionObject region, sprỞ pen, PsBrush brush)
 	{
 		sprḖ path = new sprḖ();
-		for (int i = 0; i < region.Handle.Count; i++)
+		for (int i = 0; i < region.Handle().Count; i++)
 		{
-			path.Add3(PathFigure2.CreateRectanglePath((RectangleF)region.Handle[i]));
+			path.Add3(PathFigure2.CreateRectanglePath((RectangleF)region.Handle()[i]));
 		}
 		this.Render(path, pen, brush);
 	}
@@ -255,7 +255,7 @@ internal class PageRenderer5 : MetafileRenderer
 		}
 		else
 		{
-			PathFigure2.ᜁ(ref this.currentFigure, points);
+			PathFigure2.AppendPoints(ref this.currentFigure, points);
 		}
 	}
 
@@ -280,7 +280,7 @@ internal class PageRenderer5 : MetafileRenderer
 		{
 			this.CurrentPoint = points[0];
 			this.EnsureFigure();
-			PathFigure2.ᜀ(ref this.currentFigure, points);
+			PathFigure2.AppendBezierPoints(ref this.currentFigure, points);
 		}
 	}
 
@@ -310,7 +310,7 @@ internal class PageRenderer5 : MetafileRenderer
 			this.EnsureFigure();
 			for (int i = 0; i < paths.Length; i++)
 			{
-				PathFigure2.ᜁ(ref this.currentFigure, paths[i]);
+				PathFigure2.AppendPoints(ref this.currentFigure, paths[i]);
 			}
 		}
 	}
@@ -331,7 +331,7 @@ internal class PageRenderer5 : MetafileRenderer
 		sprḖ shape = this.alternateGeometry ? PathFactory.FromPointsOpen(points, true) : PathFactory.FromPoints(points, true);
 		if (this.alternateGeometry)
 		{
-			this.currentFigure = (PathFigure2)((ContentGroup)shape).ᜀ(0);
+			this.currentFigure = (PathFigure2)((ContentGroup)shape).GetAt(0);
 		}
 		this.Emit(shape, true, true);
 	}
@@ -487,7 +487,7 @@ internal class PageRenderer5 : MetafileRenderer
 		shape.Options(pen);
 		shape.Style(brush);
 		RenderContext context = Player().CurrentState;
-		shape.FillMode(sprᷴ.ᜀ(context.FillMode));
+		shape.FillMode(FillModeConverter.ToFillMode(context.FillMode));
 		shape.Owner = context.Renderer.GetFullTransform().Clone();
 		this.AddElement(shape);
 	}
@@ -496,7 +496,7 @@ internal class PageRenderer5 : MetafileRenderer
 	{
 		if (this.inPath)
 		{
-			currentPath.FillMode(sprᷴ.ᜀ(Player().CurrentState.FillMode));
+			currentPath.FillMode(FillModeConverter.ToFillMode(Player().CurrentState.FillMode));
 		}
 	}
 
@@ -538,7 +538,7 @@ internal class PageRenderer5 : MetafileRenderer
 		{
 			return;
 		}
-		if (spr៦.ᜁ(this.currentPath.Owner, (TransformMatrix)null))
+		if (this.currentPath.Owner == null)
 		{
 			this.currentPath.Owner = Player().CurrentState.Renderer.GetFullTransform().Clone();
 		}

@@ -12,7 +12,7 @@ internal class ShapeContext : IListProvider, IResourceSource2
     {
         this.context = context;
         this.scaler = scaler;
-        colorResolver = new CachedFontResolver(context.get_Outline());
+        colorResolver = new CachedFontResolver(context.Data);
         penResolver = new PenResolver(scaler.Shape());
     }
 
@@ -33,7 +33,7 @@ internal class ShapeContext : IListProvider, IResourceSource2
 
     public ConversionOptions GetSource()
     {
-        return context.get_Outline();
+        return context.Data;
     }
 
     public ResourceCacheBase List()

@@ -24,9 +24,9 @@ class TransformMatrix3 : AffineMatrix2, IDisposable
 		return _matrix;
 	}
 
-	object AffineMatrix2.ᜃ()
+	object AffineMatrix2.Data
 	{
-		return Native();
+		get { return Native(); }
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -141,17 +141,17 @@ class TransformMatrix3 : AffineMatrix2, IDisposable
 
 	public void Multiply(AffineMatrix2 other)
 	{
-		_matrix.Multiply((Matrix)other.ᜃ());
+		_matrix.Multiply((Matrix)other.Data);
 	}
 
-	void AffineMatrix2.ᜀ(AffineMatrix2 other)
+	void AffineMatrix2.Concatenate(AffineMatrix2 other)
 	{
 		this.Multiply(other);
 	}
 
 	public void Multiply(AffineMatrix2 other, MatrixOrder order)
 	{
-		_matrix.Multiply((Matrix)other.ᜃ(), order);
+		_matrix.Multiply((Matrix)other.Data, order);
 	}
 
 	public void Translate(float offsetX, float offsetY)
@@ -164,7 +164,7 @@ class TransformMatrix3 : AffineMatrix2, IDisposable
 		SetElements(other.M11(), other.M12(), other.M21(), other.M22(), other.OffsetX(), other.OffsetY());
 	}
 
-	void AffineMatrix2.ᜁ(AffineMatrix2 other)
+	void AffineMatrix2.CopyFrom(AffineMatrix2 other)
 	{
 		this.Assign(other);
 	}
@@ -174,7 +174,7 @@ class TransformMatrix3 : AffineMatrix2, IDisposable
 		_matrix = new Matrix(m11, m12, m21, m22, dx, dy);
 	}
 
-	void AffineMatrix2.ᜀ(float x, float y, out float resultX, out float resultY)
+	void AffineMatrix2.TransformVector(float x, float y, out float resultX, out float resultY)
 	{
 		resultX = _matrix.Elements[0] * x + _matrix.Elements[2] * y;
 		resultY = _matrix.Elements[1] * x + _matrix.Elements[3] * y;

@@ -356,7 +356,7 @@ internal class GrayscaleEffect : EffectRendererBase, IDmlEffect {
 	{
 	}
 
-	public override void Apply(ImageExporter exporter, LanvoDex.General.Paper.Base.FileFormat format, DrawingContext context) {
+	public override void Apply(ImageExporter exporter, LanvoDex.General.Paper.Base.FileFormat format, IColorMapper context) {
 		exporter.Image.AppendTransform(GetMatrix());
 	}
 
@@ -364,7 +364,7 @@ internal class GrayscaleEffect : EffectRendererBase, IDmlEffect {
 		get { return LanvoDex.General.Paper.Drawing.Rendering.Dml.Effects.DmlEffectOrder.GrayScaleEffect; }
 	}
 
-	protected override SolidBrush2 ApplyEffect(SolidBrush2 brush, DrawingContext context) {
+	protected override SolidBrush2 ApplyEffect(SolidBrush2 brush, IColorMapper context) {
 		return new SolidBrush2(ColorTransformMatrix.TransformColor(brush.CreateDefault, GetMatrix()));
 	}
 

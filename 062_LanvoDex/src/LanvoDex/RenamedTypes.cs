@@ -167,7 +167,8 @@ global using sprṯ = global::DmlChartMarkerParser;
 global using sprẶ = global::CssParsingHelper;
 global using sprể = global::CssLength;
 global using sprệ = global::PdfArray;
-global using sprὐ = global::PaperImage;
+// sprὐ: its one compiled user, 062 TextRunFactory (GetFormatScheme/GetFillStyle of ChartElement.Theme), means the theme resolver (S19 LX1b).
+global using sprὐ = global::IThemeResolver;
 // sprᾖ: every compiled user is chart code casting the chart group to the bar chart group (062 LanvoDex.Asp.2.cs ErrorBarRenderer:
 // series list, gap width, bar direction), the bar chart group 015 BarChart2 (LXD's built copy); the cross-table sense is only 015
 // Reader/PdfDocument.cs, which is not built.
@@ -180,7 +181,7 @@ global using sprᾶ = global::RangeEntry;
 global using spr⃖ = global::ArgbColor;
 global using tzp = global::Token;
 global using zkq = global::IntValue;
-global using ᜁ = global::Offset;
+// ᜁ = Offset dropped (S19 LX4b): no built file names ᜁ as a type; 024 Offset.cs (a hue-offset colour effect) is out.
 global using ᜂ = global::Metrics;
 global using ᜋ = global::LanvoDex.HtmlConverter.Qt.Size;
 global using CssTokenReader = global::Token;

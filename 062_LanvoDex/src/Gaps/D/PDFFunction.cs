@@ -78,7 +78,7 @@ namespace LanvoDex.General.Render.Function
         }
 
         // The evaluator of a function dictionary or stream (or a reference to one) by its /FunctionType;
-        // null for a type this build has no evaluator for (4, PostScript calculator).
+        // null for another type.
         internal static PDFFunction Create(PdfObject obj)
         {
             if (obj == null)
@@ -101,6 +101,9 @@ namespace LanvoDex.General.Render.Function
                     break;
                 case 3:
                     function = new StitchingFunctionType3();
+                    break;
+                case 4:
+                    function = new PostScriptFunctionType4();
                     break;
                 default:
                     return null;

@@ -13,3 +13,5 @@ global using IListenerRegistry = global::VisitItem;
 global using WarningSink = global::IWarningSink;
 // MetafileBrush: the 015 copy of the WMF/EMF GDI brush object (the same fields and stock defaults, brush style/colour/hatch, 16/32-bit, texture and DIB pattern readers, the brush builder) that 062 names GdiBrushObject (the IGdiObject 015 ItemRegistry.2 registers); 015 MetafileBrush.cs is out, its property names in Gaps/F/GdiBrushObject.F.cs (S19 LX2b).
 global using MetafileBrush = global::GdiBrushObject;
+// RectRegion2: 015 PageRenderer's and CanvasSnapshot's name of the EMF+ clip region (ctor(bounds), Reset, Combine(Region, CombineMode), Translate, Clone, GetClipRegion) that 015 names RectangleRegion (S19 LX2b).
+global using RectRegion2 = global::RectangleRegion;

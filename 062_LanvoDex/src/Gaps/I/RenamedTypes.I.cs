@@ -25,3 +25,14 @@ global using sprᴛ = global::IAttributeOwner;
 // sprḿ: 062's name (CropMargins.CropImage: new sprḿ(bytes), its size and a cropped copy; GraphicsContext(sprḿ image): image.GetBitmap();
 // ImageExporter passes a RasterImage) of the raster image 015 RasterImage (ctor(byte[]), Width/Height, Crop(Rectangle), GetBitmap()).
 global using sprḿ = global::RasterImage;
+// IEffectRenderer, RenderAction: the names EffectRendererBase (its base list; Order) and ImageRenderer (the effect it applies to an image
+// or a shape: Apply(exporter, format, mapper), ApplyTo(shape, mapper)) give the DrawingML effect 062 Interfaces.cs IDmlEffect, which
+// EffectRendererBase's subclass GrayscaleEffect implements by that name; IColorTransform, BrushSource: their name of the colour mapper the
+// effect is applied with, IDmlEffect's IColorMapper.
+global using IEffectRenderer = global::IDmlEffect;
+global using RenderAction = global::IDmlEffect;
+global using IColorTransform = global::IColorMapper;
+global using BrushSource = global::IColorMapper;
+// ShapeElement: the name ChildElement (Visit(ShapeElement): its Options().Brush and Style() solid brushes; ImageRenderer overrides it as
+// Visit(PathShape)) and ShapeFactory ((ShapeElement)path of a PathShape) give the path geometry 015 PathGeometry2 (= ShapePath/PathShape).
+global using ShapeElement = global::PathGeometry2;

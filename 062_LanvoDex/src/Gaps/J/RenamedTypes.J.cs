@@ -12,3 +12,8 @@ global using ThemedShapeBase = global::ShapeStyleBase;
 // sprἙ: the page canvas 062 RenderLayer (Filter() text state, Compression() graphics state, Resources() clip path, Scale);
 // its namers 062 PageContentWriter (the layer RenderObjectFactory.LayoutGlyphs(registry, matrix) makes) and GlyphRun.
 global using sprἙ = global::RenderLayer;
+// sprᵽ: the font factory 015 FontFactory (CreateFont(name, size, style) -> ScaledFont) 062 GlyphRun and LayoutGeometry cast
+// their font provider to; sprḆ: GlyphRun's font provider argument, the document font cache 062 RenderObjectFactory passes
+// (FontRegistry = PdfFontCache, itself a FontFactory).
+global using sprᵽ = global::FontFactory;
+global using sprḆ = global::PdfFontCache;
