@@ -58,22 +58,22 @@ internal class CommandParser : IStringResolver
                 result = new ThreeArgumentFormula(tokens, new ConditionalSelector());
                 break;
             case 4:
-                result = new NamedAction(tokens, new spr2671());
+                result = new UnaryFormula(tokens, new AbsoluteValueConverter());
                 break;
             case 5:
-                result = new spr3473(tokens, new spr1182());
+                result = new BinaryFormula(tokens, new AngleCalculator());
                 break;
             case 6:
                 result = new ThreeArgumentFormula(tokens, new PolarProjector());
                 break;
             case 7:
-                result = new spr3473(tokens, new CosineScaler());
+                result = new BinaryFormula(tokens, new CosineScaler());
                 break;
             case 8:
-                result = new spr3473(tokens, new MathOperations());
+                result = new BinaryFormula(tokens, new MathOperations());
                 break;
             case 9:
-                result = new spr3473(tokens, new MinimumCalculator());
+                result = new BinaryFormula(tokens, new MinimumCalculator());
                 break;
             case 10:
                 result = new ThreeArgumentFormula(tokens, new VectorMath());
@@ -85,16 +85,16 @@ internal class CommandParser : IStringResolver
                 result = new ThreeArgumentFormula(tokens, new PolarConverter());
                 break;
             case 13:
-                result = new spr3473(tokens, new ScaledSineFunction());
+                result = new BinaryFormula(tokens, new ScaledSineFunction());
                 break;
             case 14:
-                result = new NamedAction(tokens, new SqrtAbsFunction());
+                result = new UnaryFormula(tokens, new SqrtAbsFunction());
                 break;
             case 15:
-                result = new spr3473(tokens, new SlopeCalculator());
+                result = new BinaryFormula(tokens, new SlopeCalculator());
                 break;
             case 16:
-                result = new NamedAction(tokens, new ValueIdentity());
+                result = new UnaryFormula(tokens, new ValueIdentity());
                 break;
             default:
                 throw new ArgumentOutOfRangeException(PdfNamedAction.b("", 10), string.Format(PdfNamedAction.b("", 10), name));

@@ -159,7 +159,7 @@ internal class ErrorBarModel
 
 	private bool IsPercentStacked()
 	{
-		return (Grouping)series.GetSeries().ibf().aiwe(DmlChartAttrs.Grouping) == Grouping.PercentStacked;
+		return (Grouping)series.GetSeries().GetAttributes().GetValue(DmlChartAttrs.Grouping) == Grouping.PercentStacked;
 	}
 
 	internal void Series2(DataPoint value)
@@ -207,16 +207,16 @@ internal class ErrorBarModel
 			if ((valPt=refs.GetEntry(i)) == null)
 				continue;
 
-			eUpper = valPt.__n5feceb66ffc86f38d952786c();
-			eLower = valPt.__n5feceb66ffc86f38d952786c();
+			eUpper = valPt.Value;
+			eLower = valPt.Value;
 			errValType = this.ValueType2();
 
 			switch(errValType)
 			{
 				case ErrorValueType.CustomErrorBars:
 					// A missing custom entry counts as zero error on that side.
-					plusErr = CustomPlusSource2().GetEntry(i)!=null ? CustomPlusSource2().GetEntry(i).__n5feceb66ffc86f38d952786c() : 0.0f;
-					minusErr = CustomMinusSource2().GetEntry(i)!=null ? CustomMinusSource2().GetEntry(i).__n5feceb66ffc86f38d952786c() : 0.0f;
+					plusErr = CustomPlusSource2().GetEntry(i)!=null ? CustomPlusSource2().GetEntry(i).Value : 0.0f;
+					minusErr = CustomMinusSource2().GetEntry(i)!=null ? CustomMinusSource2().GetEntry(i).Value : 0.0f;
 					
 					// On percent-stacked charts the error is divided by the normalized value, e.g.
 					// 5 over 50 gives 0.1.
@@ -234,8 +234,8 @@ internal class ErrorBarModel
 					break;
 				// Standard deviation bars are centred on the series mean, not on each point.
 				case ErrorValueType.StandardDeviation:
-					eUpper = this.Point2().__n5feceb66ffc86f38d952786c() + errBar;
-					eLower = this.Point2().__n5feceb66ffc86f38d952786c() - errBar;
+					eUpper = this.Point2().Value + errBar;
+					eLower = this.Point2().Value - errBar;
 					break;
 				case ErrorValueType.StandardError:
 				default:
@@ -295,7 +295,7 @@ internal class ErrorBarModel
 			if ((valPt=vals.GetEntry(i)) == null)
 				continue;
 
-			sum += valPt.__n5feceb66ffc86f38d952786c();
+			sum += valPt.Value;
 		}
 
 		// The divisor counts null entries too, so gaps pull the mean toward zero, e.g. values 2
@@ -321,7 +321,7 @@ internal class ErrorBarModel
 			if ((valPt=reStrings.GetEntry(i)) == null)
 				continue;
 
-			dev += (float)System.Math.Pow(valPt.__n5feceb66ffc86f38d952786c()-meanVal.__n5feceb66ffc86f38d952786c(),2);
+			dev += (float)System.Math.Pow(valPt.Value-meanVal.Value,2);
 		}
 
 		dev = (float)System.Math.Sqrt(dev/count);
@@ -345,7 +345,7 @@ internal class ErrorBarModel
 	/// </summary>
 	private static float GetPercentage(DataPoint2 valPt, float fixedErr)
 	{
-		return valPt==null ? 0.0f : valPt.__n5feceb66ffc86f38d952786c()*fixedErr/100;
+		return valPt==null ? 0.0f : valPt.Value*fixedErr/100;
 	}
 
 	/// <summary>

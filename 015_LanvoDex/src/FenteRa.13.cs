@@ -296,12 +296,14 @@ return sign < 0 ? -result : result;
 public FixedMath() {
 }
 }
+#if LANVODEX_015_UNNAMED_COPIES // Operation: named by no compiled file (no subclass, no user); on OperationTarget held nowhere (S19 LX1b)
 internal abstract class Operation {
 public abstract void Apply(OperationTarget target);
 public abstract Operation Copy();
 protected Operation() {
 }
 }
+#endif
 #if LANVODEX_015_UNNAMED_COPIES // ContentElement (content node resolved through its parents): named by no compiled file in this sense, on NodeBase/IResolvable held nowhere; the compiled ContentElement is 015 InternalTypes.cs's path-element interface (S19 LX1)
 internal abstract class ContentElement : NodeBase, IResolvable {
 private ContentNode2 content;

@@ -488,13 +488,13 @@ internal class AsciiTextWriter2 : PatternNode
 			text = value;
 		}
 	}
-	public override void __n0e17daca5f3e175f448bacac()
+	public override void Reset()
 	{
 		text = null;
 		builder = new StringBuilder();
 		base.Reset();
 	}
-	protected override void WriteByte(int position)
+	protected override void AdvancePosition(int position)
 	{
 		builder.Append(Encoding.ASCII.GetString(new byte[1]
 		{
@@ -502,7 +502,7 @@ internal class AsciiTextWriter2 : PatternNode
 		}));
 		base.AdvancePosition(position);
 	}
-	protected override void Complete()
+	protected override void NotifyOwner()
 	{
 		text = builder.ToString();
 		base.NotifyOwner();

@@ -617,6 +617,7 @@ internal interface IRecordReader
     #endregion
 }
 
+#if LANVODEX_015_UNNAMED_COPIES // IFontSource: named by no compiled file (its namers in 024 LanvoDex.9.cs are under #if); on types held nowhere (ky, fo) (S19 LX1b)
 internal interface IFontSource
 {
     #region 属性
@@ -627,6 +628,7 @@ internal interface IFontSource
 
     #endregion
 }
+#endif
 
 /// <summary>
 /// Field order and types follow the Windows BITMAPINFOHEADER layout. Size holds the header's own
@@ -679,6 +681,7 @@ internal interface IWarningSink
     #endregion
 }
 
+#if LANVODEX_015_UNNAMED_COPIES // IElementVisitor2: a document-model visitor (CharacterRun, Document2, Paragraph held nowhere) named by no compiled file (S19 LX1b)
 internal interface IElementVisitor2
 {
     #region 方法
@@ -699,6 +702,7 @@ internal interface IElementVisitor2
 
     #endregion
 }
+#endif
 
 internal struct NativeRecord
 {
@@ -1033,6 +1037,7 @@ internal interface IRowWriter
 }
 #endif
 
+#if LANVODEX_015_UNNAMED_COPIES // IMatrixTransform: named by no compiled file (its namers, 015 IDrawingSurface above and 024 V.cs, are under #if); on types held nowhere (spr᪺, spr᷾, zd) (S19 LX1b)
 internal interface IMatrixTransform : spr᪺
 {
     #region 方法
@@ -1076,6 +1081,7 @@ internal interface IMatrixTransform : spr᪺
 
     #endregion
 }
+#endif
 
 /// <summary>
 /// Field order follows a font header metrics block. Units are font design units, scaled by

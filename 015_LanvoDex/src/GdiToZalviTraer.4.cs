@@ -341,7 +341,7 @@ internal partial class GdiToZalviTraer : IDisposable
 
     internal void SetPageBounds(RectangleF A_0)
     {
-        this.canvas.SetPageBounds(A_0);
+        this.canvas.SetClipRectangle(A_0);
     }
 
     private void SyncGraphicsState()

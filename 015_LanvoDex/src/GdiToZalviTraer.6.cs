@@ -216,7 +216,7 @@ internal partial class GdiToZalviTraer : IDisposable
             index++;
         }
         if (transparent)
-            mask = new LanvoDex.Graphics.PdfImageMask(new LanvoDex.Graphics.PdfBitmap(LanvoDex.Graphics.PdfBitmap.ExtractAlphaFromPixels(image)));
+            mask = new LanvoDex.Graphics.PdfImageMask(new LanvoDex.Graphics.PdfBitmap(LanvoDex.Graphics.PdfBitmap.CopyAlphaPerPixel(image)));
         
         return mask;
     }

@@ -6,7 +6,7 @@ using LanvoDex.General.Render.ViewLayer.IndependentLayer;
 /// <summary>
 /// A drawable bitmap source that must be disposed when it is no longer needed.
 /// </summary>
-internal interface IBitmapSource2 : IDrawable, IDisposable
+internal interface IBitmapSource2 : IRenderable, IDisposable
 {
     [System.Runtime.CompilerServices.SpecialName]
     int Width();

@@ -1,7 +1,7 @@
 /// <summary>
 /// Forms a singly linked chain of drawables through Link and Next.
 /// </summary>
-internal interface IChainable : IDrawable
+internal interface IChainable : IRenderable
 {
     void Attach(Graphics2 graphics);
 

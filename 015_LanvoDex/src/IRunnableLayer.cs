@@ -1,7 +1,7 @@
 /// <summary>
 /// Opacity and rotation are single-precision floats.
 /// </summary>
-internal interface IRunnableLayer : IDrawable
+internal interface IRunnableLayer : IRenderable
 {
     [System.Runtime.CompilerServices.SpecialName]
     float Opacity();

@@ -3,7 +3,7 @@ using System.Drawing.Drawing2D;
 /// <summary>
 /// Affine transform with scale, shear, translation and rotation components exposed separately.
 /// </summary>
-internal interface ITransformMatrix : IDrawable
+internal interface ITransformMatrix : IRenderable
 {
     [System.Runtime.CompilerServices.SpecialName]
     float Scale();

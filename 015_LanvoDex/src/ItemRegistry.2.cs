@@ -90,7 +90,7 @@ internal class ItemRegistry {
     public void PopulateSamples() {
         RegisterBrush(ArgbColor.Black);
         RegisterBrush(ArgbColor.White);
-        RegisterBrush(ArgbColor.Red);
+        RegisterBrush(ArgbColor.PredefinedColor114);
         RegisterBrush(new ArgbColor(64, 64, 64));
         RegisterBrush(ArgbColor.White);
         RegisterBrush(ArgbColor.Null);
@@ -103,7 +103,7 @@ internal class ItemRegistry {
         RegisterFont("");
         RegisterFont("");
         RegisterFont("");
-        Register(new BitmapRecord());
+        Register(new PaletteObject());
         RegisterFont("");
         RegisterFont("");
         RegisterDefault();

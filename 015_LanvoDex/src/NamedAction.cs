@@ -4,7 +4,7 @@ using LanvoDex.Actions;
 /// <summary>
 ///     A measure taken from a named variable and converted by a scale converter.
 /// </summary>
-internal class NamedAction : IMeasureProvider
+internal class UnaryFormula : IMeasureProvider
 {
     #region Fields
 
@@ -16,7 +16,7 @@ internal class NamedAction : IMeasureProvider
 
     #region Constructors and Destructors
 
-    public NamedAction(string[] parts, IScaleConverter converter)
+    public UnaryFormula(string[] parts, IScaleConverter converter)
     {
         if (parts.Length < 2)
         {
@@ -39,7 +39,7 @@ internal class NamedAction : IMeasureProvider
 
     #region Methods
 
-    public double Evaluate(EvaluationContext context)
+    public double Measure(EvaluationContext context)
     {
         double value = Evaluator.Resolve(this.ActionName, context);
         return this._converter.Convert(value);

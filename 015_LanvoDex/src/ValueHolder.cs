@@ -1,4 +1,4 @@
-internal partial class ValueHolder : ChartElement {
+internal partial class ValueHolder : PathElementGroup {
     public ValueHolder() {
     }
 

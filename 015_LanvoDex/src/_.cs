@@ -120,6 +120,7 @@ internal interface IColorNode : INode
     IColorNode Clone();
 }
 #endif
+#if LANVODEX_015_UNNAMED_COPIES // GlyphTable2 (entries GlyphRange), IByteSource (on IAttributedValue): named by no compiled file (the one namer of IByteSource, 024 LanvoDex.9.cs ByteWriteCallback, is named by none either); types held nowhere (S19 LX1b)
 internal struct GlyphTable2
 {
     public ushort Version;
@@ -132,6 +133,7 @@ internal interface IByteSource : IAttributedValue
     byte Value { get; set; }
     IByteSource Copy();
 }
+#endif
 internal delegate void StringCallback(string text);
 #if LANVODEX_015_UNNAMED_COPIES // IEntryLoader: named by no compiled file, on types or members held nowhere (S18 LXB)
 internal interface IEntryLoader

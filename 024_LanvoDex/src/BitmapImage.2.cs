@@ -85,7 +85,7 @@ internal class BitmapImage : IDisposable
             if (ImageFormatHelper.IsDibHeaderBytes(data))
             {
                 BinaryReader aBinaryReader = new BinaryReader(new MemoryStream(data));
-                data = ImageFormatHelper.ReadPlaceableBlock(aBinaryReader, data.Length);
+                data = ImageFormatHelper.ReadEmfRecord(aBinaryReader, data.Length);
                 this.SetBitmap(new Bitmap(new MemoryStream(data)));
             }
             else

@@ -18,8 +18,8 @@ internal class ImageBinarizer
     {
         PixelBuffer inputBitmap = ToPixelBuffer(bitmap);
         // Rounds up to whole bytes, e.g. a width of 10 gives 2 bytes per row, with 6 padding bits.
-        int bytesPerRow = inputBitmap.GetWidth() / 8;
-        if (inputBitmap.GetWidth() % 8 > 0)
+        int bytesPerRow = inputBitmap.get_Width() / 8;
+        if (inputBitmap.get_Width() % 8 > 0)
         {
             bytesPerRow++;
         }
@@ -43,20 +43,20 @@ internal class ImageBinarizer
 
     private byte[] PackRows(PixelBuffer buffer, int bytesPerRow)
     {
-        int dataLength = bytesPerRow * buffer.GetHeight();
+        int dataLength = bytesPerRow * buffer.get_Height();
         byte[] ccittData = new byte[dataLength];
         BitWriter writer = new BitWriter(ccittData);
-        for (int y = 0; y < buffer.GetHeight(); y++)
+        for (int y = 0; y < buffer.get_Height(); y++)
         {
             // Source rows are advanced by the buffer stride, not by width times 4, so any row
             // padding in the source is skipped.
-            int rowOffset = y * buffer.GetStride();
+            int rowOffset = y * buffer.get_Stride();
             // Each output row starts on a byte boundary; the unwritten trailing bits of a row keep
             // their zero value.
-            writer.SetPosition(y * bytesPerRow);
+            writer.Position = y * bytesPerRow;
             WriteRow(buffer, writer, rowOffset);
         }
-        writer.Flush();
+        writer.Finish();
         return ccittData;
     }
 
@@ -64,11 +64,11 @@ internal class ImageBinarizer
     {
         int pixel;
         bool bit;
-        for (int x = 0; x < buffer.GetWidth(); x++)
+        for (int x = 0; x < buffer.get_Width(); x++)
         {
             // Reads three of the four bytes per pixel; the stride of 4 matches the 32bpp ARGB
             // layout forced in ToPixelBuffer.
-            pixel = buffer.GetBytes()[offset] + buffer.GetBytes()[offset + 1] + buffer.GetBytes()[offset + 2];
+            pixel = buffer.get_Pixels()[offset] + buffer.get_Pixels()[offset + 1] + buffer.get_Pixels()[offset + 2];
             if (setBitForLight)
             {
                 bit = pixel > Threshold;
@@ -80,11 +80,11 @@ internal class ImageBinarizer
             }
             if (bit)
             {
-                writer.WriteOne();
+                writer.WriteBits("1");
             }
             else
             {
-                writer.WriteZero();
+                writer.WriteBits("0");
             }
             offset += 4;
         }

@@ -23,11 +23,13 @@ internal interface IMessageSink2
     void Write(string message);
 }
 
+#if LANVODEX_024_UNNAMED_INTERFACES // IResolver3: named by no compiled file; it was the only namer of XmlReaderBase, Destination (a shape frame on FontSet) and FontSet, which are out (S19 LX3b)
 internal interface IResolver3
 {
     Destination Resolve(XmlReaderBase reader);
     FontSet Find(XmlReaderBase reader);
 }
+#endif
 
 // 024's segment-length path interface (GetSegmentLengths/GetSubPath/GetSegmentIndex): implemented only by 024 PointPath (not built) and
 // called by no compiled file; the name IPathGeometry belongs to 062 Interfaces.cs's view-layer path (IPathBuilder.Append, IArcBuilder.ArcTo).

@@ -111,7 +111,9 @@ public float X;
 public float Y;
 }
 #endif
+#if LANVODEX_024_UNNAMED_INTERFACES // IElementSink (Append(Declaration2 list), a type held nowhere): named by no compiled file (its alias IElementContainer had no compiled user and is dropped) (S19 LX3b)
 internal interface IElementSink { void Append(IList<Declaration2> declarations); }
+#endif
 internal struct Triplet16 { public ushort Red; public ushort Green; public ushort Blue; }
 internal interface IImageDecoder { [System.Runtime.CompilerServices.SpecialName] int Height();
 [System.Runtime.CompilerServices.SpecialName]int Width();
@@ -263,7 +265,9 @@ internal interface ITextLayoutOptions
 [System.Runtime.CompilerServices.SpecialName] ScaleBase Size();
 [System.Runtime.CompilerServices.SpecialName] ScaleBase Box();
 }
+#if LANVODEX_024_UNNAMED_INTERFACES // ByteWriteCallback: named by no compiled file; its IByteSource is under #if in 015 _.cs (S19 LX1b)
 internal delegate int ByteWriteCallback(IByteSource source, ulong length, char[] buffer);
+#endif
 #if LANVODEX_024_UNNAMED_INTERFACES // IViewport: named by no compiled file; on types or members held nowhere (S18 LXD4)
 internal interface IViewport
 {
@@ -337,11 +341,13 @@ internal interface IValidator { bool Validate(IValidationRule rule); }
 internal interface ICloneablePoint : System.ICloneable { [System.Runtime.CompilerServices.SpecialName] ContentPart2 Location(); ICloneablePoint Copy(); void Translate(double dx, double dy); }
 #endif
 internal struct SegmentEntry { public ISegmentSource Source; public IntPtr Handle; }
+#if LANVODEX_024_UNNAMED_INTERFACES // IBrushProvider (brush, font, colour, pattern sources; three of their types held nowhere): named by no compiled file (its alias IActionCollection had no compiled user and is dropped) (S19 LX3b)
 internal interface IBrushProvider {
 [System.Runtime.CompilerServices.SpecialName] IBrushSource Brush();
 [System.Runtime.CompilerServices.SpecialName] IFontSource Font();
 [System.Runtime.CompilerServices.SpecialName] ColorSpec Color();
 [System.Runtime.CompilerServices.SpecialName] IPatternSource Pattern(); }
+#endif
 #if LANVODEX_024_UNNAMED_INTERFACES // ITextProvider: named by no compiled file; on a type held nowhere (IFontStyle) (S19 LX3)
 internal interface ITextProvider { IFontStyle GetStyle(); }
 #endif

@@ -193,9 +193,9 @@ internal partial class TextOperandParser
                     CurrentFontReader.Tables().Parent.MaxTwilightPoints = font.Tables().Parent.MaxTwilightPoints;
                 }
             }
-            CurrentFontReader.Metrics().ᜀ(CurrentFont.Metrics().ᜃ());
-            CurrentFontReader.Metrics().ᜁ(CurrentFont.Metrics().ᜆ());
-            CurrentFontReader.Metrics().ᜀ(CurrentFont.Metrics().ᜄ());
+            CurrentFontReader.Metrics().Count = CurrentFont.Metrics().Count;
+            CurrentFontReader.Metrics().Descent = CurrentFont.Metrics().Descent;
+            CurrentFontReader.Metrics().Weight = CurrentFont.Metrics().Weight;
             CurrentFontReader.ᜄ(GetCurrentPair().Value);
             array = this.SerializeFont(array);
         }
@@ -263,9 +263,9 @@ internal partial class TextOperandParser
                 }
             }
         }
-        CurrentFontReader.Metrics().ᜀ(CurrentFont.Metrics().ᜃ());
-        CurrentFontReader.Metrics().ᜁ(CurrentFont.Metrics().ᜆ());
-        CurrentFontReader.Metrics().ᜀ(CurrentFont.Metrics().ᜄ());
+        CurrentFontReader.Metrics().Count = CurrentFont.Metrics().Count;
+        CurrentFontReader.Metrics().Descent = CurrentFont.Metrics().Descent;
+        CurrentFontReader.Metrics().Weight = CurrentFont.Metrics().Weight;
         CurrentFontReader.ᜄ(GetCurrentPair().Value);
         CurrentFontReader.ᜀ(true);
         bool flag8 = A_0 != null;

@@ -68,7 +68,7 @@ internal partial class TextOperandParser
                     float offset = 1f;
                     if (descendant != null && descendant.CffFont != null)
                     {
-                        offset = (float)(descendant.CffFont.ᜊ().ᜄ() + descendant.CffFont.ᜊ().ᜆ() - FontViewer.Descriptor.CapHeight) / (float)descendant.CffFont.ᜊ().ᜃ();
+                        offset = (float)(descendant.CffFont.Metrics().Weight + descendant.CffFont.Metrics().Descent - FontViewer.Descriptor.CapHeight) / (float)descendant.CffFont.Metrics().Count;
                         hasOffset = true;
                     }
                     if (!hasOffset && descendant != null && descendant.trueTypeFont != null)

@@ -77,7 +77,7 @@ internal class TiffEncoder : IDisposable
         this.stream = EncodeFirstFrame(image, compression);
 
         // Save the new file
-        ImageCodecInfo encoder = CodecLocator.aqpg(ImageFormat.Tiff);
+        ImageCodecInfo encoder = ImageCodecRegistry.GetCodecInfo(ImageFormat.Tiff);
         encoderParameters = GetEncoderParameter(tiffCompression, multiFrame);
         this.stream.Save(stream, encoder, encoderParameters);
         this.disposeStream = !(this.stream == image);
@@ -112,7 +112,7 @@ internal class TiffEncoder : IDisposable
         // CCITT compression needs a 1bpp image.
         if (tiffCompression == TiffCompressionCore.Ccitt3 || tiffCompression == TiffCompressionCore.Ccitt4)
         {
-            if (!EmbeddedResourceLoader.aqob() && image.PixelFormat != PixelFormat.Format1bppIndexed)
+            if (!PlatformInfo.IsMono() && image.PixelFormat != PixelFormat.Format1bppIndexed)
             {
                 image = new MonochromeConverter().ToMonochrome(image);
             }

@@ -150,7 +150,7 @@ internal partial class RecordHeader2 : RecordBase {
 }
 #endif
 
-internal class LocatedText : IDrawable {
+internal class LocatedText : PathElement2 {
 	public PointF Location { get; set; }
 
 	public string Text { get; }
@@ -161,7 +161,7 @@ internal class LocatedText : IDrawable {
 		}
 	}
 
-	public override void Accept(RenderVisitor visitor) {
+	public override void Accept(Dispatcher visitor) {
 		visitor.Visit(this);
 	}
 

@@ -7,7 +7,7 @@ using System.Text;
 /// count, and entries start at byte 10. Entries must stay in ascending column order, because the
 /// readers stop early and implicit indexes are counted from the previous entry.
 /// </summary>
-internal class PackedRecord
+internal partial class PackedRecord
 {
     /// <summary>
     /// Entry header byte: bits 0-2 hold the ValueKind, bit 3 (this flag) means a 2-byte explicit
@@ -313,7 +313,7 @@ internal class PackedRecord
         bool implicitIndex;
         if (TryLocate(index, out position, out implicitIndex))
         {
-            return ReadEntry(index, position).Value;
+            return ReadEntry(index, position).rawValue;
         }
         return null;
     }

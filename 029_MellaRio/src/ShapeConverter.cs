@@ -297,13 +297,6 @@ internal class ShapeConverter {
                 SectionLink _slPlaceHolderShape = (SectionLink)(object)shape;
                 ApplyFormat(_slPlaceHolderShape.GetProps(), target);
                 break;
-            case ShapeKind.AutoShape:
-                target.source = shape;
-                ApplyEdgeFlags(shape, target);
-                ApplyFormat(shape.GetProps(), target);
-                ApplyAdjustValues(shape, target);
-                ApplyHeight(shape, target);
-                break;
             case ShapeKind.TextBox:
                 SheetRecord3 _slGroupShape = (SheetRecord3)(object)shape;
                 ApplyFormat(_slGroupShape.GetProps(), target);

@@ -155,7 +155,7 @@ private void ReadRecordBlock(BinaryStreamReader A_0, ExternalReference2 A_1) {
 int rowCount, blockIndex;
 SortedEntryList block;
 int firstColumn, lastColumn, row;
-CellEntry2 entry;
+Packet entry;
 int offset, previousColumn, length;
 byte[] previous, next;
 ReadPayload(A_0);

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class SortedRecordList2
+internal partial class SortedRecordList2
 {
     internal ArrayList Records;
     internal ValueMap m_store;

@@ -357,7 +357,7 @@ internal class WorksheetXmlReader4
 	void ReadRow(XmlTextReader reader, SortedEntryList block)
 	{
 		string rowNumber = reader.GetAttribute(RecordTableEnumerator.b("", 6));
-		CellEntry2 row = block.GetOrAddEntry(CellTokenMapper.ParseInt32(rowNumber) - 1);
+		Packet row = block.GetOrAddEntry(CellTokenMapper.ParseInt32(rowNumber) - 1);
 		reader.Read();
 		while (reader.NodeType != XmlNodeType.EndElement) {
 			reader.MoveToContent();
@@ -374,7 +374,7 @@ internal class WorksheetXmlReader4
 		reader.ReadEndElement();
 	}
 
-	void ReadCell(XmlTextReader reader, CellEntry2 row)
+	void ReadCell(XmlTextReader reader, Packet row)
 	{
 		string cellReference = reader.GetAttribute(RecordTableEnumerator.b("", 6));
 		string type = reader.GetAttribute(RecordTableEnumerator.b("", 6));

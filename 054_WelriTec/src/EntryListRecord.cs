@@ -39,34 +39,34 @@ internal class EntryListRecord : RecordBase3
 
     internal void WriteHeader(Stream stream)
     {
-        RecordBase3.cjg(stream, kind);
-        RecordBase3.cjg(stream, secondValue);
-        RecordBase3.cjg(stream, thirdValue);
+        BinaryIoHelper.WriteInt32(stream, kind);
+        BinaryIoHelper.WriteInt32(stream, secondValue);
+        BinaryIoHelper.WriteInt32(stream, thirdValue);
         // The count and the depth are each cut to one byte, so values above 255 wrap around.
         stream.WriteByte((byte)entries.Count);
         stream.WriteByte((byte)Depth);
         // Size is written as a short while ReadHeader reads it with cjj; both must keep the same
         // width.
-        RecordBase3.cjf(stream, (short)Size);
+        BinaryIoHelper.WriteInt16(stream, (short)Size);
     }
 
     internal void ReadHeader(Stream stream)
     {
         _ = stream.Position;
-        kind = RecordBase3.cjg(stream);
-        secondValue = RecordBase3.cjg(stream);
-        thirdValue = RecordBase3.cjg(stream);
+        kind = BinaryIoHelper.ReadInt32(stream);
+        secondValue = BinaryIoHelper.ReadInt32(stream);
+        thirdValue = BinaryIoHelper.ReadInt32(stream);
         // The count is kept for ReadEntries, so ReadHeader has to run before ReadEntries.
         entryCount = stream.ReadByte();
         Depth = stream.ReadByte();
-        Size = RecordBase3.cjj(stream);
+        Size = BinaryIoHelper.ReadInt16(stream);
     }
 
     internal void WriteEntries(Stream stream)
     {
         // A 0xFFFFFFFF marker comes before the entries; ReadEntries reads that position and
         // discards it.
-        RecordBase3.cjf(stream, uint.MaxValue);
+        BinaryIoHelper.WriteUInt32(stream, uint.MaxValue);
         DataItem item = null;
         int count = entries.Count;
         for (int i = 0; i < count; i++)
@@ -78,7 +78,7 @@ internal class EntryListRecord : RecordBase3
 
     internal void ReadEntries(Stream stream)
     {
-        RecordBase3.cji(stream);
+        BinaryIoHelper.ReadUInt32(stream);
         for (int i = 0; i < entryCount; i++)
         {
             entries.Add(new DataItem(stream));

@@ -6,84 +6,84 @@ internal class EscherShapeProperties : EscherRecordBase2
     [System.Runtime.CompilerServices.SpecialName]
     internal bool Flag0()
     {
-        return RecordBase3.cjg(cmx, 1, 0) == 1;
+        return BinaryIoHelper.ExtractIntBits(cmx, 1, 0) == 1;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
     internal void Flag0(bool value)
     {
-        cmx = RecordBase3.cjf(cmx, 1, 0, (value) ? 1 : 0);
+        cmx = BinaryIoHelper.InsertIntBits(cmx, 1, 0, (value) ? 1 : 0);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
     internal bool Flag1()
     {
-        return RecordBase3.cjg(cmx, 2, 1) == 1;
+        return BinaryIoHelper.ExtractIntBits(cmx, 2, 1) == 1;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
     internal void Flag1(bool value)
     {
-        cmx = RecordBase3.cjf(cmx, 2, 1, (value) ? 1 : 0);
+        cmx = BinaryIoHelper.InsertIntBits(cmx, 2, 1, (value) ? 1 : 0);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
     internal bool Flag2()
     {
-        return RecordBase3.cjg(cmx, 4, 2) == 1;
+        return BinaryIoHelper.ExtractIntBits(cmx, 4, 2) == 1;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
     internal void Flag2(bool value)
     {
-        cmx = RecordBase3.cjf(cmx, 4, 2, (value) ? 1 : 0);
+        cmx = BinaryIoHelper.InsertIntBits(cmx, 4, 2, (value) ? 1 : 0);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
     internal bool Flag3()
     {
-        return RecordBase3.cjg(cmx, 8, 3) == 1;
+        return BinaryIoHelper.ExtractIntBits(cmx, 8, 3) == 1;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
     internal void Flag3(bool value)
     {
-        cmx = RecordBase3.cjf(cmx, 8, 3, (value) ? 1 : 0);
+        cmx = BinaryIoHelper.InsertIntBits(cmx, 8, 3, (value) ? 1 : 0);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
     internal bool Flag4()
     {
-        return RecordBase3.cjg(cmx, 16, 4) == 1;
+        return BinaryIoHelper.ExtractIntBits(cmx, 16, 4) == 1;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
     internal void Flag4(bool value)
     {
-        cmx = RecordBase3.cjf(cmx, 16, 4, (value) ? 1 : 0);
+        cmx = BinaryIoHelper.InsertIntBits(cmx, 16, 4, (value) ? 1 : 0);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
     internal bool Flag5()
     {
-        return RecordBase3.cjg(cmx, 32, 5) == 1;
+        return BinaryIoHelper.ExtractIntBits(cmx, 32, 5) == 1;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
     internal void Flag5(bool value)
     {
-        cmx = RecordBase3.cjf(cmx, 32, 5, (value) ? 1 : 0);
+        cmx = BinaryIoHelper.InsertIntBits(cmx, 32, 5, (value) ? 1 : 0);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
     internal FlipOrientation Orientation()
     {
-        if (RecordBase3.cjg(cmx, 64, 6) == 1)
+        if (BinaryIoHelper.ExtractIntBits(cmx, 64, 6) == 1)
         {
-            return (RecordBase3.cjg(cmx, 128, 7) == 1) ? FlipOrientation.Both : FlipOrientation.Horizontal;
+            return (BinaryIoHelper.ExtractIntBits(cmx, 128, 7) == 1) ? FlipOrientation.Both : FlipOrientation.Horizontal;
         }
 
-        return (RecordBase3.cjg(cmx, 128, 7) == 1) ? FlipOrientation.Vertical : FlipOrientation.None;
+        return (BinaryIoHelper.ExtractIntBits(cmx, 128, 7) == 1) ? FlipOrientation.Vertical : FlipOrientation.None;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -119,73 +119,73 @@ internal class EscherShapeProperties : EscherRecordBase2
     [System.Runtime.CompilerServices.SpecialName]
     internal bool Flag6()
     {
-        return RecordBase3.cjg(cmx, 64, 6) == 1;
+        return BinaryIoHelper.ExtractIntBits(cmx, 64, 6) == 1;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
     internal void Flag6(bool value)
     {
-        cmx = RecordBase3.cjf(cmx, 64, 6, (value) ? 1 : 0);
+        cmx = BinaryIoHelper.InsertIntBits(cmx, 64, 6, (value) ? 1 : 0);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
     internal bool Flag7()
     {
-        return RecordBase3.cjg(cmx, 128, 7) == 1;
+        return BinaryIoHelper.ExtractIntBits(cmx, 128, 7) == 1;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
     internal void Flag7(bool value)
     {
-        cmx = RecordBase3.cjf(cmx, 128, 7, (value) ? 1 : 0);
+        cmx = BinaryIoHelper.InsertIntBits(cmx, 128, 7, (value) ? 1 : 0);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
     internal bool Flag8()
     {
-        return RecordBase3.cjg(cmx, 256, 8) == 1;
+        return BinaryIoHelper.ExtractIntBits(cmx, 256, 8) == 1;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
     internal void Flag8(bool value)
     {
-        cmx = RecordBase3.cjf(cmx, 256, 8, (value) ? 1 : 0);
+        cmx = BinaryIoHelper.InsertIntBits(cmx, 256, 8, (value) ? 1 : 0);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
     internal bool Flag9()
     {
-        return RecordBase3.cjg(cmx, 512, 9) == 1;
+        return BinaryIoHelper.ExtractIntBits(cmx, 512, 9) == 1;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
     internal void Flag9(bool value)
     {
-        cmx = RecordBase3.cjf(cmx, 512, 9, (value) ? 1 : 0);
+        cmx = BinaryIoHelper.InsertIntBits(cmx, 512, 9, (value) ? 1 : 0);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
     internal bool Flag10()
     {
-        return RecordBase3.cjg(cmx, 1024, 10) == 1;
+        return BinaryIoHelper.ExtractIntBits(cmx, 1024, 10) == 1;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
     internal void Flag10(bool value)
     {
-        cmx = RecordBase3.cjf(cmx, 1024, 10, (value) ? 1 : 0);
+        cmx = BinaryIoHelper.InsertIntBits(cmx, 1024, 10, (value) ? 1 : 0);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
     internal bool Flag11()
     {
-        return RecordBase3.cjg(cmx, 2048, 11) == 1;
+        return BinaryIoHelper.ExtractIntBits(cmx, 2048, 11) == 1;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
     internal void Flag11(bool value)
     {
-        cmx = RecordBase3.cjf(cmx, 2048, 11, (value) ? 1 : 0);
+        cmx = BinaryIoHelper.InsertIntBits(cmx, 2048, 11, (value) ? 1 : 0);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -218,14 +218,14 @@ internal class EscherShapeProperties : EscherRecordBase2
 
     protected override void ReadData(System.IO.Stream stream)
     {
-        cmw = RecordBase3.cjg(stream);
-        cmx = RecordBase3.cjg(stream);
+        cmw = BinaryIoHelper.ReadInt32(stream);
+        cmx = BinaryIoHelper.ReadInt32(stream);
     }
 
     protected override void WriteData(System.IO.Stream stream)
     {
-        RecordBase3.cjg(stream, cmw);
-        RecordBase3.cjg(stream, cmx);
+        BinaryIoHelper.WriteInt32(stream, cmw);
+        BinaryIoHelper.WriteInt32(stream, cmx);
     }
 
     internal override EscherRecordBase2 CloneRecord()

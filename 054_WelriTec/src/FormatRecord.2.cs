@@ -12,20 +12,20 @@ internal class FormatRecord : RecordBase3
     /// </summary>
     internal bool FlagBit1
     {
-        get { return RecordBase3.cjf((int)fis.hik(), 1); }
-        set { fis.hil((ushort)RecordBase3.cjf((int)fis.hik(), 1, value)); }
+        get { return BinaryIoHelper.TestIntBit((int)fis.hik(), 1); }
+        set { fis.hil((ushort)BinaryIoHelper.SetIntBit((int)fis.hik(), 1, value)); }
     }
 
     internal bool FlagBit2
     {
-        get { return RecordBase3.cjf((int)fis.hik(), 2); }
-        set { fis.hil((ushort)RecordBase3.cjf((int)fis.hik(), 2, value)); }
+        get { return BinaryIoHelper.TestIntBit((int)fis.hik(), 2); }
+        set { fis.hil((ushort)BinaryIoHelper.SetIntBit((int)fis.hik(), 2, value)); }
     }
 
     internal bool FlagBit4
     {
-        get { return RecordBase3.cjf((int)fis.hik(), 4); }
-        set { fis.hil((ushort)RecordBase3.cjf((int)fis.hik(), 4, value)); }
+        get { return BinaryIoHelper.TestIntBit((int)fis.hik(), 4); }
+        set { fis.hil((ushort)BinaryIoHelper.SetIntBit((int)fis.hik(), 4, value)); }
     }
 
 

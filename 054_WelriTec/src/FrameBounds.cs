@@ -59,8 +59,8 @@ internal class FrameBounds : RecordBase3
     {
         stream.WriteByte((byte)left);
         stream.WriteByte((byte)top);
-        RecordBase3.cjg(stream, left + width);
-        RecordBase3.cjg(stream, top + height);
+        BinaryIoHelper.WriteInt32(stream, left + width);
+        BinaryIoHelper.WriteInt32(stream, top + height);
     }
 
     public FrameBounds()

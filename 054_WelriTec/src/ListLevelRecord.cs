@@ -19,7 +19,7 @@ internal class ListLevelRecord : RecordBase3
     internal void WriteTo(Stream stream)
     {
         _ = stream.Position;
-        RecordBase3.cjg(stream, LevelIndex);
+        BinaryIoHelper.WriteInt32(stream, LevelIndex);
         stream.WriteByte((byte)PatternType);
         // Alignment fills bits 0-1 and each boolean takes one of bits 2-7, so the whole set fits
         // in one byte. For example, right alignment 2 with IsLegal gives 2 | 4 = 6.
@@ -34,13 +34,13 @@ internal class ListLevelRecord : RecordBase3
         stream.WriteByte((byte)flags);
         stream.Write(ReservedBytes, 0, ReservedBytes.Length);
         stream.WriteByte((byte)FollowCharacter);
-        RecordBase3.cjg(stream, PrimaryOffset);
-        RecordBase3.cjg(stream, SecondaryOffset);
+        BinaryIoHelper.WriteInt32(stream, PrimaryOffset);
+        BinaryIoHelper.WriteInt32(stream, SecondaryOffset);
         // The property sizes are stored as single bytes ahead of the property data, so data longer
         // than 255 bytes would not fit.
         stream.WriteByte((byte)ParagraphProperties.fkv().__n2c624232cdd221771294dfbb());
         stream.WriteByte((byte)CharacterProperties.pxf().__n2c624232cdd221771294dfbb());
-        RecordBase3.cjf(stream, (ushort)TabWidth);
+        BinaryIoHelper.WriteUInt16(stream, (ushort)TabWidth);
         // Character properties come before paragraph properties, which is the reverse of the size
         // bytes above; ReadFrom keeps the same order.
         CharacterProperties.pxf().__n4b227777d4dd1fc61c6f884f(stream);
@@ -49,7 +49,7 @@ internal class ListLevelRecord : RecordBase3
         // symmetric for empty text.
         if (!string.IsNullOrEmpty(LevelText))
         {
-            RecordBase3.cjf(stream, LevelText);
+            BinaryIoHelper.WriteUnicodeString(stream, LevelText);
         }
     }
 
@@ -57,7 +57,7 @@ internal class ListLevelRecord : RecordBase3
     {
         _ = stream.Position;
         ReservedBytes = new byte[9];
-        LevelIndex = (int)RecordBase3.cji(stream);
+        LevelIndex = (int)BinaryIoHelper.ReadUInt32(stream);
         PatternType = (ListPatternType)stream.ReadByte();
         int flags = stream.ReadByte();
         NumberAlignment = (ListNumberAlignment)(flags & 0x3);
@@ -69,18 +69,18 @@ internal class ListLevelRecord : RecordBase3
         IsTentative = (flags & 0x80) != 0;
         ReservedBytes = cjj(stream, 9);
         FollowCharacter = (FollowCharacterType)stream.ReadByte();
-        PrimaryOffset = (int)RecordBase3.cji(stream);
-        SecondaryOffset = (int)RecordBase3.cji(stream);
+        PrimaryOffset = (int)BinaryIoHelper.ReadUInt32(stream);
+        SecondaryOffset = (int)BinaryIoHelper.ReadUInt32(stream);
         // The paragraph size comes before the character size here, but the data itself follows in
         // character-then-paragraph order.
         int paragraphSize = stream.ReadByte();
         int characterSize = stream.ReadByte();
-        TabWidth = RecordBase3.cjh(stream);
+        TabWidth = BinaryIoHelper.ReadUInt16(stream);
         ParagraphProperties = new ChildReader((StyleSheet)null);
         CharacterProperties = new CharacterFormatState();
         ReadProperties(characterSize, stream, false);
         ReadProperties(paragraphSize, stream, true);
-        LevelText = RecordBase3.cjf(stream);
+        LevelText = BinaryIoHelper.ReadUnicodeString(stream);
     }
 
     private void ReadProperties(int length, Stream stream, bool isParagraph)

@@ -19,14 +19,14 @@ internal class PairRecord : RecordBase3
 
     internal void WriteTo(Stream stream)
     {
-        RecordBase3.cjg(stream, FirstValue);
-        RecordBase3.cjg(stream, SecondValue);
+        BinaryIoHelper.WriteInt32(stream, FirstValue);
+        BinaryIoHelper.WriteInt32(stream, SecondValue);
     }
 
     internal void ReadFrom(Stream stream)
     {
-        FirstValue = RecordBase3.cjg(stream);
-        SecondValue = RecordBase3.cjg(stream);
+        FirstValue = BinaryIoHelper.ReadInt32(stream);
+        SecondValue = BinaryIoHelper.ReadInt32(stream);
     }
 
     internal int FirstValue;

@@ -911,7 +911,7 @@ internal partial class PictureShape3 : GroupShape2
 		FlagsRecord flags = (FlagsRecord)this.PropertyRecord.hew()[319];
 		if (flags != null)
 		{
-			flags.ieg((uint)RecordBase3.cjf((int)flags.ief(), 1, 1, 0));
+			flags.ieg((uint)BinaryIoHelper.InsertIntBits((int)flags.ief(), 1, 1, 0));
 		}
 	}
 
@@ -1156,10 +1156,10 @@ internal partial class PictureShape3 : GroupShape2
 		if (properties.ContainsKey(propertyId))
 		{
 			FlagsRecord flags = (FlagsRecord)properties[propertyId];
-			int current = (int)RecordBase3.cjg(flags.ief(), mask, shift);
+			int current = (int)BinaryIoHelper.ExtractUIntBits(flags.ief(), mask, shift);
 			if (current != bitValue)
 			{
-				flags.ieg((uint)RecordBase3.cjf((int)flags.ief(), mask, shift, bitValue));
+				flags.ieg((uint)BinaryIoHelper.InsertIntBits((int)flags.ief(), mask, shift, bitValue));
 			}
 			return;
 		}

@@ -252,7 +252,7 @@ internal partial class ShapeContainer : EscherObject
         {
             property = options.gdh()[128] as EscherSimpleProperty;
             textId = textId + 65536;
-            property.gww((uint)textId);
+            property.FlagValue((uint)textId);
         }
         // This cast assumes the container is a ShapeContainer2 whenever property 267 is present.
         if (options.gdh().ContainsKey(267) && (this as ShapeContainer2).get_Shape().coh() == WelriTec.Core.DataStreamParser.Escher.EscherShapeType.msosptHostControl)
@@ -262,7 +262,7 @@ internal partial class ShapeContainer : EscherObject
             {
                 textId = textId + 65536;
             }
-            property.gww((uint)textId);
+            property.FlagValue((uint)textId);
         }
         if (options.gdh().ContainsKey(138))
         {

@@ -85,7 +85,7 @@ internal partial class ShapeContainer2 : ShapeContainer
 		{
 			throw new ArgumentException(ColumnCollection.b("௤噦唨橪⩬⵮⽰ၲᄴ\u1338ᐺᘼᠾḀᨂ☄ⴆ␸␊Ⰼⴎ⠐ⴒ␔⤖䅘嘚", 5));
 		}
-		spr.gww((uint)A_0);
+		spr.FlagValue((uint)A_0);
 	}
 
 	internal EscherClientAnchor Placement
@@ -944,7 +944,7 @@ internal partial class ShapeContainer2 : ShapeContainer
 		EscherSimpleProperty spr = (EscherSimpleProperty)this.Properties.gdh()[319];
 		if (spr != null)
 		{
-			spr.gww((uint)BitHelper.ckp((int)spr.gwv(), 1, 1, 0));
+			spr.FlagValue((uint)BinaryIoHelper.InsertIntBits((int)spr.FlagValue(), 1, 1, 0));
 		}
 	}
 
@@ -1152,11 +1152,11 @@ internal partial class ShapeContainer2 : ShapeContainer
 		if (A_0.ContainsKey(A_2))
 		{
 			EscherSimpleProperty spr = (EscherSimpleProperty)A_0[A_2];
-			if (spr.gwv() == A_1)
+			if (spr.FlagValue() == A_1)
 			{
 				return;
 			}
-			spr.gww(A_1);
+			spr.FlagValue(A_1);
 			return;
 		}
 		else
@@ -1171,10 +1171,10 @@ internal partial class ShapeContainer2 : ShapeContainer
 		if (A_0.ContainsKey(A_1))
 		{
 			EscherSimpleProperty spr = (EscherSimpleProperty)A_0[A_1];
-			int value = (int)BitHelper.ckq(spr.gwv(), A_2, A_3);
+			int value = (int)BinaryIoHelper.ExtractUIntBits(spr.FlagValue(), A_2, A_3);
 			if (value != A_4)
 			{
-				spr.gww((uint)BitHelper.ckp((int)spr.gwv(), A_2, A_3, A_4));
+				spr.FlagValue((uint)BinaryIoHelper.InsertIntBits((int)spr.FlagValue(), A_2, A_3, A_4));
 			}
 			return;
 		}

@@ -58,16 +58,16 @@ internal class BlipShape : EscherBlipRecord
             stream.Write(tmp, 0, tmp.Length);
         }
 
-        RecordBase3.cjg(stream, this.uncompressedSize);
-        RecordBase3.cjg(stream, this.boundsLeft);
-        RecordBase3.cjg(stream, this.boundsTop);
-        RecordBase3.cjg(stream, this.boundsRight);
-        RecordBase3.cjg(stream, this.boundsBottom);
-        RecordBase3.cjg(stream, this.sizeX);
-        RecordBase3.cjg(stream, this.sizeY);
+        BinaryIoHelper.WriteInt32(stream, this.uncompressedSize);
+        BinaryIoHelper.WriteInt32(stream, this.boundsLeft);
+        BinaryIoHelper.WriteInt32(stream, this.boundsTop);
+        BinaryIoHelper.WriteInt32(stream, this.boundsRight);
+        BinaryIoHelper.WriteInt32(stream, this.boundsBottom);
+        BinaryIoHelper.WriteInt32(stream, this.sizeX);
+        BinaryIoHelper.WriteInt32(stream, this.sizeY);
         // The saved size is the length of the stored image bytes, not uncompressedSize; the two
         // fields are independent on write.
-        RecordBase3.cjg(stream, this.GetBlipRecord().hrm.Length);
+        BinaryIoHelper.WriteInt32(stream, this.GetBlipRecord().hrm.Length);
         // The compression byte is always written as zero here, while ReadContent treats only the
         // zip value as compressed. A record read as compressed is written back marked with this
         // zero value even though Compression() reports zip.
@@ -80,14 +80,14 @@ internal class BlipShape : EscherBlipRecord
     {
         int startPosition = (int)stream.Position;
         this.ReadGuids(stream);
-        this.uncompressedSize = RecordBase3.cjg(stream);
-        this.boundsLeft = RecordBase3.cjg(stream);
-        this.boundsTop = RecordBase3.cjg(stream);
-        this.boundsRight = RecordBase3.cjg(stream);
-        this.boundsBottom = RecordBase3.cjg(stream);
-        this.sizeX = RecordBase3.cjg(stream);
-        this.sizeY = RecordBase3.cjg(stream);
-        int savedSize = RecordBase3.cjg(stream);
+        this.uncompressedSize = BinaryIoHelper.ReadInt32(stream);
+        this.boundsLeft = BinaryIoHelper.ReadInt32(stream);
+        this.boundsTop = BinaryIoHelper.ReadInt32(stream);
+        this.boundsRight = BinaryIoHelper.ReadInt32(stream);
+        this.boundsBottom = BinaryIoHelper.ReadInt32(stream);
+        this.sizeX = BinaryIoHelper.ReadInt32(stream);
+        this.sizeY = BinaryIoHelper.ReadInt32(stream);
+        int savedSize = BinaryIoHelper.ReadInt32(stream);
         // Only the zip value is treated as compressed; every other byte value, including unknown
         // ones, is passed to the image store as uncompressed.
         CompressionMethod compression = (CompressionMethod)stream.ReadByte();

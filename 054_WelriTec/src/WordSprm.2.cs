@@ -35,42 +35,42 @@ internal class WordSprm : RecordBase3
 
     internal int GetIndex()
     {
-        return RecordBase3.GetBitsByMask(this.m_rawValue, IndexMask, IndexShift);
+        return BinaryIoHelper.ExtractIntBits(this.m_rawValue, IndexMask, IndexShift);
     }
 
     internal void SetIndex(int value)
     {
-        this.m_rawValue = (ushort) (RecordBase3.SetBitsByMask(this.m_rawValue, IndexMask, value << IndexShift) & ValueMask);
+        this.m_rawValue = (ushort) (BinaryIoHelper.ReplaceIntBits(this.m_rawValue, IndexMask, value << IndexShift) & ValueMask);
     }
 
     internal bool GetFlag()
     {
-        return RecordBase3.GetBit(this.m_rawValue, FlagBit);
+        return BinaryIoHelper.TestIntBit(this.m_rawValue, FlagBit);
     }
 
     internal void SetFlag(bool value)
     {
-        this.m_rawValue = (ushort) (RecordBase3.SetBit(this.m_rawValue, FlagBit, value) & ValueMask);
+        this.m_rawValue = (ushort) (BinaryIoHelper.SetIntBit(this.m_rawValue, FlagBit, value) & ValueMask);
     }
 
     internal WordSprmType GetSprmType()
     {
-        return (WordSprmType) RecordBase3.GetBitsByMask(this.m_rawValue, TypeMask, TypeShift);
+        return (WordSprmType) BinaryIoHelper.ExtractIntBits(this.m_rawValue, TypeMask, TypeShift);
     }
 
     internal void SetSprmType(WordSprmType value)
     {
-        this.m_rawValue = (ushort) (RecordBase3.SetBitsByMask(this.m_rawValue, TypeMask, (int) value << TypeShift) & ValueMask);
+        this.m_rawValue = (ushort) (BinaryIoHelper.ReplaceIntBits(this.m_rawValue, TypeMask, (int) value << TypeShift) & ValueMask);
     }
 
     internal WordSprmOperandSize GetOperandSize()
     {
-        return (WordSprmOperandSize) RecordBase3.GetBitsByMask(this.m_rawValue, SizeMask, SizeShift);
+        return (WordSprmOperandSize) BinaryIoHelper.ExtractIntBits(this.m_rawValue, SizeMask, SizeShift);
     }
 
     internal void SetOperandSize(WordSprmOperandSize value)
     {
-        this.m_rawValue = (ushort) (RecordBase3.SetBitsByMask(this.m_rawValue, SizeMask, (int) value << SizeShift) & ValueMask);
+        this.m_rawValue = (ushort) (BinaryIoHelper.ReplaceIntBits(this.m_rawValue, SizeMask, (int) value << SizeShift) & ValueMask);
     }
 
     internal int ReadFromBuffer(byte[] buffer, int offset)
@@ -269,8 +269,8 @@ internal class WordSprm : RecordBase3
 
     internal static void Decode(int rawValue, out WordSprmType sprmType, out WordSprmOperandSize operandSize)
     {
-        sprmType = (WordSprmType) RecordBase3.GetBitsByMask(rawValue, TypeMask, TypeShift);
-        int size = RecordBase3.GetBitsByMask(rawValue, SizeMask, SizeShift);
+        sprmType = (WordSprmType) BinaryIoHelper.ExtractIntBits(rawValue, TypeMask, TypeShift);
+        int size = BinaryIoHelper.ExtractIntBits(rawValue, SizeMask, SizeShift);
         operandSize = (WordSprmOperandSize) size;
     }
 

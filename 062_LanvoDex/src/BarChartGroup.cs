@@ -1,7 +1,7 @@
 using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts;
 using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes;
 
-internal class BarChartGroup : ChartGroup, IAxisProvider
+internal partial class BarChartGroup : ChartGroup, IChartAxisPair
 {
 	internal override DmlChartType GetChartType()
 	{
@@ -55,11 +55,11 @@ internal class BarChartGroup : ChartGroup, IAxisProvider
 
 	public sprṌ XAxis()
 	{
-		return this.GetAxes().ᜀ((int)this.GetAttributes().GetValue(DmlChartAttrs.AxIdX));
+		return this.GetAxes().GetAxis((int)this.GetAttributes().GetValue(DmlChartAttrs.AxIdX));
 	}
 
 	public sprṌ YAxis()
 	{
-		return this.GetAxes().ᜀ((int)this.GetAttributes().GetValue(DmlChartAttrs.AxIdY));
+		return this.GetAxes().GetAxis((int)this.GetAttributes().GetValue(DmlChartAttrs.AxIdY));
 	}
 }

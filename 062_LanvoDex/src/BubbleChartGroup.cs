@@ -1,4 +1,4 @@
-internal class BubbleChartGroup : ChartGroup, IAxisProvider {
+internal class BubbleChartGroup : ChartGroup, IChartAxisPair {
 
     internal override LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType GetChartType() {
             return LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.BubbleChart;
@@ -42,21 +42,21 @@ internal class BubbleChartGroup : ChartGroup, IAxisProvider {
 
     public ChartAxis XAxis {
         get {
-            return Axes().GetById((int)GetAttributes().GetValue(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartAttrs.AxIdX));
+            return GetAxes().GetAxis((int)GetAttributes().GetValue(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartAttrs.AxIdX));
         }
     }
 
-    ChartAxis IAxisProvider.GetXAxis() {
+    ChartAxis IChartAxisPair.Leading() {
         return this.XAxis;
     }
 
     public ChartAxis YAxis {
         get {
-            return Axes().GetById((int)GetAttributes().GetValue(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartAttrs.AxIdY));
+            return GetAxes().GetAxis((int)GetAttributes().GetValue(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartAttrs.AxIdY));
         }
     }
 
-    ChartAxis IAxisProvider.GetYAxis() {
+    ChartAxis IChartAxisPair.Trailing() {
         return this.YAxis;
     }
 }

@@ -34,7 +34,7 @@ internal class BubbleSeriesRenderer : ChartPlotter
 	internal override void Plot(IChartPlane plane, ChartContext2 context)
 	{
 		PrimaryGroup().ᜀ(plane, context);
-		foreach (ChartModel series in group.ᜎ())
+		foreach (ChartModel series in group.GetSeriesList())
 		{
 			spr᳑[] points = GetBubblePoints(series, (sprᬁ)plane);
 			for (int i = 0; i < points.Length; i++)
@@ -54,7 +54,7 @@ internal class BubbleSeriesRenderer : ChartPlotter
 
 	protected override void PlotValues(LegendLayout chart, ChartContext2 context)
 	{
-		ChartModel series = (ChartModel)group.ᜎ()[0];
+		ChartModel series = (ChartModel)group.GetSeriesList()[0];
 		// When the flag is false the legend lists one entry per series instead of one per label.
 		if (!series.Axes().ᜀ())
 		{
@@ -71,7 +71,7 @@ internal class BubbleSeriesRenderer : ChartPlotter
 
 	protected override void PlotSeries(LegendLayout chart, ChartContext2 context)
 	{
-		foreach (ChartModel series in group.ᜎ())
+		foreach (ChartModel series in group.GetSeriesList())
 		{
 			DocumentNode shape = ShapeFactory.CreateRectangleShape(series.Index(), series.Options(), chart.LegendBounds, context);
 			chart.AddEntries((sprᯩ)shape, series.Label());
@@ -126,7 +126,7 @@ internal class BubbleSeriesRenderer : ChartPlotter
 	private void ComputeMaxBubbleValue()
 	{
 		maxBubbleValue = 0f;
-		foreach (ChartModel series in group.ᜎ())
+		foreach (ChartModel series in group.GetSeriesList())
 		{
 			for (int i = 0; i < series.PointCount(); i++)
 			{

@@ -1,10 +1,10 @@
 internal partial class ColorSpaceInfo : IColorSpaceInfo
 {
-    private ContentWriter writer;
+    private RenderLayer writer;
     private bool isIndexed;
     private bool isDevice;
     private LanvoDex.General.Render.ViewLayer.IndependentLayer.IColorSpace colorSpace;
-    public ColorSpaceInfo(ContentWriter writer, bool isIndexed, bool isDevice, LanvoDex.General.Render.ViewLayer.IndependentLayer.IColorSpace colorSpace)
+    public ColorSpaceInfo(RenderLayer writer, bool isIndexed, bool isDevice, LanvoDex.General.Render.ViewLayer.IndependentLayer.IColorSpace colorSpace)
     {
         this.writer = writer;
         this.isDevice = isDevice;

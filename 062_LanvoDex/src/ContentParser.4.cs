@@ -68,7 +68,7 @@ internal partial class ContentParser
                         s = m.ToString();
                     }
                     else
-                        s = ResolveActionName(array.ᜂ(w).ToString().Trim('/'));
+                        s = ByteTextParser.ResolveActionName(array.ᜂ(w).ToString().Trim('/'));
                     names.Add(s);
                 }
             }
@@ -98,12 +98,12 @@ internal partial class ContentParser
                     value = ExtractText(values, propValues, propNames, cross);
                     return value;
                 }
-                value = ExtractText(values, page, propNames, propValues);
+                value = ByteTextParser.ParseCMap(values, page, propNames, propValues);
                 return value;
             }
             if (!action.ᜆ(PdfNamedAction.DecryptString("", stringKey)))
             {
-                value = ᜀ(values);
+                value = ExtractText(values);
                 return value;
             }
             if (actionName.Equals(PdfNamedAction.DecryptString("", stringKey))
@@ -121,7 +121,7 @@ internal partial class ContentParser
                 || actionName.Equals(PdfNamedAction.DecryptString("", stringKey))
                 || actionName.Equals(PdfNamedAction.DecryptString("", stringKey)))
             {
-                value = ᜀ(values);
+                value = ExtractText(values);
                 return value;
             }
             if (action.ᜆ(PdfNamedAction.DecryptString("", stringKey)))
@@ -132,18 +132,18 @@ internal partial class ContentParser
                     string targetName = action.ᜈ(PdfNamedAction.DecryptString("", stringKey)).ToString();
                     if (targetName == PdfNamedAction.DecryptString("", stringKey))
                     {
-                        value = ᜀ(values);
+                        value = ExtractText(values);
                         return value;
                     }
                     value = DecodeText(values, propValues, propNames, cross);
                     return value;
                 }
-                value = ExtractText(values, page, propNames, propValues);
+                value = ByteTextParser.ParseCMap(values, page, propNames, propValues);
                 return value;
             }
             if (action.ᜆ(PdfNamedAction.DecryptString("", stringKey)))
             {
-                value = ExtractText(values, page, propNames, propValues);
+                value = ByteTextParser.ParseCMap(values, page, propNames, propValues);
                 return value;
             }
         }

@@ -98,8 +98,8 @@ internal class DigitalSignatureHandler : Asn1Element, IPayloadCodec
 			RSACryptoServiceProvider provider = new RSACryptoServiceProvider();
 			RSAParameters publickeyparameters = new RSAParameters();
 
-			publickeyparameters.Modulus = publickeydata.FirstValue;
-			publickeyparameters.Exponent = publickeydata.SecondValue;
+			publickeyparameters.Modulus = publickeydata.FirstValue();
+			publickeyparameters.Exponent = publickeydata.SecondValue();
 			provider.ImportParameters(publickeyparameters);
 
 			RSAPKCS1SignatureDeformatter V = new RSAPKCS1SignatureDeformatter(provider);

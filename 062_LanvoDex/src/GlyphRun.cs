@@ -138,10 +138,10 @@ internal class GlyphRun : TextRun, IRenderable
 
 	private double ScaleWidth(double width, sprἙ renderer)
 	{
-		return width * renderer.Filter().ᜈ().ᜂ() * renderer.Compression().ᜏ().ᜂ();
+		return width * renderer.Filter().LineMatrix().M11() * renderer.Compression().Clip().M11();
 	}
 
-	public override string Parent()
+	public override string ToString()
 	{
 		return string.Format(PdfNamedAction.DecryptString("", 2), StartPoint(), EndPoint(), OffsetY(), Depth().OffsetX(), Depth().OffsetY());
 	}

@@ -87,11 +87,11 @@ internal class PfxCertificateReader : Asn1Element
 		if (bagType == PdfNamedAction.DecryptString("", key))
 		{
 			ContentInfo certificateBag = new ContentInfo(bag.GetChild(1).GetChild(0));
-			if (certificateBag.ContentType() != PdfNamedAction.DecryptString("", key))
+			if (certificateBag.Oid() != PdfNamedAction.DecryptString("", key))
 			{
 				throw new NotSupportedException(PdfNamedAction.DecryptString("", key));
 			}
-			X509Certificate certificate = new X509Certificate(certificateBag.Content().GetChild(0).GetContentBytes());
+			X509Certificate certificate = new X509Certificate(certificateBag.Parameters().GetChild(0).GetContentBytes());
 			certificates.Add(certificate);
 			return;
 		}
@@ -142,7 +142,7 @@ internal class PfxCertificateReader : Asn1Element
 			throw new Exception(PdfNamedAction.DecryptString("", key));
 		}
 		ContentInfo authenticatedSafe = new ContentInfo(FindByPath(PdfNamedAction.DecryptString("", key)));
-		Asn1Element contents = new Asn1Element(authenticatedSafe.Content().GetChild(0).GetContentBytes());
+		Asn1Element contents = new Asn1Element(authenticatedSafe.Parameters().GetChild(0).GetContentBytes());
 		if (contents.ChildCount() == 0)
 		{
 			throw new Exception(PdfNamedAction.DecryptString("", key));
@@ -150,14 +150,14 @@ internal class PfxCertificateReader : Asn1Element
 		for (int i = 0; i < contents.ChildCount(); i++)
 		{
 			ContentInfo contentInfo = new ContentInfo(contents.GetChild(i));
-			string contentType = contentInfo.ContentType();
+			string contentType = contentInfo.Oid();
 			if (contentType == null)
 			{
 				throw new ArgumentException(PdfNamedAction.DecryptString("", key));
 			}
 			if (contentType == PdfNamedAction.DecryptString("", key))
 			{
-				Asn1Element bags = new Asn1Element(contentInfo.Content().GetChild(0).GetContentBytes());
+				Asn1Element bags = new Asn1Element(contentInfo.Parameters().GetChild(0).GetContentBytes());
 				for (int j = 0; j < bags.ChildCount(); j++)
 				{
 					ProcessSafeBag(bags.GetChild(j));
@@ -165,8 +165,8 @@ internal class PfxCertificateReader : Asn1Element
 			}
 			else if (contentType == PdfNamedAction.DecryptString("", key))
 			{
-				PdfLinkDestination encryptedContent = new PdfLinkDestination(contentInfo.Content().GetChild(0));
-				PbeCipher cipher = new PbeCipher(PasswordBytes(), encryptedContent.Destination().Algorithm(), encryptedContent.Destination().Parameters().GetChild(0).GetContentBytes(), encryptedContent.Destination().Parameters().GetChild(1).ToInt32(), encryptedContent.Data());
+				PdfLinkDestination encryptedContent = new PdfLinkDestination(contentInfo.Parameters().GetChild(0));
+				PbeCipher cipher = new PbeCipher(PasswordBytes(), encryptedContent.Destination().Oid(), encryptedContent.Destination().Parameters().GetChild(0).GetContentBytes(), encryptedContent.Destination().Parameters().GetChild(1).ToInt32(), encryptedContent.Data());
 				Asn1Element bags = new Asn1Element(cipher.Decrypt());
 				for (int j = 0; j < bags.ChildCount(); j++)
 				{

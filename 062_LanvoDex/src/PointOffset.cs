@@ -1,4 +1,4 @@
-internal class PointOffset : PathSegment
+internal class PointOffset : Coordinate2
 {
     private double offsetX;
     private double offsetY;

@@ -142,7 +142,7 @@ internal class RenderObjectFactory {
         LayerType lT = renderer.Layer();
         switch (lT) {
             case LayerType.PS :
-                return new PageColorSpace(renderer, isIndexed, isDevice, colorSpace);
+                return new ColorSpaceInfo(renderer, isIndexed, isDevice, colorSpace);
             default :
                 throw new ArgumentOutOfRangeException("LayerType");
         }
@@ -206,6 +206,7 @@ internal class RenderObjectFactory {
         }
     }
 
+#if LANVODEX_062_UNNAMED_DECLS // the palette-image and index-list makers: called by no compiled file; their types (IPaletteImage/PaletteImage, IIndexList/IndexList) stand nowhere (S19 LX6b)
     public static IPaletteImage LayoutGlyphs(LayerType layerType, Bitmap bitmap, double[] values) {
         IBitmapSource image = LayoutGlyphs(layerType, bitmap, false);
         LayerType lT = layerType;
@@ -226,4 +227,5 @@ internal class RenderObjectFactory {
                 throw new ArgumentOutOfRangeException("LayerType");
         }
     }
+#endif
 }

@@ -202,9 +202,11 @@ internal class SignatureUtilities {
             return true;
         }
 
+#if LANVODEX_062_UNNAMED_DECLS // IPayloadCodec declares no SupportsVerification; nothing calls it through the interface (S19 LX6b)
         bool IPayloadCodec.SupportsVerification() {
             return this.SupportsVerification();
         }
+#endif
 
         private void Load(byte[] data) {
             Asn1Element element;
@@ -449,9 +451,11 @@ internal class SignatureUtilities {
             return null;
         }
 
+#if LANVODEX_062_UNNAMED_DECLS // IPayloadCodec declares no LeadCertificate; nothing calls it through the interface (S19 LX6b)
         System.Security.Cryptography.X509Certificates.X509Certificate IPayloadCodec.LeadCertificate() {
             return this.LeadCertificate();
         }
+#endif
 
         public byte[] CertificateData() {
             return this.certificateData;

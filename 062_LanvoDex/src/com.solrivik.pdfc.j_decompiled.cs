@@ -3,6 +3,7 @@ using System.Collections;
 using System.IO;
 using System.Text;
 
+#if LANVODEX_062_UNNAMED_DECLS // ListStyleDefinition, UnicodeNormalizer: named by no compiled file (S19 LX6b)
 internal class ListStyleDefinition
 {
     private LanvoDex.General.Paper.Word.ToFlowDoucment.Format.ListType listType;
@@ -130,6 +131,7 @@ internal class UnicodeNormalizer
         return text;
     }
 }
+#endif
 internal class PdfFileId : Asn1Element
 {
     private string firstPath;
@@ -195,6 +197,7 @@ internal class PdfLinkDestination : Asn1Element
         data = child.GetChild(2).GetContentBytes();
     }
 }
+#if LANVODEX_062_UNNAMED_DECLS // PdfStreamWriter here: a stream-writer copy on BrilaLioWriter; the compiled PdfStreamWriter is the alias of 015 PdfContentWriter (RenamedTypes.A.cs) (S19 LX6b)
 internal class PdfStreamWriter : BrilaLioWriter, System.IDisposable
 {
     private Stream stream;
@@ -347,3 +350,4 @@ internal class PdfStreamWriter : BrilaLioWriter, System.IDisposable
         return result;
     }
 }
+#endif

@@ -91,15 +91,13 @@ global using GraphicsPath3 = global::PdfPath2;
 global using GridLayoutBase = global::ElementLayouter;
 global using Guard = global::CommonHelpers;
 global using HuffmanTable2 = global::HuffmanTable;
-global using IActionCollection = global::IBrushProvider;
 global using IDestination = global::IProvider2;
-global using IElementContainer = global::IElementSink;
 global using IEventListener = global::IPageVisitor;
 global using IFontHost = global::LanvoDex.General.Render.Font.TrueTypeFont.IFont;
 global using IGlyphRef = global::GlyphRef;
 global using IItemCollection2 = global::IColorScheme;
 global using IOperator = global::IStackConsumer;
-global using IPageElement = global::ChildNode;
+// IPageElement = ChildNode dropped: every user is the ShapeGroup copy under #if LANVODEX_024_SHAPEGROUP_COPY (024 LanvoDex.44.8.15.2041.cs); 015 ChildNode.cs is out (S19 LX1b).
 global using IPaintStyle = global::TransformMatrix2;
 global using IStackOperation = global::IStackConsumer;
 global using IStackOperator = global::IStackVisitor;
@@ -160,7 +158,8 @@ global using spr᪑ = global::PdfWriter;
 global using sprᬸ = global::ElementNode;
 global using sprᯆ = global::XmlHelper;
 global using sprᵬ = global::UniscribeInterop;
-global using sprṀ = global::ChildNode;
+// sprṀ: 062 WidgetEventArgs' widget; its maker (062 LanvoDex.Asp.10 WriteDocument) passes the document's PdfWriter (S19 LX1b).
+global using sprṀ = global::PdfWriter;
 global using sprṫ = global::ColorFilter;
 // sprṯ: every built user (062 DataLabelOptions.Layout, 062 MarkerRenderer: marker.Symbol/Size/Properties) means the data point's chart marker 062 DmlChartMarkerParser, not the colour (the RgbColor sense is only the unbuilt 024 colour filters and PsRenderLayer.2) (S17 LXD7).
 global using sprṯ = global::DmlChartMarkerParser;

@@ -214,6 +214,15 @@ namespace LanvoDex
         private bool pageLabelsOnSave;
 
         /// <summary>
+        /// Called by the sections when a page of theirs joins the document: raises the document's PageAdded,
+        /// as a section does for the pages it adds.
+        /// </summary>
+        internal void OnPageAdded(PdfNewPage page)
+        {
+            Pages.OnPageCreated(new PageAddedEventArgs(page));
+        }
+
+        /// <summary>
         /// Called when a section is given a page number (PdfSection.PageNumber): the catalog writes the
         /// /PageLabels number tree when it is saved, one /Nums pair per section (its first page index and
         /// its page number dictionary), as the loaded documents write theirs.

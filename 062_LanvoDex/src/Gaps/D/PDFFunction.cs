@@ -78,7 +78,8 @@ namespace LanvoDex.General.Render.Function
         }
 
         // The evaluator of a function dictionary or stream (or a reference to one) by its /FunctionType;
-        // null for another type.
+        // null for a type this build has no evaluator for (4, PostScript calculator: the built calculator, 015 StringTable,
+        // keys its operator table by hidden strings, so it cannot be built).
         internal static PDFFunction Create(PdfObject obj)
         {
             if (obj == null)
@@ -101,9 +102,6 @@ namespace LanvoDex.General.Render.Function
                     break;
                 case 3:
                     function = new StitchingFunctionType3();
-                    break;
-                case 4:
-                    function = new PostScriptFunctionType4();
                     break;
                 default:
                     return null;

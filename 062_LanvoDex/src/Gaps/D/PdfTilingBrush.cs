@@ -62,6 +62,13 @@ namespace LanvoDex.Graphics
             SetTransform(matrix);
         }
 
+        /// <summary>Sets the spacing of the tiles (XStep, YStep); a clamped brush spaces them out so one tile shows.</summary>
+        internal void cdz(float xStep, float yStep)
+        {
+            tile.content.SetProperty("XStep", new PdfNumber(xStep));
+            tile.content.SetProperty("YStep", new PdfNumber(yStep));
+        }
+
         PdfObject BrilaLioWrapper.Element
         {
             get { return tile.content; }

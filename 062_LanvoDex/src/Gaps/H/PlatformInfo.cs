@@ -1,4 +1,4 @@
-// Written from its one built caller, 024 TiffImageWriter (CCITT compression: bitmaps are binarised to 1bpp except on Mono): the Mono runtime check.
+// Written from its built callers, 024 TiffImageWriter and TiffEncoder (CCITT compression: bitmaps are binarised to 1bpp except on Mono): the Mono runtime check.
 internal static class PlatformInfo
 {
     internal static bool IsMono()

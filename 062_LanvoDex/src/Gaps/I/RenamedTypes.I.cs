@@ -36,3 +36,6 @@ global using BrushSource = global::IColorMapper;
 // ShapeElement: the name ChildElement (Visit(ShapeElement): its Options().Brush and Style() solid brushes; ImageRenderer overrides it as
 // Visit(PathShape)) and ShapeFactory ((ShapeElement)path of a PathShape) give the path geometry 015 PathGeometry2 (= ShapePath/PathShape).
 global using ShapeElement = global::PathGeometry2;
+// sprὊ: GlyphRun's name (ToDrawingFontStyle(face style), ToColor(stroke/fill paint, opacity)) of the view layer's static converter
+// 062 RenderConverter (ToDrawingFontStyle(FontStyle), ToColor(IByteProperty, double)).
+global using sprὊ = global::RenderConverter;

@@ -26,11 +26,11 @@ namespace WelriTec.Documents.Converters.BinaryDoc.evnelin
 		}
 		protected override void LoadData(System.IO.Stream stream)
 		{
-			ytg = RecordBase3.cjg(stream);
+			ytg = BinaryIoHelper.ReadInt32(stream);
 		}
 		protected override void SaveData(System.IO.Stream stream)
 		{
-			RecordBase3.cjg(stream, ytg);
+			BinaryIoHelper.WriteInt32(stream, ytg);
 		}
 		internal override EscherRecordBase2 CloneRecord()
 		{
