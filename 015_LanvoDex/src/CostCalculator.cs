@@ -48,7 +48,7 @@ internal class CostCalculator : CostModel
         }
         else
         {
-            glyphIndex = font.FindGlyphIndex(((NameValue)glyph).Name);
+            glyphIndex = font.FindGlyphIndex(((NameValue)glyph).Name());
         }
 
         TableBuildContext run = font.GetCurrentRun();

@@ -42,9 +42,9 @@ internal partial class EmbeddedImage : PathElement2
 		this.size = size;
 		SetOwner(owner);
 		this.data = BitmapWrapper.agzi(data);
-		Crc32Table crc = new Crc32Table();
-		crc.wqa(data, 0, data.Length);
-		checksum = crc.wqb();
+		Crc32 crc = new Crc32();
+		crc.Write(data, 0, data.Length);
+		checksum = crc.Checksum;
 		crc = null;
 	}
 

@@ -681,7 +681,6 @@ internal interface IWarningSink
     #endregion
 }
 
-#if LANVODEX_015_UNNAMED_COPIES // IElementVisitor2: a document-model visitor (CharacterRun, Document2, Paragraph held nowhere) named by no compiled file (S19 LX1b)
 internal interface IElementVisitor2
 {
     #region 方法
@@ -702,7 +701,6 @@ internal interface IElementVisitor2
 
     #endregion
 }
-#endif
 
 internal struct NativeRecord
 {

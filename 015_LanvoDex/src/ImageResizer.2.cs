@@ -46,7 +46,7 @@ internal class ImageResizer
                     using (MemoryStream result = new MemoryStream())
                     {
                         bitmap.Save(result, ImageFormat.Png);
-                        return StreamHelper.ToByteArray(result);
+                        return DataUtilities.ReadAllBytes(result);
                     }
                 }
             }

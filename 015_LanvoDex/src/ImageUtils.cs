@@ -996,7 +996,7 @@ internal class ImageUtils
                 int pixel = pixels[index];
                 int x = index % width;
                 int y = (index / width);
-                System.Drawing.Color color = colorSource.gzj(x, y);
+                System.Drawing.Color color = System.Drawing.Color.FromArgb(colorSource.GetPixelArgb(x, y));
                 int argb = color.ToArgb();
                 long combined = (uint)argb & 0xFF000000 | ((uint)pixel & ~alphaMask);
                 pixels[index] = (int)combined;

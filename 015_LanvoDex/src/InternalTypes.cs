@@ -8,7 +8,7 @@ using System.Runtime.InteropServices;
 
 internal interface ObjectBase
 {
-    StateHolder2 Store { get; }
+    StateHolder2 Store();
 }
 
 internal struct PolyPoint16Record

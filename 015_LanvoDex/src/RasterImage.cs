@@ -97,7 +97,7 @@ internal class RasterImage : IDisposable
 				throw;
 		}
 
-		m_wpfResolution = ImageFormatDetector.LoadImageFromBytes(b).IsMetafile();
+		m_wpfResolution = ImageFormatDetector.LoadImageFromBytes(b).IsDefaultResolution();
 	}
 
 	public RasterImage(PsTextureBrush brush)
@@ -110,7 +110,7 @@ internal class RasterImage : IDisposable
 		using (textureBrush)
 		{
 			Initialize((Bitmap)textureBrush.Image);
-			m_wpfResolution = ImageFormatDetector.LoadImageFromBytes(brush.GetImageData()).IsMetafile()
+			m_wpfResolution = ImageFormatDetector.LoadImageFromBytes(brush.GetImageData()).IsDefaultResolution()
 				|| ImageFormatDetector.IsFormatDetected(brush.GetImageData());
 		}
 	}
@@ -236,7 +236,7 @@ internal class RasterImage : IDisposable
 	public void SavePng(Stream stream)
 	{
 		EnsureDpi();
-		if ((int)ResourceLoader.GetOutputMode() == 0)
+		if ((int)EnvironmentHelper.GetPlatform() == 0)
 		{
 			SavePng(m_bitmap, stream);
 		}
@@ -306,7 +306,7 @@ internal class RasterImage : IDisposable
 
 	public static byte[] NormalizeBitmapBytes(byte[] b)
 	{
-		if ((int)ResourceLoader.GetOutputMode() == 0)
+		if ((int)EnvironmentHelper.GetPlatform() == 0)
 		{
 			return b;
 		}
@@ -369,8 +369,8 @@ internal class RasterImage : IDisposable
 	{
 		if (monochrome)
 		{
-			ImageEncoder encoder = new ImageEncoder();
-			byte[] bits = encoder.EncodeMonochrome(m_bitmap);
+			MonochromeConverter encoder = new MonochromeConverter();
+			byte[] bits = encoder.ToBytes(m_bitmap);
 			return new ImageData(bits, null, false, ColorModel.GrayScale, 1);
 		}
 
@@ -539,11 +539,11 @@ internal class RasterImage : IDisposable
 			{
 				float weight = 1f - (alpha[i] ^ 255) / 255f;
 				int index = i * 3;
-				rgb[index] = (byte)Color2.Blend(255, rgb[index], weight);
-				rgb[index + 1] = (byte)Color2.Blend(255, rgb[index + 1], weight);
-				rgb[index + 2] = (byte)Color2.Blend(255, rgb[index + 2], weight);
+				rgb[index] = (byte)Color2.Interpolate(255, rgb[index], weight);
+				rgb[index + 1] = (byte)Color2.Interpolate(255, rgb[index + 1], weight);
+				rgb[index + 2] = (byte)Color2.Interpolate(255, rgb[index + 2], weight);
 			}
-			alpha = DefaultPixelData.Empty;
+			alpha = ArrayHelper.EmptyBytes;
 			hasTransparency = false;
 		}
 		return new ImageData(rgb, alpha, hasTransparency, hadTransparency, ColorModel.Rgb, 8);
@@ -817,21 +817,21 @@ internal class RasterImage : IDisposable
 		return retVal;
 	}
 
-	public void ApplyTransform(ImageTransform transform)
+	public void ApplyTransform(ColorModeOptions transform)
 	{
 		if (ImageFormatDetector.IsImageTooLarge(m_bitmap.Width, m_bitmap.Height))
 		{
 			return;
 		}
-		if (transform.GetColorMode() == ImageColorModeCore.BlackAndWhite)
+		if (transform.ColorMode == ImageColorModeCore.BlackAndWhite)
 		{
-			Bitmap adjusted = ApplyBrightnessContrast(m_bitmap, transform.GetBrightness(), transform.GetContrast());
-			m_bitmap = ApplyColorMode(adjusted, transform.GetColorMode());
+			Bitmap adjusted = ApplyBrightnessContrast(m_bitmap, transform.Lightness, transform.Contrast);
+			m_bitmap = ApplyColorMode(adjusted, transform.ColorMode);
 		}
 		else
 		{
-			Bitmap colored = ApplyColorMode(m_bitmap, transform.GetColorMode());
-			m_bitmap = ApplyBrightnessContrast(colored, transform.GetBrightness(), transform.GetContrast());
+			Bitmap colored = ApplyColorMode(m_bitmap, transform.ColorMode);
+			m_bitmap = ApplyBrightnessContrast(colored, transform.Lightness, transform.Contrast);
 		}
 	}
 
@@ -856,7 +856,7 @@ internal class RasterImage : IDisposable
 
 	static Bitmap ApplyBrightnessContrast(Bitmap bitmap, float brightness, float contrast)
 	{
-		if (ImageTransform.IsDefaultContrast(contrast) && ImageTransform.IsDefaultBrightness(brightness))
+		if (ColorModeOptions.IsNearMidpoint(contrast) && ColorModeOptions.IsNearHalf(brightness))
 		{
 			return bitmap;
 		}

@@ -9,7 +9,7 @@ internal class ReportController : ChartItem
         // Only the reference is kept; run properties are copied from the section, so later edits
         // to the section do not reach them.
         document = section;
-        GetRunProperties().CopyFrom(section.Properties.aguv());
+        GetRunProperties().CopyFrom(section.Properties.Tabs);
     }
     
     public ChartSection  GetDocument()

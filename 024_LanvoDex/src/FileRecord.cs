@@ -307,6 +307,7 @@ internal class GlyphRangeEncoder : FontBase {
 }
 #endif
 
+#if LANVODEX_024_COLOR_COPY // ScaleTransform2: a colour effect (scales one channel of a colour through MatrixBuilder, held nowhere) on ColorTransform; named by no compiled file (the compiled ScaleTransform2 names are PdfGraphicsAdapter/renderer methods) (S19 LX3b)
 internal class ScaleTransform2 : ColorTransform {
     public override ArgbColor __n4e07408562bedb8b60ce05c1(ArgbColor A_0) {
         MatrixBuilder obj = new MatrixBuilder(A_0);
@@ -318,6 +319,7 @@ internal class ScaleTransform2 : ColorTransform {
         return new ScaleTransform2();
     }
 }
+#endif
 
 // 024's rendering of the DrawingML scheme colour on Fill2 (held nowhere); the compiled copy is 015 ThemeColorFill.cs on ItemGroup (LanvoDex.D.props).
 #if LANVODEX_024_COLOR_COPY

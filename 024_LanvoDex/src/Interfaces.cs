@@ -72,6 +72,7 @@ internal interface IPositioned
 /// Most bounds methods come in two forms, one in local coordinates and one taking a Matrix, so
 /// callers can ask for the box after a transform without changing the stored transform.
 /// </summary>
+#if LANVODEX_024_UNNAMED_INTERFACES // IBoundedShape: named by no compiled file (only a comment in 024 Subsample.cs names it); it was the one namer of 024 source.cs ClipRegion (S19 LX3b)
 internal interface IBoundedShape
 {
     RectangleF Bounds();
@@ -95,6 +96,7 @@ internal interface IBoundedShape
     bool ContainsPoint(PointF point);
     bool ContainsRectangle(RectangleF rectangle);
 }
+#endif
 
 // 024's text-run interface (IsBold/IsItalic/Font/Direction/Brush/ColorKey/Text/Apply/Reset/Clear): no compiled file implements
 // or calls these members; the name ITextRun belongs to 015's font-face interface (DocumentFont, PdfFont2, OpenTypeFace; Gaps/A/ITextRun.cs).
@@ -187,10 +189,12 @@ internal interface IStringMapper
     string Map(string value);
 }
 
+#if LANVODEX_024_UNNAMED_INTERFACES // IVisitorTarget (Accept(VisitorNode), a type held nowhere): named only by 024 Subsample.cs IAcceptor2, which nothing names and is under #if too (S19 LX3b)
 internal interface IVisitorTarget
 {
     void Accept(VisitorNode node);
 }
+#endif
 
 #if LANVODEX_024_UNNAMED_INTERFACES // ICharMetrics: named by no compiled file, on types held nowhere (S17 LXB)
 internal interface ICharMetrics

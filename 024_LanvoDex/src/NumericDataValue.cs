@@ -2,7 +2,7 @@ using System;
 using LanvoDex.Actions;
 using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.ComplexTypes;
 
-internal class NumericDataValue : ChartLabel
+internal class NumericDataValue : ChartValue
 {
     private readonly double value;
     private string formatPattern;
@@ -13,23 +13,23 @@ internal class NumericDataValue : ChartLabel
         this.SetFormatPattern(formatPattern);
     }
 
-    internal override string GetDisplayText()
+    internal override string Text()
     {
-        if (!StringHelper.zoy(this.formatPattern))
-            return FormatHelper.apcs(this.value);
-        if (this.__n5feceb66ffc86f38d952786c())
+        if (!DataUtilities.IsNonEmpty(this.formatPattern))
+            return InvariantConvert.FormatDoublePatternC(this.value);
+        if (this.HasValue())
             return this.FormatAsDate();
         return this.value.ToString(this.formatPattern);
     }
 
-    internal override float GetFloatValue()
+    internal override float Value()
     {
         return (float)this.value;
     }
 
-    internal override bool __n5feceb66ffc86f38d952786c()
+    internal override bool HasValue()
     {
-        return ChartLayoutHelper.IsNumericString(this.GetFormatPattern());
+        return TextLayoutHelper.IsValidNumber(this.GetFormatPattern());
     }
 
     public double GetValue()
@@ -44,21 +44,21 @@ internal class NumericDataValue : ChartLabel
 
     public void SetFormatPattern(string pattern)
     {
-        if (!StringHelper.zoy(pattern))
+        if (!DataUtilities.IsNonEmpty(pattern))
             return;
-        if (StringHelper.zot(pattern, PdfNamedAction.b("", 0)))
+        if (DataUtilities.AreEqual(pattern, PdfNamedAction.b("", 0)))
             return;
-        if (StringHelper.zot(pattern, PdfNamedAction.b("", 0)))
+        if (DataUtilities.AreEqual(pattern, PdfNamedAction.b("", 0)))
             return;
         this.formatPattern = pattern;
     }
 
     private string FormatAsDate()
     {
-        DateTime date = DateTime.FromOADate((double)this.GetFloatValue());
+        DateTime date = DateTime.FromOADate((double)this.Value());
         string pattern = this.GetFormatPattern();
-        if (!StringHelper.zoy(pattern))
-            pattern = FormatHelper.apdc();
-        return date.ToString(ChartLayoutHelper.NormalizeCasing(pattern));
+        if (!DataUtilities.IsNonEmpty(pattern))
+            pattern = InvariantConvert.GetShortDatePattern();
+        return date.ToString(TextLayoutHelper.NormalizeUnits(pattern));
     }
 }

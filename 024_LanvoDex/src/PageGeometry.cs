@@ -84,6 +84,6 @@ internal class PageGeometry
 
     private int ScaleToUnits(double value, double scale)
     {
-        return AngleMath.ajrk(value / 100 * scale);
+        return MathUtil.RoundToInt(value / 100 * scale);
     }
 }

@@ -51,9 +51,9 @@ internal class PaperImage : TreeNode
         this.Parent = attributes;
         this.imageData = BitmapImage.NormalizeOrientation(imageBytes);
 
-        ByteBuffer crc = new ByteBuffer();
-        crc.Update(imageBytes, 0, imageBytes.Length);
-        this.dataLength = crc.GetValue();
+        Crc32 crc = new Crc32();
+        crc.Write(imageBytes, 0, imageBytes.Length);
+        this.dataLength = crc.Checksum;
         crc = null;
     }
     #region Properties

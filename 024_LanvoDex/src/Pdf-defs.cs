@@ -273,6 +273,7 @@ internal abstract class Record2
 }
 #endif
 
+#if LANVODEX_024_UNNAMED_INTERFACES // Section2: a numbered table section (position, level, ActionVisitor resources) written through BigEndianWriter(Stream), which the built in-memory BigEndianWriter(int) is not; named by no compiled file (015 FenteRa.8 IElementVisitor2's Section2 is a document section, under #if) (S19 LX4c)
 internal abstract class Section2
 {
 	private readonly ActionVisitor resources;
@@ -312,6 +313,7 @@ internal abstract class Section2
 		}
 	}
 }
+#endif
 
 #if LANVODEX_CSS_WORD_GROUP
 internal class ListMatcher : Matcher

@@ -186,7 +186,7 @@ internal class PdfToHtmlExporter
 		{
 			PdfPageRenderer beton = new PdfPageRenderer();
 			ConversionOptionsStore tfp = new ConversionOptionsStore();
-			tfp.qrw((!options.IsEnabled) ? LanvoDex.General.Paper.Word.ToFlowDoucment.RecognitionMode.Connotative : LanvoDex.General.Paper.Word.ToFlowDoucment.RecognitionMode.Apparent);
+			tfp.qrw((!options.IsEnabled) ? LanvoDex.General.Paper.Word.ToFlowDoucment.RecognitionMode.Flow : LanvoDex.General.Paper.Word.ToFlowDoucment.RecognitionMode.Textbox);
 			tfp.qsd(true);
 			tfp.qrw(true);
 			beton.RenderPages(pageList, pages, tfp);

@@ -672,10 +672,12 @@ internal struct ResourceDirectory
     public OpenTypeHeader[] Entries;
 }
 
+#if LANVODEX_024_UNNAMED_INTERFACES // IAcceptor2 (Accept(IVisitorTarget)): named by no compiled file; with 024 Interfaces.cs IVisitorTarget, the one type it names (S19 LX3b)
 internal interface IAcceptor2
 {
     void Accept(IVisitorTarget target);
 }
+#endif
 
 #if LANVODEX_024_UNNAMED_INTERFACES // ComDataRecord: named by no compiled file, on types held nowhere (S17 LXB)
 /// <summary>

@@ -142,7 +142,7 @@ internal class SvgConverter
         fontCache.ResetFonts();
         for (int i = 0; i < pageCount; i++)
         {
-            document.CollectPageFonts(i, false);
+            document.ᜃ(i);
         }
         foreach (string fontKey in fontCache.GetNameMap().Values)
         {

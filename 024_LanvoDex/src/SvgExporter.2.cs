@@ -533,9 +533,9 @@ internal class SvgExporter
                     String gradientId = (definitions.Length + 1).ToString();
                     String gradient = Tabs(1) + "<linearGradient";
 
-                    if (TransformMatrix.AreNotEqual(strokeGradient.BrushTransform(), null))
+                    if (TransformMatrix.AreNotEqual(strokeGradient.Transform(), null))
                     {
-                        gradient += String.Format(" gradientTransform=\"matrix({0} {1} {2} {3} {4} {5})\"", MatrixElements(strokeGradient.BrushTransform()));
+                        gradient += String.Format(" gradientTransform=\"matrix({0} {1} {2} {3} {4} {5})\"", MatrixElements(strokeGradient.Transform()));
                     }
 
                     gradient += String.Format(" id=\"grad{0}\" gradientUnits=\"userSpaceOnUse\" x1=\"{1}\" y1=\"{2}\" x2=\"{1}\" y2=\"{3}\">\n", gradientId,
@@ -584,9 +584,9 @@ internal class SvgExporter
                 String gradientId = (definitions.Length + 1).ToString();
                 String gradient = Tabs(1) + "<linearGradient";
 
-                if (TransformMatrix.AreNotEqual(fillGradient.BrushTransform(), null))
+                if (TransformMatrix.AreNotEqual(fillGradient.Transform(), null))
                 {
-                    gradient += String.Format(" gradientTransform=\"matrix({0} {1} {2} {3} {4} {5})\"", MatrixElements(fillGradient.BrushTransform()));
+                    gradient += String.Format(" gradientTransform=\"matrix({0} {1} {2} {3} {4} {5})\"", MatrixElements(fillGradient.Transform()));
                 }
 
                 if (fillGradient.Angle == 0d)

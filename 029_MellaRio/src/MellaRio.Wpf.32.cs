@@ -1147,12 +1147,16 @@ internal enum RenderFlags : int
         Item187 = 187
     }
 
+// StateKind placeholder (State0..State2, named by no caller) left out: its callers name line-end kinds (None, Triangle,
+// Stealth, Diamond, Oval, Open), the table ArrowHead above; StateKind is an alias of ArrowHead (Gaps/ShapeStyle2.MR3.cs).
+#if MELLARIO_WPF32_STATEKIND_PLACEHOLDER
 internal enum StateKind : int
 {
     State0 = 0,
     State1 = 1,
     State2 = 2
 }
+#endif
 
 internal enum AnchorKind2 : int
 {

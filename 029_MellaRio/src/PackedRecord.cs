@@ -353,7 +353,7 @@ internal partial class PackedRecord
             {
                 kind = ValueKind.String;
                 bool isError = false;
-                ErrorValue3 error = AddressEncoder.TryParseError((string)value, out isError);
+                ErrorValue3 error = CodeConverter.ParseToken((string)value, out isError);
                 if (isError)
                 {
                     value = error;
@@ -604,7 +604,7 @@ internal partial class PackedRecord
             case ValueKind.Error:
                 // The source holds a raw error code byte, which is re-encoded into this buffer's
                 // nibble.
-                Data[position] |= (byte)(ToNibble(AddressEncoder.FromErrorCode(source[sourceOffset])) << 4);
+                Data[position] |= (byte)(ToNibble(CodeConverter.FromCode(source[sourceOffset])) << 4);
                 break;
             case ValueKind.Boolean:
                 if (source[sourceOffset] == 1)

@@ -73,7 +73,7 @@ internal partial class ShapeNode : ConverterContext
 
     private FillSource fill;
 
-    private BorderStyle border;
+    private ShapeStyle2 border;
 
     private Pen2 pen;
 
@@ -116,7 +116,7 @@ internal partial class ShapeNode : ConverterContext
         this.collection = collection;
         this.kind = kind;
         fill = new FillSource(this);
-        border = new BorderStyle(this);
+        border = new ShapeStyle2(this);
     }
 
     public ShapeNode(ShapeData kind)
@@ -217,7 +217,7 @@ internal partial class ShapeNode : ConverterContext
         set { fill = value; }
     }
 
-    public BorderStyle Border
+    public ShapeStyle2 Border
     {
         get { return border; }
         set { border = value; }
@@ -917,8 +917,8 @@ internal partial class ShapeNode : ConverterContext
                 // The border width is added to the size and then half of it is added on every
                 // side, so a 100 x 50 group with a border of 2 covers 104 x 54, starting 1 unit up
                 // and to the left.
-                outerBounds = new RectangleF(x, y, width + border.Width, height + border.Width);
-                outerBounds.Inflate(border.Width / 2f, border.Width / 2f);
+                outerBounds = new RectangleF(x, y, width + border.Width(), height + border.Width());
+                outerBounds.Inflate(border.Width() / 2f, border.Width() / 2f);
                 break;
             case ShapeData.ArrowConnector:
                 outerBounds = PaintFactory.GetConnectorBounds(this);
@@ -929,26 +929,26 @@ internal partial class ShapeNode : ConverterContext
             case ShapeData.RadioButton:
                 // Controls with no border keep their plain bounds. Otherwise half the border width
                 // goes on each side, because the stroke is centred on the edge.
-                if (!Border.IsNone)
+                if (!Border.IsNone())
                 {
-                    outerBounds.Inflate(border.Width / 2f, border.Width / 2f);
+                    outerBounds.Inflate(border.Width() / 2f, border.Width() / 2f);
                 }
                 break;
             case ShapeData.BevelFrame:
             case ShapeData.ListGrid:
             case ShapeData.ComboBox:
-                outerBounds = new RectangleF(x, y, width + border.Width, height + border.Width);
+                outerBounds = new RectangleF(x, y, width + border.Width(), height + border.Width());
                 // These kinds grow by the border width and then by a fixed half unit on each side,
                 // whatever the border width is.
                 outerBounds.Inflate(0.5f, 0.5f);
                 break;
             case ShapeData.Picture:
             case ShapeData.EmbeddedImage:
-                if (!Border.IsNone)
+                if (!Border.IsNone())
                 {
                     // Pictures inflate by the full border width on each side, not half, so a
                     // border of 2 adds 4 to each dimension.
-                    outerBounds.Inflate(border.Width, border.Width);
+                    outerBounds.Inflate(border.Width(), border.Width());
                 }
                 break;
             case ShapeData.DimensionLine:
@@ -960,7 +960,7 @@ internal partial class ShapeNode : ConverterContext
                     {
                         textOffset = 12f;
                     }
-                    outerBounds = new RectangleF(x, y, width + border.Width, height + border.Width);
+                    outerBounds = new RectangleF(x, y, width + border.Width(), height + border.Width());
                     outerBounds.Inflate(0.5f, 0.5f);
                     // Y moves up by 6 but Height grows by only 6 as well, so the rectangle gains
                     // room above while its bottom edge stays where it was after inflating.
@@ -981,7 +981,7 @@ internal partial class ShapeNode : ConverterContext
                         {
                             // The extra 25 units of width are added on the right only, with no
                             // inflation.
-                            rect = new RectangleF(x, y, width + border.Width + 25f, height + border.Width);
+                            rect = new RectangleF(x, y, width + border.Width() + 25f, height + border.Width());
                         }
                         else if (id == CommandId.Shape180)
                         {
@@ -989,8 +989,8 @@ internal partial class ShapeNode : ConverterContext
                         }
                         else
                         {
-                            outerBounds = new RectangleF(x, y, width + border.Width, height + border.Width);
-                            outerBounds.Inflate(border.Width / 2f, border.Width / 2f);
+                            outerBounds = new RectangleF(x, y, width + border.Width(), height + border.Width());
+                            outerBounds.Inflate(border.Width() / 2f, border.Width() / 2f);
                             rect = outerBounds;
                         }
                     }
@@ -1001,7 +1001,7 @@ internal partial class ShapeNode : ConverterContext
                             case CommandId.ShapeA:
                                 // A line with a border of 1 or less uses the thin-line bounds. A
                                 // thicker line uses the connector bounds.
-                                if (border.Width <= 1f)
+                                if (border.Width() <= 1f)
                                 {
                                     rect = PaintFactory.GetThinLineBounds(this);
                                 }
@@ -1068,11 +1068,11 @@ internal partial class ShapeNode : ConverterContext
                             case CommandId.Shape68:
                                 // These three shapes add the border width to the size but do not
                                 // inflate around the origin.
-                                rect = new RectangleF(x, y, width + border.Width, height + border.Width);
+                                rect = new RectangleF(x, y, width + border.Width(), height + border.Width());
                                 break;
                             default:
-                                outerBounds = new RectangleF(x, y, width + border.Width, height + border.Width);
-                                outerBounds.Inflate(border.Width / 2f, border.Width / 2f);
+                                outerBounds = new RectangleF(x, y, width + border.Width(), height + border.Width());
+                                outerBounds.Inflate(border.Width() / 2f, border.Width() / 2f);
                                 rect = outerBounds;
                                 break;
                         }

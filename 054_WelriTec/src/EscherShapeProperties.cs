@@ -1,7 +1,7 @@
 #nullable disable
 using WelriTec.Core.DataStreamParser.Escher;
 
-internal class EscherShapeProperties : EscherRecordBase2
+internal partial class EscherShapeProperties : EscherRecordBase2
 {
     [System.Runtime.CompilerServices.SpecialName]
     internal bool Flag0()
@@ -216,13 +216,13 @@ internal class EscherShapeProperties : EscherRecordBase2
     {
     }
 
-    protected override void ReadData(System.IO.Stream stream)
+    protected override void ReadContent(System.IO.Stream stream)
     {
         cmw = BinaryIoHelper.ReadInt32(stream);
         cmx = BinaryIoHelper.ReadInt32(stream);
     }
 
-    protected override void WriteData(System.IO.Stream stream)
+    protected override void WriteContent(System.IO.Stream stream)
     {
         BinaryIoHelper.WriteInt32(stream, cmw);
         BinaryIoHelper.WriteInt32(stream, cmx);

@@ -891,7 +891,7 @@ internal partial class PictureShape3 : GroupShape2
 		ImageFormat imageFormat = blipRecord.GetBlipRecord().hsb();
 		if (blipRecord is BlipShape)
 		{
-			(blipRecord as BlipShape).__n5feceb66ffc86f38d952786c(document.Images.oto(blipRecord.GetBlipRecord().hrm, true));
+			(blipRecord as BlipShape).SetBlipRecord(document.Images.oto(blipRecord.GetBlipRecord().hrm, true));
 		}
 		else
 		{

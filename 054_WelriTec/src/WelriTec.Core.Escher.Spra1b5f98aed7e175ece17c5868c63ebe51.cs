@@ -16,7 +16,7 @@ internal class BlipShape : EscherBlipRecord
     private byte filter;
     private BlipImage blipImage;
 
-    internal override WelriTec.Fields.Shape.PresetTexture __n5feceb66ffc86f38d952786c() { return WelriTec.Fields.Shape.PresetTexture.Custom; }
+    internal override WelriTec.Fields.Shape.PresetTexture GetPresetTexture() { return WelriTec.Fields.Shape.PresetTexture.Custom; }
 
     internal CompressionMethod Compression() { return CompressionMethod.msocompressionZip; }
 
@@ -27,7 +27,7 @@ internal class BlipShape : EscherBlipRecord
         return this.blipImage.hrw();
     }
 
-    internal override void __n5feceb66ffc86f38d952786c(byte[] data)
+    internal override void SetPictureData(byte[] data)
     {
         this.blipImage = this.ownerDocument.Images.oto(data, false);
         if (this.blipImage != null)
@@ -41,9 +41,9 @@ internal class BlipShape : EscherBlipRecord
 
     internal override BlipImage GetBlipRecord() { return this.blipImage; }
 
-    internal override void __n5feceb66ffc86f38d952786c(BlipImage image) { this.blipImage = image; }
+    internal override void SetBlipRecord(BlipImage image) { this.blipImage = image; }
 
-    protected override void __n5feceb66ffc86f38d952786c(Stream stream)
+    protected override void WriteContent(Stream stream)
     {
         byte[] tmp = null;
         Guid guid = this.GetPrimaryGuid();
@@ -125,7 +125,7 @@ internal class BlipShape : EscherBlipRecord
         clone.SetHeader(this.GetHeader().heg());
 
         var primaryGuid = this.GetPrimaryGuid();
-        clone.__n5feceb66ffc86f38d952786c(new Guid(primaryGuid.ToByteArray()));
+        clone.SetPrimaryGuid(new Guid(primaryGuid.ToByteArray()));
 
         var secondaryGuid = this.GetSecondaryGuid();
         clone.SetSecondaryGuid(new Guid(secondaryGuid.ToByteArray()));
@@ -147,7 +147,7 @@ internal class BlipShape : EscherBlipRecord
         {
             this.GetHeader().hec(MSOFBT.msofbtBlipEMF);
             this.GetHeader().heb(980);
-            this.__n5feceb66ffc86f38d952786c(System.Guid.NewGuid());
+            this.SetPrimaryGuid(System.Guid.NewGuid());
             // A new picture uses the same GUID for both slots.
             this.SetSecondaryGuid(this.GetPrimaryGuid());
             this.blipImage = image;
@@ -385,7 +385,7 @@ internal class GroupShape2 : EscherRecordBase2
         this.children.abxk(stream, this.GetHeader().hed());
     }
 
-    protected override void WriteContent2(Stream stream)
+    protected override void WriteContent(Stream stream)
     {
         this.children.abxk(stream);
     }

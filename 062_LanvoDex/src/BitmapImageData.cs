@@ -6,7 +6,7 @@ internal class BitmapImageData : MetafileData
     {
     }
 
-    protected override RenderElement CreateRecord()
+    protected override sprᯩ CreateRecord()
     {
         return new ImageElement(new PointF(0f, 0f), GetSize(), Bytes);
     }

@@ -32,7 +32,7 @@ internal class ChartSeriesRenderer : ChartPlotter
 
     private void PlotStandard(IChartPlane plane, ChartContext2 context)
     {
-        foreach (ChartModel series in areaGroup.Series())
+        foreach (ChartModel series in areaGroup.GetSeriesList())
         {
             PointF[] points = plane.PointsFor(series);
             PathShape area = CreateArea(points, plane, context, series);
@@ -56,14 +56,14 @@ internal class ChartSeriesRenderer : ChartPlotter
 
     private void PlotStacked(IChartPlane plane, ChartContext2 context)
     {
-        float[] previous = new float[areaGroup.PointCount()];
+        float[] previous = new float[areaGroup.GetMaxPointCount()];
         Stack areas = new Stack();
 
-        foreach (ChartModel series in areaGroup.Series())
+        foreach (ChartModel series in areaGroup.GetSeriesList())
         {
-            PointF[] top = new PointF[areaGroup.PointCount()];
-            PointF[] labelPoints = new PointF[areaGroup.PointCount()];
-            for (int i = 0; i < areaGroup.PointCount(); i++)
+            PointF[] top = new PointF[areaGroup.GetMaxPointCount()];
+            PointF[] labelPoints = new PointF[areaGroup.GetMaxPointCount()];
+            for (int i = 0; i < areaGroup.GetMaxPointCount(); i++)
             {
                 float x = series.PrimarySeries().GetPoint(i).Value();
                 float y = series.SecondarySeries().GetPoint(i).Value();

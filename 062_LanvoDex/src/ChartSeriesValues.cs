@@ -90,7 +90,7 @@ internal class ChartSeriesValues
 		foreach (DictionaryEntry entry in entries)
 		{
 			NumericDataValue numericValue = (NumericDataValue)entry.Value;
-			converted[entry.Key] = (object)new StringDataValue(numericValue.Index(), numericValue.Text());
+			converted[entry.Key] = (object)new StringDataValue(numericValue.Index, numericValue.Text());
 		}
 		entries = converted;
 	}

@@ -88,10 +88,10 @@ internal partial class CropMargins
     public override int GetHashCode()
     {
         return (
-            (sprᩗ.ᜀ(left) >> 1) ^
-            (sprᩗ.ᜀ(right) << 3) ^
-            (sprᩗ.ᜀ(top) << 1) ^
-            (sprᩗ.ᜀ(bottom) >> 3));
+            (HashMath.HashDouble(left) >> 1) ^
+            (HashMath.HashDouble(right) << 3) ^
+            (HashMath.HashDouble(top) << 1) ^
+            (HashMath.HashDouble(bottom) >> 3));
     }
 
     public static bool IsNullOrZero(
@@ -109,7 +109,7 @@ internal partial class CropMargins
         byte[] data,
         CropMargins margins)
     {
-        var id = mo.ᜀ(data);
+        var id = GuidFactory.FromBytes(data);
         var dataHash = id.GetHashCode();
         int marginsHash;
 

@@ -15,14 +15,14 @@ internal class XmlElementReader
     public XmlElementReader(Stream stream)
     {
         stream.Position = 0L;
-        reader = sprᯆ.ᜀ(stream);
+        reader = XmlHelper.CreateXmlReader(stream);
         reader.XmlResolver = null;
         reader.MoveToContent();
     }
 
     public XmlElementReader(string source, Hashtable context)
     {
-        reader = sprᯆ.ᜀ(source, context);
+        reader = XmlHelper.CreateXmlReaderWithNamespaces(source, context);
         reader.MoveToContent();
     }
 
@@ -48,12 +48,12 @@ internal class XmlElementReader
 
     public int IntValue
     {
-        get { return sprᢉ.ᜐ(Value); }
+        get { return InvariantConvert.ParseRoundedInt(Value); }
     }
 
     public double DoubleValue
     {
-        get { return sprᢉ.ᜏ(Value); }
+        get { return InvariantConvert.ParseDoubleOrZero(Value); }
     }
 
     internal virtual bool BoolValue
@@ -63,7 +63,7 @@ internal class XmlElementReader
 
     public int UnsignedIntValue
     {
-        get { return (int)(sprᢉ.ᜅ(reader.Value) & 0xFFFFFFFFL); }
+        get { return (int)(InvariantConvert.ParseLong(reader.Value) & 0xFFFFFFFFL); }
     }
 
     public string NamespaceUri
@@ -177,7 +177,7 @@ internal class XmlElementReader
         {
             return defaultValue;
         }
-        return sprᢉ.ᜐ(value);
+        return InvariantConvert.ParseRoundedInt(value);
     }
 
     public double GetAttribute(string name, double defaultValue)
@@ -187,7 +187,7 @@ internal class XmlElementReader
         {
             return defaultValue;
         }
-        return sprᢉ.ᜏ(value);
+        return InvariantConvert.ParseDoubleOrZero(value);
     }
 
     public bool GetAttribute(string name, bool defaultValue)
@@ -252,12 +252,12 @@ internal class XmlElementReader
 
     public int ReadStringAsInt()
     {
-        return sprᢉ.ᜐ(ReadString());
+        return InvariantConvert.ParseRoundedInt(ReadString());
     }
 
     public bool ReadStringAsBool()
     {
-        return sprᢉ.ᜂ(ReadString());
+        return InvariantConvert.ParseBool(ReadString());
     }
 
     public string ReadOuterXml()

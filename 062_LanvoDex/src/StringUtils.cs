@@ -1,5 +1,6 @@
 using System;
 using LanvoDex.Actions;
+using LanvoDex.Security.ObjectEncryption;
 
 internal class StringUtils
 {

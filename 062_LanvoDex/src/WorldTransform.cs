@@ -17,7 +17,7 @@ internal class WorldTransform
     {
         get
         {
-            if (TransformMatrix.ᜁ(combinedMatrix, null))
+            if (combinedMatrix == null)
             {
                 combinedMatrix = transform.ᜎ();
                 combinedMatrix.ᜀ(scaleMatrix, MatrixOrder.Append);
@@ -47,7 +47,7 @@ internal class WorldTransform
                 transform = new TransformMatrix();
                 break;
             case GdiTransformMode.LeftMultiply:
-                if (transform.ᜈ())
+                if (transform.IsIdentity())
                 {
                     transform = matrix;
                 }
@@ -82,15 +82,15 @@ internal class WorldTransform
     public WorldTransform Clone()
     {
         var copy = new WorldTransform();
-        if (TransformMatrix.ᜀ(scaleMatrix, null))
+        if (scaleMatrix != null)
         {
             copy.scaleMatrix = scaleMatrix.ᜎ();
         }
-        if (TransformMatrix.ᜀ(transform, null))
+        if (transform != null)
         {
             copy.transform = transform.ᜎ();
         }
-        if (TransformMatrix.ᜀ(combinedMatrix, null))
+        if (combinedMatrix != null)
         {
             copy.combinedMatrix = combinedMatrix.ᜎ();
         }

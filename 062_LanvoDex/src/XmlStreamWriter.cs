@@ -16,7 +16,7 @@ internal class XmlStreamWriter
                 byte[] preamble = encoding.GetPreamble();
                 if (preamble.Length == 0)
                 {
-                    preamble = EncodingUtils.Utf7OptionalChars;
+                    preamble = CodePages.Utf7Characters;
                     stream.Write(preamble, 0, preamble.Length);
                 }
             }
@@ -159,7 +159,7 @@ internal class XmlStreamWriter
             foreach (int codePoint in new CodePointEnumerator(text))
             {
                 if (IsValidXmlChar(codePoint))
-                    buffer.Append(CodePointUtils.FromCodePoint(codePoint));
+                    buffer.Append(CodePoints.FromCodePoint(codePoint));
             }
             return buffer.ToString();
         }
@@ -196,7 +196,7 @@ internal class XmlStreamWriter
                 if (IsValidName(name))
                     continue;
                 if (map == null)
-                    map = CollectionUtils.CreateCaseInsensitiveTable();
+                    map = HashtableFactory.CreateCaseInsensitiveTable();
                 SanitizeName(name, nameBuilder);
                 string baseName = nameBuilder.ToString();
                 string candidate = baseName;
@@ -240,7 +240,7 @@ internal class XmlStreamWriter
                     if (!IsValidNameChar(codePoint, isFirst))
                         part = replacement;
                     else
-                        part = CodePointUtils.FromCodePoint(codePoint);
+                        part = CodePoints.FromCodePoint(codePoint);
                     target.Append(part);
                     isFirst = false;
                 }

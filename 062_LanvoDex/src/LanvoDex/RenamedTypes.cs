@@ -129,11 +129,10 @@ global using Pen2 = global::PenSettings;
 global using PixelFilter = global::ColorFilter;
 global using PlayerState = global::RenderState;
 global using PositionFactory = global::NumberFormatter2;
-global using RandomSource = global::StreamHelper;
 global using SavePdfPrimitiveEventArgs = global::ItemEventArgs;
 global using SpaceElement = global::EmbeddedImage;
 global using StreamUtil = global::BinaryHelper;
-global using StreamUtility = global::StreamHelper;
+global using StreamUtility = global::DataUtilities;
 global using StyleRule = global::StyleContext;
 global using TableBase = global::FontTable;
 // TrueTypeRenderFont (PDFFontViewer.GetRenderTTFont: the face made from the embedded font program, 062 TTFFont:

@@ -7,3 +7,8 @@ global using HyperlinkAnnotation = global::PsHyperlink;
 // colours, reader, size); 015 MetafileBrush) of the static image file helper 062 ImageFormatHelper, which holds those members; 024 ImageLoader.cs
 // (an HTML image source loader: data URI, file or web download, CreateImageData) is another class under the name that no compiled file calls (out).
 global using ImageLoader = global::ImageFormatHelper;
+// LineFormat: the 024 name (062 InternalInterfaces.2 IThemeResolver.GetEffectStyle, the theme's line style) of the DrawingML outline 015 OutlineStyle2
+// (fill, width, compound type, cap, pen alignment, tail end (DashPattern, 024 DashStyle), head end (ArrowStyle, 024 HeadTail); Clone; the pen it
+// creates); 024 LineFormat.cs and its line-end classes CloneableNode.cs (015 PlainElement) and LineEndStyleBase.cs (062 LineEndStyle2) and its
+// no-fill EmptyBrush.cs are out (LanvoDex.D.props).
+global using LineFormat = global::OutlineStyle2;

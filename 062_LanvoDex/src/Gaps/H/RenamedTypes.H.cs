@@ -2,3 +2,7 @@
 // spr᯦: 062 ShapeStyle.ResolveFormat's and SeriesStyle.Fill's name (get_Shadow().GetCell(element), an IndexedElement cell) of the
 // style entry 024 StyleEntry; 024 spr_.44.cs, a cartesian chart plane under that name (the built plane is 015 CartesianPlaneRenderer.9), is out (LanvoDex.D.props).
 global using spr᯦ = global::StyleEntry;
+// QuadraticBezier: the one built namer, 062 PathRasterizer, adds it to a path figure (PathFigure2 = 015 PathBuilder4, whose children are
+// 015 path elements) as a quadratic curve from (start, control, end): the 015 element QuadrilateralShape(start, control, end), the curve raised to
+// cubic (CubicBezier3), as PathRasterizer's Polyline is 015 PointListElement. 024 QuadraticBezier.cs, a curve-math segment on CurveSegment2 (held nowhere), is out (LanvoDex.D.props).
+global using QuadraticBezier = global::QuadrilateralShape;

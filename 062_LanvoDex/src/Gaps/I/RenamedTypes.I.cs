@@ -39,3 +39,6 @@ global using ShapeElement = global::PathGeometry2;
 // sprὊ: GlyphRun's name (ToDrawingFontStyle(face style), ToColor(stroke/fill paint, opacity)) of the view layer's static converter
 // 062 RenderConverter (ToDrawingFontStyle(FontStyle), ToColor(IByteProperty, double)).
 global using sprὊ = global::RenderConverter;
+// GuidHasher: 024 GuidFactory's name (new GuidHasher().ComputeHash(bytes, index, count), its 16 bytes made into a Guid: the name-based
+// id CropMargins.ComputeHash keys cropped images by) of the framework's MD5 hash, the one 16-byte digest.
+global using GuidHasher = System.Security.Cryptography.MD5CryptoServiceProvider;

@@ -17,3 +17,8 @@ global using sprἙ = global::RenderLayer;
 // (FontRegistry = PdfFontCache, itself a FontFactory).
 global using sprᵽ = global::FontFactory;
 global using sprḆ = global::PdfFontCache;
+// sprṥ: 062 EncryptedPayloadHeader's shrouded-key decryptor, made with the same arguments as PfxCertificateReader's PbeCipher.
+global using sprṥ = global::PbeCipher;
+// SignerText: the signing-options text 062 SignatureUtilities.SignedData.Sign passes through; the 015 copy of that class
+// (SignatureStructures.2.cs) names the same parameter TextHolder (015 TextHolder.cs, a string holder).
+global using SignerText = global::TextHolder;

@@ -186,7 +186,7 @@ namespace LanvoDex.HtmlConverter.Natives
         private int message;
         private bool handled;
         private uint wParam;
-        private point pt;
+        private System.Drawing.Point pt;
         private uint time;
         private uint lPrivate;
     }

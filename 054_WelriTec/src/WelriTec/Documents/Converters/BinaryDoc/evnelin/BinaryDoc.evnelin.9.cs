@@ -24,11 +24,11 @@ namespace WelriTec.Documents.Converters.BinaryDoc.evnelin
 		{
 			GetHeader().hec(WelriTec.Core.Escher.MSOFBT.msofbtClientTextbox);
 		}
-		protected override void LoadData(System.IO.Stream stream)
+		protected override void ReadContent(System.IO.Stream stream)
 		{
 			ytg = BinaryIoHelper.ReadInt32(stream);
 		}
-		protected override void SaveData(System.IO.Stream stream)
+		protected override void WriteContent(System.IO.Stream stream)
 		{
 			BinaryIoHelper.WriteInt32(stream, ytg);
 		}

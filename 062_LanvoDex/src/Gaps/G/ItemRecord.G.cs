@@ -1,0 +1,10 @@
+// The field half of 024 ItemRecord (ItemRecord.2.cs; its other half is held nowhere): the tag its Tag property reads and writes, and the
+// item and child lists Items and Children return (the constructor creates both lists).
+using System.Collections;
+
+internal partial class ItemRecord
+{
+    private short epp;
+    private ArrayList epq;
+    private ArrayList epr;
+}
