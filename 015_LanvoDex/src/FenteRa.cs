@@ -258,32 +258,32 @@ internal class LinearSegment : IRangeChecker {
 	}
 
 	public bool IsInRange(double value) {
-		if (value >= baseStart - RenderDefaults.huh().hun() && value <= baseStart + baseLength + RenderDefaults.huh().hun()) {
+		if (value >= baseStart - SolverSettings.GetInstance().GetDamping() && value <= baseStart + baseLength + SolverSettings.GetInstance().GetDamping()) {
 			return true;
 		}
-		if (!(value <= baseStart + RenderDefaults.huh().hun())) {
+		if (!(value <= baseStart + SolverSettings.GetInstance().GetDamping())) {
 			return false;
 		}
-		return value >= baseStart + baseLength - RenderDefaults.huh().hun();
+		return value >= baseStart + baseLength - SolverSettings.GetInstance().GetDamping();
 	}
 
 	public double Identity(double value) {
 		double num = value + offset;
 		if (currentLength > 0) {
 			if (num > currentStart + currentLength) {
-				num = currentStart + currentLength - RenderDefaults.huh().hum();
+				num = currentStart + currentLength - SolverSettings.GetInstance().GetEpsilon();
 				return num;
 			}
 			if (num < currentStart) {
-				num = currentStart + RenderDefaults.huh().hum();
+				num = currentStart + SolverSettings.GetInstance().GetEpsilon();
 			}
 			return num;
 		}
 		if (num < currentStart + currentLength) {
-			num = currentStart + currentLength + RenderDefaults.huh().hum();
+			num = currentStart + currentLength + SolverSettings.GetInstance().GetEpsilon();
 		}
 		if (num > currentStart) {
-			num = currentStart - RenderDefaults.huh().hum();
+			num = currentStart - SolverSettings.GetInstance().GetEpsilon();
 		}
 		return num;
 	}
@@ -339,32 +339,32 @@ internal class SecondaryLinearSegment : IRangeChecker {
 	}
 
 	public bool IsInRange(double value) {
-		if (value >= baseStart - RenderDefaults.huh().hun() && value <= baseStart + baseLength + RenderDefaults.huh().hun()) {
+		if (value >= baseStart - SolverSettings.GetInstance().GetDamping() && value <= baseStart + baseLength + SolverSettings.GetInstance().GetDamping()) {
 			return true;
 		}
-		if (!(value <= baseStart + RenderDefaults.huh().hun())) {
+		if (!(value <= baseStart + SolverSettings.GetInstance().GetDamping())) {
 			return false;
 		}
-		return value >= baseStart + baseLength - RenderDefaults.huh().hun();
+		return value >= baseStart + baseLength - SolverSettings.GetInstance().GetDamping();
 	}
 
 	public double Identity(double value) {
 		double num = value + offset;
 		if (currentLength > 0) {
 			if (num > currentStart + currentLength) {
-				num = currentStart + currentLength - RenderDefaults.huh().hum();
+				num = currentStart + currentLength - SolverSettings.GetInstance().GetEpsilon();
 				return num;
 			}
 			if (num < currentStart) {
-				num = currentStart + RenderDefaults.huh().hum();
+				num = currentStart + SolverSettings.GetInstance().GetEpsilon();
 			}
 			return num;
 		}
 		if (num < currentStart + currentLength) {
-			num = currentStart + currentLength + RenderDefaults.huh().hum();
+			num = currentStart + currentLength + SolverSettings.GetInstance().GetEpsilon();
 		}
 		if (num > currentStart) {
-			num = currentStart - RenderDefaults.huh().hum();
+			num = currentStart - SolverSettings.GetInstance().GetEpsilon();
 		}
 		return num;
 	}
@@ -389,7 +389,9 @@ internal partial class Type1FontData {
 
 	private int flags;
 
+#if LANVODEX_015_UNNAMED_COPIES // the Type 1 /Metrics entry: FontDictionary held nowhere in this sense; nothing built reads or writes it (S19 LX1c)
 	private FontDictionary dictionary;
+#endif
 
 	private double weight;
 
@@ -405,7 +407,9 @@ internal partial class Type1FontData {
 		legacyEncoding = new NamedActionTable2();
 		transformMatrix = new NumericArrayHolder();
 		hintTable = new CoefficientSet();
+#if LANVODEX_015_UNNAMED_COPIES // the Type 1 /Metrics entry: FontDictionary held nowhere in this sense; nothing built reads or writes it (S19 LX1c)
 		dictionary = new FontDictionary();
+#endif
 		privateDict = new PrivateDictionary();
 		streamSource = new CharsetTable();
 		NumericArrayHolder matrix = transformMatrix;
@@ -496,6 +500,7 @@ internal partial class Type1FontData {
 		flags = value;
 	}
 
+#if LANVODEX_015_UNNAMED_COPIES // the Type 1 /Metrics entry: FontDictionary held nowhere in this sense; nothing built reads or writes it (S19 LX1c)
 	public FontDictionary GetDictionary() {
 		return dictionary;
 	}
@@ -503,6 +508,7 @@ internal partial class Type1FontData {
 	public void SetDictionary(FontDictionary value) {
 		dictionary = value;
 	}
+#endif
 
 	public double GetWeight() {
 		return weight;

@@ -73,7 +73,7 @@ internal class PdfTokenizer2
         }
         if (c == '\uFFFF')
         {
-            types = TokenType.End;
+            types = TokenType.Eof;
             return types;
         }
         Advance();

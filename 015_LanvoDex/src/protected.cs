@@ -220,11 +220,13 @@ internal struct DeviceInfoBlock
 	public short Extra7;
 	public short Extra8;
 }
+#if LANVODEX_015_UNNAMED_COPIES // IFontResolver: named by no compiled file (062 InternalInterfaces.2 ILayoutFactory, its one other namer, is under #if), on types held nowhere (PaintBase) (S19 LX2c)
 internal interface IFontResolver
 {
 	PaintBase ResolveFont(XmlElementReader reader);
 	PaintBase ResolveFallbackFont(XmlElementReader reader);
 }
+#endif
 #if LANVODEX_015_UNNAMED_COPIES // RasterState: named by no compiled file, on types held nowhere (S18 LXD4)
 internal struct RasterState
 {
@@ -425,10 +427,12 @@ internal interface IFlagged2
 	void SetEnabledName(string name);
 	void SetActiveName(string name);
 }
+#if LANVODEX_015_UNNAMED_COPIES // IPathResolver: named by no compiled file, on types held nowhere (spr417) (S19 LX2c)
 internal interface IPathResolver
 {
 	spr417 Resolve(string path);
 }
+#endif
 internal struct TextPositionInfo
 {
 	public BoundsHelper Bounds;
@@ -477,11 +481,13 @@ internal interface INamedProvider : IProviderAccessor
 {
 	string Name { get; }
 }
+#if LANVODEX_015_UNNAMED_COPIES // IndexedEntry: named by no compiled file (015 EmfRecordPlayer.2.2, its one namer, is not built), on types held nowhere (spr911) (S19 LX2c)
 internal struct IndexedEntry
 {
 	public int Index;
 	public spr911 Entry;
 }
+#endif
 #if LANVODEX_015_UNNAMED_COPIES // IBoxProvider: named by no compiled file, on types held nowhere (S18 LXB)
 internal interface IBoxProvider
 {

@@ -488,7 +488,7 @@ internal partial class PathBuilder7 : Graphics2
 /// <summary>
 /// Describes the color space and flags of a layer.
 /// </summary>
-internal class LayerStyle : IColorSpaceProvider
+internal partial class LayerStyle : IColorSpaceProvider
 {
     #region Fields
 

@@ -114,18 +114,18 @@ internal class SampledRange : IRangeChecker
     {
       double first = this.values[index];
       double second = this.values[index + 1];
-      if (value >= first - RenderDefaults.huh().huo() && value <= second + RenderDefaults.huh().huo())
+      if (value >= first - SolverSettings.GetInstance().GetRatio() && value <= second + SolverSettings.GetInstance().GetRatio())
         return true;
-      if (value <= first + RenderDefaults.huh().huo() && value >= second - RenderDefaults.huh().huo())
+      if (value <= first + SolverSettings.GetInstance().GetRatio() && value >= second - SolverSettings.GetInstance().GetRatio())
         return true;
     }
     for (int index = 0; index < this.weights.Length; index += 2)
     {
       double first = this.weights[index];
       double second = this.weights[index + 1];
-      if (value >= first - RenderDefaults.huh().huo() && value <= second + RenderDefaults.huh().huo())
+      if (value >= first - SolverSettings.GetInstance().GetRatio() && value <= second + SolverSettings.GetInstance().GetRatio())
         return true;
-      if (value <= first + RenderDefaults.huh().huo() && value >= second - RenderDefaults.huh().huo())
+      if (value <= first + SolverSettings.GetInstance().GetRatio() && value >= second - SolverSettings.GetInstance().GetRatio())
         return true;
     }
     return false;

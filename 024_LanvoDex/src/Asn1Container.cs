@@ -24,7 +24,7 @@ internal sealed class Asn1Container
     /// </summary>
     public Asn1Container(Asn1Element obj)
     {
-        byte tag = obj.GetTag();
+        byte tag = obj.GetTagByte();
         switch (tag)
         {
             case 1:

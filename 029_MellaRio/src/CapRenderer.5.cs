@@ -96,7 +96,7 @@ internal partial struct CapRenderer
 				return new RectangleF(x, y, 12f * lineWidth, bounds.Height + 5f * lineWidth * capFactor);
 			}
 			return new RectangleF(x, y, bounds.Width + 2f * (5f * lineWidth), bounds.Height + 2f * (5f * lineWidth));
-		case StateKind.Arrow:
+		case StateKind.Open:
 			if (bounds.Height <= lineWidth)
 			{
 				return new RectangleF(x, y, bounds.Width + lineWidth / 2f + 1f, 12f * lineWidth);

@@ -136,13 +136,13 @@ internal partial struct CapRenderer
 
 	private static void ApplyLineCaps(Pen pen, ShapeStyle2 style)
 	{
-		if (style.Fill != StateKind.None)
+		if (style.Fill() != StateKind.None)
 		{
 			// The start arrow takes its width and length from Border and Style, and the end arrow
 			// takes them from Frame and Shadow.
 			ApplyCap(pen, style.Fill(), style.Border(), style.Style(), true, style);
 		}
-		if (style.Highlight != StateKind.None)
+		if (style.Highlight() != StateKind.None)
 		{
 			ApplyCap(pen, style.Highlight(), style.Frame(), style.Shadow(), false, style);
 		}

@@ -202,6 +202,10 @@ class DirtyTracker
         this.isDirty = true;
     }
 }
+// NameRecordCollection left out: another rendering of the defined-name list NamedRangeCollection (NamedRangeCollection.cs,
+// the one WorkbookContext holds) over Workbook2 and NameRecord; NameRecordCollection is an alias of NamedRangeCollection
+// (Gaps/NamedRangeCollection.MR3.cs).
+#if MELLARIO_NAMERECORDCOLLECTION_COPY
 partial class NameRecordCollection: System.Collections.CollectionBase
 {
     private Workbook2 workbook;
@@ -468,3 +472,4 @@ partial class NameRecordCollection: System.Collections.CollectionBase
         this.nameTable[a_1] = aObject;
     }
 }
+#endif

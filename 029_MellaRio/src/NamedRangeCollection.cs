@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class NamedRangeCollection : System.Collections.CollectionBase
+internal partial class NamedRangeCollection : System.Collections.CollectionBase
 {
 	private WorkbookContext workbook;
 

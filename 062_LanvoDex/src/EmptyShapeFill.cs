@@ -14,7 +14,7 @@ internal class EmptyShapeFill : sprᷧ, IPaintSink
 		return new EmptyShapeFill();
 	}
 
-	public override ArgbColor GetEffectList(ChartElement A_0)
+	public override ArgbColor GetColor(ChartElement A_0)
 	{
 		return ArgbColor.PredefinedColor142;
 	}

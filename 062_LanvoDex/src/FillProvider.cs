@@ -22,7 +22,7 @@ internal class DefaultStyleProvider : FillProvider, IPaintSink
     /// </summary>
     public override PsBrush GetBrush(ChartElement A_0)
     {
-        FillProvider fill = A_0.Context.GetFill(A_0);
+        FillProvider fill = A_0.Context.ResolveBrush(A_0);
         return fill.GetBrush(A_0);
     }
 
@@ -45,7 +45,7 @@ internal class DefaultStyleProvider : FillProvider, IPaintSink
 
     public override ArgbColor GetColor(ChartElement A_0)
     {
-        FillProvider fill = A_0.Context.GetFill(A_0);
+        FillProvider fill = A_0.Context.ResolveBrush(A_0);
         return fill.GetColor(A_0);
     }
 }

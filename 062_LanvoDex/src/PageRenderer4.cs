@@ -315,7 +315,7 @@ internal class PageRenderer4 : RenderLayer, System.IDisposable
 		}
 	}
 
-	protected override void ReadNext(ContentNode A_0, out PathGeometry A_1)
+	protected override void ReadNext(IGlyphNode A_0, out PathGeometry A_1)
 	{
 		GlyphRun run = A_0 as GlyphRun;
 		run.Children();
@@ -374,7 +374,7 @@ internal class PageRenderer4 : RenderLayer, System.IDisposable
 		}
 	}
 
-	private void BuildText(ContentNode A_0, out PathGeometry A_1)
+	private void BuildText(IGlyphNode A_0, out PathGeometry A_1)
 	{
 		A_1 = null;
 		GlyphRun run = A_0 as GlyphRun;

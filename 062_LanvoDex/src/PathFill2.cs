@@ -142,17 +142,17 @@ internal class PathFill2
 	}
 
 	/// <summary>
-	/// Darken modes clamp with 0.6 or 0.8, lighten modes scale with 0.6 or 0.8; the Less variants
+	/// Darken modes dim (shade) with 0.6 or 0.8, lighten modes tint with 0.6 or 0.8; the Less variants
 	/// use 0.8. None and Norm give no transform, and any other value throws.
 	/// </summary>
-	private ColorTransform CreateColorTransform()
+	private ColorModifier CreateColorTransform()
 	{
 		switch (this.FillMode())
 		{
 		case DmlPathFillMode.Darken:
-			return new ClampOperation(ScaledValue.FromValue(0.6));
+			return new BrightnessFilter2(ScaledValue.FromValue(0.6));
 		case DmlPathFillMode.DarkenLess:
-			return new ClampOperation(ScaledValue.FromValue(0.8));
+			return new BrightnessFilter2(ScaledValue.FromValue(0.8));
 		case DmlPathFillMode.Lighten:
 			return new ScaleTransformer(ScaledValue.FromValue(0.6));
 		case DmlPathFillMode.LightenLess:
@@ -171,7 +171,7 @@ internal class PathFill2
 		{
 			return null;
 		}
-		ColorTransform transform = this.CreateColorTransform();
+		ColorModifier transform = this.CreateColorTransform();
 		return context.Draw(transform, path);
 	}
 

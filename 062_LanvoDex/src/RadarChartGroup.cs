@@ -16,7 +16,7 @@ internal class RadarChartGroup : ChartGroup, IChartAxisPair
 
     public ChartAxis AxisX
     {
-        get { return PlotArea().GetAxis((int)GetAttributes().GetValue(DmlChartAttrs.AxIdX)); }
+        get { return GetAxes().GetAxis((int)GetAttributes().GetValue(DmlChartAttrs.AxIdX)); }
     }
 
     ChartAxis IChartAxisPair.Leading()
@@ -26,7 +26,7 @@ internal class RadarChartGroup : ChartGroup, IChartAxisPair
 
     public ChartAxis AxisY
     {
-        get { return PlotArea().GetAxis((int)GetAttributes().GetValue(DmlChartAttrs.AxIdY)); }
+        get { return GetAxes().GetAxis((int)GetAttributes().GetValue(DmlChartAttrs.AxIdY)); }
     }
 
     ChartAxis IChartAxisPair.Trailing()

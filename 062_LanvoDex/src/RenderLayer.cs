@@ -34,7 +34,7 @@ internal abstract class RenderLayer : IDisposableStream
 
     protected abstract void DrawFilledPath(IArcBuilder pen, PathGeometry path);
 
-    protected abstract void ReadNext(ContentNode node, out PathGeometry path);
+    protected abstract void ReadNext(IGlyphNode node, out PathGeometry path);
 
     public abstract void SetTextPosition(float x, float y);
 
@@ -466,7 +466,7 @@ internal abstract class RenderLayer : IDisposableStream
     {
     }
 
-    public void DrawPage(ContentNode node)
+    public void DrawPage(IGlyphNode node)
     {
         ReadNext(node, out PathGeometry path);
         if ((int)Filter().Tag() >= 4 && !(path == null) && !path.IsEmpty())

@@ -1,6 +1,7 @@
 // The border of a ShapeNode is a ShapeStyle2 (the line settings of ShapeStyle5, ShapeNode's other rendering: no-line
 // flag, width, colour, head and tail arrows), under the names the shape painters call: apvf()/GetLine() the line,
-// afuo() no line, afuv() width, afuw()/afuz() head/tail arrow kind and afup/afus their setters. The arrow kinds
+// afuo() no line, afuv() width, afur()/GetColor() colour, afuw()/afuz() (GetStartCap/GetEndCap) head/tail arrow kind
+// and afup/afus (SetStartCap/SetEndCap) their setters. The arrow kinds
 // (StateKind, PaintSource) are the line-end table ArrowHead (MellaRio.Wpf.32.cs).
 global using StateKind = global::ArrowHead;
 global using PaintSource = global::ArrowHead;
@@ -23,6 +24,19 @@ internal partial class ShapeStyle2
     internal void afup(ArrowHead value) => Fill(value);
 
     internal void afus(ArrowHead value) => Highlight(value);
+
+    // The line colour, as the preset renderers pass it next to the width.
+    internal System.Drawing.Color afur() => ForeColor;
+
+    internal System.Drawing.Color GetColor() => ForeColor;
+
+    internal ArrowHead GetStartCap() => Fill();
+
+    internal void SetStartCap(ArrowHead value) => Fill(value);
+
+    internal ArrowHead GetEndCap() => Highlight();
+
+    internal void SetEndCap(ArrowHead value) => Highlight(value);
 }
 
 internal partial class ShapeNode

@@ -1,8 +1,13 @@
-// Rest of Workbook2 (src/Workbook2.cs), written from its callers (Excel_Undo, SheetDataWriter.16): the workbook's
-// defined names under the name they call, the sheet list's NamedRangeCollection (Count, GetAt, Find).
+// Rest of Workbook2 (src/Workbook2.cs), written from its callers (Excel_Undo, SheetDataWriter.16, the formula encoders):
+// the workbook's defined names under the names they call (GetNames, rdc), the sheet list's NamedRangeCollection (Count, GetAt, Find).
 internal partial class Workbook2
 {
     internal NamedRangeCollection GetNames()
+    {
+        return sheets.GetNamedRanges();
+    }
+
+    internal NamedRangeCollection rdc()
     {
         return sheets.GetNamedRanges();
     }

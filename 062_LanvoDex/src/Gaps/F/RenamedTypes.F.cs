@@ -15,3 +15,5 @@ global using WarningSink = global::IWarningSink;
 global using MetafileBrush = global::GdiBrushObject;
 // RectRegion2: 015 PageRenderer's and CanvasSnapshot's name of the EMF+ clip region (ctor(bounds), Reset, Combine(Region, CombineMode), Translate, Clone, GetClipRegion) that 015 names RectangleRegion (S19 LX2b).
 global using RectRegion2 = global::RectangleRegion;
+// CollectionBase2: 015's name (XmlContentWriter.ToDictionary(names); 015 ObjectSet/SortedObjectSet/ReadOnlyKeyCollection, KeyHelper.WrapDictionary) of the set of names 062 names IEnumerableWrapper (062 ObjectSet/SortedObjectSet implement it, CollectionHelper.Wrap makes it; 062 XmlStreamWriter.CreateUniqueNameMap takes it) (S19 LX2c).
+global using CollectionBase2 = global::IEnumerableWrapper;

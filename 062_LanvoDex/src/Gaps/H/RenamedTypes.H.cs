@@ -6,3 +6,7 @@ global using spr᯦ = global::StyleEntry;
 // 015 path elements) as a quadratic curve from (start, control, end): the 015 element QuadrilateralShape(start, control, end), the curve raised to
 // cubic (CubicBezier3), as PathRasterizer's Polyline is 015 PointListElement. 024 QuadraticBezier.cs, a curve-math segment on CurveSegment2 (held nowhere), is out (LanvoDex.D.props).
 global using QuadraticBezier = global::QuadrilateralShape;
+// ShapeGroup2: the page's shape group the metafile page player returns (024 EmfPagePlayer.NextItem, 024 PdfToImageConverter: player.ᜀ(size, false),
+// then PageSizeItem.Add3(shapes)); its readable twin 024 PageRasterizer takes the same step as PageRenderer3.Render(size, false) -> LayoutElement2,
+// PageSizeItem.Add3(element). 024 ShapeGroup2.cs, a format-writer group on FormatVisitorBase (held nowhere), is out (LanvoDex.D.props).
+global using ShapeGroup2 = global::LayoutElement2;
