@@ -385,8 +385,8 @@ internal class EmfPlusRecordReader2
 
 		PathGeometry2 boundary = ReadBoundary(brushDataFilter);
 		PathGradientBrush2 brush = new PathGradientBrush2(boundary, boundryCeneterPoin);
-		brush.Points(surroundingColors);
-		brush.Anchor(centerColor);
+		brush.SurroundColors = surroundingColors;
+		brush.CenterColor = centerColor;
 		ReadBlendData(brushDataFilter, brush);
 
 		if ((brushDataFilter & 0x40) != 0)//FocusScales
@@ -449,21 +449,21 @@ internal class EmfPlusRecordReader2
 		}
 	}
 
-	private PsPen[] ReadPresetColors()
+	private MeasuredValue[] ReadPresetColors()
 	{
 		int count = ReadCount(8);
-		PsPen[] stops = new PsPen[count];
+		MeasuredValue[] stops = new MeasuredValue[count];
 		for (int i = 0; i < count; i++)
 		{
-			stops[i] = new PsPen();
+			stops[i] = new MeasuredValue();
 		}
 		for (int i = 0; i < count; i++)
 		{
-			stops[i].SetStrokeWidth(_reader.ReadSingle());
+			stops[i].Amount = _reader.ReadSingle();
 		}
 		for (int i = 0; i < count; i++)
 		{
-			stops[i].SetStrokeColor(_reader.ReadArgbColor());
+			stops[i].Unit = _reader.ReadArgbColor();
 		}
 		return stops;
 	}

@@ -49,12 +49,12 @@ internal class FillPathBatch
                 num = (int)(A_1 * 255f);
                 if (text3 != null)
                 {
-                    PsPen[] array = text3.get_Stops();
+                    MeasuredValue[] array = text3.Stops;
                     for (int j = 0; j < array.Length; j++)
                     {
-                        PsPen text4 = array[j];
-                        ArgbColor text5 = text4.StrokeColor();
-                        text4.SetStrokeColor(ArgbColor.FromArgb(num, text5.Red, text5.Green, text5.Blue));
+                        MeasuredValue text4 = array[j];
+                        ArgbColor text5 = text4.Unit;
+                        text4.Unit = ArgbColor.FromArgb(num, text5.Red, text5.Green, text5.Blue);
                     }
                 }
                 else

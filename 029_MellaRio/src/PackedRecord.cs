@@ -133,7 +133,7 @@ internal partial class PackedRecord
             case ValueKind.Number:
                 return BitConverter.ToDouble(Data, offset + position);
             case ValueKind.String:
-                return ArrayWriter.ReadString(Data, offset + position);
+                return StringCodec.ReadPrefixedString(Data, offset + position);
             case ValueKind.Error:
                 return FromNibble((byte)((Data[offset] & 240) >> 4));
             case ValueKind.Boolean:
@@ -404,7 +404,7 @@ internal partial class PackedRecord
                 string text = (string)value;
                 Array.Copy(BitConverter.GetBytes(text.Length), 0, Data, position + offset, 2);
                 offset += 2;
-                byte[] bytes = NameValidator.GetStringBytes(text);
+                byte[] bytes = StringCodec.GetCompactBytes(text);
                 if (bytes == null)
                 {
                     return;
@@ -518,7 +518,7 @@ internal partial class PackedRecord
                 break;
             case ValueKind.String:
             {
-                byte[] bytes = NameValidator.GetStringBytes((string)value);
+                byte[] bytes = StringCodec.GetCompactBytes((string)value);
                 size += 3;
                 if (bytes != null)
                 {

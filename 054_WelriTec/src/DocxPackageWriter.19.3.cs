@@ -258,9 +258,9 @@ internal partial class DocxPackageWriter : IDisposable
         this.writer.vct();
 
         if (isEndnote)
-            this.adis.afjq(WelriTec.Collections.ColumnCollection.b("˒˙˕", 15), stream, false, FileAttributes.Archive);
+            this.archive.AddEntry(WelriTec.Collections.ColumnCollection.b("˒˙˕", 15), stream, false, FileAttributes.Archive);
         else
-            this.adis.afjq(WelriTec.Collections.ColumnCollection.b("˒˙˕", 15), stream, false, FileAttributes.Archive);
+            this.archive.AddEntry(WelriTec.Collections.ColumnCollection.b("˒˙˕", 15), stream, false, FileAttributes.Archive);
     }
 
     private void WriteNoteStreams(bool isEndnote)

@@ -12,8 +12,8 @@ internal partial class DocxPackageWriter : IDisposable
 
     public DocxPackageWriter()
     {
-        adis = new PackageArchive();
-        adis.afjk(CompressionLevel.Normal);
+        archive = new ZipArchive();
+        archive.Level = CompressionLevel.Normal;
     }
 
     /// <summary>
@@ -22,11 +22,11 @@ internal partial class DocxPackageWriter : IDisposable
     /// </summary>
     public void Dispose()
     {
-        if (adis != null)
+        if (archive != null)
         {
-            adis.afjt();
-            adis.Dispose();
-            adis = null;
+            archive.ReleaseEntries();
+            archive.Dispose();
+            archive = null;
         }
 
         if (levelNames != null)
@@ -318,7 +318,7 @@ internal partial class DocxPackageWriter : IDisposable
         if (Document.IsEncrypted)
         {
             MemoryStream cloneStream = new MemoryStream();
-            this.adis.afjk(cloneStream, false);
+            this.archive.WriteStream(cloneStream, false);
             IPackage session = Document.bao();
             // The session is disposed even when encryption or output throws, so its resources are
             // not held after a failed save.
@@ -340,12 +340,12 @@ internal partial class DocxPackageWriter : IDisposable
         }
         else
         {
-            this.adis.afjk(OutputStream, false);
+            this.archive.WriteStream(OutputStream, false);
         }
     }
 
     /// <summary>
-    /// Writes every part into the archive held in adis; nothing reaches the output until
+    /// Writes every part into the archive field; nothing reaches the output until
     /// SavePackage at the end and the archive is flushed by the caller.
     /// </summary>
     private void WriteDocumentParts(Document doc)

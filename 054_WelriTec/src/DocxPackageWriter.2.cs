@@ -14,10 +14,10 @@ internal partial class DocxPackageWriter : IDisposable
         doc.DocxNameSpace.SetTargetNamespace(false);
         WriteParts(doc);
         List<DocumentPart> AllPackagePart = new List<DocumentPart>();
-        if (packageWriter != null)
+        if (archive != null)
         {
             FolderTree flatOpcDataBuilder = new FolderTree();
-            flatOpcDataBuilder.AddChildren(packageWriter);
+            flatOpcDataBuilder.AddChildren(archive);
             AllPackagePart.AddRange(flatOpcDataBuilder.ListChildItems());
             flatOpcDataBuilder = null;
         }
@@ -81,7 +81,7 @@ internal partial class DocxPackageWriter : IDisposable
         for (int i = 0, l = OtherparrtRelationshipPackagePart.Length; i < l; i++)
         {
             contentType = OtherparrtRelationshipPackagePart[i];
-            packageWriter.AddEntry(contentType, package.Links()[OtherparrtRelationshipPackagePart[i]].GetStream(), false, FileAttributes.Archive);
+            archive.AddEntry(contentType, package.Links()[OtherparrtRelationshipPackagePart[i]].GetStream(), false, FileAttributes.Archive);
         }
 
         contentType = package.GetName();
@@ -97,7 +97,7 @@ internal partial class DocxPackageWriter : IDisposable
         for (int i = 0, l = PackagePartSetSubkeys.Length; i < l; i++)
         {
             string vbaKey = contentType + PackagePartSetSubkeys[i];
-            packageWriter.AddEntry(vbaKey, package.Files()[PackagePartSetSubkeys[i]].GetStream(), false, FileAttributes.Archive);
+            archive.AddEntry(vbaKey, package.Files()[PackagePartSetSubkeys[i]].GetStream(), false, FileAttributes.Archive);
         }
     }
 
@@ -116,7 +116,7 @@ internal partial class DocxPackageWriter : IDisposable
             for (int j = 0, m = OtherparrtRelationshipPackagePart.Length; j < m; j++)
             {
                 string vbaKey = subKey + OtherparrtRelationshipPackagePart[j];
-                packageWriter.AddEntry(vbaKey, partSet[subRelsKey[i]].Links()[OtherparrtRelationshipPackagePart[j]].GetStream(), false, FileAttributes.Archive);
+                archive.AddEntry(vbaKey, partSet[subRelsKey[i]].Links()[OtherparrtRelationshipPackagePart[j]].GetStream(), false, FileAttributes.Archive);
             }
         }
 
@@ -129,7 +129,7 @@ internal partial class DocxPackageWriter : IDisposable
             for (int j = 0, m = PackagePartSetSubkeys.Length; j < m; j++)
             {
                 string vbaKey = subKey + PackagePartSetSubkeys[j];
-                packageWriter.AddEntry(vbaKey, partSet[subRelsKey[i]].Files()[PackagePartSetSubkeys[j]].GetStream(), false, FileAttributes.Archive);
+                archive.AddEntry(vbaKey, partSet[subRelsKey[i]].Files()[PackagePartSetSubkeys[j]].GetStream(), false, FileAttributes.Archive);
             }
         }
 
@@ -209,7 +209,7 @@ internal partial class DocxPackageWriter : IDisposable
         }
         this.writer.WriteEndElement();
         this.writer.Flush();
-        this.packageWriter.AddEntry(BookmarkStart.b("", 1), stream, false, FileAttributes.Archive);
+        this.archive.AddEntry(BookmarkStart.b("", 1), stream, false, FileAttributes.Archive);
         WritePackageFiles(this.GetFontsFolder());
     }
 

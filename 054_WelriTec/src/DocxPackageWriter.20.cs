@@ -75,11 +75,11 @@ internal partial class DocxPackageWriter : System.IDisposable
         this.writer.aezv();
         if (!isEndnote)
         {
-            this.packageWriter.AddEntry(WelriTec.BookmarkStart.b("", 12), (System.IO.Stream)memoryStream, false, System.IO.FileAttributes.Archive);
+            this.archive.AddEntry(WelriTec.BookmarkStart.b("", 12), (System.IO.Stream)memoryStream, false, System.IO.FileAttributes.Archive);
         }
         else
         {
-            this.packageWriter.AddEntry(WelriTec.BookmarkStart.b("", 12), (System.IO.Stream)memoryStream, false, System.IO.FileAttributes.Archive);
+            this.archive.AddEntry(WelriTec.BookmarkStart.b("", 12), (System.IO.Stream)memoryStream, false, System.IO.FileAttributes.Archive);
         }
     }
 

@@ -24,13 +24,13 @@ internal partial class DocxPackageWriter : IDisposable {
       byte[] b = parts[key];
       string text = "media/" + key.Replace("image", string.Empty) + "";
       WriteMediaEntry((Stream)memoryStream, key, "media", text.Replace("media", string.Empty));
-      if (packageWriter.IndexOfEntry(text.Replace("media", "media")) == -1) {
-        packageWriter.AddEntry(text, (Stream)new MemoryStream(b), false, FileAttributes.Archive);
+      if (archive.IndexOfEntry(text.Replace("media", "media")) == -1) {
+        archive.AddEntry(text, (Stream)new MemoryStream(b), false, FileAttributes.Archive);
       }
     }
     writer.aezq();
     writer.aezv();
-    packageWriter.AddEntry("media", (Stream)memoryStream, false, FileAttributes.Archive);
+    archive.AddEntry("media", (Stream)memoryStream, false, FileAttributes.Archive);
   }
 
   private void WriteProperties(Font2 font) {
@@ -224,6 +224,6 @@ internal partial class DocxPackageWriter : IDisposable {
     WriteSections();
     writer.aezq();
     writer.aezv();
-    packageWriter.AddEntry("_rels/.rels", (Stream)memoryStream, false, FileAttributes.Archive);
+    archive.AddEntry("_rels/.rels", (Stream)memoryStream, false, FileAttributes.Archive);
   }
 }

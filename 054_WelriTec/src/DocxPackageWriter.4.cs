@@ -6,7 +6,6 @@ using WelriTec.Documents;
 
 internal partial class DocxPackageWriter : IDisposable
 {
-    private ZipArchive packageWriter;
     private bool hasBodyParts;
     private Dictionary<string, Dictionary<string, ImageData2>> imageRecords;
     private Dictionary<HeaderFooterType, Dictionary<string, HeaderFooter>> headerFooters;
@@ -22,12 +21,12 @@ internal partial class DocxPackageWriter : IDisposable
         kod(stream, this.knn(), "componentEntry", "component");
         writer.aezq();
         writer.aezv();
-        packageWriter.AddEntry("components", stream, false, FileAttributes.Archive);
+        archive.AddEntry("components", stream, false, FileAttributes.Archive);
     }
 
     private void SaveVbaProject()
     {
-        this.packageWriter.AddEntry("wordVbaData.xml", this.document.VbaProject, false, FileAttributes.Archive);
+        this.archive.AddEntry("wordVbaData.xml", this.document.VbaProject, false, FileAttributes.Archive);
     }
 
     private void SaveDocumentEvents()
@@ -78,7 +77,7 @@ internal partial class DocxPackageWriter : IDisposable
         }
         this.writer.aezq();
         this.writer.aezv();
-        this.packageWriter.AddEntry("vbaData", stream, false, FileAttributes.Archive);
+        this.archive.AddEntry("vbaData", stream, false, FileAttributes.Archive);
     }
 
     private void SaveHeaderFooters()
@@ -180,7 +179,7 @@ internal partial class DocxPackageWriter : IDisposable
             this.currentParagraph.ChildObjects.Remove(headerFooter.Watermark);
             this.currentParagraph = null;
         }
-        this.packageWriter.AddEntry(partPath, stream, false, FileAttributes.Archive);
+        this.archive.AddEntry(partPath, stream, false, FileAttributes.Archive);
         this.WriteContentPart(relationId, partName);
     }
 }

@@ -210,7 +210,7 @@ internal partial class DocxPackageWriter : IDisposable
         }
         writer.vcq();
         writer.vct();
-        adis.afjq(spr3141.acnp(1, 0x185), stream, false, FileAttributes.Archive);
+        archive.AddEntry(spr3141.acnp(1, 0x185), stream, false, FileAttributes.Archive);
     }
     
     private void WriteSettingsPairs()
@@ -233,7 +233,7 @@ internal partial class DocxPackageWriter : IDisposable
                 return;
             }
             PartReference binData = node.gcs()[spr3141.acnp(1, 11)];
-            adis.afjq(spr3141.acnp(1, 11), binData.isj(), false, FileAttributes.Archive);
+            archive.AddEntry(spr3141.acnp(1, 11), binData.isj(), false, FileAttributes.Archive);
         }
     }
 }

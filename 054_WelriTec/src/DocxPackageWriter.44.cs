@@ -172,7 +172,7 @@ internal partial class DocxPackageWriter : IDisposable
 		}
 		this.writer.WriteEndElement();
 		this.writer.Flush();
-		this.packageWriter.AddEntry(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), memoryStream, false, FileAttributes.Archive);
+		this.archive.AddEntry(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), memoryStream, false, FileAttributes.Archive);
 	}
 
 	private void WriteSectionTree(BorderBox box)
@@ -218,7 +218,7 @@ internal partial class DocxPackageWriter : IDisposable
 			if (folder.Links().ContainsKey(BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 16)))
 			{
 				EntryLink link = folder.Links()[BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 16)];
-				this.packageWriter.AddEntry(BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 16), link.GetStream(), false, FileAttributes.Archive);
+				this.archive.AddEntry(BookmarkStart.Decode("ⵉↀ澢顤筦漨봪", 16), link.GetStream(), false, FileAttributes.Archive);
 			}
 		}
 	}

@@ -35,7 +35,7 @@ internal partial class DocxPackageWriter : System.IDisposable {
         }
         writer.WriteEndElement();
         writer.Close();
-        packageWriter.AddEntry(WelriTec.BookmarkStart.b("54/I ..89ce1b", key), stream, false, System.IO.FileAttributes.Archive);
+        archive.AddEntry(WelriTec.BookmarkStart.b("54/I ..89ce1b", key), stream, false, System.IO.FileAttributes.Archive);
     }
     private void WriteOverrideTables(ListStyleWriter overrides) {
         int key = 14;

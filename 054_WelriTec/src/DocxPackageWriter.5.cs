@@ -60,14 +60,14 @@ internal partial class DocxPackageWriter : IDisposable
             if (file.GetName().StartsWith(WelriTec.BookmarkStart.b("", 0xF)) && !WrittenEntries().Contains(entryName))
                 WrittenEntries().Add(entryName);
             RecordNameMapping(entryName, file.GetName());
-            if (packageWriter.IndexOfEntry(entryName) == -1 && file.GetData() != null)
-                packageWriter.AddEntry(entryName, file.GetData() as MemoryStream, false, FileAttributes.Archive);
+            if (archive.IndexOfEntry(entryName) == -1 && file.GetData() != null)
+                archive.AddEntry(entryName, file.GetData() as MemoryStream, false, FileAttributes.Archive);
         }
 
         foreach (EntryLink link in node.Links().Values)
         {
-            if (packageWriter.IndexOfEntry(link.GetName()) == -1 && link.GetData() != null && IsNamed(link.GetName()))
-                packageWriter.AddEntry(link.GetName(), link.GetData() as MemoryStream, false, FileAttributes.Archive);
+            if (archive.IndexOfEntry(link.GetName()) == -1 && link.GetData() != null && IsNamed(link.GetName()))
+                archive.AddEntry(link.GetName(), link.GetData() as MemoryStream, false, FileAttributes.Archive);
         }
 
         foreach (FolderNode folder in node.Folders().Values)
@@ -112,7 +112,7 @@ internal partial class DocxPackageWriter : IDisposable
         WriteDictionaryEntries(stream, GetPrimaryExtras());
         writer.WriteEndElement();
         writer.Flush();
-        packageWriter.AddEntry(WelriTec.BookmarkStart.b("", 0x7), stream, false, FileAttributes.Archive);
+        archive.AddEntry(WelriTec.BookmarkStart.b("", 0x7), stream, false, FileAttributes.Archive);
     }
 
     private void WriteSecondaryPart()
@@ -128,7 +128,7 @@ internal partial class DocxPackageWriter : IDisposable
         WriteDictionaryEntries(stream, GetSecondaryExtras());
         writer.WriteEndElement();
         writer.Flush();
-        packageWriter.AddEntry(WelriTec.BookmarkStart.b("", 0x13), stream, false, FileAttributes.Archive);
+        archive.AddEntry(WelriTec.BookmarkStart.b("", 0x13), stream, false, FileAttributes.Archive);
     }
 
     private void WriteTertiaryPart()
@@ -145,6 +145,6 @@ internal partial class DocxPackageWriter : IDisposable
 
         writer.WriteEndElement();
         writer.Flush();
-        packageWriter.AddEntry(WelriTec.BookmarkStart.b("", 0x3), stream, false, FileAttributes.Archive);
+        archive.AddEntry(WelriTec.BookmarkStart.b("", 0x3), stream, false, FileAttributes.Archive);
     }
 }

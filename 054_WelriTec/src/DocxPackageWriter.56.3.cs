@@ -148,7 +148,7 @@ internal partial class DocxPackageWriter : IDisposable
 		WriteSections(ms);
 		writer.vcq();
 		writer.vct();
-		adis.afjq(ColumnCollection.b("䈉伋䕍匏儑䌓Ɩ洙θкίд৶", 12), ms, false, FileAttributes.Archive);
+		archive.AddEntry(ColumnCollection.b("䈉伋䕍匏儑䌓Ɩ洙θкίд৶", 12), ms, false, FileAttributes.Archive);
 	}
 
 	private void WriteContainer(PartContainer A_0, MemoryStream A_1)

@@ -146,6 +146,6 @@ internal partial class DocxPackageWriter : IDisposable
 		WriteRemainingEntries(stream);
 		this.writer.aezq();
 		this.writer.aezv();
-		packageWriter.AddEntry(PackagingConstants.CoreProperties, stream, false, System.IO.FileAttributes.Archive);
+		archive.AddEntry(PackagingConstants.CoreProperties, stream, false, System.IO.FileAttributes.Archive);
 	}
 }

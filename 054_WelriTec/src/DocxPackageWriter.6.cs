@@ -122,7 +122,7 @@ internal partial class DocxPackageWriter : IDisposable
         writer.Flush();
 
         //Writes into new package.
-        packageWriter.AddEntry(BookmarkStart.b("", stringKey), docMemoryStream, false, FileAttributes.Archive);
+        archive.AddEntry(BookmarkStart.b("", stringKey), docMemoryStream, false, FileAttributes.Archive);
     }
 
     /// <summary>
@@ -145,7 +145,7 @@ internal partial class DocxPackageWriter : IDisposable
         writer.Flush();
 
         //Writes into new package.
-        packageWriter.AddEntry(BookmarkStart.b("", stringKey), packageMemoryStream, false, FileAttributes.Archive);
+        archive.AddEntry(BookmarkStart.b("", stringKey), packageMemoryStream, false, FileAttributes.Archive);
     }
 
     private void WriteDictionaryParts(MemoryStream memoryStream, Dictionary<string, string> parts)
@@ -201,9 +201,9 @@ internal partial class DocxPackageWriter : IDisposable
                 target = prefix + name + extension;
                 documentVariables.Add(hash, target);
 
-                if (packageWriter.IndexOfEntry(target.Replace(BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey))) == -1)
+                if (archive.IndexOfEntry(target.Replace(BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey))) == -1)
                 {
-                    packageWriter.AddEntry(target, new MemoryStream(image.GetImageBytes()), false, FileAttributes.Archive);
+                    archive.AddEntry(target, new MemoryStream(image.GetImageBytes()), false, FileAttributes.Archive);
                 }
             }
 

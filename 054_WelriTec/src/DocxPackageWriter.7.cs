@@ -82,7 +82,7 @@ internal partial class DocxPackageWriter : IDisposable
 		foreach (KeyValuePair<string, Stream> item in parts)
 		{
 			text = BookmarkStart.b("𰯺", 11) + item.Key;
-			this.packageWriter.AddEntry(text, item.Value, false, FileAttributes.Archive);
+			this.archive.AddEntry(text, item.Value, false, FileAttributes.Archive);
 		}
 	}
 

@@ -13,6 +13,7 @@ using WelriTec.Fields;
 using WelriTec.Fields.Shape;
 using WelriTec.Formatting;
 using Spire.Layouting;
+using ContentWriter = IWordContentWriter;
 
 [CLSCompliant(false)]
 internal abstract partial class WordWriterBase : ContentWriter

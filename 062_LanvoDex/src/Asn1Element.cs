@@ -214,7 +214,7 @@ internal partial class Asn1Element
 					}
 					i++;
 				}
-				result = result + "Длина" + value;
+				result = result + "." + value;
 			}
 			catch
 			{

@@ -177,7 +177,9 @@ internal interface IBlend
 
 internal interface IProviderSource
 {
+#if LANVODEX_062_UNNAMED_DECLS // Provide: no compiled file implements or calls it; its LoadedBlob is held nowhere (ChartElement keeps the owner only) (S19 LX5b)
 	LoadedBlob Provide();
+#endif
 }
 
 internal interface IColorSourceList

@@ -221,10 +221,12 @@ internal interface FilterSettings : IClonableSegment
 	AffineMatrix2 MultiplyMatrix(AffineMatrix2 matrix);
 }
 
+#if LANVODEX_062_UNNAMED_DECLS // IPartResolver: named by no compiled file; its IPartProvider (IPartProvider.cs, out) returns PartInfo, held nowhere (S19 LX5b)
 internal interface IPartResolver
 {
 	IPartProvider GetProvider(string name);
 }
+#endif
 
 internal interface ActionBase2
 {

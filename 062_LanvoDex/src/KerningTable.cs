@@ -25,6 +25,7 @@ internal partial class KerningTable
 		return pairs;
 	}
 
+#if LANVODEX_062_UNNAMED_DECLS // Load(reader, TableCursor): no compiled file calls it; TableCursor is held nowhere (the readers use Read, Gaps/A) (S19 LX5b)
 	/// <summary>
 	/// Skips the version, then walks each subtable and always seeks to start+length afterwards, so
 	/// skipped or partly read subtables leave the stream aligned.
@@ -55,6 +56,7 @@ internal partial class KerningTable
 		}
 		return new KerningTable(hashtable);
 	}
+#endif
 
 	public static bool HasFlag(int value, int flag)
 	{

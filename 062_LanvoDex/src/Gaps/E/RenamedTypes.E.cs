@@ -5,3 +5,9 @@ global using ReaderContext = global::ActionContext;
 // ConversionOptions: 062's name (InternalInterfaces.cs, under #if) for 024 IDocumentLoader, the same seven members in the
 // same order (base uri, reset, text, bytes, xml, image, font).
 global using ConversionOptions = global::IDocumentLoader;
+// BrushBase: 015's name (EmfPlusRecordReader2.ReadBlendData, ShapeFill, GradientBrush2, 024 LinearGradientBrush2) for the gradient
+// brush base 062 PsGradientBrush (Stops of MeasuredValue colour/position, Positions, Offsets); 015 BrushBase.cs is out (S19 LX1c).
+global using BrushBase = global::PsGradientBrush;
+// PsLinearGradientBrush: 015's name (EmfPlusRecordReader2, ShapeFill, FillPathBatch, PageScaler, XpsBoundsVisitor) for the linear
+// gradient on that base, 024 LinearGradientBrush2 (bounds, colours, angle); 062 PsLinearGradientBrush.cs is out (S19 LX1c).
+global using PsLinearGradientBrush = global::LinearGradientBrush2;

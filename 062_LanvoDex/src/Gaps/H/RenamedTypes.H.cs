@@ -10,3 +10,8 @@ global using QuadraticBezier = global::QuadrilateralShape;
 // then PageSizeItem.Add3(shapes)); its readable twin 024 PageRasterizer takes the same step as PageRenderer3.Render(size, false) -> LayoutElement2,
 // PageSizeItem.Add3(element). 024 ShapeGroup2.cs, a format-writer group on FormatVisitorBase (held nowhere), is out (LanvoDex.D.props).
 global using ShapeGroup2 = global::LayoutElement2;
+// PageTextState: the metafile playback host the converters hand the page player (024 PdfToImageConverter, EmfPagePlayer; Gaps/C PdfDocumentBase.C),
+// 015 PageRecorder member for member (parent IVisitable = IResourceSource, GetWarningReporter = GetResources, the three flags in order
+// IsCollecting/IsFrozen/IsHidden = IsSuppressed/IsClipped/IsTransparent, PageRects = PageRectangles, PointLabels = BuildPointTextMap, isExported = isPending);
+// 024 PageTextState.cs is out (LanvoDex.D.props); the 024 flag name the converters set is forwarded in Gaps/H/PageRecorder.H.cs.
+global using PageTextState = global::PageRecorder;

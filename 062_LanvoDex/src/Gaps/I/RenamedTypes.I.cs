@@ -42,3 +42,10 @@ global using sprὊ = global::RenderConverter;
 // GuidHasher: 024 GuidFactory's name (new GuidHasher().ComputeHash(bytes, index, count), its 16 bytes made into a Guid: the name-based
 // id CropMargins.ComputeHash keys cropped images by) of the framework's MD5 hash, the one 16-byte digest.
 global using GuidHasher = System.Security.Cryptography.MD5CryptoServiceProvider;
+// sprᷯ: 062's name (BubbleSeriesRenderer(sprᷯ chartGroup) and its casts (sprᷯ)group into DataLabelLayout/ChartPlotter's ChartGroup
+// slots; ChartModel.2's owning group, SetAttributes(group), as 015's copy DataPoint.SetSeries(DmlChartBase) that DmlChartBase.AddSeries
+// calls) of the chart group base 015 DmlChartBase (= ChartGroup).
+global using sprᷯ = global::DmlChartBase;
+// sprᴘ: 062 ChartModel.2's series slot (Legend()/SetLegend, the field before its spr᷐ = SeriesTextSource) that 015's copy of the series
+// DataPoint holds in the same place as TrendlineFormat (GetPlotLayout/SetPlotLayout, before its SeriesTextSource): 015 TrendlineFormat.
+global using sprᴘ = global::TrendlineFormat;

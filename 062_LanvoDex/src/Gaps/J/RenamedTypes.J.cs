@@ -22,7 +22,3 @@ global using sprṥ = global::PbeCipher;
 // SignerText: the signing-options text 062 SignatureUtilities.SignedData.Sign passes through; the 015 copy of that class
 // (SignatureStructures.2.cs) names the same parameter TextHolder (015 TextHolder.cs, a string holder).
 global using SignerText = global::TextHolder;
-// ChartDrawingHelper / sprᾫ: the chart drawing helper 062 ChartTextHelper.cs (static AppendElements(path, style, themed style,
-// index) that fills a series shape) under the names its callers 062 ShapeFactory, ChartSeriesRenderer and BubbleSeriesRenderer use.
-global using ChartDrawingHelper = global::ChartTextHelper;
-global using sprᾫ = global::ChartTextHelper;
