@@ -5,7 +5,10 @@ using System.Collections.Generic;
 using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts;
 using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes;
 
-internal class ChartAxis : ITitleSettings
+internal class ChartAxis
+#if LANVODEX_015_CHART_TITLE // the axis title: its type ChartDocument is held nowhere, no built reader stores DmlChartAxisAttr.Title and nothing built reads it through ITitleSettings (its one user, 015 ChartTitleLayout, is not built) (S19 LX1c)
+    : ITitleSettings
+#endif
 {
     private const float LabelPadding = 153000f;
 
@@ -369,6 +372,7 @@ internal class ChartAxis : ITitleSettings
         }
     }
 
+#if LANVODEX_015_CHART_TITLE // the axis title: its type ChartDocument is held nowhere, no built reader stores DmlChartAxisAttr.Title and nothing built reads it through ITitleSettings (its one user, 015 ChartTitleLayout, is not built) (S19 LX1c)
     public void ApplyNamedActions()
     {
         if (ChartHost != null && ChartHost.GetTitleText() == null)
@@ -388,6 +392,7 @@ internal class ChartAxis : ITitleSettings
             attributes.SetAxisAttribute(DmlChartAxisAttr.Title, value);
         }
     }
+#endif
 
     public TitlePosition TitlePosition
     {

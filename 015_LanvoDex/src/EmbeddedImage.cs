@@ -41,7 +41,7 @@ internal partial class EmbeddedImage : PathElement2
 		this.location = location;
 		this.size = size;
 		SetOwner(owner);
-		this.data = BitmapWrapper.agzi(data);
+		this.data = BitmapWrapper.NormalizeBmp16(data);
 		Crc32 crc = new Crc32();
 		crc.Write(data, 0, data.Length);
 		checksum = crc.Checksum;
@@ -220,6 +220,6 @@ internal partial class EmbeddedImage : PathElement2
 		{
 			ImageSetup.hyr(element, new ElementVisitor[1] { new ScopedNodeRewriter(action) });
 		}
-		element.__nad57366865126e55649ecb23(dispatcher);
+		element.Accept(dispatcher);
 	}
 }

@@ -154,6 +154,7 @@ return min;
 public ArrayStatistics() {
 }
 }
+#if LANVODEX_015_UNNAMED_COPIES // CompositeNode (a node list visited through ElementVisitor, on NodeContext held nowhere): its one built namer, 062 VisitNode (Accept(Visitor)), means 062 CompositeNode.cs, which is built (S19 LX1c)
 internal abstract class CompositeNode : System.Collections.IEnumerable, System.Collections.IEnumerator {
 private System.Collections.IEnumerator enumerator;
 private NodeContext context;
@@ -196,6 +197,7 @@ return enumerator.Current;
 }
 }
 }
+#endif
 internal class CodeRecord : BinaryRecord {
 private short code;
 internal short GetCode() {
@@ -215,6 +217,7 @@ writer.Write(new byte[6]);
 public CodeRecord() {
 }
 }
+#if LANVODEX_015_UNNAMED_COPIES // ObjectRecord: named by no built file; its payload type RecordPayload is held nowhere (S19 LX1c)
 internal class ObjectRecord : BinaryRecord {
 private ushort objectType;
 public RecordPayload GetPayload() {
@@ -236,6 +239,7 @@ private RecordPayload payload = new RecordPayload();
 public ObjectRecord() {
 }
 }
+#endif
 internal class RangeInfo {
 private int first;
 private int second;

@@ -21,7 +21,7 @@ internal class IndexedResolver : ChildElement
 		{
 			return new OutlineStyle2();
 		}
-		OutlineStyle2 style = layout.LayoutInfo.ResolveIndex(Index - 1);
+		OutlineStyle2 style = layout.LayoutInfo.GetEffectStyle(Index - 1);
 		style.Apply(Host());
 		return style;
 	}

@@ -25,9 +25,9 @@ internal void
 Attach              (SyncedPageWrapper A_0)
 {
 	wrapper = A_0;
-	A_0.GetSubscribers().adlv.aldl(this);
-	A_0.GetSubscribers().adlw.sfa(this);
-	A_0.GetSubscribers().adlx.aldj(this);
+	A_0.GetSubscribers().Listeners.Add(this);
+	A_0.GetSubscribers().Observers.AddObserver(this);
+	A_0.GetSubscribers().Watchers.Add(this);
 }
 
 internal override

@@ -119,7 +119,7 @@ internal abstract class ShapeStyleBase : ChartModel
             return null;
         }
 
-        OutlineStyle2 outline = this.context.DataSet().ThemeResolver.GetLineStyle(this.Theme().AxisRef.Index());
+        OutlineStyle2 outline = this.context.DataSet().ThemeResolver.GetEffectStyle(this.Theme().AxisRef.Index());
         // A positive theme line width overrides the stored style width; zero or less keeps the
         // style's own width.
         if (this.Theme().AxisRef.LineWidth() > 0d)

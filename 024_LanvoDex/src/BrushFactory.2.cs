@@ -32,25 +32,25 @@ internal class BrushFactory
             case PsBrushType.LinearGradient:
                 return CreateLinearGradientBrush((LinearGradientBrush2)element);
             case PsBrushType.PathGradient:
-                return CreatePathGradientBrush((IPathGradientDescriptor)element);
+                return CreatePathGradientBrush((PathGradientBrush2)element);
         }
         throw new InvalidOperationException(PdfNamedAction.DecryptString("뢇塍滏뮑뾓뾕甗Ḙ瘛뮝귟룡뷣棥禧ᶩ쎫㒭⤯뺱嬳䦵뚷螹쮻掽⪿鵡⠯鉳蘵露튏偑緓㮕蓔錗윙핛敝➟䮡氣䊥㪧Ṩ썫苭⮯㪱꺳嬵⪷韹Άᏽ", 16));
     }
-    private static Brush CreatePathGradientBrush(IPathGradientDescriptor descriptor)
+    private static Brush CreatePathGradientBrush(PathGradientBrush2 descriptor)
     {
         PathBuilder3 pathBuilder = new PathBuilder3();
-        descriptor.GetPath().Accept(pathBuilder);
+        descriptor.Path.Accept(pathBuilder);
         using (GraphicsPath graphicsPath = pathBuilder.Path)
         {
             PathGradientBrush brush = new PathGradientBrush(graphicsPath);
-            brush.CenterPoint = descriptor.GetCenterPoint();
-            if (ArgbColor.AreNotEqual(descriptor.GetCenterColor(), null))
+            brush.CenterPoint = descriptor.Center;
+            if (ArgbColor.AreNotEqual(descriptor.CenterColor, null))
             {
-                brush.CenterColor = descriptor.GetCenterColor().ToColor();
+                brush.CenterColor = descriptor.CenterColor.ToColor();
             }
             brush.MultiplyTransform(TransformHelper.ToSystemMatrix(descriptor.GetTransform()));
             brush.WrapMode = descriptor.GetWrapMode();
-            if (descriptor.GetColorStops() != null)
+            if (descriptor.Stops != null)
             {
                 brush.InterpolationColors = CreateColorBlend((BrushBase)descriptor, true);
             }
@@ -58,16 +58,16 @@ internal class BrushFactory
             return brush;
         }
     }
-    private static void ApplySurroundColors(IPathGradientDescriptor descriptor, PathGradientBrush brush)
+    private static void ApplySurroundColors(PathGradientBrush2 descriptor, PathGradientBrush brush)
     {
-        if (descriptor.GetSurroundColors() == null)
+        if (descriptor.SurroundColors == null)
         {
             return;
         }
-        Color[] surroundColors = new Color[descriptor.GetSurroundColors().Length];
-        for (int index = 0; index < descriptor.GetSurroundColors().Length; index++)
+        Color[] surroundColors = new Color[descriptor.SurroundColors.Length];
+        for (int index = 0; index < descriptor.SurroundColors.Length; index++)
         {
-            surroundColors[index] = descriptor.GetSurroundColors()[index].ToColor();
+            surroundColors[index] = descriptor.SurroundColors[index].ToColor();
         }
         brush.SurroundColors = surroundColors;
     }
@@ -85,11 +85,11 @@ internal class BrushFactory
         }
         linearGradientBrush.MultiplyTransform(TransformHelper.ToSystemMatrix(descriptor.GetTransform()));
         linearGradientBrush.WrapMode = descriptor.GetWrapMode();
-        if (descriptor.GetBlendFactors() != null)
+        if (descriptor.Offsets != null)
         {
             linearGradientBrush.Blend = CreateBlend((BrushBase)descriptor);
         }
-        if (descriptor.GetColorStops() != null)
+        if (descriptor.Stops != null)
         {
             linearGradientBrush.InterpolationColors = CreateColorBlend((BrushBase)descriptor, false);
         }
@@ -102,12 +102,12 @@ internal class BrushFactory
     }
     private static ColorBlend CreateColorBlend(BrushBase brush, bool forPath)
     {
-        Color[] colors = new Color[brush.GetColorStops().Length];
-        float[] positions = new float[brush.GetColorStops().Length];
-        for (int index = 0; index < brush.GetColorStops().Length; index++)
+        Color[] colors = new Color[brush.Stops.Length];
+        float[] positions = new float[brush.Stops.Length];
+        for (int index = 0; index < brush.Stops.Length; index++)
         {
-            colors[index] = brush.GetColorStops()[index].GetColor().ToColor();
-            positions[index] = brush.GetColorStops()[index].GetPosition();
+            colors[index] = brush.Stops[index].Unit.ToColor();
+            positions[index] = brush.Stops[index].Amount;
         }
         ColorBlend colorBlend = new ColorBlend();
         colorBlend.Colors = colors;
@@ -117,8 +117,8 @@ internal class BrushFactory
     private static Blend CreateBlend(BrushBase brush)
     {
         Blend blend = new Blend();
-        blend.Factors = brush.GetBlendFactors();
-        blend.Positions = brush.GetBlendPositions();
+        blend.Factors = brush.Offsets;
+        blend.Positions = brush.Positions;
         return blend;
     }
     private static Brush CreateTextureBrush(PsTextureBrush descriptor)
@@ -204,7 +204,7 @@ internal class BrushFactory
     {
         return new SolidBrush(descriptor.GetColor().ToColor());
     }
-    public static PsTextureBrush RenderGradientTile(IPathGradientDescriptor descriptor)
+    public static PsTextureBrush RenderGradientTile(PathGradientBrush2 descriptor)
     {
         using (PathGradientBrush pathGradientBrush = (PathGradientBrush)CreateBrush((BrushElement)descriptor))
         {

@@ -122,10 +122,12 @@ internal class UShortPair : LookupKey
 }
 
 // Renamed from IFontResolver: 015 protected.cs holds the compiled IFontResolver (ResolveFont(XmlElementReader)); this is the page-tree font sense.
+#if LANVODEX_024_UNNAMED_DECLS // PageFontResolver: named by no compiled file; with INode/IFontSourceProvider/PageFontResolver a closed group (INode's one namer, 015 _.cs IColorNode, is under #if); on types held nowhere (PageTreeNode, BinaryStateReader, spr5235, spr10593) (S19 LX4c)
 internal interface PageFontResolver
 {
     IFontFace Resolve(PageTreeNode node, BinaryStateReader reader);
 }
+#endif
 
 #if LANVODEX_HTML_DOM_GROUP // IOperationHandler: out with the HTML DOM group (named by nothing the public front reaches; session 16)
 internal interface IOperationHandler
@@ -430,10 +432,12 @@ internal interface IRenderSink : IDrawingBase
 }
 #endif
 
+#if LANVODEX_024_UNNAMED_DECLS // IFontSourceProvider: named by no compiled file; with INode/IFontSourceProvider/PageFontResolver a closed group (INode's one namer, 015 _.cs IColorNode, is under #if); on types held nowhere (PageTreeNode, BinaryStateReader, spr5235, spr10593) (S19 LX4c)
 internal interface IFontSourceProvider
 {
     PageFontResolver GetResolver(NamedObject name);
 }
+#endif
 
 #if LANVODEX_024_UNNAMED_DECLS // IPathResolver: the COM URL-zone security manager under the name of the compiled path resolver (015 protected.cs), which the compiled callers mean; nothing compiled uses it (S18 LXA)
 /// <summary>
@@ -772,6 +776,7 @@ internal struct PixelStateRecord
     public byte Reserved;
 }
 
+#if LANVODEX_024_UNNAMED_DECLS // INode: named by no compiled file; with INode/IFontSourceProvider/PageFontResolver a closed group (INode's one namer, 015 _.cs IColorNode, is under #if); on types held nowhere (PageTreeNode, BinaryStateReader, spr5235, spr10593) (S19 LX4c)
 internal interface INode
 {
     spr5235 Descriptor { get; set; }
@@ -780,6 +785,7 @@ internal interface INode
 
     spr10593 Context { get; }
 }
+#endif
 
 #if LANVODEX_024_UNNAMED_DECLS // ItemPredicate: named by no compiled file; on a type held nowhere (spr1995) (S19 LX4b)
 internal delegate int ItemPredicate(spr1995 item);

@@ -102,8 +102,8 @@ internal class ShapeColors
     internal static void DrawRectangle(PageSizeItem page, RectangleF bounds, Color color)
     {
         LineShape shape = LineShape.__n1253e9373e781b7500266caa(bounds);
-        shape.izr(new Pen2(ColorConverter.wud(color)));
-        page.__n454f63ac30c8322997ef025e((TreeNode)shape);
+        shape.izr(new Pen2(ColorConverter.FromSystemColor(color)));
+        page.Add3((TreeNode)shape);
     }
 }
 

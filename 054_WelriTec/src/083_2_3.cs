@@ -240,12 +240,12 @@ internal class FieldBuilder
 {
     private FieldBuilder() { }
 
-    internal static WelriTec.DocumentObject[] CreatePageField(WelriTec.DocumentBase document, WelriTec.Formatting.CharacterFormat charFormat)
+    internal static WelriTec.DocumentObject[] CreatePageField(WelriTec.DocumentObject document, WelriTec.Formatting.CharacterFormat charFormat)
     {
         return CreateField(document, charFormat, WelriTec.FieldType.FieldPage, WelriTec.BookmarkStart.b("", 15));
     }
 
-    internal static WelriTec.DocumentObject[] CreateField(WelriTec.DocumentBase document, WelriTec.Formatting.CharacterFormat charFormat, WelriTec.FieldType fieldType, string fieldText)
+    internal static WelriTec.DocumentObject[] CreateField(WelriTec.DocumentObject document, WelriTec.Formatting.CharacterFormat charFormat, WelriTec.FieldType fieldType, string fieldText)
     {
         WelriTec.DocumentObject[] items = new WelriTec.DocumentObject[4];
         items[0] = new WelriTec.Fields.Field((WelriTec.Interface.IDocument)(object)document, fieldType, fieldText);

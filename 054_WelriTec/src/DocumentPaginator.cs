@@ -432,7 +432,7 @@ internal partial class DocumentPaginator : LayoutBase, System.IDisposable
         }
         if (this.document != null)
         {
-            (this.document as DocumentBase).Layouter = null;
+            (this.document as WelriTec.DocumentObject).Layouter = null;
             this.document = null;
         }
         if (this.currentSection != null)

@@ -525,7 +525,7 @@ internal class DocumentWriter : IDocumentBuilder
   {
     if (character != '\0')
       return false;
-    DocumentObject[] objects = ObjectFactory.ᜀ((DocumentBase) this.document, characterFormat);
+    DocumentObject[] objects = ObjectFactory.ᜀ((WelriTec.DocumentObject) this.document, characterFormat);
     for (int index = 0; index < objects.Length; ++index)
       this.current.ᜀ((IDocumentObject) objects[index]);
     return true;

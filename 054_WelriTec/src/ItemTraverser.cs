@@ -1,6 +1,6 @@
 internal class ItemTraverser : PageIterator
 {
-	protected override void Process(DocumentContext5 context, int index)
+	protected override void OnSeek(DocumentContext5 context, int index)
 	{
 		DocumentPart documentPart = context.tfg();
 		LabelText labelText = (LabelText)documentPart.accs().dlr(index);

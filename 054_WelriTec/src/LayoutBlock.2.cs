@@ -56,11 +56,11 @@ internal partial class LayoutBlock : IDisposable
             TextRange obj = list[list.Count - 1];
             // With no following range, a mark at the very end of the last run is dropped, so
             // trailing punctuation on the line is never counted.
-            if ((((DocumentBase)obj).ᜀ as LayoutElement).cfu().Count > 0
+            if ((((WelriTec.DocumentObject)obj).ᜀ as LayoutElement).cfu().Count > 0
                 && obj.TextLength > 0
                 && PunctuationRules.IsPunctuation(obj.Text[obj.TextLength - 1]))
             {
-                (((DocumentBase)obj).ᜀ as LayoutElement).cfu().RemoveAt((((DocumentBase)obj).ᜀ as LayoutElement).cfu().Count - 1);
+                (((WelriTec.DocumentObject)obj).ᜀ as LayoutElement).cfu().RemoveAt((((WelriTec.DocumentObject)obj).ᜀ as LayoutElement).cfu().Count - 1);
             }
         }
 
@@ -129,9 +129,9 @@ internal partial class LayoutBlock : IDisposable
         if (!string.IsNullOrEmpty(fieldResult.ᜅ())
             && !PunctuationRules.IsOpeningPunctuation(fieldResult.ᜅ()[fieldResult.ᜅ().Length - 1])
             && PunctuationRules.IsOpeningPunctuation(firstTextRange.Text[0])
-            && (((DocumentBase)firstTextRange).ᜀ as LayoutElement).cfu().Count > 0)
+            && (((WelriTec.DocumentObject)firstTextRange).ᜀ as LayoutElement).cfu().Count > 0)
         {
-            (((DocumentBase)firstTextRange).ᜀ as LayoutElement).cfu().RemoveAt(0);
+            (((WelriTec.DocumentObject)firstTextRange).ᜀ as LayoutElement).cfu().RemoveAt(0);
         }
     }
 
@@ -143,27 +143,27 @@ internal partial class LayoutBlock : IDisposable
         }
         // The previous run's last mark is removed when its final character is followed by a
         // different kind of character, or when the next run has no marks at all.
-        if ((((DocumentBase)firstRange).ᜀ as LayoutElement).cfu().Count > 0)
+        if ((((WelriTec.DocumentObject)firstRange).ᜀ as LayoutElement).cfu().Count > 0)
         {
             if (nextRange.Text.Length > 0
                 && firstRange.TextLength > 0
                 && PunctuationRules.IsPunctuation(firstRange.Text[firstRange.TextLength - 1])
                 && !PunctuationRules.IsPunctuation(nextRange.Text[0]))
             {
-                (((DocumentBase)firstRange).ᜀ as LayoutElement).cfu().RemoveAt((((DocumentBase)firstRange).ᜀ as LayoutElement).cfu().Count - 1);
+                (((WelriTec.DocumentObject)firstRange).ᜀ as LayoutElement).cfu().RemoveAt((((WelriTec.DocumentObject)firstRange).ᜀ as LayoutElement).cfu().Count - 1);
             }
             else if (PunctuationRules.IsPunctuation(firstRange.Text[firstRange.TextLength - 1])
                 && nextRange.CompressedPunctuations.Count == 0)
             {
-                (((DocumentBase)firstRange).ᜀ as LayoutElement).cfu().RemoveAt((((DocumentBase)firstRange).ᜀ as LayoutElement).cfu().Count - 1);
+                (((WelriTec.DocumentObject)firstRange).ᜀ as LayoutElement).cfu().RemoveAt((((WelriTec.DocumentObject)firstRange).ᜀ as LayoutElement).cfu().Count - 1);
             }
         }
-        if ((((DocumentBase)nextRange).ᜀ as LayoutElement).cfu().Count > 0
+        if ((((WelriTec.DocumentObject)nextRange).ᜀ as LayoutElement).cfu().Count > 0
             && firstRange.TextLength > 0
             && !PunctuationRules.IsOpeningPunctuation(firstRange.Text[firstRange.TextLength - 1])
             && PunctuationRules.IsOpeningPunctuation(nextRange.Text[0]))
         {
-            (((DocumentBase)nextRange).ᜀ as LayoutElement).cfu().RemoveAt(0);
+            (((WelriTec.DocumentObject)nextRange).ᜀ as LayoutElement).cfu().RemoveAt(0);
         }
     }
 
@@ -218,9 +218,9 @@ internal partial class LayoutBlock : IDisposable
     private void RemoveMark(Cell2 firstList)
     {
         if (firstList.ᜄ() is TextRange
-            && (((DocumentBase)(firstList.ᜄ() as TextRange)).ᜀ as LayoutElement).cfu().Count > 0)
+            && (((WelriTec.DocumentObject)(firstList.ᜄ() as TextRange)).ᜀ as LayoutElement).cfu().Count > 0)
         {
-            (((DocumentBase)(firstList.ᜄ() as TextRange)).ᜀ as LayoutElement).cfu().Remove(firstList);
+            (((WelriTec.DocumentObject)(firstList.ᜄ() as TextRange)).ᜀ as LayoutElement).cfu().Remove(firstList);
             return;
         }
         if (firstList.ᜄ() is DrawingShape && (firstList.ᜄ() as DrawingShape).ᜃ().Count > 0)

@@ -134,9 +134,9 @@ internal partial class LayoutBlock : IDisposable
 		{
 			children.ClearItems();
 		}
-		if (container != null && container is DocumentBase)
+		if (container != null && container is WelriTec.DocumentObject)
 		{
-			(container as DocumentBase).ResetLayoutInfo();
+			(container as WelriTec.DocumentObject).ResetLayoutInfo();
 		}
 	}
 

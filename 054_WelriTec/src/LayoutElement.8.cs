@@ -175,8 +175,8 @@ internal partial class LayoutElement : IDisposable
         // rebuilt next time.
         if (children != null && children.Count > 0)
             children.ClearElements();
-        if (owner != null && owner is DocumentBase)
-            (owner as DocumentBase).ResetLayoutInfo();
+        if (owner != null && owner is WelriTec.DocumentObject)
+            (owner as WelriTec.DocumentObject).ResetLayoutInfo();
     }
 
     public override bool Equals(Object obj)

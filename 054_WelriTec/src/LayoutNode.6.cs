@@ -205,7 +205,7 @@ internal partial class LayoutNode : System.IDisposable
 		}
 		if (contentNode != null)
 		{
-			WelriTec.DocumentBase documentBase = contentNode as WelriTec.DocumentBase;
+			WelriTec.DocumentObject documentBase = contentNode as WelriTec.DocumentObject;
 			if (documentBase != null)
 			{
 				documentBase.ResetLayoutInfo();

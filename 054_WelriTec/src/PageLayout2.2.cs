@@ -74,7 +74,7 @@ internal partial class PageLayout2 : IDisposable
             if (this.ShapeFrames().ᜀ(i).Parent() == footnote)
             {
                 WelriTec.Documents.Paragraph owner = (footnote.Owner() as WelriTec.Fields.Footnote).OwnerParagraph;
-                ChildrenLayoutConfig foot = (((DocumentBase)owner).ᜀ as ChildrenLayoutConfig);
+                ChildrenLayoutConfig foot = (((WelriTec.DocumentObject)owner).ᜀ as ChildrenLayoutConfig);
                 float previous = foot.cfk();
                 // Subtracts this footnote frame's height from the reserved footnote space the
                 // owner paragraph had accumulated, so later layout no longer counts it.
@@ -84,10 +84,10 @@ internal partial class PageLayout2 : IDisposable
                 if (owner.IsInCell)
                 {
                     TableRow footnoteOfTableRowOwner = (owner.Owner.Owner as TableRow);
-                    ChildrenLayoutConfig footOfTableRow = (((DocumentBase)footnoteOfTableRowOwner).ᜀ as ChildrenLayoutConfig);
+                    ChildrenLayoutConfig footOfTableRow = (((WelriTec.DocumentObject)footnoteOfTableRowOwner).ᜀ as ChildrenLayoutConfig);
                     float previousOfTableRow = footOfTableRow.cfk();
                     footOfTableRow.cfl(previousOfTableRow - this.ShapeFrames().ᜀ(i).Bounds().Height);
-                    ChildrenLayoutConfig footOfTable = (((DocumentBase)footnoteOfTableRowOwner.OwnerTable).ᜀ as ChildrenLayoutConfig);
+                    ChildrenLayoutConfig footOfTable = (((WelriTec.DocumentObject)footnoteOfTableRowOwner.OwnerTable).ᜀ as ChildrenLayoutConfig);
                     float previousOfTable = footOfTable.cfk();
                     footOfTable.cfl(previousOfTable - this.ShapeFrames().ᜀ(i).Bounds().Height);
                 }
@@ -95,7 +95,7 @@ internal partial class PageLayout2 : IDisposable
                 // return leaves any later match in place.
                 this.ShapeFrames().ᜁ(i);
                 this.LineCount(this.LineCount() - 1);
-                ((((DocumentBase)(footnote.Owner() as WelriTec.Fields.Footnote)).ᜀ as ChildrenLayoutConfig)).ᜢ(false);
+                ((((WelriTec.DocumentObject)(footnote.Owner() as WelriTec.Fields.Footnote)).ᜀ as ChildrenLayoutConfig)).ᜢ(false);
                 return;
             }
         }

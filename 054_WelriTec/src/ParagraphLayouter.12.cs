@@ -15,7 +15,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
     /// </summary>
     private void BuildTabLeader(TextRange tr, spr᪅ block, ref string tab)
     {
-        sprᾪ mp = ((DocumentBase)tr).ᜀ as sprᾪ;
+        sprᾪ mp = ((WelriTec.DocumentObject)tr).ᜀ as sprᾪ;
         tab = string.Empty;
         StringFormat sf = BuildStringFormat(tr.CharacterFormat);
         if (IsInHyperlinkField(tr) && tr.OwnerParagraph.ParaStyle != null)

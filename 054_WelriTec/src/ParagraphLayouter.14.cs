@@ -93,11 +93,11 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
     if (block.Owner().GetLayoutInfo().__n01485efd6a05ab365aec7ee8())
     {
       TableCell cell = (block.Owner() as DocPicture).OwnerParagraph.OwnerTextBody as TableCell;
-      CellBorderState borderState = (object)((DocumentBase)cell).ᜀ as CellBorderState;
+      CellBorderState borderState = (object)((WelriTec.DocumentObject)cell).ᜀ as CellBorderState;
       float cellLeft = borderState.gcb();
       float cellTop = borderState.gcc();
       borderState.gcd();
-      float cellOffset = (float)((DocumentBase)cell).ᜀ.ᜠ().ᜅ();
+      float cellOffset = (float)((WelriTec.DocumentObject)cell).ᜀ.ᜠ().ᜅ();
       // This offset moves the picture from page coordinates into the rotated cell's frame. It is
       // measured from the cell's top-left border position.
       float offsetY = cellTop - bounds.Y + (bounds.X - cellLeft) + cellOffset;

@@ -28,12 +28,12 @@ internal partial class ShapeObject : ShapeObject2, IDocumentObject
 	{
 	}
 
-	internal ShapeObject(DocumentBase document)
+	internal ShapeObject(WelriTec.DocumentObject document)
 		: base((WelriTec.Document)document)
 	{
 	}
 
-	internal ShapeObject(DocumentBase document, ShapeType type)
+	internal ShapeObject(WelriTec.DocumentObject document, ShapeType type)
 		: this(document)
 	{
 		if (type == ShapeType.OleObject || type == ShapeType.OleControl || type == ShapeType.NonPrimitive || type == ShapeType.CustomShape)

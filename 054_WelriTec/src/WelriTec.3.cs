@@ -419,7 +419,7 @@ internal interface IShapeHandler
 {
     bool CanHandle(global::ShapeObject shape, bool flag);
 
-    global::ShapeObject Clone(WelriTec.DocumentBase document, global::ShapeObject shape);
+    global::ShapeObject Clone(WelriTec.DocumentObject document, global::ShapeObject shape);
 
     void UpdateListStyles(WelriTec.Collections.ListStyleCollection listStyles);
 

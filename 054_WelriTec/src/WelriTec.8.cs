@@ -279,7 +279,7 @@ internal partial class spr᪺ : ck, System.IDisposable {
         {
             WelriTec.TableCell cell = para.Owner as WelriTec.TableCell;
             // Cell space is the cell's layout width minus the two values subtracted from it.
-            available = (float)(cell.LayoutWidth - (((WelriTec.DocumentBase)cell).ᜀ.ᜠ().ᜅ() + ((WelriTec.DocumentBase)cell).ᜀ.ᜠ().ᜇ()));
+            available = (float)(cell.LayoutWidth - (((WelriTec.DocumentObject)cell).ᜀ.ᜠ().ᜅ() + ((WelriTec.DocumentObject)cell).ᜀ.ᜠ().ᜇ()));
         }
         else
         {

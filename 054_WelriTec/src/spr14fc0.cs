@@ -270,7 +270,7 @@ internal partial class spr᪺ : ck, System.IDisposable
 		{
 			return false;
 		}
-		sprᾩ layout = ((DocumentBase)previous).ᜀ as sprᾩ;
+		sprᾩ layout = ((WelriTec.DocumentObject)previous).ᜀ as sprᾩ;
 		if (layout == null || (int)layout.ᜆ() != 0)
 		{
 			return false;

@@ -25,9 +25,9 @@ internal partial class spr᪺ : ck, IDisposable
         {
             drawingInfo.ᜉ = (context.dph() as kw).ᜃ();
         }
-        else if ((((DocumentBase)(context.dph() as TextRange)).ᜀ as cr).cey())
+        else if ((((WelriTec.DocumentObject)(context.dph() as TextRange)).ᜀ as cr).cey())
         {
-            drawingInfo.ᜉ = (((DocumentBase)(context.dph() as TextRange)).ᜀ as cr).cex();
+            drawingInfo.ᜉ = (((WelriTec.DocumentObject)(context.dph() as TextRange)).ᜀ as cr).cex();
         }
 
         if (documentObject.Owner is Paragraph && (documentObject.Owner as Paragraph).Owner is TableCell)
@@ -126,7 +126,7 @@ internal partial class spr᪺ : ck, IDisposable
         float left = context.dpe().Left;
         float top = context.dpe().Top;
         float height = context.dpe().Height;
-        sprᾩ linkedItem = ((DocumentBase)textRange).ᜀ as sprᾩ;
+        sprᾩ linkedItem = ((WelriTec.DocumentObject)textRange).ᜀ as sprᾩ;
         float offset = 0f;
         if (linkedItem != null)
         {

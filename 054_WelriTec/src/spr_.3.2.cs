@@ -327,7 +327,7 @@ internal partial class spr᪼ : cj, IDisposable
         if (A_2)
         {
             TableCell cell = paragraph.Owner as TableCell;
-            available = (float)(cell.LayoutWidth - (((DocumentBase)cell).ᜀ.ᜠ().ᜅ() + ((DocumentBase)cell).ᜀ.ᜠ().ᜇ()));
+            available = (float)(cell.LayoutWidth - (((WelriTec.DocumentObject)cell).ᜀ.ᜠ().ᜅ() + ((WelriTec.DocumentObject)cell).ᜀ.ᜠ().ᜇ()));
         }
         else
         {

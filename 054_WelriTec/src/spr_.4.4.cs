@@ -116,10 +116,10 @@ internal partial class spr᪺ : ck, IDisposable
         {
             TableCell cell = (A_1.dph() as DocPicture).OwnerParagraph.OwnerTextBody as TableCell;
 
-            float x = (((DocumentBase)cell).ᜀ as ng).gba();
-            float y = (((DocumentBase)cell).ᜀ as ng).gbb();
-            (((DocumentBase)cell).ᜀ as ng).gbc();
-            float offset = (float)((DocumentBase)cell).ᜀ.ᜠ().ᜅ();
+            float x = (((WelriTec.DocumentObject)cell).ᜀ as ng).gba();
+            float y = (((WelriTec.DocumentObject)cell).ᜀ as ng).gbb();
+            (((WelriTec.DocumentObject)cell).ᜀ as ng).gbc();
+            float offset = (float)((WelriTec.DocumentObject)cell).ᜀ.ᜠ().ᜅ();
 
             float d = y - b.Y + (b.X - x) + offset;
 

@@ -26,9 +26,9 @@ internal partial class spr᪼ : cj, IDisposable
 		{
 			val.ᜉ = ((le)A_1.dpy()).ᜃ();
 		}
-		else if ((((DocumentBase)(A_1.dpy() as TextRange)).ᜀ as cs).cfp())
+		else if ((((WelriTec.DocumentObject)(A_1.dpy() as TextRange)).ᜀ as cs).cfp())
 		{
-			val.ᜉ = (((DocumentBase)(A_1.dpy() as TextRange)).ᜀ as cs).cfo();
+			val.ᜉ = (((WelriTec.DocumentObject)(A_1.dpy() as TextRange)).ᜀ as cs).cfo();
 		}
 		if (documentObject.Owner is Paragraph && ((Paragraph)documentObject.Owner).Owner is TableCell)
 		{
@@ -130,7 +130,7 @@ internal partial class spr᪼ : cj, IDisposable
 		_ = rectangleF3.Width;
 		RectangleF rectangleF4 = A_1.dpv();
 		float height = rectangleF4.Height;
-		sprᾭ textElement = ((DocumentBase)A_0).ᜀ as sprᾭ;
+		sprᾭ textElement = ((WelriTec.DocumentObject)A_0).ᜀ as sprᾭ;
 		float paddingTop = 0f;
 		if (textElement != null)
 		{

@@ -25,12 +25,12 @@ internal class DocumentShape : DrawingShape, IDocumentObject
 
     #region Constructor
 
-    internal DocumentShape(DocumentBase doc)
+    internal DocumentShape(WelriTec.DocumentObject doc)
         : base((Document)doc)
     {
     }
 
-    internal DocumentShape(DocumentBase doc, ShapeType type)
+    internal DocumentShape(WelriTec.DocumentObject doc, ShapeType type)
         : this(doc)
     {
         if (type == ShapeType.NonPrimitive || type == ShapeType.OleControl ||

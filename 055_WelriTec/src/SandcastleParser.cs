@@ -371,8 +371,8 @@ internal partial class sprᷞ : sprℬ
             && (ᜅ() as DocPicture).TextWrappingStyle == TextWrappingStyle.Inline
             && height > ekc.ᜈ().Width)
         {
-            sprἷ cellFormat = ((DocumentBase)(hostParagraph.OwnerTextBody as TableCell)).ᜀ;
-            height = ekc.ᜈ().Width + ((aw)((DocumentBase)hostParagraph).ᜀ).ᜁ().ᜂ()
+            sprἷ cellFormat = ((WelriTec.DocumentObject)(hostParagraph.OwnerTextBody as TableCell)).ᜀ;
+            height = ekc.ᜈ().Width + ((aw)((WelriTec.DocumentObject)hostParagraph).ᜀ).ᜁ().ᜂ()
                 - 2d * (((aw)cellFormat).ᜁ().ᜁ() + ((aw)cellFormat).ᜁ().ᜀ())
                 - (((aw)cellFormat).ᜁ().ᜃ() + ((aw)cellFormat).ᜁ().ᜂ());
         }

@@ -160,9 +160,9 @@ internal class ShapeElement : ShapeObject3, FieldSource
 
     protected override void CreateLayoutInfo()
     {
-        ((DocumentBase)this).ᜀ = new LayoutContainer(ChildrenLayoutDirection.Horizontal);
-        ((DocumentBase)this).ᜀ.ᜁ(false);
-        ((DocumentBase)this).ᜀ.ᜀ(false);
+        ((WelriTec.DocumentObject)this).ᜀ = new LayoutContainer(ChildrenLayoutDirection.Horizontal);
+        ((WelriTec.DocumentObject)this).ᜀ.ᜁ(false);
+        ((WelriTec.DocumentObject)this).ᜀ.ᜀ(false);
     }
 
     void IDrawable.ᜀ(LayoutContext layoutContext, sprὲ args)

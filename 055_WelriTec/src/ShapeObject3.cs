@@ -7,11 +7,11 @@ using WelriTec.Fields.Shape;
 
 internal class ShapeObject3 : ShapeObject2, WelriTec.Interface.IDocumentObject
 {
-	internal ShapeObject3 ( WelriTec.DocumentBase document ) : base ( (WelriTec.Document)document )
+	internal ShapeObject3 ( WelriTec.DocumentObject document ) : base ( (WelriTec.Document)document )
 	{
 	}
 
-	internal ShapeObject3 ( WelriTec.DocumentBase document, WelriTec.Fields.Shape.ShapeType shapeType )
+	internal ShapeObject3 ( WelriTec.DocumentObject document, WelriTec.Fields.Shape.ShapeType shapeType )
 		: this ( document )
 	{
 		if ( shapeType == WelriTec.Fields.Shape.ShapeType.OleControl || shapeType == WelriTec.Fields.Shape.ShapeType.OleObject || shapeType == WelriTec.Fields.Shape.ShapeType.NonPrimitive || shapeType == WelriTec.Fields.Shape.ShapeType.CustomShape )

@@ -34,7 +34,7 @@ internal partial class LayoutItem : IDisposable
 		{
 			cjm.Clear();
 		}
-		DocumentBase document = cjl as DocumentBase;
+		WelriTec.DocumentObject document = cjl as WelriTec.DocumentObject;
 		if (document != null)
 		{
 			document.ResetLayoutInfo();

@@ -411,9 +411,9 @@ internal partial class sprᷯ : sprℾ
 			bounds = emb.ᜈ();
 			if (height > bounds.Width)
 			{
-				sprὉ cellInfo = ((WelriTec.DocumentBase)((object)ownerParagraph.OwnerTextBody as WelriTec.TableCell)).ᜀ;
+				sprὉ cellInfo = ((WelriTec.DocumentObject)((object)ownerParagraph.OwnerTextBody as WelriTec.TableCell)).ᜀ;
 				bounds = emb.ᜈ();
-				height = bounds.Width + ((sprᵂ)((WelriTec.DocumentBase)ownerParagraph).ᜀ).ᜁ().ᜂ() - 2d * (((sprᵂ)cellInfo).ᜁ().ᜁ() + ((sprᵂ)cellInfo).ᜁ().ᜀ()) - (((sprᵂ)cellInfo).ᜁ().ᜃ() + ((sprᵂ)cellInfo).ᜁ().ᜂ());
+				height = bounds.Width + ((sprᵂ)((WelriTec.DocumentObject)ownerParagraph).ᜀ).ᜁ().ᜂ() - 2d * (((sprᵂ)cellInfo).ᜁ().ᜁ() + ((sprᵂ)cellInfo).ᜁ().ᜀ()) - (((sprᵂ)cellInfo).ᜁ().ᜃ() + ((sprᵂ)cellInfo).ᜁ().ᜂ());
 			}
 		}
 

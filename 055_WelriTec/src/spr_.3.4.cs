@@ -281,7 +281,7 @@ internal partial class sprᷞ : sprℬ
     }
     bool ᜁ()
     {
-        if (ᜆ() && (ekd as sprΈ).ᜋ().ᜂ() >= (((DocumentBase)(object)((ᜅ() as TextRange).OwnerParagraph.OwnerTextBody as TableCell)).ᜀ as sprᶾ).un() + eki().ᜃ(ᜅ() as DocumentObject))
+        if (ᜆ() && (ekd as sprΈ).ᜋ().ᜂ() >= (((WelriTec.DocumentObject)(object)((ᜅ() as TextRange).OwnerParagraph.OwnerTextBody as TableCell)).ᜀ as sprᶾ).un() + eki().ᜃ(ᜅ() as DocumentObject))
         {
             return true;
         }

@@ -55,9 +55,9 @@ internal partial class sprᷞ : sprℬ
                 {
                     paragraph = null;
                 }
-                if (paragraph != null && paragraph.Format.IsFrame && ((object)((WelriTec.DocumentBase)paragraph).ᜀ as bs).ᜱ() != float.MinValue)
+                if (paragraph != null && paragraph.Format.IsFrame && ((object)((WelriTec.DocumentObject)paragraph).ᜀ as bs).ᜱ() != float.MinValue)
                 {
-                    owner.ᜀ(paragraph, ((object)((WelriTec.DocumentBase)paragraph).ᜀ as bs).ᜱ(), owner);
+                    owner.ᜀ(paragraph, ((object)((WelriTec.DocumentObject)paragraph).ᜀ as bs).ᜱ(), owner);
                 }
             }
             ᜀ(ref A_0, ref size);

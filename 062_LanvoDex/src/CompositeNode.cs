@@ -3,7 +3,9 @@ using System.Collections;
 internal abstract class CompositeNode : VisitableStyle
 {
     private ArrayList children = new ArrayList();
+#if LANVODEX_062_3D_SHAPES // the node's 3D transform (sprṽ: the Transform3D 062 PathConverter clones from State(); neither is built) (S19 LX1c)
     private sprṽ state;
+#endif
 
     public int Add(VisitableStyle item)
     {
@@ -47,6 +49,7 @@ internal abstract class CompositeNode : VisitableStyle
         }
     }
 
+#if LANVODEX_062_3D_SHAPES // the node's 3D transform (sprṽ: the Transform3D 062 PathConverter clones from State(); neither is built) (S19 LX1c)
     public sprṽ State
     {
         get
@@ -58,4 +61,5 @@ internal abstract class CompositeNode : VisitableStyle
             this.state = value;
         }
     }
+#endif
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 
-using LanvoDex.General.Paper.Drawing.Objects.Charts;
 using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts;
 using LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes;
 

@@ -82,7 +82,7 @@ internal class ImageExporter : IDisposable
         {
             context.FillRectangle(color, 0f, 0f, (float)rectangle.Width, (float)rectangle.Height);
         }
-        this.image.DrawRegionOnto(rectangle, canvas, rectangle);
+        this.image.DrawScaled(rectangle, canvas, rectangle);
         this.image.Dispose();
         this.image = canvas;
         this.ownsImage = true;
@@ -94,7 +94,7 @@ internal class ImageExporter : IDisposable
         byte[] result;
         try
         {
-            this.image.SaveToStream(memoryStream, FileFormat.Png);
+            this.image.Save(memoryStream, FileFormat.Png);
             result = CommonUtils.ReadAllStreamBytes(memoryStream);
         }
         finally

@@ -381,9 +381,13 @@ internal interface IPathGeometry : IRenderable
 	/// The six floats are two control points then the end point.
 	/// </summary>
 	void CurveTo(float x1, float y1, float x2, float y2, float x3, float y3);
+#if LANVODEX_062_UNNAMED_DECLS // IPathGeometry.AddLine/AddEllipse: no compiled file calls it; the PS path 062 PathBuilder (the one compiled implementer besides the GDI+ RecordLayerB) has none (S19 LX6c)
 	void AddLine(float x1, float y1, float x2, float y2);
+#endif
 	void AddRectangle(float x, float y, float width, float height);
+#if LANVODEX_062_UNNAMED_DECLS
 	void AddEllipse(float x, float y, float width, float height);
+#endif
 	void AddPath(IPathGeometry path);
 	void MoveTo(float x, float y);
 	void LineTo(float x, float y);
@@ -401,8 +405,10 @@ internal interface IPathGeometry : IRenderable
 	/// for the same point.
 	/// </summary>
 	LanvoDex.General.Render.ViewLayer.Entities.FillMode FillMode { get; set; }
+#if LANVODEX_062_UNNAMED_DECLS // IPathGeometry.GetBounds/Contains: no compiled file calls it; the PS path 062 PathBuilder (the one compiled implementer besides the GDI+ RecordLayerB) has none; PathBounds is held nowhere (S19 LX6c)
 	PathBounds GetBounds();
 	bool Contains(float x, float y);
+#endif
 	bool IsEmpty();
 	bool IsClosed();
 }

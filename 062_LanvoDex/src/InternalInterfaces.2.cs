@@ -215,8 +215,8 @@ internal interface IThemeResolver
 {
     string ResolveFont(LanvoDex.General.Paper.Drawing.Rendering.Dml.Themes.ThemeFont font);
     IHierarchy ResolveColor(LanvoDex.General.Paper.Drawing.Rendering.Dml.Themes.ThemeColor color);
-    FillFormat GetFormatScheme(int index);
-    FillFormat GetFillStyle(int index);
+    FillProvider GetFormatScheme(int index);
+    FillProvider GetFillStyle(int index);
     LineFormat GetEffectStyle(int index);
 }
 

@@ -65,7 +65,7 @@ internal class PageContentWriter
     Layer().Compression().FillColorSpace((IColorSpace) colorSpace);
   }
 
-  public PageContentWriter(sprẌ page, ILayerRegistry registry, bool render)
+  public PageContentWriter(DocumentContext page, ILayerRegistry registry, bool render)
   {
     float scale = 1f;
     if (render)
@@ -73,13 +73,13 @@ internal class PageContentWriter
       double width;
       double height;
       AffineMatrix2 pageMatrix;
-      ComputeTransform(page, registry, new sprᷚ(72f, 72f), 0.0f, 0.0f, true, 0, out width, out height, out pageMatrix);
+      ComputeTransform(page, registry, new SizeF(72f, 72f), 0.0f, 0.0f, true, 0, out width, out height, out pageMatrix);
       AffineMatrix2 matrix = RenderObjectFactory.LayoutGlyphs((float) pageMatrix.M11() * scale, pageMatrix.M12(), pageMatrix.M21(), (float) pageMatrix.M22() * scale, pageMatrix.OffsetX(), pageMatrix.OffsetY(), registry.LayerType());
       registry.Register((spr᷵) new PageCoordinate((int) (width * scale), (int) (height * scale)));
       if (matrix == null)
         matrix = RenderObjectFactory.LayoutGlyphs(1f, 0.0f, 0.0f, 1f, 0.0f, 0.0f, registry.LayerType());
       SetLayer(RenderObjectFactory.LayoutGlyphs(registry, matrix));
-      RectangleF clipRect = page.CropBox();
+      RectangleF clipRect = page.GetBounds();
       spr᷹ graphicsPath = RenderObjectFactory.CreatePath(registry.LayerType());
       graphicsPath.MoveTo((float) clipRect.Left, (float) clipRect.Top);
       graphicsPath.LineTo((float) clipRect.Left, (float) clipRect.Bottom);
@@ -93,17 +93,17 @@ internal class PageContentWriter
     }
   }
 
-  private void ComputeTransform(sprẌ page, ILayerRegistry registry, sprᷚ resolution, float offsetX, float offsetY, bool landscape, int extraRotation, out double width, out double height, out AffineMatrix2 matrix)
+  private void ComputeTransform(DocumentContext page, ILayerRegistry registry, SizeF resolution, float offsetX, float offsetY, bool landscape, int extraRotation, out double width, out double height, out AffineMatrix2 matrix)
   {
     double angle = 0.0;
-    RectangleF cropBox = page.CropBox();
+    RectangleF cropBox = page.GetBounds();
     float right = (float) Math.Max(cropBox.Right, cropBox.Left);
     float bottom = (float) Math.Max(cropBox.Bottom, cropBox.Top);
     float left = (float) Math.Min(cropBox.Left, cropBox.Right);
     float top = (float) Math.Min(cropBox.Top, cropBox.Bottom);
     float boxWidth = right - left;
     float boxHeight = bottom - top;
-    PdfPageRotateAngle rotation = page.Rotation();
+    PdfPageRotateAngle rotation = page.GetRotation();
     if (rotation != PdfPageRotateAngle.RotateAngle0)
     {
       angle = (int) rotation * 90;
@@ -136,8 +136,8 @@ internal class PageContentWriter
     float minY = Math.Min(top, bottom);
     double extentX = (double) maxX - (double) minX;
     double extentY = (double) maxY - (double) minY;
-    width = resolution.ᜀ * extentX / 72.0;
-    height = resolution.ᜁ * extentY / 72.0;
+    width = resolution.Width * extentX / 72.0;
+    height = resolution.Height * extentY / 72.0;
     float scaleX = (float) (width / extentX);
     float scaleY = (float) (height / extentY);
     matrix = RenderObjectFactory.LayoutGlyphs(scaleX, 0.0f, 0.0f, scaleY, offsetX, offsetY, registry.LayerType());

@@ -336,7 +336,7 @@ internal class PageRenderer4 : RenderLayer, System.IDisposable
 		CurrentLayer().Add3(node);
 	}
 
-	public override void SetPattern(PatternBrush A_0)
+	public override void SetPattern(FillPathBatch A_0)
 	{
 		if (!visible)
 		{
@@ -344,7 +344,7 @@ internal class PageRenderer4 : RenderLayer, System.IDisposable
 		}
 		float opacity = Compression().FillOpacity();
 		ApplyFillOpacity(ref opacity);
-		A_0.WritePaths((ContentGroup)CurrentLayer(), opacity, Offset());
+		A_0.ApplyOpacity((ContentGroup)CurrentLayer(), opacity, Offset());
 	}
 
 	protected override void FillPath(PathGeometry A_0, LanvoDex.General.Render.ViewLayer.Entities.FillMode A_1)
@@ -404,10 +404,10 @@ internal class PageRenderer4 : RenderLayer, System.IDisposable
 						{
 							offset += last.X();
 						}
-						builder.AddSpan((GlyphLayout.Glyph)null, (float)offset, (float)last.Kind().FontSize, -(float)last.Kind().Rise);
+						builder.AddSpan((GlyphLayout.Glyph)null, (float)offset, (float)last.Kind().Z, -(float)last.Kind().W);
 						offset = 0.0;
 					}
-					offset += cursor.Kind().Advance;
+					offset += cursor.Kind().X;
 					last = cursor;
 				}
 			}
@@ -429,7 +429,7 @@ internal class PageRenderer4 : RenderLayer, System.IDisposable
 				{
 					offset += last.X();
 				}
-				builder.AddSpan((GlyphLayout.Glyph)null, (float)offset, (float)last.Kind().FontSize, -(float)last.Kind().Rise);
+				builder.AddSpan((GlyphLayout.Glyph)null, (float)offset, (float)last.Kind().Z, -(float)last.Kind().W);
 			}
 			text.SetGlyphs(builder.Build());
 		}

@@ -40,7 +40,7 @@ internal abstract class RenderLayer : IDisposableStream
 
     public abstract void SetColor(IBitmapSource source);
 
-    public abstract void SetPattern(PatternBrush pattern);
+    public abstract void SetPattern(FillPathBatch pattern);
 
     protected abstract void FillPath(PathGeometry path, LanvoDex.General.Render.ViewLayer.Entities.FillMode fillMode);
 

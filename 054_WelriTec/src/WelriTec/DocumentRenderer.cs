@@ -11,7 +11,7 @@ namespace WelriTec
     {
         private void BuildTabLeader(TextRange textRange, spr᪁ layout, ref string leader)
         {
-            sprᾩ tabInfo = ((WelriTec.DocumentBase)textRange).ᜀ as sprᾩ;
+            sprᾩ tabInfo = ((WelriTec.DocumentObject)textRange).ᜀ as sprᾩ;
             leader = string.Empty;
             StringFormat format = ᜁ(textRange.CharacterFormat);
             if (ᜄ(textRange) && textRange.OwnerParagraph.ParaStyle != null)

@@ -12,7 +12,7 @@ namespace WelriTec
     {
         private void ᜀ(TextRange textRange, spr᪃ box, ref string leader)
         {
-            sprᾭ tabStop = ((DocumentBase)textRange).ᜀ as sprᾭ;
+            sprᾭ tabStop = ((WelriTec.DocumentObject)textRange).ᜀ as sprᾭ;
             leader = string.Empty;
             StringFormat stringFormat = ᜁ(textRange.CharacterFormat);
             if (ᜄ(textRange) && textRange.OwnerParagraph.ParaStyle != null)

@@ -49,3 +49,7 @@ global using sprᷯ = global::DmlChartBase;
 // sprᴘ: 062 ChartModel.2's series slot (Legend()/SetLegend, the field before its spr᷐ = SeriesTextSource) that 015's copy of the series
 // DataPoint holds in the same place as TrendlineFormat (GetPlotLayout/SetPlotLayout, before its SeriesTextSource): 015 TrendlineFormat.
 global using sprᴘ = global::TrendlineFormat;
+// EmfReader: 062 GdiBrushObject's name (ReadBrushRecord32/ReadDibPatternBrush/ReadDibPatternBrushWithColors: ReadInt32/ReadUInt32,
+// ReadRgbColor, BaseStream) of the EMF record reader that its caller 015 MetafilePlayer hands it (its MetafileReader, an alias of
+// 062 MetafileBinaryReader, RenamedTypes).
+global using EmfReader = global::MetafileBinaryReader;

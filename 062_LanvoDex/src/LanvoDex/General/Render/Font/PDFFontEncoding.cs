@@ -7,7 +7,7 @@ namespace LanvoDex.General.Render.Font
     using System.IO;
     using LanvoDex.Actions;
 
-    public class PDFFontEncoding
+    public partial class PDFFontEncoding
     {
         private const int SimpleFontType = 0;
         private const int CompositeFontType = 1;
