@@ -115,11 +115,11 @@ internal class BitmapWrapper : IDisposable
 		{
 			throw new ArgumentException("");
 		}
-		TextureBrush textureBrush = (TextureBrush)BrushConverter.wfx((PsBrush)brush);
+		TextureBrush textureBrush = (TextureBrush)BrushFactory.CreateBrush((PsBrush)brush);
 		try
 		{
 			this.SetBitmap((Bitmap)textureBrush.Image);
-			this.useDefaultResolution = (ImageFileHelper.ReadImageInfoFromBytes(brush.ImageBytes()).IsDefaultResolution() || ImageFileHelper.IsMetafileBytes(brush.ImageBytes()));
+			this.useDefaultResolution = (ImageFileHelper.ReadImageInfoFromBytes(brush.GetImageData()).IsDefaultResolution() || ImageFileHelper.IsMetafileBytes(brush.GetImageData()));
 		}
 		finally
 		{
@@ -299,7 +299,7 @@ internal class BitmapWrapper : IDisposable
 		this.EnsureDefaultResolution();
 		using (TiffImageWriter writer = new TiffImageWriter())
 		{
-			writer.__n5feceb66ffc86f38d952786c(this.bitmap, stream, compression, false);
+			writer.Save(this.bitmap, stream, compression, false);
 		}
 	}
 
@@ -440,8 +440,8 @@ internal class BitmapWrapper : IDisposable
 	{
 		if (binarize)
 		{
-			BitmapBinarizer binarizer = new BitmapBinarizer();
-			byte[] data = binarizer.ConvertToBytes(this.bitmap);
+			MonochromeConverter binarizer = new MonochromeConverter();
+			byte[] data = binarizer.ToBytes(this.bitmap);
 			return new ImageData(data, null, false, ColorModel.GrayScale, 1);
 		}
 		BitmapData bitmapData = null;

@@ -41,9 +41,9 @@ internal class ChartSection
         get { return owner; }
     }
 
-    public void AddElement(ChartItem item)
+    public void AddElement(ReportController item)
     {
-        item.SetRecordCollection(this);
+        item.SetDocument(this);
         this.children.Add(item);
     }
 

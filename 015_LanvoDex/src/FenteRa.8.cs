@@ -98,7 +98,9 @@ internal struct ColorRecord
 
     public int Index;
 
+#if LANVODEX_015_UNNAMED_COPIES // ColorRecord.Color: its type bzk is held nowhere and no built file reads the field (S19 LX1c)
     public bzk Color;
+#endif
     #endregion
 }
 
@@ -433,6 +435,7 @@ internal struct LocalizedText
     #endregion
 }
 
+#if LANVODEX_015_UNNAMED_COPIES // IVisitor: a closed visitor chain (024 IVisitor2.Visit(IVisitor), IVisitor.Accept(IElementVisitor2), IElementVisitor2 over CharacterRun/Section2/Document2/Paragraph, held nowhere) named by no built file since 024 Annotation.2.cs is out; 024 IVisitor2.cs is out (S19 LX1c)
 internal interface IVisitor
 {
     #region 方法
@@ -440,6 +443,7 @@ internal interface IVisitor
     void Accept(IElementVisitor2 visitor);
     #endregion
 }
+#endif
 
 internal struct PointRecord
 {
@@ -681,6 +685,7 @@ internal interface IWarningSink
     #endregion
 }
 
+#if LANVODEX_015_UNNAMED_COPIES // IElementVisitor2: a closed visitor chain (024 IVisitor2.Visit(IVisitor), IVisitor.Accept(IElementVisitor2), IElementVisitor2 over CharacterRun/Section2/Document2/Paragraph, held nowhere) named by no built file since 024 Annotation.2.cs is out; 024 IVisitor2.cs is out (S19 LX1c)
 internal interface IElementVisitor2
 {
     #region 方法
@@ -701,6 +706,7 @@ internal interface IElementVisitor2
 
     #endregion
 }
+#endif
 
 internal struct NativeRecord
 {

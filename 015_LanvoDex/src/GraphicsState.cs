@@ -16,7 +16,9 @@ internal class GraphicsState
 
 	private int dashPhase;
 
+#if LANVODEX_015_UNNAMED_COPIES // pattern: typed with PatternResource, the current transparency ExtGState resource that 015 GraphicsStateManager.2 (not built) keeps here; no built file reads or sets it, and no built class is that resource (024 PatternResource.2, a /Pattern stream, is out) (S19 LX4c)
 	private PatternResource pattern;
+#endif
 
 	private Matrix transform = new Matrix();
 
@@ -199,6 +201,7 @@ internal class GraphicsState
 		}
 	}
 
+#if LANVODEX_015_UNNAMED_COPIES // Pattern: typed with PatternResource, the current transparency ExtGState resource that 015 GraphicsStateManager.2 (not built) keeps here; no built file reads or sets it, and no built class is that resource (024 PatternResource.2, a /Pattern stream, is out) (S19 LX4c)
 	internal PatternResource Pattern
 	{
 		get
@@ -210,4 +213,5 @@ internal class GraphicsState
 			this.pattern = value;
 		}
 	}
+#endif
 }

@@ -30,7 +30,7 @@ internal class ImageResizer
                 float scaleX = (float)resolution / size.Width;
                 int width = (int)((float)image.Size.Width * scaleX);
                 int height = (int)((float)image.Size.Height * scaleY);
-                if (ImageFormatHelper.IsTooLarge(width, height))
+                if (ImageFormatHelper.IsOversized(width, height))
                 {
                     resolution /= 2;
                     continue;

@@ -1064,6 +1064,7 @@ internal class ImageUtils
         return output;
     }
 
+#if LANVODEX_015_UNNAMED_COPIES // TryParsePath (is a path-data string a straight line): no built caller; its tokenizer DashArrayConverter is held nowhere (S19 LX1c)
     internal static bool TryParsePath(string data)
     {
         data = data.Trim();
@@ -1150,6 +1151,7 @@ internal class ImageUtils
         }
         return vertical || horizontal;
     }
+#endif
 
     private static System.Drawing.PointF PixelsToPoints(System.Drawing.PointF point)
     {

@@ -21,11 +21,11 @@ internal class ItemRegistry {
         int i;
         if (this.itemsMustBeDisposed) {
             if (this.table.Count > FreeHSlotsThreshold) {
-                i = gdiObject.PreferredIndex();
+                i = gdiObject.Handle();
             } else {
                 int slot = this.nextHSlot++;
                 i = slot | GdiHandleFlagCreated;
-                gdiObject.ObjectIndex(i);
+                gdiObject.SetHandle(i);
             }
         } else if (gdiObject != null) {
             i = GetFreeHSlot();
@@ -71,15 +71,15 @@ internal class ItemRegistry {
     void RegisterPen(ArgbColor color) {
         PenObject penAdp = new PenObject();
         if (ArgbColor.AreEqual(color, ArgbColor.Null)) {
-            penAdp.Style = GdiPenStyle.Null;
+            penAdp.SetPenStyle(GdiPenStyle.Null);
         } else {
-            penAdp.Color = color;
+            penAdp.SetBrush(color);
         }
         this.Register(penAdp);
     }
     void RegisterFont(String value) {
         FontObject font = new FontObject();
-        font.FaceName = value;
+        font.FaceName(value);
         this.Register(font);
     }
     void RegisterDefault() {

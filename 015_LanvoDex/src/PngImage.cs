@@ -77,13 +77,13 @@ internal class PngImage : IDisposable
         }
 
         this.FlushOverlay();
-        Rectangle rectangle = new Rectangle(0, 0, this.image.Width, this.image.Height);
+        Rectangle rectangle = new Rectangle(0, 0, this.image.Width(), this.image.Height());
 
         BitmapWrapper target = new BitmapWrapper(rectangle.Width, rectangle.Height);
 
-        using (GraphicsContext c = new GraphicsContext(target))
+        using (GraphicsContext c = new GraphicsContext(target.GetBitmap()))
         {
-            c.FillBackground(color, 0f, 0f, rectangle.Width, rectangle.Height);
+            c.FillRectangle(color, 0f, 0f, rectangle.Width, rectangle.Height);
         }
 
         this.image.DrawInto(rectangle, target, rectangle);

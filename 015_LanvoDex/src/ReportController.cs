@@ -1,4 +1,4 @@
-internal class ReportController : ChartItem
+internal class ReportController
 {
     private ChartSection document;
 

@@ -55,17 +55,17 @@ internal class SeriesTextSource
     {
         if (SourceRefValue() != null)
         {
-            using (var enumerator = SourceRefValue().GetElements().GetEnumerator())
+            var enumerator = SourceRefValue().GetElements().GetEnumerator();
             {
                 System.Text.StringBuilder result = new System.Text.StringBuilder();
                 while (enumerator.MoveNext())
                 {
                     ChartSection c = (ChartSection)enumerator.Current;
-                    using (var enumerator2 = c.Children.GetEnumerator())
+                    var enumerator2 = c.Children.GetEnumerator();
                     {
                         while (enumerator2.MoveNext())
                         {
-                            ChartItem d = (ChartItem)enumerator2.Current;
+                            ReportController d = (ReportController)enumerator2.Current;
                             if (d is TitledReportController)
                             {
                                 result.Append(((TitledReportController)d).GetTitle());

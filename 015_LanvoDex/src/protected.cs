@@ -42,7 +42,9 @@ internal struct UShortTriple
 	public ushort Green;
 	public ushort Blue;
 }
+#if LANVODEX_015_UNNAMED_COPIES // a callback of the glyph render state GlyphRenderState (out): named only by that class's fields (S19 LX1c)
 internal delegate void ActionHandler(GlyphRenderState state);
+#endif
 internal struct ExtendedHeaderInfo
 {
 	public ushort Version;
@@ -126,7 +128,9 @@ internal interface IPageSource
 	spr3732 GetPage();
 }
 #endif
+#if LANVODEX_015_UNNAMED_COPIES // a callback of the glyph render state GlyphRenderState (out): named only by that class's fields (S19 LX1c)
 internal delegate int IntCallback(GlyphRenderState state);
+#endif
 #if LANVODEX_015_UNNAMED_COPIES // ResourceTable: named by no compiled file, on types held nowhere (S18 LXB)
 internal struct ResourceTable
 {
@@ -286,7 +290,9 @@ internal interface IContentSource
 	Painter GetPainter();
 }
 #endif
+#if LANVODEX_015_UNNAMED_COPIES // a callback of the glyph render state GlyphRenderState (out): named only by that class's fields (S19 LX1c)
 internal delegate int ResultCallback(GlyphRenderState state, spr1780 result);
+#endif
 internal interface IDualProperty
 {
 	int FirstValue { get; set; }
@@ -339,7 +345,9 @@ internal struct SingleValueHolder
 {
 	public BoundsHelper Value;
 }
+#if LANVODEX_015_UNNAMED_COPIES // a callback of the glyph render state GlyphRenderState (out): named only by that class's fields (S19 LX1c)
 internal delegate int CharBufferCallback(GlyphRenderState state, ulong length, char[] buffer);
+#endif
 #if LANVODEX_015_UNNAMED_COPIES // IHostProvider2: named by no compiled file (its one user in spire.pdf.wpf.cs is under #if), on types held nowhere (S18 LXB)
 internal interface IHostProvider2
 {

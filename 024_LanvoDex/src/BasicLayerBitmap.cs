@@ -312,6 +312,7 @@ internal class StrokeShapeBase
 }
 #endif
 
+#if LANVODEX_024_UNNAMED_DECLS // ColorValue4 (a System.Drawing colour as ILevelState: channels, SetLevel = alpha, Clone): named by no compiled file since 024 PatternBrush/GraphicsConverter are out; with it 024 ILevelState.cs, named only here (S19 LX3b)
 internal class ColorValue4 : ILevelState
 {
     private System.Drawing.Color colorValue;
@@ -398,3 +399,4 @@ internal class ColorValue4 : ILevelState
         return color;
     }
 }
+#endif

@@ -93,7 +93,7 @@ internal class BitmapImage : IDisposable
                 throw;
             }
         }
-        this.isMetafile = ImageFormatHelper.LoadImageBytesDetected(data).jkq();
+        this.isMetafile = ImageFormatHelper.LoadImageBytesDetected(data).IsDefaultResolution();
     }
 
     public BitmapImage(PsTextureBrush brush)
@@ -104,7 +104,7 @@ internal class BitmapImage : IDisposable
             try
             {
                 this.SetBitmap((Bitmap)textureBrush.Image);
-                this.isMetafile = (ImageFormatHelper.LoadImageBytesDetected(brush.GetImageData()).jkq() || ImageFormatHelper.IsMetafileBytes(brush.GetImageData()));
+                this.isMetafile = (ImageFormatHelper.LoadImageBytesDetected(brush.GetImageData()).IsDefaultResolution() || ImageFormatHelper.IsMetafileBytes(brush.GetImageData()));
             }
             finally
             {

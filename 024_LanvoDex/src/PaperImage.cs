@@ -281,7 +281,7 @@ internal class PaperImage : TreeNode
 
     private void Rasterize(PageRenderer4 renderer, ExportState state)
     {
-        ClipContext context = new ClipContext(state as RenderTarget);
+        PageTextState context = new PageTextState(state as IVisitable);
         LayoutElement2 element = renderer.RenderPage(this, context);
         if (null == element)
         {

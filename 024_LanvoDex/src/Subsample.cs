@@ -91,7 +91,9 @@ internal interface IDataSeries : DisposableBase
 
 internal delegate void ProgressChangedHandler(object sender, ProgressEventArgs args);
 
+#if LANVODEX_024_UNNAMED_DECLS // ItemComparer(ItemRecord2): named by no compiled file (its namers 024 RenderState2, 062 RecordHeader.4 are not built; 062 Delegates.cs's copy is under #if); ItemRecord2 held nowhere (S19 LX4c)
 internal delegate int ItemComparer(ItemRecord2 item);
+#endif
 
 // Out: a second declaration of the name (CS0101); the build keeps 015 FenteRa.8.cs NativeRecord; nothing compiled names this one.
 #if LANVODEX_024_DUPLICATE_COPIES

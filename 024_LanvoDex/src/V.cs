@@ -228,6 +228,7 @@ internal struct PackedHeader
     public uint Length;
 }
 
+#if LANVODEX_024_UNNAMED_INTERFACES // IDocumentPage (Container: IMeasureCalculator, start/end colours, a FontObject region): named by no compiled file; it was the one namer of 024 IMeasureCalculator.cs, out (S19 LX3b)
 internal interface IDocumentPage
 {
     IMeasureCalculator Container { get; }
@@ -238,6 +239,7 @@ internal interface IDocumentPage
 
     FontObject Region { get; }
 }
+#endif
 
 internal interface IStackHolder
 {

@@ -365,7 +365,7 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 					}
 					else
 					{
-						property = new WelriTec.DocumentProperty(name, value, WelriTec.DocumentProperty.bll(value));
+						property = new WelriTec.DocumentProperty(name, value, WelriTec.DocumentProperty.GetCorrespondTypeByValue(value));
 					}
 					if (value == null)
 					{

@@ -5,6 +5,7 @@ using System.IO;
 using System.Text;
 using Spire.CompoundFile.Doc;
 using WelriTec;
+using DocumentProperty = WelriTec.DocumentProperty;
 
 internal class DocumentPropertyWriter
 {

@@ -7,6 +7,7 @@ using WelriTec.Documents;
 using WelriTec.Formatting;
 using Spire.CompoundFile.Doc;
 using PropertyType = Spire.CompoundFile.Doc.PropertyType;
+using DocumentProperty = WelriTec.DocumentProperty;
 
 internal partial class DocxPackageWriter : IDisposable
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using Spire.CompoundFile.Doc;
 using PropertyType = Spire.CompoundFile.Doc.PropertyType;
+using DocumentProperty = WelriTec.DocumentProperty;
 using WelriTec;
 using WelriTec.Fields;
 using WelriTec.Interface;

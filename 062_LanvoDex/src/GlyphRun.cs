@@ -84,7 +84,7 @@ internal class GlyphRun : TextRun, IRenderable
 		if (fnt == null)//no stored
 		{
 			if (fontProvider == null)
-				fnt = ((sprᵽ)FontProvider.ᜁ()).CreateFont(name, r, type);
+				fnt = ((sprᵽ)PdfFontCache.GetInstance()).CreateFont(name, r, type);
 			else
 				fnt = ((sprᵽ)fontProvider).CreateFont(name, r, type);
 		}

@@ -16,7 +16,7 @@ internal class LayoutGeometry
     internal const float SameRowGap = 0.3f;
     internal const float AspectThreshold = 1.05f;
     internal const float LabelWidthFactor = 0.35f;
-    private static readonly sprḻ textMeasurer = new sprḻ();
+    private static readonly TextMeasurer textMeasurer = new TextMeasurer();
     internal static bool IsNearlyEqual(float A_0, float A_1)
     {
         return IsNearlyEqualWithin(A_0, A_1, DefaultTolerance);
@@ -401,7 +401,7 @@ internal class LayoutGeometry
         }
         catch (Exception)
         {
-            ScaledFont font = ((sprᵽ)FontProvider.ᜁ()).CreateFont(A_0.FamilyName, A_0.Size, FontStyle.Regular);
+            ScaledFont font = ((sprᵽ)PdfFontCache.GetInstance()).CreateFont(A_0.FamilyName, A_0.Size, FontStyle.Regular);
             SizeF sizef = textMeasurer.MeasureText(LanvoDex.Actions.PdfNamedAction.DecryptString("", 19), font);
             return sizef.Width * LabelWidthFactor;
         }

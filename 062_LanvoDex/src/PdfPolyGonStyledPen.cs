@@ -42,7 +42,7 @@ internal class SolidColorFill : ChildElement
         {
             BuildColorTransform();
         }
-        style.Image.AppendTransform(colorTransform);
+        style.Image.MergeTarget(colorTransform);
     }
 
     private void BuildColorTransform()

@@ -4,7 +4,7 @@ using System.IO;
 
 internal class RecordContainer
 {
-    public sprỪ SizeInfo
+    public RecordHeader SizeInfo
     {
         get { return sizeInfo; }
         set { sizeInfo = value; }
@@ -30,9 +30,9 @@ internal class RecordContainer
             throw new Exception(LanvoDex.Actions.PdfNamedAction.DecryptString("", 8));
         }
 
-        SizeInfo.ᜉ(reader);
+        SizeInfo.ReadFrom(reader);
 
-        for (int i = 0; i < SizeInfo.Level; i++)
+        for (int i = 0; i < SizeInfo.Level(); i++)
         {
             sprᾪ entry = new sprᾪ();
             entry.ᜉ(reader);
@@ -43,10 +43,10 @@ internal class RecordContainer
     public void Serialize(BinaryWriter writer)
     {
         this.SizeInfo = CreateTerminator().BuildEntry();
-        this.SizeInfo.Level = (short)this.Entries.Count;
+        this.SizeInfo.Level((short)this.Entries.Count);
 
         long num = writer.BaseStream.Position;
-        this.SizeInfo.ᜉ(writer);
+        this.SizeInfo.WriteTo(writer);
 
         foreach (object item in this.Entries)
         {
@@ -56,12 +56,12 @@ internal class RecordContainer
 
         long position = writer.BaseStream.Position;
         writer.BaseStream.Position = num;
-        this.SizeInfo.Offset = position - num - 8;
-        this.SizeInfo.ᜉ(writer);
+        this.SizeInfo.Offset(position - num - 8);
+        this.SizeInfo.WriteTo(writer);
         writer.BaseStream.Position = position;
     }
 
-    private sprỪ sizeInfo = new sprỪ();
+    private RecordHeader sizeInfo = new RecordHeader();
 
     private ArrayList entries = new ArrayList();
 

@@ -368,6 +368,8 @@ class ByteBuffer3
 	}
 }
 
+// ResourceHolder: a font-resource holder on ResourceProvider (held nowhere); named by no compiled file (062 InternalInterfaces.2 names it under #if) (S19 LX6c).
+#if LANVODEX_062_UNNAMED_DECLS
 class ResourceHolder : ResourceProvider
 {
 	private FontResource resource;
@@ -382,6 +384,7 @@ class ResourceHolder : ResourceProvider
 		resource = value;
 	}
 }
+#endif
 
 // RefreshListenerCollection holds the IRefreshListener that only ObservedFont (under #if above) implements; nothing compiled names it.
 #if LANVODEX_062_PAGEFONT_COPY

@@ -19,7 +19,9 @@ internal class Visitor
     {
     }
 
+#if LANVODEX_062_UNNAMED_DECLS // Visit(RotatedNode): RotatedNode is held nowhere and no compiled file calls it (S19 LX6c)
     public virtual void Visit(RotatedNode actionInfo)
     {
     }
+#endif
 }

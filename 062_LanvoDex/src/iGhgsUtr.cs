@@ -357,7 +357,7 @@ internal class GrayscaleEffect : EffectRendererBase, IDmlEffect {
 	}
 
 	public override void Apply(ImageExporter exporter, LanvoDex.General.Paper.Base.FileFormat format, IColorMapper context) {
-		exporter.Image.AppendTransform(GetMatrix());
+		exporter.Image.MergeTarget(GetMatrix());
 	}
 
 	LanvoDex.General.Paper.Drawing.Rendering.Dml.Effects.DmlEffectOrder IDmlEffect.Order {

@@ -378,13 +378,13 @@ internal class TaggedBlock : MappingBlock
     {
         writer.WriteUInt16(0xc);
         writer.WriteUInt16(0);
-        writer.WriteInt32(0x10 + (12 * this.Map().Count()));
+        writer.WriteInt32(0x10 + (12 * this.Map().Count));
         writer.WriteInt32(this.tag);
-        writer.WriteInt32(this.Map().Count());
-        for (int index = 0; index < this.Map().Count(); index++)
+        writer.WriteInt32(this.Map().Count);
+        for (int index = 0; index < this.Map().Count; index++)
         {
-            int code = this.Map().KeyAt(index);
-            int glyph = (int)this.Map().ValueAt(index);
+            int code = this.Map().GetKeyAt(index);
+            int glyph = (int)this.Map().GetValueAt(index);
             writer.WriteInt32(code);
             writer.WriteInt32(code);
             writer.WriteInt32(glyph);

@@ -26,6 +26,106 @@ namespace WelriTec
 			set { m_value = value; }
 		}
 
+		/// <summary>
+		/// A custom property with the variant type it is stored under (the RTF reader, the property-set reader).
+		/// </summary>
+		internal DocumentProperty(string name, object value, Spire.CompoundFile.Doc.PropertyType type)
+			: this(name, value)
+		{
+			PropertyType = type;
+		}
+
+		/// <summary>
+		/// The variant type the value is written as; Empty when it was not given.
+		/// </summary>
+		internal Spire.CompoundFile.Doc.PropertyType PropertyType { get; set; }
+
+		/// <summary>
+		/// The bookmark or range a linked custom property takes its value from.
+		/// </summary>
+		internal string LinkSource { get; set; }
+
+		internal PropertyValueType ValueType
+		{
+			get { return GetValueType(m_value); }
+		}
+
+		internal string Text
+		{
+			get { return System.Convert.ToString(m_value, System.Globalization.CultureInfo.InvariantCulture); }
+		}
+
+		internal int Integer
+		{
+			get { return System.Convert.ToInt32(m_value, System.Globalization.CultureInfo.InvariantCulture); }
+		}
+
+		internal int Int32
+		{
+			get { return Integer; }
+		}
+
+		internal bool Boolean
+		{
+			get { return ToBool(); }
+		}
+
+		internal double Double
+		{
+			get { return ToDouble(); }
+		}
+
+		internal bool ToBool()
+		{
+			return System.Convert.ToBoolean(m_value, System.Globalization.CultureInfo.InvariantCulture);
+		}
+
+		internal System.DateTime ToDateTime()
+		{
+			return System.Convert.ToDateTime(m_value, System.Globalization.CultureInfo.InvariantCulture);
+		}
+
+		internal double ToDouble()
+		{
+			return System.Convert.ToDouble(m_value, System.Globalization.CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>
+		/// The variant type a value is written under, as the property-set writer (OlePropertySet) writes each kind.
+		/// </summary>
+		internal static Spire.CompoundFile.Doc.PropertyType GetCorrespondTypeByValue(object value)
+		{
+			if (value is int) return Spire.CompoundFile.Doc.PropertyType.Int32;
+			if (value is string) return Spire.CompoundFile.Doc.PropertyType.String;
+			if (value is short) return Spire.CompoundFile.Doc.PropertyType.Int16;
+			if (value is bool) return Spire.CompoundFile.Doc.PropertyType.Bool;
+			if (value is uint) return Spire.CompoundFile.Doc.PropertyType.UInt32;
+			if (value is object[]) return Spire.CompoundFile.Doc.PropertyType.ObjectArray;
+			if (value is System.DateTime) return Spire.CompoundFile.Doc.PropertyType.DateTime;
+			if (value is byte[]) return Spire.CompoundFile.Doc.PropertyType.Blob;
+			if (value is double) return Spire.CompoundFile.Doc.PropertyType.Double;
+			if (value is string[]) return Spire.CompoundFile.Doc.PropertyType.StringArray;
+			return Spire.CompoundFile.Doc.PropertyType.Empty;
+		}
+
+		/// <summary>
+		/// The value kind of a property value, as the built-in property readers expect each one.
+		/// </summary>
+		internal static PropertyValueType GetValueType(object value)
+		{
+			if (value is bool) return PropertyValueType.Boolean;
+			if (value is System.DateTime) return PropertyValueType.Date;
+			if (value is float) return PropertyValueType.Float;
+			if (value is double) return PropertyValueType.Double;
+			if (value is int) return PropertyValueType.Int;
+			if (value is string) return PropertyValueType.String;
+			if (value is byte[]) return PropertyValueType.ByteArray;
+			if (value is string[]) return PropertyValueType.StringArray;
+			if (value is object[]) return PropertyValueType.ObjectArray;
+			if (value is Spire.CompoundFile.Doc.ClipboardData) return PropertyValueType.ClipData;
+			return PropertyValueType.Other;
+		}
+
 		public override string ToString()
 		{
 			return m_value != null ? m_value.ToString() : string.Empty;

@@ -11,7 +11,7 @@ internal partial class RtfDocumentReader
 	// and Gaps/RtfDocumentReader.cs; types are those the pieces assign or test.
 	private string customPropertyName;
 	private object customPropertyValue;
-	private PropertyType customPropertyType;
+	private Spire.CompoundFile.Doc.PropertyType customPropertyType;
 	private Stack<string> themeStack;
 	private WelriTec.Fields.TextRange currentTextRange;
 	private byte[] imageBytes;

@@ -11,3 +11,8 @@ global using BrushBase = global::PsGradientBrush;
 // PsLinearGradientBrush: 015's name (EmfPlusRecordReader2, ShapeFill, FillPathBatch, PageScaler, XpsBoundsVisitor) for the linear
 // gradient on that base, 024 LinearGradientBrush2 (bounds, colours, angle); 062 PsLinearGradientBrush.cs is out (S19 LX1c).
 global using PsLinearGradientBrush = global::LinearGradientBrush2;
+// StyleBinding: 015 ParagraphSettings.Style's name for the reader context 015 StyleContext (its twin 015 StyleBinding.2.cs holds
+// the same three fields: the document loader (IResourceLoader, = IDocumentLoader), the parent theme context (ParentContext2, held
+// nowhere; = IThemeResolver) and the warning receiver defaulting to the shared one; its interface IElementSource = ActionContext).
+// StyleBinding.2.cs, IElementSource.cs and IResourceLoader.cs are out (S19 LX1c).
+global using StyleBinding = global::StyleContext;

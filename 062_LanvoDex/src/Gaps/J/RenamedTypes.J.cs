@@ -22,3 +22,7 @@ global using sprṥ = global::PbeCipher;
 // SignerText: the signing-options text 062 SignatureUtilities.SignedData.Sign passes through; the 015 copy of that class
 // (SignatureStructures.2.cs) names the same parameter TextHolder (015 TextHolder.cs, a string holder).
 global using SignerText = global::TextHolder;
+// ShapeStyle2: 062's copy (ShapeStyle2.cs, out) of the image attribute layer 015 Layer2, member for member (Opacity/IsOpacityValid/
+// ResetOpacity, the colour maps Items = Elements (BlendLayer = NodePair), the colour matrix Transform = Target, AppendTransform =
+// MergeTarget, the colour key Brush = Handler); its compiled namers (062 ImageExporter.Image, PdfPolyGonStyledPen, iGhgsUtr) (S19 LX6c).
+global using ShapeStyle2 = global::Layer2;
