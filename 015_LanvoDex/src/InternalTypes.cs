@@ -57,6 +57,7 @@ internal struct IntBounds
     internal int Bottom;
 }
 
+#if LANVODEX_015_UNNAMED_COPIES // IConverter (the text-run converter; Convert(NamedValueBase) on a type held nowhere): named by no built file, its one other namer (024 FileRecord.cs ThemeColorFill) is under #if (S19 LX1c)
 internal interface IConverter
 {
     ITextRun Convert(NamePair2 name);
@@ -66,6 +67,7 @@ internal interface IConverter
     ITextRun Convert(NamedItem item, ITextRun run, FlagHolder flags);
     ITextRun Convert(NamedValueBase value);
 }
+#endif
 
 internal interface ContainerNode
 {
@@ -478,8 +480,10 @@ internal interface FontParserBase
 
 internal delegate void Handler2(string value);
 
+#if LANVODEX_015_UNNAMED_COPIES // ClipSource (on RenderContext2, held nowhere): named only by 015 ParseContext.Owner, and ParseContext is named by no built file and out (S19 LX1c)
 internal interface ClipSource : RenderContext2
 {
     void SetClip(int left, int top, int right, int bottom);
     void SetClip(int left, int top, int mode);
 }
+#endif

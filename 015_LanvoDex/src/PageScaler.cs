@@ -243,7 +243,7 @@ internal class PageScaler : Dispatcher
             case LanvoDex.General.Paper.Drawing.PsBrushType.LinearGradient:
                 {
                     PsLinearGradientBrush linear = (PsLinearGradientBrush)brush;
-                    linear.Bounds2(this.ScaleRectangle(linear.Bounds2()));
+                    linear.Bounds = this.ScaleRectangle(linear.Bounds);
                     return;
                 }
             case LanvoDex.General.Paper.Drawing.PsBrushType.PathGradient:

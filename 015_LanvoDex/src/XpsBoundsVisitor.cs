@@ -174,7 +174,7 @@ internal partial class XpsBoundsVisitor : Dispatcher
             case PsBrushType.LinearGradient:
                 {
                     PsLinearGradientBrush linear = (PsLinearGradientBrush)brush;
-                    Include(linear.Bounds2());
+                    Include(linear.Bounds);
                     break;
                 }
             case PsBrushType.PathGradient:

@@ -1,6 +1,6 @@
 internal class ShapeStyle
 {
-	private sprỲ outline;
+	private LevelResourceHolder outline;
 
 	private TextRunFactory fill;
 
@@ -12,16 +12,16 @@ internal class ShapeStyle
 	/// Each getter creates and keeps a default part on first read. A setter may still store null,
 	/// and the next read then replaces it with a fresh default.
 	/// </summary>
-	public sprỲ get_Outline()
+	public LevelResourceHolder get_Outline()
 	{
 		if (outline == null)
 		{
-			outline = new sprỲ();
+			outline = new LevelResourceHolder();
 		}
 		return outline;
 	}
 
-	public void set_Outline(sprỲ value)
+	public void set_Outline(LevelResourceHolder value)
 	{
 		outline = value;
 	}

@@ -53,6 +53,8 @@ namespace LanvoDex.Actions
 		// Hidden strings by number alone (no text argument): they come back empty.
 		internal static string b(int A_0, int A_1) { return string.Empty; }
 		internal static string ToPdfKey(int A_0, int A_1) { return string.Empty; }
+		// Number-keyed hidden string (XfaChoiceListField's item separator), not decoded: "", as Res.GetString(int).
+		internal static string ShortStringToString(int A_0, int A_1) { return string.Empty; }
 		internal static string DecodeString(string A_0, int A_1) { return A_0; }
 		internal static string GetString(string A_0, int A_1) { return A_0; }
 		internal static string Decode(string A_0, int A_1) { return A_0; }
