@@ -142,7 +142,7 @@ internal class CodePages
 
     public static int GetCodePageOrDefault(int charset, int defaultCodePage)
     {
-        object obj = CodePages.CharsetCodePages.ahns(charset);
+        object obj = CodePages.CharsetCodePages[charset];
         bool flag = obj == null;
         int result;
         if (flag)

@@ -55,7 +55,7 @@ internal class HandlerRegistry {
 		ArrayList keys = new ArrayList();
 		keys.Add(code);
 		foreach (KeyResolver resolver in resolvers) {
-			resolver.ExpandKeys(keys);
+			resolver.Resolve(keys);
 		}
 		return keys;
 	}

@@ -66,7 +66,7 @@ internal class HeaderRecord3 : SerializableBase
         for (int i = 0; i < HeaderInfo.Category; i++)
         {
             FlagsRecord2 child = new FlagsRecord2();
-            child.Load(reader);
+            child.Read(reader);
             Children.Add(child);
         }
     }

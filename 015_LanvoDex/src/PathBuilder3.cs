@@ -151,7 +151,7 @@ class PathBuilder3 : Dispatcher
     public override void Visit(PointListElement element)
     {
         System.Drawing.PointF start = new System.Drawing.PointF();
-        PathBuilder4 pathItem = element.ExtendItem as PathBuilder4;
+        PathBuilder4 pathItem = element.GetParent() as PathBuilder4;
         System.Collections.ArrayList dataLists = element.Points;
 
         if (pathItem != null)

@@ -29,7 +29,7 @@ internal class ShapeFill : ColorTransform {
     }
 
     public BrushBase CreateFill(RectangleF bounds, ChartElementLayout layout, bool applyTransform) {
-        var brush = new PsLinearGradientBrush(bounds, Config().Sine(), IsVisible());
+        var brush = new PsLinearGradientBrush(bounds, Config().Gradians, IsVisible());
 
         if (applyTransform) {
             brush.SetTransform(MatrixFactory.CreateMatrix(layout));

@@ -236,7 +236,7 @@ internal abstract class ShapeStyleBase : ChartModel
         if (this.Theme().TitleRef != null)
         {
             result.Primary = new FillStyle();
-            result.Primary.Index(this.Theme().TitleRef.Index());
+            result.Primary.set_Level(this.Theme().TitleRef.Index());
         }
 
         return result;

@@ -87,7 +87,7 @@ internal partial class TextElement5 : PathElement2, IProviderFactory
 		fillColor = fill;
 		borderColor = border;
 		location = point;
-		text = metrics.Typeface.ujc(value);
+		text = metrics.Typeface.EncodeHex(value);
 		size = textSize;
 		thickness = lineThickness;
 		spacing = lineSpacing;

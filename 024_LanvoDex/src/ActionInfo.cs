@@ -116,6 +116,7 @@ internal class ActionInfo
         this.target = target;
     }
 
+#if LANVODEX_024_UNNAMED_DECLS // ActionInfo(string, IPropertyValue): its one caller 024 AnchorFrameProperties is not built; IPropertyValue is held nowhere (S19 LX3c)
     internal ActionInfo(string target, IPropertyValue property)
     {
         int num = 19;
@@ -127,4 +128,5 @@ internal class ActionInfo
             value = property.GetValue();
         }
     }
+#endif
 }

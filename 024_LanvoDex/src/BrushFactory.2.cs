@@ -16,9 +16,9 @@ internal class BrushFactory
     }
     public static Brush CreateBrush(BrushElement element)
     {
-        if (element is IRectangularGradientDescriptor)
+        if (element is GradientBrush2)
         {
-            return CreateRectangularGradientBrush((IRectangularGradientDescriptor)element);
+            return CreateRectangularGradientBrush((GradientBrush2)element);
         }
         PsBrushType brushType = element.GetBrushType();
         switch (brushType)
@@ -95,9 +95,9 @@ internal class BrushFactory
         }
         return linearGradientBrush;
     }
-    private static Brush CreateRectangularGradientBrush(IRectangularGradientDescriptor descriptor)
+    private static Brush CreateRectangularGradientBrush(GradientBrush2 descriptor)
     {
-        LinearGradientBrush linearGradientBrush = new LinearGradientBrush(descriptor.GetBounds(), descriptor.GetStartColor(), descriptor.GetEndColor(), descriptor.GetGradientMode());
+        LinearGradientBrush linearGradientBrush = new LinearGradientBrush(descriptor.StartPoint, descriptor.EndPoint, descriptor.StartColor, descriptor.EndColor);
         return linearGradientBrush;
     }
     private static ColorBlend CreateColorBlend(BrushBase brush, bool forPath)

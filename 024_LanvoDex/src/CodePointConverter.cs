@@ -237,6 +237,7 @@ internal class CodePointConverter
         return sb.ToString();
     }
 
+#if LANVODEX_024_UNNAMED_DECLS // ToCodePoints: called by no file; its string check NameUtils and code-point list CodePointList are held nowhere (S19 LX3c)
     public static int[] ToCodePoints(String text)
     {
         String s = text;
@@ -252,6 +253,7 @@ internal class CodePointConverter
 
         return list.qka();
     }
+#endif
 
     public static String ConvertFromCodePoints(int[] codePoints, int startIndex, int endIndex)
     {

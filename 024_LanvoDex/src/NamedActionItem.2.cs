@@ -87,7 +87,7 @@ internal class NamedActionItem
 
 	internal NamedActionItem(string name, PropertyBase owner)
 	{
-		key = ConfigurationManager.agqj().agqh();
+		key = AppConfig.GetInstance().GetDefaultTitle();
 		action = PdfNamedAction.b("", 5);
 		this.name = name;
 		this.owner = owner;
@@ -108,7 +108,7 @@ internal class NamedActionItem
 
 	internal NamedActionItem(string name, string label)
 	{
-		key = ConfigurationManager.agqj().agqh();
+		key = AppConfig.GetInstance().GetDefaultTitle();
 		action = PdfNamedAction.b("", 2);
 		this.name = name;
 		this.label = label;
@@ -116,7 +116,7 @@ internal class NamedActionItem
 
 	internal NamedActionItem(string name, bool withEmptyLabel)
 	{
-		key = ConfigurationManager.agqj().agqh();
+		key = AppConfig.GetInstance().GetDefaultTitle();
 		action = PdfNamedAction.b("", 15);
 		this.name = name;
 		if (withEmptyLabel)
@@ -127,7 +127,7 @@ internal class NamedActionItem
 
 	internal NamedActionItem(string name, Enum value)
 	{
-		key = ConfigurationManager.agqj().agqh();
+		key = AppConfig.GetInstance().GetDefaultTitle();
 		action = PdfNamedAction.b("", 6);
 		this.name = name;
 		label = ActionInfo.GetDescription(value);

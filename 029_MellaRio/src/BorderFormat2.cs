@@ -1,4 +1,4 @@
-internal class BorderFormat2
+internal partial class BorderFormat2
 {
     private int width = 1025;
     private int optionFlags = 2560;

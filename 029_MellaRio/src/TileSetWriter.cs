@@ -11,7 +11,7 @@ internal partial class TileSetWriter
 {
     private CellStyle9 cell;
     private Options2 options;
-    private ByteBuffer header;
+    private BorderFormat2 header;
     private PropertyTable layer;
     private Units shapes;
     private PropertyTable overlay;
@@ -21,7 +21,7 @@ internal partial class TileSetWriter
     {
         this.cell = cell;
         this.options = options;
-        this.header = new ByteBuffer(cell.Source(), 1025, 2560);
+        this.header = new BorderFormat2((ShapeKind)cell.Source(), 1025, 2560);
     }
 
     internal CellStyle9 GetContext()
@@ -49,7 +49,7 @@ internal partial class TileSetWriter
         if (source.shapes != null)
             this.GetShapes().CopyFrom(source.GetShapes());
         if (source.header != null)
-            this.GetHeader().Instance(source.header);
+            this.GetHeader().CopyFrom(source.header);
         // An empty or null source chunk list leaves this writer's chunks unchanged. A non-empty
         // one replaces them rather than appending.
         if (source.chunks == null || source.chunks.Count == 0)
@@ -115,7 +115,7 @@ internal partial class TileSetWriter
         this.shapes = value;
     }
 
-    internal ByteBuffer GetHeader()
+    internal BorderFormat2 GetHeader()
     {
         return this.header;
     }
@@ -128,7 +128,7 @@ internal partial class TileSetWriter
     {
         var size = 0;
         if (this.header != null)
-            size += this.header.GetSize() + 8;
+            size += this.header.ItemSize + 8;
         if (!this.cell.IsPrinting())
             size += this.GetShapes().GetSize() + 8;
         if (this.layer != null)
@@ -752,14 +752,14 @@ internal partial class TileSetWriter
         {
             // The low nibble holds version 2 and the header's instance value is shifted into the
             // bits above it.
-            var flags = (ushort) (2 | this.GetHeader().Instance() << 4);
+            var flags = (ushort) (2 | this.GetHeader().Rotation << 4);
             Array.Copy(BitConverter.GetBytes(flags), 0, buffer, offset, 2);
             buffer[offset + 2] = (byte) 10;
             buffer[offset + 3] = (byte) 240;
             buffer[offset + 4] = (byte) 8;
             offset += 8;
-            Array.Copy(BitConverter.GetBytes(this.GetHeader().GetId()), 0, buffer, offset, 4);
-            Array.Copy(BitConverter.GetBytes(this.GetHeader().GetFlags()), 0, buffer, offset + 4, 4);
+            Array.Copy(BitConverter.GetBytes(this.GetHeader().Width), 0, buffer, offset, 4);
+            Array.Copy(BitConverter.GetBytes(this.GetHeader().OptionFlags), 0, buffer, offset + 4, 4);
             offset += 8;
         }
 

@@ -460,7 +460,12 @@ internal enum PropertyKind
     const_2 = String,
     Color = Rgb,
     ole_obj = Struct,
-    Binary = ByteArray
+    Binary = ByteArray,
+    // The names the shape-format and record code gives the kinds (as DefaultKey): the same property ids are set
+    // with (DefaultKey)0 (464, 466, 467), with String (50048, 50049) and with ole_obj (50050) elsewhere.
+    None = Int,
+    Complex = String,
+    Reference = Struct
 }
 
 internal enum AnchorType

@@ -60,10 +60,10 @@ internal partial class DocumentConverter
         m_document.Context2().StartDocument();
         //Footnote and endnote separators.
         this.ReadNoteSeparator(FootnoteId.FootnoteSeparator);
-        this.ReadNoteSeparator(FootnoteId.FootnoteContinuationSeparator);
+        this.ReadNoteSeparator(FootnoteId.FootnoteContinuation);
         this.ReadNoteSeparator(FootnoteId.FootnoteContinuationNotice);
         this.ReadNoteSeparator(FootnoteId.EndnoteSeparator);
-        this.ReadNoteSeparator(FootnoteId.EndnoteContinuationSeparator);
+        this.ReadNoteSeparator(FootnoteId.EndnoteContinuation);
         this.ReadNoteSeparator(FootnoteId.EndnoteContinuationNotice);
 
         SectionProperties section = m_document.FindFormattingRun(0);
@@ -1094,7 +1094,7 @@ internal partial class DocumentConverter
         FieldEntry entry = annotations.References().GetEntry(index);
         string author = annotations.GetAuthor(entry.AuthorIndex);
         m_document.Context2().StartComment(entry.Tag, entry.Initials, author, entry.Reference, a_format);
-        DocumentConverter tempReader = new DocumentConverter(m_document, ContentLevel.Comment);
+        DocumentConverter tempReader = new DocumentConverter(m_document, ContentLevel.Annotation);
         int start = annotations.TextRanges().GetPosition(index);
         int end = annotations.TextRanges().GetPosition(index + 1);
         tempReader.ReadText(start, end - start);

@@ -954,7 +954,7 @@ internal class ShapeAttributes : FormatBase
             case 1989:
                 return Choice41.Value1;
             case 4096:
-                return FlipMode.const_0;
+                return WelriTec.Core.DataStreamParser.Escher.FlipOrientation.None;
             case 4097:
                 return TextWrappingStyle.InFrontOfText;
             case 4098:

@@ -41,7 +41,7 @@ internal class ColorMatrixFactory {
         return grayscaleMatrix;
     }
 
-    internal static ColorMatrixData CreateDifferenceMatrix(RenderContext context, ThemeResolver theme, IHierarchy from, IHierarchy to)
+    internal static ColorMatrixData CreateDifferenceMatrix(IColorTransform context, ThemeResolver theme, IHierarchy from, IHierarchy to)
     {
         ArgbColor obj = from.Process(theme, context);
         ArgbColor obj2 = to.Process(theme, context);

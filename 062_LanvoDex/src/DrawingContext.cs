@@ -69,17 +69,17 @@ internal class DrawingContext
         glyph.Contours().Store.Add(point);
     }
 
-    internal void AddRange(PointList points)
+    internal void AddRange(StateHolder points)
     {
-        foreach (ICloneableSink point in points.Storage)
+        foreach (ICloneableSink point in points.Store)
         {
             glyph.Contours().Store.Add(point);
         }
     }
 
-    internal void AddRangeTranslated(PointList points, double dx, double dy)
+    internal void AddRangeTranslated(StateHolder points, double dx, double dy)
     {
-        foreach (ICloneableSink point in points.Storage)
+        foreach (ICloneableSink point in points.Store)
         {
             ICloneableSink copy = point.Duplicate();
             copy.Offset(dx, dy);

@@ -45,7 +45,7 @@ internal class GlyphRun : TextRun, IRenderable
 		ScaledFont fnt = null;
 		if (null != tag)
 		{
-			if (tag.jun)				
+			if (tag.UseEmbeddedFonts)				
 			{
 				if (null != Height().Name() && Height() is sprᩨ)
 				{
@@ -100,9 +100,9 @@ internal class GlyphRun : TextRun, IRenderable
 
 		_ = fnt.Style;
 
-		_img = new TextElement5(fnt, mo, ms, GetOrigin(renderer), text, m9, (float)settings.ᜀ());
+		_img = new TextElement5(fnt, mo, ms, GetOrigin(renderer), text, m9, (float)settings.CharacterSpacing());
 
-		renderer.Compression().__nb90eea43b1018d208bd0d121();
+		renderer.Compression().Transform();
 		TransformMatrix me = Depth().Data as TransformMatrix;
 		TransformMatrix mf = me.ᜎ();
 

@@ -11,7 +11,7 @@ internal interface IHierarchy : IPaintSink
 	[System.Runtime.CompilerServices.SpecialName]
 	void Children(ArrayList children);
 
-	ArgbColor Process(ThemeResolver theme, FillStyle fill);
+	ArgbColor Process(ThemeResolver theme, IColorTransform transform);
 
 	IHierarchy Parent();
 }

@@ -12,7 +12,7 @@ internal class ImageExporter : IDisposable
 
     private bool ownsImage;
 
-    public ImageExporter(PictureData picture)
+    public ImageExporter(PsTextureBrush picture)
         : this(new RasterImage(picture))
     {
         this.ownsImage = true;

@@ -92,10 +92,12 @@ internal interface BrilaLioWriter
     void WriteBytes(byte[] value);
 }
 
+#if LANVODEX_062_UNNAMED_DECLS // INamedItemSource: named by no compiled file; with 024 IItemSource and ItemRecord (out) a closed group whose child record RecordItem is held nowhere (S19 LX3c)
 internal interface INamedItemSource : IItemSource
 {
     string GetOwner();
 }
+#endif
 
 internal interface IBoundsMeasurer
 {

@@ -81,9 +81,9 @@ internal class LayoutGeometry
             return false;
         if (A_0.Style() != A_1.Style())
             return false;
-        if (A_0 is sprᬀ && A_1 is sprᬀ)
+        if (A_0 is PageElementSequence && A_1 is PageElementSequence)
         {
-            if (!(A_0 as sprᬀ).ᜇ().Equals((A_1 as sprᬀ).ᜇ()))
+            if (!(A_0 as PageElementSequence).Decoration.Equals((A_1 as PageElementSequence).Decoration))
                 return false;
         }
         RectangleF rect1 = A_0.Bounds();

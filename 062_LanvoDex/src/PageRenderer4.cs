@@ -1,4 +1,4 @@
-internal class PageRenderer4 : RenderLayer, System.IDisposable
+internal partial class PageRenderer4 : RenderLayer, System.IDisposable
 {
 	private bool visible;
 

@@ -257,8 +257,8 @@ internal class RunProperties
 			get
 			{
 				int slot = container.TextFrame.Indent;
-				sprᩴ segment = ring.GetSlot(slot);
-				return segment.ᜈ().properties;
+				ParagraphSettings segment = ring.GetSlot(slot);
+				return segment.Tabs.properties;
 			}
 		}
 	}

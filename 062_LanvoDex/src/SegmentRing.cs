@@ -1,78 +1,78 @@
 internal class SegmentRing
 {
-    private readonly ListLevel sentinel;
+    private readonly ParagraphSettings sentinel;
 
-    private readonly ListLevel[] slots = new ListLevel[9];
+    private readonly ParagraphSettings[] slots = new ParagraphSettings[9];
 
     public SegmentRing()
     {
         for (int i = 0; i < slots.Length; i++)
         {
-            slots[i] = new ListLevel();
-            slots[i].SetLevel(i);
+            slots[i] = new ParagraphSettings();
+            slots[i].Indent = i;
             if (i <= 0)
             {
                 continue;
             }
-            slots[i].SetBase(slots[i - 1]);
-            slots[i].Properties().SetBase(slots[i - 1].Properties());
+            slots[i].BindParagraph(slots[i - 1]);
+            slots[i].Tabs.CopyFrom(slots[i - 1].Tabs);
         }
-        sentinel = new ListLevel();
-        slots[0].SetBase(sentinel);
-        slots[0].Properties().SetBase(sentinel.Properties());
+        sentinel = new ParagraphSettings();
+        slots[0].BindParagraph(sentinel);
+        slots[0].Tabs.CopyFrom(sentinel.Tabs);
     }
 
-    public ListLevel Sentinel()
+    public ParagraphSettings Sentinel()
     {
         return sentinel;
     }
 
-    public ListLevel Slot0()
+    public ParagraphSettings Slot0()
     {
         return slots[0];
     }
 
-    public ListLevel Slot1()
+    public ParagraphSettings Slot1()
     {
         return slots[1];
     }
 
-    public ListLevel Slot2()
+    public ParagraphSettings Slot2()
     {
         return slots[2];
     }
 
-    public ListLevel Slot3()
+    public ParagraphSettings Slot3()
     {
         return slots[3];
     }
 
-    public ListLevel Slot4()
+    public ParagraphSettings Slot4()
     {
         return slots[4];
     }
 
-    public ListLevel Slot5()
+    public ParagraphSettings Slot5()
     {
         return slots[5];
     }
 
-    public ListLevel Slot6()
+    public ParagraphSettings Slot6()
     {
         return slots[6];
     }
 
-    public ListLevel Slot7()
+    public ParagraphSettings Slot7()
     {
         return slots[7];
     }
 
-    public ListLevel Slot8()
+    public ParagraphSettings Slot8()
     {
         return slots[8];
     }
 
-    public ListLevel GetSlot(int index)
+    public ParagraphSettings GetSlot(int index)
     {
         return slots[index];
     }

@@ -20,20 +20,20 @@ class TextElement {
 			if (first != null) {
 				left = first.Offset;
 			} else {
-				sprẎ element = A_0 as sprẎ;
+				LayoutItem2 element = A_0 as LayoutItem2;
 				if (element == null) {
 					throw new ArgumentException(PdfNamedAction.DecryptString("", 10));
 				}
-				left = element.ᜆ().X;
+				left = element.Bounds().X;
 			}
 			if (second != null) {
 				right = second.Offset;
 			} else {
-				sprẎ element2 = A_1 as sprẎ;
+				LayoutItem2 element2 = A_1 as LayoutItem2;
 				if (element2 == null) {
 					throw new ArgumentException(PdfNamedAction.DecryptString("", 10));
 				}
-				right = element2.ᜆ().X;
+				right = element2.Bounds().X;
 			}
 			if (LayoutGeometry.IsNearlyEqual(left, right)) {
 				return 0;
@@ -113,7 +113,7 @@ class TextElement {
 		if (Superscript != A_0.Superscript) {
 			return false;
 		}
-		if (!sprᝓ.ᜀ(get_Font(), A_0.get_Font())) {
+		if (!TextFlow.AreEquivalent(get_Font(), A_0.get_Font())) {
 			return false;
 		}
 		if (Baseline != A_0.Baseline) {
@@ -171,10 +171,10 @@ class TextElement {
 	}
 
 	internal bool IsLayoutEqual(TextElement A_0) {
-		if (!sprᝓ.ᜀ(A_0.get_Font(), get_Font())) {
+		if (!TextFlow.AreEquivalent(A_0.get_Font(), get_Font())) {
 			return false;
 		}
-		return sprᝓ.ᜀ(A_0.Area, Area, get_Font());
+		return TextFlow.ContainsWithMargin(A_0.Area, Area, get_Font());
 	}
 
 	internal string WrapText(float A_0, float A_1, ref float A_2) {

@@ -34,7 +34,7 @@ internal class TextRunSequence : PointList
         foreach (ItemLocation item in source)
         {
             Add(item.GetElement());
-            item.GetBounds();
+            item.Reset();
             UpdateBounds();
         }
         textStyle = LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.FontStyle.Undefined;
@@ -390,7 +390,7 @@ internal class TextRunSequence : PointList
             }
             else
             {
-                SpacingElement spacing = elements[index] as SpacingElement;
+                LayoutItem2 spacing = elements[index] as LayoutItem2;
                 if (spacing != null)
                 {
                     if (current != null)
@@ -399,7 +399,7 @@ internal class TextRunSequence : PointList
                         if (mode == default(LanvoDex.General.Paper.Word.ToFlowDoucment.RecognitionMode))
                         {
                             System.Text.StringBuilder padding = new System.Text.StringBuilder();
-                            float distance = spacing.Bounds.Right - current.Area.Right;
+                            float distance = spacing.Bounds().Right - current.Area.Right;
                             float characterWidth = current.MeasureWidth();
                             double spaceCount = distance / characterWidth;
                             if (spaceCount > 0.6f)
@@ -488,7 +488,7 @@ internal class TextRunSequence : PointList
             }
             else
             {
-                SpacingElement spacing = item.GetElement() as SpacingElement;
+                LayoutItem2 spacing = item.GetElement() as LayoutItem2;
                 if (spacing != null)
                 {
                     elements.Add(spacing);

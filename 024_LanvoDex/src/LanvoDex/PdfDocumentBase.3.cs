@@ -115,6 +115,7 @@ namespace LanvoDex
             return image;
         }
 
+#if LANVODEX_024_UNNAMED_DECLS // CloneRenderedPage: named by nothing built; calls a first-page hook (OnFirstPageRender) held by no folder (S19 LX3c)
         internal Image CloneRenderedPage(int index)
         {
             if (index == 0)
@@ -134,6 +135,7 @@ namespace LanvoDex
             }
             return (Image)renderPage.renderedImage.Clone();
         }
+#endif
 
         internal Image RenderPageImageAtDpi(int index, int dpiX, int dpiY)
         {

@@ -4,3 +4,9 @@ global using CompressionLevel = Spire.Compression.CompressionLevel;
 global using EscherSimpleProperty = FlaggedRecord;
 // The shape flip (attribute 4096): FlipKind.cs was a copy with placeholder member names (Kind0..Kind3 = 0..3) that no caller uses.
 global using FlipKind = WelriTec.Core.DataStreamParser.Escher.FlipOrientation;
+// The story a text reader reads (ContentList keeps levels 0..6, the seven stories of the FIB).
+global using ContentLevel = WelriTec.Core.WordSubdocument;
+// The text reader's character sets (SpecialChars, BreakChars) stand in DocumentChars.
+global using CharSets = DocumentChars;
+// The footnote/endnote separator story kind ((FootnoteId)(-1) = none, as FootnoteSeparatorType.Normal).
+global using FootnoteId = WelriTec.FootnoteSeparatorType;

@@ -39,4 +39,17 @@ namespace LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes
 		Top,
 		TopRight
 	}
+
+	/// <summary>
+	/// How the points of a pie-of-pie or bar-of-pie chart are split into the second plot (ECMA-376 ST_SplitType: auto, cust,
+	/// percent, pos, val), in the order of the code's own tables (015 ChartEnumParser, 062 ChartEnumLookup); the defaults set Auto.
+	/// </summary>
+	internal enum SplitType
+	{
+		Auto,
+		Custom,
+		Percentage,
+		Position,
+		Value
+	}
 }

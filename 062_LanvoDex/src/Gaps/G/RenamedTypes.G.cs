@@ -12,3 +12,8 @@ global using ImageLoader = global::ImageFormatHelper;
 // creates); 024 LineFormat.cs and its line-end classes CloneableNode.cs (015 PlainElement) and LineEndStyleBase.cs (062 LineEndStyle2) and its
 // no-fill EmptyBrush.cs are out (LanvoDex.D.props).
 global using LineFormat = global::OutlineStyle2;
+// FillStyle: 015's name (ChartSheet.Primary, ShapeStyleBase.CreateSheet) of the DrawingML shape style's first reference, the line reference
+// 062 LevelResourceHolder (style-matrix index and colour; 062 ShapeStyle holds it in the same first slot, before fill, font and effect references,
+// as ChartSheet holds FillStyle before SpanNode, FontReference and IndexedResolver); 024 FillStyle.cs (a chart element with a paint list on
+// ChartElementBase/ChartHost, held nowhere) is another class under the name that no compiled file uses (out, LanvoDex.D.props).
+global using FillStyle = global::LevelResourceHolder;

@@ -1,0 +1,19 @@
+// Rest of BorderFormat2 (src/BorderFormat2.cs), written from its callers: the shape record's (MS-ODRAW OfficeArtFSP)
+// shape type, id and fChild flag under the names CellStyle9 gives them through TileSetWriter.GetHeader().
+internal partial class BorderFormat2
+{
+    internal void SetInstance(int value)
+    {
+        Rotation = value;
+    }
+
+    internal int GetId()
+    {
+        return Width;
+    }
+
+    internal void SetChild(bool value)
+    {
+        Hidden = value;
+    }
+}
