@@ -41,7 +41,7 @@ internal class EmptyProperties : LayoutElement, IEnumerable, IEnumerator
         return new RectangleF();
     }
 
-    internal override void Shape(SizedShape value)
+    internal override void Render(SizedShape value)
     {
            
     }

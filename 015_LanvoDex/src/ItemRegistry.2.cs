@@ -83,7 +83,7 @@ internal class ItemRegistry {
         this.Register(font);
     }
     void RegisterDefault() {
-        DefaultRecord defaultRecord = new DefaultRecord();
+        CurrentObject defaultRecord = new CurrentObject();
         this.Register(defaultRecord);
     }
 

@@ -66,7 +66,7 @@ internal class MetafileRecordReader {
             return;
         }
 
-        context.RecordHandler().anxe(objectId, result);
+        context.RecordHandler().SetItem(objectId, result);
 
         DataUtilities.DisposeStream(buffer);
         buffer = null;

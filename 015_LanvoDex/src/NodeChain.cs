@@ -10,13 +10,13 @@ internal class NodeChain
             if (flag)
             {
                 this.nodes[i].BindParagraph(this.nodes[i - 1]);
-                this.nodes[i].Tabs.InheritFrom(this.nodes[i - 1].Tabs);
+                this.nodes[i].Tabs.CopyFrom(this.nodes[i - 1].Tabs);
             }
         }
 
         this.sentinel = new ParagraphSettings();
         this.nodes[0].BindParagraph(this.sentinel);
-        this.nodes[0].Tabs.InheritFrom(this.sentinel.Tabs);
+        this.nodes[0].Tabs.CopyFrom(this.sentinel.Tabs);
     }
 
     public ParagraphSettings Sentinel()

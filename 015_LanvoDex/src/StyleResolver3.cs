@@ -14,10 +14,10 @@ internal class StyleResolver3 : IConjalleTroair
 
     public ArgbColor ConvertBack(RunProperties properties)
     {
-        if (properties.Outline.ucu() == null)
+        if (properties.Outline.StrokeFill == null)
         {
             return ArgbColor.ArgbZero;
         }
-        return properties.Outline.ucu().__n8527a891e224136950ff32ca(layout);
+        return properties.Outline.StrokeFill.CreateFor(layout);
     }
 }

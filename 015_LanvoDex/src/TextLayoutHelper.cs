@@ -63,9 +63,9 @@ internal class TextLayoutHelper
 		RunProperties properties = (document == null) ? new RunProperties() : document.Metadata();
 		properties.CopyFrom(context.StyleResolver().nip().nho());
 		ArgbColor result = ArgbColor.ArgbZero;
-		if (properties.Outline != null && properties.Outline.ucu() != null)
+		if (properties.Outline != null && properties.Outline.StrokeFill != null)
 		{
-			result = properties.Outline.ucu().__n8527a891e224136950ff32ca(context.StyleResolver().niq().ibz());
+			result = properties.Outline.StrokeFill.CreateFor(context.StyleResolver().niq().ibz());
 		}
 		return result;
 	}

@@ -474,9 +474,9 @@ internal partial class PdfFontCache : FontFactory, IDisposable
 			FontResource entry = (FontResource)_fonts[pair.Value];
 			TrueTypeFontParser parser = new TrueTypeFontParser();
 			FontInfo font = parser.LoadFromBytesWithName(entry.data, pair.Key, pair.Value);
-			if (entry.tag != null && entry.tag is EmbeddedFont)
+			if (entry.tag != null && entry.tag is OpenTypeFace)
 			{
-				font.IsLoaded = ((EmbeddedFont)entry.tag).GetReady();
+				font.IsLoaded = ((OpenTypeFace)entry.tag).GetReady();
 			}
 			entry.__n4e07408562bedb8b60ce05c1(font);
 			entry.__n4e07408562bedb8b60ce05c1(false);

@@ -15,7 +15,7 @@ internal class GraphicElement
 
 	private double y;
 
-	private AffineTransform transform = new AffineTransform();
+	private Angle transform = new Angle();
 
 	public bool Visible
 	{
@@ -41,7 +41,7 @@ internal class GraphicElement
 		}
 	}
 
-	public AffineTransform Transform
+	public Angle Transform
 	{
 		get
 		{
@@ -176,7 +176,7 @@ internal class GraphicElement
 
 	/// <summary>
 	/// The matrix moves the centre to the origin, applies flips, applies the value from
-	/// Transform.aovl(), then moves back. The steps are appended in that order, so the flips and
+	/// Transform.Degrees, then moves back. The steps are appended in that order, so the flips and
 	/// that value act about the centre and not the origin.
 	/// </summary>
 	public virtual TransformMatrix GetRotationTransform()
@@ -188,7 +188,7 @@ internal class GraphicElement
 		float scaleX = Visible ? -1f : 1f;
 		float scaleY = Locked ? -1f : 1f;
 		matrix.alhg(scaleX, scaleY, MatrixOrder.Append);
-		matrix.alhe((float)Transform.aovl(), MatrixOrder.Append);
+		matrix.alhe((float)Transform.Degrees, MatrixOrder.Append);
 		matrix.alhe(center.X, center.Y, MatrixOrder.Append);
 		return matrix;
 	}

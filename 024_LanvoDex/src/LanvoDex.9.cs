@@ -100,7 +100,9 @@ internal interface IRenderContext
 [System.Runtime.CompilerServices.SpecialName] IPathBuilder Surface();
 [System.Runtime.CompilerServices.SpecialName] ActionValue Stroke();
 [System.Runtime.CompilerServices.SpecialName] ActionValue Clip();
+#if LANVODEX_024_UNNAMED_DECLS // IRenderContext.Transform(): no compiled file calls or implements it; its type EmfFont is held nowhere (S19 LX3c)
 [System.Runtime.CompilerServices.SpecialName] EmfFont Transform();
+#endif
 }
 #if LANVODEX_024_UNNAMED_INTERFACES // GlyphPlacement: named by no compiled file; on types or members held nowhere (S18 LXD4)
 internal struct GlyphPlacement

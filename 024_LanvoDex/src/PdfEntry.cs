@@ -31,8 +31,10 @@ internal class PdfEntry : ActionInfo
 	{
 	}
 
+#if LANVODEX_024_UNNAMED_INTERFACES // no compiled caller (its callers CellFormat/DocumentPartSet/HighlightColorItem/HtmlElement are outside the build); the base ctor ActionInfo(string, IPropertyValue) is under #if (S19 LX4d)
 	internal PdfEntry(string name, PropertyBase value)
 		: base(name, value)
 	{
 	}
+#endif
 }

@@ -124,7 +124,7 @@ internal class PdfToImageConverter {
 			PageTextState textState = new PageTextState();
 			textState.IsSuppressed = true;
 			EmfPagePlayer player = new EmfPagePlayer(bounds, textState);
-			ShapeGroup2 shapes = player.ᜀ(size, false);
+			ShapeGroup2 shapes = player.TryLoad(size, false);
 			player.Dispose();
 			PageSizeItem context = new PageSizeItem(size.Width, size.Height);
 			context.Add3(shapes);
@@ -186,7 +186,7 @@ internal class PdfToImageConverter {
 			PageTextState textState = new PageTextState();
 			textState.IsSuppressed = true;
 			EmfPagePlayer player = new EmfPagePlayer(bounds, textState);
-			ShapeGroup2 shapes = player.ᜀ(size, false);
+			ShapeGroup2 shapes = player.TryLoad(size, false);
 			player.Dispose();
 			PageSizeItem context = new PageSizeItem(size.Width, size.Height);
 			context.Add3(shapes);

@@ -623,13 +623,13 @@ internal class SvgExporter
                     ((decimal)x1).ToString(numberCulture), ((decimal)y1).ToString(numberCulture),
                     ((decimal)x2).ToString(numberCulture), ((decimal)y2).ToString(numberCulture));
 
-                if (fillGradient.Blend() != null)
+                if (fillGradient.Stops != null)
                 {
                     int stopIndex = 0;
-                    while (stopIndex < fillGradient.Blend().Length)
+                    while (stopIndex < fillGradient.Stops.Length)
                     {
                         gradient += String.Format("{0}<stop offset=\"{2}\" stop-color=\"{1}\"/>\n", Tabs(2),
-                            ColorHex(fillGradient.Blend()[stopIndex].Color()), fillGradient.Blend()[stopIndex].Position());
+                            ColorHex(fillGradient.Stops[stopIndex].Unit), fillGradient.Stops[stopIndex].Amount);
                         stopIndex++;
                     }
                 }

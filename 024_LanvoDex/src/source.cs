@@ -176,6 +176,7 @@ internal class LocatedText : PathElement2 {
 	}
 }
 
+#if LANVODEX_024_UNNAMED_INTERFACES // ClipRegion: named by no compiled file (its namers 024 IBoundedShape and 062 LayoutSlot are under #if); its base BoundedShape means a region-clip base (region, OnChanged, Bounds, GetRegion) held nowhere (S19 LX4d)
 internal partial class ClipRegion : BoundedShape {
 	public ClipRegion(RectangleF bounds)
 		: base(bounds) {
@@ -242,6 +243,7 @@ internal partial class ClipRegion : BoundedShape {
 		return region;
 	}
 }
+#endif
 
 #if LANVODEX_024_UNNAMED_INTERFACES // RectScaleTransform: colour filter named by no compiled file; on types or members held nowhere (S18 LXD4)
 internal class RectScaleTransform : ColorFilter {

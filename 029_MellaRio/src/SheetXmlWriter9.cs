@@ -5,7 +5,6 @@ using System.Collections;
 internal partial class SheetXmlWriter9
 {
     private Workbook2 workbook;
-    private Worksheet2 worksheet;
     private PackageWriter4 definedNames;
     private PartBuilder partBuilder;
     private Hashtable columnNameCache;

@@ -518,7 +518,7 @@ internal class DocumentWriter : IDocumentBuilder
     symbol.CharCodeExt = bytes[1];
     symbol.FontName = symbolInfo.ᜇ;
     symbol.CharacterFormat.ᜆ(characterFormat);
-    this.current.ᜀ((IDocumentObject) symbol);
+    this.current.AddChild((IDocumentObject) symbol);
   }
 
   private bool TryInsertSpecialChar(char character, CharacterFormat characterFormat)
@@ -527,7 +527,7 @@ internal class DocumentWriter : IDocumentBuilder
       return false;
     DocumentObject[] objects = ObjectFactory.ᜀ((WelriTec.DocumentObject) this.document, characterFormat);
     for (int index = 0; index < objects.Length; ++index)
-      this.current.ᜀ((IDocumentObject) objects[index]);
+      this.current.AddChild((IDocumentObject) objects[index]);
     return true;
   }
 
@@ -599,7 +599,7 @@ internal class DocumentWriter : IDocumentBuilder
     this.fieldCharType = FieldCharType.Begin;
     field.Type = fieldType;
     field.CharacterFormat = (CharacterFormat) charFormat.Clone();
-    this.current.ᜀ((IDocumentObject) field);
+    this.current.AddChild((IDocumentObject) field);
     if (fieldType == FieldType.FieldTOC)
       (this.current as Paragraph).IsTOCPara = true;
     this.fieldStack.Push((object) field);
@@ -630,10 +630,10 @@ internal class DocumentWriter : IDocumentBuilder
         tableOfContent.TOCField.CharacterFormat.ᜆ(field.CharacterFormat);
         field = tableOfContent.TOCField;
         this.current.Document.TOC = tableOfContent;
-        this.current.ᜀ((IDocumentObject) tableOfContent);
+        this.current.AddChild((IDocumentObject) tableOfContent);
       }
       FieldMark fieldMark = new FieldMark((IDocument) this.document, charFormat, FieldMarkType.FieldSeparator);
-      this.current.ᜀ((IDocumentObject) fieldMark);
+      this.current.AddChild((IDocumentObject) fieldMark);
       field.Separator = fieldMark;
     }
     this.fieldCharType = FieldCharType.Seperate;
@@ -656,7 +656,7 @@ internal class DocumentWriter : IDocumentBuilder
       codeBuilder.ᜂ(field.dux());
       if (this.current.LastChild is Field && (this.current.LastChild as Field).IsRuby)
         this.current.ᜉ(this.current.LastChild);
-      this.current.ᜀ((IDocumentObject) codeBuilder);
+      this.current.AddChild((IDocumentObject) codeBuilder);
       codeBuilder.ApplyCharacterFormat(charFormat);
       this.fieldStack.Pop();
       return;
@@ -672,12 +672,12 @@ internal class DocumentWriter : IDocumentBuilder
       TextRange textRange = new TextRange((IDocument) this.current.Document);
       textRange.Text = string.Empty;
       textRange.ApplyCharacterFormat(field.CharacterFormat);
-      this.current.ᜀ((IDocumentObject) textRange);
+      this.current.AddChild((IDocumentObject) textRange);
     }
     if (field.Type != FieldType.FieldMergeField)
     {
       FieldMark fieldMark = new FieldMark((IDocument) this.document, charFormat, FieldMarkType.FieldEnd);
-      this.current.ᜀ((IDocumentObject) fieldMark);
+      this.current.AddChild((IDocumentObject) fieldMark);
       field.End = fieldMark;
     }
     field.UpdateFieldCode(field.dux());
@@ -754,19 +754,19 @@ internal class DocumentWriter : IDocumentBuilder
       --endIndex;
     }
     DocOleObject oleObject = shapeObject.OleFormat;
-    this.current.ᜀ((IDocumentObject) oleObject);
+    this.current.AddChild((IDocumentObject) oleObject);
     FieldMark fieldMark = new FieldMark((IDocument) this.document);
     fieldMark.Type = FieldMarkType.FieldSeparator;
-    this.current.ᜀ((IDocumentObject) fieldMark);
+    this.current.AddChild((IDocumentObject) fieldMark);
     DocPicture olePicture = oleObject.OlePicture;
     if (olePicture != null)
     {
-      this.current.ᜀ((IDocumentObject) olePicture);
+      this.current.AddChild((IDocumentObject) olePicture);
       olePicture.ApplyCharacterFormat(shapeObject.CharacterFormat);
     }
     FieldMark fieldMark1 = new FieldMark((IDocument) this.document);
     fieldMark1.Type = FieldMarkType.FieldEnd;
-    this.current.ᜀ((IDocumentObject) fieldMark1);
+    this.current.AddChild((IDocumentObject) fieldMark1);
   }
 
   private ShapeObject GetOleShape(FieldMark fieldEnd)
@@ -813,7 +813,7 @@ internal class DocumentWriter : IDocumentBuilder
       DocPicture imageData = (shape as ShapeObject).ImageData;
       imageData.CharacterFormat.ᜆ(shape.CharacterFormat);
       imageData.IsShape = true;
-      this.current.ᜀ((IDocumentObject) imageData);
+      this.current.AddChild((IDocumentObject) imageData);
     }
     else
     {
@@ -824,7 +824,7 @@ internal class DocumentWriter : IDocumentBuilder
         headerFooter.Watermark = ((ShapeObject) shape).ᝪ();
         return;
       }
-      this.current.ᜀ((IDocumentObject) shape);
+      this.current.AddChild((IDocumentObject) shape);
     }
     this.shapeStack.Push(shape as ShapeObject);
   }
@@ -1141,7 +1141,7 @@ internal class DocumentWriter : IDocumentBuilder
     {
       IDocumentObject next = row.NextSibling;
       table.ᜉ((DocumentObject) row);
-      ((DocumentObject) newTable).ᜀ(row);
+      ((DocumentObject) newTable).AddChild(row);
       row = next;
     }
     return newTable;
@@ -1276,7 +1276,7 @@ internal class DocumentWriter : IDocumentBuilder
       else if (cell.HasChildElements)
       {
         cell.ChildObjects.Clear();
-        ((DocumentObject) cell).ᜀ((IDocumentObject) new Paragraph(this.document));
+        ((DocumentObject) cell).AddChild((IDocumentObject) new Paragraph(this.document));
       }
     }
   }
@@ -1435,7 +1435,7 @@ internal class DocumentWriter : IDocumentBuilder
   /// <param name="docElement">Document element.</param>
   private void InsertAndEnter(DocumentObject docElement)
   {
-    this.current.ᜀ((IDocumentObject) docElement);
+    this.current.AddChild((IDocumentObject) docElement);
     this.current = docElement;
     this.FlushPendingInlines();
   }
@@ -1477,14 +1477,14 @@ internal class DocumentWriter : IDocumentBuilder
     }
     if (!(this.current is TableRow))
     {
-      this.current.ᜀ((IDocumentObject) element);
+      this.current.AddChild((IDocumentObject) element);
       return;
     }
     TableCell lastCell = (this.current as TableRow).LastCell;
     Paragraph paragraph = lastCell.LastParagraph as Paragraph;
     if (paragraph == null)
       return;
-    ((DocumentObject) paragraph).ᜀ((IDocumentObject) element);
+    ((DocumentObject) paragraph).AddChild((IDocumentObject) element);
   }
 
   /// <summary>
@@ -1532,7 +1532,7 @@ internal class DocumentWriter : IDocumentBuilder
     if (!(target is Paragraph))
       return;
     foreach (DocumentObject item in this.pendingInlines)
-      ((DocumentObject) (Paragraph) target).ᜀ((IDocumentObject) item);
+      ((DocumentObject) (Paragraph) target).AddChild((IDocumentObject) item);
     this.pendingInlines.Clear();
   }
 

@@ -122,17 +122,17 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             {
                 if (A_0.erx.IsEmpty)
                 {
-                    matrix.__n2c624232cdd221771294dfbb(0, 0);
-                    matrix.__n19581e27de7ced00ff1ce50b(A_4);
-                    matrix.__n2c624232cdd221771294dfbb(0, -canvasSize.Width);
+                    matrix.Translate(0, 0);
+                    matrix.Rotate(A_4);
+                    matrix.Translate(0, -canvasSize.Width);
                 }
                 else
                 {
                     float a = A_0.erx.X;
                     float b = A_0.erx.Y;
-                    matrix.__n2c624232cdd221771294dfbb(a, b);
-                    matrix.__n19581e27de7ced00ff1ce50b(A_4);
-                    matrix.__n2c624232cdd221771294dfbb(0, -A_0.erx.Width);
+                    matrix.Translate(a, b);
+                    matrix.Rotate(A_4);
+                    matrix.Translate(0, -A_0.erx.Width);
                     A_3 = ComputeAlignedPosition(A_0, A_1, A_2);
                 }
             }
@@ -140,25 +140,25 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             {
                 if (A_0.erx.IsEmpty)
                 {
-                    matrix.__n2c624232cdd221771294dfbb(0, 0);
-                    matrix.__n19581e27de7ced00ff1ce50b(A_4);
-                    matrix.__n2c624232cdd221771294dfbb(0, canvasSize.Height);
+                    matrix.Translate(0, 0);
+                    matrix.Rotate(A_4);
+                    matrix.Translate(0, canvasSize.Height);
                 }
                 else
                 {
                     float c = A_0.erx.X;
                     float d = A_0.erx.Y;
-                    matrix.__n2c624232cdd221771294dfbb(c, d);
-                    matrix.__n19581e27de7ced00ff1ce50b(A_4);
-                    matrix.__n2c624232cdd221771294dfbb(-A_0.erx.Height, 0);
+                    matrix.Translate(c, d);
+                    matrix.Rotate(A_4);
+                    matrix.Translate(-A_0.erx.Height, 0);
                     A_3 = ComputeAlignedPosition(A_0, A_1, A_2);
                 }
             }
             if (A_5 && A_4 == 90)
             {
-                matrix.__n2c624232cdd221771294dfbb(A_1, A_2);
-                matrix.__n19581e27de7ced00ff1ce50b(-A_4);
-                matrix.__n2c624232cdd221771294dfbb(-A_6, 0);
+                matrix.Translate(A_1, A_2);
+                matrix.Rotate(-A_4);
+                matrix.Translate(-A_6, 0);
             }
         }
         return matrix;

@@ -370,9 +370,9 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 			// Rotation is about the box centre: translate to it, turn -45 degrees, translate back,
 			// matching the GDI+ branch.
 			TransformMatrix matrix = new TransformMatrix();
-			matrix.__n2c624232cdd221771294dfbb(centerX, centerY);
-			matrix.__n19581e27de7ced00ff1ce50b(-45f);
-			matrix.__n2c624232cdd221771294dfbb(-centerX, -centerY);
+			matrix.Translate(centerX, centerY);
+			matrix.Rotate(-45f);
+			matrix.Translate(-centerX, -centerY);
 			elu().hfr(image, bounds, matrix);
 		}
 		else

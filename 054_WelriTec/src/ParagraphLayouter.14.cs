@@ -161,9 +161,9 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
       else
       {
         transform = new TransformMatrix();
-        transform.ᜀ(centerX, centerY);
-        transform.ᜀ(picture.Rotation);
-        transform.ᜀ(-centerX, -centerY);
+        transform.Translate(centerX, centerY);
+        transform.Rotate(picture.Rotation);
+        transform.Translate(-centerX, -centerY);
       }
     }
 
@@ -213,7 +213,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
           this.ᜍ().ᜀ(image, new RectangleF(0f, 0f, bounds.Height, bounds.Width), transform);
           this.ᜍ().ᜃ();
         }
-        else if (TransformMatrix.ᜀ(transform, (TransformMatrix)null))
+        else if (transform != null)
         {
           this.ᜍ().ᜀ();
           this.ᜍ().ᜀ(image, new RectangleF(bounds.Location, imageBounds.Size), transform);

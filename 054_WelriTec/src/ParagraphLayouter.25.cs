@@ -377,9 +377,9 @@ internal partial class ParagraphLayouter : RendererBase , IDisposable
 				float centerX = bounds.X + bounds.Width / 2f ;
 				float centerY = bounds.Y + bounds.Height / 2f ;
 				TransformMatrix transform = new TransformMatrix ( ) ;
-				transform.ᜀ ( centerX , centerY ) ;
-				transform.ᜀ ( -45f ) ;
-				transform.ᜀ ( -centerX , -centerY ) ;
+				transform.Translate ( centerX , centerY ) ;
+				transform.Rotate ( -45f ) ;
+				transform.Translate ( -centerX , -centerY ) ;
 				this.ᜍ ( ) . ᜀ ( image , bounds , transform ) ;
 			}
 		}

@@ -33,8 +33,8 @@ internal class PictureFactory
 		if ((A_1.Width != num || A_1.Height != num2) && num != 0f && num2 != 0f && A_1 != RectangleF.Empty)
 		{
 			TransformMatrix matrix = new TransformMatrix();
-			matrix.__n19581e27de7ced00ff1ce50b(A_1.Width / num, A_1.Height / num2);
-			matrix.__n2c624232cdd221771294dfbb(A_1.X, A_1.Y);
+			matrix.Scale(A_1.Width / num, A_1.Height / num2);
+			matrix.Translate(A_1.X, A_1.Y);
 			for (int i = 0; i < result.pge(); i++)
 			{
 				result.pge(i).rrf(matrix);

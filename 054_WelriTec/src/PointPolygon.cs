@@ -149,13 +149,13 @@ internal class PointPolygon
 
 	internal void Transform(TransformMatrix matrix)
 	{
-		if (TransformMatrix.__n19581e27de7ced00ff1ce50b(matrix, null) || matrix.__n4523540f1504cd17100c4835())
+		if (matrix == null || matrix.IsIdentity)
 		{
 			return;
 		}
 		foreach (PathPoint3 point in points)
 		{
-			point.yqg(matrix.__n2c624232cdd221771294dfbb(point.yqh()));
+			point.yqg(matrix.TransformPoint(point.yqh()));
 		}
 	}
 

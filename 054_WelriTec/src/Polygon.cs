@@ -123,9 +123,9 @@ internal class Polygon
 
     internal void Transform(TransformMatrix matrix)
     {
-        if (TransformMatrix.ᜁ(matrix, null) || matrix.ᜈ()) return;
+        if (matrix == null || matrix.IsIdentity) return;
         foreach (we vertex in vertices)
-            vertex.ᜀ(matrix.ᜀ(vertex.ᜁ()));
+            vertex.ᜀ(matrix.TransformPoint(vertex.ᜁ()));
     }
 
     internal void Scale(float scaleX, float scaleY)

@@ -2,12 +2,9 @@ using LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player.MfObjects;
 
 internal class CurrentObject : IMetafileObject
 {
-	MfGdiObjectType IMetafileObject.ObjectType
+	MfGdiObjectType IMetafileObject.ObjectType()
 	{
-		get
-		{
-			return MfGdiObjectType.Current;
-		}
+		return MfGdiObjectType.Current;
 	}
 
 	public int Handle

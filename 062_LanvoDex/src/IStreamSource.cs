@@ -1,7 +1,7 @@
 /// <summary>
 /// Exposes a bitmap source as its stream.
 /// </summary>
-internal interface IStreamSource : ISourceBase
+internal interface IStreamSource : System.IDisposable
 {
 	[System.Runtime.CompilerServices.SpecialName]
 	IBitmapSource Stream();

@@ -134,9 +134,9 @@ internal class RunProperties
 		set { SetProperty(DmlRunPropertiesIds.Fill, value); }
 	}
 
-	public spr᭳ Outline
+	public OutlineStyle2 Outline
 	{
-		get { return (spr᭳)GetProperty(DmlRunPropertiesIds.Outline); }
+		get { return (OutlineStyle2)GetProperty(DmlRunPropertiesIds.Outline); }
 		set { SetProperty(DmlRunPropertiesIds.Outline, value); }
 	}
 
@@ -257,7 +257,7 @@ internal class RunProperties
 			get
 			{
 				int slot = container.TextFrame.Indent;
-				ParagraphSettings segment = ring.GetSlot(slot);
+				ParagraphSettings segment = ring.GetNode(slot);
 				return segment.Tabs.properties;
 			}
 		}

@@ -77,22 +77,22 @@ class TextElement {
 		set { order = value; }
 	}
 
-	internal TextElement(sprᬀ A_0, bool A_1, SuperscriptStateEnum A_2) {
+	internal TextElement(PageElementSequence A_0, bool A_1, SuperscriptStateEnum A_2) {
 		size = SizeF.Empty;
-		text = A_0.ᜋ();
-		offset = A_0.ᜂ().X;
+		text = A_0.Label();
+		offset = A_0.IsEnabled().X;
 		superscript = A_2;
 		if (A_1) {
-			font = A_0.nhm();
+			font = A_0.Font;
 		} else {
-			fontName = A_0.ᜏ();
-			style = A_0.ᜈ();
-			baseline = A_0.ᜍ();
+			fontName = A_0.Caption();
+			style = A_0.Style();
+			baseline = A_0.Scale();
 		}
-		area = A_0.ᜆ();
-		color = A_0.ᜇ();
+		area = A_0.Bounds();
+		color = A_0.Decoration;
 		if (A_1) {
-			size = A_0.nhm().MeasureText(A_0.ᜋ());
+			size = A_0.Font.MeasureText(A_0.Label());
 			if (size.Width > area.Size.Width) {
 				size = area.Size;
 			}

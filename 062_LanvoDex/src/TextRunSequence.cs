@@ -461,7 +461,7 @@ internal class TextRunSequence : PointList
         {
             foreach (ItemLocation primaryItem in primaryRuns)
             {
-                TextWord primaryWord = primaryItem.GetElement() as TextWord;
+                PageElementSequence primaryWord = primaryItem.GetElement() as PageElementSequence;
                 if (primaryWord != null)
                 {
                     elements.Add(new TextElement(primaryWord, preserveFormat, LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.SuperscriptStateEnum.Superscript));
@@ -472,7 +472,7 @@ internal class TextRunSequence : PointList
         {
             foreach (ItemLocation secondaryItem in secondaryRuns)
             {
-                TextWord secondaryWord = secondaryItem.GetElement() as TextWord;
+                PageElementSequence secondaryWord = secondaryItem.GetElement() as PageElementSequence;
                 if (secondaryWord != null)
                 {
                     elements.Add(new TextElement(secondaryWord, preserveFormat, LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.SuperscriptStateEnum.Subscript));
@@ -481,7 +481,7 @@ internal class TextRunSequence : PointList
         }
         foreach (ItemLocation item in this)
         {
-            TextWord word = item.GetElement() as TextWord;
+            PageElementSequence word = item.GetElement() as PageElementSequence;
             if (word != null)
             {
                 elements.Add(new TextElement(word, preserveFormat, LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement.SuperscriptStateEnum.Regular));

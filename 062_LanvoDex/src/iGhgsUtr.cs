@@ -62,6 +62,7 @@ internal class MetafilePlaybackState {
 		Position = point;
 	}
 }
+#if LANVODEX_062_UNNAMED_LAYOUTSLOT // LayoutSlot: named by no other compiled file (the saved-state stack 062 ObjectStack.cs that held it is out); calls clip.CloneClip(), which no ClipRegion has (S19 LX4d)
 internal class LayoutSlot {
 	private readonly ClipRegion parent;
 
@@ -91,6 +92,7 @@ internal class LayoutSlot {
 		get { return parent; }
 	}
 }
+#endif
 internal class MetafileStringReader : RecordReader2 {
 	internal static StringCollection ReadStrings(byte[] data) {
 		return new MetafileStringReader(data).Collect();

@@ -10,3 +10,5 @@ global using ContentLevel = WelriTec.Core.WordSubdocument;
 global using CharSets = DocumentChars;
 // The footnote/endnote separator story kind ((FootnoteId)(-1) = none, as FootnoteSeparatorType.Normal).
 global using FootnoteId = WelriTec.FootnoteSeparatorType;
+// The layout code's affine matrix; files in the global namespace without 'using WelriTec' name it bare.
+global using TransformMatrix = WelriTec.TransformMatrix;

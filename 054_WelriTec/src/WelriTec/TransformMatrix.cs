@@ -3,7 +3,7 @@ namespace WelriTec
     /// <summary>
     /// Holds a 2x2 matrix plus a translation: six floats.
     /// </summary>
-    internal struct TransformMatrix
+    internal partial class TransformMatrix
     {
         public float M11;
 

@@ -65,7 +65,7 @@ namespace LanvoDex
             PageTextState textState = new PageTextState();
             textState.IsSuppressed = true;
             EmfPagePlayer player = new EmfPagePlayer(bounds, textState);
-            TreeNode shapes = player.ᜀ(size, false);
+            TreeNode shapes = player.TryLoad(size, false);
             player.Dispose();
             PageSizeItem page = new PageSizeItem(size.Width, size.Height);
             page.Add3(shapes);

@@ -16,3 +16,7 @@ global using PsLinearGradientBrush = global::LinearGradientBrush2;
 // nowhere; = IThemeResolver) and the warning receiver defaulting to the shared one; its interface IElementSource = ActionContext).
 // StyleBinding.2.cs, IElementSource.cs and IResourceLoader.cs are out (S19 LX1c).
 global using StyleBinding = global::StyleContext;
+// GdiPlaceholderObject: 062 ObjectTable2.AddPlaceholder's name for the placeholder GDI object of the stock slots 18/19 (DC_BRUSH,
+// DC_PEN), 062 CurrentObject (MfGdiObjectType.Current, which RenderContext.CreateGdiObject skips); 015 ItemRegistry.2 makes the
+// same object at the same step (its DefaultRecord renamed to CurrentObject) (S19 LX1c).
+global using GdiPlaceholderObject = global::CurrentObject;

@@ -19,3 +19,8 @@ global using PageTextState = global::PageRecorder;
 // 015 ScopedNodeRewriter step for step (ColorKeyMask = ColorRange; on an image set the range, on a shape copy the pen and swap a solid brush
 // whose colour the range holds for transparent white), as 015 EmbeddedImage adds it; 024 ReferenceRewriter.cs is out (LanvoDex.D.props).
 global using ReferenceRewriter = global::ScopedNodeRewriter;
+// EmfPagePlayer: the page metafile player the converters make (024 PdfToImageConverter, Gaps/C PdfDocumentBase.C: new EmfPagePlayer(bounds, textState),
+// TryLoad(size, false), Dispose) is 015 MetafileRenderer2 (not built; its GDI record half 015 MetafilePlayer stands on types held nowhere); the built
+// EMF+ half with the same ctor (MetafileImage, PageRecorder) and steps is 015 EmfCommentRecordHandler. The page metafile is recorded EMF+ dual, so
+// its EMF+ records carry the page; GDI-only records after a GetDC are not played. 024 EmfPagePlayer.cs is out (LanvoDex.D.props).
+global using EmfPagePlayer = global::EmfCommentRecordHandler;
