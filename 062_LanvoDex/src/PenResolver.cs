@@ -19,10 +19,10 @@ internal class PenResolver : IColorResolver
 
 	public ArgbColor ResolveOutline(RunProperties properties)
 	{
-		if (properties.Outline.GetFill() == null)
+		if (properties.Outline.StrokeFill == null)
 		{
 			return ArgbColor.PredefinedColor142;
 		}
-		return properties.Outline.GetFill().GetColor(element);
+		return properties.Outline.StrokeFill.GetColor(element);
 	}
 }
