@@ -258,7 +258,7 @@ internal partial class CartesianPlaneRenderer : DmlChartPlaneRenderer
     {
         // Major and minor gridlines are drawn at the major or minor tick values.
         DataPoint2[] points = major ? axis.LabelValues : axis.TickValues;
-        DmlChartLineFormat lineFormat = major ? axis.MajorGridlines : axis.MinorGridlines;
+        ElementConfig lineFormat = major ? axis.MajorGridlines : axis.MinorGridlines;
         for (int x = 0; x < points.Length; ++x)
         {
             DataPoint2 point = points[x];
@@ -333,7 +333,7 @@ internal partial class CartesianPlaneRenderer : DmlChartPlaneRenderer
         float valueY = isVertical ? label.Value : VerticalAxisRenderer.TickLabelOffset;
         ChartAxis axis = isVertical ? VerticalAxisRenderer : HorizontalAxisRenderer;
         PointF point = GetPoint(valueX, valueY);
-        ChartTextElement text = label.CreateTextElement(RenderContext.GetGraphics(), axis.TextProperties, axis.ShapeProperties, RenderContext);
+        ChartTextElement text = label.CreateLabel(RenderContext.GapWidth(), axis.TextProperties, axis.ShapeProperties, RenderContext);
         float posY = point.Y;
         float posX = point.X;
         if (isVertical)
@@ -360,7 +360,7 @@ internal partial class CartesianPlaneRenderer : DmlChartPlaneRenderer
 
         PointF location = new PointF(posX, posY);
         text.GetShape().GetTransform().Translate(location.X, location.Y);
-        ShapeBuilder builder = new ShapeBuilder();
+        ChartSeriesElement builder = new ChartSeriesElement();
         builder.AddChild(text.GetShape());
         if (!isVertical && AreHorzAxisLabelsRotated())
         {
@@ -368,12 +368,12 @@ internal partial class CartesianPlaneRenderer : DmlChartPlaneRenderer
             // where it meets the axis.
             float pivotX = axis.IsLabelPlacementOutside ? location.X + text.GetBounds().Width : location.X;
             float pivotY = axis.IsLabelPlacementOutside ? location.Y + text.GetBounds().Height : location.Y;
-            builder.SetTransform(new ChartTransform());
+            builder.SetParent(new TransformMatrix());
             // The rotation is on the wrapper shape, not on the text, so the translation above is
             // kept and the turn is applied around the pivot in page coordinates.
             builder.GetTransform().RotateAt(-45f, new PointF(pivotX, pivotY));
         }
-        RenderContext.GetShapes().Add(builder);
+        RenderContext.CurrentState().Add(builder);
     }
 
     /// <summary>
@@ -542,7 +542,7 @@ internal partial class CartesianPlaneRenderer : DmlChartPlaneRenderer
                 label = HorizontalAxisRenderer.LabelValues[index--];
             }
         }
-        ChartTextElement text = label.CreateTextElement(RenderContext.GetGraphics(), HorizontalAxisRenderer.TextProperties, HorizontalAxisRenderer.ShapeProperties, RenderContext);
+        ChartTextElement text = label.CreateLabel(RenderContext.GapWidth(), HorizontalAxisRenderer.TextProperties, HorizontalAxisRenderer.ShapeProperties, RenderContext);
         return text.GetBounds().Size;
     }
 
@@ -551,7 +551,7 @@ internal partial class CartesianPlaneRenderer : DmlChartPlaneRenderer
         SizeF size = new SizeF(0f, 0f);
         for (int x = 0; x < labels.Length; ++x)
         {
-            ChartTextElement text = labels[x].CreateTextElement(RenderContext.GetGraphics(), axis.TextProperties, axis.ShapeProperties, RenderContext);
+            ChartTextElement text = labels[x].CreateLabel(RenderContext.GapWidth(), axis.TextProperties, axis.ShapeProperties, RenderContext);
             size.Width = Math.Max(size.Width, text.GetBounds().Width);
             size.Height = Math.Max(size.Height, text.GetBounds().Height);
         }

@@ -1,13 +1,13 @@
-internal class ColorTransform : ColorEffect
+internal class ColorTransform : ThickPathBase
 {
     public ColorTransform() { }
 
-    public ColorTransform(Measurement measurement)
+    public ColorTransform(ScaledValue measurement)
     {
-        this.hzj(measurement);
+        this.SetThickness(measurement);
     }
 
-    public override ArgbColor __n4e07408562bedb8b60ce05c1(ArgbColor value)
+    public override ArgbColor Modify(ArgbColor value)
     {
         int R = this.AdjustChannel(value.xyx());
         int G = this.AdjustChannel(value.xyy());
@@ -18,11 +18,11 @@ internal class ColorTransform : ColorEffect
     private int AdjustChannel(int channel)
     {
         double num = SrgbConverter.ByteToLinear(channel);
-        num *= this.hzi().aezq();
-        return SrgbConverter.LinearToByte(MathHelper.afrz(num, 0d, 1d));
+        num *= this.GetThickness().Value();
+        return SrgbConverter.LinearToByte(MathHelper.Clamp(num, 0d, 1d));
     }
 
-    protected override ColorEffect __n4e07408562bedb8b60ce05c1()
+    protected override ThickPathBase CreateInstance()
     {
         return new ColorTransform();
     }

@@ -58,7 +58,7 @@ internal partial class ElementCollection3 : IEnumerator, IEnumerable, ILayerStat
 		foreach (ItemLocation item in this)
 		{
 			count += 1f;
-			total += GeometryComparer.Distance(item.Item, element);
+			total += GeometryComparer.GetDistance(item.Item, element);
 		}
 		if (!(count == 0f))
 		{
@@ -223,7 +223,7 @@ internal partial class ElementCollection3 : IEnumerator, IEnumerable, ILayerStat
 					return false;
 				}
 			}
-			((ItemLocation)enumerator.Current).Settle();
+			((ItemLocation)enumerator.Current).Normalize();
 			return true;
 		}
 		return false;
@@ -231,12 +231,12 @@ internal partial class ElementCollection3 : IEnumerator, IEnumerable, ILayerStat
 
 	bool ILayerStateful.IsActive()
 	{
-		return cursor.IsActive();
+		return cursor.MoveNext();
 	}
 
 	bool ILayerStateful.IsVisible()
 	{
-		return cursor.IsDone();
+		return cursor.TryDequeue();
 	}
 
 	void ILayerStateful.Reset2()

@@ -186,6 +186,7 @@ internal partial class EmbeddedImage : PathElement2
 		dispatcher.Visit(this);
 	}
 
+#if LANVODEX_015_UNNAMED_COPIES // AcceptWithContext/RenderMetafile: called by no compiled file (its callers 015 PageRenderer3 and MetafileRecordRenderer are not built); the metafile converter MetadorraRener and the visitor helper ImageSetup are out or held nowhere (S19 LX9)
 	internal EmbeddedImage AcceptWithContext(Dispatcher dispatcher, MetadorraRener converter)
 	{
 		FileFormat fileFormat = GetFormat();
@@ -222,4 +223,5 @@ internal partial class EmbeddedImage : PathElement2
 		}
 		element.Accept(dispatcher);
 	}
+#endif
 }

@@ -48,6 +48,7 @@ internal partial class GdiToZalviTraer : IDisposable
         ClearPendingState();
     }
 
+#if LANVODEX_015_UNNAMED_COPIES // DrawImageWithRasterOp: called by no compiled file; its SRCANDDST case is named by no raster-operation table
     public void DrawImageWithRasterOp(System.Drawing.Image image, System.Drawing.Brush brush, System.Drawing.RectangleF fillRect, System.Drawing.RectangleF srcRect, uint rlCode)
     {
         GetCanvas().WriteComment("");
@@ -116,6 +117,7 @@ internal partial class GdiToZalviTraer : IDisposable
         }
         ClearPendingState();
     }
+#endif
 
     internal void DrawPolylineWithFlag(System.Drawing.Pen pen, System.Drawing.PointF[] points, bool isPolygon)
     {

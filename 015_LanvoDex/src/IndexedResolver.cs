@@ -22,7 +22,7 @@ internal class IndexedResolver : ChildElement
 			return new OutlineStyle2();
 		}
 		OutlineStyle2 style = layout.LayoutInfo.GetEffectStyle(Index - 1);
-		style.Apply(Host());
+		style.Apply(Host);
 		return style;
 	}
 }

@@ -47,7 +47,9 @@ internal struct Dimension
     public uint Color;
 }
 
+#if LANVODEX_015_UNNAMED_COPIES // PostTable: named by no compiled file (the PostTable of the uncompiled font readers is the TrueType post table, a class); its state RenderState (062) is out (S19 LX6d)
 internal delegate void PostTable(RenderState state, BoundingBox2 bounds);
+#endif
 
 internal struct IntBounds
 {
@@ -195,10 +197,12 @@ internal interface IRecordSink
     bool AutoFlush { set; }
 }
 
+#if LANVODEX_015_UNNAMED_COPIES // IImageSource: named by no other compiled file; its ColorRgb source is out (S19 LX9)
 internal interface IImageSource
 {
     ColorRgb Source { get; }
 }
+#endif
 
 internal interface ICssConverter
 {

@@ -189,7 +189,7 @@ internal partial class LabelLayout
     ParseState2 style = singleSeries ? point.GetRenderer().pvs(index) : point.GetOptions();
     float size = context.StyleResolver().nhr * 1.2f;
     System.Drawing.RectangleF keyBounds = new System.Drawing.RectangleF(0.0f, 0.0f, size, size);
-    switch (chart.__n5feceb66ffc86f38d952786c())
+    switch (chart.GetChartType())
     {
       case LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.LineChart:
       case LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.Line3DChart:
@@ -219,7 +219,7 @@ internal partial class LabelLayout
       System.Drawing.RectangleF layoutBounds = TextLayoutHelper.ComputeBounds(new System.Drawing.RectangleF(System.Drawing.PointF.Empty, this.context.PlotSize()), this.dataLabel.Layout, this.context);
       this.allq.Effect.ahbe(layoutBounds.X, layoutBounds.Y);
     }
-    switch (chart.__n5feceb66ffc86f38d952786c())
+    switch (chart.GetChartType())
     {
       case LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.AreaChart:
       case LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.Area3DChart:
@@ -365,7 +365,7 @@ internal partial class LabelLayout
 
   private void ArrangePie(DmlChartBase chart)
   {
-    bool isDoughnut = chart.__n5feceb66ffc86f38d952786c() == LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.DoughnutChart;
+    bool isDoughnut = chart.GetChartType() == LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.DoughnutChart;
     System.Drawing.PointF point;
     // When a manual layout is set, Arrange has already translated the group by it, and the point
     // here adds to that translation.

@@ -241,7 +241,7 @@ internal partial class LegendLayout
     {
         foreach (DmlChartBase chart in container.Parent.aduq().alnq())
         {
-            chart.__n5feceb66ffc86f38d952786c(this, this.context);
+            chart.RenderSeries(this, this.context);
         }
     }
 
@@ -349,7 +349,7 @@ internal partial class LegendLayout
         // width of 20.
         foreach (DmlChartBase chart in container.Parent.aduq().alnq())
         {
-            switch (chart.__n5feceb66ffc86f38d952786c())
+            switch (chart.GetChartType())
             {
                 case DmlChartType.LineChart:
                 case DmlChartType.Line3DChart:

@@ -15,11 +15,11 @@ internal class LineSegment3 : DrawableElement
 	private static readonly IComparer byYComparer;
 	internal LineSegment3(PathGeometry2 geometry)
 	{
-		if ((int)geometry.Matrix().wha().BrushType() == 0)
+		if ((int)geometry.Matrix().Brush.BrushType() == 0)
 		{
-			color = ColorConverter.ToSystemColor((geometry.Matrix().wha() as SolidPaintBrush).Pattern());
+			color = ColorConverter.ToSystemColor((geometry.Matrix().Brush as SolidPaintBrush).Pattern());
 		}
-		thickness = geometry.Matrix().wgt();
+		thickness = geometry.Matrix().Width;
 		PathBuilder4 builder;
 		builder = geometry.hvg(0) as PathBuilder4;
 		PointListElement pointList;
@@ -165,7 +165,7 @@ internal class LineSegment3 : DrawableElement
 			merged = new LineSegment3(new PointF(left, first.StartPoint().Y), new PointF(right, first.StartPoint().Y));
 		}
 		merged.SetThickness(Math.Max(first.Thickness(), second.Thickness()));
-		merged.hif(Math.Min(first.hie(), second.hie()));
+		merged.SetOrder(Math.Min(first.GetOrder(), second.GetOrder()));
 		merged.SetColor(first.Color());
 		return merged;
 	}

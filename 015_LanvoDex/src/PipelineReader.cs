@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using LanvoDex.Actions;
 
-internal class Strings
+internal partial class Strings
 {
 	private Strings()
 	{

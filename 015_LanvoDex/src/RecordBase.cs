@@ -11,6 +11,7 @@ abstract class RecordBase
         return Kind == 0;
     }
 
+#if LANVODEX_015_UNNAMED_COPIES // WriteTo(ByteWriter)/ReadFrom(BinaryReaderSource): called in this form or overridden by no compiled file (062 ShapeInfoRecord calls instance ReadFrom(BinaryReader)/WriteTo(BinaryWriter), another record base's members); the short write qih and the entry readers ShortEntryReader/LongEntryReader are held nowhere (S19 LX9)
     public virtual void WriteTo(ByteWriter writer)
     {
         writer.qih(Kind);
@@ -30,4 +31,5 @@ abstract class RecordBase
         }
         return LongEntryReader.wmq(reader);
     }
+#endif
 }

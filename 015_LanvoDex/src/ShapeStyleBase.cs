@@ -58,7 +58,7 @@ internal abstract class ShapeStyleBase : ChartModel
         return this.calculator;
     }
 
-    EffectBase ChartModel.GetEffect()
+    internal EffectBase GetEffect()
     {
         return null;
     }
@@ -119,12 +119,12 @@ internal abstract class ShapeStyleBase : ChartModel
             return null;
         }
 
-        OutlineStyle2 outline = this.context.DataSet().ThemeResolver.GetEffectStyle(this.Theme().AxisRef.Index());
+        OutlineStyle2 outline = this.context.DataSet().ThemeResolver.GetEffectStyle(this.Theme().AxisRef.Id());
         // A positive theme line width overrides the stored style width; zero or less keeps the
         // style's own width.
-        if (this.Theme().AxisRef.LineWidth() > 0d)
+        if (this.Theme().AxisRef.Scale() > 0d)
         {
-            outline.Width = this.Theme().AxisRef.LineWidth();
+            outline.Width = this.Theme().AxisRef.Scale();
         }
 
         outline.Apply(this.GetColor(index));
@@ -138,7 +138,7 @@ internal abstract class ShapeStyleBase : ChartModel
             return null;
         }
 
-        EffectBase fill = this.context.DataSet().ThemeResolver.GetFillStyle(this.Theme().SeriesRef.Index());
+        EffectBase fill = this.context.DataSet().ThemeResolver.GetFillStyle(this.Theme().SeriesRef.Id());
         fill.Apply(this.GetAltColor(index));
         // Bounds and shade are set on the shared ItemStyle before GetDefault reads them.
         this.ItemStyle().Bounds = this.Calculator().Measure(path);
@@ -158,18 +158,18 @@ internal abstract class ShapeStyleBase : ChartModel
         int position = index % this.Theme().AxisRef.Colors().Length;
         LanvoDex.General.Paper.Drawing.Rendering.Dml.Themes.ThemeColor color = this.Theme().AxisRef.Colors()[position];
 
-        return this.context.DataSet().ThemeResolver.GetColorScheme(color);
+        return this.context.DataSet().ThemeResolver.ResolveColor(color);
     }
 
     internal virtual ColorModifier GetShade(int index)
     {
-        if (this.Theme().AxisRef.Modifiers() == null)
+        if (this.Theme().AxisRef.Styles() == null)
         {
             return null;
         }
 
-        int position = index % this.Theme().AxisRef.Modifiers().Length;
-        return this.Theme().AxisRef.Modifiers()[position];
+        int position = index % this.Theme().AxisRef.Styles().Length;
+        return this.Theme().AxisRef.Styles()[position];
     }
 
     internal virtual IColorScheme GetAltColor(int index)
@@ -177,13 +177,13 @@ internal abstract class ShapeStyleBase : ChartModel
         int position = index % this.Theme().SeriesRef.Colors().Length;
         LanvoDex.General.Paper.Drawing.Rendering.Dml.Themes.ThemeColor color = this.Theme().SeriesRef.Colors()[position];
 
-        return this.context.DataSet().ThemeResolver.GetColorScheme(color);
+        return this.context.DataSet().ThemeResolver.ResolveColor(color);
     }
 
     internal virtual ColorModifier GetAltShade(int index)
     {
-        int position = index % this.Theme().SeriesRef.Modifiers().Length;
-        return this.Theme().SeriesRef.Modifiers()[position];
+        int position = index % this.Theme().SeriesRef.Styles().Length;
+        return this.Theme().SeriesRef.Styles()[position];
     }
 
     /// <summary>
@@ -224,19 +224,19 @@ internal abstract class ShapeStyleBase : ChartModel
         if (this.Theme().AxisRef != null)
         {
             result.Quaternary = new IndexedResolver();
-            result.Quaternary.Index = this.Theme().AxisRef.Index();
+            result.Quaternary.Index = this.Theme().AxisRef.Id();
         }
 
         if (this.Theme().SeriesRef != null)
         {
             result.Secondary = new SpanNode();
-            result.Secondary.CurrentIndex = this.Theme().SeriesRef.Index();
+            result.Secondary.CurrentIndex = this.Theme().SeriesRef.Id();
         }
 
         if (this.Theme().TitleRef != null)
         {
             result.Primary = new FillStyle();
-            result.Primary.set_Level(this.Theme().TitleRef.Index());
+            result.Primary.set_Level(this.Theme().TitleRef.Id());
         }
 
         return result;

@@ -112,7 +112,7 @@ internal class SurfaceSeriesRenderer : ChartSeriesBuilder
 			{
 				continue;
 			}
-			arrayList.Add(new Anchor(plane.ToPoint(xValue.__n5feceb66ffc86f38d952786c(), yValue.__n5feceb66ffc86f38d952786c()), GetBubbleDiameter(plane, sizeValue)));
+			arrayList.Add(new Anchor(plane.ToPoint(xValue.Value, yValue.Value), GetBubbleDiameter(plane, sizeValue)));
 		}
 		Anchor[] array = new Anchor[arrayList.Count];
 		arrayList.CopyTo(array, 0);
@@ -130,11 +130,11 @@ internal class SurfaceSeriesRenderer : ChartSeriesBuilder
 		{
 			// Example: max radius 80 and value at a quarter of the maximum gives radius
 			// sqrt(0.25)*80 = 40 by area, versus 20 by width.
-			size = (float)Math.Sqrt(value.__n5feceb66ffc86f38d952786c() * (maxSize * maxSize) / MaxBubbleValue());
+			size = (float)Math.Sqrt(value.Value * (maxSize * maxSize) / MaxBubbleValue());
 		}
 		else
 		{
-			size = value.__n5feceb66ffc86f38d952786c() * maxSize / MaxBubbleValue();
+			size = value.Value * maxSize / MaxBubbleValue();
 		}
 		// Radius is doubled into a diameter and scaled by BubbleScale as a percentage, so 100
 		// keeps it unchanged.
@@ -153,7 +153,7 @@ internal class SurfaceSeriesRenderer : ChartSeriesBuilder
 				DataPoint2 value = dataPoint.GetValues().aoaf(i);
 				if (value != null)
 				{
-					maxBubbleValue = Math.Max(maxBubbleValue, value.__n5feceb66ffc86f38d952786c());
+					maxBubbleValue = Math.Max(maxBubbleValue, value.Value);
 				}
 			}
 		}

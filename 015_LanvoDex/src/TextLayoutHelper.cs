@@ -72,12 +72,12 @@ internal class TextLayoutHelper
 
 	internal static PenSettings GetOrCreateItem(ElementConfig config, ShapeStyleBase style, int index)
 	{
-		PenSettings pen = style.__n4e07408562bedb8b60ce05c1(index);
+		PenSettings pen = style.GetPen(index);
 		if (config.Context() != null)
 		{
 			style.ApplyColors(config.Context(), index);
-			style.ItemStyle().agvr((ColorModifier)null);
-			pen = config.Context().__n5feceb66ffc86f38d952786c(style.ItemStyle());
+			style.ItemStyle().Cache = (ColorModifier)null;
+			pen = config.Context().CreatePen(style.ItemStyle());
 		}
 		if (pen == null)
 		{
@@ -91,10 +91,10 @@ internal class TextLayoutHelper
 		PsBrush brush = style.CreateShape(index, element);
 		if (config.Settings() != null)
 		{
-			style.ItemStyle().agvr((ColorModifier)null);
-			brush = config.Settings().__ne629fa6598d732768f7c726b(style.ItemStyle());
+			style.ItemStyle().Cache = (ColorModifier)null;
+			brush = config.Settings().GetDefault(style.ItemStyle());
 		}
-		OffsetTexture(brush, style.ItemStyle().agvr());
+		OffsetTexture(brush, style.ItemStyle().Bounds);
 		return brush;
 	}
 
@@ -127,7 +127,7 @@ internal class TextLayoutHelper
 				DataPoint2 point = series.GetCategories().aoaf(i);
 				if (point != null)
 				{
-					totals[i] += point.__n5feceb66ffc86f38d952786c();
+					totals[i] += point.Value;
 				}
 			}
 		}
@@ -229,7 +229,7 @@ internal class TextLayoutHelper
 	internal static string FormatValue(DataPoint2 value)
 	{
 		string text = "";
-		if (value != null && value.ValueType != DmlChartValueType.Empty)
+		if (value != null && value.ValueType != DmlChartValueType.None)
 		{
 			text = value.GetLabel();
 		}

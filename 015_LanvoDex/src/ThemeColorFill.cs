@@ -14,7 +14,7 @@ internal partial class ThemeColorFill : ItemGroup
 
     protected override ArgbColor ComputeInitial(IThemeResolver resolver)
     {
-        IColorScheme scheme = resolver.__n5feceb66ffc86f38d952786c(ThemeColor());
+        IColorScheme scheme = resolver.ResolveColor(ThemeColor());
         return scheme.Accumulate(resolver, (ColorModifier)null);
     }
 

@@ -275,11 +275,13 @@ internal partial class GraphicsRenderer : IDisposable, DocumentContext3
         }
     }
 
+#if LANVODEX_024_UNNAMED_DECLS // CreateGraphicsState: private and called by nothing; its RenderState (062) is out (S19 LX6d)
     private RenderState CreateGraphicsState(ResourceDictionary2 resourceDictionary)
     {
         RenderState state = new RenderState();
         return state;
     }
+#endif
 
     /// <summary>
     /// Applies the font resources named by the first operand

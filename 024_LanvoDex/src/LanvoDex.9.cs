@@ -35,7 +35,9 @@ internal interface IShapeEffect { PdfAnnotation Apply(PdfAnnotation annotation);
 [System.Runtime.CompilerServices.SpecialName]LanvoDex.General.Paper.Drawing.Rendering.Dml.ShapeEffects.DmlShapeEffectType EffectType(); }
 #endif
 internal delegate int ValueComparer(int first, int second, object state);
+#if LANVODEX_024_UNNAMED_INTERFACES // CharacterHandler: named by no compiled file; its target IRenderTarget (015, an XML element loader on ElementFactoryBase, held nowhere) is out (S19 LX9)
 internal delegate int CharacterHandler(IRenderTarget target, uint code, CurvePoint point);
+#endif
 #if LANVODEX_CSS_WORD_GROUP
 [System.Reflection.DefaultMember("Item")] internal interface IPageList : System.Collections.Generic.IEnumerable<PageItem> { void Add(PageItem item);
 [System.Runtime.CompilerServices.SpecialName] PageItem GetItem(int index);

@@ -873,7 +873,7 @@ internal class SvgExporter
             builder.Append("\n" + Tabs(indent) + "<image id=\"");
             builder.Append(entry.Key);
             builder.Append("\" xlink:href=\"data:image/png;base64,");
-            builder.Append(System.Convert.ToBase64String(ByteConverter.ToBytes(entry.Value.FontProgram.Data)));
+            builder.Append(System.Convert.ToBase64String(entry.Value.FontProgram.Data));
             builder.Append("\"");
 
             if (entry.Value.FontProgram.IsBold)

@@ -287,7 +287,16 @@ internal enum FillKind2
         Bit4 = 16,
         Bit5 = 32,
         Bit6 = 64,
-        Bit7 = 128
+        Bit7 = 128,
+        // The names SheetXmlWriter9.cs gives the bits (by value).
+        Option1 = Bit0,
+        Option2 = Bit1,
+        Option4 = Bit2,
+        Option8 = Bit3,
+        Option16 = Bit4,
+        Option32 = Bit5,
+        Option64 = Bit6,
+        Option128 = Bit7
     }
 
 internal enum ArrowHead : int

@@ -726,7 +726,7 @@ internal class PackageWriter2
         string path = RecordTableEnumerator.b("", 3) + EnumTextConverter2.ToInvariantString(part.OutputIndex) + RecordTableEnumerator.b("", 3);
         XmlTextWriter writer = XmlHelper.CreatePackageXmlWriter(path, m_archive);
         SheetXmlWriter9 sheetWriter = new SheetXmlWriter9(part, m_package.Relations, m_settings);
-        sheetWriter.WorkbookWriter = m_workbookWriter;
+        sheetWriter.worksheetWriter = m_workbookWriter;
         sheetWriter.WriteDocument(writer);
         writer.Flush();
     }

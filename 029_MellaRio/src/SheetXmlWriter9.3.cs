@@ -217,7 +217,7 @@ internal partial class SheetXmlWriter9
 	private void WriteDocumentProperties(XmlTextWriter writer)
 	{
 		string tabName = null;
-		if (this.afem.HasBinaryData())
+		if (this.afem.HasBinaryData)
 		{
 			if (this.worksheet.TabDisplay() != null)
 			{

@@ -338,7 +338,7 @@ internal partial class SheetXmlWriter9
 
         if (afen.Context().DefaultRow().Height() != 0d)
         {
-            heightPoints = afen.Context().DefaultRow().Height() + 5d / afem.Sheets().Dpi();
+            heightPoints = afen.Context().DefaultRow().Height() + 5d / afem.Sheets().Dpi;
         }
 
         writer.WriteAttributeString("TAGA_NAB8avalc9T4noEKB9oGe7cDG6x25", EnumTextConverter2.ToInvariantString(heightPoints));

@@ -66,10 +66,10 @@ internal partial class SheetXmlWriter9
             writer.WriteAttributeString(spr151.aqgz, null, this.definedNames.PrimaryPart.afbl);
             writer.WriteEndElement();
         }
-        if (this.definedNames.afab.iyb != null)
+        if (this.definedNames.ImageRelations.iyb != null)
         {
             writer.WriteStartElement(spr151.aqgz);
-            writer.WriteAttributeString(spr151.aqgz, null, this.definedNames.afab.iyb);
+            writer.WriteAttributeString(spr151.aqgz, null, this.definedNames.ImageRelations.iyb);
             writer.WriteEndElement();
         }
         if (this.definedNames.DefinedNames.iyb != null)
@@ -108,7 +108,7 @@ internal partial class SheetXmlWriter9
         bool hasItems = false;
         for (int i = 0; i < printSetup.Count; i++)
         {
-            RecordList3 item = printSetup.get_Item(i);
+            RecordList3 item = printSetup[i];
             if (item.ayec != null && item.ayec.Count != 0)
             {
                 hasItems = true;
@@ -122,7 +122,7 @@ internal partial class SheetXmlWriter9
         writer.WriteStartElement("effects");
         for (int num = 0; num < printSetup.Count; num++)
         {
-            RecordList3 spr2 = printSetup.get_Item(num);
+            RecordList3 spr2 = printSetup[num];
             if (spr2.ayec == null || spr2.ayec.Count == 0)
             {
                 continue;
@@ -211,7 +211,7 @@ internal partial class SheetXmlWriter9
 
     private void WriteSheetLinks(XmlTextWriter writer)
     {
-        int num = this.definedNames.afai.Count;
+        int num = this.definedNames.Documents.Count;
         if (num == 0)
         {
             return;
@@ -219,7 +219,7 @@ internal partial class SheetXmlWriter9
         writer.WriteStartElement("externals");
         for (int i = 0; i < num; i++)
         {
-            var spr = (DocumentData)this.definedNames.afai[i];
+            var spr = (DocumentData)this.definedNames.Documents[i];
             writer.WriteStartElement("name");
             writer.WriteAttributeString(spr151.aqgz, spr.Title);
             writer.WriteAttributeString(spr151.aqgz, null, spr.Path);
@@ -246,7 +246,7 @@ internal partial class SheetXmlWriter9
 
     private void WriteEntries(XmlTextWriter writer)
     {
-        ArrayList arrayList = definedNames.afac;
+        ArrayList arrayList = definedNames.ImageDescriptors;
         int num = arrayList.Count;
         if (num == 0)
         {

@@ -23,20 +23,17 @@ internal class BlockTable : RecordBase3
 		}
 	}
 
-	internal override int TotalSize
+	internal override int GetSize()
 	{
-		get
+		int num = offsets.Length * 4;
+		int num2 = 0;
+		int num3 = entries.Length;
+		while (num2 < num3)
 		{
-			int num = offsets.Length * 4;
-			int num2 = 0;
-			int num3 = entries.Length;
-			while (num2 < num3)
-			{
-				num += entries[num2].__n2c624232cdd221771294dfbb();
-				num2++;
-			}
-			return num;
+			num += entries[num2].__n2c624232cdd221771294dfbb();
+			num2++;
 		}
+		return num;
 	}
 
 	internal int BlockCount
@@ -83,7 +80,7 @@ internal class BlockTable : RecordBase3
 	{
 	}
 
-	internal override void Parse(byte[] data, int offset, int length)
+	internal override void WriteRange(byte[] data, int offset, int length)
 	{
 		if (data == null)
 		{
@@ -124,7 +121,7 @@ internal class BlockTable : RecordBase3
 		{
 			throw new ArgumentNullException(WelriTec.Collections.ColumnCollection.b("", 18));
 		}
-		int num = TotalSize;
+		int num = GetSize();
 		if (offset < 0)
 		{
 			throw new ArgumentOutOfRangeException(WelriTec.Collections.ColumnCollection.b("", 18));

@@ -43,7 +43,7 @@ internal partial class DocxPackageWriter : IDisposable
         {
             for (index = 0; index < format.XmlProps2010.Count; index++)
             {
-                reader = OpenXmlReader(format.XmlProps2010[index]);
+                reader = OpenReader(format.XmlProps2010[index]);
                 if (reader.LocalName != "tc")
                 {
                     WriteStreamContent(format.XmlProps2010[index]);

@@ -276,7 +276,7 @@ internal partial class DocxPackageWriter : IDisposable
     HeaderFooter hf;
     string headerFooterKey;
     code = BookMarkLinkPrefix + code;
-    string codeKey = NextNumberedId();
+    string codeKey = NextIdentifier();
     hf = field.OwnerParagraph.GetOwnerHeaderFooter();
     if (hf == null)
     {

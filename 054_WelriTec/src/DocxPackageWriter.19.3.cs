@@ -16,7 +16,7 @@ internal partial class DocxPackageWriter : IDisposable
     private void WriteField(Field field)
     {
         string code = field.Code;
-        string fieldId = NextNumberedId();
+        string fieldId = NextIdentifier();
         string value = field.Value.Replace(this.adip, string.Empty);
 
         string text = ExtractArgument(code);
@@ -59,11 +59,11 @@ internal partial class DocxPackageWriter : IDisposable
                         key = sectionKey;
             }
 
-            if (!admu().ContainsKey(key))
+            if (!GetNestedAttributes().ContainsKey(key))
             {
                 Dictionary<string, string> fieldValue = new Dictionary<string, string>();
                 fieldValue.Add(fieldId, text);
-                admu().Add(key, fieldValue);
+                GetNestedAttributes().Add(key, fieldValue);
             }
             else
             {
@@ -75,23 +75,23 @@ internal partial class DocxPackageWriter : IDisposable
         {
             if ((ownerParagraph is Section) || (ownerParagraph is TableRow) || (ownerParagraph is TextBox))
             {
-                admr().Add(fieldId, text);
+                GetAttributesA().Add(fieldId, text);
             }
             else if (ownerParagraph is Footnote)
             {
                 switch ((ownerParagraph as Footnote).FootnoteType)
                 {
                     case FootnoteType.Footnote:
-                        adms().Add(fieldId, text);
+                        GetAttributesB().Add(fieldId, text);
                         break;
                     default:
-                        admt().Add(fieldId, text);
+                        GetAttributesC().Add(fieldId, text);
                         break;
                 }
             }
             else if (ownerParagraph is Comment)
             {
-                admq().Add(fieldId, text);
+                GetParameterMap().Add(fieldId, text);
             }
         }
 
@@ -155,15 +155,15 @@ internal partial class DocxPackageWriter : IDisposable
 
         if (isAutoNumber)
         {
-            this.adnm(true);
+            this.SetIsFieldUpdating(true);
             this.hasFootnoteEntries = true;
             this.EnsureFootnotes().Add(noteCounter, footnote);
         }
         else
         {
-            this.adnk(true);
+            this.SetIsTrackingChanges(true);
             this.endnotesApplied = true;
-            this.adny().Add(noteCounter, footnote);
+            this.GetFootnotesByIndex().Add(noteCounter, footnote);
         }
 
         writer.vcr(WelriTec.Collections.ColumnCollection.b("˒˙˕", 16), this.namespaceMap[WelriTec.Collections.ColumnCollection.b("˒˙˕", 16)]);
@@ -217,7 +217,7 @@ internal partial class DocxPackageWriter : IDisposable
         string rootName = string.Empty;
         string rootValue = string.Empty;
 
-        writer = CreateXmlWriter(stream);
+        writer = CreateWriter(stream);
 
         Dictionary<int, Footnote> notes = null;
 

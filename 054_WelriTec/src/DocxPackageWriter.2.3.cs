@@ -379,7 +379,7 @@ internal partial class DocxPackageWriter : IDisposable
         CopyPackageParts();
         CopyPackageParts2();
 
-        if (adng().Count > 0)
+        if (GetObjectRefs().Count > 0)
         {
             WriteNumberingPart();
         }
@@ -391,7 +391,7 @@ internal partial class DocxPackageWriter : IDisposable
         if (commentsChanged)
         {
             WriteDocumentComments();
-            if (adnx().Count > 0 || admq().Count > 0 || adnc().Count > 0)
+            if (GetFooterRefs().Count > 0 || GetParameterMap().Count > 0 || GetEntryTableB().Count > 0)
             {
                 WriteStylesPart();
             }
@@ -400,19 +400,19 @@ internal partial class DocxPackageWriter : IDisposable
 
         // SavePackage(true) runs for headers and SavePackage(false) for footers; each follow-up
         // part is written only if that pass produced entries.
-        if (adnl())
+        if (GetIsFieldUpdating())
         {
             SavePackage(true);
-            if (adnw().Count > 0 || admt().Count > 0 || adne().Count > 0)
+            if (GetHeaderRefs().Count > 0 || GetAttributesC().Count > 0 || GetEntryTableD().Count > 0)
             {
                 WriteHeaderPart();
             }
         }
 
-        if (adnj())
+        if (GetIsTrackingChanges())
         {
             SavePackage(false);
-            if (adnv().Count > 0 || adms().Count > 0 || adnd().Count > 0)
+            if (GetListRefs().Count > 0 || GetAttributesB().Count > 0 || GetEntryTableC().Count > 0)
             {
                 WriteFooterPart();
             }
@@ -425,12 +425,12 @@ internal partial class DocxPackageWriter : IDisposable
 
         WriteAllParts();
 
-        if (admk().Count > 0)
+        if (GetOpenTags().Count > 0)
         {
             WriteFooterContent(adit.DocxPackage);
         }
 
-        if (admj().Count > 0)
+        if (GetCloseTags().Count > 0)
         {
             WriteNumberingPart(adit.DocxPackage);
         }

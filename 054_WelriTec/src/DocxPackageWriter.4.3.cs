@@ -16,7 +16,7 @@ internal partial class DocxPackageWriter : IDisposable
             return;
         namespaceMap = document.DocxNameSpace.GetNamespaces()[""];
         MemoryStream fontStream = new MemoryStream();
-        writer = CreateXmlWriter(fontStream);
+        writer = CreateWriter(fontStream);
         writer.WriteStartElement("", namespaceMap[""]);
         byte[] fontObfuscatedData;
         string fontName;
@@ -233,7 +233,7 @@ internal partial class DocxPackageWriter : IDisposable
     {
         namespaceMap = document.DocxNameSpace.GetNamespaces()[""];
         MemoryStream stream = new MemoryStream(5000);
-        writer = CreateXmlWriter(stream);
+        writer = CreateWriter(stream);
         writer.WriteStartElement("", "", namespaceMap[""]);
         writer.WriteAttributeString("", "", null, namespaceMap[""]);
         writer.WriteAttributeString("", "", null, namespaceMap[""]);
@@ -265,9 +265,9 @@ internal partial class DocxPackageWriter : IDisposable
     {
         namespaceMap = document.DocxNameSpace.GetNamespaces()[""];
         MemoryStream stream = new MemoryStream();
-        writer = CreateXmlWriter(stream);
+        writer = CreateWriter(stream);
         writer.WriteStartElement("", namespaceMap[""]);
-        WriteRelationship(stream, NextNumberedId(), "", "");
+        WriteRelationship(stream, NextIdentifier(), "", "");
         writer.WriteEndElement();
         writer.Flush();
         archive.AddEntry("", stream, false, FileAttributes.Archive);

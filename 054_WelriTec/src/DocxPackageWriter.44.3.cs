@@ -13,7 +13,7 @@ internal partial class DocxPackageWriter : IDisposable
     {
         namespaceMap = adit.DocxNameSpace.aelb()[spr3141.acnp(1, 0x11c)];
         MemoryStream stream = new MemoryStream();
-        this.writer = this.CreateXmlWriter(stream);
+        this.writer = this.CreateWriter(stream);
         writer.vco(spr3141.acnp(1, 0x16f), spr3141.acnp(1, 0x19), this.namespaceMap[spr3141.acnp(1, 0x19)]);
         writer.vcp(spr3141.acnp(1, 0x19), spr3141.acnp(1, 0x16c), null, this.namespaceMap[spr3141.acnp(1, 0x19)]);
         writer.vcp(spr3141.acnp(1, 0x19), spr3141.acnp(1, 0x134), null, this.namespaceMap[spr3141.acnp(1, 0x19)]);
@@ -190,7 +190,7 @@ internal partial class DocxPackageWriter : IDisposable
         int count = this.adit.DocxProps2010.Count;
         for (int j = 0; j < count; j++)
         {
-            XmlReader reader = this.OpenXmlReader(this.adit.DocxProps2010[j]);
+            XmlReader reader = this.OpenReader(this.adit.DocxProps2010[j]);
             reader.MoveToContent();
             if (reader.LocalName == spr3141.acnp(1, 0x185) && flag)
             {
@@ -227,13 +227,13 @@ internal partial class DocxPackageWriter : IDisposable
     {
         if (this.adit.DocxPackage != null)
         {
-            ContentNode node = this.adit.DocxPackage.gcy(spr3141.acnp(1, 11));
-            if (!node.gcs().ContainsKey(spr3141.acnp(1, 11)))
+            PartContainer node = this.adit.DocxPackage.GetFolder(spr3141.acnp(1, 11));
+            if (!node.EnsureLinks().ContainsKey(spr3141.acnp(1, 11)))
             {
                 return;
             }
-            PartReference binData = node.gcs()[spr3141.acnp(1, 11)];
-            archive.AddEntry(spr3141.acnp(1, 11), binData.isj(), false, FileAttributes.Archive);
+            ContentPart binData = node.EnsureLinks()[spr3141.acnp(1, 11)];
+            archive.AddEntry(spr3141.acnp(1, 11), binData.BaseStream(), false, FileAttributes.Archive);
         }
     }
 }

@@ -107,7 +107,7 @@ internal partial class DocxPackageWriter : IDisposable
 	{
 		this.tagNames = this.document.DocxNameSpace.GetNamespaceMaps()[BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8)];
 		MemoryStream memoryStream = new MemoryStream();
-		this.writer = this.CreateXmlWriter(memoryStream);
+		this.writer = this.CreateWriter(memoryStream);
 		this.writer.WriteStartElement(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), (string)this.tagNames[BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8)]);
 		this.writer.WriteAttributeString(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), null, (string)this.tagNames[BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8)]);
 		this.writer.WriteAttributeString(BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8), null, (string)this.tagNames[BookmarkStart.Decode("鵉獋絍笏芕㒗蒙", 8)]);

@@ -6,7 +6,7 @@ internal partial class DocxPackageWriter : System.IDisposable {
         }
         tagNames = document.DocxNameSpace.TagNameTables()[WelriTec.BookmarkStart.b("vs/ ..9029cd", key)];
         System.IO.MemoryStream stream = new System.IO.MemoryStream();
-        writer = CreateXmlWriter(stream);
+        writer = CreateWriter(stream);
         BeginPart(true);
         writer.WriteRootStart(WelriTec.BookmarkStart.b("xtS ..e7104b", key), WelriTec.BookmarkStart.b("vBnr ..ff0d70", key), tagNames[WelriTec.BookmarkStart.b("x/1", key)]);
         writer.WriteNamespace(WelriTec.BookmarkStart.b(" 5R/ ..04c18f", key), WelriTec.BookmarkStart.b("Pxvx ..9a9e28", key), null, tagNames[WelriTec.BookmarkStart.b("Z0x/ ..bf8f3a", key)]);

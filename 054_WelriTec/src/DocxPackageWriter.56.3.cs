@@ -9,13 +9,13 @@ internal partial class DocxPackageWriter : IDisposable
 	{
 		namespaceMap = adit.DocxNameSpace.aelb()[ColumnCollection.b("䃉乻俽刿匁䈃", 12)];
 		MemoryStream ms = new MemoryStream();
-		writer = CreateXmlWriter(ms);
+		writer = CreateWriter(ms);
 		writer.vcr(ColumnCollection.b("䃉乻俽刿匁䈃", 12), namespaceMap[ColumnCollection.b("䃉乻俽刿匁䈃", 12)]);
 
 		WriteEntry(ms, ColumnCollection.b("䃓乓丕丗㌙㼛䜝㸟㼡㰣搥倧䈩㴫刭刯䔱ᬳ%dŠt", 12), ColumnCollection.b("䃉乻俽刿匁䈃", 12));
 		WriteEntry(ms, ColumnCollection.b("䈉伋䕍匏儑䌓Ɩ䰙倛䴝借椡唣唥伧", 12), ColumnCollection.b("䃉乻俽刿匁䈃", 12));
 
-		if (adjd || adng().Count > 0 || hasBodyRefs || hasFooterRefs)
+		if (adjd || GetObjectRefs().Count > 0 || hasBodyRefs || hasFooterRefs)
 		{
 			WriteEntry(ms, ColumnCollection.b("䃓乓丕丗㌙㼛䜝㸟㼡㰣搥倧䈩㴫刭刯䔱ᬳ%dŠt", 12), ColumnCollection.b("䬉匋Ɦ䴓吕䥗候Ɯ嬟倡推䵣嵥᭧", 12));
 			WriteEntry(ms, ColumnCollection.b("䈉伋䕍匏儑䌓Ɩ䰙倛䴝借椡唣唥伧", 12), ColumnCollection.b("䬉匋Ɦ䴓吕䥗候Ɯ嬟倡推䵣嵥᭧", 12));
@@ -67,12 +67,12 @@ internal partial class DocxPackageWriter : IDisposable
 
 		if (adit.CustomXMLContainer != null)
 		{
-			foreach (ContentItem item in adit.CustomXMLContainer.gcq().Values)
+			foreach (ContentItem item in adit.CustomXMLContainer.EnsureFiles().Values)
 			{
-				if (item.isl().StartsWith(ColumnCollection.b("", 12)))
+				if (item.Label().StartsWith(ColumnCollection.b("", 12)))
 				{
-					string fldName = ColumnCollection.b("倉䌓Ɩ䰙倛䴝借椡唣唥伧᭩", 12) + item.isl();
-					string data = MatchHeaderKey(item.isl());
+					string fldName = ColumnCollection.b("倉䌓Ɩ䰙倛䴝借椡唣唥伧᭩", 12) + item.Label();
+					string data = MatchHeaderKey(item.Label());
 					WriteEscapedEntry(ms, fldName, data);
 				}
 			}
@@ -80,15 +80,15 @@ internal partial class DocxPackageWriter : IDisposable
 
 		if (adit.IsSaveTemplate && adit.GlossaryContainer != null)
 		{
-			foreach (ContentItem item in adit.GlossaryContainer.gcq().Values)
+			foreach (ContentItem item in adit.GlossaryContainer.EnsureFiles().Values)
 			{
-				string fldName = ColumnCollection.b("倉䌓Ɩ䰙倛䴝借椡唣唥伧᭿䔽䜿圁", 12) + item.isl();
-				string data = MatchHeaderKeyIgnoreCase(item.isl());
+				string fldName = ColumnCollection.b("倉䌓Ɩ䰙倛䴝借椡唣唥伧᭿䔽䜿圁", 12) + item.Label();
+				string data = MatchHeaderKeyIgnoreCase(item.Label());
 				WriteEscapedEntry(ms, fldName, data);
 			}
 		}
 
-		if (adnn())
+		if (GetIsFooterScope())
 		{
 			WriteEscapedEntry(ms, ColumnCollection.b("", 12), ColumnCollection.b("", 12));
 		}
@@ -100,15 +100,15 @@ internal partial class DocxPackageWriter : IDisposable
 		{
 			WriteEscapedEntry(ms, ColumnCollection.b("", 12), ColumnCollection.b("", 12));
 		}
-		if (adnl())
+		if (GetIsFieldUpdating())
 		{
 			WriteEscapedEntry(ms, ColumnCollection.b("", 12), ColumnCollection.b("", 12));
 		}
-		if (adnj())
+		if (GetIsTrackingChanges())
 		{
 			WriteEscapedEntry(ms, ColumnCollection.b("", 12), ColumnCollection.b("", 12));
 		}
-		if (adnh())
+		if (GetSkipEmptyFlag())
 		{
 			WriteEscapedEntry(ms, ColumnCollection.b("", 12), ColumnCollection.b("", 12));
 		}
@@ -156,14 +156,14 @@ internal partial class DocxPackageWriter : IDisposable
 		if (!adld)
 			return;
 
-		ContentNode adby = A_0.gcy(ColumnCollection.b("䔉喋名䠏", 7));
+		PartContainer adby = A_0.GetFolder(ColumnCollection.b("䔉喋名䠏", 7));
 		if (adby == null)
 			return;
 
-		foreach (ContentItem item in adby.gcq().Values)
+		foreach (ContentItem item in adby.EnsureFiles().Values)
 		{
-			string fldName = ColumnCollection.b("䔉喋名䠏", 7) + item.isl();
-			string data = MatchHeaderKey(item.isl());
+			string fldName = ColumnCollection.b("䔉喋名䠏", 7) + item.Label();
+			string data = MatchHeaderKey(item.Label());
 			WriteEscapedEntry(A_1, fldName, data);
 		}
 	}

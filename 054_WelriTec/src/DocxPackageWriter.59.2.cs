@@ -77,11 +77,13 @@ internal partial class DocxPackageWriter : IDisposable
         return string.Format(format, idCounter);
     }
 
+#if WELRITEC_DPW59_NEXTSEQUENCE_COPY // the same counter step stands in DocxPackageWriter.62.cs (built)
     private int NextSequence()
     {
         sequence = sequence + 1;
         return sequence;
     }
+#endif
 
     private string GetTextureValue(TextureStyle textureStyle)
     {

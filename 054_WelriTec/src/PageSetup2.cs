@@ -26,12 +26,9 @@ internal class PageSetup2 : RecordBase3
 		}
 	}
 
-	internal override int SerializedSize
+	internal override int GetSize()
 	{
-		get
-		{
-			return 2 + store.__n2c624232cdd221771294dfbb();
-		}
+		return 2 + store.__n2c624232cdd221771294dfbb();
 	}
 
 	internal ushort TopMargin

@@ -30,7 +30,7 @@ internal class PropertyHolder : RecordBase3
 		return GetStore().aeqr();
 	}
 
-	internal override int NestingDepth()
+	internal override int GetSize()
 	{
 		return 1 + GetStore().__n2c624232cdd221771294dfbb();
 	}
@@ -259,7 +259,7 @@ internal class PropertyHolder : RecordBase3
 		ResolveConflictingEntries();
 	}
 
-	internal override void LoadPayload(byte[] A_0, int A_1, int A_2)
+	internal override void WriteRange(byte[] A_0, int A_1, int A_2)
 	{
 		payloadLength = A_0[A_1];
 		A_1++;
@@ -267,7 +267,7 @@ internal class PropertyHolder : RecordBase3
 		ResolveConflictingEntries();
 	}
 
-	internal override int SerializeTo(byte[] A_0, int A_1)
+	internal override int WriteTo(byte[] A_0, int A_1)
 	{
 		if (A_0 == null)
 		{
@@ -461,7 +461,7 @@ internal class PropertyHolder : RecordBase3
 		{
 			return false;
 		}
-		if (NestingDepth() != A_0.NestingDepth())
+		if (GetSize() != A_0.GetSize())
 		{
 			return false;
 		}

@@ -155,7 +155,7 @@ internal class WordSprm : RecordBase3
         }
     }
 
-    internal override int WriteToBuffer(byte[] buffer, int offset)
+    internal override int WriteTo(byte[] buffer, int offset)
     {
         if (buffer == null)
         {

@@ -213,12 +213,12 @@ internal partial class ArgbColor
 
 	public System.Drawing.Color ToColor()
 	{
-		return spr᳡.ᜀ(this);
+		return ColorConverter.ToSystemColor(this);
 	}
 
 	public static ArgbColor FromColor(System.Drawing.Color color)
 	{
-		return spr᳡.ᜀ(color);
+		return ColorConverter.FromSystemColor(color);
 	}
 
 	public static ArgbColor FromRgb(int r, int g, int b)

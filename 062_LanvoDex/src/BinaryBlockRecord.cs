@@ -30,7 +30,7 @@ internal class BinaryBlockRecord : BinaryRecord
 
 	protected override void WriteContent(BinaryWriter writer)
 	{
-		BinaryHelper.WriteUInt16(writer, this.Length());
+		BinaryHelper.WriteInt16FromInt(writer, this.Length());
 		writer.Write(this.Data());
 	}
 

@@ -1,4 +1,5 @@
-internal class Bounds2 : sprỆ
+// Base sprỆ dropped: an interface held nowhere, which no built file names; Bounds2 is the stem (min, max) pair DrawingContext.AddText reads (S19 LX5c).
+internal class Bounds2
 {
     private double min;
 

@@ -27,6 +27,6 @@ internal class BoundsAdapter : GlyphTag
 
 	public void MoveTo(int x, int y, int code)
 	{
-		writer.SetTextPosition(x, y);
+		writer.SetOffset(x, y);
 	}
 }

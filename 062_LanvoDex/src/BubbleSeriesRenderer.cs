@@ -45,7 +45,7 @@ internal class BubbleSeriesRenderer : ChartPlotter
 				float x = point.ᜀ().X - point.ᜁ() / 2f;
 				System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(x, point.ᜀ().Y - point.ᜁ() / 2f, point.ᜁ(), point.ᜁ());
 				sprḖ shape = CreateBubbleShape(series.Index(), series.Axes().ᜀ(i), bounds, context);
-				context.CurrentState().ᜁ((sprᯩ)shape);
+				context.CurrentState().Add((sprᯩ)shape);
 				DataLabelLayout layout = DataLabelLayout.CreateCentered(i, series, (sprᷯ)group, context, point);
 				AddElement(layout);
 			}
@@ -103,7 +103,7 @@ internal class BubbleSeriesRenderer : ChartPlotter
 			{
 				continue;
 			}
-			list.Add(new spr᳑(plane.ᜍ(xValue.Value(), yValue.Value()), CalculateBubbleSize(plane, sizeValue)));
+			list.Add(new spr᳑(plane.ToPoint(xValue.Value(), yValue.Value()), CalculateBubbleSize(plane, sizeValue)));
 		}
 		spr᳑[] result = new spr᳑[list.Count];
 		list.CopyTo(result, 0);
@@ -116,7 +116,7 @@ internal class BubbleSeriesRenderer : ChartPlotter
 		// Area, radius grows with the square root of the value: a value a quarter of the maximum
 		// gets half that radius. With Width, it is linear. A maximum of zero gives a non-finite
 		// size.
-		float num = System.Math.Min(plane.ᜢ(), plane.ᜤ()) / 8f;
+		float num = System.Math.Min(plane.ContentWidth(), plane.ContentHeight()) / 8f;
 		float radius = ((group.BubbleSizeBasis == SizeRepresents.Area) ? ((float)System.Math.Sqrt(value.Value() * (num * num) / MaxBubbleValue)) : (value.Value() * num / MaxBubbleValue));
 		// Converts radius to diameter and applies the bubble scale as a percentage, so 100 leaves
 		// it unchanged.

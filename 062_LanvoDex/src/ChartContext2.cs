@@ -51,7 +51,7 @@ internal class ChartContext2 {
     #region Методы
 
     internal void PushState(DocumentNode state) {
-        CurrentState().ᜁ(state);
+        CurrentState().Add(state);
         states.Push(state);
     }
 

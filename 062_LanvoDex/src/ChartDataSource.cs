@@ -47,11 +47,11 @@ internal partial class ChartDataSource
 		{
 			if (get_Source().ValueType() == DmlChartValueType.String)
 			{
-				return new spr᷒(index, index + 1);
+				return new UnlabeledChartValue(index, index + 1);
 			}
 			if (get_Source().ValueType() == DmlChartValueType.MultiLvlString)
 			{
-				return new spr᷒(index, index + 1);
+				return new UnlabeledChartValue(index, index + 1);
 			}
 		}
 		return (ChartValue)get_Source().Entries()[index];

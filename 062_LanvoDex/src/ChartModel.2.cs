@@ -187,7 +187,7 @@ internal class ChartModel {
         {
             if (this.Format() != null)
             {
-                return this.Format().ᜃ();
+                return this.Format().BuildText();
             }
             else
             {

@@ -594,7 +594,7 @@ internal partial class CommonHelper
             {
                 break;
             }
-            builder.Append(UnicodeHelper.FromCodePoint(codePoint));
+            builder.Append(CodePoints.FromCodePoint(codePoint));
         }
         return builder.ToString();
     }

@@ -19,7 +19,7 @@ internal class DataLabelOptions {
         
     private bool showValue;
         
-    private sprỺ format;
+    private ChartPictureOptions format;
 
     [System.Runtime.CompilerServices.SpecialName]
     internal int Index() {
@@ -92,12 +92,12 @@ internal class DataLabelOptions {
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal sprỺ Format() {
+    internal ChartPictureOptions Format() {
         return this.format;
     }
         
     [System.Runtime.CompilerServices.SpecialName]
-    internal void SetFormat(sprỺ value) {
+    internal void SetFormat(ChartPictureOptions value) {
         this.format = value;
     }
 }

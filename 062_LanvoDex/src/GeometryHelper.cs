@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 
-internal class GeometryHelper
+internal partial class GeometryHelper
 {
     public const float Epsilon = 0.001f;
 

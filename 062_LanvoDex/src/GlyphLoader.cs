@@ -220,7 +220,7 @@ internal class GlyphLoader
 			{
 				contour++;
 			}
-			rasterizer.Segments.AddPoint(xs[i], ys[i], bits[0], isEndPoint, i == 0);
+			rasterizer.Segments.AddSegment(xs[i], ys[i], bits[0], isEndPoint, i == 0);
 		}
 	}
 

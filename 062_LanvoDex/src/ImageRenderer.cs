@@ -1,7 +1,7 @@
 using LanvoDex.General.Paper.Base;
 using FileFormat = LanvoDex.General.Paper.Base.FileFormat;
 
-internal class ImageRenderer : ChildElement
+internal class ImageRenderer : NodeVisitor
 {
 	internal ImageRenderer(RenderAction action, BrushSource brushSource)
 	{

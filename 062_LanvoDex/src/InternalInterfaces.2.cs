@@ -216,7 +216,7 @@ internal interface IRenderable
 internal interface IThemeResolver
 {
     string ResolveFont(LanvoDex.General.Paper.Drawing.Rendering.Dml.Themes.ThemeFont font);
-    IHierarchy ResolveColor(LanvoDex.General.Paper.Drawing.Rendering.Dml.Themes.ThemeColor color);
+    IColorScheme ResolveColor(LanvoDex.General.Paper.Drawing.Rendering.Dml.Themes.ThemeColor color);
     FillProvider GetFormatScheme(int index);
     FillProvider GetFillStyle(int index);
     LineFormat GetEffectStyle(int index);

@@ -302,7 +302,7 @@ internal interface IServiceRegistry
 
 internal interface EffectStyle
 {
-	void Dispatch(ImageFill fill, ChartElement element, ArrayList items);
+	void Dispatch(PsTextureBrush fill, ChartElement element, ArrayList items);
 }
 
 #if LANVODEX_062_UNNAMED_DECLS // ElementWriter: named by no compiled file; on types held nowhere (S18 LXD)
@@ -334,7 +334,8 @@ internal interface IPositionTracker
 	void SetSecond(int value);
 }
 
-internal interface GlyphTag : DocumentContext2
+// Base DocumentContext2 dropped: held nowhere as an interface; the one implementer, BoundsAdapter, supplies only these two members (S19 LX5c).
+internal interface GlyphTag
 {
 	void SetBounds(int left, int top, int right, int bottom);
 

@@ -199,7 +199,7 @@ internal class MarkerRenderer
 	private static bool IsInsidePlotArea(System.Drawing.PointF point, ChartContext2 context)
 	{
 		BoundsVisitor visitor = new BoundsVisitor();
-		System.Drawing.RectangleF bounds = visitor.MeasureBounds((sprᯩ)context.CurrentState().ᜃ());
+		System.Drawing.RectangleF bounds = visitor.MeasureBounds((sprᯩ)context.CurrentState().Clip());
 		// With no measurable plot bounds every point counts as inside.
 		if (bounds.IsEmpty)
 		{

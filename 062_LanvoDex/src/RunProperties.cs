@@ -208,14 +208,14 @@ internal class RunProperties
 		{
 			fontStyle |= FontStyle.Italic;
 		}
-		if (Strikethrough != DmlTextStrike.NoStrike)
+		if (Strikethrough != DmlTextStrike.No)
 		{
 			fontStyle |= FontStyle.Strikeout;
 		}
 		return fontStyle;
 	}
 
-	internal void ApplyDefaults(sprᤳ A_0)
+	internal void ApplyDefaults(RunPropertyDefaults A_0)
 	{
 		properties.Owner = new ContentItem(A_0);
 	}
@@ -237,7 +237,7 @@ internal class RunProperties
 
 	static RunProperties()
 	{
-		DefaultSource = new ContentItem(sprᤳ.ᜀ());
+		DefaultSource = new ContentItem(RunPropertyDefaults.Instance());
 	}
 
 	internal class ResolvedPropertySource : sprᴛ

@@ -1,37 +1,37 @@
 using LanvoDex.General.Paper.Drawing.Rendering.Dml.Text;
 
-internal class RunPropertyDefaults : iy
+internal class RunPropertyDefaults : OwnerMap
 {
     private static readonly RunPropertyDefaults instance;
 
     private RunPropertyDefaults()
     {
-        this.ᜀ(DmlRunPropertiesIds.AlternativeLanguage, string.Empty);
-        this.ᜀ(DmlRunPropertiesIds.Bold, false);
-        this.ᜀ(DmlRunPropertiesIds.Baseline, qe.ᜀ(0.0));
-        this.ᜀ(DmlRunPropertiesIds.BookmarkLinkTarget, string.Empty);
-        this.ᜀ(DmlRunPropertiesIds.Capitalization, DmlCapitalization.None);
-        this.ᜀ(DmlRunPropertiesIds.IsDirty, false);
-        this.ᜀ(DmlRunPropertiesIds.HasSpellingError, false);
-        this.ᜀ(DmlRunPropertiesIds.Italics, false);
-        this.ᜀ(DmlRunPropertiesIds.Kerning, new Percent());
-        this.ᜀ(DmlRunPropertiesIds.Kumimoji, false);
-        this.ᜀ(DmlRunPropertiesIds.Language, string.Empty);
-        this.ᜀ(DmlRunPropertiesIds.NoProofing, false);
-        this.ᜀ(DmlRunPropertiesIds.NormalizeHeights, false);
-        this.ᜀ(DmlRunPropertiesIds.SmartTagsClean, true);
-        this.ᜀ(DmlRunPropertiesIds.SmartTagID, int.MinValue);
-        this.ᜀ(DmlRunPropertiesIds.Spacing, new Percent());
-        this.ᜀ(DmlRunPropertiesIds.Strikethrough, DmlTextStrike.No);
-        this.ᜀ(DmlRunPropertiesIds.FontSize, new Percent(1800));
-        this.ᜀ(DmlRunPropertiesIds.Underline, DmlTextUnderlineType.None);
-        this.ᜀ(DmlRunPropertiesIds.Fill, new pb());
-        this.ᜀ(DmlRunPropertiesIds.Outline, new spr᭳());
-        this.ᜀ(DmlRunPropertiesIds.HighlightColor, null);
-        this.ᜀ(DmlRunPropertiesIds.LatinFont, null);
-        this.ᜀ(DmlRunPropertiesIds.EastAsianFont, null);
-        this.ᜀ(DmlRunPropertiesIds.SymbolFont, null);
-        this.ᜀ(DmlRunPropertiesIds.ComplexScriptFont, null);
+        SetValue(DmlRunPropertiesIds.AlternativeLanguage, string.Empty);
+        SetValue(DmlRunPropertiesIds.Bold, false);
+        SetValue(DmlRunPropertiesIds.Baseline, ScaledValue.FromValue(0.0));
+        SetValue(DmlRunPropertiesIds.BookmarkLinkTarget, string.Empty);
+        SetValue(DmlRunPropertiesIds.Capitalization, DmlCapitalization.None);
+        SetValue(DmlRunPropertiesIds.IsDirty, false);
+        SetValue(DmlRunPropertiesIds.HasSpellingError, false);
+        SetValue(DmlRunPropertiesIds.Italics, false);
+        SetValue(DmlRunPropertiesIds.Kerning, new Percent());
+        SetValue(DmlRunPropertiesIds.Kumimoji, false);
+        SetValue(DmlRunPropertiesIds.Language, string.Empty);
+        SetValue(DmlRunPropertiesIds.NoProofing, false);
+        SetValue(DmlRunPropertiesIds.NormalizeHeights, false);
+        SetValue(DmlRunPropertiesIds.SmartTagsClean, true);
+        SetValue(DmlRunPropertiesIds.SmartTagID, int.MinValue);
+        SetValue(DmlRunPropertiesIds.Spacing, new Percent());
+        SetValue(DmlRunPropertiesIds.Strikethrough, DmlTextStrike.No);
+        SetValue(DmlRunPropertiesIds.FontSize, new Percent(1800));
+        SetValue(DmlRunPropertiesIds.Underline, DmlTextUnderlineType.None);
+        SetValue(DmlRunPropertiesIds.Fill, new EmptyShapeFill());
+        SetValue(DmlRunPropertiesIds.Outline, new OutlineStyle2());
+        SetValue(DmlRunPropertiesIds.HighlightColor, null);
+        SetValue(DmlRunPropertiesIds.LatinFont, null);
+        SetValue(DmlRunPropertiesIds.EastAsianFont, null);
+        SetValue(DmlRunPropertiesIds.SymbolFont, null);
+        SetValue(DmlRunPropertiesIds.ComplexScriptFont, null);
     }
 
     public static RunPropertyDefaults Instance()

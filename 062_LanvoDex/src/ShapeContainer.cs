@@ -5,13 +5,13 @@ internal class ShapeContainer : IAttributeSource
     private RunProperties store;
 
     /// <summary>
-    /// Setting the content also merges its text frame list style into the run store, so the content
+    /// Setting the content also makes the run store inherit its text frame's run properties, so the content
     /// must have a text frame.
     /// </summary>
     public virtual void Attributes(ShapeContainer2 A_0)
     {
         content = A_0;
-        Store().ApplyDefaults(A_0.TextFrame.ListStyle());
+        Store().CopyFrom(A_0.TextFrame.Tabs);
     }
 
     [System.Runtime.CompilerServices.SpecialName]

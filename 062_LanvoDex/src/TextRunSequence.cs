@@ -230,7 +230,7 @@ internal class TextRunSequence : PointList
     private void UpdateBounds()
     {
         base.PropagateToParent();
-        bounds = GeometryUtil.EmptyRectangle();
+        bounds = GeometryHelper.EmptyRectangle();
         if (hasPrimaryRuns)
         {
             int primaryIndex = 0;

@@ -9,27 +9,18 @@ internal class UnlabeledChartValue : ChartValue
         this.value = value;
     }
 
-    internal override string Text
+    internal override string Text()
     {
-        get
-        {
-            return "";
-        }
+        return "";
     }
 
-    internal override float Value
+    internal override float Value()
     {
-        get
-        {
-            return value;
-        }
+        return value;
     }
 
-    internal override bool HasValue
+    internal override bool HasValue()
     {
-        get
-        {
-            return false;
-        }
+        return false;
     }
 }

@@ -276,9 +276,9 @@ internal class ShapeContainer2 {
 
 	internal void ApplyPlacement(RecordRegistry registry) {
 		placement = registry;
-		TextFrame.Resolve(registry.Brushes);
-		TextFrame.ListStyle().Resolve(this, registry.Brushes);
-		PictureFrame.AddFontResolver(this, registry.Brushes);
+		TextFrame.BindSource(registry.Brushes());
+		TextFrame.Tabs.AddFontResolver(this, registry.Brushes());
+		PictureFrame.AddFontResolver(this, registry.Brushes());
 	}
 
 	private readonly ArrayList children = new ArrayList();
@@ -294,6 +294,7 @@ internal abstract class HierarchyResourceHolder {
 	protected HierarchyResourceHolder() {
 	}
 }
+#if LANVODEX_062_UNNAMED_DECLS // AbsoluteOperation: named by no compiled file; the guide formula's abs step is built as 015 AbsoluteValueConverter (IScaleConverter.Convert), and IUnaryOperation is held nowhere (S19 LX5c)
 internal class AbsoluteOperation : IUnaryOperation {
 	public double Apply(double value) {
 		if (!(value < 0.0)) {
@@ -302,6 +303,7 @@ internal class AbsoluteOperation : IUnaryOperation {
 		return -1.0 * value;
 	}
 }
+#endif
 // The two-operand step of this calculator under the name of 015 BinaryExpression.cs (the ValueExpression pair base the
 // compiled ExpressionRange/RatioExpression/MultiplyExpression/SumExpression derive from); no compiled file names this one.
 #if LANVODEX_062_CALC_BINARYEXPRESSION_COPY

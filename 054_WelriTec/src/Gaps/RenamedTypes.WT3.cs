@@ -12,3 +12,7 @@ global using CharSets = DocumentChars;
 global using FootnoteId = WelriTec.FootnoteSeparatorType;
 // The layout code's affine matrix; files in the global namespace without 'using WelriTec' name it bare.
 global using TransformMatrix = WelriTec.TransformMatrix;
+// The .doc binary record base (ctor from bytes/stream, GetSize, WriteRange parse, WriteTo) the FIB-table records derive from.
+global using RecordBase3 = WelriTec.BinaryRecord3;
+// The .3 renderings of the package writer (and PartReference, WelriTec.2.5) name a kept package part ContentItem (as DocumentPart).
+global using ContentItem = StreamHolder;

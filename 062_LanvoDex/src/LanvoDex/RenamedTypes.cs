@@ -2,7 +2,6 @@
 // under another name. Each pair was found by lining up the copies of one class from the three
 // folders (062, 015, 024) token by token: where one copy names X and the other Y in the same
 // place, X is joined to Y here, so the callers of X run on the class Y.
-global using AdjusterBase = global::ColorEffect;
 global using AffineMatrix3 = global::TransformMatrix;
 global using AlignmentMode = global::ArgbColor;
 global using ArcGeometry2 = global::ArcGeometry;
@@ -101,7 +100,6 @@ global using IPaintStyle = global::TransformMatrix2;
 global using IStackOperation = global::IStackConsumer;
 global using IStackOperator = global::IStackVisitor;
 global using IStatusHolder = global::PdfObject;
-global using ImageEffect = global::ColorEffect;
 global using ImageSource2 = global::TextureBrush2;
 global using IntegerToken = global::PdfNumber;
 global using ItemLocation = global::ElementWrapper;
@@ -126,7 +124,6 @@ global using PdfResolver = global::MatrixHelper;
 global using PdfResourceMap = global::PdfDictionary;
 global using Pen2 = global::PenSettings;
 global using PixelFilter = global::ColorFilter;
-global using PlayerState = global::RenderState;
 global using PositionFactory = global::NumberFormatter2;
 global using SavePdfPrimitiveEventArgs = global::ItemEventArgs;
 global using SpaceElement = global::EmbeddedImage;
