@@ -1,5 +1,5 @@
 internal partial class ChartElementLayout {
-    private readonly ChartModel model;
+    private readonly IProviderSource model;
 
     private readonly ActionContext context;
 
@@ -17,7 +17,7 @@ internal partial class ChartElementLayout {
 
     private double margin;
 
-    public ChartElementLayout(ChartModel model, ActionContext context, ChartSheet settings) {
+    public ChartElementLayout(IProviderSource model, ActionContext context, ChartSheet settings) {
         this.settings = settings;
         this.model = model;
         this.context = context;
@@ -27,7 +27,7 @@ internal partial class ChartElementLayout {
         get { return context.Data; }
     }
 
-    public ChartModel Model {
+    public IProviderSource Model {
         get { return model; }
     }
 

@@ -11,7 +11,7 @@ internal class ChartSeriesRenderer
 
 	private LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.Grouping GetGrouping()
 	{
-		return (LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.Grouping)chart.GetAttributes().aiwe(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartAttrs.Grouping);
+		return (LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.Grouping)chart.GetAttributes().GetValue(LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartAttrs.Grouping);
 	}
 
 	internal void Render(IPlaneLayout plane, ChartRenderContext context)
@@ -29,11 +29,11 @@ internal class ChartSeriesRenderer
 		{
 			DataPoint series = (DataPoint)chart.GetSeriesList()[seriesIndex];
 			PointF offset = GetBarOffset(plane, seriesIndex);
-			context.PushShape(new ChartSeriesElement());
+			context.PushState(new ChartSeriesElement());
 			if (!offset.IsEmpty)
 			{
-				context.CurrentShape().Data(new TransformMatrix());
-				context.CurrentShape().Effect().ahbe(offset.X, offset.Y);
+				context.CurrentState().Data = new TransformMatrix();
+				context.CurrentState().Effect.ahbe(offset.X, offset.Y);
 			}
 			for (int index = 0; index < series.GetValueCount(); index++)
 			{
@@ -52,7 +52,7 @@ internal class ChartSeriesRenderer
 					RenderErrorBar(plane, series.GetYErrorBar(), context, x, y, index);
 				}
 			}
-			context.PopShape();
+			context.PopState();
 		}
 	}
 
@@ -61,7 +61,7 @@ internal class ChartSeriesRenderer
 		PointF origin;
 		if (!errorBar.IsStandardDeviation())
 		{
-			origin = plane.ToPoint(x.__n5feceb66ffc86f38d952786c(), y.__n5feceb66ffc86f38d952786c());
+			origin = plane.ToPoint(x.Value, y.Value);
 		}
 		else
 		{
@@ -79,14 +79,14 @@ internal class ChartSeriesRenderer
 
 	private static PointF GetErrorBarPoint(IPlaneLayout plane, LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.ErrorBarDirection direction, DataPoint2 point, DataPoint2 x, DataPoint2 y)
 	{
-		float pointX = (direction == LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.ErrorBarDirection.X) ? point.__n5feceb66ffc86f38d952786c() : x.__n5feceb66ffc86f38d952786c();
-		float pointY = (direction == LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.ErrorBarDirection.Y) ? point.__n5feceb66ffc86f38d952786c() : y.__n5feceb66ffc86f38d952786c();
+		float pointX = (direction == LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.ErrorBarDirection.X) ? point.Value : x.Value;
+		float pointY = (direction == LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.ErrorBarDirection.Y) ? point.Value : y.Value;
 		return plane.ToPoint(pointX, pointY);
 	}
 
 	private PointF GetBarOffset(CartesianPlaneRenderer plane, int seriesIndex)
 	{
-		if (chart.__n5feceb66ffc86f38d952786c() != LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.BarChart && chart.__n5feceb66ffc86f38d952786c() != LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.Bar3DChart)
+		if (chart.GetChartType() != LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.BarChart && chart.GetChartType() != LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.DmlChartType.Bar3DChart)
 		{
 			return PointF.Empty;
 		}
@@ -100,10 +100,10 @@ internal class ChartSeriesRenderer
 		}
 		BarChart2 barChart = (BarChart2)(object)chart;
 		int count = barChart.GetSeriesList().Count;
-		float scale = plane.GetAxisScale(count, barChart.GetGapWidth());
+		float scale = plane.ComputeScaledSpan(count, barChart.GetGapWidth());
 		float total = scale * count;
 		float offset = (scale - total) / 2f;
-		offset += barChart.Leading().sra() ? (total - scale * (seriesIndex + 1)) : (scale * seriesIndex);
+		offset += barChart.Leading().IsReversedOrientation ? (total - scale * (seriesIndex + 1)) : (scale * seriesIndex);
 		if (barChart.GetBarDirection() == LanvoDex.General.Paper.Drawing.Rendering.Dml.Charts.SimpleTypes.BarDirection.Bar)
 		{
 			return new PointF(0f, 0f - offset);
@@ -131,6 +131,6 @@ internal class ChartSeriesRenderer
 			path = PathGeometry2.FromPoints(points, false);
 		}
 		TextLayoutHelper.AddSeriesItems(path, errorBar.Format2(), (ShapeStyleBase)context.StyleResolver().njf(), 0);
-		context.CurrentShape().hvi((PathElement2)path);
+		context.CurrentState().hvi((PathElement2)path);
 	}
 }

@@ -54,7 +54,7 @@ internal class EmfPlusMetafileSource : LazyMetafileSource
 		{
 			context.ReportWarning(LanvoDex.Actions.PdfNamedAction.b("", 16));
 		}
-		if (TransformMatrix.ahbg(element.Effect, null))
+		if (TransformMatrix.AreEqual(element.Effect, null))
 		{
 			element.Data = new TransformMatrix();
 		}

@@ -843,11 +843,11 @@ internal class RasterImage : IDisposable
 				return bitmap;
 			case ImageColorModeCore.Grayscale:
 				Layer grayscale = new Layer();
-				grayscale.CombineHeaders(ColorMatrixFactory.GetGrayscaleMatrix());
+				grayscale.MergeTarget(ColorMatrixFactory.GetGrayscaleMatrix());
 				return ApplyLayer(bitmap, grayscale);
 			case ImageColorModeCore.BlackAndWhite:
 				Layer blackAndWhite = new Layer();
-				blackAndWhite.CombineHeaders(ColorMatrixFactory.GetGrayscaleMatrix());
+				blackAndWhite.MergeTarget(ColorMatrixFactory.GetGrayscaleMatrix());
 				blackAndWhite.Opacity = 0.5f;
 				return ApplyLayer(bitmap, blackAndWhite);
 		}
@@ -861,7 +861,7 @@ internal class RasterImage : IDisposable
 			return bitmap;
 		}
 		Layer layer = new Layer();
-		layer.CombineHeaders(ColorMatrixFactory.CreateToneMatrix(brightness, contrast));
+		layer.MergeTarget(ColorMatrixFactory.CreateToneMatrix(brightness, contrast));
 		return ApplyLayer(bitmap, layer);
 	}
 
@@ -887,17 +887,17 @@ internal class RasterImage : IDisposable
 		{
 			attributes.SetThreshold(layer.Opacity);
 		}
-		if (layer.Items.Length > 0)
+		if (layer.Elements.Length > 0)
 		{
-			attributes.SetRemapTable(CreateColorMap(layer.Items));
+			attributes.SetRemapTable(CreateColorMap(layer.Elements));
 		}
-		if (!layer.Header.IsIdentity())
+		if (!layer.Target.IsIdentity())
 		{
-			attributes.SetColorMatrix(CreateColorMatrix(layer.Header));
+			attributes.SetColorMatrix(CreateColorMatrix(layer.Target));
 		}
-		if (layer.Owner != null)
+		if (layer.Handler != null)
 		{
-			SetColorKey(attributes, layer.Owner);
+			SetColorKey(attributes, layer.Handler);
 		}
 		return attributes;
 	}

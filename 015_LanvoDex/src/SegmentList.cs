@@ -24,7 +24,7 @@ internal class SegmentList : DrawableElement
 	{
 		for (int i = 0; i < Count(); i++)
 		{
-			GetItem(i).__n5feceb66ffc86f38d952786c(graphics, offset);
+			GetItem(i).Draw(graphics, offset);
 		}
 	}
 

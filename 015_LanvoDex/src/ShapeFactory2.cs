@@ -41,7 +41,7 @@ internal class ShapeFactory2
 
         if (drawMarker)
         {
-            PathGeometry2 icon = MarkerRenderer.CreateMarkerShape(markerPoint, state.GetOrCreateStyle(), index, context);
+            PathGeometry2 icon = MarkerRenderer.CreateFilledMarker(markerPoint, state.GetOrCreateStyle(), index, context);
             if (icon != null)
             {
                 local1.hvi(icon);
@@ -55,7 +55,7 @@ internal class ShapeFactory2
     {
         ChartSeriesElement wg = new ChartSeriesElement();
 
-        PathGeometry2 icon = MarkerRenderer.CreateMarkerShape(point, state.GetOrCreateStyle(), index, context);
+        PathGeometry2 icon = MarkerRenderer.CreateFilledMarker(point, state.GetOrCreateStyle(), index, context);
 
         if (icon != null)
         {

@@ -227,7 +227,7 @@ internal partial class ShapeRegion : DrawableElement
   {
    for (int num = A_0.Count() - 1; num >= 0; num--)
    {
-    RectangleF rectangleF = A_0.RegionAt(num).Bounds();
+    RectangleF rectangleF = A_0.GetItem(num).Bounds();
     if (rectangleF.Width == 0f || rectangleF.Height == 0f)
     {
      A_0.RemoveAt(num);
@@ -270,7 +270,7 @@ internal partial class ShapeRegion : DrawableElement
  {
   bool result = false;
   int num = 0;
-  while (num < 4 && !this.Edges()[num].Contains(A_0))
+  while (num < 4 && !this.Edges()[num].IsInLine(A_0))
   {
    num++;
   }
@@ -317,7 +317,7 @@ internal partial class ShapeRegion : DrawableElement
   segmentList.Add(new ShapeRegion(RectangleF.FromLTRB(array2[9], array2[10], array2[7], array2[8])));
   for (int j = 0; j < segmentList.Count(); j++)
   {
-   segmentList.RegionAt(j).CopyFrom(A_0);
+   segmentList.GetItem(j).CopyFrom(A_0);
   }
   return segmentList;
  }
@@ -327,7 +327,7 @@ internal partial class ShapeRegion : DrawableElement
   BoxList boxList = new BoxList();
   for (int i = 0; i < 4; i++)
   {
-   if (this.Edges()[i].Crosses(A_0))
+   if (this.Edges()[i].Intersects(A_0))
    {
     boxList.AddBox(this.Edges()[i]);
    }
@@ -594,7 +594,7 @@ internal partial class ShapeRegion : DrawableElement
  {
   SegmentList segmentList = ShapeRegion.SplitAround(A_1, A_2);
   int num = segmentList.Count() - 1;
-  while (num >= 0 && !segmentList.RegionAt(num).Encloses(A_0))
+  while (num >= 0 && !segmentList.GetItem(num).Encloses(A_0))
   {
    num--;
   }
@@ -775,9 +775,9 @@ internal partial class ShapeRegion : DrawableElement
    b = new PointF(location.X, this.Bounds().Bottom);
   }
   LineSegment3 lineSegment = new LineSegment3(location, b);
-  lineSegment.StrokeColor(this.FillColor());
-  lineSegment.Layer(this.Layer());
-  lineSegment.Thickness(num);
+  lineSegment.SetColor(this.FillColor());
+  lineSegment.SetOrder(this.GetOrder());
+  lineSegment.SetThickness(num);
   return lineSegment;
  }
 
@@ -805,9 +805,9 @@ internal partial class ShapeRegion : DrawableElement
      num2 = i + 1;
     }
     this.edges[i] = new LineSegment3(this.Corners()[i], this.Corners()[num2]);
-    this.edges[i].StrokeColor(this.BorderColor());
-    this.edges[i].Thickness(this.LineWidth());
-    this.edges[i].Layer(this.Layer());
+    this.edges[i].SetColor(this.BorderColor());
+    this.edges[i].SetThickness(this.LineWidth());
+    this.edges[i].SetOrder(this.GetOrder());
     i++;
    }
   }

@@ -1,6 +1,6 @@
 using System;
 
-internal abstract class ShapeStyleBase : ChartModel
+internal abstract class ShapeStyleBase : IProviderSource
 {
     private readonly ChartRenderContext context;
     private BoundsCalculator3 calculator;

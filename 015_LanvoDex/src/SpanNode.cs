@@ -38,7 +38,7 @@ internal class SpanNode : ChildElement {
             return null;
         }
         int index = CurrentIndex - 1001;
-        return resolver.__n5feceb66ffc86f38d952786c(index);
+        return resolver.GetFormatScheme(index);
     }
 
     private EffectBase ResolveFromScheme(IThemeResolver resolver) {
@@ -46,6 +46,6 @@ internal class SpanNode : ChildElement {
             return null;
         }
         int index = CurrentIndex - 1;
-        return resolver.ResolveScheme(index);
+        return resolver.GetFillStyle(index);
     }
 }

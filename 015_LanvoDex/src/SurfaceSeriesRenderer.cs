@@ -33,7 +33,7 @@ internal class SurfaceSeriesRenderer : ChartSeriesBuilder
 
 	internal override void RenderPlot(IPlaneLayout plane, ChartRenderContext context)
 	{
-		DataTable.ngf(plane, context);
+		DataTable.Render(plane, context);
 		foreach (DataPoint dataPoint in series.GetSeriesList())
 		{
 			// Anchors skip points lacking any value, so index i counts only the kept points, not

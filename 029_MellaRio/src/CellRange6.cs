@@ -1008,7 +1008,7 @@ internal partial class CellRange6
         Cell cell = source.m_sheet.GetCellOrCreate(sourceX, sourceY);
         if (cell != null)
         {
-            if (cell.ValueKind != ValueKind8.Formula)
+            if (cell.ValueKind() != ValueKind8.Formula)
             {
                 m_sheet.GetCellFlagged(targetX, targetY, false).SetObject(cell.Content);
             }

@@ -397,7 +397,7 @@ internal class CellRangeState
 					context.HideRow(row);
 					continue;
 				}
-				if (cell.ValueKind != ValueKind8.DateTime && cell.ValueKind != ValueKind8.Number)
+				if (cell.ValueKind() != ValueKind8.DateTime && cell.ValueKind() != ValueKind8.Number)
 				{
 					continue;
 				}

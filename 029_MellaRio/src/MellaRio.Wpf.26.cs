@@ -479,12 +479,12 @@ internal class ConditionCollection : CollectionBase
 	{
 		if (IsDirty)
 		{
-			if (cell == null || cell.ValueKind == ValueKind8.Blank)
+			if (cell == null || cell.ValueKind() == ValueKind8.Blank)
 			{
 				return true;
 			}
 		}
-		if (cell == null || cell.ValueKind == ValueKind8.Blank)
+		if (cell == null || cell.ValueKind() == ValueKind8.Blank)
 		{
 			return false;
 		}

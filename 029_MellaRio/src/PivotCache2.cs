@@ -611,7 +611,7 @@ internal class PivotCache2
             {
                 cell = cells.GetCellOrCreate(row + firstColumn, column + firstRow);
                 object[] rowValues = (object[])ItemStoreData.rows[row - 1];
-                if (cell == null || cell.ValueKind == ValueKind8.Blank)
+                if (cell == null || cell.ValueKind() == ValueKind8.Blank)
                 {
                     if (emptyIndex == -1)
                     {
@@ -719,7 +719,7 @@ internal class PivotCache2
             for (int i = 0; i < area.Height(); i++)
             {
                 Cell cell = cells.GetCellOrCreate(row + firstColumn, i + firstRow);
-                if (cell == null || cell.ValueKind == ValueKind8.Blank)
+                if (cell == null || cell.ValueKind() == ValueKind8.Blank)
                 {
                     if (emptyIndex == -1)
                     {
@@ -1054,7 +1054,7 @@ internal class PivotCache2
             for (int column = 1; column <= lastColumnOffset; column++)
             {
                 cell = cells.GetCellFlagged(firstColumn, firstRow + column, false);
-                if (cell.ValueKind == ValueKind8.Blank)
+                if (cell.ValueKind() == ValueKind8.Blank)
                 {
                     if (emptyColumnIndex == -1)
                     {
@@ -1100,7 +1100,7 @@ internal class PivotCache2
             for (int row = 1; row <= lastRowOffset; row++)
             {
                 cell = cells.GetCellFlagged(row + firstColumn, firstRow, false);
-                if (cell.ValueKind == ValueKind8.Blank)
+                if (cell.ValueKind() == ValueKind8.Blank)
                 {
                     if (emptyRowIndex == -1)
                     {

@@ -356,10 +356,10 @@ internal partial class DocxPackageWriter : IDisposable
         WriteStylesPart2();
         WriteNumbering();
         WriteSettingsPart();
-        WriteWebSettingsPart();
-        WriteCorePropertiesPart();
-        WriteDocumentProperties();
-        SaveEmbeddedFonts();
+        WriteSettings2();
+        SaveCoreProperties();
+        WriteBuiltinProperties();
+        EmbedFonts();
         WriteThemePart();
 
         if (adit.CustomDocumentProperties != null && adit.CustomDocumentProperties.Count > 0)
@@ -372,19 +372,19 @@ internal partial class DocxPackageWriter : IDisposable
         // step.
         if (adit.IsContainMacro && adit.IsMacroEnabled)
         {
-            WriteVbaProject();
+            SaveVbaProject();
             WriteDocumentParts();
         }
 
         CopyPackageParts();
-        CopyPackageParts2();
+        WriteDocxParts();
 
         if (GetObjectRefs().Count > 0)
         {
-            WriteNumberingPart();
+            ExportPackage();
         }
 
-        WriteAllHeaderFooters();
+        ProcessAllHeaderFooters();
 
         // Comment styles are written only when the comments pass has produced at least one entry
         // in one of the three collections checked below.
@@ -393,7 +393,7 @@ internal partial class DocxPackageWriter : IDisposable
             WriteDocumentComments();
             if (GetFooterRefs().Count > 0 || GetParameterMap().Count > 0 || GetEntryTableB().Count > 0)
             {
-                WriteStylesPart();
+                WriteTertiaryPart();
             }
             WriteCommentsPart();
         }
@@ -405,7 +405,7 @@ internal partial class DocxPackageWriter : IDisposable
             SavePackage(true);
             if (GetHeaderRefs().Count > 0 || GetAttributesC().Count > 0 || GetEntryTableD().Count > 0)
             {
-                WriteHeaderPart();
+                WritePrimaryPart();
             }
         }
 
@@ -414,25 +414,25 @@ internal partial class DocxPackageWriter : IDisposable
             SavePackage(false);
             if (GetListRefs().Count > 0 || GetAttributesB().Count > 0 || GetEntryTableC().Count > 0)
             {
-                WriteFooterPart();
+                WriteSecondaryPart();
             }
         }
 
         if (adld)
         {
-            WriteStylesPart(adit.DocxPackage);
+            WriteSettingsPart(adit.DocxPackage);
         }
 
-        WriteAllParts();
+        ExportDocument();
 
         if (GetOpenTags().Count > 0)
         {
-            WriteFooterContent(adit.DocxPackage);
+            WriteMainPart(adit.DocxPackage);
         }
 
         if (GetCloseTags().Count > 0)
         {
-            WriteNumberingPart(adit.DocxPackage);
+            WriteStylesPart(adit.DocxPackage);
         }
 
         if (adit.CustomUIPartContainer != null)
@@ -452,7 +452,7 @@ internal partial class DocxPackageWriter : IDisposable
             WriteOptionalPart(adit.GlossaryContainer);
         }
 
-        WriteCustomPart();
+        SaveCustomParts();
 
         if (adit.IsContainMacro && adit.IsMacroEnabled)
         {
@@ -469,7 +469,7 @@ internal partial class DocxPackageWriter : IDisposable
         // contents lost.
         using (FileStream fileStream = new FileStream(OutputFile, FileMode.Create))
         {
-            WriteManifest(fileStream, Document);
+            WriteXmlPart(fileStream, Document);
             fileStream.Close();
         }
     }

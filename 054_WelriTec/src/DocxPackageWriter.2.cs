@@ -12,7 +12,7 @@ internal partial class DocxPackageWriter : IDisposable
     {
         isExporting = true;
         doc.DocxNameSpace.SetTargetNamespace(false);
-        WriteParts(doc);
+        WriteDocumentParts(doc);
         List<DocumentPart> AllPackagePart = new List<DocumentPart>();
         if (archive != null)
         {

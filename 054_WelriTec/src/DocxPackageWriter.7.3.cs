@@ -8,31 +8,31 @@ internal partial class DocxPackageWriter :
     
     IDisposable
 {
-    private void WriteDirectory(PartContainer A_0, string A_1)
+    private void WriteDirectory(ContentNode A_0, string A_1)
     {
-        A_1 += A_0.GetName();
-        foreach (ContentItem imageBytes in A_0.EnsureFiles().Values)
+        A_1 += A_0.gct();
+        foreach (ContentItem imageBytes in A_0.gcq().Values)
         {
-            string str = A_1 + imageBytes.Label();
-            if (imageBytes.Label().StartsWith(""))
+            string str = A_1 + imageBytes.isl();
+            if (imageBytes.isl().StartsWith(""))
             {
-                if (!GetCloseTags().Contains(str))
-                    GetCloseTags().Add(str);
+                if (!admj().Contains(str))
+                    admj().Add(str);
             }
-            if (archive.IndexOfEntry(str) == -1)
+            if (adis.afjo(str) == -1)
             {
-                if (imageBytes.BaseStream() != null)
-                    archive.AddEntry(str, imageBytes.BaseStream() as MemoryStream, false, FileAttributes.Archive);
+                if (imageBytes.isj() != null)
+                    adis.afjq(str, imageBytes.isj() as MemoryStream, false, FileAttributes.Archive);
             }
         }
-        foreach (ContentPart hyperlink in A_0.EnsureLinks().Values)
+        foreach (PartReference hyperlink in A_0.gcs().Values)
         {
-            if (archive.IndexOfEntry(hyperlink.Label()) == -1 && hyperlink.BaseStream() != null && IsNonEmptyName(hyperlink.Label()))
-                archive.AddEntry(hyperlink.Label(), hyperlink.BaseStream() as MemoryStream, false, FileAttributes.Archive);
+            if (adis.afjo(hyperlink.isl()) == -1 && hyperlink.isj() != null && IsNonEmptyName(hyperlink.isl()))
+                adis.afjq(hyperlink.isl(), hyperlink.isj() as MemoryStream, false, FileAttributes.Archive);
         }
-        foreach (PartContainer footerContainer in A_0.EnsureFolders().Values)
+        foreach (ContentNode footerContainer in A_0.gcr().Values)
         {
-            if (GetOpenTags().Count > 0 && (footerContainer.GetName() == "" || footerContainer.GetName() == "" || footerContainer.GetName() == ""))
+            if (admk().Count > 0 && (footerContainer.gct() == "" || footerContainer.gct() == "" || footerContainer.gct() == ""))
                 WriteDirectory(footerContainer, A_1);
         }
     }
@@ -46,129 +46,129 @@ internal partial class DocxPackageWriter :
     {
         namespaceMap = adit.DocxNameSpace.aelb()["word/header1.xml"];
         MemoryStream memoryStream = new MemoryStream();
-        writer = CreateWriter(memoryStream);
+        writer = CreateXmlWriter(memoryStream);
         writer.vcr("word/header1.xml", (string)namespaceMap["word/header1.xml"]);
-        WriteEntries(memoryStream, GetHeaderRefs());
-        WriteEntries2(memoryStream, GetAttributesC());
-        WriteEntries(memoryStream, GetEntryTableD());
+        WriteEntries(memoryStream, adnw());
+        WriteEntries2(memoryStream, admt());
+        WriteEntries(memoryStream, adne());
         writer.vcq();
         writer.vct();
-        archive.AddEntry("word/header1.xml", memoryStream, false, FileAttributes.Archive);
+        adis.afjq("word/header1.xml", memoryStream, false, FileAttributes.Archive);
     }
     private void WriteFooterPart()
     {
         namespaceMap = adit.DocxNameSpace.aelb()["word/footer1.xml"];
         MemoryStream memoryStream = new MemoryStream();
-        writer = CreateWriter(memoryStream);
+        writer = CreateXmlWriter(memoryStream);
         writer.vcr("word/footer1.xml", (string)namespaceMap["word/footer1.xml"]);
-        WriteEntries(memoryStream, GetListRefs());
-        WriteEntries2(memoryStream, GetAttributesB());
-        WriteEntries(memoryStream, GetEntryTableC());
+        WriteEntries(memoryStream, adnv());
+        WriteEntries2(memoryStream, adms());
+        WriteEntries(memoryStream, adnd());
         writer.vcq();
         writer.vct();
-        archive.AddEntry("word/footer1.xml", memoryStream, false, FileAttributes.Archive);
+        adis.afjq("word/footer1.xml", memoryStream, false, FileAttributes.Archive);
     }
     private void WriteStylesPart()
     {
         namespaceMap = adit.DocxNameSpace.aelb()["word/document.xml"];
         MemoryStream memoryStream = new MemoryStream();
-        writer = CreateWriter(memoryStream);
+        writer = CreateXmlWriter(memoryStream);
         writer.vcr("word/document.xml", (string)namespaceMap["word/document.xml"]);
-        WriteEntries(memoryStream, GetFooterRefs());
-        WriteEntries2(memoryStream, GetParameterMap());
-        WriteEntries(memoryStream, GetEntryTableB());
+        WriteEntries(memoryStream, adnx());
+        WriteEntries2(memoryStream, admq());
+        WriteEntries(memoryStream, adnc());
         writer.vcq();
         writer.vct();
-        archive.AddEntry("word/document.xml", memoryStream, false, FileAttributes.Archive);
+        adis.afjq("word/document.xml", memoryStream, false, FileAttributes.Archive);
     }
     private void WriteAllParts()
     {
         namespaceMap = adit.DocxNameSpace.aelb()["word/styles.xml"];
         MemoryStream memoryStream = new MemoryStream();
-        writer = CreateWriter(memoryStream);
+        writer = CreateXmlWriter(memoryStream);
         writer.vcr("word/styles.xml", (string)namespaceMap["word/styles.xml"]);
-        WriteRelationship(memoryStream, NextIdentifier(), "word/styles.xml", "word/styles.xml");
-        WriteRelationship(memoryStream, NextIdentifier(), "word/styles.xml", "word/styles.xml");
-        WriteRelationship(memoryStream, NextIdentifier(), "word/styles.xml", "word/styles.xml");
-        if (GetIsFooterScope())
+        WriteRelationship(memoryStream, NextNumberedId(), "word/styles.xml", "word/styles.xml");
+        WriteRelationship(memoryStream, NextNumberedId(), "word/styles.xml", "word/styles.xml");
+        WriteRelationship(memoryStream, NextNumberedId(), "word/styles.xml", "word/styles.xml");
+        if (adnn())
         {
-            WriteRelationship(memoryStream, NextIdentifier(), "word/styles.xml", "word/styles.xml");
+            WriteRelationship(memoryStream, NextNumberedId(), "word/styles.xml", "word/styles.xml");
         }
         if (commentsChanged)
         {
-            WriteRelationship(memoryStream, NextIdentifier(), "word/styles.xml", "word/styles.xml");
+            WriteRelationship(memoryStream, NextNumberedId(), "word/styles.xml", "word/styles.xml");
         }
         if (adjo)
         {
-            WriteRelationship(memoryStream, NextIdentifier(), "word/styles.xml", "word/styles.xml");
+            WriteRelationship(memoryStream, NextNumberedId(), "word/styles.xml", "word/styles.xml");
         }
-        if (GetIsFieldUpdating())
+        if (adnl())
         {
-            WriteRelationship(memoryStream, NextIdentifier(), "word/styles.xml", "word/styles.xml");
+            WriteRelationship(memoryStream, NextNumberedId(), "word/styles.xml", "word/styles.xml");
         }
-        if (GetIsTrackingChanges())
+        if (adnj())
         {
-            WriteRelationship(memoryStream, NextIdentifier(), "word/styles.xml", "word/styles.xml");
+            WriteRelationship(memoryStream, NextNumberedId(), "word/styles.xml", "word/styles.xml");
         }
         WriteHeaderFooters(memoryStream);
-        if (GetSkipEmptyFlag())
+        if (adnh())
         {
-            WriteRelationship(memoryStream, NextIdentifier(), "word/styles.xml", "word/styles.xml");
+            WriteRelationship(memoryStream, NextNumberedId(), "word/styles.xml", "word/styles.xml");
         }
-        if (GetIsNoteScope())
+        if (adnp())
         {
-            WriteRelationship(memoryStream, NextIdentifier(), "word/styles.xml", "word/styles.xml");
+            WriteRelationship(memoryStream, NextNumberedId(), "word/styles.xml", "word/styles.xml");
         }
-        WriteEntries(memoryStream, GetMetaMap());
-        WriteEntries(memoryStream, GetStyleRefs());
-        if (hasCustomXmlParts && GetAttributesA().Count > 0)
+        WriteEntries(memoryStream, admo());
+        WriteEntries(memoryStream, adnt());
+        if (hasCustomXmlParts && admr().Count > 0)
         {
-            WriteEntries2(memoryStream, GetAttributesA());
+            WriteEntries2(memoryStream, admr());
         }
-        WriteEmbeddedFiles(GetStreamsByName());
-        WriteEntries(memoryStream, GetEntryTableA());
+        WriteEmbeddedFiles(admx());
+        WriteEntries(memoryStream, adnb());
         if (adit.CustomXMLContainer != null)
         {
-            string[] array = new string[adit.CustomXMLContainer.EnsureFiles().Count];
-            adit.CustomXMLContainer.EnsureFiles().Keys.CopyTo(array, 0);
+            string[] array = new string[adit.CustomXMLContainer.gcq().Count];
+            adit.CustomXMLContainer.gcq().Keys.CopyTo(array, 0);
             for (int index = 0; index < array.Length; ++index)
             {
-                string customeXMLString = adit.CustomXMLContainer.EnsureFiles()[array[index]].Label();
+                string customeXMLString = adit.CustomXMLContainer.gcq()[array[index]].isl();
                 if (!customeXMLString.Contains("word/styles.xml"))
-                    WriteRelationship(memoryStream, NextIdentifier(), "word/styles.xml", "word/styles.xml" + customeXMLString);
+                    WriteRelationship(memoryStream, NextNumberedId(), "word/styles.xml", "word/styles.xml" + customeXMLString);
             }
         }
         if (adit.IsSaveTemplate && adit.GlossaryContainer != null)
         {
-            string[] array = new string[adit.GlossaryContainer.EnsureFiles().Count];
-            adit.GlossaryContainer.EnsureFiles().Keys.CopyTo(array, 0);
+            string[] array = new string[adit.GlossaryContainer.gcq().Count];
+            adit.GlossaryContainer.gcq().Keys.CopyTo(array, 0);
             foreach (string pStr in array)
             {
                 if (pStr.ToLower() == "word/styles.xml")
                 {
-                    WriteRelationship(memoryStream, NextIdentifier(), "word/styles.xml", "word/styles.xml");
+                    WriteRelationship(memoryStream, NextNumberedId(), "word/styles.xml", "word/styles.xml");
                     break;
                 }
             }
         }
         if (adit.IsContainMacro && adit.IsMacroEnabled)
         {
-            WriteRelationship(memoryStream, NextIdentifier(), "word/styles.xml", "word/styles.xml");
+            WriteRelationship(memoryStream, NextNumberedId(), "word/styles.xml", "word/styles.xml");
         }
         writer.vcq();
         writer.vct();
-        archive.AddEntry("word/styles.xml", memoryStream, false, FileAttributes.Archive);
+        adis.afjq("word/styles.xml", memoryStream, false, FileAttributes.Archive);
     }
     private void WriteNumberingPart()
     {
         namespaceMap = adit.DocxNameSpace.aelb()["word/numbering.xml"];
         MemoryStream memoryStream = new MemoryStream();
-        writer = CreateWriter(memoryStream);
+        writer = CreateXmlWriter(memoryStream);
         writer.vcr("word/numbering.xml", (string)namespaceMap["word/numbering.xml"]);
-        WriteEntries(memoryStream, GetObjectRefs());
+        WriteEntries(memoryStream, adng());
         writer.vcq();
         writer.vct();
-        archive.AddEntry("word/numbering.xml", memoryStream, false, FileAttributes.Archive);
+        adis.afjq("word/numbering.xml", memoryStream, false, FileAttributes.Archive);
     }
     private void WriteEntries2(MemoryStream A_0, Dictionary<string, string> A_1)
     {

@@ -1,3 +1,4 @@
+#if WELRITEC_PARTREFERENCE_COPY // the package link (a part stream and its name) member for member LabeledStream (built); the name is aliased (Gaps/RenamedTypes.WT3.cs)
 internal class PartReference : ContentItem {
     public PartReference(ZipEntry entry) : base(entry.ContentStream()) {
         isc = entry.Name();
@@ -13,6 +14,7 @@ internal class PartReference : ContentItem {
         return copy;
     }
 }
+#endif
 internal class CalloutShapeWriter {
     private AttributeWriter writer;
     private int changedCount;

@@ -608,16 +608,16 @@ internal class BoundsCalculator2 : DrawingSessionBase
     {
         if (GetRenderContext().CurrentFont != null)
         {
-            var fontProgram = GetRenderContext().CurrentFont.GetFontProgram();
-            if (fontProgram != null && fontProgram.GetCharacterMap() != null)
+            var fontProgram = GetRenderContext().CurrentFont.FontProgram;
+            if (fontProgram != null && fontProgram.GlyphMap != null)
             {
-                var charMap = GetRenderContext().CurrentFont.GetFontProgram().GetCharacterMap();
+                var charMap = GetRenderContext().CurrentFont.FontProgram.GlyphMap;
                 var stringBuilder = new StringBuilder(A_0.Length);
                 var array = A_0;
                 for (var i = 0; i < array.Length; i++)
                 {
                     var num = array[i];
-                    stringBuilder.Append(CodePoints.FromCodePoint(charMap.GetGlyph(num).GetCodePoint()));
+                    stringBuilder.Append(CodePoints.FromCodePoint(charMap.FindById(num).Left));
                 }
 
                 return stringBuilder.ToString();

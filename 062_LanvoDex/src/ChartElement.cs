@@ -18,7 +18,7 @@ internal class ChartElement
 
 	private double padding;
 
-	private GeometryPath layout;
+	private PathGeometry2 layout;
 
 	public ChartElement(IProviderSource owner, ReaderContext readerContext, ShapeStyle context)
 	{
@@ -111,7 +111,7 @@ internal class ChartElement
 		}
 	}
 
-	public GeometryPath Layout
+	public PathGeometry2 Layout
 	{
 		get
 		{

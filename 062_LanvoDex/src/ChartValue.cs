@@ -40,12 +40,14 @@ internal abstract class ChartValue : IComparable
         return Value().CompareTo(((ChartValue)other).Value());
     }
 
+#if LANVODEX_062_CHART_RENDERERS // the value's label shape for the 062 chart renderers (062 PlacedShape); no built caller, the 062 renderer copy is out (LanvoDex.D.props) (S19 LX7)
     internal PlacedShape CreateElement(float width, spr᳨ font, SeriesStyle style, ChartContext2 context)
     {
         spr᷐ document = TextLayoutHelper.CreateFromLines(GetLabelLines());
         return PlacedShape.Create(document, font, style, context.StyleResolver().ᜑ().ᜀ(), width, context,
             (ThemedShapeBase)context.StyleResolver().ᜊ(), false);
     }
+#endif
 
     protected virtual string[] GetLabelLines()
     {

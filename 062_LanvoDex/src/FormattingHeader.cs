@@ -1,6 +1,6 @@
 using System.IO;
 
-internal class FormattingHeader : spr័
+internal class FormattingHeader : BinaryRecord
 {
     private int id;
 
@@ -68,7 +68,7 @@ internal class FormattingHeader : spr័
         set { tint = value; }
     }
 
-    protected override void Deserialize(BinaryReader reader)
+    protected override void ReadContent(BinaryReader reader)
     {
         id = reader.ReadInt32();
 
@@ -108,7 +108,7 @@ internal class FormattingHeader : spr័
         trailingB = reader.ReadByte();
     }
 
-    protected override void Serialize(BinaryWriter writer)
+    protected override void WriteContent(BinaryWriter writer)
     {
         writer.Write(id);
 

@@ -65,7 +65,7 @@ internal class ImageExporter : IDisposable
         {
             return;
         }
-        this.image.ApplyImageAdjustments(this.adjustments);
+        this.image.ApplyEffect(this.adjustments);
         this.adjustments = null;
     }
 

@@ -48,8 +48,8 @@ internal class LayoutOptions2 {
 	/// Lays out the surface records within A_1 using a shape context built from the document and
 	/// scaler, then returns the resulting frame.
 	/// </summary>
-	public sprᯩ CreateFrame(sprᴩ A_0, RectangleF A_1, ShapeScaler A_2) {
-		ShapeContext shapeContext = new ShapeContext(A_0.get_Document(), A_2);
+	public sprᯩ CreateFrame(RenderContext3 A_0, RectangleF A_1, ShapeScaler A_2) {
+		ShapeContext shapeContext = new ShapeContext(A_0.Resources, A_2);
 		TextBoxLayout textBoxLayout = new TextBoxLayout(shapeContext);
 		textBoxLayout.Layout(this.Surface(), A_1);
 		return textBoxLayout.BuildLayout();

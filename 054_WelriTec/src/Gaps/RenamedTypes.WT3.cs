@@ -16,3 +16,5 @@ global using TransformMatrix = WelriTec.TransformMatrix;
 global using RecordBase3 = WelriTec.BinaryRecord3;
 // The .3 renderings of the package writer (and PartReference, WelriTec.2.5) name a kept package part ContentItem (as DocumentPart).
 global using ContentItem = StreamHolder;
+// PartReference (WelriTec.2.5, under #if) is the package link LabeledStream member for member.
+global using PartReference = LabeledStream;

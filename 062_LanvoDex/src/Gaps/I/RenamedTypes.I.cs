@@ -53,3 +53,6 @@ global using sprᴘ = global::TrendlineFormat;
 // ReadRgbColor, BaseStream) of the EMF record reader that its caller 015 MetafilePlayer hands it (its MetafileReader, an alias of
 // 062 MetafileBinaryReader, RenamedTypes).
 global using EmfReader = global::MetafileBinaryReader;
+// Layer: 015 RasterImage's name (ApplyEffect, ApplyLayer, CreateImageAttributes, its grayscale/tone layers) of the image attribute
+// layer 015 Layer2; 015 Layer.cs, the same class under older member names, is out (LanvoDex.D.props).
+global using Layer = global::Layer2;
