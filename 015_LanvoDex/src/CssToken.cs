@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 using System.Globalization;
 using LanvoDex.General.Paper.Css.Parser;
 
-internal class CssToken
+internal partial class CssToken
 {
     private string decodedValue;
 
@@ -104,7 +104,7 @@ internal class CssToken
 
     static CssToken()
     {
-        typePattern = TokenPatterns.GetPattern(TokenType.Type, TokenPatterns.Position.Any);
+        typePattern = CssTokenRegistry.GetRegex(TokenType.Type, CssTokenRegistry.Position.Any);
         escapePattern = new Regex(@"\\([0-9a-fA-F]{1,6})", RegexOptions.Compiled);            
     }
 }

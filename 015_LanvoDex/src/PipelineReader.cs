@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using LanvoDex.Actions;
 
-internal partial class Strings
+internal class Strings
 {
 	private Strings()
 	{

@@ -48,7 +48,7 @@ internal class TextLayoutHelper
 	{
 		RunProperties properties = ((!alternate) ? context.StyleResolver().nip().nho() : context.StyleResolver().nip().nhp());
 		document.Metadata().CopyFrom(properties);
-		return context.Workbook().__n5feceb66ffc86f38d952786c(document.Metadata());
+		return context.Workbook().GetMetrics(document.Metadata());
 	}
 
 	internal static ArgbColor CreateStyledOutput(ChartDocument2 document, ChartRenderContext context)

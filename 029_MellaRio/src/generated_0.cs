@@ -545,7 +545,27 @@ internal enum HorizontalAlign
     Align4,
     Align5,
     Align6,
-    Align7
+    Align7,
+    // The names the callers give the values: the cell alignment (MS-XLS XF alc) and the data-validation type
+    // (MS-XLS DV valType, as PacketCodec reads and writes it).
+    General = Align0,
+    Left = Align1,
+    Center = Align2,
+    Right = Align3,
+    Fill = Align4,
+    Justify = Align5,
+    CenterAcrossSelection = Align6,
+    Distributed = Align7,
+    Any = Align0,
+    AnyValue = Align0,
+    Integer = Align1,
+    WholeNumber = Align1,
+    Decimal = Align2,
+    List = Align3,
+    Date = Align4,
+    Time = Align5,
+    TextLength = Align6,
+    Custom = Align7
 }
 
 internal enum ViewMode4

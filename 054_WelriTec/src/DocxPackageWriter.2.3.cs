@@ -437,19 +437,19 @@ internal partial class DocxPackageWriter : IDisposable
 
         if (adit.CustomUIPartContainer != null)
         {
-            WriteOptionalPart(adit.CustomUIPartContainer);
+            WriteDocumentRoot(adit.CustomUIPartContainer);
         }
 
         if (adit.CustomXMLContainer != null)
         {
-            WriteOptionalPart(adit.CustomXMLContainer);
+            WriteDocumentRoot(adit.CustomXMLContainer);
         }
 
         // The glossary part is kept only when saving as a template, so a normal document save
         // drops it even if present.
         if (adit.IsSaveTemplate && adit.GlossaryContainer != null)
         {
-            WriteOptionalPart(adit.GlossaryContainer);
+            WriteDocumentRoot(adit.GlossaryContainer);
         }
 
         SaveCustomParts();

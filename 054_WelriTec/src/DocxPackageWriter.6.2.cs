@@ -207,60 +207,60 @@ internal partial class DocxPackageWriter : IDisposable
         return result;
     }
 
-    private void WriteMainPart(DirectoryNode node)
+    private void WriteMainPart(OpcPackage node)
     {
         sbyte key = 0;
 
         WriteRelatedPart(node, BookmarkStart.Decrypt("\uf403霅", key));
     }
 
-    private void WriteSettingsPart(DirectoryNode node)
+    private void WriteSettingsPart(OpcPackage node)
     {
         sbyte key = 18;
 
         WriteRelatedPart(node, BookmarkStart.Decrypt("爓焵ꆷꞹᆻ▽㖿킁ృ涅憇ᑉ⡋㵍罏监㡓撕㩗吙싛璝撟꟡䷣檥멧䯩愫덭㳯ꉱ짳壵୷࢑瓣饥썧≩≫嗭㱯ⶱ䲳㼵㋷啹鏻疽즿", key));
     }
 
-    private void WriteStylesPart(DirectoryNode node)
+    private void WriteStylesPart(OpcPackage node)
     {
         sbyte key = 7;
 
         WriteRelatedPart(node, BookmarkStart.Decrypt("४ष㪺鏼◾০঄੆୰ઊค߸ᎀጊᜰぴ☶○♿ゑ㈓㐕☗〙投ߛ疝⿡㏣㇥䏧ᤩ師ꙭ鰯㨱썳㴵㌷鐹䷻̽ᩁ", key));
     }
 
-    private void WriteRelatedPart(DirectoryNode node, string path)
+    private void WriteRelatedPart(OpcPackage node, string path)
     {
         sbyte key = 1;
 
-        VirtualFolder folder;
+        PartContainer folder;
 
         if (node == null)
         {
             return;
         }
 
-        folder = node.ResolvePath(path);
+        folder = node.GetFolder2(path);
         if (folder == null)
         {
             return;
         }
 
-        WriteNodeEntries(folder, BookmarkStart.Decrypt("૾檰牲螴쏶ᦸ瞺讼", key));
+        WriteNode(folder, BookmarkStart.Decrypt("૾檰牲螴쏶ᦸ瞺讼", key));
 
-        if (folder.Links.Count > 0)
+        if (folder.EnsureLinks().Count > 0)
         {
             WriteContentParts(node, folder);
         }
     }
 
-    private void WriteContentParts(DirectoryNode node, VirtualFolder folder)
+    private void WriteContentParts(OpcPackage node, PartContainer folder)
     {
         LabeledStream labeledStream;
         XmlReader reader;
         Dictionary<string, DictionaryEntry> entries;
-        foreach (string name in folder.Links.Keys)
+        foreach (string name in folder.EnsureLinks().Keys)
         {
-            labeledStream = folder.Links[name];
+            labeledStream = folder.EnsureLinks()[name];
 
             if (labeledStream.BaseStream() != null)
             {
@@ -281,7 +281,7 @@ internal partial class DocxPackageWriter : IDisposable
         }
     }
 
-    private void WriteRelationships(DirectoryNode node, Dictionary<string, DictionaryEntry> entries)
+    private void WriteRelationships(OpcPackage node, Dictionary<string, DictionaryEntry> entries)
     {
         sbyte key = 9;
 
@@ -302,7 +302,7 @@ internal partial class DocxPackageWriter : IDisposable
 
             target = target.Replace(BookmarkStart.Decrypt("", key), BookmarkStart.Decrypt("栕毷↻㘭ㅉ㠱爻挿憁昃仅ᘇ⨉䓋㘍笏甑毓⸛㨝⤟㠡㬣春䨧㰩䠫會㦯㚱屳䐵样⬹㤻㌽愿ᄁ", key));
 
-            holder = node.FindEntry(target);
+            holder = node.GetEntry(target);
 
             if (holder != null && archive.IndexOfEntry(target) < 0)
             {
@@ -383,13 +383,13 @@ internal partial class DocxPackageWriter : IDisposable
         while (!reader.EOF && reader.LocalName != BookmarkStart.Decrypt("", key));
     }
 
-    private void WriteDocumentRoot(DirectoryNode node)
+    private void WriteDocumentRoot(PartContainer node)
     {
         if (node == null)
         {
             return;
         }
 
-        WriteNodeEntries((VirtualFolder)node, null);
+        WriteNode(node, null);
     }
 }

@@ -9,7 +9,7 @@ internal class ChartContext2 {
     private readonly sprᬽ styleResolver;
     private readonly ReaderContext readerContext;
     private readonly SizeF plotSize;
-    private sprḈ workbook;
+    private CachedFontResolver workbook;
     private readonly Stack states = new Stack();
     #endregion
 
@@ -32,9 +32,9 @@ internal class ChartContext2 {
     [System.Runtime.CompilerServices.SpecialName]
     internal ReaderContext DataSet() { return readerContext; }
     [System.Runtime.CompilerServices.SpecialName]
-    internal sprḈ Workbook() {
+    internal CachedFontResolver Workbook() {
         if(workbook == null)
-            workbook = new sprḈ(readerContext.Data);
+            workbook = new CachedFontResolver(readerContext.Data);
 
         return workbook;
     }

@@ -49,6 +49,7 @@ internal abstract class ChartValue : IComparable
     }
 #endif
 
+#if LANVODEX_062_CHART_RENDERERS // GetLabelLines: the label lines of CreateElement above, its one caller (no override is built: 062 MultiLevelLabels is not); its truncator sprᾫ is 062 ChartTextHelper.TruncateLabel, not built (S19 LX5d)
     protected virtual string[] GetLabelLines()
     {
         int spaceIndex = Text().IndexOf(' ');
@@ -69,6 +70,7 @@ internal abstract class ChartValue : IComparable
 
         return new[] { Text() };
     }
+#endif
 
     internal ChartValue Clone()
     {

@@ -120,14 +120,12 @@ internal interface PdfObject
 	void SetIndex(int index);
 }
 
-#if LANVODEX_062_UNNAMED_DECLS // ColorSource: named by no compiled file (the 015 namers IColorSwatch/ResourceReference mean the colour-source class 015 FenteRa.g.17, out); its ColorStop is held nowhere (S19 LX5d)
 internal interface ColorSource
 {
 	ColorStop[] GetItems();
 
 	FormatOwner GetOwner();
 }
-#endif
 
 internal interface IChangeListener
 {

@@ -200,6 +200,7 @@ internal class PageBoxDrawer
         writer.WriteAttribute(PdfNamedAction.DecryptString("", key), PdfNamedAction.DecryptString("", key));
     }
 
+#if LANVODEX_062_PAGEBOX_SIZE // WritePageSize and its one caller DrawBox: called by no compiled file (062 FixedPageWriter, the XPS page writer, is not built); the paper-size namer PaperSizeHelper is held nowhere (015 PaperSizes keys its names by hidden strings) (S19 LX5d)
     private static void WritePageSize(XmlStreamWriter writer, SizeF size)
     {
         int key = 1;
@@ -221,6 +222,7 @@ internal class PageBoxDrawer
         writer.EndElement();
         writer.EndElement();
     }
+#endif
 
     private static void WriteOrientation(XmlStreamWriter writer, bool landscape)
     {
@@ -273,6 +275,7 @@ internal class PageBoxDrawer
     {
     }
 
+#if LANVODEX_062_PAGEBOX_SIZE
     public static void DrawBox(XmlStreamWriter writer, SizeF size, bool landscape)
     {
         WriteHeader(writer);
@@ -280,6 +283,7 @@ internal class PageBoxDrawer
         WriteOrientation(writer, landscape);
         writer.EndDocument();
     }
+#endif
 
     public static void DrawBasic(XmlStreamWriter writer)
     {

@@ -24,9 +24,10 @@ global using ChartLegendLayout = global::LegendLayout;
 global using SourceLocation = global::SourceRef;
 global using TokenLocation = global::SourceRef;
 // The CSS token (raw text, kind, place; decoded value, normalized text; CreateEmpty; same fields and
-// members in the same order): 015 Token (kept) and 015 CssToken. (024's CssTokenPatterns.2 and
-// DeclarationParser.2 also use the name CssToken for the token matcher: aqtb/ForType(TokenType).)
-global using CssToken = global::Token;
+// members in the same order): 015 CssToken (kept: it holds its own strings; S19 LX9) and 015 Token
+// (its resource strings are held nowhere). (024's CssTokenPatterns.2 and DeclarationParser.2 also use
+// the name CssToken for the token matcher: aqtb/ForType(TokenType).)
+global using Token = global::CssToken;
 // The sorted row buffer of the element group: 062 ElementCollection2 names it ElementBuffer, its 015
 // twin ContentNode2 ElementCollection3 (same (dimension, ascending) ctor, filled with ItemLocation).
 global using ElementBuffer = global::ElementCollection3;
@@ -108,7 +109,7 @@ global using ParagraphElement = global::ElementGroup3;
 // IList<TokenReader> values; TokenReader.Empty()/CreateEmpty()) name the token TokenReader. The 024
 // tokenizer that stood under that name (TokenReader.cs) is 015 CssTokenizer (LanvoDex.C.props); the
 // 024 token-list scanner new TokenReader(token, values) is 015 DeclarationValues.
-global using TokenReader = global::Token;
+global using TokenReader = global::CssToken;
 // The element box again: 024 ElementEnumerator.2 (a fourth copy of 015 ElementBox; 015
 // GraphicsElement derives from it).
 global using ElementEnumerator = global::ElementBox;
@@ -118,7 +119,7 @@ global using ElementEnumerator = global::ElementBox;
 // FontVariant, ObjectPositionValue, ... : XProperty(CssTerm token, IList<CssTerm> tokens)) name the
 // token CssTerm. (024 CssValueTerm, the property factory = 015 CssPropertyDefinition, used the name
 // for the property its Match builds: CssPropertyDefinition.ComputeValue returns CssProperty there.)
-global using CssTerm = global::Token;
+global using CssTerm = global::CssToken;
 // The CSS parser's unexpected-token exception under a third name: ~60 015/024 parsers throw new CssParseException(token)
 // (024 CssParseException.cs: the token and its getter Target = Token()).
 global using CssParseException = global::UnexpectedTokenException;

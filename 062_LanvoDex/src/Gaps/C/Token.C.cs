@@ -2,11 +2,27 @@
 // or CssValue3 and reads its text and kind under several names).
 using LanvoDex.General.Paper.Css.Parser;
 
-internal partial class Token
+internal partial class CssToken
 {
-    public TokenType Type
+    // The members under the names of its twin 015 Token (out; alias Token = CssToken in RenamedTypes.C.cs).
+    public TokenType Kind
     {
-        get { return this.Kind; }
+        get { return this.Type; }
+    }
+
+    public SourceLocation Origin
+    {
+        get { return this.Context; }
+    }
+
+    public string RawValue
+    {
+        get { return this.RawText; }
+    }
+
+    public string NormalizedValue
+    {
+        get { return this.Text; }
     }
 
     public string Data
@@ -64,22 +80,6 @@ internal partial class Token
     {
         return this.Kind;
     }
-    // The members under the names of its twin 015 CssToken (joined: RenamedTypes.C.cs).
-    public string RawText
-    {
-        get { return this.RawValue; }
-    }
-
-    public string Text
-    {
-        get { return this.NormalizedValue; }
-    }
-
-    public SourceRef Context
-    {
-        get { return this.Origin; }
-    }
-
     // The empty token of a value built in code (024 names: BorderWidthValue, GeneratedClasses,
     // Left/RightColorValue, ResourceMap; their 015 twins pass Token.CreateEmpty()).
     public static Token CreateSynthetic()
