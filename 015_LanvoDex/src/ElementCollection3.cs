@@ -216,7 +216,7 @@ internal partial class ElementCollection3 : IEnumerator, IEnumerable, ILayerStat
 	{
 		if (enumerator.MoveNext())
 		{
-			while (!(((ItemLocation)enumerator.Current).Item is EmptyProperties))
+			while (((ItemLocation)enumerator.Current).Item is EmptyProperties)
 			{
 				if (!enumerator.MoveNext())
 				{

@@ -168,9 +168,9 @@ internal partial class LabelLayout
     // Per-point formatting takes precedence; chart-wide data labels are used only when the point
     // has none.
     if (point.GetFormat() != null)
-      label = point.GetFormat().afes(index);
+      label = point.GetFormat().GetOrCreate(index);
     else if (chart.GetDataLabels() != null)
-      label = chart.GetDataLabels().afes(index);
+      label = chart.GetDataLabels().GetOrCreate(index);
     if (label != null)
       label.AppendLabelText(point);
     return label;

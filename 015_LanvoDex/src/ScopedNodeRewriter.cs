@@ -11,7 +11,7 @@ internal class ScopedNodeRewriter : ElementVisitor
 
 	internal override void Visit(PngImage image)
 	{
-		image.Overlay.ApplyColorRange(range);
+		image.Overlay.Handler = range;
 	}
 
 	internal override void Visit(PathGeometry2 path)

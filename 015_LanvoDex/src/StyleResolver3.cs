@@ -9,7 +9,7 @@ internal class StyleResolver3 : IConjalleTroair
 
     public ArgbColor Convert(RunProperties properties)
     {
-        return properties.Fill.__n8527a891e224136950ff32ca(layout);
+        return properties.Fill.CreateFor(layout);
     }
 
     public ArgbColor ConvertBack(RunProperties properties)

@@ -55,7 +55,7 @@ internal class TextLayoutHelper
 	{
 		RunProperties properties = (document == null) ? new RunProperties() : document.Metadata();
 		properties.CopyFrom(context.StyleResolver().nip().nho());
-		return properties.Fill.__n8527a891e224136950ff32ca(context.StyleResolver().niq().ibz());
+		return properties.Fill.CreateFor(context.StyleResolver().niq().ibz());
 	}
 
 	internal static ArgbColor ResolveStyle(ChartDocument2 document, ChartRenderContext context)

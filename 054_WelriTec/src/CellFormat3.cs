@@ -904,7 +904,7 @@ internal partial class CellFormat3
             WordSprm sprm = Entries[2058];
             if (sprm != null)
             {
-                return sprm.ReadBool();
+                return sprm.IsOperandTrue();
             }
             return false;
         }
@@ -1083,10 +1083,10 @@ internal partial class CellFormat3
     {
         if (parent == null)
         {
-            return sprm.ReadBool();
+            return sprm.IsOperandTrue();
         }
         bool parentValue = parent.Entries.GetValue(sprm.GetRawValue(), false);
-        return ResolveToggle(sprm.ReadByte(), parentValue);
+        return ResolveToggle(sprm.GetOperandByte(), parentValue);
     }
 
     internal string GetFontName(WordSprm sprm)
@@ -1189,14 +1189,14 @@ internal partial class CellFormat3
     internal void AddRecord(int id, bool value)
     {
         WordSprm sprm = new WordSprm(id);
-        sprm.WriteBool(value);
+        sprm.SetOperandBool(value);
         Entries.Add(sprm);
     }
 
     internal void AddRecord(int id, byte value)
     {
         WordSprm sprm = new WordSprm(id);
-        sprm.WriteByte(value);
+        sprm.SetOperandByte(value);
         Entries.Add(sprm);
     }
 
@@ -1245,7 +1245,7 @@ internal partial class CellFormat3
         int count = previous.Count;
         for (int i = 0; i < count; i++)
         {
-            if (previous.Sprms.GetAt(i).GetDataBuffer() == null)
+            if (previous.Sprms.GetAt(i).GetOperandBytes() == null)
             {
                 continue;
             }

@@ -366,7 +366,7 @@ internal class ParagraphProperties2
 			  WordSprm sprm = FindSprm(17931);
 			  if ( sprm == null )
 				  return 32767;
-			  return sprm.AsShort();
+			  return sprm.GetOperandInt16();
 		  }
 	  }
 
@@ -403,7 +403,7 @@ internal class ParagraphProperties2
 			  WordSprm sprm = FindSprm(9738);
 			  if ( sprm == null )
 				  return 255;
-			  return sprm.AsByte();
+			  return sprm.GetOperandByte();
 		  }
 	  }
 
@@ -1486,7 +1486,7 @@ internal class ParagraphProperties2
 		  for ( int i = 0; i < count; i++ )
 		  {
 			  WordSprm sprm = Sprms.GetAt(i);
-			  switch ( sprm.RawValue )
+			  switch ( sprm.GetRawValue() )
 			  {
 				  case 9238:
 				  case 9239:
@@ -1528,9 +1528,9 @@ internal class ParagraphProperties2
 		  for ( int i = 0; i < count; i++ )
 		  {
 			  WordSprm sprm = Sprms.GetAt(i);
-			  if ( sprm.SprmType != WordSprmType.TableProperties )
+			  if ( sprm.GetSprmType() != WordSprmType.TableProperties )
 				  continue;
-			  switch ( sprm.RawValue )
+			  switch ( sprm.GetRawValue() )
 			  {
 				  case 9238:
 				  case 9239:
@@ -1569,34 +1569,34 @@ internal class ParagraphProperties2
 	  internal BorderFormat ReadDwordOperand( WordSprm sprm )
 	  {
 		  BorderFormat format;
-		  byte[] data = sprm.AsBytes();
+		  byte[] data = sprm.GetOperandBytes();
 		  if ( data.Length != 4 )
 		  {
 			  format = new BorderFormat();
 			  format.ReadExtended(data, 0);
 		  }
 		  else
-			  format = new BorderFormat(sprm.AsBytes(), 0);
+			  format = new BorderFormat(sprm.GetOperandBytes(), 0);
 		  return format;
 	  }
 
 	  internal ShadingRecord ReadWordOperand( WordSprm sprm )
 	  {
 		  ShadingRecord shading;
-		  byte[] data = sprm.AsBytes();
+		  byte[] data = sprm.GetOperandBytes();
 		  if ( data.Length != 2 )
 		  {
 			  shading = new ShadingRecord();
 			  shading.Parse(data, 0);
 		  }
 		  else
-			  shading = new ShadingRecord(sprm.AsShort());
+			  shading = new ShadingRecord(sprm.GetOperandInt16());
 		  return shading;
 	  }
 
 	  internal ByteArrayOperand ReadByteArrayOperand( WordSprm sprm )
 	  {
-		  byte[] data = sprm.AsBytes();
+		  byte[] data = sprm.GetOperandBytes();
 		  ByteArrayOperand operand = new ByteArrayOperand();
 		  if ( data != null )
 			  operand.Data = data;
@@ -1610,7 +1610,7 @@ internal class ParagraphProperties2
 		  while ( i < count )
 		  {
 			  WordSprm sprm = Sprms.Items[i];
-			  if ( sprm.RawValue == 17931 || sprm.RawValue == 9738 )
+			  if ( sprm.GetRawValue() == 17931 || sprm.GetRawValue() == 9738 )
 			  {
 				  Sprms.Items.Remove(sprm);
 				  count--;
@@ -1628,14 +1628,14 @@ internal class ParagraphProperties2
 			  sprm = new WordSprm(17931);
 			  Sprms.Items.Add(sprm);
 		  }
-		  sprm.SetShort((short)0);
+		  sprm.SetOperandInt16((short)0);
 		  sprm = Sprms[9738];
 		  if ( sprm == null )
 		  {
 			  sprm = new WordSprm(9738);
 			  Sprms.Items.Add(sprm);
 		  }
-		  sprm.SetShort((short)0);
+		  sprm.SetOperandInt16((short)0);
 	  }
 
 	  internal ParagraphRecord CloneSprmStore()
@@ -1647,7 +1647,7 @@ internal class ParagraphProperties2
 		  int count = previous.SprmCount;
 		  for ( int i = 0; i < count; i++ )
 		  {
-			  switch ( previous.Sprms.GetAt(i).RawValue )
+			  switch ( previous.Sprms.GetAt(i).GetRawValue() )
 			  {
 				  case 54792:
 				  case 54789:
@@ -1683,7 +1683,7 @@ internal class ParagraphProperties2
 		  for ( int i = start; i < count; i++ )
 		  {
 			  WordSprm sprm = _record.Sprms.GetAt(i);
-			  if ( (int)sprm.SprmOption == id )
+			  if ( (int)sprm.GetOptionType() == id )
 				  return sprm;
 		  }
 		  return null;

@@ -56,7 +56,7 @@ internal partial class PropertyCollection : BinaryIoHelper, ICollection
         while (count - (offset - start) > 1)
         {
             WordSprm sprm = new WordSprm();
-            offset = sprm.ParseFrom(data, offset);
+            offset = sprm.ReadFromBuffer(data, offset);
             if (IsSupportedSprm(sprm))
             {
                 sprms.Add(sprm);
@@ -75,14 +75,14 @@ internal partial class PropertyCollection : BinaryIoHelper, ICollection
 
     private bool IsCharacterSprm(WordSprm sprm)
     {
-        switch (sprm.RawWord)
+        switch (sprm.GetRawValue())
         {
             case 2048:
                 {
-                    byte value = sprm.AsByte();
+                    byte value = sprm.GetOperandByte();
                     if (value != 0 && value != 1 && value != 128 && value != 129)
                     {
-                        sprm.SetByte((byte)0);
+                        sprm.SetOperandByte((byte)0);
                     }
                     return true;
                 }
@@ -109,7 +109,7 @@ internal partial class PropertyCollection : BinaryIoHelper, ICollection
 
     private bool IsParagraphSprm(WordSprm sprm)
     {
-        switch (sprm.RawWord)
+        switch (sprm.GetRawValue())
         {
             case 9219: case 9221: case 9222: case 9223: case 9228: case 9238: case 9239: case 9251:
             case 9258: case 9264: case 9265: case 9267: case 9268: case 9269: case 9270: case 9271: case 9272:
@@ -134,7 +134,7 @@ internal partial class PropertyCollection : BinaryIoHelper, ICollection
 
     private bool IsTableSprm(WordSprm sprm)
     {
-        switch (sprm.RawWord)
+        switch (sprm.GetRawValue())
         {
             case 13315: case 13316: case 13413: case 13414: case 13436: case 13437: case 13448: case 13449:
             case 13837: case 13845: case 13849: case 13928:
@@ -157,7 +157,7 @@ internal partial class PropertyCollection : BinaryIoHelper, ICollection
 
     private bool IsSectionSprm(WordSprm sprm)
     {
-        switch (sprm.RawWord)
+        switch (sprm.GetRawValue())
         {
             case 12288: case 12289: case 12293: case 12294: case 12297: case 12298:
             case 12302: case 12305: case 12306: case 12307: case 12313: case 12314: case 12317:
@@ -176,7 +176,7 @@ internal partial class PropertyCollection : BinaryIoHelper, ICollection
 
     private bool IsPictureSprm(WordSprm sprm)
     {
-        switch (sprm.RawWord)
+        switch (sprm.GetRawValue())
         {
             case 27650: case 27651: case 27652: case 27653:
             case 52744: case 52745: case 52746: case 52747:
@@ -202,7 +202,7 @@ internal partial class PropertyCollection : BinaryIoHelper, ICollection
         int count = sprms.Count;
         for (int i = 0; i < count; i++)
         {
-            int num = sprms[i].CopyToBuffer(data, offset);
+            int num = sprms[i].WriteTo(data, offset);
             len += num;
             offset += num;
         }
@@ -221,9 +221,9 @@ internal partial class PropertyCollection : BinaryIoHelper, ICollection
         for (int i = 0; i < count; i++)
         {
             WordSprm data = sprms[i];
-            if (data.Data() != null)
+            if (data.GetOperandBytes() != null)
             {
-                int num = data.Save(writer, stream);
+                int num = data.WriteTo(writer, stream);
                 position += num;
             }
         }
@@ -241,7 +241,7 @@ internal partial class PropertyCollection : BinaryIoHelper, ICollection
         int count = sprms.Count;
         for (int i = 0; i < count; i++)
         {
-            sprms[i].Save(writer, stream);
+            sprms[i].WriteTo(writer, stream);
         }
         return (int)(stream.Position - start);
     }
@@ -271,7 +271,7 @@ internal partial class PropertyCollection : BinaryIoHelper, ICollection
         WordSprm data = this[id];
         if (data != null)
         {
-            return data.AsBool();
+            return data.IsOperandTrue();
         }
         return defaultValue;
     }
@@ -281,7 +281,7 @@ internal partial class PropertyCollection : BinaryIoHelper, ICollection
         WordSprm clip = FindEntry(id);
         if (clip != null)
         {
-            return clip.AsByte();
+            return clip.GetOperandByte();
         }
         return defaultValue;
     }
@@ -292,7 +292,7 @@ internal partial class PropertyCollection : BinaryIoHelper, ICollection
         if (clip != null)
         {
             bo = false;
-            return clip.AsByte();
+            return clip.GetOperandByte();
         }
         bo = true;
         return defaultValue;
@@ -311,7 +311,7 @@ internal partial class PropertyCollection : BinaryIoHelper, ICollection
         WordSprm clip = FindEntry(id);
         if (clip != null)
         {
-            return clip.AsUShort();
+            return clip.GetOperandUInt16();
         }
         return defaultValue;
     }
@@ -321,7 +321,7 @@ internal partial class PropertyCollection : BinaryIoHelper, ICollection
         WordSprm data = FindEntry(id);
         if (data != null)
         {
-            return data.AsShort();
+            return data.GetOperandInt16();
         }
         return defaultValue;
     }
@@ -331,7 +331,7 @@ internal partial class PropertyCollection : BinaryIoHelper, ICollection
         WordSprm data = FindEntry(id);
         if (data != null)
         {
-            return data.AsInt();
+            return data.GetOperandInt32();
         }
         return defaultValue;
     }
@@ -341,7 +341,7 @@ internal partial class PropertyCollection : BinaryIoHelper, ICollection
         WordSprm data = FindEntry(id);
         if (data != null)
         {
-            return data.AsUInt();
+            return data.GetOperandUInt32();
         }
         return defaultValue;
     }
@@ -351,44 +351,44 @@ internal partial class PropertyCollection : BinaryIoHelper, ICollection
         WordSprm Clip = FindEntry(id);
         if (Clip != null)
         {
-            return Clip.AsBytes();
+            return Clip.GetOperandBytes();
         }
         return null;
     }
 
     internal void SetBool(int id, bool value)
     {
-        GetOrCreate(id).SetBool(value);
+        GetOrCreate(id).SetOperandBool(value);
     }
 
     internal void SetByte(int id, byte value)
     {
-        GetOrCreate(id).SetByte(value);
+        GetOrCreate(id).SetOperandByte(value);
     }
 
     internal void SetUShort(int id, ushort value)
     {
-        GetOrCreate(id).SetUShort(value);
+        GetOrCreate(id).SetOperandUInt16(value);
     }
 
     internal void SetShort(int id, short value)
     {
-        GetOrCreate(id).SetShort(value);
+        GetOrCreate(id).SetOperandInt16(value);
     }
 
     internal void SetInt(int id, int value)
     {
-        GetOrCreate(id).SetInt(value);
+        GetOrCreate(id).SetOperandInt32(value);
     }
 
     internal void SetUInt32(int id, uint value)
     {
-        GetOrCreate(id).SetUInt(value);
+        GetOrCreate(id).SetOperandUInt32(value);
     }
 
     internal void SetByteArray(int id, byte[] value)
     {
-        GetOrCreate(id).SetBytes(value);
+        GetOrCreate(id).SetOperandBytes(value);
     }
 
     internal CharPosition GetCursor()
@@ -430,7 +430,7 @@ internal partial class PropertyCollection : BinaryIoHelper, ICollection
             for (int i = 0; i < len; i++)
             {
                 WordSprm p = GetAt(i);
-                if (p.RawValue == id)
+                if (p.GetRawValue() == id)
                 {
                     return p;
                 }
@@ -508,7 +508,7 @@ internal partial class PropertyCollection : BinaryIoHelper, ICollection
     {
         foreach (WordSprm p in sprms)
         {
-            if (p.RawWord == id)
+            if (p.GetRawValue() == id)
                 return true;
         }
         return false;
@@ -524,7 +524,7 @@ internal partial class PropertyCollection : BinaryIoHelper, ICollection
         {
             for (int i = sprms.Count - 1; i >= 0; i--)
             {
-                if (sprms[i].RawWord == id)
+                if (sprms[i].GetRawValue() == id)
                 {
                     return sprms[i];
                 }

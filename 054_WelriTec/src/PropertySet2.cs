@@ -273,7 +273,7 @@ internal class PropertySet2 : BinaryIoHelper
 
         foreach (WordSprm sprm in Buffer)
         {
-            ushort op = sprm.RawWord();
+            ushort op = sprm.GetRawValue();
 
             if (!other.Buffer.ContainsKey((int)op))
             {
@@ -414,30 +414,30 @@ internal class PropertySet2 : BinaryIoHelper
         switch (compareType)
         {
             case DocCore.SprmCompareType.Boolean:
-                return left.AsBool() == right.AsBool();
+                return left.IsOperandTrue() == right.IsOperandTrue();
 
             case DocCore.SprmCompareType.ByteArray:
-                for (int i = 0; i < left.AsBytes().Length; i++)
+                for (int i = 0; i < left.GetOperandBytes().Length; i++)
                 {
-                    if (left.AsBytes()[i] != right.AsBytes()[i])
+                    if (left.GetOperandBytes()[i] != right.GetOperandBytes()[i])
                         return false;
                 }
                 return true;
 
             case DocCore.SprmCompareType.ByteValue:
-                return left.AsByte() == right.AsByte();
+                return left.GetOperandByte() == right.GetOperandByte();
 
             case DocCore.SprmCompareType.IntValue:
-                return left.AsInt() == right.AsInt();
+                return left.GetOperandInt32() == right.GetOperandInt32();
 
             case DocCore.SprmCompareType.ShortValue:
-                return left.AsShort() == right.AsShort();
+                return left.GetOperandInt16() == right.GetOperandInt16();
 
             case DocCore.SprmCompareType.UIntValue:
-                return left.AsUInt() == right.AsUInt();
+                return left.GetOperandUInt32() == right.GetOperandUInt32();
 
             case DocCore.SprmCompareType.UShortValue:
-                return left.AsUShort() == right.AsUShort();
+                return left.GetOperandUInt16() == right.GetOperandUInt16();
         }
         return false;
     }

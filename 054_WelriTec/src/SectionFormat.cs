@@ -782,7 +782,7 @@ internal class BinarySectionFormat
         for (int i = 0; i < docPgrLength; i++)
         {
             WordSprm spr = CurrentProperties().GetAt(i);
-            int sprmId = spr.RawValue();
+            int sprmId = spr.GetRawValue();
             switch (sprmId)
             {
                 case 0:
@@ -809,7 +809,7 @@ internal class BinarySectionFormat
     internal BorderFormat ToBlob(WordSprm sprm)
     {
         BorderFormat spr;
-        byte[] sprmValue = sprm.AsBytes();
+        byte[] sprmValue = sprm.GetOperandBytes();
         // The payload length decides the decoding. Exactly 4 bytes goes through the 4-byte
         // constructor, and any other length goes through the 8-byte reader nnc.
         if (sprmValue.Length != 4)
@@ -819,7 +819,7 @@ internal class BinarySectionFormat
         }
         else
         {
-            spr = new BorderFormat(sprm.AsBytes(), 0);
+            spr = new BorderFormat(sprm.GetOperandBytes(), 0);
         }
         return spr;
     }

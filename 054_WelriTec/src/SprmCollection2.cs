@@ -198,7 +198,7 @@ internal class SprmCollection2 : BinaryHelper
 
         foreach (WordSprm thisSprm in Sprms)
         {
-            ushort code = thisSprm.GetRawWord();
+            ushort code = thisSprm.GetRawValue();
             SprmCompareType compareType;
 
             switch (code)
@@ -352,7 +352,7 @@ internal class SprmCollection2 : BinaryHelper
         {
             case SprmCompareType.Boolean:
                 {
-                    if (val1.ReadBool() != val2.ReadBool())
+                    if (val1.IsOperandTrue() != val2.IsOperandTrue())
                         return false;
 
                     return true;
@@ -367,7 +367,7 @@ internal class SprmCollection2 : BinaryHelper
                 }
             case SprmCompareType.ByteValue:
                 {
-                    if (val1.ReadByte() == val2.ReadByte())
+                    if (val1.GetOperandByte() == val2.GetOperandByte())
                         return true;
                     return false;
                 }

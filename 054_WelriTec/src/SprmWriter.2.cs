@@ -313,7 +313,7 @@ internal class SprmWriter
             WordSprm sprm = paragraphFormat.Sprms.GetAt(i);
             // A sprm is added when the properties do not already hold its id, or always when 50751
             // or 50799 is present, so duplicates can occur in that case.
-            if (!properties.ContainsSprm(sprm.RawValue())
+            if (!properties.ContainsSprm(sprm.GetRawValue())
                 || properties.ContainsSprm(50751)
                 || properties.ContainsSprm(50799))
             {
@@ -486,7 +486,7 @@ internal class SprmWriter
             int total = rowSprms.Count();
             for (int i = 0; i < total; i++)
             {
-                if (!properties.ContainsSprm(rowSprms[i].RawValue())
+                if (!properties.ContainsSprm(rowSprms[i].GetRawValue())
                     || properties.ContainsSprm(50751)
                     || properties.ContainsSprm(50799))
                 {

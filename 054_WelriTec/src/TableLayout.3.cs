@@ -960,11 +960,11 @@ internal class TableLayout
 					break;
 				case WelriTec.Core.Biff_Records.WordSprmOptionType.sprmTFNoAllowOverlap:
 					SetFrameLocked(true);
-					SetAutoResize(!wordSprm.ReadBool());
+					SetAutoResize(!wordSprm.IsOperandTrue());
 					break;
 				case WelriTec.Core.Biff_Records.WordSprmOptionType.sprmTPositionCode:
 					SetFrameLocked(true);
-					ReadPositionCode(wordSprm.ReadByte());
+					ReadPositionCode(wordSprm.GetOperandByte());
 					break;
 				}
 			}

@@ -499,7 +499,7 @@ internal class ListLevel2 : BinaryIoHelper
                 WordSprm _propMod = new WordSprm();
                 try
                 {
-                    _start = _propMod.ParseFrom(sprm, _start);
+                    _start = _propMod.ReadFromBuffer(sprm, _start);
                 }
                 catch
                 {

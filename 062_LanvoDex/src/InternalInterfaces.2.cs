@@ -217,8 +217,8 @@ internal interface IThemeResolver
 {
     string ResolveFont(LanvoDex.General.Paper.Drawing.Rendering.Dml.Themes.ThemeFont font);
     IColorScheme ResolveColor(LanvoDex.General.Paper.Drawing.Rendering.Dml.Themes.ThemeColor color);
-    FillProvider GetFormatScheme(int index);
-    FillProvider GetFillStyle(int index);
+    EffectBase GetFormatScheme(int index);
+    EffectBase GetFillStyle(int index);
     LineFormat GetEffectStyle(int index);
 }
 

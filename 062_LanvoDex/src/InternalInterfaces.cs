@@ -122,7 +122,9 @@ internal interface PdfObject
 
 internal interface ColorSource
 {
+#if LANVODEX_062_UNNAMED_DECLS // GetItems: no compiled file implements ColorSource or calls it; its run type ColorStop is held nowhere (S19 LX5d)
 	ColorStop[] GetItems();
+#endif
 
 	FormatOwner GetOwner();
 }

@@ -1,13 +1,13 @@
 using System.Drawing;
 
 /// <summary>
-/// Builds rotation matrices from an element's Margin, read in radians and converted to degrees.
+/// Builds rotation matrices from an element's OffsetX (its rotation), read in radians and converted to degrees.
 /// </summary>
 internal class LabelPositionFactory {
 
     public static TransformMatrix CreateOffset(ChartElement element) {
         TransformMatrix matrix = new TransformMatrix();
-        matrix.ᜀ((float)MathUtil.RadiansToDegrees(element.Margin));
+        matrix.ᜀ((float)MathUtil.RadiansToDegrees(element.OffsetX));
         return matrix;
     }
 
@@ -16,7 +16,7 @@ internal class LabelPositionFactory {
     /// </summary>
     public static TransformMatrix CreateOffsetAt(ChartElement element, PointF point) {
         TransformMatrix matrix = new TransformMatrix();
-        matrix.ᜀ((float)MathUtil.RadiansToDegrees(element.Margin), point);
+        matrix.ᜀ((float)MathUtil.RadiansToDegrees(element.OffsetX), point);
         return matrix;
     }
 }

@@ -9,7 +9,7 @@ internal class PenResolver : IColorResolver
 
 	public ArgbColor ResolveFill(RunProperties properties)
 	{
-		return properties.Fill.GetColor(element);
+		return properties.Fill.CreateFor(element);
 	}
 
 	ArgbColor IColorResolver.Resolve(RunProperties properties)
@@ -23,6 +23,6 @@ internal class PenResolver : IColorResolver
 		{
 			return ArgbColor.PredefinedColor142;
 		}
-		return properties.Outline.StrokeFill.GetColor(element);
+		return properties.Outline.StrokeFill.CreateFor(element);
 	}
 }

@@ -6,11 +6,11 @@ internal class ShapeScaler : IScalableShape
 {
 	private readonly ChartElement element;
 
-	private readonly BrushFactory brushFactory;
+	private readonly EffectBase brushFactory;
 
 	private readonly EvaluationContext context;
 
-	private readonly PenFactory penFactory;
+	private readonly ActionValue penFactory;
 
 	private readonly double baseHeight;
 
@@ -28,7 +28,7 @@ internal class ShapeScaler : IScalableShape
 
 	private PointF location = PointF.Empty;
 
-	public ShapeScaler(double A_0, double A_1, PenFactory A_2, BrushFactory A_3, ChartElement A_4, EvaluationContext A_5)
+	public ShapeScaler(double A_0, double A_1, ActionValue A_2, EffectBase A_3, ChartElement A_4, EvaluationContext A_5)
 	{
 		this.baseWidth = A_0;
 		this.baseHeight = A_1;
@@ -103,18 +103,18 @@ internal class ShapeScaler : IScalableShape
 
 	public PsBrush Draw(ShapeFill A_0, PsPath A_1)
 	{
-		ShapeFill previousFill = this.Shape().Fill;
-		PsPath previousLayout = this.Shape().Layout;
+		ShapeFill previousFill = this.Shape().Cache;
+		PsPath previousLayout = this.Shape().Format;
 		try
 		{
-			this.Shape().Fill = A_0;
-			this.Shape().Layout = A_1;
-			return this.brushFactory.CreateBrush(this.Shape());
+			this.Shape().Cache = A_0;
+			this.Shape().Format = A_1;
+			return this.brushFactory.GetDefault(this.Shape());
 		}
 		finally
 		{
-			this.Shape().Fill = previousFill;
-			this.Shape().Layout = previousLayout;
+			this.Shape().Cache = previousFill;
+			this.Shape().Format = previousLayout;
 		}
 	}
 

@@ -199,5 +199,6 @@ global using IPenResolver = global::IColorResolver;
 // DefaultRenderer, ComplexScriptFont = DefaultFontDescriptor, all TextAttributeBase) = 062 EastAsianFontInfo.cs, in (S18 LXC4).
 global using sprồ = global::EastAsianFontInfo;
 // sprᷧ: the DrawingML fill as 062 RunProperties.Fill, SeriesStyle.Border, ShapeStyle.ResolveBrush, TextRunFactory.Build and
-// EmptyShapeFill name it (Paint(IHierarchy), Clone(), GetColor(ChartElement) as PenResolver reads a run's fill) = 062 FillProvider (S18 LXC4).
-global using sprᷧ = global::FillProvider;
+// EmptyShapeFill name it = 015 EffectBase (Apply(IColorScheme), Clone(), CreateFor(ChartElementLayout) as PenResolver reads a run's fill),
+// the fill the built 015 readers StyleResolver3/TextLayoutHelper/SpanNode take; 062 FillProvider.cs, its copy, is out (S19 LX8b).
+global using sprᷧ = global::EffectBase;

@@ -2,3 +2,9 @@
 // ShapeFill: 062's name (Interfaces IShapeNode.Draw, ShapeScaler.Draw, ChartElement.Fill; PathFill2.CreateShadedBrush passes
 // its darken/lighten step) of the path-fill shade step, the colour modifier; 015 ShapeFill.cs (a linear gradient shade) is out.
 global using ShapeFill = global::ColorModifier;
+// ChartElement: 062's name (ShapeScaler, PenResolver, LabelPositionFactory, the IRenderable/ImageState/texture-dispatch signatures) of the
+// element a chart shape is styled and painted for (owner, theme, fill shade, bounds, rotation/offsets, path, style sheet): member for member
+// 015 ChartElementLayout (Fill = Cache, Layout = Format, Margin = OffsetX), the one the built renderers get; 062 ChartElement.cs is out.
+global using ChartElement = global::ChartElementLayout;
+// EmptyShapeFill: 062's name (RunPropertyDefaults' default run fill) of the fill that paints nothing and gives the zero colour: 015 EmptyStyle.
+global using EmptyShapeFill = global::EmptyStyle;
