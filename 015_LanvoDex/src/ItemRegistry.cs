@@ -23,7 +23,7 @@ internal class ItemRegistry
 	internal void Register(DataLabelAccessor value)
 	{
 		// Replaces any label already registered under the same series index.
-		labels[value.Index()] = value;
+		labels[value.Index] = value;
 	}
 
 	/// <summary>
@@ -36,7 +36,7 @@ internal class ItemRegistry
 		{
 			DataLabelAccessor label;
 			label = new DataLabelAccessor(defaults);
-			label.Index(serIdx);
+			label.Index = serIdx;
 			labels[serIdx] = label;
 		}
 		

@@ -439,7 +439,7 @@ internal partial class TextFlow
 
 	private bool IsDistinctFromCurrent(LayoutElement element)
 	{
-		if (element is TextRun6)
+		if (element is ElementBox)
 		{
 			return false;
 		}

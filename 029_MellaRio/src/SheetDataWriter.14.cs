@@ -68,16 +68,16 @@ internal partial class SheetDataWriter : IEnumerable
         }
         switch (cell.HorizontalAlign)
         {
-            case HorizontalAlign.Left:
+            case System.Web.UI.WebControls.HorizontalAlign.Left:
                 shape.Category(Alignment7.Left);
                 break;
-            case HorizontalAlign.Center:
+            case System.Web.UI.WebControls.HorizontalAlign.Center:
                 shape.Category(Alignment7.Center);
                 break;
-            case HorizontalAlign.Right:
+            case System.Web.UI.WebControls.HorizontalAlign.Right:
                 shape.Category(Alignment7.Right);
                 break;
-            case HorizontalAlign.Justify:
+            case System.Web.UI.WebControls.HorizontalAlign.Justify:
                 shape.Category(Alignment7.Justify);
                 break;
         }
