@@ -51,7 +51,7 @@ internal class ChartSection
     {
         owner = container;
         Properties.BindSource(container.GetCache());
-        Properties.Tabs.BindSource(this, container.GetCache());
-        Layout.BindSource(this, container.GetCache());
+        Properties.Tabs.AddFontResolver(this, container.GetCache());
+        Layout.AddFontResolver(this, container.GetCache());
     }
 }

@@ -147,6 +147,8 @@ internal class OrMatcher<T0> : IPredicate<T0>
 }
 #endif
 
+// Named only by the CSS engine (015 CssStyleContext/ElementStyle/ReportDocument, out): its node is the @keyframes rule (GetName/GetStyles), not the element-tree ContentNode.
+#if LANVODEX_CSS_WORD_GROUP
 internal class LayoutSettings : IEnumerable<ContentNode>, System.Collections.ICollection
 {
     private Dictionary<string, ContentNode> nodes = new Dictionary<string, ContentNode>();
@@ -218,6 +220,7 @@ internal class LayoutSettings : IEnumerable<ContentNode>, System.Collections.ICo
         return builder.ToString(0, builder.Length - 1);
     }
 }
+#endif
 
 #if LANVODEX_CSS_WORD_GROUP
 internal abstract class FlagPropertyBase<T0> : CssStructValue<T0> where T0 : struct

@@ -1780,6 +1780,7 @@ internal partial class MatrixHelper
 		return m_stmOutput;
 	}
 
+#if LANVODEX_015_UNNAMED_COPIES // ParsePathData: called by no file (the 015 PathDataParser2 copies call their own ParsePathData); its path-data reader DashArrayParser is held nowhere (S19 LX9)
 	internal static bool ParsePathData(string value)
 	{
 		value = value.Trim();
@@ -1885,6 +1886,7 @@ internal partial class MatrixHelper
 
 		return sameY;
 	}
+#endif
 
     private static System.Drawing.PointF PointToInch(System.Drawing.PointF pt)
     {

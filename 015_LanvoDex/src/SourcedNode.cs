@@ -4,11 +4,11 @@ using LanvoDex.Actions;
 internal abstract class SourcedNode : PatternNode
 {
     private FontContext m_source;
-    protected SourcedNode(FontContext proxy, SourcedNode parent) : base(parent, proxy.getByte())
+    protected SourcedNode(FontContext proxy, SourcedNode parent) : base(parent, proxy.Data())
     {
         m_source = proxy;
 
-        if (proxy.getByte() == null)
+        if (proxy.Data() == null)
         {
             throw new ParserException(string.Format(PdfNamedAction.b("\x0042", 12), GetType().Name));
         }

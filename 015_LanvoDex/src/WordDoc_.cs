@@ -379,11 +379,11 @@ internal class EmptyChecks
 
 	public static bool HasContent(IProviderFactory element)
 	{
-		if (element.Items() == null)
+		if (element.ClipPath() == null)
 		{
 			return false;
 		}
-		return element.Items().Count() != 0;
+		return element.ClipPath().GetCount() != 0;
 	}
 
 	public static bool HasContent(PathGeometry2 geometry)

@@ -320,11 +320,13 @@ internal interface IExtendedSurface : DocumentContext4
 }
 #endif
 
+#if LANVODEX_024_UNNAMED_INTERFACES // IFactoryPair: named by no compiled file; its parameter, the 062 chart data model's ChartDataSource, is out (S19 LX7b)
 internal interface IFactoryPair
 {
     ArgbColor CreateFirst(ChartDataSource source);
     ArgbColor CreateSecond(ChartDataSource source);
 }
+#endif
 
 #if LANVODEX_024_UNNAMED_INTERFACES // IDocumentContext: named by no compiled file, on types held nowhere (S17 LXB)
 internal interface IDocumentContext

@@ -96,10 +96,10 @@ internal partial class DocxPackageWriter : System.IDisposable
         WelriTec.Break breakItem;
         WelriTec.Documents.DocumentObjectType documentObjectType;
 
-        if (item is WelriTec.WatermarkBase && ShouldExportParagraph(item) && !adlu && (object)lastParagraph == (object)item.OwnerParagraph)
+        if (item is WelriTec.WatermarkBase && ShouldExportParagraph(item) && !isDirty && (object)lastParagraph == (object)item.OwnerParagraph)
         {
             WriteWatermark(item as WelriTec.WatermarkBase);
-            adlu = true;
+            isDirty = true;
         }
 
         if (IsFieldContentParagraph(item))
@@ -150,10 +150,10 @@ internal partial class DocxPackageWriter : System.IDisposable
                 if (item.OwnerParagraph != null && GetOwnerContainer((WelriTec.DocumentObject)item.OwnerParagraph) is WelriTec.HeaderFooter)
                 {
                     headerFooterType = (GetOwnerContainer((WelriTec.DocumentObject)item.OwnerParagraph) as WelriTec.HeaderFooter).Type;
-                    adlr = true;
+                    inHeaderFooter = true;
                 }
                 WriteShape(item as global::ShapeObject);
-                adlr = false;
+                inHeaderFooter = false;
                 break;
             case WelriTec.Documents.DocumentObjectType.ShapeGroup:
                 WriteShapeContainer(item as GroupShape);

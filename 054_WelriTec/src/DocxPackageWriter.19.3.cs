@@ -44,7 +44,7 @@ internal partial class DocxPackageWriter : IDisposable
                 text = text.Insert(0, WelriTec.Collections.ColumnCollection.b("˒˙˕", 2));
         }
 
-        if (GetOwnerContainer(field.OwnerParagraph) is HeaderFooter || adlr)
+        if (GetOwnerContainer(field.OwnerParagraph) is HeaderFooter || inHeaderFooter)
         {
             HeaderFooter owner = GetOwnerContainer(field) as HeaderFooter;
 
@@ -55,7 +55,7 @@ internal partial class DocxPackageWriter : IDisposable
                 Dictionary<string, HeaderFooter> d = headerFooters[type];
 
                 foreach (string sectionKey in d.Keys)
-                    if (d[sectionKey] == owner || (d[sectionKey].Type == headerFooterType && adlr))
+                    if (d[sectionKey] == owner || (d[sectionKey].Type == headerFooterType && inHeaderFooter))
                         key = sectionKey;
             }
 
@@ -67,7 +67,7 @@ internal partial class DocxPackageWriter : IDisposable
             }
             else
             {
-                Dictionary<string, string> fieldValue = adky[key];
+                Dictionary<string, string> fieldValue = fieldAttributes[key];
                 fieldValue.Add(fieldId, text);
             }
         }

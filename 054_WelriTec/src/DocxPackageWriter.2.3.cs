@@ -119,10 +119,10 @@ internal partial class DocxPackageWriter : IDisposable
             fieldStack = null;
         }
 
-        if (adke != null)
+        if (stringOverrides != null)
         {
-            adke.Clear();
-            adke = null;
+            stringOverrides.Clear();
+            stringOverrides = null;
         }
 
         if (streamsByName != null)
@@ -191,10 +191,10 @@ internal partial class DocxPackageWriter : IDisposable
             coreProperties = null;
         }
 
-        if (adky != null)
+        if (fieldAttributes != null)
         {
-            adky.Clear();
-            adky = null;
+            fieldAttributes.Clear();
+            fieldAttributes = null;
         }
 
         if (fontXml != null)
@@ -203,10 +203,10 @@ internal partial class DocxPackageWriter : IDisposable
             fontXml = null;
         }
 
-        if (adla != null)
+        if (localeValues != null)
         {
-            adla.Clear();
-            adla = null;
+            localeValues.Clear();
+            localeValues = null;
         }
 
         if (tableXml != null)
@@ -221,28 +221,28 @@ internal partial class DocxPackageWriter : IDisposable
             bookmarkMap = null;
         }
 
-        if (adle != null)
+        if (nestedEntryMaps != null)
         {
-            adle.Clear();
-            adle = null;
+            nestedEntryMaps.Clear();
+            nestedEntryMaps = null;
         }
 
-        if (adlg != null)
+        if (colorValues != null)
         {
-            adlg.Clear();
-            adlg = null;
+            colorValues.Clear();
+            colorValues = null;
         }
 
-        if (adls != null)
+        if (activeFields != null)
         {
-            adls.Clear();
-            adls = null;
+            activeFields.Clear();
+            activeFields = null;
         }
 
         // Only the reference is dropped here; no Clear is called on this field.
-        if (adlk != null)
+        if (StyleNames != null)
         {
-            adlk = null;
+            StyleNames = null;
         }
 
         if (hyperlinkTargets != null)
@@ -251,7 +251,7 @@ internal partial class DocxPackageWriter : IDisposable
             hyperlinkTargets = null;
         }
 
-        adme = null;
+        currentComment = null;
         commentAuthors = null;
         idGenerator = null;
     }
@@ -418,7 +418,7 @@ internal partial class DocxPackageWriter : IDisposable
             }
         }
 
-        if (adld)
+        if (hasFontTable)
         {
             WriteSettingsPart(adit.DocxPackage);
         }
@@ -511,11 +511,11 @@ internal partial class DocxPackageWriter : IDisposable
 
     private Stack<Field> EnsurePendingFields()
     {
-        if (adls == null)
+        if (activeFields == null)
         {
-            adls = new Stack<Field>();
+            activeFields = new Stack<Field>();
         }
-        return adls;
+        return activeFields;
     }
 
     /// <summary>
@@ -524,9 +524,9 @@ internal partial class DocxPackageWriter : IDisposable
     /// </summary>
     private Field CurrentField()
     {
-        if (adls == null || adls.Count <= 0)
+        if (activeFields == null || activeFields.Count <= 0)
             return null;
-        return adls.Peek();
+        return activeFields.Peek();
     }
     #endregion
 }

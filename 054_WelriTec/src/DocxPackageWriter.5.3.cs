@@ -102,7 +102,7 @@ internal partial class DocxPackageWriter : IDisposable
     }
     private void WriteWatermark(WelriTec.HeaderFooter headerFooter, string id, string partPath, string target)
     {
-        this.adlu = false;
+        this.isDirty = false;
         this.namespaceMap = this.adit.DocxNameSpace.aelb()[ColumnCollection.b("", 0)];
         MemoryStream memoryStream = new MemoryStream();
         this.writer = this.CreateXmlWriter(memoryStream);

@@ -113,7 +113,7 @@ internal partial class DocxPackageWriter : IDisposable
 			WriteEscapedEntry(ms, ColumnCollection.b("", 12), ColumnCollection.b("", 12));
 		}
 
-		if (adld)
+		if (hasFontTable)
 		{
 			WriteContainer(adit.DocxPackage, ms);
 		}
@@ -136,10 +136,10 @@ internal partial class DocxPackageWriter : IDisposable
 
 		WriteAllHeaderFooters(ms);
 
-		if (adlo && adlp > 0)
+		if (hasChanges && changeCount > 0)
 		{
 			string prefix = ColumnCollection.b("䬉匋Ɦ䴓吕䥗候Ɯ嵟倡推↣倥䈧匩䰫䤭㶯匱 &Ƴ", 12);
-			for (int index = 1; index <= adlp; index++)
+			for (int index = 1; index <= changeCount; index++)
 			{
 				WriteEscapedEntry(ms, prefix + index.ToString() + ColumnCollection.b("㔉", 12), ColumnCollection.b("䬉匋Ɦ䴓吕䥗候Ɯ嬟倡推䵣嵥᭧", 12));
 			}
@@ -153,7 +153,7 @@ internal partial class DocxPackageWriter : IDisposable
 
 	private void WriteContainer(PartContainer A_0, MemoryStream A_1)
 	{
-		if (!adld)
+		if (!hasFontTable)
 			return;
 
 		PartContainer adby = A_0.GetFolder(ColumnCollection.b("䔉喋名䠏", 7));

@@ -205,8 +205,8 @@ internal partial class DocxPackageWriter : IDisposable
 			}
 			if (target.IndexOf(ColumnCollection.b("", 8)) != -1)
 			{
-				this.adlo = true;
-				this.adlp++;
+				this.hasChanges = true;
+				this.changeCount++;
 			}
 		}
 	}

@@ -302,12 +302,12 @@ internal partial class DocxPackageWriter : IDisposable
 
         int NextBookmarkId()
         {
-            return ++bookmarkCounter;
+            return ++idCounter;
         }
 
         int NextListId()
         {
-            return ++defaultMode;
+            return ++relationshipIndex;
         }
 
         int NextTableId()
@@ -317,6 +317,6 @@ internal partial class DocxPackageWriter : IDisposable
 
         int NextSectionId()
         {
-            return ++bufferSize;
+            return ++nextListId;
         }
 }

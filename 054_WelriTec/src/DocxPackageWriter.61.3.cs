@@ -179,17 +179,17 @@ internal partial class DocxPackageWriter : IDisposable
 
     private int NextSequenceIndex()
     {
-        return ++adiy;
+        return ++relationshipIndex;
     }
 
     private int NextSequenceNumber()
     {
-        return ++adiz;
+        return ++tableCounter;
     }
 
     private int NextSequenceCount()
     {
-        return ++adja;
+        return ++nextListId;
     }
 
     private string NormalizeNewlines(string text)

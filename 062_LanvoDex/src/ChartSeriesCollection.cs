@@ -10,7 +10,7 @@ internal class ChartSeriesCollection : ElementCollectionBase {
     private readonly TextFormatAdapter owner;
 
     public ChartSeriesCollection(ShapeContainer2 container, ShapeContext factory) {
-        this.owner = new TextFormatAdapter(container.TextFrame);
+        this.owner = new TextFormatAdapter(container.Properties);
         this.items = CreateItems(container, factory);
     }
 

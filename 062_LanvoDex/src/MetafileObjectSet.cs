@@ -5,7 +5,7 @@ internal class MetafileObjectSet : IContainerInfo
 
     public MetafileObjectSet(RecordRegistry registry, ShapeContext layout)
     {
-        anchor = new TextAnchorAdapter(registry.Handles());
+        anchor = new TextAnchorAdapter(registry.GetFactory());
         records = BuildRecords(registry, layout);
     }
 
@@ -22,7 +22,7 @@ internal class MetafileObjectSet : IContainerInfo
     private static ElementCollectionBase[] BuildRecords(RecordRegistry registry, ShapeContext layout)
     {
         System.Collections.ArrayList list = new System.Collections.ArrayList();
-        foreach (ShapeContainer2 container in registry.Records())
+        foreach (ShapeContainer2 container in registry.GetElements())
         {
             list.Add(new ChartSeriesCollection(container, layout));
         }

@@ -256,7 +256,7 @@ internal class RunProperties
 		{
 			get
 			{
-				int slot = container.TextFrame.Indent;
+				int slot = container.Properties.Indent;
 				ParagraphSettings segment = ring.GetNode(slot);
 				return segment.Tabs.properties;
 			}

@@ -11,7 +11,7 @@ internal class ShapeContainer : IAttributeSource
     public virtual void Attributes(ShapeContainer2 A_0)
     {
         content = A_0;
-        Store().CopyFrom(A_0.TextFrame.Tabs);
+        Store().CopyFrom(A_0.Properties.Tabs);
     }
 
     [System.Runtime.CompilerServices.SpecialName]

@@ -37,9 +37,9 @@ internal class TextBoxLayout
 	{
 		get
 		{
-			return _registry.Handles().TextDirection() == DmlTextVerticalType.Vertical
-				|| _registry.Handles().TextDirection() == DmlTextVerticalType.EastAsianVertical
-				|| _registry.Handles().TextDirection() == DmlTextVerticalType.MongolianVertical;
+			return _registry.GetFactory().TextDirection() == DmlTextVerticalType.Vertical
+				|| _registry.GetFactory().TextDirection() == DmlTextVerticalType.EastAsianVertical
+				|| _registry.GetFactory().TextDirection() == DmlTextVerticalType.MongolianVertical;
 		}
 	}
 
@@ -47,7 +47,7 @@ internal class TextBoxLayout
 	{
 		get
 		{
-			return _registry.Handles().TextDirection() == DmlTextVerticalType.Vertical270;
+			return _registry.GetFactory().TextDirection() == DmlTextVerticalType.Vertical270;
 		}
 	}
 
@@ -72,7 +72,7 @@ internal class TextBoxLayout
 
 	private RectangleF CalculateLayoutBounds(RectangleF bounds)
 	{
-		RectangleF result = _registry.Handles().Columns().Inset(bounds);
+		RectangleF result = _registry.GetFactory().Columns().Inset(bounds);
 		if (IsRotated)
 		{
 			result = new RectangleF(result.X, result.Y, result.Height, result.Width);
@@ -97,9 +97,9 @@ internal class TextBoxLayout
 			node.GetParent().Translate(offsetX, offsetY, MatrixOrder.Append);
 		}
 
-		if (_registry.Handles().Style().Degrees != 0d)
+		if (_registry.GetFactory().Style().Degrees != 0d)
 		{
-			node.GetParent().RotateAt((float) _registry.Handles().Style().Degrees,
+			node.GetParent().RotateAt((float) _registry.GetFactory().Style().Degrees,
 				new PointF(_layoutBounds.X + _layoutBounds.Width / 2f, _layoutBounds.Y + _layoutBounds.Height / 2f),
 				MatrixOrder.Append);
 		}

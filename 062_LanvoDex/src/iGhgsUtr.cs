@@ -236,6 +236,7 @@ internal class PageMargins {
 		return hash;
 	}
 }
+#if LANVODEX_062_SHAPECONTAINER2_COPY // ShapeContainer2: 015 ChartSection a second time (TextFrame/PictureFrame/Placement/ApplyPlacement = Properties/Layout/Owner/Attach); the name is an alias of ChartSection (Gaps/L/RenamedTypes.L.cs) (S19 LX8b)
 internal class ShapeContainer2 {
 	private RunProperties pictureFrame;
 
@@ -283,6 +284,7 @@ internal class ShapeContainer2 {
 
 	private readonly ArrayList children = new ArrayList();
 }
+#endif
 internal abstract class HierarchyResourceHolder {
 	private IHierarchy resource;
 

@@ -33,8 +33,7 @@ global using CMapMapping = global::CharacterMap;
 global using CategoryLabel = global::ChartLabel;
 global using CharTypeNative = global::NativeKernel;
 global using CharacterMaps = global::SymbolTables;
-global using ChartDataReference = global::ChartDataSource;
-global using ChartDrawContext = global::IChartPlane;
+// ChartDataReference = ChartDataSource, ChartDrawContext = IChartPlane dropped (S19 LX7b): no built file names them; the 062 chart data model they name is out (LanvoDex.D.props).
 global using ChartMath = global::TextLayoutHelper;
 global using ChartSeriesLayout = global::ChartReferences;
 global using ClipNode = global::PathBuilder4; // the path figure (ClipNode.FromRectangle); 015 PathSegment3.cs, a copy of it on the wrong base, is out (LanvoDex.D.props).

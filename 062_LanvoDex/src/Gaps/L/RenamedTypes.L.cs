@@ -8,3 +8,10 @@ global using ShapeFill = global::ColorModifier;
 global using ChartElement = global::ChartElementLayout;
 // EmptyShapeFill: 062's name (RunPropertyDefaults' default run fill) of the fill that paints nothing and gives the zero colour: 015 EmptyStyle.
 global using EmptyShapeFill = global::EmptyStyle;
+// ShapeContainer2: 062's name (RunProperties.AddFontResolver, IAttributeSource, ShapeContainer, ChartSeriesCollection, MetafileObjectSet) of
+// the text-body paragraph holder (children, paragraph settings, run properties, owner; bound to its container's list style) = 015 ChartSection
+// (TextFrame = Properties, PictureFrame = Layout, Placement = Owner, ApplyPlacement = Attach); the 062 copy in iGhgsUtr.cs is under #if.
+global using ShapeContainer2 = global::ChartSection;
+// RecordRegistry: 062's name (LayoutOptions2.Surface, TextBoxLayout, MetafileObjectSet) of the text body (paragraphs, body properties, list
+// style) = 015 ElementContainer (Records/Handles/Brushes/AddRecord = GetElements/GetFactory/GetCache/AddElement); 062 RecordRegistry.cs is out.
+global using RecordRegistry = global::ElementContainer;
