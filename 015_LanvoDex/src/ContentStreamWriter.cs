@@ -120,7 +120,7 @@ internal class ContentStreamWriter
 
     public ContentStreamWriter AppendVector(ArgbColor color)
     {
-        this.AppendFormat(PdfNamedAction.b("", 0), new object[] { InvariantConvert.FormatIntPatternG(color.Red()), InvariantConvert.FormatIntPatternG(color.Green()), InvariantConvert.FormatIntPatternG(color.Blue()) });
+        this.AppendFormat(PdfNamedAction.b("", 0), new object[] { InvariantConvert.FormatIntPatternG(color.Red), InvariantConvert.FormatIntPatternG(color.Green), InvariantConvert.FormatIntPatternG(color.Blue) });
         return this;
     }
 

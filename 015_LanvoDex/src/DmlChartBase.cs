@@ -95,6 +95,7 @@ internal abstract class DmlChartBase
         return maxPointCount;
     }
 
+#if LANVODEX_015_CHART_FACTORY // the series renderer made by 015 ChartFactory.cs (listed in no project file, its renderers out); DrawPlane/RenderSeries/Draw, its only callers, are called by no built file (LegendLayout's call is under #if) (S19 LX8c)
     private ChartSeriesBuilder GetSeriesBuilder()
     {
         if (seriesBuilder == null)
@@ -104,6 +105,7 @@ internal abstract class DmlChartBase
 
         return seriesBuilder;
     }
+#endif
 
     internal void AssignAxisId(int axisId)
     {
@@ -165,6 +167,7 @@ internal abstract class DmlChartBase
         }
     }
 
+#if LANVODEX_015_CHART_FACTORY // the series renderer made by 015 ChartFactory.cs (listed in no project file, its renderers out); DrawPlane/RenderSeries/Draw, its only callers, are called by no built file (LegendLayout's call is under #if) (S19 LX8c)
     internal void DrawPlane(IPlaneLayout layout, ChartRenderContext context)
     {
         GetSeriesBuilder().DrawPlane(layout, context);
@@ -179,4 +182,5 @@ internal abstract class DmlChartBase
     {
         GetSeriesBuilder().Draw(context);
     }
+#endif
 }

@@ -13,14 +13,14 @@ internal class FontSubsetBuilder
         DocumentHeader header = new DocumentHeader();
         header.SetDefaults();
         BigEndianReader3 reader = new BigEndianReader3(input);
-        reader.BaseStream().Seek(4L, SeekOrigin.Begin);
+        reader.BaseStream.Seek(4L, SeekOrigin.Begin);
         header.Major = reader.ReadBigEndianUInt16();
-        reader.BaseStream().Seek(6L, SeekOrigin.Current);
-        RecordHeader[] array = new RecordHeader[header.Major];
+        reader.BaseStream.Seek(6L, SeekOrigin.Current);
+        WoffTableEntry[] array = new WoffTableEntry[header.Major];
         int index = 0;
         while (index < array.Length)
         {
-            RecordHeader entry = new RecordHeader();
+            WoffTableEntry entry = new WoffTableEntry();
             entry.SortKey = reader.ReadBigEndianUInt32();
             entry.Checksum = reader.ReadBigEndianUInt32();
             entry.Length = reader.ReadBigEndianUInt32();
@@ -28,14 +28,14 @@ internal class FontSubsetBuilder
             array[index] = entry;
             index++;
         }
-        Array.Sort(array, new RecordComparer());
+        Array.Sort(array, new WoffTableEntryComparer());
         uint dataOffset = headerSize + (header.Major * entrySize);
         uint sfntSize = sfntHeaderSize + ((uint)header.Major * sfntEntrySize);
         for (int i = 0; i < array.Length; i++)
         {
-            RecordHeader entry = array[i];
+            WoffTableEntry entry = array[i];
             entry.Value = dataOffset;
-            reader.BaseStream().Position = entry.Length;
+            reader.BaseStream.Position = entry.Length;
             byte[] srcBytes = reader.ReadBytes((int) entry.Extra);
             byte[] compressed = ZlibCompressStream.ConvertBytes(srcBytes);
             byte[] buffer;
@@ -75,17 +75,17 @@ internal class FontSubsetBuilder
             writer.WriteBigEndianUInt32(header.Limit);
             writer.WriteBigEndianUInt32(header.Extra);
 
-            foreach (RecordHeader entry in array)
+            foreach (WoffTableEntry entry in array)
             {
                 writer.WriteBigEndianUInt32(entry.SortKey);
                 writer.WriteBigEndianUInt32(entry.Value);
                 writer.WriteBigEndianUInt32(entry.Attributes);
                 writer.WriteBigEndianUInt32(entry.Extra);
                 writer.WriteBigEndianUInt32(entry.Checksum);
-                long position = writer.BaseStream().Position;
-                writer.BaseStream().Seek(entry.Value, SeekOrigin.Begin);
+                long position = writer.BaseStream.Position;
+                writer.BaseStream.Seek(entry.Value, SeekOrigin.Begin);
                 writer.WriteBytes(entry.Payload);
-                writer.BaseStream().Seek(position, SeekOrigin.Begin);
+                writer.BaseStream.Seek(position, SeekOrigin.Begin);
             }
             result = stream.ToArray();
         }

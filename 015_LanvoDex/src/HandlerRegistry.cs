@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class HandlerRegistry {
+internal partial class HandlerRegistry {
 	private readonly ArrayList resolvers;
 
 	private readonly Hashtable handlers = new Hashtable();

@@ -35,7 +35,7 @@ internal class HtmlFragmentBuilder
 
     private Dictionary<string, string> fontKeys;
 
-    private Dictionary<string, FontMetrics> embeddedFonts;
+    private Dictionary<string, ScaledFont> embeddedFonts;
 
     private static List<string> installedFontNames;
 
@@ -91,7 +91,7 @@ internal class HtmlFragmentBuilder
         this.standaloneDocument = true;
         this.fontIdPrefix = PdfNamedAction.b("", num);
         this.fontKeys = new Dictionary<string, string>();
-        this.embeddedFonts = new Dictionary<string, FontMetrics>();
+        this.embeddedFonts = new Dictionary<string, ScaledFont>();
         this.definitions = "";
     }
 
@@ -136,7 +136,7 @@ internal class HtmlFragmentBuilder
         HtmlFragmentBuilder builder = new HtmlFragmentBuilder();
         builder.imageEncoder = encoder;
         string str = builder.BuildDocumentMarkup(ref shape, flipVertical);
-        encoder.EncodeToString(Encoding.UTF8.GetBytes(str), PdfNamedAction.b("", num));
+        encoder.Export(Encoding.UTF8.GetBytes(str), PdfNamedAction.b("", num));
     }
 
     public static string ToHtml(
@@ -156,7 +156,7 @@ internal class HtmlFragmentBuilder
         RowFlags options)
     {
         int num = 18;
-        bool flag = options.Style() == null;
+        bool flag = options.Owner == null;
         bool flag1 = flag;
 
         if (flag1)
@@ -165,12 +165,12 @@ internal class HtmlFragmentBuilder
         }
 
         HtmlFragmentBuilder builder = new HtmlFragmentBuilder();
-        builder.imageEncoder = options.Style();
+        builder.imageEncoder = options.Owner;
 
-        builder.combinedSizeFormat = options.IsLocked();
-        string str = builder.BuildDocumentMarkup(ref shape, options.IsVisible());
+        builder.combinedSizeFormat = options.IsLocked;
+        string str = builder.BuildDocumentMarkup(ref shape, options.IsVisible);
 
-        options.Style().EncodeToString(Encoding.UTF8.GetBytes(str), PdfNamedAction.b("", num));
+        options.Owner.Export(Encoding.UTF8.GetBytes(str), PdfNamedAction.b("", num));
     }
 
     public static void ResetThreadSequence()
@@ -192,11 +192,11 @@ internal class HtmlFragmentBuilder
             if (flipVertical)
             {
                 YFlipVisitor visitor = new YFlipVisitor();
-                shape.__nad57366865126e55649ecb23((Dispatcher)visitor);
+                shape.Accept((Dispatcher)visitor);
             }
 
-            float width = shape.RoundedWidth();
-            float height = shape.RoundedHeight();
+            float width = shape.RoundedWidth;
+            float height = shape.RoundedHeight;
 
             if (width < 300f)
             {
@@ -242,9 +242,9 @@ internal class HtmlFragmentBuilder
 
                 ChartSeriesElement group = (ChartSeriesElement)(object)shape.hvg(index);
 
-                if (TransformMatrix.ahbg(group.Effect(), (TransformMatrix)null) && index == 0)
+                if (TransformMatrix.AreEqual(group.Effect, (TransformMatrix)null) && index == 0)
                 {
-                    group.Data(new TransformMatrix(1.3333334f, 0f, 0f, 1.3333334f, 0f, 0f));
+                    group.Data = new TransformMatrix(1.3333334f, 0f, 0f, 1.3333334f, 0f, 0f);
                 }
 
                 str = this.GroupToMarkup(shape, group, level);
@@ -395,7 +395,7 @@ internal class HtmlFragmentBuilder
             }
             else
             {
-                string href = this.imageEncoder.__n5feceb66ffc86f38d952786c(bytes, SvgImageType.PNG, PdfNamedAction.b("", num) + ++this.imageCounter + PdfNamedAction.b("", num));
+                string href = this.imageEncoder.SaveImage(bytes, SvgImageType.Png, PdfNamedAction.b("", num) + ++this.imageCounter + PdfNamedAction.b("", num));
                 stringBuilder.Append(PdfNamedAction.b("", num)).Append(PdfNamedAction.b("", num)).Append(href).Append(PdfNamedAction.b("", num));
             }
 
@@ -419,23 +419,23 @@ internal class HtmlFragmentBuilder
     {
         int num = 13;
 
-        if (group.__n4e07408562bedb8b60ce05c1() != null && group.__n4e07408562bedb8b60ce05c1().hvh() > 0)
+        if (group.Clip() != null && group.Clip().hvh() > 0)
         {
             DefinitionCounter++;
             this.definitions += string.Format(PdfNamedAction.b("", num), (object)Indent(2), (object)(PdfNamedAction.b("", num) + DefinitionCounter));
-            this.definitions += this.PathToMarkup(shape, group.__n4e07408562bedb8b60ce05c1(), false, 3);
+            this.definitions += this.PathToMarkup(shape, group.Clip(), false, 3);
             this.definitions += string.Format(PdfNamedAction.b("", num), (object)Indent(2));
         }
 
         ContentStreamWriter writer = new ContentStreamWriter();
         writer.AppendNewLine().AppendRepeated(level).AppendStroke();
 
-        if (TransformMatrix.ahbe(group.Effect(), (TransformMatrix)null))
+        if (TransformMatrix.ahbe(group.Effect, (TransformMatrix)null))
         {
-            writer.AppendMatrix(group.Effect());
+            writer.AppendMatrix(group.Effect);
         }
 
-        if (group.__n4e07408562bedb8b60ce05c1() != null && group.__n4e07408562bedb8b60ce05c1().hvh() > 0)
+        if (group.Clip() != null && group.Clip().hvh() > 0)
         {
             writer.Append(string.Format(PdfNamedAction.b("", num), (object)(PdfNamedAction.b("", num) + DefinitionCounter)));
         }
@@ -507,7 +507,7 @@ internal class HtmlFragmentBuilder
         QuadrilateralShape quadrilateral)
     {
         ContentStreamWriter writer = new ContentStreamWriter();
-        writer.AppendCurve(quadrilateral.Points().anvl(), quadrilateral.Points().anvn(), quadrilateral.Points().anvo(), quadrilateral.Points().anvp(), !(position == 0));
+        writer.AppendCurve(quadrilateral.Points.Start, quadrilateral.Points.Control1, quadrilateral.Points.Control2, quadrilateral.Points.End, !(position == 0));
         return writer.GetText();
     }
 
@@ -526,22 +526,22 @@ internal class HtmlFragmentBuilder
             float strokeOpacity = 1f;
             float fillOpacity = 1f;
 
-            if (path.Matrix() == null || path.Matrix().wha() == null)
+            if (path.Matrix() == null || path.Matrix().Brush == null)
             {
                 stringBuilder.Append(PdfNamedAction.b("", num));
             }
-            else if ((object)path.Matrix().wha() is SolidPaintBrush && ((SolidPaintBrush)(object)path.Matrix().wha()).Pattern() != (ArgbColor)null)
+            else if ((object)path.Matrix().Brush is SolidPaintBrush && ((SolidPaintBrush)(object)path.Matrix().Brush).Pattern() != (ArgbColor)null)
             {
-                SolidPaintBrush strokeBrush = (SolidPaintBrush)(object)path.Matrix().wha();
-                stringBuilder.Append(string.Concat(new string[] { PdfNamedAction.b("", num), InvariantConvert.FormatIntPatternG(strokeBrush.Pattern().Red()), InvariantConvert.FormatIntPatternG(strokeBrush.Pattern().Green()), InvariantConvert.FormatIntPatternG(strokeBrush.Pattern().Blue()), PdfNamedAction.b("", num) }));
-                stringBuilder.Append(string.Format(PdfNamedAction.b("", num), (object)path.Matrix().wgt()));
+                SolidPaintBrush strokeBrush = (SolidPaintBrush)(object)path.Matrix().Brush;
+                stringBuilder.Append(string.Concat(new string[] { PdfNamedAction.b("", num), InvariantConvert.FormatIntPatternG(strokeBrush.Pattern().Red), InvariantConvert.FormatIntPatternG(strokeBrush.Pattern().Green), InvariantConvert.FormatIntPatternG(strokeBrush.Pattern().Blue), PdfNamedAction.b("", num) }));
+                stringBuilder.Append(string.Format(PdfNamedAction.b("", num), (object)path.Matrix().Width));
 
-                if (strokeBrush.Pattern().Alpha() != 1)
+                if (strokeBrush.Pattern().Alpha != 1)
                 {
-                    strokeOpacity = strokeBrush.Pattern().Alpha() / 255f;
+                    strokeOpacity = strokeBrush.Pattern().Alpha / 255f;
                 }
 
-                switch (path.Matrix().wgw())
+                switch (path.Matrix().StartCap)
                 {
                     case LineCap.Square:
                         stringBuilder.Append(PdfNamedAction.b("", num));
@@ -551,26 +551,26 @@ internal class HtmlFragmentBuilder
                         break;
                 }
 
-                if (path.Matrix().whe().Length > 0)
+                if (path.Matrix().DashPattern.Length > 0)
                 {
                     stringBuilder.Append(PdfNamedAction.b("", num));
 
-                    for (int index = 0; index < path.Matrix().whe().Length; index++)
+                    for (int index = 0; index < path.Matrix().DashPattern.Length; index++)
                     {
                         if (index > 0)
                         {
                             stringBuilder.Append(PdfNamedAction.b("", num));
                         }
 
-                        stringBuilder.Append(Convert.ToString(path.Matrix().whe()[index]));
+                        stringBuilder.Append(Convert.ToString(path.Matrix().DashPattern[index]));
                     }
 
                     stringBuilder.Append(PdfNamedAction.b("", num));
                 }
             }
-            else if ((object)path.Matrix().wha() is PsLinearGradientBrush)
+            else if ((object)path.Matrix().Brush is PsLinearGradientBrush)
             {
-                PsLinearGradientBrush gradient = (object)path.Matrix().wha() as PsLinearGradientBrush;
+                PsLinearGradientBrush gradient = (object)path.Matrix().Brush as PsLinearGradientBrush;
                 int num1 = this.definitions.Length + 1;
                 string gradientId = num1.ToString();
                 string gradientMarkup = string.Concat(Indent(1), PdfNamedAction.b("", num));
@@ -580,17 +580,17 @@ internal class HtmlFragmentBuilder
                     gradientMarkup += string.Format(PdfNamedAction.b("", num), gradient.Transform().ahax().ToString(formatCulture), gradient.Transform().ahay().ToString(formatCulture), gradient.Transform().ahaz().ToString(formatCulture), gradient.Transform().ahba().ToString(formatCulture), gradient.Transform().ahbb().ToString(formatCulture), gradient.Transform().ahbc().ToString(formatCulture));
                 }
 
-                gradientMarkup += string.Format(PdfNamedAction.b("", num), gradientId, gradient.Bounds2().Left.ToString(formatCulture), gradient.Bounds2().Bottom.ToString(formatCulture), gradient.Bounds2().Height.ToString(formatCulture));
-                gradientMarkup += string.Format(PdfNamedAction.b("", num), (object)Indent(2), (object)ColorToHex(gradient.EndColor2()));
-                gradientMarkup += string.Format(PdfNamedAction.b("", num), (object)Indent(2), (object)ColorToHex(gradient.StartColor2()));
+                gradientMarkup += string.Format(PdfNamedAction.b("", num), gradientId, gradient.Bounds.Left.ToString(formatCulture), gradient.Bounds.Bottom.ToString(formatCulture), gradient.Bounds.Height.ToString(formatCulture));
+                gradientMarkup += string.Format(PdfNamedAction.b("", num), (object)Indent(2), (object)ColorToHex(gradient.EndColor));
+                gradientMarkup += string.Format(PdfNamedAction.b("", num), (object)Indent(2), (object)ColorToHex(gradient.StartColor));
                 gradientMarkup += string.Format(PdfNamedAction.b("", num), (object)Indent(1));
                 this.definitions = string.Concat(this.definitions, gradientMarkup, PdfNamedAction.b("", num));
                 stringBuilder.Append(string.Format(PdfNamedAction.b("", num), (object)gradientId));
             }
-            else if ((object)path.Matrix().wha() is PsTextureBrush)
+            else if ((object)path.Matrix().Brush is PsTextureBrush)
             {
-                PsTextureBrush texture = (object)path.Matrix().wha() as PsTextureBrush;
-                TileMetrics tile = ImageFileHelper.ReadImageInfoFromBytes(texture.ImageBytes());
+                PsTextureBrush texture = (object)path.Matrix().Brush as PsTextureBrush;
+                TileMetrics tile = ImageFileHelper.ReadImageInfoFromBytes(texture.GetImageData());
                 RectangleF rectangleF = new RectangleF(0f, 0f, (float)tile.Width(), (float)tile.Height());
                 int num1 = this.definitions.Length + 1;
                 string patternId = num1.ToString();
@@ -612,11 +612,11 @@ internal class HtmlFragmentBuilder
                     patternBuilder.Append(PdfNamedAction.b("", num));
                     patternBuilder.Append(PdfNamedAction.b("", num));
                     patternBuilder.Append(PdfNamedAction.b("", num));
-                    patternBuilder.Append(string.Concat(Convert.ToBase64String(texture.ImageBytes()), PdfNamedAction.b("", num)));
+                    patternBuilder.Append(string.Concat(Convert.ToBase64String(texture.GetImageData()), PdfNamedAction.b("", num)));
                 }
                 else
                 {
-                    string href = this.imageEncoder.__n5feceb66ffc86f38d952786c(texture.ImageBytes(), SvgImageType.PNG, PdfNamedAction.b("", num) + ++this.imageCounter + PdfNamedAction.b("", num));
+                    string href = this.imageEncoder.SaveImage(texture.GetImageData(), SvgImageType.Png, PdfNamedAction.b("", num) + ++this.imageCounter + PdfNamedAction.b("", num));
                     patternBuilder.Append(PdfNamedAction.b("", num)).Append(PdfNamedAction.b("", num)).Append(href).Append(PdfNamedAction.b("", num));
                 }
 
@@ -633,11 +633,11 @@ internal class HtmlFragmentBuilder
             else if ((object)path.Style() is SolidPaintBrush)
             {
                 SolidPaintBrush fillBrush = (SolidPaintBrush)(object)path.Style();
-                stringBuilder.Append(string.Format(PdfNamedAction.b("", num), (object)InvariantConvert.FormatIntPatternG(fillBrush.Pattern().Red()), (object)InvariantConvert.FormatIntPatternG(fillBrush.Pattern().Green()), (object)InvariantConvert.FormatIntPatternG(fillBrush.Pattern().Blue())));
+                stringBuilder.Append(string.Format(PdfNamedAction.b("", num), (object)InvariantConvert.FormatIntPatternG(fillBrush.Pattern().Red), (object)InvariantConvert.FormatIntPatternG(fillBrush.Pattern().Green), (object)InvariantConvert.FormatIntPatternG(fillBrush.Pattern().Blue)));
 
-                if (fillBrush.Pattern().Alpha() != 1)
+                if (fillBrush.Pattern().Alpha != 1)
                 {
-                    fillOpacity = fillBrush.Pattern().Alpha() / 255f;
+                    fillOpacity = fillBrush.Pattern().Alpha / 255f;
                 }
 
                 switch (path.FillRule())
@@ -662,7 +662,7 @@ internal class HtmlFragmentBuilder
                     gradientMarkup += string.Format(PdfNamedAction.b("", num), gradient.Transform().ahax().ToString(formatCulture), gradient.Transform().ahay().ToString(formatCulture), gradient.Transform().ahaz().ToString(formatCulture), gradient.Transform().ahba().ToString(formatCulture), gradient.Transform().ahbb().ToString(formatCulture), gradient.Transform().ahbc().ToString(formatCulture));
                 }
 
-                double angle = gradient.Angle2() - 180d;
+                double angle = gradient.Angle - 180d;
                 double radians = 0.017453292519943295;
                 double x1 = 0d;
                 double y1 = 0d;
@@ -698,7 +698,7 @@ internal class HtmlFragmentBuilder
 
                 for (int index = 0; index < gradient.Stops.Length; index++)
                 {
-                    gradientMarkup += string.Format(PdfNamedAction.b("", num), (object)Indent(2), (object)ColorToHex(gradient.Stops[index].pyc()), (object)gradient.Stops[index].pyd());
+                    gradientMarkup += string.Format(PdfNamedAction.b("", num), (object)Indent(2), (object)ColorToHex(gradient.Stops[index].Unit), (object)gradient.Stops[index].Amount);
                 }
 
                 gradientMarkup += string.Format(PdfNamedAction.b("", num), (object)Indent(1));
@@ -708,7 +708,7 @@ internal class HtmlFragmentBuilder
             else if ((object)path.Style() is PsTextureBrush)
             {
                 PsTextureBrush texture = (object)path.Style() as PsTextureBrush;
-                TileMetrics tile = ImageFileHelper.ReadImageInfoFromBytes(texture.ImageBytes());
+                TileMetrics tile = ImageFileHelper.ReadImageInfoFromBytes(texture.GetImageData());
                 RectangleF rectangleF = new RectangleF(0f, 0f, (float)tile.Width(), (float)tile.Height());
                 int num1 = this.definitions.Length + 1;
                 string patternId = num1.ToString();
@@ -730,11 +730,11 @@ internal class HtmlFragmentBuilder
                     patternBuilder.Append(PdfNamedAction.b("", num));
                     patternBuilder.Append(PdfNamedAction.b("", num));
                     patternBuilder.Append(PdfNamedAction.b("", num));
-                    patternBuilder.Append(string.Concat(Convert.ToBase64String(texture.ImageBytes()), PdfNamedAction.b("", num)));
+                    patternBuilder.Append(string.Concat(Convert.ToBase64String(texture.GetImageData()), PdfNamedAction.b("", num)));
                 }
                 else
                 {
-                    string href = this.imageEncoder.__n5feceb66ffc86f38d952786c(texture.ImageBytes(), SvgImageType.PNG, PdfNamedAction.b("", num) + ++this.imageCounter + PdfNamedAction.b("", num));
+                    string href = this.imageEncoder.SaveImage(texture.GetImageData(), SvgImageType.Png, PdfNamedAction.b("", num) + ++this.imageCounter + PdfNamedAction.b("", num));
                     patternBuilder.Append(PdfNamedAction.b("", num)).Append(PdfNamedAction.b("", num)).Append(href).Append(PdfNamedAction.b("", num));
                 }
 
@@ -762,12 +762,12 @@ internal class HtmlFragmentBuilder
             }
         }
 
-        if (path.__n4e07408562bedb8b60ce05c1() != null)
+        if (path.Clip() != null)
         {
             DefinitionCounter++;
             stringBuilder.Append(string.Format(PdfNamedAction.b("", num), (object)DefinitionCounter));
             this.definitions += string.Format(PdfNamedAction.b("", num), (object)Indent(level + 1), (object)DefinitionCounter);
-            this.definitions += this.PathToMarkup(shape, path.__n4e07408562bedb8b60ce05c1(), false, level + 2);
+            this.definitions += this.PathToMarkup(shape, path.Clip(), false, level + 2);
             this.definitions += string.Format(PdfNamedAction.b("", num), (object)Indent(level + 1));
         }
 
@@ -787,7 +787,7 @@ internal class HtmlFragmentBuilder
 
                 if (previous != null)
                 {
-                    previous.IsClosed();
+                    previous.IsClosed;
                 }
 
                 for (int segment = 0; segment < figure.hvh(); segment++)
@@ -803,7 +803,7 @@ internal class HtmlFragmentBuilder
                     }
                 }
 
-                if (figure.IsClosed())
+                if (figure.IsClosed)
                 {
                     stringBuilder.Append(PdfNamedAction.b("", num));
                 }
@@ -840,9 +840,9 @@ internal class HtmlFragmentBuilder
         int num = 9;
         StringBuilder stringBuilder = new StringBuilder("");
 
-        for (int index = 0; index < element.Points().Count; index++)
+        for (int index = 0; index < element.Points.Count; index++)
         {
-            PointF point = (PointF)element.Points()[index];
+            PointF point = (PointF)element.Points[index];
             string x = point.X.ToString(formatCulture);
             float y = MapY(shape, point.Y);
             stringBuilder.Append(string.Format(PdfNamedAction.b("", num), (object)x, (object)y.ToString(formatCulture)));
@@ -868,9 +868,9 @@ internal class HtmlFragmentBuilder
     {
         int num = 16;
         string text = PdfNamedAction.b("", num);
-        text += InvariantConvert.FormatIntPatternG(color.Red());
-        text += InvariantConvert.FormatIntPatternG(color.Green());
-        text += InvariantConvert.FormatIntPatternG(color.Blue());
+        text += InvariantConvert.FormatIntPatternG(color.Red);
+        text += InvariantConvert.FormatIntPatternG(color.Green);
+        text += InvariantConvert.FormatIntPatternG(color.Blue);
         return text;
     }
 
@@ -896,32 +896,32 @@ internal class HtmlFragmentBuilder
         FluentWriter attributes = writer.Build();
         attributes.WriteObject(element.FillColor());
 
-        if (installedFontNames.Contains(element.Page().FontName()))
+        if (installedFontNames.Contains(element.Page().FontName))
         {
-            attributes.WriteName(element.Page().FontName());
+            attributes.WriteName(element.Page().FontName);
         }
         else
         {
-            if (!this.fontKeys.ContainsKey(element.Page().FontName()))
+            if (!this.fontKeys.ContainsKey(element.Page().FontName))
             {
-                this.fontKeys.Add(element.Page().FontName(), string.Format(PdfNamedAction.b("", num), (object)this.fontIdPrefix, (object)UniqueKeyCounter++));
-                this.embeddedFonts.Add(this.fontKeys[element.Page().FontName()], element.Page());
+                this.fontKeys.Add(element.Page().FontName, string.Format(PdfNamedAction.b("", num), (object)this.fontIdPrefix, (object)UniqueKeyCounter++));
+                this.embeddedFonts.Add(this.fontKeys[element.Page().FontName], element.Page());
             }
 
-            attributes.WriteName(this.fontKeys[element.Page().FontName()]);
+            attributes.WriteName(this.fontKeys[element.Page().FontName]);
         }
 
-        if (element.Page().Typeface().uiy())
+        if (element.Page().Typeface.IsItalic)
         {
             attributes.WriteString(PdfNamedAction.b("", num));
         }
 
-        if (element.Page().Typeface().uix())
+        if (element.Page().Typeface.IsBold)
         {
             attributes.WriteRaw(PdfNamedAction.b("", num));
         }
 
-        attributes.Finish().AppendOperands(PdfNamedAction.b("", num), element.Page().Size());
+        attributes.Finish().AppendOperands(PdfNamedAction.b("", num), element.Page().Size);
 
         if (TransformMatrix.ahbe(element.Effect(), (TransformMatrix)null))
         {
@@ -954,9 +954,9 @@ internal class HtmlFragmentBuilder
     {
         ContentStreamWriter writer = new ContentStreamWriter();
 
-        for (int index = 0; index < element.Points().Count; index++)
+        for (int index = 0; index < element.Points.Count; index++)
         {
-            PointF point = (PointF)element.Points()[index];
+            PointF point = (PointF)element.Points[index];
 
             if (position == 0 && index == 0)
             {
@@ -972,7 +972,7 @@ internal class HtmlFragmentBuilder
     }
 
     private string FontFacesToMarkup(
-        Dictionary<string, FontMetrics> fonts,
+        Dictionary<string, ScaledFont> fonts,
         int level)
     {
         int num = 14;
@@ -984,20 +984,20 @@ internal class HtmlFragmentBuilder
 
         StringBuilder stringBuilder = new StringBuilder();
 
-        foreach (KeyValuePair<string, FontMetrics> pair in fonts)
+        foreach (KeyValuePair<string, ScaledFont> pair in fonts)
         {
             stringBuilder.Append(PdfNamedAction.b("", num) + Indent(level) + PdfNamedAction.b("", num));
             stringBuilder.Append(pair.Key);
             stringBuilder.Append(PdfNamedAction.b("", num));
-            stringBuilder.Append(Convert.ToBase64String(FontSubsetBuilder.BuildFontFile(pair.Value.Typeface().ujv().__n4e07408562bedb8b60ce05c1())));
+            stringBuilder.Append(Convert.ToBase64String(FontSubsetBuilder.BuildFontFile(pair.Value.Typeface.Parent.OpenStream())));
             stringBuilder.Append(PdfNamedAction.b("", num));
 
-            if (pair.Value.Typeface().uix())
+            if (pair.Value.Typeface.IsBold)
             {
                 stringBuilder.Append(PdfNamedAction.b("", num));
             }
 
-            if (pair.Value.Typeface().uiy())
+            if (pair.Value.Typeface.IsItalic)
             {
                 stringBuilder.Append(PdfNamedAction.b("", num));
             }
@@ -1014,12 +1014,12 @@ internal class HtmlFragmentBuilder
 
         public override void Visit(SizedShape A_0)
         {
-            this.pageHeight = A_0.Height();
+            this.pageHeight = A_0.Height;
         }
 
         public override void Visit(TextElement5 A_0)
         {
-            bool flag = TransformMatrix.ahbg(A_0.Effect(), (TransformMatrix)null);
+            bool flag = TransformMatrix.AreEqual(A_0.Effect(), (TransformMatrix)null);
 
             if (flag)
             {
@@ -1027,9 +1027,9 @@ internal class HtmlFragmentBuilder
             }
             else
             {
-                A_0.Effect().ahbe(new TransformMatrix(1f, 0f, 0f, -1f, 0f, 0f), MatrixOrder.Prepend);
+                A_0.Effect().Multiply(new TransformMatrix(1f, 0f, 0f, -1f, 0f, 0f), MatrixOrder.Prepend);
 
-                A_0.Effect().ahbe(new TransformMatrix(1f, 0f, 0f, -1f, 0f, this.pageHeight), MatrixOrder.Append);
+                A_0.Effect().Multiply(new TransformMatrix(1f, 0f, 0f, -1f, 0f, this.pageHeight), MatrixOrder.Append);
             }
         }
 
@@ -1042,48 +1042,48 @@ internal class HtmlFragmentBuilder
                 return;
             }
 
-            ChartSeriesElement group = (object)A_0.hve() as ChartSeriesElement;
+            ChartSeriesElement group = (object)A_0.GetParent() as ChartSeriesElement;
 
             if (group == null)
             {
                 return;
             }
 
-            bool flag = TransformMatrix.ahbg(group.Effect(), (TransformMatrix)null);
+            bool flag = TransformMatrix.AreEqual(group.Effect, (TransformMatrix)null);
 
             if (flag)
             {
-                group.Data(new TransformMatrix());
+                group.Data = new TransformMatrix();
             }
 
-            group.Effect().ahbg(new TransformMatrix(1f, 0f, 0f, -1f, 0f, 0f));
+            group.Effect.Multiply(new TransformMatrix(1f, 0f, 0f, -1f, 0f, 0f));
         }
 
         public override void Visit(PathGeometry2 A_0)
         {
-            bool flag = TransformMatrix.ahbg(A_0.Effect(), (TransformMatrix)null);
+            bool flag = TransformMatrix.AreEqual(A_0.Effect(), (TransformMatrix)null);
 
             if (flag)
             {
-                A_0.Matrix(new TransformMatrix(1f, 0f, 0f, 1f, 0f, 0f));
+                A_0.Effect(new TransformMatrix(1f, 0f, 0f, 1f, 0f, 0f));
             }
 
-            A_0.Effect().ahbe(new TransformMatrix(1f, 0f, 0f, -1f, 0f, this.pageHeight), MatrixOrder.Append);
+            A_0.Effect().Multiply(new TransformMatrix(1f, 0f, 0f, -1f, 0f, this.pageHeight), MatrixOrder.Append);
         }
 
         public override void Visit(ChartSeriesElement A_0)
         {
-            bool flag = TransformMatrix.ahbe(A_0.Effect(), (TransformMatrix)null) && A_0.hvh() == 1 && (object)A_0.hvg(0) is EmbeddedImage;
+            bool flag = TransformMatrix.ahbe(A_0.Effect, (TransformMatrix)null) && A_0.hvh() == 1 && (object)A_0.hvg(0) is EmbeddedImage;
 
             if (flag)
             {
                 EmbeddedImage image = (object)A_0.hvg(0) as EmbeddedImage;
-                TransformMatrix matrix = A_0.Effect();
+                TransformMatrix matrix = A_0.Effect;
                 float num = 1f;
                 SizeF sizeF = image.GetSize();
                 float num1 = num / sizeF.Width;
                 matrix.ahbe(new TransformMatrix(num1, 0f, 0f, -1f / image.GetSize().Height, 0f, 1f), MatrixOrder.Prepend);
-                A_0.Effect().ahbe(new TransformMatrix(1f, 0f, 0f, -1f, 0f, this.pageHeight), MatrixOrder.Append);
+                A_0.Effect.Multiply(new TransformMatrix(1f, 0f, 0f, -1f, 0f, this.pageHeight), MatrixOrder.Append);
             }
         }
     }

@@ -49,7 +49,7 @@ internal class ListLevel
         if (this.kind != other.kind)
             return false;
         if (this.kind == ListType.BulletList)
-            return this.Source.Bounds().X - other.Source.Bounds().X > this.Source.Rotation();
+            return this.Source.Bounds().X - other.Source.Bounds().X > this.Source.Scale();
         int index = -1;
         if (!this.IsFirstChild(other, ref index))
             return false;
@@ -62,7 +62,7 @@ internal class ListLevel
         if (this.kind != ListType.BulletList)
             return false;
         else
-            return this.source.Name().Length == other.source.Name().Length;
+            return this.source.Label().Length == other.source.Label().Length;
     }
 
     private bool IsNextSibling(ListLevel other, ref int index)

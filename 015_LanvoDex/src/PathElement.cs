@@ -115,7 +115,7 @@ internal class PathElement
 		}
 		SolidBrush brush = new SolidBrush(lineColor);
 		// The path and its brush go in as a consecutive pair.
-		batch.PathBrushes.Add(path.__n6f4b6612125fb3a0daecd279());
+		batch.PathBrushes.Add(path.GetPath());
 		batch.PathBrushes.Add((object)brush);
 	}
 }

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Collections;
 
-internal partial class PointListElement : PathElement2, ContentElement, ITextStyleSource
+internal partial class PointListElement : PathElement2, ContentElement
 {
     private ArrayList aafz;
 

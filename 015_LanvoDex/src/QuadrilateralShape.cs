@@ -3,7 +3,7 @@ using System.Drawing;
 /// <summary>
 /// Represents a quadrilateral.
 /// </summary>
-internal class QuadrilateralShape : PathElement2, ContentElement, ITextStyleSource
+internal class QuadrilateralShape : PathElement2, ContentElement
 {
     private CubicBezier3 m_quad;
 

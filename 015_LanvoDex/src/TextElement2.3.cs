@@ -24,29 +24,29 @@ internal class TextElement2
     private ArgbColor format;
     private int index;
 
-    internal TextElement2(Figure figure, bool useMetrics, SuperscriptStateEnum superscript)
+    internal TextElement2(PageElementSequence figure, bool useMetrics, SuperscriptStateEnum superscript)
     {
         this.size = SizeF.Empty;
         this.bounds = RectangleF.Empty;
-        this.text = figure.__nf5ca38f748a1d6eaf726b8a4();
-        this.bounds = figure.__n4e07408562bedb8b60ce05c1();
-        this.indent = figure.__nd4735e3a265e16eee03f5971().X;
+        this.text = figure.Label();
+        this.bounds = figure.GetArea();
+        this.indent = figure.IsEnabled().X;
         this.superscript = superscript;
         if (!useMetrics)
         {
-            this.fontName = figure.__nb7a56873cd771f2c446d369b();
-            this.style = figure.__n4a44dc15364204a80fe80e90();
-            this.spacing = figure.__n785f3ec7eb32f30b90cd0fcf();
+            this.fontName = figure.Caption();
+            this.style = figure.Style();
+            this.spacing = figure.Scale();
         }
         else
         {
-            this.font = figure.akuh();
+            this.font = figure.Font;
         }
-        this.frame = figure.__n7902699be42c8a8e46fbbb45();
-        this.format = figure.akuj();
+        this.frame = figure.Bounds();
+        this.format = figure.Decoration;
         if (useMetrics)
         {
-            this.size = figure.akuh().MeasureStringSize(figure.__nf5ca38f748a1d6eaf726b8a4());
+            this.size = figure.Font.MeasureStringSize(figure.Label());
             if (this.size.Width <= this.frame.Size.Width)
             {
                 return;
@@ -325,7 +325,7 @@ internal class TextElement2
                 }
                 right = box2.Bounds().X;
             }
-            if (FloatComparer.ajix(left, right))
+            if (LayoutGeometry.IsNearlyEqual(left, right))
             {
                 return 0;
             }

@@ -7,6 +7,7 @@ using LanvoDex.Actions;
 
 internal partial class sprḊ
     {
+#if LANVODEX_015_UNNAMED_COPIES // MeasureGlyphWidth: called by no file (a copy of 015 PathDataParser.14.MeasureGlyphWidth); its style with the font name/size fields ᜁ/ᜄ (TextStyle) and sprḊ.FontScale are held nowhere (S19 LX10)
         private static float MeasureGlyphWidth(char ch, TextStyle style)
         {
             try
@@ -42,6 +43,7 @@ internal partial class sprḊ
                 return 0f;
             }
         }
+#endif
         internal Color ParseColor(string value)
         {
             if (value.ToLower() == PdfNamedAction.b("ﮏﲄ→", 0))

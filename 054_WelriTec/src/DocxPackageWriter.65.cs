@@ -29,13 +29,14 @@ internal partial class DocxPackageWriter : IDisposable
 
 	private bool isHeaderScope;
 
-	private bool isFooterScope;
+	// The fields of this block that DocxPackageWriter.64 also holds (same slot, same type) are that field under a second name.
+	private bool isFooterScope { get { return skipEmptyRuns; } set { skipEmptyRuns = value; } }
 
-	private bool hasGlossary;
+	private bool hasGlossary { get { return hasSettingsPart; } set { hasSettingsPart = value; } }
 
-	private bool skipEmpty;
+	private bool skipEmpty { get { return isExporting; } set { isExporting = value; } }
 
-	private Dictionary<int, Dictionary<int, string>> levelNames;
+	private Dictionary<int, Dictionary<int, string>> levelNames { get { return levelNumbers; } set { levelNumbers = value; } }
 
 	/// <summary>
 	/// String-keyed tables use the default ordinal, case-sensitive comparer. Names that differ only
@@ -43,21 +44,21 @@ internal partial class DocxPackageWriter : IDisposable
 	/// </summary>
 	private Dictionary<string, BlipImage> partCache;
 
-	private bool isTrackingChanges;
+	private bool isTrackingChanges { get { return hasPendingBreak; } set { hasPendingBreak = value; } }
 
-	private bool isFieldUpdating;
+	private bool isFieldUpdating { get { return isLastSection; } set { isLastSection = value; } }
 
-	private bool hasFooterRefs;
+	private bool hasFooterRefs { get { return hasExtraParts; } set { hasExtraParts = value; } }
 
-	private bool hasBodyRefs;
+	private bool hasBodyRefs { get { return hasCustomParts; } set { hasCustomParts = value; } }
 
-	private bool commentsChanged;
+	private bool commentsChanged { get { return commentsAdded; } set { commentsAdded = value; } }
 
 	private bool hasHeaderRefs;
 
-	private bool hasContent;
+	private bool hasContent { get { return hasEmbeddedFiles; } set { hasEmbeddedFiles = value; } }
 
-	private Dictionary<string, byte[]> imageBytes;
+	private Dictionary<string, byte[]> imageBytes { get { return binaryParts; } set { binaryParts = value; } }
 
 	private Dictionary<string, BlipImage> headerParts;
 
@@ -69,61 +70,61 @@ internal partial class DocxPackageWriter : IDisposable
 
 	private Dictionary<string, Dictionary<string, BlipImage>> imageRelationships;
 
-	private Dictionary<string, string> extraProperties;
+	private Dictionary<string, string> extraProperties { get { return stringOverrides; } set { stringOverrides = value; } }
 
-	internal Dictionary<string, Stream> streamsByName;
+	internal Dictionary<string, Stream> streamsByName { get { return streams; } set { streams = value; } }
 
-	internal Dictionary<string, Dictionary<string, Stream>> nestedStreams;
+	internal Dictionary<string, Dictionary<string, Stream>> nestedStreams { get { return partStreams; } set { partStreams = value; } }
 
-	private List<string> pendingPaths;
+	private List<string> pendingPaths { get { return removedNames; } set { removedNames = value; } }
 
-	private Dictionary<string, DictionaryEntry> entryTableA;
+	private Dictionary<string, DictionaryEntry> entryTableA { get { return dictionaryEntries; } set { dictionaryEntries = value; } }
 
-	private Dictionary<string, DictionaryEntry> entryTableB;
+	private Dictionary<string, DictionaryEntry> entryTableB { get { return dictEntriesHeader; } set { dictEntriesHeader = value; } }
 
-	private Dictionary<string, DictionaryEntry> entryTableC;
+	private Dictionary<string, DictionaryEntry> entryTableC { get { return dictEntriesFooter; } set { dictEntriesFooter = value; } }
 
-	private Dictionary<string, DictionaryEntry> entryTableD;
+	private Dictionary<string, DictionaryEntry> entryTableD { get { return dictEntriesNotes; } set { dictEntriesNotes = value; } }
 
-	private Dictionary<int, string> bookmarkNames;
+	private Dictionary<int, string> bookmarkNames { get { return commentNames; } set { commentNames = value; } }
 
-	private Dictionary<string, Comment> commentsByKey;
+	private Dictionary<string, Comment> commentsByKey { get { return commentsById; } set { commentsById = value; } }
 
-	private Dictionary<int, Footnote> endnotesById;
+	private Dictionary<int, Footnote> endnotesById { get { return footnotes; } set { footnotes = value; } }
 
-	private bool hasFootnoteEntries;
+	private bool hasFootnoteEntries { get { return hasFootnotes; } set { hasFootnotes = value; } }
 
-	private bool endnotesApplied;
+	private bool endnotesApplied { get { return footnotePending; } set { footnotePending = value; } }
 
 	private bool footnotesApplied;
 
-	private bool hasCustomXmlParts;
+	private bool hasCustomXmlParts { get { return hasHyperlink; } set { hasHyperlink = value; } }
 
-	private Dictionary<string, string> themeXml;
+	private Dictionary<string, string> themeXml { get { return propertyValues; } set { propertyValues = value; } }
 
-	private Dictionary<string, string> settingsXml;
+	private Dictionary<string, string> settingsXml { get { return aliasValues; } set { aliasValues = value; } }
 
-	private Dictionary<string, string> coreProperties;
+	private Dictionary<string, string> coreProperties { get { return resourceValues; } set { resourceValues = value; } }
 
-	private Dictionary<string, Dictionary<string, string>> nestedAttributes;
+	private Dictionary<string, Dictionary<string, string>> nestedAttributes { get { return fieldAttributes; } set { fieldAttributes = value; } }
 
-	private Dictionary<string, string> fontXml;
+	private Dictionary<string, string> fontXml { get { return customValues; } set { customValues = value; } }
 
-	private Dictionary<string, string> valueMap;
+	private Dictionary<string, string> valueMap { get { return localeValues; } set { localeValues = value; } }
 
-	private Dictionary<string, string> tableXml;
+	private Dictionary<string, string> tableXml { get { return languageValues; } set { languageValues = value; } }
 
-	private Dictionary<string, Dictionary<string, string>> bookmarkMap;
+	private Dictionary<string, Dictionary<string, string>> bookmarkMap { get { return placeholderGroups; } set { placeholderGroups = value; } }
 
 	private bool entriesLoaded;
 
-	private Dictionary<string, Dictionary<string, DictionaryEntry>> nestedEntries;
+	private Dictionary<string, Dictionary<string, DictionaryEntry>> nestedEntries { get { return nestedEntryMaps; } set { nestedEntryMaps = value; } }
 
 	private Dictionary<string, string> hyperlinkTargets;
 
-	private List<string> openTags;
+	private List<string> openTags { get { return orderedNames; } set { orderedNames = value; } }
 
-	private List<string> closeTags;
+	private List<string> closeTags { get { return imageRelIds; } set { imageRelIds = value; } }
 
 	private int tagDepth;
 
@@ -147,21 +148,21 @@ internal partial class DocxPackageWriter : IDisposable
 
 	private bool isInTable;
 
-	private int indexCounter;
+	private int indexCounter { get { return partIndex; } set { partIndex = value; } }
 
-	private Paragraph lastParagraph;
+	private Paragraph lastParagraph { get { return currentParagraph; } set { currentParagraph = value; } }
 
 	private bool paragraphOpen;
 
-	private List<string> warningMessages;
+	private List<string> warningMessages { get { return textRuns; } set { textRuns = value; } }
 
 	private FieldMark currentFieldMark;
 
-	private IDocumentObject fieldEnd;
+	private IDocumentObject fieldEnd { get { return CurrentItem; } set { CurrentItem = value; } }
 
 	private bool commentsOpen;
 
-	private Dictionary<Comment, string> commentAuthors;
+	private Dictionary<Comment, string> commentAuthors { get { return commentTexts; } set { commentTexts = value; } }
 
 	/// <summary>
 	/// The tables and lists below are all created on first request, and the same instance is

@@ -158,8 +158,6 @@ global using sprṯ = global::DmlChartMarkerParser;
 global using sprẶ = global::CssParsingHelper;
 global using sprể = global::CssLength;
 global using sprệ = global::PdfArray;
-// sprὐ: its one compiled user, 062 TextRunFactory (GetFormatScheme/GetFillStyle of ChartElement.Theme), means the theme resolver (S19 LX1b).
-global using sprὐ = global::IThemeResolver;
 // sprᾖ: every compiled user is chart code casting the chart group to the bar chart group (062 LanvoDex.Asp.2.cs ErrorBarRenderer:
 // series list, gap width, bar direction), the bar chart group 015 BarChart2 (LXD's built copy); the cross-table sense is only 015
 // Reader/PdfDocument.cs, which is not built.

@@ -3,7 +3,7 @@ using System.Collections;
 /// <summary>
 /// The element group of the 015 element tree (the base of shapes, path geometries, figures and series
 /// elements that hold child elements). The 015 files call it ChartElement, a name this build gives to
-/// another class (062 ChartElement, the shape-rendering context); 062 names the same group ContentGroup (alias).
+/// another class (alias of 015 ChartElementLayout, the shape-rendering context); 062 names the same group ContentGroup (alias).
 /// Written from its callers: children are added (hvi/Add/AddElement/AddChild), read (hvg/hvh/hvk/Items/GetCount/ChildCount/GetChild/ChildAt),
 /// visited in order by a dispatcher (hvg/VisitChildren/AcceptChildren) and deep-copied (DeepCopy/Clone).
 /// </summary>

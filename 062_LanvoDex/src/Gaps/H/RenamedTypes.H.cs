@@ -24,3 +24,7 @@ global using ReferenceRewriter = global::ScopedNodeRewriter;
 // EMF+ half with the same ctor (MetafileImage, PageRecorder) and steps is 015 EmfCommentRecordHandler. The page metafile is recorded EMF+ dual, so
 // its EMF+ records carry the page; GDI-only records after a GetDC are not played. 024 EmfPagePlayer.cs is out (LanvoDex.D.props).
 global using EmfPagePlayer = global::EmfCommentRecordHandler;
+// ISvgImageEncoder: the image and file sink of 015 HtmlFragmentBuilder (the page SVG writer over the 015 page tree that 024 SvgConverter calls)
+// is the built 024 ISvgConverter under its 015 name, member for member (Encode(data, type, name) = SaveImage, EncodeToString = Export), as
+// 015 RowFlags is 024 RowFlags (Style = Owner); 015 ISvgImageEncoder.cs and RowFlags.cs stay out (LanvoDex.C.props).
+global using ISvgImageEncoder = global::ISvgConverter;
