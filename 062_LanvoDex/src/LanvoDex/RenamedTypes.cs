@@ -153,7 +153,7 @@ global using sprᵬ = global::UniscribeInterop;
 // sprṀ: 062 WidgetEventArgs' widget; its maker (062 LanvoDex.Asp.10 WriteDocument) passes the document's PdfWriter (S19 LX1b).
 global using sprṀ = global::PdfWriter;
 global using sprṫ = global::ColorFilter;
-// sprṯ: every built user (062 DataLabelOptions.Layout, 062 MarkerRenderer: marker.Symbol/Size/Properties) means the data point's chart marker 062 DmlChartMarkerParser, not the colour (the RgbColor sense is only the unbuilt 024 colour filters and PsRenderLayer.2) (S17 LXD7).
+// sprṯ: every built user (062 MarkerRenderer: marker.Symbol/Size/Properties) means the data point's chart marker 062 DmlChartMarkerParser, not the colour (the RgbColor sense is only the unbuilt 024 colour filters and PsRenderLayer.2) (S17 LXD7).
 global using sprṯ = global::DmlChartMarkerParser;
 global using sprẶ = global::CssParsingHelper;
 global using sprể = global::CssLength;
