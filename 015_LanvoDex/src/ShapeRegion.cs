@@ -13,7 +13,9 @@ internal partial class ShapeRegion : DrawableElement
 
  private PointF[] corners;
 
+#if LANVODEX_015_SHAPEREGION_GROUP // the region's group: set only by 015 GroupNode.AddNode; GroupNode.cs (and its one maker 015 PageIndex2) is not built, so the slot stays null and TryCreateFrame (called by no file) never frames (S19 LX9)
  private GroupNode canvas;
+#endif
 
  private RectangleF bounds;
 
@@ -55,7 +57,9 @@ internal partial class ShapeRegion : DrawableElement
  {
   this.CopyFrom(A_0);
   this.bounds = A_0.bounds;
+#if LANVODEX_015_SHAPEREGION_GROUP // the group slot (see the field canvas)
   this.canvas = A_0.Canvas();
+#endif
  }
 
  internal override void Draw(Graphics A_0, PointF A_1)
@@ -141,6 +145,7 @@ internal partial class ShapeRegion : DrawableElement
   return !(A_0 == A_1);
  }
 
+#if LANVODEX_015_SHAPEREGION_GROUP // the group slot (see the field canvas)
  internal bool TryCreateFrame(out ShapeRegion A_0)
  {
   bool result = false;
@@ -156,6 +161,7 @@ internal partial class ShapeRegion : DrawableElement
   }
   return result;
  }
+#endif
 
  internal bool Encloses(ShapeRegion A_0)
  {
@@ -725,6 +731,7 @@ internal partial class ShapeRegion : DrawableElement
   return false;
  }
 
+#if LANVODEX_015_SHAPEREGION_GROUP // the group slot (see the field canvas)
  internal GroupNode Canvas()
  {
   return this.canvas;
@@ -734,6 +741,7 @@ internal partial class ShapeRegion : DrawableElement
  {
   this.canvas = A_0;
  }
+#endif
 
  internal PointF[] Corners()
  {

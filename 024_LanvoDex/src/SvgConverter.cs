@@ -18,7 +18,7 @@ internal class SvgConverter
 
     private static Queue<PageFile> CreateTaskWithPageRange(PdfDocumentBase document, string fileName, bool singleFile, int startIndex, int endIndex)
     {
-        Queue<PageSizeItem> task = new Queue<PageSizeItem>();
+        Queue<SizedShape> task = new Queue<SizedShape>();
         for (int i = startIndex; i <= endIndex; i++)
         {
             task.Enqueue(document.CreatePageContext(i));
@@ -30,7 +30,7 @@ internal class SvgConverter
     internal static List<byte[]> ConvertPageRange(PdfDocumentBase document, string fileName, bool saveToDisk, int startIndex, int endIndex)
     {
         int numberOfPages = document.Pages.Count;
-        Queue<PageSizeItem> task = new Queue<PageSizeItem>();
+        Queue<SizedShape> task = new Queue<SizedShape>();
         PrepareFonts(document, numberOfPages);
         for (int i = startIndex; i <= endIndex; i++)
         {
@@ -84,7 +84,7 @@ internal class SvgConverter
         WriteMultipleFiles(pageFiles);
     }
 
-    private static Queue<PageFile> ExecuteSvgTask(Queue<PageSizeItem> task, string fileName, bool singleFile, bool saveToDisk, bool writeWarning, float width, float height)
+    private static Queue<PageFile> ExecuteSvgTask(Queue<SizedShape> task, string fileName, bool singleFile, bool saveToDisk, bool writeWarning, float width, float height)
     {
         Queue<PageFile> result = new Queue<PageFile>();
         string extension;
@@ -111,7 +111,7 @@ internal class SvgConverter
             {
                 pageFileName = directory + Path.GetFileNameWithoutExtension(fileName) + "spireExportIndex" + index.ToString() + extension;
             }
-            PageSizeItem context = task.Dequeue();
+            SizedShape context = task.Dequeue();
             string svgContent = GetSvgFromContext(ref context, fileName, saveToDisk, writeWarning, width, height);
             byte[] byteArray = Encoding.UTF8.GetBytes(svgContent);
             if (saveToDisk && directory != "")
@@ -126,14 +126,14 @@ internal class SvgConverter
                 result.Enqueue(new PageFile(pageFileName, byteArray));
             }
         }
-        SvgExporter.fontCounter = 0;
-        SvgExporter.clipCounter = 0;
+        HtmlFragmentBuilder.UniqueKeyCounter = 0;
+        HtmlFragmentBuilder.DefinitionCounter = 0;
         return result;
     }
 
-    private static string GetSvgFromContext(ref PageSizeItem context, string fileName, bool saveToDisk, bool writeWarning, float width, float height)
+    private static string GetSvgFromContext(ref SizedShape context, string fileName, bool saveToDisk, bool writeWarning, float width, float height)
     {
-        return SvgExporter.RenderToString(ref context, true, saveToDisk, writeWarning, width, height);
+        return HtmlFragmentBuilder.ToHtml(ref context, true, saveToDisk, writeWarning);
     }
 
     private static void PrepareFonts(PdfDocumentBase document, int pageCount)

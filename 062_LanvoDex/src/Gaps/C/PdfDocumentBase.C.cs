@@ -48,9 +48,11 @@ namespace LanvoDex
 
         // The page as a page-shape document for the SVG writer (024 SvgConverter names it CreatePageContext, 024
         // PdfImageExporter GetPage): recorded as a metafile, played back into a shape group by the metafile
-        // page player over the document's font cache, and held by a PageSizeItem of the page's size in points (the
-        // steps 024 PdfToImageConverter.ConvertPagesInMemory runs for each page).
-        internal PageSizeItem CreatePageContext(int index)
+        // page player over the document's font cache, and held by a page shape of the page's size in points (the
+        // steps 024 PdfToImageConverter.ConvertPagesInMemory runs for each page). The built player yields the 015 page
+        // tree (a ChartSeriesElement group), so the page is the 015 SizedShape the 015 SVG writer HtmlFragmentBuilder
+        // walks (015 PathDataParser.3 holds a played page the same way).
+        internal SizedShape CreatePageContext(int index)
         {
             MemoryStream memoryStream = new MemoryStream();
             ᜀ(memoryStream, index);
@@ -65,9 +67,9 @@ namespace LanvoDex
             PageTextState textState = new PageTextState();
             textState.IsSuppressed = true;
             EmfPagePlayer player = new EmfPagePlayer(bounds, textState);
-            TreeNode shapes = player.TryLoad(size, false);
+            ChartSeriesElement shapes = player.TryLoad(size, false);
             player.Dispose();
-            PageSizeItem page = new PageSizeItem(size.Width, size.Height);
+            SizedShape page = new SizedShape(size.Width, size.Height);
             page.Add3(shapes);
             return page;
         }
