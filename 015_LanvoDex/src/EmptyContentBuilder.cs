@@ -1,4 +1,4 @@
-internal class EmptyContentBuilder : ContentBuilder
+internal class EmptyContentBuilder
 {
 	public string DescribeEmpty(SourcedNode node)
 	{

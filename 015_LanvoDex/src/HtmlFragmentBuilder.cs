@@ -787,7 +787,7 @@ internal class HtmlFragmentBuilder
 
                 if (previous != null)
                 {
-                    previous.IsClosed;
+                    _ = previous.IsClosed;
                 }
 
                 for (int segment = 0; segment < figure.hvh(); segment++)
@@ -1027,9 +1027,9 @@ internal class HtmlFragmentBuilder
             }
             else
             {
-                A_0.Effect().Multiply(new TransformMatrix(1f, 0f, 0f, -1f, 0f, 0f), MatrixOrder.Prepend);
+                A_0.Effect().ahbe(new TransformMatrix(1f, 0f, 0f, -1f, 0f, 0f), MatrixOrder.Prepend);
 
-                A_0.Effect().Multiply(new TransformMatrix(1f, 0f, 0f, -1f, 0f, this.pageHeight), MatrixOrder.Append);
+                A_0.Effect().ahbe(new TransformMatrix(1f, 0f, 0f, -1f, 0f, this.pageHeight), MatrixOrder.Append);
             }
         }
 
@@ -1056,7 +1056,7 @@ internal class HtmlFragmentBuilder
                 group.Data = new TransformMatrix();
             }
 
-            group.Effect.Multiply(new TransformMatrix(1f, 0f, 0f, -1f, 0f, 0f));
+            group.Effect.ahbg(new TransformMatrix(1f, 0f, 0f, -1f, 0f, 0f));
         }
 
         public override void Visit(PathGeometry2 A_0)
@@ -1068,7 +1068,7 @@ internal class HtmlFragmentBuilder
                 A_0.Effect(new TransformMatrix(1f, 0f, 0f, 1f, 0f, 0f));
             }
 
-            A_0.Effect().Multiply(new TransformMatrix(1f, 0f, 0f, -1f, 0f, this.pageHeight), MatrixOrder.Append);
+            A_0.Effect().ahbe(new TransformMatrix(1f, 0f, 0f, -1f, 0f, this.pageHeight), MatrixOrder.Append);
         }
 
         public override void Visit(ChartSeriesElement A_0)
@@ -1083,7 +1083,7 @@ internal class HtmlFragmentBuilder
                 SizeF sizeF = image.GetSize();
                 float num1 = num / sizeF.Width;
                 matrix.ahbe(new TransformMatrix(num1, 0f, 0f, -1f / image.GetSize().Height, 0f, 1f), MatrixOrder.Prepend);
-                A_0.Effect.Multiply(new TransformMatrix(1f, 0f, 0f, -1f, 0f, this.pageHeight), MatrixOrder.Append);
+                A_0.Effect.ahbe(new TransformMatrix(1f, 0f, 0f, -1f, 0f, this.pageHeight), MatrixOrder.Append);
             }
         }
     }

@@ -118,7 +118,6 @@ internal static class PairLoader
 }
 #endif
 
-#if LANVODEX_024_UNNAMED_INTERFACES // ContentBuilder: a text appender over ContentWriter3, named by no compiled file; the name goes to 015 ContentBuilder.cs, the base the built 015 EmptyContentBuilder derives from (S19 LX10)
 internal class ContentBuilder
 {
 	private ContentWriter3 writer;
@@ -209,7 +208,6 @@ internal class ContentBuilder
 		return this;
 	}
 }
-#endif
 
 internal class HexRange
 {

@@ -5,7 +5,9 @@ using LanvoDex.General.Render.Font;
 internal delegate int SampleCallback(FontRecord record);
 #endif
 
+#if LANVODEX_062_UNNAMED_DECLS // FontContext (Type 3 glyph callback): named by no compiled file; the name goes to 015 FontContext.cs, the byte holder the built Type 1 parse nodes (015 SourcedNode and subclasses) take (S19 LX10)
 internal delegate Type3FontGraphics FontContext(PdfObject glyph, PdfDictionary resources, Matrix matrix, Type3FontGraphics graphics);
+#endif
 
 // The same StringTransform delegate is declared in 015 protected.cs (built).
 #if LANVODEX_062_STRINGTRANSFORM_COPY

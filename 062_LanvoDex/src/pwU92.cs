@@ -105,6 +105,7 @@ internal class PaddedRecord
 		return h;
 	}
 
+#if LANVODEX_062_UNNAMED_DECLS // PaddedRecord.WriteTo: called by no file (PaddedRecord is named by no other built file); its big-endian writer sprṮ is held nowhere under that name (S19 LX10)
 	internal void WriteTo(sprṮ writer, int size)
 	{
 		if (size < PaddedLength(Data.Length))
@@ -117,6 +118,7 @@ internal class PaddedRecord
 		writer.WriteBytes(Data);
 		writer.BaseStream.Position += size - GetSize();
 	}
+#endif
 
 	internal static int PaddedLength(int dataCount)
 	{

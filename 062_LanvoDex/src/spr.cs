@@ -244,7 +244,7 @@ internal class SymbolEncoder
             WritePushWordsHeader(writer, count);
             for (int i = 0; i < count; i++)
             {
-                writer.WriteUInt16(values[index++]);
+                writer.WriteInt16(values[index++]);
             }
         }
     }

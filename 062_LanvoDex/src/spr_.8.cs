@@ -298,7 +298,7 @@ internal class FontObject : IGdiObject
 
     internal System.Text.Encoding Encoding()
     {
-        int codePage = CodePageHelper.GetCodePageOrDefault(CharSet(), 1252);
+        int codePage = CodePages.GetCodePageOrDefault(CharSet(), 1252);
         return System.Text.Encoding.GetEncoding(codePage);
     }
 
