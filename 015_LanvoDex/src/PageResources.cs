@@ -142,7 +142,7 @@ internal class PageResources : IProvider2
         {
             IndirectObjectEntry entry = new IndirectObjectEntry(layer);
             m_layers.GroupArray.Remove(entry);
-            m_layers.LayerList.Remove(layer);
+            m_layers.Layers.Remove(layer);
             layer = m_layers.FindLayerByIdentifier(identifier);
         }
 
@@ -209,6 +209,6 @@ internal class PageResources : IProvider2
             }
             m_configsOFF.Add(group);
         }
-        page.GetResources().AddProperty(identifier, group as IndirectObjectEntry);
+        page.GetResources().AddReference(identifier, group as IndirectObjectEntry);
     }
 }

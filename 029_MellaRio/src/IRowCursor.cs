@@ -1,8 +1,8 @@
 internal interface IRowCursor
 {
     /// <summary>
-    /// GetTrack and Entries are plain methods with no SpecialName.
+    /// NextTrack and Entries are plain methods with no SpecialName.
     /// </summary>
-    Track GetTrack();
+    Track NextTrack();
     Cell Entries();
 }

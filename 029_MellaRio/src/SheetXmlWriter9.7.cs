@@ -6,7 +6,7 @@ internal partial class SheetXmlWriter9
 {
     private void WriteCellRecord(XmlTextWriter writer)
     {
-        definedNames.PackageState.StyleIndexes.Resolve(afen);
+        definedNames.PackageState.Packager.Populate(afen);
         writer.WriteStartElement("TAGA_NAB8avalc9T4noEKB9oGe7cDG6x25");
 
         IRowCursor enumeratorBase = new RecordEnumerator2(afen);
@@ -19,7 +19,7 @@ internal partial class SheetXmlWriter9
 
         int prevIndex = -2;
 
-        while ((rowRecord = enumeratorBase.NextRow()) != null)
+        while ((rowRecord = enumeratorBase.NextTrack()) != null)
         {
             prevIndex = -2;
 
@@ -50,7 +50,7 @@ internal partial class SheetXmlWriter9
                         continue;
 
                     if (xfIndex == 15 && !hasRowStyle
-                        && definedNames.PackageState.StyleIndexes.Resolve(currentRecord.Column()) == 15)
+                        && definedNames.PackageState.Packager.GetValue(currentRecord.Column()) == 15)
                         continue;
                 }
 
@@ -59,7 +59,7 @@ internal partial class SheetXmlWriter9
                     if (rowRecord.HasSelection())
                         xfIndex = rowXfIndex;
                     else
-                        xfIndex = definedNames.PackageState.StyleIndexes.Resolve(currentRecord.Column());
+                        xfIndex = definedNames.PackageState.Packager.GetValue(currentRecord.Column());
                 }
 
                 writer.WriteStartElement("TAGA_NAB8avalc9T4noEKB9oGe7cDG6x25");
@@ -330,41 +330,43 @@ internal partial class SheetXmlWriter9
         return columnName + rowIndexStr;
     }
 
+    // Allocator keeps DEFCOLWIDTH as ScaleValue and DEFAULTROWHEIGHT's flags (MS-XLS: fUnsynced clear = IsVisible,
+    // fDyZero = IsLocked); OtherFlags()/LevelFlags() are the row/column outline levels (GUTS).
     private void WriteSheetFormatPr(XmlTextWriter writer)
     {
         writer.WriteStartElement("TAGA_NAB8avalc9T4noEKB9oGe7cDG6x25");
 
         double heightPoints = 0d;
 
-        if (afen.Context().DefaultRow().Height() != 0d)
+        if (afen.Context().ScaleValue != 0d)
         {
-            heightPoints = afen.Context().DefaultRow().Height() + 5d / afem.Sheets().Dpi;
+            heightPoints = afen.Context().ScaleValue + 5d / afem.Sheets().GetMaxDigitWidth();
         }
 
         writer.WriteAttributeString("TAGA_NAB8avalc9T4noEKB9oGe7cDG6x25", EnumTextConverter2.ToInvariantString(heightPoints));
         writer.WriteAttributeString("TAGA_NAB8avalc9T4noEKB9oGe7cDG6x25",
-            EnumTextConverter2.ToInvariantString(afen.Context().BaseWidth()));
+            EnumTextConverter2.ToInvariantString(afen.Context().RowHeight2));
 
-        if (!afen.Context().HasStandardHeight())
+        if (!afen.Context().IsVisible)
         {
             writer.WriteAttributeString("TAGA_NAB8avalc9T4noEKB9oGe7cDG6x25", "TAGA_NAB8avalc9T4noEKB9oGe7cDG6x25");
         }
 
-        if (afen.Context().IsZeroHeight())
+        if (afen.Context().IsLocked)
         {
             writer.WriteAttributeString("TAGA_NAB8avalc9T4noEKB9oGe7cDG6x25", "TAGA_NAB8avalc9T4noEKB9oGe7cDG6x25");
         }
 
-        if (afen.Context().RowOutlineLevel() != 0)
+        if (afen.Context().OtherFlags() != 0)
         {
             writer.WriteAttributeString("TAGA_NAB8avalc9T4noEKB9oGe7cDG6x25",
-                EnumTextConverter2.ToInvariantString(afen.Context().RowOutlineLevel()));
+                EnumTextConverter2.ToInvariantString(afen.Context().OtherFlags()));
         }
 
-        if (afen.Context().ColumnOutlineLevel() != 0)
+        if (afen.Context().LevelFlags() != 0)
         {
             writer.WriteAttributeString("TAGA_NAB8avalc9T4noEKB9oGe7cDG6x25",
-                EnumTextConverter2.ToInvariantString(afen.Context().ColumnOutlineLevel()));
+                EnumTextConverter2.ToInvariantString(afen.Context().LevelFlags()));
         }
 
         writer.WriteEndElement();

@@ -346,7 +346,7 @@ internal class TaggedBlock : MappingBlock
         return tag;
     }
 
-    public static TaggedBlock Read(BigEndianReader2 reader, EncodingRecord record)
+    public static TaggedBlock Read(BigEndianReader2 reader, RangeEntry record)
     {
         int stringKey = 19;
         reader.BaseStream.Position = record.Offset();
@@ -371,7 +371,7 @@ internal class TaggedBlock : MappingBlock
             }
         }
         map.Add(0xffff, 0);
-        return new TaggedBlock(record.PlatformId(), record.EncodingId(), map, tag);
+        return new TaggedBlock(record.Start(), record.End(), map, tag);
     }
 
     public override void Write(BigEndianWriter2 writer)

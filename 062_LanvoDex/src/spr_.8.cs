@@ -398,7 +398,7 @@ internal class FontObject : IGdiObject
 
     internal ScaledFont CreateFont()
     {
-        return FontProvider.Instance().GetFont(faceName, GetSize(), GetStyle(), PdfNamedAction.DecryptString("яла", 10));
+        return PdfFontCache.Instance().CreateFont(faceName, GetSize(), GetStyle(), PdfNamedAction.DecryptString("яла", 10));
     }
 
     private FontStyle GetStyle()

@@ -166,4 +166,60 @@ internal partial class Workbook2
     {
         return sheets.GetExternalBooks();
     }
+
+    // The sheet list's members under the names the callers that type it Workbook2 give them (as ffa/ffe above; the
+    // fonts fge() = rht() as RecordWriter2 shows): the workbook itself (fev, as EvaluationContext: ahgo(), ToBgrValue),
+    // the palette (feu: qip() colours), the fonts, the cell formats (fgg: atsg(index) is a CellFormat7), the standard
+    // font's character width, padding per 256 characters and padding (fgq, fgp, fgr: the column-width sums), the screen
+    // resolution (fgt: the dpi MetafileImage takes), the defined names (fef: CellFormulaSource = CellRecord items) and
+    // the token-to-text formula serializer (feb: lhu(position, tokens, row, column, ...) returns the text).
+    internal Workbook2 fev()
+    {
+        return sheets.rgl();
+    }
+
+    internal ColorPalette2 feu()
+    {
+        return sheets.rgk();
+    }
+
+    internal System.Collections.ArrayList fge()
+    {
+        return sheets.rht();
+    }
+
+    internal CellFormatRecords fgg()
+    {
+        return sheets.rhv();
+    }
+
+    internal int fgq()
+    {
+        return sheets.rif();
+    }
+
+    internal int fgp()
+    {
+        return sheets.rie();
+    }
+
+    internal int fgr()
+    {
+        return sheets.rig();
+    }
+
+    internal int fgt()
+    {
+        return sheets.rii();
+    }
+
+    internal NamedRangeCollection fef()
+    {
+        return sheets.rft();
+    }
+
+    internal RecordSerializer feb()
+    {
+        return sheets.rfp();
+    }
 }
