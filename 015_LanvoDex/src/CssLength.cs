@@ -43,12 +43,14 @@ internal class CssLength
         this.value = value;
     }
 
+#if LANVODEX_CSS_WORD_GROUP // ToString: the unit names come from the CSS converter registry 015 CssConverterRegistry, out with the CSS engine (LanvoDex.C.props); without it the length prints as its type name (S19 LX10)
     public override string ToString()
     {
         IEnumConverter<CssUnitType> converter = CssConverterRegistry.GetConverter<CssUnitType>();
         return string.Format(Culture, "{0}{1}", new object[]
         { Value(), converter.Format(Unit()) });
     }
+#endif
 
     public override bool Equals(object obj)
     {

@@ -14,6 +14,7 @@ using MellaRio.Core;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Charts;
 using MellaRio.Core.Parser.Biff_Records;
+using Spire.CompoundFile.XLS.Native;
 
 internal class AppHost : IApplicationContext, IWorkbooks
 {
@@ -332,6 +333,22 @@ internal class AppHost : IApplicationContext, IWorkbooks
     public Stream CompressionLevel(Stream stream)
     {
         return new System.IO.Compression.DeflateStream(stream, System.IO.Compression.CompressionMode.Compress, true);
+    }
+
+    // The managed compound file (MS-CFB): STGM_CREATE makes a new file at the path, else the file is read.
+    public IStreamContainer CreateCompoundFile(string fileName, STGM mode)
+    {
+        return new CompoundFile2(fileName, (mode & STGM.STGM_CREATE) != 0);
+    }
+
+    public IStreamContainer CreateCompoundFile(Stream stream)
+    {
+        return new CompoundFile2(stream);
+    }
+
+    public IStreamContainer CreateCompoundFile()
+    {
+        return new CompoundFile2();
     }
 
     public SkipExtRecordsType SkipExtRecords()

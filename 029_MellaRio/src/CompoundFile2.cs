@@ -742,7 +742,7 @@ internal class CompoundFile2 : IStreamContainer
 
 		DirectoryEntry rootEntry = _directory.Entries[0];
 		int first = rootEntry.StartSector;
-		int sizeOfWritedData = (int)Math.Ceiling((double)rootEntry.StreamSize / (double)_sectors.SectorSize);
+		int sizeOfWritedData = (int)Math.Ceiling((double)rootEntry.StreamSize / (double)_sectors.SectorSize());
 
 		first = ResizeChain(first, sizeOfWritedData, count, _sectors);
 

@@ -126,8 +126,8 @@ internal class DirectoryEntry {
     private int rightSiblingId = -1;
     private int childId = -1;
     private int startSector = -2;
-    public int ParentId = -1;
-    public int PreviousId = -1;
+    public int CachedSector = -1;
+    public int CachedOffset = -1;
     public DirectoryEntry(string entryName, DirectoryEntry.EntryType type, int entryIndex) {
         name = entryName;
         entryType = type;

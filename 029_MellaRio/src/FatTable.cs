@@ -51,7 +51,7 @@ internal class FatTable
       throw new ArgumentNullException(RecordTableEnumerator.b("", 4));
     if (source == null)
       throw new ArgumentNullException(RecordTableEnumerator.b("", 4));
-    this.stream = file.BaseStream();
+    this.stream = file.BaseStream;
     List<int> startBlocks = chain.FatEntries;
     sectorSize = header.SectorSize;
     this.sectorShift = header.SectorShift;
@@ -85,7 +85,7 @@ internal class FatTable
     if (startSector < 0)
       return (byte[]) null;
     List<int> startBlocks = new List<int>();
-    file.Header();
+    CompoundFileHeader header = file.Header;
     int sector = startSector;
     while (sector != -2)
     {

@@ -10,6 +10,20 @@ internal interface IStringList : IDisposable
 
     IStringList OpenStorage(string storageName);
 
+    IStringList CreateStorage(string storageName);
+
+    string Name { get; }
+
+    string[] StreamNames { get; }
+
+    string[] StorageNames { get; }
+
+    void CopyTo(IStringList destination);
+
+    bool ContainsStream(string streamName);
+
+    void Delete(string streamName);
+
     void Commit();
 
     void CopyStream(StorageStream stream);

@@ -1223,7 +1223,9 @@ internal enum AnchorCode
 
 internal interface IPlotSource
 {
-    DirectoryEntry GetEntry();
+    DirectoryEntry Entry { get; }
+
+    void Commit();
 }
 
 internal enum BookData : int

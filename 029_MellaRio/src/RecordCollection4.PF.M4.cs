@@ -50,6 +50,18 @@ internal class CellFormatRecords : CollectionBase
 		return FindOrAppendValue(value);
 	}
 
+	// The same under the names the callers that reach this list as Workbook2.fgg() give them (atsg, atsh, atsk stand
+	// as yqz, yra, yrd do in their name sequence): the entry at an index and the add of a named style.
+	internal CellFormat7 atsg(int index)
+	{
+		return this[index];
+	}
+
+	internal int atsk(CellFormat7 value)
+	{
+		return FindOrAppendValue(value);
+	}
+
 	internal CellFormat7 GetRecord(int index)
 	{
 		return this[index];

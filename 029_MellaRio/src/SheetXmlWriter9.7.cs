@@ -127,7 +127,7 @@ internal partial class SheetXmlWriter9
                             else if (content is string)
                             {
                                 typeStr = "TAGA_NAB8avalc9T4noEKB9oGe7cDG6x25";
-                                valueStr = EnumTextConverter2.EncodeString((string)content);
+                                valueStr = CellTokenMapper.EncodeName((string)content);
                             }
                         }
                         break;
@@ -240,7 +240,7 @@ internal partial class SheetXmlWriter9
                                     "TAGA_NAB8avalc9T4noEKB9oGe7cDG6x25");
                             }
 
-                            string strFormula = EnumTextConverter2.EncodeText(label);
+                            string strFormula = EnumTextConverter2.StripFormulaPrefix(label);
                             writer.WriteString(strFormula);
                             writer.WriteEndElement();
                         }
@@ -294,10 +294,10 @@ internal partial class SheetXmlWriter9
             writer.WriteAttributeString("TAGA_NAB8avalc9T4noEKB9oGe7cDG6x25", "TAGA_NAB8avalc9T4noEKB9oGe7cDG6x25");
         }
 
-        string range = EnumTextConverter2.FormatRangeAddress(cell.Handle().Bounds());
+        string range = EnumTextConverter2.FormatRangeAddress(cell.Handle().Range);
         writer.WriteAttributeString("TAGA_NAB8avalc9T4noEKB9oGe7cDG6x25", range);
 
-        string strFormula = EnumTextConverter2.EncodeText(formulaText);
+        string strFormula = EnumTextConverter2.StripFormulaPrefix(formulaText);
         writer.WriteString(strFormula);
 
         writer.WriteEndElement();

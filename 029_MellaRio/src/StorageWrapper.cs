@@ -43,7 +43,7 @@ internal class StorageWrapper : IStringList
  
 	public StorageStream OpenStream(string streamName)
 	{
-		return _storage.OpenChild(streamName);
+		return _storage.OpenStream(streamName);
 	}
  
 	public StorageStream CreateStream(string streamName)
@@ -104,7 +104,7 @@ internal class StorageWrapper : IStringList
  
 	public void CopyTo(IStringList destination)
 	{
-		_storage.CopyContentsTo(destination);
+		_storage.CopyTo(destination);
 	}
  
 	public void CopyStream(StorageStream stream)

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class StringLengthComparer : IComparer
+internal partial class StringLengthComparer : IComparer
 {
     /// <summary>
     /// StringLengthComparer

@@ -8,7 +8,7 @@ using System.IO;
 
 #region EntryStream
 
-internal class EntryStream : StorageStream, IPlotSource
+internal partial class EntryStream : StorageStream, IPlotSource
 {
 	#region // Fields
 
@@ -175,7 +175,7 @@ internal class EntryStream : StorageStream, IPlotSource
 
 #region EntryStorage
 
-internal class EntryStorage : IStringList, IPlotSource
+internal partial class EntryStorage : IStringList, IPlotSource
 {
 	#region // Fields
 
@@ -288,7 +288,7 @@ internal class EntryStorage : IStringList, IPlotSource
 		}
 	}
 
-	public StorageStream OpenChild( String aName )
+	public StorageStream CreateStream( String aName )
 	{
 		if ( this.HasStream( aName ) || this.HasStorage( aName ) )
 			throw new ArgumentOutOfRangeException();
@@ -327,7 +327,7 @@ internal class EntryStorage : IStringList, IPlotSource
 		return this._Children.ContainsKey( aName );
 	}
 
-	public IStringList OpenStorage( String aName )
+	public IStringList CreateStorage( String aName )
 	{
 		if ( this.HasStream( aName ) || this.HasStorage( aName ) )
 			throw new ArgumentOutOfRangeException();
@@ -342,7 +342,7 @@ internal class EntryStorage : IStringList, IPlotSource
 		return new StorageWrapper( aStorage );
 	}
 
-	public IStringList GetStorage( String aName )
+	public IStringList OpenStorage( String aName )
 	{
 		EntryStorage aStorage = this._Children[ aName ] as EntryStorage;
 		if ( aStorage != null )
@@ -399,9 +399,9 @@ internal class EntryStorage : IStringList, IPlotSource
 		}
 	}
 
-	public void CopyContentsTo( IStringList aSource )
+	public void CopyTo( IStringList aSource )
 	{
-		IStringList aTarget = this.OpenStorage( aSource.Name );
+		IStringList aTarget = this.CreateStorage( aSource.Name );
 		String[] aStreamNames = aSource.StreamNames;
 		for ( Int32 i = 0; i < aStreamNames.Length; i++ )
 		{
@@ -411,8 +411,8 @@ internal class EntryStorage : IStringList, IPlotSource
 		String[] aStorageNames = aSource.StorageNames;
 		for ( Int32 i = 0; i < aStorageNames.Length; i++ )
 		{
-			using ( IStringList aStorage = aSource.GetStorage( aStorageNames[ i ] ) )
-				aTarget.CopyContentsTo( aStorage );
+			using ( IStringList aStorage = aSource.OpenStorage( aStorageNames[ i ] ) )
+				aTarget.CopyTo( aStorage );
 		}
 	}
 
@@ -420,7 +420,7 @@ internal class EntryStorage : IStringList, IPlotSource
 	{
 		if ( aSource == null )
 			throw new ArgumentNullException();
-		StorageStream aTarget = this.OpenChild( aSource.Name );
+		StorageStream aTarget = this.CreateStream( aSource.Name );
 		Byte[] aBuffer = new Byte[ 32768 ];
 		Int64 aPosition = aSource.Position;
 		aSource.Position = 0L;

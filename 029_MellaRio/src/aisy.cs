@@ -35,7 +35,7 @@ internal class StreamProxy : StorageStream
 	public override long Length { get { return m_baseStream.Length; } }
 	public override long Position { get { return m_baseStream.Position; } set { m_baseStream.Position = value; } }
 
-	public StreamProxy(StorageStream stream) : base(stream.szw())
+	public StreamProxy(StorageStream stream) : base(stream.Name)
 	{
 		this.m_baseStream = stream;
 	}
@@ -82,14 +82,14 @@ internal class BufferedFileStream : EntryStream, IPlotSource
 
 	public BufferedFileStream(CompoundFile2 file, DirectoryEntry entry) : base(file, entry) { }
 
-	public override void __n4e07408562bedb8b60ce05c1()
+	public override void Open()
 	{
 		// Content under SegmentSize (32 KB) goes through the base reset, which fills the in-memory
 		// buffer; larger content is left in the file's sectors and read in place. The position
 		// always restarts at zero.
-		if (__n5feceb66ffc86f38d952786c().StreamSize < SegmentSize)
+		if (Entry.StreamSize < SegmentSize)
 		{
-			base.__n4e07408562bedb8b60ce05c1();
+			base.Open();
 		}
 		m_position = 0L;
 	}
@@ -98,7 +98,7 @@ internal class BufferedFileStream : EntryStream, IPlotSource
 		get
 		{
 			if (GetBaseStream() != null) return GetBaseStream().Length;
-			else return __n5feceb66ffc86f38d952786c().StreamSize;
+			else return Entry.StreamSize;
 		}
 	}
 	public override long Position
@@ -121,7 +121,7 @@ internal class BufferedFileStream : EntryStream, IPlotSource
 		{
 			// Without an in-memory buffer, reads come from the entry's sectors at the tracked
 			// position; the offset argument is not passed on here.
-			result = GetStorage().ReadStreamData(__n5feceb66ffc86f38d952786c(), m_position, buffer, count);
+			result = GetStorage().ReadStreamData(Entry, m_position, buffer, count);
 		}
 		else
 		{
@@ -140,7 +140,7 @@ internal class BufferedFileStream : EntryStream, IPlotSource
 			case SeekOrigin.Begin: m_position = offset; break;
 			case SeekOrigin.Current: m_position += offset; break;
 			// End is measured from the entry's recorded StreamSize, not from the buffer length.
-			case SeekOrigin.End: m_position = __n5feceb66ffc86f38d952786c().StreamSize + offset; break;
+			case SeekOrigin.End: m_position = Entry.StreamSize + offset; break;
 		}
 		return m_position;
 	}
@@ -148,14 +148,14 @@ internal class BufferedFileStream : EntryStream, IPlotSource
 	{
 		if (GetBaseStream() != null) base.SetLength(value);
 		// StreamSize is stored as uint, so a length above uint.MaxValue is truncated by this cast.
-		__n5feceb66ffc86f38d952786c().StreamSize = (uint)value;
+		Entry.StreamSize = (uint)value;
 	}
 
 	public override void Write(byte[] buffer, int offset, int count)
 	{
 		if (GetBaseStream() == null)
 		{
-			GetStorage().WriteStreamData(__n5feceb66ffc86f38d952786c(), m_position, buffer, offset, count);
+			GetStorage().WriteStreamData(Entry, m_position, buffer, offset, count);
 		}
 		else
 		{
@@ -165,7 +165,7 @@ internal class BufferedFileStream : EntryStream, IPlotSource
 			// straight to storage.
 			if (GetBaseStream().Length > SegmentSize)
 			{
-				GetStorage().WriteStream(__n5feceb66ffc86f38d952786c(), GetBaseStream());
+				GetStorage().WriteStream(Entry, GetBaseStream());
 				SetBaseStream(null);
 			}
 		}

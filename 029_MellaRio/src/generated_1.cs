@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using Spire.CompoundFile.XLS.Native;
 
 internal enum LineStyle4
 {
@@ -361,6 +362,14 @@ internal interface IApplicationContext : MellaRio.Core.IExcelApplication
     // Wraps a part's data stream in the compressor the application saves package parts with (the xlsx part
     // writers make their entries' data through it: ZipArchive.StreamTransform).
     System.IO.Stream CompressionLevel(System.IO.Stream stream);
+
+    // The .xls compound files: a file to create or open at a path in an STGM mode, one read from a stream, a new one
+    // in memory (XlsWorkbook's serializer and loader, WorkbookDataObject).
+    IStreamContainer CreateCompoundFile(string fileName, STGM mode);
+
+    IStreamContainer CreateCompoundFile(System.IO.Stream stream);
+
+    IStreamContainer CreateCompoundFile();
 
     [System.Runtime.CompilerServices.SpecialName]
     double Width();

@@ -1091,22 +1091,22 @@ internal partial class CellFormat3
 
     internal string GetFontName(WordSprm sprm)
     {
-        if (sprm.ReadUInt16() >= styleSheet.GetNames().Count)
+        if (sprm.GetOperandUInt16() >= styleSheet.GetNames().Count)
         {
             return Spire.CompoundFile.Doc.ClipboardData.b("", 6);
         }
-        return styleSheet.GetNames()[(int)sprm.ReadUInt16()];
+        return styleSheet.GetNames()[(int)sprm.GetOperandUInt16()];
     }
 
     internal BorderInfo GetBorderInfo(WordSprm sprm)
     {
-        return new BorderInfo(sprm.ReadBytes(), 0);
+        return new BorderInfo(sprm.GetOperandBytes(), 0);
     }
 
     internal CellFormat2 GetCellFormat(WordSprm sprm)
     {
         CellFormat2 format;
-        byte[] data = sprm.ReadBytes();
+        byte[] data = sprm.GetOperandBytes();
         if (data.Length != 2)
         {
             format = new CellFormat2();
@@ -1114,7 +1114,7 @@ internal partial class CellFormat3
         }
         else
         {
-            format = new CellFormat2(sprm.ReadInt16());
+            format = new CellFormat2(sprm.GetOperandInt16());
         }
         return format;
     }
@@ -1122,7 +1122,7 @@ internal partial class CellFormat3
     internal ByteBlob GetByteBlob(WordSprm sprm)
     {
         ByteBlob blob = new ByteBlob();
-        byte[] data = sprm.ReadBytes();
+        byte[] data = sprm.GetOperandBytes();
         if (data != null)
         {
             blob.SetData(data);
@@ -1132,7 +1132,7 @@ internal partial class CellFormat3
 
     internal Color GetColor(WordSprm sprm)
     {
-        uint value = sprm.ReadUInt32();
+        uint value = sprm.GetOperandUInt32();
         if (value != uint.MaxValue)
         {
             return IndexedColor.FromUint(value);
@@ -1146,19 +1146,19 @@ internal partial class CellFormat3
         if (index >= 0)
         {
             WordSprm sprm = new WordSprm(19023);
-            sprm.WriteUInt16((ushort)index);
+            sprm.SetOperandUInt16((ushort)index);
             Entries.Add(sprm);
             sprm = new WordSprm(19024);
-            sprm.WriteUInt16((ushort)index);
+            sprm.SetOperandUInt16((ushort)index);
             Entries.Add(sprm);
             sprm = new WordSprm(19025);
-            sprm.WriteUInt16((ushort)index);
+            sprm.SetOperandUInt16((ushort)index);
             Entries.Add(sprm);
             return;
         }
         index = (ushort)styleSheet.GetNames().Count;
         WordSprm first = new WordSprm(19023);
-        first.WriteUInt16((ushort)index);
+        first.SetOperandUInt16((ushort)index);
         Entries.Add(first);
         WordSprm second = first.Clone();
         second.SetRawValue(19024);
@@ -1175,13 +1175,13 @@ internal partial class CellFormat3
         if (index >= 0)
         {
             WordSprm sprm = new WordSprm(id);
-            sprm.WriteUInt16((ushort)index);
+            sprm.SetOperandUInt16((ushort)index);
             Entries.Add(sprm);
             return;
         }
         index = (ushort)styleSheet.GetNames().Count;
         WordSprm added = new WordSprm(id);
-        added.WriteUInt16((ushort)index);
+        added.SetOperandUInt16((ushort)index);
         Entries.Add(added);
         styleSheet.AddName(name);
     }
@@ -1203,21 +1203,21 @@ internal partial class CellFormat3
     internal void AddRecord(int id, ushort value)
     {
         WordSprm sprm = new WordSprm(id);
-        sprm.WriteUInt16(value);
+        sprm.SetOperandUInt16(value);
         Entries.Add(sprm);
     }
 
     internal void AddRecord(int id, short value)
     {
         WordSprm sprm = new WordSprm(id);
-        sprm.WriteInt16(value);
+        sprm.SetOperandInt16(value);
         Entries.Add(sprm);
     }
 
     internal void AddRecord(int id, int value)
     {
         WordSprm sprm = new WordSprm(id);
-        sprm.WriteInt32(value);
+        sprm.SetOperandInt32(value);
         Entries.Add(sprm);
     }
 

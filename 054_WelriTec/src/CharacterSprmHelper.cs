@@ -191,12 +191,12 @@ internal class CharacterSprmHelper
 					spr = props.Entries[18992];
 					if (spr != null)
 					{
-						format.CharStyleName = props.SharedStrings.nhs(spr.ReadUInt16()).ei();
+						format.CharStyleName = props.SharedStrings.nhs(spr.GetOperandUInt16()).ei();
 					}
 					spr = props.FindRecord(18992);
 					if (spr != null)
 					{
-						format.NewCharStyleName = props.SharedStrings.nhs(spr.ReadUInt16()).ei();
+						format.NewCharStyleName = props.SharedStrings.nhs(spr.GetOperandUInt16()).ei();
 					}
 				}
 				// When records 2101 and 2140 are both present, record 26646 is added with a fixed
@@ -205,7 +205,7 @@ internal class CharacterSprmHelper
 				if (format.Sprms.vhg(2101) && format.Sprms.vhg(2140))
 				{
 					spr = new WordSprm(26646);
-					spr.WriteInt32(13531259);
+					spr.SetOperandInt32(13531259);
 					format.Sprms.Add(spr);
 				}
 			}
@@ -229,17 +229,17 @@ internal class CharacterSprmHelper
                 WordSprm spr = props.Entries[18992];
                 if ((spr != null) && !skipStyleNames)
                 {
-                    format.CharStyleName = props.SharedStrings.nhs(spr.ReadUInt16()).ei();
+                    format.CharStyleName = props.SharedStrings.nhs(spr.GetOperandUInt16()).ei();
                 }
                 spr = props.FindRecord(18992);
                 if ((spr != null) && !skipStyleNames)
                 {
-                    format.NewCharStyleName = props.SharedStrings.nhs(spr.ReadUInt16()).ei();
+                    format.NewCharStyleName = props.SharedStrings.nhs(spr.GetOperandUInt16()).ei();
                 }
                 if (format.Sprms.vhg(2101) && format.Sprms.vhg(2140))
                 {
                     spr = new WordSprm(26646);
-                    spr.WriteInt32(13531259);
+                    spr.SetOperandInt32(13531259);
                     format.Sprms.Add(spr);
                 }
             }

@@ -40,7 +40,7 @@ internal partial class PropertyCollection : BinaryIoHelper, ICollection
         }
     }
 
-    internal override void Parse(byte[] data, int offset, int count)
+    internal override void WriteRange(byte[] data, int offset, int count)
     {
         if (data == null)
             throw new ArgumentNullException(Spire.CompoundFile.Doc.ClipboardData.b("", 13));
@@ -186,7 +186,7 @@ internal partial class PropertyCollection : BinaryIoHelper, ICollection
         }
     }
 
-    internal override int Save(byte[] data, int offset)
+    internal override int CopyToBuffer(byte[] data, int offset)
     {
         int size = ComputeSize();
         if (size == 0)
@@ -448,13 +448,13 @@ internal partial class PropertyCollection : BinaryIoHelper, ICollection
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal override int ByteLength()
+    internal override int ComputeSize()
     {
         int num = 0;
         int count = sprms.Count;
         for (int i = 0; i < count; i++)
         {
-            num += GetAt(i).ComputeSize();
+            num += GetAt(i).GetSize();
         }
         return num;
     }

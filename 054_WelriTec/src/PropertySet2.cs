@@ -33,12 +33,9 @@ internal class PropertySet2 : BinaryIoHelper
         get { return Buffer.Count; }
     }
 
-    internal override int ComputeSize
+    internal override int ComputeSize()
     {
-        get
-        {
-            return 1 + Buffer.ComputeSize;
-        }
+        return 1 + Buffer.ComputeSize();
     }
 
     internal bool Flag1
@@ -178,7 +175,7 @@ internal class PropertySet2 : BinaryIoHelper
 
     internal PropertySet2(byte[] bytes, int offset)
     {
-        Read(bytes, offset, bytes.Length);
+        WriteRange(bytes, offset, bytes.Length);
     }
 
     internal PropertySet2(ByteContainer container)
@@ -195,14 +192,14 @@ internal class PropertySet2 : BinaryIoHelper
 
     #region Methods
 
-    internal override void Read(byte[] bytes, int offset, int size)
+    internal override void WriteRange(byte[] bytes, int offset, int size)
     {
         dataLength = bytes[offset];
         offset++;
         Buffer.Read(bytes, offset, (int)dataLength);
     }
 
-    internal override int WriteBytes(byte[] bytes, int offset)
+    internal override int CopyToBuffer(byte[] bytes, int offset)
     {
         byte size = 0;
 
@@ -213,7 +210,7 @@ internal class PropertySet2 : BinaryIoHelper
 
         if (buffer != null)
         {
-            size = (byte)buffer.ComputeSize;
+            size = (byte)buffer.ComputeSize();
         }
 
         if (offset < 0)
@@ -227,7 +224,7 @@ internal class PropertySet2 : BinaryIoHelper
 
             if (buffer != null)
             {
-                buffer.WriteBytes(bytes, offset);
+                buffer.CopyToBuffer(bytes, offset);
             }
         }
         else
@@ -252,7 +249,7 @@ internal class PropertySet2 : BinaryIoHelper
 
         if (buffer != null)
         {
-            buffer.WriteTo(sw, wt, (int)size);
+            buffer.Save(sw, wt, (int)size);
         }
 
         return size + 1;
@@ -392,7 +389,7 @@ internal class PropertySet2 : BinaryIoHelper
             return false;
         if (BoolB != other.BoolB)
             return false;
-        if (ComputeSize != other.ComputeSize)
+        if (ComputeSize() != other.ComputeSize())
             return false;
         if (Length != other.Length)
             return false;

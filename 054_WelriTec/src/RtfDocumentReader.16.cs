@@ -178,21 +178,21 @@ internal partial class RtfDocumentReader : System.IDisposable {
         SetColumn((WelriTec.Column)null);
     }
     private void CopySectionState(RtfDocumentReader.PageLayout source, RtfDocumentReader.PageLayout target) {
-        target.SetOption1(source.GetOption1());
-        target.Value1 = source.Value1;
-        target.Value2 = source.Value2;
-        target.Value3 = source.Value3;
-        target.Value4 = source.Value4;
-        target.Value5 = source.Value5;
-        target.Value6 = source.Value6;
-        target.SetOption2(source.GetOption2());
-        target.Value7 = source.Value7;
-        target.Value8 = source.Value8;
-        target.SetOption3(source.GetOption3());
-        target.SetOption4(source.GetOption4());
-        target.Value9 = source.Value9;
-        target.SetOption5(source.GetOption5());
-        target.Value10 = source.Value10;
+        target.SetBottomMargin(source.wku());
+        target.wkj = source.wkj;
+        target.wkg = source.wkg;
+        target.wkh = source.wkh;
+        target.wkf = source.wkf;
+        target.wke = source.wke;
+        target.wki = source.wki;
+        target.SetLeftMargin(source.wks());
+        target.wkm = source.wkm;
+        target.wkl = source.wkl;
+        target.SetRightMargin(source.wkt());
+        target.SetTopMargin(source.wkr());
+        target.wkk = source.wkk;
+        target.SetGutter(source.wkq());
+        target.wkp = source.wkp;
     }
     private void BeginTableRow() {
         hasBorderSettings = true;

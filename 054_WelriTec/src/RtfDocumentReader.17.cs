@@ -144,35 +144,35 @@ internal partial class RtfDocumentReader : IDisposable
         {
             return;
         }
-        target.Setting12 = source.Setting12;
-        target.Setting13 = source.Setting13;
-        target.Setting14 = source.Setting14;
-        target.Setting15 = source.Setting15;
-        target.Setting26 = source.Setting26;
-        target.Setting04 = source.Setting04;
-        target.Setting25 = source.Setting25;
-        target.Setting03 = source.Setting03;
-        target.Setting02 = source.Setting02;
-        target.Setting10 = source.Setting10;
-        target.Setting11 = source.Setting11;
-        target.Setting16 = source.Setting16;
-        target.Setting17 = source.Setting17;
-        target.Setting05 = source.Setting05;
-        target.Setting08 = source.Setting08;
-        target.Setting09 = source.Setting09;
-        target.Setting21 = source.Setting21;
-        target.Setting18 = source.Setting18;
-        target.Setting01 = source.Setting01;
-        target.Setting23 = source.Setting23;
-        target.Setting07 = source.Setting07;
-        target.Setting20 = source.Setting20;
-        target.Setting19 = source.Setting19;
-        target.Setting22 = source.Setting22;
-        target.Setting24 = source.Setting24;
-        target.Setting06 = source.Setting06;
-        target.Setting27 = source.Setting27;
-        target.Setting28 = source.Setting28;
-        target.Setting29 = source.Setting29;
+        target.wiv = source.wiv;
+        target.wiw = source.wiw;
+        target.wix = source.wix;
+        target.wiy = source.wiy;
+        target.wjj = source.wjj;
+        target.win = source.win;
+        target.wji = source.wji;
+        target.wim = source.wim;
+        target.wil = source.wil;
+        target.wit = source.wit;
+        target.wiu = source.wiu;
+        target.wiz = source.wiz;
+        target.wja = source.wja;
+        target.wio = source.wio;
+        target.wir = source.wir;
+        target.wis = source.wis;
+        target.wje = source.wje;
+        target.wjb = source.wjb;
+        target.wik = source.wik;
+        target.wjg = source.wjg;
+        target.wiq = source.wiq;
+        target.wjd = source.wjd;
+        target.wjc = source.wjc;
+        target.wjf = source.wjf;
+        target.wjh = source.wjh;
+        target.wip = source.wip;
+        target.wjk = source.wjk;
+        target.wjl = source.wjl;
+        target.wjm = source.wjm;
     }
 
     private void FormatParagraph(ParagraphFormat format)

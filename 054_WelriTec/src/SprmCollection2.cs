@@ -359,8 +359,8 @@ internal class SprmCollection2 : BinaryHelper
                 }
             case SprmCompareType.ByteArray:
                 {
-                    for (; i < val1.ReadBytes().Length; i++)
-                        if (val1.ReadBytes()[i] != val2.ReadBytes()[i])
+                    for (; i < val1.GetOperandBytes().Length; i++)
+                        if (val1.GetOperandBytes()[i] != val2.GetOperandBytes()[i])
                             return false;
 
                     return true;
@@ -373,26 +373,26 @@ internal class SprmCollection2 : BinaryHelper
                 }
             case SprmCompareType.IntValue:
                 {
-                    if (val1.ReadInt32() == val2.ReadInt32())
+                    if (val1.GetOperandInt32() == val2.GetOperandInt32())
                         return true;
 
                     return false;
                 }
             case SprmCompareType.ShortValue:
                 {
-                    if (val1.ReadInt16() == val2.ReadInt16())
+                    if (val1.GetOperandInt16() == val2.GetOperandInt16())
                         return true;
                     return false;
                 }
             case SprmCompareType.UIntValue:
                 {
-                    if (val1.ReadUInt32() == val2.ReadUInt32())
+                    if (val1.GetOperandUInt32() == val2.GetOperandUInt32())
                         return true;
                     return false;
                 }
             case SprmCompareType.UShortValue:
                 {
-                    if (val1.ReadUInt16() == val2.ReadUInt16())
+                    if (val1.GetOperandUInt16() == val2.GetOperandUInt16())
                         return true;
                     return false;
                 }

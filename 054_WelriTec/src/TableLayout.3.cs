@@ -529,13 +529,13 @@ internal class TableLayout
 		if (wordSprm != null)
 		{
 			tableFormat = new CellFormat2();
-			if (wordSprm.ReadBytes().Length == 2)
+			if (wordSprm.GetOperandBytes().Length == 2)
 			{
-				tableFormat.hpx(wordSprm.ReadInt16());
+				tableFormat.hpx(wordSprm.GetOperandInt16());
 			}
-			else if (wordSprm.ReadBytes().Length == 10)
+			else if (wordSprm.GetOperandBytes().Length == 10)
 			{
-				tableFormat.hpx(wordSprm.ReadBytes(), 0);
+				tableFormat.hpx(wordSprm.GetOperandBytes(), 0);
 			}
 		}
 		cellFormats = new CellFormat2[columnCount];
@@ -584,7 +584,7 @@ internal class TableLayout
 				{
 					continue;
 				}
-				byte[] bytes = wordSprm.ReadBytes();
+				byte[] bytes = wordSprm.GetOperandBytes();
 				if (bytes == null || bytes.Length < 2)
 				{
 					continue;
@@ -936,27 +936,27 @@ internal class TableLayout
 				{
 				case WelriTec.Core.Biff_Records.WordSprmOptionType.sprmTFrameLeft:
 					SetFrameLocked(true);
-					SetHorizontalOffset(wordSprm.ReadInt16());
+					SetHorizontalOffset(wordSprm.GetOperandInt16());
 					break;
 				case WelriTec.Core.Biff_Records.WordSprmOptionType.sprmTFrameTop:
 					SetFrameLocked(true);
-					SetVerticalOffset(wordSprm.ReadInt16());
+					SetVerticalOffset(wordSprm.GetOperandInt16());
 					break;
 				case WelriTec.Core.Biff_Records.WordSprmOptionType.sprmTFromTextLeft:
 					SetFrameLocked(true);
-					SetVerticalSpacing(wordSprm.ReadInt16());
+					SetVerticalSpacing(wordSprm.GetOperandInt16());
 					break;
 				case WelriTec.Core.Biff_Records.WordSprmOptionType.sprmTFromTextTop:
 					SetFrameLocked(true);
-					SetTextWrapGap(wordSprm.ReadInt16());
+					SetTextWrapGap(wordSprm.GetOperandInt16());
 					break;
 				case WelriTec.Core.Biff_Records.WordSprmOptionType.sprmTFromTextRight:
 					SetFrameLocked(true);
-					SetHorizontalSpacing(wordSprm.ReadInt16());
+					SetHorizontalSpacing(wordSprm.GetOperandInt16());
 					break;
 				case WelriTec.Core.Biff_Records.WordSprmOptionType.sprmTFromTextBottom:
 					SetFrameLocked(true);
-					SetFrameBorderGap(wordSprm.ReadInt16());
+					SetFrameBorderGap(wordSprm.GetOperandInt16());
 					break;
 				case WelriTec.Core.Biff_Records.WordSprmOptionType.sprmTFNoAllowOverlap:
 					SetFrameLocked(true);

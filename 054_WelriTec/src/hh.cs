@@ -317,7 +317,7 @@ internal partial class FormattingSprmHandler : ISprmHandler
         return rowFormat;
     }
 
-    bool ISprmHandler.__n5feceb66ffc86f38d952786c(SprmCode code, SprmType type, int operandLength, BinaryReader reader)
+    bool ISprmHandler.Handle(SprmCode code, SprmType type, int operandLength, BinaryReader reader)
     {
         switch (type)
         {

@@ -5,7 +5,9 @@ using System.Drawing;
 internal class ChartContext2 {
 
     #region Члены
+#if LANVODEX_062_CHART_SPACE // the chart-space node sprᰧ (062 ChartModel.cs = 015 ContainerElement) is in no built folder; set only by the constructor below (S19 LX7c)
     private readonly sprᰧ model;
+#endif
     private readonly sprᬽ styleResolver;
     private readonly ReaderContext readerContext;
     private readonly SizeF plotSize;
@@ -14,14 +16,16 @@ internal class ChartContext2 {
     #endregion
 
     #region Конструктор
-    internal ChartContext2(sprᰧ model, sprᴩ source) {
+#if LANVODEX_062_CHART_SPACE // nothing built constructs ChartContext2 (its creators 062 ChartModel.cs, 015 ContainerElement.cs are not built); it needs the chart-space node sprᰧ (in no built folder), the chart style resolver sprᬽ (held by no folder) and a page size RenderContext3 does not hold (S19 LX7c)
+    internal ChartContext2(sprᰧ model, RenderContext3 source) {
         this.model = model;
         styleResolver = new sprᬽ(this);
-        readerContext = source.Document;
+        readerContext = source.Resources;
         plotSize = new SizeF((float)Units.PointsToEmus(source.Size.Width), (float)Units.PointsToEmus(source.Size.Height));
 
         states.Push(new DocumentNode());
     }
+#endif
     #endregion
     #region Свойства
 
@@ -40,10 +44,12 @@ internal class ChartContext2 {
     }
     [System.Runtime.CompilerServices.SpecialName]
     internal SizeF PlotSize() { return plotSize; }
+#if LANVODEX_062_CHART_SPACE // Model()/SeriesCount(): called by no built file; the chart-space node sprᰧ is in no built folder (S19 LX7c)
     [System.Runtime.CompilerServices.SpecialName]
     internal sprᰧ Model() { return model; }
     [System.Runtime.CompilerServices.SpecialName]
     internal int SeriesCount() { return model.ᜅ(); }
+#endif
     [System.Runtime.CompilerServices.SpecialName]
     internal float GapWidth() { return (PlotSize().Width / 5) + (2 * StyleResolver().fcg); }
     #endregion

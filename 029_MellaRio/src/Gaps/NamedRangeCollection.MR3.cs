@@ -8,4 +8,7 @@ internal partial class NamedRangeCollection
     internal int[] orz(int sheetIndex, string name, bool setFlags, bool create) => ResolveExternal(sheetIndex, name, setFlags, create);
 
     internal int EnsureNameAt(int sheetIndex, string name) => IndexOf(sheetIndex, name);
+
+    // The name of a sheet (as ouo(name, sheetIndex)) under the name the callers that reach this list as Workbook2.fef() give it.
+    internal CellRecord zui(string name, int sheetIndex) => FindByName(name, sheetIndex);
 }

@@ -68,9 +68,9 @@ internal partial class PropertyCollection
 
 	internal WordSprm vhe(int index) { return this.GetAt(index); }
 
-	internal void RawClone(byte[] data, int offset, int count) { this.Parse(data, offset, count); }
+	internal void RawClone(byte[] data, int offset, int count) { this.WriteRange(data, offset, count); }
 
-	internal void Read(byte[] data, int offset, int count) { this.Parse(data, offset, count); }
+	internal void Read(byte[] data, int offset, int count) { this.WriteRange(data, offset, count); }
 
 	internal System.Collections.Generic.List<WordSprm> __n5feceb66ffc86f38d952786c() { return this.ToList(); }
 
@@ -80,9 +80,9 @@ internal partial class PropertyCollection
 
 	internal bool Contains(int id) { return this.ContainsKey(id); }
 
-	internal int ToBytesLength() { return this.ByteLength(); }
+	internal int ToBytesLength() { return this.ComputeSize(); }
 
-	internal int RawCopyTo(byte[] data, int offset) { return this.Save(data, offset); }
+	internal int RawCopyTo(byte[] data, int offset) { return this.CopyToBuffer(data, offset); }
 
 	internal int ToStream(System.IO.BinaryWriter writer, System.IO.Stream stream, int length) { return this.Save(writer, stream, length); }
 }

@@ -174,6 +174,22 @@ internal partial class RtfDocumentReader
 		public string wjx = string.Empty;
 		public System.DateTime wjy = System.DateTime.MinValue;
 
+		// The rest of the block the format copy (RtfDocumentReader.17 CopyFormat) carries (wik..wjm); no built piece sets
+		// or reads these. Types and start values by their slots in the reader's readable rendering (ListFormatter.25
+		// FormatState, whose slots match the known fields above): three flags, kerning, alignment, style, left/right
+		// indent, space before/after, scaling.
+		public bool wik;
+		public bool wil;
+		public bool wim;
+		public float wjb = -1f;
+		public WelriTec.Documents.HorizontalAlignment wjc;
+		public StyleIdentifier wjd;
+		public float wje;
+		public float wjf;
+		public float wjg;
+		public float wjh;
+		public float wji = -1f;
+
 		internal BreakFormatSource()
 		{
 			wja = 12f;
@@ -249,6 +265,39 @@ internal partial class RtfDocumentReader
 		public SizeF wkl;
 		internal PageOrientation wkm;
 		public bool wkp;
+
+		// Three section flags the section copy (RtfDocumentReader.16 CopySectionState) carries; no built piece sets or
+		// reads them (bools in every rendering of that copy; their meaning is not plain).
+		public bool wkg;
+		public bool wkh;
+		public bool wki;
+
+		// The margin and gutter setters of the section copy (its order bottom, left, right, top, gutter is that of
+		// ApplyPageLayout in RtfDocumentReader.18).
+		public void SetBottomMargin(float? value)
+		{
+			bottomMargin = value;
+		}
+
+		public void SetLeftMargin(float? value)
+		{
+			leftMargin = value;
+		}
+
+		public void SetRightMargin(float? value)
+		{
+			rightMargin = value;
+		}
+
+		public void SetTopMargin(float? value)
+		{
+			topMargin = value;
+		}
+
+		public void SetGutter(float? value)
+		{
+			gutter = value;
+		}
 
 		public float? wkq()
 		{

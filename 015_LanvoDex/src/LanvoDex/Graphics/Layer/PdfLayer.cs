@@ -77,6 +77,7 @@ namespace LanvoDex.Graphics.Layer
         #endregion
 
         #region Interfaces' Methods
+#if LANVODEX_015_UNNAMED_COPIES // CreateGraphics: called by no file; its layer canvas 015 PdfContentLayer (on PdfFileWriter, PdfMatrix, LayerVisibilityGroup) and ResourceRegistry.ResolveName are not built: more than small mends (S19 LX10)
         /// <summary>
         /// Creates a graphics whose contents are tagged with the layer.
         /// </summary>
@@ -91,6 +92,8 @@ namespace LanvoDex.Graphics.Layer
             g.StreamWriter.BeginMarkupSequence(layerName);
             return layerCanvas.Canvas;
         }
+#endif
+
         #endregion
 
         #region Event Handlers

@@ -126,7 +126,9 @@ namespace MellaRio.Core.Spreadsheet
                 int index;
                 int count;
                 bool propertiesWritten;
+#if MELLARIO_NATIVE_STORAGE
                 OleCompoundFile compoundFile;
+#endif
                 XlsWorksheet worksheet;
                 StorageStream workbookStream;
                 if (storage == null)
@@ -154,6 +156,7 @@ namespace MellaRio.Core.Spreadsheet
                     this.WritePivotCacheStreams(storage, book, encryptor);
                     this.WriteStorageEntries(storage, book);
                     propertiesWritten = false;
+#if MELLARIO_NATIVE_STORAGE
                     compoundFile = storage as OleCompoundFile;
                     if (compoundFile != null)
                     {
@@ -169,6 +172,7 @@ namespace MellaRio.Core.Spreadsheet
                             stream.Close();
                         }
                     }
+#endif
                     if (!propertiesWritten)
                     {
                         this.WriteDocumentProperties(book, storage);
@@ -176,7 +180,7 @@ namespace MellaRio.Core.Spreadsheet
                 }
                 finally
                 {
-                    storage.Flush();
+                    storage.Commit();
                     if (disposeStorage)
                     {
                         storage.Dispose();
@@ -184,6 +188,7 @@ namespace MellaRio.Core.Spreadsheet
                 }
             }
 
+#if MELLARIO_NATIVE_STORAGE
             private void WriteSummaryInformation(XlsWorkbook book, OleCompoundFile compoundFile)
             {
                 IStorageRoot nativeStorage;
@@ -204,6 +209,7 @@ namespace MellaRio.Core.Spreadsheet
                     }
                 }
             }
+#endif
 
             private void WriteDocumentProperties(XlsWorkbook book, IStringList storage)
             {
@@ -223,17 +229,17 @@ namespace MellaRio.Core.Spreadsheet
                 documentSummaryTable.Records.Add(customSection);
                 book.fUserInfo.Serialize(summarySection, documentSummarySection);
                 book.fDocumentSummary.WriteProperties(customSection);
-                if (storage.ContainsEntry(""))
+                if (storage.ContainsStream(""))
                 {
-                    storage.DeleteEntry("");
+                    storage.Delete("");
                 }
                 stream = storage.CreateStream("");
                 stream.Position = 0L;
                 summaryTable.Save(stream);
                 stream.Close();
-                if (storage.ContainsEntry(""))
+                if (storage.ContainsStream(""))
                 {
-                    storage.DeleteEntry("");
+                    storage.Delete("");
                 }
                 stream = storage.CreateStream("");
                 stream.Position = 0L;
@@ -282,7 +288,7 @@ namespace MellaRio.Core.Spreadsheet
                 }
                 if (book.pageSetupRecord != null)
                 {
-                    entries = book.pageSetupRecord.Clone();
+                    entries = book.pageSetupRecord.RootStorage;
                     this.CopyNamedStreams(storage, entries);
                     this.CopyStorages(storage, entries);
                 }
@@ -300,15 +306,15 @@ namespace MellaRio.Core.Spreadsheet
                 {
                     throw new ArgumentNullException("");
                 }
-                names = source.StorageNames();
+                names = source.StorageNames;
                 for (int i = 0; i < names.Length; i++)
                 {
                     if (names[i] != "")
                     {
-                        entry = source.OpenEntry(names[i]);
+                        entry = source.OpenStorage(names[i]);
                         try
                         {
-                            target.AddEntry(entry);
+                            target.CopyTo(entry);
                         }
                         finally
                         {

@@ -492,10 +492,10 @@ namespace MellaRio.Core.Spreadsheet
                 RecordArrayList records = new RecordArrayList();
                 SerializeSheet(records, saveType, encryptor, book, null, false);
                 records.UpdateBiffRecordsOffsets();
-                IStreamContainer document = book.AppImplementation.tex(fullName, STGM.STGM_READWRITE | STGM.STGM_SHARE_EXCLUSIVE | STGM.STGM_CREATE);
+                IStreamContainer document = book.AppImplementation.CreateCompoundFile(fullName, STGM.STGM_READWRITE | STGM.STGM_SHARE_EXCLUSIVE | STGM.STGM_CREATE);
                 try
                 {
-                    WriteWorkbookBody(document.__n5feceb66ffc86f38d952786c(), false, records, encryptor, book);
+                    WriteWorkbookBody(document.RootStorage, false, records, encryptor, book);
                     document.Commit();
                 }
                 finally
@@ -522,11 +522,11 @@ namespace MellaRio.Core.Spreadsheet
                 RecordArrayList records = new RecordArrayList();
                 SerializeSheet(records, saveType, encryptor, book, null, false);
                 records.UpdateBiffRecordsOffsets();
-                IStreamContainer document = book.AppImplementation.__n4b227777d4dd1fc61c6f884f();
+                IStreamContainer document = book.AppImplementation.CreateCompoundFile();
                 try
                 {
-                    WriteWorkbookBody(document.__n5feceb66ffc86f38d952786c(), false, records, encryptor, book);
-                    document.__n5feceb66ffc86f38d952786c(stream);
+                    WriteWorkbookBody(document.RootStorage, false, records, encryptor, book);
+                    document.Save(stream);
                 }
                 finally
                 {

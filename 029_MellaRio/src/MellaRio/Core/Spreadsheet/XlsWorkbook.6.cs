@@ -204,8 +204,8 @@ namespace MellaRio.Core.Spreadsheet
 
             if (version == ExcelVersion.Version97to2003)
             {
-                this.pageSetupRecord = this.AppImplementation.tey(inputStream);
-                IStringList storage = this.pageSetupRecord.__n5feceb66ffc86f38d952786c();
+                this.pageSetupRecord = this.AppImplementation.CreateCompoundFile(inputStream);
+                IStringList storage = this.pageSetupRecord.RootStorage;
                 this.ParseStorage(storage, parseOptions, password);
                 return;
             }

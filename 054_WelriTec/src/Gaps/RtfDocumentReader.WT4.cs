@@ -1,0 +1,89 @@
+// Written from its callers: members the RTF reader's pieces name under other names than the built ones (joins), and small helpers ported from the reader's 055 rendering.
+using System;
+using System.Collections.Generic;
+using System.Text;
+using WelriTec;
+
+internal partial class RtfDocumentReader
+{
+	// The destination being read (.4 ProcessToken/CanContinue/PushParagraphState; 055 .4 GetTableType).
+	private ShapeKind ReadNextToken() { return wgv(); }
+
+	// The next token, read ahead and left pending in the lexer (.17 DecodeHex: the second byte of a \'hh pair).
+	private string PeekNextToken() { return tokenizer.ReadPendingText(); }
+
+	/// <summary>
+	/// The attributes of the group being read: the dictionary PushParagraphState (.4) pushes for each group; an empty
+	/// one outside any group (as 055 RtfDocumentReader.GetCurrentProperties). The pieces name it GetPropertyTable,
+	/// whb, GetListProperties and GetGroupValues.
+	/// </summary>
+	private Dictionary<string, object> GetPropertyTable()
+	{
+		if (attributeStack.Count > 0)
+		{
+			return attributeStack.Peek();
+		}
+		return new Dictionary<string, object>();
+	}
+
+	private Dictionary<string, object> whb() { return GetPropertyTable(); }
+	private Dictionary<string, object> GetListProperties() { return GetPropertyTable(); }
+	private Dictionary<string, object> GetGroupValues() { return GetPropertyTable(); }
+
+	private void SetCurrentTable(Table table) { currentTable = table; }
+
+	private WelriTec.Section GetSection() { return GetCurrentSection(); }
+
+	// The column of the section being read (a section break clears it; 054 .23 keeps it as column).
+	private WelriTec.Column column;
+	private void SetColumn(WelriTec.Column value) { column = value; }
+
+	// The tab stop being read (\tx ...): a paragraph start sets a new one (054 .23 SetParagraphStyle).
+	private DefaultParagraphFormat tabStop;
+	private void SetDefaultParagraphFormat(DefaultParagraphFormat value) { tabStop = value; }
+
+	/// <summary>A field code without its field name (.7 wia; 055 RtfDocumentReader.RemoveText).</summary>
+	private string wia(string text, string value)
+	{
+		return text.Replace(value, string.Empty).Trim();
+	}
+
+	/// <summary>
+	/// A path from a field code: its backslash-separated parts trimmed of spaces, empty parts dropped, joined by the
+	/// separator (.7 whz, .9 UnescapePath; 055 RtfDocumentReader.FormatPlain).
+	/// </summary>
+	private string UnescapePath(string text)
+	{
+		text = text.Trim();
+		if (string.IsNullOrEmpty(text))
+		{
+			return string.Empty;
+		}
+		StringBuilder builder = new StringBuilder();
+		string[] parts = text.Split(new char[] { '\\' }, StringSplitOptions.RemoveEmptyEntries);
+		int count = parts.Length;
+		for (int index = 0; index < count; index++)
+		{
+			builder.Append(parts[index].Trim(new char[] { ' ' }));
+			if (count > 1 && index < count - 1)
+			{
+				builder.Append(BookmarkStart.b("", 0));
+			}
+		}
+		return builder.ToString();
+	}
+
+	private string whz(string text) { return UnescapePath(text); }
+
+	/// <summary>The switches of a field code: the code from its first switch on (055 RtfDocumentReader.GetFormattingString).</summary>
+	private string GetFormattingString(string code)
+	{
+		string result = string.Empty;
+		int index = code.IndexOf(BookmarkStart.b("", 9));
+		if (index > -1)
+		{
+			result = code.Substring(index);
+		}
+		return result;
+	}
+}
