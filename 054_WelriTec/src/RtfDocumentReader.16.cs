@@ -158,7 +158,7 @@ internal partial class RtfDocumentReader : System.IDisposable {
         }
         if (currentName != WelriTec.BookmarkStart.GetText("", 1)) {
             SetColumn((WelriTec.Column)null);
-            GetSection().Columns.InnerList.Clear();
+            GetSection().Columns.Clear();
             GetSection().BreakCode = WelriTec.Documents.SectionBreakType.NewPage;
             return;
         }

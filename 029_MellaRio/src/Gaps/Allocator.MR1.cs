@@ -25,4 +25,11 @@ internal partial class Allocator
     {
         get { return owner; }
     }
+
+    // The column format list (its one EntryList3, FormatTable()) under the name the column-style table, the sheet
+    // readers and the worksheet writer give it (aeed().HeadEntry, ReadEntry).
+    internal EntryList3 aeed()
+    {
+        return FormatTable();
+    }
 }

@@ -172,6 +172,15 @@ namespace WelriTec
 		}
 
 		/// <summary>
+		/// The number format of the page numbers (the section format's page number style).
+		/// </summary>
+		public PageNumberStyle PageNumberStyle
+		{
+			get { return OwnerSection.SectPr.PageNumberStyle; }
+			set { OwnerSection.SectPr.PageNumberStyle = value; }
+		}
+
+		/// <summary>
 		/// The gutter margin stands at the top of the page (the docx settings' gutterAtTop, copied to every section).
 		/// </summary>
 		public bool GutterAtTop

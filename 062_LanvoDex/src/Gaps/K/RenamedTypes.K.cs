@@ -1,5 +1,4 @@
 // Type aliases of session 19 LX7: a scrambled name in the built files joined to the class it stands for.
-// sprṇ = SeriesValuesReference dropped (S19 LX7b): its one user, 062 ChartDataSource, is out with the 062 chart data model (LanvoDex.D.props).
 // FontCache2: 015's name (SessionAdapter: new FontCache2(actionContext.Data) as its ResourceCacheBase) of the run-font cache by run
 // properties over the document loader, built as 062 CachedFontResolver (ResourceCacheBase.GetMetrics); 015 FontCache2.cs is the same
 // cache again (not built); 062 ChartContext2.Workbook() holds the same cache (its name sprḈ there mended).
