@@ -183,6 +183,7 @@ internal partial class ShapeRegion : DrawableElement
   return boxList;
  }
 
+#if LANVODEX_015_SHAPEREGION_GROUP // Intersect: the group's split of a region by an overlapping child, called only by 015 GroupNode.SubtractRegion; GroupNode.cs is not built, so nothing built reaches it (S19 LX11)
  internal static SegmentList Intersect(ShapeRegion A_0, ShapeRegion A_1)
  {
   SegmentList segmentList = null;
@@ -226,6 +227,7 @@ internal partial class ShapeRegion : DrawableElement
   ShapeRegion.RemoveEmpty(segmentList);
   return segmentList;
  }
+#endif
 
  private static void RemoveEmpty(SegmentList A_0)
  {
@@ -485,6 +487,7 @@ internal partial class ShapeRegion : DrawableElement
   return empty;
  }
 
+#if LANVODEX_015_SHAPEREGION_GROUP // the overlap subtraction of Intersect (see there); it calls SubtractSingleCrossing, held nowhere (S19 LX11)
  private static SegmentList SubtractOverlap(ShapeRegion A_0, ShapeRegion A_1)
  {
   SegmentList result;
@@ -546,6 +549,7 @@ internal partial class ShapeRegion : DrawableElement
   }
   return result;
  }
+#endif
 
  private static SegmentList SubtractDoubleCrossing(ShapeRegion A_0, BoxList A_1, PointF[] A_2)
  {

@@ -129,7 +129,7 @@ internal class BiffStreamWriter : IDisposable
 		while (i < length)
 		{
 			IRecordStorage iStroge = recordlist[i];
-			pos += iStroge.FillStream(m_iterator, m_pProvider, pEncryptor, pos);
+			pos += ((IRecordStreamWriter)iStroge).FillStream(m_iterator, m_pProvider, pEncryptor, pos);
 			if (iStroge is RawDataRecord && iStroge.NeedDataArray == false)
 			{
 				RawDataRecord record = iStroge as RawDataRecord;

@@ -16,28 +16,28 @@ internal partial class DocxPackageWriter : IDisposable
         if (paddings.Top >= 0f && paddings.HasKey(2))
         {
             this.writer.aezt(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)]);
-            this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], this.koe(paddings.Top * 20f));
+            this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], this.RoundToIntegerText(paddings.Top * 20f));
             this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], BookmarkStart.b("", key));
             this.writer.aezq();
         }
         if (paddings.Left >= 0f && paddings.HasKey(1))
         {
             this.writer.aezt(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)]);
-            this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], this.koe(paddings.Left * 20f));
+            this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], this.RoundToIntegerText(paddings.Left * 20f));
             this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], BookmarkStart.b("", key));
             this.writer.aezq();
         }
         if (paddings.Bottom >= 0f && paddings.HasKey(3))
         {
             this.writer.aezt(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)]);
-            this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], this.koe(paddings.Bottom * 20f));
+            this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], this.RoundToIntegerText(paddings.Bottom * 20f));
             this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], BookmarkStart.b("", key));
             this.writer.aezq();
         }
         if (paddings.Right >= 0f && paddings.HasKey(4))
         {
             this.writer.aezt(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)]);
-            this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], this.koe(paddings.Right * 20f));
+            this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], this.RoundToIntegerText(paddings.Right * 20f));
             this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], BookmarkStart.b("", key));
             this.writer.aezq();
         }
@@ -125,7 +125,7 @@ internal partial class DocxPackageWriter : IDisposable
             return;
         }
         this.writer.aezt(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)]);
-        this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], this.koe(rowFormat.CellSpacingEx * 20f));
+        this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], this.RoundToIntegerText(rowFormat.CellSpacingEx * 20f));
         this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], BookmarkStart.b("", key));
         this.writer.aezq();
     }
@@ -146,11 +146,11 @@ internal partial class DocxPackageWriter : IDisposable
                 this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], BookmarkStart.b("", key));
                 break;
             case WidthType2.Percentage:
-                this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], this.koe(width.vqb() * 50f));
+                this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], this.RoundToIntegerText(width.vqb() * 50f));
                 this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], BookmarkStart.b("", key));
                 break;
             case WidthType2.Point:
-                this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], this.koe(width.vqb()));
+                this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], this.RoundToIntegerText(width.vqb()));
                 this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], BookmarkStart.b("", key));
                 break;
         }
@@ -192,27 +192,27 @@ internal partial class DocxPackageWriter : IDisposable
         this.writer.aezt(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)]);
         if (positioning.jdq(61))
         {
-            value = this.koe(positioning.HorizPositionEx * 20f);
+            value = this.RoundToIntegerText(positioning.HorizPositionEx * 20f);
             this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], value);
         }
         if (positioning.jdq(62))
         {
-            value = this.koe(positioning.VertPositionEx * 20f);
+            value = this.RoundToIntegerText(positioning.VertPositionEx * 20f);
             this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], value);
         }
         if (positioning.DistanceFromTop != 0f)
         {
-            value = this.koe(positioning.DistanceFromTop * 20f);
+            value = this.RoundToIntegerText(positioning.DistanceFromTop * 20f);
             this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], value);
         }
         if (positioning.DistanceFromBottom != 0f)
         {
-            value = this.koe(positioning.DistanceFromBottom * 20f);
+            value = this.RoundToIntegerText(positioning.DistanceFromBottom * 20f);
             this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], value);
         }
-        value = this.koe(positioning.DistanceFromLeft * 20f);
+        value = this.RoundToIntegerText(positioning.DistanceFromLeft * 20f);
         this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], value);
-        value = this.koe(positioning.DistanceFromRight * 20f);
+        value = this.RoundToIntegerText(positioning.DistanceFromRight * 20f);
         this.writer.aezp(BookmarkStart.b("", key), this.tagNames[BookmarkStart.b("", key)], value);
         this.WriteVerticalRelation(positioning.VertRelationTo);
         if (positioning.HorizRelationTo != default(HorizontalRelation))

@@ -161,19 +161,19 @@ internal partial class DocxPackageWriter : IDisposable
         if (format.HasKey(150))
         {
             writer.aezt(BookmarkStart.b("", 13), tagNames[BookmarkStart.b("", 13)]);
-            writer.aezq(BookmarkStart.b("", 13), BookmarkStart.b("", 13), tagNames[BookmarkStart.b("", 13)], koe(format.CharacterSpacing * 20f));
+            writer.aezq(BookmarkStart.b("", 13), BookmarkStart.b("", 13), tagNames[BookmarkStart.b("", 13)], RoundToIntegerText(format.CharacterSpacing * 20f));
             writer.aezq();
         }
         if (format.HasKey(200))
         {
             writer.aezt(BookmarkStart.b("", 13), tagNames[BookmarkStart.b("", 13)]);
-            writer.aezq(BookmarkStart.b("", 13), BookmarkStart.b("", 13), tagNames[BookmarkStart.b("", 13)], koe(format.Position * 2f));
+            writer.aezq(BookmarkStart.b("", 13), BookmarkStart.b("", 13), tagNames[BookmarkStart.b("", 13)], RoundToIntegerText(format.Position * 2f));
             writer.aezq();
         }
         if (format.HasKey(290) && format.TextScale != 100)
         {
             writer.aezt(BookmarkStart.b("", 13), tagNames[BookmarkStart.b("", 13)]);
-            writer.aezq(BookmarkStart.b("", 13), BookmarkStart.b("", 13), tagNames[BookmarkStart.b("", 13)], koe((float)format.TextScale));
+            writer.aezq(BookmarkStart.b("", 13), BookmarkStart.b("", 13), tagNames[BookmarkStart.b("", 13)], RoundToIntegerText((float)format.TextScale));
             writer.aezq();
         }
         bool written = false;
@@ -205,25 +205,25 @@ internal partial class DocxPackageWriter : IDisposable
         if (format.HasKey(220))
         {
             writer.aezt(BookmarkStart.b("", 13), tagNames[BookmarkStart.b("", 13)]);
-            writer.aezq(BookmarkStart.b("", 13), BookmarkStart.b("", 13), tagNames[BookmarkStart.b("", 13)], koe(format.Kerning * 2f));
+            writer.aezq(BookmarkStart.b("", 13), BookmarkStart.b("", 13), tagNames[BookmarkStart.b("", 13)], RoundToIntegerText(format.Kerning * 2f));
             writer.aezq();
         }
         if (format.HasKey(190))
         {
             writer.aezt(BookmarkStart.b("", 13), tagNames[BookmarkStart.b("", 13)]);
-            writer.aezq(BookmarkStart.b("", 13), BookmarkStart.b("", 13), tagNames[BookmarkStart.b("", 13)], koe(format.FontSize * 2f));
+            writer.aezq(BookmarkStart.b("", 13), BookmarkStart.b("", 13), tagNames[BookmarkStart.b("", 13)], RoundToIntegerText(format.FontSize * 2f));
             writer.aezq();
         }
         if (format.HasKey(350))
         {
             writer.aezt(BookmarkStart.b("", 13), tagNames[BookmarkStart.b("", 13)]);
-            writer.aezq(BookmarkStart.b("", 13), BookmarkStart.b("", 13), tagNames[BookmarkStart.b("", 13)], koe(format.FontSizeBidi * 2f));
+            writer.aezq(BookmarkStart.b("", 13), BookmarkStart.b("", 13), tagNames[BookmarkStart.b("", 13)], RoundToIntegerText(format.FontSizeBidi * 2f));
             writer.aezq();
         }
         if (format.HasKey(20) && format.HighlightColor != Color.Empty)
         {
             writer.aezt(BookmarkStart.b("", 13), tagNames[BookmarkStart.b("", 13)]);
-            writer.aezq(BookmarkStart.b("", 13), BookmarkStart.b("", 13), tagNames[BookmarkStart.b("", 13)], koe(format.HighlightColor));
+            writer.aezq(BookmarkStart.b("", 13), BookmarkStart.b("", 13), tagNames[BookmarkStart.b("", 13)], ColorToHex(format.HighlightColor));
             writer.aezq();
         }
         if (format.HasKey(140))

@@ -172,20 +172,20 @@ internal partial class RtfDocumentReader : System.IDisposable
                     case 11:
                     case 12:
                         {
-                            double indent = ParseTwipsToPoints(parameter);
+                            float indent = ParseTwipsToPoints(parameter);
                             wgq().ParagraphFormat.LeftIndent = indent;
                             wgq().TextPosition = indent;
                             return;
                         }
                     case 13:
                         {
-                            double firstLine = ParseTwipsToPoints(parameter);
+                            float firstLine = ParseTwipsToPoints(parameter);
                             wgq().ParagraphFormat.FirstLineIndent = firstLine;
                             return;
                         }
                     case 14:
                         {
-                            double hanging = ParseTwipsToPoints(parameter);
+                            float hanging = ParseTwipsToPoints(parameter);
                             wgq().ParagraphFormat.FirstLineIndent = -hanging;
                             return;
                         }
@@ -225,7 +225,7 @@ internal partial class RtfDocumentReader : System.IDisposable
                         return;
                     case 18:
                         {
-                            double tabSpace = ParseTwipsToPoints(parameter);
+                            float tabSpace = ParseTwipsToPoints(parameter);
                             if (suppressNumber)
                             {
                                 wgq().TabSpaceAfter = tabSpace;

@@ -357,7 +357,7 @@ internal partial class RtfDocumentReader : IDisposable
 				currentShape.SetAttribute(508, ((!(value == "t")) ? true : false));
 				break;
 			case 77:
-				currentShape.ZOrder = long.Parse(value);
+				currentShape.ZOrder = (int)long.Parse(value);
 				break;
 			case 78:
 				currentShape.AllowInCell = ((value != "t") ? true : false);

@@ -21,28 +21,28 @@ internal partial class RtfDocumentReader
 		WelriTec.Fields.DocPicture docPicture;
 		switch (shape.Fill.FillType)
 		{
-			case LanguageId.Solid:
+			case WelriTec.Fields.Shape.FillType.Solid:
 			{
 				this.document.Background.Type = WelriTec.Documents.BackgroundType.Color;
 				this.document.Background.Color = shape.FillColor;
-				this.document.Background.FillType = (BackgroundFillType)shape.Fill.FillType;
+				this.document.Background.FillType = (WelriTec.BackgroundFillType)shape.Fill.FillType;
 				return;
 			}
-			case LanguageId.Picture:
+			case WelriTec.Fields.Shape.FillType.Picture:
 			{
 				docPicture = new WelriTec.Fields.DocPicture(this.document);
 				docPicture.LoadImage(shape.Fill.ImageBytes);
 				this.document.Background.Type = WelriTec.Documents.BackgroundType.Picture;
 				this.document.Background.Picture = docPicture.Image;
-				this.document.Background.FillType = (BackgroundFillType)shape.Fill.FillType;
+				this.document.Background.FillType = (WelriTec.BackgroundFillType)shape.Fill.FillType;
 				return;
 			}
-			case LanguageId.Texture:
+			case WelriTec.Fields.Shape.FillType.Texture:
 			{
 				this.document.Background.Type = WelriTec.Documents.BackgroundType.Texture;
 				this.document.Background.Color = shape.FillColor;
 				this.document.Background.ImageBytes = shape.Fill.ImageBytes;
-				this.document.Background.FillType = (BackgroundFillType)shape.Fill.FillType;
+				this.document.Background.FillType = (WelriTec.BackgroundFillType)shape.Fill.FillType;
 				WelriTec.Fields.DocPicture docPicture1 = new WelriTec.Fields.DocPicture(this.document);
 				docPicture1.LoadImage(this.document.Background.ImageBytes);
 				this.document.Background.ImageRecord = this.document.Images.frt(this.document.Background.ImageBytes);
@@ -51,9 +51,9 @@ internal partial class RtfDocumentReader
 				this.document.Background.ImageRecord.SetByteLength(this.document.Background.ImageBytes.Length);
 				return;
 			}
-			case LanguageId.ShadeCenter:
-			case LanguageId.ShadeShape:
-			case LanguageId.ShadeScale:
+			case WelriTec.Fields.Shape.FillType.ShadeCenter:
+			case WelriTec.Fields.Shape.FillType.ShadeShape:
+			case WelriTec.Fields.Shape.FillType.ShadeScale:
 			{
 				this.document.Background.Type = WelriTec.Documents.BackgroundType.Gradient;
 				this.document.Background.Color = shape.FillColor;
@@ -62,19 +62,19 @@ internal partial class RtfDocumentReader
 				gradient.Color2 = shape.Fill.Color2;
 				gradient.ShadingStyle = this.GetGradientShadingStyle(shape.Fill.Angle, shape.Fill.FillType);
 				gradient.ShadingVariant = this.GetGradientShadingVariant(shape.Fill.Focus);
-				this.document.Background.FillType = (BackgroundFillType)shape.Fill.FillType;
+				this.document.Background.FillType = (WelriTec.BackgroundFillType)shape.Fill.FillType;
 				return;
 			}
 		}
 	}
 
-	private WelriTec.Documents.GradientShadingStyle GetGradientShadingStyle(double angle, LanguageId fillType)
+	private WelriTec.Documents.GradientShadingStyle GetGradientShadingStyle(double angle, WelriTec.Fields.Shape.FillType fillType)
 	{
-		if (fillType == LanguageId.ShadeCenter)
+		if (fillType == WelriTec.Fields.Shape.FillType.ShadeCenter)
 		{
 			return WelriTec.Documents.GradientShadingStyle.FromCorner;
 		}
-		if (fillType == LanguageId.ShadeShape)
+		if (fillType == WelriTec.Fields.Shape.FillType.ShadeShape)
 		{
 			return WelriTec.Documents.GradientShadingStyle.FromCenter;
 		}

@@ -32,4 +32,11 @@ internal partial class Allocator
     {
         return FormatTable();
     }
+
+    // The row list (Cells(): the CellRunList of Tracks) under the name the row enumerator, the sheet readers and the
+    // formula evaluators give it (aecs().GetEnumerator(), EnsureBlock, tvt).
+    internal CellRunList aecs()
+    {
+        return Cells();
+    }
 }

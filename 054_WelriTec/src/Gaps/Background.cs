@@ -37,6 +37,11 @@ namespace WelriTec
 			set { m_type = value; }
 		}
 
+		/// <summary>
+		/// The fill type of the background shape the document was read with (MSOFILLTYPE).
+		/// </summary>
+		internal BackgroundFillType FillType { get; set; }
+
 		public Color Color
 		{
 			get { return m_color; }

@@ -12,6 +12,10 @@ internal partial class RtfDocumentReader
 	// The next token, read ahead and left pending in the lexer (.17 DecodeHex: the second byte of a \'hh pair).
 	private string PeekNextToken() { return tokenizer.ReadPendingText(); }
 
+	// The same look-ahead where the paragraph end tests the next keyword (.16 CopyParagraphProperties; the reader's
+	// RtfReader rendering calls one member, ReadImageTypeName, at both places).
+	private string GetLastKeyword() { return PeekNextToken(); }
+
 	/// <summary>
 	/// The attributes of the group being read: the dictionary PushParagraphState (.4) pushes for each group; an empty
 	/// one outside any group (as 055 RtfDocumentReader.GetCurrentProperties). The pieces name it GetPropertyTable,
@@ -85,5 +89,19 @@ internal partial class RtfDocumentReader
 			result = code.Substring(index);
 		}
 		return result;
+	}
+
+	/// <summary>
+	/// A fresh character state in the document's default font (.13 EnterListLevel: a list level starts from it; the
+	/// importer rendering's CreateProperties).
+	/// </summary>
+	private BreakFormatSource wgs()
+	{
+		BreakFormatSource format = new BreakFormatSource();
+		if (lastFont != null)
+		{
+			format.wiz = lastFont.wnq();
+		}
+		return format;
 	}
 }

@@ -1,27 +1,18 @@
 using System;
 using System.Drawing;
-using MellaRio.Core.Entities;
 using MellaRio.Core.Parser.Biff_Records;
 using System.IO;
 using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Parser;
 using System.Collections.Generic;
-using MellaRio.Core.Parser.Biff_Records.Country;
-using Spire.CompoundFile.XLS.Core.ExceptionHandling;
 using Spire.CompoundFile.XLS.Native;
 using MellaRio.Core.Spreadsheet.Shapes;
 using MellaRio.Core.Spreadsheet.Security;
-using MellaRio.AppImplementation;
-using MellaRio.Core.Packaging;
-using MellaRio.Core.Spreadsheet.General;
 using MellaRio.Core;
 using MellaRio.Collections;
-using MellaRio.ExceptionHandling;
 using System.Runtime.CompilerServices;
 using MellaRio.Core.Spreadsheet;
-using MellaRio.Interface;
 using System.Threading;
-using MellaRio.Core.Spreadsheet.PivotTable;
 
 namespace MellaRio.Core.Spreadsheet
 {

@@ -146,7 +146,7 @@ namespace MellaRio.Core.Spreadsheet
                 throw new ArgumentNullException(nameof(streamName));
             if (streamName.Length == 0)
                 throw new ArgumentException("Stream name cannot be empty.", nameof(streamName));
-            string[] names = storage.StreamNames();
+            string[] names = storage.StreamNames;
             string result = null;
             for (int index = 0; index < names.Length; index++)
             {

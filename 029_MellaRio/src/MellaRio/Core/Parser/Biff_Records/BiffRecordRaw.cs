@@ -7,7 +7,7 @@ using MellaRio.Core.Spreadsheet;
 
 namespace MellaRio.Core.Parser.Biff_Records
 {
-    internal abstract class BiffRecordRaw : ICloneable, IRecordStorage
+    internal abstract class BiffRecordRaw : ICloneable, IRecordStorage, IRecordStreamWriter
     {
         protected int m_iCode;
         protected int m_iLength;

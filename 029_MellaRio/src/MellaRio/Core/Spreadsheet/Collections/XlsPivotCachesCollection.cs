@@ -52,7 +52,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
 			try
 			{
 				fileRoot = fileWorkbook.OpenSubStorage( CurrentCacheStreamName + "2" );
-				string[] streamNames = fileRoot.StreamNames();
+				string[] streamNames = fileRoot.StreamNames;
 				for ( int i = 0, len = streamNames.Length; i < len; i++ )
 				{
 					string strName = streamNames[i];
