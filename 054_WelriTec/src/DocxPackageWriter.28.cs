@@ -192,46 +192,46 @@ internal partial class DocxPackageWriter : IDisposable
         {
             case 0:
             case 1:
-                mimeString = BookmarkStart.b("", 18) + this.NextObjectId().ToString() + BookmarkStart.b("", 18);
+                mimeString = BookmarkStart.b("", 18) + this.NextSequence().ToString() + BookmarkStart.b("", 18);
                 break;
             case 2:
-                mimeString = BookmarkStart.b("", 18) + this.NextObjectId().ToString() + BookmarkStart.b("", 18);
+                mimeString = BookmarkStart.b("", 18) + this.NextSequence().ToString() + BookmarkStart.b("", 18);
                 break;
             case 3:
-                mimeString = BookmarkStart.b("", 18) + this.NextObjectId().ToString() + BookmarkStart.b("", 18);
+                mimeString = BookmarkStart.b("", 18) + this.NextSequence().ToString() + BookmarkStart.b("", 18);
                 break;
             case 4:
-                mimeString = BookmarkStart.b("", 18) + this.NextObjectId().ToString() + BookmarkStart.b("", 18);
+                mimeString = BookmarkStart.b("", 18) + this.NextSequence().ToString() + BookmarkStart.b("", 18);
                 break;
             case 5:
-                mimeString = BookmarkStart.b("", 18) + this.NextObjectId().ToString() + BookmarkStart.b("", 18);
+                mimeString = BookmarkStart.b("", 18) + this.NextSequence().ToString() + BookmarkStart.b("", 18);
                 break;
             case 6:
-                mimeString = BookmarkStart.b("", 18) + this.NextObjectId().ToString() + BookmarkStart.b("", 18);
+                mimeString = BookmarkStart.b("", 18) + this.NextSequence().ToString() + BookmarkStart.b("", 18);
                 break;
             case 7:
-                mimeString = BookmarkStart.b("", 18) + this.NextObjectId().ToString() + BookmarkStart.b("", 18);
+                mimeString = BookmarkStart.b("", 18) + this.NextSequence().ToString() + BookmarkStart.b("", 18);
                 break;
             case 8:
-                mimeString = BookmarkStart.b("", 18) + this.NextObjectId().ToString() + BookmarkStart.b("", 18);
+                mimeString = BookmarkStart.b("", 18) + this.NextSequence().ToString() + BookmarkStart.b("", 18);
                 break;
             case 9:
-                mimeString = BookmarkStart.b("", 18) + this.NextObjectId().ToString() + BookmarkStart.b("", 18);
+                mimeString = BookmarkStart.b("", 18) + this.NextSequence().ToString() + BookmarkStart.b("", 18);
                 break;
             case 10:
-                mimeString = BookmarkStart.b("", 18) + this.NextObjectId().ToString() + BookmarkStart.b("", 18);
+                mimeString = BookmarkStart.b("", 18) + this.NextSequence().ToString() + BookmarkStart.b("", 18);
                 break;
             case 11:
-                mimeString = BookmarkStart.b("", 18) + this.NextObjectId().ToString() + BookmarkStart.b("", 18);
+                mimeString = BookmarkStart.b("", 18) + this.NextSequence().ToString() + BookmarkStart.b("", 18);
                 break;
             case 12:
-                mimeString = BookmarkStart.b("", 18) + this.NextObjectId().ToString() + BookmarkStart.b("", 18);
+                mimeString = BookmarkStart.b("", 18) + this.NextSequence().ToString() + BookmarkStart.b("", 18);
                 break;
             case 13:
-                mimeString = BookmarkStart.b("", 18) + this.NextObjectId().ToString() + BookmarkStart.b("", 18);
+                mimeString = BookmarkStart.b("", 18) + this.NextSequence().ToString() + BookmarkStart.b("", 18);
                 break;
             default:
-                mimeString = BookmarkStart.b("", 18) + this.NextObjectId().ToString() + BookmarkStart.b("", 18);
+                mimeString = BookmarkStart.b("", 18) + this.NextSequence().ToString() + BookmarkStart.b("", 18);
                 break;
         }
 

@@ -8,7 +8,8 @@ internal partial class DocxPackageWriter : IDisposable
 {
     private bool hasBodyParts;
     private Dictionary<string, Dictionary<string, ImageData2>> imageRecords;
-    private Dictionary<HeaderFooterType, Dictionary<string, HeaderFooter>> headerFooters;
+    // The same table as DocxPackageWriter.64's headerFootersByType, under a second name.
+    private Dictionary<HeaderFooterType, Dictionary<string, HeaderFooter>> headerFooters { get { return headerFootersByType; } set { headerFootersByType = value; } }
     private bool isPictureWatermark;
     private Dictionary<string, string> tagNames;
 

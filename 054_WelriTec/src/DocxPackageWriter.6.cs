@@ -25,45 +25,45 @@ internal partial class DocxPackageWriter : IDisposable
 
         writer.WriteRelation(BookmarkStart.b("", stringKey), tagNames[BookmarkStart.b("", stringKey)]);
 
-        WriteRelationship(docMemoryStream, GetNextRelationId(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
-        WriteRelationship(docMemoryStream, GetNextRelationId(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
-        WriteRelationship(docMemoryStream, GetNextRelationId(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
+        WriteRelationship(docMemoryStream, NextIdentifier(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
+        WriteRelationship(docMemoryStream, NextIdentifier(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
+        WriteRelationship(docMemoryStream, NextIdentifier(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
 
         if (HasCommentParts())
         {
-            WriteRelationship(docMemoryStream, GetNextRelationId(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
+            WriteRelationship(docMemoryStream, NextIdentifier(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
         }
 
         if (emitCustomXmlParts)
         {
-            WriteRelationship(docMemoryStream, GetNextRelationId(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
+            WriteRelationship(docMemoryStream, NextIdentifier(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
         }
 
         if (hasWebSettingsParts)
         {
-            WriteRelationship(docMemoryStream, GetNextRelationId(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
+            WriteRelationship(docMemoryStream, NextIdentifier(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
         }
 
         if (HasFootnoteParts())
         {
-            WriteRelationship(docMemoryStream, GetNextRelationId(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
+            WriteRelationship(docMemoryStream, NextIdentifier(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
         }
 
         if (HasEndnoteParts())
         {
-            WriteRelationship(docMemoryStream, GetNextRelationId(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
+            WriteRelationship(docMemoryStream, NextIdentifier(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
         }
 
         WriteHeaderFooterParts(docMemoryStream);
 
         if (HasNumberingParts())
         {
-            WriteRelationship(docMemoryStream, GetNextRelationId(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
+            WriteRelationship(docMemoryStream, NextIdentifier(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
         }
 
         if (HasThemeParts())
         {
-            WriteRelationship(docMemoryStream, GetNextRelationId(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
+            WriteRelationship(docMemoryStream, NextIdentifier(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
         }
 
         WriteDictionaryEntries(docMemoryStream, GetDocumentImages());
@@ -94,7 +94,7 @@ internal partial class DocxPackageWriter : IDisposable
 
                 if (!name.Contains(BookmarkStart.b("", stringKey)))
                 {
-                    WriteRelationship(docMemoryStream, GetNextRelationId(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey) + name);
+                    WriteRelationship(docMemoryStream, NextIdentifier(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey) + name);
                 }
             }
         }
@@ -107,7 +107,7 @@ internal partial class DocxPackageWriter : IDisposable
             {
                 if (keys[i].ToLower() == BookmarkStart.b("", stringKey))
                 {
-                    WriteRelationship(docMemoryStream, GetNextRelationId(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
+                    WriteRelationship(docMemoryStream, NextIdentifier(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
                     break;
                 }
             }
@@ -115,7 +115,7 @@ internal partial class DocxPackageWriter : IDisposable
 
         if (document.IsContainMacro && document.IsMacroEnabled)
         {
-            WriteRelationship(docMemoryStream, GetNextRelationId(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
+            WriteRelationship(docMemoryStream, NextIdentifier(), BookmarkStart.b("", stringKey), BookmarkStart.b("", stringKey));
         }
 
         writer.WriteEndDocument();

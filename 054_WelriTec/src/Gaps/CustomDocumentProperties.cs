@@ -57,5 +57,18 @@ namespace WelriTec
 		{
 			m_customHash.Remove(name);
 		}
+
+		public bool Contains(string name)
+		{
+			return m_customHash.ContainsKey(name);
+		}
+
+		/// <summary>
+		/// Puts <paramref name="property" /> in the place of the property named <paramref name="name" />.
+		/// </summary>
+		internal void SetProperty(string name, DocumentProperty property)
+		{
+			m_customHash[name] = property;
+		}
 	}
 }
