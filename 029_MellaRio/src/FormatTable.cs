@@ -251,7 +251,7 @@ internal class FormatTable : XlsObject
 		{
 			record.Code(num);
 			record.Text(defaultFormats[num2]);
-			if (!formatsByIndex.Contains(record.Code))
+			if (!formatsByIndex.Contains(record.Code()))
 			{
 				AddRecord((FormatRecord)record.Clone());
 			}

@@ -25,6 +25,7 @@ internal class WorkbookDataHolder : IWorkbookSerializator, IDisposable
 	private const string AppPropertiesPath = "docProps/app.xml";
 	private const string CorePropertiesPath = "docProps/core.xml";
 	private const string CustomPropertiesPath = "docProps/custom.xml";
+	private const string TablePath = "xl/tables/table{0}.xml";
 	private const string CorePropertiesRelation = "http://schemas.openxmlformats.org/package/2006/relationships/metadata/core-properties";
 
 	private XlsWorkbook m_book;
@@ -171,6 +172,61 @@ internal class WorkbookDataHolder : IWorkbookSerializator, IDisposable
 	{
 		m_commentCount = value;
 	}
+
+	#region Parts
+
+	// The relations part of a part: "xl/worksheets/sheet1.xml" -> "xl/worksheets/_rels/sheet1.xml.rels".
+	public static string GetRelationsPath(string itemPath)
+	{
+		int index = itemPath.LastIndexOf('/');
+		return itemPath.Insert(index, "/_rels") + ".rels";
+	}
+
+	// The archive name of a relation's target seen from the directory of its source part ("xl/worksheets" +
+	// "../drawings/drawing1.xml" -> "xl/drawings/drawing1.xml"; a target from the package root loses its '/').
+	public static string CombinePath(string directory, string target)
+	{
+		return CellTokenMapper.CombinePaths(directory + "/", target).TrimStart('/');
+	}
+
+	// The relations stored in the archive under the path given, or null when the part has none.
+	public RelationsCollection LoadRelations(string relationsPath)
+	{
+		ZipEntry entry = m_archive[relationsPath];
+		if (entry == null)
+			return null;
+		RelationsCollection relations = GetWorksheetReader().ReadRelations(UtilityMethods.CreateReader(entry.DataStream));
+		if (relations != null)
+			relations.ItemPath = relationsPath;
+		return relations;
+	}
+
+	// A reader on the part a relation of a part in the directory given points to.
+	public XmlReader CreateRelationReader(NamedFlag relation, string directory, out string itemPath)
+	{
+		itemPath = CombinePath(directory, relation.GetKey());
+		return UtilityMethods.CreateReader(m_archive[itemPath].DataStream);
+	}
+
+	public XmlReader CreateRelationReader(NamedFlag relation, string directory)
+	{
+		string itemPath;
+		return CreateRelationReader(relation, directory, out itemPath);
+	}
+
+	// Writes the table part of a sheet's table (xl/tables/tableN.xml) and returns its name.
+	public string GetTablePath(MellaRio.Core.IListObject listObject)
+	{
+		int index = 1;
+		while (m_archive[string.Format(TablePath, index)] != null)
+			index++;
+		string path = string.Format(TablePath, index);
+		WritePart(path, writer => new TableXmlWriter().WriteTable(writer, listObject));
+		m_contentTypeOverrides["/" + path] = CellTokenMapper.TableContentType;
+		return path;
+	}
+
+	#endregion
 
 	#region Save
 

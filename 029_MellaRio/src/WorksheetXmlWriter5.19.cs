@@ -174,8 +174,8 @@ internal partial class WorksheetXmlWriter5
 
 				if(validations.IsPromptBoxPositionFixed)
 				{
-					this.WriteIntAttribute( writer, RecordTableEnumerator .b("", 11), validations.PromptBoxVPosition, 0);
-					this.WriteIntAttribute( writer, RecordTableEnumerator .b("", 11), validations.PromptBoxHPosition, 0);
+					WriteIntAttribute( writer, RecordTableEnumerator .b("", 11), validations.PromptBoxVPosition, 0);
+					WriteIntAttribute( writer, RecordTableEnumerator .b("", 11), validations.PromptBoxHPosition, 0);
 				}
 
 				int i = 0;

@@ -1278,7 +1278,7 @@ internal partial class CellFormat3
         {
             return false;
         }
-        return recordGroup.HasSprms;
+        return recordGroup.HasSprms();
     }
 
     internal WordSprm FindRecord(int optionType)

@@ -99,7 +99,7 @@ internal partial class RtfDocumentReader : IDisposable
                 }
                 else if (pixelFormat == PixelFormat.Format8bppIndexed)
                 {
-                    ColorPalette palette = bitmap.Palette;
+                    System.Drawing.Imaging.ColorPalette palette = bitmap.Palette;
                     int paletteEntries = Math.Min(Math.Min(256, palette.Entries.Length), Math.Max(0, (data.Length - 40) / 4));
                     for (int entry = 0; entry < paletteEntries; entry++)
                     {

@@ -76,7 +76,7 @@ internal partial class RtfDocumentReader : System.IDisposable {
         CopyParagraphFormat(a, target.Format);
         target.Format.Tabs.Clear();
         if (source.ListFormat.CurrentListStyle != null && hasPendingList && GetLastKeyword() != WelriTec.BookmarkStart.GetText("", 1)) {
-            target.ListFormat.ImportFormat(source.ListFormat);
+            target.ListFormat.ImportContainer(source.ListFormat);
         }
     }
     private void ProcessParagraphItems() {

@@ -330,10 +330,10 @@ internal partial class RtfDocumentReader : IDisposable
 				currentShape.Fill.SetImageData(picture.ImageBytes);
 				break;
 			case 68:
-				currentShape.FillColor = ColorConverter.ToColor(uint.Parse(value));
+				currentShape.FillColor = NamedColor.UnpackColor(uint.Parse(value));
 				break;
 			case 69:
-				currentShape.Fill.Color2 = ColorConverter.ToColor(uint.Parse(value));
+				currentShape.Fill.Color2 = NamedColor.UnpackColor(uint.Parse(value));
 				break;
 			case 70:
 				currentShape.Fill.Angle = double.Parse(value) / 65536.0;
@@ -351,7 +351,7 @@ internal partial class RtfDocumentReader : IDisposable
 				currentShape.SetAttribute(503, ((!(value == "t")) ? true : false));
 				break;
 			case 75:
-				currentShape.SetAttribute(448, ColorConverter.ToColor(uint.Parse(value)));
+				currentShape.SetAttribute(448, NamedColor.UnpackColor(uint.Parse(value)));
 				break;
 			case 76:
 				currentShape.SetAttribute(508, ((!(value == "t")) ? true : false));

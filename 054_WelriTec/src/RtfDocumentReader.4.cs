@@ -270,7 +270,7 @@ internal partial class RtfDocumentReader : IDisposable
             this.paragraphFormatStack.Push(null);
             return;
         }
-        ParagraphFormat paraFormat = new ParagraphFormat((IDocument)this.document);
+        ParagraphFormat paraFormat = new ParagraphFormat(this.document);
         paraFormat.ImportContainer(this.currentParagraph.Format);
         paraFormat.CopyBaseFormat(this.currentParagraph.Format);
         this.paragraphFormatStack.Push(paraFormat);

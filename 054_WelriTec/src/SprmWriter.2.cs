@@ -306,7 +306,7 @@ internal class SprmWriter
         // properties.
         paragraphFormat.Sprms.RemoveById(25703);
         bool inNestedTable = false;
-        int sprmsCount = paragraphFormat.Sprms.Count();
+        int sprmsCount = paragraphFormat.Sprms.Count;
 
         for (int i = 0; i < sprmsCount; i++)
         {
@@ -483,7 +483,7 @@ internal class SprmWriter
         if (row.DataArray != null && row.DataArray.Length < 400 && row.DataArray.Length > 0)
         {
             PropertyCollection rowSprms = new PropertyCollection(row.DataArray, 0);
-            int total = rowSprms.Count();
+            int total = rowSprms.Count;
             for (int i = 0; i < total; i++)
             {
                 if (!properties.ContainsSprm(rowSprms[i].GetRawValue())

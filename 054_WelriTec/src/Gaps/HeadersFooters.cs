@@ -1,3 +1,4 @@
+using System.Collections;
 using WelriTec.Documents;
 
 namespace WelriTec
@@ -40,6 +41,17 @@ namespace WelriTec
 					m_items[index] = item;
 				}
 				return m_items[index];
+			}
+		}
+
+		/// <summary>
+		/// The six headers and footers, in the order of their types (each made on first use, as by the indexer).
+		/// </summary>
+		public IEnumerator GetEnumerator()
+		{
+			for (int i = 0; i < m_items.Length; i++)
+			{
+				yield return this[(HeaderFooterType)i];
 			}
 		}
 

@@ -18,6 +18,8 @@ namespace WelriTec.Interface
 
 		string StyleName { get; }
 
+		ListFormat ListFormat { get; }
+
 		void ApplyStyle(string styleName);
 
 		ITextRange AppendText(string text);

@@ -1,6 +1,9 @@
 // Written from its callers: members the RTF reader's pieces name under other names than the built ones (joins), and small helpers ported from the reader's 055 rendering.
+// The picture interface the reader names (ApplyLayout) stands in no folder; its one built implementer is DocPicture.
+global using IPicture = WelriTec.Fields.DocPicture;
 using System;
 using System.Collections.Generic;
+using System.Drawing.Imaging;
 using System.Text;
 using WelriTec;
 
@@ -103,5 +106,67 @@ internal partial class RtfDocumentReader
 			format.wiz = lastFont.wnq();
 		}
 		return format;
+	}
+
+	/// <summary>The pixel format of a \wbitmap picture by its bits per pixel (055 RtfDocumentReader.GetPixelFormat).</summary>
+	private PixelFormat GetPixelFormat(int bitsPerPixel)
+	{
+		if (bitsPerPixel == 4)
+		{
+			return PixelFormat.Format4bppIndexed;
+		}
+		if (bitsPerPixel == 8)
+		{
+			return PixelFormat.Format8bppIndexed;
+		}
+		if (bitsPerPixel == 24)
+		{
+			return PixelFormat.Format24bppRgb;
+		}
+		return PixelFormat.Format1bppIndexed;
+	}
+
+	// The language names of the \fN|name font-table form and their locale ids (the reader's importer rendering,
+	// RtfImporter.23 LocaleNames/LocaleIds; the names are hidden strings there).
+	private static readonly string[] LocaleNames = new string[]
+	{
+		"", "", "", "", "", "", "", "",
+		"", "", "", "", "", "", "", "",
+		"", "", "", "", "", "", "", "",
+		"", "", "", "", "", "", "", ""
+	};
+
+	private static readonly short[] LocaleIds = new short[]
+	{
+		1025, 1026, 1027, 1028, 1029, 1030, 1031, 1032,
+		1033, 1034, 1035, 1036, 1037, 1038, 1039, 1040,
+		1041, 1042, 1043, 1044, 1045, 1046, 1047, 1048,
+		1049, 1050, 1051, 1052, 1053, 1054, 1055, 1056
+	};
+
+	/// <summary>The locale id of a language name; 1033 when the name is unknown (.22 ApplyCharacterFormat).</summary>
+	private short wgn(string localeName)
+	{
+		if (localeName != null)
+		{
+			for (int i = 0; i < LocaleNames.Length; i++)
+			{
+				if (LocaleNames[i] == localeName)
+				{
+					return LocaleIds[i];
+				}
+			}
+		}
+		return 1033;
+	}
+
+	/// <summary>
+	/// The picture put in place of an INCLUDEPICTURE file that cannot be found: the library's own image resource, as
+	/// the reader's other field builder (.7) loads it inline. The resource name is a hidden string.
+	/// </summary>
+	private System.Drawing.Image GetMissingImage()
+	{
+		System.IO.Stream resource = System.Reflection.Assembly.GetCallingAssembly().GetManifestResourceStream(BookmarkStart.b("", 11));
+		return System.Drawing.Image.FromStream(resource);
 	}
 }

@@ -42,6 +42,18 @@ namespace WelriTec.Formatting
 			set { m_isChangedFormat = value; }
 		}
 
+		private PropertyCollection m_sprms;
+
+		/// <summary>
+		/// The format's sprm list as the binary document reader left it (null when the format did not come from one);
+		/// the binary writer reads and fills it.
+		/// </summary>
+		internal PropertyCollection Sprms
+		{
+			get { return m_sprms; }
+			set { m_sprms = value; }
+		}
+
 		internal bool HasFormatRevision
 		{
 			get { return m_formatRevision != null; }

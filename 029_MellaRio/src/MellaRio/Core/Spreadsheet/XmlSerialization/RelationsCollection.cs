@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace MellaRio.Core.Spreadsheet.XmlSerialization
 {
-    internal class RelationsCollection : IEnumerable<KeyValuePair<string, NamedFlag>>
+    internal class RelationsCollection : IEnumerable<KeyValuePair<string, NamedFlag>>, System.ICloneable
     {
         private const string IdPrefix = "rId";
 
@@ -42,6 +42,26 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization
                 index++;
             }
             return IdPrefix + index;
+        }
+
+        // Adds the relation under a new id and returns the id.
+        public string Add(NamedFlag relation)
+        {
+            string id = GenerateRelationId();
+            m_relations[id] = relation;
+            return id;
+        }
+
+        // A copy with copies of the relations.
+        public object Clone()
+        {
+            RelationsCollection result = new RelationsCollection();
+            result.ItemPath = ItemPath;
+            foreach (KeyValuePair<string, NamedFlag> pair in m_relations)
+            {
+                result.m_relations[pair.Key] = (NamedFlag)pair.Value.Clone();
+            }
+            return result;
         }
 
         // Id of the relation whose target is the one given, or null.
