@@ -8,7 +8,7 @@ using MellaRio.Core.Spreadsheet;
 /// <summary>
 /// Wrapps FormatRecord
 /// </summary>
-internal class NumberFormatCell: XlsObject, INumberFormat, ICloneParent
+internal partial class NumberFormatCell: XlsObject, INumberFormat, ICloneParent
 {
 	#region Declarations
 

@@ -240,7 +240,7 @@ internal class RkRecord : ChartCoordinateRecordBase, IRecordValue, IValueHolder2
 	/// <param name="entry">Entry to read.</param>
 	public void ReadFrom(MulRkRecord.RkEntry entry)
 	{
-		hkw = entry.XfIndex;
+		shortValue = entry.XfIndex;
 		m_iValue = entry.RkValue;
 		m_bIsInteger = (m_iValue & 2) == 2;
 		m_bDivideBy100 = (m_iValue & 1) == 1;
@@ -258,7 +258,7 @@ internal class RkRecord : ChartCoordinateRecordBase, IRecordValue, IValueHolder2
 		if (m_bIsInteger)
 			m_iValue |= 2;
 
-		return new MulRkRecord.RkEntry(hkw, m_iValue);
+		return new MulRkRecord.RkEntry(shortValue, m_iValue);
 	}
 
 	/// <summary>

@@ -25,7 +25,6 @@ internal class WorkbookDataHolder : IWorkbookSerializator, IDisposable
 	private const string AppPropertiesPath = "docProps/app.xml";
 	private const string CorePropertiesPath = "docProps/core.xml";
 	private const string CustomPropertiesPath = "docProps/custom.xml";
-	private const string TablePath = "xl/tables/table{0}.xml";
 	private const string CorePropertiesRelation = "http://schemas.openxmlformats.org/package/2006/relationships/metadata/core-properties";
 
 	private XlsWorkbook m_book;
@@ -212,18 +211,6 @@ internal class WorkbookDataHolder : IWorkbookSerializator, IDisposable
 	{
 		string itemPath;
 		return CreateRelationReader(relation, directory, out itemPath);
-	}
-
-	// Writes the table part of a sheet's table (xl/tables/tableN.xml) and returns its name.
-	public string GetTablePath(MellaRio.Core.IListObject listObject)
-	{
-		int index = 1;
-		while (m_archive[string.Format(TablePath, index)] != null)
-			index++;
-		string path = string.Format(TablePath, index);
-		WritePart(path, writer => new TableXmlWriter().WriteTable(writer, listObject));
-		m_contentTypeOverrides["/" + path] = CellTokenMapper.TableContentType;
-		return path;
 	}
 
 	#endregion

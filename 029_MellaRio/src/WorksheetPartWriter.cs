@@ -549,14 +549,14 @@ internal class WorksheetPartWriter : IDisposable
 			throw new Exception(RecordTableEnumerator.b("", 16));
 
 		CompoundFile2 source = new CompoundFile2(oleObject.GetContainerStream());
-		IStringList storage = source.RootStorage().OpenStorage(storageName);
+		IStringList storage = source.RootStorage.OpenStorage(storageName);
 		CompoundFile2 target = new CompoundFile2();
-		target.Directory().GetEntries()[0].SetClassId(OleObjectTypeMapper.NewClassId());
+		target.Directory.Entries[0].ClassId = OleObjectTypeMapper.NewClassId();
 
-		for (int i = 0, count = storage.StreamNames().Length; i < count; i++)
+		for (int i = 0, count = storage.StreamNames.Length; i < count; i++)
 		{
-			StorageStream targetStream = target.RootStorage().CreateStream(storage.StreamNames()[i]);
-			StorageStream sourceStream = storage.OpenStream(storage.StreamNames()[i]);
+			StorageStream targetStream = target.RootStorage.CreateStream(storage.StreamNames[i]);
+			StorageStream sourceStream = storage.OpenStream(storage.StreamNames[i]);
 			byte[] buffer = new byte[sourceStream.Length];
 			sourceStream.Read(buffer, 0, buffer.Length);
 			targetStream.Write(buffer, 0, buffer.Length);
@@ -925,14 +925,14 @@ internal class WorksheetPartWriter : IDisposable
 		XlsWorksheet worksheet = sheet as XlsWorksheet;
 		int autoFiltersCount = worksheet != null ? worksheet.AutoFilters.Count : 0;
 
-		if (shapes.Count - sheet.VmlShapesCount - autoFiltersCount <= 0 && !WorksheetXmlWriter5.HasDrawingShapes(shapes))
+		if (shapes.Count - sheet.VmlShapesCount - autoFiltersCount <= 0 && !WorksheetXmlWriter5.CheckChartNecessary(shapes))
 			return false;
 
 		MemoryStream ms = new MemoryStream();
 		StreamWriter sw = new StreamWriter(ms);
 		XmlWriter writer = UtilityMethods.CreateWriter(sw);
 		WorksheetXmlWriter5 serializator = m_book.GetWorksheetWriter();
-		serializator.WriteDrawing(writer, shapes, this);
+		serializator.Serialize(writer, shapes, this);
 		writer.Flush();
 		sw.Flush();
 		ms.Flush();
@@ -1048,7 +1048,7 @@ internal class WorksheetPartWriter : IDisposable
 		MemoryStream ms = new MemoryStream();
 		StreamWriter sw = new StreamWriter(ms);
 		XmlWriter writer = UtilityMethods.CreateWriter(sw, true);
-		serializator.WriteVmlShapes(writer, (ShapeCollectionBase)sheet.InnerShapes, this, serializator.GetWriters(), relations);
+		serializator.Serialize(writer, (ShapeCollectionBase)sheet.InnerShapes, this, serializator.GetWriters(), relations);
 		sw.Flush();
 		ms.Flush();
 		m_book.GetArchive().SetEntryStream(item, ms, true, FileAttributes.Archive);
@@ -1077,7 +1077,7 @@ internal class WorksheetPartWriter : IDisposable
 		MemoryStream ms = new MemoryStream();
 		StreamWriter sw = new StreamWriter(ms);
 		XmlWriter writer = UtilityMethods.CreateWriter(sw, true);
-		serializator.WriteVmlShapes(writer, shapes, this, serializator.GetAltWriters(), relations);
+		serializator.Serialize(writer, shapes, this, serializator.GetAltWriters(), relations);
 		sw.Flush();
 		ms.Flush();
 		m_book.GetArchive().SetEntryStream(item, ms, true, FileAttributes.Archive);

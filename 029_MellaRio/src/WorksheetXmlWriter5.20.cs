@@ -237,7 +237,7 @@ internal partial class WorksheetXmlWriter5
 				WriteStringAttribute(writer, "sqref", pivotCells, null);
 
 				ConditionalFormatRule di = header[cnt] as ConditionalFormatRule;
-				this.WriteConditionalFormatRule(writer, extWriter, di, ref dataCnt, ref row);
+				this.SerializeConditionalFormat(writer, extWriter, di, ref dataCnt, ref row);
 
 				writer.WriteEndElement();
 			} // End For
@@ -252,7 +252,7 @@ internal partial class WorksheetXmlWriter5
 			for (int cnt = 0; cnt < count; cnt++)
 			{   // 获取输出
 				ConditionalFormatRule di = header[cnt] as ConditionalFormatRule;
-				this.WriteConditionalFormatRule(writer, extWriter, di, ref dataCnt, ref row);
+				this.SerializeConditionalFormat(writer, extWriter, di, ref dataCnt, ref row);
 			} // End For
 
 			writer.WriteEndElement();

@@ -10,7 +10,7 @@ internal partial class WorksheetXmlWriter5 {
         if (externalStream == null) {
             return;
         }
-        bool flag = __n5feceb66ffc86f38d952786c(A_1.Shapes);
+        bool flag = CheckChartNecessary(A_1.Shapes);
         if (flag) {
             WriteAttributeElements(A_0);
         }

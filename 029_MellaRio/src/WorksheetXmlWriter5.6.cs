@@ -198,7 +198,7 @@ internal partial class WorksheetXmlWriter5
         writer.WriteStartDocument(true);
         writer.WriteStartElement("", "");
         IDictionary<string, int> authors = WriteCommentAuthors(writer, sheet);
-        WriteCommentList(writer, sheet, authors);
+        WriteComments(writer, sheet, authors);
         writer.WriteEndElement();
 
         WorksheetPartWriter substream = sheet.DataHolder;

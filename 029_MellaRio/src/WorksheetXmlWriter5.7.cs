@@ -104,7 +104,7 @@ internal partial class WorksheetXmlWriter5
         if (shapes == null)
             throw new ArgumentNullException(RecordTableEnumerator.b("", 1));
 
-        if (shapes.Count - shapes.WorksheetBase.VmlShapesCount <= 0 && !Serialize((MellaRio.Core.IShapes)shapes))
+        if (shapes.Count - shapes.WorksheetBase.VmlShapesCount <= 0 && !CheckChartNecessary((MellaRio.Core.IShapes)shapes))
             return;
 
         bool isChartsheet = shapes.Worksheet == null;

@@ -1286,7 +1286,7 @@ internal partial class WorksheetXmlWriter5
         this.SerializeAttribute(writer, vmlRelationIds, ExtensionElement, ContentTypesNamespace, DefaultElement, null);
 
         //parts of the package which are not identified by default declarations
-        this.SerializeAttribute(writer, relationIds, OverrideElement, ContentTypesNamespace, OverrideElement, new AttributeWriteContext());
+        this.SerializeAttribute(writer, relationIds, PartNameAttr, ContentTypesNamespace, OverrideElement, new AttributeWriteContext());
 
         writer.WriteEndElement();
     }

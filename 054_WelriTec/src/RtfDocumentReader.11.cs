@@ -105,7 +105,7 @@ internal partial class RtfDocumentReader : IDisposable
         {
             foreach (Tab tab in oldFormat.Tabs)
             {
-                if (!newFormat.Tabs.CheckForInsert(tab.Position, tab.Justification, tab.TabLeader))
+                if (!newFormat.Tabs.ContainsTab(tab.Position, tab.Justification, tab.TabLeader))
                 {
                     newFormat.Tabs.AddTab(tab.Position, tab.Justification, tab.TabLeader);
                 }

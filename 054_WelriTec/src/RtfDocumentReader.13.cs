@@ -300,7 +300,7 @@ internal partial class RtfDocumentReader : System.IDisposable
         if (wgv() == ShapeKind.ListTable)
         {
             wgn(new WelriTec.Documents.ListLevel(wgp()));
-            currentListIndex = wgp().Levels.chf(wgq());
+            currentListIndex = wgp().Levels.Add(wgq());
         }
         else if (wgv() == ShapeKind.ListOverrideTable)
         {
@@ -329,7 +329,7 @@ internal partial class RtfDocumentReader : System.IDisposable
         }
         if (source.HasValue(160))
         {
-            target.ajop(source.TextColor);
+            target.SetTextColor(source.TextColor);
         }
         if (source.HasValue(2) && source.FontName != WelriTec.BookmarkStart.b("", 9))
         {

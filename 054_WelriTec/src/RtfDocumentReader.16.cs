@@ -121,7 +121,7 @@ internal partial class RtfDocumentReader : System.IDisposable {
         isNumbered = false;
         isInField = false;
         hasPendingList = false;
-        WelriTec.Formatting.ParagraphFormat paragraph = (WelriTec.Formatting.ParagraphFormat)GetParagraph().Format.CloneFormat();
+        WelriTec.Formatting.ParagraphFormat paragraph = (WelriTec.Formatting.ParagraphFormat)GetParagraph().Format.Clone();
         if (GetParagraph().Items.Count > 0) {
             WelriTec.Collections.ParagraphItemCollection paragraphItemCollection = new WelriTec.Collections.ParagraphItemCollection(document);
             GetParagraph().Items.MoveItemsTo(paragraphItemCollection);
@@ -139,7 +139,7 @@ internal partial class RtfDocumentReader : System.IDisposable {
             FormatParagraph(currentParagraph.Format);
         }
         else {
-            currentParagraph.Format.ApplyFormat(paragraph);
+            currentParagraph.Format.ImportContainer(paragraph);
         }
         hasTopBorder = false;
         hasBottomBorder = false;

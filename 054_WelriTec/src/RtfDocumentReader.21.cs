@@ -374,7 +374,7 @@ internal partial class RtfDocumentReader : IDisposable
     private void CopyCellFormat(TableCell tableCell_0, CellFormat cellFormat_1)
     {
         tableCell_0.CellFormat.BackColor = cellFormat_1.BackColor;
-        cellFormat_1.Borders.CopyTo(tableCell_0.CellFormat.Borders);
+        cellFormat_1.Borders.CopyPropertiesTo(tableCell_0.CellFormat.Borders);
         switch (cellFormat_1.RtfCellWidthType)
         {
             case WidthType.None:
@@ -382,12 +382,12 @@ internal partial class RtfDocumentReader : IDisposable
                 if (GetCurrentTableFormat().LayoutType == LayoutType.Fixed && cellFormat_1.CellWidth > 0f)
                 {
                     tableCell_0.Width = cellFormat_1.CellWidth;
-                    tableCell_0.WidthType = ImageKind.Point;
+                    tableCell_0.WidthType = FtsWidth.Point;
                 }
                 else
                 {
                     tableCell_0.Width = cellFormat_1.CellWidth;
-                    tableCell_0.WidthType = ImageKind.Auto;
+                    tableCell_0.WidthType = FtsWidth.Auto;
                 }
                 break;
             case WidthType.Percentage:
@@ -399,7 +399,7 @@ internal partial class RtfDocumentReader : IDisposable
                 {
                     tableCell_0.Scaling = cellFormat_1.RtfCellWidth / 50f;
                 }
-                tableCell_0.WidthType = ImageKind.Percentage;
+                tableCell_0.WidthType = FtsWidth.Percentage;
                 break;
             case WidthType.Twip:
                 if (cellFormat_1.IsRtfCellwidthCalc)
@@ -410,7 +410,7 @@ internal partial class RtfDocumentReader : IDisposable
                 {
                     tableCell_0.Width = cellFormat_1.RtfCellWidth / 20f;
                 }
-                tableCell_0.WidthType = ImageKind.Point;
+                tableCell_0.WidthType = FtsWidth.Point;
                 break;
         }
 

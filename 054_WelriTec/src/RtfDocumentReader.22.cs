@@ -116,7 +116,7 @@ internal partial class RtfDocumentReader : IDisposable
 		}
 		if (currentContext.wiu)
 		{
-			paragraph.BreakCharacterFormat.ajop(RtfColor.ConvertToColor(currentContext.wit));
+			paragraph.BreakCharacterFormat.SetTextColor(RtfColor.ConvertToColor(currentContext.wit));
 		}
 		if (currentContext.wiz.Length > 0)
 		{
@@ -165,7 +165,7 @@ internal partial class RtfDocumentReader : IDisposable
 		}
 		if (source.wiu)
 		{
-			format.ajop(RtfColor.ConvertToColor(source.wit));
+			format.SetTextColor(RtfColor.ConvertToColor(source.wit));
 		}
 		if (source.wiw)
 		{

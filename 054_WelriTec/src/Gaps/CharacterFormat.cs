@@ -16,6 +16,7 @@ namespace WelriTec.Formatting
 		internal const int SmallCapsKey = 110;
 		internal const int AllCapsKey = 120;
 		internal const int HiddenKey = 130;
+		internal const int FieldVanishKey = 109;
 		internal const int UnderlineStyleKey = 140;
 		internal const int CharacterSpacingKey = 150;
 		internal const int TextColorKey = 160;
@@ -223,6 +224,15 @@ namespace WelriTec.Formatting
 		{
 			get { return GetBoolValue(HiddenKey); }
 			set { this[HiddenKey] = value; }
+		}
+
+		/// <summary>
+		/// The text is hidden as a field instruction (the readers test it under key 109).
+		/// </summary>
+		internal bool FieldVanish
+		{
+			get { return GetBoolValue(FieldVanishKey); }
+			set { this[FieldVanishKey] = value; }
 		}
 
 		public bool Emboss

@@ -910,7 +910,8 @@ namespace WelriTec
 					new DocxReader().LoadFromStream(stream, this);
 					break;
 				case FileFormat.Rtf:
-					new RtfDocumentReader(this, stream, null);
+					// Not disposed: disposing the reader would close the caller's stream.
+					new RtfDocumentReader(this, stream, null).ParseTokens();
 					break;
 				case FileFormat.Txt:
 					using (StreamReader reader = new StreamReader(stream, Encoding.UTF8, true))

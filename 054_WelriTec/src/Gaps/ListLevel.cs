@@ -90,11 +90,22 @@ namespace WelriTec.Documents
 		}
 
 		/// <summary>
-		/// True when the level shows no number text.
+		/// True when the level shows no number text; setting it empties the level text (clearing it unsets an empty one).
 		/// </summary>
 		public bool NoLevelText
 		{
 			get { return m_levelText != null && m_levelText.Length == 0; }
+			set
+			{
+				if (value)
+				{
+					m_levelText = string.Empty;
+				}
+				else if (m_levelText != null && m_levelText.Length == 0)
+				{
+					m_levelText = null;
+				}
+			}
 		}
 
 		public ListNumberAlignment NumberAlignment

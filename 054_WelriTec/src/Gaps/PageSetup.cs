@@ -21,6 +21,9 @@ namespace WelriTec
 		private bool m_pageBorderIncludeFooter = true;
 		private bool m_pageBorderIncludeHeader = true;
 		private CharacterSpacing m_characterSpacingControl = CharacterSpacing.doNotCompress;
+		private PageAlignment m_verticalAlignment = PageAlignment.Top;
+		private float m_defaultTabWidth = 36f;
+		private bool m_isFrontPageBorder;
 
 		internal PageSetup(Section owner)
 			: base(owner.Document, owner)
@@ -169,6 +172,33 @@ namespace WelriTec
 		{
 			get { return m_pageStartingNumber; }
 			set { m_pageStartingNumber = value; }
+		}
+
+		/// <summary>
+		/// Where the text stands between the top and bottom margins (top by default).
+		/// </summary>
+		public PageAlignment VerticalAlignment
+		{
+			get { return m_verticalAlignment; }
+			set { m_verticalAlignment = value; }
+		}
+
+		/// <summary>
+		/// The distance between default tab stops, in points (half an inch by default).
+		/// </summary>
+		public float DefaultTabWidth
+		{
+			get { return m_defaultTabWidth; }
+			set { m_defaultTabWidth = value; }
+		}
+
+		/// <summary>
+		/// The page border is drawn in front of the page content (else beneath it).
+		/// </summary>
+		internal bool IsFrontPageBorder
+		{
+			get { return m_isFrontPageBorder; }
+			set { m_isFrontPageBorder = value; }
 		}
 
 		/// <summary>

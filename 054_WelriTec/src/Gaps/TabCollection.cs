@@ -44,6 +44,21 @@ namespace WelriTec.Collections
 			m_tabs.Add(tab);
 		}
 
+		/// <summary>
+		/// True when a tab stop at <paramref name="position" /> of that justification and leader is already there.
+		/// </summary>
+		internal bool ContainsTab(float position, TabJustification justification, TabLeader leader)
+		{
+			foreach (Tab tab in m_tabs)
+			{
+				if (tab.Position == position && tab.Justification == justification && tab.TabLeader == leader)
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
 		public void RemoveAt(int index)
 		{
 			m_tabs.RemoveAt(index);

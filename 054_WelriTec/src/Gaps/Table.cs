@@ -152,6 +152,14 @@ namespace WelriTec
 		}
 
 		/// <summary>
+		/// The last cell of the last row, or null.
+		/// </summary>
+		internal TableCell LastCell
+		{
+			get { return LastRow != null && LastRow.Cells.Count > 0 ? LastRow.Cells[LastRow.Cells.Count - 1] : null; }
+		}
+
+		/// <summary>
 		/// True when the table stands inside a table cell.
 		/// </summary>
 		public bool IsInCell

@@ -1,5 +1,5 @@
 // Interface held by no folder: the shapes of a sheet as the sheet's Shapes property gives them, written from
-// its callers (the xlsx writers walk it with foreach over XlsShape and read Count).
+// its callers (the xlsx writers walk it with foreach over XlsShape or by index, and read Count).
 using System.Collections;
 
 namespace MellaRio.Core
@@ -7,5 +7,7 @@ namespace MellaRio.Core
     public interface IShapes : IEnumerable
     {
         int Count { get; }
+
+        MellaRio.Core.Spreadsheet.Shapes.XlsShape this[int index] { get; }
     }
 }

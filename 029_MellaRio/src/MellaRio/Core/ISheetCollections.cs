@@ -1,6 +1,7 @@
 // Interfaces held by no folder: the sheet's object collections as IWorksheet/ITabSheet hand them out, written from
 // what their callers use of them (the counts the writers test, the pictures the exporters walk, ListObjects.Create
-// for the table readers, the auto filter range; the page breaks and OLE objects are cast to their collections).
+// for the table readers and its indexer for the table writer, the auto filter range; the page breaks and OLE objects
+// are cast to their collections).
 using MellaRio.Core.Spreadsheet.Shapes;
 
 namespace MellaRio.Core
@@ -44,6 +45,7 @@ namespace MellaRio.Core
     public interface IListObjects
     {
         int Count { get; }
+        IListObject this[int index] { get; }
         IListObject Create(string name, IXLSRange range);
     }
 

@@ -114,12 +114,12 @@ namespace MellaRio.Core.Spreadsheet
             this.CopyOptionalStream(storage);
             this.LoadPackage(storage);
             bool hasWorkbookStream = storage.__n7902699be42c8a8e46fbbb45("Workbook");
-            this.banx = storage.__n4e07408562bedb8b60ce05c1("User Selection");
-            this.bany = storage.__n4e07408562bedb8b60ce05c1("PivotCache");
+            this.banx = storage.ContainsStream("User Selection");
+            this.bany = storage.ContainsStream("PivotCache");
             IDecryptor decryptor = null;
             if (storage.__n7902699be42c8a8e46fbbb45("Author"))
                 this.LoadPivotCaches(storage, decryptor);
-            using (StorageStream stream = storage.__n6b86b273ff34fce19d6b804e(streamName))
+            using (StorageStream stream = storage.OpenStream(streamName))
             using (BiffRecordReader2 reader = new BiffRecordReader2(stream))
                 decryptor = this.ReadRecords(reader, parseOptions, password);
             this.mHasMacros &= hasWorkbookStream;
@@ -127,9 +127,9 @@ namespace MellaRio.Core.Spreadsheet
 
         private void CopyOptionalStream(IStringList storage)
         {
-            if (!storage.__n4e07408562bedb8b60ce05c1("\x0005arjzsynitczlvv"))
+            if (!storage.ContainsStream("\x0005arjzsynitczlvv"))
                 return;
-            StorageStream stream = storage.__n6b86b273ff34fce19d6b804e("\x0005arjzsynitczlvv");
+            StorageStream stream = storage.OpenStream("\x0005arjzsynitczlvv");
             this.bapy = new MemoryStream((int)stream.Length);
             UtilityMethods.baju(stream, this.bapy);
             stream.Position = 0L;

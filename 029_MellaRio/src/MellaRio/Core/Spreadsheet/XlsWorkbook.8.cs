@@ -392,17 +392,17 @@ namespace MellaRio.Core.Spreadsheet
         private void LoadDocumentProperties(IStringList storage)
         {
             int streamNameId = 11;
-            if (storage.__n4e07408562bedb8b60ce05c1(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", streamNameId)))
+            if (storage.ContainsStream(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", streamNameId)))
             {
-                using (Stream stream = storage.__n6b86b273ff34fce19d6b804e(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", streamNameId)))
+                using (Stream stream = storage.OpenStream(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", streamNameId)))
                 {
                     PropertySetStream properties = new PropertySetStream(stream);
                     fUserInfo.Parse(properties);
                 }
             }
-            if (storage.__n4e07408562bedb8b60ce05c1(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", streamNameId)))
+            if (storage.ContainsStream(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", streamNameId)))
             {
-                using (Stream stream = storage.__n6b86b273ff34fce19d6b804e(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", streamNameId)))
+                using (Stream stream = storage.OpenStream(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", streamNameId)))
                 {
                     PropertySetStream properties = new PropertySetStream(stream);
                     fUserInfo.Parse(properties);
