@@ -1,26 +1,26 @@
 internal class FieldLayoutBuilder : EmfRecordHandlerBase
 {
-	private MetafilePlayer player;
+	private EmfRecordProcessor player;
 
 	public FieldLayoutBuilder(MetafileImage image, PageRecorder recorder)
 		: base(image, recorder)
 	{
 	}
 
-	protected override void __n4e07408562bedb8b60ce05c1()
+	protected override void BeginPlayback()
 	{
-		player = new MetafilePlayer(GetResource(), GetSize(), StreamReader, GetSurface(), GetHost());
+		player = new EmfRecordProcessor(Stream(), Size(), Input, GetContext(), Host());
 	}
 
-	protected override ChartSeriesElement __nef2d127de37b942baad06145()
+	protected override DocumentNode BuildResult()
 	{
-		return player.GetPrimaryStack();
+		return player.GetDeviceContext();
 	}
 
-	protected override void OnEnd()
+	protected override void EndPlayback()
 	{
-		player.ProcessRecord(RecordReader.adot());
-		PageRecorder recorder = GetHost();
-		recorder.IsHidden(recorder.IsHidden() | player.HasWarnings());
+		player.ProcessRecord(Records.RecordType());
+		PageRecorder recorder = Host();
+		recorder.IsHidden = recorder.IsHidden | player.IsUnsupported();
 	}
 }

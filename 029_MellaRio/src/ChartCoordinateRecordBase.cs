@@ -3,7 +3,7 @@ using System.Diagnostics;
 using MellaRio;
 using MellaRio.Core.Parser.Biff_Records;
 
-internal abstract class ChartCoordinateRecordBase : BiffRecordRaw, IPrioritized, IRecordStorage
+internal abstract class ChartCoordinateRecordBase : BiffRecordRaw, IPrioritized, IRecordStorage, BiffRecord3
 {
     protected int firstValue;
     protected int secondValue;

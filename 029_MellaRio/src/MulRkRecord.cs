@@ -9,7 +9,7 @@ using MellaRio.Core.Parser.Biff_Records;
 /// </summary>
 [CLSCompliant(false)]
 [RecordType(TBIFFRecord.MulRK)]
-internal class MulRkRecord : ChartCoordinateRecordBase, BiffRecord4
+internal partial class MulRkRecord : ChartCoordinateRecordBase, BiffRecord4
 {
 	#region Import
 	/// <summary>

@@ -82,7 +82,7 @@ internal class RecordFactory
         s_hashTable[26] = new VerticalPageBreaksRecord();
         s_hashTable[443] = new PivotFieldDataTypeRecord();
         s_hashTable[205] = new StringRecord7();
-        s_hashTable[28] = new ObjectRecord();
+        s_hashTable[28] = new NoteRecord();
         s_hashTable[432] = new ConditionalFormatRecord2();
         s_hashTable[4097] = new ChartUnitsRecord();
         s_hashTable[4170] = new ChartSerParentRecord();
@@ -95,7 +95,7 @@ internal class RecordFactory
         s_hashTable[95] = new SaveRecalcRecord();
         s_hashTable[220] = new ParameterQueryRecord();
         s_hashTable[19] = new PasswordRecord();
-        s_hashTable[93] = new ClientDataRecord();
+        s_hashTable[93] = new Parser.Biff_Records.ObjRecord2();
         s_hashTable[440] = new HyperlinkRecord();
         s_hashTable[4193] = new ChartPieRecord();
         s_hashTable[4161] = new AxisParentRecord();
@@ -258,7 +258,10 @@ internal class RecordFactory
         s_hashTable[249] = new ParsedExpressionRecord();
         s_hashTable[65] = new PaneRecord3();
         s_hashTable[146] = new PaletteRecord();
-        s_hashTable[49] = new FontFormat();
+        // FONT: read as raw data, which the workbook reader hands to FontFormat.LoadFromBytes (XlsWorkbook.7).
+        record = new RawBiffRecord();
+        record.SetRecordCode(49);
+        s_hashTable[49] = record;
         s_hashTable[512] = new DimensionsRecord3();
         s_hashTable[4159] = new ChartSurfaceRecord();
         s_hashTable[4187] = new ErrorBarRecord();

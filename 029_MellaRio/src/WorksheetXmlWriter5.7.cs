@@ -132,7 +132,7 @@ internal partial class WorksheetXmlWriter5
             }
 
             ShapeXmlWriter3 serializer;
-            if (agpo.TryGetValue(shape.GetType(), out serializer))
+            if (m_hashShapeHelpers.TryGetValue(shape.GetType(), out serializer))
             {
                 serializer.Serialize(xmlWriter, shape, sstWriter, sstWriter.GetShapeRelations());
                 continue;

@@ -69,7 +69,7 @@ internal partial class WorksheetXmlWriter5
                 {
                     XlsBitmapShape bitmapShape = shape.ChildShapes[listIndexes[i]] as XlsBitmapShape;
                     ShapeXmlWriter3 readerWriter = null;
-                    if (this.agpo.TryGetValue(shape.ChildShapes[listIndexes[i]].GetType(), out readerWriter))
+                    if (this.m_hashShapeHelpers.TryGetValue(shape.ChildShapes[listIndexes[i]].GetType(), out readerWriter))
                     {
                         PictureShapeSerializer pictureWriter = (PictureShapeSerializer)readerWriter;
                         string strRelId = pictureWriter.WriteShape(info, bitmapShape, relations);
@@ -105,7 +105,7 @@ internal partial class WorksheetXmlWriter5
                         {
                             XlsBitmapShape bitmapShape = shape.ChildShapes[listIndexes[j]] as XlsBitmapShape;
                             ShapeXmlWriter3 readerWriter = null;
-                            if (this.agpo.TryGetValue(shape.ChildShapes[listIndexes[j]].GetType(), out readerWriter))
+                            if (this.m_hashShapeHelpers.TryGetValue(shape.ChildShapes[listIndexes[j]].GetType(), out readerWriter))
                             {
                                 PictureShapeSerializer pictureWriter = (PictureShapeSerializer)readerWriter;
                                 string strRelId = pictureWriter.WriteShape(info, bitmapShape, relations);

@@ -330,14 +330,14 @@ internal abstract class ChunkWriter : IDocumentEditor
         }
     }
 
-    public CharPosition CurrentCharPosition()
+    public TableLayout CurrentCharPosition()
     {
-        return new CharPosition(m_cellCount);
+        return new TableLayout(m_cellCount);
     }
 
-    public CharPosition CharPositionAt(int value)
+    public TableLayout CharPositionAt(int value)
     {
-        return new CharPosition(value);
+        return new TableLayout(value);
     }
 
     public StyleSet NewRevisionMarker()

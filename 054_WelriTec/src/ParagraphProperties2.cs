@@ -977,7 +977,7 @@ internal class ParagraphProperties2
 		  }
 	  }
 
-	  internal CharPosition Outline
+	  internal TableLayout Outline
 	  {
 		  get
 		  {

@@ -391,14 +391,14 @@ internal partial class PropertyCollection : BinaryIoHelper, ICollection
         GetOrCreate(id).SetOperandBytes(value);
     }
 
-    internal CharPosition GetCursor()
+    internal TableLayout GetCursor()
     {
-        return new CharPosition(this);
+        return new TableLayout(this);
     }
 
-    internal void SetCursor(CharPosition cursor)
+    internal void SetCursor(TableLayout cursor)
     {
-        cursor.Restore(this);
+        cursor.WriteSprms(this);
     }
 
     internal PropertyCollection Clone()

@@ -251,7 +251,7 @@ internal partial class RtfDocumentReader : IDisposable
 
                     if (paragraphStyle.BaseStyle != null)
                     {
-                        paragraphStyle.ClearBaseStyle();
+                        paragraphStyle.ResetBaseStyle();
                     }
                     if (currentStyle.IsCustomStyle)
                     {

@@ -453,7 +453,7 @@ internal class SprmWriter
         Table table = paragraph != null && paragraph.IsInCell ? paragraph.Owner.Owner.Owner as Table : null;
         if (table != null && table.TableStyle != null)
         {
-            IStyleBase tableStyle = table.TableStyle;
+            TableStyle2 tableStyle = table.TableStyle;
 
             // The table style fills in after spacing (9), before spacing (8) and line spacing (52)
             // only when the paragraph format does not set them itself.

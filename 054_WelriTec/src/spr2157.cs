@@ -66,7 +66,7 @@ internal class ParagraphRecord : BinaryIoHelper
 	internal ParagraphRecord(ByteContainer pap)
 	{
         SprmList = new PropertyCollection();
-		byte[] _papx = pap.owk();
+		byte[] _papx = pap.ToByteArray();
 		WriteRange(_papx, 0, _papx.Length);
 	}
 

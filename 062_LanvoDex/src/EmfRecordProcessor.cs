@@ -1,12 +1,12 @@
 internal class EmfRecordProcessor
 {
-    private readonly EmfBinaryReader reader;
+    private readonly MetafileReader reader;
     private readonly MetafileRenderer renderer;
-    private readonly WarningCallback warningCallback;
+    private readonly IWarningReporter warningCallback;
     private bool unsupported;
     private int saveDepth;
-    private MetafileRenderOptions options;
-    public EmfRecordProcessor(MetafileReader metafile, System.Drawing.SizeF size, EmfBinaryReader reader, WarningCallback warningCallback, MetafileRenderOptions options)
+    private DrawingHost options;
+    public EmfRecordProcessor(MetafileImage metafile, System.Drawing.SizeF size, MetafileReader reader, IWarningReporter warningCallback, DrawingHost options)
     {
         this.reader = reader;
         this.options = options;
@@ -30,19 +30,19 @@ internal class EmfRecordProcessor
         return this.unsupported;
     }
 
-    private MetafilePlayer GetPlayer()
+    private MetafilePlaybackState GetPlayer()
     {
-        return this.renderer.Player;
+        return this.renderer.Player();
     }
 
     private RenderContext GetContext()
     {
-        return this.renderer.Player.CurrentState;
+        return this.renderer.Player().CurrentState;
     }
 
     private ObjectTable2 GetObjects()
     {
-        return this.renderer.Player.Options;
+        return this.renderer.Player().Options;
     }
     public void EndPath()
     {
@@ -204,7 +204,7 @@ internal class EmfRecordProcessor
 
             case LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player.GdiEmfRecordType.EmfMoveToEx:
             {
-                if (this.options == null || !this.options.UseLegacyMoveTo())
+                if (this.options == null || !this.options.IsFrozen)
                 {
                     this.GetPlayer().DrawSegment(this.reader.ReadIntPointF(), true);
                 }
@@ -810,11 +810,11 @@ internal class EmfRecordProcessor
     }
     private void WarnUnsupported(LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player.GdiEmfRecordType recordType)
     {
-        this.warningCallback.Warning(LanvoDex.General.Paper.Base.WarningTypeCore.Layout, LanvoDex.General.Paper.Base.WarningSourceCore.Metafile, LanvoDex.Actions.PdfNamedAction.DecryptString("", 5), MetafileRecordNames.EmfRecordName(recordType));
+        this.warningCallback.Warn(LanvoDex.General.Paper.Base.WarningTypeCore.Layout, LanvoDex.General.Paper.Base.WarningSourceCore.Metafile, LanvoDex.Actions.PdfNamedAction.DecryptString("", 5), MetafileRecordNames.GetEmfRecordName(recordType));
     }
     private void WarnIgnored(LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player.GdiEmfRecordType recordType)
     {
-        this.warningCallback.Warning(LanvoDex.General.Paper.Base.WarningTypeCore.MainContent, LanvoDex.General.Paper.Base.WarningSourceCore.Metafile, LanvoDex.Actions.PdfNamedAction.DecryptString("", 14), (int)recordType);
+        this.warningCallback.Warn(LanvoDex.General.Paper.Base.WarningTypeCore.MainContent, LanvoDex.General.Paper.Base.WarningSourceCore.Metafile, LanvoDex.Actions.PdfNamedAction.DecryptString("", 14), (int)recordType);
     }
     private void ProcessStretchDIBits()
     {
@@ -912,7 +912,7 @@ internal class EmfRecordProcessor
             return;
         }
 
-        if (operation == LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player.GdiTernaryRasterOperation.D)
+        if (operation == LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player.GdiTernaryRasterOperation.NoOperation)
         {
             return;
         }
@@ -949,7 +949,7 @@ internal class EmfRecordProcessor
     }
     private void WarnRasterOperation(LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player.GdiTernaryRasterOperation rasterOperation)
     {
-        this.warningCallback.Warning(LanvoDex.General.Paper.Base.WarningTypeCore.MainContent, LanvoDex.General.Paper.Base.WarningSourceCore.Metafile, LanvoDex.Actions.PdfNamedAction.DecryptString("", 1), MetafileRecordNames.RasterOperationName(rasterOperation));
+        this.warningCallback.Warn(LanvoDex.General.Paper.Base.WarningTypeCore.MainContent, LanvoDex.General.Paper.Base.WarningSourceCore.Metafile, LanvoDex.Actions.PdfNamedAction.DecryptString("", 1), MetafileRecordNames.GetTernaryRasterOperationName(rasterOperation));
         this.unsupported = true;
     }
     private void SetStretchBltMode()
@@ -960,13 +960,13 @@ internal class EmfRecordProcessor
     {
         TransformMatrix matrix = this.reader.ReadMatrix();
         LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player.GdiTransformMode mode = (LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player.GdiTransformMode)this.reader.ReadInt32();
-        this.GetContext().Renderer.ModifyWorldTransform(matrix, mode);
+        this.GetContext().Renderer.ModifyTransform(matrix, mode);
         this.renderer.SaveState();
     }
     private void SetWorldTransform()
     {
         TransformMatrix matrix = this.reader.ReadMatrix();
-        this.GetContext().Renderer.ModifyWorldTransform(matrix, LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player.GdiTransformMode.Set);
+        this.GetContext().Renderer.ModifyTransform(matrix, LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player.GdiTransformMode.Set);
         this.renderer.SaveState();
     }
     private void BeginPath()
@@ -1123,14 +1123,14 @@ internal class EmfRecordProcessor
             return string.Empty;
         }
 
-        var embeddedFont = this.GetContext().CurrentFont.GetEmbeddedFont();
+        var embeddedFont = this.GetContext().CurrentFont.FontProgram;
 
         if (embeddedFont == null)
         {
             return string.Empty;
         }
 
-        GlyphMap glyphMap = embeddedFont.GetGlyphMap();
+        HandlerRegistry glyphMap = embeddedFont.GlyphMap;
 
         if (glyphMap == null)
         {
@@ -1141,7 +1141,7 @@ internal class EmfRecordProcessor
 
         foreach (int glyph in glyphs)
         {
-            builder.Append(UnicodeHelper.FromCodePoint(glyphMap.GetGlyph(glyph).GetCodePoint()));
+            builder.Append(CodePoints.FromCodePoint(glyphMap.FindById(glyph).Left));
         }
 
         return builder.ToString();
@@ -1157,7 +1157,7 @@ internal class EmfRecordProcessor
                 var codePoint = (int)enumerator.Current;
                 System.Drawing.SizeF offset = this.ReadCharacterOffset(textOptions);
 
-                if (UnicodeHelper.IsSupplementary(codePoint))
+                if (CodePoints.IsSupplementary(codePoint))
                 {
                     offset += this.ReadCharacterOffset(textOptions);
                 }

@@ -234,6 +234,17 @@ namespace WelriTec
 		}
 
 		/// <summary>
+		/// Adds a list style of nine levels of the usual bullets or numbers under <paramref name="name" /> and returns it.
+		/// </summary>
+		public WelriTec.Documents.ListStyle AddListStyle(ListType listType, string name)
+		{
+			WelriTec.Documents.ListStyle listStyle = new WelriTec.Documents.ListStyle(this, listType);
+			listStyle.Name = name;
+			ListStyles.Add(listStyle);
+			return listStyle;
+		}
+
+		/// <summary>
 		/// The watermark of the document, or null.
 		/// </summary>
 		public WatermarkBase Watermark

@@ -39,6 +39,14 @@ namespace WelriTec.Documents
 		{
 		}
 
+		/// <summary>
+		/// A level of no list yet: the list readers build it from a list table and then put it in its list.
+		/// </summary>
+		internal ListLevel(Document doc)
+			: base(doc)
+		{
+		}
+
 		internal ListStyle OwnerListStyle
 		{
 			get { return OwnerBase as ListStyle; }
@@ -164,6 +172,11 @@ namespace WelriTec.Documents
 			get { return m_noRestartByHigher; }
 			set { m_noRestartByHigher = value; }
 		}
+
+		/// <summary>
+		/// True when the level text holds no level placeholder (the level readers set it when they find none).
+		/// </summary>
+		internal bool NoPlaceholder { get; set; }
 
 		/// <summary>
 		/// True when the numbers of higher levels are shown in arabic digits (legal numbering).

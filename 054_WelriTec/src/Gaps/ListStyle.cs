@@ -72,6 +72,11 @@ namespace WelriTec.Documents
 			set { m_baseListStyleName = value; }
 		}
 
+		/// <summary>
+		/// The id an RTF list table gives the list (\listid); the RTF reader finds the list by it.
+		/// </summary>
+		internal string ListStyleId { get; set; }
+
 		public ListType ListType
 		{
 			get { return m_listType; }

@@ -226,6 +226,28 @@ namespace WelriTec.Documents
 		}
 
 		/// <summary>
+		/// Adds a symbol of the given character code at the end of the paragraph.
+		/// </summary>
+		public Symbol AppendSymbol(byte characterCode)
+		{
+			Symbol symbol = new Symbol(Document);
+			symbol.CharacterCode = characterCode;
+			Items.Add(symbol);
+			return symbol;
+		}
+
+		/// <summary>
+		/// Adds a picture of <paramref name="image" /> at the end of the paragraph.
+		/// </summary>
+		public DocPicture AppendPicture(System.Drawing.Image image)
+		{
+			DocPicture picture = new DocPicture(Document);
+			picture.LoadImage(image);
+			Items.Add(picture);
+			return picture;
+		}
+
+		/// <summary>
 		/// Adds a break of the given kind at the end of the paragraph.
 		/// </summary>
 		public Break AppendBreak(BreakType breakType)

@@ -41,6 +41,13 @@ namespace WelriTec.Formatting
 		internal const int ShadingKey = 1460;
 		internal const int MirrorIndentsKey = 1145;
 
+		// Keys the RTF readers test before copying these values (RtfDocumentReader.11 CopyParagraphFormat).
+		internal const int PageBreakAfterKey = 13;
+		internal const int ColumnBreakAfterKey = 22;
+		internal const int LeftIndentBiKey = 68;
+		internal const int RightIndentBiKey = 69;
+		internal const int FirstLineIndentBiKey = 70;
+
 		private static readonly int[] BorderKeys = new int[] { LeftBorderKey, TopBorderKey, BottomBorderKey, RightBorderKey, BetweenBorderKey, BarBorderKey };
 
 		private WelriTec.Collections.TabCollection m_tabs;
@@ -173,6 +180,40 @@ namespace WelriTec.Formatting
 			get { return (bool)this[PageBreakBeforeKey]; }
 			set { this[PageBreakBeforeKey] = value; }
 		}
+
+		internal bool PageBreakAfter
+		{
+			get { return (bool)this[PageBreakAfterKey]; }
+			set { this[PageBreakAfterKey] = value; }
+		}
+
+		internal bool IsColumnBreakAfter
+		{
+			get { return (bool)this[ColumnBreakAfterKey]; }
+			set { this[ColumnBreakAfterKey] = value; }
+		}
+
+		// The indents of a right-to-left paragraph.
+		internal float LeftIndentBi
+		{
+			get { return (float)this[LeftIndentBiKey]; }
+			set { this[LeftIndentBiKey] = value; }
+		}
+
+		internal float RightIndentBi
+		{
+			get { return (float)this[RightIndentBiKey]; }
+			set { this[RightIndentBiKey] = value; }
+		}
+
+		internal float FirstLineIndentBi
+		{
+			get { return (float)this[FirstLineIndentBiKey]; }
+			set { this[FirstLineIndentBiKey] = value; }
+		}
+
+		// Whether text wraps around the paragraph's frame (the RTF readers set it; the layouters read it).
+		internal bool WrapFrameAround { get; set; }
 
 		public float LeftIndent
 		{
@@ -446,6 +487,8 @@ namespace WelriTec.Formatting
 				case AfterAutoSpacingKey:
 				case BidiKey:
 				case ContextualSpacingKey:
+				case PageBreakAfterKey:
+				case ColumnBreakAfterKey:
 					return false;
 				case StyleIndexKey:
 					return 0;
@@ -461,6 +504,9 @@ namespace WelriTec.Formatting
 				case FirstLineIndentKey:
 				case BeforeSpacingKey:
 				case AfterSpacingKey:
+				case LeftIndentBiKey:
+				case RightIndentBiKey:
+				case FirstLineIndentBiKey:
 					return 0f;
 				case LineSpacingKey:
 					return 12f;

@@ -59,7 +59,7 @@ namespace MellaRio.Core.Spreadsheet
                         this.IsDisplayPrecision = precisionRecord.Value() == 0;
                         break;
                     case TBIFFRecord.Protect:
-                        this.fIsCellProtection = ((IAxisRecordWriter)record).qve();
+                        this.fIsCellProtection = ((IAxisRecordWriter)record).IsProtected;
                         break;
                     case TBIFFRecord.Password:
                         this.fPassword = (PasswordRecord)record;
