@@ -1,4 +1,5 @@
 using System;
+using Spire.CompoundFile.Doc;
 using System.Collections.Generic;
 using System.Drawing;
 
@@ -362,17 +363,17 @@ internal partial class CellFormat3
     {
         get
         {
-            int defaultValue = parent != null ? (int)IndexedColor.ToUint(parent.ForeColor) : -1;
+            int defaultValue = parent != null ? (int)NamedColor.ToPacked(parent.ForeColor) : -1;
             uint value = Entries.GetValue(26736, (uint)defaultValue);
             if (value != uint.MaxValue)
             {
-                return IndexedColor.FromUint(value);
+                return NamedColor.UnpackColor(value);
             }
-            return IndexedColor.ColorFromIndex((int)Pattern);
+            return NamedColor.ColorAt((int)Pattern);
         }
         set
         {
-            uint rawValue = IndexedColor.ToUint(value);
+            uint rawValue = NamedColor.ToPacked(value);
             Entries.SetValue(26736, rawValue);
         }
     }
@@ -387,7 +388,7 @@ internal partial class CellFormat3
             {
                 return value;
             }
-            return IndexedColor.UintValueAt((int)Pattern);
+            return NamedColor.PackedAt((int)Pattern);
         }
         set { Entries.SetValue(26736, value); }
     }
@@ -1135,9 +1136,9 @@ internal partial class CellFormat3
         uint value = sprm.GetOperandUInt32();
         if (value != uint.MaxValue)
         {
-            return IndexedColor.FromUint(value);
+            return NamedColor.UnpackColor(value);
         }
-        return IndexedColor.ColorFromIndex((int)Pattern);
+        return NamedColor.ColorAt((int)Pattern);
     }
 
     internal void AddSheetReference(string name)

@@ -191,12 +191,12 @@ internal class CharacterSprmHelper
 					spr = props.Entries[18992];
 					if (spr != null)
 					{
-						format.CharStyleName = props.SharedStrings.nhs(spr.GetOperandUInt16()).ei();
+						format.CharStyleName = props.SharedStrings.nhd(spr.GetOperandUInt16()).ei();
 					}
 					spr = props.FindRecord(18992);
 					if (spr != null)
 					{
-						format.NewCharStyleName = props.SharedStrings.nhs(spr.GetOperandUInt16()).ei();
+						format.NewCharStyleName = props.SharedStrings.nhd(spr.GetOperandUInt16()).ei();
 					}
 				}
 				// When records 2101 and 2140 are both present, record 26646 is added with a fixed
@@ -229,12 +229,12 @@ internal class CharacterSprmHelper
                 WordSprm spr = props.Entries[18992];
                 if ((spr != null) && !skipStyleNames)
                 {
-                    format.CharStyleName = props.SharedStrings.nhs(spr.GetOperandUInt16()).ei();
+                    format.CharStyleName = props.SharedStrings.nhd(spr.GetOperandUInt16()).ei();
                 }
                 spr = props.FindRecord(18992);
                 if ((spr != null) && !skipStyleNames)
                 {
-                    format.NewCharStyleName = props.SharedStrings.nhs(spr.GetOperandUInt16()).ei();
+                    format.NewCharStyleName = props.SharedStrings.nhd(spr.GetOperandUInt16()).ei();
                 }
                 if (format.Sprms.vhg(2101) && format.Sprms.vhg(2140))
                 {
@@ -344,9 +344,9 @@ internal class CharacterSprmHelper
 				// Stores the exact colour and also the index of its nearest palette entry, so a
 				// reader that understands only indexed colours still gets a close match.
 				Color color = (Color)value;
-				uint colorValue = IndexedColor.ToUint(color);
-				props.Pattern = (byte)IndexedColor.FindNearestValueIndex(colorValue);
-				props.ForeColor = colorValue;
+				uint colorValue = NamedColor.ToPacked(color);
+				props.Pattern = (byte)NamedColor.NearestIndex(colorValue);
+				props.ForeColor2 = colorValue;
 				break;
 			case 2:
 				props.Text3 = (string)value;
@@ -436,7 +436,7 @@ internal class CharacterSprmHelper
 				props.Rotation = (ushort)(float)value;
 				break;
 			case 63:
-				props.Style = (byte)IndexedColor.ToPaletteIndex((Color)value);
+				props.Style = (byte)NamedColor.ArgbIndexOf((Color)value);
 				break;
 			case 67:
 				BorderInfo border = new BorderInfo();

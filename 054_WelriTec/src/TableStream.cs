@@ -1,4 +1,5 @@
 using System;
+using Spire.CompoundFile.Doc;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
