@@ -17,7 +17,7 @@ internal class EscapeRecordCopier : MetafilePlayer2
     internal byte[] ToBytes()
     {
         buffer = new MemoryStream();
-        TryCapture(default(SizeF), false);
+        TryLoad(default(SizeF), false);
         byte[] array = buffer.ToArray();
         DataUtilities.DisposeStream(buffer);
         buffer = null;
@@ -32,9 +32,9 @@ internal class EscapeRecordCopier : MetafilePlayer2
         return array;
     }
 
-    protected override bool ProcessRecord()
+    protected override bool PlayNextRecord()
     {
-        if (GetRecords().aewz() != GdiWmfRecordType.WmfEscape)
+        if (GetRecordReader().RecordType() != GdiWmfRecordType.WmfEscape)
         {
             return false;
         }

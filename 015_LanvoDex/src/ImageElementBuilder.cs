@@ -12,12 +12,12 @@ class ImageElementBuilder : CaptureBase {
       }
 
       // Methods
-      protected override ChartSeriesElement BuildElement() 
+      protected override ChartSeriesElement CreateDecoder() 
       {
             try 
             {
-                  SizeF size = new SizeF(this.GetResource().GetRawWidth(),
-this.GetResource().GetRawHeight());
+                  SizeF size = new SizeF(this.Stream().GetRawWidth(),
+this.Stream().GetRawHeight());
                   if (size.Width == 0f) 
                   {
                         if (size.Height == 0f) 
@@ -35,23 +35,23 @@ size.Height);
                         size = new SizeF(size.Width,
 size.Width);
                   }
-                  this.GetResource().GetBaseStream().Position = 0L;
+                  this.Stream().GetBaseStream().Position = 0L;
                   byte[] imageBytes =
-ImageThumbnail.Resize(this.GetResource().GetBaseStream(), size);
+ImageThumbnail.Resize(this.Stream().GetBaseStream(), size);
                   SizeF imageSize =
-ImageFileHelper.ReadImageInfoFromBytes(imageBytes).GetSize();
+ImageFileHelper.ReadImageInfoFromBytes(imageBytes).SizeF();
                   EmbeddedImage image = new EmbeddedImage(new
 PointF(0f, 0f), imageSize, imageBytes);
                   ChartSeriesElement element = new ChartSeriesElement();
                   element.AddChild(image);
                   
-element.Data(TransformMatrix.FromRectangles(new RectangleF(0f, 0f, imageSize.Width,
-imageSize.Height), new RectangleF(new PointF(0f, 0f), this.GetSize())));
+element.Data = (TransformMatrix.CreateMapping(new RectangleF(0f, 0f, imageSize.Width,
+imageSize.Height), new RectangleF(new PointF(0f, 0f), this.Size())));
                   return element;
             }
             catch (Exception ex) 
             {
-                  this.GetHost().IsHidden(true);
+                  this.Host().IsHidden = true;
                   return null;
             }
       }

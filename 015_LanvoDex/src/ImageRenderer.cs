@@ -1,15 +1,15 @@
 using System.Drawing;
 
-internal class ImageRenderer : MetafileRenderer
+internal class WmfMetafileRenderer : MetafileImageRenderer
 {
-	public ImageRenderer(MetafileImage image, PageRecorder recorder) : base(image, recorder)
+	public WmfMetafileRenderer(MetafileImage image, PageRecorder recorder) : base(image, recorder)
 	{
 	}
 
-	public override ChartSeriesElement RenderCached(SizeF size, RenderingOptions options)
+	public override ChartSeriesElement Render(SizeF size, RenderingOptions options)
 	{
 		byte[] array = null;
-		if (!options.UseCompatibility())
+		if (!options.UseCompatibility)
 		{
 			return base.Render(size, options);
 		}
@@ -19,13 +19,13 @@ internal class ImageRenderer : MetafileRenderer
 		{
 			return base.Render(size, options);
 		}
-		MetafileRenderer renderer = MetafileRenderer.Create(array, this.resourceContext);
+		MetafileImageRenderer renderer = MetafileImageRenderer.Create(array, this.resourceContext);
 		return renderer.Render(size, options);
 	}
 
-	protected override ChartSeriesElement RenderDirect(SizeF size, RenderingOptions options)
+	protected override ChartSeriesElement CreateLayout(SizeF size, RenderingOptions options)
 	{
 		MetafilePlayer2 player = new MetafilePlayer2(this.Source(), this.resourceContext);
-		return player.TryCapture(size, options.IsVectorWithFallback());
+		return player.TryLoad(size, options.IsVectorWithFallback);
 	}
 }

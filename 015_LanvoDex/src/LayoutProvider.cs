@@ -1,6 +1,6 @@
 using System.Drawing;
 
-internal class LayoutProvider : MetafileRenderer {
+internal class LayoutProvider : MetafileImageRenderer {
 	public LayoutProvider(MetafileImage image, PageRecorder recorder)
 		: base(image, recorder)
 	{
@@ -9,6 +9,6 @@ internal class LayoutProvider : MetafileRenderer {
 	protected override ChartSeriesElement CreateLayout(SizeF size, RenderingOptions options)
 	{
 		CaptureBase builder = new FieldLayoutBuilder(Source(), resourceContext);
-		return builder.TryCapture(size, options.IsVectorWithFallback());
+		return builder.TryLoad(size, options.IsVectorWithFallback);
 	}
 }

@@ -48,8 +48,8 @@ internal class EmfPlusMetafileSource : LazyMetafileSource
 		options.MetafileRenderingMode = LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Core.MetafileRenderingModeCore.Vector;
 		options.EmfPlusDualRenderingMode = LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Core.EmfPlusDualRenderingModeCore.EmfPlus;
 		PageRecorder snapshotHandler = new PageRecorder();
-		MetafileRenderer renderer = MetafileRenderer.Create(Data(), snapshotHandler);
-		ChartSeriesElement element = renderer.Render(renderer.Source().afac(), options);
+		MetafileImageRenderer renderer = MetafileImageRenderer.Create(Data(), snapshotHandler);
+		ChartSeriesElement element = renderer.Render(renderer.Source().GetSize(), options);
 		if (snapshotHandler.IsHidden)
 		{
 			context.ReportWarning(LanvoDex.Actions.PdfNamedAction.b("", 16));
@@ -59,9 +59,9 @@ internal class EmfPlusMetafileSource : LazyMetafileSource
 			element.Data = new TransformMatrix();
 		}
 		TransformMatrix result = element.Effect;
-		System.Drawing.RectangleF bounds = renderer.Source().afab();
+		System.Drawing.RectangleF bounds = renderer.Source().GetBounds();
 		float x = bounds.X;
-		System.Drawing.RectangleF bounds2 = renderer.Source().afab();
+		System.Drawing.RectangleF bounds2 = renderer.Source().GetBounds();
 		result.ahbe(x, bounds2.Y, System.Drawing.Drawing2D.MatrixOrder.Append);
 		return element;
 	}

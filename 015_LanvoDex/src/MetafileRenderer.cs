@@ -1,38 +1,35 @@
 using System;
 using System.Drawing;
 using LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Core;
-internal abstract partial class MetafileRenderer
+internal abstract partial class MetafileImageRenderer
 {
     protected readonly PageRecorder resourceContext;
 
     private readonly MetafileImage metafile;
 
-    public MetafileImage Source
+    public MetafileImage Source()
     {
-        get
-        {
-            return metafile;
-        }
+        return metafile;
     }
 
-    protected MetafileRenderer(MetafileImage metafile, PageRecorder resourceContext)
+    protected MetafileImageRenderer(MetafileImage metafile, PageRecorder resourceContext)
     {
         this.resourceContext = resourceContext;
         this.metafile = metafile;
     }
 
-    public static MetafileRenderer Create(byte[] data, PageRecorder resourceContext)
+    public static MetafileImageRenderer Create(byte[] data, PageRecorder resourceContext)
     {
         return Create(new MetafileImage(data), resourceContext);
     }
 
-    public static MetafileRenderer Create(MetafileImage metafile, PageRecorder resourceContext)
+    public static MetafileImageRenderer Create(MetafileImage metafile, PageRecorder resourceContext)
     {
         switch (metafile.GetMetafileType())
         {
             case MfMetafileType.Wmf:
             case MfMetafileType.WmfPlaceable:
-                return new ImageRenderer(metafile, resourceContext);
+                return new WmfMetafileRenderer(metafile, resourceContext);
             case MfMetafileType.EmfOnly:
                 return new LayoutProvider(metafile, resourceContext);
             case MfMetafileType.EmfPlusOnly:
@@ -46,24 +43,26 @@ internal abstract partial class MetafileRenderer
 
     public virtual ChartSeriesElement Render(SizeF size, RenderingOptions options)
     {
-        if (!options.IsVectorRendering())
+        if (!options.IsVectorRendering)
         {
             return RenderAsImage(size);
         }
-        ChartSeriesElement result = this.RenderCore(size, options);
-        if (!resourceContext.IsHidden())
+        ChartSeriesElement result = this.CreateLayout(size, options);
+        if (!resourceContext.IsHidden)
         {
             return result;
         }
-        if (!options.IsVectorWithFallback())
+        if (!options.IsVectorWithFallback)
         {
             return result;
         }
         return RenderAsImage(size);
     }
 
+    protected abstract ChartSeriesElement CreateLayout(SizeF size, RenderingOptions options);
+
     private ChartSeriesElement RenderAsImage(SizeF size)
     {
-        return new ImageElementBuilder(metafile, resourceContext).TryCapture(size, false);
+        return new ImageElementBuilder(metafile, resourceContext).TryLoad(size, false);
     }
 }

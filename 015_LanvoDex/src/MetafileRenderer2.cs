@@ -4,48 +4,48 @@ using LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player;
 
 internal class MetafileRenderer2: EmfRecordHandlerBase
 {
-  private MetafilePlayer player;
+  private EmfRecordProcessor player;
 private MetafileContext context;
 public MetafileRenderer2(MetafileImage image,PageRecorder recorder): base(image,recorder)
 {
 }
-public override void Dispose2(){
-base .Dispose2();
+public override void Dispose(){
+base .Dispose();
 System.GC.Collect();
 }
-protected override void Initialize(){
-context=new MetafileContext(GetResource(),GetSize(),GetHost());
-player=new MetafilePlayer(GetResource(),GetSize(),context.Reader(),GetSurface(),GetHost());
+protected override void BeginPlayback(){
+context=new MetafileContext(Stream(),Size(),Host());
+player=new EmfRecordProcessor(Stream(),Size(),context.Reader(),GetContext(),Host());
 }
-protected override ChartSeriesElement GetResult(){
-if (!context.RenderState().IsFrozen()){
+protected override ChartSeriesElement BuildResult(){
+if (!context.RenderState().IsFrozen){
 return context.ResultCollector().ComputeTransform();
 }
-if (player.GetPrimaryStack().GetCount()!=0){
-return player.GetPrimaryStack();
+if (player.GetDeviceContext().GetCount()!=0){
+return player.GetDeviceContext();
 }
 if (context.ResultCollector().ComputeTransform().GetCount()>0){
 return context.ResultCollector().ComputeTransform();
 }
-return player.GetPrimaryStack();
+return player.GetDeviceContext();
 }
-protected override void OnEnd(){
-GdiEmfRecordType recordType=RecordReader.RecordType();
+protected override void EndPlayback(){
+GdiEmfRecordType recordType=Records.RecordType();
 if (recordType ==GdiEmfRecordType.EmfGdiComment){
-if (context.Dispatcher().IsDeviceContextRequested()||GetHost().IsFrozen()){
+if (context.Dispatcher().IsDeviceContextRequested||Host().IsFrozen){
 MergeSecondaryStack();
 }
-context.Dispatcher().PlayRecords(StreamReader ,IsFrozen());
+context.Dispatcher().PlayRecords(Input ,IsReady());
 }
 else {
-if (context.Dispatcher().IsDeviceContextRequested()||GetHost().IsFrozen()){
-player.ProcessRecord(RecordReader.RecordType());
-GetHost().IsHidden(GetHost().IsHidden()|player.HasWarnings());
+if (context.Dispatcher().IsDeviceContextRequested||Host().IsFrozen){
+player.ProcessRecord(Records.RecordType());
+Host().IsHidden = Host().IsHidden|player.IsUnsupported();
 }
 }
 }
 private void MergeSecondaryStack(){
-context.ResultCollector().AddGroup(player.GetSecondaryStack());
-player.ClearCanvas();
+context.ResultCollector().AddGroup(player.GetPathContext());
+player.EndPath();
 }
 }

@@ -170,7 +170,7 @@ internal partial class WorksheetXmlReader
 				{
 					endColumn = sheet.Workbook.MaxColumnCount - 1;
 				}
-				HPageBreakInfo.HPageBreakPosition location = new HPageBreakInfo.HPageBreakPosition((ushort)row, (ushort)startColumn, (ushort)endColumn);
+				HorizontalPageBreaksRecord.PageBreak location = new HorizontalPageBreaksRecord.PageBreak((ushort)row, (ushort)startColumn, (ushort)endColumn);
 				HPageBreak pageBreak = new HPageBreak(sheet.AppImplementation as ExcelObjectFactory, sheet, location);
 				if (reader.MoveToAttribute("man"))
 				{

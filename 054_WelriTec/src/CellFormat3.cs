@@ -601,22 +601,22 @@ internal partial class CellFormat3
         set { Entries.SetValue(18514, value); }
     }
 
-    internal CellFormat2 Margins
+    internal ShadingRecord Margins
     {
         get
         {
             short rawValue = Entries.GetValue(18534, (short)0);
-            return new CellFormat2(rawValue);
+            return new ShadingRecord(rawValue);
         }
-        set { Entries.SetValue(18534, value.ToShort()); }
+        set { Entries.SetValue(18534, value.ToInt16()); }
     }
 
-    internal CellFormat2 Stamp
+    internal ShadingRecord Stamp
     {
         get
         {
             byte[] data = Entries.GetBytes(51825);
-            CellFormat2 stamp = new CellFormat2();
+            ShadingRecord stamp = new ShadingRecord();
             stamp.Parse(data, 0);
             return stamp;
         }
@@ -1104,18 +1104,18 @@ internal partial class CellFormat3
         return new BorderInfo(sprm.GetOperandBytes(), 0);
     }
 
-    internal CellFormat2 GetCellFormat(WordSprm sprm)
+    internal ShadingRecord GetCellFormat(WordSprm sprm)
     {
-        CellFormat2 format;
+        ShadingRecord format;
         byte[] data = sprm.GetOperandBytes();
         if (data.Length != 2)
         {
-            format = new CellFormat2();
+            format = new ShadingRecord();
             format.Parse(data, 0);
         }
         else
         {
-            format = new CellFormat2(sprm.GetOperandInt16());
+            format = new ShadingRecord(sprm.GetOperandInt16());
         }
         return format;
     }

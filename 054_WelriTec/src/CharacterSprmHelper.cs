@@ -372,18 +372,18 @@ internal class CharacterSprmHelper
 			case 9:
 			case 80:
 			case 81:
-				CellFormat2 shading = new CellFormat2();
+				ShadingRecord shading = new ShadingRecord();
 				if (format.HasKey(9) || format.HasKey(100))
 				{
-					shading.hpz(format.TextBackgroundColor);
+					shading.SetBackColor(format.TextBackgroundColor);
 				}
 				if (format.HasKey(80) || format.HasKey(101))
 				{
-					shading.hpx(format.ForeColor);
+					shading.SetForeColor(format.ForeColor);
 				}
 				if (format.HasKey(81) || format.HasKey(102))
 				{
-					shading.hpx(format.TextureStyle);
+					shading.SetTexture(format.TextureStyle);
 				}
 				format.CharacterProps.Stamp(shading);
 				break;

@@ -14,7 +14,7 @@ namespace MellaRio
             : base((IApplicationContext)worksheetBase, parent, range)
         {
         }
-        internal HPageBreak(ExcelObjectFactory worksheetBase, object parent, HPageBreakInfo.HPageBreakPosition hPageBreak)
+        internal HPageBreak(ExcelObjectFactory worksheetBase, object parent, HorizontalPageBreaksRecord.PageBreak hPageBreak)
             : base((IApplicationContext)worksheetBase, parent, hPageBreak)
         {
         

@@ -6,7 +6,7 @@ namespace MellaRio.Core.Spreadsheet
     {
         private PageBreakExtentType _extent = PageBreakExtentType.Partial;
         private PageBreakType _type = PageBreakType.Manual;
-        private HPageBreakInfo.HPageBreakPosition hPageBreak;
+        private HorizontalPageBreaksRecord.PageBreak hPageBreak;
         private XlsWorksheet worksheet;
 
 
@@ -17,16 +17,16 @@ namespace MellaRio.Core.Spreadsheet
         {
             get
             {
-                return worksheet.AllocatedRange[hPageBreak.RowIndex + 1,
-                     hPageBreak.ColumnIndex + 1,
-                     hPageBreak.RowIndex + 1,
-                     hPageBreak.LastColumn + 1];
+                return worksheet.AllocatedRange[hPageBreak.GetRow() + 1,
+                     hPageBreak.GetColumnFirst() + 1,
+                     hPageBreak.GetRow() + 1,
+                     hPageBreak.GetColumnLast() + 1];
             }
             set
             {
-                hPageBreak.ColumnIndex = (ushort)(value.Column - 1);
-                hPageBreak.LastColumn = (ushort)(value.LastColumn - 1);
-                hPageBreak.RowIndex = (ushort)(value.Row - 1);
+                hPageBreak.SetColumnFirst((ushort)(value.Column - 1));
+                hPageBreak.SetColumnLast((ushort)(value.LastColumn - 1));
+                hPageBreak.SetRow((ushort)(value.Row - 1));
             }
         }
 
@@ -46,11 +46,11 @@ namespace MellaRio.Core.Spreadsheet
         {
             get
             {
-                return hPageBreak.ColumnIndex + 1;
+                return hPageBreak.GetColumnFirst() + 1;
             }
             set
             {
-                hPageBreak.ColumnIndex = (ushort)(value - 1);
+                hPageBreak.SetColumnFirst((ushort)(value - 1));
             }
         }
 
@@ -58,11 +58,11 @@ namespace MellaRio.Core.Spreadsheet
         {
             get
             {
-                return hPageBreak.LastColumn + 1;
+                return hPageBreak.GetColumnLast() + 1;
             }
             set
             {
-                hPageBreak.LastColumn = (ushort)(value - 1);
+                hPageBreak.SetColumnLast((ushort)(value - 1));
             }
         }
 
@@ -79,7 +79,7 @@ namespace MellaRio.Core.Spreadsheet
         {
 
         }
-        internal XlsHPageBreak(IApplicationContext application, object parent, HPageBreakInfo.HPageBreakPosition pageBreak)
+        internal XlsHPageBreak(IApplicationContext application, object parent, HorizontalPageBreaksRecord.PageBreak pageBreak)
             : this(application, parent)
         {
             this.hPageBreak = pageBreak;
@@ -88,13 +88,13 @@ namespace MellaRio.Core.Spreadsheet
         internal XlsHPageBreak(IApplicationContext application, object parent, IXLSRange range)
             : this(application, parent)
         {
-            hPageBreak = new HPageBreakInfo.HPageBreakPosition();
-            hPageBreak.RowIndex = (ushort)(range.Row - 1);
-            hPageBreak.ColumnIndex = (ushort)(range.Column - 1);
-            hPageBreak.LastColumn = (ushort)(range.LastColumn - 1);
+            hPageBreak = new HorizontalPageBreaksRecord.PageBreak();
+            hPageBreak.SetRow((ushort)(range.Row - 1));
+            hPageBreak.SetColumnFirst((ushort)(range.Column - 1));
+            hPageBreak.SetColumnLast((ushort)(range.LastColumn - 1));
         }
 
-        internal HPageBreakInfo.HPageBreakPosition HPageBreak
+        internal HorizontalPageBreaksRecord.PageBreak HPageBreak
         {
             get
             {
@@ -111,7 +111,7 @@ namespace MellaRio.Core.Spreadsheet
         {
             get
             {
-                return hPageBreak.RowIndex;
+                return hPageBreak.GetRow();
             }
         }
 
@@ -128,7 +128,7 @@ namespace MellaRio.Core.Spreadsheet
             retValue.SetParent(parent);
             retValue.FillWorksheet();
 
-            hPageBreak = (HPageBreakInfo.HPageBreakPosition)hPageBreak.Clone();
+            hPageBreak = (HorizontalPageBreaksRecord.PageBreak)hPageBreak.Clone();
             return retValue;
         }
 
@@ -136,11 +136,11 @@ namespace MellaRio.Core.Spreadsheet
         internal void SetRange(int row, int col, int lastCol)
         {
             if (hPageBreak == null)
-                this.hPageBreak = new HPageBreakInfo.HPageBreakPosition();
+                this.hPageBreak = new HorizontalPageBreaksRecord.PageBreak();
 
-            hPageBreak.RowIndex = (ushort)(row - 1);
-            hPageBreak.ColumnIndex = (ushort)(col - 1);
-            hPageBreak.LastColumn = (ushort)(lastCol - 1);
+            hPageBreak.SetRow((ushort)(row - 1));
+            hPageBreak.SetColumnFirst((ushort)(col - 1));
+            hPageBreak.SetColumnLast((ushort)(lastCol - 1));
         }
     }
 }
