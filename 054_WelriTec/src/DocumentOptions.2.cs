@@ -523,7 +523,7 @@ internal partial class DocumentOptions
 		}
 		else
 		{
-			style = new CharacterStyleImpl((Document)owner);
+			style = new CharacterStyle2((Document)owner);
 		}
 		string alias = DocEnumConverter.ResolveStyleAlias(name);
 		StyleNameApplier.ApplyStyleProperties(alias, ((Document)owner).Styles, false, style);

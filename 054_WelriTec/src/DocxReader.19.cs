@@ -81,7 +81,7 @@ internal partial class DocxReader : IDisposable
         }
         if (style.StyleType == StyleType.CharacterStyle)
         {
-            return (style as CharacterStyleImpl).CharacterFormat;
+            return (style as CharacterStyle2).CharacterFormat;
         }
         return (style as ParagraphStyle).CharacterFormat;
     }

@@ -248,7 +248,7 @@ internal partial class DocxReader : IDisposable
             return style;
         if (styleType == BookmarkStart.b("Latent styles", 0))
         {
-            style = new CharacterStyleImpl(this.document);
+            style = new CharacterStyle2(this.document);
         }
         else if (styleType == BookmarkStart.b("Latent styles", 0))
         {

@@ -116,6 +116,13 @@ internal class GutsRecord : BiffRecordRaw
 {
 }
 
+// HFPICTURE (the header/footer pictures; XlsWorkbook.7 hands the record on as it is)
+[CLSCompliant(false)]
+[RecordType(TBIFFRecord.HeaderFooterImage)]
+internal class HeaderFooterImageRecord : BiffRecordRaw
+{
+}
+
 // PARAMQRY
 [CLSCompliant(false)]
 [RecordType(TBIFFRecord.ParameterQuery)]

@@ -81,7 +81,7 @@ namespace MellaRio.Core.Spreadsheet
                         this.mNameRecords.Add((NameRecord)record);
                         break;
                     case TBIFFRecord.WindowProtect:
-                        this.fIsWindowProtection = ((WindowProtectRecord)record).aiyc();
+                        this.fIsWindowProtection = ((WindowProtectRecord)record).IsProtected();
                         break;
                     case TBIFFRecord.DateWindow1904:
                         this.fDate1904 = ((DateWindow1904Record)record).Date1904;
