@@ -57,7 +57,7 @@ internal partial class RecordWriter2 : RecordBase2
         for (int i = 0; i < workbook.fge().Count; i++)
         {
             ExcelFont font = (ExcelFont)workbook.fge()[i];
-            if (fontId == font.GetIndex())
+            if (fontId == font.Index())
             {
                 return i;
             }
