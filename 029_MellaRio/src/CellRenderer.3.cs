@@ -38,20 +38,20 @@ internal partial class CellRenderer
 			{
 				style |= FontStyle.Bold;
 			}
-			if (font.IsStrikeout())
+			if (font.IsItalic())
 			{
 				style |= FontStyle.Italic;
 			}
-			if (font.HasNoScript())
+			if (font.IsStrikeout())
 			{
 				style |= FontStyle.Strikeout;
 			}
-			if ((int)font.GetFamilyType() != 0)
+			if ((int)font.UnderlineKind() != 0)
 			{
 				style |= FontStyle.Underline;
 			}
-			fontName = format.apas().fev().ahgn(font.GetFontName());
-			fontSize = font.GetWholeSize();
+			fontName = format.apas().fev().ahgn(font.FontName());
+			fontSize = font.IntegerSize();
 		}
 		CellFormat6 cellFormat = SpreadsheetStyleLoader.ResolveFormat(fontName, style, false);
 		int digitWidth = MeasureNumberWidth(fontName, fontSize, style);
@@ -315,20 +315,20 @@ internal partial class CellRenderer
 			{
 				style |= FontStyle.Bold;
 			}
-			if (font.IsStrikeout())
+			if (font.IsItalic())
 			{
 				style |= FontStyle.Italic;
 			}
-			if (font.HasNoScript())
+			if (font.IsStrikeout())
 			{
 				style |= FontStyle.Strikeout;
 			}
-			if ((int)font.GetFamilyType() != 0)
+			if ((int)font.UnderlineKind() != 0)
 			{
 				style |= FontStyle.Underline;
 			}
-			fontName = font.GetFontName();
-			fontSize = font.GetWholeSize();
+			fontName = font.FontName();
+			fontSize = font.IntegerSize();
 		}
 		if (format.apbr())
 		{

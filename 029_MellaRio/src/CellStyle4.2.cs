@@ -232,7 +232,7 @@ partial class CellStyle4
     {
         if (this.theme == null)
         {
-            this.theme = new ExcelFont(this.sheet, 1);
+            this.theme = new ExcelFont(this.sheet.Sheets(), 1);
         }
         return this.theme;
     }

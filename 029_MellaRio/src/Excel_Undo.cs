@@ -62,12 +62,12 @@ internal class Hyperlink4
         }
         ExcelFont defaultFont = context.GetWorkbook().GetDefaultFont();
         CellFormat7 format = cell.GetFormat();
-        format.GetFont().SetFontNameInternal(defaultFont.GetFontName());
-        format.GetFont().SetWholeSize(defaultFont.GetWholeSize());
+        format.GetFont().SetName(defaultFont.FontName());
+        format.GetFont().SetIntegerSize(defaultFont.IntegerSize());
         format.GetFont().SetBold(false);
-        format.GetFont().SetStrikeout(false);
+        format.GetFont().SetItalic(false);
         format.GetFont().SetColor(System.Drawing.Color.Blue);
-        format.GetFont().SetFamilyType(BorderKind3.SOLID);
+        format.GetFont().SetUnderlineKind(BorderKind3.Single);
         cell.SetFormat(format);
     }
     internal void LoadAddress(string value)
@@ -91,12 +91,12 @@ internal class Hyperlink4
         }
         ExcelFont defaultFont = context.GetWorkbook().GetDefaultFont();
         CellFormat7 format = cell.GetFormat();
-        format.GetFont().SetFontNameInternal(defaultFont.GetFontName());
-        format.GetFont().SetWholeSize(defaultFont.GetWholeSize());
+        format.GetFont().SetName(defaultFont.FontName());
+        format.GetFont().SetIntegerSize(defaultFont.IntegerSize());
         format.GetFont().SetBold(false);
-        format.GetFont().SetStrikeout(false);
+        format.GetFont().SetItalic(false);
         format.GetFont().SetColor(System.Drawing.Color.Blue);
-        format.GetFont().SetFamilyType(BorderKind3.SOLID);
+        format.GetFont().SetUnderlineKind(BorderKind3.Single);
         cell.SetFormat(format);
     }
     internal void StoreAddress(string value)

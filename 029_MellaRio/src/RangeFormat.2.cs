@@ -641,7 +641,7 @@ internal partial class RangeFormat : Book2
                         ExcelFont sourceFont = source.BuildFont();
                         font.CopyFrom(sourceFont);
                         if (TracksChanges())
-                            font.SetDataObject(new ChangeEntry(GetModel(), sourceFont.GetWholeSize(), true));
+                            font.SetDataObject(new ChangeEntry(GetModel(), sourceFont.IntegerSize(), true));
                         return font;
                     }
                     if (source.HasLabel && !HasLabel)

@@ -48,7 +48,7 @@ internal class RichTextLayout2
 					}
 					Color color = Color.FromArgb(255, run.Item.Font.GetColor());
 					FontStyle fontStyle = (run.Item.Font.IsBold() ? FontStyle.Bold : FontStyle.Regular)
-						| (run.Item.Font.IsStrikeout() ? FontStyle.Italic : FontStyle.Regular)
+						| (run.Item.Font.IsItalic() ? FontStyle.Italic : FontStyle.Regular)
 						| (run.Item.Font.HasNoScript() ? FontStyle.Strikeout : FontStyle.Regular)
 						| (((int)run.Item.Font.GetFamilyType() != 0) ? FontStyle.Underline : FontStyle.Regular);
 					run.Item.Text = run.Item.Text.Replace('\r', ' ');

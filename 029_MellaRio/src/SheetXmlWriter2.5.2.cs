@@ -122,25 +122,25 @@ internal partial class SheetXmlWriter2
         const string i = "";
         writer.WriteStartElement(CellsColor.b(i, 13));
         writer.WriteAttributeString(CellsColor.b(i, 13), CellsColor.b(i, 13), null, ColorToHex(font.GetColor()));
-        writer.WriteAttributeString(CellsColor.b(i, 13), CellsColor.b(i, 13), null, font.GetFontName());
+        writer.WriteAttributeString(CellsColor.b(i, 13), CellsColor.b(i, 13), null, font.FontName());
         if (font.IsBold())
         {
             writer.WriteAttributeString(CellsColor.b(i, 13), CellsColor.b(i, 13), null, CellsColor.b(i, 13));
             writer.WriteAttributeString(CellsColor.b(i, 13), CellsColor.b(i, 13), null, CellsColor.b(i, 13));
             writer.WriteAttributeString(CellsColor.b(i, 13), CellsColor.b(i, 13), null, CellsColor.b(i, 13));
         }
-        if (font.IsStrikeout())
+        if (font.IsItalic())
         {
             writer.WriteAttributeString(CellsColor.b(i, 13), CellsColor.b(i, 13), null, CellsColor.b(i, 13));
             writer.WriteAttributeString(CellsColor.b(i, 13), CellsColor.b(i, 13), null, CellsColor.b(i, 13));
             writer.WriteAttributeString(CellsColor.b(i, 13), CellsColor.b(i, 13), null, CellsColor.b(i, 13));
         }
-        if (font.GetFamilyType() == BorderKind3.Double)
+        if (font.UnderlineKind() == MellaRio.FontUnderlineType.Double)
         {
             writer.WriteAttributeString(CellsColor.b(i, 13), CellsColor.b(i, 13), null, CellsColor.b(i, 13));
             writer.WriteAttributeString(CellsColor.b(i, 13), CellsColor.b(i, 13), null, CellsColor.b(i, 13));
         }
-        string size = string.Concat((object)font.GetWholeSize(), (object)CellsColor.b(i, 13));
+        string size = string.Concat((object)font.IntegerSize(), (object)CellsColor.b(i, 13));
         writer.WriteAttributeString(CellsColor.b(i, 13), CellsColor.b(i, 13), null, size);
         writer.WriteAttributeString(CellsColor.b(i, 13), CellsColor.b(i, 13), null, size);
         writer.WriteAttributeString(CellsColor.b(i, 13), CellsColor.b(i, 13), null, size);

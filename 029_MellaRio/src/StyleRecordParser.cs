@@ -130,7 +130,7 @@ internal class StyleRecordParser
 		{
 			ExcelFont font = (ExcelFont)_fonts[fontIndex];
 			_workbook.fea(font);
-			_registry.Lookup.Add(fontIndex, font.GetIndex());
+			_registry.Lookup.Add(fontIndex, font.Index());
 		}
 
 		CellList styles = _workbook.fgg();
@@ -715,13 +715,13 @@ internal class StyleRecordParser
 	internal void ReadCellRecords()
 	{
 		_data = _source.agmq(_stream);
-		ExcelFont font = new ExcelFont(_workbook, (object)null, false);
+		ExcelFont font = new ExcelFont(_workbook.Sheets(), (object)null, false);
 		_fonts.Add(font);
 		int offset = 0;
-		font.SetSizeTwips((int)BitConverter.ToInt16(_data, offset));
+		font.HeightTwips = (int)BitConverter.ToInt16(_data, offset);
 		offset += 2;
-		font.SetStrikeout((_data[offset] & 2) != 0);
-		font.SetScriptNone((_data[offset] & 8) != 0);
+		font.SetItalic((_data[offset] & 2) != 0);
+		font.SetStrikeout((_data[offset] & 8) != 0);
 		offset += 2;
 		font.SetWeight((int)BitConverter.ToInt16(_data, offset));
 		offset += 2;
@@ -738,14 +738,14 @@ internal class StyleRecordParser
 		font.SetUnderline(ValueConverter2.ParseVerticalOrientation(_data[offset]));
 		offset++;
 		font.SetFamily(_data[offset++]);
-		font.SetCharset(_data[offset++]);
+		font.CharSet = _data[offset++];
 		offset++;
 		bool isExtended = false;
 		font.ColorInfo = ReadTypedValue(_data, offset, out isExtended);
 		offset += 8;
 		FontSchemeType scheme = ValueConverter2.ParseBoolean(_data[offset]);
 		offset++;
-		font.SetFontNameWithScheme(BinaryCodec.ReadString(_data, ref offset), scheme);
+		font.SetNameMode(BinaryCodec.ReadString(_data, ref offset), scheme);
 	}
 
 	internal void ReadSharedStrings()

@@ -623,17 +623,17 @@ internal partial class CellFormat3
         set { Entries.SetValue(51825, value.ToBytes()); }
     }
 
-    internal BorderInfo Guid
+    internal BorderRecord Guid
     {
         get
         {
             byte[] data = Entries.GetBytes(26725);
-            return new BorderInfo(data, 0);
+            return new BorderRecord(data, 0);
         }
         set
         {
             byte[] data = new byte[4];
-            value.WriteTo(data, 0);
+            value.WriteCompact(data, 0);
             Entries.SetValue(26725, data);
         }
     }
@@ -1099,9 +1099,9 @@ internal partial class CellFormat3
         return styleSheet.GetNames()[(int)sprm.GetOperandUInt16()];
     }
 
-    internal BorderInfo GetBorderInfo(WordSprm sprm)
+    internal BorderRecord GetBorderInfo(WordSprm sprm)
     {
-        return new BorderInfo(sprm.GetOperandBytes(), 0);
+        return new BorderRecord(sprm.GetOperandBytes(), 0);
     }
 
     internal ShadingRecord GetCellFormat(WordSprm sprm)

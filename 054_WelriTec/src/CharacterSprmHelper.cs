@@ -439,8 +439,8 @@ internal class CharacterSprmHelper
 				props.Style = (byte)NamedColor.ArgbIndexOf((Color)value);
 				break;
 			case 67:
-				BorderInfo border = new BorderInfo();
-				BorderConverter.uny(border, (Border)value);
+				BorderRecord border = new BorderRecord();
+				SprmWriter.WriteBorder(border, (Border)value);
 				props.Guid = border;
 				break;
 			case 68:

@@ -527,7 +527,7 @@ internal partial class DocumentOptions
 		}
 		string alias = DocEnumConverter.ResolveStyleAlias(name);
 		StyleNameApplier.ApplyStyleProperties(alias, ((Document)owner).Styles, false, style);
-		style.ivq(name);
+		style.Name = name;
 		return style;
 	}
 

@@ -97,8 +97,7 @@ internal partial class LayoutElement
                 ParagraphBase item = child.Owner() is ParagraphBase
                     ? child.Owner() as ParagraphBase
                     : (child.Owner() as FieldLayout).FieldItem() as ParagraphBase;
-                CharacterStyle2 characterStyle = ((IValueSource)item.CharacterFormat).Value as CharacterStyle2;
-                position = characterStyle.Position();
+                position = item.CharacterFormat.Position;
                 // Zero means unshifted, positive means raised and negative means lowered; lowered
                 // inline objects are tracked apart from lowered text.
                 if (position == 0f)

@@ -9,12 +9,12 @@ internal class ParagraphProperties2
 	  internal const int MaxDepth = 6;
 	  private ParagraphProperties2 _parent;
 	  private ParagraphRecord _record;
-	  private BorderFormat _widthFormat;
-	  private BorderFormat _cellPadding;
-	  private BorderFormat _cellWidth;
-	  private BorderFormat _cellMargin;
-	  private BorderFormat _preferredHeight;
-	  private BorderFormat _tableWidth;
+	  private BorderRecord _widthFormat;
+	  private BorderRecord _cellPadding;
+	  private BorderRecord _cellWidth;
+	  private BorderRecord _cellMargin;
+	  private BorderRecord _preferredHeight;
+	  private BorderRecord _tableWidth;
 	  private bool _enabled = true;
 
 	  internal ParagraphProperties2()
@@ -647,15 +647,15 @@ internal class ParagraphProperties2
 		  }
 	  }
 
-	  internal BorderFormat PreferredWidth
+	  internal BorderRecord PreferredWidth
 	  {
 		  get
 		  {
 			  byte[] data = Sprms.GetBytes(25636);
 			  if ( data == null )
-				  _widthFormat = new BorderFormat();
+				  _widthFormat = new BorderRecord();
 			  else
-				  _widthFormat = new BorderFormat(data, 0);
+				  _widthFormat = new BorderRecord(data, 0);
 			  return _widthFormat;
 		  }
 		  set
@@ -669,15 +669,15 @@ internal class ParagraphProperties2
 		  }
 	  }
 
-	  internal BorderFormat PreferredHeight
+	  internal BorderRecord PreferredHeight
 	  {
 		  get
 		  {
 			  byte[] data = Sprms.GetBytes(25640);
 			  if ( data == null )
-				  _preferredHeight = new BorderFormat();
+				  _preferredHeight = new BorderRecord();
 			  else
-				  _preferredHeight = new BorderFormat(data, 0);
+				  _preferredHeight = new BorderRecord(data, 0);
 			  return _preferredHeight;
 		  }
 		  set
@@ -691,15 +691,15 @@ internal class ParagraphProperties2
 		  }
 	  }
 
-	  internal BorderFormat TableWidthValue
+	  internal BorderRecord TableWidthValue
 	  {
 		  get
 		  {
 			  byte[] data = Sprms.GetBytes(26153);
 			  if ( data == null )
-				  _tableWidth = new BorderFormat();
+				  _tableWidth = new BorderRecord();
 			  else
-				  _tableWidth = new BorderFormat(data, 0);
+				  _tableWidth = new BorderRecord(data, 0);
 			  return _tableWidth;
 		  }
 		  set
@@ -713,15 +713,15 @@ internal class ParagraphProperties2
 		  }
 	  }
 
-	  internal BorderFormat CellWidthValue
+	  internal BorderRecord CellWidthValue
 	  {
 		  get
 		  {
 			  byte[] data = Sprms.GetBytes(25638);
 			  if ( data == null )
-				  _cellWidth = new BorderFormat();
+				  _cellWidth = new BorderRecord();
 			  else
-				  _cellWidth = new BorderFormat(data, 0);
+				  _cellWidth = new BorderRecord(data, 0);
 			  return _cellWidth;
 		  }
 		  set
@@ -735,15 +735,15 @@ internal class ParagraphProperties2
 		  }
 	  }
 
-	  internal BorderFormat CellPaddingValue
+	  internal BorderRecord CellPaddingValue
 	  {
 		  get
 		  {
 			  byte[] data = Sprms.GetBytes(25637);
 			  if ( data == null )
-				  _cellPadding = new BorderFormat();
+				  _cellPadding = new BorderRecord();
 			  else
-				  _cellPadding = new BorderFormat(data, 0);
+				  _cellPadding = new BorderRecord(data, 0);
 			  return _cellPadding;
 		  }
 		  set
@@ -757,15 +757,15 @@ internal class ParagraphProperties2
 		  }
 	  }
 
-	  internal BorderFormat CellMarginValue
+	  internal BorderRecord CellMarginValue
 	  {
 		  get
 		  {
 			  byte[] data = Sprms.GetBytes(25639);
 			  if ( data == null )
-				  _cellMargin = new BorderFormat();
+				  _cellMargin = new BorderRecord();
 			  else
-				  _cellMargin = new BorderFormat(data, 0);
+				  _cellMargin = new BorderRecord(data, 0);
 			  return _cellMargin;
 		  }
 		  set
@@ -779,12 +779,12 @@ internal class ParagraphProperties2
 		  }
 	  }
 
-	  internal BorderFormat ShadingFill
+	  internal BorderRecord ShadingFill
 	  {
 		  get
 		  {
 			  byte[] data = Sprms.GetBytes(50766);
-			  _widthFormat = new BorderFormat();
+			  _widthFormat = new BorderRecord();
 			  if ( data != null )
 				  _widthFormat.ReadExtended(data, 0);
 			  return _widthFormat;
@@ -800,12 +800,12 @@ internal class ParagraphProperties2
 		  }
 	  }
 
-	  internal BorderFormat ShadingBackground
+	  internal BorderRecord ShadingBackground
 	  {
 		  get
 		  {
 			  byte[] data = Sprms.GetBytes(50768);
-			  _widthFormat = new BorderFormat();
+			  _widthFormat = new BorderRecord();
 			  if ( data != null )
 				  _widthFormat.ReadExtended(data, 0);
 			  return _widthFormat;
@@ -821,12 +821,12 @@ internal class ParagraphProperties2
 		  }
 	  }
 
-	  internal BorderFormat ShadingForeground
+	  internal BorderRecord ShadingForeground
 	  {
 		  get
 		  {
 			  byte[] data = Sprms.GetBytes(50767);
-			  _widthFormat = new BorderFormat();
+			  _widthFormat = new BorderRecord();
 			  if ( data != null )
 				  _widthFormat.ReadExtended(data, 0);
 			  return _widthFormat;
@@ -842,12 +842,12 @@ internal class ParagraphProperties2
 		  }
 	  }
 
-	  internal BorderFormat ShadingPattern
+	  internal BorderRecord ShadingPattern
 	  {
 		  get
 		  {
 			  byte[] data = Sprms.GetBytes(50769);
-			  _widthFormat = new BorderFormat();
+			  _widthFormat = new BorderRecord();
 			  if ( data != null )
 				  _widthFormat.ReadExtended(data, 0);
 			  return _widthFormat;
@@ -963,7 +963,7 @@ internal class ParagraphProperties2
 				  data = new byte[48];
 			  for ( int i = 0; i < 6; i++ )
 			  {
-				  borders.SetBorder(i, new BorderFormat());
+				  borders.SetBorder(i, new BorderRecord());
 				  borders.GetBorder(i).ReadExtended(data, i * 8);
 			  }
 			  return borders;
@@ -1566,17 +1566,17 @@ internal class ParagraphProperties2
 		  return new SprmOperand(sprm);
 	  }
 
-	  internal BorderFormat ReadDwordOperand( WordSprm sprm )
+	  internal BorderRecord ReadDwordOperand( WordSprm sprm )
 	  {
-		  BorderFormat format;
+		  BorderRecord format;
 		  byte[] data = sprm.GetOperandBytes();
 		  if ( data.Length != 4 )
 		  {
-			  format = new BorderFormat();
+			  format = new BorderRecord();
 			  format.ReadExtended(data, 0);
 		  }
 		  else
-			  format = new BorderFormat(sprm.GetOperandBytes(), 0);
+			  format = new BorderRecord(sprm.GetOperandBytes(), 0);
 		  return format;
 	  }
 

@@ -417,158 +417,158 @@ internal class BinarySectionFormat
     }
 
     /// <summary>
-    /// With no stored record, a default BorderFormat is returned, so callers never get null.
+    /// With no stored record, a default BorderRecord is returned, so callers never get null.
     /// </summary>
-    internal BorderFormat TopBorder()
+    internal BorderRecord TopBorder()
     {
         byte[] grpprl = CurrentProperties().GetBytes(28716);
         if (grpprl != null)
         {
-            return new BorderFormat(grpprl, 0);
+            return new BorderRecord(grpprl, 0);
         }
-        return new BorderFormat();
+        return new BorderRecord();
     }
 
-    internal void SetTopBorder(BorderFormat value)
+    internal void SetTopBorder(BorderRecord value)
     {
         // Top, bottom, left and right borders use a 4-byte record, while shading and the
         // inner/outer borders use 8 bytes. The buffer size must match the serializer that is
         // called.
         byte[] grpprl = new byte[4];
-        value.nnd(grpprl, 0);
+        value.WriteCompact(grpprl, 0);
         CurrentProperties().__n5feceb66ffc86f38d952786c(28716, grpprl);
     }
 
-    internal BorderFormat BottomBorder()
+    internal BorderRecord BottomBorder()
     {
         byte[] grpprl = CurrentProperties().GetBytes(28715);
         if (grpprl != null)
         {
-            return new BorderFormat(grpprl, 0);
+            return new BorderRecord(grpprl, 0);
         }
-        return new BorderFormat();
+        return new BorderRecord();
     }
 
-    internal void SetBottomBorder(BorderFormat value)
+    internal void SetBottomBorder(BorderRecord value)
     {
         byte[] grpprl = new byte[4];
-        value.nnd(grpprl, 0);
+        value.WriteCompact(grpprl, 0);
         CurrentProperties().__n5feceb66ffc86f38d952786c(28715, grpprl);
     }
 
-    internal BorderFormat RightBorder()
+    internal BorderRecord RightBorder()
     {
         byte[] grpprl = CurrentProperties().GetBytes(28718);
         if (grpprl != null)
         {
-            return new BorderFormat(grpprl, 0);
+            return new BorderRecord(grpprl, 0);
         }
-        return new BorderFormat();
+        return new BorderRecord();
     }
 
-    internal void SetRightBorder(BorderFormat value)
+    internal void SetRightBorder(BorderRecord value)
     {
         byte[] grpprl = new byte[4];
-        value.nnd(grpprl, 0);
+        value.WriteCompact(grpprl, 0);
         CurrentProperties().__n5feceb66ffc86f38d952786c(28718, grpprl);
     }
 
-    internal BorderFormat LeftBorder()
+    internal BorderRecord LeftBorder()
     {
         byte[] grpprl = CurrentProperties().GetBytes(28717);
         if (grpprl != null)
         {
-            return new BorderFormat(grpprl, 0);
+            return new BorderRecord(grpprl, 0);
         }
-        return new BorderFormat();
+        return new BorderRecord();
     }
 
-    internal void SetLeftBorder(BorderFormat value)
+    internal void SetLeftBorder(BorderRecord value)
     {
         byte[] grpprl = new byte[4];
-        value.nnd(grpprl, 0);
+        value.WriteCompact(grpprl, 0);
         CurrentProperties().__n5feceb66ffc86f38d952786c(28717, grpprl);
     }
 
     /// <summary>
-    /// An absent record gives a default BorderFormat. A present one is decoded with the 8-byte
+    /// An absent record gives a default BorderRecord. A present one is decoded with the 8-byte
     /// reader.
     /// </summary>
-    internal BorderFormat ShadingData()
+    internal BorderRecord ShadingData()
     {
         byte[] grpprl = CurrentProperties().GetBytes(53813);
         if (grpprl != null)
         {
-            BorderFormat loc = new BorderFormat();
-            loc.nnc(grpprl, 0);
+            BorderRecord loc = new BorderRecord();
+            loc.ReadExtended(grpprl, 0);
             return loc;
         }
-        return new BorderFormat();
+        return new BorderRecord();
     }
 
-    internal void SetShadingData(BorderFormat value)
+    internal void SetShadingData(BorderRecord value)
     {
-        // This is the 8-byte form, written with nne and read back with nnc, unlike the 4-byte
+        // This is the 8-byte form, written with WriteExtended and read back with ReadExtended, unlike the 4-byte
         // border records.
         byte[] grpprl = new byte[8];
-        value.nne(grpprl, 0);
+        value.WriteExtended(grpprl, 0);
         CurrentProperties().__n5feceb66ffc86f38d952786c(53813, grpprl);
     }
 
-    internal BorderFormat BackgroundShading()
+    internal BorderRecord BackgroundShading()
     {
         byte[] grpprl = CurrentProperties().GetBytes(53812);
         if (grpprl != null)
         {
-            BorderFormat loc = new BorderFormat();
-            loc.nnc(grpprl, 0);
+            BorderRecord loc = new BorderRecord();
+            loc.ReadExtended(grpprl, 0);
             return loc;
         }
-        return new BorderFormat();
+        return new BorderRecord();
     }
 
-    internal void SetBackgroundShading(BorderFormat value)
+    internal void SetBackgroundShading(BorderRecord value)
     {
         byte[] grpprl = new byte[8];
-        value.nne(grpprl, 0);
+        value.WriteExtended(grpprl, 0);
         CurrentProperties().__n5feceb66ffc86f38d952786c(53812, grpprl);
     }
 
-    internal BorderFormat OuterBorder()
+    internal BorderRecord OuterBorder()
     {
         byte[] grpprl = CurrentProperties().GetBytes(53815);
         if (grpprl != null)
         {
-            BorderFormat loc = new BorderFormat();
-            loc.nnc(grpprl, 0);
+            BorderRecord loc = new BorderRecord();
+            loc.ReadExtended(grpprl, 0);
             return loc;
         }
-        return new BorderFormat();
+        return new BorderRecord();
     }
 
-    internal void SetOuterBorder(BorderFormat value)
+    internal void SetOuterBorder(BorderRecord value)
     {
         byte[] grpprl = new byte[8];
-        value.nne(grpprl, 0);
+        value.WriteExtended(grpprl, 0);
         CurrentProperties().__n5feceb66ffc86f38d952786c(53815, grpprl);
     }
 
-    internal BorderFormat InnerBorder()
+    internal BorderRecord InnerBorder()
     {
         byte[] grpprl = CurrentProperties().GetBytes(53814);
         if (grpprl != null)
         {
-            BorderFormat loc = new BorderFormat();
-            loc.nnc(grpprl, 0);
+            BorderRecord loc = new BorderRecord();
+            loc.ReadExtended(grpprl, 0);
             return loc;
         }
-        return new BorderFormat();
+        return new BorderRecord();
     }
 
-    internal void SetInnerBorder(BorderFormat value)
+    internal void SetInnerBorder(BorderRecord value)
     {
         byte[] grpprl = new byte[8];
-        value.nne(grpprl, 0);
+        value.WriteExtended(grpprl, 0);
         CurrentProperties().__n5feceb66ffc86f38d952786c(53814, grpprl);
     }
 
@@ -806,20 +806,20 @@ internal class BinarySectionFormat
         return clone;
     }
 
-    internal BorderFormat ToBlob(WordSprm sprm)
+    internal BorderRecord ToBlob(WordSprm sprm)
     {
-        BorderFormat spr;
+        BorderRecord spr;
         byte[] sprmValue = sprm.GetOperandBytes();
         // The payload length decides the decoding. Exactly 4 bytes goes through the 4-byte
-        // constructor, and any other length goes through the 8-byte reader nnc.
+        // constructor, and any other length goes through the 8-byte reader ReadExtended.
         if (sprmValue.Length != 4)
         {
-            spr = new BorderFormat();
-            spr.nnc(sprmValue, 0);
+            spr = new BorderRecord();
+            spr.ReadExtended(sprmValue, 0);
         }
         else
         {
-            spr = new BorderFormat(sprm.GetOperandBytes(), 0);
+            spr = new BorderRecord(sprm.GetOperandBytes(), 0);
         }
         return spr;
     }

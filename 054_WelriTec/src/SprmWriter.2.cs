@@ -25,7 +25,7 @@ internal class SprmWriter
     /// </summary>
     /// <param name="borderFormat">Contains the border record</param>
     /// <param name="border">Receives the values of the record</param>
-    internal static void ReadBorder(BorderFormat borderFormat, Border border)
+    internal static void ReadBorder(BorderRecord borderFormat, Border border)
     {
         border.BorderType = (BorderStyle)borderFormat.GetBorderType();
         border.Color = borderFormat.GetColor();
@@ -47,7 +47,7 @@ internal class SprmWriter
     /// </summary>
     /// <param name="borderFormat">Border record</param>
     /// <param name="border">Border structure</param>
-    internal static void WriteBorder(BorderFormat borderFormat, Border border)
+    internal static void WriteBorder(BorderRecord borderFormat, Border border)
     {
         if (!border.IsDefault)
         {
@@ -753,9 +753,9 @@ internal class SprmWriter
     /// </summary>
     private static void SetBorders(Borders border, ParagraphProperties2 properties)
     {
-        // One BorderFormat is reused for every side; WriteBorder sets all of its fields each time,
+        // One BorderRecord is reused for every side; WriteBorder sets all of its fields each time,
         // so nothing carries over from one side to the next.
-        BorderFormat borderFormat = new BorderFormat();
+        BorderRecord borderFormat = new BorderRecord();
         WriteBorder(borderFormat, border.Top);
         properties.PreferredWidth = borderFormat;
         properties.ShadingFill = borderFormat;

@@ -3,7 +3,7 @@ using System;
 [CLSCompliant(false)]
 internal class StyleSet
 {
-    private BorderFormat[] styles = new BorderFormat[6];
+    private BorderRecord[] styles = new BorderRecord[6];
 
     internal StyleSet()
     {
@@ -29,11 +29,11 @@ internal class StyleSet
 
         for (int iIndex = 0; iIndex < 6; iIndex++)
         {
-            styles[iIndex] = new BorderFormat(data, iIndex * 4);
+            styles[iIndex] = new BorderRecord(data, iIndex * 4);
         }
     }
 
-    internal BorderFormat this[int index]
+    internal BorderRecord this[int index]
     {
         get
         {
@@ -46,7 +46,7 @@ internal class StyleSet
         }
     }
 
-    internal BorderFormat LineStyle
+    internal BorderRecord LineStyle
     {
         get
         {
@@ -59,7 +59,7 @@ internal class StyleSet
         }
     }
 
-    internal BorderFormat TextStyle
+    internal BorderRecord TextStyle
     {
         get
         {
@@ -72,7 +72,7 @@ internal class StyleSet
         }
     }
 
-    internal BorderFormat FillStyle
+    internal BorderRecord FillStyle
     {
         get
         {
@@ -85,7 +85,7 @@ internal class StyleSet
         }
     }
 
-    internal BorderFormat EffectStyle
+    internal BorderRecord EffectStyle
     {
         get
         {
@@ -99,7 +99,7 @@ internal class StyleSet
     }
 
 
-    internal BorderFormat BackgroundStyle
+    internal BorderRecord BackgroundStyle
     {
         get
         {
@@ -112,7 +112,7 @@ internal class StyleSet
         }
     }
 
-    internal BorderFormat ObjectStyle
+    internal BorderRecord ObjectStyle
     {
         get
         {
@@ -132,7 +132,7 @@ internal class StyleSet
     {
         for (int index = 0; index < 6; index++)
         {
-            styles[index] = new BorderFormat();
+            styles[index] = new BorderRecord();
         }
     }
 }

@@ -278,7 +278,7 @@ internal class TabLayoutInfo : LayoutElement, IDisposable
 			paragraphStyle = (paragraph.Document.Styles.FindByName(BuiltinStyle.Normal.ToString(), StyleType.ParagraphStyle) as IParagraphStyle);
 			if (paragraphStyle == null)
 			{
-				paragraphStyle = (ParagraphStyle)Style.CreateBuiltinStyle(BuiltinStyle.Normal, paragraph.Document);
+				paragraphStyle = (ParagraphStyle)WelriTec.Documents.Style.CreateBuiltinStyle(BuiltinStyle.Normal, paragraph.Document);
 			}
 		}
 		if (paragraphStyle.ParagraphFormat.Tabs.Count > 0)

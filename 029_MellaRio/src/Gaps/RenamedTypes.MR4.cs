@@ -12,3 +12,5 @@ global using DataConsolidationRecord = global::DconRecord;
 global using PivotFieldIdsRecord = global::RowColumnFieldsRecord;
 // SHEETEXT (0x0862, 2146):
 global using SheetExtensionRecord = global::SheetLayoutRecord;
+// TICK (0x101E, 4126): the chart axis tick record.
+global using ChartTickRecord = global::AxisTickRecord;

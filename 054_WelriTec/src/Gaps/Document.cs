@@ -234,6 +234,35 @@ namespace WelriTec
 		}
 
 		/// <summary>
+		/// Adds a new paragraph or character style of that name to the document's styles and returns it, set up
+		/// as the readers' CreateStyle helper (DocumentOptions.2) does.
+		/// </summary>
+		public IStyle CreateStyle(StyleType type, string name)
+		{
+			WelriTec.Documents.Style style;
+			if (type == StyleType.ParagraphStyle)
+			{
+				style = new ParagraphStyle(this, false);
+			}
+			else
+			{
+				style = new CharacterStyle2(this);
+			}
+			StyleNameApplier.ApplyStyleProperties(DocEnumConverter.ResolveStyleAlias(name), Styles, false, style);
+			style.Name = name;
+			Styles.Add(style);
+			return style;
+		}
+
+		/// <summary>
+		/// Adds a new paragraph style of that name to the document's styles and returns it.
+		/// </summary>
+		public ParagraphStyle AddParagraphStyle(string name)
+		{
+			return (ParagraphStyle)CreateStyle(StyleType.ParagraphStyle, name);
+		}
+
+		/// <summary>
 		/// Adds a list style of nine levels of the usual bullets or numbers under <paramref name="name" /> and returns it.
 		/// </summary>
 		public WelriTec.Documents.ListStyle AddListStyle(ListType listType, string name)

@@ -21,6 +21,15 @@ namespace WelriTec.Documents
 			m_isBuiltIn = isBuiltIn;
 		}
 
+		/// <summary>
+		/// The built-in paragraph style of that identifier (the RTF reader's Normal), named after it.
+		/// </summary>
+		internal ParagraphStyle(IDocument doc, StyleIdentifier identifier)
+			: this(doc)
+		{
+			ApplyBuiltinName(identifier);
+		}
+
 		private bool m_isBuiltIn;
 
 		internal bool IsBuiltIn

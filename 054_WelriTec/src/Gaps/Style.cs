@@ -104,6 +104,14 @@ namespace WelriTec.Documents
 			get { return GetParagraphFormat(); }
 		}
 
+		/// <summary>
+		/// The character format of the style as the readers and writers name it.
+		/// </summary>
+		internal CharacterFormat RunPr
+		{
+			get { return GetCharacterFormat(); }
+		}
+
 		internal virtual CharacterFormat GetCharacterFormat()
 		{
 			return m_chFormat;
@@ -200,6 +208,58 @@ namespace WelriTec.Documents
 			}
 			BaseStyle = baseStyle;
 			m_baseStyleName = styleName;
+		}
+
+		/// <summary>
+		/// A new built-in style, not yet among the document's styles: a character style for the character
+		/// identifiers, else a paragraph style, named and set up as the readers' CreateStyle helper does.
+		/// </summary>
+		public static Style CreateBuiltinStyle(StyleIdentifier identifier, Document doc)
+		{
+			Style style;
+			switch (identifier)
+			{
+				case StyleIdentifier.FootnoteReference:
+				case StyleIdentifier.CommentReference:
+				case StyleIdentifier.LineNumber:
+				case StyleIdentifier.PageNumber:
+				case StyleIdentifier.EndnoteReference:
+				case StyleIdentifier.DefaultParagraphFont:
+				case StyleIdentifier.Hyperlink:
+				case StyleIdentifier.FollowedHyperlink:
+				case StyleIdentifier.Strong:
+				case StyleIdentifier.Emphasis:
+				case StyleIdentifier.HtmlAcronym:
+				case StyleIdentifier.HtmlCite:
+				case StyleIdentifier.HtmlCode:
+				case StyleIdentifier.HtmlDefinition:
+				case StyleIdentifier.HtmlKeyboard:
+				case StyleIdentifier.HtmlSample:
+				case StyleIdentifier.HtmlTypewriter:
+				case StyleIdentifier.HtmlVariable:
+				case StyleIdentifier.PlaceholderText:
+				case StyleIdentifier.SubtleEmphasis:
+				case StyleIdentifier.IntenseEmphasis:
+				case StyleIdentifier.SubtleReference:
+				case StyleIdentifier.IntenseReference:
+				case StyleIdentifier.BookTitle:
+					style = new CharacterStyle2(doc);
+					break;
+				default:
+					style = new ParagraphStyle(doc, false);
+					break;
+			}
+			style.ApplyBuiltinName(identifier);
+			return style;
+		}
+
+		/// <summary>
+		/// Names the style after the built-in identifier and gives it that style's id and index in the document.
+		/// </summary>
+		internal void ApplyBuiltinName(StyleIdentifier identifier)
+		{
+			string name = EmptyMarker.StyleIdentifierNameWithDefault(identifier, identifier.ToString());
+			StyleNameApplier.ApplyStyleProperties(name, Document.Styles, false, this);
 		}
 
 		public virtual IStyle Clone()
