@@ -1453,11 +1453,11 @@ namespace MellaRio.Core.Spreadsheet
             SerializeStartRecords(records);
 
             HeaderFooterStringRecord header = (HeaderFooterStringRecord)RecordFactory.CreateRecord(TBIFFRecord.Header);
-            header.qyx(CreateHeaderFooterString(m_arrHeaders));
+            header.SetValue(CreateHeaderFooterString(m_arrHeaders));
             records.AddRecord(header);
 
             HeaderFooterStringRecord footer = (HeaderFooterStringRecord)RecordFactory.CreateRecord(TBIFFRecord.Footer);
-            footer.qyx(CreateHeaderFooterString(m_arrFooters));
+            footer.SetValue(CreateHeaderFooterString(m_arrFooters));
             records.AddRecord(footer);
 
             PrintCenterRecord recHCenter = (PrintCenterRecord)RecordFactory.CreateRecord(TBIFFRecord.HCenter);
@@ -1587,12 +1587,12 @@ namespace MellaRio.Core.Spreadsheet
             {
                 case TBIFFRecord.Header:
                     HeaderFooterStringRecord service = (HeaderFooterStringRecord)record;
-                    m_arrHeaders = ParseHeaderFooterString(service.qyw());
+                    m_arrHeaders = ParseHeaderFooterString(service.GetValue());
                     break;
 
                 case TBIFFRecord.Footer:
                     HeaderFooterStringRecord service2 = (HeaderFooterStringRecord)record;
-                    m_arrFooters = ParseHeaderFooterString(service2.qyw());
+                    m_arrFooters = ParseHeaderFooterString(service2.GetValue());
                     break;
 
                 case TBIFFRecord.HCenter:
