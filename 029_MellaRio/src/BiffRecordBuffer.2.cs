@@ -160,7 +160,7 @@ internal partial class BiffRecordBuffer : IDisposable, MellaRio.Core.Parser.Biff
                 this.WriteTrailingField(offset, row + rowDelta);
                 if (recordType == TBIFFRecord.MulBlank || recordType == TBIFFRecord.MulRK)
                 {
-                    MulBlankRecord.ShiftReference(this.dataProvider, offset, size, this.Version(), rowDelta);
+                    MulBlankRecord.AddToXfIndex(this.dataProvider, offset, size, this.Version(), rowDelta);
                 }
             }
             offset += size + 4;

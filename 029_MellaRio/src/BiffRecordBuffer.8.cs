@@ -343,9 +343,9 @@ internal partial class BiffRecordBuffer : IDisposable, IRecordStorage, IBiffReco
 			amdi = -1;
 		}
 		MulBlankRecord record = (MulBlankRecord)RecordFactory.CreateRecord(TBIFFRecord.MulBlank);
-		record.Row(ReadCellReference(offset));
-		record.FirstColumn(ReadRecordField(offset));
-		record.LastIndex(record.FirstColumn() + count - 1);
+		record.FirstValue = ReadCellReference(offset);
+		record.SetFirstColumn(ReadRecordField(offset));
+		record.SetLastColumn(record.GetFirstColumn() + count - 1);
 		List<ushort> xfIndexes = new List<ushort>(count);
 		for (int i = 0; i < count; i++)
 		{
@@ -353,7 +353,7 @@ internal partial class BiffRecordBuffer : IDisposable, IRecordStorage, IBiffReco
 			xfIndexes.Add(xfIndex);
 			offset += 10;
 		}
-		record.XfIndexes(xfIndexes);
+		record.SetIndexes(xfIndexes);
 		return record;
 	}
 

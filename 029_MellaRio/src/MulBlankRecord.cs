@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 [CLSCompliant(false)]
 [RecordType(TBIFFRecord.MulBlank)]
-internal partial class MulBlankRecord : ChartCoordinateRecordBase, ICellBlock
+internal partial class MulBlankRecord : ChartCoordinateRecordBase, BiffRecord4
 {
     // The format index of each blank cell from the first column on, and the last column.
     private List<ushort> xfIndexes = new List<ushort>();
@@ -175,8 +175,8 @@ internal partial class MulBlankRecord : ChartCoordinateRecordBase, ICellBlock
     public void SetCellValue(IPrioritized cell)
     {
         int column = cell.Priority;
-        int row = cell.GetFirstValue();
-        ushort xfIndex = cell.ShortValue();
+        int row = ((ChartCoordinateRecordBase)cell).FirstValue;
+        ushort xfIndex = ((ChartCoordinateRecordBase)cell).ShortValue;
         if (this.FirstValue != row || this.secondValue > column || this.lastColumn < column)
         {
             throw new ArgumentOutOfRangeException(RecordTableEnumerator.b("", 14));

@@ -166,7 +166,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
 				WriteRowIndex(index, rowIndex + columnOffset);
 				if (tBIFFRecord == TBIFFRecord.MulBlank || tBIFFRecord == TBIFFRecord.MulRK)
 				{
-					MulBlankRecord.AdjustOffsets(dataProvider, index, num2, ExcelVersion, columnOffset);
+					MulBlankRecord.AddToXfIndex(dataProvider, index, num2, ExcelVersion, columnOffset);
 				}
 			}
 		}

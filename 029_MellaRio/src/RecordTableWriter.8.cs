@@ -451,9 +451,9 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
         }
 
         MulBlankRecord cellsMulBlank = (MulBlankRecord)RecordFactory.CreateRecord(TBIFFRecord.MulBlank);
-        cellsMulBlank.XfIndex(ReadXfIndex(iOffset));
-        cellsMulBlank.FirstIndex(ReadRowIndex(iOffset));
-        cellsMulBlank.LastIndex(cellsMulBlank.FirstIndex() + iCount - 1);
+        cellsMulBlank.FirstValue = ReadXfIndex(iOffset);
+        cellsMulBlank.SetFirstColumn(ReadRowIndex(iOffset));
+        cellsMulBlank.SetLastColumn(cellsMulBlank.GetFirstColumn() + iCount - 1);
 
         List<ushort> blankList = new List<ushort>(iCount);
 
@@ -464,7 +464,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
             iOffset += 10;
         }
 
-        cellsMulBlank.Columns(blankList);
+        cellsMulBlank.SetIndexes(blankList);
         return cellsMulBlank;
     }
 

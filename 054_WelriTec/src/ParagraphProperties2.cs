@@ -1141,11 +1141,11 @@ internal class ParagraphProperties2
 		  }
 	  }
 
-	  internal DropCapPosition DropCapPosition
+	  internal DropCapPosition2 DropCapPosition
 	  {
 		  get
 		  {
-			  return (DropCapPosition)(DropCapData & 7);
+			  return (DropCapPosition2)(DropCapData & 7);
 		  }
 		  set
 		  {

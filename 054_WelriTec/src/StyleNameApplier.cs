@@ -9,21 +9,21 @@ internal class StyleNameApplier
     {
         BuiltInStyleId styleId;
         Int32 index;
-        StringHelper.CheckNotEmpty(name, BookmarkStart.b("\x00041Cw", 12));
-        StringHelper.CheckNotNull(styles, BookmarkStart.b("\x00041DW", 12));
-        StringHelper.CheckNotNull(style, BookmarkStart.b("\x00041DJ", 12));
+        SupportUtils.ValidateNotEmpty(name, WelriTec.BookmarkStart.b("\x00041Cw", 12));
+        StringHelper.CheckNotNull(styles, WelriTec.BookmarkStart.b("\x00041DW", 12));
+        StringHelper.CheckNotNull(style, WelriTec.BookmarkStart.b("\x00041DJ", 12));
         if (isUserStyle)
         {
             styleId = BuiltInStyleId.User;
         }
         else
         {
-            styleId = (BuiltInStyleId)ColorFormatter.ParseStyleId(name);
+            styleId = (BuiltInStyleId)EmptyMarker.ParseStyleIdentifier(name);
         }
 
         if (styleId != BuiltInStyleId.User)
         {
-            name = ColorFormatter.NormalizeName(name);
+            name = EmptyMarker.StyleIdentifierNameWithDefault(styleId, name);
         }
 
         if (styles.InnerList.Contains(styleId))

@@ -38,6 +38,8 @@ namespace WelriTec.Documents
 
 		private bool m_automaticallyUpdate;
 
+		private StyleIdentifier? m_styleIdentifier;
+
 		protected Style(Document doc)
 			: base(doc)
 		{
@@ -162,11 +164,16 @@ namespace WelriTec.Documents
 		}
 
 		/// <summary>
-		/// The built-in style this style is (its sti), looked up by its name; User for a style the user defined.
+		/// The built-in style this style is (its sti): the one StyleNameApplier set, else looked up by its name; User for a style the user defined.
 		/// </summary>
 		internal StyleIdentifier StyleIdentifier
 		{
-			get { return EmptyMarker.ParseStyleIdentifier(m_name); }
+			get { return m_styleIdentifier ?? EmptyMarker.ParseStyleIdentifier(m_name); }
+		}
+
+		internal void SetStyleId(StyleIdentifier identifier)
+		{
+			m_styleIdentifier = identifier;
 		}
 
 		/// <summary>

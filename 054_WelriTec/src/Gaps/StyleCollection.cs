@@ -50,6 +50,30 @@ namespace WelriTec.Collections
 			set { m_defaultParaStyle = value; }
 		}
 
+		/// <summary>
+		/// The built-in identifiers (sti) of the styles held: StyleNameApplier makes a second style of a taken one a user style.
+		/// </summary>
+		internal List<StyleIdentifier> InnerList
+		{
+			get
+			{
+				List<StyleIdentifier> ids = new List<StyleIdentifier>(m_styles.Count);
+				foreach (Style style in m_styles)
+				{
+					ids.Add(style.StyleIdentifier);
+				}
+				return ids;
+			}
+		}
+
+		/// <summary>
+		/// The style index (istd) a style without a fixed one takes: the next after those held, past the 15 MS-DOC STSH reserves.
+		/// </summary>
+		internal int AllocateStyleIndex()
+		{
+			return Math.Max(m_styles.Count, 15);
+		}
+
 		public int Add(IStyle style)
 		{
 			Style item = (Style)style;

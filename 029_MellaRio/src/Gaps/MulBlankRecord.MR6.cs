@@ -1,0 +1,30 @@
+// Rest of MulBlankRecord (src/MulBlankRecord.cs): the container-record members of BiffRecord4 under the names the class
+// gives them (column bounds, item size, cell type, set/split/expand), as Gaps/MulRkRecord.MR4.cs does for MulRkRecord.
+using System;
+using MellaRio;
+using MellaRio.Core.Parser.Biff_Records;
+
+internal partial class MulBlankRecord
+{
+    int BiffRecord4.Offset
+    {
+        get => GetFirstColumn();
+        set => SetFirstColumn(value);
+    }
+
+    int BiffRecord4.Size
+    {
+        get => GetLastColumn();
+        set => SetLastColumn(value);
+    }
+
+    int BiffRecord4.MaximumSize => GetItemSize();
+
+    TBIFFRecord BiffRecord4.RecordType => GetRecordType();
+
+    void BiffRecord4.Add(BiffRecord3 record) => SetCellValue((IPrioritized)record);
+
+    BiffRecord3[] BiffRecord4.Split(int size) => Array.ConvertAll(SplitAt(size), r => (BiffRecord3)r);
+
+    BiffRecordRaw[] BiffRecord4.GetRawRecords(bool includeChildren) => ToRecords(includeChildren);
+}
