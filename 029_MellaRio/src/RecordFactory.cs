@@ -145,7 +145,7 @@ internal class RecordFactory
         s_hashTable[4123] = new ChartScatterRecord();
         s_hashTable[4107] = new ChartPieFormatRecord();
         s_hashTable[4105] = new ChartMarkerFormat2();
-        s_hashTable[2132] = new ChartStartObjectRecord();
+        s_hashTable[2132] = new UnknownMarkerRecord();
         s_hashTable[4119] = new ChartBarRecord();
         s_hashTable[4106] = new AreaFormatRecord();
         s_hashTable[4177] = new ChartAIRecord();
@@ -162,13 +162,13 @@ internal class RecordFactory
         s_hashTable[125] = new ColumnInfoRecord();
         s_hashTable[153] = new DxGColRecord();
         s_hashTable[4163] = new BiffLegendEntryRecord();
-        s_hashTable[2133] = new ChartEndObjectRecord();
+        s_hashTable[2133] = new IntPairRecord();
         s_hashTable[233] = new BitmapRecord();
         s_hashTable[1212] = new SharedFormulaRecord2();
         s_hashTable[200] = new PivotIndexListRecord();
         s_hashTable[446] = new DataValidationRecord();
         s_hashTable[4174] = new ChartFormatIndexRecord();
-        s_hashTable[4192] = new ChartFormat();
+        s_hashTable[4192] = new ChartFbiRecord();
         s_hashTable[4195] = new ChartDataTableRecord();
         s_hashTable[4147] = new DefaultBiffRecord();
         s_hashTable[0] = new RawBiffRecord();

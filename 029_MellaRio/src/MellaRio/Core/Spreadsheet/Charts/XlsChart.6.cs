@@ -159,7 +159,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
         protected override void InitializeCollections()
         {
             base.InitializeCollections();
-            formatRecords = new List<ChartFormat>();
+            formatRecords = new List<ChartFbiRecord>();
             chartSeries = new MellaRio.Charts.ChartSeries(ReservedHandle, this);
             pageSetup = new MellaRio.Charts.ChartPageSetup(ReservedHandle, this);
             primaryAxes = new ChartAxisCollection(ReservedHandle, this);

@@ -86,7 +86,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
 			XlsChart cloned = (XlsChart)(base.Clone(parent));
 			cloned.SetParent(parent);
 			cloned.FindParents();
-			cloned.formatRecords = ArrayCloner.CloneBiffRecordList<ChartFormat>(formatRecords);
+			cloned.formatRecords = ArrayCloner.CloneBiffRecordList<ChartFbiRecord>(formatRecords);
 			if (formatRecords != null)
 				cloned.RemapFormatFonts(dicFontIndexes);
 			if (cfn != null)
@@ -157,10 +157,10 @@ namespace MellaRio.Core.Spreadsheet.Charts
 				int i = 0;
 				while (i < chartFormatCount)
 				{
-					ChartFormat cf = formatRecords[i];
-					int oldIndex = cf.oja();
+					ChartFbiRecord cf = formatRecords[i];
+					int oldIndex = cf.GetFontIndex();
 					int newIndex = (int)dicFontIndexes[oldIndex];
-					cf.oja((ushort)newIndex);
+					cf.SetFontIndex((ushort)newIndex);
 					i++;
 				}
 			}

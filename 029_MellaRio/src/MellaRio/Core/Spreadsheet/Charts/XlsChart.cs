@@ -142,7 +142,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
         private double plotWidth;
         private double height;
 
-        private List<ChartFormat> formatRecords;
+        private List<ChartFbiRecord> formatRecords;
         private XlsChartSeries chartSeries;
         private ChartDataTableXls dataTable;
         private ChartSheetPropsRecord chartOptions;
@@ -498,7 +498,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
 
             while (rec.TypeCode == TBIFFRecord.ChartFbi)
             {
-                formatRecords.Add((ChartFormat)rec);
+                formatRecords.Add((ChartFbiRecord)rec);
                 iStartPos++;
                 rec = (BiffRecordRaw)list[iStartPos];
             }
