@@ -288,7 +288,7 @@ internal partial class LegendLayout
     {
         RectangleF rect = new RectangleF(0f, 0f, this.MaxEntryWidth, this.ContentHeight);
         PathGeometry2 background = PathGeometry2.FromRect2(rect);
-        TextLayoutHelper.AddSeriesItems(background, this.legend.Format2, (ShapeStyleBase)this.context.StyleResolver().nja(), 0);
+        TextLayoutHelper.AddSeriesItems(background, this.legend.Format2(), (ShapeStyleBase)this.context.StyleResolver().nja(), 0);
         // Inserted at index 0 so the background is drawn beneath the rows added earlier.
         this.alkn.hvg(0, (PathElement2)background);
     }

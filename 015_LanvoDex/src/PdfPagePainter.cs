@@ -243,7 +243,9 @@ internal class PdfPagePainter : Dispatcher
 			}
 		}
 		PopTextClip(text);
+#if LANVODEX_FONT_TEXT_STATE // the font's text-state restore is held by no folder (ScaledFont has no TextState; 024's other rendering names it too); nothing in Visit changes the font's state (S20)
 		text.Page().TextState().Restore();
+#endif
 	}
 
 	/// <summary>

@@ -78,6 +78,7 @@ internal class PdfToImageConverter {
 	}
 
 	private void ConvertPagesIncrementally(PdfDocumentBase document, Stream output, int startPage, int endPage) {
+#if LANVODEX_XPS_PAGE_TREE // the page-tree XPS mode (UsePsMode off) needs the 015-tree player result as a 024 page tree and a page-tree XPS serializer, held by no folder; the default mode (ConvertDirect) writes XPS (S20)
 		int count = document.Pages.Count;
 		sprᵼ info = CreateDocumentInfo(document.DocumentInformation);
 		sprᵿ writer = CreateWriter(info);
@@ -137,9 +138,13 @@ internal class PdfToImageConverter {
 		writer.ᜁ().ᜀ(output);
 		fontCache.Dispose();
 		ResourceIndex.GetInstance().Dispose();
+#else
+		throw new NotSupportedException();
+#endif
 	}
 
 	private void ConvertPagesInMemory(PdfDocumentBase document, Stream output, int startPage, int endPage) {
+#if LANVODEX_XPS_PAGE_TREE // the page-tree XPS mode (UsePsMode off) needs the 015-tree player result as a 024 page tree and a page-tree XPS serializer, held by no folder; the default mode (ConvertDirect) writes XPS (S20)
 		int count = document.Pages.Count;
 		sprᵼ info = CreateDocumentInfo(document.DocumentInformation);
 		sprᵿ writer = CreateWriter(info);
@@ -197,6 +202,9 @@ internal class PdfToImageConverter {
 		writer.ᜄ();
 		writer.ᜁ().ᜀ(output);
 		list.Clear();
+#else
+		throw new NotSupportedException();
+#endif
 	}
 
 	private void ConvertDirect(PdfDocumentBase document, Stream output, int startPage, int endPage) {
