@@ -70,6 +70,27 @@ namespace obdazoidad.Tests
         }
 
         [Fact]
+        public void FailedSaveRollsBackTheClearedPermissions()
+        {
+            // The save clears the company's permissions and inserts the tree again in one transaction:
+            // when the inserts fail (a column they name is missing), the clearing is rolled back.
+            const string count = "select count(*) from obdazoidad_configuracion..permisos";
+            var before = s.Query(count).Rows[0][0];
+            s.Query("use obdazoidad_configuracion alter table permisos rename column nivel to nivel_aparte");
+            try
+            {
+                Ui.Answer = DialogResult.Yes;
+                Ui.Messages.Clear();
+                var form = OpenPermissions(s);
+                Ui.When<Form>(d => d.DialogResult = DialogResult.Yes, d => d.GetType().Name == "MessageBoxForm");
+                Ui.Click(form, "cmd_guardar");
+            }
+            finally { s.Query("use obdazoidad_configuracion alter table permisos rename column nivel_aparte to nivel"); }
+            Assert.Equal(before, s.Query(count).Rows[0][0]);
+            Assert.Contains(Ui.Messages, m => m.Contains("nivel"));
+        }
+
+        [Fact]
         public void PermissionsScreenAsksForTheRootPassword()
         {
             Ui.Messages.Clear();
