@@ -16,7 +16,7 @@ using System.Drawing.Drawing2D;
     private static readonly Point[] vertices; 
     private static readonly ushort[] segmentInfo;
     private static readonly Point[] connectionSites;
-    private static readonly PathSegment[] formulas;
+    private static readonly ShapeGuide[] formulas;
     private static readonly PointPair[] textRectangles;
     internal AdjustableShape(Canvas context,float x,float y,DiagramShape shape):base(context,x,y,shape) {}
     internal override void Draw() {
@@ -76,8 +76,8 @@ using System.Drawing.Drawing2D;
       vertices = new[] {new Point(0,0),new Point(21600,0),new Point(21600,21600),new Point(0,21600),new Point(0,0),new Point(IntMinimum,IntMinimum+1),new Point(IntMinimum+2,IntMinimum+3),new Point(IntMinimum+4,IntMinimum+5),new Point(IntMinimum+4,0),new Point(IntMinimum+4,21600)};
       segmentInfo = new ushort[] {0x0004,0x6000,0x8000,0x0002,0xaa00,0x8000,0x0001,0xaa00,0x8023};
       connectionSites = new[] {new Point(10800,0),new Point(0,10800),new Point(10800,21600),new Point(21600,10800),new Point(IntMinimum,IntMinimum+1)};
-      formulas = new[] {new PathSegment(0x2000,327,0,0),new PathSegment(0x2000,328,0,0),new PathSegment(0x2000,329,0,0),
-	 new PathSegment(0x2000,330,0,0),new PathSegment(0x2000,331,0,0),new PathSegment(0x2000,332,0,0),new PathSegment(0x2000,333,0,0),new PathSegment(0x2000,334,0,0)};
+      formulas = new[] {new ShapeGuide(0x2000,327,0,0),new ShapeGuide(0x2000,328,0,0),new ShapeGuide(0x2000,329,0,0),
+	 new ShapeGuide(0x2000,330,0,0),new ShapeGuide(0x2000,331,0,0),new ShapeGuide(0x2000,332,0,0),new ShapeGuide(0x2000,333,0,0),new ShapeGuide(0x2000,334,0,0)};
       textRectangles = new[] { new PointPair(0,0,21600,21600) };
     }
   }

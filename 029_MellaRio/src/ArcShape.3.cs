@@ -6,7 +6,7 @@ internal class ArcShape : ShapeRenderer2
 
 	private static readonly ushort[] Segments;
 
-	private static readonly PathSegment2[] Formulas;
+	private static readonly ShapeGuide[] Formulas;
 
 	private static readonly System.Drawing.Point[] ConnectionSites;
 
@@ -62,12 +62,12 @@ internal class ArcShape : ShapeRenderer2
 			8194,
 			32768
 		};
-		Formulas = new PathSegment2[4]
+		Formulas = new ShapeGuide[4]
 		{
-			new PathSegment2(8193, 327, 1, 2),
-			new PathSegment2(8192, 327, 0, 0),
-			new PathSegment2(8193, 1027, 1, 2),
-			new PathSegment2(8192, 327, 21600, 0)
+			new ShapeGuide(8193, 327, 1, 2),
+			new ShapeGuide(8192, 327, 0, 0),
+			new ShapeGuide(8193, 1027, 1, 2),
+			new ShapeGuide(8192, 327, 21600, 0)
 		};
 		ConnectionSites = new System.Drawing.Point[0];
 	}
@@ -83,7 +83,7 @@ internal class BorderShape : ShapeRenderer2
 
 	private static readonly System.Drawing.Point[] ConnectionSites;
 
-	private static readonly PathSegment2[] Formulas;
+	private static readonly ShapeGuide[] Formulas;
 
 	private static readonly TextRect[] TextRects;
 
@@ -185,16 +185,16 @@ internal class BorderShape : ShapeRenderer2
 			new System.Drawing.Point(21600, 10800),
 			new System.Drawing.Point(int.MinValue, -2147483647)
 		};
-		Formulas = new PathSegment2[8]
+		Formulas = new ShapeGuide[8]
 		{
-			new PathSegment2(8192, 327, 0, 0),
-			new PathSegment2(8192, 328, 0, 0),
-			new PathSegment2(8192, 329, 0, 0),
-			new PathSegment2(8192, 330, 0, 0),
-			new PathSegment2(8192, 331, 0, 0),
-			new PathSegment2(8192, 332, 0, 0),
-			new PathSegment2(8192, 333, 0, 0),
-			new PathSegment2(8192, 334, 0, 0)
+			new ShapeGuide(8192, 327, 0, 0),
+			new ShapeGuide(8192, 328, 0, 0),
+			new ShapeGuide(8192, 329, 0, 0),
+			new ShapeGuide(8192, 330, 0, 0),
+			new ShapeGuide(8192, 331, 0, 0),
+			new ShapeGuide(8192, 332, 0, 0),
+			new ShapeGuide(8192, 333, 0, 0),
+			new ShapeGuide(8192, 334, 0, 0)
 		};
 		TextRects = new TextRect[1]
 		{

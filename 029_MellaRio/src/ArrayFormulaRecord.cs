@@ -10,7 +10,7 @@ using MellaRio.Core.Spreadsheet;
 /// </summary>
 [CLSCompliant(false)]
 [RecordType( TBIFFRecord.Array )]
-internal class ArrayFormulaRecord : BiffRecordRaw, 
+internal partial class ArrayFormulaRecord : BiffRecordRaw, 
                             ISizeSetter, 
                              ICloneable, 
                             IPtgWriter, 

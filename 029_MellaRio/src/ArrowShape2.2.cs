@@ -25,7 +25,7 @@ internal class ArrowShape2 : ElementRenderer
     private static readonly Point[] Vertices;
     private static readonly ushort[] SegmentInfo;
     private static readonly Point[] ConnectionSites;
-    private static readonly PathSegment[] Formulas;
+    private static readonly ShapeGuide[] Formulas;
 
     /// <summary>
     /// Used when the element carries no adjustment data, so the outline always has an angle and a
@@ -153,25 +153,25 @@ internal class ArrowShape2 : ElementRenderer
         };
         // Formula operands of 327 and 328 refer to the two adjust values; operands from 1024 up
         // refer to earlier formula results by index, so entries must not be reordered.
-        Formulas = new PathSegment[]
+        Formulas = new ShapeGuide[]
         {
-            new PathSegment(16394, 10800, 327, 0),
-            new PathSegment(16393, 10800, 327, 0),
-            new PathSegment(8192, 1024, 10800, 0),
-            new PathSegment(8192, 1025, 10800, 0),
-            new PathSegment(32768, 21600, 0, 1026),
-            new PathSegment(32768, 10800, 0, 328),
-            new PathSegment(16384, 10800, 328, 0),
-            new PathSegment(24586, 1029, 327, 0),
-            new PathSegment(24585, 1029, 327, 0),
-            new PathSegment(24586, 1035, 327, 0),
-            new PathSegment(24585, 1035, 327, 0),
-            new PathSegment(16386, 10800, 328, 0),
-            new PathSegment(8192, 1033, 10800, 0),
-            new PathSegment(8192, 1034, 10800, 0),
-            new PathSegment(32768, 21600, 0, 1036),
-            new PathSegment(8198, 1024, 21600, 0),
-            new PathSegment(57350, 1024, 1030, 1029)
+            new ShapeGuide(16394, 10800, 327, 0),
+            new ShapeGuide(16393, 10800, 327, 0),
+            new ShapeGuide(8192, 1024, 10800, 0),
+            new ShapeGuide(8192, 1025, 10800, 0),
+            new ShapeGuide(32768, 21600, 0, 1026),
+            new ShapeGuide(32768, 10800, 0, 328),
+            new ShapeGuide(16384, 10800, 328, 0),
+            new ShapeGuide(24586, 1029, 327, 0),
+            new ShapeGuide(24585, 1029, 327, 0),
+            new ShapeGuide(24586, 1035, 327, 0),
+            new ShapeGuide(24585, 1035, 327, 0),
+            new ShapeGuide(16386, 10800, 328, 0),
+            new ShapeGuide(8192, 1033, 10800, 0),
+            new ShapeGuide(8192, 1034, 10800, 0),
+            new ShapeGuide(32768, 21600, 0, 1036),
+            new ShapeGuide(8198, 1024, 21600, 0),
+            new ShapeGuide(57350, 1024, 1030, 1029)
         };
     }
 }

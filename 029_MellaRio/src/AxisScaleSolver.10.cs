@@ -150,11 +150,11 @@ internal partial class AxisScaleSolver
 		// so 100 becomes 2.
 		if (!A_3.PrintComments())
 		{
-			A_1 = A_3.Fill() ? DrawingUtils.Log10Value(A_3.BottomMargin()) : A_3.BottomMargin();
+			A_1 = A_3.IsUpdating() ? DrawingUtils.Log10Value(A_3.BottomMargin()) : A_3.BottomMargin();
 		}
 		if (!A_3.CenterVertically())
 		{
-			A_2 = A_3.Fill() ? DrawingUtils.Log10Value(A_3.LeftMargin()) : A_3.LeftMargin();
+			A_2 = A_3.IsUpdating() ? DrawingUtils.Log10Value(A_3.LeftMargin()) : A_3.LeftMargin();
 		}
 		return AllItemsMatch(A_0);
 	}

@@ -197,9 +197,9 @@ internal partial class AxisScaleSolver
     // The orientation flag inverts which end of the span the range minimum maps to, so vertical
     // and horizontal axes with the same FitToPage setting run in opposite directions.
     bool reversed = isVertical ? !layout.FitToPage() : layout.FitToPage();
-    double value = layout.Fill() ? DrawingUtils.Log10Value(layout.ScrollerSource()) : layout.ScrollerSource();
-    double maximum = layout.Fill() ? DrawingUtils.Log10Value(layout.LeftMargin()) : layout.LeftMargin();
-    double minimum = layout.Fill() ? DrawingUtils.Log10Value(layout.BottomMargin()) : layout.BottomMargin();
+    double value = layout.IsUpdating() ? DrawingUtils.Log10Value(layout.ScrollerSource()) : layout.ScrollerSource();
+    double maximum = layout.IsUpdating() ? DrawingUtils.Log10Value(layout.LeftMargin()) : layout.LeftMargin();
+    double minimum = layout.IsUpdating() ? DrawingUtils.Log10Value(layout.BottomMargin()) : layout.BottomMargin();
     // AlignMode.Maximum pins the value to the top of the range before clamping, so the scroller
     // source is ignored in that mode.
     if (layout.AxisMode() == AlignMode.Maximum)
@@ -210,7 +210,7 @@ internal partial class AxisScaleSolver
       value = minimum;
     // The zoom level is stored back in value units, so a logarithmic axis converts the clamped
     // exponent back with PowerOfTen; for example a clamped log value of 2 stores 100.
-    layout.ZoomLevel(layout.Fill() ? DrawingUtils.PowerOfTen(value) : value);
+    layout.ZoomLevel(layout.IsUpdating() ? DrawingUtils.PowerOfTen(value) : value);
     if (reversed)
       position = (float) (start + (value - minimum) / (maximum - minimum) * length);
     else
@@ -289,16 +289,16 @@ internal partial class AxisScaleSolver
     // the axis is then scaled like a value axis.
     if (elements.ElementAt(0).HasNumericValues())
     {
-      value = layout.Fill() ? DrawingUtils.Log10Value(layout.ScrollerSource()) : layout.ScrollerSource();
-      double maximum = layout.Fill() ? DrawingUtils.Log10Value(layout.LeftMargin()) : layout.LeftMargin();
-      double minimum = layout.Fill() ? DrawingUtils.Log10Value(layout.BottomMargin()) : layout.BottomMargin();
+      value = layout.IsUpdating() ? DrawingUtils.Log10Value(layout.ScrollerSource()) : layout.ScrollerSource();
+      double maximum = layout.IsUpdating() ? DrawingUtils.Log10Value(layout.LeftMargin()) : layout.LeftMargin();
+      double minimum = layout.IsUpdating() ? DrawingUtils.Log10Value(layout.BottomMargin()) : layout.BottomMargin();
       if (layout.AxisMode() == AlignMode.Maximum)
         value = maximum;
       if (value > maximum)
         value = maximum;
       if (value < minimum)
         value = minimum;
-      layout.ZoomLevel(layout.Fill() ? DrawingUtils.PowerOfTen(value) : value);
+      layout.ZoomLevel(layout.IsUpdating() ? DrawingUtils.PowerOfTen(value) : value);
       // Here the reversed branch maps the maximum to start, which is the opposite of
       // InterpolateValue for the same flag.
       if (reversed)

@@ -23,7 +23,7 @@ internal class BentArrowShape : ElementRenderer
     private static readonly Point[] Vertices;
     private static readonly ushort[] SegmentInfo;
     private static readonly Point[] ConnectionSites;
-    private static readonly PathSegment[] Formulas;
+    private static readonly ShapeGuide[] Formulas;
 
     private int[] adjustValues = new int[] { DefaultStartAngle, 0 };
 
@@ -130,16 +130,16 @@ internal class BentArrowShape : ElementRenderer
         };
         // Entries 0 to 3 offset the centre 10800 by results 4 to 7, which are the cosine and sine
         // terms of each adjust angle.
-        Formulas = new PathSegment[]
+        Formulas = new ShapeGuide[]
         {
-            new PathSegment(16384, 10800, 1028, 0),
-            new PathSegment(16384, 10800, 1029, 0),
-            new PathSegment(16384, 10800, 1030, 0),
-            new PathSegment(16384, 10800, 1031, 0),
-            new PathSegment(16394, 10800, 327, 0),
-            new PathSegment(16393, 10800, 327, 0),
-            new PathSegment(16394, 10800, 328, 0),
-            new PathSegment(16393, 10800, 328, 0)
+            new ShapeGuide(16384, 10800, 1028, 0),
+            new ShapeGuide(16384, 10800, 1029, 0),
+            new ShapeGuide(16384, 10800, 1030, 0),
+            new ShapeGuide(16384, 10800, 1031, 0),
+            new ShapeGuide(16394, 10800, 327, 0),
+            new ShapeGuide(16393, 10800, 327, 0),
+            new ShapeGuide(16394, 10800, 328, 0),
+            new ShapeGuide(16393, 10800, 328, 0)
         };
     }
 }

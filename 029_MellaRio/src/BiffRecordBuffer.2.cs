@@ -22,8 +22,8 @@ internal partial class BiffRecordBuffer : IDisposable, MellaRio.Core.Parser.Biff
         {
             return;
         }
-        FormulaRecord2 formula = RecordFactory.aqur(this.dataProvider, offset, this.Version()) as FormulaRecord2;
-        Ptg[] tokens = formula.TokensArray;
+        FormulaRecord formula = RecordFactory.aqur(this.dataProvider, offset, this.Version()) as FormulaRecord;
+        Ptg[] tokens = formula.Tokens();
         if (tokens == null || tokens.Length == 0)
         {
             return;
@@ -35,9 +35,9 @@ internal partial class BiffRecordBuffer : IDisposable, MellaRio.Core.Parser.Biff
         }
         expToken.__nef2d127de37b942baad06145(tokenRow);
         expToken.__ne7f6c011776e8db7cd330b54(tokenColumn);
-        formula.TokensArray = tokens;
+        formula.Tokens(tokens);
         int size = formula.GetStoreSize(this.Version()) + 4;
-        this.MoveRecordBlock(offset, size, size, formula, blockSize);
+        this.ReplaceRecord(offset, size, size, formula, blockSize);
     }
 
     public bool TryFindRecord(int row)
@@ -113,10 +113,10 @@ internal partial class BiffRecordBuffer : IDisposable, MellaRio.Core.Parser.Biff
             int size = this.dataProvider.ReadInt16(offset + 2);
             if (recordType == TBIFFRecord.Formula)
             {
-                FormulaRecord2 formula = RecordFactory.aqur(this.dataProvider, offset, this.Version()) as FormulaRecord2;
-                Ptg[] tokens = formula.TokensArray;
-                formula.TokensArray = workbook.FormulaUtil.ckc(tokens, sourceSheet, destSheet, sourceRect, sourceIndex, destRect, formula.__n4b227777d4dd1fc61c6f884f() + 1, formula.__nef2d127de37b942baad06145() + 1);
-                this.MoveRecordBlock(offset, size + 4, formula.GetStoreSize(this.Version()) + 4, formula, blockSize);
+                FormulaRecord formula = RecordFactory.aqur(this.dataProvider, offset, this.Version()) as FormulaRecord;
+                Ptg[] tokens = formula.Tokens();
+                formula.Tokens(workbook.FormulaUtil.OffsetTokensByRectangles(tokens, sourceSheet, destSheet, sourceRect, sourceIndex, destRect, formula.FirstValue + 1, formula.Priority + 1));
+                this.ReplaceRecord(offset, size + 4, formula.GetStoreSize(this.Version()) + 4, formula, blockSize);
                 size = formula.GetStoreSize(this.Version());
             }
             else if (recordType == TBIFFRecord.Array)
@@ -125,7 +125,7 @@ internal partial class BiffRecordBuffer : IDisposable, MellaRio.Core.Parser.Biff
                 Ptg[] tokens = arrayRecord.__nef2d127de37b942baad06145();
                 arrayRecord.__n5feceb66ffc86f38d952786c(workbook.FormulaUtil.ckc(tokens, sourceSheet, destSheet, sourceRect, sourceIndex, destRect, arrayRecord.__n5feceb66ffc86f38d952786c() + 1, arrayRecord.__n2c624232cdd221771294dfbb() + 1));
                 int oldSize = size + 4;
-                this.MoveRecordBlock(offset, oldSize, arrayRecord.GetStoreSize(this.Version()) + 4, arrayRecord, blockSize);
+                this.ReplaceRecord(offset, oldSize, arrayRecord.GetStoreSize(this.Version()) + 4, arrayRecord, blockSize);
                 size = arrayRecord.GetStoreSize(this.Version());
             }
             offset += size + 4;
@@ -150,7 +150,7 @@ internal partial class BiffRecordBuffer : IDisposable, MellaRio.Core.Parser.Biff
                 arrayRecord.__nd4735e3a265e16eee03f5971(arrayRecord.__n5feceb66ffc86f38d952786c() + columnDelta);
                 arrayRecord.__n5feceb66ffc86f38d952786c(arrayRecord.__n3fdba35f04dc8c462986c992() + columnDelta);
                 int recordSize = size + 4;
-                this.MoveRecordBlock(offset, recordSize, recordSize, arrayRecord, blockSize);
+                this.ReplaceRecord(offset, recordSize, recordSize, arrayRecord, blockSize);
             }
             else if (recordType != TBIFFRecord.String)
             {
@@ -187,7 +187,7 @@ internal partial class BiffRecordBuffer : IDisposable, MellaRio.Core.Parser.Biff
                     record.__n5feceb66ffc86f38d952786c(tokens);
                 }
                 BiffRecordRaw biffRecordRaw = record;
-                this.MoveRecordBlock(offset, size + 4, biffRecordRaw.GetStoreSize(this.Version()) + 4, biffRecordRaw, blockSize);
+                this.ReplaceRecord(offset, size + 4, biffRecordRaw.GetStoreSize(this.Version()) + 4, biffRecordRaw, blockSize);
                 size = biffRecordRaw.GetStoreSize(this.Version());
             }
             offset += size + 4;
@@ -214,7 +214,7 @@ internal partial class BiffRecordBuffer : IDisposable, MellaRio.Core.Parser.Biff
                     record.__n5feceb66ffc86f38d952786c(tokens);
                 }
                 BiffRecordRaw biffRecordRaw = record;
-                this.MoveRecordBlock(offset, size + 4, biffRecordRaw.GetStoreSize(this.Version()) + 4, biffRecordRaw, blockSize);
+                this.ReplaceRecord(offset, size + 4, biffRecordRaw.GetStoreSize(this.Version()) + 4, biffRecordRaw, blockSize);
                 size = biffRecordRaw.GetStoreSize(this.Version());
             }
             offset += size + 4;
@@ -253,20 +253,20 @@ internal partial class BiffRecordBuffer : IDisposable, MellaRio.Core.Parser.Biff
                 }
                 if (row >= range.__n2c624232cdd221771294dfbb() && recordType == TBIFFRecord.Formula)
                 {
-                    FormulaRecord2 formula = (FormulaRecord2)RecordFactory.aqur(this.dataProvider, offset, this.Version());
-                    formula.Shared = true;
-                    formula.AlwaysCalc = true;
-                    formula.StartedCalc = false;
-                    Ptg[] tokens = formula.TokensArray;
+                    FormulaRecord formula = (FormulaRecord)RecordFactory.aqur(this.dataProvider, offset, this.Version());
+                    formula.Bit1Flag = true;
+                    formula.Bit0Flag = true;
+                    formula.Bit3Flag = false;
+                    Ptg[] tokens = formula.Tokens();
                     if (tokens != null && tokens.Length == 1 && tokens[0].TokenCode == FormulaToken.tExp)
                     {
                         ExpTableToken expToken = (ExpTableToken)tokens[0];
                         if (expToken.__n19581e27de7ced00ff1ce50b() == masterRow && expToken.__n2c624232cdd221771294dfbb() == masterColumn)
                         {
-                            tokens = FormulaUtil.ckc(range, workbook, formula.__n4b227777d4dd1fc61c6f884f(), row);
-                            formula.TokensArray = tokens;
+                            tokens = FormulaUtil.ckc(range, workbook, formula.FirstValue, row);
+                            formula.Tokens(tokens);
                             int newSize = formula.GetStoreSize(this.Version());
-                            this.MoveRecordBlock(offset, size + 4, newSize + 4, formula, blockSize);
+                            this.ReplaceRecord(offset, size + 4, newSize + 4, formula, blockSize);
                             size = newSize;
                         }
                     }

@@ -43,7 +43,7 @@ internal partial class BiffRecordBuffer
 			{
 				if (findFormula)
 				{
-					FormulaRecord2 formula = (FormulaRecord2)RecordFactory.CreateRecord(dataProvider, offset, Version());
+					FormulaRecord formula = (FormulaRecord)RecordFactory.CreateRecord(dataProvider, offset, Version());
 					string formulaText = string.Concat('=', workbook.FormulaUtil.FormulaToString(formula));
 					if (options != ExcelFindOptions.None)
 					{
@@ -193,8 +193,8 @@ internal partial class BiffRecordBuffer
 			{
 				if (findFormulaValue)
 				{
-					FormulaRecord2 formula = (FormulaRecord2)RecordFactory.CreateRecord(dataProvider, offset, Version());
-					found = formula.get_Value() == value;
+					FormulaRecord formula = (FormulaRecord)RecordFactory.CreateRecord(dataProvider, offset, Version());
+					found = formula.Value == value;
 				}
 
 				int nextOffset = offset + length + 4;

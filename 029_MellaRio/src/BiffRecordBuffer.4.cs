@@ -269,7 +269,7 @@ internal partial class BiffRecordBuffer
 					if( sharedFormulas==null )
 						sharedFormulas	= new Dictionary< long, CellRangeInfo >();
 
-					CellRangeInfo info	= (CellRangeInfo)RecordFactory.GetRecord( dataProvider, curPos, Version );
+					CellRangeInfo info	= (CellRangeInfo)RecordFactory.GetRecord( dataProvider, curPos, Version() );
 					long key	= CellAddressEncoder.GetCellIndex( columnIndex, rowIndex );
 					sharedFormulas.Add( key, info );
 					break;

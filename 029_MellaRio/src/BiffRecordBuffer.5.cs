@@ -204,11 +204,11 @@ internal partial class BiffRecordBuffer : IDisposable, IRecordStorage, IBiffReco
 
 				if (record == TBIFFRecord.Formula)
 				{
-					FormulaRecord2 formula = (FormulaRecord2)RecordFactory.aqur(dataProvider, ptrCurData - 4, ExcelVersion.Version2007);
+					FormulaRecord formula = (FormulaRecord)RecordFactory.aqur(dataProvider, ptrCurData - 4, ExcelVersion.Version2007);
 					int formulaSize = formula.GetStoreSize(ExcelVersion.Version97to2003);
 					dataProvider.WriteInt16(ptrCurRes, (short)formulaSize);
 					ptrCurRes += RECORD_SIZE;
-					FormulaRecord2.UpdateReferenceSizes(formula.TokensArray, true);
+					FormulaRecord.SetTokenSizes(formula.Tokens(), true);
 					formula.InfillInternalData(dataProvider, ptrCurRes, ExcelVersion.Version97to2003);
 					ptrCurRes += formulaSize;
 				}
@@ -245,7 +245,7 @@ internal partial class BiffRecordBuffer : IDisposable, IRecordStorage, IBiffReco
 		int ptrCurData = 0;
 		int ptrCurRes = 0;
 		DataProvider result = HeapBuffers.mio(GetHandle());
-		List<FormulaRecord2> formulas = new List<FormulaRecord2>();
+		List<FormulaRecord> formulas = new List<FormulaRecord>();
 		int totalSize = MeasureRecords(formulas);
 		result.EnsureCapacity((totalSize / blockSize + 1) * blockSize);
 		int formulaIndex = 0;
@@ -285,8 +285,8 @@ internal partial class BiffRecordBuffer : IDisposable, IRecordStorage, IBiffReco
 						ptrCurRes += RECORD_CODE_SIZE;
 						if (record == TBIFFRecord.Formula)
 						{
-							FormulaRecord2 formula = formulas[formulaIndex];
-							FormulaRecord2.UpdateReferenceSizes(formula.TokensArray, false);
+							FormulaRecord formula = formulas[formulaIndex];
+							FormulaRecord.SetTokenSizes(formula.Tokens(), false);
 							formulaIndex++;
 							WriteStoredRecord(result, ref ptrCurRes, formula);
 						}
@@ -335,7 +335,7 @@ internal partial class BiffRecordBuffer : IDisposable, IRecordStorage, IBiffReco
 		}
 	}
 
-	private void WriteStoredRecord(DataProvider result, ref int ptrCurRes, FormulaRecord2 raw)
+	private void WriteStoredRecord(DataProvider result, ref int ptrCurRes, FormulaRecord raw)
 	{
 		int rawSize = raw.GetStoreSize(ExcelVersion.Version2007);
 		result.WriteInt16(ptrCurRes, (short)rawSize);
@@ -345,7 +345,7 @@ internal partial class BiffRecordBuffer : IDisposable, IRecordStorage, IBiffReco
 		ptrCurRes += rawSize;
 	}
 
-	private int MeasureRecords(List<FormulaRecord2> formulas)
+	private int MeasureRecords(List<FormulaRecord> formulas)
 	{
 		if (formulas == null)
 			throw new ArgumentNullException(nameof(formulas));
@@ -359,7 +359,7 @@ internal partial class BiffRecordBuffer : IDisposable, IRecordStorage, IBiffReco
 			switch (record)
 			{
 				case TBIFFRecord.Formula:
-					FormulaRecord2 formula = (FormulaRecord2)RecordFactory.aqur(dataProvider, ptrCurData, Version());
+					FormulaRecord formula = (FormulaRecord)RecordFactory.aqur(dataProvider, ptrCurData, Version());
 					formulas.Add(formula);
 					total += formula.GetStoreSize(ExcelVersion.Version2007) + 4;
 					break;

@@ -154,22 +154,22 @@ internal partial class BiffRecordBuffer : IDisposable, IRecordStorage, IBiffReco
 	}
 	private void CopyFormula(SSTDictionary sourceStrings, SSTDictionary targetStrings, int offset, Dictionary<string, string> sheetNames, Dictionary<int, int> nameMap, int length, Dictionary<int, int> externMap)
 	{
-		FormulaRecord2 formula;
+		FormulaRecord formula;
 		XlsWorkbook workbook;
 		bool changed;
 		int size;
-		formula = (FormulaRecord2)(RecordFactory.GetRecord(amdg, offset, Version()));
+		formula = (FormulaRecord)(RecordFactory.GetRecord(amdg, offset, Version()));
 		formula.ParseStructure(amdg, offset + 4, length, Version());
 		workbook = targetStrings.Workbook;
 		changed = UpdateFormulaTokens(formula, sheetNames, sourceStrings.Workbook, workbook, nameMap, externMap);
 		if (changed == true)
 		{
-			formula.IsDirty = true;
+			formula.IsVolatile = true;
 			size = formula.GetStoreSize(Version());
 			ReplaceRecord(offset, length + 4, size + 4, (BiffRecordRaw)(formula), workbook.ReservedHandle.GetBlockSize());
 		}
 	}
-	private bool UpdateSheetReferences(FormulaRecord2 formula, IDictionary sheetNames, XlsWorkbook sourceBook, XlsWorkbook targetBook)
+	private bool UpdateSheetReferences(FormulaRecord formula, IDictionary sheetNames, XlsWorkbook sourceBook, XlsWorkbook targetBook)
 	{
 		Ptg[] tokens;
 		bool changed;
@@ -188,7 +188,7 @@ internal partial class BiffRecordBuffer : IDisposable, IRecordStorage, IBiffReco
 		{
 			throw new ArgumentNullException(CellsColor.b("", 17));
 		}
-		tokens = formula.TokensArray;
+		tokens = formula.Tokens();
 		formula.GetStoreSize(Version());
 		changed = false;
 		for (index = 0, count = tokens.Length; index < count; index++)
@@ -211,7 +211,7 @@ internal partial class BiffRecordBuffer : IDisposable, IRecordStorage, IBiffReco
 		}
 		return changed;
 	}
-	private bool UpdateNameIndexes(FormulaRecord2 formula, Dictionary<int, int> nameMap)
+	private bool UpdateNameIndexes(FormulaRecord formula, Dictionary<int, int> nameMap)
 	{
 		Ptg[] tokens;
 		bool changed;
@@ -228,7 +228,7 @@ internal partial class BiffRecordBuffer : IDisposable, IRecordStorage, IBiffReco
 		{
 			throw new ArgumentNullException(CellsColor.b("", 2));
 		}
-		tokens = formula.TokensArray;
+		tokens = formula.Tokens();
 		formula.GetStoreSize(Version());
 		changed = false;
 		for (index = 0, count = tokens.Length; index < count; index++)
@@ -252,7 +252,7 @@ internal partial class BiffRecordBuffer : IDisposable, IRecordStorage, IBiffReco
 		}
 		return changed;
 	}
-	private bool UpdateFormulaTokens(FormulaRecord2 formula, Dictionary<string, string> sheetNames, XlsWorkbook sourceBook, XlsWorkbook targetBook, Dictionary<int, int> nameMap, Dictionary<int, int> externMap)
+	private bool UpdateFormulaTokens(FormulaRecord formula, Dictionary<string, string> sheetNames, XlsWorkbook sourceBook, XlsWorkbook targetBook, Dictionary<int, int> nameMap, Dictionary<int, int> externMap)
 	{
 		Ptg[] tokens;
 		bool changed;
@@ -280,7 +280,7 @@ internal partial class BiffRecordBuffer : IDisposable, IRecordStorage, IBiffReco
 		{
 			throw new ArgumentNullException(CellsColor.b("", 0));
 		}
-		tokens = formula.TokensArray;
+		tokens = formula.Tokens();
 		formula.GetStoreSize(Version());
 		changed = false;
 		for (index = 0, count = tokens.Length; index < count; index++)

@@ -77,7 +77,7 @@ internal partial class BiffRecordBuffer : IDisposable, IRecordStorage, IBiffReco
 		}
 		BiffRecordRaw raw = (BiffRecordRaw)record;
 		int newSize = raw != null ? raw.GetStoreSize(Version()) + 4 : 0;
-		MoveRecordBlock(offset, length, newSize, raw, arg);
+		ReplaceRecord(offset, length, newSize, raw, arg);
 		UpdateIndexRange(index, record);
 	}
 

@@ -115,7 +115,7 @@ internal partial class BiffRecordBuffer : IDisposable, IRecordStorage, IBiffReco
         {
             TBIFFRecord type = (TBIFFRecord) dataProvider.ReadInt16(iPos);
             if (type == TBIFFRecord.Formula)
-                FormulaRecord2.SetSharedFlags(dataProvider, iPos);
+                FormulaRecord.ClearFlagBits(dataProvider, iPos);
             iPos = SkipRecord(iPos);
         }
     }
@@ -255,7 +255,7 @@ internal partial class BiffRecordBuffer : IDisposable, IRecordStorage, IBiffReco
         if (dataProvider.ReadInt16(iRealOffset) != 6)
             return 0;
 
-        ulong result = (ulong) FormulaRecord2.ReadInt64Result(dataProvider, iRealOffset, Version());
+        ulong result = (ulong) FormulaRecord.ReadStoredValue(dataProvider, iRealOffset, Version());
         if ((result & 0xFFFF0000000000FFUL) != 0xFFFF000000000001UL)
             return 0;
         return (int) (result & 0xFF0000UL);
@@ -289,7 +289,7 @@ internal partial class BiffRecordBuffer : IDisposable, IRecordStorage, IBiffReco
         if (dataProvider.ReadInt16(iRealOffset) != 6)
             return null;
 
-        ulong result = (ulong) FormulaRecord2.ReadInt64Result(dataProvider, iRealOffset, Version());
+        ulong result = (ulong) FormulaRecord.ReadStoredValue(dataProvider, iRealOffset, Version());
         if ((result & 0xFFFF0000000000FFUL) != 0xFFFF000000000002UL)
             return null;
         return GetErrorName((int) ((result & 0xFF0000UL) >> 16));
@@ -365,7 +365,7 @@ internal partial class BiffRecordBuffer : IDisposable, IRecordStorage, IBiffReco
         if (dataProvider.ReadInt16(iRealOffset) != 6)
             return double.NaN;
 
-        return FormulaRecord2.ReadResultValue(dataProvider, iRealOffset, Version());
+        return FormulaRecord.ReadDoubleValue(dataProvider, iRealOffset, Version());
     }
 
     public string ReadSharedString(int iOffset, SSTDictionary sst)
@@ -440,6 +440,6 @@ internal partial class BiffRecordBuffer : IDisposable, IRecordStorage, IBiffReco
         if (dataProvider.ReadInt16(iRealOffset) != 6)
             return null;
 
-        return FormulaRecord2.ReadTokensArray(dataProvider, iRealOffset, Version());
+        return FormulaRecord.ReadTokens(dataProvider, iRealOffset, Version());
     }
 }

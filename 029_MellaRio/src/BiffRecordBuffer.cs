@@ -439,13 +439,13 @@ internal partial class BiffRecordBuffer : IDisposable, IRecordStorage, IBiffReco
 		if( lrp < 0 )
 			throw new NotSupportedException( CellsColor.b( "", 9 ) );
 
-		FormulaRecord2.WriteErrorBits( dataProvider, position, Version() );
+		FormulaRecord.WriteStoredTimestamp( dataProvider, position, Version() );
 
 		BiffRecordWriter str = ( BiffRecordWriter ) RecordFactory.aqur( TBIFFRecord.String );
 		str.kmp( text );
 		int strRecordLength = str.GetStoreSize( Version() ) + 4;
 
-		MoveRecordBlock( lrp, 0, strRecordLength, ( BiffRecordRaw ) str, dbcellPosition );
+		ReplaceRecord( lrp, 0, strRecordLength, ( BiffRecordRaw ) str, dbcellPosition );
 	}
 
 	[CLSCompliant( false )]
@@ -481,7 +481,7 @@ internal partial class BiffRecordBuffer : IDisposable, IRecordStorage, IBiffReco
 
 		//+4 is record header length
 		int strRecordLength = 4 + record.GetStoreSize( Version() );
-		MoveRecordBlock( lrp, 0, strRecordLength, ( BiffRecordRaw ) record, dbcellPosition );
+		ReplaceRecord( lrp, 0, strRecordLength, ( BiffRecordRaw ) record, dbcellPosition );
 	}
 
 	[CLSCompliant( false )]

@@ -3,7 +3,6 @@ using System.IO;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Charts;
 using MellaRio.Core.Spreadsheet.Collections;
-using MellaRio.Core.Spreadsheet.Formatter;
 using MellaRio.Core.Spreadsheet.Security;
 using MellaRio.Core.Parser.Biff_Records;
 

@@ -158,8 +158,8 @@ class BitmapShapeSerializer : ShapeXmlWriter3
         }
         ImageFormat imageFormat = format;
         WorkbookDataHolder dataHolder = partWriter.GetContext();
-        partWriter.GetContext().aiwn(imageFormat);
-        string imgFileName = dataHolder.aiwm(pictureObject, imageFormat, null);
+        partWriter.GetContext().AddImageFormat(imageFormat);
+        string imgFileName = dataHolder.AddImage(pictureObject, imageFormat, null);
         string relationId = relations.GenerateRelationId();
         relations[relationId] = new NamedFlag("/" + imgFileName, "记录表格");
         return relationId;

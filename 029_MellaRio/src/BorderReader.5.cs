@@ -82,8 +82,8 @@ internal partial class BorderReader : XlsObject
 						int lastRow = endRow.HasValue ? endRow.Value + 1 : 65536;
 						XlsVPageBreaksCollection verticalBreaks = sheet.VPageBreaks as XlsVPageBreaksCollection;
 						XlsVPageBreak verticalBreak = new XlsVPageBreak((IApplicationContext)(ExcelObjectFactory)(object)verticalBreaks.ReservedHandle, verticalBreaks);
-						verticalBreak.bhz(columnIndex, firstRow, lastRow);
-						verticalBreaks.pj(verticalBreak);
+						verticalBreak.SetRange(columnIndex, firstRow, lastRow);
+						verticalBreaks.Add(verticalBreak);
 					}
 				}
 				else if (group.Key == RecordTableEnumerator.b("", max) && sheet.HPageBreaks is XlsHPageBreaksCollection)
@@ -124,7 +124,7 @@ internal partial class BorderReader : XlsObject
 						XlsHPageBreaksCollection horizontalBreaks = sheet.HPageBreaks as XlsHPageBreaksCollection;
 						HPageBreak horizontalBreak = new HPageBreak((ExcelObjectFactory)(object)horizontalBreaks.ReservedHandle, horizontalBreaks);
 						horizontalBreak.SetRange(rowIndex, firstColumn, lastColumn);
-						horizontalBreaks.ts(horizontalBreak);
+						horizontalBreaks.Add(horizontalBreak);
 					}
 				}
 			}

@@ -38,17 +38,17 @@ internal class CalloutShape : ShapeRenderer2
 		new Point(21600, 6079)
 	};
 
-	private static readonly PathSegment2[] Formulas = new PathSegment2[]
+	private static readonly ShapeGuide[] Formulas = new ShapeGuide[]
 	{
-		new PathSegment2(8192, 327, 0, 0),
-		new PathSegment2(8192, 328, 0, 0),
-		new PathSegment2(32768, 12158, 0, 328),
-		new PathSegment2(32768, 6079, 0, 328),
-		new PathSegment2(8193, 1027, 2, 1),
-		new PathSegment2(32768, 21600, 0, 1030),
-		new PathSegment2(24576, 1032, 1031, 6079),
-		new PathSegment2(32768, 6079, 0, 328),
-		new PathSegment2(32768, 21600, 0, 327)
+		new ShapeGuide(8192, 327, 0, 0),
+		new ShapeGuide(8192, 328, 0, 0),
+		new ShapeGuide(32768, 12158, 0, 328),
+		new ShapeGuide(32768, 6079, 0, 328),
+		new ShapeGuide(8193, 1027, 2, 1),
+		new ShapeGuide(32768, 21600, 0, 1030),
+		new ShapeGuide(24576, 1032, 1031, 6079),
+		new ShapeGuide(32768, 6079, 0, 328),
+		new ShapeGuide(32768, 21600, 0, 327)
 	};
 
 	private Int32[] adjustValues = new Int32[]

@@ -23,7 +23,7 @@ internal class Canvas4 : CollectionBase
         return this.InnerList.Add(shape);
     }
 
-    public DiagramShape Add(SeriesSource source)
+    public DiagramShape Add(ShapeKind source)
     {
         DiagramShape shape = new DiagramShape(this, source);
         this.InnerList.Add(shape);

@@ -290,7 +290,7 @@ internal partial class Cell3 {
         if (rowCount <= 0 || columnCount <= 0) {
             throw new System.ArgumentOutOfRangeException();
         }
-        TextHelper.CheckBounds(Row + rowCount - 1, Column + columnCount - 1);
+        SpreadsheetUtilities.ValidateCellCoordinates(Row + rowCount - 1, Column + columnCount - 1);
         ResolveValue();
         string formula = text.Trim();
         Workbook.Workbook.GetFormulaEngine().AssignArrayFormula(this, formula, rowCount, columnCount);

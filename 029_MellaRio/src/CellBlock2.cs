@@ -245,7 +245,7 @@ internal class CellBlock2 : ICloneable, IDisposable
         if (record == null)
             return false;
 
-        return record.HasCell(column);
+        return record.ContainsRecord(column);
     }
 
     [CLSCompliant(false)]
@@ -267,8 +267,8 @@ internal class CellBlock2 : ICloneable, IDisposable
         if (ptg == null)
             return null;
 
-        int row = ptg.GetFirstRow();
-        int column = ptg.GetFirstColumn();
+        int row = ptg.Row;
+        int column = ptg.Column;
         RecordTableWriter rowRecord = GetCells().GetRecord(row);
         if (rowRecord == null)
             return null;
@@ -306,7 +306,7 @@ internal class CellBlock2 : ICloneable, IDisposable
         {
             RecordTableWriter record = m_records.GetRecord(i);
             if (record != null)
-                record.UpdateReferences(sourceSheetIndex, sourceBookIndex, sourceRange, destSheetIndex, destRange, decimals, m_book);
+                record.OffsetFormulas(sourceSheetIndex, sourceBookIndex, sourceRange, destSheetIndex, destRange, decimals, m_book);
         }
     }
 
@@ -375,7 +375,7 @@ internal class CellBlock2 : ICloneable, IDisposable
         {
             RecordTableWriter record = m_records.GetRecord(i);
             if (record != null)
-                record.UpdateIndexes(book, indexes, decimals);
+                record.RemapFormulas(book, indexes, decimals);
         }
     }
 
@@ -391,7 +391,7 @@ internal class CellBlock2 : ICloneable, IDisposable
         {
             RecordTableWriter record = m_records.GetRecord(i);
             if (record != null)
-                record.UpdateIndexes(book, indexes, decimals);
+                record.RemapFormulas(book, indexes, decimals);
         }
     }
 
@@ -420,7 +420,7 @@ internal class CellBlock2 : ICloneable, IDisposable
         {
             RecordTableWriter record = m_records.GetRecord(i);
             if (record != null)
-                record.ApplySharedFormula(book, row, column, formula);
+                record.ConvertSharedFormula(book, row, column, formula);
         }
     }
 
@@ -664,7 +664,7 @@ internal class CellBlock2 : ICloneable, IDisposable
             RecordTableWriter slice = rec.CreateSlice(firstCol, lastCol, decimals);
             if (slice != null)
             {
-                slice.OffsetCells(deltaRow, deltaCol, decimals);
+                slice.OffsetRecords(deltaRow, deltaCol, decimals);
                 rec.ShiftData(firstCol, lastCol, decimals);
                 maxRow = Math.Max(maxRow, i + deltaRow);
                 maxColumn = Math.Max(maxColumn, slice.LastIndex);
@@ -890,7 +890,7 @@ internal class CellBlock2 : ICloneable, IDisposable
         byte[] buffer = reader.Buffer;
         DbCellRecord dbCell = (DbCellRecord)RecordFactory.CreateRecord(TBIFFRecord.DBCell);
         bool result = true;
-        int[] offsets = indexRecord.DbCellOffsets();
+        int[] offsets = indexRecord.DbCellOffsets;
 
         for (int index = 0, count = offsets.Length; index < count && result; index++)
         {

@@ -334,9 +334,9 @@ internal class CellFormat9 {
         }
         ColorMode2 style = ColorMode2.Unknown;
         int angle = (int)descriptor.hjp();
-        BorderStyle4 fillType = descriptor.hjd();
+        PrintScaleKind fillType = descriptor.hjd();
         switch (fillType) {
-        case BorderStyle4.Solid:
+        case PrintScaleKind.Solid:
             if (!descriptor.hmo()) {
                 this.SetKind(ColorKind.None);
                 return;
@@ -346,25 +346,25 @@ internal class CellFormat9 {
             this.AlignmentPart().arjq(descriptor.hjk());
             this.AlignmentPart().arjq(descriptor.hjh());
             return;
-        case BorderStyle4.Pattern:
+        case PrintScaleKind.Pattern:
             this.SetComment(descriptor.hkf());
             this.BorderPart().yqz(descriptor.hjf());
             this.BorderPart().yrb(descriptor.hjk());
             return;
-        case BorderStyle4.Texture:
+        case PrintScaleKind.Texture:
             descriptor.hmc();
             this.SetKind(ColorKind.Texture);
             this.FontPart().SetEncryptionData(descriptor.hkb());
             this.FontPart().SetTransparency(descriptor.hjh());
             this.FontPart().SetCertificateEncryptor(new PageSetup7());
             return;
-        case BorderStyle4.Picture:
+        case PrintScaleKind.Picture:
             this.SetKind(ColorKind.Texture);
             this.FontPart().SetEncryptionData(descriptor.hkb());
             this.FontPart().SetTransparency(descriptor.hjh());
             return;
-        case BorderStyle4.Shade:
-        case BorderStyle4.ShadeScale:
+        case PrintScaleKind.Shade:
+        case PrintScaleKind.ShadeScale:
             switch (angle) {
             case -45:
             case 135:
@@ -387,13 +387,13 @@ internal class CellFormat9 {
                 return;
             }
             break;
-        case BorderStyle4.ShadeCenter:
+        case PrintScaleKind.ShadeCenter:
             style = ColorMode2.FromCorner;
             break;
-        case BorderStyle4.ShadeShape:
+        case PrintScaleKind.ShadeShape:
             style = ColorMode2.FromCenter;
             break;
-        case BorderStyle4.Default:
+        case PrintScaleKind.Default:
             if (!descriptor.hmo()) {
                 this.SetKind(ColorKind.None);
                 return;

@@ -51,14 +51,14 @@ internal class CellFormula
                 {
                     return 0;
                 }
-                bool nameIsCompressed = TextHelper.ayjx( Name );
+                bool nameIsCompressed = SpreadsheetUtilities.IsLatin1Compatible( Name );
                 length += 4 + ( nameIsCompressed ? Name.Length + 1 : Name.Length * 2 + 2 );
             }
             if (Sheet != null && Range != null)
             {
                 sheetName = Sheet.jsx();
                 sheetName = ExternalReference2.EscapeName( sheetName, EncodingKind.Default );
-                bool sheetIsCompressed = TextHelper.ayjx( sheetName );
+                bool sheetIsCompressed = SpreadsheetUtilities.IsLatin1Compatible( sheetName );
                 length += 4 + ( sheetIsCompressed ? sheetName.Length + 1 : sheetName.Length * 2 + 2 );
             }
             else if (Name == null || (Range != null && Range.Label != null))
@@ -67,7 +67,7 @@ internal class CellFormula
             }
             if (Range != null && Range.Label != null)
             {
-                length += 6 + TextHelper.ayjy(Range.Label);
+                length += 6 + SpreadsheetUtilities.GetUnicodeStringSize(Range.Label);
             }
             else
             {
@@ -137,7 +137,7 @@ internal class CellFormula
         offset += 4;
         buffer[offset++] = (byte) Range.Label.Length;
         offset++;
-        byte[] labelBytes = TextHelper.ayjo( Range.Label );
+        byte[] labelBytes = SpreadsheetUtilities.EncodeAsSingleByteChars( Range.Label );
         if (labelBytes == null)
         {
             buffer[offset++] = 0;

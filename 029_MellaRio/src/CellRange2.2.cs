@@ -266,7 +266,7 @@ internal class CellRange2
 
          string str = this.worksheet.GetOptions().jsx();
 
-         if (TextHelper.ayju(str))
+         if (SpreadsheetUtilities.IsValidNamedRange(str))
             str = "" + str + "";
 
          stringBuilder.Append(str);

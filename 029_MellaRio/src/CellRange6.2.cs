@@ -779,7 +779,7 @@ internal partial class CellRange6
             count;
             i++)
         {
-            TextHelper.ValidateRowIndex(i);
+            SpreadsheetUtilities.ValidateRowIndex(i);
             if
             (i >
              last)
@@ -819,7 +819,7 @@ internal partial class CellRange6
             count;
             i++)
         {
-            TextHelper.ValidateRowIndex(i);
+            SpreadsheetUtilities.ValidateRowIndex(i);
             if
             (i >
              last)

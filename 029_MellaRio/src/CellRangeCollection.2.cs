@@ -26,7 +26,7 @@ internal class CellRangeCollection : System.Collections.CollectionBase
 	public int AddRange(int row, int column, int rowCount, int columnCount, string address)
 	{
 		int key = 3;
-		TextHelper.CheckRange(row, column, row + rowCount - 1, column + columnCount - 1);
+		SpreadsheetUtilities.ValidateRangeBounds(row, column, row + rowCount - 1, column + columnCount - 1);
 		String text = address.ToLower();
 
 		CellRange7 range = default(CellRange7);
@@ -60,7 +60,7 @@ internal class CellRangeCollection : System.Collections.CollectionBase
 
 	private int AddLocalRange(int row, int column, int rowCount, int columnCount, string address)
 	{
-		TextHelper.CheckRange(row, column, row + rowCount - 1, column + columnCount - 1);
+		SpreadsheetUtilities.ValidateRangeBounds(row, column, row + rowCount - 1, column + columnCount - 1);
 
 		CellRange7 range = default(CellRange7);
 		range.StartRow = row;
@@ -83,7 +83,7 @@ internal class CellRangeCollection : System.Collections.CollectionBase
 	internal int AddOrReuseRange(int row, int column, int rowCount, int columnCount, string address)
 	{
 		int key = 1;
-		TextHelper.CheckRange(row, column, row + rowCount - 1, column + columnCount - 1);
+		SpreadsheetUtilities.ValidateRangeBounds(row, column, row + rowCount - 1, column + columnCount - 1);
 		String text = address.ToLower();
 
 		if (!text.StartsWith(RecordTableEnumerator.b("", key))

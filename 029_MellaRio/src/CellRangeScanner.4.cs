@@ -200,7 +200,7 @@ internal partial class CellRangeScanner
 		}
 	}
 
-	public void WriteNamed(LineStyle3 axis, string name)
+	public void WriteNamed(MellaRio.AxisTypes axis, string name)
 	{
 		if (CurrentAnchor() != null && name == CurrentAnchor().GetDisplayName())
 		{
@@ -217,25 +217,25 @@ internal partial class CellRangeScanner
 		}
 	}
 
-	public void WriteIndexed(LineStyle3 axis, int index)
+	public void WriteIndexed(MellaRio.AxisTypes axis, int index)
 	{
 		WriteCell(axis, Cells().anyq(index));
 	}
 
-	public void WriteCell(LineStyle3 axis, PivotField2 field)
+	public void WriteCell(MellaRio.AxisTypes axis, PivotField2 field)
 	{
-		if (axis == LineStyle3.None)
+		if (axis == MellaRio.AxisTypes.None)
 		{
 			return;
 		}
-		if (field.HasSxDefinition() && axis != LineStyle3.Value)
+		if (field.HasSxDefinition() && axis != MellaRio.AxisTypes.Data)
 		{
 			throw new ArgumentException(RecordTableEnumerator.b("", 3));
 		}
 		SelectCollection(axis).Release(field);
 	}
 
-	public int FindNamedIndex(LineStyle3 axis, string name)
+	public int FindNamedIndex(MellaRio.AxisTypes axis, string name)
 	{
 		for (int i = 0; i < Cells().Count(); i++)
 		{
@@ -247,18 +247,18 @@ internal partial class CellRangeScanner
 		return -1;
 	}
 
-	public int ResolveIndex(LineStyle3 axis, int index)
+	public int ResolveIndex(MellaRio.AxisTypes axis, int index)
 	{
 		return FindCellIndex(axis, Cells().anyq(index));
 	}
 
-	public int FindCellIndex(LineStyle3 axis, PivotField2 field)
+	public int FindCellIndex(MellaRio.AxisTypes axis, PivotField2 field)
 	{
-		if (axis == LineStyle3.None)
+		if (axis == MellaRio.AxisTypes.None)
 		{
 			return -1;
 		}
-		if (field.HasSxDefinition() && axis != LineStyle3.Value)
+		if (field.HasSxDefinition() && axis != MellaRio.AxisTypes.Data)
 		{
 			throw new ArgumentException(RecordTableEnumerator.b("", 6));
 		}
@@ -270,7 +270,7 @@ internal partial class CellRangeScanner
 		Data.ajob(name, value);
 		if (addToValues)
 		{
-			ResolveIndex(LineStyle3.Value, CacheFields.PrimaryRecords.Count() - 1);
+			ResolveIndex(MellaRio.AxisTypes.Data, CacheFields.PrimaryRecords.Count() - 1);
 		}
 	}
 
@@ -279,19 +279,20 @@ internal partial class CellRangeScanner
 		AddNamedEntry(name, value, true);
 	}
 
-	public RecordList2 SelectCollection(LineStyle3 axis)
+	public RecordList2 SelectCollection(MellaRio.AxisTypes axis)
 	{
 		switch (axis)
 		{
-		case LineStyle3.None:
+		case MellaRio.AxisTypes.None:
 			return Cells();
-		case LineStyle3.Column:
+		// Each axis gives the list built with its code (SheetTableRecord): Columns() holds the code-1 (row) fields, Rows() the code-2 ones.
+		case MellaRio.AxisTypes.Row:
 			return Columns();
-		case LineStyle3.Row:
+		case MellaRio.AxisTypes.Column:
 			return Rows();
-		case LineStyle3.Name:
+		case MellaRio.AxisTypes.Page:
 			return Names();
-		case LineStyle3.Value:
+		case MellaRio.AxisTypes.Data:
 			return Values();
 		default:
 			throw new ArgumentException(RecordTableEnumerator.b("", 10));

@@ -246,7 +246,7 @@ internal partial class CellRangeScanner
 		{
 			throw new System.ArgumentException(Application.res.GetString(634));
 		}
-		if (field.kind != LineStyle3.Row && field.kind != LineStyle3.Column)
+		if (field.kind != MellaRio.AxisTypes.Row && field.kind != MellaRio.AxisTypes.Column)
 		{
 			throw new System.ArgumentException(Application.res.GetString(633));
 		}
@@ -259,7 +259,7 @@ internal partial class CellRangeScanner
 		{
 			throw new System.ArgumentException(Application.res.GetString(634));
 		}
-		if (field.kind != LineStyle3.Row && field.kind != LineStyle3.Column)
+		if (field.kind != MellaRio.AxisTypes.Row && field.kind != MellaRio.AxisTypes.Column)
 		{
 			throw new System.ArgumentException(Application.res.GetString(633));
 		}
@@ -330,7 +330,7 @@ internal partial class CellRangeScanner
 		{
 			throw new System.ArgumentException(Application.res.GetString(634));
 		}
-		if (field.kind != LineStyle3.Row && field.kind != LineStyle3.Column)
+		if (field.kind != MellaRio.AxisTypes.Row && field.kind != MellaRio.AxisTypes.Column)
 		{
 			throw new System.ArgumentException(Application.res.GetString(633));
 		}
@@ -343,7 +343,7 @@ internal partial class CellRangeScanner
 		{
 			throw new System.ArgumentException(Application.res.GetString(634));
 		}
-		if (field.kind != LineStyle3.Row && field.kind != LineStyle3.Column)
+		if (field.kind != MellaRio.AxisTypes.Row && field.kind != MellaRio.AxisTypes.Column)
 		{
 			throw new System.ArgumentException(Application.res.GetString(633));
 		}
@@ -393,7 +393,7 @@ internal partial class CellRangeScanner
 		{
 			throw new System.ArgumentException(Application.res.GetString(634));
 		}
-		if (field.kind != LineStyle3.Row && field.kind != LineStyle3.Column)
+		if (field.kind != MellaRio.AxisTypes.Row && field.kind != MellaRio.AxisTypes.Column)
 		{
 			throw new System.ArgumentException(Application.res.GetString(633));
 		}

@@ -11,8 +11,8 @@ internal partial class CellRangeScanner
     public void ApplyDateFilterToField(PivotField2 field, DateTime startDate, DateTime endDate, ArrayList groupBy, int interval)
     {
         if (field == null ||
-            (field.kind != LineStyle3.Column &&
-            field.kind != LineStyle3.Row))
+            (field.kind != MellaRio.AxisTypes.Column &&
+            field.kind != MellaRio.AxisTypes.Row))
         {
             throw new ArgumentException(RecordTableEnumerator.Decode("", 9));
         }
@@ -87,7 +87,7 @@ internal partial class CellRangeScanner
             derivedField.SetOption32Flag(true);
             derivedField.SetIsFrozen(true);
             derivedField.SetOption128(true);
-            if (field.kind == LineStyle3.Column)
+            if (field.kind == MellaRio.AxisTypes.Column)
             {
                 Columns().InsertAt(derivedField, 0);
             }
@@ -134,8 +134,8 @@ internal partial class CellRangeScanner
     {
         PivotField2 field = Cells().ItemAt(index);
         if (field != null &&
-            (field.kind == LineStyle3.Column ||
-            field.kind == LineStyle3.Row))
+            (field.kind == MellaRio.AxisTypes.Column ||
+            field.kind == MellaRio.AxisTypes.Row))
         {
             UngroupField(field);
         }
@@ -151,8 +151,8 @@ internal partial class CellRangeScanner
         {
             throw new ArgumentException(RecordTableEnumerator.Decode("\x3335\x3c3a\x2e3b", 5));
         }
-        if (field.kind != LineStyle3.Column && 
-            field.kind != LineStyle3.Row)
+        if (field.kind != MellaRio.AxisTypes.Column && 
+            field.kind != MellaRio.AxisTypes.Row)
         {
             throw new ArgumentException(RecordTableEnumerator.Decode("\x3335\x3c3a\x2e3b", 5));
         }

@@ -124,16 +124,16 @@ internal partial class CellRangeScanner
 			CacheFields.PrimaryRecords.anyl.Remove(field);
 			switch (field.kind)
 			{
-				case LineStyle3.Row:
+				case MellaRio.AxisTypes.Row:
 					CacheFields.LeadRecords.anyl.Remove(field);
 					break;
-				case LineStyle3.Column:
+				case MellaRio.AxisTypes.Column:
 					CacheFields.TrailRecords.anyl.Remove(field);
 					break;
-				case LineStyle3.Page:
+				case MellaRio.AxisTypes.Page:
 					CacheFields.AuxRecords.anyl.Remove(field);
 					break;
-				case LineStyle3.Data:
+				case MellaRio.AxisTypes.Data:
 					CacheFields.ExtraRecords.anyl.Remove(field);
 					break;
 				default:
@@ -183,7 +183,7 @@ internal partial class CellRangeScanner
 			int offset = 0;
 			int blankIndex = -1;
 			bool blankAdded = false;
-			if (field.kind == LineStyle3.Page)
+			if (field.kind == MellaRio.AxisTypes.Page)
 			{
 				offset = field.GetOffset();
 				if (offset >= 0 && offset < field.GetItems().oqv())
@@ -348,12 +348,12 @@ internal partial class CellRangeScanner
 		Document = new ItemCollection(this);
 		if (cache.SourceKind == SourceKind.Consolidation)
 		{
-			ResolveIndex(LineStyle3.Row, 0);
-			ResolveIndex(LineStyle3.Column, 1);
-			ResolveIndex(LineStyle3.Data, 2);
+			ResolveIndex(MellaRio.AxisTypes.Row, 0);
+			ResolveIndex(MellaRio.AxisTypes.Column, 1);
+			ResolveIndex(MellaRio.AxisTypes.Data, 2);
 			for (int i = 3; i < Cells().Count(); i++)
 			{
-				ResolveIndex(LineStyle3.Page, i);
+				ResolveIndex(MellaRio.AxisTypes.Page, i);
 			}
 		}
 	}
@@ -374,7 +374,7 @@ internal partial class CellRangeScanner
 
 	internal int FindIndex(PivotField2 field)
 	{
-		if (field.kind == LineStyle3.Column)
+		if (field.kind == MellaRio.AxisTypes.Column)
 		{
 			for (int i = 0; i < this.Rows().Count(); i++)
 			{
@@ -386,7 +386,7 @@ internal partial class CellRangeScanner
 			}
 			return -1;
 		}
-		if (field.kind == LineStyle3.Row)
+		if (field.kind == MellaRio.AxisTypes.Row)
 		{
 			for (int i = 0; i < this.Columns().Count(); i++)
 			{

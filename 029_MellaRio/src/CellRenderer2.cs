@@ -471,8 +471,8 @@ internal partial struct CellRenderer2
 
         ChartLayout styleSource = CellRenderer3.ResolveStyleSource(layout);
         double value = point.GetWidthValue();
-        value = styleSource.Fill() ? DrawingUtils.PowerOfTen(value) : value;
-        if (!styleSource.Fill())
+        value = styleSource.IsUpdating() ? DrawingUtils.PowerOfTen(value) : value;
+        if (!styleSource.IsUpdating())
         {
             value = value * Math.Pow(10d, (double)(int)styleSource.LegendPanel().GetUnitExponent());
         }
@@ -663,8 +663,8 @@ internal partial struct CellRenderer2
 
         ChartLayout styleSource = CellRenderer3.ResolveStyleSource(layout);
         double value = point.GetWidthValue();
-        value = styleSource.Fill() ? DrawingUtils.PowerOfTen(value) : value;
-        if (!styleSource.Fill())
+        value = styleSource.IsUpdating() ? DrawingUtils.PowerOfTen(value) : value;
+        if (!styleSource.IsUpdating())
         {
             value = value * Math.Pow(10d, (double)(int)styleSource.LegendPanel().GetUnitExponent());
         }

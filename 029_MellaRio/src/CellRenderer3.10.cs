@@ -26,7 +26,7 @@ internal partial struct CellRenderer3
 			layout.SetCopies(1);
 		}
 		ArrayList values = (ArrayList)layout.tickValues.Clone();
-		if (layout.Fill())
+		if (layout.IsUpdating())
 		{
 			for (int i = 0; i < values.Count; i++)
 			{

@@ -21,10 +21,10 @@ internal partial struct CellRenderer3
         double minorStep;
         if (layout.Model().aeot && layout == layout.Model().aepi())
         {
-            maximum = layout.Fill() ? DrawingUtils.Log10Value(layout.leftMargin) : layout.leftMargin;
-            minimum = layout.Fill() ? DrawingUtils.Log10Value(layout.topMargin) : layout.topMargin;
-            majorStep = layout.Fill() ? DrawingUtils.Log10Value(layout.rightMargin) : layout.rightMargin;
-            minorStep = layout.Fill() ? DrawingUtils.Log10Value(layout.bottomMargin) : layout.bottomMargin;
+            maximum = layout.IsUpdating() ? DrawingUtils.Log10Value(layout.leftMargin) : layout.leftMargin;
+            minimum = layout.IsUpdating() ? DrawingUtils.Log10Value(layout.topMargin) : layout.topMargin;
+            majorStep = layout.IsUpdating() ? DrawingUtils.Log10Value(layout.rightMargin) : layout.rightMargin;
+            minorStep = layout.IsUpdating() ? DrawingUtils.Log10Value(layout.bottomMargin) : layout.bottomMargin;
         }
         else
         {
@@ -153,7 +153,7 @@ internal partial struct CellRenderer3
             for (int index = 0; index < values.Count; index++)
             {
                 double rawValue = Convert.ToDouble(values[index]);
-                double value = layout.Fill() ? DrawingUtils.PowerOfTen(rawValue) : rawValue;
+                double value = layout.IsUpdating() ? DrawingUtils.PowerOfTen(rawValue) : rawValue;
                 if (index - 1 > 0)
                 {
                     if (Math.Abs(DrawingUtils.SubtractWithPrecision(unit, Math.Abs(DrawingUtils.SubtractWithPrecision(rawValue, Convert.ToDouble(values[index - 1]))))) / unit > tolerance)
@@ -174,7 +174,7 @@ internal partial struct CellRenderer3
                         value /= 100d;
                         format = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 16);
                     }
-                    if (!layout.Fill())
+                    if (!layout.IsUpdating())
                     {
                         value *= Math.Pow(10d, (int)layout.LegendPanel().Status());
                     }
@@ -201,7 +201,7 @@ internal partial struct CellRenderer3
             for (int index = values.Count - 1; index >= 0; index--)
             {
                 double rawValue = Convert.ToDouble(values[index]);
-                double value = layout.Fill() ? DrawingUtils.PowerOfTen(rawValue) : rawValue;
+                double value = layout.IsUpdating() ? DrawingUtils.PowerOfTen(rawValue) : rawValue;
                 if (index - 1 > 0)
                 {
                     if (Math.Abs(DrawingUtils.SubtractWithPrecision(unit, Math.Abs(DrawingUtils.SubtractWithPrecision(rawValue, Convert.ToDouble(values[index - 1]))))) / unit > tolerance)
@@ -222,7 +222,7 @@ internal partial struct CellRenderer3
                         value /= 100d;
                         format = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 16);
                     }
-                    if (!layout.Fill())
+                    if (!layout.IsUpdating())
                     {
                         value *= Math.Pow(10d, (int)layout.LegendPanel().Status());
                     }

@@ -28,19 +28,19 @@ internal partial struct CellRenderer3
         ArrayList values = A_1.tickValues;
 
         double maximum;
-        if (A_1.Fill())
+        if (A_1.IsUpdating())
             maximum = DrawingUtils.Log10Value(A_1.LeftMargin());
         else
             maximum = A_1.LeftMargin();
 
         double minimum;
-        if (A_1.Fill())
+        if (A_1.IsUpdating())
             minimum = DrawingUtils.Log10Value(A_1.BottomMargin());
         else
             minimum = A_1.BottomMargin();
 
         double majorUnit;
-        if (A_1.Fill())
+        if (A_1.IsUpdating())
             majorUnit = DrawingUtils.Log10Value(A_1.TopMargin());
         else
             majorUnit = A_1.TopMargin();
@@ -49,7 +49,7 @@ internal partial struct CellRenderer3
         {
             double rawValue = (double)A_1.tickValues[index];
             double value;
-            if (A_1.Fill())
+            if (A_1.IsUpdating())
                 value = DrawingUtils.PowerOfTen(rawValue);
             else
                 value = rawValue;
@@ -80,7 +80,7 @@ internal partial struct CellRenderer3
                 numberFormat = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 12);
             }
 
-            if (!A_1.Fill())
+            if (!A_1.IsUpdating())
                 value = value * Math.Pow(10d, (int)A_1.LegendPanel().Exponent());
 
             string text;

@@ -77,9 +77,9 @@ internal partial struct CellRenderer3
             values = A_1.tickValues;
             // On a log scale the bounds and the step are compared in log10 units, because the tick
             // values are held as exponents on that scale.
-            maxValue = A_1.Fill() ? DrawingUtils.Log10Value(A_1.LeftMargin()) : A_1.LeftMargin();
-            minValue = A_1.Fill() ? DrawingUtils.Log10Value(A_1.BottomMargin()) : A_1.BottomMargin();
-            step = A_1.Fill() ? DrawingUtils.Log10Value(A_1.TopMargin()) : A_1.TopMargin();
+            maxValue = A_1.IsUpdating() ? DrawingUtils.Log10Value(A_1.LeftMargin()) : A_1.LeftMargin();
+            minValue = A_1.IsUpdating() ? DrawingUtils.Log10Value(A_1.BottomMargin()) : A_1.BottomMargin();
+            step = A_1.IsUpdating() ? DrawingUtils.Log10Value(A_1.TopMargin()) : A_1.TopMargin();
             if (A_1.FitToPage())
             {
                 for (index = values.Count - 1; index >= 0; index--)
@@ -87,7 +87,7 @@ internal partial struct CellRenderer3
                     value = Convert.ToDouble(values[index]);
                     // On a log scale the stored value is an exponent, so the label shows 10 raised
                     // to it. An exponent of 2 is labelled 100.
-                    labelValue = A_1.Fill() ? DrawingUtils.PowerOfTen(value) : value;
+                    labelValue = A_1.IsUpdating() ? DrawingUtils.PowerOfTen(value) : value;
                     // For the first two entries the gap is measured to the next value, and for
                     // later entries to the previous one. A value whose gap to its neighbour is not
                     // exactly one step is skipped and gets neither a label nor a tick.
@@ -110,7 +110,7 @@ internal partial struct CellRenderer3
                     if (A_1.selectedIndex != 0)
                     {
                         color = style.ForeColor();
-                        if (!A_1.Fill())
+                        if (!A_1.IsUpdating())
                         {
                             // On a linear scale the label is multiplied by ten to the power of the
                             // panel status. With a status of 3, a value of 2 is labelled 2000.
@@ -139,7 +139,7 @@ internal partial struct CellRenderer3
                 for (index = 0; index < values.Count; index++)
                 {
                     value = Convert.ToDouble(values[index]);
-                    labelValue = A_1.Fill() ? DrawingUtils.PowerOfTen(value) : value;
+                    labelValue = A_1.IsUpdating() ? DrawingUtils.PowerOfTen(value) : value;
                     if ((index - 1) <= 0)
                     {
                         if (((index + 1) < values.Count) && (Math.Abs(DrawingUtils.SubtractWithPrecision(value, Convert.ToDouble(values[index + 1]))) != step))
@@ -157,7 +157,7 @@ internal partial struct CellRenderer3
                     if (A_1.selectedIndex != 0)
                     {
                         color = style.ForeColor();
-                        if (!A_1.Fill())
+                        if (!A_1.IsUpdating())
                         {
                             labelValue = labelValue * Math.Pow(10.0, (int)A_1.LegendPanel().Status());
                         }

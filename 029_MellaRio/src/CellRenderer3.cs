@@ -23,8 +23,8 @@ internal partial struct CellRenderer3 {
 
         double scale;
         bool isDateAxis = layout.__n4e07408562bedb8b60ce05c1() == Orientation2.Date && category;
-        double maximum = layout.Fill() ? DrawingUtils.Log10Value(layout.LeftMargin()) : layout.LeftMargin();
-        double majorUnit = layout.Fill() ? DrawingUtils.Log10Value(layout.TopMargin()) : layout.TopMargin();
+        double maximum = layout.IsUpdating() ? DrawingUtils.Log10Value(layout.LeftMargin()) : layout.LeftMargin();
+        double majorUnit = layout.IsUpdating() ? DrawingUtils.Log10Value(layout.TopMargin()) : layout.TopMargin();
         bool stepByCategory = !group.IsPercentType() && category;
         double upper, minimum;
 
@@ -63,8 +63,8 @@ internal partial struct CellRenderer3 {
             // 50 pixels per step.
             scale = (double)span / (double)count;
         } else {
-            upper = layout.Fill() ? DrawingUtils.Log10Value(layout.LeftMargin()) : layout.LeftMargin();
-            minimum = layout.Fill() ? DrawingUtils.Log10Value(layout.BottomMargin()) : layout.BottomMargin();
+            upper = layout.IsUpdating() ? DrawingUtils.Log10Value(layout.LeftMargin()) : layout.LeftMargin();
+            minimum = layout.IsUpdating() ? DrawingUtils.Log10Value(layout.BottomMargin()) : layout.BottomMargin();
             // On a log axis, minimum and upper are exponents, so the scale is pixels per decade.
             // For example, 0 to 3 over 300 pixels gives 100 per decade.
             scale = span / (upper - minimum);
@@ -108,10 +108,10 @@ internal partial struct CellRenderer3 {
             }
         }
 
-        if (layout.Fill()) {
+        if (layout.IsUpdating()) {
             double minorBase = layout.RightMargin();
             int exponent = DrawingUtils.avmo(minorBase);
-            double logStep = layout.Fill() ? DrawingUtils.Log10Value(minorBase) : minorBase;
+            double logStep = layout.IsUpdating() ? DrawingUtils.Log10Value(minorBase) : minorBase;
             if (!layout.TertiaryAxis().avny() || !(minorBase > 0d)) {
                 return;
             }

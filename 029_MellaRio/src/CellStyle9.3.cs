@@ -236,7 +236,7 @@ internal partial class CellStyle9
 	{
 		set
 		{
-			TextHelper.ValidateColumn(value);
+			SpreadsheetUtilities.ValidateColumnIndex(value);
 			if (IsDetached())
 			{
 				return;
@@ -361,7 +361,7 @@ internal partial class CellStyle9
 	{
 		set
 		{
-			TextHelper.ValidateRow(value);
+			SpreadsheetUtilities.ValidateRowIndex(value);
 			if (IsDetached())
 			{
 				return;
@@ -534,7 +534,7 @@ internal partial class CellStyle9
 	{
 		set
 		{
-			TextHelper.ValidateColumn(value);
+			SpreadsheetUtilities.ValidateColumnIndex(value);
 			if (IsDetached())
 			{
 				return;

@@ -115,9 +115,9 @@ internal partial class CellTokenMapper
       {
         if (name == null)
           return TokenKind3.BottomRight;
-        if (FunctionTable.FunctionTable == null)
+        if (FunctionTable.PositionTable == null)
         {
-          FunctionTable.FunctionTable = new Dictionary<string, int>(8)
+          FunctionTable.PositionTable = new Dictionary<string, int>(8)
           {
             { RecordTableEnumerator.GetString("\r", key), 0 },
             { RecordTableEnumerator.GetString("\x0012", key), 1 },
@@ -129,7 +129,7 @@ internal partial class CellTokenMapper
             { RecordTableEnumerator.GetString("\x0014", key), 7 }
           };
         }
-        if (!FunctionTable.FunctionTable.TryGetValue(name, out index))
+        if (!FunctionTable.PositionTable.TryGetValue(name, out index))
           return TokenKind3.BottomRight;
         switch (index)
         {

@@ -1,327 +1,327 @@
 internal partial class CellTokenMapper
 {
-	internal static ShapeKind5 ToRecordCode(AlphaSetting preset)
+	internal static CellErrorValue ToRecordCode(AlphaSetting preset)
 	{
 		switch (preset)
 		{
 		case AlphaSetting.Item1:
-			return ShapeKind5.Kind20;
+			return CellErrorValue.Value20;
 		case AlphaSetting.Item3:
-			return ShapeKind5.Kind5;
+			return CellErrorValue.Value5;
 		case AlphaSetting.Item4:
-			return ShapeKind5.Kind6;
+			return CellErrorValue.Value6;
 		case AlphaSetting.Item5:
-			return ShapeKind5.Kind1;
+			return CellErrorValue.Value1;
 		case AlphaSetting.Item6:
-			return ShapeKind5.Kind4;
+			return CellErrorValue.Value4;
 		case AlphaSetting.Item7:
-			return ShapeKind5.Kind7;
+			return CellErrorValue.Value7;
 		case AlphaSetting.Item8:
-			return ShapeKind5.Kind8;
+			return CellErrorValue.Value8;
 		case AlphaSetting.Item10:
-			return ShapeKind5.Kind56;
+			return CellErrorValue.Value56;
 		case AlphaSetting.Item11:
-			return ShapeKind5.Kind9;
+			return CellErrorValue.Value9;
 		case AlphaSetting.Item12:
-			return ShapeKind5.Kind2049;
+			return CellErrorValue.Value2049;
 		case AlphaSetting.Item13:
-			return ShapeKind5.Kind10;
+			return CellErrorValue.Value10;
 		case AlphaSetting.Item14:
-			return ShapeKind5.Kind2050;
+			return CellErrorValue.Value2050;
 		case AlphaSetting.Item15:
-			return ShapeKind5.Kind2051;
+			return CellErrorValue.Value2051;
 		case AlphaSetting.Item16:
-			return ShapeKind5.Kind187;
+			return CellErrorValue.Value187;
 		case AlphaSetting.Item17:
-			return ShapeKind5.Kind12;
+			return CellErrorValue.Value12;
 		case AlphaSetting.Item18:
-			return ShapeKind5.Kind2052;
+			return CellErrorValue.Value2052;
 		case AlphaSetting.Item19:
-			return ShapeKind5.Kind2053;
+			return CellErrorValue.Value2053;
 		case AlphaSetting.Item20:
-			return ShapeKind5.Kind58;
+			return CellErrorValue.Value58;
 		case AlphaSetting.Item21:
-			return ShapeKind5.Kind2054;
+			return CellErrorValue.Value2054;
 		case AlphaSetting.Item22:
-			return ShapeKind5.Kind2055;
+			return CellErrorValue.Value2055;
 		case AlphaSetting.Item23:
-			return ShapeKind5.Kind59;
+			return CellErrorValue.Value59;
 		case AlphaSetting.Item24:
-			return ShapeKind5.Kind92;
+			return CellErrorValue.Value92;
 		case AlphaSetting.Item25:
-			return ShapeKind5.Kind60;
+			return CellErrorValue.Value60;
 		case AlphaSetting.Item26:
-			return ShapeKind5.Kind2;
+			return CellErrorValue.Value2;
 		case AlphaSetting.Item27:
-			return ShapeKind5.Kind2056;
+			return CellErrorValue.Value2056;
 		case AlphaSetting.Item28:
-			return ShapeKind5.Kind2057;
+			return CellErrorValue.Value2057;
 		case AlphaSetting.Item29:
-			return ShapeKind5.Kind2058;
+			return CellErrorValue.Value2058;
 		case AlphaSetting.Item30:
-			return ShapeKind5.Kind2059;
+			return CellErrorValue.Value2059;
 		case AlphaSetting.Item31:
-			return ShapeKind5.Kind2060;
+			return CellErrorValue.Value2060;
 		case AlphaSetting.Item32:
-			return ShapeKind5.Kind2061;
+			return CellErrorValue.Value2061;
 		case AlphaSetting.Item33:
-			return ShapeKind5.Kind2062;
+			return CellErrorValue.Value2062;
 		case AlphaSetting.Item34:
-			return ShapeKind5.Kind21;
+			return CellErrorValue.Value21;
 		case AlphaSetting.Item35:
-			return ShapeKind5.Kind3;
+			return CellErrorValue.Value3;
 		case AlphaSetting.Item36:
-			return ShapeKind5.Kind2063;
+			return CellErrorValue.Value2063;
 		case AlphaSetting.Item37:
-			return ShapeKind5.Kind15;
+			return CellErrorValue.Value15;
 		case AlphaSetting.Item38:
-			return ShapeKind5.Kind55;
+			return CellErrorValue.Value55;
 		case AlphaSetting.Item40:
-			return ShapeKind5.Kind2064;
+			return CellErrorValue.Value2064;
 		case AlphaSetting.Item41:
-			return ShapeKind5.Kind95;
+			return CellErrorValue.Value95;
 		case AlphaSetting.Item42:
-			return ShapeKind5.Kind23;
+			return CellErrorValue.Value23;
 		case AlphaSetting.Item43:
-			return ShapeKind5.Kind57;
+			return CellErrorValue.Value57;
 		case AlphaSetting.Item44:
-			return ShapeKind5.Kind13;
+			return CellErrorValue.Value13;
 		case AlphaSetting.Item45:
-			return ShapeKind5.Kind66;
+			return CellErrorValue.Value66;
 		case AlphaSetting.Item46:
-			return ShapeKind5.Kind68;
+			return CellErrorValue.Value68;
 		case AlphaSetting.Item47:
-			return ShapeKind5.Kind67;
+			return CellErrorValue.Value67;
 		case AlphaSetting.Item48:
-			return ShapeKind5.Kind93;
+			return CellErrorValue.Value93;
 		case AlphaSetting.Item49:
-			return ShapeKind5.Kind94;
+			return CellErrorValue.Value94;
 		case AlphaSetting.Item50:
-			return ShapeKind5.Kind90;
+			return CellErrorValue.Value90;
 		case AlphaSetting.Item51:
-			return ShapeKind5.Kind69;
+			return CellErrorValue.Value69;
 		case AlphaSetting.Item52:
-			return ShapeKind5.Kind70;
+			return CellErrorValue.Value70;
 		case AlphaSetting.Item53:
-			return ShapeKind5.Kind89;
+			return CellErrorValue.Value89;
 		case AlphaSetting.Item54:
-			return ShapeKind5.Kind182;
+			return CellErrorValue.Value182;
 		case AlphaSetting.Item55:
-			return ShapeKind5.Kind76;
+			return CellErrorValue.Value76;
 		case AlphaSetting.Item56:
-			return ShapeKind5.Kind77;
+			return CellErrorValue.Value77;
 		case AlphaSetting.Item57:
-			return ShapeKind5.Kind78;
+			return CellErrorValue.Value78;
 		case AlphaSetting.Item58:
-			return ShapeKind5.Kind79;
+			return CellErrorValue.Value79;
 		case AlphaSetting.Item59:
-			return ShapeKind5.Kind80;
+			return CellErrorValue.Value80;
 		case AlphaSetting.Item60:
-			return ShapeKind5.Kind81;
+			return CellErrorValue.Value81;
 		case AlphaSetting.Item61:
-			return ShapeKind5.Kind82;
+			return CellErrorValue.Value82;
 		case AlphaSetting.Item62:
-			return ShapeKind5.Kind83;
+			return CellErrorValue.Value83;
 		case AlphaSetting.Item63:
-			return ShapeKind5.Kind91;
+			return CellErrorValue.Value91;
 		case AlphaSetting.Item64:
-			return ShapeKind5.Kind101;
+			return CellErrorValue.Value101;
 		case AlphaSetting.Item65:
-			return ShapeKind5.Kind99;
+			return CellErrorValue.Value99;
 		case AlphaSetting.Item68:
-			return ShapeKind5.Kind102;
+			return CellErrorValue.Value102;
 		case AlphaSetting.Item69:
-			return ShapeKind5.Kind103;
+			return CellErrorValue.Value103;
 		case AlphaSetting.Item70:
-			return ShapeKind5.Kind104;
+			return CellErrorValue.Value104;
 		case AlphaSetting.Item71:
-			return ShapeKind5.Kind105;
+			return CellErrorValue.Value105;
 		case AlphaSetting.Item73:
-			return ShapeKind5.Kind16;
+			return CellErrorValue.Value16;
 		case AlphaSetting.Item74:
-			return ShapeKind5.Kind22;
+			return CellErrorValue.Value22;
 		case AlphaSetting.Item75:
-			return ShapeKind5.Kind73;
+			return CellErrorValue.Value73;
 		case AlphaSetting.Item76:
-			return ShapeKind5.Kind74;
+			return CellErrorValue.Value74;
 		case AlphaSetting.Item77:
-			return ShapeKind5.Kind183;
+			return CellErrorValue.Value183;
 		case AlphaSetting.Item78:
-			return ShapeKind5.Kind184;
+			return CellErrorValue.Value184;
 		case AlphaSetting.Item79:
-			return ShapeKind5.Kind96;
+			return CellErrorValue.Value96;
 		case AlphaSetting.Item80:
-			return ShapeKind5.Kind71;
+			return CellErrorValue.Value71;
 		case AlphaSetting.Item81:
-			return ShapeKind5.Kind72;
+			return CellErrorValue.Value72;
 		case AlphaSetting.Item82:
-			return ShapeKind5.Kind65;
+			return CellErrorValue.Value65;
 		case AlphaSetting.Item83:
-			return ShapeKind5.Kind84;
+			return CellErrorValue.Value84;
 		case AlphaSetting.Item84:
-			return ShapeKind5.Kind2065;
+			return CellErrorValue.Value2065;
 		case AlphaSetting.Item85:
-			return ShapeKind5.Kind2066;
+			return CellErrorValue.Value2066;
 		case AlphaSetting.Item86:
-			return ShapeKind5.Kind2067;
+			return CellErrorValue.Value2067;
 		case AlphaSetting.Item87:
-			return ShapeKind5.Kind2068;
+			return CellErrorValue.Value2068;
 		case AlphaSetting.Item88:
-			return ShapeKind5.Kind2069;
+			return CellErrorValue.Value2069;
 		case AlphaSetting.Item89:
-			return ShapeKind5.Kind19;
+			return CellErrorValue.Value19;
 		case AlphaSetting.Item90:
-			return ShapeKind5.Kind85;
+			return CellErrorValue.Value85;
 		case AlphaSetting.Item91:
-			return ShapeKind5.Kind86;
+			return CellErrorValue.Value86;
 		case AlphaSetting.Item92:
-			return ShapeKind5.Kind87;
+			return CellErrorValue.Value87;
 		case AlphaSetting.Item93:
-			return ShapeKind5.Kind88;
+			return CellErrorValue.Value88;
 		case AlphaSetting.Item94:
-			return ShapeKind5.Kind185;
+			return CellErrorValue.Value185;
 		case AlphaSetting.Item95:
-			return ShapeKind5.Kind186;
+			return CellErrorValue.Value186;
 		case AlphaSetting.Item96:
-			return ShapeKind5.Kind32;
+			return CellErrorValue.Value32;
 		case AlphaSetting.Item97:
-			return ShapeKind5.Kind33;
+			return CellErrorValue.Value33;
 		case AlphaSetting.Item98:
-			return ShapeKind5.Kind34;
+			return CellErrorValue.Value34;
 		case AlphaSetting.Item99:
-			return ShapeKind5.Kind35;
+			return CellErrorValue.Value35;
 		case AlphaSetting.Item100:
-			return ShapeKind5.Kind36;
+			return CellErrorValue.Value36;
 		case AlphaSetting.Item101:
-			return ShapeKind5.Kind37;
+			return CellErrorValue.Value37;
 		case AlphaSetting.Item102:
-			return ShapeKind5.Kind38;
+			return CellErrorValue.Value38;
 		case AlphaSetting.Item103:
-			return ShapeKind5.Kind39;
+			return CellErrorValue.Value39;
 		case AlphaSetting.Item104:
-			return ShapeKind5.Kind40;
+			return CellErrorValue.Value40;
 		case AlphaSetting.Item105:
-			return ShapeKind5.Kind178;
+			return CellErrorValue.Value178;
 		case AlphaSetting.Item106:
-			return ShapeKind5.Kind42;
+			return CellErrorValue.Value42;
 		case AlphaSetting.Item107:
-			return ShapeKind5.Kind43;
+			return CellErrorValue.Value43;
 		case AlphaSetting.Item108:
-			return ShapeKind5.Kind44;
+			return CellErrorValue.Value44;
 		case AlphaSetting.Item109:
-			return ShapeKind5.Kind45;
+			return CellErrorValue.Value45;
 		case AlphaSetting.Item110:
-			return ShapeKind5.Kind46;
+			return CellErrorValue.Value46;
 		case AlphaSetting.Item111:
-			return ShapeKind5.Kind180;
+			return CellErrorValue.Value180;
 		case AlphaSetting.Item112:
-			return ShapeKind5.Kind48;
+			return CellErrorValue.Value48;
 		case AlphaSetting.Item113:
-			return ShapeKind5.Kind49;
+			return CellErrorValue.Value49;
 		case AlphaSetting.Item114:
-			return ShapeKind5.Kind50;
+			return CellErrorValue.Value50;
 		case AlphaSetting.Item115:
-			return ShapeKind5.Kind51;
+			return CellErrorValue.Value51;
 		case AlphaSetting.Item116:
-			return ShapeKind5.Kind52;
+			return CellErrorValue.Value52;
 		case AlphaSetting.Item117:
-			return ShapeKind5.Kind61;
+			return CellErrorValue.Value61;
 		case AlphaSetting.Item118:
-			return ShapeKind5.Kind62;
+			return CellErrorValue.Value62;
 		case AlphaSetting.Item119:
-			return ShapeKind5.Kind63;
+			return CellErrorValue.Value63;
 		case AlphaSetting.Item120:
-			return ShapeKind5.Kind106;
+			return CellErrorValue.Value106;
 		case AlphaSetting.Item121:
-			return ShapeKind5.Kind2070;
+			return CellErrorValue.Value2070;
 		case AlphaSetting.Item122:
-			return ShapeKind5.Kind53;
+			return CellErrorValue.Value53;
 		case AlphaSetting.Item123:
-			return ShapeKind5.Kind54;
+			return CellErrorValue.Value54;
 		case AlphaSetting.Item124:
-			return ShapeKind5.Kind107;
+			return CellErrorValue.Value107;
 		case AlphaSetting.Item125:
-			return ShapeKind5.Kind108;
+			return CellErrorValue.Value108;
 		case AlphaSetting.Item127:
-			return ShapeKind5.Kind97;
+			return CellErrorValue.Value97;
 		case AlphaSetting.Item128:
-			return ShapeKind5.Kind98;
+			return CellErrorValue.Value98;
 		case AlphaSetting.Item129:
-			return ShapeKind5.Kind64;
+			return CellErrorValue.Value64;
 		case AlphaSetting.Item130:
-			return ShapeKind5.Kind188;
+			return CellErrorValue.Value188;
 		case AlphaSetting.Item131:
-			return ShapeKind5.Kind11;
+			return CellErrorValue.Value11;
 		case AlphaSetting.Item132:
-			return ShapeKind5.Kind109;
+			return CellErrorValue.Value109;
 		case AlphaSetting.Item133:
-			return ShapeKind5.Kind110;
+			return CellErrorValue.Value110;
 		case AlphaSetting.Item134:
-			return ShapeKind5.Kind111;
+			return CellErrorValue.Value111;
 		case AlphaSetting.Item135:
-			return ShapeKind5.Kind112;
+			return CellErrorValue.Value112;
 		case AlphaSetting.Item136:
-			return ShapeKind5.Kind113;
+			return CellErrorValue.Value113;
 		case AlphaSetting.Item137:
-			return ShapeKind5.Kind114;
+			return CellErrorValue.Value114;
 		case AlphaSetting.Item138:
-			return ShapeKind5.Kind115;
+			return CellErrorValue.Value115;
 		case AlphaSetting.Item139:
-			return ShapeKind5.Kind116;
+			return CellErrorValue.Value116;
 		case AlphaSetting.Item140:
-			return ShapeKind5.Kind117;
+			return CellErrorValue.Value117;
 		case AlphaSetting.Item141:
-			return ShapeKind5.Kind118;
+			return CellErrorValue.Value118;
 		case AlphaSetting.Item142:
-			return ShapeKind5.Kind119;
+			return CellErrorValue.Value119;
 		case AlphaSetting.Item143:
-			return ShapeKind5.Kind120;
+			return CellErrorValue.Value120;
 		case AlphaSetting.Item144:
-			return ShapeKind5.Kind121;
+			return CellErrorValue.Value121;
 		case AlphaSetting.Item145:
-			return ShapeKind5.Kind122;
+			return CellErrorValue.Value122;
 		case AlphaSetting.Item146:
-			return ShapeKind5.Kind123;
+			return CellErrorValue.Value123;
 		case AlphaSetting.Item147:
-			return ShapeKind5.Kind124;
+			return CellErrorValue.Value124;
 		case AlphaSetting.Item148:
-			return ShapeKind5.Kind125;
+			return CellErrorValue.Value125;
 		case AlphaSetting.Item149:
-			return ShapeKind5.Kind126;
+			return CellErrorValue.Value126;
 		case AlphaSetting.Item150:
-			return ShapeKind5.Kind127;
+			return CellErrorValue.Value127;
 		case AlphaSetting.Item151:
-			return ShapeKind5.Kind128;
+			return CellErrorValue.Value128;
 		case AlphaSetting.Item153:
-			return ShapeKind5.Kind130;
+			return CellErrorValue.Value130;
 		case AlphaSetting.Item154:
-			return ShapeKind5.Kind131;
+			return CellErrorValue.Value131;
 		case AlphaSetting.Item155:
-			return ShapeKind5.Kind132;
+			return CellErrorValue.Value132;
 		case AlphaSetting.Item156:
-			return ShapeKind5.Kind133;
+			return CellErrorValue.Value133;
 		case AlphaSetting.Item157:
-			return ShapeKind5.Kind134;
+			return CellErrorValue.Value134;
 		case AlphaSetting.Item158:
-			return ShapeKind5.Kind135;
+			return CellErrorValue.Value135;
 		case AlphaSetting.Item159:
-			return ShapeKind5.Kind176;
+			return CellErrorValue.Value176;
 		case AlphaSetting.Item160:
-			return ShapeKind5.Kind177;
+			return CellErrorValue.Value177;
 		case AlphaSetting.Item176:
-			return ShapeKind5.Kind2071;
+			return CellErrorValue.Value2071;
 		case AlphaSetting.Item177:
-			return ShapeKind5.Kind2072;
+			return CellErrorValue.Value2072;
 		case AlphaSetting.Item178:
-			return ShapeKind5.Kind2073;
+			return CellErrorValue.Value2073;
 		case AlphaSetting.Item179:
-			return ShapeKind5.Kind2074;
+			return CellErrorValue.Value2074;
 		case AlphaSetting.Item180:
-			return ShapeKind5.Kind2075;
+			return CellErrorValue.Value2075;
 		case AlphaSetting.Item181:
-			return ShapeKind5.Kind2076;
+			return CellErrorValue.Value2076;
 		}
-		return ShapeKind5.Unsupported;
+		return CellErrorValue.Nil;
 	}
 
 	internal static bool IsValidRecord(CellStyle9 style)
@@ -330,145 +330,145 @@ internal partial class CellTokenMapper
 		{
 			return false;
 		}
-		if (style.Style2() == ShapeKind5.Unsupported || DecodeExtendedCharacter(style.Style2()) == AlphaSetting.Item188)
+		if (style.Style2() == CellErrorValue.Nil || DecodeExtendedCharacter(style.Style2()) == AlphaSetting.Item188)
 		{
 			return style.Source() == RecordKind.Value1;
 		}
 		return true;
 	}
 
-	internal static string GetRecordName(ShapeKind5 kind)
+	internal static string GetRecordName(CellErrorValue kind)
 	{
 		switch (kind)
 		{
-		case ShapeKind5.Kind136:
+		case CellErrorValue.Value136:
 			return "";
-		case ShapeKind5.Kind137:
+		case CellErrorValue.Value137:
 			return "";
-		case ShapeKind5.Kind138:
+		case CellErrorValue.Value138:
 			return "";
-		case ShapeKind5.Kind139:
+		case CellErrorValue.Value139:
 			return "";
-		case ShapeKind5.Kind140:
+		case CellErrorValue.Value140:
 			return "";
-		case ShapeKind5.Kind141:
+		case CellErrorValue.Value141:
 			return "";
-		case ShapeKind5.Kind142:
+		case CellErrorValue.Value142:
 			return "";
-		case ShapeKind5.Kind143:
+		case CellErrorValue.Value143:
 			return "";
-		case ShapeKind5.Kind144:
+		case CellErrorValue.Value144:
 			return "";
-		case ShapeKind5.Kind145:
+		case CellErrorValue.Value145:
 			return "";
-		case ShapeKind5.Kind146:
+		case CellErrorValue.Value146:
 			return "";
-		case ShapeKind5.Kind147:
+		case CellErrorValue.Value147:
 			return "";
-		case ShapeKind5.Kind148:
+		case CellErrorValue.Value148:
 			return "";
-		case ShapeKind5.Kind149:
+		case CellErrorValue.Value149:
 			return "";
-		case ShapeKind5.Kind150:
+		case CellErrorValue.Value150:
 			return "";
-		case ShapeKind5.Kind151:
+		case CellErrorValue.Value151:
 			return "";
-		case ShapeKind5.Kind152:
+		case CellErrorValue.Value152:
 			return "";
-		case ShapeKind5.Kind153:
+		case CellErrorValue.Value153:
 			return "";
-		case ShapeKind5.Kind154:
+		case CellErrorValue.Value154:
 			return "";
-		case ShapeKind5.Kind155:
+		case CellErrorValue.Value155:
 			return "";
-		case ShapeKind5.Kind156:
+		case CellErrorValue.Value156:
 			return "";
-		case ShapeKind5.Kind157:
+		case CellErrorValue.Value157:
 			return "";
-		case ShapeKind5.Kind158:
+		case CellErrorValue.Value158:
 			return "";
-		case ShapeKind5.Kind159:
+		case CellErrorValue.Value159:
 			return "";
-		case ShapeKind5.Kind160:
+		case CellErrorValue.Value160:
 			return "";
-		case ShapeKind5.Kind161:
+		case CellErrorValue.Value161:
 			return "";
-		case ShapeKind5.Kind162:
+		case CellErrorValue.Value162:
 			return "";
-		case ShapeKind5.Kind163:
+		case CellErrorValue.Value163:
 			return "";
-		case ShapeKind5.Kind164:
+		case CellErrorValue.Value164:
 			return "";
-		case ShapeKind5.Kind165:
+		case CellErrorValue.Value165:
 			return "";
-		case ShapeKind5.Kind167:
+		case CellErrorValue.Value167:
 			return "";
-		case ShapeKind5.Kind168:
+		case CellErrorValue.Value168:
 			return "";
-		case ShapeKind5.Kind169:
+		case CellErrorValue.Value169:
 			return "";
-		case ShapeKind5.Kind170:
+		case CellErrorValue.Value170:
 			return "";
-		case ShapeKind5.Kind171:
+		case CellErrorValue.Value171:
 			return "";
-		case ShapeKind5.Kind172:
+		case CellErrorValue.Value172:
 			return "";
-		case ShapeKind5.Kind173:
+		case CellErrorValue.Value173:
 			return "";
-		case ShapeKind5.Kind174:
+		case CellErrorValue.Value174:
 			return "";
-		case ShapeKind5.Kind175:
+		case CellErrorValue.Value175:
 			return "";
 		default:
 			return "";
 		}
 	}
 
-	internal static bool IsSupportedRecord(ShapeKind5 kind)
+	internal static bool IsSupportedRecord(CellErrorValue kind)
 	{
 		switch (kind)
 		{
 		default:
 			return false;
-		case ShapeKind5.Kind136:
-		case ShapeKind5.Kind137:
-		case ShapeKind5.Kind138:
-		case ShapeKind5.Kind139:
-		case ShapeKind5.Kind140:
-		case ShapeKind5.Kind141:
-		case ShapeKind5.Kind142:
-		case ShapeKind5.Kind143:
-		case ShapeKind5.Kind144:
-		case ShapeKind5.Kind145:
-		case ShapeKind5.Kind146:
-		case ShapeKind5.Kind147:
-		case ShapeKind5.Kind148:
-		case ShapeKind5.Kind149:
-		case ShapeKind5.Kind150:
-		case ShapeKind5.Kind151:
-		case ShapeKind5.Kind152:
-		case ShapeKind5.Kind153:
-		case ShapeKind5.Kind154:
-		case ShapeKind5.Kind155:
-		case ShapeKind5.Kind156:
-		case ShapeKind5.Kind157:
-		case ShapeKind5.Kind158:
-		case ShapeKind5.Kind159:
-		case ShapeKind5.Kind160:
-		case ShapeKind5.Kind161:
-		case ShapeKind5.Kind162:
-		case ShapeKind5.Kind163:
-		case ShapeKind5.Kind164:
-		case ShapeKind5.Kind165:
-		case ShapeKind5.Kind167:
-		case ShapeKind5.Kind168:
-		case ShapeKind5.Kind169:
-		case ShapeKind5.Kind170:
-		case ShapeKind5.Kind171:
-		case ShapeKind5.Kind172:
-		case ShapeKind5.Kind173:
-		case ShapeKind5.Kind174:
-		case ShapeKind5.Kind175:
+		case CellErrorValue.Value136:
+		case CellErrorValue.Value137:
+		case CellErrorValue.Value138:
+		case CellErrorValue.Value139:
+		case CellErrorValue.Value140:
+		case CellErrorValue.Value141:
+		case CellErrorValue.Value142:
+		case CellErrorValue.Value143:
+		case CellErrorValue.Value144:
+		case CellErrorValue.Value145:
+		case CellErrorValue.Value146:
+		case CellErrorValue.Value147:
+		case CellErrorValue.Value148:
+		case CellErrorValue.Value149:
+		case CellErrorValue.Value150:
+		case CellErrorValue.Value151:
+		case CellErrorValue.Value152:
+		case CellErrorValue.Value153:
+		case CellErrorValue.Value154:
+		case CellErrorValue.Value155:
+		case CellErrorValue.Value156:
+		case CellErrorValue.Value157:
+		case CellErrorValue.Value158:
+		case CellErrorValue.Value159:
+		case CellErrorValue.Value160:
+		case CellErrorValue.Value161:
+		case CellErrorValue.Value162:
+		case CellErrorValue.Value163:
+		case CellErrorValue.Value164:
+		case CellErrorValue.Value165:
+		case CellErrorValue.Value167:
+		case CellErrorValue.Value168:
+		case CellErrorValue.Value169:
+		case CellErrorValue.Value170:
+		case CellErrorValue.Value171:
+		case CellErrorValue.Value172:
+		case CellErrorValue.Value173:
+		case CellErrorValue.Value174:
+		case CellErrorValue.Value175:
 			return true;
 		}
 	}

@@ -146,7 +146,7 @@ internal class CellValueHelpers
 		A_1 = ExternalReference2.EscapeName(A_1, EncodingKind.Default);
 		if (c != null)
 		{
-			if (TextHelper.ayjs(A_1))
+			if (SpreadsheetUtilities.IsNumericLiteral(A_1))
 			{
 				a = int.Parse(A_1);
 				e = c[a];
@@ -437,7 +437,7 @@ internal class CellValueHelpers
 						return 0d;
 					}
 					string text = (string)A_1;
-					if (TextHelper.ayjt(text))
+					if (SpreadsheetUtilities.IsNumericCandidate(text))
 					{
 						return double.Parse(text);
 					}
@@ -1181,7 +1181,7 @@ internal class CellValueHelpers
 			case TypeCode.String:
 				{
 					string text = (string)A_0;
-					if (!TextHelper.ayjt(text))
+					if (!SpreadsheetUtilities.IsNumericCandidate(text))
 					{
 						return ErrorValue2.Value;
 					}
@@ -1428,7 +1428,7 @@ internal class CellValueHelpers
 							}
 						}
 					}
-					if (TextHelper.ayjt(text))
+					if (SpreadsheetUtilities.IsNumericCandidate(text))
 					{
 						return double.Parse(text) * d;
 					}
@@ -1511,11 +1511,11 @@ internal class CellValueHelpers
 							text = text.Substring(1).Trim();
 						}
 					}
-					if (TextHelper.ayjt(text))
+					if (SpreadsheetUtilities.IsNumericCandidate(text))
 					{
 						return double.Parse(text) * d;
 					}
-					if (TextHelper.ayjp(text.Trim()))
+					if (SpreadsheetUtilities.MatchesIgnoreCasePattern(text.Trim()))
 					{
 						try
 						{

@@ -201,7 +201,7 @@ internal partial class CellWriter
             return m_context.jsn().rew().khs(text, MaxRowIndex, MaxColumnIndex, ParseOptions.None, ValueKind.Secondary, true, false);
         }
 
-        if (!TextHelper.ayjs(text))
+        if (!SpreadsheetUtilities.IsNumericLiteral(text))
         {
             throw new RecordException(ErrorCode.InvalidArgument, m_errorMessage);
         }

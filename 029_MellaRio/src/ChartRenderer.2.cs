@@ -67,7 +67,7 @@ internal partial struct ChartRenderer
 
     internal static void DrawColumnTrendlines(Canvas context, DataPoint series, Rectangle plotArea, float basePixel, double baseValue)
     {
-        if (MathHelper.IsEmpty(plotArea))
+        if (DrawingUtils.IsDegenerate(plotArea))
         {
             return;
         }
@@ -363,7 +363,7 @@ internal partial struct ChartRenderer
 
     internal static void DrawBarTrendlines(Canvas context, DataPoint series, Rectangle plotArea, float basePixel, double baseValue)
     {
-        if (MathHelper.IsEmpty(plotArea))
+        if (DrawingUtils.IsDegenerate(plotArea))
         {
             return;
         }

@@ -29,14 +29,14 @@ internal partial struct ChartRenderer2
         }
         ElementList groups = view.GetDataSeries();
 
-        double yMin = verticalAxis.Fill() ? DrawingUtils.Log10Value(verticalAxis.BottomMargin()) : verticalAxis.BottomMargin();
-        double yMax = verticalAxis.Fill() ? DrawingUtils.Log10Value(verticalAxis.LeftMargin()) : verticalAxis.LeftMargin();
-        if (verticalAxis.Fill())
+        double yMin = verticalAxis.IsUpdating() ? DrawingUtils.Log10Value(verticalAxis.BottomMargin()) : verticalAxis.BottomMargin();
+        double yMax = verticalAxis.IsUpdating() ? DrawingUtils.Log10Value(verticalAxis.LeftMargin()) : verticalAxis.LeftMargin();
+        if (verticalAxis.IsUpdating())
         {
             origin = DrawingUtils.Log10Value(origin);
         }
-        double xMin = horizontalAxis.Fill() ? DrawingUtils.Log10Value(horizontalAxis.BottomMargin()) : horizontalAxis.BottomMargin();
-        double xMax = horizontalAxis.Fill() ? DrawingUtils.Log10Value(horizontalAxis.LeftMargin()) : horizontalAxis.LeftMargin();
+        double xMin = horizontalAxis.IsUpdating() ? DrawingUtils.Log10Value(horizontalAxis.BottomMargin()) : horizontalAxis.BottomMargin();
+        double xMax = horizontalAxis.IsUpdating() ? DrawingUtils.Log10Value(horizontalAxis.LeftMargin()) : horizontalAxis.LeftMargin();
 
         ArrayList result = new ArrayList();
         double xScale = bounds.Width / (xMax - xMin);
@@ -352,12 +352,12 @@ internal partial struct ChartRenderer2
         ChartLayout xAxis = view.GetXAxis();
         ChartLayout yAxis = view.GetTitleBox();
 
-        double yMin = yAxis.Fill() ? DrawingUtils.Log10Value(yAxis.BottomMargin()) : yAxis.BottomMargin();
-        double yMax = yAxis.Fill() ? DrawingUtils.Log10Value(yAxis.LeftMargin()) : yAxis.LeftMargin();
-        double yMajor = yAxis.Fill() ? DrawingUtils.Log10Value(yAxis.TopMargin()) : yAxis.TopMargin();
-        double xMin = xAxis.Fill() ? DrawingUtils.Log10Value(xAxis.BottomMargin()) : xAxis.BottomMargin();
-        double xMax = xAxis.Fill() ? DrawingUtils.Log10Value(xAxis.LeftMargin()) : xAxis.LeftMargin();
-        double xMajor = xAxis.Fill() ? DrawingUtils.Log10Value(xAxis.TopMargin()) : xAxis.TopMargin();
+        double yMin = yAxis.IsUpdating() ? DrawingUtils.Log10Value(yAxis.BottomMargin()) : yAxis.BottomMargin();
+        double yMax = yAxis.IsUpdating() ? DrawingUtils.Log10Value(yAxis.LeftMargin()) : yAxis.LeftMargin();
+        double yMajor = yAxis.IsUpdating() ? DrawingUtils.Log10Value(yAxis.TopMargin()) : yAxis.TopMargin();
+        double xMin = xAxis.IsUpdating() ? DrawingUtils.Log10Value(xAxis.BottomMargin()) : xAxis.BottomMargin();
+        double xMax = xAxis.IsUpdating() ? DrawingUtils.Log10Value(xAxis.LeftMargin()) : xAxis.LeftMargin();
+        double xMajor = xAxis.IsUpdating() ? DrawingUtils.Log10Value(xAxis.TopMargin()) : xAxis.TopMargin();
 
         // Fallback is half the axis span, used when no point supplies a value.
         double maxX = (xMax - xMin) / 2d;
@@ -371,7 +371,7 @@ internal partial struct ChartRenderer2
         double markerX = markerSize * (xMax - xMin) / bounds.Width;
         double markerY = markerSize * (yMax - yMin) / bounds.Height;
 
-        if (!yAxis.Fill())
+        if (!yAxis.IsUpdating())
         {
             ArrayList yTicks = yAxis.TickValues;
             bool yChanged = false;
@@ -484,7 +484,7 @@ internal partial struct ChartRenderer2
         }
 
         // Log-scale horizontal axes keep their limits.
-        if (xAxis.Fill())
+        if (xAxis.IsUpdating())
         {
             return;
         }

@@ -111,12 +111,12 @@ internal partial struct ChartRenderer4
 		double minX;
 		double maxX;
 		GetXRange(group, trendline, out minX, out maxX);
-		double valueMin = valueAxis.Fill() ? DrawingUtils.Log10Value(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
-		double valueMax = valueAxis.Fill() ? DrawingUtils.Log10Value(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
-		origin = valueAxis.Fill() ? DrawingUtils.Log10Value(origin) : origin;
-		double unit = categoryAxis.Fill() ? DrawingUtils.Log10Value(categoryAxis.TopMargin()) : categoryAxis.TopMargin();
-		double categoryMax = categoryAxis.Fill() ? DrawingUtils.Log10Value(categoryAxis.LeftMargin()) : categoryAxis.LeftMargin();
-		double categoryMin = categoryAxis.Fill() ? DrawingUtils.Log10Value(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
+		double valueMin = valueAxis.IsUpdating() ? DrawingUtils.Log10Value(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
+		double valueMax = valueAxis.IsUpdating() ? DrawingUtils.Log10Value(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
+		origin = valueAxis.IsUpdating() ? DrawingUtils.Log10Value(origin) : origin;
+		double unit = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.TopMargin()) : categoryAxis.TopMargin();
+		double categoryMax = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.LeftMargin()) : categoryAxis.LeftMargin();
+		double categoryMin = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
 		if (categoryAxis.GetScaleType() == Orientation2.Time)
 		{
 			unit = CellRenderer3.GetUnitSpan(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, group.GetChart().IsDirty());
@@ -199,15 +199,15 @@ internal partial struct ChartRenderer4
 			categoryAxis = chart.GetXAxis();
 			valueAxis = chart.GetTitleBox();
 		}
-		double valueMin = valueAxis.Fill() ? DrawingUtils.Log10Value(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
-		double valueMax = valueAxis.Fill() ? DrawingUtils.Log10Value(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
-		origin = valueAxis.Fill() ? DrawingUtils.Log10Value(origin) : origin;
+		double valueMin = valueAxis.IsUpdating() ? DrawingUtils.Log10Value(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
+		double valueMax = valueAxis.IsUpdating() ? DrawingUtils.Log10Value(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
+		origin = valueAxis.IsUpdating() ? DrawingUtils.Log10Value(origin) : origin;
 		double minX;
 		double maxX;
 		GetXRange(group, trendline, out minX, out maxX);
-		double unit = categoryAxis.Fill() ? DrawingUtils.Log10Value(categoryAxis.TopMargin()) : categoryAxis.TopMargin();
-		double categoryMax = categoryAxis.Fill() ? DrawingUtils.Log10Value(categoryAxis.LeftMargin()) : categoryAxis.LeftMargin();
-		double categoryMin = categoryAxis.Fill() ? DrawingUtils.Log10Value(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
+		double unit = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.TopMargin()) : categoryAxis.TopMargin();
+		double categoryMax = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.LeftMargin()) : categoryAxis.LeftMargin();
+		double categoryMin = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
 		if (categoryAxis.GetScaleType() == Orientation2.Time)
 		{
 			unit = CellRenderer3.GetUnitSpan(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, group.GetChart().IsDirty());
@@ -284,15 +284,15 @@ internal partial struct ChartRenderer4
 			categoryAxis = chart.GetXAxis();
 			valueAxis = chart.GetTitleBox();
 		}
-		double valueMin = valueAxis.Fill() ? DrawingUtils.Log10Value(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
-		double valueMax = valueAxis.Fill() ? DrawingUtils.Log10Value(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
-		origin = valueAxis.Fill() ? DrawingUtils.Log10Value(origin) : origin;
+		double valueMin = valueAxis.IsUpdating() ? DrawingUtils.Log10Value(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
+		double valueMax = valueAxis.IsUpdating() ? DrawingUtils.Log10Value(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
+		origin = valueAxis.IsUpdating() ? DrawingUtils.Log10Value(origin) : origin;
 		double minX;
 		double maxX;
 		GetXRange(group, trendline, out minX, out maxX);
-		double unit = categoryAxis.Fill() ? DrawingUtils.Log10Value(categoryAxis.TopMargin()) : categoryAxis.TopMargin();
-		double categoryMax = categoryAxis.Fill() ? DrawingUtils.Log10Value(categoryAxis.LeftMargin()) : categoryAxis.LeftMargin();
-		double categoryMin = categoryAxis.Fill() ? DrawingUtils.Log10Value(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
+		double unit = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.TopMargin()) : categoryAxis.TopMargin();
+		double categoryMax = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.LeftMargin()) : categoryAxis.LeftMargin();
+		double categoryMin = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
 		if (categoryAxis.GetScaleType() == Orientation2.Time)
 		{
 			unit = CellRenderer3.GetUnitSpan(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, group.GetChart().IsDirty());
@@ -404,12 +404,12 @@ internal partial struct ChartRenderer4
 		double minX;
 		double maxX;
 		GetXRange(group, trendline, out minX, out maxX);
-		double valueMin = valueAxis.Fill() ? DrawingUtils.Log10Value(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
-		double valueMax = valueAxis.Fill() ? DrawingUtils.Log10Value(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
-		origin = valueAxis.Fill() ? DrawingUtils.Log10Value(origin) : origin;
-		double unit = categoryAxis.Fill() ? DrawingUtils.Log10Value(categoryAxis.TopMargin()) : categoryAxis.TopMargin();
-		double categoryMax = categoryAxis.Fill() ? DrawingUtils.Log10Value(categoryAxis.LeftMargin()) : categoryAxis.LeftMargin();
-		double categoryMin = categoryAxis.Fill() ? DrawingUtils.Log10Value(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
+		double valueMin = valueAxis.IsUpdating() ? DrawingUtils.Log10Value(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
+		double valueMax = valueAxis.IsUpdating() ? DrawingUtils.Log10Value(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
+		origin = valueAxis.IsUpdating() ? DrawingUtils.Log10Value(origin) : origin;
+		double unit = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.TopMargin()) : categoryAxis.TopMargin();
+		double categoryMax = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.LeftMargin()) : categoryAxis.LeftMargin();
+		double categoryMin = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
 		if (categoryAxis.GetScaleType() == Orientation2.Time)
 		{
 			unit = CellRenderer3.GetUnitSpan(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, group.GetChart().IsDirty());
@@ -492,15 +492,15 @@ internal partial struct ChartRenderer4
 			categoryAxis = chart.GetXAxis();
 			valueAxis = chart.GetTitleBox();
 		}
-		double valueMin = valueAxis.Fill() ? DrawingUtils.Log10Value(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
-		double valueMax = valueAxis.Fill() ? DrawingUtils.Log10Value(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
-		origin = valueAxis.Fill() ? DrawingUtils.Log10Value(origin) : origin;
+		double valueMin = valueAxis.IsUpdating() ? DrawingUtils.Log10Value(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
+		double valueMax = valueAxis.IsUpdating() ? DrawingUtils.Log10Value(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
+		origin = valueAxis.IsUpdating() ? DrawingUtils.Log10Value(origin) : origin;
 		double minX;
 		double maxX;
 		GetXRange(group, trendline, out minX, out maxX);
-		double unit = categoryAxis.Fill() ? DrawingUtils.Log10Value(categoryAxis.TopMargin()) : categoryAxis.TopMargin();
-		double categoryMax = categoryAxis.Fill() ? DrawingUtils.Log10Value(categoryAxis.LeftMargin()) : categoryAxis.LeftMargin();
-		double categoryMin = categoryAxis.Fill() ? DrawingUtils.Log10Value(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
+		double unit = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.TopMargin()) : categoryAxis.TopMargin();
+		double categoryMax = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.LeftMargin()) : categoryAxis.LeftMargin();
+		double categoryMin = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
 		if (categoryAxis.GetScaleType() == Orientation2.Time)
 		{
 			unit = CellRenderer3.GetUnitSpan(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, group.GetChart().IsDirty());
@@ -576,15 +576,15 @@ internal partial struct ChartRenderer4
 			categoryAxis = chart.GetXAxis();
 			valueAxis = chart.GetTitleBox();
 		}
-		double valueMin = valueAxis.Fill() ? DrawingUtils.Log10Value(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
-		double valueMax = valueAxis.Fill() ? DrawingUtils.Log10Value(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
-		origin = valueAxis.Fill() ? DrawingUtils.Log10Value(origin) : origin;
+		double valueMin = valueAxis.IsUpdating() ? DrawingUtils.Log10Value(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
+		double valueMax = valueAxis.IsUpdating() ? DrawingUtils.Log10Value(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
+		origin = valueAxis.IsUpdating() ? DrawingUtils.Log10Value(origin) : origin;
 		double minX;
 		double maxX;
 		GetXRange(group, trendline, out minX, out maxX);
-		double unit = categoryAxis.Fill() ? DrawingUtils.Log10Value(categoryAxis.TopMargin()) : categoryAxis.TopMargin();
-		double categoryMax = categoryAxis.Fill() ? DrawingUtils.Log10Value(categoryAxis.LeftMargin()) : categoryAxis.LeftMargin();
-		double categoryMin = categoryAxis.Fill() ? DrawingUtils.Log10Value(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
+		double unit = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.TopMargin()) : categoryAxis.TopMargin();
+		double categoryMax = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.LeftMargin()) : categoryAxis.LeftMargin();
+		double categoryMin = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
 		if (categoryAxis.GetScaleType() == Orientation2.Time)
 		{
 			unit = CellRenderer3.GetUnitSpan(ValueRange.Days, categoryAxis.PaperSize(), (int)categoryAxis.TopMargin(), 0, group.GetChart().IsDirty());

@@ -17,7 +17,7 @@ internal class CloudShape : ElementRenderer
 
     private static readonly Point[] ConnectionPoints;
 
-    private static readonly PathSegment[] Formulas;
+    private static readonly ShapeGuide[] Formulas;
 
     /// <summary>
     /// These defaults are used when the element has no adjustments. They must match the locals
@@ -156,16 +156,16 @@ internal class CloudShape : ElementRenderer
         };
         // Each formula reads one adjustment id, so reordering these entries changes which value
         // each slot receives.
-        Formulas = new PathSegment[8]
+        Formulas = new ShapeGuide[8]
         {
-            new PathSegment(8192, 327, 0, 0),
-            new PathSegment(8192, 328, 0, 0),
-            new PathSegment(8192, 329, 0, 0),
-            new PathSegment(8192, 330, 0, 0),
-            new PathSegment(8192, 331, 0, 0),
-            new PathSegment(8192, 332, 0, 0),
-            new PathSegment(8192, 333, 0, 0),
-            new PathSegment(8192, 334, 0, 0)
+            new ShapeGuide(8192, 327, 0, 0),
+            new ShapeGuide(8192, 328, 0, 0),
+            new ShapeGuide(8192, 329, 0, 0),
+            new ShapeGuide(8192, 330, 0, 0),
+            new ShapeGuide(8192, 331, 0, 0),
+            new ShapeGuide(8192, 332, 0, 0),
+            new ShapeGuide(8192, 333, 0, 0),
+            new ShapeGuide(8192, 334, 0, 0)
         };
         TextRects = new PointPair[1]
         {

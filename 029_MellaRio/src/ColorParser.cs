@@ -2,6 +2,7 @@ using System.Drawing;
 using System.IO;
 using System.Xml;
 using MellaRio.Core.Converter.Spreadsheet;
+using ExcelStyle = MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 
 internal partial class ColorParser
 {

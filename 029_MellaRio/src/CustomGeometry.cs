@@ -178,8 +178,8 @@ class GuidedPresetShape : ElementRenderer
 	static readonly Point[] Vertices = new Point[]{new Point(0,0),new Point(UnsetValue,0),new Point(-2147483647,5400),new Point(-2147483647,10800),
 		new Point(-2147483647,16200), new Point(-2147483646, 21600),new Point(21600,21600)};
 	static readonly ushort[] SegmentInfo = new ushort[]{0x2002,0x8000};
-	static readonly PathSegment[] Guides = new PathSegment[]{new PathSegment(8193,327,1,2),new PathSegment(8192,327,0,0),new PathSegment(8193,1027,1,2),
-		new PathSegment(8192,327,21600,0)};
+	static readonly ShapeGuide[] Guides = new ShapeGuide[]{new ShapeGuide(8193,327,1,2),new ShapeGuide(8192,327,0,0),new ShapeGuide(8193,1027,1,2),
+		new ShapeGuide(8192,327,21600,0)};
 	static readonly Point[] HandlePoints = new Point[0];
 
 	internal GuidedPresetShape(Canvas context, float left, float top, DiagramShape shape) : base(context, left, top, shape) { }
@@ -300,8 +300,8 @@ class FramedPresetShape : ElementRenderer
 	new Point(int.MinValue, -2147483647), new Point(-2147483646, -2147483645), new Point(-2147483644, -2147483643)};
 	static readonly ushort[] SegmentInfo = new ushort[]{0x0004,0x6000,0x8010,0x0002,0xaa00,0x8000};
 	static readonly Point[] HandlePoints = new Point[]{new Point(10800,0), new Point(0,10800), new Point(10800,21600), new Point(21600,10800), new Point(int.MinValue, -2147483647)};
-	static readonly PathSegment[] Guides = new PathSegment[]{new PathSegment(8192,327,0,0), new PathSegment(8192,328,0,0), new PathSegment(8192,329,0,0), new PathSegment(8192,330,0,0),
-	new PathSegment(8192,331,0,0), new PathSegment(8192,332,0,0), new PathSegment(8192,333,0,0), new PathSegment(8192,334,0,0)};
+	static readonly ShapeGuide[] Guides = new ShapeGuide[]{new ShapeGuide(8192,327,0,0), new ShapeGuide(8192,328,0,0), new ShapeGuide(8192,329,0,0), new ShapeGuide(8192,330,0,0),
+	new ShapeGuide(8192,331,0,0), new ShapeGuide(8192,332,0,0), new ShapeGuide(8192,333,0,0), new ShapeGuide(8192,334,0,0)};
 	static readonly PointPair[] TextRects = new PointPair[]{new PointPair(0,0,21600,21600)};
 
 	/// <summary>

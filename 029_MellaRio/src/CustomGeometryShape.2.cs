@@ -16,7 +16,7 @@ internal class CustomGeometryShape : ShapeRenderer2
     private static readonly Point[] Vertices;
     private static readonly ushort[] Segments;
     private static readonly Point[] ConnectionPoints;
-    private static readonly PathSegment2[] Guides;
+    private static readonly ShapeGuide[] Guides;
     private static readonly TextRect[] TextRects;
     /// <summary>
     /// Defaults used when the item has no adjustments; this order matches the guide ids 327 to 330.
@@ -83,7 +83,7 @@ internal class CustomGeometryShape : ShapeRenderer2
       CustomGeometryShape.Vertices = new Point[7]{ new Point(0, 0), new Point(21600, 0), new Point(21600, 21600), new Point(0, 21600), new Point(0, 0), new Point(int.MinValue, -2147483647), new Point(-2147483646, -2147483645) };
       CustomGeometryShape.Segments = new ushort[6]{ (ushort) 4, (ushort) 24576, (ushort) 32784, (ushort) 1, (ushort) 43520, (ushort) 32768 };
       CustomGeometryShape.ConnectionPoints = new Point[5]{ new Point(10800, 0), new Point(0, 10800), new Point(10800, 21600), new Point(21600, 10800), new Point(int.MinValue, -2147483647) };
-      CustomGeometryShape.Guides = new PathSegment2[8]{ new PathSegment2(8192, 327, 0, 0), new PathSegment2(8192, 328, 0, 0), new PathSegment2(8192, 329, 0, 0), new PathSegment2(8192, 330, 0, 0), new PathSegment2(8192, 331, 0, 0), new PathSegment2(8192, 332, 0, 0), new PathSegment2(8192, 333, 0, 0), new PathSegment2(8192, 334, 0, 0) };
+      CustomGeometryShape.Guides = new ShapeGuide[8]{ new ShapeGuide(8192, 327, 0, 0), new ShapeGuide(8192, 328, 0, 0), new ShapeGuide(8192, 329, 0, 0), new ShapeGuide(8192, 330, 0, 0), new ShapeGuide(8192, 331, 0, 0), new ShapeGuide(8192, 332, 0, 0), new ShapeGuide(8192, 333, 0, 0), new ShapeGuide(8192, 334, 0, 0) };
       CustomGeometryShape.TextRects = new TextRect[1]{ new TextRect(0, 0, 21600, 21600) };
     }
 }

@@ -15,7 +15,7 @@ internal class CustomGeometryShape : ElementRenderer
     private static readonly Point[] vertices;
     private static readonly ushort[] segmentInfo;
     private static readonly Point[] connectionPoints;
-    private static readonly PathSegment[] formulas;
+    private static readonly ShapeGuide[] formulas;
     private static readonly PointPair[] textRectangles;
     private static readonly PathFlag[] pathFlags;
     /// <summary>
@@ -151,17 +151,17 @@ internal class CustomGeometryShape : ElementRenderer
 
         // Each entry takes the form (operation, a, b, c); operands of 327 and 328 read the
         // adjustment values, and operands from 1024 upward read earlier formula results.
-        PathSegment[] array4 = new PathSegment[]
+        ShapeGuide[] array4 = new ShapeGuide[]
         {
-            new PathSegment(8192, 327, 0, 0),
-            new PathSegment(8192, 328, 0, 0),
-            new PathSegment(32768, 12158, 0, 328),
-            new PathSegment(32768, 6079, 0, 328),
-            new PathSegment(8193, 1027, 2, 1),
-            new PathSegment(32768, 21600, 0, 1030),
-            new PathSegment(24576, 1032, 1031, 6079),
-            new PathSegment(32768, 6079, 0, 328),
-            new PathSegment(32768, 21600, 0, 327)
+            new ShapeGuide(8192, 327, 0, 0),
+            new ShapeGuide(8192, 328, 0, 0),
+            new ShapeGuide(32768, 12158, 0, 328),
+            new ShapeGuide(32768, 6079, 0, 328),
+            new ShapeGuide(8193, 1027, 2, 1),
+            new ShapeGuide(32768, 21600, 0, 1030),
+            new ShapeGuide(24576, 1032, 1031, 6079),
+            new ShapeGuide(32768, 6079, 0, 328),
+            new ShapeGuide(32768, 21600, 0, 327)
         };
 
         PointPair[] array5 = new PointPair[1];

@@ -36,15 +36,15 @@ internal class CustomGeometryShape2 : ShapeRenderer2 {
 		new Point(int.MinValue, (int)int.MinValue + 1),
 	};
 
-	private static readonly PathSegment2[] Formulas = {
-		new PathSegment2(0x2000, 327, 0, 0),
-		new PathSegment2(0x2000, 328, 0, 0),
-		new PathSegment2(0x2000, 329, 0, 0),
-		new PathSegment2(0x2000, 330, 0, 0),
-		new PathSegment2(0x2000, 331, 0, 0),
-		new PathSegment2(0x2000, 332, 0, 0),
-		new PathSegment2(0x2000, 333, 0, 0),
-		new PathSegment2(0x2000, 334, 0, 0),
+	private static readonly ShapeGuide[] Formulas = {
+		new ShapeGuide(0x2000, 327, 0, 0),
+		new ShapeGuide(0x2000, 328, 0, 0),
+		new ShapeGuide(0x2000, 329, 0, 0),
+		new ShapeGuide(0x2000, 330, 0, 0),
+		new ShapeGuide(0x2000, 331, 0, 0),
+		new ShapeGuide(0x2000, 332, 0, 0),
+		new ShapeGuide(0x2000, 333, 0, 0),
+		new ShapeGuide(0x2000, 334, 0, 0),
 	};
 
 	private static readonly TextRect[] TextRects = { new TextRect(0x00000000, 0x00000000, 0x00005460, 0x00005460)};

@@ -1,4 +1,5 @@
 using MellaRio.Core.Converter.Spreadsheet;
+using ExcelStyle = MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 
 public struct DefaultLabels
 {

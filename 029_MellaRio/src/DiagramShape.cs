@@ -4,7 +4,7 @@ internal class DiagramShape : ElementBase
 {
 	private Canvas4 canvas;
 
-	private SeriesSource kind;
+	private ShapeKind kind;
 
 	private float width;
 
@@ -147,7 +147,7 @@ internal class DiagramShape : ElementBase
 	/// Handles and Spacing are built with this shape as owner. UpdateFrame reads spacing, so it
 	/// must not be null.
 	/// </summary>
-	public DiagramShape(Canvas4 canvas, SeriesSource kind)
+	public DiagramShape(Canvas4 canvas, ShapeKind kind)
 	{
 		this.canvas = canvas;
 		this.kind = kind;
@@ -155,7 +155,7 @@ internal class DiagramShape : ElementBase
 		spacing = new LineStyle3(this);
 	}
 
-	public DiagramShape(SeriesSource kind)
+	public DiagramShape(ShapeKind kind)
 		: this(null, kind)
 	{
 	}
@@ -165,7 +165,7 @@ internal class DiagramShape : ElementBase
 		return canvas;
 	}
 
-	public SeriesSource Kind()
+	public ShapeKind Kind()
 	{
 		return kind;
 	}
@@ -490,7 +490,7 @@ internal class DiagramShape : ElementBase
 		context.__n4e07408562bedb8b60ce05c1();
 		switch (Kind())
 		{
-		case (SeriesSource)0:
+		case (ShapeKind)0:
 			// A group paints its sub-shapes in list order, so later entries draw over earlier
 			// ones. Sub-shapes are drawn without the offset step, keeping the positions the group
 			// gave them.
@@ -518,52 +518,52 @@ internal class DiagramShape : ElementBase
 				}
 			}
 			break;
-		case (SeriesSource)1:
+		case (ShapeKind)1:
 			Painter.abqx(context, this);
 			break;
-		case (SeriesSource)2:
+		case (ShapeKind)2:
 			Painter.abtu(context, this);
 			break;
-		case (SeriesSource)3:
+		case (ShapeKind)3:
 			Painter.abqz(context, this);
 			break;
-		case (SeriesSource)6:
+		case (ShapeKind)6:
 			Painter.abqw(context, this);
 			break;
-		case (SeriesSource)7:
+		case (ShapeKind)7:
 			Painter.abrc(context, this);
 			break;
-		case (SeriesSource)8:
+		case (ShapeKind)8:
 			Painter.abrj(context, this);
 			break;
-		case (SeriesSource)9:
+		case (ShapeKind)9:
 			Painter.abro(context, this);
 			break;
-		case (SeriesSource)11:
+		case (ShapeKind)11:
 			Painter.abrd(context, this);
 			break;
-		case (SeriesSource)12:
+		case (ShapeKind)12:
 			Painter.abre(context, this);
 			break;
-		case (SeriesSource)14:
+		case (ShapeKind)14:
 			Painter.abra(context, this);
 			break;
-		case (SeriesSource)18:
+		case (ShapeKind)18:
 			Painter.abrf(context, this);
 			break;
-		case (SeriesSource)19:
+		case (ShapeKind)19:
 			Painter.abrb(context, this);
 			break;
-		case (SeriesSource)20:
+		case (ShapeKind)20:
 			Painter.abrh(context, this);
 			break;
-		case (SeriesSource)24:
+		case (ShapeKind)24:
 			Painter.abrk(context, this);
 			break;
-		case (SeriesSource)25:
+		case (ShapeKind)25:
 			Painter.abri(context, this);
 			break;
-		case (SeriesSource)30:
+		case (ShapeKind)30:
 			// For kind 30 each matched tool returns straight out of Draw. Only unmatched tools
 			// reach the link check below.
 			switch (Tool())
@@ -1004,42 +1004,42 @@ internal class DiagramShape : ElementBase
 		frame = box;
 		switch (Kind())
 		{
-		case (SeriesSource)0:
-		case (SeriesSource)2:
+		case (ShapeKind)0:
+		case (ShapeKind)2:
 			// The size grows by the spacing width w, then inflates by w/2 on each side. Example:
 			// bounds 0,0,100,50 with w 2 become 2 wide and 2 high larger, then move out by 1,
 			// giving -1,-1,104,54.
 			frame = new RectangleF(box.X, box.Y, box.Width + spacing.avgb(), box.Height + spacing.avgb());
 			frame.Inflate(spacing.avgb() / 2f, spacing.avgb() / 2f);
 			break;
-		case (SeriesSource)1:
+		case (ShapeKind)1:
 			frame = ChartPainter3.CalculateSeriesBounds(this);
 			break;
-		case (SeriesSource)3:
-		case (SeriesSource)6:
-		case (SeriesSource)11:
-		case (SeriesSource)12:
+		case (ShapeKind)3:
+		case (ShapeKind)6:
+		case (ShapeKind)11:
+		case (ShapeKind)12:
 			// When the spacing flag is set, the frame is left at the plain bounds.
 			if (!Spacing().avfu())
 			{
 				frame.Inflate(spacing.avgb() / 2f, spacing.avgb() / 2f);
 			}
 			break;
-		case (SeriesSource)7:
-		case (SeriesSource)18:
-		case (SeriesSource)20:
+		case (ShapeKind)7:
+		case (ShapeKind)18:
+		case (ShapeKind)20:
 			frame = new RectangleF(box.X, box.Y, box.Width + spacing.avgb(), box.Height + spacing.avgb());
 			// Only a fixed half-unit margin is added here, not half the spacing width.
 			frame.Inflate(0.5f, 0.5f);
 			break;
-		case (SeriesSource)8:
-		case (SeriesSource)24:
+		case (ShapeKind)8:
+		case (ShapeKind)24:
 			if (!Spacing().avfu())
 			{
 				frame.Inflate(spacing.avgb(), spacing.avgb());
 			}
 			break;
-		case (SeriesSource)19:
+		case (ShapeKind)19:
 			// A non-empty text raises the top by 6 and adds 6 to the height. This leaves room
 			// above for a label.
 			if (Text() != null && Text() != "")
@@ -1051,7 +1051,7 @@ internal class DiagramShape : ElementBase
 			frame.Y -= textOffset / 2f;
 			frame.Height += textOffset / 2f;
 			break;
-		case (SeriesSource)30:
+		case (ShapeKind)30:
 		{
 			ShapeKind5 toolKind = Tool();
 			// Tools past 68 are settled here before the inner switch, so none of its cases above

@@ -6,7 +6,7 @@ using System.IO;
 
 [CLSCompliant(false)]
 [RecordType(TBIFFRecord.PivotDouble)]
-internal class DoubleRecord : BiffRecordRaw, IValueHolder, IRecordStorage
+internal class DoubleRecord : BiffRecordRaw, IValueHolder2, IRecordStorage
 {
 	[FieldLayout(0, 8, TFieldType.Float)]
 	private double doubleVal;
@@ -57,9 +57,9 @@ internal class DoubleRecord : BiffRecordRaw, IValueHolder, IRecordStorage
 	}
 #endregion
 
-	#region IValueHolder Members
+	#region IValueHolder2 Members
 
-	object IValueHolder.Value
+	object IValueHolder2.Value
 	{
 		get
 		{

@@ -59,7 +59,7 @@ internal partial class DrawingObject {
     internal DrawingObject(ShapeCollection shapes, ShapeKind kind, CellErrorValue code, object owner)
     {
         Shapes = shapes;
-        if ((kind == ShapeKind.const_29 || kind == ShapeKind.const_30) && code != CellErrorValue.const_4095)
+        if ((kind == ShapeKind.const_29 || kind == ShapeKind.const_30) && code != CellErrorValue.Nil)
         {
             kind = ShapeCollection.trk(code);
         }

@@ -350,7 +350,7 @@ internal struct DrawingUtils
 			return;
 		}
 		int logBase = 10;
-		if (primaryLayout.Fill() && group.IsPercentType())
+		if (primaryLayout.IsUpdating() && group.IsPercentType())
 		{
 			for (int seriesIndex = 0; seriesIndex < series.Count; seriesIndex++)
 			{
@@ -373,7 +373,7 @@ internal struct DrawingUtils
 				}
 			}
 		}
-		if (!secondaryLayout.Fill())
+		if (!secondaryLayout.IsUpdating())
 		{
 			return;
 		}

@@ -241,29 +241,29 @@ internal partial class EnumTextConverter2 {
         return (NumberFormatId)0;
     }
 
-    internal static string FormatTickMarkType(LineStyle3 type) {
+    internal static string FormatTickMarkType(MellaRio.AxisTypes type) {
         switch (type) {
-            case (LineStyle3)1: return "none";
-            case (LineStyle3)2: return "solid";
-            case (LineStyle3)4: return "high";
-            case (LineStyle3)8: return "low";
+            case (MellaRio.AxisTypes)1: return "none";
+            case (MellaRio.AxisTypes)2: return "solid";
+            case (MellaRio.AxisTypes)4: return "high";
+            case (MellaRio.AxisTypes)8: return "low";
         }
         return null;
     }
 
-    internal static LineStyle3 ParseTickMarkType(string value) {
+    internal static MellaRio.AxisTypes ParseTickMarkType(string value) {
         if (value != null) {
             if (value == "none") {
-                return (LineStyle3)1;
+                return (MellaRio.AxisTypes)1;
             }
             if (value == "solid") {
-                return (LineStyle3)2;
+                return (MellaRio.AxisTypes)2;
             }
             if (value == "high") {
-                return (LineStyle3)4;
+                return (MellaRio.AxisTypes)4;
             }
             if (value == "low") {
-                return (LineStyle3)8;
+                return (MellaRio.AxisTypes)8;
             }
         }
         throw new CriteriaException((StatusCode)6, "171");

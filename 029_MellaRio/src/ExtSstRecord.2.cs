@@ -11,7 +11,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 internal class ExtSstRecord : RawDataRecord
 {
 	private ushort m_bucketSize;
-	private ExtSstInfoEntry[] m_buckets;
+	private ExtSstInfoSubRecord[] m_buckets;
 	private bool m_isCompressed = false;
 	private SstRecord m_sourceStream = null;
 
@@ -25,12 +25,12 @@ internal class ExtSstRecord : RawDataRecord
 		m_bucketSize = value;
 	}
 
-	public ExtSstInfoEntry[] GetBuckets()
+	public ExtSstInfoSubRecord[] GetBuckets()
 	{
 		return m_buckets;
 	}
 
-	public void SetBuckets(ExtSstInfoEntry[] value)
+	public void SetBuckets(ExtSstInfoSubRecord[] value)
 	{
 		m_buckets = value;
 	}
@@ -90,13 +90,13 @@ internal class ExtSstRecord : RawDataRecord
 			}
 		}
 
-		m_buckets = new ExtSstInfoEntry[count];
+		m_buckets = new ExtSstInfoSubRecord[count];
 		int offset = 2;
-		using (ByteDataProvider provider = new ByteDataProvider(drx))
+		using (DataProvider provider = new DataProvider(Data))
 		{
 			for (int i = 0; i < count; i++)
 			{
-				ExtSstInfoEntry entry = (ExtSstInfoEntry)RecordFactory2.ltt(TBIFFRecord.ExtSSTInfoSub);
+				ExtSstInfoSubRecord entry = (ExtSstInfoSubRecord)RecordFactory.CreateRecord(TBIFFRecord.ExtSSTInfoSub);
 				entry.StreamPos = StreamPos + offset;
 				entry.ParseStructure(provider, offset, 8, ExcelVersion.Version97to2003);
 				m_buckets[i] = entry;
@@ -107,8 +107,8 @@ internal class ExtSstRecord : RawDataRecord
 
 	public override void InfillInternalData(ExcelVersion version)
 	{
-		drx = new byte[GetStoreSize(ExcelVersion.Version97to2003)];
-		this.DataWrite(0, m_bucketSize);
+		Data = new byte[GetStoreSize(ExcelVersion.Version97to2003)];
+		this.WriteUInt16(0, m_bucketSize);
 		m_iLength = 2;
 		if (m_buckets == null)
 			return;
@@ -117,7 +117,7 @@ internal class ExtSstRecord : RawDataRecord
 		for (int i = 0; i < count; i++)
 		{
 			m_buckets[i].StreamPos = m_iLength;
-			this.DataWrite(m_iLength, m_buckets[i].Data, 0, 8);
+			this.WriteBytes(m_iLength, m_buckets[i].Data, 0, 8);
 			m_iLength += 8;
 		}
 	}
@@ -136,9 +136,9 @@ internal class ExtSstRecord : RawDataRecord
 		while (index < stringCount)
 		{
 			int length = lengths[index];
-			ExtSstInfoEntry entry = m_buckets[bucketIndex];
-			entry.attp(streamPos + offsets[index]);
-			entry.attp((ushort)length);
+			ExtSstInfoSubRecord entry = m_buckets[bucketIndex];
+			entry.StreamPosition = streamPos + offsets[index];
+			entry.RecordCount = (ushort)length;
 			index += GetBucketSize();
 			bucketIndex++;
 		}

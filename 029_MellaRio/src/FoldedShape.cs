@@ -17,7 +17,7 @@ internal class FoldedShape : ElementRenderer
 
     private static readonly Point[] ConnectionPoints;
 
-    private static readonly PathSegment[] Formulas;
+    private static readonly ShapeGuide[] Formulas;
 
     /// <summary>
     /// These defaults are used when no adjustment is present. They must stay in step with the
@@ -143,16 +143,16 @@ internal class FoldedShape : ElementRenderer
             new Point(21600, 10800),
             new Point(int.MinValue, -2147483647)
         };
-        Formulas = new PathSegment[8]
+        Formulas = new ShapeGuide[8]
         {
-            new PathSegment(8192, 327, 0, 0),
-            new PathSegment(8192, 328, 0, 0),
-            new PathSegment(8192, 329, 0, 0),
-            new PathSegment(8192, 330, 0, 0),
-            new PathSegment(8192, 331, 0, 0),
-            new PathSegment(8192, 332, 0, 0),
-            new PathSegment(8192, 333, 0, 0),
-            new PathSegment(8192, 334, 0, 0)
+            new ShapeGuide(8192, 327, 0, 0),
+            new ShapeGuide(8192, 328, 0, 0),
+            new ShapeGuide(8192, 329, 0, 0),
+            new ShapeGuide(8192, 330, 0, 0),
+            new ShapeGuide(8192, 331, 0, 0),
+            new ShapeGuide(8192, 332, 0, 0),
+            new ShapeGuide(8192, 333, 0, 0),
+            new ShapeGuide(8192, 334, 0, 0)
         };
         TextRects = new PointPair[1]
         {

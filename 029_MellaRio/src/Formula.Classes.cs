@@ -1,6 +1,6 @@
 [RecordType(MellaRio.Core.Parser.Biff_Records.TBIFFRecord.Formula)]
 [System.CLSCompliant(false)]
-internal class FormulaRecord : ChartCoordinateRecordBase, BiffRecord3, System.ICloneable, IRecordValue, IPtgWriter
+internal partial class FormulaRecord : ChartCoordinateRecordBase, BiffRecord3, System.ICloneable, IRecordValue, IPtgWriter
 {
 	#region Fields
 	private static readonly double DefaultValue;

@@ -211,7 +211,7 @@ internal class FormulaCell4
 		return formulaText;
 	}
 
-	internal FormulaCell4(PivotCache2 book, PivotField2 field, string name, string caption, LineStyle3 style, int item)
+	internal FormulaCell4(PivotCache2 book, PivotField2 field, string name, string caption, MellaRio.AxisTypes style, int item)
 	{
 		Book = book;
 		Areas = new ItemCollection6();
@@ -220,11 +220,11 @@ internal class FormulaCell4
 		Tokens.Index = (byte)field.GetRecordIndex();
 		CellFormat6 format = new CellFormat6();
 		Tokens.Formats.Add(format);
-		if (style == LineStyle3.Medium)
+		if (style == MellaRio.AxisTypes.Column)
 		{
 			format.Packed = 2;
 		}
-		else if (style == LineStyle3.Thin)
+		else if (style == MellaRio.AxisTypes.Row)
 		{
 			format.Packed = 0;
 		}

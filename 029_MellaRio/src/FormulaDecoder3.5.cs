@@ -489,7 +489,7 @@ internal partial class FormulaDecoder3
 		{
 			rowAbsolute = false;
 		}
-		return TextHelper.FormatCellReference(row, column, rowAbsolute, columnAbsolute);
+		return SpreadsheetUtilities.BuildCellReference(row, column, rowAbsolute, columnAbsolute);
 	}
 	#endregion References
 

@@ -653,7 +653,7 @@ internal partial class FormulaExpression : IRecordProperties
 				array[i] = array[i].Trim();
 				try
 				{
-					if (TextHelper.ayjs(array[i]))
+					if (SpreadsheetUtilities.IsNumericLiteral(array[i]))
 					{
 						double value = CellTokenMapper.ParseDouble(array[i]);
 						arrayList.Add(value);

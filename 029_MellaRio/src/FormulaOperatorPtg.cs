@@ -3,6 +3,7 @@ using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Parser.Biff_Records.Formula;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Converter.Spreadsheet;
+using ExcelStyle = MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 using System.Globalization;
 using System.Collections.Generic;
 

@@ -11,7 +11,7 @@ using MellaRio.Core.Spreadsheet.Charts.DataReaders;
 using MellaRio.Core.Parser.Biff_Records.X12Common;
 using MellaRio.Core.Spreadsheet.OleStorage;
 
-internal class FormulaSubRecord : ObjSubRecord, IPtgWriter
+internal partial class FormulaSubRecord : ObjSubRecord, IPtgWriter
 {
 	public FormulaSubRecord()
 		:base(TObjSubRecordType.ftCblsFmla)

@@ -16,7 +16,7 @@ internal class GaugeDisplay : ShapeRenderer2
 
 	private static readonly Point[] Handles;
 
-	private static readonly PathSegment2[] Formulas;
+	private static readonly ShapeGuide[] Formulas;
 
 	private static readonly TextRect[] TextRects;
 
@@ -163,31 +163,31 @@ internal class GaugeDisplay : ShapeRenderer2
 			new Point(-2147483633, 21600),
 			new Point(-2147483630, -2147483646)
 		};
-		Formulas = new PathSegment2[23]
+		Formulas = new ShapeGuide[23]
 		{
-			new PathSegment2(8192, 327, 0, 0),
-			new PathSegment2(8192, 328, 0, 0),
-			new PathSegment2(8192, 329, 0, 0),
-			new PathSegment2(32768, 21600, 0, 328),
-			new PathSegment2(8192, 329, 0, 0),
-			new PathSegment2(24576, 327, 1027, 0),
-			new PathSegment2(57344, 328, 328, 1031),
-			new PathSegment2(8192, 327, 21600, 0),
-			new PathSegment2(24576, 1033, 1030, 0),
-			new PathSegment2(8193, 1029, 1, 2),
-			new PathSegment2(40975, 1028, 21600, 1033),
-			new PathSegment2(24576, 1034, 1033, 0),
-			new PathSegment2(24591, 1030, 1029, 21600),
-			new PathSegment2(32768, 21600, 0, 1036),
-			new PathSegment2(24576, 1029, 1030, 0),
-			new PathSegment2(8193, 1038, 1, 2),
-			new PathSegment2(24576, 1035, 1030, 0),
-			new PathSegment2(40960, 1035, 0, 1027),
-			new PathSegment2(24576, 1040, 1027, 0),
-			new PathSegment2(24576, 1039, 1033, 0),
-			new PathSegment2(8193, 327, 2, 7),
-			new PathSegment2(40960, 328, 0, 1044),
-			new PathSegment2(8193, 1030, 1, 2)
+			new ShapeGuide(8192, 327, 0, 0),
+			new ShapeGuide(8192, 328, 0, 0),
+			new ShapeGuide(8192, 329, 0, 0),
+			new ShapeGuide(32768, 21600, 0, 328),
+			new ShapeGuide(8192, 329, 0, 0),
+			new ShapeGuide(24576, 327, 1027, 0),
+			new ShapeGuide(57344, 328, 328, 1031),
+			new ShapeGuide(8192, 327, 21600, 0),
+			new ShapeGuide(24576, 1033, 1030, 0),
+			new ShapeGuide(8193, 1029, 1, 2),
+			new ShapeGuide(40975, 1028, 21600, 1033),
+			new ShapeGuide(24576, 1034, 1033, 0),
+			new ShapeGuide(24591, 1030, 1029, 21600),
+			new ShapeGuide(32768, 21600, 0, 1036),
+			new ShapeGuide(24576, 1029, 1030, 0),
+			new ShapeGuide(8193, 1038, 1, 2),
+			new ShapeGuide(24576, 1035, 1030, 0),
+			new ShapeGuide(40960, 1035, 0, 1027),
+			new ShapeGuide(24576, 1040, 1027, 0),
+			new ShapeGuide(24576, 1039, 1033, 0),
+			new ShapeGuide(8193, 327, 2, 7),
+			new ShapeGuide(40960, 328, 0, 1044),
+			new ShapeGuide(8193, 1030, 1, 2)
 		};
 		TextRects = new TextRect[1]
 		{

@@ -102,16 +102,16 @@ internal class GuidedPresetShape : ShapeRenderer2
 			new Point(21600, 10800),
 			new Point(int.MinValue, -2147483647)
 		};
-		GuidedPresetShape.formulas = new PathSegment2[]
+		GuidedPresetShape.formulas = new ShapeGuide[]
 		{
-			new PathSegment2(8192, 327, 0, 0),
-			new PathSegment2(8192, 328, 0, 0),
-			new PathSegment2(8192, 329, 0, 0),
-			new PathSegment2(8192, 330, 0, 0),
-			new PathSegment2(8192, 331, 0, 0),
-			new PathSegment2(8192, 332, 0, 0),
-			new PathSegment2(8192, 333, 0, 0),
-			new PathSegment2(8192, 334, 0, 0)
+			new ShapeGuide(8192, 327, 0, 0),
+			new ShapeGuide(8192, 328, 0, 0),
+			new ShapeGuide(8192, 329, 0, 0),
+			new ShapeGuide(8192, 330, 0, 0),
+			new ShapeGuide(8192, 331, 0, 0),
+			new ShapeGuide(8192, 332, 0, 0),
+			new ShapeGuide(8192, 333, 0, 0),
+			new ShapeGuide(8192, 334, 0, 0)
 		};
 		GuidedPresetShape.textRects = new TextRect[]
 		{
@@ -127,7 +127,7 @@ internal class GuidedPresetShape : ShapeRenderer2
 
 	private static readonly Point[] connectionPoints;
 
-	private static readonly PathSegment2[] formulas;
+	private static readonly ShapeGuide[] formulas;
 
 	private static readonly TextRect[] textRects;
 

@@ -22,6 +22,8 @@ internal interface IStringList : IDisposable
 
     bool ContainsStream(string streamName);
 
+    bool Contains(string storageName);
+
     void Delete(string streamName);
 
     void Commit();

@@ -50,7 +50,7 @@ internal partial class ImageRenderer : CanvasTarget
 				bgImage.Save(imageStream, ImageFormat.Bmp);
 			}
 
-			if (shape.Sheet().Options() != CellErrorValue.Line && shape.Sheet().Options() != CellErrorValue.StraightConnector)
+			if (shape.Sheet().Options() != CellErrorValue.Line && shape.Sheet().Options() != CellErrorValue.StraightConnector1)
 			{
 				float v4 = 0;
 				float v5 = 0;

@@ -24,7 +24,7 @@ internal class ItemCollection : System.Collections.CollectionBase
         {
             throw new RecordException( ErrorCode.ArgumentNull, RecordTableEnumerator.b( "<top.b=..", 5 ) );
         }
-        TextHelper.ayjn( firstRow, lastRow, firstColumn, lastColumn );
+        SpreadsheetUtilities.ValidateRangeBounds( firstRow, lastRow, firstColumn, lastColumn );
         CellRange7 range = new CellRange7();
         range.StartRow = firstRow;
         range.EndRow = lastRow;

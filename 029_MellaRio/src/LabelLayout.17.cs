@@ -161,9 +161,9 @@ internal partial struct LabelLayout
         ArrayList labelPositions = new ArrayList();
         // On a logarithmic axis the maximum, the minimum and the base are all moved into log10
         // space, so that their difference scales the height.
-        double maximum = valueAxis.Fill() ? DrawingUtils.Log10Value(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
-        double minimum = valueAxis.Fill() ? DrawingUtils.Log10Value(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
-        if (valueAxis.Fill())
+        double maximum = valueAxis.IsUpdating() ? DrawingUtils.Log10Value(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
+        double minimum = valueAxis.IsUpdating() ? DrawingUtils.Log10Value(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
+        if (valueAxis.IsUpdating())
         {
             baseValue = DrawingUtils.Log10Value(baseValue);
         }

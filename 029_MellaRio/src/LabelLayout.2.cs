@@ -51,7 +51,7 @@ internal partial struct LabelLayout
         }
 
         double max;
-        if (valueAxis.Fill())
+        if (valueAxis.IsUpdating())
         {
             max = DrawingUtils.Log10Value(valueAxis.LeftMargin());
         }
@@ -61,7 +61,7 @@ internal partial struct LabelLayout
         }
 
         double min;
-        if (valueAxis.Fill())
+        if (valueAxis.IsUpdating())
         {
             min = DrawingUtils.Log10Value(valueAxis.BottomMargin());
         }
@@ -70,7 +70,7 @@ internal partial struct LabelLayout
             min = valueAxis.BottomMargin();
         }
 
-        if (valueAxis.Fill())
+        if (valueAxis.IsUpdating())
         {
             maxValue = DrawingUtils.Log10Value(maxValue);
         }

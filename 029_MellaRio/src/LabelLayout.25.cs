@@ -166,7 +166,7 @@ internal partial struct LabelLayout
 
 		// The padding and re-projection are skipped when the area is already empty, so the bounds
 		// can't turn negative here.
-		if (!MathHelper.IsEmptyArea(bounds))
+		if (!DrawingUtils.IsDegenerate(bounds))
 		{
 			bounds.X += Padding;
 			bounds.Y += Padding;
@@ -184,7 +184,7 @@ internal partial struct LabelLayout
 		int octant = preview.ScrollStep() / 45;
 
 		// data table
-		if (!MathHelper.IsEmptyArea(bounds) && preview.IsReady())
+		if (!DrawingUtils.IsDegenerate(bounds) && preview.IsReady())
 		{
 			LayoutEngine.BuildRows(preview);
 			Size headerSize = LabelPainter.MeasureHeader(context, preview.GetSelection());
@@ -249,7 +249,7 @@ internal partial struct LabelLayout
 		// The offset is stored in 1/4000 units of the chart height. For example, 400 at a height
 		// of 300 gives 30 pixels.
 		int depthOffset = preview.GetCornerBar().GetTextFormat().GetOffset() * preview.ContentRectangle().Height / 4000;
-		if (!MathHelper.IsEmptyArea(bounds) && preview.GetCornerBar().GetAlignment() != Alignment.None && preview.GetCornerBar().IsVisible())
+		if (!DrawingUtils.IsDegenerate(bounds) && preview.GetCornerBar().GetAlignment() != Alignment.None && preview.GetCornerBar().IsVisible())
 		{
 			Size depthTitleSize = new Size(0, 0);
 			if (preview.GetCornerBar().IsVisible())
@@ -363,7 +363,7 @@ internal partial struct LabelLayout
 
 		// value axis labels
 		Size valueLabelSize = NumberFormatter5.MeasureValueLabels(context, preview.GetHorizontalScroll(), rows.SeriesAt(0), special);
-		if (!MathHelper.IsEmptyArea(bounds) && preview.GetHorizontalScroll().GetAlignment() != Alignment.None && preview.GetHorizontalScroll().IsVisible())
+		if (!DrawingUtils.IsDegenerate(bounds) && preview.GetHorizontalScroll().GetAlignment() != Alignment.None && preview.GetHorizontalScroll().IsVisible())
 		{
 			if (special)
 			{
@@ -465,7 +465,7 @@ internal partial struct LabelLayout
 		if (rows.GetLevelLabels() != null)
 			labelGap += labelGap * rows.GetLevelLabels().Length;
 
-		if (!MathHelper.IsEmptyArea(bounds) && preview.GetRowHeaderBar().GetAlignment() != Alignment.None && preview.GetRowHeaderBar().IsVisible())
+		if (!DrawingUtils.IsDegenerate(bounds) && preview.GetRowHeaderBar().GetAlignment() != Alignment.None && preview.GetRowHeaderBar().IsVisible())
 		{
 			Size rowTitleSize = new Size(0, 0);
 			if (preview.GetRowHeaderBar().GetTitle().HasText())
@@ -572,7 +572,7 @@ internal partial struct LabelLayout
 		}
 
 		// the data table may need more rows now that the plot area is known
-		if (!MathHelper.IsEmptyArea(bounds) && preview.IsReady())
+		if (!DrawingUtils.IsDegenerate(bounds) && preview.IsReady())
 		{
 			int measured = LabelPainter.MeasureBody(context, preview.GetSelection(), bounds);
 			if (measured > preview.GetSelection().GetBodyHeight())
@@ -623,9 +623,9 @@ internal partial struct LabelLayout
 			int labelWidth = LayoutEngine.MeasureTextWidth(context, preview.GetHorizontalScroll(), special, rows.SeriesAt(0), bounds);
 			int limit;
 			if (special)
-				limit = MathHelper.RoundUp(preview.GetHeaderStyles().GetWidth());
+				limit = DrawingUtils.RoundUp(preview.GetHeaderStyles().GetWidth());
 			else
-				limit = MathHelper.RoundUp(preview.GetHeaderStyles().GetHeight());
+				limit = DrawingUtils.RoundUp(preview.GetHeaderStyles().GetHeight());
 
 			// When there are more than three labels and they are wider than the axis, the labels
 			// are cleared and the axis is configured again for the final bounds. The saved auto
@@ -1320,7 +1320,7 @@ internal partial struct LabelLayout
 
 	private static void PlaceDepthAxisTitle(Canvas context, AxisRange axis, ref Rectangle bounds)
 	{
-		if (MathHelper.IsEmptyArea(bounds))
+		if (DrawingUtils.IsDegenerate(bounds))
 			return;
 
 		SheetPreview owner = axis.GetOwner();

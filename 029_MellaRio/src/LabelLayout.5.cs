@@ -40,9 +40,9 @@ internal partial struct LabelLayout
 		float gapRatio = series.GapWidth() / 100f;
 		// On a log axis (Fill) the range and base are compared in log10 space, so offsets below
 		// are proportional to log distance.
-		double maxValue = valueAxis.Fill() ? DrawingUtils.Log10Value(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
-		double minValue = valueAxis.Fill() ? DrawingUtils.Log10Value(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
-		if (valueAxis.Fill())
+		double maxValue = valueAxis.IsUpdating() ? DrawingUtils.Log10Value(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
+		double minValue = valueAxis.IsUpdating() ? DrawingUtils.Log10Value(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
+		if (valueAxis.IsUpdating())
 		{
 			baseValue = DrawingUtils.Log10Value(baseValue);
 		}

@@ -110,9 +110,9 @@ internal partial struct LabelLayout
 		}
 		// On a logarithmic value axis, the axis limits and the base value are all moved to log10
 		// so that heights stay linear in pixels.
-		double maxValue = valueAxis.Fill() ? DrawingUtils.Log10Value(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
-		double minAxisValue = valueAxis.Fill() ? DrawingUtils.Log10Value(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
-		minValue = valueAxis.Fill() ? DrawingUtils.Log10Value(minValue) : minValue;
+		double maxValue = valueAxis.IsUpdating() ? DrawingUtils.Log10Value(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
+		double minAxisValue = valueAxis.IsUpdating() ? DrawingUtils.Log10Value(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
+		minValue = valueAxis.IsUpdating() ? DrawingUtils.Log10Value(minValue) : minValue;
 		bool drawDropLines = group.IsHidden();
 		ElementStyle dropLineStyle = group.lcx();
 		ElementStyle highLowStyle = group.lcy();

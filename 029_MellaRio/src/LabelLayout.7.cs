@@ -88,8 +88,8 @@ internal partial struct LabelLayout
 		{
 			return BuildSegments(canvas, group, plotArea);
 		}
-		double maxValue = valueAxis.Fill() ? DrawingUtils.Log10Value(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
-		double minValue = valueAxis.Fill() ? DrawingUtils.Log10Value(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
+		double maxValue = valueAxis.IsUpdating() ? DrawingUtils.Log10Value(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
+		double minValue = valueAxis.IsUpdating() ? DrawingUtils.Log10Value(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
 		float valueRange = (float)(maxValue - minValue);
 		float baseline;
 		if (valueAxis.FitToPage())

@@ -32,9 +32,9 @@ internal partial struct LabelLayout
 		}
 		// On a log axis the limits and the origin are all moved to log10, so bar heights scale
 		// linearly in log space.
-		double maximum = valueAxis.Fill() ? DrawingUtils.Log10Value(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
-		double minimum = valueAxis.Fill() ? DrawingUtils.Log10Value(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
-		if (valueAxis.Fill())
+		double maximum = valueAxis.IsUpdating() ? DrawingUtils.Log10Value(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
+		double minimum = valueAxis.IsUpdating() ? DrawingUtils.Log10Value(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
+		if (valueAxis.IsUpdating())
 		{
 			origin = DrawingUtils.Log10Value(origin);
 		}

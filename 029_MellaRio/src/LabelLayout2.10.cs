@@ -277,7 +277,7 @@ internal partial struct LabelLayout2
     internal static void RenderLayoutEntries(Canvas context, SheetPreview preview, Rectangle bounds, ArrayList entries)
     {
         // An empty plot area has nowhere to place labels, so nothing is drawn.
-        if (MathHelper.IsEmpty(bounds))
+        if (DrawingUtils.IsDegenerate(bounds))
         {
             return;
         }

@@ -4,7 +4,7 @@ using MellaRio;
 using MellaRio.Core.Parser.Biff_Records;
 
 [CLSCompliant(false), RecordTypeAttribute(TBIFFRecord.Label)]
-internal class LabelRecord2 : ChartCoordinateRecordBase, IAccessor, IValueHolder
+internal partial class LabelRecord2 : ChartCoordinateRecordBase, IAccessor, IValueHolder2
 {
     #region Fields
     private string m_strValue = string.Empty;

@@ -12,7 +12,7 @@ internal partial struct LabelRenderer
         PagePreview preview = axis.Owner2();
         preview.HeaderBandHost();
 
-        if (axis.IsAutoScaled() == PaneKind.None && axis.PrintRange() == PaneKind.None)
+        if (axis.TickAlignment() == PaneKind.None && axis.PrintRange() == PaneKind.None)
         {
             return;
         }
@@ -94,7 +94,7 @@ internal partial struct LabelRenderer
             {
                 bool majorAbove = false;
                 bool majorBelow = false;
-                switch (axis.IsAutoScaled())
+                switch (axis.TickAlignment())
                 {
                     case PaneKind.Cross:
                         majorAbove = true;
@@ -218,7 +218,7 @@ internal partial struct LabelRenderer
                     // With no major ticks the minor loop also draws the tick one half-interval
                     // further on, at the place a major tick would have gone, then steps back so
                     // the outer advance is unchanged.
-                    if (axis.IsAutoScaled() == PaneKind.None)
+                    if (axis.TickAlignment() == PaneKind.None)
                     {
                         posX += axis.FirstPageNumber() * stepX / 2f;
                         posY += axis.FirstPageNumber() * stepY / 2f;
@@ -250,7 +250,7 @@ internal partial struct LabelRenderer
             {
                 bool majorRight = false;
                 bool majorLeft = false;
-                switch (axis.IsAutoScaled())
+                switch (axis.TickAlignment())
                 {
                     case PaneKind.Cross:
                         majorRight = true;
@@ -399,7 +399,7 @@ internal partial struct LabelRenderer
                         axis.MajorAxis().DrawLine(posX - axis.RowCount(), posY, posX, posY);
                     }
 
-                    if (axis.IsAutoScaled() == PaneKind.None)
+                    if (axis.TickAlignment() == PaneKind.None)
                     {
                         posX += axis.FirstPageNumber() * stepX / 2f;
                         posY += axis.FirstPageNumber() * stepY / 2f;

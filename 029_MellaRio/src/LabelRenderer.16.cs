@@ -11,7 +11,7 @@ internal partial struct LabelRenderer
 
             // Nothing is drawn when both the major and the minor tick style are None, or when the
             // MajorAxis check fails.
-            if (axis.IsAutoScaled() == PaneKind.None && axis.PrintRange() == PaneKind.None)
+            if (axis.TickAlignment() == PaneKind.None && axis.PrintRange() == PaneKind.None)
                 return;
             if (!axis.MajorAxis().aell())
                 return;
@@ -84,7 +84,7 @@ internal partial struct LabelRenderer
                 {
                     bool majorAbove = false;
                     bool majorBelow = false;
-                    switch (axis.IsAutoScaled())
+                    switch (axis.TickAlignment())
                     {
                         case PaneKind.Cross:
                             majorAbove = true;
@@ -174,7 +174,7 @@ internal partial struct LabelRenderer
 
                     bool majorRight = false;
                     bool majorLeft = false;
-                    switch (axis.IsAutoScaled())
+                    switch (axis.TickAlignment())
                     {
                         case PaneKind.Cross:
                             majorRight = true;

@@ -102,7 +102,7 @@ internal partial struct LabelRenderer
         PagePreview preview = axis.Owner2();
         ShapeStyle band = preview.HeaderBandHost();
 
-        if (axis.IsAutoScaled() == PaneKind.None && axis.PrintRange() == PaneKind.None)
+        if (axis.TickAlignment() == PaneKind.None && axis.PrintRange() == PaneKind.None)
             return;
         if (!axis.MajorAxis().IsVisible())
             return;
@@ -113,7 +113,7 @@ internal partial struct LabelRenderer
         // negative offset gives a single pass.
         while (true)
         {
-            PaneKind majorKind = axis.IsAutoScaled();
+            PaneKind majorKind = axis.TickAlignment();
             bool majorInside = majorKind == PaneKind.Cross || majorKind == PaneKind.Inside;
             bool majorOutside = majorKind == PaneKind.Cross || majorKind == PaneKind.Outside;
 
@@ -187,7 +187,7 @@ internal partial struct LabelRenderer
         PagePreview preview = axis.Owner2();
         ShapeStyle band = preview.HeaderBandHost();
 
-        if (axis.IsAutoScaled() == PaneKind.None && axis.PrintRange() == PaneKind.None)
+        if (axis.TickAlignment() == PaneKind.None && axis.PrintRange() == PaneKind.None)
             return;
         if (!axis.MajorAxis().IsVisible())
             return;
@@ -197,7 +197,7 @@ internal partial struct LabelRenderer
         // offset, then offset is cleared so the loop stops.
         while (true)
         {
-            PaneKind majorKind = axis.IsAutoScaled();
+            PaneKind majorKind = axis.TickAlignment();
             bool majorInside = majorKind == PaneKind.Cross || majorKind == PaneKind.Inside;
             bool majorOutside = majorKind == PaneKind.Cross || majorKind == PaneKind.Outside;
 

@@ -5,7 +5,7 @@ internal partial struct LabelRenderer
         LogarithmicAxis style = ResolveCellStyle(axis);
         bool drawForward = false;
         bool drawBackward = false;
-        switch (axis.IsAutoScaled())
+        switch (axis.TickAlignment())
         {
             case PaneKind.Cross:
                 drawForward = true;

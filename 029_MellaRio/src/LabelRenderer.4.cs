@@ -346,7 +346,7 @@ internal partial struct LabelRenderer
 		LogarithmicAxis style = ResolveCellStyle(axis);
 		bool above = false;
 		bool below = false;
-		switch (axis.IsAutoScaled())
+		switch (axis.TickAlignment())
 		{
 			case PaneKind.Cross:
 				above = true;

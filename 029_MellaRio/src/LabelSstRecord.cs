@@ -23,7 +23,8 @@ internal partial class LabelSstRecord : ChartCoordinateRecordBase, ICloneable
         return 10;
     }
 
-    public override int ShortValue()
+    // The record's fixed data size (the name ShortValue is the xf-index property of the cell record base).
+    public int GetDataSize()
     {
         return 10;
     }

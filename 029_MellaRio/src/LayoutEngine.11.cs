@@ -12,8 +12,8 @@ internal partial struct LayoutEngine
 	{
 		// Rounded copies are compared so that values equal to their shown digits count as a flat
 		// series, which skips the range splitting below.
-		double roundedMax = MathHelper.RoundToDigits(maxValue, MathHelper.GetDigits(maxValue));
-		double roundedMin = MathHelper.RoundToDigits(minValue, MathHelper.GetDigits(minValue));
+		double roundedMax = DrawingUtils.RoundToSignificantDigits(maxValue, DrawingUtils.CountSignificantDigits(maxValue));
+		double roundedMin = DrawingUtils.RoundToSignificantDigits(minValue, DrawingUtils.CountSignificantDigits(minValue));
 
 		if (!baseAxis.IsAutoMajorUnit())
 		{
@@ -35,26 +35,26 @@ internal partial struct LayoutEngine
 					dMinValue = minValue - dStep / 2;
 					dMaxValue = minValue + dStep;
 					double dNice = Math.Abs(dUnit);
-					int digits = MathHelper.GetDigits(dNice);
+					int digits = DrawingUtils.CountSignificantDigits(dNice);
 					double dLimit = 0;
 					// The loop walks up from zero in steps of dNice, rounding each step so
 					// floating error does not build up, and stops at the first multiple that is
 					// not below dMinValue.
 					while (dLimit < dMinValue)
 					{
-						dLimit = MathHelper.RoundToDigits(dLimit, digits);
+						dLimit = DrawingUtils.RoundToSignificantDigits(dLimit, digits);
 						dLimit += dNice;
 					}
 
 					if (baseAxis.IsAutoMin() && baseAxis.IsAutoMax())
 					{
-						digits = MathHelper.GetDigits(majorValue);
+						digits = DrawingUtils.CountSignificantDigits(majorValue);
 						double dMin = 0;
 						// The loop ends one majorValue past dLimit, so subtracting majorValue
 						// gives the largest multiple of the fixed unit that is not above dLimit.
 						while (dMin <= dLimit)
 						{
-							dMin = MathHelper.RoundToDigits(dMin, digits);
+							dMin = DrawingUtils.RoundToSignificantDigits(dMin, digits);
 							dMin += majorValue;
 						}
 
@@ -88,21 +88,21 @@ internal partial struct LayoutEngine
 					dMaxValue = maxValue - dStep / 2;
 					dMinValue = maxValue + dStep;
 					double dNice = Math.Abs(dUnit);
-					int digits = MathHelper.GetDigits(dNice);
+					int digits = DrawingUtils.CountSignificantDigits(dNice);
 					double dLimit = 0;
 					while (dLimit > dMaxValue)
 					{
-						dLimit = MathHelper.RoundToDigits(dLimit, digits);
+						dLimit = DrawingUtils.RoundToSignificantDigits(dLimit, digits);
 						dLimit -= dNice;
 					}
 
 					if (baseAxis.IsAutoMax() && baseAxis.IsAutoMin())
 					{
-						digits = MathHelper.GetDigits(majorValue);
+						digits = DrawingUtils.CountSignificantDigits(majorValue);
 						double dMax = 0;
 						while (dMax >= dLimit)
 						{
-							dMax = MathHelper.RoundToDigits(dMax, digits);
+							dMax = DrawingUtils.RoundToSignificantDigits(dMax, digits);
 							dMax -= majorValue;
 						}
 
@@ -192,27 +192,27 @@ internal partial struct LayoutEngine
 
 		if (roundedMax != roundedMin && maxValue > 0 && minValue > 0)
 		{
-			double dRange = MathHelper.Subtract(maxValue, minValue);
+			double dRange = DrawingUtils.SubtractWithPrecision(maxValue, minValue);
 			double dUnit;
 			double dStep;
 			SplitMantissaExponent(dRange, out dUnit, out dStep);
 
 			if (minValue / dRange >= 5)
 			{
-				dMinValue = MathHelper.Subtract(minValue, dStep) / 2;
+				dMinValue = DrawingUtils.SubtractWithPrecision(minValue, dStep) / 2;
 				dMaxValue = minValue + dStep;
 				majorValue = Math.Abs(dUnit);
 
 				// If the spread would hold eight or more steps, NormalizeDownward changes the
 				// step.
-				if (MathHelper.Subtract(maxValue, minValue) / majorValue >= 8)
+				if (DrawingUtils.SubtractWithPrecision(maxValue, minValue) / majorValue >= 8)
 					NormalizeDownward(ref majorValue);
 
-				int digits = MathHelper.GetDigits(majorValue);
+				int digits = DrawingUtils.CountSignificantDigits(majorValue);
 				// The floor is placed half a range below minValue and snapped down to a step
 				// multiple. For example, min 100, max 110 and step 2 give floor((300-110)/4)*2 =
 				// 94.
-				double dMin = MathHelper.RoundToDigits(Math.Floor((3 * minValue - maxValue) / (2 * majorValue)) * majorValue, digits);
+				double dMin = DrawingUtils.RoundToSignificantDigits(Math.Floor((3 * minValue - maxValue) / (2 * majorValue)) * majorValue, digits);
 
 				if (baseAxis.IsAutoMin() && baseAxis.IsAutoMax())
 				{
@@ -221,7 +221,7 @@ internal partial struct LayoutEngine
 						// For Auto and Custom arrangements the floor is raised one step at a time
 						// until it is within one step of the opposite axis crossing, and it stops
 						// at zero.
-						while (MathHelper.Subtract(oppositeAxisCrossing, dMin) > majorValue && dMin != 0)
+						while (DrawingUtils.SubtractWithPrecision(oppositeAxisCrossing, dMin) > majorValue && dMin != 0)
 						{
 							dMin += majorValue;
 						}
@@ -255,11 +255,11 @@ internal partial struct LayoutEngine
 				if ((maxValue - minValue) / majorValue >= 8)
 					NormalizeDownward(ref majorValue);
 
-				int digits = MathHelper.GetDigits(majorValue);
+				int digits = DrawingUtils.CountSignificantDigits(majorValue);
 				double dMax = 0;
 				while (dMax - 3 * majorValue > maxValue)
 				{
-					dMax = MathHelper.RoundToDigits(dMax, digits);
+					dMax = DrawingUtils.RoundToSignificantDigits(dMax, digits);
 					dMax -= majorValue;
 				}
 
@@ -267,7 +267,7 @@ internal partial struct LayoutEngine
 				{
 					if (baseAxis.GetArrangeMode() == ArrangeMode.Auto || baseAxis.GetArrangeMode() == ArrangeMode.Custom)
 					{
-						while (MathHelper.Subtract(dMax, axisCrossing) > majorValue && dMax != 0)
+						while (DrawingUtils.SubtractWithPrecision(dMax, axisCrossing) > majorValue && dMax != 0)
 						{
 							dMax -= majorValue;
 						}
@@ -341,7 +341,7 @@ internal partial struct LayoutEngine
 			double dUnitRange;
 			double dStepRange;
 			// When both limits are fixed, the step is re-derived from their difference.
-			SplitMantissaExponent(MathHelper.Subtract(maxValue, minValue), out dUnitRange, out dStepRange);
+			SplitMantissaExponent(DrawingUtils.SubtractWithPrecision(maxValue, minValue), out dUnitRange, out dStepRange);
 			majorValue = dUnitRange;
 		}
 

@@ -18,12 +18,12 @@ internal partial struct LayoutEngine
 		if (mode == 1)
 		{
 			double current = upperBound;
-			int decimals = MathHelper.GetDecimalPlaces(step);
-			while (current >= lowerBound || MathHelper.Difference(lowerBound, current) < step || (lowerBound == step && current > 0.0))
+			int decimals = DrawingUtils.CountSignificantDigits(step);
+			while (current >= lowerBound || DrawingUtils.SubtractWithPrecision(lowerBound, current) < step || (lowerBound == step && current > 0.0))
 			{
 				// Rounding to the step's decimal places keeps repeated subtraction from leaving
 				// values like 0.30000000000000004.
-				current = MathHelper.RoundTo(current, decimals);
+				current = DrawingUtils.RoundToSignificantDigits(current, decimals);
 				// A fixed axis minimum caps the tick, so every tick below it becomes the minimum
 				// itself.
 				if (!axis.IsMinimumAuto() && current < axis.GetMinimum())
@@ -44,7 +44,7 @@ internal partial struct LayoutEngine
 				{
 					last = (double)values[values.Count - 1];
 				}
-				if (MathHelper.Difference(dataMinimum, last) > step && last != 0.0)
+				if (DrawingUtils.SubtractWithPrecision(dataMinimum, last) > step && last != 0.0)
 				{
 					last += step;
 					// 0.9523809523809523 is 1/1.05. The last tick is dropped when the data reaches
@@ -56,17 +56,17 @@ internal partial struct LayoutEngine
 				}
 				else if ((dataMinimum - upperBound) / (last - upperBound) > 0.9523809523809523 && last != 0.0)
 				{
-					values.Add(MathHelper.RoundTo(last - step, decimals));
+					values.Add(DrawingUtils.RoundToSignificantDigits(last - step, decimals));
 				}
 			}
 		}
 		else if (mode == 2)
 		{
 			double current = lowerBound;
-			int decimals = MathHelper.GetDecimalPlaces(step);
+			int decimals = DrawingUtils.CountSignificantDigits(step);
 			while (current <= upperBound || current < upperBound + step || (current == step && upperBound > 0.0))
 			{
-				current = MathHelper.RoundTo(current, decimals);
+				current = DrawingUtils.RoundToSignificantDigits(current, decimals);
 				if (!axis.IsMaximumAuto() && current > axis.GetMaximum())
 				{
 					values.Add(axis.GetMaximum());
@@ -84,7 +84,7 @@ internal partial struct LayoutEngine
 				{
 					last = (double)values[values.Count - 1];
 				}
-				if (MathHelper.Difference(last, dataMaximum) > step && last != 0.0)
+				if (DrawingUtils.SubtractWithPrecision(last, dataMaximum) > step && last != 0.0)
 				{
 					last -= step;
 					if ((dataMaximum - lowerBound) / (last - lowerBound) <= 0.9523809523809523)
@@ -94,7 +94,7 @@ internal partial struct LayoutEngine
 				}
 				else if ((dataMaximum - lowerBound) / (last - lowerBound) > 0.9523809523809523 && last != 0.0)
 				{
-					values.Add(MathHelper.RoundTo(last + step, decimals));
+					values.Add(DrawingUtils.RoundToSignificantDigits(last + step, decimals));
 				}
 			}
 			values.Reverse();
@@ -102,10 +102,10 @@ internal partial struct LayoutEngine
 		else
 		{
 			double current = 0.0;
-			int decimals = MathHelper.GetDecimalPlaces(step);
-			while (current <= upperBound || MathHelper.Difference(current, upperBound) < step || (current == step && upperBound > 0.0))
+			int decimals = DrawingUtils.CountSignificantDigits(step);
+			while (current <= upperBound || DrawingUtils.SubtractWithPrecision(current, upperBound) < step || (current == step && upperBound > 0.0))
 			{
-				current = MathHelper.RoundTo(current, decimals);
+				current = DrawingUtils.RoundToSignificantDigits(current, decimals);
 				if (!axis.IsMaximumAuto() && current > axis.GetMaximum())
 				{
 					values.Add(axis.GetMaximum());
@@ -133,7 +133,7 @@ internal partial struct LayoutEngine
 				}
 				else if ((dataMaximum - dataMinimum) / (last - dataMinimum) > 0.9523809523809523)
 				{
-					values.Add(MathHelper.RoundTo(last + step, decimals));
+					values.Add(DrawingUtils.RoundToSignificantDigits(last + step, decimals));
 				}
 			}
 			// The positive half is reversed before the negatives are appended, so the whole list
@@ -141,9 +141,9 @@ internal partial struct LayoutEngine
 			values.Reverse();
 			// Starts one step below zero because zero is already in the list.
 			current = 0.0 - step;
-			while (current >= lowerBound || MathHelper.Difference(lowerBound, current) < step || (lowerBound == step && current > 0.0))
+			while (current >= lowerBound || DrawingUtils.SubtractWithPrecision(lowerBound, current) < step || (lowerBound == step && current > 0.0))
 			{
-				current = MathHelper.RoundTo(current, decimals);
+				current = DrawingUtils.RoundToSignificantDigits(current, decimals);
 				if (!axis.IsMinimumAuto() && current < axis.GetMinimum())
 				{
 					values.Add(axis.GetMinimum());
@@ -171,7 +171,7 @@ internal partial struct LayoutEngine
 				}
 				else if ((dataMinimum - dataMaximum) / (last - dataMaximum) > 0.9523809523809523)
 				{
-					values.Add(MathHelper.RoundTo(last - step, decimals));
+					values.Add(DrawingUtils.RoundToSignificantDigits(last - step, decimals));
 				}
 			}
 		}
@@ -193,7 +193,7 @@ internal partial struct LayoutEngine
 		if (alwaysTrim || IsDelimiterToken(preview))
 		{
 			double last = (double)values[values.Count - 1];
-			if (last <= MathHelper.Difference(dataMinimum, step) && last != 0.0 && adjustBottom && values.Count >= 3)
+			if (last <= DrawingUtils.SubtractWithPrecision(dataMinimum, step) && last != 0.0 && adjustBottom && values.Count >= 3)
 			{
 				values.RemoveAt(values.Count - 1);
 			}
@@ -290,7 +290,7 @@ internal partial struct LayoutEngine
 			{
 				return;
 			}
-			int num = MathHelper.GetDecimalPlaces(value);
+			int num = DrawingUtils.CountSignificantDigits(value);
 			double scaled = value * System.Math.Pow(10.0, (double)num);
 			ComputeNiceSteps(scaled, out lower, out upper);
 			lower = lower / System.Math.Pow(10.0, (double)num);

@@ -210,7 +210,7 @@ internal partial struct LayoutEngine
     {
         double lower = minimum;
         double upper = maximum;
-        int decimals = MathHelper.xpq(step);
+        int decimals = DrawingUtils.CountSignificantDigits(step);
         if (mode == 1)
         {
             if (axis.__n670671cd97404156226e5079())
@@ -218,15 +218,15 @@ internal partial struct LayoutEngine
                 double current = maximum;
                 while (current >= minimum || minimum - current < step)
                 {
-                    current = MathHelper.xpm(current, decimals);
+                    current = DrawingUtils.RoundToSignificantDigits(current, decimals);
                     lower = current;
-                    current = MathHelper.xpr(current, step);
+                    current = DrawingUtils.SubtractWithPrecision(current, step);
                 }
                 // If the data fills more than 20/21 of the span, the lower bound moves down one
                 // more step so the data keeps a margin from the edge.
-                if (lower != 0 && !(MathHelper.xpr(dataMinimum, lower) > step) && (dataMinimum - maximum) / (lower - maximum) > 20.0 / 21.0)
+                if (lower != 0 && !(DrawingUtils.SubtractWithPrecision(dataMinimum, lower) > step) && (dataMinimum - maximum) / (lower - maximum) > 20.0 / 21.0)
                 {
-                    lower = MathHelper.xpm(lower - step, decimals);
+                    lower = DrawingUtils.RoundToSignificantDigits(lower - step, decimals);
                 }
             }
             else
@@ -241,15 +241,15 @@ internal partial struct LayoutEngine
                 double current = minimum;
                 while (current <= maximum || current < maximum + step)
                 {
-                    current = MathHelper.xpm(current, decimals);
+                    current = DrawingUtils.RoundToSignificantDigits(current, decimals);
                     upper = current;
-                    current = MathHelper.xpm(current, step);
+                    current = DrawingUtils.AddWithPrecision(current, step);
                 }
                 // Same 20/21 margin rule as for the lower bound, extending the upper bound by one
                 // step.
-                if (upper != 0 && !(MathHelper.xpr(upper, dataMaximum) > step) && (dataMaximum - minimum) / (upper - minimum) > 20.0 / 21.0)
+                if (upper != 0 && !(DrawingUtils.SubtractWithPrecision(upper, dataMaximum) > step) && (dataMaximum - minimum) / (upper - minimum) > 20.0 / 21.0)
                 {
-                    upper = MathHelper.xpm(upper + step, decimals);
+                    upper = DrawingUtils.RoundToSignificantDigits(upper + step, decimals);
                 }
             }
             else
@@ -266,13 +266,13 @@ internal partial struct LayoutEngine
             {
                 while (current >= minimum || minimum - current < step)
                 {
-                    current = MathHelper.xpm(current, decimals);
+                    current = DrawingUtils.RoundToSignificantDigits(current, decimals);
                     lower = current;
-                    current = MathHelper.xpr(current, step);
+                    current = DrawingUtils.SubtractWithPrecision(current, step);
                 }
-                if (lower != 0 && !(MathHelper.xpr(dataMinimum, lower) > step) && (dataMinimum - maximum) / (lower - maximum) > 20.0 / 21.0)
+                if (lower != 0 && !(DrawingUtils.SubtractWithPrecision(dataMinimum, lower) > step) && (dataMinimum - maximum) / (lower - maximum) > 20.0 / 21.0)
                 {
-                    lower = MathHelper.xpm(lower - step, decimals);
+                    lower = DrawingUtils.RoundToSignificantDigits(lower - step, decimals);
                 }
             }
             else
@@ -284,13 +284,13 @@ internal partial struct LayoutEngine
             {
                 while (current <= maximum || current < maximum + step)
                 {
-                    current = MathHelper.xpm(current, decimals);
+                    current = DrawingUtils.RoundToSignificantDigits(current, decimals);
                     upper = current;
-                    current = MathHelper.xpm(current, step);
+                    current = DrawingUtils.AddWithPrecision(current, step);
                 }
-                if (upper != 0 && !(MathHelper.xpr(upper, dataMaximum) > step) && (dataMaximum - minimum) / (upper - minimum) > 20.0 / 21.0)
+                if (upper != 0 && !(DrawingUtils.SubtractWithPrecision(upper, dataMaximum) > step) && (dataMaximum - minimum) / (upper - minimum) > 20.0 / 21.0)
                 {
-                    upper = MathHelper.xpm(upper + step, decimals);
+                    upper = DrawingUtils.RoundToSignificantDigits(upper + step, decimals);
                 }
             }
             else

@@ -189,10 +189,10 @@ private static void AdjustTickSeries(AxisRange axis, int mode, double step, doub
 	if (mode == 1)
 	{
 		current = firstValue;
-		digits = MathHelper.xpq(step);
+		digits = DrawingUtils.CountSignificantDigits(step);
 		while (current >= lastValue || lastValue - current < step)
 		{
-			current = MathHelper.xpm(current, digits);
+			current = DrawingUtils.RoundToSignificantDigits(current, digits);
 			if (!hasMinimum && current < axis.__nf5ca38f748a1d6eaf726b8a4())
 			{
 				values.Add(axis.__nf5ca38f748a1d6eaf726b8a4());
@@ -220,17 +220,17 @@ private static void AdjustTickSeries(AxisRange axis, int mode, double step, doub
 			}
 			else if ((minimum - firstValue) / (edge - firstValue) > 0.95238095238095233 && edge != 0)
 			{
-				values.Add(MathHelper.xpm(edge - step, digits));
+				values.Add(DrawingUtils.RoundToSignificantDigits(edge - step, digits));
 			}
 		}
 	}
 	else if (mode == 2)
 	{
 		current = lastValue;
-		digits = MathHelper.xpq(step);
+		digits = DrawingUtils.CountSignificantDigits(step);
 		while (current <= firstValue || current < firstValue + step)
 		{
-			current = MathHelper.xpm(current, digits);
+			current = DrawingUtils.RoundToSignificantDigits(current, digits);
 			if (!hasMaximum && current > axis.__nb17ef6d19c7a5b1ee83b907c())
 			{
 				values.Add(axis.__nb17ef6d19c7a5b1ee83b907c());
@@ -258,7 +258,7 @@ private static void AdjustTickSeries(AxisRange axis, int mode, double step, doub
 			}
 			else if ((maximum - lastValue) / (edge - lastValue) > 0.95238095238095233 && edge != 0)
 			{
-				values.Add(MathHelper.xpm(edge + step, digits));
+				values.Add(DrawingUtils.RoundToSignificantDigits(edge + step, digits));
 			}
 		}
 		values.Reverse();
@@ -266,10 +266,10 @@ private static void AdjustTickSeries(AxisRange axis, int mode, double step, doub
 	else
 	{
 		current = 0;
-		digits = MathHelper.xpq(step);
+		digits = DrawingUtils.CountSignificantDigits(step);
 		while (current <= firstValue || current - firstValue < step)
 		{
-			current = MathHelper.xpm(current, digits);
+			current = DrawingUtils.RoundToSignificantDigits(current, digits);
 			values.Add(current);
 			current += step;
 		}
@@ -290,14 +290,14 @@ private static void AdjustTickSeries(AxisRange axis, int mode, double step, doub
 			}
 			else if ((maximum - minimum) / (edge - minimum) > 0.95238095238095233)
 			{
-				values.Add(MathHelper.xpm(edge + step, digits));
+				values.Add(DrawingUtils.RoundToSignificantDigits(edge + step, digits));
 			}
 		}
 		values.Reverse();
 		current = 0 - step;
 		while (current >= lastValue || lastValue - current < step)
 		{
-			current = MathHelper.xpm(current, digits);
+			current = DrawingUtils.RoundToSignificantDigits(current, digits);
 			values.Add(current);
 			current -= step;
 		}
@@ -318,7 +318,7 @@ private static void AdjustTickSeries(AxisRange axis, int mode, double step, doub
 			}
 			else if ((minimum - maximum) / (edge - maximum) > 0.95238095238095233)
 			{
-				values.Add(MathHelper.xpm(edge - step, digits));
+				values.Add(DrawingUtils.RoundToSignificantDigits(edge - step, digits));
 			}
 		}
 	}

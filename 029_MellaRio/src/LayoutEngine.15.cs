@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 using MellaRio.Core.Converter.Spreadsheet;
+using ExcelStyle = MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 
 internal partial struct LayoutEngine
 {
@@ -102,7 +103,7 @@ internal partial struct LayoutEngine
                 LayoutNode node = (LayoutNode)nodes[index];
                 if (node.HasNumberFormat() && hasText)
                 {
-                    DateTime date = MathHelper.ToDateTime(Convert.ToDouble(node.GetValue()), sheet.ShowHeaders());
+                    DateTime date = DrawingUtils.ConvertFromSerialDate(Convert.ToDouble(node.GetValue()), sheet.ShowHeaders());
                     string text = TextFormatter2.Format(sheet.PrintSetup(), date, node.Text());
                     values.Add(text);
                 }

@@ -188,7 +188,7 @@ internal partial struct LayoutEngine
         {
             // The count comes from the range in the set unit, divided by the set step, before the
             // same end-point adjustment is applied.
-            int stepCount = MathHelper.xpn((float)(NumberFormatter5.aaqp(axis.__n9400f1b21cb527d7fa3d3eab(), minimum, maximum, axis.algu().ShowHeaders()) / axis.__n4ec9599fc203d176a301536c()));
+            int stepCount = DrawingUtils.RoundUp((float)(NumberFormatter5.aaqp(axis.__n9400f1b21cb527d7fa3d3eab(), minimum, maximum, axis.algu().ShowHeaders()) / axis.__n4ec9599fc203d176a301536c()));
             if (axis.__n5feceb66ffc86f38d952786c() || preview.IsReady())
                 count = stepCount + 1;
             else
@@ -384,7 +384,7 @@ internal partial struct LayoutEngine
             return;
         // The count uses the current unit and step, which may leave the labels crowded. Only
         // rotation is adjusted from here on.
-        int unitCount = MathHelper.xpn((float)(NumberFormatter5.aaqp(axis.__ne629fa6598d732768f7c726b(), minimum, maximum, axis.algu().ShowHeaders()) / axis.__n8527a891e224136950ff32ca()));
+        int unitCount = DrawingUtils.RoundUp((float)(NumberFormatter5.aaqp(axis.__ne629fa6598d732768f7c726b(), minimum, maximum, axis.algu().ShowHeaders()) / axis.__n8527a891e224136950ff32ca()));
         if (axis.__n5feceb66ffc86f38d952786c() || preview.IsReady())
             count = unitCount + 1;
         else

@@ -149,7 +149,7 @@ internal partial struct LayoutEngine
         if (mode == 1)
         {
             double value = end;
-            while (value >= start || MathHelper.xpr(start, value) < step)
+            while (value >= start || DrawingUtils.SubtractWithPrecision(start, value) < step)
             {
                 if (!axis.__n670671cd97404156226e5079() && value < axis.alhb())
                 {
@@ -182,7 +182,7 @@ internal partial struct LayoutEngine
             return;
         }
         double current = 0.0;
-        while (current <= end || MathHelper.xpr(current, end) < step)
+        while (current <= end || DrawingUtils.SubtractWithPrecision(current, end) < step)
         {
             if (!axis.__n59e19706d51d39f66711c265() && current > axis.alha())
             {
@@ -196,7 +196,7 @@ internal partial struct LayoutEngine
         }
         values.Reverse();
         current = 0.0 - step;
-        while (current >= start || MathHelper.xpr(start, current) < step)
+        while (current >= start || DrawingUtils.SubtractWithPrecision(start, current) < step)
         {
             if (!axis.__n670671cd97404156226e5079() && current < axis.alhb())
             {
@@ -300,9 +300,9 @@ internal partial struct LayoutEngine
         value = Math.Abs(value);
         if (!positive)
         {
-            return -MathHelper.xpo(value);
+            return -DrawingUtils.RoundDown(value);
         }
-        double result = MathHelper.xpo(value);
+        double result = DrawingUtils.RoundDown(value);
         if (result != value)
         {
             result += 1.0;
@@ -320,9 +320,9 @@ internal partial struct LayoutEngine
         value = Math.Abs(value);
         if (positive)
         {
-            return MathHelper.xpo(value);
+            return DrawingUtils.RoundDown(value);
         }
-        double result = MathHelper.xpo(value);
+        double result = DrawingUtils.RoundDown(value);
         if (result != value)
         {
             result += 1.0;

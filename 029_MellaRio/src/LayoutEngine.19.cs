@@ -271,7 +271,7 @@ internal partial struct LayoutEngine
         int legendHeight = 0;
         // Legend room is reserved only for non-degenerate bounds on a ready preview. Otherwise
         // legendHeight stays 0, which later disables the read-only adjustment.
-        if (!MathHelper.IsDegenerate(bounds) && preview.IsReady())
+        if (!DrawingUtils.IsDegenerate(bounds) && preview.IsReady())
         {
             BuildRows(preview);
             // With no rotation on either group and no wide layout, both header bars are centred
@@ -416,7 +416,7 @@ internal partial struct LayoutEngine
 
         // Pie and doughnut charts have no value axis, so their label padding is skipped here and
         // in every axis block below.
-        if (!MathHelper.IsDegenerate(bounds) && first.Kind() != TokenKind.Pie && first.Kind() != TokenKind.Doughnut)
+        if (!DrawingUtils.IsDegenerate(bounds) && first.Kind() != TokenKind.Pie && first.Kind() != TokenKind.Doughnut)
         {
             ApplyLayoutState(preview.GetHorizontalScroll(), preview.GetRowHeaderBar(), primary, preview);
             Size labelSize = NumberFormatter5.MeasureAxisLabels(context, preview.GetHorizontalScroll(), first, primaryRotated);
@@ -426,7 +426,7 @@ internal partial struct LayoutEngine
             AdjustBoundsForPadding(preview, context, preview.GetHorizontalScroll(), labelSize, titleBox, ref bounds, primaryRotated);
         }
 
-        if (!MathHelper.IsDegenerate(bounds) && !axesHidden && preview.GetRowHeaderBar().IsVisible() && first.Kind() != TokenKind.Pie && first.Kind() != TokenKind.Doughnut)
+        if (!DrawingUtils.IsDegenerate(bounds) && !axesHidden && preview.GetRowHeaderBar().IsVisible() && first.Kind() != TokenKind.Pie && first.Kind() != TokenKind.Doughnut)
         {
             ApplyLayoutState(preview.GetRowHeaderBar(), preview.GetHorizontalScroll(), primary, preview);
             Size labelSize = NumberFormatter5.MeasureAxis(context, preview.GetRowHeaderBar(), bounds, fullArea, primaryCount, primaryRotated, first);
@@ -498,7 +498,7 @@ internal partial struct LayoutEngine
             }
             ComputeAllocations(preview.GetColumnHeaderBar(), secondary);
 
-            if (!MathHelper.IsDegenerate(bounds) && preview.GetVerticalScroll().IsVisible() && second.Kind() != TokenKind.Pie && second.Kind() != TokenKind.Doughnut)
+            if (!DrawingUtils.IsDegenerate(bounds) && preview.GetVerticalScroll().IsVisible() && second.Kind() != TokenKind.Pie && second.Kind() != TokenKind.Doughnut)
             {
                 ApplyLayoutState(preview.GetVerticalScroll(), preview.GetColumnHeaderBar(), secondary, preview);
                 Size labelSize = NumberFormatter5.MeasureAxisLabels(context, preview.GetVerticalScroll(), second, secondaryRotated);
@@ -521,7 +521,7 @@ internal partial struct LayoutEngine
                 AdjustBoundsForPadding(preview, context, preview.GetVerticalScroll(), labelSize, titleBox, ref bounds, secondaryRotated);
             }
 
-            if (!MathHelper.IsDegenerate(bounds) && !axesHidden && preview.GetColumnHeaderBar().IsVisible() && second.Kind() != TokenKind.Pie && second.Kind() != TokenKind.Doughnut)
+            if (!DrawingUtils.IsDegenerate(bounds) && !axesHidden && preview.GetColumnHeaderBar().IsVisible() && second.Kind() != TokenKind.Pie && second.Kind() != TokenKind.Doughnut)
             {
                 ApplyLayoutState(preview.GetColumnHeaderBar(), preview.GetVerticalScroll(), secondary, preview);
                 Size labelSize = NumberFormatter5.MeasureAxis(context, preview.GetColumnHeaderBar(), bounds, fullArea, secondaryCount, secondaryRotated, second);
@@ -553,7 +553,7 @@ internal partial struct LayoutEngine
         // Label overhang at each end of the horizontal axis must fit between bounds and plotArea.
         // In manual mode the plot shrinks. Otherwise the outer bounds grow by the shortfall. For
         // example, an overhang of 12 with 5 px of gap shifts by 7.
-        if (!MathHelper.IsDegenerate(bounds) && preview.GetHorizontalScroll().IsVisible() && preview.GetHorizontalScroll().TickLabelPosition() != Alignment.None && first.Kind() != TokenKind.Pie && first.Kind() != TokenKind.Doughnut)
+        if (!DrawingUtils.IsDegenerate(bounds) && preview.GetHorizontalScroll().IsVisible() && preview.GetHorizontalScroll().TickLabelPosition() != Alignment.None && first.Kind() != TokenKind.Pie && first.Kind() != TokenKind.Doughnut)
         {
             NumberFormatter5.MeasureAxis(context, preview.GetHorizontalScroll(), first, primaryRotated);
             float overhangStart = preview.GetHorizontalScroll().OverhangStart;
@@ -626,7 +626,7 @@ internal partial struct LayoutEngine
 
         // This is the same overhang rule for the row header bar, with the orientation mapping
         // swapped relative to the horizontal axis. It is skipped when both overhangs are zero.
-        if (!MathHelper.IsDegenerate(bounds) && preview.GetRowHeaderBar().IsVisible() && preview.GetRowHeaderBar().TickLabelPosition() != Alignment.None && first.Kind() != TokenKind.Pie && first.Kind() != TokenKind.Doughnut && (preview.GetRowHeaderBar().OverhangStart > 0f || preview.GetRowHeaderBar().OverhangEnd > 0f))
+        if (!DrawingUtils.IsDegenerate(bounds) && preview.GetRowHeaderBar().IsVisible() && preview.GetRowHeaderBar().TickLabelPosition() != Alignment.None && first.Kind() != TokenKind.Pie && first.Kind() != TokenKind.Doughnut && (preview.GetRowHeaderBar().OverhangStart > 0f || preview.GetRowHeaderBar().OverhangEnd > 0f))
         {
             float overhangStart = preview.GetRowHeaderBar().OverhangStart;
             float overhangEnd = preview.GetRowHeaderBar().OverhangEnd;
@@ -698,7 +698,7 @@ internal partial struct LayoutEngine
         {
             // For secondary axes in manual mode, half the largest label size is kept free at each
             // end of the axis.
-            if (!MathHelper.IsDegenerate(bounds) && preview.GetOverlayView().IsManual() && preview.GetVerticalScroll().IsVisible() && preview.GetVerticalScroll().TickLabelPosition() != Alignment.None && second.Kind() != TokenKind.Pie && second.Kind() != TokenKind.Doughnut)
+            if (!DrawingUtils.IsDegenerate(bounds) && preview.GetOverlayView().IsManual() && preview.GetVerticalScroll().IsVisible() && preview.GetVerticalScroll().TickLabelPosition() != Alignment.None && second.Kind() != TokenKind.Pie && second.Kind() != TokenKind.Doughnut)
             {
                 if (secondaryRotated)
                 {
@@ -731,7 +731,7 @@ internal partial struct LayoutEngine
                     }
                 }
             }
-            if (!MathHelper.IsDegenerate(bounds) && preview.GetOverlayView().IsManual() && preview.GetColumnHeaderBar().IsVisible() && preview.GetColumnHeaderBar().TickLabelPosition() != Alignment.None && second.Kind() != TokenKind.Pie && second.Kind() != TokenKind.Doughnut && (preview.GetColumnHeaderBar().OverhangStart > 0f || preview.GetColumnHeaderBar().OverhangEnd > 0f))
+            if (!DrawingUtils.IsDegenerate(bounds) && preview.GetOverlayView().IsManual() && preview.GetColumnHeaderBar().IsVisible() && preview.GetColumnHeaderBar().TickLabelPosition() != Alignment.None && second.Kind() != TokenKind.Pie && second.Kind() != TokenKind.Doughnut && (preview.GetColumnHeaderBar().OverhangStart > 0f || preview.GetColumnHeaderBar().OverhangEnd > 0f))
             {
                 if (!secondaryRotated)
                 {
@@ -768,7 +768,7 @@ internal partial struct LayoutEngine
 
         // Degenerate bounds skip clamping and label-pair arrangement, but the visible bounds are
         // still recorded.
-        if (MathHelper.IsDegenerate(bounds))
+        if (DrawingUtils.IsDegenerate(bounds))
         {
             preview.VisibleBounds(new RectangleF(bounds.X, bounds.Y, bounds.Width, bounds.Height));
         }
@@ -787,7 +787,7 @@ internal partial struct LayoutEngine
         {
             outerBounds.Height -= legendHeight - TitleGap;
         }
-        if (!MathHelper.IsDegenerate(bounds) && !preview.GetOverlayView().IsManual())
+        if (!DrawingUtils.IsDegenerate(bounds) && !preview.GetOverlayView().IsManual())
         {
             if (preview.GetRowHeaderBar().Title().IsVisible())
             {
@@ -810,19 +810,19 @@ internal partial struct LayoutEngine
         // Titles are centred on the overlay's inner bounds after Update, so Update must run first.
         preview.GetOverlayView().Update();
         Rectangle innerBounds = preview.GetOverlayView().InnerBounds;
-        if (!MathHelper.IsDegenerate(bounds) && preview.GetRowHeaderBar().Title().IsVisible())
+        if (!DrawingUtils.IsDegenerate(bounds) && preview.GetRowHeaderBar().Title().IsVisible())
         {
             CenterWithin(preview.GetRowHeaderBar(), primaryRotated, innerBounds);
         }
-        if (!MathHelper.IsDegenerate(bounds) && preview.GetHorizontalScroll().Title().IsVisible())
+        if (!DrawingUtils.IsDegenerate(bounds) && preview.GetHorizontalScroll().Title().IsVisible())
         {
             CenterWithin(preview.GetHorizontalScroll(), primaryRotated, innerBounds);
         }
-        if (!MathHelper.IsDegenerate(bounds) && preview.GetColumnHeaderBar().Title().IsVisible() && secondary.Count > 0)
+        if (!DrawingUtils.IsDegenerate(bounds) && preview.GetColumnHeaderBar().Title().IsVisible() && secondary.Count > 0)
         {
             CenterWithin(preview.GetColumnHeaderBar(), secondaryRotated, innerBounds);
         }
-        if (!MathHelper.IsDegenerate(bounds) && preview.GetVerticalScroll().Title().IsVisible() && secondary.Count > 0)
+        if (!DrawingUtils.IsDegenerate(bounds) && preview.GetVerticalScroll().Title().IsVisible() && secondary.Count > 0)
         {
             CenterWithin(preview.GetVerticalScroll(), secondaryRotated, innerBounds);
         }

@@ -13,7 +13,7 @@ using System.Xml;
 
 internal class LineShapeWriter : ShapeXmlWriter
 {
-	public override void __n5feceb66ffc86f38d952786c(XmlWriter writer, XlsShape shape, WorksheetPartWriter partWriter, RelationsCollection relations)
+	public override void Serialize(XmlWriter writer, XlsShape shape, WorksheetPartWriter partWriter, RelationsCollection relations)
 	{
 		if (writer == null)
 		{

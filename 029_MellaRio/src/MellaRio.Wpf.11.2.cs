@@ -372,15 +372,15 @@ class OptionRecord : PacketBase
 			if (A_0.xut() == spr1026.All)
 				Size((short)(Size() + 2));
 			else
-				Size((short)(Size() + (TextHelper.ayjx(A_0.xui()) ? 1 + A_0.xui().Length : 1 + (A_0.xui().Length * 2))));
+				Size((short)(Size() + (SpreadsheetUtilities.IsLatin1Compatible(A_0.xui()) ? 1 + A_0.xui().Length : 1 + (A_0.xui().Length * 2))));
 			if (A_0.xty() != null)
-				Size((short)(Size() + (TextHelper.ayjx(A_0.xty()) ? 1 + A_0.xty().Length : 1 + (A_0.xty().Length * 2))));
+				Size((short)(Size() + (SpreadsheetUtilities.IsLatin1Compatible(A_0.xty()) ? 1 + A_0.xty().Length : 1 + (A_0.xty().Length * 2))));
 			if (A_0.xua() != null)
-				Size((short)(Size() + (TextHelper.ayjx(A_0.xua()) ? 1 + A_0.xua().Length : 1 + (A_0.xua().Length * 2))));
+				Size((short)(Size() + (SpreadsheetUtilities.IsLatin1Compatible(A_0.xua()) ? 1 + A_0.xua().Length : 1 + (A_0.xua().Length * 2))));
 			if (A_0.xuc() != null)
-                Size((short)(Size() + (TextHelper.ayjx(A_0.xuc()) ? 1 + A_0.xuc().Length : 1 + (A_0.xuc().Length * 2))));
+                Size((short)(Size() + (SpreadsheetUtilities.IsLatin1Compatible(A_0.xuc()) ? 1 + A_0.xuc().Length : 1 + (A_0.xuc().Length * 2))));
 			if (A_0.xud() != null)
-				Size((short)(Size() + (TextHelper.ayjx(A_0.xud()) ? 1 + A_0.xud().Length : 1 + (A_0.xud().Length * 2))));
+				Size((short)(Size() + (SpreadsheetUtilities.IsLatin1Compatible(A_0.xud()) ? 1 + A_0.xud().Length : 1 + (A_0.xud().Length * 2))));
 			data = new byte[Size()];
 			System.Array.Copy(System.BitConverter.GetBytes(A_0.xtv()), data, 2);
 			data[2] = A_0.xug();
@@ -407,7 +407,7 @@ class OptionRecord : PacketBase
 				a = A_0.xui();
 				if (a != "")
 				{
-					byte[] c = TextHelper.ayjo(a);
+					byte[] c = SpreadsheetUtilities.EncodeAsSingleByteChars(a);
 					data[b++] = (byte)((c.Length == a.Length) ? 0 : 1);
 					System.Array.Copy(c, 0, data, b, c.Length);
 					b += c.Length;
@@ -423,7 +423,7 @@ class OptionRecord : PacketBase
 			if (A_0.xty() != null)
 			{
 				string d = A_0.xty();
-				byte[] e = TextHelper.ayjo(d);
+				byte[] e = SpreadsheetUtilities.EncodeAsSingleByteChars(d);
 				data[b++] = (byte)((e.Length == d.Length) ? 0 : 1);
 				System.Array.Copy(e, 0, data, b, e.Length);
 				b += e.Length;
@@ -431,7 +431,7 @@ class OptionRecord : PacketBase
 			if (A_0.xua() != null)
 			{
 				a = A_0.xua();
-				byte[] e = TextHelper.ayjo(a);
+				byte[] e = SpreadsheetUtilities.EncodeAsSingleByteChars(a);
 				data[b++] = (byte)((e.Length == a.Length) ? 0 : 1);
 				System.Array.Copy(e, 0, data, b, e.Length);
 				b += e.Length;
@@ -439,7 +439,7 @@ class OptionRecord : PacketBase
 			if (A_0.xuc() != null)
 			{
 				a = A_0.xuc();
-				byte[] e = TextHelper.ayjo(a);
+				byte[] e = SpreadsheetUtilities.EncodeAsSingleByteChars(a);
 				data[b++] = (byte)((e.Length == a.Length) ? 0 : 1);
 				System.Array.Copy(e, 0, data, b, e.Length);
 				b += e.Length;
@@ -447,7 +447,7 @@ class OptionRecord : PacketBase
 			if (A_0.xud() != null)
 			{
 				a = A_0.xud();
-                byte[] e = TextHelper.ayjo(a);
+                byte[] e = SpreadsheetUtilities.EncodeAsSingleByteChars(a);
 				data[b++] = (byte)((e.Length == a.Length) ? 0 : 1);
 				System.Array.Copy(e, 0, data, b, e.Length);
 				b += e.Length;

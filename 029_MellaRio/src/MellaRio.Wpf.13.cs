@@ -45,7 +45,7 @@ internal partial struct LabelRenderer
                 RectangleF labelBounds = new RectangleF(labelLeft, labelTop, (float)labelSize.Width, (float)labelSize.Height);
                 DrawRotatedTrimmedText(canvas, Rectangle.Round(labelBounds), text, rotation, format.Font(), format.ForeColor(), PatternKind.Center, verticalAlignment);
                 axis.MajorAxis().DrawLine(x, lineTop, x, y);
-                if (axis.IsAutoScaled() != PaneKind.Compact)
+                if (axis.TickAlignment() != PaneKind.Compact)
                 {
                     float childTop = downward ? y + (spacing + labelSize.Height) : y - (spacing + labelSize.Height);
                     DrawItemSequence(canvas, node.GetChildren(), x, lineTop, childTop, downward, axis, unitWidth);

@@ -39,7 +39,7 @@ internal partial class AxisScaleSolver
 
                         // When Fill() is set, Padding() is read instead of GetWidthValue(), and
                         // the bounds are passed through Log10Value at the end.
-                        double val = rectangle.Fill() ? valObject.Padding() : valObject.GetWidthValue();
+                        double val = rectangle.IsUpdating() ? valObject.Padding() : valObject.GetWidthValue();
                         if (mainChart.NextToken() == PatternKind2.Absolute)
                             val = Math.Abs(val);
 
@@ -83,7 +83,7 @@ internal partial class AxisScaleSolver
                         if (valObject == null)
                             continue;
 
-                        double val = rectangle.Fill() ? valObject.Padding() : valObject.GetWidthValue();
+                        double val = rectangle.IsUpdating() ? valObject.Padding() : valObject.GetWidthValue();
                         if (i == 0)
                         {
                             // With only positive values, the minimum follows the first group's
@@ -126,7 +126,7 @@ internal partial class AxisScaleSolver
             }
 
             // The logarithm is applied after stacking, so totals are summed in linear space.
-            if (rectangle.Fill())
+            if (rectangle.IsUpdating())
             {
                 maxValue = DrawingUtils.Log10Value(maxValue);
                 minValue = DrawingUtils.Log10Value(minValue);
@@ -288,7 +288,7 @@ internal partial class AxisScaleSolver
                 if (val == null)
                     continue;
 
-                double valDouble = rectangle.Fill() ? val.Padding() : val.GetWidthValue();
+                double valDouble = rectangle.IsUpdating() ? val.Padding() : val.GetWidthValue();
                 if (valDouble > 0)
                     barDirCol = true;
                 else if (valDouble < 0)
@@ -388,12 +388,12 @@ internal partial class AxisScaleSolver
         // set. Each side is handled independently.
         if (!rectangle.PrintComments())
         {
-            minValue = rectangle.Fill() ? DrawingUtils.Log10Value(rectangle.BottomMargin()) : rectangle.BottomMargin();
+            minValue = rectangle.IsUpdating() ? DrawingUtils.Log10Value(rectangle.BottomMargin()) : rectangle.BottomMargin();
         }
 
         if (!rectangle.CenterVertically())
         {
-            maxValue = rectangle.Fill() ? DrawingUtils.Log10Value(rectangle.LeftMargin()) : rectangle.LeftMargin();
+            maxValue = rectangle.IsUpdating() ? DrawingUtils.Log10Value(rectangle.LeftMargin()) : rectangle.LeftMargin();
         }
 
         return AllItemsSatisfy(charts);

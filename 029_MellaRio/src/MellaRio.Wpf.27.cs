@@ -69,7 +69,7 @@ internal class ShapePainter2 : ShapeRenderer7
 	internal override void Draw()
 	{
 		PresetGeometry geometry = new PresetGeometry();
-		geometry.Kind(RenderFlags.QuadArrow);
+		geometry.Kind(RenderFlags.Heart);
 		float x = OriginalLeft;
 		float y = OriginalTop;
 		float width = Shape.GetBounds().Width;

@@ -84,11 +84,11 @@ internal partial class AxisScaleSolver
 
         if (!layout.PrintComments())
         {
-            minimum = layout.Fill() ? DrawingUtils.Log10Value(layout.BottomMargin()) : layout.BottomMargin();
+            minimum = layout.IsUpdating() ? DrawingUtils.Log10Value(layout.BottomMargin()) : layout.BottomMargin();
         }
         if (!layout.CenterVertically())
         {
-            maximum = layout.Fill() ? DrawingUtils.Log10Value(layout.LeftMargin()) : layout.LeftMargin();
+            maximum = layout.IsUpdating() ? DrawingUtils.Log10Value(layout.LeftMargin()) : layout.LeftMargin();
         }
 
         if (!AllItemsMatch((IList)firstRows))
@@ -178,7 +178,7 @@ internal partial class AxisScaleSolver
     {
         int stringKey = 4;
 
-        if (layout.Fill())
+        if (layout.IsUpdating())
         {
             ComputeLayout(canvas, layout, minimum, maximum, ticks, kind, bounds, horizontal, group);
             return;

@@ -963,9 +963,11 @@ internal interface IRefreshable
 internal enum RenderFlags : int
     {
         None = -1,
-        // shape type numbers of the drawing format (MS-ODRAW MSOSPT): 0 = not a preset, 76 = quad arrow (ShapeSettingsRegistry registers 76)
+        // preset geometries in the order of ECMA-376 ST_ShapeType from 1 (1 = line, 5 = rect, 76 = heart; CellTokenMapper maps
+        // them to the MS-ODRAW shape types, e.g. 76 to 74 heart); 0 = not a preset, 188 = no preset of that name
+        // (CellTokenMapper.GetCodeByName). ShapeSettingsRegistry registers 76 with the heart's two-curve path.
         NotPrimitive = 0,
-        QuadArrow = 76,
+        Heart = 76,
         Item0 = 0,
         Item1 = 1,
         Item2 = 2,
@@ -1153,7 +1155,8 @@ internal enum RenderFlags : int
         Item184 = 184,
         Item185 = 185,
         Item186 = 186,
-        Item187 = 187
+        Item187 = 187,
+        Item188 = 188
     }
 
 // StateKind placeholder (State0..State2, named by no caller) left out: its callers name line-end kinds (None, Triangle,

@@ -11,7 +11,7 @@ internal class PivotField2
 	internal SheetSpan extension;
 	internal PivotField2 parent;
 	internal CellRangeScanner book;
-	internal LineStyle3 kind;
+	internal MellaRio.AxisTypes kind;
 	internal bool IsModified;
 	internal bool IsExpanded;
 	internal bool IsTemplate;
@@ -74,7 +74,7 @@ internal class PivotField2
 		book = scanner;
 		sheet = scanner.Cells();
 		items = new EntryList5(this);
-		kind = LineStyle3.dgj;
+		kind = MellaRio.AxisTypes.dgj;
 		for (i = 0; i < records.Count() && i < 2; i++)
 		{
 			record = new CellRecord4(items);
@@ -104,7 +104,7 @@ internal class PivotField2
 		sheet = records;
 		parent = owner;
 		attributes = new NameIdentity(this);
-		kind = LineStyle3.dgo;
+		kind = MellaRio.AxisTypes.Data;
 	}
 	internal PivotField2()
 	{
@@ -357,7 +357,7 @@ internal class PivotField2
 		{
 			return false;
 		}
-		return sheet.anyn == LineStyle3.dgo;
+		return sheet.anyn == MellaRio.AxisTypes.Data;
 	}
 	[System.Runtime.CompilerServices.SpecialName]
 	public string GetText()
@@ -391,7 +391,7 @@ internal class PivotField2
 	public void SetFlag(Flag flag, bool value)
 	{
 		EnsureNotPlaceholder();
-		if (IsSelectedInParent() && kind == LineStyle3.dgo)
+		if (IsSelectedInParent() && kind == MellaRio.AxisTypes.Data)
 		{
 			string encoded = "";
 			int key = 4;
@@ -443,7 +443,7 @@ internal class PivotField2
 		{
 			return false;
 		}
-		if (IsSelectedInParent() && kind == LineStyle3.dgo)
+		if (IsSelectedInParent() && kind == MellaRio.AxisTypes.Data)
 		{
 			return false;
 		}
@@ -468,7 +468,7 @@ internal class PivotField2
 		{
 			return true;
 		}
-		if (IsSelectedInParent() && kind == LineStyle3.dgo)
+		if (IsSelectedInParent() && kind == MellaRio.AxisTypes.Data)
 		{
 			return true;
 		}
@@ -655,11 +655,11 @@ internal class PivotField2
 		}
 		switch (kind)
 		{
-			case LineStyle3.dgj:
-			case LineStyle3.dgk:
-			case LineStyle3.man:
+			case MellaRio.AxisTypes.dgj:
+			case MellaRio.AxisTypes.dgk:
+			case MellaRio.AxisTypes.man:
 				return optionSet.HasFlag(512);
-			case LineStyle3.dgl:
+			case MellaRio.AxisTypes.dgl:
 				return false;
 			default:
 				return false;
@@ -672,9 +672,9 @@ internal class PivotField2
 		{
 			switch (kind)
 			{
-				case LineStyle3.dgj:
-				case LineStyle3.dgk:
-				case LineStyle3.man:
+				case MellaRio.AxisTypes.dgj:
+				case MellaRio.AxisTypes.dgk:
+				case MellaRio.AxisTypes.man:
 					optionSet.SetFlag(value, 512);
 					break;
 			}
@@ -711,9 +711,9 @@ internal class PivotField2
 		{
 			switch (kind)
 			{
-				case LineStyle3.dgj:
-				case LineStyle3.dgk:
-				case LineStyle3.man:
+				case MellaRio.AxisTypes.dgj:
+				case MellaRio.AxisTypes.dgk:
+				case MellaRio.AxisTypes.man:
 					return optionSet.Order();
 			}
 		}
@@ -725,9 +725,9 @@ internal class PivotField2
 		EnsureNotPlaceholder();
 		switch (kind)
 		{
-			case LineStyle3.dgj:
-			case LineStyle3.dgk:
-			case LineStyle3.man:
+			case MellaRio.AxisTypes.dgj:
+			case MellaRio.AxisTypes.dgk:
+			case MellaRio.AxisTypes.man:
 				if (IsKindPending())
 				{
 					optionSet.RawOrder = (short)value;
@@ -1267,7 +1267,7 @@ internal class PivotField2
 	}
 	public void AddSxItem(string name, string formula)
 	{
-		if (kind == LineStyle3.man || kind == LineStyle3.dgo)
+		if (kind == MellaRio.AxisTypes.man || kind == MellaRio.AxisTypes.Data)
 		{
 			return;
 		}

@@ -276,7 +276,7 @@ internal class ImageRecordFactory
             style.SetTop((float)shape.GetRowOffset());
         }
 
-        if (shape.IsNestedShape() || shape.Options() == CellErrorValue.StraightConnector || shape.Options() == CellErrorValue.BentConnector)
+        if (shape.IsNestedShape() || shape.Options() == CellErrorValue.StraightConnector1 || shape.Options() == CellErrorValue.BentConnector)
         {
             style.SetWidth((float)shape.GetWidthPixels());
             style.SetHeight((float)shape.GetHeightPixels());
@@ -542,7 +542,7 @@ internal class ImageRecordFactory
         switch (kind)
         {
             case CellErrorValue.Line:
-            case CellErrorValue.StraightConnector:
+            case CellErrorValue.StraightConnector1:
             case CellErrorValue.BentConnector:
             case CellErrorValue.CurvedConnector:
                 if (shape.GetWidthPixels() == 0 && shape.GetHeightPixels() == 0)
@@ -783,7 +783,7 @@ internal class ImageRecordFactory
         CellErrorValue kind = shape.Options();
         bool flipH = shape.get_Context().GetTransform().IsFlippedHorizontally();
         bool flipV = shape.get_Context().GetTransform().IsFlippedVertically();
-        if ((kind == CellErrorValue.StraightConnector || kind == CellErrorValue.BentConnector)
+        if ((kind == CellErrorValue.StraightConnector1 || kind == CellErrorValue.BentConnector)
             && !shape.IsNestedShape() && !shape.IsGrouped2())
         {
             double rotation = shape.HeightValue;

@@ -298,263 +298,263 @@ internal class NamedItemCollection3 : CollectionBase
         return null;
     }
 
-    internal TableStyle CreateByCode(ObjectKind kind)
+    internal TableStyle CreateByCode(MellaRio.PivotBuiltInStyles kind)
     {
         switch (kind)
         {
-            case ObjectKind.PivotStyleLight1:
+            case MellaRio.PivotBuiltInStyles.PivotStyleLight1:
                 return TableStyleFactory.CreateHeaderRowStyle(this.owner);
 
-            case ObjectKind.PivotStyleLight2:
+            case MellaRio.PivotBuiltInStyles.PivotStyleLight2:
                 return TableStyleFactory.CreateElevenFormatTableStyle(this.owner);
 
-            case ObjectKind.PivotStyleLight3:
+            case MellaRio.PivotBuiltInStyles.PivotStyleLight3:
                 return TableStyleFactory.CreateTableStyleVariant2(this.owner);
 
-            case ObjectKind.PivotStyleLight4:
+            case MellaRio.PivotBuiltInStyles.PivotStyleLight4:
                 return TableStyleFactory.BuildSummarySheet(this.owner);
 
-            case ObjectKind.PivotStyleLight5:
+            case MellaRio.PivotBuiltInStyles.PivotStyleLight5:
                 return TableStyleFactory.CreateStyleSetV1(this.owner);
 
-            case ObjectKind.PivotStyleLight6:
+            case MellaRio.PivotBuiltInStyles.PivotStyleLight6:
                 return TableStyleFactory.CreateStyleSetV2(this.owner);
 
-            case ObjectKind.PivotStyleLight7:
+            case MellaRio.PivotBuiltInStyles.PivotStyleLight7:
                 return TableStyleFactory.CreateStyleSetV3(this.owner);
 
-            case ObjectKind.PivotStyleLight8:
+            case MellaRio.PivotBuiltInStyles.PivotStyleLight8:
                 return TableStyleFactory.CreateStyleSetV4(this.owner);
 
-            case ObjectKind.PivotStyleLight9:
+            case MellaRio.PivotBuiltInStyles.PivotStyleLight9:
                 return TableStyleFactory.BuildDefaultBorderRows(this.owner);
 
-            case ObjectKind.PivotStyleLight10:
+            case MellaRio.PivotBuiltInStyles.PivotStyleLight10:
                 return TableStyleFactory.BuildAlternateBorderRows(this.owner);
 
-            case ObjectKind.PivotStyleLight11:
+            case MellaRio.PivotBuiltInStyles.PivotStyleLight11:
                 return TableStyleFactory.CreateTheme2Style(this.owner);
 
-            case ObjectKind.PivotStyleLight12:
+            case MellaRio.PivotBuiltInStyles.PivotStyleLight12:
                 return TableStyleFactory.CreateTheme5Style(this.owner);
 
-            case ObjectKind.PivotStyleLight13:
+            case MellaRio.PivotBuiltInStyles.PivotStyleLight13:
                 return TableStyleFactory.CreateTheme19Style(this.owner);
 
-            case ObjectKind.PivotStyleLight14:
+            case MellaRio.PivotBuiltInStyles.PivotStyleLight14:
                 return TableStyleFactory.CreateTheme18Style(this.owner);
 
-            case ObjectKind.PivotStyleLight15:
+            case MellaRio.PivotBuiltInStyles.PivotStyleLight15:
                 return TableStyleFactory.CreateStyleSet14(this.owner);
 
-            case ObjectKind.PivotStyleLight16:
+            case MellaRio.PivotBuiltInStyles.PivotStyleLight16:
                 return TableStyleFactory.CreateStyleSet10(this.owner);
 
-            case ObjectKind.PivotStyleLight17:
+            case MellaRio.PivotBuiltInStyles.PivotStyleLight17:
                 return TableStyleFactory.CreateStyleSet2Accent(this.owner);
 
-            case ObjectKind.PivotStyleLight18:
+            case MellaRio.PivotBuiltInStyles.PivotStyleLight18:
                 return TableStyleFactory.CreateStyleSet2Alternate(this.owner);
 
-            case ObjectKind.PivotStyleLight19:
+            case MellaRio.PivotBuiltInStyles.PivotStyleLight19:
                 return TableStyleFactory.CreateStyleSet16(this.owner);
 
-            case ObjectKind.PivotStyleLight20:
+            case MellaRio.PivotBuiltInStyles.PivotStyleLight20:
                 return TableStyleFactory.CreateTableStyleVariant1(this.owner);
 
-            case ObjectKind.PivotStyleLight21:
+            case MellaRio.PivotBuiltInStyles.PivotStyleLight21:
                 return TableStyleFactory.CreateTableStyleVariant3(this.owner);
 
-            case ObjectKind.PivotStyleLight22:
+            case MellaRio.PivotBuiltInStyles.PivotStyleLight22:
                 return TableStyleFactory.CreateTableStyleVariant4(this.owner);
 
-            case ObjectKind.PivotStyleLight23:
+            case MellaRio.PivotBuiltInStyles.PivotStyleLight23:
                 return TableStyleFactory.CreateTableStyleVariant5(this.owner);
 
-            case ObjectKind.PivotStyleLight24:
+            case MellaRio.PivotBuiltInStyles.PivotStyleLight24:
                 return TableStyleFactory.CreateTableStyleVariant6(this.owner);
 
-            case ObjectKind.PivotStyleLight25:
+            case MellaRio.PivotBuiltInStyles.PivotStyleLight25:
                 return TableStyleFactory.BuildStandardSheet(this.owner);
 
-            case ObjectKind.PivotStyleLight26:
+            case MellaRio.PivotBuiltInStyles.PivotStyleLight26:
                 return TableStyleFactory.BuildStandardSheetWidth6(this.owner);
 
-            case ObjectKind.PivotStyleLight27:
+            case MellaRio.PivotBuiltInStyles.PivotStyleLight27:
                 return TableStyleFactory.BuildStandardSheetWidth7(this.owner);
 
-            case ObjectKind.PivotStyleLight28:
+            case MellaRio.PivotBuiltInStyles.PivotStyleLight28:
                 return TableStyleFactory.BuildStandardSheetWidth8(this.owner);
 
-            case ObjectKind.PivotStyleMedium1:
+            case MellaRio.PivotBuiltInStyles.PivotStyleMedium1:
                 return TableStyleFactory.BuildPlainSheet(this.owner);
 
-            case ObjectKind.PivotStyleMedium2:
+            case MellaRio.PivotBuiltInStyles.PivotStyleMedium2:
                 return TableStyleFactory.BuildCompactBorderRows(this.owner);
 
-            case ObjectKind.PivotStyleMedium3:
+            case MellaRio.PivotBuiltInStyles.PivotStyleMedium3:
                 return TableStyleFactory.BuildSecondThemeStyles(this.owner);
 
-            case ObjectKind.PivotStyleMedium4:
+            case MellaRio.PivotBuiltInStyles.PivotStyleMedium4:
                 return TableStyleFactory.BuildBaseStyleSheet(this.owner);
 
-            case ObjectKind.PivotStyleMedium5:
+            case MellaRio.PivotBuiltInStyles.PivotStyleMedium5:
                 return TableStyleFactory.BuildAccentStyleSheetOne(this.owner);
 
-            case ObjectKind.PivotStyleMedium6:
+            case MellaRio.PivotBuiltInStyles.PivotStyleMedium6:
                 return TableStyleFactory.BuildAccentStyleSheetTwo(this.owner);
 
-            case ObjectKind.PivotStyleMedium7:
+            case MellaRio.PivotBuiltInStyles.PivotStyleMedium7:
                 return TableStyleFactory.BuildAccentStyleSheetThree(this.owner);
 
-            case ObjectKind.PivotStyleMedium8:
+            case MellaRio.PivotBuiltInStyles.PivotStyleMedium8:
                 return TableStyleFactory.CreateHeaderStyles(this.owner);
 
-            case ObjectKind.PivotStyleMedium9:
+            case MellaRio.PivotBuiltInStyles.PivotStyleMedium9:
                 return TableStyleFactory.CreateBandedStyles(this.owner);
 
-            case ObjectKind.PivotStyleMedium10:
+            case MellaRio.PivotBuiltInStyles.PivotStyleMedium10:
                 return TableStyleFactory.CreateAccentStyles(this.owner);
 
-            case ObjectKind.PivotStyleMedium11:
+            case MellaRio.PivotBuiltInStyles.PivotStyleMedium11:
                 return TableStyleFactory.BuildOutlineBorderRows(this.owner);
 
-            case ObjectKind.PivotStyleMedium12:
+            case MellaRio.PivotBuiltInStyles.PivotStyleMedium12:
                 return TableStyleFactory.CreateDefaultPalette(this.owner);
 
-            case ObjectKind.PivotStyleMedium13:
+            case MellaRio.PivotBuiltInStyles.PivotStyleMedium13:
                 return TableStyleFactory.CreateAlternatePalette(this.owner);
 
-            case ObjectKind.PivotStyleMedium14:
+            case MellaRio.PivotBuiltInStyles.PivotStyleMedium14:
                 return TableStyleFactory.CreateCompactPalette(this.owner);
 
-            case ObjectKind.PivotStyleMedium15:
+            case MellaRio.PivotBuiltInStyles.PivotStyleMedium15:
                 return TableStyleFactory.CreateWidePalette(this.owner);
 
-            case ObjectKind.PivotStyleMedium16:
+            case MellaRio.PivotBuiltInStyles.PivotStyleMedium16:
                 return TableStyleFactory.CreateFirstStyleSet(this.owner);
 
-            case ObjectKind.PivotStyleMedium17:
+            case MellaRio.PivotBuiltInStyles.PivotStyleMedium17:
                 return TableStyleFactory.CreateSecondStyleSet(this.owner);
 
-            case ObjectKind.PivotStyleMedium18:
+            case MellaRio.PivotBuiltInStyles.PivotStyleMedium18:
                 return TableStyleFactory.CreateThirdStyleSet(this.owner);
 
-            case ObjectKind.PivotStyleMedium19:
+            case MellaRio.PivotBuiltInStyles.PivotStyleMedium19:
                 return TableStyleFactory.CreateFourthStyleSet(this.owner);
 
-            case ObjectKind.PivotStyleMedium20:
+            case MellaRio.PivotBuiltInStyles.PivotStyleMedium20:
                 return TableStyleFactory.BuildFirstThemeStyles(this.owner);
 
-            case ObjectKind.PivotStyleMedium21:
+            case MellaRio.PivotBuiltInStyles.PivotStyleMedium21:
                 return TableStyleFactory.BuildThirdThemeStyles(this.owner);
 
-            case ObjectKind.PivotStyleMedium22:
+            case MellaRio.PivotBuiltInStyles.PivotStyleMedium22:
                 return TableStyleFactory.BuildFourthThemeStyles(this.owner);
 
-            case ObjectKind.PivotStyleMedium23:
+            case MellaRio.PivotBuiltInStyles.PivotStyleMedium23:
                 return TableStyleFactory.atna(this.owner);
 
-            case ObjectKind.PivotStyleMedium24:
+            case MellaRio.PivotBuiltInStyles.PivotStyleMedium24:
                 return TableStyleFactory.atnb(this.owner);
 
-            case ObjectKind.PivotStyleMedium25:
+            case MellaRio.PivotBuiltInStyles.PivotStyleMedium25:
                 return TableStyleFactory.atnc(this.owner);
 
-            case ObjectKind.PivotStyleMedium26:
+            case MellaRio.PivotBuiltInStyles.PivotStyleMedium26:
                 return TableStyleFactory.atnd(this.owner);
 
-            case ObjectKind.PivotStyleMedium27:
+            case MellaRio.PivotBuiltInStyles.PivotStyleMedium27:
                 return TableStyleFactory.atne(this.owner);
 
-            case ObjectKind.PivotStyleMedium28:
+            case MellaRio.PivotBuiltInStyles.PivotStyleMedium28:
                 return TableStyleFactory.atnf(this.owner);
 
-            case ObjectKind.PivotStyleDark1:
+            case MellaRio.PivotBuiltInStyles.PivotStyleDark1:
                 return TableStyleFactory.atng(this.owner);
 
-            case ObjectKind.PivotStyleDark2:
+            case MellaRio.PivotBuiltInStyles.PivotStyleDark2:
                 return TableStyleFactory.CreateBandedRowStyle(this.owner);
 
-            case ObjectKind.PivotStyleDark3:
+            case MellaRio.PivotBuiltInStyles.PivotStyleDark3:
                 return TableStyleFactory.atkt(this.owner);
 
-            case ObjectKind.PivotStyleDark4:
+            case MellaRio.PivotBuiltInStyles.PivotStyleDark4:
                 return TableStyleFactory.BuildSecondaryStyleSet(this.owner);
 
-            case ObjectKind.PivotStyleDark5:
+            case MellaRio.PivotBuiltInStyles.PivotStyleDark5:
                 return TableStyleFactory.BuildTertiaryStyleSet(this.owner);
 
-            case ObjectKind.PivotStyleDark6:
+            case MellaRio.PivotBuiltInStyles.PivotStyleDark6:
                 return TableStyleFactory.BuildQuaternaryStyleSet(this.owner);
 
-            case ObjectKind.PivotStyleDark7:
+            case MellaRio.PivotBuiltInStyles.PivotStyleDark7:
                 return TableStyleFactory.BuildQuinaryStyleSet(this.owner);
 
-            case ObjectKind.PivotStyleDark8:
+            case MellaRio.PivotBuiltInStyles.PivotStyleDark8:
                 return TableStyleFactory.CreateTenFormatTableStyle(this.owner);
 
-            case ObjectKind.PivotStyleDark9:
+            case MellaRio.PivotBuiltInStyles.PivotStyleDark9:
                 return TableStyleFactory.CreateThirteenFormatTableStyleA(this.owner);
 
-            case ObjectKind.PivotStyleDark10:
+            case MellaRio.PivotBuiltInStyles.PivotStyleDark10:
                 return TableStyleFactory.CreateThirteenFormatTableStyleB(this.owner);
 
-            case ObjectKind.PivotStyleDark11:
+            case MellaRio.PivotBuiltInStyles.PivotStyleDark11:
                 return TableStyleFactory.CreateTotalRowStyle(this.owner);
 
-            case ObjectKind.PivotStyleDark12:
+            case MellaRio.PivotBuiltInStyles.PivotStyleDark12:
                 return TableStyleFactory.CreateAlternateTotalRowStyle(this.owner);
 
-            case ObjectKind.PivotStyleDark13:
+            case MellaRio.PivotBuiltInStyles.PivotStyleDark13:
                 return TableStyleFactory.CreateStyleFromPalette15(this.owner);
 
-            case ObjectKind.PivotStyleDark14:
+            case MellaRio.PivotBuiltInStyles.PivotStyleDark14:
                 return TableStyleFactory.CreateStyleFromPalette3(this.owner);
 
-            case ObjectKind.PivotStyleDark15:
+            case MellaRio.PivotBuiltInStyles.PivotStyleDark15:
                 return TableStyleFactory.CreateStyleFromPalette14(this.owner);
 
-            case ObjectKind.PivotStyleDark16:
+            case MellaRio.PivotBuiltInStyles.PivotStyleDark16:
                 return TableStyleFactory.CreateStyleFromPalette19(this.owner);
 
-            case ObjectKind.PivotStyleDark17:
+            case MellaRio.PivotBuiltInStyles.PivotStyleDark17:
                 return TableStyleFactory.atkp(this.owner);
 
-            case ObjectKind.PivotStyleDark18:
+            case MellaRio.PivotBuiltInStyles.PivotStyleDark18:
                 return TableStyleFactory.atkq(this.owner);
 
-            case ObjectKind.PivotStyleDark19:
+            case MellaRio.PivotBuiltInStyles.PivotStyleDark19:
                 return TableStyleFactory.atkr(this.owner);
 
-            case ObjectKind.PivotStyleDark20:
+            case MellaRio.PivotBuiltInStyles.PivotStyleDark20:
                 return TableStyleFactory.atks(this.owner);
 
-            case ObjectKind.PivotStyleDark21:
+            case MellaRio.PivotBuiltInStyles.PivotStyleDark21:
                 return TableStyleFactory.atku(this.owner);
 
-            case ObjectKind.PivotStyleDark22:
+            case MellaRio.PivotBuiltInStyles.PivotStyleDark22:
                 return TableStyleFactory.atkv(this.owner);
 
-            case ObjectKind.PivotStyleDark23:
+            case MellaRio.PivotBuiltInStyles.PivotStyleDark23:
                 return TableStyleFactory.atkw(this.owner);
 
-            case ObjectKind.PivotStyleDark24:
+            case MellaRio.PivotBuiltInStyles.PivotStyleDark24:
                 return TableStyleFactory.atkx(this.owner);
 
-            case ObjectKind.PivotStyleDark25:
+            case MellaRio.PivotBuiltInStyles.PivotStyleDark25:
                 return TableStyleFactory.atky(this.owner);
 
-            case ObjectKind.PivotStyleDark26:
+            case MellaRio.PivotBuiltInStyles.PivotStyleDark26:
                 return TableStyleFactory.atkz(this.owner);
 
-            case ObjectKind.PivotStyleDark27:
+            case MellaRio.PivotBuiltInStyles.PivotStyleDark27:
                 return TableStyleFactory.atla(this.owner);
 
-            case ObjectKind.PivotStyleDark28:
+            case MellaRio.PivotBuiltInStyles.PivotStyleDark28:
                 return TableStyleFactory.atlb(this.owner);
 
-            case ObjectKind.PivotStyleDefault:
+            case MellaRio.PivotBuiltInStyles.PivotStyleDefault:
                 return TableStyleFactory.BuildPrimaryStyleSet(this.owner);
         }
         return null;

@@ -13,7 +13,7 @@ internal class NotchedArrowShape : ElementRenderer
 
 	private static readonly Point[] ConnectionPoints;
 
-	private static readonly PathSegment[] Segments;
+	private static readonly ShapeGuide[] Segments;
 
 	private static readonly PointPair[] TextRectangles;
 
@@ -133,16 +133,16 @@ internal class NotchedArrowShape : ElementRenderer
 			new Point(21600, 10800),
 			new Point(int.MinValue, -2147483647)
 		};
-		Segments = new PathSegment[8]
+		Segments = new ShapeGuide[8]
 		{
-			new PathSegment(8192, 327, 0, 0),
-			new PathSegment(8192, 328, 0, 0),
-			new PathSegment(8192, 329, 0, 0),
-			new PathSegment(8192, 330, 0, 0),
-			new PathSegment(8192, 331, 0, 0),
-			new PathSegment(8192, 332, 0, 0),
-			new PathSegment(8192, 333, 0, 0),
-			new PathSegment(8192, 334, 0, 0)
+			new ShapeGuide(8192, 327, 0, 0),
+			new ShapeGuide(8192, 328, 0, 0),
+			new ShapeGuide(8192, 329, 0, 0),
+			new ShapeGuide(8192, 330, 0, 0),
+			new ShapeGuide(8192, 331, 0, 0),
+			new ShapeGuide(8192, 332, 0, 0),
+			new ShapeGuide(8192, 333, 0, 0),
+			new ShapeGuide(8192, 334, 0, 0)
 		};
 		TextRectangles = new PointPair[1]
 		{

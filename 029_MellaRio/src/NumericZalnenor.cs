@@ -310,7 +310,7 @@ internal class NumericZalnenor
 			case TypeCode.String:
 			{
 				string text = (string)right;
-				if (TextHelper.ayjt(text))
+				if (SpreadsheetUtilities.IsNumericCandidate(text))
 				{
 					// Numeric text is compared as a number. Other text is tried as a date, and if
 					// parsing fails the values are not equal.
@@ -342,7 +342,7 @@ internal class NumericZalnenor
 			case TypeCode.String:
 			{
 				string text = (string)right;
-				if (TextHelper.ayjt(text))
+				if (SpreadsheetUtilities.IsNumericCandidate(text))
 				{
 					return AreEqual(book, left, double.Parse(text));
 				}

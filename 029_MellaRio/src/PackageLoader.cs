@@ -242,11 +242,11 @@ internal class PackageLoader
                 if (cell.Span() != field.index)
                     continue;
 
-                if (field.kind == LineStyle3.Column)
+                if (field.kind == MellaRio.AxisTypes.Column)
                     cell.Packed = 2;
-                else if (field.kind == LineStyle3.Page)
+                else if (field.kind == MellaRio.AxisTypes.Page)
                     cell.Packed = 4;
-                else if (field.kind == LineStyle3.Data)
+                else if (field.kind == MellaRio.AxisTypes.Data)
                     cell.Packed = 8;
 
                 formula.SetFormula(formula.SheetIndex(), formula.GetText());

@@ -31,7 +31,7 @@ internal class PageList
         return format;
     }
 
-    public CellFormat7 CreateFrom(ShapeKind5 kind)
+    public CellFormat7 CreateFrom(MellaRio.BuiltInStyles kind)
     {
         return StyleBuilders.BuildCellStyle(kind, this.workbook);
     }

@@ -10,7 +10,7 @@ using MellaRio.Core.Spreadsheet;
 internal class PictureShapeSerializer : ShapeXmlWriter
 {
 	// Methods
-	public override void SerializeShape(XmlWriter writer, XlsShape shape, WorksheetPartWriter partWriter, RelationsCollection relations)
+	public override void Serialize(XmlWriter writer, XlsShape shape, WorksheetPartWriter partWriter, RelationsCollection relations)
 	{
 		XlsBitmapShape imageShape = null;
 		string relationId;
@@ -296,7 +296,7 @@ internal class PictureShapeSerializer : ShapeXmlWriter
 		writer.WriteEndElement();
 		writer.WriteEndElement();
 	}
-	public override void SerializeEditAs(XmlWriter writer, Type editAsType)
+	public override void Deserialize(XmlWriter writer, Type editAsType)
 	{
 		throw new Exception("There are unparsed elements.");
 	}

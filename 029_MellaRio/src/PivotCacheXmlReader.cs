@@ -151,7 +151,7 @@ internal class PivotCacheXmlReader
 
         NamedFlag relation = relations[relationID];
         relation.GetKey();
-        return workbook.DataHolder.CreateReader(relation, parentPath, out path);
+        return workbook.DataHolder.CreateRelationReader(relation, parentPath, out path);
     }
 
     private static void ReadCacheSource(XmlReader reader, XlsPivotCache cache, IWorkbook workbook, RelationsCollection relations)

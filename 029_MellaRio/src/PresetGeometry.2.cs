@@ -85,23 +85,23 @@ internal partial class PresetGeometry : ElementRenderer
 		new Point(21600, 10800)
 	};
 
-	private static readonly PathSegment[] formulas = new PathSegment[15]
+	private static readonly ShapeGuide[] formulas = new ShapeGuide[15]
 	{
-		new PathSegment(24576, 320, 327, 0),
-		new PathSegment(24576, 321, 327, 0),
-		new PathSegment(40960, 323, 0, 327),
-		new PathSegment(40960, 322, 0, 327),
-		new PathSegment(8193, 1024, 2, 1),
-		new PathSegment(8193, 327, 2, 1),
-		new PathSegment(32768, 10800, 0, 327),
-		new PathSegment(32768, 21600, 0, 1030),
-		new PathSegment(40960, 322, 0, 1029),
-		new PathSegment(8193, 327, 1, 3),
-		new PathSegment(24576, 1033, 327, 0),
-		new PathSegment(24576, 320, 1034, 0),
-		new PathSegment(24576, 321, 1033, 0),
-		new PathSegment(40960, 322, 0, 1034),
-		new PathSegment(40960, 323, 0, 1033)
+		new ShapeGuide(24576, 320, 327, 0),
+		new ShapeGuide(24576, 321, 327, 0),
+		new ShapeGuide(40960, 323, 0, 327),
+		new ShapeGuide(40960, 322, 0, 327),
+		new ShapeGuide(8193, 1024, 2, 1),
+		new ShapeGuide(8193, 327, 2, 1),
+		new ShapeGuide(32768, 10800, 0, 327),
+		new ShapeGuide(32768, 21600, 0, 1030),
+		new ShapeGuide(40960, 322, 0, 1029),
+		new ShapeGuide(8193, 327, 1, 3),
+		new ShapeGuide(24576, 1033, 327, 0),
+		new ShapeGuide(24576, 320, 1034, 0),
+		new ShapeGuide(24576, 321, 1033, 0),
+		new ShapeGuide(40960, 322, 0, 1034),
+		new ShapeGuide(40960, 323, 0, 1033)
 	};
 
 	private static readonly PointPair[] textRectangles = new PointPair[1]

@@ -39,25 +39,25 @@ internal class PresetGeometryShape : ShapeRenderer2
         new System.Drawing.Point(10800, -2147483632),
         new System.Drawing.Point(-2147483634, -2147483635)
     };
-    private static readonly PathSegment2[] formulas = new PathSegment2[]
+    private static readonly ShapeGuide[] formulas = new ShapeGuide[]
     {
-        new PathSegment2(16394, 10800, 327, 0),
-        new PathSegment2(16393, 10800, 327, 0),
-        new PathSegment2(8192, 1024, 10800, 0),
-        new PathSegment2(8192, 1025, 10800, 0),
-        new PathSegment2(32768, 21600, 0, 1026),
-        new PathSegment2(32768, 10800, 0, 328),
-        new PathSegment2(16384, 10800, 328, 0),
-        new PathSegment2(24586, 1029, 327, 0),
-        new PathSegment2(24585, 1029, 327, 0),
-        new PathSegment2(24586, 1035, 327, 0),
-        new PathSegment2(24585, 1035, 327, 0),
-        new PathSegment2(16386, 10800, 328, 0),
-        new PathSegment2(8192, 1033, 10800, 0),
-        new PathSegment2(8192, 1034, 10800, 0),
-        new PathSegment2(32768, 21600, 0, 1036),
-        new PathSegment2(8198, 1024, 21600, 0),
-        new PathSegment2(
+        new ShapeGuide(16394, 10800, 327, 0),
+        new ShapeGuide(16393, 10800, 327, 0),
+        new ShapeGuide(8192, 1024, 10800, 0),
+        new ShapeGuide(8192, 1025, 10800, 0),
+        new ShapeGuide(32768, 21600, 0, 1026),
+        new ShapeGuide(32768, 10800, 0, 328),
+        new ShapeGuide(16384, 10800, 328, 0),
+        new ShapeGuide(24586, 1029, 327, 0),
+        new ShapeGuide(24585, 1029, 327, 0),
+        new ShapeGuide(24586, 1035, 327, 0),
+        new ShapeGuide(24585, 1035, 327, 0),
+        new ShapeGuide(16386, 10800, 328, 0),
+        new ShapeGuide(8192, 1033, 10800, 0),
+        new ShapeGuide(8192, 1034, 10800, 0),
+        new ShapeGuide(32768, 21600, 0, 1036),
+        new ShapeGuide(8198, 1024, 21600, 0),
+        new ShapeGuide(
             57350, 1024, 1030, 1029)
     };
     /// <summary>

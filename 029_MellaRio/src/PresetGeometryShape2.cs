@@ -8,7 +8,7 @@ internal class PresetGeometryShape2 : ShapeRenderer2
     private static readonly System.Drawing.Point[] Vertices;
     private static readonly ushort[] SegmentInfo;
     private static readonly System.Drawing.Point[] ConnectionPoints;
-    private static readonly PathSegment2[] Formulas;
+    private static readonly ShapeGuide[] Formulas;
     private static readonly TextRect[] TextRects;
     /// <summary>
     /// A single adjust value; 1800 is used when the shape supplies none.
@@ -79,13 +79,13 @@ internal class PresetGeometryShape2 : ShapeRenderer2
         ConnectionPoints = new System.Drawing.Point[]{
 			new System.Drawing.Point(0x5460, 0), new System.Drawing.Point(0, 0x2a30), new System.Drawing.Point(0x5460, 0x5460)
 		};
-        Formulas = new PathSegment2[]
+        Formulas = new ShapeGuide[]
 		{
-			new PathSegment2(0x2001, 0x147, 1, 2),
-			new PathSegment2(0x2000, 0x147, 0, 0),
-			new PathSegment2(0x8000, 0x5460, 0, 0x147),
-			new PathSegment2(0x2000, 0x400, 0, 0),
-			new PathSegment2(0x8000, 0x5460, 0, 0x400)
+			new ShapeGuide(0x2001, 0x147, 1, 2),
+			new ShapeGuide(0x2000, 0x147, 0, 0),
+			new ShapeGuide(0x8000, 0x5460, 0, 0x147),
+			new ShapeGuide(0x2000, 0x400, 0, 0),
+			new ShapeGuide(0x8000, 0x5460, 0, 0x400)
 		};
         TextRects = new TextRect[]{
 			new TextRect(new System.Drawing.Point(0x18e6, -2147483645), new System.Drawing.Point(0x5460, -2147483644))

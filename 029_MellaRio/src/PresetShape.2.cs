@@ -17,7 +17,7 @@ internal class PresetShape : ElementRenderer
 
 	private static readonly Point[] ConnectionSites;
 
-	private static readonly PathSegment[] Formulas;
+	private static readonly ShapeGuide[] Formulas;
 
 	private static readonly PointPair[] TextRects;
 
@@ -140,16 +140,16 @@ internal class PresetShape : ElementRenderer
 		};
 		// Each formula takes one of the adjustment ids 327 to 334, matching the eight values read
 		// in Draw.
-		Formulas = new PathSegment[8]
+		Formulas = new ShapeGuide[8]
 		{
-			new PathSegment(8192u, 327, 0, 0),
-			new PathSegment(8192u, 328, 0, 0),
-			new PathSegment(8192u, 329, 0, 0),
-			new PathSegment(8192u, 330, 0, 0),
-			new PathSegment(8192u, 331, 0, 0),
-			new PathSegment(8192u, 332, 0, 0),
-			new PathSegment(8192u, 333, 0, 0),
-			new PathSegment(8192u, 334, 0, 0)
+			new ShapeGuide(8192, 327, 0, 0),
+			new ShapeGuide(8192, 328, 0, 0),
+			new ShapeGuide(8192, 329, 0, 0),
+			new ShapeGuide(8192, 330, 0, 0),
+			new ShapeGuide(8192, 331, 0, 0),
+			new ShapeGuide(8192, 332, 0, 0),
+			new ShapeGuide(8192, 333, 0, 0),
+			new ShapeGuide(8192, 334, 0, 0)
 		};
 		TextRects = new PointPair[1]
 		{

@@ -12,7 +12,7 @@ internal class PresetShape : ShapeRenderer2
 
     private static readonly Point[] Handles;
     private static readonly TextRect[] TextRects;
-    private static readonly PathSegment2[] Formulas;
+    private static readonly ShapeGuide[] Formulas;
     private static readonly ushort[] Segments;
     private static readonly Point[] Vertices;
 
@@ -133,31 +133,31 @@ internal class PresetShape : ShapeRenderer2
         {
             new TextRect(2900, -2147483628, 18700, -2147483627)
         };
-        Formulas = new PathSegment2[]
+        Formulas = new ShapeGuide[]
         {
-            new PathSegment2(8192, 327, 0, 0),
-            new PathSegment2(8192, 328, 0, 0),
-            new PathSegment2(8192, 329, 0, 0),
-            new PathSegment2(32768, 21600, 0, 328),
-            new PathSegment2(8192, 329, 0, 0),
-            new PathSegment2(24576, 327, 1027, 0),
-            new PathSegment2(57344, 328, 328, 1031),
-            new PathSegment2(8192, 327, 21600, 0),
-            new PathSegment2(24576, 1033, 1030, 0),
-            new PathSegment2(8193, 1029, 1, 2),
-            new PathSegment2(40975, 1028, 21600, 1033),
-            new PathSegment2(24576, 1034, 1033, 0),
-            new PathSegment2(24591, 1030, 1029, 21600),
-            new PathSegment2(32768, 21600, 0, 1036),
-            new PathSegment2(24576, 1029, 1030, 0),
-            new PathSegment2(8193, 1038, 1, 2),
-            new PathSegment2(24576, 1035, 1030, 0),
-            new PathSegment2(40960, 1035, 0, 1027),
-            new PathSegment2(24576, 1040, 1027, 0),
-            new PathSegment2(24576, 1039, 1033, 0),
-            new PathSegment2(8193, 327, 2, 7),
-            new PathSegment2(40960, 328, 0, 1044),
-            new PathSegment2(8193, 1030, 1, 2)
+            new ShapeGuide(8192, 327, 0, 0),
+            new ShapeGuide(8192, 328, 0, 0),
+            new ShapeGuide(8192, 329, 0, 0),
+            new ShapeGuide(32768, 21600, 0, 328),
+            new ShapeGuide(8192, 329, 0, 0),
+            new ShapeGuide(24576, 327, 1027, 0),
+            new ShapeGuide(57344, 328, 328, 1031),
+            new ShapeGuide(8192, 327, 21600, 0),
+            new ShapeGuide(24576, 1033, 1030, 0),
+            new ShapeGuide(8193, 1029, 1, 2),
+            new ShapeGuide(40975, 1028, 21600, 1033),
+            new ShapeGuide(24576, 1034, 1033, 0),
+            new ShapeGuide(24591, 1030, 1029, 21600),
+            new ShapeGuide(32768, 21600, 0, 1036),
+            new ShapeGuide(24576, 1029, 1030, 0),
+            new ShapeGuide(8193, 1038, 1, 2),
+            new ShapeGuide(24576, 1035, 1030, 0),
+            new ShapeGuide(40960, 1035, 0, 1027),
+            new ShapeGuide(24576, 1040, 1027, 0),
+            new ShapeGuide(24576, 1039, 1033, 0),
+            new ShapeGuide(8193, 327, 2, 7),
+            new ShapeGuide(40960, 328, 0, 1044),
+            new ShapeGuide(8193, 1030, 1, 2)
         };
         Segments = new ushort[] { 42244, 1, 41732, 1, 24576, 32770, 42244, 4, 41732, 24576, 32768 };
         Vertices = new Point[]

@@ -7,7 +7,7 @@ internal class PresetShape2 : ShapeRenderer2 {
 
     private static readonly System.Drawing.Point[] connectionPoints;
 
-    private static readonly PathSegment2[] formulas;
+    private static readonly ShapeGuide[] formulas;
 
     private static readonly TextRect[] textRects;
 
@@ -93,7 +93,7 @@ internal class PresetShape2 : ShapeRenderer2 {
         vertices = new System.Drawing.Point[]{new System.Drawing.Point(0, 0), new System.Drawing.Point(21600, 0), new System.Drawing.Point(21600, 21600), new System.Drawing.Point(0, 21600), new System.Drawing.Point(0, 0), new System.Drawing.Point(int.MinValue, -2147483647), new System.Drawing.Point(-2147483646, -2147483645)};
         segmentInfo = new ushort[]{4, 24576, 32784, 1, 43520, 32768};
         connectionPoints = new System.Drawing.Point[]{new System.Drawing.Point(10800, 0), new System.Drawing.Point(0, 10800), new System.Drawing.Point(10800, 21600), new System.Drawing.Point(21600, 10800), new System.Drawing.Point(int.MinValue, -2147483647)};
-        formulas = new PathSegment2[]{new PathSegment2(8192, 327, 0, 0), new PathSegment2(8192, 328, 0, 0), new PathSegment2(8192, 329, 0, 0), new PathSegment2(8192, 330, 0, 0), new PathSegment2(8192, 331, 0, 0), new PathSegment2(8192, 332, 0, 0), new PathSegment2(8192, 333, 0, 0), new PathSegment2(8192, 334, 0, 0)};
+        formulas = new ShapeGuide[]{new ShapeGuide(8192, 327, 0, 0), new ShapeGuide(8192, 328, 0, 0), new ShapeGuide(8192, 329, 0, 0), new ShapeGuide(8192, 330, 0, 0), new ShapeGuide(8192, 331, 0, 0), new ShapeGuide(8192, 332, 0, 0), new ShapeGuide(8192, 333, 0, 0), new ShapeGuide(8192, 334, 0, 0)};
         textRects = new TextRect[]{new TextRect(0, 0, 21600, 21600)};
     }
 }

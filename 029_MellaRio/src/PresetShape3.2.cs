@@ -21,31 +21,31 @@ internal class PresetShape3 : ElementRenderer
         new PointPair(2900, -2147483628, 18700, -2147483627)
     };
 
-    private static readonly PathSegment[] Formulas = new PathSegment[]
+    private static readonly ShapeGuide[] Formulas = new ShapeGuide[]
     {
-        new PathSegment(8192, 327, 0, 0),
-        new PathSegment(8192, 328, 0, 0),
-        new PathSegment(8192, 329, 0, 0),
-        new PathSegment(32768, 21600, 0, 328),
-        new PathSegment(8192, 329, 0, 0),
-        new PathSegment(24576, 327, 1027, 0),
-        new PathSegment(57344, 328, 328, 1031),
-        new PathSegment(8192, 327, 21600, 0),
-        new PathSegment(24576, 1033, 1030, 0),
-        new PathSegment(8193, 1029, 1, 2),
-        new PathSegment(40975, 1028, 21600, 1033),
-        new PathSegment(24576, 1034, 1033, 0),
-        new PathSegment(24591, 1030, 1029, 21600),
-        new PathSegment(32768, 21600, 0, 1036),
-        new PathSegment(24576, 1029, 1030, 0),
-        new PathSegment(8193, 1038, 1, 2),
-        new PathSegment(24576, 1035, 1030, 0),
-        new PathSegment(40960, 1035, 0, 1027),
-        new PathSegment(24576, 1040, 1027, 0),
-        new PathSegment(24576, 1039, 1033, 0),
-        new PathSegment(8193, 327, 2, 7),
-        new PathSegment(40960, 328, 0, 1044),
-        new PathSegment(8193, 1030, 1, 2)
+        new ShapeGuide(8192, 327, 0, 0),
+        new ShapeGuide(8192, 328, 0, 0),
+        new ShapeGuide(8192, 329, 0, 0),
+        new ShapeGuide(32768, 21600, 0, 328),
+        new ShapeGuide(8192, 329, 0, 0),
+        new ShapeGuide(24576, 327, 1027, 0),
+        new ShapeGuide(57344, 328, 328, 1031),
+        new ShapeGuide(8192, 327, 21600, 0),
+        new ShapeGuide(24576, 1033, 1030, 0),
+        new ShapeGuide(8193, 1029, 1, 2),
+        new ShapeGuide(40975, 1028, 21600, 1033),
+        new ShapeGuide(24576, 1034, 1033, 0),
+        new ShapeGuide(24591, 1030, 1029, 21600),
+        new ShapeGuide(32768, 21600, 0, 1036),
+        new ShapeGuide(24576, 1029, 1030, 0),
+        new ShapeGuide(8193, 1038, 1, 2),
+        new ShapeGuide(24576, 1035, 1030, 0),
+        new ShapeGuide(40960, 1035, 0, 1027),
+        new ShapeGuide(24576, 1040, 1027, 0),
+        new ShapeGuide(24576, 1039, 1033, 0),
+        new ShapeGuide(8193, 327, 2, 7),
+        new ShapeGuide(40960, 328, 0, 1044),
+        new ShapeGuide(8193, 1030, 1, 2)
     };
 
     private static readonly ushort[] Segments = new ushort[]

@@ -43,16 +43,16 @@ internal class PresetShape3 : ShapeRenderer2
 		new Point(NoValue, NoValue + 1)
 	};
 
-	private static readonly PathSegment2[] Formulas = new PathSegment2[]
+	private static readonly ShapeGuide[] Formulas = new ShapeGuide[]
 	{
-		new PathSegment2(8192, 327, 0, 0),
-		new PathSegment2(8192, 328, 0, 0),
-		new PathSegment2(8192, 329, 0, 0),
-		new PathSegment2(8192, 330, 0, 0),
-		new PathSegment2(8192, 331, 0, 0),
-		new PathSegment2(8192, 332, 0, 0),
-		new PathSegment2(8192, 333, 0, 0),
-		new PathSegment2(8192, 334, 0, 0)
+		new ShapeGuide(8192, 327, 0, 0),
+		new ShapeGuide(8192, 328, 0, 0),
+		new ShapeGuide(8192, 329, 0, 0),
+		new ShapeGuide(8192, 330, 0, 0),
+		new ShapeGuide(8192, 331, 0, 0),
+		new ShapeGuide(8192, 332, 0, 0),
+		new ShapeGuide(8192, 333, 0, 0),
+		new ShapeGuide(8192, 334, 0, 0)
 	};
 
 	private static readonly TextRect[] TextRects = new TextRect[] { new TextRect(0, 0, 21600, 21600) };

@@ -137,16 +137,16 @@ internal class PresetShape4 : ShapeRenderer2
 		};
 		// Each formula reads one adjustment property, 327 through 334, in the same order as the
 		// Adjustments slots.
-		Formulas = new PathSegment2[]
+		Formulas = new ShapeGuide[]
 		{
-			new PathSegment2(8192, 327, 0, 0),
-			new PathSegment2(8192, 328, 0, 0),
-			new PathSegment2(8192, 329, 0, 0),
-			new PathSegment2(8192, 330, 0, 0),
-			new PathSegment2(8192, 331, 0, 0),
-			new PathSegment2(8192, 332, 0, 0),
-			new PathSegment2(8192, 333, 0, 0),
-			new PathSegment2(8192, 334, 0, 0)
+			new ShapeGuide(8192, 327, 0, 0),
+			new ShapeGuide(8192, 328, 0, 0),
+			new ShapeGuide(8192, 329, 0, 0),
+			new ShapeGuide(8192, 330, 0, 0),
+			new ShapeGuide(8192, 331, 0, 0),
+			new ShapeGuide(8192, 332, 0, 0),
+			new ShapeGuide(8192, 333, 0, 0),
+			new ShapeGuide(8192, 334, 0, 0)
 		};
 		TextRects = new TextRect[] { new TextRect(0, 0, 21600, 21600) };
 	}
@@ -159,7 +159,7 @@ internal class PresetShape4 : ShapeRenderer2
 
 	private static readonly Point[] ConnectionPoints;
 
-	private static readonly PathSegment2[] Formulas;
+	private static readonly ShapeGuide[] Formulas;
 
 	/// <summary>
 	/// These defaults must stay aligned with the fallback values in the draw method, slot for slot.

@@ -13,5 +13,14 @@ internal enum PrintScaleKind : int
     Scale7 = 7,
     Scale8 = 8,
     Scale9 = 9,
-    Scale100 = 100
+    Scale100 = 100,
+    // the drawing format's fill types (MS-ODRAW MSOFILLTYPE, fillType property) for the codes above that callers name
+    Solid = 0,
+    Pattern = 1,
+    Texture = 2,
+    Picture = 3,
+    Shade = 4,
+    ShadeCenter = 5,
+    ShadeShape = 6,
+    ShadeScale = 7
 }

@@ -67,10 +67,10 @@ class ProfilePacket : PacketBase
 		{
 			PivotField2 field = scanner.CurrentAnchor();
 			int index = field.GetRecordIndex();
-			LineStyle3 style = field.kind;
+			MellaRio.AxisTypes style = field.kind;
 			switch (style)
 			{
-			case LineStyle3.Column:
+			case MellaRio.AxisTypes.Column:
 				Array.Copy(BitConverter.GetBytes((short)1), 0, data, offset, 2);
 				// The last column or row index is written as 65535 instead of its position. Any
 				// other kind leaves the kind bytes at zero.
@@ -79,7 +79,7 @@ class ProfilePacket : PacketBase
 					index = -1;
 				}
 				break;
-			case LineStyle3.Row:
+			case MellaRio.AxisTypes.Row:
 				Array.Copy(BitConverter.GetBytes((short)2), 0, data, offset, 2);
 				if (index == scanner.Rows().Count() - 1)
 				{

@@ -28,7 +28,7 @@ internal struct RadialPlotter
 		double maxValue;
 		// When Fill is set, the axis limits are taken through Log10Value so that the values share
 		// the same scale.
-		if (valueAxis.Fill())
+		if (valueAxis.IsUpdating())
 		{
 			maxValue = DrawingUtils.Log10Value(valueAxis.LeftMargin());
 		}
@@ -37,7 +37,7 @@ internal struct RadialPlotter
 			maxValue = valueAxis.LeftMargin();
 		}
 		double minValue;
-		if (valueAxis.Fill())
+		if (valueAxis.IsUpdating())
 		{
 			minValue = DrawingUtils.Log10Value(valueAxis.BottomMargin());
 		}

@@ -1208,7 +1208,7 @@ internal class RangeValue
 			case DataValidationType.Date:
 			{
 				string number = text.Substring(1);
-				if (TextHelper.ayjs(number))
+				if (SpreadsheetUtilities.IsNumericLiteral(number))
 				{
 					DateTime dateTime = DateConverter.asia(double.Parse(number, CultureInfo.InvariantCulture), A_0.rdq().acyd().xga());
 					string datePart = string.Concat(new string[5]
@@ -1242,7 +1242,7 @@ internal class RangeValue
 			case DataValidationType.Time:
 			{
 				string number = text.Substring(1);
-				if (TextHelper.ayjs(number))
+				if (SpreadsheetUtilities.IsNumericLiteral(number))
 				{
 					double d = 86400.0 * double.Parse(number, CultureInfo.InvariantCulture);
 					int num = (int)d / 3600;

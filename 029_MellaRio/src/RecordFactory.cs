@@ -96,7 +96,7 @@ internal class RecordFactory
         s_hashTable[220] = new ParameterQueryRecord();
         s_hashTable[19] = new PasswordRecord();
         s_hashTable[93] = new Parser.Biff_Records.ObjRecord2();
-        s_hashTable[440] = new HyperlinkRecord();
+        s_hashTable[440] = new HLinkRecord();
         s_hashTable[4193] = new ChartPieRecord();
         s_hashTable[4161] = new AxisParentRecord();
         s_hashTable[2135] = new ChartDisplayUnitsRecord();
@@ -458,6 +458,49 @@ internal class RecordFactory
     public static Parser.Biff_Records.BiffRecordRaw GetRecord(Parser.Biff_Records.TBIFFRecord recordType)
     {
         return CreateRecord(recordType);
+    }
+
+    // The names the record readers and the sheet/name writers give CreateRecord, ReadRecord and PeekRecordId.
+    public static Parser.Biff_Records.BiffRecordRaw ltt(Parser.Biff_Records.TBIFFRecord recordType)
+    {
+        return CreateRecord(recordType);
+    }
+
+    public static Parser.Biff_Records.BiffRecordRaw ltt(System.IO.BinaryReader reader, Parser.Biff_Records.DataProvider provider, byte[] byteArray)
+    {
+        return ReadRecord(reader, provider, byteArray);
+    }
+
+    public static Parser.Biff_Records.BiffRecordRaw ltt(System.IO.BinaryReader reader, Parser.Biff_Records.DataProvider provider,
+                                               MellaRio.Core.Spreadsheet.Security.IDecryptor decryptor, byte[] byteArray)
+    {
+        return ReadRecord(reader, provider, decryptor, byteArray);
+    }
+
+    public static int ltt(System.IO.BinaryReader reader)
+    {
+        return PeekRecordId(reader);
+    }
+
+    // The record buffers call both forms under each of the three names.
+    public static Parser.Biff_Records.BiffRecordRaw aqur(Parser.Biff_Records.TBIFFRecord recordType)
+    {
+        return CreateRecord(recordType);
+    }
+
+    public static Parser.Biff_Records.BiffRecordRaw aqur(int recordType)
+    {
+        return CreateRecord(recordType);
+    }
+
+    public static Parser.Biff_Records.BiffRecordRaw GetRecord(Parser.Biff_Records.DataProvider provider, int offset, MellaRio.ExcelVersion version)
+    {
+        return ParseRecord(provider, offset, version);
+    }
+
+    public static Parser.Biff_Records.BiffRecordRaw CreateRecord(Parser.Biff_Records.DataProvider provider, int offset, MellaRio.ExcelVersion version)
+    {
+        return ParseRecord(provider, offset, version);
     }
 
 

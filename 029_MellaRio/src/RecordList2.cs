@@ -7,11 +7,11 @@ internal partial class RecordList2
 
 	internal CellRangeScanner owner;
 
-	internal LineStyle3 kind;
+	internal MellaRio.AxisTypes kind;
 
 	internal int tag;
 
-	internal RecordList2(CellRangeScanner scanner, LineStyle3 listKind)
+	internal RecordList2(CellRangeScanner scanner, MellaRio.AxisTypes listKind)
 	{
 		owner = scanner;
 		items = new ArrayList();
@@ -22,7 +22,7 @@ internal partial class RecordList2
 	{
 		owner = scanner;
 		items = new ArrayList();
-		kind = LineStyle3.None;
+		kind = MellaRio.AxisTypes.None;
 		for (int i = 0; i < cache.FieldCount; i++)
 		{
 			PivotField2 field = new PivotField2(this);
@@ -39,7 +39,7 @@ internal partial class RecordList2
 	{
 		owner = scanner;
 		items = new ArrayList();
-		kind = LineStyle3.None;
+		kind = MellaRio.AxisTypes.None;
 		for (int i = 0; i < count; i++)
 		{
 			PivotField2 field = new PivotField2(this);
@@ -59,7 +59,7 @@ internal partial class RecordList2
 		items.Add(field);
 	}
 
-	public LineStyle3 Kind()
+	public MellaRio.AxisTypes Kind()
 	{
 		return kind;
 	}
@@ -162,11 +162,11 @@ internal partial class RecordList2
 		{
 			throw new CriteriaException(StatusCode.InvalidOperation, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15));
 		}
-		if (field.sheet.kind != LineStyle3.None)
+		if (field.sheet.kind != MellaRio.AxisTypes.None)
 		{
 			throw new CriteriaException(StatusCode.InvalidOperation, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15));
 		}
-		LineStyle3 previous = field.kind;
+		MellaRio.AxisTypes previous = field.kind;
 		if (kind == previous)
 		{
 			return IndexOf(field);
@@ -174,9 +174,9 @@ internal partial class RecordList2
 		owner.IsLocked = false;
 		switch (kind)
 		{
-		case LineStyle3.None:
+		case MellaRio.AxisTypes.None:
 			throw new CriteriaException(StatusCode.InvalidOperation, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15));
-		case LineStyle3.Row:
+		case MellaRio.AxisTypes.Row:
 		{
 			if (!field.IsOption2Set())
 			{
@@ -186,7 +186,7 @@ internal partial class RecordList2
 			{
 				ValidateField(field, 32767);
 			}
-			if (previous != LineStyle3.None)
+			if (previous != MellaRio.AxisTypes.None)
 			{
 				Discard(field);
 			}
@@ -199,7 +199,7 @@ internal partial class RecordList2
 			UpdateNeighbors(result);
 			return result;
 		}
-		case LineStyle3.Column:
+		case MellaRio.AxisTypes.Column:
 		{
 			if (!field.IsOption4Set())
 			{
@@ -207,7 +207,7 @@ internal partial class RecordList2
 			}
 			int limit = owner.Book.rob.jvg().adcb() ? 16383 : 255;
 			ValidateField(field, limit);
-			if (previous != LineStyle3.None)
+			if (previous != MellaRio.AxisTypes.None)
 			{
 				Discard(field);
 			}
@@ -219,7 +219,7 @@ internal partial class RecordList2
 			items.Add(field);
 			return Count() - 1;
 		}
-		case LineStyle3.Page:
+		case MellaRio.AxisTypes.Page:
 		{
 			if (!field.IsOption8Set())
 			{
@@ -230,7 +230,7 @@ internal partial class RecordList2
 				throw new CriteriaException(StatusCode.InvalidOperation, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15));
 			}
 			ValidateField(field, 32767);
-			if (previous != LineStyle3.None)
+			if (previous != MellaRio.AxisTypes.None)
 			{
 				Discard(field);
 			}
@@ -251,7 +251,7 @@ internal partial class RecordList2
 			items.Add(field);
 			return Count() - 1;
 		}
-		case LineStyle3.Data:
+		case MellaRio.AxisTypes.Data:
 		{
 			field.SetSelected(true);
 			PivotField2 dataField = new PivotField2(this, field);
@@ -270,11 +270,11 @@ internal partial class RecordList2
 		{
 			throw new CriteriaException(StatusCode.InvalidOperation, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 12));
 		}
-		if (field.sheet.kind != LineStyle3.None)
+		if (field.sheet.kind != MellaRio.AxisTypes.None)
 		{
 			throw new CriteriaException(StatusCode.InvalidOperation, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 12));
 		}
-		LineStyle3 previous = field.kind;
+		MellaRio.AxisTypes previous = field.kind;
 		if (kind == previous)
 		{
 			return IndexOf(field);
@@ -282,16 +282,16 @@ internal partial class RecordList2
 		owner.IsLocked = false;
 		switch (kind)
 		{
-		case LineStyle3.None:
+		case MellaRio.AxisTypes.None:
 			throw new CriteriaException(StatusCode.InvalidOperation, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 12));
-		case LineStyle3.Row:
+		case MellaRio.AxisTypes.Row:
 		{
 			if (!field.IsOption2Set())
 			{
 				throw new CriteriaException(StatusCode.InvalidOperation, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 12));
 			}
 			ValidateField(field, 32767);
-			if (previous != LineStyle3.None)
+			if (previous != MellaRio.AxisTypes.None)
 			{
 				Discard(field);
 			}
@@ -304,7 +304,7 @@ internal partial class RecordList2
 			UpdateNeighbors(index);
 			return index;
 		}
-		case LineStyle3.Column:
+		case MellaRio.AxisTypes.Column:
 		{
 			if (!field.IsOption4Set())
 			{
@@ -312,7 +312,7 @@ internal partial class RecordList2
 			}
 			int limit = owner.Book.rob.jvg().adcb() ? 16383 : 255;
 			ValidateField(field, limit);
-			if (previous != LineStyle3.None)
+			if (previous != MellaRio.AxisTypes.None)
 			{
 				Discard(field);
 			}
@@ -324,7 +324,7 @@ internal partial class RecordList2
 			items.Insert(index, field);
 			return Count() - 1;
 		}
-		case LineStyle3.Page:
+		case MellaRio.AxisTypes.Page:
 		{
 			if (!field.IsOption8Set())
 			{
@@ -335,7 +335,7 @@ internal partial class RecordList2
 				throw new CriteriaException(StatusCode.InvalidOperation, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 12));
 			}
 			ValidateField(field, 32767);
-			if (previous != LineStyle3.None)
+			if (previous != MellaRio.AxisTypes.None)
 			{
 				Discard(field);
 			}
@@ -356,7 +356,7 @@ internal partial class RecordList2
 			items.Insert(index, field);
 			return Count() - 1;
 		}
-		case LineStyle3.Data:
+		case MellaRio.AxisTypes.Data:
 		{
 			if (field.book != null)
 			{
@@ -427,15 +427,15 @@ internal partial class RecordList2
 
 	internal void Detach(PivotField2 field)
 	{
-		if (kind == LineStyle3.None)
+		if (kind == MellaRio.AxisTypes.None)
 		{
 			return;
 		}
 		owner.IsLocked = false;
 		items.Remove(field);
-		if (kind != LineStyle3.Data)
+		if (kind != MellaRio.AxisTypes.Data)
 		{
-			field.kind = LineStyle3.None;
+			field.kind = MellaRio.AxisTypes.None;
 		}
 		else
 		{
@@ -445,7 +445,7 @@ internal partial class RecordList2
 
 	internal void Release(PivotField2 field)
 	{
-		if (kind == LineStyle3.None)
+		if (kind == MellaRio.AxisTypes.None)
 		{
 			return;
 		}
@@ -453,15 +453,15 @@ internal partial class RecordList2
 		int valueCount = owner.Values().Count();
 		items.Remove(field);
 		owner.Prepare();
-		if (kind == LineStyle3.Data)
+		if (kind == MellaRio.AxisTypes.Data)
 		{
 			field.SetSelected(false);
-			if (owner.Anchor.kind == LineStyle3.Row)
+			if (owner.Anchor.kind == MellaRio.AxisTypes.Row)
 			{
 				owner.Columns().Release(owner.Anchor);
 				owner.Lines = null;
 			}
-			else if (owner.Anchor.kind == LineStyle3.Column)
+			else if (owner.Anchor.kind == MellaRio.AxisTypes.Column)
 			{
 				owner.Rows().Release(owner.Anchor);
 				owner.ColumnFields = null;
@@ -482,7 +482,7 @@ internal partial class RecordList2
 				}
 			}
 		}
-		field.kind = LineStyle3.None;
+		field.kind = MellaRio.AxisTypes.None;
 	}
 
 	private void UpdateDataAnchor(bool added, int index)
@@ -574,20 +574,20 @@ internal partial class RecordList2
 		SheetTableRecord records = owner.CacheFields;
 		switch (field.kind)
 		{
-		case LineStyle3.None:
+		case MellaRio.AxisTypes.None:
 			throw new CriteriaException(StatusCode.InvalidOperation, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 12));
-		case LineStyle3.Row:
+		case MellaRio.AxisTypes.Row:
 			records.LeadRecords.Detach(field);
 			break;
-		case LineStyle3.Column:
+		case MellaRio.AxisTypes.Column:
 			records.TrailRecords.Detach(field);
 			break;
-		case LineStyle3.Page:
+		case MellaRio.AxisTypes.Page:
 			field.extension.Sheet = null;
 			field.extension = null;
 			records.AuxRecords.Detach(field);
 			break;
-		case LineStyle3.Data:
+		case MellaRio.AxisTypes.Data:
 			field.sheet = null;
 			records.ExtraRecords.Detach(field);
 			field.org.SetSelected(false);

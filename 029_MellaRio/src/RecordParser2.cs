@@ -216,25 +216,25 @@ internal partial class RecordParser2
         field.SetSelected((data[0] & 8) != 0);
         if ((axis & 1) != 0)
         {
-            field.kind = LineStyle3.Row;
+            field.kind = MellaRio.AxisTypes.Row;
         }
         else if ((axis & 2) != 0)
         {
-            field.kind = LineStyle3.Column;
+            field.kind = MellaRio.AxisTypes.Column;
         }
         else if ((axis & 4) != 0)
         {
-            field.kind = LineStyle3.Page;
+            field.kind = MellaRio.AxisTypes.Page;
         }
         else if ((axis & 8) != 0)
         {
-            field.kind = LineStyle3.Data;
+            field.kind = MellaRio.AxisTypes.Data;
         }
         int format = BitConverter.ToInt32(data, 4);
         field.optionSet.twe = (short)format;
         field.optionSet.twf = context.rfo((int)field.optionSet.twe);
         short flags = BitConverter.ToInt16(data, 1);
-        if ((flags & 1) == 0 && (!field.IsSelectedInParent() || field.kind != LineStyle3.Data))
+        if ((flags & 1) == 0 && (!field.IsSelectedInParent() || field.kind != MellaRio.AxisTypes.Data))
         {
             field.SetFlag(Flag.Default, true);
         }
@@ -333,7 +333,7 @@ internal partial class RecordParser2
             {
                 scanner.Anchor = new PivotField2(scanner, scanner.Values());
                 scanner.Anchor.index = -2;
-                scanner.Anchor.kind = LineStyle3.Row;
+                scanner.Anchor.kind = MellaRio.AxisTypes.Row;
                 columns.Append(scanner.CurrentAnchor());
             }
             offset += 4;
@@ -359,7 +359,7 @@ internal partial class RecordParser2
             {
                 scanner.Anchor = new PivotField2(scanner, scanner.Values());
                 scanner.Anchor.index = -2;
-                scanner.Anchor.kind = LineStyle3.Column;
+                scanner.Anchor.kind = MellaRio.AxisTypes.Column;
                 rows.Append(scanner.CurrentAnchor());
             }
             offset += 4;
@@ -481,7 +481,7 @@ internal partial class RecordParser2
                     line[i] = 32767;
                 }
                 lines.Add((object)line);
-                if (scanner.CurrentAnchor() != null && scanner.CurrentAnchor().kind == LineStyle3.Row)
+                if (scanner.CurrentAnchor() != null && scanner.CurrentAnchor().kind == MellaRio.AxisTypes.Row)
                 {
                     line[3] |= 4096;
                 }
@@ -605,7 +605,7 @@ internal partial class RecordParser2
                     line[i] = 32767;
                 }
                 items.Add((object)line);
-                if (scanner.CurrentAnchor() != null && scanner.CurrentAnchor().kind == LineStyle3.Column)
+                if (scanner.CurrentAnchor() != null && scanner.CurrentAnchor().kind == MellaRio.AxisTypes.Column)
                 {
                     line[3] |= 4096;
                 }

@@ -33,11 +33,11 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
 		SharedAreaPtg sharedPtg = ((array.Length != 0) ? (array[0] as SharedAreaPtg) : null);
 		if (sharedPtg != null)
 		{
-			sharedPtg.SetRow(sharedRow);
-			sharedPtg.Column(sharedColumn);
+			sharedPtg.Row = sharedRow;
+			sharedPtg.Column = sharedColumn;
 			obj.Tokens(array);
 			int num2 = obj.GetStoreSize(ExcelVersion) + 4;
-			ReplaceRecord(num, num2, num2, obj, sheetIndex);
+			ReplaceRecordData(num, num2, num2, obj, sheetIndex);
 		}
 	}
 
@@ -113,10 +113,10 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
 				FormulaRecord obj = RecordFactory.ParseRecord(dataProvider, index, ExcelVersion) as FormulaRecord;
 				Ptg[] array = obj.Tokens();
 				obj.Tokens(workbook.FormulaUtil.OffsetTokensByRectangles(array, sourceSheet, targetSheet, formularange, offsetofoldreference, returnarange, obj.FirstValue + 1, obj.Priority + 1));
-				if (sourceSheet == targetSheet && obj.FormulaKind == 1 && worksheet.CellRecords.Table.GetSharedFormulas().ContainsKey(obj.SharedFormulaIndex))
+				if (sourceSheet == targetSheet && obj.SharedFormulaState == 1 && worksheet.CellRecords.Table.GetSharedFormulas().ContainsKey(obj.SharedFormulaIndex))
 				{
 					SharedFormulaRecord2 obj2 = worksheet.CellRecords.Table.GetSharedFormulas()[obj.SharedFormulaIndex];
-					obj2.SetTokens(array);
+					obj2.SetParsedTokens(array);
 					int num4 = returnarange.Top - formularange.Top;
 					int num5 = returnarange.Left - formularange.Left;
 					obj2.SetFirstCol((obj2.GetFirstRow() > formularange.Top) ? (obj2.GetFirstRow() + num4) : obj2.GetFirstRow());
@@ -124,7 +124,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
 					obj2.SetFirstCol((obj2.GetFirstCol() > formularange.Left) ? (obj2.GetFirstCol() + num5) : obj2.GetFirstCol());
 					obj2.SetLastCol((obj2.GetLastCol() > formularange.Left) ? (obj2.GetLastCol() + num5) : obj2.GetLastCol());
 				}
-				ReplaceRecord(index, num2 + 4, obj.GetStoreSize(ExcelVersion) + 4, obj, sheetindex);
+				ReplaceRecordData(index, num2 + 4, obj.GetStoreSize(ExcelVersion) + 4, obj, sheetindex);
 				num2 = obj.GetStoreSize(ExcelVersion);
 			}
 			else if (tBIFFRecord == TBIFFRecord.Array)
@@ -133,7 +133,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
 				Ptg[] array2 = obj3.GetTokens();
 				obj3.SetTokens(workbook.FormulaUtil.OffsetTokensByRectangles(array2, sourceSheet, targetSheet, formularange, offsetofoldreference, returnarange, obj3.GetFirstRow() + 1, obj3.GetFirstColumn() + 1));
 				int startIndex = num2 + 4;
-				ReplaceRecord(index, startIndex, obj3.GetStoreSize(ExcelVersion) + 4, obj3, sheetindex);
+				ReplaceRecordData(index, startIndex, obj3.GetStoreSize(ExcelVersion) + 4, obj3, sheetindex);
 				num2 = obj3.GetStoreSize(ExcelVersion);
 			}
 		}
@@ -156,7 +156,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
 				arrayRecord.SetFirstColumn(arrayRecord.GetFirstRow() + rowOffset);
 				arrayRecord.SetLastRow(arrayRecord.GetLastRow() + rowOffset);
 				int index2 = num2 + 4;
-				ReplaceRecord(index, index2, index2, arrayRecord, sheetIndex);
+				ReplaceRecordData(index, index2, index2, arrayRecord, sheetIndex);
 			}
 			else if (tBIFFRecord != TBIFFRecord.String)
 			{
@@ -192,7 +192,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
 					obj.SetTokens(array);
 				}
 				BiffRecordRaw record = (BiffRecordRaw)obj;
-				ReplaceRecord(index, num + 4, record.GetStoreSize(ExcelVersion) + 4, record, oldSheetIndex);
+				ReplaceRecordData(index, num + 4, record.GetStoreSize(ExcelVersion) + 4, record, oldSheetIndex);
 				num = record.GetStoreSize(ExcelVersion);
 			}
 		}
@@ -218,7 +218,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
 					obj.SetTokens(array);
 				}
 				BiffRecordRaw record = (BiffRecordRaw)obj;
-				ReplaceRecord(index, num + 4, record.GetStoreSize(ExcelVersion) + 4, record, oldSheetIndex);
+				ReplaceRecordData(index, num + 4, record.GetStoreSize(ExcelVersion) + 4, record, oldSheetIndex);
 				num = record.GetStoreSize(ExcelVersion);
 			}
 		}
@@ -257,19 +257,19 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
 				continue;
 			}
 			FormulaRecord formulaRecord = (FormulaRecord)RecordFactory.ParseRecord(dataProvider, index, ExcelVersion);
-			formulaRecord.Bit1Flag(true);
-			formulaRecord.Bit0Flag(true);
-			formulaRecord.Bit3Flag(false);
+			formulaRecord.Bit1Flag = true;
+			formulaRecord.Bit0Flag = true;
+			formulaRecord.Bit3Flag = false;
 			Ptg[] array = formulaRecord.Tokens();
 			if (array != null && array.Length == 1 && array[0].TokenCode == FormulaToken.tExp)
 			{
 				SharedAreaPtg sharedPtg = (SharedAreaPtg)array[0];
-				if (sharedPtg.Row() == row && sharedPtg.Column() == column)
+				if (sharedPtg.Row == row && sharedPtg.Column == column)
 				{
 					array = FormulaUtil.ConvertSharedTokens(range, book, formulaRecord.FirstValue, startIndex);
 					formulaRecord.Tokens(array);
 					int storeSize = formulaRecord.GetStoreSize(ExcelVersion);
-					ReplaceRecord(index, num2 + 4, storeSize + 4, formulaRecord, index_r);
+					ReplaceRecordData(index, num2 + 4, storeSize + 4, formulaRecord, index_r);
 					num2 = storeSize;
 				}
 			}

@@ -91,7 +91,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
         if (flag1)
         {
           LabelRecord2 labelRecord = (LabelRecord2) RecordFactory.ParseRecord(dataProvider, index, ExcelVersion);
-          flag5 = excelFindOptions != 0 ? TextMatches(labelRecord.GetText(), TextToFind, excelFindOptions, xlsWorkbook) : labelRecord.GetText() == TextToFind;
+          flag5 = excelFindOptions != 0 ? TextMatches(labelRecord.Value, TextToFind, excelFindOptions, xlsWorkbook) : labelRecord.Value == TextToFind;
         }
       }
       else if (tbiffRecord1 == TBIFFRecord.BoolErr)
@@ -99,12 +99,12 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
         if (flag2)
         {
           BoolErrRecord boolErrRecord = (BoolErrRecord) RecordFactory.ParseRecord(dataProvider, index, ExcelVersion);
-          flag5 = boolErrRecord.aarm() && boolErrRecord.ErrorValue() == errorCode;
+          flag5 = boolErrRecord.IsError && boolErrRecord.ErrorValue == errorCode;
         }
       }
       if (flag5)
       {
-        longList.Add(CellReferenceHelper.ix((long) (num3 + 1), (long) (num2 + 1)));
+        longList.Add(CellKeyHelper.GetCellKey(num3 + 1, num2 + 1));
         if (findFirst)
           return longList;
       }
@@ -172,7 +172,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
         if (flag2)
         {
           FormulaRecord formulaRecord = (FormulaRecord) RecordFactory.ParseRecord(dataProvider, index, ExcelVersion);
-          flag3 = formulaRecord.Value() == valueToFind;
+          flag3 = formulaRecord.Value == valueToFind;
         }
         int nextIndex = index + num1 + 4;
         if (nextIndex < dataLength)
@@ -194,7 +194,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
       }
       if (flag3)
       {
-        longList.Add(CellReferenceHelper.ix((long) (num3 + 1), (long) (num2 + 1)));
+        longList.Add(CellKeyHelper.GetCellKey(num3 + 1, num2 + 1));
         if (findFirst)
           return longList;
       }
@@ -250,11 +250,11 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
       else if (tbiffRecord == TBIFFRecord.BoolErr)
       {
         BoolErrRecord boolErrRecord = (BoolErrRecord) RecordFactory.ParseRecord(dataProvider, index, ExcelVersion);
-        flag = boolErrRecord.aarm() == isError && boolErrRecord.ErrorValue() == valueToFind;
+        flag = boolErrRecord.IsError == isError && boolErrRecord.ErrorValue == valueToFind;
       }
       if (flag)
       {
-        longList.Add(CellReferenceHelper.ix((long) (num3 + 1), (long) (num2 + 1)));
+        longList.Add(CellKeyHelper.GetCellKey(num3 + 1, num2 + 1));
         if (findFirst)
           return longList;
       }
@@ -277,7 +277,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
       {
         int num1 = ReadXfIndex(index) + 1;
         int num2 = ReadRowIndex(index) + 1;
-        l.Add(CellReferenceHelper.ix((long) num2, (long) num1));
+        l.Add(CellKeyHelper.GetCellKey(num2, num1));
       }
     }
   }

@@ -338,7 +338,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
                     }
 
                     SharedFormulaRecord2 formula = (SharedFormulaRecord2)RecordFactory.ParseRecord(this.dataProvider, count, this.ExcelVersion);
-                    sharedFormulas.Add(CellReferenceHelper.GetCellIndex(row, column), formula);
+                    sharedFormulas.Add(CellKeyHelper.GetCellKey(row, column), formula);
                     break;
                 case TBIFFRecord.Formula:
                     column = this.ReadXfIndex(count);

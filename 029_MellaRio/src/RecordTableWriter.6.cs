@@ -140,7 +140,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
         bool changed = RemapFormulaReferences(formula, sheetNames, sourceSst.Workbook, workbook, nameIndexes, externalNameIndexes);
         if (changed)
         {
-            formula.IsVolatile(true);
+            formula.IsVolatile = true;
             int storeSize = formula.GetStoreSize(ExcelVersion);
             ReplaceRecordData(offset, recordSize + 4, storeSize + 4, formula, workbook.ReservedHandle.GetBlockSize());
         }
@@ -167,7 +167,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
                 continue;
             }
             IFormulaRenderer reference = (IFormulaRenderer)token;
-            ushort referenceIndex = reference.Identifier();
+            ushort referenceIndex = reference.Identifier;
             string sheetName = sourceWorkbook.GetSheetNameByReference((int)referenceIndex);
             if (sheetNames != null && sheetNames.Contains(sheetName))
             {
@@ -231,15 +231,15 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
             if (token is IFormulaRenderer)
             {
                 IFormulaRenderer reference = (IFormulaRenderer)token;
-                ushort referenceIndex = reference.Identifier();
+                ushort referenceIndex = reference.Identifier;
                 if (sourceWorkbook.IsExternalReference(referenceIndex))
                 {
                     NameReferencePtg nameReference = token as NameReferencePtg;
                     if (nameReference != null)
                     {
-                        int externalIndex = nameReference.Identifier();
+                        int externalIndex = nameReference.Identifier;
                         int newExternalIndex = externalNameIndexes.ContainsKey(externalIndex) ? externalNameIndexes[externalIndex] : externalIndex;
-                        nameReference.SetIdentifier((ushort)newExternalIndex);
+                        nameReference.Identifier = (ushort)newExternalIndex;
                         changed = true;
                     }
                 }

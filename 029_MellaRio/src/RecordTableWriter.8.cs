@@ -96,7 +96,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
         BiffRecordRaw recRaw = (BiffRecordRaw)currRec;
         int iNewLength = recRaw != null ? recRaw.GetStoreSize(ExcelVersion) + 4 : 0;
 
-        ReplaceRecord(iOffset, iLength, iNewLength, recRaw, iIndex);
+        ReplaceRecordData(iOffset, iLength, iNewLength, recRaw, iIndex);
         UpdateRange(iRow, currRec);
     }
 

@@ -342,7 +342,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
 			return Double.NaN;
 
 		if (isRk)
-			return RkRecord.StoreAmount(dataProvider.ReadInt32(recordOffset + 2));
+			return RkRecord.RkToDouble(dataProvider.ReadInt32(recordOffset + 2));
 
 		TBIFFRecord typeCode = (TBIFFRecord)dataProvider.ReadInt16(recordOffset);
 
@@ -352,7 +352,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
 		if (typeCode == TBIFFRecord.RK)
 		{
 			int rkValue = RkRecord.ReadPayload(dataProvider, recordOffset, ExcelVersion);
-			return RkRecord.StoreAmount(rkValue);
+			return RkRecord.RkToDouble(rkValue);
 		}
 
 		if (typeCode != TBIFFRecord.LabelSST)

@@ -457,7 +457,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
 
         if (dataProvider != null && dataLength > 0 && minOffset >= 0)
         {
-            recClone.dataProvider = UnitConverter.tex(handle);
+            recClone.dataProvider = UnitConverter.CreateDataProvider(handle);
             recClone.ReserveCapacity(Capacity, 1);
             dataProvider.CopyTo(0, recClone.dataProvider, 0, dataLength);
         }
@@ -543,7 +543,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
 
         if (dataProvider != null && dataLength > 0 && minOffset >= 0)
         {
-            clone.dataProvider = UnitConverter.tex(targetStrings.Workbook.HeapHandle);
+            clone.dataProvider = UnitConverter.CreateDataProvider(targetStrings.Workbook.HeapHandle);
             clone.dataProvider.EnsureCapacity(dataLength);
             dataProvider.CopyTo(0, clone.dataProvider, 0, dataLength);
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using MellaRio.Core.Converter.Spreadsheet;
+using ExcelStyle = MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 
 internal partial class Reference3D : ArrayBase {
 	public Reference3D(CellFormulaSource formulaSource, int sheetIndex) {

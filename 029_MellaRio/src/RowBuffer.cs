@@ -239,7 +239,7 @@ internal class RowBuffer
                             num3 += 12;
                             break;
                         case TypeCode.String:
-                            num3 += 6 + TextHelper.ayjy((string)array2[i]);
+                            num3 += 6 + SpreadsheetUtilities.GetUnicodeStringSize((string)array2[i]);
                             break;
                     }
                 }

@@ -26,11 +26,11 @@ internal partial struct SeriesLayout
 
         // On a log axis bounds and base value are compared in log space, so the later offset
         // divides a linear difference by a log range as the code stands.
-        double valueMin = valueAxis.Fill() ? DrawingUtils.Log10Value(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
-        double valueMax = valueAxis.Fill() ? DrawingUtils.Log10Value(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
-        baseValue = valueAxis.Fill() ? DrawingUtils.Log10Value(baseValue) : baseValue;
-        double categoryMin = categoryAxis.Fill() ? DrawingUtils.Log10Value(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
-        double categoryMax = categoryAxis.Fill() ? DrawingUtils.Log10Value(categoryAxis.LeftMargin()) : categoryAxis.LeftMargin();
+        double valueMin = valueAxis.IsUpdating() ? DrawingUtils.Log10Value(valueAxis.BottomMargin()) : valueAxis.BottomMargin();
+        double valueMax = valueAxis.IsUpdating() ? DrawingUtils.Log10Value(valueAxis.LeftMargin()) : valueAxis.LeftMargin();
+        baseValue = valueAxis.IsUpdating() ? DrawingUtils.Log10Value(baseValue) : baseValue;
+        double categoryMin = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.BottomMargin()) : categoryAxis.BottomMargin();
+        double categoryMax = categoryAxis.IsUpdating() ? DrawingUtils.Log10Value(categoryAxis.LeftMargin()) : categoryAxis.LeftMargin();
 
         group.IsHidden();
         group.lcx();

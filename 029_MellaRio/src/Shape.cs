@@ -956,7 +956,7 @@ internal partial class Shape : IObjectReference
 			case CellErrorValue.FlowChartSort:
 				CellPainter.DrawFlowChartSort(A_0, this);
 				return;
-			case CellErrorValue.FlowCharquasaVo:
+			case CellErrorValue.FlowChartExtract:
 				CellPainter.DrawFlowCharquasaVo(A_0, this);
 				return;
 			case CellErrorValue.FlowChartMerge:

@@ -80,7 +80,7 @@ internal class PresetShape2 : ElementRenderer
 
 	private static readonly ushort[] s_segmentInfo;
 
-	private static readonly PathSegment[] s_pathSegments;
+	private static readonly ShapeGuide[] s_pathSegments;
 
 	private static readonly Point[] s_extraPoints;
 
@@ -160,18 +160,18 @@ internal class PresetShape2 : ElementRenderer
 			8195,
 			32768
 		};
-		PresetShape2.s_pathSegments = new PathSegment[]
+		PresetShape2.s_pathSegments = new ShapeGuide[]
 		{
-			new PathSegment(8193, 327, 1, 2),
-			new PathSegment(8192, 327, 0, 0),
-			new PathSegment(8193, 328, 1, 4),
-			new PathSegment(8193, 328, 1, 2),
-			new PathSegment(8193, 328, 3, 4),
-			new PathSegment(24578, 327, 1031, 0),
-			new PathSegment(8192, 328, 0, 0),
-			new PathSegment(8194, 327, 21600, 0),
-			new PathSegment(8194, 1031, 21600, 0),
-			new PathSegment(8194, 328, 21600, 0)
+			new ShapeGuide(8193, 327, 1, 2),
+			new ShapeGuide(8192, 327, 0, 0),
+			new ShapeGuide(8193, 328, 1, 4),
+			new ShapeGuide(8193, 328, 1, 2),
+			new ShapeGuide(8193, 328, 3, 4),
+			new ShapeGuide(24578, 327, 1031, 0),
+			new ShapeGuide(8192, 328, 0, 0),
+			new ShapeGuide(8194, 327, 21600, 0),
+			new ShapeGuide(8194, 1031, 21600, 0),
+			new ShapeGuide(8194, 328, 21600, 0)
 		};
 		PresetShape2.s_extraPoints = new Point[0];
 	}

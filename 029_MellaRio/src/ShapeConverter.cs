@@ -233,7 +233,7 @@ internal class ShapeConverter {
         // zero-width or zero-height line.
         switch (shape.GetFormat()) {
             case CellErrorValue.Line:
-            case CellErrorValue.StraightConnector:
+            case CellErrorValue.StraightConnector1:
             case CellErrorValue.NotPrimitive:
                 target.setWidth((float)shape.GetWidthPixels());
                 target.setHeight((float)shape.GetHeightPixels());
@@ -409,7 +409,7 @@ internal class ShapeConverter {
         switch (shape.Options()) {
             case CellErrorValue.NotPrimitive:
             case CellErrorValue.Line:
-            case CellErrorValue.StraightConnector:
+            case CellErrorValue.StraightConnector1:
             case CellErrorValue.CurvedConnector:
                 if (shape.GetWidthPixels() == 0 && shape.GetHeightPixels() == 0)
                     return false;

@@ -103,7 +103,7 @@ internal partial class ShapeNode : ConverterContext
 
     private Hyperlink hyperlink;
 
-    private CommandId command;
+    private CellErrorValue command;
 
     private Canvas context;
 
@@ -357,7 +357,7 @@ internal partial class ShapeNode : ConverterContext
         }
     }
 
-    public CommandId Command
+    public CellErrorValue Command
     {
         get { return command; }
         set { command = value; }
@@ -474,417 +474,417 @@ internal partial class ShapeNode : ConverterContext
         }
         switch (Command)
         {
-            case CommandId.TextBox:
+            case CellErrorValue.NotPrimitive:
                 CellPainter.PaintTextBox(context, this);
                 return;
-            case CommandId.FooterCell:
+            case CellErrorValue.Rectangle:
                 CellPainter.PaintFooterCell(context, this);
                 return;
-            case CommandId.Shape2:
+            case CellErrorValue.Value2:
                 CellPainter.PaintShape2(context, this);
                 return;
-            case CommandId.Shape3:
+            case CellErrorValue.Value3:
                 CellPainter.PaintShape3(context, this);
                 return;
-            case CommandId.Shape4:
+            case CellErrorValue.Value4:
                 CellPainter.PaintShape4(context, this);
                 return;
-            case CommandId.Shape5:
+            case CellErrorValue.Value5:
                 CellPainter.PaintShape5(context, this);
                 return;
-            case CommandId.Shape6:
+            case CellErrorValue.Value6:
                 CellPainter.PaintShape6(context, this);
                 return;
-            case CommandId.Shape7:
+            case CellErrorValue.Value7:
                 CellPainter.PaintShape7(context, this);
                 return;
-            case CommandId.Shape8:
+            case CellErrorValue.Value8:
                 CellPainter.PaintShape8(context, this);
                 return;
-            case CommandId.Shape9:
+            case CellErrorValue.Value9:
                 CellPainter.PaintShape9(context, this);
                 return;
-            case CommandId.Shape10:
+            case CellErrorValue.Value10:
                 CellPainter.PaintShape10(context, this);
                 return;
-            case CommandId.Shape11:
+            case CellErrorValue.Value11:
                 CellPainter.PaintShape11(context, this);
                 return;
-            case CommandId.Shape12:
+            case CellErrorValue.Value12:
                 CellPainter.PaintShape12(context, this);
                 return;
-            case CommandId.Shape13:
+            case CellErrorValue.Value13:
                 CellPainter.PaintShape13(context, this);
                 return;
-            case CommandId.Shape15:
+            case CellErrorValue.Value15:
                 CellPainter.PaintShape15(context, this);
                 return;
-            case CommandId.Shape16:
+            case CellErrorValue.Value16:
                 CellPainter.PaintShape16(context, this);
                 return;
-            case CommandId.Shape19:
+            case CellErrorValue.Value19:
                 CellPainter.PaintShape19(context, this);
                 return;
-            case CommandId.ArrowConnector:
+            case CellErrorValue.Line:
                 CellPainter.PaintArrowConnector(context, this);
                 return;
-            case CommandId.Shape21:
+            case CellErrorValue.Value21:
                 CellPainter.PaintShape21(context, this);
                 return;
-            case CommandId.Shape22:
+            case CellErrorValue.Value22:
                 CellPainter.PaintShape22(context, this);
                 return;
-            case CommandId.Shape23:
+            case CellErrorValue.Value23:
                 CellPainter.PaintShape23(context, this);
                 return;
-            case CommandId.ShapeA:
+            case CellErrorValue.StraightConnector1:
                 CellPainter.PaintShapeA(context, this);
                 return;
-            case CommandId.Shape33:
+            case CellErrorValue.Value33:
                 CellPainter.PaintShape33(context, this);
                 return;
-            case CommandId.Shape34:
+            case CellErrorValue.Value34:
                 CellPainter.PaintShape34(context, this);
                 return;
-            case CommandId.Shape35:
+            case CellErrorValue.Value35:
                 CellPainter.PaintShape35(context, this);
                 return;
-            case CommandId.Shape36:
+            case CellErrorValue.Value36:
                 CellPainter.PaintShape36(context, this);
                 return;
-            case CommandId.Shape37:
+            case CellErrorValue.Value37:
                 CellPainter.PaintShape37(context, this);
                 return;
-            case CommandId.Shape38:
+            case CellErrorValue.Value38:
                 CellPainter.PaintShape38(context, this);
                 return;
-            case CommandId.Shape39:
+            case CellErrorValue.Value39:
                 CellPainter.PaintShape39(context, this);
                 return;
-            case CommandId.Shape40:
+            case CellErrorValue.Value40:
                 CellPainter.PaintShape40(context, this);
                 return;
-            case CommandId.Shape41:
+            case CellErrorValue.Value41:
                 CellPainter.PaintShape41(context, this);
                 return;
-            case CommandId.Shape42:
+            case CellErrorValue.Value42:
                 CellPainter.PaintShape42(context, this);
                 return;
-            case CommandId.Shape43:
+            case CellErrorValue.Value43:
                 CellPainter.PaintShape43(context, this);
                 return;
-            case CommandId.Shape44:
+            case CellErrorValue.Value44:
                 CellPainter.PaintShape44(context, this);
                 return;
-            case CommandId.Shape45:
+            case CellErrorValue.Value45:
                 CellPainter.PaintShape45(context, this);
                 return;
-            case CommandId.Shape46:
+            case CellErrorValue.Value46:
                 CellPainter.PaintShape46(context, this);
                 return;
-            case CommandId.Shape47:
+            case CellErrorValue.Value47:
                 CellPainter.PaintShape47(context, this);
                 return;
-            case CommandId.Shape48:
+            case CellErrorValue.Value48:
                 CellPainter.PaintShape48(context, this);
                 return;
-            case CommandId.Shape49:
+            case CellErrorValue.Value49:
                 CellPainter.PaintShape49(context, this);
                 return;
-            case CommandId.Shape50:
+            case CellErrorValue.Value50:
                 CellPainter.PaintShape50(context, this);
                 return;
-            case CommandId.Shape51:
+            case CellErrorValue.Value51:
                 CellPainter.PaintShape51(context, this);
                 return;
-            case CommandId.Shape52:
+            case CellErrorValue.Value52:
                 CellPainter.PaintShape52(context, this);
                 return;
-            case CommandId.Shape53:
+            case CellErrorValue.Value53:
                 CellPainter.PaintShape53(context, this);
                 return;
-            case CommandId.Shape54:
+            case CellErrorValue.Value54:
                 CellPainter.PaintShape54(context, this);
                 return;
-            case CommandId.Shape55:
+            case CellErrorValue.Value55:
                 CellPainter.PaintShape55(context, this);
                 return;
-            case CommandId.Shape56:
+            case CellErrorValue.Value56:
                 CellPainter.PaintShape56(context, this);
                 return;
-            case CommandId.Shape57:
+            case CellErrorValue.Value57:
                 CellPainter.PaintShape57(context, this);
                 return;
-            case CommandId.Shape58:
+            case CellErrorValue.Value58:
                 CellPainter.PaintShape58(context, this);
                 return;
-            case CommandId.Shape59:
+            case CellErrorValue.Value59:
                 CellPainter.PaintShape59(context, this);
                 return;
-            case CommandId.Shape60:
+            case CellErrorValue.Value60:
                 CellPainter.PaintShape60(context, this);
                 return;
-            case CommandId.Shape61:
+            case CellErrorValue.Value61:
                 CellPainter.PaintShape61(context, this);
                 return;
-            case CommandId.Shape62:
+            case CellErrorValue.Value62:
                 CellPainter.PaintShape62(context, this);
                 return;
-            case CommandId.Shape63:
+            case CellErrorValue.Value63:
                 CellPainter.PaintShape63(context, this);
                 return;
-            case CommandId.Shape64:
+            case CellErrorValue.Value64:
                 CellPainter.PaintShape64(context, this);
                 return;
-            case CommandId.Shape65:
+            case CellErrorValue.Value65:
                 CellPainter.PaintShape65(context, this);
                 return;
-            case CommandId.Shape66:
+            case CellErrorValue.Value66:
                 CellPainter.PaintShape66(context, this);
                 return;
-            case CommandId.Shape67:
+            case CellErrorValue.Value67:
                 CellPainter.PaintShape67(context, this);
                 return;
-            case CommandId.Shape68:
+            case CellErrorValue.Value68:
                 CellPainter.PaintShape68(context, this);
                 return;
-            case CommandId.Shape69:
+            case CellErrorValue.Value69:
                 CellPainter.PaintShape69(context, this);
                 return;
-            case CommandId.Shape70:
+            case CellErrorValue.Value70:
                 CellPainter.PaintShape70(context, this);
                 return;
-            case CommandId.Shape71:
+            case CellErrorValue.Value71:
                 CellPainter.PaintShape71(context, this);
                 return;
-            case CommandId.Shape72:
+            case CellErrorValue.Value72:
                 CellPainter.PaintShape72(context, this);
                 return;
-            case CommandId.Shape73:
+            case CellErrorValue.Value73:
                 CellPainter.PaintShape73(context, this);
                 return;
-            case CommandId.Shape74:
+            case CellErrorValue.Value74:
                 CellPainter.PaintShape74(context, this);
                 return;
-            case CommandId.Shape76:
+            case CellErrorValue.Value76:
                 CellPainter.PaintShape76(context, this);
                 return;
-            case CommandId.Shape77:
+            case CellErrorValue.Value77:
                 CellPainter.PaintShape77(context, this);
                 return;
-            case CommandId.Shape78:
+            case CellErrorValue.Value78:
                 CellPainter.PaintShape78(context, this);
                 return;
-            case CommandId.Shape79:
+            case CellErrorValue.Value79:
                 CellPainter.PaintShape79(context, this);
                 return;
-            case CommandId.Shape80:
+            case CellErrorValue.Value80:
                 CellPainter.PaintShape80(context, this);
                 return;
-            case CommandId.Shape81:
+            case CellErrorValue.Value81:
                 CellPainter.PaintShape81(context, this);
                 return;
-            case CommandId.Shape82:
+            case CellErrorValue.Value82:
                 CellPainter.PaintShape82(context, this);
                 return;
-            case CommandId.Shape83:
+            case CellErrorValue.Value83:
                 CellPainter.PaintShape83(context, this);
                 return;
-            case CommandId.Shape84:
+            case CellErrorValue.Value84:
                 CellPainter.PaintShape84(context, this);
                 return;
-            case CommandId.Shape85:
+            case CellErrorValue.Value85:
                 CellPainter.PaintShape85(context, this);
                 return;
-            case CommandId.Shape86:
+            case CellErrorValue.Value86:
                 CellPainter.PaintShape86(context, this);
                 return;
-            case CommandId.Shape87:
+            case CellErrorValue.Value87:
                 CellPainter.PaintShape87(context, this);
                 return;
-            case CommandId.Shape88:
+            case CellErrorValue.Value88:
                 CellPainter.PaintShape88(context, this);
                 return;
-            case CommandId.Shape89:
+            case CellErrorValue.Value89:
                 CellPainter.PaintShape89(context, this);
                 return;
-            case CommandId.Shape90:
+            case CellErrorValue.Value90:
                 CellPainter.PaintShape90(context, this);
                 return;
-            case CommandId.Shape91:
+            case CellErrorValue.Value91:
                 CellPainter.PaintShape91(context, this);
                 return;
-            case CommandId.Shape92:
+            case CellErrorValue.Value92:
                 CellPainter.PaintShape92(context, this);
                 return;
-            case CommandId.Shape93:
+            case CellErrorValue.Value93:
                 CellPainter.PaintShape93(context, this);
                 return;
-            case CommandId.Shape94:
+            case CellErrorValue.Value94:
                 CellPainter.PaintShape94(context, this);
                 return;
-            case CommandId.Shape95:
+            case CellErrorValue.Value95:
                 CellPainter.PaintShape95(context, this);
                 return;
-            case CommandId.Shape96:
+            case CellErrorValue.Value96:
                 CellPainter.PaintShape96(context, this);
                 return;
-            case CommandId.Shape97:
+            case CellErrorValue.Value97:
                 CellPainter.PaintShape97(context, this);
                 return;
-            case CommandId.Shape98:
+            case CellErrorValue.Value98:
                 CellPainter.PaintShape98(context, this);
                 return;
-            case CommandId.Shape99:
+            case CellErrorValue.Value99:
                 CellPainter.PaintShape99(context, this);
                 return;
-            case CommandId.Shape101:
+            case CellErrorValue.Value101:
                 CellPainter.PaintShape101(context, this);
                 return;
-            case CommandId.Shape102:
+            case CellErrorValue.Value102:
                 CellPainter.PaintShape102(context, this);
                 return;
-            case CommandId.Shape103:
+            case CellErrorValue.Value103:
                 CellPainter.PaintShape103(context, this);
                 return;
-            case CommandId.Shape104:
+            case CellErrorValue.Value104:
                 CellPainter.PaintShape104(context, this);
                 return;
-            case CommandId.Shape105:
+            case CellErrorValue.Value105:
                 CellPainter.PaintShape105(context, this);
                 return;
-            case CommandId.Shape106:
+            case CellErrorValue.Value106:
                 CellPainter.PaintShape106(context, this);
                 return;
-            case CommandId.Shape107:
+            case CellErrorValue.Value107:
                 CellPainter.PaintShape107(context, this);
                 return;
-            case CommandId.Shape108:
+            case CellErrorValue.Value108:
                 CellPainter.PaintShape108(context, this);
                 return;
-            case CommandId.Shape109:
+            case CellErrorValue.Value109:
                 CellPainter.PaintShape109(context, this);
                 return;
-            case CommandId.Shape110:
+            case CellErrorValue.Value110:
                 CellPainter.PaintShape110(context, this);
                 return;
-            case CommandId.Shape111:
+            case CellErrorValue.Value111:
                 CellPainter.PaintShape111(context, this);
                 return;
-            case CommandId.Shape112:
+            case CellErrorValue.Value112:
                 CellPainter.PaintShape112(context, this);
                 return;
-            case CommandId.Shape113:
+            case CellErrorValue.Value113:
                 CellPainter.PaintShape113(context, this);
                 return;
-            case CommandId.Shape114:
+            case CellErrorValue.Value114:
                 CellPainter.PaintShape114(context, this);
                 return;
-            case CommandId.Shape115:
+            case CellErrorValue.Value115:
                 CellPainter.PaintShape115(context, this);
                 return;
-            case CommandId.Shape116:
+            case CellErrorValue.Value116:
                 CellPainter.PaintShape116(context, this);
                 return;
-            case CommandId.Shape117:
+            case CellErrorValue.Value117:
                 CellPainter.PaintShape117(context, this);
                 return;
-            case CommandId.Shape118:
+            case CellErrorValue.Value118:
                 CellPainter.PaintShape118(context, this);
                 return;
-            case CommandId.Shape119:
+            case CellErrorValue.Value119:
                 CellPainter.PaintShape119(context, this);
                 return;
-            case CommandId.Shape120:
+            case CellErrorValue.Value120:
                 CellPainter.PaintShape120(context, this);
                 return;
-            case CommandId.Shape121:
+            case CellErrorValue.Value121:
                 CellPainter.PaintShape121(context, this);
                 return;
-            case CommandId.Shape122:
+            case CellErrorValue.Value122:
                 CellPainter.PaintShape122(context, this);
                 return;
-            case CommandId.Shape123:
+            case CellErrorValue.Value123:
                 CellPainter.PaintShape123(context, this);
                 return;
-            case CommandId.Shape124:
+            case CellErrorValue.Value124:
                 CellPainter.PaintShape124(context, this);
                 return;
-            case CommandId.Shape125:
+            case CellErrorValue.Value125:
                 CellPainter.PaintShape125(context, this);
                 return;
-            case CommandId.Shape126:
+            case CellErrorValue.Value126:
                 CellPainter.PaintShape126(context, this);
                 return;
-            case CommandId.Shape127:
+            case CellErrorValue.Value127:
                 CellPainter.PaintShape127(context, this);
                 return;
-            case CommandId.Shape128:
+            case CellErrorValue.Value128:
                 CellPainter.PaintShape128(context, this);
                 return;
-            case CommandId.Shape130:
+            case CellErrorValue.Value130:
                 CellPainter.PaintShape130(context, this);
                 return;
-            case CommandId.Shape131:
+            case CellErrorValue.Value131:
                 CellPainter.PaintShape131(context, this);
                 return;
-            case CommandId.Shape132:
+            case CellErrorValue.Value132:
                 CellPainter.PaintShape132(context, this);
                 return;
-            case CommandId.Shape133:
+            case CellErrorValue.Value133:
                 CellPainter.PaintShape133(context, this);
                 return;
-            case CommandId.Shape134:
+            case CellErrorValue.Value134:
                 CellPainter.PaintShape134(context, this);
                 return;
-            case CommandId.Shape135:
+            case CellErrorValue.Value135:
                 CellPainter.PaintShape135(context, this);
                 return;
-            case CommandId.Shape136:
+            case CellErrorValue.Value136:
             // Shape172 shares the Shape136 painter.
-            case CommandId.Shape172:
+            case CellErrorValue.Value172:
                 CellPainter.PaintShape136(context, this);
                 return;
-            case CommandId.Shape176:
+            case CellErrorValue.Value176:
                 CellPainter.PaintShape176(context, this);
                 return;
-            case CommandId.Shape177:
+            case CellErrorValue.Value177:
                 CellPainter.PaintShape177(context, this);
                 return;
-            case CommandId.Shape178:
+            case CellErrorValue.Value178:
                 CellPainter.PaintShape178(context, this);
                 return;
-            case CommandId.Shape179:
+            case CellErrorValue.Value179:
                 CellPainter.PaintShape179(context, this);
                 return;
-            case CommandId.Shape180:
+            case CellErrorValue.Value180:
                 CellPainter.PaintShape180(context, this);
                 return;
-            case CommandId.Shape181:
+            case CellErrorValue.Value181:
                 CellPainter.PaintShape181(context, this);
                 return;
-            case CommandId.Shape182:
+            case CellErrorValue.Value182:
                 CellPainter.PaintShape182(context, this);
                 return;
-            case CommandId.Shape183:
+            case CellErrorValue.Value183:
                 CellPainter.PaintShape183(context, this);
                 return;
-            case CommandId.Shape184:
+            case CellErrorValue.Value184:
                 CellPainter.PaintShape184(context, this);
                 return;
-            case CommandId.Shape185:
+            case CellErrorValue.Value185:
                 CellPainter.PaintShape185(context, this);
                 return;
-            case CommandId.Shape186:
+            case CellErrorValue.Value186:
                 CellPainter.PaintShape186(context, this);
                 return;
-            case CommandId.Shape187:
+            case CellErrorValue.Value187:
                 CellPainter.PaintShape187(context, this);
                 return;
-            case CommandId.Shape188:
+            case CellErrorValue.Value188:
                 CellPainter.PaintShape188(context, this);
                 return;
-            case CommandId.HeaderCell:
+            case CellErrorValue.Value202:
                 CellPainter.PaintHeaderCell(context, this);
                 return;
         }
@@ -970,20 +970,20 @@ internal partial class ShapeNode : ConverterContext
                 }
             case ShapeData.AutoShape:
                 {
-                    CommandId id = Command;
+                    CellErrorValue id = Command;
                     RectangleF rect;
-                    // This relies on the numeric order of CommandId. Every id after Shape68 takes
+                    // This relies on the numeric order of CellErrorValue. Every id after Value68 takes
                     // one of the three branches below, and the switch handles only ids up to
                     // Shape68.
-                    if (id > CommandId.Shape68)
+                    if (id > CellErrorValue.Value68)
                     {
-                        if (id == CommandId.Shape136)
+                        if (id == CellErrorValue.Value136)
                         {
                             // The extra 25 units of width are added on the right only, with no
                             // inflation.
                             rect = new RectangleF(x, y, width + border.Width() + 25f, height + border.Width());
                         }
-                        else if (id == CommandId.Shape180)
+                        else if (id == CellErrorValue.Value180)
                         {
                             rect = PaintFactory.GetCurveBounds(this);
                         }
@@ -998,7 +998,7 @@ internal partial class ShapeNode : ConverterContext
                     {
                         switch (id)
                         {
-                            case CommandId.ShapeA:
+                            case CellErrorValue.StraightConnector1:
                                 // A line with a border of 1 or less uses the thin-line bounds. A
                                 // thicker line uses the connector bounds.
                                 if (border.Width() <= 1f)
@@ -1010,10 +1010,10 @@ internal partial class ShapeNode : ConverterContext
                                     rect = PaintFactory.GetConnectorBounds(this);
                                 }
                                 break;
-                            case CommandId.Shape33:
-                            case CommandId.Shape34:
-                            case CommandId.Shape35:
-                            case CommandId.Shape36:
+                            case CellErrorValue.Value33:
+                            case CellErrorValue.Value34:
+                            case CellErrorValue.Value35:
+                            case CellErrorValue.Value36:
                                 // Shapes 1 unit wide or less are widened by 2 so that they have
                                 // area. This changes the stored width and height, so the shape is
                                 // drawn larger from here on.
@@ -1037,10 +1037,10 @@ internal partial class ShapeNode : ConverterContext
                                     rect = PaintFactory.GetRotatedBounds(this);
                                 }
                                 break;
-                            case CommandId.Shape37:
-                            case CommandId.Shape38:
-                            case CommandId.Shape39:
-                            case CommandId.Shape40:
+                            case CellErrorValue.Value37:
+                            case CellErrorValue.Value38:
+                            case CellErrorValue.Value39:
+                            case CellErrorValue.Value40:
                                 if (Width <= 1f)
                                 {
                                     width += 2f;
@@ -1058,14 +1058,14 @@ internal partial class ShapeNode : ConverterContext
                                     rect = PaintFactory.GetRotatedBounds(this);
                                 }
                                 break;
-                            case CommandId.Shape61:
-                            case CommandId.Shape62:
-                            case CommandId.Shape63:
+                            case CellErrorValue.Value61:
+                            case CellErrorValue.Value62:
+                            case CellErrorValue.Value63:
                                 rect = PaintFactory.GetArcBounds(this);
                                 break;
-                            case CommandId.Shape66:
-                            case CommandId.Shape67:
-                            case CommandId.Shape68:
+                            case CellErrorValue.Value66:
+                            case CellErrorValue.Value67:
+                            case CellErrorValue.Value68:
                                 // These three shapes add the border width to the size but do not
                                 // inflate around the origin.
                                 rect = new RectangleF(x, y, width + border.Width(), height + border.Width());
@@ -1134,11 +1134,11 @@ internal partial class ShapeNode : ConverterContext
     /// </summary>
     internal bool IsDrawable()
     {
-        if (Command == CommandId.ArrowConnector)
+        if (Command == CellErrorValue.Line)
         {
             return true;
         }
-        if (Command == CommandId.ShapeA)
+        if (Command == CellErrorValue.StraightConnector1)
         {
             return true;
         }

@@ -42,7 +42,7 @@ internal partial class ShapeRenderer3 : System.IDisposable
             case ShapeKind5.BlockArc:
             case ShapeKind5.RightBrace:
                 break;
-            case ShapeKind5.RightArrow:
+            case ShapeKind5.Arrow:
             case ShapeKind5.LeftArrow:
             case ShapeKind5.UpArrow:
             case ShapeKind5.DownArrow:
@@ -229,8 +229,8 @@ internal partial class ShapeRenderer3 : System.IDisposable
         int index;
         offsetX = 0;
         offsetY = 0f;
-        if (item.Command() != ShapeKind5.FlowchartAlternateProcess
-            && item.Command() != ShapeKind5.FlowchartProcess)
+        if (item.Command() != ShapeKind5.FlowChartAlternateProcess
+            && item.Command() != ShapeKind5.FlowChartProcess)
         {
             return;
         }

@@ -232,7 +232,7 @@ internal partial class ShapeRenderer4
         shape.SetMargins(margins);
         // For unknown kinds, non-drawable sizes and wrapped elements, only the margins are
         // applied. Position, size, fill and line stay unset.
-        if (shape.Kind() == SeriesSource.Unknown)
+        if (shape.Kind() == ShapeKind.Unknown)
         {
             return;
         }
@@ -260,7 +260,7 @@ internal partial class ShapeRenderer4
         }
         // Lines and connectors take their raw width and height instead of the rotated anchors.
         // IsDrawable lets one of those dimensions be zero.
-        if (element.GetDocument() == ShapeKind5.Line || element.GetDocument() == ShapeKind5.StraightConnector || element.GetDocument() == ShapeKind5.NotPrimitive)
+        if (element.GetDocument() == ShapeKind5.Line || element.GetDocument() == ShapeKind5.StraightConnector1 || element.GetDocument() == ShapeKind5.NotPrimitive)
         {
             shape.SetWidth((float)element.GetWidthTwips());
             shape.SetHeight((float)element.GetHeightTwips());
@@ -494,7 +494,7 @@ internal partial class ShapeRenderer4
         {
             case ShapeKind5.NotPrimitive:
             case ShapeKind5.Line:
-            case ShapeKind5.StraightConnector:
+            case ShapeKind5.StraightConnector1:
             case ShapeKind5.BentConnector3:
                 // Line-like kinds may have one zero dimension, as in a horizontal or vertical
                 // line, but not both. A negative size is rejected. Every other kind needs both
@@ -850,56 +850,56 @@ internal partial class ShapeRenderer4
         return color;
     }
 
-    internal static SeriesSource ToNativeType(RecordKind kind)
+    internal static ShapeKind ToNativeType(RecordKind kind)
     {
         switch (kind)
         {
             case RecordKind.Group:
-                return SeriesSource.Group;
+                return ShapeKind.Group;
             case RecordKind.Line:
-                return SeriesSource.Line;
+                return ShapeKind.Line;
             case RecordKind.Rectangle:
-                return SeriesSource.Rectangle;
+                return ShapeKind.Rectangle;
             case RecordKind.Oval:
-                return SeriesSource.Oval;
+                return ShapeKind.Oval;
             case RecordKind.Arc:
                 // Arc shares the OfficeArt native type but has its own branch in
                 // ApplyElementProperties.
-                return SeriesSource.OfficeArt;
+                return ShapeKind.AutoShape;
             case RecordKind.Chart:
-                return SeriesSource.Chart;
+                return ShapeKind.Chart;
             case RecordKind.Text:
-                return SeriesSource.Text;
+                return ShapeKind.TextBox;
             case RecordKind.Button:
-                return SeriesSource.Button;
+                return ShapeKind.Button;
             case RecordKind.Picture:
-                return SeriesSource.Picture;
+                return ShapeKind.Picture;
             case RecordKind.Polygon:
-                return SeriesSource.Polygon;
+                return ShapeKind.Polygon;
             case RecordKind.CheckBox:
-                return SeriesSource.CheckBox;
+                return ShapeKind.CheckBox;
             case RecordKind.OptionButton:
-                return SeriesSource.OptionButton;
+                return ShapeKind.OptionButton;
             case RecordKind.Label:
-                return SeriesSource.Label;
+                return ShapeKind.Label;
             case RecordKind.ListBox:
-                return SeriesSource.ListBox;
+                return ShapeKind.ListBox;
             case RecordKind.GroupBox:
-                return SeriesSource.GroupBox;
+                return ShapeKind.GroupBox;
             case RecordKind.ComboBox:
-                return SeriesSource.ComboBox;
+                return ShapeKind.ComboBox;
             case RecordKind.Image:
-                return SeriesSource.Image;
+                return ShapeKind.Image;
             case RecordKind.Comment:
-                return SeriesSource.Comment;
+                return ShapeKind.Comment;
             case RecordKind.Drawing:
-                return SeriesSource.Drawing;
+                return ShapeKind.Drawing;
             case RecordKind.OfficeArt:
-                return SeriesSource.OfficeArt;
+                return ShapeKind.AutoShape;
             default:
                 // Unmapped kinds become Unknown, which makes ApplyElementProperties stop after the
                 // margins.
-                return SeriesSource.Unknown;
+                return ShapeKind.Unknown;
         }
     }
 

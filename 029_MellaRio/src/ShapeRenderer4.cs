@@ -56,7 +56,7 @@ internal partial class ShapeRenderer4 : IDisposable
 				}
 				break;
 			case CellErrorValue.Line:
-			case CellErrorValue.StraightConnector:
+			case CellErrorValue.StraightConnector1:
 				// A line no taller than its pen weight is treated as horizontal and a plain centre
 				// rotation suffices; one no wider is treated as vertical and only flipped.
 				if (shape.getHeight() <= shape.getLine().getWeight())

@@ -124,7 +124,7 @@ internal partial class ShapeStyle5 : IObjectReference
         for (int index = 0; index < shapes.Count; index++)
         {
             ShapeStyle5 shape = (ShapeStyle5)shapes[index];
-            if (shape.style == CellErrorValue.Preset20)
+            if (shape.style == CellErrorValue.Value20)
             {
                 continue;
             }
@@ -619,463 +619,463 @@ internal partial class ShapeStyle5 : IObjectReference
             case ShadowKind.AutoShape:
                 switch (Style)
                 {
-                    case CellErrorValue.Preset0:
+                    case CellErrorValue.Value0:
                         PointGeometry.RenderShapeEp(canvas, this);
                         return;
-                    case CellErrorValue.Preset1:
+                    case CellErrorValue.Value1:
                         PointGeometry.RenderShapeBm(canvas, this);
                         return;
-                    case CellErrorValue.Preset2:
+                    case CellErrorValue.Value2:
                         PointGeometry.RenderShapeD(canvas, this);
                         return;
-                    case CellErrorValue.Preset4:
+                    case CellErrorValue.Value4:
                         PointGeometry.RenderShapeJ(canvas, this);
                         return;
-                    case CellErrorValue.Preset5:
+                    case CellErrorValue.Value5:
                         PointGeometry.RenderShapeF(canvas, this);
                         return;
-                    case CellErrorValue.Preset6:
+                    case CellErrorValue.Value6:
                         PointGeometry.RenderShapeG(canvas, this);
                         return;
-                    case CellErrorValue.Preset7:
+                    case CellErrorValue.Value7:
                         PointGeometry.RenderShapeH(canvas, this);
                         return;
-                    case CellErrorValue.Preset8:
+                    case CellErrorValue.Value8:
                         PointGeometry.RenderShapeI(canvas, this);
                         return;
-                    case CellErrorValue.Preset9:
+                    case CellErrorValue.Value9:
                         PointGeometry.RenderShapeK(canvas, this);
                         return;
-                    case CellErrorValue.Preset10:
+                    case CellErrorValue.Value10:
                         PointGeometry.RenderShapeL(canvas, this);
                         return;
-                    case CellErrorValue.Preset11:
+                    case CellErrorValue.Value11:
                         PointGeometry.RenderShapeAd(canvas, this);
                         return;
-                    case CellErrorValue.Preset12:
+                    case CellErrorValue.Value12:
                         PointGeometry.RenderShapeCy(canvas, this);
                         return;
-                    case CellErrorValue.Preset13:
+                    case CellErrorValue.Value13:
                         PointGeometry.RenderShapeU(canvas, this);
                         return;
-                    case CellErrorValue.Preset15:
+                    case CellErrorValue.Value15:
                         PointGeometry.RenderShapeCr(canvas, this);
                         return;
-                    case CellErrorValue.Preset16:
+                    case CellErrorValue.Value16:
                         PointGeometry.RenderShapeAa(canvas, this);
                         return;
-                    case CellErrorValue.Preset19:
+                    case CellErrorValue.Value19:
                         PointGeometry.RenderShapeAk(canvas, this);
                         return;
-                    case CellErrorValue.Preset20:
+                    case CellErrorValue.Value20:
                         PointGeometry.DrawShapeWithLabel(canvas, this);
                         return;
-                    case CellErrorValue.Preset21:
+                    case CellErrorValue.Value21:
                         PointGeometry.RenderShapeAg(canvas, this);
                         return;
-                    case CellErrorValue.Preset22:
+                    case CellErrorValue.Value22:
                         PointGeometry.RenderShapeAb(canvas, this);
                         return;
-                    case CellErrorValue.Preset23:
+                    case CellErrorValue.Value23:
                         PointGeometry.RenderShapeBj(canvas, this);
                         return;
-                    case CellErrorValue.Preset32:
+                    case CellErrorValue.Value32:
                         PointGeometry.DrawShapeWithLabel(canvas, this);
                         return;
-                    case CellErrorValue.Preset33:
+                    case CellErrorValue.Value33:
                         PointGeometry.RenderShapeAo(canvas, this);
                         return;
-                    case CellErrorValue.Preset34:
+                    case CellErrorValue.Value34:
                         PointGeometry.RenderShapeAn(canvas, this);
                         return;
-                    case CellErrorValue.Preset35:
+                    case CellErrorValue.Value35:
                         PointGeometry.RenderShapeAp(canvas, this);
                         return;
-                    case CellErrorValue.Preset36:
+                    case CellErrorValue.Value36:
                         PointGeometry.RenderShapeAq(canvas, this);
                         return;
-                    case CellErrorValue.Preset38:
+                    case CellErrorValue.Value38:
                         PointGeometry.RenderShapeEl(canvas, this);
                         return;
-                    case CellErrorValue.Preset39:
+                    case CellErrorValue.Value39:
                         PointGeometry.DrawPresetShape(canvas, this);
                         return;
-                    case CellErrorValue.Preset42:
+                    case CellErrorValue.Value42:
                         PointGeometry.RenderShapeDv(canvas, this);
                         return;
-                    case CellErrorValue.Preset43:
+                    case CellErrorValue.Value43:
                         PointGeometry.RenderShapeDx(canvas, this);
                         return;
-                    case CellErrorValue.Preset44:
+                    case CellErrorValue.Value44:
                         PointGeometry.RenderShapeDz(canvas, this);
                         return;
-                    case CellErrorValue.Preset45:
+                    case CellErrorValue.Value45:
                         PointGeometry.RenderShapeEb(canvas, this);
                         return;
-                    case CellErrorValue.Preset46:
+                    case CellErrorValue.Value46:
                         PointGeometry.RenderShapeEd(canvas, this);
                         return;
-                    case CellErrorValue.Preset48:
+                    case CellErrorValue.Value48:
                         PointGeometry.RenderShapeDu(canvas, this);
                         return;
-                    case CellErrorValue.Preset49:
+                    case CellErrorValue.Value49:
                         PointGeometry.RenderShapeDw(canvas, this);
                         return;
-                    case CellErrorValue.Preset50:
+                    case CellErrorValue.Value50:
                         PointGeometry.RenderShapeDy(canvas, this);
                         return;
-                    case CellErrorValue.Preset51:
+                    case CellErrorValue.Value51:
                         PointGeometry.RenderShapeEa(canvas, this);
                         return;
-                    case CellErrorValue.Preset52:
+                    case CellErrorValue.Value52:
                         PointGeometry.RenderShapeEc(canvas, this);
                         return;
-                    case CellErrorValue.Preset53:
+                    case CellErrorValue.Value53:
                         PointGeometry.RenderShapeEi(canvas, this);
                         return;
-                    case CellErrorValue.Preset54:
+                    case CellErrorValue.Value54:
                         PointGeometry.RenderShapeEh(canvas, this);
                         return;
-                    case CellErrorValue.Preset55:
+                    case CellErrorValue.Value55:
                         PointGeometry.RenderShapeCs(canvas, this);
                         return;
-                    case CellErrorValue.Preset56:
+                    case CellErrorValue.Value56:
                         PointGeometry.DrawTextAligned(canvas, this);
                         return;
-                    case CellErrorValue.Preset57:
+                    case CellErrorValue.Value57:
                         PointGeometry.RenderShapeDl(canvas, this);
                         return;
-                    case CellErrorValue.Preset58:
+                    case CellErrorValue.Value58:
                         PointGeometry.RenderShapeDb(canvas, this);
                         return;
-                    case CellErrorValue.Preset59:
+                    case CellErrorValue.Value59:
                         PointGeometry.RenderShapeDe(canvas, this);
                         return;
-                    case CellErrorValue.Preset60:
+                    case CellErrorValue.Value60:
                         PointGeometry.RenderShapeDg(canvas, this);
                         return;
-                    case CellErrorValue.Preset61:
+                    case CellErrorValue.Value61:
                         PointGeometry.RenderShapeS(canvas, this);
                         return;
-                    case CellErrorValue.Preset62:
+                    case CellErrorValue.Value62:
                         PointGeometry.RenderShapeDh(canvas, this);
                         return;
-                    case CellErrorValue.Preset63:
+                    case CellErrorValue.Value63:
                         PointGeometry.RenderShapeT(canvas, this);
                         return;
-                    case CellErrorValue.Preset64:
+                    case CellErrorValue.Value64:
                         PointGeometry.RenderShapeEj(canvas, this);
                         return;
-                    case CellErrorValue.Preset65:
+                    case CellErrorValue.Value65:
                         PointGeometry.RenderShapeBl(canvas, this);
                         return;
-                    case CellErrorValue.Preset66:
+                    case CellErrorValue.Value66:
                         PointGeometry.RenderShapeV(canvas, this);
                         return;
-                    case CellErrorValue.Preset67:
+                    case CellErrorValue.Value67:
                         PointGeometry.RenderShapeX(canvas, this);
                         return;
-                    case CellErrorValue.Preset68:
+                    case CellErrorValue.Value68:
                         PointGeometry.RenderShapeW(canvas, this);
                         return;
-                    case CellErrorValue.Preset69:
+                    case CellErrorValue.Value69:
                         PointGeometry.RenderShapeY(canvas, this);
                         return;
-                    case CellErrorValue.Preset70:
+                    case CellErrorValue.Value70:
                         PointGeometry.RenderShapeZ(canvas, this);
                         return;
-                    case CellErrorValue.Preset71:
+                    case CellErrorValue.Value71:
                         PointGeometry.RenderShapeCf(canvas, this);
                         return;
-                    case CellErrorValue.Preset72:
+                    case CellErrorValue.Value72:
                         PointGeometry.RenderShapeCg(canvas, this);
                         return;
-                    case CellErrorValue.Preset73:
+                    case CellErrorValue.Value73:
                         PointGeometry.RenderShapeBh(canvas, this);
                         return;
-                    case CellErrorValue.Preset74:
+                    case CellErrorValue.Value74:
                         PointGeometry.RenderShapeBg(canvas, this);
                         return;
-                    case CellErrorValue.Preset76:
+                    case CellErrorValue.Value76:
                         PointGeometry.RenderShapeCh(canvas, this);
                         return;
-                    case CellErrorValue.Preset77:
+                    case CellErrorValue.Value77:
                         PointGeometry.RenderShapeDn(canvas, this);
                         return;
-                    case CellErrorValue.Preset78:
+                    case CellErrorValue.Value78:
                         PointGeometry.RenderShapeCt(canvas, this);
                         return;
-                    case CellErrorValue.Preset79:
+                    case CellErrorValue.Value79:
                         PointGeometry.RenderShapeDo(canvas, this);
                         return;
-                    case CellErrorValue.Preset80:
+                    case CellErrorValue.Value80:
                         PointGeometry.RenderShapeCu(canvas, this);
                         return;
-                    case CellErrorValue.Preset81:
+                    case CellErrorValue.Value81:
                         PointGeometry.RenderShapeDp(canvas, this);
                         return;
-                    case CellErrorValue.Preset83:
+                    case CellErrorValue.Value83:
                         PointGeometry.RenderShapeDq(canvas, this);
                         return;
-                    case CellErrorValue.Preset84:
+                    case CellErrorValue.Value84:
                         PointGeometry.RenderShapeBi(canvas, this);
                         return;
-                    case CellErrorValue.Preset85:
+                    case CellErrorValue.Value85:
                         PointGeometry.RenderShapeEq(canvas, this);
                         return;
-                    case CellErrorValue.Preset86:
+                    case CellErrorValue.Value86:
                         PointGeometry.RenderShapeEr(canvas, this);
                         return;
-                    case CellErrorValue.Preset87:
+                    case CellErrorValue.Value87:
                         PointGeometry.RenderShapeAy(canvas, this);
                         return;
-                    case CellErrorValue.Preset88:
+                    case CellErrorValue.Value88:
                         PointGeometry.RenderShapeAz(canvas, this);
                         return;
-                    case CellErrorValue.Preset89:
+                    case CellErrorValue.Value89:
                         PointGeometry.RenderShapeCn(canvas, this);
                         return;
-                    case CellErrorValue.Preset90:
+                    case CellErrorValue.Value90:
                         PointGeometry.RenderShapeCo(canvas, this);
                         return;
-                    case CellErrorValue.Preset91:
+                    case CellErrorValue.Value91:
                         PointGeometry.RenderShapeCl(canvas, this);
                         return;
-                    case CellErrorValue.Preset92:
+                    case CellErrorValue.Value92:
                         PointGeometry.RenderShapeDf(canvas, this);
                         return;
-                    case CellErrorValue.Preset93:
+                    case CellErrorValue.Value93:
                         PointGeometry.RenderShapeDr(canvas, this);
                         return;
-                    case CellErrorValue.Preset94:
+                    case CellErrorValue.Value94:
                         PointGeometry.RenderShapeCq(canvas, this);
                         return;
-                    case CellErrorValue.Preset95:
+                    case CellErrorValue.Value95:
                         PointGeometry.RenderShapeBk(canvas, this);
                         return;
-                    case CellErrorValue.Preset96:
+                    case CellErrorValue.Value96:
                         PointGeometry.RenderShapeC(canvas, this);
                         return;
-                    case CellErrorValue.Preset97:
+                    case CellErrorValue.Value97:
                         PointGeometry.RenderShapeEf(canvas, this);
                         return;
-                    case CellErrorValue.Preset98:
+                    case CellErrorValue.Value98:
                         PointGeometry.RenderShapeEg(canvas, this);
                         return;
-                    case CellErrorValue.Preset99:
+                    case CellErrorValue.Value99:
                         PointGeometry.RenderShapeEs(canvas, this);
                         return;
-                    case CellErrorValue.Preset101:
+                    case CellErrorValue.Value101:
                         PointGeometry.RenderShapeCm(canvas, this);
                         return;
-                    case CellErrorValue.Preset102:
+                    case CellErrorValue.Value102:
                         PointGeometry.RenderShapeCp(canvas, this);
                         return;
-                    case CellErrorValue.Preset103:
+                    case CellErrorValue.Value103:
                         PointGeometry.RenderShapeEo(canvas, this);
                         return;
-                    case CellErrorValue.Preset104:
+                    case CellErrorValue.Value104:
                         PointGeometry.RenderShapeEm(canvas, this);
                         return;
-                    case CellErrorValue.Preset105:
+                    case CellErrorValue.Value105:
                         PointGeometry.RenderShapeEn(canvas, this);
                         return;
-                    case CellErrorValue.Preset106:
+                    case CellErrorValue.Value106:
                         PointGeometry.RenderShapeEe(canvas, this);
                         return;
-                    case CellErrorValue.Preset109:
+                    case CellErrorValue.Value109:
                         PointGeometry.RenderShapeBm(canvas, this);
                         return;
-                    case CellErrorValue.Preset110:
+                    case CellErrorValue.Value110:
                         PointGeometry.RenderShapeJ(canvas, this);
                         return;
-                    case CellErrorValue.Preset111:
+                    case CellErrorValue.Value111:
                         PointGeometry.RenderShapeDk(canvas, this);
                         return;
-                    case CellErrorValue.Preset112:
+                    case CellErrorValue.Value112:
                         PointGeometry.RenderShapeBn(canvas, this);
                         return;
-                    case CellErrorValue.Preset113:
+                    case CellErrorValue.Value113:
                         PointGeometry.RenderShapeBo(canvas, this);
                         return;
-                    case CellErrorValue.Preset114:
+                    case CellErrorValue.Value114:
                         PointGeometry.RenderShapeDi(canvas, this);
                         return;
-                    case CellErrorValue.Preset115:
+                    case CellErrorValue.Value115:
                         PointGeometry.RenderShapeDj(canvas, this);
                         return;
-                    case CellErrorValue.Preset116:
+                    case CellErrorValue.Value116:
                         PointGeometry.RenderShapeBp(canvas, this);
                         return;
-                    case CellErrorValue.Preset117:
+                    case CellErrorValue.Value117:
                         PointGeometry.RenderShapeK(canvas, this);
                         return;
-                    case CellErrorValue.Preset118:
+                    case CellErrorValue.Value118:
                         PointGeometry.RenderShapeBq(canvas, this);
                         return;
-                    case CellErrorValue.Preset119:
+                    case CellErrorValue.Value119:
                         PointGeometry.RenderShapeBr(canvas, this);
                         return;
-                    case CellErrorValue.Preset120:
+                    case CellErrorValue.Value120:
                         PointGeometry.DrawRotatedShape(canvas, this);
                         return;
-                    case CellErrorValue.Preset121:
+                    case CellErrorValue.Value121:
                         PointGeometry.RenderShapeBt(canvas, this);
                         return;
-                    case CellErrorValue.Preset122:
+                    case CellErrorValue.Value122:
                         PointGeometry.RenderShapeBu(canvas, this);
                         return;
-                    case CellErrorValue.Preset123:
+                    case CellErrorValue.Value123:
                         PointGeometry.RenderShapeBv(canvas, this);
                         return;
-                    case CellErrorValue.Preset124:
+                    case CellErrorValue.Value124:
                         PointGeometry.RenderShapeAc(canvas, this);
                         return;
-                    case CellErrorValue.Preset125:
+                    case CellErrorValue.Value125:
                         PointGeometry.RenderShapeBw(canvas, this);
                         return;
-                    case CellErrorValue.Preset126:
+                    case CellErrorValue.Value126:
                         PointGeometry.RenderShapeBx(canvas, this);
                         return;
-                    case CellErrorValue.Preset127:
+                    case CellErrorValue.Value127:
                         PointGeometry.RenderShapeF(canvas, this);
                         return;
-                    case CellErrorValue.Preset128:
+                    case CellErrorValue.Value128:
                         PointGeometry.RenderShapeBy(canvas, this);
                         return;
-                    case CellErrorValue.Preset130:
+                    case CellErrorValue.Value130:
                         PointGeometry.RenderShapeBz(canvas, this);
                         return;
-                    case CellErrorValue.Preset131:
+                    case CellErrorValue.Value131:
                         PointGeometry.RenderShapeCb(canvas, this);
                         return;
-                    case CellErrorValue.Preset132:
+                    case CellErrorValue.Value132:
                         PointGeometry.RenderShapeCc(canvas, this);
                         return;
-                    case CellErrorValue.Preset133:
+                    case CellErrorValue.Value133:
                         PointGeometry.RenderShapeCd(canvas, this);
                         return;
-                    case CellErrorValue.Preset134:
+                    case CellErrorValue.Value134:
                         PointGeometry.RenderShapeCe(canvas, this);
                         return;
-                    case CellErrorValue.Preset135:
+                    case CellErrorValue.Value135:
                         PointGeometry.RenderShapeCa(canvas, this);
                         return;
-                    case CellErrorValue.Preset176:
+                    case CellErrorValue.Value176:
                         PointGeometry.RenderShapeD(canvas, this);
                         return;
-                    case CellErrorValue.Preset177:
+                    case CellErrorValue.Value177:
                         PointGeometry.RenderShapeBs(canvas, this);
                         return;
-                    case CellErrorValue.Preset178:
+                    case CellErrorValue.Value178:
                         PointGeometry.RenderShapeDt(canvas, this);
                         return;
-                    case CellErrorValue.Preset180:
+                    case CellErrorValue.Value180:
                         PointGeometry.RenderShapeDs(canvas, this);
                         return;
-                    case CellErrorValue.Preset182:
+                    case CellErrorValue.Value182:
                         PointGeometry.RenderShapeCk(canvas, this);
                         return;
-                    case CellErrorValue.Preset183:
+                    case CellErrorValue.Value183:
                         PointGeometry.RenderShapeCj(canvas, this);
                         return;
-                    case CellErrorValue.Preset184:
+                    case CellErrorValue.Value184:
                         PointGeometry.RenderShapeCv(canvas, this);
                         return;
-                    case CellErrorValue.Preset185:
+                    case CellErrorValue.Value185:
                         PointGeometry.RenderShapeAr(canvas, this);
                         return;
-                    case CellErrorValue.Preset186:
+                    case CellErrorValue.Value186:
                         PointGeometry.RenderShapeAs(canvas, this);
                         return;
-                    case CellErrorValue.Preset187:
+                    case CellErrorValue.Value187:
                         PointGeometry.RenderShapeCx(canvas, this);
                         return;
-                    case CellErrorValue.Preset188:
+                    case CellErrorValue.Value188:
                         PointGeometry.RenderShapeEk(canvas, this);
                         return;
-                    case CellErrorValue.Preset2049:
+                    case CellErrorValue.Value2049:
                         PointGeometry.RenderShapeBa(canvas, this);
                         return;
-                    case CellErrorValue.Preset2050:
+                    case CellErrorValue.Value2050:
                         PointGeometry.RenderShapeBb(canvas, this);
                         return;
-                    case CellErrorValue.Preset2051:
+                    case CellErrorValue.Value2051:
                         PointGeometry.RenderShapeBc(canvas, this);
                         return;
-                    case CellErrorValue.Preset2052:
+                    case CellErrorValue.Value2052:
                         PointGeometry.RenderShapeCz(canvas, this);
                         return;
-                    case CellErrorValue.Preset2053:
+                    case CellErrorValue.Value2053:
                         PointGeometry.RenderShapeDa(canvas, this);
                         return;
-                    case CellErrorValue.Preset2054:
+                    case CellErrorValue.Value2054:
                         PointGeometry.RenderShapeDc(canvas, this);
                         return;
-                    case CellErrorValue.Preset2055:
+                    case CellErrorValue.Value2055:
                         PointGeometry.RenderShapeDd(canvas, this);
                         return;
-                    case CellErrorValue.Preset2056:
+                    case CellErrorValue.Value2056:
                         PointGeometry.RenderShapeP(canvas, this);
                         return;
-                    case CellErrorValue.Preset2057:
+                    case CellErrorValue.Value2057:
                         PointGeometry.RenderShapeQ(canvas, this);
                         return;
-                    case CellErrorValue.Preset2058:
+                    case CellErrorValue.Value2058:
                         PointGeometry.RenderShapeR(canvas, this);
                         return;
-                    case CellErrorValue.Preset2059:
+                    case CellErrorValue.Value2059:
                         PointGeometry.RenderShapeO(canvas, this);
                         return;
-                    case CellErrorValue.Preset2060:
+                    case CellErrorValue.Value2060:
                         PointGeometry.RenderShapeE(canvas, this);
                         return;
-                    case CellErrorValue.Preset2061:
+                    case CellErrorValue.Value2061:
                         PointGeometry.RenderShapeM(canvas, this);
                         return;
-                    case CellErrorValue.Preset2062:
+                    case CellErrorValue.Value2062:
                         PointGeometry.RenderShapeN(canvas, this);
                         return;
-                    case CellErrorValue.Preset2063:
+                    case CellErrorValue.Value2063:
                         PointGeometry.RenderShapeBf(canvas, this);
                         return;
-                    case CellErrorValue.Preset2064:
+                    case CellErrorValue.Value2064:
                         PointGeometry.RenderShapeBd(canvas, this);
                         return;
-                    case CellErrorValue.Preset2065:
+                    case CellErrorValue.Value2065:
                         PointGeometry.RenderShapeAf(canvas, this);
                         return;
-                    case CellErrorValue.Preset2066:
+                    case CellErrorValue.Value2066:
                         PointGeometry.RenderShapeAm(canvas, this);
                         return;
-                    case CellErrorValue.Preset2067:
+                    case CellErrorValue.Value2067:
                         PointGeometry.RenderShapeAl(canvas, this);
                         return;
-                    case CellErrorValue.Preset2068:
+                    case CellErrorValue.Value2068:
                         PointGeometry.RenderShapeAe(canvas, this);
                         return;
-                    case CellErrorValue.Preset2069:
+                    case CellErrorValue.Value2069:
                         PointGeometry.RenderShapeBe(canvas, this);
                         return;
-                    case CellErrorValue.Preset2070:
+                    case CellErrorValue.Value2070:
                         PointGeometry.RenderShapeCi(canvas, this);
                         return;
-                    case CellErrorValue.Preset2071:
+                    case CellErrorValue.Value2071:
                         PointGeometry.RenderShapeAt(canvas, this);
                         return;
-                    case CellErrorValue.Preset2072:
+                    case CellErrorValue.Value2072:
                         PointGeometry.RenderShapeAu(canvas, this);
                         return;
-                    case CellErrorValue.Preset2073:
+                    case CellErrorValue.Value2073:
                         PointGeometry.RenderShapeAv(canvas, this);
                         return;
-                    case CellErrorValue.Preset2074:
+                    case CellErrorValue.Value2074:
                         PointGeometry.RenderShapeAx(canvas, this);
                         return;
-                    case CellErrorValue.Preset2075:
+                    case CellErrorValue.Value2075:
                         PointGeometry.RenderShapeAw(canvas, this);
                         return;
-                    case CellErrorValue.Preset2076:
+                    case CellErrorValue.Value2076:
                         PointGeometry.RenderShapeDm(canvas, this);
                         return;
                 }
@@ -1146,13 +1146,13 @@ internal partial class ShapeStyle5 : IObjectReference
                 CellErrorValue shapeStyle = Style;
                 // This compares the underlying enum values, so the split depends on the numeric
                 // order of CellErrorValue members, not on their names.
-                if (shapeStyle > CellErrorValue.Preset63)
+                if (shapeStyle > CellErrorValue.Value63)
                 {
-                    if (shapeStyle == CellErrorValue.Preset106)
+                    if (shapeStyle == CellErrorValue.Value106)
                     {
                         rect = CapRenderer.GetArrowBounds(this);
                     }
-                    else if (shapeStyle == CellErrorValue.Preset178 || shapeStyle == CellErrorValue.Preset180)
+                    else if (shapeStyle == CellErrorValue.Value178 || shapeStyle == CellErrorValue.Value180)
                     {
                         rect = CapRenderer.GetLabelBounds(this);
                     }
@@ -1162,7 +1162,7 @@ internal partial class ShapeStyle5 : IObjectReference
                         rect = layoutBounds;
                     }
                 }
-                else if (shapeStyle == CellErrorValue.Preset0)
+                else if (shapeStyle == CellErrorValue.Value0)
                 {
                     // A zero width or height is raised to 1. The bump changes the shape itself,
                     // but layoutBounds was copied from the frame above and keeps the old size.
@@ -1181,8 +1181,8 @@ internal partial class ShapeStyle5 : IObjectReference
                 {
                     switch (shapeStyle)
                     {
-                        case CellErrorValue.Preset20:
-                        case CellErrorValue.Preset32:
+                        case CellErrorValue.Value20:
+                        case CellErrorValue.Value32:
                             // A padding scale of 1 or less selects the element-bounds helper. A
                             // larger scale selects the general bounds helper.
                             if (Padding().Scale <= 1f)
@@ -1203,8 +1203,8 @@ internal partial class ShapeStyle5 : IObjectReference
                                 rect.Height = swappedHeight;
                             }
                             break;
-                        case CellErrorValue.Preset33:
-                        case CellErrorValue.Preset36:
+                        case CellErrorValue.Value33:
+                        case CellErrorValue.Value36:
                             // Sizes of 1 or less are grown by 2 in place, so the change persists
                             // on the shape. Example: a width of 0.5 becomes 2.5.
                             if (Width() <= 1f)
@@ -1228,7 +1228,7 @@ internal partial class ShapeStyle5 : IObjectReference
                             // The computed box is also stored in bounds, which Bounds exposes.
                             bounds = rect;
                             break;
-                        case CellErrorValue.Preset34:
+                        case CellErrorValue.Value34:
                             if (Width() <= 1f)
                             {
                                 width += 2f;
@@ -1252,7 +1252,7 @@ internal partial class ShapeStyle5 : IObjectReference
                                 bounds = rect;
                             }
                             break;
-                        case CellErrorValue.Preset35:
+                        case CellErrorValue.Value35:
                             if (Width() <= 1f)
                             {
                                 width += 2f;
@@ -1271,10 +1271,10 @@ internal partial class ShapeStyle5 : IObjectReference
                             }
                             bounds = rect;
                             break;
-                        case CellErrorValue.Preset37:
-                        case CellErrorValue.Preset38:
-                        case CellErrorValue.Preset39:
-                        case CellErrorValue.Preset40:
+                        case CellErrorValue.Value37:
+                        case CellErrorValue.Value38:
+                        case CellErrorValue.Value39:
+                        case CellErrorValue.Value40:
                             if (Width() <= 1f)
                             {
                                 width += 2f;
@@ -1295,29 +1295,29 @@ internal partial class ShapeStyle5 : IObjectReference
                             }
                             bounds = rect;
                             break;
-                        case CellErrorValue.Preset42:
-                        case CellErrorValue.Preset48:
+                        case CellErrorValue.Value42:
+                        case CellErrorValue.Value48:
                             rect = CapRenderer.GetInnerBounds2(this);
                             break;
-                        case CellErrorValue.Preset43:
-                        case CellErrorValue.Preset49:
+                        case CellErrorValue.Value43:
+                        case CellErrorValue.Value49:
                             rect = CapRenderer.GetOuterBounds(this);
                             break;
-                        case CellErrorValue.Preset44:
-                        case CellErrorValue.Preset50:
+                        case CellErrorValue.Value44:
+                        case CellErrorValue.Value50:
                             rect = CapRenderer.GetCompactBounds(this);
                             break;
-                        case CellErrorValue.Preset45:
-                        case CellErrorValue.Preset51:
+                        case CellErrorValue.Value45:
+                        case CellErrorValue.Value51:
                             rect = CapRenderer.GetMarginBounds(this);
                             break;
-                        case CellErrorValue.Preset46:
-                        case CellErrorValue.Preset52:
+                        case CellErrorValue.Value46:
+                        case CellErrorValue.Value52:
                             rect = CapRenderer.GetBorderRectangle(this);
                             break;
-                        case CellErrorValue.Preset61:
-                        case CellErrorValue.Preset62:
-                        case CellErrorValue.Preset63:
+                        case CellErrorValue.Value61:
+                        case CellErrorValue.Value62:
+                        case CellErrorValue.Value63:
                             rect = CapRenderer.GetInnerBounds(this);
                             break;
                         default:
@@ -1396,22 +1396,22 @@ internal partial class ShapeStyle5 : IObjectReference
     /// </summary>
     internal bool TryGrowToFit()
     {
-        if (Style == CellErrorValue.Preset20)
+        if (Style == CellErrorValue.Value20)
         {
             return true;
         }
-        if (Style == CellErrorValue.Preset32)
+        if (Style == CellErrorValue.Value32)
         {
             return true;
         }
-        if (Style == CellErrorValue.Preset34)
+        if (Style == CellErrorValue.Value34)
         {
             return true;
         }
         // Each call grows Preset0 shapes by 1 in both the size and the cached layout box, so
         // repeated calls keep growing them. If bounds are not computed yet, the read below
         // recomputes them and replaces the cached increment.
-        if (Style == CellErrorValue.Preset0)
+        if (Style == CellErrorValue.Value0)
         {
             layoutBounds.Width += 1f;
             layoutBounds.Height += 1f;
@@ -1485,13 +1485,13 @@ internal partial class ShapeStyle5 : IObjectReference
                 break;
             case ShadowKind.AutoShape:
                 CellErrorValue shapeStyle = Style;
-                if (shapeStyle > CellErrorValue.Preset63)
+                if (shapeStyle > CellErrorValue.Value63)
                 {
-                    if (shapeStyle == CellErrorValue.Preset106)
+                    if (shapeStyle == CellErrorValue.Value106)
                     {
                         rect = CapRenderer.GetArrowBounds(this);
                     }
-                    else if (shapeStyle == CellErrorValue.Preset178 || shapeStyle == CellErrorValue.Preset180)
+                    else if (shapeStyle == CellErrorValue.Value178 || shapeStyle == CellErrorValue.Value180)
                     {
                         rect = CapRenderer.GetLabelBounds(this);
                     }
@@ -1501,7 +1501,7 @@ internal partial class ShapeStyle5 : IObjectReference
                         rect = contentBounds;
                     }
                 }
-                else if (shapeStyle == CellErrorValue.Preset0)
+                else if (shapeStyle == CellErrorValue.Value0)
                 {
                     // This bump changes the shape itself, but contentBounds was copied from the
                     // frame above and keeps the old size.
@@ -1520,8 +1520,8 @@ internal partial class ShapeStyle5 : IObjectReference
                 {
                     switch (shapeStyle)
                     {
-                        case CellErrorValue.Preset20:
-                        case CellErrorValue.Preset32:
+                        case CellErrorValue.Value20:
+                        case CellErrorValue.Value32:
                             if (Padding().Scale <= 1f)
                             {
                                 rect = CapRenderer.ComputeElementBounds(this);
@@ -1538,14 +1538,14 @@ internal partial class ShapeStyle5 : IObjectReference
                                 rect.Height = swappedHeight;
                             }
                             break;
-                        case CellErrorValue.Preset33:
-                        case CellErrorValue.Preset34:
-                        case CellErrorValue.Preset35:
-                        case CellErrorValue.Preset36:
-                        case CellErrorValue.Preset37:
-                        case CellErrorValue.Preset38:
-                        case CellErrorValue.Preset39:
-                        case CellErrorValue.Preset40:
+                        case CellErrorValue.Value33:
+                        case CellErrorValue.Value34:
+                        case CellErrorValue.Value35:
+                        case CellErrorValue.Value36:
+                        case CellErrorValue.Value37:
+                        case CellErrorValue.Value38:
+                        case CellErrorValue.Value39:
+                        case CellErrorValue.Value40:
                             // Sizes of 1 or less grow by 2 in place, as in the layout pass. The
                             // rotated helper is used at every angle, including 0.
                             if (Width() <= 1f)
@@ -1558,29 +1558,29 @@ internal partial class ShapeStyle5 : IObjectReference
                             }
                             rect = CapRenderer.GetRotatedBounds2(this);
                             break;
-                        case CellErrorValue.Preset42:
-                        case CellErrorValue.Preset48:
+                        case CellErrorValue.Value42:
+                        case CellErrorValue.Value48:
                             rect = CapRenderer.GetInnerBounds2(this);
                             break;
-                        case CellErrorValue.Preset43:
-                        case CellErrorValue.Preset49:
+                        case CellErrorValue.Value43:
+                        case CellErrorValue.Value49:
                             rect = CapRenderer.GetOuterBounds(this);
                             break;
-                        case CellErrorValue.Preset44:
-                        case CellErrorValue.Preset50:
+                        case CellErrorValue.Value44:
+                        case CellErrorValue.Value50:
                             rect = CapRenderer.GetCompactBounds(this);
                             break;
-                        case CellErrorValue.Preset45:
-                        case CellErrorValue.Preset51:
+                        case CellErrorValue.Value45:
+                        case CellErrorValue.Value51:
                             rect = CapRenderer.GetMarginBounds(this);
                             break;
-                        case CellErrorValue.Preset46:
-                        case CellErrorValue.Preset52:
+                        case CellErrorValue.Value46:
+                        case CellErrorValue.Value52:
                             rect = CapRenderer.GetBorderRectangle(this);
                             break;
-                        case CellErrorValue.Preset61:
-                        case CellErrorValue.Preset62:
-                        case CellErrorValue.Preset63:
+                        case CellErrorValue.Value61:
+                        case CellErrorValue.Value62:
+                        case CellErrorValue.Value63:
                             rect = CapRenderer.GetInnerBounds(this);
                             break;
                         default:
@@ -1592,7 +1592,7 @@ internal partial class ShapeStyle5 : IObjectReference
                 contentBounds = rect;
                 // Thin Preset20/32 shapes with a padding scale of 1 or less are centred on their
                 // line. Example: a rect at Y 10 with height 4 moves to Y 8.
-                if (Style == CellErrorValue.Preset20 || Style == CellErrorValue.Preset32)
+                if (Style == CellErrorValue.Value20 || Style == CellErrorValue.Value32)
                 {
                     if (height <= 1f)
                     {

@@ -47,7 +47,7 @@ while (reader.NodeType != XmlNodeType.EndElement)
 			startIndex = currentFileName.LastIndexOf('/');
 			currentFileName = currentFileName.Substring(0, startIndex);
 			currentFileName = WorkbookDataHolder.CombinePath(currentFileName, relation.GetKey());
-			Image image = dataHolder.LoadImage(currentFileName);
+			Image image = dataHolder.ReadImage(currentFileName);
 			fill.CustomPicture(image, RecordTableEnumerator.b("",16));
 		}
 		reader.MoveToElement();

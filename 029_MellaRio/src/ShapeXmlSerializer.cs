@@ -9,7 +9,7 @@ internal abstract class ShapeXmlSerializer : ShapeXmlWriter3
 {
     protected abstract int ShapeType();
     protected abstract string ShapeName();
-    public override void __n5feceb66ffc86f38d952786c(System.Xml.XmlWriter A_0, System.Type A_1)
+    public override void Deserialize(System.Xml.XmlWriter A_0, System.Type A_1)
     {
         string msg;
         int num = 5;
@@ -39,7 +39,7 @@ internal abstract class ShapeXmlSerializer : ShapeXmlWriter3
     protected virtual void WriteShapeTypeContent(System.Xml.XmlWriter A_0)
     {
     }
-    public override void __n5feceb66ffc86f38d952786c(System.Xml.XmlWriter A_0, XlsShape A_1, WorksheetPartWriter A_2,
+    public override void Serialize(System.Xml.XmlWriter A_0, XlsShape A_1, WorksheetPartWriter A_2,
         RelationsCollection A_3)
     {
         int num = 6;

@@ -2,7 +2,7 @@ using System;
 using System.Xml;
 
 internal partial class ShapeXmlWriter : ShapeXmlWriter3 {
-  public override void DoProcess(System.Xml.XmlWriter writer, MellaRio.Core.Spreadsheet.Shapes.XlsShape shape, WorksheetPartWriter partWriter, MellaRio.Core.Spreadsheet.XmlSerialization.RelationsCollection relations) {
+  public override void Serialize(System.Xml.XmlWriter writer, MellaRio.Core.Spreadsheet.Shapes.XlsShape shape, WorksheetPartWriter partWriter, MellaRio.Core.Spreadsheet.XmlSerialization.RelationsCollection relations) {
     System.IO.Stream dataStream;
     if (writer == null) {
       throw new System.ArgumentNullException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("Y\\c", 9));
@@ -109,7 +109,7 @@ internal partial class ShapeXmlWriter : ShapeXmlWriter3 {
       writer.WriteEndElement();
     }
   }
-  public override void DoProcess(System.Xml.XmlWriter writer, System.Type type) {
+  public override void Deserialize(System.Xml.XmlWriter writer, System.Type type) {
     throw new System.Exception(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("Y\\c", 4));
   }
   public static string GetName(MellaRio.Core.Spreadsheet.Shapes.XlsShape shape) {

@@ -204,7 +204,7 @@ internal abstract partial class ShapeXmlWriter3
         fileName = texture.ToString();
         fileName = fileName.Replace('_', ' ').Trim();
 
-        string filePath = dataHolder.aiwm(i, null);
+        string filePath = dataHolder.AddImage(i, null);
         string attackmentId = itemRelations.GenerateRelationId();
         itemRelations[attackmentId] = new NamedFlag("/" + filePath, MsOfficeRelationType.Image);
         writer.WriteAttributeString(XmlAttrRelationId, MsOfficeRelationNamespaceUrl, attackmentId);
@@ -245,7 +245,7 @@ internal abstract partial class ShapeXmlWriter3
         Image i = fill.Fill.Picture;
         string s = fill.Fill.PictureName;
 
-        string path = dataHolder.aiwm(i, null);
+        string path = dataHolder.AddImage(i, null);
         string attackmentId = itemRelations.GenerateRelationId();
         itemRelations[attackmentId] = new NamedFlag("/" + path, MsOfficeRelationType.Image);
         writer.WriteAttributeString(XmlAttrRelationId, MsOfficeRelationNamespaceUrl, attackmentId);
@@ -375,7 +375,7 @@ internal abstract partial class ShapeXmlWriter3
         Image i = UnitConverter.tex(ms);
         string s = GetPatternType(pattern);
 
-        string path = dataHolder.aiwm(i, null);
+        string path = dataHolder.AddImage(i, null);
         string attackmentId = itemRelations.GenerateRelationId();
         itemRelations[attackmentId] = new NamedFlag("/" + path, MsOfficeRelationType.Image);
         writer.WriteAttributeString(XmlAttrRelationId, MsOfficeRelationNamespaceUrl, attackmentId);

@@ -6,7 +6,7 @@ using MellaRio.Core.Spreadsheet;
 
 [CLSCompliant(false)]
 [RecordType(TBIFFRecord.SharedFormula2)]
-internal class SharedFormulaRecord2 : BiffRecordRaw, ISizeSetter, IRecordStorage
+internal partial class SharedFormulaRecord2 : BiffRecordRaw, ISizeSetter, IRecordStorage
 {
 	private const int length = 10;
 	[FieldLayout(0, 2)]
@@ -120,7 +120,7 @@ internal class SharedFormulaRecord2 : BiffRecordRaw, ISizeSetter, IRecordStorage
 
 	public override void ParseStructure(DataProvider provider, int iOffset, int iLen, ExcelVersion version)
 	{
-		iOffset = ArrayFormulaRecord.ParseFields(this, provider, iOffset, version);
+		iOffset = ArrayFormulaRecord.UpdateFormula(this, provider, iOffset, version);
 		_unknown1 = provider.ReadUInt16(iOffset);
 		iOffset += 2;
 		_tokensSize = provider.ReadUInt16(iOffset);

@@ -252,7 +252,7 @@ internal partial class SheetDataWriter : IEnumerable
     /// <param name="clearAll">Whether every level is removed instead of one.</param>
     public void RemoveEntries(int firstRow, int lastRow, bool clearAll)
     {
-        TextHelper.ValidateRange(firstRow, lastRow);
+        SpreadsheetUtilities.ValidateRowRange(firstRow, lastRow);
 
         if (clearAll)
         {
@@ -322,7 +322,7 @@ internal partial class SheetDataWriter : IEnumerable
     /// <param name="hidden">Whether the grouped rows are hidden.</param>
     public void InsertEntries(int firstRow, int lastRow, bool hidden)
     {
-        TextHelper.ValidateRange(firstRow, lastRow);
+        SpreadsheetUtilities.ValidateRowRange(firstRow, lastRow);
 
         for (int row = firstRow; row <= lastRow; row++)
         {
@@ -372,7 +372,7 @@ internal partial class SheetDataWriter : IEnumerable
     /// <param name="lastRow">The last row.</param>
     public void ExtendSpan(int firstRow, int lastRow)
     {
-        TextHelper.ValidateRange(firstRow, lastRow);
+        SpreadsheetUtilities.ValidateRowRange(firstRow, lastRow);
 
         for (int row = firstRow; row <= lastRow; row++)
         {

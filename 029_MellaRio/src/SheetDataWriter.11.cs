@@ -15,7 +15,7 @@ internal partial class SheetDataWriter : IEnumerable
 			return false;
 		}
 		Workbook.rdq().acyi();
-		TextHelper.ayjm(index);
+		SpreadsheetUtilities.ValidateRowIndex(index);
 		// Caps the count so the shifted span ends at the 1048576 limit. For example, index 1048570
 		// with count 10 becomes 6.
 		if (index + count > 1048576)
@@ -93,7 +93,7 @@ internal partial class SheetDataWriter : IEnumerable
 	}
     public void NotifyInsertion(int index)
     {
-        TextHelper.ayjm(index);
+        SpreadsheetUtilities.ValidateRowIndex(index);
         this.ShiftMarkers(index, 1);
     }
     /// <summary>
@@ -198,7 +198,7 @@ internal partial class SheetDataWriter : IEnumerable
     public void ApplyShift(int index, int count)
 	{
 		Workbook.rdq().acyi();
-		TextHelper.ayjn(index);
+		SpreadsheetUtilities.ValidateColumnIndex(index);
 		cellBlocks.ttm(index, count);
 		if (index <= this.baseIndex)
 		{
@@ -286,7 +286,7 @@ internal partial class SheetDataWriter : IEnumerable
 			options = new FormulaOptions();
 		}
 		Workbook.rdq().acyi();
-		TextHelper.ayjm(index);
+		SpreadsheetUtilities.ValidateRowIndex(index);
 		// This is the same cap as ShiftMarkers. 1048575 - index + 1 is 1048576 - index, so index
 		// 1048570 with count 10 becomes 6.
 		if (index + count > 1048575)

@@ -169,7 +169,7 @@ internal partial class SheetDataWriter : System.Collections.IEnumerable
   public void ReplaceCells(int firstRow, int firstColumn, int lastRow, int lastColumn)
   {
     this.Workbook.rdq().acyi();
-    TextHelper.ayjn(firstRow, firstColumn, lastRow, lastColumn);
+    SpreadsheetUtilities.ValidateRangeBounds(firstRow, firstColumn, lastRow, lastColumn);
     this.GetCellStore().ttd(firstRow, firstColumn, lastRow, lastColumn);
   }
 
@@ -178,7 +178,7 @@ internal partial class SheetDataWriter : System.Collections.IEnumerable
   public void ClearCells(int firstRow, int firstColumn, int lastRow, int lastColumn)
   {
     this.Workbook.rdq().acyi();
-    TextHelper.ayjn(firstRow, firstColumn, lastRow, lastColumn);
+    SpreadsheetUtilities.ValidateRangeBounds(firstRow, firstColumn, lastRow, lastColumn);
     int start = -1;
     this.GetCellStore().ttd(firstRow, out start);
     // start comes from the lookup for firstRow. The checks below still bound the walk by
@@ -242,7 +242,7 @@ internal partial class SheetDataWriter : System.Collections.IEnumerable
   public void RemoveCells(int firstRow, int firstColumn, int lastRow, int lastColumn)
   {
     this.Workbook.rdq().acyi();
-    TextHelper.ayjn(firstRow, firstColumn, lastRow, lastColumn);
+    SpreadsheetUtilities.ValidateRangeBounds(firstRow, firstColumn, lastRow, lastColumn);
     // -1 means no track falls in the row span, so nothing is reset.
     int index = this.cellBlocks.tti(firstRow, lastRow);
     if (index == -1)

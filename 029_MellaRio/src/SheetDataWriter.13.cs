@@ -15,7 +15,7 @@ internal partial class SheetDataWriter : IEnumerable
         SheetShape style;
 
         this.Workbook.rdq().acyi();
-        TextHelper.ayjx(firstRow, firstColumn);
+        SpreadsheetUtilities.ValidateCellCoordinates(firstRow, firstColumn);
 
         if (dataView.Table.Columns.Count == 0)
         {
@@ -115,7 +115,7 @@ internal partial class SheetDataWriter : IEnumerable
         string text;
 
         this.Workbook.rdq().acyi();
-        TextHelper.ayjx(firstRow, firstColumn);
+        SpreadsheetUtilities.ValidateCellCoordinates(firstRow, firstColumn);
 
         rowCount = dataGrid.Items.Count;
 
@@ -289,7 +289,7 @@ internal partial class SheetDataWriter : IEnumerable
         double value;
 
         this.Workbook.rdq().acyi();
-        TextHelper.ayjx(firstRow, firstColumn);
+        SpreadsheetUtilities.ValidateCellCoordinates(firstRow, firstColumn);
 
         if (firstRow + rowCount > 1048576)
         {
@@ -350,7 +350,7 @@ internal partial class SheetDataWriter : IEnumerable
 
                 cell.ResolveIndex(style);
 
-                if (TextHelper.ayjs(text))
+                if (SpreadsheetUtilities.IsNumericLiteral(text))
                 {
                     try
                     {

@@ -270,7 +270,7 @@ internal partial class SheetDataWriter : IEnumerable
 
     public Cell3 FindLastCellInRow(int row)
     {
-        TextHelper.ValidateRowIndex(row);
+        SpreadsheetUtilities.ValidateRowIndex(row);
         Track track = cellBlocks.GetTrack(row, true, false);
         if (track == null)
         {
@@ -304,7 +304,7 @@ internal partial class SheetDataWriter : IEnumerable
 
     public Cell3 FindCellInBounds(int firstRow, int lastRow, short firstColumn, short lastColumn)
     {
-        TextHelper.ValidateRange(firstRow, (int)firstColumn, lastRow, (int)lastColumn);
+        SpreadsheetUtilities.ValidateRangeBounds(firstRow, (int)firstColumn, lastRow, (int)lastColumn);
         Cell3 lastFound = null;
         for (int blockIndex = cellBlocks.Count - 1; blockIndex >= 0; blockIndex--)
         {
@@ -344,7 +344,7 @@ internal partial class SheetDataWriter : IEnumerable
 
     public Cell3 FindCellWithinLimits(int firstRow, int lastRow, int firstColumn, int lastColumn)
     {
-        TextHelper.ValidateRange(firstRow, firstColumn, lastRow, lastColumn);
+        SpreadsheetUtilities.ValidateRangeBounds(firstRow, firstColumn, lastRow, lastColumn);
         for (int blockIndex = cellBlocks.Count - 1; blockIndex >= 0; blockIndex--)
         {
             Track track = cellBlocks.GetTrackAt(blockIndex);

@@ -55,7 +55,7 @@ internal partial class SheetDataWriter : IEnumerable
 		{
 			return null;
 		}
-		TextHelper.CheckCellRange(row, column, row + rowCount - 1, column + columnCount - 1);
+		SpreadsheetUtilities.ValidateRangeBounds(row, column, row + rowCount - 1, column + columnCount - 1);
 		object[,] values = new object[rowCount, columnCount];
 		for (int i = 0; i < rowCount; i++)
 		{
@@ -90,7 +90,7 @@ internal partial class SheetDataWriter : IEnumerable
 		{
 			return null;
 		}
-		TextHelper.CheckCellRange(row, column, row + rowCount - 1, column + columnCount - 1);
+		SpreadsheetUtilities.ValidateRangeBounds(row, column, row + rowCount - 1, column + columnCount - 1);
 		CellType2[,] types = new CellType2[rowCount, columnCount];
 		for (int i = 0; i < rowCount; i++)
 		{

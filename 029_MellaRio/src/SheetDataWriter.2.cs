@@ -12,7 +12,7 @@ internal partial class SheetDataWriter : System.Collections.IEnumerable
 		{
 			throw new System.ArgumentException("");
 		}
-		TextHelper.CheckRange(nFirstRow, nFirstCol, ((nFirstRow + nRowCount) - 1), ((nFirstCol + nColCount) - 1));
+		SpreadsheetUtilities.ValidateRangeBounds(nFirstRow, nFirstCol, ((nFirstRow + nRowCount) - 1), ((nFirstCol + nColCount) - 1));
 		System.Data.DataTable table = new System.Data.DataTable();
 		Track firstTrack = this.GetCellStore().GetTrack(nFirstRow, true, false);
 		if ((firstTrack != null))
@@ -118,7 +118,7 @@ internal partial class SheetDataWriter : System.Collections.IEnumerable
 		{
 			throw new System.ArgumentException("");
 		}
-		TextHelper.CheckRange(nFirstRow, nFirstCol, ((nFirstRow + nRowCount) - 1), ((nFirstCol + nColCount) - 1));
+		SpreadsheetUtilities.ValidateRangeBounds(nFirstRow, nFirstCol, ((nFirstRow + nRowCount) - 1), ((nFirstCol + nColCount) - 1));
 		System.Data.DataTable table = new System.Data.DataTable();
 		if ((!bFormatted))
 		{

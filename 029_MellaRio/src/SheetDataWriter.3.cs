@@ -10,7 +10,7 @@ internal partial class SheetDataWriter : IEnumerable
         if (rowCount == 0 || columnsCount == 0)
             throw new ArgumentException("lastColumn should be greater than 0.");
 
-        TextHelper.CheckRange(index, firstColumn, index + rowCount - 1, firstColumn + columnsCount - 1);
+        SpreadsheetUtilities.ValidateRangeBounds(index, firstColumn, index + rowCount - 1, firstColumn + columnsCount - 1);
 
         if (exportHeader)
         {
@@ -141,7 +141,7 @@ internal partial class SheetDataWriter : IEnumerable
         if (rowCount == 0 || columnCount == 0)
             throw new ArgumentException("lastColumn should be greater than 0.");
 
-        TextHelper.CheckRange(index, firstColumn, index + rowCount - 1, firstColumn + columnCount - 1);
+        SpreadsheetUtilities.ValidateRangeBounds(index, firstColumn, index + rowCount - 1, firstColumn + columnCount - 1);
         Track cellRecordCurrent = null;
 
         if (!exportHeader)

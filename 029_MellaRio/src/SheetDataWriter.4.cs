@@ -7,7 +7,7 @@ if(rowCount==0 || columnCount==0)
 {
 throw new System.ArgumentException(@"Datatable can not has 0 column.");
 }
-TextHelper.ayjn(firstRow, firstColumn, firstRow+rowCount-1, firstColumn+columnCount-1);
+SpreadsheetUtilities.ValidateRangeBounds(firstRow, firstColumn, firstRow+rowCount-1, firstColumn+columnCount-1);
 bool throwOnInvalid = !ignoreInvalidValues;
 Track track = null;
 if(hasHeaderRow)

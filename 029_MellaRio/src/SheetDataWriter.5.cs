@@ -148,7 +148,7 @@ internal partial class SheetDataWriter : System.Collections.IEnumerable {
         if (columnCount == 0) {
             throw new System.ArgumentException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.Decode("", stringKey));
         }
-        TextHelper.CheckRange(firstRow, firstColumn, firstRow + rowCount - 1, firstColumn + columnCount - 1);
+        SpreadsheetUtilities.ValidateRangeBounds(firstRow, firstColumn, firstRow + rowCount - 1, firstColumn + columnCount - 1);
         System.Data.DataTable table = new System.Data.DataTable();
         for (int b = firstColumn; b < firstColumn + columnCount; b++) {
             table.Columns.Add();
@@ -179,7 +179,7 @@ internal partial class SheetDataWriter : System.Collections.IEnumerable {
         if (columnCount == 0) {
             throw new System.ArgumentException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.Decode("", stringKey));
         }
-        TextHelper.CheckRange(firstRow, firstColumn, firstRow + rowCount - 1, firstColumn + columnCount - 1);
+        SpreadsheetUtilities.ValidateRangeBounds(firstRow, firstColumn, firstRow + rowCount - 1, firstColumn + columnCount - 1);
         if (!hasHeaders) {
             return CreateTable(firstRow, firstColumn, rowCount, columnCount);
         }

@@ -92,7 +92,7 @@ internal partial class SheetDataWriter : IEnumerable
     public int WriteDataReaderNamed(System.Data.IDataReader A_0, bool A_1, int A_2, int A_3, bool A_4, string A_5, bool A_6)
     {
         Workbook.GetEngine().Invalidate(); 
-        TextHelper.ValidatePosition(A_2, A_3); 
+        SpreadsheetUtilities.ValidateCellCoordinates(A_2, A_3); 
         if (A_2 >= GetBlockRowCount(0))
         {
             A_4 = false;
@@ -139,7 +139,7 @@ internal partial class SheetDataWriter : IEnumerable
                     object obj = A_0[i];
                     if (obj == null)
                         continue;
-                    TextHelper.AssignValue(s.AddNew(A_3 + i), obj, Type.GetTypeCode(A_0.GetFieldType(i)) == TypeCode.DateTime, A_5, A_6);
+                    SpreadsheetUtilities.WriteCellValue(s.AddNew(A_3 + i), obj, Type.GetTypeCode(A_0.GetFieldType(i)) == TypeCode.DateTime, A_5, A_6);
                 }
                 that.CellCount += s.Count();
             }
@@ -150,7 +150,7 @@ internal partial class SheetDataWriter : IEnumerable
                     object obj = A_0[i];
                     if (obj == null)
                         continue;
-                    TextHelper.AssignValue(GetCellAtWithFlag(r, A_3 + i, false), obj, Type.GetTypeCode(A_0.GetFieldType(i)) == TypeCode.DateTime, A_5, A_6);
+                    SpreadsheetUtilities.WriteCellValue(GetCellAtWithFlag(r, A_3 + i, false), obj, Type.GetTypeCode(A_0.GetFieldType(i)) == TypeCode.DateTime, A_5, A_6);
                 }
             }
             r++; 
@@ -211,7 +211,7 @@ internal partial class SheetDataWriter : IEnumerable
         int A_5/*maxCols*/, bool A_6, string A_7, bool A_8)
     {
         Workbook.GetEngine().Invalidate();
-        TextHelper.ValidatePosition(A_2, A_3); 
+        SpreadsheetUtilities.ValidateCellCoordinates(A_2, A_3); 
         if (A_5 < 0 || A_4 < 0)
         {
             throw new RecordException(ErrorCode.InvalidArgument, ""); 
@@ -330,7 +330,7 @@ internal partial class SheetDataWriter : IEnumerable
     public void WriteDataRow(System.Data.DataRow A_0 /*row*/, int A_1/*firstrow*/, int A_2/*firstcolumn*/)
     {
         Workbook.GetEngine().Invalidate();
-        TextHelper.ValidatePosition(A_1, A_2);
+        SpreadsheetUtilities.ValidateCellCoordinates(A_1, A_2);
         object[] a = A_0.ItemArray;
         int b = a.Length;
         if (A_2 + b > 16383)

@@ -88,7 +88,7 @@ internal partial class SheetDataWriter : IEnumerable
 
 	public void WriteArrayListValues(ArrayList values, int iRow, int iCol, bool transpose)
 	{
-		TextHelper.CheckRange(iRow, iCol);
+		SpreadsheetUtilities.ValidateCellCoordinates(iRow, iCol);
 		Workbook.GetOwner().EnsureEditable();
 		int num = values.Count;
 		if (transpose)

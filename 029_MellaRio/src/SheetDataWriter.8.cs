@@ -146,7 +146,7 @@ internal partial class SheetDataWriter : IEnumerable
 
     public double GetRowHeight2(int row)
     {
-        TextHelper.ayjm(row);
+        SpreadsheetUtilities.ValidateRowIndex(row);
         int index = cellBlocks.tti(row);
 
         if (index == -1)
@@ -280,7 +280,7 @@ internal partial class SheetDataWriter : IEnumerable
 
     internal int GetColumnSpanPixels(int column)
     {
-        TextHelper.ayjn(column);
+        SpreadsheetUtilities.ValidateColumnIndex(column);
         double width = Cells.aoge(column, true);
         int index = cells.aogm(column);
 
@@ -302,7 +302,7 @@ internal partial class SheetDataWriter : IEnumerable
 
     public int GetColumnWidthScaled(int column)
     {
-        TextHelper.ayjn(column);
+        SpreadsheetUtilities.ValidateColumnIndex(column);
         double width = GetColumnWidth(column);
         bool isScaled = document.jvi() == AlignmentKind3.Center;
         double scale = isScaled ? 1.05 : 1d;
@@ -320,7 +320,7 @@ internal partial class SheetDataWriter : IEnumerable
 
     public int GetColumnWidthPixels(int column)
     {
-        TextHelper.ayjn(column);
+        SpreadsheetUtilities.ValidateColumnIndex(column);
         double width = GetColumnWidth(column);
 
         if (width > 1d)
@@ -340,7 +340,7 @@ internal partial class SheetDataWriter : IEnumerable
 
     public double GetColumnWidth(int column)
     {
-        TextHelper.ayjn(column);
+        SpreadsheetUtilities.ValidateColumnIndex(column);
         int index = cells.aogm(column);
 
         if (index == -1)

@@ -70,7 +70,7 @@ internal partial class SheetDataWriter : IEnumerable
 
 	public void SetRowData(int row, SheetShape shape, FeatureFlags options)
 	{
-		TextHelper.ayjm(row);
+		SpreadsheetUtilities.ValidateRowIndex(row);
 		GetCellStore().ttd(row, false, true).Apply(shape, options);
 	}
 
@@ -208,8 +208,8 @@ internal partial class SheetDataWriter : IEnumerable
 	public void CopyRangeCore(SheetDataWriter source, int sourceIndex, int targetIndex, int count)
 	{
 		Workbook.rdq().acyi();
-		TextHelper.ayjn(sourceIndex);
-		TextHelper.ayjn(targetIndex);
+		SpreadsheetUtilities.ValidateColumnIndex(sourceIndex);
+		SpreadsheetUtilities.ValidateColumnIndex(targetIndex);
 		if ((object)source == (object)this && sourceIndex == targetIndex)
 		{
 			return;

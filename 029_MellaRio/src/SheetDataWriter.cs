@@ -223,7 +223,7 @@ internal partial class SheetDataWriter : IEnumerable
         {
             throw new ArgumentException(RecordTableEnumerator.b("", 15));
         }
-        TextHelper.CheckRange(row, column, row + rowCount - 1, column + columnCount - 1);
+        SpreadsheetUtilities.ValidateRangeBounds(row, column, row + rowCount - 1, column + columnCount - 1);
         CellRange2 range = new CellRange2(row, column, rowCount, columnCount, this);
         return range;
     }
@@ -274,12 +274,12 @@ internal partial class SheetDataWriter : IEnumerable
 
         if (isColumn)
         {
-            TextHelper.CheckColumnIndex(index + count - 1);
+            SpreadsheetUtilities.ValidateColumnIndex(index + count - 1);
             CellRange2 columns = new CellRange2(0, index, 1048576, count, this);
             return columns;
         }
 
-        TextHelper.CheckRowIndex(index + count - 1);
+        SpreadsheetUtilities.ValidateRowIndex(index + count - 1);
         CellRange2 rows = new CellRange2(index, 0, count, 16384, this);
         return rows;
     }
@@ -296,7 +296,7 @@ internal partial class SheetDataWriter : IEnumerable
     {
         get
         {
-            TextHelper.CheckIndex(row, column);
+            SpreadsheetUtilities.ValidateCellCoordinates(row, column);
             return cellBlocks.GetCell(row, column, false, true, true);
         }
     }

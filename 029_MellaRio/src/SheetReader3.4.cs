@@ -129,11 +129,11 @@ internal partial class SheetReader3
                         DateRangeFilter range = new DateRangeFilter();
                         state.Content(range);
                         range.Kind = CellTokenMapper.akqo(typeText);
-                        if (startText != null && TextHelper.ayjs(startText))
+                        if (startText != null && SpreadsheetUtilities.IsNumericLiteral(startText))
                         {
                             range.Start = CellTokenMapper.ParseDouble(startText);
                         }
-                        if (endText != null && TextHelper.ayjs(endText))
+                        if (endText != null && SpreadsheetUtilities.IsNumericLiteral(endText))
                         {
                             range.End = CellTokenMapper.ParseDouble(endText);
                         }
@@ -326,7 +326,7 @@ internal partial class SheetReader3
                 ArrayItem item = new ArrayItem();
                 filters.Add(item);
                 item.imf(CellTokenMapper.akqr(typeText));
-                if (TextHelper.ayjs(valueText))
+                if (SpreadsheetUtilities.IsNumericLiteral(valueText))
                 {
                     item.imf((object)CellTokenMapper.ParseDouble(valueText));
                 }

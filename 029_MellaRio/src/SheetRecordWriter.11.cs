@@ -53,7 +53,7 @@ internal partial class SheetRecordWriter
 		int lastCol = columnCount2 - 1;
 		if (context.IsOptionTwoSet())
 		{
-			if (mode != LineStyle3.Row)
+			if (mode != MellaRio.AxisTypes.Row)
 				lastCol--;
 			else if (context.Rows().Count() > 1)
 				lastCol -= context.Values().Count();
@@ -161,7 +161,7 @@ internal partial class SheetRecordWriter
 		int lastRow = columnCount - 1;
 		if (context.IsOptionOneSet())
 		{
-			if (mode != LineStyle3.Column)
+			if (mode != MellaRio.AxisTypes.Column)
 				lastRow--;
 			else if (context.Columns().Count() > 1)
 				lastRow -= context.Values().Count();

@@ -22,7 +22,7 @@ internal partial class SheetRecordWriter
 
 		if (context.IsOptionOneSet())
 		{
-			if (mode != LineStyle3.Horizontal)
+			if (mode != MellaRio.AxisTypes.Horizontal)
 			{
 				lastRow--;
 			}
@@ -300,7 +300,7 @@ internal partial class SheetRecordWriter
 		int lastColumn = columnCount2 - 1;
 		int firstColumn = lastColumn;
 
-		if (mode == LineStyle3.Vertical && context.Rows().anyp() > 1)
+		if (mode == MellaRio.AxisTypes.Vertical && context.Rows().anyp() > 1)
 		{
 			firstColumn = firstColumn - context.Values().anyp() + 1;
 		}
@@ -338,7 +338,7 @@ internal partial class SheetRecordWriter
 		int lastColumn = columnCount2 - 1;
 		int firstColumn = lastColumn;
 
-		if (mode == LineStyle3.Vertical && context.Rows().anyp() > 1)
+		if (mode == MellaRio.AxisTypes.Vertical && context.Rows().anyp() > 1)
 		{
 			firstColumn = firstColumn - context.Values().anyp() + 1;
 		}
@@ -373,7 +373,7 @@ internal partial class SheetRecordWriter
 		int lastRow = columnCount - 1;
 		int firstRow = lastRow;
 
-		if (mode == LineStyle3.Horizontal && context.Rows().anyp() > 1)
+		if (mode == MellaRio.AxisTypes.Horizontal && context.Rows().anyp() > 1)
 		{
 			firstRow = firstRow - context.Values().anyp() + 1;
 		}
@@ -410,7 +410,7 @@ internal partial class SheetRecordWriter
 		int lastRow = columnCount - 1;
 		int firstRow = lastRow;
 
-		if (mode == LineStyle3.Horizontal && context.Rows().anyp() > 1)
+		if (mode == MellaRio.AxisTypes.Horizontal && context.Rows().anyp() > 1)
 		{
 			firstRow = firstRow - context.Values().anyp() + 1;
 		}

@@ -4,7 +4,7 @@ internal class SheetRecordWriter
 {
 	private CellRangeScanner context;
 
-	private LineStyle3 mode;
+	private MellaRio.AxisTypes mode;
 
 	/// <summary>
 	/// Appends (row, column) pairs to A_1, never clears it. A_3 picks the row-band branch,
@@ -22,7 +22,7 @@ internal class SheetRecordWriter
 			ArrayList arrayList = new ArrayList();
 			// Only Rows mode reads nested offsets; with none found, the offset loops add nothing,
 			// so A_1 stays unchanged.
-			if (mode == LineStyle3.Rows)
+			if (mode == MellaRio.AxisTypes.Rows)
 			{
 				flag = true;
 				ArrayList arrayList2 = new ArrayList();
@@ -116,7 +116,7 @@ internal class SheetRecordWriter
 		}
 		bool flag2 = false;
 		ArrayList arrayList5 = new ArrayList();
-		if (mode == LineStyle3.Columns)
+		if (mode == MellaRio.AxisTypes.Columns)
 		{
 			flag2 = true;
 			ArrayList arrayList6 = new ArrayList();

@@ -49,7 +49,7 @@ internal partial class SheetRecordWriter {
 		}
 
 		if (columnItems.Count > 0) {
-			ArrayList positions = CollectChain(columnItems, LineStyle3.Column, flags.alve);
+			ArrayList positions = CollectChain(columnItems, MellaRio.AxisTypes.Column, flags.alve);
 			if (positions.Count == 0) {
 				return;
 			}
@@ -89,7 +89,7 @@ internal partial class SheetRecordWriter {
 				} else {
 					ArrayList bands = new ArrayList();
 					for (int index = 0; index < positions.Count; index++) {
-						bands.Add((object) LocateBand((int) positions[index], band, LineStyle3.Column));
+						bands.Add((object) LocateBand((int) positions[index], band, MellaRio.AxisTypes.Column));
 					}
 					positions = bands;
 					offsets.Add((object) end);
@@ -116,7 +116,7 @@ internal partial class SheetRecordWriter {
 		}
 
 		if (rowItems.Count > 0) {
-			ArrayList offsets = CollectChain(rowItems, LineStyle3.Row, flags.alve);
+			ArrayList offsets = CollectChain(rowItems, MellaRio.AxisTypes.Row, flags.alve);
 			if (offsets.Count == 0) {
 				return;
 			}
@@ -147,7 +147,7 @@ internal partial class SheetRecordWriter {
 				} else {
 					ArrayList bands = new ArrayList();
 					for (int index = 0; index < offsets.Count; index++) {
-						bands.Add((object) LocateBand((int) offsets[index], band, LineStyle3.Row));
+						bands.Add((object) LocateBand((int) offsets[index], band, MellaRio.AxisTypes.Row));
 					}
 					offsets = bands;
 					positions.Add((object) band);
@@ -173,9 +173,9 @@ internal partial class SheetRecordWriter {
 			}
 		}
 	}
-	private int LocateBand(int start, int limit, LineStyle3 kind) {
+	private int LocateBand(int start, int limit, MellaRio.AxisTypes kind) {
 		ArrayList views;
-		if (kind != LineStyle3.Column) {
+		if (kind != MellaRio.AxisTypes.Column) {
 			views = cellViews;
 		} else {
 			views = columnViews;
@@ -191,9 +191,9 @@ internal partial class SheetRecordWriter {
 		}
 		return views.Count - 1;
 	}
-	private int FindEdge(int start, int limit, LineStyle3 kind) {
+	private int FindEdge(int start, int limit, MellaRio.AxisTypes kind) {
 		ArrayList views;
-		if (kind != LineStyle3.Column) {
+		if (kind != MellaRio.AxisTypes.Column) {
 			views = cellViews;
 		} else {
 			views = columnViews;
@@ -217,10 +217,10 @@ internal partial class SheetRecordWriter {
 		ArrayList offsets = null;
 
 		if (columnItems.Count > 0) {
-			positions = CollectChain(columnItems, LineStyle3.Column, option);
+			positions = CollectChain(columnItems, MellaRio.AxisTypes.Column, option);
 		}
 		if (rowItems.Count > 0) {
-			offsets = CollectChain(rowItems, LineStyle3.Row, option);
+			offsets = CollectChain(rowItems, MellaRio.AxisTypes.Row, option);
 		}
 
 		// With no grouped entries, the whole anchored rectangle is filled, with both bounds
@@ -242,7 +242,7 @@ internal partial class SheetRecordWriter {
 
 		if (positions == null) {
 			if (context.Columns().anyp() != 0) {
-				positions = BuildIndexList(LineStyle3.Column, (byte) 2);
+				positions = BuildIndexList(MellaRio.AxisTypes.Column, (byte) 2);
 			} else {
 				// When an axis has no fields, a single offset 0 stands in for it, so the cross
 				// product still yields cells.
@@ -252,7 +252,7 @@ internal partial class SheetRecordWriter {
 		}
 		if (offsets == null) {
 			if (context.Rows().anyp() != 0) {
-				offsets = BuildIndexList(LineStyle3.Row, (byte) 2);
+				offsets = BuildIndexList(MellaRio.AxisTypes.Row, (byte) 2);
 			} else {
 				offsets = new ArrayList();
 				offsets.Add((object) 0);

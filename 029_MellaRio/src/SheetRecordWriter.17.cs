@@ -4,7 +4,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 
 internal partial class SheetRecordWriter
 {
-	private ArrayList CollectChain(ArrayList groups, LineStyle3 axis, bool skipTotals)
+	private ArrayList CollectChain(ArrayList groups, MellaRio.AxisTypes axis, bool skipTotals)
 	{
 		byte level = 0;
 		CellFormat6 last = (CellFormat6)groups[groups.Count - 1];
@@ -40,7 +40,7 @@ internal partial class SheetRecordWriter
 				}
 			}
 		}
-		else if (axis == LineStyle3.Column && groups.Count < context.Columns().GetCount())
+		else if (axis == MellaRio.AxisTypes.Column && groups.Count < context.Columns().GetCount())
 		{
 			int field = (short)last.Span();
 			int fieldLevel;
@@ -104,7 +104,7 @@ internal partial class SheetRecordWriter
 		return indexes;
 	}
 
-	private void AppendChildren(CellFormat6 group, ArrayList indexes, LineStyle3 axis, bool isLast, byte level, bool hasParent, int parentIndex)
+	private void AppendChildren(CellFormat6 group, ArrayList indexes, MellaRio.AxisTypes axis, bool isLast, byte level, bool hasParent, int parentIndex)
 	{
 		ArrayList removed = new ArrayList();
 
@@ -114,7 +114,7 @@ internal partial class SheetRecordWriter
 			{
 				bool remove = true;
 				BiffRecord2 view;
-				if (axis != LineStyle3.Column)
+				if (axis != MellaRio.AxisTypes.Column)
 				{
 					view = (BiffRecord2)cellViews[(int)indexes[i]];
 				}
@@ -171,7 +171,7 @@ internal partial class SheetRecordWriter
 			{
 				int index = (int)indexes[i];
 				BiffRecord2 view;
-				if (axis != LineStyle3.Column)
+				if (axis != MellaRio.AxisTypes.Column)
 				{
 					view = (BiffRecord2)cellViews[index];
 				}
@@ -192,11 +192,11 @@ internal partial class SheetRecordWriter
 		}
 	}
 
-	private ArrayList BuildIndexList(LineStyle3 axis, byte level)
+	private ArrayList BuildIndexList(MellaRio.AxisTypes axis, byte level)
 	{
 		ArrayList result = new ArrayList();
 
-		if (axis == LineStyle3.Column)
+		if (axis == MellaRio.AxisTypes.Column)
 		{
 			for (int i = 0; i < columnViews.Count; i++)
 			{
@@ -224,7 +224,7 @@ internal partial class SheetRecordWriter
 				}
 			}
 		}
-		else if (axis == LineStyle3.Row)
+		else if (axis == MellaRio.AxisTypes.Row)
 		{
 			for (int i = 0; i < cellViews.Count; i++)
 			{
@@ -261,27 +261,27 @@ internal partial class SheetRecordWriter
 
 			if (field == -2 || field == 254)
 			{
-				if (mode == LineStyle3.Column)
+				if (mode == MellaRio.AxisTypes.Column)
 				{
 					InsertNode(aqur, group, columnGroups);
 				}
-				else if (mode == LineStyle3.Row)
+				else if (mode == MellaRio.AxisTypes.Row)
 				{
 					InsertNode(aqur, group, rowGroups);
 				}
 				continue;
 			}
 
-			LineStyle3 fieldAxis = context.Cells().GetItem(field).Axis;
-			if (fieldAxis == LineStyle3.Column)
+			MellaRio.AxisTypes fieldAxis = context.Cells().GetItem(field).Axis;
+			if (fieldAxis == MellaRio.AxisTypes.Column)
 			{
 				InsertNode(context.Cells().GetItem(field).GetLevel(), group, columnGroups);
 			}
-			else if (fieldAxis == LineStyle3.Row)
+			else if (fieldAxis == MellaRio.AxisTypes.Row)
 			{
 				InsertNode(context.Cells().GetItem(field).GetLevel(), group, rowGroups);
 			}
-			else if (fieldAxis == LineStyle3.Data)
+			else if (fieldAxis == MellaRio.AxisTypes.Data)
 			{
 				InsertNode(context.Cells().GetItem(field).GetLevel(), group, dataGroups);
 			}

@@ -191,7 +191,7 @@ internal partial class SheetRecordWriter {
 		{
 			return false;
 		}
-		if (A_1.Kind() != LineStyle3.Solid)
+		if (A_1.Kind() != MellaRio.AxisTypes.Solid)
 		{
 			for (int num = A_0.Row + A_0.Column; num < columnSkipped.Length; num++)
 			{

@@ -26,7 +26,7 @@ internal partial class SheetRecordWriter
                 return;
             }
 
-            items = FilterItems(items, group, mode == LineStyle3.X, context.Columns());
+            items = FilterItems(items, group, mode == MellaRio.AxisTypes.Row, context.Columns());
         }
 
         if (cellObjects == null || cellObjects.Count == 0)
@@ -105,14 +105,14 @@ internal partial class SheetRecordWriter
             {
                 if (!IsRangeEmpty(current, context.Rows()))
                 {
-                    ArrayList filtered = FilterItems(items, current, mode == LineStyle3.Y, context.Rows());
+                    ArrayList filtered = FilterItems(items, current, mode == MellaRio.AxisTypes.Column, context.Rows());
                     object value = ResolveNode(null, null, filtered, true, FindMatchingCell(group, current), 0, null);
                     value = NormalizeValue(value);
                     aquk.GetCellFlagged(row, column + index, false).SetObject(value);
                 }
                 else
                 {
-                    ArrayList filtered = FilterEmptyItems(items, current, mode == LineStyle3.Y, context.Rows());
+                    ArrayList filtered = FilterEmptyItems(items, current, mode == MellaRio.AxisTypes.Column, context.Rows());
                     aquk.GetCellFlagged(row, column + index, false).SetObject(ResolveEmpty(filtered, true, group, current));
                 }
                 continue;
@@ -245,7 +245,7 @@ internal partial class SheetRecordWriter
                 if (!context.Columns().GetItem(group.OutlineLevel()).IsOption128Set())
                     return;
 
-                items = FilterItems(aqun, group, mode == LineStyle3.X, context.Columns());
+                items = FilterItems(aqun, group, mode == MellaRio.AxisTypes.Row, context.Columns());
             }
         }
 
@@ -272,11 +272,11 @@ internal partial class SheetRecordWriter
 
             if (items != null)
             {
-                filtered = FilterItems(items, current, mode == LineStyle3.Y, context.Rows());
+                filtered = FilterItems(items, current, mode == MellaRio.AxisTypes.Column, context.Rows());
             }
             else
             {
-                filtered = FilterItems(aqun, current, mode == LineStyle3.Y, context.Rows());
+                filtered = FilterItems(aqun, current, mode == MellaRio.AxisTypes.Column, context.Rows());
             }
 
             object value = ResolveNode(null, null, filtered, true, field, index, current);
@@ -315,7 +315,7 @@ internal partial class SheetRecordWriter
                 columnMask[4 + index] = 32767;
             }
 
-            if (mode == LineStyle3.X)
+            if (mode == MellaRio.AxisTypes.Row)
             {
                 columnMask[3] |= 4096;
             }
@@ -345,7 +345,7 @@ internal partial class SheetRecordWriter
                 rowMask[4 + index] = 32767;
             }
 
-            if (mode == LineStyle3.Y)
+            if (mode == MellaRio.AxisTypes.Column)
             {
                 rowMask[3] |= 4096;
             }

@@ -168,7 +168,7 @@ internal partial class SheetRecordWriter
                         continue;
                     }
                     PivotField2 field = this.FindMatchingCell(binding, null);
-                    ArrayList items = this.FilterItems(binding.Entries, binding, this.mode == LineStyle3.Thin, context.Columns());
+                    ArrayList items = this.FilterItems(binding.Entries, binding, this.mode == MellaRio.AxisTypes.Row, context.Columns());
                     if (field == null)
                     {
                         continue;
@@ -279,7 +279,7 @@ internal partial class SheetRecordWriter
                 }
                 BiffRecord2 key = (BiffRecord2)cellObjects[fieldIndex];
                 PivotField2 field = this.FindMatchingCell(binding, key);
-                ArrayList items = this.FilterItems(binding.Entries, key, this.mode == LineStyle3.Medium, context.Rows());
+                ArrayList items = this.FilterItems(binding.Entries, key, this.mode == MellaRio.AxisTypes.Column, context.Rows());
                 if (field == null)
                 {
                     continue;

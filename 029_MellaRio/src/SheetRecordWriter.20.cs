@@ -68,7 +68,7 @@ internal partial class SheetRecordWriter
 
 		if (context.Rows().Count() == 0
 			&& (context.IsLocked2() || context.Book.rob.jvg().adby() == Session.Compact)
-			&& (context.CurrentAnchor() == null || context.CurrentAnchor().kind != LineStyle3.Thin))
+			&& (context.CurrentAnchor() == null || context.CurrentAnchor().kind != MellaRio.AxisTypes.Row))
 		{
 			context.AnchorLeft = c + 1;
 		}
@@ -93,7 +93,7 @@ internal partial class SheetRecordWriter
 			{
 				context.AnchorRight = a + context.Rows().Count() + 1;
 			}
-			else if (!context.AllowCopy && context.Rows().Count() == 1 && context.CurrentAnchor().kind == LineStyle3.Medium)
+			else if (!context.AllowCopy && context.Rows().Count() == 1 && context.CurrentAnchor().kind == MellaRio.AxisTypes.Column)
 			{
 				context.AnchorRight = a + context.Rows().Count() + 1;
 			}
@@ -118,7 +118,7 @@ internal partial class SheetRecordWriter
 			{
 				context.AnchorRight = c;
 			}
-			else if (context.CurrentAnchor() != null && context.CurrentAnchor().kind == LineStyle3.Thin)
+			else if (context.CurrentAnchor() != null && context.CurrentAnchor().kind == MellaRio.AxisTypes.Row)
 			{
 				context.AnchorRight = c;
 			}
@@ -220,7 +220,7 @@ internal partial class SheetRecordWriter
 		{
 			if (!context.IsOptionOneSet()) return;
 
-			if (mode != LineStyle3.Thin)
+			if (mode != MellaRio.AxisTypes.Row)
 			{
 				rowLabels[loopCount] = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", stringKey);
 				loopCount++;
@@ -245,7 +245,7 @@ internal partial class SheetRecordWriter
 		if (!parent.IsLocked2())
 		{
 			int recordIndex = parent.GetRecordIndex();
-			if (mode != LineStyle3.Thin || recordIndex > aqur)
+			if (mode != MellaRio.AxisTypes.Row || recordIndex > aqur)
 			{
 				if (!parent.IsOption32Set() || !parent.IsOption128Set())
 				{

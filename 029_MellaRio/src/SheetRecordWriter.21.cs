@@ -37,7 +37,7 @@ internal partial class SheetRecordWriter
             if (!context.IsOptionTwoSet())
                 return;
 
-            if (mode != LineStyle3.Column)
+            if (mode != MellaRio.AxisTypes.Column)
             {
                 columnLabels[keyCounter] = "";
                 keyCounter++;
@@ -63,7 +63,7 @@ internal partial class SheetRecordWriter
         if (parent.IsLocked2())
             return;
 
-        if (mode != LineStyle3.Column)
+        if (mode != MellaRio.AxisTypes.Column)
         {
             columnLabels[keyCounter] = level.ToString();
             keyCounter++;
@@ -163,7 +163,7 @@ internal partial class SheetRecordWriter
             {
                 bool bAdvanced = false;
 
-                if (fields.Kind() == LineStyle3.Row)
+                if (fields.Kind() == MellaRio.AxisTypes.Row)
                 {
                     if (level > 0 && !fields.ItemAt(level - 1).IsOption32Set() &&
                         fields.ItemAt(level).IsOption32Set())
@@ -203,7 +203,7 @@ internal partial class SheetRecordWriter
 
                 if (child.Completed.Count > 0)
                 {
-                    if (fields.Kind() == LineStyle3.Column)
+                    if (fields.Kind() == MellaRio.AxisTypes.Column)
                     {
                         if (!expand || (fields.Count() > 2 && !fields.ItemAt(0).IsLocked2()))
                         {
@@ -248,22 +248,22 @@ internal partial class SheetRecordWriter
 
         if (context.Rows().Count() == 1 &&
             (context.Rows().ItemAt(0).index == -2 || context.Rows().ItemAt(0).index == 65534) &&
-            fields.Kind() == LineStyle3.Column)
+            fields.Kind() == MellaRio.AxisTypes.Column)
             return;
 
         if (context.Columns().Count() == 1 &&
             (context.Columns().ItemAt(0).index == -2 || context.Columns().ItemAt(0).index == 65534) &&
-            fields.Kind() == LineStyle3.Row)
+            fields.Kind() == MellaRio.AxisTypes.Row)
             return;
 
-        if (!(context.IsOptionTwoSet() && fields.Kind() == LineStyle3.Column) &&
-            !(context.IsOptionOneSet() && fields.Kind() == LineStyle3.Row))
+        if (!(context.IsOptionTwoSet() && fields.Kind() == MellaRio.AxisTypes.Column) &&
+            !(context.IsOptionOneSet() && fields.Kind() == MellaRio.AxisTypes.Row))
             return;
 
         PivotField2 anchor = context.CurrentAnchor();
         if (anchor != null &&
-            ((anchor.kind == LineStyle3.Row && fields.kind == LineStyle3.Row) ||
-             (anchor.kind == LineStyle3.Column && fields.kind == LineStyle3.Column)))
+            ((anchor.kind == MellaRio.AxisTypes.Row && fields.kind == MellaRio.AxisTypes.Row) ||
+             (anchor.kind == MellaRio.AxisTypes.Column && fields.kind == MellaRio.AxisTypes.Column)))
             iterator[3] |= 1;
 
         // grand total record

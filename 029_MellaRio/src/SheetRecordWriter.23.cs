@@ -24,7 +24,7 @@ internal class SheetRecordWriter
             bool keep = true;
             // Rows start at the first column only when the record is grouped and A_2 is set;
             // otherwise they start at A_1.Row. The loop end A_1.Column is exclusive.
-            int start = (A_3.Kind() == LineStyle3.Grouped && A_2) ? 0 : A_1.Row;
+            int start = (A_3.Kind() == MellaRio.AxisTypes.Grouped && A_2) ? 0 : A_1.Row;
             for (int i = start; i < A_1.Column; i++)
             {
                 if (A_2 && i == skippedColumn)
@@ -47,7 +47,7 @@ internal class SheetRecordWriter
                 {
                     continue;
                 }
-                if (field.sxCache.GroupInfo != null && field.kind == LineStyle3.Grouped)
+                if (field.sxCache.GroupInfo != null && field.kind == MellaRio.AxisTypes.Grouped)
                 {
                     int baseField = field.sxCache.GroupInfo.BaseField;
                     bool found = false;

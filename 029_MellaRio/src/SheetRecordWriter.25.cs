@@ -11,7 +11,7 @@ internal partial class SheetRecordWriter
 			AllocateIndexArrays();
 			if (field.GetLevel() == -1)
 			{
-				if (fields.Kind() != LineStyle3.Column)
+				if (fields.Kind() != MellaRio.AxisTypes.Column)
 				{
 					if (rowIndexes != null)
 					{

@@ -136,13 +136,13 @@ internal partial class SheetRecordWriter
 		System.Collections.ArrayList items;
 		// Column bindings filter the current record's entries against columns; other bindings
 		// filter against the target cell object and rows.
-		if (context.Cells().anyq((int)reference.ansx).kind == LineStyle3.Column)
+		if (context.Cells().anyq((int)reference.ansx).kind == MellaRio.AxisTypes.Column)
 		{
-			items = FilterItems(current.Entries, current, mode == LineStyle3.Column, context.Columns());
+			items = FilterItems(current.Entries, current, mode == MellaRio.AxisTypes.Column, context.Columns());
 		}
 		else
 		{
-			items = FilterItems(current.Entries, target, mode == LineStyle3.Row, context.Rows());
+			items = FilterItems(current.Entries, target, mode == MellaRio.AxisTypes.Row, context.Rows());
 		}
 		int count;
 		bool flag;

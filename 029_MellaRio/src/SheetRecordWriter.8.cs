@@ -282,7 +282,7 @@ internal partial class SheetRecordWriter
     int lastColumn = this.columnCount - 1;
     if (!fullWidth && this.context.IsOptionOneSet())
     {
-      if (this.mode != LineStyle3.Outline)
+      if (this.mode != MellaRio.AxisTypes.Outline)
         --lastColumn;
       else if (this.context.Columns().Count() > 1)
         lastColumn -= this.context.Values().Count();

@@ -136,7 +136,7 @@ internal partial class SheetRecordWriter
 
 		if (context.IsOptionOneSet())
 		{
-			if (mode != LineStyle3.Thin)
+			if (mode != MellaRio.AxisTypes.Row)
 			{
 				aLastRow--;
 			}

@@ -10,7 +10,7 @@ internal partial class SheetRecordWriter
 	internal ArrayList entries;
 	private int[][] cellRanges;
 	private bool[] processedFlags;
-	private LineStyle3 mode;
+	private MellaRio.AxisTypes mode;
 	private int recordIndex;
 	private bool isDirty;
 	private bool[] rowSkipped;

@@ -9,11 +9,11 @@ internal class SheetTableRecord
         this.Label = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4);
         this.OptionFlags = 0x20f;
         this.FormatVersion = 1;
-        this.PrimaryRecords = new RecordList2(this.Context, (LineStyle3) 0);
-        this.TrailRecords = new RecordList2(this.Context, (LineStyle3) 2);
-        this.LeadRecords = new RecordList2(this.Context, (LineStyle3) 1);
-        this.ExtraRecords = new RecordList2(this.Context, (LineStyle3) 8);
-        this.AuxRecords = new RecordList2(this.Context, (LineStyle3) 4);
+        this.PrimaryRecords = new RecordList2(this.Context, (MellaRio.AxisTypes) 0);
+        this.TrailRecords = new RecordList2(this.Context, (MellaRio.AxisTypes) 2);
+        this.LeadRecords = new RecordList2(this.Context, (MellaRio.AxisTypes) 1);
+        this.ExtraRecords = new RecordList2(this.Context, (MellaRio.AxisTypes) 8);
+        this.AuxRecords = new RecordList2(this.Context, (MellaRio.AxisTypes) 4);
     }
 
     internal SheetTableRecord(CellRangeScanner context, string caption)
@@ -24,10 +24,10 @@ internal class SheetTableRecord
         this.OptionFlags = 0x20f;
         this.FormatVersion = 1;
         this.PrimaryRecords = new RecordList2(this.Context, this.Context.Data);
-        this.TrailRecords = new RecordList2(this.Context, (LineStyle3) 2);
-        this.LeadRecords = new RecordList2(this.Context, (LineStyle3) 1);
-        this.ExtraRecords = new RecordList2(this.Context, (LineStyle3) 8);
-        this.AuxRecords = new RecordList2(this.Context, (LineStyle3) 4);
+        this.TrailRecords = new RecordList2(this.Context, (MellaRio.AxisTypes) 2);
+        this.LeadRecords = new RecordList2(this.Context, (MellaRio.AxisTypes) 1);
+        this.ExtraRecords = new RecordList2(this.Context, (MellaRio.AxisTypes) 8);
+        this.AuxRecords = new RecordList2(this.Context, (MellaRio.AxisTypes) 4);
     }
 
     internal void RebuildPrimary(int count)
@@ -68,7 +68,7 @@ internal class SheetTableRecord
             while (enumerator.MoveNext())
             {
                 field = (PivotField2) enumerator.Current;
-                index = this.Context.ResolveIndex((LineStyle3) 8, field.GetParentIndex());
+                index = this.Context.ResolveIndex((MellaRio.AxisTypes) 8, field.GetParentIndex());
                 this.Context.Values().ItemAt(index).CopyStateFrom(field);
             }
         }
@@ -88,16 +88,16 @@ internal class SheetTableRecord
                 field = (PivotField2) enumerator.Current;
                 if (field.GetParentIndex() < 0)
                 {
-                    if (this.Context.CurrentAnchor().kind == ((LineStyle3) 1))
+                    if (this.Context.CurrentAnchor().kind == ((MellaRio.AxisTypes) 1))
                     {
                         this.Context.Columns().Discard(this.Context.CurrentAnchor());
-                        this.Context.CurrentAnchor().kind = (LineStyle3) 2;
+                        this.Context.CurrentAnchor().kind = (MellaRio.AxisTypes) 2;
                         this.Context.Rows().Items.Add(this.Context.CurrentAnchor());
                     }
                 }
                 else
                 {
-                    index = this.Context.ResolveIndex((LineStyle3) 2, field.GetParentIndex());
+                    index = this.Context.ResolveIndex((MellaRio.AxisTypes) 2, field.GetParentIndex());
                     if ((index >= 0) && (index < this.Context.Rows().Count()))
                     {
                         this.Context.Rows().ItemAt(index).CopyStateFrom(field);
@@ -121,16 +121,16 @@ internal class SheetTableRecord
                 field = (PivotField2) enumerator.Current;
                 if (field.GetParentIndex() < 0)
                 {
-                    if (this.Context.CurrentAnchor().kind == ((LineStyle3) 2))
+                    if (this.Context.CurrentAnchor().kind == ((MellaRio.AxisTypes) 2))
                     {
                         this.Context.Rows().Discard(this.Context.CurrentAnchor());
-                        this.Context.CurrentAnchor().kind = (LineStyle3) 1;
+                        this.Context.CurrentAnchor().kind = (MellaRio.AxisTypes) 1;
                         this.Context.Columns().Items.Add(this.Context.CurrentAnchor());
                     }
                 }
                 else
                 {
-                    index = this.Context.ResolveIndex((LineStyle3) 1, field.GetParentIndex());
+                    index = this.Context.ResolveIndex((MellaRio.AxisTypes) 1, field.GetParentIndex());
                     if ((index >= 0) && (index < this.Context.Columns().Count()))
                     {
                         this.Context.Columns().ItemAt(index).CopyStateFrom(field);
@@ -152,7 +152,7 @@ internal class SheetTableRecord
             while (enumerator.MoveNext())
             {
                 field = (PivotField2) enumerator.Current;
-                index = this.Context.ResolveIndex((LineStyle3) 4, field.GetParentIndex());
+                index = this.Context.ResolveIndex((MellaRio.AxisTypes) 4, field.GetParentIndex());
                 if ((index >= 0) && (index < this.Context.Names().Count()))
                 {
                     this.Context.Names().ItemAt(index).CopyStateFrom(field);
@@ -214,10 +214,10 @@ internal class SheetTableRecord
         {
             PivotField2 anchor = this.Context.CurrentAnchor();
             anchorIndex = anchor.GetRecordIndex();
-            LineStyle3 kind = anchor.kind;
+            MellaRio.AxisTypes kind = anchor.kind;
             switch (kind)
             {
-                case (LineStyle3) 1:
+                case (MellaRio.AxisTypes) 1:
                     Array.Copy(BitConverter.GetBytes((short) 1), 0, buffer, offset, 2);
                     if (anchorIndex == (this.Context.Columns().Count() - 1))
                     {
@@ -225,7 +225,7 @@ internal class SheetTableRecord
                     }
                     break;
 
-                case (LineStyle3) 2:
+                case (MellaRio.AxisTypes) 2:
                     Array.Copy(BitConverter.GetBytes((short) 2), 0, buffer, offset, 2);
                     if (anchorIndex == (this.Context.Rows().Count() - 1))
                     {

@@ -48,7 +48,7 @@ internal partial class SheetXmlReader
                 {
                     Context.Anchor = new PivotField2(Context, Context.Values());
                     Context.Anchor.index = -2;
-                    Context.Anchor.kind = LineStyle3.Column;
+                    Context.Anchor.kind = MellaRio.AxisTypes.Column;
                     columns.Append(Context.CurrentAnchor());
                 }
                 else
@@ -92,7 +92,7 @@ internal partial class SheetXmlReader
             }
             lines.Add(line);
 
-            if (Context.CurrentAnchor() != null && Context.CurrentAnchor().kind == LineStyle3.Column)
+            if (Context.CurrentAnchor() != null && Context.CurrentAnchor().kind == MellaRio.AxisTypes.Column)
             {
                 line[3] |= 4096;
             }
@@ -224,7 +224,7 @@ internal partial class SheetXmlReader
             int[] line = new int[length];
             fields.Add(line);
 
-            if (Context.CurrentAnchor() != null && Context.CurrentAnchor().kind == LineStyle3.Row)
+            if (Context.CurrentAnchor() != null && Context.CurrentAnchor().kind == MellaRio.AxisTypes.Row)
             {
                 line[3] |= 4096;
             }
@@ -342,7 +342,7 @@ internal partial class SheetXmlReader
                 {
                     Context.Anchor = new PivotField2(Context, Context.Values());
                     Context.Anchor.index = -2;
-                    Context.Anchor.kind = LineStyle3.Row;
+                    Context.Anchor.kind = MellaRio.AxisTypes.Row;
                     rows.Append(Context.CurrentAnchor());
                 }
                 else

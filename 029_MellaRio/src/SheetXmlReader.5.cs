@@ -72,15 +72,15 @@ internal partial class SheetXmlReader
 				case 0:
 					if (reader.Value == RecordTableEnumerator.b("", 8))
 					{
-						field.kind = LineStyle3.Row;
+						field.kind = MellaRio.AxisTypes.Row;
 					}
 					else if (reader.Value == RecordTableEnumerator.b("", 8))
 					{
-						field.kind = LineStyle3.Column;
+						field.kind = MellaRio.AxisTypes.Column;
 					}
 					else if (reader.Value == RecordTableEnumerator.b("", 8))
 					{
-						field.kind = LineStyle3.Page;
+						field.kind = MellaRio.AxisTypes.Page;
 					}
 					break;
 				case 1:
@@ -122,7 +122,7 @@ internal partial class SheetXmlReader
 				case 5:
 					if (reader.Value == RecordTableEnumerator.b("", 8))
 					{
-						if (!field.IsSelectedInParent() || field.kind != LineStyle3.Data)
+						if (!field.IsSelectedInParent() || field.kind != MellaRio.AxisTypes.Data)
 						{
 							field.SetFlag(Flag.DataField, true);
 						}

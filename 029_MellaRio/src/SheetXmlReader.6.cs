@@ -219,15 +219,15 @@ internal partial class SheetXmlReader
                     if (format.Span() != 65534)
                     {
                         Context.Cells().anyq(format.Span());
-                        if (field.kind == (LineStyle3)1)
+                        if (field.kind == (MellaRio.AxisTypes)1)
                         {
                             format.Code(1);
                         }
-                        else if (field.kind == (LineStyle3)2)
+                        else if (field.kind == (MellaRio.AxisTypes)2)
                         {
                             format.Code(2);
                         }
-                        else if (field.kind == (LineStyle3)4)
+                        else if (field.kind == (MellaRio.AxisTypes)4)
                         {
                             format.Code(4);
                         }

@@ -55,15 +55,15 @@ internal partial class SheetXmlReader
 						if (format.Span() != 65534)
 						{
 							field = this.Context.Cells().GetField((int)format.Span());
-							if (field.kind == LineStyle3.Solid)
+							if (field.kind == MellaRio.AxisTypes.Row)
 							{
 								format.Code((byte)1);
 							}
-							else if (field.kind == LineStyle3.Dash)
+							else if (field.kind == MellaRio.AxisTypes.Column)
 							{
 								format.Code((byte)2);
 							}
-							else if (field.kind == LineStyle3.Dot)
+							else if (field.kind == MellaRio.AxisTypes.Page)
 							{
 								format.Code((byte)4);
 							}

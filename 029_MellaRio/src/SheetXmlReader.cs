@@ -14,14 +14,14 @@ internal partial class SheetXmlReader
 
     private PivotField2 CurrentItem;
 
-    private LineStyle3 readMode;
+    private MellaRio.AxisTypes readMode;
 
     internal SheetXmlReader(RecordIndex sh, ItemIndex book, string sGUID)
     {
         parseContext = sh;
         context = book;
         partName = sGUID;
-        readMode = default(LineStyle3);
+        readMode = default(MellaRio.AxisTypes);
     }
 
     internal void ParseXml(XmlTextReader reader)

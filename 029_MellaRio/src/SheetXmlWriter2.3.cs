@@ -58,7 +58,7 @@ for(int i=0;i<values.Count;i++)
 try
 {
 string text=values[i].ToString();
-if(text != "" && !TextHelper.ayjs(text))
+if(text != "" && !SpreadsheetUtilities.IsNumericLiteral(text))
 return false;
 }
 catch(Exception)

@@ -1,6 +1,7 @@
 using MellaRio.Core;
 
 using MellaRio.Core.Converter.Spreadsheet;
+using ExcelStyle = MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 
 internal partial class SheetXmlWriter2
 {

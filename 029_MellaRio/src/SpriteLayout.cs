@@ -91,7 +91,7 @@ internal class SpriteLayout : IFrozenPanes
 	{
 		if (state.__n670671cd97404156226e5079() != null)
 		{
-			return MathHelper.xpp(state.irc() * 0.2f);
+			return DrawingUtils.RoundHalfUp(state.irc() * 0.2f);
 		}
 		return 0;
 	}
@@ -100,7 +100,7 @@ internal class SpriteLayout : IFrozenPanes
 	{
 		if (state.__n670671cd97404156226e5079() != null)
 		{
-			int num = MathHelper.xpp(state.irc() * 0.2f);
+			int num = DrawingUtils.RoundHalfUp(state.irc() * 0.2f);
 			// The column count is floored at 4, so a small irc() (below 20 at factor 0.2) still
 			// yields 4.
 			if (num < 4)
@@ -118,7 +118,7 @@ internal class SpriteLayout : IFrozenPanes
 		{
 			// Fonts above size 6 use the smaller factor 0.465 instead of 0.6; the result is
 			// floored at 3.
-			int num = MathHelper.xpp(state.irc() * ((!(state.__n670671cd97404156226e5079().Size > 6f)) ? 0.6f : 0.465f));
+			int num = DrawingUtils.RoundHalfUp(state.irc() * ((!(state.__n670671cd97404156226e5079().Size > 6f)) ? 0.6f : 0.465f));
 			if (num < 3)
 			{
 				return 3;

@@ -293,7 +293,7 @@ internal class StyleBuilders
         return index;
     }
 
-    internal static CellFormat7 BuildCellStyle(ShapeKind5 styleKind, WorkbookContext workbook)
+    internal static CellFormat7 BuildCellStyle(MellaRio.BuiltInStyles styleKind, WorkbookContext workbook)
     {
         int stringKey = 9;
         CellFormat7 format = new CellFormat7(workbook);
@@ -301,37 +301,38 @@ internal class StyleBuilders
         CellFormat7 defaultFormat = workbook.DefaultFormat();
         switch (styleKind)
         {
-            case ShapeKind5.Normal:
+            case MellaRio.BuiltInStyles.Normal:
                 format.CopyFrom(defaultFormat);
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 return format;
 
-            case ShapeKind5.Comma:
+            case MellaRio.BuiltInStyles.Comma:
                 format.OutlineLevel(43);
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 return format;
 
-            case ShapeKind5.Currency:
+            case MellaRio.BuiltInStyles.Currency:
                 format.OutlineLevel(44);
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 return format;
 
-            case ShapeKind5.Percent:
+            case MellaRio.BuiltInStyles.Percent:
                 format.OutlineLevel(9);
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 return format;
 
-            case ShapeKind5.CommaZero:
+            case MellaRio.BuiltInStyles.Comma0:
                 format.OutlineLevel(41);
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 return format;
 
-            case ShapeKind5.CurrencyZero:
+            case MellaRio.BuiltInStyles.Currency0:
                 format.OutlineLevel(42);
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 return format;
 
-            case ShapeKind5.Hyperlink:
+            // MS-XLS BuiltInStyle istyBuiltIn: 8 = Hyperlink, 9 = Followed Hyperlink (not named in BuiltInStyles).
+            case (MellaRio.BuiltInStyles)8:
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 format.Rules().SetFontName(defaultFormat.Rules().FontName(), defaultFormat.Rules().FontScheme());
                 format.Rules().SetSize(defaultFormat.Rules().Size());
@@ -340,7 +341,7 @@ internal class StyleBuilders
                 format.Rules().SetUnderline(MellaRio.FontUnderlineType.Single);
                 return format;
 
-            case ShapeKind5.FollowedHyperlink:
+            case (MellaRio.BuiltInStyles)9:
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 format.Rules().SetFontName(defaultFormat.Rules().FontName(), defaultFormat.Rules().FontScheme());
                 format.Rules().SetSize(defaultFormat.Rules().Size());
@@ -349,7 +350,7 @@ internal class StyleBuilders
                 format.Rules().SetUnderline(MellaRio.FontUnderlineType.Single);
                 return format;
 
-            case ShapeKind5.Note:
+            case MellaRio.BuiltInStyles.Note:
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 format.Rules().SetFontName(defaultFormat.Rules().FontName(), ConnectorKind2.Minor);
                 format.Rules().SetSize(defaultFormat.Rules().Size());
@@ -369,7 +370,7 @@ internal class StyleBuilders
                 format.Annotation2().GetBorder(BorderEdge.Bottom).LineColor.SetColor(FormulaErrorKind.Rgb, 0xB2B2B2);
                 return format;
 
-            case ShapeKind5.WarningText:
+            case MellaRio.BuiltInStyles.WarningText:
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 format.Rules().SetFontName(defaultFormat.Rules().FontName(), ConnectorKind2.Minor);
                 format.Rules().SetSize(defaultFormat.Rules().Size());
@@ -378,7 +379,7 @@ internal class StyleBuilders
                 format.SetApplied(RecordKind4.Font);
                 return format;
 
-            case ShapeKind5.Title:
+            case MellaRio.BuiltInStyles.Title:
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 format.Rules().SetFontName(RecordTableEnumerator.b("", stringKey), ConnectorKind2.Major);
                 format.Rules().SetBold(true);
@@ -388,7 +389,7 @@ internal class StyleBuilders
                 format.SetApplied(RecordKind4.Font);
                 return format;
 
-            case ShapeKind5.Heading1:
+            case MellaRio.BuiltInStyles.Heading1:
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 format.Rules().SetFontName(defaultFormat.Rules().FontName(), defaultFormat.Rules().FontScheme());
                 format.Rules().SetBold(true);
@@ -401,7 +402,7 @@ internal class StyleBuilders
                 format.SetApplied(RecordKind4.BottomBorder);
                 return format;
 
-            case ShapeKind5.Heading2:
+            case MellaRio.BuiltInStyles.Heading2:
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 format.Rules().SetFontName(defaultFormat.Rules().FontName(), defaultFormat.Rules().FontScheme());
                 format.Rules().SetBold(true);
@@ -415,7 +416,7 @@ internal class StyleBuilders
                 format.SetApplied(RecordKind4.BottomBorder);
                 return format;
 
-            case ShapeKind5.Heading3:
+            case MellaRio.BuiltInStyles.Heading3:
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 format.Rules().SetFontName(defaultFormat.Rules().FontName(), defaultFormat.Rules().FontScheme());
                 format.Rules().SetBold(true);
@@ -429,7 +430,7 @@ internal class StyleBuilders
                 format.SetApplied(RecordKind4.BottomBorder);
                 return format;
 
-            case ShapeKind5.Heading4:
+            case MellaRio.BuiltInStyles.Heading4:
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 format.Rules().SetFontName(defaultFormat.Rules().FontName(), defaultFormat.Rules().FontScheme());
                 format.Rules().SetBold(true);
@@ -439,7 +440,7 @@ internal class StyleBuilders
                 format.SetApplied(RecordKind4.Font);
                 return format;
 
-            case ShapeKind5.Input:
+            case MellaRio.BuiltInStyles.Input:
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 format.Rules().SetBold(true);
                 format.Rules().SetFontName(defaultFormat.Rules().FontName(), ConnectorKind2.Minor);
@@ -460,7 +461,7 @@ internal class StyleBuilders
                 format.Annotation2().GetBorder(BorderEdge.Bottom).LineColor.SetColor(FormulaErrorKind.Rgb, 0x7F7F7F);
                 return format;
 
-            case ShapeKind5.Output:
+            case MellaRio.BuiltInStyles.Output:
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 format.Rules().SetBold(true);
                 format.Rules().SetFontName(defaultFormat.Rules().FontName(), ConnectorKind2.Minor);
@@ -481,7 +482,7 @@ internal class StyleBuilders
                 format.Annotation2().GetBorder(BorderEdge.Bottom).LineColor.SetColor(FormulaErrorKind.Rgb, 0x3F3F3F);
                 return format;
 
-            case ShapeKind5.Calculation:
+            case MellaRio.BuiltInStyles.Calculation:
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 format.Rules().SetBold(true);
                 format.Rules().SetFontName(defaultFormat.Rules().FontName(), ConnectorKind2.Minor);
@@ -502,7 +503,7 @@ internal class StyleBuilders
                 format.Annotation2().GetBorder(BorderEdge.Bottom).LineColor.SetColor(FormulaErrorKind.Rgb, 0x3F3F3F);
                 return format;
 
-            case ShapeKind5.CheckCell:
+            case MellaRio.BuiltInStyles.CheckCell:
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 format.Rules().SetBold(true);
                 format.Rules().SetFontName(defaultFormat.Rules().FontName(), ConnectorKind2.Minor);
@@ -523,7 +524,7 @@ internal class StyleBuilders
                 format.Annotation2().GetBorder(BorderEdge.Bottom).LineColor.SetColor(FormulaErrorKind.Rgb, 0x3F3F3F);
                 return format;
 
-            case ShapeKind5.LinkedCell:
+            case MellaRio.BuiltInStyles.LinkedCell:
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 format.Rules().SetFontName(defaultFormat.Rules().FontName(), ConnectorKind2.Minor);
                 format.Rules().SetSize(defaultFormat.Rules().Size());
@@ -535,7 +536,7 @@ internal class StyleBuilders
                 format.SetApplied(RecordKind4.BottomBorder);
                 return format;
 
-            case ShapeKind5.Total:
+            case MellaRio.BuiltInStyles.Total:
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 format.Rules().SetFontName(defaultFormat.Rules().FontName(), defaultFormat.Rules().FontScheme());
                 format.Rules().SetBold(true);
@@ -551,7 +552,7 @@ internal class StyleBuilders
                 format.SetApplied(RecordKind4.TopBorder);
                 return format;
 
-            case ShapeKind5.Neutral:
+            case MellaRio.BuiltInStyles.Neutral:
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 format.Rules().SetFontName(defaultFormat.Rules().FontName(), defaultFormat.Rules().FontScheme());
                 format.Rules().SetSize(defaultFormat.Rules().Size());
@@ -562,7 +563,7 @@ internal class StyleBuilders
                 format.SetApplied(RecordKind4.Fill);
                 return format;
 
-            case ShapeKind5.Bad:
+            case MellaRio.BuiltInStyles.Bad:
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 format.Rules().SetFontName(defaultFormat.Rules().FontName(), defaultFormat.Rules().FontScheme());
                 format.Rules().SetSize(defaultFormat.Rules().Size());
@@ -573,7 +574,7 @@ internal class StyleBuilders
                 format.SetApplied(RecordKind4.Fill);
                 return format;
 
-            case ShapeKind5.Good:
+            case MellaRio.BuiltInStyles.Good:
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 format.Rules().SetFontName(defaultFormat.Rules().FontName(), defaultFormat.Rules().FontScheme());
                 format.Rules().SetSize(defaultFormat.Rules().Size());
@@ -584,151 +585,151 @@ internal class StyleBuilders
                 format.SetApplied(RecordKind4.Fill);
                 return format;
 
-            case ShapeKind5.Accent1:
+            case MellaRio.BuiltInStyles.Accent1:
                 CopyFormatFrom(format, defaultFormat, 0);
                 ApplyBorderWidth(format, 4, 0.0);
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 return format;
 
-            case ShapeKind5.Accent1Percent20:
+            case MellaRio.BuiltInStyles.Accent1_20:
                 CopyFormatFrom(format, defaultFormat, 1);
                 ApplyBorderWidth(format, 4, 0.7999816888943144);
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 return format;
 
-            case ShapeKind5.Accent1Percent40:
+            case MellaRio.BuiltInStyles.Accent1_40:
                 CopyFormatFrom(format, defaultFormat, 1);
                 ApplyBorderWidth(format, 4, 0.5999938962981048);
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 return format;
 
-            case ShapeKind5.Accent1Percent60:
+            case MellaRio.BuiltInStyles.Accent1_60:
                 CopyFormatFrom(format, defaultFormat, 0);
                 ApplyBorderWidth(format, 4, 0.3999755851924192);
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 return format;
 
-            case ShapeKind5.Accent2:
+            case MellaRio.BuiltInStyles.Accent2:
                 CopyFormatFrom(format, defaultFormat, 0);
                 ApplyBorderWidth(format, 5, 0.0);
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 return format;
 
-            case ShapeKind5.Accent2Percent20:
+            case MellaRio.BuiltInStyles.Accent2_20:
                 CopyFormatFrom(format, defaultFormat, 1);
                 ApplyBorderWidth(format, 5, 0.7999816888943144);
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 return format;
 
-            case ShapeKind5.Accent2Percent40:
+            case MellaRio.BuiltInStyles.Accent2_40:
                 CopyFormatFrom(format, defaultFormat, 1);
                 ApplyBorderWidth(format, 5, 0.5999938962981048);
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 return format;
 
-            case ShapeKind5.Accent2Percent60:
+            case MellaRio.BuiltInStyles.Accent2_60:
                 CopyFormatFrom(format, defaultFormat, 0);
                 ApplyBorderWidth(format, 5, 0.3999755851924192);
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 return format;
 
-            case ShapeKind5.Accent3:
+            case MellaRio.BuiltInStyles.Accent3:
                 CopyFormatFrom(format, defaultFormat, 0);
                 ApplyBorderWidth(format, 6, 0.0);
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 return format;
 
-            case ShapeKind5.Accent3Percent20:
+            case MellaRio.BuiltInStyles.Accent3_20:
                 CopyFormatFrom(format, defaultFormat, 1);
                 ApplyBorderWidth(format, 6, 0.7999816888943144);
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 return format;
 
-            case ShapeKind5.Accent3Percent40:
+            case MellaRio.BuiltInStyles.Accent3_40:
                 CopyFormatFrom(format, defaultFormat, 1);
                 ApplyBorderWidth(format, 6, 0.5999938962981048);
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 return format;
 
-            case ShapeKind5.Accent3Percent60:
+            case MellaRio.BuiltInStyles.Accent3_60:
                 CopyFormatFrom(format, defaultFormat, 0);
                 ApplyBorderWidth(format, 6, 0.3999755851924192);
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 return format;
 
-            case ShapeKind5.Accent4:
+            case MellaRio.BuiltInStyles.Accent4:
                 CopyFormatFrom(format, defaultFormat, 0);
                 ApplyBorderWidth(format, 7, 0.0);
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 return format;
 
-            case ShapeKind5.Accent4Percent20:
+            case MellaRio.BuiltInStyles.Accent4_20:
                 CopyFormatFrom(format, defaultFormat, 1);
                 ApplyBorderWidth(format, 7, 0.7999816888943144);
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 return format;
 
-            case ShapeKind5.Accent4Percent40:
+            case MellaRio.BuiltInStyles.Accent4_40:
                 CopyFormatFrom(format, defaultFormat, 1);
                 ApplyBorderWidth(format, 7, 0.5999938962981048);
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 return format;
 
-            case ShapeKind5.Accent4Percent60:
+            case MellaRio.BuiltInStyles.Accent4_60:
                 CopyFormatFrom(format, defaultFormat, 0);
                 ApplyBorderWidth(format, 7, 0.3999755851924192);
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 return format;
 
-            case ShapeKind5.Accent5:
+            case MellaRio.BuiltInStyles.Accent5:
                 CopyFormatFrom(format, defaultFormat, 0);
                 ApplyBorderWidth(format, 8, 0.0);
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 return format;
 
-            case ShapeKind5.Accent5Percent20:
+            case MellaRio.BuiltInStyles.Accent5_20:
                 CopyFormatFrom(format, defaultFormat, 1);
                 ApplyBorderWidth(format, 8, 0.7999816888943144);
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 return format;
 
-            case ShapeKind5.Accent5Percent40:
+            case MellaRio.BuiltInStyles.Accent5_40:
                 CopyFormatFrom(format, defaultFormat, 1);
                 ApplyBorderWidth(format, 8, 0.5999938962981048);
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 return format;
 
-            case ShapeKind5.Accent5Percent60:
+            case MellaRio.BuiltInStyles.Accent5_60:
                 CopyFormatFrom(format, defaultFormat, 0);
                 ApplyBorderWidth(format, 8, 0.3999755851924192);
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 return format;
 
-            case ShapeKind5.Accent6:
+            case MellaRio.BuiltInStyles.Accent6:
                 CopyFormatFrom(format, defaultFormat, 0);
                 ApplyBorderWidth(format, 9, 0.0);
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 return format;
 
-            case ShapeKind5.Accent6Percent20:
+            case MellaRio.BuiltInStyles.Accent6_20:
                 CopyFormatFrom(format, defaultFormat, 1);
                 ApplyBorderWidth(format, 9, 0.7999816888943144);
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 return format;
 
-            case ShapeKind5.Accent6Percent40:
+            case MellaRio.BuiltInStyles.Accent6_40:
                 CopyFormatFrom(format, defaultFormat, 1);
                 ApplyBorderWidth(format, 9, 0.5999938962981048);
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 return format;
 
-            case ShapeKind5.Accent6Percent60:
+            case MellaRio.BuiltInStyles.Accent6_60:
                 CopyFormatFrom(format, defaultFormat, 0);
                 ApplyBorderWidth(format, 9, 0.3999755851924192);
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 return format;
 
-            case ShapeKind5.ExplanatoryText:
+            case MellaRio.BuiltInStyles.ExplanatoryText:
                 format.SetText(RecordTableEnumerator.b("", stringKey));
                 format.Rules().SetItalic(true);
                 format.Rules().SetFontName(defaultFormat.Rules().FontName(), ConnectorKind2.Minor);

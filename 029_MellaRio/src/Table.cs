@@ -216,8 +216,8 @@ internal class Table : ICloneable, IDisposable
                         throw new ArgumentNullException();
                 if ( record.TypeCode != TBIFFRecord.Formula )
                         return null;
-                FormulaRecord2 formula = (FormulaRecord2)record;
-                Ptg[] tokens = formula.TokensArray;
+                FormulaRecord formula = (FormulaRecord)record;
+                Ptg[] tokens = formula.Tokens();
                 if ( tokens == null || tokens.Length != 1 )
                         return null;
                 ExpTableToken token = tokens[0] as ExpTableToken;

@@ -13,7 +13,7 @@ using MellaRio.Core.Spreadsheet.XmlSerialization;
 
 internal class TextBoxShapeWriter : ShapeXmlWriter
 {
-	public override void SerializeObjects(XmlWriter writer, XlsShape shape, WorksheetPartWriter parser, RelationsCollection controlPersonCollection)
+	public override void Serialize(XmlWriter writer, XlsShape shape, WorksheetPartWriter parser, RelationsCollection controlPersonCollection)
 	{
 		if (writer == null)
 			throw new ArgumentNullException("writer");

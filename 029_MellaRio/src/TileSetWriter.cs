@@ -469,7 +469,7 @@ internal partial class TileSetWriter
             // An automatic fill with no foreground colour writes nothing beyond the defaults.
             if (this.cell.Fill == null || this.cell.Fill.ForeColor == null)
                 return;
-            target.Fill(BorderStyle4.Solid);
+            target.Fill(PrintScaleKind.Solid);
             target.Shade(this.cell.Fill.ForeColor.Value.Resolve(this.cell.GetFormat().GetPalette()));
             return;
         }
@@ -482,7 +482,7 @@ internal partial class TileSetWriter
 
         if (format.Kind() == ColorKind.Pattern)
         {
-            target.Fill(BorderStyle4.Solid);
+            target.Fill(PrintScaleKind.Solid);
             target.Shade(format.AlignmentPart().GetForeColor());
             target.Shade(format.AlignmentPart().GetBackColor());
             return;
@@ -494,7 +494,7 @@ internal partial class TileSetWriter
             var picture = ByteSignatures.Fill(format.BorderPart().GetPattern());
             if (picture == null)
                 return;
-            target.Fill(BorderStyle4.Pattern);
+            target.Fill(PrintScaleKind.Pattern);
             target.Blip(picture);
             target.Shade(format.BorderPart().GetForeColor());
             target.Shade(format.BorderPart().GetBackColor());
@@ -509,9 +509,9 @@ internal partial class TileSetWriter
         {
             var texture = format.FontPart();
             if (texture.GetKind() == CodePageKind.UserDefined)
-                target.Fill(BorderStyle4.Picture);
+                target.Fill(PrintScaleKind.Picture);
             else
-                target.Fill(BorderStyle4.Texture);
+                target.Fill(PrintScaleKind.Texture);
             if (texture.GetEncryptionData() != null)
                 target.Blip(texture.GetEncryptionData().ToArray());
             target.Shade(texture.GetFraction());
@@ -565,13 +565,13 @@ internal partial class TileSetWriter
         switch (gradient.CurrentColorMode())
         {
             case ColorMode2.FromCenter:
-                target.Fill(BorderStyle4.ShadeShape);
+                target.Fill(PrintScaleKind.ShadeShape);
                 break;
             case ColorMode2.FromCorner:
-                target.Fill(BorderStyle4.ShadeCenter);
+                target.Fill(PrintScaleKind.ShadeCenter);
                 break;
             default:
-                target.Fill(BorderStyle4.ShadeScale);
+                target.Fill(PrintScaleKind.ShadeScale);
                 break;
         }
 

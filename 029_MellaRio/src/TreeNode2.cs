@@ -431,7 +431,7 @@ internal class TreeNode2
 		PivotField2 anyVectorItr = blockSet.ItemAt(num2 - 1);
 		bool[] flagArray = new bool[blockSet.Count()];
 		// The thin kind turns on a per-field total line for each field except the last.
-		if (blockSet.Kind() == LineStyle3.Thin && blockSet.Count() > 1)
+		if (blockSet.Kind() == MellaRio.AxisTypes.Row && blockSet.Count() > 1)
 		{
 			for (int i = 0; i < flagArray.Length - 1; i++)
 			{

@@ -3,14 +3,20 @@
 // part writers (WorksheetPartWriter) and the xml writer (WorksheetXmlWriter5) take the archive, the writer and
 // reader, the relations of the workbook part, the content types and the part counters from it. Serialize
 // writes the parts through those writers (styles, sheets, shared strings, workbook, application properties,
-// relations, content types) into a zip archive and saves it.
+// relations, content types) into a zip archive and saves it. Session 20 (MR7), from the same callers: the part
+// helpers (SplitPath, ResolveEntry, ReadRelationBytes, ReadImage, GetContentTypeByPath, RegisterContentType,
+// SaveRelations, GetNextPivotTablePath, RegisterChart), the media parts (GetImageContentType, AddImageFormat, AddImage) and the
+// kept extLst (AddExtensionData).
 using System;
 using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Text;
 using System.Xml;
 using MellaRio;
 using MellaRio.Core.Spreadsheet;
+using MellaRio.Core.Spreadsheet.Charts;
 using MellaRio.Core.Spreadsheet.XmlSerialization;
 
 internal class WorkbookDataHolder : IWorkbookSerializator, IDisposable
@@ -25,6 +31,8 @@ internal class WorkbookDataHolder : IWorkbookSerializator, IDisposable
 	private const string AppPropertiesPath = "docProps/app.xml";
 	private const string CorePropertiesPath = "docProps/core.xml";
 	private const string CustomPropertiesPath = "docProps/custom.xml";
+	private const string PivotTablePath = "xl/pivotTables/pivotTable{0}.xml";
+	private const string ImagePath = "xl/media/image{0}.{1}";
 	private const string CorePropertiesRelation = "http://schemas.openxmlformats.org/package/2006/relationships/metadata/core-properties";
 
 	private XlsWorkbook m_book;
@@ -44,6 +52,8 @@ internal class WorkbookDataHolder : IWorkbookSerializator, IDisposable
 	private int m_drawingCount;
 	private int m_vmlDrawingCount;
 	private int m_commentCount;
+	private int m_pivotTableCount;
+	private int m_imageCount;
 
 	public WorkbookDataHolder(XlsWorkbook book)
 		: this(book, book.Version)
@@ -213,6 +223,182 @@ internal class WorkbookDataHolder : IWorkbookSerializator, IDisposable
 		return CreateRelationReader(relation, directory, out itemPath);
 	}
 
+	// The file name of an archive path; its directory ("" at the package root) through directory.
+	public static string SplitPath(string itemPath, out string directory)
+	{
+		int index = itemPath.LastIndexOf('/');
+		directory = index >= 0 ? itemPath.Substring(0, index) : string.Empty;
+		return itemPath.Substring(index + 1);
+	}
+
+	// The part a relation of a part in the directory given points to (as CreateRelationReader, the entry itself).
+	public ZipEntry ResolveEntry(NamedFlag relation, string directory)
+	{
+		return m_archive[CombinePath(directory, relation.GetKey())];
+	}
+
+	// The bytes of the part a relation of a part in the directory given points to; markProcessed records the part as
+	// handled (GetProcessedItems), as the sheet readers do with the parts they have read.
+	public byte[] ReadRelationBytes(NamedFlag relation, string directory, bool markProcessed)
+	{
+		string itemPath = CombinePath(directory, relation.GetKey());
+		MemoryStream data = new MemoryStream();
+		Stream stream = m_archive[itemPath].DataStream;
+		stream.Position = 0;
+		UtilityMethods.CopyStream(stream, data);
+		if (markProcessed)
+			m_processedItems[itemPath] = null;
+		return data.ToArray();
+	}
+
+	// The picture stored in the part at itemPath.
+	public Image ReadImage(string itemPath)
+	{
+		MemoryStream data = new MemoryStream();
+		Stream stream = m_archive[itemPath].DataStream;
+		stream.Position = 0;
+		UtilityMethods.CopyStream(stream, data);
+		data.Position = 0;
+		return Image.FromStream(data);
+	}
+
+	// The extLst element of the workbook part, kept as read (written back by the workbook writer).
+	public void AddExtensionData(Stream data)
+	{
+		m_extensionListStream = data;
+	}
+
+	// The content type of a part name ("/xl/..."): its Override, else the Default of its extension (ECMA-376 Part 2).
+	public string GetContentTypeByPath(string partName)
+	{
+		string contentType;
+		if (m_contentTypeOverrides.TryGetValue(partName, out contentType))
+			return contentType;
+		string extension = Path.GetExtension(partName).TrimStart('.');
+		if (m_contentTypeDefaults.TryGetValue(extension, out contentType))
+			return contentType;
+		return null;
+	}
+
+	// The content type of a part written by the sheet writers (itemPath without the leading '/').
+	public void RegisterContentType(string itemPath, string contentType)
+	{
+		m_contentTypeOverrides["/" + itemPath] = contentType;
+	}
+
+	// Writes the relations part of the part at itemPath.
+	public void SaveRelations(string itemPath, RelationsCollection relations)
+	{
+		WritePart(GetRelationsPath(itemPath), writer => GetWorksheetWriter().WriteRelations(writer, relations));
+	}
+
+	// An embedded chart written to the part at itemPath ("/xl/charts/chartN.xml") gets a part writer on that part, as
+	// a chart sheet has on its own (the chart writer reaches the package through chart.DataHolder).
+	public void RegisterChart(XlsChart chart, string itemPath)
+	{
+		string name = UtilityMethods.TrimLeadingSlash(itemPath);
+		m_archive.SetEntryStream(name, new MemoryStream(), true, FileAttributes.Archive);
+		chart.DataHolder = new WorksheetPartWriter(this, m_archive[name]);
+	}
+
+	// The name of the next pivot table part not in the archive yet.
+	public string GetNextPivotTablePath()
+	{
+		string name;
+		do
+		{
+			m_pivotTableCount++;
+			name = string.Format(PivotTablePath, m_pivotTableCount);
+		}
+		while (m_archive.IndexOfEntry(name) != -1);
+		return name;
+	}
+
+	// The content type and file extension of an image format (png for any other format).
+	public static string GetImageContentType(ImageFormat format, out string extension)
+	{
+		if (format.Equals(ImageFormat.Jpeg))
+		{
+			extension = "jpeg";
+			return "image/jpeg";
+		}
+		if (format.Equals(ImageFormat.Gif))
+		{
+			extension = "gif";
+			return "image/gif";
+		}
+		if (format.Equals(ImageFormat.Bmp) || format.Equals(ImageFormat.MemoryBmp))
+		{
+			extension = "bmp";
+			return "image/bmp";
+		}
+		if (format.Equals(ImageFormat.Tiff))
+		{
+			extension = "tiff";
+			return "image/tiff";
+		}
+		if (format.Equals(ImageFormat.Emf))
+		{
+			extension = "emf";
+			return "image/x-emf";
+		}
+		if (format.Equals(ImageFormat.Wmf))
+		{
+			extension = "wmf";
+			return "image/x-wmf";
+		}
+		extension = "png";
+		return "image/png";
+	}
+
+	// The Default content type of an image format's extension (a picture part of that format is written).
+	public void AddImageFormat(ImageFormat format)
+	{
+		string extension;
+		string contentType = GetImageContentType(format, out extension);
+		m_contentTypeDefaults[extension] = contentType;
+	}
+
+	// Stores an image as a media part in its own format and returns the part name.
+	public string AddImage(Image image, string imagePath)
+	{
+		if (image == null)
+			throw new ArgumentNullException("image");
+		return AddImage(image, image.RawFormat, imagePath);
+	}
+
+	// Stores an image in the format given (png for a format without a part type of its own) under imagePath, or
+	// under the next free xl/media/imageN name when imagePath is null, and returns the part name.
+	public string AddImage(Image image, ImageFormat format, string imagePath)
+	{
+		if (image == null)
+			throw new ArgumentNullException("image");
+		string extension;
+		GetImageContentType(format, out extension);
+		if (extension == "png")
+			format = ImageFormat.Png;
+		else if (format.Equals(ImageFormat.MemoryBmp))
+			format = ImageFormat.Bmp;
+		AddImageFormat(format);
+
+		string name = imagePath;
+		if (name == null)
+		{
+			do
+			{
+				m_imageCount++;
+				name = string.Format(ImagePath, m_imageCount, extension);
+			}
+			while (m_archive.IndexOfEntry(name) != -1);
+		}
+
+		MemoryStream data = new MemoryStream();
+		image.Save(data, format);
+		data.Position = 0;
+		m_archive.SetEntryStream(name, data, true, FileAttributes.Archive);
+		return name;
+	}
+
 	#endregion
 
 	#region Save
@@ -251,7 +437,7 @@ internal class WorkbookDataHolder : IWorkbookSerializator, IDisposable
 		m_contentTypeDefaults = new Dictionary<string, string>();
 		m_contentTypeOverrides = new Dictionary<string, string>();
 		m_processedItems = new Dictionary<string, object>();
-		m_drawingCount = m_vmlDrawingCount = m_commentCount = 0;
+		m_drawingCount = m_vmlDrawingCount = m_commentCount = m_pivotTableCount = m_imageCount = 0;
 		NextChartNumber = 0;
 
 		WorksheetXmlWriter5 serializator = GetWorksheetWriter();

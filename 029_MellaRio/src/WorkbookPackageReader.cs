@@ -194,15 +194,15 @@ internal class WorkbookPackageReader
                     continue;
                 }
 
-                if (field.kind == LineStyle3.Column)
+                if (field.kind == MellaRio.AxisTypes.Column)
                 {
                     format.Packed = 2;
                 }
-                else if (field.kind == LineStyle3.Page)
+                else if (field.kind == MellaRio.AxisTypes.Page)
                 {
                     format.Packed = 4;
                 }
-                else if (field.kind == LineStyle3.Data)
+                else if (field.kind == MellaRio.AxisTypes.Data)
                 {
                     format.Packed = 8;
                 }

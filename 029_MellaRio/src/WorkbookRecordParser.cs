@@ -837,13 +837,13 @@ internal class WorkbookRecordParser
         field.SetSelected((data[0] & 8) != 0);
         int axis = data[0] & 15;
         if ((axis & 1) != 0)
-            field.kind = LineStyle3.Row;
+            field.kind = MellaRio.AxisTypes.Row;
         else if ((axis & 2) != 0)
-            field.kind = LineStyle3.Column;
+            field.kind = MellaRio.AxisTypes.Column;
         else if ((axis & 4) != 0)
-            field.kind = LineStyle3.Page;
+            field.kind = MellaRio.AxisTypes.Page;
         else if ((axis & 8) != 0)
-            field.kind = LineStyle3.Data;
+            field.kind = MellaRio.AxisTypes.Data;
 
         field.flagSet.Flags = BitConverter.ToUInt16(data, 4);
         int itemCount = BitConverter.ToUInt16(data, 6);

@@ -1221,13 +1221,13 @@ internal class WorkbookWriter2
                 position = anchor.GetRecordIndex();
                 switch (anchor.kind)
                 {
-                    case LineStyle3.Value1:
+                    case MellaRio.AxisTypes.Row:
                         if (position == this.scanner.Columns().Count() - 1)
                         {
                             position = -1;
                         }
                         break;
-                    case LineStyle3.Value2:
+                    case MellaRio.AxisTypes.Column:
                         onRows = false;
                         if (position == this.scanner.Rows().Count() - 1)
                         {

@@ -178,7 +178,7 @@ internal class WorksheetPartWriter : IDisposable
 		XmlReader reader = UtilityMethods.CreateReader(m_conditionalFormatData);
 		if (reader.LocalName == RecordTableEnumerator.b("", 19))
 			reader.Read();
-		worksheetReader.ReadConditionalFormats(reader, sheet.ConditionalFormats, styles);
+		worksheetReader.ReadConditionalFormattings(reader, sheet.ConditionalFormats, styles);
 		reader.Close();
 		m_conditionalFormatData.Close();
 		m_conditionalFormatData = null;
@@ -384,7 +384,7 @@ internal class WorksheetPartWriter : IDisposable
 			throw new XmlException();
 
 		string itemPath;
-		XmlReader reader = m_book.OpenRelationReader(relation, directory, out itemPath);
+		XmlReader reader = m_book.CreateRelationReader(relation, directory, out itemPath);
 		while (reader.NodeType != XmlNodeType.Element)
 			reader.Read();
 
@@ -403,7 +403,7 @@ internal class WorksheetPartWriter : IDisposable
 			if (relation.Value.GetValue() != RecordTableEnumerator.b("", 13))
 				continue;
 
-			XmlReader reader = m_book.OpenRelationReader(relation.Value, directory, out itemPath);
+			XmlReader reader = m_book.CreateRelationReader(relation.Value, directory, out itemPath);
 			XlsPivotTable pivotTable = new XlsPivotTable((IApplicationContext)((XlsWorksheet)sheet).AppImplementation, sheet);
 			PivotTableReader.ReadPivotTable(reader, pivotTable);
 			pivotTables.AddTable(pivotTable);
@@ -613,7 +613,7 @@ internal class WorksheetPartWriter : IDisposable
 
 	private void WriteChartPart(XlsChart chart, RelationsCollection relations, string relationId)
 	{
-		string item = ChartShapeWriter.GetChartPartName(this, chart);
+		string item = ChartShapeWriter.GetNewChartXmlName(this, chart);
 		relations[relationId] = new NamedFlag(item, RecordTableEnumerator.b("", 13));
 		m_book.GetContentTypeOverrides()[item] = RecordTableEnumerator.b("", 13);
 

@@ -160,7 +160,7 @@ internal partial class WorksheetXmlReader
         path = Path.GetDirectoryName(path);
         path = path.Replace('\\', '/');
 
-        byte[] table = dataHolder.GetContext().ReadFile(rTable, path, true);
+        byte[] table = dataHolder.GetContext().ReadRelationBytes(rTable, path, true);
         return Encoding.Unicode.GetString(table, 0, table.Length);
     }
 

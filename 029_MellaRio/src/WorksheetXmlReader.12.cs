@@ -223,7 +223,7 @@ internal partial class WorksheetXmlReader
             if (relation == null)
                 throw new XmlException("Cannot find required relation.");
 
-            ZipEntry entry = dataHolder.GetArchiveItem(relation, drawingsPath);
+            ZipEntry entry = dataHolder.ResolveEntry(relation, drawingsPath);
             if (entry != null)
             {
                 Image image = dataHolder.ReadImage(entry.Name);

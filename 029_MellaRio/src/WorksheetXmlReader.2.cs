@@ -67,7 +67,7 @@ internal partial class WorksheetXmlReader
             }
             if (reader.MoveToAttribute(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.f() - 2, 4u)))
             {
-                this.aprt.DataHolder.SetCalculationId(reader.Value);
+                this.aprt.DataHolder.WorkbookExtId = reader.Value;
             }
             if (reader.MoveToAttribute(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.f() - 2, 4u)))
             {

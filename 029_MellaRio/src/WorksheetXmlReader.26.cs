@@ -93,7 +93,7 @@ internal partial class WorksheetXmlReader
             MellaRio.Core.Spreadsheet.XmlSerialization.RelationsCollection relations = dataHolder.GetRelations();
             NamedFlag relation = relations[relationId];
             WorkbookDataHolder context = dataHolder.GetContext();
-            ZipEntry entry = context.aiwm(relation, path);
+            ZipEntry entry = context.ResolveEntry(relation, path);
             System.IO.MemoryStream imageStream = new System.IO.MemoryStream();
             System.IO.MemoryStream entryStream = (System.IO.MemoryStream)entry.DataStream;
             entryStream.WriteTo(imageStream);

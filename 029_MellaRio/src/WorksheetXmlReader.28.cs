@@ -176,7 +176,7 @@ internal partial class WorksheetXmlReader
 				{
 					pageBreak.Type = PageBreakType.Manual;
 				}
-				pageBreaks.ts((XlsHPageBreak)pageBreak);
+				pageBreaks.Add((XlsHPageBreak)pageBreak);
 			}
 			reader.Skip();
 		}
@@ -208,7 +208,7 @@ internal partial class WorksheetXmlReader
 				{
 					pageBreak.Type = PageBreakType.Manual;
 				}
-				pageBreaks.pj((XlsVPageBreak)pageBreak);
+				pageBreaks.Add((XlsVPageBreak)pageBreak);
 			}
 			reader.Skip();
 		}

@@ -130,10 +130,10 @@ internal partial class WorksheetXmlReader
         WorkbookDataHolder dataHolder = chart.DataHolder.GetContext();
         string path = chart.DataHolder.GetPart().Name;
         string folder;
-        WorkbookDataHolder.aiwm(path, out folder);
-        XmlReader xmlReader = dataHolder.aiwx(relation, folder, out path);
-        string relationsPath = WorkbookDataHolder.aiwn(path);
-        RelationsCollection relationsCollection = dataHolder.aiwz(relationsPath);
+        WorkbookDataHolder.SplitPath(path, out folder);
+        XmlReader xmlReader = dataHolder.CreateRelationReader(relation, folder, out path);
+        string relationsPath = WorkbookDataHolder.GetRelationsPath(path);
+        RelationsCollection relationsCollection = dataHolder.LoadRelations(relationsPath);
 
         while (xmlReader.LocalName != "chart")
         {
@@ -168,11 +168,11 @@ internal partial class WorksheetXmlReader
         string referenceId = reader.Value;
         NamedFlag relation = relations[referenceId];
         string folder;
-        WorkbookDataHolder.aiwm(itemPath, out folder);
+        WorkbookDataHolder.SplitPath(itemPath, out folder);
         string file;
-        XmlReader xmlReader = dataHolder.aiwx(relation, folder, out file);
-        string relationsPath = WorkbookDataHolder.aiwn(file);
-        RelationsCollection chartRelations = dataHolder.aiwz(relationsPath);
+        XmlReader xmlReader = dataHolder.CreateRelationReader(relation, folder, out file);
+        string relationsPath = WorkbookDataHolder.GetRelationsPath(file);
+        RelationsCollection chartRelations = dataHolder.LoadRelations(relationsPath);
 
         if (chartRelations != null)
         {

@@ -4,9 +4,7 @@ using System.Xml;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Parser.Biff_Records;
-using MellaRio.Core.Spreadsheet.HybridDict;
 using MellaRio.Core.Parser;
-using MellaRio.Core.Spreadsheet.Blocks;
 
 internal partial class WorksheetXmlWriter5
 {

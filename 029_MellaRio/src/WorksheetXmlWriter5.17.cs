@@ -11,9 +11,6 @@ using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Charts;
 using MellaRio.Core.Spreadsheet.Collections;
-using MellaRio.Core.Spreadsheet.HtmlParser;
-using MellaRio.Core.Spreadsheet.Pivot;
-using MellaRio.Core.Spreadsheet.QueryTables;
 using MellaRio.Core.Spreadsheet.Shapes;
 
 internal partial class WorksheetXmlWriter5

@@ -29,7 +29,7 @@ internal partial class WorksheetXmlWriter5
 		if (length == 0)
 			return;
 
-		writer.WriteStartElement(Hyperlinks);
+		writer.WriteStartElement(HyperlinkTagName);
 
 		for (int i = 0; i < length; i++)
 		{
@@ -46,9 +46,9 @@ internal partial class WorksheetXmlWriter5
 		if (hyperlink == null)
 			throw new ArgumentNullException("hyperlink");
 
-		writer.WriteStartElement(Hyperlink);
+		writer.WriteStartElement(HyperlinkTag);
 
-		WriteStringAttribute(writer, Ref, (hyperlink.Range as XlsRange).RangeAddressLocal, string.Empty);
+		WriteStringAttribute(writer, HyperlinkRefAttr, (hyperlink.Range as XlsRange).RangeAddressLocal, string.Empty);
 
 		if (hyperlink.Type != HyperLinkType.Workbook)
 		{
@@ -66,15 +66,15 @@ internal partial class WorksheetXmlWriter5
 			if (linkText != null)
 			{
 				NamedFlag rel = new
-					NamedFlag(linkText, XlsRelationship.Hyperlink, true);
+					NamedFlag(linkText, HyperlinkRelationshipType, true);
 				rels.Add(rel);
 
-	            writer.WriteAttributeString("r", Id, null, rId);
-				WriteStringAttribute(writer, Location, hyperlink.SubAddress, string.Empty);
+	            writer.WriteAttributeString("r", HyperlinkIDAttr, null, rId);
+				WriteStringAttribute(writer, LocationAttr, hyperlink.SubAddress, string.Empty);
 			}
 		}
 		else if (hyperlink.Address != string.Empty)
-			WriteStringAttribute(writer, Location, hyperlink.Address, string.Empty);
+			WriteStringAttribute(writer, LocationAttr, hyperlink.Address, string.Empty);
 
 		WriteStringAttribute(writer, "tooltip", hyperlink.ScreenTip, null);
 		WriteStringAttribute(writer, "display", hyperlink.TextToDisplay, string.Empty);

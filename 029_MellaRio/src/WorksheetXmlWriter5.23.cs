@@ -188,16 +188,16 @@ internal partial class WorksheetXmlWriter5
 
         string extension;
         string contentType = WorkbookDataHolder.GetImageContentType(img.RawFormat, out extension);
-        context.GetDefaultContentTypes()[extension] = contentType;
+        context.GetContentTypeDefaults()[extension] = contentType;
 
         string imagePath = context.AddImage(img, null);
 
         RelationsCollection relation = part.GetRelations();
         string sourceId = relation.GenerateRelationId();
-        relation[sourceId] = new NamedFlag("/" + imagePath, worksheet.Namespace);
+        relation[sourceId] = new NamedFlag("/" + imagePath, CellTokenMapper.ImageRelationship);
 
         writer.WriteStartElement("picture");
-        writer.WriteAttributeString(worksheet.Prefix, "id", null, sourceId);
+        writer.WriteAttributeString(RelationshipPrefix, "id", null, sourceId);
         writer.WriteEndElement();
     }
     #endregion

@@ -137,7 +137,7 @@ internal partial class WorksheetXmlWriter5
             for (int i = 0; i < count; i++)
             {
                 XlsHPageBreak hpageBreak = (XlsHPageBreak)hPageBreaks[i];
-                int row = hpageBreak.HPageBreak.RowIndex();
+                int row = hpageBreak.HPageBreak.GetRow();
 
                 List<XlsHPageBreak> pageBreaks = null;
                 if (!dic.TryGetValue(row, out pageBreaks))
@@ -154,9 +154,9 @@ internal partial class WorksheetXmlWriter5
                 for (int j = 0; j < hpageBreaks.Count; j++)
                 {
                     XlsHPageBreak hPageBreak = hpageBreaks[j];
-                    HPageBreakInfo.HPageBreakPosition pageBreak = hPageBreak.HPageBreak;
-                    SerializePageBreak(writer, (int)pageBreak.RowIndex(), (int)pageBreak.ColumnEndIndex(),
-                        (int)pageBreak.ColumnStartIndex(), hPageBreak.Type);
+                    HorizontalPageBreaksRecord.PageBreak pageBreak = hPageBreak.HPageBreak;
+                    SerializePageBreak(writer, (int)pageBreak.GetRow(), (int)pageBreak.GetColumnLast(),
+                        (int)pageBreak.GetColumnFirst(), hPageBreak.Type);
                 }
             }
             writer.WriteEndElement();
@@ -186,7 +186,7 @@ internal partial class WorksheetXmlWriter5
             for (int i = 0; i < count; i++)
             {
                 XlsVPageBreak vpageBreak = (XlsVPageBreak)vPageBreaks[i];
-                int col = vpageBreak.VPageBreak.Column();
+                int col = vpageBreak.VPageBreak.Column;
 
                 List<XlsVPageBreak> pageBreaks = null;
                 if (!dic.TryGetValue(col, out pageBreaks))
@@ -234,7 +234,7 @@ internal partial class WorksheetXmlWriter5
         int count = 0;
         bool isFirst = false;
         XlsExternWorkbook ext = null;
-        XlsWorksheets sheets = null;
+        IWorksheets sheets = null;
 
         if (writer == null)
             throw new ArgumentNullException(XmlConst.OutputWrongDateArgumentNullMsg);

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using MellaRio.Core;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Interfaces;
-using MellaRio.Core.Spreadsheet.AutoFilter;
 using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Spreadsheet.XmlSerialization;
 

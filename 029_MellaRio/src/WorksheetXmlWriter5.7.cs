@@ -38,7 +38,7 @@ internal partial class WorksheetXmlWriter5
             }
             else
             {
-                shapesList.Add(shape);
+                shapesList.Register(shape);
             }
         }
 
@@ -47,14 +47,14 @@ internal partial class WorksheetXmlWriter5
             MellaRio.Core.Spreadsheet.XmlReaders.Shapes.ShapeParser.WriteNodeFromStream(xmlWriter, shapes.ShapeLayoutStream);
         }
 
-        foreach (KeyValuePair<int, Type> pair in shapesList.GetItems())
+        foreach (KeyValuePair<int, Type> pair in shapesList.Enumerate())
         {
             int instance = pair.Key;
             Type shapeType = pair.Value;
             ShapeXmlWriter3 serializer;
             if (shapesSerializers.TryGetValue(instance, out serializer))
             {
-                serializer.Serialize(xmlWriter, shapeType);
+                serializer.Deserialize(xmlWriter, shapeType);
             }
         }
 
@@ -147,7 +147,7 @@ internal partial class WorksheetXmlWriter5
 
             if (GetCurrentWorksheet().DrawingStreams != null || shape.typeStreams != null || shape.blobStreams != null || shape.xmlStreams != null)
             {
-                Serialize(xmlWriter, shape, sstWriter, sstWriter.GetShapeRelations(), startIndex);
+                WriteShape(xmlWriter, shape, sstWriter, sstWriter.GetShapeRelations(), startIndex);
                 if (shape.xmlStreams != null || shape.blobStreams != null || shape.ChildShapes.Count > 0)
                     startIndex++;
             }

@@ -32,7 +32,7 @@ internal partial class WorksheetXmlWriter5
 
         //取得Shape类型名
         ShapeXmlWriter anchor = new ShapeXmlWriter();
-        writer.WriteAttributeString(Names.ShapeType, ShapeXmlWriter.GetShapeType(shape));
+        writer.WriteAttributeString(Names.ShapeType, ShapeXmlWriter.GetName(shape));
         anchor.WriteCellAnchor(writer, Namespaces.Sheet, shape.LeftColumn,
             shape.LeftColumnOffset, shape.TopRow, shape.TopRowOffset, shape.Worksheet, RecordTableEnumerator.b("", 3));
         anchor.WriteCellAnchor(writer, Namespaces.Sheet, shape.RightColumn,
@@ -41,7 +41,7 @@ internal partial class WorksheetXmlWriter5
         if (shape.typeStreams != null)
         {
             for (int i = 0; i < shape.typeStreams.Count; i++)
-                this.WriteStream(writer, shape.typeStreams[i]);
+                this.SerializeStream(writer, shape.typeStreams[i]);
         }
 
         if (shape.xmlStreams != null || shape.blobStreams != null || shape.ChildShapes.Count > 0)
@@ -52,14 +52,14 @@ internal partial class WorksheetXmlWriter5
             if (this.GetCurrentWorksheet().AlternateContents != null
                 && netAnchor < this.GetCurrentWorksheet().AlternateContents.Count)
             {
-                this.WriteStream(writer, this.GetCurrentWorksheet().AlternateContents[netAnchor]);
-                this.WriteStream(writer, this.GetCurrentWorksheet().AlternateContents[netAnchor + 1]);
+                this.SerializeStream(writer, this.GetCurrentWorksheet().AlternateContents[netAnchor]);
+                this.SerializeStream(writer, this.GetCurrentWorksheet().AlternateContents[netAnchor + 1]);
             }
             else if (this.GetCurrentWorksheet().AlternateContents != null
                 && 1 < this.GetCurrentWorksheet().AlternateContents.Count)
             {
-                this.WriteStream(writer, this.GetCurrentWorksheet().AlternateContents[0]);
-                this.WriteStream(writer, this.GetCurrentWorksheet().AlternateContents[1]);
+                this.SerializeStream(writer, this.GetCurrentWorksheet().AlternateContents[0]);
+                this.SerializeStream(writer, this.GetCurrentWorksheet().AlternateContents[1]);
             }
 
             if (shape.relationIndexMap != null && shape.relationIndexMap.ContainsKey(-1))
@@ -72,8 +72,8 @@ internal partial class WorksheetXmlWriter5
                     if (this.m_hashShapeHelpers.TryGetValue(shape.ChildShapes[listIndexes[i]].GetType(), out readerWriter))
                     {
                         PictureShapeSerializer pictureWriter = (PictureShapeSerializer)readerWriter;
-                        string strRelId = pictureWriter.WriteShape(info, bitmapShape, relations);
-                        pictureWriter.WriteShape(writer, bitmapShape, strRelId,
+                        string strRelId = pictureWriter.GetRelationId(info, bitmapShape, relations);
+                        pictureWriter.SerializePicture(writer, bitmapShape, strRelId,
                             info, Namespaces.Sheet);
                     }
                 }
@@ -87,8 +87,8 @@ internal partial class WorksheetXmlWriter5
                     XlsChart chart = chartShape.ChartObject;
                     ChartShapeWriter chartWriter = new ChartShapeWriter();
                     string strChartPath;
-                    string strRelId = chartWriter.WriteChart(info, chart, out strChartPath);
-                    chartWriter.WriteShape(writer, chartShape, strRelId, info, true);
+                    string strRelId = chartWriter.SerializeChart(info, chart, out strChartPath);
+                    chartWriter.SerializeProlog(writer, chartShape, strRelId, info, true);
                     info.WriteRelationsFile(chart.Relations, strChartPath.Substring(1));
                 }
             }
@@ -97,7 +97,7 @@ internal partial class WorksheetXmlWriter5
             {
                 for (int i = 0; i < shape.xmlStreams.Count; i++)
                 {
-                    this.WriteStream(writer, shape.xmlStreams[i]);
+                    this.SerializeStream(writer, shape.xmlStreams[i]);
                     if (shape.relationIndexMap != null && shape.relationIndexMap.ContainsKey(i))
                     {
                         List<int> listIndexes = shape.relationIndexMap[i];
@@ -108,8 +108,8 @@ internal partial class WorksheetXmlWriter5
                             if (this.m_hashShapeHelpers.TryGetValue(shape.ChildShapes[listIndexes[j]].GetType(), out readerWriter))
                             {
                                 PictureShapeSerializer pictureWriter = (PictureShapeSerializer)readerWriter;
-                                string strRelId = pictureWriter.WriteShape(info, bitmapShape, relations);
-                                pictureWriter.WriteShape(writer, bitmapShape, strRelId,
+                                string strRelId = pictureWriter.GetRelationId(info, bitmapShape, relations);
+                                pictureWriter.SerializePicture(writer, bitmapShape, strRelId,
                                     info, Namespaces.Sheet);
                             }
                         }
@@ -120,7 +120,7 @@ internal partial class WorksheetXmlWriter5
             if (shape.extraStreams != null)
             {
                 foreach (Stream stream in shape.extraStreams)
-                    this.WriteStream(writer, stream);
+                    this.SerializeStream(writer, stream);
             }
 
             writer.WriteEndElement();

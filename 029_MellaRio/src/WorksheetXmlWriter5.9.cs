@@ -4,12 +4,7 @@
  
  using Spire.License;
  using MellaRio;
- using MellaRio.Base;
  using MellaRio.Core;
- using MellaRio.Core.ConditionalFormatting;
- using MellaRio.Core.Convertors;
- using MellaRio.Core.Parsing.Excel;
- using MellaRio.Core.Parsing.Excel.ConditionalFormatting;
  using MellaRio.Core.Spreadsheet;
  using MellaRio.Core.Spreadsheet.Collections;
  using MellaRio.Core.Spreadsheet.Shapes;
@@ -127,9 +122,9 @@
                  throw new ArgumentNullException(RecordTableEnumerator.DecodeString("", 15));
              if (name == null)
                  throw new ArgumentNullException(RecordTableEnumerator.DecodeString("", 15));
-             ExternNameRecord desc = name.Record();
+             ExternNameRecord desc = name.Record;
              outerWriter.WriteStartElement(RecordTableEnumerator.DecodeString("", 15));
-             outerWriter.WriteAttributeString(RecordTableEnumerator.DecodeString("", 15), name.Name());
+             outerWriter.WriteAttributeString(RecordTableEnumerator.DecodeString("", 15), name.Name);
              if (desc.ReservedHigh() != 0)
                  outerWriter.WriteAttributeString(RecordTableEnumerator.DecodeString("", 15), desc.ReservedHigh().ToString());
              outerWriter.WriteEndElement();
@@ -143,7 +138,7 @@
                  throw new ArgumentNullException(RecordTableEnumerator.DecodeString("", 7));
              string drawingName;
              WorksheetPartWriter holder = null;
-             if (A_1.Shapes.Count - A_1.VmlShapesCount - A_1.AutoFilters.Count <= 0 && !CheckShapes(A_1.Shapes))
+             if (A_1.Shapes.Count - A_1.VmlShapesCount - A_1.AutoFilters.Count <= 0 && !CheckChartNecessary(A_1.Shapes))
                  return;
  
              holder = A_1.DataHolder;

@@ -10,7 +10,7 @@ internal class ChartShapeWriter : ShapeXmlWriter
 {
     public const string ChartPartPathFormat = "/xl/charts/chart{0}.xml";
 
-    public override void WriteXML(XmlWriter writer, XlsShape shape, WorksheetPartWriter serData, RelationsCollection rel)
+    public override void Serialize(XmlWriter writer, XlsShape shape, WorksheetPartWriter serData, RelationsCollection rel)
     {
         if (writer == null)
             throw new ArgumentNullException("writer");
@@ -31,7 +31,7 @@ internal class ChartShapeWriter : ShapeXmlWriter
             writer.WriteStartElement(ElementTwoCellAnchor, Namespace);
 
         if (!groupshape)
-            writer.WriteAttributeString(AttributeEditAs, GetEditAs(shape));
+            writer.WriteAttributeString(AttributeEditAs, GetName(shape));
 
         if (groupshape)
         {
@@ -69,7 +69,7 @@ internal class ChartShapeWriter : ShapeXmlWriter
         ChartXmlWriter serializator = new ChartXmlWriter();
         WorkbookDataHolder data = serData.GetContext();
         if (chart.DataHolder == null)
-            data.SetChart(chart, filePath);
+            data.RegisterChart(chart, filePath);
         serializator.WriteChart(chartWriter, chart, filePath);
         chartWriter.Flush();
         chartStreamWriter.Flush();

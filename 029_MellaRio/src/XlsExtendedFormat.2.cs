@@ -1114,7 +1114,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 		BoldWeight = 700;
 		NormalWeight = 400;
 		InitWorkbook();
-		xfRecord = (XfRecord)RecordFactory.a(TBIFFRecord.ExtendedFormat);
+		xfRecord = (XfRecord)RecordFactory.CreateRecord(TBIFFRecord.ExtendedFormat);
 		AssignRecord(xfRecord);
 	}
 

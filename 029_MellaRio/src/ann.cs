@@ -5,7 +5,7 @@ class ParameterPacket : PacketBase {
     string a = A_0.description;
     if(a != null)
     {
-      Size((short)(Size() + (short)(TextHelper.ayjy(a))));
+      Size((short)(Size() + (short)(SpreadsheetUtilities.GetUnicodeStringSize(a))));
     }
     // Buffer size comes from Size(), which was set to 16 plus the description's encoded length, so
     // the description starts at offset 16.
@@ -83,7 +83,7 @@ class ColumnWriter2 : PacketBase {
 
   internal void WriteColumn(ColumnSpec A_0){
     CellStyle2 a = A_0.aqeo;
-    Size((short)(10 + TextHelper.ayjy(A_0.aqen)));
+    Size((short)(10 + SpreadsheetUtilities.GetUnicodeStringSize(A_0.aqen)));
     data = new byte[Size()];
     int b = ((a.ook != null) ? a.ook.oof() : 0);
     int c = 0;

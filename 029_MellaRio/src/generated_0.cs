@@ -147,6 +147,16 @@ internal interface ISizeSetter
 {
     [System.Runtime.CompilerServices.SpecialName]
     void SetSize(int size);
+
+    // The cell range of an ARRAY / SHRFMLA record, as ArrayFormulaRecord reads and writes it through this interface.
+    int GetFirstRow();
+    void SetFirstRow(int value);
+    int GetLastRow();
+    void SetLastRow(int value);
+    int GetFirstColumn();
+    void SetFirstColumn(int value);
+    int GetLastColumn();
+    void SetLastColumn(int value);
 }
 
 /// <summary>

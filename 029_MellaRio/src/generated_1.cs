@@ -648,6 +648,9 @@ internal enum ColorTheme
 internal interface IPtgWriter
 {
     [System.Runtime.CompilerServices.SpecialName]
+    MellaRio.Core.Parser.Biff_Records.Formula.Ptg[] GetTokens();
+
+    [System.Runtime.CompilerServices.SpecialName]
     void SetTokens(MellaRio.Core.Parser.Biff_Records.Formula.Ptg[] tokens);
 }
 

@@ -17,6 +17,9 @@ internal class ChartDataFormatRecord2 : BiffRecordRaw
 
     public void SetPointIndex(ushort value) => pointIndex = value;
 
+    // yi: the index of the series the format belongs to.
+    public ushort SeriesIndex => seriesIndex;
+
     public void SetSeriesIndex(ushort value) => seriesIndex = value;
 
     public void SetSeriesNumber(ushort value) => seriesNumber = value;

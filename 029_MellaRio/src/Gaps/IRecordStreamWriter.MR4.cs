@@ -1,6 +1,6 @@
 // Written from its caller BiffStreamWriter.WriteRecordList: a record of the .xls record list writing itself into the
 // workbook stream, as every kind the list holds declares it (BiffRecordRaw and its records, RecordTableWriter,
-// BiffRecordBuffer, XlsPageSetupBase). Apart from the public IRecordStorage, which cannot name the internal
+// XlsPageSetupBase). Apart from the public IRecordStorage, which cannot name the internal
 // DataProvider and IEncryptor.
 using System.IO;
 using MellaRio.Core.Parser.Biff_Records;
@@ -12,10 +12,6 @@ internal interface IRecordStreamWriter
 }
 
 internal partial class RecordTableWriter : IRecordStreamWriter
-{
-}
-
-internal partial class BiffRecordBuffer : IRecordStreamWriter
 {
 }
 

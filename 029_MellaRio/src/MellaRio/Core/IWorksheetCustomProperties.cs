@@ -13,6 +13,8 @@ namespace MellaRio.Core
 {
     public interface IWorksheetCustomProperties
     {
+        // The number of properties (the xlsx sheet writer walks them by index).
+        int Count { get; }
         ICustomProperty this[int index] { get; }
     }
 }

@@ -80,6 +80,12 @@ namespace MellaRio.Core
         public const string Top = "http://schemas.microsoft.com/office/2006/relationships/xlExternalLinkPath/xlPathMissing";
     }
 
+    /// <summary>The empty element that closes a drawing anchor (ECMA-376 xdr:clientData).</summary>
+    internal static class XmlSerializationHelper
+    {
+        public const string ChildShapes = "clientData";
+    }
+
     /// <summary>Namespaces the worksheet part declares.</summary>
     internal static class Relations
     {

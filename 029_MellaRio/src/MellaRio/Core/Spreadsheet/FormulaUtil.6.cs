@@ -163,7 +163,7 @@ namespace MellaRio.Core.Spreadsheet
             if (standardFormulaTokens == null)
                 throw new ArgumentNullException("standardFormulaTokens");
 
-            Ptg[] tokens = standardFormulaTokens.GetLastRow();
+            Ptg[] tokens = standardFormulaTokens.GetParsedTokens();
             int nCount = tokens.Length;
             Ptg[] arrReturn = new Ptg[nCount];
 

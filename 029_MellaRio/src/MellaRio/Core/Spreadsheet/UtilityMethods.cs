@@ -2,8 +2,8 @@
 // far: the writer over a text writer or a stream, the reader over a part's stream, the part-name helper, the date
 // number conversions of the cells, a formula text's leading '=', a reference's '$' marks, stream copies and the
 // sheet size of a file format).
-// The overloads with a further bool (CreateWriter(writer, true), CreateReader(stream, true)) stay to be written:
-// no caller shows what the flag means.
+// The overloads with a further bool take its meaning from the same helpers of the project's Word library
+// (TextFormatHelpers: CreateIndentedXmlWriter(writer, indent), CreateXmlReader(stream, skipToElement)).
 using System.IO;
 using System.Text;
 using System.Xml;
@@ -16,6 +16,15 @@ namespace MellaRio.Core.Spreadsheet
         internal static XmlWriter CreateWriter(TextWriter writer)
         {
             return new XmlTextWriter(writer);
+        }
+
+        // As above, indented when indent is true (the vml drawings and control properties parts).
+        internal static XmlWriter CreateWriter(TextWriter writer, bool indent)
+        {
+            XmlTextWriter result = new XmlTextWriter(writer);
+            if (indent)
+                result.Formatting = Formatting.Indented;
+            return result;
         }
 
         internal static XmlWriter CreateWriter(Stream stream, Encoding encoding)
@@ -32,6 +41,22 @@ namespace MellaRio.Core.Spreadsheet
             settings.CloseInput = false;
             XmlReader reader = XmlReader.Create(stream, settings);
             reader.MoveToContent();
+            return reader;
+        }
+
+        // A reader on the part read from its start; with skipToElement it stands on the first element.
+        internal static XmlReader CreateReader(Stream stream, bool skipToElement)
+        {
+            stream.Position = 0;
+            XmlReaderSettings settings = new XmlReaderSettings();
+            settings.IgnoreWhitespace = true;
+            settings.CloseInput = false;
+            XmlReader reader = XmlReader.Create(stream, settings);
+            if (skipToElement)
+            {
+                while (reader.NodeType != XmlNodeType.Element)
+                    reader.Read();
+            }
             return reader;
         }
 

@@ -142,7 +142,7 @@ namespace MellaRio.Core.Spreadsheet
                     while (index < count)
                     {
                         worksheet = book.Worksheets[index] as XlsWorksheet;
-                        worksheet.CellRecords.Table.PrepareFormulas();
+                        worksheet.CellRecords.Table.FlushCells();
                         index++;
                     }
                 }

@@ -100,7 +100,7 @@ namespace MellaRio.Core.Spreadsheet
             result.externSheetRecord = (ExternSheetRecord2)ArrayCloner.CloneObject(externSheetRecord);
             result.calcRecord = (CalcRecord)ArrayCloner.CloneObject(calcRecord);
             result.fSharingInfo = (FileSharingRecord)ArrayCloner.CloneObject(fSharingInfo);
-            result.mNameRecords = ArrayCloner.CloneList<NameRecord>(mNameRecords);
+            result.mNameRecords = ArrayCloner.CloneList<global::NameRecord>(mNameRecords);
             result.mRecords = ArrayCloner.CloneList<BoundSheet2>(mRecords);
             result.mCellValueWriters = new List<IRefreshable>();
             result.mExtendedFormats = ArrayCloner.CloneList<ExtendedFormatRecord>(mExtendedFormats);

@@ -201,7 +201,7 @@ namespace MellaRio.Core.Spreadsheet
             {
                 if (formulaUtil == null)
                 {
-                    formulaUtil = new FormulaUtil(ReservedHandle, this);
+                    formulaUtil = new FormulaUtil(ReservedHandle, this, System.Globalization.NumberFormatInfo.InvariantInfo, ',', ';');
                 }
                 return formulaUtil;
             }

@@ -284,7 +284,7 @@ namespace MellaRio.Core.Spreadsheet
 			this.fDocumentSummary = new CustomDocumentProperties(this.ReservedHandle, this);
 			this.fUserInfo = new BuiltInDocumentProperties((ExcelObjectFactory)this.ReservedHandle, this);
 			this.fUserInfo[BuiltInPropertyType.Author].Text = Environment.UserName;
-			this.mNameRecords = new List<NameRecord>();
+			this.mNameRecords = new List<global::NameRecord>();
 			this.mFormats = new ForwardingHandler(this.AppImplementation as ExcelObjectFactory, this);
 			this.mRecords = new List<BoundSheet2>();
 			this.mCellValueWriters = new List<IRefreshable>();

@@ -71,12 +71,12 @@ namespace MellaRio.Core.Spreadsheet
                 this.objects.Clear();
             this.bapy = null;
             this.sstStream = null;
-            foreach (var name in this.baod)
+            foreach (var name in this.fNames)
             {
                 XlsName xlsName = (XlsName)name;
                 xlsName.bavz();
             }
-            this.baod.Clear();
+            this.fNames.Clear();
         }
 
         /// <summary>
@@ -113,11 +113,11 @@ namespace MellaRio.Core.Spreadsheet
             }
             this.CopyOptionalStream(storage);
             this.LoadPackage(storage);
-            bool hasWorkbookStream = storage.__n7902699be42c8a8e46fbbb45("Workbook");
+            bool hasWorkbookStream = storage.Contains("Workbook");
             this.banx = storage.ContainsStream("User Selection");
             this.bany = storage.ContainsStream("PivotCache");
             IDecryptor decryptor = null;
-            if (storage.__n7902699be42c8a8e46fbbb45("Author"))
+            if (storage.Contains("Author"))
                 this.LoadPivotCaches(storage, decryptor);
             using (StorageStream stream = storage.OpenStream(streamName))
             using (BiffRecordReader2 reader = new BiffRecordReader2(stream))

@@ -56,7 +56,7 @@ namespace MellaRio.Core.Spreadsheet
                         break;
                     case TBIFFRecord.Precision:
                         UShortRecord precisionRecord = (UShortRecord)record;
-                        this.IsDisplayPrecision = precisionRecord.Value() == 0;
+                        this.IsDisplayPrecision = precisionRecord.Value == 0;
                         break;
                     case TBIFFRecord.Protect:
                         this.fIsCellProtection = ((IAxisRecordWriter)record).IsProtected;
@@ -78,7 +78,7 @@ namespace MellaRio.Core.Spreadsheet
                             break;
                         }
                     case TBIFFRecord.Name:
-                        this.mNameRecords.Add((NameRecord)record);
+                        this.mNameRecords.Add((global::NameRecord)record);
                         break;
                     case TBIFFRecord.WindowProtect:
                         this.fIsWindowProtection = ((WindowProtectRecord)record).IsProtected();
@@ -158,7 +158,7 @@ namespace MellaRio.Core.Spreadsheet
                         this.mExtBooks.Parse(stream, result);
                         break;
                     case TBIFFRecord.CodeName:
-                        this.fCodeName = ((CodeNameRecord)record).annu();
+                        this.fCodeName = ((CodeNameRecord)record).Text;
                         break;
                     case TBIFFRecord.UnkMacrosDisable:
                         this.fDisableMacrosStart = true;

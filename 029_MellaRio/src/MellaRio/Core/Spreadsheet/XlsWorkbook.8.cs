@@ -50,13 +50,13 @@ namespace MellaRio.Core.Spreadsheet
             return decryptor != null;
         }
 
-        private MellaRio.Core.Spreadsheet.Security.IEncryptor CreateEncryptor()
+        private IEncryptor CreateEncryptor()
         {
             if (mPasswordKind != EncryptionType.Standard)
             {
                 throw new System.NotSupportedException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 16));
             }
-            MellaRio.Core.Spreadsheet.Security.IEncryptor encryptor = null;
+            IEncryptor encryptor = null;
             encryptor = new StandardEncryptor();
             if (mEncryptPassword != null)
             {
@@ -224,7 +224,7 @@ namespace MellaRio.Core.Spreadsheet
 
         private void ApplyCalcSettings()
         {
-            baod.NotifyRecordsChanged();
+            fNames.NotifyRecordsChanged();
         }
 
         private void ClearExternalLinks()

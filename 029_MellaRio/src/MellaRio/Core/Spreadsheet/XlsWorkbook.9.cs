@@ -219,7 +219,7 @@ namespace MellaRio.Core.Spreadsheet
 					ConverterSetting converterSetting = new ConverterSetting();
 					this.imageExporter = new PageExporter(this.documentCache, converterSetting);
 				}
-				result = this.imageExporter.TotalPages();
+				result = this.imageExporter.TotalPages;
 			}
 			return result;
 		}
@@ -245,7 +245,7 @@ namespace MellaRio.Core.Spreadsheet
 					ConverterSetting converterSetting = new ConverterSetting();
 					this.imageExporter = new PageExporter(this.documentCache, converterSetting);
 				}
-				images = this.imageExporter.CollectPages();
+				images = this.imageExporter.CollectPages;
 			}
 			return images;
 		}

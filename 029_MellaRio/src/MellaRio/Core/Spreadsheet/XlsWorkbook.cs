@@ -111,7 +111,7 @@ namespace MellaRio.Core.Spreadsheet
         private lex.XlsStylesCollection mStyles;
         private lex.XlsFontsCollection mFonts;
         private XfRecordCollection mExtFormats;
-        private List<NameRecord> mNameRecords;
+        private List<global::NameRecord> mNameRecords;
         private DefinedNameCollection mFormats;
 
         private Workbook mWorkBook;

@@ -2,9 +2,10 @@
 // sheets out through them; the sheet group XlsWorksheetCollection reads and sets the same members on each sheet).
 // The view settings are kept on the sheet as the xlsx reader and writer set and read them (no BIFF WINDOW2 record
 // class is in the code yet); cells, rows, columns, merged areas, replace, HTML and image output go through what the
-// sheet already has. The object collections whose classes are not written yet (list objects, page breaks, OLE
-// objects, check boxes, radio buttons, text boxes, auto filters, hyperlinks) are held in fields that stay null
-// until those classes are written; the comments are XlsCommentsCollection (made in XlsWorksheet.InitializeCollections).
+// sheet already has. The object collections whose classes are not written yet (list objects, OLE objects, check
+// boxes, radio buttons, text boxes, auto filters, hyperlinks) are held in fields that stay null until those classes
+// are written; the comments are XlsCommentsCollection and the page breaks XlsHPageBreaksCollection/
+// XlsVPageBreaksCollection (made in XlsWorksheet.InitializeCollections).
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -162,6 +162,8 @@ namespace MellaRio.Core.Spreadsheet
             m_mergeCells = new MergedCellsCollection(AppImplementation, this);
             m_comments = new XlsCommentsCollection(AppImplementation, this);
             m_conditionalFormats = new XlsWorksheetConditionalFormats(AppImplementation, this);
+            m_hPageBreaks = new XlsHPageBreaksCollection(AppImplementation, this);
+            m_vPageBreaks = new XlsVPageBreaksCollection(AppImplementation, this);
         }
 
         // The conditional formats of the sheet (each over its ranges).
@@ -170,6 +172,15 @@ namespace MellaRio.Core.Spreadsheet
         internal XlsWorksheetConditionalFormats ConditionalFormats
         {
             get { return m_conditionalFormats; }
+        }
+
+        // The ranges users may edit on a protected sheet (protectedRanges), by name: the xlsx reader adds them, the
+        // sheet writer writes them back (WorksheetXmlWriter5.WriteAllowEditRanges).
+        private readonly Dictionary<string, NamedRange> m_allowEditRanges = new Dictionary<string, NamedRange>();
+
+        internal Dictionary<string, NamedRange> AllowEditRanges
+        {
+            get { return m_allowEditRanges; }
         }
 
         // The pivot table parts of the sheet kept as read XML (written back as they were read).

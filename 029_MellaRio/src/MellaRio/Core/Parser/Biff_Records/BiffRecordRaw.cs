@@ -127,6 +127,9 @@ namespace MellaRio.Core.Parser.Biff_Records
         // The most data one BIFF8 record holds; longer data runs on in CONTINUE records.
         public const int DEF_RECORD_MAX_SIZE = 8224;
 
+        // The same with the four header bytes (type and size).
+        public const int DEF_RECORD_MAX_SIZE_WITH_HADER = DEF_RECORD_MAX_SIZE + 4;
+
         public virtual int MaximumRecordSize => DEF_RECORD_MAX_SIZE;
 
         // Where in the record's data the encryption of a protected file starts (the data encrypted from its start).

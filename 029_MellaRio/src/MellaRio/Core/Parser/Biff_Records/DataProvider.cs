@@ -231,6 +231,18 @@ namespace MellaRio.Core.Parser.Biff_Records
             WriteStringNoLenUpdateOffset(ref offset, value, true);
         }
 
+        public void WriteString16BitUpdateOffset(ref int offset, string value)
+        {
+            WriteString16BitUpdateOffset(ref offset, value, true);
+        }
+
+        public void WriteString16BitUpdateOffset(ref int offset, string value, bool isUnicode)
+        {
+            WriteUInt16(offset, (ushort)value.Length);
+            offset += 2;
+            WriteStringNoLenUpdateOffset(ref offset, value, isUnicode);
+        }
+
         public void WriteString8BitUpdateOffset(ref int offset, string value)
         {
             WriteByte(offset, (byte)value.Length);

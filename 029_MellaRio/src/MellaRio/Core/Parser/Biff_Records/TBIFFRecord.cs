@@ -4,9 +4,10 @@ namespace MellaRio.Core.Parser.Biff_Records
 {
     public enum TBIFFRecord
     {
-        // No record number in the file: a record the reader does not know, and the sub-entry of ExtSST.
+        // No record number in the file: a record the reader does not know.
         Unknown = -1,
-        ExtSSTInfoSub = -2,
+        // The sub-entry of ExtSST (ISSTInf), under the number RecordFactory keeps it by.
+        ExtSSTInfoSub = 0x0FFF,
         Formula = 0x0006,
         EOF = 0x000A,
         CalCount = 0x000C,
@@ -139,6 +140,7 @@ namespace MellaRio.Core.Parser.Biff_Records
         DCONBIN = 0x01B5,
         TextObject = 0x01B6,
         RefreshAll = 0x01B7,
+        HLink = 0x01B8,
         CodeName = 0x01BA,
         PivotFieldDataType = 0x01BB,
         PasswordRev4 = 0x01BC,

@@ -132,7 +132,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
                         break;
                     case TBIFFRecord.ChartDataFormat:
                         ChartDataFormatRecord2 format = (ChartDataFormatRecord2)record;
-                        open = format.AttachedAxes;
+                        open = format.SeriesIndex;
                         break;
                     case TBIFFRecord.ChartSerAuxTrend:
                         isGroup = false;

@@ -1,6 +1,6 @@
 // Class held by no folder: the cell comments of one sheet (XlsWorksheet.InnerComments), written from its callers:
 // the ranges look a comment up by its cell and remove it, the xlsx writers walk the comments in order, and the
-// comment shape parser adds each comment shape it reads (Add). AddComment(row, column[, parse]) - a new comment on
+// comment shape parser adds each comment shape it reads (Add), the xlsx reader drops them (Clear). AddComment(row, column[, parse]) - a new comment on
 // a cell - stays to be written with the comment shape class (XlsComment, held by no folder).
 using System.Collections.Generic;
 
@@ -48,6 +48,12 @@ namespace MellaRio.Core.Spreadsheet.Collections
         internal void Remove(ICommentShape comment)
         {
             comments.Remove(comment);
+        }
+
+        // Drops every comment (the xlsx reader, when the sheet has no comments part).
+        internal void Clear()
+        {
+            comments.Clear();
         }
     }
 }

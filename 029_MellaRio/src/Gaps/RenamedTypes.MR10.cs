@@ -1,0 +1,16 @@
+// Type names the callers use for code lists held under another name (session 20, MR10).
+// TokenKind3 = TokenKind: one code list (chart types by number Kind0..Kind72, conditional-format, label and control kinds);
+// the declaration carries the name most callers use (FormulaRecord2 names it global::TokenKind).
+global using TokenKind3 = global::TokenKind;
+// NumberFormatId = FunctionId: the same kind of list (number format kinds, subtotal functions, Value0..Value72 by number).
+global using NumberFormatId = global::FunctionId;
+// CellChar = TokenKind: ShapeFormat.2 switches on Type7, Type8, Type10 ... exactly as ChartFormat does on Kind7, Kind8, Kind10
+// (chart type numbers); its other callers name chart types (Pie, Doughnut, Stock..., Surface...) and KindN.
+global using CellChar = global::TokenKind;
+// PeriodKind, CellFont = FontSizeIndex: the dynamic auto-filter type (see Gaps/FontSizeIndex.MR10.cs).
+global using PeriodKind = global::FontSizeIndex;
+global using CellFont = global::FontSizeIndex;
+// ChartXmlHelper = ChartTextAreaWriter: the chart XML helpers (see Gaps/ChartTextAreaWriter.MR10.cs).
+global using ChartXmlHelper = global::ChartTextAreaWriter;
+// TokenKind4 = TokenKind: CellTokenMapper.ParseTokenKind4 returns the list (operators, option kinds, ...).
+global using TokenKind4 = global::TokenKind;
