@@ -11,7 +11,7 @@ internal class BinaryHeader
 
 	private PartSerializer properties = new PartSerializer();
 
-	private BinaryHelper helper = new BinaryHelper();
+	private CipherUtility helper = new CipherUtility();
 
 	internal int Version
 	{

@@ -6,7 +6,7 @@ using System.Drawing;
 
 [CLSCompliant(false)]
 [StructLayout(LayoutKind.Sequential)]
-internal abstract class BinaryIoHelper
+internal abstract partial class BinaryIoHelper
 {
     private const int high = 32, mid = 16, low = 8;
 

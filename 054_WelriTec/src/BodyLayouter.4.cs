@@ -18,7 +18,7 @@ internal partial class BodyLayouter : LayoutBase
 			{
 				return null;
 			}
-			if (item.GetLayoutInfo() != null && item.GetLayoutInfo().IsSkipped() && !(GetOwnerObject() is Table && (GetOwnerObject() as Table).TableFormat.WrapTextAround))
+			if (item.Identity() != null && item.Identity().IsSkipped() && !(GetOwnerObject() is Table && (GetOwnerObject() as Table).TableFormat.WrapTextAround))
 			{
 				if (TryAdvance())
 				{
@@ -81,12 +81,12 @@ internal partial class BodyLayouter : LayoutBase
 				if (IsFramed(paragraph))
 				{
 					RectangleF frameBounds = GetFrameBounds(paragraph, PageMetrics.GetClientArea());
-					(item.GetLayoutInfo() as ParagraphLayoutInfo).SetVerticalPosition(frameBounds.Y);
-					(item.GetLayoutInfo() as ParagraphLayoutInfo).SetHorizontalPosition(frameBounds.X);
+					(item.Identity() as ParagraphLayoutInfo).SetVerticalPosition(frameBounds.Y);
+					(item.Identity() as ParagraphLayoutInfo).SetHorizontalPosition(frameBounds.X);
 				}
 				else
 				{
-					(item.GetLayoutInfo() as ParagraphLayoutInfo).SetVerticalPosition(PageMetrics.GetClientArea().Y);
+					(item.Identity() as ParagraphLayoutInfo).SetVerticalPosition(PageMetrics.GetClientArea().Y);
 				}
 				bool skipHidden = breakCharacterHidden && onlyGraphics && !GetPageLayouter().GetOwnerFormat().IsHidden && !(GetOwnerObject() is Table && (GetOwnerObject() as Table).TableFormat.WrapTextAround);
 				if (skipHidden || PageMetrics.GetClientArea().Width - paragraph.Format.LeftIndent < 0f)
@@ -144,11 +144,11 @@ internal partial class BodyLayouter : LayoutBase
 				}
 				if (textRange.OwnerParagraph == null)
 				{
-					item.GetLayoutInfo().SetTextFlow(GetCurrentLayoutInfo().GetTextFlow());
+					item.Identity().SetTextFlow(GetCurrentLayoutInfo().GetTextFlow());
 				}
 				else
 				{
-					item.GetLayoutInfo().SetTextFlow(((DocumentItem)textRange.OwnerParagraph).GetLayoutInfo().GetTextFlow());
+					item.Identity().SetTextFlow(((DocumentItem)textRange.OwnerParagraph).Identity().GetTextFlow());
 				}
 			}
 			if (item is ShapeObject2 || item is FloatingShape || item is GroupedShapeObject || item is AnchoredShape)
@@ -170,15 +170,15 @@ internal partial class BodyLayouter : LayoutBase
 	{
 		if (element is Paragraph)
 		{
-			(element.GetLayoutInfo() as ParagraphLayoutInfo).SetKeepInNextPage(true);
+			(element.Identity() as ParagraphLayoutInfo).SetKeepInNextPage(true);
 			if (IsFramed(element as Paragraph))
 			{
 				RectangleF frameBounds = GetFrameBounds(element as Paragraph, PageMetrics.GetClientArea());
-				(element.GetLayoutInfo() as ParagraphLayoutInfo).SetVerticalPosition(frameBounds.Y);
+				(element.Identity() as ParagraphLayoutInfo).SetVerticalPosition(frameBounds.Y);
 			}
 			else
 			{
-				(element.GetLayoutInfo() as ParagraphLayoutInfo).SetVerticalPosition(PageMetrics.GetClientArea().Y);
+				(element.Identity() as ParagraphLayoutInfo).SetVerticalPosition(PageMetrics.GetClientArea().Y);
 			}
 		}
 		if (!(element is ParagraphHolder) || !((element as ParagraphHolder).GetOwner() is Paragraph))

@@ -41,7 +41,7 @@ internal partial class BodyLayouter : LayoutBase
         {
             if (jfx() == null)
             {
-                jep = new ParagraphHolder(jfw(), layout.jfg(), jfw().__n5feceb66ffc86f38d952786c() - 1);
+                jep = new ParagraphHolder(jfw(), layout.jfg(), jfw().Count - 1);
             }
             else
             {
@@ -141,7 +141,7 @@ internal partial class BodyLayouter : LayoutBase
         for (int index = count - 1; index >= 0; index--)
         {
             LayoutNode node = previous.gba()[index];
-            Paragraph.cw info = node.gbv().__n6b86b273ff34fce19d6b804e() as Paragraph.cw;
+            Paragraph.cw info = node.gbv().Identity() as Paragraph.cw;
             if (info == null || !info.exo())
             {
                 break;
@@ -170,7 +170,7 @@ internal partial class BodyLayouter : LayoutBase
         }
 
         ParagraphHolder holder = new ParagraphHolder((ElementList)section, item, section.WidgetObjectCollection.IndexOf(paragraph));
-        (item.__n6b86b273ff34fce19d6b804e() as Paragraph.cw).eyt(true);
+        (item.Identity() as Paragraph.cw).eyt(true);
         RestartLayout(layout, holder);
         return true;
     }
@@ -290,9 +290,9 @@ internal partial class BodyLayouter : LayoutBase
                     item = (item as Table).TextBox as DocumentItem;
                 }
 
-                for (int index = 0; index < jfw().__n5feceb66ffc86f38d952786c(); index++)
+                for (int index = 0; index < jfw().Count; index++)
                 {
-                    if (jfw().__n5feceb66ffc86f38d952786c(index) == item)
+                    if (jfw()[index] == item)
                     {
                         jfp = index;
                         break;

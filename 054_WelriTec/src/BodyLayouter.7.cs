@@ -88,7 +88,7 @@ internal partial class BodyLayouter : LayoutBase {
         wrapBounds = new System.Drawing.RectangleF(wrapBounds.X - horizontal, wrapBounds.Y - vertical, wrapBounds.Width + horizontal * 2, wrapBounds.Height + vertical * 2);
         item.fba(wrapBounds);
         item.fba(true);
-        if (format.WrapFrameAround && (paragraph.Format.FrameWidthRule != WelriTec.FrameSizeRule.AtLeast || paragraph.Format.DropCapPosition != WelriTec.DropCapType.None)) {
+        if (format.WrapFrameAround && (paragraph.Format.FrameWidthRule != WelriTec.FrameSizeRule.AtLeast || paragraph.Format.DropCapPosition != DropCapPosition2.None)) {
             item.fbb().fap(WelriTec.Documents.TextWrappingStyle.Square);
             item.fbb().fap(WelriTec.Documents.TextWrappingType.Both);
         } else {
@@ -128,7 +128,7 @@ internal partial class BodyLayouter : LayoutBase {
     protected virtual void OnLayoutCompleted() {
     }
     protected bool TryAdvance() {
-        if (jfp > -1 && jfp < jfw().__n5feceb66ffc86f38d952786c() - 1) {
+        if (jfp > -1 && jfp < jfw().Count - 1) {
             jfp++;
             return true;
         }

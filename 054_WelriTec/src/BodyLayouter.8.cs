@@ -51,7 +51,7 @@ internal partial class BodyLayouter : LayoutBase
       {
         int lastIndex = frameParagraph.ChildObjects.Count;
         int index = frameParagraph.ChildObjects.IndexOf(lastItem as DocumentObject);
-        for (int i = index + 1; i < frameParagraph.ChildObjects.Count && ((object) frameParagraph.ChildObjects[i] as DocumentItem).GetLayoutInfo().IsSkipped(); i++)
+        for (int i = index + 1; i < frameParagraph.ChildObjects.Count && ((object) frameParagraph.ChildObjects[i] as DocumentItem).Identity().IsSkipped(); i++)
           lastIndex--;
         if (index == lastIndex - 1)
           frameState = LayoutParagraphFrame(frameParagraph);

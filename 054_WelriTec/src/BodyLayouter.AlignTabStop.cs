@@ -8,7 +8,7 @@ internal partial class BodyLayouter
     {
         if (containerNode.GetChildren().Count > 0)
         {
-            EmptyRunMarker marker = containerNode.GetChildren()[containerNode.GetChildren().Count - 1].GetItem().GetLayoutInfo() as EmptyRunMarker;
+            EmptyRunMarker marker = containerNode.GetChildren()[containerNode.GetChildren().Count - 1].GetItem().Identity() as EmptyRunMarker;
             if (marker != null)
             {
                 if (currentNode != null)

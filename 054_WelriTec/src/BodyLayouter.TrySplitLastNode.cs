@@ -15,7 +15,7 @@ internal partial class BodyLayouter
             return false;
 
         DocumentItem item = containerNode.GetChildren()[containerNode.GetChildren().Count - 1].GetItem();
-        ParagraphLayoutInfo info = item.GetLayoutInfo() as ParagraphLayoutInfo;
+        ParagraphLayoutInfo info = item.Identity() as ParagraphLayoutInfo;
         if (info == null)
             return false;
 
@@ -56,7 +56,7 @@ internal partial class BodyLayouter
     {
         RectangleF bounds = parent.GetChildren()[index].GetBounds();
         int lastIndex = index;
-        ParagraphLayoutInfo info = item.GetLayoutInfo() as ParagraphLayoutInfo;
+        ParagraphLayoutInfo info = item.Identity() as ParagraphLayoutInfo;
 
         if (index == 0 && info.CanSplit())
         {
@@ -71,7 +71,7 @@ internal partial class BodyLayouter
         {
             int previousIndex = index - 1;
             DocumentItem previousItem = parent.GetChildren()[previousIndex].GetItem();
-            info = previousItem.GetLayoutInfo() as ParagraphLayoutInfo;
+            info = previousItem.Identity() as ParagraphLayoutInfo;
             if (info != null && !info.CanSplit())
             {
                 // Stops at the first non-splittable predecessor. Trailing nodes after it may be
@@ -140,9 +140,9 @@ internal partial class BodyLayouter
             if (containerNode.GetItem() is WelriTec.TableCell
                 || (containerNode.GetItem() is ParagraphHolder && (containerNode.GetItem() as ParagraphHolder).GetOwner() is WelriTec.TableCell))
             {
-                double contentTop = (containerNode.GetItem().GetLayoutInfo() as CellLayout).GetContentTop()
-                    - ((BoxSpacing)containerNode.GetItem().GetLayoutInfo()).GetTopMargin().GetValue()
-                    - ((BoxSpacing)containerNode.GetItem().GetLayoutInfo()).GetTopPadding().GetValue();
+                double contentTop = (containerNode.GetItem().Identity() as CellLayout).GetContentTop()
+                    - ((BoxSpacing)containerNode.GetItem().Identity()).GetTopMargin().GetValue()
+                    - ((BoxSpacing)containerNode.GetItem().Identity()).GetTopPadding().GetValue();
                 if (contentTop == (context as LayoutContext).GetClientBounds().Y)
                 {
                     return true;

@@ -171,37 +171,37 @@ internal partial class CharacterCodes
         switch (value)
         {
             case 'A':
-                return CharacterCode2.A;
+                return CharacterCode2.ArcTo;
             case 'B':
-                return CharacterCode2.B;
+                return CharacterCode2.Arc;
             case 'C':
-                return CharacterCode2.C;
+                return CharacterCode2.CurveTo;
             case 'F':
-                return CharacterCode2.F;
+                return CharacterCode2.NoFill;
             case 'L':
-                return CharacterCode2.L;
+                return CharacterCode2.LineTo;
             case 'M':
-                return CharacterCode2.M;
+                return CharacterCode2.MoveTo;
             case 'N':
-                return CharacterCode2.N;
+                return CharacterCode2.End;
             case 'Q':
-                return CharacterCode2.Q;
+                return CharacterCode2.QuadraticBezier;
             case 'S':
-                return CharacterCode2.S;
+                return CharacterCode2.NoLine;
             case 'T':
-                return CharacterCode2.T;
+                return CharacterCode2.AngleEllipseTo;
             case 'U':
-                return CharacterCode2.U;
+                return CharacterCode2.AngleEllipse;
             case 'V':
-                return CharacterCode2.V;
+                return CharacterCode2.ClockwiseArc;
             case 'W':
-                return CharacterCode2.W;
+                return CharacterCode2.ClockwiseArcTo;
             case 'X':
-                return CharacterCode2.X;
+                return CharacterCode2.EllipticalQuadrantX;
             case 'Y':
-                return CharacterCode2.Y;
+                return CharacterCode2.EllipticalQuadrantY;
             case 'Z':
-                return CharacterCode2.Z;
+                return CharacterCode2.Close;
             default:
                 return CharacterCode2.None;
         }

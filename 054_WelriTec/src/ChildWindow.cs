@@ -3,7 +3,7 @@ using System;
 [System.Reflection.DefaultMember("Item")]
 internal class ChildWindow : DocumentSource {
 	private DocumentSource parent;
-	private LayoutItem owner;
+	private LayoutElement2 owner;
 	private int startIndex;
 	private int count;
 
@@ -14,7 +14,7 @@ internal class ChildWindow : DocumentSource {
 		this.count = 0;
 	}
 
-	public ChildWindow(DocumentSource A_0, LayoutItem A_1, int A_2) {
+	public ChildWindow(DocumentSource A_0, LayoutElement2 A_1, int A_2) {
 		if (A_0 == null) {
 			throw new System.ArgumentNullException("cc");
 		}
@@ -29,7 +29,7 @@ internal class ChildWindow : DocumentSource {
 		this.startIndex = A_2;
 	}
 
-	internal LayoutItem GetOwner() {
+	internal LayoutElement2 GetOwner() {
 		return this.owner;
 	}
 
@@ -42,7 +42,7 @@ internal class ChildWindow : DocumentSource {
 	}
 
 	public ILayoutContainer GetLayoutInfo() {
-		return ((LayoutItem)this.parent).GetLayoutInfo();
+		return ((LayoutElement2)this.parent).GetLayoutInfo();
 	}
 
 	public void AdjustLayout(FontResolver A_0, LayoutBlock A_1) {
@@ -96,11 +96,11 @@ internal class ChildWindow : DocumentSource {
 			}
 		}
 
-		((LayoutItem)this.GetRoot()).AdjustLayout(A_0, A_1);
+		((LayoutElement2)this.GetRoot()).AdjustLayout(A_0, A_1);
 	}
 
 	public void Layout(FontResolver A_0, LayoutBlock A_1) {
-		((LayoutItem)this.GetRoot()).Layout(A_0, A_1);
+		((LayoutElement2)this.GetRoot()).Layout(A_0, A_1);
 	}
 
 	public int Count {
@@ -118,7 +118,7 @@ internal class ChildWindow : DocumentSource {
 		}
 	}
 
-	public LayoutItem GetChild(int A_0) {
+	public LayoutElement2 GetChild(int A_0) {
 		if (A_0 == 0) {
 			return this.owner;
 		}

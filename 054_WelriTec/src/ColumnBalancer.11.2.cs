@@ -183,7 +183,7 @@ internal partial class ColumnBalancer : LayoutBase
         if (this.IsAtTableCellBoundary())
             return false;
 
-        LayoutItem last = this.PageBounds.Children()[this.PageBounds.Children().Count - 1].Owner();
+        LayoutElement2 last = this.PageBounds.Children()[this.PageBounds.Children().Count - 1].Owner();
         ParagraphLayoutInfo paragraphInfo = last.GetLayoutInfo() as ParagraphLayoutInfo;
         if (paragraphInfo == null)
             return false;
@@ -220,9 +220,9 @@ internal partial class ColumnBalancer : LayoutBase
     /// Walks back over consecutive keep-with-next paragraphs and returns the earliest one, which
     /// becomes the item that starts the next page.
     /// </summary>
-    private LayoutItem DetachTrailingElement(LayoutItem item, LayoutBlock block, int index)
+    private LayoutElement2 DetachTrailingElement(LayoutElement2 item, LayoutBlock block, int index)
     {
-        LayoutItem ret = item;
+        LayoutElement2 ret = item;
         RectangleF bounds = block.Children()[index].Bounds();
         int rowIndex = index;
         ParagraphLayoutInfo rowItem = (item.GetLayoutInfo() as ParagraphLayoutInfo);
@@ -239,7 +239,7 @@ internal partial class ColumnBalancer : LayoutBase
         while (rowItem != null && index > 0 && rowItem.IsKeepWithNext())
         {
             int prevIndex = index - 1;
-            LayoutItem previous = block.Children()[prevIndex].Owner();
+            LayoutElement2 previous = block.Children()[prevIndex].Owner();
             rowItem = previous.GetLayoutInfo() as ParagraphLayoutInfo;
             if (rowItem != null && !rowItem.IsKeepWithNext())
             {
@@ -276,7 +276,7 @@ internal partial class ColumnBalancer : LayoutBase
         // none is found nothing is removed.
         if (section == null)
         {
-            LayoutItem lastCell = block.Children()[fromIndex].Owner();
+            LayoutElement2 lastCell = block.Children()[fromIndex].Owner();
             section = FindOwningSection(block, ref lastCell);
             if (section == null)
                 return;

@@ -56,14 +56,14 @@ internal partial class ColumnBalancer : LayoutBase
                 section = null;
             }
 
-            Spire.CompoundFile.Doc.ShapeRegion region = eje().GetLayoutContext().vkg(eis.Bounds(), (LayoutItem)section);
+            Spire.CompoundFile.Doc.ShapeRegion region = eje().GetLayoutContext().vkg(eis.Bounds(), (LayoutElement2)section);
             RectangleF regionBounds = region.GetBounds();
             // Pull-back happens only when the laid-out area is narrower than the wrap region
             // around it.
             if (!regionBounds.IsEmpty && eis.Bounds().Width < regionBounds.Width)
             {
                 List<LayoutBlock> pushedBlocks = new List<LayoutBlock>();
-                LayoutItem resumeItem = null;
+                LayoutElement2 resumeItem = null;
                 RectangleF resumeBounds = default(RectangleF);
                 // Walks the block list from the end and stops at index 2, so the first two entries
                 // are never moved; the scan stops at the first block owned by another section.
@@ -74,7 +74,7 @@ internal partial class ColumnBalancer : LayoutBase
                     {
                         break;
                     }
-                    region = eje().GetLayoutContext().vkg(floatingBlock.Bounds(), (LayoutItem)section);
+                    region = eje().GetLayoutContext().vkg(floatingBlock.Bounds(), (LayoutElement2)section);
                     RectangleF blockRegionBounds = region.GetBounds();
                     // A block that does not fit narrower than its region clears resumeItem, which
                     // cancels the relayout below even if earlier blocks were collected.
@@ -187,13 +187,13 @@ internal partial class ColumnBalancer : LayoutBase
         float areaWidth = pageBounds.Width < 1f ? columnWidth : eis.Bounds().Width;
         float contentArea = areaWidth * eis.Bounds().Height;
         List<LayoutBlock> floatingBlocks = new List<LayoutBlock>();
-        LayoutItem lastItem = eis.Owner();
+        LayoutElement2 lastItem = eis.Owner();
         PointF origin = eis.Bounds().Location;
         // Accumulates the area of the trailing blocks of this section and the top-left corner they
         // cover, so the section restarts from its earliest column position.
         for (int index = eje().GetLayoutContext().vkc().Count - 1; index > 1; index--)
         {
-            LayoutItem blockItem = null;
+            LayoutElement2 blockItem = null;
             LayoutBlock floatingBlock = eje().GetLayoutContext().vkc()[index];
             if (targetSection != FindOwningSection(floatingBlock, ref blockItem))
             {
@@ -258,7 +258,7 @@ internal partial class ColumnBalancer : LayoutBase
     /// through a child window whose root is the document; item receives the first child's owner
     /// only when a section is found, otherwise it is left unchanged.
     /// </summary>
-    private WelriTec.Section FindOwningSection(LayoutBlock block, ref LayoutItem item)
+    private WelriTec.Section FindOwningSection(LayoutBlock block, ref LayoutElement2 item)
     {
         if (block.Owner() is WelriTec.Document && block.Children().Count > 0 && block.Children()[0].Owner() is WelriTec.Section)
         {

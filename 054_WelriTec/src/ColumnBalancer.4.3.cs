@@ -11,7 +11,7 @@ internal partial class ColumnBalancer : LayoutBase
     {
         while (true)
         {
-            LayoutItem item = BuildFieldTextRange();
+            LayoutElement2 item = BuildFieldTextRange();
             htz = item;
             if (item == null)
             {
@@ -66,7 +66,7 @@ internal partial class ColumnBalancer : LayoutBase
                 foreach (object shapeTextBox in shape.GetTextBoxes())
                 {
                     (shapeTextBox as ParagraphBase).ada(shape.OwnerBase);
-                    return LayoutBase.ejl(shapeTextBox as LayoutItem, eix, eiw.hvg());
+                    return LayoutBase.ejl(shapeTextBox as LayoutElement2, eix, eiw.hvg());
                 }
             }
 
@@ -169,7 +169,7 @@ internal partial class ColumnBalancer : LayoutBase
                 }
                 else
                 {
-                    item.GetLayoutInfo().__n5feceb66ffc86f38d952786c(((LayoutItem)textRange.OwnerParagraph).GetLayoutInfo().__n5feceb66ffc86f38d952786c());
+                    item.GetLayoutInfo().__n5feceb66ffc86f38d952786c(((LayoutElement2)textRange.OwnerParagraph).GetLayoutInfo().__n5feceb66ffc86f38d952786c());
                 }
             }
 
@@ -186,11 +186,11 @@ internal partial class ColumnBalancer : LayoutBase
 
             textBox.ShapeInfo.ada(textBox.Owner);
             textBox.ShapeInfo.SetParentObject(textBox);
-            return LayoutBase.ejl((LayoutItem)textBox.ShapeInfo, eix, eiw.hvg(), ejk());
+            return LayoutBase.ejl((LayoutElement2)textBox.ShapeInfo, eix, eiw.hvg(), ejk());
         }
     }
 
-    private void LayoutParagraph(LayoutItem A_0)
+    private void LayoutParagraph(LayoutElement2 A_0)
     {
         if (A_0 is Paragraph)
         {
@@ -267,7 +267,7 @@ internal partial class ColumnBalancer : LayoutBase
         eip = LayoutState.Splitted;
     }
 
-    private bool IsBreakInCell(LayoutItem A_0)
+    private bool IsBreakInCell(LayoutElement2 A_0)
     {
         if (A_0 is Break)
         {

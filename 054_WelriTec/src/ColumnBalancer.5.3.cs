@@ -37,7 +37,7 @@ internal partial class ColumnBalancer : LayoutBase
           int lastCount = lastBlock.Children().Count;
           if (currentCount == 1 || lastCount == 1)
           {
-            LayoutItem movedItem = lastBlock.Owner();
+            LayoutElement2 movedItem = lastBlock.Owner();
             if (lastBlock.Children().Count >= 3)
             {
               movedItem = lastBlock.Children()[lastBlock.Children().Count - 1].Owner();
@@ -194,11 +194,11 @@ internal partial class ColumnBalancer : LayoutBase
       LayoutBlock lastBlock = lastPage.Children()[lastPage.Children().Count - 1];
       if (lastBlock != null)
       {
-        LayoutItem item = lastBlock.Owner();
+        LayoutElement2 item = lastBlock.Owner();
         if (item is WelriTec.Fields.DocPicture && (item as WelriTec.Fields.DocPicture).ShapeInfo != null && (item as WelriTec.Fields.DocPicture).ShapeInfo.GetTextBox() != null)
-          item = (item as WelriTec.Fields.DocPicture).ShapeInfo.GetTextBox() as LayoutItem;
+          item = (item as WelriTec.Fields.DocPicture).ShapeInfo.GetTextBox() as LayoutElement2;
         else if (item is WelriTec.Table && (item as WelriTec.Table).IsTextBox && (item as WelriTec.Table).TextBox != null)
-          item = (item as WelriTec.Table).TextBox as LayoutItem;
+          item = (item as WelriTec.Table).TextBox as LayoutElement2;
         for (int index = 0; index < this.Document().Count(); ++index)
         {
           if (this.Document().GetItem(index) == item)

@@ -1,6 +1,6 @@
 internal partial class ColumnBalancer : LayoutBase {
    protected virtual void LayoutFieldsAndFrames() {
-      LayoutItem item = CurrentWidget.GetItem();
+      LayoutElement2 item = CurrentWidget.GetItem();
 
       if (item is WelriTec.Fields.DocPicture
          && (item as WelriTec.Fields.DocPicture).TextWrappingStyle != WelriTec.Documents.TextWrappingStyle.Inline) {

@@ -129,7 +129,7 @@ internal partial class ColumnBalancer : LayoutBase
 		LRegion.SetBounds(LWrapped);
 		LRegion.SetIsVisible(true);
 		if (LFormat.WrapFrameAround
-			&& (A_0.Format.FrameWidthRule != FrameSizeRule.AtLeast || A_0.Format.DropCapPosition != DropCapType.None))
+			&& (A_0.Format.FrameWidthRule != FrameSizeRule.AtLeast || A_0.Format.DropCapPosition != DropCapPosition2.None))
 		{
 			LRegion.GetStyle().SetWrapping(TextWrappingStyle.Square);
 			LRegion.GetStyle().SetWrapping(TextWrappingType.Both);
@@ -199,7 +199,7 @@ internal partial class ColumnBalancer : LayoutBase
 		return true;
 	}
 
-	protected void CreateLayoutArea(LayoutItem A_0)
+	protected void CreateLayoutArea(LayoutElement2 A_0)
 	{
 		childArea = new ChildWindow(Document(), A_0, frameIndex);
 	}

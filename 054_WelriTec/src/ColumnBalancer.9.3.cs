@@ -38,7 +38,7 @@ internal partial class ColumnBalancer : LayoutBase
         {
             LayoutBlock lastLine = PageBounds.Children[PageBounds.Children.Count - 1];
             Paragraph frameParagraph = PageBounds.Owner as Paragraph;
-            LayoutItem lastItem = lastLine.Owner();
+            LayoutElement2 lastItem = lastLine.Owner();
             if (lastLine.Children().Count > 0)
             {
                 lastItem = lastLine.Children()[lastLine.Children().Count - 1].Owner();
@@ -51,7 +51,7 @@ internal partial class ColumnBalancer : LayoutBase
             {
                 int index = frameParagraph.ChildObjects.IndexOf(lastItem as DocumentObject);
                 int lastIndex = frameParagraph.ChildObjects.Count - 1;
-                for (int i = index + 1; i < frameParagraph.ChildObjects.Count && (frameParagraph.ChildObjects[i] as LayoutItem).GetLayoutInfo().IsHidden(); i++)
+                for (int i = index + 1; i < frameParagraph.ChildObjects.Count && (frameParagraph.ChildObjects[i] as LayoutElement2).GetLayoutInfo().IsHidden(); i++)
                 {
                     lastIndex--;
                 }

@@ -799,7 +799,7 @@ internal class DocumentBuilder : IDocumentWriter
     private void ConvertToOleObject(WelriTec.Fields.Field field, FieldSeparatorData separatorData)
     {
         global::ShapeObject shape = oleShape == null ? pendingShapes.Pop() : oleShape;
-        shape.SetShapeType(WelriTec.Documents.ShapeType.OleObject);
+        shape.SetShapeType(WelriTec.Fields.Shape.ShapeType.OleObject);
         shape.OleFormat.Field = field;
         shape.OleFormat.SetLinkType(field.Type == WelriTec.FieldType.FieldEmbed ? WelriTec.Documents.OleLinkType.Embed : WelriTec.Documents.OleLinkType.Link);
         shape.OleFormat.UpdateObjectType();
@@ -860,9 +860,9 @@ internal class DocumentBuilder : IDocumentWriter
             && (headerFooter.Type == WelriTec.Documents.HeaderFooterType.HeaderEven
                 || headerFooter.Type == WelriTec.Documents.HeaderFooterType.HeaderFirstPage
                 || headerFooter.Type == WelriTec.Documents.HeaderFooterType.HeaderOdd);
-        if ((shape.ShapeType == WelriTec.Documents.ShapeType.Image
-                || shape.ShapeType == WelriTec.Documents.ShapeType.NonPrimitive
-                || shape.ShapeType == WelriTec.Documents.ShapeType.CustomShape)
+        if ((shape.ShapeType == WelriTec.Fields.Shape.ShapeType.Image
+                || shape.ShapeType == WelriTec.Fields.Shape.ShapeType.NonPrimitive
+                || shape.ShapeType == WelriTec.Fields.Shape.ShapeType.CustomShape)
             && (shape as global::ShapeObject).HasImage)
         {
             if (inHeader && shape.Name.StartsWith(WelriTec.BookmarkStart.b("", 6)))
@@ -885,7 +885,7 @@ internal class DocumentBuilder : IDocumentWriter
         else
         {
             if (inHeader
-                && shape.ShapeType == WelriTec.Documents.ShapeType.TextPlainText
+                && shape.ShapeType == WelriTec.Fields.Shape.ShapeType.TextPlainText
                 && shape.ShapePr.HasPropertyValue(192)
                 && shape.Name.StartsWith(WelriTec.BookmarkStart.b("", 6)))
             {
@@ -906,7 +906,7 @@ internal class DocumentBuilder : IDocumentWriter
 
     void IDocumentWriter.StartShape(global::ShapeObject shape)
     {
-        if (shape.ShapeType == WelriTec.Documents.ShapeType.OleObject && current.ChildObjects.IndexOf(shape) > -1)
+        if (shape.ShapeType == WelriTec.Fields.Shape.ShapeType.OleObject && current.ChildObjects.IndexOf(shape) > -1)
         {
             current.RemoveChild(shape);
         }
@@ -924,7 +924,7 @@ internal class DocumentBuilder : IDocumentWriter
 
     void IDocumentWriter.EndShape(global::ShapeObject shape)
     {
-        if (shape.ShapeType == WelriTec.Documents.ShapeType.OleObject
+        if (shape.ShapeType == WelriTec.Fields.Shape.ShapeType.OleObject
             && shape.Owner == null
             && oleShape != null
             && current.DocumentObjectType != WelriTec.Documents.DocumentObjectType.Shape)
@@ -936,7 +936,7 @@ internal class DocumentBuilder : IDocumentWriter
         CloseContainer(WelriTec.Documents.DocumentObjectType.Shape);
         current = shapeParent;
         shapeParent = null;
-        if (shape.ShapeType == WelriTec.Documents.ShapeType.TextBox && shape.HasInternalTextbox)
+        if (shape.ShapeType == WelriTec.Fields.Shape.ShapeType.TextBox && shape.HasInternalTextbox)
         {
             WelriTec.Fields.TextBox textBox = shape.InternerTextbox;
             WelriTec.DocumentObject owner = shape.Owner;
@@ -960,7 +960,7 @@ internal class DocumentBuilder : IDocumentWriter
 
         if (oleShape.IsOle && !StringHelper.IsNotEmpty(oleShape.OleFormat.ObjectType))
         {
-            oleShape.SetShapeType(WelriTec.Documents.ShapeType.Image);
+            oleShape.SetShapeType(WelriTec.Fields.Shape.ShapeType.Image);
         }
 
         oleShape = null;

@@ -833,7 +833,7 @@ internal partial class DocumentConverter
         }
 
         global::ShapeObject shape = new global::ShapeObject((WelriTec.Interface.IDocument)m_document.Document2());
-        shape.SetShapeType(WelriTec.Documents.ShapeType.OleObject);
+        shape.SetShapeType(WelriTec.Fields.Shape.ShapeType.OleObject);
         shape.CharacterFormat.CopyFrom(a_format);
         shape.TextWrappingStyle = WelriTec.Documents.TextWrappingStyle.Inline;
 
@@ -891,7 +891,7 @@ internal partial class DocumentConverter
         {
             int size = ClampToRemaining(m_document.DataReader(), record.Identifier - record.ShapeCode);
             byte[] imageBytes = m_document.DataReader().ReadBytes(size);
-            global::ShapeObject shape = new global::ShapeObject((WelriTec.Interface.IDocument)m_document.Document2(), WelriTec.Documents.ShapeType.Image);
+            global::ShapeObject shape = new global::ShapeObject((WelriTec.Interface.IDocument)m_document.Document2(), WelriTec.Fields.Shape.ShapeType.Image);
             shape.TextWrappingStyle = WelriTec.Documents.TextWrappingStyle.Inline;
             if (imageBytes.Length > 0)
             {
@@ -1015,11 +1015,11 @@ internal partial class DocumentConverter
         }
 
         global::ShapeObject shape = (global::ShapeObject)a_shape;
-        if (shape.ShapeType != WelriTec.Documents.ShapeType.OleObject)
+        if (shape.ShapeType != WelriTec.Fields.Shape.ShapeType.OleObject)
         {
             shape.IsTextbox = true;
         }
-        if (shape.Owner is WelriTec.Fields.ShapeGroup && shape.ShapeType == WelriTec.Documents.ShapeType.OleObject)
+        if (shape.Owner is WelriTec.Fields.ShapeGroup && shape.ShapeType == WelriTec.Fields.Shape.ShapeType.OleObject)
         {
             return;
         }

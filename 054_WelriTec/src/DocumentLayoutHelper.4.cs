@@ -154,8 +154,8 @@ internal partial class DocumentLayoutHelper : LayoutBase
 
         if (text == separator && nextWord != separator)
         {
-            segments[0] = new TextSegment((DocumentNode)range, string.Empty);
-            segments[1] = new TextSegment((DocumentNode)range, separator);
+            segments[0] = new TextSegment((ITextWidget)range, string.Empty);
+            segments[1] = new TextSegment((ITextWidget)range, separator);
             split = true;
             range.HasBeenSplitted = true;
         }
@@ -209,8 +209,8 @@ internal partial class DocumentLayoutHelper : LayoutBase
                             if (run.Text.Contains(separator))
                             {
                                 int spaceIndex = runText.LastIndexOf(' ');
-                                segments[0] = new TextSegment((DocumentNode)run, runText.Substring(0, spaceIndex + 1));
-                                segments[1] = new TextSegment((DocumentNode)run, runText.Substring(spaceIndex + 1, runText.Length - spaceIndex - 1).TrimStart());
+                                segments[0] = new TextSegment((ITextWidget)run, runText.Substring(0, spaceIndex + 1));
+                                segments[1] = new TextSegment((ITextWidget)run, runText.Substring(spaceIndex + 1, runText.Length - spaceIndex - 1).TrimStart());
                                 split = true;
                             }
                             else
@@ -223,8 +223,8 @@ internal partial class DocumentLayoutHelper : LayoutBase
                                     emptyRun.CharacterFormat.Font = run.CharacterFormat.Font;
                                     emptyRun.CharacterFormat.FontSize = run.CharacterFormat.FontSize;
                                 }
-                                segments[0] = new TextSegment((DocumentNode)emptyRun, string.Empty);
-                                segments[1] = new TextSegment((DocumentNode)run, runText.TrimStart());
+                                segments[0] = new TextSegment((ITextWidget)emptyRun, string.Empty);
+                                segments[1] = new TextSegment((ITextWidget)run, runText.TrimStart());
                                 split = true;
                             }
                             if (text == separator)
@@ -257,13 +257,13 @@ internal partial class DocumentLayoutHelper : LayoutBase
                         splitIndex += eiq().rqr(text, splitIndex);
                         if (splitIndex == 1 && eiq().rqo(range.Text.ToCharArray()[0]))
                         {
-                            segments[0] = new TextSegment((DocumentNode)range, string.Empty);
-                            segments[1] = new TextSegment((DocumentNode)range, text.TrimStart());
+                            segments[0] = new TextSegment((ITextWidget)range, string.Empty);
+                            segments[1] = new TextSegment((ITextWidget)range, text.TrimStart());
                         }
                         else
                         {
-                            segments[0] = new TextSegment((DocumentNode)range, text.Substring(0, splitIndex));
-                            segments[1] = new TextSegment((DocumentNode)range, text.Substring(splitIndex).TrimStart());
+                            segments[0] = new TextSegment((ITextWidget)range, text.Substring(0, splitIndex));
+                            segments[1] = new TextSegment((ITextWidget)range, text.Substring(splitIndex).TrimStart());
                         }
                         if (text == separator)
                         {
@@ -273,8 +273,8 @@ internal partial class DocumentLayoutHelper : LayoutBase
                 }
                 else if (!(item is TextSegment) && range.TextToSplit == separator && !next.Text.StartsWith(separator))
                 {
-                    segments[0] = new TextSegment((DocumentNode)range, string.Empty);
-                    segments[1] = new TextSegment((DocumentNode)range, separator);
+                    segments[0] = new TextSegment((ITextWidget)range, string.Empty);
+                    segments[1] = new TextSegment((ITextWidget)range, separator);
                     split = true;
                     if (text == separator)
                     {
@@ -326,8 +326,8 @@ internal partial class DocumentLayoutHelper : LayoutBase
                         headArea = new RectangleF(area.Location, headSize);
                         geometry = eiq().hyv().vjr(headArea, (IIndexable)range);
                     }
-                    segments[0] = new TextSegment((DocumentNode)range, source.Substring(0, spaceIndex + 1));
-                    segments[1] = new TextSegment((DocumentNode)range, source.Substring(spaceIndex + 1, source.Length - spaceIndex - 1).TrimStart());
+                    segments[0] = new TextSegment((ITextWidget)range, source.Substring(0, spaceIndex + 1));
+                    segments[1] = new TextSegment((ITextWidget)range, source.Substring(spaceIndex + 1, source.Length - spaceIndex - 1).TrimStart());
                     split = true;
                     if (text == separator)
                     {
@@ -366,8 +366,8 @@ internal partial class DocumentLayoutHelper : LayoutBase
                         if (runText.Contains(separator))
                         {
                             int spaceIndex = runText.LastIndexOf(' ');
-                            segments[0] = new TextSegment((DocumentNode)run, runText.Substring(0, spaceIndex + 1));
-                            segments[1] = new TextSegment((DocumentNode)run, runText.Substring(spaceIndex + 1, runText.Length - spaceIndex - 1).TrimStart(' '));
+                            segments[0] = new TextSegment((ITextWidget)run, runText.Substring(0, spaceIndex + 1));
+                            segments[1] = new TextSegment((ITextWidget)run, runText.Substring(spaceIndex + 1, runText.Length - spaceIndex - 1).TrimStart(' '));
                             split = true;
                         }
                         else
@@ -380,8 +380,8 @@ internal partial class DocumentLayoutHelper : LayoutBase
                                 emptyRun.CharacterFormat.Font = run.CharacterFormat.Font;
                                 emptyRun.CharacterFormat.FontSize = run.CharacterFormat.FontSize;
                             }
-                            segments[0] = new TextSegment((DocumentNode)emptyRun, string.Empty);
-                            segments[1] = new TextSegment((DocumentNode)run, runText.TrimStart());
+                            segments[0] = new TextSegment((ITextWidget)emptyRun, string.Empty);
+                            segments[1] = new TextSegment((ITextWidget)run, runText.TrimStart());
                             split = true;
                         }
                         if (text == separator)

@@ -207,7 +207,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
 		}
 		else
 		{
-			DocumentNode node = GetOwner() as DocumentNode;
+			ITextWidget node = GetOwner() as ITextWidget;
 			string head = "";
 			string[] words = textRange.Text.Split(' ');
 			BlockLayout[] parts = new BlockLayout[2];

@@ -15,7 +15,7 @@ internal partial class DocxPackageWriter : IDisposable
 
         switch (style.TypeCode)
         {
-            case StyleKind.TableStyle:
+            case WelriTec.Core.Biff_Records.WordStyleType.TableStyle:
                 if (name == WelriTec.BookmarkStart.b("", 9)
                     || name == WelriTec.BookmarkStart.b("", 9)
                     || name == WelriTec.BookmarkStart.b("", 9)
@@ -26,7 +26,7 @@ internal partial class DocxPackageWriter : IDisposable
                 typeName = WelriTec.BookmarkStart.b("", 9);
                 break;
 
-            case StyleKind.ListStyle:
+            case WelriTec.Core.Biff_Records.WordStyleType.ListStyle:
                 typeName = WelriTec.BookmarkStart.b("", 9);
                 break;
 

@@ -13,7 +13,7 @@ internal partial class DocxPackageWriter : IDisposable
         if (format.HasKey(1440) && format.DropCapPosition != 0)
         {
             string dropCap;
-            if (format.DropCapPosition == AttributeValue2.Normal)
+            if (format.DropCapPosition == DropCapPosition2.Normal)
             {
                 dropCap = BookmarkStart.b("", key);
             }

@@ -258,7 +258,7 @@ internal partial class DocxPackageWriter : IDisposable
         }
 
         if (styleName == StyleNames[4]
-            && style.TypeCode == StyleKind.ListStyle)
+            && style.TypeCode == WelriTec.Core.Biff_Records.WordStyleType.ListStyle)
         {
             return true;
         }

@@ -41,9 +41,9 @@ internal partial class FloatingLayoutChecker : LayoutBase
                 }
                 paragraph.LastTabPosition = tab.Position;
             }
-            if (((DocumentItem)this.Owner).__n6b86b273ff34fce19d6b804e() is EmptyRunMarker)
+            if (((DocumentItem)this.Owner).Identity() is EmptyRunMarker)
             {
-                EmptyRunMarker marker = ((DocumentItem)this.Owner).__n6b86b273ff34fce19d6b804e() as EmptyRunMarker;
+                EmptyRunMarker marker = ((DocumentItem)this.Owner).Identity() as EmptyRunMarker;
                 // The right edge of the text area in page coordinates, for example a client width
                 // of 450 plus a left margin of 72 gives 522.
                 float rightEdge = section.PageSetup.ClientWidth + section.PageSetup.Margins.Left;
@@ -104,7 +104,7 @@ internal partial class FloatingLayoutChecker : LayoutBase
                     paragraph = owner as Paragraph;
                 }
                 if (A_0.Height > this.jeu.mad().Height && paragraph != null
-                    && ((DocumentItem)paragraph).__n6b86b273ff34fce19d6b804e().__nd4735e3a265e16eee03f5971()
+                    && ((DocumentItem)paragraph).Identity().__nd4735e3a265e16eee03f5971()
                     && !this.jfa().__n4a44dc15364204a80fe80e90())
                     result = true;
                 else if (this.jfa().__n4a44dc15364204a80fe80e90() && A_0.Height > this.jeu.mad().Width)
@@ -188,7 +188,7 @@ internal partial class FloatingLayoutChecker : LayoutBase
                 availableWidth = (this.jev as LayoutContext).eef().Width;
             if (current is Table)
                 availableWidth = ((TableCell)A_0.OwnerParagraph.OwnerTextBody).LayoutWidth;
-            ParagraphLayoutInfo info = ((DocumentItem)A_0.OwnerParagraph).__n6b86b273ff34fce19d6b804e() as ParagraphLayoutInfo;
+            ParagraphLayoutInfo info = ((DocumentItem)A_0.OwnerParagraph).Identity() as ParagraphLayoutInfo;
             if (info.eys())
                 paragraphWidth = (float)info.__n6b86b273ff34fce19d6b804e().fyu() + info.exm();
             else

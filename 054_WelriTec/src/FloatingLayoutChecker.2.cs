@@ -2,7 +2,7 @@ internal partial class FloatingLayoutChecker : LayoutBase {
     public override LayoutNode Layout(System.Drawing.RectangleF A_0) {
         CreateLayoutArea(A_0);
         float availableWidth = A_0.Width;
-        LayoutElement element = Owner;
+        IMeasurable element = (IMeasurable)Owner;
 
         System.Drawing.SizeF size = element.Measure(GetDrawingContext());
         if (element is WelriTec.Break && (element as WelriTec.Break).BreakType == WelriTec.Documents.BreakType.ColumnBreak)
@@ -29,7 +29,7 @@ internal partial class FloatingLayoutChecker : LayoutBase {
             if ((Owner as ContainerItem).GetInnerItem() is WelriTec.Fields.TextRange)
                 textRange = (Owner as ContainerItem).GetInnerItem() as WelriTec.Fields.TextRange;
 
-        EmptyRunMarker marker = ((DocumentItem)element).GetLayoutInfo() as EmptyRunMarker;
+        EmptyRunMarker marker = ((DocumentItem)element).Identity() as EmptyRunMarker;
 
         if (marker != null)
         {
@@ -84,7 +84,7 @@ internal partial class FloatingLayoutChecker : LayoutBase {
 
             if (textRange.StartPos == 0 && string.IsNullOrEmpty(ownerText) == false && ownerText == textRange.Text && ownerParagraph != null)
             {
-                WelriTec.Documents.Paragraph.LayoutData paragraphData = ((DocumentItem)ownerParagraph).GetLayoutInfo() as WelriTec.Documents.Paragraph.LayoutData;
+                WelriTec.Documents.Paragraph.LayoutData paragraphData = ((DocumentItem)ownerParagraph).Identity() as WelriTec.Documents.Paragraph.LayoutData;
                 runSize.Width += paragraphData.GetLeadingWidth();
             }
         }
@@ -223,7 +223,7 @@ internal partial class FloatingLayoutChecker : LayoutBase {
 
         if (needsSplit)
         {
-            LayoutNode splitNode = LayoutTextRun(Owner, size, A_0, layoutArea.GetClientActiveArea().Width);
+            LayoutNode splitNode = LayoutTextRun((IMeasurable)Owner, size, A_0, layoutArea.GetClientActiveArea().Width);
             if (splitNode != null)
                 return splitNode;
 
@@ -309,7 +309,7 @@ internal partial class FloatingLayoutChecker : LayoutBase {
                     else
                         offset = layoutArea.GetClientActiveArea().Right - floatingItem.GetBounds().Right;
 
-                    LayoutNode splitNode = LayoutTextRun(Owner, size, A_0, offset);
+                    LayoutNode splitNode = LayoutTextRun((IMeasurable)Owner, size, A_0, offset);
                     if (splitNode != null)
                     {
                         return splitNode;
@@ -320,7 +320,7 @@ internal partial class FloatingLayoutChecker : LayoutBase {
             ElementLayoutItem layoutItem = Owner as ElementLayoutItem;
             bool skip = false;
             if (Owner is WelriTec.Fields.TextRange || Owner is ContainerItem)
-                skip = ((DocumentItem)Owner).GetLayoutInfo().IsSkip();
+                skip = ((DocumentItem)Owner).Identity().IsSkip();
 
             if (layoutItem != null
                 && (size.Height <= layoutArea.GetClientArea().Height

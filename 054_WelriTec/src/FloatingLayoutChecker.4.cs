@@ -6,7 +6,7 @@ using WelriTec.Fields;
 
 internal partial class FloatingLayoutChecker : LayoutBase
 {
-    private LayoutNode LayoutTextRun(LayoutElement element, SizeF usedSize, RectangleF bounds, float availableWidth)
+    private LayoutNode LayoutTextRun(IMeasurable element, SizeF usedSize, RectangleF bounds, float availableWidth)
     {
         if (IsLineFull(usedSize.Width))
         {
@@ -88,7 +88,7 @@ internal partial class FloatingLayoutChecker : LayoutBase
                     && previousRange.DocumentObjectType == DocumentObjectType.TextRange
                     && !previousRange.Text.Contains(marker))
                 {
-                    LayoutElement measured = previousRange;
+                    IMeasurable measured = previousRange;
                     lineWidth += measured.Measure(context).Width;
                     previousRange = previousRange.PreviousSibling as TextRange;
                 }
@@ -179,7 +179,7 @@ internal partial class FloatingLayoutChecker : LayoutBase
                     && wordRange.DocumentObjectType == DocumentObjectType.TextRange
                     && !wordRange.Text.Contains(marker))
                 {
-                    LayoutElement measured = wordRange;
+                    IMeasurable measured = wordRange;
                     wordWidth += measured.Measure(context).Width;
                     wordCount++;
                     wordRange = wordRange.PreviousSibling as TextRange;
@@ -336,7 +336,7 @@ internal partial class FloatingLayoutChecker : LayoutBase
                     && run.DocumentObjectType == DocumentObjectType.TextRange
                     && !run.Text.Contains(marker))
                 {
-                    LayoutElement measured = run;
+                    IMeasurable measured = run;
                     runWidth += measured.Measure(context).Width;
                     runCount++;
                     run = run.PreviousSibling as TextRange;

@@ -88,8 +88,8 @@ internal partial class FloatingLayoutChecker : LayoutBase
 			AlignToTabStop(ref A_0, ref position, offset);
 		}
 
-		LayoutElement currentItem = Owner;
-		EmptyRunMarker marker = ((DocumentItem)currentItem).__n6b86b273ff34fce19d6b804e() as EmptyRunMarker;
+		IMeasurable currentItem = (IMeasurable)Owner;
+		EmptyRunMarker marker = ((DocumentItem)currentItem).Identity() as EmptyRunMarker;
 		float indent = 0f;
 		bool inTableCell = IsInTableCell();
 		TextRange textRange;
@@ -197,7 +197,7 @@ internal partial class FloatingLayoutChecker : LayoutBase
 		int start = 0;
 		for (int i = index - 1; i >= 0; i--)
 		{
-			if (ownerParagraph.ChildObjects[i] is TextRange && ((DocumentItem)(ownerParagraph.ChildObjects[i] as LayoutElement)).__n6b86b273ff34fce19d6b804e() is EmptyRunMarker)
+			if (ownerParagraph.ChildObjects[i] is TextRange && ((DocumentItem)(ownerParagraph.ChildObjects[i] as IMeasurable)).Identity() is EmptyRunMarker)
 			{
 				start = i;
 				break;
@@ -246,7 +246,7 @@ internal partial class FloatingLayoutChecker : LayoutBase
 			TextRange next = paragraph.Items[i] as TextRange;
 			if (next != null)
 			{
-				return ((DocumentItem)next).__n6b86b273ff34fce19d6b804e() is EmptyRunMarker;
+				return ((DocumentItem)next).Identity() is EmptyRunMarker;
 			}
 		}
 		return false;

@@ -61,7 +61,7 @@ internal partial class FloatingLayoutChecker : LayoutBase
             }
             paragraph = current as Paragraph;
         }
-        ParagraphLayoutInfo layoutInfo = ((DocumentItem)paragraph).GetLayoutInfo() as ParagraphLayoutInfo;
+        ParagraphLayoutInfo layoutInfo = ((DocumentItem)paragraph).Identity() as ParagraphLayoutInfo;
         layoutInfo.GetMargins().GetTop();
         layoutInfo.GetPaddings().GetTop();
 
@@ -315,7 +315,7 @@ internal partial class FloatingLayoutChecker : LayoutBase
             DocumentItem item = textRange.OwnerParagraph;
             if (item is Paragraph)
             {
-                measured.Width = (float)(measured.Width - ((BoxSpacing)item.GetLayoutInfo()).GetPaddings().GetRight());
+                measured.Width = (float)(measured.Width - ((BoxSpacing)item.Identity()).GetPaddings().GetRight());
             }
         }
         return IsFrameFit(measured);

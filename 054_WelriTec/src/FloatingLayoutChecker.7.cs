@@ -160,7 +160,7 @@ internal partial class FloatingLayoutChecker : LayoutBase
 
         if (text.StartsWith(ControlChar.CrString)
             || ownerRange.Text.EndsWith(ControlChar.CrString)
-            || ((DocumentItem)textRange).__n6b86b273ff34fce19d6b804e() is EmptyRunMarker)
+            || ((DocumentItem)textRange).Identity() is EmptyRunMarker)
         {
             jer = null;
             return null;
@@ -170,7 +170,7 @@ internal partial class FloatingLayoutChecker : LayoutBase
         {
             textRange = textRange.NextSibling as TextRange;
             if (textRange.Text.Contains(ControlChar.CrString)
-                || ((DocumentItem)textRange).__n6b86b273ff34fce19d6b804e() is EmptyRunMarker)
+                || ((DocumentItem)textRange).Identity() is EmptyRunMarker)
             {
                 break;
             }
@@ -217,7 +217,7 @@ internal partial class FloatingLayoutChecker : LayoutBase
         if (ownerRange.OwnerParagraph != null)
         {
             ParagraphLayoutInfo parentBodyItemInfo =
-                ((DocumentItem)ownerRange.OwnerParagraph).__n6b86b273ff34fce19d6b804e() as ParagraphLayoutInfo;
+                ((DocumentItem)ownerRange.OwnerParagraph).Identity() as ParagraphLayoutInfo;
 
             if (parentBodyItemInfo.eys())
             {

@@ -3,7 +3,7 @@ using System.Drawing;
 
 internal partial class FloatingLayoutChecker : LayoutBase
 {
-	internal void ComputeWrapBounds(LayoutElement element, SizeF size, ref RectangleF bounds)
+	internal void ComputeWrapBounds(IMeasurable element, SizeF size, ref RectangleF bounds)
 	{
 		WelriTec.Fields.TextRange textRange = null;
 		WelriTec.Documents.Paragraph paragraph = null;
@@ -90,14 +90,14 @@ internal partial class FloatingLayoutChecker : LayoutBase
 				{
 					if (((WelriTec.Fields.ParagraphBase)element).OwnerParagraph != null)
 					{
-						indentOffset = (float)(((DocumentItem)((WelriTec.Fields.ParagraphBase)element).OwnerParagraph).__n6b86b273ff34fce19d6b804e() as ParagraphLayoutInfo).__n6b86b273ff34fce19d6b804e().fyv();
+						indentOffset = (float)(((DocumentItem)((WelriTec.Fields.ParagraphBase)element).OwnerParagraph).Identity() as ParagraphLayoutInfo).__n6b86b273ff34fce19d6b804e().fyv();
 					}
 					else if (element is WelriTec.Fields.TextRange)
 					{
 						WelriTec.Documents.Paragraph formatParagraph = ((WelriTec.Fields.TextRange)element).CharacterFormat.BaseFormat.OwnerBase as WelriTec.Documents.Paragraph;
 						if (formatParagraph != null)
 						{
-							indentOffset = (float)(((DocumentItem)formatParagraph).__n6b86b273ff34fce19d6b804e() as ParagraphLayoutInfo).__n6b86b273ff34fce19d6b804e().fyv();
+							indentOffset = (float)(((DocumentItem)formatParagraph).Identity() as ParagraphLayoutInfo).__n6b86b273ff34fce19d6b804e().fyv();
 						}
 					}
 					// Only a negative value from fyv() is kept, as its magnitude; a positive one
@@ -193,7 +193,7 @@ internal partial class FloatingLayoutChecker : LayoutBase
 		}
 	}
 
-	private void ExpandBoundsForTablePadding(LayoutElement element, SizeF size, ref RectangleF bounds)
+	private void ExpandBoundsForTablePadding(IMeasurable element, SizeF size, ref RectangleF bounds)
 	{
 		WelriTec.Fields.TextRange textRange;
 		WelriTec.Documents.Paragraph paragraph;

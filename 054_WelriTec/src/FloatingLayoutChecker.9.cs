@@ -121,7 +121,7 @@ partial class FloatingLayoutChecker : LayoutBase {
 							} else {
 								// The position is measured from the laid-out top of the anchoring
 								// paragraph.
-								y = (((DocumentItem)ownerParagraph).__n6b86b273ff34fce19d6b804e() as ParagraphLayoutInfo).exy() + p.VerticalPosition;
+								y = (((DocumentItem)ownerParagraph).Identity() as ParagraphLayoutInfo).exy() + p.VerticalPosition;
 							}
 							break;
 						case VerticalOrigin.BottomMarginArea:

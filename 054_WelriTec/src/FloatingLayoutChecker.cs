@@ -1,5 +1,5 @@
 internal partial class FloatingLayoutChecker : LayoutBase {
-	public FloatingLayoutChecker(LayoutElement owner, DocumentContext context) : base(owner, context) {
+	public FloatingLayoutChecker(IMeasurable owner, DocumentContext context) : base(owner, context) {
 		string patternText = "";
 		int patternKey = 3;
 		rco = new System.Text.RegularExpressions.Regex(WelriTec.BookmarkStart.b(patternText, patternKey));

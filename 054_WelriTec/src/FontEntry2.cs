@@ -1,4 +1,4 @@
-internal class FontEntry2
+internal partial class FontEntry2
 {
 	int id;
 	int index = -1;

@@ -158,7 +158,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         if (float.IsNaN(layoutBounds.Width)
             || (picture.TextWrappingStyle == TextWrappingStyle.Inline
                 && layoutBounds.Width < pictureSize.Width
-                && !node.GetObject().GetLayoutInfo().IsVerticalText()))
+                && !node.GetObject().Identity().IsVerticalText()))
         {
             bounds.Width = pictureSize.Width;
             layoutBounds.Width = pictureSize.Width;
@@ -189,7 +189,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
         // In a table cell the canvas is moved to match the cell's text direction; the writer takes
         // no translation here.
-        if (node.GetObject().GetLayoutInfo().IsInTableCell())
+        if (node.GetObject().Identity().IsInTableCell())
         {
             TableCell cell = (node.GetObject() as DocPicture).OwnerParagraph.OwnerTextBody as TableCell;
             float cellLeft = (cell.CellLayout as CellLayout2).GetLeft();
@@ -272,7 +272,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         {
             GetWriter().SetClip(clipRect);
         }
-        else if (!node.GetObject().GetLayoutInfo().IsVerticalText())
+        else if (!node.GetObject().Identity().IsVerticalText())
         {
             // A floating picture drops any earlier clip before clipping to its own box, while an
             // inline one only narrows the current clip.
@@ -311,7 +311,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             Image effectImage = ApplyPictureEffects(picture, bounds.Width, bounds.Height);
             if (GetUsePsConversion())
             {
-                if (node.GetObject().GetLayoutInfo().IsVerticalText())
+                if (node.GetObject().Identity().IsVerticalText())
                 {
                     GetWriter().SaveState();
                     PointF offset = RotatePointQuarter(new PointF(bounds.X, bounds.Y), 0f, 0);
@@ -370,7 +370,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 }
                 else
                 {
-                    if (node.GetObject().GetLayoutInfo().IsVerticalText())
+                    if (node.GetObject().Identity().IsVerticalText())
                     {
                         GetCanvas().SetClip(clipRect, CombineMode.Intersect);
                     }

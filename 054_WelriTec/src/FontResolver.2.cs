@@ -36,7 +36,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 LayoutNode line = node.iub().iuu(lineIndex);
                 if (line.isg())
                 {
-                    HorizontalAlignment alignment = (node.iua().__n6b86b273ff34fce19d6b804e() as ParagraphFormat2).pay();
+                    HorizontalAlignment alignment = (node.iua().Identity() as ParagraphFormat2).pay();
                     int itemCount = line.iub().Count;
                     for (int itemIndex = 0; itemIndex < itemCount; itemIndex++)
                     {
@@ -179,7 +179,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
                     for (int i = 1; i < line.iub().Count; i++)
                     {
-                        var previousItem = line.iub().iuu(i - 1).iua().__n6b86b273ff34fce19d6b804e();
+                        var previousItem = line.iub().iuu(i - 1).iua().Identity();
                         if (previousItem.__ne7f6c011776e8db7cd330b54() || previousItem.__n7902699be42c8a8e46fbbb45())
                         {
                             LayoutNode previous = line.iub().iuu(i - 1);

@@ -74,7 +74,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             RectangleF bounds = layoutNode.itw();
             bool drawBottom = true;
             bool drawTop = true;
-            SpacingMetrics spacing = layoutNode.iua().__n6b86b273ff34fce19d6b804e().__ne29c9c180c6279b0b02abd6a();
+            SpacingMetrics spacing = layoutNode.iua().Identity().__ne29c9c180c6279b0b02abd6a();
 
             // When the first child starts further left than the node, for example because of a
             // hanging indent, the box is widened leftwards to cover it while its right edge stays
@@ -210,7 +210,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 bounds = new RectangleF(bounds.Location, frameSize);
             }
 
-            ParagraphFormat2 layoutFormat = layoutNode.iua().__n6b86b273ff34fce19d6b804e() as ParagraphFormat2;
+            ParagraphFormat2 layoutFormat = layoutNode.iua().Identity() as ParagraphFormat2;
             // A non-zero value here sets the left edge, and the width grows by the distance moved,
             // so the right edge stays fixed.
             if (layoutFormat != null && layoutFormat.pcm() != 0f)

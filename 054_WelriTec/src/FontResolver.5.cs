@@ -65,7 +65,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         bool groupClosed = true;
         for (int index = 0; index < node.iub().Count; index++)
         {
-            TabStopLayout tab = node.iub().iuu(index).iua().__n6b86b273ff34fce19d6b804e() as TabStopLayout;
+            TabStopLayout tab = node.iub().iuu(index).iua().Identity() as TabStopLayout;
             bool inGroup = (node.iub().iuu(index).itn() == CpuTier.const_2) && (tab == null);
             // The first pass handles items whose itn() is const_2. A group needs a preceding item
             // (index >= 1) because the width of the item at groupStart - 1 is rewritten.
@@ -73,7 +73,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
             {
                 groupStart = index;
                 groupClosed = false;
-                TabStopLayout previousTab = node.iub().iuu(index - 1).iua().__n6b86b273ff34fce19d6b804e() as TabStopLayout;
+                TabStopLayout previousTab = node.iub().iuu(index - 1).iua().Identity() as TabStopLayout;
                 if (previousTab == null)
                 {
                     shift = 0f;
@@ -123,7 +123,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 while (groupStart <= index)
                 {
                     LayoutNode item = node.iub().iuu(groupStart);
-                    if ((item.itn() == CpuTier.const_2) && !(item.iua().__n6b86b273ff34fce19d6b804e() is TabStopLayout))
+                    if ((item.itn() == CpuTier.const_2) && !(item.iua().Identity() is TabStopLayout))
                     {
                         WelriTec.Fields.DocPicture picture = item.iua() as WelriTec.Fields.DocPicture;
                         // Pictures placed in front of or behind text keep their position and are
@@ -152,7 +152,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         // shifts by the space minus half the group width.
         for (int index = 0; index < node.iub().Count; index++)
         {
-            TabStopLayout tab = node.iub().iuu(index).iua().__n6b86b273ff34fce19d6b804e() as TabStopLayout;
+            TabStopLayout tab = node.iub().iuu(index).iua().Identity() as TabStopLayout;
             bool inGroup = (node.iub().iuu(index).itn() == CpuTier.const_1) && (tab == null);
             if (inGroup && groupClosed)
             {
@@ -162,7 +162,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 // item before a group is expected to carry a TabStopLayout.
                 if (index > 0)
                 {
-                    TabStopLayout previousTab = node.iub().iuu(index - 1).iua().__n6b86b273ff34fce19d6b804e() as TabStopLayout;
+                    TabStopLayout previousTab = node.iub().iuu(index - 1).iua().Identity() as TabStopLayout;
                     int lastIndex = this.FindLastItemIndex(node, groupStart);
                     float halfWidth = (node.iub().iuu(lastIndex).itw().Right - node.iub().iuu(groupStart).itw().X) / 2f;
                     float space = previousTab.currentStop.evt() - node.iub().iuu(groupStart).itw().X;
@@ -175,7 +175,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                         // read from ipv().
                         if (previousTab.currentStop.evt() < rightEdge)
                         {
-                            rightEdge -= (float) node.iua().__n6b86b273ff34fce19d6b804e().__nc6f3ac57944a531490cd3990().ipv();
+                            rightEdge -= (float) node.iua().Identity().__nc6f3ac57944a531490cd3990().ipv();
                         }
                         float groupRight = node.iub().iuu(lastIndex).itw().Right + shift;
                         // If the shifted group would pass the limit, the shift is cut back, never
@@ -199,7 +199,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
                 while (groupStart <= index)
                 {
                     LayoutNode item = node.iub().iuu(groupStart);
-                    if ((item.itn() == CpuTier.const_1) && !(item.iua().__n6b86b273ff34fce19d6b804e() is TabStopLayout))
+                    if ((item.itn() == CpuTier.const_1) && !(item.iua().Identity() is TabStopLayout))
                     {
                         bounds = item.itw();
                         item.isl(new System.Drawing.RectangleF(bounds.X + shift, bounds.Y, bounds.Width, bounds.Height));

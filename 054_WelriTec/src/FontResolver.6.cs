@@ -1,6 +1,6 @@
 internal partial class FontResolver : DocumentPaginator, System.IDisposable {
     internal double MeasureRemainingSpace(LayoutNode line) {
-        ParagraphLayoutInfo info = line.iua().__n6b86b273ff34fce19d6b804e() as ParagraphLayoutInfo;
+        ParagraphLayoutInfo info = line.iua().Identity() as ParagraphLayoutInfo;
         double remaining = 0d;
         float right = 0f;
         int count = line.iub().Count;
@@ -36,7 +36,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable {
                 continue;
             }
             if (info.paw() == TableAlignment.Center || info.paw() == TableAlignment.Right) {
-                TabStopLayout tabStop = child.iua().__n6b86b273ff34fce19d6b804e() as TabStopLayout;
+                TabStopLayout tabStop = child.iua().Identity() as TabStopLayout;
                 if (tabStop != null && (child.itn() == CpuTier.TabLeader || child.itn() == CpuTier.Tab)) {
                     int lastIndex = i;
                     if (i < count - 1) {
@@ -199,7 +199,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable {
         if (paragraph == null) {
             return;
         }
-        ParagraphFormat2 format = line.iua().__n6b86b273ff34fce19d6b804e() as ParagraphFormat2;
+        ParagraphFormat2 format = line.iua().Identity() as ParagraphFormat2;
         float lineSpacing = System.Math.Abs(format.pcg());
         WelriTec.LineSpacingRule rule = format.pci();
         if (rule == WelriTec.LineSpacingRule.AtLeast) {
@@ -210,7 +210,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable {
             int count = line.iub().Count;
             for (int i = 0; i < count; i++) {
                 LayoutNode child = line.iub().iuu(i);
-                if (child.iua().__n6b86b273ff34fce19d6b804e().__nef2d127de37b942baad06145()) {
+                if (child.iua().Identity().__nef2d127de37b942baad06145()) {
                     continue;
                 }
                 float ascentRatio = 1f;
@@ -239,7 +239,7 @@ internal partial class FontResolver : DocumentPaginator, System.IDisposable {
             int count = line.iub().Count;
             for (int i = 0; i < count; i++) {
                 LayoutNode child = line.iub().iuu(i);
-                if (child.iua().__n6b86b273ff34fce19d6b804e().__nef2d127de37b942baad06145()) {
+                if (child.iua().Identity().__nef2d127de37b942baad06145()) {
                     continue;
                 }
                 if (paragraph.Document.Settings.zjf().zjo(ListLevelNumber2.ExactLineHeightBaseline)) {

@@ -91,7 +91,7 @@ internal partial class ColumnBalancer : LayoutBase
 
         if (format.WrapFrameAround
             && (paragraph.Format.FrameWidthRule != default(WelriTec.FrameSizeRule)
-                || paragraph.Format.DropCapPosition != WelriTec.Documents.DropCapPosition.None))
+                || paragraph.Format.DropCapPosition != DropCapPosition2.None))
         {
             geometry.Style().ica(WelriTec.Documents.TextWrappingStyle.Square);
             geometry.Style().ica(WelriTec.Documents.TextWrappingType.Both);

@@ -1,4 +1,4 @@
-internal class ImportContext
+internal partial class ImportContext
 {
 	float position = 36f;
 	WelriTec.Documents.TabJustification justification;

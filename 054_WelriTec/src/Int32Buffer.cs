@@ -26,7 +26,7 @@ internal class Int32Buffer : BinaryHelper {
         set { values = value; }
     }
 
-    internal override int GetByteLength() {
+    internal override int ComputeSize() {
         return values.Length * 4;
     }
     
@@ -50,7 +50,7 @@ internal class Int32Buffer : BinaryHelper {
         return text.Substring(start, length);
     }
 
-    internal override void FillFromBytes(byte[] data, int offset, int count) {
+    internal override void WriteRange(byte[] data, int offset, int count) {
         if (data == null)
             throw new ArgumentNullException(ClipboardData.b("°£¡¢", 7));
         if (offset < 0 || offset > data.Length - 1)
@@ -67,12 +67,12 @@ internal class Int32Buffer : BinaryHelper {
             throw new ArgumentOutOfRangeException(ClipboardData.b("°ª§«±¥", 7));
     }
     
-    internal override int CopyTo(byte[] buffer, int offset) {
+    internal override int CopyToBuffer(byte[] buffer, int offset) {
         if (buffer == null)
             throw new ArgumentNullException(ClipboardData.b("°£¡¢", 6));
         if (offset < 0 || offset > buffer.Length - 1)
             throw new ArgumentOutOfRangeException(ClipboardData.b("  ¢", 6), ClipboardData.b("°ª§«±¥", 6));
-        Buffer.BlockCopy(values, 0, buffer, 0, GetByteLength());
+        Buffer.BlockCopy(values, 0, buffer, 0, ComputeSize());
         return buffer.Length;
     }
 }

@@ -51,7 +51,7 @@ internal interface ISplittable : ILayoutWidget
 	/// <summary>
 	/// Splits the widget at the given offset and height into pieces that fit the available size.
 	/// </summary>
-	ISplittable[] Split(LayoutContext context, SizeF size, float offset, float height);
+	ISplittable[] Split(spr᪼ context, SizeF size, float offset, float height);
 }
 
 internal interface ILookupCollection : IEnumerable
@@ -78,8 +78,8 @@ internal interface IRenderSurface
 	LayoutParent Parent();
 	// The layout data of the item (cell, tab, paragraph layout data ...); the table layouter tests it against the kind it expects.
 	object Indexer();
-	void Render(LayoutContext context, LayoutElement element);
-	void Arrange(LayoutContext context, LayoutElement element);
+	void Render(spr᪼ context, LayoutElement element);
+	void Arrange(spr᪼ context, LayoutElement element);
 }
 
 internal interface IDataStore
@@ -93,20 +93,20 @@ internal interface IDataStore
 
 internal interface ITextMeasurer
 {
-	SizeF MeasureText(LayoutContext context, string text);
+	SizeF MeasureText(spr᪼ context, string text);
 }
 
 internal interface ITextWidget : ISplittable, ITextMeasurer
 {
 	string Text { get; set; }
-	void Draw(LayoutContext context, LayoutElement element, string text);
+	void Draw(spr᪼ context, LayoutElement element, string text);
 	/// <summary>
 	/// Fit returns an int count for the text that fits within width.
 	/// </summary>
-	int Fit(LayoutContext context, double width, string text, string suffix, float offset, float height, bool wrap);
-	double GetBaseline(LayoutContext context);
-	TextMetrics GetMetrics(LayoutContext context);
-	TextMetrics GetMetrics(LayoutContext context, bool includeSpacing);
+	int Fit(spr᪼ context, double width, string text, string suffix, float offset, float height, bool wrap);
+	double GetBaseline(spr᪼ context);
+	TextMetrics GetMetrics(spr᪼ context);
+	TextMetrics GetMetrics(spr᪼ context, bool includeSpacing);
 }
 
 internal interface IContentFormatter

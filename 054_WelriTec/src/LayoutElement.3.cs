@@ -279,13 +279,13 @@ internal partial class LayoutElement : IDisposable
                 }
             }
 
-            if (!isLineContainer || (child.Owner().LayoutInfo() as LayoutContainer).SpacingRule() != LineSpacingRule.Exactly)
+            if (!isLineContainer || (child.Owner().Indexer() as LayoutContainer).SpacingRule() != LineSpacingRule.Exactly)
             {
                 child.Render(context);
                 continue;
             }
 
-            LayoutContainer format = child.Owner().LayoutInfo() as LayoutContainer;
+            LayoutContainer format = child.Owner().Indexer() as LayoutContainer;
             float lineSpacing = Math.Abs(format.LineSpacing());
             float spacingAfter = format.SpacingAfter();
             float spacingBefore = format.SpacingBefore();

@@ -57,7 +57,7 @@ internal partial class LayoutElement
 
         if (paragraph != null)
         {
-            ParagraphLayoutInfo layoutInfo = Owner().LayoutInfo() as ParagraphLayoutInfo;
+            ParagraphLayoutInfo layoutInfo = Owner().Indexer() as ParagraphLayoutInfo;
             rule = layoutInfo.LineSpacingRule;
             // The spacing value is used as a magnitude, so a negative setting still gives a
             // positive minimum height.
@@ -80,7 +80,7 @@ internal partial class LayoutElement
         for (int i = 0; i < Children().Count; i++)
         {
             LayoutElement child = Children().GetAt(i);
-            if (child == null || child.Owner().LayoutInfo().IsSkipped())
+            if (child == null || child.Owner().Indexer().IsSkipped())
             {
                 continue;
             }
@@ -89,7 +89,7 @@ internal partial class LayoutElement
             float position = 0f;
             if (child.Owner() is ParagraphBase || child.Owner() is FieldLayout)
             {
-                if (child.Owner().LayoutInfo().IsInlineObject())
+                if (child.Owner().Indexer().IsInlineObject())
                 {
                     hasInlineObject = true;
                 }
@@ -109,7 +109,7 @@ internal partial class LayoutElement
                     hasRaised = true;
                     maxRaise = Math.Max(maxRaise, position);
                 }
-                else if (!child.Owner().LayoutInfo().IsInlineObject())
+                else if (!child.Owner().Indexer().IsInlineObject())
                 {
                     hasLowered = true;
                     maxLower = Math.Min(maxLower, position);
@@ -149,7 +149,7 @@ internal partial class LayoutElement
                 for (int i = 0; i < Children().Count; i++)
                 {
                     LayoutElement child = Children().GetAt(i);
-                    if (child.Owner() == null || child.Owner().LayoutInfo().IsSkipped())
+                    if (child.Owner() == null || child.Owner().Indexer().IsSkipped())
                     {
                         continue;
                     }

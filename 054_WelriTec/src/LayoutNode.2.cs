@@ -105,7 +105,7 @@ internal partial class LayoutNode : IDisposable {
                     continue;
                 }
 
-                var rowPaddings = contentNode.GetLayoutInfo().GetPaddings();
+                var rowPaddings = contentNode.Identity().GetPaddings();
                 rowBounds = new RectangleF((float)(rowBounds.X + rowPaddings.GetLeft()), (float)(rowBounds.Y + rowPaddings.GetTop()), (float)(rowBounds.Width - rowPaddings.GetRight()), (float)(rowBounds.Height - rowPaddings.GetBottom()));
                 if (paintContext.GetUsePsConversion()) {
                     paintContext.GetPsRenderer().SaveState();
@@ -143,7 +143,7 @@ internal partial class LayoutNode : IDisposable {
                 }
 
                 if (tc.OwnerRow.OwnerTable.TextBoxFormat != null) {
-                    var cellPaddings = contentNode.GetLayoutInfo().GetPaddings();
+                    var cellPaddings = contentNode.Identity().GetPaddings();
                     if (cellPaddings != null && cellBounds.Width - (cellPaddings.GetRight() + cellPaddings.GetLeft()) > 0d && cellBounds.Height - (cellPaddings.GetTop() + cellPaddings.GetBottom()) > 0d) {
                         cellBounds = new RectangleF(cellBounds.X, cellBounds.Y, (float)(cellBounds.Width - cellPaddings.GetRight()), (float)(cellBounds.Height - cellPaddings.GetBottom()));
                     }
@@ -179,7 +179,7 @@ internal partial class LayoutNode : IDisposable {
                     floatingBounds = item.GetBounds();
                 }
 
-                var framePaddings = contentNode.GetLayoutInfo().GetPaddings();
+                var framePaddings = contentNode.Identity().GetPaddings();
                 floatingBounds = new RectangleF((float)(floatingBounds.X + framePaddings.GetLeft()), floatingBounds.Y, (float)(floatingBounds.Width - framePaddings.GetRight()), floatingBounds.Height);
                 if (item.IsFirst()) {
                     floatingBounds = new RectangleF(floatingBounds.X, (float)(floatingBounds.Y + framePaddings.GetTop()), floatingBounds.Width, floatingBounds.Height);
@@ -213,12 +213,12 @@ internal partial class LayoutNode : IDisposable {
                     holdsLines = !(firstOwner is ParagraphHolder);
                 }
             }
-            if (!holdsLines || (item.GetContent().GetLayoutInfo() as ParagraphLayoutInfo).GetLineSpacingRule() != LineSpacingRule.Exactly) {
+            if (!holdsLines || (item.GetContent().Identity() as ParagraphLayoutInfo).GetLineSpacingRule() != LineSpacingRule.Exactly) {
                 item.Render(paintContext);
                 continue;
             }
 
-            ParagraphLayoutInfo para = item.GetContent().GetLayoutInfo() as ParagraphLayoutInfo;
+            ParagraphLayoutInfo para = item.GetContent().Identity() as ParagraphLayoutInfo;
             float lineHeight = Math.Abs(para.GetLineSpacing());
             float spaceAfter = para.GetSpaceAfter();
             float spaceBefore = para.GetSpaceBefore();
@@ -237,12 +237,12 @@ internal partial class LayoutNode : IDisposable {
             float clipHeight;
             if (item.IsFirst() && !item.IsLast()) {
                 lineBounds.Y = lineBounds.Y - spaceBefore;
-                clipHeight = lineHeight + spaceBefore + (float)contentNode.GetLayoutInfo().GetPaddings().GetTop();
+                clipHeight = lineHeight + spaceBefore + (float)contentNode.Identity().GetPaddings().GetTop();
             } else if (!item.IsFirst() && item.IsLast()) {
                 clipHeight = lineHeight + spaceAfter;
             } else if (item.IsFirst() && item.IsLast()) {
                 lineBounds.Y = lineBounds.Y - spaceBefore;
-                clipHeight = lineHeight + spaceBefore + (float)contentNode.GetLayoutInfo().GetPaddings().GetTop() + spaceAfter;
+                clipHeight = lineHeight + spaceBefore + (float)contentNode.Identity().GetPaddings().GetTop() + spaceAfter;
             } else {
                 clipHeight = lineHeight;
             }

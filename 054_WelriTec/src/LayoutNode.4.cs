@@ -20,8 +20,8 @@ internal partial class LayoutNode : IDisposable
 		for (int i = 0; i < count; i++)
 		{
 			LayoutNode child = iub().iuu(i);
-			if (child.iua().__n6b86b273ff34fce19d6b804e().__nb17ef6d19c7a5b1ee83b907c()
-				&& !child.iua().__n6b86b273ff34fce19d6b804e().__n9400f1b21cb527d7fa3d3eab())
+			if (child.iua().Identity().__nb17ef6d19c7a5b1ee83b907c()
+				&& !child.iua().Identity().__n9400f1b21cb527d7fa3d3eab())
 			{
 				RectangleF childBounds = child.itw();
 				top = Math.Min(childBounds.Y, top);
@@ -68,9 +68,9 @@ internal partial class LayoutNode : IDisposable
 			}
 			// A frame paragraph whose FrameVerticalPos is 2 counts even when it fails the first
 			// flag check.
-			bool include = (child.iua().__n6b86b273ff34fce19d6b804e().__nb17ef6d19c7a5b1ee83b907c()
-					&& !child.iua().__n6b86b273ff34fce19d6b804e().__n9400f1b21cb527d7fa3d3eab())
-				|| (child.iua().__n6b86b273ff34fce19d6b804e().__n9400f1b21cb527d7fa3d3eab()
+			bool include = (child.iua().Identity().__nb17ef6d19c7a5b1ee83b907c()
+					&& !child.iua().Identity().__n9400f1b21cb527d7fa3d3eab())
+				|| (child.iua().Identity().__n9400f1b21cb527d7fa3d3eab()
 					&& paragraph != null
 					&& paragraph.Format.IsFrame
 					&& paragraph.Format.FrameVerticalPos == 2);
@@ -105,15 +105,15 @@ internal partial class LayoutNode : IDisposable
 		for (int i = 0; i < count; i++)
 		{
 			LayoutNode child = iub().iuu(i);
-			if (child.iua().__n6b86b273ff34fce19d6b804e().__nb17ef6d19c7a5b1ee83b907c()
-				&& !child.iua().__n6b86b273ff34fce19d6b804e().__n9400f1b21cb527d7fa3d3eab())
+			if (child.iua().Identity().__nb17ef6d19c7a5b1ee83b907c()
+				&& !child.iua().Identity().__n9400f1b21cb527d7fa3d3eab())
 			{
 				RectangleF childBounds = child.itw();
 				top = Math.Min(childBounds.Y, top);
 				childBounds = child.itw();
 				bottom = Math.Max(childBounds.Bottom, bottom);
 			}
-			else if (child.iua().__n6b86b273ff34fce19d6b804e().__n9400f1b21cb527d7fa3d3eab())
+			else if (child.iua().Identity().__n9400f1b21cb527d7fa3d3eab())
 			{
 				collected.iuu(child);
 			}

@@ -141,7 +141,7 @@ internal partial class ListFormatter : IDisposable
 		return string.Empty;
 	}
 
-	private List<object> CollectFieldChildren(FieldBlock pFldchar)
+	private List<object> CollectFieldChildren(DocElement2 pFldchar)
 	{
 		List<object> pTempList = new List<object>();
 
@@ -150,9 +150,9 @@ internal partial class ListFormatter : IDisposable
 			InsertDocumentField(pFldchar);
 			pTempList = pFldchar.wng();
 
-			if ((pTempList.Count > 1) && (pTempList[1] is FieldBlock) && (pFldchar.wni() != WelriTec.FieldType.FieldTOC))
+			if ((pTempList.Count > 1) && (pTempList[1] is DocElement2) && (pFldchar.wni() != WelriTec.FieldType.FieldTOC))
 			{
-				pTempList = CollectFieldChildren(pTempList[1] as FieldBlock);
+				pTempList = CollectFieldChildren(pTempList[1] as DocElement2);
 			}
 		}
 		return pTempList;
@@ -182,50 +182,50 @@ internal partial class ListFormatter : IDisposable
 
 	private void ApplyDropDownDefault(DropDownFormField pDropDown)
 	{
-		pDropDown.DefaultDropDownValue = fieldContext.wls;
+		pDropDown.DefaultDropDownValue = fieldContext.GetDefaultResult();
 	}
 
 	private void ApplyTextFormField(TextFormField pTextField)
 	{
 		string pDefaultText = BookmarkStart.b("", 14);
 
-		if (fieldContext.wmc() == null && fieldContext.wlz() < pDefaultText.Length && fieldContext.wlz() != 0)
+		if (fieldContext.GetDefaultText() == null && fieldContext.GetMaxLength() < pDefaultText.Length && fieldContext.GetMaxLength() != 0)
 		{
 			pTextField.DefaultText = string.Empty;
 		}
 		else
 		{
-			pTextField.DefaultText = fieldContext.wmc() != null ? fieldContext.wmc() : pDefaultText;
+			pTextField.DefaultText = fieldContext.GetDefaultText() != null ? fieldContext.GetDefaultText() : pDefaultText;
 		}
 
-		if (fieldContext.wlz() > 0)
+		if (fieldContext.GetMaxLength() > 0)
 		{
-			pTextField.MaximumLength = fieldContext.wlz();
+			pTextField.MaximumLength = fieldContext.GetMaxLength();
 		}
 
-		pTextField.StringFormat = fieldContext.wma() != null ? fieldContext.wma() : string.Empty;
+		pTextField.StringFormat = fieldContext.GetFormat() != null ? fieldContext.GetFormat() : string.Empty;
 	}
 
 	private void ApplyCheckBoxFormField(CheckBoxFormField pCheckBox)
 	{
-		pCheckBox.SizeType = fieldContext.wme();
-		pCheckBox.CheckBoxSize = fieldContext.wmf();
-		pCheckBox.Checked = fieldContext.wlv();
+		pCheckBox.SizeType = fieldContext.GetSizeType();
+		pCheckBox.CheckBoxSize = fieldContext.GetCheckBoxSize();
+		pCheckBox.Checked = fieldContext.GetChecked();
 	}
 
 	private void ApplyFormFieldCommon(FormField pFormField)
 	{
-		if (fieldContext.wly() != null && document.Bookmarks[fieldContext.wly()] == null)
+		if (fieldContext.GetName() != null && document.Bookmarks[fieldContext.GetName()] == null)
 		{
-			pFormField.Name = fieldContext.wly();
+			pFormField.Name = fieldContext.GetName();
 		}
 
-		pFormField.Help = fieldContext.wmj();
-		pFormField.StatusBarHelp = fieldContext.wmg();
-		pFormField.MacroOnStart = fieldContext.wlw();
-		pFormField.MacroOnEnd = fieldContext.wmh();
-		pFormField.Enabled = fieldContext.wmb();
-		pFormField.CalculateOnExit = fieldContext.wmi();
+		pFormField.Help = fieldContext.GetHelpText();
+		pFormField.StatusBarHelp = fieldContext.GetStatusText();
+		pFormField.MacroOnStart = fieldContext.GetEntryMacro();
+		pFormField.MacroOnEnd = fieldContext.GetExitMacro();
+		pFormField.Enabled = fieldContext.GetEnabled();
+		pFormField.CalculateOnExit = fieldContext.GetCalculateOnExit();
 	}
 
 	private void AppendMergeField(string pFormatValue, string pTitleValue)
@@ -238,7 +238,7 @@ internal partial class ListFormatter : IDisposable
 		ApplyCharacterFormat(pMryfld.CharacterFormat, activeBlock);
 	}
 
-	private void WriteFieldBlock(FieldBlock pFldchar)
+	private void WriteFieldBlock(DocElement2 pFldchar)
 	{
 		int pSwitchIndex;
 		List<object> pTempList;
@@ -246,7 +246,7 @@ internal partial class ListFormatter : IDisposable
 		currentParagraph = new Paragraph(document);
 		DisableWidowControl(wfl().Format);
 
-		string pFieldValue = pFldchar.wnd().Substring(5);
+		string pFieldValue = pFldchar.GetCode().Substring(5);
 
 		TableOfContent tocField = new TableOfContent(document, pFieldValue);
 		document.TOC = tocField;
@@ -267,17 +267,17 @@ internal partial class ListFormatter : IDisposable
 				DisableWidowControl(wfl().Format);
 			}
 
-			if (pFldchar.wng()[pSwitchIndex] is FieldBlock)
+			if (pFldchar.wng()[pSwitchIndex] is DocElement2)
 			{
-				CopyParagraphFormat((pFldchar.wng()[pSwitchIndex] as FieldBlock).wnj(), wfl().Format);
-				CollectFieldChildren(pFldchar.wng()[pSwitchIndex] as FieldBlock);
+				CopyParagraphFormat((pFldchar.wng()[pSwitchIndex] as DocElement2).wnj(), wfl().Format);
+				CollectFieldChildren(pFldchar.wng()[pSwitchIndex] as DocElement2);
 				AppendParagraphToBody(wfl());
 			}
-			else if (pFldchar.wng()[pSwitchIndex] is ContentBuffer)
+			else if (pFldchar.wng()[pSwitchIndex] is FieldResult)
 			{
 				CopyParagraphFormat(pFldchar.wnj(), wfl().Format);
 
-				pTempList = (pFldchar.wng()[pSwitchIndex] as ContentBuffer).wnq();
+				pTempList = (pFldchar.wng()[pSwitchIndex] as FieldResult).GetEntries();
 				int pIndex = 0;
 				while (pIndex < pTempList.Count)
 				{
@@ -289,7 +289,7 @@ internal partial class ListFormatter : IDisposable
 					{
 						WelriTec.Fields.TextRange pTxtRange = new WelriTec.Fields.TextRange(document);
 						pTxtRange.Text = pTempList[pIndex] as string;
-						ApplyCharacterFormat(pTxtRange.CharacterFormat, pFldchar.wnf()[pSwitchIndex]);
+						ApplyCharacterFormat(pTxtRange.CharacterFormat, pFldchar.GetFormats()[pSwitchIndex]);
 						AppendItem(pTxtRange);
 					}
 					pIndex++;
@@ -386,8 +386,8 @@ internal partial class ListFormatter : IDisposable
 				{
 					WelriTec.Fields.TextRange text = obj as WelriTec.Fields.TextRange;
 					ApplyCharacterFormat(text.CharacterFormat, activeBlock);
-					text.CharacterFormat.ajne(ColorConverter.wol(activeBlock.wht));
-					if (activeBlock.whp == LinkUnderlineMode.Single)
+					text.CharacterFormat.SetTextColor(RtfColor.ConvertToColor(activeBlock.wht));
+					if (activeBlock.whp == LinkUnderlineMode.On)
 					{
 						text.CharacterFormat.UnderlineStyle = UnderlineStyle.Single;
 					}

@@ -156,7 +156,7 @@ internal partial class ListFormatter : IDisposable
             {
                 foreach (Tab tab in source.Tabs)
                 {
-                    if (!target.Tabs.cky(tab.Position, tab.Justification, tab.TabLeader))
+                    if (!target.Tabs.ContainsTab(tab.Position, tab.Justification, tab.TabLeader))
                     {
                         target.Tabs.AddTab(tab.Position, tab.Justification, tab.TabLeader);
                     }
@@ -241,7 +241,7 @@ internal partial class ListFormatter : IDisposable
                     SavedNamedScopes.Push(NamedScopes);
                     NamedScopes = new Dictionary<string, FontEntry2>();
                     SavedIndexedScopes.Push(IndexedScopes);
-                    IndexedScopes = new Dictionary<int, ColorConverter>();
+                    IndexedScopes = new Dictionary<int, RtfColor>();
                     CurrentGroup = null;
                 }
                 else if (keyword == BookmarkStart.b("", 15))
@@ -268,7 +268,7 @@ internal partial class ListFormatter : IDisposable
                 else if (keyword == BookmarkStart.b("", 15))
                 {
                     wfn(FormFieldState.ColorTable);
-                    CurrentGroup = new ColorConverter();
+                    CurrentGroup = new RtfColor();
                     ParseTrail.Push(token);
                 }
                 else if (keyword == BookmarkStart.b("", 15))
@@ -315,7 +315,7 @@ internal partial class ListFormatter : IDisposable
         Dictionary<int, ImportContext> dictionary = new Dictionary<int, ImportContext>();
         foreach (KeyValuePair<int, ImportContext> keyValuePair in source)
         {
-            dictionary.Add(keyValuePair.Key, keyValuePair.Value.wnz());
+            dictionary.Add(keyValuePair.Key, keyValuePair.Value.Duplicate());
         }
 
         return dictionary;

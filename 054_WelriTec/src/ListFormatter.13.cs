@@ -144,7 +144,7 @@ internal partial class ListFormatter : IDisposable
         {
             return;
         }
-        if (LookupTables.SectionPropertyIndex == null)
+        if (LookupTables.BorderSettingKeys == null)
         {
             Dictionary<string, int> dictionary = new Dictionary<string, int>(7);
             dictionary.Add("thinThickSmallGap", 0);
@@ -154,10 +154,10 @@ internal partial class ListFormatter : IDisposable
             dictionary.Add("thinThickThinSmallGap", 4);
             dictionary.Add("thinThinSmallGap", 5);
             dictionary.Add("up", 6);
-            LookupTables.SectionPropertyIndex = dictionary;
+            LookupTables.BorderSettingKeys = dictionary;
         }
         int propertyIndex;
-        if (!LookupTables.SectionPropertyIndex.TryGetValue(key, out propertyIndex))
+        if (!LookupTables.BorderSettingKeys.TryGetValue(key, out propertyIndex))
         {
             return;
         }

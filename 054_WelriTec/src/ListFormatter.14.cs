@@ -312,7 +312,7 @@ internal partial class ListFormatter : IDisposable
         if (CurrentState() == FormFieldState.ListTable)
         {
             SetCurrentListLevel(new ListLevel(CurrentListStyle()));
-            currentListId = CurrentListStyle().Levels.cgs(CurrentListLevel());
+            currentListId = CurrentListStyle().Levels.Add(CurrentListLevel());
         }
         else if (CurrentState() == FormFieldState.ListOverrideTable)
         {
@@ -322,7 +322,7 @@ internal partial class ListFormatter : IDisposable
         isSimpleList = false;
         currentParagraph = new Paragraph(document);
         DisableWidowControl(GetCurrentParagraph().Format);
-        activeBlock = CaptureFormatState();
+        activeBlock = CreateFormatState();
     }
 
     private void CopyCharacterFormat(CharacterFormat source, CharacterFormat target)
@@ -337,7 +337,7 @@ internal partial class ListFormatter : IDisposable
         }
         if (source.HasValue(160))
         {
-            target.ajne(source.TextColor);
+            target.SetTextColor(source.TextColor);
         }
         if (source.HasValue(2) && source.FontName != BookmarkStart.b("", 13))
         {

@@ -185,17 +185,17 @@ internal partial class ListFormatter : System.IDisposable {
         int seed = 4;
         if ((key = keyword) != null) {
             if (key == WelriTec.BookmarkStart.b("", seed)) {
-                this.CurrentGroup.woi(System.Convert.ToInt32(value));
+                this.CurrentGroup.SetRed(System.Convert.ToInt32(value));
                 return;
             }
 
             if (key == WelriTec.BookmarkStart.b("", seed)) {
-                this.CurrentGroup.woj(System.Convert.ToInt32(value));
+                this.CurrentGroup.SetGreen(System.Convert.ToInt32(value));
                 return;
             }
 
             if (key == WelriTec.BookmarkStart.b("", seed)) {
-                this.CurrentGroup.woh(System.Convert.ToInt32(value));
+                this.CurrentGroup.SetBlue(System.Convert.ToInt32(value));
                 return;
             }
         }

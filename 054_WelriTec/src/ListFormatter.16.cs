@@ -9,6 +9,7 @@ using WelriTec.Interface;
 using WelriTec.Collections;
 using WelriTec.Formatting;
 using Spire.CompoundFile.Doc;
+using PropertyType = Spire.CompoundFile.Doc.PropertyType;
 
 internal partial class ListFormatter : IDisposable
 {
@@ -34,19 +35,19 @@ internal partial class ListFormatter : IDisposable
             string clearValue = argument;
             if (clearValue == BookmarkStart.b("", 1))
             {
-                currentList = BreakClearType.Left;
+                currentList = LineBreakClear.Left;
             }
             else if (clearValue == BookmarkStart.b("", 1))
             {
-                currentList = BreakClearType.Right;
+                currentList = LineBreakClear.Right;
             }
             else if (clearValue == BookmarkStart.b("", 1))
             {
-                currentList = BreakClearType.All;
+                currentList = LineBreakClear.All;
             }
             else
             {
-                currentList = BreakClearType.None;
+                currentList = LineBreakClear.None;
             }
             return;
         }
@@ -636,7 +637,7 @@ internal partial class ListFormatter : IDisposable
             case 4:
                 if (GetFormFieldState() != FormFieldState.StyleSheet) return;
                 styleKey = currentText;
-                currentStyle = new CharacterStyleImpl(document);
+                currentStyle = new CharacterStyle2(document);
                 activeBlock = CreateFormatState();
                 generatedStyleName = string.Empty;
                 break;
@@ -863,10 +864,10 @@ internal partial class ListFormatter : IDisposable
             case 29:
                 if (inHyperlink) return;
                 hasPendingReset = true;
-                ResetParagraphState();
+                ResetImportState();
                 if (!inList && !hasBorderSpacing)
                 {
-                    ProcessParagraphItems();
+                    BeginNewParagraph();
                     break;
                 }
                 if (!hasBorderSpacing && !inTable) return;
@@ -883,7 +884,7 @@ internal partial class ListFormatter : IDisposable
                 inListTemplate = true;
                 break;
             case 31:
-                ProcessListParagraphs();
+                EndParagraph();
                 if (inTable2)
                 {
                     CopyParagraphFormat(GetParagraph().Format, fieldValues.GetParagraphFormat());
@@ -1042,7 +1043,7 @@ internal partial class ListFormatter : IDisposable
                     {
                         SelectColor(IndexedScopes[colorIndex]);
                     }
-                    ApplyColor(GetSelectedColor());
+                    SetOutline(GetSelectedColor());
                     break;
                 }
             case 51:
@@ -1433,7 +1434,7 @@ internal partial class ListFormatter : IDisposable
                 }
                 break;
             case 118:
-                ProcessSections();
+                HandleSectionBreak();
                 break;
             case 119:
                 GetSection().BreakCode = SectionBreakType.NoBreak;
@@ -1881,13 +1882,13 @@ internal partial class ListFormatter : IDisposable
                 shapeNames.Push(BookmarkStart.b("", 1));
                 break;
             case 228:
-                activeBlock.WrapMode = TextWrapMode.Square;
+                activeBlock.WrapMode = WelriTec.Documents.TextWrappingStyle.Square;
                 break;
             case 229:
-                activeBlock.WrapMode = TextWrapMode.Tight;
+                activeBlock.WrapMode = WelriTec.Documents.TextWrappingStyle.Tight;
                 break;
             case 230:
-                activeBlock.WrapMode = TextWrapMode.Through;
+                activeBlock.WrapMode = WelriTec.Documents.TextWrappingStyle.Through;
                 break;
             case 231:
                 if (hasPendingEntry) return;
@@ -2171,7 +2172,7 @@ internal partial class ListFormatter : IDisposable
                 annotationNames.Push(BookmarkStart.b("", 1));
                 break;
             case 288:
-                BeginTableRow();
+                BeginRowDefinition();
                 if (currentParagraph != null)
                 {
                     currentParagraph.ListFormat.RemoveList();
@@ -2182,7 +2183,7 @@ internal partial class ListFormatter : IDisposable
                 break;
             case 290:
             case 291:
-                FinishTableRow();
+                EndRowDefinition();
                 break;
             case 292:
                 ProcessCellWidth(token, keyword, argument);
@@ -2201,7 +2202,7 @@ internal partial class ListFormatter : IDisposable
                     currentParagraph = new Paragraph(document);
                     DisableWidowControl(currentParagraph.Format);
                     ResetParagraphFormat(previous);
-                    CopyParagraph(previous, currentParagraph);
+                    TransferParagraphFormat(previous, currentParagraph);
                     break;
                 }
             case 295:
@@ -2584,7 +2585,7 @@ internal partial class ListFormatter : IDisposable
                     if (IndexedScopes.Count <= colorIndex) return;
                     if (!IndexedScopes.ContainsKey(colorIndex)) return;
                     SelectColor(IndexedScopes[colorIndex]);
-                    GetCellFormat().BackColor = GetSelectedColor().GetColor();
+                    GetCellFormat().BackColor = GetSelectedColor().ToColor();
                     break;
                 }
             case 357:
@@ -2655,7 +2656,7 @@ internal partial class ListFormatter : IDisposable
                 if (!inTable2)
                 {
                     bookmarkNames2.Push(BookmarkStart.b("", 1));
-                    fieldValues = new FieldBlock();
+                    fieldValues = new DocElement2();
                     inTable2 = true;
                     imageBytes = null;
                     break;
@@ -2671,8 +2672,8 @@ internal partial class ListFormatter : IDisposable
                 {
                     groupStates.Push(fieldValues);
                 }
-                fieldValues.Close();
-                fieldValues = new FieldBlock();
+                fieldValues.Clone();
+                fieldValues = new DocElement2();
                 fieldValues.SetParagraphFormat(GetParagraph().Format);
                 break;
             case 388:
@@ -2720,7 +2721,7 @@ internal partial class ListFormatter : IDisposable
                 inBookmark = false;
                 accumulatedText = string.Empty;
                 hasFieldResult = false;
-                fieldState = new ContentBuffer();
+                fieldState = new FieldResult();
                 break;
             case 393:
                 if (!string.IsNullOrEmpty(accumulatedText)) return;
@@ -2783,7 +2784,7 @@ internal partial class ListFormatter : IDisposable
                 if (argument == null || argument == BookmarkStart.b("", 1))
                 {
                     fieldContext.SetHasItems(true);
-                    fieldContext.DropDownItems = new DropDownCollection(document);
+                    fieldContext.DropDownItems = new DropDownCollection();
                 }
                 else
                 {
@@ -2919,17 +2920,17 @@ internal partial class ListFormatter : IDisposable
                     if (frameHeight < 0)
                     {
                         GetParagraph().Format.FrameHeight = (short)(-frameHeight);
-                        GetParagraph().Format.FrameHeightRule = FrameHeightRule2.Exactly;
+                        GetParagraph().Format.FrameHeightRule = FrameSizeRule.Exact;
                     }
                     else if (frameHeight != 0)
                     {
                         GetParagraph().Format.FrameHeight = (short)(frameHeight | 32768);
-                        GetParagraph().Format.FrameHeightRule = FrameHeightRule2.AtLeast;
+                        GetParagraph().Format.FrameHeightRule = FrameSizeRule.AtLeast;
                     }
                     else
                     {
                         GetParagraph().Format.FrameHeight = (short)0;
-                        GetParagraph().Format.FrameHeightRule = FrameHeightRule2.Auto;
+                        GetParagraph().Format.FrameHeightRule = FrameSizeRule.Auto;
                     }
                     break;
                 }
@@ -2954,7 +2955,7 @@ internal partial class ListFormatter : IDisposable
                     if (colorIndex <= -1) return;
                     if (IndexedScopes.Count <= colorIndex) return;
                     if (!IndexedScopes.ContainsKey(colorIndex)) return;
-                    GetParagraph().Format.BackColor = IndexedScopes[colorIndex].GetColor();
+                    GetParagraph().Format.BackColor = IndexedScopes[colorIndex].ToColor();
                     break;
                 }
             case 426:

@@ -206,8 +206,8 @@ internal partial class ListFormatter
         activeBlock = new FormatState();
         currentParagraph = new Paragraph(document);
         DisableWidowControl(GetCurrentParagraph().Format);
-        characterFormat = new CharacterFormat((IDocument)document);
-        listParagraphFormat = new ParagraphFormat((IDocument)document);
+        characterFormat = new CharacterFormat(document);
+        listParagraphFormat = new ParagraphFormat(document);
         inList = true;
     }
 }

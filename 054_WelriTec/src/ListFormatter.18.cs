@@ -26,17 +26,17 @@ internal partial class ListFormatter : System.IDisposable {
         if (wfh() != WelriTec.BookmarkStart.b("", 14)) {
             return;
         }
-        ColorConverter firstColor = vwg != null && vwg.whu ? vwg.wht : new ColorConverter();
-        ColorConverter secondColor = vwg != null && vwg.whw ? vwg.whv : new ColorConverter();
-        ColorConverter thirdColor = vwg != null && vwg.why ? vwg.whx : new ColorConverter();
+        RtfColor firstColor = vwg != null && vwg.whu ? vwg.wht : new RtfColor();
+        RtfColor secondColor = vwg != null && vwg.whw ? vwg.whv : new RtfColor();
+        RtfColor thirdColor = vwg != null && vwg.why ? vwg.whx : new RtfColor();
         CopyFormatSnapshot(vwi, vwg);
-        if (!firstColor.woi()) {
+        if (!firstColor.GetIsEmpty()) {
             vwg.wht = firstColor;
         }
-        if (!secondColor.woi()) {
+        if (!secondColor.GetIsEmpty()) {
             vwg.whv = secondColor;
         }
-        if (!thirdColor.woi()) {
+        if (!thirdColor.GetIsEmpty()) {
             vwg.whx = thirdColor;
         }
     }
@@ -55,7 +55,7 @@ internal partial class ListFormatter : System.IDisposable {
         CopyParagraphFormat(format, target.Format);
         target.Format.Tabs.Clear();
         if (source.ListFormat.CurrentListStyle != null && vyk && wfg() != WelriTec.BookmarkStart.b("", 10)) {
-            target.ListFormat.jco(source.ListFormat);
+            target.ListFormat.ImportContainer(source.ListFormat);
         }
     }
 
@@ -76,7 +76,7 @@ internal partial class ListFormatter : System.IDisposable {
             DisableWidowControl(wfl().Format);
         } else {
             WelriTec.Collections.ParagraphItemCollection items = new WelriTec.Collections.ParagraphItemCollection(vwf);
-            wfl().Items.ckb(items);
+            wfl().Items.MoveItemsTo(items);
             vwd = new WelriTec.Documents.Paragraph(vwf);
             DisableWidowControl(wfl().Format);
             foreach (WelriTec.DocumentObject item in items) {
@@ -102,13 +102,13 @@ internal partial class ListFormatter : System.IDisposable {
         wai = false;
         vzt = false;
         vyk = false;
-        WelriTec.Formatting.ParagraphFormat savedFormat = (WelriTec.Formatting.ParagraphFormat)wfl().Format.jct();
+        WelriTec.Formatting.ParagraphFormat savedFormat = (WelriTec.Formatting.ParagraphFormat)wfl().Format.Clone();
         if (wfl().Items.Count <= 0) {
             vwd = new WelriTec.Documents.Paragraph(vwf);
             DisableWidowControl(wfl().Format);
         } else {
             WelriTec.Collections.ParagraphItemCollection items = new WelriTec.Collections.ParagraphItemCollection(vwf);
-            wfl().Items.ckb(items);
+            wfl().Items.MoveItemsTo(items);
             vwd = new WelriTec.Documents.Paragraph(vwf);
             DisableWidowControl(wfl().Format);
             foreach (WelriTec.DocumentObject item in items) {
@@ -118,7 +118,7 @@ internal partial class ListFormatter : System.IDisposable {
         if (resetFormat) {
             ResetParagraphFormat(vwd.Format);
         } else {
-            vwd.Format.jcs(savedFormat);
+            vwd.Format.ImportContainer(savedFormat);
         }
         vww = false;
         vwx = false;
@@ -138,7 +138,7 @@ internal partial class ListFormatter : System.IDisposable {
         }
         if (vvf != WelriTec.BookmarkStart.b("", 13)) {
             wfn((WelriTec.Column)null);
-            wfo().Columns.InnerList.Clear();
+            wfo().Columns.Columns.Clear();
             wfo().BreakCode = WelriTec.Documents.SectionBreakType.NewPage;
             return;
         }
@@ -186,7 +186,7 @@ internal partial class ListFormatter : System.IDisposable {
         vwp.Push(vvx);
         wan = false;
         wfn(new WelriTec.Formatting.RowFormat());
-        wfz().aok(vwf);
+        wfz().SetOwner(vwf);
         wfz().LayoutType = WelriTec.LayoutType.Fixed;
         wfz().Paddings.Left = 0f;
         wfz().Paddings.Right = 0f;
@@ -194,7 +194,7 @@ internal partial class ListFormatter : System.IDisposable {
         wex.Push(wgd());
         wey = null;
         wez.Push(wfa);
-        wfa = default(CellLayoutState);
+        wfa = default(CellContext);
     }
 
     private void EndRowDefinition() {
@@ -217,26 +217,26 @@ internal partial class ListFormatter : System.IDisposable {
         if (was.Count > 0) {
             wfn(was.Pop());
         }
-        if (wfa.wpf() || wfa.wpg() || wfa.wpi() || wfa.wph()) {
+        if (wfa.HasTopPadding() || wfa.HasBottomPadding() || wfa.HasLeftPadding() || wfa.HasRightPadding()) {
             vyl.LastRow.HasTblPrEx = true;
-            if (wfa.wpf()) {
+            if (wfa.HasTopPadding()) {
                 wfz().Paddings.Top = wgd().Top;
             }
-            if (wfa.wpg()) {
+            if (wfa.HasBottomPadding()) {
                 wfz().Paddings.Bottom = wgd().Bottom;
             }
-            if (wfa.wpi()) {
+            if (wfa.HasLeftPadding()) {
                 wfz().Paddings.Left = wgd().Left;
-            } else if (wfa.wpd()) {
+            } else if (wfa.HasDefaultPadding()) {
                 WelriTec.Formatting.Paddings leftPaddings = wfz().Paddings;
-                System.Nullable<float> leftValue = wfa.wpe();
+                System.Nullable<float> leftValue = wfa.GetDefaultPadding();
                 leftPaddings.Left = leftValue.Value;
             }
-            if (wfa.wph()) {
+            if (wfa.HasRightPadding()) {
                 wfz().Paddings.Right = wgd().Right;
-            } else if (wfa.wpd()) {
+            } else if (wfa.HasDefaultPadding()) {
                 WelriTec.Formatting.Paddings rightPaddings = wfz().Paddings;
-                System.Nullable<float> rightValue = wfa.wpe();
+                System.Nullable<float> rightValue = wfa.GetDefaultPadding();
                 rightPaddings.Right = rightValue.Value;
             }
         }
@@ -251,7 +251,7 @@ internal partial class ListFormatter : System.IDisposable {
             wey = wex.Pop();
         }
         wfz().LayoutType = WelriTec.LayoutType.Fixed;
-        wfz().aok(vwf);
+        wfz().SetOwner(vwf);
         vyq = -1;
         vym = null;
         vwp = new System.Collections.Generic.Stack<System.Collections.Generic.Dictionary<int, WelriTec.Formatting.CellFormat>>(vwq.ToArray());

@@ -10,11 +10,11 @@ internal partial class ListFormatter : IDisposable
 	{
 		this.document.bdf = true;
 		this.document.Settings.zfz = true;
-		this.document.Settings.zgb = CharacterSpacing.compressPunctuation;
+		this.document.Settings.CharacterSpacingControl = CharacterSpacing.compressPunctuation;
 		this.currentText = this.tokenizer.ReadTextRun();
 		while ((this.groupStack3 == null || this.groupStack3.Count > 0)
-			&& (!this.tokenizer.Reader.aesd()
-				|| (this.tokenizer.Reader.aesd()
+			&& (!this.tokenizer.Reader.EndOfStream
+				|| (this.tokenizer.Reader.EndOfStream
 					&& !string.IsNullOrEmpty(this.currentText.Trim())
 					&& !this.currentText.Contains(WelriTec.BookmarkStart.b("譿", 15))
 					&& this.currentText != this.CurrentMarker)))
@@ -41,18 +41,18 @@ internal partial class ListFormatter : IDisposable
 					{
 						if (this.wgc().ContainsKey(this.currentStyleId))
 						{
-							this.vxu = this.document.ListOverrides.afef(this.wgc()[this.currentStyleId]);
+							this.vxu = this.document.ListOverrides.FindByName(this.wgc()[this.currentStyleId]);
 						}
 						else
 						{
-							this.vxu = new ListOverrideItem(this.document);
+							this.vxu = new ListOverride(this.document);
 							this.SplitFieldArguments(this.currentStyleId);
 							this.vxu.Name = WelriTec.BookmarkStart.b("譿", 15) + Guid.NewGuid().ToString();
 							this.wgc().Add(this.currentStyleId, this.vxu.Name);
-							this.document.ListOverrides.afef(this.vxu);
-							this.vxu.mzl(this.document.ListStyles.ListStyleNames.Count);
+							this.document.ListOverrides.Add(this.vxu);
+							this.vxu.SetListStyleIndex(this.document.ListStyles.ListStyleNames.Count);
 						}
-						this.vxu.mzj().aafb(this.listIndex, this.BuildLevelOverride());
+						this.vxu.GetLevels().SetLevel(this.listIndex, this.BuildLevelOverride());
 						this.listIndex++;
 					}
 					this.isCollectingLists = false;
@@ -120,7 +120,7 @@ internal partial class ListFormatter : IDisposable
 			this.currentText = this.tokenizer.ReadTextRun();
 			if (this.currentText.Contains(WelriTec.BookmarkStart.b("譿", 15)))
 			{
-				this.fieldContext = new FieldContext();
+				this.fieldContext = new ElementSink();
 			}
 			if (!this.IsSuppressed
 				&& (this.currentText == WelriTec.BookmarkStart.b("譿", 15)
@@ -203,7 +203,7 @@ internal partial class ListFormatter : IDisposable
 	{
 		int index = this.IndexedScopes.Count;
 		this.IndexedScopes.Add(index, this.CurrentGroup);
-		this.CurrentGroup = new ColorConverter();
+		this.CurrentGroup = new RtfColor();
 	}
 
 	private void ApplyParagraphStyle()
@@ -243,7 +243,7 @@ internal partial class ListFormatter : IDisposable
 					}
 					if (style2.BaseStyle != null)
 					{
-						style2.ixc();
+						style2.ResetBaseStyle();
 					}
 					if (this.currentStyle.IsCustomStyle)
 					{
@@ -256,9 +256,9 @@ internal partial class ListFormatter : IDisposable
 						style2.ApplyBaseStyle(this.currentStyle.BaseStyle.Name);
 					}
 				}
-				else if (!(this.currentStyle is TableStyle2) && this.currentStyle is CharacterStyleImpl)
+				else if (!(this.currentStyle is TableStyle2) && this.currentStyle is CharacterStyle2)
 				{
-					CharacterStyleImpl characterStyle = this.document.bjb(StyleType.CharacterStyle, this.currentStyle.Name) as CharacterStyleImpl;
+					CharacterStyle2 characterStyle = this.document.CreateStyle(StyleType.CharacterStyle, this.currentStyle.Name) as CharacterStyle2;
 					if (this.currentStyle.IsCustomStyle)
 					{
 						characterStyle.IsCustomStyle = true;

@@ -63,7 +63,7 @@ internal partial class ListFormatter : IDisposable
         {
             return;
         }
-        if (LookupTables.FramePropertyMap == null)
+        if (LookupTables.ahyl == null)
         {
             Dictionary<string, int> dictionary = new Dictionary<string, int>(36);
             dictionary.Add(BookmarkStart.b("", 2), 0);
@@ -102,9 +102,9 @@ internal partial class ListFormatter : IDisposable
             dictionary.Add(BookmarkStart.b("", 2), 33);
             dictionary.Add(BookmarkStart.b("", 2), 34);
             dictionary.Add(BookmarkStart.b("", 2), 35);
-            LookupTables.FramePropertyMap = dictionary;
+            LookupTables.ahyl = dictionary;
         }
-        if (!LookupTables.FramePropertyMap.TryGetValue(keyword, out int index))
+        if (!LookupTables.ahyl.TryGetValue(keyword, out int index))
         {
             return;
         }
@@ -312,7 +312,7 @@ internal partial class ListFormatter : IDisposable
         {
             return;
         }
-        if (LookupTables.ShapePropertyMap == null)
+        if (LookupTables.ahym == null)
         {
             Dictionary<string, int> dictionary = new Dictionary<string, int>(26);
             dictionary.Add(BookmarkStart.b("", 1), 0);
@@ -341,9 +341,9 @@ internal partial class ListFormatter : IDisposable
             dictionary.Add(BookmarkStart.b("", 1), 23);
             dictionary.Add(BookmarkStart.b("", 1), 24);
             dictionary.Add(BookmarkStart.b("", 1), 25);
-            LookupTables.ShapePropertyMap = dictionary;
+            LookupTables.ahym = dictionary;
         }
-        if (!LookupTables.ShapePropertyMap.TryGetValue(keyword, out int index))
+        if (!LookupTables.ahym.TryGetValue(keyword, out int index))
         {
             return;
         }

@@ -17,7 +17,7 @@ internal partial class ListFormatter : IDisposable
 		{
 			return;
 		}
-		if (LookupTables.ahxk == null)
+		if (LookupTables.ShapePropertyIndex == null)
 		{
 			Dictionary<string, int> dictionary2 = new Dictionary<string, int>(92);
 			dictionary2.Add(BookmarkStart.b("", 19), 0);
@@ -112,10 +112,10 @@ internal partial class ListFormatter : IDisposable
 			dictionary2.Add(BookmarkStart.b("", 19), 89);
 			dictionary2.Add(BookmarkStart.b("", 19), 90);
 			dictionary2.Add(BookmarkStart.b("", 19), 91);
-			LookupTables.ahxk = dictionary2;
+			LookupTables.ShapePropertyIndex = dictionary2;
 		}
 		int num;
-		if (!LookupTables.ahxk.TryGetValue(tag, out num))
+		if (!LookupTables.ShapePropertyIndex.TryGetValue(tag, out num))
 		{
 			return;
 		}
@@ -143,7 +143,7 @@ internal partial class ListFormatter : IDisposable
 			this.shape.__n5feceb66ffc86f38d952786c(381, v != BookmarkStart.b("", 19));
 			return;
 		case 7:
-			if (this.shape.TextWrappingStyle != TextWrappingStyle.Inline && this.shape.TextWrappingStyle != TextWrappingStyle.InFrontOfText && this.shape.TextWrappingStyle != TextWrappingStyle.Behind && this.shape.ShapePr.jci(4097))
+			if (this.shape.TextWrappingStyle != TextWrappingStyle.Inline && this.shape.TextWrappingStyle != TextWrappingStyle.InFrontOfText && this.shape.TextWrappingStyle != TextWrappingStyle.Behind && this.shape.ShapePr.HasKey(4097))
 			{
 				return;
 			}
@@ -172,16 +172,16 @@ internal partial class ListFormatter : IDisposable
 			this.shape.__n5feceb66ffc86f38d952786c(192, v);
 			return;
 		case 14:
-			this.shape.HorizontalAlignment = EnumTextMaps.ParseShapeHorizontalAlignment(v);
+			this.shape.HorizontalAlignment = ShapeValueParser.ParseHorizontalAlignment(v);
 			return;
 		case 15:
-			this.shape.HorizontalOrigin = EnumTextMaps.ParseHorizontalOrigin(v);
+			this.shape.HorizontalOrigin = ShapeValueParser.ParseHorizontalOrigin(v);
 			return;
 		case 16:
-			this.shape.VerticalAlignment = EnumTextMaps.ParseShapeVerticalAlignment(v);
+			this.shape.VerticalAlignment = ShapeValueParser.ParseVerticalAlignment(v);
 			return;
 		case 17:
-			this.shape.VerticalOrigin = EnumTextMaps.ParseVerticalOrigin(v);
+			this.shape.VerticalOrigin = ShapeValueParser.ParseVerticalOrigin(v);
 			return;
 		case 18:
 			this.shape.__n5feceb66ffc86f38d952786c(129, int.Parse(v));
@@ -247,28 +247,28 @@ internal partial class ListFormatter : IDisposable
 			this.shape.__n5feceb66ffc86f38d952786c(336, int.Parse(v));
 			return;
 		case 39:
-			this.shape.__n5feceb66ffc86f38d952786c(464, EnumTextMaps.ParseLineStyle(v));
+			this.shape.__n5feceb66ffc86f38d952786c(464, ShapeValueParser.ParseArrowhead(v));
 			return;
 		case 40:
-			this.shape.__n5feceb66ffc86f38d952786c(465, EnumTextMaps.ParseLineStyle(v));
+			this.shape.__n5feceb66ffc86f38d952786c(465, ShapeValueParser.ParseArrowhead(v));
 			return;
 		case 41:
-			this.shape.__n5feceb66ffc86f38d952786c(771, EnumTextMaps.ParseItemKind(v));
+			this.shape.__n5feceb66ffc86f38d952786c(771, ShapeValueParser.ParseConnectorStyle(v));
 			return;
 		case 42:
-			this.shape.__n5feceb66ffc86f38d952786c(344, EnumTextMaps.ParseFlowKind(v));
+			this.shape.__n5feceb66ffc86f38d952786c(344, ShapeValueParser.ParseConnectionSiteType(v));
 			return;
 		case 43:
-			this.shape.__n5feceb66ffc86f38d952786c(466, EnumTextMaps.ParseTriState(v));
+			this.shape.__n5feceb66ffc86f38d952786c(466, ShapeValueParser.ParseArrowWidth(v));
 			return;
 		case 44:
-			this.shape.__n5feceb66ffc86f38d952786c(467, EnumTextMaps.ParsePositionKind(v));
+			this.shape.__n5feceb66ffc86f38d952786c(467, ShapeValueParser.ParseArrowLength(v));
 			return;
 		case 45:
-			this.shape.__n5feceb66ffc86f38d952786c(468, EnumTextMaps.ParseTriState(v));
+			this.shape.__n5feceb66ffc86f38d952786c(468, ShapeValueParser.ParseArrowWidth(v));
 			return;
 		case 46:
-			this.shape.__n5feceb66ffc86f38d952786c(469, EnumTextMaps.ParsePositionKind(v));
+			this.shape.__n5feceb66ffc86f38d952786c(469, ShapeValueParser.ParseArrowLength(v));
 			return;
 		case 47:
 			this.shape.__n5feceb66ffc86f38d952786c(459, int.Parse(v));
@@ -298,7 +298,7 @@ internal partial class ListFormatter : IDisposable
 			this.pendingTop = double.Parse(v);
 			return;
 		case 56:
-			this.shape.__n5feceb66ffc86f38d952786c(135, EnumTextMaps.ParseContentKind(v));
+			this.shape.__n5feceb66ffc86f38d952786c(135, ShapeValueParser.ParseWrapText(v));
 			return;
 		case 57:
 			this.shape.LimoX = int.Parse(v);
@@ -307,13 +307,13 @@ internal partial class ListFormatter : IDisposable
 			this.shape.LimoY = int.Parse(v);
 			return;
 		case 59:
-			this.shape.BWMode = EnumTextMaps.ParseFieldCode(v);
+			this.shape.BWMode = ShapeValueParser.ParseBlackWhiteMode(v);
 			return;
 		case 60:
-			this.shape.BWMode = EnumTextMaps.ParseFieldCode(v);
+			this.shape.BWMode = ShapeValueParser.ParseBlackWhiteMode(v);
 			return;
 		case 61:
-			this.shape.BWMode = EnumTextMaps.ParseFieldCode(v);
+			this.shape.BWMode = ShapeValueParser.ParseBlackWhiteMode(v);
 			return;
 		case 62:
 			this.shape.__n5feceb66ffc86f38d952786c(644, int.Parse(v));
@@ -328,16 +328,16 @@ internal partial class ListFormatter : IDisposable
 			this.shape.__n5feceb66ffc86f38d952786c(720, int.Parse(v));
 			return;
 		case 66:
-			this.shape.Fill.FillType = EnumTextMaps.ParseMarkerKind(v);
+			this.shape.Fill.FillType = ShapeValueParser.ParseFillType(v);
 			return;
 		case 67:
-			this.shape.Fill.bub(this.picture.ImageBytes);
+			this.shape.Fill.SetImageData(this.picture.ImageBytes);
 			return;
 		case 68:
-			this.shape.FillColor = ColorConverter2.acgw(uint.Parse(v));
+			this.shape.FillColor = NamedColor.UnpackColor(uint.Parse(v));
 			return;
 		case 69:
-			this.shape.Fill.Color2 = ColorConverter2.acgw(uint.Parse(v));
+			this.shape.Fill.Color2 = NamedColor.UnpackColor(uint.Parse(v));
 			return;
 		case 70:
 			this.shape.Fill.Angle = (double)(double.Parse(v) / 65536.0);
@@ -355,13 +355,13 @@ internal partial class ListFormatter : IDisposable
 			this.shape.__n5feceb66ffc86f38d952786c(503, v != BookmarkStart.b("", 19));
 			return;
 		case 75:
-			this.shape.__n5feceb66ffc86f38d952786c(448, ColorConverter2.acgw(uint.Parse(v)));
+			this.shape.__n5feceb66ffc86f38d952786c(448, NamedColor.UnpackColor(uint.Parse(v)));
 			return;
 		case 76:
 			this.shape.__n5feceb66ffc86f38d952786c(508, v != BookmarkStart.b("", 19));
 			return;
 		case 77:
-			this.shape.ZOrder = long.Parse(v);
+			this.shape.ZOrder = (int)long.Parse(v);
 			return;
 		case 78:
 			this.shape.AllowInCell = (v != BookmarkStart.b("", 19));
@@ -402,7 +402,7 @@ internal partial class ListFormatter : IDisposable
 		}
 	}
 
-	private CoordinatePair[] ParsePointList(string value)
+	private AttributePair[] ParsePointList(string value)
 	{
 		string[] parts = value.Trim().Split(new char[]
 		{
@@ -414,7 +414,7 @@ internal partial class ListFormatter : IDisposable
 		{
 			count = available;
 		}
-		CoordinatePair[] array = new CoordinatePair[count];
+		AttributePair[] array = new AttributePair[count];
 		for (int i = 2; i < parts.Length && i - 2 < array.Length; i++)
 		{
 			string text = parts[i].Replace(BookmarkStart.b("", 14), string.Empty).Replace(BookmarkStart.b("", 14), string.Empty);
@@ -422,7 +422,7 @@ internal partial class ListFormatter : IDisposable
 			{
 				','
 			});
-			array[i - 2] = new CoordinatePair(int.Parse(array2[0]), int.Parse(array2[1]));
+			array[i - 2] = new AttributePair(int.Parse(array2[0]), int.Parse(array2[1]));
 		}
 		return array;
 	}

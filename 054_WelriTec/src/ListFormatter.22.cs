@@ -10,20 +10,20 @@ internal partial class ListFormatter : IDisposable
     /// Parses a semicolon separated list whose second item holds the number of path segments that follow.
     /// </summary>
     /// <param name="value">The list to parse.</param>
-    private PathSegment[] ParseColumns(string value)
+    private ScoreCalculator[] ParseColumns(string value)
     {
         string[] parts = value.Trim().Split(new char[] { ';' });
         if (parts.Length < 2)
-            return new PathSegment[0];
+            return new ScoreCalculator[0];
         int count = NumberParser.ParseInt32(parts[1]);
         if (count < 0)
             count = 0;
         count = Math.Min(count, parts.Length - 2);
-        PathSegment[] segments = new PathSegment[count];
+        ScoreCalculator[] segments = new ScoreCalculator[count];
         for (int i = 0; i < count; i++)
         {
             int code = NumberParser.ParseInt32(parts[2 + i]);
-            segments[i] = ShapePathSerializer.DecodePathSegment(code);
+            segments[i] = ShapePathCodec.DecodePathSegment(code);
         }
         return segments;
     }
@@ -108,7 +108,7 @@ internal partial class ListFormatter : IDisposable
         if (name == null)
             return BorderStyle.None;
 
-        if (LookupTables.BorderStyleMap == null)
+        if (LookupTables.ahyo == null)
         {
             Dictionary<string, int> borderDic = new Dictionary<string, int>(20);
 
@@ -133,10 +133,10 @@ internal partial class ListFormatter : IDisposable
             borderDic.Add("dashed-small-gap", 18);
             borderDic.Add("groove", 19);
 
-            LookupTables.BorderStyleMap = borderDic;
+            LookupTables.ahyo = borderDic;
         }
         int keyValue;
-        if (LookupTables.BorderStyleMap.TryGetValue(name, out keyValue))
+        if (LookupTables.ahyo.TryGetValue(name, out keyValue))
         {
             switch (keyValue)
             {

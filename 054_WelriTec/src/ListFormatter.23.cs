@@ -15,7 +15,7 @@ internal partial class ListFormatter : IDisposable
         {
             return;
         }
-        if (LookupTables.PageBorderKeywords == null)
+        if (LookupTables.BorderKeywordIndex == null)
         {
             Dictionary<string, int> dictionary = new Dictionary<string, int>(40);
             dictionary.Add("cs", 0);
@@ -58,9 +58,9 @@ internal partial class ListFormatter : IDisposable
             dictionary.Add("chbghoriz", 37);
             dictionary.Add("chbgvert", 38);
             dictionary.Add("clbgsolid", 39);
-            LookupTables.PageBorderKeywords = dictionary;
+            LookupTables.BorderKeywordIndex = dictionary;
         }
-        if (!LookupTables.PageBorderKeywords.TryGetValue(text, out index))
+        if (!LookupTables.BorderKeywordIndex.TryGetValue(text, out index))
         {
             return;
         }

@@ -98,7 +98,7 @@ internal partial class ListFormatter : IDisposable
         if (this.activeBlock.wia > 0f)
             paragraph.BreakCharacterFormat.FontSize = this.activeBlock.wia;
         if (this.activeBlock.whu)
-            paragraph.BreakCharacterFormat.ajne(ColorConverter.wol(this.activeBlock.wht));
+            paragraph.BreakCharacterFormat.SetTextColor(RtfColor.ConvertToColor(this.activeBlock.wht));
         if (this.activeBlock.whz.Length > 0)
             paragraph.BreakCharacterFormat.FontName = this.activeBlock.whz;
         if (this.activeBlock.whn == ListFormatter.LinkUnderlineMode.On)
@@ -112,9 +112,9 @@ internal partial class ListFormatter : IDisposable
         if (this.activeBlock.whs == ListFormatter.LinkUnderlineMode.On)
             paragraph.BreakCharacterFormat.IsSmallCaps = true;
         if (this.activeBlock.whw)
-            paragraph.BreakCharacterFormat.TextBackgroundColor = ColorConverter.wol(this.activeBlock.whv);
+            paragraph.BreakCharacterFormat.TextBackgroundColor = RtfColor.ConvertToColor(this.activeBlock.whv);
         if (this.activeBlock.why)
-            paragraph.BreakCharacterFormat.HighlightColor = ColorConverter.wol(this.activeBlock.whx);
+            paragraph.BreakCharacterFormat.HighlightColor = RtfColor.ConvertToColor(this.activeBlock.whx);
     }
 
     private void ApplyCharacterFormat(CharacterFormat format, ListFormatter.FormatState state)
@@ -126,11 +126,11 @@ internal partial class ListFormatter : IDisposable
                 format.FontSizeBidi = state.wia;
         }
         if (state.whu)
-            format.ajne(ColorConverter.wol(state.wht));
+            format.SetTextColor(RtfColor.ConvertToColor(state.wht));
         if (state.whw)
-            format.TextBackgroundColor = ColorConverter.wol(state.whv);
+            format.TextBackgroundColor = RtfColor.ConvertToColor(state.whv);
         if (state.why)
-            format.HighlightColor = ColorConverter.wol(state.whx);
+            format.HighlightColor = RtfColor.ConvertToColor(state.whx);
 
         if (!string.IsNullOrEmpty(state.whz))
         {
@@ -167,13 +167,13 @@ internal partial class ListFormatter : IDisposable
                 format.LocaleIdASCII = (short) state.wit;
         }
 
-        if (state.whn != ListFormatter.LinkUnderlineMode.Inherit)
+        if (state.whn != ListFormatter.LinkUnderlineMode.Default)
             format.Bold = state.whn == ListFormatter.LinkUnderlineMode.On;
-        if (state.who != ListFormatter.LinkUnderlineMode.Inherit)
+        if (state.who != ListFormatter.LinkUnderlineMode.Default)
             format.Italic = state.who == ListFormatter.LinkUnderlineMode.On;
-        if (state.whr != ListFormatter.LinkUnderlineMode.Inherit)
+        if (state.whr != ListFormatter.LinkUnderlineMode.Default)
             format.AllCaps = state.whr == ListFormatter.LinkUnderlineMode.On;
-        if (state.whs != ListFormatter.LinkUnderlineMode.Inherit)
+        if (state.whs != ListFormatter.LinkUnderlineMode.Default)
             format.IsSmallCaps = state.whs == ListFormatter.LinkUnderlineMode.On;
 
         if (state.whp == ListFormatter.LinkUnderlineMode.On)
@@ -181,9 +181,9 @@ internal partial class ListFormatter : IDisposable
         else
             format.UnderlineStyle = UnderlineStyle.None;
 
-        if (state.whq != ListFormatter.LinkUnderlineMode.Inherit)
+        if (state.whq != ListFormatter.LinkUnderlineMode.Default)
             format.IsStrikeout = state.whq == ListFormatter.LinkUnderlineMode.On;
-        if (state.wij != ListFormatter.LinkUnderlineMode.Inherit)
+        if (state.wij != ListFormatter.LinkUnderlineMode.Default)
             format.Bidi = state.wij == ListFormatter.LinkUnderlineMode.On;
 
         if (state.wil != format.IsShadow)
@@ -202,17 +202,17 @@ internal partial class ListFormatter : IDisposable
         {
             format.IsInsertRevision = state.wiv;
             format.InsertRevision = new CloneableWrapper(RevisionKind.Insertion);
-            format.InsertRevision.nto(state.wix);
+            format.InsertRevision.nuo(state.wix);
             if (state.wiy != DateTime.MinValue)
-                format.InsertRevision.ntq(state.wiy);
+                format.InsertRevision.nuq(state.wiy);
         }
         else if (state.wiw)
         {
             format.IsDeleteRevision = state.wiw;
             format.DeleteRevision = new CloneableWrapper(RevisionKind.Deletion);
-            format.DeleteRevision.nto(state.wix);
+            format.DeleteRevision.nuo(state.wix);
             if (state.wiy != DateTime.MinValue)
-                format.DeleteRevision.ntq(state.wiy);
+                format.DeleteRevision.nuq(state.wiy);
         }
     }
 

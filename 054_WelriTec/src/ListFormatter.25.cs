@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 
-using spr= WelriTec;
 
 using WelriTec.Documents;
 using WelriTec.Fields;
@@ -17,7 +16,7 @@ internal partial class ListFormatter : IDisposable
 		Default = 2
 	}
 
-	internal class FormatState
+	internal partial class FormatState
 	{
 		internal bool IsBoldSet;
 		internal bool IsItalicSet;
@@ -29,16 +28,16 @@ internal partial class ListFormatter : IDisposable
 		public LinkUnderlineMode Hidden = LinkUnderlineMode.Default;
 		public LinkUnderlineMode Outline = LinkUnderlineMode.Default;
 		public bool IsSmallCapsSet;
-		public ColorConverter Border = new ColorConverter();
+		public RtfColor Border = new RtfColor();
 		public bool IsStrikeSet;
-		public ColorConverter Fill = new ColorConverter();
+		public RtfColor Fill = new RtfColor();
 		public bool IsShadowSet;
-		public ColorConverter Glow = new ColorConverter();
+		public RtfColor Glow = new RtfColor();
 		public string FontName = string.Empty;
 		public float FontSize = -1f;
 		public float Kerning = -1f;
 		public WelriTec.Documents.HorizontalAlignment Alignment;
-		public WelriTec.Documents.BuiltinStyle Style;
+		public WelriTec.Documents.StyleIdentifier Style;
 		public float LeftIndent;
 		public float RightIndent;
 		public float SpaceBefore;
@@ -50,7 +49,7 @@ internal partial class ListFormatter : IDisposable
 		public bool IsStrike;
 		public WelriTec.Documents.SubSuperScript SubSuperScript;
 		public int LocaleId = 1033;
-		public TextWrapMode Shading;
+		public WelriTec.Documents.TextWrappingStyle Shading;
 		public float MinSpacing = float.MaxValue;
 		public float MaxSpacing = float.MaxValue;
 		public bool IsHidden;
@@ -71,7 +70,7 @@ internal partial class ListFormatter : IDisposable
 		}
 	}
 
-	internal class PageLayout
+	internal partial class PageLayout
 	{
 		private float? topMarginValue = null;
 		private float? bottomMarginValue = null;
@@ -152,26 +151,26 @@ internal partial class ListFormatter : IDisposable
 		}
 	}
 
-	internal class PictureOptions
+	internal partial class PictureOptions
 	{
 		private float leftValue = 0f;
 		private float widthValue = 0f;
 		private float topValue = 0f;
 		private float heightValue = 0f;
 
-		public spr.ShapeHorizontalAlignment HorizontalAlignment;
+		public WelriTec.ShapeHorizontalAlignment HorizontalAlignment;
 		public float WrapDistanceLeft = 0f;
 		public float WrapDistanceRight = 0f;
 		public bool IsLocked = false;
 
-		public spr.Documents.TextWrappingStyle WrappingStyle = WelriTec.Documents.TextWrappingStyle.Inline;
+		public WelriTec.Documents.TextWrappingStyle WrappingStyle = WelriTec.Documents.TextWrappingStyle.Inline;
 
 		public WelriTec.Documents.TextWrappingType WrappingType;
 
-		public spr.ShapeVerticalAlignment VerticalAlignment;
-		public spr.Documents.VerticalOrigin VerticalOrigin;
+		public WelriTec.ShapeVerticalAlignment VerticalAlignment;
+		public WelriTec.Documents.VerticalOrigin VerticalOrigin;
 
-		public spr.Documents.HorizontalOrigin HorizontalOrigin;
+		public WelriTec.Documents.HorizontalOrigin HorizontalOrigin;
 
 		internal int ZOrder = 0;
 		internal int RelativeIndex = 0;
@@ -275,49 +274,49 @@ internal partial class ListFormatter : IDisposable
 		format.LineDashing = (WelriTec.LineDashing)this.shape[462];
 	}
 
-	private WelriTec.Documents.VerticalOrigin ToVerticalOrigin(WelriTec.RelativeVerticalPosition position)
+	private WelriTec.Documents.VerticalOrigin ToVerticalOrigin(WelriTec.Fields.Shape.RelativeVerticalPosition position)
 	{
 		switch (position)
 		{
-			case WelriTec.RelativeVerticalPosition.Margin:
+			case WelriTec.Fields.Shape.RelativeVerticalPosition.Margin:
 				return WelriTec.Documents.VerticalOrigin.Margin;
-			case WelriTec.RelativeVerticalPosition.Page:
+			case WelriTec.Fields.Shape.RelativeVerticalPosition.Page:
 				return WelriTec.Documents.VerticalOrigin.Page;
-			case WelriTec.RelativeVerticalPosition.Paragraph:
+			case WelriTec.Fields.Shape.RelativeVerticalPosition.Paragraph:
 				return WelriTec.Documents.VerticalOrigin.Paragraph;
-			case WelriTec.RelativeVerticalPosition.Line:
+			case WelriTec.Fields.Shape.RelativeVerticalPosition.Line:
 				return WelriTec.Documents.VerticalOrigin.Line;
-			case WelriTec.RelativeVerticalPosition.TopMargin:
+			case WelriTec.Fields.Shape.RelativeVerticalPosition.TopMargin:
 				return WelriTec.Documents.VerticalOrigin.TopMarginArea;
-			case WelriTec.RelativeVerticalPosition.BottomMargin:
+			case WelriTec.Fields.Shape.RelativeVerticalPosition.BottomMargin:
 				return WelriTec.Documents.VerticalOrigin.BottomMarginArea;
-			case WelriTec.RelativeVerticalPosition.InsideMargin:
+			case WelriTec.Fields.Shape.RelativeVerticalPosition.InsideMargin:
 				return WelriTec.Documents.VerticalOrigin.InnerMarginArea;
-			case WelriTec.RelativeVerticalPosition.OutsideMargin:
+			case WelriTec.Fields.Shape.RelativeVerticalPosition.OutsideMargin:
 				return WelriTec.Documents.VerticalOrigin.OuterMarginArea;
 		}
 		return WelriTec.Documents.VerticalOrigin.Margin;
 	}
 
-	private WelriTec.Documents.HorizontalOrigin ToHorizontalOrigin(WelriTec.RelativeHorizontalPosition position)
+	private WelriTec.Documents.HorizontalOrigin ToHorizontalOrigin(WelriTec.Fields.Shape.RelativeHorizontalPosition position)
 	{
 		switch (position)
 		{
-			case WelriTec.RelativeHorizontalPosition.Margin:
+			case WelriTec.Fields.Shape.RelativeHorizontalPosition.Margin:
 				return WelriTec.Documents.HorizontalOrigin.Margin;
-			case WelriTec.RelativeHorizontalPosition.Page:
+			case WelriTec.Fields.Shape.RelativeHorizontalPosition.Page:
 				return WelriTec.Documents.HorizontalOrigin.Page;
-			case WelriTec.RelativeHorizontalPosition.Column:
+			case WelriTec.Fields.Shape.RelativeHorizontalPosition.Column:
 				return WelriTec.Documents.HorizontalOrigin.Column;
-			case WelriTec.RelativeHorizontalPosition.Character:
+			case WelriTec.Fields.Shape.RelativeHorizontalPosition.Character:
 				return WelriTec.Documents.HorizontalOrigin.Character;
-			case WelriTec.RelativeHorizontalPosition.LeftMargin:
+			case WelriTec.Fields.Shape.RelativeHorizontalPosition.LeftMargin:
 				return WelriTec.Documents.HorizontalOrigin.LeftMarginArea;
-			case WelriTec.RelativeHorizontalPosition.RightMargin:
+			case WelriTec.Fields.Shape.RelativeHorizontalPosition.RightMargin:
 				return WelriTec.Documents.HorizontalOrigin.RightMarginArea;
-			case WelriTec.RelativeHorizontalPosition.InsideMargin:
+			case WelriTec.Fields.Shape.RelativeHorizontalPosition.InsideMargin:
 				return WelriTec.Documents.HorizontalOrigin.InnerMarginArea;
-			case WelriTec.RelativeHorizontalPosition.OutsideMargin:
+			case WelriTec.Fields.Shape.RelativeHorizontalPosition.OutsideMargin:
 				return WelriTec.Documents.HorizontalOrigin.OuterMarginArea;
 		}
 		return WelriTec.Documents.HorizontalOrigin.Margin;
@@ -399,7 +398,7 @@ internal partial class ListFormatter : IDisposable
 		this.activeBlock.FontName = font.Title2;
 	}
 
-	private void SetOutline(ColorConverter color)
+	private void SetOutline(RtfColor color)
 	{
 		this.activeBlock.Border = color;
 		this.activeBlock.IsSmallCapsSet = true;

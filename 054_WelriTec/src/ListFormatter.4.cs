@@ -139,7 +139,7 @@ internal partial class ListFormatter : IDisposable
 			this.listLevel = this.paragraphContexts.Count;
 		}
 
-		this.tokenizer.nmo(RtfTokenType.GroupEnd);
+		this.tokenizer.TokenType = RtfTokenType.GroupEnd;
 		if (this.groupDepthStack.Count > 0)
 			this.groupDepthStack.Pop();
 		this.currentDepth = 0;
@@ -248,21 +248,21 @@ internal partial class ListFormatter : IDisposable
 			string bookmarkName = this.bookmarkNames2.Pop();
 			if (bookmarkName == BookmarkStart.b("", 10))
 			{
-				if (this.fieldValues.wne().Count == 0)
+				if (this.fieldValues.GetEntries().Count == 0)
 				{
-					this.fieldValues.wne().Add(this.pendingText);
-					this.fieldValues.wnf().Add(this.activeBlock.wiz());
+					this.fieldValues.GetEntries().Add(this.pendingText);
+					this.fieldValues.GetFormats().Add(this.activeBlock.wiz());
 				}
-				if (this.fieldState.wnq().Count == 0)
+				if (this.fieldState.GetEntries().Count == 0)
 				{
-					this.fieldState.wnq().Add(this.accumulatedText);
-					this.fieldState.wnr().Add(this.activeBlock.wiz());
+					this.fieldState.GetEntries().Add(this.accumulatedText);
+					this.fieldState.GetFormats().Add(this.activeBlock.wiz());
 				}
 				if (this.hasFieldResult)
 				{
 					if (this.groupStates.Count > 0)
 					{
-						FieldBlock childBlock = this.groupStates.Pop();
+						DocElement2 childBlock = this.groupStates.Pop();
 						if (this.bookmarkNames2.Count > 0 && this.groupStates.Count > 0)
 						{
 							childBlock.wng().Add(this.fieldValues);
@@ -280,16 +280,16 @@ internal partial class ListFormatter : IDisposable
 				{
 					this.fieldValues.wng().Add(this.fieldState);
 					this.hasFieldResult = true;
-					this.fieldState = new ContentBuffer();
+					this.fieldState = new FieldResult();
 					if (this.bookmarkNames2.Count > 0 && this.bookmarkNames2.Peek() == BookmarkStart.b("", 10) && this.groupStates.Count > 0)
 					{
-						FieldBlock outerBlock = this.groupStates.Pop();
-						outerBlock.wne().Add(this.fieldValues);
+						DocElement2 outerBlock = this.groupStates.Pop();
+						outerBlock.GetEntries().Add(this.fieldValues);
 						this.fieldValues = outerBlock.wnm();
 					}
 					if (this.groupStates.Count == 1)
 					{
-						FieldBlock parentBlock = this.groupStates.Pop();
+						DocElement2 parentBlock = this.groupStates.Pop();
 						parentBlock.wng().Add(this.fieldValues);
 						if (parentBlock.wni() == FieldType.FieldTOC)
 						{
@@ -319,7 +319,7 @@ internal partial class ListFormatter : IDisposable
 					this.inFieldCode = false;
 					this.hasFieldResult = false;
 					this.IsNested = false;
-					this.fieldState.wns();
+					this.fieldState.Reset();
 					this.pendingText = string.Empty;
 					this.accumulatedText = string.Empty;
 				}
@@ -378,7 +378,7 @@ internal partial class ListFormatter : IDisposable
 		}
 
 		if (this.currentTable != null && this.currentKey == BookmarkStart.b("", 10))
-			this.CommitParagraphFormat(false);
+			this.RestartParagraph(false);
 
 		if (this.inTableStyle)
 		{

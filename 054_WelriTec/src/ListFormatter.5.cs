@@ -19,22 +19,22 @@ internal partial class ListFormatter : IDisposable
 	{
 		switch (shape.Fill.FillType)
 		{
-			case FillKind.FillSolid:
+			case WelriTec.Fields.Shape.FillType.Solid:
 				document.Background.Type = BackgroundType.Color;
 				document.Background.Color = shape.FillColor;
 				document.Background.FillType = (BackgroundFillType) shape.Fill.FillType;
 				return;
-			case FillKind.FillPattern:
-			case FillKind.FillShade:
+			case WelriTec.Fields.Shape.FillType.Pattern:
+			case WelriTec.Fields.Shape.FillType.Shade:
 				return;
-			case FillKind.FillPicture:
+			case WelriTec.Fields.Shape.FillType.Picture:
 				DocPicture docPicture = new DocPicture(document);
 				docPicture.LoadImage(shape.Fill.ImageBytes);
 				document.Background.Type = BackgroundType.Picture;
 				document.Background.Picture = docPicture.Image;
 				document.Background.FillType = (BackgroundFillType) shape.Fill.FillType;
 				return;
-			case FillKind.FillTexture:
+			case WelriTec.Fields.Shape.FillType.Texture:
 			{
 				document.Background.Type = BackgroundType.Texture;
 				document.Background.Color = shape.FillColor;
@@ -42,15 +42,15 @@ internal partial class ListFormatter : IDisposable
 				document.Background.FillType = (BackgroundFillType) shape.Fill.FillType;
 				DocPicture texturePicture = new DocPicture(document);
 				texturePicture.LoadImage(document.Background.ImageBytes);
-				document.Background.ImageRecord = document.Images.LoadImageRecord(document.Background.ImageBytes);
+				document.Background.ImageRecord = document.Images.frt(document.Background.ImageBytes);
 				document.Background.ImageRecord.SetSize(Size.Truncate(texturePicture.Size));
-				document.Background.ImageRecord.SetFormat(texturePicture.Image.RawFormat);
-				document.Background.ImageRecord.SetLength(document.Background.ImageBytes.Length);
+				document.Background.ImageRecord.SetImageFormat(texturePicture.Image.RawFormat);
+				document.Background.ImageRecord.SetByteLength(document.Background.ImageBytes.Length);
 				return;
 			}
-			case FillKind.FillShadeCenter:
-			case FillKind.FillShadeShape:
-			case FillKind.FillShadeScale:
+			case WelriTec.Fields.Shape.FillType.ShadeCenter:
+			case WelriTec.Fields.Shape.FillType.ShadeShape:
+			case WelriTec.Fields.Shape.FillType.ShadeScale:
 				document.Background.Type = BackgroundType.Gradient;
 				document.Background.Color = shape.FillColor;
 				BackgroundGradient gradientBackground = document.Background.Gradient;
@@ -65,13 +65,13 @@ internal partial class ListFormatter : IDisposable
 		}
 	}
 
-	private GradientShadingStyle ToShadingStyle(double dAngle, FillKind eType)
+	private GradientShadingStyle ToShadingStyle(double dAngle, WelriTec.Fields.Shape.FillType eType)
 	{
-		if (eType == FillKind.FillShadeCenter)
+		if (eType == WelriTec.Fields.Shape.FillType.ShadeCenter)
 		{
 			return GradientShadingStyle.FromCorner;
 		}
-		if (eType == FillKind.FillShadeShape)
+		if (eType == WelriTec.Fields.Shape.FillType.ShadeShape)
 		{
 			return GradientShadingStyle.FromCenter;
 		}
@@ -142,7 +142,7 @@ internal partial class ListFormatter : IDisposable
 			tokenizer.Finished = false;
 			if (oleObject != null)
 			{
-				oleObject.AppendData(text);
+				oleObject.zq(text);
 			}
 			return;
 		}

@@ -5,6 +5,8 @@ using Spire.CompoundFile.Doc;
 using WelriTec;
 using WelriTec.Fields;
 using WelriTec.Interface;
+using PropertyType = Spire.CompoundFile.Doc.PropertyType;
+using DocumentProperty = WelriTec.DocumentProperty;
 
 internal partial class ListFormatter : IDisposable
 {
@@ -22,35 +24,35 @@ internal partial class ListFormatter : IDisposable
         }
         if (key == BookmarkStart.b("宱攺乨搰攪喬椧漪氬䠮港⽭攭橬.氠搮⼦攭橬.", 4))
         {
-            fieldContext.wmh(text);
+            fieldContext.SetName(text);
         }
         else if (key == BookmarkStart.b("宱攺乨搰攪喬椧漪氬襮港⽭敭橬渮港⽭攭橬.氠搮⼦攭橬.", 4))
         {
-            fieldContext.wlw(text);
+            fieldContext.SetDefaultText(text);
         }
         else if (key == BookmarkStart.b("宱攺乨搰攪喬椧漪氬樮爯⽭攭橬.氠搮⼦攭橬.", 4))
         {
-            fieldContext.wmb(text);
+            fieldContext.SetFormat(text);
         }
         else if (key == BookmarkStart.b("宱攺乨搰攪喬椧漪氬䠮港⽭攭橬.", 4))
         {
-            fieldContext.wmg(text);
+            fieldContext.SetHelpText(text);
         }
         else if (key == BookmarkStart.b("宱攺乨搰攪喬椧漪氬樮爯⽭.", 4))
         {
-            fieldContext.wma(text);
+            fieldContext.SetStatusText(text);
         }
         else if (key == BookmarkStart.b("漱攺乨搰攪喬椧漪氬刮漯休⽭.", 4))
         {
-            fieldContext.wmi(text);
+            fieldContext.SetEntryMacro(text);
         }
         else if (key == BookmarkStart.b("漱攺乨搰攪喬椧漪氬刮漯休⽭攭橬.氠搮⼦攭橬.", 4))
         {
-            fieldContext.wly(text);
+            fieldContext.SetExitMacro(text);
         }
         else if (key == BookmarkStart.b("宱攺乨搰攪喬椧漪氬帮爯⽭攭橬.⁬愯洀݋‮", 4))
         {
-            fieldContext.wlp.Add(text);
+            fieldContext.Items.Add(text);
         }
     }
 
@@ -72,16 +74,16 @@ internal partial class ListFormatter : IDisposable
         {
             if (!string.IsNullOrEmpty(pendingText))
             {
-                if (fieldValues.wne().Count == 1 && fieldValues.wne()[0] is string)
+                if (fieldValues.GetEntries().Count == 1 && fieldValues.GetEntries()[0] is string)
                 {
-                    List<object> values = fieldValues.wne();
+                    List<object> values = fieldValues.GetEntries();
                     values[0] = string.Concat(values[0], pendingText);
-                    fieldValues.wnf()[0] = activeBlock;
+                    fieldValues.GetFormats()[0] = activeBlock;
                 }
                 else
                 {
-                    fieldValues.wne().Add(pendingText);
-                    fieldValues.wnf().Add(activeBlock);
+                    fieldValues.GetEntries().Add(pendingText);
+                    fieldValues.GetFormats().Add(activeBlock);
                 }
                 pendingText = string.Empty;
             }
@@ -93,16 +95,16 @@ internal partial class ListFormatter : IDisposable
             {
                 return;
             }
-            if (fieldState.wnq().Count == 1 && fieldState.wnq()[0] is string)
+            if (fieldState.GetEntries().Count == 1 && fieldState.GetEntries()[0] is string)
             {
-                List<object> values = fieldState.wnq();
+                List<object> values = fieldState.GetEntries();
                 values[0] = string.Concat(values[0], accumulatedText);
-                fieldState.wnr()[0] = activeBlock.wiz();
+                fieldState.GetFormats()[0] = activeBlock.wiz();
             }
             else
             {
-                fieldState.wnq().Add(accumulatedText);
-                fieldState.wnr().Add(activeBlock.wiz());
+                fieldState.GetEntries().Add(accumulatedText);
+                fieldState.GetFormats().Add(activeBlock.wiz());
             }
             accumulatedText = string.Empty;
         }
@@ -131,8 +133,8 @@ internal partial class ListFormatter : IDisposable
                 }
                 if (picture.Height > 0f && picture.Width > 0f)
                 {
-                    fieldValues.wne().Add(picture);
-                    fieldValues.wnf().Add(activeBlock);
+                    fieldValues.GetEntries().Add(picture);
+                    fieldValues.GetFormats().Add(activeBlock);
                 }
             }
             else if (inHyperlink)
@@ -151,8 +153,8 @@ internal partial class ListFormatter : IDisposable
                 }
                 if (picture.Width > 0f && picture.Height > 0f)
                 {
-                    fieldState.wnq().Add(picture);
-                    fieldState.wnr().Add(activeBlock.wiz());
+                    fieldState.GetEntries().Add(picture);
+                    fieldState.GetFormats().Add(activeBlock.wiz());
                 }
             }
             else if (CurrentMarker == BookmarkStart.b("", 4))
@@ -219,10 +221,10 @@ internal partial class ListFormatter : IDisposable
                 }
                 if (customPropertyName != null && customPropertyValue != null)
                 {
-                    if (document.CustomDocumentProperties.auq(customPropertyName))
+                    if (document.CustomDocumentProperties.Contains(customPropertyName))
                     {
                         DocumentProperty property = new DocumentProperty(customPropertyName, customPropertyValue, DocumentProperty.aqw(customPropertyValue));
-                        document.CustomDocumentProperties.auq(customPropertyName, property);
+                        document.CustomDocumentProperties.Contains(customPropertyName, property);
                         document.CustomDocumentProperties[customPropertyName].PropertyType = customPropertyType;
                     }
                     else

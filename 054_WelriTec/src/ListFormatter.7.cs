@@ -22,7 +22,7 @@ internal partial class ListFormatter
 		int fieldIndex = -1;
 		if (fieldName != null)
 		{
-			if (LookupTables.FieldCodeIndex == null)
+			if (LookupTables.ahyd == null)
 			{
 				Dictionary<string, int> dictionary = new Dictionary<string, int>(27);
 				dictionary.Add(BookmarkStart.b("", 15), 0);
@@ -52,9 +52,9 @@ internal partial class ListFormatter
 				dictionary.Add(BookmarkStart.b("", 15), 24);
 				dictionary.Add(BookmarkStart.b("", 15), 25);
 				dictionary.Add(BookmarkStart.b("", 15), 26);
-				LookupTables.FieldCodeIndex = dictionary;
+				LookupTables.ahyd = dictionary;
 			}
-			if (!LookupTables.FieldCodeIndex.TryGetValue(fieldName, out fieldIndex))
+			if (!LookupTables.ahyd.TryGetValue(fieldName, out fieldIndex))
 				fieldIndex = -1;
 		}
 		switch (fieldIndex)
@@ -181,9 +181,9 @@ internal partial class ListFormatter
 					if (GetCurrentParagraph().ChildObjects.LastItem is BookmarkStart)
 						GetCurrentParagraph().ChildObjects.RemoveAt(GetCurrentParagraph().ChildObjects.Count - 1);
 					// The name must be unique among the bookmarks.
-					if (fieldContext.GetFieldName() == null || document.Bookmarks[fieldContext.GetFieldName()] != null)
-						fieldContext.SetFieldName(string.Concat(fieldContext.GetFieldName(), (checkBoxCounter++).ToString()));
-					CheckBoxFormField checkBox = GetCurrentParagraph().AppendCheckBox(fieldContext.GetFieldName(), false);
+					if (fieldContext.GetName() == null || document.Bookmarks[fieldContext.GetName()] != null)
+						fieldContext.SetName(string.Concat(fieldContext.GetName(), (checkBoxCounter++).ToString()));
+					CheckBoxFormField checkBox = GetCurrentParagraph().AppendCheckBox(fieldContext.GetName(), false);
 					ApplyCharacterFormat(checkBox.CharacterFormat, activeBlock);
 					ApplyFormFieldCommon((FormField)checkBox);
 					ApplyCheckBoxFormField(checkBox);
@@ -193,9 +193,9 @@ internal partial class ListFormatter
 				{
 					if (GetCurrentParagraph().ChildObjects.LastItem is BookmarkStart)
 						GetCurrentParagraph().ChildObjects.RemoveAt(GetCurrentParagraph().ChildObjects.Count - 1);
-					if (fieldContext.GetFieldName() == null || document.Bookmarks[fieldContext.GetFieldName()] != null)
-						fieldContext.SetFieldName(string.Concat(fieldContext.GetFieldName(), (bookmarkCounter++).ToString()));
-					TextFormField textFormField = GetCurrentParagraph().AppendTextFormField(fieldContext.GetFieldName(), fieldContext.GetDefaultText() != null ? fieldContext.GetDefaultText() : BookmarkStart.b("", 15));
+					if (fieldContext.GetName() == null || document.Bookmarks[fieldContext.GetName()] != null)
+						fieldContext.SetName(string.Concat(fieldContext.GetName(), (bookmarkCounter++).ToString()));
+					TextFormField textFormField = GetCurrentParagraph().AppendTextFormField(fieldContext.GetName(), fieldContext.GetDefaultText() != null ? fieldContext.GetDefaultText() : BookmarkStart.b("", 15));
 					if (fieldText != null && fieldText != string.Empty)
 						textFormField.TextRange.Text = fieldText;
 					ApplyCharacterFormat(textFormField.TextRange.CharacterFormat, activeBlock);
@@ -207,9 +207,9 @@ internal partial class ListFormatter
 				{
 					if (GetCurrentParagraph().ChildObjects.LastItem is BookmarkStart)
 						GetCurrentParagraph().ChildObjects.RemoveAt(GetCurrentParagraph().ChildObjects.Count - 1);
-					if (fieldContext.GetFieldName() == null || document.Bookmarks[fieldContext.GetFieldName()] != null)
-						fieldContext.SetFieldName(string.Concat(fieldContext.GetFieldName(), (dropDownCounter++).ToString()));
-					DropDownFormField ddFormField = GetCurrentParagraph().AppendDropDownFormField(fieldContext.GetFieldName());
+					if (fieldContext.GetName() == null || document.Bookmarks[fieldContext.GetName()] != null)
+						fieldContext.SetName(string.Concat(fieldContext.GetName(), (dropDownCounter++).ToString()));
+					DropDownFormField ddFormField = GetCurrentParagraph().AppendDropDownFormField(fieldContext.GetName());
 					for (int index = 0; index < fieldContext.Items.Count; index++)
 					{
 						if (fieldContext.Items[index].Text != null && fieldContext.Items[index].Text != string.Empty)

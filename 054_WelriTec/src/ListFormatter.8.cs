@@ -8,15 +8,15 @@ using WelriTec.Interface;
 
 internal partial class ListFormatter : IDisposable
 {
-	private IField BuildField(FieldBlock block, int index)
+	private IField BuildField(DocElement2 block, int index)
 	{
 		IField result = null;
 		string text = string.Empty;
 		bool textTaken = false;
-		ContentBuffer buffer = null;
-		if (block.GetResultParts().Count > 0)
+		FieldResult buffer = null;
+		if (block.GetResultItems().Count > 0)
 		{
-			buffer = block.GetResultParts()[0] as ContentBuffer;
+			buffer = block.GetResultItems()[0] as FieldResult;
 		}
 		if (buffer != null && buffer.GetItems()[0] is string)
 		{
@@ -27,23 +27,23 @@ internal partial class ListFormatter : IDisposable
 		(result as Field).Code = block.GetCode();
 		int position = GetCurrentParagraph().Items.IndexOf((result as Field).Separator);
 		int partIndex = 1;
-		while (partIndex < block.GetCodeParts().Count)
+		while (partIndex < block.GetCodeItems().Count)
 		{
-			if (block.GetCodeParts()[partIndex] is string)
+			if (block.GetCodeItems()[partIndex] is string)
 			{
 				TextRange textRange = new TextRange(document);
-				textRange.Text = block.GetCodeParts()[partIndex].ToString();
+				textRange.Text = block.GetCodeItems()[partIndex].ToString();
 				InsertItem(position, textRange);
 			}
-			else if (block.GetCodeParts()[partIndex] is FieldBlock)
+			else if (block.GetCodeItems()[partIndex] is DocElement2)
 			{
 				int countBefore = GetCurrentParagraph().Items.Count;
-				BuildField(block.GetCodeParts()[partIndex] as FieldBlock, position);
+				BuildField(block.GetCodeItems()[partIndex] as DocElement2, position);
 				position += GetCurrentParagraph().Items.Count - countBefore - 1;
 			}
 			else
 			{
-				InsertItem(position, block.GetCodeParts()[partIndex] as IDocumentObject);
+				InsertItem(position, block.GetCodeItems()[partIndex] as IDocumentObject);
 			}
 			partIndex++;
 			position++;
@@ -76,31 +76,31 @@ internal partial class ListFormatter : IDisposable
 		return result;
 	}
 
-	private IField BuildIfField(FieldBlock block)
+	private IField BuildIfField(DocElement2 block)
 	{
 		IField result = null;
 		result = new IfField(document);
 		(result as Field).Code = block.GetCode();
 		(result as Field).Type = block.GetFieldType();
 		AppendItem(result as IDocumentObject);
-		for (int k = 1; k < block.GetCodeParts().Count; k++)
+		for (int k = 1; k < block.GetCodeItems().Count; k++)
 		{
-			if (block.GetCodeParts()[k] is string)
+			if (block.GetCodeItems()[k] is string)
 			{
 				TextRange textRange2 = new TextRange(document);
-				textRange2.Text = block.GetCodeParts()[k].ToString();
+				textRange2.Text = block.GetCodeItems()[k].ToString();
 				AppendItem(textRange2 as IDocumentObject);
 			}
-			else if (block.GetCodeParts()[k] is FieldBlock)
+			else if (block.GetCodeItems()[k] is DocElement2)
 			{
-				BuildField(block.GetCodeParts()[k] as FieldBlock, GetCurrentParagraph().Items.Count);
+				BuildField(block.GetCodeItems()[k] as DocElement2, GetCurrentParagraph().Items.Count);
 			}
 			else
 			{
-				AppendItem(block.GetCodeParts()[k] as IDocumentObject);
+				AppendItem(block.GetCodeItems()[k] as IDocumentObject);
 			}
 		}
-		for (int i = 0; i < block.GetResultParts().Count; i++)
+		for (int i = 0; i < block.GetResultItems().Count; i++)
 		{
 			if (i == 0)
 			{
@@ -108,7 +108,7 @@ internal partial class ListFormatter : IDisposable
 				AppendItem(fieldMark as IDocumentObject);
 				(result as Field).Separator = fieldMark;
 			}
-			ContentBuffer buffer = block.GetResultParts()[i] as ContentBuffer;
+			FieldResult buffer = block.GetResultItems()[i] as FieldResult;
 			if (buffer != null)
 			{
 				for (int j = 0; j < buffer.GetItems().Count; j++)
@@ -127,7 +127,7 @@ internal partial class ListFormatter : IDisposable
 			}
 			else
 			{
-				BuildField(block.GetResultParts()[i] as FieldBlock, GetCurrentParagraph().Items.Count);
+				BuildField(block.GetResultItems()[i] as DocElement2, GetCurrentParagraph().Items.Count);
 			}
 		}
 		FieldMark fieldMark2 = new FieldMark(document, FieldMarkType.FieldEnd);

@@ -11,9 +11,9 @@ using System.Net;
 
 internal partial class ListFormatter : IDisposable
 {
-	private void InsertDocumentField(FieldBlock A_0)
+	private void InsertDocumentField(DocElement2 A_0)
 	{
-		ContentBuffer buffer = A_0.GetChildren().Count > 0 ? A_0.GetChildren()[0] as ContentBuffer : null;
+		FieldResult buffer = A_0.GetChildren().Count > 0 ? A_0.GetChildren()[0] as FieldResult : null;
 		string code = A_0.GetCode().Trim();
 		string text = string.Empty;
 		if (buffer != null && buffer.GetItems().Count > 0 && buffer.GetItems()[0] is string)
@@ -33,7 +33,7 @@ internal partial class ListFormatter : IDisposable
 		int kind = -1;
 		if (prefix != null)
 		{
-			if (LookupTables.FieldPrefixIndex == null)
+			if (LookupTables.FieldCodeIndexes == null)
 			{
 				Dictionary<string, int> index = new Dictionary<string, int>(34);
 				index.Add(WelriTec.BookmarkStart.b("", 19), 0);
@@ -70,9 +70,9 @@ internal partial class ListFormatter : IDisposable
 				index.Add(WelriTec.BookmarkStart.b("", 19), 31);
 				index.Add(WelriTec.BookmarkStart.b("", 19), 32);
 				index.Add(WelriTec.BookmarkStart.b("", 19), 33);
-				LookupTables.FieldPrefixIndex = index;
+				LookupTables.FieldCodeIndexes = index;
 			}
-			if (!LookupTables.FieldPrefixIndex.TryGetValue(prefix, out kind))
+			if (!LookupTables.FieldCodeIndexes.TryGetValue(prefix, out kind))
 			{
 				kind = -1;
 			}
@@ -115,11 +115,11 @@ internal partial class ListFormatter : IDisposable
 			break;
 		case 8:
 		{
-			FieldBlock nested = A_0.GetChildren().Count > 0 ? A_0.GetChildren()[0] as FieldBlock : null;
-			ContentBuffer nestedBuffer = null;
+			DocElement2 nested = A_0.GetChildren().Count > 0 ? A_0.GetChildren()[0] as DocElement2 : null;
+			FieldResult nestedBuffer = null;
 			if (nested != null && nested.GetFieldType() == FieldType.FieldIncludePicture && nested.GetChildren().Count > 0)
 			{
-				nestedBuffer = nested.GetChildren()[0] as ContentBuffer;
+				nestedBuffer = nested.GetChildren()[0] as FieldResult;
 			}
 			if (nestedBuffer != null && nestedBuffer.GetItems().Count > 0 && nestedBuffer.GetItems()[0] is DocPicture)
 			{
@@ -272,7 +272,7 @@ internal partial class ListFormatter : IDisposable
 			string name = this.fieldContext.GetName();
 			string defaultText = this.fieldContext.GetDefaultText() != null ? this.fieldContext.GetDefaultText() : WelriTec.BookmarkStart.b("", 19);
 			TextFormField textField = paragraph.AppendTextFormField(name, defaultText);
-			textField.TextFieldType = this.fieldContext.GetTextType();
+			textField.TextFieldType = this.fieldContext.GetTextFieldType();
 			if (text != null && text != string.Empty)
 			{
 				textField.TextRange.Text = text;
@@ -293,11 +293,11 @@ internal partial class ListFormatter : IDisposable
 		case 31:
 		{
 			DropDownFormField dropDown = this.CurrentParagraph().AppendDropDownFormField(this.fieldContext.GetName());
-			for (int i = 0; i < this.fieldContext.Options.Count; i++)
+			for (int i = 0; i < this.fieldContext.Items.Count; i++)
 			{
-				if (this.fieldContext.Options[i].Text != null && this.fieldContext.Options[i].Text != string.Empty)
+				if (this.fieldContext.Items[i].Text != null && this.fieldContext.Items[i].Text != string.Empty)
 				{
-					dropDown.DropDownItems.Add(this.fieldContext.Options[i].Text);
+					dropDown.DropDownItems.Add(this.fieldContext.Items[i].Text);
 				}
 			}
 			this.ApplyCharacterFormat(dropDown.CharacterFormat, this.activeBlock);
@@ -351,7 +351,7 @@ internal partial class ListFormatter : IDisposable
 					}
 					catch (Exception)
 					{
-						fallback = A_0.GetFallbackPicture();
+						fallback = A_0.GetPicture();
 						if (fallback == null)
 						{
 							image = this.LoadEmbeddedImage();
@@ -393,8 +393,8 @@ internal partial class ListFormatter : IDisposable
 		Field docField = field as Field;
 		docField.Code = A_0.GetCode();
 		docField.FormattingString = this.ExtractTrailingArgument(code);
-		docField.IsLocked = A_0.GetIsLocked();
-		docField.IsDirty = A_0.GetIsDirty();
+		docField.IsLocked = A_0.IsLocked();
+		docField.IsDirty = A_0.IsDirty();
 		if (prefix == WelriTec.BookmarkStart.b("", 19) || prefix == WelriTec.BookmarkStart.b("", 19))
 		{
 			docField.UpdateCodeFlags();

@@ -39,7 +39,7 @@ internal class OleFieldWriter
 	{
 		if (reader == null)
 		{
-			shape.SetShapeType(WelriTec.Documents.ShapeType.OleObject);
+			shape.SetShapeType(WelriTec.Fields.Shape.ShapeType.OleObject);
 			OleShapeLoader.umo(documentContext, owner, shape);
 			return;
 		}
@@ -49,7 +49,7 @@ internal class OleFieldWriter
 			return;
 		}
 		DocEnumConverter2.zwf(typeName);
-		shape.SetShapeType(WelriTec.Documents.ShapeType.OleObject);
+		shape.SetShapeType(WelriTec.Fields.Shape.ShapeType.OleObject);
 		EmbeddedPackage package = new EmbeddedPackage();
 		WriteRelationships(package, typeName, CopyPart(documentContext, package, BookmarkStart.b("", 18)), CopyPart(documentContext, package, BookmarkStart.b("", 18)), CopyPart(documentContext, package, BookmarkStart.b("", 18)));
 		MemoryStream stream = new MemoryStream();

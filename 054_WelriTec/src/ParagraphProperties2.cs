@@ -948,7 +948,7 @@ internal class ParagraphProperties2
 		  {
 			  byte[] data = new byte[24];
 			  for ( int i = 0; i < 6; i++ )
-				  value.GetBorder(i).WriteCompact(data, i * 4);
+				  value[i].WriteCompact(data, i * 4);
 			  Sprms.SetValue(54789, data);
 		  }
 	  }
@@ -963,8 +963,8 @@ internal class ParagraphProperties2
 				  data = new byte[48];
 			  for ( int i = 0; i < 6; i++ )
 			  {
-				  borders.SetBorder(i, new BorderRecord());
-				  borders.GetBorder(i).ReadExtended(data, i * 8);
+				  borders[i] = new BorderRecord();
+				  borders[i].ReadExtended(data, i * 8);
 			  }
 			  return borders;
 		  }
@@ -972,7 +972,7 @@ internal class ParagraphProperties2
 		  {
 			  byte[] data = new byte[48];
 			  for ( int i = 0; i < 6; i++ )
-				  value.GetBorder(i).WriteExtended(data, i * 8);
+				  value[i].WriteExtended(data, i * 8);
 			  Sprms.SetValue(54803, data);
 		  }
 	  }
@@ -1315,7 +1315,7 @@ internal class ParagraphProperties2
 			  if ( inherited == -2 )
 				  inherited = 0;
 			  bool isDefault = true;
-			  byte position = Sprms.GetByteValue(9251, (byte)inherited, ref isDefault);
+			  byte position = Sprms.GetByte(9251, (byte)inherited, ref isDefault);
 			  if ( AbsoluteSize != 0 || RelativeSize != 0 )
 				  return position;
 			  if ( position <= 0 )

@@ -10,7 +10,7 @@ internal partial class PictureLayouter : LayoutBase
 	/// adds borders, registers the wrap region and queues the floating group. Only a DocPicture
 	/// gets a computed x and y; other items keep zero offsets from the current layout origin.
 	/// </summary>
-	private void LayoutPicture(SizeF size, LayoutItem item)
+	private void LayoutPicture(SizeF size, LayoutElement2 item)
 	{
 		// The requested size grows by the padding on both sides, so a 100 x 50 image with 2 on
 		// each side becomes 104 x 54.
@@ -172,7 +172,7 @@ internal partial class PictureLayouter : LayoutBase
 							}
 							else
 							{
-								y = (((LayoutItem)anchorParagraph).__n6b86b273ff34fce19d6b804e() as ParagraphLayoutInfo).cdl() + picture.VerticalPosition;
+								y = (((LayoutElement2)anchorParagraph).GetLayoutInfo() as ParagraphLayoutInfo).cdl() + picture.VerticalPosition;
 							}
 							break;
 

@@ -43,7 +43,7 @@ internal partial class PictureLayouter : LayoutBase
                     }
                     else
                     {
-                        position = (((LayoutItem)paragraph).GetLayoutInfo() as ParagraphLayoutInfo).GetTop() + picture.VerticalPosition;
+                        position = (((LayoutElement2)paragraph).GetLayoutInfo() as ParagraphLayoutInfo).GetTop() + picture.VerticalPosition;
                     }
                     break;
                 }
@@ -130,7 +130,7 @@ internal partial class PictureLayouter : LayoutBase
             return;
 
         TableCell cell = (GetCurrentItem() as TextRange).OwnerParagraph.Owner as TableCell;
-        ILayoutContainer cellLayout = ((LayoutItem)cell).GetLayoutInfo();
+        ILayoutContainer cellLayout = ((LayoutElement2)cell).GetLayoutInfo();
         RectangleF bounds = PageBounds.Bounds();
         if (!(bounds.X < (cellLayout as CellLayoutInfo).GetContentLeft()))
             return;
@@ -145,7 +145,7 @@ internal partial class PictureLayouter : LayoutBase
         PageBounds.Margin((cellLayout as CellLayoutInfo).GetContentLeft() - PageBounds.Bounds().X - width);
     }
 
-    private double ComputeAvailableWidth(double width, LayoutItem item)
+    private double ComputeAvailableWidth(double width, LayoutElement2 item)
     {
         ParagraphBase paragraphItem = item as ParagraphBase;
         if (item is TextSegment)
@@ -257,7 +257,7 @@ internal partial class PictureLayouter : LayoutBase
             }
         }
 
-        LayoutPicture(size, (LayoutItem)stringsplitresult[0]);
+        LayoutPicture(size, (LayoutElement2)stringsplitresult[0]);
 
         if (GetContainer().IsAutoSized() || stringsplitresult[1] != null)
         {

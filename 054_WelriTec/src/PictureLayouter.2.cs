@@ -12,7 +12,7 @@ internal partial class PictureLayouter : LayoutBase
     {
         ejq(area);
         float availableWidth = area.Width;
-        LayoutElement element = Host();
+        DocElement element = (DocElement)Host();
         SizeF size = element.__nd4735e3a265e16eee03f5971(eje());
         TextRange elementRun = element is TextRange
             ? element as TextRange
@@ -42,7 +42,7 @@ internal partial class PictureLayouter : LayoutBase
         TextRange hostRun = Host() is TextRange
             ? Host() as TextRange
             : (Host() is TextSegment ? (Host() as TextSegment).hrx() as TextRange : null);
-        TabStopLayout tabStops = ((LayoutItem)element).__n6b86b273ff34fce19d6b804e() as TabStopLayout;
+        TabStopLayout tabStops = ((LayoutElement2)element).GetLayoutInfo() as TabStopLayout;
         if (tabStops != null)
         {
             if (hostRun != null)
@@ -74,7 +74,7 @@ internal partial class PictureLayouter : LayoutBase
             Paragraph ownerParagraph = hostRun.OwnerParagraph;
             if (hostRun.StartPos == 0 && !string.IsNullOrEmpty(hostText) && hostText == hostRun.Text && ownerParagraph != null)
             {
-                Paragraph.k paragraphInfo = ((LayoutItem)ownerParagraph).__n6b86b273ff34fce19d6b804e() as Paragraph.k;
+                Paragraph.k paragraphInfo = ((LayoutElement2)ownerParagraph).GetLayoutInfo() as Paragraph.k;
                 tabSize.Width += paragraphInfo.cea();
             }
         }
@@ -175,13 +175,13 @@ internal partial class PictureLayouter : LayoutBase
 
         if (fits)
         {
-            LayoutBlock fitted = FitTextToLine(Host(), size, area, LayoutGeometry.hvp().Width);
+            LayoutBlock fitted = FitTextToLine((DocElement)Host(), size, area, LayoutGeometry.hvp().Width);
             if (fitted != null)
             {
                 return fitted;
             }
 
-            LayoutPicture(size, (LayoutItem)element);
+            LayoutPicture(size, (LayoutElement2)element);
             string elementText = element is TextRange
                 ? (element as TextRange).Text
                 : (element is TextSegment ? (element as TextSegment).hrw() : null);
@@ -242,7 +242,7 @@ internal partial class PictureLayouter : LayoutBase
                 && !string.IsNullOrEmpty(previousText) && !previousText.EndsWith(ClipboardData.b("", 3))
                 && !char.IsPunctuation(previousText, previousText.Length - 1))
             {
-                Spire.CompoundFile.Doc.ShapeRegion region = eje().hzj().vkg(new RectangleF(area.Location, size), (LayoutItem)Host());
+                Spire.CompoundFile.Doc.ShapeRegion region = eje().hzj().vkg(new RectangleF(area.Location, size), (LayoutElement2)Host());
                 if (Host() is TextRange && !region.GetBounds().IsEmpty
                     && region.GetStyle().icn() != TextWrappingStyle.Inline
                     && region.GetStyle().icn() != TextWrappingStyle.Behind
@@ -251,7 +251,7 @@ internal partial class PictureLayouter : LayoutBase
                     float offset = area.X < region.GetBounds().X
                         ? region.GetBounds().X - area.X
                         : LayoutGeometry.hvp().Right - region.GetBounds().Right;
-                    LayoutBlock wrapped = FitTextToLine(Host(), size, area, offset);
+                    LayoutBlock wrapped = FitTextToLine((DocElement)Host(), size, area, offset);
                     if (wrapped != null)
                     {
                         return wrapped;
@@ -261,7 +261,7 @@ internal partial class PictureLayouter : LayoutBase
 
             ElementLayout content = Host() as ElementLayout;
             bool hasContent = (Host() is TextRange || Host() is TextSegment)
-                && ((LayoutItem)Host()).__n6b86b273ff34fce19d6b804e().__n5feceb66ffc86f38d952786c();
+                && ((LayoutElement2)Host()).GetLayoutInfo().__n5feceb66ffc86f38d952786c();
             if (content != null
                 && (size.Height <= LayoutGeometry.hvo().Height
                     || Math.Abs(LayoutGeometry.hvo().Height - size.Height) <= 0.5

@@ -5,7 +5,7 @@ using WelriTec.Fields;
 using Spire.Layouting;
 
 internal partial class PictureLayouter : LayoutBase {
-	private LayoutBlock FitTextToLine(LayoutElement element, SizeF size, RectangleF area, float lineWidth)
+	private LayoutBlock FitTextToLine(DocElement element, SizeF size, RectangleF area, float lineWidth)
 	{
 		int stringKey = 0;
 		if (FitTabStops(size.Width)) {
@@ -76,7 +76,7 @@ internal partial class PictureLayouter : LayoutBase {
 		float indentWidth = 0f;
 		if (range.Owner != null && range.Owner.Owner != null && range.Owner.Owner is WelriTec.TableCell) {
 			Paragraph paragraph = Target().GetParagraph(range);
-			LayoutItem paragraphItem = paragraph;
+			LayoutElement2 paragraphItem = paragraph;
 			indentWidth = (float)(paragraphItem.Style().Paddings().Left() + paragraphItem.Style().Paddings().Right());
 			float firstLineIndent;
 			if (paragraph.Format.FirstLineIndent < 0f) {
@@ -203,7 +203,7 @@ internal partial class PictureLayouter : LayoutBase {
 					bool fits = inCell ? width <= cellWidth : width <= maxWidth;
 					if (fits && current != null && count <= Target().CurrentLine().Children().Count) {
 						string lineText = current.Text;
-						LayoutItem owner = Target().CurrentLine().Children()[Target().CurrentLine().Children().Count - count].Owner();
+						LayoutElement2 owner = Target().CurrentLine().Children()[Target().CurrentLine().Children().Count - count].Owner();
 						if (owner is TextRange && lineText.Length != (owner as TextRange).Text.Length) {
 							lineText = (owner as TextRange).Text;
 						} else if (owner is TextSegment && lineText.Length != (owner as TextSegment).Text().Length) {
@@ -346,7 +346,7 @@ internal partial class PictureLayouter : LayoutBase {
 					bool fits = inCell ? width <= cellWidth : width <= maxWidth;
 					if (fits && current != null && Target().CurrentLine().Children().Count > 0 && count <= Target().CurrentLine().Children().Count) {
 						string lineText = current.Text;
-						LayoutItem owner = Target().CurrentLine().Children()[Target().CurrentLine().Children().Count - count].Owner();
+						LayoutElement2 owner = Target().CurrentLine().Children()[Target().CurrentLine().Children().Count - count].Owner();
 						if (owner is TextRange && lineText.Length != (owner as TextRange).Text.Length) {
 							lineText = (owner as TextRange).Text;
 						} else if (owner is TextSegment && lineText.Length != (owner as TextSegment).Text().Length) {
@@ -389,7 +389,7 @@ internal partial class PictureLayouter : LayoutBase {
 		if (!splitFound) {
 			return null;
 		}
-		LayoutResult = new LayoutBlock((LayoutItem)parts[0]);
+		LayoutResult = new LayoutBlock((LayoutElement2)parts[0]);
 		SizeF firstSize = parts[0].Measure(Measurer());
 		LayoutResult.Bounds(new RectangleF(key.Location, firstSize));
 		if (parts[1] != null) {

@@ -92,8 +92,8 @@ internal partial class PictureLayouter : LayoutBase
             AdjustTabPosition(ref bounds, ref position, offset);
         }
 
-        LayoutElement host = Host();
-        TabStopLayout tabs = ((LayoutItem)host).Bounds() as TabStopLayout;
+        DocElement host = (DocElement)Host();
+        TabStopLayout tabs = ((LayoutElement2)host).GetLayoutInfo() as TabStopLayout;
         float indent = 0f;
         bool inCell = IsInTableCellText();
         TextRange range;
@@ -219,7 +219,7 @@ internal partial class PictureLayouter : LayoutBase
         for (int i = end - 1; i >= 0; i--)
         {
             if (paragraph.ChildObjects[i] is TextRange
-                && ((LayoutItem)(paragraph.ChildObjects[i] as LayoutElement)).Bounds() is TabStopLayout)
+                && ((LayoutElement2)(paragraph.ChildObjects[i] as DocElement)).GetLayoutInfo() is TabStopLayout)
             {
                 start = i;
                 break;
@@ -269,7 +269,7 @@ internal partial class PictureLayouter : LayoutBase
             TextRange next = paragraph.Items[i] as TextRange;
             if (next != null)
             {
-                return ((LayoutItem)next).Bounds() as TabStopLayout != null;
+                return ((LayoutElement2)next).GetLayoutInfo() as TabStopLayout != null;
             }
         }
         return false;

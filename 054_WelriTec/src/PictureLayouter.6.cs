@@ -58,7 +58,7 @@ internal partial class PictureLayouter : LayoutBase
             paragraph.LastTabPosition = tab.Position;
         }
 
-        TabStopLayout tabLayout = ((LayoutItem)Host()).__n6b86b273ff34fce19d6b804e() as TabStopLayout;
+        TabStopLayout tabLayout = ((LayoutElement2)Host()).GetLayoutInfo() as TabStopLayout;
         if (tabLayout != null)
         {
             // The right edge is the left margin plus the client width, in the same page
@@ -144,7 +144,7 @@ internal partial class PictureLayouter : LayoutBase
                 // and width with the area height, treating the area as rotated.
                 if ((size.Height > LayoutGeometry.hvp().Height
                         && paragraph != null
-                        && ((LayoutItem)paragraph).__n6b86b273ff34fce19d6b804e().__n5feceb66ffc86f38d952786c()
+                        && ((LayoutElement2)paragraph).GetLayoutInfo().__n5feceb66ffc86f38d952786c()
                         && !ejc().__n2c624232cdd221771294dfbb())
                     || (ejc().__n2c624232cdd221771294dfbb() && size.Height > LayoutGeometry.hvp().Width))
                 {
@@ -293,7 +293,7 @@ internal partial class PictureLayouter : LayoutBase
                 containerWidth = (item.OwnerParagraph.OwnerTextBody as WelriTec.TableCell).LayoutWidth;
             }
 
-            ParagraphLayoutInfo layoutInfo = ((LayoutItem)item.OwnerParagraph).__n6b86b273ff34fce19d6b804e() as ParagraphLayoutInfo;
+            ParagraphLayoutInfo layoutInfo = ((LayoutElement2)item.OwnerParagraph).GetLayoutInfo() as ParagraphLayoutInfo;
             // When cef holds, ccz is added on top of the measured width ude before comparing.
             if (layoutInfo.cef())
             {

@@ -52,7 +52,7 @@ internal partial class PictureLayouter : LayoutBase
             }
             paragraph = owner as WelriTec.Documents.Paragraph;
         }
-        ParagraphLayoutInfo layoutInfo = ((LayoutItem)paragraph).LayoutInfo() as ParagraphLayoutInfo;
+        ParagraphLayoutInfo layoutInfo = ((LayoutElement2)paragraph).GetLayoutInfo() as ParagraphLayoutInfo;
         _ = layoutInfo.Margins.Top;
         _ = layoutInfo.Paddings.Top;
 
@@ -284,7 +284,7 @@ internal partial class PictureLayouter : LayoutBase
             measured = Context().MeasureText(textRange, trimmed);
         }
         if( !MarkerPattern.IsMatch(trimmed) ) {
-            LayoutItem item = textRange.OwnerParagraph;
+            LayoutElement2 item = textRange.OwnerParagraph;
             if( item is WelriTec.Documents.Paragraph ) {
                 // Right paddings are subtracted unless the text matches the marker pattern.
                 measured.Width = (float)(measured.Width - item.LayoutInfo().Paddings().Right());

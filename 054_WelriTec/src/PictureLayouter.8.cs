@@ -135,7 +135,7 @@ internal partial class PictureLayouter : LayoutBase
 		float availableWidth = (eix as SectionLayouter).LastBounds.Width;
 		if ((Host() as TextRange).OwnerParagraph != null)
 		{
-			ParagraphLayoutInfo paragraphInfo = ((LayoutItem)(Host() as TextRange).OwnerParagraph).__n6b86b273ff34fce19d6b804e() as ParagraphLayoutInfo;
+			ParagraphLayoutInfo paragraphInfo = ((LayoutElement2)(Host() as TextRange).OwnerParagraph).GetLayoutInfo() as ParagraphLayoutInfo;
 			if (!paragraphInfo.cef())
 			{
 				availableWidth = (eix as SectionLayouter).LastBounds.Width - (float)(paragraphInfo.__n4fc82b26aecb47d2868c4efb().ude() + paragraphInfo.__n4fc82b26aecb47d2868c4efb().udf() + paragraphInfo.cdh());
@@ -181,7 +181,7 @@ internal partial class PictureLayouter : LayoutBase
 		{
 			A_1.Width = LayoutGeometry.hvo().Width;
 		}
-		LayoutPicture(A_1, (LayoutItem)result[0]);
+		LayoutPicture(A_1, (LayoutElement2)result[0]);
 		SplitRemainder = result[1];
 		LayoutStatus = LayoutState.Splitted;
 	}

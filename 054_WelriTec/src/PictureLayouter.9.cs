@@ -12,7 +12,7 @@ internal partial class PictureLayouter : LayoutBase
 	/// ColumnBalancer.huc, whose wrapping style sits at the same index in hud; bounds is updated in
 	/// place and passed to ejq after each change.
 	/// </summary>
-	internal void CalculateWrapBounds(LayoutElement element, SizeF size, ref RectangleF bounds)
+	internal void CalculateWrapBounds(DocElement element, SizeF size, ref RectangleF bounds)
 	{
 		Paragraph paragraph = null;
 		TextRange textRange = null;
@@ -108,14 +108,14 @@ internal partial class PictureLayouter : LayoutBase
 			{
 				if ((element as ParagraphBase).OwnerParagraph != null)
 				{
-					indent = (float)(((LayoutItem)(element as ParagraphBase).OwnerParagraph).__n6b86b273ff34fce19d6b804e() as ParagraphLayoutInfo).__n4fc82b26aecb47d2868c4efb().udf();
+					indent = (float)(((LayoutElement2)(element as ParagraphBase).OwnerParagraph).GetLayoutInfo() as ParagraphLayoutInfo).__n4fc82b26aecb47d2868c4efb().udf();
 				}
 				else if (element is TextRange)
 				{
 					Paragraph baseParagraph = (element as TextRange).CharacterFormat.BaseFormat.OwnerBase as Paragraph;
 					if (baseParagraph != null)
 					{
-						indent = (float)(((LayoutItem)baseParagraph).__n6b86b273ff34fce19d6b804e() as ParagraphLayoutInfo).__n4fc82b26aecb47d2868c4efb().udf();
+						indent = (float)(((LayoutElement2)baseParagraph).GetLayoutInfo() as ParagraphLayoutInfo).__n4fc82b26aecb47d2868c4efb().udf();
 					}
 				}
 				// Only a negative first-line indent (a hanging indent) is kept, as its magnitude;
@@ -209,7 +209,7 @@ internal partial class PictureLayouter : LayoutBase
 	/// Only when the text is wider than the bounds does a cell's text range get the table's right
 	/// padding added to its width.
 	/// </summary>
-	private void ExpandForCellPadding(LayoutElement element, SizeF size, ref RectangleF bounds)
+	private void ExpandForCellPadding(DocElement element, SizeF size, ref RectangleF bounds)
 	{
 		if (!(size.Width > bounds.Width))
 		{

@@ -98,6 +98,15 @@ internal enum KeyCode2
     /// </summary>
     Key61725 = 61725,
     Key61730 = 61730,
+    // The record types RecordReader and SubtitleRecord name (MS-ODRAW OfficeArt recType: BSE 0xF007, blips 0xF018 + MSOBLIPTYPE) (WT12 S20)
+    BlipStoreEntry = Key61447,
+    BlipEmf = Key61466,
+    BlipWmf = Key61467,
+    BlipPict = Key61468,
+    BlipJpeg = Key61469,
+    BlipPng = Key61470,
+    BlipDib = Key61471,
+    BlipJpegCmyk = Key61482,
 }
 internal enum LayoutMode3
 {
@@ -220,15 +229,15 @@ internal enum PageState {
     State23,
 }
 internal enum Alignment2 {
-    Align0,
-    Align1,
-    Align2,
-    Align3,
-    Align4,
-    Align5,
-    Align6,
-    Align7,
-    Align8,
+    None,
+    Inch,
+    Centimeter,
+    Millimeter,
+    Point,
+    Pica,
+    Pixel,
+    Em,
+    Ex,
 }
 internal enum BorderStyle2 {
     Style0,

@@ -237,13 +237,13 @@ internal partial class ShapeImporter
 				shape.__n5feceb66ffc86f38d952786c(916, EnumFormatter.aewv(value));
 				break;
 			case 44:
-				if (shape.ShapeType == WelriTec.Documents.ShapeType.Line)
+				if (shape.ShapeType == WelriTec.Fields.Shape.ShapeType.Line)
 				{
 					fromValues = ParseValueList(value);
 				}
 				break;
 			case 45:
-				if (shape.ShapeType == WelriTec.Documents.ShapeType.Line)
+				if (shape.ShapeType == WelriTec.Fields.Shape.ShapeType.Line)
 				{
 					toValues = ParseValueList(value);
 				}
@@ -396,7 +396,7 @@ internal partial class ShapeImporter
 				{
 					global::ShapeObject picture = (global::ShapeObject)shape;
 					WritePictureOptions(picture, context);
-					if (picture.HasImage && shape.ShapeType == WelriTec.Documents.ShapeType.NonPrimitive)
+					if (picture.HasImage && shape.ShapeType == WelriTec.Fields.Shape.ShapeType.NonPrimitive)
 					{
 						SetIntProperty(shape, 4155, WelriTec.BookmarkStart.b("", 4));
 					}
@@ -454,7 +454,7 @@ internal partial class ShapeImporter
 				ApplyBorder(shape, 4109, reader);
 				break;
 			default:
-				if (shape.ShapeType != WelriTec.Documents.ShapeType.Group)
+				if (shape.ShapeType != WelriTec.Fields.Shape.ShapeType.Group)
 				{
 					reader.jht();
 				}
@@ -463,7 +463,7 @@ internal partial class ShapeImporter
 					WelriTec.Fields.Shape.ShapeBase child = ImportShapeElement(context, true);
 					if (child != null)
 					{
-						if (child.ShapeType != WelriTec.Documents.ShapeType.TextBox)
+						if (child.ShapeType != WelriTec.Fields.Shape.ShapeType.TextBox)
 						{
 							shape.ChildObjects.Add(child);
 						}

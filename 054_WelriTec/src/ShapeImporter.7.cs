@@ -51,8 +51,8 @@ internal partial class ShapeImporter {
     private static void WriteShapeStyle(DocumentContext context, WelriTec.Fields.Shape.ShapeBase shape) {
         string elementName;
         string attributeName;
-        if (shape.ShapeType == WelriTec.Documents.ShapeType.Rectangle) {
-            shape.SetShapeType(WelriTec.Documents.ShapeType.TextBox);
+        if (shape.ShapeType == WelriTec.Fields.Shape.ShapeType.Rectangle) {
+            shape.SetShapeType(WelriTec.Fields.Shape.ShapeType.TextBox);
         }
         DocumentReader reader;
         reader = context.GetReader();

@@ -247,11 +247,11 @@ internal partial class ShapeImporter2
 					shape.__n5feceb66ffc86f38d952786c(916, EnumConverter2.aevy(value));
 					break;
 				case 44:
-					if (shape.ShapeType == WelriTec.Documents.ShapeType.Line)
+					if (shape.ShapeType == WelriTec.Fields.Shape.ShapeType.Line)
 						fromPoints = abjn(value);
 					break;
 				case 45:
-					if (shape.ShapeType == WelriTec.Documents.ShapeType.Line)
+					if (shape.ShapeType == WelriTec.Fields.Shape.ShapeType.Line)
 						toPoints = abjn(value);
 					break;
 				case 46:
@@ -390,7 +390,7 @@ internal partial class ShapeImporter2
 					{
 						global::ShapeObject shapeObject = (global::ShapeObject)shape;
 						abjo(shapeObject, host);
-						if (shapeObject.HasImage && shape.ShapeType == WelriTec.Documents.ShapeType.NonPrimitive)
+						if (shapeObject.HasImage && shape.ShapeType == WelriTec.Fields.Shape.ShapeType.NonPrimitive)
 							SetIntAttribute(shape, 4155, WelriTec.BookmarkStart.b("", stringKey));
 					}
 					break;
@@ -446,13 +446,13 @@ internal partial class ShapeImporter2
 					abjo(shape, 4109, reader);
 					break;
 				default:
-					if (shape.ShapeType == WelriTec.Documents.ShapeType.Group)
+					if (shape.ShapeType == WelriTec.Fields.Shape.ShapeType.Group)
 					{
 						// shapes nested in a group
 						WelriTec.Fields.Shape.ShapeBase child = ImportShapeByName(host, true);
 						if (child != null)
 						{
-							if (child.ShapeType == WelriTec.Documents.ShapeType.TextBox)
+							if (child.ShapeType == WelriTec.Fields.Shape.ShapeType.TextBox)
 							{
 								WelriTec.Fields.TextBox textbox = (child as global::ShapeObject).InternerTextbox;
 								shape.ChildObjects.Add(textbox);

@@ -12,7 +12,6 @@ using WelriTec.Fields.Shape;
 
 using WelriTec.Interface;
 
-using ShapeType = WelriTec.Fields.Shape.ShapeType;
 
 using OleObjectType = WelriTec.Fields.Shape.OleObjectType;
 

@@ -160,7 +160,7 @@ internal class ShapeRecord2
 		if (shape.IsHorizontalRule)
 		{
 			WrapType = ShapeKind4.Embedded;
-			GeometryType = ((shape.ShapeType == WelriTec.Documents.ShapeType.Image) ? PictureKind.HorizontalRulePicture : PictureKind.HorizontalRule);
+			GeometryType = ((shape.ShapeType == WelriTec.Fields.Shape.ShapeType.Image) ? PictureKind.HorizontalRulePicture : PictureKind.HorizontalRule);
 		}
 		else if (shape.IsWordArt)
 		{
@@ -175,12 +175,12 @@ internal class ShapeRecord2
 				WrapType = ShapeKind4.Embedded;
 				GeometryType = PictureKind.Drawing;
 				break;
-			case WelriTec.Documents.ShapeType.OleObject:
-			case WelriTec.Documents.ShapeType.OleControl:
+			case WelriTec.Fields.Shape.ShapeType.OleObject:
+			case WelriTec.Fields.Shape.ShapeType.OleControl:
 				WrapType = ShapeKind4.Embedded;
 				GeometryType = PictureKind.OleObject;
 				break;
-			case WelriTec.Documents.ShapeType.Image:
+			case WelriTec.Fields.Shape.ShapeType.Image:
 			{
 				global::ShapeObject shapeObject = (global::ShapeObject)shape;
 				WrapType = ((!shapeObject.ImageData.IsLink || shapeObject.HasImageBytes) ? ShapeKind4.Embedded : ShapeKind4.Linked);
@@ -191,7 +191,7 @@ internal class ShapeRecord2
 		}
 		float widthScale = 1f;
 		float heightScale = 1f;
-		if (shape.ShapeType == WelriTec.Documents.ShapeType.Image || shape.ShapeType == WelriTec.Documents.ShapeType.OleObject)
+		if (shape.ShapeType == WelriTec.Fields.Shape.ShapeType.Image || shape.ShapeType == WelriTec.Fields.Shape.ShapeType.OleObject)
 		{
 			WelriTec.Fields.DocPicture imageData = ((global::ShapeObject)shape).ImageData;
 			widthScale = (float)imageData.WidthScale / 100f;

@@ -53,7 +53,7 @@ internal class SprmWriter
         {
             // Both a palette index and a full color are written so that readers of either form
             // find a color; ToIco picks the palette entry for the color.
-            borderFormat.SetColorIndex((byte)ColorConverter.ToIco(border.Color));
+            borderFormat.SetColorIndex((byte)BinaryRecord2.FindColorIndex(border.Color));
             borderFormat.SetColor(border.Color);
             borderFormat.SetBorderType((byte)border.BorderType);
             // The width is rounded to eighths of a point and cast to a byte, so 1.5 pt is written
@@ -317,7 +317,7 @@ internal class SprmWriter
                 || properties.ContainsSprm(50751)
                 || properties.ContainsSprm(50799))
             {
-                properties.Sprms.GetItems().Add(sprm);
+                properties.Sprms.ToList().Add(sprm);
             }
         }
 
@@ -490,7 +490,7 @@ internal class SprmWriter
                     || properties.ContainsSprm(50751)
                     || properties.ContainsSprm(50799))
                 {
-                    properties.Sprms.GetItems().Add(rowSprms[i]);
+                    properties.Sprms.ToList().Add(rowSprms[i]);
                 }
             }
         }

@@ -1,4 +1,4 @@
-internal class StringUtil
+internal partial class StringUtil
 {
     /// <summary>
     /// Converts null to "" so callers can concatenate without checking.

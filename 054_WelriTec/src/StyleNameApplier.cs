@@ -38,6 +38,7 @@ internal class StyleNameApplier
         }
 
         style.SetStyleId(styleId);
+        style.Istd = index;
         style.Name = name;
     }
 }

@@ -117,7 +117,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 			styleSheet.GetNamesByIndex().Add(i, name);
 			if (styleInfo.eg())
 			{
-				DocCharacterStyle characterStyle = (DocCharacterStyle)this.mzz.awj(WelriTec.Documents.StyleType.CharacterStyle, name);
+				CharacterStyle2 characterStyle = (CharacterStyle2)this.mzz.CreateStyle(WelriTec.Documents.StyleType.CharacterStyle, name);
 				characterStyle.StyleDocId = styleInfo.ef();
 				characterStyle.IsPrimaryStyle = styleInfo.eo();
 				characterStyle.IsSemiHidden = styleInfo.em();
@@ -134,7 +134,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 			}
 			else
 			{
-				WelriTec.Interface.IStyle style = this.mzz.awj(WelriTec.Documents.StyleType.ParagraphStyle, name);
+				WelriTec.Interface.IStyle style = this.mzz.CreateStyle(WelriTec.Documents.StyleType.ParagraphStyle, name);
 				WelriTec.Documents.ParagraphStyle paragraphStyle = style as WelriTec.Documents.ParagraphStyle;
 				paragraphStyle.StyleDocId = styleInfo.ef();
 				paragraphStyle.IsPrimaryStyle = styleInfo.eo();
@@ -147,7 +147,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 					tableStyle.TableStyleData = new byte[styleInfo.eb().Length];
 					Buffer.BlockCopy(styleInfo.eb(), 0, tableStyle.TableStyleData, 0, styleInfo.eb().Length);
 				}
-				BorderConverter.uny(styleInfo.ek(), paragraphStyle.ParagraphFormat);
+				SprmWriter.WriteParagraphFormat(styleInfo.ek(), paragraphStyle.ParagraphFormat);
 				CharacterSprmHelper.ApplyStyleProperties(styleInfo.ej(), paragraphStyle.CharacterFormat);
 				this.nae(paragraphStyle.CharacterFormat);
 				int baseIndex = styleInfo.ee();
@@ -201,7 +201,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 			}
 			else if (style.BaseStyle != null && style is WelriTec.Documents.ParagraphStyle)
 			{
-				style.brr();
+				style.ResetBaseStyle();
 			}
 			int nextIndex = styleSheet.GetStyle(index).ec();
 			if (nextIndex != 4095)
@@ -230,14 +230,14 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 
 	private WelriTec.Documents.ListStyle FindBaseListStyle(WelriTec.Documents.ParagraphStyle paragraphStyle)
 	{
-		WelriTec.Documents.ParagraphStyle baseStyle = paragraphStyle.BaseStyle;
+		WelriTec.Documents.ParagraphStyle baseStyle = paragraphStyle.BaseStyle as WelriTec.Documents.ParagraphStyle;
 		while (baseStyle != null)
 		{
 			if (baseStyle.ListFormat.CurrentListStyle != null)
 			{
 				return baseStyle.ListFormat.CurrentListStyle;
 			}
-			baseStyle = baseStyle.BaseStyle;
+			baseStyle = baseStyle.BaseStyle as WelriTec.Documents.ParagraphStyle;
 		}
 		return null;
 	}

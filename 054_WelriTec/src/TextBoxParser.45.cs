@@ -327,21 +327,21 @@ internal partial class DocxReader : System.IDisposable
         ApplyFontStyle(A_1);
     }
 
-    private RowKind ParseEmphasisMark(string A_0)
+    private WelriTec.Documents.Emphasis ParseEmphasisMark(string A_0)
     {
         switch (A_0)
         {
             case "none":
-                return RowKind.None;
+                return WelriTec.Documents.Emphasis.None;
             case "underDot":
-                return RowKind.UnderDot;
+                return WelriTec.Documents.Emphasis.DotBelow;
             case "comma":
-                return RowKind.Comma;
+                return WelriTec.Documents.Emphasis.CommaAbove;
             case "circle":
-                return RowKind.Circle;
+                return WelriTec.Documents.Emphasis.CircleAbove;
             case "dot":
-                return RowKind.Dot;
+                return WelriTec.Documents.Emphasis.Dot;
         }
-        return RowKind.None;
+        return WelriTec.Documents.Emphasis.None;
     }
 }

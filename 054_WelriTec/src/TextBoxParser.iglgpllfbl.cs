@@ -13,15 +13,15 @@ internal partial class DocxReader : IDisposable
 		{
 			if (dropCap == BookmarkStart.b("", 16))
 			{
-				paragraphFormat.DropCapPosition = RowHeightRule.Normal;
+				paragraphFormat.DropCapPosition = DropCapPosition2.Normal;
 			}
 			else if (dropCap == "sink")
 			{
-				paragraphFormat.DropCapPosition = RowHeightRule.Margin;
+				paragraphFormat.DropCapPosition = DropCapPosition2.Margin;
 			}
 			else
 			{
-				paragraphFormat.DropCapPosition = RowHeightRule.None;
+				paragraphFormat.DropCapPosition = DropCapPosition2.None;
 			}
 		}
 		string lines = reader.GetAttribute(BookmarkStart.b("", 16), this.namespaceUris[BookmarkStart.b("", 16)]);
@@ -53,14 +53,14 @@ internal partial class DocxReader : IDisposable
 		{
 			paragraphFormat.FrameHeight = (short)(frameHeight | 32768);
 		}
-		ScanMode rule = ScanMode.Exact;
+		FrameSizeRule rule = FrameSizeRule.Exact;
 		if (heightRule == "auto")
 		{
-			rule = ScanMode.Auto;
+			rule = FrameSizeRule.Auto;
 		}
 		else if (heightRule == "atLeast")
 		{
-			rule = ScanMode.AtLeast;
+			rule = FrameSizeRule.AtLeast;
 		}
 		if (!string.IsNullOrEmpty(heightRule))
 		{
@@ -148,27 +148,27 @@ internal partial class DocxReader : IDisposable
 		string wrap = reader.GetAttribute("wrap", this.namespaceUris["wrap"]);
 		if (wrap == "around")
 		{
-			paragraphFormat.FrameWrapType = Repeat.Around;
+			paragraphFormat.FrameWrapType = FrameTextWrap.Around;
 		}
 		else if (wrap == "tight")
 		{
-			paragraphFormat.FrameWrapType = Repeat.Tight;
+			paragraphFormat.FrameWrapType = FrameTextWrap.Tight;
 		}
 		else if (wrap == "notBeside")
 		{
-			paragraphFormat.FrameWrapType = Repeat.NotBeside;
+			paragraphFormat.FrameWrapType = FrameTextWrap.NotBeside;
 		}
 		else if (wrap == "none")
 		{
-			paragraphFormat.FrameWrapType = Repeat.None;
+			paragraphFormat.FrameWrapType = FrameTextWrap.None;
 		}
 		else if (wrap == "through")
 		{
-			paragraphFormat.FrameWrapType = Repeat.Through;
+			paragraphFormat.FrameWrapType = FrameTextWrap.Through;
 		}
 		else if (wrap == BookmarkStart.b("", 9))
 		{
-			paragraphFormat.FrameWrapType = Repeat.Auto;
+			paragraphFormat.FrameWrapType = FrameTextWrap.Auto;
 		}
 		string horizontalSpace = reader.GetAttribute("hSpace", this.namespaceUris["hSpace"]);
 		if (!string.IsNullOrEmpty(horizontalSpace))

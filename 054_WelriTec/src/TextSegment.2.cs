@@ -1,17 +1,17 @@
 using System;
 using System.Drawing;
 
-internal class TextSegment : BlockLayout
+internal partial class TextSegment : BlockLayout
 {
-    private DocumentNode _tstr;
+    private ITextWidget _tstr;
     private string _text;
 
-    public TextSegment(DocumentNode tstr, string Text)
+    public TextSegment(ITextWidget tstr, string Text)
     {
         _tstr = tstr;
         _text = Text;
     }
-    public TextSegment(DocumentNode tstr, TextSpan strLine, bool isBeforeLine)
+    public TextSegment(ITextWidget tstr, TextSpan strLine, bool isBeforeLine)
     {
         string strText = string.Empty; ;
 
@@ -41,7 +41,7 @@ internal class TextSegment : BlockLayout
         }
     }
 
-    public DocumentNode Source
+    public ITextWidget Source
     {
         get
         {
@@ -95,7 +95,7 @@ internal class TextSegment : BlockLayout
     /// <summary>
     /// split text into lines
     /// </summary>
-    public static BlockLayout[] SplitToWidth(LayoutContext2 context, double Page_Width, DocumentNode tstr, string text, float left_pos, float right_pos)
+    public static BlockLayout[] SplitToWidth(LayoutContext2 context, double Page_Width, ITextWidget tstr, string text, float left_pos, float right_pos)
     {
         int key = 10;
         StringFormat strFormat = new StringFormat(StringFormat.GenericTypographic);
@@ -184,7 +184,7 @@ internal class TextSegment : BlockLayout
         return resultArray;
     }
 
-    public static BlockLayout[] SplitAt(LayoutContext2 context, double Page_Width, DocumentNode tstr, TextSpan strLine, float left_pos, float right_pos)
+    public static BlockLayout[] SplitAt(LayoutContext2 context, double Page_Width, ITextWidget tstr, TextSpan strLine, float left_pos, float right_pos)
     {
         string strText = String.Empty;
 
@@ -229,7 +229,7 @@ internal class TextSegment : BlockLayout
             tempStr.SetOwner((tstr as WelriTec.Fields.TextRange).Owner);
             tempStr.CharacterFormat.Font = (tstr as WelriTec.Fields.TextRange).CharacterFormat.Font;
             tempStr.CharacterFormat.FontSize = (tstr as WelriTec.Fields.TextRange).CharacterFormat.FontSize;
-            resultArray[0] = new TextSegment((DocumentNode)tempStr, string.Empty);
+            resultArray[0] = new TextSegment((ITextWidget)tempStr, string.Empty);
         }
 
         if (resultArray[0] == null)

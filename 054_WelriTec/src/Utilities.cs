@@ -9,7 +9,6 @@ using WelriTec.Collections;
 using WelriTec.Utilities;
 using WelriTec.Interface;
 using WelriTec.Drawing;
-using LanvoDex;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;

@@ -7,7 +7,7 @@ using System.IO;
 using System.Resources;
 using System.Text;
 
-internal class ValueFormatter
+internal partial class ValueFormatter
 {
     private const double FixedPointScale = 16777216.0;
     private static readonly byte[] GzipHeader = new byte[] { 0x1f, 0x8b, 8, 0, 0, 0, 0, 0, 2, 11 };

@@ -15,6 +15,7 @@ internal class PartReference : ContentItem {
     }
 }
 #endif
+#if WELRITEC_CALLOUTSHAPEWRITER_COPY // a second rendering of 055 CalloutWriter (built; ShapeElementWriter makes it): the same callout properties 832-895 written as one element; nothing names it (WT12 S20)
 internal class CalloutShapeWriter {
     private AttributeWriter writer;
     private int changedCount;
@@ -116,6 +117,7 @@ internal class CalloutShapeWriter {
         writer.ome();
     }
 }
+#endif
 internal abstract class PackageBase {
     private const string PathSeparator = "/";
     private const string ParentPrefix = "../";

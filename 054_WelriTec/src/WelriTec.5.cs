@@ -13,7 +13,7 @@ using WelriTec.Interface;
 [assembly: SatelliteContractVersion("6.7.7.9")]
 [assembly: AssemblyProduct("WelriTec")]
 [assembly: AssemblyFileVersion("6.8.16.4041")]
-internal class CollectionSlice : IIndexedCollection
+internal partial class CollectionSlice : IIndexedCollection
 {
 	private IIndexedCollection source;
 

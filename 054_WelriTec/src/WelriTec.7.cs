@@ -103,7 +103,7 @@ internal class ShapeExporter {
         string elementName = "";
         writer.WriteStartElement(elementName);
         if ((context as ContextProvider).GetImageStorage() != null &&
-            ((shape as global::ShapeObject).ShapeType == WelriTec.Documents.ShapeType.Image ||
+            ((shape as global::ShapeObject).ShapeType == WelriTec.Fields.Shape.ShapeType.Image ||
              (shape as global::ShapeObject).HasImage)) {
             writer.WriteAttribute(context.GetSourceAttributeName(), (context as ContextProvider).StoreImage(ImageData, shape as global::ShapeObject));
         }

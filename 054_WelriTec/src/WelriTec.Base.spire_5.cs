@@ -11,7 +11,7 @@ internal partial class ShapeImporter2
 	}
 	internal static global::ShapeObject ImportRectangle(IDocumentHost host)
 	{
-		global::ShapeObject shapeObject = new global::ShapeObject(host.GetDocument(), WelriTec.Documents.ShapeType.Rectangle);
+		global::ShapeObject shapeObject = new global::ShapeObject(host.GetDocument(), WelriTec.Fields.Shape.ShapeType.Rectangle);
 		host.GetDocument().RegisterShape(shapeObject);
 		AttributeReader reader = host.GetDocumentState();
 		while (reader.MoveToNextAttribute())
@@ -58,7 +58,7 @@ internal partial class ShapeImporter2
 	}
 	internal static void ImportBackground(IDocumentHost host)
 	{
-		global::ShapeObject shapeObject = new global::ShapeObject(host.GetDocument(), WelriTec.Documents.ShapeType.Rectangle);
+		global::ShapeObject shapeObject = new global::ShapeObject(host.GetDocument(), WelriTec.Fields.Shape.ShapeType.Rectangle);
 		host.GetDocument().Background = new WelriTec.Background(host.GetDocument(), shapeObject);
 		AttributeReader reader = host.GetDocumentState();
 		while (reader.ReadChildElement(WelriTec.BookmarkStart.b("", 13)))
@@ -189,23 +189,23 @@ internal partial class ShapeImporter2
 		case 3:
 		case 4:
 			shapeBase = new global::ShapeObject(host.GetDocument());
-			shapeBase.SetShapeType(WelriTec.Documents.ShapeType.NonPrimitive);
+			shapeBase.SetShapeType(WelriTec.Fields.Shape.ShapeType.NonPrimitive);
 			ApplyShapeAttributes(host, shapeBase, isInline);
 			break;
 		case 5:
-			shapeBase = new global::ShapeObject(host.GetDocument(), WelriTec.Documents.ShapeType.Rectangle);
+			shapeBase = new global::ShapeObject(host.GetDocument(), WelriTec.Fields.Shape.ShapeType.Rectangle);
 			ApplyShapeAttributes(host, shapeBase, isInline);
 			break;
 		case 6:
-			shapeBase = new global::ShapeObject(host.GetDocument(), WelriTec.Documents.ShapeType.RoundRectangle);
+			shapeBase = new global::ShapeObject(host.GetDocument(), WelriTec.Fields.Shape.ShapeType.RoundRectangle);
 			ApplyShapeAttributes(host, shapeBase, isInline);
 			break;
 		case 7:
-			shapeBase = new global::ShapeObject(host.GetDocument(), WelriTec.Documents.ShapeType.Line);
+			shapeBase = new global::ShapeObject(host.GetDocument(), WelriTec.Fields.Shape.ShapeType.Line);
 			ApplyShapeAttributes(host, shapeBase, isInline);
 			break;
 		case 8:
-			shapeBase = new global::ShapeObject(host.GetDocument(), WelriTec.Documents.ShapeType.Ellipse);
+			shapeBase = new global::ShapeObject(host.GetDocument(), WelriTec.Fields.Shape.ShapeType.Ellipse);
 			ApplyShapeAttributes(host, shapeBase, isInline);
 			break;
 		case 9:
@@ -234,7 +234,7 @@ internal partial class ShapeImporter2
 	private static global::ShapeObject ImportImageShape(IDocumentHost host)
 	{
 		global::ShapeObject shapeObject = new global::ShapeObject(host.GetDocument());
-		shapeObject.SetShapeType(WelriTec.Documents.ShapeType.Image);
+		shapeObject.SetShapeType(WelriTec.Fields.Shape.ShapeType.Image);
 		shapeObject.SetShapeAttr(959, false);
 		shapeObject.SetShapeAttr(508, false);
 		shapeObject.SetShapeAttr(4097, WelriTec.Documents.TextWrappingStyle.Inline);

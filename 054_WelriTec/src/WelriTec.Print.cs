@@ -252,7 +252,7 @@ internal partial class spr᪼ : cj, IDisposable
         {
             cell.Bounds = rectangleF;
             bool flag6 = cell.OwnerRow.OwnerTable.IsTextBox
-                && cell.OwnerRow.OwnerTable.TextBoxFormat.FillEfects.ShapeType == WelriTec.Documents.ShapeType.TextBox
+                && cell.OwnerRow.OwnerTable.TextBoxFormat.FillEfects.ShapeType == WelriTec.Fields.Shape.ShapeType.TextBox
                 && cell.OwnerRow.OwnerTable.TextBoxFormat.FillEfects.Type != FillFormatType.None;
             if (flag6)
             {

@@ -726,7 +726,7 @@ internal abstract class WordDocumentWriter2 : IDocumentPart
         EscherShapeProperties atom = new EscherShapeProperties(shape.Document);
         shape.wj();
         atom.Instance(shape.FSPA.cka());
-        if (shape.ShapeType == WelriTec.Documents.ShapeType.Group)
+        if (shape.ShapeType == WelriTec.Fields.Shape.ShapeType.Group)
         {
             atom.ShapeType(WelriTec.Core.DataStreamParser.Escher.EscherShapeType.msosptMin);
         }
@@ -835,7 +835,7 @@ internal abstract class WordDocumentWriter2 : IDocumentPart
         }
 
         byte[] flags = BitConverter.GetBytes(0);
-        if (shape.ShapeType == WelriTec.Documents.ShapeType.Image || shape.ShapeType == WelriTec.Documents.ShapeType.TextBox)
+        if (shape.ShapeType == WelriTec.Fields.Shape.ShapeType.Image || shape.ShapeType == WelriTec.Fields.Shape.ShapeType.TextBox)
         {
             if (shape.TextWrappingStyle == TextWrappingStyle.Inline)
             {
@@ -853,7 +853,7 @@ internal abstract class WordDocumentWriter2 : IDocumentPart
 
     public void WriteObjectShape(ShapeObject shape)
     {
-        if (shape.ShapeType == WelriTec.Documents.ShapeType.OleObject)
+        if (shape.ShapeType == WelriTec.Fields.Shape.ShapeType.OleObject)
         {
             PrimaryBody().flg(true);
             PrimaryBody().fky(true);

@@ -507,6 +507,9 @@ internal interface INativeItem {
 
 	int Clone(ref INativeItem clone);
 }
+// A second rendering of the layout container interface (only its indexer, as Item, which no file calls); the built one is
+// InternalInterfaces.cs's (Count, this[], IndexOf: the members its callers and its implementer CollectionSlice use).
+#if WELRITEC_GLOBAL_IINDEXEDCOLLECTION_COPY
 /// <summary>
 /// DefaultMember names Item by string. Renaming Item without changing the attribute leaves
 /// late-bound callers, which use the default member, without a target.
@@ -516,6 +519,7 @@ internal interface IIndexedCollection : IHasIdentity {
 	[System.Runtime.CompilerServices.SpecialName]
 	IHasIdentity Item(int index);
 }
+#endif
 internal enum Step : int {
 	Value0 = 0,
 	Value1 = 1,

@@ -18,7 +18,6 @@ using RelativeHeight = WelriTec.Fields.Shape.RelativeHeight;
 using RelativeHorizontalPosition = WelriTec.Fields.Shape.RelativeHorizontalPosition;
 using RelativeVerticalPosition = WelriTec.Fields.Shape.RelativeVerticalPosition;
 using RelativeWidth = WelriTec.Fields.Shape.RelativeWidth;
-using ShapeType = WelriTec.Fields.Shape.ShapeType;
 using VerticalAlignment = WelriTec.Fields.Shape.VerticalAlignment;
 
 internal partial class DrawingShape : ParagraphBase, sprᫎ, ICompositeObject

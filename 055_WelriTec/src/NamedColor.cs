@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 
 [CLSCompliant(false)]
-internal class NamedColor
+internal partial class NamedColor
 {
 	private static readonly int[] argbTable;
 

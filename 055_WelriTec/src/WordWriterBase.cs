@@ -853,7 +853,7 @@ internal abstract partial class WordWriterBase : ContentWriter
         EscherShape escherShape = new EscherShape(shape.Document);
         shape.ᝮ();
         escherShape.ᜀ(shape.FSPA.ᜦ());
-        if (shape.ShapeType == WelriTec.Documents.ShapeType.Group)
+        if (shape.ShapeType == WelriTec.Fields.Shape.ShapeType.Group)
             escherShape.ᜀ(EscherShapeType.msosptMin);
         else
             escherShape.ᜀ((EscherShapeType)shape.ShapeType);
@@ -950,7 +950,7 @@ internal abstract partial class WordWriterBase : ContentWriter
         {
             flags = BitConverter.GetBytes(1);
         }
-        else if (shape.ShapeType == WelriTec.Documents.ShapeType.Image || shape.ShapeType == WelriTec.Documents.ShapeType.TextBox)
+        else if (shape.ShapeType == WelriTec.Fields.Shape.ShapeType.Image || shape.ShapeType == WelriTec.Fields.Shape.ShapeType.TextBox)
         {
             if (shape.TextWrappingStyle == TextWrappingStyle.Inline)
             {
@@ -971,7 +971,7 @@ internal abstract partial class WordWriterBase : ContentWriter
     /// </summary>
     public void WriteInlineShape(ShapeObject shape)
     {
-        if (shape.ShapeType == WelriTec.Documents.ShapeType.OleObject)
+        if (shape.ShapeType == WelriTec.Fields.Shape.ShapeType.OleObject)
         {
             FrontBuffer().ᜈ(true);
             FrontBuffer().ᜀ(true);

@@ -89,6 +89,32 @@ namespace WelriTec.Formatting
 			set { m_isChanged = value; }
 		}
 
+		/// <summary>
+		/// True when the border was given: a value is set on it, or the readers marked it (an explicit "none" included).
+		/// </summary>
+		internal bool IsBorderDefined
+		{
+			get { return m_isChanged || Count > 0; }
+		}
+
+		internal bool EqualsDefined
+		{
+			get { return IsBorderDefined; }
+		}
+
+		/// <summary>
+		/// True when the other border draws the same line: same style, colour and width (the layouters' own BordersEqual).
+		/// </summary>
+		internal bool IsSameAs(Border other)
+		{
+			return other != null && BorderType == other.BorderType && Color == other.Color && LineWidth == other.LineWidth;
+		}
+
+		internal bool IsSame(Border other)
+		{
+			return IsSameAs(other);
+		}
+
 		// The setters under the names the CSS border parser calls.
 		internal void SetColor(Color color)
 		{

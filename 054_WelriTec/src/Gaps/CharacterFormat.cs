@@ -331,24 +331,7 @@ namespace WelriTec.Formatting
 		{
 			get
 			{
-				FontStyle style = FontStyle.Regular;
-				if (Bold)
-				{
-					style |= FontStyle.Bold;
-				}
-				if (Italic)
-				{
-					style |= FontStyle.Italic;
-				}
-				if (UnderlineStyle != WelriTec.Documents.UnderlineStyle.None)
-				{
-					style |= FontStyle.Underline;
-				}
-				if (IsStrikeout)
-				{
-					style |= FontStyle.Strikeout;
-				}
-				return new Font(FontName, FontSize, style, GraphicsUnit.Point);
+				return new Font(FontName, FontSize, FontStyle, GraphicsUnit.Point);
 			}
 			set
 			{
@@ -371,6 +354,138 @@ namespace WelriTec.Formatting
 		{
 			get { return (string)this[FontNameFarEastKey]; }
 			set { this[FontNameFarEastKey] = value; }
+		}
+
+		// The run's shading (w:shd; [MS-DOC] sprmCShd/sprmCShd80), kept as a ShadingInfo under the key the binary reader and
+		// writer use, as the paragraph format keeps its own.
+		internal const int ShadingKey = 370;
+
+		internal global::ShadingInfo Shading
+		{
+			get
+			{
+				global::ShadingInfo shading = HasKey(ShadingKey) ? this[ShadingKey] as global::ShadingInfo : null;
+				if (shading == null)
+				{
+					shading = new global::ShadingInfo(this, ShadingKey);
+					m_propertiesHash[ShadingKey] = shading;
+				}
+				return shading;
+			}
+		}
+
+		/// <summary>
+		/// The foreground colour of the run's shading pattern.
+		/// </summary>
+		internal Color ForeColor
+		{
+			get
+			{
+				global::ShadingInfo shading = this[ShadingKey] as global::ShadingInfo;
+				return shading != null ? shading.ForeColor() : Color.Empty;
+			}
+			set { Shading.SetForeColor(value); }
+		}
+
+		/// <summary>
+		/// The run's shading pattern.
+		/// </summary>
+		internal TextureStyle TextureStyle
+		{
+			get
+			{
+				global::ShadingInfo shading = this[ShadingKey] as global::ShadingInfo;
+				return shading != null ? shading.Texture() : TextureStyle.TextureNone;
+			}
+			set { Shading.SetTexture(value); }
+		}
+
+		// Keys of the readers and writers: w:webHidden (the docx readers' 125), the animated text effect (w:effect; [MS-DOC] sprmCSfxText,
+		// 310) and the emphasis mark (w:em; sprmCKcd, 770).
+		internal const int IsWebHiddenKey = 125;
+		// OpenType contextual alternates (w14:cntxtAlts): the toggle key the docx reader sets and the writers test.
+		internal const int AllowContextualAlternatesKey = 54;
+		internal const int TextEffectKey = 310;
+		internal const int EmphasisValKey = 770;
+
+		/// <summary>
+		/// The text is hidden in web layout view (w:webHidden).
+		/// </summary>
+		internal bool IsWebHidden
+		{
+			get { return (bool)this[IsWebHiddenKey]; }
+			set { this[IsWebHiddenKey] = value; }
+		}
+
+		internal bool AllowContextualAlternates
+		{
+			get { return (bool)this[AllowContextualAlternatesKey]; }
+			set { this[AllowContextualAlternatesKey] = value; }
+		}
+
+		internal WelriTec.TextEffect TextEffect
+		{
+			get { return (WelriTec.TextEffect)this[TextEffectKey]; }
+			set { this[TextEffectKey] = value; }
+		}
+
+		internal Emphasis EmphasisVal
+		{
+			get { return (Emphasis)this[EmphasisValKey]; }
+			set { this[EmphasisValKey] = value; }
+		}
+
+		/// <summary>
+		/// Whether the run is marked as inserted (deleted) text of a tracked change.
+		/// </summary>
+		internal bool HasInsertRevision
+		{
+			get { return IsInsertRevision; }
+		}
+
+		internal bool HasDeleteRevision
+		{
+			get { return IsDeleteRevision; }
+		}
+
+		/// <summary>
+		/// The GDI font style of the format: bold, italic, underline, strikeout.
+		/// </summary>
+		internal FontStyle FontStyle
+		{
+			get
+			{
+				FontStyle style = FontStyle.Regular;
+				if (Bold)
+				{
+					style |= FontStyle.Bold;
+				}
+				if (Italic)
+				{
+					style |= FontStyle.Italic;
+				}
+				if (UnderlineStyle != WelriTec.Documents.UnderlineStyle.None)
+				{
+					style |= FontStyle.Underline;
+				}
+				if (IsStrikeout)
+				{
+					style |= FontStyle.Strikeout;
+				}
+				return style;
+			}
+		}
+
+		// The font hint of the run (w:rFonts/@w:hint; [MS-DOC] sprmCIdctHint): the .doc reader stores the byte, the docx reader the enum.
+		internal const int FontTypeHintKey = 400;
+
+		/// <summary>
+		/// Which of the run's fonts its characters take where the script is ambiguous: default, East Asian or complex script.
+		/// </summary>
+		internal FontTypeHint FontTypeHint
+		{
+			get { return (FontTypeHint)System.Convert.ToInt32(this[FontTypeHintKey]); }
+			set { this[FontTypeHintKey] = value; }
 		}
 
 		public string FontNameNonFarEast
@@ -585,6 +700,42 @@ namespace WelriTec.Formatting
 			return value is bool && (bool)value;
 		}
 
+		/// <summary>
+		/// GetBoolValue under the name the binary character writer calls.
+		/// </summary>
+		internal bool GetBoolean(int key)
+		{
+			return GetBoolValue(key);
+		}
+
+		/// <summary>
+		/// Takes over the values set on the source (ImportContainer under the name the builders and layouters call).
+		/// </summary>
+		internal void ImportFormat(CharacterFormat source)
+		{
+			ImportContainer(source);
+		}
+
+		/// <summary>
+		/// True when the other format has the same values set as this one.
+		/// </summary>
+		internal bool IsSameAs(CharacterFormat other)
+		{
+			if (other == null || other.m_propertiesHash.Count != m_propertiesHash.Count)
+			{
+				return false;
+			}
+			foreach (System.Collections.Generic.KeyValuePair<int, object> entry in m_propertiesHash)
+			{
+				object value;
+				if (!other.m_propertiesHash.TryGetValue(entry.Key, out value) || !object.Equals(entry.Value, value))
+				{
+					return false;
+				}
+			}
+			return true;
+		}
+
 		private bool GetInheritedBoolValue(int key)
 		{
 			CharacterFormat baseFormat = BaseFormat as CharacterFormat;
@@ -600,6 +751,15 @@ namespace WelriTec.Formatting
 		{
 			switch (key)
 			{
+				case FontTypeHintKey:
+					return FontTypeHint.Default;
+				case IsWebHiddenKey:
+				case AllowContextualAlternatesKey:
+					return false;
+				case TextEffectKey:
+					return WelriTec.TextEffect.None;
+				case EmphasisValKey:
+					return Emphasis.None;
 				case BoldKey:
 				case ItalicKey:
 				case StrikeoutKey:

@@ -212,6 +212,8 @@ internal class CipherUtility
 	internal string ftv(Stream stream) { return ReadString(stream); }
 	internal int ftv(Stream stream, byte[] buffer) { return ReadInt32(stream, buffer); }
 	internal void ftv(Stream stream, int value) { WriteInt32(stream, value); }
+	internal int fvb(Stream stream, byte[] buffer) { return ReadInt32(stream, buffer); }
+	internal void fvb(Stream stream, int value) { WriteInt32(stream, value); }
 	internal byte[] ftw(byte[] first, byte[] second) { return Concat(first, second); }
 	internal void ftw(Stream stream, string value) { WriteString(stream, value); }
 	internal byte[] ftx(byte[] first, byte[] second) { return Xor(first, second); }

@@ -166,4 +166,104 @@ internal class ClientLayoutArea
 	{
 		hvc(value);
 	}
+
+	// The same members under the names FloatingLayoutChecker and BodyLayouter (PageMetrics) and ColumnBalancer.6.3
+	// (LayoutGeometry) call them by: mac/mad the client and active area (as hva/hvb), lzt/lzu the client width and
+	// height, lzy/Fits the fit test, GetBounds/GetRegion/GetFreeArea the active area, UpdateBottom the hvc cut.
+	internal RectangleF mac()
+	{
+		return m_currentBounds;
+	}
+
+	internal RectangleF mad()
+	{
+		return m_bounds;
+	}
+
+	internal double lzt()
+	{
+		return m_currentBounds.Width;
+	}
+
+	internal double lzu()
+	{
+		return m_currentBounds.Height;
+	}
+
+	internal bool lzy(SizeF size)
+	{
+		return hur(size);
+	}
+
+	internal bool Fits(SizeF size)
+	{
+		return hur(size);
+	}
+
+	internal RectangleF GetBounds()
+	{
+		return m_bounds;
+	}
+
+	internal RectangleF GetRegion()
+	{
+		return m_bounds;
+	}
+
+	internal RectangleF GetFreeArea()
+	{
+		return m_bounds;
+	}
+
+	internal void UpdateBottom(double value)
+	{
+		hvc(value);
+	}
+
+	internal void UpdateBottomEdge(double value)
+	{
+		hvc(value);
+	}
+
+	/// <summary>
+	/// Moves the left edge of the active area to the right edge of a block laid out in a row (UpdateRight,
+	/// UpdateRightEdge); a position outside the active area is clamped to it.
+	/// </summary>
+	internal void UpdateRight(double value)
+	{
+		RectangleF bounds = m_bounds;
+		if (value < bounds.Left)
+		{
+			value = bounds.Left;
+		}
+		else if (value > bounds.Right)
+		{
+			value = bounds.Right;
+		}
+		bounds.Width = (float)(bounds.Right - value);
+		bounds.X = (float)value;
+		m_bounds = bounds;
+	}
+
+	internal void UpdateRightEdge(double value)
+	{
+		UpdateRight(value);
+	}
+
+	/// <summary>
+	/// Moves the left edge of the active area past a page-number field, whose text may run beyond the area: not
+	/// clamped, the width does not go below zero (UpdatePageFieldRight, UpdatePageFieldRightEdge).
+	/// </summary>
+	internal void UpdatePageFieldRight(double value)
+	{
+		RectangleF bounds = m_bounds;
+		bounds.Width = bounds.Right - value < 0 ? 0f : (float)(bounds.Right - value);
+		bounds.X = (float)value;
+		m_bounds = bounds;
+	}
+
+	internal void UpdatePageFieldRightEdge(double value)
+	{
+		UpdatePageFieldRight(value);
+	}
 }

@@ -148,6 +148,33 @@ namespace WelriTec
 		{
 		}
 
+		private object m_layoutInfo;
+
+		/// <summary>
+		/// The layout data of the node (paragraph, cell, tab ... layout data), made by CreateLayoutInfo on first use;
+		/// the layouters test it against the kind they expect.
+		/// </summary>
+		internal object LayoutInfo
+		{
+			get
+			{
+				if (m_layoutInfo == null)
+				{
+					CreateLayoutInfo();
+				}
+				return m_layoutInfo;
+			}
+			set { m_layoutInfo = value; }
+		}
+
+		/// <summary>
+		/// Drops the layout data so the next layout pass makes it anew.
+		/// </summary>
+		internal virtual void ResetLayoutInfo()
+		{
+			m_layoutInfo = null;
+		}
+
 		/// <summary>
 		/// Visits this node: start, the children of a composite node, end. False stops the walk.
 		/// </summary>

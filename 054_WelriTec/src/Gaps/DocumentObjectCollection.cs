@@ -19,6 +19,14 @@ namespace WelriTec.Collections
 		{
 		}
 
+		/// <summary>
+		/// The node whose children these are (null for a holder that belongs to no node).
+		/// </summary>
+		internal DocumentObject Owner
+		{
+			get { return OwnerBase as DocumentObject; }
+		}
+
 		public DocumentObject this[int index]
 		{
 			get { return (DocumentObject)InnerList[index]; }

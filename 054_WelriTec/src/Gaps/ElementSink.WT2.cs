@@ -2,7 +2,7 @@
 using WelriTec;
 using WelriTec.Collections;
 
-internal class ElementSink
+internal partial class ElementSink
 {
 	private string name;
 	private string defaultText;

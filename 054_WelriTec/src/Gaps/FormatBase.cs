@@ -152,6 +152,47 @@ namespace WelriTec.Formatting
 			return this[key];
 		}
 
+		// The other names the readers and writers call these accessors by (the same statements stand under both names in
+		// parallel renderings: DocumentWriter.3 ᜐ(4005)/dwz(5102) where DocumentConverter and DocumentBuilder.2 have
+		// GetPropertyValue(4005)/HasPropertyValue(5102); SectionFormat's GetAttrValue is this[key]).
+		internal object ᜐ(int key)
+		{
+			return this[key];
+		}
+
+		internal object GetAttrValue(int key)
+		{
+			return this[key];
+		}
+
+		internal object GetPropValue(int key)
+		{
+			return this[key];
+		}
+
+		/// <summary>
+		/// The value set on this format itself (the callers ask HasKey first).
+		/// </summary>
+		internal object GetStoredValue(int key)
+		{
+			return GetDirectValue(key);
+		}
+
+		internal bool HasPropertyValue(int key)
+		{
+			return HasValue(key);
+		}
+
+		internal bool dwz(int key)
+		{
+			return HasValue(key);
+		}
+
+		internal bool HasAttrValue(int key)
+		{
+			return HasValue(key);
+		}
+
 		/// <summary>
 		/// True when <paramref name="key" /> is set on this format itself.
 		/// </summary>
@@ -267,6 +308,14 @@ namespace WelriTec.Formatting
 		internal void ImportContainer(FormatBase source)
 		{
 			source.CopyPropertiesTo(this);
+		}
+
+		/// <summary>
+		/// ImportContainer under the name the builders call.
+		/// </summary>
+		internal void CopyFrom(FormatBase source)
+		{
+			ImportContainer(source);
 		}
 
 		internal virtual void ApplyProperty()

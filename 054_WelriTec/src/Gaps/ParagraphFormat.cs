@@ -279,6 +279,14 @@ namespace WelriTec.Formatting
 		}
 
 		/// <summary>
+		/// The outline level counted from 1 (level 1 = 1 ... level 9 = 9, body text = 10), as the TOC entries take it.
+		/// </summary>
+		internal int OutlineLevelEx
+		{
+			get { return (int)OutlineLevel + 1; }
+		}
+
+		/// <summary>
 		/// The index of the paragraph's style in the binary format's style sheet (istd), as the binary readers set it.
 		/// </summary>
 		internal int Istd
@@ -391,6 +399,30 @@ namespace WelriTec.Formatting
 			set { Frame[FrameProperties.HeightKey] = value; }
 		}
 
+		/// <summary>
+		/// The frame's vertical position in points (FrameY is in twips).
+		/// </summary>
+		internal float FrameYEx
+		{
+			get { return FrameY / 20f; }
+		}
+
+		/// <summary>
+		/// The frame's width in points (FrameWidth is in twips).
+		/// </summary>
+		internal float FrameWidthEx
+		{
+			get { return FrameWidth / 20f; }
+		}
+
+		/// <summary>
+		/// The frame's height in points: dyaHeight of [MS-DOC] sprmPWHeightAbs, without its fMinHeight bit (the sign of FrameHeight).
+		/// </summary>
+		internal float FrameHeightEx
+		{
+			get { return (FrameHeight & 0x7FFF) / 20f; }
+		}
+
 		internal FrameSizeRule FrameHeightRule
 		{
 			get { return (FrameSizeRule)Frame[FrameProperties.HeightRuleKey]; }
@@ -474,10 +506,178 @@ namespace WelriTec.Formatting
 			set { this[FrameSuppressOverlapKey] = value; }
 		}
 
+		/// <summary>
+		/// True when the other paragraph has the same left and right indents, so bordered paragraphs share one border box.
+		/// </summary>
+		internal bool HasSameIndents(ParagraphFormat other)
+		{
+			return other != null && LeftIndent == other.LeftIndent && RightIndent == other.RightIndent;
+		}
+
+		/// <summary>
+		/// True when the other paragraph has the same border settings on every side and between paragraphs.
+		/// </summary>
+		internal bool HasSameBorders(ParagraphFormat other)
+		{
+			if (other == null)
+			{
+				return false;
+			}
+			WelriTec.Documents.Borders borders = Borders;
+			WelriTec.Documents.Borders otherBorders = other.Borders;
+			return borders.Left.IsSameAs(otherBorders.Left) && borders.Right.IsSameAs(otherBorders.Right)
+				&& borders.Top.IsSameAs(otherBorders.Top) && borders.Bottom.IsSameAs(otherBorders.Bottom)
+				&& borders.Horizontal.IsSameAs(otherBorders.Horizontal);
+		}
+
+		// HasSameBorders and HasSameIndents under the names of the layouters' other renderings (the same test at the same
+		// place: ParagraphLayouter.5 / FontResolver.4, ParagraphLayouter.21 / cj, ParagraphFormat2 / ParagraphLayout /
+		// ParagraphLayoutInfo.2).
+		internal bool ajex(ParagraphFormat other) { return HasSameBorders(other); }
+
+		internal bool ajff(ParagraphFormat other) { return HasSameIndents(other); }
+
+		internal bool ᜂ(ParagraphFormat other) { return HasSameBorders(other); }
+
+		internal bool ᜅ(ParagraphFormat other) { return HasSameIndents(other); }
+
+		internal bool HasSameWidth(ParagraphFormat other) { return HasSameBorders(other); }
+
+		internal bool IsBorderGroupCompatible(ParagraphFormat other) { return HasSameBorders(other); }
+
+		internal bool IsIndentCompatible(ParagraphFormat other) { return HasSameIndents(other); }
+
+		/// <summary>
+		/// The justification sprms of the format's binary sprm list, as the binary paragraph writer reads and sets them.
+		/// </summary>
+		internal ParagraphSprmView ParaProps
+		{
+			get { return new ParagraphSprmView(this); }
+		}
+
+		// East Asian line breaking and grid keys, as the binary paragraph readers set them ([MS-DOC] sprmPFWordWrap, sprmPFTopLinePunct,
+		// sprmPFNoLineNumb, sprmPFUsePgsuSettings, sprmPFAdjustRight) and the docx writers test them; the first-line indent
+		// counted in characters (sprmPDxcLeft1, written as hundredths); the drop cap's height in lines (DCS lines of sprmPDcs).
+		internal const int WordWrapKey = 1080;
+		internal const int TopLinePunctuationKey = 1100;
+		internal const int SuppressLineNumbersKey = 1130;
+		internal const int FirstLineIndentCharsKey = 1175;
+		internal const int SnapToGridKey = 1260;
+		// Indents and spacing counted in characters (the binary writer writes them as hundredths: sprmPDxcRight, sprmPDxcLeft,
+		// sprmPDylBefore, sprmPDylAfter) and the
+		// id of the HTML div the paragraph belongs to (w:divId), the keys the binary and docx writers read.
+		internal const int RightIndentCharsKey = 1155;
+		internal const int LeftIndentCharsKey = 1165;
+		internal const int SpacingBeforeCharKey = 1205;
+		internal const int SpacingAfterCharKey = 1225;
+		internal const int DivIdKey = 1461;
+		internal const int AdjustRightIndentKey = 1270;
+		internal const int DropCapLinesToDropKey = 1450;
+
+		internal bool WordWrap
+		{
+			get { return (bool)this[WordWrapKey]; }
+			set { this[WordWrapKey] = value; }
+		}
+
+		internal bool TopLinePunctuation
+		{
+			get { return (bool)this[TopLinePunctuationKey]; }
+			set { this[TopLinePunctuationKey] = value; }
+		}
+
+		internal bool SuppressLineNumbers
+		{
+			get { return (bool)this[SuppressLineNumbersKey]; }
+			set { this[SuppressLineNumbersKey] = value; }
+		}
+
+		internal float FirstLineIndentChars
+		{
+			get { return System.Convert.ToSingle(this[FirstLineIndentCharsKey]); }
+			set { this[FirstLineIndentCharsKey] = value; }
+		}
+
+		internal float RightIndentChars
+		{
+			get { return System.Convert.ToSingle(this[RightIndentCharsKey]); }
+			set { this[RightIndentCharsKey] = value; }
+		}
+
+		internal float LeftIndentChars
+		{
+			get { return System.Convert.ToSingle(this[LeftIndentCharsKey]); }
+			set { this[LeftIndentCharsKey] = value; }
+		}
+
+		internal float SpacingBeforeChar
+		{
+			get { return System.Convert.ToSingle(this[SpacingBeforeCharKey]); }
+			set { this[SpacingBeforeCharKey] = value; }
+		}
+
+		internal float SpacingAfterChar
+		{
+			get { return System.Convert.ToSingle(this[SpacingAfterCharKey]); }
+			set { this[SpacingAfterCharKey] = value; }
+		}
+
+		internal int DivId
+		{
+			get { return System.Convert.ToInt32(this[DivIdKey]); }
+			set { this[DivIdKey] = value; }
+		}
+
+		internal bool SnapToGrid
+		{
+			get { return (bool)this[SnapToGridKey]; }
+			set { this[SnapToGridKey] = value; }
+		}
+
+		internal bool AdjustRightIndent
+		{
+			get { return (bool)this[AdjustRightIndentKey]; }
+			set { this[AdjustRightIndentKey] = value; }
+		}
+
+		internal int DropCapLinesToDrop
+		{
+			get { return System.Convert.ToInt32(this[DropCapLinesToDropKey]); }
+			set { this[DropCapLinesToDropKey] = value; }
+		}
+
+		// The drop cap (fdct of [MS-DOC] sprmPDcs; w:dropCap), the key the writers test and ParagraphFormatter sets.
+		internal const int DropCapPositionKey = 1440;
+
+		internal DropCapPosition2 DropCapPosition
+		{
+			get { return (DropCapPosition2)this[DropCapPositionKey]; }
+			set { this[DropCapPositionKey] = value; }
+		}
+
 		protected override object GetDefValue(int key)
 		{
 			switch (key)
 			{
+				case DropCapPositionKey:
+					return DropCapPosition2.None;
+				case WordWrapKey:
+				case SnapToGridKey:
+				case AdjustRightIndentKey:
+					return true;
+				case TopLinePunctuationKey:
+				case SuppressLineNumbersKey:
+					return false;
+				case FirstLineIndentCharsKey:
+				case RightIndentCharsKey:
+				case LeftIndentCharsKey:
+				case SpacingBeforeCharKey:
+				case SpacingAfterCharKey:
+					return 0f;
+				case DivIdKey:
+					return 0;
+				case DropCapLinesToDropKey:
+					return 0;
 				case HorizontalAlignmentKey:
 					return HorizontalAlignment.Left;
 				case KeepLinesKey:

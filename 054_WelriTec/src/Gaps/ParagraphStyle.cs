@@ -55,6 +55,28 @@ namespace WelriTec.Documents
 			}
 		}
 
+		private int m_listIndex = -1;
+
+		private int m_listLevel;
+
+		/// <summary>
+		/// The list (override) id the writers gave the style when a paragraph's list went into it; -1 while none has.
+		/// </summary>
+		internal int ListIndex
+		{
+			get { return m_listIndex; }
+			set { m_listIndex = value; }
+		}
+
+		/// <summary>
+		/// The list level that goes with ListIndex.
+		/// </summary>
+		internal int ListLevel
+		{
+			get { return m_listLevel; }
+			set { m_listLevel = value; }
+		}
+
 		protected override object CloneImpl()
 		{
 			ParagraphStyle clone = (ParagraphStyle)base.CloneImpl();

@@ -43,6 +43,9 @@ namespace WelriTec.Formatting
 
 		internal const int RowBandSizeKey = 5;
 
+		// The istd of the table's style (sprmTIstd), the key the binary readers and writers read as an int.
+		internal const int StyleIndexKey = 4005;
+
 		private Borders m_borders;
 
 		private Paddings m_paddings;
@@ -233,6 +236,53 @@ namespace WelriTec.Formatting
 		{
 			get { return (WelriTec.Documents.Convertors.TableStyleOptions)this[TableOptionKey]; }
 			set { this[TableOptionKey] = value; }
+		}
+
+		// The row repeats as a header row on each page (w:tblHeader; [MS-DOC] sprmTTableHeader): the key the readers set.
+		internal const int IsHeaderKey = 4040;
+
+		internal bool IsHeader
+		{
+			get { return HasValue(IsHeaderKey) && (bool)this[IsHeaderKey]; }
+			set { this[IsHeaderKey] = value; }
+		}
+
+		/// <summary>
+		/// The table floats (has a position, w:tblpPr): WrapTextAround under the name 055's RowProperties gives key 119.
+		/// </summary>
+		internal bool IsFloating
+		{
+			get { return WrapTextAround; }
+			set { WrapTextAround = value; }
+		}
+
+		/// <summary>
+		/// Whether the row gave a cell spacing of its own (w:tblCellSpacing), as the readers mark it.
+		/// </summary>
+		internal bool HasCellSpacing { get; set; }
+
+		/// <summary>
+		/// The row is marked as inserted (deleted) by a tracked change, with who made it and when.
+		/// </summary>
+		internal bool IsInsertRevision { get; set; }
+
+		internal bool IsDeleteRevision { get; set; }
+
+		internal EditRevision InsertRevision { get; set; }
+
+		internal EditRevision DeleteRevision { get; set; }
+
+		/// <summary>
+		/// The index of the table's style in the binary style sheet (istd, sprmTIstd); 4095 (istdNil) when none is set.
+		/// </summary>
+		internal int Istd
+		{
+			get
+			{
+				object value = GetDirectValue(StyleIndexKey);
+				return value != null ? System.Convert.ToInt32(value) : 4095;
+			}
+			set { this[StyleIndexKey] = value; }
 		}
 
 		/// <summary>

@@ -193,6 +193,19 @@ internal class SectionFormat : WordAttrCollection
 		return GetBreakType();
 	}
 
+	internal void SetSectionBreakType(SectionBreakType value)
+	{
+		SetBreakType(value);
+	}
+
+	// The document grid type (w:docGrid/@w:type; [MS-DOC] sprmSClm), the key the binary section readers set.
+	internal const int GridTypeKey = 2430;
+
+	internal void SetGridType(GridPitchType value)
+	{
+		this[GridTypeKey] = value;
+	}
+
 	internal void SetBreakCode(SectionBreakType value)
 	{
 		SetBreakType(value);

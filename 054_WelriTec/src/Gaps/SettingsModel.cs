@@ -231,6 +231,8 @@ internal class SettingsModel
 	}
 
 	internal CompatibilityOptionSet GetCompatibility() { return m_compatibility; }
+	// The docx settings reader, the layout and the RTF reader name it GetCompatibilityOptions.
+	internal CompatibilityOptionSet GetCompatibilityOptions() { return m_compatibility; }
 	internal CompatibilityOptionSet ᜃ() { return m_compatibility; }
 	internal CompatibilityOptionSet lvd() { return m_compatibility; }
 	internal CompatibilityOptionSet zka() { return m_compatibility; }

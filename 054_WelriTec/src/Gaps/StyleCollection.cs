@@ -71,7 +71,102 @@ namespace WelriTec.Collections
 		/// </summary>
 		internal int AllocateStyleIndex()
 		{
-			return Math.Max(m_styles.Count, 15);
+			int next = Math.Max(m_styles.Count, 15);
+			foreach (Style style in m_styles)
+			{
+				if (style.Istd != 4095 && style.Istd >= next)
+				{
+					next = style.Istd + 1;
+				}
+			}
+			return next;
+		}
+
+		/// <summary>
+		/// The styles as the binary writers reach them (by istd, by name); the same collection.
+		/// </summary>
+		internal StyleCollection DocStyleCollection
+		{
+			get { return this; }
+		}
+
+		/// <summary>
+		/// Whether the .doc style sheet held a style at the reserved istd 13 / 14, and its name: the .doc reader keeps them
+		/// so the .doc writer puts them back at the same place.
+		/// </summary>
+		internal bool FixedIndex13HasStyle { get; set; }
+
+		internal bool FixedIndex14HasStyle { get; set; }
+
+		internal string FixedIndex13StyleName { get; set; }
+
+		internal string FixedIndex14StyleName { get; set; }
+
+		/// <summary>
+		/// The style with that istd, null when none has it or for 4095 (istdNil, no style). The callers all pass false for the
+		/// flag; what true asks for no caller shows.
+		/// </summary>
+		internal Style ᜀ(int istd, bool flag)
+		{
+			if (istd == 4095)
+			{
+				return null;
+			}
+			foreach (Style style in m_styles)
+			{
+				if (style.Istd == istd)
+				{
+					return style;
+				}
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// The istd of the style, 4095 (istdNil) for none.
+		/// </summary>
+		internal int GetStyleIndex(Style style)
+		{
+			return style != null ? style.Istd : 4095;
+		}
+
+		internal int ᜁ(Style style)
+		{
+			return GetStyleIndex(style);
+		}
+
+		/// <summary>
+		/// The same call as GetStyleIndex / ᜁ(Style) in the other renderings of the list-style writers (ParagraphSprmProcessor,
+		/// ParagraphSprmReader), which put the same statement where the docx writer puts Insert.
+		/// </summary>
+		internal int Insert(Style style)
+		{
+			return GetStyleIndex(style);
+		}
+
+		/// <summary>
+		/// The istd of the style of that name, 4095 (istdNil) when there is none.
+		/// </summary>
+		internal int ᜁ(string name)
+		{
+			return GetStyleIndex(FindByName(name));
+		}
+
+		/// <summary>
+		/// The style of that name and type; else the one stored under that id if it is of that type.
+		/// </summary>
+		internal Style FindStyle(string name, string styleId, StyleType styleType)
+		{
+			Style style = FindByName(name, styleType);
+			if (style == null)
+			{
+				style = FindByStyleId(styleId);
+				if (style != null && style.StyleType != styleType)
+				{
+					style = null;
+				}
+			}
+			return style;
 		}
 
 		public int Add(IStyle style)

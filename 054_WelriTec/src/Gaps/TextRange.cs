@@ -31,6 +31,12 @@ namespace WelriTec.Fields
 		/// </summary>
 		internal bool HasBeenSplitted { get; set; }
 
+		/// <summary>
+		/// The part of the run's text still to be laid out while the layout splits the run over lines (TextSegment cuts
+		/// from it; the header-row repeat copies the full text into it).
+		/// </summary>
+		internal string TextToSplit { get; set; }
+
 		internal TextRange(Document doc, string text, CharacterFormat charFormat)
 			: base(doc)
 		{

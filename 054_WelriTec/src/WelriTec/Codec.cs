@@ -1,17 +1,18 @@
 namespace WelriTec
 {
     /// <summary>
-    /// The states 0 to 7 are contiguous. Faulted, the highest value, is 7.
+    /// The picture format of an image (GuidKeyedRecord, IImage.Codec): the values 0 to 7 are those of MS-ODRAW MSOBLIPTYPE
+    /// (msoblipERROR, msoblipUNKNOWN, msoblipEMF, msoblipWMF, msoblipPICT, msoblipJPEG, msoblipPNG, msoblipDIB).
     /// </summary>
     internal enum Codec : int
     {
-        Idle = 0,
-        Starting = 1,
-        Running = 2,
-        Paused = 3,
-        Resuming = 4,
-        Stopping = 5,
-        Stopped = 6,
-        Faulted = 7
+        Error = 0,
+        Unknown = 1,
+        Emf = 2,
+        Wmf = 3,
+        Pict = 4,
+        Jpeg = 5,
+        Png = 6,
+        Dib = 7
     }
 }

@@ -1,0 +1,325 @@
+// Layout type names the layouter files use for built classes (aliases), and the split text piece under the member names its callers use.
+
+// The piece of a text run that a line break splits off (owner run, text): FloatingLayoutChecker, BodyLayouter name it
+// ContainerItem where DocumentLayoutHelper (the twin of FloatingLayoutChecker.4) and ChildWindow name it TextSegment.
+global using ContainerItem = TextSegment;
+// The text widget a TextSegment is cut from (Text, Draw(context, element, text), Fit, metrics): FloatingLayoutChecker and
+// PictureLayouter name it LayoutOwner (TextSegment.2 and DocumentLayoutHelper named it DocumentNode, now ITextWidget).
+global using LayoutOwner = ITextWidget;
+// The laid-out item a LayoutNode holds (LayoutNode(IHasIdentity), GetItem()): FloatingLayoutChecker and BodyLayouter
+// name it DocumentItem.
+global using DocumentItem = IHasIdentity;
+// The part of a container from a start index on, whose first item may be the rest of a split item (the layouters carry
+// a paragraph or cell over to the next page with it): BodyLayouter, FontResolver, LayoutNode, ... name it ParagraphHolder.
+global using ParagraphHolder = CollectionSlice;
+
+internal partial class TextSegment
+{
+	/// <summary>
+	/// The run the piece was cut from, under the names the layouters call it by (BodyLayouter.8, FloatingLayoutChecker:
+	/// GetInnerItem; FloatingLayoutChecker.4: GetSourceItem; BodyLayouter.6: GetFirstItem; igg).
+	/// </summary>
+	internal ITextWidget GetInnerItem()
+	{
+		return Source;
+	}
+
+	internal ITextWidget GetSourceItem()
+	{
+		return Source;
+	}
+
+	internal ITextWidget GetFirstItem()
+	{
+		return Source;
+	}
+
+	internal ITextWidget GetOwnerItem()
+	{
+		return Source;
+	}
+
+	internal ITextWidget igg()
+	{
+		return Source;
+	}
+
+	// The run under the picture layouter's names (PictureLayouter.2/.6/.8: hrx; PictureLayouter.5: SourceRange).
+	internal ITextWidget hrx()
+	{
+		return Source;
+	}
+
+	internal ITextWidget SourceRange()
+	{
+		return Source;
+	}
+
+	/// <summary>
+	/// The text of the piece (BodyLayouter.3, FloatingLayoutChecker.5: ige).
+	/// </summary>
+	internal string ige()
+	{
+		return Text;
+	}
+
+	// The text under the picture layouter's name (PictureLayouter.2/.6: hrw).
+	internal string hrw()
+	{
+		return Text;
+	}
+}
+
+
+internal partial class CollectionSlice
+{
+	/// <summary>
+	/// The container the slice is finally taken from, under the names the layouters call it by (BodyLayouter: cdf;
+	/// FontResolver, LayoutNode.4, BodyLayoutPass: cqq; LayoutNode.2: GetParagraph).
+	/// </summary>
+	internal IIndexedCollection cdf()
+	{
+		return Parent;
+	}
+
+	internal IIndexedCollection cqq()
+	{
+		return Parent;
+	}
+
+	internal IIndexedCollection GetParagraph()
+	{
+		return Parent;
+	}
+
+	// BodyLayouter.4/.6, TrySplitLastNode: GetOwner; BodyLayouter.8, DocumentPaginator.5: GetContent.
+	internal IIndexedCollection GetOwner()
+	{
+		return Parent;
+	}
+
+	internal IIndexedCollection GetContent()
+	{
+		return Parent;
+	}
+
+	/// <summary>
+	/// The container the slice was made from, itself a slice when a split is split again (DocumentPaginator: cqp;
+	/// Layout.Table: GetContainer).
+	/// </summary>
+	internal IIndexedCollection cqp()
+	{
+		return source;
+	}
+
+	internal IIndexedCollection GetContainer()
+	{
+		return source;
+	}
+
+	/// <summary>
+	/// The first item of the slice (Layout.Table: GetItem).
+	/// </summary>
+	internal IRenderSurface GetItem()
+	{
+		return container;
+	}
+
+	/// <summary>
+	/// The index in the source container the slice starts at (Layout.Table: GetIndex).
+	/// </summary>
+	internal int GetIndex()
+	{
+		return startIndex;
+	}
+
+	/// <summary>
+	/// The number of items in the slice (BodyLayouter.5, ParagraphLayout.2: __n5feceb66ffc86f38d952786c; BodyLayouter.4:
+	/// GetIndexFromEnd, where the item before the slice is found counting back from the end of the container).
+	/// </summary>
+	internal int __n5feceb66ffc86f38d952786c()
+	{
+		return Count2;
+	}
+
+	internal int GetIndexFromEnd()
+	{
+		return Count2;
+	}
+}
+
+internal abstract partial class LayoutBase
+{
+	/// <summary>
+	/// The laid-out node the layouter builds for its item in the LayoutNode rendering of the layouters (BodyLayouter,
+	/// ParagraphLayout, FloatingLayoutChecker: jer).
+	/// </summary>
+	private LayoutNode m_layoutNode;
+
+	protected LayoutNode jer
+	{
+		get { return m_layoutNode; }
+		set { m_layoutNode = value; }
+	}
+
+	/// <summary>
+	/// The layout area in the naming of FloatingLayoutChecker and BodyLayouter (jeu; they read mad/lzt/lzu of it, as of
+	/// PageMetrics).
+	/// </summary>
+	protected ClientLayoutArea jeu
+	{
+		get { return layoutArea; }
+	}
+
+	/// <summary>
+	/// The item this layouter lays out, as the body and paragraph layouters read it from a child layouter (jfg).
+	/// </summary>
+	internal object jfg()
+	{
+		return GetOwner();
+	}
+
+	/// <summary>
+	/// The item this layouter lays out as the container whose items it lays out one by one (BodyLayouter.5/.7,
+	/// ParagraphLayout.2: jfw); null for an item that holds no items.
+	/// </summary>
+	protected IIndexedCollection jfw()
+	{
+		return GetOwner() as IIndexedCollection;
+	}
+}
+
+internal partial class BodyLayouter
+{
+	/// <summary>
+	/// The node being built, as BodyLayouter.6 (CurrentWidget) and BodyLayouter.8 (LayoutGeometry) read it.
+	/// </summary>
+	protected LayoutNode CurrentWidget
+	{
+		get { return jer; }
+		set { jer = value; }
+	}
+
+	protected LayoutNode LayoutGeometry
+	{
+		get { return jer; }
+		set { jer = value; }
+	}
+
+	// As TrySplitLastNode and AlignTabStop read it (the laid-out children of the body so far).
+	protected LayoutNode containerNode
+	{
+		get { return jer; }
+	}
+
+	/// <summary>
+	/// The node the current child layouter returned, before it is added to the children (BodyLayouter.7: jfr).
+	/// </summary>
+	private LayoutNode jfr;
+
+	/// <summary>
+	/// The node being built, as the floating-item checker reads it from the layouter it works for (Target.GetCurrentLine():
+	/// the items laid out so far, counted back from the end when a word is moved to the next line).
+	/// </summary>
+	internal LayoutNode GetCurrentLine()
+	{
+		return jer;
+	}
+
+	/// <summary>
+	/// The layout area, as BodyLayouter.4/.6/.8 read it (PageMetrics).
+	/// </summary>
+	protected ClientLayoutArea PageMetrics
+	{
+		get { return layoutArea; }
+	}
+}
+
+internal partial class FloatingLayoutChecker
+{
+	/// <summary>
+	/// The node being built, as FloatingLayoutChecker.8-.10 (LayoutGeometry) and .4 (LayoutResult) read it.
+	/// </summary>
+	protected LayoutNode LayoutGeometry
+	{
+		get { return jer; }
+		set { jer = value; }
+	}
+
+	protected LayoutNode LayoutResult
+	{
+		get { return jer; }
+		set { jer = value; }
+	}
+
+	/// <summary>
+	/// The layout area, as FloatingLayoutChecker.5-.10 read it (PageMetrics).
+	/// </summary>
+	protected ClientLayoutArea PageMetrics
+	{
+		get { return layoutArea; }
+	}
+
+	// As Layout (FloatingLayoutChecker.2) reads it after SplitRemainder or LayoutFloatingPicture made it.
+	protected LayoutNode layoutNode
+	{
+		get { return jer; }
+		set { jer = value; }
+	}
+}
+
+internal partial class LayoutNode
+{
+	/// <summary>
+	/// Sets the bounds of the node, under the body layouter's and floating checker's name (gbj; gbu reads them).
+	/// </summary>
+	internal void gbj(System.Drawing.RectangleF value)
+	{
+		SetBounds(value);
+	}
+
+	/// <summary>
+	/// The child nodes, as FloatingLayoutChecker.4 reads them (GetItems).
+	/// </summary>
+	internal LayoutNodeCollection GetItems()
+	{
+		return iub();
+	}
+}
+
+internal partial class PictureLayouter
+{
+	/// <summary>
+	/// The block the picture layouter builds for its item (Layout returns it): PictureLayouter.2/.9/.10/.11 name it
+	/// PageBounds, PictureLayouter.4 LayoutResult.
+	/// </summary>
+	private LayoutBlock m_block;
+
+	private LayoutBlock PageBounds
+	{
+		get { return m_block; }
+		set { m_block = value; }
+	}
+
+	private LayoutBlock LayoutResult
+	{
+		get { return m_block; }
+		set { m_block = value; }
+	}
+}
+
+internal partial class ColumnBalancer
+{
+	/// <summary>
+	/// The block the column balancer builds (ColumnBalancer.19 Layout returns it; .10.3, .11.2 read its owner and children).
+	/// </summary>
+	private LayoutBlock PageBounds { get; set; }
+
+	/// <summary>
+	/// The layout area, as ColumnBalancer.6.3 reads it (LayoutGeometry).
+	/// </summary>
+	private ClientLayoutArea LayoutGeometry
+	{
+		get { return layoutArea; }
+	}
+}
