@@ -16,6 +16,8 @@ internal interface BiffRecord4 : BiffRecord3
     /// per version.
     /// </summary>
     int GetStoreSize(ExcelVersion version);
+    // The size of one cell record the container splits into (header included), for that version.
+    int GetCellSize(ExcelVersion version);
     TBIFFRecord RecordType { get; }
     void Add(BiffRecord3 record);
     BiffRecord3[] Split(int size);

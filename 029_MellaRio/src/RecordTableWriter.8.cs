@@ -484,7 +484,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
 
             if (recMul != null)
             {
-                iAddLength = iAddLength + ((recMul.LastIndex() - recMul.FirstIndex() + 1) *
+                iAddLength = iAddLength + ((recMul.Size - recMul.Offset + 1) *
                     recMul.GetCellSize(ExcelVersion) - offsetOfRec);
                 offsets.Add(offset);
             }
@@ -516,7 +516,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
             if (restDataLength > 0)
                 dataProvider.MoveMemory(iAddr + iShift, iAddr, restDataLength);
 
-            int cellsLength = (rec.LastIndex() - rec.FirstIndex() + 1) * rec.GetCellSize(ExcelVersion);
+            int cellsLength = (rec.Size - rec.Offset + 1) * rec.GetCellSize(ExcelVersion);
             BiffRecordRaw[] cells = rec.GetRawRecords(bOption);
             WriteRawRecords(offset, cells);
 

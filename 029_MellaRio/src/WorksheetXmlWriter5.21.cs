@@ -157,12 +157,12 @@ internal partial class WorksheetXmlWriter5
 
         if (style != null && style.Borders() != null)
         {
-            if (((CollectionBase<IBorder>)style.Borders())[6] != null)
+            if (((CollectionExtended<IBorder>)style.Borders())[6] != null)
             {
-                FillBorderTag(writer, BorderIndex2007.vertical, ((CollectionBase<IBorder>)style.Borders())[6].LineStyle, ((CollectionBase<IBorder>)style.Borders())[6].OColor);
+                FillBorderTag(writer, BorderIndex2007.vertical, ((CollectionExtended<IBorder>)style.Borders())[6].LineStyle, ((CollectionExtended<IBorder>)style.Borders())[6].OColor);
             }
-            if (((CollectionBase<IBorder>)style.Borders())[7] != null)
-                FillBorderTag(writer, BorderIndex2007.horizontal, ((CollectionBase<IBorder>)style.Borders())[7].LineStyle, ((CollectionBase<IBorder>)style.Borders())[7].OColor);
+            if (((CollectionExtended<IBorder>)style.Borders())[7] != null)
+                FillBorderTag(writer, BorderIndex2007.horizontal, ((CollectionExtended<IBorder>)style.Borders())[7].LineStyle, ((CollectionExtended<IBorder>)style.Borders())[7].OColor);
         }
         writer.WriteEndElement();
 

@@ -20,6 +20,9 @@ internal partial class MulBlankRecord
 
     int BiffRecord4.MaximumSize => GetItemSize();
 
+    // One BLANK record (10 bytes with its header, 4 more in the 2007 layout).
+    int BiffRecord4.GetCellSize(ExcelVersion version) => GetBlankStoreSize(version);
+
     TBIFFRecord BiffRecord4.RecordType => GetRecordType();
 
     void BiffRecord4.Add(BiffRecord3 record) => SetCellValue((IPrioritized)record);

@@ -15,4 +15,7 @@ internal partial class MulRkRecord
     }
 
     int BiffRecord4.MaximumSize => Row;
+
+    // One RK record (GetHeaderSize: 14 bytes with its header, 4 more in the 2007 layout).
+    int BiffRecord4.GetCellSize(MellaRio.ExcelVersion version) => GetHeaderSize(version);
 }
