@@ -3,7 +3,7 @@ using System.IO;
 using System.Text;
 using WelriTec;
 
-static class BinaryStreamHelper
+static partial class BinaryStreamHelper
 {
     public const int IntSize = 4;
     private const int ShortSize = 2;

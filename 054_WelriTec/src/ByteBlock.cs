@@ -1,4 +1,4 @@
-internal class ByteBlock {
+internal partial class ByteBlock {
     private byte[] data;
     internal ByteBlock() {
     }

@@ -1,4 +1,4 @@
-internal interface IHasIdentity
+internal partial interface IHasIdentity
 {
 	ISettings Identity();
 }

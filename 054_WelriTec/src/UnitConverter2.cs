@@ -3,7 +3,7 @@ using System.Drawing;
 using WelriTec;
 using WelriTec.Documents;
 
-internal class UnitConverter2 {
+internal partial class UnitConverter2 {
 
     public const double MaxFixedValue = 32767.99998474121;
 

@@ -124,12 +124,12 @@ internal partial class ShapeObject2 : ShapeBase
         kg.__n5feceb66ffc86f38d952786c(false);
     }
 
-    void DocumentItem.__n5feceb66ffc86f38d952786c(ILayoutEngine engine, LayoutNode node)
+    void DocumentItem.RenderBefore(FontResolver engine, LayoutNode node)
     {
         engine.cvl(this, node);
     }
 
-    void DocumentItem.__n6b86b273ff34fce19d6b804e(ILayoutEngine engine, LayoutNode node)
+    void DocumentItem.RenderAfter(FontResolver engine, LayoutNode node)
     {
     }
 
@@ -226,7 +226,7 @@ internal partial class ShapeObject2 : ShapeBase
         XDLSHolder.AddElement(BookmarkStart.b("wDjMs:_9]:", key), m_charFormat);
     }
 
-    SizeF LayoutElement.__nd4735e3a265e16eee03f5971(ILayoutEngine engine)
+    SizeF IMeasurable.Measure(FontResolver engine)
     {
         return engine.cvd(this);
     }

@@ -781,3 +781,9 @@ internal partial class ElementSink
 	internal int DefaultIndex { get { return defaultResult; } set { defaultResult = value; } }
 	internal int DefaultValue;
 }
+
+/// <summary>The control-word index the ListFormatter reader's control-word dispatch (.16) fills on first use.</summary>
+internal partial class LookupTables
+{
+	internal static Dictionary<string, int> ControlWords;
+}
