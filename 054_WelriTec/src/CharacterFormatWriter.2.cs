@@ -146,7 +146,7 @@ internal class CharacterFormatWriter : DocumentWriterBase, IAttributeReader
             Style style = Format.Document.Styles.DocStyleCollection.FindByName(characterFormat.CharStyleName);
             if (style != null)
             {
-                WriteInt16(SprmOpcode.CIstd, style.StyleDocId);
+                WriteInt16(SprmOpcode.CIstd, style.Istd);
             }
         }
 

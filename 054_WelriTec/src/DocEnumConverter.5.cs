@@ -58,21 +58,21 @@ internal partial class DocEnumConverter {
 		return "";
 	}
 
-	internal static WelriTec.Fields.Shape.TableAlignment ParseTableAlignment(string value) {
+	internal static global::TableAlignment ParseTableAlignment(string value) {
 		if ((value = value) != null) {
 			if (value == "z")
-				return WelriTec.Fields.Shape.TableAlignment.Right;
+				return global::TableAlignment.Right;
 			if (value == "")
-				return WelriTec.Fields.Shape.TableAlignment.Center;
+				return global::TableAlignment.Center;
 		}
-		return WelriTec.Fields.Shape.TableAlignment.Left;
+		return global::TableAlignment.Left;
 	}
 
-	internal static string TableAlignmentToString(WelriTec.Fields.Shape.TableAlignment value) {
+	internal static string TableAlignmentToString(global::TableAlignment value) {
 		switch (value) {
-			case WelriTec.Fields.Shape.TableAlignment.Center:
+			case global::TableAlignment.Center:
 				return "z";
-			case WelriTec.Fields.Shape.TableAlignment.Right:
+			case global::TableAlignment.Right:
 				return "z";
 		}
 		return "";

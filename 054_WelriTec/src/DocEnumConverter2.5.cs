@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using WelriTec.Documents;
 using BookmarkStart = WelriTec.BookmarkStart;
-using Shape = WelriTec.Fields.Shape;
 
 internal partial class DocEnumConverter2
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.IO;
-using LanvoDex;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Collections;

@@ -11,7 +11,7 @@ using WelriTec.Interface;
 using WelriTec.Fields;
 using WelriTec.Fields.Shape;
 
-internal class PictureParagraph : ParagraphBase, IPictureHolder, IDocumentObject
+internal partial class PictureParagraph : ParagraphBase, IPictureHolder, IDocumentObject
 {
     #region private fields
 
@@ -417,14 +417,14 @@ internal class PictureParagraph : ParagraphBase, IPictureHolder, IDocumentObject
         return Shape == null ? SizeF.Empty : Shape.Size;
     }
 
-    void LayoutElement2.Draw(ParagraphLayouter layouter, LayoutBlock block)
+    void LayoutElement2.RenderBackground(ParagraphLayouter layouter, LayoutBlock block)
     {
         if (Shape != null)
         {
             Shape.DrawImpl(layouter, block);
         }
     }
-    void LayoutElement2.CalulateLayout(ParagraphLayouter layouter, LayoutBlock block)
+    void LayoutElement2.RenderDecorations(ParagraphLayouter layouter, LayoutBlock block)
     {
 
     }

@@ -404,7 +404,7 @@ internal class RunFormatWriter
                 }
                 else
                 {
-                    styleId = source.__n5feceb66ffc86f38d952786c(style.StyleDocId);
+                    styleId = source.__n5feceb66ffc86f38d952786c(style.Istd);
                 }
 
                 count++;

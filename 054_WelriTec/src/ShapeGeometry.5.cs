@@ -3,7 +3,6 @@ using System.Drawing;
 using WelriTec;
 using WelriTec.Documents;
 using WelriTec.Fields;
-using Shape = WelriTec.Fields.Shape;
 
 internal class ShapeGeometry
 {

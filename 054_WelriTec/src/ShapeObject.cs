@@ -13,7 +13,7 @@ using WelriTec.Fields.Shape;
 using WelriTec.Interface;
 
 
-using OleObjectType = WelriTec.Fields.Shape.OleObjectType;
+using OleObjectType = WelriTec.Documents.OleObjectType;
 
 internal partial class ShapeObject : ShapeObject2, IDocumentObject
 {

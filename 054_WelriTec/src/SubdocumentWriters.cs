@@ -162,8 +162,8 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 				}
 				if (context.jts())
 				{
-					int listId = styleInfo.ek().mhn();
-					int levelNumber = styleInfo.ek().mhq();
+					int listId = styleInfo.ek().FrameHeight;
+					int levelNumber = styleInfo.ek().TableCellSpacing;
 					ListStyleCopier.uoh(listId, levelNumber, paragraphStyle.ListFormat, (DocumentChunkReader)context);
 					if (paragraphStyle.ListFormat.CurrentListLevel != null)
 					{

@@ -148,7 +148,7 @@ internal partial class DocxReader : IDisposable
                             {
                                 paraFormat.ApplyBase(pstyle.ParagraphFormat);
                             }
-                            paraFormat.SetAttr(1000, (pstyle as Style).StyleDocId);
+                            paraFormat.SetAttr(1000, (pstyle as Style).Istd);
                             break;
                         }
                     case "keepNext":

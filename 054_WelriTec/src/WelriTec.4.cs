@@ -956,7 +956,9 @@ using System.Runtime.CompilerServices;
         Category4 = 4,
         Category5 = 5
     }
-    enum Shape
+    // Was "Shape": nothing names its members; the name hid the namespace WelriTec.Fields.Shape (PrId, TextOrientation, PathType, ...)
+    // from global-namespace callers that import WelriTec.Fields (WT12 S20).
+    enum ShapeVariant
     {
         Shape0 = 0,
         Shape1 = 1,

@@ -126,7 +126,7 @@ internal partial class ShapeObject2 : ShapeBase
 
     void DocumentItem.RenderBefore(FontResolver engine, LayoutNode node)
     {
-        engine.cvl(this, node);
+        engine.RenderShape((ShapeObject)this, node);
     }
 
     void DocumentItem.RenderAfter(FontResolver engine, LayoutNode node)
@@ -228,7 +228,7 @@ internal partial class ShapeObject2 : ShapeBase
 
     SizeF IMeasurable.Measure(FontResolver engine)
     {
-        return engine.cvd(this);
+        return engine.MeasureShape((ShapeObject)this);
     }
 
     internal DocPicture CreatePicture(bool pictureOnly)

@@ -1314,7 +1314,7 @@ internal partial class WordMlWriter : DocumentWriterBase, IWordMlConverter, IWri
                 break;
         }
 
-        writer.ᜇ(BookmarkStart.b("", 2), documentContext.ResolveStyle(style.StyleDocId));
+        writer.ᜇ(BookmarkStart.b("", 2), documentContext.ResolveStyle(style.Istd));
         string builtinName = BorderTypeConverter.ᜀ(style.StyleIdentifier, style.Name);
         writer.ᜆ(BookmarkStart.b("", 2), builtinName);
         if (style.Name != builtinName)

@@ -305,21 +305,21 @@ internal class ShapeObject3 : ShapeObject2, WelriTec.Interface.IDocumentObject
 		return shape.HasContents ();
 	}
 
-	internal WelriTec.Fields.Shape.OleObjectType OleKind ()
+	internal WelriTec.Documents.OleObjectType OleKind ()
 	{
 		if ( IsOleControl () )
 		{
-			return WelriTec.Fields.Shape.OleObjectType.Control;
+			return WelriTec.Documents.OleObjectType.Control;
 		}
 		if ( !IsOleObject () )
 		{
-			return WelriTec.Fields.Shape.OleObjectType.None;
+			return WelriTec.Documents.OleObjectType.None;
 		}
 		if ( TextFrame ().ᜆ () )
 		{
-			return WelriTec.Fields.Shape.OleObjectType.Linked;
+			return WelriTec.Documents.OleObjectType.Linked;
 		}
-		return WelriTec.Fields.Shape.OleObjectType.Embedded;
+		return WelriTec.Documents.OleObjectType.Embedded;
 	}
 
 	internal PathSegment[] Points ()

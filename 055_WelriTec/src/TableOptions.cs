@@ -2,7 +2,7 @@ internal class TableOptions : ElementNode
 {
     // Fields
     private ShapeMetrics layout;
-    private WelriTec.Fields.Shape.TableAlignment alignment;
+    private global::TableAlignment alignment;
     private NamedItemList style;
     private int indent;
     private string caption;
@@ -28,7 +28,7 @@ internal class TableOptions : ElementNode
         }
     }
 
-    internal WelriTec.Fields.Shape.TableAlignment Alignment
+    internal global::TableAlignment Alignment
     {
         get
         {

@@ -265,7 +265,19 @@ internal abstract class DocumentWriterBase
 	/// </summary>
 	protected void nae(DocumentChunkReader chunk, WelriTec.Formatting.CharacterFormat format)
 	{
-		PropertyCollection sprms = chunk.CharacterSprms();
+		ApplyCharacterSprms(chunk.CharacterSprms(), format);
+	}
+
+	/// <summary>
+	/// A style's character format: the sprms of its STD's CHPX, which the style pass has put in its sprm list, read into it.
+	/// </summary>
+	protected void nae(WelriTec.Formatting.CharacterFormat format)
+	{
+		ApplyCharacterSprms(format.Sprms, format);
+	}
+
+	private static void ApplyCharacterSprms(PropertyCollection sprms, WelriTec.Formatting.CharacterFormat format)
+	{
 		if (sprms == null)
 		{
 			return;

@@ -20,12 +20,14 @@ namespace WelriTec.Documents
 		}
 
 		/// <summary>
-		/// The style's istd as the .doc reader and the writers name it.
+		/// The style's built-in identifier (sti, [MS-DOC] STD.sti: 0 Normal, 65 Default Paragraph Font, 4094 a user style) as a
+		/// number: the .doc reader sets the one read (SubdocumentWriters.WriteStyles), else it is the one StyleNameApplier gave.
+		/// Not the index (Istd).
 		/// </summary>
 		internal int StyleDocId
 		{
-			get { return m_istd; }
-			set { m_istd = value; }
+			get { return (int)StyleIdentifier; }
+			set { SetStyleId((StyleIdentifier)value); }
 		}
 
 		/// <summary>

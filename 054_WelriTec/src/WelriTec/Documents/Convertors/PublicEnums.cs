@@ -64,63 +64,6 @@ namespace WelriTec.Documents.Convertors
         MacOS = 2
     }
     
-    internal enum PrId
-    {
-        Add = 0, 
-        Alignment = 1, 
-        Author = 2, 
-        BackgroundPatternColor = 3, 
-        Border = 4, 
-        Borders = 5, 
-        Clear = 6, 
-        Color = 7, 
-        DateTime = 8, 
-        DocPr = 9, 
-        Font = 10, 
-        ForegroundPatternColor = 11, 
-        FormFieldPr = 12, 
-        Frame = 13, 
-        HasTolerances = 14, 
-        Initial = 15, 
-        Key = 16, 
-        Leader = 17, 
-        LineStyle = 18, 
-        Lists = 19, 
-        Paragraph = 20, 
-        ParagraphBreakRunPr = 21, 
-        ParagraphFormat = 22, 
-        ParaPr = 23, 
-        Parent = 24, 
-        PositionTwips = 25, 
-        RawDistanceFromText = 26, 
-        RawLineWidth = 27, 
-        RemoveByIndex = 28, 
-        RemoveByPositionTwips = 29, 
-        RunPr = 30, 
-        Shading = 31, 
-        Shadow = 32, 
-        Style = 33, 
-        Styles = 34, 
-        TabStop = 35, 
-        Texture = 36, 
-        ToleranceTwips = 37, 
-        Undocumented40 = 38, 
-        RemoveAt = 39, 
-        Set = 40, 
-        TextColumn = 41, 
-        SpaceAfter = 42, 
-        Width = 43, 
-        PageSetup = 44, 
-        SectPr = 45, 
-        FootnoteType = 46, 
-        Name = 47, 
-        Flags = 48, 
-        ShapePr = 49, 
-        Element = 50, 
-        Uri = 51, 
-        CellPr = 52, 
-        TablePr = 53
-    }
 
     [Flags]
     internal enum TableStyleOptions
@@ -278,5 +221,67 @@ namespace WelriTec.Documents.Convertors
         /// Text And Significant And Ignorable.
         /// </summary>
         TextAndSignificantAndIgnorable = 0x07
+    }
+}
+
+// PrId: every caller names it WelriTec.Fields.Shape.PrId (Shape.PrId), none names it in WelriTec.Documents.Convertors (WT12 S20).
+namespace WelriTec.Fields.Shape
+{
+    internal enum PrId
+    {
+        Add = 0, 
+        Alignment = 1, 
+        Author = 2, 
+        BackgroundPatternColor = 3, 
+        Border = 4, 
+        Borders = 5, 
+        Clear = 6, 
+        Color = 7, 
+        DateTime = 8, 
+        DocPr = 9, 
+        Font = 10, 
+        ForegroundPatternColor = 11, 
+        FormFieldPr = 12, 
+        Frame = 13, 
+        HasTolerances = 14, 
+        Initial = 15, 
+        Key = 16, 
+        Leader = 17, 
+        LineStyle = 18, 
+        Lists = 19, 
+        Paragraph = 20, 
+        ParagraphBreakRunPr = 21, 
+        ParagraphFormat = 22, 
+        ParaPr = 23, 
+        Parent = 24, 
+        PositionTwips = 25, 
+        RawDistanceFromText = 26, 
+        RawLineWidth = 27, 
+        RemoveByIndex = 28, 
+        RemoveByPositionTwips = 29, 
+        RunPr = 30, 
+        Shading = 31, 
+        Shadow = 32, 
+        Style = 33, 
+        Styles = 34, 
+        TabStop = 35, 
+        Texture = 36, 
+        ToleranceTwips = 37, 
+        Undocumented40 = 38, 
+        RemoveAt = 39, 
+        Set = 40, 
+        TextColumn = 41, 
+        SpaceAfter = 42, 
+        Width = 43, 
+        PageSetup = 44, 
+        SectPr = 45, 
+        FootnoteType = 46, 
+        Name = 47, 
+        Flags = 48, 
+        ShapePr = 49, 
+        Element = 50, 
+        Uri = 51, 
+        CellPr = 52, 
+        TablePr = 53
     }
 }
