@@ -31,7 +31,7 @@ internal partial class CharacterCodes
         MappingTable24 = new Hashtable();
         NameToEntry = new Hashtable();
         EntryToName = new Hashtable();
-        object[] horizontalPositions = { WelriTec.BookmarkStart.b("", stringKey), WelriTec.RelativeHorizontalPosition.Character, WelriTec.BookmarkStart.b("", stringKey), WelriTec.RelativeHorizontalPosition.Page };
+        object[] horizontalPositions = { WelriTec.BookmarkStart.b("", stringKey), WelriTec.Fields.Shape.RelativeHorizontalPosition.Character, WelriTec.BookmarkStart.b("", stringKey), WelriTec.Fields.Shape.RelativeHorizontalPosition.Page };
         DictionaryHelper.uih(horizontalPositions, MappingTable21, MappingTable22);
         object[] orientations = { WelriTec.BookmarkStart.b("", stringKey), WelriTec.Documents.PageOrientation.Portrait, WelriTec.BookmarkStart.b("", stringKey), WelriTec.Documents.PageOrientation.Landscape };
         DictionaryHelper.uih(orientations, MappingTable19, MappingTable20);

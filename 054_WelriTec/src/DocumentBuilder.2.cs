@@ -1330,13 +1330,13 @@ internal class DocumentBuilder : IDocumentWriter
         if (allInserted)
         {
             row.RowFormat.IsInsertRevision = true;
-            row.RowFormat.InsertRevision = new EditRevision(WelriTec.Documents.Converters.EditRevisionType.Insertion, revision.GetAuthor(), revision.GetDateTime());
+            row.RowFormat.InsertRevision = new EditRevision(WelriTec.Formatting.Revisions.EditRevisionType.Insertion, revision.GetAuthor(), revision.GetDateTime());
         }
 
         if (allDeleted)
         {
             row.RowFormat.IsDeleteRevision = true;
-            row.RowFormat.DeleteRevision = new EditRevision(WelriTec.Documents.Converters.EditRevisionType.Deletion, revision.GetAuthor(), revision.GetDateTime());
+            row.RowFormat.DeleteRevision = new EditRevision(WelriTec.Formatting.Revisions.EditRevisionType.Deletion, revision.GetAuthor(), revision.GetDateTime());
         }
     }
 

@@ -1210,12 +1210,12 @@ internal class DocumentWriter : IDocumentBuilder
     if (allInserted)
     {
       row.RowFormat.IsInsertRevision = true;
-      ((WordAttrCollection) row.RowFormat).InsertRevision = new RevisionRecord(WelriTec.Documents.Converters.EditRevisionType.Insertion, revision.ᜊ(), revision.ᜋ());
+      ((WordAttrCollection) row.RowFormat).InsertRevision = new RevisionRecord(WelriTec.Formatting.Revisions.EditRevisionType.Insertion, revision.ᜊ(), revision.ᜋ());
     }
     if (!allDeleted)
       return;
     row.RowFormat.IsDeleteRevision = true;
-    row.RowFormat.DeleteRevision = new RevisionRecord(WelriTec.Documents.Converters.EditRevisionType.Deletion, revision.ᜊ(), revision.ᜋ());
+    row.RowFormat.DeleteRevision = new RevisionRecord(WelriTec.Formatting.Revisions.EditRevisionType.Deletion, revision.ᜊ(), revision.ᜋ());
   }
 
   /// <summary>

@@ -65,7 +65,7 @@ internal partial class DocxPackageWriter : System.IDisposable
 
 		this.writer.aezt(WelriTec.BookmarkStart.b("", key), this.tagNames[WelriTec.BookmarkStart.b("", key)]);
 		this.writer.aezr(WelriTec.BookmarkStart.b("", key), this.FormatHorizontalOriginCode(picture.HorizontalOrigin));
-		if (picture.HorizontalAlignment != WelriTec.Documents.ShapeHorizontalAlignment.None)
+		if (picture.HorizontalAlignment != WelriTec.ShapeHorizontalAlignment.None)
 		{
 			this.writer.aezt(WelriTec.BookmarkStart.b("", key), this.tagNames[WelriTec.BookmarkStart.b("", key)]);
 			string horizontalAlignment = this.FormatHorizontalAlignment(picture.HorizontalAlignment);
@@ -83,7 +83,7 @@ internal partial class DocxPackageWriter : System.IDisposable
 
 		this.writer.aezt(WelriTec.BookmarkStart.b("", key), this.tagNames[WelriTec.BookmarkStart.b("", key)]);
 		this.writer.aezr(WelriTec.BookmarkStart.b("", key), this.FormatVerticalOriginOffset(picture.VerticalOrigin));
-		if (picture.VerticalAlignment != WelriTec.Documents.ShapeVerticalAlignment.None)
+		if (picture.VerticalAlignment != WelriTec.ShapeVerticalAlignment.None)
 		{
 			this.writer.aezt(WelriTec.BookmarkStart.b("", key), this.tagNames[WelriTec.BookmarkStart.b("", key)]);
 			string verticalAlignment = this.FormatVerticalAlignment(picture.VerticalAlignment);

@@ -208,7 +208,7 @@ internal partial class DocxPackageWriter: System.IDisposable
 		{
 			id = FindOrAddPictureKey(GetBodyPictures(), picture.ImageRecord);
 		}
-		else if (i is WelriTec.Fields.Footnote && (i as WelriTec.Fields.Footnote).FootnoteType== WelriTec.Documents.FootnoteType.Footnote)
+		else if (i is WelriTec.Fields.Footnote && (i as WelriTec.Fields.Footnote).FootnoteType== WelriTec.FootnoteType.Footnote)
 		{
 			id = FindOrAddPictureKey(GetFootnotePictures(), picture.ImageRecord);
 		}

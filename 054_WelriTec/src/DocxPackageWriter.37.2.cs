@@ -26,12 +26,12 @@ internal partial class DocxPackageWriter : System.IDisposable
       stringBuilder.Append(WelriTec.BookmarkStart.b("geo$灯", 4));
       stringBuilder.Append(this.VerticalOriginName(picture.VerticalOrigin));
     }
-    if (picture.HorizontalAlignment != WelriTec.Documents.ShapeHorizontalAlignment.None)
+    if (picture.HorizontalAlignment != WelriTec.ShapeHorizontalAlignment.None)
     {
       stringBuilder.Append(WelriTec.BookmarkStart.b("geo$灣", 4));
       stringBuilder.Append(AlignmentHelper.abhk(picture.HorizontalAlignment).ToLower());
     }
-    if (picture.VerticalAlignment != WelriTec.Documents.ShapeVerticalAlignment.None)
+    if (picture.VerticalAlignment != WelriTec.ShapeVerticalAlignment.None)
     {
       stringBuilder.Append(WelriTec.BookmarkStart.b("geo$灢", 4));
       stringBuilder.Append(AlignmentHelper.abhk(picture.VerticalAlignment).ToLower());
@@ -82,12 +82,12 @@ internal partial class DocxPackageWriter : System.IDisposable
       stringBuilder.Append(WelriTec.BookmarkStart.b("geo$火", 13));
       stringBuilder.Append(this.VerticalOriginName(shape.VerticalOrigin));
     }
-    if (shape.HorizontalAlignment != WelriTec.Documents.ShapeHorizontalAlignment.None)
+    if (shape.HorizontalAlignment != WelriTec.ShapeHorizontalAlignment.None)
     {
       stringBuilder.Append(WelriTec.BookmarkStart.b("geo$火", 13));
       stringBuilder.Append(((object) shape.HorizontalAlignment).ToString().ToLower());
     }
-    if (shape.VerticalAlignment != WelriTec.Documents.ShapeVerticalAlignment.None)
+    if (shape.VerticalAlignment != WelriTec.ShapeVerticalAlignment.None)
     {
       stringBuilder.Append(WelriTec.BookmarkStart.b("geo$火", 13));
       stringBuilder.Append(((object) shape.VerticalAlignment).ToString().ToLower());

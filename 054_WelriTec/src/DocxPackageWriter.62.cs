@@ -247,7 +247,7 @@ internal partial class DocxPackageWriter : System.IDisposable {
         }
         else if (container is WelriTec.Fields.Footnote) {
             WelriTec.Fields.Footnote footnote = container as WelriTec.Fields.Footnote;
-            if (footnote.FootnoteType == WelriTec.Documents.FootnoteType.Footnote) {
+            if (footnote.FootnoteType == WelriTec.FootnoteType.Footnote) {
                 knc().Add(key, entry);
             }
             else {

@@ -507,7 +507,7 @@ internal class FieldValueWriter : PackageWriter
         throw new System.NotSupportedException(WTextBox.ᜀ(95420));
     }
 
-    internal virtual void WriteRevision(WelriTec.Documents.Converters.EditRevisionType revisionType, bool value)
+    internal virtual void WriteRevision(WelriTec.Formatting.Revisions.EditRevisionType revisionType, bool value)
     {
         throw new System.NotSupportedException(WTextBox.ᜀ(95402));
     }

@@ -154,7 +154,7 @@ internal partial class ParagraphLayouter : RendererBase, System.IDisposable {
             if (!cellFormat.BackColor.IsEmpty && Measurer.ᜀ(cellFormat.BackColor)) {
                 color = System.Drawing.Color.FromArgb(255, 255, 255, 255);
             }
-            if (cellFormat.TextureStyle != WelriTec.Documents.TextureStyle.TextureNone
+            if (cellFormat.TextureStyle != WelriTec.TextureStyle.TextureNone
                 && !cellFormat.TextureStyle.ToString().Contains(WelriTec.BookmarkStart.b("", 11))
                 && !cellFormat.ForeColor.IsEmpty
                 && Measurer.ᜀ(cellFormat.ForeColor)) {

@@ -254,7 +254,7 @@ internal partial class ShapeImporter
             shape.SetShapeAttribute(913, (object)AttributeParser.ParseVerticalPosition(value));
             return;
         case 19:
-            shape.SetShapeAttribute(914, (object)AttributeParser.ParseVerticalRelation(value, WelriTec.RelativeVerticalPosition.Paragraph));
+            shape.SetShapeAttribute(914, (object)AttributeParser.ParseVerticalRelation(value, WelriTec.Fields.Shape.RelativeVerticalPosition.Paragraph));
             return;
         case 20:
             shape.SetShapeAttribute(133, (object)EnumFormatter.ParseWrapType(value));

@@ -259,7 +259,7 @@ internal partial class ShapeImporter2
 			shape.SetShapeAttr(913, DirectionConverter.ParseVerticalPosition(value));
 			break;
 		case 19:
-			shape.SetShapeAttr(914, DirectionConverter.ParseVerticalRelation(value, WelriTec.RelativeVerticalPosition.Paragraph));
+			shape.SetShapeAttr(914, DirectionConverter.ParseVerticalRelation(value, WelriTec.Fields.Shape.RelativeVerticalPosition.Paragraph));
 			break;
 		case 20:
 			shape.SetShapeAttr(133, EnumConverter2.ParseWrapMode(value));

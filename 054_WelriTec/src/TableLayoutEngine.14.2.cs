@@ -114,7 +114,7 @@ internal partial class TableLayoutEngine : LayoutBase
                 {
                     layoutCell.qgx(cell.LayoutWidth);
                 }
-                else if (table.TableFormat.LayoutType != WelriTec.Documents.LayoutType.Fixed)
+                else if (table.TableFormat.LayoutType != WelriTec.LayoutType.Fixed)
                 {
                     layoutCell.qgx(0f);
                 }

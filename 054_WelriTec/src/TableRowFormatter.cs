@@ -124,7 +124,7 @@ internal class TableRowFormatter {
                 positioning.VertRelationTo = AttributeParser.jqz(reader.jhn());
                 break;
             case 5: {
-                WelriTec.RelativeHorizontalPosition horizontalPosition = AttributeParser.jra(reader.jhn());
+                WelriTec.Fields.Shape.RelativeHorizontalPosition horizontalPosition = AttributeParser.jra(reader.jhn());
                 positioning.HorizRelationTo = AttributeParser.jqt(horizontalPosition);
                 break;
             }

@@ -292,7 +292,7 @@ internal partial class spr᪼ : cj, System.IDisposable
                 }
             }
 
-            if (cellFormat.TextureStyle != WelriTec.Documents.TextureStyle.TextureNone
+            if (cellFormat.TextureStyle != WelriTec.TextureStyle.TextureNone
                 && !cellFormat.TextureStyle.ToString().Contains(WelriTec.BookmarkStart.b("", id))
                 && !cellFormat.ForeColor.IsEmpty
                 && ᜦ.ᜀ(cellFormat.ForeColor))

@@ -121,8 +121,8 @@ internal partial class spr᪺ : ck, IDisposable
         WelriTec.Documents.Borders borders = A_0.CellFormat.Borders;
         if (A_2 > 0)
         {
-            WelriTec.Documents.Border left = borders.Left;
-            WelriTec.Documents.Border right = A_0.OwnerRow.Cells[A_2 - 1].CellFormat.Borders.Right;
+            WelriTec.Formatting.Border left = borders.Left;
+            WelriTec.Formatting.Border right = A_0.OwnerRow.Cells[A_2 - 1].CellFormat.Borders.Right;
             if (left.BorderType != BorderStyle.None && right.BorderType != BorderStyle.None)
             {
                 result = left.LineWidth < right.LineWidth;
@@ -145,7 +145,7 @@ internal partial class spr᪺ : ck, IDisposable
         WelriTec.Documents.Borders borders = A_0.CellFormat.Borders;
         if (A_2 < A_3)
         {
-            WelriTec.Documents.Border left = A_0.OwnerRow.Cells[A_4].CellFormat.Borders.Left;
+            WelriTec.Formatting.Border left = A_0.OwnerRow.Cells[A_4].CellFormat.Borders.Left;
             if (borders.Right.BorderType != BorderStyle.None && left.BorderType != BorderStyle.None)
             {
                 result = borders.Right.LineWidth <= left.LineWidth;
@@ -170,7 +170,7 @@ internal partial class spr᪺ : ck, IDisposable
         // row above has this column.
         if (!A_4.ᜑ() && A_3 > 0 && A_2 < A_0.OwnerRow.OwnerTable.Rows[A_3 - 1].Cells.Count)
         {
-            WelriTec.Documents.Border bottom = A_0.OwnerRow.OwnerTable.Rows[A_3 - 1].Cells[A_2].CellFormat.Borders.Bottom;
+            WelriTec.Formatting.Border bottom = A_0.OwnerRow.OwnerTable.Rows[A_3 - 1].Cells[A_2].CellFormat.Borders.Bottom;
             if (borders.Top.BorderType != BorderStyle.None && bottom.BorderType != BorderStyle.None)
             {
                 result = borders.Top.LineWidth < bottom.LineWidth;
@@ -193,7 +193,7 @@ internal partial class spr᪺ : ck, IDisposable
         WelriTec.Documents.Borders borders = A_0.CellFormat.Borders;
         if (A_3 < A_4 && A_2 < A_0.OwnerRow.OwnerTable.Rows[A_5].Cells.Count)
         {
-            WelriTec.Documents.Border top = A_0.OwnerRow.OwnerTable.Rows[A_5].Cells[A_2].CellFormat.Borders.Top;
+            WelriTec.Formatting.Border top = A_0.OwnerRow.OwnerTable.Rows[A_5].Cells[A_2].CellFormat.Borders.Top;
             if (borders.Bottom.BorderType != BorderStyle.None && top.BorderType != BorderStyle.None)
             {
                 result = borders.Bottom.LineWidth <= top.LineWidth;

@@ -2,23 +2,23 @@ using System;
 
 internal class EditRevision : RevisionBase, ICharacterFormat
 {
-    private readonly WelriTec.Documents.Converters.EditRevisionType revisionType;
+    private readonly WelriTec.Formatting.Revisions.EditRevisionType revisionType;
 
     /// <summary>
     /// With no author given, the revision gets an empty author and DateTime.MinValue as its time.
     /// </summary>
-    internal EditRevision(WelriTec.Documents.Converters.EditRevisionType type)
+    internal EditRevision(WelriTec.Formatting.Revisions.EditRevisionType type)
         : this(type, string.Empty, DateTime.MinValue)
     {
     }
 
-    internal EditRevision(WelriTec.Documents.Converters.EditRevisionType type, string author, DateTime dateTime)
+    internal EditRevision(WelriTec.Formatting.Revisions.EditRevisionType type, string author, DateTime dateTime)
         : base(author, dateTime)
     {
         revisionType = type;
     }
 
-    internal WelriTec.Documents.Converters.EditRevisionType RevisionType
+    internal WelriTec.Formatting.Revisions.EditRevisionType RevisionType
     {
         get { return revisionType; }
     }

@@ -118,7 +118,7 @@ internal partial class sprḮ : LayoutBase
                 }
                 else if (tableCell.WidthType == WelriTec.FtsWidth.None || tableCell.WidthType == WelriTec.FtsWidth.Auto)
                 {
-                    if (table.TableFormat.LayoutType == WelriTec.Documents.LayoutType.Fixed)
+                    if (table.TableFormat.LayoutType == WelriTec.LayoutType.Fixed)
                     {
                         int rowNumber = tableRow.ស();
                         int cellNumber = tableCell.GetCellIndex();
