@@ -3,7 +3,7 @@
 // (MellaRio.Worksheet, CellRange, ChartSerie, ...) and call back here for the workbooks. Written from its callers:
 // ExcelObjectFactory (the Create members it overrides or calls as base.X), the casts (AppHost)context in the
 // collections, and IApplicationContext. The Create members whose result types no folder holds yet (XlsFont,
-// XlsHyperLink, XlsComment, conditional formats) are still to be written.
+// XlsComment, conditional formats) are still to be written.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -178,6 +178,17 @@ internal class AppHost : IApplicationContext, IWorkbooks
         return new XlsRange(this, worksheet, records, ref index, shared);
     }
 
+
+    // Hyperlinks of a sheet (ExcelObjectFactory makes the public HyperLink over each).
+    public virtual XlsHyperLink CreateHyperLink(object owner)
+    {
+        return new XlsHyperLink(this, owner);
+    }
+
+    public virtual XlsHyperLink CreateHyperLink(object owner, IXLSRange range)
+    {
+        return new XlsHyperLink(this, owner, range);
+    }
 
     // Fonts: a new one, a copy of another font, one over a FONT record's body (ExcelObjectFactory makes the public
     // XlsFontStyle over each).

@@ -1,9 +1,6 @@
 using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 using MellaRio.Core.Converter.Spreadsheet;
 using MellaRio;
-using MellaRio.Core.Converter.Spreadsheet.ExcelGraphics;
-using MellaRio.Core.Converter.Spreadsheet.ExcelToPdf;
-using MellaRio.Core.Converter.Spreadsheet.Common;
 using LanvoDex;
 using LanvoDex.Graphics;
 using LanvoDex.Widget;

@@ -9,7 +9,7 @@ internal class NamedItemCollection3 : CollectionBase
 
     internal NamedItemCollection3(Workbook2 owner)
     {
-        this.content = CellKind7.TableStyleMedium9;
+        this.content = MellaRio.TableBuiltInStyles.TableStyleMedium9;
         this.displayName = "";
         this.owner = owner;
     }
@@ -27,12 +27,12 @@ internal class NamedItemCollection3 : CollectionBase
             {
                 return (string)content;
             }
-            return ValueConverter3.zup((CellKind7)content);
+            return ValueConverter3.zup((MellaRio.TableBuiltInStyles)content);
         }
         set
         {
-            CellKind7 kind = ValueConverter3.zup(value);
-            if (kind == CellKind7.Custom || kind == CellKind7.None)
+            MellaRio.TableBuiltInStyles kind = ValueConverter3.zup(value);
+            if (kind == MellaRio.TableBuiltInStyles.Custom || kind == MellaRio.TableBuiltInStyles.None)
             {
                 this.content = value;
             }
@@ -111,188 +111,188 @@ internal class NamedItemCollection3 : CollectionBase
         }
     }
 
-    public TableStyle CreateByKind(CellKind7 kind)
+    public TableStyle CreateByKind(MellaRio.TableBuiltInStyles kind)
     {
         switch (kind)
         {
-            case CellKind7.TableStyleLight1:
+            case MellaRio.TableBuiltInStyles.TableStyleLight1:
                 return BorderLayoutFactory.BuildBorderSampleColor0(this.owner);
 
-            case CellKind7.TableStyleLight2:
+            case MellaRio.TableBuiltInStyles.TableStyleLight2:
                 return BorderLayoutFactory.BuildBorderSampleColor16(this.owner);
 
-            case CellKind7.TableStyleLight3:
+            case MellaRio.TableBuiltInStyles.TableStyleLight3:
                 return BorderLayoutFactory.BuildBorderSampleColor18(this.owner);
 
-            case CellKind7.TableStyleLight4:
+            case MellaRio.TableBuiltInStyles.TableStyleLight4:
                 return BorderLayoutFactory.BuildBorderSampleColor1(this.owner);
 
-            case CellKind7.TableStyleLight5:
+            case MellaRio.TableBuiltInStyles.TableStyleLight5:
                 return BorderLayoutFactory.BuildBorderSampleColor4(this.owner);
 
-            case CellKind7.TableStyleLight6:
+            case MellaRio.TableBuiltInStyles.TableStyleLight6:
                 return BorderLayoutFactory.BuildBorderSampleColor7(this.owner);
 
-            case CellKind7.TableStyleLight7:
+            case MellaRio.TableBuiltInStyles.TableStyleLight7:
                 return BorderLayoutFactory.BuildBorderSampleColor10(this.owner);
 
-            case CellKind7.TableStyleLight8:
+            case MellaRio.TableBuiltInStyles.TableStyleLight8:
                 return BorderLayoutFactory.BuildBorderSampleColor15(this.owner);
 
-            case CellKind7.TableStyleLight9:
+            case MellaRio.TableBuiltInStyles.TableStyleLight9:
                 return BorderLayoutFactory.BuildBorderSampleColor6(this.owner);
 
-            case CellKind7.TableStyleLight10:
+            case MellaRio.TableBuiltInStyles.TableStyleLight10:
                 return BorderLayoutFactory.BuildLargeBorderLayout(this.owner);
 
-            case CellKind7.TableStyleLight11:
+            case MellaRio.TableBuiltInStyles.TableStyleLight11:
                 return BorderLayoutFactory.BuildMediumBorderLayout(this.owner);
 
-            case CellKind7.TableStyleLight12:
+            case MellaRio.TableBuiltInStyles.TableStyleLight12:
                 return BorderLayoutFactory.BuildWideBorderLayout(this.owner);
 
-            case CellKind7.TableStyleLight13:
+            case MellaRio.TableBuiltInStyles.TableStyleLight13:
                 return BorderLayoutFactory.BuildTallBorderLayout(this.owner);
 
-            case CellKind7.TableStyleLight14:
+            case MellaRio.TableBuiltInStyles.TableStyleLight14:
                 return BorderLayoutFactory.BuildXLBorderLayout(this.owner);
 
-            case CellKind7.TableStyleLight15:
+            case MellaRio.TableBuiltInStyles.TableStyleLight15:
                 return BorderLayoutFactory.BuildCompactLayout(this.owner);
 
-            case CellKind7.TableStyleLight16:
+            case MellaRio.TableBuiltInStyles.TableStyleLight16:
                 return BorderLayoutFactory.BuildSmallLayout(this.owner);
 
-            case CellKind7.TableStyleLight17:
+            case MellaRio.TableBuiltInStyles.TableStyleLight17:
                 return BorderLayoutFactory.BuildMiniLayout(this.owner);
 
-            case CellKind7.TableStyleLight18:
+            case MellaRio.TableBuiltInStyles.TableStyleLight18:
                 return BorderLayoutFactory.BuildAccentRowsLayout(this.owner);
 
-            case CellKind7.TableStyleLight19:
+            case MellaRio.TableBuiltInStyles.TableStyleLight19:
                 return BorderLayoutFactory.BuildSecondaryRowsLayout(this.owner);
 
-            case CellKind7.TableStyleLight20:
+            case MellaRio.TableBuiltInStyles.TableStyleLight20:
                 return BorderLayoutFactory.BuildTertiaryRowsLayout(this.owner);
 
-            case CellKind7.TableStyleLight21:
+            case MellaRio.TableBuiltInStyles.TableStyleLight21:
                 return BorderLayoutFactory.BuildQuaternaryRowsLayout(this.owner);
 
-            case CellKind7.TableStyleMedium1:
+            case MellaRio.TableBuiltInStyles.TableStyleMedium1:
                 return BorderLayoutFactory.BuildCompactLayout2(this.owner);
 
-            case CellKind7.TableStyleMedium2:
+            case MellaRio.TableBuiltInStyles.TableStyleMedium2:
                 return BorderLayoutFactory.BuildHeaderedLayout(this.owner);
 
-            case CellKind7.TableStyleMedium3:
+            case MellaRio.TableBuiltInStyles.TableStyleMedium3:
                 return BorderLayoutFactory.BuildSummaryLayout(this.owner);
 
-            case CellKind7.TableStyleMedium4:
+            case MellaRio.TableBuiltInStyles.TableStyleMedium4:
                 return BorderLayoutFactory.BuildTotalsLayout(this.owner);
 
-            case CellKind7.TableStyleMedium5:
+            case MellaRio.TableBuiltInStyles.TableStyleMedium5:
                 return BorderLayoutFactory.CreateDefaultTableStyle(this.owner);
 
-            case CellKind7.TableStyleMedium6:
+            case MellaRio.TableBuiltInStyles.TableStyleMedium6:
                 return BorderLayoutFactory.CreateLightTableStyle(this.owner);
 
-            case CellKind7.TableStyleMedium7:
+            case MellaRio.TableBuiltInStyles.TableStyleMedium7:
                 return BorderLayoutFactory.CreateDarkTableStyle(this.owner);
 
-            case CellKind7.TableStyleMedium8:
+            case MellaRio.TableBuiltInStyles.TableStyleMedium8:
                 return BorderLayoutFactory.CreateMutedTableStyle(this.owner);
 
-            case CellKind7.TableStyleMedium9:
+            case MellaRio.TableBuiltInStyles.TableStyleMedium9:
                 return BorderLayoutFactory.CreateBoldTableStyle(this.owner);
 
-            case CellKind7.TableStyleMedium10:
+            case MellaRio.TableBuiltInStyles.TableStyleMedium10:
                 return BorderLayoutFactory.CreateAccentTableStyle(this.owner);
 
-            case CellKind7.TableStyleMedium11:
+            case MellaRio.TableBuiltInStyles.TableStyleMedium11:
                 return BorderLayoutFactory.CreateBlueTableStyle(this.owner);
 
-            case CellKind7.TableStyleMedium12:
+            case MellaRio.TableBuiltInStyles.TableStyleMedium12:
                 return BorderLayoutFactory.CreateGreenTableStyle(this.owner);
 
-            case CellKind7.TableStyleMedium13:
+            case MellaRio.TableBuiltInStyles.TableStyleMedium13:
                 return BorderLayoutFactory.CreateStyleSetLevel1(this.owner);
 
-            case CellKind7.TableStyleMedium14:
+            case MellaRio.TableBuiltInStyles.TableStyleMedium14:
                 return BorderLayoutFactory.CreateStyleSetLevel2(this.owner);
 
-            case CellKind7.TableStyleMedium15:
+            case MellaRio.TableBuiltInStyles.TableStyleMedium15:
                 return BorderLayoutFactory.CreateStyleSetLevel3(this.owner);
 
-            case CellKind7.TableStyleMedium16:
+            case MellaRio.TableBuiltInStyles.TableStyleMedium16:
                 return BorderLayoutFactory.CreateStyleSetLevel4(this.owner);
 
-            case CellKind7.TableStyleMedium17:
+            case MellaRio.TableBuiltInStyles.TableStyleMedium17:
                 return BorderLayoutFactory.CreateStyleSetLevel5(this.owner);
 
-            case CellKind7.TableStyleMedium18:
+            case MellaRio.TableBuiltInStyles.TableStyleMedium18:
                 return BorderLayoutFactory.CreateStyleSetLevel6(this.owner);
 
-            case CellKind7.TableStyleMedium19:
+            case MellaRio.TableBuiltInStyles.TableStyleMedium19:
                 return BorderLayoutFactory.CreateStyleSetLevel7(this.owner);
 
-            case CellKind7.TableStyleMedium20:
+            case MellaRio.TableBuiltInStyles.TableStyleMedium20:
                 return BorderLayoutFactory.CreateStyleSetLevel8(this.owner);
 
-            case CellKind7.TableStyleMedium21:
+            case MellaRio.TableBuiltInStyles.TableStyleMedium21:
                 return BorderLayoutFactory.BuildLightShadeTableStyle(this.owner);
 
-            case CellKind7.TableStyleMedium22:
+            case MellaRio.TableBuiltInStyles.TableStyleMedium22:
                 return BorderLayoutFactory.BuildDarkShadeTableStyle(this.owner);
 
-            case CellKind7.TableStyleMedium23:
+            case MellaRio.TableBuiltInStyles.TableStyleMedium23:
                 return BorderLayoutFactory.BuildTint60TableStyle(this.owner);
 
-            case CellKind7.TableStyleMedium24:
+            case MellaRio.TableBuiltInStyles.TableStyleMedium24:
                 return BorderLayoutFactory.BuildTint60AlternateTableStyle(this.owner);
 
-            case CellKind7.TableStyleMedium25:
+            case MellaRio.TableBuiltInStyles.TableStyleMedium25:
                 return BorderLayoutFactory.BuildTint80TableStyle(this.owner);
 
-            case CellKind7.TableStyleMedium26:
+            case MellaRio.TableBuiltInStyles.TableStyleMedium26:
                 return BorderLayoutFactory.BuildTint80AlternateTableStyle(this.owner);
 
-            case CellKind7.TableStyleMedium27:
+            case MellaRio.TableBuiltInStyles.TableStyleMedium27:
                 return BorderLayoutFactory.BuildPrimaryTableStyle(this.owner);
 
-            case CellKind7.TableStyleMedium28:
+            case MellaRio.TableBuiltInStyles.TableStyleMedium28:
                 return BorderLayoutFactory.BuildSecondaryTableStyle(this.owner);
 
-            case CellKind7.TableStyleDark1:
+            case MellaRio.TableBuiltInStyles.TableStyleDark1:
                 return BorderLayoutFactory.CreatePositiveTintStyles(this.owner);
 
-            case CellKind7.TableStyleDark2:
+            case MellaRio.TableBuiltInStyles.TableStyleDark2:
                 return BorderLayoutFactory.CreateNegativeTintStyles(this.owner);
 
-            case CellKind7.TableStyleDark3:
+            case MellaRio.TableBuiltInStyles.TableStyleDark3:
                 return BorderLayoutFactory.CreateAccentFiveNegativeStyles(this.owner);
 
-            case CellKind7.TableStyleDark4:
+            case MellaRio.TableBuiltInStyles.TableStyleDark4:
                 return BorderLayoutFactory.CreateAccentSixStyles(this.owner);
 
-            case CellKind7.TableStyleDark5:
+            case MellaRio.TableBuiltInStyles.TableStyleDark5:
                 return BorderLayoutFactory.CreateAccentSevenStyles(this.owner);
 
-            case CellKind7.TableStyleDark6:
+            case MellaRio.TableBuiltInStyles.TableStyleDark6:
                 return BorderLayoutFactory.CreateAccentEightStyles(this.owner);
 
-            case CellKind7.TableStyleDark7:
+            case MellaRio.TableBuiltInStyles.TableStyleDark7:
                 return BorderLayoutFactory.CreateAccentNineStyles(this.owner);
 
-            case CellKind7.TableStyleDark8:
+            case MellaRio.TableBuiltInStyles.TableStyleDark8:
                 return BorderLayoutFactory.CreateBaseStyles(this.owner);
 
-            case CellKind7.TableStyleDark9:
+            case MellaRio.TableBuiltInStyles.TableStyleDark9:
                 return BorderLayoutFactory.nkb(this.owner);
 
-            case CellKind7.TableStyleDark10:
+            case MellaRio.TableBuiltInStyles.TableStyleDark10:
                 return BorderLayoutFactory.nkc(this.owner);
 
-            case CellKind7.TableStyleDark11:
+            case MellaRio.TableBuiltInStyles.TableStyleDark11:
                 return BorderLayoutFactory.nkd(this.owner);
         }
         return null;

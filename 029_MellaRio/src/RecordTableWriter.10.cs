@@ -192,7 +192,7 @@ internal partial class RecordTableWriter : IOutlineItem
         if (stringRecord == null)
             return;
         int size = stringRecord.GetStoreSize(ExcelVersion) + 4;
-        InsertRecord(recordPosition, 0, size, stringRecord, position);
+        ReplaceRecordData(recordPosition, 0, size, stringRecord, position);
     }
     #endregion Methods
 

@@ -548,7 +548,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
             dataProvider.CopyTo(0, clone.dataProvider, 0, dataLength);
         }
 
-        clone.UpdateCloneReferences(sourceStrings, targetStrings, indexMap, nameMap, fontMap, formatMap, styleMap);
+        clone.RemapCellRecords(sourceStrings, targetStrings, indexMap, nameMap, fontMap, formatMap, styleMap);
         clone.LastRowIndex = -1;
         clone.LastColIndex = -1;
 

@@ -261,7 +261,7 @@ internal partial class WorksheetImageRenderer
     if (graphics == null)
       throw new ArgumentNullException("");
     int index = cell.ExtendedFormatIndex;
-    this.DrawCellContent(cell.Workbook.InnerExtFormats.jne(index), (IXLSRange) cell, cellBounds, textBounds, graphics);
+    this.DrawCellContent(cell.Workbook.InnerExtFormats.GetAt(index), (IXLSRange) cell, cellBounds, textBounds, graphics);
   }
 
   private void DrawCellContent(

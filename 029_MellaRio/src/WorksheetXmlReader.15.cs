@@ -173,7 +173,7 @@ internal partial class WorksheetXmlReader
             if (reader.NodeType == System.Xml.XmlNodeType.Element)
             {
                 ExtendedFormat2 format = ReadCellFormat(reader, formatIndexes, m_oFill, m_oBorder, null, null, EncodingVersiondStyleID);
-                format = aprt.InnerExtFormats.jnf(format);
+                format = aprt.InnerExtFormats.AddEntry(format);
                 result.Add(format.GetExtendedIndex());
             }
             reader.Skip();
@@ -215,7 +215,7 @@ internal partial class WorksheetXmlReader
             if (reader.NodeType == System.Xml.XmlNodeType.Element)
             {
                 ExtendedFormat2 format = ReadCellFormat(reader, formatIndexes, m_oFill, m_oBorder, lstInd, false, EncodingVersiondStyleID);
-                format = aprt.InnerExtFormats.jne(format);
+                format = aprt.InnerExtFormats.AttachItem(format);
                 result.Add(format.GetExtendedIndex());
             }
             reader.Skip();

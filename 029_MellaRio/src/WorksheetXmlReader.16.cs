@@ -17,7 +17,7 @@ internal partial class WorksheetXmlReader
         ExtendedFormatRecord rv = s_XF.GetFormatRecord();
         rv.ParentIndex = (ushort)aprt.MaxXFCount;
         rv.XfType = ExtendedFormatRecord.TXFType.XF_CELL;
-        s_XF = aprt.InnerExtFormats.jnf(s_XF);
+        s_XF = aprt.InnerExtFormats.AddEntry(s_XF);
         AF.Add(s_XF.GetExtendedIndex());
         return AF;
     }

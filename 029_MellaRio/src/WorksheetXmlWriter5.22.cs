@@ -55,10 +55,10 @@ internal partial class WorksheetXmlWriter5
 			string rId = rels.GenerateRelationId();
 
 			string linkText = hyperlink.Address;
-			if ((hyperlink.Type == HyperLinkType.File && !linkText.StartsWith(ProtocolMapping.ProtocolPrefix) && linkText.Contains(":"))
+			if ((hyperlink.Type == HyperLinkType.File && !linkText.StartsWith(FilePathPrefix) && linkText.Contains(":"))
 				|| hyperlink.Type == HyperLinkType.Unc)
 			{
-				linkText = ProtocolMapping.ProtocolPrefix + linkText;
+				linkText = FilePathPrefix + linkText;
 			}
 
 			linkText = UpdateUNCPath(linkText);

@@ -207,7 +207,7 @@ internal partial class WorksheetXmlWriter5
         writer.WriteAttributeString(Names.Id, Namespaces.R, strWorkBookId);
 
         this.WriteSheetNames(writer, externalWorkbook);
-        this.WriteDefinedNames(writer, externalWorkbook);
+        this.WriteExternNames(writer, externalWorkbook);
         this.WriteWorksheetEntries(writer, externalWorkbook);
         writer.WriteEndElement();//Names.Relation
         writer.WriteEndElement();//Names.ExternBook

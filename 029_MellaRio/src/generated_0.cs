@@ -157,6 +157,8 @@ internal interface ISizeSetter
     void SetFirstColumn(int value);
     int GetLastColumn();
     void SetLastColumn(int value);
+    // The record's formula tokens (FormulaUtil.ToFormulaString).
+    MellaRio.Core.Parser.Biff_Records.Formula.Ptg[] Tokens();
 }
 
 /// <summary>

@@ -83,6 +83,14 @@ namespace MellaRio.Core.Spreadsheet
         }
     }
 
+    // What a handler of the password request of a protected .xls gives back: the password to try, or stop.
+    internal class PasswordRequiredEventArgs : EventArgs
+    {
+        internal string NewPassword;
+
+        internal bool StopParsing;
+    }
+
     // RC4 with the MD5 key of the password and salt; the key changes every 1024 bytes of the stream (block number).
     internal class StandardEncryptor : Security.IDecryptor, IEncryptor
     {
@@ -286,7 +294,8 @@ namespace MellaRio.Core.Spreadsheet
     }
 }
 
-// The formula records' tokens under the names of IPtgWriter (the record buffers read and replace them through it).
+// The formula records' tokens under the names of IPtgWriter (the record buffers read and replace them through it) and,
+// for ARRAY, ISizeSetter.
 internal partial class FormulaRecord
 {
     public MellaRio.Core.Parser.Biff_Records.Formula.Ptg[] GetTokens()
@@ -302,6 +311,11 @@ internal partial class FormulaRecord
 
 internal partial class ArrayFormulaRecord
 {
+    public MellaRio.Core.Parser.Biff_Records.Formula.Ptg[] Tokens()
+    {
+        return GetFormulaTokens();
+    }
+
     public MellaRio.Core.Parser.Biff_Records.Formula.Ptg[] GetTokens()
     {
         return GetFormulaTokens();
@@ -336,9 +350,14 @@ internal partial class LabelRecord2
     }
 }
 
-// SHRFMLA's column bounds under the names ISizeSetter gives them (the record's own GetFirstCol / GetLastCol).
+// SHRFMLA's tokens and column bounds under the names ISizeSetter gives them (the record's own GetParsedTokens, GetFirstCol / GetLastCol).
 internal partial class SharedFormulaRecord2
 {
+    public MellaRio.Core.Parser.Biff_Records.Formula.Ptg[] Tokens()
+    {
+        return GetParsedTokens();
+    }
+
     public int GetFirstColumn()
     {
         return GetFirstCol();

@@ -234,7 +234,7 @@ namespace MellaRio.Core.Spreadsheet
 		/// <returns></returns>
 		public IExtendedFormat GetExtFormat(int index)
 		{			
-			return RecordCodec.jne(index);
+			return InnerExtFormats.GetAt(index);
 		}
 
 		public void UpdateFormula(IXLSRange sourceRange, IXLSRange destRange)

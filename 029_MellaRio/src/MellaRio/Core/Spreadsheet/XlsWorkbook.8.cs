@@ -137,11 +137,11 @@ namespace MellaRio.Core.Spreadsheet
                     }
                 }
                 ExtendedFormat2 format = new ExtendedFormat2((IApplicationContext)ReservedHandle, this, record, true);
-                RecordCodec.jnf(format);
+                InnerExtFormats.AddEntry(format);
             }
             for (int index = 0; index < count; index++)
             {
-                RecordCodec.jne(index).SyncColorsToRecord();
+                InnerExtFormats.GetAt(index).SyncColorsToRecord();
             }
         }
 
@@ -249,13 +249,13 @@ namespace MellaRio.Core.Spreadsheet
             {
                 StyleRecord2 styleRecord = styleRecords[index];
                 int xfIndex = styleRecord.GetXfIndex();
-                ExtendedFormat2 format = InnerExtFormats.jne(xfIndex);
+                ExtendedFormat2 format = InnerExtFormats.GetAt(xfIndex);
                 if (format.IsExtendedFormatShared())
                 {
                     ExtendedFormat2 clone = (ExtendedFormat2)format.CloneSelf();
                     clone.SetRecordXfIndex(MaxXFCount);
                     clone.GetFormatRecord().XfType = ExtendedFormatRecord.TXFType.XF_CELL;
-                    clone = RecordCodec.jnf(clone);
+                    clone = InnerExtFormats.AddEntry(clone);
                     format.SetRecordXfIndex(clone.GetExtendedIndex());
                     styleRecord.SetXfIndex((ushort)clone.GetExtendedIndex());
                 }

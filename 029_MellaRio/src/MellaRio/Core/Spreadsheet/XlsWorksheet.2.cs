@@ -3,9 +3,10 @@
 // The view settings are kept on the sheet as the xlsx reader and writer set and read them (no BIFF WINDOW2 record
 // class is in the code yet); cells, rows, columns, merged areas, replace, HTML and image output go through what the
 // sheet already has. The object collections whose classes are not written yet (list objects, OLE objects, check
-// boxes, radio buttons, text boxes, auto filters, hyperlinks) are held in fields that stay null until those classes
-// are written; the comments are XlsCommentsCollection and the page breaks XlsHPageBreaksCollection/
-// XlsVPageBreaksCollection (made in XlsWorksheet.InitializeCollections).
+// boxes, radio buttons, text boxes, auto filters) are held in fields that stay null until those classes are
+// written; the comments are XlsCommentsCollection and the page breaks XlsHPageBreaksCollection/
+// XlsVPageBreaksCollection (made in XlsWorksheet.InitializeCollections), the hyperlinks XlsHyperLinksCollection
+// (made on first use).
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -566,7 +567,24 @@ namespace MellaRio.Core.Spreadsheet
 
         public IHyperLinks HyperLinks
         {
-            get { return m_hyperLinks; }
+            get { return InnerHyperLinks; }
+        }
+
+        // The sheet's hyperlinks, made on first use (the xlsx reader adds to them); the sheet writer takes
+        // InnerHyperLinksOrNull, null while none were made.
+        internal XlsHyperLinksCollection InnerHyperLinks
+        {
+            get
+            {
+                if (m_hyperLinks == null)
+                    m_hyperLinks = new XlsHyperLinksCollection(AppImplementation, this);
+                return (XlsHyperLinksCollection)m_hyperLinks;
+            }
+        }
+
+        internal XlsHyperLinksCollection InnerHyperLinksOrNull
+        {
+            get { return m_hyperLinks as XlsHyperLinksCollection; }
         }
 
                 // The sheet's split/frozen pane (the BIFF PANE record; null when the sheet has no panes).

@@ -45,13 +45,13 @@ namespace MellaRio.Core.Spreadsheet.Collections
 
 			Clear();
 
-			if ( fileWorkbook.ContainsStorage( CurrentCacheStreamName + "2") == false ) return;
+			if ( fileWorkbook.Contains( CurrentCacheStreamName + "2") == false ) return;
 
 			IStringList fileRoot = null;
 			
 			try
 			{
-				fileRoot = fileWorkbook.OpenSubStorage( CurrentCacheStreamName + "2" );
+				fileRoot = fileWorkbook.OpenStorage( CurrentCacheStreamName + "2" );
 				string[] streamNames = fileRoot.StreamNames;
 				for ( int i = 0, len = streamNames.Length; i < len; i++ )
 				{
