@@ -204,7 +204,7 @@ internal class ChartAxesGroup : XlsObject
 			throw new ArgumentNullException("records");
 
 		XlsChartFormatCollection formatCollection = IsPrimaryAxisGroup() ? m_defaultFormats.PrimaryFormats : m_defaultFormats.SecondaryFormats;
-		XlsChartFormat chartFormat = new ChartFormat((ExcelObjectFactory)ReservedHandle, formatCollection);
+		XlsChartFormat chartFormat = new XlsChartFormat((ExcelObjectFactory)ReservedHandle, formatCollection);
 		chartFormat.Parse(records, ref firstRow);
 		formatCollection.Add(chartFormat, false);
 
@@ -328,7 +328,7 @@ internal class ChartAxesGroup : XlsObject
 		GetParentChart().SecondaryParentAxis.m_defaultFormats = defaultFormats;
 		if (!Chart.ParentWorkbook.Loading)
 		{
-			XlsChartFormat chartFormat = new ChartFormat((ExcelObjectFactory)ReservedHandle, defaultFormats.PrimaryFormats);
+			XlsChartFormat chartFormat = new XlsChartFormat((ExcelObjectFactory)ReservedHandle, defaultFormats.PrimaryFormats);
 			defaultFormats.PrimaryFormats.Add(chartFormat, false);
 		}
 	}

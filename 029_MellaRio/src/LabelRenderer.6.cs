@@ -15,7 +15,7 @@ internal partial struct LabelRenderer
 		}
 		if (axis.Orientation() == Orientation2.Vertical)
 		{
-			DrawAlternateNodes(canvas, axis, isRightSide, axisX, bounds);
+			DrawVerticalAxisLabels(canvas, axis, isRightSide, axisX, bounds);
 			return;
 		}
 		axis.MajorAxis().DrawLine(axisX, (float)bounds.Y, axisX, (float)bounds.Bottom);
@@ -140,7 +140,7 @@ internal partial struct LabelRenderer
 				}
 				else
 				{
-					text = FormatLabelValue(axis, axis.values[index]);
+					text = FormatAxisValue(axis, axis.values[index]);
 					color = CellTextRenderer.PickHighlightColor(axis.values[index], format.Caption(), color);
 				}
 				RectangleF labelRect = new RectangleF(labelLeft, labelY - halfTop, axis.bottomMargin, axis.rightMargin);

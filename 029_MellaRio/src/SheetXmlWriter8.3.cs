@@ -78,7 +78,7 @@ internal partial class SheetXmlWriter8
 		{
 			DateRangeFilter range = (DateRangeFilter)state.Content();
 			writer.WriteStartElement("ExternWordData");
-			writer.WriteAttributeString("WordData", CellTokenMapper.ToDisplayName(range.Kind));
+			writer.WriteAttributeString("WordData", CellTokenMapper.GetFunctionKey(range.Kind));
 			if (range.Start != null)
 			{
 				writer.WriteAttributeString("Start", CellRangeStyle.FormatValue(range.Start));

@@ -77,7 +77,7 @@ internal class WorkbookWriter2
                 writer.WriteAttributeString("val", EnumTextConverter2.ToInvariantString(identity.Source.GetParentIndex()));
                 if (0 != identity.Scope)
                 {
-                    writer.WriteAttributeString("family", EnumTextConverter2.FunctionCodeToText(identity.Scope));
+                    writer.WriteAttributeString("family", EnumTextConverter2.ToText(identity.Scope));
                 }
                 if (0 != identity.Reference && !isExtended)
                 {

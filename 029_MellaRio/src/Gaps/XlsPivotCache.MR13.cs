@@ -113,7 +113,7 @@ namespace MellaRio.Core.Spreadsheet.PivotTables
         // Index of a value among the shared items of a cache field (the cache records store these indexes).
         internal byte GetItemIndex(int fieldIndex, object value)
         {
-            IList items = CacheFields[fieldIndex].Items;
+            IList<object> items = CacheFields[fieldIndex].Items;
             int index = items.IndexOf(value);
             if (index < 0)
             {

@@ -305,7 +305,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
 			{
 				xlsChartFormatCollection = chart.PrimaryFormats;
 			}
-			xlsChartFormat = new ChartFormat((ExcelObjectFactory)ReservedHandle, xlsChartFormatCollection);
+			xlsChartFormat = new XlsChartFormat((ExcelObjectFactory)ReservedHandle, xlsChartFormatCollection);
 			if (isOnlySerie)
 			{
 				ChartGroup = ChartGroup == 0 ? 1 : 0;
