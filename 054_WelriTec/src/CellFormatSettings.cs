@@ -9,32 +9,32 @@ using WelriTec;
 	{
 		internal Color BackgroundColor()
 		{
-			return base.Shading.adju();
+			return BackColor;
 		}
 
 		internal void BackgroundColor(Color A_0)
 		{
-			base.Shading.adjv(A_0);
+			BackColor = A_0;
 		}
 
 		internal Color ForegroundColor()
 		{
-			return base.Shading.adjx();
+			return ForeColor;
 		}
 
 		internal void ForegroundColor(Color A_0)
 		{
-			base.Shading.__n5feceb66ffc86f38d952786c(A_0);
+			ForeColor = A_0;
 		}
 
 		internal TextureStyle Texture()
 		{
-			return base.Shading.adjy();
+			return TextureStyle;
 		}
 
 		internal void Texture(TextureStyle A_0)
 		{
-			base.Shading.__n5feceb66ffc86f38d952786c(A_0);
+			TextureStyle = A_0;
 		}
 
 		internal Borders Borders()

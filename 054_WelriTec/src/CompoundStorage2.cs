@@ -15,7 +15,7 @@ internal class CompoundStorage2 : Storage, IContainerHost
         if (factory == null)
             throw new ArgumentNullException("factory");
         _factory = factory;
-        _entry = new DirectoryEntry(name, DirectoryEntry.EntryType.Storage, clsId);
+        _entry = new DirectoryEntry(name, DirEntryType.Storage, clsId);
     }
 
     public CompoundStorage2(CompoundFile2 factory, DirectoryEntry entry)
@@ -29,8 +29,8 @@ internal class CompoundStorage2 : Storage, IContainerHost
             throw new ArgumentNullException("factory");
         if (entry == null)
             throw new ArgumentNullException("entry");
-        if (entry.Type != DirectoryEntry.EntryType.Storage &&
-            entry.Type != DirectoryEntry.EntryType.Root)
+        if (entry.Type != DirEntryType.Storage &&
+            entry.Type != DirEntryType.Root)
             throw new ArgumentOutOfRangeException("entry");
 
         _entry = entry;
@@ -70,11 +70,11 @@ internal class CompoundStorage2 : Storage, IContainerHost
 
             switch (type)
             {
-            case DirectoryEntry.EntryType.Storage:
+            case DirEntryType.Storage:
                 _children.Add(name, new CompoundStorage2(_factory, entry, visited));
                 _storageChildNames.Add(name);
                 break;
-            case DirectoryEntry.EntryType.Stream:
+            case DirEntryType.Stream:
                 // Skip a stream whose name is already loaded
                 if (!_streamChildNames.Contains(name))
                 {
@@ -98,7 +98,7 @@ internal class CompoundStorage2 : Storage, IContainerHost
         if (ContainsStream(streamName) || ContainsChild(streamName))
             throw new ArgumentOutOfRangeException("streamName", "streamName");
 
-        entry = _factory.CreateEntry(streamName, DirectoryEntry.EntryType.Stream);
+        entry = _factory.CreateEntry(streamName, DirEntryType.Stream);
         if (_factory.UseEmbeddedStreams)
             stream = new EmbeddedStream(_factory, entry);
         else
@@ -165,7 +165,7 @@ internal class CompoundStorage2 : Storage, IContainerHost
         if (ContainsStream(storageName) || ContainsChild(storageName))
             throw new ArgumentOutOfRangeException("storageName", "storageName");
 
-        entry = _factory.CreateEntry(storageName, DirectoryEntry.EntryType.Storage);
+        entry = _factory.CreateEntry(storageName, DirEntryType.Storage);
         dt = DateTime.Now;
         entry.SetCreationTime(dt);
         entry.SetModificationTime(dt);

@@ -13,11 +13,11 @@ internal partial class ExtendedCellFormat : CellFormat
     {
         get
         {
-            return Shading.BackColor;
+            return BackColor;
         }
         set
         {
-            Shading.BackgroundPatternColor = value;
+            BackColor = value;
         }
     }
 
@@ -28,11 +28,11 @@ internal partial class ExtendedCellFormat : CellFormat
     {
         get
         {
-            return Shading.ForeColor;
+            return ForeColor;
         }
         set
         {
-            Shading.ForegroundPatternColor = value;
+            ForeColor = value;
         }
     }
 
@@ -43,11 +43,11 @@ internal partial class ExtendedCellFormat : CellFormat
     {
         get
         {
-            return Shading.TextureStyle;
+            return TextureStyle;
         }
         set
         {
-            Shading.Texture = value;
+            TextureStyle = value;
         }
     }
 

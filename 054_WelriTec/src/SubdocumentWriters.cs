@@ -164,7 +164,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 				{
 					int listId = styleInfo.ek().FrameHeight;
 					int levelNumber = styleInfo.ek().TableCellSpacing;
-					ListStyleCopier.uoh(listId, levelNumber, paragraphStyle.ListFormat, (DocumentChunkReader)context);
+					ListStyleWriter.ApplyListLevels(listId, levelNumber, paragraphStyle.ListFormat, (DocumentChunkReader)context);
 					if (paragraphStyle.ListFormat.CurrentListLevel != null)
 					{
 						paragraphStyle.ListFormat.CurrentListLevel.ParaStyleName = paragraphStyle.StyleId.Replace(Convert.ToChar(13).ToString(), string.Empty);

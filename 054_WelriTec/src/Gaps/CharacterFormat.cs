@@ -488,6 +488,38 @@ namespace WelriTec.Formatting
 			set { this[FontTypeHintKey] = value; }
 		}
 
+		/// <summary>
+		/// Whether the run's font hint names a font (East Asian or complex script): the layouters then keep the hinted font
+		/// for characters of no script, else take the high-ANSI one. Default and 0xFF (none) name none, as the .doc writer's
+		/// GetFontTypeHint writes both as 255.
+		/// </summary>
+		internal bool IdctHint
+		{
+			get { return FontTypeHint == FontTypeHint.EastAsia || FontTypeHint == FontTypeHint.ComplexScript; }
+		}
+
+		/// <summary>
+		/// GetKeyAt / GetValueAt under the names the run-property writer (RunFormatWriter.4) calls.
+		/// </summary>
+		internal int uzb(int index)
+		{
+			return GetKeyAt(index);
+		}
+
+		internal object uzc(int index)
+		{
+			return GetValueAt(index);
+		}
+
+		/// <summary>
+		/// An on/off property as the run-property writer writes it: its bool value, a toggle of the .doc reader taken against
+		/// the style's (GetBoolValue).
+		/// </summary>
+		internal object agxw(short key)
+		{
+			return GetBoolValue(key);
+		}
+
 		public string FontNameNonFarEast
 		{
 			get { return (string)this[FontNameNonFarEastKey]; }

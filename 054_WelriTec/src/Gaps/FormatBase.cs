@@ -109,6 +109,22 @@ namespace WelriTec.Formatting
 			get { return m_propertiesHash.Count; }
 		}
 
+		/// <summary>
+		/// The key of the <paramref name="index" />th value set on this format (0 to Count - 1), for the writers that walk them.
+		/// </summary>
+		internal int GetKeyAt(int index)
+		{
+			return System.Linq.Enumerable.ElementAt(m_propertiesHash.Keys, index);
+		}
+
+		/// <summary>
+		/// The <paramref name="index" />th value set on this format, the one under GetKeyAt(index).
+		/// </summary>
+		internal object GetValueAt(int index)
+		{
+			return System.Linq.Enumerable.ElementAt(m_propertiesHash.Values, index);
+		}
+
 		protected virtual object GetDefValue(int key)
 		{
 			return null;

@@ -285,6 +285,16 @@ namespace WelriTec.Formatting
 			set { this[StyleIndexKey] = value; }
 		}
 
+		// The HTML div of the row (w:divId; [MS-DOC] sprmTIpgp): the key 055's RowFormatConverter maps to sprm 25701 and the
+		// docx writer asks HasValue(123) for.
+		internal const int DivIdKey = 123;
+
+		internal int DivId
+		{
+			get { return System.Convert.ToInt32(this[DivIdKey]); }
+			set { this[DivIdKey] = value; }
+		}
+
 		/// <summary>
 		/// The row's indent from the left margin in points: the left indent under the name the readers and writers use.
 		/// </summary>

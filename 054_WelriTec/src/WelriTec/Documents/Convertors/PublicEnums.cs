@@ -38,7 +38,13 @@ namespace WelriTec.Documents.Convertors
         Stream = 2, 
         LockBytes = 3, 
         Property = 4, 
-        Root = 5
+        Root = 5,
+        // The names DirectoryEntry (Dir, File) and DirectoryEntry2 (UserStorage, UserStream) give storage and stream (MS-CFB object
+        // types 1 and 2) (WT12 S20)
+        UserStorage = Storage,
+        UserStream = Stream,
+        Dir = Storage,
+        File = Stream
     }
 
     internal enum EditRevisionType
