@@ -434,15 +434,16 @@ internal enum State : int {
 	Value1 = 1,
 	Value2 = 2,
 }
+// The kind of a CssValue (CssValue.cs); no number of it is read. Order as StyleValue's twin enum ValueKind3.
 internal enum Rotation2 : int {
-	Value0 = 0,
-	Value1 = 1,
-	Value2 = 2,
-	Value3 = 3,
-	Value4 = 4,
-	Value5 = 5,
-	Value6 = 6,
-	Value7 = 7,
+	Keyword = 0,
+	QuotedString = 1,
+	Number = 2,
+	Length = 3,
+	Percent = 4,
+	Color = 5,
+	List = 6,
+	CommaList = 7,
 }
 /// <summary>
 /// The GUID is the COM interface identifier of ILockBytes, the byte-array layer under structured

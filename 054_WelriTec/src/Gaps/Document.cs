@@ -991,8 +991,10 @@ namespace WelriTec
 		}
 
 		/// <summary>
-		/// Saves the document through the writer of the format. PDF, XPS and images need the PDF library:
-		/// their exporters (PageImageExporter.2, PdfExporter) wait on LanvoDex and are not called here yet.
+		/// Saves the document through the writer of the format. PDF, XPS and images are not written yet: LanvoDex
+		/// builds and is referenced, but the exporters (PageImageExporter.2, PdfExporter) write through PDF objects it
+		/// does not make public, and the converters over its public API (DocToZalviTraer, DocumentToZalviTraer) need
+		/// members it does not make public and a layouter rendering that is out (see WelriTec.csproj).
 		/// </summary>
 		public void SaveToStream(Stream stream, FileFormat fileFormat)
 		{

@@ -8,7 +8,7 @@ namespace WelriTec
 	/// Options the paginator and the page-image exporter render with (DocumentPaginator, DocumentImageExporter; the viewer
 	/// sets IsHidden).
 	/// </summary>
-	public class ToPdfParameterList
+	public partial class ToPdfParameterList
 	{
 		private readonly List<PrivateFontPath> m_privateFontPaths = new List<PrivateFontPath>();
 
