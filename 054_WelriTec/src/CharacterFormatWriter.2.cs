@@ -4,7 +4,7 @@ using System.IO;
 using WelriTec.Documents;
 using WelriTec.Formatting;
 
-internal class CharacterFormatWriter : DocumentWriterBase, IAttributeReader
+internal class CharacterFormatWriter : PropertyCodecBase, IAttributeReader
 {
     /// <summary>
     /// Keys handled by WriteVirtualAttribute rather than the stored attributes; any key listed here

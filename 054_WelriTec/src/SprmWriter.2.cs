@@ -16,7 +16,7 @@ using TableRow = WelriTec.TableRow;
 using TableRowHeightType = WelriTec.Documents.TableRowHeightType;
 using TextAlignment = WelriTec.Documents.TextAlignment;
 
-internal class SprmWriter
+internal partial class SprmWriter
 {
     #region Border writing methods
 

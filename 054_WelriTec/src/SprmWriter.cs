@@ -5,7 +5,7 @@ using WelriTec.Documents.Converters.BinaryDoc;
 /// <summary>
 /// BinaryWriter для записи модификаторов свойств.
 /// </summary>
-internal class SprmWriter : BinaryWriter
+internal partial class SprmWriter : BinaryWriter
 {
     internal SprmWriter( Stream stream ) : base(stream, Encoding.Unicode)
     {

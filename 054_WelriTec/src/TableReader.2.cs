@@ -11,7 +11,7 @@ using WelriTec.Interface;
 using FtsWidth = WelriTec.FtsWidth;
 using TableStyleOptions = WelriTec.Documents.Converters.TableStyleOptions;
 
-internal class TableReader : AttrWriterBase, ISprmVisitor, ISprmSink
+internal class TableReader : PropertyCodecBase, ISprmVisitor, ISprmSink
 {
 	RowFormat _rowFormat;
 	int _indentFromLeft;
@@ -80,7 +80,7 @@ internal class TableReader : AttrWriterBase, ISprmVisitor, ISprmSink
 	internal void LoadRowFromSource(byte[] data, ConditionalStyle style)
 	{
 		ConditionalSource = style;
-		Attrs = style.GetRowFormat();
+		Format = style.GetRowFormat();
 		m_byte2007.Parse(data);
 		style.GetTableFormat().Remove(4005);
 	}
@@ -91,17 +91,17 @@ internal class TableReader : AttrWriterBase, ISprmVisitor, ISprmSink
 	/// </summary>
 	internal void SetRowFormat(RowFormat rowFormat, int indentFormLeft)
 	{
-		Attrs = rowFormat;
+		Format = rowFormat;
 		_rowFormat = rowFormat;
 		Row.SetAttr(4140, TableStyleOptions.Default2003);
 	}
 
 	/// <summary>
-	/// Parsing may point Attrs at another collection, so the row format is restored first.
+	/// Parsing may point Format at another collection, so the row format is restored first.
 	/// </summary>
 	internal void RefreshRowState()
 	{
-		Attrs = _rowFormat;
+		Format = _rowFormat;
 		if (Cells == null)
 			return;
 		if (Cells.Count != 0)
@@ -185,7 +185,7 @@ internal class TableReader : AttrWriterBase, ISprmVisitor, ISprmSink
 		_prevRow = props;
 		RowFormat rowFormat = changed && !banding.HasBanding() ?
 			                  (RowFormat)props.SysDirectAttrs : props;
-		return new PropertyBlock(SerializeAttrs(rowFormat));
+		return new PropertyBlock(Serialize(rowFormat));
 	}
 
 	/// <summary>
@@ -195,7 +195,7 @@ internal class TableReader : AttrWriterBase, ISprmVisitor, ISprmSink
 	internal CellFormatResult BuildCellFormatResult(ConditionalStyle paraStyle)
 	{
 		Writer.BaseStream.Position = 0L;
-		Attrs = paraStyle.GetRowFormat();
+		Format = paraStyle.GetRowFormat();
 		// The style index is written only when it is 15 or higher.
 		if (paraStyle.Istd >= 15)
 			Writer.WriteSprmShort(SprmCode.TIstd, paraStyle.Istd);
@@ -212,28 +212,28 @@ internal class TableReader : AttrWriterBase, ISprmVisitor, ISprmSink
 				continue;
 			// Each conditional format's sprms are grouped in a TCnf block. Entries without a cell
 			// format produce no block.
-			long block = BeginConditional(SprmCode.TCnf, code);
+			long block = BeginGroup(SprmCode.TCnf, code);
 			if (cellFormat.HasAttrValue(3060))
 				Writer.WriteSprmByte(SprmCode.TCellVertAlignStyle, (byte)cellFormat.VerticalAlignment);
-			WriteBorderValue(SprmCode.TCellBrcTopStyle, cellFormat.Borders.Top);
-			WriteBorderValue(SprmCode.TCellBrcBottomStyle, cellFormat.Borders.Bottom);
-			WriteBorderValue(SprmCode.TCellBrcLeftStyle, cellFormat.Borders.Left);
-			WriteBorderValue(SprmCode.TCellBrcRightStyle, cellFormat.Borders.Right);
-			WriteBorderValue(SprmCode.TCellBrcInsideHStyle, cellFormat.Borders.Horizontal);
-			WriteBorderValue(SprmCode.TCellBrcInsideVStyle, cellFormat.Borders.Vertical);
-			WriteBorderValue(SprmCode.TCellBrcTL2BRStyle, cellFormat.Borders.DiagonalUp);
-			WriteBorderValue(SprmCode.TCellBrcTR2BLStyle, cellFormat.Borders.DiagonalDown);
-			WriteShadingValue(SprmCode.TCellShdStyle, cellFormat.GetAttrValue(3170));
-			EndConditional(block);
+			WriteBorder(SprmCode.TCellBrcTopStyle, cellFormat.Borders.Top);
+			WriteBorder(SprmCode.TCellBrcBottomStyle, cellFormat.Borders.Bottom);
+			WriteBorder(SprmCode.TCellBrcLeftStyle, cellFormat.Borders.Left);
+			WriteBorder(SprmCode.TCellBrcRightStyle, cellFormat.Borders.Right);
+			WriteBorder(SprmCode.TCellBrcInsideHStyle, cellFormat.Borders.Horizontal);
+			WriteBorder(SprmCode.TCellBrcInsideVStyle, cellFormat.Borders.Vertical);
+			WriteBorder(SprmCode.TCellBrcTL2BRStyle, cellFormat.Borders.DiagonalUp);
+			WriteBorder(SprmCode.TCellBrcTR2BLStyle, cellFormat.Borders.DiagonalDown);
+			WriteShading(SprmCode.TCellShdStyle, cellFormat.GetAttrValue(3170));
+			EndGroup(block);
 		}
 
-		if (Attrs.HasAttrValue(4500))
-			Writer.WriteSprmByte(SprmCode.TCHorzBands, (int)(long)Attrs.GetAttrValue(4500));
-		if (Attrs.HasAttrValue(4510))
-			Writer.WriteSprmByte(SprmCode.TCVertBands, (int)(long)Attrs.GetAttrValue(4510));
+		if (Format.HasAttrValue(4500))
+			Writer.WriteSprmByte(SprmCode.TCHorzBands, (int)(long)Format.GetAttrValue(4500));
+		if (Format.HasAttrValue(4510))
+			Writer.WriteSprmByte(SprmCode.TCVertBands, (int)(long)Format.GetAttrValue(4510));
 
-		WriteShadingValue(SprmCode.TCellShdStyle, paraStyle.GetCellFormat().GetAttrValue(3170));
-		return new CellFormatResult(GetWrittenBytes());
+		WriteShading(SprmCode.TCellShdStyle, paraStyle.GetCellFormat().GetAttrValue(3170));
+		return new CellFormatResult(ToArray());
 	}
 
 	/// <summary>
@@ -262,12 +262,12 @@ internal class TableReader : AttrWriterBase, ISprmVisitor, ISprmSink
 				}
 			case SprmCode.TJc:
 				{
-					Attrs.SetAttr(5101, (RowAlignment)reader.ReadInt16());
+					Format.SetAttr(5101, (RowAlignment)reader.ReadInt16());
 					break;
 				}
 			case SprmCode.TJcEx:
 				{
-					if (Attrs is RowFormat)
+					if (Format is RowFormat)
 						Row.HorizontalAlignment = (RowAlignment)reader.ReadInt16();
 					break;
 				}
@@ -383,7 +383,7 @@ internal class TableReader : AttrWriterBase, ISprmVisitor, ISprmSink
 				}
 			case SprmCode.TFAllowAutoFit:
 				{
-					Attrs.SetAttr(4240, reader.ReadByte() == 1 ? LayoutType.AutoFit : LayoutType.Fixed);
+					Format.SetAttr(4240, reader.ReadByte() == 1 ? LayoutType.AutoFit : LayoutType.Fixed);
 					break;
 				}
 			case SprmCode.TCellWidth:
@@ -417,7 +417,7 @@ internal class TableReader : AttrWriterBase, ISprmVisitor, ISprmSink
 				{
 					AttributeValue shading = BorderParser.ReadShading(reader, null);
 					if (IsCellContext())
-						Attrs.SetAttr(3170, shading);
+						Format.SetAttr(3170, shading);
 					else if (ConditionalSource != null)
 						ConditionalSource.GetCellFormat().SetAttr(3170, shading);
 					break;
@@ -431,7 +431,7 @@ internal class TableReader : AttrWriterBase, ISprmVisitor, ISprmSink
 				{
 					// The byte in the file is the inverse of the stored value.
 					bool val = !reader.ReadBoolean();
-					Attrs.SetAttr(4360, val);
+					Format.SetAttr(4360, val);
 					break;
 				}
 			// This older sprm is honoured only for files below the newer format threshold, so it
@@ -440,17 +440,17 @@ internal class TableReader : AttrWriterBase, ISprmVisitor, ISprmSink
 				{
 					bool val = !reader.ReadBoolean();
 					if (!IsNewFormat)
-						Attrs.SetAttr(4360, val);
+						Format.SetAttr(4360, val);
 					break;
 				}
 			case SprmCode.TCHorzBands:
 				{
-					Attrs.SetAttr(4500, (long)reader.ReadByte());
+					Format.SetAttr(4500, (long)reader.ReadByte());
 					break;
 				}
 			case SprmCode.TCVertBands:
 				{
-					Attrs.SetAttr(4510, (long)reader.ReadByte());
+					Format.SetAttr(4510, (long)reader.ReadByte());
 					break;
 				}
 			// The first short is read and discarded. Only the second one carries the look flags;
@@ -459,12 +459,12 @@ internal class TableReader : AttrWriterBase, ISprmVisitor, ISprmSink
 				{
 					// Discards the leading short described above.
 					reader.ReadInt16();
-					Attrs.SetAttr(4140, TableStyleFlags.FromRawFlags(reader.ReadInt16()));
+					Format.SetAttr(4140, TableStyleFlags.FromRawFlags(reader.ReadInt16()));
 					break;
 				}
 			case SprmCode.TCellVertAlignStyle:
 				{
-					Attrs.SetAttr(3060, (VerticalAlignment)reader.ReadByte());
+					Format.SetAttr(3060, (VerticalAlignment)reader.ReadByte());
 					break;
 				}
 			case SprmCode.TDyaRowHeight:
@@ -480,8 +480,8 @@ internal class TableReader : AttrWriterBase, ISprmVisitor, ISprmSink
 						heightType = TableRowHeightType.AtLeast;
 					else
 						heightType = TableRowHeightType.Exactly;
-					Attrs.SetAttr(4110, heightType);
-					Attrs.SetAttr(4120, Math.Abs(r) / 20f);
+					Format.SetAttr(4110, heightType);
+					Format.SetAttr(4120, Math.Abs(r) / 20f);
 					break;
 				}
 			case SprmCode.TBrcTopCv:
@@ -520,7 +520,7 @@ internal class TableReader : AttrWriterBase, ISprmVisitor, ISprmSink
 				}
 			case SprmCode.TTableWidth:
 				{
-					ReadWidthInto(Attrs.GetInheritedValue(4230) as PreferredWidth);
+					ReadWidthInto(Format.GetInheritedValue(4230) as PreferredWidth);
 					break;
 				}
 			case SprmCode.TWidthBefore:
@@ -561,7 +561,7 @@ internal class TableReader : AttrWriterBase, ISprmVisitor, ISprmSink
 				}
 			case SprmCode.TRsidTr:
 				{
-					Attrs.SetAttr(4400, reader.ReadInt32());
+					Format.SetAttr(4400, reader.ReadInt32());
 					break;
 				}
 			case SprmCode.TTableShd:
@@ -589,7 +589,7 @@ internal class TableReader : AttrWriterBase, ISprmVisitor, ISprmSink
 				}
 			case SprmCode.TTableHeader:
 				{
-					Attrs.SetAttr(4040, reader.ReadByte() == 1);
+					Format.SetAttr(4040, reader.ReadByte() == 1);
 					break;
 				}
 			case SprmCode.TVertMerge:
@@ -599,12 +599,12 @@ internal class TableReader : AttrWriterBase, ISprmVisitor, ISprmSink
 				}
 			case SprmCode.TCnf:
 				{
-					ReadConditionalProperties(this, reader, grpLen, TableStylePrType.Cell);
+					ReadGroup(this, reader, grpLen, TableStylePrType.Cell);
 					break;
 				}
 			case SprmCode.TPropRMark:
 				{
-					ReadPropertyRevision(new RowFormat((IDocument)DocContext), false);
+					ReadFormatRevision(new RowFormat((IDocument)DocContext), false);
 					break;
 				}
 			case SprmCode.TSetBrc80:
@@ -615,7 +615,7 @@ internal class TableReader : AttrWriterBase, ISprmVisitor, ISprmSink
 				}
 			case SprmCode.TFBiDi:
 				{
-					Attrs.SetAttr(4380, reader.ReadInt16() != 0);
+					Format.SetAttr(4380, reader.ReadInt16() != 0);
 					break;
 				}
 			case SprmCode.TIpgp:
@@ -658,15 +658,15 @@ internal class TableReader : AttrWriterBase, ISprmVisitor, ISprmSink
 	{
 		if (Reader.ReadBoolean())
 		{
-			Attrs.IsChangedFormat = true;
-			Attrs.CopyPropertiesTo(Row.FormatRevision.GetFormat());
+			Format.IsChangedFormat = true;
+			Format.CopyPropertiesTo(Row.FormatRevision.GetFormat());
 			RowFormat revision = (RowFormat)Row.FormatRevision.GetFormat();
 			revision.Remove(10011);
 			revision.Remove(10010);
-			if (Attrs.HasAttrValue(5100))
+			if (Format.HasAttrValue(5100))
 				return;
 			CellList cells = new CellList();
-			Attrs.SetAttr(5100, cells);
+			Format.SetAttr(5100, cells);
 			CellList revisionCells = (CellList)revision.GetAttrValue(5100);
 			for (int index = 0; index < revisionCells.Count; ++index)
 				cells.Add(new CellFormat());
@@ -689,7 +689,7 @@ internal class TableReader : AttrWriterBase, ISprmVisitor, ISprmSink
 		CellAlign sides = (CellAlign)Reader.ReadByte();
 		PreferredWidth tableWidth = ReadWidth();
 		if (sides == CellAlign.Box && tableWidth.HasValue())
-			Attrs.SetAttr(4290, tableWidth.GetValue() / 20f);
+			Format.SetAttr(4290, tableWidth.GetValue() / 20f);
 	}
 
 	/// <summary>
@@ -714,18 +714,18 @@ internal class TableReader : AttrWriterBase, ISprmVisitor, ISprmSink
 
 		// Paddings are marked non-default even when the value read is zero.
 		if (IsCellContext())
-			((CellFormat)Attrs).Paddings.IsDefault = false;
+			((CellFormat)Format).Paddings.IsDefault = false;
 		else
-			((RowFormat)Attrs).Paddings.IsDefault = false;
+			((RowFormat)Format).Paddings.IsDefault = false;
 
 		if ((sides & CellAlign.Left) != 0)
-			Attrs.SetAttr(IsCellContext() ? 3090 : 4020, intVal / 20f);
+			Format.SetAttr(IsCellContext() ? 3090 : 4020, intVal / 20f);
 		if ((sides & CellAlign.Top) != 0)
-			Attrs.SetAttr(IsCellContext() ? 3070 : 4300, intVal / 20f);
+			Format.SetAttr(IsCellContext() ? 3070 : 4300, intVal / 20f);
 		if ((sides & CellAlign.Bottom) != 0)
-			Attrs.SetAttr(IsCellContext() ? 3080 : 4310, intVal / 20f);
+			Format.SetAttr(IsCellContext() ? 3080 : 4310, intVal / 20f);
 		if ((sides & CellAlign.Right) != 0)
-			Attrs.SetAttr(IsCellContext() ? 3100 : 4320, intVal / 20f);
+			Format.SetAttr(IsCellContext() ? 3100 : 4320, intVal / 20f);
 	}
 
 	private static int GetBorderKey(SprmCode code)
@@ -779,7 +779,7 @@ internal class TableReader : AttrWriterBase, ISprmVisitor, ISprmSink
 	{
 		PreferredWidth tableWidth = ReadWidth();
 		if (tableWidth.HasValue())
-			Attrs.SetAttr(key, tableWidth.GetValue() / 20f);
+			Format.SetAttr(key, tableWidth.GetValue() / 20f);
 	}
 
 	/// <summary>
@@ -787,12 +787,12 @@ internal class TableReader : AttrWriterBase, ISprmVisitor, ISprmSink
 	/// </summary>
 	private void ReadWidthRaw(int key)
 	{
-		PreferredWidth tableWidth = Attrs.GetInheritedValue(key) as PreferredWidth;
+		PreferredWidth tableWidth = Format.GetInheritedValue(key) as PreferredWidth;
 		tableWidth.SetWidthType((FtsWidth)Reader.ReadByte());
 		tableWidth.SetValue((float)Reader.ReadInt16());
 	}
 
-	protected override void WriteRowProperties()
+	protected override void WriteAttributes()
 	{
 		if (_isRecord)
 			WriteRowRecord();
@@ -819,23 +819,23 @@ internal class TableReader : AttrWriterBase, ISprmVisitor, ISprmSink
 		WriteHorizontalPosition(SprmCode.TFrameLeft, 61, 59);
 		WriteVerticalPosition(SprmCode.TFrameTop, 62, 60);
 		if (Row.Positioning.HasKey(67))
-			WriteShortValue(SprmCode.TFromTextLeft, (short)Math.Round(Row.Positioning.DistanceFromLeft * 20f, 2));
+			WriteInt16(SprmCode.TFromTextLeft, (short)Math.Round(Row.Positioning.DistanceFromLeft * 20f, 2));
 		if (Row.Positioning.HasKey(65))
-			WriteShortValue(SprmCode.TFromTextTop, (short)Math.Round(Row.Positioning.DistanceFromTop * 20f, 2));
+			WriteInt16(SprmCode.TFromTextTop, (short)Math.Round(Row.Positioning.DistanceFromTop * 20f, 2));
 
 		_cellSprms.WriteShading(SprmCode.TCellShdEx3);
 		_cellSprms.WriteShading(SprmCode.TCellShdEx);
 		WriteTableBorders(true);
 		WriteWidthSprm(SprmCode.TTableWidth, 4230);
-		WriteByteValue(SprmCode.TFAllowAutoFit, Attrs.GetAttrValue(4240));
+		WriteByte(SprmCode.TFAllowAutoFit, Format.GetAttrValue(4240));
 		_cellSprms.WriteShading(SprmCode.TCellShdEx2);
 		WriteWidthFromKey(SprmCode.TWidthBefore, 4250);
 		WriteWidthFromKey(SprmCode.TWidthAfter, 4260);
 		_cellSprms.WriteStyleCells();
 		if (Row.Positioning.HasKey(68))
-			WriteShortValue(SprmCode.TFromTextRight, (short)Math.Round(Row.Positioning.DistanceFromRight * 20f, 2));
+			WriteInt16(SprmCode.TFromTextRight, (short)Math.Round(Row.Positioning.DistanceFromRight * 20f, 2));
 		if (Row.Positioning.HasKey(66))
-			WriteShortValue(SprmCode.TFromTextBottom, (short)Math.Round(Row.Positioning.DistanceFromBottom * 20f, 2));
+			WriteInt16(SprmCode.TFromTextBottom, (short)Math.Round(Row.Positioning.DistanceFromBottom * 20f, 2));
 
 		CellSprmWriter.WriteCellPaddings(Cells, SprmCode.TCellPadding, _cellSprms);
 		CellBorderWriter.WriteSpacing(Writer, SprmCode.TCellSpacingDefault, CellAlign.Box, Row.GetAttrValue(4290));
@@ -843,7 +843,7 @@ internal class TableReader : AttrWriterBase, ISprmVisitor, ISprmSink
 			CellSprmWriter.WriteTablePaddings(Row, SprmCode.TCellPaddingDefault, this);
 
 		_cellSprms.Flush();
-		WriteShadingAttr(SprmCode.TTableShd, 4330);
+		WriteShading(SprmCode.TTableShd, 4330);
 		WriteWidthFromKey(SprmCode.TLeftIndent, 4340);
 		WriteNegatedBoolAttr(SprmCode.TFCantOverlap, 4350);
 		WriteNegatedBoolAttr(SprmCode.TFCantSplit, 4360);
@@ -855,10 +855,10 @@ internal class TableReader : AttrWriterBase, ISprmVisitor, ISprmSink
 
 		if (_prevRow_formatRevision != null && !IsStylePass())
 		{
-			WordAttrCollection current = Attrs;
-			Attrs = _prevRow_formatRevision;
-			WriteRevisionMark(SprmCode.TPropRMark, SprmCode.TWall);
-			Attrs = current;
+			WordAttrCollection current = Format;
+			Format = _prevRow_formatRevision;
+			WriteFormatRevision(SprmCode.TPropRMark, SprmCode.TWall);
+			Format = current;
 		}
 	}
 
@@ -934,25 +934,25 @@ internal class TableReader : AttrWriterBase, ISprmVisitor, ISprmSink
 		WriteHorizontalPosition(SprmCode.TFrameLeft, 61, 59);
 		WriteVerticalPosition(SprmCode.TFrameTop, 62, 60);
 		if (Row.Positioning.HasKey(67))
-			WriteShortValue(SprmCode.TFromTextLeft, (short)Math.Round(Row.Positioning.DistanceFromLeft * 20f, 2));
+			WriteInt16(SprmCode.TFromTextLeft, (short)Math.Round(Row.Positioning.DistanceFromLeft * 20f, 2));
 		if (Row.Positioning.HasKey(65))
-			WriteShortValue(SprmCode.TFromTextTop, (short)Math.Round(Row.Positioning.DistanceFromTop * 20f, 2));
+			WriteInt16(SprmCode.TFromTextTop, (short)Math.Round(Row.Positioning.DistanceFromTop * 20f, 2));
 
 		_cellSprms.WriteShading(cells, SprmCode.TCellShdEx3);
 		_cellSprms.WriteShading(cells, SprmCode.TCellShdEx);
 		_cellSprms.WriteCellWidths();
 		WriteTableBorders(true);
 		WriteWidthSprm(SprmCode.TTableWidth, 4230);
-		WriteByteValue(SprmCode.TFAllowAutoFit, Attrs.GetInheritedValue(4240));
+		WriteByte(SprmCode.TFAllowAutoFit, Format.GetInheritedValue(4240));
 		_cellSprms.WriteShading(cells, SprmCode.TCellShdEx2);
 		WriteWidthFromKey(SprmCode.TWidthBefore, 4250);
 		WriteWidthFromKey(SprmCode.TWidthAfter, 4260);
 		CellSprmWriter.WriteCellAttr(cells, 3050, SprmCode.TTextFlow, _cellSprms);
 		CellSprmWriter.WriteCellAttr(cells, 3060, SprmCode.TVertAlign, _cellSprms);
 		if (Row.Positioning.HasKey(68))
-			WriteShortValue(SprmCode.TFromTextRight, (short)Math.Round(Row.Positioning.DistanceFromRight * 20f, 2));
+			WriteInt16(SprmCode.TFromTextRight, (short)Math.Round(Row.Positioning.DistanceFromRight * 20f, 2));
 		if (Row.Positioning.HasKey(66))
-			WriteShortValue(SprmCode.TFromTextBottom, (short)Math.Round(Row.Positioning.DistanceFromBottom * 20f, 2));
+			WriteInt16(SprmCode.TFromTextBottom, (short)Math.Round(Row.Positioning.DistanceFromBottom * 20f, 2));
 
 		_cellSprms.WriteCellExtras();
 		_cellSprms.SetExtendedMode(true);
@@ -968,10 +968,10 @@ internal class TableReader : AttrWriterBase, ISprmVisitor, ISprmSink
 		if (Row.Positioning.HasAttrValue(69))
 			cantOverlap = !(bool)Row.Positioning.GetInheritedValue(69);
 
-		WriteBoolValue(SprmCode.TFCantOverlap, cantOverlap);
+		WriteBoolean(SprmCode.TFCantOverlap, cantOverlap);
 		CellSprmWriter.WriteCellPaddings(cells, SprmCode.TCellPadding, _cellSprms);
 		CellBorderWriter.WriteSpacing(Writer, SprmCode.TCellSpacingDefault, CellAlign.Box, Row.GetAttrValue(4290));
-		WriteShadingAttr(SprmCode.TTableShd, 4330);
+		WriteShading(SprmCode.TTableShd, 4330);
 		CellSprmWriter.WriteTablePaddings(Row, SprmCode.TCellPaddingDefault, this);
 		WriteNegatedBoolAttr(SprmCode.TFCantSplit, 4360);
 		_cellSprms.WriteShading(SprmCode.TCellShdExRaw);
@@ -983,10 +983,10 @@ internal class TableReader : AttrWriterBase, ISprmVisitor, ISprmSink
 
 		if (_prevRow_formatRevision != null && !IsStylePass())
 		{
-			WordAttrCollection current = Attrs;
-			Attrs = _prevRow_formatRevision;
-			WriteRevisionMark(SprmCode.TPropRMark, SprmCode.TWall);
-			Attrs = current;
+			WordAttrCollection current = Format;
+			Format = _prevRow_formatRevision;
+			WriteFormatRevision(SprmCode.TPropRMark, SprmCode.TWall);
+			Format = current;
 		}
 	}
 
@@ -1013,7 +1013,7 @@ internal class TableReader : AttrWriterBase, ISprmVisitor, ISprmSink
 			Writer.WriteSprmFlag(SprmCode.TFCantSplit90, true);
 			return;
 		}
-		if (Attrs.HasKey(4360))
+		if (Format.HasKey(4360))
 			WriteNegatedBoolAttr(SprmCode.TFCantSplit90, 4360);
 	}
 
@@ -1048,7 +1048,7 @@ internal class TableReader : AttrWriterBase, ISprmVisitor, ISprmSink
 	{
 		Writer.BaseStream.Position = 0L;
 		Writer.WriteSprmInt(SprmCode.PTableProps, position);
-		return new PropertyBlock(GetWrittenBytes());
+		return new PropertyBlock(ToArray());
 	}
 
 	/// <summary>
@@ -1182,7 +1182,7 @@ internal class TableReader : AttrWriterBase, ISprmVisitor, ISprmSink
 
 	private RowFormat Row
 	{
-		get { return (RowFormat)Attrs; }
+		get { return (RowFormat)Format; }
 	}
 
 	private CellList Cells
