@@ -187,7 +187,7 @@ internal partial class CellStyleReader
 		}
 		else
 		{
-			if (worksheet.PrintMode() != ErrorKind.ChartSheet)
+			if (worksheet.PrintMode() != BoundSheetType.Chart)
 			{
 				context = new SheetContext(worksheet);
 				worksheet.Children().ajwr(context);

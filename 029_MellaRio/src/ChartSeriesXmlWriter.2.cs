@@ -58,15 +58,15 @@ internal partial class ChartSeriesXmlWriter
 
         if(chart.Shapes.Count - chart.VmlShapesCount > 0)
         {
-            SpreadsheetPartWriter data = chart.DataHolder;
+            WorksheetPartWriter data = chart.DataHolder;
             RelationsCollection relations = chart.Relations;
-            string id = data.LegacyDrawingRelationId;
+            string id = data.GetVmlRelationId();
             if(id == null)
             {
-                data.LegacyDrawingRelationId = id = relations.GenerateRelationId();
+                data.SetVmlRelationId(id = relations.GenerateRelationId());
                 relations[id] = null;
             }
-            if(data.WriteVmlShapesPart((XlsWorksheetBase)chart, relations, id, "", ""))
+            if(data.WriteVmlDrawing((XlsWorksheetBase)chart, relations, id, "", ""))
             {
                 writer.WriteStartElement(STR_backWallChart, STR_ssMainNS);
                 writer.WriteAttributeString(STR_idAttr, STR_ssRelationsNS, id);
@@ -89,7 +89,7 @@ internal partial class ChartSeriesXmlWriter
         IXmlWriteContext context = new DefaultWriteContext();
         PageSetupWriter.WritePageSetupBase(writer, (IPageSetupBase)setup, context);
         PageSetupWriter.WriteChartPageSetup(writer, (XlsWorksheetBase)chart, context, relations);
-        chart.DataHolder.WriteHeaderFooterDrawing((XlsWorksheetBase)chart, relations);
+        chart.DataHolder.WriteShapeRelations((XlsWorksheetBase)chart, relations);
         writer.WriteEndElement();
     }
 

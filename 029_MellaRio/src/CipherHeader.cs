@@ -7,7 +7,7 @@ using System.Windows;
 /// overwritten by WriteCounter.
 /// </summary>
 internal class CipherHeader : PacketBase {
-    internal CipherHeader(ErrorKind kind, Session session) {
+    internal CipherHeader(BoundSheetType kind, Session session) {
         Init(session);
         ApplyKind(kind);
         // Runs after Init, so this replaces the 4 that Init puts at byte 13.
@@ -46,19 +46,19 @@ internal class CipherHeader : PacketBase {
     }
 
     /// <summary>
-    /// Unlisted kinds fall back to the same code as Authors, 16.
+    /// Unlisted kinds fall back to the same code as Worksheet, 16.
     /// </summary>
-    private void ApplyKind(ErrorKind kind) {
+    private void ApplyKind(BoundSheetType kind) {
         switch (kind) {
-            case ErrorKind.Authors:
+            case BoundSheetType.Worksheet:
                 data[2] = 16;
                 data[3] = 0;
                 break;
-            case ErrorKind.FancyCurriculum:
+            case BoundSheetType.Chart:
                 data[2] = 32;
                 data[3] = 0;
                 break;
-            case ErrorKind.ModernCurriculum:
+            case BoundSheetType.Macro:
                 data[2] = 64;
                 data[3] = 0;
                 break;

@@ -3,11 +3,10 @@ using MellaRio;
 using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Parser.Biff_Records.Formula;
-using MellaRio.Core.Parser.Biff_Records.NonMicrosoftExcel;
 
 [CLSCompliant(false)]
 [RecordTypeAttribute(TBIFFRecord.DCONBIN)]
-internal class ConnectionBinRecord : RawDataRecord
+internal partial class ConnectionBinRecord : RawDataRecord
 {
     #region Methods
     #region Public
@@ -70,11 +69,11 @@ internal class ConnectionBinRecord : RawDataRecord
     {
         AutoGrowData = true;
 
-        bool bIsCompressed = IsStringCompressed(m_value);
-        int length = SetString(0, m_value, true, bIsCompressed);
+        bool bIsCompressed = IsAsciiString(m_value);
+        int length = WriteUInt16LengthString(0, m_value, true, bIsCompressed);
 
-        bIsCompressed = IsStringCompressed(m_text);
-        m_iLength = length + SetString(length, m_text, false, bIsCompressed);
+        bIsCompressed = IsAsciiString(m_text);
+        m_iLength = length + WriteUInt16LengthString(length, m_text, false, bIsCompressed);
     }
 
     #endregion

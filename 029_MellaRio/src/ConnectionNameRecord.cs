@@ -1,7 +1,5 @@
 using System;
 using MellaRio.Core.Parser.Biff_Records;
-using MellaRio.Core.Parser.Biff_Records.NonMicrosoftExcel;
-using MellaRio.Core.Parser.Biff_Records.Summary;
 using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Parser.Biff_Records.Formula;
 

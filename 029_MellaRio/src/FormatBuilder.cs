@@ -37,7 +37,7 @@ internal class FormatBuilder
 	{
 		this.worksheet = sheet;
 		this.pageSetup = this.worksheet.ActiveCell();
-		if (sheet.PrintMode() == ErrorKind.Chart)
+		if (sheet.PrintMode() == BoundSheetType.Chart)
 		{
 			this.pageSetup = this.worksheet.Children().ajws(0).pvw();
 		}

@@ -5,7 +5,7 @@ internal class FormatToken
     #region Fields
 
     public object Value;
-    public CellKind6 Kind;
+    public TypeCode Kind;
 
     #endregion
 
@@ -16,27 +16,27 @@ internal class FormatToken
 
         switch (Kind)
         {
-            case CellKind6.Empty:
+            case TypeCode.Empty:
                 break;
-            case CellKind6.Boolean:
+            case TypeCode.Boolean:
                 ret = ((bool)Value).ToString();
                 break;
-            case CellKind6.Byte:
+            case TypeCode.Byte:
                 ret = ((byte)Value).ToString();
                 break;
-            case CellKind6.Double:
+            case TypeCode.Double:
                 ret = ((double)Value).ToString();
                 break;
-            case CellKind6.Int16:
+            case TypeCode.Int16:
                 ret = ((short)Value).ToString();
                 break;
-            case CellKind6.Int32:
+            case TypeCode.Int32:
                 ret = ((int)Value).ToString();
                 break;
-            case CellKind6.Object:
+            case TypeCode.Object:
                 ret = Value.ToString();
                 break;
-            case CellKind6.String:
+            case TypeCode.String:
                 ret = (string)Value;
                 break;
         }

@@ -36,7 +36,7 @@ internal partial struct LabelRenderer
 		}
 		// Labels switch to centred alignment once the available extent is more than one and a half
 		// font heights, for example more than 18 for a font height of 12.
-		if (labelExtent > axis.Painter().get_Font().Height * 1.5f)
+		if (labelExtent > axis.Painter().Font().Height * 1.5f)
 		{
 			alignment = PatternKind.Center;
 		}
@@ -146,11 +146,11 @@ internal partial struct LabelRenderer
 				RectangleF labelRect = new RectangleF(labelLeft, labelY - halfTop, axis.bottomMargin, axis.rightMargin);
 				if (format.Angle() == 0 || format.Angle() == 90)
 				{
-					DrawRotatedText(canvas, Rectangle.Round(labelRect), text, format.Angle(), format.get_Font(), color, alignment, PatternKind.Center);
+					DrawRotatedText(canvas, Rectangle.Round(labelRect), text, format.Angle(), format.Font(), color, alignment, PatternKind.Center);
 				}
 				else
 				{
-					DrawAngledText(canvas, text, new PointF(labelAnchor, labelY), new SizeF(axis.bottomMargin, axis.rightMargin), format.Angle(), format.get_Font(), color, axis.Pane());
+					DrawAngledText(canvas, text, new PointF(labelAnchor, labelY), new SizeF(axis.bottomMargin, axis.rightMargin), format.Angle(), format.Font(), color, axis.Pane());
 				}
 			}
 			if (index == 0)
@@ -275,7 +275,7 @@ internal partial struct LabelRenderer
 				string text = CellTextRenderer.FormatValue(preview.RendererHost(), item.GetValue(), item.GetName(), item.HasValue());
 				Canvas measureCanvas = axis.Owner2().MeasureCanvas();
 				// Text is measured at 90 degrees, matching how it is drawn below.
-				size = RotatedTextHelper.MeasureRotatedTextArea(measureCanvas, text, 90, format.get_Font(), new SizeF((float)bounds.Size.Width, (float)bounds.Size.Height), PatternKind.Center, PatternKind.Center);
+				size = RotatedTextHelper.MeasureRotatedTextArea(measureCanvas, text, 90, format.Font(), new SizeF((float)bounds.Size.Width, (float)bounds.Size.Height), PatternKind.Center, PatternKind.Center);
 				float textX;
 				if (leftToRight)
 				{
@@ -295,9 +295,9 @@ internal partial struct LabelRenderer
 					textY = y - span / 2f - size.Height / 2;
 				}
 				RectangleF textRect = new RectangleF(textX, textY, (float)size.Width, (float)size.Height);
-				DrawRotatedText(canvas, Rectangle.Round(textRect), text, 90, format.get_Font(), format.ForeColor(), PatternKind.Center, PatternKind.Middle);
+				DrawRotatedText(canvas, Rectangle.Round(textRect), text, 90, format.Font(), format.ForeColor(), PatternKind.Center, PatternKind.Middle);
 				axis.MajorAxis().DrawLine(lineStart, y, labelX, y);
-				if (axis.IsAutoScaled() != PaneKind.None)
+				if (axis.TickAlignment() != PaneKind.None)
 				{
 					float childX;
 					if (leftToRight)
@@ -341,7 +341,7 @@ internal partial struct LabelRenderer
 	private static void DrawNodes(Canvas canvas, ItemList2 items, float lineStart, float lineEnd, float startY, LogarithmicAxis axis, double step)
 	{
 		float y = startY;
-		for (int i = 0; i < items.get_Count(); i++)
+		for (int i = 0; i < items.Count; i++)
 		{
 			ModelNode item = (ModelNode)(object)items.GetItem(i);
 			int leaves = CountLeaves((IValueHolder)item);

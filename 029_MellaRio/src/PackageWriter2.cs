@@ -346,11 +346,11 @@ internal class PackageWriter2
 
     private void WriteSheet(PackageWriter4 part)
     {
-        if (part.Workbook.PrintMode() == ErrorKind.Worksheet)
+        if (part.Workbook.PrintMode() == BoundSheetType.Worksheet)
         {
             WriteWorksheet(part);
         }
-        else if (part.Workbook.PrintMode() == ErrorKind.Chartsheet)
+        else if (part.Workbook.PrintMode() == BoundSheetType.Chart)
         {
             WriteChartsheet(part);
         }
@@ -703,7 +703,7 @@ internal class PackageWriter2
             return;
         }
         string path = RecordTableEnumerator.b("", 17) + EnumTextConverter2.ToInvariantString(part.OutputIndex) + RecordTableEnumerator.b("", 17);
-        if (part.Workbook.PrintMode() == ErrorKind.Chartsheet)
+        if (part.Workbook.PrintMode() == BoundSheetType.Chart)
         {
             path = RecordTableEnumerator.b("", 17) + EnumTextConverter2.ToInvariantString(part.OutputIndex) + RecordTableEnumerator.b("", 17);
         }

@@ -78,7 +78,7 @@ internal class PackageWriter5
 		{
 			sheet = this.Workbook.Sheets().GetSheet(i);
 			Workbook3 colors = sheet.Colors;
-			if (sheet.PrintMode() == ErrorKind.Worksheet && colors != null && colors.Count > 0)
+			if (sheet.PrintMode() == BoundSheetType.Worksheet && colors != null && colors.Count > 0)
 			{
 				j = 0;
 				while (j < colors.Count)
@@ -183,7 +183,7 @@ internal class PackageWriter5
 		for (int i = 0; i < this.Workbook.Sheets().Count; i++)
 		{
 			Worksheet2 sheet = this.Workbook.Sheets().GetSheet(i);
-			if (sheet.PrintMode() == ErrorKind.Worksheet)
+			if (sheet.PrintMode() == BoundSheetType.Worksheet)
 			{
 				PackageWriter4 item = new PackageWriter4(this, sheet, num, num2);
 				this.Parts.Add(item);
@@ -192,7 +192,7 @@ internal class PackageWriter5
 				num++;
 				num2++;
 			}
-			else if (sheet.PrintMode() == ErrorKind.Chartsheet && (EnumTextConverter2.IsSuccessResult(sheet.Children().GetItem(0)) || sheet.Pictures != null))
+			else if (sheet.PrintMode() == BoundSheetType.Chart && (EnumTextConverter2.IsSuccessResult(sheet.Children().GetItem(0)) || sheet.Pictures != null))
 			{
 				PackageWriter4 item2 = new PackageWriter4(this, sheet, num, num3);
 				this.Parts.Add(item2);
@@ -586,12 +586,12 @@ internal class PackageWriter5
 		for (int i = 0; i < this.Parts.Count; i++)
 		{
 			PackageWriter4 part = (PackageWriter4)this.Parts[i];
-			if (part.Workbook.PrintMode() == ErrorKind.Worksheet)
+			if (part.Workbook.PrintMode() == BoundSheetType.Worksheet)
 			{
 				string str = RecordTableEnumerator.b("", a) + EnumTextConverter2.ToInvariantString(part.OutputIndex) + RecordTableEnumerator.b("", a);
 				this.AddExternalRelation(str, RecordTableEnumerator.b("", a));
 			}
-			else if (part.Workbook.PrintMode() == ErrorKind.Chartsheet)
+			else if (part.Workbook.PrintMode() == BoundSheetType.Chart)
 			{
 				string str2 = RecordTableEnumerator.b("", a) + EnumTextConverter2.ToInvariantString(part.OutputIndex) + RecordTableEnumerator.b("", a);
 				this.AddExternalRelation(str2, RecordTableEnumerator.b("", a));
@@ -822,12 +822,12 @@ internal class PackageWriter5
 		for (int i = 0; i < this.Parts.Count; i++)
 		{
 			PackageWriter4 part = (PackageWriter4)this.Parts[i];
-			if (part.Workbook.PrintMode() == ErrorKind.Worksheet)
+			if (part.Workbook.PrintMode() == BoundSheetType.Worksheet)
 			{
 				string str = RecordTableEnumerator.b("", a) + EnumTextConverter2.ToInvariantString(part.OutputIndex) + RecordTableEnumerator.b("", a);
 				this.AddExternalRelation(str, RecordTableEnumerator.b("", a));
 			}
-			else if (part.Workbook.PrintMode() == ErrorKind.Chartsheet)
+			else if (part.Workbook.PrintMode() == BoundSheetType.Chart)
 			{
 				string str2 = RecordTableEnumerator.b("", a) + EnumTextConverter2.ToInvariantString(part.OutputIndex) + RecordTableEnumerator.b("", a);
 				this.AddExternalRelation(str2, RecordTableEnumerator.b("", a));

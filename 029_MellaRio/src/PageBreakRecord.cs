@@ -11,19 +11,19 @@ internal partial class PageBreakRecord : RawDataRecord, ICloneable
     public PageBreakRecord()
         : base()
     {
-        anlt = new List<PageBreakEntry>();
+        m_items = new List<PageBreakEntry>();
     }
 
     public PageBreakRecord(int iIndex)
         : base(iIndex)
     {
-        anlt = new List<PageBreakEntry>();
+        m_items = new List<PageBreakEntry>();
     }
 
     [SpecialName]
     public List<PageBreakEntry> Breaks()
     {
-        return anlt;
+        return m_items;
     }
 
     public override void AfterDataLoaded()
@@ -33,20 +33,20 @@ internal partial class PageBreakRecord : RawDataRecord, ICloneable
         while (iPos < m_iLength)
         {
             PageBreakEntry page = new PageBreakEntry();
-            page.anlv = __n6b51d431df5d7f141cbececc(iPos);
+            page.Isxvi = ReadUInt16(iPos);
             iPos += 2;
-            page.anlw = __n6b51d431df5d7f141cbececc(iPos);
+            page.Isxvd = ReadUInt16(iPos);
             iPos += 2;
-            page.anlx = __n6b51d431df5d7f141cbececc(iPos);
+            page.IdObj = ReadUInt16(iPos);
             iPos += 2;
 
-            anlt.Add(page);
+            m_items.Add(page);
         }
     }
 
     public override void InfillInternalData(ExcelVersion version)
     {
-        int nCount = anlt.Count;
+        int nCount = m_items.Count;
 
         m_iLength = 0;
 
@@ -56,15 +56,15 @@ internal partial class PageBreakRecord : RawDataRecord, ICloneable
 
         while (iLen < nCount)
         {
-            PageBreakEntry after = anlt[iLen];
+            PageBreakEntry after = m_items[iLen];
 
-            __n5feceb66ffc86f38d952786c(m_iLength, after.anlv);
+            WriteUInt16(m_iLength, after.Isxvi);
             m_iLength += 2;
 
-            __n5feceb66ffc86f38d952786c(m_iLength, after.anlw);
+            WriteUInt16(m_iLength, after.Isxvd);
             m_iLength += 2;
 
-            __n5feceb66ffc86f38d952786c(m_iLength, after.anlx);
+            WriteUInt16(m_iLength, after.IdObj);
             m_iLength += 2;
 
             ++iLen;
@@ -75,15 +75,15 @@ internal partial class PageBreakRecord : RawDataRecord, ICloneable
     {
         PageBreakRecord page = (PageBreakRecord)base.Clone();
 
-        page.anlt = new List<PageBreakEntry>();
+        page.m_items = new List<PageBreakEntry>();
 
         int nIndex = 0;
 
-        int nCount = anlt.Count;
+        int nCount = m_items.Count;
 
         while (nIndex < nCount)
         {
-            page.anlt.Add(anlt[nIndex].CloneEntry());
+            page.m_items.Add(m_items[nIndex].CloneEntry());
             ++nIndex;
         }
 

@@ -633,7 +633,7 @@ internal class PageSetup2
         else
         {
             hasPrinterSettings = false;
-            if (worksheet != null && worksheet.PrintMode() != ErrorKind.Chart)
+            if (worksheet != null && worksheet.PrintMode() != BoundSheetType.Chart)
             {
                 orientation = FlagKind.Portrait;
             }

@@ -36,7 +36,7 @@ internal class PictureCache
         this.SheetWriter = sheetWriter;
         this.Writer = sheetWriter.PackageState;
         Worksheet2 sheet = sheetWriter.Workbook;
-        if (sheet.PrintMode() == ErrorKind.ChartSheet)
+        if (sheet.PrintMode() == BoundSheetType.Chart)
         {
             SheetContext context = sheet.Children().ajws(0);
             this.AddContext(context);

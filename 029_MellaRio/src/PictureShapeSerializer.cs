@@ -42,14 +42,14 @@ internal class PictureShapeSerializer : ShapeXmlWriter
 			anchorName = "";
 			anchorNamespace = "";
 		}
-		if (shape is ExcelPicture && !shapeInChart && shape.ClientAnchor != null && shape.ClientAnchor.IsOneCellAnchor())
+		if (shape is ExcelPicture && !shapeInChart && shape.ClientAnchor != null && shape.ClientAnchor.GetUnusedFlag())
 		{
 			writer.WriteStartElement("oneCellAnchor", "xdr");
 			WriteCellAnchor(writer, "from", shape.LeftColumn, shape.LeftColumnOffset, shape.TopRow, shape.TopRowOffset, shape.Worksheet, "xdr");
 			writer.WriteStartElement("ext", "xdr");
-			size = (int)UnitConverter.ConvertFromPixel(shape.Width, MeasureUnits.EMU);
+			size = (int)UnitConverter.ConvertLength((double)shape.Width, MeasureUnits.EMU);
 			writer.WriteAttributeString("cx", size.ToString());
-			size = (int)UnitConverter.ConvertFromPixel(shape.Height, MeasureUnits.EMU);
+			size = (int)UnitConverter.ConvertLength((double)shape.Height, MeasureUnits.EMU);
 			writer.WriteAttributeString("cy", size.ToString());
 			writer.WriteEndElement();
 			this.SerializePicture(writer, imageShape, relationId, partWriter, anchorNamespace);
@@ -59,7 +59,7 @@ internal class PictureShapeSerializer : ShapeXmlWriter
 		writer.WriteStartElement(anchorName, anchorNamespace);
 		if (!shapeInNewSheet)
 		{
-			writer.WriteAttributeString("", GetEditAsValue(imageShape));
+			writer.WriteAttributeString("", GetName(imageShape));
 		}
 		WriteCellAnchor(writer, "from", shape.LeftColumn, shape.LeftColumnOffset, shape.TopRow, shape.TopRowOffset, shape.Worksheet, anchorNamespace);
 		WriteCellAnchor(writer, "", shape.RightColumn, shape.RightColumnOffset, shape.BottomRow, shape.BottomRowOffset, shape.Worksheet, anchorNamespace);
@@ -154,17 +154,17 @@ internal class PictureShapeSerializer : ShapeXmlWriter
 		writer.WriteStartElement("spPr", pictureNamespace);
 		if (!pictureShape.isInitialized)
 		{
-			SerializeTransform(writer, "xfrm", string.Empty, 0, 1, 2076450, 1557338, pictureShape);
+			WriteTransform(writer, "xfrm", string.Empty, 0, 1, 2076450, 1557338, pictureShape);
 		}
 		else
 		{
-			left = pictureShape.ChildAnchor.GetLeft();
-			top = pictureShape.ChildAnchor.GetTop();
-			width = pictureShape.ChildAnchor.GetRight() - pictureShape.ChildAnchor.GetLeft();
-			height = pictureShape.ChildAnchor.GetBottom() - pictureShape.ChildAnchor.GetTop();
-			SerializeTransform(writer, "xfrm", string.Empty, left, top, width, height, pictureShape);
+			left = pictureShape.ChildAnchor.Left;
+			top = pictureShape.ChildAnchor.Top;
+			width = pictureShape.ChildAnchor.Right - pictureShape.ChildAnchor.Left;
+			height = pictureShape.ChildAnchor.Bottom - pictureShape.ChildAnchor.Top;
+			WriteTransform(writer, "xfrm", string.Empty, left, top, width, height, pictureShape);
 		}
-		SerializePresetGeometry(writer, ExcelShapeType.Picture);
+		WriteCNvSpPrPrstGeom(writer, ExcelShapeType.Picture);
 		writer.WriteEndElement();
 	}
 	private void SerializeNonVisualPictureProperties(XmlWriter writer, XlsBitmapShape pictureShape, WorksheetPartWriter partWriter, string pictureNamespace)
@@ -178,7 +178,7 @@ internal class PictureShapeSerializer : ShapeXmlWriter
 			throw new ArgumentNullException("pictureShape");
 		}
 		writer.WriteStartElement("", pictureNamespace);
-		base.SerializeNonVisualProperties(writer, pictureShape, partWriter, pictureNamespace);
+		base.WriteNVShapePr(writer, pictureShape, partWriter, pictureNamespace);
 		this.SerializePictureLocks(writer, pictureShape, pictureNamespace);
 		writer.WriteEndElement();
 	}

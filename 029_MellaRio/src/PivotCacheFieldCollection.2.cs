@@ -8,7 +8,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 /// <summary>
 /// Defines collection of <see cref="XlsPivotCacheField"/> elements and its maintenance logic.
 /// </summary>
-internal class PivotCacheFieldCollection : CollectionExtended<XlsPivotCacheField>
+internal partial class PivotCacheFieldCollection : CollectionExtended<XlsPivotCacheField>
 {
 	#region Constructors
 	/// <summary>

@@ -323,7 +323,7 @@ internal class PivotTableReader
         Ptg[] array = util.ParseFormulaString(value);
         IRangeResolver resolver = array[0] as IRangeResolver;
         IWorksheet worksheet = pivotTable.Worksheet;
-        pivotTable.Location = (CellRange)resolver.GetRange(workbook, worksheet);
+        pivotTable.Location = (MellaRio.CellRange)resolver.GetRange(workbook, worksheet);
         reader.Read();
     }
 

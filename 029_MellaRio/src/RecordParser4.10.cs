@@ -229,7 +229,7 @@ internal partial class RecordParser4
             }
             this.Drawings = this.CurrentSheet.Context();
             this.entityFactory = this.Drawings.Cells();
-            if (this.CurrentSheet.PrintMode() != ErrorKind.Chart)
+            if (this.CurrentSheet.PrintMode() != BoundSheetType.Chart)
             {
                 this.ParseRecords(reader);
                 continue;

@@ -199,19 +199,19 @@ internal partial class RecordParser4
 			switch (recordData[5])
 			{
 			case 0:
-				context.rgm(sheetIndex).SetPrintMode((ErrorKind)1);
+				context.rgm(sheetIndex).SetPrintMode((BoundSheetType)1);
 				break;
 			case 1:
-				context.rgm(sheetIndex).SetPrintMode((ErrorKind)3);
+				context.rgm(sheetIndex).SetPrintMode((BoundSheetType)3);
 				break;
 			case 2:
-				context.rgm(sheetIndex).SetPrintMode((ErrorKind)2);
+				context.rgm(sheetIndex).SetPrintMode((BoundSheetType)2);
 				break;
 			case 6:
-				context.rgm(sheetIndex).SetPrintMode((ErrorKind)0);
+				context.rgm(sheetIndex).SetPrintMode((BoundSheetType)0);
 				break;
 			default:
-				context.rgm(sheetIndex).SetPrintMode((ErrorKind)4);
+				context.rgm(sheetIndex).SetPrintMode((BoundSheetType)4);
 				break;
 			}
 		}

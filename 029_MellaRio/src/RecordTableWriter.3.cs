@@ -83,7 +83,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
       else if (tbiffRecord1 == TBIFFRecord.LabelSST)
       {
         int sstIndex = LabelSstRecord.ReadIndex(dataProvider, index, ExcelVersion);
-        string text = xlsWorkbook.InnerSST[sstIndex].hae();
+        string text = xlsWorkbook.InnerSST[sstIndex].GetText();
         flag5 = excelFindOptions != 0 ? TextMatches(text, TextToFind, excelFindOptions, xlsWorkbook) : text.ToLower().Contains(TextToFind.ToLower());
       }
       else if (tbiffRecord1 == TBIFFRecord.Label)

@@ -419,7 +419,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
 		if (typeCode == TBIFFRecord.LabelSST)
 		{
 			int data = LabelSstRecord.ReadIndex(dataProvider, recordOffset, ExcelVersion);
-			return RichTextString2.ToText(dict[data]);
+			return RichTextString2.ToStringValue(dict[data]);
 		}
 
 		if (typeCode != TBIFFRecord.Label && typeCode != TBIFFRecord.RString)

@@ -58,7 +58,7 @@ internal partial class SheetImageRenderer
             IndentWidth = PageWidth * 0.8f;
         }
 
-        if (Context.PrintMode() == ErrorKind.Chart)
+        if (Context.PrintMode() == BoundSheetType.Chart)
         {
             pageSetup = Context.Children().GetItem(0).PageSetup();
         }

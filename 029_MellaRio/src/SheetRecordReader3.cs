@@ -129,19 +129,19 @@ internal class SheetRecordReader3
                 index = _context.rgm(name);
                 if (_data[5] == 0)
                 {
-                    _context.rgm(index).SetPrintMode(ErrorKind.Worksheet);
+                    _context.rgm(index).SetPrintMode(BoundSheetType.Worksheet);
                 }
                 else if (_data[5] == 2)
                 {
-                    _context.rgm(index).SetPrintMode(ErrorKind.Chart);
+                    _context.rgm(index).SetPrintMode(BoundSheetType.Chart);
                 }
                 else if (_data[5] == 6)
                 {
-                    _context.rgm(index).SetPrintMode(ErrorKind.VbModule);
+                    _context.rgm(index).SetPrintMode(BoundSheetType.VbModule);
                 }
                 else
                 {
-                    _context.rgm(index).SetPrintMode(ErrorKind.Other);
+                    _context.rgm(index).SetPrintMode(BoundSheetType.Other);
                 }
             }
             else
@@ -150,15 +150,15 @@ internal class SheetRecordReader3
                 index = _context.rgm(name);
                 if (_data[5] == 0)
                 {
-                    _context.rgm(index).SetPrintMode(ErrorKind.Worksheet);
+                    _context.rgm(index).SetPrintMode(BoundSheetType.Worksheet);
                 }
                 else if (_data[5] == 2)
                 {
-                    _context.rgm(index).SetPrintMode(ErrorKind.Chart);
+                    _context.rgm(index).SetPrintMode(BoundSheetType.Chart);
                 }
                 else
                 {
-                    _context.rgm(index).SetPrintMode(ErrorKind.Other);
+                    _context.rgm(index).SetPrintMode(BoundSheetType.Other);
                 }
             }
             _context.rgm(index).SetAlignment(_data[4]);
@@ -1398,12 +1398,12 @@ internal class SheetRecordReader3
             }
             _sheet = _context.rgm(index);
             _cells = _sheet.Context();
-            if (_sheet.PrintMode != ErrorKind.Chart)
+            if (_sheet.PrintMode() != BoundSheetType.Chart)
             {
                 ReadCellRecords(reader);
                 continue;
             }
-            _sheet.SetPrintMode(ErrorKind.Worksheet);
+            _sheet.SetPrintMode(BoundSheetType.Worksheet);
             _recordId = reader.ReadUInt16(_buffer);
             while (_recordId != 10)
             {

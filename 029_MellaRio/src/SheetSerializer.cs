@@ -282,11 +282,11 @@ internal class SheetSerializer
             Worksheet2 sheet = context.GetSheet(dbl);
             string sheetName = sheet.SheetName();
             short options = sheet.Alignment();
-            if (sheet.PrintMode() == ErrorKind.Module)
+            if (sheet.PrintMode() == BoundSheetType.VbModule)
                 options += 1536;
-            else if (sheet.PrintMode() == ErrorKind.Chart)
+            else if (sheet.PrintMode() == BoundSheetType.Chart)
                 options += 512;
-            else if (sheet.PrintMode() == ErrorKind.MacroSheet)
+            else if (sheet.PrintMode() == BoundSheetType.Macro)
                 options += 256;
 
             StringRecord2 sheetRecord = new StringRecord2(options, sheetName, Session.Biff8);

@@ -122,7 +122,7 @@ internal partial class SpreadsheetRecordReader {
 					break;
 				}
 				case 0xA0:
-					if (context.PrintMode() != ErrorKind.Chart)
+					if (context.PrintMode() != BoundSheetType.Chart)
 					{
 						reader.SkipBytes(6);
 					}
@@ -150,7 +150,7 @@ internal partial class SpreadsheetRecordReader {
 					break;
 				}
 				case 0x1BA:
-					if (context.PrintMode() != ErrorKind.Chart)
+					if (context.PrintMode() != BoundSheetType.Chart)
 					{
 						recordLength = reader.ReadUInt16(buffer);
 						reader.SkipBytes(recordLength);
@@ -161,7 +161,7 @@ internal partial class SpreadsheetRecordReader {
 					}
 					break;
 				case 0x23E:
-					if (context.PrintMode() != ErrorKind.Chart)
+					if (context.PrintMode() != BoundSheetType.Chart)
 					{
 						recordLength = reader.ReadUInt16(buffer);
 						reader.SkipBytes(recordLength);

@@ -26,7 +26,7 @@ internal class SpreadsheetWriter2
     for (int i = 0; i < this.wSheetCount; i++)
     {
       Worksheet2 sheet = this.Table.rgm(i);
-      if (sheet.PrintMode() == ErrorKind.ChartSheet)
+      if (sheet.PrintMode() == BoundSheetType.Chart)
         continue;
       this.sheetsShapes[i] = new SheetWriter(this.fFormatIndexes, i);
     }
@@ -220,7 +220,7 @@ internal class SpreadsheetWriter2
       writer.Write((uint) position);
       writer.SetPosition(position);
       Worksheet2 sheet = this.Table.rgm(index);
-      if (sheet.PrintMode() != ErrorKind.ChartSheet)
+      if (sheet.PrintMode() != BoundSheetType.Chart)
       {
         CacheWriter cacheWriter = new CacheWriter(sheet, this.sheetsShapes[index]);
         cacheWriter.WriteFile(writer);

@@ -106,13 +106,13 @@ internal class TextObjectRecord : RawDataRecord
 
     public override void AfterDataLoaded()
     {
-        options = __n6b51d431df5d7f141cbececc(0);
+        options = ReadUInt16(0);
         isLocked = ReadBit(1, 1);
-        rotation = __n6b51d431df5d7f141cbececc(2);
+        rotation = ReadUInt16(2);
         textSize = ReadUInt32(4);
-        fontIndex = __n6b51d431df5d7f141cbececc(8);
-        textLength = __n6b51d431df5d7f141cbececc(10);
-        formatRunCount = __n6b51d431df5d7f141cbececc(12);
+        fontIndex = ReadUInt16(8);
+        textLength = ReadUInt16(10);
+        formatRunCount = ReadUInt16(12);
         reserved = ReadUInt32(14);
         Data = new byte[0];
     }
@@ -121,15 +121,15 @@ internal class TextObjectRecord : RawDataRecord
     {
         m_iLength = MinimumRecordSize;
         Data = new byte[m_iLength];
-        __n5feceb66ffc86f38d952786c(0, options);
-        __n5feceb66ffc86f38d952786c(1, isLocked, 2);
-        __n5feceb66ffc86f38d952786c(1, isLocked, 1);
-        __n5feceb66ffc86f38d952786c(2, rotation);
-        __n5feceb66ffc86f38d952786c(4, textSize);
-        __n5feceb66ffc86f38d952786c(8, fontIndex);
-        __n5feceb66ffc86f38d952786c(10, textLength);
-        __n5feceb66ffc86f38d952786c(12, formatRunCount);
-        __n5feceb66ffc86f38d952786c(14, reserved);
+        WriteUInt16(0, options);
+        WriteBit(1, isLocked, 2);
+        WriteBit(1, isLocked, 1);
+        WriteUInt16(2, rotation);
+        WriteUInt32(4, textSize);
+        WriteUInt16(8, fontIndex);
+        WriteUInt16(10, textLength);
+        WriteUInt16(12, formatRunCount);
+        WriteUInt32(14, reserved);
     }
 
     #endregion

@@ -1283,7 +1283,7 @@ internal partial class Workbook2
         for (int i = 0; i < sheets.Count; i++)
         {
             Worksheet2 sheet = sheets.GetSheet(i);
-            if (sheet.PrintMode == ErrorKind.Chart)
+            if (sheet.PrintMode() == BoundSheetType.Chart)
             {
                 SheetContext chart = sheet.Children().GetShape(0);
                 chart.Upgrade();
@@ -1362,7 +1362,7 @@ internal partial class Workbook2
         for (int i = 0; i < sheets.Count; i++)
         {
             Worksheet2 sheet = sheets.GetSheet(i);
-            if (sheet.PrintMode == ErrorKind.Chart)
+            if (sheet.PrintMode() == BoundSheetType.Chart)
             {
                 SheetContext chart = sheet.Children().GetShape(0);
                 chart.Downgrade();

@@ -6,7 +6,8 @@
 // relations, content types) into a zip archive and saves it. Session 20 (MR7), from the same callers: the part
 // helpers (SplitPath, ResolveEntry, ReadRelationBytes, ReadImage, GetContentTypeByPath, RegisterContentType,
 // SaveRelations, GetNextPivotTablePath, RegisterChart), the media parts (GetImageContentType, AddImageFormat, AddImage) and the
-// kept extLst (AddExtensionData).
+// kept extLst (AddExtensionData). Session 20 (MR14): the media part of a picture store entry (GetImagePath/GetImageName) and
+// the external link part of an external workbook (GetExternBookPath).
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -17,6 +18,7 @@ using System.Xml;
 using MellaRio;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Charts;
+using MellaRio.Core.Spreadsheet.PivotTables;
 using MellaRio.Core.Spreadsheet.XmlSerialization;
 
 internal class WorkbookDataHolder : IWorkbookSerializator, IDisposable
@@ -33,6 +35,7 @@ internal class WorkbookDataHolder : IWorkbookSerializator, IDisposable
 	private const string CustomPropertiesPath = "docProps/custom.xml";
 	private const string PivotTablePath = "xl/pivotTables/pivotTable{0}.xml";
 	private const string ImagePath = "xl/media/image{0}.{1}";
+	private const string ExternalLinkPath = "xl/externalLinks/externalLink{0}.xml";
 	private const string CorePropertiesRelation = "http://schemas.openxmlformats.org/package/2006/relationships/metadata/core-properties";
 
 	private XlsWorkbook m_book;
@@ -54,6 +57,8 @@ internal class WorkbookDataHolder : IWorkbookSerializator, IDisposable
 	private int m_commentCount;
 	private int m_pivotTableCount;
 	private int m_imageCount;
+	private int m_externalLinkCount;
+	private Dictionary<int, string> m_imagePaths = new Dictionary<int, string>();
 
 	public WorkbookDataHolder(XlsWorkbook book)
 		: this(book, book.Version)
@@ -301,6 +306,23 @@ internal class WorkbookDataHolder : IWorkbookSerializator, IDisposable
 		chart.DataHolder = new WorksheetPartWriter(this, m_archive[name]);
 	}
 
+	// Writes the external link part of an external workbook (and its relations, when it has any) under the next
+	// external link name; returns the part name (the workbook part relates to it).
+	public string GetExternBookPath(XlsExternWorkbook externBook)
+	{
+		if (externBook == null)
+			throw new ArgumentNullException("externBook");
+
+		m_externalLinkCount++;
+		string path = string.Format(ExternalLinkPath, m_externalLinkCount);
+		RelationsCollection relations = null;
+		WritePart(path, writer => relations = GetWorksheetWriter().SelectExternalRelations(writer, externBook));
+		m_contentTypeOverrides["/" + path] = CellTokenMapper.ExternalLinkContentType;
+		if (relations != null && relations.Count > 0)
+			SaveRelations(path, relations);
+		return path;
+	}
+
 	// The name of the next pivot table part not in the archive yet.
 	public string GetNextPivotTablePath()
 	{
@@ -399,6 +421,31 @@ internal class WorkbookDataHolder : IWorkbookSerializator, IDisposable
 		return name;
 	}
 
+	// The media part of entry index (from 0) of the workbook's picture store: the entry's picture is written
+	// once per save, under the next free image name; the pictures that share the entry share the part.
+	public string GetImagePath(int index)
+	{
+		string path;
+		if (m_imagePaths.TryGetValue(index, out path))
+			return path;
+
+		List<BlipStoreEntry> pictures = m_book.ShapesData.Pictures;
+		if (index < 0 || index >= pictures.Count)
+			throw new ArgumentOutOfRangeException("index");
+		IBlipData blip = pictures[index].Blip();
+		if (blip == null || blip.Picture == null)
+			throw new InvalidOperationException("The picture store entry holds no picture.");
+
+		path = AddImage(blip.Picture, null);
+		m_imagePaths[index] = path;
+		return path;
+	}
+
+	public string GetImageName(int index)
+	{
+		return GetImagePath(index);
+	}
+
 	#endregion
 
 	#region Save
@@ -437,7 +484,8 @@ internal class WorkbookDataHolder : IWorkbookSerializator, IDisposable
 		m_contentTypeDefaults = new Dictionary<string, string>();
 		m_contentTypeOverrides = new Dictionary<string, string>();
 		m_processedItems = new Dictionary<string, object>();
-		m_drawingCount = m_vmlDrawingCount = m_commentCount = m_pivotTableCount = m_imageCount = 0;
+		m_drawingCount = m_vmlDrawingCount = m_commentCount = m_pivotTableCount = m_imageCount = m_externalLinkCount = 0;
+		m_imagePaths = new Dictionary<int, string>();
 		NextChartNumber = 0;
 
 		WorksheetXmlWriter5 serializator = GetWorksheetWriter();

@@ -52,7 +52,7 @@ internal partial class Worksheet2
     private PairCollection formulas;
     private ElementCollection conditions;
 
-    private ErrorKind printMode = (ErrorKind)1;
+    private BoundSheetType printMode = (BoundSheetType)1;
     internal int Zoom = 1;
     private ushort flags = 182;
     private int[] margins = new int[] { 100, 60, 100 };
@@ -302,12 +302,12 @@ internal partial class Worksheet2
         }
     }
 
-    public ErrorKind PrintMode()
+    public BoundSheetType PrintMode()
     {
         return printMode;
     }
 
-    public void SetPrintMode(ErrorKind value)
+    public void SetPrintMode(BoundSheetType value)
     {
         printMode = value;
     }
@@ -851,7 +851,7 @@ internal partial class Worksheet2
 
     internal PageSetup2 ActiveCell()
     {
-        if (printMode == (ErrorKind)2 && children.Count > 0)
+        if (printMode == BoundSheetType.Chart && children.Count > 0)
             return children.ajws(0).pvw();
         return context.Comments();
     }

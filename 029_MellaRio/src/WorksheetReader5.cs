@@ -20,7 +20,7 @@ internal class WorksheetReader5
         this.itemIndex = itemIndex;
         worksheet = itemIndex.Schema;
         worksheet.Children().ajwr(new SheetContext(worksheet));
-        worksheet.SetPrintMode(ErrorKind.Chart);
+        worksheet.SetPrintMode(BoundSheetType.Chart);
         pageSetup = worksheet.Children().ajws(0).pvw();
     }
     #endregion

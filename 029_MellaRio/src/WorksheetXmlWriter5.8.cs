@@ -173,7 +173,7 @@ internal partial class WorksheetXmlWriter5
 
         RelationsCollection relations = new RelationsCollection();
         string strWorkBookId = relations.GenerateRelationId();
-        string strPath = this.NormalizeAttributeString(externalWorkbook.URL);
+        string strPath = workbook.DecodeName(externalWorkbook.URL);
 
         bool bExistFile = true;
 

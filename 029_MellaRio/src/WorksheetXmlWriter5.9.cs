@@ -25,7 +25,7 @@
              bool flag = false;
              relsCollection = new RelationsCollection();
              id = relsCollection.GenerateRelationId();
-             filename = NormalizeUrl(A_1.URL);
+             filename = workbook.DecodeName(A_1.URL);
              exists = true;
              flag = !filename.StartsWith(RecordTableEnumerator.DecodeString("", 0x10))
                  && !filename.StartsWith(RecordTableEnumerator.DecodeString("", 0x10))

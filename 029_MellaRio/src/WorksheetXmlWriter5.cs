@@ -1235,7 +1235,7 @@ internal partial class WorksheetXmlWriter5
 
         m_hashShapeHelpers.Add(typeof(XlsLineShape), new LineShapeWriter());
 
-        m_hashShapeHelpers.Add(typeof(XlsOvalShape), new OvalShapeWriter());
+        m_hashShapeHelpers.Add(typeof(XlsOvalShape), new TextBoxShapeWriter());
     }
 
     #endregion

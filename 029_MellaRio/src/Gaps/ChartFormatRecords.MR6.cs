@@ -116,6 +116,12 @@ internal class ChartMarkerFormat2 : BiffRecordRaw
         options = value ? (ushort)(options | mask) : (ushort)(options & ~mask);
     }
 
+    // imk (MS-XLS 2.4.174).
+    public void SetMarkerType(MellaRio.ChartMarkerType value) => markerType = (ushort)value;
+
+    // miSize, in twips.
+    public void SetMarkerSize(int value) => markerSize = value;
+
     public override int MinimumRecordSize => DataSize;
 
     public override int MaximumRecordSize => DataSize;

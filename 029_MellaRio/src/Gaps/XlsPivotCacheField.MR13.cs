@@ -102,6 +102,16 @@ namespace MellaRio.Core.Spreadsheet.PivotTables
             get { return m_calculatedItems; }
         }
 
+        public int ItemCount
+        {
+            get { return m_items.Count; }
+        }
+
+        public object GetValue(int index)
+        {
+            return m_items[index];
+        }
+
         public void AddSharedItem(object value)
         {
             m_items.Add(value);

@@ -81,9 +81,20 @@ namespace MellaRio.Core.Spreadsheet
             return entries[index];
         }
 
-        internal object GetRichString(int index)
+        // An entry as a rich string: the table keeps a string without formatting runs as a plain string (as
+        // SstRecord reads it), so such an entry comes back as a rich string without runs.
+        internal RichTextString2 this[int index]
         {
-            return entries[index];
+            get
+            {
+                object entry = entries[index];
+                return entry as RichTextString2 ?? RichTextString2.FromString((string)entry);
+            }
+        }
+
+        internal RichTextString2 GetRichString(int index)
+        {
+            return this[index];
         }
 
         // Empties the table (a workbook cleared or disposed).

@@ -120,7 +120,7 @@ namespace MellaRio.Core.Spreadsheet
         private string GetSharedString(LabelSstRecord record)
         {
             int index = record.GetSstIndex();
-            return RichTextString2.ToText(m_book.InnerSST.GetRichString(index));
+            return RichTextString2.ToStringValue(m_book.InnerSST.GetRichString(index));
         }
 
         private string GetFormula(FormulaRecord record)

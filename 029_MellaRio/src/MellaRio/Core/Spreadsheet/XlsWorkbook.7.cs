@@ -238,18 +238,18 @@ namespace MellaRio.Core.Spreadsheet
                 return;
             }
 
-            if (record.acyy() || record.ParentIndex == this.MaxXFCount)
+            if (record.BorderUsed || record.ParentIndex == this.MaxXFCount)
             {
                 return;
             }
 
             ExtendedFormatRecord parent = this.mExtendedFormats[record.ParentIndex];
-            if (record.acyt() != parent.acyt()
-                || record.acyd() != parent.acyd()
-                || record.aczj() != parent.aczj()
-                || record.aczk() != parent.aczk())
+            if (record.LeftBorderStyle != parent.LeftBorderStyle
+                || record.RightBorderStyle != parent.RightBorderStyle
+                || record.TopBorderStyle != parent.TopBorderStyle
+                || record.BottomBorderStyle != parent.BottomBorderStyle)
             {
-                record.acyx(true);
+                record.BorderUsed = true;
             }
         }
 

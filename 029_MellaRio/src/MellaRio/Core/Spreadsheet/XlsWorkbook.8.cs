@@ -115,25 +115,25 @@ namespace MellaRio.Core.Spreadsheet
                 if (parentIndex != MaxXFCount)
                 {
                     ExtendedFormatRecord parent = mExtendedFormats[parentIndex];
-                    if (!record.acyw() && record.acya() != parent.acya())
+                    if (!record.FontUsed && record.FontIndex != parent.FontIndex)
                     {
-                        record.acyw(true);
+                        record.FontUsed = true;
                     }
-                    if (!record.acyx() && record.acxz() != parent.acxz())
+                    if (!record.AlignmentUsed && record.HorizontalAlignment != parent.HorizontalAlignment)
                     {
-                        record.acyr(true);
+                        record.AlignmentUsed = true;
                     }
                     if (!record.NumberFormatUsed && record.FormatIndex != parent.FormatIndex)
                     {
                         record.NumberFormatUsed = true;
                     }
-                    if (!record.acyy() &&
-                        (record.aczj() != parent.aczj() ||
-                         record.acyt() != parent.acyt() ||
-                         record.acyd() != parent.acyd() ||
-                         record.aczk() != parent.aczk()))
+                    if (!record.BorderUsed &&
+                        (record.LeftBorderStyle != parent.LeftBorderStyle ||
+                         record.RightBorderStyle != parent.RightBorderStyle ||
+                         record.TopBorderStyle != parent.TopBorderStyle ||
+                         record.BottomBorderStyle != parent.BottomBorderStyle))
                     {
-                        record.acyx(true);
+                        record.BorderUsed = true;
                     }
                 }
                 ExtendedFormat2 format = new ExtendedFormat2((IApplicationContext)ReservedHandle, this, record, true);

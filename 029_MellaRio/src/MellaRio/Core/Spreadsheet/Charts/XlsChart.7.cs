@@ -58,8 +58,8 @@ namespace MellaRio.Core.Spreadsheet.Charts
             dataFormat.PieFormat.dzl((ushort)0);
 
             ChartMarkerFormat2 formatProperties = dataFormat.MarkerFormat;
-            formatProperties.axfc(ChartMarkerType.DowJones);
-            formatProperties.axfc(60);
+            formatProperties.SetMarkerType(ChartMarkerType.DowJones);
+            formatProperties.SetMarkerSize(60);
         }
 
         private void CreateChartFrames()

@@ -1,0 +1,9 @@
+// Written from its caller (SheetXmlWriter10.2.cs): the lookup of that file's hidden element/attribute names by a text
+// key; it returns its text argument unchanged (hidden strings).
+internal static class spr3158
+{
+    internal static string spr1854(string text)
+    {
+        return text;
+    }
+}
