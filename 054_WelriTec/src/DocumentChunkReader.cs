@@ -377,7 +377,7 @@ internal abstract partial class DocumentChunkReader : IWordChunk
 
     public bool HasOleObjects()
     {
-        return Context.Styles.HasOleObjects;
+        return Context.Styles.HasOleObjects();
     }
 
     internal void CommitBlock()

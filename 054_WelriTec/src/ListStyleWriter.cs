@@ -23,7 +23,7 @@ internal class ListStyleWriter
 		{
 			listFormat.IsEmptyList = true;
 		}
-		ListIdProvider provider = reader.ListProvider();
+		ListIdProvider provider = reader.OleObjects;
 		if (listIndex <= 0 || provider == null || provider.Overrides().Count <= 0)
 		{
 			return;
@@ -79,7 +79,7 @@ internal class ListStyleWriter
 		int num = reader.PreviousChunk.ResolvedFrameHeight;
 		if (num != 32767 && num > 0)
 		{
-			ListIdProvider provider = reader.ListProvider();
+			ListIdProvider provider = reader.OleObjects;
 			int listId = provider.Overrides().Get(num - 1).GetListId();
 			ListContext context = provider.Lists().FindById(listId);
 			ListOverrideInfo overrideInfo = provider.Overrides().Get(num - 1);
@@ -99,7 +99,7 @@ internal class ListStyleWriter
 	private static string GetListStyleName(ListFormat listFormat, DocumentChunkReader reader, int listId, ListContext context)
 	{
 		bool flag = ListStyleWriter.IsAllBullets(context.Levels());
-		if (!ConfigurationStore.Instance().ListStyleNames().ContainsKey(listId))
+		if (!UnitNameCache.Instance.UnitNames.ContainsKey(listId))
 		{
 			ListType listType = ListType.Numbered;
 			if (flag)
@@ -110,7 +110,7 @@ internal class ListStyleWriter
 			ListStyleWriter.LoadListLevels(context.Levels(), listStyle.Levels, reader);
 			listStyle.Name = (flag ? (Spire.CompoundFile.Doc.ClipboardData.b("", 19) + Guid.NewGuid().ToString()) : (Spire.CompoundFile.Doc.ClipboardData.b("", 19) + Guid.NewGuid().ToString()));
 			listFormat.IsRestartNumbering = true;
-			ConfigurationStore.Instance().ListStyleNames().Add(listId, listStyle.Name);
+			UnitNameCache.Instance.UnitNames.Add(listId, listStyle.Name);
 			listFormat.Document.ListStyles.Add(listStyle);
 			listStyle.IsHybrid = context.IsHybrid();
 			if (context.IsSimple())
@@ -119,7 +119,7 @@ internal class ListStyleWriter
 			}
 			return listStyle.Name;
 		}
-		return ConfigurationStore.Instance().ListStyleNames()[listId];
+		return UnitNameCache.Instance.UnitNames[listId];
 	}
 
 	private static void LoadListLevels(SavedLevelList savedLevels, ListLevelCollection levels, DocumentChunkReader reader)
@@ -179,7 +179,7 @@ internal class ListStyleWriter
 			}
 		}
 		savedLevel.CharacterProps.SetOwner(reader.Owner);
-		CharacterFormatApplier.Apply(savedLevel.CharacterProps, level.CharacterFormat);
+		CharacterSprmHelper.ApplyStyleProperties(savedLevel.CharacterProps, level.CharacterFormat);
 		SprmWriter.WriteParagraphFormat(savedLevel.ParagraphProps, level.ParagraphFormat);
 	}
 
@@ -226,7 +226,7 @@ internal class ListStyleWriter
 		{
 			savedLevel.CharacterProps = new BookmarkRef(parent);
 		}
-		CharacterFormatApplier.Apply(level.CharacterFormat, savedLevel.CharacterProps);
+		CharacterSprmHelper.ExportCharacterProperties(level.CharacterFormat, savedLevel.CharacterProps);
 		if (level.CharacterFormat.HasKey(2))
 		{
 			ushort num = (ushort)savedLevel.CharacterProps.FontTable().GetFontIndex(level.CharacterFormat.FontName);
@@ -285,29 +285,29 @@ internal class ListStyleWriter
 
 	private static void RemoveMissingStyle(int listId, ListFormat listFormat)
 	{
-		if (ConfigurationStore.Instance().ListStyleNames().ContainsKey(listId))
+		if (UnitNameCache.Instance.UnitNames.ContainsKey(listId))
 		{
-			string styleName = ConfigurationStore.Instance().ListStyleNames()[listId];
+			string styleName = UnitNameCache.Instance.UnitNames[listId];
 			ListStyle listStyle = listFormat.Document.ListStyles.FindByName(styleName);
 			if (listStyle == null)
 			{
-				ConfigurationStore.Instance().ListStyleNames().Remove(listId);
+				UnitNameCache.Instance.UnitNames.Remove(listId);
 			}
 		}
 	}
 
 	private static string GetOverrideStyleName(int listIndex, DocumentChunkReader reader, ListOverrideInfo overrideInfo, ListFormat listFormat)
 	{
-		if (!ConfigurationStore.Instance().OverrideStyleNames().ContainsKey(listIndex - 1))
+		if (!UnitNameCache.Instance.UnitCodes.ContainsKey(listIndex - 1))
 		{
 			OverrideEntry entry = new OverrideEntry(listFormat.Document);
 			ListStyleWriter.CopyOverrideLevels(overrideInfo, entry, reader, listFormat.Document);
 			entry.Name = Spire.CompoundFile.Doc.ClipboardData.b("", 18) + Guid.NewGuid().ToString();
 			listFormat.Document.ListOverrides.AddOverride(entry);
-			ConfigurationStore.Instance().OverrideStyleNames().Add(listIndex - 1, entry.Name);
+			UnitNameCache.Instance.UnitCodes.Add(listIndex - 1, entry.Name);
 			return entry.Name;
 		}
-		return ConfigurationStore.Instance().OverrideStyleNames()[listIndex - 1];
+		return UnitNameCache.Instance.UnitCodes[listIndex - 1];
 	}
 
 	internal static void CopyOverrideLevels(ListOverrideInfo overrideInfo, OverrideEntry entry, DocumentChunkReader reader, IDocument document)

@@ -1,6 +1,6 @@
 using System.IO;
 
-internal class LzwCompressor : BinaryHelper
+internal partial class LzwCompressor : BinaryHelper
 {
     private const int MaxCodeCount = 9;
     private const int DefaultCode = 4095;
@@ -10,7 +10,7 @@ internal class LzwCompressor : BinaryHelper
     private int inverseCode;
     private int[] codes;
     private int flags;
-    private ObjectList entries;
+    private SavedLevelList entries;
     private string label;
 
     internal LzwCompressor(int id)
@@ -22,7 +22,7 @@ internal class LzwCompressor : BinaryHelper
     {
         codes = new int[MaxCodeCount];
 
-        entries = new ObjectList();
+        entries = new SavedLevelList();
 
         firstCode = id;
         inverseCode = ~id;
@@ -47,11 +47,11 @@ internal class LzwCompressor : BinaryHelper
     internal LzwCompressor(Stream s)
     {
         codes = new int[MaxCodeCount];
-        entries = new ObjectList();
+        entries = new SavedLevelList();
         Load(s);
     }
 
-    internal ObjectList Entries
+    internal SavedLevelList Entries
     {
         get
         {
@@ -117,7 +117,7 @@ internal class LzwCompressor : BinaryHelper
         int count = HasFlagOne ? 1 : MaxCodeCount;
         for (int i = 0; i < count; i++)
         {
-            entries.Add(new CodeEntry(stream));
+            entries.Add(new ListLevel2(stream));
         }
     }
 
@@ -134,7 +134,7 @@ internal class LzwCompressor : BinaryHelper
         {
             BinaryHelper.dvw(stream, (short)codes[i]);
         }
-        BinaryHelper.dvw(stream, (ushort)flags);
+        BinaryHelper.dvw(stream, (short)flags);
     }
 
     internal void Load(Stream stream)
@@ -152,8 +152,8 @@ internal class LzwCompressor : BinaryHelper
     {
         foreach (object entry in entries)
         {
-            CodeEntry currentProperty = (CodeEntry)entry;
-            currentProperty.mlh(stream);
+            ListLevel2 currentProperty = (ListLevel2)entry;
+            currentProperty.WriteToStream(stream);
         }
     }
 }

@@ -6,8 +6,8 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 {
 	public void ConvertDocument(CompoundDocumentFile context, WelriTec.Document document)
 	{
-		ListNameRegistry.mze().mzg().Clear();
-		ListNameRegistry.mze().mzf().Clear();
+		UnitNameCache.Instance.UnitCodes.Clear();
+		UnitNameCache.Instance.UnitNames.Clear();
 		this.nae(document);
 		this.WriteFontTable(context);
 		context.__nd4735e3a265e16eee03f5971(document);
@@ -160,7 +160,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 						paragraphStyle.ApplyBaseStyle(baseInfo.ei());
 					}
 				}
-				if (context.jts())
+				if (context.HasOleObjects())
 				{
 					int listId = styleInfo.ek().FrameHeight;
 					int levelNumber = styleInfo.ek().TableCellSpacing;

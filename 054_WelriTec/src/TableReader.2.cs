@@ -804,14 +804,14 @@ internal class TableReader : PropertyCodecBase, ISprmVisitor, ISprmSink
 	{
 		_cellSprms.SetCells(Cells);
 		WriteJustification(false);
-		if (Row.HasAttrValue(4020) && !IsStylePass())
+		if (Row.HasAttrValue(4020) && !SkipFormatRevision())
 			Writer.WriteSprmShort(SprmCode.TDxaGapHalf, (int)((Row.Paddings.Left + Row.Paddings.Right) / 2f));
 
 		WriteCantSplit();
 		WriteBoolAttr(SprmCode.TTableHeader, 4040);
 		WriteTableBorders(false);
 		WriteRowHeight();
-		_cellSprms.WriteDefTable(IsStylePass(), _banding.RowBandCount(), _banding.ColumnBandCount(), (int)Row.GridBeforeWidth.GetValue());
+		_cellSprms.WriteDefTable(SkipFormatRevision(), _banding.RowBandCount(), _banding.ColumnBandCount(), (int)Row.GridBeforeWidth.GetValue());
 		_cellSprms.WriteShading(SprmCode.TCellShd);
 		WriteTableLook();
 		WriteShortAttr(SprmCode.TFBiDi, 4380);
@@ -839,7 +839,7 @@ internal class TableReader : PropertyCodecBase, ISprmVisitor, ISprmSink
 
 		CellSprmWriter.WriteCellPaddings(Cells, SprmCode.TCellPadding, _cellSprms);
 		CellBorderWriter.WriteSpacing(Writer, SprmCode.TCellSpacingDefault, CellAlign.Box, Row.GetAttrValue(4290));
-		if (!IsStylePass())
+		if (!SkipFormatRevision())
 			CellSprmWriter.WriteTablePaddings(Row, SprmCode.TCellPaddingDefault, this);
 
 		_cellSprms.Flush();
@@ -853,7 +853,7 @@ internal class TableReader : PropertyCodecBase, ISprmVisitor, ISprmSink
 		WriteIntAttr(SprmCode.TRsidTr, 4400);
 		WriteShortAttr(SprmCode.TJcEx, 4010);
 
-		if (_prevRow_formatRevision != null && !IsStylePass())
+		if (_prevRow_formatRevision != null && !SkipFormatRevision())
 		{
 			WordAttrCollection current = Format;
 			Format = _prevRow_formatRevision;
@@ -873,7 +873,7 @@ internal class TableReader : PropertyCodecBase, ISprmVisitor, ISprmSink
 		int gapHalf = (int)((Row.Paddings.Left + Row.Paddings.Right) * 20f / 2f);
 		// The left offset is the row band count plus the half gap plus the grid-before width.
 		Writer.WriteSprmShort(SprmCode.TDxaLeft, _banding.RowBandCount() + gapHalf + (int)Row.GridBeforeWidth.GetValue());
-		_cellSprms.SetStyleMode(IsStylePass());
+		_cellSprms.SetStyleMode(SkipFormatRevision());
 		_cellSprms.SetExtendedMode(false);
 		CellSprmWriter.WriteCellAttr((CellList)Row.GetAttrValue(5100), 3010, SprmCode.TDxaCol, _cellSprms);
 
@@ -920,7 +920,7 @@ internal class TableReader : PropertyCodecBase, ISprmVisitor, ISprmSink
 			Writer.WriteSprmShort(SprmCode.TIstd, istd);
 		}
 
-		if (!IsStylePass() && gapHalf != 0)
+		if (!SkipFormatRevision() && gapHalf != 0)
 			Writer.WriteSprmShort(SprmCode.TDxaGapHalf, gapHalf);
 
 		WriteCantSplit();
@@ -981,7 +981,7 @@ internal class TableReader : PropertyCodecBase, ISprmVisitor, ISprmSink
 		WriteIntAttr(SprmCode.TRsidTr, 4400);
 		WriteJustification(true);
 
-		if (_prevRow_formatRevision != null && !IsStylePass())
+		if (_prevRow_formatRevision != null && !SkipFormatRevision())
 		{
 			WordAttrCollection current = Format;
 			Format = _prevRow_formatRevision;

@@ -13,6 +13,9 @@ namespace WelriTec.Formatting
 		internal const int LFOStyleNameKey = 3;
 		internal const int IsEmptyListKey = 4;
 		internal const int IsRestartNumberingKey = 5;
+		internal const int NewStyleNameKey = 6;
+		internal const int NewLfoStyleNameKey = 7;
+		internal const int NewListLevelNumberKey = 8;
 
 		public ListFormat(Document doc)
 			: base(doc)
@@ -121,6 +124,27 @@ namespace WelriTec.Formatting
 		}
 
 		/// <summary>
+		/// The list style, list override and level of the paragraph's revised list (the .doc reader's second ilfo/ilvl pair).
+		/// </summary>
+		internal string NewStyleName
+		{
+			get { return (string)this[NewStyleNameKey]; }
+			set { this[NewStyleNameKey] = value; }
+		}
+
+		internal string NewLfoStyleName
+		{
+			get { return (string)this[NewLfoStyleNameKey]; }
+			set { this[NewLfoStyleNameKey] = value; }
+		}
+
+		internal int NewListLevelNumber
+		{
+			get { return (int)this[NewListLevelNumberKey]; }
+			set { this[NewListLevelNumberKey] = value; }
+		}
+
+		/// <summary>
 		/// Takes the paragraph out of its list.
 		/// </summary>
 		public void RemoveList()
@@ -137,6 +161,7 @@ namespace WelriTec.Formatting
 			switch (key)
 			{
 				case ListLevelNumberKey:
+				case NewListLevelNumberKey:
 					return 0;
 				case ListTypeKey:
 					return ListType.NoList;
