@@ -163,7 +163,7 @@ internal class ArcShape3 : ShapeRenderer4
 				GraphicsPath graphicsPath = new GraphicsPath();
 				graphicsPath.AddRectangle(rect);
 				Brush brush = GraphicsHelper.CreateFillBrushForPath(Shape.getSelectionHandler(), graphicsPath);
-				Canvas.__n5feceb66ffc86f38d952786c(brush, rect);
+				Canvas.FillEllipse(brush, rect);
 			}
 			RenderContent();
 			// Returning here skips the path geometry; text is still drawn by the call above.

@@ -25,7 +25,7 @@ internal class ArcShapeRenderer : ShapeRenderer4
 		facePath.AddEllipse(faceBounds);
 		Brush faceBrush = GraphicsHelper.CreateFillBrushForPath(Shape.getSelectionHandler(), facePath);
 		Pen pen = GraphicsHelper.CreatePen(Shape.arxi());
-		Canvas.__n5feceb66ffc86f38d952786c(faceBrush, faceBounds);
+		Canvas.FillEllipse(faceBrush, faceBounds);
 		Canvas.DrawEllipse(GraphicsHelper.CreatePen(Shape.arxi()), faceBounds);
 		Shape.getSelectionHandler().vsd();
 
@@ -42,8 +42,8 @@ internal class ArcShapeRenderer : ShapeRenderer4
 		{
 			leftEyeBrush = GraphicsHelper.CreateFillBrushForRectScaled(Shape.getSelectionHandler(), faceBounds, 0.8f, 0f);
 		}
-		Canvas.__n5feceb66ffc86f38d952786c(leftEyeBrush, Shape.arxk() + Shape.getBoundsRect().Width * 0.3f + PendingOffset, Shape.getY() + Shape.getBoundsRect().Height * 0.3f + PendingOffset, Shape.getBoundsRect().Width * 0.1f, Shape.getBoundsRect().Height * 0.1f);
-		Canvas.__n5feceb66ffc86f38d952786c(pen, Shape.arxk() + Shape.getBoundsRect().Width * 0.3f + PendingOffset, Shape.getY() + Shape.getBoundsRect().Height * 0.3f + PendingOffset, Shape.getBoundsRect().Width * 0.1f, Shape.getBoundsRect().Height * 0.1f);
+		Canvas.FillEllipse(leftEyeBrush, Shape.arxk() + Shape.getBoundsRect().Width * 0.3f + PendingOffset, Shape.getY() + Shape.getBoundsRect().Height * 0.3f + PendingOffset, Shape.getBoundsRect().Width * 0.1f, Shape.getBoundsRect().Height * 0.1f);
+		Canvas.DrawEllipse(pen, Shape.arxk() + Shape.getBoundsRect().Width * 0.3f + PendingOffset, Shape.getY() + Shape.getBoundsRect().Height * 0.3f + PendingOffset, Shape.getBoundsRect().Width * 0.1f, Shape.getBoundsRect().Height * 0.1f);
 
 		GraphicsPath rightEyePath = new GraphicsPath();
 		rightEyePath.AddEllipse(Shape.arxk() + Shape.getBoundsRect().Width * 0.6f + PendingOffset, Shape.getY() + Shape.getBoundsRect().Height * 0.3f + PendingOffset, Shape.getBoundsRect().Width * 0.1f, Shape.getBoundsRect().Height * 0.1f);
@@ -56,8 +56,8 @@ internal class ArcShapeRenderer : ShapeRenderer4
 		{
 			rightEyeBrush = GraphicsHelper.CreateFillBrushForRectScaled(Shape.getSelectionHandler(), faceBounds, 0.8f, 0f);
 		}
-		Canvas.__n5feceb66ffc86f38d952786c(rightEyeBrush, Shape.arxk() + Shape.getBoundsRect().Width * 0.6f + PendingOffset, Shape.getY() + Shape.getBoundsRect().Height * 0.3f + PendingOffset, Shape.getBoundsRect().Width * 0.1f, Shape.getBoundsRect().Height * 0.1f);
-		Canvas.__n5feceb66ffc86f38d952786c(pen, Shape.arxk() + Shape.getBoundsRect().Width * 0.6f + PendingOffset, Shape.getY() + Shape.getBoundsRect().Height * 0.3f + PendingOffset, Shape.getBoundsRect().Width * 0.1f, Shape.getBoundsRect().Height * 0.1f);
+		Canvas.FillEllipse(rightEyeBrush, Shape.arxk() + Shape.getBoundsRect().Width * 0.6f + PendingOffset, Shape.getY() + Shape.getBoundsRect().Height * 0.3f + PendingOffset, Shape.getBoundsRect().Width * 0.1f, Shape.getBoundsRect().Height * 0.1f);
+		Canvas.DrawEllipse(pen, Shape.arxk() + Shape.getBoundsRect().Width * 0.6f + PendingOffset, Shape.getY() + Shape.getBoundsRect().Height * 0.3f + PendingOffset, Shape.getBoundsRect().Width * 0.1f, Shape.getBoundsRect().Height * 0.1f);
 
 		// The mouth box spans 2/9 to 7/9 of the width and 7/10 to 8/10 of the height, relative to
 		// the shape.
@@ -108,15 +108,15 @@ internal class ArcShapeRenderer : ShapeRenderer4
 		// zero sagitta would give an infinite radius, so a straight line is drawn instead.
 		if( curve < 0f)
 		{
-			Canvas.__n5feceb66ffc86f38d952786c(pen, mouthX + mouthWidth / 2f - radius + PendingOffset + Shape.arxk(), mouthY + mouthHeight / 2f - sagitta + PendingOffset + Shape.getY(), 2f * radius, 2f * radius, 270f - halfAngle, 2f * halfAngle);
+			Canvas.DrawArc(pen, mouthX + mouthWidth / 2f - radius + PendingOffset + Shape.arxk(), mouthY + mouthHeight / 2f - sagitta + PendingOffset + Shape.getY(), 2f * radius, 2f * radius, 270f - halfAngle, 2f * halfAngle);
 		}
 		else if( curve > 0f)
 		{
-			Canvas.__n5feceb66ffc86f38d952786c(pen, mouthX + mouthWidth / 2f - radius + PendingOffset + Shape.arxk(), mouthY + mouthHeight / 2f + sagitta - 2f * radius + PendingOffset + Shape.getY(), 2f * radius, 2f * radius, 90f - halfAngle, 2f * halfAngle);
+			Canvas.DrawArc(pen, mouthX + mouthWidth / 2f - radius + PendingOffset + Shape.arxk(), mouthY + mouthHeight / 2f + sagitta - 2f * radius + PendingOffset + Shape.getY(), 2f * radius, 2f * radius, 90f - halfAngle, 2f * halfAngle);
 		}
 		else
 		{
-			Canvas.__n6b86b273ff34fce19d6b804e(pen, mouthX + PendingOffset + Shape.arxk(), mouthY + mouthHeight / 2f + PendingOffset + Shape.getY(), mouthX + mouthWidth + PendingOffset + Shape.arxk(), mouthY + mouthHeight / 2f + PendingOffset + Shape.getY());
+			Canvas.DrawLine(pen, mouthX + PendingOffset + Shape.arxk(), mouthY + mouthHeight / 2f + PendingOffset + Shape.getY(), mouthX + mouthWidth + PendingOffset + Shape.arxk(), mouthY + mouthHeight / 2f + PendingOffset + Shape.getY());
 		}
 
 		// Base content is drawn after the face so it lies on top, and the smoothing mode is

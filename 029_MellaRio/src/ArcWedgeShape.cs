@@ -18,7 +18,7 @@ internal class ArcWedgeShape : ShapeRenderer7
     path.AddRectangle(bounds);
     Brush brush = CapRenderer.CreatePathBrush(this.Shape.aosj(), path);
     Pen pen = CapRenderer.CreatePen(this.Shape.aosk());
-    this.Canvas.__n5feceb66ffc86f38d952786c(brush, bounds);
+    this.Canvas.FillEllipse(brush, bounds);
     this.Canvas.DrawEllipse(pen, bounds);
     this.Shape.aosj().absv();
 
@@ -32,10 +32,10 @@ internal class ArcWedgeShape : ShapeRenderer7
     float eyeHeight = height * 0.1f;
     float leftEyeX = offsetX + width * 0.3f + this.Padding;
     float rightEyeX = offsetX + width * 0.6f + this.Padding;
-    this.Canvas.__n5feceb66ffc86f38d952786c(brush, leftEyeX, eyeTop, eyeWidth, eyeHeight);
-    this.Canvas.__n5feceb66ffc86f38d952786c(pen, leftEyeX, eyeTop, eyeWidth, eyeHeight);
-    this.Canvas.__n5feceb66ffc86f38d952786c(brush, rightEyeX, eyeTop, eyeWidth, eyeHeight);
-    this.Canvas.__n5feceb66ffc86f38d952786c(pen, rightEyeX, eyeTop, eyeWidth, eyeHeight);
+    this.Canvas.FillEllipse(brush, leftEyeX, eyeTop, eyeWidth, eyeHeight);
+    this.Canvas.DrawEllipse(pen, leftEyeX, eyeTop, eyeWidth, eyeHeight);
+    this.Canvas.FillEllipse(brush, rightEyeX, eyeTop, eyeWidth, eyeHeight);
+    this.Canvas.DrawEllipse(pen, rightEyeX, eyeTop, eyeWidth, eyeHeight);
 
     float mouthLeft = 2f * width / 9f;
     float mouthTop = 7f * height / 10f;
@@ -63,7 +63,7 @@ internal class ArcWedgeShape : ShapeRenderer7
     else if (smile > 0f)
       this.Canvas.DrawArc(pen, arcX, mouthTop + mouthHeight / 2f + depth - 2f * radius + this.Padding + offsetY, 2f * radius, 2f * radius, 90f - sweep, 2f * sweep);
     else
-      this.Canvas.__n6b86b273ff34fce19d6b804e(pen, mouthLeft + this.Padding + offsetX, mouthTop + mouthHeight / 2f + this.Padding + offsetY, mouthLeft + mouthWidth + this.Padding + offsetX, mouthTop + mouthHeight / 2f + this.Padding + offsetY);
+      this.Canvas.DrawLine(pen, mouthLeft + this.Padding + offsetX, mouthTop + mouthHeight / 2f + this.Padding + offsetY, mouthLeft + mouthWidth + this.Padding + offsetX, mouthTop + mouthHeight / 2f + this.Padding + offsetY);
 
     base.DrawLabel();
     this.Canvas.SetSmoothingMode(oldMode);

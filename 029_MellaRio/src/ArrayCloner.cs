@@ -135,7 +135,7 @@ internal sealed class ArrayCloner
 		List<RichTextString2> list = new List<RichTextString2>(num);
 		for (int i = 0; i < num; i++)
 		{
-			RichTextString2 item = source[i].CloneDeep();
+			RichTextString2 item = source[i].ShallowCopy();
 			list.Add(item);
 		}
 		return list;
@@ -313,7 +313,7 @@ internal sealed class ArrayCloner
 			while (enumerator.MoveNext())
 			{
 				KeyValuePair<RichTextString2, int> keyValuePair = enumerator.Current;
-				RichTextString2 key = keyValuePair.Key.CloneDeep();
+				RichTextString2 key = keyValuePair.Key.ShallowCopy();
 				dictionary.Add(key, keyValuePair.Value);
 			}
 		}

@@ -35,12 +35,12 @@ internal partial struct ArrayConstantReader
             extent = rect.Width;
             if (vert)
                 l = sz.Width;
-            else if (axis.Painter().Rotation() == 0)
+            else if (axis.Painter().Depth() == 0)
                 l = sz.Width;
-            else if (axis.Painter().Rotation() == 90 || axis.Painter().Rotation() == -90)
+            else if (axis.Painter().Depth() == 90 || axis.Painter().Depth() == -90)
                 l = sz.Height;
             else
-                l = (float)(sz.Height / Math.Sin(Math.Abs(axis.Painter().Rotation()) * Math.PI / 180));
+                l = (float)(sz.Height / Math.Sin(Math.Abs(axis.Painter().Depth()) * Math.PI / 180));
         }
         int start = (int)axis.LeftMargin();
         int end = (int)axis.BottomMargin();
@@ -92,26 +92,26 @@ internal partial struct ArrayConstantReader
                     axis.Format(axis.Kind());
                     return;
                 }
-                if (vert && !calcOnly && axis.Painter().Rotation() == 0)
+                if (vert && !calcOnly && axis.Painter().Depth() == 0)
                 {
-                    axis.Painter().Rotation(45);
+                    axis.Painter().Depth(45);
                     l = (float)(sz.Height / Math.
-                        Sin(Math.Abs(axis.Painter().Rotation())
+                        Sin(Math.Abs(axis.Painter().Depth())
                         * Math.PI / 180));
                     continue;
                 }
                 break;
             }
-            if (vert && !calcOnly && axis.Painter().Rotation() == 45)
+            if (vert && !calcOnly && axis.Painter().Depth() == 45)
             {
-                axis.Painter().Rotation(90);
+                axis.Painter().Depth(90);
                 l = sz.Height;
             }
-            if (vert && !calcOnly && axis.Painter().Rotation() > 0)
+            if (vert && !calcOnly && axis.Painter().Depth() > 0)
             {
                 if (axis.Printer().FormatCode() == "200.-221")
                 {
-                    if (axis.Painter().Rotation() != 90) l *= 2f;
+                    if (axis.Painter().Depth() != 90) l *= 2f;
                 }
                 else
                 {
@@ -223,20 +223,20 @@ internal partial struct ArrayConstantReader
                     axis.Interval(axis.RightMargin());
                     return;
                 }
-                if (vert && !calcOnly && axis.Painter().Rotation() == 0)
+                if (vert && !calcOnly && axis.Painter().Depth() == 0)
                 {
-                    axis.Painter().Rotation(45);
-                    l = (float)(sz.Height / Math.Sin(Math.Abs(axis.Painter().Rotation()) * Math.PI / 180));
+                    axis.Painter().Depth(45);
+                    l = (float)(sz.Height / Math.Sin(Math.Abs(axis.Painter().Depth()) * Math.PI / 180));
                     continue;
                 }
                 break;
             }
-            if (vert && !calcOnly && axis.Painter().Rotation() == 45)
+            if (vert && !calcOnly && axis.Painter().Depth() == 45)
             {
-                axis.Painter().Rotation(90);
+                axis.Painter().Depth(90);
                 l = sz.Height;
             }
-            if (vert && !calcOnly && axis.Painter().Rotation() > 0)
+            if (vert && !calcOnly && axis.Painter().Depth() > 0)
             {
                 l *= 2f;
             }
@@ -412,16 +412,16 @@ internal partial struct ArrayConstantReader
             }
             while (labelCount * (l + height) > extent)
             {
-                if (axis.Painter().Rotation() == 0)
+                if (axis.Painter().Depth() == 0)
                 {
-                    axis.Painter().Rotation(45);
-                    l = (float)(sz.Height / Math.Sin(Math.Abs(axis.Painter().Rotation()) * Math.PI / 180));
+                    axis.Painter().Depth(45);
+                    l = (float)(sz.Height / Math.Sin(Math.Abs(axis.Painter().Depth()) * Math.PI / 180));
                 }
                 else
                 {
-                    if (axis.Painter().Rotation() == 45)
+                    if (axis.Painter().Depth() == 45)
                     {
-                        axis.Painter().Rotation(90);
+                        axis.Painter().Depth(90);
                     }
                     return;
                 }

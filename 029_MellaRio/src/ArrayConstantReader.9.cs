@@ -38,8 +38,8 @@ internal partial struct ArrayConstantReader
                         plus = errorBars.Items().Count > pointIndex
                             ? errorBars.ConvertToDouble(errorBars.Items()[pointIndex])
                             : 0.0;
-                        minus = errorBars.SecondaryItems().Count > pointIndex
-                            ? errorBars.ConvertToDouble(errorBars.SecondaryItems()[pointIndex])
+                        minus = errorBars.Values().Count > pointIndex
+                            ? errorBars.ConvertToDouble(errorBars.Values()[pointIndex])
                             : 0.0;
                         break;
                     case StepKind2.FixedValue:

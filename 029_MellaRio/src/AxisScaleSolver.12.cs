@@ -279,7 +279,7 @@ internal partial class AxisScaleSolver
             }
         }
         Size size = new Size(bounds.Width, bounds.Height);
-        size = TextMeasure.MeasureRotatedSizeBox(chart.Model().GetCanvas(), text, textStyle.Rotation(), textStyle.TextFont(), size, PatternKind.Centered, PatternKind.Centered);
+        size = TextMeasure.MeasureRotatedSizeBox(chart.Model().GetCanvas(), text, textStyle.GetDepth(), textStyle.TextFont(), size, PatternKind.Centered, PatternKind.Centered);
         float num3;
         if (bHorizontal)
         {

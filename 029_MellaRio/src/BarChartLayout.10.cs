@@ -200,7 +200,7 @@ internal partial struct BarChartLayout
                     {
                         case StepKind2.Custom:
                             plusValue = errorBars.Items().Count > pointIndex ? errorBars.ConvertToDouble(errorBars.Items()[pointIndex]) : 0d;
-                            minusValue = errorBars.SecondaryItems().Count > pointIndex ? errorBars.ConvertToDouble(errorBars.SecondaryItems()[pointIndex]) : 0d;
+                            minusValue = errorBars.Values().Count > pointIndex ? errorBars.ConvertToDouble(errorBars.Values()[pointIndex]) : 0d;
                             break;
                         case StepKind2.FixedValue:
                             plusValue = errorBars.Weight();

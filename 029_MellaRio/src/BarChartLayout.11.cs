@@ -203,8 +203,8 @@ internal partial struct BarChartLayout
                             plusValue = errorBars.Items().Count > pointIndex
                                 ? errorBars.ConvertToDouble(errorBars.Items()[pointIndex])
                                 : 0d;
-                            minusValue = errorBars.SecondaryItems().Count > pointIndex
-                                ? errorBars.ConvertToDouble(errorBars.SecondaryItems()[pointIndex])
+                            minusValue = errorBars.Values().Count > pointIndex
+                                ? errorBars.ConvertToDouble(errorBars.Values()[pointIndex])
                                 : 0d;
                             break;
                         case StepKind2.FixedValue:

@@ -208,7 +208,7 @@ internal partial struct BarChartLayout
                         case StepKind2.Custom:
                             // Custom error amounts beyond the supplied lists count as 0.
                             plus = errorBars.Items().Count > pointIndex ? errorBars.ConvertToDouble(errorBars.Items()[pointIndex]) : 0d;
-                            minus = errorBars.SecondaryItems().Count > pointIndex ? errorBars.ConvertToDouble(errorBars.SecondaryItems()[pointIndex]) : 0d;
+                            minus = errorBars.Values().Count > pointIndex ? errorBars.ConvertToDouble(errorBars.Values()[pointIndex]) : 0d;
                             break;
                         case StepKind2.Fixed:
                             plus = errorBars.Weight();

@@ -110,7 +110,7 @@ internal partial struct BarChartLayout
                         // Custom error lists may be shorter than the point list; missing entries
                         // count as 0.
                         minus = errorBars.Items().Count > index ? errorBars.ConvertToDouble(errorBars.Items()[index]) : 0.0;
-                        plus = errorBars.SecondaryItems().Count > index ? errorBars.ConvertToDouble(errorBars.SecondaryItems()[index]) : 0.0;
+                        plus = errorBars.Values().Count > index ? errorBars.ConvertToDouble(errorBars.Values()[index]) : 0.0;
                         break;
                     case StepKind2.Fixed:
                         minus = errorBars.Weight();

@@ -116,7 +116,7 @@ internal partial struct BarChartLayout
 							// Custom lists shorter than the point count give 0 for the missing
 							// points.
 							plus = errorBars.Items().Count > pointIdx ? errorBars.ConvertToDouble(errorBars.Items()[pointIdx]) : 0d;
-							minus = errorBars.SecondaryItems().Count > pointIdx ? errorBars.ConvertToDouble(errorBars.SecondaryItems()[pointIdx]) : 0d;
+							minus = errorBars.Values().Count > pointIdx ? errorBars.ConvertToDouble(errorBars.Values()[pointIdx]) : 0d;
 							break;
 						case StepKind2.Fixed:
 							plus = errorBars.Weight();

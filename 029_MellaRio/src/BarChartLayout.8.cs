@@ -184,7 +184,7 @@ internal partial struct BarChartLayout
                     {
                         case StepKind2.Custom:
                             plus = errorBars.Items().Count > index ? errorBars.ConvertToDouble(errorBars.Items()[index]) : 0d;
-                            minus = errorBars.SecondaryItems().Count > index ? errorBars.ConvertToDouble(errorBars.SecondaryItems()[index]) : 0d;
+                            minus = errorBars.Values().Count > index ? errorBars.ConvertToDouble(errorBars.Values()[index]) : 0d;
                             break;
                         case StepKind2.Fixed:
                             plus = errorBars.Weight();

@@ -109,7 +109,7 @@ internal class BarChartRenderer : IDisposable
 		{
 			context.RotateTransform(180f);
 			context.TranslateTransform(0f, 0f);
-			context.__n6b86b273ff34fce19d6b804e(-1f, 1f);
+			context.ScaleTransform(-1f, 1f);
 			context.TranslateTransform(0f, -height);
 		}
 		IEnumerator enumerator = bars.GetEnumerator();
@@ -145,7 +145,7 @@ internal class BarChartRenderer : IDisposable
 		if (theme.xkm())
 		{
 			Pen pen = new Pen(Color.FromArgb(255, theme.xkk().Color), 0.5f);
-			context.__n6b86b273ff34fce19d6b804e(pen, 0f, drawHeight / 2 + 4f, width, drawHeight / 2 + 4f);
+			context.DrawLine(pen, 0f, drawHeight / 2 + 4f, width, drawHeight / 2 + 4f);
 			pen.Dispose();
 		}
 		theme.xka();
@@ -271,7 +271,7 @@ internal class BarChartRenderer : IDisposable
 
 	private void FillBar(Color color, float x, float y, float barHeight)
 	{
-		context.__n6b86b273ff34fce19d6b804e(new SolidBrush(color), x, y, barWidth, barHeight);
+		context.FillRectangle(new SolidBrush(color), x, y, barWidth, barHeight);
 	}
 
 	public void Dispose()

@@ -368,7 +368,7 @@ internal class BrushProvider
 				}
 				else
 				{
-					context.__n6b86b273ff34fce19d6b804e(value, bounds);
+					context.FillRectangle(value, bounds);
 				}
 			}
 			context.Restore(gstate);

@@ -117,6 +117,7 @@ interface Canvas
     void DrawImage(System.Drawing.Image image, float x, float y);
     void DrawImage(System.Drawing.Image image, int x, int y, int width, int height);
     void DrawImage(System.Drawing.Image image, float x, float y, float width, float height);
+    void DrawImage(System.Drawing.Image image, System.Drawing.Rectangle destRect, float srcX, float srcY, float srcWidth, float srcHeight, System.Drawing.GraphicsUnit srcUnit);
     void DrawImage(System.Drawing.Image image, System.Drawing.Rectangle destRect, System.Drawing.Rectangle srcRect, System.Drawing.GraphicsUnit srcUnit);
     void DrawImage(System.Drawing.Image image, System.Drawing.RectangleF destRect, System.Drawing.RectangleF srcRect, System.Drawing.GraphicsUnit srcUnit);
 }

@@ -5,7 +5,7 @@ internal partial struct CapRenderer
 {
     public static SizeF MeasureText(Canvas canvas, string text, Font font, SizeF layoutSize)
     {
-        int lineHeight = CeilingToInt((double)canvas.__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c(font));
+        int lineHeight = CeilingToInt((double)canvas.Context().GetFontHeight(font));
         if (text == null)
         {
             return new SizeF(0, lineHeight);

@@ -48,7 +48,7 @@ internal class CapsuleBorderPainter : ShapeRenderer4
             // fill brush.
             if (capHeight == 0f)
             {
-                Canvas.__n6b86b273ff34fce19d6b804e(brush_fill, rectangle);
+                Canvas.FillRectangle(brush_fill, rectangle);
             }
             else
             {
@@ -87,7 +87,7 @@ internal class CapsuleBorderPainter : ShapeRenderer4
 
                         // The cap is filled first, and the body path is filled after it over the
                         // same area.
-                        Canvas.__n5feceb66ffc86f38d952786c(brush, rectangleF_top);
+                        Canvas.FillEllipse(brush, rectangleF_top);
 
                         System.Drawing.Drawing2D.GraphicsPath graphicsPath_2 = new System.Drawing.Drawing2D.GraphicsPath();
                         // The path runs clockwise: the lower half of the top ellipse, down the
@@ -132,7 +132,7 @@ internal class CapsuleBorderPainter : ShapeRenderer4
                                 brush_candidate = brush_fill;
                         }
 
-                        Canvas.__n5feceb66ffc86f38d952786c(brush_candidate, rectangleFBottomTop);
+                        Canvas.FillEllipse(brush_candidate, rectangleFBottomTop);
 
                         System.Drawing.Drawing2D.GraphicsPath graphicsPath_3 = new System.Drawing.Drawing2D.GraphicsPath();
                         // Negative sweeps trace the upper half of the bottom ellipse, and after

@@ -303,7 +303,7 @@ internal struct CategoryLabelPainter
         }
         else
         {
-            System.Drawing.SizeF textSize = graphics.__n5feceb66ffc86f38d952786c(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 16), style.__n5feceb66ffc86f38d952786c());
+            System.Drawing.SizeF textSize = graphics.MeasureString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 16), style.__n5feceb66ffc86f38d952786c());
             height = (int)(textSize.Height + 0.5) + 1 + SheetLayout.CellPadding;
         }
 
@@ -324,7 +324,7 @@ internal struct CategoryLabelPainter
         for (int i = 0; i < seriesList.Count; i++)
         {
             ChartSeries2 series = seriesList.SegmentAt(i);
-            System.Drawing.SizeF size = graphics.__n5feceb66ffc86f38d952786c(series.Name(), style.__n5feceb66ffc86f38d952786c());
+            System.Drawing.SizeF size = graphics.MeasureString(series.Name(), style.__n5feceb66ffc86f38d952786c());
 
             if (maxSize.Width < size.Width)
                 maxSize.Width = size.Width;

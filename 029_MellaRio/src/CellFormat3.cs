@@ -206,7 +206,7 @@ internal class CellFormat3 : ViewNode
 				return reference;
 			}
 		}
-		CellReference created = new CellReference(row, column, GetEnvironment().pua(), true);
+		CellReference created = new CellReference(row, column, GetEnvironment().Workbook, true);
 		children.Add(created);
 		return created;
 	}
@@ -218,7 +218,7 @@ internal class CellFormat3 : ViewNode
 			if (text == null)
 			{
 				SheetContext context = GetEnvironment();
-				FormulaBase formula = WriterFactory.Create(context.pua(), context.ptj());
+				FormulaBase formula = WriterFactory.Create(context.Workbook, context.ptj());
 				formula.__n5feceb66ffc86f38d952786c(payloadData);
 				text = formula.__n7902699be42c8a8e46fbbb45();
 			}
@@ -255,7 +255,7 @@ internal class CellFormat3 : ViewNode
 			return null;
 		}
 		SheetContext context = GetEnvironment();
-		FormulaBase formula = WriterFactory.Create(context.pua(), context.ptj());
+		FormulaBase formula = WriterFactory.Create(context.Workbook, context.ptj());
 		formula.__n5feceb66ffc86f38d952786c(payloadData);
 		formula.__n5feceb66ffc86f38d952786c(ValueKind4.Text);
 		return formula.__ne7f6c011776e8db7cd330b54();
@@ -264,7 +264,7 @@ internal class CellFormat3 : ViewNode
 	public void Payload(string value)
 	{
 		SheetContext context = GetEnvironment();
-		FormulaBase formula = WriterFactory.Create(context.pua(), context.ptj(), value);
+		FormulaBase formula = WriterFactory.Create(context.Workbook, context.ptj(), value);
 		payloadData = formula.__n4b227777d4dd1fc61c6f884f();
 		text = formula.__n7902699be42c8a8e46fbbb45();
 	}
@@ -272,7 +272,7 @@ internal class CellFormat3 : ViewNode
 	internal void SetPayloadOnly(string value)
 	{
 		SheetContext context = GetEnvironment();
-		FormulaBase formula = WriterFactory.Create(context.pua(), context.ptj(), value);
+		FormulaBase formula = WriterFactory.Create(context.Workbook, context.ptj(), value);
 		payloadData = formula.__n4b227777d4dd1fc61c6f884f();
 	}
 
@@ -823,7 +823,7 @@ internal class CellFormat3 : ViewNode
 			{
 				if (parent.Display != null || parent.GetIndex() != -1)
 				{
-					Display = new FontInfo2(context.pua(), null, true);
+					Display = new FontInfo2(context.Workbook, null, true);
 					FontInfo2 parentDisplay = parent.BuildDisplay();
 					Display.CopyFrom(parentDisplay);
 					if (GetIsEnabled())
@@ -844,7 +844,7 @@ internal class CellFormat3 : ViewNode
 		{
 			return Display;
 		}
-		Display = new FontInfo2(context.pua(), null, true);
+		Display = new FontInfo2(context.Workbook, null, true);
 		Display.IntegerSize(10);
 		if (Index == -1)
 		{
@@ -857,7 +857,7 @@ internal class CellFormat3 : ViewNode
 		}
 		else
 		{
-			FontInfo2 indexedDisplay = GetEnvironment().pua().rgc(Index);
+			FontInfo2 indexedDisplay = GetEnvironment().Workbook.rgc(Index);
 			Display.CopyFrom(indexedDisplay);
 			Display.formatData.fqe(true);
 			LayoutCursor cursor = GetEnvironment().pto(Index);

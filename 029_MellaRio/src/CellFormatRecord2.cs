@@ -10,7 +10,7 @@ internal class CellFormatRecord2 : PacketBase
 		this.data[4] = 1;
 		this.data[8] = 1;
 		this.data[16] = (byte) 239;
-		bool date1904 = format.Workbook().pua().rgl().adat().xip();
+		bool date1904 = format.Workbook().Workbook.rgl().adat().xip();
 		bool useUnit = false;
 		if (format.Marker() == Precision2.Time)
 		{

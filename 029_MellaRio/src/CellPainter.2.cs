@@ -161,14 +161,14 @@ internal partial struct CellPainter {
 
         if (!node.apvm().qtd()) {
             Brush brush = PaintFactory.auev(node.apvm(), node.apvl());
-            context.__n5feceb66ffc86f38d952786c(brush, bounds.X, bounds.Y, bounds.Width, bounds.Height);
+            context.FillEllipse(brush, bounds.X, bounds.Y, bounds.Width, bounds.Height);
         }
 
         if (!node.apvf().afuo()) {
             node.apvf().afup(PaintSource.None);
             node.apvf().afus(PaintSource.None);
             Pen pen = PaintFactory.auev(node.apvf());
-            context.__n5feceb66ffc86f38d952786c(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
+            context.DrawEllipse(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
         }
 
         RectangleF textBounds = node.apvl();
@@ -207,7 +207,7 @@ internal partial struct CellPainter {
         float leftGap = 8f;
         float rightGap = 8f;
         Pen pen = new Pen(Color.Black);
-        SizeF textSize = context.__n5feceb66ffc86f38d952786c(node.apvy(), node.apvn());
+        SizeF textSize = context.MeasureString(node.apvy(), node.apvn());
         RectangleF frame = new RectangleF(node.apvh(), node.apvj(), node.apve(), node.apvg());
 
         if (textSize.Width + leftGap + rightGap > node.apve())
@@ -224,7 +224,7 @@ internal partial struct CellPainter {
         context.DrawPath(pen, graphicsPath);
 
         RectangleF textRect = new RectangleF(frame.X + leftGap, frame.Y - textSize.Height / 2f, textSize.Width, textSize.Height);
-        context.__n5feceb66ffc86f38d952786c(node.apvy(), node.apvn(), (Brush)new SolidBrush(Color.Black), textRect);
+        context.DrawString(node.apvy(), node.apvn(), (Brush)new SolidBrush(Color.Black), textRect);
     }
 
     internal static void PaintBevelFrame(Canvas context, ShapeNode node) {
@@ -234,7 +234,7 @@ internal partial struct CellPainter {
         Color dark = Color.Black;
         RectangleF bounds = node.apvl();
 
-        context.__n6b86b273ff34fce19d6b804e((Brush)new SolidBrush(face), bounds.X, bounds.Y, bounds.Width, bounds.Height);
+        context.FillRectangle((Brush)new SolidBrush(face), bounds.X, bounds.Y, bounds.Width, bounds.Height);
 
         GraphicsPath shadowPath = new GraphicsPath();
         shadowPath.AddLine(bounds.X + 1f, bounds.Bottom - 1f, bounds.Right - 1f, bounds.Bottom - 1f);
@@ -272,17 +272,17 @@ internal partial struct CellPainter {
             context.DrawPath(new Pen(Color.Black), checkMark);
         } else if (node.apwa() == Hyperlink.Mixed) {
             Brush hatch = new HatchBrush(HatchStyle.Percent50, Color.Black, Color.White);
-            context.__n6b86b273ff34fce19d6b804e(hatch, box.X, box.Y, box.Width, box.Height);
+            context.FillRectangle(hatch, box.X, box.Y, box.Width, box.Height);
         }
 
         context.__nd4735e3a265e16eee03f5971(new Pen(Color.Black), box.X, box.Y, box.Width, box.Height);
 
-        SizeF textSize = context.__n5feceb66ffc86f38d952786c(node.apvy(), node.apvn());
+        SizeF textSize = context.MeasureString(node.apvy(), node.apvn());
         RectangleF textRect = new RectangleF(box.Right + 1f, bounds.Y + (bounds.Height - textSize.Height) / 2f, bounds.Right - box.Right - 1f, textSize.Height);
 
         RectangleF previousClip = context.__ne7f6c011776e8db7cd330b54();
         context.SetClip(textRect);
-        context.__n5feceb66ffc86f38d952786c(node.apvy(), node.apvn(), (Brush)new SolidBrush(node.apvo()), textRect.Location);
+        context.DrawString(node.apvy(), node.apvn(), (Brush)new SolidBrush(node.apvo()), textRect.Location);
         context.SetClip(previousClip);
     }
 
@@ -302,12 +302,12 @@ internal partial struct CellPainter {
         if (node.apwa() == Hyperlink.Checked)
             context.FillPie((Brush)new SolidBrush(Color.Black), circle.X + 2.5f, circle.Y + 2.5f, circleSize / 2f, circleSize / 2f, 0f, 360f);
 
-        SizeF textSize = context.__n5feceb66ffc86f38d952786c(node.apvy(), node.apvn());
+        SizeF textSize = context.MeasureString(node.apvy(), node.apvn());
         RectangleF textRect = new RectangleF(circle.Right + 1f, bounds.Y + (bounds.Height - textSize.Height) / 2f, bounds.Right - circle.Right - 1f, textSize.Height);
 
         RectangleF previousClip = context.__ne7f6c011776e8db7cd330b54();
         context.SetClip(textRect);
-        context.__n5feceb66ffc86f38d952786c(node.apvy(), node.apvn(), (Brush)new SolidBrush(node.apvo()), textRect.Location);
+        context.DrawString(node.apvy(), node.apvn(), (Brush)new SolidBrush(node.apvo()), textRect.Location);
         context.SetClip(previousClip);
     }
 
@@ -319,7 +319,7 @@ internal partial struct CellPainter {
 
         RectangleF layoutRectangle = new RectangleF(rectangleF.X, rectangleF.Y, rectangleF.Width - num3, rectangleF.Height);
 
-        context.__n6b86b273ff34fce19d6b804e((Brush)new SolidBrush(Color.White), layoutRectangle.X, layoutRectangle.Y, layoutRectangle.Width, layoutRectangle.Height);
+        context.FillRectangle((Brush)new SolidBrush(Color.White), layoutRectangle.X, layoutRectangle.Y, layoutRectangle.Width, layoutRectangle.Height);
 
         GraphicsPath graphicsPath = new GraphicsPath();
         graphicsPath.AddLine(layoutRectangle.X, layoutRectangle.Y, layoutRectangle.Right, layoutRectangle.Y);
@@ -327,7 +327,7 @@ internal partial struct CellPainter {
         graphicsPath.AddLine(layoutRectangle.X, layoutRectangle.Bottom, layoutRectangle.Right, layoutRectangle.Bottom);
         context.DrawPath(new Pen(Color.Black), graphicsPath);
 
-        SizeF sizeF = context.__n5feceb66ffc86f38d952786c(CellsColor.b("_", num2), node.apvn());
+        SizeF sizeF = context.MeasureString(CellsColor.b("_", num2), node.apvn());
         float rowHeight = sizeF.Height;
 
         float num7 = rectangleF.Y + 1f;
@@ -338,7 +338,7 @@ internal partial struct CellPainter {
 
             RectangleF layoutRectangle2 = new RectangleF(rectangleF.X + 1f, num7, layoutRectangle.Width - 2f, rowHeight);
 
-            context.__n5feceb66ffc86f38d952786c(text, node.apvn(), (Brush)new SolidBrush(node.apvo()), layoutRectangle2);
+            context.DrawString(text, node.apvn(), (Brush)new SolidBrush(node.apvo()), layoutRectangle2);
 
             if (node.apwd() != null) {
                 foreach (object selected in node.apwd()) {
@@ -354,25 +354,25 @@ internal partial struct CellPainter {
         int num13 = index - 1;
         RectangleF scrollBar = new RectangleF(layoutRectangle.Right + 1f, layoutRectangle.Y, num3, rectangleF.Height);
 
-        context.__n6b86b273ff34fce19d6b804e((Brush)new SolidBrush(Color.FromArgb(212, 208, 200)), scrollBar.X, scrollBar.Y, scrollBar.Width, scrollBar.Height + 1f);
+        context.FillRectangle((Brush)new SolidBrush(Color.FromArgb(212, 208, 200)), scrollBar.X, scrollBar.Y, scrollBar.Width, scrollBar.Height + 1f);
 
         RectangleF arrowUp = new RectangleF(scrollBar.X, scrollBar.Y, num3, 11f);
 
-        context.__n6b86b273ff34fce19d6b804e((Brush)new SolidBrush(Color.FromKnownColor(KnownColor.Control)), arrowUp.X, arrowUp.Y, arrowUp.Width, arrowUp.Height);
-        context.__n6b86b273ff34fce19d6b804e(new Pen(Color.White), arrowUp.X + 1f, arrowUp.Y + 1f, arrowUp.X + 1f, arrowUp.Bottom - 1f);
-        context.__n6b86b273ff34fce19d6b804e(new Pen(Color.FromKnownColor(KnownColor.ControlDark)), arrowUp.X + 1f, arrowUp.Bottom, arrowUp.Right - 2f, arrowUp.Bottom);
-        context.__n6b86b273ff34fce19d6b804e(new Pen(Color.FromKnownColor(KnownColor.ControlDark)), arrowUp.Right - 1f, arrowUp.Y + 1f, arrowUp.Right - 1f, arrowUp.Bottom - 1f);
+        context.FillRectangle((Brush)new SolidBrush(Color.FromKnownColor(KnownColor.Control)), arrowUp.X, arrowUp.Y, arrowUp.Width, arrowUp.Height);
+        context.DrawLine(new Pen(Color.White), arrowUp.X + 1f, arrowUp.Y + 1f, arrowUp.X + 1f, arrowUp.Bottom - 1f);
+        context.DrawLine(new Pen(Color.FromKnownColor(KnownColor.ControlDark)), arrowUp.X + 1f, arrowUp.Bottom, arrowUp.Right - 2f, arrowUp.Bottom);
+        context.DrawLine(new Pen(Color.FromKnownColor(KnownColor.ControlDark)), arrowUp.Right - 1f, arrowUp.Y + 1f, arrowUp.Right - 1f, arrowUp.Bottom - 1f);
 
         GraphicsPath graphicsPath2 = new GraphicsPath();
         graphicsPath2.AddLine(arrowUp.Right, arrowUp.Y, arrowUp.Right, arrowUp.Bottom);
         graphicsPath2.AddLine(arrowUp.Right - 1f, arrowUp.Bottom, arrowUp.Right, arrowUp.Bottom);
         context.DrawPath(new Pen(Color.Black), graphicsPath2);
-        context.__n6b86b273ff34fce19d6b804e((Brush)new SolidBrush(Color.Black), arrowUp.X + 5f, arrowUp.Y + 5f, 2f, 2f);
+        context.FillRectangle((Brush)new SolidBrush(Color.Black), arrowUp.X + 5f, arrowUp.Y + 5f, 2f, 2f);
 
         RectangleF rectangleF2 = new RectangleF(scrollBar.X, scrollBar.Bottom - 11f, num3, 11f);
 
         DrawButtonFace(context, rectangleF2);
-        context.__n6b86b273ff34fce19d6b804e((Brush)new SolidBrush(Color.Black), rectangleF2.X + 5f, rectangleF2.Y + 5f, 2f, 2f);
+        context.FillRectangle((Brush)new SolidBrush(Color.Black), rectangleF2.X + 5f, rectangleF2.Y + 5f, 2f, 2f);
 
         if (node.apwb() == null)
             return;
@@ -389,13 +389,13 @@ internal partial struct CellPainter {
     }
 
     private static void DrawButtonFace(Canvas context, RectangleF bounds) {
-        context.__n6b86b273ff34fce19d6b804e((Brush)new SolidBrush(Color.FromKnownColor(KnownColor.Control)), bounds.X, bounds.Y, bounds.Width, bounds.Height);
-        context.__n6b86b273ff34fce19d6b804e(new Pen(Color.White), bounds.X + 1f, bounds.Y + 1f,
+        context.FillRectangle((Brush)new SolidBrush(Color.FromKnownColor(KnownColor.Control)), bounds.X, bounds.Y, bounds.Width, bounds.Height);
+        context.DrawLine(new Pen(Color.White), bounds.X + 1f, bounds.Y + 1f,
             bounds.X + 1f, bounds.Bottom - 1f);
-        context.__n6b86b273ff34fce19d6b804e(
+        context.DrawLine(
             new Pen(Color.FromKnownColor(KnownColor.ControlDark)),
             bounds.X + 1f, bounds.Bottom, bounds.Right - 2f, bounds.Bottom);
-        context.__n6b86b273ff34fce19d6b804e(new Pen(Color.FromKnownColor(KnownColor.ControlDark)), bounds.Right - 1f,
+        context.DrawLine(new Pen(Color.FromKnownColor(KnownColor.ControlDark)), bounds.Right - 1f,
             bounds.Y + 1f, bounds.Right - 1f, bounds.Bottom - 1f);
 
         GraphicsPath graphicsPath = new GraphicsPath();
@@ -408,7 +408,7 @@ internal partial struct CellPainter {
 
     internal static void PaintComboBox(Canvas context, ShapeNode node) {
         RectangleF bounds = node.apvl();
-        context.__n6b86b273ff34fce19d6b804e((Brush)new SolidBrush(Color.White), bounds.X, bounds.Y, bounds.Width, bounds.Height);
+        context.FillRectangle((Brush)new SolidBrush(Color.White), bounds.X, bounds.Y, bounds.Width, bounds.Height);
 
         float buttonSize = 0f;
 
@@ -434,10 +434,10 @@ internal partial struct CellPainter {
         }
 
         RectangleF button = new RectangleF(bounds.Right - buttonSize, bounds.Y, buttonSize, bounds.Height);
-        context.__n6b86b273ff34fce19d6b804e((Brush)new SolidBrush(Color.FromKnownColor(KnownColor.Control)), button.X, button.Y, button.Width, button.Height);
-        context.__n6b86b273ff34fce19d6b804e(new Pen(Color.White), button.X + 1f, button.Y + 1f, button.X + 1f, button.Bottom - 2f);
-        context.__n6b86b273ff34fce19d6b804e(new Pen(Color.FromKnownColor(KnownColor.ControlDark)), button.X + 1f, button.Bottom - 1f, button.Right - 1f, button.Bottom - 1f);
-        context.__n6b86b273ff34fce19d6b804e(new Pen(Color.FromKnownColor(KnownColor.ControlDark)), button.Right - 1f, button.Y + 1f, button.Right - 1f, button.Bottom - 2f);
+        context.FillRectangle((Brush)new SolidBrush(Color.FromKnownColor(KnownColor.Control)), button.X, button.Y, button.Width, button.Height);
+        context.DrawLine(new Pen(Color.White), button.X + 1f, button.Y + 1f, button.X + 1f, button.Bottom - 2f);
+        context.DrawLine(new Pen(Color.FromKnownColor(KnownColor.ControlDark)), button.X + 1f, button.Bottom - 1f, button.Right - 1f, button.Bottom - 1f);
+        context.DrawLine(new Pen(Color.FromKnownColor(KnownColor.ControlDark)), button.Right - 1f, button.Y + 1f, button.Right - 1f, button.Bottom - 2f);
 
         GraphicsPath edgePath = new GraphicsPath();
         edgePath.AddLine(button.Right, button.Y, button.Right, button.Bottom);
@@ -488,7 +488,7 @@ internal partial struct CellPainter {
 
         if (!node.apvm().qtd()) {
             Brush brush = PaintFactory.auev(node.apvm(), bounds);
-            context.__n6b86b273ff34fce19d6b804e(brush, bounds);
+            context.FillRectangle(brush, bounds);
         }
 
         ColorItem source = (ColorItem)node.apup;
@@ -515,7 +515,7 @@ internal partial struct CellPainter {
                 context.DrawImage(image, node.apvh(), node.apvj(), node.apve(), node.apvg());
             }
         } else {
-            context.__n5feceb66ffc86f38d952786c(image, new Rectangle((int)node.apvh(), (int)node.apvj(), (int)node.apve(), (int)node.apvg()), sourceX, sourceY, sourceWidth, sourceHeight, GraphicsUnit.Pixel);
+            context.DrawImage(image, new Rectangle((int)node.apvh(), (int)node.apvj(), (int)node.apve(), (int)node.apvg()), sourceX, sourceY, sourceWidth, sourceHeight, GraphicsUnit.Pixel);
         }
 
         image.Dispose();
@@ -682,7 +682,7 @@ internal partial struct CellPainter {
             GraphicsPath graphicsPath = new GraphicsPath();
             graphicsPath.AddRectangle(node.apvl());
             Brush brush = PaintFactory.auev(node.apvm(), graphicsPath);
-            context.__n6b86b273ff34fce19d6b804e(brush, node.apvl());
+            context.FillRectangle(brush, node.apvl());
         }
 
         if (!node.apvf().afuo()) {

@@ -140,14 +140,14 @@ internal partial struct CellPainter {
       System.Drawing.RectangleF bounds = shape.getBoundsRect();
       if (!shape.getSelectionHandler().vsc()) {
          System.Drawing.Brush brush = GraphicsHelper.CreateFillBrushForRect(shape.getSelectionHandler(), shape.getBoundsRect());
-         canvas.__n5feceb66ffc86f38d952786c(brush, bounds.X, bounds.Y, bounds.Width, bounds.Height);
+         canvas.FillEllipse(brush, bounds.X, bounds.Y, bounds.Width, bounds.Height);
       }
 
       if (!shape.arxi().avic()) {
          shape.arxi().avid((ArrowHead)0);
          shape.arxi().avig((ArrowHead)0);
          System.Drawing.Pen pen = GraphicsHelper.CreatePen(shape.arxi());
-         canvas.__n5feceb66ffc86f38d952786c(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
+         canvas.DrawEllipse(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
       }
 
       System.Drawing.RectangleF textBounds = shape.getBoundsRect();
@@ -207,7 +207,7 @@ internal partial struct CellPainter {
       System.Drawing.Color highlightColor = System.Drawing.Color.White;
       System.Drawing.Color darkColor = System.Drawing.Color.Black;
       System.Drawing.RectangleF bounds = shape.getBoundsRect();
-      canvas.__n6b86b273ff34fce19d6b804e(new System.Drawing.SolidBrush(faceColor), bounds.X, bounds.Y, bounds.Width, bounds.Height);
+      canvas.FillRectangle(new System.Drawing.SolidBrush(faceColor), bounds.X, bounds.Y, bounds.Width, bounds.Height);
       System.Drawing.Drawing2D.GraphicsPath shadow = new System.Drawing.Drawing2D.GraphicsPath();
       shadow.AddLine(bounds.X + 1f, bounds.Bottom - 1f, bounds.Right - 1f, bounds.Bottom - 1f);
       shadow.AddLine(bounds.Right - 1f, bounds.Y + 1f, bounds.Right - 1f, bounds.Bottom - 1f);
@@ -238,7 +238,7 @@ internal partial struct CellPainter {
          canvas.DrawPath(new System.Drawing.Pen(System.Drawing.Color.Black), check);
       } else if (shape.getTextStyle() == (SheetState2)2) {
          System.Drawing.Brush hatch = new System.Drawing.Drawing2D.HatchBrush(System.Drawing.Drawing2D.HatchStyle.Percent50, System.Drawing.Color.Black, System.Drawing.Color.White);
-         canvas.__n6b86b273ff34fce19d6b804e(hatch, box.X, box.Y, box.Width, box.Height);
+         canvas.FillRectangle(hatch, box.X, box.Y, box.Width, box.Height);
       }
 
       canvas.__nd4735e3a265e16eee03f5971(new System.Drawing.Pen(System.Drawing.Color.Black), box.X, box.Y, box.Width, box.Height);
@@ -273,7 +273,7 @@ internal partial struct CellPainter {
       System.Drawing.RectangleF bounds = shape.getBoundsRect();
       float scrollBarWidth = 14f;
       System.Drawing.RectangleF listBounds = new System.Drawing.RectangleF(bounds.X, bounds.Y, bounds.Width - scrollBarWidth, bounds.Height);
-      canvas.__n6b86b273ff34fce19d6b804e(new System.Drawing.SolidBrush(System.Drawing.Color.White), listBounds.X, listBounds.Y, listBounds.Width, listBounds.Height);
+      canvas.FillRectangle(new System.Drawing.SolidBrush(System.Drawing.Color.White), listBounds.X, listBounds.Y, listBounds.Width, listBounds.Height);
       System.Drawing.Drawing2D.GraphicsPath frame = new System.Drawing.Drawing2D.GraphicsPath();
       frame.AddLine(listBounds.X, listBounds.Y, listBounds.Right, listBounds.Y);
       frame.AddLine(listBounds.X, listBounds.Y, listBounds.X, listBounds.Bottom);
@@ -300,20 +300,20 @@ internal partial struct CellPainter {
 
       int lastVisible = index - 1;
       System.Drawing.RectangleF scrollBar = new System.Drawing.RectangleF(listBounds.Right + 1f, listBounds.Y, scrollBarWidth, bounds.Height);
-      canvas.__n6b86b273ff34fce19d6b804e(new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(212, 208, 200)), scrollBar.X, scrollBar.Y, scrollBar.Width, scrollBar.Height + 1f);
+      canvas.FillRectangle(new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(212, 208, 200)), scrollBar.X, scrollBar.Y, scrollBar.Width, scrollBar.Height + 1f);
       System.Drawing.RectangleF upButton = new System.Drawing.RectangleF(scrollBar.X, scrollBar.Y, scrollBarWidth, 11f);
-      canvas.__n6b86b273ff34fce19d6b804e(new System.Drawing.SolidBrush(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.Control)), upButton.X, upButton.Y, upButton.Width, upButton.Height);
-      canvas.__n6b86b273ff34fce19d6b804e(new System.Drawing.Pen(System.Drawing.Color.White), upButton.X + 1f, upButton.Y + 1f, upButton.X + 1f, upButton.Bottom - 1f);
-      canvas.__n6b86b273ff34fce19d6b804e(new System.Drawing.Pen(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.ControlDark)), upButton.X + 1f, upButton.Bottom, upButton.Right - 2f, upButton.Bottom);
-      canvas.__n6b86b273ff34fce19d6b804e(new System.Drawing.Pen(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.ControlDark)), upButton.Right - 1f, upButton.Y + 1f, upButton.Right - 1f, upButton.Bottom - 1f);
+      canvas.FillRectangle(new System.Drawing.SolidBrush(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.Control)), upButton.X, upButton.Y, upButton.Width, upButton.Height);
+      canvas.DrawLine(new System.Drawing.Pen(System.Drawing.Color.White), upButton.X + 1f, upButton.Y + 1f, upButton.X + 1f, upButton.Bottom - 1f);
+      canvas.DrawLine(new System.Drawing.Pen(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.ControlDark)), upButton.X + 1f, upButton.Bottom, upButton.Right - 2f, upButton.Bottom);
+      canvas.DrawLine(new System.Drawing.Pen(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.ControlDark)), upButton.Right - 1f, upButton.Y + 1f, upButton.Right - 1f, upButton.Bottom - 1f);
       System.Drawing.Drawing2D.GraphicsPath upEdge = new System.Drawing.Drawing2D.GraphicsPath();
       upEdge.AddLine(upButton.Right, upButton.Y, upButton.Right, upButton.Bottom);
       upEdge.AddLine(upButton.Right - 1f, upButton.Bottom, upButton.Right, upButton.Bottom);
       canvas.DrawPath(new System.Drawing.Pen(System.Drawing.Color.Black), upEdge);
-      canvas.__n6b86b273ff34fce19d6b804e(new System.Drawing.SolidBrush(System.Drawing.Color.Black), upButton.X + 5f, upButton.Y + 5f, 2f, 2f);
+      canvas.FillRectangle(new System.Drawing.SolidBrush(System.Drawing.Color.Black), upButton.X + 5f, upButton.Y + 5f, 2f, 2f);
       System.Drawing.RectangleF downButton = new System.Drawing.RectangleF(scrollBar.X, scrollBar.Bottom - 11f, scrollBarWidth, 11f);
       DrawScrollButton(canvas, downButton);
-      canvas.__n6b86b273ff34fce19d6b804e(new System.Drawing.SolidBrush(System.Drawing.Color.Black), downButton.X + 5f, downButton.Y + 5f, 2f, 2f);
+      canvas.FillRectangle(new System.Drawing.SolidBrush(System.Drawing.Color.Black), downButton.X + 5f, downButton.Y + 5f, 2f, 2f);
       if (shape.getChildren() != null && lastVisible - shape.getIndex() < shape.getChildren().Count - 1) {
          float thumbHeight = (lastVisible + 1) / shape.getChildren().Count * (bounds.Height - upButton.Height - downButton.Height);
          float thumbOffset = (shape.getIndex() + 1) / shape.getChildren().Count * (bounds.Height - upButton.Height - downButton.Height);
@@ -322,10 +322,10 @@ internal partial struct CellPainter {
       }
    }
    private static void DrawScrollButton(Canvas canvas, System.Drawing.RectangleF button) {
-      canvas.__n6b86b273ff34fce19d6b804e(new System.Drawing.SolidBrush(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.Control)), button.X, button.Y, button.Width, button.Height);
-      canvas.__n6b86b273ff34fce19d6b804e(new System.Drawing.Pen(System.Drawing.Color.White), button.X + 1f, button.Y + 1f, button.X + 1f, button.Bottom - 1f);
-      canvas.__n6b86b273ff34fce19d6b804e(new System.Drawing.Pen(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.ControlDark)), button.X + 1f, button.Bottom, button.Right - 2f, button.Bottom);
-      canvas.__n6b86b273ff34fce19d6b804e(new System.Drawing.Pen(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.ControlDark)), button.Right - 1f, button.Y + 1f, button.Right - 1f, button.Bottom - 1f);
+      canvas.FillRectangle(new System.Drawing.SolidBrush(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.Control)), button.X, button.Y, button.Width, button.Height);
+      canvas.DrawLine(new System.Drawing.Pen(System.Drawing.Color.White), button.X + 1f, button.Y + 1f, button.X + 1f, button.Bottom - 1f);
+      canvas.DrawLine(new System.Drawing.Pen(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.ControlDark)), button.X + 1f, button.Bottom, button.Right - 2f, button.Bottom);
+      canvas.DrawLine(new System.Drawing.Pen(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.ControlDark)), button.Right - 1f, button.Y + 1f, button.Right - 1f, button.Bottom - 1f);
       System.Drawing.Drawing2D.GraphicsPath edge = new System.Drawing.Drawing2D.GraphicsPath();
       edge.AddLine(button.Right, button.Y, button.Right, button.Bottom);
       edge.AddLine(button.Right - 1f, button.Bottom, button.Right, button.Bottom);
@@ -335,7 +335,7 @@ internal partial struct CellPainter {
    }
    internal static void DrawComboBox(Canvas canvas, Shape shape) {
       System.Drawing.RectangleF bounds = shape.getBoundsRect();
-      canvas.__n6b86b273ff34fce19d6b804e(new System.Drawing.SolidBrush(System.Drawing.Color.White), bounds.X, bounds.Y, bounds.Width, bounds.Height);
+      canvas.FillRectangle(new System.Drawing.SolidBrush(System.Drawing.Color.White), bounds.X, bounds.Y, bounds.Width, bounds.Height);
       float buttonWidth = bounds.Width > bounds.Height ? bounds.Height : bounds.Width;
 
       if (bounds.Width > bounds.Height) {
@@ -353,10 +353,10 @@ internal partial struct CellPainter {
       }
 
       System.Drawing.RectangleF button = new System.Drawing.RectangleF(bounds.Right - buttonWidth, bounds.Y, buttonWidth, bounds.Height);
-      canvas.__n6b86b273ff34fce19d6b804e(new System.Drawing.SolidBrush(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.Control)), button.X, button.Y, button.Width, button.Height);
-      canvas.__n6b86b273ff34fce19d6b804e(new System.Drawing.Pen(System.Drawing.Color.White), button.X + 1f, button.Y + 1f, button.X + 1f, button.Bottom - 2f);
-      canvas.__n6b86b273ff34fce19d6b804e(new System.Drawing.Pen(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.ControlDark)), button.X + 1f, button.Bottom - 1f, button.Right - 1f, button.Bottom - 1f);
-      canvas.__n6b86b273ff34fce19d6b804e(new System.Drawing.Pen(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.ControlDark)), button.Right - 1f, button.Y + 1f, button.Right - 1f, button.Bottom - 2f);
+      canvas.FillRectangle(new System.Drawing.SolidBrush(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.Control)), button.X, button.Y, button.Width, button.Height);
+      canvas.DrawLine(new System.Drawing.Pen(System.Drawing.Color.White), button.X + 1f, button.Y + 1f, button.X + 1f, button.Bottom - 2f);
+      canvas.DrawLine(new System.Drawing.Pen(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.ControlDark)), button.X + 1f, button.Bottom - 1f, button.Right - 1f, button.Bottom - 1f);
+      canvas.DrawLine(new System.Drawing.Pen(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.ControlDark)), button.Right - 1f, button.Y + 1f, button.Right - 1f, button.Bottom - 2f);
       System.Drawing.Drawing2D.GraphicsPath edge = new System.Drawing.Drawing2D.GraphicsPath();
       edge.AddLine(button.Right, button.Y, button.Right, button.Bottom);
       edge.AddLine(button.Right, button.Bottom, button.X, button.Bottom);
@@ -390,14 +390,14 @@ internal partial struct CellPainter {
             end = topRight;
          }
 
-         canvas.__n5feceb66ffc86f38d952786c(pen, shape.arwt, end);
+         canvas.DrawLine(pen, shape.arwt, end);
       }
    }
    internal static void DrawPictureCell(Canvas canvas, Shape shape) {
       System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(shape.arxk(), shape.getY(), shape.getWidth(), shape.getHeight());
       if (!shape.getSelectionHandler().vsc()) {
          System.Drawing.Brush brush = GraphicsHelper.CreateFillBrushForRect(shape.getSelectionHandler(), bounds);
-         canvas.__n6b86b273ff34fce19d6b804e(brush, bounds);
+         canvas.FillRectangle(brush, bounds);
       }
 
       PictureShape picture = (PictureShape)(object)shape.arws;
@@ -420,9 +420,9 @@ internal partial struct CellPainter {
             image = ToGrayscale(image, shape);
          }
 
-         canvas.__n5feceb66ffc86f38d952786c(image, shape.arxk(), shape.getY(), shape.getWidth(), shape.getHeight());
+         canvas.DrawImage(image, shape.arxk(), shape.getY(), shape.getWidth(), shape.getHeight());
       } else {
-         canvas.__n5feceb66ffc86f38d952786c(image, new System.Drawing.Rectangle((int)shape.arxk(), (int)shape.getY(), (int)shape.getWidth(), (int)shape.getHeight()), sourceX, sourceY, sourceWidth, sourceHeight, System.Drawing.GraphicsUnit.Pixel);
+         canvas.DrawImage(image, new System.Drawing.Rectangle((int)shape.arxk(), (int)shape.getY(), (int)shape.getWidth(), (int)shape.getHeight()), sourceX, sourceY, sourceWidth, sourceHeight, System.Drawing.GraphicsUnit.Pixel);
       }
 
       image.Dispose();
@@ -471,7 +471,7 @@ internal partial struct CellPainter {
          System.IO.Stream stream = new System.IO.MemoryStream(data);
          if (stream.Length != 0L) {
             System.Drawing.Image image = System.Drawing.Image.FromStream(stream);
-            canvas.__n5feceb66ffc86f38d952786c(image, shape.arxk(), shape.getY(), shape.getWidth(), shape.getHeight());
+            canvas.DrawImage(image, shape.arxk(), shape.getY(), shape.getWidth(), shape.getHeight());
             image.Dispose();
          }
 
@@ -567,7 +567,7 @@ internal partial struct CellPainter {
          System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
          path.AddRectangle(shape.getBoundsRect());
          System.Drawing.Brush brush = GraphicsHelper.CreateFillBrushForPath(shape.getSelectionHandler(), path);
-         canvas.__n6b86b273ff34fce19d6b804e(brush, shape.getBoundsRect());
+         canvas.FillRectangle(brush, shape.getBoundsRect());
       }
 
       if (!shape.arxi().avic()) {

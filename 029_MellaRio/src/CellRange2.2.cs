@@ -1171,7 +1171,7 @@ internal class CellRange2
             if (index != -1)
             {
                Track record = source.worksheet.GetCellStore().tte(index);
-               Track target = this.worksheet.GetCellStore().ttd(record.ChannelNumber + to.StartRow - from.StartRow, false, true);
+               Track target = this.worksheet.GetCellStore().ttd(record.channel + to.StartRow - from.StartRow, false, true);
                target.CopyFrom(record);
             }
          }
@@ -1606,7 +1606,7 @@ internal class CellRange2
             if (index != -1)
             {
                Track record = source.worksheet.GetCellStore().tte(index);
-               Track target = this.worksheet.GetCellStore().ttd(record.ChannelNumber + to.StartRow - from.StartRow, false, true);
+               Track target = this.worksheet.GetCellStore().ttd(record.channel + to.StartRow - from.StartRow, false, true);
                target.CopyFrom(record);
             }
          }

@@ -323,7 +323,7 @@ internal class CellRangeStyle
 				break;
 			if (track.Beats() == 0d || track.IsSelected())
 			{
-				writer.SetRowHeight(track.ChannelNumber, writer.GetHeightInPoints());
+				writer.SetRowHeight(track.channel, writer.GetHeightInPoints());
 			}
 			if (!hasRows || track.Channel() <= lastVisibleRow || track.HasSelectedItem)
 				continue;

@@ -37,11 +37,11 @@ internal class CellRef
 
         // Builds the font once and caches it; later calls return the same instance until CopyFrom
         // replaces it.
-        this.font = new FontInfo2(this.part.GetEnvironment().pua(), null, true);
+        this.font = new FontInfo2(this.part.GetEnvironment().Workbook, null, true);
         this.font.SetIntegerSize(10);
         if (this.position != -1)
         {
-            ArrayList fonts = this.part.GetEnvironment().pua().rht();
+            ArrayList fonts = this.part.GetEnvironment().Workbook.rht();
             // Font lists skip one slot after index 4, so a position above 4 maps one entry lower;
             // position 5 reads entry 4.
             FontInfo2 source = (FontInfo2)fonts[(this.position > 4) ? (this.position - 1) : this.position];
@@ -92,7 +92,7 @@ internal class CellRef
                 return null;
             }
 
-            return this.part.GetEnvironment().pua().rgc(this.position);
+            return this.part.GetEnvironment().Workbook.rgc(this.position);
         }
 
         return this.font;
@@ -195,7 +195,7 @@ internal class CellRef
         }
         else
         {
-            this.font = new FontInfo2(this.part.GetEnvironment().pua(), null, true);
+            this.font = new FontInfo2(this.part.GetEnvironment().Workbook, null, true);
             this.font.CopyFrom(source.BuildBuffer());
             // A cursor is only copied while the source is enabled, so a disabled source yields a
             // font without a cursor.

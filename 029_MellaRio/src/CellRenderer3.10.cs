@@ -152,8 +152,8 @@ internal partial struct CellRenderer3
 					cellSize.Width = bounds.Width * shrink;
 					if (layout.CenterHorizontally())
 					{
-						if ((Math.Abs(style.Rotation()) == 0 && layout.Copies() < labelCount && cellSize.Height < sampleSize.Height)
-							|| (Math.Abs(style.Rotation()) == 90 && cellSize.Height < sampleSize.Width && layout.Copies() < labelCount))
+						if ((Math.Abs(style.GetDepth()) == 0 && layout.Copies() < labelCount && cellSize.Height < sampleSize.Height)
+							|| (Math.Abs(style.GetDepth()) == 90 && cellSize.Height < sampleSize.Width && layout.Copies() < labelCount))
 						{
 							layout.SetCopies(layout.Copies() + stepIncrement);
 							continue;
@@ -174,8 +174,8 @@ internal partial struct CellRenderer3
 					cellSize.Height = bounds.Height * shrink;
 					if (layout.CenterHorizontally())
 					{
-						if ((Math.Abs(style.Rotation()) == 0 && cellSize.Width < sampleSize.Width)
-							|| (Math.Abs(style.Rotation()) == 90 && cellSize.Width < sampleSize.Height))
+						if ((Math.Abs(style.GetDepth()) == 0 && cellSize.Width < sampleSize.Width)
+							|| (Math.Abs(style.GetDepth()) == 90 && cellSize.Width < sampleSize.Height))
 						{
 							layout.SetCopies(layout.Copies() + stepIncrement);
 							continue;
@@ -184,7 +184,7 @@ internal partial struct CellRenderer3
 					cellExtent = cellSize.Width;
 				}
 				float step = 0f;
-				if (style.Rotation() == 45)
+				if (style.GetDepth() == 45)
 				{
 					if (group.IsPercentType())
 					{
@@ -199,10 +199,10 @@ internal partial struct CellRenderer3
 				float widestText = 0f;
 				for (int index = 0; index < values.Count; index++)
 				{
-					if (style.Rotation() == 45)
+					if (style.GetDepth() == 45)
 					{
 						int reverseIndex = values.Count - 1 - index;
-						int position = layout.FitToPage() == (style.Rotation() > 0) ? index : reverseIndex;
+						int position = layout.FitToPage() == (style.GetDepth() > 0) ? index : reverseIndex;
 						if (vertical)
 						{
 							cellSize.Width = bounds.Width * shrink;
@@ -258,14 +258,14 @@ internal partial struct CellRenderer3
 					{
 						widestText = textWidth;
 					}
-					if (hasMultiLevel && style.Rotation() == 0 && !vertical)
+					if (hasMultiLevel && style.GetDepth() == 0 && !vertical)
 					{
 						cellSize.Width += 1f;
 					}
 					Size textSize;
 					if (lookupByValue)
 					{
-						textSize = TextMeasure.MeasureRotatedSize(canvas, text, style.Rotation(), style.TextFont(), cellSize, PatternKind.Center, PatternKind.Center);
+						textSize = TextMeasure.MeasureRotatedSize(canvas, text, style.GetDepth(), style.TextFont(), cellSize, PatternKind.Center, PatternKind.Center);
 					}
 					else if (passes > 0)
 					{
@@ -292,7 +292,7 @@ internal partial struct CellRenderer3
 					{
 						endPad = vertical ? textSize.Height / 2 : textSize.Width / 2;
 					}
-					if (hasMultiLevel && index == 0 && style.Rotation() == 0 && !vertical)
+					if (hasMultiLevel && index == 0 && style.GetDepth() == 0 && !vertical)
 					{
 						passes--;
 						break;
@@ -303,14 +303,14 @@ internal partial struct CellRenderer3
 				layout.gapY = width;
 				if (lookupByValue && cellExtent < widestLine)
 				{
-					if (style.Rotation() == 0 && height > sampleSize.Height * 1.5f)
+					if (style.GetDepth() == 0 && height > sampleSize.Height * 1.5f)
 					{
 						style.Depth(45);
 						continue;
 					}
-					if (style.Rotation() == 45)
+					if (style.GetDepth() == 45)
 					{
-						double angle = Math.Abs(style.Rotation()) / 180d * Math.PI;
+						double angle = Math.Abs(style.GetDepth()) / 180d * Math.PI;
 						if (vertical || hasMultiLevel)
 						{
 							double rotatedExtent = widestText * Math.Cos(angle) + sampleSize.Height * Math.Sin(angle);
@@ -391,7 +391,7 @@ internal partial struct CellRenderer3
 				endPad = swap;
 			}
 		}
-		else if (style.Rotation() == 0 || style.Rotation() == 90 || style.Rotation() == -90)
+		else if (style.GetDepth() == 0 || style.GetDepth() == 90 || style.GetDepth() == -90)
 		{
 			float shrink = 0.5f;
 			int lastWidth = 0;
@@ -438,8 +438,8 @@ internal partial struct CellRenderer3
 					cellSize.Width = bounds.Width * shrink;
 					if (layout.CenterHorizontally())
 					{
-						if ((Math.Abs(style.Rotation()) == 0 && layout.Copies() < labelCount && cellSize.Height < sampleSize.Height)
-							|| (Math.Abs(style.Rotation()) == 90 && cellSize.Height < sampleSize.Width && layout.Copies() < labelCount))
+						if ((Math.Abs(style.GetDepth()) == 0 && layout.Copies() < labelCount && cellSize.Height < sampleSize.Height)
+							|| (Math.Abs(style.GetDepth()) == 90 && cellSize.Height < sampleSize.Width && layout.Copies() < labelCount))
 						{
 							layout.SetCopies(layout.Copies() + stepIncrement);
 							continue;
@@ -459,18 +459,18 @@ internal partial struct CellRenderer3
 					cellSize.Height = bounds.Height * shrink;
 					if (layout.CenterHorizontally())
 					{
-						if (Math.Abs(style.Rotation()) == 0 && cellSize.Width < sampleSize.Width)
+						if (Math.Abs(style.GetDepth()) == 0 && cellSize.Width < sampleSize.Width)
 						{
 							layout.SetCopies(layout.Copies() + 1);
 							continue;
 						}
-						if (Math.Abs(style.Rotation()) == 90 && cellSize.Width < sampleSize.Height)
+						if (Math.Abs(style.GetDepth()) == 90 && cellSize.Width < sampleSize.Height)
 						{
 							layout.SetCopies(layout.Copies() + stepIncrement);
 							continue;
 						}
 					}
-					if (Math.Abs(style.Rotation()) == 0 && (!layout.CenterHorizontally() || settled) && cellSize.Width < widest)
+					if (Math.Abs(style.GetDepth()) == 0 && (!layout.CenterHorizontally() || settled) && cellSize.Width < widest)
 					{
 						cellSize.Width = widest;
 					}
@@ -491,7 +491,7 @@ internal partial struct CellRenderer3
 						text = GetLabelText(layout, view, values, categories, index, isDateAxis, hasCategories, lookupByValue, group.IsPercentType(), numberFormat, sourceLinked);
 						texts[index] = text;
 					}
-					Size textSize = TextMeasure.MeasureRotatedSize(canvas, text, style.Rotation(), style.TextFont(), cellSize, PatternKind.Center, PatternKind.Center);
+					Size textSize = TextMeasure.MeasureRotatedSize(canvas, text, style.GetDepth(), style.TextFont(), cellSize, PatternKind.Center, PatternKind.Center);
 					if (textSize.Width > width)
 					{
 						width = textSize.Width;
@@ -564,7 +564,7 @@ internal partial struct CellRenderer3
 				endPad = swap;
 			}
 		}
-		else if (style.Rotation() == 255)
+		else if (style.GetDepth() == 255)
 		{
 			Size charSize = TextMeasure.MeasureTextSize(canvas, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b(null, 17), style.TextFont());
 			string longest = "";
@@ -618,7 +618,7 @@ internal partial struct CellRenderer3
 			for (int index = 0; index < values.Count; index++)
 			{
 				int reverseIndex = values.Count - 1 - index;
-				int position = layout.FitToPage() == (style.Rotation() > 0) ? index : reverseIndex;
+				int position = layout.FitToPage() == (style.GetDepth() > 0) ? index : reverseIndex;
 				if (vertical)
 				{
 					cellSize.Width = bounds.Width * shrink;
@@ -643,7 +643,7 @@ internal partial struct CellRenderer3
 					layout.Renderer().SetSpacing(DrawingUtils.RoundUp(sampleSize.Width * layout.Renderer().Width() / scale));
 				}
 				string text = GetLabelText(layout, view, values, categories, index, isDateAxis, hasCategories, lookupByValue, scaleByKind, numberFormat, sourceLinked);
-				Size textSize = TextMeasure.MeasureRotatedSize(canvas, text, style.Rotation(), style.TextFont(), cellSize, PatternKind.Center, PatternKind.Center);
+				Size textSize = TextMeasure.MeasureRotatedSize(canvas, text, style.GetDepth(), style.TextFont(), cellSize, PatternKind.Center, PatternKind.Center);
 				if (textSize.Width > width)
 				{
 					width = textSize.Width;
@@ -658,11 +658,11 @@ internal partial struct CellRenderer3
 				{
 				case AnchorKind2.Bottom:
 				case AnchorKind2.Left:
-					growsStart = style.Rotation() > 0;
+					growsStart = style.GetDepth() > 0;
 					break;
 				case AnchorKind2.Top:
 				case AnchorKind2.Right:
-					growsStart = style.Rotation() < 0;
+					growsStart = style.GetDepth() < 0;
 					break;
 				default:
 					continue;

@@ -100,7 +100,7 @@ internal partial struct CellRenderer3
 		{
 			return false;
 		}
-		if (layout.Renderer().Rotation() != 0)
+		if (layout.Renderer().GetDepth() != 0)
 		{
 			return false;
 		}
@@ -137,11 +137,11 @@ internal partial struct CellRenderer3
 		{
 			return false;
 		}
-		if (Math.Abs(layout.Renderer().Rotation()) == 90)
+		if (Math.Abs(layout.Renderer().GetDepth()) == 90)
 		{
 			return false;
 		}
-		if (layout.Renderer().Rotation() == 0)
+		if (layout.Renderer().GetDepth() == 0)
 		{
 			return false;
 		}
@@ -211,7 +211,7 @@ internal partial struct CellRenderer3
 				}
 				text = CellRenderer2.FormatValue(layout.Model().RendererHost(), value, numberFormat, sourceLinked);
 			}
-			size = TextMeasure.MeasureRotatedSize(layout.Model().GetCanvas(), text, style.Rotation(), style.TextFont(), new SizeF(layout.Model().GetPlotArea().Bounds.Width, layout.Model().GetPlotArea().Bounds.Height), PatternKind.Center, PatternKind.Center);
+			size = TextMeasure.MeasureRotatedSize(layout.Model().GetCanvas(), text, style.GetDepth(), style.TextFont(), new SizeF(layout.Model().GetPlotArea().Bounds.Width, layout.Model().GetPlotArea().Bounds.Height), PatternKind.Center, PatternKind.Center);
 			if (isFirst)
 			{
 				startPad = isHorizontal ? size.Width / 2 : size.Height / 2;

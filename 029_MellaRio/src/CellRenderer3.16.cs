@@ -282,7 +282,7 @@ internal partial struct CellRenderer3
             // stops placement above the axis.
             if (!rect.IsEmpty && rect.Width > 0f && rect.Height > 0f)
             {
-                DrawAlignedText(canvas, Rectangle.Round(rect), text, style.Rotation(), style.TextFont(), color, hAlign, vAlign);
+                DrawAlignedText(canvas, Rectangle.Round(rect), text, style.GetDepth(), style.TextFont(), color, hAlign, vAlign);
             }
         }
 

@@ -97,7 +97,7 @@ internal partial struct CellRenderer3
             }
 
             RectangleF bounds = new RectangleF(position - A_1.tickWidth / 2f, labelTop, A_1.tickWidth, A_1.tickHeight);
-            DrawAlignedText(A_0, Rectangle.Round(bounds), text, labelStyle.Rotation(), labelStyle.TextFont(), color, PatternKind.Center, PatternKind.Near);
+            DrawAlignedText(A_0, Rectangle.Round(bounds), text, labelStyle.GetDepth(), labelStyle.TextFont(), color, PatternKind.Center, PatternKind.Near);
         }
 
         DrawTickLines(A_0, A_1);
@@ -275,7 +275,7 @@ internal partial struct CellRenderer3
             }
 
             RectangleF bounds = new RectangleF(left, top, A_1.gapY, A_1.gapX);
-            DrawAlignedText(A_0, Rectangle.Round(bounds), text, labelStyle.Rotation(), labelStyle.TextFont(), color, horizontalAlignment, PatternKind.Center);
+            DrawAlignedText(A_0, Rectangle.Round(bounds), text, labelStyle.GetDepth(), labelStyle.TextFont(), color, horizontalAlignment, PatternKind.Center);
         }
 
         DrawBranch(A_0, A_1, offset, A_2);

@@ -107,7 +107,7 @@ internal partial struct CellRenderer3
             // The label box ends tickWidth plus the offset left of the axis and is centred
             // vertically on labelY, with its text aligned right.
             RectangleF bounds = new RectangleF(labelX, labelY - halfHeight, layout.tickWidth, layout.tickHeight);
-            DrawAlignedText(canvas, Rectangle.Round(bounds), text, style.Rotation(), style.TextFont(), color, horizontalAlignment, PatternKind.Middle);
+            DrawAlignedText(canvas, Rectangle.Round(bounds), text, style.GetDepth(), style.TextFont(), color, horizontalAlignment, PatternKind.Middle);
         }
 
         // The unit-step overload draws the ticks and is passed the same shift, so ticks are drawn

@@ -205,7 +205,7 @@ internal partial struct CellRenderer3
 			// Boxes that no branch filled stay empty and are skipped, as are zero-sized ones.
 			if (!bounds.IsEmpty && bounds.Width > 0f && bounds.Height > 0f)
 			{
-				DrawAlignedText(canvas, Rectangle.Round(bounds), text, textStyle.Rotation(), textStyle.TextFont(), textStyle.ForeColor(), horizontal, vertical);
+				DrawAlignedText(canvas, Rectangle.Round(bounds), text, textStyle.GetDepth(), textStyle.TextFont(), textStyle.ForeColor(), horizontal, vertical);
 			}
 		}
 		DrawDashedPath(canvas, layout, offset, layout.labels.Count);

@@ -133,15 +133,15 @@ internal partial struct CellRenderer3
                 }
 
                 float labelHeight = layout.gapX;
-                Size textSize = TextMeasure.MeasureRotatedSize(canvas, text, style.Rotation(), style.TextFont(), maxSize, PatternKind.Center, PatternKind.Center);
+                Size textSize = TextMeasure.MeasureRotatedSize(canvas, text, style.GetDepth(), style.TextFont(), maxSize, PatternKind.Center, PatternKind.Center);
                 if (textSize.Height < layout.gapX)
                     labelHeight = textSize.Height;
 
                 RectangleF labelRect = new RectangleF(labelX - layout.tickWidth / 2f, labelTop, layout.tickWidth, labelHeight);
-                if (style.Rotation() == 0 || style.Rotation() == 90 || style.Rotation() == -90)
-                    DrawAlignedText(canvas, Rectangle.Round(labelRect), text, style.Rotation(), style.TextFont(), color, PatternKind.Center, PatternKind.Center);
+                if (style.GetDepth() == 0 || style.GetDepth() == 90 || style.GetDepth() == -90)
+                    DrawAlignedText(canvas, Rectangle.Round(labelRect), text, style.GetDepth(), style.TextFont(), color, PatternKind.Center, PatternKind.Center);
                 else
-                    DrawRotatedText(canvas, text, new PointF(labelX, labelY), new SizeF(layout.tickWidth, labelHeight), style.Rotation(), style.TextFont(), color, layout.Palette());
+                    DrawRotatedText(canvas, text, new PointF(labelX, labelY), new SizeF(layout.tickWidth, labelHeight), style.GetDepth(), style.TextFont(), color, layout.Palette());
             }
 
             if (index % layout.FirstPageNumber() == 0 && tickX >= bounds.X && tickX <= bounds.X + bounds.Width)
@@ -275,7 +275,7 @@ internal partial struct CellRenderer3
                     }
 
                     RectangleF labelRect = new RectangleF(x - halfWidth, labelTop, layout.tickWidth, layout.tickHeight - tickSpace);
-                    DrawAlignedText(canvas, Rectangle.Round(labelRect), text, style.Rotation(), style.TextFont(), color, PatternKind.Center, PatternKind.Center);
+                    DrawAlignedText(canvas, Rectangle.Round(labelRect), text, style.GetDepth(), style.TextFont(), color, PatternKind.Center, PatternKind.Center);
                 }
                 DrawTickMark(canvas, layout, isAbove, x, axisY, bounds);
             }
@@ -320,7 +320,7 @@ internal partial struct CellRenderer3
                     }
 
                     RectangleF labelRect = new RectangleF(x - halfWidth, labelTop, layout.tickWidth, layout.tickHeight - tickSpace);
-                    DrawAlignedText(canvas, Rectangle.Round(labelRect), text, style.Rotation(), style.TextFont(), color, PatternKind.Center, PatternKind.Center);
+                    DrawAlignedText(canvas, Rectangle.Round(labelRect), text, style.GetDepth(), style.TextFont(), color, PatternKind.Center, PatternKind.Center);
                 }
                 DrawTickMark(canvas, layout, isAbove, x, axisY, bounds);
             }

@@ -129,7 +129,7 @@ internal partial struct CellRenderer3
                         // Each label cell is one tick width wide and is centred on the tick
                         // position.
                         labelBounds = new RectangleF((position - (A_1.tickWidth / 2f)), labelTop, A_1.tickWidth, A_1.tickHeight);
-                        DrawAlignedText(A_0, Rectangle.Round(labelBounds), text, style.Rotation(), style.TextFont(), color, PatternKind.Center, PatternKind.Center);
+                        DrawAlignedText(A_0, Rectangle.Round(labelBounds), text, style.GetDepth(), style.TextFont(), color, PatternKind.Center, PatternKind.Center);
                     }
                     DrawTickMark(A_0, A_1, A_2, position, A_3, A_4);
                 }
@@ -172,7 +172,7 @@ internal partial struct CellRenderer3
                             color = CellRenderer2.PickColor(labelValue, style.Caption(), color);
                         }
                         labelBounds = new RectangleF((position - (A_1.tickWidth / 2f)), labelTop, A_1.tickWidth, A_1.tickHeight);
-                        DrawAlignedText(A_0, Rectangle.Round(labelBounds), text, style.Rotation(), style.TextFont(), color, PatternKind.Center, PatternKind.Center);
+                        DrawAlignedText(A_0, Rectangle.Round(labelBounds), text, style.GetDepth(), style.TextFont(), color, PatternKind.Center, PatternKind.Center);
                     }
                     DrawTickMark(A_0, A_1, A_2, position, A_3, A_4);
                 }
@@ -260,7 +260,7 @@ internal partial struct CellRenderer3
                         color = CellRenderer2.PickColor(A_2.tickValues[index], style.Caption(), color);
                     }
                     font = style.TextFont();
-                    rotation = style.Rotation();
+                    rotation = style.GetDepth();
                     size = TextMeasure.MeasureRotatedSize(A_2.Model().GetCanvas(), text, rotation, font, cellSize, PatternKind.Center, PatternKind.Center);
                     x = (radius + offset) * Math.Cos(angle);
                     y = (radius + offset) * Math.Sin(angle);

@@ -343,7 +343,7 @@ internal partial class CellStyle9
 
 				while ( row <= 1048575 )
 				{
-					if ( track.ChannelNumber != row )
+					if ( track.channel != row )
 					{
 						//
 						// Row is not in collection, apply standard height
@@ -457,12 +457,12 @@ internal partial class CellStyle9
 		{
 			Track track = rows.GetCellStore().tte( index );
 
-			if ( track.ChannelNumber < startRow )
+			if ( track.channel < startRow )
 			{
 				continue;
 			}
 
-			if ( track.ChannelNumber >= endRow )
+			if ( track.channel >= endRow )
 			{
 				break;
 			}
@@ -515,12 +515,12 @@ internal partial class CellStyle9
 		{
 			Track track = rows.GetCellStore().tte( index );
 
-			if ( track.ChannelNumber < startRow )
+			if ( track.channel < startRow )
 			{
 				continue;
 			}
 
-			if ( track.ChannelNumber >= endRow )
+			if ( track.channel >= endRow )
 			{
 				break;
 			}

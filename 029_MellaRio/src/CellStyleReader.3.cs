@@ -183,7 +183,7 @@ internal partial class CellStyleReader
 		if (isEmbedded)
 		{
 			context = new SheetContext(worksheet, asmm.puc());
-			asmm.puc().trq(context.ptf());
+			asmm.puc().trq(context.StyledCell);
 		}
 		else
 		{
@@ -196,12 +196,12 @@ internal partial class CellStyleReader
 			{
 				context = worksheet.Children().ajws(0);
 			}
-			worksheet.Sorting().trq(context.ptf());
+			worksheet.Sorting().trq(context.StyledCell);
 		}
 		context.pul().ppc();
 		context.pqx = new ReferenceRecord();
 		context.pqx.Caption = fullpath;
-		shape.Target = context.ptf();
+		shape.Target = context.StyledCell;
 		shape.Target.Offset = new SheetInfo(true);
 		shape.ApplyLayout();
 		Hashtable hashtable = null;

@@ -42,7 +42,7 @@ internal partial class CellStyleReader
 		sheetContext = context;
 		shapes = sheetContext.puc();
 		recordTable = table;
-		workbook = context.pua().rgl();
+		workbook = context.Workbook.rgl();
 		offset = workbook.Sheets().rii();
 		items = new ArrayList();
 	}

@@ -120,7 +120,7 @@ internal class CellTextLayout2
         float num2 = this.GetFontHeight(runFont) * (float) runFont.FontFamily.GetCellDescent(runFont.Style) / (float) runFont.FontFamily.GetEmHeight(runFont.Style);
         float num3 = this.GetFontHeight(runFont) * (float) runFont.FontFamily.GetLineSpacing(runFont.Style) / (float) runFont.FontFamily.GetEmHeight(runFont.Style);
         current.sgs.X -= num3 - num1 - num2;
-        this.context.__n5feceb66ffc86f38d952786c(current.sgy(), current.sha(), (System.Drawing.Brush) new System.Drawing.SolidBrush(current.sgz()), current.sgs.Location, new System.Drawing.StringFormat(System.Drawing.StringFormat.GenericTypographic));
+        this.context.DrawString(current.sgy(), current.sha(), (System.Drawing.Brush) new System.Drawing.SolidBrush(current.sgz()), current.sgs.Location, new System.Drawing.StringFormat(System.Drawing.StringFormat.GenericTypographic));
       }
     }
   }
@@ -138,7 +138,7 @@ internal class CellTextLayout2
     foreach (TextRun current in this.runs)
     {
       if (current.sgt == RunKind2.Text)
-        this.context.__n5feceb66ffc86f38d952786c(current.sgy(), current.sha(), (System.Drawing.Brush) new System.Drawing.SolidBrush(current.sgz()), current.sgs.Location, new System.Drawing.StringFormat(System.Drawing.StringFormat.GenericTypographic));
+        this.context.DrawString(current.sgy(), current.sha(), (System.Drawing.Brush) new System.Drawing.SolidBrush(current.sgz()), current.sgs.Location, new System.Drawing.StringFormat(System.Drawing.StringFormat.GenericTypographic));
     }
   }
 
@@ -634,6 +634,6 @@ internal class CellTextLayout2
 
   private float GetFontHeight(System.Drawing.Font runFont)
   {
-    return ChartPainter3.CeilToInt(this.context.__n5feceb66ffc86f38d952786c().__n5feceb66ffc86f38d952786c(runFont));
+    return ChartPainter3.CeilToInt(this.context.Context().GetFontHeight(runFont));
   }
 }

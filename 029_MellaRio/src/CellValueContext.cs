@@ -68,7 +68,7 @@ internal class CellValueContext
 			for (int i = 0; i < cache.Contexts.Count; i++)
 			{
 				PictureContext context = (PictureContext)cache.Contexts[i];
-				if (context.Shape.ptf() == drawing)
+				if (context.Shape.StyledCell == drawing)
 				{
 					this.RelationId = context.ShapeRelationId;
 				}

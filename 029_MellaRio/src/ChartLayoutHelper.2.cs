@@ -122,7 +122,7 @@ internal partial struct ChartLayoutHelper
                         // Custom error values are matched by index; categories beyond the supplied
                         // lists get zero extents.
                         plus = errorBars.Items().Count > index ? errorBars.ConvertToDouble(errorBars.Items()[index]) : 0d;
-                        minus = errorBars.SecondaryItems().Count > index ? errorBars.ConvertToDouble(errorBars.SecondaryItems()[index]) : 0d;
+                        minus = errorBars.Values().Count > index ? errorBars.ConvertToDouble(errorBars.Values()[index]) : 0d;
                         break;
                     case StepKind2.FixedValue:
                         plus = errorBars.Weight();

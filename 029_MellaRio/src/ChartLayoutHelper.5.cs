@@ -188,9 +188,9 @@ internal partial struct ChartLayoutHelper
 						{
 							plusValue = 0d;
 						}
-						if (errorBars.SecondaryItems().Count > pointIndex)
+						if (errorBars.Values().Count > pointIndex)
 						{
-							minusValue = errorBars.ConvertToDouble(errorBars.SecondaryItems()[pointIndex]);
+							minusValue = errorBars.ConvertToDouble(errorBars.Values()[pointIndex]);
 						}
 						else
 						{

@@ -115,7 +115,7 @@ internal partial struct ChartLayoutHelper {
                 switch (errorBars.Bounds()) {
                     case StepKind2.Custom:
                         plusValue = errorBars.Items().Count > pointIndex ? errorBars.ConvertToDouble(errorBars.Items()[pointIndex]) : 0d;
-                        minusValue = errorBars.SecondaryItems().Count > pointIndex ? errorBars.ConvertToDouble(errorBars.SecondaryItems()[pointIndex]) : 0d;
+                        minusValue = errorBars.Values().Count > pointIndex ? errorBars.ConvertToDouble(errorBars.Values()[pointIndex]) : 0d;
                         break;
                     case StepKind2.Fixed:
                         plusValue = errorBars.Weight();

@@ -86,7 +86,7 @@ internal struct ChartPainter
                 {
                 case StepKind2.Custom:
                     plusValue = xErrorBars.Items().Count > index ? xErrorBars.ConvertToDouble(xErrorBars.Items()[index]) : 0d;
-                    minusValue = xErrorBars.SecondaryItems().Count > index ? xErrorBars.ConvertToDouble(xErrorBars.SecondaryItems()[index]) : 0d;
+                    minusValue = xErrorBars.Values().Count > index ? xErrorBars.ConvertToDouble(xErrorBars.Values()[index]) : 0d;
                     break;
                 case StepKind2.FixedValue:
                     plusValue = xErrorBars.Weight();
@@ -121,7 +121,7 @@ internal struct ChartPainter
                 {
                 case StepKind2.Custom:
                     plusValue = yErrorBars.Items().Count > index ? yErrorBars.ConvertToDouble(yErrorBars.Items()[index]) : 0d;
-                    minusValue = yErrorBars.SecondaryItems().Count > index ? yErrorBars.ConvertToDouble(yErrorBars.SecondaryItems()[index]) : 0d;
+                    minusValue = yErrorBars.Values().Count > index ? yErrorBars.ConvertToDouble(yErrorBars.Values()[index]) : 0d;
                     break;
                 case StepKind2.FixedValue:
                     plusValue = yErrorBars.Weight();

@@ -216,9 +216,9 @@ internal partial struct ChartPointBuilder
                                 {
                                     minus = 0d;
                                 }
-                                if (errorBars.SecondaryItems().Count > pointIndex)
+                                if (errorBars.Values().Count > pointIndex)
                                 {
-                                    plus = errorBars.ConvertToDouble(errorBars.SecondaryItems()[pointIndex]);
+                                    plus = errorBars.ConvertToDouble(errorBars.Values()[pointIndex]);
                                 }
                                 else
                                 {

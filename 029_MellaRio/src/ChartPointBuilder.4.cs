@@ -199,7 +199,7 @@ internal partial struct ChartPointBuilder
 						{
 						case StepKind2.Custom:
 							minus = (errorBars.Items().Count > j) ? errorBars.ConvertToDouble(errorBars.Items()[j]) : 0.0;
-							plus = (errorBars.SecondaryItems().Count > j) ? errorBars.ConvertToDouble(errorBars.SecondaryItems()[j]) : 0.0;
+							plus = (errorBars.Values().Count > j) ? errorBars.ConvertToDouble(errorBars.Values()[j]) : 0.0;
 							break;
 						case StepKind2.Fixed:
 							minus = errorBars.Weight();

@@ -122,7 +122,7 @@ internal partial struct ChartPointBuilder
 				{
 					case StepKind2.Custom:
 						plus = errorBars.Items().Count > index ? errorBars.ConvertToDouble(errorBars.Items()[index]) : 0.0;
-						minus = errorBars.SecondaryItems().Count > index ? errorBars.ConvertToDouble(errorBars.SecondaryItems()[index]) : 0.0;
+						minus = errorBars.Values().Count > index ? errorBars.ConvertToDouble(errorBars.Values()[index]) : 0.0;
 						break;
 					case StepKind2.FixedValue:
 						plus = errorBars.Weight();
@@ -257,7 +257,7 @@ internal partial struct ChartPointBuilder
 				{
 					case StepKind2.Custom:
 						plus = errorBars.Items().Count > index ? errorBars.ConvertToDouble(errorBars.Items()[index]) : 0.0;
-						minus = errorBars.SecondaryItems().Count > index ? errorBars.ConvertToDouble(errorBars.SecondaryItems()[index]) : 0.0;
+						minus = errorBars.Values().Count > index ? errorBars.ConvertToDouble(errorBars.Values()[index]) : 0.0;
 						break;
 					case StepKind2.FixedValue:
 						plus = errorBars.Weight();

@@ -89,7 +89,7 @@ internal class ChartRenderer3 : System.IDisposable {
             case TrendDirection.Negative:
                 context.RotateTransform(180f);
                 context.TranslateTransform(0.0f, 0.0f);
-                context.__n6b86b273ff34fce19d6b804e(-1f, 1f);
+                context.ScaleTransform(-1f, 1f);
                 context.TranslateTransform(0.0f, -height);
                 baseY = System.Math.Abs(plotHeight * values[values.Length - 1] / range) + 4f;
                 break;
@@ -100,7 +100,7 @@ internal class ChartRenderer3 : System.IDisposable {
             case TrendDirection.Mixed:
                 context.RotateTransform(180f);
                 context.TranslateTransform(0.0f, 0.0f);
-                context.__n6b86b273ff34fce19d6b804e(-1f, 1f);
+                context.ScaleTransform(-1f, 1f);
                 context.TranslateTransform(0.0f, -height);
                 baseY = System.Math.Abs(plotHeight * values[values.Length - 1] / range) + 4f;
                 break;
@@ -184,7 +184,7 @@ internal class ChartRenderer3 : System.IDisposable {
         }
         if (theme.xkm() && direction == TrendDirection.Negative) {
             System.Drawing.Pen pen = new System.Drawing.Pen(System.Drawing.Color.FromArgb(255, theme.xkk().Color), 0.5f);
-            context.__n6b86b273ff34fce19d6b804e(pen, 0.0f, baseY, (float) width, baseY);
+            context.DrawLine(pen, 0.0f, baseY, (float) width, baseY);
             pen.Dispose();
         }
         theme.xka();
@@ -192,7 +192,7 @@ internal class ChartRenderer3 : System.IDisposable {
     }
 
     private void FillBar(System.Drawing.Color color, float x, float y, float barWidth, float barHeight) {
-        context.__n6b86b273ff34fce19d6b804e(new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(255, color)), x, y, barWidth, barHeight);
+        context.FillRectangle(new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(255, color)), x, y, barWidth, barHeight);
     }
 
     private void FillFromBase(System.Drawing.Color color, BarSegment segment, float x, float baseY, float barWidth, float barHeight) {

@@ -94,7 +94,7 @@ internal class ColorConverter2
         if (layout.Sheet() is StyledCell)
         {
             StyledCell styled = (StyledCell)layout.Sheet();
-            if (styled.StyleValue().ptf().GetWidthPixels() * styled.StyleValue().ptf().GetHeightPixels() == 0)
+            if (styled.StyleValue().StyledCell.GetWidthPixels() * styled.StyleValue().StyledCell.GetHeightPixels() == 0)
             {
                 return false;
             }

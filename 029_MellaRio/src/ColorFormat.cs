@@ -176,7 +176,7 @@ internal class ShapeColorFormat
    {
       if (this.colorInfo == null)
       {
-         this.colorInfo = new CellFormat2(this, this.context.pua().rgl());
+         this.colorInfo = new CellFormat2(this, this.context.Workbook.rgl());
       }
       this.ClearColor();
       return this.colorInfo;
@@ -270,7 +270,7 @@ internal class ShapeColorFormat
       this.isDirty = source.isDirty;
       if (source.colorInfo != null)
       {
-         this.colorInfo = new CellFormat2(this, this.context.pua().rgl());
+         this.colorInfo = new CellFormat2(this, this.context.Workbook.rgl());
          this.colorInfo.CopyFrom(source.colorInfo);
       }
       else

@@ -28,18 +28,18 @@ internal class CrossedBoxShape : ShapeRenderer3
         // Fill goes first so the outline and diagonals are drawn over it rather than hidden.
         if (!Shape.LayoutHandler().abqf())
         {
-            Target.__n5feceb66ffc86f38d952786c(brush, re);
+            Target.FillEllipse(brush, re);
         }
         if (!Shape.PaddingCalc().aiey())
         {
-            Target.__n5feceb66ffc86f38d952786c(pen, sh, sv, w, h);
+            Target.DrawEllipse(pen, sh, sv, w, h);
             // The diagonals run through the ellipse points at 45/225 and 135/315 degrees; since
             // the radii are w/2 and h/2 these land on the box corners only approximately, at cos
             // 45 of each half-size, so the lines stop short of the corners.
-            Target.__n6b86b273ff34fce19d6b804e(pen,
+            Target.DrawLine(pen,
                 sh + w / 2 + (float)(w / 2 * Math.Cos(AngleMath.aecy(45))), sv + h / 2 - (float)(h / 2 * Math.Sin(AngleMath.aecy(45))),
                 sh + w / 2 + (float)(w / 2 * Math.Cos(AngleMath.aecy(225))), sv + h / 2 - (float)(h / 2 * Math.Sin(AngleMath.aecy(225))));
-            Target.__n6b86b273ff34fce19d6b804e(pen,
+            Target.DrawLine(pen,
                 sh + w / 2 + (float)(w / 2 * Math.Cos(AngleMath.aecy(135))),
                 sv + h / 2 + (float)(-h / 2 * Math.Sin(AngleMath.aecy(135))),
                 sh + w / 2 + (float)(w / 2 * Math.Cos(AngleMath.aecy(315))),

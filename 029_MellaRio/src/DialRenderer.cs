@@ -21,8 +21,8 @@ internal class DialRenderer : ShapeRenderer2
         System.Drawing.Pen pen = PaintFactory.auev(Item.apvf());
         // The face is filled and then outlined. The outline uses a fresh pen from the factory
         // rather than the one already stored in pen.
-        Canvas.__n5feceb66ffc86f38d952786c(faceBrush, bounds);
-        Canvas.__n5feceb66ffc86f38d952786c(PaintFactory.auev(Item.apvf()), bounds);
+        Canvas.FillEllipse(faceBrush, bounds);
+        Canvas.FillEllipse(PaintFactory.auev(Item.apvf()), bounds);
         Item.apvm().qte();
 
         System.Drawing.Drawing2D.GraphicsPath leftEyePath = new System.Drawing.Drawing2D.GraphicsPath();
@@ -38,8 +38,8 @@ internal class DialRenderer : ShapeRenderer2
         else {
             leftEyeBrush = PaintFactory.auev(Item.apvm(), bounds, 0.8f, 0f);
         }
-        Canvas.__n5feceb66ffc86f38d952786c(leftEyeBrush, Item.apvh() + Item.apvl().Width * 0.3f + img, Item.apvj() + Item.apvl().Height * 0.3f + img, Item.apvl().Width * 0.1f, Item.apvl().Height * 0.1f);
-        Canvas.__n5feceb66ffc86f38d952786c(pen, Item.apvh() + Item.apvl().Width * 0.3f + img, Item.apvj() + Item.apvl().Height * 0.3f + img, Item.apvl().Width * 0.1f, Item.apvl().Height * 0.1f);
+        Canvas.FillEllipse(leftEyeBrush, Item.apvh() + Item.apvl().Width * 0.3f + img, Item.apvj() + Item.apvl().Height * 0.3f + img, Item.apvl().Width * 0.1f, Item.apvl().Height * 0.1f);
+        Canvas.DrawEllipse(pen, Item.apvh() + Item.apvl().Width * 0.3f + img, Item.apvj() + Item.apvl().Height * 0.3f + img, Item.apvl().Width * 0.1f, Item.apvl().Height * 0.1f);
 
         System.Drawing.Drawing2D.GraphicsPath rightEyePath = new System.Drawing.Drawing2D.GraphicsPath();
         rightEyePath.AddEllipse(Item.apvh() + Item.apvl().Width * 0.6f + img, Item.apvj() + Item.apvl().Height * 0.3f + img, Item.apvl().Width * 0.1f, Item.apvl().Height * 0.1f);
@@ -50,8 +50,8 @@ internal class DialRenderer : ShapeRenderer2
         else {
             rightEyeBrush = PaintFactory.auev(Item.apvm(), bounds, 0.8f, 0f);
         }
-        Canvas.__n5feceb66ffc86f38d952786c(rightEyeBrush, Item.apvh() + Item.apvl().Width * 0.6f + img, Item.apvj() + Item.apvl().Height * 0.3f + img, Item.apvl().Width * 0.1f, Item.apvl().Height * 0.1f);
-        Canvas.__n5feceb66ffc86f38d952786c(pen, Item.apvh() + Item.apvl().Width * 0.6f + img, Item.apvj() + Item.apvl().Height * 0.3f + img, Item.apvl().Width * 0.1f, Item.apvl().Height * 0.1f);
+        Canvas.FillEllipse(rightEyeBrush, Item.apvh() + Item.apvl().Width * 0.6f + img, Item.apvj() + Item.apvl().Height * 0.3f + img, Item.apvl().Width * 0.1f, Item.apvl().Height * 0.1f);
+        Canvas.DrawEllipse(pen, Item.apvh() + Item.apvl().Width * 0.6f + img, Item.apvj() + Item.apvl().Height * 0.3f + img, Item.apvl().Width * 0.1f, Item.apvl().Height * 0.1f);
 
         // The mouth spans 2/9 to 7/9 of the width and is centred at 75% of the height. Its nominal
         // height is 1/10 of the height.
@@ -95,14 +95,14 @@ internal class DialRenderer : ShapeRenderer2
         }
 
         if (bend < 0f) {
-            Canvas.__n5feceb66ffc86f38d952786c(pen, mouthLeft + mouthWidth / 2f - radius + img + Item.apvh(), mouthTop + mouthHeight / 2f - depth + img + Item.apvj(), 2f * radius, 2f * radius, 270f - sweep, 2f * sweep);
+            Canvas.DrawArc(pen, mouthLeft + mouthWidth / 2f - radius + img + Item.apvh(), mouthTop + mouthHeight / 2f - depth + img + Item.apvj(), 2f * radius, 2f * radius, 270f - sweep, 2f * sweep);
         }
         else if (bend > 0f) {
-            Canvas.__n5feceb66ffc86f38d952786c(pen, mouthLeft + mouthWidth / 2f - radius + img + Item.apvh(), mouthTop + mouthHeight / 2f + depth - 2f * radius + img + Item.apvj(), 2f * radius, 2f * radius, 90f - sweep, 2f * sweep);
+            Canvas.DrawArc(pen, mouthLeft + mouthWidth / 2f - radius + img + Item.apvh(), mouthTop + mouthHeight / 2f + depth - 2f * radius + img + Item.apvj(), 2f * radius, 2f * radius, 90f - sweep, 2f * sweep);
         }
         else {
             // A bend of zero draws a straight line across the mouth's vertical centre.
-            Canvas.__n6b86b273ff34fce19d6b804e(pen, mouthLeft + img + Item.apvh(), mouthTop + mouthHeight / 2f + img + Item.apvj(), mouthLeft + mouthWidth + img + Item.apvh(), mouthTop + mouthHeight / 2f + img + Item.apvj());
+            Canvas.DrawLine(pen, mouthLeft + img + Item.apvh(), mouthTop + mouthHeight / 2f + img + Item.apvj(), mouthLeft + mouthWidth + img + Item.apvh(), mouthTop + mouthHeight / 2f + img + Item.apvj());
         }
 
         base.RenderItem();

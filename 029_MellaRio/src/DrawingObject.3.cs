@@ -121,8 +121,8 @@ internal partial class DrawingObject
                 return;
             }
             var sheetContext = (SheetContext)Sheet.tro();
-            var widthPixels = sheetContext.ptf().emb();
-            var heightPixels = sheetContext.ptf().emg();
+            var widthPixels = sheetContext.StyledCell.emb();
+            var heightPixels = sheetContext.StyledCell.emg();
             if (Context.aubk().Kind() == ScaleMode.TwoCell)
             {
                 // A grouped object stores its offsets in group units of 1/4000 of the group's

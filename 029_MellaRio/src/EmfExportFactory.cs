@@ -29,7 +29,7 @@ internal class EmfExportFactory
             var snapshot = System.Drawing.Graphics.FromImage(bitmap);
             snapshot.FillRectangle(new System.Drawing.SolidBrush(System.Drawing.Color.Empty), 0, 0, width, height);
             result = new EmfImageExporter(snapshot, bitmap, format, setting, stream, reference);
-            result.__n5feceb66ffc86f38d952786c(new GraphicsMeasurer(snapshot));
+            ((EmfImageExporter)result).SetHost(new GraphicsMeasurer(snapshot));
         }
 
         reference.__n5feceb66ffc86f38d952786c(result);

@@ -18,19 +18,19 @@ internal class FlippedShape5 : ShapeRenderer7
 		case 3:
 		{
 			Matrix matrix = new Matrix(-1f, 0f, 0f, -1f, Shape.aotf().Width, Shape.aotf().Height);
-			Canvas.__n6b86b273ff34fce19d6b804e(matrix);
+			Canvas.MultiplyTransform(matrix);
 			break;
 		}
 		case 2:
 		{
 			Matrix matrix = new Matrix(1f, 0f, 0f, -1f, 0f, Shape.aotf().Height);
-			Canvas.__n6b86b273ff34fce19d6b804e(matrix);
+			Canvas.MultiplyTransform(matrix);
 			break;
 		}
 		case 4:
 		{
 			Matrix matrix = new Matrix(-1f, 0f, 0f, 1f, Shape.aotf().Width, 0f);
-			Canvas.__n6b86b273ff34fce19d6b804e(matrix);
+			Canvas.MultiplyTransform(matrix);
 			break;
 		}
 		default:

@@ -14,14 +14,14 @@ internal class FlippedShapeRenderer : ShapeRenderer7
 				// Mirror about the horizontal axis: y' = Height - y, so the top edge lands at the
 				// bottom.
 				Matrix matrix2 = new Matrix(1f, 0f, 0f, -1f, 0f, Shape.aotf().Height);
-				Canvas.__n6b86b273ff34fce19d6b804e(matrix2);
+				Canvas.MultiplyTransform(matrix2);
 				break;
 			}
 			case 3:
 			{
 				// Mirror both axes, which equals a 180-degree turn about the shape's centre.
 				Matrix matrix = new Matrix(-1f, 0f, 0f, -1f, Shape.aotf().Width, Shape.aotf().Height);
-				Canvas.__n6b86b273ff34fce19d6b804e(matrix);
+				Canvas.MultiplyTransform(matrix);
 				break;
 			}
 			case 4:
@@ -29,7 +29,7 @@ internal class FlippedShapeRenderer : ShapeRenderer7
 				// Mirror about the vertical axis: x' = Width - x, y unchanged; e.g. width 200 maps
 				// x 50 to 150.
 				Matrix matrix3 = new Matrix(-1f, 0f, 0f, 1f, Shape.aotf().Width, 0f);
-				Canvas.__n6b86b273ff34fce19d6b804e(matrix3);
+				Canvas.MultiplyTransform(matrix3);
 				break;
 			}
 			}
@@ -156,11 +156,11 @@ internal class FlippedShapeRenderer : ShapeRenderer7
 			}
 			// The three leader segments run from point 1 to 2 to 3 to 4, all with the same offset
 			// as the box.
-			Canvas.__n6b86b273ff34fce19d6b804e(pen, left + x1 + offsetX, top + y1 + offsetY, left + x2 + offsetX, top + y2 + offsetY);
-			Canvas.__n6b86b273ff34fce19d6b804e(pen, left + x2 + offsetX, top + y2 + offsetY, left + x3 + offsetX, top + y3 + offsetY);
-			Canvas.__n6b86b273ff34fce19d6b804e(pen, left + x3 + offsetX, top + y3 + offsetY, left + x4 + offsetX, top + y4 + offsetY);
+			Canvas.DrawLine(pen, left + x1 + offsetX, top + y1 + offsetY, left + x2 + offsetX, top + y2 + offsetY);
+			Canvas.DrawLine(pen, left + x2 + offsetX, top + y2 + offsetY, left + x3 + offsetX, top + y3 + offsetY);
+			Canvas.DrawLine(pen, left + x3 + offsetX, top + y3 + offsetY, left + x4 + offsetX, top + y4 + offsetY);
 			// This is the side bar, a full-height vertical line at x1.
-			Canvas.__n6b86b273ff34fce19d6b804e(pen, left + x1 + offsetX, top + offsetY, left + x1 + offsetX, top + height + offsetY);
+			Canvas.DrawLine(pen, left + x1 + offsetX, top + offsetY, left + x1 + offsetX, top + height + offsetY);
 			DrawLabel();
 		}
 

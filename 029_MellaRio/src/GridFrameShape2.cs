@@ -29,15 +29,15 @@ class GridFrameShape2 : ShapeRenderer4
 		Pen narrPen = GraphicsHelper.CreatePen(base.Shape.arxi());
 		if (!base.Shape.getSelectionHandler().vsc())
 		{
-			base.Canvas.__n6b86b273ff34fce19d6b804e(brush, rect);
+			base.Canvas.FillRectangle(brush, rect);
 		}
 		if (!base.Shape.arxi().avic())
 		{
 			base.Canvas.__nd4735e3a265e16eee03f5971(narrPen, x, y, width, height);
 			// With a width of 80 this vertical line sits at x + 10 and runs the full height of the
 			// box.
-			base.Canvas.__n6b86b273ff34fce19d6b804e(narrPen, x + width / 8f, y, x + width / 8f, y + height);
-			base.Canvas.__n6b86b273ff34fce19d6b804e(narrPen, x, y + height / 8f, x + width, y + height / 8f);
+			base.Canvas.DrawLine(narrPen, x + width / 8f, y, x + width / 8f, y + height);
+			base.Canvas.DrawLine(narrPen, x, y + height / 8f, x + width, y + height / 8f);
 		}
 		// Content is drawn after the fill and outline so that it stays on top of them.
 		base.RenderContent();

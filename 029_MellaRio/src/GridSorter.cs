@@ -433,17 +433,17 @@ internal   partial class  GridSorter
             track = sheet.GetCellStore().ttd(index, true, false);
             // An outlined group counts only when it opens on the first or second data row; its
             // rows are kept aside so they can travel with their summary row.
-            if(track != null && track.Level() != 0
-                && (track.ChannelNumber == firstRow || track.ChannelNumber == firstRow + 1))
+            if(track != null && track.Pitch() != 0
+                && (track.channel == firstRow || track.channel == firstRow + 1))
             {
-                groupStart = groupEnd = track.ChannelNumber;
+                groupStart = groupEnd = track.channel;
                 index++;
                 while(index <= range.StartColumn)
                 {
                     track = sheet.GetCellStore().ttd(index, true, false);
-                    if(track == null || track.Level() == 0)
+                    if(track == null || track.Pitch() == 0)
                     {
-                        summaryRow = track.ChannelNumber;
+                        summaryRow = track.channel;
                         break;
                     }
                     groupEnd = index;
@@ -501,9 +501,9 @@ internal   partial class  GridSorter
             moved.CopyFrom(current);
             // Rows of the kept group lose their outline level here; CopyRow restores it on the row
             // they land on.
-            if(current.ChannelNumber >= groupStart && current.ChannelNumber <= groupEnd)
+            if(current.channel >= groupStart && current.channel <= groupEnd)
             {
-                current.Level(0);
+                current.SetPitch(0);
             }
 
             int first = -1;
@@ -597,7 +597,7 @@ internal   partial class  GridSorter
             // The outline level is set before the empty-row check, so a grouped row with no cells
             // still gets its level back.
             target = sheet.GetCellStore().ttd(targetRow, false, true);
-            target.Level(row.Level());
+            target.SetPitch(row.Pitch());
         }
 
         // A row with no cells and no row-level format needs nothing more written.

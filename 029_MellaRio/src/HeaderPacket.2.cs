@@ -19,14 +19,14 @@ class HeaderPacket : BiffRecord
     internal void WriteHeader(Track note, int sheetIndex, int noteIndex, Hashtable authorIndexTable)
     {
         this.payload = new byte[25];
-        Array.Copy(BitConverter.GetBytes(note.ChannelNumber), 0, this.payload, 0, 4);
+        Array.Copy(BitConverter.GetBytes(note.channel), 0, this.payload, 0, 4);
         int authorIndex = (int)authorIndexTable[note.ItemIndex()];
         Array.Copy(BitConverter.GetBytes(authorIndex), 0, this.payload, 4, 4);
         Array.Copy(BitConverter.GetBytes(note.Duration()), 0, this.payload, 8, 2);
         byte flag = 0;
-        if (note.Level() > 0)
+        if (note.Pitch() > 0)
         {
-            flag |= note.Level();
+            flag |= note.Pitch();
         }
         if (note.IsLocked())
         {

@@ -25,6 +25,8 @@ internal interface IGraphicsContext
 
     bool IsRegionEmpty(Region region);
 
+    float GetFontHeight(Font font);
+
     /// <summary>
     /// In GDI+, MeasureCharacterRanges returns one Region for each range set on the StringFormat.
     /// Each Region needs disposing.

@@ -418,16 +418,16 @@ internal partial class ImageRenderer : CanvasTarget
             imageRatio = zoom;
         else
             imageRatio = (float)(pageScale[0] + pageScale[1]) / 2f;
-        int width = pic.ptf().GetWidthPixels(), height = pic.ptf().GetHeightPixels();
-        pic.ptf().SetWidthPixels((int)(pic.ptf().GetWidthPixels() * (pageScale[0] / imageRatio)));
-        pic.ptf().SetHeightPixels((int)(pic.ptf().GetHeightPixels() * (pageScale[1] / imageRatio)));
+        int width = pic.StyledCell.GetWidthPixels(), height = pic.StyledCell.GetHeightPixels();
+        pic.StyledCell.SetWidthPixels((int)(pic.StyledCell.GetWidthPixels() * (pageScale[0] / imageRatio)));
+        pic.StyledCell.SetHeightPixels((int)(pic.StyledCell.GetHeightPixels() * (pageScale[1] / imageRatio)));
         s = new MemoryStream();
         pic.ptd(s, aysw.__nb17ef6d19c7a5b1ee83b907c);
         s.Seek(0L, SeekOrigin.Begin);
         // The chart's original pixel size is restored after the export, so repeated renders do not
         // compound the scaling.
-        pic.ptf().SetWidthPixels(width);
-        pic.ptf().SetHeightPixels(height);
+        pic.StyledCell.SetWidthPixels(width);
+        pic.StyledCell.SetHeightPixels(height);
         return s;
     }
 }

@@ -354,7 +354,7 @@ internal partial struct LabelLayout
             {
                 // The fill moves up half a pixel so it lines up with the outline drawn later.
                 bounds.Y -= 0.5f;
-                canvas.__n6b86b273ff34fce19d6b804e(brush, bounds);
+                canvas.FillRectangle(brush, bounds);
             }
             finally
             {
@@ -425,7 +425,7 @@ internal partial struct LabelLayout
             Brush brush = BrushFactory3.CreateBrush(format.GetTextFlow(), bounds);
             try
             {
-                canvas.__n6b86b273ff34fce19d6b804e(brush, bounds);
+                canvas.FillRectangle(brush, bounds);
             }
             finally
             {

@@ -206,7 +206,7 @@ internal partial struct LabelRenderer
             bounds.Width = axis.leftMargin;
             bounds.Height = axis.topMargin;
             DrawRotatedText(canvas, System.Drawing.Rectangle.Round(bounds),
-                            text, format.Rotation(),
+                            text, format.Depth(),
                             format.Font,
                             format.ForeColor(), PatternKind.Center,
                             PatternKind.Center);

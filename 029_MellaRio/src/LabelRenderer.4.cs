@@ -172,7 +172,7 @@ internal partial struct LabelRenderer
 				}
 
 				float labelHeight = axis.rightMargin;
-				Size measured = RotatedTextHelper.MeasureRotatedTextArea(canvas, labelText, format.Rotation(), format.Font, labelArea, PatternKind.Center, PatternKind.Center);
+				Size measured = RotatedTextHelper.MeasureRotatedTextArea(canvas, labelText, format.Depth(), format.Font, labelArea, PatternKind.Center, PatternKind.Center);
 				// Caps the label box at the measured height so short text is not padded out to the
 				// full margin.
 				if (measured.Height < axis.rightMargin)
@@ -183,11 +183,11 @@ internal partial struct LabelRenderer
 
 				// Angles beyond ±90 are folded into the depth setting; 1000 is treated as its own
 				// case and sets depth to 0.
-				if (Math.Abs(format.Rotation()) > 90)
+				if (Math.Abs(format.Depth()) > 90)
 				{
-					if (format.Rotation() != 1000)
+					if (format.Depth() != 1000)
 					{
-						format.Depth(format.Rotation() % 90);
+						format.Depth(format.Depth() % 90);
 					}
 					else
 					{
@@ -195,13 +195,13 @@ internal partial struct LabelRenderer
 					}
 				}
 
-				if (format.Rotation() == 0 || format.Rotation() == 90 || format.Rotation() == -90)
+				if (format.Depth() == 0 || format.Depth() == 90 || format.Depth() == -90)
 				{
 					PatternKind horizontal = PatternKind.Center;
 					PatternKind vertical = PatternKind.Center;
-					if (format.Rotation() == 90 || format.Rotation() == -90)
+					if (format.Depth() == 90 || format.Depth() == -90)
 					{
-						Size rotatedSize = RotatedTextHelper.MeasureRotatedTextArea(canvas, labelText, format.Rotation(), format.Font, labelBounds.Size, horizontal, vertical);
+						Size rotatedSize = RotatedTextHelper.MeasureRotatedTextArea(canvas, labelText, format.Depth(), format.Font, labelBounds.Size, horizontal, vertical);
 						SizeF textSize = RotatedTextHelper.MeasureEllipsizedText(canvas, labelText, format.Font(), new SizeF(labelBounds.Height, labelBounds.Width));
 						RectangleF textBounds = new RectangleF((float)(labelLeft + step / 2d - rotatedSize.Width / 2), top, (float)rotatedSize.Width, (float)rotatedSize.Height);
 						// Centres the vertical text on its own length rather than on the rotated
@@ -211,16 +211,16 @@ internal partial struct LabelRenderer
 						{
 							textBounds.Width = textSize.Height + 1f;
 						}
-						DrawRotatedTrimmedText(canvas, Rectangle.Round(textBounds), labelText, format.Rotation(), format.Font, color, horizontal, vertical);
+						DrawRotatedTrimmedText(canvas, Rectangle.Round(textBounds), labelText, format.Depth(), format.Font, color, horizontal, vertical);
 					}
 					else
 					{
-						DrawRotatedTrimmedText(canvas, Rectangle.Round(labelBounds), labelText, format.Rotation(), format.Font, color, horizontal, vertical);
+						DrawRotatedTrimmedText(canvas, Rectangle.Round(labelBounds), labelText, format.Depth(), format.Font, color, horizontal, vertical);
 					}
 				}
 				else
 				{
-					DrawAngledText(preview.DrawingCanvas(), labelText, new PointF(labelCenter, anchor), new SizeF(axis.bottomMargin, labelHeight), format.Rotation(), format.Font, color, axis.Pane());
+					DrawAngledText(preview.DrawingCanvas(), labelText, new PointF(labelCenter, anchor), new SizeF(axis.bottomMargin, labelHeight), format.Depth(), format.Font, color, axis.Pane());
 				}
 			}
 

@@ -168,11 +168,11 @@ class MatchFinder
 				Track row = this.sheetData.GetCellStore().GetTrackAt(i);
 				// Tracks are read in store order, so those before range.StartRow are skipped, and
 				// the first track past range.StartColumn ends the search with no match.
-				if (row.ChannelNumber < range.StartRow)
+				if (row.channel < range.StartRow)
 				{
 					continue;
 				}
-				if (row.ChannelNumber > range.StartColumn)
+				if (row.channel > range.StartColumn)
 				{
 					return null;
 				}
@@ -213,11 +213,11 @@ class MatchFinder
 			Track row = this.sheetData.GetCellStore().GetTrackAt(i);
 			// Backward mode swaps the roles: tracks past range.StartColumn are skipped, and
 			// reaching one below range.StartRow stops the search.
-			if (row.ChannelNumber > range.StartColumn)
+			if (row.channel > range.StartColumn)
 			{
 				continue;
 			}
-			if (row.ChannelNumber < range.StartRow)
+			if (row.channel < range.StartRow)
 			{
 				return null;
 			}

@@ -8,19 +8,19 @@ internal class FlippedShapeRenderer3 : ShapeRenderer7
 		case 3:
 		{
 			System.Drawing.Drawing2D.Matrix matrix = new System.Drawing.Drawing2D.Matrix(-1f, 0f, 0f, -1f, Shape.aotf().Width, Shape.aotf().Height);
-			Canvas.__n6b86b273ff34fce19d6b804e(matrix);
+			Canvas.MultiplyTransform(matrix);
 			break;
 		}
 		case 2:
 		{
 			System.Drawing.Drawing2D.Matrix matrix = new System.Drawing.Drawing2D.Matrix(1f, 0f, 0f, -1f, 0f, Shape.aotf().Height);
-			Canvas.__n6b86b273ff34fce19d6b804e(matrix);
+			Canvas.MultiplyTransform(matrix);
 			break;
 		}
 		case 4:
 		{
 			System.Drawing.Drawing2D.Matrix matrix = new System.Drawing.Drawing2D.Matrix(-1f, 0f, 0f, 1f, Shape.aotf().Width, 0f);
-			Canvas.__n6b86b273ff34fce19d6b804e(matrix);
+			Canvas.MultiplyTransform(matrix);
 			break;
 		}
 		}

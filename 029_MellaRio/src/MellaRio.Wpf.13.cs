@@ -327,7 +327,7 @@ internal partial struct LabelRenderer
         for (int index = 0; index < labels.Count; index++)
         {
             string text = GetLabelText(axis, axis.values[index]);
-            Size size = RotatedTextHelper.MeasureRotatedTextArea(canvas, text, painter.Rotation(), painter.Font, cellSize, PatternKind.Center, PatternKind.Center);
+            Size size = RotatedTextHelper.MeasureRotatedTextArea(canvas, text, painter.Depth(), painter.Font, cellSize, PatternKind.Center, PatternKind.Center);
             if (size.Width > maxWidth)
             {
                 maxWidth = size.Width;
@@ -338,7 +338,7 @@ internal partial struct LabelRenderer
             }
             if (index == 0)
             {
-                Size sample = RotatedTextHelper.MeasureRotatedText(axis.Owner2().GetCanvas(), RecordTableEnumerator.Decrypt("", 8), painter.Rotation(), painter.Font, bounds.Size, PatternKind.Center, PatternKind.Center);
+                Size sample = RotatedTextHelper.MeasureRotatedText(axis.Owner2().GetCanvas(), RecordTableEnumerator.Decrypt("", 8), painter.Depth(), painter.Font, bounds.Size, PatternKind.Center, PatternKind.Center);
                 axis.Painter().SetWidth(sample.Width * axis.Painter().Width() / baseWidth);
             }
         }

@@ -791,7 +791,14 @@ internal enum Alignment6 : int
     Left,
     Center,
     Right,
-    Justify
+    Justify,
+    // Tick-label positions in the order of ECMA-376 ST_TickLblPos (high, low, nextTo, none); the renderers
+    // test (Alignment6)2 and (Alignment6)3 where their twins test NextToAxis and None/Hidden.
+    High = 0,
+    Low = 1,
+    NextToAxis = 2,
+    None = 3,
+    Hidden = 3
 }
 
 internal enum ErrorCode3

@@ -375,9 +375,9 @@ internal partial struct BarChartLayout
                                 plusValue = 0d;
                             }
 
-                            if (errorBars.SecondaryItems().Count > index)
+                            if (errorBars.Values().Count > index)
                             {
-                                minusValue = errorBars.ConvertToDouble(errorBars.SecondaryItems()[index]);
+                                minusValue = errorBars.ConvertToDouble(errorBars.Values()[index]);
                             }
                             else
                             {

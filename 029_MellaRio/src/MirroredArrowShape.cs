@@ -14,13 +14,13 @@ internal class MirroredArrowShape : ShapeRenderer3
 		switch (Shape.aoop)
 		{
 		case 3:
-			Target.__n6b86b273ff34fce19d6b804e(new System.Drawing.Drawing2D.Matrix(-1f, 0f, 0f, -1f, Shape.ResolveDrawBounds().Width, Shape.ResolveDrawBounds().Height));
+			Target.MultiplyTransform(new System.Drawing.Drawing2D.Matrix(-1f, 0f, 0f, -1f, Shape.ResolveDrawBounds().Width, Shape.ResolveDrawBounds().Height));
 			break;
 		case 2:
-			Target.__n6b86b273ff34fce19d6b804e(new System.Drawing.Drawing2D.Matrix(1f, 0f, 0f, -1f, 0f, Shape.ResolveDrawBounds().Height));
+			Target.MultiplyTransform(new System.Drawing.Drawing2D.Matrix(1f, 0f, 0f, -1f, 0f, Shape.ResolveDrawBounds().Height));
 			break;
 		case 4:
-			Target.__n6b86b273ff34fce19d6b804e(new System.Drawing.Drawing2D.Matrix(-1f, 0f, 0f, 1f, Shape.ResolveDrawBounds().Width, 0f));
+			Target.MultiplyTransform(new System.Drawing.Drawing2D.Matrix(-1f, 0f, 0f, 1f, Shape.ResolveDrawBounds().Width, 0f));
 			break;
 		case 1:
 			break;
@@ -136,11 +136,11 @@ internal class MirroredArrowShape : ShapeRenderer3
 			graphicsPath.AddRectangle(bounds);
 			Target.FillPath(brush, graphicsPath);
 		}
-		Target.__n6b86b273ff34fce19d6b804e(pen, offsetX + x1 + shiftX, offsetY + y1 + shiftY, offsetX + x2 + shiftX, offsetY + y2 + shiftY);
-		Target.__n6b86b273ff34fce19d6b804e(pen, offsetX + x2 + shiftX, offsetY + y2 + shiftY, offsetX + x3 + shiftX, offsetY + y3 + shiftY);
-		Target.__n6b86b273ff34fce19d6b804e(pen, offsetX + x3 + shiftX, offsetY + y3 + shiftY, offsetX + x4 + shiftX, offsetY + y4 + shiftY);
+		Target.DrawLine(pen, offsetX + x1 + shiftX, offsetY + y1 + shiftY, offsetX + x2 + shiftX, offsetY + y2 + shiftY);
+		Target.DrawLine(pen, offsetX + x2 + shiftX, offsetY + y2 + shiftY, offsetX + x3 + shiftX, offsetY + y3 + shiftY);
+		Target.DrawLine(pen, offsetX + x3 + shiftX, offsetY + y3 + shiftY, offsetX + x4 + shiftX, offsetY + y4 + shiftY);
 		// The accent bar is vertical at x1 and spans the full box height, whatever y1 is.
-		Target.__n6b86b273ff34fce19d6b804e(pen, offsetX + x1 + shiftX, offsetY + shiftY, offsetX + x1 + shiftX, offsetY + height + shiftY);
+		Target.DrawLine(pen, offsetX + x1 + shiftX, offsetY + shiftY, offsetX + x1 + shiftX, offsetY + height + shiftY);
 		RenderContent();
 	}
 

@@ -599,8 +599,8 @@ internal class BatteryShape : ShapeRenderer3
 		// and the reverse.
 		if (!Shape.LayoutHandler.IsVisible)
 		{
-			Target.__n6b86b273ff34fce19d6b804e(brush, rectangleF);
-			Target.__n6b86b273ff34fce19d6b804e(brush, rectangleF2);
+			Target.FillRectangle(brush, rectangleF);
+			Target.FillRectangle(brush, rectangleF2);
 			Target.FillPath(brush, graphicsPath);
 		}
 		if (!Shape.PaddingCalc.aiey())

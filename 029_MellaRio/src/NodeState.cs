@@ -37,7 +37,7 @@ internal class NodeState
         // source.CurrentItem() builds one from that index on demand.
         if (source.currentItem != null || source.selectedIndex != -1)
         {
-            this.currentItem = new FontInfo2(this.context.pua(), null, true);
+            this.currentItem = new FontInfo2(this.context.Workbook, null, true);
             this.currentItem.CopyFrom(source.CurrentItem());
             // The cursor is duplicated rather than shared so that later edits to one node's layout
             // do not reach the other; it is only copied while the source is expanded.
@@ -82,11 +82,11 @@ internal class NodeState
     {
         if (this.currentItem == null)
         {
-            this.currentItem = new FontInfo2(this.context.pua(), null, true);
+            this.currentItem = new FontInfo2(this.context.Workbook, null, true);
             this.currentItem.IntegerSize(10);
             if (this.selectedIndex != -1)
             {
-                System.Collections.ArrayList arrayList = this.context.pua().rht();
+                System.Collections.ArrayList arrayList = this.context.Workbook.rht();
                 // The list skips one slot after index 4, so indices above 4 are shifted down by
                 // one: index 6 reads entry 5, and index 4 reads entry 4.
                 int index = (this.selectedIndex <= 4) ? this.selectedIndex : (this.selectedIndex - 1);
@@ -123,7 +123,7 @@ internal class NodeState
         }
         else if (this.selectedIndex != -1)
         {
-            result = this.context.pua().rgc(this.selectedIndex);
+            result = this.context.Workbook.rgc(this.selectedIndex);
         }
         else
         {

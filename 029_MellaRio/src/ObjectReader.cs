@@ -31,9 +31,9 @@ internal class ObjectReader
         this.index = index;
         this.sheet = index.Schema;
         this.allocator = this.sheet.Context();
-        // Runs before the loop, so the sheet is marked loaded and has its context even when the
-        // part holds no records.
-        this.sheet.SetPrintMode(ErrorKind.Loaded);
+        // Runs before the loop, so the sheet is marked a chart sheet and has its chart context even when
+        // the part holds no records.
+        this.sheet.SetPrintMode(BoundSheetType.Chart);
         this.sheet.Children().Add(new SheetContext(this.sheet));
         this.reader = reader;
         while (true)

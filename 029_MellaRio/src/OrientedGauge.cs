@@ -18,21 +18,21 @@ internal class OrientedGauge : ShapeRenderer3
             case spr3735.const_3:
                 {
                     Matrix matrix = new Matrix(-1f, 0f, 0f, -1f, Shape.ResolveDrawBounds().Width, Shape.ResolveDrawBounds().Height);
-                    Target.__n6b86b273ff34fce19d6b804e(matrix);
+                    Target.MultiplyTransform(matrix);
                     return;
                 }
 
             case spr3735.const_2:
                 {
                     Matrix matrix = new Matrix(1f, 0f, 0f, -1f, 0f, Shape.ResolveDrawBounds().Height);
-                    Target.__n6b86b273ff34fce19d6b804e(matrix);
+                    Target.MultiplyTransform(matrix);
                     return;
                 }
 
             case spr3735.const_4:
                 {
                     Matrix matrix = new Matrix(-1f, 0f, 0f, 1f, Shape.ResolveDrawBounds().Width, 0f);
-                    Target.__n6b86b273ff34fce19d6b804e(matrix);
+                    Target.MultiplyTransform(matrix);
                     return;
                 }
         }
@@ -129,8 +129,8 @@ internal class OrientedGauge : ShapeRenderer3
 
         // First the leader from (x1,y1) to (x2,y2), then a full-height vertical line at x1, both
         // offset by the same shift as the box.
-        Target.__n6b86b273ff34fce19d6b804e(pen, offsetX + x1 + shiftX, offsetY + y1 + shiftY, offsetX + x2 + shiftX, offsetY + y2 + shiftY);
-        Target.__n6b86b273ff34fce19d6b804e(pen, offsetX + x1 + shiftX, offsetY + shiftY, offsetX + x1 + shiftX, offsetY + height + shiftY);
+        Target.DrawLine(pen, offsetX + x1 + shiftX, offsetY + y1 + shiftY, offsetX + x2 + shiftX, offsetY + y2 + shiftY);
+        Target.DrawLine(pen, offsetX + x1 + shiftX, offsetY + shiftY, offsetX + x1 + shiftX, offsetY + height + shiftY);
         RenderContent();
     }
 

@@ -938,7 +938,7 @@ internal class PieChart : IDisposable
    using (Region region = new Region(path))
    {
     region.Intersect(topPie);
-    if (!canvas.__n5feceb66ffc86f38d952786c().__n6b86b273ff34fce19d6b804e(region))
+    if (!canvas.Context().IsRegionEmpty(region))
     {
      return false;
     }
@@ -948,7 +948,7 @@ internal class PieChart : IDisposable
    using (Region region = new Region(path))
    {
     region.Intersect(bottomPie);
-    if (!canvas.__n5feceb66ffc86f38d952786c().__n6b86b273ff34fce19d6b804e(region))
+    if (!canvas.Context().IsRegionEmpty(region))
     {
      return false;
     }
@@ -1046,7 +1046,7 @@ internal class PieChart : IDisposable
      labelRect.Inflate(-CellTextRenderer.Padding, -CellTextRenderer.Padding);
     }
     region.Intersect(labelRect);
-    return canvas.__n5feceb66ffc86f38d952786c().__n6b86b273ff34fce19d6b804e(region);
+    return canvas.Context().IsRegionEmpty(region);
    }
   }
  }

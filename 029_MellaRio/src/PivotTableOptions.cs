@@ -263,7 +263,7 @@ internal partial class PivotTableOptions : IPivotTableOptions
 
 		public void RowFieldLimit(ushort iColDef)
 		{
-			if (m_table.Workbook.Loading || iColDef < m_table.RowFields.Count)
+			if (m_table.Workbook.Loading || iColDef < m_table.PivotRowFields.Count)
 				m_tableViewInfo.SetiPageRowWrap(iColDef);
 
 			else

@@ -401,7 +401,7 @@ internal struct PointGeometry
         if (!style.aosj().absu())
         {
             System.Drawing.Brush brush = CapRenderer.CreateFillBrush(style.aosj(), style.aosi());
-            canvas.__n5feceb66ffc86f38d952786c(brush, bounds.X, bounds.Y, bounds.Width, bounds.Height);
+            canvas.FillEllipse(brush, bounds.X, bounds.Y, bounds.Width, bounds.Height);
         }
         if (!style.aosk().aihl())
         {
@@ -412,7 +412,7 @@ internal struct PointGeometry
             style.aosk().aihm(StateKind.None);
             style.aosk().aihp(StateKind.None);
             System.Drawing.Pen pen = CapRenderer.CreatePen(style.aosk());
-            canvas.__n5feceb66ffc86f38d952786c(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
+            canvas.DrawEllipse(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
         }
         System.Drawing.RectangleF textRectangle = style.aosi();
         if (!style.aosk().aihl())
@@ -490,7 +490,7 @@ internal struct PointGeometry
         System.Drawing.Color white = System.Drawing.Color.White;
         System.Drawing.Color black = System.Drawing.Color.Black;
         System.Drawing.RectangleF bounds = style.aosi();
-        canvas.__n6b86b273ff34fce19d6b804e(new System.Drawing.SolidBrush(color), bounds.X, bounds.Y, bounds.Width, bounds.Height);
+        canvas.FillRectangle(new System.Drawing.SolidBrush(color), bounds.X, bounds.Y, bounds.Width, bounds.Height);
         System.Drawing.Drawing2D.GraphicsPath graphicsPath = new System.Drawing.Drawing2D.GraphicsPath();
         graphicsPath.AddLine(bounds.X + 1f, bounds.Bottom - 1f, bounds.Right - 1f, bounds.Bottom - 1f);
         graphicsPath.AddLine(bounds.Right - 1f, bounds.Y + 1f, bounds.Right - 1f, bounds.Bottom - 1f);
@@ -523,12 +523,12 @@ internal struct PointGeometry
         if (style.aosy() == SelectionMode.Mixed)
         {
             System.Drawing.Brush brush = new System.Drawing.Drawing2D.HatchBrush(System.Drawing.Drawing2D.HatchStyle.Percent50, System.Drawing.Color.Black, System.Drawing.Color.White);
-            canvas.__n6b86b273ff34fce19d6b804e(brush, box.X, box.Y, box.Width, box.Height);
+            canvas.FillRectangle(brush, box.X, box.Y, box.Width, box.Height);
         }
         else
         {
             System.Drawing.Brush brush2 = new System.Drawing.SolidBrush(System.Drawing.Color.White);
-            canvas.__n6b86b273ff34fce19d6b804e(brush2, box.X, box.Y, box.Width, box.Height);
+            canvas.FillRectangle(brush2, box.X, box.Y, box.Width, box.Height);
         }
         if (style.aosy() == SelectionMode.Checked)
         {
@@ -581,7 +581,7 @@ internal struct PointGeometry
         System.Drawing.RectangleF bounds = style.aosi();
         float scrollWidth = 14f;
         System.Drawing.RectangleF listRectangle = new System.Drawing.RectangleF(bounds.X, bounds.Y, bounds.Width - scrollWidth, bounds.Height);
-        canvas.__n6b86b273ff34fce19d6b804e(new System.Drawing.SolidBrush(System.Drawing.Color.White), listRectangle.X, listRectangle.Y, listRectangle.Width, listRectangle.Height);
+        canvas.FillRectangle(new System.Drawing.SolidBrush(System.Drawing.Color.White), listRectangle.X, listRectangle.Y, listRectangle.Width, listRectangle.Height);
         System.Drawing.Drawing2D.GraphicsPath graphicsPath = new System.Drawing.Drawing2D.GraphicsPath();
         graphicsPath.AddLine(listRectangle.X, listRectangle.Y, listRectangle.Right, listRectangle.Y);
         graphicsPath.AddLine(listRectangle.X, listRectangle.Y, listRectangle.X, listRectangle.Bottom);
@@ -611,20 +611,20 @@ internal struct PointGeometry
         }
         int lastIndex = index - 1;
         System.Drawing.RectangleF scrollRectangle = new System.Drawing.RectangleF(listRectangle.Right + 1f, listRectangle.Y, scrollWidth, bounds.Height);
-        canvas.__n6b86b273ff34fce19d6b804e(new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(212, 208, 200)), scrollRectangle.X, scrollRectangle.Y, scrollRectangle.Width, scrollRectangle.Height + 1f);
+        canvas.FillRectangle(new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(212, 208, 200)), scrollRectangle.X, scrollRectangle.Y, scrollRectangle.Width, scrollRectangle.Height + 1f);
         System.Drawing.RectangleF upButton = new System.Drawing.RectangleF(scrollRectangle.X, scrollRectangle.Y, scrollWidth, 11f);
-        canvas.__n6b86b273ff34fce19d6b804e(new System.Drawing.SolidBrush(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.Control)), upButton.X, upButton.Y, upButton.Width, upButton.Height);
-        canvas.__n6b86b273ff34fce19d6b804e(new System.Drawing.Pen(System.Drawing.Color.White), upButton.X + 1f, upButton.Y + 1f, upButton.X + 1f, upButton.Bottom - 1f);
-        canvas.__n6b86b273ff34fce19d6b804e(new System.Drawing.Pen(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.ControlDark)), upButton.X + 1f, upButton.Bottom, upButton.Right - 2f, upButton.Bottom);
-        canvas.__n6b86b273ff34fce19d6b804e(new System.Drawing.Pen(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.ControlDark)), upButton.Right - 1f, upButton.Y + 1f, upButton.Right - 1f, upButton.Bottom - 1f);
+        canvas.FillRectangle(new System.Drawing.SolidBrush(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.Control)), upButton.X, upButton.Y, upButton.Width, upButton.Height);
+        canvas.DrawLine(new System.Drawing.Pen(System.Drawing.Color.White), upButton.X + 1f, upButton.Y + 1f, upButton.X + 1f, upButton.Bottom - 1f);
+        canvas.DrawLine(new System.Drawing.Pen(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.ControlDark)), upButton.X + 1f, upButton.Bottom, upButton.Right - 2f, upButton.Bottom);
+        canvas.DrawLine(new System.Drawing.Pen(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.ControlDark)), upButton.Right - 1f, upButton.Y + 1f, upButton.Right - 1f, upButton.Bottom - 1f);
         System.Drawing.Drawing2D.GraphicsPath graphicsPath2 = new System.Drawing.Drawing2D.GraphicsPath();
         graphicsPath2.AddLine(upButton.Right, upButton.Y, upButton.Right, upButton.Bottom);
         graphicsPath2.AddLine(upButton.Right - 1f, upButton.Bottom, upButton.Right, upButton.Bottom);
         canvas.DrawPath(new System.Drawing.Pen(System.Drawing.Color.Black), graphicsPath2);
-        canvas.__n6b86b273ff34fce19d6b804e(new System.Drawing.SolidBrush(System.Drawing.Color.Black), upButton.X + 5f, upButton.Y + 5f, 2f, 2f);
+        canvas.FillRectangle(new System.Drawing.SolidBrush(System.Drawing.Color.Black), upButton.X + 5f, upButton.Y + 5f, 2f, 2f);
         System.Drawing.RectangleF downButton = new System.Drawing.RectangleF(scrollRectangle.X, scrollRectangle.Bottom - 11f, scrollWidth, 11f);
         DrawScrollButton(canvas, downButton);
-        canvas.__n6b86b273ff34fce19d6b804e(new System.Drawing.SolidBrush(System.Drawing.Color.Black), downButton.X + 5f, downButton.Y + 5f, 2f, 2f);
+        canvas.FillRectangle(new System.Drawing.SolidBrush(System.Drawing.Color.Black), downButton.X + 5f, downButton.Y + 5f, 2f, 2f);
         if (style.aosz() != null && lastIndex - style.aota() < style.aosz().Count - 1)
         {
             float thumbHeight = (float)(lastIndex + 1) / style.aosz().Count * (bounds.Height - upButton.Height - downButton.Height);
@@ -640,7 +640,7 @@ internal struct PointGeometry
     internal static void DrawScrollBarH(Canvas canvas, ShapeStyle5 style)
     {
         System.Drawing.RectangleF bounds = style.aosi();
-        canvas.__n6b86b273ff34fce19d6b804e(new System.Drawing.SolidBrush(System.Drawing.Color.White), bounds.X, bounds.Y, bounds.Width, bounds.Height);
+        canvas.FillRectangle(new System.Drawing.SolidBrush(System.Drawing.Color.White), bounds.X, bounds.Y, bounds.Width, bounds.Height);
         float buttonSize = 0f;
         if (bounds.Width > bounds.Height)
         {
@@ -666,10 +666,10 @@ internal struct PointGeometry
             }
         }
         System.Drawing.RectangleF button = new System.Drawing.RectangleF(bounds.Right - buttonSize, bounds.Y, buttonSize, bounds.Height);
-        canvas.__n6b86b273ff34fce19d6b804e(new System.Drawing.SolidBrush(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.Control)), button.X, button.Y, button.Width, button.Height);
-        canvas.__n6b86b273ff34fce19d6b804e(new System.Drawing.Pen(System.Drawing.Color.White), button.X + 1f, button.Y + 1f, button.X + 1f, button.Bottom - 2f);
-        canvas.__n6b86b273ff34fce19d6b804e(new System.Drawing.Pen(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.ControlDark)), button.X + 1f, button.Bottom - 1f, button.Right - 1f, button.Bottom - 1f);
-        canvas.__n6b86b273ff34fce19d6b804e(new System.Drawing.Pen(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.ControlDark)), button.Right - 1f, button.Y + 1f, button.Right - 1f, button.Bottom - 2f);
+        canvas.FillRectangle(new System.Drawing.SolidBrush(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.Control)), button.X, button.Y, button.Width, button.Height);
+        canvas.DrawLine(new System.Drawing.Pen(System.Drawing.Color.White), button.X + 1f, button.Y + 1f, button.X + 1f, button.Bottom - 2f);
+        canvas.DrawLine(new System.Drawing.Pen(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.ControlDark)), button.X + 1f, button.Bottom - 1f, button.Right - 1f, button.Bottom - 1f);
+        canvas.DrawLine(new System.Drawing.Pen(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.ControlDark)), button.Right - 1f, button.Y + 1f, button.Right - 1f, button.Bottom - 2f);
         System.Drawing.Drawing2D.GraphicsPath graphicsPath2 = new System.Drawing.Drawing2D.GraphicsPath();
         graphicsPath2.AddLine(button.Right, button.Y, button.Right, button.Bottom);
         graphicsPath2.AddLine(button.Right, button.Bottom, button.X, button.Bottom);
@@ -808,7 +808,7 @@ internal struct PointGeometry
         if (!style.aosj().absu())
         {
             System.Drawing.Brush brush = CapRenderer.CreateFillBrush(style.aosj(), bounds);
-            canvas.__n6b86b273ff34fce19d6b804e(brush, bounds);
+            canvas.FillRectangle(brush, bounds);
         }
         PictureShape picture = (PictureShape)(object)style.formatter;
         System.Drawing.Image image = LoadPicture(picture);
@@ -1011,7 +1011,7 @@ internal struct PointGeometry
             System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
             path.AddRectangle(style.aosi());
             System.Drawing.Brush brush = CapRenderer.CreatePathBrush(style.aosj(), path);
-            canvas.__n6b86b273ff34fce19d6b804e(brush, style.aosi());
+            canvas.FillRectangle(brush, style.aosi());
         }
         if (!style.aosk().aihl())
         {
@@ -1037,10 +1037,10 @@ internal struct PointGeometry
 
     private static void DrawScrollButton(Canvas canvas, System.Drawing.RectangleF bounds)
     {
-        canvas.__n6b86b273ff34fce19d6b804e(new System.Drawing.SolidBrush(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.Control)), bounds.X, bounds.Y, bounds.Width, bounds.Height);
-        canvas.__n6b86b273ff34fce19d6b804e(new System.Drawing.Pen(System.Drawing.Color.White), bounds.X + 1f, bounds.Y + 1f, bounds.X + 1f, bounds.Bottom - 1f);
-        canvas.__n6b86b273ff34fce19d6b804e(new System.Drawing.Pen(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.ControlDark)), bounds.X + 1f, bounds.Bottom, bounds.Right - 2f, bounds.Bottom);
-        canvas.__n6b86b273ff34fce19d6b804e(new System.Drawing.Pen(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.ControlDark)), bounds.Right - 1f, bounds.Y + 1f, bounds.Right - 1f, bounds.Bottom - 1f);
+        canvas.FillRectangle(new System.Drawing.SolidBrush(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.Control)), bounds.X, bounds.Y, bounds.Width, bounds.Height);
+        canvas.DrawLine(new System.Drawing.Pen(System.Drawing.Color.White), bounds.X + 1f, bounds.Y + 1f, bounds.X + 1f, bounds.Bottom - 1f);
+        canvas.DrawLine(new System.Drawing.Pen(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.ControlDark)), bounds.X + 1f, bounds.Bottom, bounds.Right - 2f, bounds.Bottom);
+        canvas.DrawLine(new System.Drawing.Pen(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.ControlDark)), bounds.Right - 1f, bounds.Y + 1f, bounds.Right - 1f, bounds.Bottom - 1f);
         System.Drawing.Drawing2D.GraphicsPath graphicsPath = new System.Drawing.Drawing2D.GraphicsPath();
         graphicsPath.AddLine(bounds.Right, bounds.Y, bounds.Right, bounds.Bottom);
         graphicsPath.AddLine(bounds.Right - 1f, bounds.Bottom, bounds.Right, bounds.Bottom);

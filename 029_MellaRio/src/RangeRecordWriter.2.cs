@@ -123,7 +123,7 @@ internal partial class RangeRecordWriter
 				ColumnDescriptor existing = (ColumnDescriptor)Book.ColumnDescriptors[index];
 				if (existing.Matches(track, height))
 				{
-					ColumnNameIndex.Add(track.ChannelNumber, existing.Name);
+					ColumnNameIndex.Add(track.channel, existing.Name);
 					found = true;
 					break;
 				}
@@ -136,7 +136,7 @@ internal partial class RangeRecordWriter
 			ColumnDescriptor descriptor = new ColumnDescriptor(track, height);
 			Book.ColumnDescriptors.Add(descriptor);
 			descriptor.Name = "StyleFormat_" + Book.ColumnDescriptors.Count;
-			ColumnNameIndex.Add(track.ChannelNumber, descriptor.Name);
+			ColumnNameIndex.Add(track.channel, descriptor.Name);
 		}
 	}
 

@@ -19,7 +19,7 @@ internal class RecordList5 : CollectionBase
 
     internal WorkbookContext Factory
     {
-        get { return context.pua(); }
+        get { return context.Workbook; }
     }
 
     public CellEntry this[int index]

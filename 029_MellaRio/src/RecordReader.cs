@@ -231,7 +231,7 @@ internal class RecordReader
                 {
                     worksheet.Children().ajwr(context);
                 }
-                shape = context.ptf();
+                shape = context.StyledCell;
                 int contextSize;
                 shape = ParseProperties(out contextSize, shape, data, 0, recordData);
                 SpreadsheetRecordReader nestedReader = new SpreadsheetRecordReader(parser, reader, workbook, worksheet);

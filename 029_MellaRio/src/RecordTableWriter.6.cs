@@ -126,7 +126,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
         }
         else
         {
-            value = text.CloneWithFonts(fontIndexes);
+            value = text.CloneMapped(fontIndexes);
         }
         index = destinationSst.AddIncrease(value);
         LabelSstRecord.WriteIndex(dataProvider, offset, index, ExcelVersion);

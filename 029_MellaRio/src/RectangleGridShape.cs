@@ -20,14 +20,14 @@ internal class RectangleGridShape : ShapeRenderer3 {
         System.Drawing.Pen pen = GeometryHelper3.mxo(Shape.PaddingCalc());
         if (!Shape.LayoutHandler().abqf())
         {
-            Target.__n6b86b273ff34fce19d6b804e(brush, rectangle);
+            Target.FillRectangle(brush, rectangle);
         }
 
         if (!Shape.PaddingCalc().aiey())
         {
             Target.__nd4735e3a265e16eee03f5971(pen, left, top, width, height);
-            Target.__n6b86b273ff34fce19d6b804e(pen, left + width / 8f, top, left + width / 8f, top + height);
-            Target.__n6b86b273ff34fce19d6b804e(pen, left, top + height / 8f, left + width, top + height / 8f);
+            Target.DrawLine(pen, left + width / 8f, top, left + width / 8f, top + height);
+            Target.DrawLine(pen, left, top + height / 8f, left + width, top + height / 8f);
         }
 
         base.RenderContent();

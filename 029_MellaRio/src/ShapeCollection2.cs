@@ -23,22 +23,22 @@ internal partial class ShapeCollection2 : CollectionBase
 		SheetContext context;
 		context = new SheetContext(worksheet, kind);
 		InnerList.Add(context);
-		worksheet.Sorting().trq(context.ptf());
+		worksheet.Sorting().trq(context.StyledCell);
 		if (worksheet.PrintMode() == ErrorKind.spr5746)
 		{
-			context.ptf().get_Context().aubk().ehn(ScaleMode.spr3826);
-			context.ptf().get_Context().aubk().ehp(0);
-			context.ptf().get_Context().aubk().ehw(0);
-			context.ptf().get_Context().aubk().ehv(900);
-			context.ptf().get_Context().aubk().ehy(600);
+			context.StyledCell.get_Context().aubk().ehn(ScaleMode.spr3826);
+			context.StyledCell.get_Context().aubk().ehp(0);
+			context.StyledCell.get_Context().aubk().ehw(0);
+			context.StyledCell.get_Context().aubk().ehv(900);
+			context.StyledCell.get_Context().aubk().ehy(600);
 		}
 		else
 		{
-			context.ptf().get_Context().aubk().ehn(ScaleMode.spr3826);
-			context.ptf().get_Context().aubk().ehp(top);
-			context.ptf().get_Context().aubk().ehw(left);
-			context.ptf().get_Context().aubk().ehv(width);
-			context.ptf().get_Context().aubk().ehy(height);
+			context.StyledCell.get_Context().aubk().ehn(ScaleMode.spr3826);
+			context.StyledCell.get_Context().aubk().ehp(top);
+			context.StyledCell.get_Context().aubk().ehw(left);
+			context.StyledCell.get_Context().aubk().ehv(width);
+			context.StyledCell.get_Context().aubk().ehy(height);
 		}
 		return Count - 1;
 	}
@@ -48,18 +48,18 @@ internal partial class ShapeCollection2 : CollectionBase
 		SheetContext context;
 		context = new SheetContext(worksheet, kind);
 		InnerList.Add(context);
-		worksheet.Sorting().trq(context.ptf());
+		worksheet.Sorting().trq(context.StyledCell);
 		if (worksheet.PrintMode() == ErrorKind.spr5746)
 		{
-			context.ptf().get_Context().aubk().ehn(ScaleMode.spr3826);
-			context.ptf().get_Context().aubk().ehp(0);
-			context.ptf().get_Context().aubk().ehw(0);
-			context.ptf().get_Context().aubk().ehv(900);
-			context.ptf().get_Context().aubk().ehy(600);
+			context.StyledCell.get_Context().aubk().ehn(ScaleMode.spr3826);
+			context.StyledCell.get_Context().aubk().ehp(0);
+			context.StyledCell.get_Context().aubk().ehw(0);
+			context.StyledCell.get_Context().aubk().ehv(900);
+			context.StyledCell.get_Context().aubk().ehy(600);
 		}
 		else
 		{
-			context.ptf().SetBounds(left, top, width, height);
+			context.StyledCell.SetBounds(left, top, width, height);
 		}
 		return Count - 1;
 	}
@@ -382,7 +382,7 @@ internal partial class ShapeCollection2 : CollectionBase
 		SheetContext context = this[index];
 		if (worksheet.PrintMode() == ErrorKind.spr5745)
 		{
-			worksheet.Sorting().trk(context.ptf());
+			worksheet.Sorting().trk(context.StyledCell);
 		}
 		else
 		{

@@ -61,10 +61,10 @@ internal class ShapeRenderer2 : IDisposable
                 }
                 if (Item.apve() <= Item.apvf().afuv())
                 {
-                    Canvas.__n6b86b273ff34fce19d6b804e(CreateFlipMatrix(Item));
+                    Canvas.MultiplyTransform(CreateFlipMatrix(Item));
                     return;
                 }
-                Canvas.__n6b86b273ff34fce19d6b804e(CreateRotationMatrix(Item));
+                Canvas.MultiplyTransform(CreateRotationMatrix(Item));
                 return;
             case CommandId.Line:
             case CommandId.Triangle:
@@ -74,7 +74,7 @@ internal class ShapeRenderer2 : IDisposable
             case CommandId.Callout2:
             case CommandId.Callout3:
             case CommandId.Callout4:
-                Canvas.__n6b86b273ff34fce19d6b804e(CreateOrientationMatrix(Item));
+                Canvas.MultiplyTransform(CreateOrientationMatrix(Item));
                 return;
             case CommandId.VerticalUpText:
                 if (Item.apwf())
@@ -115,7 +115,7 @@ internal class ShapeRenderer2 : IDisposable
                     Rotate(item.apvk());
                     return;
                 }
-                Canvas.__n6b86b273ff34fce19d6b804e(CreateRotationMatrix(Item));
+                Canvas.MultiplyTransform(CreateRotationMatrix(Item));
                 return;
         }
     }

@@ -45,7 +45,7 @@ internal class ShapeRenderer5 : ElementRenderer
 			// A zero depth has no faces to shade, so the whole box is filled plain white instead.
 			if (depth == 0f)
 			{
-				canvas.__n6b86b273ff34fce19d6b804e(new SolidBrush(Color.White), bounds);
+				canvas.FillRectangle(new SolidBrush(Color.White), bounds);
 			}
 			else
 			{

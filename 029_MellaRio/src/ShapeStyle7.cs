@@ -111,7 +111,7 @@ internal class ShapeStyle7
 		owner = A_0;
 		viewState = A_1;
 		SheetContext sheetContext = A_1.GetHost();
-		if (sheetContext != null && sheetContext.pua().rgl().adca())
+		if (sheetContext != null && sheetContext.Workbook.rgl().adca())
 		{
 			fontSize = 7;
 		}

@@ -24,7 +24,7 @@ internal partial class SheetDataWriter : IEnumerable
 
             Track origin = cellBlocks.GetAt(position);
             // A row at level 0 belongs to no group, so there is nothing to act on.
-            if (origin.Level() == 0)
+            if (origin.Pitch() == 0)
                 return;
 
             int first = position;
@@ -36,8 +36,8 @@ internal partial class SheetDataWriter : IEnumerable
                 // in the stored rows or a shallower row ends the walk. For example, with the
                 // origin at row 10 on level 2 and rows 11, 12 and 13 on levels 3, 2 and 1, the
                 // block is rows 10 to 12.
-                if (neighbor.ChannelNumber != origin.ChannelNumber + next - position
-                    || origin.Level() > neighbor.Level())
+                if (neighbor.channel != origin.channel + next - position
+                    || origin.Pitch() > neighbor.Pitch())
                     break;
                 last = next;
             }
@@ -47,8 +47,8 @@ internal partial class SheetDataWriter : IEnumerable
             for (int previous = position - 1; previous >= 0; previous--)
             {
                 Track neighbor = cellBlocks.GetAt(previous);
-                if (neighbor.ChannelNumber != origin.ChannelNumber + previous - position
-                    || origin.Level() > neighbor.Level())
+                if (neighbor.channel != origin.channel + previous - position
+                    || origin.Pitch() > neighbor.Pitch())
                     break;
                 first = previous;
             }
@@ -264,7 +264,7 @@ internal partial class SheetDataWriter : IEnumerable
 
                 Track track = cellBlocks.GetAt(position);
                 // When every level is removed, the row also drops its collapsed flag.
-                track.Level((byte)0);
+                track.SetPitch((byte)0);
                 track.IsHidden(false);
             }
         }
@@ -278,11 +278,11 @@ internal partial class SheetDataWriter : IEnumerable
 
                 Track track = cellBlocks.GetAt(position);
                 // This check prevents a level-0 row from underflowing the byte.
-                if (track.Level() > 0)
-                    track.Level((byte)(track.Level() - 1));
+                if (track.Pitch() > 0)
+                    track.SetPitch((byte)(track.Pitch() - 1));
                 // A row that leaves its last group can no longer stay collapsed, so its flag is
                 // cleared.
-                if (track.Level() == 0)
+                if (track.Pitch() == 0)
                     track.IsHidden(false);
             }
         }
@@ -294,7 +294,7 @@ internal partial class SheetDataWriter : IEnumerable
         for (int i = 0; i < cellBlocks.Count; i++)
         {
             Track track = cellBlocks.GetAt(i);
-            int difference = cachedHeight - track.Level();
+            int difference = cachedHeight - track.Pitch();
             // A row still at the cached height keeps that height, so it is left unchanged.
             if (difference == 0)
                 return;
@@ -329,13 +329,13 @@ internal partial class SheetDataWriter : IEnumerable
             // The row entry is created if absent, so a grouping can reach rows that hold no data.
             Track track = cellBlocks.GetOrCreate(row, false, true);
             // The level is capped at 7, matching the column limit.
-            if (track.Level() < 7)
-                track.Level((byte)(track.Level() + 1));
+            if (track.Pitch() < 7)
+                track.SetPitch((byte)(track.Pitch() + 1));
             track.IsSelected(hidden);
 
             // cachedHeight only grows here. Lowering it is left to RemoveEntries.
-            if (track.Level() > cachedHeight)
-                cachedHeight = track.Level();
+            if (track.Pitch() > cachedHeight)
+                cachedHeight = track.Pitch();
 
             if (!hidden)
                 continue;
@@ -377,12 +377,12 @@ internal partial class SheetDataWriter : IEnumerable
         for (int row = firstRow; row <= lastRow; row++)
         {
             Track track = cellBlocks.GetOrCreate(row, false, true);
-            if (track.Level() < 7)
-                track.Level((byte)(track.Level() + 1));
+            if (track.Pitch() < 7)
+                track.SetPitch((byte)(track.Pitch() + 1));
             // Keep the deepest row level current so that the outline header width matches the
             // content.
-            if (track.Level() > cachedHeight)
-                cachedHeight = track.Level();
+            if (track.Pitch() > cachedHeight)
+                cachedHeight = track.Pitch();
         }
     }
 

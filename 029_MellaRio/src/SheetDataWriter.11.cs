@@ -166,21 +166,21 @@ internal partial class SheetDataWriter : IEnumerable
 			{
 				if (row == -1)
 				{
-					row = track.ChannelNumber + 1;
+					row = track.channel + 1;
 				}
 			}
 			else if (row == -1)
 			{
-				row = track.ChannelNumber;
+				row = track.channel;
 			}
-			else if (row != track.ChannelNumber)
+			else if (row != track.channel)
 			{
 				// Neighbours 3 and 7 leave a gap of three, so ShiftMarkers(4, 3) is called.
-				if (row - track.ChannelNumber > 1)
+				if (row - track.channel > 1)
 				{
-					this.ShiftMarkers(track.ChannelNumber + 1, row - track.ChannelNumber - 1);
+					this.ShiftMarkers(track.channel + 1, row - track.channel - 1);
 				}
-				row = track.ChannelNumber;
+				row = track.channel;
 			}
 		}
 

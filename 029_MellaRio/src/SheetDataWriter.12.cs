@@ -30,11 +30,11 @@ internal partial class SheetDataWriter : System.Collections.IEnumerable
     for (int index = 0; index < this.GetCellStore().Count; index++)
     {
       Track track = this.GetCellStore().tte(index);
-      if (track.ChannelNumber < firstRow)
+      if (track.channel < firstRow)
       {
         continue;
       }
-      if (track.ChannelNumber > lastRow)
+      if (track.channel > lastRow)
       {
         break;
       }
@@ -186,11 +186,11 @@ internal partial class SheetDataWriter : System.Collections.IEnumerable
     for (int index = start; index < this.GetCellStore().Count; index++)
     {
       Track track = this.GetCellStore().tte(index);
-      if (track.ChannelNumber > lastRow)
+      if (track.channel > lastRow)
       {
         break;
       }
-      if (track.ChannelNumber < firstRow)
+      if (track.channel < firstRow)
       {
         continue;
       }
@@ -253,7 +253,7 @@ internal partial class SheetDataWriter : System.Collections.IEnumerable
     for (; index < this.cellBlocks.Count; index++)
     {
       Track track = this.cellBlocks.tte(index);
-      if (track.ChannelNumber > lastRow)
+      if (track.channel > lastRow)
       {
         return;
       }

@@ -250,11 +250,11 @@ internal partial class SheetDataWriter : IEnumerable
             Track block = cellBlocks.GetBlock(blockIndex);
             // Returning here instead of continuing means blocks after this one are never examined.
             // This assumes blocks are ordered by ascending ChannelNumber.
-            if (block.ChannelNumber > range.StartColumn)
+            if (block.channel > range.StartColumn)
             {
                 return null;
             }
-            if (block.ChannelNumber < range.StartRow)
+            if (block.channel < range.StartRow)
             {
                 continue;
             }
@@ -297,11 +297,11 @@ internal partial class SheetDataWriter : IEnumerable
                 Track block = cellBlocks.GetBlock(blockIndex);
                 // Walking backwards, the first block below the bound ends the search, which again
                 // depends on the block ordering.
-                if (block.ChannelNumber < range.StartRow)
+                if (block.channel < range.StartRow)
                 {
                     return null;
                 }
-                if (block.ChannelNumber > range.StartColumn)
+                if (block.channel > range.StartColumn)
                 {
                     continue;
                 }
@@ -331,11 +331,11 @@ internal partial class SheetDataWriter : IEnumerable
         for (int blockIndex = startBlock; blockIndex >= 0; blockIndex--)
         {
             Track block = cellBlocks.GetBlock(blockIndex);
-            if (block.ChannelNumber < range.StartRow)
+            if (block.channel < range.StartRow)
             {
                 return null;
             }
-            if (block.ChannelNumber > range.StartColumn)
+            if (block.channel > range.StartColumn)
             {
                 continue;
             }

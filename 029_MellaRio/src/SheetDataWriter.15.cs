@@ -118,11 +118,11 @@ internal partial class SheetDataWriter : IEnumerable
         for (int blockIndex = startBlock; blockIndex < cellBlocks.Count; blockIndex++)
         {
             Track track = cellBlocks.GetTrackAt(blockIndex);
-            if (track.ChannelNumber > range.StartColumn)
+            if (track.channel > range.StartColumn)
             {
                 return null;
             }
-            if (track.ChannelNumber < range.StartRow)
+            if (track.channel < range.StartRow)
             {
                 continue;
             }
@@ -309,11 +309,11 @@ internal partial class SheetDataWriter : IEnumerable
         for (int blockIndex = cellBlocks.Count - 1; blockIndex >= 0; blockIndex--)
         {
             Track track = cellBlocks.GetTrackAt(blockIndex);
-            if (track.ChannelNumber > lastRow)
+            if (track.channel > lastRow)
             {
                 continue;
             }
-            if (track.ChannelNumber < firstRow)
+            if (track.channel < firstRow)
             {
                 return lastFound;
             }
@@ -348,11 +348,11 @@ internal partial class SheetDataWriter : IEnumerable
         for (int blockIndex = cellBlocks.Count - 1; blockIndex >= 0; blockIndex--)
         {
             Track track = cellBlocks.GetTrackAt(blockIndex);
-            if (track.ChannelNumber > lastRow)
+            if (track.channel > lastRow)
             {
                 continue;
             }
-            if (track.ChannelNumber < firstRow)
+            if (track.channel < firstRow)
             {
                 return null;
             }

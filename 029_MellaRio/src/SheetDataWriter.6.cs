@@ -280,7 +280,7 @@ internal partial class SheetDataWriter : IEnumerable
             if (i != -1 && i < cellBlocks.Count)
             {
                 g = cellBlocks.GetRowAt(i);
-                existing = g.ChannelNumber == e;
+                existing = g.channel == e;
             }
             if (existing)
             {

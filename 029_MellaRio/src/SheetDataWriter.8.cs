@@ -370,7 +370,7 @@ internal partial class SheetDataWriter : IEnumerable
             {
                 Track track = cellBlocks.tte(i);
                 if (track.HasItems())
-                    return track.ChannelNumber;
+                    return track.channel;
             }
             return 0;
         }
@@ -422,7 +422,7 @@ internal partial class SheetDataWriter : IEnumerable
             Cell3 cell = track.FindAt(column);
 
             if (cell != null && cell.ValueKind() != CellKind6.Blank)
-                return track.ChannelNumber;
+                return track.channel;
         }
         return 0;
     }

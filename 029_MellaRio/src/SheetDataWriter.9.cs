@@ -362,7 +362,7 @@ internal partial class SheetDataWriter : IEnumerable
 		{
 			return 0;
 		}
-		return track.Level;
+		return track.Pitch();
 	}
 
 	public int GetCellWidth(int column)
@@ -396,14 +396,14 @@ internal partial class SheetDataWriter : IEnumerable
 				return;
 			}
 			Track anchor = cellBlocks.tte(position);
-			if (anchor.Level == 0)
+			if (anchor.Pitch() == 0)
 			{
 				return;
 			}
 			for (int next = position; next < cellBlocks.Count; next++)
 			{
 				Track track = cellBlocks.tte(next);
-				if (track.ChannelNumber != index + next - position || anchor.Level > track.Level)
+				if (track.channel != index + next - position || anchor.Pitch() > track.Pitch())
 				{
 					break;
 				}
@@ -412,7 +412,7 @@ internal partial class SheetDataWriter : IEnumerable
 			for (int previous = position - 1; previous >= 0; previous--)
 			{
 				Track track = cellBlocks.tte(previous);
-				if (track.ChannelNumber != index - (position - previous) || anchor.Level > track.Level)
+				if (track.channel != index - (position - previous) || anchor.Pitch() > track.Pitch())
 				{
 					return;
 				}

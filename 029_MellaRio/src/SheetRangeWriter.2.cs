@@ -123,9 +123,9 @@ internal partial class SheetRangeWriter
                     continue;
                 }
 
-                if (track.Level() != 0)
+                if (track.Pitch() != 0)
                 {
-                    track.Level((byte)0);
+                    track.SetPitch((byte)0);
                     levelReset = true;
                 }
 
@@ -147,19 +147,19 @@ internal partial class SheetRangeWriter
                 for (int i = 0; i < rows.Count; i++)
                 {
                     Track track = rows.tte(i);
-                    if (track.ChannelNumber < range.StartRow)
+                    if (track.channel < range.StartRow)
                     {
                         continue;
                     }
 
-                    if (track.ChannelNumber > range.StartColumn)
+                    if (track.channel > range.StartColumn)
                     {
                         break;
                     }
 
-                    if (track.Level() > maxLevel)
+                    if (track.Pitch() > maxLevel)
                     {
-                        maxLevel = track.Level();
+                        maxLevel = track.Pitch();
                     }
                 }
 
@@ -172,12 +172,12 @@ internal partial class SheetRangeWriter
             for (int i = 0; i < rows.Count; i++)
             {
                 Track track = rows.tte(i);
-                if (track.ChannelNumber < range.StartRow)
+                if (track.channel < range.StartRow)
                 {
                     continue;
                 }
 
-                if (track.ChannelNumber > range.StartColumn)
+                if (track.channel > range.StartColumn)
                 {
                     break;
                 }

@@ -200,7 +200,7 @@ internal partial class SheetReader3
         }
         track.IsHidden(hidden);
         if (level != -1)
-            track.Level((byte)level);
+            track.SetPitch((byte)level);
         if (hasHeight)
         {
             if (height > 409.5)

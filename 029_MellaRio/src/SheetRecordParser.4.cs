@@ -140,8 +140,8 @@ internal partial class SheetRecordParser {
         flags |= 32u;
       }
       track.Flags((int)flags);
-      if (track.Level() > this.auxiliaryRecords.StyleIndex) {
-        this.auxiliaryRecords.StyleIndex = track.Level();
+      if (track.Pitch() > this.auxiliaryRecords.StyleIndex) {
+        this.auxiliaryRecords.StyleIndex = track.Pitch();
       }
     }
 

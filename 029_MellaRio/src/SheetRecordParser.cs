@@ -33,7 +33,7 @@ internal partial class SheetRecordParser
 		{
 			currentEntry = entryFactory.ttd(index, false, false);
 		}
-		else if (currentEntry.ChannelNumber != index)
+		else if (currentEntry.channel != index)
 		{
 			currentEntry = entryFactory.ttd(index, false, false);
 		}
@@ -95,7 +95,7 @@ internal partial class SheetRecordParser
 		{
 			currentEntry = entryFactory.ttd(index, false, false);
 		}
-		else if (currentEntry.ChannelNumber != index)
+		else if (currentEntry.channel != index)
 		{
 			currentEntry = entryFactory.ttd(index, false, false);
 		}

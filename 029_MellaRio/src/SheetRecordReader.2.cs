@@ -1451,7 +1451,7 @@ internal partial class SheetRecordReader
 		int row = BitConverter.ToInt32(data, 0);
 		Track track = worksheet.GetCellStore().ttd(row, false, false);
 		track.Duration(BitConverter.ToUInt16(data, 8));
-		track.Level((byte)(data[11] & 7));
+		track.SetPitch((byte)(data[11] & 7));
 		track.IsLocked((data[11] & 8) != 0);
 		track.IsSelected((data[11] & 16) != 0);
 		track.IsEnabled((data[11] & 32) == 0);

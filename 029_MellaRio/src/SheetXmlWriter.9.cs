@@ -267,8 +267,8 @@ internal partial class SheetXmlWriter
         }
 
         if (writeEmpty
-            || chartModel.ptf().eme() <= 0d
-            || chartModel.ptf().emj() <= 0d)
+            || chartModel.StyledCell.eme() <= 0d
+            || chartModel.StyledCell.emj() <= 0d)
         {
             writer.WriteElementString(RecordTableEnumerator.b("", key), null);
             return;

@@ -214,11 +214,11 @@ internal partial class SheetXmlWriter10
 					writer.WriteAttributeString("i", (string)this.attributeValues[this.backgroundRelationKey]);
 					if (sheet.put().GetBottom() > 0)
 					{
-						writer.WriteAttributeString("w", SpreadsheetHelpers.FormatTwoDecimals(sheet.ptf().GetWidthCharacters() * sheet.put().GetBottom() / 4000d) + "g");
+						writer.WriteAttributeString("w", SpreadsheetHelpers.FormatTwoDecimals(sheet.StyledCell.GetWidthCharacters() * sheet.put().GetBottom() / 4000d) + "g");
 					}
 					if (sheet.put().GetRight() > 0)
 					{
-						writer.WriteAttributeString("h", SpreadsheetHelpers.FormatTwoDecimals(sheet.ptf().GetHeightCharacters() * sheet.put().GetRight() / 4000d) + "g");
+						writer.WriteAttributeString("h", SpreadsheetHelpers.FormatTwoDecimals(sheet.StyledCell.GetHeightCharacters() * sheet.put().GetRight() / 4000d) + "g");
 					}
 				}
 			}

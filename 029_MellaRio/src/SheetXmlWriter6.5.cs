@@ -108,7 +108,7 @@ internal partial class SheetXmlWriter6
             return shape.BuildSummary();
 
         SheetContext context = (SheetContext)((ShapeCollection)shape.Tag).tro();
-        StyledCell cell = context.ptf();
+        StyledCell cell = context.StyledCell;
         Allocator layout = shape.GetSheetLayout().jvi();
         int left = (int)(cell.ResolveWidth() + shape.GetStoredWidth() * cell.GetWidthPixels() / 4000d + 0.5);
         int top = (int)(cell.GetFrozenExtent() + shape.GetOffsetWidth() * cell.GetHeightPixels() / 4000d + 0.5);
@@ -199,7 +199,7 @@ internal partial class SheetXmlWriter6
         else
         {
             SheetContext context = (SheetContext)((ShapeCollection)shape.Tag).tro();
-            StyledCell cell = context.ptf();
+            StyledCell cell = context.StyledCell;
             shape.GetSheetLayout().jvi();
             int left = (int)(cell.ResolveWidth() + shape.GetStoredWidth() * cell.GetWidthPixels() / 4000d + 0.5);
             int top = (int)(cell.GetFrozenExtent() + shape.GetOffsetWidth() * cell.GetHeightPixels() / 4000d + 0.5);

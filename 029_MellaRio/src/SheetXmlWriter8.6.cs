@@ -184,9 +184,9 @@ internal partial class SheetXmlWriter8
             writer.WriteAttributeString(RecordTableEnumerator.b("", 11), RecordTableEnumerator.b("", 11));
         }
 
-        if (track.Level() != 0)
+        if (track.Pitch() != 0)
         {
-            writer.WriteAttributeString(RecordTableEnumerator.b("", 11), CellTokenMapper.ToInvariantString(track.Level()));
+            writer.WriteAttributeString(RecordTableEnumerator.b("", 11), CellTokenMapper.ToInvariantString(track.Pitch()));
         }
 
         if (track.IsHidden())

@@ -14,7 +14,7 @@ internal partial class SheetXmlWriter8
         while ((row = items.NextParent()) != null)
         {
             int previousColumn = -2;
-            string rowNumber = CellTokenMapper.ToInvariantString(row.ChannelNumber + 1);
+            string rowNumber = CellTokenMapper.ToInvariantString(row.channel + 1);
             writer.WriteStartElement(RecordTableEnumerator.b("", key));
             writer.WriteAttributeString(RecordTableEnumerator.b("", key), rowNumber);
             bool hasRowStyle = row.HasTarget();

@@ -208,11 +208,11 @@ internal partial class SpreadsheetRecordReader
         if (context.PrintMode() == ErrorKind.Chart && object.ReferenceEquals(Workbook, context.Children().ajws(0)))
         {
             ReadPayload();
-            Workbook.ptf().eko().aubk().ehn(ScaleMode.Manual);
-            Workbook.ptf().eko().aubk().ehw(ReadTwips(recordData, 0));
-            Workbook.ptf().eko().aubk().ehp(ReadTwips(recordData, 4));
-            Workbook.ptf().eko().aubk().ehv(ReadTwips(recordData, 8));
-            Workbook.ptf().eko().aubk().ehy(ReadTwips(recordData, 12));
+            Workbook.StyledCell.eko().aubk().ehn(ScaleMode.Manual);
+            Workbook.StyledCell.eko().aubk().ehw(ReadTwips(recordData, 0));
+            Workbook.StyledCell.eko().aubk().ehp(ReadTwips(recordData, 4));
+            Workbook.StyledCell.eko().aubk().ehv(ReadTwips(recordData, 8));
+            Workbook.StyledCell.eko().aubk().ehy(ReadTwips(recordData, 12));
             return;
         }
         ReadPayload();

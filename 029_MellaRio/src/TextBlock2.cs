@@ -135,7 +135,7 @@ internal class TextBlock2 : ViewNode
 				return run;
 			}
 		}
-		CellReference added = new CellReference(row, column, GetEnvironment().pua(), true);
+		CellReference added = new CellReference(row, column, GetEnvironment().Workbook, true);
 		characterRuns.Add(added);
 		return added;
 	}
@@ -145,7 +145,7 @@ internal class TextBlock2 : ViewNode
 		if (Payload != null)
 		{
 			SheetContext context = GetEnvironment();
-			FormulaBase formula = WriterFactory.Create(context.pua(), context.ptj());
+			FormulaBase formula = WriterFactory.Create(context.Workbook, context.ptj());
 			formula.__n5feceb66ffc86f38d952786c(Payload);
 			Text = formula.__n7902699be42c8a8e46fbbb45();
 		}
@@ -338,7 +338,7 @@ internal class TextBlock2 : ViewNode
 			for (int i = 0; i < source.characterRuns.Count; i++)
 			{
 				CellReference run = (CellReference)source.characterRuns[i];
-				CellReference copy = new CellReference(run.Row(), run.Column(), GetEnvironment().pua(), true);
+				CellReference copy = new CellReference(run.Row(), run.Column(), GetEnvironment().Workbook, true);
 				copy.Target().CopyFrom(run.Target());
 				characterRuns.Add(copy);
 			}
@@ -373,7 +373,7 @@ internal class TextBlock2 : ViewNode
 			return null;
 		}
 		SheetContext context = GetEnvironment();
-		FormulaBase formula = WriterFactory.Create(context.pua(), context.ptj());
+		FormulaBase formula = WriterFactory.Create(context.Workbook, context.ptj());
 		formula.__n5feceb66ffc86f38d952786c(Payload);
 		formula.__n5feceb66ffc86f38d952786c((ValueKind4)2);
 		return formula.__ne7f6c011776e8db7cd330b54();
@@ -382,7 +382,7 @@ internal class TextBlock2 : ViewNode
 	public void SetFormulaText(string value)
 	{
 		SheetContext context = GetEnvironment();
-		FormulaBase formula = WriterFactory.Create(context.pua(), context.ptj(), value);
+		FormulaBase formula = WriterFactory.Create(context.Workbook, context.ptj(), value);
 		Payload = formula.__n4b227777d4dd1fc61c6f884f();
 		if (formula.__n4b227777d4dd1fc61c6f884f() != null)
 		{

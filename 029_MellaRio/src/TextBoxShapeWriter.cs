@@ -119,19 +119,19 @@ internal class TextBoxShapeWriter : ShapeXmlWriter
 		writer.WriteStartElement("spPr", ns);
 		if (shape.isInitialized)
 		{
-			int left = shape.ChildAnchor.GetLeft();
-			int top = shape.ChildAnchor.GetTop();
-			int width = shape.ChildAnchor.GetRight() - shape.ChildAnchor.GetLeft();
-			int height = shape.ChildAnchor.GetBottom() - shape.ChildAnchor.GetTop();
-			WriteDrawingShapePosition(writer, "xdr", "xfrm", left, top, width, height, shape);
+			int left = shape.ChildAnchor.Left;
+			int top = shape.ChildAnchor.Top;
+			int width = shape.ChildAnchor.Right - shape.ChildAnchor.Left;
+			int height = shape.ChildAnchor.Bottom - shape.ChildAnchor.Top;
+			WriteTransform(writer, "xdr", "xfrm", left, top, width, height, shape);
 		}
 		else
 		{
 			Rectangle shapeBounds = shape.Coordinates2007;
-			WriteDrawingShapePosition(writer, "xdr", "xfrm", shapeBounds.X, shapeBounds.Y, shapeBounds.Width, shapeBounds.Height, shape);
+			WriteTransform(writer, "xdr", "xfrm", shapeBounds.X, shapeBounds.Y, shapeBounds.Width, shapeBounds.Height, shape);
 		}
-		WritePresetGeometryForShapeType(writer, shape.ShapeType);
-		SerializeShapeFill(writer, shape, holder, relationCollection);
+		WriteCNvSpPrPrstGeom(writer, shape.ShapeType);
+		WriteShapeProperty(writer, shape, holder, relationCollection);
 		writer.WriteEndElement();
 	}
 
@@ -143,7 +143,7 @@ internal class TextBoxShapeWriter : ShapeXmlWriter
 			throw new ArgumentNullException("shape");
 
 		writer.WriteStartElement("nvSpPr", ns);
-		base.WriteNonVisualGraphicFrameProperties(writer, shape, parser, ns);
+		base.WriteNVShapePr(writer, shape, parser, ns);
 		writer.WriteStartElement("", ns);
 		if (shape.ShapeType == ExcelShapeType.TextBox)
 		{

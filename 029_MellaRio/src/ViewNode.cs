@@ -20,13 +20,13 @@ internal class ViewNode
 		}
 		// Built once and cached; later calls return the same instance until Display is replaced.
 		// The size of 10 is a default that the copy below may override.
-		Display = new FontInfo2(context.pua(), null, true);
+		Display = new FontInfo2(context.Workbook, null, true);
 		Display.SetSize(10d);
 		if (Index == -1)
 		{
 			// A text block under this document setting takes its styling from TextBlock2 alone and
 			// skips the sheet default and the enabled tag.
-			if (context.pua().rgl().adcb() && this is TextBlock2)
+			if (context.Workbook.rgl().adcb() && this is TextBlock2)
 			{
 				TextBlock2.ApplyTextStyle(context, Display, ((TextBlock2)(object)this).abjc == null);
 				return Display;
@@ -41,7 +41,7 @@ internal class ViewNode
 		}
 		else 
 		{
-			resultArray = GetEnvironment().pua().rgc(Index);
+			resultArray = GetEnvironment().Workbook.rgc(Index);
 			Display.CopyFrom(resultArray);
 			Display.formatData.fqe(true);
 			// A cursor returned by the environment is cloned, not shared, so later edits to this
@@ -316,7 +316,7 @@ internal class ViewNode
 	{
 		if (Display == null && Index != -1)
 		{
-			return context.pua().rgc(Index);
+			return context.Workbook.rgc(Index);
 		}
 		return Display;
 	}
@@ -642,7 +642,7 @@ internal class ViewNode
         Index = -1;
 		if (A_0.Display != null || A_0.Index != -1)
 		{
-			Display = new FontInfo2(context.pua(), null, true);
+			Display = new FontInfo2(context.Workbook, null, true);
 			Display.CopyFrom(A_0.BuildDisplay());
 			// The source tag is copied only while the source is enabled, which matches the rule
 			// that a disabled element carries no tag.

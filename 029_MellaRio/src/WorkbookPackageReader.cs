@@ -357,7 +357,7 @@ internal class WorkbookPackageReader
 
     private void LoadChartSheet(ItemIndex item, string fileName, RecordTable6 archive)
     {
-        LoadRelationships(item, ErrorKind.Chartsheet, fileName, archive);
+        LoadRelationships(item, BoundSheetType.Chart, fileName, archive);
         string path = RecordTableEnumerator.b("", 10) + fileName;
         ObjectReader objectReader = new ObjectReader(this);
         objectReader.ReadObjects(item, ReadPartBytes(archive, path));
@@ -371,7 +371,7 @@ internal class WorkbookPackageReader
 
     private void LoadWorksheet(ItemIndex item, string fileName, RecordTable6 archive)
     {
-        LoadRelationships(item, ErrorKind.Worksheet, fileName, archive);
+        LoadRelationships(item, BoundSheetType.Worksheet, fileName, archive);
         BindChannels(item, archive);
         LoadNodeParts(item, archive);
         LoadRecordParts(item, archive);
@@ -588,14 +588,14 @@ internal class WorkbookPackageReader
         layout.ApplyLayout();
     }
 
-    private void LoadRelationships(ItemIndex item, ErrorKind kind, string fileName, RecordTable6 archive)
+    private void LoadRelationships(ItemIndex item, BoundSheetType kind, string fileName, RecordTable6 archive)
     {
         string path = null;
-        if (kind == ErrorKind.Worksheet)
+        if (kind == BoundSheetType.Worksheet)
         {
             path = RecordTableEnumerator.b("", 5) + fileName + RecordTableEnumerator.b("", 5);
         }
-        else if (kind == ErrorKind.Chartsheet)
+        else if (kind == BoundSheetType.Chart)
         {
             path = RecordTableEnumerator.b("", 5) + fileName + RecordTableEnumerator.b("", 5);
         }

@@ -80,7 +80,7 @@ internal class WorksheetXmlParser
             index = sheet.Children().ajwr(item.Parent, row, column, anchorRow, anchorColumn);
         }
         SheetContext result = sheet.Children().ajws(index);
-        result.ptf().eje(row, top, column, left, height, width);
+        result.StyledCell.eje(row, top, column, left, height, width);
         return result;
     }
 
@@ -126,8 +126,8 @@ internal class WorksheetXmlParser
                 return;
             }
             target.ptd(this.ParseFunctionId(type));
-            target.ptf().eki((int)this.ParseLength(EnumTextConverter2.GetAttributeValue(element, "")));
-            target.ptf().ekb((int)this.ParseLength(EnumTextConverter2.GetAttributeValue(element, "")));
+            target.StyledCell.eki((int)this.ParseLength(EnumTextConverter2.GetAttributeValue(element, "")));
+            target.StyledCell.ekb((int)this.ParseLength(EnumTextConverter2.GetAttributeValue(element, "")));
             string styleId = EnumTextConverter2.GetAttributeValue(element, "color");
             if (!this.IsNullOrEmpty(styleId))
             {
@@ -260,12 +260,12 @@ internal class WorksheetXmlParser
 
     private double ToHorizontalUnits(SheetContext target, double value)
     {
-        return value * 4000d / target.ptf().emc();
+        return value * 4000d / target.StyledCell.emc();
     }
 
     private double ToVerticalUnits(SheetContext target, double value)
     {
-        return value * 4000d / target.ptf().emi();
+        return value * 4000d / target.StyledCell.emi();
     }
 
     private void ReadName(XmlNodeList nodes, SheetContext target)

@@ -55,7 +55,7 @@ internal partial class WorksheetXmlReader
                 reader.Skip();
                 if (fontIndex >= 0 && start >= 0)
                 {
-                    richText.SetFormatRun(start, richText.GetText().Length - 1, fontIndex);
+                    richText.InsertRun(start, richText.GetText().Length - 1, fontIndex);
                 }
                 return;
             }

@@ -258,7 +258,7 @@ Track track=null;
 if(rowCursor<rows.Count)
 {
 track=rows.tte(rowCursor);
-if(track.ChannelNumber==row)
+if(track.channel==row)
 rowCursor++;
 else
 track=null;
@@ -269,7 +269,7 @@ WriteRowStart(previousRow,row,track,inRange);
 rowStarted=true;
 previousRow=row;
 }
-else if(track!=null&&track.ChannelNumber==row)
+else if(track!=null&&track.channel==row)
 {
 if(row>lastCellRow&&track.Priority()==0)
 continue;
@@ -930,14 +930,14 @@ writer.WriteEndElement();
 }
 private void WriteOutlineGroups(int rowIndex,Track track)
 {
-if(track.Level()==0)
+if(track.Pitch()==0)
 {
 CloseOpenGroups();
 return;
 }
 if(rowIndex<=1)
 {
-for(int level=0;level<track.Level();level++)
+for(int level=0;level<track.Pitch();level++)
 {
 writer.WriteStartElement("");
 openGroupCount++;
@@ -945,25 +945,25 @@ openGroupCount++;
 return;
 }
 Track previous=recordWriter.acll.jsq().GetCellStore().tte(rowIndex-2);
-if(previous.ChannelNumber+1!=track.ChannelNumber)
+if(previous.channel+1!=track.channel)
 {
 CloseOpenGroups();
-for(int level=0;level<track.Level();level++)
+for(int level=0;level<track.Pitch();level++)
 {
 writer.WriteStartElement("");
 openGroupCount++;
 }
 return;
 }
-if(previous.Level()>track.Level())
+if(previous.Pitch()>track.Pitch())
 {
 writer.WriteEndElement();
 openGroupCount--;
 return;
 }
-if(previous.Level()>=track.Level())
+if(previous.Pitch()>=track.Pitch())
 return;
-for(int level=previous.Level();level<track.Level();level++)
+for(int level=previous.Pitch();level<track.Pitch();level++)
 {
 writer.WriteStartElement("");
 openGroupCount++;

@@ -119,8 +119,8 @@ internal partial class ImageRenderer : CanvasTarget {
 		this.Margins.OffsetX = 0f;
 		this.Margins.avye = 0f;
 		this.Margins.avys = this.pageScale;
-		float ptfEme = (float)(context.ptf().eme() * this.pageScale[0]);
-		float ptfEmj = (float)(context.ptf().emj() * this.pageScale[1]);
+		float ptfEme = (float)(context.StyledCell.eme() * this.pageScale[0]);
+		float ptfEmj = (float)(context.StyledCell.emj() * this.pageScale[1]);
 		float vSizeRatio = (float)System.Math.Min((this.aysr[0] - (pageSetup.uah() + pageSetup.uak()) * 72d) / ptfEme, (this.aysr[1] - (pageSetup.tzw() + pageSetup.uan()) * 72d) / ptfEmj);
 		this.Margins.Width = ptfEme * vSizeRatio;
 		this.Margins.Height = ptfEmj * vSizeRatio;

@@ -127,13 +127,16 @@ internal enum ResultKind2
     Kind3
 }
 
+// Error-bar value types in the order of ECMA-376 ST_ErrValType (cust, fixedVal, percentage, stdDev, stdErr);
+// the renderers' own casts (StepKind2)0/1/2 read as custom, fixed value and percentage.
 internal enum StepKind2
 {
-    Step0,
-    Step1,
-    Step2,
-    Step3,
-    Step4
+    Custom,
+    FixedValue,
+    Percentage,
+    StandardDeviation,
+    StandardError,
+    Fixed = FixedValue
 }
 
 [CLSCompliant(false)]
@@ -439,7 +442,8 @@ internal enum ZoomLevel2
 
 internal enum TextAlign
 {
-    Align0,
+    // (TextAlign)0 is what the layout code sets on the gridlines of a hidden axis, as LogarithmicAxis sets TextAlign.None.
+    None,
     Align1,
     Align2,
     Align3,

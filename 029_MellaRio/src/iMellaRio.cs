@@ -275,8 +275,8 @@ internal class BracketShape : ShapeRenderer7
 				Canvas.DrawArc(pen, left + width / 2f, top + middleOffset - 2f * curveHeight, width, 2f * curveHeight, 180f, -90f);
 				Canvas.DrawArc(pen, left + width / 2f, top + middleOffset, width, 2f * curveHeight, 270f, -90f);
 				Canvas.DrawArc(pen, left - width / 2f, top + height - 2f * curveHeight, width, 2f * curveHeight, 0f, 90f);
-				Canvas.__n6b86b273ff34fce19d6b804e(pen, left + width / 2f, top + curveHeight, left + width / 2f, top + middleOffset - curveHeight);
-				Canvas.__n6b86b273ff34fce19d6b804e(pen, left + width / 2f, top + middleOffset + curveHeight, left + width / 2f, top + height - curveHeight);
+				Canvas.DrawLine(pen, left + width / 2f, top + curveHeight, left + width / 2f, top + middleOffset - curveHeight);
+				Canvas.DrawLine(pen, left + width / 2f, top + middleOffset + curveHeight, left + width / 2f, top + height - curveHeight);
 			}
 			break;
 		case 3:
@@ -300,8 +300,8 @@ internal class BracketShape : ShapeRenderer7
 				Canvas.DrawArc(pen, left - width / 2f, top + middleOffset - 2f * curveHeight, width, 2f * curveHeight, 0f, 90f);
 				Canvas.DrawArc(pen, left - width / 2f, top + middleOffset, width, 2f * curveHeight, 270f, 90f);
 				Canvas.DrawArc(pen, left + width / 2f, top + height - 2f * curveHeight, width, 2f * curveHeight, 180f, -90f);
-				Canvas.__n6b86b273ff34fce19d6b804e(pen, left + width / 2f, top + curveHeight, left + width / 2f, top + middleOffset - curveHeight);
-				Canvas.__n6b86b273ff34fce19d6b804e(pen, left + width / 2f, top + middleOffset + curveHeight, left + width / 2f, top + height - curveHeight);
+				Canvas.DrawLine(pen, left + width / 2f, top + curveHeight, left + width / 2f, top + middleOffset - curveHeight);
+				Canvas.DrawLine(pen, left + width / 2f, top + middleOffset + curveHeight, left + width / 2f, top + height - curveHeight);
 			}
 			break;
 		}

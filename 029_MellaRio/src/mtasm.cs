@@ -255,7 +255,7 @@ internal class ChartLabel : ViewNode
 				return null;
 			}
 			SheetContext context = GetEnvironment();
-			FormulaBase formula = WriterFactory.Create(context.pua(), context.ptj());
+			FormulaBase formula = WriterFactory.Create(context.Workbook, context.ptj());
 			formula.Load(tokens);
 			formula.Load(ValueKind4.Formula);
 			return formula.GetFormulaText();
@@ -264,7 +264,7 @@ internal class ChartLabel : ViewNode
 	public void Serialized(string value)
 	{
 			SheetContext context = GetEnvironment();
-			FormulaBase formula = WriterFactory.Create(context.pua(), context.ptj(), value);
+			FormulaBase formula = WriterFactory.Create(context.Workbook, context.ptj(), value);
 			tokens = formula.ReadTokens();
 			text = formula.ToDisplayString();
 		}
@@ -272,7 +272,7 @@ internal class ChartLabel : ViewNode
 	internal void Refresh(string formulaText)
 	{
 		SheetContext context = GetEnvironment();
-		FormulaBase formula = WriterFactory.Create(context.pua(), context.ptj(), formulaText);
+		FormulaBase formula = WriterFactory.Create(context.Workbook, context.ptj(), formulaText);
 		tokens = formula.ReadTokens();
 	}
 
@@ -280,7 +280,7 @@ internal class ChartLabel : ViewNode
 	{
 		if (Display == null)
 		{
-			Display = new FontInfo2(GetEnvironment().pua(), null, true);
+			Display = new FontInfo2(GetEnvironment().Workbook, null, true);
 			if (element.Workbook().pum() != null)
 			{
 				Display.CopyFrom(element.Workbook().pum().BuildDisplay());
@@ -431,11 +431,11 @@ internal class BoundedValue : ViewNode
 	{
 		if (Display == null)
 		{
-			Display = new FontInfo2(GetEnvironment().pua(), null, true);
+			Display = new FontInfo2(GetEnvironment().Workbook, null, true);
 			Display.SetSize(10.0);
 			if (Index != -1)
 			{
-				FontInfo2 font = GetEnvironment().pua().rgc(Index);
+				FontInfo2 font = GetEnvironment().Workbook.rgc(Index);
 				Display.CopyFrom(font);
 				Display.formatData.IsThemeBased = true;
 				LayoutCursor cursor = GetEnvironment().pto(Index);

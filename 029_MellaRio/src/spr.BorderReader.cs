@@ -97,7 +97,7 @@ internal partial class BorderReader : XlsObject
             if (reader.NodeType == XmlNodeType.Text)
             {
                 result = (XlsFont)innerFonts.Add(result);
-                richText.EnsureRuns().Add(stringBuilder.Length, result.Index);
+                richText.GetRuns().Add(stringBuilder.Length, result.Index);
                 stringBuilder.Append(reader.Value);
             }
             if (reader.NodeType == XmlNodeType.Element)

@@ -141,7 +141,7 @@ namespace MellaRio.Core.Spreadsheet.PivotTables
         // The fields on the page axis.
         internal PivotTableFields PageFields
         {
-            get { return new PivotTableFields(GetFieldsByAxis(AxisTypes.Page)); }
+            get { return new PivotTableFields(PivotFields.FindAll(pivotField => (pivotField.Axis & AxisTypes.Page) != 0)); }
         }
 
         // Page and row fields in the order the file lists them.
@@ -193,21 +193,21 @@ namespace MellaRio.Core.Spreadsheet.PivotTables
         }
     }
 
-    // The fields of a pivot table, found by position or by name.
-    internal class PivotTableFields : List<XlsPivotField>
+    // The fields of a pivot table (each a MellaRio.PivotField), found by position or by name.
+    internal class PivotTableFields : List<MellaRio.PivotField>
     {
         internal PivotTableFields()
         {
         }
 
-        internal PivotTableFields(IEnumerable<XlsPivotField> fields)
+        internal PivotTableFields(IEnumerable<MellaRio.PivotField> fields)
             : base(fields)
         {
         }
 
-        internal XlsPivotField this[string name]
+        internal MellaRio.PivotField this[string name]
         {
-            get { return Find(field => field.Name == name); }
+            get { return Find(pivotField => pivotField.Name == name); }
         }
     }
 }

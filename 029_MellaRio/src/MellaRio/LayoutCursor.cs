@@ -30,8 +30,8 @@ namespace MellaRio
 			// Multiplies by 1440 and divides by rii(), adds 0.5 to round and subtracts 135. With
 			// emb() = 100 and rii() = 96: 100 × 1440 / 96 = 1500, then 1500 + 0.5 − 135 = 1365.5,
 			// which the cast truncates to 1365.
-			this.OffsetX = (ushort)(this.Host.ptf().emb() * 20 * 72f / this.Host.pua().rii() + 0.5 - 135.0);
-			this.OffsetY = (ushort)(this.Host.ptf().emg() * 20 * 72f / this.Host.pua().rii() + 0.5 - 135.0);
+			this.OffsetX = (ushort)(this.Host.StyledCell.emb() * 20 * 72f / this.Host.Workbook.rii() + 0.5 - 135.0);
+			this.OffsetY = (ushort)(this.Host.StyledCell.emg() * 20 * 72f / this.Host.Workbook.rii() + 0.5 - 135.0);
 			// If either offset exceeds 32767, both are reset to zero together.
 			if (this.OffsetY > 32767 || this.OffsetX > 32767)
 			{
@@ -77,7 +77,7 @@ namespace MellaRio
 			if (this.FontIndex != -1)
 			{
 				// Indexes above 4 read one slot lower, so 5 reads slot 4.
-				return (FontInfo2)this.Host.pua().rht()[(this.FontIndex > 4) ? (this.FontIndex - 1) : this.FontIndex];
+				return (FontInfo2)this.Host.Workbook.rht()[(this.FontIndex > 4) ? (this.FontIndex - 1) : this.FontIndex];
 			}
 			return null;
 		}

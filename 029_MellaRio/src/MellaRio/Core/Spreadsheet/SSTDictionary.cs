@@ -97,6 +97,29 @@ namespace MellaRio.Core.Spreadsheet
             return this[index];
         }
 
+        // A copy for a copied workbook (XlsWorkbook's Clone): the same entries, rich strings copied, and counts.
+        internal object Clone(XlsWorkbook parent)
+        {
+            SSTDictionary result = new SSTDictionary(parent);
+            for (int i = 0; i < entries.Count; i++)
+            {
+                RichTextString2 rich = entries[i] as RichTextString2;
+                object entry = rich != null ? rich.ShallowCopy() : entries[i];
+                result.entries.Add(entry);
+                result.refCounts.Add(refCounts[i]);
+                if (!result.indexes.ContainsKey(entry))
+                {
+                    result.indexes[entry] = i;
+                }
+            }
+            foreach (KeyValuePair<int, int> pair in indexMap)
+            {
+                result.indexMap[pair.Key] = pair.Value;
+            }
+            result.UseHashForSearching = UseHashForSearching;
+            return result;
+        }
+
         // Empties the table (a workbook cleared or disposed).
         internal void Clear()
         {
