@@ -26,6 +26,6 @@ internal partial class ConnectionBinRecord
 
 internal static partial class ExceptionMessages
 {
-    // ArgumentNullException(string) takes the parameter name: the setters' own.
-    internal const string ValueCanNorBeNull = "value";
+    // A message holder held by no folder: its text is unknown, so "" like the project's other missing holder fields.
+    internal const string ValueCanNorBeNull = "";
 }
