@@ -106,7 +106,7 @@ internal abstract class ChunkWriter : IDocumentEditor
     public ListStyleTracker Selection()
     {
         if (Styles == null)
-            Styles = new ListStyleTracker(Model.Styles.fel(), Format);
+            Styles = new ListStyleTracker(Model.Styles.OleObjects, Format);
         return Styles;
     }
 

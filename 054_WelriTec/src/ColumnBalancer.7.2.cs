@@ -24,7 +24,7 @@ internal partial class ColumnBalancer : LayoutBase
                 eie.skf(new RectangleF(htm.sli().Location, new SizeF(0, 0)));
             }
         }
-        eie.slk().slr(htm);
+        eie.slk().Add(htm);
         if (htm.skh() is Break)
         {
             Break pageBreak = htm.skh() as Break;

@@ -37,7 +37,7 @@ internal partial class DocxPackageWriter : System.IDisposable {
         writer.Close();
         archive.AddEntry(WelriTec.BookmarkStart.b("54/I ..89ce1b", key), stream, false, System.IO.FileAttributes.Archive);
     }
-    private void WriteOverrideTables(ListStyleWriter overrides) {
+    private void WriteOverrideTables(WelriTec.Collections.ListOverrideCollection overrides) {
         int key = 14;
         if (levelOverrides == null || levelOverrides.Count == 0) {
             return;

@@ -373,7 +373,7 @@ internal partial class LayoutBlock : IDisposable
                 continue;
             }
 
-            if (owner is TextRun)
+            if (owner is TextRange)
             {
                 TextRange range = owner as TextRange;
                 string text = range.Text;

@@ -371,8 +371,8 @@ internal class LayoutInfo : sprẃ
                     owner = (owner as sprḩ).TextBox as IRenderSurface;
                 if (skipped.Contains(owner))
                 {
-                    row.Root.ᜂ(item);
-                    row.Root.ᜅ(item);
+                    row.Section.ᜂ(item);
+                    row.Section.ᜅ(item);
                     row.Children().ᜁ(item);
                     skipped.Remove(owner);
                 }

@@ -77,7 +77,7 @@ internal class LayoutSlice : CellLayout2
 							currentLine.GetChildren()[cell].SetAdjusted(true);
 						}
 						LayoutElement firstCell = currentLine.GetChildren()[0];
-						firstCell.SetBounds(new RectangleF(firstCell.GetBounds().X, firstCell.GetBounds().Y, firstCell.GetBounds().Width - (Convert.ToSingle(currentLine.GetChildren()[0].GetSpacingFactor() * currentLine.GetChildren()[0].GetSpacingCount())), firstCell.GetBounds().Height));
+						firstCell.Bounds(new RectangleF(firstCell.GetBounds().X, firstCell.GetBounds().Y, firstCell.GetBounds().Width - (Convert.ToSingle(currentLine.GetChildren()[0].GetSpacingFactor() * currentLine.GetChildren()[0].GetSpacingCount())), firstCell.GetBounds().Height));
 						cell = 1;
 						while (cell < currentLine.GetChildren().Count)
 						{
@@ -93,11 +93,11 @@ internal class LayoutSlice : CellLayout2
 								if (currentAnchor.GetSpacing() != 0)
 								{
 									float newWidth = currLayoutRect.Width - Convert.ToSingle(currentAnchor.GetSpacingFactor() * currentAnchor.GetSpacingCount());
-									currentAnchor.SetBounds(new RectangleF(prevAnchor.GetBounds().X + prevAnchor.GetBounds().Width, currentAnchor.GetBounds().Y, newWidth, currentAnchor.GetBounds().Height));
+									currentAnchor.Bounds(new RectangleF(prevAnchor.GetBounds().X + prevAnchor.GetBounds().Width, currentAnchor.GetBounds().Y, newWidth, currentAnchor.GetBounds().Height));
 								}
 								else
 								{
-									currentAnchor.SetBounds(new RectangleF(prevAnchor.GetBounds().X + prevAnchor.GetBounds().Width, currentAnchor.GetBounds().Y, currLayoutRect.Width, currentAnchor.GetBounds().Height));
+									currentAnchor.Bounds(new RectangleF(prevAnchor.GetBounds().X + prevAnchor.GetBounds().Width, currentAnchor.GetBounds().Y, currLayoutRect.Width, currentAnchor.GetBounds().Height));
 								}
 							}
 							cell += 1;

@@ -167,7 +167,7 @@ internal partial class TableLayoutEngine : LayoutBase
             {
                 // This commits the element like the other states but records no height or row for
                 // the cell.
-                this.qaw.slk().slr(this.qax);
+                this.qaw.slk().Add(this.qax);
                 this.qaw.skb(this.qax.skr());
                 this.qba = true;
                 return;
@@ -194,7 +194,7 @@ internal partial class TableLayoutEngine : LayoutBase
             this.qbb[this.qat] = slice;
             ((CellLayout)this.qbb[this.qat].GetLayoutMetrics()).aok(true);
         }
-        this.qaw.slk().slr(this.qax);
+        this.qaw.slk().Add(this.qax);
         this.qaw.skb(this.qax.skr());
         if (cellLayout.aol())
         {
@@ -282,7 +282,7 @@ internal partial class TableLayoutEngine : LayoutBase
             this.qbb[this.qat] = slice;
             ((CellLayout)this.qbb[this.qat].GetLayoutMetrics()).aok(true);
         }
-        this.qaw.slk().slr(this.qax);
+        this.qaw.slk().Add(this.qax);
         this.qaw.skb(this.qax.skr());
         CellLayout cellLayout = this.qax.skh().Indexer() as CellLayout;
         if (cellLayout.aol())

@@ -181,7 +181,7 @@ internal partial class TableLayoutEngine : LayoutBase
                 }
                 mergedBounds.Height = rowBounds.Bottom - mergedCell.GetBounds().Top;
                 mergedCell.GetBoundsHistory().Add(new RectangleF(mergedBounds.X, rowBounds.Y, mergedBounds.Width, rowBounds.Height));
-                mergedCell.SetBounds(mergedBounds);
+                mergedCell.Bounds(mergedBounds);
                 if (!GetPendingCells().ContainsKey(mergedCell.GetEntity()))
                 {
                     GetPendingCells().Add(mergedCell.GetEntity(), mergedCell);
@@ -229,7 +229,7 @@ internal partial class TableLayoutEngine : LayoutBase
                 RectangleF cellBounds = cellElement.GetBounds();
                 cellBounds.Height = rowBounds.Bottom - cellElement.GetBounds().Top;
                 cellBounds.Height -= (float)cellElement.GetEntity().Indexer().GetPaddings().GetTop();
-                cellElement.SetBounds(cellBounds);
+                cellElement.Bounds(cellBounds);
                 return;
             }
             rowIndex--;

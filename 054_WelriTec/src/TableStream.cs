@@ -28,7 +28,7 @@ internal class TableStream
 	BookmarkRange _plfLfo;
 	PlcTable _complexDataPositionInfo;
 	PlcTable _bookmarkInfo;
-	DocumentProperties _sttbBookmarkNames;
+	ListIdProvider _sttbBookmarkNames;
 	Int32Buffer _fontTable;
 	WordStyleRecord[] _listFormatOverride;
 	DocumentWriter2 _dggData;
@@ -164,13 +164,13 @@ internal class TableStream
 	{
 		_revisionInfo = value;
 	}
-	internal DocumentProperties GetDocumentProps()
+	internal ListIdProvider GetDocumentProps()
 	{
 		if (_sttbBookmarkNames == null)
-			_sttbBookmarkNames = new DocumentProperties();
+			_sttbBookmarkNames = new ListIdProvider();
 		return _sttbBookmarkNames;
 	}
-	internal void SetDocumentProps(DocumentProperties value)
+	internal void SetDocumentProps(ListIdProvider value)
 	{
 		_sttbBookmarkNames = value;
 	}
@@ -892,12 +892,12 @@ internal class TableStream
 			return;
 		}
 		_fib.ooa((int)iStream.Position);
-		_fib.ose(_sttbBookmarkNames.lpp(iStream));
+		_fib.ose(_sttbBookmarkNames.WriteHeader(iStream));
 		_fib.oqo((int)iStream.Position);
-		_fib.omp(_sttbBookmarkNames.lpo(iStream));
+		_fib.omp(_sttbBookmarkNames.WriteIndex(iStream));
 		_fib.opt((int)iStream.Position);
 		CacheHeader fib = _fib;
-		fib.oot(fib.ouj() + (2 + _sttbBookmarkNames.lpn(iStream)));
+		fib.oot(fib.ouj() + (2 + _sttbBookmarkNames.WriteData(iStream)));
 	}
 	private void ReadDocumentProps(CacheHeader fib, Stream iStream)
 	{
@@ -905,7 +905,7 @@ internal class TableStream
 		{
 			return;
 		}
-		_sttbBookmarkNames = new DocumentProperties(fib, iStream);
+		_sttbBookmarkNames = new ListIdProvider(fib, iStream);
 	}
 	private void WriteFields(Stream iStream, CacheHeader fib)
 	{

@@ -106,11 +106,11 @@ internal partial class CollectionSlice : IIndexedCollection
 				{
 					for (int i = 0; i < line.Children().Count; i++)
 					{
-						line.Children()[i].IsStart = true;
+						line.Children()[i].IsPageBreak = true;
 					}
 					LayoutElement head = line.Children()[0];
 					RectangleF headBounds = head.Bounds();
-					head.Bounds(new RectangleF(headBounds.X, headBounds.Y, headBounds.Width - Convert.ToSingle(head.Level * head.Indent), headBounds.Height));
+					head.Bounds(new RectangleF(headBounds.X, headBounds.Y, headBounds.Width - Convert.ToSingle(head.NestingLevel * head.AbsoluteOffset), headBounds.Height));
 					for (int j = 1; j < line.Children().Count; j++)
 					{
 						LayoutElement p = line.Children()[j - 1];
@@ -132,7 +132,7 @@ internal partial class CollectionSlice : IIndexedCollection
 							continue;
 						}
 						float width = s.Bounds().Width;
-						float indent = ((s.Width != 0f) ? Convert.ToSingle(s.Level * s.Indent) : 0f);
+						float indent = ((s.LineSpacing != 0f) ? Convert.ToSingle(s.NestingLevel * s.AbsoluteOffset) : 0f);
 						RectangleF previousBounds = p.Bounds();
 						s.Bounds(new RectangleF(previousBounds.X + previousBounds.Width, s.Bounds().Y, width - indent, s.Bounds().Height));
 					}

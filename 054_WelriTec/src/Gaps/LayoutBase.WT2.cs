@@ -63,7 +63,7 @@ internal abstract partial class LayoutBase
 	/// </summary>
 	protected void SetLocation(System.Drawing.PointF location)
 	{
-		eie = new LayoutElement(GetOwner() as IRenderSurface, location);
+		eie = new LayoutElement(GetOwner() as LayoutElement2, location);
 	}
 
 	/// <summary>

@@ -1,12 +1,12 @@
-// Names the layouters give the laid-out element's owner, children and bounds (each forwards to the method LayoutElement.cs declares).
-internal partial class LayoutElement
+// Names the layouters give the laid-out element's owner, children and bounds (each forwards to the method LayoutBlock.cs declares; LayoutElement is LayoutBlock, WT19 S20).
+internal partial class LayoutBlock
 {
-	internal ElementList GetChildren()
+	internal ChildItemList GetChildren()
 	{
 		return Children();
 	}
 
-	internal ElementList cvr()
+	internal ChildItemList cvr()
 	{
 		return Children();
 	}
@@ -26,32 +26,32 @@ internal partial class LayoutElement
 		return Bounds();
 	}
 
-	internal IRenderSurface GetOwner()
+	internal LayoutElement2 GetOwner()
 	{
 		return Owner();
 	}
 
-	internal IRenderSurface GetEntity()
+	internal LayoutElement2 GetEntity()
 	{
 		return Owner();
 	}
 
-	internal IRenderSurface GetWidget()
+	internal LayoutElement2 GetWidget()
 	{
 		return Owner();
 	}
 
-	internal IRenderSurface GetSource()
+	internal LayoutElement2 GetSource()
 	{
 		return Owner();
 	}
 
-	internal IRenderSurface skh()
+	internal LayoutElement2 skh()
 	{
 		return Owner();
 	}
 
-	internal IRenderSurface cwv()
+	internal LayoutElement2 cwv()
 	{
 		return Owner();
 	}

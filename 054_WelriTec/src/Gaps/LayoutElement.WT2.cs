@@ -1,7 +1,7 @@
-// Names the table row loop and column balancer give the laid-out element's children and bounds setter, and the child list's Add (forwarders).
-internal partial class LayoutElement
+// Names the table row loop and column balancer give the laid-out element's children and bounds setter, and the child list's Add (forwarders; LayoutElement is LayoutBlock, WT19 S20).
+internal partial class LayoutBlock
 {
-	internal ElementList slk()
+	internal ChildItemList slk()
 	{
 		return Children();
 	}
@@ -11,15 +11,16 @@ internal partial class LayoutElement
 		Bounds(value);
 	}
 
-	// LayoutEngine and PageLayoutCalculator.2 read and lower the element height through a get/set pair.
+	// LayoutEngine and PageLayoutCalculator.2 read and lower the element height through a get/set pair
+	// (LayoutElement's height field stands at the place of LayoutBlock's trailingSpace, WT19 S20).
 	internal float GetHeight()
 	{
-		return Height;
+		return TrailingSpace;
 	}
 
 	internal void SetHeight(float value)
 	{
-		Height = value;
+		TrailingSpace = value;
 	}
 }
 

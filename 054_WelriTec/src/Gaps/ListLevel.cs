@@ -52,6 +52,26 @@ namespace WelriTec.Documents
 			get { return OwnerBase as ListStyle; }
 		}
 
+		/// <summary>
+		/// A copy of the level, with copies of its number and paragraph formats, for the list <paramref name="owner" />.
+		/// </summary>
+		internal ListLevel Clone(ListStyle owner)
+		{
+			ListLevel copy = (ListLevel)MemberwiseClone();
+			copy.SetOwner(owner);
+			if (m_characterFormat != null)
+			{
+				copy.m_characterFormat = (CharacterFormat)m_characterFormat.Clone();
+				copy.m_characterFormat.SetOwner(copy);
+			}
+			if (m_paragraphFormat != null)
+			{
+				copy.m_paragraphFormat = (ParagraphFormat)m_paragraphFormat.Clone();
+				copy.m_paragraphFormat.SetOwner(copy);
+			}
+			return copy;
+		}
+
 		public ListPatternType PatternType
 		{
 			get { return m_patternType; }

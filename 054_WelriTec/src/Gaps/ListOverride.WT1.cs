@@ -63,6 +63,13 @@ namespace WelriTec
 			set { m_listStyleIndex = value; }
 		}
 
+		/// <summary>
+		/// The two 4-byte fields of the .doc LFO after its lsid, kept for writing back.
+		/// </summary>
+		internal int Identifier { get; set; }
+
+		internal int Flags { get; set; }
+
 		internal void SetListStyleIndex(int index)
 		{
 			m_listStyleIndex = index;
@@ -123,6 +130,15 @@ namespace WelriTec.Formatting
 		public bool OverrideStartAtValue { get; set; }
 
 		public int StartAt { get; set; }
+
+		/// <summary>
+		/// The three bytes of the .doc LFOLVL after its level and flags byte, kept for writing back.
+		/// </summary>
+		internal byte Reserved1 { get; set; }
+
+		internal byte Reserved2 { get; set; }
+
+		internal byte Reserved3 { get; set; }
 
 		public ListLevel OverrideListLevel
 		{

@@ -24,7 +24,7 @@ internal class ListOverrideHandle
 	private bool isPrimary;
 	private bool unhideWhenUsed;
 	private bool tertiary;
-	private int userIndex;
+	private int nextStyleIndex;
 	private int linkedStyleIndex = -1;
 	private byte[] extraData;
 	private BookmarkRef characterProperties;
@@ -106,10 +106,11 @@ internal class ListOverrideHandle
 
 	internal bool ep() { return unhideWhenUsed; }
 
-	// The user index of the STD: set by ei(int), read by ec().
-	internal void ei(int value) { userIndex = value; }
+	// The next style's index (STD istdNext): set by ei(int) from WordStyleRecord.GetUserIndex() (LoadStyles; the 055 twin WordDocumentFile
+	// reads the same field as NextStyleIndex()), read by ec() (SubdocumentWriters: Style.NextStyle; TableStream and WordBinaryDocument write it back).
+	internal void ei(int value) { nextStyleIndex = value; }
 
-	internal int ec() { return userIndex; }
+	internal int ec() { return nextStyleIndex; }
 
 	// The linked style's index (-1 none): set by eh(int), read by en().
 	internal void eh(int value) { linkedStyleIndex = value; }
@@ -132,7 +133,7 @@ internal class ListOverrideHandle
 
 	internal int ParentIndex() { return ee(); }
 
-	internal int UserIndex() { return ec(); }
+	internal int UserIndex() { return ec(); } // istdNext, see ec()
 
 	internal bool IsTertiary() { return el(); }
 

@@ -52,6 +52,33 @@ namespace WelriTec.Documents
 			}
 		}
 
+		/// <summary>
+		/// A list read from a .doc list table (LSTF): its lsid, kind of levels and tplc; the reader adds the levels.
+		/// </summary>
+		internal ListStyle(Document doc, int listDefId, ListLevelsType levelsType, int templateCode)
+			: this(doc)
+		{
+			ListDefId = listDefId;
+			ListLevelsType = levelsType;
+			TemplateCode = templateCode;
+		}
+
+		/// <summary>
+		/// A list of <paramref name="listType" /> whose levels (one for a simple list, else nine) are blank for a reader to fill.
+		/// </summary>
+		internal static ListStyle CreateEmptyListStyle(Document doc, ListType listType, bool isSimple)
+		{
+			ListStyle style = new ListStyle(doc);
+			style.m_listType = listType;
+			style.m_isSimple = isSimple;
+			int count = isSimple ? 1 : LevelCount;
+			for (int i = 0; i < count; i++)
+			{
+				style.m_levels.Add(new ListLevel(style));
+			}
+			return style;
+		}
+
 		public string Name
 		{
 			get { return m_name; }
@@ -96,6 +123,69 @@ namespace WelriTec.Documents
 		{
 			get { return m_isHybrid; }
 			set { m_isHybrid = value; }
+		}
+
+		/// <summary>
+		/// Single-level, multilevel or hybrid (ECMA-376 w:multiLevelType), over IsSimple and IsHybrid (the LSTF's fSimpleList and fHybrid).
+		/// </summary>
+		public ListLevelsType ListLevelsType
+		{
+			get
+			{
+				if (m_isHybrid)
+				{
+					return ListLevelsType.HybridMultiLevel;
+				}
+				return m_isSimple ? ListLevelsType.SingleLevel : ListLevelsType.MultiLevel;
+			}
+			set
+			{
+				m_isSimple = value == ListLevelsType.SingleLevel;
+				m_isHybrid = value == ListLevelsType.HybridMultiLevel;
+			}
+		}
+
+		/// <summary>
+		/// The list's template code (LSTF tplc, w:tmpl).
+		/// </summary>
+		internal int TemplateCode { get; set; }
+
+		/// <summary>
+		/// The list's id (LSTF lsid, w:nsid).
+		/// </summary>
+		internal int ListDefId { get; set; }
+
+		/// <summary>
+		/// The numbering style this list defines (w:styleLink), by name.
+		/// </summary>
+		internal string StyleLink { get; set; }
+
+		/// <summary>
+		/// True for the list of a built-in style; the docx writer then names the owner paragraph's style.
+		/// </summary>
+		internal bool IsBuiltInStyle { get; set; }
+
+		/// <summary>
+		/// A copy of the list with copies of its levels, in the same document.
+		/// </summary>
+		public object Clone()
+		{
+			ListStyle copy = new ListStyle(Document);
+			copy.m_name = m_name;
+			copy.m_baseListStyleName = m_baseListStyleName;
+			copy.m_listType = m_listType;
+			copy.m_isSimple = m_isSimple;
+			copy.m_isHybrid = m_isHybrid;
+			copy.ListStyleId = ListStyleId;
+			copy.TemplateCode = TemplateCode;
+			copy.ListDefId = ListDefId;
+			copy.StyleLink = StyleLink;
+			copy.IsBuiltInStyle = IsBuiltInStyle;
+			foreach (ListLevel level in m_levels)
+			{
+				copy.m_levels.Add(level.Clone(copy));
+			}
+			return copy;
 		}
 
 		/// <summary>

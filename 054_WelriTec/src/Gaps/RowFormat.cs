@@ -333,21 +333,6 @@ namespace WelriTec.Formatting
 
 		internal void SetColumnBandSize(long value) { this[ColumnBandSizeKey] = value; }
 
-		// The names the built-in table style loaders (WelriTec/Documents/Style*.cs) give the table borders, cell
-		// paddings and cell spacing.
-		internal Borders method_91() { return Borders; }
-
-		internal Paddings method_92() { return Paddings; }
-
-		internal void method_96(float value) { CellSpacing = value; }
-
-		// The band sizes under the same loaders' names: where BuiltinStyleLoader.cs sets SetRowBandSize and then
-		// SetColumnBandSize, the Style*.cs loaders call method_102 and then method_100 (and method_102 alone where the
-		// others set only the row band).
-		internal void method_102(long value) { SetRowBandSize(value); }
-
-		internal void method_100(long value) { SetColumnBandSize(value); }
-
 		/// <summary>
 		/// The row this format belongs to, or null for a table's format.
 		/// </summary>
