@@ -11,7 +11,7 @@ internal class BorderStyleInfo {
     internal double SecondaryExtent = double.NaN;
     internal double BaseExtent = double.NaN;
 
-    internal void WriteTo(uz writer, string prefix) {
+    internal void WriteTo(ElementWriter writer, string prefix) {
         writer.ᜃ(string.Format(BookmarkStart.b("מסד", 17), prefix), Padding);
         writer.ᜃ(string.Format(BookmarkStart.b("מסד", 17), prefix), Style);
         writer.ᜃ(string.Format(BookmarkStart.b("מסד", 17), prefix), Width);

@@ -6,7 +6,7 @@ using System;
 /// <summary>
 /// Represents the document's main header
 /// </summary>
-internal class FileInformationBlock
+internal partial class FileInformationBlock
 {
     internal const int FibVersion68 = 0x44;
     internal const int FibVersion93 = 0x5d;

@@ -30,26 +30,26 @@ internal partial class TableLayoutEngine : LayoutBase
         {
             num2 = tableCell.OwnerRow.OwnerTable.TableFormat.CellSpacing * 2f;
         }
-        float num5 = (float)A_0.skh().Indexer().__n4fc82b26aecb47d2868c4efb().ucr() - num2;
+        float num5 = (float)A_0.skh().GetLayoutInfo().__n4fc82b26aecb47d2868c4efb().ucr() - num2;
         if (num5 > 0f)
         {
             // Moving Y up by the same amount the height grows keeps the bottom edge where it was.
             rectangleF.Y = rectangleF.Y - num5;
             rectangleF.Height = rectangleF.Height + num5;
         }
-        float num3 = (float)A_0.skh().Indexer().__n4fc82b26aecb47d2868c4efb().ucp() - num2;
+        float num3 = (float)A_0.skh().GetLayoutInfo().__n4fc82b26aecb47d2868c4efb().ucp() - num2;
         if (num3 > 0f)
         {
             rectangleF.X = rectangleF.X - num3;
             rectangleF.Width = rectangleF.Width + num3;
         }
-        float num4 = (float)A_0.skh().Indexer().__n4fc82b26aecb47d2868c4efb().ucq() - num2;
+        float num4 = (float)A_0.skh().GetLayoutInfo().__n4fc82b26aecb47d2868c4efb().ucq() - num2;
         if (num4 > 0f)
         {
             // This only widens to the right; X is left unchanged.
             rectangleF.Width = rectangleF.Width + num4;
         }
-        float num6 = (float)A_0.skh().Indexer().__n4a44dc15364204a80fe80e90().ucs() - num2;
+        float num6 = (float)A_0.skh().GetLayoutInfo().__n4a44dc15364204a80fe80e90().ucs() - num2;
         if (num6 > 0f)
         {
             rectangleF.Height = rectangleF.Height + num6;
@@ -181,7 +181,7 @@ internal partial class TableLayoutEngine : LayoutBase
 
     protected virtual void HandleBreak(LayoutBase A_0)
     {
-        CellLayout cellLayout = this.qaw.skh().Indexer() as CellLayout;
+        CellLayout cellLayout = this.qaw.skh().GetLayoutInfo() as CellLayout;
         // The layout result is stored as a slice so the cell can be continued later. A new slice
         // is made when the result holds none.
         if (cellLayout.aoh())
@@ -221,12 +221,12 @@ internal partial class TableLayoutEngine : LayoutBase
 
     private void HandleSplit(LayoutBase A_0)
     {
-        CellLayout cellLayout = this.qaw.skh().Indexer() as CellLayout;
+        CellLayout cellLayout = this.qaw.skh().GetLayoutInfo() as CellLayout;
         // Both cells are flagged, and the table state becomes Splitted only if it is still
         // Unknown. A later split does not overwrite an earlier Breaked state.
         if (!cellLayout.aoh() && !A_0.eio().__n2c624232cdd221771294dfbb())
         {
-            ((CellLayout)this.qax.skh().Indexer()).aok(true);
+            ((CellLayout)this.qax.skh().GetLayoutInfo()).aok(true);
             cellLayout.aok(true);
             this.LayoutCellContent(A_0);
             if (this.qbc == LayoutState.Unknown)
@@ -254,7 +254,7 @@ internal partial class TableLayoutEngine : LayoutBase
             this.eib = LayoutState.NotFitted;
             return;
         }
-        CellLayout cellLayout = this.qaw.skh().Indexer() as CellLayout;
+        CellLayout cellLayout = this.qaw.skh().GetLayoutInfo() as CellLayout;
         if (!cellLayout.aoh())
         {
             this.eib = LayoutState.NotFitted;
@@ -272,7 +272,7 @@ internal partial class TableLayoutEngine : LayoutBase
 
     private void LayoutCellContent(LayoutBase A_0)
     {
-        if (!((CellLayout)this.qaw.skh().Indexer()).aoh())
+        if (!((CellLayout)this.qaw.skh().GetLayoutInfo()).aoh())
         {
             LayoutSlice slice = A_0.eim() as LayoutSlice;
             if (slice == null)
@@ -284,7 +284,7 @@ internal partial class TableLayoutEngine : LayoutBase
         }
         this.qaw.slk().Add(this.qax);
         this.qaw.skb(this.qax.skr());
-        CellLayout cellLayout = this.qax.skh().Indexer() as CellLayout;
+        CellLayout cellLayout = this.qax.skh().GetLayoutInfo() as CellLayout;
         if (cellLayout.aol())
         {
             if (this.qax.skh() is TableCell)

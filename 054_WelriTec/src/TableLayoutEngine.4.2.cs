@@ -52,7 +52,7 @@ internal partial class TableLayoutEngine : LayoutBase
                 return;
             }
 
-            CellLayout cellLayout = layout.GetOwner().Indexer() as CellLayout;
+            CellLayout cellLayout = ((LayoutElement2)layout.GetOwner()).GetLayoutInfo() as CellLayout;
             bool merged = cellLayout != null && cellLayout.IsMerged();
             CellBounds cellBounds = GetCellRectangle(merged, GetRowIndex(), cellIndex);
 
@@ -63,7 +63,7 @@ internal partial class TableLayoutEngine : LayoutBase
                 && available.Height != LayoutMetrics.GetBounds().Height
                 && !CurrentTable.IsFrame)
             {
-                (layout.GetOwner().Indexer() as TableCell.CellLayoutFlags).SetFitted(false);
+                (((LayoutElement2)layout.GetOwner()).GetLayoutInfo() as TableCell.CellLayoutFlags).SetFitted(false);
                 State = LayoutState.NotFitted;
             }
             else

@@ -72,10 +72,10 @@ internal partial class TableLayoutEngine : LayoutBase
 
         if (bounds.Width == 0f)
         {
-            bounds.Width = (float)(element.skh().Indexer().__n4a44dc15364204a80fe80e90().ucp()
-                + element.skh().Indexer().__n4a44dc15364204a80fe80e90().ucq()
-                + element.skh().Indexer().__n4fc82b26aecb47d2868c4efb().ucp()
-                + element.skh().Indexer().__n4fc82b26aecb47d2868c4efb().ucq());
+            bounds.Width = (float)(element.skh().GetLayoutInfo().__n4a44dc15364204a80fe80e90().ucp()
+                + element.skh().GetLayoutInfo().__n4a44dc15364204a80fe80e90().ucq()
+                + element.skh().GetLayoutInfo().__n4fc82b26aecb47d2868c4efb().ucp()
+                + element.skh().GetLayoutInfo().__n4fc82b26aecb47d2868c4efb().ucq());
         }
 
         if (qbe.TableFormat.CellSpacing > 0f)
@@ -114,8 +114,8 @@ internal partial class TableLayoutEngine : LayoutBase
         {
             RectangleF elementBounds = element.sli();
             LayoutTextBoxes(element, (float)(elementBounds.Right
-                - (element.skh().Indexer().__n4fc82b26aecb47d2868c4efb().ucp()
-                    + element.skh().Indexer().__n4fc82b26aecb47d2868c4efb().ucq())));
+                - (element.skh().GetLayoutInfo().__n4fc82b26aecb47d2868c4efb().ucp()
+                    + element.skh().GetLayoutInfo().__n4fc82b26aecb47d2868c4efb().ucq())));
         }
     }
 
@@ -144,7 +144,7 @@ internal partial class TableLayoutEngine : LayoutBase
         LayoutElement element = PageLayout.slk()[index];
         RectangleF bounds = element.sli();
         RectangleF pageBounds = PageLayout.sli();
-        bool verticalMerge = (element.skh().Indexer() as CellLayout).aon();
+        bool verticalMerge = (element.skh().GetLayoutInfo() as CellLayout).aon();
 
         if (qbt() != qbs().__nef2d127de37b942baad06145() - 1)
         {
@@ -175,7 +175,7 @@ internal partial class TableLayoutEngine : LayoutBase
         bounds.Height = pageBounds.Height - spacing;
         if (qbt() != qbe.Rows.Count - 1)
         {
-            bounds.Height -= (float)(element.skh().Indexer().__n4fc82b26aecb47d2868c4efb().ucs() - spacing);
+            bounds.Height -= (float)(element.skh().GetLayoutInfo().__n4fc82b26aecb47d2868c4efb().ucs() - spacing);
         }
 
         if (bounds.Height < pageBounds.Height && qbe.TableFormat.CellSpacing <= 0f)
@@ -185,12 +185,12 @@ internal partial class TableLayoutEngine : LayoutBase
 
         element.skf(bounds);
 
-        if (qbt() > 0 && DocumentLayout.slk().Count > 0 && !(element.skh().Indexer() as CellLayout).aol())
+        if (qbt() > 0 && DocumentLayout.slk().Count > 0 && !(element.skh().GetLayoutInfo() as CellLayout).aol())
         {
             RectangleF elementBounds = element.sli();
             ReduceRemainingHeight(elementBounds.X, pageBounds.Height);
         }
-        else if ((element.skh().Indexer() as CellLayout).aol())
+        else if ((element.skh().GetLayoutInfo() as CellLayout).aol())
         {
             double remaining = qay[qat] - pageBounds.Height;
             qay[qat] = remaining > 0d ? remaining : 0d;
@@ -207,7 +207,7 @@ internal partial class TableLayoutEngine : LayoutBase
         int rowIndex = qbt() - 1;
         LayoutElement element = PageLayout.slk()[index];
         RectangleF bounds = element.sli();
-        bool verticalMerge = (element.skh().Indexer() as CellLayout).aon();
+        bool verticalMerge = (element.skh().GetLayoutInfo() as CellLayout).aon();
         bool continued = false;
         bool mergeStart = false;
 
@@ -245,12 +245,12 @@ internal partial class TableLayoutEngine : LayoutBase
                 RectangleF cellBounds = DocumentLayout.slk()[row].slk()[column].sli();
                 if (x <= cellBounds.X)
                 {
-                    if ((DocumentLayout.slk()[row].slk()[column].skh().Indexer() as CellLayout).aol())
+                    if ((DocumentLayout.slk()[row].slk()[column].skh().GetLayoutInfo() as CellLayout).aol())
                     {
                         return qaz[column] != row ? defaultColumn : column;
                     }
 
-                    if (!(DocumentLayout.slk()[row].slk()[column].skh().Indexer() as CellLayout).aon())
+                    if (!(DocumentLayout.slk()[row].slk()[column].skh().GetLayoutInfo() as CellLayout).aon())
                     {
                         return defaultColumn;
                     }
@@ -309,7 +309,7 @@ internal partial class TableLayoutEngine : LayoutBase
                 RectangleF cellBounds = DocumentLayout.slk()[row].slk()[column].sli();
                 if (x <= cellBounds.X)
                 {
-                    if ((DocumentLayout.slk()[row].slk()[column].skh().Indexer() as CellLayout).aol())
+                    if ((DocumentLayout.slk()[row].slk()[column].skh().GetLayoutInfo() as CellLayout).aol())
                     {
                         if (qaz[column] == row)
                         {
@@ -318,7 +318,7 @@ internal partial class TableLayoutEngine : LayoutBase
                             return;
                         }
                     }
-                    else if (!(DocumentLayout.slk()[row].slk()[column].skh().Indexer() as CellLayout).aon())
+                    else if (!(DocumentLayout.slk()[row].slk()[column].skh().GetLayoutInfo() as CellLayout).aon())
                     {
                         return;
                     }

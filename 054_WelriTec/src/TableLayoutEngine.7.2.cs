@@ -46,9 +46,9 @@ internal partial class TableLayoutEngine : LayoutBase
                 }
                 else
                 {
-                    (column.GetChildren()[j].GetEntity().Indexer() as TableCell.LayoutInfo).SetClipped(true);
+                    (column.GetChildren()[j].GetEntity().GetLayoutInfo() as TableCell.LayoutInfo).SetClipped(true);
                     // The cut point is the row bottom less the cell's top and bottom padding.
-                    float newBottom = (float)(rowLayout.GetBounds().Bottom - (rowLayout.GetEntity().Indexer().GetPaddings().GetTop() + rowLayout.GetEntity().Indexer().GetPaddings().GetBottom()));
+                    float newBottom = (float)(rowLayout.GetBounds().Bottom - (rowLayout.GetEntity().GetLayoutInfo().GetPaddings().GetTop() + rowLayout.GetEntity().GetLayoutInfo().GetPaddings().GetBottom()));
                     float height = newBottom - column.GetChildren()[j].GetBounds().Y;
                     column.SetBounds(0f, height, 0f, height);
                 }
@@ -228,7 +228,7 @@ internal partial class TableLayoutEngine : LayoutBase
                 }
                 RectangleF cellBounds = cellElement.GetBounds();
                 cellBounds.Height = rowBounds.Bottom - cellElement.GetBounds().Top;
-                cellBounds.Height -= (float)cellElement.GetEntity().Indexer().GetPaddings().GetTop();
+                cellBounds.Height -= (float)cellElement.GetEntity().GetLayoutInfo().GetPaddings().GetTop();
                 cellElement.Bounds(cellBounds);
                 return;
             }

@@ -36,7 +36,7 @@ internal partial class TableLayoutEngine : LayoutBase
             for (cellIndex = row.GetChildren().Count - 1; cellIndex >= 0; cellIndex--)
             {
                 cell = row.GetChildren()[cellIndex];
-                cellLayout = cell.GetOwner().Indexer() as CellLayout;
+                cellLayout = cell.GetOwner().GetLayoutInfo() as CellLayout;
                 columnSpaningFlag = cellLayout.IsSpannedColumn();
                 cellMerge = CellMerge.None;
                 if (cell.GetOwner() is TableCell)
@@ -106,7 +106,7 @@ internal partial class TableLayoutEngine : LayoutBase
                 cellBounds = cell.GetBounds();
                 content = cell.GetChildren()[0];
                 offset = 0f;
-                contentLayout = content.GetOwner().Indexer() as CellLayout;
+                contentLayout = content.GetOwner().GetLayoutInfo() as CellLayout;
                 if (cell.GetOwner() is TableCell)
                 {
                     tableCell = cell.GetOwner() as TableCell;

@@ -22,7 +22,7 @@ internal class spr᜔
     private spr᭗ outputPackage;
     private sprᣯ context;
     private Section currentSection;
-    private uz writer;
+    private ElementWriter writer;
     private WelriTec.Documents.Converters.OpenDocument.Output.OpenDocumentWritingStage stage;
 
     private int levelCount;
@@ -111,10 +111,10 @@ internal class spr᜔
     }
 
 
-    internal uz ᜀ(string name)
+    internal ElementWriter ᜀ(string name)
     {
         sprἫ part = new sprἫ(name);
-        writer = new uz(part, this.ᜍ().ᜈ());
+        writer = new ElementWriter(part, this.ᜍ().ᜈ());
         this.outputPackage.ᜀ().ᜀ(part);
 
         return this.writer;
@@ -624,12 +624,12 @@ internal class spr᜔
         currentSection = section;
     }
 
-    internal uz jfc()
+    internal ElementWriter jfc()
     {
         return writer;
     }
 
-    internal void ᜀ(uz value)
+    internal void ᜀ(ElementWriter value)
     {
         writer = value;
     }

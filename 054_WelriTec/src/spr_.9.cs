@@ -17,7 +17,7 @@ internal class sprᮬ {
         if (style.ᜁ <= 0) {
             return;
         }
-        uz element = writer.jfc();
+        ElementWriter element = writer.jfc();
         element.ᜊ(WelriTec.BookmarkStart.b("", key));
         element.ᜃ(WelriTec.BookmarkStart.b("", key), style.bpr);
         element.ᜃ(WelriTec.BookmarkStart.b("", key), style.bps);

@@ -20,6 +20,40 @@ internal class ListIdProvider
 	{
 	}
 
+	/// <summary>
+	/// Reads the table stream's PlfLst and PlfLfo at the FIB's fcPlfLst/lcbPlfLst and fcPlfLfo/lcbPlfLfo
+	/// (pairs 73 and 74 of FibRgFcLcb97: FrameRecord.Slot73 and Slot74).
+	/// </summary>
+	internal ListIdProvider(FileInformationBlock fib, Stream stream)
+	{
+		DataSection plfLst = fib.Clx.Slot73;
+		stream.Position = plfLst.int_0;
+		int listCount = BinaryIoHelper.ReadInt16(stream);
+		for (int i = 0; i < listCount; i++)
+		{
+			lists.Add(new ListContext(stream));
+		}
+		foreach (ListContext list in lists)
+		{
+			list.ReadEntries(stream);
+		}
+		DataSection plfLfo = fib.Clx.Slot74;
+		if (plfLfo.int_1 == 0)
+		{
+			return;
+		}
+		stream.Position = plfLfo.int_0;
+		int overrideCount = BinaryIoHelper.ReadInt32(stream);
+		for (int i = 0; i < overrideCount; i++)
+		{
+			overrides.Add(new ListOverrideInfo(stream));
+		}
+		foreach (ListOverrideInfo info in overrides)
+		{
+			info.ReadData(stream);
+		}
+	}
+
 	internal ListContextCollection Lists()
 	{
 		return lists;
@@ -164,9 +198,23 @@ internal class ListOverrideInfo
 
 	internal int Flags;
 
+	private int levelCount;
+
 	internal ListOverrideInfo(int listId)
 	{
 		this.listId = listId;
+	}
+
+	/// <summary>
+	/// Reads an LFO (16 bytes); its LFOLVLs follow later in its LFOData (ReadData).
+	/// </summary>
+	internal ListOverrideInfo(Stream stream)
+	{
+		listId = BinaryIoHelper.ReadInt32(stream);
+		Identifier = BinaryIoHelper.ReadInt32(stream);
+		Flags = BinaryIoHelper.ReadInt32(stream);
+		levelCount = stream.ReadByte();
+		stream.Position += 3;
 	}
 
 	internal int GetListId()
@@ -201,6 +249,18 @@ internal class ListOverrideInfo
 			level.Save(stream);
 		}
 	}
+
+	/// <summary>
+	/// LFOData: cp, then clfolvl LFOLVLs.
+	/// </summary>
+	internal void ReadData(Stream stream)
+	{
+		BinaryIoHelper.ReadInt32(stream);
+		for (int i = 0; i < levelCount; i++)
+		{
+			levels.Add(new SavedOverrideLevel(stream));
+		}
+	}
 }
 
 /// <summary>
@@ -229,6 +289,22 @@ internal class SavedOverrideLevel
 		if (hasLevel)
 		{
 			Level = new ListLevel2();
+		}
+	}
+
+	internal SavedOverrideLevel(Stream stream)
+	{
+		StartAt = BinaryIoHelper.ReadInt32(stream);
+		int flags = stream.ReadByte();
+		LevelIndex = flags & 15;
+		OverrideStartAt = (flags & 16) != 0;
+		OverrideFormatting = (flags & 32) != 0;
+		Reserved1 = (byte)stream.ReadByte();
+		Reserved2 = (byte)stream.ReadByte();
+		Reserved3 = (byte)stream.ReadByte();
+		if (OverrideFormatting)
+		{
+			Level = new ListLevel2(stream);
 		}
 	}
 
