@@ -104,7 +104,7 @@ internal class BorderShape : ShapeRenderer2
 		int width = (int)Item.apve();
 		int height = (int)Item.apvg();
 		var bounds = new System.Drawing.RectangleF(left, top, width, height);
-		Canvas.__nb17ef6d19c7a5b1ee83b907c();
+		Canvas.SmoothingMode();
 		Canvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
 		var commands = Item.Cursor.aire;
 		// These defaults match the field initializer, so an adjustment that is absent from the

@@ -113,8 +113,8 @@ internal partial struct ArrayConstantReader
 		}
 
 		System.Drawing.SizeF maxLabelSize = new System.Drawing.SizeF(preview.Width() * 0.2f, (float)preview.Height());
-		bool showHorizontal = preview.HorizontalBar().Position() != Alignment6.None;
-		bool showVertical = preview.VerticalBar().Position() != Alignment6.None;
+		bool showHorizontal = preview.HorizontalBar().Scaling() != Alignment6.None;
+		bool showVertical = preview.VerticalBar().Scaling() != Alignment6.None;
 
 		if (preview.OverlayHost().IsVisible())
 		{

@@ -289,7 +289,7 @@ internal class BarChartRenderer : IDisposable
 		if (disposing)
 		{
 			bitmap.Dispose();
-			context.__n71ee45a3c0db9a9865f7313d();
+			context.Paint();
 		}
 		disposed = true;
 	}

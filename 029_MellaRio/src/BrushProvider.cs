@@ -233,7 +233,7 @@ internal class BrushProvider
 			// The graphics state is saved before clipping and restored at the end, so the clip
 			// does not carry over to later drawing.
 			GraphicsState gstate = context.Save();
-			context.__ne7f6c011776e8db7cd330b54();
+			context.ClipBounds();
 			if (clipPath != null)
 			{
 				context.SetClip(clipPath);

@@ -251,8 +251,8 @@ internal partial struct CellPainter {
         darkPath.AddLine(bounds.Right, bounds.Y, bounds.Right, bounds.Bottom);
         context.DrawPath(new Pen(dark), darkPath);
 
-        RectangleF previousClip = context.__ne7f6c011776e8db7cd330b54();
-        context.__nd4735e3a265e16eee03f5971(node.apvl());
+        RectangleF previousClip = context.ClipBounds();
+        context.SetClip(node.apvl());
         PaintFactory.auev(context, node, node.apvl(), node.apvy(), node.apvt(), node.apvn(), node.apvo(), node.apvp(), node.apvq());
         context.SetClip(previousClip);
     }
@@ -275,12 +275,12 @@ internal partial struct CellPainter {
             context.FillRectangle(hatch, box.X, box.Y, box.Width, box.Height);
         }
 
-        context.__nd4735e3a265e16eee03f5971(new Pen(Color.Black), box.X, box.Y, box.Width, box.Height);
+        context.DrawRectangle(new Pen(Color.Black), box.X, box.Y, box.Width, box.Height);
 
         SizeF textSize = context.MeasureString(node.apvy(), node.apvn());
         RectangleF textRect = new RectangleF(box.Right + 1f, bounds.Y + (bounds.Height - textSize.Height) / 2f, bounds.Right - box.Right - 1f, textSize.Height);
 
-        RectangleF previousClip = context.__ne7f6c011776e8db7cd330b54();
+        RectangleF previousClip = context.ClipBounds();
         context.SetClip(textRect);
         context.DrawString(node.apvy(), node.apvn(), (Brush)new SolidBrush(node.apvo()), textRect.Location);
         context.SetClip(previousClip);
@@ -305,7 +305,7 @@ internal partial struct CellPainter {
         SizeF textSize = context.MeasureString(node.apvy(), node.apvn());
         RectangleF textRect = new RectangleF(circle.Right + 1f, bounds.Y + (bounds.Height - textSize.Height) / 2f, bounds.Right - circle.Right - 1f, textSize.Height);
 
-        RectangleF previousClip = context.__ne7f6c011776e8db7cd330b54();
+        RectangleF previousClip = context.ClipBounds();
         context.SetClip(textRect);
         context.DrawString(node.apvy(), node.apvn(), (Brush)new SolidBrush(node.apvo()), textRect.Location);
         context.SetClip(previousClip);
@@ -343,7 +343,7 @@ internal partial struct CellPainter {
             if (node.apwd() != null) {
                 foreach (object selected in node.apwd()) {
                     if (Convert.ToInt16(selected) == index)
-                        context.__nd4735e3a265e16eee03f5971(new Pen(Color.Black), layoutRectangle2.X, layoutRectangle2.Y, layoutRectangle2.Width, layoutRectangle2.Height);
+                        context.DrawRectangle(new Pen(Color.Black), layoutRectangle2.X, layoutRectangle2.Y, layoutRectangle2.Width, layoutRectangle2.Height);
                 }
             }
 
@@ -527,7 +527,7 @@ internal partial struct CellPainter {
             node.apvf().afus(PaintSource.None);
             Pen pen = PaintFactory.auev(node.apvf());
             bounds.Inflate(node.apvf().afuv() / 2f, node.apvf().afuv() / 2f);
-            context.__nd4735e3a265e16eee03f5971(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
+            context.DrawRectangle(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
             node.apvf().afup(beginStyle);
             node.apvf().afus(endStyle);
         }
@@ -591,7 +591,7 @@ internal partial struct CellPainter {
         node.apvf().afus(PaintSource.None);
         Pen pen = PaintFactory.auev(node.apvf());
         bounds.Inflate(node.apvf().afuv() / 2f, node.apvf().afuv() / 2f);
-        context.__nd4735e3a265e16eee03f5971(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
+        context.DrawRectangle(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
         node.apvf().afup(beginStyle);
         node.apvf().afus(endStyle);
     }
@@ -691,7 +691,7 @@ internal partial struct CellPainter {
             node.apvf().afup(PaintSource.None);
             node.apvf().afus(PaintSource.None);
             Pen pen = PaintFactory.auev(node.apvf());
-            context.__nd4735e3a265e16eee03f5971(pen, node.apvh(), node.apvj(), node.apve(), node.apvg());
+            context.DrawRectangle(pen, node.apvh(), node.apvj(), node.apve(), node.apvg());
             node.apvf().afup(beginStyle);
             node.apvf().afus(endStyle);
         }

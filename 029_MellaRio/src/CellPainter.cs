@@ -241,7 +241,7 @@ internal partial struct CellPainter {
          canvas.FillRectangle(hatch, box.X, box.Y, box.Width, box.Height);
       }
 
-      canvas.__nd4735e3a265e16eee03f5971(new System.Drawing.Pen(System.Drawing.Color.Black), box.X, box.Y, box.Width, box.Height);
+      canvas.DrawRectangle(new System.Drawing.Pen(System.Drawing.Color.Black), box.X, box.Y, box.Width, box.Height);
       System.Drawing.SizeF textSize = canvas.MeasureString(shape.getLabel(), shape.getFont());
       System.Drawing.RectangleF textBounds = new System.Drawing.RectangleF(box.Right + 1f, bounds.Y + (bounds.Height - textSize.Height) / 2f, bounds.Right - box.Right - 1f, textSize.Height);
       System.Drawing.RectangleF clip = canvas.ClipBounds();
@@ -289,7 +289,7 @@ internal partial struct CellPainter {
          if (shape.getLinks() != null) {
             foreach (object selected in shape.getLinks()) {
                if (System.Convert.ToInt16(selected) == index) {
-                  canvas.__nd4735e3a265e16eee03f5971(new System.Drawing.Pen(System.Drawing.Color.Black), rowBounds.X, rowBounds.Y, rowBounds.Width, rowBounds.Height);
+                  canvas.DrawRectangle(new System.Drawing.Pen(System.Drawing.Color.Black), rowBounds.X, rowBounds.Y, rowBounds.Width, rowBounds.Height);
                }
             }
          }
@@ -433,7 +433,7 @@ internal partial struct CellPainter {
          shape.arxi().avig((ArrowHead)0);
          System.Drawing.Pen pen = GraphicsHelper.CreatePen(shape.arxi());
          bounds.Inflate(shape.arxi().avij() / 2f, shape.arxi().avij() / 2f);
-         canvas.__nd4735e3a265e16eee03f5971(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
+         canvas.DrawRectangle(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
          shape.arxi().avid(startArrow);
          shape.arxi().avig(endArrow);
       }
@@ -485,7 +485,7 @@ internal partial struct CellPainter {
          shape.arxi().avig((ArrowHead)0);
          System.Drawing.Pen pen = GraphicsHelper.CreatePen(shape.arxi());
          bounds.Inflate(shape.arxi().avij() / 2f, shape.arxi().avij() / 2f);
-         canvas.__nd4735e3a265e16eee03f5971(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
+         canvas.DrawRectangle(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
          shape.arxi().avid(startArrow);
          shape.arxi().avig(endArrow);
       }
@@ -576,7 +576,7 @@ internal partial struct CellPainter {
          shape.arxi().avid((ArrowHead)0);
          shape.arxi().avig((ArrowHead)0);
          System.Drawing.Pen pen = GraphicsHelper.CreatePen(shape.arxi());
-         canvas.__nd4735e3a265e16eee03f5971(pen, shape.arxk(), shape.getY(), shape.getWidth(), shape.getHeight());
+         canvas.DrawRectangle(pen, shape.arxk(), shape.getY(), shape.getWidth(), shape.getHeight());
          shape.arxi().avid(startArrow);
          shape.arxi().avig(endArrow);
       }

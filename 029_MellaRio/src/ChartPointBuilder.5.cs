@@ -16,7 +16,7 @@ internal partial struct ChartPointBuilder {
 		Rectangle rectangle = new Rectangle(A_8.X, A_8.Y + 1, A_8.Width, A_8.Height + 1);
 		GraphicsState gstate = A_0.Save();
 		A_0.ClipBounds();
-		A_0.__n4e07408562bedb8b60ce05c1(rectangle);
+		A_0.SetClip(rectangle);
 		int num = A_2.Count - 1;
 		while (num >= 0)
 		{

@@ -213,7 +213,7 @@ internal class ChartRenderer3 : System.IDisposable {
         if (!disposed) {
             if (disposing) {
                 bitmap.Dispose();
-                context.__n71ee45a3c0db9a9865f7313d();
+                context.Paint();
             }
             disposed = true;
         }

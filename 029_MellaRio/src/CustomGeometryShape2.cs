@@ -77,7 +77,7 @@ internal class CustomGeometryShape2 : ShapeRenderer2 {
 		width = (int)Item.apve();
 		height = (int)Item.apvg();
 		bounds = new RectangleF(left, top, width, height);
-		Canvas.__nb17ef6d19c7a5b1ee83b907c();
+		Canvas.SmoothingMode();
 		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 
 		adjustments = Item.Cursor.aire;

@@ -33,7 +33,7 @@ class GridFrameShape2 : ShapeRenderer4
 		}
 		if (!base.Shape.arxi().avic())
 		{
-			base.Canvas.__nd4735e3a265e16eee03f5971(narrPen, x, y, width, height);
+			base.Canvas.DrawRectangle(narrPen, x, y, width, height);
 			// With a width of 80 this vertical line sits at x + 10 and runs the full height of the
 			// box.
 			base.Canvas.DrawLine(narrPen, x + width / 8f, y, x + width / 8f, y + height);

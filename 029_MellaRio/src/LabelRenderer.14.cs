@@ -231,7 +231,7 @@ internal partial struct LabelRenderer
                     bounds.Height = axis.topMargin;
                 }
             }
-            DrawRotatedText(canvas, Rectangle.Round(bounds), text, format.Depth(), format.Font, color, PatternKind.Center, PatternKind.Center);
+            DrawRotatedText(canvas, Rectangle.Round(bounds), text, format.Depth(), format.Font(), color, PatternKind.Center, PatternKind.Center);
         }
         DrawAxisLine(canvas, axis, shift);
     }

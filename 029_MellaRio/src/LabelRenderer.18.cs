@@ -91,7 +91,7 @@ internal partial struct LabelRenderer
             }
 
             RectangleF bounds = new RectangleF(left, y - halfHeight, axis.leftMargin, axis.topMargin);
-            DrawRotatedText(canvas, Rectangle.Round(bounds), text, format.Depth(), format.Font, color, horizontal, PatternKind.Center);
+            DrawRotatedText(canvas, Rectangle.Round(bounds), text, format.Depth(), format.Font(), color, horizontal, PatternKind.Center);
         }
 
         DrawBranches(canvas, offset, axis);

@@ -207,7 +207,7 @@ internal partial struct LabelRenderer
             bounds.Height = axis.topMargin;
             DrawRotatedText(canvas, System.Drawing.Rectangle.Round(bounds),
                             text, format.Depth(),
-                            format.Font,
+                            format.Font(),
                             format.ForeColor(), PatternKind.Center,
                             PatternKind.Center);
         }

@@ -172,7 +172,7 @@ internal partial struct LabelRenderer
 				}
 
 				float labelHeight = axis.rightMargin;
-				Size measured = RotatedTextHelper.MeasureRotatedTextArea(canvas, labelText, format.Depth(), format.Font, labelArea, PatternKind.Center, PatternKind.Center);
+				Size measured = RotatedTextHelper.MeasureRotatedTextArea(canvas, labelText, format.Depth(), format.Font(), labelArea, PatternKind.Center, PatternKind.Center);
 				// Caps the label box at the measured height so short text is not padded out to the
 				// full margin.
 				if (measured.Height < axis.rightMargin)
@@ -201,7 +201,7 @@ internal partial struct LabelRenderer
 					PatternKind vertical = PatternKind.Center;
 					if (format.Depth() == 90 || format.Depth() == -90)
 					{
-						Size rotatedSize = RotatedTextHelper.MeasureRotatedTextArea(canvas, labelText, format.Depth(), format.Font, labelBounds.Size, horizontal, vertical);
+						Size rotatedSize = RotatedTextHelper.MeasureRotatedTextArea(canvas, labelText, format.Depth(), format.Font(), labelBounds.Size, horizontal, vertical);
 						SizeF textSize = RotatedTextHelper.MeasureEllipsizedText(canvas, labelText, format.Font(), new SizeF(labelBounds.Height, labelBounds.Width));
 						RectangleF textBounds = new RectangleF((float)(labelLeft + step / 2d - rotatedSize.Width / 2), top, (float)rotatedSize.Width, (float)rotatedSize.Height);
 						// Centres the vertical text on its own length rather than on the rotated
@@ -211,11 +211,11 @@ internal partial struct LabelRenderer
 						{
 							textBounds.Width = textSize.Height + 1f;
 						}
-						DrawRotatedTrimmedText(canvas, Rectangle.Round(textBounds), labelText, format.Depth(), format.Font, color, horizontal, vertical);
+						DrawRotatedTrimmedText(canvas, Rectangle.Round(textBounds), labelText, format.Depth(), format.Font(), color, horizontal, vertical);
 					}
 					else
 					{
-						DrawRotatedTrimmedText(canvas, Rectangle.Round(labelBounds), labelText, format.Depth(), format.Font, color, horizontal, vertical);
+						DrawRotatedTrimmedText(canvas, Rectangle.Round(labelBounds), labelText, format.Depth(), format.Font(), color, horizontal, vertical);
 					}
 				}
 				else

@@ -266,7 +266,7 @@ internal partial struct LabelRenderer
                     color = CellTextRenderer.PickHighlightColor(axis.values[index], format.Caption(), color);
                 }
                 height = axis.rightMargin;
-                measured = RotatedTextHelper.MeasureRotatedTextArea(canvas, text, format.Depth(), format.Font, labelArea, PatternKind.Center, PatternKind.Center);
+                measured = RotatedTextHelper.MeasureRotatedTextArea(canvas, text, format.Depth(), format.Font(), labelArea, PatternKind.Center, PatternKind.Center);
                 // The label height is capped at rightMargin but shrinks to the measured text
                 // height when that is smaller.
                 if (measured.Height < axis.rightMargin)
@@ -278,11 +278,11 @@ internal partial struct LabelRenderer
                 // around the anchor point.
                 if (format.Depth() == 0 || format.Depth() == 90 || format.Depth() == -90)
                 {
-                    DrawRotatedTrimmedText(canvas, Rectangle.Round(labelRect), text, format.Depth(), format.Font, color, PatternKind.Center, PatternKind.Center);
+                    DrawRotatedTrimmedText(canvas, Rectangle.Round(labelRect), text, format.Depth(), format.Font(), color, PatternKind.Center, PatternKind.Center);
                 }
                 else
                 {
-                    DrawAngledText(canvas, text, new PointF(anchorX, textY), new SizeF(axis.leftMargin, height), format.Depth(), format.Font, color, axis.Pane());
+                    DrawAngledText(canvas, text, new PointF(anchorX, textY), new SizeF(axis.leftMargin, height), format.Depth(), format.Font(), color, axis.Pane());
                 }
             }
             // Guides are drawn every FirstPageNumber values, and only while guideX lies inside the

@@ -116,7 +116,7 @@ internal partial struct LabelRenderer {
                     color = CellTextRenderer.PickHighlightColor(axis.values[i], format.Caption(), color);
                 }
                 RectangleF labelBounds = new RectangleF(labelX, labelY, axis.leftMargin, axis.topMargin);
-                DrawRotatedText(canvas, Rectangle.Round(labelBounds), text, format.Depth(), format.Font, color, alignment, PatternKind.Center);
+                DrawRotatedText(canvas, Rectangle.Round(labelBounds), text, format.Depth(), format.Font(), color, alignment, PatternKind.Center);
             }
 
             // Ticks are drawn only on every FirstPageNumber-th value and only while the tick lies
@@ -251,7 +251,7 @@ internal partial struct LabelRenderer {
                         color = CellTextRenderer.PickHighlightColor((object)displayValue, format.Caption(), color);
                     }
                     RectangleF labelBounds = new RectangleF(labelX - axis.leftMargin / 2f, labelY, axis.leftMargin, axis.topMargin);
-                    DrawRotatedText(canvas, Rectangle.Round(labelBounds), text, format.Depth(), format.Font, color, PatternKind.Center, PatternKind.Center);
+                    DrawRotatedText(canvas, Rectangle.Round(labelBounds), text, format.Depth(), format.Font(), color, PatternKind.Center, PatternKind.Center);
                 }
                 DrawGuide(canvas, axis, isSecondary, labelX, position, bounds);
             }
@@ -288,7 +288,7 @@ internal partial struct LabelRenderer {
                         color = CellTextRenderer.PickHighlightColor((object)displayValue, format.Caption(), color);
                     }
                     RectangleF labelBounds = new RectangleF(labelX - axis.leftMargin / 2f, labelY, axis.leftMargin, axis.topMargin);
-                    DrawRotatedText(canvas, Rectangle.Round(labelBounds), text, format.Depth(), format.Font, color, PatternKind.Center, PatternKind.Center);
+                    DrawRotatedText(canvas, Rectangle.Round(labelBounds), text, format.Depth(), format.Font(), color, PatternKind.Center, PatternKind.Center);
                 }
                 DrawGuide(canvas, axis, isSecondary, labelX, position, bounds);
             }

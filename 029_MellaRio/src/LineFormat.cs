@@ -66,7 +66,7 @@ internal class LineFormat : ICloneable, BorderWriter
     internal int ComputeWidth()
     {
             int weight = 0;
-            if (this.Kind == TextAlign.None)
+            if (this.Kind() == TextAlign.None)
                 return 0;
             weight = RenderHelpers.FloorToInt(_ends.Weight);
             if (weight < 1)

@@ -327,7 +327,7 @@ internal partial struct LabelRenderer
         for (int index = 0; index < labels.Count; index++)
         {
             string text = GetLabelText(axis, axis.values[index]);
-            Size size = RotatedTextHelper.MeasureRotatedTextArea(canvas, text, painter.Depth(), painter.Font, cellSize, PatternKind.Center, PatternKind.Center);
+            Size size = RotatedTextHelper.MeasureRotatedTextArea(canvas, text, painter.Depth(), painter.Font(), cellSize, PatternKind.Center, PatternKind.Center);
             if (size.Width > maxWidth)
             {
                 maxWidth = size.Width;

@@ -605,8 +605,8 @@ internal class BatteryShape : ShapeRenderer3
 		}
 		if (!Shape.PaddingCalc.aiey())
 		{
-			Target.__nd4735e3a265e16eee03f5971(pen, num, num2 + num9, num15, num10);
-			Target.__nd4735e3a265e16eee03f5971(pen, num + 0.06444f * num14, num2 + num9, width, num10);
+			Target.DrawRectangle(pen, num, num2 + num9, num15, num10);
+			Target.DrawRectangle(pen, num + 0.06444f * num14, num2 + num9, width, num10);
 			Target.DrawPath(pen, graphicsPath);
 		}
 		base.RenderContent();

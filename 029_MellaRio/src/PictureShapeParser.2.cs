@@ -223,8 +223,8 @@ internal class PictureShapeParser : ShapeParser
 				throw new XmlException(RecordTableEnumerator.b("", 18));
 			}
 			XlsWorksheetBase worksheet = shape.Worksheet;
-			string targetPath = AnchorInfo.aitz(sPath, relation.acnm());
-			Image picture = worksheet.DataHolder.syr().aivk(targetPath);
+			string targetPath = WorkbookDataHolder.CombinePath(sPath, relation.GetKey());
+			Image picture = worksheet.DataHolder.GetContext().ReadImage(targetPath);
 			if (reader.MoveToAttribute(RecordTableEnumerator.b("", 18)))
 			{
 				shape.CropLeftOffset = Convert.ToInt32(reader.Value.Substring(0, reader.Value.Length - 1));
@@ -251,7 +251,7 @@ internal class PictureShapeParser : ShapeParser
 				worksheet.InnerShapes.Add(shape);
 				XlsWorkbook workbook = (XlsWorkbook)shape.Workbook;
 				BlipStoreEntry blipEntry = workbook.ShapesData.Pictures[(int)shape.BlipId - 1];
-				blipEntry.lxe(targetPath);
+				blipEntry.LinkPath(targetPath);
 			}
 			else
 			{

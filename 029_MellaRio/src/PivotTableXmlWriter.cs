@@ -52,9 +52,9 @@ internal class PivotTableXmlWriter
 		WriteBoolAttribute(writer, RecordTableEnumerator.Decode("", 7), options.ApplyPatternFormats, true);
 		WriteBoolAttribute(writer, RecordTableEnumerator.Decode("", 7), options.ApplyAlignmentFormats, true);
 		WriteBoolAttribute(writer, RecordTableEnumerator.Decode("", 7), options.ApplyWidthHeightFormats, false);
-		PageSetupWriter.WriteBoolAttribute(writer, RecordTableEnumerator.Decode("", 7), xPivotTable.IsColumnGrand, true);
-		PageSetupWriter.WriteBoolAttribute(writer, RecordTableEnumerator.Decode("", 7), xPivotTable.IsRowGrand, true);
-		PageSetupWriter.WriteBoolAttribute(writer, RecordTableEnumerator.Decode("", 7), options.FieldPrintTitles, false);
+		WorksheetXmlWriter5.WriteAttribute(writer, RecordTableEnumerator.Decode("", 7), xPivotTable.IsColumnGrand, true);
+		WorksheetXmlWriter5.WriteAttribute(writer, RecordTableEnumerator.Decode("", 7), xPivotTable.IsRowGrand, true);
+		WorksheetXmlWriter5.WriteAttribute(writer, RecordTableEnumerator.Decode("", 7), options.FieldPrintTitles, false);
 
 		string dataCaption = options.DataCaption;
 		if (dataCaption != null && dataCaption.Length > 0)
@@ -97,21 +97,21 @@ internal class PivotTableXmlWriter
 
 		WriteBoolAttribute(writer, "zVoFbHhdNMJsGPeArHYM58", options.EnableFieldDialog, false);
 		WriteBoolAttribute(writer, "OR2TK0USFa9KdZhnisyi", xPivotTable.EnableWizard, false);
-		PageSetupWriter.WriteBoolAttribute(writer, "7ltkKHXHDqZFGeLINIzz", options.PreserveFormatting, false);
-		PageSetupWriter.WriteBoolAttribute(writer, "mskxnlvs5ku7OB1K5diK", options.UseAutoFormatting, false);
+		WorksheetXmlWriter5.WriteAttribute(writer, "7ltkKHXHDqZFGeLINIzz", options.PreserveFormatting, false);
+		WorksheetXmlWriter5.WriteAttribute(writer, "mskxnlvs5ku7OB1K5diK", options.UseAutoFormatting, false);
 		WriteBoolAttribute(writer, "PhfnxGFFMUE7SpsEMmEv", options.EnableFieldProperties, false);
-		PageSetupWriter.WriteBoolAttribute(writer, "jsWCCh5imLhprVp54o7N", xPivotTable.ShowDrillIndicators, true);
+		WorksheetXmlWriter5.WriteAttribute(writer, "jsWCCh5imLhprVp54o7N", xPivotTable.ShowDrillIndicators, true);
 		WriteBoolAttribute(writer, "w5kxNmAzzCRTL3r7UUYE", options.EnableSaveData, false);
 		WriteBoolAttribute(writer, "MoLA84WMEbKwvn9JMSwG", options.PreserveSelection, true);
-		PageSetupWriter.WriteBoolAttribute(writer, "ASIMzWSDlh8D9zfN4LzL", xPivotTable.RepeatItemsOnEachPrintedPage, false);
+		WorksheetXmlWriter5.WriteAttribute(writer, "ASIMzWSDlh8D9zfN4LzL", xPivotTable.RepeatItemsOnEachPrintedPage, false);
 		WriteIntAttribute(writer, "s3P4LyArubtgY13nro29", options.Indent);
-		PageSetupWriter.WriteBoolAttribute(writer, "Hdx4Xmltc4c7mu79BTwd", xPivotTable.DisplayFieldCaptions, true);
-		PageSetupWriter.WriteIntAttribute(writer, "BfjoPG8vkl65Aur1TjlV", options.PrintDrillIndicator, 0);
+		WorksheetXmlWriter5.WriteAttribute(writer, "Hdx4Xmltc4c7mu79BTwd", xPivotTable.DisplayFieldCaptions, true);
+		WorksheetXmlWriter5.WriteIntAttribute(writer, "BfjoPG8vkl65Aur1TjlV", options.PrintDrillIndicator, 0);
 		WriteBoolAttribute(writer, "KgMP9HNo3XMKKIkyqhVN", options.ShowMemberPropertyTips, true);
 		WriteBoolAttribute(writer, "Eo3RGuOydFeoyyoQfKXP", options.ShowItemsWithNoData, false);
 
 		if (options.PageFieldOrder == PivotPageAreaFieldsOrderType.OverThenDown)
-			PageSetupWriter.WriteBoolAttribute(writer, RecordTableEnumerator.Decode("", 7), true, false);
+			WorksheetXmlWriter5.WriteAttribute(writer, RecordTableEnumerator.Decode("", 7), true, false);
 		WriteBoolAttribute(writer, RecordTableEnumerator.Decode("", 7), options.ShowErrorString, true);
 
 		if (options.ErrorString.Length > 0)
@@ -120,7 +120,7 @@ internal class PivotTableXmlWriter
 
 		if (options.MissingCaption.Length > 0)
 			writer.WriteAttributeString(RecordTableEnumerator.Decode("", 7), options.MissingCaption);
-		PageSetupWriter.WriteBoolAttribute(writer, RecordTableEnumerator.Decode("", 7), options.ShowMissing, true);
+		WorksheetXmlWriter5.WriteAttribute(writer, RecordTableEnumerator.Decode("", 7), options.ShowMissing, true);
 		if (options.UseCustomListSort)
 			writer.WriteAttributeString(RecordTableEnumerator.Decode("", 7), RecordTableEnumerator.Decode("", 7));
 
@@ -219,7 +219,7 @@ internal class PivotTableXmlWriter
 			throw new ArgumentNullException(RecordTableEnumerator.Decode("", 18));
 
 		writer.WriteStartElement(RecordTableEnumerator.Decode("", 18));
-		PageSetupWriter.WriteIntAttribute(writer, RecordTableEnumerator.Decode("", 18), format.Priority, 0);
+		WorksheetXmlWriter5.WriteIntAttribute(writer, RecordTableEnumerator.Decode("", 18), format.Priority, 0);
 		switch (format.Scope)
 		{
 			case ConditionalFormatScope.DataFields:
@@ -328,11 +328,11 @@ internal class PivotTableXmlWriter
 		else if (pivotTable.CustomTableStyleName != string.Empty)
 			writer.WriteAttributeString(RecordTableEnumerator.Decode("", 0), pivotTable.CustomTableStyleName);
 
-		PageSetupWriter.WriteBoolAttribute(writer, RecordTableEnumerator.Decode("", 0), pivotTable.ShowRowHeaderStyle, false);
-		PageSetupWriter.WriteBoolAttribute(writer, RecordTableEnumerator.Decode("", 0), pivotTable.ShowColHeaderStyle, false);
-		PageSetupWriter.WriteBoolAttribute(writer, RecordTableEnumerator.Decode("", 0), pivotTable.ShowRowStripes, true);
-		PageSetupWriter.WriteBoolAttribute(writer, RecordTableEnumerator.Decode("", 0), pivotTable.ShowColStripes, true);
-		PageSetupWriter.WriteBoolAttribute(writer, RecordTableEnumerator.Decode("", 0), pivotTable.ShowLastCol, false);
+		WorksheetXmlWriter5.WriteAttribute(writer, RecordTableEnumerator.Decode("", 0), pivotTable.ShowRowHeaderStyle, false);
+		WorksheetXmlWriter5.WriteAttribute(writer, RecordTableEnumerator.Decode("", 0), pivotTable.ShowColHeaderStyle, false);
+		WorksheetXmlWriter5.WriteAttribute(writer, RecordTableEnumerator.Decode("", 0), pivotTable.ShowRowStripes, true);
+		WorksheetXmlWriter5.WriteAttribute(writer, RecordTableEnumerator.Decode("", 0), pivotTable.ShowColStripes, true);
+		WorksheetXmlWriter5.WriteAttribute(writer, RecordTableEnumerator.Decode("", 0), pivotTable.ShowLastCol, false);
 		writer.WriteEndElement();
 	}
 
@@ -620,7 +620,7 @@ internal class PivotTableXmlWriter
 		WriteBoolAttribute(writer, "ogfgVdYjDU1gniMSu7rO", pivotField.ShowBlankRow, false);
 		WriteBoolAttribute(writer, "bAHoJZaCCDyKRk4ByWFN", pivotField.ShowPageBreak, false);
 
-		PageSetupWriter.WriteIntAttribute(writer, "9jkSdKiSJhSAbGdoYiXb", pivotField.ItemsPerPage, 10);
+		WorksheetXmlWriter5.WriteIntAttribute(writer, "9jkSdKiSJhSAbGdoYiXb", pivotField.ItemsPerPage, 10);
 
 		WriteBoolAttribute(writer, "Q3T27Si3E1yBLHDDTdmr", pivotField.IsMeasureField, false);
 
@@ -646,7 +646,7 @@ internal class PivotTableXmlWriter
 		if (caption != null && caption.Length > 0)
 			writer.WriteAttributeString("caption", caption);
 
-		PageSetupWriter.WriteIntAttribute(writer, RecordTableEnumerator.Decode("", 9), pivotField.NumberFormatIndex, 0);
+		WorksheetXmlWriter5.WriteIntAttribute(writer, RecordTableEnumerator.Decode("", 9), pivotField.NumberFormatIndex, 0);
 
 		if (pivotField.DataField)
 			WriteDataFieldFlag(writer, pivotField);
@@ -668,7 +668,7 @@ internal class PivotTableXmlWriter
 
 		if (subtotals == SubtotalTypes.None)
 		{
-			PageSetupWriter.WriteBoolAttribute(writer, RecordTableEnumerator.Decode("", 11), false, true);
+			WorksheetXmlWriter5.WriteAttribute(writer, RecordTableEnumerator.Decode("", 11), false, true);
 			return;
 		}
 
@@ -688,12 +688,12 @@ internal class PivotTableXmlWriter
 	private static void WriteSubtotalFlag(XmlWriter writer, SubtotalTypes subtotals, SubtotalTypes flag, bool defaultValue, string attributeName)
 	{
 		bool isSet = (subtotals & flag) != 0;
-		PageSetupWriter.WriteBoolAttribute(writer, attributeName, isSet, defaultValue);
+		WorksheetXmlWriter5.WriteAttribute(writer, attributeName, isSet, defaultValue);
 	}
 
 	private static void WriteDataFieldFlag(XmlWriter writer, XlsPivotField pivotField)
 	{
-		PageSetupWriter.WriteBoolAttribute(writer, "CGPTY6OuwLCdsw2l7pRR", pivotField.DataField, false);
+		WorksheetXmlWriter5.WriteAttribute(writer, "CGPTY6OuwLCdsw2l7pRR", pivotField.DataField, false);
 	}
 
 	private static void WritePivotItems(XmlWriter writer, XlsPivotField pivotField)
@@ -860,11 +860,11 @@ internal class PivotTableXmlWriter
 		writer.WriteStartElement(RecordTableEnumerator.Decode("", 12));
 		if (pivotTable.Location != null)
 			writer.WriteAttributeString(RecordTableEnumerator.Decode("", 12), pivotTable.Location.RangeAddressLocal);
-		PageSetupWriter.WriteIntAttribute(writer, RecordTableEnumerator.Decode("", 12), pivotTable.ColumnsPerPage, 0);
-		PageSetupWriter.WriteIntAttribute(writer, RecordTableEnumerator.Decode("", 12), pivotTable.RowsPerPage, 0);
-		PageSetupWriter.WriteIntAttribute(writer, RecordTableEnumerator.Decode("", 12), pivotTable.FirstHeaderRow, -1);
-		PageSetupWriter.WriteIntAttribute(writer, RecordTableEnumerator.Decode("", 12), pivotTable.FirstDataRow, -1);
-		PageSetupWriter.WriteIntAttribute(writer, RecordTableEnumerator.Decode("", 12), pivotTable.FirstDataCol, -1);
+		WorksheetXmlWriter5.WriteIntAttribute(writer, RecordTableEnumerator.Decode("", 12), pivotTable.ColumnsPerPage, 0);
+		WorksheetXmlWriter5.WriteIntAttribute(writer, RecordTableEnumerator.Decode("", 12), pivotTable.RowsPerPage, 0);
+		WorksheetXmlWriter5.WriteIntAttribute(writer, RecordTableEnumerator.Decode("", 12), pivotTable.FirstHeaderRow, -1);
+		WorksheetXmlWriter5.WriteIntAttribute(writer, RecordTableEnumerator.Decode("", 12), pivotTable.FirstDataRow, -1);
+		WorksheetXmlWriter5.WriteIntAttribute(writer, RecordTableEnumerator.Decode("", 12), pivotTable.FirstDataCol, -1);
 		writer.WriteEndElement();
 	}
 
@@ -898,7 +898,7 @@ internal class PivotTableXmlWriter
 
 	internal static void WriteBoolAttribute(XmlWriter writer, string name, bool value, bool defaultValue)
 	{
-		PageSetupWriter.WriteBoolAttribute(writer, name, value, defaultValue);
+		WorksheetXmlWriter5.WriteAttribute(writer, name, value, defaultValue);
 	}
 
 	internal static void WriteByteAttribute(XmlWriter writer, string name, byte value)

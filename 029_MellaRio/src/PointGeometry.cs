@@ -537,7 +537,7 @@ internal struct PointGeometry
             graphicsPath.AddLine(box.X + 5f, box.Y + 8f, box.X + 7f, box.Y + 4f);
             canvas.DrawPath(new System.Drawing.Pen(System.Drawing.Color.Black, 0.5f), graphicsPath);
         }
-        canvas.__nd4735e3a265e16eee03f5971(new System.Drawing.Pen(System.Drawing.Color.Black, 0.5f), box.X, box.Y, box.Width, box.Height);
+        canvas.DrawRectangle(new System.Drawing.Pen(System.Drawing.Color.Black, 0.5f), box.X, box.Y, box.Width, box.Height);
         System.Drawing.SizeF textSize = canvas.MeasureString(style.aosw(), style.aosl());
         System.Drawing.RectangleF clientRectangle = new System.Drawing.RectangleF(box.Right + 1f, bounds.Y + (bounds.Height - textSize.Height) / 2f, bounds.Right - box.Right - 1f, textSize.Height);
         System.Drawing.Drawing2D.GraphicsState gstate = canvas.Save();
@@ -602,7 +602,7 @@ internal struct PointGeometry
                 {
                     if (Convert.ToInt16(selected) == index)
                     {
-                        canvas.__nd4735e3a265e16eee03f5971(new System.Drawing.Pen(System.Drawing.Color.Black), itemRectangle.X, itemRectangle.Y, itemRectangle.Width, itemRectangle.Height);
+                        canvas.DrawRectangle(new System.Drawing.Pen(System.Drawing.Color.Black), itemRectangle.X, itemRectangle.Y, itemRectangle.Width, itemRectangle.Height);
                     }
                 }
             }
@@ -878,7 +878,7 @@ internal struct PointGeometry
             style.aosk().aihp(StateKind.None);
             System.Drawing.Pen pen = CapRenderer.CreatePen(style.aosk());
             bounds.Inflate(style.aosk().aihs() / 2f, style.aosk().aihs() / 2f);
-            canvas.__nd4735e3a265e16eee03f5971(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
+            canvas.DrawRectangle(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
             style.aosk().aihm(startCap);
             style.aosk().aihp(endCap);
         }
@@ -911,7 +911,7 @@ internal struct PointGeometry
             style.aosk().aihm(StateKind.None);
             style.aosk().aihp(StateKind.None);
             System.Drawing.Pen pen = CapRenderer.CreatePen(style.aosk());
-            canvas.__nd4735e3a265e16eee03f5971(pen, rect.X, rect.Y, rect.Width, rect.Height);
+            canvas.DrawRectangle(pen, rect.X, rect.Y, rect.Width, rect.Height);
             style.aosk().aihm(startCap);
             style.aosk().aihp(endCap);
         }
@@ -1024,11 +1024,11 @@ internal struct PointGeometry
             {
                 float x = style.aotf().X;
                 float y = style.aotf().Y;
-                canvas.__nd4735e3a265e16eee03f5971(pen, x, y, style.aosb(), style.aosd());
+                canvas.DrawRectangle(pen, x, y, style.aosb(), style.aosd());
             }
             else
             {
-                canvas.__nd4735e3a265e16eee03f5971(pen, style.aosf(), style.aosg(), style.aosb(), style.aosd());
+                canvas.DrawRectangle(pen, style.aosf(), style.aosg(), style.aosb(), style.aosd());
             }
             style.aosk().aihm(startCap);
             style.aosk().aihp(endCap);

@@ -86,7 +86,7 @@ internal class PresetGeometryShape : ShapeRenderer2
         int width = (int)Item.apve();
         int height = (int)Item.apvg();
         RectangleF rect = new RectangleF((float)left, (float)top, (float)width, (float)height);
-        Canvas.__nb17ef6d19c7a5b1ee83b907c();
+        Canvas.SmoothingMode();
         Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
         int adjust1 = 0;
         int adjust2 = 0;

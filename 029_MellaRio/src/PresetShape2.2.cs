@@ -38,7 +38,7 @@ internal class PresetShape2 : ShapeRenderer2 {
         width = (int)Item.apve();
         height = (int)Item.apvg();
         bounds = new System.Drawing.RectangleF((float)left, (float)top, (float)width, (float)height);
-        Canvas.__nb17ef6d19c7a5b1ee83b907c();
+        Canvas.SmoothingMode();
         Canvas.SetSmoothingMode(System.Drawing.Drawing2D.SmoothingMode.AntiAlias);
         commands = Item.Cursor.aire;
         // The adjustment ids 327..330 map to the four handle values. Any handle that is not

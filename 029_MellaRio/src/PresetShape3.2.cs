@@ -107,7 +107,7 @@ internal class PresetShape3 : ElementRenderer
         int width = (int)this.element.Width();
         int height = (int)this.element.Height();
         RectangleF bounds = new RectangleF((float)left, (float)top, (float)width, (float)height);
-        this.canvas.__nb17ef6d19c7a5b1ee83b907c();
+        this.canvas.SmoothingMode();
         this.canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
         int adjust1 = 0;
         int adjust2 = 0;

@@ -18,7 +18,7 @@ internal class PresetShape4 : ShapeRenderer2
 		int num3 = (int)Item.apve();
 		int num4 = (int)Item.apvg();
 		RectangleF destRect = new RectangleF(num, num2, num3, num4);
-		Canvas.__nb17ef6d19c7a5b1ee83b907c();
+		Canvas.SmoothingMode();
 		Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
 		ArrayList aire = Item.Cursor.aire;
 		int num5 = 23400;

@@ -25,7 +25,7 @@ internal class RectangleGridShape : ShapeRenderer3 {
 
         if (!Shape.PaddingCalc().aiey())
         {
-            Target.__nd4735e3a265e16eee03f5971(pen, left, top, width, height);
+            Target.DrawRectangle(pen, left, top, width, height);
             Target.DrawLine(pen, left + width / 8f, top, left + width / 8f, top + height);
             Target.DrawLine(pen, left, top + height / 8f, left + width, top + height / 8f);
         }

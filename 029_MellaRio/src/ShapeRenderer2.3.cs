@@ -289,10 +289,10 @@ internal class ShapeRenderer2 : IDisposable
             Item.apvl().Height);
         PointF center = new PointF(bounds.X + (bounds.Width / 2),
             bounds.Y + (bounds.Height / 2));
-        Canvas.__n4e07408562bedb8b60ce05c1(center.X,
+        Canvas.TranslateTransform(center.X,
             center.Y);
         Canvas.RotateTransform(angle);
-        Canvas.__n4e07408562bedb8b60ce05c1(-center.X,
+        Canvas.TranslateTransform(-center.X,
             -center.Y);
     }
 

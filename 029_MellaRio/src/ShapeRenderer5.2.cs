@@ -212,7 +212,7 @@ internal class ShapeRenderer5 : ElementRenderer
 		{
 			if (depth == 0f)
 			{
-				canvas.__nd4735e3a265e16eee03f5971(pen, (int)x, (int)y, (int)width, (int)height);
+				canvas.DrawRectangle(pen, (int)x, (int)y, (int)width, (int)height);
 			}
 			else
 			{

@@ -4,10 +4,18 @@ namespace MellaRio.Core.Parser.Biff_Records.Charts
 {
     internal enum TickMarkType : byte
     {
+        TickMarkNone = 0,
+        TickMarkInside = 1,
+        TickMarkOutside = 2,
+        TickMarkCross = 3
     }
 
     internal enum TickLabelPositionType : byte
     {
+        TickLabelPositionNone = 0,
+        TickLabelPositionLow = 1,
+        TickLabelPositionHigh = 2,
+        TickLabelPositionNextToAxis = 3
     }
 
     internal enum TRotation : ushort

@@ -23,6 +23,7 @@ namespace MellaRio.Core.Spreadsheet.PivotTables
         private List<IPivotField> m_rowFields = new List<IPivotField>();
         private PivotDataFields m_dataFields = new PivotDataFields();
         private List<PivotReportFilter> m_reportFilters = new List<PivotReportFilter>();
+        private PivotTableOptions m_options;
         private Dictionary<string, Stream> m_preservedElements = new Dictionary<string, Stream>();
 
         internal XlsPivotTable(IApplicationContext application, object parent)
@@ -65,6 +66,17 @@ namespace MellaRio.Core.Spreadsheet.PivotTables
         }
 
         public MellaRio.CellRange Location { get; set; }
+
+        // The table's view options, made with its defaults when first asked for.
+        public IPivotTableOptions Options
+        {
+            get
+            {
+                if (m_options == null)
+                    m_options = new PivotTableOptions(this, new ViewExtendedInfoRecord(), new PivotOptionStore());
+                return m_options;
+            }
+        }
 
         public bool ShowColumnGrand { get; set; }
 
