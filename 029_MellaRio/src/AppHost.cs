@@ -190,6 +190,23 @@ internal class AppHost : IApplicationContext, IWorkbooks
         return new XlsHyperLink(this, owner, range);
     }
 
+    // Cell comments: a new one, one over the shape container of a BIFF note (ExcelObjectFactory makes the
+    // ExcelCommentWrapper over each).
+    public virtual MellaRio.Core.Spreadsheet.Shapes.XlsComment CreateComment(object owner)
+    {
+        return new MellaRio.Core.Spreadsheet.Shapes.XlsComment(this, owner);
+    }
+
+    internal virtual MellaRio.Core.Spreadsheet.Shapes.XlsComment CreateXlsComment(object owner, SpContainerRecord records)
+    {
+        return new MellaRio.Core.Spreadsheet.Shapes.XlsComment(this, owner);
+    }
+
+    internal virtual MellaRio.Core.Spreadsheet.Shapes.XlsComment CreateXlsComment(object owner, SpContainerRecord records, ExcelParseOptions options)
+    {
+        return new MellaRio.Core.Spreadsheet.Shapes.XlsComment(this, owner, records, options);
+    }
+
     // Fonts: a new one, a copy of another font, one over a FONT record's body (ExcelObjectFactory makes the public
     // XlsFontStyle over each).
     public virtual XlsFont CreateFont(object owner)

@@ -38,6 +38,6 @@ namespace MellaRio.Core
     {
         ChartLinePatternType Pattern { get; set; }
         ChartLineWeightType Weight { get; set; }
-        bool UseDefaultFormat { get; }
+        bool UseDefaultFormat { get; set; }
     }
 }
