@@ -73,6 +73,7 @@ internal interface IChainedFlag : IFlagged
 	void Apply(IChainedFlag other);
 }
 
+#if WELRITEC_IRENDERSURFACE_COPY
 internal interface IRenderSurface
 {
 	LayoutParent Parent();
@@ -81,6 +82,7 @@ internal interface IRenderSurface
 	void Render(spr᪼ context, LayoutElement element);
 	void Arrange(spr᪼ context, LayoutElement element);
 }
+#endif
 
 internal interface IDataStore
 {

@@ -320,14 +320,14 @@ internal class LayoutInfo : sprẃ
             container = surface as sprẑ;
             surface = container.Count();
         }
-        if (container == null || !(surface is WelriTec.DocumentObject) || !surface.Parent().ᜆ())
+        if (container == null || !(surface is WelriTec.DocumentObject) || !surface.GetLayoutInfo().ᜆ())
             return;
 
         List<IRenderSurface> skipped = new List<IRenderSurface>();
         int startIndex = container.StartIndex();
         IRenderSurface first = surface;
         IRenderSurface previous = (first as WelriTec.DocumentObject).PreviousSibling as IRenderSurface;
-        while (previous != null && previous.Parent().ᜉ())
+        while (previous != null && previous.GetLayoutInfo().ᜉ())
         {
             startIndex--;
             first = previous;

@@ -80,20 +80,20 @@ internal partial class CollectionSlice : IIndexedCollection
 		return source.IndexOf(item) - StartIndex;
 	}
 
-	public sprẩ Children
+	public object Children
 	{
 		get
 		{
-			return ((IRenderSurface)source).Parent();
+			return ((IRenderSurface)source).GetLayoutInfo();
 		}
 	}
 
-	sprẩ IRenderSurface.Parent()
+	object IRenderSurface.GetLayoutInfo()
 	{
 		return Children;
 	}
 
-	public void Arrange(spr᪼ context, LayoutElement element)
+	public void Arrange(ParagraphLayouter context, LayoutElement element)
 	{
 		if (element.Owner() is CollectionSlice && element.Children().Count > 0)
 		{
@@ -139,20 +139,20 @@ internal partial class CollectionSlice : IIndexedCollection
 				}
 			}
 		}
-		((IRenderSurface)Parent).Render(context, element);
+		((IRenderSurface)Parent).RenderBackground(context, element);
 	}
 
-	void IRenderSurface.Render(spr᪼ context, LayoutElement element)
+	void IRenderSurface.RenderBackground(ParagraphLayouter context, LayoutElement element)
 	{
 		Arrange(context, element);
 	}
 
-	public void ArrangeInContainer(spr᪼ context, LayoutElement element)
+	public void ArrangeInContainer(ParagraphLayouter context, LayoutElement element)
 	{
-		((IRenderSurface)Parent).Arrange(context, element);
+		((IRenderSurface)Parent).RenderDecorations(context, element);
 	}
 
-	void IRenderSurface.Arrange(spr᪼ context, LayoutElement element)
+	void IRenderSurface.RenderDecorations(ParagraphLayouter context, LayoutElement element)
 	{
 		ArrangeInContainer(context, element);
 	}

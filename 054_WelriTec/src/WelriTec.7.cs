@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 
+#if WELRITEC_WELRITEC7_SHAPEEXPORTER_ODT // ShapeExporter: the ODT writer's picture-property writer (draw:image attributes through the writer's XML writer, images stored through its context); named by no built file; out with the ODT writer group (WT23 S20)
 internal class ShapeExporter {
     private readonly BookmarkWriter writer;
     private readonly WelriTec.Fields.Shape.ShapeBase shape;
@@ -158,6 +159,7 @@ internal class ShapeExporter {
         }
     }
 }
+#endif
 
 internal class CompressedStream : System.IO.Stream {
     private readonly DeflateStreamWriter deflater;
