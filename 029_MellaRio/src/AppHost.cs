@@ -3,7 +3,7 @@
 // (MellaRio.Worksheet, CellRange, ChartSerie, ...) and call back here for the workbooks. Written from its callers:
 // ExcelObjectFactory (the Create members it overrides or calls as base.X), the casts (AppHost)context in the
 // collections, and IApplicationContext. The Create members whose result types no folder holds yet (XlsFont,
-// XlsComment, conditional formats) are still to be written.
+// conditional formats) are still to be written.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

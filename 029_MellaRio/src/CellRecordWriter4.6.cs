@@ -392,7 +392,7 @@ internal partial class CellRecordWriter4 : ExportPage
         RecordKind kind = block.Element().Source();
         if (kind == RecordKind.Chart)
         {
-            Worksheet2 sheet = ((SharedFormulaRecord2)(object)block.Element()).FormulaSource();
+            SheetContext sheet = ((SharedFormulaRecord2)(object)block.Element()).FormulaSource();
             float scale = 0f;
             float zoom = ayou.GetSheet().GetZoom() / 100f;
             // The sheet zoom is used only when it lies strictly between the two scale factors;
@@ -406,17 +406,17 @@ internal partial class CellRecordWriter4 : ExportPage
                 scale = (float)(aypi[0] + aypi[1]) / 2f;
             }
 
-            int width = sheet.PageSetup().GetWidthTwips();
-            int height = sheet.PageSetup().GetHeightTwips();
+            int width = sheet.StyledCell.GetWidthPixels();
+            int height = sheet.StyledCell.GetHeightPixels();
             // The page size is stretched for rendering and then restored after saving, so the
             // sheet's own setup is left unchanged.
-            sheet.PageSetup().SetWidthTwips((int)(sheet.PageSetup().GetWidthTwips() * (aypi[0] / scale)));
-            sheet.PageSetup().SetHeightTwips((int)(sheet.PageSetup().GetHeightTwips() * (aypi[1] / scale)));
+            sheet.StyledCell.SetWidthPixels((int)(sheet.StyledCell.GetWidthPixels() * (aypi[0] / scale)));
+            sheet.StyledCell.SetHeightPixels((int)(sheet.StyledCell.GetHeightPixels() * (aypi[1] / scale)));
             MemoryStream stream = new MemoryStream();
             sheet.SaveToImage(stream, Markers.ImageFormat);
             stream.Seek(0L, SeekOrigin.Begin);
-            sheet.PageSetup().SetWidthTwips(width);
-            sheet.PageSetup().SetHeightTwips(height);
+            sheet.StyledCell.SetWidthPixels(width);
+            sheet.StyledCell.SetHeightPixels(height);
             return stream;
         }
         if (kind == RecordKind.Picture)

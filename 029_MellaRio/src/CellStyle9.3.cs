@@ -74,9 +74,9 @@ internal partial class CellStyle9
 				{
 					return;
 				}
-				Worksheet2 sheet = (Worksheet2)GetBook().GetActiveSheet();
-				int pageWidth = sheet.PageSetup.GetWidthTwips();
-				int pageHeight = sheet.PageSetup.GetHeightTwips();
+				SheetContext sheet = (SheetContext)GetBook().GetActiveSheet();
+				int pageWidth = sheet.StyledCell.GetWidthPixels();
+				int pageHeight = sheet.StyledCell.GetHeightPixels();
 				if (GetView().GetAnchor().GetMode() == Alignment5.TwoCell)
 				{
 					// TwoCell stores the end as an offset on the 0..4000 scale, and this turns the

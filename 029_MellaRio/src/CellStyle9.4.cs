@@ -137,8 +137,8 @@ internal partial class CellStyle9 {
                 case Alignment5.OneCell:
                     return GetView().GetAnchor().GetRight();
                 case Alignment5.TwoCell: {
-                    Worksheet2 sheet = (Worksheet2)GetBook().GetSheet();
-                    return (int)(sheet.PageSetup().GetWidthTwips() * (GetView().GetAnchor().GetRight() - GetView().GetAnchor().GetLeft()) / 4000f + 0.5);
+                    SheetContext sheet = (SheetContext)GetBook().GetSheet();
+                    return (int)(sheet.StyledCell.GetWidthPixels() * (GetView().GetAnchor().GetRight() - GetView().GetAnchor().GetLeft()) / 4000f + 0.5);
                 }
             }
             return 0;
@@ -168,8 +168,8 @@ internal partial class CellStyle9 {
                     GetView().GetAnchor().SetRight(A_0);
                     return;
                 case Alignment5.TwoCell: {
-                    Worksheet2 sheet = (Worksheet2)GetBook().GetSheet();
-                    int right = (int)(4000f * A_0 / sheet.PageSetup().GetWidthTwips() + 0.5) + GetView().GetAnchor().GetLeft();
+                    SheetContext sheet = (SheetContext)GetBook().GetSheet();
+                    int right = (int)(4000f * A_0 / sheet.StyledCell.GetWidthPixels() + 0.5) + GetView().GetAnchor().GetLeft();
                     Units anchor = GetView().GetAnchor();
                     anchor.SetRight(right > 4000 ? 4000 : right);
                     return;
@@ -230,8 +230,8 @@ internal partial class CellStyle9 {
                 case Alignment5.OneCell:
                     return GetView().GetAnchor().GetBottom();
                 case Alignment5.TwoCell: {
-                    Worksheet2 sheet = (Worksheet2)GetBook().GetSheet();
-                    return (int)(sheet.PageSetup().GetHeightTwips() * (GetView().GetAnchor().GetBottom() - GetView().GetAnchor().GetTop()) / 4000f + 0.5);
+                    SheetContext sheet = (SheetContext)GetBook().GetSheet();
+                    return (int)(sheet.StyledCell.GetHeightPixels() * (GetView().GetAnchor().GetBottom() - GetView().GetAnchor().GetTop()) / 4000f + 0.5);
                 }
             }
             return 0;
@@ -261,8 +261,8 @@ internal partial class CellStyle9 {
                     GetView().GetAnchor().SetBottom(A_0);
                     return;
                 case Alignment5.TwoCell: {
-                    Worksheet2 sheet = (Worksheet2)GetBook().GetSheet();
-                    int bottom = (int)(4000f * A_0 / sheet.PageSetup().GetHeightTwips() + 0.5) + GetView().GetAnchor().GetTop();
+                    SheetContext sheet = (SheetContext)GetBook().GetSheet();
+                    int bottom = (int)(4000f * A_0 / sheet.StyledCell.GetHeightPixels() + 0.5) + GetView().GetAnchor().GetTop();
                     Units anchor = GetView().GetAnchor();
                     anchor.SetBottom(bottom > 4000 ? 4000 : bottom);
                     return;
@@ -314,8 +314,8 @@ internal partial class CellStyle9 {
     [System.Runtime.CompilerServices.SpecialName]
     public int GetColumnPixels() {
         if (IsProtected()) {
-            Worksheet2 sheet = (Worksheet2)GetBook().GetSheet();
-            return (int)(sheet.PageSetup().GetWidthTwips() * GetView().GetAnchor().GetLeft() / 4000f + 0.5);
+            SheetContext sheet = (SheetContext)GetBook().GetSheet();
+            return (int)(sheet.StyledCell.GetWidthPixels() * GetView().GetAnchor().GetLeft() / 4000f + 0.5);
         }
         SheetDataWriter data = GetMetrics().GetSheetData();
         int columnWidth = data.GetColumnWidthScaled(EndX());
@@ -328,8 +328,8 @@ internal partial class CellStyle9 {
             return;
         }
         if (IsProtected()) {
-            Worksheet2 sheet = (Worksheet2)GetBook().GetSheet();
-            int left = (int)(A_0 * 4000f / sheet.PageSetup().GetWidthTwips() + 0.5);
+            SheetContext sheet = (SheetContext)GetBook().GetSheet();
+            int left = (int)(A_0 * 4000f / sheet.StyledCell.GetWidthPixels() + 0.5);
             left = left > 4000 ? 4000 : left;
             GetView().GetAnchor().SetLeft(left);
             return;
@@ -368,8 +368,8 @@ internal partial class CellStyle9 {
             return 0;
         }
         if (IsProtected()) {
-            Worksheet2 sheet = (Worksheet2)GetBook().GetSheet();
-            return (int)(GetView().GetAnchor().GetTop() * sheet.PageSetup().GetHeightTwips() / 4000f + 0.5);
+            SheetContext sheet = (SheetContext)GetBook().GetSheet();
+            return (int)(GetView().GetAnchor().GetTop() * sheet.StyledCell.GetHeightPixels() / 4000f + 0.5);
         }
         SheetDataWriter data = GetMetrics().GetSheetData();
         int rowHeight = data.GetRowHeightTwips(StartX());
@@ -382,8 +382,8 @@ internal partial class CellStyle9 {
             return;
         }
         if (IsProtected()) {
-            Worksheet2 sheet = (Worksheet2)GetBook().GetSheet();
-            int top = (int)(A_0 * 4000f / sheet.PageSetup().GetHeightTwips() + 0.5);
+            SheetContext sheet = (SheetContext)GetBook().GetSheet();
+            int top = (int)(A_0 * 4000f / sheet.StyledCell.GetHeightPixels() + 0.5);
             top = top > 4000 ? 4000 : top;
             GetView().GetAnchor().SetTop(top);
             return;

@@ -153,8 +153,8 @@ internal partial class CellStyle9
 		{
 			return GetView().atzc().efl() - GetView().atzc().efi();
 		}
-		Worksheet2 sheet = (Worksheet2)GetBook().tpa();
-		int width = (int)( GetView().atzc().efl() * 4000f / sheet.PageSetup().GetWidthTwips() + 0.5 );
+		SheetContext sheet = (SheetContext)GetBook().tpa();
+		int width = (int)( GetView().atzc().efl() * 4000f / sheet.StyledCell.GetWidthPixels() + 0.5 );
 		if ( width > 4000 )
 		{
 			return 4000;
@@ -178,8 +178,8 @@ internal partial class CellStyle9
 		}
 		if ( Mode() == Alignment5.Relative )
 		{
-			Worksheet2 sheet = (Worksheet2)GetBook().tpa();
-			GetView().atzc().efh( (int)( value * sheet.PageSetup().GetWidthTwips() / 4000f + 0.5 ) );
+			SheetContext sheet = (SheetContext)GetBook().tpa();
+			GetView().atzc().efh( (int)( value * sheet.StyledCell.GetWidthPixels() / 4000f + 0.5 ) );
 		}
 		else
 		{
@@ -201,8 +201,8 @@ internal partial class CellStyle9
 		{
 			return GetView().atzc().eez() - GetView().atzc().efg();
 		}
-		Worksheet2 sheet = (Worksheet2)GetBook().tpa();
-		int height = (int)( GetView().atzc().eez() * 4000f / sheet.PageSetup().GetHeightTwips() + 0.5 );
+		SheetContext sheet = (SheetContext)GetBook().tpa();
+		int height = (int)( GetView().atzc().eez() * 4000f / sheet.StyledCell.GetHeightPixels() + 0.5 );
 		if ( height > 4000 )
 		{
 			return 4000;
@@ -226,8 +226,8 @@ internal partial class CellStyle9
 		}
 		if ( Mode() == Alignment5.Relative )
 		{
-			Worksheet2 sheet = (Worksheet2)GetBook().tpa();
-			int height = (int)( value * sheet.PageSetup().GetHeightTwips() / 4000f + 0.5 );
+			SheetContext sheet = (SheetContext)GetBook().tpa();
+			int height = (int)( value * sheet.StyledCell.GetHeightPixels() / 4000f + 0.5 );
 			GetView().atzc().efk( height );
 		}
 		else

@@ -167,32 +167,26 @@ internal class CommentShapeRecord : ShapeXmlSerializer
     /// Gets the shape type number.
     /// </summary>
     /// <value>The shape type number.</value>
-    protected override int ShapeType
+    protected override int ShapeType()
     {
-        get
-        {
-            return 202;
-        }
+        return 202;
     }
     /// <summary>
     /// Gets the name of the shape.
     /// </summary>
     /// <value>The name of the shape.</value>
-    protected override string ShapeName
+    protected override string ShapeName()
     {
-        get
-        {
-            return RecordTableEnumerator.b("", 12);
-        }
+        return RecordTableEnumerator.b("", 12);
     }
     /// <summary>
     /// Fills the attributes.
     /// </summary>
     /// <param name="attributes">The attributes.</param>
     /// <param name="shape">The shape.</param>
-    protected override void FillAttributes(System.Collections.Generic.List<string> attributes, MellaRio.Core.Spreadsheet.Shapes.XlsShape shape)
+    protected override void FillStyleEntries(System.Collections.Generic.List<string> attributes, MellaRio.Core.Spreadsheet.Shapes.XlsShape shape)
     {
-        base.FillAttributes(attributes, shape);
+        base.FillStyleEntries(attributes, shape);
         MellaRio.Core.Spreadsheet.Shapes.XlsComment comment = shape as MellaRio.Core.Spreadsheet.Shapes.XlsComment;
         if (!comment.IsVisible)
             attributes.Add(RecordTableEnumerator.b("", 15));
@@ -202,13 +196,13 @@ internal class CommentShapeRecord : ShapeXmlSerializer
     /// </summary>
     /// <param name="writer">The writer.</param>
     /// <param name="shape">The shape.</param>
-    protected override void FillXmlElement(System.Xml.XmlWriter writer, MellaRio.Core.Spreadsheet.Shapes.XlsShape shape)
+    protected override void __n5feceb66ffc86f38d952786c(System.Xml.XmlWriter writer, MellaRio.Core.Spreadsheet.Shapes.XlsShape shape)
     {
         if (writer == null)
             throw new ArgumentNullException(RecordTableEnumerator.b("", 13));
         if (shape == null)
             throw new ArgumentNullException(RecordTableEnumerator.b("", 13));
-        base.FillXmlElement(writer, shape);
+        base.__n5feceb66ffc86f38d952786c(writer, shape);
 
         MellaRio.Core.Spreadsheet.Shapes.XlsComment comment = shape as MellaRio.Core.Spreadsheet.Shapes.XlsComment;
 
@@ -225,7 +219,7 @@ internal class CommentShapeRecord : ShapeXmlSerializer
     {
         WriteNonVisualProperties(writer, shape);
     }
-    protected override void FillVmlComment(XmlWriter writer)
+    protected override void WriteShapeTypeContent(XmlWriter writer)
     {
         writer.WriteStartElement(RecordTableEnumerator.b("", 15), RecordTableEnumerator.b("", 15));
         writer.WriteAttributeString(RecordTableEnumerator.b("", 15), RecordTableEnumerator.b("", 15));

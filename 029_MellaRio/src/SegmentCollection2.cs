@@ -17,48 +17,48 @@ internal class SegmentCollection2 : CollectionBase
 
     public int AddItem(TokenKind3 kind, int left, int top, int width, int height)
     {
-        Worksheet2 item = new Worksheet2(_context, kind);
+        SheetContext item = new SheetContext(_context, kind);
 
         InnerList.Add(item);
-        _context.GetStyles().Register(item.PageSetup());
+        _context.GetStyles().Register(item.StyledCell);
 
         if (_context.GetChartFlag() != ChartFlag.Legacy)
         {
-            item.PageSetup().GetView().GetLayout().SetAlignment(Alignment5.None);
-            item.PageSetup().GetView().GetLayout().SetTop(top);
-            item.PageSetup().GetView().GetLayout().SetLeft(left);
-            item.PageSetup().GetView().GetLayout().SetWidth(width);
-            item.PageSetup().GetView().GetLayout().SetHeight(height);
+            item.StyledCell.GetView().GetLayout().SetAlignment(Alignment5.None);
+            item.StyledCell.GetView().GetLayout().SetTop(top);
+            item.StyledCell.GetView().GetLayout().SetLeft(left);
+            item.StyledCell.GetView().GetLayout().SetWidth(width);
+            item.StyledCell.GetView().GetLayout().SetHeight(height);
         }
         else
         {
-            item.PageSetup().GetView().GetLayout().SetAlignment(Alignment5.None);
-            item.PageSetup().GetView().GetLayout().SetTop(0);
-            item.PageSetup().GetView().GetLayout().SetLeft(0);
-            item.PageSetup().GetView().GetLayout().SetWidth(900);
-            item.PageSetup().GetView().GetLayout().SetHeight(600);
+            item.StyledCell.GetView().GetLayout().SetAlignment(Alignment5.None);
+            item.StyledCell.GetView().GetLayout().SetTop(0);
+            item.StyledCell.GetView().GetLayout().SetLeft(0);
+            item.StyledCell.GetView().GetLayout().SetWidth(900);
+            item.StyledCell.GetView().GetLayout().SetHeight(600);
         }
         return Count - 1;
     }
 
     public int AddPositionedItem(TokenKind3 kind, int firstRow, int firstColumn, int lastRow, int lastColumn)
     {
-        Worksheet2 item = new Worksheet2(_context, kind);
+        SheetContext item = new SheetContext(_context, kind);
 
         InnerList.Add(item);
-        _context.GetStyles().Register(item.PageSetup());
+        _context.GetStyles().Register(item.StyledCell);
 
         if (_context.GetChartFlag() != ChartFlag.Legacy)
         {
-            item.PageSetup().SetCellRegion(firstRow, firstColumn, lastRow, lastColumn);
+            item.StyledCell.SetCellRegion(firstRow, firstColumn, lastRow, lastColumn);
         }
         else
         {
-            item.PageSetup().GetView().GetLayout().SetAlignment(Alignment5.None);
-            item.PageSetup().GetView().GetLayout().SetTop(0);
-            item.PageSetup().GetView().GetLayout().SetLeft(0);
-            item.PageSetup().GetView().GetLayout().SetWidth(900);
-            item.PageSetup().GetView().GetLayout().SetHeight(600);
+            item.StyledCell.GetView().GetLayout().SetAlignment(Alignment5.None);
+            item.StyledCell.GetView().GetLayout().SetTop(0);
+            item.StyledCell.GetView().GetLayout().SetLeft(0);
+            item.StyledCell.GetView().GetLayout().SetWidth(900);
+            item.StyledCell.GetView().GetLayout().SetHeight(600);
         }
         return Count - 1;
     }

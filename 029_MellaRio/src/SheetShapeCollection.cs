@@ -70,7 +70,7 @@ internal class SheetShapeCollection : CollectionBase2
                 break;
 
             case TObjType.otComment:
-                shape = AppImplementation.CreateCommentShape(this, container, options);
+                shape = ((AppHost)AppImplementation).CreateXlsComment(this, container, options);
                 m_comments.AddComment((ICommentShape)shape);
                 break;
         }

@@ -110,7 +110,7 @@ internal partial class WorksheetXmlWriter5
 		xmlWriter.WriteAttributeString( "ref", reference );
 		xmlWriter.WriteAttributeString( "authorId", authorId.ToString() );
 		xmlWriter.WriteStartElement( "text" );
-        WriteRichText(xmlWriter, newComment.InnerRichText.TextObject);
+        SerializeRichString(xmlWriter, newComment.InnerRichText.TextObject);
 		xmlWriter.WriteEndElement();
 		xmlWriter.WriteEndElement();
 	}

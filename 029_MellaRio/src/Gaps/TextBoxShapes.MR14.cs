@@ -1,6 +1,6 @@
 // Written from their callers: the shapes that hold text (text box, oval; TextBoxShapeBase is the part the fill,
 // VML and drawing writers read: text alignment, rotation, lock, inset mode, fill colour, the xfrm bounds and the
-// body properties kept as read). The sheet's shape collection makes a text box for a rectangle/text object of an
+// body properties kept as read; the text with its fonts, RichText). The sheet's shape collection makes a text box for a rectangle/text object of an
 // .xls file; the xlsx writer writes text boxes and ovals with TextBoxShapeWriter. Defaults as ECMA-376 gives them
 // (fLocksText true, left/top aligned, horizontal text).
 using System;
@@ -21,6 +21,7 @@ namespace MellaRio.Core.Spreadsheet.Shapes
         private Color m_fillColor = PresetColors.Transparent;
         private Rectangle m_coordinates2007 = new Rectangle(0, 1, 2076450, 1557338);
         private Dictionary<string, string> m_styleAttributes = new Dictionary<string, string>();
+        private RichTextString m_richText;
 
         internal TextBoxShapeBase(IApplicationContext application, object parent)
             : base(application, parent)
@@ -81,6 +82,22 @@ namespace MellaRio.Core.Spreadsheet.Shapes
         internal Dictionary<string, string> acw
         {
             get { return m_styleAttributes; }
+        }
+
+        // The text of the shape with its fonts (made on first use).
+        public IRichTextString RichText
+        {
+            get { return InnerRichText; }
+        }
+
+        internal RichTextString InnerRichText
+        {
+            get
+            {
+                if (m_richText == null)
+                    m_richText = new RichTextString(AppImplementation, this);
+                return m_richText;
+            }
         }
     }
 

@@ -56,7 +56,8 @@ namespace MellaRio.Core.Spreadsheet.Shapes
             set { m_column = value; }
         }
 
-        // Takes the author, visibility and text box settings of another comment; the cell stays this comment's.
+        // Takes the author, visibility, text box settings and text of another comment (run fonts mapped
+        // through dicFontIndexes when given, as on a copy to another workbook); the cell stays this comment's.
         internal void CopyFrom(XlsComment source, Dictionary<int, int> dicFontIndexes)
         {
             if (source == null)
@@ -70,6 +71,18 @@ namespace MellaRio.Core.Spreadsheet.Shapes
             TextRotation = source.TextRotation;
             IsTextLocked = source.IsTextLocked;
             FillColor = source.FillColor;
+
+            RichTextString2 text = InnerRichText.TextObject;
+            text.SetText(source.InnerRichText.Text);
+            source.InnerRichText.TextObject.CopyRunsTo(text);
+            if (dicFontIndexes == null)
+                return;
+            int font;
+            for (int i = 0; i < text.GetRunCount(); i++)
+            {
+                if (dicFontIndexes.TryGetValue(text.GetRunFont(i), out font))
+                    text.SetRunFont(i, font);
+            }
         }
     }
 }

@@ -92,6 +92,13 @@ namespace MellaRio.Core.Spreadsheet.PivotTables
 
         public int ParentFeildGroupIndex { get; set; }
 
+        internal FieldGroupInfo FieldGroup { get; set; }
+
+        public bool IsFieldGroup
+        {
+            get { return FieldGroup != null; }
+        }
+
         public IList<object> Items
         {
             get { return m_items; }

@@ -1,0 +1,25 @@
+// Written from their callers: the data labels of a chart data point and the data point, with the members the callers
+// use through these interfaces (DataFormat waits for IChartSerieDataFormat).
+namespace MellaRio.Core
+{
+    public interface IChartDataLabels
+    {
+        object Parent { get; }
+        DataLabelPositionType Position { get; set; }
+        bool HasLegendKey { get; set; }
+        bool HasValue { get; set; }
+        bool HasCategoryName { get; set; }
+        bool HasPercentage { get; set; }
+        bool HasBubbleSize { get; set; }
+        bool HasSeriesName { get; set; }
+        bool ShowLeaderLines { get; set; }
+        string Delimiter { get; set; }
+    }
+
+    public interface IChartDataPoint
+    {
+        object Parent { get; }
+        bool IsDefault { get; }
+        IChartDataLabels DataLabels { get; }
+    }
+}
