@@ -392,7 +392,7 @@ internal partial class CellRecordWriter4 : ExportPage
         RecordKind kind = block.Element().Source();
         if (kind == RecordKind.Chart)
         {
-            SheetContext sheet = ((SharedFormulaRecord2)(object)block.Element()).FormulaSource();
+            SheetContext sheet = ((StyledCell)(object)block.Element()).Style25();
             float scale = 0f;
             float zoom = ayou.GetSheet().GetZoom() / 100f;
             // The sheet zoom is used only when it lies strictly between the two scale factors;

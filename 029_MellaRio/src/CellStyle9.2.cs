@@ -236,9 +236,9 @@ internal partial class CellStyle9
 				GetView().GetShapes().SetRowOffset2(height);
 				return;
 			}
-			SharedFormulaRecord2 pageSetup = ((Worksheet2)GetBook().GetSheet()).PageSetup();
-			GetView().GetShapes().SetColumnOffset2((int)(width * 4000f / pageSetup.GetWidthTwips() + 0.5));
-			GetView().GetShapes().SetRowOffset2((int)(height * 4000f / pageSetup.GetHeightTwips() + 0.5));
+			StyledCell pageSetup = ((SheetContext)GetBook().GetSheet()).StyledCell;
+			GetView().GetShapes().SetColumnOffset2((int)(width * 4000f / pageSetup.GetWidthPixels() + 0.5));
+			GetView().GetShapes().SetRowOffset2((int)(height * 4000f / pageSetup.GetHeightPixels() + 0.5));
 			return;
 		}
 		if (!IsProtected())
@@ -260,11 +260,11 @@ internal partial class CellStyle9
 			}
 			return;
 		}
-		SharedFormulaRecord2 setup = ((Worksheet2)GetBook().GetSheet()).PageSetup();
-		int startX = setup.GetEndOffsetTwips();
-		int startY = setup.GetAlignedOffset();
-		int pageWidth = setup.GetWidthTwips();
-		int pageHeight = setup.GetHeightTwips();
+		StyledCell setup = ((SheetContext)GetBook().GetSheet()).StyledCell;
+		int startX = setup.ResolveWidth();
+		int startY = setup.GetFrozenExtent();
+		int pageWidth = setup.GetWidthPixels();
+		int pageHeight = setup.GetHeightPixels();
 		int left = SumSpanReverse(0, 0, column, 0) + columnOffset;
 		int top = MeasureRowSpan(0, 0, row, 0) + rowOffset;
 		if (left > startX)

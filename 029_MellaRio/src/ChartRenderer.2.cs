@@ -7,6 +7,11 @@ using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 
 internal partial struct ChartRenderer
 {
+#if MELLARIO_SHEETPREVIEW_ENGINE
+    // Out of the build with the SheetPreview chart-preview engine (session 20, MR20; MellaRio.csproj group "session 20 MR20"):
+    // ComputeTrendlines(SheetPreview) and the column/bar trendline painters, which take the SheetPreview from series.GetChart().
+    // No built file calls them (the built trendline painter is TrendlineRenderer.cs, over DataSeries3). The struct and the
+    // members below stay: PointGeometry.cs names ChartRenderer.
     internal static void ComputeTrendlines(SheetPreview chart)
     {
         RowCollection seriesList = chart.GetRowCollection();
@@ -654,6 +659,7 @@ internal partial struct ChartRenderer
         }
         BuildPath(context, points, trendline, false);
     }
+#endif
 
     private static bool GetMovingAverage(int index, int period, ArrayList points, out double average)
     {

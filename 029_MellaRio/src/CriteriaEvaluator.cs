@@ -11,32 +11,32 @@ internal class CriteriaEvaluator
             return 0;
         }
 
-        if (op == RecordTableEnumerator.b("", key))
+        if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
         {
             return Math.Abs(value - criterion) < double.Epsilon ? 1 : 0;
         }
 
-        if (op == RecordTableEnumerator.b("", key))
+        if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
         {
             return value < criterion ? 1 : 0;
         }
 
-        if (op == RecordTableEnumerator.b("", key))
+        if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
         {
             return value > criterion ? 1 : 0;
         }
 
-        if (op == RecordTableEnumerator.b("", key))
+        if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
         {
             return Math.Abs(value - criterion) > double.Epsilon ? 1 : 0;
         }
 
-        if (op == RecordTableEnumerator.b("", key))
+        if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
         {
             return value < criterion || Math.Abs(value - criterion) < double.Epsilon ? 1 : 0;
         }
 
-        if (op == RecordTableEnumerator.b("", key))
+        if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
         {
             return value > criterion || Math.Abs(value - criterion) < double.Epsilon ? 1 : 0;
         }
@@ -57,7 +57,7 @@ internal class CriteriaEvaluator
             return 0;
         }
 
-        if (op == RecordTableEnumerator.b("", key))
+        if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
         {
             if (allowWildcards
                 && criterion.IndexOfAny(new char[] { '*', '?' }) != -1
@@ -69,27 +69,27 @@ internal class CriteriaEvaluator
             return string.Compare(text, criterion, true) == 0 ? 1 : 0;
         }
 
-        if (op == RecordTableEnumerator.b("", key))
+        if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
         {
             return string.Compare(text, criterion, true) < 0 ? 1 : 0;
         }
 
-        if (op == RecordTableEnumerator.b("", key))
+        if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
         {
             return string.Compare(text, criterion, true) > 0 ? 1 : 0;
         }
 
-        if (op == RecordTableEnumerator.b("", key))
+        if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
         {
             return string.Compare(text, criterion, true) <= 0 ? 1 : 0;
         }
 
-        if (op == RecordTableEnumerator.b("", key))
+        if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
         {
             return string.Compare(text, criterion, true) >= 0 ? 1 : 0;
         }
 
-        if (op == RecordTableEnumerator.b("", key))
+        if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
         {
             return string.Compare(text, criterion, true) != 0 ? 1 : 0;
         }
@@ -106,7 +106,7 @@ internal class CriteriaEvaluator
             return 0;
         }
 
-        if (op == RecordTableEnumerator.b("", key))
+        if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
         {
             if (criterion.IndexOfAny(new char[] { '*', '?' }) != -1
                 && TextHelpers.CompareWithWildcards(criterion, text, true) == 0)
@@ -117,27 +117,27 @@ internal class CriteriaEvaluator
             return string.Compare(text, criterion, true) == 0 ? 1 : 0;
         }
 
-        if (op == RecordTableEnumerator.b("", key))
+        if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
         {
             return string.Compare(text, criterion, true) < 0 ? 1 : 0;
         }
 
-        if (op == RecordTableEnumerator.b("", key))
+        if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
         {
             return string.Compare(text, criterion, true) > 0 ? 1 : 0;
         }
 
-        if (op == RecordTableEnumerator.b("", key))
+        if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
         {
             return string.Compare(text, criterion, true) <= 0 ? 1 : 0;
         }
 
-        if (op == RecordTableEnumerator.b("", key))
+        if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
         {
             return string.Compare(text, criterion, true) >= 0 ? 1 : 0;
         }
 
-        if (op == RecordTableEnumerator.b("", key))
+        if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
         {
             return string.Compare(text, criterion, true) != 0 ? 1 : 0;
         }
@@ -175,7 +175,7 @@ internal class CriteriaEvaluator
             case TypeCode.DateTime:
                 return FormatDetector.ToSerialDate((DateTime)value, date1904);
             case TypeCode.String:
-                return (string)value == string.Empty ? 0d : 1d;
+                return (string)value == __Boxed<String>.snl ? 0d : 1d;
             default:
                 return 1d;
         }
@@ -292,32 +292,32 @@ internal class CriteriaEvaluator
         {
             double leftNumber = ConvertToDouble(left, date1904);
             double rightNumber = ConvertToDouble(right, date1904);
-            if (op == RecordTableEnumerator.b("", key))
+            if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
             {
                 return leftNumber == rightNumber;
             }
 
-            if (op == RecordTableEnumerator.b("", key))
+            if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
             {
                 return leftNumber != rightNumber;
             }
 
-            if (op == RecordTableEnumerator.b("", key))
+            if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
             {
                 return leftNumber >= rightNumber;
             }
 
-            if (op == RecordTableEnumerator.b("", key))
+            if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
             {
                 return leftNumber <= rightNumber;
             }
 
-            if (op == RecordTableEnumerator.b("", key))
+            if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
             {
                 return leftNumber > rightNumber;
             }
 
-            if (op == RecordTableEnumerator.b("", key))
+            if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
             {
                 return leftNumber < rightNumber;
             }
@@ -341,16 +341,16 @@ internal class CriteriaEvaluator
 
                 if (rightType == TypeCode.String)
                 {
-                    if (op == RecordTableEnumerator.b("", key)
-                        || op == RecordTableEnumerator.b("", key)
-                        || op == RecordTableEnumerator.b("", key))
+                    if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key)
+                        || op == RecordTableEnumerator.b(__Boxed<String>.snl, key)
+                        || op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
                     {
                         return false;
                     }
 
-                    if (op == RecordTableEnumerator.b("", key)
-                        || op == RecordTableEnumerator.b("", key)
-                        || op == RecordTableEnumerator.b("", key))
+                    if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key)
+                        || op == RecordTableEnumerator.b(__Boxed<String>.snl, key)
+                        || op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
                     {
                         return true;
                     }
@@ -387,20 +387,20 @@ internal class CriteriaEvaluator
             case TypeCode.String:
                 if (rightType == TypeCode.Boolean)
                 {
-                    if (op == RecordTableEnumerator.b("", key))
+                    if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
                     {
                         return true;
                     }
 
-                    if (op == RecordTableEnumerator.b("", key)
-                        || op == RecordTableEnumerator.b("", key)
-                        || op == RecordTableEnumerator.b("", key))
+                    if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key)
+                        || op == RecordTableEnumerator.b(__Boxed<String>.snl, key)
+                        || op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
                     {
                         return false;
                     }
 
-                    if (op == RecordTableEnumerator.b("", key)
-                        || op == RecordTableEnumerator.b("", key))
+                    if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key)
+                        || op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
                     {
                         return true;
                     }
@@ -410,16 +410,16 @@ internal class CriteriaEvaluator
 
                 if (rightType == TypeCode.Double || rightType == TypeCode.DateTime)
                 {
-                    if (op == RecordTableEnumerator.b("", key)
-                        || op == RecordTableEnumerator.b("", key)
-                        || op == RecordTableEnumerator.b("", key))
+                    if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key)
+                        || op == RecordTableEnumerator.b(__Boxed<String>.snl, key)
+                        || op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
                     {
                         return true;
                     }
 
-                    if (op == RecordTableEnumerator.b("", key)
-                        || op == RecordTableEnumerator.b("", key)
-                        || op == RecordTableEnumerator.b("", key))
+                    if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key)
+                        || op == RecordTableEnumerator.b(__Boxed<String>.snl, key)
+                        || op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
                     {
                         return false;
                     }
@@ -462,32 +462,32 @@ internal class CriteriaEvaluator
         {
             double leftNumber = ConvertToDouble(left, date1904);
             double rightNumber = ConvertToDouble(right, date1904);
-            if (op == RecordTableEnumerator.b("", key))
+            if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
             {
                 return leftNumber == rightNumber;
             }
 
-            if (op == RecordTableEnumerator.b("", key))
+            if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
             {
                 return leftNumber != rightNumber;
             }
 
-            if (op == RecordTableEnumerator.b("", key))
+            if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
             {
                 return leftNumber >= rightNumber;
             }
 
-            if (op == RecordTableEnumerator.b("", key))
+            if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
             {
                 return leftNumber <= rightNumber;
             }
 
-            if (op == RecordTableEnumerator.b("", key))
+            if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
             {
                 return leftNumber > rightNumber;
             }
 
-            if (op == RecordTableEnumerator.b("", key))
+            if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
             {
                 return leftNumber < rightNumber;
             }
@@ -511,16 +511,16 @@ internal class CriteriaEvaluator
 
                 if (rightType == TypeCode.String)
                 {
-                    if (op == RecordTableEnumerator.b("", key)
-                        || op == RecordTableEnumerator.b("", key)
-                        || op == RecordTableEnumerator.b("", key))
+                    if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key)
+                        || op == RecordTableEnumerator.b(__Boxed<String>.snl, key)
+                        || op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
                     {
                         return false;
                     }
 
-                    if (op == RecordTableEnumerator.b("", key)
-                        || op == RecordTableEnumerator.b("", key)
-                        || op == RecordTableEnumerator.b("", key))
+                    if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key)
+                        || op == RecordTableEnumerator.b(__Boxed<String>.snl, key)
+                        || op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
                     {
                         return true;
                     }
@@ -557,20 +557,20 @@ internal class CriteriaEvaluator
             case TypeCode.String:
                 if (rightType == TypeCode.Boolean)
                 {
-                    if (op == RecordTableEnumerator.b("", key))
+                    if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
                     {
                         return true;
                     }
 
-                    if (op == RecordTableEnumerator.b("", key)
-                        || op == RecordTableEnumerator.b("", key)
-                        || op == RecordTableEnumerator.b("", key))
+                    if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key)
+                        || op == RecordTableEnumerator.b(__Boxed<String>.snl, key)
+                        || op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
                     {
                         return false;
                     }
 
-                    if (op == RecordTableEnumerator.b("", key)
-                        || op == RecordTableEnumerator.b("", key))
+                    if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key)
+                        || op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
                     {
                         return true;
                     }
@@ -580,20 +580,20 @@ internal class CriteriaEvaluator
 
                 if (rightType == TypeCode.Double || rightType == TypeCode.DateTime)
                 {
-                    if (op == RecordTableEnumerator.b("", key)
-                        || op == RecordTableEnumerator.b("", key)
-                        || op == RecordTableEnumerator.b("", key))
+                    if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key)
+                        || op == RecordTableEnumerator.b(__Boxed<String>.snl, key)
+                        || op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
                     {
                         return true;
                     }
 
-                    if (op == RecordTableEnumerator.b("", key)
-                        || op == RecordTableEnumerator.b("", key))
+                    if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key)
+                        || op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
                     {
                         return false;
                     }
 
-                    if (op == RecordTableEnumerator.b("", key))
+                    if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
                     {
                         return (string)left == right.ToString();
                     }
@@ -634,12 +634,12 @@ internal class CriteriaEvaluator
 
         if (left == null && right != null)
         {
-            if (op == RecordTableEnumerator.b("", key))
+            if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
             {
-                return right is string && (string)right == string.Empty;
+                return right is string && (string)right == __Boxed<String>.snl;
             }
 
-            if (op == RecordTableEnumerator.b("", key))
+            if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
             {
                 return true;
             }
@@ -649,39 +649,39 @@ internal class CriteriaEvaluator
 
         if (left != null && right == null)
         {
-            return op == RecordTableEnumerator.b("", key);
+            return op == RecordTableEnumerator.b(__Boxed<String>.snl, key);
         }
 
         if (left == null)
         {
             double leftNumber = ConvertToDouble(left, date1904);
             double rightNumber = ConvertToDouble(right, date1904);
-            if (op == RecordTableEnumerator.b("", key))
+            if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
             {
                 return leftNumber == rightNumber;
             }
 
-            if (op == RecordTableEnumerator.b("", key))
+            if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
             {
                 return leftNumber != rightNumber;
             }
 
-            if (op == RecordTableEnumerator.b("", key))
+            if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
             {
                 return leftNumber >= rightNumber;
             }
 
-            if (op == RecordTableEnumerator.b("", key))
+            if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
             {
                 return leftNumber <= rightNumber;
             }
 
-            if (op == RecordTableEnumerator.b("", key))
+            if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
             {
                 return leftNumber > rightNumber;
             }
 
-            if (op == RecordTableEnumerator.b("", key))
+            if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
             {
                 return leftNumber < rightNumber;
             }
@@ -705,7 +705,7 @@ internal class CriteriaEvaluator
 
                 if (rightType == TypeCode.String)
                 {
-                    return op == RecordTableEnumerator.b("", key);
+                    return op == RecordTableEnumerator.b(__Boxed<String>.snl, key);
                 }
 
                 break;
@@ -739,20 +739,20 @@ internal class CriteriaEvaluator
             case TypeCode.String:
                 if (rightType == TypeCode.Boolean)
                 {
-                    if (op == RecordTableEnumerator.b("", key))
+                    if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
                     {
                         return true;
                     }
 
-                    if (op == RecordTableEnumerator.b("", key)
-                        || op == RecordTableEnumerator.b("", key)
-                        || op == RecordTableEnumerator.b("", key))
+                    if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key)
+                        || op == RecordTableEnumerator.b(__Boxed<String>.snl, key)
+                        || op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
                     {
                         return false;
                     }
 
-                    if (op == RecordTableEnumerator.b("", key)
-                        || op == RecordTableEnumerator.b("", key))
+                    if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key)
+                        || op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
                     {
                         return true;
                     }
@@ -762,14 +762,14 @@ internal class CriteriaEvaluator
 
                 if (rightType == TypeCode.Double || rightType == TypeCode.DateTime)
                 {
-                    if (op == RecordTableEnumerator.b("", key)
-                        || op == RecordTableEnumerator.b("", key)
-                        || op == RecordTableEnumerator.b("", key))
+                    if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key)
+                        || op == RecordTableEnumerator.b(__Boxed<String>.snl, key)
+                        || op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
                     {
                         return false;
                     }
 
-                    if (op == RecordTableEnumerator.b("", key))
+                    if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
                     {
                         if (!SpreadsheetUtilities.IsNumericCandidate((string)left))
                         {
@@ -783,8 +783,8 @@ internal class CriteriaEvaluator
                         return ApproximateMath.AreApproximatelyEqual(parsed, target);
                     }
 
-                    if (op == RecordTableEnumerator.b("", key)
-                        || op == RecordTableEnumerator.b("", key))
+                    if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key)
+                        || op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
                     {
                         return false;
                     }
@@ -818,32 +818,32 @@ internal class CriteriaEvaluator
             return false;
         }
 
-        if (op == RecordTableEnumerator.b("", key))
+        if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
         {
             return ApproximateMath.AreApproximatelyEqual(value, criterion) || Math.Abs(value - criterion) <= 1E-16d;
         }
 
-        if (op == RecordTableEnumerator.b("", key))
+        if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
         {
             return !ApproximateMath.AreApproximatelyEqual(value, criterion) && value < criterion;
         }
 
-        if (op == RecordTableEnumerator.b("", key))
+        if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
         {
             return !ApproximateMath.AreApproximatelyEqual(value, criterion) && value > criterion;
         }
 
-        if (op == RecordTableEnumerator.b("", key))
+        if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
         {
             return value < criterion || Math.Abs(value - criterion) <= 1E-16d;
         }
 
-        if (op == RecordTableEnumerator.b("", key))
+        if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
         {
             return value > criterion || Math.Abs(value - criterion) <= 1E-16d;
         }
 
-        if (op == RecordTableEnumerator.b("", key))
+        if (op == RecordTableEnumerator.b(__Boxed<String>.snl, key))
         {
             return !ApproximateMath.AreApproximatelyEqual(value, criterion) && !(Math.Abs(value - criterion) <= 1E-16d);
         }
@@ -896,7 +896,7 @@ internal class CriteriaEvaluator
     {
         const int key = 7;
         object[] result = new object[2];
-        result[0] = RecordTableEnumerator.b("", key);
+        result[0] = RecordTableEnumerator.b(__Boxed<String>.snl, key);
         result[1] = criteria;
         if (criteria == null || criteria.Length < 1)
         {
@@ -908,50 +908,50 @@ internal class CriteriaEvaluator
             case '<':
                 if (criteria.Length <= 1)
                 {
-                    result[0] = RecordTableEnumerator.b("", key);
+                    result[0] = RecordTableEnumerator.b(__Boxed<String>.snl, key);
                     result[1] = criteria.Substring(1);
                 }
                 else if (criteria[1] == '=')
                 {
-                    result[0] = RecordTableEnumerator.b("", key);
+                    result[0] = RecordTableEnumerator.b(__Boxed<String>.snl, key);
                     result[1] = criteria.Substring(2);
                 }
                 else if (criteria[1] == '>')
                 {
-                    result[0] = RecordTableEnumerator.b("", key);
+                    result[0] = RecordTableEnumerator.b(__Boxed<String>.snl, key);
                     result[1] = criteria.Substring(2);
                 }
                 else
                 {
-                    result[0] = RecordTableEnumerator.b("", key);
+                    result[0] = RecordTableEnumerator.b(__Boxed<String>.snl, key);
                     result[1] = criteria.Substring(1);
                 }
 
                 break;
             case '=':
-                result[0] = RecordTableEnumerator.b("", key);
+                result[0] = RecordTableEnumerator.b(__Boxed<String>.snl, key);
                 result[1] = criteria.Substring(1);
                 break;
             case '>':
                 if (criteria.Length <= 1)
                 {
-                    result[0] = RecordTableEnumerator.b("", key);
+                    result[0] = RecordTableEnumerator.b(__Boxed<String>.snl, key);
                     result[1] = criteria.Substring(1);
                 }
                 else if (criteria[1] == '=')
                 {
-                    result[0] = RecordTableEnumerator.b("", key);
+                    result[0] = RecordTableEnumerator.b(__Boxed<String>.snl, key);
                     result[1] = criteria.Substring(2);
                 }
                 else
                 {
-                    result[0] = RecordTableEnumerator.b("", key);
+                    result[0] = RecordTableEnumerator.b(__Boxed<String>.snl, key);
                     result[1] = criteria.Substring(1);
                 }
 
                 break;
             default:
-                result[0] = RecordTableEnumerator.b("", key);
+                result[0] = RecordTableEnumerator.b(__Boxed<String>.snl, key);
                 result[1] = criteria;
                 break;
         }
@@ -962,7 +962,7 @@ internal class CriteriaEvaluator
         }
 
         string valueText = (string)result[1];
-        if (valueText == string.Empty)
+        if (valueText == __Boxed<String>.snl)
         {
             result[1] = null;
             return result;

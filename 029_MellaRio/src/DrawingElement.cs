@@ -2,7 +2,12 @@ internal class DrawingElement : DrawingBase
 {
 	private PointList parent;
 
+#if MELLARIO_SHEETPREVIEW_ENGINE
+	// Out of the build with the SheetPreview chart-preview engine (session 20, MR20; MellaRio.csproj group "session 20 MR20"):
+	// the SheetPreview host, the three constructors over it and GetHost. No file constructs a DrawingElement and nothing built
+	// calls GetHost; SheetPreview is declared only in the engine (SheetPreview.cs). The rest of the class stays.
 	private SheetPreview host;
+#endif
 
 	private CanvasRenderer canvas;
 
@@ -110,6 +115,7 @@ internal class DrawingElement : DrawingBase
 
 	private System.Drawing.RectangleF bounds = System.Drawing.RectangleF.Empty;
 
+#if MELLARIO_SHEETPREVIEW_ENGINE // see the field host above
 	internal DrawingElement(SheetPreview host)
 	{
 		this.host = host;
@@ -118,6 +124,7 @@ internal class DrawingElement : DrawingBase
 		trackers = new TrackerSet(host, this);
 		layout = new ILabelStyle(host, this, LayoutOptions.Label);
 	}
+#endif
 
 	internal void Refresh()
 	{
@@ -163,6 +170,7 @@ internal class DrawingElement : DrawingBase
 		}
 	}
 
+#if MELLARIO_SHEETPREVIEW_ENGINE // see the field host above
 	internal DrawingElement(SheetPreview host, double width)
 		: this(host)
 	{
@@ -175,6 +183,7 @@ internal class DrawingElement : DrawingBase
 		this.width = width;
 		this.numericValue = numericValue;
 	}
+#endif
 
 	internal PointList GetParent()
 	{
@@ -186,10 +195,12 @@ internal class DrawingElement : DrawingBase
 		parent = value;
 	}
 
+#if MELLARIO_SHEETPREVIEW_ENGINE // see the field host above
 	internal SheetPreview GetHost()
 	{
 		return host;
 	}
+#endif
 
 	internal CanvasRenderer GetCanvas()
 	{

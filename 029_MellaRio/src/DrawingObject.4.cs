@@ -173,7 +173,7 @@ internal partial class DrawingObject
 			if (mode == ScaleMode.Relative)
 			{
 				SheetContext context = (SheetContext)Sheet.GetParentContext();
-				return (int)(context.GetRootShape().GetWidthPixels() * (get_Context().GetRowFormat().Span() - get_Context().GetRowFormat().Index()) / 4000f + 0.5);
+				return (int)(context.StyledCell.GetWidthPixels() * (get_Context().GetRowFormat().Span() - get_Context().GetRowFormat().Index()) / 4000f + 0.5);
 			}
 			return 0;
 		}
@@ -204,7 +204,7 @@ internal partial class DrawingObject
 			else if (mode == ScaleMode.Relative)
 			{
 				SheetContext context = (SheetContext)Sheet.GetParentContext();
-				int span = (int)(4000f * value / context.GetRootShape().GetWidthPixels() + 0.5) + get_Context().GetRowFormat().Index();
+				int span = (int)(4000f * value / context.StyledCell.GetWidthPixels() + 0.5) + get_Context().GetRowFormat().Index();
 				RowFormat format = get_Context().GetRowFormat();
 				format.Span(span > 4000 ? 4000 : span);
 			}
@@ -269,7 +269,7 @@ internal partial class DrawingObject
 			if (mode == ScaleMode.Relative)
 			{
 				SheetContext context = (SheetContext)Sheet.GetParentContext();
-				return (int)(context.GetRootShape().GetHeightPixels() * (get_Context().GetRowFormat().Count() - get_Context().GetRowFormat().Level()) / 4000f + 0.5);
+				return (int)(context.StyledCell.GetHeightPixels() * (get_Context().GetRowFormat().Count() - get_Context().GetRowFormat().Level()) / 4000f + 0.5);
 			}
 			return 0;
 		}
@@ -300,7 +300,7 @@ internal partial class DrawingObject
 			else if (mode == ScaleMode.Relative)
 			{
 				SheetContext context = (SheetContext)Sheet.GetParentContext();
-				int count = (int)(4000f * value / context.GetRootShape().GetHeightPixels() + 0.5) + get_Context().GetRowFormat().Level();
+				int count = (int)(4000f * value / context.StyledCell.GetHeightPixels() + 0.5) + get_Context().GetRowFormat().Level();
 				RowFormat format = get_Context().GetRowFormat();
 				format.Count(count > 4000 ? 4000 : count);
 			}
@@ -353,7 +353,7 @@ internal partial class DrawingObject
 		if (IsGrouped2())
 		{
 			SheetContext context = (SheetContext)Sheet.GetParentContext();
-			return (int)(context.GetRootShape().GetWidthPixels() * get_Context().GetRowFormat().Index() / 4000f + 0.5);
+			return (int)(context.StyledCell.GetWidthPixels() * get_Context().GetRowFormat().Index() / 4000f + 0.5);
 		}
 		Allocator allocator = GetSheetLayout().GetAllocator();
 		int columnWidth = allocator.GetColumnWidthRounded(Top());
@@ -369,7 +369,7 @@ internal partial class DrawingObject
 		if (IsGrouped2())
 		{
 			SheetContext context = (SheetContext)Sheet.GetParentContext();
-			int index = (int)(value * 4000f / context.GetRootShape().GetWidthPixels() + 0.5);
+			int index = (int)(value * 4000f / context.StyledCell.GetWidthPixels() + 0.5);
 			if (index > 4000)
 			{
 				index = 4000;
@@ -415,7 +415,7 @@ internal partial class DrawingObject
 		if (IsGrouped2())
 		{
 			SheetContext context = (SheetContext)Sheet.GetParentContext();
-			return (int)(get_Context().GetRowFormat().Level() * context.GetRootShape().GetHeightPixels() / 4000f + 0.5);
+			return (int)(get_Context().GetRowFormat().Level() * context.StyledCell.GetHeightPixels() / 4000f + 0.5);
 		}
 		Allocator allocator = GetSheetLayout().GetAllocator();
 		int rowHeight = allocator.GetWidthInPixels(Left());
@@ -431,7 +431,7 @@ internal partial class DrawingObject
 		if (IsGrouped2())
 		{
 			SheetContext context = (SheetContext)Sheet.GetParentContext();
-			int level = (int)(value * 4000f / context.GetRootShape().GetHeightPixels() + 0.5);
+			int level = (int)(value * 4000f / context.StyledCell.GetHeightPixels() + 0.5);
 			if (level > 4000)
 			{
 				level = 4000;

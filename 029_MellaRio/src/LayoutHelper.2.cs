@@ -4,6 +4,11 @@ using System.Drawing.Drawing2D;
 
 internal struct LayoutHelper
 {
+#if MELLARIO_SHEETPREVIEW_ENGINE
+    // Out of the build with the SheetPreview chart-preview engine (session 20, MR20; MellaRio.csproj group "session 20 MR20"):
+    // every member here works on SheetPreview or its axes (PlaceWithRotation, DrawPolygonSet, IsBlankRegion and their private
+    // helpers) and only LabelLayout.25.cs, in the engine, calls them. The struct itself stays: CellRecordWriter4*.cs, PrintLayout.cs
+    // and LayoutPlanner call other LayoutHelper members (zoz, MeasureText, GetPaperSize, ArrangeShape, ...) that no file declares.
     internal static void PlaceWithRotation(SheetPreview preview, Rectangle bounds, bool vertical)
     {
         if (IsTopViewMode(preview))
@@ -728,4 +733,5 @@ internal struct LayoutHelper
         // truncated after subtraction.
         return new Rectangle((int)left, (int)top, (int)(right - left), (int)(bottom - top));
     }
+#endif
 }

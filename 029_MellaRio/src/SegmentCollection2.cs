@@ -3,14 +3,14 @@ using System.Collections;
 
 internal class SegmentCollection2 : CollectionBase
 {
-    private SheetContext _context;
+    private Worksheet2 _context;
 
-    internal SegmentCollection2(SheetContext context)
+    internal SegmentCollection2(Worksheet2 context)
     {
         _context = context;
     }
 
-    internal SheetContext GetOwner()
+    internal Worksheet2 GetOwner()
     {
         return _context;
     }
@@ -63,14 +63,14 @@ internal class SegmentCollection2 : CollectionBase
         return Count - 1;
     }
 
-    public Worksheet2 this[int index]
+    public SheetContext this[int index]
     {
-        get { return (Worksheet2)InnerList[index]; }
+        get { return (SheetContext)InnerList[index]; }
     }
 
     internal void RenderItems()
     {
-        foreach (Worksheet2 sheet in this)
+        foreach (SheetContext sheet in this)
         {
             foreach (SheetCell cell in sheet.Cells())
             {
@@ -86,10 +86,10 @@ internal class SegmentCollection2 : CollectionBase
         }
     }
 
-    internal void RenderItemsTo(int row, int column, SheetContext context, bool adjust)
+    internal void RenderItemsTo(int row, int column, Worksheet2 context, bool adjust)
     {
         byte[] data = null;
-        foreach (Worksheet2 sheet in this)
+        foreach (SheetContext sheet in this)
         {
             foreach (SheetCell cell in sheet.Cells())
             {
@@ -129,10 +129,10 @@ internal class SegmentCollection2 : CollectionBase
     {
     }
 
-    internal void RenderItemsWithOffset(int row, int column, SheetContext context, bool adjust)
+    internal void RenderItemsWithOffset(int row, int column, Worksheet2 context, bool adjust)
     {
         byte[] data = null;
-        foreach (Worksheet2 sheet in this)
+        foreach (SheetContext sheet in this)
         {
             foreach (SheetCell cell in sheet.Cells())
             {
@@ -164,10 +164,10 @@ internal class SegmentCollection2 : CollectionBase
         }
     }
 
-    internal void RenderItemsWithAnchor(CellRange7 range, int index, Anchor4 anchor, SheetContext context, bool adjust)
+    internal void RenderItemsWithAnchor(CellRange7 range, int index, Anchor4 anchor, Worksheet2 context, bool adjust)
     {
         byte[] data = null;
-        foreach (Worksheet2 sheet in this)
+        foreach (SheetContext sheet in this)
         {
             foreach (SheetCell cell in sheet.Cells())
             {
@@ -202,7 +202,7 @@ internal class SegmentCollection2 : CollectionBase
     internal void ExportItems(Hashtable table)
     {
         byte[] data = null;
-        foreach (Worksheet2 sheet in this)
+        foreach (SheetContext sheet in this)
         {
             foreach (SheetCell cell in sheet.Cells())
             {
@@ -237,7 +237,7 @@ internal class SegmentCollection2 : CollectionBase
     internal bool ContainsValue(int value)
     {
         byte[] data = null;
-        foreach (Worksheet2 sheet in this)
+        foreach (SheetContext sheet in this)
         {
             foreach (SheetCell cell in sheet.Cells())
             {
@@ -277,7 +277,7 @@ internal class SegmentCollection2 : CollectionBase
     internal bool HasSortedMatch(SortedList list)
     {
         byte[] data = null;
-        foreach (Worksheet2 sheet in this)
+        foreach (SheetContext sheet in this)
         {
             foreach (SheetCell cell in sheet.Cells())
             {
@@ -313,7 +313,7 @@ internal class SegmentCollection2 : CollectionBase
     internal bool HasFlaggedMatch(bool[] flags)
     {
         byte[] data = null;
-        foreach (Worksheet2 sheet in this)
+        foreach (SheetContext sheet in this)
         {
             foreach (SheetCell cell in sheet.Cells())
             {
@@ -346,12 +346,12 @@ internal class SegmentCollection2 : CollectionBase
         return false;
     }
 
-    internal void AppendItem(Worksheet2 item)
+    internal void AppendItem(SheetContext item)
     {
         InnerList.Add(item);
     }
 
-    internal void RemoveItem(Worksheet2 item)
+    internal void RemoveItem(SheetContext item)
     {
         InnerList.Remove(item);
     }

@@ -14,7 +14,7 @@ internal partial class ShapeRenderer4
         // rather than from the element's anchors.
         if (element.Source() == RecordKind.Chart)
         {
-            SheetContext sheet = ((SharedFormulaRecord2)(object)element).FormulaSource();
+            SheetContext sheet = ((StyledCell)(object)element).Style25();
             return new RectangleF((float)sheet.StyledCell.GetColumnOffset(), (float)sheet.StyledCell.GetRowOffset(), (float)sheet.StyledCell.GetWidthPixels(), (float)sheet.StyledCell.GetHeightPixels());
         }
         DiagramShape shape = new DiagramShape(ToNativeType(element.Source()));
@@ -28,7 +28,7 @@ internal partial class ShapeRenderer4
         // Charts are written by the chart sheet itself. The offset is always 0,0 for them.
         if (element.Source() == RecordKind.Chart)
         {
-            SheetContext sheet = ((SharedFormulaRecord2)(object)element).FormulaSource();
+            SheetContext sheet = ((StyledCell)(object)element).Style25();
             sheet.SaveToImage(stream, setting);
             return new PointF(0f, 0f);
         }
@@ -63,7 +63,7 @@ internal partial class ShapeRenderer4
     {
         if (element.Source() == RecordKind.Chart)
         {
-            SheetContext sheet = ((SharedFormulaRecord2)(object)element).FormulaSource();
+            SheetContext sheet = ((StyledCell)(object)element).Style25();
             sheet.SaveToImage(stream, format);
             return;
         }
@@ -92,7 +92,7 @@ internal partial class ShapeRenderer4
     {
         if (element.Source() == RecordKind.Chart)
         {
-            SheetContext sheet = ((SharedFormulaRecord2)(object)element).FormulaSource();
+            SheetContext sheet = ((StyledCell)(object)element).Style25();
             sheet.SaveToImage(fileName, setting);
             return;
         }
@@ -127,7 +127,7 @@ internal partial class ShapeRenderer4
     {
         if (element.Source() == RecordKind.Chart)
         {
-            SheetContext sheet = ((SharedFormulaRecord2)(object)element).FormulaSource();
+            SheetContext sheet = ((StyledCell)(object)element).Style25();
             sheet.SaveToImage(stream, setting);
             return;
         }
@@ -154,7 +154,7 @@ internal partial class ShapeRenderer4
     {
         if (element.Source() == RecordKind.Chart)
         {
-            SheetContext sheet = ((SharedFormulaRecord2)(object)element).FormulaSource();
+            SheetContext sheet = ((StyledCell)(object)element).Style25();
             return sheet.SaveToImage(setting);
         }
         DiagramShape shape = new DiagramShape(ToNativeType(element.Source()));

@@ -444,7 +444,7 @@ internal class TextBoxXmlParser
 		string text = richTextString.Text;
 		if (text != null && text.Length != 0 && !text.EndsWith("\n"))
 		{
-			richTextString.acsn("\n", richTextString.GetFont(text.Length - 1));
+			richTextString.AddText("\n", richTextString.GetFont(text.Length - 1));
 		}
 		reader.Read();
 		while (reader.NodeType != XmlNodeType.EndElement)
@@ -526,14 +526,14 @@ internal class TextBoxXmlParser
 		reader.Skip();
 		if (font != null && text != null)
 		{
-			(xlsTextBoxShape.RichText as RichTextString).acsn(text, font);
+			(xlsTextBoxShape.RichText as RichTextString).AddText(text, font);
 		}
 	}
 
 	private static void ReadLineBreak(XmlReader reader, RichTextString richText, WorksheetXmlReader worksheetReader)
 	{
 		MellaRio.Core.IFont font = ReadRunFont(reader, richText, worksheetReader);
-		richText.acsn("\n", font);
+		richText.AddText("\n", font);
 	}
 
 	private static void ReadParagraphProperties(XmlReader reader, MellaRio.Core.ITextBox textBox)
@@ -602,7 +602,7 @@ internal class TextBoxXmlParser
 		{
 			text = RecordTableEnumerator.b("䵨嵪屬Ȯ嵰崲宴岶常", 2);
 		}
-		richText.acsn(text, font);
+		richText.AddText(text, font);
 		reader.Read();
 	}
 

@@ -1,5 +1,4 @@
-// Written from their callers: the data labels of a chart data point and the data point, with the members the callers
-// use through these interfaces (DataFormat waits for IChartSerieDataFormat).
+// Written from its callers: the data labels of a chart data point, with the members the callers use through it.
 namespace MellaRio.Core
 {
     public interface IChartDataLabels
@@ -14,12 +13,5 @@ namespace MellaRio.Core
         bool HasSeriesName { get; set; }
         bool ShowLeaderLines { get; set; }
         string Delimiter { get; set; }
-    }
-
-    public interface IChartDataPoint
-    {
-        object Parent { get; }
-        bool IsDefault { get; }
-        IChartDataLabels DataLabels { get; }
     }
 }

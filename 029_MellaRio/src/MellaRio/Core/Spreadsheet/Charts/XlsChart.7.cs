@@ -250,15 +250,15 @@ namespace MellaRio.Core.Spreadsheet.Charts
             ExcelChartType chartType = ChartType;
             if (chartType == ExcelChartType.Pie3D || chartType == ExcelChartType.Pie3DExploded)
             {
-                chart3D.Rotation((ushort)0);
+                chart3D.Rotation = (ushort)0;
                 chart3D.ClusterLayout(false);
                 chart3D.HasFloor(false);
             }
             else if (chartType == ExcelChartType.SurfaceContour || chartType == ExcelChartType.SurfaceContourNoColor)
             {
-                chart3D.Rotation((ushort)0);
-                chart3D.Elevation((short)90);
-                chart3D.Perspective((ushort)0);
+                chart3D.Rotation = (ushort)0;
+                chart3D.Elevation = (short)90;
+                chart3D.Perspective = (ushort)0;
             }
             return chart3D;
         }
