@@ -120,7 +120,7 @@ internal partial class BodyLayouter : LayoutBase
             // Move only the last line of the previous part.
             item = last.gba()[last.gba().Count - 1].gbv();
             last.gba().RemoveAt(last.gba().Count - 1);
-            ParagraphHolder lineHolder = new ParagraphHolder((ElementList)section, item, section.WidgetObjectCollection.IndexOf(paragraph));
+            ParagraphHolder lineHolder = new ParagraphHolder((IIndexedCollection)section, item, section.WidgetObjectCollection.IndexOf(paragraph));
             RestartLayout(layout, lineHolder);
             return true;
         }
@@ -169,7 +169,7 @@ internal partial class BodyLayouter : LayoutBase
             return false;
         }
 
-        ParagraphHolder holder = new ParagraphHolder((ElementList)section, item, section.WidgetObjectCollection.IndexOf(paragraph));
+        ParagraphHolder holder = new ParagraphHolder((IIndexedCollection)section, item, section.WidgetObjectCollection.IndexOf(paragraph));
         (item.Identity() as Paragraph.cw).eyt(true);
         RestartLayout(layout, holder);
         return true;

@@ -174,6 +174,7 @@ internal partial class LayoutItem : IDisposable
 	}
 }
 
+#if WELRITEC_TORDEVIO_ELEMENTLIST_COPY
 internal partial class ElementList : IDisposable
 {
 	private List<LayoutElement> elements;
@@ -211,6 +212,7 @@ internal partial class ElementList : IDisposable
 		elements = null;
 	}
 }
+#endif
 
 internal class SignatureTransform
 {

@@ -1,4 +1,4 @@
-// Names the table row loop and column balancer give the laid-out element's children and bounds setter, and the child list's Add (forwarders; LayoutElement is LayoutBlock, WT19 S20).
+// Names the table row loop and column balancer give the laid-out element's children and bounds setter (forwarders; LayoutElement is LayoutBlock, WT19 S20).
 internal partial class LayoutBlock
 {
 	internal ChildItemList slk()
@@ -24,10 +24,3 @@ internal partial class LayoutBlock
 	}
 }
 
-internal partial class ElementList
-{
-	internal void slr(LayoutElement element)
-	{
-		Add(element);
-	}
-}
