@@ -565,12 +565,12 @@ internal partial class HtmlExporter : IDisposable
 	private void WriteRichText(IXLSRange cell, XmlTextWriter writer, XlsWorksheet worksheet, string text, int length)
 	{
 		RichTextString richText = (RichTextString)cell.RichText;
-		if (!cell.HasRichText || richText == null || richText.TextObject.aeng() == null || richText.TextObject.aeng().Count <= 0)
+		if (!cell.HasRichText || richText == null || richText.TextObject.PeekRuns() == null || richText.TextObject.PeekRuns().Count <= 0)
 		{
 			this.WriteText(text.Substring(0, length));
 			return;
 		}
-		SortedList<int, int> runs = richText.TextObject.aeng();
+		SortedList<int, int> runs = richText.TextObject.PeekRuns();
 		string richValue = richText.Text;
 		int position = text.IndexOf(richValue);
 		if (position > 0 || (position == 0 && richValue.Length < length))

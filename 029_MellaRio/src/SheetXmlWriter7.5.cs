@@ -124,13 +124,13 @@ internal partial class SheetXmlWriter7
 		{
 			return shape.BuildSignature();
 		}
-		Worksheet2 sheet = (Worksheet2)((SheetContext2)shape.GetContext()).tpa();
-		SharedFormulaRecord2 pageSetup = sheet.PageSetup();
+		SheetContext sheet = (SheetContext)((SheetContext2)shape.GetContext()).tpa();
+		StyledCell pageSetup = sheet.StyledCell;
 		SheetDataWriter metrics = shape.GetMetrics().jsq();
-		int left = (int)(pageSetup.GetEndOffsetTwips() + shape.GetRowHeight2() * pageSetup.GetWidthTwips() / 4000d + 0.5);
-		int top = (int)(pageSetup.GetAlignedOffset() + shape.GetHeaderHeight() * pageSetup.GetHeightTwips() / 4000d + 0.5);
-		int width = (int)(shape.GetColumnWidth() * pageSetup.GetWidthTwips() / 4000d + 0.5);
-		int height = (int)(shape.GetTotalHeight() * pageSetup.GetHeightTwips() / 4000d + 0.5);
+		int left = (int)(pageSetup.ResolveWidth() + shape.GetRowHeight2() * pageSetup.GetWidthPixels() / 4000d + 0.5);
+		int top = (int)(pageSetup.GetFrozenExtent() + shape.GetHeaderHeight() * pageSetup.GetHeightPixels() / 4000d + 0.5);
+		int width = (int)(shape.GetColumnWidth() * pageSetup.GetWidthPixels() / 4000d + 0.5);
+		int height = (int)(shape.GetTotalHeight() * pageSetup.GetHeightPixels() / 4000d + 0.5);
 		int startColumn = -1;
 		int startColumnOffset = -1;
 		int startRow = -1;
@@ -214,13 +214,13 @@ internal partial class SheetXmlWriter7
 		}
 		else
 		{
-			Worksheet2 sheet = (Worksheet2)((SheetContext2)shape.GetContext()).tpa();
-			SharedFormulaRecord2 pageSetup = sheet.PageSetup();
+			SheetContext sheet = (SheetContext)((SheetContext2)shape.GetContext()).tpa();
+			StyledCell pageSetup = sheet.StyledCell;
 			shape.GetMetrics().jsq();
-			int left = (int)(pageSetup.GetEndOffsetTwips() + shape.GetRowHeight2() * pageSetup.GetWidthTwips() / 4000d + 0.5);
-			int top = (int)(pageSetup.GetAlignedOffset() + shape.GetHeaderHeight() * pageSetup.GetHeightTwips() / 4000d + 0.5);
-			int width = (int)(shape.GetColumnWidth() * pageSetup.GetWidthTwips() / 4000d + 0.5);
-			int height = (int)(shape.GetTotalHeight() * pageSetup.GetHeightTwips() / 4000d + 0.5);
+			int left = (int)(pageSetup.ResolveWidth() + shape.GetRowHeight2() * pageSetup.GetWidthPixels() / 4000d + 0.5);
+			int top = (int)(pageSetup.GetFrozenExtent() + shape.GetHeaderHeight() * pageSetup.GetHeightPixels() / 4000d + 0.5);
+			int width = (int)(shape.GetColumnWidth() * pageSetup.GetWidthPixels() / 4000d + 0.5);
+			int height = (int)(shape.GetTotalHeight() * pageSetup.GetHeightPixels() / 4000d + 0.5);
 			result = string.Concat(new object[11]
 			{
 				RecordTableEnumerator.b("", key),

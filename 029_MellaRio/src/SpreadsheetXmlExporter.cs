@@ -662,13 +662,13 @@ internal partial class SpreadsheetXmlExporter : IDisposable
     private void WriteRichText(IXLSRange range, XmlTextWriter writer, XlsWorksheet worksheet, string text, int length)
     {
         RichTextString richText = (RichTextString)range.RichText;
-        if (!range.HasRichText || richText == null || richText.TextObject.hag() == null || richText.TextObject.hag().Count <= 0)
+        if (!range.HasRichText || richText == null || richText.TextObject.PeekRuns() == null || richText.TextObject.PeekRuns().Count <= 0)
         {
             WriteEscaped(text.Substring(0, length));
             return;
         }
 
-        SortedList<int, int> fontRuns = richText.TextObject.hag();
+        SortedList<int, int> fontRuns = richText.TextObject.PeekRuns();
         string richTextValue = richText.Text;
         int position = text.IndexOf(richTextValue);
         if (position > 0 || (position == 0 && richTextValue.Length < length))

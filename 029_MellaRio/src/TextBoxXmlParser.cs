@@ -352,7 +352,7 @@ internal class TextBoxXmlParser
 				reader.Skip();
 			}
 		}
-		richTextString.TextObject.ham();
+		richTextString.TextObject.NormalizeRuns();
 		reader.Read();
 	}
 

@@ -750,13 +750,13 @@ internal partial class WorkbookHtmlWriter : IDisposable
     private void WriteRichText(IXLSRange cell, XmlTextWriter writer, XlsWorksheet sheet, string text, int length)
     {
         RichTextString richText = (RichTextString)cell.RichText;
-        if (!cell.HasRichText || richText == null || richText.TextObject.gxp() == null || richText.TextObject.gxp().Count <= 0)
+        if (!cell.HasRichText || richText == null || richText.TextObject.PeekRuns() == null || richText.TextObject.PeekRuns().Count <= 0)
         {
             WriteText(text.Substring(0, length));
             return;
         }
 
-        SortedList<int, int> fontRuns = richText.TextObject.gxp();
+        SortedList<int, int> fontRuns = richText.TextObject.PeekRuns();
         string richString = richText.Text;
         int position = text.IndexOf(richString);
         if (position > 0 || (position == 0 && richString.Length < length))
