@@ -121,8 +121,8 @@ internal partial class DrawingObject
                 return;
             }
             var sheetContext = (SheetContext)Sheet.tro();
-            var widthPixels = sheetContext.StyledCell.emb();
-            var heightPixels = sheetContext.StyledCell.emg();
+            var widthPixels = sheetContext.StyledCell.GetWidthPixels();
+            var heightPixels = sheetContext.StyledCell.GetHeightPixels();
             if (Context.aubk().Kind() == ScaleMode.TwoCell)
             {
                 // A grouped object stores its offsets in group units of 1/4000 of the group's

@@ -140,7 +140,7 @@ internal partial class SheetXmlWriter7
 		int endRow = -1;
 		int endRowOffset = -1;
 		int position = 0;
-		for (int column = 0; column <= pageSetup.ComputeStartPixels(); column++)
+		for (int column = 0; column <= pageSetup.GetLeftEdge(); column++)
 		{
 			int columnWidth = metrics.GetColumnWidthScaled(column);
 			position += columnWidth;
@@ -156,7 +156,7 @@ internal partial class SheetXmlWriter7
 			}
 		}
 		position = 0;
-		for (int row = 0; row <= pageSetup.ComputeTotalExtent(); row++)
+		for (int row = 0; row <= pageSetup.Extent(); row++)
 		{
 			int rowHeight = metrics.GetRowHeightTwips(row);
 			position += rowHeight;

@@ -28,10 +28,10 @@ namespace MellaRio
 		internal void Measure(int extent)
 		{
 			// Multiplies by 1440 and divides by rii(), adds 0.5 to round and subtracts 135. With
-			// emb() = 100 and rii() = 96: 100 × 1440 / 96 = 1500, then 1500 + 0.5 − 135 = 1365.5,
+			// GetWidthPixels() = 100 and rii() = 96: 100 × 1440 / 96 = 1500, then 1500 + 0.5 − 135 = 1365.5,
 			// which the cast truncates to 1365.
-			this.OffsetX = (ushort)(this.Host.StyledCell.emb() * 20 * 72f / this.Host.Workbook.rii() + 0.5 - 135.0);
-			this.OffsetY = (ushort)(this.Host.StyledCell.emg() * 20 * 72f / this.Host.Workbook.rii() + 0.5 - 135.0);
+			this.OffsetX = (ushort)(this.Host.StyledCell.GetWidthPixels() * 20 * 72f / this.Host.Workbook.rii() + 0.5 - 135.0);
+			this.OffsetY = (ushort)(this.Host.StyledCell.GetHeightPixels() * 20 * 72f / this.Host.Workbook.rii() + 0.5 - 135.0);
 			// If either offset exceeds 32767, both are reset to zero together.
 			if (this.OffsetY > 32767 || this.OffsetX > 32767)
 			{
