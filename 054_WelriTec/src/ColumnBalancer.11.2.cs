@@ -266,9 +266,9 @@ internal partial class ColumnBalancer : LayoutBase
         }
         else if (block.Owner() is ChildWindow)
         {
-            if ((( block.Owner() as ChildWindow).GetRoot()) is WelriTec.Section)
+            if ((( block.Owner() as ChildWindow).Parent) is WelriTec.Section)
             {
-                section = ( block.Owner() as ChildWindow).GetRoot() as WelriTec.Section;
+                section = ( block.Owner() as ChildWindow).Parent as WelriTec.Section;
             }
         }
 
@@ -307,7 +307,7 @@ internal partial class ColumnBalancer : LayoutBase
             return false;
 
         if (this.PageBounds.Owner() is TableCell ||
-            (this.PageBounds.Owner() is ChildWindow && (this.PageBounds.Owner() as ChildWindow).GetRoot() is TableCell))
+            (this.PageBounds.Owner() is ChildWindow && (this.PageBounds.Owner() as ChildWindow).Parent is TableCell))
         {
             double cellTop = (this.PageBounds.Owner().GetLayoutInfo() as CellLayoutInfo).GetContentTop()
                 - this.PageBounds.Owner().GetLayoutInfo().GetTopPadding().GetValue()

@@ -30,7 +30,7 @@ internal partial class ColumnBalancer : LayoutBase
             if (!pullBack)
             {
                 ChildWindow window = eis.Owner() as ChildWindow;
-                WelriTec.Section rootSection = window != null ? window.GetRoot() as WelriTec.Section : null;
+                WelriTec.Section rootSection = window != null ? window.Parent as WelriTec.Section : null;
                 if (rootSection != null && rootSection.Columns.Count > 1 && !rootSection.ReLayout)
                 {
                     WelriTec.Section nextSection = rootSection.NextSibling as WelriTec.Section;
@@ -49,7 +49,7 @@ internal partial class ColumnBalancer : LayoutBase
             }
             else if (eis.Owner() is ChildWindow)
             {
-                section = (eis.Owner() as ChildWindow).GetRoot() as WelriTec.Section;
+                section = (eis.Owner() as ChildWindow).Parent as WelriTec.Section;
             }
             else
             {
@@ -138,7 +138,7 @@ internal partial class ColumnBalancer : LayoutBase
         if (!balance && eis.Children().Count > 0)
         {
             ChildWindow window = eis.Owner() as ChildWindow;
-            WelriTec.Section rootSection = window != null ? window.GetRoot() as WelriTec.Section : null;
+            WelriTec.Section rootSection = window != null ? window.Parent as WelriTec.Section : null;
             if (rootSection != null && rootSection.Columns.Count > 1 && !rootSection.ReLayout && !rootSection.IsColumnsBreak)
             {
                 WelriTec.Section nextSection = rootSection.NextSibling as WelriTec.Section;
@@ -155,9 +155,9 @@ internal partial class ColumnBalancer : LayoutBase
         {
             targetSection = eis.Owner() as WelriTec.Section;
         }
-        else if (eis.Owner() is ChildWindow && (eis.Owner() as ChildWindow).GetRoot() is WelriTec.Section)
+        else if (eis.Owner() is ChildWindow && (eis.Owner() as ChildWindow).Parent is WelriTec.Section)
         {
-            targetSection = (eis.Owner() as ChildWindow).GetRoot() as WelriTec.Section;
+            targetSection = (eis.Owner() as ChildWindow).Parent as WelriTec.Section;
         }
         else
         {
@@ -267,13 +267,13 @@ internal partial class ColumnBalancer : LayoutBase
         }
 
         ChildWindow window = block.Owner() as ChildWindow;
-        if (window != null && window.GetRoot() is WelriTec.Document && block.Children().Count > 0)
+        if (window != null && window.Parent is WelriTec.Document && block.Children().Count > 0)
         {
             ChildWindow firstWindow = block.Children()[0].Owner() as ChildWindow;
-            if (firstWindow != null && firstWindow.GetRoot() is WelriTec.Section)
+            if (firstWindow != null && firstWindow.Parent is WelriTec.Section)
             {
                 item = block.Children()[0].Owner();
-                return (block.Children()[0].Owner() as ChildWindow).GetRoot() as WelriTec.Section;
+                return (block.Children()[0].Owner() as ChildWindow).Parent as WelriTec.Section;
             }
             if (block.Children()[0].Owner() is WelriTec.Section)
             {

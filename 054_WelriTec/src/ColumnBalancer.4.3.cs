@@ -209,17 +209,17 @@ internal partial class ColumnBalancer : LayoutBase
         }
 
         ChildWindow window = A_0 as ChildWindow;
-        if (window == null || !(window.GetRoot() is Paragraph))
+        if (window == null || !(window.Parent is Paragraph))
         {
             return;
         }
 
-        Paragraph paragraph = window.GetRoot() as Paragraph;
+        Paragraph paragraph = window.Parent as Paragraph;
         int num = paragraph.ChildObjects.Count;
-        if (num > window.__n4e07408562bedb8b60ce05c1()
-            && paragraph.ChildObjects[num - 1 - window.__n4e07408562bedb8b60ce05c1()].DocumentObjectType.ToString() == ClipboardData.b("hbmnnlgmdg", 12))
+        if (num > window.Count2
+            && paragraph.ChildObjects[num - 1 - window.Count2].DocumentObjectType.ToString() == ClipboardData.b("hbmnnlgmdg", 12))
         {
-            DocumentObject temp = paragraph.ChildObjects[num - 1 - window.__n4e07408562bedb8b60ce05c1()];
+            DocumentObject temp = paragraph.ChildObjects[num - 1 - window.Count2];
             Break textPartTemp = temp as Break;
             if (textPartTemp.BreakType == default(BreakType) || textPartTemp.BreakType == BreakType.ColumnBreak)
             {

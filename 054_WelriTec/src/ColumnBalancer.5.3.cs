@@ -13,26 +13,26 @@ internal partial class ColumnBalancer : LayoutBase
     }
     this.RelayoutSections(element);
     bool movedToNextFrame = this.MoveNextFrame();
-    if (this.Context().History().Count > 1 && this.Context().CurrentSection().Columns().Count == 2 && element.Item() is ChildWindow && (element.Item() as ChildWindow).GetRoot() is WelriTec.Documents.Paragraph && (element.Item().GetLayoutInfo() as WelriTec.Documents.Paragraph.LayoutInfo).IsContinuation())
+    if (this.Context().History().Count > 1 && this.Context().CurrentSection().Columns().Count == 2 && element.Item() is ChildWindow && (element.Item() as ChildWindow).Parent is WelriTec.Documents.Paragraph && (element.Item().GetLayoutInfo() as WelriTec.Documents.Paragraph.LayoutInfo).IsContinuation())
     {
       LayoutBlock previousBlock = this.Context().History()[this.Context().History().Count - 2].Block();
       if (previousBlock != null)
       {
         int count = previousBlock.Children().Count;
         LayoutBlock lastBlock = previousBlock.Children()[count - 1];
-        WelriTec.Documents.Paragraph paragraph = (element.Item() as ChildWindow).GetRoot() as WelriTec.Documents.Paragraph;
+        WelriTec.Documents.Paragraph paragraph = (element.Item() as ChildWindow).Parent as WelriTec.Documents.Paragraph;
         WelriTec.Documents.Paragraph lastParagraph = null;
         if (lastBlock.Owner() is WelriTec.Documents.Paragraph)
           lastParagraph = lastBlock.Owner() as WelriTec.Documents.Paragraph;
         else if (lastBlock.Owner() is ChildWindow)
-          lastParagraph = (lastBlock.Owner() as ChildWindow).GetRoot() as WelriTec.Documents.Paragraph;
+          lastParagraph = (lastBlock.Owner() as ChildWindow).Parent as WelriTec.Documents.Paragraph;
         if (lastParagraph != null && lastParagraph == paragraph && lastBlock.Bounds().Width > 1f && lastBlock.Bounds().Height > 1f && !lastBlock.HasPageBreak())
         {
           WelriTec.Section section = null;
           if (previousBlock.Owner() is WelriTec.Section)
             section = previousBlock.Owner() as WelriTec.Section;
           else if (previousBlock.Owner() is ChildWindow)
-            section = (previousBlock.Owner() as ChildWindow).GetRoot() as WelriTec.Section;
+            section = (previousBlock.Owner() as ChildWindow).Parent as WelriTec.Section;
           int currentCount = element.CurrentBlock().Children().Count;
           int lastCount = lastBlock.Children().Count;
           if (currentCount == 1 || lastCount == 1)
@@ -75,7 +75,7 @@ internal partial class ColumnBalancer : LayoutBase
                 if (firstKept.Owner() is WelriTec.Documents.Paragraph)
                   lastParagraph = firstKept.Owner() as WelriTec.Documents.Paragraph;
                 else if (firstKept.Owner() is ChildWindow)
-                  lastParagraph = (firstKept.Owner() as ChildWindow).GetRoot() as WelriTec.Documents.Paragraph;
+                  lastParagraph = (firstKept.Owner() as ChildWindow).Parent as WelriTec.Documents.Paragraph;
                 else
                   lastParagraph = null;
                 movedItem = firstKept.Owner();
@@ -105,7 +105,7 @@ internal partial class ColumnBalancer : LayoutBase
         }
       }
     }
-    if (this.Document() is ChildWindow && (this.Document() as ChildWindow).GetRoot() is WelriTec.TableCell && !movedToNextFrame)
+    if (this.Document() is ChildWindow && (this.Document() as ChildWindow).Parent is WelriTec.TableCell && !movedToNextFrame)
       this.nextWindow = null;
     if (element.LayoutInfo().IsBreakable() && this.BuildFieldTextRange() != null)
     {

@@ -50,8 +50,8 @@ internal partial class ColumnBalancer : LayoutBase {
          previousHasBorder = true;
       } else {
          previousHasBorder = GetPreviousWidget().GetItem() is ChildWindow
-            && (GetPreviousWidget().GetItem() as ChildWindow).GetRoot() is WelriTec.Documents.Paragraph
-            && !((GetPreviousWidget().GetItem() as ChildWindow).GetRoot() as WelriTec.Documents.Paragraph).Format.Borders.NoBorder;
+            && (GetPreviousWidget().GetItem() as ChildWindow).Parent is WelriTec.Documents.Paragraph
+            && !((GetPreviousWidget().GetItem() as ChildWindow).Parent as WelriTec.Documents.Paragraph).Format.Borders.NoBorder;
       }
 
       if (previousHasBorder) {

@@ -23,9 +23,9 @@ internal partial class ColumnBalancer : LayoutBase
 		{
 			LParagraph = A_1.Owner() as Paragraph;
 		}
-		else if (A_1.Owner() is ChildWindow && (A_1.Owner() as ChildWindow).GetRoot() is Paragraph)
+		else if (A_1.Owner() is ChildWindow && (A_1.Owner() as ChildWindow).Parent is Paragraph)
 		{
-			LParagraph = (A_1.Owner() as ChildWindow).GetRoot() as Paragraph;
+			LParagraph = (A_1.Owner() as ChildWindow).Parent as Paragraph;
 		}
 		else
 		{
@@ -254,7 +254,7 @@ internal partial class ColumnBalancer : LayoutBase
 			return;
 		}
 		bool LInSection = currentWidget.Owner() is Section
-			|| (currentWidget.Owner() is ChildWindow && (currentWidget.Owner() as ChildWindow).GetRoot() is Section);
+			|| (currentWidget.Owner() is ChildWindow && (currentWidget.Owner() as ChildWindow).Parent is Section);
 		if (!LInSection)
 		{
 			LayoutCurrentElement(A_0);

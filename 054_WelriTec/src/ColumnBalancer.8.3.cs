@@ -14,8 +14,8 @@ internal partial class ColumnBalancer : LayoutBase
 			resetBounds = (CurrentBlock.Owner() as Section).ReLayout;
 		}
 		else if (CurrentBlock.Owner() is ChildWindow
-			&& (CurrentBlock.Owner() as ChildWindow).GetRoot() is Section
-			&& ((CurrentBlock.Owner() as ChildWindow).GetRoot() as Section).ReLayout)
+			&& (CurrentBlock.Owner() as ChildWindow).Parent is Section
+			&& ((CurrentBlock.Owner() as ChildWindow).Parent as Section).ReLayout)
 		{
 			resetBounds = true;
 		}

@@ -65,7 +65,7 @@ internal partial class ColumnBalancer : LayoutBase
         RectangleF content = ContentBlock.Bounds;
         double right = Math.Max(content.Right + rightSpacing, (double)frame.Right);
         double bottom = 0.0;
-        if (PageBounds.Owner is Paragraph || (PageBounds.Owner is ChildWindow && (PageBounds.Owner as ChildWindow).GetRoot() is Paragraph))
+        if (PageBounds.Owner is Paragraph || (PageBounds.Owner is ChildWindow && (PageBounds.Owner as ChildWindow).Parent is Paragraph))
         {
             contentHeight = MeasureContentHeight(PageBounds, ref fitsContent);
         }
@@ -114,9 +114,9 @@ internal partial class ColumnBalancer : LayoutBase
         {
             borderParagraph = element.GetElement() as Paragraph;
         }
-        else if (element.GetElement() is ChildWindow && (element.GetElement() as ChildWindow).GetRoot() is Paragraph)
+        else if (element.GetElement() is ChildWindow && (element.GetElement() as ChildWindow).Parent is Paragraph)
         {
-            borderParagraph = (element.GetElement() as ChildWindow).GetRoot() as Paragraph;
+            borderParagraph = (element.GetElement() as ChildWindow).Parent as Paragraph;
         }
         if (borderParagraph != null)
         {

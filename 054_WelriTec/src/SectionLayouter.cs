@@ -195,7 +195,7 @@ internal class SectionLayouter : ILayoutListener2
                     return;
                 }
                 ChildWindow owner = parent.eja() as ChildWindow;
-                if (owner == null || !(owner.GetChild(0) is WelriTec.Section))
+                if (owner == null || !(owner[0] is WelriTec.Section))
                 {
                     return;
                 }

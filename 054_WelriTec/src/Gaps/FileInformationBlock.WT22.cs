@@ -1,4 +1,4 @@
-// FIB values under the names their callers use (WordBinaryDocument, ResourceTable, StringTable2): MS-DOC FibRgFcLcb97 pairs (FrameRecord.SlotN = pair N up to 86, Slot87-Slot91 = pairs 88-92; each worked out from the structure read there) and the FibRgLw97 ccp* text lengths (the fields GetSubDocumentOffset adds up).
+// FIB values under the names their callers use (WordBinaryDocument, ResourceTable, StringTable2, DocumentTableWriter, FontTableSerializer, CompoundDocumentFile, ChunkWriter, IndexTable): MS-DOC FibRgFcLcb97 pairs (FrameRecord.SlotN = pair N up to 86, Slot87-Slot91 = pairs 88-92; each worked out from the structure read there) and the FibRgLw97 ccp* text lengths (the fields GetSubDocumentOffset adds up).
 internal partial class FileInformationBlock
 {
     internal int OleObjectsOffset()
@@ -421,6 +421,47 @@ internal partial class FileInformationBlock
         return FcStshfOrig;
     }
 
+    // PlcfandRef (pair 4, 30-byte ATRDPre10s) and PlcfandTxt (pair 5, CPs only) as ResourceTable reads and writes the comments.
+    internal int GetAnnotationReferencesOffset()
+    {
+        return Clx.Slot4.int_0;
+    }
+
+    internal void SetAnnotationReferencesOffset(int value)
+    {
+        Clx.Slot4.int_0 = value;
+    }
+
+    internal int GetAnnotationReferencesSize()
+    {
+        return Clx.Slot4.int_1;
+    }
+
+    internal void SetAnnotationReferencesSize(int value)
+    {
+        Clx.Slot4.int_1 = value;
+    }
+
+    internal int GetAnnotationTextTableOffset()
+    {
+        return Clx.Slot5.int_0;
+    }
+
+    internal void SetAnnotationTextTableOffset(int value)
+    {
+        Clx.Slot5.int_0 = value;
+    }
+
+    internal int GetAnnotationTextTableSize()
+    {
+        return Clx.Slot5.int_1;
+    }
+
+    internal void SetAnnotationTextTableSize(int value)
+    {
+        Clx.Slot5.int_1 = value;
+    }
+
     // DggInfo (pair 50): the drawing group and drawings.
     internal void SetDrawingsOffset(int value)
     {
@@ -636,6 +677,27 @@ internal partial class FileInformationBlock
         Clx.Slot15.int_1 = value;
     }
 
+    // SttbTtmbd (pair 61): the embedded TrueType fonts (entries point into the Data stream), as FontTableSerializer reads and writes them.
+    internal int osx()
+    {
+        return Clx.Slot61.int_0;
+    }
+
+    internal int onj()
+    {
+        return Clx.Slot61.int_1;
+    }
+
+    internal void otk(int value)
+    {
+        Clx.Slot61.int_0 = value;
+    }
+
+    internal void otl(int value)
+    {
+        Clx.Slot61.int_1 = value;
+    }
+
     // DggInfo (pair 50) as CompoundDocumentFile reads the drawings.
     internal int ory()
     {
@@ -666,6 +728,12 @@ internal partial class FileInformationBlock
     internal bool ork()
     {
         return IsEncrypted;
+    }
+
+    // fWhichTblStm: whether the tables are in the 1Table stream (CompoundStorage.dva(useTable1)).
+    internal bool oma()
+    {
+        return IsTableStreamOne;
     }
 
     // The text encoding and its bytes per character, as ChunkWriter writes the text.
