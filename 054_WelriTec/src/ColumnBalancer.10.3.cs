@@ -23,7 +23,7 @@ internal class ColumnBalancer : LayoutBase
     }
     else
     {
-      paragraph = (block.Owner() as ChildWindow).GetRoot() as WelriTec.Documents.Paragraph;
+      paragraph = (block.Owner() as ChildWindow).Parent as WelriTec.Documents.Paragraph;
     }
     // An empty paragraph that only marks a section end takes up no height.
     if (paragraph.ChildObjects.Count == 0 && paragraph.SectionEndMark)

@@ -42,7 +42,7 @@ internal partial class ColumnBalancer : LayoutBase
             {
               movedItem = lastBlock.Children()[lastBlock.Children().Count - 1].Owner();
               lastBlock.Children().RemoveAt(lastBlock.Children().Count - 1);
-              ChildWindow window = new ChildWindow((DocumentSource) section, movedItem, section.WidgetObjectCollection.IndexOf(lastParagraph));
+              ChildWindow window = new ChildWindow((IIndexedCollection) section, movedItem, section.WidgetObjectCollection.IndexOf(lastParagraph));
               System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(this.pageBlock.Bounds().Location, element.Area().Bounds().Size);
               this.startWindow = window;
               this.nextWindow = window;
@@ -89,7 +89,7 @@ internal partial class ColumnBalancer : LayoutBase
               keptBlocks.Clear();
               if (height < element.Area().Bounds().Height)
               {
-                ChildWindow window = new ChildWindow((DocumentSource) section, movedItem, section.WidgetObjectCollection.IndexOf(lastParagraph));
+                ChildWindow window = new ChildWindow((IIndexedCollection) section, movedItem, section.WidgetObjectCollection.IndexOf(lastParagraph));
                 (movedItem.GetLayoutInfo() as WelriTec.Documents.Paragraph.LayoutInfo).SetSplit(true);
                 System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(this.pageBlock.Bounds().Location, element.Area().Bounds().Size);
                 this.startWindow = window;

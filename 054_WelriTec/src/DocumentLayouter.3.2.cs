@@ -309,13 +309,13 @@ internal partial class DocumentLayouter : LayoutBase2, System.IDisposable
 		while (i > 1)
 		{
 			object owner = this.GetLayoutContext().vkc()[i - 1].Owner;
-			if (owner is ChildWindow && (owner as ChildWindow).GetOwner() is ChildWindow && ((object)(owner as ChildWindow).GetOwner() as ChildWindow).GetRoot() is WelriTec.Section)
+			if (owner is ChildWindow && (owner as ChildWindow).Container is ChildWindow && ((object)(owner as ChildWindow).Container as ChildWindow).Parent is WelriTec.Section)
 			{
-				owner = ((object)(owner as ChildWindow).GetOwner() as ChildWindow).GetRoot();
+				owner = ((object)(owner as ChildWindow).Container as ChildWindow).Parent;
 			}
-			else if (owner is ChildWindow && (owner as ChildWindow).GetOwner() is WelriTec.Section)
+			else if (owner is ChildWindow && (owner as ChildWindow).Container is WelriTec.Section)
 			{
-				owner = (owner as ChildWindow).GetOwner();
+				owner = (owner as ChildWindow).Container;
 			}
 			else if (owner is WelriTec.Document && this.GetLayoutContext().vkc()[i - 1].Children.Count > 0 && this.GetLayoutContext().vkc()[i - 1].Children[0].Owner is WelriTec.Section)
 			{

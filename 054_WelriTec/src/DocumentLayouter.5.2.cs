@@ -57,7 +57,7 @@ internal partial class DocumentLayouter : LayoutBase2, System.IDisposable
                 continue;
             }
             bool inSection = child.Owner() is WelriTec.Section
-                || (child.Owner() is ChildWindow && (child.Owner() as ChildWindow).GetRoot() is WelriTec.Section);
+                || (child.Owner() is ChildWindow && (child.Owner() as ChildWindow).Parent is WelriTec.Section);
             if (!inSection || child.Children().Count <= 0)
             {
                 continue;
@@ -90,18 +90,18 @@ internal partial class DocumentLayouter : LayoutBase2, System.IDisposable
         {
             throw new System.ArgumentNullException(Spire.CompoundFile.Doc.ClipboardData.b("", 2));
         }
-        if (window.__n4e07408562bedb8b60ce05c1() < 1)
+        if (window.Count2 < 1)
         {
             throw new WelriTec.Documents.DLSException(Spire.CompoundFile.Doc.ClipboardData.b("", 2));
         }
-        LayoutItem item = window.GetChild(0);
+        LayoutItem item = window[0];
         WelriTec.Interface.ISection section = item as WelriTec.Interface.ISection;
         if (section == null)
         {
             ChildWindow childWindow = item as ChildWindow;
             if (childWindow != null)
             {
-                section = childWindow.GetRoot() as WelriTec.Interface.ISection;
+                section = childWindow.Parent as WelriTec.Interface.ISection;
             }
         }
         bool arranged = ArrangeSectionColumns(section, block, isBreak);
@@ -114,7 +114,7 @@ internal partial class DocumentLayouter : LayoutBase2, System.IDisposable
             ChildWindow childWindow = item as ChildWindow;
             if (childWindow != null)
             {
-                section = childWindow.GetRoot() as WelriTec.Interface.ISection;
+                section = childWindow.Parent as WelriTec.Interface.ISection;
             }
         }
         isBreak = ProcessBreakItem(block, isBreak, arranged);

@@ -61,13 +61,13 @@ internal partial class DocumentLayouter : LayoutBase2, IDisposable
         }
         else if (elem.Owner() is ChildWindow)
         {
-            if ((elem.Owner() as ChildWindow).GetRoot() is Paragraph)
+            if ((elem.Owner() as ChildWindow).Parent is Paragraph)
             {
-                documentObject = (elem.Owner() as ChildWindow).GetRoot() as DocumentObject;
+                documentObject = (elem.Owner() as ChildWindow).Parent as DocumentObject;
             }
             else
             {
-                documentObject = ((elem.Owner() as ChildWindow).GetRoot() as DocumentObject).Owner;
+                documentObject = ((elem.Owner() as ChildWindow).Parent as DocumentObject).Owner;
             }
         }
         else if (elem.Owner() is DocumentObject)
@@ -339,9 +339,9 @@ internal partial class DocumentLayouter : LayoutBase2, IDisposable
             paragraph = item as Paragraph;
             result = true;
         }
-        else if (item is ChildWindow && (item as ChildWindow).GetRoot() is Paragraph)
+        else if (item is ChildWindow && (item as ChildWindow).Parent is Paragraph)
         {
-            paragraph = (item as ChildWindow).GetRoot() as Paragraph;
+            paragraph = (item as ChildWindow).Parent as Paragraph;
             if (!string.IsNullOrEmpty(paragraph.Text))
             {
                 result = true;

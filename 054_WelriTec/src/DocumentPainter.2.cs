@@ -87,7 +87,7 @@ partial class DocumentPainter : DocumentLayouter, IDisposable
                     else if (lnext.Owner() is ChildWindow)
                     {
                         ChildWindow rs = lnext.Owner() as ChildWindow;
-                        if (rs.GetChild(0) is Break)
+                        if (rs[0] is Break)
                         {
                             lastLine = true;
                         }

@@ -205,8 +205,8 @@ internal partial class DocumentPainter : DocumentLayouter, IDisposable
                 exactSpacing = true;
             }
             else if (A_0.Owner is ChildWindow
-                && (A_0.Owner as ChildWindow).GetRoot() is Paragraph
-                && ((A_0.Owner as ChildWindow).GetRoot() as Paragraph).Format.LineSpacingRule == LineSpacingRule.Exactly)
+                && (A_0.Owner as ChildWindow).Parent is Paragraph
+                && ((A_0.Owner as ChildWindow).Parent as Paragraph).Format.LineSpacingRule == LineSpacingRule.Exactly)
             {
                 exactSpacing = true;
             }
@@ -238,7 +238,7 @@ internal partial class DocumentPainter : DocumentLayouter, IDisposable
     {
         double remainingWidth = 0.0d;
         Paragraph paragraph = default(Paragraph);
-        paragraph = ((A_0.Owner as Paragraph) != null ? (A_0.Owner as Paragraph) : (((A_0.Owner as ChildWindow) != null && ((A_0.Owner as ChildWindow).GetRoot() as Paragraph) != null) ? ((A_0.Owner as ChildWindow).GetRoot() as Paragraph) : null));
+        paragraph = ((A_0.Owner as Paragraph) != null ? (A_0.Owner as Paragraph) : (((A_0.Owner as ChildWindow) != null && ((A_0.Owner as ChildWindow).Parent as Paragraph) != null) ? ((A_0.Owner as ChildWindow).Parent as Paragraph) : null));
         if (paragraph == null)
         {
             return;

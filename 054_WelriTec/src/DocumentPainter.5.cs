@@ -146,7 +146,7 @@ internal partial class DocumentPainter : DocumentLayouter, IDisposable
     {
         Paragraph paragraph = lineLayout.Owner is Paragraph
             ? lineLayout.Owner as Paragraph
-            : lineLayout.Owner is ChildWindow ? (lineLayout.Owner as ChildWindow).GetRoot() as Paragraph : null;
+            : lineLayout.Owner is ChildWindow ? (lineLayout.Owner as ChildWindow).Parent as Paragraph : null;
 
         if (paragraph == null)
             return;

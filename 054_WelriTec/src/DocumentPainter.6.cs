@@ -310,9 +310,9 @@ internal partial class DocumentPainter : DocumentLayouter, IDisposable {
                 paragraph = block.Owner as WelriTec.Documents.Paragraph;
             }
             else if (block.Owner is ChildWindow) {
-                bool isParagraph = ((ChildWindow)block.Owner).GetRoot() is WelriTec.Documents.Paragraph;
+                bool isParagraph = ((ChildWindow)block.Owner).Parent is WelriTec.Documents.Paragraph;
                 if (isParagraph) {
-                    paragraph = ((ChildWindow)block.Owner).GetRoot() as WelriTec.Documents.Paragraph;
+                    paragraph = ((ChildWindow)block.Owner).Parent as WelriTec.Documents.Paragraph;
                 }
             }
         }

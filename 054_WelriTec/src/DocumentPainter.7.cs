@@ -132,8 +132,8 @@ internal partial class DocumentPainter : DocumentLayouter, IDisposable
         Paragraph paragraph;
         if (block.Owner is Paragraph)
             paragraph = block.Owner as Paragraph;
-        else if (block.Owner is ChildWindow && (block.Owner as ChildWindow).GetRoot() is Paragraph)
-            paragraph = (block.Owner as ChildWindow).GetRoot() as Paragraph;
+        else if (block.Owner is ChildWindow && (block.Owner as ChildWindow).Parent is Paragraph)
+            paragraph = (block.Owner as ChildWindow).Parent as Paragraph;
         else
             return 0f;
 

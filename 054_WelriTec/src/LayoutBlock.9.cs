@@ -544,7 +544,7 @@ internal class LayoutBlock : IDisposable
             }
             Paragraph childParagraph = childOwner as Paragraph;
             ChildWindow childWindow = childOwner as ChildWindow;
-            Paragraph rootParagraph = childWindow != null ? childWindow.GetRoot() as Paragraph : null;
+            Paragraph rootParagraph = childWindow != null ? childWindow.Parent as Paragraph : null;
             if (child.Children().Count > 0 && !((object)child.Children()[0].Owner() is Paragraph)
                 && ((childParagraph != null && childParagraph.Format.IsFrame && !childParagraph.IsInCell)
                     || (rootParagraph != null && rootParagraph.Format.IsFrame && !rootParagraph.IsInCell)))
@@ -839,7 +839,7 @@ internal class LayoutBlock : IDisposable
             }
             else if (childOwner is ChildWindow)
             {
-                paragraph = ((ChildWindow)childOwner).GetRoot() as Paragraph;
+                paragraph = ((ChildWindow)childOwner).Parent as Paragraph;
             }
             bool positioned = child.Owner().GetLayoutInfo().IsPositioned();
             bool outOfFlow = child.Owner().GetLayoutInfo().IsOutOfFlow();
@@ -927,7 +927,7 @@ internal class LayoutBlock : IDisposable
         }
         else if (ownerObject is ChildWindow)
         {
-            paragraph = ((ChildWindow)ownerObject).GetRoot() as Paragraph;
+            paragraph = ((ChildWindow)ownerObject).Parent as Paragraph;
         }
         if (paragraph != null)
         {

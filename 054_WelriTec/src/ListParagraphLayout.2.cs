@@ -42,13 +42,13 @@ internal class ListParagraphLayout : ColumnBalancer
             ChildWindow window = layouter.eji() as ChildWindow;
             if (window != null)
             {
-                WelriTec.Documents.Paragraph paragraph = window.GetRoot() as WelriTec.Documents.Paragraph;
+                WelriTec.Documents.Paragraph paragraph = window.Parent as WelriTec.Documents.Paragraph;
                 if (paragraph != null)
                 {
                     int count = paragraph.WidgetCollection.Count;
-                    if (count > 1 && count != window.__n4e07408562bedb8b60ce05c1())
+                    if (count > 1 && count != window.Count2)
                     {
-                        WelriTec.Break lastBreak = paragraph.WidgetCollection[count - 1 - window.__n4e07408562bedb8b60ce05c1()] as WelriTec.Break;
+                        WelriTec.Break lastBreak = paragraph.WidgetCollection[count - 1 - window.Count2] as WelriTec.Break;
                         if (lastBreak != null
                             && (lastBreak.BreakType == WelriTec.Documents.BreakType.PageBreak
                                 || lastBreak.BreakType == WelriTec.Documents.BreakType.ColumnBreak))
@@ -324,7 +324,7 @@ internal class ListParagraphLayout : ColumnBalancer
         {
             return null;
         }
-        return window.GetRoot() as WelriTec.Documents.Paragraph;
+        return window.Parent as WelriTec.Documents.Paragraph;
     }
 
     internal bool IsHyperlinkOrTocParagraph(WelriTec.Documents.Paragraph paragraph)

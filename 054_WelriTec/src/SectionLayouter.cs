@@ -132,16 +132,16 @@ internal class SectionLayouter : ILayoutListener2
     /// <param name="target">Entity to layout</param>
     /// <param name="layoutArea">Layout area.</param>
     /// <param name="layouter">The layouter.</param>
-    public void LayoutContent(DocumentSource target, LayoutBase2 layoutArea, FontResolver layouter)
+    public void LayoutContent(IIndexedCollection target, LayoutBase2 layoutArea, FontResolver layouter)
     {
         isHeaderFooter = target is WelriTec.HeaderFooter;
 
         bool needMargin = false;
         bool needRepeatedMargin = true;
-        DocumentSource entity = target;
+        IIndexedCollection entity = target;
 
         //节点集合
-        List<DocumentSource> lstEntity = new List<DocumentSource>();
+        List<IIndexedCollection> lstEntity = new List<IIndexedCollection>();
         //区域集合
         List<LayoutBlock> lstLayoutFrame = new List<LayoutBlock>();
         this.lqq = layouter;

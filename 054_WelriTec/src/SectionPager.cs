@@ -1226,7 +1226,7 @@ internal class SectionPager : System.IDisposable
 				return block;
 			}
 
-			if ((object)block.Owner is ChildWindow && (object)((object)block.Owner as ChildWindow).GetRoot() is WelriTec.Section)
+			if ((object)block.Owner is ChildWindow && (object)((object)block.Owner as ChildWindow).Parent is WelriTec.Section)
 			{
 				return block;
 			}

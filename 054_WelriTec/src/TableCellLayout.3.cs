@@ -36,7 +36,7 @@ internal partial class TableCellLayout : LayoutBase
             {
                 return;
             }
-            CellLayoutInfo info = cellLayout.GetChildWindow().GetLayoutInfo() as CellLayoutInfo;
+            CellLayoutInfo info = cellLayout.GetChildWindow().Children as CellLayoutInfo;
             bool isContinued = info != null && info.IsContinued();
             BoundsLayout cellBounds = CreateCellLayout(isContinued, GetRowIndex(), cellIndex);
             // A cell taller than the space left is marked not fitted only when part of the area is
@@ -46,7 +46,7 @@ internal partial class TableCellLayout : LayoutBase
                 && LayoutGeometry.LayoutBounds.Height != LayoutGeometry.CurrentBounds.Height
                 && !currentTable.IsFrame)
             {
-                (cellLayout.GetChildWindow().GetLayoutInfo() as TableCell.CellLayoutData).SetFitted(false);
+                (cellLayout.GetChildWindow().Children as TableCell.CellLayoutData).SetFitted(false);
                 layoutState = LayoutState.NotFitted;
             }
             else
@@ -235,25 +235,25 @@ internal partial class TableCellLayout : LayoutBase
             return false;
         }
         ChildWindow first = cells[0];
-        if (first == null || !(first.GetRoot() is TableCell))
+        if (first == null || !(first.Parent is TableCell))
         {
             return false;
         }
-        TableCell rootCell = first.GetRoot() as TableCell;
+        TableCell rootCell = first.Parent as TableCell;
         // A first cell with no owner still keeps with next if some other cell starts with a
         // keep-with-next paragraph and its own first paragraph has KeepFollow.
-        if (first.GetOwner() == null && CellsAreParagraphs(cells)
+        if (first.Container == null && CellsAreParagraphs(cells)
             && rootCell.Paragraphs.Count > 0 && rootCell.Paragraphs[0].Format.KeepFollow)
         {
             return true;
         }
         // A cell continued from an earlier page does not start at its first paragraph, so that
         // paragraph's keep-with-next no longer applies.
-        if (first.StartIndex() != 0)
+        if (first.StartIndex != 0)
         {
             return false;
         }
-        Paragraph paragraph = first.GetOwner() as Paragraph;
+        Paragraph paragraph = first.Container as Paragraph;
         return paragraph != null && paragraph.Format.KeepFollow;
     }
 
@@ -264,11 +264,11 @@ internal partial class TableCellLayout : LayoutBase
         for (int i = 1; i < cells.Length; i++)
         {
             ChildWindow cell = cells[i];
-            if (cell == null || !(cell.GetRoot() is TableCell) || cell.StartIndex() != 0)
+            if (cell == null || !(cell.Parent is TableCell) || cell.StartIndex != 0)
             {
                 continue;
             }
-            Paragraph paragraph = cell.GetOwner() as Paragraph;
+            Paragraph paragraph = cell.Container as Paragraph;
             if (paragraph != null && paragraph.Format.KeepFollow)
             {
                 return true;

@@ -201,9 +201,9 @@ internal partial class TableCellLayout : LayoutBase
 					{
 						cell = item as TableCell;
 					}
-					else if (item is ChildWindow && (item as ChildWindow).GetRoot() is TableCell)
+					else if (item is ChildWindow && (item as ChildWindow).Parent is TableCell)
 					{
-						cell = (item as ChildWindow).GetRoot() as TableCell;
+						cell = (item as ChildWindow).Parent as TableCell;
 					}
 					if (!item.GetLayoutInfo().__n2c624232cdd221771294dfbb() && maxHeight < childHeight && cell != null && cell.CellFormat.VerticalMerge == CellMerge.None)
 					{

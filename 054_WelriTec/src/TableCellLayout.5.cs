@@ -13,9 +13,9 @@ internal partial class TableCellLayout : LayoutBase {
         {
             cell = cellBlock.Owner() as TableCell;
         }
-        else if (cellBlock.Owner() is ChildWindow && (cellBlock.Owner() as ChildWindow).GetRoot() is TableCell)
+        else if (cellBlock.Owner() is ChildWindow && (cellBlock.Owner() as ChildWindow).Parent is TableCell)
         {
-            cell = (cellBlock.Owner() as ChildWindow).GetRoot() as TableCell;
+            cell = (cellBlock.Owner() as ChildWindow).Parent as TableCell;
         }
         else
         {
@@ -72,7 +72,7 @@ internal partial class TableCellLayout : LayoutBase {
         {
             TableCell ownerCell = cellBlock.Owner() is TableCell
                 ? cellBlock.Owner() as TableCell
-                : (cellBlock.Owner() as ChildWindow).GetRoot() as TableCell;
+                : (cellBlock.Owner() as ChildWindow).Parent as TableCell;
             if (!((FrameLayoutItem)ownerCell.OwnerRow.OwnerTable).GetPositioning().UseAbsolutePosition
                 && ownerCell.OwnerRow.OwnerTable.OwnerTextBody != null
                 && ownerCell.OwnerRow.OwnerTable.OwnerTextBody.OwnerBase != null

@@ -161,7 +161,7 @@ internal partial class TableCellLayout : LayoutBase
                 {
                     sourceheaderRow = ((sourcefragment.Owner() as WelriTec.TableCell).Owner as WelriTec.TableRow).IsHeader;
                 }
-                else if (sourcefragment.Owner() is ChildWindow && (sourcefragment.Owner() as ChildWindow).GetRoot() is WelriTec.TableCell sourcecell)
+                else if (sourcefragment.Owner() is ChildWindow && (sourcefragment.Owner() as ChildWindow).Parent is WelriTec.TableCell sourcecell)
                 {
                     sourceheaderRow = (sourcecell.Owner as WelriTec.TableRow).IsHeader;
                 }
@@ -216,7 +216,7 @@ internal partial class TableCellLayout : LayoutBase
             {
                 newheaderRow = ((newfragment.Owner() as WelriTec.TableCell).Owner as WelriTec.TableRow).IsHeader;
             }
-            else if (newfragment.Owner() is ChildWindow && (newfragment.Owner() as ChildWindow).GetRoot() is WelriTec.TableCell cell)
+            else if (newfragment.Owner() is ChildWindow && (newfragment.Owner() as ChildWindow).Parent is WelriTec.TableCell cell)
             {
                 newheaderRow = (cell.Owner as WelriTec.TableRow).IsHeader;
             }
@@ -242,7 +242,7 @@ internal partial class TableCellLayout : LayoutBase
         }
         else if (A_0.Owner() is ChildWindow tableRow)
         {
-            tableCell = tableRow.GetRoot() as WelriTec.TableCell;
+            tableCell = tableRow.Parent as WelriTec.TableCell;
         }
         if (tableCell != null)
         {

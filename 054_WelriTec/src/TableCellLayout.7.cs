@@ -31,7 +31,7 @@ internal partial class TableCellLayout : LayoutBase
                         LayoutBlock content = cellBlock.Children()[0];
                         float offset = 0f;
                         CellLayoutInfo contentInfo = content.Owner().GetLayoutInfo() as CellLayoutInfo;
-                        TableCell tableCell = (cellBlock.Owner() as TableCell) ?? ((cellBlock.Owner() as ChildWindow)?.GetRoot() as TableCell);
+                        TableCell tableCell = (cellBlock.Owner() as TableCell) ?? ((cellBlock.Owner() as ChildWindow)?.Parent as TableCell);
                         // Only a cell that starts a vertical merge counts floating in-cell
                         // pictures in its content height; other cells use the plain content
                         // bounds.
@@ -78,8 +78,8 @@ internal partial class TableCellLayout : LayoutBase
                     {
                         LayoutItem currentItem = PageBounds.Children()[i].Children()[j].Owner();
                         LayoutItem previousItem = PageBounds.Children()[i].Children()[j - 1].Owner();
-                        Borders borders = (currentItem is ChildWindow) ? ((currentItem as ChildWindow).GetRoot() as TableCell).CellFormat.Borders : (currentItem as TableCell).CellFormat.Borders;
-                        Borders previousBorders = (previousItem is ChildWindow) ? ((previousItem as ChildWindow).GetRoot() as TableCell).CellFormat.Borders : (previousItem as TableCell).CellFormat.Borders;
+                        Borders borders = (currentItem is ChildWindow) ? ((currentItem as ChildWindow).Parent as TableCell).CellFormat.Borders : (currentItem as TableCell).CellFormat.Borders;
+                        Borders previousBorders = (previousItem is ChildWindow) ? ((previousItem as ChildWindow).Parent as TableCell).CellFormat.Borders : (previousItem as TableCell).CellFormat.Borders;
                         // Carries the right border over only when this cell has an explicit
                         // visible right border and the left neighbour's right border is explicit
                         // but None or Cleared. Colour, width and spacing are copied; BorderType is
@@ -116,7 +116,7 @@ internal partial class TableCellLayout : LayoutBase
             }
             if (!(block.Owner() is TableCell))
             {
-                if (!(block.Owner() is ChildWindow) || !((block.Owner() as ChildWindow).GetRoot() is TableCell))
+                if (!(block.Owner() is ChildWindow) || !((block.Owner() as ChildWindow).Parent is TableCell))
                 {
                     return default(RectangleF);
                 }
@@ -159,7 +159,7 @@ internal partial class TableCellLayout : LayoutBase
                 block = block.Children()[0];
             }
             RectangleF rectangleF = default(RectangleF);
-            if (block.Owner() is TableCell || (block.Owner() is ChildWindow && (block.Owner() as ChildWindow).GetRoot() is TableCell))
+            if (block.Owner() is TableCell || (block.Owner() is ChildWindow && (block.Owner() as ChildWindow).Parent is TableCell))
             {
                 int count = block.Children().Count;
                 for (int i = 0; i < count; i++)

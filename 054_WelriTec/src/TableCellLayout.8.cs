@@ -10,7 +10,7 @@ internal partial class TableCellLayout : LayoutBase
     private float MeasureNodeHeight(LayoutBlock node)
     {
         RectangleF bounds = new RectangleF();
-        if (node != null && (node.Owner() is TableCell || (node.Owner() is ChildWindow && ((ChildWindow)node.Owner()).GetRoot() is TableCell)))
+        if (node != null && (node.Owner() is TableCell || (node.Owner() is ChildWindow && ((ChildWindow)node.Owner()).Parent is TableCell)))
         {
             for (int index = 0; index < node.Children().Count; ++index)
             {
@@ -96,7 +96,7 @@ internal partial class TableCellLayout : LayoutBase
             {
                 LayoutBlock line = node.Children()[index1].Children()[index2];
                 bool isParagraph = line.Owner() is Paragraph
-                    || (line.Owner() is ChildWindow && (line.Owner() as ChildWindow).GetRoot() is Paragraph);
+                    || (line.Owner() is ChildWindow && (line.Owner() as ChildWindow).Parent is Paragraph);
                 if (!isParagraph)
                     continue;
                 for (int index3 = 0; index3 < line.Children().Count; ++index3)

@@ -21,7 +21,7 @@ internal partial class TableCellLayout : LayoutBase
 		if (block.Owner() is TableCell)
 			tableCell = block.Owner() as TableCell;
 		else
-			tableCell = (block.Owner() as ChildWindow).GetRoot() as TableCell;
+			tableCell = (block.Owner() as ChildWindow).Parent as TableCell;
 
 		// Cell spacing counts twice, once for each side; zero or negative spacing adds nothing.
 		float cellSpacing = 0;
@@ -188,9 +188,9 @@ internal partial class TableCellLayout : LayoutBase
 			if (cellLayout.GetItem() is ChildWindow)
 				childWindows[currentCellIndex] = cellLayout.GetItem() as ChildWindow;
 			else
-				childWindows[currentCellIndex] = new ChildWindow(cellLayout.GetSource() as DocumentSource);
+				childWindows[currentCellIndex] = new ChildWindow(cellLayout.GetSource() as IIndexedCollection);
 
-			(childWindows[currentCellIndex].GetLayoutInfo() as CellLayoutInfo).SetSplit(true);
+			(childWindows[currentCellIndex].Children as CellLayoutInfo).SetSplit(true);
 		}
 
 		rowBlock.Children().Add(cellBlock);
@@ -286,9 +286,9 @@ internal partial class TableCellLayout : LayoutBase
 			if (cellLayout.GetItem() is ChildWindow)
 				childWindows[currentCellIndex] = cellLayout.GetItem() as ChildWindow;
 			else
-				childWindows[currentCellIndex] = new ChildWindow(cellLayout.GetSource() as DocumentSource);
+				childWindows[currentCellIndex] = new ChildWindow(cellLayout.GetSource() as IIndexedCollection);
 
-			(childWindows[currentCellIndex].GetLayoutInfo() as CellLayoutInfo).SetSplit(true);
+			(childWindows[currentCellIndex].Children as CellLayoutInfo).SetSplit(true);
 		}
 
 		rowBlock.Children().Add(cellBlock);

@@ -182,7 +182,7 @@ internal partial class TableCellLayout : LayoutBase
         }
         else
         {
-            cell = (A_0.GetItem() as ChildWindow).GetRoot() as WelriTec.TableCell;
+            cell = (A_0.GetItem() as ChildWindow).Parent as WelriTec.TableCell;
         }
         if (this.cellIndex > 0)
         {
