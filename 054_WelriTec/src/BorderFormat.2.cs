@@ -27,7 +27,7 @@ internal class BorderFormat
 
         if (this.IsConfigured)
         {
-            writer.WriteStringValue(BookmarkStart.b("‫", 7), string.Format(BookmarkStart.b("", 7), UnitConverter3.nsf(this.maxLineWidth), UnitConverter3.nsf(this.maxLineWidth)));
+            writer.WriteStringValue(BookmarkStart.b("‫", 7), string.Format(BookmarkStart.b("", 7), DocumentFormatHelper.FormatPointsAsInches(this.maxLineWidth), DocumentFormatHelper.FormatPointsAsInches(this.maxLineWidth)));
         }
     }
 

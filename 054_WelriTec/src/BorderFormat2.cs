@@ -30,11 +30,11 @@ class BorderFormat2
 			string text = array[i].Trim();
 			if (text.StartsWith(WelriTec.BookmarkStart.spr8792ad84a05ef8c3("", 12)) || text == WelriTec.BookmarkStart.spr8792ad84a05ef8c3("", 12))
 			{
-				A_0.Color = UnitConverter4.ParseColor(text);
+				A_0.Color = DocumentFormatHelper.ParseHexColor(text);
 			}
-			else if (UnitConverter4.IsLength(text))
+			else if (DocumentFormatHelper.HasUnitSuffix(text))
 			{
-				A_0.Width = UnitConverter4.ParseLength(text);
+				A_0.Width = DocumentFormatHelper.ParseMeasurementToInches(text);
 			}
 			else if (A_0.Style == BorderStyle.None)
 			{
@@ -51,7 +51,7 @@ class BorderFormat2
 		{
 			borderData.LineStyle = A_0.Style;
 			borderData.LineColor = A_0.Color;
-			borderData.LineStyle = UnitConverter4.AdjustStyle(borderData.LineStyle, A_0.Width);
+			borderData.LineWidth = DocumentFormatHelper.ScaleBorderWidth(borderData.LineStyle, A_0.Width);
 		}
 		borderData.DistanceFromText = (double)MathUtil.Round(A_1 > 31.0 ? 31.0 : A_1);
 		return borderData;

@@ -40,13 +40,13 @@ internal class BorderFormatter
         }
         else
         {
-            double space = UnitConverter3.nup((double)border.Space);
+            double space = DocumentFormatHelper.ConvertPointsToInches((double)border.Space);
             double lineWidth;
 
             if (measureFromSpace)
             {
                 topValue = space;
-                lineWidth = UnitConverter3.nup((double)border.LineWidth);
+                lineWidth = DocumentFormatHelper.ConvertPointsToInches((double)border.LineWidth);
 
                 if (double.IsNaN(endOffset))
                 {
@@ -90,22 +90,22 @@ internal class BorderFormatter
             {
                 const string format = "{{0}};\n {{1}}; \n {{2}}";
 
-                string part = UnitConverter3.nua(UnitConverter3.ntx(border.BorderType, (int)border.LineWidth) / 3d);
+                string part = DocumentFormatHelper.FormatPointsAsInches(DocumentFormatHelper.ComputeBorderSpacing(border.BorderType, (int)border.LineWidth) / 3d);
 
                 bottomSpec = string.Format(format, part, part, part);
             }
 
-            leftSpec = UnitConverter3.ntx(border, borderFlag);
+            leftSpec = DocumentFormatHelper.FormatBorderStyle(border, borderFlag);
         }
 
         if (!double.IsNaN(rightValue) && rightValue >= 0d)
         {
-            rightSpec = UnitConverter3.nvf(rightValue);
+            rightSpec = DocumentFormatHelper.FormatFourDecimals(rightValue);
         }
 
         if (!double.IsNaN(topValue) && topValue >= 0d)
         {
-            topSpec = UnitConverter3.nvf(topValue);
+            topSpec = DocumentFormatHelper.FormatFourDecimals(topValue);
         }
 
         if (topSpec != null) return true;

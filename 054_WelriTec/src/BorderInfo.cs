@@ -29,11 +29,11 @@ internal class BorderInfo
             string text = parts[i].Trim();
             if (text.StartsWith("t") || text == "t")
             {
-                border.Color = UnitConverter3.nup(text);
+                border.Color = DocumentFormatHelper.ParseHexColor(text);
             }
-            else if (UnitConverter3.nva(text))
+            else if (DocumentFormatHelper.HasUnitSuffix(text))
             {
-                border.Width = UnitConverter3.nun(text);
+                border.Width = DocumentFormatHelper.ParseMeasurementToInches(text);
             }
             else if (border.Style == BorderStyle.None)
             {
@@ -50,7 +50,7 @@ internal class BorderInfo
         {
             format.acwa(border.Style);
             format.acwg(border.Color);
-            format.acwa(UnitConverter3.ntx(format.acvz(), border.Width));
+            format.acwa(DocumentFormatHelper.ScaleBorderWidth(format.acvz(), border.Width));
         }
         format.acwm(AngleMath.ahdb((width > 31.0) ? 31.0 : width));
         return format;

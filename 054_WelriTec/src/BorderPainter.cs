@@ -47,11 +47,11 @@ internal class BorderPainter
 		}
 		else
 		{
-			double space = UnitConverter4.ntu((double)Border.Space);
+			double space = DocumentFormatHelper.ConvertPointsToInches((double)Border.Space);
 			if (includeSpacing)
 			{
 				top = space;
-				double lineWidth = UnitConverter4.ntu((double)Border.LineWidth);
+				double lineWidth = DocumentFormatHelper.ConvertPointsToInches((double)Border.LineWidth);
 				if (double.IsNaN(OuterExtent))
 				{
 					right = space - lineWidth;
@@ -83,18 +83,18 @@ internal class BorderPainter
 			}
 			if (CharacterCodes.BorderStyleToText(Border.BorderType) == WelriTec.BookmarkStart.b("", key))
 			{
-				string text = UnitConverter4.ntf(UnitConverter4.ntc(Border.BorderType, (int)Border.LineWidth) / 3.0);
+				string text = DocumentFormatHelper.FormatPointsAsInches(DocumentFormatHelper.ComputeBorderSpacing(Border.BorderType, (int)Border.LineWidth) / 3.0);
 				BottomLine = string.Format(WelriTec.BookmarkStart.b("嚸匀噈暠听布墌墘堰壚屲", key), (object)text, (object)text, (object)text);
 			}
-			LeftLine = UnitConverter4.ntc(Border, lineOption);
+			LeftLine = DocumentFormatHelper.FormatBorderStyle(Border, lineOption);
 		}
 		if (right >= 0.0)
 		{
-			RightLine = UnitConverter4.nuk(right);
+			RightLine = DocumentFormatHelper.FormatFourDecimals(right);
 		}
 		if (top >= 0.0)
 		{
-			TopLine = UnitConverter4.nuk(top);
+			TopLine = DocumentFormatHelper.FormatFourDecimals(top);
 		}
 		if (TopLine != null)
 		{

@@ -19,7 +19,7 @@ internal class BorderRenderer
 		double space = 0.0;
 		if (this.borderFormat != null)
 		{
-			space = (double)UnitConverter3.nsu((double)this.borderFormat.Space);
+			space = (double)DocumentFormatHelper.ConvertPointsToInches((double)this.borderFormat.Space);
 			if (!useBorderSpacing)
 			{
 				if (!double.IsNaN(this.paragraphPosition))
@@ -46,7 +46,7 @@ internal class BorderRenderer
 			else
 			{
 				topOffset = space;
-				double lineWidth = (double)UnitConverter3.nsu((double)this.borderFormat.LineWidth);
+				double lineWidth = (double)DocumentFormatHelper.ConvertPointsToInches((double)this.borderFormat.LineWidth);
 				if (double.IsNaN(this.paragraphPosition))
 				{
 					bottomOffset = space - lineWidth;
@@ -72,7 +72,7 @@ internal class BorderRenderer
 			}
 			if (DocEnumConverter.BorderStyleToName(this.borderFormat.BorderType) == BookmarkStart.b("ᨂ搥䭇田ⵉ㩌Ᵹ㕲耾ᩄ䥆歈椊ੌ䅎姐", 10))
 			{
-				string str = UnitConverter3.nsf(UnitConverter3.nsc(this.borderFormat.BorderType, (int)this.borderFormat.LineWidth) / 3.0);
+				string str = DocumentFormatHelper.FormatPointsAsInches(DocumentFormatHelper.ComputeBorderSpacing(this.borderFormat.BorderType, (int)this.borderFormat.LineWidth) / 3.0);
 				this.rightBorderText = string.Format(BookmarkStart.b("ѝ帑晗㙭䵯剱ⵓ㩕ᵻ㕷耹ᨻ䥽歿棁", 10), new object[]
 				{
 					str,
@@ -80,7 +80,7 @@ internal class BorderRenderer
 					str
 				});
 			}
-			this.leftBorderText = UnitConverter3.nsc(this.borderFormat, formatOption);
+			this.leftBorderText = DocumentFormatHelper.FormatBorderStyle(this.borderFormat, formatOption);
 		}
 		else if (!double.IsNaN(this.bottomPosition))
 		{
@@ -96,11 +96,11 @@ internal class BorderRenderer
 		}
 		if (!double.IsNaN(bottomOffset) && bottomOffset >= 0.0)
 		{
-			this.bottomBorderText = UnitConverter3.ntk(bottomOffset);
+			this.bottomBorderText = DocumentFormatHelper.FormatFourDecimals(bottomOffset);
 		}
 		if (!double.IsNaN(topOffset) && topOffset >= 0.0)
 		{
-			this.topBorderText = UnitConverter3.ntk(topOffset);
+			this.topBorderText = DocumentFormatHelper.FormatFourDecimals(topOffset);
 		}
 		return this.topBorderText != null || this.leftBorderText != null || this.bottomBorderText != null;
 	}

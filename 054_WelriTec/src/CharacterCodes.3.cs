@@ -161,7 +161,7 @@ internal partial class CharacterCodes
 
 	internal static void ApplyDashAttributes(DocumentContext4 context, string name, ShapeProperties properties, bool isStart)
 	{
-		TextPair pair = (TextPair)context.wwg().dgi(UnitConverter4.nui(name), null, false, false);
+		TextPair pair = (TextPair)context.wwg().dgi(DocumentFormatHelper.SanitizeIdentifier(name), null, false, false);
 		if (pair == null)
 		{
 			return;

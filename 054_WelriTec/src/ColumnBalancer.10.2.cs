@@ -158,8 +158,8 @@ internal partial class ColumnBalancer : LayoutBase
     WelriTec.Section section = null;
     if (parent.skh() is WelriTec.Section)
       section = parent.skh() as WelriTec.Section;
-    else if (parent.skh() is LayoutSlice && (parent.skh() as LayoutSlice).GetRoot() is WelriTec.Section)
-      section = (parent.skh() as LayoutSlice).GetRoot() as WelriTec.Section;
+    else if (parent.skh() is LayoutSlice && (parent.skh() as LayoutSlice).Parent is WelriTec.Section)
+      section = (parent.skh() as LayoutSlice).Parent as WelriTec.Section;
     if (section == null)
     {
       IIndexable item = parent.slk()[index].skh();
@@ -183,7 +183,7 @@ internal partial class ColumnBalancer : LayoutBase
   {
     if (DocumentLayout.slk().Count != 1)
       return false;
-    if (DocumentLayout.skh() is WelriTec.TableCell || DocumentLayout.skh() is LayoutSlice && (DocumentLayout.skh() as LayoutSlice).GetRoot() is WelriTec.TableCell)
+    if (DocumentLayout.skh() is WelriTec.TableCell || DocumentLayout.skh() is LayoutSlice && (DocumentLayout.skh() as LayoutSlice).Parent is WelriTec.TableCell)
     {
       double available = (DocumentLayout.skh().Indexer() as CellLayout).aor() - DocumentLayout.skh().Indexer().__n4fc82b26aecb47d2868c4efb().ucr() - DocumentLayout.skh().Indexer().__n4a44dc15364204a80fe80e90().ucr();
       // This is an exact float comparison, so only a perfectly matching Y counts as a full cell.

@@ -1,4 +1,4 @@
-internal class ColumnBalancer : LayoutBase 
+internal partial class ColumnBalancer : LayoutBase 
 {
   /// <summary>
   /// isExactSpacing is only ever set to true here and never cleared. The caller must reset it

@@ -1,10 +1,10 @@
 internal partial class ColumnBalancer : LayoutBase
 {
-  protected DocumentSource Document
+  protected IIndexedCollection Document
   {
     get
     {
-      return eir as DocumentSource;
+      return eir as IIndexedCollection;
     }
   }
 
@@ -13,13 +13,13 @@ internal partial class ColumnBalancer : LayoutBase
   /// and no following field mark becomes a text range showing that code; a field start mark whose
   /// result is hidden skips ahead past its end mark.
   /// </summary>
-  protected LayoutItem BuildFieldTextRange
+  protected LayoutElement2 BuildFieldTextRange
   {
     get
     {
       // An index outside 0..count-1 yields null rather than throwing.
-      LayoutItem item = hty > -1 && hty < Document.__nd4735e3a265e16eee03f5971()
-        ? Document.__n5feceb66ffc86f38d952786c(hty)
+      LayoutElement2 item = hty > -1 && hty < Document.Count
+        ? Document[hty]
         : null;
 
       WelriTec.Fields.Field field = item as WelriTec.Fields.Field;
@@ -62,12 +62,12 @@ internal partial class ColumnBalancer : LayoutBase
 
       // Searches forward for the first field mark after the start; if that is not a field end,
       // nothing is skipped.
-      int count = Document.__nd4735e3a265e16eee03f5971();
+      int count = Document.Count;
       WelriTec.Fields.FieldMark endMark = null;
       int index;
       for (index = hty + 1; index < count; index++)
       {
-        endMark = Document.__n5feceb66ffc86f38d952786c(index) as WelriTec.Fields.FieldMark;
+        endMark = Document[index] as WelriTec.Fields.FieldMark;
         if (endMark != null)
         {
           break;
@@ -87,16 +87,16 @@ internal partial class ColumnBalancer : LayoutBase
         return null;
       }
 
-      return Document.__n5feceb66ffc86f38d952786c(hty);
+      return Document[hty];
     }
   }
 
-  private LayoutItem PeekNextItem()
+  private LayoutElement2 PeekNextItem()
   {
     // Looks one item ahead without moving the current index.
-    if (hty + 1 > -1 && hty + 1 < Document.__nd4735e3a265e16eee03f5971())
+    if (hty + 1 > -1 && hty + 1 < Document.Count)
     {
-      return Document.__n5feceb66ffc86f38d952786c(hty + 1);
+      return Document[hty + 1];
     }
 
     return null;
@@ -115,7 +115,7 @@ internal partial class ColumnBalancer : LayoutBase
     hty = index;
   }
 
-  public ColumnBalancer(DocumentSource source, ILayoutListener2 listener) : base(source, listener)
+  public ColumnBalancer(IIndexedCollection source, ILayoutListener2 listener) : base(source, listener)
   {
   }
 
@@ -146,19 +146,19 @@ internal partial class ColumnBalancer : LayoutBase
           bool breaked = false;
           if (PageBounds.Owner() is WelriTec.Section && htz is WelriTec.Documents.Paragraph)
           {
-            WelriTec.Documents.Paragraph.k pendingInfo = htz.__n6b86b273ff34fce19d6b804e() as WelriTec.Documents.Paragraph.k;
+            WelriTec.Documents.Paragraph.k pendingInfo = htz.GetLayoutInfo() as WelriTec.Documents.Paragraph.k;
             breaked = pendingInfo != null && pendingInfo.cct();
           }
 
           if (!breaked && PageBounds.Owner() is WelriTec.Documents.Paragraph)
           {
-            WelriTec.Documents.Paragraph.k ownerInfo = PageBounds.Owner().__n6b86b273ff34fce19d6b804e() as WelriTec.Documents.Paragraph.k;
+            WelriTec.Documents.Paragraph.k ownerInfo = PageBounds.Owner().GetLayoutInfo() as WelriTec.Documents.Paragraph.k;
             breaked = ownerInfo != null && ownerInfo.cct() && ownerInfo.cdw();
           }
 
           // With no items left, the state is Breaked only when the pending paragraph info reports
           // a break, otherwise Fitted.
-          eip = breaked ? Spire.Layouting.LayoutState.Breaked : Spire.Layouting.LayoutState.Fitted;
+          eip = breaked ? LayoutState.Breaked : LayoutState.Fitted;
         }
 
         break;
@@ -176,7 +176,7 @@ internal partial class ColumnBalancer : LayoutBase
         WelriTec.Fields.ParagraphBase paragraphItem = layouter.eji() as WelriTec.Fields.ParagraphBase;
         if (paragraphItem != null && paragraphItem.OwnerParagraph != null)
         {
-          lineOffset = (((LayoutItem) paragraphItem.OwnerParagraph).__n6b86b273ff34fce19d6b804e() as ParagraphLayoutInfo).ccz();
+          lineOffset = (((LayoutElement2) paragraphItem.OwnerParagraph).GetLayoutInfo() as ParagraphLayoutInfo).ccz();
         }
 
         System.Drawing.RectangleF clientArea = ejd().hvp();

@@ -17,7 +17,7 @@ internal partial class ColumnBalancer : LayoutBase {
 			}
 		}
 		if (!fitColumns && eie.slk().Count > 0 && eie.skh() is LayoutSlice) {
-			WelriTec.Section current = (eie.skh() as LayoutSlice).GetRoot() as WelriTec.Section;
+			WelriTec.Section current = (eie.skh() as LayoutSlice).Parent as WelriTec.Section;
 			if (current != null && current.Columns.Count > 1 && !current.ReLayout) {
 				WelriTec.Section next = current.NextSibling as WelriTec.Section;
 				fitColumns = current.NextSibling == null || (next != null && next.BreakCode != WelriTec.Documents.SectionBreakType.NoBreak);
@@ -27,7 +27,7 @@ internal partial class ColumnBalancer : LayoutBase {
 		if (fitColumns) {
 			WelriTec.Section section = eie.skh() as WelriTec.Section;
 			if (section == null && eie.skh() is LayoutSlice) {
-				section = (eie.skh() as LayoutSlice).GetRoot() as WelriTec.Section;
+				section = (eie.skh() as LayoutSlice).Parent as WelriTec.Section;
 			}
 			eie.slk()[eie.slk().Count - 1].skh();
 			ShapeGeometry geometry = eiq().hyv().vjr(eie.sli(), (IIndexable)section);
@@ -96,7 +96,7 @@ internal partial class ColumnBalancer : LayoutBase {
 			}
 		}
 		if (!balance && eie.slk().Count > 0 && eie.skh() is LayoutSlice) {
-			WelriTec.Section current = (eie.skh() as LayoutSlice).GetRoot() as WelriTec.Section;
+			WelriTec.Section current = (eie.skh() as LayoutSlice).Parent as WelriTec.Section;
 			if (current != null && current.Columns.Count > 1 && !current.ReLayout && !current.IsColumnsBreak && current.NextSibling is WelriTec.Section) {
 				balance = (current.NextSibling as WelriTec.Section).BreakCode == WelriTec.Documents.SectionBreakType.NoBreak;
 			}
@@ -105,7 +105,7 @@ internal partial class ColumnBalancer : LayoutBase {
 		if (balance) {
 			WelriTec.Section section = eie.skh() as WelriTec.Section;
 			if (section == null && eie.skh() is LayoutSlice) {
-				section = (eie.skh() as LayoutSlice).GetRoot() as WelriTec.Section;
+				section = (eie.skh() as LayoutSlice).Parent as WelriTec.Section;
 			}
 			WelriTec.DocumentObject docObject = eie.slk()[eie.slk().Count - 1].skh() as WelriTec.DocumentObject;
 			if (section == null || docObject == null) {
@@ -192,11 +192,11 @@ internal partial class ColumnBalancer : LayoutBase {
 			return element.slk()[0].skh() as WelriTec.Section;
 		}
 		LayoutSlice slice = element.skh() as LayoutSlice;
-		if (slice != null && slice.GetRoot() is WelriTec.Document && element.slk().Count > 0) {
+		if (slice != null && slice.Parent is WelriTec.Document && element.slk().Count > 0) {
 			LayoutSlice first = element.slk()[0].skh() as LayoutSlice;
-			if (first != null && first.GetRoot() is WelriTec.Section) {
+			if (first != null && first.Parent is WelriTec.Section) {
 				source = element.slk()[0].skh();
-				return first.GetRoot() as WelriTec.Section;
+				return first.Parent as WelriTec.Section;
 			}
 			if (element.slk()[0].skh() is WelriTec.Section) {
 				source = element.slk()[0].skh();

@@ -1,4 +1,4 @@
-internal class ColumnBalancer : LayoutBase {
+internal partial class ColumnBalancer : LayoutBase {
     /// <summary>
     /// Returns the part of frameRect where text may flow beside the floating region, or an empty
     /// rectangle when no text may flow there. A negative spacing is treated as zero.

@@ -120,12 +120,12 @@ internal partial class ColumnBalancer : LayoutBase {
                 metrics.SetTop(p.Y);
             }
         }
-        if (!(element is LayoutSlice) || !((element as LayoutSlice).GetRoot() is WelriTec.Documents.Paragraph))
+        if (!(element is LayoutSlice) || !((element as LayoutSlice).Parent is WelriTec.Documents.Paragraph))
             return;
-        WelriTec.Documents.Paragraph b = (element as LayoutSlice).GetRoot() as WelriTec.Documents.Paragraph;
+        WelriTec.Documents.Paragraph b = (element as LayoutSlice).Parent as WelriTec.Documents.Paragraph;
         int c = b.ChildObjects.Count;
-        if (c > (element as LayoutSlice).GetTrailingCount() && b.ChildObjects[c - 1 - (element as LayoutSlice).GetTrailingCount()].DocumentObjectType.ToString() == "io.qt.graphics.TransposedImageData.drawTransposedImage(io.qt.gui.QPainter,int,io.qt.gui.QPixmap)") {
-            WelriTec.DocumentObject d = b.ChildObjects[c - 1 - (element as LayoutSlice).GetTrailingCount()];
+        if (c > (element as LayoutSlice).Count2 && b.ChildObjects[c - 1 - (element as LayoutSlice).Count2].DocumentObjectType.ToString() == "io.qt.graphics.TransposedImageData.drawTransposedImage(io.qt.gui.QPainter,int,io.qt.gui.QPixmap)") {
+            WelriTec.DocumentObject d = b.ChildObjects[c - 1 - (element as LayoutSlice).Count2];
             WelriTec.Break e = d as WelriTec.Break;
             if ((int)e.BreakType == 0 || e.BreakType == WelriTec.Documents.BreakType.ColumnBreak) {
                 CellContentMetrics metrics = b.LayoutInfo as CellContentMetrics;

@@ -11,7 +11,7 @@ internal partial class ColumnBalancer : LayoutBase
     {
         while (true)
         {
-            LayoutElement2 item = BuildFieldTextRange();
+            LayoutElement2 item = BuildFieldTextRange;
             htz = item;
             if (item == null)
             {
@@ -257,7 +257,7 @@ internal partial class ColumnBalancer : LayoutBase
             return;
         }
 
-        __n4e07408562bedb8b60ce05c1(BuildFieldTextRange());
+        __n4e07408562bedb8b60ce05c1(BuildFieldTextRange);
         ParagraphLayoutInfo b17hv334 = ejc() as ParagraphLayoutInfo;
         if (b17hv334 != null)
         {

@@ -23,7 +23,7 @@ internal class ColumnBalancer : LayoutBase
 		if (eiq().hyi().Count > 1
 			&& eiq().hyv().vjn().Count == 2
 			&& item.eiu() is LayoutSlice
-			&& ((LayoutSlice)item.eiu()).GetRoot() is Paragraph
+			&& ((LayoutSlice)item.eiu()).Parent is Paragraph
 			&& (item.eiu().Indexer() as Paragraph.k).ccw())
 		{
 			LayoutElement column = eiq().hyi()[eiq().hyi().Count - 2].vkn();
@@ -31,12 +31,12 @@ internal class ColumnBalancer : LayoutBase
 			{
 				int count = column.slk().Count;
 				LayoutElement lastItem = column.slk()[count - 1];
-				Paragraph current = (item.eiu() as LayoutSlice).GetRoot() as Paragraph;
+				Paragraph current = (item.eiu() as LayoutSlice).Parent as Paragraph;
 
 				IIndexable lastContent = lastItem.skh();
 				Paragraph previous = lastContent is Paragraph
 					? lastContent as Paragraph
-					: lastContent is LayoutSlice ? (lastContent as LayoutSlice).GetRoot() as Paragraph : null;
+					: lastContent is LayoutSlice ? (lastContent as LayoutSlice).Parent as Paragraph : null;
 
 				if (previous != null
 					&& previous == current
@@ -47,7 +47,7 @@ internal class ColumnBalancer : LayoutBase
 					IIndexable owner = column.skh();
 					Section section = owner is Section
 						? owner as Section
-						: owner is LayoutSlice ? (owner as LayoutSlice).GetRoot() as Section : null;
+						: owner is LayoutSlice ? (owner as LayoutSlice).Parent as Section : null;
 
 					int itemLines = item.eir().slk().Count;
 					int lastLines = lastItem.slk().Count;
@@ -60,7 +60,7 @@ internal class ColumnBalancer : LayoutBase
 						{
 							content = lastItem.slk()[lastItem.slk().Count - 1].skh();
 							lastItem.slk().RemoveAt(lastItem.slk().Count - 1);
-							LayoutSlice remainder = new LayoutSlice((CellLayout2)section, content, section.WidgetObjectCollection.IndexOf(previous));
+							LayoutSlice remainder = new LayoutSlice((IIndexedCollection)section, content, section.WidgetObjectCollection.IndexOf(previous));
 							RectangleF area = new RectangleF(DocumentLayout.sli().Location, item.eip().hva().Size);
 							eid = remainder;
 							eic = remainder;
@@ -98,7 +98,7 @@ internal class ColumnBalancer : LayoutBase
 								IIndexable firstContent = first.skh();
 								previous = firstContent is Paragraph
 									? firstContent as Paragraph
-									: firstContent is LayoutSlice ? (firstContent as LayoutSlice).GetRoot() as Paragraph : null;
+									: firstContent is LayoutSlice ? (firstContent as LayoutSlice).Parent as Paragraph : null;
 								content = first.skh();
 
 								foreach (LayoutElement movedItem in moved)
@@ -112,7 +112,7 @@ internal class ColumnBalancer : LayoutBase
 
 							if (height < item.eip().hva().Height)
 							{
-								LayoutSlice slice = new LayoutSlice((CellLayout2)section, content, section.WidgetObjectCollection.IndexOf(previous));
+								LayoutSlice slice = new LayoutSlice((IIndexedCollection)section, content, section.WidgetObjectCollection.IndexOf(previous));
 								(content.Indexer() as Paragraph.k).cdx(true);
 								RectangleF area = new RectangleF(DocumentLayout.sli().Location, item.eip().hva().Size);
 								eid = slice;
@@ -130,7 +130,7 @@ internal class ColumnBalancer : LayoutBase
 		}
 
 		if (htr() is LayoutSlice
-			&& (htr() as LayoutSlice).GetRoot() is TableCell
+			&& (htr() as LayoutSlice).Parent is TableCell
 			&& !hasNext)
 		{
 			eic = null;

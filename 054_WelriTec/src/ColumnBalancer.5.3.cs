@@ -105,22 +105,22 @@ internal partial class ColumnBalancer : LayoutBase
         }
       }
     }
-    if (this.Document() is ChildWindow && (this.Document() as ChildWindow).Parent is WelriTec.TableCell && !movedToNextFrame)
+    if (this.Document is ChildWindow && (this.Document as ChildWindow).Parent is WelriTec.TableCell && !movedToNextFrame)
       this.nextWindow = null;
-    if (element.LayoutInfo().IsBreakable() && this.BuildFieldTextRange() != null)
+    if (element.LayoutInfo().IsBreakable() && this.BuildFieldTextRange != null)
     {
       this.pageBlock.Label(Spire.CompoundFile.Doc.ClipboardData.GetString("", 18));
-      this.Reschedule(this.BuildFieldTextRange());
+      this.Reschedule(this.BuildFieldTextRange);
       this.state = global::LayoutState.Splitted;
       return;
     }
     if (element.LayoutInfo().IsSplittable() && !this.IsBreakInCell(element.Item()) && (element.Item() is WelriTec.Break || element.Item() is WelriTec.Table))
     {
-      if (this.BuildFieldTextRange() == null)
-        this.nextWindow = new ChildWindow(this.Document(), element.Item(), this.Document().Count() - 1);
+      if (this.BuildFieldTextRange == null)
+        this.nextWindow = new ChildWindow(this.Document, element.Item(), this.Document.Count - 1);
       else
-        this.Reschedule(this.BuildFieldTextRange());
-      if (this.BuildFieldTextRange() != null && (this.BuildFieldTextRange() as WelriTec.DocumentObject).PreviousSibling is WelriTec.Table)
+        this.Reschedule(this.BuildFieldTextRange);
+      if (this.BuildFieldTextRange != null && (this.BuildFieldTextRange as WelriTec.DocumentObject).PreviousSibling is WelriTec.Table)
       {
         this.state = global::LayoutState.Splitted;
         return;
@@ -128,13 +128,13 @@ internal partial class ColumnBalancer : LayoutBase
       this.state = global::LayoutState.Breaked;
       return;
     }
-    if (this.BuildFieldTextRange() is WelriTec.Documents.Paragraph && this.Reschedule(this.BuildFieldTextRange() as WelriTec.Documents.Paragraph))
+    if (this.BuildFieldTextRange is WelriTec.Documents.Paragraph && this.Reschedule(this.BuildFieldTextRange as WelriTec.Documents.Paragraph))
     {
-      System.Drawing.RectangleF frameBounds = this.Relayout((WelriTec.DocumentObject) (this.BuildFieldTextRange() as WelriTec.Documents.Paragraph), this.geometry.ClientBounds());
+      System.Drawing.RectangleF frameBounds = this.Relayout((WelriTec.DocumentObject) (this.BuildFieldTextRange as WelriTec.Documents.Paragraph), this.geometry.ClientBounds());
       if (this.ExceedsPageBounds(frameBounds) && !this.Context().IsAtEnd())
       {
         (this.parentLayouter as SectionLayouter).ClipBounds(new System.Drawing.RectangleF());
-        this.Reschedule(this.BuildFieldTextRange());
+        this.Reschedule(this.BuildFieldTextRange);
         this.state = global::LayoutState.Splitted;
       }
       return;
@@ -199,9 +199,9 @@ internal partial class ColumnBalancer : LayoutBase
           item = (item as WelriTec.Fields.DocPicture).ShapeInfo.GetTextBox() as LayoutElement2;
         else if (item is WelriTec.Table && (item as WelriTec.Table).IsTextBox && (item as WelriTec.Table).TextBox != null)
           item = (item as WelriTec.Table).TextBox as LayoutElement2;
-        for (int index = 0; index < this.Document().Count(); ++index)
+        for (int index = 0; index < this.Document.Count; ++index)
         {
-          if (this.Document().GetItem(index) == item)
+          if (this.Document[index] == item)
           {
             this.splitIndex = index;
             break;
@@ -210,9 +210,9 @@ internal partial class ColumnBalancer : LayoutBase
       }
     }
     this.MoveNextFrame();
-    if (this.BuildFieldTextRange() != null)
+    if (this.BuildFieldTextRange != null)
     {
-      this.Reschedule(this.BuildFieldTextRange());
+      this.Reschedule(this.BuildFieldTextRange);
       this.state = global::LayoutState.Splitted;
       return;
     }

@@ -71,7 +71,7 @@ internal partial class ColumnBalancer : LayoutBase
 		}
 		if (!hasBorder && GetParentWidget().GetEntity() is LayoutSlice)
 		{
-			object root = (GetParentWidget().GetEntity() as LayoutSlice).GetRoot();
+			object root = (GetParentWidget().GetEntity() as LayoutSlice).Parent;
 			hasBorder = root is Paragraph && !(root as Paragraph).Format.Borders.NoBorder;
 		}
 

@@ -19,7 +19,7 @@ internal partial class ColumnBalancer : LayoutBase
         else if (htm.skh() is LayoutSlice)
         {
             LayoutSlice slice = (LayoutSlice)htm.skh();
-            if (slice.GetRoot() is Section && ((Section)slice.GetRoot()).ReLayout)
+            if (slice.Parent is Section && ((Section)slice.Parent).ReLayout)
             {
                 eie.skf(new RectangleF(htm.sli().Location, new SizeF(0, 0)));
             }

@@ -190,7 +190,7 @@ internal partial class ColumnBalancer : LayoutBase
 
 	protected bool MoveNextFrame()
 	{
-		if (frameIndex <= -1 || frameIndex >= Document().Count() - 1)
+		if (frameIndex <= -1 || frameIndex >= Document.Count - 1)
 		{
 			frameIndex = -1;
 			return false;
@@ -201,7 +201,7 @@ internal partial class ColumnBalancer : LayoutBase
 
 	protected void CreateLayoutArea(LayoutElement2 A_0)
 	{
-		childArea = new ChildWindow(Document(), A_0, frameIndex);
+		childArea = new ChildWindow(Document, A_0, frameIndex);
 	}
 
 	protected void DispatchLayoutState(LayoutBase A_0)
@@ -302,7 +302,7 @@ internal partial class ColumnBalancer : LayoutBase
 			currentWidget.Children().Remove(LWEInHeader);
 		}
 
-		SetCurrentIndex(CurrentIndex() - LListWEInHeaders.Count);
+		SetCurrentIndex(CurrentIndex - LListWEInHeaders.Count);
 		RectangleF LWEInHeaderBBOX = LListWEInHeaders[LListWEInHeaders.Count - 1].Bounds();
 		PointF LLocation = LWEInHeaderBBOX.Location;
 		RectangleF LWidgetBBOX = currentWidget.Bounds();

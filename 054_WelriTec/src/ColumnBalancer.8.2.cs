@@ -60,7 +60,7 @@ internal partial class ColumnBalancer : LayoutBase {
 		double right = Math.Max(itemBounds.Right + horizontalSpacing, (double)size.Right);
 		double bottom = 0d;
 		if (DocumentLayout.GetEntity() is Paragraph
-				|| (DocumentLayout.GetEntity() is LayoutSlice && (DocumentLayout.GetEntity() as LayoutSlice).GetRoot() is Paragraph)) {
+				|| (DocumentLayout.GetEntity() is LayoutSlice && (DocumentLayout.GetEntity() as LayoutSlice).Parent is Paragraph)) {
 			single = MeasureRowHeight(DocumentLayout, ref flag);
 		}
 
@@ -98,10 +98,10 @@ internal partial class ColumnBalancer : LayoutBase {
 
 		// Bordered paragraphs take the full client width.
 		if (item.GetEntity() is Paragraph
-				|| (item.GetEntity() is LayoutSlice && (item.GetEntity() as LayoutSlice).GetRoot() is Paragraph)) {
+				|| (item.GetEntity() is LayoutSlice && (item.GetEntity() as LayoutSlice).Parent is Paragraph)) {
 			Paragraph ownerParagraph = item.GetEntity() is Paragraph
 				? item.GetEntity() as Paragraph
-				: (item.GetEntity() as LayoutSlice).GetRoot() as Paragraph;
+				: (item.GetEntity() as LayoutSlice).Parent as Paragraph;
 			ParagraphStyle paragraphStyle = ownerParagraph.GetStyle();
 			bool hasBorder = !ownerParagraph.Format.Borders.NoBorder
 				|| (paragraphStyle != null && paragraphStyle.ParagraphFormat != null && !paragraphStyle.ParagraphFormat.Borders.NoBorder)

@@ -20,7 +20,7 @@ WelriTec.Fields.TextRange textRange=null;
 if(element.skh() is Paragraph)
 paragraph=element.skh() as Paragraph;
 else
-paragraph=(element.skh() as LayoutSlice).GetRoot() as Paragraph;
+paragraph=(element.skh() as LayoutSlice).Parent as Paragraph;
 // An empty paragraph that only marks a section end takes no height.
 if(paragraph.ChildObjects.Count==0&&paragraph.SectionEndMark)
 return 0f;

@@ -85,7 +85,7 @@ internal partial class DocEnumConverter
         string key;
         int index;
         AnchorKind2 anchor;
-        BorderInfo info = (BorderInfo)writer.Factory().Find(UnitConverter3.NormalizeName(name), null, false, false);
+        BorderInfo info = (BorderInfo)writer.Factory().Find(DocumentFormatHelper.SanitizeIdentifier(name), null, false, false);
         if (info == null)
         {
             return;

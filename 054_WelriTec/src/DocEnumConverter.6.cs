@@ -324,12 +324,12 @@ internal partial class DocEnumConverter
 		{
 			name = string.Format("{0} ({1})", name, "user");
 		}
-		return UnitConverter3.ToStyleKey(name);
+		return DocumentFormatHelper.EscapeSpecialChars(name);
 	}
 
 	internal static string ResolveStyleAlias(string name)
 	{
-		name = UnitConverter3.NormalizeStyleName(name);
+		name = DocumentFormatHelper.SanitizeIdentifier(name);
 		return (string)CollectionUtil.GetValueOrDefault(LookupTable05, name, name);
 	}
 

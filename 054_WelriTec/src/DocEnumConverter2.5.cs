@@ -305,12 +305,12 @@ internal partial class DocEnumConverter2
 				name = string.Format(BookmarkStart.b("", 10), name, BookmarkStart.b("", 10));
 			}
 		}
-		return UnitConverter3.nve(name);
+		return DocumentFormatHelper.EscapeSpecialChars(name);
 	}
 
 	internal static string ResolveAlias(string name)
 	{
-		name = UnitConverter3.nvd(name);
+		name = DocumentFormatHelper.SanitizeIdentifier(name);
 		return (string)DictionaryHelper.ujd(nameAliases, name, name);
 	}
 

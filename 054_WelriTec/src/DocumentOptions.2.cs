@@ -443,7 +443,7 @@ internal partial class DocumentOptions
 		{
 			return;
 		}
-		LabeledBase node = (LabeledBase)rs.Factory().dfv(UnitConverter3.nti(styleName), null, false, false);
+		LabeledBase node = (LabeledBase)rs.Factory().dfv(DocumentFormatHelper.SanitizeIdentifier(styleName), null, false, false);
 		Style style = Style.ivw(StyleType.CharacterStyle, rs.TargetDocument());
 		style.Name = node.dge();
 		if (node.npq() != null)

@@ -13,7 +13,7 @@ internal partial class DocumentPaginator : LayoutBase, System.IDisposable
     internal const int MaxLayoutPasses = 300;
     internal const long MaxCacheBytes = 10485760L;
 
-    public ElementList GetLayoutItems()
+    public List<PageLayoutCalculator> GetLayoutItems()
     {
         return this.Pages;
     }

@@ -29,7 +29,7 @@ internal class FormatWriter
 			}
 			else if (text == BookmarkStart.b("ﬁゐщѫ", 16))
 			{
-				options.ahge(UnitConverter3.nuy(reader.jhn()));
+				options.ahge(DocumentFormatHelper.ParseMeasurementToTwips(reader.jhn()));
 			}
 			else if (text == BookmarkStart.b("ﬁゐ", 16))
 			{
@@ -51,12 +51,12 @@ internal class FormatWriter
 			}
 			if (text == BookmarkStart.b("ﬁゐщѫ", 8))
 			{
-				rowFormat.Height = UnitConverter3.nuy(reader.jhn()) / 20f;
+				rowFormat.Height = DocumentFormatHelper.ParseMeasurementToTwips(reader.jhn()) / 20f;
 				rowFormat.HeightType = TableRowHeightType.AtLeast;
 			}
 			else if (text == BookmarkStart.b("ﬁゐ", 8))
 			{
-				rowFormat.Height = UnitConverter3.nuy(reader.jhn()) / 20f;
+				rowFormat.Height = DocumentFormatHelper.ParseMeasurementToTwips(reader.jhn()) / 20f;
 				rowFormat.HeightType = TableRowHeightType.Exactly;
 			}
 			else if (text == BookmarkStart.b("", 8))
@@ -117,7 +117,7 @@ internal class FormatWriter
 			}
 			else if (text == BookmarkStart.b("ﬁゐщѫ", 2))
 			{
-				cellFormat.SetAttr(3170, UnitConverter3.ntx(reader.jhn(), (ColorBorder)cellFormat.dcj(3170)));
+				cellFormat.SetAttr(3170, DocumentFormatHelper.EnsureShadingInfo(reader.jhn(), (ColorBorder)cellFormat.dcj(3170)));
 			}
 			else if (text == BookmarkStart.b("ﬁゐ", 2))
 			{
@@ -195,7 +195,7 @@ internal class FormatWriter
 			}
 			if (text == BookmarkStart.b("", 13))
 			{
-				spec.fij(UnitConverter3.nuy(reader.jhn()));
+				spec.fij(DocumentFormatHelper.ParseMeasurementToTwips(reader.jhn()));
 			}
 			else if (text == BookmarkStart.b("\ufb01\u3d10щѫ", 13))
 			{

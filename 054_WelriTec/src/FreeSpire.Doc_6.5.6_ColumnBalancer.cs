@@ -13,8 +13,8 @@ internal partial class ColumnBalancer : LayoutBase
         WelriTec.Documents.Paragraph paragraph;
         if (item is WelriTec.Documents.Paragraph)
             paragraph = item as WelriTec.Documents.Paragraph;
-        else if (item is LayoutSlice && (object)(item as LayoutSlice).GetRoot() is WelriTec.Documents.Paragraph)
-            paragraph = (object)(item as LayoutSlice).GetRoot() as WelriTec.Documents.Paragraph;
+        else if (item is LayoutSlice && (object)(item as LayoutSlice).Parent is WelriTec.Documents.Paragraph)
+            paragraph = (object)(item as LayoutSlice).Parent as WelriTec.Documents.Paragraph;
         else
             paragraph = null;
 
@@ -210,7 +210,7 @@ internal partial class ColumnBalancer : LayoutBase
     {
         object owner = DocumentLayout.skh();
         bool inSection = owner is WelriTec.Section
-            || (owner is LayoutSlice && (object)(owner as LayoutSlice).GetRoot() is WelriTec.Section);
+            || (owner is LayoutSlice && (object)(owner as LayoutSlice).Parent is WelriTec.Section);
 
         if (!htm.skt() || !inSection)
         {

@@ -24,7 +24,7 @@ internal class LineStyle3
         Left.WriteBorderLines(writer, "");
         if (HasShadow)
         {
-            writer.pvq("", string.Format("", UnitConverter4.ntf((double)maxLineWidth), UnitConverter4.ntf((double)maxLineWidth)));
+            writer.pvq("", string.Format("", DocumentFormatHelper.FormatPointsAsInches((double)maxLineWidth), DocumentFormatHelper.FormatPointsAsInches((double)maxLineWidth)));
         }
     }
 

@@ -649,7 +649,7 @@ internal class OleFieldWriter
 			}
 			if (name == BookmarkStart.b("", 0))
 			{
-				if (UnitConverter3.nvc(reader.jhn()) == 0.0)
+				if (DocumentFormatHelper.ParseMeasurementToInches(reader.jhn()) == 0.0)
 				{
 					node.jhd().SetAttr(15460, FieldStyle.NoBar);
 				}

@@ -78,13 +78,13 @@ internal class ParagraphListLayout : ColumnBalancer
           }
         }
         LayoutSlice slice = A_0.GetSourceObject() as LayoutSlice;
-        if (slice != null && slice.GetRoot() is Paragraph)
+        if (slice != null && slice.Parent is Paragraph)
         {
-          Paragraph paragraph = slice.GetRoot() as Paragraph;
+          Paragraph paragraph = slice.Parent as Paragraph;
           int count = paragraph.WidgetCollection.Count;
-          if (count > 1 && count != slice.GetItemIndex())
+          if (count > 1 && count != slice.Count2)
           {
-            DocumentObject widget = paragraph.WidgetCollection[count - 1 - slice.GetItemIndex()];
+            DocumentObject widget = paragraph.WidgetCollection[count - 1 - slice.Count2];
             Break breakItem = widget as Break;
             if (breakItem != null && (breakItem.BreakType == BreakType.PageBreak || breakItem.BreakType == BreakType.ColumnBreak))
             {
@@ -170,7 +170,7 @@ internal class ParagraphListLayout : ColumnBalancer
           return;
         lowest.Height -= (float)this.resultElement.GetSource().GetLayoutMetrics().GetSpacing().GetAfter();
         object source = this.resultElement.GetSource();
-        Paragraph paragraph = source is Paragraph ? source as Paragraph : (source is LayoutSlice ? (source as LayoutSlice).GetRoot() as Paragraph : (Paragraph) null);
+        Paragraph paragraph = source is Paragraph ? source as Paragraph : (source is LayoutSlice ? (source as LayoutSlice).Parent as Paragraph : (Paragraph) null);
         if (paragraph != null)
         {
           BreakSpacing breakSpacing = this.GetLayouter().GetBreakSpacing(this.GetLayouter().GetFontMetrics(paragraph.BreakCharacterFormat));
@@ -299,8 +299,8 @@ internal class ParagraphListLayout : ColumnBalancer
     {
       if (this.resultElement.GetSource() is Paragraph)
         return this.resultElement.GetSource() as Paragraph;
-      if (this.resultElement.GetSource() is LayoutSlice && (this.resultElement.GetSource() as LayoutSlice).GetRoot() is Paragraph)
-        return (this.resultElement.GetSource() as LayoutSlice).GetRoot() as Paragraph;
+      if (this.resultElement.GetSource() is LayoutSlice && (this.resultElement.GetSource() as LayoutSlice).Parent is Paragraph)
+        return (this.resultElement.GetSource() as LayoutSlice).Parent as Paragraph;
       return null;
     }
 
@@ -327,8 +327,8 @@ internal class ParagraphListLayout : ColumnBalancer
       else if (this.resultElement.GetSource() is LayoutSlice)
       {
         LayoutSlice slice = this.resultElement.GetSource() as LayoutSlice;
-        if (slice.GetRoot() is Paragraph)
-          paragraph = slice.GetRoot() as Paragraph;
+        if (slice.Parent is Paragraph)
+          paragraph = slice.Parent as Paragraph;
       }
       if ((this.layoutOptions as ColumnStateHandle).CollectsOutline())
         this.RegisterOutlineLevel(paragraph);

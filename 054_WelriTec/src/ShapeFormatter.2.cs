@@ -45,7 +45,7 @@ internal class ShapeFormatter
         {
             if (shape.ShapePr.dcj(4132) == null)
             {
-                shape.ShapePr.SetAttr(4132, UnitConverter3.nun(WelriTec.BookmarkStart.b("", 14)));
+                shape.ShapePr.SetAttr(4132, DocumentFormatHelper.ParseMeasurementToInches(WelriTec.BookmarkStart.b("", 14)));
             }
         }
         else if (shape.ShapePr.dcj(4132) == null)

@@ -211,7 +211,7 @@ internal partial class ShapeImporter2
                     shape.SetShapeAttr(197, value.Trim('\"', '\''));
                     break;
                 case 1:
-                    shape.SetShapeAttr(195, UnitConverter3.ToFixedValue(ParseDoubleOrDefault(value, 36d)));
+                    shape.SetShapeAttr(195, UnitConverter.DoubleToFixed(ParseDoubleOrDefault(value, 36d)));
                     break;
                 case 2:
                     SetFlagFromChoices(shape, 251, WelriTec.BookmarkStart.b("", 7), WelriTec.BookmarkStart.b("", 7), value);

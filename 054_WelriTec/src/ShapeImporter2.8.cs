@@ -36,7 +36,7 @@ internal partial class ShapeImporter2
 			{
 				return;
 			}
-			num = UnitConverter3.aboi(measure.ToFixedValue());
+			num = UnitConverter.FixedToDouble(measure.ToFixedValue());
 		}
 		// A negative width becomes zero before it is scaled by CoordSizeWidth.
 		double num3 = ((!(num < 0.0)) ? num : 0.0);

@@ -172,10 +172,10 @@ internal class ShapeWriter
                     this.definition.offsetY = UnitConverter2.abnh((int)value);
                     break;
                 case 264:
-                    this.definition.textBody = UnitConverter3.nsu((int)value);
+                    this.definition.textBody = DocumentFormatHelper.FormatSignedPercent((int)value);
                     break;
                 case 265:
-                    this.definition.textFont = UnitConverter3.nsw((int)value);
+                    this.definition.textFont = DocumentFormatHelper.FormatPercentDouble((int)value);
                     break;
                 case 317:
                 case 318:
@@ -193,34 +193,34 @@ internal class ShapeWriter
                     borderBuilder.abro(DocEnumConverter.GetBorderStyleName((FillKind)value));
                     break;
                 case 385:
-                    this.definition.hyperlink = UnitConverter3.nsc((Color)value);
+                    this.definition.hyperlink = DocumentFormatHelper.FormatColorHex((Color)value);
                     this.definition.footnote = this.definition.hyperlink;
                     borderBuilder.abrp(this.definition.hyperlink);
                     break;
                 case 386:
-                    this.definition.arrowHead = UnitConverter3.nse((int)value);
-                    this.definition.arrowTail = UnitConverter3.nsc((int)value);
+                    this.definition.arrowHead = DocumentFormatHelper.FormatPercentOf((int)value);
+                    this.definition.arrowTail = DocumentFormatHelper.FormatPercentInverse((int)value);
                     borderBuilder.abrr(this.definition.arrowHead);
                     break;
                 case 387:
-                    borderBuilder.abrv(UnitConverter3.nsc((Color)value));
+                    borderBuilder.abrv(DocumentFormatHelper.FormatColorHex((Color)value));
                     break;
                 case 388:
-                    borderBuilder.abrn(UnitConverter3.nse((int)value));
+                    borderBuilder.abrn(DocumentFormatHelper.FormatPercentOf((int)value));
                     break;
                 case 395:
                     borderSpacing = (int)value;
-                    borderBuilder.abrt(UnitConverter3.nsf(borderSpacing));
+                    borderBuilder.abrt(DocumentFormatHelper.FormatRotationDegrees(borderSpacing));
                     break;
                 case 396:
                     borderOffset = (int)value;
                     hasBorderOffset = true;
                     break;
                 case 397:
-                    borderBuilder.abrq(UnitConverter3.nsy((int)value));
+                    borderBuilder.abrq(DocumentFormatHelper.FormatPercentValue((int)value));
                     break;
                 case 398:
-                    borderBuilder.abrs(UnitConverter3.nsy((int)value));
+                    borderBuilder.abrs(DocumentFormatHelper.FormatPercentValue((int)value));
                     break;
                 case 412:
                     swapEdges = (int)value == 1073741835;
@@ -235,14 +235,14 @@ internal class ShapeWriter
                         {
                             color = Color.Black;
                         }
-                        this.definition.dev = UnitConverter3.nsc(color);
+                        this.definition.dev = DocumentFormatHelper.FormatColorHex(color);
                         break;
                     }
                 case 449:
-                    this.definition.reflectHex = UnitConverter3.nse((int)value);
+                    this.definition.reflectHex = DocumentFormatHelper.FormatPercentOf((int)value);
                     break;
                 case 459:
-                    this.definition.glowHex = UnitConverter3.ntk((int)value);
+                    this.definition.glowHex = DocumentFormatHelper.FormatIntAsInches((int)value);
                     break;
                 case 462:
                     {
@@ -291,22 +291,22 @@ internal class ShapeWriter
                     }
                     break;
                 case 513:
-                    this.definition.softEdgeHex = UnitConverter3.nsc((Color)value);
+                    this.definition.softEdgeHex = DocumentFormatHelper.FormatColorHex((Color)value);
                     break;
                 case 516:
-                    this.definition.lineHex = UnitConverter3.nse((int)value);
+                    this.definition.lineHex = DocumentFormatHelper.FormatPercentOf((int)value);
                     break;
                 case 517:
-                    this.definition.imageCaption = UnitConverter3.ntk((int)value);
+                    this.definition.imageCaption = DocumentFormatHelper.FormatIntAsInches((int)value);
                     break;
                 case 518:
-                    this.definition.imageAlt = UnitConverter3.ntk((int)value);
+                    this.definition.imageAlt = DocumentFormatHelper.FormatIntAsInches((int)value);
                     break;
                 case 574:
                     this.definition.bevelHex = (bool)value ? "" : "";
                     break;
                 case 647:
-                    this.definition.tooltip = UnitConverter3.nsc((Color)value);
+                    this.definition.tooltip = DocumentFormatHelper.FormatColorHex((Color)value);
                     break;
                 case 900:
                     this.ApplyBorderSpacing(this.definition.properties.adgd, value);
@@ -442,14 +442,14 @@ internal class ShapeWriter
 
     private static void BuildBorderTexts(ShapeDefinition definition, ShapeAttributes attributes, ShapeBase shape)
     {
-        definition.properties.adgb.leftBorderText = string.Format("", definition.dev ?? UnitConverter3.nsc(attributes.Borders().Top.Color), definition.glowHex ?? UnitConverter3.nsf((double)attributes.Borders().Top.LineWidth), definition.fillHex);
-        definition.properties.adgc.leftBorderText = string.Format("", definition.dev ?? UnitConverter3.nsc(attributes.Borders().Bottom.Color), definition.glowHex ?? UnitConverter3.nsf((double)attributes.Borders().Bottom.LineWidth), definition.fillHex);
-        definition.properties.adgd.leftBorderText = string.Format("", definition.dev ?? UnitConverter3.nsc(attributes.Borders().Left.Color), definition.glowHex ?? UnitConverter3.nsf((double)attributes.Borders().Left.LineWidth), definition.fillHex);
-        definition.properties.adge.leftBorderText = string.Format("", definition.dev ?? UnitConverter3.nsc(attributes.Borders().Right.Color), definition.glowHex ?? UnitConverter3.nsf((double)attributes.Borders().Right.LineWidth), definition.fillHex);
-        definition.properties.adgb.topBorderText = UnitConverter3.nsf((double)shape.TextBoxInernalMarginTop);
-        definition.properties.adgc.topBorderText = UnitConverter3.nsf((double)shape.TextBoxInernalMarginBottom);
-        definition.properties.adgd.topBorderText = UnitConverter3.nsf((double)shape.TextBoxInernalMarginLeft);
-        definition.properties.adge.topBorderText = UnitConverter3.nsf((double)shape.TextBoxInernalMarginRight);
+        definition.properties.adgb.leftBorderText = string.Format("", definition.dev ?? DocumentFormatHelper.FormatColorHex(attributes.Borders().Top.Color), definition.glowHex ?? DocumentFormatHelper.FormatPointsAsInches((double)attributes.Borders().Top.LineWidth), definition.fillHex);
+        definition.properties.adgc.leftBorderText = string.Format("", definition.dev ?? DocumentFormatHelper.FormatColorHex(attributes.Borders().Bottom.Color), definition.glowHex ?? DocumentFormatHelper.FormatPointsAsInches((double)attributes.Borders().Bottom.LineWidth), definition.fillHex);
+        definition.properties.adgd.leftBorderText = string.Format("", definition.dev ?? DocumentFormatHelper.FormatColorHex(attributes.Borders().Left.Color), definition.glowHex ?? DocumentFormatHelper.FormatPointsAsInches((double)attributes.Borders().Left.LineWidth), definition.fillHex);
+        definition.properties.adge.leftBorderText = string.Format("", definition.dev ?? DocumentFormatHelper.FormatColorHex(attributes.Borders().Right.Color), definition.glowHex ?? DocumentFormatHelper.FormatPointsAsInches((double)attributes.Borders().Right.LineWidth), definition.fillHex);
+        definition.properties.adgb.topBorderText = DocumentFormatHelper.FormatPointsAsInches((double)shape.TextBoxInernalMarginTop);
+        definition.properties.adgc.topBorderText = DocumentFormatHelper.FormatPointsAsInches((double)shape.TextBoxInernalMarginBottom);
+        definition.properties.adgd.topBorderText = DocumentFormatHelper.FormatPointsAsInches((double)shape.TextBoxInernalMarginLeft);
+        definition.properties.adge.topBorderText = DocumentFormatHelper.FormatPointsAsInches((double)shape.TextBoxInernalMarginRight);
     }
 
     private void ApplyBorderFlip(BorderBuilder builder, int spacing, int offset, bool hasOffset, bool swapEdges)
@@ -521,7 +521,7 @@ internal class ShapeWriter
         {
             return;
         }
-        this.definition.altTextValue = string.Format("", UnitConverter3.nsf(this.definition.dec * imageSize.HeightPixels), UnitConverter3.nsf(this.definition.offsetY * imageSize.WidthPixels), UnitConverter3.nsf(this.definition.scaleY * imageSize.HeightPixels), UnitConverter3.nsf(this.definition.offsetX * imageSize.WidthPixels));
+        this.definition.altTextValue = string.Format("", DocumentFormatHelper.FormatPointsAsInches(this.definition.dec * imageSize.HeightPixels), DocumentFormatHelper.FormatPointsAsInches(this.definition.offsetY * imageSize.WidthPixels), DocumentFormatHelper.FormatPointsAsInches(this.definition.scaleY * imageSize.HeightPixels), DocumentFormatHelper.FormatPointsAsInches(this.definition.offsetX * imageSize.WidthPixels));
         this.definition.pageIndex++;
     }
 
@@ -533,7 +533,7 @@ internal class ShapeWriter
             this.definition.pageIndex--;
             return;
         }
-        border.bottomBorderText = UnitConverter3.nsf(UnitConverter2.abnm(spacing));
+        border.bottomBorderText = DocumentFormatHelper.FormatPointsAsInches(UnitConverter2.abnm(spacing));
     }
 
     private static string ResolveAnchorText(ShapeAttributes attributes, AttrSize size, bool horizontal)

@@ -170,7 +170,7 @@ internal partial class TableLayoutEngine : LayoutBase
 		}
 		else
 		{
-			tableCell = (layout.eiu() as LayoutSlice).GetRoot() as TableCell;
+			tableCell = (layout.eiu() as LayoutSlice).Parent as TableCell;
 		}
 		TableCell previousCell;
 		if (this.currentCellIndex > 0)

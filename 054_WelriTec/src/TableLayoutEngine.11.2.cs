@@ -20,7 +20,7 @@ internal partial class TableLayoutEngine : LayoutBase
         }
         else
         {
-            tableCell = (A_0.skh() as LayoutSlice).GetRoot() as TableCell;
+            tableCell = (A_0.skh() as LayoutSlice).Parent as TableCell;
         }
         // Cell spacing counts twice, once for each side. It is subtracted from every padding value
         // below, so only padding beyond the spacing widens the bounds. Example: spacing 2 gives 4;
@@ -189,10 +189,10 @@ internal partial class TableLayoutEngine : LayoutBase
             LayoutSlice slice = A_0.eim() as LayoutSlice;
             if (slice == null)
             {
-                slice = new LayoutSlice(A_0.eiu() as CellLayout2);
+                slice = new LayoutSlice(A_0.eiu() as IIndexedCollection);
             }
             this.qbb[this.qat] = slice;
-            ((CellLayout)this.qbb[this.qat].GetLayoutMetrics()).aok(true);
+            ((CellLayout)this.qbb[this.qat].Children).aok(true);
         }
         this.qaw.slk().Add(this.qax);
         this.qaw.skb(this.qax.skr());
@@ -277,10 +277,10 @@ internal partial class TableLayoutEngine : LayoutBase
             LayoutSlice slice = A_0.eim() as LayoutSlice;
             if (slice == null)
             {
-                slice = new LayoutSlice(A_0.eiu() as CellLayout2);
+                slice = new LayoutSlice(A_0.eiu() as IIndexedCollection);
             }
             this.qbb[this.qat] = slice;
-            ((CellLayout)this.qbb[this.qat].GetLayoutMetrics()).aok(true);
+            ((CellLayout)this.qbb[this.qat].Children).aok(true);
         }
         this.qaw.slk().Add(this.qax);
         this.qaw.skb(this.qax.skr());

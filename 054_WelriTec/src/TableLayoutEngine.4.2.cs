@@ -311,16 +311,16 @@ internal partial class TableLayoutEngine : LayoutBase
         }
 
         LayoutSlice first = slices[0];
-        if (first == null || !(first.GetRoot() is TableCell))
+        if (first == null || !(first.Parent is TableCell))
         {
             return false;
         }
 
         // A slice with no parent paragraph falls back to the cell's first paragraph, and only when
         // another slice also keeps with next.
-        if (first.GetParent() == null && HasParagraphItems(slices))
+        if (first.Container == null && HasParagraphItems(slices))
         {
-            TableCell cell = first.GetRoot() as TableCell;
+            TableCell cell = first.Parent as TableCell;
             if (cell.Paragraphs.Count > 0 && cell.Paragraphs[0].Format.KeepFollow)
             {
                 return true;
@@ -329,12 +329,12 @@ internal partial class TableLayoutEngine : LayoutBase
 
         // A nonzero offset means the slice continues a paragraph, so its keep-with-next flag does
         // not apply.
-        if (first.GetOffset() != 0)
+        if (first.StartIndex != 0)
         {
             return false;
         }
 
-        Paragraph paragraph = first.GetParent() as Paragraph;
+        Paragraph paragraph = first.Container as Paragraph;
         return paragraph != null && paragraph.Format.KeepFollow;
     }
 
@@ -344,12 +344,12 @@ internal partial class TableLayoutEngine : LayoutBase
         for (int i = 1; i < slices.Length; i++)
         {
             LayoutSlice slice = slices[i];
-            if (slice == null || !(slice.GetRoot() is TableCell) || slice.GetOffset() != 0)
+            if (slice == null || !(slice.Parent is TableCell) || slice.StartIndex != 0)
             {
                 continue;
             }
 
-            Paragraph paragraph = slice.GetParent() as Paragraph;
+            Paragraph paragraph = slice.Container as Paragraph;
             if (paragraph != null && paragraph.Format.KeepFollow)
             {
                 return true;

@@ -211,9 +211,9 @@ internal partial class TableLayoutEngine : LayoutBase
                     {
                         cell = slotContent as TableCell;
                     }
-                    else if (slotContent is LayoutSlice && (slotContent as LayoutSlice).GetRoot() is TableCell)
+                    else if (slotContent is LayoutSlice && (slotContent as LayoutSlice).Parent is TableCell)
                     {
-                        cell = (slotContent as LayoutSlice).GetRoot() as TableCell;
+                        cell = (slotContent as LayoutSlice).Parent as TableCell;
                     }
                     else
                     {

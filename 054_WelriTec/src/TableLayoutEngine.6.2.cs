@@ -15,9 +15,9 @@ internal partial class TableLayoutEngine : LayoutBase
         {
             cell = element.skh() as TableCell;
         }
-        else if (element.skh() is LayoutSlice && (element.skh() as LayoutSlice).GetRoot() is TableCell)
+        else if (element.skh() is LayoutSlice && (element.skh() as LayoutSlice).Parent is TableCell)
         {
-            cell = (element.skh() as LayoutSlice).GetRoot() as TableCell;
+            cell = (element.skh() as LayoutSlice).Parent as TableCell;
         }
         else
         {
@@ -89,7 +89,7 @@ internal partial class TableLayoutEngine : LayoutBase
         {
             TableCell ownerCell = element.skh() is TableCell
                 ? element.skh() as TableCell
-                : (element.skh() as LayoutSlice).GetRoot() as TableCell;
+                : (element.skh() as LayoutSlice).Parent as TableCell;
 
             if (!((ITableModel)ownerCell.OwnerRow.OwnerTable).__n4e07408562bedb8b60ce05c1().UseAbsolutePosition
                 && ownerCell.OwnerRow.OwnerTable.OwnerTextBody != null

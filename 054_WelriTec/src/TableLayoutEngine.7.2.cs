@@ -164,9 +164,9 @@ internal partial class TableLayoutEngine : LayoutBase
                 {
                     mergedIsHeader = ((mergedCell.GetEntity() as TableCell).Owner as TableRow).IsHeader;
                 }
-                else if (mergedCell.GetEntity() is LayoutSlice && (mergedCell.GetEntity() as LayoutSlice).GetRoot() is TableCell)
+                else if (mergedCell.GetEntity() is LayoutSlice && (mergedCell.GetEntity() as LayoutSlice).Parent is TableCell)
                 {
-                    mergedIsHeader = (((mergedCell.GetEntity() as LayoutSlice).GetRoot() as TableCell).Owner as TableRow).IsHeader;
+                    mergedIsHeader = (((mergedCell.GetEntity() as LayoutSlice).Parent as TableCell).Owner as TableRow).IsHeader;
                 }
                 if (isHeader != mergedIsHeader)
                 {
@@ -218,9 +218,9 @@ internal partial class TableLayoutEngine : LayoutBase
                 {
                     cellIsHeader = ((cellElement.GetEntity() as TableCell).Owner as TableRow).IsHeader;
                 }
-                else if (cellElement.GetEntity() is LayoutSlice && (cellElement.GetEntity() as LayoutSlice).GetRoot() is TableCell)
+                else if (cellElement.GetEntity() is LayoutSlice && (cellElement.GetEntity() as LayoutSlice).Parent is TableCell)
                 {
-                    cellIsHeader = (((cellElement.GetEntity() as LayoutSlice).GetRoot() as TableCell).Owner as TableRow).IsHeader;
+                    cellIsHeader = (((cellElement.GetEntity() as LayoutSlice).Parent as TableCell).Owner as TableRow).IsHeader;
                 }
                 if (isHeader != cellIsHeader)
                 {
@@ -248,9 +248,9 @@ internal partial class TableLayoutEngine : LayoutBase
         {
             cell = cellElement.GetEntity() as TableCell;
         }
-        else if (cellElement.GetEntity() is LayoutSlice && (cellElement.GetEntity() as LayoutSlice).GetRoot() is TableCell)
+        else if (cellElement.GetEntity() is LayoutSlice && (cellElement.GetEntity() as LayoutSlice).Parent is TableCell)
         {
-            cell = (cellElement.GetEntity() as LayoutSlice).GetRoot() as TableCell;
+            cell = (cellElement.GetEntity() as LayoutSlice).Parent as TableCell;
         }
         else
         {

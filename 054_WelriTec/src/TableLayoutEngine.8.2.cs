@@ -59,7 +59,7 @@ internal partial class TableLayoutEngine : LayoutBase
                             // is read from the root TableCell.
                             if (currentOwner is LayoutSlice)
                             {
-                                currentBorders = ((currentOwner as LayoutSlice).GetRoot() as TableCell).CellFormat.Borders;
+                                currentBorders = ((currentOwner as LayoutSlice).Parent as TableCell).CellFormat.Borders;
                             }
                             else
                             {
@@ -67,7 +67,7 @@ internal partial class TableLayoutEngine : LayoutBase
                             }
                             if (previousOwner is LayoutSlice)
                             {
-                                previousBorders = ((previousOwner as LayoutSlice).GetRoot() as TableCell).CellFormat.Borders;
+                                previousBorders = ((previousOwner as LayoutSlice).Parent as TableCell).CellFormat.Borders;
                             }
                             else
                             {
@@ -111,9 +111,9 @@ internal partial class TableLayoutEngine : LayoutBase
                 {
                     tableCell = cell.GetOwner() as TableCell;
                 }
-                else if (cell.GetOwner() is LayoutSlice && (cell.GetOwner() as LayoutSlice).GetRoot() is TableCell)
+                else if (cell.GetOwner() is LayoutSlice && (cell.GetOwner() as LayoutSlice).Parent is TableCell)
                 {
-                    tableCell = (cell.GetOwner() as LayoutSlice).GetRoot() as TableCell;
+                    tableCell = (cell.GetOwner() as LayoutSlice).Parent as TableCell;
                 }
                 else
                 {
@@ -175,7 +175,7 @@ internal partial class TableLayoutEngine : LayoutBase
             return new RectangleF();
         }
         if (!(element.GetOwner() is TableCell)
-            && !(element.GetOwner() is LayoutSlice && (element.GetOwner() as LayoutSlice).GetRoot() is TableCell))
+            && !(element.GetOwner() is LayoutSlice && (element.GetOwner() as LayoutSlice).Parent is TableCell))
         {
             return new RectangleF();
         }
@@ -221,7 +221,7 @@ internal partial class TableLayoutEngine : LayoutBase
         }
         RectangleF rect = RectangleF.Empty;
         if (element.GetOwner() is TableCell
-            || (element.GetOwner() is LayoutSlice && (element.GetOwner() as LayoutSlice).GetRoot() is TableCell))
+            || (element.GetOwner() is LayoutSlice && (element.GetOwner() as LayoutSlice).Parent is TableCell))
         {
             for (int columnIndex = 0, columnCount = element.GetChildren().Count; columnIndex < columnCount; columnIndex++)
             {

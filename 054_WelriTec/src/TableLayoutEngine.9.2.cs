@@ -14,7 +14,7 @@ internal partial class TableLayoutEngine : LayoutBase
         {
             object entity = element.GetEntity();
             bool isCell = entity is TableCell
-                || (entity is LayoutSlice && (entity as LayoutSlice).GetRoot() is TableCell);
+                || (entity is LayoutSlice && (entity as LayoutSlice).Parent is TableCell);
             if (isCell)
             {
                 int rowCount = element.GetChildren().Count;
@@ -114,7 +114,7 @@ internal partial class TableLayoutEngine : LayoutBase
                 LayoutElement line = element.GetChildren()[i].GetChildren()[j];
                 object entity = line.GetEntity();
                 bool isParagraph = entity is Paragraph
-                    || (entity is LayoutSlice && (entity as LayoutSlice).GetRoot() is Paragraph);
+                    || (entity is LayoutSlice && (entity as LayoutSlice).Parent is Paragraph);
                 if (!isParagraph)
                 {
                     continue;

@@ -46,7 +46,7 @@ internal class LayoutLine : List<LayoutElement>
                 }
                 else if (this.Owner.skh() is LayoutSlice)
                 {
-                    if ((this.Owner.skh() as LayoutSlice).GetRoot() is WelriTec.Documents.Paragraph)
+                    if ((this.Owner.skh() as LayoutSlice).Parent is WelriTec.Documents.Paragraph)
                     {
                         LayoutElement ownerElement = this.Owner;
                         ownerElement.skh(Math.Max(this.Owner.skg(), element.sli().Height));
@@ -56,7 +56,7 @@ internal class LayoutLine : List<LayoutElement>
             }
             else if (element.skh() is LayoutSlice)
             {
-                if ((element.skh() as LayoutSlice).GetRoot() is WelriTec.Documents.Paragraph)
+                if ((element.skh() as LayoutSlice).Parent is WelriTec.Documents.Paragraph)
                 {
                     if (this.Owner.skh() is WelriTec.Documents.Paragraph)
                     {
@@ -66,7 +66,7 @@ internal class LayoutLine : List<LayoutElement>
                     }
                     else if (this.Owner.skh() is LayoutSlice)
                     {
-                        if ((this.Owner.skh() as LayoutSlice).GetRoot() is WelriTec.Documents.Paragraph)
+                        if ((this.Owner.skh() as LayoutSlice).Parent is WelriTec.Documents.Paragraph)
                         {
                             LayoutElement ownerElement = this.Owner;
                             ownerElement.skh(Math.Max(this.Owner.skg(), element.sli().Height));

@@ -148,8 +148,8 @@ internal class MarkupWriter2 : WelriTec.ContentWriter
 
 	internal void WriteSplitValue(string input)
 	{
-		string value = UnitConverter3.ntj(input);
-		var text = UnitConverter3.nti(input);
+		string value = DocumentFormatHelper.EscapeSpecialChars(input);
+		var text = DocumentFormatHelper.SanitizeIdentifier(input);
 		WriteStringValue(BookmarkStart.b("\0\0\0\0\0\0", 1), value);
 		if (text != value)
 		{

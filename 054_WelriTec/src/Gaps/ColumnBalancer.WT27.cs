@@ -1,0 +1,32 @@
+// Written from its callers: the ColumnBalancer state its pieces .19, .2.3 and .4.3 read and write, declared in no piece.
+internal partial class ColumnBalancer
+{
+	/// <summary>
+	/// Index of the current item in Document (BuildFieldTextRange, PeekNextItem, CurrentIndex, SetCurrentIndex).
+	/// </summary>
+	private int hty;
+
+	/// <summary>
+	/// Set by LayoutObject once an item was placed; Layout then decides between Breaked and Fitted.
+	/// </summary>
+	private bool hub;
+
+	/// <summary>
+	/// The item LayoutObject took last (Layout reads its paragraph layout info).
+	/// </summary>
+	private LayoutElement2 htz;
+
+	/// <summary>
+	/// The layout state of the pass (Layout, BalanceColumns, LayoutRemainingItems set it).
+	/// </summary>
+	private LayoutState eip;
+
+	/// <summary>
+	/// The collection this balancer lays out (Document reads it; BalanceColumns points it at the item to resume from).
+	/// </summary>
+	protected object eir
+	{
+		get { return jeq; }
+		set { jeq = value; }
+	}
+}
