@@ -22,22 +22,22 @@ internal partial class ColumnBalancer : LayoutBase
         ? Document[hty]
         : null;
 
-      WelriTec.Fields.Field field = item as WelriTec.Fields.Field;
-      if (field != null
-          && field.Type == WelriTec.FieldType.FieldUnknown
-          && !string.IsNullOrEmpty(field.Code)
-          && !(field.NextSibling is WelriTec.Fields.FieldMark))
+      WelriTec.Fields.Field @field = item as WelriTec.Fields.Field;
+      if (@field != null
+          && @field.Type == WelriTec.FieldType.FieldUnknown
+          && !string.IsNullOrEmpty(@field.Code)
+          && !(@field.NextSibling is WelriTec.Fields.FieldMark))
       {
         // The new range copies the field's text formatting and owner so it lays out in place of
         // the field.
-        WelriTec.Fields.TextRange textRange = new WelriTec.Fields.TextRange(field.Document);
-        textRange.Text = field.Code;
-        textRange.ApplyCharacterFormat(field.CharacterFormat);
+        WelriTec.Fields.TextRange textRange = new WelriTec.Fields.TextRange(@field.Document);
+        textRange.Text = @field.Code;
+        textRange.ApplyCharacterFormat(@field.CharacterFormat);
         textRange.IsFieldToTextRange = true;
-        textRange.FieldOwner = field.Owner;
-        if (field.adn != null)
+        textRange.FieldOwner = @field.Owner;
+        if (@field.adn != null)
         {
-          textRange.adn = field.adn;
+          textRange.adn = @field.adn;
         }
 
         return textRange;
