@@ -9,6 +9,7 @@ using MellaRio.Core.Spreadsheet.Shapes;
 
 internal partial class BorderReader : XlsObject
 {
+#if MELLARIO_BORDERREADER7_READPRINTOPTIONS_COPY // second rendering of BorderReader-MellaRio.cs ReadPrintOptions (built there)
     private void ReadPrintOptions(XmlReader A_0, XlsWorksheet A_1)
     {
         XlsPageSetup xlsPageSetup = null;
@@ -111,6 +112,7 @@ internal partial class BorderReader : XlsObject
             A_0.Skip();
         }
     }
+#endif
 
     private void ReadAutoFilter(XmlReader A_0, INameRanges A_1, int A_2)
     {

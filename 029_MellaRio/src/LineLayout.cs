@@ -186,7 +186,7 @@ internal class LineLayout
 			cof = -height + 1;
 			height = 1;
 		}
-		EntryList7 autoFilter = worksheet.AutoFilter;
+		EntryList7 autoFilter = worksheet.AutoFilter();
 		topPosition = (short)(topPosition + cof);
 		for (int i = 0; i < autoFilter.Count; i++)
 		{
@@ -243,7 +243,7 @@ internal class LineLayout
 			width = 1;
 		}
 		leftPosition += cof;
-		EntryList7 autoFilter = worksheet.AutoFilter;
+		EntryList7 autoFilter = worksheet.AutoFilter();
 		for (int i = 0; i < autoFilter.Count; i++)
 		{
 			CellSelection selection = (CellSelection)autoFilter[i];

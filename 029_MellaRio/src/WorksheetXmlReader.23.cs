@@ -92,7 +92,7 @@ internal partial class WorksheetXmlReader
 
 		if (reader.MoveToAttribute("sqref"))
 		{
-			addresses = ParseAddressList(reader.Value);
+			addresses = ParseRangeList(reader.Value);
 			wsFormat = formats.Parent as WorksheetConditionalFormats;
 
 			XlsWorksheet sheet = wsFormat != null ? wsFormat.Parent as XlsWorksheet : null;
@@ -117,7 +117,7 @@ internal partial class WorksheetXmlReader
 				TAddr addr = addresses[i];
 				Rectangle rectangle = addr.GetRectangle();
 
-				formats.cmk(rectangle);
+				formats.AddRectangle(rectangle);
 			}
 		}
 

@@ -36,7 +36,7 @@ internal partial class WorksheetXmlReader {
         }
         XlsValidation dataValidation = new XlsValidation(dataValidationCollection);
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 2))) {
-            TAddr[] addrs = ParseAddressList(reader.Value);
+            TAddr[] addrs = ParseRangeList(reader.Value);
             int count2 = 0;
             while (count2 < addrs.Length) {
                 TAddr addr = addrs[count2];

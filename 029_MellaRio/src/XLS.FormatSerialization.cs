@@ -23,7 +23,7 @@ internal partial class WorksheetXmlWriter5
 
         ConditionalFormatType type = cf.FormatType;
         writer.WriteStartElement("cfRule");
-        writer.WriteAttributeString("type", GetString(cf.FormatType));
+        writer.WriteAttributeString("type", GetConditionalFormatType(cf.FormatType));
 
         if (cf.IsFontFormatPresent || cf.IsBorderFormatPresent || cf.IsPatternFormatPresent)
         {
@@ -101,8 +101,8 @@ internal partial class WorksheetXmlWriter5
         {
             case ConditionalFormatType.DataBar:
                 SerializeDataBar(writer, cf.DataBar.Wrapped);
-                if (cf is ConditionalFormat)
-                    SerializeExtension(writer, (cf as ConditionalFormat).ID);
+                if (cf is XlsConditionalFormat)
+                    SerializeExtension(writer, (cf as XlsConditionalFormat).ID);
                 break;
             case ConditionalFormatType.ColorScale:
                 SerializeColorScale(writer, cf.ColorScale.Wrapped);

@@ -119,7 +119,7 @@ internal class ConditionalFormatApplier
 
 	private ExtendedFormat2 ApplyCellValueFormat(MellaRio.Core.IConditionalFormat conditionalFormat, MellaRio.Core.IXLSRange range, ExtendedFormat2 format)
 	{
-		ConditionalFormatRule rule = conditionalFormat as ConditionalFormatRule;
+		MellaRio.Core.Spreadsheet.ConditionalFormatRule rule = conditionalFormat as MellaRio.Core.Spreadsheet.ConditionalFormatRule;
 		MellaRio.Core.IWorksheet worksheet = range.Worksheet;
 		object firstValue = evaluator.EvaluateTokens(rule.GetFirstFormulaTokens(), worksheet);
 		object secondValue = evaluator.EvaluateTokens(rule.GetSecondFormulaTokens(), worksheet);

@@ -134,6 +134,11 @@ internal class ChartAxisRecord : BiffRecordRaw
         return AxisType;
     }
 
+    public void SetAxisType(ChartAxisType value)
+    {
+        m_axisType = (ushort)value;
+    }
+
     public override void ParseStructure(DataProvider provider, int offset, int length, ExcelVersion version)
     {
         base.ParseStructure(provider, offset, length, version);

@@ -1,12 +1,9 @@
 using System;
 using MellaRio.Core;
-using MellaRio.Core.General;
-using MellaRio.Utilities;
 using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Charts;
 
-using MellaRio.Core.Collections;
 
 namespace MellaRio.Collections
 {
@@ -24,7 +21,7 @@ namespace MellaRio.Collections
         {
             get
             {
-                return base.Worksheet;
+                return (Worksheet)base.Worksheet;
             }
         }
 

@@ -53,6 +53,7 @@ namespace MellaRio.Core
     {
         int Count { get; }
         IXLSRange Range { get; set; }
+        object this[int index] { get; }
     }
 
     public interface IHPageBreaks

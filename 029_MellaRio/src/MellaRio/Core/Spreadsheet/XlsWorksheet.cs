@@ -164,6 +164,7 @@ namespace MellaRio.Core.Spreadsheet
             m_conditionalFormats = new XlsWorksheetConditionalFormats(AppImplementation, this);
             m_hPageBreaks = new XlsHPageBreaksCollection(AppImplementation, this);
             m_vPageBreaks = new XlsVPageBreaksCollection(AppImplementation, this);
+            m_autoFilters = new XlsAutoFiltersCollection(AppImplementation, this);
         }
 
         // The conditional formats of the sheet (each over its ranges).

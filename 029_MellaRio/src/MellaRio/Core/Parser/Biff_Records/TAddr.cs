@@ -19,5 +19,11 @@ namespace MellaRio.Core.Parser.Biff_Records
             LastRow = lastRow;
             LastCol = lastCol;
         }
+
+        // The area as a zero-based rectangle (X: columns, Y: rows, right and bottom inclusive), as XlsRange.GetRectangles.
+        public System.Drawing.Rectangle GetRectangle()
+        {
+            return System.Drawing.Rectangle.FromLTRB(FirstCol, FirstRow, LastCol, LastRow);
+        }
     }
 }
