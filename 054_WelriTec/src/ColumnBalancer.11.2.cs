@@ -25,11 +25,11 @@ internal partial class ColumnBalancer : LayoutBase
     /// </summary>
     internal bool ParagraphHasColumnBreak()
     {
-        if (!(this.currentBlock.Owner() is Paragraph))
+        if (!(this.CurrentBlock.Owner() is Paragraph))
             return false;
-        if (this.currentBlock.Children().Count <= 0)
+        if (this.CurrentBlock.Children().Count <= 0)
             return false;
-        Paragraph paragraph = this.currentBlock.Owner() as Paragraph;
+        Paragraph paragraph = this.CurrentBlock.Owner() as Paragraph;
         IDocumentObjectCollection docObjCol = paragraph.WidgetCollection;
         IEnumerator childEnum = docObjCol.GetEnumerator();
         try
@@ -59,11 +59,11 @@ internal partial class ColumnBalancer : LayoutBase
 
     internal bool ParagraphHasIfFieldEnd()
     { 
-        if (!(this.currentBlock.Owner() is Paragraph))
+        if (!(this.CurrentBlock.Owner() is Paragraph))
             return false;
-        if (this.currentBlock.Children().Count <= 0)
+        if (this.CurrentBlock.Children().Count <= 0)
             return false;
-        Paragraph para = this.currentBlock.Owner() as Paragraph;
+        Paragraph para = this.CurrentBlock.Owner() as Paragraph;
         IDocumentObjectCollection docObjCol = para.WidgetCollection;
         IEnumerator childEnum = docObjCol.GetEnumerator();
         try
@@ -94,11 +94,11 @@ internal partial class ColumnBalancer : LayoutBase
     /// </summary>
     internal bool IsParagraphAllHidden()
     {
-        if (!(this.currentBlock.Owner() is Paragraph))
+        if (!(this.CurrentBlock.Owner() is Paragraph))
             return false;
-        if (this.currentBlock.Children().Count <= 0)
+        if (this.CurrentBlock.Children().Count <= 0)
             return false;
-        Paragraph para = this.currentBlock.Owner() as Paragraph;
+        Paragraph para = this.CurrentBlock.Owner() as Paragraph;
         IDocumentObjectCollection docObjCol = para.WidgetCollection;
         int hiddenCount = 0;
         int textCount = 0;
@@ -138,13 +138,13 @@ internal partial class ColumnBalancer : LayoutBase
             return;
 
         TabStopLayout tabLayout = this.PageBounds.Children()[this.PageBounds.Children().Count - 1].Owner().GetLayoutInfo() as TabStopLayout;
-        if (tabLayout == null || this.currentBlock == null)
+        if (tabLayout == null || this.CurrentBlock == null)
             return;
         if (tabLayout.GetCurrentJustification() == WelriTec.Documents.TabJustification.Left ||
             tabLayout.GetCurrentJustification() == WelriTec.Documents.TabJustification.Right)
             return;
      
-        RectangleF bounds = this.currentBlock.Bounds();
+        RectangleF bounds = this.CurrentBlock.Bounds();
         float diff = (float)tabLayout.AlignToNextTab(bounds.X, null);
         WelriTec.Documents.TabJustification alignment = tabLayout.GetCurrentJustification();
         // A centered stop puts the block's midpoint on the stop, e.g. stop 100 from X and width 40
@@ -166,7 +166,7 @@ internal partial class ColumnBalancer : LayoutBase
         {
             bounds.X += diff;
         }
-        currentBlock.Bounds(bounds);
+        CurrentBlock.Bounds(bounds);
     }
 
     /// <summary>

@@ -166,14 +166,14 @@ internal partial class ColumnBalancer : LayoutBase
 
       layouter.ejl(ejk());
 
-      if (layouter.eji() is WelriTec.Fields.TextRange
-          || layouter.eji() is TextSegment
-          || layouter.eji() is WelriTec.BookmarkStart
-          || layouter.eji() is WelriTec.BookmarkEnd
-          || layouter.eji() is WelriTec.Break)
+      if (layouter.GetOwner() is WelriTec.Fields.TextRange
+          || layouter.GetOwner() is TextSegment
+          || layouter.GetOwner() is WelriTec.BookmarkStart
+          || layouter.GetOwner() is WelriTec.BookmarkEnd
+          || layouter.GetOwner() is WelriTec.Break)
       {
         float lineOffset = 0f;
-        WelriTec.Fields.ParagraphBase paragraphItem = layouter.eji() as WelriTec.Fields.ParagraphBase;
+        WelriTec.Fields.ParagraphBase paragraphItem = layouter.GetOwner() as WelriTec.Fields.ParagraphBase;
         if (paragraphItem != null && paragraphItem.OwnerParagraph != null)
         {
           lineOffset = (((LayoutElement2) paragraphItem.OwnerParagraph).GetLayoutInfo() as ParagraphLayoutInfo).ccz();
@@ -182,7 +182,7 @@ internal partial class ColumnBalancer : LayoutBase
         System.Drawing.RectangleF clientArea = ejd().hvp();
         System.Drawing.SizeF itemSize = MeasureElementSize(layouter);
         System.Drawing.RectangleF itemRect = new System.Drawing.RectangleF(clientArea.Location, new System.Drawing.SizeF(bounds.Width, itemSize.Height));
-        ShapeRegion region = eje().hzj().vkg(itemRect, layouter.eji());
+        ShapeRegion region = eje().hzj().vkg(itemRect, layouter.GetOwner());
 
         // Each pass shifts the item rectangle past the floating shape it overlaps and tests again,
         // until no overlap remains or no room is left.
@@ -209,7 +209,7 @@ internal partial class ColumnBalancer : LayoutBase
             itemRect = new System.Drawing.RectangleF(wrapped.Location, itemRect.Size);
           }
 
-          region = eje().hzj().vkg(itemRect, layouter.eji());
+          region = eje().hzj().vkg(itemRect, layouter.GetOwner());
         }
       }
 

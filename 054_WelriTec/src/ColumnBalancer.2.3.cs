@@ -16,9 +16,9 @@ internal partial class ColumnBalancer : LayoutBase
         // Pull-back applies only to a multi-column section not already being re-laid out that is
         // the last section or is followed by a section starting with a break.
         bool pullBack = false;
-        if (eis.Children().Count > 0)
+        if (PageBounds.Children().Count > 0)
         {
-            WelriTec.Section ownSection = eis.Owner() as WelriTec.Section;
+            WelriTec.Section ownSection = PageBounds.Owner() as WelriTec.Section;
             if (ownSection != null && ownSection.Columns.Count > 1 && !ownSection.ReLayout)
             {
                 WelriTec.Section nextSection = ownSection.NextSibling as WelriTec.Section;
@@ -29,7 +29,7 @@ internal partial class ColumnBalancer : LayoutBase
             // the window's root section.
             if (!pullBack)
             {
-                ChildWindow window = eis.Owner() as ChildWindow;
+                ChildWindow window = PageBounds.Owner() as ChildWindow;
                 WelriTec.Section rootSection = window != null ? window.Parent as WelriTec.Section : null;
                 if (rootSection != null && rootSection.Columns.Count > 1 && !rootSection.ReLayout)
                 {
@@ -43,24 +43,24 @@ internal partial class ColumnBalancer : LayoutBase
         if (pullBack)
         {
             WelriTec.Section section;
-            if (eis.Owner() is WelriTec.Section)
+            if (PageBounds.Owner() is WelriTec.Section)
             {
-                section = eis.Owner() as WelriTec.Section;
+                section = PageBounds.Owner() as WelriTec.Section;
             }
-            else if (eis.Owner() is ChildWindow)
+            else if (PageBounds.Owner() is ChildWindow)
             {
-                section = (eis.Owner() as ChildWindow).Parent as WelriTec.Section;
+                section = (PageBounds.Owner() as ChildWindow).Parent as WelriTec.Section;
             }
             else
             {
                 section = null;
             }
 
-            Spire.CompoundFile.Doc.ShapeRegion region = eje().GetLayoutContext().vkg(eis.Bounds(), (LayoutElement2)section);
+            Spire.CompoundFile.Doc.ShapeRegion region = eje().GetLayoutContext().vkg(PageBounds.Bounds(), (LayoutElement2)section);
             RectangleF regionBounds = region.GetBounds();
             // Pull-back happens only when the laid-out area is narrower than the wrap region
             // around it.
-            if (!regionBounds.IsEmpty && eis.Bounds().Width < regionBounds.Width)
+            if (!regionBounds.IsEmpty && PageBounds.Bounds().Width < regionBounds.Width)
             {
                 List<LayoutBlock> pushedBlocks = new List<LayoutBlock>();
                 LayoutElement2 resumeItem = null;
@@ -115,9 +115,9 @@ internal partial class ColumnBalancer : LayoutBase
                     eiq = resumeItem;
                     SetCurrentIndex(0);
                     eip = global::LayoutState.Unknown;
-                    // eis is cleared before ejl, so every use of eis further down must stay before
+                    // PageBounds is cleared before ejl, so every use of PageBounds further down must stay before
                     // a relayout that reaches here.
-                    eis = null;
+                    PageBounds = null;
                     this.ejl(resumeBounds);
                 }
             }
@@ -126,18 +126,18 @@ internal partial class ColumnBalancer : LayoutBase
         // Balancing applies only when the next section continues on the same page (NoBreak) and
         // the section has no explicit column break.
         bool balance = false;
-        if (eis.Children().Count > 0)
+        if (PageBounds.Children().Count > 0)
         {
-            WelriTec.Section ownSection = eis.Owner() as WelriTec.Section;
+            WelriTec.Section ownSection = PageBounds.Owner() as WelriTec.Section;
             if (ownSection != null && ownSection.Columns.Count > 1 && !ownSection.ReLayout && !ownSection.IsColumnsBreak)
             {
                 WelriTec.Section nextSection = ownSection.NextSibling as WelriTec.Section;
                 balance = nextSection != null && nextSection.BreakCode == WelriTec.Documents.SectionBreakType.NoBreak;
             }
         }
-        if (!balance && eis.Children().Count > 0)
+        if (!balance && PageBounds.Children().Count > 0)
         {
-            ChildWindow window = eis.Owner() as ChildWindow;
+            ChildWindow window = PageBounds.Owner() as ChildWindow;
             WelriTec.Section rootSection = window != null ? window.Parent as WelriTec.Section : null;
             if (rootSection != null && rootSection.Columns.Count > 1 && !rootSection.ReLayout && !rootSection.IsColumnsBreak)
             {
@@ -151,20 +151,20 @@ internal partial class ColumnBalancer : LayoutBase
         }
 
         WelriTec.Section targetSection;
-        if (eis.Owner() is WelriTec.Section)
+        if (PageBounds.Owner() is WelriTec.Section)
         {
-            targetSection = eis.Owner() as WelriTec.Section;
+            targetSection = PageBounds.Owner() as WelriTec.Section;
         }
-        else if (eis.Owner() is ChildWindow && (eis.Owner() as ChildWindow).Parent is WelriTec.Section)
+        else if (PageBounds.Owner() is ChildWindow && (PageBounds.Owner() as ChildWindow).Parent is WelriTec.Section)
         {
-            targetSection = (eis.Owner() as ChildWindow).Parent as WelriTec.Section;
+            targetSection = (PageBounds.Owner() as ChildWindow).Parent as WelriTec.Section;
         }
         else
         {
             targetSection = null;
         }
 
-        WelriTec.DocumentObject lastObject = eis.Children()[eis.Children().Count - 1].Owner() as WelriTec.DocumentObject;
+        WelriTec.DocumentObject lastObject = PageBounds.Children()[PageBounds.Children().Count - 1].Owner() as WelriTec.DocumentObject;
         if (targetSection == null || lastObject == null)
         {
             return;
@@ -181,14 +181,14 @@ internal partial class ColumnBalancer : LayoutBase
         }
 
         float columnWidth = eje().rra().__n5feceb66ffc86f38d952786c().GetColumnWidth();
-        RectangleF pageBounds = eis.Bounds();
+        RectangleF pageBounds = PageBounds.Bounds();
         // Widths under one point fall back to the column width, so empty or collapsed blocks still
         // contribute area.
-        float areaWidth = pageBounds.Width < 1f ? columnWidth : eis.Bounds().Width;
-        float contentArea = areaWidth * eis.Bounds().Height;
+        float areaWidth = pageBounds.Width < 1f ? columnWidth : PageBounds.Bounds().Width;
+        float contentArea = areaWidth * PageBounds.Bounds().Height;
         List<LayoutBlock> floatingBlocks = new List<LayoutBlock>();
-        LayoutElement2 lastItem = eis.Owner();
-        PointF origin = eis.Bounds().Location;
+        LayoutElement2 lastItem = PageBounds.Owner();
+        PointF origin = PageBounds.Bounds().Location;
         // Accumulates the area of the trailing blocks of this section and the top-left corner they
         // cover, so the section restarts from its earliest column position.
         for (int index = eje().GetLayoutContext().vkc().Count - 1; index > 1; index--)
@@ -219,7 +219,7 @@ internal partial class ColumnBalancer : LayoutBase
         {
             // With no trailing blocks the current block's maximum baseline becomes the lower bound
             // on the balanced height.
-            minimumHeight = eis.MaxBaseline();
+            minimumHeight = PageBounds.MaxBaseline();
         }
 
         if (lastItem == null)
@@ -249,7 +249,7 @@ internal partial class ColumnBalancer : LayoutBase
         eiq = lastItem;
         SetCurrentIndex(0);
         eip = global::LayoutState.Unknown;
-        eis = null;
+        PageBounds = null;
         this.ejl(balancedBounds);
     }
 

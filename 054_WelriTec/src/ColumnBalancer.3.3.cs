@@ -184,7 +184,7 @@ internal partial class ColumnBalancer : LayoutBase {
         }
         System.Drawing.SizeF result = default;
         WelriTec.Documents.Paragraph ownerParagraphValue;
-        if (value.GetElement() is WelriTec.Fields.TextRange textRange)
+        if (value.GetOwner() is WelriTec.Fields.TextRange textRange)
         {
             // When Text is empty, the pending TextToSplit is measured.
             string str = textRange.Text.Length > 0 ? textRange.Text : textRange.TextToSplit;
@@ -221,7 +221,7 @@ internal partial class ColumnBalancer : LayoutBase {
                 result = new System.Drawing.SizeF(result.Width + (float)(textRange.Text.Length * textRange.CharacterFormat.CharacterSpacing), result.Height);
             }
         }
-        else if (value.GetElement() is TextSegment segment)
+        else if (value.GetOwner() is TextSegment segment)
         {
             WelriTec.Fields.TextRange ownerRange = segment.GetOwnerItem() as WelriTec.Fields.TextRange;
             if (ownerRange.IsFieldToTextRange)
@@ -258,9 +258,9 @@ internal partial class ColumnBalancer : LayoutBase {
         {
             // Any other element is taken as a ParagraphBase and as a LayoutElement, and it
             // measures itself.
-            ownerParagraphValue = (value.GetElement() as WelriTec.Fields.ParagraphBase).GetOwnerParagraph();
+            ownerParagraphValue = (value.GetOwner() as WelriTec.Fields.ParagraphBase).GetOwnerParagraph();
             ownerParagraphValue.DetectRestartLocation();
-            result = (value.GetElement() as LayoutElement).Measure(GetLayoutContext());
+            result = (value.GetOwner() as LayoutElement).Measure(GetLayoutContext());
         }
         return result;
     }

@@ -43,12 +43,12 @@ internal partial class ColumnBalancer : LayoutBase
               movedItem = lastBlock.Children()[lastBlock.Children().Count - 1].Owner();
               lastBlock.Children().RemoveAt(lastBlock.Children().Count - 1);
               ChildWindow window = new ChildWindow((IIndexedCollection) section, movedItem, section.WidgetObjectCollection.IndexOf(lastParagraph));
-              System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(this.pageBlock.Bounds().Location, element.Area().Bounds().Size);
+              System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(this.PageBounds.Bounds().Location, element.Area().Bounds().Size);
               this.startWindow = window;
               this.nextWindow = window;
               this.SetCurrentIndex(0);
               this.state = global::LayoutState.Unknown;
-              this.pageBlock = null;
+              this.PageBounds = null;
               this.Relayout(bounds);
               return;
             }
@@ -91,12 +91,12 @@ internal partial class ColumnBalancer : LayoutBase
               {
                 ChildWindow window = new ChildWindow((IIndexedCollection) section, movedItem, section.WidgetObjectCollection.IndexOf(lastParagraph));
                 (movedItem.GetLayoutInfo() as WelriTec.Documents.Paragraph.LayoutInfo).SetSplit(true);
-                System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(this.pageBlock.Bounds().Location, element.Area().Bounds().Size);
+                System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(this.PageBounds.Bounds().Location, element.Area().Bounds().Size);
                 this.startWindow = window;
                 this.nextWindow = window;
                 this.SetCurrentIndex(0);
                 this.state = global::LayoutState.Unknown;
-                this.pageBlock = null;
+                this.PageBounds = null;
                 this.Relayout(bounds);
                 return;
               }
@@ -109,7 +109,7 @@ internal partial class ColumnBalancer : LayoutBase
       this.nextWindow = null;
     if (element.LayoutInfo().IsBreakable() && this.BuildFieldTextRange != null)
     {
-      this.pageBlock.Label(Spire.CompoundFile.Doc.ClipboardData.GetString("", 18));
+      this.PageBounds.Label(Spire.CompoundFile.Doc.ClipboardData.GetString("", 18));
       this.Reschedule(this.BuildFieldTextRange);
       this.state = global::LayoutState.Splitted;
       return;
@@ -170,10 +170,10 @@ internal partial class ColumnBalancer : LayoutBase
       if (info.IsSplit() && element.CurrentBlock().Bounds().Width > 0f)
         this.UpdateBreakState(element, info);
     }
-    if (element.CurrentBlock().Owner() is WelriTec.Documents.Paragraph && element.CurrentBlock().Bounds().Height == 0f && this.pageBlock.Children().Count > 0)
+    if (element.CurrentBlock().Owner() is WelriTec.Documents.Paragraph && element.CurrentBlock().Bounds().Height == 0f && this.PageBounds.Children().Count > 0)
     {
       System.Drawing.RectangleF currentBounds = element.CurrentBlock().Bounds();
-      LayoutBlock lastChild = this.pageBlock.Children()[this.pageBlock.Children().Count - 1];
+      LayoutBlock lastChild = this.PageBounds.Children()[this.PageBounds.Children().Count - 1];
       if (currentBounds.Top > lastChild.Bounds().Bottom)
       {
         LayoutBlock currentBlock = element.CurrentBlock();
@@ -188,7 +188,7 @@ internal partial class ColumnBalancer : LayoutBase
   protected virtual void FindSplitPosition(LayoutBase element)
   {
     this.RelayoutSections(element);
-    LayoutBlock lastPage = this.pageBlock.Children()[this.pageBlock.Children().Count - 1];
+    LayoutBlock lastPage = this.PageBounds.Children()[this.PageBounds.Children().Count - 1];
     if (lastPage != null && lastPage.Children().Count > 0)
     {
       LayoutBlock lastBlock = lastPage.Children()[lastPage.Children().Count - 1];

@@ -1,6 +1,6 @@
 internal partial class ColumnBalancer : LayoutBase {
    protected virtual void LayoutFieldsAndFrames() {
-      LayoutElement2 item = CurrentWidget.GetItem();
+      LayoutElement2 item = CurrentBlock.Owner();
 
       if (item is WelriTec.Fields.DocPicture
          && (item as WelriTec.Fields.DocPicture).TextWrappingStyle != WelriTec.Documents.TextWrappingStyle.Inline) {
@@ -40,8 +40,8 @@ internal partial class ColumnBalancer : LayoutBase {
       }
 
       LineSpacingInfo margins = item.GetLayoutInfo().GetMargins();
-      System.Drawing.RectangleF bounds = CurrentWidget.GetBounds();
-      LineSpacingInfo pageMargins = PageBounds.GetCurrentItem().GetLayoutInfo().GetPageMargins();
+      System.Drawing.RectangleF bounds = CurrentBlock.Bounds();
+      LineSpacingInfo pageMargins = PageBounds.Owner().GetLayoutInfo().GetPageMargins();
       bounds.X -= (float) margins.GetLeft();
 
       bool previousHasBorder;
@@ -98,7 +98,7 @@ internal partial class ColumnBalancer : LayoutBase {
             LayoutGeometry.UpdateRightEdge((double) bounds.Right);
          }
 
-         CurrentWidget.SetBounds(bounds);
+         CurrentBlock.Bounds(bounds);
          return;
       }
 
@@ -121,18 +121,18 @@ internal partial class ColumnBalancer : LayoutBase {
             return;
          }
 
-         System.Drawing.RectangleF currentBounds = CurrentWidget.GetBounds();
+         System.Drawing.RectangleF currentBounds = CurrentBlock.Bounds();
          if (currentBounds.Height == 0f && (!ParagraphHasColumnBreak() || IsParagraphAllHidden() || ParagraphHasIfFieldEnd())) {
             System.Drawing.SizeF size = GetDrawingContext().MeasureString(Spire.CompoundFile.Doc.ClipboardData.b("", 11), GetDrawingContext().GetFont(paragraph.BreakCharacterFormat), (System.Drawing.StringFormat) null);
             float height = size.Height;
             bool isHeightFixed = false;
-            float contentHeight = MeasureContentHeight(CurrentWidget, ref isHeightFixed);
+            float contentHeight = MeasureContentHeight(CurrentBlock, ref isHeightFixed);
             if (isHeightFixed || !(height > contentHeight)) {
                height = contentHeight;
             }
 
             bounds = new System.Drawing.RectangleF(bounds.Location, new System.Drawing.SizeF(bounds.Width, bounds.Height + height));
-            CurrentWidget.SetBounds(bounds);
+            CurrentBlock.Bounds(bounds);
          }
       }
 
@@ -140,8 +140,8 @@ internal partial class ColumnBalancer : LayoutBase {
    }
 
    private void ClipFrameToBottom() {
-      LineSpacingInfo margins = CurrentWidget.GetItem().GetLayoutInfo().GetMargins();
-      System.Drawing.RectangleF bounds = CurrentWidget.GetBounds();
+      LineSpacingInfo margins = CurrentBlock.Owner().GetLayoutInfo().GetMargins();
+      System.Drawing.RectangleF bounds = CurrentBlock.Bounds();
       bounds.X -= (float) margins.GetLeft();
       bounds.Y -= (float) margins.GetTop();
       bounds.Width += (float) (margins.GetLeft() + margins.GetRight());
@@ -163,7 +163,7 @@ internal partial class ColumnBalancer : LayoutBase {
 
    private Spire.Layouting.FrameLayoutState LayoutFrameParagraph(WelriTec.Documents.Paragraph paragraph) {
       Spire.Layouting.FrameLayoutState state = Spire.Layouting.FrameLayoutState.Layouting;
-      System.Drawing.RectangleF bounds = CurrentWidget.GetBounds();
+      System.Drawing.RectangleF bounds = CurrentBlock.Bounds();
       SectionLayouter layouter = OwnerLayouter as SectionLayouter;
       if (layouter.ClipBounds.IsEmpty) {
          layouter.ClipBounds = bounds;
@@ -194,7 +194,7 @@ internal partial class ColumnBalancer : LayoutBase {
                bounds.Height += paragraph.Format.FrameHeightEx - usedHeight;
             }
 
-            CurrentWidget.SetBounds(bounds);
+            CurrentBlock.Bounds(bounds);
          }
 
          state = Spire.Layouting.FrameLayoutState.Layouted;
@@ -206,7 +206,7 @@ internal partial class ColumnBalancer : LayoutBase {
 
    private Spire.Layouting.FrameLayoutState LayoutFrameTable(WelriTec.Table table) {
       Spire.Layouting.FrameLayoutState state = Spire.Layouting.FrameLayoutState.Layouting;
-      System.Drawing.RectangleF bounds = CurrentWidget.GetBounds();
+      System.Drawing.RectangleF bounds = CurrentBlock.Bounds();
       SectionLayouter layouter = OwnerLayouter as SectionLayouter;
       if (layouter.ClipBounds.IsEmpty) {
          layouter.ClipBounds = bounds;
@@ -241,7 +241,7 @@ internal partial class ColumnBalancer : LayoutBase {
                }
             }
 
-            CurrentWidget.SetBounds(bounds);
+            CurrentBlock.Bounds(bounds);
          }
 
          state = Spire.Layouting.FrameLayoutState.Layouted;
@@ -250,7 +250,7 @@ internal partial class ColumnBalancer : LayoutBase {
       WelriTec.Documents.Paragraph firstParagraph = table.Rows[0].Cells[0].Paragraphs[0];
       ResetFrameOffset(firstParagraph.Format.FrameX);
       ApplyFrameOffset(firstParagraph.Format.FrameY);
-      WrapFrameParagraph(firstParagraph, CurrentWidget.GetBounds());
+      WrapFrameParagraph(firstParagraph, CurrentBlock.Bounds());
       return state;
    }
 }

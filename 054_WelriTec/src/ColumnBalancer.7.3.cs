@@ -173,14 +173,14 @@ internal partial class ColumnBalancer : LayoutBase
 
 	private void ApplyFrameOffset(short A_0)
 	{
-		RectangleF LBBOX = layoutedBlock.Bounds();
+		RectangleF LBBOX = CurrentBlock.Bounds();
 		if (A_0 == -20 || A_0 == -12)
 		{
-			layoutedBlock.Shift(0d, (double)(-LBBOX.Height), true);
+			CurrentBlock.Shift(0d, (double)(-LBBOX.Height), true);
 		}
 		else if (A_0 == -8)
 		{
-			layoutedBlock.Shift(0d, (double)(-LBBOX.Height / 2f), true);
+			CurrentBlock.Shift(0d, (double)(-LBBOX.Height / 2f), true);
 		}
 	}
 
@@ -212,13 +212,13 @@ internal partial class ColumnBalancer : LayoutBase
 		{
 			case LayoutState.NotFitted:
 				CreateLayoutArea(A_0);
-				currentWidget.Label(Spire.CompoundFile.Doc.ClipboardData.b("", LLabelKey));
+				PageBounds.Label(Spire.CompoundFile.Doc.ClipboardData.b("", LLabelKey));
 				break;
 			case LayoutState.Fitted:
 				SplitElement(A_0);
 				break;
 			case LayoutState.Splitted:
-				currentWidget.Label(Spire.CompoundFile.Doc.ClipboardData.b("", LLabelKey));
+				PageBounds.Label(Spire.CompoundFile.Doc.ClipboardData.b("", LLabelKey));
 				LayoutRemainder(A_0);
 				break;
 			case LayoutState.Unknown:
@@ -233,8 +233,8 @@ internal partial class ColumnBalancer : LayoutBase
 	protected virtual void ProcessLayouter(LayoutBase A_0)
 	{
 		RectangleF LBounds = clientArea.GetBounds();
-		bool LStandalone = (A_0.GetLayoutedObject() is Paragraph && IsStandaloneParagraph(A_0.GetLayoutedObject() as Paragraph))
-			|| (A_0.GetLayoutedObject() is Table && IsStandaloneTable(A_0.GetLayoutedObject() as Table));
+		bool LStandalone = (A_0.GetOwner() is Paragraph && IsStandaloneParagraph(A_0.GetOwner() as Paragraph))
+			|| (A_0.GetOwner() is Table && IsStandaloneTable(A_0.GetOwner() as Table));
 		if (LStandalone)
 		{
 			LBounds = (ownerLayouter as SectionLayouter).ClipBounds();
@@ -243,18 +243,18 @@ internal partial class ColumnBalancer : LayoutBase
 		{
 			(A_0 as PictureLayouter).Target(this);
 		}
-		layoutedBlock = A_0.PerformLayout(LBounds);
+		CurrentBlock = A_0.PerformLayout(LBounds);
 	}
 
 	protected void RelayoutSections(LayoutBase A_0)
 	{
-		if (!layoutedBlock.IsLocked())
+		if (!CurrentBlock.IsLocked())
 		{
 			LayoutCurrentElement(A_0);
 			return;
 		}
-		bool LInSection = currentWidget.Owner() is Section
-			|| (currentWidget.Owner() is ChildWindow && (currentWidget.Owner() as ChildWindow).Parent is Section);
+		bool LInSection = PageBounds.Owner() is Section
+			|| (PageBounds.Owner() is ChildWindow && (PageBounds.Owner() as ChildWindow).Parent is Section);
 		if (!LInSection)
 		{
 			LayoutCurrentElement(A_0);
@@ -262,54 +262,54 @@ internal partial class ColumnBalancer : LayoutBase
 		}
 
 		List<LayoutBlock> LListWEInHeaders = new List<LayoutBlock>();
-		for (int Num = currentWidget.Children().Count - 1; Num >= 0; Num--)
+		for (int Num = PageBounds.Children().Count - 1; Num >= 0; Num--)
 		{
-			if (Layouter().WrapRegions().Update(currentWidget.Children()[Num].Bounds()))
+			if (Layouter().WrapRegions().Update(PageBounds.Children()[Num].Bounds()))
 			{
-				LListWEInHeaders.Add(currentWidget.Children()[Num]);
+				LListWEInHeaders.Add(PageBounds.Children()[Num]);
 			}
 		}
 		if (LListWEInHeaders.Count <= 0)
 		{
-			layoutedBlock.IsLocked(false);
+			CurrentBlock.IsLocked(false);
 			LayoutCurrentElement(A_0);
 			return;
 		}
 
-		int LFirstIndex = currentWidget.Children().IndexOf(LListWEInHeaders[0]);
-		int LLastIndex = currentWidget.Children().IndexOf(LListWEInHeaders[LListWEInHeaders.Count - 1]);
+		int LFirstIndex = PageBounds.Children().IndexOf(LListWEInHeaders[0]);
+		int LLastIndex = PageBounds.Children().IndexOf(LListWEInHeaders[LListWEInHeaders.Count - 1]);
 		int LStartIndex;
-		if (LFirstIndex == currentWidget.Children().Count - 1)
+		if (LFirstIndex == PageBounds.Children().Count - 1)
 		{
 			LStartIndex = LFirstIndex;
 		}
 		else
 		{
-			LStartIndex = currentWidget.Children().Count - 1;
+			LStartIndex = PageBounds.Children().Count - 1;
 		}
 		LListWEInHeaders.Clear();
 		for (int Num = LStartIndex; Num >= LLastIndex; Num--)
 		{
-			LListWEInHeaders.Add(currentWidget.Children()[Num]);
+			LListWEInHeaders.Add(PageBounds.Children()[Num]);
 		}
 
-		RectangleF LBBOX = currentWidget.Bounds();
+		RectangleF LBBOX = PageBounds.Bounds();
 		float LBottom = LBBOX.Bottom;
 		RectangleF LLastLWEInHeaderBBOX = LListWEInHeaders[LListWEInHeaders.Count - 1].Bounds();
 		float LRemovedHeight = LBottom - LLastLWEInHeaderBBOX.Top;
 		foreach (LayoutBlock LWEInHeader in LListWEInHeaders)
 		{
-			currentWidget.Children().Remove(LWEInHeader);
+			PageBounds.Children().Remove(LWEInHeader);
 		}
 
 		SetCurrentIndex(CurrentIndex - LListWEInHeaders.Count);
 		RectangleF LWEInHeaderBBOX = LListWEInHeaders[LListWEInHeaders.Count - 1].Bounds();
 		PointF LLocation = LWEInHeaderBBOX.Location;
-		RectangleF LWidgetBBOX = currentWidget.Bounds();
+		RectangleF LWidgetBBOX = PageBounds.Bounds();
 		PointF LWidgetLocation = LWidgetBBOX.Location;
 		float LLeftLimit = LWidgetLocation.X;
 		float LTop;
-		if (currentWidget.Children().Count == 0 && LLocation.Y < LWidgetLocation.Y)
+		if (PageBounds.Children().Count == 0 && LLocation.Y < LWidgetLocation.Y)
 		{
 			LTop = LWidgetLocation.Y;
 		}
@@ -319,9 +319,9 @@ internal partial class ColumnBalancer : LayoutBase
 		}
 
 		float LUsedHeight;
-		if (!currentWidget.IsHidden())
+		if (!PageBounds.IsHidden())
 		{
-			LUsedHeight = currentWidget.Bounds().Height - LRemovedHeight;
+			LUsedHeight = PageBounds.Bounds().Height - LRemovedHeight;
 		}
 		else
 		{
@@ -352,7 +352,7 @@ internal partial class ColumnBalancer : LayoutBase
 		}
 		LWrappedFrames.Clear();
 		LWrappedFrames = null;
-		currentWidget.IsHidden(true);
+		PageBounds.IsHidden(true);
 		PerformLayout(LArea);
 	}
 }

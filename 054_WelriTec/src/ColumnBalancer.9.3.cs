@@ -13,16 +13,16 @@ internal partial class ColumnBalancer : LayoutBase
     private void ArrangeFrame(LayoutBase element)
     {
         float contentHeight = 0f;
-        RectangleF frame = PageBounds.Bounds;
+        RectangleF frame = PageBounds.Bounds();
         bool fitsContent = false;
         FrameLayoutState state = FrameLayoutState.None;
         double rightSpacing = IgnoreSpacing ? 0.0 : element.GetRightSpacing();
         double bottomSpacing = IgnoreSpacing ? 0.0 : element.GetBottomSpacing();
         PrepareFrame();
 
-        if (element.GetElement() is Paragraph)
+        if (element.GetOwner() is Paragraph)
         {
-            Paragraph paragraph = element.GetElement() as Paragraph;
+            Paragraph paragraph = element.GetOwner() as Paragraph;
             if (paragraph.IsInCell && string.IsNullOrEmpty(paragraph.Text) && HasOnlyEmptyContent())
             {
                 ExpandContentBlock(MeasureLineHeight(paragraph.BreakCharacterFormat.Font));
@@ -34,10 +34,10 @@ internal partial class ColumnBalancer : LayoutBase
             }
         }
 
-        if (PageBounds.Owner is Paragraph && !(element.GetElement() is ParagraphBase) && IsFrameContent(PageBounds.Owner as Paragraph))
+        if (PageBounds.Owner() is Paragraph && !(element.GetOwner() is ParagraphBase) && IsFrameContent(PageBounds.Owner() as Paragraph))
         {
-            LayoutBlock lastLine = PageBounds.Children[PageBounds.Children.Count - 1];
-            Paragraph frameParagraph = PageBounds.Owner as Paragraph;
+            LayoutBlock lastLine = PageBounds.Children()[PageBounds.Children().Count - 1];
+            Paragraph frameParagraph = PageBounds.Owner() as Paragraph;
             LayoutElement2 lastItem = lastLine.Owner();
             if (lastLine.Children().Count > 0)
             {
@@ -62,10 +62,10 @@ internal partial class ColumnBalancer : LayoutBase
             }
         }
 
-        RectangleF content = ContentBlock.Bounds;
+        RectangleF content = CurrentBlock.Bounds();
         double right = Math.Max(content.Right + rightSpacing, (double)frame.Right);
         double bottom = 0.0;
-        if (PageBounds.Owner is Paragraph || (PageBounds.Owner is ChildWindow && (PageBounds.Owner as ChildWindow).Parent is Paragraph))
+        if (PageBounds.Owner() is Paragraph || (PageBounds.Owner() is ChildWindow && (PageBounds.Owner() as ChildWindow).Parent is Paragraph))
         {
             contentHeight = MeasureContentHeight(PageBounds, ref fitsContent);
         }
@@ -103,20 +103,20 @@ internal partial class ColumnBalancer : LayoutBase
             bottom = Math.Max(content.Bottom + bottomSpacing, (double)frame.Bottom);
         }
 
-        if (ContentBlock.IsSelected)
+        if (CurrentBlock.IsSelected)
         {
             bottom = content.Bottom;
         }
         SizeF size = new SizeF((float)(right - frame.Left), (float)(bottom - frame.Top));
 
         Paragraph borderParagraph = null;
-        if (element.GetElement() is Paragraph)
+        if (element.GetOwner() is Paragraph)
         {
-            borderParagraph = element.GetElement() as Paragraph;
+            borderParagraph = element.GetOwner() as Paragraph;
         }
-        else if (element.GetElement() is ChildWindow && (element.GetElement() as ChildWindow).Parent is Paragraph)
+        else if (element.GetOwner() is ChildWindow && (element.GetOwner() as ChildWindow).Parent is Paragraph)
         {
-            borderParagraph = (element.GetElement() as ChildWindow).Parent as Paragraph;
+            borderParagraph = (element.GetOwner() as ChildWindow).Parent as Paragraph;
         }
         if (borderParagraph != null)
         {
@@ -130,20 +130,20 @@ internal partial class ColumnBalancer : LayoutBase
             }
         }
 
-        if (element.GetElement() is DocPicture)
+        if (element.GetOwner() is DocPicture)
         {
-            DocPicture picture = element.GetElement() as DocPicture;
+            DocPicture picture = element.GetOwner() as DocPicture;
             Paragraph pictureParagraph = picture.OwnerParagraph;
             TextWrappingStyle wrapping = picture.TextWrappingStyle;
             if (wrapping == TextWrappingStyle.InFrontOfText || wrapping == TextWrappingStyle.Behind)
             {
-                if (pictureParagraph != null && pictureParagraph.ChildObjects.Count == 1 && PageBounds.Bounds.Height == 0f)
+                if (pictureParagraph != null && pictureParagraph.ChildObjects.Count == 1 && PageBounds.Bounds().Height == 0f)
                 {
                     size.Height = GetBreakLineHeight(pictureParagraph, size.Height);
                 }
                 else
                 {
-                    size.Height = PageBounds.Bounds.Height;
+                    size.Height = PageBounds.Bounds().Height;
                 }
             }
             else if (wrapping == TextWrappingStyle.Inline && pictureParagraph != null && pictureParagraph.Format.LineSpacingRule == LineSpacingRule.Multiple)
@@ -153,7 +153,7 @@ internal partial class ColumnBalancer : LayoutBase
 
             if (wrapping != TextWrappingStyle.Inline)
             {
-                WrapBounds.Add(ContentBlock.Bounds);
+                WrapBounds.Add(CurrentBlock.Bounds());
                 WrapStyles.Add(wrapping);
             }
             if (pictureParagraph == null)
@@ -179,22 +179,22 @@ internal partial class ColumnBalancer : LayoutBase
 
         FloatBottom = bottom;
 
-        if (element.GetElement() is Table)
+        if (element.GetOwner() is Table)
         {
-            Table table = element.GetElement() as Table;
+            Table table = element.GetOwner() as Table;
             if (table.IsTextBox)
             {
                 TextWrappingStyle tableWrapping = table.TextBoxFormat.TextWrappingStyle;
                 if (tableWrapping == TextWrappingStyle.InFrontOfText || tableWrapping == TextWrappingStyle.Behind)
                 {
-                    Paragraph frameOwner = PageBounds.Owner as Paragraph;
-                    if (frameOwner != null && PageBounds.Bounds.Height == 0f && frameOwner.Text == string.Empty)
+                    Paragraph frameOwner = PageBounds.Owner() as Paragraph;
+                    if (frameOwner != null && PageBounds.Bounds().Height == 0f && frameOwner.Text == string.Empty)
                     {
                         size.Height = GetBreakLineHeight(frameOwner, size.Height);
                     }
                     else
                     {
-                        size.Height = PageBounds.Bounds.Height;
+                        size.Height = PageBounds.Bounds().Height;
                     }
                 }
                 if (tableWrapping != TextWrappingStyle.Inline && tableWrapping != TextWrappingStyle.InFrontOfText && tableWrapping != TextWrappingStyle.Behind)
@@ -203,14 +203,14 @@ internal partial class ColumnBalancer : LayoutBase
                     size.Height = (float)FloatBottom - frame.Y < 0f ? 0f : (float)FloatBottom - frame.Y;
                     if (size.Height == 0f)
                     {
-                        Paragraph emptyOwner = PageBounds.Owner as Paragraph;
-                        if (emptyOwner != null && PageBounds.Bounds.Height == 0f && emptyOwner.Text == string.Empty)
+                        Paragraph emptyOwner = PageBounds.Owner() as Paragraph;
+                        if (emptyOwner != null && PageBounds.Bounds().Height == 0f && emptyOwner.Text == string.Empty)
                         {
                             size.Height = MeasureLineHeight(GetContext().GetFont(emptyOwner.BreakCharacterFormat));
                         }
                         else
                         {
-                            size.Height = PageBounds.Bounds.Height;
+                            size.Height = PageBounds.Bounds().Height;
                         }
                     }
                     if (table.TextBoxFormat.IsAllowInCell && content.Width < LayoutGeometry.GetClientBounds().Width)
@@ -223,7 +223,7 @@ internal partial class ColumnBalancer : LayoutBase
                     }
                 }
             }
-            else if ((element.GetElement() as FrameLayoutItem).GetPositioning().UseAbsolutePosition)
+            else if ((element.GetOwner() as FrameLayoutItem).GetPositioning().UseAbsolutePosition)
             {
                 RectangleF tableBounds = GetContentBounds();
                 if (!tableBounds.IsEmpty)
@@ -238,24 +238,24 @@ internal partial class ColumnBalancer : LayoutBase
             }
         }
 
-        if (PageBounds.Owner is Paragraph
-            && PageBounds.Children.Count == 1
-            && PageBounds.Children[0].Owner is Paragraph
-            && PageBounds.Children[0].Children.Count == 1
-            && PageBounds.Children[0].Children[0].Owner is Break
-            && (PageBounds.Children[0].Children[0].Owner as Break).BreakType == BreakType.ColumnBreak)
+        if (PageBounds.Owner() is Paragraph
+            && PageBounds.Children().Count == 1
+            && PageBounds.Children()[0].Owner() is Paragraph
+            && PageBounds.Children()[0].Children().Count == 1
+            && PageBounds.Children()[0].Children()[0].Owner() is Break
+            && (PageBounds.Children()[0].Children()[0].Owner() as Break).BreakType == BreakType.ColumnBreak)
         {
             size = SizeF.Empty;
         }
 
         if (IsExactHeightTopAligned())
         {
-            PageBounds.Bounds = new RectangleF(frame.Location, new SizeF(size.Width, size.Height + 0.5f));
+            PageBounds.Bounds(new RectangleF(frame.Location, new SizeF(size.Width, size.Height + 0.5f)));
         }
         else
         {
             RectangleF requested = new RectangleF(frame.Location, size);
-            Spire.CompoundFile.Doc.ShapeRegion region = GetContext().GetShapeRegions().AddRegion(requested, PageBounds.Owner);
+            Spire.CompoundFile.Doc.ShapeRegion region = GetContext().GetShapeRegions().AddRegion(requested, PageBounds.Owner());
             TextWrappingStyle regionWrapping = region.GetStyle().GetTextWrapping();
             if (region.GetBounds().IsEmpty
                 || regionWrapping == TextWrappingStyle.Inline
@@ -263,34 +263,34 @@ internal partial class ColumnBalancer : LayoutBase
                 || regionWrapping == TextWrappingStyle.InFrontOfText
                 || regionWrapping == TextWrappingStyle.TopAndBottom)
             {
-                PageBounds.Bounds = new RectangleF(frame.Location, size);
+                PageBounds.Bounds(new RectangleF(frame.Location, size));
             }
             else
             {
                 float width = requested.Width;
-                if (PageBounds.Owner is DocPicture)
+                if (PageBounds.Owner() is DocPicture)
                 {
                     width = region.GetBounds().X - frame.X;
                 }
-                PageBounds.Bounds = new RectangleF(frame.Location, new SizeF(width, size.Height));
+                PageBounds.Bounds(new RectangleF(frame.Location, new SizeF(width, size.Height)));
             }
         }
 
-        if (!(PageBounds.Owner is Paragraph)
-            && element.GetElement() is Paragraph
-            && (element.GetElement() as Paragraph).Format.IsFrame
-            && element.GetElement().GetLayoutInfo().IsFloating()
+        if (!(PageBounds.Owner() is Paragraph)
+            && element.GetOwner() is Paragraph
+            && (element.GetOwner() as Paragraph).Format.IsFrame
+            && element.GetOwner().GetLayoutInfo().IsFloating()
             && GetContext().IsCompactMode())
         {
-            PageBounds.Bounds = new RectangleF(frame.Location, new SizeF(frame.Width, 0f));
+            PageBounds.Bounds(new RectangleF(frame.Location, new SizeF(frame.Width, 0f)));
         }
         LayoutFrameElements(state, PageBounds);
 
-        Paragraph ownerParagraph = PageBounds.Owner as Paragraph;
+        Paragraph ownerParagraph = PageBounds.Owner() as Paragraph;
         if (ownerParagraph == null
             || ownerParagraph.IsInCell
-            || PageBounds.Children.Count != 1
-            || !(PageBounds.Children[0].Owner is Paragraph)
+            || PageBounds.Children().Count != 1
+            || !(PageBounds.Children()[0].Owner() is Paragraph)
             || ownerParagraph.HasRelayout
             || !ownerParagraph.Format.IsFrame
             || ownerParagraph.Format.FrameVerticalPos != 2
@@ -337,19 +337,19 @@ internal partial class ColumnBalancer : LayoutBase
 
     private void ExpandContentBlock(float height)
     {
-        if (height > ContentBlock.Bounds.Height)
+        if (height > CurrentBlock.Bounds().Height)
         {
-            ContentBlock.Bounds = new RectangleF(ContentBlock.Bounds.Location, new SizeF(ContentBlock.Bounds.Width, height));
+            CurrentBlock.Bounds(new RectangleF(CurrentBlock.Bounds().Location, new SizeF(CurrentBlock.Bounds().Width, height)));
         }
     }
 
     private RectangleF GetContentBounds()
     {
-        if (ContentBlock.Children.Count > 0)
+        if (CurrentBlock.Children().Count > 0)
         {
-            return new RectangleF(ContentBlock.Children[0].Bounds.X, ContentBlock.Children[0].Bounds.Y, ContentBlock.Bounds.Width, ContentBlock.Bounds.Height);
+            return new RectangleF(CurrentBlock.Children()[0].Bounds().X, CurrentBlock.Children()[0].Bounds().Y, CurrentBlock.Bounds().Width, CurrentBlock.Bounds().Height);
         }
-        return ContentBlock.Bounds;
+        return CurrentBlock.Bounds();
     }
 
     private void AddWrapBounds(RectangleF bounds, Table table)

@@ -1,4 +1,4 @@
-// Written from its callers: the ColumnBalancer state its pieces .19, .2.3 and .4.3 read and write, declared in no piece.
+// Written from its callers: the ColumnBalancer state its pieces (.19, .2.3, .4.3, .7.3, .8.3, .10.3, .11.2) read and write, declared in no piece.
 internal partial class ColumnBalancer
 {
 	/// <summary>
@@ -15,6 +15,11 @@ internal partial class ColumnBalancer
 	/// The item LayoutObject took last (Layout reads its paragraph layout info).
 	/// </summary>
 	private LayoutElement2 htz;
+
+	/// <summary>
+	/// The block the current child layouter returned (ProcessLayouter sets it; LayoutCurrentElement adds it to PageBounds).
+	/// </summary>
+	private LayoutBlock CurrentBlock { get; set; }
 
 	/// <summary>
 	/// The layout state of the pass (Layout, BalanceColumns, LayoutRemainingItems set it).

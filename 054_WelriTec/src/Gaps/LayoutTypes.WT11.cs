@@ -311,9 +311,14 @@ internal partial class PictureLayouter
 internal partial class ColumnBalancer
 {
 	/// <summary>
-	/// The block the column balancer builds (ColumnBalancer.19 Layout returns it; .10.3, .11.2 read its owner and children).
+	/// The block the column balancer builds (ColumnBalancer.19 Layout returns it; .10.3, .11.2 read its owner and children):
+	/// the element the layouter pass builds (eie), as the twin pieces read it (WT27 S20).
 	/// </summary>
-	private LayoutBlock PageBounds { get; set; }
+	private LayoutBlock PageBounds
+	{
+		get { return eie; }
+		set { eie = value; }
+	}
 
 	/// <summary>
 	/// The layout area, as ColumnBalancer.6.3 reads it (LayoutGeometry).
