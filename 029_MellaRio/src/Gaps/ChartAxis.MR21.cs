@@ -199,8 +199,10 @@ namespace MellaRio.Core.Spreadsheet.Charts
             get { return m_textRotationAngle; }
             set
             {
+                // a rotation of its own ends the automatic one
+                if (value != m_textRotationAngle)
+                    IsAutoTextRotation = false;
                 m_textRotationAngle = value;
-                IsAutoTextRotation = false;
             }
         }
         private int m_textRotationAngle;
