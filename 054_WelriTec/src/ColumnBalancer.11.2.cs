@@ -191,8 +191,8 @@ internal partial class ColumnBalancer : LayoutBase
         if (paragraphInfo.IsKeepWithNext())
         {
             last = this.DetachTrailingElement(last, this.PageBounds, this.PageBounds.Children().Count - 1);
-            this.SetSplitItem(last);
-            this.layoutState = LayoutState.Splitted;
+            this.CreateLayoutArea(last);
+            this.eip = LayoutState.Splitted;
             return false;
         }
 
@@ -202,7 +202,7 @@ internal partial class ColumnBalancer : LayoutBase
             return false;
 
         this.PageBounds.Children().RemoveAt(this.PageBounds.Children().Count - 1);
-        this.blockCount--;
+        this.hty--;
 
         // A negative top offset is cleared so the paragraph does not keep a pull-up meant for its
         // old position when placed again.
@@ -211,8 +211,8 @@ internal partial class ColumnBalancer : LayoutBase
             paragraphInfo.ResetTopOffset();
         }
 
-        this.SetSplitItem(last);
-        this.layoutState = LayoutState.Splitted;
+        this.CreateLayoutArea(last);
+        this.eip = LayoutState.Splitted;
         return true;
     }
 
@@ -233,7 +233,7 @@ internal partial class ColumnBalancer : LayoutBase
             LayoutBlock firstBlock = block.Children()[0];
             block.Children().RemoveAt(0);
             this.AttachFloatingObjects(firstBlock, true);
-            this.blockCount--;
+            this.hty--;
             return ret;
         }
         while (rowItem != null && index > 0 && rowItem.IsKeepWithNext())
@@ -294,7 +294,7 @@ internal partial class ColumnBalancer : LayoutBase
                 LayoutBlock backPage = block.Children()[backCount];
                 block.Children().RemoveAt(backCount);
                 this.AttachFloatingObjects(backPage, true);
-                this.blockCount--;
+                this.hty--;
                 backCount--;
             }
         }

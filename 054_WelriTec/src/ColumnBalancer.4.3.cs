@@ -257,7 +257,7 @@ internal partial class ColumnBalancer : LayoutBase
             return;
         }
 
-        __n4e07408562bedb8b60ce05c1(BuildFieldTextRange);
+        CreateLayoutArea(BuildFieldTextRange);
         ParagraphLayoutInfo b17hv334 = ejc() as ParagraphLayoutInfo;
         if (b17hv334 != null)
         {

@@ -8,19 +8,19 @@ internal partial class ColumnBalancer : LayoutBase
   {
     if (element.CurrentBlock().IsFloating())
     {
-      this.state = global::LayoutState.Breaked;
+      this.eip = global::LayoutState.Breaked;
       return;
     }
     this.RelayoutSections(element);
     bool movedToNextFrame = this.MoveNextFrame();
-    if (this.Context().History().Count > 1 && this.Context().CurrentSection().Columns().Count == 2 && element.Item() is ChildWindow && (element.Item() as ChildWindow).Parent is WelriTec.Documents.Paragraph && (element.Item().GetLayoutInfo() as WelriTec.Documents.Paragraph.LayoutInfo).IsContinuation())
+    if (this.Context().History().Count > 1 && this.Context().CurrentSection().Columns().Count == 2 && element.GetOwner() is ChildWindow && (element.GetOwner() as ChildWindow).Parent is WelriTec.Documents.Paragraph && (((LayoutElement2) element.GetOwner()).GetLayoutInfo() as WelriTec.Documents.Paragraph.LayoutInfo).IsContinuation())
     {
       LayoutBlock previousBlock = this.Context().History()[this.Context().History().Count - 2].Block();
       if (previousBlock != null)
       {
         int count = previousBlock.Children().Count;
         LayoutBlock lastBlock = previousBlock.Children()[count - 1];
-        WelriTec.Documents.Paragraph paragraph = (element.Item() as ChildWindow).Parent as WelriTec.Documents.Paragraph;
+        WelriTec.Documents.Paragraph paragraph = (element.GetOwner() as ChildWindow).Parent as WelriTec.Documents.Paragraph;
         WelriTec.Documents.Paragraph lastParagraph = null;
         if (lastBlock.Owner() is WelriTec.Documents.Paragraph)
           lastParagraph = lastBlock.Owner() as WelriTec.Documents.Paragraph;
@@ -44,10 +44,10 @@ internal partial class ColumnBalancer : LayoutBase
               lastBlock.Children().RemoveAt(lastBlock.Children().Count - 1);
               ChildWindow window = new ChildWindow((IIndexedCollection) section, movedItem, section.WidgetObjectCollection.IndexOf(lastParagraph));
               System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(this.PageBounds.Bounds().Location, element.Area().Bounds().Size);
-              this.startWindow = window;
-              this.nextWindow = window;
+              this.eir = window;
+              this.childArea = window;
               this.SetCurrentIndex(0);
-              this.state = global::LayoutState.Unknown;
+              this.eip = global::LayoutState.Unknown;
               this.PageBounds = null;
               this.Relayout(bounds);
               return;
@@ -92,10 +92,10 @@ internal partial class ColumnBalancer : LayoutBase
                 ChildWindow window = new ChildWindow((IIndexedCollection) section, movedItem, section.WidgetObjectCollection.IndexOf(lastParagraph));
                 (movedItem.GetLayoutInfo() as WelriTec.Documents.Paragraph.LayoutInfo).SetSplit(true);
                 System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(this.PageBounds.Bounds().Location, element.Area().Bounds().Size);
-                this.startWindow = window;
-                this.nextWindow = window;
+                this.eir = window;
+                this.childArea = window;
                 this.SetCurrentIndex(0);
-                this.state = global::LayoutState.Unknown;
+                this.eip = global::LayoutState.Unknown;
                 this.PageBounds = null;
                 this.Relayout(bounds);
                 return;
@@ -106,26 +106,26 @@ internal partial class ColumnBalancer : LayoutBase
       }
     }
     if (this.Document is ChildWindow && (this.Document as ChildWindow).Parent is WelriTec.TableCell && !movedToNextFrame)
-      this.nextWindow = null;
+      this.childArea = null;
     if (element.LayoutInfo().IsBreakable() && this.BuildFieldTextRange != null)
     {
-      this.PageBounds.Label(Spire.CompoundFile.Doc.ClipboardData.GetString("", 18));
+      this.PageBounds.Label = Spire.CompoundFile.Doc.ClipboardData.GetString("", 18);
       this.Reschedule(this.BuildFieldTextRange);
-      this.state = global::LayoutState.Splitted;
+      this.eip = global::LayoutState.Splitted;
       return;
     }
-    if (element.LayoutInfo().IsSplittable() && !this.IsBreakInCell(element.Item()) && (element.Item() is WelriTec.Break || element.Item() is WelriTec.Table))
+    if (element.LayoutInfo().IsSplittable() && !this.IsBreakInCell((LayoutElement2) element.GetOwner()) && (element.GetOwner() is WelriTec.Break || element.GetOwner() is WelriTec.Table))
     {
       if (this.BuildFieldTextRange == null)
-        this.nextWindow = new ChildWindow(this.Document, element.Item(), this.Document.Count - 1);
+        this.childArea = new ChildWindow(this.Document, (LayoutElement2) element.GetOwner(), this.Document.Count - 1);
       else
         this.Reschedule(this.BuildFieldTextRange);
       if (this.BuildFieldTextRange != null && (this.BuildFieldTextRange as WelriTec.DocumentObject).PreviousSibling is WelriTec.Table)
       {
-        this.state = global::LayoutState.Splitted;
+        this.eip = global::LayoutState.Splitted;
         return;
       }
-      this.state = global::LayoutState.Breaked;
+      this.eip = global::LayoutState.Breaked;
       return;
     }
     if (this.BuildFieldTextRange is WelriTec.Documents.Paragraph && this.Reschedule(this.BuildFieldTextRange as WelriTec.Documents.Paragraph))
@@ -135,7 +135,7 @@ internal partial class ColumnBalancer : LayoutBase
       {
         (this.parentLayouter as SectionLayouter).ClipBounds(new System.Drawing.RectangleF());
         this.Reschedule(this.BuildFieldTextRange);
-        this.state = global::LayoutState.Splitted;
+        this.eip = global::LayoutState.Splitted;
       }
       return;
     }
@@ -182,7 +182,7 @@ internal partial class ColumnBalancer : LayoutBase
     }
     this.RelayoutSections(element);
     this.Reschedule(element.NextItem());
-    this.state = global::LayoutState.Splitted;
+    this.eip = global::LayoutState.Splitted;
   }
 
   protected virtual void FindSplitPosition(LayoutBase element)
@@ -213,9 +213,9 @@ internal partial class ColumnBalancer : LayoutBase
     if (this.BuildFieldTextRange != null)
     {
       this.Reschedule(this.BuildFieldTextRange);
-      this.state = global::LayoutState.Splitted;
+      this.eip = global::LayoutState.Splitted;
       return;
     }
-    this.state = global::LayoutState.Breaked;
+    this.eip = global::LayoutState.Breaked;
   }
 }

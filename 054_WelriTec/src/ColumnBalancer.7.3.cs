@@ -67,14 +67,14 @@ internal partial class ColumnBalancer : LayoutBase
 		{
 			return;
 		}
-		frameBounds.Add(A_1);
+		floatingBounds.Add(A_1);
 		if (A_0.Format.WrapFrameAround)
 		{
-			wrapStyles.Add(TextWrappingStyle.Square);
+			floatingWrapStyles.Add(TextWrappingStyle.Square);
 		}
 		else
 		{
-			wrapStyles.Add(TextWrappingStyle.TopAndBottom);
+			floatingWrapStyles.Add(TextWrappingStyle.TopAndBottom);
 		}
 		DocumentObject LOwner = A_0;
 		if (A_0.IsInCell)
@@ -190,18 +190,18 @@ internal partial class ColumnBalancer : LayoutBase
 
 	protected bool MoveNextFrame()
 	{
-		if (frameIndex <= -1 || frameIndex >= Document.Count - 1)
+		if (hty <= -1 || hty >= Document.Count - 1)
 		{
-			frameIndex = -1;
+			hty = -1;
 			return false;
 		}
-		frameIndex++;
+		hty++;
 		return true;
 	}
 
 	protected void CreateLayoutArea(LayoutElement2 A_0)
 	{
-		childArea = new ChildWindow(Document, A_0, frameIndex);
+		childArea = new ChildWindow(Document, A_0, hty);
 	}
 
 	protected void DispatchLayoutState(LayoutBase A_0)
@@ -212,17 +212,17 @@ internal partial class ColumnBalancer : LayoutBase
 		{
 			case LayoutState.NotFitted:
 				CreateLayoutArea(A_0);
-				PageBounds.Label(Spire.CompoundFile.Doc.ClipboardData.b("", LLabelKey));
+				PageBounds.Label = Spire.CompoundFile.Doc.ClipboardData.b("", LLabelKey);
 				break;
 			case LayoutState.Fitted:
 				SplitElement(A_0);
 				break;
 			case LayoutState.Splitted:
-				PageBounds.Label(Spire.CompoundFile.Doc.ClipboardData.b("", LLabelKey));
+				PageBounds.Label = Spire.CompoundFile.Doc.ClipboardData.b("", LLabelKey);
 				LayoutRemainder(A_0);
 				break;
 			case LayoutState.Unknown:
-				layoutState = LayoutState.Unknown;
+				eip = LayoutState.Unknown;
 				break;
 			case LayoutState.Breaked:
 				FindSplitPosition(A_0);
@@ -319,7 +319,7 @@ internal partial class ColumnBalancer : LayoutBase
 		}
 
 		float LUsedHeight;
-		if (!PageBounds.IsHidden())
+		if (!PageBounds.IsHidden)
 		{
 			LUsedHeight = PageBounds.Bounds().Height - LRemovedHeight;
 		}
@@ -334,25 +334,25 @@ internal partial class ColumnBalancer : LayoutBase
 
 		SizeF LSize = new SizeF((float)GetClientArea().GetWidth(), (float)(GetClientArea().GetHeight() - LUsedHeight));
 		RectangleF LArea = new RectangleF(new PointF(LLeftLimit, LTop), LSize);
-		layoutState = LayoutState.Unknown;
+		eip = LayoutState.Unknown;
 		LListWEInHeaders.Clear();
 		LListWEInHeaders = null;
 
 		List<RectangleF> LWrappedFrames = new List<RectangleF>();
-		for (int Num = frameBounds.Count - 1; Num >= 0; Num--)
+		for (int Num = floatingBounds.Count - 1; Num >= 0; Num--)
 		{
-			if (Layouter().WrapRegions().Update(frameBounds[Num]))
+			if (Layouter().WrapRegions().Update(floatingBounds[Num]))
 			{
-				LWrappedFrames.Add(frameBounds[Num]);
+				LWrappedFrames.Add(floatingBounds[Num]);
 			}
 		}
 		foreach (RectangleF LFrame in LWrappedFrames)
 		{
-			frameBounds.Remove(LFrame);
+			floatingBounds.Remove(LFrame);
 		}
 		LWrappedFrames.Clear();
 		LWrappedFrames = null;
-		PageBounds.IsHidden(true);
+		PageBounds.IsHidden = true;
 		PerformLayout(LArea);
 	}
 }

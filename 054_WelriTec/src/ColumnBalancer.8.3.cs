@@ -40,10 +40,10 @@ internal partial class ColumnBalancer : LayoutBase
 		{
 			// A page break inside a table cell is forced visible before the page takes its
 			// visibility from the block.
-			CurrentBlock.IsVisible(true);
+			CurrentBlock.IsVisible = true;
 		}
 
-		PageBounds.IsVisible(CurrentBlock.IsVisible());
+		PageBounds.IsVisible = CurrentBlock.IsVisible;
 		LayoutFieldsAndFrames();
 		ArrangeFrame(A_0);
 	}

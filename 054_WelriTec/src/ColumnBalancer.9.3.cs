@@ -279,7 +279,7 @@ internal partial class ColumnBalancer : LayoutBase
         if (!(PageBounds.Owner() is Paragraph)
             && element.GetOwner() is Paragraph
             && (element.GetOwner() as Paragraph).Format.IsFrame
-            && element.GetOwner().GetLayoutInfo().IsFloating()
+            && ((LayoutElement2) element.GetOwner()).GetLayoutInfo().IsFloating()
             && GetContext().IsCompactMode())
         {
             PageBounds.Bounds(new RectangleF(frame.Location, new SizeF(frame.Width, 0f)));

@@ -8,7 +8,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
 {
     /// <summary>
     /// Narrows or moves the line area in bounds so text flows around each floating rectangle in
-    /// ColumnBalancer.hto, whose wrapping style sits at the same index in ColumnBalancer.htp.
+    /// ColumnBalancer.floatingBounds, whose wrapping style sits at the same index in ColumnBalancer.floatingWrapStyles.
     /// Several floats can act on bounds in turn, each seeing the earlier changes.
     /// </summary>
     internal void AdjustBoundsForFloats(LayoutItem item, SizeF size, ref RectangleF bounds)
@@ -51,7 +51,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
                 return;
             }
         }
-        if (ColumnBalancer.hto.Count <= 0)
+        if (ColumnBalancer.floatingBounds.Count <= 0)
         {
             return;
         }
@@ -65,9 +65,9 @@ internal partial class DocumentLayoutHelper : LayoutBase
         }
 
         RectangleF area = (this.LayoutContext as ColumnStateHandle).lqo();
-        for (int i = 0; i < ColumnBalancer.hto.Count; i++)
+        for (int i = 0; i < ColumnBalancer.floatingBounds.Count; i++)
         {
-            RectangleF floating = ColumnBalancer.hto[i];
+            RectangleF floating = ColumnBalancer.floatingBounds[i];
             // Floats more than 16 points beyond either side of the column area cannot affect this
             // line.
             if (area.X > floating.Right + 16f || area.Right < floating.X - 16f)
@@ -80,7 +80,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
             // does not count.
             bool overlaps = (bounds.Y >= floating.Y && bounds.Y < floating.Bottom)
                 || (bounds.Y + size.Height >= floating.Y && bounds.Y + size.Height < floating.Bottom);
-            TextWrappingStyle wrapping = ColumnBalancer.htp[i];
+            TextWrappingStyle wrapping = ColumnBalancer.floatingWrapStyles[i];
             if (!overlaps
                 || wrapping == TextWrappingStyle.Inline
                 || wrapping == TextWrappingStyle.TopAndBottom

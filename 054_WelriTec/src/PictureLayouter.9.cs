@@ -9,7 +9,7 @@ internal partial class PictureLayouter : LayoutBase
 {
 	/// <summary>
 	/// Narrows or moves the candidate text bounds around each floating obstacle recorded in
-	/// ColumnBalancer.huc, whose wrapping style sits at the same index in hud; bounds is updated in
+	/// ColumnBalancer.floatingBounds, whose wrapping style sits at the same index in ColumnBalancer.floatingWrapStyles; bounds is updated in
 	/// place and passed to ejq after each change.
 	/// </summary>
 	internal void CalculateWrapBounds(DocElement element, SizeF size, ref RectangleF bounds)
@@ -49,7 +49,7 @@ internal partial class PictureLayouter : LayoutBase
 			}
 		}
 
-		if (ColumnBalancer.huc.Count <= 0 || (eix as SectionLayouter).IsHeaderFooter)
+		if (ColumnBalancer.floatingBounds.Count <= 0 || (eix as SectionLayouter).IsHeaderFooter)
 		{
 			return;
 		}
@@ -60,9 +60,9 @@ internal partial class PictureLayouter : LayoutBase
 		}
 
 		RectangleF lastBounds = (eix as SectionLayouter).LastBounds;
-		for (int i = 0; i < ColumnBalancer.huc.Count; i++)
+		for (int i = 0; i < ColumnBalancer.floatingBounds.Count; i++)
 		{
-			RectangleF obstacle = ColumnBalancer.huc[i];
+			RectangleF obstacle = ColumnBalancer.floatingBounds[i];
 			// Obstacles more than 16 points left or right of the last section bounds are ignored,
 			// so only nearby objects affect this line.
 			if (lastBounds.X > obstacle.Right + 16f || lastBounds.Right < obstacle.X - 16f)
@@ -80,7 +80,7 @@ internal partial class PictureLayouter : LayoutBase
 				continue;
 			}
 
-			TextWrappingStyle wrapStyle = ColumnBalancer.hud[i];
+			TextWrappingStyle wrapStyle = ColumnBalancer.floatingWrapStyles[i];
 			// Inline, in-front and behind objects leave the line untouched; only top-and-bottom
 			// pushes the line below the obstacle.
 			if (wrapStyle == TextWrappingStyle.Inline

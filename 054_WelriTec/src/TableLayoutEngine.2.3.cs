@@ -203,11 +203,11 @@ internal partial class TableLayoutEngine : LayoutBase
             && this.qbe.TextBoxFormat.TextWrappingStyle != TextWrappingStyle.Behind)
         {
             this.qbm.Push(this.eiq().hyv().vjv());
-            this.qbo.Push(ColumnBalancer.hto);
-            this.qbn.Push(ColumnBalancer.htp);
+            this.qbo.Push(ColumnBalancer.floatingBounds);
+            this.qbn.Push(ColumnBalancer.floatingWrapStyles);
             this.eiq().hyv().vjw(new List<ShapeGeometry>());
-            ColumnBalancer.hto = new List<RectangleF>();
-            ColumnBalancer.htp = new List<TextWrappingStyle>();
+            ColumnBalancer.floatingBounds = new List<RectangleF>();
+            ColumnBalancer.floatingWrapStyles = new List<TextWrappingStyle>();
         }
 
         while (true)
@@ -253,11 +253,11 @@ internal partial class TableLayoutEngine : LayoutBase
             }
             if (this.qbo.Count > 0)
             {
-                ColumnBalancer.hto = (List<RectangleF>)this.qbo.Pop();
+                ColumnBalancer.floatingBounds = (List<RectangleF>)this.qbo.Pop();
             }
             if (this.qbn.Count > 0)
             {
-                ColumnBalancer.htp = (List<TextWrappingStyle>)this.qbn.Pop();
+                ColumnBalancer.floatingWrapStyles = (List<TextWrappingStyle>)this.qbn.Pop();
             }
         }
 

@@ -2,6 +2,14 @@
 internal partial class ColumnBalancer
 {
 	/// <summary>
+	/// Bounds of the floating frames placed so far, with their wrapping styles at the same index (the static
+	/// constructor in .11.2 makes them; .7.3 adds and removes; the table, picture and paragraph layouters read them).
+	/// </summary>
+	internal static System.Collections.Generic.List<System.Drawing.RectangleF> floatingBounds;
+
+	internal static System.Collections.Generic.List<WelriTec.Documents.TextWrappingStyle> floatingWrapStyles;
+
+	/// <summary>
 	/// Index of the current item in Document (BuildFieldTextRange, PeekNextItem, CurrentIndex, SetCurrentIndex).
 	/// </summary>
 	private int hty;
@@ -22,7 +30,12 @@ internal partial class ColumnBalancer
 	private LayoutBlock CurrentBlock { get; set; }
 
 	/// <summary>
-	/// The layout state of the pass (Layout, BalanceColumns, LayoutRemainingItems set it).
+	/// The window over Document the next pass starts from (CreateLayoutArea and SplitElement make it).
+	/// </summary>
+	private ChildWindow childArea;
+
+	/// <summary>
+	/// The layout state of the pass (Layout, BalanceColumns, SplitElement, DispatchLayoutState ... set it; .5.3 called it state, .7.3/.11.2 layoutState).
 	/// </summary>
 	private LayoutState eip;
 
@@ -33,5 +46,16 @@ internal partial class ColumnBalancer
 	{
 		get { return jeq; }
 		set { jeq = value; }
+	}
+}
+
+internal abstract partial class LayoutBase
+{
+	/// <summary>
+	/// The block this layouter built (eie), as ColumnBalancer.5.3 reads it from the child layouter it placed.
+	/// </summary>
+	internal LayoutBlock CurrentBlock()
+	{
+		return eie;
 	}
 }
