@@ -174,7 +174,7 @@ internal class ChartAxesGroup : XlsObject
 
 		XlsChartTextArea textArea = new ChartTextArea((ExcelObjectFactory)ReservedHandle, this);
 		firstRow = textArea.Parse(records, firstRow) - 1;
-		ObjectTextLinkType linkType = textArea.ObjectLink.LinkObject;
+		ObjectTextLinkType linkType = textArea.ObjectLink.LinkType;
 
 		switch (linkType)
 		{

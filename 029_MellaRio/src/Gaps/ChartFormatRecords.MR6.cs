@@ -17,6 +17,11 @@ internal class ChartDataFormatRecord2 : BiffRecordRaw
 
     public void SetPointIndex(ushort value) => pointIndex = value;
 
+    // xi: the index of the point the format is for; 0xFFFF for the whole series.
+    public ushort GetPoint() => pointIndex;
+
+    public void SetPoint(ushort value) => pointIndex = value;
+
     // yi: the index of the series the format belongs to.
     public ushort SeriesIndex => seriesIndex;
 
@@ -61,6 +66,21 @@ internal class ChartBorderRecord : BiffRecordRaw
     private short weight;
     private ushort options;
     private ushort colorIndex;
+
+    // rgb (LongRGB, 0x00BBGGRR), lns, we, fAuto (bit 0), fAxisOn (bit 2), fAutoCo (bit 3), icv (MS-XLS 2.4.156).
+    public int ColorRgb { get => color; set => color = value; }
+
+    public ushort LinePattern { get => pattern; set => pattern = value; }
+
+    public short LineWeight { get => weight; set => weight = value; }
+
+    public bool IsAuto { get => (options & 0x0001) != 0; set => options = value ? (ushort)(options | 0x0001) : (ushort)(options & ~0x0001); }
+
+    public bool IsAxisOn { get => (options & 0x0004) != 0; set => options = value ? (ushort)(options | 0x0004) : (ushort)(options & ~0x0004); }
+
+    public bool IsAutoColor { get => (options & 0x0008) != 0; set => options = value ? (ushort)(options | 0x0008) : (ushort)(options & ~0x0008); }
+
+    public ushort ColorIndex { get => colorIndex; set => colorIndex = value; }
 
     public override int MinimumRecordSize => DataSize;
 
@@ -116,10 +136,16 @@ internal class ChartMarkerFormat2 : BiffRecordRaw
         options = value ? (ushort)(options | mask) : (ushort)(options & ~mask);
     }
 
+    public bool IsAutoMarker => (options & 0x0001) != 0;
+
     // imk (MS-XLS 2.4.174).
+    public MellaRio.ChartMarkerType MarkerType => (MellaRio.ChartMarkerType)markerType;
+
     public void SetMarkerType(MellaRio.ChartMarkerType value) => markerType = (ushort)value;
 
     // miSize, in twips.
+    public int MarkerSize => markerSize;
+
     public void SetMarkerSize(int value) => markerSize = value;
 
     public override int MinimumRecordSize => DataSize;

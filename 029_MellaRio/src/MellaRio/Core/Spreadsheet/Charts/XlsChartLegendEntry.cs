@@ -123,7 +123,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
             if (m_textArea != null)
             {
                 list.Add((IRecordStorage)RecordFactory.CreateRecord(TBIFFRecord.Begin));
-                m_textArea.ParseRecords(list, true);
+                m_textArea.SerializeDataToList(list);
                 list.Add((IRecordStorage)RecordFactory.CreateRecord(TBIFFRecord.End));
             }
         }

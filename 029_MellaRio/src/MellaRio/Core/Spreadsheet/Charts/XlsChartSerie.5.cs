@@ -194,7 +194,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
 		private void ApplyChartFormatForType(ExcelChartType type)
 		{
 			chart.IsManuallyFormatted = true;
-			XlsChartFormat xlsChartFormat = chart.PrimaryParentAxis.wum().cjt(type, SerieType, ReservedHandle, chart, this);
+			XlsChartFormat xlsChartFormat = chart.PrimaryParentAxis.GetDefaultFormats().cjt(type, SerieType, ReservedHandle, chart, this);
 			ChartGroup = xlsChartFormat.DrawingZOrder;
 		}
 
@@ -279,7 +279,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
 				ChartGroup = xlsChartFormat.DrawingZOrder;
 				if (chartSeries.blf(commonOrder) == 0)
 				{
-					chart.PrimaryParentAxis.wum().Remove(commonFormat);
+					chart.PrimaryParentAxis.GetDefaultFormats().Remove(commonFormat);
 				}
 				TryChangeDataFormat(xlsChartFormat, type);
 				if (chartSeries.ble(type, UsePrimaryAxis) == chartSeries.Count)
@@ -309,7 +309,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
 			if (isOnlySerie)
 			{
 				ChartGroup = ChartGroup == 0 ? 1 : 0;
-				chart.PrimaryParentAxis.wum().Remove(commonFormat);
+				chart.PrimaryParentAxis.GetDefaultFormats().Remove(commonFormat);
 			}
 			xlsChartFormat.ccw(type, false);
 			xlsChartFormat.DrawingZOrder = chartSeries.FindOrderByType(type);
