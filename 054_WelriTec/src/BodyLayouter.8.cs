@@ -25,13 +25,13 @@ internal partial class BodyLayouter : LayoutBase
       Paragraph paragraph = item as Paragraph;
       if (paragraph.IsInCell && string.IsNullOrEmpty(paragraph.Text) && IsFieldResultEmpty())
       {
-        float markHeight = GetLayoutContext().MeasureString(BookmarkStart.b(string.Empty, 10), paragraph.BreakCharacterFormat.Font, (StringFormat) null).Height;
+        float markHeight = eje().MeasureString(BookmarkStart.b(string.Empty, 10), paragraph.BreakCharacterFormat.Font, (StringFormat) null).Height;
         if (markHeight > ContentNode.GetBounds().Height)
           ContentNode.SetBounds(new RectangleF(ContentNode.GetBounds().Location, new SizeF(ContentNode.GetBounds().Width, markHeight)));
         TableCell cell = paragraph.Owner as TableCell;
         if (cell != null && cell.LastParagraph.Equals(paragraph) && cell.CharacterFormat.HasValue(3))
         {
-          markHeight = GetLayoutContext().MeasureString(BookmarkStart.b(string.Empty, 10), cell.CharacterFormat.Font, (StringFormat) null).Height;
+          markHeight = eje().MeasureString(BookmarkStart.b(string.Empty, 10), cell.CharacterFormat.Font, (StringFormat) null).Height;
           if (markHeight > ContentNode.GetBounds().Height)
             ContentNode.SetBounds(new RectangleF(ContentNode.GetBounds().Location, new SizeF(ContentNode.GetBounds().Width, markHeight)));
         }
@@ -173,7 +173,7 @@ internal partial class BodyLayouter : LayoutBase
         AddTableWrapBounds(table);
       }
 
-      if (IsTopLevelTable(table) && !GetLayoutContext().IsMeasuringOnly())
+      if (IsTopLevelTable(table) && !eje().IsMeasuringOnly())
         LayoutTableFrame(table);
     }
 
@@ -211,7 +211,7 @@ internal partial class BodyLayouter : LayoutBase
     else
     {
       RectangleF wrapRect = new RectangleF(bounds.Location, size);
-      FloatingItemInfo wrapItem = GetLayoutContext().GetWrapManager().FindWrapItem(wrapRect, LayoutGeometry.GetItem());
+      FloatingItemInfo wrapItem = eje().GetWrapManager().FindWrapItem(wrapRect, LayoutGeometry.GetItem());
       bool keepSize = wrapItem.GetBounds().IsEmpty;
       if (!keepSize)
       {
@@ -231,7 +231,7 @@ internal partial class BodyLayouter : LayoutBase
       }
     }
 
-    if (!(frameItem is Paragraph) && item is Paragraph && (item as Paragraph).Format.IsFrame && layouter.GetItem().GetLayoutInfo().IsHidden() && GetLayoutContext().IsMeasuringOnly())
+    if (!(frameItem is Paragraph) && item is Paragraph && (item as Paragraph).Format.IsFrame && layouter.GetItem().GetLayoutInfo().IsHidden() && eje().IsMeasuringOnly())
       LayoutGeometry.SetBounds(new RectangleF(bounds.Location, new SizeF(bounds.Width, 0f)));
 
     LayoutFrameContent(frameState, LayoutGeometry);
@@ -239,7 +239,7 @@ internal partial class BodyLayouter : LayoutBase
 
   private SizeF MeasureParagraphMark(Paragraph paragraph)
   {
-    return GetLayoutContext().MeasureString(BookmarkStart.b(string.Empty, 10), GetLayoutContext().GetFont(paragraph.BreakCharacterFormat), (StringFormat) null);
+    return eje().MeasureString(BookmarkStart.b(string.Empty, 10), eje().GetFont(paragraph.BreakCharacterFormat), (StringFormat) null);
   }
 
   private float GetMarkLineHeight(Paragraph paragraph, float current)

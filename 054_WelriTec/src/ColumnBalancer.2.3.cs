@@ -56,7 +56,7 @@ internal partial class ColumnBalancer : LayoutBase
                 section = null;
             }
 
-            Spire.CompoundFile.Doc.ShapeRegion region = eje().GetLayoutContext().vkg(PageBounds.Bounds(), (LayoutElement2)section);
+            Spire.CompoundFile.Doc.ShapeRegion region = eje().GetActiveItem().vkg(PageBounds.Bounds(), (LayoutElement2)section);
             RectangleF regionBounds = region.GetBounds();
             // Pull-back happens only when the laid-out area is narrower than the wrap region
             // around it.
@@ -67,14 +67,14 @@ internal partial class ColumnBalancer : LayoutBase
                 RectangleF resumeBounds = default(RectangleF);
                 // Walks the block list from the end and stops at index 2, so the first two entries
                 // are never moved; the scan stops at the first block owned by another section.
-                for (int index = eje().GetLayoutContext().vkc().Count - 1; index > 1; index--)
+                for (int index = eje().GetActiveItem().vkc().Count - 1; index > 1; index--)
                 {
-                    LayoutBlock floatingBlock = eje().GetLayoutContext().vkc()[index];
+                    LayoutBlock floatingBlock = eje().GetActiveItem().vkc()[index];
                     if (section != FindOwningSection(floatingBlock, ref resumeItem))
                     {
                         break;
                     }
-                    region = eje().GetLayoutContext().vkg(floatingBlock.Bounds(), (LayoutElement2)section);
+                    region = eje().GetActiveItem().vkg(floatingBlock.Bounds(), (LayoutElement2)section);
                     RectangleF blockRegionBounds = region.GetBounds();
                     // A block that does not fit narrower than its region clears resumeItem, which
                     // cancels the relayout below even if earlier blocks were collected.
@@ -92,7 +92,7 @@ internal partial class ColumnBalancer : LayoutBase
                 {
                     foreach (LayoutBlock pushedBlock in pushedBlocks)
                     {
-                        eje().GetLayoutContext().vkc().Remove(pushedBlock);
+                        eje().GetActiveItem().vkc().Remove(pushedBlock);
                     }
                 }
 
@@ -115,10 +115,10 @@ internal partial class ColumnBalancer : LayoutBase
                     eiq = resumeItem;
                     SetCurrentIndex(0);
                     eip = global::LayoutState.Unknown;
-                    // PageBounds is cleared before ejl, so every use of PageBounds further down must stay before
+                    // PageBounds is cleared before Relayout, so every use of PageBounds further down must stay before
                     // a relayout that reaches here.
                     PageBounds = null;
-                    this.ejl(resumeBounds);
+                    this.Relayout(resumeBounds);
                 }
             }
         }
@@ -175,7 +175,7 @@ internal partial class ColumnBalancer : LayoutBase
         {
             return;
         }
-        if (eje().GetLayoutContext().vkc().Count < 2)
+        if (eje().GetActiveItem().vkc().Count < 2)
         {
             return;
         }
@@ -191,10 +191,10 @@ internal partial class ColumnBalancer : LayoutBase
         PointF origin = PageBounds.Bounds().Location;
         // Accumulates the area of the trailing blocks of this section and the top-left corner they
         // cover, so the section restarts from its earliest column position.
-        for (int index = eje().GetLayoutContext().vkc().Count - 1; index > 1; index--)
+        for (int index = eje().GetActiveItem().vkc().Count - 1; index > 1; index--)
         {
             LayoutElement2 blockItem = null;
-            LayoutBlock floatingBlock = eje().GetLayoutContext().vkc()[index];
+            LayoutBlock floatingBlock = eje().GetActiveItem().vkc()[index];
             if (targetSection != FindOwningSection(floatingBlock, ref blockItem))
             {
                 break;
@@ -212,7 +212,7 @@ internal partial class ColumnBalancer : LayoutBase
         {
             foreach (LayoutBlock floatingBlock in floatingBlocks)
             {
-                eje().GetLayoutContext().vkc().Remove(floatingBlock);
+                eje().GetActiveItem().vkc().Remove(floatingBlock);
             }
         }
         else
@@ -250,7 +250,7 @@ internal partial class ColumnBalancer : LayoutBase
         SetCurrentIndex(0);
         eip = global::LayoutState.Unknown;
         PageBounds = null;
-        this.ejl(balancedBounds);
+        this.Relayout(balancedBounds);
     }
 
     /// <summary>

@@ -3,7 +3,7 @@ internal partial class ColumnBalancer : LayoutBase {
     /// Returns the part of frameRect where text may flow beside the floating region, or an empty
     /// rectangle when no text may flow there. A negative spacing is treated as zero.
     /// </summary>
-    private System.Drawing.RectangleF ComputeWrappedRectangle(ShapeRegion region, System.Drawing.RectangleF frameRect, System.Drawing.RectangleF area, float spacing) {
+    private System.Drawing.RectangleF ComputeWrappedRectangle(Spire.CompoundFile.Doc.ShapeRegion region, System.Drawing.RectangleF frameRect, System.Drawing.RectangleF area, float spacing) {
         System.Drawing.PointF location;
         System.Drawing.RectangleF rectangleF4;
         float leftMargin = default, rightEdge = default;
@@ -13,13 +13,13 @@ internal partial class ColumnBalancer : LayoutBase {
         // Behind, Inline and InFrontOfText shapes leave the text where it is, and so does a region
         // with empty bounds, so no wrap rectangle is produced.
         if (region.GetBounds().IsEmpty
-            || region.GetStyle().GetWrappingStyle() == WelriTec.Documents.TextWrappingStyle.Behind
-            || region.GetStyle().GetWrappingStyle() == WelriTec.Documents.TextWrappingStyle.Inline
-            || region.GetStyle().GetWrappingStyle() == WelriTec.Documents.TextWrappingStyle.InFrontOfText)
+            || region.GetStyle().WrapStyle == WelriTec.Documents.TextWrappingStyle.Behind
+            || region.GetStyle().WrapStyle == WelriTec.Documents.TextWrappingStyle.Inline
+            || region.GetStyle().WrapStyle == WelriTec.Documents.TextWrappingStyle.InFrontOfText)
         {
             rectangleF4 = default(System.Drawing.RectangleF);
         }
-        else if (region.GetStyle().GetWrappingStyle() == WelriTec.Documents.TextWrappingStyle.TopAndBottom)
+        else if (region.GetStyle().WrapStyle == WelriTec.Documents.TextWrappingStyle.TopAndBottom)
         {
             // TopAndBottom moves the text below the region plus the top wrap spacing. The height
             // loses the region height and the bottom spacing, so with a 300-high frame, a 100-high
@@ -45,7 +45,7 @@ internal partial class ColumnBalancer : LayoutBase {
             leftMargin = GetLayoutContext().GetSection().GetPageSetup().Margins.Left;
             System.Drawing.SizeF pageSize = GetLayoutContext().GetSection().GetPageSetup().PageSize;
             rightEdge = pageSize.Width - GetLayoutContext().GetSection().GetPageSetup().Margins.Right;
-            switch (region.GetStyle().GetWrappingType()) {
+            switch (region.GetStyle().WrapType) {
             case WelriTec.Documents.TextWrappingType.Both:
                 // The region sits at or left of the left margin, so text goes to its right. A zero
                 // or negative remaining width returns an empty rectangle, not a negative one.

@@ -230,7 +230,7 @@ internal partial class ColumnBalancer : LayoutBase
             return;
         }
 
-        if (eje().hzj().vkc().Count == 2)
+        if (eje().GetActiveItem().vkc().Count == 2)
         {
             float remainLength = (paragraph.adn as ParagraphLayoutInfo).cdl();
             RectangleF newHvpms = eiw.hvp();
@@ -304,13 +304,13 @@ internal partial class ColumnBalancer : LayoutBase
             }
             else if (attachToCurrent)
             {
-                eje().hzj().vkr(rc);
-                eje().hzj().vkl(rc);
+                eje().GetActiveItem().vkr(rc);
+                eje().GetActiveItem().vkl(rc);
             }
             else
             {
-                eje().hyw()[eje().hyw().Count - 2].vkr(rc);
-                eje().hyw()[eje().hyw().Count - 2].vkl(rc);
+                eje().GetLayoutItems()[eje().GetLayoutItems().Count - 2].vkr(rc);
+                eje().GetLayoutItems()[eje().GetLayoutItems().Count - 2].vkl(rc);
             }
         }
     }

@@ -6,16 +6,16 @@ internal partial class ColumnBalancer : LayoutBase
 {
   protected virtual void SplitElement(LayoutBase element)
   {
-    if (element.CurrentBlock().IsFloating())
+    if (element.CurrentBlock().IsMarked)
     {
       this.eip = global::LayoutState.Breaked;
       return;
     }
     this.RelayoutSections(element);
     bool movedToNextFrame = this.MoveNextFrame();
-    if (this.Context().History().Count > 1 && this.Context().CurrentSection().Columns().Count == 2 && element.GetOwner() is ChildWindow && (element.GetOwner() as ChildWindow).Parent is WelriTec.Documents.Paragraph && (((LayoutElement2) element.GetOwner()).GetLayoutInfo() as WelriTec.Documents.Paragraph.LayoutInfo).IsContinuation())
+    if (this.eje().GetLayoutItems().Count > 1 && this.eje().GetSection().Columns.Count == 2 && element.GetOwner() is ChildWindow && (element.GetOwner() as ChildWindow).Parent is WelriTec.Documents.Paragraph && (((LayoutElement2) element.GetOwner()).GetLayoutInfo() as WelriTec.Documents.Paragraph.LayoutInfo).IsContinuation())
     {
-      LayoutBlock previousBlock = this.Context().History()[this.Context().History().Count - 2].Block();
+      LayoutBlock previousBlock = this.eje().GetLayoutItems()[this.eje().GetLayoutItems().Count - 2].Block();
       if (previousBlock != null)
       {
         int count = previousBlock.Children().Count;
@@ -131,7 +131,7 @@ internal partial class ColumnBalancer : LayoutBase
     if (this.BuildFieldTextRange is WelriTec.Documents.Paragraph && this.Reschedule(this.BuildFieldTextRange as WelriTec.Documents.Paragraph))
     {
       System.Drawing.RectangleF frameBounds = this.Relayout((WelriTec.DocumentObject) (this.BuildFieldTextRange as WelriTec.Documents.Paragraph), this.geometry.ClientBounds());
-      if (this.ExceedsPageBounds(frameBounds) && !this.Context().IsAtEnd())
+      if (this.ExceedsPageBounds(frameBounds) && !this.eje().IsAtEnd())
       {
         (this.parentLayouter as SectionLayouter).ClipBounds(new System.Drawing.RectangleF());
         this.Reschedule(this.BuildFieldTextRange);
@@ -156,7 +156,7 @@ internal partial class ColumnBalancer : LayoutBase
       return;
     info.SetSplit(false);
     if (element.CurrentBlock() != null)
-      element.CurrentBlock().IsRoot(true);
+      element.CurrentBlock().IsVisible = true;
   }
 
   protected virtual void LayoutRemainder(LayoutBase element)

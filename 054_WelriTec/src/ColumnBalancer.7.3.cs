@@ -35,17 +35,17 @@ internal partial class ColumnBalancer : LayoutBase
 		{
 			LParagraph = (A_1.Owner() as Table).Rows[0].Cells[0].Paragraphs[0];
 		}
-		Layouter().ActiveWidget().AddChild(A_1);
+		eje().ActiveWidget().AddChild(A_1);
 		if (A_1.Children().Count > 0
 			&& A_1.Children()[0].Owner() is Paragraph
 			&& LParagraph != null
 			&& LParagraph.Format.IsFrame
 			&& LParagraph.Format.FrameHeightRule == FrameSizeRule.Exact)
 		{
-			RectangleF LBounds = Layouter().ActiveWidget().GetBounds();
+			RectangleF LBounds = eje().ActiveWidget().GetBounds();
 			if (Math.Round((double)LBounds.Height, 2) > Math.Round((double)LParagraph.Format.FrameHeightEx, 2))
 			{
-				float LHeight = LParagraph.Format.FrameHeightEx - Layouter().ActiveWidget().GetBounds().Height;
+				float LHeight = LParagraph.Format.FrameHeightEx - eje().ActiveWidget().GetBounds().Height;
 				int LCount = A_1.Children().Count;
 				for (int i = 0; i < LCount; i++)
 				{
@@ -139,7 +139,7 @@ internal partial class ColumnBalancer : LayoutBase
 			LRegion.GetStyle().SetWrapping(TextWrappingStyle.TopAndBottom);
 			LRegion.GetStyle().SetWrapping(TextWrappingType.Both);
 		}
-		Layouter().WrapRegions().Update(LRegion);
+		eje().WrapRegions().Update(LRegion);
 	}
 
 	protected virtual void ResetFrameOffset(short A_0)
@@ -148,7 +148,7 @@ internal partial class ColumnBalancer : LayoutBase
 
 	private void ApplyFrameHeight(Paragraph A_0)
 	{
-		RectangleF LBBOX = Layouter().ActiveWidget().GetBounds();
+		RectangleF LBBOX = eje().ActiveWidget().GetBounds();
 		ParagraphFormat LFormat = A_0.Format;
 		float LFrameHeight;
 		if (LFormat.IsFrame && LFormat.FrameHeightRule == FrameSizeRule.Exact)
@@ -162,13 +162,13 @@ internal partial class ColumnBalancer : LayoutBase
 		short LFrameY = LFormat.FrameY;
 		if (LFrameY == -20 || LFrameY == -12)
 		{
-			Layouter().ActiveWidget().ShiftBy(0d, (double)(-LFrameHeight), true, true);
+			eje().ActiveWidget().ShiftBy(0d, (double)(-LFrameHeight), true, true);
 		}
 		else if (LFrameY == -8)
 		{
-			Layouter().ActiveWidget().ShiftBy(0d, (double)(-LFrameHeight / 2f), true, true);
+			eje().ActiveWidget().ShiftBy(0d, (double)(-LFrameHeight / 2f), true, true);
 		}
-		WrapFrameParagraph(A_0, Layouter().ActiveWidget().GetBounds());
+		WrapFrameParagraph(A_0, eje().ActiveWidget().GetBounds());
 	}
 
 	private void ApplyFrameOffset(short A_0)
@@ -176,11 +176,11 @@ internal partial class ColumnBalancer : LayoutBase
 		RectangleF LBBOX = CurrentBlock.Bounds();
 		if (A_0 == -20 || A_0 == -12)
 		{
-			CurrentBlock.Shift(0d, (double)(-LBBOX.Height), true);
+			CurrentBlock.Move(0d, (double)(-LBBOX.Height), true);
 		}
 		else if (A_0 == -8)
 		{
-			CurrentBlock.Shift(0d, (double)(-LBBOX.Height / 2f), true);
+			CurrentBlock.Move(0d, (double)(-LBBOX.Height / 2f), true);
 		}
 	}
 
@@ -248,7 +248,7 @@ internal partial class ColumnBalancer : LayoutBase
 
 	protected void RelayoutSections(LayoutBase A_0)
 	{
-		if (!CurrentBlock.IsLocked())
+		if (!CurrentBlock.IsHidden)
 		{
 			LayoutCurrentElement(A_0);
 			return;
@@ -264,14 +264,14 @@ internal partial class ColumnBalancer : LayoutBase
 		List<LayoutBlock> LListWEInHeaders = new List<LayoutBlock>();
 		for (int Num = PageBounds.Children().Count - 1; Num >= 0; Num--)
 		{
-			if (Layouter().WrapRegions().Update(PageBounds.Children()[Num].Bounds()))
+			if (eje().WrapRegions().Update(PageBounds.Children()[Num].Bounds()))
 			{
 				LListWEInHeaders.Add(PageBounds.Children()[Num]);
 			}
 		}
 		if (LListWEInHeaders.Count <= 0)
 		{
-			CurrentBlock.IsLocked(false);
+			CurrentBlock.IsHidden = false;
 			LayoutCurrentElement(A_0);
 			return;
 		}
@@ -341,7 +341,7 @@ internal partial class ColumnBalancer : LayoutBase
 		List<RectangleF> LWrappedFrames = new List<RectangleF>();
 		for (int Num = floatingBounds.Count - 1; Num >= 0; Num--)
 		{
-			if (Layouter().WrapRegions().Update(floatingBounds[Num]))
+			if (eje().WrapRegions().Update(floatingBounds[Num]))
 			{
 				LWrappedFrames.Add(floatingBounds[Num]);
 			}

@@ -103,7 +103,7 @@ internal partial class ColumnBalancer : LayoutBase
             bottom = Math.Max(content.Bottom + bottomSpacing, (double)frame.Bottom);
         }
 
-        if (CurrentBlock.IsSelected)
+        if (CurrentBlock.IsAnchored)
         {
             bottom = content.Bottom;
         }
@@ -126,7 +126,7 @@ internal partial class ColumnBalancer : LayoutBase
                 || (style != null && style.BaseStyle != null && style.BaseStyle.ParagraphFormat != null && !style.BaseStyle.ParagraphFormat.Borders.NoBorder);
             if (hasBorder)
             {
-                size.Width = LayoutGeometry.GetClientBounds().Width;
+                size.Width = LayoutGeometry.GetClientArea().Width;
             }
         }
 
@@ -163,7 +163,7 @@ internal partial class ColumnBalancer : LayoutBase
             Table textBoxTable = pictureParagraph.OwnerTextBody.Owner.Owner as Table;
             if (textBoxTable != null && textBoxTable.IsTextBox)
             {
-                size.Height = MeasureLineHeight(GetContext().GetFont(pictureParagraph.BreakCharacterFormat));
+                size.Height = MeasureLineHeight(eje().GetFont(pictureParagraph.BreakCharacterFormat));
             }
 
             if (wrapping != TextWrappingStyle.Inline && wrapping != TextWrappingStyle.InFrontOfText && wrapping != TextWrappingStyle.Behind)
@@ -172,7 +172,7 @@ internal partial class ColumnBalancer : LayoutBase
                 size.Height = (float)FloatBottom - frame.Y < 0f ? 0f : (float)FloatBottom - frame.Y;
                 if (size.Height == 0f)
                 {
-                    size.Height = MeasureLineHeight(GetContext().GetFont(pictureParagraph.BreakCharacterFormat));
+                    size.Height = MeasureLineHeight(eje().GetFont(pictureParagraph.BreakCharacterFormat));
                 }
             }
         }
@@ -206,14 +206,14 @@ internal partial class ColumnBalancer : LayoutBase
                         Paragraph emptyOwner = PageBounds.Owner() as Paragraph;
                         if (emptyOwner != null && PageBounds.Bounds().Height == 0f && emptyOwner.Text == string.Empty)
                         {
-                            size.Height = MeasureLineHeight(GetContext().GetFont(emptyOwner.BreakCharacterFormat));
+                            size.Height = MeasureLineHeight(eje().GetFont(emptyOwner.BreakCharacterFormat));
                         }
                         else
                         {
                             size.Height = PageBounds.Bounds().Height;
                         }
                     }
-                    if (table.TextBoxFormat.IsAllowInCell && content.Width < LayoutGeometry.GetClientBounds().Width)
+                    if (table.TextBoxFormat.IsAllowInCell && content.Width < LayoutGeometry.GetClientArea().Width)
                     {
                         RectangleF textBoxBounds = GetContentBounds();
                         if (!textBoxBounds.IsEmpty)
@@ -232,7 +232,7 @@ internal partial class ColumnBalancer : LayoutBase
                 }
             }
 
-            if (IsStandaloneTable(table) && !GetContext().IsCompactMode())
+            if (IsStandaloneTable(table) && !eje().IsCompactMode())
             {
                 LayoutFrameTable(table);
             }
@@ -255,7 +255,7 @@ internal partial class ColumnBalancer : LayoutBase
         else
         {
             RectangleF requested = new RectangleF(frame.Location, size);
-            Spire.CompoundFile.Doc.ShapeRegion region = GetContext().GetShapeRegions().AddRegion(requested, PageBounds.Owner());
+            Spire.CompoundFile.Doc.ShapeRegion region = eje().GetShapeRegions().AddRegion(requested, PageBounds.Owner());
             TextWrappingStyle regionWrapping = region.GetStyle().GetTextWrapping();
             if (region.GetBounds().IsEmpty
                 || regionWrapping == TextWrappingStyle.Inline
@@ -280,7 +280,7 @@ internal partial class ColumnBalancer : LayoutBase
             && element.GetOwner() is Paragraph
             && (element.GetOwner() as Paragraph).Format.IsFrame
             && ((LayoutElement2) element.GetOwner()).GetLayoutInfo().IsFloating()
-            && GetContext().IsCompactMode())
+            && eje().IsCompactMode())
         {
             PageBounds.Bounds(new RectangleF(frame.Location, new SizeF(frame.Width, 0f)));
         }
@@ -310,18 +310,18 @@ internal partial class ColumnBalancer : LayoutBase
                 document.DocObject.Add(ownerParagraph);
             }
             ownerParagraph.HasRelayout = true;
-            PageBounds.IsLocked = true;
+            PageBounds.IsHidden = true;
         }
     }
 
     private float MeasureLineHeight(Font font)
     {
-        return GetContext().MeasureString(ClipboardData.DecodeString("", MeasureTextKey), font, (StringFormat)null).Height;
+        return eje().MeasureString(ClipboardData.DecodeString("", MeasureTextKey), font, (StringFormat)null).Height;
     }
 
     private float GetBreakLineHeight(Paragraph paragraph, float height)
     {
-        float lineHeight = MeasureLineHeight(GetContext().GetFont(paragraph.BreakCharacterFormat));
+        float lineHeight = MeasureLineHeight(eje().GetFont(paragraph.BreakCharacterFormat));
         switch (paragraph.Format.LineSpacingRule)
         {
             case LineSpacingRule.AtLeast:

@@ -176,7 +176,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
 						}
 						else
 						{
-							y = (((IIndexable)paragraph).Indexer() as CellContentMetrics).cdc() + picture.VerticalPosition;
+							y = (((IIndexable)paragraph).GetLayoutInfo() as CellContentMetrics).cdc() + picture.VerticalPosition;
 						}
 						break;
 					case VerticalOrigin.BottomMarginArea:
@@ -444,21 +444,21 @@ internal partial class DocumentLayoutHelper : LayoutBase
 		float wrapBottom = picture.WrapDistanceBottom;
 		float wrapLeft = picture.WrapDistanceLeft;
 		float wrapRight = picture.WrapDistanceRight;
-		ShapeGeometry wrapShape = new ShapeGeometry();
+		Spire.CompoundFile.Doc.ShapeRegion wrapShape = new Spire.CompoundFile.Doc.ShapeRegion();
 		System.Drawing.RectangleF layoutBounds = DocumentLayout.sli();
 		// The wrap area is the laid-out box grown by each wrap distance. For example, a box at
 		// (100,100) of 50 by 50 with 10 on each side becomes (90,90) of 70 by 70.
-		wrapShape.ick(new System.Drawing.RectangleF(layoutBounds.X - wrapLeft, layoutBounds.Y - wrapTop, layoutBounds.Width + wrapLeft + wrapRight, layoutBounds.Height + wrapTop + wrapBottom));
-		wrapShape.Style().ica(picture.TextWrappingStyle);
-		wrapShape.Style().ica(picture.TextWrappingType);
-		wrapShape.ick(item);
-		wrapShape.ick(picture.LayoutInCell);
+		wrapShape.SetBounds(new System.Drawing.RectangleF(layoutBounds.X - wrapLeft, layoutBounds.Y - wrapTop, layoutBounds.Width + wrapLeft + wrapRight, layoutBounds.Height + wrapTop + wrapBottom));
+		wrapShape.GetStyle().ico(picture.TextWrappingStyle);
+		wrapShape.GetStyle().ico(picture.TextWrappingType);
+		wrapShape.SetFill(item);
+		wrapShape.SetIsActive(picture.LayoutInCell);
 
 		// Only styles that push text aside register a wrap area; Inline, Behind and InFrontOfText
 		// do not.
-		if (wrapShape.Style().ibz() != TextWrappingStyle.Inline
-			&& wrapShape.Style().ibz() != TextWrappingStyle.Behind
-			&& wrapShape.Style().ibz() != TextWrappingStyle.InFrontOfText)
+		if (wrapShape.GetStyle().icn() != TextWrappingStyle.Inline
+			&& wrapShape.GetStyle().icn() != TextWrappingStyle.Behind
+			&& wrapShape.GetStyle().icn() != TextWrappingStyle.InFrontOfText)
 		{
 			eiq().hyv().vjr(wrapShape);
 		}
@@ -486,7 +486,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
 		record.IsDirty = eiq().rqm();
 		record.Position = orderIndex;
 
-		TextWrappingStyle wrapStyle = wrapShape.Style().ibz();
+		TextWrappingStyle wrapStyle = wrapShape.GetStyle().icn();
 		// InFrontOfText and TopAndBottom always go to vkc, and Behind always goes to vjr, before
 		// the sign of the order index is checked.
 		if (wrapStyle == TextWrappingStyle.InFrontOfText || wrapStyle == TextWrappingStyle.TopAndBottom)

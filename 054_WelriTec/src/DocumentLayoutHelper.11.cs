@@ -29,7 +29,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
                 }
                 else
                 {
-                    position = (((IIndexable)paragraph).Indexer() as CellContentMetrics).cdc() + picture.VerticalPosition;
+                    position = (((IIndexable)paragraph).GetLayoutInfo() as CellContentMetrics).cdc() + picture.VerticalPosition;
                 }
                 break;
             default:
@@ -116,7 +116,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
             return;
         }
         WelriTec.TableCell cell = (this.eiu() as WelriTec.Fields.TextRange).OwnerParagraph.Owner as WelriTec.TableCell;
-        CellLayoutContext cellContext = ((IIndexable)cell).Indexer();
+        CellLayoutContext cellContext = ((IIndexable)cell).GetLayoutInfo();
         RectangleF bounds = this.DocumentLayout.sli();
         if (!(bounds.X < (cellContext as CellLayout).aop()))
         {

@@ -47,7 +47,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
 			textRange = (GetOwner() as TextSegment).Source as TextRange;
 		}
 
-		TabLayout tabs = ((IIndexable)owner).Indexer() as TabLayout;
+		TabLayout tabs = ((IIndexable)owner).GetLayoutInfo() as TabLayout;
 		if (tabs != null)
 		{
 			if (textRange != null)
@@ -94,7 +94,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
 			Paragraph ownerParagraph = textRange.OwnerParagraph;
 			if (textRange.StartPos == 0 && !string.IsNullOrEmpty(ownerText) && ownerText == textRange.Text && ownerParagraph != null)
 			{
-				Paragraph.k paragraphInfo = ((IIndexable)ownerParagraph).Indexer() as Paragraph.k;
+				Paragraph.k paragraphInfo = ((IIndexable)ownerParagraph).GetLayoutInfo() as Paragraph.k;
 				fitSize.Width += paragraphInfo.cdr();
 			}
 		}
@@ -284,13 +284,13 @@ internal partial class DocumentLayoutHelper : LayoutBase
 			{
 				pictureText = null;
 			}
-			ShapeGeometry geometry = eiq().hyv().vjr(eie.sli(), eie.skh());
+			Spire.CompoundFile.Doc.ShapeRegion geometry = eiq().hyv().vjr(eie.sli(), eie.skh());
 
 			bool layoutAsBlock = (eie.skh() is TextRange || eie.skh() is TextSegment)
-				&& !geometry.Bounds().IsEmpty
-				&& geometry.Style().ibz() != default(TextWrappingStyle)
-				&& geometry.Style().ibz() != TextWrappingStyle.Behind
-				&& geometry.Style().ibz() != TextWrappingStyle.InFrontOfText
+				&& !geometry.GetBounds().IsEmpty
+				&& geometry.GetStyle().icn() != default(TextWrappingStyle)
+				&& geometry.GetStyle().icn() != TextWrappingStyle.Behind
+				&& geometry.GetStyle().icn() != TextWrappingStyle.InFrontOfText
 				&& pictureText != null
 				&& (!pictureText.Contains(ClipboardData.b("", stringKey)) || pictureText.Length != 1);
 
@@ -323,9 +323,9 @@ internal partial class DocumentLayoutHelper : LayoutBase
 				{
 					DoLayout(block, eii.hvb().Width);
 					RectangleF layoutBounds = eie.sli();
-					if (layoutBounds.Bottom > geometry.Bounds().Bottom)
+					if (layoutBounds.Bottom > geometry.GetBounds().Bottom)
 					{
-						float height = layoutBounds.Height - (layoutBounds.Bottom - geometry.Bounds().Bottom);
+						float height = layoutBounds.Height - (layoutBounds.Bottom - geometry.GetBounds().Bottom);
 						eie.skf(new RectangleF(layoutBounds.Location, new SizeF(layoutBounds.Width, height)));
 					}
 				}
@@ -374,20 +374,20 @@ internal partial class DocumentLayoutHelper : LayoutBase
 				float offset = 0f;
 				RectangleF fragmentBounds = bounds;
 				RectangleF shapeArea = new RectangleF(bounds.Location, size);
-				ShapeGeometry shape = eiq().hyv().vjr(shapeArea, (IIndexable)GetOwner());
+				Spire.CompoundFile.Doc.ShapeRegion shape = eiq().hyv().vjr(shapeArea, (IIndexable)GetOwner());
 				if (GetOwner() is TextRange
-					&& !shape.Bounds().IsEmpty
-					&& shape.Style().ibz() != default(TextWrappingStyle)
-					&& shape.Style().ibz() != TextWrappingStyle.Behind
-					&& shape.Style().ibz() != TextWrappingStyle.InFrontOfText)
+					&& !shape.GetBounds().IsEmpty
+					&& shape.GetStyle().icn() != default(TextWrappingStyle)
+					&& shape.GetStyle().icn() != TextWrappingStyle.Behind
+					&& shape.GetStyle().icn() != TextWrappingStyle.InFrontOfText)
 				{
-					if (bounds.X < shape.Bounds().X)
+					if (bounds.X < shape.GetBounds().X)
 					{
-						offset = shape.Bounds().X - bounds.X;
+						offset = shape.GetBounds().X - bounds.X;
 					}
 					else
 					{
-						offset = eii.hvb().Right - shape.Bounds().Right;
+						offset = eii.hvb().Right - shape.GetBounds().Right;
 					}
 					LayoutElement wrapped = FitFragment(GetOwner(), size, fragmentBounds, offset);
 					if (wrapped != null)
@@ -401,7 +401,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
 			bool hasContent;
 			if (GetOwner() is TextRange || GetOwner() is TextSegment)
 			{
-				hasContent = ((IIndexable)GetOwner()).Indexer().__n5feceb66ffc86f38d952786c();
+				hasContent = ((IIndexable)GetOwner()).GetLayoutInfo().__n5feceb66ffc86f38d952786c();
 			}
 			else
 			{

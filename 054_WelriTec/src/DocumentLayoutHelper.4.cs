@@ -73,7 +73,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
         {
             Paragraph paragraph = GetTarget().htx((DocumentObject)range);
             IIndexable indexable = paragraph;
-            float indent = (float)(indexable.Indexer().__n4fc82b26aecb47d2868c4efb().ucp() + indexable.Indexer().__n4fc82b26aecb47d2868c4efb().ucq());
+            float indent = (float)(indexable.GetLayoutInfo().__n4fc82b26aecb47d2868c4efb().ucp() + indexable.GetLayoutInfo().__n4fc82b26aecb47d2868c4efb().ucq());
             float firstLineIndent = paragraph.Format.FirstLineIndent < 0f ? paragraph.Format.FirstLineIndent : 0f;
             TableCell cell = range.Owner.Owner as TableCell;
             float padding = cell.CellFormat.SamePaddingsAsTable
@@ -109,7 +109,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
         }
 
         RectangleF fragmentArea = new RectangleF(area.Location, new SizeF(size.Width + nextSize.Width, size.Height));
-        ShapeGeometry geometry = eiq().hyv().vjr(fragmentArea, (IIndexable)range);
+        Spire.CompoundFile.Doc.ShapeRegion geometry = eiq().hyv().vjr(fragmentArea, (IIndexable)range);
         float tolerance = nextSize.Width > 0.5 ? -0.4f : -1f;
         float spareWidth = (float)Math.Round((double)(lineWidth - size.Width - nextSize.Width), 1);
         if (spareWidth > tolerance)
@@ -118,12 +118,12 @@ internal partial class DocumentLayoutHelper : LayoutBase
             {
                 return null;
             }
-            RectangleF geometryBounds = geometry.Bounds();
+            RectangleF geometryBounds = geometry.GetBounds();
             if (geometryBounds.IsEmpty)
             {
                 return null;
             }
-            geometryBounds = geometry.Bounds();
+            geometryBounds = geometry.GetBounds();
             if (!(spareWidth - geometryBounds.Width <= 0f))
             {
                 return null;
@@ -314,7 +314,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
                     SizeF headSize = eiq().rqj(head, range.CharacterFormat.Font, (StringFormat)null);
                     RectangleF headArea = new RectangleF(area.Location, headSize);
                     geometry = eiq().hyv().vjr(headArea, (IIndexable)range);
-                    while (!geometry.Bounds().IsEmpty)
+                    while (!geometry.GetBounds().IsEmpty)
                     {
                         spaceIndex = head.LastIndexOf(' ');
                         if (spaceIndex <= 0)

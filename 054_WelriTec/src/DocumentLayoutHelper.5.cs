@@ -61,7 +61,7 @@ internal partial class DocumentLayoutHelper : LayoutBase {
         }
 
         LayoutItem owner = GetOwner();
-        TabLayout tabLayout = ((IIndexable)owner).Indexer() as TabLayout;
+        TabLayout tabLayout = ((IIndexable)owner).GetLayoutInfo() as TabLayout;
         float indent = 0f;
         bool inTableCell = IsInTableCell();
         TextRange s;
@@ -142,7 +142,7 @@ internal partial class DocumentLayoutHelper : LayoutBase {
         int num = ownerParagraph.ChildObjects.IndexOf(this.GetOwner() as TextRange);
         int num2 = 0;
         for (int i = num - 1; i >= 0; i--) {
-            if (ownerParagraph.ChildObjects[i] is TextRange && ((IIndexable)(ownerParagraph.ChildObjects[i] as LayoutItem)).Indexer() is TabLayout) {
+            if (ownerParagraph.ChildObjects[i] is TextRange && ((IIndexable)(ownerParagraph.ChildObjects[i] as LayoutItem)).GetLayoutInfo() is TabLayout) {
                 num2 = i;
                 break;
             }
@@ -178,7 +178,7 @@ internal partial class DocumentLayoutHelper : LayoutBase {
             if (found) {
                 TextRange next = paragraph.Items[i] as TextRange;
                 if (next != null) {
-                    return ((IIndexable)next).Indexer() as TabLayout != null;
+                    return ((IIndexable)next).GetLayoutInfo() as TabLayout != null;
                 }
             } else if ((object)item == (object)textRange) {
                 found = true;

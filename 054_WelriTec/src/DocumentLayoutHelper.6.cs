@@ -47,8 +47,8 @@ internal partial class DocumentLayoutHelper : LayoutBase {
             }
             paragraph.LastTabPosition = tab.Position;
         }
-        if (((IIndexable)GetOwner()).Indexer() is TabLayout) {
-            tabLayout = ((IIndexable)GetOwner()).Indexer() as TabLayout;
+        if (((IIndexable)GetOwner()).GetLayoutInfo() is TabLayout) {
+            tabLayout = ((IIndexable)GetOwner()).GetLayoutInfo() as TabLayout;
             rightEdge = section.PageSetup.ClientWidth + section.PageSetup.Margins.Left;
             // The item is only flagged when the current offset has already reached the client
             // width. Example: ClientWidth 450 with offset 300 plus X 160 gives 460, which passes.
@@ -118,7 +118,7 @@ internal partial class DocumentLayoutHelper : LayoutBase {
 
                     if (size.Height > LayoutMetrics.hvb().Height
                         && paragraph != null
-                        && ((IIndexable)paragraph).Indexer().__n5feceb66ffc86f38d952786c()
+                        && ((IIndexable)paragraph).GetLayoutInfo().__n5feceb66ffc86f38d952786c()
                         && !eio().__n2c624232cdd221771294dfbb()) {
                         result = true;
                     } else if (eio().__n2c624232cdd221771294dfbb() && size.Height > LayoutMetrics.hvb().Width) {
@@ -227,7 +227,7 @@ internal partial class DocumentLayoutHelper : LayoutBase {
             } else if (current is WelriTec.Table) {
                 availableWidth = (item.OwnerParagraph.OwnerTextBody as WelriTec.TableCell).LayoutWidth;
             }
-            metrics = ((IIndexable)item.OwnerParagraph).Indexer() as CellContentMetrics;
+            metrics = ((IIndexable)item.OwnerParagraph).GetLayoutInfo() as CellContentMetrics;
             if (metrics.cdw()) {
                 // When the metrics flag is set, the extra amount from ccq is added to the measured
                 // width.

@@ -62,7 +62,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
             paragraph = parent as Paragraph;
         }
 
-        CellContentMetrics metrics = ((IIndexable)paragraph).Indexer() as CellContentMetrics;
+        CellContentMetrics metrics = ((IIndexable)paragraph).GetLayoutInfo() as CellContentMetrics;
         metrics.__n4fc82b26aecb47d2868c4efb().ucr();
         metrics.__n4a44dc15364204a80fe80e90().ucr();
 
@@ -330,7 +330,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
         {
             IIndexable ownerParagraph = text.OwnerParagraph;
             if (ownerParagraph is Paragraph)
-                textSize.Width = (float)(textSize.Width - ownerParagraph.Indexer().__n4a44dc15364204a80fe80e90().ucq());
+                textSize.Width = (float)(textSize.Width - ownerParagraph.GetLayoutInfo().__n4a44dc15364204a80fe80e90().ucq());
         }
 
         return this.CanFitInFrame(textSize);

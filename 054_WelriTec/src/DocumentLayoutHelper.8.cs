@@ -126,7 +126,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
 		WelriTec.Fields.TextRange next = owner.NextSibling as WelriTec.Fields.TextRange;
 		string text = next.Text;
 		SizeF textSize = eiq().rqj(next, next.Text);
-		if (text.StartsWith(Spire.CompoundFile.Doc.ClipboardData.b("", 5)) || owner.Text.EndsWith(Spire.CompoundFile.Doc.ClipboardData.b("", 5)) || ((IIndexable)next).Indexer() is TabLayout)
+		if (text.StartsWith(Spire.CompoundFile.Doc.ClipboardData.b("", 5)) || owner.Text.EndsWith(Spire.CompoundFile.Doc.ClipboardData.b("", 5)) || ((IIndexable)next).GetLayoutInfo() is TabLayout)
 		{
 			eie = null;
 			return null;
@@ -140,7 +140,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
 				break;
 			}
 			next = next.NextSibling as WelriTec.Fields.TextRange;
-			if (next.Text.Contains(Spire.CompoundFile.Doc.ClipboardData.b("", 5)) || ((IIndexable)next).Indexer() is TabLayout)
+			if (next.Text.Contains(Spire.CompoundFile.Doc.ClipboardData.b("", 5)) || ((IIndexable)next).GetLayoutInfo() is TabLayout)
 			{
 				break;
 			}
@@ -185,7 +185,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
 		WelriTec.Fields.TextRange textRange = GetOwner() as WelriTec.Fields.TextRange;
 		if (textRange.OwnerParagraph != null)
 		{
-			CellContentMetrics metrics = ((IIndexable)textRange.OwnerParagraph).Indexer() as CellContentMetrics;
+			CellContentMetrics metrics = ((IIndexable)textRange.OwnerParagraph).GetLayoutInfo() as CellContentMetrics;
 			RectangleF columnBounds = (LayoutContext as ColumnStateHandle).lqo();
 			if (!metrics.cdw())
 			{

@@ -114,7 +114,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
                 }
                 if (indentParagraph != null)
                 {
-                    indent = (float)(((IIndexable)indentParagraph).Indexer() as CellContentMetrics).__n4fc82b26aecb47d2868c4efb().ucq();
+                    indent = (float)(((IIndexable)indentParagraph).GetLayoutInfo() as CellContentMetrics).__n4fc82b26aecb47d2868c4efb().ucq();
                 }
                 // Only a negative indent is kept, as its magnitude, so the width taken from the
                 // line also covers text hung left of the margin.

@@ -224,13 +224,13 @@ internal class LayoutInfo : sprẃ
         // keeps its size.
         for (int index = 0; index < this.pageBox.ᜫ().ᜨ().Count; index++)
         {
-            ShapeRegion region = this.pageBox.ᜫ().ᜨ()[index];
-            bool shift = (region.Row() is WelriTec.Fields.TextBox && movedObjects.Contains(region.Row() as WelriTec.Fields.TextBox))
-                || (region.Row() is WelriTec.Fields.DocPicture && movedObjects.Contains(region.Row() as WelriTec.Fields.DocPicture));
+            Spire.CompoundFile.Doc.ShapeRegion region = this.pageBox.ᜫ().ᜨ()[index];
+            bool shift = (region.GetFill() is WelriTec.Fields.TextBox && movedObjects.Contains(region.GetFill() as WelriTec.Fields.TextBox))
+                || (region.GetFill() is WelriTec.Fields.DocPicture && movedObjects.Contains(region.GetFill() as WelriTec.Fields.DocPicture));
             if (shift)
             {
-                RectangleF bounds = region.Bounds;
-                region.ᜀ(new RectangleF(bounds.X, bounds.Y + offset, bounds.Width, bounds.Height));
+                RectangleF bounds = region.GetBounds();
+                region.SetBounds(new RectangleF(bounds.X, bounds.Y + offset, bounds.Width, bounds.Height));
             }
         }
     }

@@ -73,8 +73,8 @@ internal partial class PictureLayouter : LayoutBase
 					footerDistance = section.PageSetup.FooterDistance;
 					headerDistance = section.PageSetup.HeaderDistance;
 
-					float headerExtent = this.eje().hzj() != null ? this.eje().hzj().vku() - headerDistance : 0f;
-					float footerExtent = this.eje().hzj() != null ? this.eje().hzj().vkv() - footerDistance : 0f;
+					float headerExtent = this.eje().GetActiveItem() != null ? this.eje().GetActiveItem().vku() - headerDistance : 0f;
+					float footerExtent = this.eje().GetActiveItem() != null ? this.eje().GetActiveItem().vkv() - footerDistance : 0f;
 					// A header or footer that reaches past its distance pushes the usable margin
 					// out to at least that distance.
 					if (headerExtent > 0f && topMargin < headerDistance)
@@ -187,7 +187,7 @@ internal partial class PictureLayouter : LayoutBase
 								// This uses the second entry of the header and footer list for its
 								// height, so that list must hold at least two items when this
 								// branch runs.
-								footerHeight = this.eje().hzj().vkc()[1].Bounds().Height;
+								footerHeight = this.eje().GetActiveItem().vkc()[1].Bounds().Height;
 							}
 
 							y = pageHeight - footerHeight - this.ejc().Primary().udg();
@@ -259,7 +259,7 @@ internal partial class PictureLayouter : LayoutBase
 							bool columnReset = false;
 							if (section == null)
 							{
-								columnLeft = this.eje().hzj().vkg(anchorParagraph, new PointF(this.LayoutGeometry.hvo().X, (float)y), this.eje(), ref columnReset);
+								columnLeft = this.eje().GetActiveItem().vkg(anchorParagraph, new PointF(this.LayoutGeometry.hvo().X, (float)y), this.eje(), ref columnReset);
 								// A zero or reset column position falls back to the current layout
 								// origin.
 								if (columnLeft == 0f || columnReset)
@@ -282,7 +282,7 @@ internal partial class PictureLayouter : LayoutBase
 								}
 								else
 								{
-									columnLeft = this.eje().hzj().vkg(anchorParagraph, new PointF(section.PageSetup.Margins.Left, (float)y), this.eje(), ref columnReset);
+									columnLeft = this.eje().GetActiveItem().vkg(anchorParagraph, new PointF(section.PageSetup.Margins.Left, (float)y), this.eje(), ref columnReset);
 								}
 
 								if (columnLeft == 0f || columnReset)
@@ -478,7 +478,7 @@ internal partial class PictureLayouter : LayoutBase
 			&& region.GetStyle().icn() != TextWrappingStyle.Behind
 			&& region.GetStyle().icn() != TextWrappingStyle.InFrontOfText)
 		{
-			this.eje().hzj().vkg(region);
+			this.eje().GetActiveItem().vkg(region);
 		}
 
 		// The order index comes from the image, or from the shape info, or is 0. Its sign picks
@@ -508,13 +508,13 @@ internal partial class PictureLayouter : LayoutBase
 		// the back queue.
 		if (region.GetStyle().icn() == TextWrappingStyle.InFrontOfText || region.GetStyle().icn() == TextWrappingStyle.TopAndBottom)
 		{
-			this.eje().hzj().vkr(group);
+			this.eje().GetActiveItem().vkr(group);
 			return;
 		}
 
 		if (region.GetStyle().icn() == TextWrappingStyle.Behind || group.rsm().TextWrappingStyleEx == TextWrappingStyle.Behind)
 		{
-			this.eje().hzj().vkg(group);
+			this.eje().GetActiveItem().vkg(group);
 			return;
 		}
 
@@ -522,13 +522,13 @@ internal partial class PictureLayouter : LayoutBase
 		// when it is negative. An order of 0 is not queued.
 		if (orderIndex > 0L && region.GetStyle().icn() != TextWrappingStyle.Inline)
 		{
-			this.eje().hzj().vkr(group);
+			this.eje().GetActiveItem().vkr(group);
 			return;
 		}
 
 		if (orderIndex < 0L && region.GetStyle().icn() != TextWrappingStyle.Inline)
 		{
-			this.eje().hzj().vkg(group);
+			this.eje().GetActiveItem().vkg(group);
 		}
 	}
 }

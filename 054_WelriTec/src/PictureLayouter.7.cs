@@ -69,14 +69,14 @@ internal partial class PictureLayouter : LayoutBase
                 areaWidth = (ParentLayouter as SectionLayouter).LastBounds().Width -
                     (float)(layoutInfo.Margins.Left + layoutInfo.Margins.Right + layoutInfo.LeftIndent() + layoutInfo.RightIndent());
             } else if( section.Columns.Count != 1 ) {
-                areaWidth = Context().GetColumnWidth(section);
+                areaWidth = eje().GetColumnWidth(section);
             } else {
                 areaWidth = section.PageSetup.ClientWidth;
             }
             // With at least two header/footer areas on the page the body height replaces the last
             // section bounds.
-            if( Context().CurrentPage().HeaderFooterAreas().Count >= 2 ) {
-                areaHeight = Context().CurrentPage().BodyHeight();
+            if( eje().GetActiveItem().HeaderFooterAreas().Count >= 2 ) {
+                areaHeight = eje().GetActiveItem().BodyHeight();
             }
 
             if( picture.VerticalOrigin == WelriTec.Documents.VerticalOrigin.Paragraph &&
@@ -149,12 +149,12 @@ internal partial class PictureLayouter : LayoutBase
                 }
             }
 
-            float clientHeight = Context().CurrentPage().PageSetup().ClientHeight;
+            float clientHeight = eje().GetActiveItem().PageSetup().ClientHeight;
             // Header and footer areas are indexed as 0 and 1, so at least two must exist when
             // headers are not ignored.
-            if( !Context().IgnoresHeaderFooter() ) {
-                float headerHeight = Context().CurrentPage().HeaderFooterAreas()[0].Bounds().Height;
-                float footerHeight = Context().CurrentPage().HeaderFooterAreas()[1].Bounds().Height;
+            if( !eje().IgnoresHeaderFooter() ) {
+                float headerHeight = eje().GetActiveItem().HeaderFooterAreas()[0].Bounds().Height;
+                float footerHeight = eje().GetActiveItem().HeaderFooterAreas()[1].Bounds().Height;
                 clientHeight = clientHeight - headerHeight - footerHeight;
             }
             if( size.Height <= LayoutGeometry.ClientArea().Height ) {
@@ -281,7 +281,7 @@ internal partial class PictureLayouter : LayoutBase
         // Remeasures only when trimming removed something and left text; all-blank text keeps the
         // given size.
         if( text != trimmed && !string.IsNullOrEmpty(trimmed) ) {
-            measured = Context().MeasureText(textRange, trimmed);
+            measured = eje().MeasureText(textRange, trimmed);
         }
         if( !MarkerPattern.IsMatch(trimmed) ) {
             LayoutElement2 item = textRange.OwnerParagraph;
@@ -300,7 +300,7 @@ internal partial class PictureLayouter : LayoutBase
         if( IsInTableCellText() ) {
             WelriTec.TableCell cell = (Host() as WelriTec.Fields.TextRange).OwnerParagraph.OwnerTextBody as WelriTec.TableCell;
             if( (ParentLayouter as SectionLayouter).Options().XPosition() >=
-                (cell.CellLayout as CellLayoutInfo).ContentRight() + Context().GetHorizontalOffset(Host() as WelriTec.DocumentObject) ) {
+                (cell.CellLayout as CellLayoutInfo).ContentRight() + eje().GetHorizontalOffset(Host() as WelriTec.DocumentObject) ) {
                 return true;
             }
         }

@@ -168,7 +168,7 @@ internal class SectionLayouter : ILayoutListener2
             this.Bounds = layoutedArea;
 
             LayoutBase parent = LayoutBase.ejl((LayoutItem)entity, (ILayoutListener2)this, layoutRect.Width);
-            LayoutBlock rect = parent.ejl(layoutRect);
+            LayoutBlock rect = parent.Relayout(layoutRect);
 
             // While needMargin is set, blocks are held back in order together with their entities
             // instead of being handed to the area at once.

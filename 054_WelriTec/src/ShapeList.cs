@@ -1,4 +1,4 @@
-internal class ShapeList : global::System.Collections.Generic.List<ShapeRegion>
+internal class ShapeList : global::System.Collections.Generic.List<Spire.CompoundFile.Doc.ShapeRegion>
 {
     public void SortShapes()
     {
@@ -10,8 +10,8 @@ internal class ShapeList : global::System.Collections.Generic.List<ShapeRegion>
         {
             for (int j = i - 1; j >= 0; j--)
             {
-                ShapeRegion x = base[i];
-                ShapeRegion y = base[j];
+                Spire.CompoundFile.Doc.ShapeRegion x = base[i];
+                Spire.CompoundFile.Doc.ShapeRegion y = base[j];
                 if (x.CompareTo(y) < 0)
                 {
                     Swap(ref x, ref y);
@@ -22,9 +22,9 @@ internal class ShapeList : global::System.Collections.Generic.List<ShapeRegion>
         }
     }
 
-    public void Swap(ref ShapeRegion first, ref ShapeRegion second)
+    public void Swap(ref Spire.CompoundFile.Doc.ShapeRegion first, ref Spire.CompoundFile.Doc.ShapeRegion second)
     {
-        ShapeRegion temp = first;
+        Spire.CompoundFile.Doc.ShapeRegion temp = first;
         first = second;
         second = temp;
     }

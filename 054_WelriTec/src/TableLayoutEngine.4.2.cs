@@ -289,8 +289,8 @@ internal partial class TableLayoutEngine : LayoutBase
             if (floating)
             {
                 // Removing before adding keeps each item registered once.
-                GetLayoutContext().GetFloatingItems().RemoveFloatingItem(child);
-                GetLayoutContext().GetFloatingItems().AddFloatingItem(child);
+                eje().GetFloatingItems().RemoveFloatingItem(child);
+                eje().GetFloatingItems().AddFloatingItem(child);
             }
             else
             {

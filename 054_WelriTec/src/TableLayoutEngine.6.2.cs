@@ -151,7 +151,7 @@ internal partial class TableLayoutEngine : LayoutBase
             CellLayout2 nextCell = qbs().__n5feceb66ffc86f38d952786c(qbt() + 1, index);
             if (nextCell != null)
             {
-                (((IIndexable)nextCell).Indexer() as CellLayout).aon();
+                (((IIndexable)nextCell).GetLayoutInfo() as CellLayout).aon();
             }
         }
 
@@ -220,8 +220,8 @@ internal partial class TableLayoutEngine : LayoutBase
         do
         {
             CellLayout2 cell = qbs().__n5feceb66ffc86f38d952786c(rowIndex, index);
-            mergeStart = (((IIndexable)cell).Indexer() as CellLayout).aol();
-            continued = (((IIndexable)cell).Indexer() as CellLayout).aon();
+            mergeStart = (((IIndexable)cell).GetLayoutInfo() as CellLayout).aol();
+            continued = (((IIndexable)cell).GetLayoutInfo() as CellLayout).aon();
             if (continued)
             {
                 rowIndex--;

@@ -112,7 +112,7 @@ internal partial class TableLayoutEngine : LayoutBase
         while (rowIndex > -1)
         {
             column = FindSpanEnd(rowIndex, startColumn);
-            CellLayout cellLayout = ((IIndexable)GetCellGrid().GetCell(rowIndex, column)).Indexer() as CellLayout;
+            CellLayout cellLayout = ((IIndexable)GetCellGrid().GetCell(rowIndex, column)).GetLayoutInfo() as CellLayout;
             if (!cellLayout.IsMergeStart() && !cellLayout.IsMergeContinue())
             {
                 return;
@@ -124,7 +124,7 @@ internal partial class TableLayoutEngine : LayoutBase
                 CellLayout2 previousCell = GetCellGrid().GetCell(rowIndex - 1, column);
                 if (previousCell != null)
                 {
-                    CellLayout previousLayout = ((IIndexable)previousCell).Indexer() as CellLayout;
+                    CellLayout previousLayout = ((IIndexable)previousCell).GetLayoutInfo() as CellLayout;
                     if (!previousLayout.IsMergeStart() && !previousLayout.IsMergeContinue())
                     {
                         cellLayout.SetMergeStart(true);

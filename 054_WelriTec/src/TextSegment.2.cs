@@ -57,11 +57,11 @@ internal partial class TextSegment : BlockLayout
         return this.Text;
     }
 
-    public CellLayoutContext Layout
+    public object Layout
     {
         get
         {
-            return ((IIndexable)_tstr).Indexer;
+            return ((IIndexable)_tstr).GetLayoutInfo();
         }
     }
 
@@ -71,7 +71,7 @@ internal partial class TextSegment : BlockLayout
         {
             string temptext = (Source as WelriTec.Fields.Field).Text;
             (Source as WelriTec.Fields.Field).Text = this.Text;
-            ((IIndexable)Source).Draw(context, element);
+            ((IIndexable)Source).RenderBackground(context, element);
             (Source as WelriTec.Fields.Field).Text = temptext;
         }
         else

@@ -55,6 +55,12 @@ internal class ClientLayoutArea
 		return m_bounds;
 	}
 
+	// The active area as ColumnBalancer.3.3 reads it (GetClientBounds; its twin .3.2 reads hvb).
+	internal RectangleF GetClientBounds()
+	{
+		return m_bounds;
+	}
+
 	// The active area under the names PictureLayouter.7 (ClientArea, where DocumentLayoutHelper.7 reads hvb) and
 	// PictureLayouter.11 (GetLayoutArea, where DocumentLayoutHelper.11 reads hvb) call it.
 	internal RectangleF ClientArea()

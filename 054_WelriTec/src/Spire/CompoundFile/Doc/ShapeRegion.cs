@@ -29,12 +29,12 @@ namespace Spire.CompoundFile.Doc
             style = value;
         }
 
-        public LayoutItem GetFill()
+        public LayoutElement2 GetFill()
         {
             return fill;
         }
 
-        public void SetFill(LayoutItem value)
+        public void SetFill(LayoutElement2 value)
         {
             fill = value;
         }
@@ -159,7 +159,7 @@ namespace Spire.CompoundFile.Doc
         private bool isVisible;
         private RectangleF bounds = new RectangleF();
         private WrapSettings style = new WrapSettings();
-        private LayoutItem fill;
+        private LayoutElement2 fill;
         private Region clipRegion;
         private List<PointF> points;
         private RectangleF[] rectangles;
