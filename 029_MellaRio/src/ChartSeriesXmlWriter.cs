@@ -57,7 +57,7 @@ internal partial class ChartSeriesXmlWriter
 		relationsCollection = A_1.Relations;
 		if (A_1.HasChartTitle)
 		{
-			ChartXmlHelper.awqz(A_0, A_1.ChartTitleArea, A_1.ParentWorkbook, relationsCollection, 18.0);
+			ChartXmlHelper.WriteTextAreaElement(A_0, A_1.ChartTitleArea, A_1.ParentWorkbook, relationsCollection, 18.0);
 		}
 		bool? hasAutoTitle = A_1.HasAutoTitle;
 		if (hasAutoTitle.HasValue)

@@ -130,7 +130,7 @@ internal partial class ChartTextAreaWriter
                     throw new ArgumentNullException("textArea");
                 }
                 XlsChartTextArea chartTextArea = textArea as XlsChartTextArea;
-                if (chartTextArea != null && chartTextArea.ChartAlRuns != null && chartTextArea.ChartAlRuns.aqav() != null && chartTextArea.ChartAlRuns.aqav().Length > 0)
+                if (chartTextArea != null && chartTextArea.ChartAlRuns != null && chartTextArea.ChartAlRuns.Entries != null && chartTextArea.ChartAlRuns.Entries.Length > 0)
                 {
                     WriteRuns(writer, textArea, workbook, scale);
                     return;
@@ -166,21 +166,21 @@ internal partial class ChartTextAreaWriter
                 writer.WriteEndElement();
                 writer.WriteEndElement();
                 int i = 0;
-                while (i < chartTextArea.ChartAlRuns.aqav().Length)
+                while (i < chartTextArea.ChartAlRuns.Entries.Length)
                 {
                     writer.WriteStartElement( RecordTableEnumerator.fTo(4, 173), RecordTableEnumerator.fTo(4, 173));
-                    int start = chartTextArea.ChartAlRuns.aqav()[i].aqaz();
+                    int start = chartTextArea.ChartAlRuns.Entries[i].FirstCharIndex;
                     int length;
-                    if (i < chartTextArea.ChartAlRuns.aqav().Length - 1)
+                    if (i < chartTextArea.ChartAlRuns.Entries.Length - 1)
                     {
-                        length = chartTextArea.ChartAlRuns.aqav()[i + 1].aqaz() - start;
+                        length = chartTextArea.ChartAlRuns.Entries[i + 1].FirstCharIndex - start;
                     }
                     else
                     {
-                        length = textArea.Text.Length - chartTextArea.ChartAlRuns.aqav()[i].aqaz();
+                        length = textArea.Text.Length - chartTextArea.ChartAlRuns.Entries[i].FirstCharIndex;
                     }
                     string value = textArea.Text.Substring(start, length);
-                    chartTextArea.byc((int)chartTextArea.ChartAlRuns.aqav()[i].aqba());
+                    chartTextArea.SetFontIndex((int)chartTextArea.ChartAlRuns.Entries[i].FontIndex);
                     WriteFontElement(writer, (IFont)textArea, RecordTableEnumerator.fTo(4, 20), workbook, scale);
                     writer.WriteStartElement( RecordTableEnumerator.fTo(4, 173), RecordTableEnumerator.fTo(4, 173));
                     writer.WriteString(value);

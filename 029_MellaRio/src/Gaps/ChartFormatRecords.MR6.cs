@@ -138,6 +138,11 @@ internal class ChartMarkerFormat2 : BiffRecordRaw
 
     public bool IsAutoMarker => (options & 0x0001) != 0;
 
+    // rgbFore / rgbBack: LongRGB, red in the low byte.
+    public int ForeColor { get => foreColor; set => foreColor = value; }
+
+    public int BackColor { get => backColor; set => backColor = value; }
+
     // imk (MS-XLS 2.4.174).
     public MellaRio.ChartMarkerType MarkerType => (MellaRio.ChartMarkerType)markerType;
 

@@ -248,6 +248,12 @@ namespace MellaRio.Core.Spreadsheet.Charts
             }
         }
 
+        // Makes the workbook font at the index the area's font (a run of the AlRuns list as the writer reaches it).
+        internal void SetFontIndex(int index)
+        {
+            m_font = new FontWrapper((XlsFont)ParentWorkbook.InnerFonts[index]);
+        }
+
         private FontWrapper FontInternal
         {
             get
@@ -272,10 +278,11 @@ namespace MellaRio.Core.Spreadsheet.Charts
         // The text is a cell reference (c:strRef) rather than typed text.
         public bool IsFormula { get; set; }
 
+        // MS-XLS Text fShowPct
         public bool HasPercentage
         {
-            get { return m_text.ShowPercentage; }
-            set { m_text.ShowPercentage = value; }
+            get { return m_text.SecondFlag4; }
+            set { m_text.SecondFlag4 = value; }
         }
 
         public int TextRotationAngle
@@ -338,8 +345,8 @@ namespace MellaRio.Core.Spreadsheet.Charts
         // MS-XLS Text fAutoColor
         public bool IsAutoColor
         {
-            get { return m_text.IsAutomatic; }
-            set { m_text.IsAutomatic = value; }
+            get { return m_text.Flag0; }
+            set { m_text.Flag0 = value; }
         }
 
         public bool IsBold

@@ -2,6 +2,8 @@
 // (DataFormat Begin [Chart3DBarShape] [LineFormat AreaFormat PieFormat] [SerFmt] [GELFRAME] [MarkerFormat] ... End).
 using System;
 using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
 using MellaRio.Core.Parser.Biff_Records;
 
 namespace MellaRio.Core.Spreadsheet.Charts
@@ -17,6 +19,8 @@ namespace MellaRio.Core.Spreadsheet.Charts
         private XlsChartInterior m_interior;
         private ChartShadow m_shadow;
         private Format3D m_3DFormat;
+        private OColor m_markerForeColor;
+        private OColor m_markerBackColor;
         // the records of the block this class does not model (GELFRAME, AttachedLabel, ...), as read
         private List<BiffRecordRaw> m_otherRecords = new List<BiffRecordRaw>();
 
@@ -69,7 +73,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
 
         public bool IsMarker
         {
-            get { return m_markerFormat != null && m_markerFormat.MarkerType != ChartMarkerType.None; }
+            get { return m_markerFormat != null && (m_markerFormat.IsAutoMarker || m_markerFormat.MarkerType != ChartMarkerType.None); }
         }
 
         public ChartMarkerType MarkerStyle
@@ -93,6 +97,58 @@ namespace MellaRio.Core.Spreadsheet.Charts
             }
         }
 
+        // MarkerFormat rgbFore: the color of the marker's border
+        public Color MarkerForegroundColor
+        {
+            get { return FromLongRgb(m_markerFormat == null ? 0 : m_markerFormat.ForeColor); }
+            set { MarkerFormat.ForeColor = ToLongRgb(value); }
+        }
+
+        // MarkerFormat rgbBack: the color of the marker's inside
+        public Color MarkerBackgroundColor
+        {
+            get { return FromLongRgb(m_markerFormat == null ? 0 : m_markerFormat.BackColor); }
+            set { MarkerFormat.BackColor = ToLongRgb(value); }
+        }
+
+        internal OColor MarkerForeColorObject
+        {
+            get
+            {
+                if (m_markerForeColor == null)
+                    m_markerForeColor = new OColor(MarkerForegroundColor);
+                return m_markerForeColor;
+            }
+        }
+
+        internal OColor MarkerBackColorObject
+        {
+            get
+            {
+                if (m_markerBackColor == null)
+                    m_markerBackColor = new OColor(MarkerBackgroundColor);
+                return m_markerBackColor;
+            }
+        }
+
+        // the alpha of the marker colors as the xlsx reader gives it (1: opaque)
+        internal double MarkerTransparencyValue { get; set; } = 1d;
+
+        // the xlsx c:marker/c:spPr/a:ln and a:effectLst as read, written back unchanged
+        internal Stream MarkerLineStream { get; set; }
+
+        internal Stream EffectListStream { get; set; }
+
+        private static Color FromLongRgb(int value)
+        {
+            return Color.FromArgb(value & 0xFF, (value >> 8) & 0xFF, (value >> 16) & 0xFF);
+        }
+
+        private static int ToLongRgb(Color color)
+        {
+            return color.R | (color.G << 8) | (color.B << 16);
+        }
+
         internal ChartPieFormatRecord PieFormat
         {
             get
@@ -114,6 +170,9 @@ namespace MellaRio.Core.Spreadsheet.Charts
             get { return m_pieFormat == null ? 0 : m_pieFormat.GetFormatIndex(); }
             set { PieFormat.SetFormatIndex((ushort)value); }
         }
+
+        // the xlsx c:dPt carried an explosion of its own
+        internal bool Has_dPtPieExplosion { get; set; }
 
         internal ChartSeriesFormat SerieFormat
         {
@@ -209,6 +268,12 @@ namespace MellaRio.Core.Spreadsheet.Charts
             get { return m_border != null; }
         }
 
+        // a line of its own that is drawn
+        public bool HasBorderLine
+        {
+            get { return m_border != null && m_border.Pattern != ChartLinePatternType.None; }
+        }
+
         public bool HasLineProperties
         {
             get { return HasBorder; }
@@ -250,6 +315,74 @@ namespace MellaRio.Core.Spreadsheet.Charts
                 if (m_3DFormat == null)
                     m_3DFormat = new Format3D(ReservedHandle, this);
                 return m_3DFormat;
+            }
+        }
+
+        // the series is of a type that draws markers (the 2-D line, scatter, unfilled radar and stock types)
+        public bool IsMarkerSupported
+        {
+            get
+            {
+                switch (ParentSerie.SerieType)
+                {
+                    case ExcelChartType.Line:
+                    case ExcelChartType.LineStacked:
+                    case ExcelChartType.Line100PercentStacked:
+                    case ExcelChartType.LineMarkers:
+                    case ExcelChartType.LineMarkersStacked:
+                    case ExcelChartType.LineMarkers100PercentStacked:
+                    case ExcelChartType.ScatterMarkers:
+                    case ExcelChartType.ScatterSmoothedLineMarkers:
+                    case ExcelChartType.ScatterSmoothedLine:
+                    case ExcelChartType.ScatterLineMarkers:
+                    case ExcelChartType.ScatterLine:
+                    case ExcelChartType.Radar:
+                    case ExcelChartType.RadarMarkers:
+                    case ExcelChartType.StockHighLowClose:
+                    case ExcelChartType.StockOpenHighLowClose:
+                    case ExcelChartType.StockVolumeHighLowClose:
+                    case ExcelChartType.StockVolumeOpenHighLowClose:
+                        return true;
+                    default:
+                        return false;
+                }
+            }
+        }
+
+        // markers on or off as the chart type names them: automatic markers, or none
+        private void SetMarkers(bool show)
+        {
+            MarkerFormat.SetIsAutoMarker(show);
+            if (!show)
+                m_markerFormat.SetMarkerType(ChartMarkerType.None);
+        }
+
+        internal void ChangeLineDataFormat(ExcelChartType type)
+        {
+            SetMarkers(type == ExcelChartType.LineMarkers || type == ExcelChartType.LineMarkersStacked
+                || type == ExcelChartType.LineMarkers100PercentStacked);
+        }
+
+        internal void ChangeRadarDataFormat(ExcelChartType type)
+        {
+            SetMarkers(type == ExcelChartType.RadarMarkers);
+        }
+
+        internal void ChangeScatterDataFormat(ExcelChartType type)
+        {
+            SetMarkers(type == ExcelChartType.ScatterMarkers || type == ExcelChartType.ScatterLineMarkers
+                || type == ExcelChartType.ScatterSmoothedLineMarkers);
+            IsSmoothed = type == ExcelChartType.ScatterSmoothedLine || type == ExcelChartType.ScatterSmoothedLineMarkers;
+            LineProperties.Pattern = type == ExcelChartType.ScatterMarkers ? ChartLinePatternType.None : ChartLinePatternType.Solid;
+        }
+
+        // the format holds anything of its own besides the DataFormat record
+        internal bool IsFormatted
+        {
+            get
+            {
+                return m_border != null || m_interior != null || m_pieFormat != null || m_serieFormat != null
+                    || m_markerFormat != null || m_3DDataFormat != null || m_otherRecords.Count > 0;
             }
         }
 
@@ -363,6 +496,8 @@ namespace MellaRio.Core.Spreadsheet.Charts
             result.m_pieFormat = (ChartPieFormatRecord)m_pieFormat?.Clone();
             result.m_serieFormat = (ChartSeriesFormat)m_serieFormat?.Clone();
             result.m_markerFormat = (ChartMarkerFormat2)m_markerFormat?.Clone();
+            result.m_markerForeColor = m_markerForeColor?.Clone();
+            result.m_markerBackColor = m_markerBackColor?.Clone();
             result.m_otherRecords = m_otherRecords.ConvertAll(record => (BiffRecordRaw)record.Clone());
             result.m_border = m_border?.Clone(result);
             result.m_interior = m_interior?.Clone(result);
