@@ -149,7 +149,7 @@ internal partial class PictureLayouter : LayoutBase
                 }
             }
 
-            float clientHeight = eje().GetActiveItem().PageSetup().ClientHeight;
+            float clientHeight = eje().GetActiveItem().GetPageSetup().ClientHeight;
             // Header and footer areas are indexed as 0 and 1, so at least two must exist when
             // headers are not ignored.
             if( !eje().IgnoresHeaderFooter() ) {
