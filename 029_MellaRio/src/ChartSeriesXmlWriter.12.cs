@@ -123,14 +123,14 @@ internal partial class ChartSeriesXmlWriter
         if (markerType != XLSXChartMarkerType.auto)
             ChartXmlHelper.awqz(writer, RecordTableEnumerator.b("", 19), dataFormat.MarkerSize.ToString());
 
-        if (!dataFormat.MarkerFormat.axcz())
+        if (!dataFormat.MarkerFormat.IsAutoMarker)
         {
             writer.WriteStartElement(RecordTableEnumerator.b("", 19), RecordTableEnumerator.b("", 19));
             IWorkbook book = dataFormat.ParentXlsChart.ParentWorkbook;
 
-            if (dataFormat.EffectListStream != null || dataFormat.MarkerFormat.axcu())
+            if (dataFormat.EffectListStream != null || dataFormat.MarkerFormat.IsNotShowInterior)
             {
-                if (dataFormat.MarkerFormat.axcu())
+                if (dataFormat.MarkerFormat.IsNotShowInterior)
                     writer.WriteElementString(RecordTableEnumerator.b("", 19), RecordTableEnumerator.b("", 19), string.Empty);
             }
             else if (dataFormat.IsSupportFill && dataFormat.Fill != null && dataFormat.Fill.FillType == ShapeFillType.Picture)
@@ -158,7 +158,7 @@ internal partial class ChartSeriesXmlWriter
 
             if (dataFormat.MarkerLineStream == null)
             {
-                WriteSolidColor(writer, dataFormat.MarkerForegroundColor, book, dataFormat.MarkerFormat.axda(), dataFormat.MarkerTransparencyValue);
+                WriteSolidColor(writer, dataFormat.MarkerForegroundColor, book, dataFormat.MarkerFormat.IsNotShowBorder, dataFormat.MarkerTransparencyValue);
             }
             else
             {

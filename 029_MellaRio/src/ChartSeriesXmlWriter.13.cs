@@ -112,7 +112,7 @@ internal partial class ChartSeriesXmlWriter
         ChartXmlHelper.awqz(writer, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("$.\b0N\x34U!G", key), dataTable.HasVertBorder);
         ChartXmlHelper.awqz(writer, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("/7\x62,J*H;", key), dataTable.HasBorders);
         ChartXmlHelper.awqz(writer, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("9%P/_;_,T-_?", key), dataTable.ShowSeriesKeys);
-        bool skipTextArea = !(((ChartTextArea)dataTable.TextArea).ParagraphType == MellaRio.ChartParagraphType.Default);
+        bool skipTextArea = !(((MellaRio.Charts.ChartTextArea)dataTable.TextArea).ParagraphType == MellaRio.ChartParagraphType.Default);
         if (!skipTextArea)
         {
             MellaRio.Core.Spreadsheet.XlsWorkbook workbook = (((object)dataTable as MellaRio.Core.Spreadsheet.Charts.ChartDataTableXls).Parent as MellaRio.Core.Spreadsheet.Charts.XlsChart).ParentWorkbook;

@@ -197,7 +197,7 @@ internal partial class ChartSeriesXmlWriter
             ChartXmlHelper.WriteSingleValueElement(writer, STR_overlay, STR_1);
 
         ChartXmlHelper.WriteSpPrElement(writer, (IChartFillBorder)xls.FrameFormat, chart, false);
-        bool isDefaultParagraph = ((ChartTextArea)legend.TextArea).ParagraphType == ChartParagraphType.Default;
+        bool isDefaultParagraph = ((MellaRio.Charts.ChartTextArea)legend.TextArea).ParagraphType == ChartParagraphType.Default;
         if(isDefaultParagraph)
             WriteTextArea(writer, legend.TextArea, workbook, 10);
         writer.WriteEndElement();

@@ -59,7 +59,7 @@ internal partial class ChartSeriesXmlWriter
     private void WriteDataLabels(XmlWriter writer, IChartDataLabels dataLabels, int index, XlsChart chart)
     {
         int key = 1;
-        ChartTextArea textArea;
+        MellaRio.Charts.ChartTextArea textArea;
         XlsChartDataLabels labels;
 
         if (writer == null)
@@ -71,14 +71,14 @@ internal partial class ChartSeriesXmlWriter
         labels = dataLabels as XlsChartDataLabels;
         if (labels.HasManualLayout)
             ChartXmlHelper.awqz(writer, labels.ManualLayout);
-        else if (labels.TextArea.bwa != null && labels.TextArea.bwa.StreamPos > 0L)
+        else if (labels.TextArea.PosRecord != null && labels.TextArea.PosRecord.StreamPos > 0L)
         {
             writer.WriteEndElement();
             return;
         }
         if (labels.IsDelete)
             ChartXmlHelper.awqz(writer, "delete", true);
-        textArea = dataLabels as ChartTextArea;
+        textArea = dataLabels as MellaRio.Charts.ChartTextArea;
         ChartXmlHelper.awrb(writer, textArea);
         if (!string.IsNullOrEmpty(textArea.Text))
         {

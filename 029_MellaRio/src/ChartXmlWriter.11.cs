@@ -96,7 +96,7 @@ internal partial class ChartXmlWriter
 		if (markerStyle != XLSXChartMarkerType.auto)
 			ChartTextAreaWriter.WriteNamedElement(writer, RecordTableEnumerator.b(9730), format.MarkerSize.ToString());
 
-		if (format.MarkerFormat.axfh())
+		if (format.MarkerFormat.IsAutoMarker)
 		{
 			writer.WriteEndElement();
 			return;
@@ -104,9 +104,9 @@ internal partial class ChartXmlWriter
 
 		writer.WriteStartElement(RecordTableEnumerator.b(9730), RecordTableEnumerator.b(9730));
 		IWorkbook workbook = format.ParentXlsChart.ParentWorkbook;
-		if (format.EffectListStream != null || format.MarkerFormat.axfc())
+		if (format.EffectListStream != null || format.MarkerFormat.IsNotShowInterior)
 		{
-			if (format.MarkerFormat.axfc())
+			if (format.MarkerFormat.IsNotShowInterior)
 				writer.WriteElementString(RecordTableEnumerator.b(9730), RecordTableEnumerator.b(9730), string.Empty);
 		}
 		else if (format.IsSupportFill && format.Fill != null && format.Fill.FillType == ShapeFillType.Picture)
@@ -143,7 +143,7 @@ internal partial class ChartXmlWriter
 		}
 		else
 		{
-			WriteColorWithTransparency(writer, format.MarkerForegroundColor, workbook, format.MarkerFormat.axfi(), format.MarkerTransparencyValue);
+			WriteColorWithTransparency(writer, format.MarkerForegroundColor, workbook, format.MarkerFormat.IsNotShowBorder, format.MarkerTransparencyValue);
 		}
 
 		if (format.EffectListStream != null)

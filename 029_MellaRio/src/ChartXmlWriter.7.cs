@@ -89,8 +89,8 @@ internal partial class ChartXmlWriter
         {
             ChartTextAreaWriter.WriteTextAttributes(writer, (dataLabels as XlsChartDataLabels).ManualLayout);
         }
-        else if ((dataLabels as XlsChartDataLabels).TextArea.bxu != null &&
-            (dataLabels as XlsChartDataLabels).TextArea.bxu.StreamPos > 0)
+        else if ((dataLabels as XlsChartDataLabels).TextArea.PosRecord != null &&
+            (dataLabels as XlsChartDataLabels).TextArea.PosRecord.StreamPos > 0)
         {
             writer.WriteEndElement();
             return;

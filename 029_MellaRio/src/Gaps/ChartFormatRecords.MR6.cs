@@ -138,6 +138,10 @@ internal class ChartMarkerFormat2 : BiffRecordRaw
 
     public bool IsAutoMarker => (options & 0x0001) != 0;
 
+    public bool IsNotShowInterior => (options & 0x0010) != 0;
+
+    public bool IsNotShowBorder => (options & 0x0020) != 0;
+
     // rgbFore / rgbBack: LongRGB, red in the low byte.
     public int ForeColor { get => foreColor; set => foreColor = value; }
 

@@ -226,6 +226,12 @@ namespace MellaRio.Core.Spreadsheet.Charts
             get { return m_text; }
         }
 
+        // The Pos record as read (null for an area made in code).
+        internal ChartPosRecord PosRecord
+        {
+            get { return m_pos; }
+        }
+
         internal ChartObjectLinkRecord ObjectLink
         {
             get { return m_link; }

@@ -134,6 +134,9 @@ namespace MellaRio.Core.Spreadsheet.Charts
         // the alpha of the marker colors as the xlsx reader gives it (1: opaque)
         internal double MarkerTransparencyValue { get; set; } = 1d;
 
+        // the gradient fill of the marker as the xlsx reader gives it
+        internal MellaRio.Core.Spreadsheet.Shapes.GradientStops MarkerGradient { get; set; }
+
         // the xlsx c:marker/c:spPr/a:ln and a:effectLst as read, written back unchanged
         internal Stream MarkerLineStream { get; set; }
 
@@ -266,6 +269,12 @@ namespace MellaRio.Core.Spreadsheet.Charts
         public bool HasBorder
         {
             get { return m_border != null; }
+        }
+
+        // every SS block may carry a LineFormat (MS-XLS 2.4.74 ff.)
+        public bool IsBorderSupported
+        {
+            get { return true; }
         }
 
         // a line of its own that is drawn
