@@ -72,7 +72,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
         if (range.Owner != null && range.Owner.Owner != null && range.Owner.Owner is TableCell)
         {
             Paragraph paragraph = GetTarget().htx((DocumentObject)range);
-            IIndexable indexable = paragraph;
+            IIndexable indexable = (IIndexable)paragraph;
             float indent = (float)(indexable.GetLayoutInfo().__n4fc82b26aecb47d2868c4efb().ucp() + indexable.GetLayoutInfo().__n4fc82b26aecb47d2868c4efb().ucq());
             float firstLineIndent = paragraph.Format.FirstLineIndent < 0f ? paragraph.Format.FirstLineIndent : 0f;
             TableCell cell = range.Owner.Owner as TableCell;

@@ -328,7 +328,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
         // subtracted from the width before checking again.
         if (!udd.IsMatch(tempTrim))
         {
-            IIndexable ownerParagraph = text.OwnerParagraph;
+            IIndexable ownerParagraph = (IIndexable)text.OwnerParagraph;
             if (ownerParagraph is Paragraph)
                 textSize.Width = (float)(textSize.Width - ownerParagraph.GetLayoutInfo().__n4a44dc15364204a80fe80e90().ucq());
         }
