@@ -64,7 +64,7 @@ internal class CellImageRenderer : CfThresholdBase
         {
             foreach (CellData3 item in m_iconSet.Items)
             {
-                if (item.ikz() != null)
+                if (item.Data() != null)
                 {
                     object threshold = CfThresholdBase.__n5feceb66ffc86f38d952786c(m_cell, item, m_range, m_style);
                     thresholds.Add(threshold);
@@ -78,7 +78,7 @@ internal class CellImageRenderer : CfThresholdBase
                 {
                     return -1;
                 }
-                if (item.ilb())
+                if (item.IsEnabled)
                 {
                     if (m_cell.ConvertToDouble() >= threshold)
                     {

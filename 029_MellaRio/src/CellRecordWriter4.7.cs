@@ -81,7 +81,7 @@ internal partial class CellRecordWriter4 : ExportPage
 		}
 		else
 		{
-			picture.__n7b1a278f5abe8e9da907fc9c(new ChartLayoutItem(linkRect, block.izf().GetNote().aucu()));
+			picture.__n7b1a278f5abe8e9da907fc9c(new ChartLayoutItem(linkRect, block.izf().GetNote().GetAddress()));
 		}
 		return context;
 	}
@@ -173,7 +173,7 @@ internal partial class CellRecordWriter4 : ExportPage
 		}
 		else
 		{
-			picture.__n7b1a278f5abe8e9da907fc9c(new ChartLayoutItem(clipRect, block.izf().GetNote().aucu()));
+			picture.__n7b1a278f5abe8e9da907fc9c(new ChartLayoutItem(clipRect, block.izf().GetNote().GetAddress()));
 		}
 		return context;
 	}
@@ -298,13 +298,13 @@ internal partial class CellRecordWriter4 : ExportPage
 			}
 			else
 			{
-				int linkType = range.Observer().aucs(ayov.acym());
+				int linkType = range.Observer().GetKind(ayov.acym());
 				switch (linkType)
 				{
 				case 0:
 				case 1:
 					Bounds.avwe = true;
-					Bounds.avwf = range.Observer().aucu();
+					Bounds.avwf = range.Observer().GetAddress();
 					break;
 				}
 			}

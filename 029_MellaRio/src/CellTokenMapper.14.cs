@@ -159,28 +159,28 @@ internal partial class CellTokenMapper
     {
         switch (type)
         {
-            case Cell5.Boolean:
-            case Cell5.Byte:
-            case Cell5.SByte:
-            case Cell5.Int16:
-            case Cell5.UInt16:
-            case Cell5.Int32:
-            case Cell5.UInt32:
-            case Cell5.Int64:
-            case Cell5.UInt64:
-            case Cell5.Time:
+            case Cell5.ThreeArrows:
+            case Cell5.ThreeArrowsGray:
+            case Cell5.ThreeFlags:
+            case Cell5.ThreeTrafficLights1:
+            case Cell5.ThreeTrafficLights2:
+            case Cell5.ThreeSigns:
+            case Cell5.ThreeSymbols:
+            case Cell5.ThreeSymbols2:
+            case Cell5.ThreeStars:
+            case Cell5.ThreeTriangles:
                 return 3;
-            case Cell5.Single:
-            case Cell5.Double:
-            case Cell5.Decimal:
-            case Cell5.Currency:
-            case Cell5.DateTime:
+            case Cell5.FourArrows:
+            case Cell5.FourArrowsGray:
+            case Cell5.FourRedToBlack:
+            case Cell5.FourRating:
+            case Cell5.FourTrafficLights:
                 return 4;
-            case Cell5.String:
-            case Cell5.Char:
-            case Cell5.Guid:
-            case Cell5.Binary:
-            case Cell5.Xml:
+            case Cell5.FiveArrows:
+            case Cell5.FiveArrowsGray:
+            case Cell5.FiveRating:
+            case Cell5.FiveQuarters:
+            case Cell5.FiveBoxes:
                 return 5;
         }
         return 0;

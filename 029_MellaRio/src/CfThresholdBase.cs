@@ -17,64 +17,64 @@ internal abstract class CfThresholdBase
 
         try
         {
-            valueFormula = cell.Workbook2().aebi().rew().khs(cell, threshold.ikz(), -1);
+            valueFormula = cell.Workbook2().aebi().rew().khs(cell, threshold.Data(), -1);
             result = evaluator.ahwz(valueFormula, cell);
         }
         catch (Exception) { }
 
-        if (threshold.ila() == ValueKind3.Percentile)
+        if (threshold.Kind() == ValueKind3.Percentile)
         {
             text = "" + DateConverter.asia(range.StartRow, range.EndRow) + "" + DateConverter.asia(range.StartColumn, range.EndColumn) + "" + NumberFormatter3.ards(((double)result) / 100) + "";
             result = EvaluateFormula(cell, text, evaluator);
         }
-        else if (threshold.ila() == ValueKind3.Percent)
+        else if (threshold.Kind() == ValueKind3.Percent)
         {
-            if (threshold.ikn == double.MinValue)
+            if (threshold.LowerBound == double.MinValue)
             {
                 text = "" + DateConverter.asia(range.StartRow, range.EndRow) + "" + DateConverter.asia(range.StartColumn, range.EndColumn) + "";
                 max = (double)EvaluateFormula(cell, text, evaluator);
-                threshold.ikn = max;
+                threshold.LowerBound = max;
             }
             else
             {
-                max = threshold.ikn;
+                max = threshold.LowerBound;
             }
-            if (threshold.iko == double.MaxValue)
+            if (threshold.UpperBound == double.MaxValue)
             {
                 text = "" + DateConverter.asia(range.StartRow, range.EndRow) + "" + DateConverter.asia(range.StartColumn, range.EndColumn) + "";
                 min = (double)EvaluateFormula(cell, text, evaluator);
-                threshold.iko = min;
+                threshold.UpperBound = min;
             }
             else
             {
-                min = threshold.iko;
+                min = threshold.UpperBound;
             }
             result = ((max - min) * (((double)result) / 100)) + min;
         }
-        else if (threshold.ila() == ValueKind3.HighestValue || threshold.ila() == ValueKind3.AutomaticMaximum)
+        else if (threshold.Kind() == ValueKind3.HighestValue || threshold.Kind() == ValueKind3.AutomaticMaximum)
         {
-            if (threshold.ikn == double.MinValue)
+            if (threshold.LowerBound == double.MinValue)
             {
                 text = "" + DateConverter.asia(range.StartRow, range.EndRow) + "" + DateConverter.asia(range.StartColumn, range.EndColumn) + "";
                 result = EvaluateFormula(cell, text, evaluator);
-                threshold.ikn = (double)result;
+                threshold.LowerBound = (double)result;
             }
             else
             {
-                result = threshold.ikn;
+                result = threshold.LowerBound;
             }
         }
-        else if (threshold.ila() == ValueKind3.LowestValue || threshold.ila() == ValueKind3.AutomaticMinimum)
+        else if (threshold.Kind() == ValueKind3.LowestValue || threshold.Kind() == ValueKind3.AutomaticMinimum)
         {
-            if (threshold.iko == double.MaxValue)
+            if (threshold.UpperBound == double.MaxValue)
             {
                 text = "" + DateConverter.asia(range.StartRow, range.EndRow) + "" + DateConverter.asia(range.StartColumn, range.EndColumn) + "";
                 result = EvaluateFormula(cell, text, evaluator);
-                threshold.iko = (double)result;
+                threshold.UpperBound = (double)result;
             }
             else
             {
-                result = threshold.iko;
+                result = threshold.UpperBound;
             }
         }
         return result;

@@ -254,7 +254,7 @@ internal class Chart3DRecord : BiffRecordRaw, IRecordStorage
 
   #region Methods
 
-  public override int GetStoreSize16 (ExcelVersion version)
+  public override int GetStoreSize (ExcelVersion version)
   {
     return DEF_RECORD_SIZE;
   }

@@ -191,6 +191,18 @@ internal class ChartBarRecord : BiffRecordRaw, IChartAreaFlags, IRecordStorage
 	{
 	}
 
+	// the stacked (bit 1) and 100 percent (bit 2) flags of the chart group
+	bool IChartAreaFlags.IsEnabled
+	{
+		get { return GetFlagOne(); }
+		set { SetFlagOne(value); }
+	}
+
+	bool IChartAreaFlags.IsReadOnly
+	{
+		get { return IsReadOnly(); }
+	}
+
 	/// <summary>
 	/// Reads the record's fields from the data provider.
 	/// </summary>

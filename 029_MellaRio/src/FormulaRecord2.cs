@@ -940,7 +940,7 @@ internal partial class FormulaRecord2
                 for (int i = 0; i < record.Nodes().Items.Count; i++)
                 {
                     CellData3 item = record.Nodes().Items[i];
-                    item.ikt(insert, row, column);
+                    item.ApplyStyle(insert, row, column);
                 }
                 break;
         }

@@ -393,7 +393,7 @@ internal class FormulaRecordWriter : PacketBase
 		offset += 3;
 		buffer[offset] = (byte)legend.Items.Count;
 		offset++;
-		buffer[offset] = (byte)ErrorConverter.vyi(legend.Kind);
+		buffer[offset] = (byte)ValueConverter2.ToCode(legend.Kind);
 		offset++;
 		if (!legend.IsReversed)
 		{
@@ -413,7 +413,7 @@ internal class FormulaRecordWriter : PacketBase
 		{
 			CellData3 item = legend.Items[i];
 			offset = WriteValueObject(item, buffer, offset);
-			if (item.ilb())
+			if (item.IsEnabled)
 			{
 				buffer[offset] = 1;
 			}
@@ -442,7 +442,7 @@ internal class FormulaRecordWriter : PacketBase
 
 	private int GetValueObjectSize(CellData3 value)
 	{
-		switch (value.ila())
+		switch (value.Kind())
 		{
 			case ValueKind3.Max:
 			case ValueKind3.Min:
@@ -451,26 +451,26 @@ internal class FormulaRecordWriter : PacketBase
 			case ValueKind3.Number:
 			case ValueKind3.Percent:
 			case ValueKind3.Percentile:
-				if (!value.iky())
+				if (!value.IsSpecial)
 				{
 					return 11;
 				}
-				if (value.ikz() == null)
+				if (value.Data() == null)
 				{
 					throw new RecordException(ErrorCode.InvalidData, AppendLocation(null).Append(RecordTableEnumerator.b("", 10)).ToString());
 				}
-				if (value.ikz().Length <= 2)
+				if (value.Data().Length <= 2)
 				{
 					return 11;
 				}
-				return 1 + value.ikz().Length;
+				return 1 + value.Data().Length;
 		}
 		return 0;
 	}
 
 	private static int WriteValueObject(CellData3 value, byte[] buffer, int offset)
 	{
-		switch (value.ila())
+		switch (value.Kind())
 		{
 			case ValueKind3.Formula:
 				buffer[offset] = 7;
@@ -506,13 +506,13 @@ internal class FormulaRecordWriter : PacketBase
 
 	private static int WriteValueData(CellData3 value, byte[] buffer, int offset)
 	{
-		if (value.iky() && value.ikz() != null && value.ikz().Length > 2)
+		if (value.IsSpecial && value.Data() != null && value.Data().Length > 2)
 		{
-			Array.Copy(value.ikz(), 0, buffer, offset, value.ikz().Length);
-			return offset + value.ikz().Length;
+			Array.Copy(value.Data(), 0, buffer, offset, value.Data().Length);
+			return offset + value.Data().Length;
 		}
 		offset += 2;
-		Array.Copy(BitConverter.GetBytes(value.ikx()), 0, buffer, offset, 8);
+		Array.Copy(BitConverter.GetBytes(value.Number), 0, buffer, offset, 8);
 		offset += 8;
 		return offset;
 	}

@@ -480,7 +480,7 @@ internal   partial class  GridSorter
     CellRange7 []   bounds      =   new CellRange7[merged.Count];
         for(int i = 0; i < bounds.Length; i++)
         {
-            bounds[i] = merged[i].aucw();
+            bounds[i] = merged[i].GetRange();
         }
 
     RowCollection2  sorted      =
@@ -557,7 +557,7 @@ internal   partial class  GridSorter
 
         for(int i = 0; i < bounds.Length; i++)
         {
-            merged[i].aucs(bounds[i]);
+            merged[i].SetRange(bounds[i]);
         }
     }
     private  void  CopyRow(
@@ -577,7 +577,7 @@ internal   partial class  GridSorter
         for(int i = 0; i < merged.Count; i++)
         {
             CellData2 data = merged[i];
-            CellRange7 area = data.aucw();
+            CellRange7 area = data.GetRange();
             // Only merged areas lying in a single row, that row, and inside the block's columns
             // are moved; other areas keep their place.
             if(area.StartColumn != area.StartRow || area.StartRow != row.Channel()

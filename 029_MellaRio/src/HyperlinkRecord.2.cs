@@ -17,9 +17,9 @@ class HyperlinkRecord : PacketBase
 	private void WriteAbsolutePath(CellData2 cellData)
 	{
 		string location = null;
-		int hashIndex = cellData.aucu().IndexOf('#');
-		string path = cellData.aucu();
-		string description = cellData.aucv();
+		int hashIndex = cellData.GetAddress().IndexOf('#');
+		string path = cellData.GetAddress();
+		string description = cellData.GetLabel();
 		bool hasDescription = description != null && description != "";
 		if (hashIndex != -1)
 		{
@@ -65,7 +65,7 @@ class HyperlinkRecord : PacketBase
 			Size((short)(Size() + (short)(4 + location.Length * 2 + 2)));
 		}
 		data = new byte[(int)Size()];
-		cellRange = cellData.aucw();
+		cellRange = cellData.GetRange();
 		Array.Copy(BitConverter.GetBytes((ushort)cellRange.StartRow), 0, data, 0, 2);
 		Array.Copy(BitConverter.GetBytes((ushort)cellRange.StartColumn), 0, data, 2, 2);
 		data[4] = (byte)cellRange.EndRow;

@@ -5,5 +5,7 @@
 internal interface IChartAreaOptions
 {
     bool IsAutoFill();
+    void IsAutoFill(bool value);
     bool IsAutoFormat();
+    void IsAutoFormat(bool value);
 }

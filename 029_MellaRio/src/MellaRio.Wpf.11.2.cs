@@ -294,7 +294,7 @@ class StringCellRecord2 : PacketBase
 				data[12] |= 0x06;
 
 
-				System.Array.Copy(System.BitConverter.GetBytes(ErrorConverter.vyi(A_0.Range())), 0, data, 30, 4);
+				System.Array.Copy(System.BitConverter.GetBytes(ValueConverter2.ToCode(A_0.Range())), 0, data, 30, 4);
 				System.Array.Copy(System.BitConverter.GetBytes(A_0.Position()), 0, data, 34, 4);
 			}
 

@@ -26,7 +26,7 @@ internal class PaletteBuilder
 				int argb = Color.FromArgb(data[offset], data[offset + 1], data[offset + 2]).ToArgb();
 				offset += 4;
 				double position = BitConverter.ToUInt16(data, offset) / 65536f + data[offset + 2];
-				if (Math.Abs(position - entry.koj()) > double.Epsilon || entry.koh.fnp(workbook) != argb)
+				if (Math.Abs(position - entry.Position()) > double.Epsilon || entry.Color.fnp(workbook) != argb)
 				{
 					matches = false;
 					break;
@@ -60,13 +60,13 @@ internal class PaletteBuilder
 		for (int index = 0; index < count; index++)
 		{
 			ColorEntry entry = new ColorEntry(styles);
-			entry.koh.fnp(ColorMode.Rgb, (data[offset] << 16) + (data[offset + 1] << 8) + data[offset + 2]);
+			entry.Color.SetMode(ColorMode.Rgb, (data[offset] << 16) + (data[offset + 1] << 8) + data[offset + 2]);
 			offset += 4;
-			entry.kok((double)((BitConverter.ToUInt16(data, offset) / 65536f + data[offset + 2]) * 100f));
+			entry.SetPosition((double)((BitConverter.ToUInt16(data, offset) / 65536f + data[offset + 2]) * 100f));
 			offset += 4;
 			if (reverse)
 			{
-				entry.kok(100d - entry.koj());
+				entry.SetPosition(100d - entry.Position());
 				styles.Insert(0, entry);
 			}
 			else
@@ -79,14 +79,14 @@ internal class PaletteBuilder
 			for (int index = 0; index < count; index++)
 			{
 				ColorEntry source = styles[index];
-				source.kok(source.koj() / 2d);
-				if (100d - source.koj() == source.koj())
+				source.SetPosition(source.Position() / 2d);
+				if (100d - source.Position() == source.Position())
 				{
 					continue;
 				}
 				ColorEntry mirrored = new ColorEntry(styles);
-				mirrored.kok(100d - source.koj());
-				mirrored.koh.fnq(source.koh);
+				mirrored.SetPosition(100d - source.Position());
+				mirrored.Color.CopyFrom(source.Color);
 				styles.Insert(count, mirrored);
 			}
 		}

@@ -225,7 +225,7 @@ internal partial class SheetDataWriter : System.Collections.IEnumerable
     for (int index = 0; index < this.document.jub().Count; index++)
     {
       CellData2 data = this.document.jub()[index];
-      if (data.aucw().StartRow < firstRow || data.aucw().EndRow < firstColumn || data.aucw().StartColumn > lastRow || data.aucw().EndColumn > lastColumn)
+      if (data.GetRange().StartRow < firstRow || data.GetRange().EndRow < firstColumn || data.GetRange().StartColumn > lastRow || data.GetRange().EndColumn > lastColumn)
       {
         continue;
       }

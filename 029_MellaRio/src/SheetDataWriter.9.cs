@@ -266,7 +266,7 @@ internal partial class SheetDataWriter : IEnumerable
 		for (int index = 0; index < itemCount; index++)
 		{
 			CellData2 item = source.drawingItems[index];
-			CellRange7 bounds = item.aucw();
+			CellRange7 bounds = item.GetRange();
 			if (bounds.StartRow < sourceRow || bounds.StartColumn >= sourceRow + count)
 			{
 				continue;
@@ -279,7 +279,7 @@ internal partial class SheetDataWriter : IEnumerable
 			moved.EndRow = bounds.EndRow;
 			moved.EndColumn = bounds.EndColumn;
 			CellData2 copy = new CellData2(drawingItems, moved);
-			copy.auct(item);
+			copy.CopySettingsFrom(item);
 			drawingItems.AppendRange(copy);
 		}
 

@@ -198,10 +198,10 @@ internal partial class SheetExporter
             return;
 
         string face = null;
-        int kind = data.aucs(Book.zik.acym());
+        int kind = data.GetKind(Book.zik.acym());
         if (kind == 0 || kind == 1)
         {
-            string text = data.aucu().Replace(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 13),
+            string text = data.GetAddress().Replace(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 13),
                 MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 13));
             if (kind == 1 && text.IndexOf(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 13)) != -1)
                 text = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 13) + text;
@@ -210,7 +210,7 @@ internal partial class SheetExporter
         }
         else
         {
-            string category = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 13) + data.aucu();
+            string category = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 13) + data.GetAddress();
             face = AddEntry(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 13), category, null);
         }
         ClassNames[data] = face;

@@ -430,10 +430,10 @@ internal partial class SheetPartWriter
             CellData2 cell = Source.jub()[index];
             AttributeEntry entry = new AttributeEntry();
             entry.ssc = cell;
-            entry.ssd = cell.aucs(Formatter.acym());
+            entry.ssd = cell.GetKind(Formatter.acym());
             if (entry.ssd == 0 || entry.ssd == 1)
             {
-                string target = cell.aucu().Replace(RecordTableEnumerator.b("", 2), RecordTableEnumerator.b("", 2));
+                string target = cell.GetAddress().Replace(RecordTableEnumerator.b("", 2), RecordTableEnumerator.b("", 2));
                 if (entry.ssd == 1 && target.IndexOf(RecordTableEnumerator.b("", 2)) != -1)
                     target = RecordTableEnumerator.b("", 2) + target;
                 entry.ssb = AddRelationWithMode(RecordTableEnumerator.b("", 2), target, RecordTableEnumerator.b("", 2));

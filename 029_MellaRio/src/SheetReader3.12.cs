@@ -316,20 +316,20 @@ internal partial class SheetReader3
         string flag = reader.GetAttribute(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10));
         if (flag == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10))
         {
-            cell.ikt(false);
+            cell.IsEnabled = false;
         }
         string mode = reader.GetAttribute(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10));
-        cell.ikt(CellTokenMapper.ParseDisplayMode(mode));
+        cell.Kind(CellTokenMapper.ParseDisplayMode(mode));
 
         if (reader.Prefix == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10))
         {
-            ValueKind3 cellKind = cell.ila();
+            ValueKind3 cellKind = cell.Kind();
             if (cellKind == ValueKind3.Number || cellKind == ValueKind3.Boolean
                 || cellKind == ValueKind3.Date || cellKind == ValueKind3.Time)
             {
                 if (reader.GetAttribute(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10)) != null)
                 {
-                    cell.ikt(CellTokenMapper.ParseDisplayMode(reader.GetAttribute(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10))));
+                    cell.Kind(CellTokenMapper.ParseDisplayMode(reader.GetAttribute(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10))));
                 }
                 reader.Skip();
                 return cell;
@@ -343,7 +343,7 @@ internal partial class SheetReader3
                 {
                     if (reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10))
                     {
-                        cell.ikt(reader.ReadElementString());
+                        cell.Text = reader.ReadElementString();
                     }
                     else
                     {
@@ -363,7 +363,7 @@ internal partial class SheetReader3
         {
             if (!reader.GetAttribute(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10)).Equals(""))
             {
-                cell.ikt(reader.GetAttribute(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10)));
+                cell.Text = reader.GetAttribute(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10));
             }
         }
         reader.Skip();

@@ -231,7 +231,7 @@ internal partial class SheetReader3
 				if (reader.LocalName == RecordTableEnumerator.b("", 6))
 				{
 					pivot = this.ReadValueElement(reader, A_1);
-					if (pivot.ila() == ValueKind3.Empty)
+					if (pivot.Kind() == ValueKind3.Empty)
 					{
 						model.phq = null;
 					}

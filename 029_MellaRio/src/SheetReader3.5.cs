@@ -284,11 +284,11 @@ internal partial class SheetReader3
 		CellData2 cell = workbook2.jub()[index];
 		if (secondValue != null)
 		{
-			cell.auct(secondValue);
+			cell.SetToolTip(secondValue);
 		}
 		if (thirdValue != null)
 		{
-			cell.aucx(thirdValue);
+			cell.SetLabel(thirdValue);
 		}
 	}
 

@@ -551,7 +551,7 @@ internal partial class SheetRecordParser
                     offset += 3;
                     int iconCount = this.payload[offset];
                     offset++;
-                    record.Nodes().ApplyKind(ErrorConverter.vyk(this.payload[offset]));
+                    record.Nodes().ApplyKind(ValueConverter2.ParseVerticalAlignment(this.payload[offset]));
                     offset++;
                     record.Nodes().IsReversed = (this.payload[offset] & 1) == 0;
                     record.Nodes().IsDirty = (this.payload[offset] & 4) != 0;
@@ -561,7 +561,7 @@ internal partial class SheetRecordParser
                         CellData3 threshold = new CellData3(record);
                         record.Nodes().Items.arhs(threshold);
                         offset = this.WriteFormulaTokens(offset, threshold);
-                        threshold.ikt(this.payload[offset] == 1);
+                        threshold.IsEnabled = this.payload[offset] == 1;
                         offset += 5;
                     }
                     break;

@@ -43,22 +43,22 @@ internal partial class SheetRecordParser
         switch (b1)
         {
             case 1:
-                parser.ikt(ValueKind3.Number);
+                parser.Kind(ValueKind3.Number);
                 return WriteTokenValue(index + 1, parser);
             case 2:
-                parser.ikt(ValueKind3.Error);
+                parser.Kind(ValueKind3.Error);
                 return index + 3;
             case 3:
-                parser.ikt(ValueKind3.Boolean);
+                parser.Kind(ValueKind3.Boolean);
                 return index + 3;
             case 4:
-                parser.ikt(ValueKind3.Text);
+                parser.Kind(ValueKind3.Text);
                 return WriteTokenValue(index + 1, parser);
             case 5:
-                parser.ikt(ValueKind3.Reference);
+                parser.Kind(ValueKind3.Reference);
                 return WriteTokenValue(index + 1, parser);
             case 7:
-                parser.ikt(ValueKind3.Other);
+                parser.Kind(ValueKind3.Other);
                 return WriteTokenValue(index + 1, parser);
         }
         return index;
@@ -71,10 +71,10 @@ internal partial class SheetRecordParser
         {
             byte[] refs = new byte[BitConverter.ToUInt16(payload, index) + 2];
             System.Array.Copy(payload, index, refs, 0, refs.Length);
-            parser.ikt(refs);
+            parser.Data(refs);
             return index + refs.Length;
         }
-        parser.ikt(BitConverter.ToDouble(payload, index + 2));
+        parser.SetNumber(BitConverter.ToDouble(payload, index + 2));
         return index + 10;
     }
 

@@ -565,18 +565,18 @@ internal partial class SheetRecordReader
 		CellData3 cellData = new CellData3(formula);
 		data = packageWriter.ReadPrefixedBytes(stream);
 		int kind = BitConverter.ToInt32(data, 0);
-		cellData.ikt(ByteCodec.aylz(kind));
+		cellData.Kind(ByteCodec.aylz(kind));
 		double value = BitConverter.ToDouble(data, 4);
-		cellData.ikt(value);
+		cellData.SetNumber(value);
 		if (data[12] == 1)
 		{
-			cellData.ikt(data[16] == 1);
+			cellData.IsEnabled = data[16] == 1;
 		}
 		int length = BitConverter.ToInt32(data, 20);
 		if (length > 0)
 		{
-			cellData.ikt(new byte[data.Length - 24]);
-			Array.Copy(data, 24, cellData.ikz(), 0, cellData.ikz().Length);
+			cellData.Data(new byte[data.Length - 24]);
+			Array.Copy(data, 24, cellData.Data(), 0, cellData.Data().Length);
 		}
 		return cellData;
 	}
@@ -1126,7 +1126,7 @@ internal partial class SheetRecordReader
 		CellData2 link = sheet.jub()[index];
 		if (text != null && text.Length != 0)
 		{
-			link.aucx(text);
+			link.SetLabel(text);
 		}
 	}
 

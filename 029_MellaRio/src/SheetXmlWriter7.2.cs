@@ -21,7 +21,7 @@ internal partial class SheetXmlWriter7
         CellData2 note = cell.GetNote();
         if (note != null)
         {
-            this.AddAttribute(element, "", note.aucu());
+            this.AddAttribute(element, "", note.GetAddress());
         }
         this.AddAttribute(element, "", this.BuildShapeString(cell));
         if (kind == RecordKind.Button)

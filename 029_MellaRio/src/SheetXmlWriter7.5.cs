@@ -36,7 +36,7 @@ internal partial class SheetXmlWriter7
 		CellData2 note = shape.GetNote();
 		if (note != null)
 		{
-			AddAttribute(shapeElement, RecordTableEnumerator.b("", key), note.aucu());
+			AddAttribute(shapeElement, RecordTableEnumerator.b("", key), note.GetAddress());
 		}
 		AddAttribute(shapeElement, RecordTableEnumerator.b("", key), BuildShapeString(shape));
 		AddAttribute(shapeElement, RecordTableEnumerator.b("", key), RecordTableEnumerator.b("", key));

@@ -15,14 +15,14 @@ internal partial class SheetXmlWriter8
         {
             writer.WriteStartElement("");
         }
-        if (!cell.IsImplicit())
+        if (!cell.IsEnabled)
         {
             writer.WriteAttributeString("", "");
         }
-        typeName = CellTokenMapper.ToDisplayName(cell.GetValueKind());
+        typeName = CellTokenMapper.ToDisplayName(cell.Kind());
         if (!asElement)
         {
-            kind = cell.GetValueKind();
+            kind = cell.Kind();
             switch (kind)
             {
                 case ValueKind3.Date:
@@ -34,19 +34,19 @@ internal partial class SheetXmlWriter8
             }
         }
         writer.WriteAttributeString("", typeName);
-        text = cell.GetText();
+        text = cell.Text;
         if (nested)
         {
-            if (cell.GetValueKind() == ValueKind3.Date
-                || cell.GetValueKind() == ValueKind3.Time
-                || cell.GetValueKind() == ValueKind3.Empty
-                || cell.GetValueKind() == ValueKind3.Missing)
+            if (cell.Kind() == ValueKind3.Date
+                || cell.Kind() == ValueKind3.Time
+                || cell.Kind() == ValueKind3.Empty
+                || cell.Kind() == ValueKind3.Missing)
             {
                 writer.WriteEndElement();
                 return;
             }
         }
-        else if (cell.GetValueKind() == ValueKind3.Empty || cell.GetValueKind() == ValueKind3.Missing)
+        else if (cell.Kind() == ValueKind3.Empty || cell.Kind() == ValueKind3.Missing)
         {
             text = "";
         }

@@ -264,7 +264,7 @@ internal partial class SheetXmlWriter8 {
 		}
 		else
 		{
-			writer.WriteAttributeString("", CellTokenMapper.GetKindName(legend.Kind));
+			writer.WriteAttributeString("", CellTokenMapper.FormatKeyText(legend.Kind));
 		}
 		if (!legend.IsReversed)
 		{

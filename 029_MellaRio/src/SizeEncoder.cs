@@ -187,8 +187,8 @@ internal class SizeEncoder : PacketBase
         for (int i = 0; i < fill.Stops().Count; i++)
         {
             ColorEntry stop = fill.Stops()[i];
-            int rgb = stop.koh.Rgb();
-            switch (stop.koh.Mode())
+            int rgb = stop.Color.Rgb();
+            switch (stop.Color.Mode())
             {
                 case ColorMode.None:
                 case ColorMode.Auto:
@@ -218,8 +218,8 @@ internal class SizeEncoder : PacketBase
             Array.Copy(BitConverter.GetBytes(rgb), 0, buffer, offset + 2, 4);
             // The stop position is divided by 100, so 50 is written as 0.5. Each stop is 2 + 4 + 8
             // + 8 = 22 bytes.
-            Array.Copy(BitConverter.GetBytes(stop.koj() / 100.0), 0, buffer, offset + 6, 8);
-            Array.Copy(BitConverter.GetBytes(stop.koh.Level()), 0, buffer, offset + 14, 8);
+            Array.Copy(BitConverter.GetBytes(stop.Position() / 100.0), 0, buffer, offset + 6, 8);
+            Array.Copy(BitConverter.GetBytes(stop.Color.Level()), 0, buffer, offset + 14, 8);
             offset += 22;
         }
         return offset;

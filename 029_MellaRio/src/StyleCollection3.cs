@@ -13,18 +13,18 @@ internal class StyleCollection3 : System.Collections.CollectionBase
     public void AddStyle(double position, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor color, int transparency)
     {
         ColorEntry entry = new ColorEntry(this);
-        entry.kok(position);
-        entry.koh = color.baef;
-        entry.kon(transparency);
+        entry.SetPosition(position);
+        entry.Color = color.baef;
+        entry.SetAlpha(transparency);
         this.Add(entry);
     }
     public void AddStyle(double position, System.Drawing.Color color, int transparency)
     {
         ColorEntry entry = new ColorEntry(this);
-        entry.kok(position);
-        entry.koh = new ColorSpec(true);
-        entry.koh.SetMode((ColorMode)2, color.ToArgb());
-        entry.kon(transparency);
+        entry.SetPosition(position);
+        entry.Color = new ColorSpec(true);
+        entry.Color.SetMode((ColorMode)2, color.ToArgb());
+        entry.SetAlpha(transparency);
         this.Add(entry);
     }
     internal void Add(ColorEntry entry)
@@ -52,7 +52,7 @@ internal class StyleCollection3 : System.Collections.CollectionBase
         for (int i = 0; i < source.Count; i++)
         {
             ColorEntry entry = new ColorEntry(this);
-            entry.kon(source[i]);
+            entry.CopyFrom(source[i]);
             base.InnerList.Add(entry);
         }
     }

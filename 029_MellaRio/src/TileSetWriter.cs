@@ -539,7 +539,7 @@ internal partial class TileSetWriter
                 for (var index = 0; index < entries.Count; ++index)
                 {
                     ColorEntry entry = entries[index];
-                    var color = entry.Swatch.Resolve(this.cell.GetFormat().GetPalette());
+                    var color = entry.Color.Resolve(this.cell.GetFormat().GetPalette());
                     stops[offset] = color.R;
                     stops[offset + 1] = color.G;
                     stops[offset + 2] = color.B;

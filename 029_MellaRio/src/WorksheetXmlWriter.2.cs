@@ -509,8 +509,8 @@ writer.WriteStartElement("");
 if(link!=null)
 {
 writer.WriteStartElement("");
-int kind=link.aucs(recordWriter.acll.jsn());
-string target=link.aucu();
+int kind=link.GetKind(recordWriter.acll.jsn());
+string target=link.GetAddress();
 if(kind==2)
 target=""+target.Replace('!','.');
 writer.WriteAttributeString("","",null,target);
@@ -994,13 +994,13 @@ CellRangeCollection ranges=recordWriter.acll.jub();
 for(int index=0;index<ranges.Count;index++)
 {
 CellData2 data=ranges[index];
-if(data.aucw().abnv>row)
+if(data.GetRange().StartRow>row)
 continue;
-if(data.aucw().abnw<row)
+if(data.GetRange().StartColumn<row)
 continue;
-if(data.aucw().abnx>column)
+if(data.GetRange().EndRow>column)
 continue;
-if(data.aucw().abny<column)
+if(data.GetRange().EndColumn<column)
 continue;
 return data;
 }

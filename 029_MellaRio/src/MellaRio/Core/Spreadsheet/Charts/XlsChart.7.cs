@@ -245,14 +245,14 @@ namespace MellaRio.Core.Spreadsheet.Charts
         private Chart3DRecord Create3DOptions()
         {
             Chart3DRecord chart3D = (Chart3DRecord)RecordFactory.CreateRecord(TBIFFRecord.Chart3D);
-            chart3D.RightAngleAxes(IsPerspective);
-            chart3D.AutoScale(IsClustered);
+            chart3D.RightAngleAxes = IsPerspective;
+            chart3D.AutoScale = IsClustered;
             ExcelChartType chartType = ChartType;
             if (chartType == ExcelChartType.Pie3D || chartType == ExcelChartType.Pie3DExploded)
             {
                 chart3D.Rotation = (ushort)0;
-                chart3D.ClusterLayout(false);
-                chart3D.HasFloor(false);
+                chart3D.ClusterLayout = false;
+                chart3D.HasFloor = false;
             }
             else if (chartType == ExcelChartType.SurfaceContour || chartType == ExcelChartType.SurfaceContourNoColor)
             {

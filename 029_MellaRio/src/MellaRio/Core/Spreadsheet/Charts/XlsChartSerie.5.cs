@@ -299,7 +299,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
 			if (isColumn)
 			{
 				xlsChartFormatCollection = chart.SecondaryFormats;
-				chart.SecondaryParentAxis.wuh(true);
+				chart.SecondaryParentAxis.InitializeAxes(true);
 			}
 			else
 			{

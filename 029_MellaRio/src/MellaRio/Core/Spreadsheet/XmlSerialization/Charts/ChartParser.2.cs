@@ -331,15 +331,15 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
                 return;
             if (chart.Series.Count == 0)
                 return;
-            if (!view3D.ElevationDirty())
-                chart.Elevation = view3D.Elevation();
-            chart.AutoScaling = view3D.ClusterLayout();
-            chart.HeightPercent = view3D.Height();
-            if (!view3D.RotationDirty())
-                chart.Rotation = view3D.Rotation();
-            chart.DepthPercent = view3D.Depth();
-            chart.RightAngleAxes = view3D.RightAngleAxes();
-            chart.Perspective = view3D.Perspective();
+            if (!view3D.ElevationDirty)
+                chart.Elevation = view3D.Elevation;
+            chart.AutoScaling = view3D.ClusterLayout;
+            chart.HeightPercent = view3D.Height;
+            if (!view3D.RotationDirty)
+                chart.Rotation = view3D.Rotation;
+            chart.DepthPercent = view3D.Depth;
+            chart.RightAngleAxes = view3D.RightAngleAxes;
+            chart.Perspective = view3D.Perspective;
         }
     }
 }

@@ -165,7 +165,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
 
             reader.Read();
             Chart3DRecord chart3D = (Chart3DRecord)RecordFactory.CreateRecord(TBIFFRecord.Chart3D);
-            chart3D.Perspective((ushort)15); // by default
+            chart3D.Perspective = (ushort)15; // by default
 
             while (reader.NodeType != XmlNodeType.EndElement)
             {
@@ -179,34 +179,34 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
                 {
                     case ChartStringConstant.strRotX:
                         string rotx = ShapeXmlReader.ReadStringValue(reader);
-                        chart3D.Elevation(short.Parse(rotx));
+                        chart3D.Elevation = short.Parse(rotx);
                         break;
 
                     case ChartStringConstant.strHPercent:
-                        chart3D.ClusterLayout(false);
+                        chart3D.ClusterLayout = false;
                         string hPercentValue = ShapeXmlReader.ReadStringValue(reader);
-                        chart3D.Height(ushort.Parse(hPercentValue));
+                        chart3D.Height = ushort.Parse(hPercentValue);
                         break;
 
                     case ChartStringConstant.strRotY:
                         string rotY = ShapeXmlReader.ReadStringValue(reader);
-                        chart3D.Rotation(ushort.Parse(rotY));
+                        chart3D.Rotation = ushort.Parse(rotY);
                         break;
 
                     case ChartStringConstant.strDepthPercent:
                         string depthPercentValue = ShapeXmlReader.ReadStringValue(reader);
-                        chart3D.Depth(ushort.Parse(depthPercentValue));
+                        chart3D.Depth = ushort.Parse(depthPercentValue);
                         break;
 
                     case ChartStringConstant.strRAngAx:
                         string raxax = ShapeXmlReader.ReadStringValue(reader);
-                        chart3D.RightAngleAxes(XmlConvert.ToBoolean(raxax));
+                        chart3D.RightAngleAxes = XmlConvert.ToBoolean(raxax);
                         break;
 
                     case ChartStringConstant.strPerspective:
                         string perspective = ShapeXmlReader.ReadStringValue(reader);
                         // the perspective value is stored divided by 2
-                        chart3D.Perspective((ushort)(int.Parse(perspective) / 2));
+                        chart3D.Perspective = (ushort)(int.Parse(perspective) / 2);
                         break;
 
                     default:
