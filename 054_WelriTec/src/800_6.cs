@@ -20,7 +20,7 @@ internal partial class spr᪺ : ck, IDisposable {
                 if (!line.ᜰ()) {
                     continue;
                 }
-                global::WelriTec.Documents.HorizontalAlignment horizontalAlignment = ((sprἺ)widget.dph().ᜁ()).ᝇ();
+                global::WelriTec.Documents.HorizontalAlignment horizontalAlignment = ((sprἺ)widget.dph().GetLayoutInfo()).ᝇ();
                 int j = 0;
                 for (int itemCount = line.ᜈ().Count; j < itemCount; j++) {
                     spr᪁ item = line.ᜈ().ᜀ(j);
@@ -119,7 +119,7 @@ internal partial class spr᪺ : ck, IDisposable {
                 for (int itemIndex = 1; itemIndex < line.ᜈ().Count; itemIndex++) {
                     spr᪁ previous = line.ᜈ().ᜀ(itemIndex - 1);
                     spr᪁ current = line.ᜈ().ᜀ(itemIndex);
-                    if (!previous.dph().ᜁ().ᜆ() && !previous.dph().ᜁ().ᜇ()) {
+                    if (!previous.dph().GetLayoutInfo().ᜆ() && !previous.dph().GetLayoutInfo().ᜇ()) {
                         if (current.ᜊ() > 0f) {
                             float width = current.dpe().Width - ((current.ᜩ() != 0f) ? Convert.ToSingle(current.ᜯ() * current.ᜊ()) : 0f);
                             if (current.doz() != WelriTec.Documents.TabJustification.Right && current.doz() != WelriTec.Documents.TabJustification.Centered) {

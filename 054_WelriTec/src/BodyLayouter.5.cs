@@ -62,7 +62,7 @@ internal partial class BodyLayouter : LayoutBase
             RectangleF bounds = this.jfj((DocumentObject)(jfx() as Paragraph), jeu.mad());
             if (ExceedsPageBounds(bounds) && !jfc().cvg())
             {
-                (jev as LayoutContext).eec(default(RectangleF));
+                (LayoutContext as SectionLayouter).ClipBounds = default(RectangleF);
                 __n4e07408562bedb8b60ce05c1(jfx());
                 jeo = LayoutState.Splitted;
             }

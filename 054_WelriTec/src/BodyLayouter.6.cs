@@ -356,17 +356,17 @@ internal partial class BodyLayouter : LayoutBase
 
 
 
-		if (top < (this.LayoutArea as LayoutContext).GetClientArea().Top)
+		if (top < (this.LayoutContext as SectionLayouter).ClipBounds.Top)
 
-			top = (this.LayoutArea as LayoutContext).GetClientArea().Top;
+			top = (this.LayoutContext as SectionLayouter).ClipBounds.Top;
 
-		else if (top > (this.LayoutArea as LayoutContext).GetClientArea().Bottom)
+		else if (top > (this.LayoutContext as SectionLayouter).ClipBounds.Bottom)
 
-			top = (this.LayoutArea as LayoutContext).GetClientArea().Bottom;
+			top = (this.LayoutContext as SectionLayouter).ClipBounds.Bottom;
 
 
 
-		RectangleF area = (this.LayoutArea as LayoutContext).GetClientArea();
+		RectangleF area = (this.LayoutContext as SectionLayouter).ClipBounds;
 
 
 
@@ -376,7 +376,7 @@ internal partial class BodyLayouter : LayoutBase
 
 
 
-		(this.LayoutArea as LayoutContext).SetClientArea(area);
+		(this.LayoutContext as SectionLayouter).ClipBounds = area;
 
 	}
 
@@ -390,13 +390,13 @@ internal partial class BodyLayouter : LayoutBase
 
 		RectangleF bounds = this.CurrentWidget.GetBounds();
 
-		RectangleF area = (this.LayoutArea as LayoutContext).GetClientArea();
+		RectangleF area = (this.LayoutContext as SectionLayouter).ClipBounds;
 
 
 
 		if (area.IsEmpty)
 
-			(this.LayoutArea as LayoutContext).SetClientArea(bounds);
+			(this.LayoutContext as SectionLayouter).ClipBounds = bounds;
 
 
 
@@ -466,7 +466,7 @@ internal partial class BodyLayouter : LayoutBase
 
 				bool isMinimumHeight = (frameHeight & 32768) != 0;
 
-				float usedHeight = bounds.Bottom - (this.LayoutArea as LayoutContext).GetPosition().Y;
+				float usedHeight = bounds.Bottom - (this.LayoutContext as SectionLayouter).Origin.Y;
 
 
 
@@ -502,9 +502,9 @@ internal partial class BodyLayouter : LayoutBase
 
 
 
-		if (paragraph != null && paragraph.Format.IsFrame && isOuterFrame && bounds.Bottom < (this.LayoutArea as LayoutContext).GetClientArea().Y)
+		if (paragraph != null && paragraph.Format.IsFrame && isOuterFrame && bounds.Bottom < (this.LayoutContext as SectionLayouter).ClipBounds.Y)
 
-			bounds.Height = bounds.Height + ((this.LayoutArea as LayoutContext).GetClientArea().Y - bounds.Bottom);
+			bounds.Height = bounds.Height + ((this.LayoutContext as SectionLayouter).ClipBounds.Y - bounds.Bottom);
 
 
 
@@ -522,13 +522,13 @@ internal partial class BodyLayouter : LayoutBase
 
 		RectangleF bounds = this.CurrentWidget.GetBounds();
 
-		RectangleF area = (this.LayoutArea as LayoutContext).GetClientArea();
+		RectangleF area = (this.LayoutContext as SectionLayouter).ClipBounds;
 
 
 
 		if (area.IsEmpty)
 
-			(this.LayoutArea as LayoutContext).SetClientArea(bounds);
+			(this.LayoutContext as SectionLayouter).ClipBounds = bounds;
 
 
 
@@ -604,7 +604,7 @@ internal partial class BodyLayouter : LayoutBase
 
 				{
 
-					float usedHeight = bounds.Bottom - (this.LayoutArea as LayoutContext).GetPosition().Y;
+					float usedHeight = bounds.Bottom - (this.LayoutContext as SectionLayouter).Origin.Y;
 
 
 
@@ -618,7 +618,7 @@ internal partial class BodyLayouter : LayoutBase
 
 				{
 
-					bounds.Height = bounds.Height + (this.LayoutArea as LayoutContext).GetClientArea().Bottom - bounds.Bottom;
+					bounds.Height = bounds.Height + (this.LayoutContext as SectionLayouter).ClipBounds.Bottom - bounds.Bottom;
 
 				}
 

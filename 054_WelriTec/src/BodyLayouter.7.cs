@@ -157,9 +157,9 @@ internal partial class BodyLayouter : LayoutBase {
     protected virtual void BeginChildLayout(LayoutBase child) {
         System.Drawing.RectangleF bounds = jeu.mad();
         if (child.jfg() is WelriTec.Documents.Paragraph && __n4e07408562bedb8b60ce05c1(child.jfg() as WelriTec.Documents.Paragraph)) {
-            bounds = (jev as LayoutContext).eeg();
+            bounds = (LayoutContext as SectionLayouter).ClipBounds;
         } else if (child.jfg() is WelriTec.Table && IsTopLevelTable(child.jfg() as WelriTec.Table)) {
-            bounds = (jev as LayoutContext).eeg();
+            bounds = (LayoutContext as SectionLayouter).ClipBounds;
         }
         if (child is FloatingLayoutChecker) {
             (child as FloatingLayoutChecker).Target = this;

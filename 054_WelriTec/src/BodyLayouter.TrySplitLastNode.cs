@@ -143,7 +143,7 @@ internal partial class BodyLayouter
                 double contentTop = (containerNode.GetItem().Identity() as CellLayout).GetContentTop()
                     - ((BoxSpacing)containerNode.GetItem().Identity()).GetTopMargin().GetValue()
                     - ((BoxSpacing)containerNode.GetItem().Identity()).GetTopPadding().GetValue();
-                if (contentTop == (context as LayoutContext).GetClientBounds().Y)
+                if (contentTop == (LayoutContext as SectionLayouter).LastBounds.Y)
                 {
                     return true;
                 }

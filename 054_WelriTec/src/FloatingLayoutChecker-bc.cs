@@ -185,7 +185,7 @@ internal partial class FloatingLayoutChecker : LayoutBase
             while (!(current is Section) && !(current is Table) && current.Owner != null)
                 current = current.Owner;
             if (current is Section)
-                availableWidth = (this.jev as LayoutContext).eef().Width;
+                availableWidth = (this.LayoutContext as SectionLayouter).LastBounds.Width;
             if (current is Table)
                 availableWidth = ((TableCell)A_0.OwnerParagraph.OwnerTextBody).LayoutWidth;
             ParagraphLayoutInfo info = ((DocumentItem)A_0.OwnerParagraph).Identity() as ParagraphLayoutInfo;

@@ -165,11 +165,11 @@ internal partial class FloatingLayoutChecker : LayoutBase
 		// runs keep their extent, except right tabs inside a table cell, which are still cut.
 		if (!(item is DocPicture) && extent > PageMetrics.GetBounds().Width && PageMetrics.GetBounds().Width > 0f)
 		{
-			if (((LayoutContext)Context).GetTabStop().GetJustification() != TabJustification.Right && ((LayoutContext)Context).GetTabStop().GetJustification() != TabJustification.Centered)
+			if (((SectionLayouter)LayoutContext).Options.GetJustification() != TabJustification.Right && ((SectionLayouter)LayoutContext).Options.GetJustification() != TabJustification.Centered)
 			{
 				return PageMetrics.GetBounds().Width;
 			}
-			if (IsInTableCell() && ((LayoutContext)Context).GetTabStop().GetJustification() == TabJustification.Right)
+			if (IsInTableCell() && ((SectionLayouter)LayoutContext).Options.GetJustification() == TabJustification.Right)
 			{
 				return PageMetrics.GetBounds().Width;
 			}
@@ -202,7 +202,7 @@ internal partial class FloatingLayoutChecker : LayoutBase
 		}
 		else
 		{
-			parts = element.Split(GetEngine(), PageMetrics.GetBounds().Size, ((LayoutContext)Context).GetClientArea().Width, limit);
+			parts = element.Split(GetEngine(), PageMetrics.GetBounds().Size, ((SectionLayouter)LayoutContext).LastBounds.Width, limit);
 		}
 		// The state is set before the null check, so a failed split leaves the element NotFitted.
 		State = LayoutState.NotFitted;

@@ -48,7 +48,7 @@ internal partial class FloatingLayoutChecker : LayoutBase {
 
             ApplyTabLayout(ref A_0, ref size);
 
-            if ((layoutContext as LayoutContext).IsUpdatingFields() || (layoutContext as LayoutContext).IsUpdatingPageNumbers())
+            if ((LayoutContext as SectionLayouter).HasOverflow || (LayoutContext as SectionLayouter).IsFloating)
                 (element as WelriTec.Fields.TextRange).Text = WelriTec.BookmarkStart.b("", 1);
         }
 

@@ -62,7 +62,7 @@ internal partial class FloatingLayoutChecker : LayoutBase
 
 	private void ApplyTabLayout(ref RectangleF A_0, ref SizeF A_1)
 	{
-		LayoutContext context = (LayoutContext)jev;
+		SectionLayouter context = (SectionLayouter)LayoutContext;
 		float position = A_0.X;
 		float offset = A_0.X - (context.eej().daq() - context.eek());
 		if (context.eej().dao() == TabJustification.Centered && offset / 2f < context.eek())
@@ -109,9 +109,9 @@ internal partial class FloatingLayoutChecker : LayoutBase
 		}
 
 		Section section = GetParentSection(textRange);
-		if (section != null && section.Columns.Count > 1 && jfk() is LayoutContext && ((LayoutContext)jfk()).eel() > 0)
+		if (section != null && section.Columns.Count > 1 && LayoutContext is SectionLayouter && ((SectionLayouter)LayoutContext).ItemIndex > 0)
 		{
-			int columnCount = ((LayoutContext)jfk()).eel();
+			int columnCount = ((SectionLayouter)LayoutContext).ItemIndex;
 			float columnOffset = 0f;
 			for (int i = 0; i < columnCount; i++)
 			{
@@ -204,10 +204,10 @@ internal partial class FloatingLayoutChecker : LayoutBase
 			}
 		}
 		float textWidth = jfc().cvd(ownerParagraph, start, index);
-		if (textWidth < ((LayoutContext)jev).eek())
+		if (textWidth < ((SectionLayouter)LayoutContext).Spacing)
 		{
 			A_2 -= textWidth;
-			A_1 = ((LayoutContext)jev).eej().daq() + A_2;
+			A_1 = ((SectionLayouter)LayoutContext).Options.GetPosition() + A_2;
 			A_0.Width -= A_1 - A_0.X;
 			A_0.X = A_1;
 			jfm(A_0);

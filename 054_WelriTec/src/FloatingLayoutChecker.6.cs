@@ -71,11 +71,11 @@ internal partial class FloatingLayoutChecker : LayoutBase
             float clientHeight = section.PageSetup.ClientHeight;
             pageHeight = section.PageSetup.PageSize.Height;
             pageWidth = section.PageSetup.PageSize.Width;
-            areaHeight = (LayoutState as LayoutContext).GetClientBounds().Height;
-            areaWidth = (LayoutState as LayoutContext).GetClientBounds().Width;
+            areaHeight = (LayoutContext as SectionLayouter).LastBounds.Height;
+            areaWidth = (LayoutContext as SectionLayouter).LastBounds.Width;
             if (layoutInfo.IsFramed())
             {
-                areaWidth = (LayoutState as LayoutContext).GetClientBounds().Width - (float)(layoutInfo.GetMargins().GetLeft() + layoutInfo.GetMargins().GetRight() + layoutInfo.GetLeftIndent() + layoutInfo.GetRightIndent());
+                areaWidth = (LayoutContext as SectionLayouter).LastBounds.Width - (float)(layoutInfo.GetMargins().GetLeft() + layoutInfo.GetMargins().GetRight() + layoutInfo.GetLeftIndent() + layoutInfo.GetRightIndent());
             }
             else if (section.Columns.Count != 1)
             {
@@ -328,11 +328,11 @@ internal partial class FloatingLayoutChecker : LayoutBase
             TableCell cell = (Owner as TextRange).OwnerParagraph.OwnerTextBody as TableCell;
             // The cell's limit is its content right edge plus the indent of this range.
             float cellRight = (cell.LayoutData as CellLayout).GetContentRight() + GetLayouter().GetIndent(Owner as DocumentObject);
-            if ((LayoutState as LayoutContext).GetPosition().GetX() >= cellRight)
+            if ((LayoutContext as SectionLayouter).Options.GetPosition() >= cellRight)
             {
                 return true;
             }
         }
-        return (LayoutState as LayoutContext).GetPosition().GetX() >= PageMetrics.GetBounds().Right;
+        return (LayoutContext as SectionLayouter).Options.GetPosition() >= PageMetrics.GetBounds().Right;
     }
 }

@@ -18,7 +18,7 @@ internal partial class FloatingLayoutChecker : LayoutBase
         {
             result = true;
         }
-        else if (FloatComparer.bbi((jev as LayoutContext).eej().daq(), Math.Abs(PageMetrics.mad().Right)) > 0)
+        else if (FloatComparer.bbi((LayoutContext as SectionLayouter).Options.GetPosition(), Math.Abs(PageMetrics.mad().Right)) > 0)
         {
             result = true;
         }
@@ -211,7 +211,7 @@ internal partial class FloatingLayoutChecker : LayoutBase
         }
 
         ElementLayoutItem[] pair;
-        float widthToSplit = (jev as LayoutContext).eef().Width;
+        float widthToSplit = (LayoutContext as SectionLayouter).LastBounds.Width;
         TextRange ownerRange = Owner as TextRange;
 
         if (ownerRange.OwnerParagraph != null)
@@ -221,7 +221,7 @@ internal partial class FloatingLayoutChecker : LayoutBase
 
             if (parentBodyItemInfo.eys())
             {
-                widthToSplit = (jev as LayoutContext).eef().Width
+                widthToSplit = (LayoutContext as SectionLayouter).LastBounds.Width
                     - (float)(parentBodyItemInfo.__n6b86b273ff34fce19d6b804e().fyu()
                     + parentBodyItemInfo.__n6b86b273ff34fce19d6b804e().fyv()
                     + parentBodyItemInfo.exm()
@@ -229,7 +229,7 @@ internal partial class FloatingLayoutChecker : LayoutBase
             }
             else
             {
-                widthToSplit = (jev as LayoutContext).eef().Width
+                widthToSplit = (LayoutContext as SectionLayouter).LastBounds.Width
                     - (float)(parentBodyItemInfo.__n6b86b273ff34fce19d6b804e().fyu()
                     + parentBodyItemInfo.__n6b86b273ff34fce19d6b804e().fyv()
                     + parentBodyItemInfo.exu());

@@ -50,7 +50,7 @@ internal partial class FloatingLayoutChecker : LayoutBase
 			}
 		}
 		// With no shapes recorded, or when eei() is true, the bounds stay as they are.
-		if (BodyLayouter.jft.Count <= 0 || ((LayoutContext)jev).eei())
+		if (BodyLayouter.jft.Count <= 0 || ((SectionLayouter)LayoutContext).IsHeaderFooter)
 		{
 			return;
 		}
@@ -58,7 +58,7 @@ internal partial class FloatingLayoutChecker : LayoutBase
 		{
 			return;
 		}
-		RectangleF clientBounds = ((LayoutContext)jev).eef();
+		RectangleF clientBounds = ((SectionLayouter)LayoutContext).LastBounds;
 		for (int i = 0; i < BodyLayouter.jft.Count; i++)
 		{
 			// Shapes more than 16 points clear of the client area horizontally are skipped, so

@@ -8,7 +8,7 @@ internal partial class spr᪺ : ck, System.IDisposable {
             paragraph = (A_0.dph() as sprẍ).ᜁ() as WelriTec.Documents.Paragraph;
         if (paragraph == null)
             return;
-        sprἺ lineFormat = A_0.dph().ᜁ() as sprἺ;
+        sprἺ lineFormat = A_0.dph().GetLayoutInfo() as sprἺ;
         float lineSpacing = System.Math.Abs(lineFormat.gac());
         WelriTec.LineSpacingRule rule = lineFormat.ᝌ();
         switch (rule)
@@ -25,7 +25,7 @@ internal partial class spr᪺ : ck, System.IDisposable {
                     for (int index = 0; index < count; ++index)
                     {
                         spr᪁ item = A_0.ᜈ().ᜀ(index);
-                        if (item.dph().ᜁ().ᜅ())
+                        if (item.dph().GetLayoutInfo().ᜅ())
                             continue;
                         // A ratio of 1 gives non-text items the whole slack, so they end up
                         // bottom-aligned in the line.
@@ -35,7 +35,7 @@ internal partial class spr᪺ : ck, System.IDisposable {
                             WelriTec.Fields.TextRange textRange = item.dph() is WelriTec.Fields.TextRange
                                 ? item.dph() as WelriTec.Fields.TextRange
                                 : (item.dph() as kw).ᜂ() as WelriTec.Fields.TextRange;
-                            cn metrics = ᜆ(textRange);
+                            FontMetrics metrics = ᜆ(textRange);
                             // Each item moves down by its share of the extra space, split by
                             // ascent over ascent plus descent. With ascent 12, descent 4 and 8
                             // points of slack, the shift is 8 * 0.75 = 6.
@@ -49,7 +49,7 @@ internal partial class spr᪺ : ck, System.IDisposable {
             case WelriTec.LineSpacingRule.Exactly:
                 {
                     float maxHeight = ᜈ(A_0);
-                    cn metrics = A_0.ᜢ();
+                    FontMetrics metrics = A_0.ᜢ();
                     // The ascent/descent ratio below divides by these metrics, so a zero or
                     // negative value leaves the line as it was.
                     if (!(metrics.ᜎ() > 0d))
@@ -60,7 +60,7 @@ internal partial class spr᪺ : ck, System.IDisposable {
                     for (int index = 0; index < count; ++index)
                     {
                         spr᪁ item = A_0.ᜈ().ᜀ(index);
-                        if (item.dph().ᜁ().ᜅ())
+                        if (item.dph().GetLayoutInfo().ᜅ())
                             continue;
                         // Without DontMakeSpaceForUL, placement follows the paragraph's vertical
                         // text alignment. With it set, the baseline position comes from the line's
@@ -94,7 +94,7 @@ internal partial class spr᪺ : ck, System.IDisposable {
       float contMaxHeight,
       spr᪁ line,
       WelriTec.Documents.Paragraph para,
-      cn ps)
+      FontMetrics ps)
     {
         float ratio;
         float top;
@@ -143,7 +143,7 @@ internal partial class spr᪺ : ck, System.IDisposable {
         for (int index = 0; index < count; ++index)
         {
             spr᪁ item = A_0.ᜈ().ᜀ(index);
-            if (item.dph().ᜁ().ᜅ())
+            if (item.dph().GetLayoutInfo().ᜅ())
                 continue;
             maxHeight = System.Math.Max(maxHeight, item.dpe().Height);
         }
@@ -163,7 +163,7 @@ internal partial class spr᪺ : ck, System.IDisposable {
         for (int index = 0; index < A_0.ᜈ().Count; ++index)
         {
             spr᪁ item = A_0.ᜈ().ᜀ(index);
-            sprᾩ tab = item.dph().ᜁ() as sprᾩ;
+            sprᾩ tab = item.dph().GetLayoutInfo() as sprᾩ;
             // A non-decimal item or a tab item closes the current run and applies the pending
             // offset. shiftDecimal is cleared so later calls move nothing until a new run starts.
             if (item.doz() != WelriTec.Documents.TabJustification.Decimal || tab != null)
@@ -184,9 +184,9 @@ internal partial class spr᪺ : ck, System.IDisposable {
             if (index != A_0.ᜈ().Count - 1)
                 continue;
             aligned = ᜀ(A_0, start, shiftDecimal, index, offset, false);
-            if (item.dph().ᜁ() is sprᾩ)
+            if (item.dph().GetLayoutInfo() is sprᾩ)
             {
-                sprᾩ lastTab = item.dph().ᜁ() as sprᾩ;
+                sprᾩ lastTab = item.dph().GetLayoutInfo() as sprᾩ;
                 // A trailing decimal tab is stretched so its right edge reaches the tab stop
                 // position.
                 if (lastTab.cfd.ᜁ() == WelriTec.Documents.TabJustification.Decimal)
@@ -249,7 +249,7 @@ internal partial class spr᪺ : ck, System.IDisposable {
             {
                 if (item.doz() != WelriTec.Documents.TabJustification.Decimal)
                     continue;
-                if (item.dph().ᜁ() is sprᾩ)
+                if (item.dph().GetLayoutInfo() is sprᾩ)
                     continue;
                 if (!shiftDecimal)
                     continue;
@@ -286,7 +286,7 @@ internal partial class spr᪺ : ck, System.IDisposable {
             available = ᜀ(para);
             // Outside a cell, the tab is taken from the item just before the run, so A_1 must be
             // at least 1. The tab position becomes a distance from the run's left edge.
-            sprᾩ sprᾩ = A_0.ᜈ().ᜀ(A_1 - 1).dph().ᜁ() as sprᾩ;
+            sprᾩ sprᾩ = A_0.ᜈ().ᜀ(A_1 - 1).dph().GetLayoutInfo() as sprᾩ;
             tabPosition = sprᾩ.cfd.ᜂ() - A_0.ᜈ().ᜀ(A_1).dpe().X;
         }
         if (textWidth < tabPosition)

@@ -47,7 +47,7 @@ internal partial class spr᪼ : cj, IDisposable
         {
             return result;
         }
-        bool flag2 = (widget.dpy() as WelriTec.Documents.Paragraph).Format.Borders.NoBorder || (widget.dpy().ᜁ() as ns).gat();
+        bool flag2 = (widget.dpy() as WelriTec.Documents.Paragraph).Format.Borders.NoBorder || (widget.dpy().GetLayoutInfo() as ns).gat();
         if (!flag2)
         {
             return result;
@@ -206,8 +206,8 @@ internal partial class spr᪼ : cj, IDisposable
         bool flag2 = widget.ᜈ().Count > 0;
         if (flag2)
         {
-            (widget.ᜈ().ᜀ(0).dpy().ᜁ() as nt).ᜏ(true);
-            (widget.ᜈ().ᜀ(widget.ᜈ().Count - 1).dpy().ᜁ() as nt).ᜋ(true);
+            (widget.ᜈ().ᜀ(0).dpy().GetLayoutInfo() as nt).ᜏ(true);
+            (widget.ᜈ().ᜀ(widget.ᜈ().Count - 1).dpy().GetLayoutInfo() as nt).ᜋ(true);
         }
     }
 
@@ -239,10 +239,10 @@ internal partial class spr᪼ : cj, IDisposable
         {
             num2 = cell.OwnerRow.OwnerTable.TableFormat.CellSpacingEx * 2f;
         }
-        float num3 = (float)(widget.dpy().ᜁ().ᜡ().ᜆ() - num2);
-        float num4 = (float)(widget.dpy().ᜁ().ᜡ().ᜃ() - num2);
-        float num5 = (float)(widget.dpy().ᜁ().ᜡ().ᜅ() - num2);
-        float num6 = (float)(widget.dpy().ᜁ().ᜡ().ᜇ() - num2);
+        float num3 = (float)(widget.dpy().GetLayoutInfo().ᜡ().ᜆ() - num2);
+        float num4 = (float)(widget.dpy().GetLayoutInfo().ᜡ().ᜃ() - num2);
+        float num5 = (float)(widget.dpy().GetLayoutInfo().ᜡ().ᜅ() - num2);
+        float num6 = (float)(widget.dpy().GetLayoutInfo().ᜡ().ᜇ() - num2);
         rectangleF.X += num5;
         rectangleF.Y += num3;
         rectangleF.Width -= num5 + num6;

@@ -184,21 +184,21 @@ internal partial class spr᪺ : ck, IDisposable
 
 	#region Caches
     [ThreadStatic]
-    private static Dictionary<FontFamily, co> fontFamilyCache;
+    private static Dictionary<FontFamily, FontFamilyMetrics> fontFamilyCache;
 
     [ThreadStatic]
-    private static Dictionary<Font, cn> fontCacheDictionary;
+    private static Dictionary<Font, FontMetrics> fontCacheDictionary;
 
     /// <summary>
     /// Gets the caches of FontFamily object.
     /// </summary>
-    private Dictionary<FontFamily, co> FontFamilyCacheDictionary
+    private Dictionary<FontFamily, FontFamilyMetrics> FontFamilyCacheDictionary
     {
       [MethodImpl(MethodImplOptions.NoInlining)]
       get
       {
         if (fontFamilyCache == null)
-          fontFamilyCache = new Dictionary<FontFamily, co>();
+          fontFamilyCache = new Dictionary<FontFamily, FontFamilyMetrics>();
 
         return fontFamilyCache;
       }
@@ -207,14 +207,14 @@ internal partial class spr᪺ : ck, IDisposable
     /// <summary>
     /// Gets the caches of cfontandformat object.
     /// </summary>
-    private Dictionary<Font, cn> FontCacheDictionary
+    private Dictionary<Font, FontMetrics> FontCacheDictionary
     {
       [MethodImpl(MethodImplOptions.NoInlining)]
       get
       {
         if (fontCacheDictionary == null)
         {
-          fontCacheDictionary = new Dictionary<Font, cn>();
+          fontCacheDictionary = new Dictionary<Font, FontMetrics>();
         }
         return fontCacheDictionary;
       }
@@ -234,7 +234,7 @@ internal partial class spr᪺ : ck, IDisposable
     }
 
     private Dictionary<__ndf9c5f253ebabc29df565b46,
-      cn> FormatFontCache
+      FontMetrics> FormatFontCache
     {
       [MethodImpl(MethodImplOptions.NoInlining)]
       get
@@ -242,7 +242,7 @@ internal partial class spr᪺ : ck, IDisposable
         if (bzn == null)
           bzn = new
             Dictionary<__ndf9c5f253ebabc29df565b46,
-                cn>();
+                FontMetrics>();
         return bzn;
       }
     }

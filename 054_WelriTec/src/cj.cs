@@ -38,7 +38,7 @@ internal partial class spr᪼ : cj, System.IDisposable
 				: styleBorders.Bottom;
 
 		RectangleF bounds = layout.dpv();
-		gq lineMetrics = layout.dpy().ᜁ().ᜠ();
+		gq lineMetrics = layout.dpy().GetLayoutInfo().ᜠ();
 
 		// With a single paragraph child that starts further left, the box is widened leftward to
 		// that child while its right edge stays put.
@@ -309,7 +309,7 @@ internal partial class spr᪼ : cj, System.IDisposable
 
 		// A nonzero indent value moves the left edge to that position and changes the width by the
 		// same amount, so the right edge stays where it was.
-		sprἾ indentInfo = layout.dpy().ᜁ() as sprἾ;
+		sprἾ indentInfo = layout.dpy().GetLayoutInfo() as sprἾ;
 		if (indentInfo != null && indentInfo.gax() != 0f)
 		{
 			float indent = indentInfo.gax();

@@ -1,6 +1,6 @@
 internal partial class spr᪼ : cj, System.IDisposable
 {
-    internal cm ᜀ(WelriTec.Fields.TextRange A_0, bool A_1)
+    internal FontMetrics ᜀ(WelriTec.Fields.TextRange A_0, bool A_1)
     {
 
         System.Drawing.RectangleF bounds;
@@ -20,14 +20,14 @@ internal partial class spr᪼ : cj, System.IDisposable
 
     }
 
-    internal cm ᜆ(WelriTec.Fields.TextRange A_0)
+    internal FontMetrics ᜆ(WelriTec.Fields.TextRange A_0)
     {
 
         return ᜀ(A_0, false);
 
     }
 
-    internal cm ᜁ(WelriTec.Fields.Symbol A_0)
+    internal FontMetrics ᜁ(WelriTec.Fields.Symbol A_0)
     {
         if (byr())
         {
@@ -42,7 +42,7 @@ internal partial class spr᪼ : cj, System.IDisposable
 
     }
 
-    internal cm ᜁ(global::ShapeObject A_0)
+    internal FontMetrics ᜁ(global::ShapeObject A_0)
     {
         if (byr())
         {
@@ -57,7 +57,7 @@ internal partial class spr᪼ : cj, System.IDisposable
 
     }
 
-    internal cm ᜁ(WelriTec.Documents.Paragraph A_0)
+    internal FontMetrics ᜁ(WelriTec.Documents.Paragraph A_0)
     {
         if (byr())
         {
@@ -72,11 +72,11 @@ internal partial class spr᪼ : cj, System.IDisposable
 
     }
 
-    internal cm ᜉ(System.Drawing.Font A_0)
+    internal FontMetrics ᜉ(System.Drawing.Font A_0)
     {
-        cm metrics;
+        FontMetrics metrics;
         ew fontInfo;
-        cn familyMetrics;
+        FontFamilyMetrics familyMetrics;
 
         if (ᜆ().ContainsKey(A_0))
         {
@@ -84,13 +84,13 @@ internal partial class spr᪼ : cj, System.IDisposable
             return ᜆ()[A_0];
         }
 
-        metrics = default(cm);
+        metrics = default(FontMetrics);
         fontInfo = new ew(A_0.Name, A_0.Size, A_0.Style);
 
         if (!ᜇ().ContainsKey(A_0.FontFamily))
         {
 
-            familyMetrics = default(cn);
+            familyMetrics = default(FontFamilyMetrics);
             familyMetrics.ᜁ(fontInfo.ᜄ());
             familyMetrics.ᜀ(fontInfo.ᜐ().ᜄ().ᜀ());
             ᜇ().Add(A_0.FontFamily, familyMetrics);
@@ -121,11 +121,11 @@ internal partial class spr᪼ : cj, System.IDisposable
         return (float)(ᜉ(A_0).ᜂ());
     }
 
-    private cn ᜂ(System.Drawing.Font A_0)
+    private FontFamilyMetrics ᜂ(System.Drawing.Font A_0)
     {
 
-        cn familyMetrics;
-        familyMetrics = default(cn);
+        FontFamilyMetrics familyMetrics;
+        familyMetrics = default(FontFamilyMetrics);
 
         if (A_0 != null)
         {
@@ -145,8 +145,8 @@ internal partial class spr᪼ : cj, System.IDisposable
 
             if (!ᜆ().ContainsKey(A_0))
             {
-                cm metrics;
-                metrics = default(cm);
+                FontMetrics metrics;
+                metrics = default(FontMetrics);
                 metrics.ᜆ(fontInfo.ᜈ());
                 metrics.ᜁ(fontInfo.ᜉ());
                 metrics.ᜄ(fontInfo.ᜃ());
@@ -177,10 +177,10 @@ internal partial class spr᪼ : cj, System.IDisposable
         return (float)(ᜇ(A_0).ᜎ());
     }
 
-    internal cm ᜇ(__ndf9c5f253ebabc29df565b46 A_0)
+    internal FontMetrics ᜇ(__ndf9c5f253ebabc29df565b46 A_0)
     {
 
-        cm metrics;
+        FontMetrics metrics;
 
         if (ᜄ().ContainsKey(A_0))
         {
@@ -189,7 +189,7 @@ internal partial class spr᪼ : cj, System.IDisposable
         }
         else
         {
-            metrics = default(cm);
+            metrics = default(FontMetrics);
             metrics.ᜆ(A_0.ᜃ());
             metrics.ᜁ(A_0.__n01485efd6a05ab365aec7ee8());
             metrics.ᜄ(A_0.ᜏ());
@@ -485,7 +485,7 @@ internal partial class spr᪼ : cj, System.IDisposable
                 }
                 using (System.Drawing.Font smallFont = new System.Drawing.Font(A_1.Name, size, A_1.Style))
                 {
-                    cm metrics;
+                    FontMetrics metrics;
                     metrics = ᜉ(smallFont);
                     A_2.Y = (float)(top + (metrics.ᜈ()));
                 }
@@ -529,7 +529,7 @@ internal partial class spr᪼ : cj, System.IDisposable
                 }
                 __ndf9c5f253ebabc29df565b46 subFont;
                 subFont = ᜀ(A_1.ᜀ(), size, A_1.ᜂ());
-                cm metrics;
+                FontMetrics metrics;
                 metrics = ᜇ(subFont);
                 A_2.Y = (float)(top + (metrics.ᜈ()));
                 break;

@@ -10,7 +10,7 @@ namespace WelriTec.ᜪ᜴
         //Get the free space left on the right of the line.
         internal double ᜋ(spr᪃ para)
         {
-            ns format = (para.dpy().ᜁ() as ns);
+            ns format = (para.dpy().GetLayoutInfo() as ns);
             double x = 0;
             //the max x position
             float maxSelectPos = 0;
@@ -64,7 +64,7 @@ namespace WelriTec.ᜪ᜴
                 if (format.ᝁ() == Spire.Layouting.HorizontalAlignment.Center
                     || format.ᝁ() == Spire.Layouting.HorizontalAlignment.Right)
                 {
-                    sprᾭ tabStop = span.dpy().ᜁ() as sprᾭ;
+                    sprᾭ tabStop = span.dpy().GetLayoutInfo() as sprᾭ;
                     if (tabStop != null
                         && (span.dpq() == WelriTec.Documents.TabJustification.Right
                         || span.dpq() == WelriTec.Documents.TabJustification.Centered))

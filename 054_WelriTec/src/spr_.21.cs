@@ -32,7 +32,7 @@ internal partial class spr᪼ : cj, IDisposable
 
 				if (line.ᜰ())
 				{
-					HorizontalAlignment alignment = (layoutInfo.dpy().ᜁ() as sprἾ).ᝇ();
+					HorizontalAlignment alignment = (layoutInfo.dpy().GetLayoutInfo() as sprἾ).ᝇ();
 					for (int j = 0; j < line.ᜈ().Count; j++)
 					{
 						spr᪃ item = line.ᜈ().ᜀ(j);
@@ -172,7 +172,7 @@ internal partial class spr᪼ : cj, IDisposable
 						{
 							spr᪃ previous = line.ᜈ().ᜀ(k - 1);
 							spr᪃ current = line.ᜈ().ᜀ(k);
-							if (previous.dpy().ᜁ().ᜆ() || previous.dpy().ᜁ().ᜇ())
+							if (previous.dpy().GetLayoutInfo().ᜆ() || previous.dpy().GetLayoutInfo().ᜇ())
 							{
 								float newWidth = current.dpv().Width - (current.ᜩ() != 0f ? Convert.ToSingle(current.ᜯ() * current.ᜊ()) : 0f);
 								bool isPicture = current.dpy() is DocPicture

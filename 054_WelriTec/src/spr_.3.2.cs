@@ -30,7 +30,7 @@ internal partial class spr᪼ : cj, IDisposable
         {
             return;
         }
-        sprἾ format = A_0.dpy().ᜁ() as sprἾ;
+        sprἾ format = A_0.dpy().GetLayoutInfo() as sprἾ;
         // The spacing value is taken as a magnitude, so a negative stored value is treated the
         // same as a positive one here.
         float lineHeight = Math.Abs(format.gav());
@@ -50,7 +50,7 @@ internal partial class spr᪼ : cj, IDisposable
                 for (int i = 0; i < count; i++)
                 {
                     spr᪃ item = A_0.ᜈ().ᜀ(i);
-                    if (item.dpy().ᜁ().ᜅ())
+                    if (item.dpy().GetLayoutInfo().ᜅ())
                     {
                         continue;
                     }
@@ -68,7 +68,7 @@ internal partial class spr᪼ : cj, IDisposable
                         {
                             textRange = (item.dpy() as le).ᜂ() as TextRange;
                         }
-                        cm textMetrics = ᜆ(textRange);
+                        FontMetrics textMetrics = ᜆ(textRange);
                         // The ratio is the share of the font's height above the baseline in the
                         // sum of the two metrics. For example, 8 and 2 give 0.8, so a 10-unit gap
                         // lowers the text by 8. A zero sum would divide by zero.
@@ -86,7 +86,7 @@ internal partial class spr᪼ : cj, IDisposable
                 // The tallest non-skipped piece serves as the reference height for positioning
                 // under Exactly spacing.
                 float maxHeight = ᜈ(A_0);
-                cm metrics = A_0.ᜢ();
+                FontMetrics metrics = A_0.ᜢ();
                 // Both guards stop the work when the metric or the tallest height is zero or
                 // negative, before anything is divided by or derived from them.
                 if (!(metrics.ᜎ() > 0d))
@@ -101,7 +101,7 @@ internal partial class spr᪼ : cj, IDisposable
                 for (int i = 0; i < count; i++)
                 {
                     spr᪃ item = A_0.ᜈ().ᜀ(i);
-                    if (item.dpy().ᜁ().ᜅ())
+                    if (item.dpy().GetLayoutInfo().ᜅ())
                     {
                         continue;
                     }
@@ -127,7 +127,7 @@ internal partial class spr᪼ : cj, IDisposable
     /// A_0 is the line height and A_1 is the tallest piece height. Top and other alignments leave
     /// the piece unchanged.
     /// </summary>
-    private void ᜀ(float A_0, float A_1, spr᪃ A_2, Paragraph A_3, cm A_4)
+    private void ᜀ(float A_0, float A_1, spr᪃ A_2, Paragraph A_3, FontMetrics A_4)
     {
         switch (A_3.Format.TextAlignment)
         {
@@ -179,7 +179,7 @@ internal partial class spr᪼ : cj, IDisposable
         for (int i = 0; i < count; i++)
         {
             spr᪃ item = A_0.ᜈ().ᜀ(i);
-            if (item.dpy().ᜁ().ᜅ())
+            if (item.dpy().GetLayoutInfo().ᜅ())
             {
                 continue;
             }
@@ -201,7 +201,7 @@ internal partial class spr᪼ : cj, IDisposable
         float offset = 0f;
         for (int i = 0; i < A_0.ᜈ().Count; i++)
         {
-            sprᾭ tab = A_0.ᜈ().ᜀ(i).dpy().ᜁ() as sprᾭ;
+            sprᾭ tab = A_0.ᜈ().ᜀ(i).dpy().GetLayoutInfo() as sprᾭ;
             if ((A_0.ᜈ().ᜀ(i).dpq() != WelriTec.Documents.TabJustification.Decimal) || (tab != null))
             {
                 aligned = this.ᜀ(A_0, start, pending, i, offset, false);
@@ -217,7 +217,7 @@ internal partial class spr᪼ : cj, IDisposable
             if (i == A_0.ᜈ().Count - 1)
             {
                 aligned = this.ᜀ(A_0, start, pending, i, offset, false);
-                sprᾭ lastTab = A_0.ᜈ().ᜀ(i).dpy().ᜁ() as sprᾭ;
+                sprᾭ lastTab = A_0.ᜈ().ᜀ(i).dpy().GetLayoutInfo() as sprᾭ;
                 if ((lastTab != null) && (lastTab.cfu.ᜁ() == WelriTec.Documents.TabJustification.Decimal))
                 {
                     spr᪃ item = A_0.ᜈ().ᜀ(i);
@@ -288,7 +288,7 @@ internal partial class spr᪼ : cj, IDisposable
                 RectangleF rect = item.dpv();
                 item.ᜁ(new RectangleF(rect.X + A_4, rect.Y, rect.Width, rect.Height));
             }
-            else if ((item.dpq() == WelriTec.Documents.TabJustification.Decimal) && !(item.dpy().ᜁ() is sprᾭ) && A_2)
+            else if ((item.dpq() == WelriTec.Documents.TabJustification.Decimal) && !(item.dpy().GetLayoutInfo() is sprᾭ) && A_2)
             {
                 RectangleF rect = item.dpv();
                 item.ᜁ(new RectangleF(rect.X + A_4, rect.Y, rect.Width, rect.Height));
@@ -334,7 +334,7 @@ internal partial class spr᪼ : cj, IDisposable
             available = ᜀ(paragraph);
             // This branch reads the child before A_1, so A_1 must be at least 1 and that child
             // must be a tab.
-            sprᾭ previousTab = A_0.ᜈ().ᜀ(A_1 - 1).dpy().ᜁ() as sprᾭ;
+            sprᾭ previousTab = A_0.ᜈ().ᜀ(A_1 - 1).dpy().GetLayoutInfo() as sprᾭ;
             tabPosition = previousTab.cfu.ᜂ() - A_0.ᜈ().ᜀ(A_1).dpv().X;
         }
         if (textWidth < tabPosition)

@@ -76,7 +76,7 @@ internal partial class spr᪺ : ck, IDisposable
         if (!float.IsNaN(c.Width))
         {
             // An inline picture narrower than its natural width is widened back, unless ᜟ() holds.
-            if (A_0.TextWrappingStyle == TextWrappingStyle.Inline && c.Width < t.Width && !A_1.dph().ᜁ().ᜟ())
+            if (A_0.TextWrappingStyle == TextWrappingStyle.Inline && c.Width < t.Width && !A_1.dph().GetLayoutInfo().ᜟ())
             {
                 b.Width = t.Width;
                 c.Width = t.Width;
@@ -112,7 +112,7 @@ internal partial class spr᪺ : ck, IDisposable
 
         // For a picture inside a table cell, the drawing is translated using the cell's position
         // and offset, and the cell's text direction picks the horizontal shift.
-        if (A_1.dph().ᜁ().__n01485efd6a05ab365aec7ee8())
+        if (A_1.dph().GetLayoutInfo().__n01485efd6a05ab365aec7ee8())
         {
             TableCell cell = (A_1.dph() as DocPicture).OwnerParagraph.OwnerTextBody as TableCell;
 
@@ -210,7 +210,7 @@ internal partial class spr᪺ : ck, IDisposable
         {
             ᜍ().ᜀ(o);
         }
-        else if (!A_1.dph().ᜁ().ᜟ())
+        else if (!A_1.dph().GetLayoutInfo().ᜟ())
         {
             if (A_0.TextWrappingStyle != TextWrappingStyle.Inline)
             {
@@ -257,7 +257,7 @@ internal partial class spr᪺ : ck, IDisposable
 
             if (bya())
             {
-                if (A_1.dph().ᜁ().ᜟ())
+                if (A_1.dph().GetLayoutInfo().ᜟ())
                 {
                     ᜍ().ᜀ();
                     PointF origin = ᜀ(new PointF(b.X, b.Y), 0f, 0);
@@ -323,7 +323,7 @@ internal partial class spr᪺ : ck, IDisposable
                 }
                 else
                 {
-                    if (A_1.dph().ᜁ().ᜟ())
+                    if (A_1.dph().GetLayoutInfo().ᜟ())
                     {
                         ᜐ().SetClip(o, CombineMode.Intersect);
                     }

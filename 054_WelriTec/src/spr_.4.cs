@@ -223,9 +223,9 @@ internal partial class spr᪼ : cj, IDisposable
 			ᜀ(A_2, characterFormat, paragraphFormat, rectangleF5, layoutBounds2.Width, val);
 		}
 		ᜀ(A_0, A_1);
-		if (A_1.dpi() != null)
+		if (A_1.SourceField() != null)
 		{
-			Hyperlink hyperLink = new Hyperlink(A_1.dpi());
+			Hyperlink hyperLink = new Hyperlink(A_1.SourceField());
 			ᜀ(hyperLink, A_1.dpv());
 		}
 	}

@@ -24,7 +24,7 @@ internal partial class spr᪺ : ck, IDisposable
             return result;
         }
 
-        if (!paragraph.Format.Borders.NoBorder && !(area.dph().ᜁ() as nf).gaa())
+        if (!paragraph.Format.Borders.NoBorder && !(area.dph().GetLayoutInfo() as nf).gaa())
         {
             return result;
         }
@@ -180,8 +180,8 @@ internal partial class spr᪺ : ck, IDisposable
 
         if (area.ᜈ().Count > 0)
         {
-            (area.ᜈ().ᜀ(0).dph().ᜁ() as ng).ᜏ(true);
-            (area.ᜈ().ᜀ(area.ᜈ().Count - 1).dph().ᜁ() as ng).ᜋ(true);
+            (area.ᜈ().ᜀ(0).dph().GetLayoutInfo() as ng).ᜏ(true);
+            (area.ᜈ().ᜀ(area.ᜈ().Count - 1).dph().GetLayoutInfo() as ng).ᜋ(true);
         }
     }
 
@@ -208,10 +208,10 @@ internal partial class spr᪺ : ck, IDisposable
         }
 
         float spacing = (cell.OwnerRow.OwnerTable.TableFormat.CellSpacingEx > 0f) ? (cell.OwnerRow.OwnerTable.TableFormat.CellSpacingEx * 2f) : 0f;
-        float topPaddingCell = (float)(area.dph().ᜁ().ᜡ().ᜆ() - spacing),
-                bottomPaddingCell = (float)(area.dph().ᜁ().ᜡ().ᜃ() - spacing),
-                leftPaddingCell = (float)(area.dph().ᜁ().ᜡ().ᜅ() - spacing),
-                rightPaddingCell = (float)(area.dph().ᜁ().ᜡ().ᜇ() - spacing);
+        float topPaddingCell = (float)(area.dph().GetLayoutInfo().ᜡ().ᜆ() - spacing),
+                bottomPaddingCell = (float)(area.dph().GetLayoutInfo().ᜡ().ᜃ() - spacing),
+                leftPaddingCell = (float)(area.dph().GetLayoutInfo().ᜡ().ᜅ() - spacing),
+                rightPaddingCell = (float)(area.dph().GetLayoutInfo().ᜡ().ᜇ() - spacing);
 
             bounds =
                 new RectangleF(

@@ -126,11 +126,11 @@ internal partial class spr᪺ : ck, IDisposable
         }
 
         Border nextLeft = cell.OwnerRow.Cells[nextColumn].CellFormat.Borders.Left;
-        ng layoutInfo = cellLayout.dph().ᜁ() as ng;
-        sprᯖ cellInfo = cellLayout.dph().ᜁ() as sprᯖ;
+        ng layoutInfo = cellLayout.dph().GetLayoutInfo() as ng;
+        sprᯖ cellInfo = cellLayout.dph().GetLayoutInfo() as sprᯖ;
         bool isSplitted = (previousLayout.dph() as i).ᜁ().IsSplitted;
-        bool ownerFirstFlag = (ownerLayout.dph().ᜁ() as ng).gbf();
-        bool ownerSecondFlag = (ownerLayout.dph().ᜁ() as ng).ᜠ();
+        bool ownerFirstFlag = (ownerLayout.dph().GetLayoutInfo() as ng).gbf();
+        bool ownerSecondFlag = (ownerLayout.dph().GetLayoutInfo() as ng).ᜠ();
 
         bool skipTop;
         if (!cellInfo.ᜏ())

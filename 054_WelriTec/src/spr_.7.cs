@@ -113,11 +113,11 @@ internal partial class spr᪼ : cj, IDisposable
 		}
 
 		Border nextCellLeft = cell.OwnerRow.Cells[nextCellIndex].CellFormat.Borders.Left;
-		nt cellRenderInfo = cellLayout.dpy().ᜁ() as nt;
-		sprᯙ cellInfo = cellLayout.dpy().ᜁ() as sprᯙ;
+		nt cellRenderInfo = cellLayout.dpy().GetLayoutInfo() as nt;
+		sprᯙ cellInfo = cellLayout.dpy().GetLayoutInfo() as sprᯙ;
 		bool isSplitted = (parentLayout.dpy() as i).ᜁ().IsSplitted;
-		bool isFirstFragment = (ownerLayout.dpy().ᜁ() as nt).gby();
-		bool isLastFragment = (ownerLayout.dpy().ᜁ() as nt).ᜠ();
+		bool isFirstFragment = (ownerLayout.dpy().GetLayoutInfo() as nt).gby();
+		bool isLastFragment = (ownerLayout.dpy().GetLayoutInfo() as nt).ᜠ();
 		bool skipTop = cellInfo.ᜏ() && (!isFirstFragment || !isSplitted);
 		bool skipBottom = cellInfo.lss() && (!isLastFragment || isFirstFragment || !isSplitted);
 		bool skipLeft = cellInfo.ᜌ();

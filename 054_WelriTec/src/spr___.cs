@@ -176,7 +176,7 @@ internal partial class spr᪼ : cj, System.IDisposable
         {
             this.ᜆ(font);
         }
-        cm metrics = this.ᜄ()[font];
+        FontMetrics metrics = this.ᜄ()[font];
         return metrics.ᜂ();
     }
 
@@ -296,7 +296,7 @@ internal partial class spr᪼ : cj, System.IDisposable
         {
             this.ᜉ(font);
         }
-        cm metrics = this.ᜆ()[font];
+        FontMetrics metrics = this.ᜆ()[font];
         return metrics.ᜂ();
     }
 

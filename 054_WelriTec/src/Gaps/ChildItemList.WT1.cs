@@ -41,6 +41,12 @@ internal class ChildItemList : List<LayoutBlock>
         return this[index];
     }
 
+    // Takes a block out of the list (the name the renderings call Remove by; twin ParagraphLayouter.7).
+    internal bool ᜁ(LayoutBlock item)
+    {
+        return this.Remove(item);
+    }
+
     internal LayoutBlock GetAt(int index)
     {
         return this[index];

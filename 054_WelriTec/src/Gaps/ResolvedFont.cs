@@ -106,6 +106,27 @@ internal class ResolvedFont : IDisposable
 		return this.MeasureString(text);
 	}
 
+	// The same members under the names the cj/ck renderings and ParagraphLayouter call them by (WT34; twin FontResolver.28 GetRunFontMetrics).
+	internal string ᜀ() { return this.GetName(); }
+
+	internal float ᜑ() { return this.GetSize(); }
+
+	internal FontStyle ᜂ() { return this.GetStyle(); }
+
+	internal SizeF ᜃ(string text) { return this.MeasureString(text); }
+
+	internal float ᜃ() { return this.GetHeight(); }
+
+	internal float __n01485efd6a05ab365aec7ee8() { return this.GetAscent(); }
+
+	internal float ᜏ() { return this.GetDescent(); }
+
+	internal float ᜋ() { return this.GetLineSpacing(); }
+
+	internal ResolvedFontFamily ᜊ() { return this.GetFamily(); }
+
+	internal ResolvedFontFamily ᜄ() { return this.GetFamily(); }
+
 	public void Dispose()
 	{
 		this.font.Dispose();
@@ -151,6 +172,13 @@ internal class ResolvedFontFamily
 	{
 		return this.family.GetLineSpacing(this.style);
 	}
+
+	// The same members under the names the renderings call them by (WT34; twin FontResolver.28).
+	internal string ᜀ() { return this.GetName(); }
+
+	internal int ᜃ() { return this.GetEmSize(); }
+
+	internal int __n7e6de8310002e8a3b1672ab1() { return this.GetEmSize(); }
 }
 
 /// <summary>
@@ -199,4 +227,19 @@ internal class FontBuilder
 	{
 		return this.font.GetLineSpacing();
 	}
+
+	// The same members under the names the cj/ck renderings call them by (WT34; twin FontResolver.28 GetFontMetrics).
+	internal ResolvedFont ᜊ() { return this.Build(); }
+
+	internal ResolvedFont ᜐ() { return this.GetFont(); }
+
+	internal int ᜄ() { return this.GetEmSize(); }
+
+	internal float ᜈ() { return this.GetHeight(); }
+
+	internal float ᜉ() { return this.GetAscent(); }
+
+	internal float ᜃ() { return this.GetDescent(); }
+
+	internal float ᜍ() { return this.GetLineSpacing(); }
 }

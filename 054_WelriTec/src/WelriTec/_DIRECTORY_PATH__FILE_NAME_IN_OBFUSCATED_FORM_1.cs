@@ -10,7 +10,7 @@ namespace WelriTec
 	{
 		internal double ᜋ(spr᪁ A_0)
 		{
-			nf adapter = A_0.dph().ᜁ() as nf;
+			nf adapter = A_0.dph().GetLayoutInfo() as nf;
 			double result = 0.0;
 			float right = 0f;
 			int count = A_0.ᜈ().Count;
@@ -47,7 +47,7 @@ namespace WelriTec
 				}
 				if (adapter.ᝁ() == Spire.Layouting.HorizontalAlignment.Center || adapter.ᝁ() == Spire.Layouting.HorizontalAlignment.Right)
 				{
-					sprᾩ paragraphStyle = item.dph().ᜁ() as sprᾩ;
+					sprᾩ paragraphStyle = item.dph().GetLayoutInfo() as sprᾩ;
 					if (paragraphStyle != null && (item.doz() == WelriTec.Documents.TabJustification.Right || item.doz() == WelriTec.Documents.TabJustification.Centered))
 					{
 						int tabEnd = index;

@@ -14,7 +14,7 @@ namespace WelriTec
 			return (float)this.ᜉ(font).ᜈ();
 		}
 
-		internal cn ᜀ(Fields.TextRange textRange, bool flag)
+		internal FontMetrics ᜀ(Fields.TextRange textRange, bool flag)
 		{
 			RectangleF left;
 			left = default(RectangleF);
@@ -25,12 +25,12 @@ namespace WelriTec
 			return this.ᜉ(this.ᜁ(textRange, textRange.CharacterFormat, ref left, flag));
 		}
 
-		internal cn ᜆ(Fields.TextRange textRange)
+		internal FontMetrics ᜆ(Fields.TextRange textRange)
 		{
 			return this.ᜀ(textRange, false);
 		}
 
-		internal cn ᜁ(Fields.Symbol symbol)
+		internal FontMetrics ᜁ(Fields.Symbol symbol)
 		{
 			if (this.bya())
 			{
@@ -39,7 +39,7 @@ namespace WelriTec
 			return this.ᜉ(symbol.CharacterFormat.Font);
 		}
 
-		internal cn ᜁ(global::ShapeObject shape)
+		internal FontMetrics ᜁ(global::ShapeObject shape)
 		{
 			if (this.bya())
 			{
@@ -48,7 +48,7 @@ namespace WelriTec
 			return this.ᜉ(this.ᜃ(shape.CharacterFormat));
 		}
 
-		internal cn ᜁ(Documents.Paragraph paragraph)
+		internal FontMetrics ᜁ(Documents.Paragraph paragraph)
 		{
 			if (this.bya())
 			{
@@ -57,13 +57,13 @@ namespace WelriTec
 			return this.ᜉ(this.ᜃ(paragraph.BreakCharacterFormat));
 		}
 
-		internal cn ᜉ(Font font)
+		internal FontMetrics ᜉ(Font font)
 		{
 			if (this.ᜆ().ContainsKey(font))
 			{
 				return this.ᜆ()[font];
 			}
-			cn result = default(cn);
+			FontMetrics result = default(FontMetrics);
 			eu eu = new eu(font.Name, font.Size, font.Style);
 			if (eu == null)
 			{
@@ -71,7 +71,7 @@ namespace WelriTec
 			}
 			if (!this.ᜇ().ContainsKey(font.FontFamily))
 			{
-				co co = default(co);
+				FontFamilyMetrics co = default(FontFamilyMetrics);
 				co.ᜁ(eu.ᜄ());
 				co.ᜀ(eu.ᜐ().ᜄ().ᜀ());
 				this.ᜇ().Add(font.FontFamily, co);
@@ -99,9 +99,9 @@ namespace WelriTec
 			return (float)this.ᜉ(font).ᜂ();
 		}
 
-		private co ᜂ(Font font)
+		private FontFamilyMetrics ᜂ(Font font)
 		{
-			co result = default(co);
+			FontFamilyMetrics result = default(FontFamilyMetrics);
 			if (font != null)
 			{
 				if (!this.ᜇ().ContainsKey(font.FontFamily))
@@ -114,7 +114,7 @@ namespace WelriTec
 						this.ᜇ().Add(font.FontFamily, result);
 						if (!this.ᜆ().ContainsKey(font))
 						{
-							cn cn = default(cn);
+							FontMetrics cn = default(FontMetrics);
 							cn.ᜆ((double)eu.ᜈ());
 							cn.ᜁ((double)eu.ᜉ());
 							cn.ᜄ((double)eu.ᜃ());
@@ -148,16 +148,16 @@ namespace WelriTec
 			return (float)this.ᜇ(font).ᜎ();
 		}
 
-		internal cn ᜇ(__ndf9c5f253ebabc29df565b46 font)
+		internal FontMetrics ᜇ(__ndf9c5f253ebabc29df565b46 font)
 		{
-			cn result;
+			FontMetrics result;
 			if (this.ᜄ().ContainsKey(font))
 			{
 				result = this.ᜄ()[font];
 			}
 			else
 			{
-				result = default(cn);
+				result = default(FontMetrics);
 				result.ᜆ((double)font.ᜃ());
 				result.ᜁ((double)font.__n01485efd6a05ab365aec7ee8());
 				result.ᜄ((double)font.ᜏ());
@@ -387,7 +387,7 @@ namespace WelriTec
 					}
 					using (Font scriptFont = new Font(font.Name, num, font.Style))
 					{
-						cn cn = this.ᜉ(scriptFont);
+						FontMetrics cn = this.ᜉ(scriptFont);
 						double offset = cn.ᜈ();
 						bounds.Y = (float)(y + offset);
 					}
@@ -427,7 +427,7 @@ namespace WelriTec
 						num /= 1.5f;
 					}
 					__ndf9c5f253ebabc29df565b46 scriptFont = this.ᜀ(font.ᜀ(), num, font.ᜂ());
-					cn cn = this.ᜇ(scriptFont);
+					FontMetrics cn = this.ᜇ(scriptFont);
 					double offset = cn.ᜈ();
 					bounds.Y = (float)(y + offset);
 					break;

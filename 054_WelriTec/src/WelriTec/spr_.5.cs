@@ -50,9 +50,9 @@ namespace WelriTec
                             ᜀ(font, color, new RectangleF(x, y, charSize.Width, bounds.Height), format);
                             float pointX = x;
                             float pointY = y;
-                            cn fontMetrics = ᜇ(font);
+                            FontMetrics fontMetrics = ᜇ(font);
                             double fontHeight = fontMetrics.ᜇ();
-                            cn smallMetrics = ᜇ(charFont);
+                            FontMetrics smallMetrics = ᜇ(charFont);
                             point = ᜀ(new PointF(pointX, pointY + (float)(fontHeight - smallMetrics.ᜇ())), 0f, 0);
                         }
                         if (ᜅ(charText))

@@ -198,7 +198,7 @@ namespace WelriTec
             int index = startIndex;
             while (index < lineElement.ᜈ().Count)
             {
-                sprᾩ s = (lineElement.ᜈ().ᜀ(index).dph().ᜁ() as sprᾩ);
+                sprᾩ s = (lineElement.ᜈ().ᜀ(index).dph().GetLayoutInfo() as sprᾩ);
                 if (s != null)
                 {
                     return index - 1;
@@ -209,7 +209,7 @@ namespace WelriTec
         }
         private RectangleF ᜀ(Paragraph paragraph, spr᪁ lineElement, ref float distanceFromRight)
         {
-            nf paragraphLayoutInfo = (lineElement.dph().ᜁ() as nf);
+            nf paragraphLayoutInfo = (lineElement.dph().GetLayoutInfo() as nf);
             if ((lineElement.ᜈ().Count) == 0)
             {
                 return RectangleF.Empty;
@@ -311,7 +311,7 @@ namespace WelriTec
             {
                 return;
             }
-            nf paragraphLayoutInfo = (lineElement.dph().ᜁ() as nf);
+            nf paragraphLayoutInfo = (lineElement.dph().GetLayoutInfo() as nf);
             float x = rect.X;
             float y = rect.Y;
             SizeF size = rect.Size;

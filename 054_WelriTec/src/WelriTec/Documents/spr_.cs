@@ -64,14 +64,14 @@ namespace WelriTec.Documents
 			bool canStartGroup = true;
 			for (int index = 0; index < line.ᜈ().Count; index++)
 			{
-				sprᾩ ownerLayout = line.ᜈ().ᜀ(index).dph().ᜁ() as sprᾩ;
+				sprᾩ ownerLayout = line.ᜈ().ᜀ(index).dph().GetLayoutInfo() as sprᾩ;
 				if (line.ᜈ().ᜀ(index).doz() == WelriTec.Documents.TabJustification.Right && ownerLayout == null)
 				{
 					if (canStartGroup && index >= 1)
 					{
 						pendingIndex = index;
 						canStartGroup = false;
-						sprᾩ previousLayout = line.ᜈ().ᜀ(index - 1).dph().ᜁ() as sprᾩ;
+						sprᾩ previousLayout = line.ᜈ().ᜀ(index - 1).dph().GetLayoutInfo() as sprᾩ;
 						if (previousLayout == null)
 						{
 							offset = 0f;
@@ -134,7 +134,7 @@ namespace WelriTec.Documents
 						// Only right-aligned runs not owned by an sprᾩ move. Pictures in front of
 						// or behind text keep their position because they do not flow with the
 						// line.
-						if (item.doz() == WelriTec.Documents.TabJustification.Right && !(item.dph().ᜁ() is sprᾩ))
+						if (item.doz() == WelriTec.Documents.TabJustification.Right && !(item.dph().GetLayoutInfo() is sprᾩ))
 						{
 							DocPicture picture = item.dph() as DocPicture;
 							if (picture == null
@@ -156,7 +156,7 @@ namespace WelriTec.Documents
 					while (pendingIndex <= index)
 					{
 						spr᪁ item = line.ᜈ().ᜀ(pendingIndex);
-						if (item.doz() == WelriTec.Documents.TabJustification.Right && !(item.dph().ᜁ() is sprᾩ))
+						if (item.doz() == WelriTec.Documents.TabJustification.Right && !(item.dph().GetLayoutInfo() is sprᾩ))
 						{
 							DocPicture picture = item.dph() as DocPicture;
 							if (picture == null
@@ -169,7 +169,7 @@ namespace WelriTec.Documents
 						canStartGroup = true;
 						pendingIndex++;
 					}
-					sprᾩ lastLayout = line.ᜈ().ᜀ(index).dph().ᜁ() as sprᾩ;
+					sprᾩ lastLayout = line.ᜈ().ᜀ(index).dph().GetLayoutInfo() as sprᾩ;
 					// A trailing right tab with nothing after it stretches its run to the tab
 					// stop.
 					if (lastLayout != null && lastLayout.cfd.ᜁ() == WelriTec.Documents.TabJustification.Right)
@@ -186,7 +186,7 @@ namespace WelriTec.Documents
 			int centerIndex = 0;
 			for (int current = 0; current < line.ᜈ().Count; current++)
 			{
-				sprᾩ centerOwner = line.ᜈ().ᜀ(current).dph().ᜁ() as sprᾩ;
+				sprᾩ centerOwner = line.ᜈ().ᜀ(current).dph().GetLayoutInfo() as sprᾩ;
 				if (line.ᜈ().ᜀ(current).doz() == WelriTec.Documents.TabJustification.Centered && centerOwner == null)
 				{
 					if (canStartCenterGroup)
@@ -195,7 +195,7 @@ namespace WelriTec.Documents
 						canStartCenterGroup = false;
 						if (current > 0)
 						{
-							sprᾩ previousLayout = line.ᜈ().ᜀ(current - 1).dph().ᜁ() as sprᾩ;
+							sprᾩ previousLayout = line.ᜈ().ᜀ(current - 1).dph().GetLayoutInfo() as sprᾩ;
 							int lastRunIndex = ᜀ(line, centerIndex);
 							// Half the group width, so the group's middle sits on the stop.
 							// Example: stop 200, group from 150 to 190: half is 20, space is 50,
@@ -212,7 +212,7 @@ namespace WelriTec.Documents
 								// clear of it.
 								if (previousLayout.cfd.ᜂ() < rightLimit)
 								{
-									rightLimit -= (float)line.dph().ᜁ().ᜡ().ᜇ();
+									rightLimit -= (float)line.dph().GetLayoutInfo().ᜡ().ᜇ();
 								}
 								float groupRight = line.ᜈ().ᜀ(lastRunIndex).dpe().Right + offset;
 								// The shift is trimmed so the group ends at the right limit, and
@@ -233,7 +233,7 @@ namespace WelriTec.Documents
 					while (centerIndex <= current)
 					{
 						spr᪁ item = line.ᜈ().ᜀ(centerIndex);
-						if (item.doz() == WelriTec.Documents.TabJustification.Centered && !(item.dph().ᜁ() is sprᾩ))
+						if (item.doz() == WelriTec.Documents.TabJustification.Centered && !(item.dph().GetLayoutInfo() is sprᾩ))
 						{
 							RectangleF bounds = item.dpe();
 							item.ᜁ(new RectangleF(bounds.X + offset, bounds.Y, bounds.Width, bounds.Height));
@@ -247,7 +247,7 @@ namespace WelriTec.Documents
 					while (centerIndex <= current)
 					{
 						spr᪁ item = line.ᜈ().ᜀ(centerIndex);
-						if (item.doz() == WelriTec.Documents.TabJustification.Centered && !(item.dph().ᜁ() is sprᾩ))
+						if (item.doz() == WelriTec.Documents.TabJustification.Centered && !(item.dph().GetLayoutInfo() is sprᾩ))
 						{
 							RectangleF bounds = item.dpe();
 							item.ᜁ(new RectangleF(bounds.X + offset, bounds.Y, bounds.Width, bounds.Height));
@@ -255,7 +255,7 @@ namespace WelriTec.Documents
 						centerIndex++;
 					}
 					canStartCenterGroup = true;
-					sprᾩ lastLayout = line.ᜈ().ᜀ(current).dph().ᜁ() as sprᾩ;
+					sprᾩ lastLayout = line.ᜈ().ᜀ(current).dph().GetLayoutInfo() as sprᾩ;
 					if (lastLayout != null && lastLayout.cfd.ᜁ() == WelriTec.Documents.TabJustification.Centered)
 					{
 						RectangleF lastBounds = line.ᜈ().ᜀ(current).dpe();
