@@ -1,3 +1,4 @@
+// Written from its callers: RecTimeWindow, the small window with the running recording time.
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,3 +1,4 @@
+// Written from its callers: code of the Record module panel (format, rate, source, naming; start/stop).
 using System;
 using System.Text;
 using System.Windows;

@@ -1,3 +1,4 @@
+// Tests of comet's jobs that run under Mono without WPF: capture file naming, card data export to CSV and xlsx.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,3 +1,4 @@
+// Written from its callers: the modal prompt MsgDialog and its message numbers (MsgTips, TipsDefine).
 using System.Windows;
 using System.Windows.Controls;
 using comet.Enums;

@@ -1,3 +1,4 @@
+// Written from its callers: CameraObj, the state and video properties of one camera.
 namespace comet.Object
 {
     /// <summary>

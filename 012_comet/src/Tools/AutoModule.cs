@@ -1,3 +1,4 @@
+// Written from its callers: the module names the capture handlers use (AutoModule) and PublicConstDefines.
 using comet.Enums;
 
 namespace comet.Tools

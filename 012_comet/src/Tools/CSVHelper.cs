@@ -1,3 +1,4 @@
+// Written from its callers: CSVHelper, card and barcode data to CSV files and to copied xlsx templates (NPOI).
 using System.Collections.Generic;
 using System.IO;
 using System.Text;

@@ -1,3 +1,4 @@
+// Written from its callers: FileResist, the fixed folder/file names and resource paths.
 namespace comet
 {
     /// <summary>

@@ -1,3 +1,4 @@
+// Written from its callers: the format, naming, cut and page enums the handlers name (ScanFormat, DocFormat, ...).
 using comet.Enums;
 
 namespace comet

@@ -1,3 +1,4 @@
+// Written from its callers: TiffHelp, joins image files into one multi-page TIFF.
 using System.Collections;
 using System.Drawing;
 using System.Drawing.Imaging;
