@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 
-internal partial class spr᪺ : ck, System.IDisposable
+internal partial class spr᪺ : RendererBase, System.IDisposable
 {
     // Methods
     private float ᜀ(spr᪁ A_0, ref System.Drawing.Font A_1)

@@ -3,7 +3,7 @@ using System.Drawing;
 using WelriTec;
 using WelriTec.Documents;
 
-internal partial class spr᪺ : ck, IDisposable {
+internal partial class spr᪺ : RendererBase, IDisposable {
     internal void ArrangeParagraph(global::WelriTec.Documents.Paragraph paragraph, spr᪁ widget) {
         if (widget.dpe().Height <= 0f) {
             return;

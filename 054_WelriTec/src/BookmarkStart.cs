@@ -3,7 +3,7 @@ using System.Drawing;
 using WelriTec;
 using WelriTec.Formatting;
 
-internal partial class spr᪼ : cj, IDisposable
+internal partial class spr᪼ : RendererBase, IDisposable
 {
 	/// <summary>
 	/// Returns SizeF.Empty for null or empty text.

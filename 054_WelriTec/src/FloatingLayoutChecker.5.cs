@@ -64,11 +64,11 @@ internal partial class FloatingLayoutChecker : LayoutBase
 	{
 		SectionLayouter context = (SectionLayouter)LayoutContext;
 		float position = A_0.X;
-		float offset = A_0.X - (context.eej().daq() - context.eek());
-		if (context.eej().dao() == TabJustification.Centered && offset / 2f < context.eek())
+		float offset = A_0.X - (context.Options.GetPosition() - context.Spacing);
+		if (context.Options.GetJustification() == TabJustification.Centered && offset / 2f < context.Spacing)
 		{
-			position = context.eej().daq() + offset / 2f;
-			if (A_0.Right < context.eej().daq() + offset / 2f)
+			position = context.Options.GetPosition() + offset / 2f;
+			if (A_0.Right < context.Options.GetPosition() + offset / 2f)
 			{
 				position = A_0.Right;
 			}
@@ -76,14 +76,14 @@ internal partial class FloatingLayoutChecker : LayoutBase
 			A_0.X = position;
 			jfm(A_0);
 		}
-		else if (context.eej().dao() == TabJustification.Right && A_0.X < context.eej().daq())
+		else if (context.Options.GetJustification() == TabJustification.Right && A_0.X < context.Options.GetPosition())
 		{
-			position = context.eej().daq();
+			position = context.Options.GetPosition();
 			A_0.Width -= position - A_0.X;
 			A_0.X = position;
 			jfm(A_0);
 		}
-		else if (context.eej().dao() == TabJustification.Decimal)
+		else if (context.Options.GetJustification() == TabJustification.Decimal)
 		{
 			AlignToTabStop(ref A_0, ref position, offset);
 		}
@@ -169,9 +169,9 @@ internal partial class FloatingLayoutChecker : LayoutBase
 		{
 			A_1.Width = 0f;
 		}
-		context.eeb(width);
+		context.Spacing = width;
 		marker.dag(width);
-		context.eeb(marker.dab);
+		context.Options = marker.dab;
 	}
 
 	private bool MatchesLayoutPattern(string A_0)

@@ -15,7 +15,7 @@ internal class MeasurementParser {
 			}
 
 			string point = A_0.Substring(0, i + 1);
-			this.value = DoubleParser.Parse(point);
+			this.value = DoubleParser.ParseDoubleInvariant(point);
 			this.isValid = !double.IsNaN(this.value);
 			this.unit = A_0.Substring(i + 1, A_0.Length - i - 1);
 		}
@@ -111,7 +111,7 @@ internal class MeasurementParser {
 	}
 
 	internal int ToEmus() {
-		return AngleMath.Round(this.ToPoints() * 12700d);
+		return MathHelper.RoundToInt(this.ToPoints() * 12700d);
 	}
 
 	internal double ToPoints() {
@@ -141,13 +141,13 @@ internal class MeasurementParser {
 		case 0:
 			return this.value;
 		case 1:
-			return UnitConverter2.FromMillimeters(this.value);
+			return UnitConverter2.MillimetersToPoints(this.value);
 		case 2:
 			return this.value;
 		case 3:
-			return UnitConverter2.FromInches(this.value);
+			return UnitConverter2.InchesToPoints(this.value);
 		case 4:
-			return UnitConverter2.FromPicas(this.value);
+			return UnitConverter2.PicasToPoints(this.value);
 		case 5:
 			return UnitConverter2.FromPointUnit(this.value);
 		}
@@ -164,17 +164,17 @@ internal class MeasurementParser {
 			return 0;
 		}
 		if (point == "Pt") {
-			return AngleMath.Round(this.value);
+			return MathHelper.RoundToInt(this.value);
 		}
 		if (point == "") {
-			return AngleMath.Round(this.value * 65536d);
+			return MathHelper.RoundToInt(this.value * 65536d);
 		}
 		return 0;
 	}
 
 	internal int ToWholeNumber() {
 		if (this.IsUnitThree) {
-			return AngleMath.Round(this.value);
+			return MathHelper.RoundToInt(this.value);
 		}
 		return 0;
 	}
@@ -184,8 +184,8 @@ internal class MeasurementParser {
 			return 0;
 		}
 		if (this.IsPlainNumber) {
-			return AngleMath.Round(this.value * 65536d);
+			return MathHelper.RoundToInt(this.value * 65536d);
 		}
-		return AngleMath.Round(this.value);
+		return MathHelper.RoundToInt(this.value);
 	}
 }

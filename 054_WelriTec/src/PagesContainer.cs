@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal partial class spr᪺ : ck, IDisposable
+internal partial class spr᪺ : RendererBase, IDisposable
 {
     /// <summary>
     /// Draws one run and returns its measured width, which is halved for a single adjusted symbol

@@ -51,7 +51,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable {
     private BackgroundPainter Measurer = new BackgroundPainter();
     private SizeF PageSize;
     private ChildItemList layoutContext;
-    private LayoutContext Resources = new LayoutContext();
+    private FontLoader Resources = new FontLoader();
     private float LeftBound = float.MinValue;
     private float TopBound = float.MinValue;
     private Dictionary<FontFamily, FamilyMetrics> GetFamilyCache() {
@@ -267,7 +267,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable {
     internal void AddResourceFiles(List<string> paths) {
         foreach (string i in paths) {
             if (!File.Exists(i)) continue;
-            Resources.ᜁ(i);
+            Resources.AddFontFile(i);
         }
     }
 

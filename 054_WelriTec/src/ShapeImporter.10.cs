@@ -288,29 +288,29 @@ internal partial class ShapeImporter
 		return shapeObject;
 	}
 
-	private static void ClampShapeTop(LayoutContext context, ShapeBase shape)
+	private static void ClampShapeTop(MeasurementParser context, ShapeBase shape)
 	{
-		if (context.IsClamping())
+		if (context.IsKnownUnit)
 		{
-			double num = context.GetBoundary() - shape.Top;
-			if (shape.Top > context.GetBoundary())
+			double num = context.ToPoints() - shape.Top;
+			if (shape.Top > context.ToPoints())
 			{
-				num = shape.Top - context.GetBoundary();
-				shape.Top = context.GetBoundary();
+				num = shape.Top - context.ToPoints();
+				shape.Top = context.ToPoints();
 			}
 			shape.AdjustHeight(num);
 		}
 	}
 
-	private static void ClampShapeLeft(LayoutContext context, ShapeBase shape)
+	private static void ClampShapeLeft(MeasurementParser context, ShapeBase shape)
 	{
-		if (context.IsClamping())
+		if (context.IsKnownUnit)
 		{
-			double num = context.GetBoundary() - shape.Left;
-			if (context.GetBoundary() < shape.Left)
+			double num = context.ToPoints() - shape.Left;
+			if (context.ToPoints() < shape.Left)
 			{
-				num = shape.Left - context.GetBoundary();
-				shape.Left = context.GetBoundary();
+				num = shape.Left - context.ToPoints();
+				shape.Left = context.ToPoints();
 			}
 			shape.AdjustWidth(num);
 		}

@@ -8,8 +8,8 @@ internal partial class ShapeImporter
 		string alternateName = null;
 		string shapeTypeValue = null;
 		string typeReference = null;
-		LayoutContext[] fromValues = null;
-		LayoutContext[] toValues = null;
+		MeasurementParser[] fromValues = null;
+		MeasurementParser[] toValues = null;
 
 		while (reader.jhw())
 		{
@@ -268,13 +268,13 @@ internal partial class ShapeImporter
 
 		if (fromValues != null)
 		{
-			if (fromValues[0].wsv())
+			if (fromValues[0].IsKnownUnit)
 			{
-				shape.Left = fromValues[0].wtb();
+				shape.Left = fromValues[0].ToPoints();
 			}
-			if (fromValues[1].wsv())
+			if (fromValues[1].IsKnownUnit)
 			{
-				shape.Top = fromValues[1].wtb();
+				shape.Top = fromValues[1].ToPoints();
 			}
 		}
 		if (toValues != null)

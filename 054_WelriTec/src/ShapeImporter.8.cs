@@ -14,7 +14,7 @@ internal partial class ShapeImporter
         string[] parts;
         int index;
         string firstPart = "";
-        LayoutContext context;
+        MeasurementParser context;
         string[] entries;
         BorderStyle2[] result;
 
@@ -27,11 +27,11 @@ internal partial class ShapeImporter
             parts = entries[index].Split(' ');
 
             firstPart = parts[0];
-            context = new LayoutContext(firstPart);
-            if (context.wsw())
+            context = new MeasurementParser(firstPart);
+            if (context.IsUnitTwo)
             {
                 BorderStyle2 entry = new BorderStyle2();
-                entry.abak = context.wtf();
+                entry.abak = context.ToFixedPointOrWhole();
                 entry.abaj = (CssColorCodec.ParseColor(parts[1]));
                 result[index] = (entry);
             } 
@@ -132,34 +132,34 @@ internal partial class ShapeImporter
 
     private static void SetTextAttribute(ShapeBase shape, int key, string text)
     {
-        SetValueAttribute(shape, key, new LayoutContext(text));
+        SetValueAttribute(shape, key, new MeasurementParser(text));
     }
 
-    private static void SetValueAttribute(ShapeBase shape, int key, LayoutContext context)
+    private static void SetValueAttribute(ShapeBase shape, int key, MeasurementParser context)
     {
-        if (context.wsv())
-            shape.__n5feceb66ffc86f38d952786c(key, (object)context.wta());
+        if (context.IsKnownUnit)
+            shape.__n5feceb66ffc86f38d952786c(key, (object)context.ToEmus());
     }
 
     private static void SetParsedAttribute(ShapeBase shape, int key, string text)
     {
-        SetOptionalAttribute(shape, key, new LayoutContext(text));
+        SetOptionalAttribute(shape, key, new MeasurementParser(text));
     }
 
-    private static void SetOptionalAttribute(ShapeBase shape, int key, LayoutContext context)
+    private static void SetOptionalAttribute(ShapeBase shape, int key, MeasurementParser context)
     {
-        if (context.wsw())
-            shape.__n5feceb66ffc86f38d952786c(key, (object)context.wtf());
+        if (context.IsUnitTwo)
+            shape.__n5feceb66ffc86f38d952786c(key, (object)context.ToFixedPointOrWhole());
     }
 
     private static void SetAlternateAttribute(ShapeBase shape, int key, string text)
     {
-        LayoutContext context;
+        MeasurementParser context;
 
-        context = new LayoutContext(text);
+        context = new MeasurementParser(text);
 
-        if (context.wsx())
-            shape.__n5feceb66ffc86f38d952786c(key, (object)(context.wte()));
+        if (context.IsUnitThree)
+            shape.__n5feceb66ffc86f38d952786c(key, (object)(context.ToWholeNumber()));
     }
 
     private static void SetMeasuredAttribute(ShapeBase shape, int key, string text)
@@ -221,7 +221,7 @@ internal partial class ShapeImporter
 
     private static void ApplyCoordinateList(ShapeBase shape, string text)
     {
-        LayoutContext[] values;
+        MeasurementParser[] values;
         PathPoint2[] points;
         int index;
         PathSegment[] segments;
@@ -234,7 +234,7 @@ internal partial class ShapeImporter
         points = new PathPoint2[values.Length / 2];
         for (index = 0; index < points.Length; index++)
         {
-            points[index] = new PathPoint2(values[2 * index].wtc(), values[2 * index + 1].wtc());
+            points[index] = new PathPoint2(values[2 * index].ToMeasureValue(), values[2 * index + 1].ToMeasureValue());
         }
 
         shape.__n5feceb66ffc86f38d952786c(0x145, (points));
@@ -297,7 +297,7 @@ internal partial class ShapeImporter
 
     private static void ApplyThreeValues(ShapeBase shape, string text)
     {
-        LayoutContext[] values;
+        MeasurementParser[] values;
 
         values = ParseValueList(text);
         SetOptionalAttribute(shape, 0x2c6, values[0]);
@@ -325,7 +325,7 @@ internal partial class ShapeImporter
 
     private static void ApplyTripleList(ShapeBase shape, int firstKey, int secondKey, int thirdKey, string text)
     {
-        LayoutContext[] values;
+        MeasurementParser[] values;
         values = ParseValueList(text);
         SetValueAttribute(shape, firstKey, values[0]);
         if (values.Length > 1)
@@ -338,7 +338,7 @@ internal partial class ShapeImporter
 
     private static void ApplyPairMapping(ShapeBase shape, int firstKey, int secondKey, string text)
     {
-        LayoutContext[] values;
+        MeasurementParser[] values;
 
         values = ParseValueList(text);
         SetValueAttribute(shape, firstKey, values[0]);
@@ -348,7 +348,7 @@ internal partial class ShapeImporter
 
     private static void ApplyPairList(ShapeBase shape, int firstKey, int secondKey, string text)
     {
-        LayoutContext[] values;
+        MeasurementParser[] values;
 
         values = ParseValueList(text);
         SetOptionalAttribute(shape, firstKey, values[0]);
@@ -358,41 +358,41 @@ internal partial class ShapeImporter
 
     private static double ParseDoubleOrDefault(string text, double defaultValue)
     {
-        LayoutContext context;
+        MeasurementParser context;
 
-        context = new LayoutContext(text);
-        if (context.wsv() == false)
+        context = new MeasurementParser(text);
+        if (context.IsKnownUnit == false)
         {
             return defaultValue;
         }
 
-        return context.wtb();
+        return context.ToPoints();
     }
 
     private static int ParseIntOrZero(string text)
     {
-        LayoutContext context;
+        MeasurementParser context;
 
-        context = new LayoutContext(text);
-        if (context.wsu() == false)
+        context = new MeasurementParser(text);
+        if (context.IsUnitOne == false)
         {
             return 0;
         }
 
-        return context.wtd();
+        return context.ToFixedPoint();
     }
 
-    private static LayoutContext[] ParseValueList(string text)
+    private static MeasurementParser[] ParseValueList(string text)
     {
         string[] parts;
-        LayoutContext[] result;
+        MeasurementParser[] result;
         int index;
 
         parts = text.Split(',');
-        result = new LayoutContext[parts.Length];
+        result = new MeasurementParser[parts.Length];
         for (index = 0; index < parts.Length; index++)
         {
-            result[index] = new LayoutContext(parts[index]);
+            result[index] = new MeasurementParser(parts[index]);
         }
         return result;
     }

@@ -4,7 +4,7 @@ using WelriTec.Fields;
 using System;
 using System.Drawing;
 
-internal partial class spr᪺ : ck, IDisposable
+internal partial class spr᪺ : RendererBase, IDisposable
 {
     /// <summary>
     /// Works out where a picture watermark goes on one page and returns it as a rectangle. Only X

@@ -1,4 +1,4 @@
-internal partial class spr᪺ : ck, System.IDisposable {
+internal partial class spr᪺ : RendererBase, System.IDisposable {
     internal System.Drawing.Font ᜁ(WelriTec.Fields.TextRange textRange, WelriTec.Formatting.CharacterFormat format, ref System.Drawing.RectangleF bounds, bool ignoreBounds) {
         if (format == null && textRange == null) {
             throw new System.NullReferenceException(WelriTec.BookmarkStart.b("", 14));

@@ -1,4 +1,4 @@
-internal partial class spr᪺ : ck, System.IDisposable {
+internal partial class spr᪺ : RendererBase, System.IDisposable {
 		private void AddHyperlink(WelriTec.Hyperlink hyperlink, System.Drawing.RectangleF bounds) {
             string target = "";
             WelriTec.Documents.HyperlinkType type = hyperlink.Type;

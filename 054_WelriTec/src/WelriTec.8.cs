@@ -1,4 +1,4 @@
-internal partial class spr᪺ : ck, System.IDisposable {
+internal partial class spr᪺ : RendererBase, System.IDisposable {
     private void ᜀ(spr᪁ A_0, bool A_1)
     {
         WelriTec.Documents.Paragraph paragraph = null;

@@ -9,7 +9,7 @@ using WelriTec.Fields;
 using WelriTec.Fields.Shapes;
 using WelriTec.Formatting;
 
-internal partial class spr᪼ : cj, IDisposable
+internal partial class spr᪼ : RendererBase, IDisposable
 {
     private bool ᜀ(Border border, Border other)
     {

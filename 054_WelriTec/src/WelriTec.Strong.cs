@@ -1,7 +1,7 @@
 using System;
 
 
-internal partial class spr᪼ : cj, System.IDisposable
+internal partial class spr᪼ : RendererBase, System.IDisposable
 {
     internal bool IsEmptyParagraphFor(string name)
     {

@@ -9,7 +9,7 @@ using WelriTec.Collections.Settings;
 using WelriTec.Formatting;
 using System.Drawing.Imaging;
 using WelriTec.Fields;
-	internal partial class spr᪼ : cj, IDisposable
+	internal partial class spr᪼ : RendererBase, IDisposable
 	{
 		/// <summary>
 		/// Returns a copy of A_1 with only X and Y moved; Width and Height are never changed.

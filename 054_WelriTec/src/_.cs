@@ -1,4 +1,4 @@
-internal partial class spr᪼ : cj, System.IDisposable {
+internal partial class spr᪼ : RendererBase, System.IDisposable {
     private void FillCellBackground(System.Drawing.Color color, System.Drawing.RectangleF bounds, WelriTec.TableCell cell) {
         WelriTec.TableCell previous = cell;
         do {

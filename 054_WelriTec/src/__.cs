@@ -5,7 +5,7 @@ using System.Runtime.CompilerServices;
 using WelriTec.Documents.Rendering;
 using WelriTec.Fields;
 
-internal partial class spr᪺ : ck, IDisposable
+internal partial class spr᪺ : RendererBase, IDisposable
 {
   #region Constant
   private const float cellSpace = 1.5f;
@@ -22,21 +22,21 @@ internal partial class spr᪺ : ck, IDisposable
   #endregion 
 
 	#region 方法声明行
-	protected override void __nf49f21b85715087a7275ff65()
+	protected override void ReleaseResources()
 	{
 		try
 		{
-			__ne22aa5195d3e052c35b9387e();
+			ReleaseFields();
 		}
 		finally
 		{
-			base.__nf49f21b85715087a7275ff65();
+			base.ReleaseResources();
 		}
 	}
 
-    public override void __ne22aa5195d3e052c35b9387e()
+    public override void ReleaseFields()
     {
-      base.__ne22aa5195d3e052c35b9387e();
+      base.ReleaseFields();
       if (buffer != null)
       {
         buffer.Dispose();
@@ -95,9 +95,9 @@ internal partial class spr᪺ : ck, IDisposable
       }
     }
 
-    public override void __nb90eea43b1018d208bd0d121()
+    public override void Dispose()
     {
-        __ne22aa5195d3e052c35b9387e();
+        ReleaseFields();
         GC.SuppressFinalize(this);
     }
 
@@ -303,7 +303,7 @@ internal partial class spr᪺ : ck, IDisposable
       }
     }
 
-    internal cj YoungestWidget
+    internal ElementRenderer YoungestWidget
     {
       get { return youngestWidget; }
       set { youngestWidget = value; }
@@ -337,8 +337,8 @@ internal partial class spr᪺ : ck, IDisposable
       [MethodImpl(MethodImplOptions.NoInlining)]
       get
       {
-        if (IsEndOfLine && YoungestWidget is ck.cl)
-          return (YoungestWidget as ck.cl).ᜁ();
+        if (IsEndOfLine && YoungestWidget is RendererBase.TextRun)
+          return (YoungestWidget as RendererBase.TextRun).ᜁ();
         return false;
       }
     }
@@ -348,8 +348,8 @@ internal partial class spr᪺ : ck, IDisposable
       [MethodImpl(MethodImplOptions.NoInlining)]
       get
       {
-        if (IsEndOfLine && YoungestWidget is ck.cl)
-          return !((YoungestWidget as ck.cl).ᜁ());
+        if (IsEndOfLine && YoungestWidget is RendererBase.TextRun)
+          return !((YoungestWidget as RendererBase.TextRun).ᜁ());
         return false;
       }
     }
@@ -477,7 +477,7 @@ internal partial class spr᪺ : ck, IDisposable
     private float lastPageWidth = float.MinValue;
     private float lastPageHeight = float.MinValue;
     private Graphics graphics;
-    private cj youngestWidget;
+    private ElementRenderer youngestWidget;
     private et _page;
     private Bitmap buffer;
     private bool _isEmptyPage;

@@ -10,7 +10,7 @@ using WelriTec.Interface;
 using System.Security.Cryptography.X509Certificates;
 using System.Drawing.Imaging;
 
-internal partial class spr᪼ : cj, IDisposable
+internal partial class spr᪼ : RendererBase, IDisposable
 {
 	private Image ᜀ(ShapeObject A_0)
 	{

@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-internal partial class spr᪼ : cj, System.IDisposable
+internal partial class spr᪼ : RendererBase, System.IDisposable
 {
 	/// <summary>
 	/// Returns the rectangle for this paragraph's border and shading, in the same units as the

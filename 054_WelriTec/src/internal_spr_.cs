@@ -3,7 +3,7 @@ using System;
 using WelriTec;
 using WelriTec.Documents;
 
-internal partial class spr᪺ : ck, System.IDisposable {
+internal partial class spr᪺ : RendererBase, System.IDisposable {
     internal bool IsEmptyParagraph(string name) {
         if (name != BookmarkStart.b("", 18)) return false;
         if (bzw == null) return false;

@@ -7,7 +7,7 @@ using WelriTec.Documents;
 using WelriTec.Fields;
 using WelriTec.Formatting;
 
-internal partial class spr᪺ : ck, IDisposable
+internal partial class spr᪺ : RendererBase, IDisposable
 {
   private __ndf9c5f253ebabc29df565b46 ᜁ(string A_0, float A_1, System.Drawing.FontStyle A_2, CharacterFormat A_3)
   {

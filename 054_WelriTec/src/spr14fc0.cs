@@ -8,7 +8,7 @@ using System.Drawing;
 using System.Text;
 using System.Text.RegularExpressions;
 
-internal partial class spr᪺ : ck, System.IDisposable
+internal partial class spr᪺ : RendererBase, System.IDisposable
 {
 	internal int ᜀ(string text, sprᶋ measurer, string hyphen, int prefixLength, int breakIndex, bool recalculate, bool hyphenate, double availableWidth, float lineWidth)
 	{

@@ -1,4 +1,4 @@
-internal partial class spr᪼ : cj, System.IDisposable
+internal partial class spr᪼ : RendererBase, System.IDisposable
 {
     internal FontMetrics ᜀ(WelriTec.Fields.TextRange A_0, bool A_1)
     {

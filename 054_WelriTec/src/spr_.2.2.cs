@@ -3,9 +3,9 @@ using System.Drawing;
 using WelriTec.Documents;
 using WelriTec.Fields;
 
-namespace WelriTec.ᜪ᜴
-{
-    internal partial class spr᪼ : cj, IDisposable
+using WelriTec;
+using Fields = WelriTec.Fields;
+    internal partial class spr᪼ : RendererBase, IDisposable
     {
         //Get the free space left on the right of the line.
         internal double ᜋ(spr᪃ para)
@@ -303,4 +303,3 @@ namespace WelriTec.ᜪ᜴
             }
         }
     }
-}

@@ -6,7 +6,7 @@ using WelriTec.Fields;
 using WelriTec.Formatting;
 using WelriTec.Interface;
 
-internal partial class spr᪺ : ck, IDisposable
+internal partial class spr᪺ : RendererBase, IDisposable
 {
     internal void ᜀ(TextRange textRange, spr᪁ context, string text)
     {

@@ -3,7 +3,7 @@ using System.Drawing;
 using WelriTec;
 using WelriTec.Documents;
 using WelriTec.Fields;
-internal partial class spr᪼ : cj, IDisposable
+internal partial class spr᪼ : RendererBase, IDisposable
 {
 	internal void ᜃ(Paragraph paragraph, spr᪃ layoutInfo)
 	{

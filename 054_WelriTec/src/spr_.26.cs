@@ -3,7 +3,7 @@ using System.Drawing;
 using WelriTec;
 using WelriTec.Documents;
 
-internal partial class spr᪺ : ck, IDisposable
+internal partial class spr᪺ : RendererBase, IDisposable
 {
     /// <summary>
     /// Fills A_1 with the paragraph's background shading, only when the resolved owner is a

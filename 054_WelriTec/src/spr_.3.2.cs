@@ -4,7 +4,7 @@ using WelriTec.Fields;
 using System;
 using System.Drawing;
 
-internal partial class spr᪼ : cj, IDisposable
+internal partial class spr᪼ : RendererBase, IDisposable
 {
     /// <summary>
     /// Applies the paragraph's line-spacing rule to one laid-out line by moving each child piece

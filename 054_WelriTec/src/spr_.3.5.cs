@@ -6,7 +6,7 @@ using WelriTec;
 using WelriTec.Documents;
 using WelriTec.Fields;
 
-internal partial class spr᪺ : ck, System.IDisposable
+internal partial class spr᪺ : RendererBase, System.IDisposable
 {
     // GDI+ 32 bpp CMYK pixel format, not exposed by the PixelFormat enumeration.
     private const PixelFormat PixelFormat32bppCmyk = (PixelFormat) 8207;

@@ -8,7 +8,7 @@ using System.Drawing;
 using WelriTec.Fields.Shapes;
 using System.Drawing.Imaging;
 
-internal partial class spr᪺ : ck, IDisposable
+internal partial class spr᪺ : RendererBase, IDisposable
 {
     #region PreRenderImage
 

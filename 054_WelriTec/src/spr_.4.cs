@@ -7,7 +7,7 @@ using WelriTec.Formatting;
 using WelriTec.Interface;
 using WelriTec.Rendering;
 
-internal partial class spr᪼ : cj, IDisposable
+internal partial class spr᪼ : RendererBase, IDisposable
 {
 	internal void ᜀ(TextRange A_0, spr᪃ A_1, string A_2)
 	{

@@ -8,7 +8,7 @@ using WelriTec.Documents;
 using WelriTec.Fields;
 using WelriTec.Formatting;
 
-internal partial class spr᪺ : ck, IDisposable
+internal partial class spr᪺ : RendererBase, IDisposable
 {
     /// <summary>
     /// Produces a grayscale copy of the input image

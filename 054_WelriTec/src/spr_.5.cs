@@ -5,7 +5,7 @@ using WelriTec.Documents;
 using WelriTec.Formatting;
 using WelriTec.Rendering;
 
-internal partial class spr᪼ : cj, IDisposable
+internal partial class spr᪼ : RendererBase, IDisposable
 {
 	/// <summary>
 	/// Draws one justified line word by word, spreading the leftover line width across the gaps

@@ -6,7 +6,7 @@ using WelriTec.Fields;
 using WelriTec.Documents;
 using WelriTec.Formatting;
 
-internal partial class spr᪺ : ck, IDisposable
+internal partial class spr᪺ : RendererBase, IDisposable
 {
     #region Methods
 

@@ -3,7 +3,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal partial class spr᪼ : cj, IDisposable
+internal partial class spr᪼ : RendererBase, IDisposable
 {
     /// <summary>
     /// Fills one table cell's bounds with its TextureStyle: solid styles go through the solid-fill

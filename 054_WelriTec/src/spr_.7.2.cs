@@ -5,7 +5,7 @@ using WelriTec;
 using WelriTec.Documents;
 using WelriTec.Formatting;
 
-internal partial class spr᪺ : ck, IDisposable
+internal partial class spr᪺ : RendererBase, IDisposable
 {
     internal virtual void ᜁ(TableCell cell, spr᪁ cellLayout)
     {

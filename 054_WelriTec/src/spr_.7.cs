@@ -6,7 +6,7 @@ using System.Drawing.Drawing2D;
 using WelriTec;
 using WelriTec.Documents;
 using WelriTec.Formatting;
-internal partial class spr᪼ : cj, IDisposable
+internal partial class spr᪼ : RendererBase, IDisposable
 {
 	/// <summary>
 	/// Draws the borders of a table cell.

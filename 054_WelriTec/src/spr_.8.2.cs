@@ -5,7 +5,7 @@ using System.Drawing.Imaging;
 using WelriTec;
 using WelriTec.Documents;
 
-internal partial class spr᪺ : ck, IDisposable
+internal partial class spr᪺ : RendererBase, IDisposable
 {
     private bool ᜀ(TableCell A_0, int A_1)
     {

@@ -6,7 +6,7 @@ using WelriTec.Documents;
 using WelriTec.Documents.Rendering;
 using WelriTec.Fields;
 
-internal partial class spr᪼ : cj, IDisposable
+internal partial class spr᪼ : RendererBase, IDisposable
 {
 	private void ᜀ(Hyperlink hyperlink, RectangleF bounds)
 	{

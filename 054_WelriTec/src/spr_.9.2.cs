@@ -3,7 +3,7 @@ using WelriTec.Documents;
 using System;
 using System.Drawing;
 
-internal partial class spr᪺ : ck, IDisposable
+internal partial class spr᪺ : RendererBase, IDisposable
 {
 	internal void ᜀ(PageSetup A_0, RectangleF A_1, RectangleF A_2)
 	{

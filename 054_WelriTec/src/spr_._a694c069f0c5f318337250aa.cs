@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal partial class spr᪼ : cj, IDisposable
+internal partial class spr᪼ : RendererBase, IDisposable
 {
     private float ᜀ(string A_0, sprᯮ A_1, Font A_2, Color A_3, RectangleF A_4, StringFormat A_5, bool A_6)
     {

@@ -13,7 +13,7 @@ using WelriTec.Fields.Shapes;
 using WelriTec.Interface;
 
 
-internal partial class spr᪼ : cj, System.IDisposable
+internal partial class spr᪼ : RendererBase, System.IDisposable
 {
 #region Methods
     private Bitmap ᜀ(Bitmap image, float opacity, RectangleF bounds)

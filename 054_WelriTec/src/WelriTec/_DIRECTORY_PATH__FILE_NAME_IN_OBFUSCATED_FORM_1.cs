@@ -4,9 +4,8 @@ using WelriTec.Documents;
 using WelriTec.Fields;
 
 
-namespace WelriTec
-{
-	internal partial class spr᪺ : ck, IDisposable
+using WelriTec;
+	internal partial class spr᪺ : RendererBase, IDisposable
 	{
 		internal double ᜋ(spr᪁ A_0)
 		{
@@ -288,4 +287,3 @@ namespace WelriTec
 			}
 		}
 	}
-}

@@ -7,9 +7,8 @@ using WelriTec.Fields.Shapes;
 using WelriTec.Fields;
 using System.Drawing.Imaging;
 
-namespace WelriTec
-{
-    internal partial class spr᪼ : cj, IDisposable
+using WelriTec;
+    internal partial class spr᪼ : RendererBase, IDisposable
 
     {
         #region private
@@ -210,4 +209,3 @@ namespace WelriTec
         #endregion
 
     }
-}

@@ -3,9 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using WelriTec;
 
-namespace WelriTec
-{
-    internal partial class spr᪺ : ck, System.IDisposable
+    internal partial class spr᪺ : RendererBase, System.IDisposable
     {
         /// <summary>
         /// Draws background of table cell.
@@ -109,4 +107,3 @@ namespace WelriTec
             }
         }
     }
-}

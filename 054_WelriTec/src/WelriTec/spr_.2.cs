@@ -5,9 +5,8 @@ using WelriTec.Documents;
 using WelriTec.Fields;
 using WelriTec.Formatting;
 
-namespace WelriTec
-{
-    internal partial class spr᪼ : cj,IDisposable
+using WelriTec;
+    internal partial class spr᪼ : RendererBase,IDisposable
     {
         private Font ᜂ(string fontName, float size, FontStyle style, 
             CharacterFormat format)
@@ -171,4 +170,3 @@ namespace WelriTec
         }
     }
 
-}

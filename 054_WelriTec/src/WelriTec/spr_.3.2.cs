@@ -5,9 +5,10 @@ using System.Drawing.Text;
 using System.Drawing.Printing;
 using WelriTec.Formatting;
 
-namespace WelriTec
-{
-	internal partial class spr᪺ : ck, IDisposable
+using WelriTec;
+using Documents = WelriTec.Documents;
+using Fields = WelriTec.Fields;
+	internal partial class spr᪺ : RendererBase, IDisposable
 	{
 		private float ᜃ(Font font)
 		{
@@ -436,4 +437,3 @@ namespace WelriTec
 			return num;
 		}
 	}
-}

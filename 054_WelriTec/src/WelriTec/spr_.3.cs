@@ -2,9 +2,11 @@ using System;
 using System.Drawing;
 using System.Text;
 
-namespace WelriTec
-{
-	internal partial class spr᪼ : cj, IDisposable
+using WelriTec;
+using Documents = WelriTec.Documents;
+using Fields = WelriTec.Fields;
+using Formatting = WelriTec.Formatting;
+	internal partial class spr᪼ : RendererBase, IDisposable
 	{
 
 		internal __ndf9c5f253ebabc29df565b46 GetTextRangeFont(Fields.TextRange textRange, Formatting.CharacterFormat format, ref RectangleF bounds, bool skipAdjust)
@@ -253,4 +255,3 @@ namespace WelriTec
 			return result;
 		}
 	}
-}

@@ -4,9 +4,8 @@ using WelriTec.Formatting;
 using System;
 using System.Drawing;
 
-namespace WelriTec
-{
-	internal partial class spr᪺ : ck, IDisposable
+using WelriTec;
+	internal partial class spr᪺ : RendererBase, IDisposable
 	{
 		internal __ndf9c5f253ebabc29df565b46 ᜀ(TextRange textRange, CharacterFormat format, ref RectangleF bounds, bool isMeasuring)
 		{
@@ -300,4 +299,3 @@ namespace WelriTec
 			return font;
 		}
 	}
-}

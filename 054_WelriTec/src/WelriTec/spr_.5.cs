@@ -3,9 +3,8 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Text;
 using WelriTec.Documents;
-namespace WelriTec
-{
-    internal partial class spr᪺ : ck, IDisposable
+using WelriTec;
+    internal partial class spr᪺ : RendererBase, IDisposable
 	{
         private float ᜀ(string text, sprᯫ layout, __ndf9c5f253ebabc29df565b46 font, Color color, RectangleF bounds, StringFormat format, bool adjustSingleChar)
         {
@@ -284,4 +283,3 @@ namespace WelriTec
             }
         }
     }
-}

@@ -6,9 +6,8 @@ using Spire.Layouting;
 using WelriTec.Documents;
 using WelriTec.Rendering;
 
-namespace WelriTec
-{
-    internal partial class spr᪼ : cj, IDisposable
+using WelriTec;
+    internal partial class spr᪼ : RendererBase, IDisposable
     {
         private void ᜀ(TextRange textRange, spr᪃ box, ref string leader)
         {
@@ -361,4 +360,3 @@ namespace WelriTec
             }
         }
     }
-}

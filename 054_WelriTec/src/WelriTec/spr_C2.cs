@@ -5,9 +5,8 @@ using WelriTec.Fields;
 using WelriTec.Formatting;
 using WelriTec.Rendering;
 
-namespace WelriTec
-{
-    internal partial class spr᪺:ck,IDisposable
+using WelriTec;
+    internal partial class spr᪺:RendererBase,IDisposable
     {
         private int ᜀ(Paragraph paragraph, int startIndex, int endIndex, ref float textWidth, ref int decimalChar, ref bool isFound)
         {
@@ -404,4 +403,3 @@ namespace WelriTec
             return p1;
         }
     }
-}

@@ -9,9 +9,7 @@ using WelriTec.Rendering;
 using System.Security.Permissions;
 using System.Security;
 
-namespace spr
-{
-    internal partial class spr᪼ : cj, System.IDisposable
+    internal partial class spr᪼ : RendererBase, System.IDisposable
     {
         float ᜀ(spr᪃ page, ref Font objFont)
         {
@@ -290,4 +288,3 @@ namespace spr
             return false;
         }
     }
-}

@@ -6,9 +6,8 @@ using WelriTec.Documents;
 using WelriTec.Fields;
 using WelriTec.Interface;
 
-namespace WelriTec.Documents
-{
-	internal partial class spr᪺ : ck, IDisposable
+using WelriTec;
+	internal partial class spr᪺ : RendererBase, IDisposable
 	{
 		/// <summary>
 		/// Walks up the owners to the nearest Section or TableCell; returns null when there is
@@ -305,4 +304,3 @@ namespace WelriTec.Documents
 			}
 		}
 	}
-}

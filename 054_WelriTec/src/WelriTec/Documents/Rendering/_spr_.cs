@@ -3,9 +3,9 @@ using WelriTec.Formatting;
 using System;
 using System.Drawing;
 
-namespace WelriTec.Documents.Rendering
-{
-	internal partial class spr᪺ : ck, IDisposable
+using WelriTec;
+using WelriTec.Documents.Rendering;
+	internal partial class spr᪺ : RendererBase, IDisposable
 	{
 		internal void ᜄ(Paragraph paragraph, spr᪁ layoutInfo)
 		{
@@ -121,4 +121,3 @@ namespace WelriTec.Documents.Rendering
 			return (document.Styles.FindByName(BookmarkStart.b("", 15), StyleType.ParagraphStyle) as ParagraphStyle).CharacterFormat;
 		}
 	}
-}

@@ -4,9 +4,10 @@ using System.Drawing;
 using WelriTec.Documents;
 using WelriTec.Rendering;
 
-namespace WelriTec.Fields.Shapes
-{
-	internal partial class spr᪼ : cj, IDisposable
+using WelriTec;
+using WelriTec.Fields;
+using WelriTec.Fields.Shapes;
+	internal partial class spr᪼ : RendererBase, IDisposable
     {
         private string[] GraphemetoCharacter(string[] textLines)
         {
@@ -213,4 +214,3 @@ namespace WelriTec.Fields.Shapes
             return ᜀ(str, graphicsHelper, printFont, printColor, rectangle, printFormat, false);
         }
     }
-}

@@ -10,9 +10,7 @@ using System.Drawing.Imaging;
 using WelriTec.Interface;
 using System.Drawing.Text;
 
-namespace quavivo.src.spr䯿
-{
-    internal partial class spr᪺ : ck, IDisposable
+    internal partial class spr᪺ : RendererBase, IDisposable
     {
         private Bitmap ᜀ(Bitmap source, float value, RectangleF bounds)
         {
@@ -293,4 +291,3 @@ namespace quavivo.src.spr䯿
 			return this.ᜀ(text, font, format);
 		}
     }
-}
