@@ -193,7 +193,7 @@ internal partial class Cell3
         ResolveValue();
         // Shared strings that are not formula-backed are copied as their display text, not as a
         // shared reference.
-        if (source.ValueKind == CellKind6.SharedString)
+        if (source.ValueKind() == CellKind6.SharedString)
         {
             if (source.IsFormula2)
             {
@@ -219,7 +219,7 @@ internal partial class Cell3
     internal void MergeFrom(Cell3 source)
     {
         ResolveValue();
-        if (source.ValueKind == CellKind6.SharedString)
+        if (source.ValueKind() == CellKind6.SharedString)
         {
             if (!source.IsFormula2())
             {
@@ -290,7 +290,7 @@ internal partial class Cell3
         SheetShape shape;
         int mapped;
         ResolveValue();
-        if (source.ValueKind == CellKind6.SharedString)
+        if (source.ValueKind() == CellKind6.SharedString)
         {
             if (!source.IsFormula2())
             {

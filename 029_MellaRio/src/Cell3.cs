@@ -179,8 +179,8 @@ internal partial class Cell3 {
             }
             context.fmo(cell);
             cell.Weight(1);
-            values = expression.__n5feceb66ffc86f38d952786c(context, ValueKind().Reference);
-            while (values.__n2c624232cdd221771294dfbb() && expression.__n5feceb66ffc86f38d952786c(context) != ValueKind().Array) {
+            values = expression.__n5feceb66ffc86f38d952786c(context, global::ValueKind.Reference);
+            while (values.__n2c624232cdd221771294dfbb() && expression.__n5feceb66ffc86f38d952786c(context) != global::ValueKind.Array) {
                 Expression first = values.__nb7a56873cd771f2c446d369b(0, 0);
                 if (first == null || object.ReferenceEquals(first, expression)) {
                     break;
@@ -190,7 +190,7 @@ internal partial class Cell3 {
                     values = new ConstantExpression((Expression)null);
                     break;
                 }
-                values = expression.__n5feceb66ffc86f38d952786c(context, ValueKind().Array);
+                values = expression.__n5feceb66ffc86f38d952786c(context, global::ValueKind.Array);
             }
             cell.Weight(0);
             context.fmr();
@@ -237,17 +237,17 @@ internal partial class Cell3 {
     }
 
     private Expression LocateCell(ArrayRange values, ParseContext context, int row, int column) {
-        Expression value = FormulaEvaluator5.SliceValue(values, context, ValueKind().Array, row, column);
-        while (value != null && value.__n5feceb66ffc86f38d952786c(context) != ValueKind().Array) {
+        Expression value = FormulaEvaluator5.SliceValue(values, context, global::ValueKind.Array, row, column);
+        while (value != null && value.__n5feceb66ffc86f38d952786c(context) != global::ValueKind.Array) {
             value = value.__nd4735e3a265e16eee03f5971(context);
             if (value == null) {
                 return null;
             }
-            values = value.__n5feceb66ffc86f38d952786c(context, ValueKind().Array);
+            values = value.__n5feceb66ffc86f38d952786c(context, global::ValueKind.Array);
             if (values.__n2c624232cdd221771294dfbb() && object.ReferenceEquals(values.__nb7a56873cd771f2c446d369b(0, 0), value)) {
                 return value;
             }
-            value = FormulaEvaluator5.SliceValue(values, context, ValueKind().Array, row, column);
+            value = FormulaEvaluator5.SliceValue(values, context, global::ValueKind.Array, row, column);
         }
         return value;
     }

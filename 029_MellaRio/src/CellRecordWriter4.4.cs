@@ -16,7 +16,7 @@ internal partial class CellRecordWriter4 : ExportPage
 			{
 				cell.Index(1);
 			}
-			cell.IsSelected(source.ValueKind == CellKind6.Error || source.ValueKind == CellKind6.Boolean);
+			cell.IsSelected(source.ValueKind() == CellKind6.Error || source.ValueKind() == CellKind6.Boolean);
 			cell.Margin(source.ValueType());
 		}
 		cell.IsVisible(ayou.GetDisplayZeros());

@@ -30,19 +30,19 @@ internal partial class ChartSeriesXmlWriter
 			XLSXDataLabelPos xlsxDataLabelPos = (XLSXDataLabelPos)dataLabelPositionType;
 			ChartXmlHelper.WriteAttributes(destination, RecordTableEnumerator.b("", key), xlsxDataLabelPos.ToString());
 		}
-		if ((dataLabels as XlsChartDataLabels).brc || dataLabels.HasLegendKey || chart.DestinationType == ExcelChartType.ScatterLineMarkers)
+		if ((dataLabels as XlsChartDataLabels).IsLegendKeySet || dataLabels.HasLegendKey || chart.DestinationType == ExcelChartType.ScatterLineMarkers)
 		{
 			ChartXmlHelper.WriteAttributes(destination, "showLegendKey", dataLabels.HasLegendKey);
 		}
-		if ((dataLabels as XlsChartDataLabels).bqx || dataLabels.HasValue || chart.DestinationType == ExcelChartType.ScatterLineMarkers)
+		if ((dataLabels as XlsChartDataLabels).IsValueSet || dataLabels.HasValue || chart.DestinationType == ExcelChartType.ScatterLineMarkers)
 		{
 			ChartXmlHelper.WriteAttributes(destination, "showVal", dataLabels.HasValue);
 		}
-		if ((dataLabels as XlsChartDataLabels).bra || dataLabels.HasCategoryName || chart.DestinationType == ExcelChartType.ScatterLineMarkers)
+		if ((dataLabels as XlsChartDataLabels).IsCategoryNameSet || dataLabels.HasCategoryName || chart.DestinationType == ExcelChartType.ScatterLineMarkers)
 		{
 			ChartXmlHelper.WriteAttributes(destination, "showCatName", dataLabels.HasCategoryName);
 		}
-		if ((dataLabels as XlsChartDataLabels).brb || dataLabels.HasPercentage || chart.DestinationType == ExcelChartType.ScatterLineMarkers)
+		if ((dataLabels as XlsChartDataLabels).IsPercentageSet || dataLabels.HasPercentage || chart.DestinationType == ExcelChartType.ScatterLineMarkers)
 		{
 			if (dataLabels.HasPercentage && (dataLabels as XlsChartDataLabels).TextArea != null)
 			{
@@ -53,11 +53,11 @@ internal partial class ChartSeriesXmlWriter
 				ChartXmlHelper.WriteAttributes(destination, "showPercent", dataLabels.HasPercentage);
 			}
 		}
-		if ((dataLabels as XlsChartDataLabels).brd || dataLabels.HasBubbleSize || chart.DestinationType == ExcelChartType.ScatterLineMarkers)
+		if ((dataLabels as XlsChartDataLabels).IsBubbleSizeSet || dataLabels.HasBubbleSize || chart.DestinationType == ExcelChartType.ScatterLineMarkers)
 		{
 			ChartXmlHelper.WriteAttributes(destination, "showBubbleSize", dataLabels.HasBubbleSize);
 		}
-		if ((dataLabels as XlsChartDataLabels).bqy || dataLabels.HasSeriesName || chart.DestinationType == ExcelChartType.ScatterLineMarkers)
+		if ((dataLabels as XlsChartDataLabels).IsSeriesNameSet || dataLabels.HasSeriesName || chart.DestinationType == ExcelChartType.ScatterLineMarkers)
 		{
 			ChartXmlHelper.WriteAttributes(destination, "showSerName", dataLabels.HasSeriesName);
 		}

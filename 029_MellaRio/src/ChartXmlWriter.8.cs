@@ -37,22 +37,22 @@ internal partial class ChartXmlWriter
             ChartTextAreaWriter.WriteNamedElement(writer, "dLblPos", xLSXDataLabelPos.ToString());
         }
 
-        if ((dataLabels as XlsChartDataLabels).btc || dataLabels.HasLegendKey || chart.DestinationType == ExcelChartType.ScatterLineMarkers)
+        if ((dataLabels as XlsChartDataLabels).IsLegendKeySet || dataLabels.HasLegendKey || chart.DestinationType == ExcelChartType.ScatterLineMarkers)
         {
             ChartTextAreaWriter.WriteBooleanElement(writer, "showLegendKey", dataLabels.HasLegendKey);
         }
 
-        if ((dataLabels as XlsChartDataLabels).bsy || dataLabels.HasValue || chart.DestinationType == ExcelChartType.ScatterLineMarkers)
+        if ((dataLabels as XlsChartDataLabels).IsValueSet || dataLabels.HasValue || chart.DestinationType == ExcelChartType.ScatterLineMarkers)
         {
             ChartTextAreaWriter.WriteBooleanElement(writer, "showVal", dataLabels.HasValue);
         }
 
-        if ((dataLabels as XlsChartDataLabels).bta || dataLabels.HasCategoryName || chart.DestinationType == ExcelChartType.ScatterLineMarkers)
+        if ((dataLabels as XlsChartDataLabels).IsCategoryNameSet || dataLabels.HasCategoryName || chart.DestinationType == ExcelChartType.ScatterLineMarkers)
         {
             ChartTextAreaWriter.WriteBooleanElement(writer, "showCatName", dataLabels.HasCategoryName);
         }
 
-        if ((dataLabels as XlsChartDataLabels).btb || dataLabels.HasPercentage || chart.DestinationType == ExcelChartType.ScatterLineMarkers)
+        if ((dataLabels as XlsChartDataLabels).IsPercentageSet || dataLabels.HasPercentage || chart.DestinationType == ExcelChartType.ScatterLineMarkers)
         {
             if (dataLabels.HasPercentage && (dataLabels as XlsChartDataLabels).TextArea != null)
             {
@@ -64,12 +64,12 @@ internal partial class ChartXmlWriter
             }
         }
 
-        if ((dataLabels as XlsChartDataLabels).btd || dataLabels.HasBubbleSize || chart.DestinationType == ExcelChartType.ScatterLineMarkers)
+        if ((dataLabels as XlsChartDataLabels).IsBubbleSizeSet || dataLabels.HasBubbleSize || chart.DestinationType == ExcelChartType.ScatterLineMarkers)
         {
             ChartTextAreaWriter.WriteBooleanElement(writer, "showBubbleSize", dataLabels.HasBubbleSize);
         }
 
-        if ((dataLabels as XlsChartDataLabels).bsz || dataLabels.HasSeriesName || chart.DestinationType == ExcelChartType.ScatterLineMarkers)
+        if ((dataLabels as XlsChartDataLabels).IsSeriesNameSet || dataLabels.HasSeriesName || chart.DestinationType == ExcelChartType.ScatterLineMarkers)
         {
             ChartTextAreaWriter.WriteBooleanElement(writer, "showSerName", dataLabels.HasSeriesName);
         }

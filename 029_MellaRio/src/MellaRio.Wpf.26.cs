@@ -83,7 +83,7 @@ internal partial class CellStyle4
 		CellStyle4 style = new CellStyle4(workbook, cell);
 		style.NormalStyleValue = new CellValue3(cell, ValueKind3.Lowest, null);
 		style.HeaderStyleValue = new CellValue3(cell, ValueKind3.Percentile, 50);
-		style.TotalStyleValue = new CellValue3(cell, ValueKind3.Number, null);
+		style.TotalStyleValue = new CellValue3(cell, ValueKind3.Max, null);
 
 		ColorValue2 color = new ColorValue2(false);
 		color.SetColor(FormulaErrorKind.Rgb, EnumTextConverter2.ParseHexInt(""));
@@ -154,7 +154,7 @@ internal partial class CellStyle4
 		{
 			if (TotalStyleValue == null)
 			{
-				TotalStyleValue = new CellValue3(cell, ValueKind3.Number, null);
+				TotalStyleValue = new CellValue3(cell, ValueKind3.Max, null);
 			}
 			return TotalStyleValue;
 		}

@@ -324,8 +324,8 @@ internal partial class SheetReader3
         if (reader.Prefix == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10))
         {
             ValueKind3 cellKind = cell.Kind();
-            if (cellKind == ValueKind3.Number || cellKind == ValueKind3.Boolean
-                || cellKind == ValueKind3.Date || cellKind == ValueKind3.Time)
+            if (cellKind == ValueKind3.Max || cellKind == ValueKind3.Min
+                || cellKind == ValueKind3.AutoMin || cellKind == ValueKind3.AutoMax)
             {
                 if (reader.GetAttribute(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10)) != null)
                 {

@@ -46,19 +46,19 @@ internal partial class SheetRecordParser
                 parser.Kind(ValueKind3.Number);
                 return WriteTokenValue(index + 1, parser);
             case 2:
-                parser.Kind(ValueKind3.Error);
+                parser.Kind(ValueKind3.Min);
                 return index + 3;
             case 3:
-                parser.Kind(ValueKind3.Boolean);
+                parser.Kind(ValueKind3.Max);
                 return index + 3;
             case 4:
-                parser.Kind(ValueKind3.Text);
+                parser.Kind(ValueKind3.Percent);
                 return WriteTokenValue(index + 1, parser);
             case 5:
-                parser.Kind(ValueKind3.Reference);
+                parser.Kind(ValueKind3.Percentile);
                 return WriteTokenValue(index + 1, parser);
             case 7:
-                parser.Kind(ValueKind3.Other);
+                parser.Kind(ValueKind3.Formula);
                 return WriteTokenValue(index + 1, parser);
         }
         return index;

@@ -19,16 +19,16 @@ internal partial class SheetXmlWriter8
         {
             writer.WriteAttributeString("", "");
         }
-        typeName = CellTokenMapper.ToDisplayName(cell.Kind());
+        typeName = CellTokenMapper.FormatOperatorText(cell.Kind());
         if (!asElement)
         {
             kind = cell.Kind();
             switch (kind)
             {
-                case ValueKind3.Date:
+                case ValueKind3.AutoMin:
                     typeName = "";
                     break;
-                case ValueKind3.Time:
+                case ValueKind3.AutoMax:
                     typeName = "";
                     break;
             }
@@ -37,16 +37,16 @@ internal partial class SheetXmlWriter8
         text = cell.Text;
         if (nested)
         {
-            if (cell.Kind() == ValueKind3.Date
-                || cell.Kind() == ValueKind3.Time
-                || cell.Kind() == ValueKind3.Empty
-                || cell.Kind() == ValueKind3.Missing)
+            if (cell.Kind() == ValueKind3.AutoMin
+                || cell.Kind() == ValueKind3.AutoMax
+                || cell.Kind() == ValueKind3.Min
+                || cell.Kind() == ValueKind3.Max)
             {
                 writer.WriteEndElement();
                 return;
             }
         }
-        else if (cell.Kind() == ValueKind3.Empty || cell.Kind() == ValueKind3.Missing)
+        else if (cell.Kind() == ValueKind3.Min || cell.Kind() == ValueKind3.Max)
         {
             text = "";
         }

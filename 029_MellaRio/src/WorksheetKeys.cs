@@ -673,6 +673,12 @@ internal enum SheetState
     VeryHidden
 }
 
+/// <summary>
+/// The type of a conditional-format value object (cfvo). Numbers from the code's own table (ContentTypeCatalog
+/// ScaleTypeFromCode/ScaleTypeToCode: .xls cfvoType 7, 3, 2, 1, 4, 5 = Value0..Value5 = formula, max, min, number, percent,
+/// percentile); autoMin and autoMax, the two types the 2010 format adds, follow in that order. The other names are the ones
+/// the callers give the same types.
+/// </summary>
 internal enum ValueKind3
 {
     Kind0,
@@ -682,7 +688,33 @@ internal enum ValueKind3
     Kind4,
     Kind5,
     Kind6,
-    Kind7
+    Kind7,
+    Formula = Kind0,
+    Max = Kind1,
+    Min = Kind2,
+    Number = Kind3,
+    Percent = Kind4,
+    Percentile = Kind5,
+    AutoMin = Kind6,
+    AutoMax = Kind7,
+    Value0 = Kind0,
+    Value1 = Kind1,
+    Value2 = Kind2,
+    Value3 = Kind3,
+    Value4 = Kind4,
+    Value5 = Kind5,
+    Maximum = Max,
+    HighestValue = Max,
+    Highest = Max,
+    Minimum = Min,
+    LowestValue = Min,
+    Lowest = Min,
+    AutomaticMinimum = AutoMin,
+    AutomaticMin = AutoMin,
+    AutoMinimum = AutoMin,
+    AutomaticMaximum = AutoMax,
+    AutomaticMax = AutoMax,
+    AutoMaximum = AutoMax
 }
 
 internal enum ArrangementKind

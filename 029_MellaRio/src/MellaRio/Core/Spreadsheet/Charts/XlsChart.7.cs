@@ -282,12 +282,12 @@ namespace MellaRio.Core.Spreadsheet.Charts
                 return null;
             }
 
-            string serieName = (chartSeries[0] as XlsChartSerie).cam();
+            string serieName = (chartSeries[0] as XlsChartSerie).GetRecordStringType();
             int numberSeries = chartSeries.Count;
             for (int i = 1; i < numberSeries; i++)
             {
                 XlsChartSerie serie = chartSeries[i] as XlsChartSerie;
-                if (serie.cam() != serieName)
+                if (serie.GetRecordStringType() != serieName)
                 {
                     serieName = null;
                     break;

@@ -277,7 +277,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
 			if (xlsChartFormat != null)
 			{
 				ChartGroup = xlsChartFormat.DrawingZOrder;
-				if (chartSeries.blf(commonOrder) == 0)
+				if (chartSeries.GetSeriesCountInGroup(commonOrder) == 0)
 				{
 					chart.PrimaryParentAxis.GetDefaultFormats().Remove(commonFormat);
 				}
@@ -288,7 +288,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
 				}
 				return;
 			}
-			bool isOnlySerie = chartSeries.blf(commonOrder) == 1;
+			bool isOnlySerie = chartSeries.GetSeriesCountInGroup(commonOrder) == 1;
 			bool isColumn = Array.IndexOf(XlsChart.ColumnChartTypes, type) != -1;
 			int count = chart.SecondaryFormats.Count;
 			if (isColumn && count != 0)

@@ -69,7 +69,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
                         dataLabels.Position = (DataLabelPositionType)position;
                         break;
                     case 1:
-                        if (dataLabels.HasLegendKey || (dataLabels as XlsChartDataLabels).btc)
+                        if (dataLabels.HasLegendKey || (dataLabels as XlsChartDataLabels).IsLegendKeySet)
                         {
                             reader.Skip();
                         }
@@ -83,7 +83,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
                         dataLabels.ShowLeaderLines = showLeaderLines;
                         break;
                     case 3:
-                        if (dataLabels.HasValue || (dataLabels as XlsChartDataLabels).bsy)
+                        if (dataLabels.HasValue || (dataLabels as XlsChartDataLabels).IsValueSet)
                         {
                             reader.Skip();
                         }
@@ -93,7 +93,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
                         }
                         break;
                     case 4:
-                        if (dataLabels.HasCategoryName || (dataLabels as XlsChartDataLabels).bta)
+                        if (dataLabels.HasCategoryName || (dataLabels as XlsChartDataLabels).IsCategoryNameSet)
                         {
                             reader.Skip();
                         }
@@ -103,7 +103,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
                         }
                         break;
                     case 5:
-                        if (dataLabels.HasPercentage || (dataLabels as XlsChartDataLabels).btb)
+                        if (dataLabels.HasPercentage || (dataLabels as XlsChartDataLabels).IsPercentageSet)
                         {
                             reader.Skip();
                         }
@@ -113,7 +113,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
                         }
                         break;
                     case 6:
-                        if (dataLabels.HasBubbleSize || (dataLabels as XlsChartDataLabels).btd)
+                        if (dataLabels.HasBubbleSize || (dataLabels as XlsChartDataLabels).IsBubbleSizeSet)
                         {
                             reader.Skip();
                         }
@@ -123,7 +123,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
                         }
                         break;
                     case 7:
-                        if (dataLabels.HasSeriesName || (dataLabels as XlsChartDataLabels).bsz)
+                        if (dataLabels.HasSeriesName || (dataLabels as XlsChartDataLabels).IsSeriesNameSet)
                         {
                             reader.Skip();
                         }
