@@ -1,4 +1,4 @@
-internal class BorderSpacing
+internal partial class BorderSpacing
 {
     private double top;
     private double bottom;

@@ -5,7 +5,7 @@ using WelriTec.Documents;
 using WelriTec.Fields;
 using Spire.Layouting;
 
-internal class LayoutContainer2 : CellBounds
+internal partial class LayoutContainer2 : IPairAccessor
 {
    private bool lineBreaksSuppressed;
 

@@ -35,16 +35,16 @@ internal partial class spr᪺ : RendererBase, IDisposable
         if (alignBorders)
         {
             ᜀ(section, cellLayout);
-            float clipLeft = ᜬ == float.MinValue ? -1f : ᜬ;
+            float clipLeft = lastPageWidth == float.MinValue ? -1f : lastPageWidth;
             float clipRight;
-            if (ᜭ == float.MinValue)
+            if (lastPageHeight == float.MinValue)
             {
                 SizeF pageSize = ᜂ();
                 clipRight = pageSize.Width + 1f;
             }
             else
             {
-                clipRight = ᜭ;
+                clipRight = lastPageHeight;
             }
             RectangleF clip = new RectangleF(clipLeft, -1f, clipRight - clipLeft, ᜂ().Height);
             if (!bya())

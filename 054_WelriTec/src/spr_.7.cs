@@ -32,8 +32,8 @@ internal partial class spr᪼ : RendererBase, IDisposable
 		if (alignBordersAndEdges)
 		{	// clip the drawing to the page edges
 			ᜀ(section, cellLayout);
-			float clipLeft = ᜬ == float.MinValue ? -1f : ᜬ;
-			float clipRight = ᜭ == float.MinValue ? ᜂ().Width + 1f : ᜭ;
+			float clipLeft = lastPageWidth == float.MinValue ? -1f : lastPageWidth;
+			float clipRight = lastPageHeight == float.MinValue ? ᜂ().Width + 1f : lastPageHeight;
 			RectangleF clipRect = new RectangleF(clipLeft, -1f, clipRight - clipLeft, ᜂ().Height);
 			if (byr())
 			{

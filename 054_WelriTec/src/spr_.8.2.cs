@@ -41,7 +41,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
     private void ᜀ(Section A_0, spr᪁ A_1)
     {
         // The margins are set only once; float.MinValue marks them as not yet recorded.
-        if (ᜬ != float.MinValue || ᜭ != float.MinValue)
+        if (lastPageWidth != float.MinValue || lastPageHeight != float.MinValue)
         {
             return;
         }
@@ -54,11 +54,11 @@ internal partial class spr᪺ : RendererBase, IDisposable
         {
             // The left border sits its Space distance before the content's X, and the right one
             // its Space distance past X plus the client width.
-            ᜬ = rectangleF.X - num;
+            lastPageWidth = rectangleF.X - num;
         }
         if (pageSetup.Borders.Right.BorderType != BorderStyle.None)
         {
-            ᜭ = pageSetup.ClientWidth + rectangleF.X + num2;
+            lastPageHeight = pageSetup.ClientWidth + rectangleF.X + num2;
         }
     }
 

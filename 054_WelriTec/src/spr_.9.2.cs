@@ -47,12 +47,12 @@ internal partial class spr᪺ : RendererBase, IDisposable
 				{
 					ᜀ(A_0.Borders.Left, new PointF(left, top), new PointF(left, bottom));
 					// Only side borders that are actually drawn record their x position.
-					ᜬ = left;
+					lastPageWidth = left;
 				}
 				if (A_0.Borders.Right.BorderType != BorderStyle.None)
 				{
 					ᜀ(A_0.Borders.Right, new PointF(right, top), new PointF(right, bottom));
-					ᜭ = right;
+					lastPageHeight = right;
 				}
 				if (A_0.Borders.Top.BorderType != BorderStyle.None)
 				{

@@ -6,22 +6,8 @@ using WelriTec.Formatting;
 
 internal partial class ParagraphLayoutInfo
 {
-	private BorderSpacing margins = new BorderSpacing();
-
-	private BorderSpacing paddings = new BorderSpacing();
-
-	/// <summary>
-	/// Outer spacing of the paragraph: left indent, spacing before (top) and after (bottom), in points.
-	/// </summary>
-	internal BorderSpacing Margins
-	{
-		get { return margins; }
-	}
-
-	internal BorderSpacing Paddings
-	{
-		get { return paddings; }
-	}
+	// Margins (outer spacing: left indent, spacing before (top) and after (bottom), in points) and Paddings are the
+	// layout data's own (LayoutContainer2.WT37.cs).
 
 	internal float FirstLineIndent { get; set; }
 

@@ -2,6 +2,8 @@
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
+using WelriTec.Documents;
+using WelriTec.Fields;
 
 internal partial class spr᪼
 {
@@ -11,6 +13,27 @@ internal partial class spr᪼
 	// True when drawing goes to the page canvas instead of the GDI+ Graphics.
 	private bool byo;
 
+	// The text range and paragraph being drawn and the paragraph's bounds, set by the drawing halves (spr_.4.cs:15, WelriTec/spr_.cs, spr_.21.cs:19-20; twins ParagraphLayouter CurrentRange/CurrentParagraph/CurrentBounds).
+	private TextRange cao;
+
+	private Paragraph can;
+
+	private RectangleF caq = RectangleF.Empty;
+
+	// The space the measured text is trimmed of and padded with (twin ParagraphLayouter LeadingText).
+	private string bzz = ' '.ToString();
+
+	// The X of the left and right page borders once drawn, float.MinValue until then (spr᪺ __.cs; twin ParagraphLayouter LeftBound/TopBound).
+	private float lastPageWidth = float.MinValue;
+
+	private float lastPageHeight = float.MinValue;
+
+	// The page number, whose parity places inside/outside aligned shapes (twin FontResolver.25 GetDepth()).
+	internal int ᜭ()
+	{
+		return GetDepth();
+	}
+
 	internal Graphics ᜐ()
 	{
 		return graphics;
@@ -19,6 +42,12 @@ internal partial class spr᪼
 	internal bool byr()
 	{
 		return byo;
+	}
+
+	// A run font of the given family, size and style (twin FontResolver.31 CreateFont, called at the same places by FontResolver.30:158).
+	private ResolvedFont ᜀ(string A_0, float A_1, FontStyle A_2)
+	{
+		return new FontBuilder(A_0, A_1, A_2).Build();
 	}
 
 	internal Graphics ᜄ(Image A_0)

@@ -84,12 +84,12 @@ using WelriTec;
                 ᜀ(pageSetup.Borders.Left, new PointF(left, top), new PointF(left, bottom));
                 // These fields are assigned only when the left or right border is drawn. When it
                 // is not drawn, they keep any earlier value.
-                ᜬ = left;
+                lastPageWidth = left;
             }
             if (pageSetup.Borders.Right.BorderType != BorderStyle.None)
             {
                 ᜀ(pageSetup.Borders.Right, new PointF(right, top), new PointF(right, bottom));
-                ᜭ = right;
+                lastPageHeight = right;
             }
             if (pageSetup.Borders.Top.BorderType != BorderStyle.None)
             {

@@ -1,0 +1,8 @@
+// Names the other renderings give the layout data of a node and its four-side spacing (WT37 S21): one class each, joined by alias.
+global using BoxSpacing = LayoutContainer2;
+global using LayoutInfo = LayoutContainer2;
+global using CellBorderState = LayoutContainer2;
+global using ChildrenLayoutConfig = LayoutContainer2;
+global using ChildContainer = LayoutContainer2;
+global using FrameSpacing = BorderSpacing;
+global using FrameMargins = BorderSpacing;
