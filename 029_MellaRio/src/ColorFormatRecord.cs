@@ -194,86 +194,86 @@ internal class ColorFormatRecord : PacketBase
 		}
 		switch (source.ColorInfo().GetPattern())
 		{
-		case ColorPalette6.Percent5:
+		case ColorPalette6.Percent05:
 		case ColorPalette6.Percent10:
 			data[8] = 18;
 			break;
 		case ColorPalette6.Percent20:
-		case ColorPalette6.DarkUpwardDiagonal:
-		case ColorPalette6.DottedGrid:
+		case ColorPalette6.SmallConfetti:
+		case ColorPalette6.DottedDiamond:
 			data[8] = 17;
 			break;
-		case ColorPalette6.Percent25:
 		case ColorPalette6.Percent30:
-		case ColorPalette6.WideDownwardDiagonal:
+		case ColorPalette6.Percent40:
+		case ColorPalette6.LargeConfetti:
 			data[8] = 16;
 			break;
-		case ColorPalette6.Percent40:
+		case ColorPalette6.Percent50:
 			data[8] = 2;
 			break;
-		case ColorPalette6.Percent50:
 		case ColorPalette6.Percent60:
 		case ColorPalette6.Percent70:
 		case ColorPalette6.Percent75:
 		case ColorPalette6.Percent80:
+		case ColorPalette6.Percent90:
 			data[8] = 3;
 			break;
-		case ColorPalette6.Percent90:
+		case ColorPalette6.Percent25:
 			data[8] = 4;
 			break;
-		case ColorPalette6.Horizontal:
-		case ColorPalette6.UpwardDiagonal:
-		case ColorPalette6.WideUpwardDiagonal:
+		case ColorPalette6.LightDownwardDiagonal:
 		case ColorPalette6.DashedDownwardDiagonal:
-		case ColorPalette6.DashedUpwardDiagonal:
-		case ColorPalette6.LargeGrid:
-		case ColorPalette6.SmallConfetti:
-		case ColorPalette6.Plaid:
+		case ColorPalette6.ZigZag:
+		case ColorPalette6.Wave:
+		case ColorPalette6.DiagonalBrick:
+		case ColorPalette6.DottedGrid:
+		case ColorPalette6.Shingle:
+		case ColorPalette6.OutlinedDiamond:
 			data[8] = 13;
 			break;
-		case ColorPalette6.Vertical:
-		case ColorPalette6.LightDownwardDiagonal:
-		case ColorPalette6.SmallCheckerBoard:
-		case ColorPalette6.SmallGrid:
+		case ColorPalette6.LightUpwardDiagonal:
+		case ColorPalette6.DashedUpwardDiagonal:
+		case ColorPalette6.Weave:
+		case ColorPalette6.Divot:
 			data[8] = 14;
 			break;
-		case ColorPalette6.LightHorizontal:
-		case ColorPalette6.DarkHorizontal:
+		case ColorPalette6.DarkDownwardDiagonal:
+		case ColorPalette6.WideDownwardDiagonal:
 			data[8] = 7;
 			break;
-		case ColorPalette6.LightVertical:
-		case ColorPalette6.DarkVertical:
+		case ColorPalette6.DarkUpwardDiagonal:
+		case ColorPalette6.WideUpwardDiagonal:
 			data[8] = 8;
 			break;
-		case ColorPalette6.NarrowHorizontal:
-		case ColorPalette6.DashedHorizontal:
-		case ColorPalette6.LightUpwardDiagonal:
-			data[8] = 12;
-			break;
+		case ColorPalette6.LightVertical:
 		case ColorPalette6.NarrowVertical:
 		case ColorPalette6.DashedVertical:
-		case ColorPalette6.DarkDownwardDiagonal:
+			data[8] = 12;
+			break;
+		case ColorPalette6.LightHorizontal:
+		case ColorPalette6.NarrowHorizontal:
+		case ColorPalette6.DashedHorizontal:
 			data[8] = 11;
 			break;
-		case ColorPalette6.Cross:
+		case ColorPalette6.DarkVertical:
 			data[8] = 6;
 			break;
-		case ColorPalette6.DownwardDiagonal:
+		case ColorPalette6.DarkHorizontal:
 			data[8] = 5;
 			break;
-		case ColorPalette6.DiagonalCross:
-		case ColorPalette6.DiagonalBrick:
-		case ColorPalette6.SolidDiamond:
+		case ColorPalette6.HorizontalBrick:
+		case ColorPalette6.SmallGrid:
+		case ColorPalette6.LargeGrid:
 			data[8] = 15;
 			break;
-		case ColorPalette6.LargeCheckerBoard:
-		case ColorPalette6.HorizontalBrick:
-		case ColorPalette6.OutlinedDiamond:
-		case ColorPalette6.DottedDiamond:
+		case ColorPalette6.Plaid:
 		case ColorPalette6.Sphere:
+		case ColorPalette6.SmallCheckerBoard:
+		case ColorPalette6.LargeCheckerBoard:
+		case ColorPalette6.SolidDiamond:
 			data[8] = 9;
 			break;
-		case ColorPalette6.LargeConfetti:
+		case ColorPalette6.Trellis:
 			data[8] = 10;
 			break;
 		}

@@ -73,7 +73,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
             get
             {
                 if (m_dataLabels == null)
-                    m_dataLabels = new XlsChartDataLabels(ReservedHandle, this);
+                    m_dataLabels = new MellaRio.Charts.ChartDataLabels((ExcelObjectFactory)ReservedHandle, this);
                 return m_dataLabels;
             }
         }

@@ -1,9 +1,12 @@
 // Written from its callers: the series list of a chart (MS-XLS SERIESFORMAT blocks and the SIIndex series data), the chart
-// legend (Legend record block) and the data labels of a series or point (an ATTACHEDLABEL: Text ... ObjectLink, MS-XLS 2.4.324/2.4.181).
+// legend (Legend record block) and the data labels of a series or point (an ATTACHEDLABEL: Text ... ObjectLink, MS-XLS 2.4.324/2.4.181),
+// with the interfaces callers use them through (IChartSerie, IChartSeries, IChartLegend, IChartLegendEntries, IChartLegendEntry).
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
+using MellaRio.Core.Interfaces;
 using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Spreadsheet.Collections;
 
@@ -336,7 +339,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
         #endregion
     }
 
-    public class XlsChartDataLabels : XlsObject, IChartDataLabels
+    public class XlsChartDataLabels : XlsObject, IChartDataLabels, IChartTextAreaExtended
     {
         private XlsChartTextArea m_textArea;
         private Settings m_manualLayout;
@@ -381,7 +384,33 @@ namespace MellaRio.Core.Spreadsheet.Charts
         public ChartParagraphType ParagraphType
         {
             get { return m_textArea != null ? m_textArea.ParagraphType : ChartParagraphType.Default; }
+            set { InnerTextArea.ParagraphType = value; }
         }
+
+        #region Text area (the writers and readers treat the labels as their text area)
+
+        public string Text { get => InnerTextArea.Text; set => InnerTextArea.Text = value; }
+        public int TextRotationAngle { get => InnerTextArea.TextRotationAngle; set => InnerTextArea.TextRotationAngle = value; }
+        public bool HasTextRotation => InnerTextArea.HasTextRotation;
+        public Stream LayoutStream { get => InnerTextArea.LayoutStream; set => InnerTextArea.LayoutStream = value; }
+        public OColor OColor => InnerTextArea.OColor;
+        public XlsFont Font => InnerTextArea.Font;
+        public int Index => InnerTextArea.Index;
+        public Color Color { get => InnerTextArea.Color; set => InnerTextArea.Color = value; }
+        public string FontName { get => InnerTextArea.FontName; set => InnerTextArea.FontName = value; }
+        public bool IsAutoColor => InnerTextArea.IsAutoColor;
+        public bool IsBold { get => InnerTextArea.IsBold; set => InnerTextArea.IsBold = value; }
+        public bool IsItalic { get => InnerTextArea.IsItalic; set => InnerTextArea.IsItalic = value; }
+        public bool IsStrikethrough { get => InnerTextArea.IsStrikethrough; set => InnerTextArea.IsStrikethrough = value; }
+        public bool IsSubscript { get => InnerTextArea.IsSubscript; set => InnerTextArea.IsSubscript = value; }
+        public bool IsSuperscript { get => InnerTextArea.IsSuperscript; set => InnerTextArea.IsSuperscript = value; }
+        public ExcelColors KnownColor { get => InnerTextArea.KnownColor; set => InnerTextArea.KnownColor = value; }
+        public double Size { get => InnerTextArea.Size; set => InnerTextArea.Size = value; }
+        public string StrikethroughType { get => InnerTextArea.StrikethroughType; set => InnerTextArea.StrikethroughType = value; }
+        public FontUnderlineType Underline { get => InnerTextArea.Underline; set => InnerTextArea.Underline = value; }
+        public FontVertialAlignmentType VerticalAlignment { get => InnerTextArea.VerticalAlignment; set => InnerTextArea.VerticalAlignment = value; }
+
+        #endregion
 
         public bool HasFormula
         {
@@ -755,6 +784,17 @@ namespace MellaRio.Core
 
 namespace MellaRio.Charts
 {
+    public class ChartDataLabels : MellaRio.Core.Spreadsheet.Charts.XlsChartDataLabels
+    {
+        internal ChartDataLabels(ExcelObjectFactory application, object parent) : base(application, parent) { }
+
+        // the format of the point the labels belong to
+        public ChartSerieDataFormat Format
+        {
+            get { return (ChartSerieDataFormat)((MellaRio.Core.Spreadsheet.Charts.XlsChartDataPoint)Parent).DataFormat; }
+        }
+    }
+
     public class ChartLegend : MellaRio.Core.Spreadsheet.Charts.XlsChartLegend
     {
         internal ChartLegend(ExcelObjectFactory application, object parent) : base(application, parent) { }
