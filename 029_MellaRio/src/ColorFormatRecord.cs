@@ -192,7 +192,7 @@ internal class ColorFormatRecord : PacketBase
 		{
 			return;
 		}
-		switch (source.ColorInfo().GetPattern())
+		switch (source.ColorInfo().GetUnderline())
 		{
 		case ColorPalette6.Percent05:
 		case ColorPalette6.Percent10:
