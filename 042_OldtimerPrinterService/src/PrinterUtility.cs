@@ -11,7 +11,8 @@ namespace OldtimerPrinterService
         {
             var collection = PrinterSettings.InstalledPrinters;
             var arr = new string[collection.Count];
-            collection.CopyTo(arr, 0);
+            // Through ICollection: Mono does not implement the typed StringCollection.CopyTo(string[], int).
+            ((System.Collections.ICollection)collection).CopyTo(arr, 0);
             return arr;
         }
 

@@ -15,7 +15,7 @@ using vtortola.WebSockets.Rfc6455;
 
 namespace OldtimerPrinterService
 {
-    class WebSocketServer
+    partial class WebSocketServer
     {
         private EventLog log;
         private CancellationToken token;
@@ -34,7 +34,7 @@ namespace OldtimerPrinterService
                 token.ThrowIfCancellationRequested();
                 var options = new WebSocketListenerOptions();
                 options.Standards.RegisterRfc6455();
-                server = new WebSocketListener(new IPEndPoint(IPAddress.Any, 12852), options);
+                server = new WebSocketListener(new IPEndPoint(ListenAddress, 12852), options);
 
                 await server.StartAsync();
 

@@ -86,7 +86,8 @@ namespace pdfCreator
             // 32-bit copy of this program that runs the other branch.
             if (IntPtr.Size == 8)
             {
-                converterFilename = Path.GetDirectoryName(proc.MainModule.FileName) + Path.DirectorySeparatorChar + "pdfCreator32.exe";
+                // The program's own folder: under Mono the process's main module is the runtime, not this exe.
+                converterFilename = Path.GetDirectoryName(typeof(Program).Assembly.Location) + Path.DirectorySeparatorChar + "pdfCreator32.exe";
                 if (File.Exists(converterFilename) == false)
                 {
                     Environment.Exit(18);
@@ -99,7 +100,8 @@ namespace pdfCreator
             else
             {
                 string multiThreadsCode = "<PS2PDF_LICENSE_CODE>";
-                string dllFilename = Path.GetDirectoryName(proc.MainModule.FileName) + Path.DirectorySeparatorChar + "ps2pdfsdk.dll";
+                // The program's own folder: under Mono the process's main module is the runtime, not this exe.
+                string dllFilename = Path.GetDirectoryName(typeof(Program).Assembly.Location) + Path.DirectorySeparatorChar + "ps2pdfsdk.dll";
                 if (File.Exists(dllFilename) == false)
                 {
                     Environment.Exit(19);
@@ -139,7 +141,8 @@ namespace pdfCreator
             string arguments = String.Format("/XPS /InputFile=\"{0}\" /OutputFile=\"{1}\"", filename, xpsFilename);
 
             Process proc = Process.GetCurrentProcess() ;
-            string converterFilename = Path.GetDirectoryName(proc.MainModule.FileName) + Path.DirectorySeparatorChar + "XpsConverter.exe";
+            // The program's own folder: under Mono the process's main module is the runtime, not this exe.
+            string converterFilename = Path.GetDirectoryName(typeof(Program).Assembly.Location) + Path.DirectorySeparatorChar + "XpsConverter.exe";
 
             // Throws if the converter exits non-zero, giving an exception rather than a numbered
             // exit code.
