@@ -141,8 +141,8 @@ internal partial class BodyLayouter
                 || (containerNode.GetItem() is ParagraphHolder && (containerNode.GetItem() as ParagraphHolder).GetOwner() is WelriTec.TableCell))
             {
                 double contentTop = (containerNode.GetItem().Identity() as CellLayout).GetContentTop()
-                    - ((BoxSpacing)containerNode.GetItem().Identity()).GetTopMargin().GetValue()
-                    - ((BoxSpacing)containerNode.GetItem().Identity()).GetTopPadding().GetValue();
+                    - ((BoxSpacing)containerNode.GetItem().Identity()).Margins.Top
+                    - ((BoxSpacing)containerNode.GetItem().Identity()).Paddings.Top;
                 if (contentTop == (LayoutContext as SectionLayouter).LastBounds.Y)
                 {
                     return true;

@@ -133,10 +133,10 @@ internal class CellLayout : CellBorderState
         WelriTec.Formatting.CellFormat cellFormat = this.cell.CellFormat;
         if (cellFormat.TextDirection != WelriTec.Documents.TextDirection.TopToBottom)
         {
-            this.ᜭ(true);
+            this.verticalParagraphText = true;
         }
         base.ᜀ(cellFormat.VerticalAlignment);
-        this.ᜪ(cellFormat.TextWrap);
+        this.IsWrapping = cellFormat.TextWrap;
     }
 
     private void InitializeMergeState()
@@ -146,10 +146,10 @@ internal class CellLayout : CellBorderState
         // A horizontal merge Start in the last column has nothing to its right to merge with, so
         // it is not treated as a start.
         bool isStart = (cellFormat.HorizontalMerge == WelriTec.Documents.CellMerge.Start) && (column < (this.cell.OwnerRow.Cells.Count - 1));
-        this.ᜌ(isStart);
-        this.ᜉ(cellFormat.HorizontalMerge == WelriTec.Documents.CellMerge.Continue);
-        this.ᜎ(cellFormat.VerticalMerge == WelriTec.Documents.CellMerge.Start);
-        this.ᜊ(cellFormat.VerticalMerge == WelriTec.Documents.CellMerge.Continue);
+        this.IsHorizontalMergeStart = isStart;
+        this.IsHorizontalMergeContinue = cellFormat.HorizontalMerge == WelriTec.Documents.CellMerge.Continue;
+        this.IsVerticalMergeStart = cellFormat.VerticalMerge == WelriTec.Documents.CellMerge.Start;
+        this.IsVerticalMergeContinue = cellFormat.VerticalMerge == WelriTec.Documents.CellMerge.Continue;
     }
 
     private void CalculatePaddingsAndBorders()

@@ -188,7 +188,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
         }
         else
         {
-            parts = block.__n5feceb66ffc86f38d952786c(this.eiq(), this.LayoutMetrics.hva().Size, ((ColumnStateHandle)this.LayoutContext).lqo().Width, tabPosition);
+            parts = block.Split(this.eiq(), this.LayoutMetrics.hva().Size, ((ColumnStateHandle)this.LayoutContext).lqo().Width, tabPosition);
         }
         this.eib = global::LayoutState.NotFitted;
         if (parts == null)
@@ -198,7 +198,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
         string text;
         if (parts[0] is TextSegment)
         {
-            text = (parts[0] as TextSegment).Text();
+            text = (parts[0] as TextSegment).Text;
         }
         else if (parts[0] is WelriTec.Fields.TextRange)
         {
@@ -211,7 +211,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
         SizeF size;
         if (!string.IsNullOrEmpty(text))
         {
-            size = parts[0].__nd4735e3a265e16eee03f5971(this.eiq());
+            size = parts[0].Measure(this.eiq());
         }
         else
         {
@@ -220,9 +220,9 @@ internal partial class DocumentLayoutHelper : LayoutBase
             {
                 textRange = block as WelriTec.Fields.TextRange;
             }
-            else if (block is TextSegment && (block as TextSegment).Source() is WelriTec.Fields.TextRange)
+            else if (block is TextSegment && (block as TextSegment).Source is WelriTec.Fields.TextRange)
             {
-                textRange = (block as TextSegment).Source() as WelriTec.Fields.TextRange;
+                textRange = (block as TextSegment).Source as WelriTec.Fields.TextRange;
             }
             else
             {
@@ -239,7 +239,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
                 this.eik = size.Height > this.LayoutMetrics.hva().Height;
                 return;
             }
-            if (parts[0] is TextSegment && string.IsNullOrEmpty((parts[0] as TextSegment).Text()))
+            if (parts[0] is TextSegment && string.IsNullOrEmpty((parts[0] as TextSegment).Text))
             {
                 size.Width = this.LayoutMetrics.hva().Width;
             }

@@ -1,4 +1,4 @@
-internal partial class DrawContext : cj, System.IDisposable {
+internal partial class spr᪼ : RendererBase, System.IDisposable {
     private void ApplyFontStyle(WelriTec.Formatting.CharacterFormat format, ref System.Drawing.FontStyle style) {
         System.Drawing.FontStyle source = format.FontStyleEx;
         if ((style & System.Drawing.FontStyle.Bold) == System.Drawing.FontStyle.Bold && (source & System.Drawing.FontStyle.Bold) != System.Drawing.FontStyle.Bold) {

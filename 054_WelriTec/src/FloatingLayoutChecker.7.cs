@@ -274,7 +274,7 @@ internal partial class FloatingLayoutChecker : LayoutBase
 
         jeo = LayoutState.NotFitted;
 
-        eachSecSize = pair[0].__nd4735e3a265e16eee03f5971(jfc());
+        eachSecSize = pair[0].Measure(jfc());
         if (!PageMetrics.lzy(eachSecSize))
         {
             eachSecSize.Width = PageMetrics.mac().Width;

@@ -51,7 +51,9 @@ internal interface ISplittable : ILayoutWidget
 	/// <summary>
 	/// Splits the widget at the given offset and height into pieces that fit the available size.
 	/// </summary>
-	ISplittable[] Split(spr᪼ context, SizeF size, float offset, float height);
+	ISplittable[] Split(FontResolver context, SizeF size, float offset, float height);
+
+	SizeF Measure(FontResolver context);
 }
 
 internal interface ILookupCollection : IEnumerable

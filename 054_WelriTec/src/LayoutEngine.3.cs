@@ -70,7 +70,7 @@ internal partial class LayoutEngine : IDisposable
         }
         else if (!para.IsInCell)
         {
-            return (((ILayoutWidget)para).GetLayoutInfo() as LayoutInfo).IsInFrame();
+            return (((ILayoutWidget)para).GetLayoutInfo() as ParagraphLayoutInfo).IsFrame;
         }
         else if (!(para.Owner.Owner.Owner is Table))
         {
@@ -86,7 +86,7 @@ internal partial class LayoutEngine : IDisposable
         {
             return false;
         }
-        else if ((((ILayoutWidget)paragraph).GetLayoutInfo() as LayoutInfo).IsInFrame())
+        else if ((((ILayoutWidget)paragraph).GetLayoutInfo() as ParagraphLayoutInfo).IsFrame)
         {
             return true;
         }

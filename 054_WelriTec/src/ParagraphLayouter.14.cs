@@ -337,14 +337,14 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
     }
     // When the size check passes, the target restarts at 300 dpi and is halved until the pixel
     // size no longer passes the check.
-    if (base.ᜂ(width, height))
+    if (base.IsAreaTooLarge(width, height))
     {
       dpi = 300;
       scaleY = dpi / resolution.Height;
       scaleX = dpi / resolution.Width;
       width = (int)(image.Size.Width * scaleX);
       height = (int)(image.Size.Height * scaleY);
-      while (base.ᜂ(width, height))
+      while (base.IsAreaTooLarge(width, height))
       {
         dpi /= 2;
         scaleY = dpi / resolution.Height;

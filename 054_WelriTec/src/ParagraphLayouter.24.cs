@@ -179,8 +179,8 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 				}
 				if ((object)borderState is CellLayout)
 				{
-					((object)borderState as CellLayout).PaddingTop(leftBorder.LineWidth);
-					((object)borderState as CellLayout).IsBorderCollapsed(true);
+					((object)borderState as CellLayout).PaddingTop = leftBorder.LineWidth;
+					((object)borderState as CellLayout).IsBorderCollapsed = true;
 				}
 			}
 		}
@@ -204,8 +204,8 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 				DrawBorderSegment(topBorder, new PointF(bounds.Left, bounds.Top), new PointF(bounds.Right, bounds.Top));
 				if ((object)borderState is CellLayout)
 				{
-					((object)borderState as CellLayout).PaddingLeft(topBorder.LineWidth);
-					((object)borderState as CellLayout).IsVerticalMergeContinue(true);
+					((object)borderState as CellLayout).PaddingLeft = topBorder.LineWidth;
+					((object)borderState as CellLayout).IsVerticalMergeContinue = true;
 				}
 			}
 		}
@@ -251,8 +251,8 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 				}
 				if ((object)borderState is CellLayout)
 				{
-					((object)borderState as CellLayout).PaddingBottom(rightBorder.LineWidth);
-					((object)borderState as CellLayout).IsBordersResolved(true);
+					((object)borderState as CellLayout).PaddingBottom = rightBorder.LineWidth;
+					((object)borderState as CellLayout).IsBordersResolved = true;
 				}
 			}
 		}
@@ -275,8 +275,8 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 				DrawBorderSegment(bottomBorder, new PointF(bounds.Left, bounds.Bottom), new PointF(bounds.Right, bounds.Bottom));
 				if ((object)borderState is CellLayout)
 				{
-					((object)borderState as CellLayout).PaddingRight(bottomBorder.LineWidth);
-					((object)borderState as CellLayout).IsHorizontalMergeContinue(true);
+					((object)borderState as CellLayout).PaddingRight = bottomBorder.LineWidth;
+					((object)borderState as CellLayout).IsHorizontalMergeContinue = true;
 				}
 			}
 		}

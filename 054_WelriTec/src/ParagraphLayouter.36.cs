@@ -275,7 +275,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
       if (tableCell.OwnerRow.OwnerTable.TableFormat.CellSpacingEx > 0f)
         cellSpacing = tableCell.OwnerRow.OwnerTable.TableFormat.CellSpacingEx;
       float num1 = cellLayout.LayoutHeight;
-      LayoutInfo layoutInfo = ((LayoutElement2) tableCell).GetLayoutInfo();
+      LayoutInfo layoutInfo = ((LayoutElement2) tableCell).GetLayoutInfo() as LayoutInfo;
       float left = (float) (layoutInfo.Margins.Left + layoutInfo.Paddings.Left - cellSpacing);
       float right = (float) (layoutInfo.Margins.Right + layoutInfo.Paddings.Right - cellSpacing);
       float top = (float) (layoutInfo.Margins.Top + layoutInfo.Paddings.Top - cellSpacing);

@@ -147,11 +147,11 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable {
     }
 
     internal bool HasPendingMarkedRun() {
-        return IsBreakPending() && GetRenderer() is RendererBase.TextRun && (GetRenderer() as RendererBase.TextRun).ᜁ();
+        return IsBreakPending() && GetRenderer() is RendererBase.DualPassVisitor && (GetRenderer() as RendererBase.DualPassVisitor).UseAlternate;
     }
 
     internal bool HasPendingUnmarkedRun() {
-        return IsBreakPending() && GetRenderer() is RendererBase.TextRun && (GetRenderer() as RendererBase.TextRun).ᜁ() == false;
+        return IsBreakPending() && GetRenderer() is RendererBase.DualPassVisitor && (GetRenderer() as RendererBase.DualPassVisitor).UseAlternate == false;
     }
 
     internal bool IsKeepTogether() {

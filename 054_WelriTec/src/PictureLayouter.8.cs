@@ -176,7 +176,7 @@ internal partial class PictureLayouter : LayoutBase
 			result = segments;
 		}
 		LayoutStatus = LayoutState.NotFitted;
-		A_1 = result[0].__nd4735e3a265e16eee03f5971(eje());
+		A_1 = result[0].Measure(eje());
 		if (!LayoutGeometry.hvf(A_1))
 		{
 			A_1.Width = LayoutGeometry.hvo().Width;

@@ -5,7 +5,7 @@ using WelriTec.Documents;
 using WelriTec.Formatting;
 using WelriTec.Interface;
 
-internal class TabLayoutContext : LayoutContext, IDisposable
+internal class TabLayoutContext : LayoutContainer2, IDisposable
 {
 	protected double BaseWidth, CurrentOffset;
 

@@ -337,8 +337,8 @@ internal partial class spr᪺ : RendererBase, IDisposable
       [MethodImpl(MethodImplOptions.NoInlining)]
       get
       {
-        if (IsEndOfLine && YoungestWidget is RendererBase.TextRun)
-          return (YoungestWidget as RendererBase.TextRun).ᜁ();
+        if (IsEndOfLine && YoungestWidget is RendererBase.DualPassVisitor)
+          return (YoungestWidget as RendererBase.DualPassVisitor).UseAlternate;
         return false;
       }
     }
@@ -348,8 +348,8 @@ internal partial class spr᪺ : RendererBase, IDisposable
       [MethodImpl(MethodImplOptions.NoInlining)]
       get
       {
-        if (IsEndOfLine && YoungestWidget is RendererBase.TextRun)
-          return !((YoungestWidget as RendererBase.TextRun).ᜁ());
+        if (IsEndOfLine && YoungestWidget is RendererBase.DualPassVisitor)
+          return !((YoungestWidget as RendererBase.DualPassVisitor).UseAlternate);
         return false;
       }
     }

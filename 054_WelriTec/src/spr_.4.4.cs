@@ -433,7 +433,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
         // When the base check rejects the pixel size, the code restarts at 300 and halves until
         // the check passes. The integer halving reaches zero and then stays there if the check
         // never passes.
-        if (base.ᜂ(source_width, source_height))
+        if (base.IsAreaTooLarge(source_width, source_height))
         {
             resolution = 300;
             vert_ratio = resolution / target.Height;
@@ -441,7 +441,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
             source_width = (int)(img.Size.Width * horz_ratio);
             source_height = (int)(img.Size.Height * vert_ratio);
 
-            while (base.ᜂ(source_width, source_height))
+            while (base.IsAreaTooLarge(source_width, source_height))
             {
                 resolution /= 2;
                 vert_ratio = resolution / target.Height;

@@ -29,6 +29,65 @@ internal partial class LayoutContainer2
 		}
 	}
 
+	internal BorderSpacing GetMargins()
+	{
+		return Margins;
+	}
+
+	internal BorderSpacing GetPaddings()
+	{
+		return Paddings;
+	}
+
+	internal BorderSpacing GetPadding()
+	{
+		return Paddings;
+	}
+
+	// The pair under the names of the other renderings, matched through their twins: paddings 0/10/22/ᜤ, margins
+	// 1/11/23/ᝪ (FloatingLayoutChecker.9:15 = DocumentLayoutHelper.10:37 = FloatingLayoutChecker.10:62 GetPadding;
+	// DocumentPainter.15:170 margin minus cell spacing = the border, as CellLayout.2/.4 set margins; BodyLayouter.3:58 =
+	// DocumentLayouter2.3:59, PictureLayouter.8:141 = FloatingPictureLayout.7.2:90).
+	internal BorderSpacing __n5feceb66ffc86f38d952786c()
+	{
+		return Paddings;
+	}
+
+	internal BorderSpacing __n6b86b273ff34fce19d6b804e()
+	{
+		return Margins;
+	}
+
+	internal BorderSpacing __n4fc82b26aecb47d2868c4efb()
+	{
+		return Margins;
+	}
+
+	internal BorderSpacing __n4a44dc15364204a80fe80e90()
+	{
+		return Paddings;
+	}
+
+	internal BorderSpacing __n785f3ec7eb32f30b90cd0fcf()
+	{
+		return Paddings;
+	}
+
+	internal BorderSpacing __n535fa30d7e25dd8a49f15367()
+	{
+		return Margins;
+	}
+
+	internal BorderSpacing ᝪ()
+	{
+		return Margins;
+	}
+
+	internal BorderSpacing ᜤ()
+	{
+		return Paddings;
+	}
+
 	FrameSpacing IPairAccessor.First()
 	{
 		return Paddings;

@@ -96,14 +96,14 @@ internal partial class spr᪼
 			width = (int)(A_0.Size.Width * horzRatio);
 			height = (int)(A_0.Size.Height * vertRatio);
 		}
-		if (base.ᜂ(width, height))
+		if (base.IsAreaTooLarge(width, height))
 		{
 			resolution = 300;
 			vertRatio = resolution / A_1.Height;
 			horzRatio = resolution / A_1.Width;
 			width = (int)(A_0.Size.Width * horzRatio);
 			height = (int)(A_0.Size.Height * vertRatio);
-			while (base.ᜂ(width, height))
+			while (base.IsAreaTooLarge(width, height))
 			{
 				resolution /= 2;
 				vertRatio = resolution / A_1.Height;

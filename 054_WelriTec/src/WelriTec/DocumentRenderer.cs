@@ -4,10 +4,9 @@ using System.Linq;
 using WelriTec.Documents;
 using WelriTec.Fields;
 using WelriTec.Formatting;
+using WelriTec;
 
-namespace WelriTec
-{
-    partial class DocumentRenderer : ck, IDisposable
+    partial class spr᪺ : RendererBase, IDisposable
     {
         private void BuildTabLeader(TextRange textRange, spr᪁ layout, ref string leader)
         {
@@ -357,4 +356,3 @@ namespace WelriTec
             ᜀ(shape, layout);
         }
     }
-}

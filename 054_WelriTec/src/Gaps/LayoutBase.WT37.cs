@@ -1,0 +1,39 @@
+// Written from its callers: the names FloatingLayoutChecker.2/.10, PictureLayouter.4/.11 and ColumnBalancer.6.3 read the layout pass's renderer by (LayoutBase.eje(), Gaps/LayoutBase.WT30.cs), and the owner's layout data.
+internal abstract partial class LayoutBase
+{
+	internal FontResolver GetEngine()
+	{
+		return eje();
+	}
+
+	internal FontResolver GetPainter()
+	{
+		return eje();
+	}
+
+	internal FontResolver Measurer()
+	{
+		return eje();
+	}
+
+	internal FontResolver GetDrawingContext()
+	{
+		return eje();
+	}
+
+	/// <summary>
+	/// The layout data of the item this layouter lays out: FloatingLayoutChecker, BodyLayouter and ParagraphLayout.2 read
+	/// it as jfa(), DocumentLayoutHelper, TableLayoutEngine and ColumnBalancer.18 as eio(); callers cast it to the kind
+	/// they expect (paragraph, cell layout data).
+	/// </summary>
+	internal LayoutContainer2 jfa()
+	{
+		LayoutElement2 owner = GetOwner() as LayoutElement2;
+		return owner == null ? null : owner.GetLayoutInfo() as LayoutContainer2;
+	}
+
+	internal LayoutContainer2 eio()
+	{
+		return jfa();
+	}
+}
