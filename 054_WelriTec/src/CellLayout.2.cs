@@ -135,7 +135,7 @@ internal class CellLayout : CellBorderState
         {
             this.verticalParagraphText = true;
         }
-        base.ᜀ(cellFormat.VerticalAlignment);
+        base.SetCellVerticalAlignment(cellFormat.VerticalAlignment);
         this.IsWrapping = cellFormat.TextWrap;
     }
 
@@ -159,7 +159,7 @@ internal class CellLayout : CellBorderState
         float top = this.cell.CellFormat.Paddings.Top;
         float bottom = this.cell.CellFormat.Paddings.Bottom;
         int column = this.ColumnIndex;
-        int row = (((object)((LayoutElement2)this.cell.OwnerRow).GetLayoutInfo()) as CellBorderState).ᜣ();
+        int row = (((object)((LayoutElement2)this.cell.OwnerRow).GetLayoutInfo()) as CellBorderState).Index();
         int lastColumn = this.cell.OwnerRow.Cells.Count - 1;
         int lastRow = this.cell.OwnerRow.OwnerTable.Rows.Count - 1;
         float leftBorder = this.GetLeftBorderWidth(column);
@@ -432,8 +432,8 @@ internal class CellLayout : CellBorderState
         // neighbour's row up to this one. Those layouts must already exist.
         if (cellBorders.Right.BorderType == WelriTec.Documents.BorderStyle.Cleared)
         {
-            int nextRow = (((object)((LayoutElement2)nextCell.OwnerRow).GetLayoutInfo()) as CellBorderState).ᜣ();
-            int ownRow = (((object)((LayoutElement2)this.cell.OwnerRow).GetLayoutInfo()) as CellBorderState).ᜣ();
+            int nextRow = (((object)((LayoutElement2)nextCell.OwnerRow).GetLayoutInfo()) as CellBorderState).Index();
+            int ownRow = (((object)((LayoutElement2)this.cell.OwnerRow).GetLayoutInfo()) as CellBorderState).Index();
             if (nextRow < ownRow)
             {
                 if (nextCell.CellFormat.Borders.Left.BorderType == WelriTec.Documents.BorderStyle.Cleared)
@@ -539,7 +539,7 @@ internal class CellLayout : CellBorderState
     /// </summary>
     private WelriTec.TableCell GetVerticalMergeOrigin(int column)
     {
-        int row = (((object)((LayoutElement2)this.cell.OwnerRow).GetLayoutInfo()) as CellBorderState).ᜣ();
+        int row = (((object)((LayoutElement2)this.cell.OwnerRow).GetLayoutInfo()) as CellBorderState).Index();
         if (row > 0 && this.cell.CellFormat.VerticalMerge == WelriTec.Documents.CellMerge.Continue)
         {
             int mappedColumn = this.MapColumnIndex(this.cell, column, row - 1);

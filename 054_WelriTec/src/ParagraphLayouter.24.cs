@@ -51,7 +51,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 		bool rightNeighbourOpen = false;
 		bool hasCellSpacing = cell.OwnerRow.OwnerTable.TableFormat.CellSpacing > 0f;
 		int column = ((object)((LayoutElement2)cell).GetLayoutInfo() as CellLayout).ColumnIndex;
-		int rowIndex = ((object)((LayoutElement2)cell.OwnerRow).GetLayoutInfo() as CellBorderState).RowIndex();
+		int rowIndex = ((object)((LayoutElement2)cell.OwnerRow).GetLayoutInfo() as CellBorderState).Index();
 		int lastColumn = cell.OwnerRow.Cells.Count - 1;
 		if (cell.OwnerRow.Cells[lastColumn].CellFormat.HorizontalMerge == CellMerge.Continue)
 		{
