@@ -1,3 +1,4 @@
+using LanvoDex;
 internal sealed class PdfDocumentFactory
 {
     private static PdfDocumentFactory instance;
@@ -13,11 +14,11 @@ internal sealed class PdfDocumentFactory
     }
     public void SaveDocument(PdfDocument document, string path)
     {
-        document.Save(path);
+        document.SaveToFile(path);
     }
     public void SaveDocument(PdfDocument document, System.IO.Stream data)
     {
-        document.Save(data);
+        document.SaveToStream(data);
     }
     public PdfDocument LoadDocument(string path, string password)
     {

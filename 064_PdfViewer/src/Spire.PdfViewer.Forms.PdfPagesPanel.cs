@@ -319,12 +319,12 @@ internal class PdfPagesPanel : PaintSurface
             // Scroll bars are refreshed only when the content is wider than the viewer.
             if (GetOffsetY() > viewerWidth)
             {
-                viewer.RefreshScrollBars();
+                viewer.UpdateScrollBars2();
             }
 
             int scrollHeight;
             scrollHeight = (int)(pages[pages.Count - 1].GetBounds().Bottom * zoom + 8f);
-            viewer.SetScrollRange(Spire.PdfViewer.Win32Utilities.ScrollBarType.Vertical, 0, scrollHeight);
+            viewer.ApplyScrollRange(Spire.PdfViewer.Win32Utilities.ScrollBarType.Vertical, 0, scrollHeight);
         }
 
         scrollOffset = GetOffsetX();
@@ -509,14 +509,14 @@ internal class PdfPagesPanel : PaintSurface
 
             if (GetOffsetY() > viewerWidth)
             {
-                viewer.RefreshScrollBars();
+                viewer.UpdateScrollBars2();
             }
 
             PageItem lastItem;
             int scrollHeight;
             lastItem = pages[pages.Count - 1];
             scrollHeight = (int)(lastItem.GetBounds().Bottom * zoom + 8f);
-            viewer.SetScrollRange(Spire.PdfViewer.Win32Utilities.ScrollBarType.Vertical, 0, scrollHeight);
+            viewer.ApplyScrollRange(Spire.PdfViewer.Win32Utilities.ScrollBarType.Vertical, 0, scrollHeight);
         }
     }
 

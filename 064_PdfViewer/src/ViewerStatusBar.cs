@@ -40,7 +40,7 @@ class ViewerStatusBar : UserControl
         paintsurface.DrawRectangle(new System.Drawing.Pen(System.Drawing.Color.Red, 1), viewingpoint);
         if (pViewerTemp != null && copyBuffer.GetBuffer().Length != 0)
         {
-            pViewerTemp.OpenFileUserControl(this, "");
+            pViewerTemp.ShowPanel(this, "");
         }
         if (copyBuffer.GetBuffer().Length == 0)
         {
@@ -68,7 +68,7 @@ class ViewerStatusBar : UserControl
         saveFileLinkLbl.Click += new EventHandler(this.BtnPanlCopy_Click);
 
         paintsurface.DrawRectangle(new System.Drawing.Pen(System.Drawing.Color.Red), viewingpoint);
-        pViewerTemp.mainpanl.Focus();
+        pViewerTemp.Focus();
     }
 
     private void BtnOpenPanlDelete_Click(object sender, System.Windows.Forms.PaintEventArgs e)
@@ -102,8 +102,8 @@ class ViewerStatusBar : UserControl
     {
         copyBuffer.GetBuffer().Length = 0;
         this.Visible = false;
-        pViewerTemp.CloseFileUserControl(this);
-        pViewerTemp.mainpanl.Focus();
+        pViewerTemp.HidePanel(this);
+        pViewerTemp.Focus();
     }
 
     protected override void Dispose(bool disposing)
@@ -121,7 +121,7 @@ class ViewerStatusBar : UserControl
         {
             Clipboard.Clear();
             Clipboard.SetDataObject(copyBuffer.GetBuffer().ToString(), true, 5, 50);
-            pViewerTemp.mainpanl.Focus();
+            pViewerTemp.Focus();
         }
         catch (Exception)
         {
@@ -231,7 +231,7 @@ class ViewerStatusBar : UserControl
     {
         textLbl.Text = s;
         textChanged = true;
-        pViewerTemp.OpenFileUserControl(this, textLbl.Text);
+        pViewerTemp.ShowPanel(this, textLbl.Text);
     }
 
     internal PdfViewer GetViewer()

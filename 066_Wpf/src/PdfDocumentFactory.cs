@@ -79,7 +79,7 @@ internal sealed class PdfDocumentFactory
     public void SaveToFile(PdfDocumentHandle pdfDoc, string filePath)
     {
         //save file
-        pdfDoc.Save(filePath);
+        pdfDoc.SaveToFile(filePath);
     }
 
     /// <summary>
@@ -90,7 +90,7 @@ internal sealed class PdfDocumentFactory
     public void SaveToStream(PdfDocumentHandle pdfDoc, Stream outputStream)
     {
         //save file
-        pdfDoc.Save(outputStream);
+        pdfDoc.SaveToStream(outputStream);
     }
 
     /// <summary>

@@ -130,7 +130,7 @@ namespace Spire.PdfViewer.Asp
       {
         if(this.widget != null)
         {
-          this.icon = this.widget.Icon;
+          this.icon = (PdfDocumentAttachmentIcon)this.widget.Icon;
         }
         
         return this.icon;

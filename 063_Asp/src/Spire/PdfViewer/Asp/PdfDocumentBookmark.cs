@@ -123,7 +123,7 @@ namespace Spire.PdfViewer.Asp
         }
         
         // A missing parent is not cached, so later reads ask the source bookmark again.
-        a = ((PdfBookmark)(this.bookmark.Parent));
+        a = this.bookmark.GetParent(this.document);
         
         if(a == null)
         {
@@ -156,7 +156,7 @@ namespace Spire.PdfViewer.Asp
           return this.previous;
         }
         
-        b = this.bookmark.Previous;
+        b = this.bookmark.GetPrevious(this.document);
         
         if(b == null)
         {
@@ -190,7 +190,7 @@ namespace Spire.PdfViewer.Asp
           return this.next;
         }
         
-        b = this.bookmark.Next;
+        b = this.bookmark.GetNext(this.document);
         
         if(b == null)
         {

@@ -13,7 +13,7 @@ namespace Spire.PdfViewer.Asp
 	using System.Web.UI.WebControls;
 
 	[ToolboxData("<{0}:PdfDocumentViewer runat=server></{0}:PdfDocumentViewer>"), LicenseProviderAttribute(typeof(Spire.License.LicenseProvider))]
-	public class PdfDocumentViewer : Panel, ICallbackEventHandler, IPostBackEventHandler, Spire.PdfViewer.Drawing.BrilaLioDocumentViewer
+	public partial class PdfDocumentViewer : Panel, ICallbackEventHandler, IPostBackEventHandler, Spire.PdfViewer.Drawing.BrilaLioDocumentViewer
 	{
 		private bool usedPdfViewer;
 		private string virtualPdfFile;
@@ -98,12 +98,12 @@ namespace Spire.PdfViewer.Asp
 					return pageBounds;
 				}
 				string key = UrlHelper.GetDisplayName(VirtualPdfFile);
-				if (!PageCache.Rectangles().ContainsKey(key))
+				if (!PageCache.Rectangles.ContainsKey(key))
 				{
 					pageBounds = null;
 					return pageBounds;
 				}
-				pageBounds = PageCache.Rectangles()[key];
+				pageBounds = PageCache.Rectangles[key];
 				if ((pageBounds != null) && (pageBounds.Length > 0))
 				{
 					for (int i = 0; i < pageBounds.Length; i++)
@@ -576,9 +576,9 @@ namespace Spire.PdfViewer.Asp
 			}
 			LoadPageBounds();
 			string boundsKey = UrlHelper.GetDisplayName(A_0);
-			if (!PageCache.Rectangles().ContainsKey(boundsKey))
+			if (!PageCache.Rectangles.ContainsKey(boundsKey))
 			{
-				PageCache.Rectangles().Add(boundsKey, PageBoundsList.ToArray());
+				PageCache.Rectangles.Add(boundsKey, PageBoundsList.ToArray());
 			}
 			string name = Path.GetFileName(VirtualPdfFile);
 			name = name.Substring(0, name.Length - Spire.PdfViewer.Forms.PdfPagePonit.Unscramble("", textId).Length);
@@ -628,7 +628,7 @@ namespace Spire.PdfViewer.Asp
 				if (paths.Count > 0)
 				{
 					RenderStreamPages(A_0, A_1, A_2, paths, A_3, A_4);
-					if (!PageCache.Streams().ContainsKey(A_1))
+					if (!PageCache.Streams.ContainsKey(A_1))
 					{
 						PageCache.AddStream(A_1, A_0);
 					}
@@ -657,9 +657,9 @@ namespace Spire.PdfViewer.Asp
 			}
 			LoadPageBounds();
 			string boundsKey = A_1;
-			if (!PageCache.Rectangles().ContainsKey(boundsKey))
+			if (!PageCache.Rectangles.ContainsKey(boundsKey))
 			{
-				PageCache.Rectangles().Add(boundsKey, PageBoundsList.ToArray());
+				PageCache.Rectangles.Add(boundsKey, PageBoundsList.ToArray());
 			}
 			string name = UrlHelper.FormatFileLabel(A_1, ZoomFactor);
 			string key = string.Empty;
@@ -784,9 +784,9 @@ namespace Spire.PdfViewer.Asp
 					this.LoadFileCached(VirtualPdfFile, pdfPassword, int.Parse(splits[0]), int.Parse(splits[splits.Length - 1]));
 					return;
 				}
-				if (PageCache.Streams().ContainsKey(VirtualPdfFile))
+				if (PageCache.Streams.ContainsKey(VirtualPdfFile))
 				{
-					Stream stream = PageCache.Streams()[VirtualPdfFile];
+					Stream stream = PageCache.Streams[VirtualPdfFile];
 					this.LoadStreamDocument(stream, VirtualPdfFile, pdfPassword, int.Parse(splits[0]), int.Parse(splits[splits.Length - 1]));
 				}
 			}

@@ -468,9 +468,9 @@ namespace Spire.PdfViewer.Asp
                 {
                     fldPdfDocumentViewer.LoadFileCached(fldPdfDocumentViewer.VirtualPdfFile, _Path, int.Parse(ccgArr[0]), int.Parse(ccgArr[ccgArr.Length - 1]));
                 }
-                else if (PageCache.Streams().ContainsKey(this.fldPdfDocumentViewer.VirtualPdfFile))
+                else if (PageCache.Streams.ContainsKey(this.fldPdfDocumentViewer.VirtualPdfFile))
                 {
-                    Stream stream = PageCache.Streams()[this.fldPdfDocumentViewer.VirtualPdfFile];
+                    Stream stream = PageCache.Streams[this.fldPdfDocumentViewer.VirtualPdfFile];
                     fldPdfDocumentViewer.LoadStreamDocument(stream, fldPdfDocumentViewer.VirtualPdfFile, _Path, int.Parse(ccgArr[0]), int.Parse(ccgArr[ccgArr.Length - 1]));
                 }
                 fldPdfDocumentViewer.Height = this.Height;

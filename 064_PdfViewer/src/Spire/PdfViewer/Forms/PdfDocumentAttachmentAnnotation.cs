@@ -123,7 +123,7 @@ namespace Spire.PdfViewer.Forms
             { 
                 if(annotation != null)
                 {
-                    icon = annotation.Icon;
+                    icon = (PdfDocumentAttachmentIcon)annotation.Icon;
                 }
                 return icon;
             }

@@ -175,7 +175,7 @@ namespace Spire.PdfViewer.Forms
                 {
                     if (_parent == null)
                     {
-                        PdfBookmark parent = (PdfBookmark)_currentBookmark.Parent;
+                        PdfBookmark parent = _currentBookmark.GetParent(Document);
                         if (parent == null)
                             return null;
                         _parent = CreateWrapper(parent, this._viewer);
@@ -199,7 +199,7 @@ namespace Spire.PdfViewer.Forms
                 {
                     if (_previous == null)
                     {
-                        PdfBookmark pon = _currentBookmark.Previous;
+                        PdfBookmark pon = _currentBookmark.GetPrevious(Document);
                         _parentNode = CreateWrapper(pon, this._viewer);
                         if (pon == null)
                             return null;
@@ -223,7 +223,7 @@ namespace Spire.PdfViewer.Forms
                 {
                     if (_next == null)
                     {
-                        PdfBookmark next = _currentBookmark.Next;
+                        PdfBookmark next = _currentBookmark.GetNext(Document);
                         if (next == null)
                             return null;
                         _next = CreateWrapper(next, this._viewer);

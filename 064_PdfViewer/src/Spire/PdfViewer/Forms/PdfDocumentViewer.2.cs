@@ -25,8 +25,8 @@ namespace Spire.PdfViewer.Forms
         {
             if (document != null)
             {
-                ActiveLicense((Spire.License.LicenseInfo)(object)license);
-                document.Save(filePath);
+                EnableLicense((Spire.License.LicenseInfo)(object)license);
+                document.SaveToFile(filePath);
             }
 
         }
@@ -39,8 +39,8 @@ namespace Spire.PdfViewer.Forms
         {
             if (document != null)
             {
-                ActiveLicense((Spire.License.LicenseInfo)(object)license);
-                document.Save(stream);
+                EnableLicense((Spire.License.LicenseInfo)(object)license);
+                document.SaveToStream(stream);
             }
         }
 
@@ -53,7 +53,7 @@ namespace Spire.PdfViewer.Forms
         {
             if (!documentLoaded)
                 return null;
-            ActiveLicense((Spire.License.LicenseInfo)(object)license);
+            EnableLicense((Spire.License.LicenseInfo)(object)license);
             return document.SaveAsImage(pageIndex, global::LanvoDex.Graphics.PdfImageType.Bitmap);
         }
 
@@ -165,7 +165,7 @@ namespace Spire.PdfViewer.Forms
 
             for (int i = startIndex, j = 0; i <= endIndex; i++, j++)
             {
-                ActiveLicense((Spire.License.LicenseInfo)(object)license);
+                EnableLicense((Spire.License.LicenseInfo)(object)license);
                 images[j] = document.SaveAsImage(i, global::LanvoDex.Graphics.PdfImageType.Bitmap);
             }
             return images;
@@ -190,7 +190,7 @@ namespace Spire.PdfViewer.Forms
                 else
                 {
                     this.Invalidate();
-                    FitPageToView(PageCache.GetPageItems()[0]);
+                    FitPageToView(PageCache.Pages[0]);
                     if (pageNumberChangedHandler != null)
                         pageNumberChangedHandler(this, null);
                 }
@@ -209,7 +209,7 @@ namespace Spire.PdfViewer.Forms
         {
             if (!documentLoaded)
                 return;
-            currentPageIndex = PageCache.GetPageItems().Count - 1;
+            currentPageIndex = PageCache.Pages.Count - 1;
             if (CanGoToLastPage)
             {
                 if (IsSwitchingView)
@@ -217,7 +217,7 @@ namespace Spire.PdfViewer.Forms
                 else
                 {
                     this.Invalidate();
-                    FitPageToView(PageCache.GetPageItems()[PageCache.GetPageItems().Count - 1]);
+                    FitPageToView(PageCache.Pages[PageCache.Pages.Count - 1]);
                     if (pageNumberChangedHandler != null)
                         pageNumberChangedHandler(this, null);
                 }
@@ -235,7 +235,7 @@ namespace Spire.PdfViewer.Forms
         {
             if (!documentLoaded)
                 return;
-            if (currentPageIndex < PageCache.GetPageItems().Count - 1)
+            if (currentPageIndex < PageCache.Pages.Count - 1)
             {
                 currentPageIndex++;
             }
@@ -246,7 +246,7 @@ namespace Spire.PdfViewer.Forms
                 else
                 {
                     this.Invalidate();
-                    FitPageToView(PageCache.GetPageItems()[currentPageIndex]);
+                    FitPageToView(PageCache.Pages[currentPageIndex]);
                 }
             }
             UpdateNavigationButtons();
@@ -293,12 +293,12 @@ namespace Spire.PdfViewer.Forms
 
             if (pageNumber < 1)
             {
-                offset = this.PageCache.GetPageItems()[0].GetBounds().Top * zoomFactor2;
+                offset = this.PageCache.Pages[0].GetBounds().Top * zoomFactor2;
             }
             else
             {
                 int index = pageNumber - 1 > this.PageCount - 1 ? this.PageCount - 1 : pageNumber - 1;
-                offset = this.PageCache.GetPageItems()[index].GetBounds().Top * zoomFactor2;
+                offset = this.PageCache.Pages[index].GetBounds().Top * zoomFactor2;
             }
 
             position = (int)offset;
@@ -317,7 +317,7 @@ namespace Spire.PdfViewer.Forms
                 }
                 else
                 {
-                    int left = this.PageCache.GetPageItems()[pageNumber - 1].GetBounds().Left;
+                    int left = this.PageCache.Pages[pageNumber - 1].GetBounds().Left;
                     if (left < 0)
                     {
                         left = 0;
@@ -334,13 +334,13 @@ namespace Spire.PdfViewer.Forms
                     if (previousPageNumber % 2 == 1 && previousPageNumber + 1 == pageNumber)
                     {
                         targetPage = targetPage + 1 > this.PageCount ? this.PageCount : targetPage + 1;
-                        offset = this.PageCache.GetPageItems()[targetPage - 1].GetBounds().Top * zoomFactor2;
+                        offset = this.PageCache.Pages[targetPage - 1].GetBounds().Top * zoomFactor2;
                         this.SetScrollBarValue(Win32Utilities.ScrollBarType.Vertical, offset);
                     }
                     else if (previousPageNumber % 2 == 0 && previousPageNumber - 1 == pageNumber)
                     {
                         targetPage = targetPage - 1 < 0 ? 0 : targetPage - 1;
-                        offset = this.PageCache.GetPageItems()[targetPage - 1 < 0 ? 0 : targetPage - 1].GetBounds().Top * zoomFactor2;
+                        offset = this.PageCache.Pages[targetPage - 1 < 0 ? 0 : targetPage - 1].GetBounds().Top * zoomFactor2;
                         this.SetScrollBarValue(Win32Utilities.ScrollBarType.Vertical, offset);
                     }
                 }
@@ -359,10 +359,10 @@ namespace Spire.PdfViewer.Forms
         {
             if (pageNumber <= 0)
                 return;
-            if (pageNumber > PageCache.GetPageItems().Count)
+            if (pageNumber > PageCache.Pages.Count)
                 return;
             currentPageIndex = pageNumber - 1;
-            FitPageToView(PageCache.GetPageItems()[currentPageIndex]);
+            FitPageToView(PageCache.Pages[currentPageIndex]);
             UpdateNavigationButtons();
         }
 
@@ -378,7 +378,7 @@ namespace Spire.PdfViewer.Forms
         {
             if (!documentLoaded)
                 return;
-            if (currentPageIndex <= PageCache.GetPageItems().Count - 1)
+            if (currentPageIndex <= PageCache.Pages.Count - 1)
             {
                 currentPageIndex--;
                 if (currentPageIndex < 0)
@@ -391,7 +391,7 @@ namespace Spire.PdfViewer.Forms
                 else
                 {
                     this.Invalidate();
-                    FitPageToView(PageCache.GetPageItems()[currentPageIndex]);
+                    FitPageToView(PageCache.Pages[currentPageIndex]);
                     if (pageNumberChangedHandler != null)
                         pageNumberChangedHandler(this, null);
                 }

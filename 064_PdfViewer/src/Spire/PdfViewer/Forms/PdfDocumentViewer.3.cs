@@ -167,30 +167,30 @@ namespace Spire.PdfViewer.Forms
             {
                 pages[i].SetRotation((PdfPageRotateAngle)((int)rotation + (int)pages[i].GetRotation()));
                 pages[i].SetVisible(true);
-                pages[i].SetPage((this.document as PdfDocumentBase).Pages[i], false);
-                this.PageCache.GetPages().Add(pages[i]);
+                pages[i].SetPage(this.document.PDFStandard.Pages[i], false);
+                this.PageCache.Pages.Add(pages[i]);
             }
 
             this.PageCache.SetZoom(zoomFactor2);
-            this.PageCache.SetOwner(this);
-            List<int> lst = this.PageCache.GetVisiblePageIndices(0, zoomFactor2, this.pageLayoutMode);
+            this.PageCache.Viewer = this;
+            List<int> lst = this.PageCache.GetVisiblePages(0, zoomFactor2, this.pageLayoutMode);
 
             for (int i = 0; i < lst.Count; i++)
             {
                 int j = lst[i];
-                if (this.PageCache.GetPages()[j].GetPage() == null)
+                if (this.PageCache.Pages[j].GetPdfPage() == null)
                 {
-                    this.PageCache.GetPages()[j].SetPage((this.document as PdfDocumentBase).Pages[i], true);
+                    this.PageCache.Pages[j].SetPage(this.document.PDFStandard.Pages[i], true);
                 }
             }
 
             if (viewerMode == PdfViewerMode.PdfViewerMode.MultiPage)
             {
                 this.IsSwitchingView = true;
-                int m = this.PageCache.GetPages().Count;
+                int m = this.PageCache.Pages.Count;
 
                 this.Pages[0].GetHeight();
-                Rectangle rect = this.PageCache.GetPages()[m - 1].GetBounds();
+                Rectangle rect = this.PageCache.Pages[m - 1].GetBounds();
                 var height = rect.Bottom + pageSpacing;
                 this.ApplyScrollRange(ScrollBarType.Vertical, 0, height);
                 this.UpdateScrollBars2();
@@ -198,14 +198,14 @@ namespace Spire.PdfViewer.Forms
             else if (viewerMode == PdfViewerMode.PdfViewerMode.SinglePage)
             {
                 this.IsSwitchingView = false;
-                this.FitPageToView(this.PageCache.GetPages()[0]);
+                this.FitPageToView(this.PageCache.Pages[0]);
             }
             else if (viewerMode == PdfViewerMode.PdfViewerMode.DynamicSet)
             {
                 if (this.Pages.Length > firstPageIndex)
                 {
                     this.IsSwitchingView = false;
-                    this.FitPageToView(this.PageCache.GetPages()[0]);
+                    this.FitPageToView(this.PageCache.Pages[0]);
                 }
                 else
                 {
@@ -217,7 +217,7 @@ namespace Spire.PdfViewer.Forms
                 if (this.PageCache.scrollOffset > Int16.MaxValue)
                 {
                     this.IsSwitchingView = false;
-                    this.FitPageToView(this.PageCache.GetPages()[0]);
+                    this.FitPageToView(this.PageCache.Pages[0]);
                 }
                 else
                 {
@@ -239,12 +239,12 @@ namespace Spire.PdfViewer.Forms
                     pages[i].SetRotation((PdfPageRotateAngle)angle);
                 }
 
-                pages[i].SetPage((this.document as PdfDocumentBase).Pages[i], false);
-                this.PageCache.GetPages().Add(pages[i]);
+                pages[i].SetPage(this.document.PDFStandard.Pages[i], false);
+                this.PageCache.Pages.Add(pages[i]);
             }
 
             this.PageCache.SetZoom(zoomFactor2);
-            this.PageCache.SetOwner(this);
+            this.PageCache.Viewer = this;
 
             PdfViewerMode.PdfViewerMode pm = viewerMode;
 
@@ -257,14 +257,14 @@ namespace Spire.PdfViewer.Forms
                     break;
                 case PdfViewerMode.PdfViewerMode.SinglePage:
                     this.IsSwitchingView = false;
-                    this.FitPageToView(this.PageCache.GetPages()[0]);
+                    this.FitPageToView(this.PageCache.Pages[0]);
                     break;
                 case PdfViewerMode.PdfViewerMode.DynamicSet:
 
                     if (Pages.Length > this.firstPageIndex)
                     {
                         this.IsSwitchingView = false;
-                        this.FitPageToView(this.PageCache.GetPages()[0]);
+                        this.FitPageToView(this.PageCache.Pages[0]);
                         break;
                     }
                     else
@@ -281,7 +281,7 @@ namespace Spire.PdfViewer.Forms
                     else
                     {
                         this.IsSwitchingView = false;
-                        this.FitPageToView(this.PageCache.GetPages()[0]);
+                        this.FitPageToView(this.PageCache.Pages[0]);
                         break;
                     }
                     break;
@@ -322,19 +322,19 @@ namespace Spire.PdfViewer.Forms
 
             if (this.currentPageView != null)   //重用对象
             {
-                this.currentPageView.GetPages().Clear();
-                this.currentPageView.GetPages().Add(page);
+                this.currentPageView.Pages.Clear();
+                this.currentPageView.Pages.Add(page);
                 this.currentPageView.SetZoom(zoomFactor2);
-                this.currentPageView.SetOwner(this);
-                this.currentPageView.SetZoomFactor((double)zoomFactor2);
+                this.currentPageView.Viewer = this;
+                this.currentPageView.SetZoom((double)zoomFactor2);
             }
             else
             {
                 this.currentPageView = new PdfPagesPanel();
-                this.currentPageView.GetPages().Add(page);
+                this.currentPageView.Pages.Add(page);
                 this.currentPageView.SetZoom(zoomFactor2);
-                this.currentPageView.SetOwner(this);
-                this.currentPageView.SetZoomFactor((double)zoomFactor2);
+                this.currentPageView.Viewer = this;
+                this.currentPageView.SetZoom((double)zoomFactor2);
             }
 
             this.SetScrollBarValue(ScrollBarType.Vertical, 0f);
@@ -343,13 +343,13 @@ namespace Spire.PdfViewer.Forms
 
         private void ShowSinglePage(PageItem page)
         {
-            this.currentPageView.GetPages().Clear();
-            this.currentPageView.GetPages().Add(page);
-            this.currentPageView.ResetLayout();
-            this.currentPageView.SetOwner(this);
-            this.currentPageView.SetScaledHeight((int)(this.currentPageView.GetBaseHeight() * zoomFactor2));
-            this.currentPageView.SetScaledWidth((int)(this.currentPageView.GetBaseWidth() * zoomFactor2));
-            this.currentPageView.SetZoomFactor((double)zoomFactor2);
+            this.currentPageView.Pages.Clear();
+            this.currentPageView.Pages.Add(page);
+            this.currentPageView.UpdateLayout();
+            this.currentPageView.Viewer = this;
+            this.currentPageView.SetOffsetX((int)(this.currentPageView.ContentHeight * zoomFactor2));
+            this.currentPageView.SetOffsetY((int)(this.currentPageView.ContentWidth * zoomFactor2));
+            this.currentPageView.SetZoom((double)zoomFactor2);
 
             VerticalScroll.Value = 0;
             this.Invalidate();
@@ -399,13 +399,13 @@ namespace Spire.PdfViewer.Forms
             this.ZoomMode = Forms.ZoomMode.Default;
 
             document = new PdfDocument(filePath);
-            (document as PdfDocumentBase).__n5feceb66ffc86f38d952786c((document as PdfDocumentBase).Pages.Count);
+            document.PDFStandard.__n5feceb66ffc86f38d952786c(document.PDFStandard.Pages.Count);
 
-            if ((document as PdfDocumentBase).Pages.Count > majorVersion)
+            if (document.PDFStandard.Pages.Count > majorVersion)
             {
-                (document as PdfDocumentBase).Pages.__n5feceb66ffc86f38d952786c(majorVersion, (PageListFilter)null);
-                (document as PdfDocumentBase).Pages.__n5feceb66ffc86f38d952786c(majorVersion, (PdfBookmarkCollection)null);
-                this.ShowPageLimitNotice();
+                document.PDFStandard.Pages.__n5feceb66ffc86f38d952786c(majorVersion, (PageListFilter)null);
+                document.PDFStandard.Pages.__n5feceb66ffc86f38d952786c(majorVersion, (PdfBookmarkCollection)null);
+                this.ShowInfoBox();
             }
             else
             {
@@ -464,10 +464,10 @@ namespace Spire.PdfViewer.Forms
 
             list = new List<PageItem>();
 
-            for (i = 0; i < (this.document as PdfDocumentBase).Pages.Count; i++)
+            for (i = 0; i < this.document.PDFStandard.Pages.Count; i++)
             {
-                page = new PageItem((this.document as PdfDocumentBase).Pages[i]);
-                page.SetPage((this.document as PdfDocumentBase).Pages[i], false);
+                page = new PageItem(this.document.PDFStandard.Pages[i]);
+                page.SetPage(this.document.PDFStandard.Pages[i], false);
                 list.Add(page);
             }
 
@@ -480,7 +480,7 @@ namespace Spire.PdfViewer.Forms
             {
                 if (this.currentPageView != null)
                 {
-                    this.currentPageView.Draw(e, this.offsetX, this.horizontalExtent, this.zoomFactor2, this.pageLayoutMode, this.showPageBorders);
+                    this.currentPageView.PaintPages(e, this.offsetX, this.horizontalExtent, this.zoomFactor2, this.pageLayoutMode, this.showPageBorders);
                     this.UpdateMouseState(e);
                 }
             }

@@ -33,7 +33,7 @@ namespace Spire.PdfViewer.Forms
                 // A page item may not have its PDF page yet. It is loaded from the document before
                 // its size is read.
                 if (page.GetPdfPage() == null)
-                    page.SetPage(((PdfDocumentBase)document).Pages[printPageIndex], true);
+                    page.SetPage(document.PDFStandard.Pages[printPageIndex], true);
 
                 //Page size in pixel.
                 float pageWidthInPixel = unitConverter.ConvertToPixels(page.GetPageWidth(), PdfGraphicsUnit.Point) + 4f;
@@ -153,7 +153,7 @@ namespace Spire.PdfViewer.Forms
             // Nothing is painted until a page cache exists.
             if (PageCache == null)
                 return;
-            PageCache.DrawPages(e, offsetX, horizontalExtent,
+            PageCache.PaintPages(e, offsetX, horizontalExtent,
                 zoomFactor2, pageLayoutMode, showPageBorders);
             OnCompllatePaintPages(e);
         }
@@ -176,12 +176,12 @@ namespace Spire.PdfViewer.Forms
 				// The horizontal overflow is the largest scroll position. Example: total width
 				// 1700, control width 1000 gives 700. Reaching it, or reaching the right page's
 				// left edge, makes the right page current.
-				int num1 = Math.Abs(this.PageCache.GetTotalWidth() - this.Width);
+				int num1 = Math.Abs(this.PageCache.ContentWidth - this.Width);
 				// When the left page is the last page, the pair is shifted back one, so index + 1
 				// stays inside the page array.
 				if (pageNumber + 1 >= this.Pages.Length)
 					pageNumber = this.Pages.Length - 2;
-				Rectangle rect = this.PageCache.GetPageItems()[pageNumber + 1].GetBounds();
+				Rectangle rect = this.PageCache.Pages[pageNumber + 1].GetBounds();
 				int num2 = rect.Left;
 				if (position >= num1 || position >= num2)
 				{
@@ -196,8 +196,8 @@ namespace Spire.PdfViewer.Forms
 				// without updating the scroll bars.
 				if (pageNumber >= this.Pages.Length - 1)
 					return;
-				int num3 = Math.Abs(this.PageCache.GetTotalWidth() - this.Width);
-				Rectangle rect1 = this.PageCache.GetPageItems()[pageNumber].GetBounds();
+				int num3 = Math.Abs(this.PageCache.ContentWidth - this.Width);
+				Rectangle rect1 = this.PageCache.Pages[pageNumber].GetBounds();
 				int num4 = rect1.Left;
 				// The view steps back to the left page only when the position is left of both the
 				// overflow and this page's left edge.
@@ -226,7 +226,7 @@ namespace Spire.PdfViewer.Forms
 								// This scrolls back by the current page's display height plus 8,
 								// times the zoom. Example: (1056 + 8) * 1.5 = 1596. PageIndex is
 								// 1-based, hence the - 1.
-								int manyPageScrollHeight = (int)((this.PageCache.GetPageItems()[this.PageIndex - 1].GetDisplayHeight() + 8) * this.zoomFactor2);
+								int manyPageScrollHeight = (int)((this.PageCache.Pages[this.PageIndex - 1].GetDisplayHeight() + 8) * this.zoomFactor2);
 								int verticalPostion = this.VerticalScroll.Value - manyPageScrollHeight;
 								// The value is assigned twice because with AutoScroll a single
 								// assignment can move the content without moving the scroll bar
@@ -258,9 +258,9 @@ namespace Spire.PdfViewer.Forms
                         if (this.IsSwitchingView)
                         {
                             // On the last page, Page Down does nothing in this view.
-                            if (this.PageIndex != this.PageCache.GetPageItems().Count)
+                            if (this.PageIndex != this.PageCache.Pages.Count)
                             {
-                                int manyPageScrollHeight = (int)((this.PageCache.GetPageItems()[this.PageIndex - 1].GetDisplayHeight() + 8) * this.zoomFactor2);
+                                int manyPageScrollHeight = (int)((this.PageCache.Pages[this.PageIndex - 1].GetDisplayHeight() + 8) * this.zoomFactor2);
                                 int verticalPostion = this.VerticalScroll.Value + manyPageScrollHeight;
                                 this.VerticalScroll.Value = verticalPostion;
                                 this.VerticalScroll.Value = verticalPostion;
@@ -270,7 +270,7 @@ namespace Spire.PdfViewer.Forms
                         else
                         {
                             // The index is clamped at the last page item.
-                            if (this.currentPageIndex + 1 < this.PageCache.GetPageItems().Count)
+                            if (this.currentPageIndex + 1 < this.PageCache.Pages.Count)
                                 this.currentPageIndex++;
                             this.SelectPage(this.currentPageIndex + 1);
                         }
@@ -491,14 +491,14 @@ namespace Spire.PdfViewer.Forms
                     this.CanGoToNextPage = true;
                     this.CanGoToLastPage = true;
                 }
-                else if (this.currentPageIndex > 0 && this.currentPageIndex < this.PageCache.GetPageItems().Count - 1)
+                else if (this.currentPageIndex > 0 && this.currentPageIndex < this.PageCache.Pages.Count - 1)
                 {
                     this.CanGoToFirstPage = true;
                     this.CanGoToPreviousPage = true;
                     this.CanGoToNextPage = true;
                     this.CanGoToLastPage = true;
                 }
-                else if (this.currentPageIndex == this.PageCache.GetPageItems().Count - 1)
+                else if (this.currentPageIndex == this.PageCache.Pages.Count - 1)
                 {
                     this.CanGoToFirstPage = true;
                     this.CanGoToPreviousPage = true;
@@ -520,14 +520,14 @@ namespace Spire.PdfViewer.Forms
         {
             if (this.PageCache == null)
                 return;
-            if (this.PageCache.GetPageItems().Count == 0)
+            if (this.PageCache.Pages.Count == 0)
                 return;
 
             int currentPageNumber = this.PageIndex;
             float zoomWidth = 0f;
             float zoomHeight = 0f;
             // The fit is computed from the current page only. PageIndex is 1-based.
-            PageItem currentPage = this.PageCache.GetPageItems()[currentPageNumber - 1];
+            PageItem currentPage = this.PageCache.Pages[currentPageNumber - 1];
             Size sz = this.Size;
             // The zoom is the control size divided by the page display size. Example: width 800
             // and page width 1000 give 0.8, so 80%.
@@ -561,7 +561,7 @@ namespace Spire.PdfViewer.Forms
                     this.ApplyZoomPercent((int)(zoom * 100f));
                     // In single-page view the renderer is refreshed with the new factor and the
                     // control is repainted.
-                    this.currentPageView.UpdateRenderer((double)this.zoomFactor2);
+                    this.currentPageView.SetZoom((double)this.zoomFactor2);
                     this.Invalidate();
                 }
             }

@@ -32,9 +32,9 @@ namespace Spire.PdfViewer.Forms
             {
                 // This branch reads the first page of the single-page view, so that view must hold
                 // at least one page.
-                PageItem pageItem = currentPageView.GetPages()[0];
-                int height = (int)(pageItem.PdfHeight * zoomFactor2);
-                pageItem.Refresh();
+                PageItem pageItem = currentPageView.Pages[0];
+                int height = (int)(pageItem.GetHeight() * zoomFactor2);
+                pageItem.Release();
 
                 if (height > this.ClientSize.Height)
                 {
@@ -42,12 +42,12 @@ namespace Spire.PdfViewer.Forms
                     info.structSize = (uint)Marshal.SizeOf(typeof(ScrollInfo));
                     info.mask = Fmask.SIF_RANGE | Fmask.SIF_PAGE;
                     info.minimum = 0;
-                    // A page of PdfHeight leaves a travel of height minus client height. For
-                    // example, height 1500, client 600 and PdfHeight 1000 give a maximum of 1900
+                    // A page of height GetHeight() leaves a travel of height minus client height. For
+                    // example, height 1500, client 600 and GetHeight() 1000 give a maximum of 1900
                     // and an offset of 900.
-                    info.maximum = height - this.ClientSize.Height + pageItem.PdfHeight;
-                    verticalScrollOffset = info.maximum - pageItem.PdfHeight;
-                    info.pageSize = (uint)pageItem.PdfHeight;
+                    info.maximum = height - this.ClientSize.Height + pageItem.GetHeight();
+                    verticalScrollOffset = info.maximum - pageItem.GetHeight();
+                    info.pageSize = (uint)pageItem.GetHeight();
                     // Bar 1 is the vertical bar (SB_VERT).
                     NativeScrollMethods.SetScrollInfo(this.Handle, 1, ref info, true);
                 }
@@ -72,18 +72,18 @@ namespace Spire.PdfViewer.Forms
                 {
                     // y ends as the tallest zoomed page, which decides below whether any page
                     // overflows the client area.
-                    int temp_y = (int)(PageCache.GetPages()[i].PdfHeight * zoomFactor2);
+                    int temp_y = (int)(PageCache.Pages[i].GetHeight() * zoomFactor2);
                     if (temp_y > y) y = temp_y;
                     i++;
                 }
 
-                Rectangle lastBound = PageCache.GetPages()[PageCache.GetPages().Count - 1].PdfBounds;
+                Rectangle lastBound = PageCache.Pages[PageCache.Pages.Count - 1].GetBounds();
                 int max = (int)(lastBound.Bottom * zoomFactor2 + pageSpacing);
                 // When every page fits, the range is extended by the client height past the last
                 // page's top, so the last page can still be scrolled to the top.
                 if (y < this.ClientSize.Height)
                 {
-                    Rectangle topBound = PageCache.GetPages()[PageCount - 1].PdfBounds;
+                    Rectangle topBound = PageCache.Pages[PageCount - 1].GetBounds();
                     max = this.ClientSize.Height + (int)(topBound.Top * zoomFactor2 + pageSpacing);
                 }
 
@@ -96,8 +96,8 @@ namespace Spire.PdfViewer.Forms
                 return;
             }
 
-            int count = PageCache.GetPages().Count;
-            Rectangle bound = PageCache.GetPages()[count - 1].PdfBounds;
+            int count = PageCache.Pages.Count;
+            Rectangle bound = PageCache.Pages[count - 1].GetBounds();
             int y_max = (int)(bound.Bottom * f + pageSpacing);
             this.ApplyScrollRange(ScrollBarType.Vertical, 0, y_max);
             this.SetScrollBarValue(ScrollBarType.Vertical, offsetX * f / old_zoom);
@@ -106,7 +106,7 @@ namespace Spire.PdfViewer.Forms
             {
                 // Continuous two-page pages are laid out again at the new factor after the range
                 // and value are set.
-                PageCache.ApplyLayout(PageLayoutMode.TwoPageContinuous, f);
+                PageCache.SetLayoutMode(PageLayoutMode.TwoPageContinuous, f);
             }
 
             UpdateScrollBars2();
@@ -127,14 +127,14 @@ namespace Spire.PdfViewer.Forms
             {
                 if (PageCache != null)
                 {
-                    PageCache.Clear(true);
+                    PageCache.ReleasePages(true);
                 }
             }
             else
             {
                 if (currentPageView != null)
                 {
-                    currentPageView.Clear(true);
+                    currentPageView.ReleasePages(true);
                 }
             }
 
@@ -167,14 +167,14 @@ namespace Spire.PdfViewer.Forms
             {
                 if (PageCache != null)
                 {
-                    PageCache.Clear(is_cache);
+                    PageCache.ReleasePages(is_cache);
                 }
             }
             else
             {
                 if (currentPageView != null)
                 {
-                    currentPageView.Clear(is_cache);
+                    currentPageView.ReleasePages(is_cache);
                 }
             }
 
@@ -193,21 +193,21 @@ namespace Spire.PdfViewer.Forms
             if (PageCache == null)
                 return;
 
-            if (PageCache.GetPages().Count <= 0)
+            if (PageCache.Pages.Count <= 0)
                 return;
 
-            // FindPageIndex is zero-based, so adding 1 makes currentPage one-based.
-            currentPage = PageCache.FindPageIndex((double)offset, (double)zoomFactor2) + 1;
+            // GetPageIndexAt is zero-based, so adding 1 makes currentPage one-based.
+            currentPage = PageCache.GetPageIndexAt((double)offset, (double)zoomFactor2) + 1;
 
             bool twoPage = pageLayoutMode == PageLayoutMode.TwoPageDiscontinuous
                 ? true
                 : pageLayoutMode == PageLayoutMode.TwoPageContinuous;
 
-            int rightGap = Math.Abs(PageCache.GetContentWidth() - this.Width);
+            int rightGap = Math.Abs(PageCache.ContentWidth - this.Width);
             // oldPage is used directly as an index and is clamped to the last page, so the last
             // page never indexes past the end.
             int index = oldPage > Pages.Length - 1 ? Pages.Length - 1 : oldPage;
-            int left = PageCache.GetPages()[index].PdfBounds.Left;
+            int left = PageCache.Pages[index].GetBounds().Left;
             bool scrolledRight = horizontalExtent >= rightGap || horizontalExtent >= left;
 
             // In two-page layouts, when scrolled right past the content gap or the old page's left
@@ -318,7 +318,7 @@ namespace Spire.PdfViewer.Forms
                 // number.
                 ScrollToPage(pageIndex + 1);
 
-                Rectangle bound = PageCache.GetPages()[pageIndex].PdfBounds;
+                Rectangle bound = PageCache.Pages[pageIndex].GetBounds();
                 // The page's top and the bookmark's Y are both scaled. For example, top 2000, Y
                 // 100 and zoom 1.5 give 3150.
                 float y_bias = bound.Top * zoomFactor2;
@@ -439,7 +439,7 @@ namespace Spire.PdfViewer.Forms
             {
                 ScrollToPage(PageIndex + 1);
 
-                Rectangle bound = PageCache.GetPages()[PageIndex].PdfBounds;
+                Rectangle bound = PageCache.Pages[PageIndex].GetBounds();
                 // Top and Y are summed before scaling. For example, (2000 + 100) * 1.5 = 3150.
                 float y_bias = bound.Top;
                 y_bias += location.Y;

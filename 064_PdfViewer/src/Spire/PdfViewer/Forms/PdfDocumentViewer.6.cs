@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Spire.PdfViewer.Drawing;
 using System.Drawing;
-using Spire.PdfViewer.Localization;
 using System.ComponentModel;
 using Spire.PdfViewer.Forms.PdfViewerMode;
 using Spire.PdfViewer.Forms.PdfThumbnails;
@@ -21,9 +20,9 @@ namespace Spire.PdfViewer.Forms
                 {
                     if (pageIndex <= this.document.Pages.Count - 1)
                     {
-                        if (PageCache.GetPages()[pageIndex].GetCachedImage() == null)
+                        if (PageCache.Pages[pageIndex].GetCachedImage() == null)
                         {
-                            PageCache.GetPages()[pageIndex].GetPageImage(document.Pages[pageIndex], true);
+                            PageCache.Pages[pageIndex].GetPageImage(document.Pages[pageIndex], true);
                         }
                         returnResult = this.document.Pages[pageIndex].ExtractText();
                     }
@@ -54,11 +53,11 @@ namespace Spire.PdfViewer.Forms
                 {
                     if (pageIndex <= this.document.Pages.Count - 1)
                     {
-                        if (PageCache.GetPages()[pageIndex].GetCachedImage() == null)
+                        if (PageCache.Pages[pageIndex].GetCachedImage() == null)
                         {
-                            PageCache.GetPages()[pageIndex].GetPageImage(document.Pages[pageIndex], true);
+                            PageCache.Pages[pageIndex].GetPageImage(document.Pages[pageIndex], true);
                         }
-                        returnImages = PageCache.GetPages()[pageIndex].GetPageImage(isAdjustImageRotate);
+                        returnImages = PageCache.Pages[pageIndex].GetPageImage(isAdjustImageRotate);
                     }
                     else
                     {
@@ -152,7 +151,7 @@ namespace Spire.PdfViewer.Forms
             {
                 return;
             }
-            if (angle == RotateAngle.Rotate0Angle)
+            if (angle == RotateAngle.RotateAngle0)
             {
                 return;
             }
@@ -168,14 +167,14 @@ namespace Spire.PdfViewer.Forms
                 pageNum++;
             }
             this.LayoutPages(pages.ToArray());
-            PageCache.Relayout(pageLayoutMode, zoomFactor2);
+            PageCache.SetLayoutMode(pageLayoutMode, zoomFactor2);
             this.UpdateScrollBars2();
 
             if (documentLoaded && this.document.Pages.Count > 0)
             {
                 if (!IsSwitchingView)
                 {
-                    this.FitPageToView(PageCache.GetPages()[pageNumber - 1]);
+                    this.FitPageToView(PageCache.Pages[pageNumber - 1]);
                 }
                 else if (this.pageLayoutMode == PageLayoutMode.SinglePageDiscontinuous)
                 {
@@ -234,7 +233,7 @@ namespace Spire.PdfViewer.Forms
                 }
                 if (this.license != null)
                 {
-                    this.CheckLicense((Spire.License.LicenseInfo)(object)this.license);
+                    this.EnableLicense((Spire.License.LicenseInfo)(object)this.license);
                 }
                 docToLoad.SaveToFile(convertPdfName);
                 docToLoad.Close();
@@ -304,7 +303,7 @@ namespace Spire.PdfViewer.Forms
                         }
                         this.Controls.Clear();
                         this.IsSwitchingView = true;
-                        PageCache.Relayout(zoomFactor2);
+                        PageCache.RefreshLayout(zoomFactor2);
                         this.ScrollToPage(pageMoveToNumber);
                         return;
                     }
@@ -312,23 +311,23 @@ namespace Spire.PdfViewer.Forms
                     {
                         IsSwitchingView = false;
                         this.currentPageIndex = pageMoveToNumber - 1;
-                        this.FitPageToView(PageCache.GetPages()[pageMoveToNumber - 1]);
+                        this.FitPageToView(PageCache.Pages[pageMoveToNumber - 1]);
                         return;
                     }
                 case PdfViewerMode.PdfViewerMode.DynamicSet:
                     {
-                        if (this.IsSwitchingView && firstPageIndex < PageCache.GetPages().Count)
+                        if (this.IsSwitchingView && firstPageIndex < PageCache.Pages.Count)
                         {
                             this.IsSwitchingView = false;
                             this.currentPageIndex = pageMoveToNumber - 1;
-                            this.FitPageToView(PageCache.GetPages()[pageMoveToNumber - 1]);
+                            this.FitPageToView(PageCache.Pages[pageMoveToNumber - 1]);
                         }
-                        if (!this.IsSwitchingView && firstPageIndex >= PageCache.GetPages().Count)
+                        if (!this.IsSwitchingView && firstPageIndex >= PageCache.Pages.Count)
                         {
                             base.Cursor = Cursors.Default;
                             this.Controls.Clear();
                             this.IsSwitchingView = true;
-                            PageCache.Relayout(zoomFactor2);
+                            PageCache.RefreshLayout(zoomFactor2);
                             this.ScrollToPage(pageMoveToNumber);
                         }
                         return;
@@ -339,15 +338,15 @@ namespace Spire.PdfViewer.Forms
                         {
                             this.IsSwitchingView = false;
                             this.currentPageIndex = pageMoveToNumber - 1;
-                            this.FitPageToView(PageCache.GetPages()[pageMoveToNumber - 1]);
+                            this.FitPageToView(PageCache.Pages[pageMoveToNumber - 1]);
                         }
                         if (!this.IsSwitchingView && PageCache.scrollOffset < 32767)
                         {
                             base.Cursor = Cursors.Default;
                             this.Controls.Clear();
                             this.IsSwitchingView = true;
-                            PageCache.ClearPages();
-                            PageCache.Relayout(zoomFactor2);
+                            PageCache.ReleasePageResources();
+                            PageCache.RefreshLayout(zoomFactor2);
                             this.ScrollToPage(pageMoveToNumber);
                         }
                         return;
@@ -381,7 +380,7 @@ namespace Spire.PdfViewer.Forms
                         if (previousPageLayoutMode == PageLayoutMode.TwoPageContinuous
                             || previousPageLayoutMode == PageLayoutMode.TwoPageDiscontinuous)
                         {
-                            this.PageCache.Relayout(PageLayoutMode.SinglePageDiscontinuous, zoomFactor2);
+                            this.PageCache.SetLayoutMode(PageLayoutMode.SinglePageDiscontinuous, zoomFactor2);
                             this.ApplyZoomPercent((int)(zoomFactor2 * 100));
                             this.UpdateScrollBars2();
                         }
@@ -408,7 +407,7 @@ namespace Spire.PdfViewer.Forms
                         if (previousPageLayoutMode == default(PageLayoutMode)
                             || previousPageLayoutMode == PageLayoutMode.SinglePageDiscontinuous)
                         {
-                            this.PageCache.Relayout(PageLayoutMode.TwoPageDiscontinuous, zoomFactor2);
+                            this.PageCache.SetLayoutMode(PageLayoutMode.TwoPageDiscontinuous, zoomFactor2);
                             this.ApplyZoomPercent((int)(zoomFactor2 * 100));
                             this.UpdateScrollBars2();
                         }

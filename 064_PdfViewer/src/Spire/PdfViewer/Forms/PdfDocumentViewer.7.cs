@@ -22,13 +22,13 @@ namespace Spire.PdfViewer.Forms
             int pageNumber = currentPage;
             if (previousMode == PageLayoutMode.SinglePageDiscontinuous || previousMode == PageLayoutMode.SinglePageContinuous)
             {
-                PageCache.SetPageCountAndSize(PageLayoutMode.TwoPageContinuous, zoomFactor2);
+                PageCache.SetLayoutMode(PageLayoutMode.TwoPageContinuous, zoomFactor2);
                 UpdateScrollBars2();
                 ScrollToPage(pageNumber);
             }
             else if (previousMode == PageLayoutMode.TwoPageDiscontinuous)
             {
-                PageCache.SetPageCountAndSize(PageLayoutMode.TwoPageContinuous, zoomFactor2);
+                PageCache.SetLayoutMode(PageLayoutMode.TwoPageContinuous, zoomFactor2);
                 this.Invalidate();
             }
             pageLayoutMode = PageLayoutMode.TwoPageContinuous;
@@ -58,16 +58,16 @@ namespace Spire.PdfViewer.Forms
             {
                 pageIndex = Pages.Length - 1;
             }
-            PageCache.GetPages()[pageIndex].GetBounds();
-            List<PageItem> pages = PageCache.GetPages();
+            PageCache.Pages[pageIndex].GetBounds();
+            List<PageItem> pages = PageCache.Pages;
             pages[(pageIndex - 2) < 0 ? 0 : (pageIndex - 1)].GetBounds();
             int clientHeight = this.Parent.ClientRectangle.Height;
-            Rectangle bounds = PageCache.GetPages()[pageIndex].GetBounds();
+            Rectangle bounds = PageCache.Pages[pageIndex].GetBounds();
             double bottomLimit = (bounds.Bottom * zoomFactor2) - clientHeight;
-            bool fitsInView = clientHeight > (PageCache.GetPages()[pageIndex].GetHeight() * zoomFactor2);
+            bool fitsInView = clientHeight > (PageCache.Pages[pageIndex].GetHeight() * zoomFactor2);
             bool scrolledPastBottom = !fitsInView && bottomLimit < scrollY;
             bool scrolledPastTop = false;
-            if (fitsInView && scrollY > (PageCache.GetPages()[pageIndex].GetBounds().Top * zoomFactor2))
+            if (fitsInView && scrollY > (PageCache.Pages[pageIndex].GetBounds().Top * zoomFactor2))
             {
                 scrolledPastTop = true;
             }
@@ -107,7 +107,7 @@ namespace Spire.PdfViewer.Forms
                 return;
             }
             int previousIndex = (CurrentPageNumber - 2) < 0 ? 0 : (CurrentPageNumber - 2);
-            Rectangle previousBounds = PageCache.GetPages()[previousIndex].GetBounds();
+            Rectangle previousBounds = PageCache.Pages[previousIndex].GetBounds();
             int previousBottom = (int) ((previousBounds.Bottom * zoomFactor2) - clientHeight);
             this.SetScrollBarValue(Spire.PdfViewer.Win32Utilities.ScrollBarType.Vertical, previousBottom);
         }
@@ -118,14 +118,14 @@ namespace Spire.PdfViewer.Forms
             if (previousMode == PageLayoutMode.TwoPageDiscontinuous || previousMode == PageLayoutMode.TwoPageContinuous)
             {
                 int pageNumber = currentPage;
-                PageCache.SetPageCountAndSize(pageLayoutMode, zoomFactor2);
+                PageCache.SetLayoutMode(pageLayoutMode, zoomFactor2);
                 pageLayoutMode = PageLayoutMode.SinglePageContinuous;
                 UpdateScrollBars2();
                 ScrollToPage(pageNumber);
             }
             else if (previousMode == PageLayoutMode.SinglePageDiscontinuous)
             {
-                PageCache.SetPageCountAndSize(pageLayoutMode, zoomFactor2);
+                PageCache.SetLayoutMode(pageLayoutMode, zoomFactor2);
             }
             pageLayoutMode = PageLayoutMode.SinglePageContinuous;
         }
@@ -149,15 +149,15 @@ namespace Spire.PdfViewer.Forms
                 return;
             }
             int pageIndex = CurrentPageNumber - 1;
-            PageCache.GetPages()[pageIndex].GetBounds();
-            PageCache.GetPages()[(pageIndex - 1) < 0 ? 0 : (pageIndex - 1)].GetBounds();
+            PageCache.Pages[pageIndex].GetBounds();
+            PageCache.Pages[(pageIndex - 1) < 0 ? 0 : (pageIndex - 1)].GetBounds();
             int clientHeight = this.Parent.ClientRectangle.Height;
-            Rectangle bounds = PageCache.GetPages()[pageIndex].GetBounds();
+            Rectangle bounds = PageCache.Pages[pageIndex].GetBounds();
             double bottomLimit = (bounds.Bottom * zoomFactor2) - clientHeight;
-            bool fitsInView = clientHeight > (PageCache.GetPages()[pageIndex].GetHeight() * zoomFactor2);
+            bool fitsInView = clientHeight > (PageCache.Pages[pageIndex].GetHeight() * zoomFactor2);
             bool scrolledPastBottom = !fitsInView && bottomLimit < scrollY;
             bool scrolledPastTop = false;
-            if (fitsInView && scrollY > (PageCache.GetPages()[pageIndex].GetBounds().Top * zoomFactor2))
+            if (fitsInView && scrollY > (PageCache.Pages[pageIndex].GetBounds().Top * zoomFactor2))
             {
                 scrolledPastTop = true;
             }
@@ -195,7 +195,7 @@ namespace Spire.PdfViewer.Forms
             {
                 return;
             }
-            Rectangle currentBounds = PageCache.GetPages()[CurrentPageNumber - 1].GetBounds();
+            Rectangle currentBounds = PageCache.Pages[CurrentPageNumber - 1].GetBounds();
             int currentBottom = (int) ((currentBounds.Bottom * zoomFactor2) - clientHeight);
             this.SetScrollBarValue(Spire.PdfViewer.Win32Utilities.ScrollBarType.Vertical, currentBottom);
         }
@@ -212,14 +212,14 @@ namespace Spire.PdfViewer.Forms
             int num2 = (((int)rotation) + (int)rotateAngle) % 4;
             rotation = (RotateAngle)num2;
             List<PageItem> list = new List<PageItem>();
-            for (int i = 0; i < ((PdfDocumentBase)document).Pages.Count; i++)
+            for (int i = 0; i < document.PDFStandard.Pages.Count; i++)
             {
-                PageItem pageCopy = new PageItem(((PdfDocumentBase)document).Pages[i]);
-                pageCopy.ClonePage(((PdfDocumentBase)document).Pages[i], false);
+                PageItem pageCopy = new PageItem(document.PDFStandard.Pages[i]);
+                pageCopy.ClonePage(document.PDFStandard.Pages[i], false);
                 list.Add(pageCopy);
             }
             this.LayoutPagesRotated(list.ToArray(), ratio, horizontalScrollBarValue, rotateAngle);
-            if (documentLoaded && ((PdfDocumentBase)document).Pages.Count > 0 && IsSwitchingView)
+            if (documentLoaded && document.PDFStandard.Pages.Count > 0 && IsSwitchingView)
             {
                 this.Invalidate();
                 ScrollToPage(currentPage);

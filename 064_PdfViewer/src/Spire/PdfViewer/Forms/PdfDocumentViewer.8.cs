@@ -272,16 +272,16 @@ namespace Spire.PdfViewer.Forms
 			{
 				return;
 			}
-			if (this.PageCache != null && this.PageCache.GetPages().Count > 0)
+			if (this.PageCache != null && this.PageCache.Pages.Count > 0)
 			{
 				int ChildWidth = 0;
 				if (this.IsSwitchingView)
 				{
-					ChildWidth = (int)(PageCache.GetWidth() * zoomFactor2);
+					ChildWidth = (int)(PageCache.ContentWidth * zoomFactor2);
 				}
 				else
 				{
-					ChildWidth = (int)(SinglePagePanel.GetWidth() * zoomFactor2);
+					ChildWidth = (int)(SinglePagePanel.ContentWidth * zoomFactor2);
 				}
 				int ParentWidth = this.ClientSize.Width;
 				if (ChildWidth > ParentWidth)
@@ -369,7 +369,7 @@ namespace Spire.PdfViewer.Forms
 					}
 					else
 					{
-						si.position = si.position - (int)(PageCache.GetWidth() * zoomFactor2);
+						si.position = si.position - (int)(PageCache.ContentWidth * zoomFactor2);
 					}
 					break;
 				case Win32Utilities.SBNotification.SB_PAGEDOWN:
@@ -382,7 +382,7 @@ namespace Spire.PdfViewer.Forms
 					}
 					else
 					{
-						si.position = si.position + (int)(PageCache.GetWidth() * zoomFactor2);
+						si.position = si.position + (int)(PageCache.ContentWidth * zoomFactor2);
 					}
 					break;
 				case Win32Utilities.SBNotification.SB_THUMBPOSITION:
@@ -451,7 +451,7 @@ namespace Spire.PdfViewer.Forms
                     }
                     scrollInfo.position = (int)Offset;
                     NativeScrollMethods.SetScrollInfo(this.Handle, 1, ref scrollInfo, true);
-                    if (this.PageCache == null || this.PageCache.GetPages().Count <= 0)
+                    if (this.PageCache == null || this.PageCache.Pages.Count <= 0)
                         return;
                     this.offsetX = Offset;
                     this.Invalidate();
@@ -481,7 +481,7 @@ namespace Spire.PdfViewer.Forms
 		/// </summary>
 		internal void UpdateScrollBars2()
 		{
-			if (this.PageCache == null || this.PageCache.GetPages().Count <= 0)
+			if (this.PageCache == null || this.PageCache.Pages.Count <= 0)
 			{
 				this.Invalidate();
 				return;
@@ -490,11 +490,11 @@ namespace Spire.PdfViewer.Forms
 			int ChildWidth = 0;
 			if (this.IsSwitchingView)
 			{
-				ChildWidth = (int)(PageCache.GetWidth() * zoomFactor2);
+				ChildWidth = (int)(PageCache.ContentWidth * zoomFactor2);
 			}
 			else if (this.currentPageView != null)
 			{
-				ChildWidth = (int)(currentPageView.GetWidth() * zoomFactor2);
+				ChildWidth = (int)(currentPageView.ContentWidth * zoomFactor2);
 			}
 
 			int ClientWidth = this.ClientSize.Width;

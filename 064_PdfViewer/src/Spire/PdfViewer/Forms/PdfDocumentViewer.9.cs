@@ -75,12 +75,12 @@ namespace Spire.PdfViewer.Forms
             {
                 return;
             }
-            int pageCount = PageCache.GetPages().Count;
+            int pageCount = PageCache.Pages.Count;
             if (!IsSwitchingView)
             {
-                pageCount = currentPageView.GetPages().Count;
+                pageCount = currentPageView.Pages.Count;
             }
-            Rectangle lastPageBounds = PageCache.GetPages()[pageCount - 1].GetBounds();
+            Rectangle lastPageBounds = PageCache.Pages[pageCount - 1].GetBounds();
             int scrollMaxPos = (int)(lastPageBounds.Bottom * zoomFactor2 + pageSpacing);
             if (!documentLoaded)
             {
@@ -94,14 +94,14 @@ namespace Spire.PdfViewer.Forms
             }
             else
             {
-                Rectangle rect = currentPageView.GetPages()[pageCount - 1].GetBounds();
+                Rectangle rect = currentPageView.Pages[pageCount - 1].GetBounds();
                 int range = (int)(rect.Bottom * zoomFactor2) - ClientRectangle.Height;
                 ScrollInfo si = new ScrollInfo();
                 si.structSize = (uint)Marshal.SizeOf(si);
                 si.mask = Fmask.SIF_RANGE | Fmask.SIF_PAGE;
-                si.pageSize = (uint)PageCache.GetPages()[pageCount - 1].GetHeight();
+                si.pageSize = (uint)PageCache.Pages[pageCount - 1].GetHeight();
                 si.minimum = 0;
-                si.maximum = range + PageCache.GetPages()[pageCount - 1].GetHeight();
+                si.maximum = range + PageCache.Pages[pageCount - 1].GetHeight();
                 NativeScrollMethods.SetScrollInfo(this.Handle, 1, ref si, true);
                 verticalScrollOffset = range;
             }

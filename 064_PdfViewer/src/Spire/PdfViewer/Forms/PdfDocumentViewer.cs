@@ -14,11 +14,8 @@ using Spire.License;
 using LanvoDex;
 using LanvoDex.Graphics;
 using Spire.PdfViewer.Drawing;
-using Spire.PdfViewer.Forms.PdfBookmarks;
 using Spire.PdfViewer.Forms.PdfThumbnails;
 using Spire.PdfViewer.Forms.PdfViewerMode;
-using Spire.PdfViewer.Properties;
-using Spire.PdfViewer.Forms.SearchControls;
 
 namespace Spire.PdfViewer.Forms
 {
@@ -287,7 +284,7 @@ namespace Spire.PdfViewer.Forms
         {
             get
             {
-                if (PageCache == null || PageCache.GetPageItems().Count <= 0)
+                if (PageCache == null || PageCache.Pages.Count <= 0)
                 {
                     return currentPage;
                 }
@@ -299,17 +296,17 @@ namespace Spire.PdfViewer.Forms
                 int pageIndex = PageCache.GetPageIndexAt(offsetX, zoomFactor2) + 1;
                 bool twoPageLayout = pageLayoutMode == PageLayoutMode.TwoPageDiscontinuous
                     || pageLayoutMode == PageLayoutMode.TwoPageContinuous;
-                int rightLimit = Math.Abs(PageCache.GetTotalWidth() - this.Width);
+                int rightLimit = Math.Abs(PageCache.ContentWidth - this.Width);
                 int referenceIndex = currentPage > Pages.Length - 1 ? Pages.Length - 1 : currentPage;
 
                 int pageLeft;
                 if (rotation == RotateAngle.RotateAngle270 || rotation == RotateAngle.RotateAngle90)
                 {
-                    pageLeft = PageCache.GetPageItems()[referenceIndex].GetBounds().Left;
+                    pageLeft = PageCache.Pages[referenceIndex].GetBounds().Left;
                 }
                 else
                 {
-                    List<PageItem> items = PageCache.GetPageItems();
+                    List<PageItem> items = PageCache.Pages;
                     int itemIndex = pageIndex > PageCount - 1 ? PageCount - 1 : pageIndex;
                     pageLeft = items[itemIndex].GetBounds().Left;
                 }
@@ -360,7 +357,7 @@ namespace Spire.PdfViewer.Forms
                 {
                     return 0;
                 }
-                return PageCache.GetPageItems().Count;
+                return PageCache.Pages.Count;
             }
         }
 
@@ -371,7 +368,7 @@ namespace Spire.PdfViewer.Forms
 
         internal PageItem[] Pages
         {
-            get { return PageCache.GetPageItems().ToArray(); }
+            get { return PageCache.Pages.ToArray(); }
         }
 
         [Browsable(false)]
@@ -416,8 +413,8 @@ namespace Spire.PdfViewer.Forms
             set
             {
                 currentZoomMode = value;
-                if ((PageCache != null && PageCache.GetPageItems().Count > 0)
-                    || (currentPageView != null && currentPageView.GetPageItems().Count > 0))
+                if ((PageCache != null && PageCache.Pages.Count > 0)
+                    || (currentPageView != null && currentPageView.Pages.Count > 0))
                 {
                     ApplyZoom();
                 }

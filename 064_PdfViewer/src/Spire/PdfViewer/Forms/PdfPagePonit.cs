@@ -6,7 +6,7 @@ namespace Spire.PdfViewer.Forms
     /// Pairs a page index with a point on that page. The parameterless constructor gives page 0 at
     /// (0,0).
     /// </summary>
-    public class PdfPagePonit
+    public partial class PdfPagePonit
     {
         long pdfDoc;
         int pageIndex;

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing;
+using LanvoDex;
 using LanvoDex.General;
 using LanvoDex.General.Find;
 using LanvoDex.Graphics;

@@ -163,7 +163,7 @@ namespace Spire.PdfViewer.Wpf
             {
                 if (widget != null)
                 {
-                    icon = widget.Icon;
+                    icon = (PdfDocumentAttachmentIcon)widget.Icon;
                 }
                 return icon;
             }

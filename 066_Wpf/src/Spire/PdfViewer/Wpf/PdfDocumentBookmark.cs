@@ -81,14 +81,14 @@ namespace Spire.PdfViewer.Wpf
                 if (bookmark != null)
                 {
                     PdfRGBColor rgbColor = bookmark.Color;
-                    // Alpha comes from a helper method on the RGB colour, while red, green and
-                    // blue come from its properties.
+                    // Alpha comes from the colour in its System.Drawing form, while red, green and
+                    // blue come from its bytes.
                     Color result = new Color()
                     {
-                        A = rgbColor.ᜀ(),
-                        R = rgbColor.R,
-                        G = rgbColor.G,
-                        B = rgbColor.B
+                        A = ((System.Drawing.Color)rgbColor).A,
+                        R = rgbColor.RedByte,
+                        G = rgbColor.GreenByte,
+                        B = rgbColor.BlueByte
                     };
                     color = result;
                 }
@@ -167,7 +167,7 @@ namespace Spire.PdfViewer.Wpf
                     {
                         // The parent may not be a PdfBookmark, for example at the root of the
                         // outline; in that case the cast gives null and Parent stays null.
-                        PdfBookmark parentBookmark = bookmark.Parent as PdfBookmark;
+                        PdfBookmark parentBookmark = bookmark.GetParent(viewer.LoadedDocument);
                         if (parentBookmark != null)
                         {
                             PdfDocumentBookmark result = CreateBookmark(parentBookmark, viewer);
@@ -190,7 +190,7 @@ namespace Spire.PdfViewer.Wpf
                     if (bookmark != null)
                     {
                         PdfDocumentBookmark result = null;
-                        PdfBookmark previousBookmark = bookmark.Previous;
+                        PdfBookmark previousBookmark = bookmark.GetPrevious(viewer.LoadedDocument);
                         if (previousBookmark != null)
                         {
                             result = CreateBookmark(previousBookmark, viewer);
@@ -211,7 +211,7 @@ namespace Spire.PdfViewer.Wpf
                 // A null result is not cached, so each access asks the underlying bookmark again.
                 if (next == null && bookmark != null)
                 {
-                    PdfBookmark nextBookmark = bookmark.Next;
+                    PdfBookmark nextBookmark = bookmark.GetNext(viewer.LoadedDocument);
                     if (nextBookmark != null)
                     {
                         PdfDocumentBookmark result = CreateBookmark(nextBookmark, viewer);
@@ -272,7 +272,7 @@ namespace Spire.PdfViewer.Wpf
         {
             this.viewer = viewer;
             this.id = id;
-            Document = this.viewer.LoadedDocument.ᜀ() as PdfDocumentSource;
+            Document = this.viewer.LoadedDocument.PDFStandard;
             Initialize();
         }
         #endregion

@@ -187,7 +187,7 @@ namespace Spire.PdfViewer.Forms.PdfThumbnails
             {
                 // Integer math, multiplied before dividing: 600 at 8 percent gives 4800 / 100 =
                 // 48, and 610 also truncates to 48.
-                width = m_viewer.Pages[i].__n5f9c4ab08cac7457e9111a30() * zoomPercent / 100;
+                width = m_viewer.Pages[i].GetWidth() * zoomPercent / 100;
                 if (maxWidth < width)
                     maxWidth = width;
             }
@@ -202,8 +202,8 @@ namespace Spire.PdfViewer.Forms.PdfThumbnails
 
             for (int i = 0; i < m_viewer.PageCount; i++)
             {
-                width = m_viewer.Pages[i].__n5f9c4ab08cac7457e9111a30() * zoomPercent / 100;
-                height = m_viewer.Pages[i].__n4a44dc15364204a80fe80e90() * zoomPercent / 100;
+                width = m_viewer.Pages[i].GetWidth() * zoomPercent / 100;
+                height = m_viewer.Pages[i].GetHeight() * zoomPercent / 100;
 
                 // Each bound includes a LABEL_HEIGHT strip below the image; DrawPages subtracts it
                 // again to size the rendered image.
