@@ -30,41 +30,41 @@ internal partial class BinaryExpression : NodeWalkerBase
 		ArrayRange[] array = new ArrayRange[2];
 		if (A_0 != null)
 		{
-			array[0] = A_0.__n5feceb66ffc86f38d952786c(A_2, A_3);
+			array[0] = A_0.ToRange(A_2, A_3);
 		}
 		if (A_1 != null)
 		{
-			array[1] = A_1.__n5feceb66ffc86f38d952786c(A_2, A_3);
+			array[1] = A_1.ToRange(A_2, A_3);
 		}
 		return array;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public override ValueKind9 Kind()
+	public override ValueKind9 Kind
 	{
-		return ValueKind9.Area;
+		get { return ValueKind9.Area; }
 	}
 
-	public override ArrayRange Reduce(int A_0)
+	public override ArrayRange GetRow(int A_0)
 	{
-		// A unary expression is returned unchanged; otherwise a new node is built from both
-		// reduced operands.
-		int num = arity;
+		// A single-row node is already its own row; otherwise a new node is built from that row of
+		// both operands.
+		int num = RowCount;
 		if (num == 1)
 		{
 			return this;
 		}
-		return new BinaryExpression(operatorKind, scope, (operands[0] != null) ? operands[0].__n670671cd97404156226e5079(A_0) : null, (operands[1] != null) ? operands[1].__n670671cd97404156226e5079(A_0) : null, context);
+		return new BinaryExpression(operatorKind, Source, (Children[0] != null) ? Children[0].GetRow(A_0) : null, (Children[1] != null) ? Children[1].GetRow(A_0) : null, context);
 	}
 
-	public override ArrayRange Substitute(int A_0)
+	public override ArrayRange GetColumn(int A_0)
 	{
-		// In mode 1 the node is returned as is; otherwise both operands are substituted into a new
-		// node.
-		if (mode == 1)
+		// A single-column node is already its own column; otherwise a new node is built from that
+		// column of both operands.
+		if (ColumnCount == 1)
 		{
 			return this;
 		}
-		return new BinaryExpression(operatorKind, scope, (operands[0] != null) ? operands[0].__n59e19706d51d39f66711c265(A_0) : null, (operands[1] != null) ? operands[1].__n59e19706d51d39f66711c265(A_0) : null, context);
+		return new BinaryExpression(operatorKind, Source, (Children[0] != null) ? Children[0].GetColumn(A_0) : null, (Children[1] != null) ? Children[1].GetColumn(A_0) : null, context);
 	}
 }

@@ -839,13 +839,13 @@ internal class CacheWriter
 		writer.WriteInt16(157);
 		writer.WriteInt16(2);
 		writer.Write((ushort)worksheet.FilterCount());
-		if (worksheet.Filters().aefe() != null && worksheet.Filters().aefe().Count > 0)
+		if (worksheet.Filters().CellStore() != null && worksheet.Filters().CellStore().Count > 0)
 		{
-			if (worksheet.Filters().aeer)
+			if (worksheet.Filters().isEdit)
 			{
-				worksheet.Filters().aefd();
+				worksheet.Filters().RefreshCells();
 			}
-			StyleCollection styles = worksheet.Filters().aefe();
+			StyleEntryCollection styles = worksheet.Filters().CellStore();
 			for (int i = 0; i < styles.Count; i++)
 			{
 				StyleEntry2 styleEntry = styles.GetEntry(i);
@@ -857,7 +857,7 @@ internal class CacheWriter
 				}
 			}
 		}
-		ScreenModel screenModel = worksheet.Filters().aeeo;
+		ScreenModel screenModel = worksheet.Filters().drawings;
 		if (screenModel == null || screenModel.Entries().Count <= 0)
 		{
 			return;

@@ -11,7 +11,7 @@ internal class CellRangeState
 	private RangeBounds myCellRange;
 	private string myCellRangeString;
 	internal bool isEdit;
-	private StyleCollection myFormatCollection;
+	private StyleEntryCollection myFormatCollection;
 
 	internal Worksheet2 Sheet
 	{
@@ -35,7 +35,7 @@ internal class CellRangeState
 		mySheet = sheet;
 		myCellRange = new RangeBounds();
 		optionalObject = source;
-		myFormatCollection = new StyleCollection(this);
+		myFormatCollection = new StyleEntryCollection(this);
 	}
 
 	internal RangeBounds BuildRange
@@ -138,7 +138,7 @@ internal class CellRangeState
 				{
 					if (myFormatCollection == null)
 					{
-						myFormatCollection = new StyleCollection(this);
+						myFormatCollection = new StyleEntryCollection(this);
 					}
 					StyleEntry2 entry = CellStore().FindOrAdd(j - myCellRange.FirstY);
 					entry.Hidden = true;
@@ -309,7 +309,7 @@ internal class CellRangeState
 		for (int i = 0; i < myFormatCollection.Count; i++)
 		{
 			StyleEntry2 entry = myFormatCollection.GetEntry(i);
-			if (entry.Key == key)
+			if (entry.Key() == key)
 			{
 				myFormatCollection.RemoveEntry(i);
 				return;
@@ -362,7 +362,7 @@ internal class CellRangeState
 			{
 				context.SetRowHeightPoints(track.channel, context.RowHeight2);
 			}
-			if (!multiRow || track.Id() <= blockEnd || track.IsValid)
+			if (!multiRow || track.Id() <= blockEnd || track.IsValid())
 			{
 				continue;
 			}
@@ -377,16 +377,16 @@ internal class CellRangeState
 		for (int i = 0; i < myFormatCollection.Count; i++)
 		{
 			StyleEntry2 entry = myFormatCollection.GetEntry(i);
-			ChartType2 kind = entry.Kind;
+			ChartType2 kind = entry.Kind();
 			if (kind == ChartType2.TimePeriod)
 			{
-				((PeriodWindow)entry.Value).ComputeWindow(context, firstColumn + entry.Key, row, lastRow);
+				((PeriodWindow)entry.Value()).ComputeWindow(context, firstColumn + entry.Key(), row, lastRow);
 			}
-			if (entry.Kind != ChartType2.Top10)
+			if (entry.Kind() != ChartType2.Top10)
 			{
 				continue;
 			}
-			column = firstColumn + entry.Key;
+			column = firstColumn + entry.Key();
 			SortedList groups = new SortedList();
 			int count = 0;
 			for (row = myCellRange.FirstX + 1; row <= lastRow; row++)
@@ -411,7 +411,7 @@ internal class CellRangeState
 				}
 				rows.Add(row);
 			}
-			ItemState state = (ItemState)entry.Value;
+			ItemState state = (ItemState)entry.Value();
 			bool top = state.IsReadOnly;
 			bool percent = state.IsEnabled;
 			int limit = state.Priority;
@@ -482,11 +482,11 @@ internal class CellRangeState
 			for (int i = 0; i < myFormatCollection.Count; i++)
 			{
 				StyleEntry2 entry = myFormatCollection.GetEntry(i);
-				if (entry.Kind == ChartType2.Top10)
+				if (entry.Kind() == ChartType2.Top10)
 				{
 					continue;
 				}
-				column = firstColumn + entry.Key;
+				column = firstColumn + entry.Key();
 				Cell cell = context.GetCellOrCreate(row, column);
 				if (!entry.Evaluate(cell, row, column))
 				{
@@ -498,19 +498,19 @@ internal class CellRangeState
 		isEdit = false;
 	}
 
-	public StyleCollection Cells
+	public StyleEntryCollection Cells
 	{
 		get
 		{
 			if (myFormatCollection == null)
 			{
-				myFormatCollection = new StyleCollection(this);
+				myFormatCollection = new StyleEntryCollection(this);
 			}
 			return myFormatCollection;
 		}
 	}
 
-	internal StyleCollection CellStore()
+	internal StyleEntryCollection CellStore()
 	{
 		return myFormatCollection;
 	}
@@ -613,9 +613,9 @@ internal class CellRangeState
 			for (int i = 0; i < myFormatCollection.Count; i++)
 			{
 				StyleEntry2 entry = myFormatCollection.GetEntry(i);
-				if (entry.Key >= offset)
+				if (entry.Key() >= offset)
 				{
-					entry.SetKey(entry.Key + count);
+					entry.SetKey(entry.Key() + count);
 				}
 			}
 			return;
@@ -635,7 +635,7 @@ internal class CellRangeState
 					for (int i = 0; i < myFormatCollection.Count; i++)
 					{
 						StyleEntry2 entry = myFormatCollection.GetEntry(i);
-						if (entry.Key >= offset)
+						if (entry.Key() >= offset)
 						{
 							myFormatCollection.RemoveEntry(i--);
 						}
@@ -651,13 +651,13 @@ internal class CellRangeState
 					for (int i = 0; i < myFormatCollection.Count; i++)
 					{
 						StyleEntry2 entry = myFormatCollection.GetEntry(i);
-						if (entry.Key < offset)
+						if (entry.Key() < offset)
 						{
 							continue;
 						}
-						if (entry.Key > lastOffset)
+						if (entry.Key() > lastOffset)
 						{
-							entry.SetKey(entry.Key + count);
+							entry.SetKey(entry.Key() + count);
 						}
 						else
 						{
@@ -689,9 +689,9 @@ internal class CellRangeState
 			for (int i = 0; i < myFormatCollection.Count; i++)
 			{
 				StyleEntry2 entry = myFormatCollection.GetEntry(i);
-				if (entry.Key > lastOffset)
+				if (entry.Key() > lastOffset)
 				{
-					entry.SetKey(entry.Key + count);
+					entry.SetKey(entry.Key() + count);
 				}
 				else
 				{

@@ -19,7 +19,7 @@ internal class CellStyle10
 
     internal bool MatchesRange(Cell cell, int row, int column)
     {
-        Worksheet2 sheet = this.owner.Owner().aonw().aeet();
+        Worksheet2 sheet = this.owner.Owner().Owner().Sheet;
         WorkbookContext workbook = sheet.Records();
         // An index outside the format table disables the filter and lets every cell pass; the
         // upper test uses > Count, so index Count itself still reaches the lookup.

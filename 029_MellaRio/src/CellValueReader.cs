@@ -58,12 +58,12 @@ internal class CellValueReader
                 return ValueText;
             }
 
-            StyleCollection styles = sheet.CellStore();
+            StyleEntryCollection styles = sheet.CellStore();
             StyleEntry2 entry = styles.FindOrAdd(0);
-            ChartType2 kind = entry.Kind;
+            ChartType2 kind = entry.Kind();
             if (kind == ChartType2.CellValue)
             {
-                CriteriaCollection criteria = (CriteriaCollection)entry.Value;
+                CriteriaCollection criteria = (CriteriaCollection)entry.Value();
                 Binding first = criteria.GetCriteria(0);
                 return first.Value.ToString();
             }
@@ -73,7 +73,7 @@ internal class CellValueReader
                 return ValueText;
             }
 
-            ItemState state = (ItemState)entry.Value;
+            ItemState state = (ItemState)entry.Value();
             return EnumTextConverter2.ToInvariantString(state.Priority);
         }
         set
@@ -81,18 +81,18 @@ internal class CellValueReader
             CellRangeState sheet = Sheet;
             if (sheet != null)
             {
-                StyleCollection styles = sheet.CellStore();
+                StyleEntryCollection styles = sheet.CellStore();
                 StyleEntry2 entry = styles.FindOrAdd(0);
-                ChartType2 kind = entry.Kind;
+                ChartType2 kind = entry.Kind();
                 if (kind == ChartType2.CellValue)
                 {
-                    CriteriaCollection criteria = (CriteriaCollection)entry.Value;
+                    CriteriaCollection criteria = (CriteriaCollection)entry.Value();
                     Binding first = criteria.GetCriteria(0);
                     first.Value = (object)value;
                 }
                 else if (kind == ChartType2.TopBottom)
                 {
-                    ItemState state = (ItemState)entry.Value;
+                    ItemState state = (ItemState)entry.Value();
                     state.Priority = EnumTextConverter2.ParseInt(value);
                 }
             }
@@ -111,15 +111,15 @@ internal class CellValueReader
                 return LabelText;
             }
 
-            StyleCollection styles = sheet.CellStore();
+            StyleEntryCollection styles = sheet.CellStore();
             StyleEntry2 entry = styles.FindOrAdd(0);
-            ChartType2 kind = entry.Kind;
+            ChartType2 kind = entry.Kind();
             if (kind != ChartType2.CellValue)
             {
                 return LabelText;
             }
 
-            CriteriaCollection criteria = (CriteriaCollection)entry.Value;
+            CriteriaCollection criteria = (CriteriaCollection)entry.Value();
             if (criteria.Count <= 1)
             {
                 return LabelText;
@@ -133,12 +133,12 @@ internal class CellValueReader
             CellRangeState sheet = Sheet;
             if (sheet != null)
             {
-                StyleCollection styles = sheet.CellStore();
+                StyleEntryCollection styles = sheet.CellStore();
                 StyleEntry2 entry = styles.FindOrAdd(0);
-                ChartType2 kind = entry.Kind;
+                ChartType2 kind = entry.Kind();
                 if (kind == ChartType2.CellValue)
                 {
-                    CriteriaCollection criteria = (CriteriaCollection)entry.Value;
+                    CriteriaCollection criteria = (CriteriaCollection)entry.Value();
                     if (criteria.Count > 1)
                     {
                         Binding second = criteria.GetCriteria(1);
@@ -147,7 +147,7 @@ internal class CellValueReader
                 }
                 else if (kind == ChartType2.TopBottom)
                 {
-                    ItemState state = (ItemState)entry.Value;
+                    ItemState state = (ItemState)entry.Value();
                     state.Priority = EnumTextConverter2.ParseInt(value);
                 }
             }

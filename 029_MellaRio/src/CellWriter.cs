@@ -25,11 +25,11 @@ internal partial class CellWriter : PacketBase
     this.children = null;
     switch (entry.Kind())
     {
-      case ChartType2.Boolean:
-      case ChartType2.String:
+      case ChartType2.CustomFilters:
+      case ChartType2.Top10:
         this.Write(new ObjectFormat(entry));
         return;
-      case ChartType2.Object:
+      case ChartType2.Values:
         ConditionCollection conditions = (ConditionCollection) entry.Value();
         if (conditions.Count < 1)
         {

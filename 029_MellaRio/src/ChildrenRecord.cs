@@ -106,7 +106,7 @@ internal class ChildrenRecord : PacketBase
 		data[0] = 126;
 		data[1] = 8;
 		data[2] = 1;
-		RangeBounds bounds = entry.Owner().GetArea().GetBounds();
+		RangeBounds bounds = entry.Owner().Owner().CurrentRange;
 		Array.Copy(BitConverter.GetBytes(bounds.FirstX), 0, data, 4, 2);
 		Array.Copy(BitConverter.GetBytes(bounds.LastX), 0, data, 6, 2);
 		Array.Copy(BitConverter.GetBytes(bounds.FirstY), 0, data, 8, 2);

@@ -1,58 +1,52 @@
 using System;
 using System.Collections;
 
-internal class EntryCollection2 : CollectionBase
+internal class StyleEntryCollection : CollectionBase
 {
-	private CellRangeStyle owner;
+	private CellRangeState owner;
 
-	internal CellRangeStyle Owner
+	internal CellRangeState Owner()
 	{
-		get
-		{
-			return owner;
-		}
+		return owner;
 	}
 
-	internal EntryCollection2(CellRangeStyle owner)
+	internal StyleEntryCollection(CellRangeState owner)
 	{
 		this.owner = owner;
 	}
 
-	public void RemoveItemAt(int index)
+	public void RemoveEntry(int index)
 	{
 		InnerList.RemoveAt(index);
 	}
 
-	public SheetCellState GetItem(int index)
+	public StyleEntry2 GetEntry(int index)
 	{
-		return (SheetCellState)InnerList[index];
+		return (StyleEntry2)InnerList[index];
 	}
 
-	public SheetCellState this[int depth]
+	public StyleEntry2 FindOrAdd(int depth)
 	{
-		get
+		for (int index = 0; index < InnerList.Count; index++)
 		{
-			for (int index = 0; index < InnerList.Count; index++)
+			StyleEntry2 state = (StyleEntry2)InnerList[index];
+			if (state.Key() == depth)
 			{
-				SheetCellState state = (SheetCellState)InnerList[index];
-				if (state.Depth == depth)
-				{
-					return state;
-				}
-				if (state.Depth > depth)
-				{
-					SheetCellState inserted = new SheetCellState(this, depth);
-					InnerList.Insert(index, inserted);
-					return inserted;
-				}
+				return state;
 			}
-			SheetCellState added = new SheetCellState(this, depth);
-			InnerList.Add(added);
-			return added;
+			if (state.Key() > depth)
+			{
+				StyleEntry2 inserted = new StyleEntry2(this, depth);
+				InnerList.Insert(index, inserted);
+				return inserted;
+			}
 		}
+		StyleEntry2 added = new StyleEntry2(this, depth);
+		InnerList.Add(added);
+		return added;
 	}
 
-	internal int InsertSorted(SheetCellState item)
+	internal int AddRecord(StyleEntry2 item)
 	{
 		if (InnerList.Count == 0)
 		{
@@ -62,13 +56,13 @@ internal class EntryCollection2 : CollectionBase
 		int index = InnerList.Count - 1;
 		while (index >= 0)
 		{
-			SheetCellState state = (SheetCellState)InnerList[index];
-			if (state.Depth == item.Depth)
+			StyleEntry2 state = (StyleEntry2)InnerList[index];
+			if (state.Key() == item.Key())
 			{
 				InnerList[index] = item;
 				return index;
 			}
-			if (state.Depth < item.Depth)
+			if (state.Key() < item.Key())
 			{
 				if (index != InnerList.Count - 1)
 				{
@@ -84,7 +78,7 @@ internal class EntryCollection2 : CollectionBase
 		return 0;
 	}
 
-	internal void MergeFrom(EntryCollection2 other)
+	internal void CopyFrom(StyleEntryCollection other)
 	{
 		if (other.InnerList == null || other.InnerList.Count == 0)
 		{
@@ -95,8 +89,8 @@ internal class EntryCollection2 : CollectionBase
 		{
 			while (enumerator.MoveNext())
 			{
-				SheetCellState source = (SheetCellState)enumerator.Current;
-				SheetCellState target = this[source.Depth];
+				StyleEntry2 source = (StyleEntry2)enumerator.Current;
+				StyleEntry2 target = FindOrAdd(source.Key());
 				target.CopyFrom(source);
 			}
 		}

@@ -28,7 +28,7 @@ internal class Formula4
 
     internal void SetFormulaText( int index, string text )
     {
-        Workbook2 workbook = Host.ajki.aavh;
+        Workbook2 workbook = Host.Workbook.Document.Workbook();
         workbook.rcx( this );
         sheetIndex = index;
         compiledBytes = workbook.rew().khs( text, 0, 0, ParseOptions.None, ValueKind.Formula, false, false );
@@ -39,7 +39,7 @@ internal class Formula4
     internal string FormatReference( int referenceIndex, int mode )
     {
         ArrayTable table = Host;
-        SharedFormulaRecord record = (SharedFormulaRecord) table.ajkv[this.SheetIndex];
+        SharedFormulaRecord record = (SharedFormulaRecord) table.Fields[this.SheetIndex];
         StyleCollection2 refs = references;
         CellEntry6 entry = refs[referenceIndex];
         StateHolder holder = (StateHolder) record.items[(int) entry.anqr()[0].adaj];
@@ -72,7 +72,7 @@ internal class Formula4
     internal void AppendReference( System.Text.StringBuilder builder, int referenceIndex, bool withSheet )
     {
         ArrayTable table = Host;
-        SharedFormulaRecord record = (SharedFormulaRecord) table.ajkv[this.SheetIndex];
+        SharedFormulaRecord record = (SharedFormulaRecord) table.Fields[this.SheetIndex];
         StyleCollection2 refs = references;
         CellEntry6 entry = refs[referenceIndex];
         StateHolder holder = (StateHolder) record.items[(int) entry.anqr()[0].adaj];
@@ -134,7 +134,7 @@ internal class Formula4
         ArrayTable table = Host;
         StyleCollection2 refs = references;
         int result = -1;
-        SharedFormulaRecord record = (SharedFormulaRecord) table.ajkv[this.SheetIndex];
+        SharedFormulaRecord record = (SharedFormulaRecord) table.Fields[this.SheetIndex];
         if (record == null)
         {
             return result;
@@ -195,7 +195,7 @@ internal class Formula4
                 }
                 else
                 {
-                    Workbook2 workbook = Host.ajki.aavh;
+                    Workbook2 workbook = Host.Workbook.Document.Workbook();
                     workbook.rcx( this );
                     string parsed = workbook.rcy().amdi( 0, compiledBytes, 0, 0, false );
                     workbook.rcx( null );

@@ -163,7 +163,7 @@ internal partial class FormulaDecoder3
 				return RecordTableEnumerator.Decode("", 11);
 			}
 			ArrayTable table = (ArrayTable)workbook.GetReferenceSource();
-			return table.GetText(referenceIndex);
+			return table.GetSheetName(referenceIndex);
 		}
 		offset = offset + 1;
 		return RecordTableEnumerator.Decode("", 11);

@@ -8,8 +8,8 @@ internal abstract partial class FormulaEvaluator5
     {
         if (range == null)
             return null;
-        int rows = range.RowCount();
-        int columns = range.ColumnCount();
+        int rows = range.RowCount;
+        int columns = range.ColumnCount;
         if (row >= rows)
         {
             if (rows != 1)
@@ -22,7 +22,7 @@ internal abstract partial class FormulaEvaluator5
                 return ErrorPtg.DivisionByZero;
             column = 0;
         }
-        return range.GetItem(row, column);
+        return range.Resolve(row, column);
     }
 
     public static DoubleConstant ParseValue(string text, ParseContext context)
@@ -569,8 +569,8 @@ internal abstract partial class FormulaEvaluator5
             if (item.Kind() == ValueKind9.Error)
                 return (ErrorPtg)item;
             values[i] = item.ToArray(context, kind);
-            if (values[i].RangeType() == 0)
-                return (ErrorPtg)values[i].GetItem(0, 0);
+            if (values[i].Kind == 0)
+                return (ErrorPtg)values[i].Resolve(0, 0);
         }
         return null;
     }
@@ -589,15 +589,15 @@ internal abstract partial class FormulaEvaluator5
             if (item.Kind() == ValueKind9.Error)
                 return (ErrorPtg)item;
             ArrayRange range = item.ToArray(context, ValueKind.Number);
-            if (range.RangeType() == 0)
-                return (ErrorPtg)range.GetItem(0, 0);
-            double[] line = new double[range.Count()];
+            if (range.Kind == 0)
+                return (ErrorPtg)range.Resolve(0, 0);
+            double[] line = new double[range.Size];
             if (fill)
             {
                 for (int j = 0; j < line.Length; j++)
                     line[j] = fillValue;
             }
-            range.Reset();
+            range.Visit();
             item = ReadVector(range, line, context, binding, count, fill);
             if (item.Kind() == ValueKind9.Error)
                 return (ErrorPtg)item;
@@ -630,10 +630,10 @@ internal abstract partial class FormulaEvaluator5
             if (item.Kind() == ValueKind9.Error)
                 return (ErrorPtg)item;
             ArrayRange range = item.ToArray(context, ValueKind.Number);
-            if (range.RangeType() == 0)
-                return (ErrorPtg)range.GetItem(0, 0);
-            double[][] matrix = new double[range.RowCount()][];
-            int columns = range.ColumnCount();
+            if (range.Kind == 0)
+                return (ErrorPtg)range.Resolve(0, 0);
+            double[][] matrix = new double[range.RowCount][];
+            int columns = range.ColumnCount;
             for (int row = 0; row < matrix.Length; row++)
             {
                 matrix[row] = new double[columns];
@@ -642,7 +642,7 @@ internal abstract partial class FormulaEvaluator5
                 for (int column = 0; column < columns; column++)
                     matrix[row][column] = fillValue;
             }
-            range.Reset();
+            range.Visit();
             ErrorPtg error = ReadMatrix(range, matrix, context, binding, count);
             if (error != null)
                 return error;
@@ -657,7 +657,7 @@ internal abstract partial class FormulaEvaluator5
         bool allowEmpty = HasFlagFour(binding);
         while (range.MoveNext())
         {
-            Expression item = range.Current().Calculate(context);
+            Expression item = range.Current.Calculate(context);
             if (item == null)
             {
                 if (allowEmpty)
@@ -715,8 +715,8 @@ internal abstract partial class FormulaEvaluator5
         bool allowEmpty = HasFlagFour(binding);
         while (range.MoveNext())
         {
-            int currentRow = range.CurrentRow();
-            int currentColumn = range.CurrentColumn();
+            int currentRow = range.CurrentRow;
+            int currentColumn = range.CurrentColumn;
             if (count > 0)
             {
                 if (currentRow != row)
@@ -750,7 +750,7 @@ internal abstract partial class FormulaEvaluator5
                 }
             }
 
-            Expression item = range.Current().Calculate(context);
+            Expression item = range.Current.Calculate(context);
             if (item == null)
             {
                 if (allowEmpty)
@@ -801,8 +801,8 @@ internal abstract partial class FormulaEvaluator5
         bool allowEmpty = HasFlagFour(binding);
         while (range.MoveNext())
         {
-            int currentRow = range.CurrentRow();
-            int currentColumn = range.CurrentColumn();
+            int currentRow = range.CurrentRow;
+            int currentColumn = range.CurrentColumn;
             if (count > 0)
             {
                 if (currentRow != row)
@@ -836,7 +836,7 @@ internal abstract partial class FormulaEvaluator5
                 }
             }
 
-            Expression item = range.Current().Calculate(context);
+            Expression item = range.Current.Calculate(context);
             if (item == null)
             {
                 if (allowEmpty)

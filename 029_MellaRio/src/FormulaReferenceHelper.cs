@@ -804,6 +804,8 @@ A_2=A_0.HasFormats;
 return A_0.Bounds;
 }
 
+#if AUTOFILTER_B
+// Out (MR34): B twin of SpreadsheetHelpers.GetNestedItemInfo over CellRangeStyle; its column class is now A's StyleEntry2; no caller.
 public static void ReadRecordFlags(CellRangeStyle A_0, int A_1, out bool A_2, out bool A_3, out int A_4)
 {
 SheetCellState state=null;
@@ -826,7 +828,10 @@ A_2=span.IsStart();
 A_3=span.IsEnd();
 A_4=span.GetLength();
 }
+#endif
 
+#if AUTOFILTER_B
+// Out (MR34): B twin of CellRangeState/StyleEntry2 reading (SpreadsheetHelpers.cs:880-900) over the chart-sheet CellRangeStyle; its column class is now A's StyleEntry2; no caller.
 public static void ReadRecordValues(CellRangeStyle A_0, int A_1, out ValueKind2 A_2, out object A_3, out bool A_4, out ValueKind2 A_5, out object A_6)
 {
 A_2=A_5=ValueKind2.Kind6;
@@ -852,6 +857,7 @@ A_6=format.ResultValue;
 A_4=format.IsVisible();
 }
 }
+#endif
 
 public static int[] FindMatchingIndexes(Worksheet2 A_0)
 {

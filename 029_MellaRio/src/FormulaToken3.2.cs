@@ -87,7 +87,7 @@ internal partial class FormulaToken3 : ExprNode
             }
             if (context.Owner is ArrayTable)
             {
-                ((ArrayTable)context.Owner).AppendReference(builder, index);
+                ((ArrayTable)context.Owner).AppendSheetName(builder, index);
                 return;
             }
         }

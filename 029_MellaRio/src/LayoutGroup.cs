@@ -33,15 +33,15 @@ internal partial class LayoutGroup : ArrayRange
         else { _Readers = null; _NumberOfPageRenderers = null; }
     }
 
-    public int Count
+    public int RowCount
     { get { if (_NumberOfPageRenderers != null) return _NumberOfPageRenderers[_NumberOfPageRenderers.Length - 1]; return 0; } }
 
-    public int Columns { get { return 1; } }
-    public int Size { get { return Count; } }
+    public int ColumnCount { get { return 1; } }
+    public int Size { get { return RowCount; } }
 
-    public bool IsTrivial { get { return Size < 2; } }
+    public bool IsSingle { get { return Size < 2; } }
 
-    public Expression Locate(int x, int y)
+    public Expression Resolve(int x, int y)
     {
         int groupIndex;
         int pageIndex;
@@ -49,7 +49,7 @@ internal partial class LayoutGroup : ArrayRange
         {
             // A group holding a single cell returns it directly, whatever index is asked for.
             if (_NumberOfPageRenderers.Length == 1 && _NumberOfPageRenderers[0] == 1)
-                return _Readers[0].Locate(0, 0);
+                return _Readers[0].Resolve(0, 0);
             for (groupIndex = 0; groupIndex < _NumberOfPageRenderers.Length; groupIndex++)
             {
                 // The first range whose cumulative end exceeds x holds it, e.g. x 4 with ends 3,
@@ -62,16 +62,16 @@ internal partial class LayoutGroup : ArrayRange
         if (groupIndex > 0) pageIndex = x - _NumberOfPageRenderers[groupIndex - 1];
         else pageIndex = x;
         // The offset is split into row and column of the chosen range, using its own column count.
-        return _Readers[groupIndex].Locate(pageIndex / _Readers[groupIndex].Columns, pageIndex % _Readers[groupIndex].Columns);
+        return _Readers[groupIndex].Resolve(pageIndex / _Readers[groupIndex].ColumnCount, pageIndex % _Readers[groupIndex].ColumnCount);
     }
 
     public ValueKind9 Kind { get { return ValueKind9.MultipleRow; } }
     private int _SuccCurrentIndex = -1;
-    public void Start()
+    public void Visit()
     {
         if (_Readers == null) return;
         _SuccCurrentIndex = 0;
-        _Readers[0].Start();
+        _Readers[0].Visit();
     }
 
     public bool Seek(int x, int y)
@@ -87,8 +87,8 @@ internal partial class LayoutGroup : ArrayRange
                 else temp = x;
                 // The chosen range is restarted before seeking so its earlier position does not
                 // affect the result.
-                _Readers[i].Start();
-                return _Readers[i].Seek(temp / _Readers[i].Columns, temp % _Readers[i].Columns);
+                _Readers[i].Visit();
+                return _Readers[i].Seek(temp / _Readers[i].ColumnCount, temp % _Readers[i].ColumnCount);
             }
         }
         return false;
@@ -113,7 +113,7 @@ internal partial class LayoutGroup : ArrayRange
         }
         // Moving into the next range consumes its first cell, so that cell is returned as current
         // right away.
-        _Readers[_SuccCurrentIndex].Start();
+        _Readers[_SuccCurrentIndex].Visit();
         _Readers[_SuccCurrentIndex].MoveNext();
         return true;
     }
@@ -128,7 +128,7 @@ internal partial class LayoutGroup : ArrayRange
         }
     }
 
-    public int Index
+    public int CurrentRow
     {
         get
         {
@@ -136,18 +136,18 @@ internal partial class LayoutGroup : ArrayRange
             if (_SuccCurrentIndex < 0) return -1;
             // Local position is rebuilt from the range's row, columns and base offset, then
             // shifted by the cells of all earlier ranges.
-            result = _Readers[_SuccCurrentIndex].Index * _Readers[_SuccCurrentIndex].Columns + _Readers[_SuccCurrentIndex].BaseOffset;
+            result = _Readers[_SuccCurrentIndex].CurrentRow * _Readers[_SuccCurrentIndex].ColumnCount + _Readers[_SuccCurrentIndex].CurrentColumn;
             if (_SuccCurrentIndex > 0)
                 return _NumberOfPageRenderers[_SuccCurrentIndex - 1] + result;
             return result;
         }
     }
-    public int BaseOffset { get { return 0; } }
+    public int CurrentColumn { get { return 0; } }
 
-    public ArrayRange SliceAt(int x) { return new ConstantExpression(Locate(x, 0)); }
-    public ArrayRange AsNode(int x) { return this; }
+    public ArrayRange GetRow(int x) { return new ConstantExpression(Resolve(x, 0)); }
+    public ArrayRange GetColumn(int x) { return this; }
 
-    public int FindLastIndex
+    public int MaxIndex
     {
         get
         {
@@ -155,12 +155,12 @@ internal partial class LayoutGroup : ArrayRange
             int succCurrentIndex = _Readers.Length - 1;
             while (succCurrentIndex > -1)
             {
-                int result = _Readers[succCurrentIndex].FindLastIndex;
+                int result = _Readers[succCurrentIndex].MaxIndex;
                 if (result > -1)
                 {
                     // Ranges are scanned from the end, and only a positive adjusted index is
                     // accepted.
-                    result = (result + 1) * (_Readers[succCurrentIndex].MinRow + 1) - 1;
+                    result = (result + 1) * (_Readers[succCurrentIndex].MaxLevel + 1) - 1;
                     if (result > 0)
                     {
                         if (succCurrentIndex > 0) return _NumberOfPageRenderers[succCurrentIndex - 1] + result;
@@ -172,7 +172,7 @@ internal partial class LayoutGroup : ArrayRange
             return -1;
         }
     }
-    public int FindFirstIndex
+    public int FirstIndex
     {
         get
         {
@@ -180,10 +180,10 @@ internal partial class LayoutGroup : ArrayRange
             int succCurrentIndex = 0;
             while (succCurrentIndex < _Readers.Length)
             {
-                int result = _Readers[succCurrentIndex].FindLastIndex;
+                int result = _Readers[succCurrentIndex].MaxIndex;
                 if (result > -1)
                 {
-                    result = (_Readers[succCurrentIndex].FindFirstIndex + 1) * (_Readers[succCurrentIndex].MinColumn + 1) - 1;
+                    result = (_Readers[succCurrentIndex].FirstIndex + 1) * (_Readers[succCurrentIndex].FirstLevel + 1) - 1;
                     if (result > 0)
                     {
                         if (succCurrentIndex > 0) return _NumberOfPageRenderers[succCurrentIndex - 1] + result;
@@ -196,8 +196,8 @@ internal partial class LayoutGroup : ArrayRange
         }
     }
 
-    public int MinRow { get { return 0; } }
-    public int MinColumn { get { return 0; } }
+    public int MaxLevel { get { return 0; } }
+    public int FirstLevel { get { return 0; } }
 
     private void Analyze(Expression renderer, ParseContext settings, ValueKind level, ArrayList result)
     {
@@ -213,7 +213,7 @@ internal partial class LayoutGroup : ArrayRange
             Analyze(doc.RightChild(), settings, level, result);
             return;
         }
-        newItem = renderer.CreateRange(settings, level);
+        newItem = renderer.ToRange(settings, level);
         // Empty ranges are dropped so every stored range has at least one cell.
         if (newItem.Size > 0)
             result.Add(newItem);

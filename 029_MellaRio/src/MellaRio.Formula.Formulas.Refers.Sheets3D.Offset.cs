@@ -85,7 +85,7 @@ internal partial class ArrayFormula : NodeWalkerBase
       {
         // forceValue is recomputed here because the constructor's field is not yet set while the
         // base constructor arguments are built.
-        operands[i] = elements[i].ToArrayRange(context, forceValue ? ValueKind.Value : parameterKind);
+        operands[i] = elements[i].ToRange(context, forceValue ? ValueKind.Value : parameterKind);
       }
     }
     return operands;
@@ -154,7 +154,7 @@ internal partial class ArrayFormula : NodeWalkerBase
   /// </summary>
   /// <param name="index">The row index.</param>
   /// <returns></returns>
-  public override ArrayRange Resolve(int index)
+  public override ArrayRange GetRow(int index)
   {
     // A single-row formula is already its own row, so no new instance is built.
     if (this.RowCount == 1)
@@ -178,7 +178,7 @@ internal partial class ArrayFormula : NodeWalkerBase
   /// </summary>
   /// <param name="index">The column index.</param>
   /// <returns></returns>
-  public override ArrayRange ResolveShallow(int index)
+  public override ArrayRange GetColumn(int index)
   {
     // A single-column formula is already its own column, so no new instance is built.
     if (this.ColumnCount == 1)
@@ -232,29 +232,29 @@ internal partial class ArrayFormula : NodeWalkerBase
       return new ConstantExpression(ErrorPtg.ValueError);
     }
     // References pass through unchanged; only inline arrays are reshaped below.
-    ArrayRange range = operand.ToArrayRange(context, ValueKind.One);
+    ArrayRange range = operand.ToRange(context, ValueKind.One);
     if (range.IsReference())
     {
       return range;
     }
-    if (range.GetColumnCount() <= 1)
+    if (range.ColumnCount <= 1)
     {
       // A single-column array is kept for HLOOKUP, or when it is one cell; for VLOOKUP with
       // several rows only the first element is used.
-      if (isHorizontal || range.GetRowCount() <= 1)
+      if (isHorizontal || range.RowCount <= 1)
       {
         return range;
       }
-      return new ConstantExpression(range.GetValue(0, 0));
+      return new ConstantExpression(range.Resolve(0, 0));
     }
     // A single-row array is kept for VLOOKUP; for HLOOKUP only its first element is used.
-    if (range.GetRowCount() <= 1)
+    if (range.RowCount <= 1)
     {
       if (!isHorizontal)
       {
         return range;
       }
-      return new ConstantExpression(range.GetValue(0, 0));
+      return new ConstantExpression(range.Resolve(0, 0));
     }
     // An array with more than one row and more than one column cannot act as an index list.
     return new ConstantExpression(ErrorPtg.RefError);
@@ -277,8 +277,8 @@ internal partial class ArrayFormula : NodeWalkerBase
     }
     if (isRowFunction)
     {
-      return operand.ToArrayRange(context, ValueKind.Zero).GetColumn(0);
+      return operand.ToRange(context, ValueKind.Zero).GetColumn(0);
     }
-    return operand.ToArrayRange(context, ValueKind.Zero).GetRow(0);
+    return operand.ToRange(context, ValueKind.Zero).GetRow(0);
   }
 }

@@ -298,7 +298,7 @@ internal class PageHeaderRecord : BiffRecord
 		this.data = new byte[6];
 		System.Array.Copy(System.BitConverter.GetBytes(entry.Key()), 0, this.data, 0, 4);
 		byte flags = 0;
-		if (entry.get_Hidden())
+		if (entry.Hidden)
 		{
 			flags |= 1;
 		}

@@ -778,7 +778,7 @@ internal partial class NamedRangeCollection : System.Collections.CollectionBase
 					record.IsHidden = true;
 					record.Index(i + 1);
 					record.Text(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 6));
-					record.LoadFormula(i, sheet.Filters().GetBounds());
+					record.LoadFormula(i, sheet.Filters().CurrentRange);
 				}
 				else
 				{

@@ -49,7 +49,7 @@ internal class NodeCollection2 : CollectionBase
 	internal int AddNode(ArrayTable table)
 	{
 		int num = lastSequence++;
-		table.ajls(num);
+		table.SetOrder(num);
 		InnerList.Add(table);
 		return Count - 1;
 	}
@@ -72,18 +72,18 @@ internal class NodeCollection2 : CollectionBase
         foreach (ArrayTable table in this)
         {
             result++;
-            if (table.ajkk == null || names == null)
+            if (table.Areas == null || names == null)
             {
                 return -1;
             }
-            if (table.ajkj != kind || table.ajkk.Length != names.Length)
+            if (table.SourceKind != kind || table.Areas.Length != names.Length)
             {
                 continue;
             }
             bool flag = true;
             for (int num = 0; num < names.Length; num++)
             {
-                if (!names[num].Equals(table.ajkk[num].ahpz()))
+                if (!names[num].Equals(table.Areas[num].ahpz()))
                 {
                     flag = false;
                     break;
@@ -99,20 +99,20 @@ internal class NodeCollection2 : CollectionBase
 
     internal ArrayTable Resolve(ArrayTable table, SheetContext context)
     {
-        if (table.ajki.host == host)
+        if (table.Workbook.host == host)
         {
-            table.ajku++;
+            table.ChangeCount++;
             return table;
         }
-        int num = IndexOfNames(table.ajkj, table.ajlq());
+        int num = IndexOfNames(table.SourceKind, table.GetReferences());
         if (num != -1)
         {
-            this[num].ajku++;
+            this[num].ChangeCount++;
             return this[num];
         }
         idCounter++;
         ArrayTable copy = new ArrayTable(this, idCounter, context);
-        copy.ajlq(table);
+        copy.CopyFrom(table);
         AddNode(copy);
         return copy;
     }
@@ -127,7 +127,7 @@ internal class NodeCollection2 : CollectionBase
                 return;
             }
             ArrayTable table = this[num];
-            table.ajlr(first, second, context);
+            table.Update(first, second, context);
             num++;
         }
     }
@@ -137,7 +137,7 @@ internal class NodeCollection2 : CollectionBase
 		for (int i = 0; i < Count; i++)
 		{
 			ArrayTable table = this[i];
-			table.ajlt(first, second, context);
+			table.Adjust(first, second, context);
 		}
 	}
 
@@ -151,7 +151,7 @@ internal class NodeCollection2 : CollectionBase
         for (int i = 0; i < InnerList.Count; i++)
         {
             ArrayTable table = (ArrayTable)InnerList[i];
-            if (table.ajkx == id)
+            if (table.SourceId == id)
             {
                 return table;
             }
@@ -163,7 +163,7 @@ internal class NodeCollection2 : CollectionBase
     {
         foreach (ArrayTable table in this)
         {
-            byte[] array = table.ajls();
+            byte[] array = table.Serialize();
             stream.Write(array, 0, array.Length);
         }
     }

@@ -273,7 +273,7 @@ internal class NodeReader
 				this.reader.Skip(1L);
 				if (entry != null)
 				{
-					state.CellStore().Add(entry);
+					state.CellStore().AddRecord(entry);
 				}
 				return;
 			case 165:

@@ -75,12 +75,12 @@ internal abstract class NodeWalkerBase : TileBase
             {
                 continue;
             }
-            int rows = child.__n5feceb66ffc86f38d952786c();
+            int rows = child.RowCount;
             // Single-row children only widen the column band. They do not take part in the row
             // bounds, since every row sees the same values from them.
             if (rows == 1)
             {
-                int width = child.__n6b86b273ff34fce19d6b804e();
+                int width = child.ColumnCount;
                 if (width == 1)
                 {
                     shapeFlags |= 1;
@@ -89,17 +89,17 @@ internal abstract class NodeWalkerBase : TileBase
                 shapeFlags |= 2;
                 // A negative result is treated as an empty child, so it adds nothing to the column
                 // band.
-                if (child.__n4a44dc15364204a80fe80e90() <= -1)
+                if (child.MaxIndex <= -1)
                 {
                     continue;
                 }
                 if (minColumn > 0)
                 {
-                    minColumn = System.Math.Min(child.__n4fc82b26aecb47d2868c4efb(), minColumn);
+                    minColumn = System.Math.Min(child.FirstLevel, minColumn);
                 }
                 if (maxColumn + 1 < width)
                 {
-                    maxColumn = System.Math.Max(child.__n6b51d431df5d7f141cbececc(), maxColumn);
+                    maxColumn = System.Math.Max(child.MaxLevel, maxColumn);
                 }
                 continue;
             }
@@ -118,7 +118,7 @@ internal abstract class NodeWalkerBase : TileBase
             // again.
             if (minRow > 0)
             {
-                first = child.__n4a44dc15364204a80fe80e90();
+                first = child.MaxIndex;
                 pending = false;
                 if (first > -1)
                 {
@@ -129,15 +129,15 @@ internal abstract class NodeWalkerBase : TileBase
             {
                 if (pending)
                 {
-                    first = child.__n4a44dc15364204a80fe80e90();
+                    first = child.MaxIndex;
                     pending = false;
                 }
                 if (first > -1)
                 {
-                    minRow = System.Math.Min(child.__n19581e27de7ced00ff1ce50b(), minRow);
+                    minRow = System.Math.Min(child.FirstIndex, minRow);
                 }
             }
-            int columns = child.__n6b86b273ff34fce19d6b804e();
+            int columns = child.ColumnCount;
             if (columns == 1)
             {
                 shapeFlags |= 4;
@@ -155,24 +155,24 @@ internal abstract class NodeWalkerBase : TileBase
             {
                 if (pending)
                 {
-                    first = child.__n4a44dc15364204a80fe80e90();
+                    first = child.MaxIndex;
                     pending = false;
                 }
                 if (first > -1)
                 {
-                    minColumn = System.Math.Min(child.__n4fc82b26aecb47d2868c4efb(), minColumn);
+                    minColumn = System.Math.Min(child.FirstLevel, minColumn);
                 }
             }
             if (columns > maxColumn + 1)
             {
                 if (pending)
                 {
-                    first = child.__n4a44dc15364204a80fe80e90();
+                    first = child.MaxIndex;
                     pending = false;
                 }
                 if (first > -1)
                 {
-                    maxColumn = System.Math.Max(child.__n6b51d431df5d7f141cbececc(), maxColumn);
+                    maxColumn = System.Math.Max(child.MaxLevel, maxColumn);
                 }
             }
         }
@@ -240,7 +240,7 @@ internal abstract class NodeWalkerBase : TileBase
 
     public override void Visit()
     {
-        base.__n4e07408562bedb8b60ce05c1();
+        base.Visit();
         if (cacheComplete)
         {
             return;
@@ -274,8 +274,8 @@ internal abstract class NodeWalkerBase : TileBase
             {
                 continue;
             }
-            child.__n4e07408562bedb8b60ce05c1();
-            if (!child.__n4b227777d4dd1fc61c6f884f())
+            child.Visit();
+            if (!child.MoveNext())
             {
                 // A child that cannot be positioned at its first populated cell takes no part in
                 // this walk.
@@ -283,8 +283,8 @@ internal abstract class NodeWalkerBase : TileBase
                 continue;
             }
             exhausted[j] = false;
-            int row = child.__ne7f6c011776e8db7cd330b54();
-            int column = child.__n7902699be42c8a8e46fbbb45();
+            int row = child.CurrentRow;
+            int column = child.CurrentColumn;
             if (row < nextRow)
             {
                 nextRow = row;
@@ -370,19 +370,19 @@ internal abstract class NodeWalkerBase : TileBase
                         for (int i = 0; i < Children.Length; i++)
                         {
                             ArrayRange child = Children[i];
-                            if (child == null || child.__n5feceb66ffc86f38d952786c() != 1)
+                            if (child == null || child.RowCount != 1)
                             {
                                 continue;
                             }
-                            if (wideOnly && child.__n6b86b273ff34fce19d6b804e() <= 1)
+                            if (wideOnly && child.ColumnCount <= 1)
                             {
                                 continue;
                             }
-                            child.__n4e07408562bedb8b60ce05c1();
-                            if (child.__n4b227777d4dd1fc61c6f884f())
+                            child.Visit();
+                            if (child.MoveNext())
                             {
                                 exhausted[i] = false;
-                                nextColumn = System.Math.Min(child.__n7902699be42c8a8e46fbbb45(), nextColumn);
+                                nextColumn = System.Math.Min(child.CurrentColumn, nextColumn);
                             }
                             else
                             {
@@ -398,22 +398,22 @@ internal abstract class NodeWalkerBase : TileBase
                         for (int i = 0; i < Children.Length; i++)
                         {
                             ArrayRange child = Children[i];
-                            if (child == null || child.__n6b86b273ff34fce19d6b804e() != 1)
+                            if (child == null || child.ColumnCount != 1)
                             {
                                 continue;
                             }
-                            if (child.__ne7f6c011776e8db7cd330b54() >= fka)
+                            if (child.CurrentRow >= fka)
                             {
                                 continue;
                             }
-                            if (tallOnly && child.__n5feceb66ffc86f38d952786c() <= 1)
+                            if (tallOnly && child.RowCount <= 1)
                             {
                                 continue;
                             }
-                            if (child.__n4b227777d4dd1fc61c6f884f())
+                            if (child.MoveNext())
                             {
                                 exhausted[i] = false;
-                                nextRow = System.Math.Min(child.__ne7f6c011776e8db7cd330b54(), nextRow);
+                                nextRow = System.Math.Min(child.CurrentRow, nextRow);
                             }
                             else
                             {
@@ -433,29 +433,29 @@ internal abstract class NodeWalkerBase : TileBase
                             {
                                 continue;
                             }
-                            if (child.__n5feceb66ffc86f38d952786c() == 1)
+                            if (child.RowCount == 1)
                             {
-                                if (wideOnly && child.__n6b86b273ff34fce19d6b804e() <= 1)
+                                if (wideOnly && child.ColumnCount <= 1)
                                 {
                                     continue;
                                 }
-                                child.__n4e07408562bedb8b60ce05c1();
-                                if (child.__n4b227777d4dd1fc61c6f884f())
+                                child.Visit();
+                                if (child.MoveNext())
                                 {
                                     exhausted[i] = false;
-                                    nextColumn = System.Math.Min(child.__n7902699be42c8a8e46fbbb45(), nextColumn);
+                                    nextColumn = System.Math.Min(child.CurrentColumn, nextColumn);
                                 }
                                 else
                                 {
                                     exhausted[i] = true;
                                 }
                             }
-                            else if (child.__n6b86b273ff34fce19d6b804e() == 1 && child.__ne7f6c011776e8db7cd330b54() < fka)
+                            else if (child.ColumnCount == 1 && child.CurrentRow < fka)
                             {
-                                if (child.__n4b227777d4dd1fc61c6f884f())
+                                if (child.MoveNext())
                                 {
                                     exhausted[i] = false;
-                                    nextRow = System.Math.Min(child.__ne7f6c011776e8db7cd330b54(), nextRow);
+                                    nextRow = System.Math.Min(child.CurrentRow, nextRow);
                                 }
                                 else
                                 {
@@ -532,8 +532,8 @@ internal abstract class NodeWalkerBase : TileBase
                 {
                     continue;
                 }
-                int row = child.__ne7f6c011776e8db7cd330b54();
-                int column = child.__n7902699be42c8a8e46fbbb45();
+                int row = child.CurrentRow;
+                int column = child.CurrentColumn;
                 bool advance = false;
                 if (row <= fka)
                 {
@@ -542,24 +542,24 @@ internal abstract class NodeWalkerBase : TileBase
                     {
                         column = fkb;
                     }
-                    else if (column == fkb && (column > 0 || child.__n6b86b273ff34fce19d6b804e() > 1))
+                    else if (column == fkb && (column > 0 || child.ColumnCount > 1))
                     {
                         advance = true;
                     }
                 }
                 if (advance)
                 {
-                    values[i] = child.__nef2d127de37b942baad06145();
-                    if (!child.__n4b227777d4dd1fc61c6f884f())
+                    values[i] = child.Current;
+                    if (!child.MoveNext())
                     {
                         exhausted[i] = true;
                         continue;
                     }
-                    row = child.__ne7f6c011776e8db7cd330b54();
-                    column = child.__n7902699be42c8a8e46fbbb45();
+                    row = child.CurrentRow;
+                    column = child.CurrentColumn;
                     // A single-row child rewinds to row 0. That does not make row 0 the next
                     // pending row, so only its column is tracked.
-                    if (row > 0 || child.__n5feceb66ffc86f38d952786c() > 1)
+                    if (row > 0 || child.RowCount > 1)
                     {
                         if (row < nextRow)
                         {
@@ -578,7 +578,7 @@ internal abstract class NodeWalkerBase : TileBase
                 }
                 else if (row == fka && column == fkb)
                 {
-                    values[i] = child.__nef2d127de37b942baad06145();
+                    values[i] = child.Current;
                 }
             }
             // A one-row or one-column grid stores the result per line, so Visit can later see that
@@ -616,11 +616,11 @@ internal abstract class NodeWalkerBase : TileBase
                             continue;
                         }
                         ArrayRange child = Children[i];
-                        if (child == null || child.__n5feceb66ffc86f38d952786c() != 1)
+                        if (child == null || child.RowCount != 1)
                         {
                             continue;
                         }
-                        if (child.__n7902699be42c8a8e46fbbb45() != fkb)
+                        if (child.CurrentColumn != fkb)
                         {
                             continue;
                         }
@@ -628,7 +628,7 @@ internal abstract class NodeWalkerBase : TileBase
                         {
                             values = new Expression[Children.Length];
                         }
-                        values[i] = child.__nef2d127de37b942baad06145();
+                        values[i] = child.Current;
                     }
                     // Scalars are added only when some vector child contributed. Otherwise the
                     // cell falls through to SharedValue, which adds the scalars itself.
@@ -656,11 +656,11 @@ internal abstract class NodeWalkerBase : TileBase
                             continue;
                         }
                         ArrayRange child = Children[i];
-                        if (child == null || child.__n6b86b273ff34fce19d6b804e() != 1)
+                        if (child == null || child.ColumnCount != 1)
                         {
                             continue;
                         }
-                        if (child.__ne7f6c011776e8db7cd330b54() != fka)
+                        if (child.CurrentRow != fka)
                         {
                             continue;
                         }
@@ -668,7 +668,7 @@ internal abstract class NodeWalkerBase : TileBase
                         {
                             values = new Expression[Children.Length];
                         }
-                        values[i] = child.__nef2d127de37b942baad06145();
+                        values[i] = child.Current;
                     }
                     if (values != null && shape == 5)
                     {
@@ -692,28 +692,28 @@ internal abstract class NodeWalkerBase : TileBase
                         {
                             continue;
                         }
-                        if (child.__n5feceb66ffc86f38d952786c() == 1)
+                        if (child.RowCount == 1)
                         {
-                            if (child.__n7902699be42c8a8e46fbbb45() != fkb)
+                            if (child.CurrentColumn != fkb)
                             {
                                 continue;
                             }
-                            if (fkb > 0 || child.__n6b86b273ff34fce19d6b804e() > 1)
+                            if (fkb > 0 || child.ColumnCount > 1)
                             {
                                 if (values == null)
                                 {
                                     values = new Expression[Children.Length];
                                 }
-                                values[i] = child.__nef2d127de37b942baad06145();
+                                values[i] = child.Current;
                             }
                         }
-                        else if (child.__n6b86b273ff34fce19d6b804e() == 1 && child.__ne7f6c011776e8db7cd330b54() == fka)
+                        else if (child.ColumnCount == 1 && child.CurrentRow == fka)
                         {
                             if (values == null)
                             {
                                 values = new Expression[Children.Length];
                             }
-                            values[i] = child.__nef2d127de37b942baad06145();
+                            values[i] = child.Current;
                         }
                     }
                     if (values != null && shape == 7)
@@ -744,18 +744,18 @@ internal abstract class NodeWalkerBase : TileBase
                 continue;
             }
             ArrayRange child = Children[i];
-            if (child == null || child.__n6b86b273ff34fce19d6b804e() <= 1)
+            if (child == null || child.ColumnCount <= 1)
             {
                 continue;
             }
             // A child with no populated cell at or after the column is marked exhausted for the
             // rest of this row.
-            if (!child.__n5feceb66ffc86f38d952786c(0, column))
+            if (!child.Seek(0, column))
             {
                 exhausted[i] = true;
                 continue;
             }
-            int found = child.__n7902699be42c8a8e46fbbb45();
+            int found = child.CurrentColumn;
             if (found < nextColumn)
             {
                 nextColumn = found;
@@ -773,17 +773,17 @@ internal abstract class NodeWalkerBase : TileBase
                 continue;
             }
             ArrayRange child = Children[i];
-            if (child == null || child.__n5feceb66ffc86f38d952786c() <= 1)
+            if (child == null || child.RowCount <= 1)
             {
                 continue;
             }
-            if (!child.__n5feceb66ffc86f38d952786c(row, 0))
+            if (!child.Seek(row, 0))
             {
                 exhausted[i] = true;
                 continue;
             }
             exhausted[i] = false;
-            int found = child.__ne7f6c011776e8db7cd330b54();
+            int found = child.CurrentRow;
             if (found < nextRow)
             {
                 nextRow = found;
@@ -806,37 +806,37 @@ internal abstract class NodeWalkerBase : TileBase
             {
                 continue;
             }
-            if (child.__n5feceb66ffc86f38d952786c() == 1)
+            if (child.RowCount == 1)
             {
-                if (child.__n6b86b273ff34fce19d6b804e() <= 1)
+                if (child.ColumnCount <= 1)
                 {
                     continue;
                 }
-                if (!child.__n5feceb66ffc86f38d952786c(0, column))
+                if (!child.Seek(0, column))
                 {
                     exhausted[i] = true;
                     continue;
                 }
-                nextColumn = System.Math.Min(nextColumn, child.__n7902699be42c8a8e46fbbb45());
+                nextColumn = System.Math.Min(nextColumn, child.CurrentColumn);
             }
-            else if (child.__n6b86b273ff34fce19d6b804e() == 1)
+            else if (child.ColumnCount == 1)
             {
-                if (!child.__n5feceb66ffc86f38d952786c(row, 0))
+                if (!child.Seek(row, 0))
                 {
                     exhausted[i] = true;
                     continue;
                 }
-                nextRow = System.Math.Min(nextRow, child.__ne7f6c011776e8db7cd330b54());
+                nextRow = System.Math.Min(nextRow, child.CurrentRow);
             }
             else
             {
-                if (!child.__n5feceb66ffc86f38d952786c(row, column))
+                if (!child.Seek(row, column))
                 {
                     exhausted[i] = true;
                     continue;
                 }
-                int foundRow = child.__ne7f6c011776e8db7cd330b54();
-                int foundColumn = child.__n7902699be42c8a8e46fbbb45();
+                int foundRow = child.CurrentRow;
+                int foundColumn = child.CurrentColumn;
                 if (foundRow < nextRow)
                 {
                     nextRow = foundRow;
@@ -990,11 +990,11 @@ internal abstract class NodeWalkerBase : TileBase
         for (int i = 0; i < values.Length; i++)
         {
             ArrayRange child = Children[i];
-            if (child == null || !child.__n2c624232cdd221771294dfbb())
+            if (child == null || !child.IsSingle)
             {
                 continue;
             }
-            values[i] = child.__nb7a56873cd771f2c446d369b(0, 0);
+            values[i] = child.Resolve(0, 0);
         }
     }
 
@@ -1040,17 +1040,17 @@ internal abstract class NodeWalkerBase : TileBase
         for (int i = 0; i < Children.Length; i++)
         {
             ArrayRange child = Children[i];
-            if (child == null || child.__n5feceb66ffc86f38d952786c() != 1)
+            if (child == null || child.RowCount != 1)
             {
                 continue;
             }
-            if (hasScalar && child.__n6b86b273ff34fce19d6b804e() == 1)
+            if (hasScalar && child.ColumnCount == 1)
             {
-                values[i] = child.__nb7a56873cd771f2c446d369b(0, 0);
+                values[i] = child.Resolve(0, 0);
             }
             else
             {
-                values[i] = child.__nb7a56873cd771f2c446d369b(0, column);
+                values[i] = child.Resolve(0, column);
             }
         }
         return Combine(values, link);
@@ -1074,17 +1074,17 @@ internal abstract class NodeWalkerBase : TileBase
         for (int i = 0; i < Children.Length; i++)
         {
             ArrayRange child = Children[i];
-            if (child == null || child.__n6b86b273ff34fce19d6b804e() != 1)
+            if (child == null || child.ColumnCount != 1)
             {
                 continue;
             }
-            if (hasScalar && child.__n5feceb66ffc86f38d952786c() == 1)
+            if (hasScalar && child.RowCount == 1)
             {
-                values[i] = child.__nb7a56873cd771f2c446d369b(0, 0);
+                values[i] = child.Resolve(0, 0);
             }
             else
             {
-                values[i] = child.__nb7a56873cd771f2c446d369b(row, 0);
+                values[i] = child.Resolve(row, 0);
             }
         }
         return Combine(values, link);
@@ -1175,7 +1175,7 @@ internal abstract class NodeWalkerBase : TileBase
         get { return fjy - 1; }
     }
 
-    public override int __nef2d127de37b942baad06145
+    public override int FirstLevel
     {
         get { return 0; }
     }

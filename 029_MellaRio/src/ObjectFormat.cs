@@ -45,7 +45,7 @@ internal class ObjectFormat
 		return (Flags & 8) != 0;
 	}
 
-	internal StyleEntry2 CreateRecord(StyleCollection owner)
+	internal StyleEntry2 CreateRecord(StyleEntryCollection owner)
 	{
 		StyleEntry2 result = new StyleEntry2(owner, ObjectId);
 		if (IsFlagged())
@@ -139,7 +139,7 @@ internal class ObjectFormat
 				{
 					DateSpec date = (DateSpec)first;
 					PrimaryType = (AnchorType)5;
-					Text = FormatDetector.ToSerialDate(date.ToDateTime(), entry.Owner().Owner().aeet().jvf().rgl().adat().xip());
+					Text = FormatDetector.ToSerialDate(date.ToDateTime(), entry.Owner().Owner().Sheet.jvf().rgl().adat().xip());
 				}
 				else
 				{
@@ -159,7 +159,7 @@ internal class ObjectFormat
 				{
 					DateSpec date = (DateSpec)second;
 					SecondaryType = (AnchorType)5;
-					Value = FormatDetector.ToSerialDate(date.ToDateTime(), entry.Owner().Owner().aeet().jvf().rgl().adat().xip());
+					Value = FormatDetector.ToSerialDate(date.ToDateTime(), entry.Owner().Owner().Sheet.jvf().rgl().adat().xip());
 				}
 				else
 				{

@@ -177,7 +177,7 @@ internal partial class PackageWriter
         while (enumerator.MoveNext())
         {
             ArrayTable table = (ArrayTable)enumerator.Key;
-            if (table.ajlk)
+            if (table.Copied)
                 continue;
             SheetProperties properties = (SheetProperties)enumerator.Value;
             string definitionName, relsName, recordsName;
@@ -211,16 +211,16 @@ internal partial class PackageWriter
             cacheWriter.WriteDocument(writer);
             writer.Flush();
 
-            if (table.ajli != null && table.ajli.Count > 0)
+            if (table.Lookup != null && table.Lookup.Count > 0)
             {
                 ArrayList relations = new ArrayList();
-                foreach (string key in table.ajli.Keys)
+                foreach (string key in table.Lookup.Keys)
                 {
-                    FileLocation location = (FileLocation)table.ajli[key];
+                    FileLocation location = (FileLocation)table.Lookup[key];
                     int position = location.path.IndexOf(RecordTableEnumerator.b("", 15));
                     if (position != -1)
                         location.path = location.path.Substring(0, position) + Package.zja;
-                    relations.Add(table.ajli[key]);
+                    relations.Add(table.Lookup[key]);
                 }
                 int slash = definitionName.LastIndexOf(RecordTableEnumerator.b("", 15));
                 definitionName = RecordTableEnumerator.b("", 15) + definitionName.Substring(slash + 1) + RecordTableEnumerator.b("", 15);
@@ -234,7 +234,7 @@ internal partial class PackageWriter
                 WriteRelationship(relsName, RecordTableEnumerator.b("", 15), target, null);
             }
 
-            if (table.ajkt != null)
+            if (table.ItemStoreData != null)
             {
                 TableWriter tableWriter = new TableWriter(table);
                 writer = XmlReaderFactory.aods(recordsName, Archive);

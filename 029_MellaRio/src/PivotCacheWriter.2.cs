@@ -26,9 +26,9 @@ internal partial class PivotCacheWriter
 			WriteCacheSource(writer);
 			WriteCacheFields(writer);
 			WriteFormulaItems(writer);
-			if (cache.ajln != null)
+			if (cache.Key != null)
 			{
-				writer.WriteRaw(cache.ajln);
+				writer.WriteRaw(cache.Key);
 			}
 			writer.WriteEndElement();
 			writer.WriteEndDocument();
@@ -38,24 +38,24 @@ internal partial class PivotCacheWriter
 		private void WriteRootAttributes(XmlTextWriter writer)
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.b("斣斚斾旈斞料斖斣斞斒旎旈旁旇旌旊旂袲袪袺袟袢袞袢袷旑旋旕旖旔旇斞斒旊旌旓旗", 0), RecordTableEnumerator.b("斣斚斾旈斞料斖斣斞斒旎旈旁旇旌旊旂袲袪袺袟袢袞袢袷旑旋旕旖旔旇斞斒旊旌旓旗", 0), (string)null, RecordTableEnumerator.b("斣斚斾旈斞料斖斣斞斒旎旈旁旇旌旊旂袲袪袺袟袢袞袢袷旑旋旕旖旔旇斞斒旊旌旓旗", 0));
-			if (cache.ajkt != null)
+			if (cache.ItemStoreData != null)
 			{
 				writer.WriteAttributeString(RecordTableEnumerator.b("斣斚斾旈斞料斖斣斞斒旎旈旁旇旌旊旂袲袪袺袟袢袞袢袷旑旋旕旖旔旇斞斒旊旌旓旗", 0), RecordTableEnumerator.b("斣斚斾旈斞料斖斣斞斒旎旈旁旇旌旊旂袲袪袺袟袢袞袢袷旑旋旕旖旔旇斞斒旊旌旓旗", 0));
 			}
-			if (cache.ajlh != -1)
+			if (cache.StreamIndex != -1)
 			{
-				writer.WriteAttributeString(RecordTableEnumerator.b("斣斚斾旈斞料斖斣斞斒旎旈旁旇旌旊旂袲袪袺袟袢袞袢袷旑旋旕旖旔旇斞斒旊旌旓旗", 0), CellTokenMapper.ToInvariantString(cache.ajlh));
+				writer.WriteAttributeString(RecordTableEnumerator.b("斣斚斾旈斞料斖斣斞斒旎旈旁旇旌旊旂袲袪袺袟袢袞袢袷旑旋旕旖旔旇斞斒旊旌旓旗", 0), CellTokenMapper.ToInvariantString(cache.StreamIndex));
 			}
-			writer.WriteAttributeString(RecordTableEnumerator.b("斣斚斾旈斞料斖斣斞斒旎旈旁旇旌旊旂袲袪袺袟袢袞袢袷旑旋旕旖旔旇斞斒旊旌旓旗", 0), cache.ajld);
-			if (cache.ajlu())
-			{
-				writer.WriteAttributeString(RecordTableEnumerator.b("斣斚斾旈斞料斖斣斞斒旎旈旁旇旌旊旂袲袪袺袟袢袞袢袷旑旋旕旖旔旇斞斒旊旌旓旗", 0), RecordTableEnumerator.b("斣斚斾旈斞料斖斣斞斒旎旈旁旇旌旊旂袲袪袺袟袢袞袢袷旑旋旕旖旔旇斞斒旊旌旓旗", 0));
-			}
-			if (!cache.ajlq(1) || cache.ajkt == null)
+			writer.WriteAttributeString(RecordTableEnumerator.b("斣斚斾旈斞料斖斣斞斒旎旈旁旇旌旊旂袲袪袺袟袢袞袢袷旑旋旕旖旔旇斞斒旊旌旓旗", 0), cache.Description);
+			if (cache.OptionFlag)
 			{
 				writer.WriteAttributeString(RecordTableEnumerator.b("斣斚斾旈斞料斖斣斞斒旎旈旁旇旌旊旂袲袪袺袟袢袞袢袷旑旋旕旖旔旇斞斒旊旌旓旗", 0), RecordTableEnumerator.b("斣斚斾旈斞料斖斣斞斒旎旈旁旇旌旊旂袲袪袺袟袢袞袢袷旑旋旕旖旔旇斞斒旊旌旓旗", 0));
 			}
-			writer.WriteAttributeString(RecordTableEnumerator.b("斣斚斾旈斞料斖斣斞斒旎旈旁旇旌旊旂袲袪袺袟袢袞袢袷旑旋旕旖旔旇斞斒旊旌旓旗", 0), CellTokenMapper.ToInvariantString(cache.ajks));
+			if (!cache.HasFlag(1) || cache.ItemStoreData == null)
+			{
+				writer.WriteAttributeString(RecordTableEnumerator.b("斣斚斾旈斞料斖斣斞斒旎旈旁旇旌旊旂袲袪袺袟袢袞袢袷旑旋旕旖旔旇斞斒旊旌旓旗", 0), RecordTableEnumerator.b("斣斚斾旈斞料斖斣斞斒旎旈旁旇旌旊旂袲袪袺袟袢袞袢袷旑旋旕旖旔旇斞斒旊旌旓旗", 0));
+			}
+			writer.WriteAttributeString(RecordTableEnumerator.b("斣斚斾旈斞料斖斣斞斒旎旈旁旇旌旊旂袲袪袺袟袢袞袢袷旑旋旕旖旔旇斞斒旊旌旓旗", 0), CellTokenMapper.ToInvariantString(cache.RecordCount));
 		}
 
 		private void WriteFormulaItems(XmlTextWriter writer)
@@ -64,16 +64,16 @@ internal partial class PivotCacheWriter
 			EntryCollection4 formulas;
 			int i;
 			Formula4 formula;
-			if (cache.ajlb != null)
+			if (cache.Items != null)
 			{
-				num = cache.ajlb.Count;
+				num = cache.Items.Count;
 				if (num == 0)
 				{
 					return;
 				}
 				writer.WriteStartElement(RecordTableEnumerator.b("爮爊爫牅牢爨爪牱牬牧牮牣牢牜牠牜牱牯玊牱牟牟牣牢牡牯牖", 6));
 				writer.WriteAttributeString(RecordTableEnumerator.b("爮爊爫牅牢爨爪牱牬牧牮牣牢牜牠牜牱牯玊牱牟牟牣牢牡牯牖", 6), CellTokenMapper.ToInvariantString(num));
-				formulas = cache.ajlb;
+				formulas = cache.Items;
 				for (i = 0; i < formulas.Count; i++)
 				{
 					formula = formulas[i];
@@ -151,11 +151,11 @@ internal partial class PivotCacheWriter
 			int count;
 			SharedFormulaRecord field;
 			writer.WriteStartElement(RecordTableEnumerator.b("穫穭穳積穡穣稈稖稊稐稖積穭稆稈穽穻", 3));
-			if (cache.ajkv != null)
+			if (cache.Fields != null)
 			{
-				count = cache.ajkv.Count;
+				count = cache.Fields.Count;
 				writer.WriteAttributeString(RecordTableEnumerator.b("穫穭穳積穡穣稈稖稊稐稖積穭稆稈穽穻", 3), CellTokenMapper.ToInvariantString(count));
-				fields = cache.ajkv;
+				fields = cache.Fields;
 				for (i = 0; i < fields.Count; i++)
 				{
 					field = (SharedFormulaRecord)fields[i];
@@ -355,7 +355,7 @@ internal partial class PivotCacheWriter
 			writer.WriteAttributeString(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6), field.name);
 			if (field.Text() != null)
 			{
-				cache.ajlo = field;
+				cache.CurrentField = field;
 				writer.WriteAttributeString(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6), CellTokenMapper.NormalizeFormula(field.Text()));
 				writer.WriteAttributeString(RecordTableEnumerator.b("橺橉橠橅橺橣橄橺橊橏橎橎橕", 6), RecordTableEnumerator.b("檱檳檵檸檵檵", 6));
 			}
@@ -548,7 +548,7 @@ internal partial class PivotCacheWriter
 		{
 			CacheSourceType sourceType;
 			writer.WriteStartElement(RecordTableEnumerator.b("殒毓毋毉毉殚毕毎毐毎殡毆殗毩", 17));
-			sourceType = cache.ajkj;
+			sourceType = cache.SourceKind;
 			writer.WriteAttributeString(RecordTableEnumerator.b("殒毓毋毉毉殚毕毎毐毎殡毆殗毩", 17), CellTokenMapper.GetPatternLabel(sourceType));
 			if (sourceType == CacheSourceType.Worksheet)
 			{
@@ -564,15 +564,15 @@ internal partial class PivotCacheWriter
 		private void WriteConsolidation(XmlTextWriter writer)
 		{
 			writer.WriteStartElement(RecordTableEnumerator.b("扛扣扦批扑扎扐扳扎扉扎扏扌扗扛扞扅扛扅扊扞杍扎手手", 9));
-			if (!cache.ajkn)
+			if (!cache.RetainItems)
 			{
 				writer.WriteAttributeString(RecordTableEnumerator.b("扛扣扦批扑扎扐扳扎扉扎扏扌扗扛扞扅扛扅扊扞杍扎手手", 9), RecordTableEnumerator.b("扛扣扦批扑扎扐扳扎扉扎扏扌扗扛扞扅扛扅扊扞杍扎手手", 9));
 			}
-			if (cache.ajkl != null)
+			if (cache.ItemNames != null)
 			{
 				WritePages(writer);
 			}
-			if (cache.ajkm != null)
+			if (cache.ItemIndexes != null)
 			{
 				WriteRangeSets(writer);
 			}
@@ -584,11 +584,11 @@ internal partial class PivotCacheWriter
 			int num;
 			string[] array;
 			writer.WriteStartElement(RecordTableEnumerator.b("扩扎扠扒扐扑扣扚", 19));
-			writer.WriteAttributeString(RecordTableEnumerator.b("扩扎扠扒扐扑扣扚", 19), CellTokenMapper.ToInvariantString(cache.ajkl.Length));
+			writer.WriteAttributeString(RecordTableEnumerator.b("扩扎扠扒扐扑扣扚", 19), CellTokenMapper.ToInvariantString(cache.ItemNames.Length));
 			num = 0;
-			while (num < cache.ajkl.Length)
+			while (num < cache.ItemNames.Length)
 			{
-				array = cache.ajkl[num];
+				array = cache.ItemNames[num];
 				WritePageItems(writer, array);
 				num++;
 			}
@@ -614,11 +614,11 @@ internal partial class PivotCacheWriter
 		{
 			int[] array;
 			writer.WriteStartElement(RecordTableEnumerator.b("斣斚斾旈斞料斖斣斞斒旎旈旁旇旌旊旂袲袪袺袟袢袞袢袷旑旋旕旖旔旇斞斒旊旌旓旗", 0));
-			writer.WriteAttributeString(RecordTableEnumerator.b("斣斚斾旈斞料斖斣斞斒旎旈旁旇旌旊旂袲袪袺袟袢袞袢袷旑旋旕旖旔旇斞斒旊旌旓旗", 0), CellTokenMapper.ToInvariantString(cache.ajkm.Length));
-			for (int num = 0; num < cache.ajkm.Length; num++)
+			writer.WriteAttributeString(RecordTableEnumerator.b("斣斚斾旈斞料斖斣斞斒旎旈旁旇旌旊旂袲袪袺袟袢袞袢袷旑旋旕旖旔旇斞斒旊旌旓旗", 0), CellTokenMapper.ToInvariantString(cache.ItemIndexes.Length));
+			for (int num = 0; num < cache.ItemIndexes.Length; num++)
 			{
-				array = cache.ajkm[num];
-				WriteRangeSet(writer, array, cache.ajkk[num]);
+				array = cache.ItemIndexes[num];
+				WriteRangeSet(writer, array, cache.Areas[num]);
 			}
 			writer.WriteEndElement();
 		}
@@ -662,9 +662,9 @@ internal partial class PivotCacheWriter
 
 		private void WriteWorksheetSource(XmlTextWriter writer)
 		{
-			if (cache.ajkk != null)
+			if (cache.Areas != null)
 			{
-				CellFormula source = cache.ajkk[0];
+				CellFormula source = cache.Areas[0];
 				writer.WriteStartElement(RecordTableEnumerator.b("横檶檼橅橄橛橘橎檂檾檰橃橅橂橑橄橊橑橍橝檲檾檹檸橚橐橄橛橍", 1));
 				if (source.Range != null)
 				{
@@ -694,10 +694,10 @@ internal partial class PivotCacheWriter
 				}
 				writer.WriteEndElement();
 			}
-			else if (cache.ajlj != null)
+			else if (cache.Alias != null)
 			{
 				writer.WriteStartElement(RecordTableEnumerator.b("橜檝檟橓檅橜橋橈橖橘檝橞橮橍橜檟橛檝橞橮橍歟橏橓橑橔機橘檝橞橮橍橜檟橛檝橞橮橍", 1));
-				writer.WriteAttributeString(RecordTableEnumerator.b("橜檝檟橓檅橜橋橈橖橘檝橞橮橍橜檟橛檝橞橮橍歟橏橓橑橔機橘檝橞橮橍橜檟橛檝橞橮橍", 1), cache.ajlj);
+				writer.WriteAttributeString(RecordTableEnumerator.b("橜檝檟橓檅橜橋橈橖橘檝橞橮橍橜檟橛檝橞橮橍歟橏橓橑橔機橘檝橞橮橍橜檟橛檝橞橮橍", 1), cache.Alias);
 				writer.WriteEndElement();
 			}
 		}

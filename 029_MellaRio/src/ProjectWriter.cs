@@ -198,7 +198,7 @@ internal class ProjectWriter
         rangePayload.WriteTo(output);
         for (int index = 0; index < state.CellStore().Count; index++)
         {
-            StyleEntry2 entry = state.CellStore().aony(index);
+            StyleEntry2 entry = state.CellStore().GetEntry(index);
             // Entries of kind 6 are skipped completely: no header and no end record. Any other
             // kind without a case below still gets a header and end record with an empty body.
             if (entry.Kind() == (ChartType2)6)

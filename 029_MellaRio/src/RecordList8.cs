@@ -119,11 +119,11 @@ internal class RecordList8 : CollectionBase
             SheetRegion region = this[i];
             if (!region.HasFormulaValue())
                 continue;
-            if (rowIndex != region.EnsureFormulas().aefh().FirstX)
+            if (rowIndex != region.EnsureFormulas().CurrentRange.FirstX)
                 continue;
-            if (columnIndex < region.EnsureFormulas().aefh().FirstY)
+            if (columnIndex < region.EnsureFormulas().CurrentRange.FirstY)
                 continue;
-            if (columnIndex > region.EnsureFormulas().aefh().LastY)
+            if (columnIndex > region.EnsureFormulas().CurrentRange.LastY)
                 continue;
             return true;
         }

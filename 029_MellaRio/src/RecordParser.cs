@@ -315,7 +315,7 @@ internal class RecordParser
                     reader.Skip(1L);
                     if (entry != null)
                     {
-                        filter.CellStore().Add(entry);
+                        filter.CellStore().AddRecord(entry);
                     }
                     return;
                 case 165:

@@ -725,7 +725,7 @@ internal partial class RecordParser2
             {
                 for (int i = 0; i < filter.audg.CellStore().Count; i++)
                 {
-                    StyleEntry2 entry = filter.audg.CellStore().aony(i);
+                    StyleEntry2 entry = filter.audg.CellStore().GetEntry(i);
                     if (entry.Kind() == ChartType2.Top10)
                     {
                         PivotField2 field = scanner.Cells().anyq(filter.RankIndex);
@@ -806,7 +806,7 @@ internal partial class RecordParser2
                     reader.Skip(1L);
                     if (entry != null)
                     {
-                        filter.CellStore().aonw(entry);
+                        filter.CellStore().AddRecord(entry);
                     }
                     return;
                 case 165:

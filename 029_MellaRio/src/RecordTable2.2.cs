@@ -17,12 +17,12 @@ internal partial class RecordTable2
 	{
 		worksheet=sheet;
 		int num=0;
-		while (num<table.ajko)
+		while (num<table.FieldCount)
 		{
 			CellStyle2 style=new CellStyle2(this);
-			if (num<table.ajkv.Count)
+			if (num<table.Fields.Count)
 			{
-				style.oon=(SharedFormulaRecord)table.ajkv[num];
+				style.oon=(SharedFormulaRecord)table.Fields[num];
 			}
 			style.opi(num);
 			records.Add(style);
@@ -128,9 +128,9 @@ internal partial class RecordTable2
 		{
 			throw new RecordException(ErrorCode.InvalidOperation, RecordTableEnumerator.b("", 15));
 		}
-		if (entry.Owner().ajkt!=null)
+		if (entry.Owner().ItemStoreData!=null)
 		{
-			entry.Owner().ajkt.oro(entry);
+			entry.Owner().ItemStoreData.oro(entry);
 		}
 		if (entry.IsAnchored())
 		{

@@ -54,7 +54,7 @@ internal class RecordTableReader2
 				this.buffer = this.writer.ReadPrefixedBytes(this.recordStream);
 				if (this.HasCell(column))
 				{
-					((object[])this.table.ajkt.Rows[row])[column] = null;
+					((object[])this.table.ItemStoreData.Rows[row])[column] = null;
 					column++;
 				}
 				break;
@@ -62,7 +62,7 @@ internal class RecordTableReader2
 				this.buffer = this.writer.ReadPrefixedBytes(this.recordStream);
 				if (this.HasCell(column))
 				{
-					((object[])this.table.ajkt.Rows[row])[column] = BitConverter.ToDouble(this.buffer, 0);
+					((object[])this.table.ItemStoreData.Rows[row])[column] = BitConverter.ToDouble(this.buffer, 0);
 					column++;
 				}
 				break;
@@ -70,7 +70,7 @@ internal class RecordTableReader2
 				this.buffer = this.writer.ReadPrefixedBytes(this.recordStream);
 				if (this.HasCell(column))
 				{
-					((object[])this.table.ajkt.Rows[row])[column] = this.buffer[0] != 0;
+					((object[])this.table.ItemStoreData.Rows[row])[column] = this.buffer[0] != 0;
 					column++;
 				}
 				break;
@@ -88,7 +88,7 @@ internal class RecordTableReader2
 					case 29:
 					case 36:
 					case 42:
-						((object[])this.table.ajkt.Rows[row])[column] = RecordTableEnumerator.b("", errorTextKey);
+						((object[])this.table.ItemStoreData.Rows[row])[column] = RecordTableEnumerator.b("", errorTextKey);
 						break;
 					}
 					column++;
@@ -100,7 +100,7 @@ internal class RecordTableReader2
 				if (this.HasCell(column))
 				{
 					int offset = 0;
-					((object[])this.table.ajkt.Rows[row])[column] = BinarySerializer.ReadString(this.buffer, ref offset);
+					((object[])this.table.ItemStoreData.Rows[row])[column] = BinarySerializer.ReadString(this.buffer, ref offset);
 					column++;
 				}
 				break;
@@ -108,7 +108,7 @@ internal class RecordTableReader2
 				this.buffer = this.writer.ReadPrefixedBytes(this.recordStream);
 				if (this.HasCell(column))
 				{
-					((object[])this.table.ajkt.Rows[row])[column] = BinarySerializer.ReadDate(this.buffer, 0);
+					((object[])this.table.ItemStoreData.Rows[row])[column] = BinarySerializer.ReadDate(this.buffer, 0);
 					column++;
 				}
 				break;
@@ -116,7 +116,7 @@ internal class RecordTableReader2
 				this.buffer = this.writer.ReadPrefixedBytes(this.recordStream);
 				if (this.HasCell(column))
 				{
-					((object[])this.table.ajkt.Rows[row])[column] = BitConverter.ToInt32(this.buffer, 0);
+					((object[])this.table.ItemStoreData.Rows[row])[column] = BitConverter.ToInt32(this.buffer, 0);
 					column++;
 				}
 				break;
@@ -132,8 +132,8 @@ internal class RecordTableReader2
 			case 193:
 			{
 				this.buffer = this.writer.ReadPrefixedBytes(this.recordStream);
-				RowBuffer result = new RowBuffer(this.table, this.table.ajkq, this.table.ajko);
-				this.table.ajkt = result;
+				RowBuffer result = new RowBuffer(this.table, this.table.MaxItemIndex, this.table.FieldCount);
+				this.table.ItemStoreData = result;
 				result.LoadRows();
 				break;
 			}
@@ -150,16 +150,16 @@ internal class RecordTableReader2
 
 	private bool HasCell(int column)
 	{
-		return this.rowIndex < this.table.ajkt.Rows.Count
-			&& column < ((object[])this.table.ajkt.Rows[this.rowIndex]).Length;
+		return this.rowIndex < this.table.ItemStoreData.Rows.Count
+			&& column < ((object[])this.table.ItemStoreData.Rows[this.rowIndex]).Length;
 	}
 
 	private void ReadPackedRow()
 	{
 		this.buffer = this.writer.ReadPrefixedBytes(this.recordStream);
-		this.table.ajkt.CountNonNull();
-		int columnCount = this.table.ajko;
-		bool[] nullMask = this.table.ajkt.NullMask;
+		this.table.ItemStoreData.CountNonNull();
+		int columnCount = this.table.FieldCount;
+		bool[] nullMask = this.table.ItemStoreData.NullMask;
 		int offset = 0;
 		for (int column = 0; column < columnCount; column++)
 		{
@@ -168,21 +168,21 @@ internal class RecordTableReader2
 				int value = BitConverter.ToInt32(this.buffer, offset);
 				if (this.HasCell(column))
 				{
-					((object[])this.table.ajkt.Rows[this.rowIndex])[column] = value;
+					((object[])this.table.ItemStoreData.Rows[this.rowIndex])[column] = value;
 				}
 				offset += 4;
 				continue;
 			}
-			if (column >= this.table.ajkv.Count)
+			if (column >= this.table.Fields.Count)
 			{
 				continue;
 			}
-			SharedFormulaRecord format = (SharedFormulaRecord)this.table.ajkv[column];
+			SharedFormulaRecord format = (SharedFormulaRecord)this.table.Fields[column];
 			if (!this.HasCell(column))
 			{
 				continue;
 			}
-			object[] cells = (object[])this.table.ajkt.Rows[this.rowIndex];
+			object[] cells = (object[])this.table.ItemStoreData.Rows[this.rowIndex];
 			if (format.IsSelected())
 			{
 				cells[column] = BitConverter.ToDouble(this.buffer, offset);

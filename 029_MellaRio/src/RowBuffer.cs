@@ -31,17 +31,17 @@ internal class RowBuffer
     /// </summary>
     internal void LoadRows()
     {
-        int num = Math.Min(this.Source.ajkq, this.Source.ajks);
+        int num = Math.Min(this.Source.MaxItemIndex, this.Source.RecordCount);
         this.Rows = new ArrayList(num);
         for (int j = 0; j < num; j++)
         {
-            this.Rows.Add(new object[this.Source.ajko]);
+            this.Rows.Add(new object[this.Source.FieldCount]);
         }
-        this.NullMask = new bool[this.Source.ajko];
-        this.DefaultMask = new bool[this.Source.ajko];
-        for (int index = 0; index < this.Source.ajkv.Count; index++)
+        this.NullMask = new bool[this.Source.FieldCount];
+        this.DefaultMask = new bool[this.Source.FieldCount];
+        for (int index = 0; index < this.Source.Fields.Count; index++)
         {
-            SharedFormulaRecord record = (SharedFormulaRecord)this.Source.ajkv[index];
+            SharedFormulaRecord record = (SharedFormulaRecord)this.Source.Fields[index];
             // Records past the mask length are skipped, so the ajkv list may hold more entries
             // than there are columns.
             if (record.IsExported() || index >= this.NullMask.Length)
@@ -61,7 +61,7 @@ internal class RowBuffer
     {
         // Index slots cover only the first ajkq rows; later rows still count toward distinct
         // values but keep their values.
-        int[] array = new int[this.Source.ajkq];
+        int[] array = new int[this.Source.MaxItemIndex];
         int index = A_0.CountMatching();
         if (this.NullMask[index])
         {
@@ -77,7 +77,7 @@ internal class RowBuffer
             object obj = ((object[])this.Rows[i])[index];
             if (obj != null)
             {
-                obj = ArrayTable.ajlq(obj, A_0, out flag);
+                obj = ArrayTable.NormalizeValue(obj, A_0, out flag);
             }
             // All nulls share a single item, created on the first null. For example, rows [null,
             // "a", null] give indexes [0, 1, 0].
@@ -168,7 +168,7 @@ internal class RowBuffer
         bool wideIndexes = num >= 256;
         if (!wideIndexes)
         {
-            foreach (SharedFormulaRecord record in this.Source.ajkv)
+            foreach (SharedFormulaRecord record in this.Source.Fields)
             {
                 if (record.items != null && record.items.Count >= 256 && record.anrc == null)
                 {

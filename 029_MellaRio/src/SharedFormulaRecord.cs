@@ -64,7 +64,7 @@ internal partial class SharedFormulaRecord
     {
       if (this.formulaTokens != null)
       {
-        Workbook2 workbook = this.owner.ajki.aavh;
+        Workbook2 workbook = this.owner.Workbook.Document.Workbook();
         workbook.rcx((object) this.owner);
         string text = workbook.rcy().amdi(0, this.formulaTokens, 0, 0, false);
         workbook.rcx((object) null);
@@ -611,7 +611,7 @@ internal partial class SharedFormulaRecord
   internal int CountMatching()
   {
     int num = 0;
-    foreach (SharedFormulaRecord record in this.owner.ajkv)
+    foreach (SharedFormulaRecord record in this.owner.Fields)
     {
       if (record == this)
         return num;

@@ -1,44 +1,43 @@
 /// <summary>
-/// Holds one column's filter state. Content's runtime type follows Kind: Color uses
-/// CellBorderMatcher, Custom uses FilterCollection2, Dynamic uses DateRangeFilter, Values uses
-/// ElementCollection3, Icon uses ChartInfo and Top10 uses CellSpanInfo. Code that changes Kind must
-/// also replace Content, or the casts below throw.
+/// Holds one column's filter state. Value's runtime type follows Kind: Color uses
+/// CellStyle10, Custom uses CriteriaCollection, Dynamic uses PeriodWindow, Values uses
+/// ConditionCollection, Icon uses ViewSlot and Top10 uses ItemState. Code that changes Kind must
+/// also replace Value, or the casts below throw.
 /// </summary>
-internal class SheetCellState {
-    private readonly EntryCollection2 entries;
+internal class StyleEntry2 {
+    private readonly StyleEntryCollection entries;
     private bool suppressed;
     private int depth;
     private object content;
-    private CellChangeKind kind = CellChangeKind.None;
+    private ChartType2 kind = ChartType2.None;
     private bool visible = true;
 
-    internal SheetCellState(EntryCollection2 owner, int depth) {
-        this.Depth = depth;
+    internal StyleEntry2(StyleEntryCollection owner, int depth) {
+        this.depth = depth;
         this.entries = owner;
     }
 
-    internal SheetCellState(EntryCollection2 owner, int depth, bool suppressed, bool visible) {
-        this.Depth = depth;
+    internal StyleEntry2(StyleEntryCollection owner, int depth, bool suppressed, bool visible) {
+        this.depth = depth;
         this.entries = owner;
         this.suppressed = suppressed;
         this.visible = visible;
     }
 
     /// <summary>
-    /// True only when the filter is not suppressed and is visible. Setting it writes both flags, so
-    /// Enabled = true also clears a separate Suppressed.
+    /// True only when the filter is not hidden and is visible. Setting it writes both flags, so
+    /// SetEnabled(true) also clears a separate Hidden.
     /// </summary>
-    public bool Enabled {
-        get {
-            return !this.suppressed && this.visible;
-        }
-        set {
-            this.suppressed = !value;
-            this.visible = value;
-        }
+    public bool Enabled() {
+        return !this.suppressed && this.visible;
     }
 
-    internal bool Suppressed {
+    public void SetEnabled(bool value) {
+        this.suppressed = !value;
+        this.visible = value;
+    }
+
+    internal bool Hidden {
         get {
             return this.suppressed;
         }
@@ -56,89 +55,85 @@ internal class SheetCellState {
         }
     }
 
-    public object Content()
+    public object Value()
     {
         return this.content;
     }
 
-    public void Content(object value)
+    public void SetValue(object value)
     {
         this.content = value;
     }
 
-    public CellChangeKind Kind {
-        get {
-            return this.kind;
-        }
-        set {
-            this.kind = value;
-        }
+    public ChartType2 Kind() {
+        return this.kind;
     }
 
-    public int Depth {
-        get {
-            return this.depth;
-        }
-        set {
-            this.depth = value;
-        }
+    public void SetKind(ChartType2 value) {
+        this.kind = value;
     }
 
-    internal EntryCollection2 Context {
-        get {
-            return this.entries;
-        }
+    public int Key() {
+        return this.depth;
+    }
+
+    public void SetKey(int value) {
+        this.depth = value;
+    }
+
+    internal StyleEntryCollection Owner() {
+        return this.entries;
     }
 
     /// <summary>
     /// Kind is copied before the switch so the switch picks the source's content type. For None, or
-    /// any kind not listed, Content keeps its previous value and is not cleared.
+    /// any kind not listed, Value keeps its previous value and is not cleared.
     /// </summary>
-    internal void CopyFrom(SheetCellState other) {
+    internal void CopyFrom(StyleEntry2 other) {
         this.kind = other.kind;
         this.suppressed = other.suppressed;
         this.visible = other.visible;
         switch (this.kind) {
-            case CellChangeKind.Color: {
-                CellBorderMatcher val = (CellBorderMatcher)other.content;
-                // The new matcher and the new ChartInfo take this state as their owner, so they
+            case ChartType2.Color: {
+                CellStyle10 val = (CellStyle10)other.content;
+                // The new colour filter and the new ViewSlot take this entry as their owner, so they
                 // are built fresh rather than shared with the source.
-                CellBorderMatcher val2 = new CellBorderMatcher(this);
+                CellStyle10 val2 = new CellStyle10(this);
                 this.content = val2;
                 val2.CopyFrom(val, true);
                 break;
             }
-            case CellChangeKind.Custom: {
-                FilterCollection2 val3 = (FilterCollection2)other.content;
-                FilterCollection2 obj = new FilterCollection2();
+            case ChartType2.Custom: {
+                CriteriaCollection val3 = (CriteriaCollection)other.content;
+                CriteriaCollection obj = new CriteriaCollection();
                 this.content = obj;
                 obj.CopyFrom(val3);
                 break;
             }
-            case CellChangeKind.Dynamic: {
-                DateRangeFilter val4 = (DateRangeFilter)other.content;
-                DateRangeFilter obj2 = new DateRangeFilter();
+            case ChartType2.Dynamic: {
+                PeriodWindow val4 = (PeriodWindow)other.content;
+                PeriodWindow obj2 = new PeriodWindow();
                 this.content = obj2;
                 obj2.CopyFrom(val4);
                 break;
             }
-            case CellChangeKind.Values: {
-                ElementCollection3 val5 = (ElementCollection3)other.content;
-                ElementCollection3 obj3 = new ElementCollection3();
+            case ChartType2.Values: {
+                ConditionCollection val5 = (ConditionCollection)other.content;
+                ConditionCollection obj3 = new ConditionCollection();
                 this.content = obj3;
                 obj3.CopyFrom(val5);
                 break;
             }
-            case CellChangeKind.Icon: {
-                ChartInfo val6 = (ChartInfo)other.content;
-                ChartInfo obj4 = new ChartInfo(this);
+            case ChartType2.Icon: {
+                ViewSlot val6 = (ViewSlot)other.content;
+                ViewSlot obj4 = new ViewSlot(this);
                 this.content = obj4;
                 obj4.CopyFrom(val6);
                 break;
             }
-            case CellChangeKind.Top10: {
-                CellSpanInfo val7 = (CellSpanInfo)other.content;
-                CellSpanInfo obj5 = new CellSpanInfo();
+            case ChartType2.Top10: {
+                ItemState val7 = (ItemState)other.content;
+                ItemState obj5 = new ItemState();
                 this.content = obj5;
                 obj5.CopyFrom(val7);
                 break;
@@ -161,12 +156,12 @@ internal class SheetCellState {
     /// IsActive; any other name is removed from the list.
     /// </summary>
     internal void SetText(string name) {
-        if (this.kind != CellChangeKind.Values)
+        if (this.kind != ChartType2.Values)
             return;
 
-        ElementCollection3 obj = (ElementCollection3)this.content;
+        ConditionCollection obj = (ConditionCollection)this.content;
         if (name == null)
-            obj.IsActive(true);
+            obj.IsDirty = true;
         else
             obj.RemoveByName(name);
     }
@@ -175,11 +170,11 @@ internal class SheetCellState {
     /// Index is not used. Only removes matching date entries from an existing value list; it never
     /// switches the filter to Values.
     /// </summary>
-    internal void ApplyRange(int index, AttributeKind2 grouping, int year, int month, int day, int hour, int minute, int second) {
-        if (this.kind != CellChangeKind.Values)
+    internal void UpdateLayout(int index, TableStyleKind grouping, int year, int month, int day, int hour, int minute, int second) {
+        if (this.kind != ChartType2.Values)
             return;
 
-        ElementCollection3 obj = (ElementCollection3)this.content;
+        ConditionCollection obj = (ConditionCollection)this.content;
         obj.RemoveMatching(grouping, year, month, day, hour, minute, second);
     }
 
@@ -187,149 +182,150 @@ internal class SheetCellState {
     /// Switches to a new value list only if another kind is active. An existing value list is kept
     /// and the new date entry is added to it. Index is not used.
     /// </summary>
-    internal void SetRange(int index, AttributeKind2 grouping, int year, int month, int day, int hour, int minute, int second) {
-        if (this.kind != CellChangeKind.Values) {
-            this.kind = CellChangeKind.Values;
-            this.content = new ElementCollection3();
+    internal void ApplyLayout(int index, TableStyleKind grouping, int year, int month, int day, int hour, int minute, int second) {
+        if (this.kind != ChartType2.Values) {
+            this.kind = ChartType2.Values;
+            this.content = new ConditionCollection();
         }
 
-        ElementCollection3 obj = (ElementCollection3)this.content;
-        Element2 val = new Element2(grouping, year, month, day, hour, minute, second);
-        obj.AddElement(val);
+        ConditionCollection obj = (ConditionCollection)this.content;
+        obj.AddFull(grouping, year, month, day, hour, minute, second);
     }
 
     /// <summary>
     /// Replaces any earlier filter with an icon filter for the given cell and index.
     /// </summary>
-    internal void SetPairValue(Cell5 cell, int index) {
-        ChartInfo obj = new ChartInfo(this);
-        obj.SetCell(cell);
-        obj.SetIndex(index);
+    internal void SetFormat(BorderKind cell, int index) {
+        ViewSlot obj = new ViewSlot(this);
+        obj.Target(cell);
+        obj.Index(index);
         this.content = obj;
-        this.kind = CellChangeKind.Icon;
+        this.kind = ChartType2.Icon;
     }
 
     /// <summary>
-    /// Solid fill with UseDefault off. The background-fill flag is set only for a non-empty color,
-    /// so an empty color registers a format without it. The registered format becomes the matcher's
-    /// brush.
+    /// Solid fill with Visible off. The fill-colour flag is set only for a non-empty color,
+    /// so an empty color registers a format without it. The registered format's index becomes the
+    /// filter's ColumnIndex.
     /// </summary>
-    internal void ApplyCellsColor(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor color) {
-        CellRangeStyle val = this.entries.Owner;
-        SheetContext val2 = val.Sheet;
-        CellBorderMatcher val3 = new CellBorderMatcher(this);
+    internal void SetColor(MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor color) {
+        CellRangeState val = this.entries.Owner();
+        Worksheet2 val2 = val.Sheet;
+        CellStyle10 val3 = new CellStyle10(this);
         this.content = val3;
-        this.kind = CellChangeKind.Color;
-        val3.SetUseDefault(false);
-        SheetShape obj = new SheetShape(val2.Workbook);
-        obj.Placement(AlignmentCode.Solid);
-        obj.BackgroundFill = color.Color;
+        this.kind = ChartType2.Color;
+        val3.Visible(false);
+        CellFormat7 obj = new CellFormat7(val2.Records());
+        obj.PatternKind(FillPattern3.Solid);
+        obj.FillProps.CopyFrom(color.bagm);
         if (!color.Color.IsEmpty)
-            obj.SetChangeFlag(NodeFlag.BackgroundFill);
-        val3.SetBrush(val2.Workbook.Formats().Register(obj));
+            obj.MarkChanged(RecordKind4.FillForeground);
+        val3.ColumnIndex(val2.Records().Formats().Register(obj));
     }
 
     /// <summary>
-    /// UseDefault is on here, unlike ApplyCellsColor.
+    /// Visible is on here, unlike SetColor.
     /// </summary>
-    internal void ApplyCellsColorPair(AlignmentCode pattern, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor primary, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor secondary) {
-        CellBorderMatcher val = new CellBorderMatcher(this);
-        val.SetUseDefault(true);
+    internal void SetColorPair(FillPattern3 pattern, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor primary, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor secondary) {
+        CellStyle10 val = new CellStyle10(this);
+        val.Visible(true);
         this.content = val;
-        this.kind = CellChangeKind.Color;
-        CellRangeStyle val2 = this.entries.Owner;
-        SheetContext val3 = val2.Sheet;
-        SheetShape obj = new SheetShape(val3.Workbook);
-        if (AlignmentCode.None != pattern) {
-            // Solid uses only the primary color. The foreground is set to RGB 0 without its change
+        this.kind = ChartType2.Color;
+        CellRangeState val2 = this.entries.Owner();
+        Worksheet2 val3 = val2.Sheet;
+        CellFormat7 obj = new CellFormat7(val3.Records());
+        if (FillPattern3.None != pattern) {
+            // Solid uses only the primary color. The second colour is set to RGB 0 without its change
             // flag.
-            if (AlignmentCode.Solid == pattern) {
-                obj.Placement(AlignmentCode.Solid);
-                obj.BackgroundFill = primary.Color;
-                obj.SetChangeFlag(NodeFlag.BackgroundFill);
-                obj.ForegroundFill.SetColor(ColorMode.Rgb, 0);
-                val.SetBrush(val3.Workbook.Formats().Register(obj));
+            if (FillPattern3.Solid == pattern) {
+                obj.PatternKind(FillPattern3.Solid);
+                obj.FillProps.CopyFrom(primary.bagm);
+                obj.MarkChanged(RecordKind4.FillForeground);
+                obj.amhr.SetColor(FormulaErrorKind.Rgb, 0);
+                val.ColumnIndex(val3.Records().Formats().Register(obj));
             }
             else {
-                // Other patterns use primary as background and secondary as foreground, and flag
+                // Other patterns use primary as the fill colour and secondary as the second colour, and flag
                 // both as changed.
-                obj.Placement(pattern);
-                obj.BackgroundFill = primary.Color;
-                obj.SetChangeFlag(NodeFlag.BackgroundFill);
-                obj.ForegroundFill = secondary.Color;
-                obj.SetChangeFlag(NodeFlag.ForegroundFill);
-                val.SetBrush(val3.Workbook.Formats().Register(obj));
+                obj.PatternKind(pattern);
+                obj.FillProps.CopyFrom(primary.bagm);
+                obj.MarkChanged(RecordKind4.FillForeground);
+                obj.amhr.CopyFrom(secondary.bagm);
+                obj.MarkChanged(RecordKind4.FillBackground);
+                val.ColumnIndex(val3.Records().Formats().Register(obj));
             }
         }
         else {
             // With no pattern, fixed indexed colors are used and no change flags are set.
-            obj.Placement(pattern);
-            obj.BackgroundFill.SetColor(ColorMode.Indexed, 100);
-            obj.ForegroundFill.SetColor(ColorMode.Indexed, 101);
-            val.SetBrush(val3.Workbook.Formats().Register(obj));
+            obj.PatternKind(pattern);
+            obj.FillProps.SetColor(FormulaErrorKind.Indexed, 100);
+            obj.amhr.SetColor(FormulaErrorKind.Indexed, 101);
+            val.ColumnIndex(val3.Records().Formats().Register(obj));
         }
     }
 
     /// <summary>
     /// Same as SetText but adds. Switches to a new value list if needed, then a null name sets
-    /// IsActive and any other name is added.
+    /// IsDirty (blanks match) and any other name is added.
     /// </summary>
-    internal void AssignText(string name) {
-        if (this.kind != CellChangeKind.Values) {
-            this.kind = CellChangeKind.Values;
-            this.content = new ElementCollection3();
+    internal void SetNote(string name) {
+        if (this.kind != ChartType2.Values) {
+            this.kind = ChartType2.Values;
+            this.content = new ConditionCollection();
         }
 
-        ElementCollection3 obj = (ElementCollection3)this.content;
+        ConditionCollection obj = (ConditionCollection)this.content;
         if (name == null)
-            obj.IsActive(true);
+            obj.IsDirty = true;
         else
             obj.AddName(name);
     }
 
-    internal void SetFilterText(string text) {
+    internal void SetFormula(string text) {
         // Plain text becomes a fresh one-name value list and discards any earlier list. Text with
         // wildcards becomes a single editable Equal criterion, because a value list holds literal
         // names.
         if (HasNoWildcards(text)) {
-            this.kind = CellChangeKind.Values;
-            this.content = new ElementCollection3();
-            ElementCollection3 obj = (ElementCollection3)this.content;
+            this.kind = ChartType2.Values;
+            this.content = new ConditionCollection();
+            ConditionCollection obj = (ConditionCollection)this.content;
             obj.AddName(text);
         }
         else {
-            this.SetPairList(ValueKind2.Equal, text, false, ValueKind2.None, null);
+            this.SetOptions(AnchorType.Equal, text, false, AnchorType.None, null);
         }
 
     }
 
     /// <summary>
-    /// Keeps an existing value list and only sets IsActive on it.
+    /// Keeps an existing value list and only sets IsDirty (blanks match) on it.
     /// </summary>
-    internal void ActivateSheet() {
-        if (CellChangeKind.Values != this.kind) {
-            this.kind = CellChangeKind.Values;
-            this.content = new ElementCollection3();
+    internal void Commit() {
+        if (ChartType2.Values != this.kind) {
+            this.kind = ChartType2.Values;
+            this.content = new ConditionCollection();
         }
 
-        ElementCollection3 obj = (ElementCollection3)this.content;
-        obj.IsActive(true);
+        ConditionCollection obj = (ConditionCollection)this.content;
+        obj.IsDirty = true;
     }
 
     /// <summary>
-    /// One editable NotEqual criterion with a null value. HasSingleFlag checks for this shape.
+    /// One NotEqual criterion with a null value (match-any off).
     /// </summary>
-    internal void InitializeList() {
-        this.kind = CellChangeKind.Custom;
-        FilterCollection2 obj = new FilterCollection2();
-        obj.SetReadOnly(false);
+    internal void ResetToDefault() {
+        this.kind = ChartType2.Custom;
+        CriteriaCollection obj = new CriteriaCollection();
+        obj.MatchAny(false);
         this.content = obj;
-        ArrayItem val = new ArrayItem();
-        val.Kind = ValueKind2.NotEqual;
+        Binding val = new Binding();
+        val.Mode = AnchorType.NotEqual;
         val.Value = null;
-        obj.Add(val);
+        obj.AddCriteria(val);
     }
 
+#if AUTOFILTER_B_CRITERIA_FLAG
+    // Out (MR34): A's criterion (Binding) has no Flag; nothing built calls this.
     /// <summary>
     /// True only for a Custom filter with exactly one NotEqual criterion whose Flag is set. Every
     /// other case returns false.
@@ -346,40 +342,41 @@ internal class SheetCellState {
 
         return false;
     }
+#endif
 
     /// <summary>
-    /// Always replaces Content with a new list. The second criterion is added only when secondKind
+    /// Always replaces Value with a new list. The second criterion is added only when secondKind
     /// is not None, so the list holds one or two items.
     /// </summary>
-    internal void SetPairList(ValueKind2 firstKind, object firstValue, bool readOnly, ValueKind2 secondKind, object secondValue) {
-        this.kind = CellChangeKind.Custom;
-        FilterCollection2 obj = new FilterCollection2();
-        obj.SetReadOnly(readOnly);
+    internal void SetOptions(AnchorType firstKind, object firstValue, bool matchAny, AnchorType secondKind, object secondValue) {
+        this.kind = ChartType2.Custom;
+        CriteriaCollection obj = new CriteriaCollection();
+        obj.MatchAny(matchAny);
         this.content = obj;
-        ArrayItem val = new ArrayItem();
-        val.Kind = firstKind;
+        Binding val = new Binding();
+        val.Mode = firstKind;
         val.Value = firstValue;
-        obj.Add(val);
+        obj.AddCriteria(val);
 
-        if (secondKind != ValueKind2.None) {
-            val = new ArrayItem();
-            val.Kind = secondKind;
+        if (secondKind != AnchorType.None) {
+            val = new Binding();
+            val.Mode = secondKind;
             val.Value = secondValue;
-            obj.Add(val);
+            obj.AddCriteria(val);
         }
     }
 
-    internal void SetRecord(CellFont font) {
-        DateRangeFilter obj = new DateRangeFilter();
-        obj.Kind = font;
-        this.kind = CellChangeKind.Dynamic;
+    internal void SetListValue(FontSizeIndex font) {
+        PeriodWindow obj = new PeriodWindow();
+        obj.FilterType = font;
+        this.kind = ChartType2.Dynamic;
         this.content = obj;
     }
 
-    internal void SetOptions(bool first, bool second, int value) {
-        CellSpanInfo obj = new CellSpanInfo(first, second, value);
+    internal void SetFlags(bool first, bool second, int value) {
+        ItemState obj = new ItemState(first, second, value);
         this.content = obj;
-        this.kind = CellChangeKind.Top10;
+        this.kind = ChartType2.Top10;
     }
 
     /// <summary>
@@ -387,18 +384,18 @@ internal class SheetCellState {
     /// pass every value, as do unknown kinds.
     /// </summary>
     internal bool Matches(object value) {
-        switch (this.Kind) {
-            case CellChangeKind.Color:
-            case CellChangeKind.Dynamic:
-                return ((DateRangeFilter)this.content).Matches(value, this.entries.Owner.Sheet.Workbook.Settings.Calculation.Date1904);
-            case CellChangeKind.Values:
-                return ((ElementCollection3)this.content).ContainsItem(value);
-            case CellChangeKind.Custom:
-                // Date1904 comes from the workbook's calculation settings, so date serials are
+        switch (this.kind) {
+            case ChartType2.Color:
+            case ChartType2.Dynamic:
+                return ((PeriodWindow)this.content).IsInPeriod(value, this.entries.Owner().Sheet.Records().GetWorkbook().GetSettings().IsDate1904());
+            case ChartType2.Values:
+                return ((ConditionCollection)this.content).Contains(value);
+            case ChartType2.Custom:
+                // Date1904 comes from the workbook's settings, so date serials are
                 // read in the workbook's date system.
-                return ((FilterCollection2)this.content).ContainsMatch(value, this.entries.Owner.Sheet.Workbook.Settings.Calculation.Date1904);
-            case CellChangeKind.Icon:
-            case CellChangeKind.Top10:
+                return ((CriteriaCollection)this.content).Matches(value, this.entries.Owner().Sheet.Records().GetWorkbook().GetSettings().IsDate1904());
+            case ChartType2.Icon:
+            case ChartType2.Top10:
                 return true;
             default:
                 return true;
@@ -409,19 +406,19 @@ internal class SheetCellState {
     /// Tests a cell at a row and column. Unlike Matches, Icon is checked here. Top10 and unknown
     /// kinds always pass.
     /// </summary>
-    internal bool TryApply(Cell3 cell, int row, int column) {
-        switch (this.Kind) {
-            case CellChangeKind.Color:
-                return ((CellBorderMatcher)this.content).MatchesCell(cell, row, column);
-            case CellChangeKind.Dynamic:
-                return ((DateRangeFilter)this.content).Matches(cell, this.entries.Owner.Sheet.Workbook.Settings.Calculation.Date1904);
-            case CellChangeKind.Custom:
-                return ((FilterCollection2)this.content).ContainsCriteria(cell, this.entries.Owner.Sheet.Workbook.Settings.Calculation.Date1904);
-            case CellChangeKind.Values:
-                return ((ElementCollection3)this.content).HasMatch(cell);
-            case CellChangeKind.Icon:
-                return ((ChartInfo)this.content).Matches(cell);
-            case CellChangeKind.Top10:
+    internal bool Evaluate(Cell cell, int row, int column) {
+        switch (this.kind) {
+            case ChartType2.Color:
+                return ((CellStyle10)this.content).MatchesRange(cell, row, column);
+            case ChartType2.Dynamic:
+                return ((PeriodWindow)this.content).IsTransactionInPeriod(cell, this.entries.Owner().Sheet.Records().GetWorkbook().GetSettings().IsDate1904());
+            case ChartType2.Custom:
+                return ((CriteriaCollection)this.content).MatchesSource(cell, this.entries.Owner().Sheet.Records().GetWorkbook().GetSettings().IsDate1904());
+            case ChartType2.Values:
+                return ((ConditionCollection)this.content).MatchesQuery(cell);
+            case ChartType2.Icon:
+                return ((ViewSlot)this.content).Accepts(cell);
+            case ChartType2.Top10:
                 return true;
             default:
                 return true;

@@ -5,6 +5,8 @@ using MellaRio.Core.Spreadsheet.Collections;
 internal partial class SheetReader3
 {
     #region Method
+#if AUTOFILTER_B
+    // Out (MR34): B twin of WorksheetReader6.4's filter-column reader over CellRangeStyle (called from ReadGroup, SheetReader3.3.cs:287); its column class is now A's StyleEntry2.
     private static void ReadElement(XmlTextReader reader, CellRangeStyle style)
     {
         int key = 10;
@@ -189,6 +191,7 @@ internal partial class SheetReader3
             style.FormatList.aolm(state);
         }
     }
+#endif
 
     private static void ReadElement(XmlTextReader reader, ElementCollection3 collection)
     {

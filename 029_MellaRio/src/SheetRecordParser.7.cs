@@ -5,6 +5,8 @@ using System.Text;
 
 internal partial class SheetRecordParser
 {
+#if AUTOFILTER_B
+	// Out (MR34): B twin of RecordParser4.8 ReadCell over CellRangeStyle; its column class is now A's StyleEntry2; no caller.
 	private void ParseCellRecord(BinaryStreamReader reader, CellRangeStyle range)
 	{
 		CellFormat8 filter = null;
@@ -210,7 +212,10 @@ internal partial class SheetRecordParser
 			range.Modified = false;
 		}
 	}
+#endif
 
+#if AUTOFILTER_B
+	// Out (MR34): B twin of RecordParser4.8 ReadStyle over CellRangeStyle; its column class is now A's StyleEntry2; no caller.
 	private void ParseDataRecord(BinaryStreamReader reader, CellRangeStyle range)
 	{
 		ReadPayload(reader);
@@ -299,6 +304,7 @@ internal partial class SheetRecordParser
 		state.Kind = CellChangeKind.ValueList;
 		range.FormatList.Add(state);
 	}
+#endif
 
 	private void ParseLabelRecords(BinaryStreamReader reader)
 	{

@@ -246,19 +246,19 @@ internal partial class SheetRecordParser
 				table = new ArrayTable(workbookData.rgf());
 				workbookData.rgf().aavk(table);
 				workbookData.rgf().aavj++;
-				table.ajlf = new ArrayList();
-				table.ajkx = BitConverter.ToUInt16(payload, 4);
-				if (table.ajkx > workbookData.rgf().aavi)
+				table.ExtraRecords = new ArrayList();
+				table.SourceId = BitConverter.ToUInt16(payload, 4);
+				if (table.SourceId > workbookData.rgf().aavi)
 				{
-					workbookData.rgf().aavi = table.ajkx;
+					workbookData.rgf().aavi = table.SourceId;
 				}
 			}
 			else if (kind == 227)
 			{
 				int value = BitConverter.ToUInt16(payload, 4);
-				table.ajkj = ErrorConverter.vyg(value);
+				table.SourceKind = ErrorConverter.vyg(value);
 			}
-			table.ajlf.Add(payload);
+			table.ExtraRecords.Add(payload);
 			recordId = reader.ReadUInt16(headerBuffer);
 		}
 		reader.SeekRelative(-2);

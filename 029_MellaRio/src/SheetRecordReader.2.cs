@@ -264,6 +264,8 @@ internal partial class SheetRecordReader
 		}
 	}
 
+#if AUTOFILTER_B
+	// Out (MR34): B twin of RecordParser2.ReadFilterColumn over CellRangeStyle; its column class is now A's StyleEntry2; no caller.
 	private void ReadFilterColumn(CellRangeStyle style)
 	{
 		data = packageWriter.ReadPrefixedBytes(stream);
@@ -377,6 +379,7 @@ internal partial class SheetRecordReader
 			}
 		}
 	}
+#endif
 
 	private void ReadCustomFilters(FilterCollection2 filters)
 	{

@@ -119,7 +119,7 @@ internal partial class SheetRecordWriter
 				}
 				if (reader.FormatStyle == ValueKind6.TopItems || reader.FormatStyle == ValueKind6.TopPercent)
 				{
-					StyleCollection styles = state.CellStore();
+					StyleEntryCollection styles = state.CellStore();
 					for (int styleIndex = 0; styleIndex < styles.Count; styleIndex++)
 					{
 						StyleEntry2 entry = styles.GetEntry(styleIndex);

@@ -162,7 +162,7 @@ internal partial class SheetXmlReader
                     for (int index = 0; index < valueReader.StyleData.GetEntries().Count; index++)
                     {
                         StyleEntry2 entry = valueReader.StyleData.GetEntries().GetEntry(index);
-                        if (entry.Kind() == ChartType2.ItemState)
+                        if (entry.Kind() == ChartType2.Top10)
                         {
                             PivotField2 field = Context.Cells().GetField(valueReader.RankIndex);
                             field.limit = ((ItemState)entry.Value()).Priority();

@@ -309,7 +309,7 @@ internal partial class SheetXmlWriter6
         {
             foreach (ArrayTable table in caches.Keys)
             {
-                if (table.IsExcluded)
+                if (table.Copied)
                     continue;
                 SheetProperties properties = (SheetProperties)caches[table];
                 WriteCacheEntry(writer, properties.Title, properties.Author);

@@ -7,7 +7,7 @@ internal partial class SheetXmlWriter9
 		writer.WriteStartElement("spTable");
 		writer.WriteAttributeString("spName", node.Address);
 		node.Rebuild();
-		StyleCollection entries = node.CellStore();
+		StyleEntryCollection entries = node.CellStore();
 		if (entries != null)
 		{
 			for (int index = 0; index < entries.Count; ++index)
@@ -30,7 +30,7 @@ internal partial class SheetXmlWriter9
 	{
 		writer.WriteStartElement("spObj");
 		writer.WriteAttributeString("spType", EnumTextConverter2.ToInvariantString(entry.Key()));
-		if (entry.get_Hidden())
+		if (entry.Hidden)
 		{
 			writer.WriteAttributeString("spSaving", "false");
 		}

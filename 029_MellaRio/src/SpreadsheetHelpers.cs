@@ -860,7 +860,7 @@ internal class SpreadsheetHelpers
         StyleEntry2 point = null;
         for (int i = 0; i < A_0.CellStore().Count; i++)
         {
-            point = A_0.CellStore().aonx(i);
+            point = A_0.CellStore().GetEntry(i);
             if (point.Key() == A_1)
                 break;
         }
@@ -884,7 +884,7 @@ internal class SpreadsheetHelpers
         StyleEntry2 point = null;
         for (int i = 0; i < A_0.CellStore().Count; i++)
         {
-            point = A_0.CellStore().aonx(i);
+            point = A_0.CellStore().GetEntry(i);
             if (point.Key() == A_1)
                 break;
         }

@@ -480,7 +480,7 @@ internal class TextLayout4
             if (rows.FilterCount() != 0)
             {
                 flag11 = true;
-                rangeNo = rows.Filters().aefh();
+                rangeNo = rows.Filters().CurrentRange;
             }
             Hashtable hashtable2 = null;
             if (A_1.Notifier().Count > 1024)

@@ -7,17 +7,17 @@ internal class ValueCountRecord : PacketBase
 		Tag((short)290);
 		Size(12);
 		data = new byte[12];
-		double val = DateConverter.asia(A_0.ajky, false);
+		double val = DateConverter.asia(A_0.LastRefresh, false);
 		byte[] array = BitConverter.GetBytes(val);
 		Array.Copy(array, 0, data, 0, 8);
 		int count;
-		if (A_0.ajlb == null)
+		if (A_0.Items == null)
 		{
 			count = 0;
 		}
 		else
 		{
-			count = A_0.ajlb.Count;
+			count = A_0.Items.Count;
 		}
 		int val2 = count;
 		array = BitConverter.GetBytes(val2);

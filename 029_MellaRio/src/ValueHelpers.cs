@@ -78,7 +78,7 @@ internal class ValueHelpers
 		}
 		if (sharedColumns[index])
 		{
-			SharedFormulaRecord record = (SharedFormulaRecord)table.ajkv[index];
+			SharedFormulaRecord record = (SharedFormulaRecord)table.Fields[index];
 			ArrayList items = record.items;
 			if (items == null || items.Count == 0)
 			{

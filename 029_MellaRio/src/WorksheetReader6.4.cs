@@ -176,7 +176,7 @@ internal partial class WorksheetReader6
 		reader.ReadEndElement();
 		if (entry != null)
 		{
-			state.CellStore().aonw(entry);
+			state.CellStore().AddRecord(entry);
 		}
 	}
 

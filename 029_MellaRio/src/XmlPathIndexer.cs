@@ -448,7 +448,7 @@ internal class XmlPathIndexer
 			region.SetLastColumn(region.Cells().Count - 1);
 			sheet.Records().rfg++;
 			region.SetOrder(1);
-			region.EnsureFormulas().aeex(GetRangeAddress(region));
+			region.EnsureFormulas().SetAddress(GetRangeAddress(region));
 			region.SetValueTag(FunctionCode2.XmlTable);
 			region.SetBaseIndex(sheet.jwh().Count);
 			region.SetHost(RecalcPolicy.Xml);

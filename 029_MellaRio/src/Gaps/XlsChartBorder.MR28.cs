@@ -263,6 +263,11 @@ namespace MellaRio.Charts
             : base(application, parent)
         {
         }
+
+        internal ChartInterior(IApplicationContext application, object parent, AreaFormatRecord record)
+            : base(application, parent, record)
+        {
+        }
     }
 }
 

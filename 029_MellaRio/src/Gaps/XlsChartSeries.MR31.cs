@@ -12,7 +12,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 
 namespace MellaRio.Core.Spreadsheet.Charts
 {
-    public class XlsChartSeries : CollectionExtended<XlsChartSerie>, IChartSeries, IList<IChartSerie>
+    public partial class XlsChartSeries : CollectionExtended<XlsChartSerie>, IChartSeries, IList<IChartSerie>
     {
         // the default names are this text and the one-based number of the serie (XlsChart.DefaultSeriesName is the first)
         private const string DefaultNamePrefix = "Serie";
@@ -231,23 +231,19 @@ namespace MellaRio.Core.Spreadsheet.Charts
 
         #region Writing
 
-        // the SERIESFORMAT blocks: the series, then the error bars of each (each one a series of its own)
+        // the SERIESFORMAT blocks: the series, then the error bars and trend lines of each (each one a series of its own),
+        // which each serie writes into TrendErrorList
         internal void SerializeDataToList(RecordArrayList records)
         {
             if (records == null)
                 throw new ArgumentNullException("records");
 
+            ResetTrendLists();
             TrendErrorBarIndex = Count;
             foreach (XlsChartSerie serie in this)
                 serie.__n5feceb66ffc86f38d952786c(records);
 
-            foreach (XlsChartSerie serie in this)
-            {
-                if (serie.HasErrorBarsY)
-                    ((ErrorBars)serie.ErrorBarsY).Serialize(records);
-                if (serie.HasErrorBarsX)
-                    ((ErrorBars)serie.ErrorBarsX).Serialize(records);
-            }
+            records.AddRange(TrendErrorList);
         }
 
         // the data labels of the series and their points (ATTACHEDLABEL blocks after the chart title)

@@ -62,7 +62,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
         private void ResetFrames()
         {
             this.floorFormat = null;
-            this.all = null;
+            this.frameFormat = null;
         }
 
         private IFont GetFont(ChartFontxRecord wrapper)
@@ -294,14 +294,14 @@ namespace MellaRio.Core.Spreadsheet.Charts
 
             records.Add(PlotGrowth.Clone() as BiffRecordRaw);
 
-            if (all != null)
-                all.SerializeRecords(records);
+            if (frameFormat != null)
+                frameFormat.SerializeRecords(records);
 
             chartSeries.SerializeDataToList(records);
             SerializeSeriesGroup(records);
             SerializeTextDefaults(records);
             SerializeAxesUsed(records);
-            records.Add(chartSeries.TrendLabels);
+            records.AddList(chartSeries.TrendLabels);
             SerializeDataTable(records);
 
             if (HasTitle)

@@ -644,12 +644,12 @@ namespace MellaRio.Core.Spreadsheet.Charts
         {
             get
             {
-                if (all == null)
+                if (frameFormat == null)
                 {
-                    all = new MellaRio.Charts.ChartArea(ReservedHandle, this);
-                    all.Interior.ForegroundKnownColor = ExcelColors.None;
+                    frameFormat = new MellaRio.Charts.ChartArea(ReservedHandle, this);
+                    frameFormat.Interior.ForegroundKnownColor = ExcelColors.None;
                 }
-                return all;
+                return frameFormat;
             }
         }
 
@@ -660,12 +660,12 @@ namespace MellaRio.Core.Spreadsheet.Charts
         {
             get
             {
-                return all != null;
+                return frameFormat != null;
             }
             set
             {
                 if (value != HasChartArea)
-                    all = value ? new XlsChartFrameFormat(AppImplementation, this) : null;
+                    frameFormat = value ? new XlsChartFrameFormat(AppImplementation, this) : null;
             }
         }
 

@@ -270,8 +270,8 @@ namespace MellaRio.Core.Spreadsheet.Charts
 
         private void CreateChartFrame()
         {
-            all = new MellaRio.Charts.ChartArea((ExcelObjectFactory)ReservedHandle, this);
-            all.Interior.ForegroundKnownColor = ExcelColors.None;
+            frameFormat = new MellaRio.Charts.ChartArea((ExcelObjectFactory)ReservedHandle, this);
+            frameFormat.Interior.ForegroundKnownColor = ExcelColors.None;
             floorFormat = new XlsChartFrameFormat(ReservedHandle, this, true, false, true);
         }
 

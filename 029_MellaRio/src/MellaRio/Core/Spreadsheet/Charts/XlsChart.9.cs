@@ -97,8 +97,8 @@ namespace MellaRio.Core.Spreadsheet.Charts
 				cloned.plotArea = (XlsChartPlotArea)(plotArea.Clone(cloned));
 			if (dataTable != null)
 				cloned.dataTable = dataTable.Clone(cloned);
-			if (all != null)
-				cloned.all = all.Clone(cloned);
+			if (frameFormat != null)
+				cloned.frameFormat = frameFormat.Clone(cloned);
 			if (biffRecordGroups != null)
 			{
 				cloned.biffRecordGroups = biffRecordGroups.CloneAll();

@@ -291,7 +291,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
 				yErrorBars.FillTokenFlags(arrProcLinkFlag);
 
 			if (serieLabels != null)
-				serieLabels.__n5feceb66ffc86f38d952786c(arrProcLinkFlag);
+				serieLabels.FillTokenFlags(arrProcLinkFlag);
 		}
 
 		#endregion
@@ -314,7 +314,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
 				yErrorBars.ApplyTokenIndexes(prevIndex);
 
 			if (serieLabels != null)
-				serieLabels.__n5feceb66ffc86f38d952786c(prevIndex);
+				serieLabels.ApplyTokenIndexes(prevIndex);
 		}
 
 		#endregion
@@ -401,13 +401,13 @@ namespace MellaRio.Core.Spreadsheet.Charts
 			}
 			if (HasErrorBarsY)
 			{
-				yErrorBars.qsg(chartSeries.TrendErrorList);
+				yErrorBars.Serialize(chartSeries.TrendErrorList);
 			}
 			if (HasErrorBarsX)
 			{
-				xErrorBars.qsg(chartSeries.TrendErrorList);
+				xErrorBars.Serialize(chartSeries.TrendErrorList);
 			}
-			serieLabels.__n5feceb66ffc86f38d952786c(chartSeries.TrendErrorList);
+			serieLabels.Serialize(chartSeries.TrendErrorList);
 		}
 
 		#endregion

@@ -143,12 +143,12 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
 						{
 							case 0:
 								{
-									trendLine.SetName(reader.ReadElementContentAsString());
+									trendLine.Name = reader.ReadElementContentAsString();
 									break;
 								}
 							case 1:
 								{
-									ChartFormatSnapshot format = new ChartFormatSnapshot(trendLine.GetBorder() as XlsChartBorder, null, null, trendLine.GetShadow() as ChartShadow, trendLine.GetFormat3D() as Format3D);
+									ChartFormatSnapshot format = new ChartFormatSnapshot(trendLine.Border as XlsChartBorder, null, null, trendLine.GetShadow() as ChartShadow, trendLine.GetFormat3D() as Format3D);
 									ShapeXmlReader.ReadRelatedContent(reader, format, dataholder, relations);
 									break;
 								}
@@ -156,42 +156,42 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
 								{
 									string strType = ShapeXmlReader.ReadStringValue(reader);
 									XLSXTrendlineType myType = (XLSXTrendlineType)Enum.Parse(typeof(XLSXTrendlineType), strType, false);
-									trendLine.SetType((TrendLineType)myType);
+									trendLine.Type = (TrendLineType)myType;
 									break;
 								}
 							case 3:
 								{
-									trendLine.SetOrder(ShapeXmlReader.ReadIntValue(reader));
+									trendLine.Order = ShapeXmlReader.ReadIntValue(reader);
 									break;
 								}
 							case 4:
 								{
-									trendLine.SetOrder(ShapeXmlReader.ReadIntValue(reader));
+									trendLine.Order = ShapeXmlReader.ReadIntValue(reader);
 									break;
 								}
 							case 5:
 								{
-									trendLine.SetForward(ShapeXmlReader.ReadDoubleValue(reader));
+									trendLine.Forward = ShapeXmlReader.ReadDoubleValue(reader);
 									break;
 								}
 							case 6:
 								{
-									trendLine.SetBackward(ShapeXmlReader.ReadDoubleValue(reader));
+									trendLine.Backward = ShapeXmlReader.ReadDoubleValue(reader);
 									break;
 								}
 							case 7:
 								{
-									trendLine.SetIntercept(ShapeXmlReader.ReadDoubleValue(reader));
+									trendLine.Intercept = ShapeXmlReader.ReadDoubleValue(reader);
 									break;
 								}
 							case 8:
 								{
-									trendLine.SetDisplayRSquared(ShapeXmlReader.ReadBooleanValue(reader));
+									trendLine.DisplayRSquared = ShapeXmlReader.ReadBooleanValue(reader);
 									break;
 								}
 							case 9:
 								{
-									trendLine.SetDisplayEquation(ShapeXmlReader.ReadBooleanValue(reader));
+									trendLine.DisplayEquation = ShapeXmlReader.ReadBooleanValue(reader);
 									break;
 								}
 							case 10:

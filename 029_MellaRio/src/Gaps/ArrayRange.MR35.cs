@@ -1,0 +1,131 @@
+// Written from its callers (MR35): the array value of the formula engine (a grid of cell values walked row by row),
+// its base TileBase (NodeWalkerBase and TileSubset derive from it) and the 1x1 range of a single value.
+
+/// <summary>
+/// A grid of formula values: its size, random access by row and column, row/column slices, a row-major walk
+/// (Visit, then MoveNext until false; Current, CurrentRow and CurrentColumn give the cell reached) and the band of
+/// rows and columns that hold values (FirstIndex..MaxIndex, FirstLevel..MaxLevel; MaxIndex is -1 when none).
+/// </summary>
+internal interface ArrayRange
+{
+    int RowCount { get; }
+    int ColumnCount { get; }
+    int Size { get; }
+    bool IsSingle { get; }
+    ValueKind9 Kind { get; }
+    Expression Resolve(int row, int column);
+    ArrayRange GetRow(int index);
+    ArrayRange GetColumn(int index);
+    void Visit();
+    bool Seek(int row, int column);
+    bool MoveNext();
+    Expression Current { get; }
+    int CurrentRow { get; }
+    int CurrentColumn { get; }
+    int FirstIndex { get; }
+    int MaxIndex { get; }
+    int FirstLevel { get; }
+    int MaxLevel { get; }
+}
+
+/// <summary>
+/// The common body of the array values: fjy and fjz hold the row and column counts, fka, fkb and fkc the
+/// current row, column and value of the walk.
+/// </summary>
+internal abstract class TileBase : ArrayRange
+{
+    protected int fjy;
+    protected int fjz;
+    protected int fka;
+    protected int fkb;
+    protected Expression fkc;
+
+    public virtual int RowCount { get { return fjy; } }
+    public virtual int ColumnCount { get { return fjz; } }
+    public int Size { get { return RowCount * ColumnCount; } }
+    public bool IsSingle { get { return RowCount == 1 && ColumnCount == 1; } }
+    public abstract ValueKind9 Kind { get; }
+    public abstract Expression Resolve(int row, int column);
+    public abstract ArrayRange GetRow(int index);
+    public abstract ArrayRange GetColumn(int index);
+
+    // The walk starts before the first cell: the first MoveNext lands on row 0, column 0.
+    public virtual void Visit()
+    {
+        fka = 0;
+        fkb = -1;
+        fkc = null;
+    }
+
+    public virtual bool Seek(int row, int column)
+    {
+        if (row < 0 || column < 0 || row >= fjy || column >= fjz)
+        {
+            return false;
+        }
+        fka = row;
+        fkb = column;
+        fkc = Resolve(row, column);
+        return true;
+    }
+
+    public virtual bool MoveNext()
+    {
+        if (fka >= fjy)
+        {
+            return false;
+        }
+        fkb++;
+        if (fkb >= fjz)
+        {
+            fka++;
+            fkb = 0;
+            if (fka >= fjy)
+            {
+                return false;
+            }
+        }
+        fkc = Resolve(fka, fkb);
+        return true;
+    }
+
+    public Expression Current { get { return fkc; } }
+    public int CurrentRow { get { return fka; } }
+    public int CurrentColumn { get { return fkb; } }
+    public virtual int FirstIndex { get { return 0; } }
+    public virtual int MaxIndex { get { return fjy - 1; } }
+    public virtual int FirstLevel { get { return 0; } }
+    public virtual int MaxLevel { get { return fjz - 1; } }
+}
+
+/// <summary>
+/// One value seen as a 1x1 array: every cell, row and column of it is the value itself.
+/// </summary>
+internal class ConstantExpression : TileBase
+{
+    private readonly Expression value;
+
+    public ConstantExpression(Expression value)
+    {
+        this.value = value;
+        fjy = 1;
+        fjz = 1;
+    }
+
+    public override ValueKind9 Kind { get { return value == null ? default(ValueKind9) : value.Kind; } }
+
+    public override Expression Resolve(int row, int column)
+    {
+        return value;
+    }
+
+    public override ArrayRange GetRow(int index)
+    {
+        return this;
+    }
+
+    public override ArrayRange GetColumn(int index)
+    {
+        return this;
+    }
+}
