@@ -367,7 +367,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
 			height = LayoutMetrics.hva().Height;
 		}
 
-		if (eio().__n2c624232cdd221771294dfbb() && item is DocPicture && (GetOwner() as DocPicture).TextWrappingStyle == TextWrappingStyle.Inline && height > LayoutMetrics.hva().Width)
+		if (eio().verticalParagraphText && item is DocPicture && (GetOwner() as DocPicture).TextWrappingStyle == TextWrappingStyle.Inline && height > LayoutMetrics.hva().Width)
 		{
 			CellLayoutContext cellContext = (ownerParagraph.OwnerTextBody as TableCell).aec;
 			height = LayoutMetrics.hva().Width + ownerParagraph.aec.__n4fc82b26aecb47d2868c4efb().ucq() - 2d * (cellContext.__n4fc82b26aecb47d2868c4efb().ucr() + cellContext.__n4fc82b26aecb47d2868c4efb().ucs()) - (cellContext.__n4fc82b26aecb47d2868c4efb().ucp() + cellContext.__n4fc82b26aecb47d2868c4efb().ucq());

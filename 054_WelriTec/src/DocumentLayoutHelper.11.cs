@@ -5,7 +5,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
     private double GetPictureVerticalPosition(WelriTec.Fields.DocPicture picture)
     {
         double position = 0.0;
-        double cellTop = ((picture.OwnerParagraph.OwnerTextBody as WelriTec.TableCell).aec as CellLayout).aor();
+        double cellTop = ((picture.OwnerParagraph.OwnerTextBody as WelriTec.TableCell).aec as CellLayout).GetContentTop();
         switch (picture.VerticalOrigin)
         {
             case WelriTec.Documents.VerticalOrigin.Margin:
@@ -48,7 +48,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
         double position = 0.0;
         BoxSpacing spacing = (picture.OwnerParagraph.OwnerTextBody as WelriTec.TableCell).aec;
         double contentWidth = this.eiq().rqs((WelriTec.DocumentObject)picture) + spacing.__n4a44dc15364204a80fe80e90().ucp() + spacing.__n4a44dc15364204a80fe80e90().ucq();
-        double cellLeft = ((picture.OwnerParagraph.OwnerTextBody as WelriTec.TableCell).aec as CellLayout).aop() - spacing.__n4a44dc15364204a80fe80e90().ucp();
+        double cellLeft = ((picture.OwnerParagraph.OwnerTextBody as WelriTec.TableCell).aec as CellLayout).GetContentLeft() - spacing.__n4a44dc15364204a80fe80e90().ucp();
         switch (picture.HorizontalOrigin)
         {
             case WelriTec.Documents.HorizontalOrigin.Margin:
@@ -118,7 +118,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
         WelriTec.TableCell cell = (this.eiu() as WelriTec.Fields.TextRange).OwnerParagraph.Owner as WelriTec.TableCell;
         CellLayoutContext cellContext = ((IIndexable)cell).GetLayoutInfo();
         RectangleF bounds = this.DocumentLayout.sli();
-        if (!(bounds.X < (cellContext as CellLayout).aop()))
+        if (!(bounds.X < (cellContext as CellLayout).GetContentLeft()))
         {
             return;
         }
@@ -129,7 +129,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
         }
         float padding = (float)(cellContext.__n4a44dc15364204a80fe80e90().ucp() + cellContext.__n4fc82b26aecb47d2868c4efb().ucp() - cellSpacing);
         LayoutElement layout = this.DocumentLayout;
-        float cellRight = (cellContext as CellLayout).aop();
+        float cellRight = (cellContext as CellLayout).GetContentLeft();
         layout.skq(cellRight - this.DocumentLayout.sli().X - padding);
     }
 
@@ -164,13 +164,13 @@ internal partial class DocumentLayoutHelper : LayoutBase
         WelriTec.Fields.DocPicture picture = item as WelriTec.Fields.DocPicture;
         if (picture != null && picture.LayoutInCell && this.eio().__n5feceb66ffc86f38d952786c()
             && width > this.LayoutMetrics.hvb().Width + (paragraph.Owner as WelriTec.TableCell).aec.__n4a44dc15364204a80fe80e90().ucq()
-            && !this.eio().__n2c624232cdd221771294dfbb())
+            && !this.eio().verticalParagraphText)
         {
             return this.LayoutMetrics.hva().Width + (paragraph.Owner as WelriTec.TableCell).aec.__n4a44dc15364204a80fe80e90().ucq();
         }
         if (picture != null && picture.LayoutInCell && this.eio().__n5feceb66ffc86f38d952786c()
             && width > this.LayoutMetrics.hvb().Height + (paragraph.Owner as WelriTec.TableCell).aec.__n4a44dc15364204a80fe80e90().ucs()
-            && this.eio().__n2c624232cdd221771294dfbb())
+            && this.eio().verticalParagraphText)
         {
             return this.LayoutMetrics.hva().Height + (paragraph.Owner as WelriTec.TableCell).aec.__n4a44dc15364204a80fe80e90().ucs();
         }

@@ -73,7 +73,7 @@ internal partial class DocumentLayoutHelper : LayoutBase {
         Paragraph obj = s.OwnerParagraph;
         if (inTableCell && owner is TextRange) {
             TableCell cell = obj.Owner as TableCell;
-            tabLayout.SetLeftIndent(((object)cell.aec as CellLayout).aop());
+            tabLayout.SetLeftIndent(((object)cell.aec as CellLayout).GetContentLeft());
         }
 
         Section section = FindOwnerSection(s);

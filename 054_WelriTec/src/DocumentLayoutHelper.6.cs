@@ -119,17 +119,17 @@ internal partial class DocumentLayoutHelper : LayoutBase {
                     if (size.Height > LayoutMetrics.hvb().Height
                         && paragraph != null
                         && ((IIndexable)paragraph).GetLayoutInfo().__n5feceb66ffc86f38d952786c()
-                        && !eio().__n2c624232cdd221771294dfbb()) {
+                        && !eio().verticalParagraphText) {
                         result = true;
-                    } else if (eio().__n2c624232cdd221771294dfbb() && size.Height > LayoutMetrics.hvb().Width) {
+                    } else if (eio().verticalParagraphText && size.Height > LayoutMetrics.hvb().Width) {
                         result = true;
                     }
 
                     if (size.Height <= LayoutMetrics.hvb().Height
                         && size.Width > LayoutMetrics.hvb().Width
-                        && !eio().__n2c624232cdd221771294dfbb()) {
+                        && !eio().verticalParagraphText) {
                         result = true;
-                    } else if (eio().__n2c624232cdd221771294dfbb()
+                    } else if (eio().verticalParagraphText
                         && size.Height <= LayoutMetrics.hvb().Width
                         && size.Width > LayoutMetrics.hvb().Height) {
                         result = true;

@@ -342,7 +342,7 @@ internal partial class DocumentLayoutHelper : LayoutBase
         {
             // Inside a table cell, the position is compared with the cell's right limit plus an
             // extra offset, before the general right-edge check.
-            if ((this.LayoutContext as ColumnStateHandle).lqt().ejw() >= (((this.GetOwner() as TextRange).OwnerParagraph.OwnerTextBody as TableCell).aec as CellLayout).aop() + this.eiq().rqs(this.GetOwner() as DocumentObject))
+            if ((this.LayoutContext as ColumnStateHandle).lqt().ejw() >= (((this.GetOwner() as TextRange).OwnerParagraph.OwnerTextBody as TableCell).aec as CellLayout).GetContentLeft() + this.eiq().rqs(this.GetOwner() as DocumentObject))
                 return true;
         }
 

@@ -94,23 +94,23 @@ internal partial class spr᪼ : RendererBase, System.IDisposable {
         if (ᜅ().ContainsKey(cacheKey)) {
             return ᜅ()[cacheKey];
         }
-        System.Drawing.Font font = r.ᜀ(fontName, size, style);
+        System.Drawing.Font font = FontFactory.CreateFont(fontName, size, style);
         string requestedName = fontName.ToLower();
         bool matched = font.Name.ToLower() != WelriTec.BookmarkStart.b("", key) && font.Name.ToLower().Equals(requestedName);
         if (!matched && !string.IsNullOrEmpty(altFontName) && !fontName.Equals(altFontName)) {
-            font = r.ᜀ(altFontName, size, style);
+            font = FontFactory.CreateFont(altFontName, size, style);
             requestedName = altFontName.ToLower();
         }
         bool found = font.Name.ToLower() != WelriTec.BookmarkStart.b("", key) && font.Name.ToLower().Equals(requestedName);
-        if (!found && byq().Count > 0) {
+        if (!found && GetPdfParameters().PrivateFontList.Count > 0) {
             string privateName = !string.IsNullOrEmpty(altFontName) ? altFontName : fontName;
             string styledName = privateName.ToLower() + GetPrivateFontStyleSuffix(style);
-            if (byq().ContainsKey(styledName)) {
-                System.Drawing.Text.PrivateFontCollection collection = byq()[styledName].ᜀ();
-                font = r.ᜀ(collection.Families[0], size, style);
-            } else if (byq().ContainsKey(privateName.ToLower())) {
-                System.Drawing.Text.PrivateFontCollection collection = byq()[privateName.ToLower()].ᜀ();
-                font = r.ᜀ(collection.Families[0], size, style);
+            if (GetPdfParameters().PrivateFontList.ContainsKey(styledName)) {
+                System.Drawing.Text.PrivateFontCollection collection = GetPdfParameters().PrivateFontList[styledName].FontCollection();
+                font = FontFactory.CreateFont(collection.Families[0], size, style);
+            } else if (GetPdfParameters().PrivateFontList.ContainsKey(privateName.ToLower())) {
+                System.Drawing.Text.PrivateFontCollection collection = GetPdfParameters().PrivateFontList[privateName.ToLower()].FontCollection();
+                font = FontFactory.CreateFont(collection.Families[0], size, style);
             }
         }
         cacheKey = GetFontCacheKey(font.Name, size, style);

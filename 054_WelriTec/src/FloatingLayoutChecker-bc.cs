@@ -105,15 +105,15 @@ internal partial class FloatingLayoutChecker : LayoutBase
                 }
                 if (A_0.Height > this.jeu.mad().Height && paragraph != null
                     && ((DocumentItem)paragraph).Identity().__nd4735e3a265e16eee03f5971()
-                    && !this.jfa().__n4a44dc15364204a80fe80e90())
+                    && !this.jfa().verticalParagraphText)
                     result = true;
-                else if (this.jfa().__n4a44dc15364204a80fe80e90() && A_0.Height > this.jeu.mad().Width)
+                else if (this.jfa().verticalParagraphText && A_0.Height > this.jeu.mad().Width)
                     result = true;
 
                 if (A_0.Height <= this.jeu.mad().Height && A_0.Width > this.jeu.mad().Width
-                    && !this.jfa().__n4a44dc15364204a80fe80e90())
+                    && !this.jfa().verticalParagraphText)
                     result = true;
-                else if (this.jfa().__n4a44dc15364204a80fe80e90() && A_0.Height <= this.jeu.mad().Width
+                else if (this.jfa().verticalParagraphText && A_0.Height <= this.jeu.mad().Width
                     && A_0.Width > this.jeu.mad().Height)
                     result = true;
 

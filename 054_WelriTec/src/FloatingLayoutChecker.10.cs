@@ -131,7 +131,7 @@ internal partial class FloatingLayoutChecker : LayoutBase
 		RectangleF bounds = LayoutGeometry.GetBounds();
 		// A correction is made only when the run starts left of the cell. Otherwise the width is
 		// left unchanged.
-		if (!(bounds.X < (cellLayoutInfo as CellLayout).GetLeft()))
+		if (!(bounds.X < (cellLayoutInfo as CellLayout).GetContentLeft()))
 		{
 			return;
 		}
@@ -144,7 +144,7 @@ internal partial class FloatingLayoutChecker : LayoutBase
 			cellSpacing = tableCell.OwnerRow.OwnerTable.TableFormat.CellSpacing * 2f;
 		}
 		float offset = (float)(((BoxSpacing)cellLayoutInfo).GetPadding().GetLeft() + ((BoxSpacing)cellLayoutInfo).GetBorders().GetLeft() - cellSpacing);
-		float cellLeft = (cellLayoutInfo as CellLayout).GetLeft();
+		float cellLeft = (cellLayoutInfo as CellLayout).GetContentLeft();
 		bounds = LayoutGeometry.GetBounds();
 		LayoutGeometry.SetWidth(cellLeft - bounds.X - offset);
 	}

@@ -276,7 +276,7 @@ partial class FloatingLayoutChecker : LayoutBase {
 		if (limitHeight && height > PageMetrics.mac().Height) {
 			height = PageMetrics.mac().Height;
 		}
-		if (jfa().__n4a44dc15364204a80fe80e90() && p != null && (Owner as DocPicture).TextWrappingStyle == TextWrappingStyle.Inline && height > PageMetrics.mac().Width) {
+		if (jfa().verticalParagraphText && p != null && (Owner as DocPicture).TextWrappingStyle == TextWrappingStyle.Inline && height > PageMetrics.mac().Width) {
 			CellLayoutInfo cellInfo = (hostParagraph.OwnerTextBody as TableCell).kg;
 			height = PageMetrics.mac().Width + ((BoxSpacing)hostParagraph.kg).__n6b86b273ff34fce19d6b804e().fyv() - 2d * (((BoxSpacing)cellInfo).__n6b86b273ff34fce19d6b804e().fyw() + ((BoxSpacing)cellInfo).__n6b86b273ff34fce19d6b804e().fyx()) - (((BoxSpacing)cellInfo).__n6b86b273ff34fce19d6b804e().fyu() + ((BoxSpacing)cellInfo).__n6b86b273ff34fce19d6b804e().fyv());
 		}

@@ -4,7 +4,7 @@ using Spire.Layouting.Layout;
 using Spire.Layouting.Intefaces;
 using Spire.Layouting.Blocks;
 
-internal interface ITextElement : ElementLayout, TextMeasurer
+internal interface ITextElement : ISplittable, TextMeasurer
 {
     string Text {
         get;

@@ -152,8 +152,8 @@ internal partial class ParagraphLayouter : RendererBase, System.IDisposable
 		}
 		if (A_1.Children().Count > 0)
 		{
-			(A_1.Children().ItemAt(0).Owner().GetLayoutInfo() as CellBorderState).SetHasTopBorder(true);
-			(A_1.Children().ItemAt(A_1.Children().Count - 1).Owner().GetLayoutInfo() as CellBorderState).SetHasBottomBorder(true);
+			(A_1.Children().ItemAt(0).Owner().GetLayoutInfo() as CellBorderState).SetIsFirstRow(true);
+			(A_1.Children().ItemAt(A_1.Children().Count - 1).Owner().GetLayoutInfo() as CellBorderState).SetIsLastRow(true);
 		}
 	}
 

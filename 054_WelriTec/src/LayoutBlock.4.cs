@@ -133,7 +133,7 @@ internal partial class LayoutBlock : IDisposable
             // not change inside it, so every call passes the same value.
             if (container is TableCell && !(container as TableCell).OwnerRow.OwnerTable.IsTextBox)
             {
-                (container.GetLayoutInfo() as CellBorderState).UpdateTop(bounds.Y);
+                (container.GetLayoutInfo() as CellBorderState).SetContentTop(bounds.Y);
             }
 
             LayoutBlock lW = Children().ItemAt(i);

@@ -15,7 +15,7 @@ internal partial class PageLayoutCalculator : IDisposable
     /// </summary>
     internal float MeasureParagraphHeight(Paragraph paragraph, PointF position, ParagraphLayouter layouter, PointF limit, ref bool hasWrappedShape, DocumentObject lastItem)
     {
-        if (layouter.cba())
+        if (layouter.HasPendingMarkedRun())
         {
             return 0f;
         }

@@ -21,7 +21,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
         {
             // On this path non-breaking spaces become ordinary spaces, so any underline applied
             // below is not carried onto spaces.
-            if (ᜪ() || byb())
+            if (GetIsFirstLine() || GetHasHeader())
             {
                 text = !string.IsNullOrEmpty(text) ? text.Replace('\u00a0', ' ') : text;
             }

@@ -163,7 +163,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 		{
 			GraphicsState state = ᜐ().Save();
 			ᜐ().TranslateTransform(bounds.X, bounds.Y);
-			shape.ᜀ(ᜐ(), cbe());
+			shape.ᜀ(ᜐ(), IsSuspended());
 			ᜐ().Restore(state);
 		}
 		if (shape.OwnerHyperlinkField != null)

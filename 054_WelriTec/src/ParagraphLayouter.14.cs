@@ -94,8 +94,8 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
     {
       TableCell cell = (block.Owner() as DocPicture).OwnerParagraph.OwnerTextBody as TableCell;
       CellBorderState borderState = (object)((WelriTec.DocumentObject)cell).ᜀ as CellBorderState;
-      float cellLeft = borderState.gcb();
-      float cellTop = borderState.gcc();
+      float cellLeft = borderState.GetContentLeft();
+      float cellTop = borderState.GetContentTop();
       borderState.gcd();
       float cellOffset = (float)((WelriTec.DocumentObject)cell).ᜀ.ᜠ().ᜅ();
       // This offset moves the picture from page coordinates into the rotated cell's frame. It is

@@ -233,7 +233,7 @@ using WelriTec.Fields;
                 return new Bitmap(Image);
             }
 
-            if (cbe())
+            if (IsSuspended())
             {
                 return ResampleForPrint(Image, width, height);
             }

@@ -12,13 +12,13 @@ internal partial class ParagraphLayouter : RendererBase, System.IDisposable
 		System.Drawing.SizeF textSize;
 		using (System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(color))
 		{
-			if (!IsPdfExport() && !IsXpsExport() && font.Underline && !string.IsNullOrEmpty(text))
+			if (!GetIsFirstLine() && !GetHasHeader() && font.Underline && !string.IsNullOrEmpty(text))
 			{
 				// On screen, spaces in underlined text become no-break spaces so the underline is
 				// drawn under them; plain spaces can be left out of the underline.
 				text = text.Replace(' ', '\u00A0');
 			}
-			if ((IsPdfExport() || IsXpsExport()) && !string.IsNullOrEmpty(text))
+			if ((GetIsFirstLine() || GetHasHeader()) && !string.IsNullOrEmpty(text))
 			{
 				// For PDF and XPS export, no-break spaces are turned back into plain spaces, so
 				// the exported text holds ordinary spaces.

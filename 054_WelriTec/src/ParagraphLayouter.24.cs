@@ -110,8 +110,8 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 		CellBorderState borderState = (object)block.Owner().GetLayoutInfo() as CellBorderState;
 		CellLayout cellLayout = (object)block.Owner().GetLayoutInfo() as CellLayout;
 		bool isSplitRow = ((object)parentBlock.Owner() as FrameHost).HostRow().IsSplitted;
-		bool isFirstFragment = ((object)outerBlock.Owner().GetLayoutInfo() as CellBorderState).IsFirstFragment();
-		bool isLastFragment = ((object)outerBlock.Owner().GetLayoutInfo() as CellBorderState).IsLastFragment();
+		bool isFirstFragment = ((object)outerBlock.Owner().GetLayoutInfo() as CellBorderState).IsFirstRow();
+		bool isLastFragment = ((object)outerBlock.Owner().GetLayoutInfo() as CellBorderState).IsLastRow();
 
 		bool skipTop = cellLayout.IsMergedWithPrevious && (!isFirstFragment || !isSplitRow);
 		bool skipBottom = cellLayout.IsSpanStart && (!isLastFragment || isFirstFragment || !isSplitRow);

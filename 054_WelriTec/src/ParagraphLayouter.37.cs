@@ -84,13 +84,13 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 			{
 				entry.Frame = bounds;
 			}
-			entry.EndIndex = ᜭ();
+			entry.EndIndex = GetDepth();
 			dictionary.Add(entry.Text, entry);
 			if (!HasBookmark(entry.Text))
 			{
-				ᜈ().Add(dictionary);
+				GetStyleStack().Add(dictionary);
 			}
-			IEnumerator<BookmarkLevel> enumerator = cbf().GetEnumerator();
+			IEnumerator<BookmarkLevel> enumerator = GetBookmarkLevels().GetEnumerator();
 			try
 			{
 				while (enumerator.MoveNext())
@@ -147,13 +147,13 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 		LayoutEntry entry = new LayoutEntry();
 		entry.Text = field.ᜦ().Split(new char[1] { ' ' }, StringSplitOptions.RemoveEmptyEntries)[1];
 		entry.Frame = block.Bounds();
-		entry.EndIndex = ᜭ();
+		entry.EndIndex = GetDepth();
 		dictionary.Add(entry.Text, entry);
 		if (!HasBookmark(entry.Text))
 		{
-			ᜈ().Add(dictionary);
+			GetStyleStack().Add(dictionary);
 		}
-		foreach (BookmarkLevel item in cbf())
+		foreach (BookmarkLevel item in GetBookmarkLevels())
 		{
 			if (item.Name == entry.Text)
 			{
@@ -195,7 +195,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 	private bool HasBookmark(string name)
 	{
 		bool result = false;
-		foreach (Dictionary<string, LayoutEntry> item in ᜈ())
+		foreach (Dictionary<string, LayoutEntry> item in GetStyleStack())
 		{
 			if (!item.ContainsKey(name))
 			{

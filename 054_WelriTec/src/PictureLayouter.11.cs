@@ -150,7 +150,7 @@ internal partial class PictureLayouter : LayoutBase
         ParagraphBase paragraphItem = item as ParagraphBase;
         if (item is TextSegment)
         {
-            paragraphItem = (item as TextSegment).GetSource() as ParagraphBase;
+            paragraphItem = (item as TextSegment).Source as ParagraphBase;
         }
 
         Paragraph paragraph = paragraphItem.OwnerParagraph;
@@ -196,13 +196,13 @@ internal partial class PictureLayouter : LayoutBase
         return width;
     }
 
-    private void LayoutContent(ElementLayout element, float maxWidth)
+    private void LayoutContent(ISplittable element, float maxWidth)
     {
-        ElementLayout[] stringsplitresult = null;
+        ISplittable[] stringsplitresult = null;
 
         if (GetContainer() is TabStopLayout)
         {
-            stringsplitresult = new ElementLayout[] { element, element };
+            stringsplitresult = new ISplittable[] { element, element };
         }
         else
         {
@@ -229,8 +229,8 @@ internal partial class PictureLayouter : LayoutBase
             TextRange textRange;
             if (element is TextRange)
                 textRange = element as TextRange;
-            else if (element is TextSegment && (element as TextSegment).GetSource() is TextRange)
-                textRange = (element as TextSegment).GetSource() as TextRange;
+            else if (element is TextSegment && (element as TextSegment).Source is TextRange)
+                textRange = (element as TextSegment).Source as TextRange;
             else
                 textRange = null;
 

@@ -208,7 +208,7 @@ internal partial class PictureLayouter : LayoutBase
             }
             else
             {
-                ElementLayout content = Host() as ElementLayout;
+                ISplittable content = Host() as ISplittable;
                 if (content != null
                     && (size.Height <= LayoutGeometry.hvo().Height
                         || Math.Abs(LayoutGeometry.hvo().Height - size.Height) <= 0.5
@@ -259,7 +259,7 @@ internal partial class PictureLayouter : LayoutBase
                 }
             }
 
-            ElementLayout content = Host() as ElementLayout;
+            ISplittable content = Host() as ISplittable;
             bool hasContent = (Host() is TextRange || Host() is TextSegment)
                 && ((LayoutElement2)Host()).GetLayoutInfo().__n5feceb66ffc86f38d952786c();
             if (content != null

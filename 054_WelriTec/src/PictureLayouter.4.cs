@@ -139,7 +139,7 @@ internal partial class PictureLayouter : LayoutBase {
 		}
 
 		bool previousIsSpecial = false;
-		ElementLayout[] parts = new ElementLayout[2];
+		ISplittable[] parts = new ISplittable[2];
 		RectangleF key = new RectangleF(new PointF((float)(area.X - PageContext().Margins().Left()), (float)(area.Y - PageContext().Margins().Top())), new SizeF(0f, 0f));
 		TextRange previousRange = range.PreviousSibling as TextRange;
 		string previousText = string.Empty;

@@ -123,7 +123,7 @@ internal partial class PictureLayouter : LayoutBase
 		return A_0.NextSibling != null && A_0.NextSibling is TextRange;
 	}
 
-	internal void LayoutWords(ElementLayout A_0, SizeF A_1)
+	internal void LayoutWords(ISplittable A_0, SizeF A_1)
 	{
 		if (A_0 == null || !(A_1.Height <= LayoutGeometry.hvo().Height))
 		{
@@ -131,7 +131,7 @@ internal partial class PictureLayouter : LayoutBase
 			IsOverflowing = A_1.Height > LayoutGeometry.hvo().Height;
 			return;
 		}
-		ElementLayout[] result;
+		ISplittable[] result;
 		float availableWidth = (eix as SectionLayouter).LastBounds.Width;
 		if ((Host() as TextRange).OwnerParagraph != null)
 		{
@@ -151,14 +151,14 @@ internal partial class PictureLayouter : LayoutBase
 		}
 		if (ejc() is TabStopLayout)
 		{
-			result = new ElementLayout[2] { A_0, A_0 };
+			result = new ISplittable[2] { A_0, A_0 };
 		}
 		else
 		{
 			ITextElement textElement = Host() as ITextElement;
 			string head = "";
 			string[] words = (Host() as TextRange).Text.Split(' ');
-			ElementLayout[] segments = new ElementLayout[2];
+			ISplittable[] segments = new ISplittable[2];
 			if (words.Length == 1 && A_1.Width > availableWidth)
 			{
 				segments[0] = new TextSegment(textElement, words[0]);

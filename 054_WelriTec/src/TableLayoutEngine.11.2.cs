@@ -184,7 +184,7 @@ internal partial class TableLayoutEngine : LayoutBase
         CellLayout cellLayout = this.qaw.skh().GetLayoutInfo() as CellLayout;
         // The layout result is stored as a slice so the cell can be continued later. A new slice
         // is made when the result holds none.
-        if (cellLayout.aoh())
+        if (cellLayout.IsSplit())
         {
             LayoutSlice slice = A_0.eim() as LayoutSlice;
             if (slice == null)
@@ -192,11 +192,11 @@ internal partial class TableLayoutEngine : LayoutBase
                 slice = new LayoutSlice(A_0.eiu() as IIndexedCollection);
             }
             this.qbb[this.qat] = slice;
-            ((CellLayout)this.qbb[this.qat].Children).aok(true);
+            ((CellLayout)this.qbb[this.qat].Children).SetIsSplit(true);
         }
         this.qaw.slk().Add(this.qax);
         this.qaw.skb(this.qax.skr());
-        if (cellLayout.aol())
+        if (cellLayout.IsVerticalMergeStart)
         {
             // The stored height is the laid-out height plus three extra metric values.
             this.qay[this.qat] = this.qax.sli().Height + cellLayout.__n4fc82b26aecb47d2868c4efb().ucs() + cellLayout.__n4a44dc15364204a80fe80e90().ucs() + cellLayout.__n4a44dc15364204a80fe80e90().ucr();
@@ -211,7 +211,7 @@ internal partial class TableLayoutEngine : LayoutBase
                 this.qaz[this.qat] = this.qbt() - (this.qbd.mll() - 1);
             }
         }
-        else if (!cellLayout.aon())
+        else if (!cellLayout.IsVerticalMergeContinue)
         {
             this.ApplyCellFrameLayout(A_0);
         }
@@ -224,10 +224,10 @@ internal partial class TableLayoutEngine : LayoutBase
         CellLayout cellLayout = this.qaw.skh().GetLayoutInfo() as CellLayout;
         // Both cells are flagged, and the table state becomes Splitted only if it is still
         // Unknown. A later split does not overwrite an earlier Breaked state.
-        if (!cellLayout.aoh() && !A_0.eio().__n2c624232cdd221771294dfbb())
+        if (!cellLayout.IsSplit() && !A_0.eio().verticalParagraphText)
         {
-            ((CellLayout)this.qax.skh().GetLayoutInfo()).aok(true);
-            cellLayout.aok(true);
+            ((CellLayout)this.qax.skh().GetLayoutInfo()).SetIsSplit(true);
+            cellLayout.SetIsSplit(true);
             this.LayoutCellContent(A_0);
             if (this.qbc == LayoutState.Unknown)
             {
@@ -255,7 +255,7 @@ internal partial class TableLayoutEngine : LayoutBase
             return;
         }
         CellLayout cellLayout = this.qaw.skh().GetLayoutInfo() as CellLayout;
-        if (!cellLayout.aoh())
+        if (!cellLayout.IsSplit())
         {
             this.eib = LayoutState.NotFitted;
             return;
@@ -264,7 +264,7 @@ internal partial class TableLayoutEngine : LayoutBase
         if (this.qax.sli().Height == 0f)
         {
             RectangleF rectangleF = this.qax.sli();
-            rectangleF.Height = (float)Math.Abs(cellLayout.aov());
+            rectangleF.Height = (float)Math.Abs(cellLayout.Size());
             this.qax.skf(rectangleF);
         }
         this.LayoutCellContent(A_0);
@@ -272,7 +272,7 @@ internal partial class TableLayoutEngine : LayoutBase
 
     private void LayoutCellContent(LayoutBase A_0)
     {
-        if (!((CellLayout)this.qaw.skh().GetLayoutInfo()).aoh())
+        if (!((CellLayout)this.qaw.skh().GetLayoutInfo()).IsSplit())
         {
             LayoutSlice slice = A_0.eim() as LayoutSlice;
             if (slice == null)
@@ -280,12 +280,12 @@ internal partial class TableLayoutEngine : LayoutBase
                 slice = new LayoutSlice(A_0.eiu() as IIndexedCollection);
             }
             this.qbb[this.qat] = slice;
-            ((CellLayout)this.qbb[this.qat].Children).aok(true);
+            ((CellLayout)this.qbb[this.qat].Children).SetIsSplit(true);
         }
         this.qaw.slk().Add(this.qax);
         this.qaw.skb(this.qax.skr());
         CellLayout cellLayout = this.qax.skh().GetLayoutInfo() as CellLayout;
-        if (cellLayout.aol())
+        if (cellLayout.IsVerticalMergeStart)
         {
             if (this.qax.skh() is TableCell)
             {
@@ -317,7 +317,7 @@ internal partial class TableLayoutEngine : LayoutBase
                 this.qaz[this.qat] = this.qbt() - (this.qbd.mll() - 1);
             }
         }
-        else if (!cellLayout.aon())
+        else if (!cellLayout.IsVerticalMergeContinue)
         {
             this.ApplyCellFrameLayout(A_0);
         }

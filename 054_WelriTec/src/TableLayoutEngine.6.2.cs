@@ -144,14 +144,14 @@ internal partial class TableLayoutEngine : LayoutBase
         LayoutElement element = PageLayout.slk()[index];
         RectangleF bounds = element.sli();
         RectangleF pageBounds = PageLayout.sli();
-        bool verticalMerge = (element.skh().GetLayoutInfo() as CellLayout).aon();
+        bool verticalMerge = (element.skh().GetLayoutInfo() as CellLayout).IsVerticalMergeContinue;
 
         if (qbt() != qbs().__nef2d127de37b942baad06145() - 1)
         {
             CellLayout2 nextCell = qbs().__n5feceb66ffc86f38d952786c(qbt() + 1, index);
             if (nextCell != null)
             {
-                (((IIndexable)nextCell).GetLayoutInfo() as CellLayout).aon();
+                _ = (((IIndexable)nextCell).GetLayoutInfo() as CellLayout).IsVerticalMergeContinue;
             }
         }
 
@@ -185,18 +185,18 @@ internal partial class TableLayoutEngine : LayoutBase
 
         element.skf(bounds);
 
-        if (qbt() > 0 && DocumentLayout.slk().Count > 0 && !(element.skh().GetLayoutInfo() as CellLayout).aol())
+        if (qbt() > 0 && DocumentLayout.slk().Count > 0 && !(element.skh().GetLayoutInfo() as CellLayout).IsVerticalMergeStart)
         {
             RectangleF elementBounds = element.sli();
             ReduceRemainingHeight(elementBounds.X, pageBounds.Height);
         }
-        else if ((element.skh().GetLayoutInfo() as CellLayout).aol())
+        else if ((element.skh().GetLayoutInfo() as CellLayout).IsVerticalMergeStart)
         {
             double remaining = qay[qat] - pageBounds.Height;
             qay[qat] = remaining > 0d ? remaining : 0d;
         }
 
-        if (element.slk()[0].slk().Count > 0 && (PageLayout.skh().Indexer() as CellLayout).aoh())
+        if (element.slk()[0].slk().Count > 0 && (PageLayout.skh().Indexer() as CellLayout).IsSplit())
         {
             SplitRowAtPageBottom(element);
         }
@@ -207,7 +207,7 @@ internal partial class TableLayoutEngine : LayoutBase
         int rowIndex = qbt() - 1;
         LayoutElement element = PageLayout.slk()[index];
         RectangleF bounds = element.sli();
-        bool verticalMerge = (element.skh().GetLayoutInfo() as CellLayout).aon();
+        bool verticalMerge = (element.skh().GetLayoutInfo() as CellLayout).IsVerticalMergeContinue;
         bool continued = false;
         bool mergeStart = false;
 
@@ -220,8 +220,8 @@ internal partial class TableLayoutEngine : LayoutBase
         do
         {
             CellLayout2 cell = qbs().__n5feceb66ffc86f38d952786c(rowIndex, index);
-            mergeStart = (((IIndexable)cell).GetLayoutInfo() as CellLayout).aol();
-            continued = (((IIndexable)cell).GetLayoutInfo() as CellLayout).aon();
+            mergeStart = (((IIndexable)cell).GetLayoutInfo() as CellLayout).IsVerticalMergeStart;
+            continued = (((IIndexable)cell).GetLayoutInfo() as CellLayout).IsVerticalMergeContinue;
             if (continued)
             {
                 rowIndex--;
@@ -245,12 +245,12 @@ internal partial class TableLayoutEngine : LayoutBase
                 RectangleF cellBounds = DocumentLayout.slk()[row].slk()[column].sli();
                 if (x <= cellBounds.X)
                 {
-                    if ((DocumentLayout.slk()[row].slk()[column].skh().GetLayoutInfo() as CellLayout).aol())
+                    if ((DocumentLayout.slk()[row].slk()[column].skh().GetLayoutInfo() as CellLayout).IsVerticalMergeStart)
                     {
                         return qaz[column] != row ? defaultColumn : column;
                     }
 
-                    if (!(DocumentLayout.slk()[row].slk()[column].skh().GetLayoutInfo() as CellLayout).aon())
+                    if (!(DocumentLayout.slk()[row].slk()[column].skh().GetLayoutInfo() as CellLayout).IsVerticalMergeContinue)
                     {
                         return defaultColumn;
                     }
@@ -269,8 +269,8 @@ internal partial class TableLayoutEngine : LayoutBase
         {
             for (int column = 0; column < qbe.Rows[row].Cells.Count; column++)
             {
-                float cellX = (qbe.Rows[row].Cells[column].aec as CellLayout).aop();
-                if (x == cellX && (qbe.Rows[row].Cells[column].aec as CellLayout).aol())
+                float cellX = (qbe.Rows[row].Cells[column].aec as CellLayout).GetContentLeft();
+                if (x == cellX && (qbe.Rows[row].Cells[column].aec as CellLayout).IsVerticalMergeStart)
                 {
                     return column;
                 }
@@ -309,7 +309,7 @@ internal partial class TableLayoutEngine : LayoutBase
                 RectangleF cellBounds = DocumentLayout.slk()[row].slk()[column].sli();
                 if (x <= cellBounds.X)
                 {
-                    if ((DocumentLayout.slk()[row].slk()[column].skh().GetLayoutInfo() as CellLayout).aol())
+                    if ((DocumentLayout.slk()[row].slk()[column].skh().GetLayoutInfo() as CellLayout).IsVerticalMergeStart)
                     {
                         if (qaz[column] == row)
                         {
@@ -318,7 +318,7 @@ internal partial class TableLayoutEngine : LayoutBase
                             return;
                         }
                     }
-                    else if (!(DocumentLayout.slk()[row].slk()[column].skh().GetLayoutInfo() as CellLayout).aon())
+                    else if (!(DocumentLayout.slk()[row].slk()[column].skh().GetLayoutInfo() as CellLayout).IsVerticalMergeContinue)
                     {
                         return;
                     }

@@ -113,36 +113,36 @@ internal partial class TableLayoutEngine : LayoutBase
         {
             column = FindSpanEnd(rowIndex, startColumn);
             CellLayout cellLayout = ((IIndexable)GetCellGrid().GetCell(rowIndex, column)).GetLayoutInfo() as CellLayout;
-            if (!cellLayout.IsMergeStart() && !cellLayout.IsMergeContinue())
+            if (!cellLayout.IsVerticalMergeStart && !cellLayout.IsVerticalMergeContinue)
             {
                 return;
             }
             // A continue cell whose upper neighbour is not merged is promoted to a merge start, so
             // the upward walk ends on it.
-            if (rowIndex > 0 && cellLayout.IsMergeContinue())
+            if (rowIndex > 0 && cellLayout.IsVerticalMergeContinue)
             {
                 CellLayout2 previousCell = GetCellGrid().GetCell(rowIndex - 1, column);
                 if (previousCell != null)
                 {
                     CellLayout previousLayout = ((IIndexable)previousCell).GetLayoutInfo() as CellLayout;
-                    if (!previousLayout.IsMergeStart() && !previousLayout.IsMergeContinue())
+                    if (!previousLayout.IsVerticalMergeStart && !previousLayout.IsVerticalMergeContinue)
                     {
-                        cellLayout.SetMergeStart(true);
+                        cellLayout.IsVerticalMergeStart = true;
                     }
                 }
             }
             if (mergeAllRows || (mergeStartRow == rowIndex && resumeMerge))
             {
-                if (cellLayout.IsMergeContinue())
+                if (cellLayout.IsVerticalMergeContinue)
                 {
                     // The cell counts as a start only when the rows already laid out are exactly
                     // the rows between it and the current row.
-                    cellLayout.SetMergeStart(DocumentLayout.GetChildren().Count == GetCurrentRowIndex() - rowIndex);
+                    cellLayout.IsVerticalMergeStart = DocumentLayout.GetChildren().Count == GetCurrentRowIndex() - rowIndex;
                 }
                 rowOffset = GetCurrentRowIndex();
                 mergeStartRow = rowIndex;
             }
-            if (cellLayout.IsMergeStart() && DocumentLayout.GetChildren().Count + rowOffset > rowIndex)
+            if (cellLayout.IsVerticalMergeStart && DocumentLayout.GetChildren().Count + rowOffset > rowIndex)
             {
                 if (DocumentLayout.GetChildren().Count == 0)
                 {
@@ -189,7 +189,7 @@ internal partial class TableLayoutEngine : LayoutBase
                 // The merged cell is laid out again only once the merge ends: either the current
                 // cell does not continue it, or this is the last row, or the next row's cell is
                 // not a Continue.
-                if (!(PageLayout.GetChildren()[startColumn].GetEntity().Indexer() as CellLayout).IsMergeContinue())
+                if (!(PageLayout.GetChildren()[startColumn].GetEntity().Indexer() as CellLayout).IsVerticalMergeContinue)
                 {
                     return;
                 }
@@ -210,7 +210,7 @@ internal partial class TableLayoutEngine : LayoutBase
             }
             // The start row has no laid-out element yet, so a fresh element is sized instead. Its
             // top padding is taken off the height.
-            if (cellLayout.IsMergeStart() && DocumentLayout.GetChildren().Count <= rowIndex)
+            if (cellLayout.IsVerticalMergeStart && DocumentLayout.GetChildren().Count <= rowIndex)
             {
                 LayoutElement cellElement = new LayoutElement((IIndexable)GetCellGrid().GetCell(rowIndex, column));
                 bool cellIsHeader = false;

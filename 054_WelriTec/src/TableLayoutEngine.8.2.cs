@@ -37,7 +37,7 @@ internal partial class TableLayoutEngine : LayoutBase
             {
                 cell = row.GetChildren()[cellIndex];
                 cellLayout = cell.GetOwner().GetLayoutInfo() as CellLayout;
-                columnSpaningFlag = cellLayout.IsSpannedColumn();
+                columnSpaningFlag = cellLayout.IsHorizontalMergeContinue;
                 cellMerge = CellMerge.None;
                 if (cell.GetOwner() is TableCell)
                 {
@@ -45,7 +45,7 @@ internal partial class TableLayoutEngine : LayoutBase
                 }
                 // Placeholder cells never get aligned. They are either dropped, or have their
                 // first child removed, and then the loop moves on.
-                if (cellLayout.IsSkipped() || columnSpaningFlag)
+                if (cellLayout.IsVerticalMergeContinue || columnSpaningFlag)
                 {
                     if (IsPrecededByHeaderRow(rowIndex, cellIndex) || columnSpaningFlag)
                     {
@@ -130,7 +130,7 @@ internal partial class TableLayoutEngine : LayoutBase
                 {
                     contentBounds = content.GetBounds();
                 }
-                alignment = contentLayout.GetVerticalAlignment();
+                alignment = contentLayout.CellVerticalAlignment();
                 switch (alignment)
                 {
                     case VerticalAlignment.Middle:

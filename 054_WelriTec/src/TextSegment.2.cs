@@ -65,7 +65,7 @@ internal partial class TextSegment : BlockLayout
         }
     }
 
-    public void Render(LayoutContext2 context, LayoutElement element)
+    public void Render(FontResolver context, LayoutElement element)
     {
         if (Source is WelriTec.Fields.Field && this.Text != null && this.Text != string.Empty)
         {
@@ -78,16 +78,16 @@ internal partial class TextSegment : BlockLayout
             _tstr.Draw(context, element, this.Text);
     }
 
-    public void Draw(LayoutContext2 context, LayoutElement element)
+    public void Draw(FontResolver context, LayoutElement element)
     {
     }
 
-    public BlockLayout[] Wrap(LayoutContext2 context, SizeF size, float left_pos, float right_pos)
+    public BlockLayout[] Wrap(FontResolver context, SizeF size, float left_pos, float right_pos)
     {
         return SplitToWidth(context, size.Width, _tstr, this.Text, left_pos, right_pos);
     }
 
-    public SizeF Measure(LayoutContext2 context)
+    public SizeF Measure(FontResolver context)
     {
         return ((ITextMeasurer)_tstr).Measure(context, GetText());
     }
@@ -95,7 +95,7 @@ internal partial class TextSegment : BlockLayout
     /// <summary>
     /// split text into lines
     /// </summary>
-    public static BlockLayout[] SplitToWidth(LayoutContext2 context, double Page_Width, ITextWidget tstr, string text, float left_pos, float right_pos)
+    public static BlockLayout[] SplitToWidth(FontResolver context, double Page_Width, ITextWidget tstr, string text, float left_pos, float right_pos)
     {
         int key = 10;
         StringFormat strFormat = new StringFormat(StringFormat.GenericTypographic);
@@ -184,7 +184,7 @@ internal partial class TextSegment : BlockLayout
         return resultArray;
     }
 
-    public static BlockLayout[] SplitAt(LayoutContext2 context, double Page_Width, ITextWidget tstr, TextSpan strLine, float left_pos, float right_pos)
+    public static BlockLayout[] SplitAt(FontResolver context, double Page_Width, ITextWidget tstr, TextSpan strLine, float left_pos, float right_pos)
     {
         string strText = String.Empty;
 

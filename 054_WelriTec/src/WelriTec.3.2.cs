@@ -9,29 +9,29 @@ internal partial class spr᪺ : RendererBase, System.IDisposable {
                 target = hyperlink.Uri;
             }
             else if (type == WelriTec.Documents.HyperlinkType.Bookmark) {
-                System.Collections.Generic.Dictionary<string, sprᳶ> item = new System.Collections.Generic.Dictionary<string, sprᳶ>();
-                sprᳶ link = new sprᳶ();
+                System.Collections.Generic.Dictionary<string, LayoutEntry> item = new System.Collections.Generic.Dictionary<string, LayoutEntry>();
+                LayoutEntry link = new LayoutEntry();
                 int stringKey = 11;
-                link.ᜁ(hyperlink.Field.Value.Replace(WelriTec.BookmarkStart.b("]얧ਃଉݏ᙭਻ର", stringKey), string.Empty));
+                link.Text = hyperlink.Field.Value.Replace(WelriTec.BookmarkStart.b("]얧ਃଉݏ᙭਻ର", stringKey), string.Empty);
                 if (hyperlink.BookmarkName.ToLower().StartsWith(WelriTec.BookmarkStart.b("", stringKey))) {
-                    link.ᜁ(this.bzz);
-                    link.ᜀ(true);
+                    link.Frame = this.bzz;
+                    link.IsHighlighted = true;
                 }
                 else {
-                    link.ᜁ(bounds);
+                    link.Frame = bounds;
                 }
-                link.ᜁ(this.ᜭ());
-                item.Add(link.ᜅ(), link);
-                if (!this.ContainsLink(link.ᜅ())) {
-                    this.ᜈ().Add(item);
+                link.EndIndex = this.ᜭ();
+                item.Add(link.Text, link);
+                if (!this.ContainsLink(link.Text)) {
+                    this.BookmarkCoordinatesList.Add(item);
                 }
-                using (System.Collections.Generic.List<WelriTec.Documents.Rendering.BookmarkLevel>.Enumerator levels = this.cai().GetEnumerator()) {
+                using (System.Collections.Generic.List<WelriTec.Documents.Rendering.BookmarkLevel>.Enumerator levels = this.BookmarkLevels.GetEnumerator()) {
                     while (levels.MoveNext()) {
                         WelriTec.Documents.Rendering.BookmarkLevel level = levels.Current;
-                        if (level.Name == link.ᜅ()) {
-                            link.ᜀ(level.TargetBounds);
-                            link.ᜀ(level.TargetPageNumber);
-                            link.ᜀ(level.Text);
+                        if (level.Name == link.Text) {
+                            link.ClipBounds = level.TargetBounds;
+                            link.StartIndex = level.TargetPageNumber;
+                            link.FontName = level.Text;
                             break;
                         }
                         if (level.ChildObjects.Count > 0) {
@@ -44,14 +44,14 @@ internal partial class spr᪺ : RendererBase, System.IDisposable {
             this.AddLink(target, bounds);
         }
 
-		private void FindBookmarkTarget(sprᳶ link, WelriTec.Documents.Rendering.BookmarkLevel parent) {
+		private void FindBookmarkTarget(LayoutEntry link, WelriTec.Documents.Rendering.BookmarkLevel parent) {
             using (System.Collections.Generic.List<WelriTec.Documents.Rendering.BookmarkLevel>.Enumerator children = parent.ChildObjects.GetEnumerator()) {
                 while (children.MoveNext()) {
                     WelriTec.Documents.Rendering.BookmarkLevel current = children.Current;
-                    if (current.Name == link.ᜅ()) {
-                        link.ᜀ(current.TargetBounds);
-                        link.ᜀ(current.TargetPageNumber);
-                        link.ᜀ(current.Text);
+                    if (current.Name == link.Text) {
+                        link.ClipBounds = current.TargetBounds;
+                        link.StartIndex = current.TargetPageNumber;
+                        link.FontName = current.Text;
                         break;
                     } else if (current.ChildObjects.Count > 0) {
                         this.FindBookmarkTarget(link, current);
@@ -60,33 +60,33 @@ internal partial class spr᪺ : RendererBase, System.IDisposable {
             }
         }
         internal void AddFieldLink(WelriTec.Fields.Field field, spr᪁ layout) {
-            System.Collections.Generic.Dictionary<string, sprᳶ> item = new System.Collections.Generic.Dictionary<string, sprᳶ>();
-            sprᳶ link = new sprᳶ();
+            System.Collections.Generic.Dictionary<string, LayoutEntry> item = new System.Collections.Generic.Dictionary<string, LayoutEntry>();
+            LayoutEntry link = new LayoutEntry();
             string[] codeParts = field.ᜦ().Split(new char[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries);
-            link.ᜁ(codeParts[1]);
-            link.ᜁ(layout.dpe());
-            link.ᜁ(this.ᜭ());
-            item.Add(link.ᜅ(), link);
-            if (!this.ContainsLink(link.ᜅ())) {
-                this.ᜈ().Add(item);
+            link.Text = codeParts[1];
+            link.Frame = layout.dpe();
+            link.EndIndex = this.ᜭ();
+            item.Add(link.Text, link);
+            if (!this.ContainsLink(link.Text)) {
+                this.BookmarkCoordinatesList.Add(item);
             }
-            using (System.Collections.Generic.List<WelriTec.Documents.Rendering.BookmarkLevel>.Enumerator levels = this.cai().GetEnumerator()) {
+            using (System.Collections.Generic.List<WelriTec.Documents.Rendering.BookmarkLevel>.Enumerator levels = this.BookmarkLevels.GetEnumerator()) {
                 while (levels.MoveNext()) {
                     WelriTec.Documents.Rendering.BookmarkLevel level = levels.Current;
-                    if (level.Name == link.ᜅ()) {
-                        link.ᜀ(level.TargetBounds);
-                        link.ᜀ(level.TargetPageNumber);
-                        link.ᜀ(level.Text);
+                    if (level.Name == link.Text) {
+                        link.ClipBounds = level.TargetBounds;
+                        link.StartIndex = level.TargetPageNumber;
+                        link.FontName = level.Text;
                         break;
                     }
                     if (level.ChildObjects.Count > 0) {
                         using (System.Collections.Generic.List<WelriTec.Documents.Rendering.BookmarkLevel>.Enumerator children = level.ChildObjects.GetEnumerator()) {
                             while (children.MoveNext()) {
                                 WelriTec.Documents.Rendering.BookmarkLevel child = children.Current;
-                                if (child.Name == link.ᜅ()) {
-                                    link.ᜀ(child.TargetBounds);
-                                    link.ᜀ(child.TargetPageNumber);
-                                    link.ᜀ(child.Text);
+                                if (child.Name == link.Text) {
+                                    link.ClipBounds = child.TargetBounds;
+                                    link.StartIndex = child.TargetPageNumber;
+                                    link.FontName = child.Text;
                                     break;
                                 }
                             }
@@ -100,37 +100,37 @@ internal partial class spr᪺ : RendererBase, System.IDisposable {
             if (!string.IsNullOrEmpty(target)) {
                 System.Collections.Generic.Dictionary<string, System.Drawing.RectangleF> dictionary = new System.Collections.Generic.Dictionary<string, System.Drawing.RectangleF>();
                 dictionary.Add(target, bounds);
-                if (this.ᜠ.Contains(dictionary)) {
+                if (this.PageBookmarkNames.Contains(dictionary)) {
                     return;
                 }
-                this.ᜠ.Add(dictionary);
+                this.PageBookmarkNames.Add(dictionary);
             }
         }
 
 		private bool ContainsLink(string name) {
-            foreach(var listContent in this.ᜈ()) {
+            foreach(var listContent in this.BookmarkCoordinatesList) {
                 if (listContent.ContainsKey(name)) {
                     return true;
                 }
             }
             return false;
         }
-        internal void UpdateTocLink(WelriTec.Documents.Paragraph paragraph, sprᳶ link) {
+        internal void UpdateTocLink(WelriTec.Documents.Paragraph paragraph, LayoutEntry link) {
             int stringKey = 10;
-            if (link.ᜅ() == null || paragraph.Document.TOC == null) {
+            if (link.Text == null || paragraph.Document.TOC == null) {
                 return;
             }
-            if (!link.ᜅ().StartsWith(WelriTec.BookmarkStart.b("fc챮첲٨਻脺췾첼", stringKey))) {
+            if (!link.Text.StartsWith(WelriTec.BookmarkStart.b("fc챮첲٨਻脺췾첼", stringKey))) {
                 return;
             }
             int rawOutlineLevel = paragraph.Format.OutlineLevelEx;
             paragraph.Document.TOC.UpdateLevels();
-            link.ᜂ(paragraph.Text);
+            link.Language = paragraph.Text;
             if (paragraph.Document.TOC.TOCLevels.Contains(rawOutlineLevel)) {
-                link.ᜂ(rawOutlineLevel);
+                link.Line = rawOutlineLevel;
             }
-            if ((link.ᜃ() == 0) && (paragraph.Format.OutlineLevelEx <= 9)) {
-                link.ᜂ(paragraph.Format.OutlineLevelEx);
+            if ((link.Line == 0) && (paragraph.Format.OutlineLevelEx <= 9)) {
+                link.Line = paragraph.Format.OutlineLevelEx;
             }
         }
 

@@ -149,7 +149,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
       {
         if (System.IO.File.Exists(path))
         {
-          htmlImageHelper.ᜁ(path);
+          htmlImageHelper.AddFontFile(path);
         }
       }
     }
@@ -387,14 +387,14 @@ internal partial class spr᪺ : RendererBase, IDisposable
       }
     }
 
-    internal List<Dictionary<string, sprᳶ>> BookmarkCoordinatesList
+    internal List<Dictionary<string, LayoutEntry>> BookmarkCoordinatesList
     {
         get
         {
             if (bookmarkCoordinatesList == null)
             {
                 bookmarkCoordinatesList =
-                  new List<Dictionary<string, sprᳶ>>();
+                  new List<Dictionary<string, LayoutEntry>>();
             }
             return bookmarkCoordinatesList;
         }
@@ -465,14 +465,14 @@ internal partial class spr᪺ : RendererBase, IDisposable
     private string ParaAfterNumTab = "";
     private List<BookmarkLevel> bookmarkLevels = new
       List<BookmarkLevel>();
-    private List<Dictionary<string, sprᳶ>>
+    private List<Dictionary<string, LayoutEntry>>
       bookmarkCoordinatesList =
         new List<Dictionary<string,
-          sprᳶ>>();
+          LayoutEntry>>();
     private cq XtraSpaceResolver
       = new cq();
-    private cp
-      htmlImageHelper = new cp();
+    private FontLoader
+      htmlImageHelper = new FontLoader();
     #region 私有字段
     private float lastPageWidth = float.MinValue;
     private float lastPageHeight = float.MinValue;

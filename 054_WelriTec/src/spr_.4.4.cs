@@ -96,7 +96,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
         // Only one of these is used, depending on bya(). Either the ᜍ() state is pushed or the
         // Graphics state is saved, and the matching restore comes at the end of the method.
         System.Drawing.Drawing2D.GraphicsState J = null;
-        __na808c7298b09118517ed0c18 matrix = null;
+        TransformMatrix matrix = null;
         if (bya())
         {
             ᜍ().ᜀ();
@@ -193,10 +193,10 @@ internal partial class spr᪺ : RendererBase, IDisposable
             o = new RectangleF(o.X, o.Y, c.Width + A_0.EffectExtentLeft, c.Height + A_0.EffectExtentTop);
             if (bya())
             {
-                matrix = new __na808c7298b09118517ed0c18();
-                matrix.ᜀ(r.X + (r.Width / 2), r.Y + (r.Height / 2));
-                matrix.ᜀ(A_0.Rotation);
-                matrix.ᜀ(-(r.X + (r.Width / 2)), -(r.Y + (r.Height / 2)));
+                matrix = new TransformMatrix();
+                matrix.Translate(r.X + (r.Width / 2), r.Y + (r.Height / 2));
+                matrix.Rotate(A_0.Rotation);
+                matrix.Translate(-(r.X + (r.Width / 2)), -(r.Y + (r.Height / 2)));
             }
             else
             {
@@ -265,7 +265,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
                     ᜍ().ᜀ(bmp, new RectangleF(0, 0, b.Height, b.Width), matrix);
                     ᜍ().ᜃ();
                 }
-                else if (__na808c7298b09118517ed0c18.ᜀ(matrix, (__na808c7298b09118517ed0c18)null))
+                else if (matrix != null)
                 {
                     ᜍ().ᜀ();
                     ᜍ().ᜀ(bmp, new RectangleF(b.Location, c.Size), matrix);

@@ -361,10 +361,10 @@ internal partial class spr᪺ : RendererBase, IDisposable
             {
                 float num4 = A_1.X + A_1.Width / 2f;
                 float num5 = A_1.Y + A_1.Height / 2f;
-                __na808c7298b09118517ed0c18 matrix = new __na808c7298b09118517ed0c18();
-                matrix.ᜀ(num4, num5);
-                matrix.ᜀ(-45f);
-                matrix.ᜀ(-num4, 0f - num5);
+                TransformMatrix matrix = new TransformMatrix();
+                matrix.Translate(num4, num5);
+                matrix.Rotate(-45f);
+                matrix.Translate(-num4, 0f - num5);
                 ᜍ().ᜀ(image, A_1, matrix);
             }
             else

@@ -23,31 +23,31 @@ internal partial class spr᪼ : RendererBase, IDisposable
 			break;
 		case HyperlinkType.Bookmark:
 		{
-			Dictionary<string, ey> entries = new Dictionary<string, ey>();
-			ey entry = new ey();
-			entry.ᜁ(hyperlink.Field.Value.Replace(BookmarkStart.b("", keyIndex), string.Empty));
+			Dictionary<string, LayoutEntry> entries = new Dictionary<string, LayoutEntry>();
+			LayoutEntry entry = new LayoutEntry();
+			entry.Text = hyperlink.Field.Value.Replace(BookmarkStart.b("", keyIndex), string.Empty);
 			if (hyperlink.BookmarkName.ToLower().StartsWith(BookmarkStart.b("", keyIndex)))
 			{
-				entry.ᜁ(caq);
-				entry.ᜀ(true);
+				entry.Frame = caq;
+				entry.IsHighlighted = true;
 			}
 			else
 			{
-				entry.ᜁ(bounds);
+				entry.Frame = bounds;
 			}
-			entry.ᜁ(ᜭ());
-			entries.Add(entry.ᜅ(), entry);
-			if (!ᜀ(entry.ᜅ()))
+			entry.EndIndex = ᜭ();
+			entries.Add(entry.Text, entry);
+			if (!ᜀ(entry.Text))
 			{
 				ᜈ().Add(entries);
 			}
 			foreach (BookmarkLevel item in caz())
 			{
-				if (item.Name == entry.ᜅ())
+				if (item.Name == entry.Text)
 				{
-					entry.ᜀ(item.TargetBounds);
-					entry.ᜀ(item.TargetPageNumber);
-					entry.ᜀ(item.Text);
+					entry.ClipBounds = item.TargetBounds;
+					entry.StartIndex = item.TargetPageNumber;
+					entry.FontName = item.Text;
 					break;
 				}
 				if (item.ChildObjects.Count > 0)
@@ -61,15 +61,15 @@ internal partial class spr᪼ : RendererBase, IDisposable
 		ᜀ(target, bounds);
 	}
 
-	private void ᜀ(ey entry, BookmarkLevel level)
+	private void ᜀ(LayoutEntry entry, BookmarkLevel level)
 	{
 		foreach (BookmarkLevel childObject in level.ChildObjects)
 		{
-			if (childObject.Name == entry.ᜅ())
+			if (childObject.Name == entry.Text)
 			{
-				entry.ᜀ(childObject.TargetBounds);
-				entry.ᜀ(childObject.TargetPageNumber);
-				entry.ᜀ(childObject.Text);
+				entry.ClipBounds = childObject.TargetBounds;
+				entry.StartIndex = childObject.TargetPageNumber;
+				entry.FontName = childObject.Text;
 				break;
 			}
 			if (childObject.ChildObjects.Count > 0)
@@ -81,33 +81,33 @@ internal partial class spr᪼ : RendererBase, IDisposable
 
 	internal void ᜁ(Field field, spr᪃ layout)
 	{
-		Dictionary<string, ey> entries = new Dictionary<string, ey>();
-		ey entry = new ey();
+		Dictionary<string, LayoutEntry> entries = new Dictionary<string, LayoutEntry>();
+		LayoutEntry entry = new LayoutEntry();
 		string[] array = field.ᜦ().Split(new char[1] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-		entry.ᜁ(array[1]);
-		entry.ᜁ(layout.dpv());
-		entry.ᜁ(ᜭ());
-		entries.Add(entry.ᜅ(), entry);
-		if (!ᜀ(entry.ᜅ()))
+		entry.Text = array[1];
+		entry.Frame = layout.dpv();
+		entry.EndIndex = ᜭ();
+		entries.Add(entry.Text, entry);
+		if (!ᜀ(entry.Text))
 		{
 			ᜈ().Add(entries);
 		}
 		foreach (BookmarkLevel item in caz())
 		{
-			if (item.Name == entry.ᜅ())
+			if (item.Name == entry.Text)
 			{
-				entry.ᜀ(item.TargetBounds);
-				entry.ᜀ(item.TargetPageNumber);
-				entry.ᜀ(item.Text);
+				entry.ClipBounds = item.TargetBounds;
+				entry.StartIndex = item.TargetPageNumber;
+				entry.FontName = item.Text;
 				break;
 			}
 			foreach (BookmarkLevel childObject in item.ChildObjects)
 			{
-				if (childObject.Name == entry.ᜅ())
+				if (childObject.Name == entry.Text)
 				{
-					entry.ᜀ(childObject.TargetBounds);
-					entry.ᜀ(childObject.TargetPageNumber);
-					entry.ᜀ(childObject.Text);
+					entry.ClipBounds = childObject.TargetBounds;
+					entry.StartIndex = childObject.TargetPageNumber;
+					entry.FontName = childObject.Text;
 					break;
 				}
 			}
@@ -132,7 +132,7 @@ internal partial class spr᪼ : RendererBase, IDisposable
 	private bool ᜀ(string key)
 	{
 		bool result = false;
-		foreach (Dictionary<string, ey> item in ᜈ())
+		foreach (Dictionary<string, LayoutEntry> item in ᜈ())
 		{
 			if (item.ContainsKey(key))
 			{
@@ -143,10 +143,10 @@ internal partial class spr᪼ : RendererBase, IDisposable
 		return result;
 	}
 
-	internal void ᜀ(Paragraph paragraph, ey entry)
+	internal void ᜀ(Paragraph paragraph, LayoutEntry entry)
 	{
 		int keyIndex = 0;
-		if (entry.ᜅ() == null)
+		if (entry.Text == null)
 		{
 			return;
 		}
@@ -154,20 +154,20 @@ internal partial class spr᪼ : RendererBase, IDisposable
 		{
 			return;
 		}
-		if (!entry.ᜅ().StartsWith(BookmarkStart.b("", keyIndex)))
+		if (!entry.Text.StartsWith(BookmarkStart.b("", keyIndex)))
 		{
 			return;
 		}
 		int level = paragraph.Format.OutlineLevelEx;
 		paragraph.Document.TOC.UpdateLevels();
-		entry.ᜂ(paragraph.Text);
+		entry.Language = paragraph.Text;
 		if (paragraph.Document.TOC.TOCLevels.Contains(level))
 		{
-			entry.ᜂ(level);
+			entry.Line = level;
 		}
-		if (entry.ᜃ() == 0 && paragraph.Format.OutlineLevelEx <= 9)
+		if (entry.Line == 0 && paragraph.Format.OutlineLevelEx <= 9)
 		{
-			entry.ᜂ(paragraph.Format.OutlineLevelEx);
+			entry.Line = paragraph.Format.OutlineLevelEx;
 		}
 	}
 

@@ -13,11 +13,11 @@ internal partial class spr᪼ : RendererBase, IDisposable
         {
             // Underlined spaces become no-break spaces so the underline is drawn under them; the
             // two guards below turn them back for the other output modes.
-            if (!ᜪ() && !bys() && A_2.Underline && !string.IsNullOrEmpty(A_0))
+            if (!GetIsFirstLine() && !GetHasHeader() && A_2.Underline && !string.IsNullOrEmpty(A_0))
             {
                 A_0 = A_0.Replace(' ', '\u00A0');
             }
-            if ((ᜪ() || bys()) && !string.IsNullOrEmpty(A_0))
+            if ((GetIsFirstLine() || GetHasHeader()) && !string.IsNullOrEmpty(A_0))
             {
                 A_0 = A_0.Replace('\u00A0', ' ');
             }
@@ -27,14 +27,14 @@ internal partial class spr᪼ : RendererBase, IDisposable
             // for it; the measured width is halved, so the returned advance is halved too.
             if (A_0.Length == 1 && A_6)
             {
-                if (cp.ᜁ(A_0[0]))
+                if (PunctuationRules.IsOpeningPunctuation(A_0[0]))
                 {
                     size.Width = size.Width / 2f;
                     // For this punctuation class the glyph is pulled left by the halved width,
                     // e.g. a 12-unit glyph becomes 6 wide and starts 6 units earlier.
                     A_4.X -= size.Width;
                 }
-                else if (cp.ᜀ(A_0[0]))
+                else if (PunctuationRules.IsClosingPunctuation(A_0[0]))
                 {
                     size.Width = size.Width / 2f;
                 }

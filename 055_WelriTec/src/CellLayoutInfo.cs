@@ -5,7 +5,7 @@ using WelriTec.Documents;
 using WelriTec.Fields;
 using Spire.Layouting;
 
-internal class CellLayoutInfo : LayoutInfo
+internal partial class CellLayoutInfo : LayoutInfo
 {
 	private VerticalAlignment verticalAlignment;
 	private double size;

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using WelriTec.Documents.Rendering;
 
 internal partial class spr᪼
 {

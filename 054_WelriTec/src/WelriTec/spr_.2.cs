@@ -17,12 +17,12 @@ using WelriTec;
 
             if (name == BookmarkStart.b("ڥ", 9))
             {
-                return ᜃ(BookmarkStart.b("ڥ", 9), size, style, format);
+                return CreateFont(BookmarkStart.b("ڥ", 9), size, style, format);
             }
 
             if (name == BookmarkStart.b("", 9))
             {
-                return ᜃ(BookmarkStart.b("", 9), size, style, format);
+                return CreateFont(BookmarkStart.b("", 9), size, style, format);
             }
 
             if (name.Contains(BookmarkStart.b("ڥ", 9)))
@@ -37,7 +37,7 @@ using WelriTec;
                 {
                     b = b.Substring(1, b.Length - 1);
                 }
-                return ᜁ(b, fontName, size, style);
+                return ResolveFont(b, fontName, size, style);
             }
 
             if (name.Contains(BookmarkStart.b("", 9)))
@@ -52,16 +52,16 @@ using WelriTec;
                 {
                     c = c.Substring(1, c.Length - 1);
                 }
-                return ᜁ(c, fontName, size, style);
+                return ResolveFont(c, fontName, size, style);
             }
 
             if (!string.IsNullOrEmpty(fontName))
             {
-                _font = ᜃ(fontName, size, style, format);
+                _font = CreateFont(fontName, size, style, format);
             }
             else
             {
-                _font = ᜃ(BookmarkStart.b("", 9), size, style, format);
+                _font = CreateFont(BookmarkStart.b("", 9), size, style, format);
             }
 
             ᜀ(format, fontName, ref _font);

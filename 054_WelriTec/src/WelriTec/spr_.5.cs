@@ -58,13 +58,13 @@ using WelriTec;
                         {
                             if (bya())
                             {
-                                __na808c7298b09118517ed0c18 matrix = ᜀ(layout, x, y, ref point, angle, true, charSize.Height);
+                                TransformMatrix matrix = ᜀ(layout, x, y, ref point, angle, true, charSize.Height);
                                 ᜍ().ᜀ(charText, charFont, color, point, charSize, matrix, format);
                             }
                         }
                         else if (bya())
                         {
-                            __na808c7298b09118517ed0c18 matrix = ᜀ(layout, x, y, ref point, angle);
+                            TransformMatrix matrix = ᜀ(layout, x, y, ref point, angle);
                             ᜍ().ᜀ(charText, charFont, color, point, charSize, matrix, format);
                         }
                         x += charSize.Width;
@@ -85,7 +85,7 @@ using WelriTec;
                     PointF point = ᜀ(new PointF(x, y), 0f, 0);
                     if (bya())
                     {
-                        __na808c7298b09118517ed0c18 matrix = ᜀ(layout, x, y, ref point, angle);
+                        TransformMatrix matrix = ᜀ(layout, x, y, ref point, angle);
                         ᜍ().ᜀ(text, font, color, point, size, matrix, format);
                     }
                 }
@@ -118,35 +118,35 @@ using WelriTec;
             return text;
         }
 
-        private __na808c7298b09118517ed0c18 ᜀ(sprᯫ layout, float x, float y, ref PointF point, float angle)
+        private TransformMatrix ᜀ(sprᯫ layout, float x, float y, ref PointF point, float angle)
         {
             return ᜀ(layout, x, y, ref point, angle, false, 0f);
         }
 
-        private __na808c7298b09118517ed0c18 ᜀ(sprᯫ layout, float x, float y, ref PointF point, float angle, bool rotateBack, float offset)
+        private TransformMatrix ᜀ(sprᯫ layout, float x, float y, ref PointF point, float angle, bool rotateBack, float offset)
         {
-            __na808c7298b09118517ed0c18 matrix = null;
+            TransformMatrix matrix = null;
             if (angle == 0f)
             {
                 return matrix;
             }
-            matrix = new __na808c7298b09118517ed0c18();
+            matrix = new TransformMatrix();
             if (angle == 90f)
             {
                 if (!layout.ᜁ.IsEmpty)
                 {
                     float boundsX = layout.ᜁ.X;
                     float boundsY = layout.ᜁ.Y;
-                    matrix.ᜀ(boundsX, boundsY);
-                    matrix.ᜀ(angle);
-                    matrix.ᜀ(0f, -layout.ᜁ.Width);
+                    matrix.Translate(boundsX, boundsY);
+                    matrix.Rotate(angle);
+                    matrix.Translate(0f, -layout.ᜁ.Width);
                     point = ᜀ(layout, x, y);
                 }
                 else
                 {
-                    matrix.ᜀ(0f, 0f);
-                    matrix.ᜀ(angle);
-                    matrix.ᜀ(0f, -ᜩ.Width);
+                    matrix.Translate(0f, 0f);
+                    matrix.Rotate(angle);
+                    matrix.Translate(0f, -ᜩ.Width);
                 }
             }
             else if (angle == 270f)
@@ -155,23 +155,23 @@ using WelriTec;
                 {
                     float boundsX = layout.ᜁ.X;
                     float boundsY = layout.ᜁ.Y;
-                    matrix.ᜀ(boundsX, boundsY);
-                    matrix.ᜀ(angle);
-                    matrix.ᜀ(-layout.ᜁ.Height, 0f);
+                    matrix.Translate(boundsX, boundsY);
+                    matrix.Rotate(angle);
+                    matrix.Translate(-layout.ᜁ.Height, 0f);
                     point = ᜀ(layout, x, y);
                 }
                 else
                 {
-                    matrix.ᜀ(0f, 0f);
-                    matrix.ᜀ(angle);
-                    matrix.ᜀ(0f, ᜩ.Height);
+                    matrix.Translate(0f, 0f);
+                    matrix.Rotate(angle);
+                    matrix.Translate(0f, ᜩ.Height);
                 }
             }
             if (rotateBack && angle == 90f)
             {
-                matrix.ᜀ(x, y);
-                matrix.ᜀ(-angle);
-                matrix.ᜀ(-offset, 0f);
+                matrix.Translate(x, y);
+                matrix.Rotate(-angle);
+                matrix.Translate(-offset, 0f);
             }
             return matrix;
         }

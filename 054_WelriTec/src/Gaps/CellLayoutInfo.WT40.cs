@@ -1,0 +1,29 @@
+// Written from its callers: the content origin (left, top) of a table cell's layout data, which the picture, text and border layouters read (WT40 S21).
+internal partial class CellLayoutInfo
+{
+	private float contentLeft;
+
+	private float contentTop;
+
+	/// <summary>
+	/// The left edge of the cell's content (cell left plus margin and padding, as the cell layouters
+	/// FloatingTableLayout.10 and TableLayoutEngine.10.2 set it).
+	/// </summary>
+	internal float GetContentLeft()
+	{
+		return contentLeft;
+	}
+
+	/// <summary>
+	/// The top edge of the cell's content; LayoutBlock.4 moves it to the block top on every pass.
+	/// </summary>
+	internal float GetContentTop()
+	{
+		return contentTop;
+	}
+
+	internal void SetContentTop(float value)
+	{
+		contentTop = value;
+	}
+}
