@@ -351,6 +351,9 @@ namespace SqlServer
         {
             var c = db.CreateCommand();
             c.CommandText = TSql.Translate(Rewrite(t), curDb, DbAlias, dateFormat, out hints);
+            // SQLite compiles an ALTER against the schema this connection last read; another session may have changed it since.
+            if (t.Count > 0 && t[0].Is("ALTER"))
+                foreach (var name in attached) { using var k = db.CreateCommand(); k.CommandText = $"SELECT 1 FROM \"{name.Replace("\"", "")}\".sqlite_master LIMIT 1"; k.ExecuteScalar(); }
             if (Trace) Console.Error.WriteLine(c.CommandText);
             foreach (var v in ctx.Vars) c.Parameters.AddWithValue(v.Key.ToLowerInvariant(), Param(v.Value));
             return c;

@@ -238,7 +238,7 @@ namespace SqlServer
                 string len = asAt + 3 < close && t[asAt + 2].IsSym("(") ? t[asAt + 3].Text : null;
                 var repl = new List<Tok>();
                 void Fn(string name, params Tok[] extra) { repl.Add(new Tok(K.Word, name)); repl.Add(new Tok(K.Sym, "(")); repl.AddRange(expr); foreach (var x in extra) { repl.Add(new Tok(K.Sym, ",")); repl.Add(x); } repl.Add(new Tok(K.Sym, ")")); }
-                if (type == "CHAR" || type == "NCHAR") Fn("tsql_char", new Tok(K.Num, len ?? "1"));
+                if (type == "CHAR" || type == "NCHAR") { Fn("tsql_char", new Tok(K.Num, len ?? "1")); repl.Add(new Tok(K.Word, "COLLATE")); repl.Add(new Tok(K.Word, "TSQL")); } // padded text compares without its trailing spaces
                 else if (TextTypes.Contains(type)) Fn("tsql_text", new Tok(K.Num, len != null && !len.Equals("MAX", StringComparison.OrdinalIgnoreCase) ? len : "-1"));
                 else if (type.Contains("BINARY") || type == "IMAGE")
                     Fn("tsql_binary", new Tok(K.Num, len != null && !len.Equals("MAX", StringComparison.OrdinalIgnoreCase) ? len : "-1"), new Tok(K.Num, type == "BINARY" ? "1" : "0"));
@@ -294,7 +294,12 @@ namespace SqlServer
                 {
                     switch (k.Text.ToUpperInvariant())
                     {
-                        case "ISNULL": t[i] = new Tok(K.Word, "ifnull"); break;
+                        case "ISNULL":
+                            // ISNULL takes the type of its first argument; a 'true'/'false' replacement only fits a BIT.
+                            int isnullEnd = Close(t, i + 1);
+                            bool bitDefault = isnullEnd - 2 > i + 2 && t[isnullEnd - 2].IsSym(",") && t[isnullEnd - 1].Kind == K.Str
+                                && (t[isnullEnd - 1].Text.Equals("true", StringComparison.OrdinalIgnoreCase) || t[isnullEnd - 1].Text.Equals("false", StringComparison.OrdinalIgnoreCase));
+                            t[i] = new Tok(K.Word, "ifnull") { Hint = bitDefault ? "BIT" : null }; break;
                         case "LEN": t[i] = new Tok(K.Word, "tsql_len"); break;
                         case "LEFT": t[i] = new Tok(K.Word, "tsql_left"); break;
                         case "RIGHT": t[i] = new Tok(K.Word, "tsql_right"); break;
@@ -344,9 +349,13 @@ namespace SqlServer
                 string h = null;
                 if (t[i].Hint != null && i + 1 < j && t[i + 1].IsSym("("))
                 {
-                    int rest = j - Close(t, i + 1) - 1;
+                    int close = Close(t, i + 1), rest = j - close - 1;
+                    if (rest >= 2 && t[close + 1].Is("COLLATE")) rest -= 2;
                     if (rest == 0 || rest == 1 || rest == 2 && t[j - 2].Is("AS")) h = t[i].Hint;
                 }
+                // A lone decimal literal (0.00 AS x) is numeric in SQL Server, with the literal's scale.
+                if (h == null && t[i].Kind == K.Num && t[i].Text.Contains(".") && (j == i + 1 || j == i + 2 || j == i + 3 && t[i + 1].Is("AS")))
+                    h = "DECIMAL(38," + (t[i].Text.Length - t[i].Text.IndexOf('.') - 1) + ")";
                 r.Add(h);
                 if (j >= t.Count || !t[j].IsSym(",")) break;
                 i = j + 1;
@@ -361,6 +370,7 @@ namespace SqlServer
             bool Textual(int at, bool left)
             {
                 if (at < 0 || at >= t.Count) return false;
+                if (left && at >= 2 && t[at].Is("TSQL") && t[at - 1].Is("COLLATE")) at -= 2;
                 if (t[at].Kind == K.Str) return true;
                 if (left && t[at].IsSym(")")) { int d = 0, j = at; for (; j >= 0; j--) { if (t[j].IsSym(")")) d++; else if (t[j].IsSym("(") && --d == 0) break; } return j > 0 && t[j - 1].Kind == K.Word && TextFuncs.Contains(t[j - 1].Text); }
                 return !left && t[at].Kind == K.Word && TextFuncs.Contains(t[at].Text) && at + 1 < t.Count && t[at + 1].IsSym("(");
@@ -393,7 +403,7 @@ namespace SqlServer
         /// <summary>A literal such as '31/12/2024' under SET DATEFORMAT dmy, as yyyy-MM-dd HH:mm:ss.fff.</summary>
         static string DateLiteral(string s, string fmt)
         {
-            var m = Regex.Match(s, @"^(\d{4}-\d{1,2}|\d{1,2}/\d{1,2})[/\-](\d{1,4})(?:[ T](\d{1,2}:\d{2}(?::\d{2}(?:\.\d{1,3})?)?))?$");
+            var m = Regex.Match(s.TrimEnd(' '), @"^(\d{4}-\d{1,2}|\d{1,2}/\d{1,2})[/\-](\d{1,4})(?:[ T](\d{1,2}:\d{2}(?::\d{2}(?:\.\d{1,3})?)?))?$");
             if (!m.Success) return null;
             var ab = m.Groups[1].Value.Split('/', '-');
             int a = int.Parse(ab[0]), b = int.Parse(ab[1]), c = int.Parse(m.Groups[2].Value);

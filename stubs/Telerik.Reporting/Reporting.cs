@@ -1,6 +1,6 @@
 // Stand-in for Telerik Reporting (report model, processing and the WinForms report viewer): a plain
 // report model that holds what the report classes set, and a viewer that lays the report's data out in
-// a grid. Members are those 005_obdazoidad calls.
+// a grid and exports it to PDF through LanvoDex. Members are those 005_obdazoidad calls.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -171,9 +171,44 @@ namespace Telerik.Reporting
 
 namespace Telerik.Reporting.Processing
 {
+    /// <summary>A rendered report: the exported document's bytes.</summary>
+    public class RenderingResult
+    {
+        public byte[] DocumentBytes { get; set; }
+    }
+
     /// <summary>Prints a report: one line per data row, on the printer named in the settings.</summary>
     public class ReportProcessor
     {
+        /// <summary>Exports the report to PDF through LanvoDex: its column titles, then one line per data row.</summary>
+        public RenderingResult RenderReport(string format, ReportSource reportSource, System.Collections.Hashtable deviceInfo)
+        {
+            if (!string.Equals(format, "PDF", StringComparison.OrdinalIgnoreCase)) throw new NotSupportedException("This stand-in exports to PDF only: " + format);
+            var data = (reportSource as InstanceReportSource)?.ReportDocument?.Data;
+            var lines = new List<string>();
+            if (data != null)
+            {
+                lines.Add(string.Join("  ", data.Columns.Cast<DataColumn>().Select(c => c.ColumnName)));
+                lines.AddRange(data.Rows.Cast<DataRow>().Select(r => string.Join("  ", r.ItemArray)));
+            }
+            var document = new LanvoDex.PdfDocument();
+            var font = new LanvoDex.Graphics.PdfFont(LanvoDex.Graphics.PdfFontFamily.Helvetica, 8f);
+            LanvoDex.PdfPageBase page = document.Pages.Add();
+            float y = 0;
+            foreach (var line in lines)
+            {
+                if (y + 12 > page.Canvas.ClientSize.Height) { page = document.Pages.Add(); y = 0; }
+                page.Canvas.DrawString(line, font, LanvoDex.Graphics.PdfBrushes.Black, 0, y);
+                y += 12;
+            }
+            using (var stream = new MemoryStream())
+            {
+                document.SaveToStream(stream);
+                document.Close();
+                return new RenderingResult { DocumentBytes = stream.ToArray() };
+            }
+        }
+
         public void PrintReport(ReportSource source, PrinterSettings settings)
         {
             var report = (source as InstanceReportSource)?.ReportDocument;
@@ -208,11 +243,23 @@ namespace Telerik.ReportViewer.WinForms
     public enum ZoomMode { FullPage, PageWidth, Percent }
     public enum ViewMode { Interactive, PrintPreview }
 
-    /// <summary>Viewer: lays the report's rows out in a read-only grid.</summary>
+    /// <summary>Viewer: lays the report's rows out in a read-only grid, with a button that exports the report to PDF.</summary>
     public class ReportViewer : UserControl
     {
         readonly DataGridView grid = new DataGridView { Dock = DockStyle.Fill, ReadOnly = true, AllowUserToAddRows = false };
-        public ReportViewer() { Controls.Add(grid); }
+        public ReportViewer()
+        {
+            Controls.Add(grid);
+            var tools = new ToolStrip { Name = "tools" };
+            tools.Items.Add(new ToolStripButton("Exportar a PDF", null, (s, e) => ExportToPdf()) { Name = "export_pdf" });
+            Controls.Add(tools);
+        }
+        void ExportToPdf()
+        {
+            using (var dialog = new SaveFileDialog { DefaultExt = "pdf", Filter = "PDF (*.pdf)|*.pdf" })
+                if (dialog.ShowDialog() == DialogResult.OK)
+                    File.WriteAllBytes(dialog.FileName, new Telerik.Reporting.Processing.ReportProcessor().RenderReport("PDF", ReportSource, null).DocumentBytes);
+        }
         public Telerik.Reporting.ReportSource ReportSource { get; set; }
         public ZoomMode ZoomMode { get; set; }
         public ViewMode ViewMode { get; set; }

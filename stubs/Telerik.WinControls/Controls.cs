@@ -71,9 +71,13 @@ namespace Telerik.WinControls.UI
     public class RadMaskedEditBox : MaskedTextBox
     {
         public string ThemeName { get; set; }
-        public MaskType MaskType { get; set; }
         public string NullText { get; set; }
         public object Value { get { return Text; } set { Text = Convert.ToString(value); } }
+        // With MaskType.Numeric the mask is a number format ("D", "N2"), not an input mask: the text is left free.
+        MaskType maskType;
+        string mask = "";
+        public MaskType MaskType { get { return maskType; } set { maskType = value; base.Mask = value == MaskType.Numeric ? "" : mask; } }
+        public new string Mask { get { return mask; } set { mask = value ?? ""; base.Mask = maskType == MaskType.Numeric ? "" : mask; } }
     }
 
     public class RadTextBoxElement : RadItem
@@ -148,6 +152,12 @@ namespace Telerik.WinControls.UI
             set { if (value == null) SetToNullValue(); else { Checked = true; Value = value.Value; } }
         }
         public void SetToNullValue() { ShowCheckBox = true; Checked = false; }
+        /// <summary>Text sets the date read in the current culture, as the WinForms picker does (Mono's reads only its display format).</summary>
+        public override string Text
+        {
+            get { return base.Text; }
+            set { if (string.IsNullOrEmpty(value)) base.Text = value; else Value = DateTime.Parse(value, System.Globalization.CultureInfo.CurrentCulture); }
+        }
     }
     public class RadDateTimePickerElement : RadItem { public RadElement CurrentBehavior { get; } = new RadDateTimePickerCalendar(); }
     public class RadDateTimePickerCalendar : RadElement

@@ -75,6 +75,12 @@ namespace Telerik.WinControls.UI
         public string ThemeName { get; set; }
         public string NullText { get; set; }
         public new event PositionChangedEventHandler SelectedIndexChanged;
+        /// <summary>An index past the items (such as 0 on an empty list) selects nothing new, as the list element does.</summary>
+        public override int SelectedIndex
+        {
+            get { return base.SelectedIndex; }
+            set { if (value < base.Items.Count) base.SelectedIndex = value; }
+        }
         public new RadDropDownStyle DropDownStyle
         {
             get { return base.DropDownStyle == ComboBoxStyle.DropDownList ? RadDropDownStyle.DropDownList : RadDropDownStyle.DropDown; }

@@ -300,6 +300,8 @@ namespace obdazoidad
                 if (var_continua == false)
                 {
                     coneccion_sql.Close();
+                    // The refused rows are dropped, as on the empty-workbook path, so Aceptar cannot save them.
+                    obj_datatable_import = new DataTable();
                     cmd_importar.Enabled = true;
                     obj_barra_progreso.Value1 = 0;
                     this.FormElement.TitleBar.CloseButton.Enabled = true;

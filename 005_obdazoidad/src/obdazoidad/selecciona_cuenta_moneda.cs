@@ -28,7 +28,7 @@ namespace obdazoidad
             var_clase_punto_funcion_ejecutar = par_clase_punto_funcion_ejecutar.Trim();
             funciones_publicas.propiedades_generales_formulario(this, Globales.var_icono);
             this.Text = par_titulo.Trim();
-            this.Size = new Size(460, 240);
+            this.Size = new Size(460, 270);
 
             txt_numero_cuenta_desde = agrega_cuenta("desde", "Cuenta desde:", 0);
             txt_numero_cuenta_hasta = agrega_cuenta("hasta", "Cuenta hasta:", 9999999);
@@ -39,6 +39,8 @@ namespace obdazoidad
                 "use " + funciones_publicas.lee_configuracion_sistema("base_complementos").ToString().Trim() + " select monedas.codigo, monedas.detalle from monedas order by monedas.codigo", null);
             this.Controls.Add(drop_moneda);
             var_arriba += 35;
+            // Named as its class: the annual trial balance finds this form by name.
+            this.Name = GetType().Name;
         }
 
         private RadSpinEditor agrega_cuenta(string par_nombre, string par_texto, decimal par_valor)
@@ -56,6 +58,8 @@ namespace obdazoidad
             cmd_aceptar = funciones_publicas.crea_rad_button("cmd_aceptar", var_tab_index++, 100, 30, var_arriba, 170, "Aceptar", "Arial", 10, FontStyle.Bold, ContentAlignment.MiddleCenter);
             cmd_aceptar.Click += (s, a) => acepta();
             this.Controls.Add(cmd_aceptar);
+            // The annual trial balance shows its progress here.
+            this.Controls.Add(funciones_publicas.crea_rad_progressbar("obj_RadProgressBar", var_tab_index++, 415, 24, var_arriba + 40, 10, "Arial", 8, FontStyle.Regular));
         }
 
         /// <summary>Arguments after the currency; the date picker adds the two dates.</summary>
