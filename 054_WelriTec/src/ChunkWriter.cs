@@ -369,7 +369,7 @@ internal abstract class ChunkWriter : IDocumentEditor
         }
 
         ChunkInfo info = new ChunkInfo();
-        info.lpr(hasResult);
+        info.HasSeparator(hasResult);
         m_fieldStack.Push(info);
     }
 
@@ -386,7 +386,7 @@ internal abstract class ChunkWriter : IDocumentEditor
         int offset = CurrentCharOffset();
         ChunkInfo begin = BeginField(field.Type);
         if (field.Type == FieldType.FieldUnknown)
-            begin.lpv(field.SourceFieldType);
+            begin.Kind((FieldType)field.SourceFieldType);
         AddFieldChar(begin, offset);
 
         if (!code.EndsWith(" ") && !(field.NextSibling is MergeField) && string.IsNullOrEmpty(field.Code))
@@ -409,8 +409,8 @@ internal abstract class ChunkWriter : IDocumentEditor
         }
 
         ChunkInfo info = new ChunkInfo();
-        info.lpr(true);
-        info.lpt(field.IsLocked);
+        info.HasSeparator(true);
+        info.IsLocked(field.IsLocked);
         m_fieldStack.Push(info);
     }
 
@@ -432,8 +432,8 @@ internal abstract class ChunkWriter : IDocumentEditor
         if (m_fieldStack.Count > 0)
         {
             ChunkInfo info = m_fieldStack.Pop();
-            info.lpv((byte)21);
-            info.lpv(m_fieldStack.Count != 0);
+            info.CharCode((byte)21);
+            info.IsNested(m_fieldStack.Count != 0);
             int offset = CurrentCharOffset();
             AddFieldChar(info, offset);
             EndField();
@@ -504,7 +504,7 @@ internal abstract class ChunkWriter : IDocumentEditor
 
         Target().ego(targetFlag);
         ChunkInfo info = new ChunkInfo();
-        info.lpr(hasResult);
+        info.HasSeparator(hasResult);
         m_fieldStack.Push(info);
     }
 
@@ -852,11 +852,11 @@ internal abstract class ChunkWriter : IDocumentEditor
     protected ChunkInfo BeginField(FieldType type)
     {
         ChunkInfo info = new ChunkInfo();
-        info.lpv((byte)19);
+        info.CharCode((byte)19);
         if (type == FieldType.FieldShape)
-            info.lpv(FieldType.FieldRefNoKeyword);
+            info.Kind(FieldType.FieldRefNoKeyword);
         else
-            info.lpv(type);
+            info.Kind(type);
         WriteChunk(WordChunkType.FieldBeginMark);
         return info;
     }
@@ -864,8 +864,8 @@ internal abstract class ChunkWriter : IDocumentEditor
     protected ChunkInfo BeginFieldSeparator()
     {
         ChunkInfo info = new ChunkInfo();
-        info.lpv((byte)20);
-        info.lpv(m_fieldStack.Count > 1);
+        info.CharCode((byte)20);
+        info.IsNested(m_fieldStack.Count > 1);
         WriteChunk(WordChunkType.FieldSeparator);
         return info;
     }

@@ -115,7 +115,7 @@ WelriTec.PageSetup a = new WelriTec.PageSetup((GetSection() as Section).cbw());
 WelriTec.Documents.Rendering.PageLayoutEventArgs b = new WelriTec.Documents.Rendering.PageLayoutEventArgs();
 b.PageIndex = PageIndex;
 b.PageSetup = a;
-(document as Document).bjp(b);
+(document as Document).OnPageLayout(b);
 (GetSection() as Section).LayoutPageSetup = a;
 }
 ISettings s = (GetSection() as IHasIdentity).Identity();

@@ -37,7 +37,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
             // without that flag never takes this branch.
             if (text.Length == 1 && adjustSymbolWidth)
             {
-                if (sprᨚ.ᜁ(text[0]))
+                if (PunctuationRules.IsOpeningPunctuation(text[0]))
                 {
                     // The width is halved and the box is moved left by that half, which centres
                     // the glyph on the original X. For example, a measured width of 10 moves X
@@ -45,7 +45,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
                     size.Width /= 2f;
                     bounds.X -= size.Width;
                 }
-                else if (sprᨚ.ᜀ(text[0]))
+                else if (PunctuationRules.IsClosingPunctuation(text[0]))
                 {
                     // This case halves the reported width but keeps X, so the glyph stays
                     // left-aligned and the next run starts closer.

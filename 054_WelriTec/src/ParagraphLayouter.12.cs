@@ -205,7 +205,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
     internal void DrawField(Field field, spr᪅ block)
     {
         const int convertNum = 3;
-        string fieldCode = field.ᜦ();
+        string fieldCode = field.Code;
         string str = fieldCode.Trim().Split(new char[] { ' ' })[1];
         bool flag = fieldCode.Trim().Contains(BookmarkStart.b("", convertNum));
 

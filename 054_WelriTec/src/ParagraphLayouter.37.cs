@@ -145,7 +145,7 @@ internal partial class ParagraphLayouter : RendererBase, IDisposable
 	{
 		Dictionary<string, LayoutEntry> dictionary = new Dictionary<string, LayoutEntry>();
 		LayoutEntry entry = new LayoutEntry();
-		entry.Text = field.ᜦ().Split(new char[1] { ' ' }, StringSplitOptions.RemoveEmptyEntries)[1];
+		entry.Text = field.Code.Split(new char[1] { ' ' }, StringSplitOptions.RemoveEmptyEntries)[1];
 		entry.Frame = block.Bounds();
 		entry.EndIndex = GetDepth();
 		dictionary.Add(entry.Text, entry);

@@ -62,7 +62,7 @@ internal partial class spr᪺ : RendererBase, System.IDisposable {
         internal void AddFieldLink(WelriTec.Fields.Field field, spr᪁ layout) {
             System.Collections.Generic.Dictionary<string, LayoutEntry> item = new System.Collections.Generic.Dictionary<string, LayoutEntry>();
             LayoutEntry link = new LayoutEntry();
-            string[] codeParts = field.ᜦ().Split(new char[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries);
+            string[] codeParts = field.Code.Split(new char[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries);
             link.Text = codeParts[1];
             link.Frame = layout.dpe();
             link.EndIndex = this.ᜭ();

@@ -104,7 +104,7 @@ internal partial class spr᪺ : RendererBase, IDisposable
     }
     if (font.ᜀ().ToLower() == BookmarkStart.b("", num) || !font.ᜀ().ToLower().Equals(lower))
     {
-      if (bxz().Count > 0)
+      if (GetPdfParameters().PrivateFontList.Count > 0)
       {
         string name;
         if (!string.IsNullOrEmpty(A_1))
@@ -116,15 +116,15 @@ internal partial class spr᪺ : RendererBase, IDisposable
           name = A_0;
         }
         string styledKey = string.Concat(name.ToLower(), this.ᜀ(A_3));
-        if (bxz().ContainsKey(styledKey))
+        if (GetPdfParameters().PrivateFontList.ContainsKey(styledKey))
         {
-          kb substitution = bxz()[styledKey];
-          substitution.ᜀ();
+          EmbeddedFontSource substitution = GetPdfParameters().PrivateFontList[styledKey];
+          substitution.FontCollection();
         }
-        else if (bxz().ContainsKey(name.ToLower()))
+        else if (GetPdfParameters().PrivateFontList.ContainsKey(name.ToLower()))
         {
-          kb substitution = bxz()[name.ToLower()];
-          substitution.ᜀ();
+          EmbeddedFontSource substitution = GetPdfParameters().PrivateFontList[name.ToLower()];
+          substitution.FontCollection();
         }
       }
     }

@@ -223,7 +223,7 @@ internal partial class spr᪺ : RendererBase, System.IDisposable
 			while (num2 < array.Length)
 			{
 				num = text.Length - 1;
-				if (!char.IsPunctuation(array[num2]) || !sprᨚ.ᜁ(array[num2]))
+				if (!char.IsPunctuation(array[num2]) || !PunctuationRules.IsOpeningPunctuation(array[num2]))
 				{
 					break;
 				}
@@ -232,7 +232,7 @@ internal partial class spr᪺ : RendererBase, System.IDisposable
 			}
 			for (int i = 0; i < array2.Length; i++)
 			{
-				if (!char.IsPunctuation(array2[i]) || !sprᨚ.ᜀ(array2[i]))
+				if (!char.IsPunctuation(array2[i]) || !PunctuationRules.IsClosingPunctuation(array2[i]))
 				{
 					break;
 				}

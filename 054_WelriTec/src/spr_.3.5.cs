@@ -201,7 +201,7 @@ internal partial class spr᪺ : RendererBase, System.IDisposable
       {
         GraphicsState gstate = this.ᜐ().Save();
         this.ᜐ().TranslateTransform(rectangleF1.X, rectangleF1.Y);
-        A_0.ᜀ(this.ᜐ(), this.cah());
+        A_0.ᜀ(this.ᜐ(), this.IsRetrieveLineCount);
         this.ᜐ().Restore(gstate);
       }
       if (A_0.OwnerHyperlinkField != null)

@@ -83,7 +83,7 @@ internal partial class spr᪼ : RendererBase, IDisposable
 	{
 		Dictionary<string, LayoutEntry> entries = new Dictionary<string, LayoutEntry>();
 		LayoutEntry entry = new LayoutEntry();
-		string[] array = field.ᜦ().Split(new char[1] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+		string[] array = field.Code.Split(new char[1] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 		entry.Text = array[1];
 		entry.Frame = layout.dpv();
 		entry.EndIndex = ᜭ();

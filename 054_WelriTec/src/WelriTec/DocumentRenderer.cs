@@ -209,7 +209,7 @@ using WelriTec;
         internal void DrawField(WelriTec.Fields.Field field, spr᪁ layout)
         {
             int key = 15;
-            string fieldCode = field.ᜦ();
+            string fieldCode = field.Code;
             string fieldArgument = fieldCode.Trim().Split(new char[] { ' ' })[1];
             bool hasSwitch = fieldCode.Trim().Contains(WelriTec.BookmarkStart.b("", key));
 

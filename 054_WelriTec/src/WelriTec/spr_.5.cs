@@ -19,12 +19,12 @@ using WelriTec;
                 text = ᜁ(text);
                 if (text.Length == 1 && adjustSingleChar)
                 {
-                    if (sprᨚ.ᜁ(text[0]))
+                    if (PunctuationRules.IsOpeningPunctuation(text[0]))
                     {
                         size.Width = size.Width / 2f;
                         bounds.X -= size.Width;
                     }
-                    else if (sprᨚ.ᜀ(text[0]))
+                    else if (PunctuationRules.IsClosingPunctuation(text[0]))
                     {
                         size.Width = size.Width / 2f;
                     }

@@ -213,7 +213,7 @@ using WelriTec;
 
         internal void ᜀ(Field field, spr᪃ box)
         {
-            string text = field.ᜦ();
+            string text = field.Code;
             string text2 = text.Trim().Split(' ')[1];
             bool flag = text.Trim().Contains("REF");
             if (!text2.ToLower().StartsWith(BookmarkStart.b("", 9)))
